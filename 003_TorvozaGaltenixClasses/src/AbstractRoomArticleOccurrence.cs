@@ -1,0 +1,191 @@
+using System.Runtime.InteropServices;
+
+using Vulcan;
+using Vulcan.Database;
+using Vulcan.Windows;
+using Vulcan.VOWin32;
+using Vulcan.VOWin32.DataServer;
+using Vulcan.XSharp;
+using Vulcan.XSharp.Internal;
+using Vulcan.VulcanRvn;
+
+using VulcanRTFuncs;
+using VulcanRTFuncs.New;
+using Vo.Library;
+
+
+using Torvoza.Galtenix.Domain;
+using Torvoza.Galtenix.Domain.Services;
+using Torvoza.Galtenix.Domain.Entities;
+using Torvoza.Galtenix.Domain.Interfaces;
+using Torvoza.Galtenix.Classes;
+
+namespace Torvoza.Galtenix.Classes {
+	/// <summary>
+	/// The AbstractRoomArticleOccurrence class.
+	/// </summary>
+	[StructLayout(LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
+	public abstract class AbstractRoomArticleOccurrence : global::Torvoza.Galtenix.Classes.ArticleOccurrence {
+		
+		protected string cPriority = "";
+		
+		protected string cOwner = "";
+		
+		protected string cComment = "";
+		
+		protected string cStatus = "";
+		
+		protected string cClassificationNumber = "";
+		
+		protected bool lFromStandardRoom = false;
+		
+		protected bool lSubArticle = false;
+		
+		private string __OrderString = "";
+		
+		public AbstractRoomArticleOccurrence(global::Torvoza.Galtenix.Classes.DBItem oItem, global::Torvoza.Galtenix.Classes.DBItem oOccursIn, global::Torvoza.Galtenix.Domain.EquipmentListType oListType, global::Torvoza.Galtenix.Classes.Project oProject) : 
+				base(oItem, oOccursIn, oListType, oProject) {
+			this.cPriority = (string)("0");
+			this.cOwner = (string)("");
+			this.cComment = (string)("");
+			this.nID = (int)(0);
+			this.lFromStandardRoom = (bool)(false);
+			this.lSubArticle = (bool)(false);
+			this.lToTender = (bool)(false);
+		}
+		
+		public virtual string ArticleNumber {
+			get {
+				if ((bool)(!(Functions.Empty((Vulcan.__Usual)(this.Article))))) {
+					// Sub-articles are indented by four spaces so they show nested under their
+					// parent article.
+					if ((bool)(this.SubArticle)) {
+						return (string)Functions.PadL((object)(""), 4) + (string)this.Article.ArticleNumber;
+					}
+					return (string)(this.Article.ArticleNumber);
+				}
+				return "";
+			}
+		}
+		
+		public override string Name {
+			get {
+				if ((bool)(!(Functions.Empty((Vulcan.__Usual)(this.oItem))))) {
+					return (string)this.oItem.Name;
+				}
+				return "";
+			}
+		}
+		
+		public virtual string Owner {
+			set {
+				if ((bool)(!(global::Library.Functions.StrEquals(value, this.cOwner)))) {
+					this.cOwner = (string)(value);
+					this.lHasChanged = (bool)(true);
+				}
+			}
+			get {
+				return (string)(this.cOwner);
+			}
+		}
+		
+		public virtual string OrderString {
+			set {
+				this.__OrderString = (string)(value);
+			}
+			get {
+				return (string)(this.__OrderString);
+			}
+		}
+		
+		/// <summary>
+		/// The value is trimmed before it is compared, so an edit that differs only in surrounding
+		/// spaces is not counted as a change.
+		/// </summary>
+		public virtual string Priority {
+			set {
+				value = (string)(Functions.AllTrim(value));
+				if ((value != this.cPriority)) {
+					this.cPriority = (string)(value);
+					this.lHasChanged = (bool)(true);
+				}
+			}
+			get {
+				return (string)(this.cPriority);
+			}
+		}
+		
+		/// <summary>
+		/// Reads as the base status with this occurrence's own status appended after a comma.
+		/// Setting it replaces only the local part.
+		/// </summary>
+		public override string Status {
+			set {
+				this.cStatus = (string)(value);
+			}
+			get {
+				string cVar1a = base.Status;
+				string result = (string)global::Library.Functions.AppendTextWithComma((string)cVar1a, (string)this.cStatus);
+				return (string)(result);
+			}
+		}
+		
+		public virtual bool FromStandardRoom {
+			set {
+				this.lFromStandardRoom = (bool)(value);
+			}
+			get {
+				return (bool)(this.lFromStandardRoom);
+			}
+		}
+		
+		public bool SubArticle {
+			set {
+				this.lSubArticle = (bool)(value);
+			}
+			get {
+				return (bool)(this.lSubArticle);
+			}
+		}
+		
+		public virtual string Comment {
+			set {
+				if ((value != this.cComment)) {
+					this.cComment = (string)(value);
+					this.lHasChanged = (bool)(true);
+				}
+			}
+			get {
+				return (string)(this.cComment);
+			}
+		}
+		
+		/// <summary>
+		/// Reads a named access from the article by reflection. For a non-article item, or a
+		/// missing access, it returns an empty string.
+		/// </summary>
+		public virtual Vulcan.__Usual GetArticleAttribute(Vulcan.__Symbol symAccess) {
+			if ((bool)(Functions.IsInstanceOfUsual((Vulcan.__Usual)(this.oItem), "ARTICLE"))) {
+				if ((bool)(Functions.IsAccess((object)(this.oItem), (string)(symAccess)))) {
+					return (Vulcan.__Usual)(Functions.IVarGet((object)(this.oItem), (string)(symAccess)));
+				}
+				global::Library.Functions.DebugOutput((Vulcan.__Usual)("ERROR: no access in article: "), (Vulcan.__Usual)(symAccess));
+			}
+			return "";
+		}
+		
+		public virtual global::Torvoza.Galtenix.Classes.AbstractRoom Room {
+			get {
+				return (global::Torvoza.Galtenix.Classes.AbstractRoom)this.oOccursIn;
+			}
+		}
+		
+		/// <summary>
+		/// Always reports failure, so a query load through this type never succeeds.
+		/// </summary>
+		public override bool Load(global::Vo.Library.SQLQuery oQuery) {
+			bool lOk = (bool)(false);
+			return (bool)(lOk);
+		}
+	}
+}

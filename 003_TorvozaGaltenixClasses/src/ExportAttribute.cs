@@ -1,0 +1,218 @@
+namespace Torvoza.Galtenix.Classes {
+    using System;
+    using System.Runtime.InteropServices;
+    using Frontend.Controls.WPF.GridListView;
+    using Vulcan;
+    using Vulcan.Internal;
+    using Vulcan.Windows;
+    using VulcanRTFuncs;
+    
+    
+    /// <summary>
+    /// A column definition for the export grid, built from a select expression, an optional alias
+    /// and a numeric include option. It is never loaded from or saved to the database.
+    /// </summary>
+    [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
+    public class ExportAttribute : DBRecord, Frontend.Controls.WPF.GridListView.IGridAttributeDefinition {
+        
+        protected int nType;
+        
+        private int nCurrentPosition;
+        
+        private int nDefaultPosition;
+        
+        private Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption oIncludeOption;
+        
+        private bool lIsIncluded;
+        
+        protected string cAttributeSelect = "";
+        
+        protected string cLabel = "";
+        
+        protected string cSelectAs = "";
+        
+        protected string cFormatType = "";
+        
+        private string cGroupName = "";
+        
+        private string cHelpText = "";
+        
+        /// <summary>
+        /// nIncludeOption maps 1 to Default, 2 to Exclude and 3 to Include, and any other value to
+        /// RequiredMetadata. Only Default and Include start out included.
+        /// </summary>
+        public ExportAttribute(string cAttributeSelect, string cSelectAs, string cLabel, int nIncludeOption, int nType, string cFormatType) : 
+                base(0, null) {
+            this.cAttributeSelect = cAttributeSelect;
+            this.cSelectAs = cSelectAs;
+            this.cLabel = cLabel;
+            this.nType = nType;
+            this.cFormatType = cFormatType;
+            this.SetIncludeOption(nIncludeOption);
+            this.IsIncluded = ((this.oIncludeOption == Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.Default) 
+                        || (this.oIncludeOption == Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.Include));
+        }
+        
+        public string AttributeSelect {
+            get {
+                return this.cAttributeSelect;
+            }
+        }
+        
+        public int DefaultPosition {
+            get {
+                return this.nDefaultPosition;
+            }
+            set {
+                this.nDefaultPosition = value;
+            }
+        }
+        
+        public string FormatType {
+            get {
+                return this.cFormatType;
+            }
+        }
+        
+        public sealed override string Name {
+            get {
+                return this.cLabel;
+            }
+        }
+        
+        public string Label {
+            get {
+                return this.cLabel;
+            }
+            set {
+                this.cLabel = value;
+            }
+        }
+
+        /// <summary>
+        /// This is a fixed definition, so there is never a record to read. It always reports
+        /// failure.
+        /// </summary>
+        public override bool Load(Vo.Library.SQLQuery oQuery) {
+            return false;
+        }
+        
+        public string HelpText {
+            get {
+                return this.cHelpText;
+            }
+            set {
+                this.cHelpText = value;
+            }
+        }
+        
+        /// <summary>
+        /// This gives the select-list fragment. With no alias it is the bare expression. With one
+        /// it appends " AS alias", so "r.name" with "room_name" becomes "r.name AS room_name".
+        /// </summary>
+        public string SelectAs {
+            get {
+                return (this.cAttributeSelect + ((VulcanRTFuncs.Functions.Empty(this.cSelectAs) ? 0 : 1) 
+                            == 0 ? "" : (" AS " + this.cSelectAs)));
+            }
+        }
+        
+        /// <summary>
+        /// Any code outside 1 to 3, including 0 and negative values, falls through to
+        /// RequiredMetadata.
+        /// </summary>
+        private void SetIncludeOption(int nIncludeOption) {
+            if ((nIncludeOption == 1)) {
+                this.oIncludeOption = Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.Default;
+            }
+            else {
+                if ((nIncludeOption == 2)) {
+                    this.oIncludeOption = Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.Exclude;
+                }
+                else {
+                    if ((nIncludeOption == 3)) {
+                        this.oIncludeOption = Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.Include;
+                    }
+                    else {
+                        this.oIncludeOption = Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.RequiredMetadata;
+                    }
+                }
+            }
+        }
+        
+        /// <summary>
+        /// This is the column name as it appears in the result set. It is the alias when one is
+        /// given, otherwise the raw select expression.
+        /// </summary>
+        public string SelectName {
+            get {
+                return (VulcanRTFuncs.Functions.Empty(this.cSelectAs) ? this.cAttributeSelect : this.cSelectAs);
+            }
+        }
+        
+        public int Type {
+            get {
+                return this.nType;
+            }
+        }
+        
+        /// <summary>
+        /// As with Load, nothing is persisted, so saving always reports failure.
+        /// </summary>
+        public override bool Save() {
+            return false;
+        }
+        
+        public int CurrentPosition {
+            get {
+                return this.nCurrentPosition;
+            }
+            set {
+                this.nCurrentPosition = value;
+            }
+        }
+        
+        public Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption IncludeOption {
+            get {
+                return this.oIncludeOption;
+            }
+            set {
+                this.oIncludeOption = value;
+            }
+        }
+        
+        public string GroupName {
+            get {
+                return this.cGroupName;
+            }
+            set {
+                this.cGroupName = value;
+            }
+        }
+        
+        public bool IsIncluded {
+            get {
+                return this.lIsIncluded;
+            }
+            set {
+                this.lIsIncluded = value;
+            }
+        }
+        
+        /// <summary>
+        /// This restores the inclusion flag and the position to what the include option and default
+        /// position dictate. It undoes any user reordering or toggling.
+        /// </summary>
+        public void Reset() {
+            if (((this.IncludeOption == Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.Include) 
+                        || (this.IncludeOption == Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.Default))) {
+                this.IsIncluded = true;
+            }
+            else {
+                this.IsIncluded = false;
+            }
+            // DefaultPosition must be set before Reset is called, or the column goes back to 0.
+            this.nCurrentPosition = this.nDefaultPosition;
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System.Runtime.InteropServices;
+using global::Library;
+using global::Vo.Library;
+using Torvoza.Galtenix.Library;
+using Vulcan;
+using Vulcan.Internal;
+
+namespace Torvoza.Galtenix.Classes
+{
+    /// <summary>
+    /// Builds system file records from the shared file query, one per row.
+    /// </summary>
+    [StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+    public class GetTdbFilesForSystemManager : GetTdbFilesForItemManager
+    {
+        #region Methods
+        /// <inheritdoc/>
+        public override void _BuildFileRecords(SQLQuery oQuery, __Array aRet, FileServiceManager oFSM)
+        {
+
+            while (!oQuery.EOF)
+            {
+                // Records keep the manager's containing item and project.
+                var oSystemFile = new TdbSystemFile(oQuery.FieldGetByName("fileid"), (__Usual)oContainingItem, (__Usual)oProject);
+                oSystemFile.Load(oQuery);
+                oSystemFile.FileServiceManager = oFSM;
+                VulcanRTFuncs.Functions.AAdd(aRet, (__Usual)oSystemFile);
+                // Advancing is required; without it the loop never reaches EOF.
+                oQuery.Skip(1);
+            }
+
+        }
+
+        #endregion
+
+    }
+}

@@ -1,0 +1,203 @@
+using System;
+using Vulcan;
+using static VulcanRTFuncs.Functions;
+using static Library.Functions;
+using Usual = Vulcan.__Usual;
+using Array = Vulcan.__Array;
+using Symbol = Vulcan.__Symbol;
+
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Windows;
+using System.Windows.Controls;
+using Torvoza.Galtenix.Library;
+using Torvoza.Galtenix.Data;
+using Torvoza.Galtenix.GUI;
+using Torvoza.Galtenix.Languages;
+using Torvoza.Galtenix.Content;
+using Torvoza.Galtenix.Environment;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.TempData;
+using Torvoza.Galtenix.SQL;
+using Torvoza.Galtenix.View;
+using Torvoza.Galtenix.Modules;
+using Vo.Library;
+using Vo.Library.TabPane;
+using Vo.Library.Attribute;
+using Torvoza.Galtenix.Library.GUI;
+using Vo.Library.GUI;
+using Vo.Library.Classes;
+using Vo.Library.Document;
+using Vo.Library.Attach;
+using Vo.Library.Print;
+using Vo.Library.Res;
+using Vo.Library.Crm;
+using Vo.Library.DataConnector;
+using Vo.Library.Browser;
+namespace Torvoza.Galtenix.Classes
+{
+	/// <summary>
+	/// Base factory for level items; every creation method here returns null, so a derived factory
+	/// must override Create, CreateChild and GetAll to produce items.
+	/// </summary>
+	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
+	public class LevelItemFactory
+	{
+		// Properties section
+		protected Array aExtraParams;
+		private Array aLimitItemParams;
+		private bool lLimitItemParamsBeforeExtraParams;
+		protected Project oProject;
+		protected string cExtraWhere;
+		public bool lProjectIDParam;
+		public virtual LevelItem Create(SQLQuery oQuery, Project oProject)
+		{
+			LevelItem oLevelItem = null;
+			return oLevelItem;
+		}
+
+		[Vulcan.Internal.ClipperCallingConvention(new string[]{
+		"oParent", 
+		"oProject", 
+		"nType"})]
+		public virtual LevelItem CreateChild( params Usual[] aArgs)
+		{
+			//				PCount == 1 => oParent
+			//				PCount == 2 => oParent, oProject
+			//				PCount == 3 => oParent, oProject, nType
+			LevelItem oLevelItem;
+			// Arguments are read by position (parent, project, type) but never used; the result is
+			// null whatever is passed, including no arguments.
+			if (!(aArgs == null) && aArgs.Length > 0)
+			{
+				Usual uParent = aArgs[0];
+				if (aArgs.Length > 1)
+				{
+					Usual uProject = aArgs[1];
+					if (aArgs.Length > 2)
+					{
+						Usual nType = aArgs[2];
+					}
+				}
+			}
+			oLevelItem = null;
+			return oLevelItem;
+		}
+
+		public  Array ExtraParams
+		{ 
+			get
+			{
+				Array retVal;
+				retVal = aExtraParams;
+				return retVal;
+			}
+			set
+			{
+				aExtraParams = value;
+			}
+		}
+
+		public bool LimitItemParamsBeforeExtraParams
+		{ 
+			get
+			{
+				bool retVal;
+				retVal = lLimitItemParamsBeforeExtraParams;
+				return retVal;
+			}
+			set
+			{
+				lLimitItemParamsBeforeExtraParams = value;
+			}
+		}
+
+		public  Array LimitItemParams
+		{ 
+			get
+			{
+				Array retVal;
+				retVal = aLimitItemParams;
+				return retVal;
+			}
+			set
+			{
+				aLimitItemParams = value;
+			}
+		}
+
+		public virtual string ExtraWhere
+		{ 
+			get
+			{
+				string retVal;
+				retVal = cExtraWhere;
+				return retVal;
+			}
+			set
+			{
+				cExtraWhere = value;
+			}
+		}
+
+		[Vulcan.Internal.ClipperCallingConvention(new string[]{})]
+		public virtual LevelItem GetAll( params Usual[] aArgs)
+		{
+			LevelItem oLevelItem = null;
+			return oLevelItem;
+		}
+
+		public LevelItemFactory()
+		{
+			// Both parameter arrays start empty rather than NIL, so callers can merge or count
+			// them without a null check.
+			aExtraParams = new Array(new Usual[]{});
+			aLimitItemParams = new Array(new Usual[]{});
+			lLimitItemParamsBeforeExtraParams = false;
+			cExtraWhere = "";
+			// By default the project ID is treated as a query parameter; a derived factory clears
+			// this flag when its query has no project placeholder.
+			lProjectIDParam = true;
+		}
+
+		/// <summary>
+		/// Same defaults as the parameterless constructor, plus the owning project.
+		/// </summary>
+		public LevelItemFactory(Project oProject)
+		{
+			aExtraParams = new Array(new Usual[]{});
+			aLimitItemParams = new Array(new Usual[]{});
+			lLimitItemParamsBeforeExtraParams = false;
+			cExtraWhere = "";
+			lProjectIDParam = true;
+			this.oProject = oProject;
+		}
+
+		public virtual Project Project
+		{ 
+			get
+			{
+				Project oProject;
+				oProject = this.oProject;
+				return oProject;
+			}
+			set
+			{
+				oProject = value;
+			}
+		}
+
+		/// <summary>
+		/// The base query is empty; derived factories supply the real SQL text.
+		/// </summary>
+		public virtual string Query
+		{ 
+			get
+			{
+				string cQuery;
+				cQuery = "";
+				return cQuery;
+			}
+		}
+	}
+}

@@ -1,0 +1,31 @@
+namespace Torvoza.Galtenix.Classes
+{
+	using Torvoza.Galtenix.Library;
+	using Torvoza.Galtenix.Languages;
+
+	using Vulcan;
+	using global::Library;
+
+	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+	public class LogRecordManagerSimpleTdbMaintenance : LogRecordManagerSimpleLogs
+	{
+
+		/// <summary>
+		/// The condition filters on alias "m", so the query it joins must expose that alias.
+		/// </summary>
+		public override bool LimitToObject(object oLimitToObject, SearchViewWindowResult oRestriction, bool lRestrictionAdded)
+		{
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oLimitToObject, "TDBMAINTENANCE"))
+			{
+				DBItem oTdbMaintenance = (DBItem)oLimitToObject;
+
+				oRestriction.AddWhereCondition("AND", "m.id=?", new __Array(new __Usual[] { oTdbMaintenance.ID }), Language.GetLang("LANG_NAME"), Language.GetLang("LANG_SEARCH_EQUALS"), oTdbMaintenance.Name);
+
+				return true;
+			}
+
+			return false;
+		}
+
+	}
+}

@@ -1,0 +1,76 @@
+namespace Torvoza.Galtenix.Classes
+{
+	using Torvoza.Galtenix.Library;
+	using Torvoza.Galtenix.Languages;
+
+	using Vulcan;
+
+
+	using global::Library;
+
+
+	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+	public class LogRecordManagerSimpleTdbSystem : LogRecordManagerSimpleLogs
+	{
+
+		/// <summary>
+		/// Systems take the "system" placement in place of "component", still between "spec" and
+		/// "comp_and_sys".
+		/// </summary>
+		public override __Array DynFlagsForLog
+		{
+			get
+			{
+				__Array aRes = new __Array(new __Usual[0]);
+
+				Domain.DynGui.WindowCache oWindowCache = this.oProject.MidafenWindowCache;
+
+				if (VulcanRTFuncs.Functions.Empty(oWindowCache))
+				{
+					return null;
+				}
+
+
+				foreach (Domain.DynGui.FlagCache oFlagCache in oWindowCache.GetFlagsWithPlacement("spec"))
+				{
+					VulcanRTFuncs.Functions.AAdd(aRes, oFlagCache);
+				}
+
+
+				foreach (Domain.DynGui.FlagCache oFlagCache in oWindowCache.GetFlagsWithPlacement("system"))
+				{
+					VulcanRTFuncs.Functions.AAdd(aRes, oFlagCache);
+				}
+
+
+				foreach (Domain.DynGui.FlagCache oFlagCache in oWindowCache.GetFlagsWithPlacement("comp_and_sys"))
+				{
+					VulcanRTFuncs.Functions.AAdd(aRes, oFlagCache);
+				}
+
+
+				return aRes;
+			}
+		}
+
+
+
+		/// <summary>
+		/// Filters on alias "s" and shows the system number in the restriction text.
+		/// </summary>
+		public override bool LimitToObject(object oLimitToObject, SearchViewWindowResult oRestriction, bool lRestrictionAdded)
+		{
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oLimitToObject, "TDBSYSTEM"))
+			{
+				TdbSystem oTdbSystem = (TdbSystem)oLimitToObject;
+
+				oRestriction.AddWhereCondition("AND", "s.id=?", new __Array(new __Usual[] { oTdbSystem.ID }), Language.GetLang("LANG_SYSTEM"), Language.GetLang("LANG_SEARCH_EQUALS"), oTdbSystem.Number);
+				return true;
+			}
+
+
+			return false;
+		}
+
+	}
+}

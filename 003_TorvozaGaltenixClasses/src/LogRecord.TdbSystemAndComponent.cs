@@ -1,0 +1,26 @@
+namespace Torvoza.Galtenix.Classes
+{
+	using Torvoza.Galtenix.Library;
+	using Torvoza.Galtenix.Languages;
+
+	using Vulcan;
+
+	using global::Library;
+
+	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+	public class LogRecordManagerTdbSystemAndComponent : LogRecordManagerMultipleLogs
+	{
+		/// <summary>
+		/// Exposes the project's window cache, which may be empty, to the multiple-log manager.
+		/// </summary>
+		public override Domain.DynGui.WindowCache WindowCache
+		{
+			get
+			{
+				Domain.DynGui.WindowCache oWindowCache = this.oProject.MidafenWindowCache;
+
+				return oWindowCache;
+			}
+		}
+	}
+}

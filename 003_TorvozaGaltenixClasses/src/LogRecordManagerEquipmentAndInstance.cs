@@ -1,0 +1,43 @@
+using System.Windows.Forms;
+using System.Runtime.InteropServices;
+using VulcanRTFuncs;
+using Domain.DynGui;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Torvoza.Galtenix.Classes {
+/// <summary>
+/// Log manager for equipment and instance changes; it reads actions from
+/// log_article_room_quantity_actions and shows them through the article instance window cache.
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+	public class LogRecordManagerEquipmentAndInstance	: LogRecordManagerMultipleLogs {
+		public override WindowCache WindowCache {
+			get {
+				var result = oProject.ArticleInstanceWindowCache;
+				return result;
+			}
+		}
+
+		public override string LogTableToGetActionsFrom {
+			get {
+				var result = "log_article_room_quantity_actions";
+				return result;
+			}
+		}
+
+
+		/// <summary>
+		/// The display text is the view subtype, so lists of managers show that label rather than
+		/// the class name.
+		/// </summary>
+		public  override string  ToString	
+		() {
+			var result	
+			=cLogViewSubType;
+			return result;
+		}
+		public LogRecordManagerEquipmentAndInstance() {
+		}
+	}
+}

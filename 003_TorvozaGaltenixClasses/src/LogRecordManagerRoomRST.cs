@@ -1,0 +1,22 @@
+using Vo.Library;
+using Vo.Library.BaseDBTableMappings;
+using soltaDex;
+using System.ServiceModel;
+using Domain.DynGui;
+
+namespace Torvoza.Galtenix.Classes
+{
+	/// <summary>
+	/// Room change log read through the surface finish window cache.
+	/// </summary>
+	public class LogRecordManagerRoomRST : LogRecordManagerRoomDynData
+	{
+		public override WindowCache WindowCache
+		{
+			get
+			{
+				return oProject.RoomSurfaceTreatmentWindowCache;
+			}
+		}
+	}
+}

@@ -1,0 +1,482 @@
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+using Domain.DynGui;
+using Infrastructure.Preferences;
+
+namespace Torvoza.Galtenix.Classes
+{
+    [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+    public class Project : ProjectBase, INotifyPropertyChanged
+    {
+		protected AppData oAppData;
+		protected Vulcan.VO.Bitmap oBitmap;
+		protected ProjectImageLarge oLogoBig;
+		protected bool lLogoBigFetched;
+        protected Vulcan.VO.AppWindow oShellWindow;
+        protected Vulcan.__Array aArticelResponsibility;
+        protected Vulcan.__Array aArticlePriorities;
+        protected Vulcan.__Array aArticleOwners;
+        protected Manager oArticleManager;
+        protected Manager oExistingArticleManager;
+        protected Manager oTdbManager;
+        protected Manager oConsignationManager;
+        protected Manager oRoomManager;
+        protected object oReportManager;
+        protected object oChangeListManager;
+        protected FileServiceManager oFileServiceManager;
+        protected RoomPreferencesManager oRoomPreferencesManager;
+        protected int nDiagramCount;
+        protected System.ComponentModel.PropertyChangedEventHandler oPropertyChanged;
+        protected System.Collections.ArrayList oSuppliers;
+        protected string cProjectRegistryKey;
+        protected Vulcan.__Array aRfpViewFilterData;
+        protected Vulcan.__Array aRfpViewFilterNames;
+
+        public override Action Action(int nIndex)
+        {
+            return oAppData.Action(nIndex);
+        }
+
+        public override bool IsEnableEquipmentTemplates => oAppData.GetPreferenceValueAsLogic("enable-equipment-templates");
+
+        public override object ReportManager
+        {
+            get { return oReportManager; }
+            set { oReportManager = value; }
+        }
+
+        public override Domain.User User => base.CurrentUser;
+
+        public override Manager ArticleManager
+        {
+            get { return oArticleManager; }
+            set { oArticleManager = value; }
+        }
+
+        public override AppData VOAppData => oAppData;
+
+        public override Vulcan.__Array RfpViewFilterData => aRfpViewFilterData;
+
+        public override unsafe int ReadRegistryProjectIntPreference(string cRegistryKey)
+        {
+            int nRegistryValue;
+            // Every registry accessor opens the same application root; reads default to 0 or an
+            // empty string when the value is missing.
+            Vo.Library.FabRegistry fabRegistry = new Vo.Library.FabRegistry("Software\\\\galteNix\\\\", (void*)2147483649L);
+            // Reads append a backslash to the project key, but WriteRegistryProjectIntPreference
+            // passes the key without one.
+            nRegistryValue = fabRegistry.GetInt(cProjectRegistryKey + "\\", cRegistryKey, 0);
+            return nRegistryValue;
+        }
+
+        public override int DiagramCount
+        {
+            set
+            {
+                if (nDiagramCount != value)
+                {
+                    nDiagramCount = value;
+                    OnPropertyChanged("DiagramCount");
+                }
+            }
+            get { return nDiagramCount; }
+        }
+
+        public override Vulcan.__Array RfpViewFilterNames => aRfpViewFilterNames;
+
+        public override void remove_PropertyChanged(System.ComponentModel.PropertyChangedEventHandler o)
+        {
+            oPropertyChanged = (System.ComponentModel.PropertyChangedEventHandler)System.Delegate.Remove(oPropertyChanged, o);
+        }
+
+        public override void LoadRfpViewFilterData()
+        {
+            string cQuery = "";
+            // Both arrays are reset on each call and kept in step, so index i of the names matches
+            // index i of the data.
+            aRfpViewFilterNames = new Vulcan.__Array(new Vulcan.__Usual[0]);
+            aRfpViewFilterData = new Vulcan.__Array(new Vulcan.__Usual[0]);
+            // Users with admin rights below 2 see every view type; the rest see only default or
+            // user views. Defaults come first in both cases.
+            if ((int)User.AdmRights < 2)
+            {
+                cQuery = "SELECT * FROM rfp_view_type ORDER BY default_type DESC, type";
+            }
+            else
+            {
+                cQuery = "SELECT * FROM rfp_view_type WHERE default_type is true or user_view is true ORDER BY default_type DESC, type";
+            }
+            Vo.Library.SQLQuery oSqlQuery = new Vo.Library.SQLQuery(Connection, cQuery, new Vulcan.__Array(new Vulcan.__Usual[0]), (Vulcan.__Usual)false);
+            // When the query fails the arrays stay empty, and the query is closed only on success.
+            if (oSqlQuery.Success)
+            {
+                while (oSqlQuery.EOF == false)
+                {
+                    Torvoza.Galtenix.Classes.RfpViewFilterData oRfpViewFilterData;
+                    oRfpViewFilterData = new Torvoza.Galtenix.Classes.RfpViewFilterData(oSqlQuery.FieldGetStringByName("type"), oSqlQuery.FieldGetBoolByName("default_type"), oSqlQuery.FieldGetBoolByName("user_view"));
+                    
+                    aRfpViewFilterData.Add(oRfpViewFilterData);
+                    
+                    aRfpViewFilterNames.Add(oRfpViewFilterData.Name);
+                    
+                    oSqlQuery.Skip();
+                }
+                oSqlQuery.Close();
+            }
+        }
+
+        public override WindowCache RFPWindowCache => oAppData.RdsWindowCache;
+
+        public override unsafe string ReadRegistryProjectPreference(string cRegistryKey)
+        {
+            string cRegistryValue;
+            Vo.Library.FabRegistry fabRegistry = new Vo.Library.FabRegistry("Software\\\\galteNix\\\\", (void*)2147483649L);
+            cRegistryValue = fabRegistry.GetString(cProjectRegistryKey + "\\", cRegistryKey, "");
+            return cRegistryValue;
+        }
+
+        public override unsafe void WriteRegistryProjectIntPreference(string cRegistryKey, int nRegistryValue)
+        {
+            Vo.Library.FabRegistry fabRegistry = new Vo.Library.FabRegistry("Software\\\\galteNix\\\\", (void*)2147483649L);
+            fabRegistry.WriteInt(cProjectRegistryKey, cRegistryKey, nRegistryValue);
+        }
+
+        public override void add_PropertyChanged(PropertyChangedEventHandler o)
+        {
+            oPropertyChanged += o;
+        }
+
+        protected override void OnPropertyChanged(string name)
+        {
+            if (oPropertyChanged != null)
+            {
+                System.ComponentModel.PropertyChangedEventArgs e;
+                e = new System.ComponentModel.PropertyChangedEventArgs(name);
+                oPropertyChanged.Invoke(this, e);
+            }
+        }
+
+        public override string ProjectRegistryKey => cProjectRegistryKey;
+
+        public override string TdbClassificationTypeName => UserPreferenceServiceExtensions.GetPreferenceValue((IUserPreferenceService)AppData, "tdb-classification-code", "");
+
+        public override RoomPreferencesManager RoomPreferencesManager
+        {
+            get
+            {
+                if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oRoomPreferencesManager))
+                {
+                    oRoomPreferencesManager = new RoomPreferencesManager(this);
+                }
+                return oRoomPreferencesManager;
+            }
+        }
+
+        public override WindowCache ArticleInstanceWindowCache => oAppData.ArticleInstanceWindowCache;
+
+        public override bool IsEnableRFPTemplates => oAppData.GetPreferenceValueAsLogic("enable-rds-templates");
+
+        public override Vulcan.__Array ArticleOwner
+        {
+            get
+            {
+                string cSql;
+                Vo.Library.SQLQuery oQuery;
+                // Owners are read once and cached; a failed query returns null and leaves the
+                // cache empty, so the next call tries again.
+                if ((Vulcan.__Usual)aArticleOwners == Vulcan.__Usual._NIL || aArticleOwners == null)
+                {
+                    cSql = "SELECT * FROM article_room_owner";
+                    oQuery = new Vo.Library.SQLQuery(Connection, cSql, null);
+                    if (!oQuery.Success)
+                    {
+                        oQuery.Close();
+                        return null;
+                    }
+                    aArticleOwners = new Vulcan.__Array(new Vulcan.__Usual[0]);
+                    while (oQuery.EOF == false)
+                    {
+                        VulcanRTFuncs.Functions.AAdd(aArticleOwners, new Vulcan.__Array(new Vulcan.__Usual[] { global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name")) }));
+                        oQuery.Skip();
+                    }
+                    oQuery.Close();
+                }
+                return aArticleOwners;
+            }
+        }
+
+        public override Manager ConsignationManager
+        {
+            get { return oConsignationManager; }
+            set { oConsignationManager = value; }
+        }
+
+        public override WindowCache SystemWindowCache => oAppData.SystemWindowCache;
+
+        public override Vulcan.__Array ArticlePriorities
+        {
+            get
+            {
+                string cSql;
+                Vo.Library.SQLQuery oQuery;
+                if ((Vulcan.__Usual)aArticlePriorities == Vulcan.__Usual._NIL || aArticlePriorities == null)
+                {
+                    cSql = "SELECT * FROM article_room_priority ORDER BY priority";
+                    oQuery = new Vo.Library.SQLQuery(Connection, cSql, null);
+                    if (!oQuery.Success)
+                    {
+                        oQuery.Close();
+                        return null;
+                    }
+                    aArticlePriorities = new Vulcan.__Array(new Vulcan.__Usual[0]);
+                    while (oQuery.EOF == false)
+                    {
+                        // Each entry is a pair of display text and value, for example "2 -
+                        // Important" and "2".
+                        VulcanRTFuncs.Functions.AAdd(aArticlePriorities, new Vulcan.__Array(new Vulcan.__Usual[] { VulcanRTFuncs.Functions.Trim(global::Library.Functions.FromDBToString(oQuery.FieldGetByName("priority"))) + " - " + global::Library.Functions.FromDBToString(oQuery.FieldGetByName("description")), VulcanRTFuncs.Functions.Trim(global::Library.Functions.FromDBToString(oQuery.FieldGetByName("priority"))) }));
+                        oQuery.Skip();
+                    }
+                    oQuery.Close();
+                }
+                return aArticlePriorities;
+            }
+        }
+
+        public override void DeleteArticlePriorities()
+        {
+            // Clearing the cache makes the next ArticlePriorities call reload from the database.
+            aArticlePriorities = null;
+        }
+
+        public override Vulcan.__Array GetAllSuppliers(string cFilter)
+        {
+            Vulcan.__Array aReturn;
+            System.Collections.ArrayList oFoundSuppliers = BuildSuppliers(cFilter);
+            // A failed supplier query gives an empty array instead of null.
+            if (oFoundSuppliers == null)
+            {
+                aReturn = new Vulcan.__Array(new Vulcan.__Usual[0]);
+            }
+            else
+            {
+                aReturn = global::Library.Functions.ToVoArray(oFoundSuppliers.ToArray());
+            }
+            return aReturn;
+        }
+
+        public override Vulcan.__Array ArticleResponsibility
+        {
+            get
+            {
+                string cSql;
+                Vo.Library.SQLQuery oQuery;
+                if ((Vulcan.__Usual)aArticelResponsibility == Vulcan.__Usual._NIL || aArticelResponsibility == null)
+                {
+                    cSql = "SELECT * FROM article_responsibility ORDER BY responsibility";
+                    oQuery = new Vo.Library.SQLQuery(Connection, cSql, null);
+                    if (!oQuery.Success)
+                    {
+                        oQuery.Close();
+                        return null;
+                    }
+                    aArticelResponsibility = new Vulcan.__Array(new Vulcan.__Usual[0]);
+                    while (oQuery.EOF == false)
+                    {
+                        // Each entry is a display text and value pair, made as "responsibility -
+                        // name" and "responsibility".
+                        VulcanRTFuncs.Functions.AAdd(aArticelResponsibility, new Vulcan.__Array(new Vulcan.__Usual[] { global::Library.Functions.FromDBToString(oQuery.FieldGetByName("responsibility")) + " - " + global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name")), global::Library.Functions.FromDBToString(oQuery.FieldGetByName("responsibility")) }));
+                        oQuery.Skip();
+                    }
+                    oQuery.Close();
+                }
+                return aArticelResponsibility;
+            }
+        }
+
+        public override WindowCache ArticleTypeWindowCache => oAppData.ArticleTypeWindowCache;
+
+        public override WindowCache ArticleWindowCache => oAppData.ArticleWindowCache;
+
+        public override Vulcan.VO.Bitmap Bitmap => oBitmap;
+
+        public override object ChangeListManager
+        {
+            get { return oChangeListManager; }
+            set { oChangeListManager = value; }
+        }
+
+        public override Manager ExistingArticleManager
+        {
+            get { return oExistingArticleManager; }
+            set { oExistingArticleManager = value; }
+        }
+
+        public override WindowCache TenderWindowCache => oAppData.TenderWindowCache;
+
+        public override FileServiceManager FileServiceManager
+        {
+            get { return oFileServiceManager; }
+            set { oFileServiceManager = value; }
+        }
+
+        public override WindowCache FunctionProgramWindowCache => oAppData.FunctionProgramWindowCache;
+
+        public override bool IsShowNS3420ForArticle => AppData.GetPreferenceValueAsLogic("enable-ns3420-article-page");
+
+        public override WindowCache ReportWindowCache => oAppData.ReportWindowCache;
+
+        private System.Collections.ArrayList BuildSuppliers(string cFilter)
+        {
+            System.Collections.ArrayList oReturn;
+            oReturn = new System.Collections.ArrayList();
+            Vo.Library.SQLQuery oQuery;
+            Supplier oSQLSupplier;
+            DbFilter oFilter;
+            string cQuerySupplier = "";
+            cQuerySupplier = "SELECT * FROM supplier ";
+            oFilter = new DbFilter();
+            if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)cFilter))
+            {
+                // The filter matches the name anywhere, since the text is wrapped in wildcards; an
+                // empty filter returns every supplier.
+                oFilter.AddStringFilterMultiple(new Vulcan.__Array(new Vulcan.__Usual[] { "name" }), "*" + cFilter + "*");
+                cQuerySupplier += oFilter.GetWhereClause();
+            }
+            // ORDER BY is appended after any WHERE clause, and the filter's parameters are bound
+            // even when they are empty.
+            oQuery = new Vo.Library.SQLQuery(Connection, cQuerySupplier + " ORDER BY name", oFilter.GetParams(), (Vulcan.__Usual)false);
+            if (!oQuery.Success)
+            {
+                oQuery.Close();
+                return null;
+            }
+            while (oQuery.EOF == false)
+            {
+                oSQLSupplier = new Supplier(this, Vulcan.__Usual._NIL, oQuery);
+                oReturn.Add(oSQLSupplier);
+                oQuery.Skip();
+            }
+            oQuery.Close();
+            return oReturn;
+        }
+
+        public override Supplier GetOrCreateSupplierByName(string cName)
+        {
+            // The supplier list is loaded once; if that load fails, oSuppliers stays null and the
+            // loop below throws.
+            if (oSuppliers == null)
+            {
+                oSuppliers = BuildSuppliers("");
+            }
+            int i;
+            for (i = 0; i <= oSuppliers.Count - 1; i = i + 1)
+            {
+                // Names must match exactly, with case and spaces counting.
+                if (((Supplier)oSuppliers[i]).Name == cName)
+                {
+                    return (Supplier)oSuppliers[i];
+                }
+            }
+            Supplier oNewSupplier;
+            oNewSupplier = new Supplier(this);
+            oNewSupplier.Name = cName;
+            // A new supplier is cached only when it saves; on failure null is returned and nothing
+            // is cached.
+            if (oNewSupplier.Save())
+            {
+                oSuppliers.Add(oNewSupplier);
+                return oNewSupplier;
+            }
+            return null;
+
+        }
+
+        public Project(string cConstructor, string cNumber, string cName, AppData oAppData) : base(cConstructor, cNumber, cName, oAppData)
+        {
+            lLogoBigFetched = false;
+            cProjectRegistryKey = "";
+            this.oAppData = oAppData;
+            oBitmap = new global::ShellMenuBitmap();
+            // The registry key is unique per server, database and project number, for example
+            // Projects\srv\db\P100.
+            cProjectRegistryKey = "Projects\\" + this.oAppData.ServerName + "\\" + this.oAppData.DatabaseName + "\\" + Number;
+        }
+
+        public override ProjectImageLarge LogoBig
+        {
+            get
+            {
+                // The flag makes sure the image object is created at most once, even if it stays
+                // empty.
+                if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oLogoBig) && !lLogoBigFetched)
+                {
+                    oLogoBig = new Torvoza.Galtenix.Classes.ProjectImageLarge(this, Number);
+                    lLogoBigFetched = true;
+                }
+                return oLogoBig;
+            }
+        }
+
+        public override Manager RoomManager
+        {
+            get { return oRoomManager; }
+            set { oRoomManager = value; }
+        }
+
+        public override Manager TdbManager
+        {
+            get
+            {
+                if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oTdbManager))
+                {
+                    oTdbManager = new TdbManager(new Vulcan.__Usual[] { this });
+                }
+                return oTdbManager;
+            }
+            set { oTdbManager = value; }
+        }
+
+        public override WindowCache MidafenWindowCache => oAppData.MidafenWindowCache;
+
+        public override Vulcan.VO.AppWindow ShellWindow
+        {
+            set
+            {
+                // The shell window is also passed on to AppData, so both always hold the same
+                // window.
+                oShellWindow = value;
+                oAppData.ShellWindow = value;
+            }
+            get { return oShellWindow; }
+        }
+
+        [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
+        public override WindowCache GetMidafenWindowCache(params Vulcan.__Usual[] a)
+        {
+            return oAppData.MidafenWindowCache;
+        }
+
+        public override string AreaUnit
+        {
+            get
+            {
+                // When no preference is set, the area unit defaults to "m2".
+                string cAreaUnit = UserPreferenceServiceExtensions.GetPreferenceValue((IUserPreferenceService)oAppData, "area-unit", "m2");
+                return cAreaUnit;
+            }
+        }
+
+        /// <summary>
+        /// The NS3420 path may be set when either the article page or the MIDAFEN page is enabled.
+        /// </summary>
+        public override bool IsAllowSettingNS3420Path => IsShowNS3420ForArticle || IsShowNS3420ForMIDAFEN;
+
+        public override bool IsEnableRoomSurfaceTreatmentTemplates => oAppData.GetPreferenceValueAsLogic("enable-room-surface-treatment-templates");
+
+        public override bool IsShowNKKN => oAppData.GetPreferenceValueAsLogic("article-show-nkkn");
+
+        public override bool IsShowNS3420ForMIDAFEN => AppData.GetPreferenceValueAsLogic("enable-ns3420-midafen-page");
+
+        public override bool IsShowMaintenanceRoutinesForMidafen => AppData.GetPreferenceValueAsLogic("midafen-show-maintenance-routines");
+    }
+}

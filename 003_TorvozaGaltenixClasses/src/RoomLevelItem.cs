@@ -1,0 +1,95 @@
+using System.Runtime.InteropServices;
+using VulcanRTFuncs;
+using VulcanRT.DB;
+using VulcanRT.BuildIF;
+using _Fab_PaintLib.__internal;
+using _Fab_PaintLib;
+using Vulcan.Internal;
+using Vulcan;
+using Vulcan.VO;
+using Vulcan.Windows.Forms;
+using Library;
+using Vo.Library;
+using Languages;
+using Torvoza.Galtenix.Library;
+using Torvoza.Galtenix.Languages;
+using Torvoza.Galtenix.Classes;
+using WW32DLL;
+using Torvoza.Galtenix.CResources;
+using CsLibrary;
+using Frontend.Tables;
+using Domain.DynGui;
+using Domain.ReportTemplate;
+using Infrastructure.Utility.Collections;
+
+namespace Torvoza.Galtenix.Classes
+{
+    /// <summary>
+    /// Tree node that wraps a Room. It is read-only here: Load and Save do nothing and return
+    /// false.
+    /// </summary>
+    [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
+    public class RoomLevelItem : LevelItemDBItemWrapper
+    {
+        private Room oRoom;
+
+        public virtual Room Room
+        {
+            get
+            {
+                return oRoom;
+            }
+            set
+            {
+                oRoom = value;
+            }
+        }
+
+        public override object DBItem
+        {
+            get
+            {
+                return oRoom;
+            }
+        }
+
+        public override string Label
+        {
+            get
+            {
+                // Throws if Room has not been set, because the label reads it directly.
+                string cName = oRoom.RoomFunctionNumber + " - " + oRoom.FullName;
+                return cName;
+            }
+        }
+
+        public override bool Load(SQLQuery oQuery)
+        {
+            return false;
+        }
+
+        public override string ParentStrId
+        {
+            get
+            {
+                // Must match the StrId format of the room level node, so the room is placed under
+                // that level in the tree.
+                return "RoomLevel" + VulcanRTFuncs.Functions.AsString(nParentID);
+            }
+        }
+
+        public override string StrId
+        {
+            get
+            {
+                // For example, id 42 gives "Room42".
+                return "Room" + VulcanRTFuncs.Functions.AsString(nID);
+            }
+        }
+
+        public override bool Save()
+        {
+            return false;
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System.Runtime.InteropServices;
+
+namespace Torvoza.Galtenix.Classes
+{
+    [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+    public class TenderGroupWithInclude : TenderGroup
+    {
+        protected bool lInclude;
+        public virtual bool Include
+        {
+            get
+            {
+                bool CHECK_RESULT = default;
+                while (true)
+                {
+                    CHECK_RESULT = (bool)(lInclude);
+                    break;
+                }
+                return CHECK_RESULT;
+            }
+            set
+            {
+                lInclude = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Library;
+using Vulcan;
+
+namespace Torvoza.Galtenix.Classes
+{
+    [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+    public class VulcanSystem : DBItem
+    {
+        public VulcanSystem(int nId, Project oProject) : base(nId, oProject)
+        {
+        }
+
+        public override bool Load(Vo.Library.SQLQuery oQuery)
+        {
+            bool lRet;
+            lRet = base.Load(oQuery);
+            return lRet;
+        }
+
+        /// <summary>
+        /// Has nothing of its own to store; Save always reports success.
+        /// </summary>
+        public override bool Save()
+        {
+            bool lRet = true;
+            return lRet;
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using Vulcan;
+using Torvoza.Galtenix.DataDictionary;
+using Domain;
+using Library;
+using Torvoza.Galtenix.SQL;
+
+namespace Torvoza.Galtenix.Classes
+{
+	public partial class TenderOccurrenceForPurchase : TenderOccurrence
+	{
+		protected bool lInclude;
+
+		public new virtual int QuantityId
+		{
+			set
+			{
+				// The assigned value is ignored; the quantity id always becomes this occurrence's
+				// own id.
+				nQuantityId = this.nID;
+			}
+		}
+
+		public virtual bool Include
+		{
+			get
+			{
+				return lInclude;
+			}
+			set
+			{
+				lInclude = value;
+			}
+		}
+	}
+}

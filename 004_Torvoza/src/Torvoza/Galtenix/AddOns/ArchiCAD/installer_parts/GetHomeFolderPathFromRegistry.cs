@@ -1,0 +1,9 @@
+using Infrastructure.Syntax;
+
+namespace Torvoza.Galtenix.AddOns.ArchiCAD.installer_parts
+{
+    /// <summary>
+    /// Yields no value when the registry holds no home folder for the instance.
+    /// </summary>
+    public delegate Maybe<string> GetHomeFolderPathFromRegistry(string acInstanceName);
+}

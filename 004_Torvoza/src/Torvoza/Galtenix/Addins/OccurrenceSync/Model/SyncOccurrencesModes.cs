@@ -1,0 +1,63 @@
+using System;
+
+namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
+{
+    /// <summary>
+    /// Bits may be combined; each one switches on one step of the sync.
+    /// </summary>
+    [Flags]
+    public enum SyncOccurrencesModes
+    {
+        None = 0,
+        UpdateModel = 1,
+        /// <summary>
+        /// The quantity flags sit next to the plain update flags for each side, model and database.
+        /// </summary>
+        UpdateQuantityModel = 1 << 1,
+
+        UpdateGaltenix = 1 << 2,
+        UpdateQuantityGaltenix = 1 << 3,
+
+        SynchronizeNotLinked = 1 << 4,
+        LinkMatchedInstances = 1 << 5,
+
+        SynchronizeAmbiguous = 1 << 6,
+
+        SplitOccurrences = 1 << 7,
+        DeleteInstancesWithoutArticle = 1 << 8,
+        DeleteOccurrencesWithoutArticle = 1 << 9,
+        /// <summary>
+        /// A full split also deletes the model instances that have no article.
+        /// </summary>
+        SplitOccurrencesCompletely = SplitOccurrences | DeleteInstancesWithoutArticle,
+
+        /// <summary>
+        /// The default sync updates both sides but leaves quantities alone.
+        /// </summary>
+        DefaultSynchronize = UpdateModel | UpdateGaltenix | LinkMatchedInstances | SynchronizeNotLinked | SplitOccurrences,
+        /// <summary>
+        /// Updates the database side, including quantities, and splits occurrences.
+        /// </summary>
+        DefaultUpdateGaltenix = UpdateGaltenix | UpdateQuantityGaltenix | LinkMatchedInstances | SynchronizeNotLinked | SplitOccurrences,
+
+        /// <summary>
+        /// Updates the model side, including quantities, without splitting.
+        /// </summary>
+        DefaultUpdateModel = UpdateModel | UpdateQuantityModel | LinkMatchedInstances | SynchronizeNotLinked
+    }
+
+    public enum ResultCategory
+    {
+        Completed,
+        DiscrepantValues,
+        AmbiguousMatch,
+        GeneralError
+    }
+
+    public enum ResultSeverity
+    {
+        Completed,
+        Warning,
+        Error
+    }
+}

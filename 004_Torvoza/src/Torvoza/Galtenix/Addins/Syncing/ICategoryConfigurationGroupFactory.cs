@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using Integration.Concepts.Configurations;
+using AttributeConfigurationPersisted = Integration.Concepts.Configurations.AttributeConfigurationPersisted;
+
+namespace Torvoza.Galtenix.Addins.Syncing
+{
+    public interface ICategoryConfigurationGroupFactory
+    {
+        /// <summary>
+        /// Groups the persisted configurations into category groups.
+        /// </summary>
+        IEnumerable<ICategoryConfigurationGroup> Build(IEnumerable<IAttributeConfigurationPersisted> configurations);
+    }
+}

@@ -1,0 +1,10 @@
+using Domain.InstanceData;
+
+namespace Torvoza.Galtenix.Classes
+{
+  /// <summary>
+  /// States a model tool connection can report, including a reconnect and a change of the viewed
+  /// model.
+  /// </summary>
+  public enum IfcConnectionStatusChangedType { Connected, DisConnected, ReConnected, ViewerModelChanged }
+}

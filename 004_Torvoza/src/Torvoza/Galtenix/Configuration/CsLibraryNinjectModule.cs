@@ -1,0 +1,40 @@
+using Desktop.Common.Registry;
+using Domain;
+using Frontend.WPF.ClientConfiguration;
+using Frontend.WPF.Multithreading;
+using Ninject;
+using Ninject.Modules;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.MVVM.Multithreading;
+using Torvoza.Galtenix.WPF;
+
+namespace Torvoza.Galtenix.Configuration
+{
+    /// <summary>
+    /// Several bindings resolve from the current project instance each time they are requested, so
+    /// callers see whichever project is current then.
+    /// </summary>
+    public class CsLibraryNinjectModule : NinjectModule
+    {
+        public override void Load()
+        {
+            Bind<IRegistryProvider>().ToMethod(GetIRegistryProvider);
+            Bind<IAsyncHelper>().To<AsyncController>();
+            Bind<IAppSettings>().To<AppSettings>();
+            Bind<IItemCache>().ToMethod(GetItemCache);
+            Bind<IReportSettings>().ToMethod(c => ProjectBase.CurrentInstance.AppData);
+        }
+
+        private static IItemCache GetItemCache(Ninject.Activation.IContext ct)
+        {
+            return ProjectBase.CurrentInstance.Cache;
+        }
+
+        private static IRegistryProvider GetIRegistryProvider(Ninject.Activation.IContext ct)
+        {
+            // A new registry provider is built on each request, tied to the project resolved from
+            // the kernel.
+            return new RegistryProvider(ct.Kernel.Get<IProject>());
+        }
+    }
+}

@@ -1,0 +1,169 @@
+using Frontend.Infrastructure;
+using Frontend.Infrastructure.Preferences;
+using Frontend.WPF.Utils;
+using Infrastructure.ORM;
+using Infrastructure.ORM.Persistence;
+using Ninject;
+using Ninject.Activation;
+using Ninject.Modules;
+using Torvoza.Galtenix.Classes;
+using Domain;
+using Domain.Services;
+using Infrastructure.Data;
+using Infrastructure.ORM.Property.Mapper;
+using Infrastructure.Preferences;
+using Desktop.Common;
+using Torvoza.Galtenix.SYVARO;
+using Infrastructure.ORM.Attribute;
+using Integration.Concepts.Import;
+using Integration.Concepts.Syncing;
+using Torvoza.Galtenix.Library;
+using Torvoza.Galtenix.ORM;
+
+namespace Torvoza.Galtenix.Configuration
+{
+    public class OrmNinjectModule : NinjectModule
+    {
+        public override void Load()
+        {
+            // bind generically typed db item builder
+            Bind(typeof(IDbItemBuilder<>)).ToMethod(CreateBuilder);
+
+            // bind generically typed db item builder (default, since can't use UI)
+            Bind(typeof(DbItemBuilder<>)).ToMethod(CreateBuilder);
+
+            // item property mapper factory
+            Bind<IItemPropertyMapperFactory>().ToMethod(GetItemPropertyMapperFactory);
+
+            // bind attribute from mapper when article config manager is needed
+            Bind<IConfigurationAttributeDefinitionManager<Article>>()
+                .To<ArticleConfigurationAttributeDefinitionManager>()
+                .InTransientScope();
+
+            // bind attribute from mapper when room config manager is needed
+            Bind<IConfigurationAttributeDefinitionManager<Room>>()
+                .To<RoomConfigurationAttributeDefinitionManager>()
+                .InTransientScope();
+
+            // bind sql executer
+            Bind<ISqlExecuterWithParams>()
+                .ToMethod(ct => GetSqlExecuter());
+
+            // bind item mapper factory
+            Bind<IDbItemMapperFactory>().To<DbItemMapperFactory>().InSingletonScope();
+
+            // bind generically typed dbitem mapper
+            Bind(typeof(DbItemMapper<>)).ToMethod(CreateItemMapper);
+
+            // bind generically typed dbitem mapper interface
+            Bind(typeof(IDbItemMapper<>)).ToMethod(CreateItemMapper);
+
+            // item persister
+            Bind(typeof(IDbItemPersister<>)).To(typeof(DbItemPersisterBase<>));
+
+            // Conditional binding: it wins over the general persister binding only when the target
+            // is exactly an IImporterService<>.
+            Bind(typeof(IDbItemPersister<>)).To(typeof(IImportPersister<>)).WhenInjectedExactlyInto(typeof(IImporterService<>));
+        }
+
+        private static IDbItemMapper CreateItemMapper(IContext context)
+        {
+            // GenericArguments[0] is the T of the requested DbItemMapper<T> or IDbItemMapper<T>.
+            return context.Kernel.Get<IDbItemMapperFactory>().Get(context.GenericArguments[0]);
+        }
+
+        private static DbItemBuilder CreateBuilder(IContext context)
+        {
+            return context.Kernel.Get<IDbItemBuilderFactory>().Get(context.GenericArguments[0]);
+        }
+
+        private static IItemPropertyMapperFactory GetItemPropertyMapperFactory(IContext context)
+        {
+            // Always the shared static instance, regardless of the requesting context.
+            return LegacyItemPropertyMapperFactory.Instance;
+        }
+
+        private static ISqlExecuterWithParams GetSqlExecuter()
+        {
+            // A new executer per resolution, reporting errors through the UI.
+            return new SqlExecuter(ErrorHandling.UI);
+        }
+    }
+    public class SecurityNinjectModule : NinjectModule
+    {
+        public override void Load()
+        {
+            // Each user interface resolves to the current project's user at resolution time, so
+            // switching projects changes what later resolutions get.
+            Bind<IUser>().ToMethod(c => ProjectBase.CurrentInstance.CurrentUser);
+            Bind<IUserPermission>().ToMethod(c => ProjectBase.CurrentInstance.CurrentUser);
+            Bind<IUserResponsibilities>().ToMethod(c => ProjectBase.CurrentInstance.CurrentUser);
+            Bind<IUserInfo>().ToMethod(c => ProjectBase.CurrentInstance.CurrentUser);
+            Bind<IUserIdentity>().ToMethod(c => ProjectBase.CurrentInstance.CurrentUser);
+        }
+    }
+    public class SharedAddinsNinjectModule : NinjectModule
+    {
+        public override void Load()
+        {
+            Bind<ISqlExecuter>().To<SqlExecuter>();
+        }
+    }
+    public class SharedCsLibraryModule : NinjectModule
+    {
+        public override void Load()
+        {
+            Bind<IUserClassificationEntriesCache>().ToMethod(GetClassificationEntriesCache);
+        }
+
+        private static IUserClassificationEntriesCache GetClassificationEntriesCache(IContext ct)
+        {
+            return ProjectBase.CurrentInstance.ClassificationEntriesCache;
+        }
+    }
+    public class Midafen2CsLibraryNinjectModule : NinjectModule
+    {
+        public override void Load()
+        {
+            // Singleton: the project present at first resolution stays bound even if
+            // CurrentInstance changes afterwards.
+            Bind<IProject>().ToMethod(GetProjectBase).InSingletonScope();
+            Bind<IProjectImages>().ToMethod(GetProjectBase).InSingletonScope();
+
+            Bind<ILegacyDialog>().To<LegacyDialog>();
+        }
+
+        private static ProjectBase GetProjectBase(IContext context)
+        {
+            var project = ProjectBase.CurrentInstance;
+            // Fails early with a clear message instead of binding null when no project is open.
+            if (project == null)
+            {
+                throw new System.InvalidOperationException("No current project set");
+            }
+
+            return project;
+        }
+    }
+    public class UtilsNinjectModule : NinjectModule
+    {
+        public override void Load()
+        {
+            Bind<IUiThreadMarshaller>().To<UiThreadMarshaller>();
+            Bind<IUserPreferenceService>().ToMethod(_ => GetUserPreferenceService());
+            Bind<IDbPreferenceService>().ToMethod(_ => GetDbPreferenceService());
+        }
+
+        private static IUserPreferenceService GetUserPreferenceService()
+        {
+            // User and database preferences both resolve to the same AppData object of the current
+            // project.
+            return ProjectBase.CurrentInstance.AppData;
+        }
+
+        private static IDbPreferenceService GetDbPreferenceService()
+        {
+            return ProjectBase.CurrentInstance.AppData;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Torvoza.Galtenix.Library
+{
+    /// <summary>
+    /// Chooses whether an error is shown in the UI, handled quietly, or thrown.
+    /// </summary>
+    public enum ErrorHandling
+    {
+        UI,
+        Handle,
+        Throw
+    }
+}

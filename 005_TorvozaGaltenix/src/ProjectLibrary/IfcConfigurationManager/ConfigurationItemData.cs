@@ -1,0 +1,38 @@
+using Torvoza.Galtenix.DynGui;
+
+using Integration.Concepts;
+using Integration.IFC;
+using Integration.IFC.Validation;
+
+using Domain.Library;
+using Domain.ConceptGraph;
+
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Localization;
+using Torvoza.Galtenix.ManageData;
+
+using Infrastructure.Library;
+
+using Torvoza.Galtenix.Common;
+
+namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
+{
+    /// <summary>
+    /// Attribute kinds used in the IFC configuration; the names are used as they stand.
+    /// </summary>
+    public enum GaltenixAttributeType
+    {
+        CORE,
+        Measurment
+    }
+
+    /// <summary>
+    /// States what a query definition addresses: a property name, a property set or a custom query.
+    /// </summary>
+    public enum QueryDefinitionType
+    {
+        PropertyName,
+        PropertySet,
+        Custom
+    }
+}

@@ -1,0 +1,39 @@
+using System.Windows.Controls;
+using System.Windows;
+using System.Windows.Input;
+using Frontend.WPF.View;
+
+namespace Torvoza.Galtenix.Settings.View.EditWidgets
+{
+    public partial class CheckBoxWidgetView : UserControl, IWidgetView, IView
+    {
+        public CheckBoxWidgetView()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Reading returns the rendered width, which is zero before layout; writing fixes the label
+        /// width.
+        /// </summary>
+        public double LabelWidth
+        {
+            get
+            {
+                return label.ActualWidth;
+            }
+            set
+            {
+                label.Width = value;
+            }
+        }
+
+        /// <summary>
+        /// Puts keyboard focus on the check box.
+        /// </summary>
+        public void FocusOnControl()
+        {
+            Keyboard.Focus(editControl);
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace Desktop.Common.Dialogs.Articles
+{
+	using System.Collections.Generic;
+	using Domain;
+
+    public interface IArticleLevelSelectionDialogService
+	{
+		/// <summary>
+		/// The first method selects one level, the second several.
+		/// </summary>
+		void SelectArticleLevel(System.Action<ArticleLevel> onSelectedCallback);
+		void SelectMultipleArticleLevels(System.Action<IEnumerable<ArticleLevel>> onOkCallback);
+	}
+}

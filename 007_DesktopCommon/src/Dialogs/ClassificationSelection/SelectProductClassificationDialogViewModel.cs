@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using System.Linq;
+using Desktop.Common.Languages;
+using Domain;
+using Infrastructure.Data;
+using Infrastructure.ORM;
+
+namespace Desktop.Common.Dialogs.ClassificationSelection
+{
+    /// <summary>
+    /// Offers only classification types flagged as product classifications, sorted by name.
+    /// </summary>
+    public class SelectProductClassificationDialogViewModel : SelectClassificationDialogViewModel
+    {
+        public SelectProductClassificationDialogViewModel(ISqlExecuter sqlExecuter)
+            : base(sqlExecuter)
+        {
+            // Loading must follow the base constructor, since it calls the abstract loader that
+            // uses SqlExecuter.
+            Title = Language.GetLang("LANG_SELECT_PRODUCT_CLASSIFICATIONS");
+            LoadClassificationData();
+        }
+
+        protected override IEnumerable<ClassificationType> LoadClassificationTypes()
+        {
+            var orderByColl = new OrderByCollection { new OrderByDescription("name", OrderByDirection.Asc) };
+
+            return DbItemBuilder<ClassificationType>.CreateInternal(DbItemMapperManager.GetInstance<ClassificationType>(), SqlExecuter).Filter(f => f.Where(ct => ct.IsProductClassification).IsTrue()).SortBy(orderByColl).Get();
+        }
+    }
+}

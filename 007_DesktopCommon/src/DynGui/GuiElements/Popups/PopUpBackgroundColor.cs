@@ -1,0 +1,7 @@
+namespace Desktop.Common.DynGui.GuiElements.Popups
+{
+    /// <summary>
+    /// Background colour of the popup.
+    /// </summary>
+    internal enum PopUpBackgroundColor { Yellow, Default }
+}

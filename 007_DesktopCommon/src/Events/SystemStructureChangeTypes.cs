@@ -1,0 +1,12 @@
+namespace Desktop.Common.Events
+{
+    /// <summary>
+    /// Which change was made to a system's members.
+    /// </summary>
+    public enum SystemStructureChangeTypes
+    {
+        MemberAdded,
+
+        MemberRemoved
+    }
+}

@@ -1,0 +1,25 @@
+using Domain;
+using Frontend.WPF;
+using Frontend.WPF.Visibility;
+using Infrastructure.Notification;
+
+namespace Desktop.Common
+{
+    /// <summary>
+    /// Visible while the user's system rights rank below DenyAccess; evaluated once and never
+    /// updated.
+    /// </summary>
+    public class HideIfNoSystemReadRightsRule : IVisibilityRule
+    {
+        public HideIfNoSystemReadRightsRule(IUserPermission user)
+        {
+            VisibilityRuleChanged = new WeakEvent<ObjectVisibility>();
+            // Relies on the SystemRights enum ordering, where values below DenyAccess grant some
+            // access.
+            IsVisible = user.SystemRights < SystemRights.DenyAccess;
+        }
+
+        public bool IsVisible { get; }
+        public WeakEvent<ObjectVisibility> VisibilityRuleChanged { get; set; }
+    }
+}

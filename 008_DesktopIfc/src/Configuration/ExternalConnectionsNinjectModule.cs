@@ -1,0 +1,72 @@
+using Desktop.Common.ModuleRegistration;
+using Desktop.Common.Navigation;
+using System;
+using System.Collections.Generic;
+using Desktop.Common.Perspective;
+using Desktop.Rooms.Ifc;
+using Desktop.Ifc.Commands;
+using Desktop.Ifc.Articles;
+using Desktop.Ifc.Rooms;
+using Domain.Ifc.Services;
+using Desktop.Common.Property.Providers;
+using Infrastructure.Extensions;
+using Desktop.Common.ViewModels;
+using Integration.Ifc.Model;
+using Frontend.WPF.View;
+
+namespace Desktop.Ifc.Configuration
+{
+    /// <summary>
+    /// Registers the viewer event handlers, hideable navigation tabs and viewer commands for the
+    /// model integration; each binding only applies in the perspective it names.
+    /// </summary>
+    public class ExternalConnectionsNinjectModule : Ninject.Modules.NinjectModule
+    {
+        public override void Load()
+        {
+            // Occurrence and Articles perspectives share the article handler, while Rooms gets its
+            // own; a perspective with no binding here gets no handler from this module.
+            Bind<BaseIfcViewerEventHandler>().To<ArticleIfcViewerEventHandler>().WhenInPerspective(ModuleType.Occurrence);
+            Bind<BaseIfcViewerEventHandler>().To<ArticleIfcViewerEventHandler>().WhenInPerspective(ModuleType.Articles);
+            Bind<BaseIfcViewerEventHandler>().To<RoomIfcViewerEventHandler>().WhenInPerspective(ModuleType.Rooms);
+
+            // Only Occurrence and Articles get a hideable tab provider, and each gets a different
+            // one.
+            Bind<IHideableNavigationTabProvider>().To<ArticleHideableNavigationTabProvider>().WhenInPerspective(ModuleType.Occurrence);
+            Bind<IHideableNavigationTabProvider>().To<SystemHideableNavigationTabProvider>().WhenInPerspective(ModuleType.Articles);
+
+            Bind<IShowRoomInIfcViewerCommand>().To<ShowRoomInIfcViewerCommand>();
+            Bind<IIfcExternalObjectDisplayablePropertiesProvider>().To<IfcExternalObjectDisplayablePropertiesProvider>();
+
+        }
+    }
+
+    public class RegisterCommonGuidMappings : INeedToRegisterGuidMappings
+    {
+        public void RegisterGuidToTypeMappings()
+        {
+            // Keys are compared case-insensitively, so a GUID written in lower case resolves to
+            // the same pane.
+            var mappings = new Dictionary<string, PaneConfiguration>(StringComparer.OrdinalIgnoreCase)
+            {
+                //ifc viewer
+                ["{A186CDF5-1F03-4C9D-8F16-9057F7951650}"] = new PaneConfiguration(typeof(IfcViewerViewModel)),
+            };
+            // AddRangeUnique is used so registering the viewer pane GUID again does not duplicate
+            // or overwrite an entry.
+            GuidToPaneConfigurationMap.GuidToPaneConfigurationMapping.AddRangeUnique(mappings);
+        }
+    }
+
+    public class RegisterCommonViewModelMappings : INeedToRegisterViewModelMappings
+    {
+        public void RegisterViewModelMappings()
+        {
+            // Maps the viewer view model to the external object type it displays.
+            new Dictionary<Type, Type>
+            {
+                { typeof (IfcViewerViewModel), typeof(IfcExternalObject) },
+            }.ForEach(kvp => ViewModelMapper.AddViewModelTypeMapping(kvp.Key, kvp.Value));
+        }
+    }
+}

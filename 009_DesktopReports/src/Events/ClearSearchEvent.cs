@@ -1,0 +1,9 @@
+namespace Desktop.Reports.Events
+{
+	/// <summary>
+	/// Payload-free message asking listeners to clear the search.
+	/// </summary>
+	public class ClearSearchEvent
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Desktop.Reports.Events
+{
+    /// <summary>
+    /// Payload-free request to rebuild the export tree view.
+    /// </summary>
+    public class RefreshExportTreeViewEvent
+    {
+    }
+}

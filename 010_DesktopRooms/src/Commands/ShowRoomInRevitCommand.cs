@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using System.Linq;
+using Desktop.Common.Commands;
+using Desktop.Common.Events;
+using Desktop.Common.Wcf;
+using Frontend.Infrastructure.Notification;
+using Domain;
+
+namespace Desktop.Rooms.Commands
+{
+    /// <summary>
+    /// Selects the first selected room in a running Revit instance over WCF.
+    /// </summary>
+    public class ShowRoomInRevitCommand : DesktopCommand
+    {
+        private readonly IDbToRevitWcfClient wcfClient;
+
+        public override string Title { get; } = Languages.Language.GetLang("LANG_SHOW_IN_REVIT");
+
+        public ShowRoomInRevitCommand(
+           Mediator scope,
+           IDbToRevitWcfClient wcfClient)
+            : base(scope)
+        {
+            this.wcfClient = wcfClient;
+
+            RefreshCanExecuteWhenSelectionChange<Room>();
+        }
+
+        public bool IsConnectedToRevit
+        {
+            get
+            {
+                return wcfClient.CadInstanceIsRunning();
+            }
+        }
+
+        protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions()
+        {
+            return EmptyPermissionChecks;
+        }
+
+        protected override bool CanExecuteCore(object parameter)
+        {
+            var rooms = Scope.For<Room>().Selection.Get();
+
+            // New rooms are excluded, so the command is never enabled while any selected room is
+            // new.
+            if (rooms.Any() && rooms.All(r => !r.IsNew))
+            {
+                // The check reaches the WCF client on every CanExecute evaluation.
+                return IsConnectedToRevit;
+            }
+
+            return false;
+        }
+
+        protected override void ExecuteCore(object parameter)
+        {
+            // Only the first room is sent, although CanExecute accepts several.
+            var room = Scope.For<Room>().Selection.Get().FirstOrDefault();
+
+            if (room != null)
+            {
+                wcfClient.SelectRoomById(room.Id);
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Desktop.Rooms.ImportRooms.ViewModel
+{
+    /// <summary>
+    /// Plain notification with no arguments.
+    /// </summary>
+    public delegate void NotifyEventDelegate();
+}

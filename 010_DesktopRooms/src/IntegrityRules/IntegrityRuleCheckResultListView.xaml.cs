@@ -1,0 +1,18 @@
+using Frontend.WPF.Dialogs;
+
+namespace Desktop.Rooms.IntegrityRules
+{
+    /// <summary>
+    /// Interaction logic for IntegrityRuleCheckResultListView.xaml
+    /// </summary>
+    public partial class IntegrityRuleCheckResultListView : DialogWindow
+    {
+        /// <summary>
+        /// The dialog is populated through the bound view model; this only loads the XAML.
+        /// </summary>
+        public IntegrityRuleCheckResultListView()
+        {
+            InitializeComponent();
+        }
+    }
+}

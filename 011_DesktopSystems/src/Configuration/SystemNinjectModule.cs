@@ -1,0 +1,19 @@
+using Desktop.Common.Uri;
+using Ninject.Modules;
+using Desktop.Systems.Uri;
+
+namespace Desktop.Systems.Configuration
+{
+    public class SystemNinjectModule : NinjectModule
+    {
+        /// <summary>
+        /// Binds the system and component link handlers, with a new instance per resolve as the
+        /// Ninject default.
+        /// </summary>
+        public override void Load()
+        {
+            Bind<ISystemUriHandler>().To<SystemUriHandler>();
+            Bind<IComponentUriHandler>().To<ComponentUriHandler>();
+        }
+    }
+}

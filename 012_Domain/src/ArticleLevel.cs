@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using Domain.DynGui;
+using Infrastructure;
+using Infrastructure.Extensions;
+using Infrastructure.ORM;
+using Infrastructure.ORM.Query;
+
+namespace Domain
+{
+	/// <summary>
+	/// Node of the article level tree; FullNumber and Depth are only set by loading.
+	/// </summary>
+	public class ArticleLevel : DbParametricItem, IPermissionCheck
+	{
+		public int Id { get; set; }
+		public string Name { get; set; }
+		public string Number { get; set; }
+		public string Description { get; set; }
+		public int? ParentId { get; set; }
+		public string FullNumber { get; private set; }
+		public int Depth { get; private set; }
+		public IList<SubArticleCategory> SubArticleCategories { get; set; }
+
+		/// <summary>
+		/// Number is trimmed; an empty Number still leaves the separator, e.g. " - Furniture".
+		/// </summary>
+		public string NumberAndName => (string.IsNullOrEmpty(Number) ? string.Empty : Number.Trim()) + " - " + Name;
+		public ArticleViewFilterType ViewFilterType { get; set; }
+		public Responsibility Responsibility { get; set; }
+
+		/// <summary>
+		/// Depends only on the caller's equipment rights, not on the level itself.
+		/// </summary>
+		public bool IsReadOnly(IUserPermission permission)
+		{
+			return !permission.EquipmentRights.HasWritePermission();
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using Infrastructure.ORM;
+using Infrastructure.ORM.Mapper;
+using Infrastructure.ORM.Property.Mapper;
+using Languages;
+
+namespace Domain
+{
+    /// <summary>
+    /// Shows the computed path fields alongside the related file, occurrence and classification.
+    /// </summary>
+    public class OccurrenceFileMapPropertyMapper : ItemPropertyMapper<OccurrenceFileMap>
+    {
+        public OccurrenceFileMapPropertyMapper(IItemPropertyMapperFactory mapperFactory)
+            : base(mapperFactory)
+        {
+            // The own columns are grouped under the paths label because the path columns are the
+            // main ones.
+            this.AddAllPropertiesFromDbMapper(Language.Get("LANG_PATHS"));
+
+            this.AddRelatedMapper(x => x.File, Language.Get("LANG_FILE"));
+            this.AddRelatedMapper(x => x.Occurrence, Language.Get("LANG_OCCURRENCE"));
+            this.AddRelatedMapper(x => x.Classification, Language.Get("LANG_FILE_CLASSIFICATION"));
+        }
+    }
+}

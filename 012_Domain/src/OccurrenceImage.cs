@@ -1,0 +1,11 @@
+using Infrastructure.ORM;
+
+namespace Domain
+{
+    /// <summary>
+    /// Image attached to an occurrence; stored through OccurrenceImageMapper.
+    /// </summary>
+    public class OccurrenceImage : Image
+    {
+    }
+}

@@ -1,0 +1,14 @@
+namespace Domain
+{
+    /// <summary>
+    /// Lower values grant more access; Error at zero marks an unset or failed level.
+    /// </summary>
+    public enum PermissionLevel
+    {
+        Error = 0,
+        Write = 1,
+        Limited = 2,
+        Read = 3,
+        None = 4
+    }
+}

@@ -1,0 +1,11 @@
+using Infrastructure.ORM;
+
+namespace Domain
+{
+    /// <summary>
+    /// Image attached to a product; stored in offered_article_image.
+    /// </summary>
+    public class ProductImage : Image
+    {
+    }
+}

@@ -1,0 +1,20 @@
+using Infrastructure.Framework.Concepts;
+
+namespace Domain.Validations
+{
+    /// <summary>
+    /// Wraps a non-negative int; zero is allowed despite the message.
+    /// </summary>
+    public class Quantity : ConceptAs<int>
+    {
+        public Quantity(int value)
+        {
+            if (value < 0)
+            {
+                throw new System.ArgumentException("The value needs to be positive");
+            }
+
+            Value = value;
+        }
+    }
+}

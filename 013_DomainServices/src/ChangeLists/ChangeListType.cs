@@ -1,0 +1,14 @@
+namespace Domain.Services.ChangeLists
+{
+    /// <summary>
+    /// Areas that can be logged into a change list; each maps to its own preference name.
+    /// </summary>
+    public enum ChangeListType
+    {
+        Equipment = 0,
+        RoomCore = 1,
+        RDS = 2,
+        Article = 3,
+        OccurrenceData = 4
+    }
+}

@@ -1,0 +1,24 @@
+namespace Domain.Services.Filter.Serialization
+{
+    using System;
+    using System.Linq;
+    using System.Text.RegularExpressions;
+
+    public static class TargetTypeConverter
+    {
+        public static string Convert(string filterType)
+        {
+            // Any assembly part after the first comma is dropped, and then the namespace. For
+            // example, "A.B.Filter, Asm" gives "Filter".
+            var fullTypeString = filterType.Split(',').First();
+            if (fullTypeString.Contains("."))
+            {
+                return Regex.Split(fullTypeString, @"\.").Last();
+            }
+            else
+            {
+                return fullTypeString;
+            }
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+
+namespace Domain.Services.Logs
+{
+    /// <summary>
+    /// Holds the chain links and metadata of one stored version. A null PreviousId marks the first
+    /// version, and a VersionEnd of DateTime.MaxValue marks one that is still open.
+    /// </summary>
+    internal class VersionInfo
+    {
+        public VersionInfo(int versionId, int? nextId, int? previousId, DateTime versionStart, DateTime versionEnd, string username, string changeNote, string changeListName)
+        {
+            this.VersionId = versionId;
+            this.NextId = nextId;
+            this.PreviousId = previousId;
+            this.VersionStart = versionStart;
+            this.VersionEnd = versionEnd;
+            this.Username = username;
+            this.ChangeNote = changeNote;
+            this.ChangeListName = changeListName;
+        }
+        public int VersionId { get; private set; }
+        public int? NextId { get; private set; }
+        public int? PreviousId { get; private set; }
+        public DateTime VersionStart { get; private set; }
+        public DateTime VersionEnd { get; private set; }
+        public string Username { get; private set; }
+        public string ChangeNote { get; private set; }
+        public string ChangeListName { get; private set; }
+    }
+}

@@ -1,0 +1,31 @@
+using Infrastructure.ORM;
+using Infrastructure.ORM.MetaData;
+using Infrastructure.ORM.Persistence;
+using Infrastructure.ORM.Query;
+using Infrastructure.ORM.Query.Builders;
+using QueryBuilderExtensions = Infrastructure.ORM.Query.Builders.QueryBuilderExtensions;
+
+namespace Domain.Services.Rooms
+{
+    public class RoomDrawingNameService : IRoomDrawingNameService
+    {
+        private readonly IDbItemPersister<RoomDrawingName> persister;
+
+        /// <summary>
+        /// The mapper is constructed and discarded; only the side effects of its constructor are
+        /// kept.
+        /// </summary>
+        public RoomDrawingNameService(IDbItemPersister<RoomDrawingName> persister)
+        {
+            new RoomDrawingNameMapper();
+            this.persister = persister;
+        }
+        /// <summary>
+        /// Returns the persister's result unchanged.
+        /// </summary>
+        public bool CreateRoomDrawingName(RoomDrawingName itemToPersist)
+        {
+            return persister.Save(itemToPersist);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Domain.Services
+{
+    /// <summary>
+    /// Which articles a swap may offer; None is the default value 0.
+    /// </summary>
+    public enum SwapOptions
+    {
+        None = 0,
+        Any = 1,
+        OnlySuggested = 2,
+        SuggestionsOrAny = 3
+    }
+}

@@ -1,0 +1,3 @@
+namespace Galtenix.Client.MainViews.Common.Tabs
+{
+}

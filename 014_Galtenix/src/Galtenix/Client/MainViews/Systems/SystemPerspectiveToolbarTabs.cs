@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+
+using Desktop.Common;
+using Desktop.Articles.Reports;
+using Desktop.Articles.ViewModels;
+using Desktop.Common.Commands;
+using Desktop.Common.Groups.ViewModels;
+using Desktop.Common.MainViews;
+using Desktop.Common.Rights;
+using Desktop.Common.Toolbar;
+using Desktop.Common.Toolbar.Controls;
+using Desktop.Common.VisibilityRules;
+using Desktop.Ifc.AttributeConfigurations;
+using Desktop.IFC.Export.Commands;
+using static Desktop.Common.Commands.CommandList;
+
+using Galtenix.Client.MainViews.Articles;
+
+using Frontend.Infrastructure;
+using Frontend.Infrastructure.Notification;
+using Desktop.Common.Groups;
+using Galtenix.Client.MainViews.Common.Toolbar;
+using Galtenix.Client.MainViews.Common.Tabs;
+using Desktop.Common.Classification.Export.Commands;
+using Integration.Concepts.ConnectionStatus;
+using static Languages.Language;
+
+namespace Galtenix.Client.MainViews.Systems
+{
+    /// <summary>
+    /// Import and export tab of the systems perspective, built with the SystemList tab type.
+    /// </summary>
+    internal class SystemImportExportTab : ToolbarTabViewModel
+    {
+        private readonly IMenuItemProvider reportMenuItemProvider;
+        private readonly ICommandFactory cmdFactory;
+        private readonly IPerspectiveModule module;
+        private readonly Mediator scope;
+
+        public SystemImportExportTab(Mediator scope,
+            ISystemReportMenuItemsProvider reportMenuItemProvider,
+            ICommandFactory cmdFactory, 
+            IPerspectiveModule module)
+            : base(TabType.SystemList, TabFocusBehavior.DefaultForModule)
+        {
+            this.scope = scope;
+            
+            this.reportMenuItemProvider = reportMenuItemProvider;
+            this.cmdFactory = cmdFactory;
+            this.module = module;
+            Header = GetLang("LANG_IMPORT_OR_EXPORT");
+        }
+
+        /// <summary>
+        /// Returns an empty rule list, so no visibility rules apply to this tab.
+        /// </summary>
+        protected override IEnumerable<IVisibilityRule> OnBuildRules()
+        {
+            return new List<IVisibilityRule>();
+        }
+    }
+
+    /// <summary>
+    /// BIM tab of the systems perspective.
+    /// </summary>
+    public class BimTab : ToolbarTabViewModel
+    {
+        private readonly Mediator scope;
+        private readonly ICommandFactory cmdFactory;
+        private readonly IExternalDataSourceRegistry externalDataSourceRegistry;
+        /// <summary>
+        /// The provider of recently opened IFC files is lazy, so it is created only on first
+        /// access.
+        /// </summary>
+        private readonly System.Lazy<LastOpenedIfcFilesProvider> lastOpenedIfcFiles;
+        private readonly SystemIfcConfigurationsMenuItemProvider systemConfigurationsMenuItemProvider;
+
+        public BimTab(Mediator scope,
+            ICommandFactory cmdFactory,
+            IExternalDataSourceRegistry externalDataSourceRegistry,
+            System.Lazy<LastOpenedIfcFilesProvider> lastOpenedIfcFiles,
+            SystemIfcConfigurationsMenuItemProvider systemConfigurationsMenuItemProvider)
+            : base(TabType.Bim, TabFocusBehavior.DefaultForModule)
+        {
+            this.scope = scope;
+            this.cmdFactory = cmdFactory;
+            this.externalDataSourceRegistry = externalDataSourceRegistry;
+            this.lastOpenedIfcFiles = lastOpenedIfcFiles;
+            this.systemConfigurationsMenuItemProvider = systemConfigurationsMenuItemProvider;
+            Header = GetLang("LANG_BIM");
+        }
+
+        /// <summary>
+        /// Returns an empty rule list, so no visibility rules apply to this tab.
+        /// </summary>
+        protected override IEnumerable<IVisibilityRule> OnBuildRules()
+        {
+            return new List<IVisibilityRule>();
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using Desktop.Common.MainViews;
+using Desktop.Common.Perspective;
+using Desktop.Common.Rights;
+using Desktop.Common.Toolbar.Controls;
+using Galtenix.Client.MainViews.Articles;
+using Galtenix.Client.MainViews.Common.Tabs;
+using Galtenix.Client.MainViews.Common.Toolbar;
+using Galtenix.Client.MainViews.Rights;
+
+namespace Galtenix.Client.MainViews.Systems
+{
+    /// <summary>
+    /// Supplies the views menu only for the systems module and is not the default provider.
+    /// </summary>
+    internal class SystemPerspectiveViewsMenuProvider : IViewsMenuProvider
+    {
+        /// <summary>
+        /// Buttons and groups are never assigned, so both stay null.
+        /// </summary>
+        public IEnumerable<IToolbarButtonViewModel> Buttons { get; }
+        public IEnumerable<ICustomButtonGroup> CustomButtonGroups { get; }
+        public bool IsDefault => false;
+
+        public bool CanProvideFor(ModuleType type)
+        {
+            return type == ModuleType.Systems;
+        }
+    }
+}

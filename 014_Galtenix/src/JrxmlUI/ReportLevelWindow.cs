@@ -1,0 +1,36 @@
+using Torvoza.Galtenix.Classes;
+using Vulcan.VO;
+
+namespace JrxmlUI
+{
+	public class ReportLevelWindow : DialogWindow
+	{
+		protected FixedText oHeading;
+
+		protected Project oProject;
+
+		protected FixedIcon oFixedIcon;
+
+		protected MultiLineEdit oMultiLine;
+
+		/// <summary>
+		/// Description and Heading can only be set; they fill the description box and the heading
+		/// label.
+		/// </summary>
+		public override string Description
+		{
+			set
+			{
+				oMultiLine.CurrentText = value;
+			}
+		}
+
+		public override string Heading
+		{
+			set
+			{
+				oHeading.TextValue = value;
+			}
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using Vo.ProjectLibrary;
+
+namespace JrxmlUI
+{
+	public class RoomPictureAndDocumentsTabPage : PictureAndDocumentsTabPage
+	{
+		/// <summary>
+		/// Becoming writable is never forwarded; becoming read-only is ignored for room rights 2 or
+		/// less.
+		/// </summary>
+		public override void SetReadOnly(bool lValue)
+		{
+			if (lValue)
+			{
+				if (oProject.User.RoomRights <= 2)
+				{
+					return;
+				}
+				base.SetReadOnly(lValue);
+			}
+		}
+	}
+}

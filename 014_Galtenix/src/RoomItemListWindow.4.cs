@@ -1,0 +1,601 @@
+using Torvoza.Galtenix.ProjectLibrary;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Language;
+using Vo.Library;
+using Torvoza.Galtenix.ProjectLibrary.IFC;
+using Vulcan;
+using Vulcan.VO;
+using Vulcan.Internal;
+using System.Windows;
+
+public partial class RoomItemListWindow : RoomListAndTabWindow
+{
+	
+	#region Overridable methods
+	public override void CreateStandardAll()
+	{
+		this.Pointer = new Vulcan.VO.Pointer((int)5);
+		// CurrentRoomCoreChanged runs only when the manager reports success, so the view isn't
+		// refreshed after a cancelled or failed operation.
+		if ((bool)oManager.CreateStandardAll(GetSelectedRooms()))
+		{
+			CurrentRoomCoreChanged();
+		}
+		this.Pointer = new Vulcan.VO.Pointer((int)6);
+		return;
+	}
+	
+	public override void EditRFPNewWindow(params Vulcan.__Usual[] args)
+	{
+		oManager.EditRFP((AbstractRoom)GetSelectedRoom(), (ListWindowCommon)this, true);
+	}
+	
+	public override void CreateStandardEquipment(EquipmentListType oListType)
+	{
+		this.Pointer = new Vulcan.VO.Pointer((int)5);
+		if ((bool)oManager.CreateStandardEquipment((Vulcan.__Array)GetSelectedRooms(), oListType))
+		{
+			CurrentRoomCoreChanged();
+		}
+		this.Pointer = new Vulcan.VO.Pointer((int)6);
+		return;
+	}
+	
+	public override void IfcDeleteObject(params Vulcan.__Usual[] args)
+	{
+		Vulcan.__Array aSelectedRecords = GetSelectedIfcSpaces(false);
+		uint nStart = VulcanRTFuncs.Functions.ALen(aSelectedRecords);
+		IFCWriter oWriter = new IFCWriter(oProject);
+		for (uint i = 1u; i <= nStart; i++)
+		{
+			IfcSpace oSpace = (IfcSpace)Vulcan.__Usual.ToObject(aSelectedRecords.__GetElement((int)i - 1));
+			if ((bool)oWriter.DeleteIfcObject(oSpace))
+			{
+				// A space listed as its own row is removed from the list. Otherwise the space
+				// belongs to a listed room, so the room's link is cleared and its row is
+				// refreshed.
+				if (Contains(oSpace))
+				{
+					_UpdateItem(oSpace, new Vulcan.__Symbol("REMOVE"));
+				}
+				else if (!VulcanRTFuncs.Functions.Empty(oSpace.Room))
+				{
+					oSpace.Room.IfcSpace = null;
+					_UpdateItem(oSpace.Room, new Vulcan.__Symbol("UPDATE"));
+				}
+			}
+		}
+		// Ladda om IFC-viewen för att uppdatera borttagna ifcspace-objekt så att rummet visas igen i 3D
+		EDMConnectionManager oEDMConnectionManager= EDMConnectionManager.CreateWithExistingConnection(oProject, oProject.EDM);
+		// The viewer is reloaded once, after all deletions, so rooms whose space was removed show
+		// again in 3D.
+		oEDMConnectionManager.UpdateViewerModel(true);
+	}
+
+	public override void CreateStandardRFP(params Vulcan.__Usual[] args)
+	{
+		if ((bool)oManager.CreateStandardRFP((Vulcan.__Array)GetSelectedRooms(), (Vulcan.VO.Window)this))
+		{
+			CurrentRoomCoreChanged();
+		}
+	}
+	
+	public override void CreateStandardRoomSurfaceTreatment(params Vulcan.__Usual[] args)
+	{
+		if ((bool)oManager.CreateStandardRoomSurfaceTreatment((Vulcan.__Array)GetSelectedRooms(), (Vulcan.VO.Window)this))
+		{
+			CurrentRoomCoreChanged();
+		}
+	}
+	
+	public override void EditStdRFP(params Vulcan.__Usual[] args)
+	{
+		Room oRoom = GetSelectedRoom();
+		// Fråga först om RFP för rummet ska öppnas
+		MessageBoxResult oMessageBoxResult = MessageBox.Show(Language.GetLang("LANG_CONFIRM_OPEN_STANDARD_RDS_WINDOW"), string.Empty, MessageBoxButton.YesNo, MessageBoxImage.Question);
+		if (oMessageBoxResult == MessageBoxResult.Yes)
+		{
+			// The standard sheet opens in its own window, with no owning list, and only after the
+			// user confirms.
+			oManager.EditRFP((AbstractRoom)new StandardRoom(oRoom.RFPStandardRoom, oProject), (ListWindowCommon)null, false);
+		}
+		return;
+	}
+	
+	public override void CreateUniqueEquipment(EquipmentListType oListType)
+	{
+		Vulcan.__Array aSelectedRooms = GetSelectedRooms();
+		bool lRetval = (bool)oManager.CreateUniqueEquipment((Vulcan.__Array)aSelectedRooms, (Vulcan.VO.Window)this, oListType);
+		if ((bool)lRetval)
+		{
+			CurrentRoomCoreChanged();
+		}
+		// The quantity window opens only when exactly one room was selected and creation
+		// succeeded. With several rooms, there is no single room to edit.
+		if (VulcanRTFuncs.Functions.ALen(aSelectedRooms) == 1u && (bool)lRetval)
+		{
+			OpenRoomArticleQuantityWindow(oListType);
+		}
+		return;
+	}
+	
+	public override void CreateUniqueRFP(params Vulcan.__Usual[] args)
+	{
+		Vulcan.__Array aSelectedRooms = GetSelectedRooms();
+		bool lRetval = (bool)oManager.CreateUniqueRFP((Vulcan.__Array)aSelectedRooms, (Vulcan.VO.Window)this);
+		if ((bool)lRetval)
+		{
+			CurrentRoomCoreChanged();
+		}
+		// As for equipment, the new sheet opens for editing only for a single selected room.
+		if (VulcanRTFuncs.Functions.ALen(aSelectedRooms) == 1u && (bool)lRetval)
+		{
+			EditRFP();
+		}
+	}
+	
+	public override void DeleteRFP(params Vulcan.__Usual[] args)
+	{
+		if ((bool)oManager.DeleteRFP((Vulcan.__Array)GetSelectedRooms()))
+		{
+			CurrentRoomCoreChanged();
+		}
+	}
+
+	public override void CreateUniqueRoomSurfaceTreatment(params Vulcan.__Usual[] args)
+	{
+		Vulcan.__Array aSelectedRooms = GetSelectedRooms();
+		var result = (bool)oManager.CreateUniqueRoomSurfaceTreatment((Vulcan.__Array)aSelectedRooms, (Vulcan.VO.Window)this);
+		if(result)
+		{
+			CurrentRoomCoreChanged();
+			// The surface treatment editor opens only for a single selected room, and only after
+			// success.
+			if (VulcanRTFuncs.Functions.ALen(aSelectedRooms) == 1u) {
+				EditRoomSurfaceTreatment();
+			}
+		}
+		return;		
+	}
+	
+	public override Vulcan.__Array GetSelectedRoomsWithoutIfcSpaces(params Vulcan.__Usual[] args)
+	{
+		Vulcan.__Array oRetval = _DoGetSelectedRooms(true);
+		return oRetval;
+	}
+
+	public override void Delete(params Vulcan.__Usual[] args)
+	{
+		// Om användaren har rättigheter att ta bort rum
+		if (oProject.User.RoomRights == (int)UserRight.RW) {
+			// Om shift-tangenten nedtryckt och användaren har adm-rättigheter för projektet så ska rummet direkt tas bort												
+			if (VulcanVOWin32APILibrary.Functions.GetKeyState((int)System.Windows.Forms.Keys.ShiftKey) < 0 && oProject.User.AdmRights == (int)UserRight.RW) {
+				DeleteRoom();
+			}
+			else { // Annars vanlig markering
+				MarkRoom();
+			}
+		}
+	}
+	#region DoXXX overridden methods
+	
+	public override void DoOpen(DBRecord oDBRecord)
+	{
+		// Redigera ytbehandling om ctrl- och shift-tangenterna trycktes ner och ytbehandlingsrättigheter finns i projekträttigheterna
+		if (VulcanVOWin32APILibrary.Functions.GetKeyState((int)System.Windows.Forms.Keys.ControlKey) < 0 && VulcanVOWin32APILibrary.Functions.GetKeyState((int)System.Windows.Forms.Keys.ShiftKey) < 0)
+		{
+			if (oProject.User.RoomSurfaceTreatmentRights < (int)UserRight.R)
+			{
+				EditRoomSurfaceTreatment();
+			}
+		}
+		// Redigera artikelantal om ctrl-tangenten trycktes ner och första typen finns i oProject.RoomPreferencesManager.EquipmentListTypes
+		else if (VulcanVOWin32APILibrary.Functions.GetKeyState((int)System.Windows.Forms.Keys.ControlKey) < 0)
+		{
+			if (oProject.RoomPreferencesManager.EquipmentListTypes.Count > 0)
+			{
+				OpenRoomArticleQuantityWindow(oProject.RoomPreferencesManager.EquipmentListTypes[0]);
+			}
+		}
+		// Redigera rumsdata för alla valda rum om shift-tangenten trycktes ner och projektets rättigheter tillåter
+		else if (VulcanVOWin32APILibrary.Functions.GetKeyState((int)System.Windows.Forms.Keys.ShiftKey) < 0 && oProject.User.RoomRights < (int)UserRight.R)
+		{
+			EditRoom();
+		}
+		else if (!VulcanRTFuncs.Functions.Empty(oIfcViewer))
+		{
+			oRoomViewWindow.IFCHighliteDetail();
+		} else {
+			EditRFP();
+		}
+	}
+	
+	public override void DeleteEquipment(EquipmentListType oListType)
+	{
+		if ((bool)oManager.DeleteEquipment((Vulcan.__Array)GetSelectedRooms(), oListType))
+		{
+			CurrentRoomCoreChanged();
+		}
+		return;
+	}
+	
+	public override void DeleteRoomSurfaceTreatment(params Vulcan.__Usual[] args)
+	{
+		if ((bool)oManager.DeleteRoomSurfaceTreatment((Vulcan.__Array)GetSelectedRooms()))
+		{
+			CurrentRoomCoreChanged();
+		}
+		return;
+	}
+	
+	public override void DoPrintReport(JrxmlReportInfo oReport)
+	{
+		string location="";
+		location = oReport.ExtraOption;
+		if (VulcanRTFuncs.Functions.Empty(oCurrentLevel))
+		{
+			Vulcan.__Array aList = aItems;
+			uint i=0;
+			uint nCount = VulcanRTFuncs.Functions.ALen(aList);
+			// An empty list runs no report.
+			if(nCount==0)
+				return;
+			location += "&room-number=";
+			// Builds a comma-separated list of room function numbers for the listed rooms, e.g.
+			// "&room-number=101,102". The separator depends on the item's position in the list.
+			for (i = 1u; i <= nCount; i++)
+			{
+				if (VulcanRTFuncs.Functions.IsInstanceOfUsual(aList.__GetElement((int)i - 1), "ROOM")) {
+					Room room = (Room)Vulcan.__Usual.ToObject(aList.__GetElement((int)i - 1));					 
+					location += (i>1 ? "," : "")+room.RoomFunctionNumber;
+				}
+			}
+		}
+		else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oCurrentLevel, "ROOMLEVEL"))
+		{
+			location += "&room-level-id="+VulcanRTFuncs.Functions.AsString(oCurrentLevel.ID);
+		}
+		else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oCurrentLevel, "ZONE"))
+		{
+			Zone och = (Zone)oCurrentLevel;
+			// The zone name is wrapped in quotes, e.g. &zone-selection="East wing".
+			location += "&zone-type-selection=" + VulcanRTFuncs.Functions.AsString(och.ZoneTypeName) + "&zone-selection=\"" + VulcanRTFuncs.Functions.AsString(och.Name) + "\"";
+		}
+		else
+			return;
+
+		JrxmlReportManager oJrxmlReportManager = (JrxmlReportManager)oProject.ReportManager;
+		oJrxmlReportManager.RunReport(oReport.ReportID, location);
+	}
+
+	public override Room GetSelectedRoom(params Vulcan.__Usual[] args)
+	{
+		Room oRoom;
+
+		// Hämta valt objekt från listan med alla i den
+		DBRecord oDBRecord = GetSelectedDBRecord();
+		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oDBRecord, "ROOM"))
+		{
+			oRoom = (Room)oDBRecord;
+		}
+		else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oDBRecord, "IFCSPACE"))
+		{
+			IfcSpace oIfcSpace = (IfcSpace)oDBRecord;
+			// A selected space row maps to its room, which can be empty when the space has no room
+			// linked.
+			oRoom = oIfcSpace.Room;
+		}
+		else
+		{
+			oRoom = null;
+		}
+		return oRoom;
+	}
+
+	public override void EditRFP(params Vulcan.__Usual[] args)
+	{
+		oManager.EditRFP((AbstractRoom)GetSelectedRoom(), (ListWindowCommon)this, false);
+		return;
+	}
+	
+	///
+	/// The program switches to the detail tab where editing of RoomData for the
+	/// selected room or rooms can be made.
+	///
+	public override void EditRoom(params Vulcan.__Usual[] args)
+	{
+		_SwitchRoomCoreTab(new Vulcan.__Symbol("DETAIL"), GetSelectedRooms());
+	}
+	
+	public override void EditRoomSurfaceTreatment(params Vulcan.__Usual[] args)
+	{
+		oManager.EditRoomSurfaceTreatment((AbstractRoom)GetSelectedRoom(), (ListWindowCommon)this, true);
+	}
+
+	public override void EditStdRoomSurfaceTreatment(params Vulcan.__Usual[] args)
+	{
+		Room osr = GetSelectedRoom();
+		// Edits the standard room that this room's surface treatment refers to, not the room
+		// itself.
+		oManager.EditRoomSurfaceTreatment((AbstractRoom)new StandardRoom(osr.RoomSurfaceTreatmentStandardRoom, oProject), (ListWindowCommon)null, true);
+	}
+
+	public override Vulcan.__Array GetIfcSpaces(params Vulcan.__Usual[] args)
+	{
+		Vulcan.__Array aRetval;
+
+		Vulcan.__Array aSpaces = new Vulcan.__Array();
+
+		// Rooms without a space add nothing. Space rows are added as they are, so the result mixes
+		// both sources in list order.
+		uint nStart = VulcanRTFuncs.Functions.ALen(aItems);
+		for (uint i = 1u; i <= nStart; i++)
+		{
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(aItems.__GetElement((int)i - 1), "ROOM"))
+			{
+				Room oRoom = (Room)Vulcan.__Usual.ToObject(aItems.__GetElement((int)i - 1));
+				if (!VulcanRTFuncs.Functions.Empty(oRoom.IfcSpace))
+				{
+					VulcanRTFuncs.Functions.AAdd(aSpaces, oRoom.IfcSpace);
+				}
+			}
+			else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(aItems.__GetElement((int)i - 1), "IFCSPACE"))
+			{
+				VulcanRTFuncs.Functions.AAdd(aSpaces, aItems.__GetElement((int)i - 1));
+			}
+		}
+
+		aRetval = aSpaces;
+		return aRetval;
+	}
+	
+	public override int GetImageIndex(DBRecord oItem)
+	{
+		int nRetval = 0;
+
+		if (!ShowIfcDataView)
+		{
+			if (VulcanRTFuncs.Functions.IsInstanceOf(oItem, "ROOM"))
+			{
+				Room oRoom = (Room)oItem;
+				if (oRoom.IsMarked)
+				{
+					nRetval = (int)ImageIndex.ROOM_MARKED;
+				}
+				else if (!VulcanRTFuncs.Functions.Empty(oRoom.Note))
+				{
+					nRetval = (int)ImageIndex.ROOM_NOTE;
+				}
+				else
+				{
+					// The room data sheet type is shifted by one, so type 0 uses image 1. Image
+					// index 0 is the fallback for items that match no branch.
+					nRetval = oRoom.RFPType + 1;
+				}
+			}
+		}
+		else
+		{
+			if (VulcanRTFuncs.Functions.IsInstanceOf(oItem, "ROOM"))
+			{
+				Room oRoom = (Room)oItem;
+				if (VulcanRTFuncs.Functions.Empty(oRoom.IfcSpace))
+				{
+					nRetval = oRoom.RFPType + 1;
+				}
+				else
+				{
+					nRetval = (int)ImageIndex.ROOM_IFCSPACE;
+				}
+			}
+			else if (VulcanRTFuncs.Functions.IsInstanceOf(oItem, "IFCSPACE"))
+			{
+				IfcSpace oIfcSpace = (IfcSpace)oItem;
+				if (VulcanRTFuncs.Functions.Empty(oIfcSpace.Room))
+				{
+					nRetval = (int)ImageIndex.EMPTY_IFCSPACE;
+				}
+				else
+				{
+					nRetval = (int)ImageIndex.ROOM_IFCSPACE;
+				}
+			}
+		}
+		return nRetval;
+	}
+
+	public override IfcSpace GetSelectedIfcSpace(params Vulcan.__Usual[] args)
+	{
+		IfcSpace oRetval;
+
+		// Hämta valt objekt från listan med alla i den
+		DBRecord oDBRecord = GetSelectedDBRecord();
+		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oDBRecord, "ROOM"))
+		{
+			Room oRoom = (Room)oDBRecord;
+			// A selected room row maps to its linked space, which can be empty.
+			oRetval = oRoom.IfcSpace;
+		}
+		else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oDBRecord, "IFCSPACE"))
+		{
+			oRetval = (IfcSpace)oDBRecord;
+		}
+		else
+		{
+			oRetval = null;
+		}
+
+		return oRetval;
+	}
+
+	public override Vulcan.__Array GetSelectedRooms(params Vulcan.__Usual[] args)
+	{
+		Vulcan.__Array oRetval = _DoGetSelectedRooms(false);
+		return oRetval;
+	}
+
+	public override bool Highlight(DBItem oItem)
+	{
+		bool bRetval;
+
+		if(VulcanRTFuncs.Functions.Empty(oItem)) {
+			// The suspend flag stays set while the selection is changed in code, so
+			// selection-changed handling doesn't react to it. An empty item clears the selection
+			// and still counts as success.
+			lSuspendSelectionChanged = true;
+			DeselectAll();
+			lSuspendSelectionChanged = false;
+			bRetval = true;
+			return bRetval;
+		}
+		
+		// The flag is cleared again before returning, on every path that set it.
+		ListViewItem oItemInList = (ListViewItem)Vulcan.__Usual.ToObject(oListView.Seek(oItem, 1));
+		if (VulcanRTFuncs.Functions.Empty(oItemInList)) {
+		    // The item isn't shown in this list, so the selection is left unchanged.
+		    bRetval = false;
+		}
+		else {
+			lSuspendSelectionChanged = true;
+			DeselectAll();
+			oItemInList.Selected = true;
+			oListView.SetItemAttributes(oItemInList);
+			// Scrolla upp objektet om det finns utanför det synliga området
+			oListView.EnsureVisible(oItemInList.ItemIndex, false);
+			lSuspendSelectionChanged = false;
+			bRetval = true;
+		}
+		return bRetval;
+	}
+	
+	public override void IfcAssignRoomToSpace(params Vulcan.__Usual[] args)
+	{
+		Room oRoom = GetSelectedRoom();
+		if (VulcanRTFuncs.Functions.Empty(oRoom))
+		{
+			return;
+		}
+		// Avbryt om valt rum redan har en koppling mot ett fysiskt rum
+		if(!VulcanRTFuncs.Functions.Empty(oRoom.IfcSpace))
+		{
+			return;
+		}
+				
+		// Activate hourglass
+		this.Pointer = new Vulcan.VO.Pointer((int)5);
+		
+		IfcRoomReader oRoomReader = new IfcRoomReader(oProject);
+		Vulcan.__Array aRooms = oRoomReader.GetSpacesWithNoRooms();
+		
+		IfcSpace oChosenIfcSpace;
+		ChooseIfcSpaceDialog oDialog = new ChooseIfcSpaceDialog(this, oProject);
+		oDialog.Items = aRooms;
+		// Deactivate hourglass
+		this.Pointer = new Vulcan.VO.Pointer((int)6);
+		
+		oDialog.Show(3);
+		
+		if (oDialog.Result == (int)RETURN.OK) {
+			oChosenIfcSpace = (IfcSpace)oDialog.SelectedItem;
+			IFCRoomWriter oRoomWriter = new IFCRoomWriter(oProject);
+			oRoomWriter.LinkSpaceAndRoom(oChosenIfcSpace, oRoom, false, true, true);
+			
+			CurrentRoomCoreChanged();
+		}
+	}
+	
+	public override void IFCCheckEquipment(params Vulcan.__Usual[] args)
+	{
+		Vulcan.__Array aSelectedRooms;
+		uint nStart;
+		Room oRoom;
+		Vulcan.__Array aEquipment = new Vulcan.__Array();
+		
+		this.Pointer = new Vulcan.VO.Pointer((int)5);
+		aSelectedRooms = GetSelectedRooms();
+		IfcRoomReader oReader = new IfcRoomReader(oProject);
+		IfcEquipmentCheckResultWindow oEquipmentResultWindow = new IfcEquipmentCheckResultWindow(oProject.ShellWindow, oProject);
+		nStart = 1u;
+		while (nStart <= VulcanRTFuncs.Functions.ALen(aSelectedRooms))
+		{
+			oRoom = (Room)Vulcan.__Usual.ToObject(aSelectedRooms.__GetElement((int)nStart - 1));
+			// Rooms without a linked space are skipped. Results from all rooms are merged into one
+			// list, and the result window is shown even when that list is empty.
+			if(!VulcanRTFuncs.Functions.Empty(oRoom.IfcSpace)){
+				aEquipment = Library.Functions.ArrayMerge(aEquipment, oReader.CheckEquipment(oRoom));
+			}
+			nStart = nStart + 1;
+		}
+		oEquipmentResultWindow.Items = aEquipment;
+		oEquipmentResultWindow.Show();
+		// The hourglass is reset only after the result window has been shown.
+		this.Pointer = new Vulcan.VO.Pointer((int)6);
+	}
+
+	public override void IfcCreateSpaceFromRooms(params Vulcan.__Usual[] args)
+	{
+		IFCRoomWriter oWriter = new IFCRoomWriter(oProject);
+		// Only rooms that have no space yet are passed on, so no room gets a second space.
+		if ((bool)oWriter.CreateSpacesFromRooms(GetSelectedRoomsWithoutIfcSpaces(), null))
+		{
+			CurrentRoomCoreChanged();
+			oRoomViewWindow.UpdateIfcStatusForSelectedAndParentLevels();
+		}
+	}
+	
+	///
+	/// The program displays a dialog where editing of attributes for the
+	/// selected IFC-objects can be made
+	///
+	public override void IfcEditObject(params Vulcan.__Usual[] args)
+	{
+		IfcSpace oIfcSpace = GetSelectedIfcSpace();
+		if(!VulcanRTFuncs.Functions.Empty(oIfcSpace))
+		{
+			IFCWriter oWriter = new IFCWriter(oProject);
+			oWriter.EditIfcObject(oIfcSpace);
+			
+			CurrentRoomCoreChanged();
+		}
+		
+	}
+
+	public override void RefreshListView(params Vulcan.__Usual[] args)
+	{
+		// The current level takes precedence over an advanced search when both are set, and the
+		// list is reloaded from whichever is shown.
+		if (!VulcanRTFuncs.Functions.Empty(oCurrentLevel) || !VulcanRTFuncs.Functions.Empty(oCurrentoAdvancedSearch))
+		{
+			DBRecord oObjectToShow;
+			if (!VulcanRTFuncs.Functions.Empty(oCurrentLevel))
+			{
+				oObjectToShow = oCurrentLevel;
+			}
+			else
+			{
+				oObjectToShow = oCurrentoAdvancedSearch;
+			}
+			Load(oObjectToShow, true);
+		}
+		else
+		{
+			// Baseklassens logik om roomlevel, zone eller advanced search inte visas
+			base.RefreshListView();
+		}
+	}
+
+	public override void IfcSync(params Vulcan.__Usual[] args)
+	{
+		IFCRoomWriter oWriter = new IFCRoomWriter(oProject);
+		if ((bool)oWriter.IfcSyncRooms(GetSelectedRooms()))
+		{
+			CurrentRoomCoreChanged();
+			// The view window is checked for emptiness here before updating IFC status.
+			if(!VulcanRTFuncs.Functions.Empty(oRoomViewWindow)) {
+				oRoomViewWindow.UpdateIfcStatusForSelectedAndParentLevels();
+			}
+		}	
+	}
+	#endregion
+	#endregion
+}

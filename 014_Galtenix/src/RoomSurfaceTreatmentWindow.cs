@@ -1,0 +1,15 @@
+using Vo.Library;
+using Vo.ProjectLibrary;
+using Vo.ProjectLibrary.GUIElements;
+using Vulcan;
+using Vulcan.VO;
+using Torvoza.Galtenix.Language;
+using Torvoza.Galtenix.Classes;
+
+/// <summary>
+/// The RoomSurfaceTreatmentWindow class.
+/// </summary>
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+public partial class RoomSurfaceTreatmentWindow : SurfaceTreatmentWindow
+{
+}

@@ -1,0 +1,14 @@
+using Vo.Library;
+using Vo.ProjectLibrary;
+using Vulcan;
+using Vulcan.VO;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Language;
+
+/// <summary>
+/// The StandardRoomSurfaceTreatmentWindow class.
+/// </summary>
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+public partial class StandardRoomSurfaceTreatmentWindow : SurfaceTreatmentWindow
+{
+}

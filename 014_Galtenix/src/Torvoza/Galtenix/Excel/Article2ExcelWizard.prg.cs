@@ -1,0 +1,30 @@
+using Vulcan;
+using Vulcan.Windows;
+using Vulcan.VO;
+using Vulcan.Internal;
+using static Vulcan.__VulcanXpp;
+
+namespace Torvoza.Galtenix.Excel { 
+	using global::Torvoza.Galtenix.Classes;
+	using global::Torvoza.Galtenix.Classes.Excel;
+	using global::Torvoza.Galtenix.Common;
+	using global::Torvoza.Galtenix.Domain;
+	using global::Torvoza.Galtenix.Domain.Interfaces;
+	using global::Torvoza.Galtenix.Language;
+	using global::Torvoza.Galtenix.SecurityModule.DomainObjects.Galtenix30Users;
+	using global::VulcanVOGUIClasses;
+
+	using Torvoza.Galtenix.Domain;
+
+	public class Article2ExcelWizard : DynamicGuiData2ExcelWizard
+	{
+		public Article2ExcelWizard(Vulcan.VO.Window oParent, Project oProject, ReportViewWindow oReportWindow) : base(oParent, oProject, oReportWindow) 
+		{
+			oExcelExporter = new ArticleExcelExporter(this.oProject, oExcel);
+			oRestrictionWin = new ArticleOptionWindow(this, oProject);
+
+			InitWizard();
+		}
+
+	}
+}

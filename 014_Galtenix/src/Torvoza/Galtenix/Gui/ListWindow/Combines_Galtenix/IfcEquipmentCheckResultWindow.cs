@@ -1,0 +1,30 @@
+using Vo.Library;
+using Vo.ProjectLibrary;
+using Vulcan;
+
+namespace Torvoza.Galtenix.Gui.ListWindow.Combines_Galtenix
+{
+	/// <summary>
+	/// The IfcEquipmentCheckResultWindow type
+	/// </summary>
+	public class IfcEquipmentCheckResultWindow : DBRecordListWindow2
+	{
+		/// <summary>
+		/// Open the article of the selected record
+		/// </summary>
+		/// <param name="a">List of arguments</param>
+		public override void ArticleMenuOpenArticle(params __Usual[] a)
+		{
+			// A selected record that is not an IfcEquipmentCheckResult makes this cast throw.
+			var oItem = (ProjectLibrary.IFC.IfcEquipmentCheckResult)GetSelectedDBRecord();
+			if (VulcanRTFuncs.Functions.Empty(oItem))
+				return;
+
+			// Check results without an article open nothing.
+			if (!VulcanRTFuncs.Functions.Empty(oItem.oArticle))
+			{
+				oProject.ArticleManager.OpenArticle(oItem.oArticle, null);
+			}
+		}
+	}
+}

@@ -1,0 +1,77 @@
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Vulcan.XSharp;
+
+using Vo;
+using Torvoza.Galtenix.Classes;
+
+using BaseTenderAnnouncmentListWindow = Vo.ProjectLibrary.DBRecordListWindow;
+
+
+namespace Torvoza.Galtenix.Library
+{
+    /// <summary>
+    /// Lists the announcements of one tender; the tender is set by Load and is needed before Add
+    /// can build a new announcement.
+    /// </summary>
+    public class TenderAnnouncmentListWindow : Vo.ProjectLibrary.DBRecordListWindow
+    {
+        #region Protected Members
+
+        protected Tender oTender;
+        #endregion
+        public override void Add(Torvoza.Galtenix.Classes.DBRecord oItem)
+        {
+            // The new announcement starts with ID 0 and takes the current tender's ID, so Load
+            // must have set oTender first.
+            TenderAnnouncement oA = new TenderAnnouncement(new __Usual[] { 0, oTender.ID, oProject, oTender });
+            oA = (TenderAnnouncement)Properties(oA);
+            // Properties returns an empty value when the user cancels, and then nothing is added
+            // to the list.
+            if (!VulcanRTFuncs.Functions.Empty(oA))
+                base.Add(oA);
+
+        }
+
+        [ClipperCallingConvention(new string[] { })]
+        public override void AddMenuCommand(params Vulcan.__Usual[] a)
+        {
+            Add(null);
+        }
+
+        public override void DoOpen(Torvoza.Galtenix.Classes.DBRecord oItem)
+        {
+            // Only users whose TenderRights equal 1 can open an announcement; for everyone else a
+            // double click does nothing.
+            if (oProject.User.TenderRights == 1)
+                Properties(oItem);
+        }
+
+
+        [ClipperCallingConvention(new string[] { })]
+        public override void PropertiesMenuCommand(params Vulcan.__Usual[] a)
+        {
+            Properties(null);
+        }
+
+
+        public override bool Load(Torvoza.Galtenix.Classes.Tender oItem, bool lForceReload)
+        {
+            // Reloading the same tender is skipped unless lForceReload is set.
+            if (!VulcanRTFuncs.Functions.Empty(oTender) && !lForceReload && oTender == oItem)
+                return true;
+
+            // An empty tender leaves the current tender and items as they are, but the list is
+            // still redrawn.
+            if (!VulcanRTFuncs.Functions.Empty(oItem))
+            {
+                oTender = (Tender)oItem;
+                aItems = oTender.Announcements;
+            }
+            RefreshListView();
+            return true;
+
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Vulcan.XSharp;
+
+using Vo;
+using Torvoza.Galtenix.Classes;
+using Vo.Library;
+using Vo.ProjectLibrary;
+
+
+using BaseTenderAnnouncmentWindow = Vo.ProjectLibrary.ExportSplitWindow;
+
+
+
+
+namespace Torvoza.Galtenix.Library
+{
+    /// <summary>
+    /// Split window holding the announcement list and the list of recipients for one tender.
+    /// </summary>
+    public class TenderAnnouncmentWindow : Vo.ProjectLibrary.ExportSplitWindow
+    {
+
+        protected TenderAnnouncmentListWindow oAnnouncments;
+        protected TenderSendtListWindow oSentTo;
+
+        #region Overrides Of Members
+
+        public override bool Load(Torvoza.Galtenix.Classes.Tender oItem, bool lForceReload)
+        {
+            bool lRetVal = true;
+            // Either child list may not exist; a missing one is skipped and does not count as a
+            // failure.
+            if (!VulcanRTFuncs.Functions.Empty(oAnnouncments))
+                lRetVal = oAnnouncments.Load(oItem, false);
+            if (!VulcanRTFuncs.Functions.Empty(oSentTo))
+                lRetVal = lRetVal ? oSentTo.Load((Tender)oItem, false) : false;
+            return lRetVal;
+        }
+
+        [ClipperCallingConvention(new string[] { })]
+        public override bool Save(params Vulcan.__Usual[] a)
+        {
+            bool lRetVal = true;
+            return lRetVal;
+        }
+
+
+        #endregion
+    }
+}

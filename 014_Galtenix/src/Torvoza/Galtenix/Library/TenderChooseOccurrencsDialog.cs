@@ -1,0 +1,178 @@
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Vulcan.XSharp;
+
+using Vo;
+using Vo.Library;
+using Vo.ProjectLibrary;
+
+using Torvoza.Galtenix.Language;
+using Torvoza.Galtenix.Classes;
+
+using XSharp=Vulcan.XSharp;
+using BaseTenderChooseOccurrencesDialog=Vo.Library.ResizableDialog;
+
+
+
+namespace Torvoza.Galtenix.Library
+{
+    /// <summary>
+    /// Modal dialog for choosing a tender's occurrences. Every filter change writes to the tender,
+    /// reloads the article list and selects its first row, or clears the detail window when the
+    /// list is empty.
+    /// </summary>
+    public class TenderChooseOccurrencsDialog : Vo.Library.ResizableDialog
+    {
+        #region Protected Members
+
+        protected Project oProject;
+
+        protected TenderChooseAOWin oArticleWin;
+        protected TenderChooseOIRWin oOccurrenceWin;
+        protected Tender oTender;
+
+        protected __Array aGUIElementRadio;
+
+        protected OKCancelButtonDrawer oBD;
+        protected GUIElementComboBox oGEOwner;
+        protected GUIElementCollection oGEC;
+        #endregion
+
+        #region Overrides Of Members
+
+        /// <summary>
+        /// A null occurrence clears the detail window when no article row is left to select.
+        /// </summary>
+        public override void AggregatedOccurrenceChanged(Occurrence oO)
+        {
+            if (!VulcanRTFuncs.Functions.Empty(oOccurrenceWin))
+                oOccurrenceWin.Load(oO, false);
+        }
+        [ClipperCallingConventionAttribute("oBCE")]
+        public override __Usual ButtonClick(params Vulcan.__Usual[] a)
+        {
+            __Usual oBCE = a != null && a.Length >= 1 ? a[0] : default(__Usual);
+
+            __Usual retVal;
+            __Array aPriorities = new __Array();
+            uint i, anz;
+            string cPriorities = "";
+            __Usual uRetVal = base.ButtonClick(oBCE);
+
+            // Only radio buttons change the priorities; other buttons are handled by the base
+            // class alone.
+            if (VulcanRTFuncs.Functions.IsInstanceOf(__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oBCE), "Control")), "RADIOBUTTON"))
+            {
+                anz = (uint)VulcanRTFuncs.Functions.ALen(aGUIElementRadio);
+                __Array aA = oProject.ArticlePriorities;
+                for (i = 1; i <= anz; i++)
+                {
+                    // Each radio group lines up by position with oProject.ArticlePriorities, so
+                    // both arrays must have the same order and length.
+                    cPriorities = (string)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(aGUIElementRadio.__GetElement((int)i - 1)), "Control")), "Value");
+                    // Each entry pairs the priority key (column 1) with the chosen value; "N" is
+                    // stored as an empty string.
+                    VulcanRTFuncs.Functions.AAdd(aPriorities, new __Array(new __Usual[] { aA.__GetElement(new int[] { (int)i - 1, 1 }), ((__Usual)(cPriorities != "N" ? cPriorities : "")) }));
+                }
+                oTender.Priorities = aPriorities;
+                oArticleWin.Load(oTender, true);
+                if (oArticleWin.ListView.ItemCount > 0)
+                    oArticleWin.ListView.SelectItem(1);
+                else
+                    AggregatedOccurrenceChanged(null);
+            }
+            retVal = uRetVal;
+            return retVal;
+        }
+
+        [ClipperCallingConventionAttribute(new string[] { })]
+        public override void SearchRoomAdvanced(params Vulcan.__Usual[] a)
+        {
+            RoomSearchViewWindow oR = new RoomSearchViewWindow(this, oProject);
+            oR.Show(3);
+            if (oR.Result == (__Usual)1)
+            {
+                // The filter is kept only when the user confirms with OK (Result 1); a cancel
+                // leaves the old filter in place.
+                oTender.RoomFilter = oR.SearchBuilderResult;
+                oGEC.SetMethodResult((Vulcan.__Symbol)"SEARCHROOMADVANCED", Language.Language.GetLang("LANG_SET"), "");
+                oArticleWin.Load(oTender, true);
+                if (oArticleWin.ListView.ItemCount > 0)
+                    oArticleWin.ListView.SelectItem(1);
+                else
+                    AggregatedOccurrenceChanged(null);
+            }
+        }
+
+        [ClipperCallingConventionAttribute(new string[] { })]
+        public override __Usual Cancel(params Vulcan.__Usual[] a)
+        {
+            this.EndDialog(0);
+            __Usual retVal = __Usual._NIL;
+            return retVal;
+        }
+
+        [ClipperCallingConventionAttribute(new string[] { })]
+        public override void ClearSearchRoomAdvanced(params Vulcan.__Usual[] a)
+        {
+            oGEC.SetMethodResult((Vulcan.__Symbol)"SEARCHROOMADVANCED", "", "");
+            // Clearing the filter reloads the list at once, so the rows go back to showing all
+            // rooms.
+            oTender.RoomFilter = null;
+            oArticleWin.Load(oTender, true);
+            if (oArticleWin.ListView.ItemCount > 0)
+                oArticleWin.ListView.SelectItem(1);
+            else
+                AggregatedOccurrenceChanged(null);
+        }
+
+        [ClipperCallingConventionAttribute(new string[] { })]
+        public override __Usual OK(params Vulcan.__Usual[] a)
+        {
+            this.EndDialog(1);
+            __Usual retVal = __Usual._NIL;
+            return retVal;
+        }
+
+        /// <summary>
+        /// Returns every row of the article window, unchecked ones included; the caller saves each
+        /// one and its Include flag decides what counts.
+        /// </summary>
+        public override __Array Occurrences
+        {
+            get
+            {
+                __Array retVal = oArticleWin.Items;
+                return retVal;
+            }
+        }
+
+        [ClipperCallingConventionAttribute("oControlEvent")]
+        public override __Usual ListBoxSelect(params Vulcan.__Usual[] a)
+        {
+            __Usual oControlEvent = a != null && a.Length >= 1 ? a[0] : default(__Usual);
+
+            __Usual retVal;
+            base.ListBoxSelect(oControlEvent);
+            // Only reacts to the owner combo box; other list box selections go only to the base
+            // class.
+            if (!VulcanRTFuncs.Functions.Empty(oGEOwner) && !VulcanRTFuncs.Functions.Empty(oControlEvent) && (__Usual)oGEOwner.Control == VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oControlEvent), "Control"))
+            {
+                (oTender).RestrictToOwner = oGEOwner.Value == (__Usual)Language.Language.GetLang("LANG_NO_RESTRICTION") ? "" : (string)oGEOwner.Value;
+                oArticleWin.Load(oTender, true);
+                if (oArticleWin.ListView.ItemCount > 0)
+                    oArticleWin.ListView.SelectItem(1);
+                else
+                    AggregatedOccurrenceChanged(null);
+            }
+
+            retVal = __Usual._NIL;
+            return retVal;
+        }
+
+
+
+        #endregion
+    }
+}

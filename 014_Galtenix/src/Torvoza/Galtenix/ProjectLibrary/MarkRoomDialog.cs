@@ -1,0 +1,51 @@
+using Vulcan;
+using Vulcan.VO;
+
+using GaltenixSchema = Torvoza.Galtenix.Schema;
+using Project = Torvoza.Galtenix.Classes.Project;
+using Data = Torvoza.Galtenix.Data;
+using Language = Torvoza.Galtenix.Language.Language;
+using Torvoza.Galtenix.Enum;
+using Vo = VO;
+using Vo.ProjectLibrary;
+using Vo.Library;
+
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.UndoList;
+
+namespace Torvoza.Galtenix.ProjectLibrary
+{
+	/// <summary>
+	/// Room-marking dialog where a checkbox enables or disables the multi-line text field.
+	/// </summary>
+	public class MarkRoomDialog : Vo.ProjectLibrary.DynamicGUIDialog
+	{
+		/// <summary>
+		/// Hides the base class oGE so this dialog can treat it as the checkbox element.
+		/// </summary>
+		protected new GUIElementLogical oGE;
+		protected GUIElementMultiLine oGE2;
+
+		[ClipperCallingConvention("oBE")]
+		public override Usual ButtonClick(params Usual[] args)
+		{
+			Usual uReturn = Usual.Nil;
+
+			Usual oPar = default(Usual);
+			if (args != null && args.Length > 0)
+				oPar = args[0];
+			// Only clicks on the checkbox control toggle the text field; the dialog ignores clicks
+			// from other controls.
+			if (VulcanRTFuncs.Functions.IVarGet(oPar, "Control") == oGE.Control)
+			{
+				CheckBox oCB = (CheckBox)oGE.Control;
+				if (oCB.Checked)
+					oGE2.Enable();
+				else 
+					oGE2.Disable();
+			}
+
+			return uReturn;
+		}
+	}
+}

@@ -1,0 +1,1862 @@
+#define TRACE
+
+using System;
+using System.Deployment.Application;
+using System.Diagnostics;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Forms;
+using Domain;
+using Domain.DynGui;
+using Infrastructure.ORM.Property.Mapper;
+using Torvoza.Galtenix.AddOns.ArchiCAD;
+using Torvoza.Galtenix.ArticleLibrary.ExcelUpdater;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.DrawingModule.Views;
+using Torvoza.Galtenix.DrawingModule.ViewModels;
+using Torvoza.Galtenix.Excel;
+using Torvoza.Galtenix.Excel.ProductExcelUpdater;
+using Torvoza.Galtenix.Language;
+using Torvoza.Galtenix.ProjectLibrary.ArticleExcelImporter;
+using Torvoza.Galtenix.ProjectLibrary.ArticleViewAdmin;
+using Torvoza.Galtenix.ProjectLibrary.ExistingEquipment;
+using Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager;
+using Torvoza.Galtenix.ProjectLibrary.ProductExcelUpdater;
+using Torvoza.Galtenix.ProjectLibrary.RfpViewAdmin;
+using Torvoza.Galtenix.ProjectLibrary.RfpZoneAdmin;
+using Torvoza.Galtenix.ProjectLibrary.RoomImporter;
+using Torvoza.Galtenix.ProjectLibrary.RoomViewAdmin;
+using Torvoza.Galtenix.ProjectLibrary.StandardRoomExcelImporter;
+using Torvoza.Galtenix.ProjectLibrary.StandardRoomSurfaceTreatmentTemplate;
+using Torvoza.Galtenix.ProjectLibrary.StandardRoomTemplate;
+using Torvoza.Galtenix.ProjectLibrary.TdbTypesViewAdmin;
+using Torvoza.Galtenix.ProjectLibrary.UploadArticleDocumentDialog;
+using Torvoza.Galtenix.ProjectLibrary.UploadArticleImageDialog;
+using Torvoza.Galtenix.ProjectLibrary.UploadRoomDocumentDialog;
+using Torvoza.Galtenix.ProjectLibrary.UploadRoomImageDialog;
+using Torvoza.Galtenix.QueryLib;
+using Torvoza.Galtenix.Midafen.IfcImport.ViewModel;
+using Torvoza.Galtenix.ViewModel;
+using Torvoza.Galtenix.Views.SystemEquipment;
+using Evrevel.Enterprise.Manager.Geometry;
+using Vo.Library;
+using Vo.ProjectLibrary;
+using Vulcan;
+using Vulcan.VO;
+using Vulcan.Win32.API;
+using static VulcanRTFuncs.Functions;
+using static VulcanVOGUIClasses.Functions;
+using Usual = Vulcan.__Usual;
+using Array = Vulcan.__Array;
+using Functions = Library.Functions;
+using FieldName = Torvoza.Galtenix.ProjectLibrary.TdbUserViewAdmin.FieldName;
+using TableName = Torvoza.Galtenix.ProjectLibrary.TdbUserViewAdmin.TableName;
+using MidafenViewModel = SYVARO.MainWindow.ViewModels.MidafenViewModel;
+using Torvoza.Galtenix.ArticleLibrary.View;
+using Torvoza.Galtenix.ArticleLibrary.ViewModel;
+using Torvoza.Galtenix.ProjectLibrary.ArticleImporter;
+using ArticleDocumentExporter = Torvoza.Galtenix.ArticleLibrary.DocumentExporter.ArticleDocumentExporter;
+using ArticleExcelImporterDialog = Torvoza.Galtenix.ProjectLibrary.ExcelArticleImporter.ArticleExcelImporterDialog;
+using ArticleImageExporter = Torvoza.Galtenix.ArticleLibrary.ImageExporter.ArticleImageExporter;
+using ArticleImporterDialog = Torvoza.Galtenix.ArticleLibrary.Excel.ArticleImporterDialog;
+
+
+namespace Torvoza.Galtenix
+{
+    public partial class ProjectWindow : ShellWindow, IProgressWin, IMainWindowMethods, Library.IEdmExceptionHandler
+    {
+// FIELD
+
+        protected AppControl oOwner;
+        protected FixedText oFT;
+        protected Installer oAddOnInstaller;
+
+        protected Project oProject;
+
+        protected bool lRoomViewIsActive;
+        protected bool lPurchaseViewIsActive;
+        protected bool lSupplierViewIsActive;
+        protected bool lArticleViewIsActive;
+        protected bool lWelcomeWindowIsActive;
+        protected bool lStandardRoomWindowIsActive;
+        //AddOns can be registered / unregistered and this flag provides additional information
+        protected bool lAddOnUninstallEnabled;
+        protected bool lAddOnInstallEnabled;
+
+
+        protected NotifyIcon oNotifyIcon;
+        protected bool lStopNotify;
+
+        protected object oLastFocusedObject;
+
+        protected System.ServiceModel.ServiceHost oWcfServiceHost;
+
+        
+        private EquipmentListType oSelectedListType = EquipmentListType.Standard;
+        private WpfChildWindow oWelcomeWindow;
+
+// METHOD
+
+        public override void AddProgLine(string c)
+        {
+            oStatusBar.TextValue = c;
+        }
+
+        public override void OpenEquipmentTemplateWindow()
+        {
+            SetPointerHourGlass();
+
+            ChildAppWindow oChild = new EquipmentTemplateWindow(this, oProject, oSelectedListType);
+            oChild.Show();
+
+            SetPointerArrow();
+        }
+
+        public override void OpenIfcConfigurationWindow(params Usual[] aArgs)
+        {
+            Pointer = new Pointer(5);
+            IfcConfigurationViewModel aModel = new IfcConfigurationViewModel(oProject);
+            IfcConfigurationView view = new IfcConfigurationView {DataContext = aModel};
+            WpfChildWindow oChild = new WpfChildWindow(this, view);
+            oChild.Caption = Language.Language.GetLang("LANG_IFC_CONFIGURATION");
+            oChild.CloseCommand = aModel.CloseEditorCommand;
+            aModel.RequestCloseEventHandler += oChild.WindowCloseEventHandler;
+            int lMargin = 30;
+            oChild.Size = new Dimension(view.ActualWidth, view.ActualHeight + lMargin);
+            oChild.Show();
+            
+            Functions.CenterWin(oChild);
+
+            Pointer = new Pointer(6);
+        }
+
+        public override int GetRoomTemplatesViewModel(params Usual[] aArgs)
+        {
+            int hViewModel = (int)new StandardRoomWindow(this, oProject).Handle();
+
+            return hViewModel;
+        }
+
+        public override void RefreshSettings()
+        {
+            //Workaround to avoid SQL queries blocked in the queue of the previous SQL connection
+            ChangeListManager aChangeListManager = (ChangeListManager)oProject.ChangeListManager;
+            if (oOwner.Appdata.Reload())
+            {
+                // The project number is read before oProject is replaced, because the reloaded
+                // project is found again by that number.
+                String cNo = oProject.Number;
+                // AScan returns a 1-based position, so one is subtracted before indexing the
+                // 0-based Projects list. When no project with this number is found, AScan returns
+                // zero and the index becomes -1.
+                oProject = (Project)oOwner.Appdata.Projects[(int)AScan(oOwner.Appdata.Projects, new ProjectNumberBlock(cNo)) - 1];
+                // Managers are initialised for the reloaded project before ShellWindow is set and
+                // the change list is rebuilt on top of them.
+                oOwner.InitManagers(oProject);
+                oProject.ShellWindow = this;
+                //IMPORTANT: Recreate changeList to set correct cache for it
+                oProject.ChangeListManager = new ChangeListManager(oProject, aChangeListManager);
+                Array gChild = GetAllChildren();
+                // Vulcan arrays are 1-based, so the loop runs from 1 to ALen and reads element i -
+                // 1 through the 0-based indexer.
+                for (int i = 1; i <= ALen(gChild); ++i)
+                {
+                    var lChild = gChild[i - 1];
+                    // Only settings windows are ended here, because they would still be holding
+                    // state from the project object that was replaced.
+                    if (IsInstanceOf(lChild, "SETTINGSWINDOW") && IsInstanceOf(lChild, "APPWINDOW"))
+                        ((AppWindow) lChild).EndWindow();
+                }
+                // All three caches are cleared so that nothing loaded before the reload is served
+                // for the new project instance.
+                ItemPropertyMapperFactory.Instance.ClearCache();
+                oProject.Cache.Clear();
+                ProjectBase.CurrentInstance.Cache.Clear();
+
+                // The welcome window is reopened as the starting point once settings have been
+                // reloaded.
+                OpenWelcomeWindow();
+            }
+        }
+
+        public override void Abort(params Usual[] aArgs)
+        {
+            EndWindow();
+        }
+
+        public override void ForceGetClickOnceDependencies(params Usual[] aArgs)
+        {
+            // The exporter is created only so the geometry assembly is referenced and loaded. The
+            // Equals call keeps the object in use.
+            GeometryExporter oExporter = new GeometryExporter("");
+            oExporter.Equals(oExporter);
+        }
+
+        public override void CheckForUpdates(params Usual[] aArgs)
+        {
+            // This fixed text sits in the status bar at x 150 with a size of 100 by 15, and is
+            // created before the update check starts.
+            oFT = new FixedText(oStatusBar, -1, new Vulcan.VO.Point(150, 0), new Dimension(100, 15));
+            oFT.SetStyle((int)SS_CENTER);
+
+            new UpdateChecker().UpdateApplication(this);
+        }
+
+        public override void About(params Usual[] aArgs)
+        {
+            string cMessage = "";
+            cMessage = Language.Language.GetLang("LANG_GALTENIX_DESC");
+            cMessage += "\r\n\r\n" +
+                "Copyright © 1998-2015 galteNix AS\r\n" +
+                Language.Language.GetLang("LANG_VERSION") + ": " +
+                    GaltenixInfo.GetInformationalVersion() + " " +
+                    (ApplicationDeployment.IsNetworkDeployed ? " Network version" : " No network deployment") +
+                "\r\n" +
+                Language.Language.GetLang("LANG_SERVER") + ": " + oProject.Connection.Version +"\r\n" +
+                "http://www.vendor.example" + "\r\n" +
+            (Language.Language.GetLang("LANG_EMAIL")) + ": support@vendor.example" + "\r\n";
+
+            cMessage += "\r\n" + Language.Language.GetLang("LANG_THIRD_PARTIES");
+
+            Functions.InformationBox(
+                Language.Language.GetLang("LANG_ABOUT") +" " + Language.Language.GetLang("LANG_GALTENIX"),
+                cMessage, this);
+        }
+
+        public override void StartSessionLogWithNote(params Usual[] aArgs)
+        {
+            ChangeListManager aChangeListManager = (ChangeListManager)oProject.ChangeListManager;
+            if (aChangeListManager.BeginLogToSessionChangeList(true, this))
+            { 
+                Functions.InformationBox(
+                    Language.Language.GetLang("LANG_WARNING"),
+                    Language.Language.GetLang("LANG_WARN_USE_OF_SESSION_LOG"),
+                    this);
+            }
+        }
+
+        public override void AddProgMsg(string c)
+        {
+            oStatusBar.TextValue = oStatusBar.TextValue + c;
+        }
+
+        public override void OpenFinishesImportForRoomTemplateFromExcel()
+        {
+            new FinishesForRoomTemplateExcelImporterDialog(this, oProject).Show(3);
+        }
+
+        public override void ExportArticleImages(params Usual[] aArgs)
+        {
+            ArticleImageExporter.DownloadFiles(oProject);
+        }
+
+        public override void OpenRoomEquipmentWindow(Room oRoom, EquipmentListType oListType)
+        {
+            RoomManager aRoomManager = (RoomManager) oProject.RoomManager;
+            aRoomManager.OpenRoomArticleQuantityWindow(oRoom, null, oListType, false);
+        }
+
+        public override void OpenRoomEquipmentWindow(Room oRoom, EquipmentListType oListType, Article oArticle)
+        {
+            var aRoomManager = (RoomManager) oProject.RoomManager;
+            ICanSelectOccurrence aRoomEquipmentWindow = aRoomManager.OpenRoomArticleQuantityWindow(oRoom, null, oListType, false);
+            if (aRoomEquipmentWindow == null) return;
+            aRoomEquipmentWindow.SelectOccurrences(oArticle);
+        }
+
+        public override void OpenRoomEquipmentWindow(Room oRoom, EquipmentListType oListType, int nArticleId, int nQuantiyId)
+        {
+            var aRoomManager = (RoomManager) oProject.RoomManager;
+            ICanSelectOccurrence aRoomEquipmentWindow = aRoomManager.OpenRoomArticleQuantityWindow(oRoom, null, oListType, false);
+            if (aRoomEquipmentWindow == null) return;
+            aRoomEquipmentWindow.SelectOccurrence(nArticleId, nQuantiyId);
+        }
+
+        public override Usual MenuSelect(params Usual[] aArgs)
+        {
+            Usual oEvent = aArgs != null && aArgs.Length > 0 ? aArgs[0] : default(Usual);
+
+            // Only menu item ids above 2048 are checked for the equipment template symbol and its
+            // list-type cargo.
+            if (IVarGet(oEvent, "ItemId") > 2048)
+            {
+                try
+                {
+                    if (!Empty(IVarGet(oEvent, "HyperLabel")) &&
+                        !Empty(IVarGet(IVarGet(oEvent, "HyperLabel"), "NameSym")) &&
+                        IVarGet(IVarGet(oEvent, "HyperLabel"), "NameSym") == new __Symbol("OPENEQUIPMENTTEMPLATEWINDOW"))
+                    {
+                        // The list type chosen from the menu is stored here so that
+                        // OpenEquipmentTemplateWindow can use it when the base menu handler
+                        // dispatches to it.
+                        oSelectedListType = (EquipmentListType) IVarGet(IVarGet(oEvent, "HyperLabel"), "Cargo");
+                    }
+                }
+                catch
+                {
+                    // If no cargo is set or type cast fail just use default references.
+                }
+            }
+
+            // The base handler runs after the list type has been stored, so the window it opens
+            // sees the selected type.
+            Usual oUsual = base.MenuSelect(oEvent);
+
+            return oUsual;
+        }
+
+        public override void OpenArticleImportDocuments()
+        {
+            new ArticleDocumentImporterDialog(this, oProject).Show(3);
+        }
+
+        public override void OpenRoomImportImages(params Usual[] aArgs)
+        {
+            new RoomImageImporterDialog(this, oProject).Show(3);
+        }
+
+        public override void OpenMidafenImportWindow()
+        {
+            Pointer = new Pointer(5);
+
+            // This call makes sure the geometry assembly is loaded before any IFC work begins.
+            ForceGetClickOnceDependencies();
+
+            // When there is no EDM connection, a file dialog is shown first. If the user cancels,
+            // only the pointer is reset. If a file is opened, the import window is still not shown
+            // on this call, because the else-if branch is skipped.
+            if (Empty(oProject.EDM) && !OpenIfcFile())
+            {
+                Pointer = new Pointer(6);
+            }
+            else if (!Empty(oProject.EDM))
+            {
+                MidafenImportViewModel aVM = new MidafenImportViewModel(oProject, oProject.EDM.Query);
+                Midafen.IfcImport.View.MidafenImportView aView = new Midafen.IfcImport.View.MidafenImportView() {DataContext = aVM};
+                WpfChildWindow oChild = new WpfChildWindow(this, aView);
+                oChild.Caption = Language.Language.GetLang("LANG_OPEN_MIDAFEN_IFC_IMPORT");
+                oChild.Size = new Dimension(1000, 600);
+                oChild.CloseCommand = aVM.WindowCloseCommand;
+                aVM.RequestCloseEventHandler += oChild.WindowCloseEventHandler;
+                Functions.CenterWin(oChild);
+                oChild.Show();
+
+                Pointer = new Pointer(6);
+            }
+        }
+
+        public override unsafe Usual Close(params Usual[] aArgs)
+        {
+            Usual oEvent = aArgs != null && aArgs.Length > 0 ? aArgs[0] : default(Usual);
+
+            // Notifications are switched off first, so child windows are not notified while the
+            // application is shutting down.
+            lStopNotify = true;
+
+            // The pointer value 0x80000001 is the HKEY_CURRENT_USER root handle. Window size is
+            // stored under that root in the Software\\galteNix key.
+            FabRegistry oRegistry = new FabRegistry("Software\\\\galteNix\\\\", (void*)0x80000001u);
+
+            // Size is saved before any disconnect or shutdown step, so a failure later in Close
+            // still keeps the window size.
+            oRegistry.WriteInt("", "ShellHeight", (int) IVarGet(Size, "Height"));
+            oRegistry.WriteInt("", "ShellWidth", (int) IVarGet(Size, "Width"));
+
+            if (!Empty(oProject.EDM))
+            {
+                try
+                {
+                    var aEdmManager = ProjectLibrary.EDMConnectionManager.CreateWithExistingProjectConnection(oProject);
+                    aEdmManager.Disconnect();
+                }
+                catch (ApplicationException aE)
+                {
+                    // Only the two EDM exception types are shown to the user. Any other
+                    // ApplicationException is rethrown with its stack intact.
+                    if (aE.GetType() == typeof(Library.EdmException) || aE.GetType() == typeof(ProjectLibrary.EdmManagerException))
+                    {
+                        Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), aE.Message, this);
+                    }
+                    else
+                    {
+                        throw;
+                    }
+                }
+            }
+
+            if (!Empty(oNotifyIcon))
+            {
+                // The tray icon is hidden on exit so that no stale icon is left in the
+                // notification area.
+                oNotifyIcon.Visible = false;
+            }
+
+            // A faulted ServiceHost throws if Close is called on it, so it is closed only when it
+            // is not faulted.
+            if (!Empty(oWcfServiceHost) && oWcfServiceHost.State != System.ServiceModel.CommunicationState.Faulted)
+            {
+                oWcfServiceHost.Close();
+            }
+
+            // Application data is closed after every EDM and WCF step and just before the base
+            // Close runs.
+            oProject.AppData.Close();
+
+            return base.Close(oEvent);
+        }
+
+        public override void OpenConsignationWindow(params Usual[] aArgs)
+        {
+            Pointer = new Pointer(5);
+            ConsignationViewWindow aWindow = new ConsignationViewWindow(this, oProject);
+            Functions.CenterWin(aWindow);
+            aWindow.Show();
+
+            Pointer = new Pointer(6);
+        }
+
+        public override bool ArticleViewIsActive { set { lArticleViewIsActive = value; } }
+
+        public override void ChangePassword(params Usual[] aArgs)
+        {
+            oOwner.ChangePassword();
+        }
+
+        public override void CloseAll(params Usual[] aArgs)
+        {
+            // Remove all Welcome Windows since you should not be able to 
+            // go back that easily without a login procedure.
+            Array gChild = GetAllChildren();
+            for (int i = 1; i <= ALen(gChild); ++i)
+            {
+                var lChild = gChild[i - 1];
+                if (IsInstanceOf(lChild, "WELCOMEWINDOWWFPCHILDWINDOW") && IsInstanceOf(lChild, "APPWINDOW"))
+                    ((AppWindow) lChild).EndWindow();
+            }
+        }
+
+        public override void ExportArticleDocuments(params Usual[] aArgs)
+        {
+            ArticleDocumentExporter.DownloadFiles(oProject);
+        }
+
+        public override void DeleteNextPrevWindowReference(ListWindowCommon oListWindow)
+        {
+            if (Empty(oListWindow))
+                return;
+
+            Array gChild = GetAllChildren();
+
+            // Each next/prev container that points to the closing list window is told to drop that
+            // pointer, so no container keeps a reference to a closed window.
+            uint nCount = ALen(gChild);
+            for (uint z = 1; z <= nCount; ++z)
+            {
+                if ((IsInstanceOf(gChild[(int)z - 1], "DATAWINDOWDYNAMICNEXTPREVCONTAINER") ||
+                     IsInstanceOf(gChild[(int)z - 1], "CHILDAPPWINDOWNEXTPREVCONTAINER") ||
+                     IsInstanceOf(gChild[(int)z - 1], "NEXTPREVSPLITWINDOW")))
+                {
+                    if (!Empty(gChild[(int) z - 1]))
+                    {
+                        ListWindowCommon oWindow = (ListWindowCommon) IVarGet(gChild[(int) z - 1], "LISTWINDOW");
+                        if (oWindow == oListWindow)
+                        {
+                            Send(gChild[(int) z - 1], new __Symbol("DELETEVIEWWINDOWPOINTER"));
+                        }
+                    }
+                }
+            }
+        }
+
+        public override void OpenMidafenEditImportConfigurationWindow()
+        {
+            Pointer = new Pointer(5);
+            oProject.GetMidafenWindowCache();
+
+            MidafenEditConfigurationViewModel aVM = new MidafenEditConfigurationViewModel(oProject);
+            Midafen.IfcImport.View.MidafenEditConfigurationView aView = new Midafen.IfcImport.View.MidafenEditConfigurationView() {
+                DataContext = aVM
+                            };
+            WpfChildWindow oChild = new WpfChildWindow(this, aView);
+            oChild.Caption = Language.Language.GetLang("LANG_OPEN_EDIT_MIDAFEN_IFC_IMPORT_CONFIGURATIONS");
+            oChild.Size = new Dimension(800, 600);
+            oChild.CloseCommand = aVM.WindowCloseCommand;
+            aVM.RequestCloseEventHandler += oChild.WindowCloseEventHandler;
+            Functions.CenterWin(oChild);
+            oChild.Show();
+
+            Pointer = new Pointer(6);
+        }
+
+        public override Usual Dispatch(params Usual[] aArgs)
+        {
+            Usual oEvent = aArgs != null && aArgs.Length > 0 ? aArgs[0] : default(Usual);
+
+            // When the application is being deactivated (wParam 0), the focused object is saved
+            // for later. The app object itself is never stored.
+            if (!Empty(oEvent) &&
+                IVarGet(oEvent, "Message") == WM_ACTIVATEAPP &&
+                IVarGet(oEvent, "wParam") == 0)
+            {
+                oLastFocusedObject = GetFocusedObject();
+                if (IsInstanceOfUsual(oLastFocusedObject, "__DocApp"))
+                {
+                    oLastFocusedObject = null;
+                }
+            }
+
+            // The base class dispatches the event first. The welcome window is then re-centred
+            // after a maximize or restore has changed the size.
+            Usual res = base.Dispatch(oEvent);
+            if (!Empty(oEvent) &&
+                IVarGet(oEvent, "Message") == WM_SYSCOMMAND &&
+                !Empty(oWelcomeWindow))
+            {
+                // The low four bits of a WM_SYSCOMMAND wParam are used internally by Windows, so
+                // they are masked off with 0xFFF0 before comparing with SC_ values.
+                uint i = ((uint) IVarGet(oEvent, "wParam") & 0xFFF0);
+                if (i == SC_MAXIMIZE || i == SC_RESTORE)
+                {
+                    // User is resizing our window, so make welcome
+                    // window center of attention.
+                    Functions.CenterWin(oWelcomeWindow);
+                }
+            }
+            
+            return res;
+        }
+
+        public override void OpenArticleViewAdminWindow(params Usual[] aArgs)
+        {
+            new ArticleViewAdminWindow(this, oProject).Show();
+        }
+
+        public override void EditAppPrefs(params Usual[] aArgs)
+        {
+            oOwner.EditAppPrefs(oProject);
+        }
+
+        public override void OpenMainProjectAdmWindow()
+        {
+            var oSettingsWindow = new SettingsWindow(this);
+
+            Functions.CenterWin(oSettingsWindow);
+            oSettingsWindow.Show();
+        }
+
+        public override void IfcDisconnect(params Usual[] aArgs)
+        {
+            try
+            {
+                var aEdmManager = ProjectLibrary.EDMConnectionManager.CreateWithExistingProjectConnection(oProject);
+                aEdmManager.Disconnect();
+            }
+            catch (ApplicationException aE)
+            {
+                if (aE.GetType() == typeof(Library.EdmException) || aE.GetType() == typeof(ProjectLibrary.EdmManagerException))
+                {
+                    Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), aE.Message, this);
+                }
+                else
+                {
+                    // Here the exception is rethrown with "throw aE", which resets its stack
+                    // trace. Close uses plain "throw" instead.
+                    throw aE;
+                }
+            }
+        }
+
+        public override void IfcLogin()
+        {
+            Pointer = new Pointer(5);
+            var aModel = new EDMConnectionViewModel(new View.EDMConnectionView(), oProject);
+            WpfChildWindow aChild = new WpfChildWindow(this, aModel.View) { Caption = Language.Language.GetLang("LANG_CONNECT_IFC") };
+            aModel.RequestCloseEventHandler += aChild.WindowCloseEventHandler;
+            aChild.Size = new Dimension(650, 485);
+            aChild.Show();
+
+            Functions.CenterWin(aChild);
+
+            Pointer = new Pointer(6);
+        }
+
+        public override void OnOpen(params Usual[] aArgs)
+        {
+            ClientWarmUp.Start();
+        }
+
+        public override void IfcOpenRuleWindow(params Usual[] aArgs)
+        {
+            // When no EDM is connected, the login window is opened first. The rule checker opens
+            // only if a connection exists afterwards.
+            if (Empty(oProject.EDM))
+                IfcLogin();
+
+            if (!Empty(oProject.EDM))
+            {
+                IfcRuleCheckerWindow aChecker = new IfcRuleCheckerWindow(this, oProject);
+                Functions.CenterWin(aChecker);
+                aChecker.Show();
+            }
+        }
+
+        public override void OnEdmConnectionDown(string cErrorMsg)
+        {
+            // The connection is torn down before the user is told, so the menu and status state
+            // already show it as disconnected.
+            IfcDisconnect();
+            System.Windows.MessageBox.Show(Language.Language.GetLang("LANG_EDM_CONNECTION_ERROR_REPORT"), Language.Language.GetLang("LANG_ERROR"), MessageBoxButton.OK, MessageBoxImage.Asterisk);
+        }
+
+        public override void OpenSupportVideos(params Usual[] aArgs)
+        {
+            OpenURLFromPreference("support-videos-url");
+        }
+
+        public override bool IfcView 
+            => !Empty(oProject.EDM); 
+
+        public override void Notify(__Symbol sMethod, Usual oObject)
+        {
+            Array gChild;
+
+            // A missing or NIL object is defaulted to null before it is sent to the children.
+            Default(ref oObject, (object)null);
+
+            // This returns early during Close, so no child window is called while the shell is
+            // closing.
+            if (lStopNotify)
+                return;
+
+            gChild = GetAllChildren();
+
+            for (uint x = 1; x <= ALen(gChild); ++x)
+            {
+                Usual lChild = gChild[(int)x - 1];
+                // A WPF child window is a host. The notification goes to its hosted user control,
+                // which is where the handler methods live.
+                if (IsInstanceOfUsual(lChild, "WpfChildWindow"))
+                {
+                    WpfChildWindow oWindow = (WpfChildWindow) lChild;
+                    lChild = oWindow.WpfUserControl;
+                }
+            
+                // Only children that define the method receive it, so each notification symbol is
+                // optional for a window.
+                if (IsMethod(lChild, sMethod))
+                    Send(lChild, sMethod, oObject);
+            }
+        }
+
+        public override void OpenArticleImportFromExcel(params Usual[] aArgs)
+        {
+            new ArticleExcelImporterDialog(this, oProject).Show(3);
+        }
+
+        public override void OpenArticleViewWindow(params Usual[] aArgs)
+        {
+            OpenNewMidafenFFE();
+        }
+
+        public override void OpenSystemDynamicWindowEditor(params Usual[] aArgs)
+        {
+            SetPointerHourGlass();
+            ChildAppWindow aWindow = new FlatDynamicTabWindowEditor(this, oProject, new DynGui.Manager.SystemCacheManager());
+            aWindow.Show();
+
+            SetPointerArrow();
+        }
+
+        public override int GetRoomsViewModel(params Usual[] aArgs)
+        {
+            int hViewModel = (int) new RoomViewWindow(this, oProject).Handle();
+
+            return hViewModel;
+        }
+
+        public override object GetArticleLogViewModel(object oLogWindow, int nArticleId)
+        {
+            object oResult;
+            // Only a positive id loads an article. An id of zero or less opens the log without an
+            // article filter.
+            Article oArticle = nArticleId > 0 ? new Article(nArticleId, Project, null, true) : null;
+
+            // An open log window is ended first, so only one article log exists at a time.
+            if (!Empty(oLogWindow) && !IVarGet(oLogWindow, "WindowClosed"))
+                Send(oLogWindow, "EndWindow");
+            LogViewWindowItem aLog = new LogViewWindowItem((object)null, oProject, "ENUM_LOG_VIEW_TYPE_ARTICLE", oArticle);
+            aLog.Show();
+            oResult = aLog;
+
+            return oResult;
+        }
+
+        public override void OpenRoomNameEditorWin(params Usual[] aArgs)
+        {
+            var window = new RoomNameEditorViewWindow(this, oProject);
+            window.Show();
+        }
+
+        public override ExistingEquipmentView OpenExistingEquipmentWindow(params Usual[] aArgs)
+        {
+            ExistingEquipmentView result;
+            ExistingEquipmentView window = new ExistingEquipmentView(this, Project);
+            window.Show();
+            result = window;
+            return result;
+        }
+
+        public override void OpenIntegretyRuleWindow(params Usual[] aArgs)
+        {
+            new IntegrityRuleListWindow(this, Project).Show();
+        }
+
+        public override void OpenReleaseNotes(params Usual[] aArgs)
+        {
+            OpenURLFromPreference("release-notes-url");
+        }
+
+        public override void ShowReportOptionWindowWithExtraOptions(int nReportId, string cExtraOptions)
+        {
+            SetPointerHourGlass();
+
+            JrxmlReportManager aManager = (JrxmlReportManager) oProject.ReportManager;
+            aManager.RunReportShowDialog(nReportId, cExtraOptions);
+
+            SetPointerArrow();
+        }
+
+        public override void ShowReportOptionWindowWithMethodResult(int nReportId, string cReportLimitType, string cReportLimitValue)
+        {
+            SetPointerHourGlass();
+
+            JrxmlReportManager aManager = (JrxmlReportManager) oProject.ReportManager;
+            aManager.RunReportShowDialog(nReportId, cReportLimitType, cReportLimitValue, cReportLimitValue);
+
+            SetPointerArrow();
+        }
+
+        private void IfcConnectionStatusChangedHandler(IfcConnectionStatusChangedType status)
+        {
+            SetLoginInfo();
+            if (status == IfcConnectionStatusChangedType.IfcConnected)
+            {
+                Notify(new __Symbol("NOTIFYIFCCONNECT"), (object)null);
+            }
+            else if (status == IfcConnectionStatusChangedType.IfcDisconnected)
+            {
+                Notify(new __Symbol("NOTIFYIFCDISCONNECT"), (object)null);
+            }
+            else if (status == IfcConnectionStatusChangedType.IfcReconnected)
+            {
+                // A reconnect is sent as a disconnect followed by a connect, so listeners reset
+                // their state and then load it again.
+                Notify(new __Symbol("NOTIFYIFCDISCONNECT"), (object)null);
+                Notify(new __Symbol("NOTIFYIFCCONNECT"), (object)null);
+            }
+            else if (status == IfcConnectionStatusChangedType.IfcViewerModelUpdated)
+            {
+                Notify(new __Symbol("NOTIFYIFCVIEWERMODELUPDATED"), (object)null);
+            }
+        }
+
+
+        // IMENU METHOD
+
+        public override void OpenArticleOccurrenceDynamicWindowEditor()
+        {
+            SetPointerHourGlass();
+
+            DynamicTabWindowEditor aWindow = new ArticleDynamicTabWindowEditor(this, oProject, new DynGui.Manager.ArticleInstanceCacheManager(Language.Language.GetLang("LANG_ARTICLE_OCCURRENCE")), oProject.VOAppData.ArticleInstanceWindowCache, ElementType.Instance);
+            Functions.CenterWin(aWindow);
+            aWindow.Show();
+
+            SetPointerArrow();
+        }
+
+        public override void OpenHelpDocument(params Usual[] aArgs)
+        {
+            OpenURLFromPreference("userguide-url");
+        }
+        public override object LastFocusedObject => oLastFocusedObject;
+
+        public override Usual MenuInit(params Usual[] aArgs)
+        {
+            Usual oMenuEvent = aArgs != null && aArgs.Length > 0 ? aArgs[0] : default(Usual);
+
+            _Menu oMenu;
+            if (IsInstanceOfUsual(IVarGet(oMenuEvent, "Menu"), "IFCMENU"))
+            {
+                oMenu = (_Menu) IVarGet(oMenuEvent, "Menu");
+                if (!Empty(oProject.EDM))
+                {
+                    // A read-only EDM connection keeps items 1209 and 1322 enabled but disables
+                    // 1319. With no connection, all three are disabled.
+                    if (oProject.EDM.ReadOnly)
+                    {
+                        oMenu.EnableItem(1209);
+                        oMenu.EnableItem(1322);
+                        oMenu.DisableItem(1319);
+                    }
+                    else
+                    {
+                        oMenu.EnableItem(1319);
+                        oMenu.EnableItem(1209);
+                        oMenu.EnableItem(1322);
+                    }
+                }
+                else
+                {
+                    oMenu.DisableItem(1319);
+                    oMenu.DisableItem(1209);
+                    oMenu.DisableItem(1322);
+                }
+            }
+
+            if (IsInstanceOfUsual(IVarGet(oMenuEvent, "Menu"), "LOGANDCHANGELISTMENU"))
+            {
+                oMenu = (_Menu) IVarGet(oMenuEvent, "Menu");
+                ChangeListManager myChangelistManager = (ChangeListManager)oProject.ChangeListManager;
+                // While either kind of session logging is running, both start items (1328 and
+                // 1330) are disabled, so a second session cannot be started. Each stop item is
+                // enabled only for its own kind of logging.
+                if (myChangelistManager.SessionLoggingUsingChangeList ||
+                    myChangelistManager.SessionLoggingUsingLogNote)
+                {
+                    oMenu.DisableItem(1328);
+                    oMenu.DisableItem(1330);
+                }
+                else
+                {
+                    oMenu.EnableItem(1328);
+                    oMenu.EnableItem(1330);
+                }
+
+                if (myChangelistManager.SessionLoggingUsingChangeList)
+                {
+                    oMenu.EnableItem(1329);
+                }
+                else
+                {
+                    oMenu.DisableItem(1329);
+                }
+
+                if (myChangelistManager.SessionLoggingUsingLogNote)
+                {
+                    oMenu.EnableItem(1331);
+                }
+                else
+                {
+                    oMenu.DisableItem(1331);
+                }
+            }
+
+            if (IsInstanceOfUsual(IVarGet(oMenuEvent, "Menu"), "DROFUSMENU"))
+            {
+                oMenu = (_Menu) IVarGet(oMenuEvent, "Menu");
+                //Register/Unregister Archicad
+                if (lAddOnInstallEnabled)
+                {
+                    oMenu.EnableItem(1374);
+                }
+                else
+                {
+                    oMenu.DisableItem(1374);
+                }
+
+                if (lAddOnUninstallEnabled)
+                {
+                    oMenu.EnableItem(1375);
+                }
+                else
+                {
+                    oMenu.DisableItem(1375);
+                }
+            }
+
+            return Usual._NIL;
+        }
+
+        public override void OpenArticleDynamicWindowEditor()
+        {
+            SetPointerHourGlass();
+
+            DynamicTabWindowEditor aWindow = new ArticleDynamicTabWindowEditor(this, oProject, new DynGui.Manager.ArticleTypeCacheManager(oProject.User),oProject.VOAppData.ArticleTypeWindowCache, ElementType.Type);
+            Functions.CenterWin(aWindow);
+            aWindow.Show();
+
+            SetPointerArrow();
+        }
+
+        public override void OpenArticleUpdateFromExcel(params Usual[] aArgs)
+        {
+            new ArticleExcelUpdaterDialog(this, oProject).Show(3);
+        }
+
+        public override void OpenLogWindow(params Usual[] aArgs)
+        {
+            LogViewWindow aLog = new LogViewWindowItem(this, Project);
+            aLog.Show();
+        }
+
+        public override bool WelcomeWindowIsActive { set { lWelcomeWindowIsActive = value; } }
+
+        public override void OpenOldArticleViewWindow(params Usual[] aArgs)
+        {
+            ChildAppWindow oWindow;
+
+            // The flag says a view window already exists. That window is searched for and shown,
+            // so no second instance is created.
+            if (lArticleViewIsActive)
+            {
+                Array gChild = GetAllChildren();
+
+                uint nCount = ALen(gChild);
+                for (uint i = 1; i <= nCount; ++i)
+                {
+                    if (IsInstanceOf(gChild[(int)i -1], "ARTICLEVIEWWINDOW"))
+                    {
+                        oWindow = (ChildAppWindow)gChild[(int) i - 1];
+                        oWindow.Show();
+                        break;
+                    }
+                }
+            }
+            else
+            {
+                SetPointerHourGlass();
+                oWindow = new ArticleViewWindow(this, Project);
+                Functions.CenterWin(oWindow);
+                oWindow.Show();
+                // The flag stays set until the window clears it through ArticleViewIsActive.
+                lArticleViewIsActive = true;
+
+                SetPointerArrow();
+            }
+        }
+
+        public override void OpenRFPTemplateWindow(params Usual[] aArgs)
+        {
+            SetPointerHourGlass();
+            ChildAppWindow aWindow = new RFPTemplateWindow(this, oProject);
+            aWindow.Show();
+
+            SetPointerArrow();
+        }
+
+        public override void OpenFunctionProgramNoParams()
+        {
+            OpenFunctionProgram();
+        }
+
+        public override void OpenReportDynamicWindowEditor(params Usual[] aArgs)
+        {
+            SetPointerHourGlass();
+            DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new DynGui.Manager.ReportCacheManager());
+            aWindow.Show();
+
+            SetPointerArrow();
+        }
+
+        public override void OpenBugView(params Usual[] aArgs)
+        {
+            new ErrorBox(this, "Not implemented").Show();
+        }
+
+        public override void OpenDrawingModule()
+        {
+            Pointer = new Pointer(5);
+            var aModel = new Graph.ViewModel.MainViewModel(oProject);
+            Graph.View.FunctionPlannerControl view = new Graph.View.FunctionPlannerControl();
+            WpfChildWindow oChild = new WpfChildWindow(this, view);
+            oChild.Caption = Language.Language.GetLang("LANG_DRAWING_MODULE");
+            oChild.Size = new Dimension(1000, 600);
+            oChild.CloseCommand = aModel.WindowCloseCommand;
+            view.DataContext = aModel;
+            Functions.CenterWin(oChild);
+            oChild.Show();
+
+            Pointer = new Pointer(6);
+        }
+
+        public override void OpenExistingArticleImportFromExcel(params Usual[] aArgs)
+        {
+            // The existing-equipment window is opened first and given to the importer dialog as
+            // its target.
+            new ExistingArticleExcelImporterDialog(this, oProject, OpenExistingEquipmentWindow()).Show(3);
+        }
+
+        public override void OpenRFPViewFilterWindow(params Usual[] aArgs)
+        {
+            var cacheManager = new DynGui.Manager.RdsCacheManager();
+            var windowCache = oProject.RFPWindowCache;
+            // Unsaved dynamic-GUI changes are offered for saving. The cache is then invalidated
+            // whichever answer the user gives, so the admin window reads fresh data.
+            if (cacheManager.HasAnyChildrenChanged(windowCache))
+            {
+                MessageBoxResult result;
+
+                string lm = "";
+                lm = cacheManager.ConfirmSavingCacheMessage;
+                result = System.Windows.MessageBox.Show(lm, Language.Language.GetLang("LANG_DYNAMIC_GUI_HAS_CHANGED"), MessageBoxButton.YesNo, MessageBoxImage.Question );
+
+                if (result == MessageBoxResult.Yes)
+                {
+                    cacheManager.Save(windowCache, oProject.Connection);
+                }
+
+                cacheManager.InvalidateCache(oProject.VOAppData);
+            }
+
+            new RfpViewAdminWindow(this, oProject).Show();
+        }
+
+        public override void OpenFPDynamicWindowEditor(params Usual[] aArgs)
+        {
+            SetPointerHourGlass();
+            ChildAppWindow aWindow = new FlatDynamicTabWindowEditor(this, oProject, new DynGui.Manager.FunctionProgramCacheManager());
+            aWindow.Show();
+
+            SetPointerArrow();
+        }
+
+        public override void OpenReportViewWindow()
+        {
+            SetPointerHourGlass();
+            ReportViewWindow oWindow = new ReportViewWindow(this, Project);
+            Functions.CenterWin(oWindow);
+            oWindow.Show();
+
+            SetPointerArrow();
+        }
+
+        public override void OpenProductExcelUpdaterDialog()
+        {
+            new ProductExcelUpdaterDialog(this, oProject).Show(3);
+        }
+
+        public override void ReportBug(params Usual[] aArgs)
+        {
+            OpenURLFromPreference("contact-support-url");
+        }
+
+        public override bool OpenIfcFile()
+        {
+            IfcConfiguration oConfiguration = null;
+            string cFileName = "";
+
+
+
+            OpenDialog aOpenDialog = new OpenDialog(this, cFileName);
+            // The first array holds the file patterns and the second holds the names. The second
+            // has one more entry than there are patterns. The last value, 1, selects the first
+            // filter.
+            aOpenDialog.SetFilter(new Usual[]
+                {
+                    new Array
+                        {
+                            "*.ifc",
+                            "*.XML;*.IFCXML"
+                        },
+                    new Array
+                        {
+                            "IFC STEP P21",
+                            "IFC XML",
+                            "IFC XML"
+                        },
+                    1
+                });
+            aOpenDialog.SetStyle(OFN_ALLOWMULTISELECT);
+            aOpenDialog.SetStyle(OFN_HIDEREADONLY);
+
+            if (aOpenDialog.Show())
+            {
+                try
+                {
+                    // An existing EDM connection is closed before a new local model is created.
+                    if (!Empty(oProject.EDM))
+                        IfcDisconnect();
+
+                    Array gFileNames;
+                    // With multiselect on, FileName is an array for several files and a string for
+                    // one. Both cases are turned into an array.
+                    if (IsArray(aOpenDialog.FileName))
+                    {
+                        gFileNames = (Array)aOpenDialog.FileName;
+                    }
+                    else
+                    {
+                        gFileNames = new Array(aOpenDialog.FileName);
+                    }
+
+                    // An empty selection returns false before any connection is made.
+                    if (ALen(gFileNames) < 1)
+                    {
+                        return false;
+                    }
+
+                    Pointer = new Pointer(5);
+                    ProjectLibrary.EDMConnectionManager aEDMConnectionManager = ProjectLibrary.EDMConnectionManager.CreateWithNewConnection(oProject);
+                    var aParameters = new ProjectLibrary.EDMLocalModelConnectionParameters(oProject);
+                    // If the local database cannot be set up, the user is sent to the login
+                    // window. The method still returns true, so callers treat the file step as
+                    // handled.
+                    if (!aEDMConnectionManager.InitializeLocalDatabase(aParameters))
+                    {
+                        Pointer = new Pointer(6);
+                        IfcLogin();
+                        return true;
+                    }
+
+                    //Create and select the new model we want to add the files to
+                    String cModelName = System.IO.Path.GetFileNameWithoutExtension(gFileNames[0]);
+                    cModelName = aEDMConnectionManager.GetValidNameForEDM(cModelName);
+                    // Models with similar names are deleted before the new model is created, so an
+                    // earlier import of the same file is replaced rather than added beside it.
+                    aEDMConnectionManager.DeleteModelsWithSimilarNames(aParameters.TargetWorkSpace, cModelName);
+                    aEDMConnectionManager.CreateModel(aParameters.TargetWorkSpace, cModelName);
+                    aEDMConnectionManager.SetModel(aParameters.TargetWorkSpace, cModelName);
+                    aParameters.SelectModel = cModelName;
+                    // Preferences are saved with the new model selected, before segments are
+                    // added.
+                    aParameters.SavePreferences(oProject);
+
+                    //Add the files to the model in their current order. The IDs created should be ascending in the same order as the inputfiles
+                    for (uint i = 1; i <= ALen(gFileNames); ++i)
+                    {
+                        aEDMConnectionManager.AddSegment(gFileNames[(int)i - 1], aParameters.TargetWorkSpace, cModelName);
+                    }
+                    
+
+                    //Set projects configuration. If the config is still empty open configuration window.
+                    // Issue 136
+                    string cConfigurationName = oProject.ReadRegistryProjectPreference("IfcLastUsedConfiguration");
+                    if (!Empty(cConfigurationName))
+                    {
+                        oConfiguration = IfcConfiguration.GetConfiguration(oProject.Connection, cConfigurationName);
+                    }
+                    // If there is no last-used configuration, or it cannot be found, "BASIC" is
+                    // used.
+                    if (Empty(oConfiguration))
+                    {
+                        //When we don't have a configuration use the default
+                        oConfiguration = IfcConfiguration.GetConfiguration(oProject.Connection, "BASIC");
+                    }
+
+                    aEDMConnectionManager.SetProjectConnection(oConfiguration);
+
+                    Pointer = new Pointer(6);
+
+                    // If even "BASIC" is missing, the login window is opened so a configuration
+                    // can be chosen. Otherwise the viewer model is rebuilt straight away.
+                    if (Empty(oConfiguration))
+                    {
+                        IfcLogin();
+                    }
+                    else
+                    {
+                        aEDMConnectionManager.UpdateViewerModel(true);
+                    }
+
+                    return true;
+                }
+                catch (ApplicationException aE)
+                {
+                    if (aE.GetType() == typeof(Library.EdmException) || aE.GetType() == typeof(ProjectLibrary.EdmManagerException))
+                    {
+                        Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), aE.Message, this);
+                    }
+                    else
+                    {
+                        throw;
+                    }
+                }
+            }
+            return false;
+        }
+
+        public override void OpenPurchaseWindow()
+        {
+            ChildAppWindow oWindow;
+
+            if (lPurchaseViewIsActive)
+            {
+                Array gChild = GetAllChildren();
+
+                uint nCount = ALen(gChild);
+                for (uint i = 1; i <= nCount; ++i)
+                {
+                    if (IsInstanceOf(gChild[(int)i -1], "PURCHASEVIEWWINDOW"))
+                    {
+                        oWindow = (ChildAppWindow)gChild[(int) i - 1];
+                        oWindow.Show();
+                        break;
+                    }
+                }
+            }
+            else
+            {
+                SetPointerHourGlass();
+                oWindow = new PurchaseViewWindow(this, Project) {Size = new Dimension(950, 600)};
+                oWindow.Show();
+
+                lPurchaseViewIsActive = true;
+                SetPointerArrow();
+            }
+        }
+
+        public override void OpenRFPDynamicWindowEditor(params Usual[] aArgs)
+        {
+            SetPointerHourGlass();
+            DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new DynGui.Manager.RdsCacheManager());
+            aWindow.Show();
+
+            SetPointerArrow();
+        }
+
+        public override void OpenRFPZoneFilterWindow(params Usual[] aArgs)
+        {
+            new RfpZoneAdminWindow(oProject.ShellWindow, oProject).Show();
+        }
+
+        public override void OpenRoomImportFromExcel(params Usual[] aArgs)
+        {
+            // Rooms cannot be imported until levels exist, so the dialog is not opened when
+            // LevelNames is empty.
+            if (Empty(IVarGet(oProject.RoomManager, "LevelNames")))
+            {
+                Functions.InformationBox(
+                    Language.Language.GetLang("LANG_NO_LEVELS_DEFINED"),
+                    Language.Language.GetLang("LANG_NO_LEVELS_DEFINED_TEXT"));
+            }
+            else
+                new RoomExcelImporterDialog(this, oProject).Show(3);
+        }
+
+        public override void OpenRoomEquipmentFromExcel(params Usual[] aArgs)
+        {
+            new RoomEquipmentExcelImportDialog(this, oProject).Show(3);
+        }
+
+        public override void OpenStandardRoomImportFromExcel(params Usual[] aArgs)
+        {
+            new StandardRoomExcelImporterDialog(this, oProject).Show(3);
+        }
+
+        public override void OpenStandardRoomEquipmentFromExcel(params Usual[] aArgs)
+        {
+            new StandardRoomEquipmentExcelImportDialog(this, oProject).Show(3);
+        }
+
+        public override void OpenRoomImportDocuments()
+        {
+            new RoomDocumentImporterDialog(this, oProject).Show(3);
+        }
+
+        public override void OpenArticleImportImages()
+        {
+            new ArticleImageImporterDialog(this, oProject).Show(3);
+        }
+
+        public override void OpenSystemAndComponentImportFromExcel()
+        {
+            new SystemAndComponentImporterDialog(this, oProject).Show(3);
+        }
+
+        public override void OpenFinishesImportForRoomFromExcel()
+        {
+            new FinishesForRoomExcelImporterDialog(this, oProject).Show(3);
+        }
+
+        public override void OpenRoomSurfaceTreatementTemplateWindow(params Usual[] aArgs)
+        {
+            SetPointerHourGlass();
+
+            ChildAppWindow oChild = new RoomSurfaceTreatmentTemplateWindow(this, oProject);
+            oChild.Show();
+
+            SetPointerArrow();
+        }
+
+        public override void OpenRoomUpdateFromExcel(params Usual[] aArgs)
+        {
+            new RoomExcelUpdaterDialog(this, oProject).Show(3);
+        }
+
+        public override RoomViewWindow OpenRoomViewWindow()
+        {
+            RoomViewWindow oWindow = null;
+            if (lRoomViewIsActive)
+            {
+                Array gChild = GetAllChildren();
+
+                uint nCount = ALen(gChild);
+                for (uint i = 1; i <= nCount; ++i)
+                {
+                    if (IsInstanceOf(gChild[(int)i - 1], "ROOMVIEWWINDOW"))
+                    {
+                        oWindow = (RoomViewWindow)gChild[(int) i - 1];
+                        oWindow.Show();
+                        break;
+                    }
+                }
+
+                // This returns null if the flag is set but no room view child is found.
+                // OpenFunctionProgram calls methods on the result without checking for null.
+                return oWindow;
+            }
+            else
+            {
+                SetPointerHourGlass();
+                oWindow = new RoomViewWindow(this, Project);
+                Functions.CenterWin(oWindow);
+                oWindow.Show();
+
+                lRoomViewIsActive = true;
+                SetPointerArrow();
+
+                return oWindow;
+            }
+        }
+
+        public override void OpenRSTDynamicWindowEditor(params Usual[] aArgs)
+        {
+            SetPointerHourGlass();
+            DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new DynGui.Manager.FinishesCacheManager());
+            aWindow.Show();
+
+            SetPointerArrow();
+        }
+
+        public override void OpenStandardRoomWindow()
+        {
+            ChildAppWindow oWindow;
+            if (lStandardRoomWindowIsActive)
+            {
+                var gChild = GetAllChildren();
+
+                uint nCount = ALen(gChild);
+                for (uint i = 1; i <= nCount; ++i)
+                {
+                    if (IsInstanceOf(gChild[(int)i - 1], "STANDARDROOMWINDOW"))
+                    {
+                        oWindow = (ChildAppWindow)gChild[(int) i - 1];
+                        oWindow.Show();
+                        break;
+                    }
+                }
+            }
+            else
+            {
+                SetPointerHourGlass();
+                oWindow = new StandardRoomWindow(this, oProject);
+                Functions.CenterWin(oWindow);
+                oWindow.Show();
+
+                lStandardRoomWindowIsActive = true;
+                SetPointerArrow();
+            }
+        }
+
+        public override void SetLoginInfo(params Usual[] aArgs)
+        {
+            string cInfo = "";
+            cInfo = oProject.User.UserName + "@" + ((ProjectBase) oProject).AppData.ServerName + "/" + ((ProjectBase) oProject).AppData.DatabaseName;
+
+            if (!Empty(oProject.EDM))
+            {
+                cInfo += "  IFC: " + oProject.EDM.ConnectionString;
+            }
+
+            // The tabs and trailing spaces pad the text inside the LOGININFO status bar section.
+            cInfo = "\t\t" + cInfo + "      ";
+            if (!Empty(StatusBar))
+            {
+                Send(StatusBar, new __Symbol("SETTEXT"), cInfo, new __Symbol("LOGININFO"));
+            }
+            if (!Empty(oProject.EDM) && !Empty(StatusBar))
+            {
+                var aStatus = oProject.EDM.ViewerModelFileGenerationStatus;
+                // PermanentText is cleared for final states (ready or error), so the transient
+                // TextValue can show. It is set for ongoing states so the progress message stays
+                // visible.
+                if (aStatus == ViewerModelFileGenerationStatus.Ready)
+                {
+                    IVarPut(StatusBar, "PermanentText", "");
+                    IVarPut(StatusBar, "TextValue", Language.Language.GetLang("3D Viewer model ready"));
+                    ShowNotification(Language.Language.GetLang("3D Viewer model ready"));
+                }
+                else if (aStatus == ViewerModelFileGenerationStatus.Error)
+                {
+                    IVarPut(StatusBar, "PermanentText", "");
+                    IVarPut(StatusBar, "TextValue", Language.Language.GetLang("Invalid 3D Viewer model"));
+                }
+                else if (aStatus == ViewerModelFileGenerationStatus.ConversionStarted)
+                {
+                    IVarPut(StatusBar, "PermanentText", Language.Language.GetLang("Generating 3D Viewer model..."));
+                    ShowNotification(Language.Language.GetLang("Generating 3D Viewer model..."));
+                }
+                else if (aStatus == ViewerModelFileGenerationStatus.Busy)
+                {
+                    IVarPut(StatusBar, "PermanentText", Language.Language.GetLang("LANG_DOWNLOADING_3D_DATA"));
+                    ShowNotification(Language.Language.GetLang("LANG_DOWNLOADING_3D_DATA"));
+                }
+                else if (aStatus == ViewerModelFileGenerationStatus.Checking)
+                {
+                    IVarPut(StatusBar, "PermanentText", Language.Language.GetLang("Checking 3D model"));
+                }
+            }
+
+            // Pending window messages are processed so the status bar updates at once, even during
+            // long operations.
+            ApplicationExec(1);
+        }
+
+        public override void OpenSupplierWindow(params Usual[] aArgs)
+        {
+            ChildAppWindow oWindow;
+            if (lSupplierViewIsActive)
+            {
+                Array gChild = GetAllChildren();
+
+                uint nCount = ALen(gChild);
+                for (uint i = 1; i <= nCount; ++i)
+                {
+                    if (IsInstanceOf(gChild[(int)i - 1], "SUPPLIERVIEWWINDOW"))
+                    {
+                        oWindow = (ChildAppWindow)gChild[(int) i - 1];
+                        oWindow.Show();
+                        break;
+                    }
+                }
+            }
+            else
+            {
+                SetPointerHourGlass();
+                oWindow = new SupplierViewWindow(this, Project);
+                oWindow.Show();
+
+                lSupplierViewIsActive = true;
+                SetPointerArrow();
+            }
+        }
+
+        public override void OpenTdbTypeViewTypesEditor(params Usual[] aArgs)
+        {
+            new TdbTypeViewAdminWindow(this, oProject).Show();
+        }
+
+        public override void OpenTdbUserViewTypesEditor(params Usual[] aArgs)
+        {
+            new TdbUserViewAdminWindow(this, oProject).Show();
+        }
+
+
+        public override void OpenTenderDynamicWindowEditor(params Usual[] aArgs)
+        {
+            SetPointerHourGlass();
+            DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new DynGui.Manager.PurchaseAndConsignationCacheManager());
+            aWindow.Show();
+
+            SetPointerArrow();
+        }
+
+        public override void OpenMIDAFEN(params Usual[] aArgs)
+        {
+            new TdbViewWindow(this, oProject).Show();
+        }
+
+        public override void OpenNewMidafenFFE(params Usual[] aArgs)
+        {
+            SetPointerHourGlass();
+            var viewModel = MidafenViewModel.GetInstance(oProject);
+            viewModel.Perspectives.ShowPerspective(Desktop.Common.Perspective.PerspectiveTypes.Details);
+            viewModel.View.Show();
+            viewModel.View.BringToFront();
+            SetPointerArrow();
+        }
+
+        public override void OpenNewMidafenDocuments(params Usual[] aArgs)
+        {
+            var viewModel = MidafenViewModel.GetInstance(oProject);
+            viewModel.Perspectives.ShowPerspective(Desktop.Common.Perspective.PerspectiveTypes.Documents);
+            viewModel.View.Show();
+            viewModel.View.BringToFront();
+        }
+
+        public override void OpenNewMidafenCompanies(params Usual[] aArgs)
+        {
+            var viewModel = MidafenViewModel.GetInstance(oProject);
+            viewModel.Perspectives.ShowPerspective(Desktop.Common.Perspective.PerspectiveTypes.Companies);
+            viewModel.View.Show();
+            viewModel.View.BringToFront();
+        }
+
+        public override void OpenNewMidafenDataSource(params Usual[] aArgs)
+        {
+            OpenExcelConfigWindow(-1, null);
+        }
+
+        public override void OpenExcelConfigWindow(int nExportId, Action oCloseAction)
+        {
+            var view = new SYVARO.ExcelExport.Views.ExcelExportDialogView();
+            var viewModel = new SYVARO.ExcelExport.ViewModels.ExcelExportDialogViewModel(view, nExportId);
+            WpfChildWindow oChild = new WpfChildWindow(this, view);
+            oChild.Caption = Language.Language.GetLang("LANG_EXCEL_REPORTS");
+            oChild.Size = new Dimension(800, 600);
+            oChild.CloseAction = oCloseAction;
+            Functions.CenterWin(oChild);
+            oChild.Show();
+        }
+
+
+        public override void OpenNewMidafenSystems(params Usual[] aArgs)
+        {
+            var viewModel = MidafenViewModel.GetInstance(oProject);
+            viewModel.Perspectives.ShowPerspective(Desktop.Common.Perspective.PerspectiveTypes.Systems);
+            viewModel.View.Show();
+            viewModel.View.BringToFront();
+        }
+
+        public override void OpenMidafenDynamicWindowEditor(params Usual[] aArgs)
+        {
+            SetPointerHourGlass();
+            ChildAppWindow oWindow = new FlatDynamicTabWindowEditor(this, oProject, new DynGui.Manager.MidafenCacheManager());
+            oWindow.Show();
+
+            SetPointerArrow();
+        }
+
+        public override void OpenWelcomeWindow(params Usual[] aArgs)
+        {
+            var model = new WelcomeWindowViewModel(oProject, this);
+            var view = new View.WelcomeWindow { DataContext = model };
+
+            WpfChildWindow oChild = new WpfChildWindow(this, view);
+            oChild.Caption = Language.Language.GetLang("LANG_WELCOME") + " " + oProject.Constructor + " - " + oProject.Name;
+            oChild.Size = new Dimension(650, 485);
+            oChild.Show();
+            Functions.CenterWin(oChild);
+        }
+
+        public override Usual Resize(params Usual[] aArgs)
+        {
+            Usual oResizeEvent = aArgs != null && aArgs.Length > 0 ? aArgs[0] : default(Usual);
+
+            base.Resize(oResizeEvent);
+
+            if (!Empty(oWelcomeWindow))
+            {
+                Functions.CenterWin(oWelcomeWindow);
+            }
+
+            return Usual._NIL;
+        }
+
+        public override Project Project => oProject;
+
+        public override bool PurchaseViewIsActive { set { lPurchaseViewIsActive = value; } }
+
+        public override Usual QueryClose(params Usual[] aArgs)
+        {
+            // When the database connection has already dropped, the window closes without asking.
+            // A null connection still goes through the exit confirmation.
+            if (!Empty(oProject.Connection) && !oProject.Connection.Connected)
+                return true;
+            else
+            {
+                if (oProject.AppData.GetPreferenceValueAsLogic("NoConfirmOnExit"))
+                    return true;
+                else
+                {
+                    if (Functions.YesNoBox(Language.Language.GetLang("LANG_QUIT"), Language.Language.GetLang("LANG_LONG_QUIT"), this))
+                        return true;
+                    else
+                        return false;
+                }
+            }
+        }
+
+        public override bool RoomViewIsActive
+        {
+            get { return lRoomViewIsActive; }
+            set { lRoomViewIsActive = value; }
+        }
+
+        public override void SaveIfcModel(params Usual[] aArgs)
+        {
+            SaveAsDialog aSaveAsDialog;
+            string lFileName = "";
+
+            if (Empty(oProject.EDM))
+                return;
+
+            var aEdmManager = ProjectLibrary.EDMConnectionManager.CreateWithExistingProjectConnection(oProject);
+
+            aSaveAsDialog = new SaveAsDialog(this, lFileName);
+            aSaveAsDialog.SetFilter(new Usual[]
+                {
+                    new Array
+                        {
+                            "*.ifc",
+                            "*.XML;*.IFCXML"
+                        },
+                    new Array
+                        {
+                            "IFC STEP P21",
+                            "IFC XML",
+                            "IFC XML"
+                        },
+                    1
+                });
+
+            // When the save dialog is cancelled, lFileName stays empty and nothing is downloaded.
+            bool lXmlSpeficied = false;
+            if (aSaveAsDialog.Show())
+            {
+                lFileName = aSaveAsDialog.FileName;
+                if (aSaveAsDialog.FilterIndex == 1)
+                {
+                    // At only checks that ".ifc" appears somewhere in the name. A name such as
+                    // "a.ifc.bak" is left as it is.
+                    if (At(".ifc", lFileName) == 0)
+                        lFileName += ".ifc";
+                }
+                else
+                {
+                    if (At(".xml", lFileName) == 0)
+                        lFileName += ".xml";
+                    lXmlSpeficied = true;
+                }
+            }
+
+            if (!Empty(lFileName))
+            {
+                oPointer = new Pointer(5);
+                try
+                {
+                    aEdmManager.DownloadModelAsFile(lFileName, lXmlSpeficied, true);
+                }
+                catch (ApplicationException aE)
+                {
+                    if (aE.GetType() == typeof(Library.EdmException) || aE.GetType() == typeof(ProjectLibrary.EdmManagerException))
+                    {
+                        Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), aE.Message, this);
+                    }
+                    else
+                    {
+                        throw;
+                    }
+                }
+                finally
+                {
+                    // The pointer is restored in finally, so a rethrown exception does not leave
+                    // the hourglass showing.
+                    oPointer = new Pointer(6);
+                }
+            }
+        }
+
+        public override void RevitDeregistration()
+        {
+            String RevitInstallerDll = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\\\RevitPluginInstaller.dll";
+            
+            if (!System.IO.File.Exists(RevitInstallerDll))
+            {
+                Trace.WriteLine("Revit Deregistration: FAILED. File does not exist");
+                return;
+            }
+
+            try
+            {
+                // The installer DLL is loaded by path at run time, and Uninstall is called as a
+                // static method with no arguments.
+                Assembly myAss = Assembly.LoadFile(RevitInstallerDll);
+                Type myType = myAss.GetType("Torvoza.Galtenix.RevitPluginInstaller", false, true);
+
+                String ResultMessage = "";
+                ResultMessage = (String)myType.InvokeMember("Uninstall", BindingFlags.InvokeMethod, null, myType, (Object[])System.Array.CreateInstance(typeof(System.Object), 0));
+
+                if (!Empty(ResultMessage))
+                {
+                    Functions.InformationBox("Plugin uninstallation", ResultMessage);
+                }
+            }
+            catch (Exception excp)
+            {
+                string uninstallError = "";
+
+                // Reflection wraps errors thrown by the target in TargetInvocationException, so
+                // the inner message is shown when there is one.
+                if (!Empty(excp.InnerException))
+                {
+                    uninstallError = excp.InnerException.Message;
+                }
+                else
+                {
+                    uninstallError = excp.Message;
+                }
+
+                new ErrorBox(Usual._NIL, "Revit registration failed: " + uninstallError).Show();
+            }
+        }
+
+        public override unsafe void ShowNotification(string text)
+        {
+            if (Empty(oNotifyIcon))
+                oNotifyIcon = new NotifyIcon();
+            // The icon is hidden and then shown again around the icon change, so the new icon is
+            // used before the balloon appears.
+            oNotifyIcon.Visible = false;
+            oNotifyIcon.Icon = System.Drawing.Icon.FromHandle((IntPtr) new ICONROFUS().Handle());
+            oNotifyIcon.Visible = true;
+
+            // The balloon asks for a 5000 ms display time and has an empty title.
+            oNotifyIcon.ShowBalloonTip(5000, "", text, ToolTipIcon.Info);
+        }
+
+        public override void SetPointerArrow(params Usual[] aArgs)
+        {
+            Pointer = new Pointer(6);
+        }
+
+        public override void StartSessionLogChangeList(params Usual[] aArgs)
+        {
+            ChangeListManager aChangeListManager = (ChangeListManager)oProject.ChangeListManager;
+            if (aChangeListManager.BeginLogToSessionChangeList(false, this))
+            { 
+                Functions.InformationBox(
+                    Language.Language.GetLang("LANG_WARNING"),
+                    Language.Language.GetLang("LANG_WARN_USE_OF_SESSION_LOG"),
+                    this);
+            }
+        }
+
+        public override void SetPointerHourGlass(params Usual[] aArgs)
+        {
+            Pointer = new Pointer(5);
+        }
+
+        public override bool StandardRoomWindowIsActive { set { lStandardRoomWindowIsActive = value; } }
+
+        public override void StopSessionLogChangeList(params Usual[] aArgs)
+        {
+            ChangeListManager aChangeListManager = (ChangeListManager)oProject.ChangeListManager;
+            aChangeListManager.CommitLogToSessionChangeList();
+        }
+
+        public override void StopSessionLogWithNote(params Usual[] aArgs)
+        {
+            ChangeListManager aChangeListManager = (ChangeListManager)oProject.ChangeListManager;
+            aChangeListManager.CommitLogToSessionChangeList();
+        }
+
+        public override bool SupplierViewIsActive { set { lSupplierViewIsActive = value; } }
+
+        public override bool SwitchIfcView(Vulcan.VO.Window oSender)
+        {
+            Notify(new __Symbol("SWITCHIFCVIEW"), oSender);
+            return IfcView;
+        }
+
+        public override void WindowCascade(params Usual[] aArgs)
+        {
+            Arrange(1);
+        }
+
+        public override void WindowTile(params Usual[] aArgs)
+        {
+            Arrange(2);
+        }
+
+        public override void OpenFunctionProgram()
+        {
+            RoomViewWindow aViewWindow = OpenRoomViewWindow();
+            aViewWindow.ShowFunctionProgram();
+        }
+
+        public override void OpenFunctionProgram(AbstractRoomLevel oRoomLevel)
+        {
+            RoomViewWindow aViewWindow = OpenRoomViewWindow();
+            aViewWindow.ShowFunctionProgram(oRoomLevel);
+        }
+
+        public override void OpenRFPWindow(AbstractRoom oRoom)
+        {
+            var pManager = (RoomManager) oProject.RoomManager;
+            pManager.EditRFP(oRoom, null, false);
+        }
+
+        public override void OpenArticleWindow(Article oArticle)
+        {
+            var pManager = (ArticleManager) oProject.ArticleManager;
+            pManager.OpenArticle(oArticle, null);
+        }
+
+        public override void ArchiCadRegistration()
+        {
+            if (oAddOnInstaller == null)
+                return;
+
+            // Add-ons are changed only when ArchiCAD is confirmed not running, and this check
+            // applies only when some add-on is already installed.
+            if (oAddOnInstaller.AnyAddOnInstalled() && !Installer.EnsureArchiCADNotRunning())
+                return;
+
+            oAddOnInstaller.Register();
+
+            // Both menu flags are worked out again after registration, so MenuInit shows the new
+            // install state.
+            lAddOnInstallEnabled = !oAddOnInstaller.AllAddOnInstalledAndUpToDate();
+            lAddOnUninstallEnabled = oAddOnInstaller.AnyAddOnInstalled();
+        }
+
+        public override void ArchiCadUninstallation()
+        {
+            if (oAddOnInstaller == null)
+                return;
+
+            if (oAddOnInstaller.AnyAddOnInstalled() && !Installer.EnsureArchiCADNotRunning())
+                return;
+
+            oAddOnInstaller.UnRegister();
+
+            lAddOnInstallEnabled = !oAddOnInstaller.AllAddOnInstalledAndUpToDate();
+            lAddOnUninstallEnabled = oAddOnInstaller.AnyAddOnInstalled();
+        }
+
+        public override void PerformGarbageCollection()
+        {
+            Pointer = new Pointer(5);
+
+            // Collect, wait for finalizers, then collect again: the second pass frees objects that
+            // were only released once their finalizers ran.
+            System.GC.Collect();
+            System.GC.WaitForPendingFinalizers();
+            System.GC.Collect();
+            System.GC.WaitForPendingFinalizers();
+
+            Pointer = new Pointer(6);
+        }
+
+        /// <summary>
+        /// This block matches an item whose Number equals the given project number. AScan uses it
+        /// in RefreshSettings.
+        /// </summary>
+        private sealed class ProjectNumberBlock : Codeblock
+        {
+            private readonly string cNumber;
+
+            internal ProjectNumberBlock(string cNumber) : base(1)
+            {
+                this.cNumber = cNumber;
+            }
+
+            public override Usual Eval(params Usual[] aArgs)
+            {
+                Usual oItem = _BlockArg(aArgs, 0);
+                return IVarGet(oItem, "Number") == cNumber;
+            }
+        }
+    }
+}

@@ -1,0 +1,132 @@
+namespace Torvoza.Galtenix
+{
+using Classes;
+using Library;
+using Vo.ProjectLibrary;
+using Vo.Library;
+using Vulcan;
+
+/// <summary>
+/// Lists the purchase occurrences of a room or an offered article and can reload the paired article
+/// window.
+/// </summary>
+public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow  
+{
+
+	#region Fields....
+	protected PurchaseArticleOccurrenceWindow oArticleWin;
+	#endregion
+
+    public override void OpenRoomArticleQuantityWindow(params Vulcan.__Usual[] a)
+    {
+		PurchaseOccurrence oOcc = (PurchaseOccurrence)this.GetSelectedDBRecord();
+		if (!VulcanRTFuncs.Functions.Empty(oOcc) && !VulcanRTFuncs.Functions.Empty(oOcc.Room))
+		{
+			// The room is loaded before the quantity window opens, so the window shows its current
+			// data.
+			oOcc.Room.Load(null);
+			RoomManager oRoomManager = (RoomManager)this.oProject.RoomManager;
+			oRoomManager.OpenRoomArticleQuantityWindow(oOcc.Room, this, oOcc.ListType, false);
+		}
+    }
+
+    public override Vulcan.__Array GetOccurrenceObjectsFromItem(Classes.DBItem oItem)
+    {
+		Vulcan.__Array aOccurrences;
+		// Anything that is not a ROOM is cast to OfferedArticle; other item types fail on the
+		// cast.
+		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ROOM"))
+		{
+			Room oRoom=(Room)oItem;
+			aOccurrences = oRoom.Occurrences;
+		}
+		else
+		{
+			OfferedArticle oOfferedArticle=(OfferedArticle)oItem;
+			aOccurrences = oOfferedArticle.Occurrences;
+		}
+		return aOccurrences;
+    }
+	
+	#region Accesses/Assigns....
+	public override PurchaseArticleOccurrenceWindow ArticleWin
+	{
+		set
+		{
+			this.oArticleWin = value;
+		}
+	}
+	#endregion
+
+    public override void Delete(params Vulcan.__Usual[] a)
+    {
+		base.Delete();
+		// Once the last occurrence is deleted, the owner reloads if it supports RELOAD.
+		if (this.Empty)
+		{
+			if (VulcanRTFuncs.Functions.IsMethod(this.Owner, "RELOAD"))
+			{
+				VulcanRTFuncs.Functions.Send(this.Owner, "RELOAD");
+			}
+		}
+    }
+
+    public override bool Load(Classes.DBItem oItem, bool lForceReload)
+    {
+		this.Pointer = new Vulcan.VO.Pointer(5);
+		// A null item clears the list, keeps the previous oItem and still returns true.
+		if (oItem == null)
+		{
+			this.aItems = new Vulcan.__Array();
+			RefreshListView();
+			this.Pointer = new Vulcan.VO.Pointer(6);
+			return true;
+		}
+		else
+		{
+			this.oItem = oItem;
+			this.aItems = GetOccurrenceObjectsFromItem(oItem);
+			RefreshListView();
+			this.Pointer = new Vulcan.VO.Pointer(6);
+			return true;
+		}
+    }
+
+    public override void ShowLog(params Vulcan.__Usual[] a)
+    {
+		if (VulcanRTFuncs.Functions.Empty((PurchaseOccurrence)this.GetSelectedDBRecord()))
+		{
+			return;
+		}
+		Vo.ProjectLibrary.LogViewWindowItem oWin = 
+			new Vo.ProjectLibrary.LogViewWindowItem(this.oProject.ShellWindow, this.oProject, "ENUM_LOG_VIEW_TYPE_PURCHASE_OCCURRENCE", this.GetSelectedDBRecord());
+		oWin.Show();
+    }
+
+    public override void OpenPurchaseSummaryOccurrenceWindow(params Vulcan.__Usual[] a)
+    {
+		PurchaseRoomSummaryOccurrenceWindow oWin;
+		Occurrence oOccurrence = (Occurrence)this.GetSelectedDBRecord();
+		if (!VulcanRTFuncs.Functions.Empty(oOccurrence))
+		{
+			this.Pointer = new Vulcan.VO.Pointer(5);
+			oWin = new PurchaseRoomSummaryOccurrenceWindow(this.oProject.ShellWindow, this.oProject);
+			oWin.Size = new Vulcan.VO.Dimension(920, 400);
+
+			// The summary shows the item the selected occurrence occurs in, not just that
+			// occurrence.
+			oWin.Load(oOccurrence.OccursIn, false);
+			oWin.Show();
+			this.Pointer = new Vulcan.VO.Pointer(6);
+		}
+    }
+
+    public override void UpdateAggregated(params Vulcan.__Usual[] a)
+    {
+		// oArticleWin must have been set through ArticleWin before this runs.
+		this.oArticleWin.ReloadSelectedItem();
+    }
+
+} // PurchaseOccurrenceInRoomWindow
+
+} // Torvoza.Galtenix

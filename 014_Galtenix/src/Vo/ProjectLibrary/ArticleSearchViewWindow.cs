@@ -1,0 +1,51 @@
+using Vulcan;
+using Vulcan.IO;
+using Vulcan.VO;
+using VulcanRTFuncs;
+using Torvoza.Galtenix.Classes;
+using Library;
+using Torvoza.Galtenix.Language;
+
+namespace Vo.ProjectLibrary
+{
+	/// <summary>
+	/// Search window for products, with the product's own attributes followed by the specification
+	/// and placement searches.
+	/// </summary>
+	public class ArticleSearchViewWindow : AbstractSearchViewWindow
+	{
+		// Fields
+		
+		private bool lShowPurchaseData;
+		
+		// Methods
+		[ClipperCallingConvention]
+		public override void BuildSearchFields(params __Usual[] args)
+		{
+			ArticleManager oManager = (ArticleManager) oProject.@ArticleManager;
+			aSearchFields = new __Array(new __Usual[0]);
+			VulcanRTFuncs.Functions.AAdd(aSearchFields, (__Usual) new Torvoza.Galtenix.Classes.SearchSeparatorAttribute(new __Usual[0]));
+			// The purchase data filter is switched on only while the attribute list is read and
+			// then reset, so other users of the manager see it off.
+			oManager.@FilterPurchaseData = lShowPurchaseData;
+			__Array aArticleAttribs = oManager.@SearchAttribs();
+			oManager.@FilterPurchaseData = false;
+			global::Library.Functions.AAppend(aSearchFields, aArticleAttribs);
+			VulcanRTFuncs.Functions.AAdd(aSearchFields, (__Usual) new Torvoza.Galtenix.Classes.SearchSeparatorAttribute(new __Usual[0]));
+			VulcanRTFuncs.Functions.AAdd(aSearchFields, (__Usual) new Torvoza.Galtenix.Classes.ArticleSpecSearchAttribute(new __Usual[2]
+			{
+				(__Usual) oProject,
+				(__Usual) Torvoza.Galtenix.Language.Language.GetLang("LANG_CHOOSE_ARTICLE_SPESIFICATION")
+			}));
+			// The two column names tell the placement search which outer column to match and which
+			// placement version column to select, here both product ids.
+			VulcanRTFuncs.Functions.AAdd(aSearchFields, (__Usual) new Torvoza.Galtenix.Classes.OccurrenceSpecSearchAttribute(new __Usual[4]
+			{
+				(__Usual) oProject,
+				(__Usual) Torvoza.Galtenix.Language.Language.GetLang("LANG_CHOOSE_OCCURRENCE_SPECIFICATION"),
+				(__Usual) "a.article_id",
+				(__Usual) "article_id"
+			}));
+		}
+	}
+}

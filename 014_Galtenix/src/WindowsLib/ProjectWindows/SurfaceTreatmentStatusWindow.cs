@@ -1,0 +1,214 @@
+using System.ServiceModel;
+using System.Windows.Forms.Integration;
+using Vulcan.VO;
+using Vulcan.Internal;
+using System.Runtime.InteropServices;
+using Vo.ProjectLibrary;
+using Vo.Library;
+using Controls = Torvoza.Galtenix.Frontend.Controls;
+using Language = Torvoza.Galtenix.Language.Language;
+using Torvoza.Galtenix.Library;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Domain.Common;
+using Torvoza.Galtenix.Domain.Model;
+using Vulcan;
+namespace WindowsLib.ProjectWindows
+{
+	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
+	public class SurfaceTreatmentStatusWindow : TabDialogPage
+	{
+		public InfoWindowDrawer oInfoWindow;
+		[ClipperCallingConvention(new string[] { })]
+		public override void DrawControls(params __Usual[] _)
+		{
+			base.DrawControls();
+			this.oInfoWindow = new InfoWindowDrawer((__Usual) this, (__Usual) new Point((__Usual) 0, (__Usual) 0), (__Usual) true);
+		}
+
+		/// <summary>
+		/// Always reports success; this page loads nothing from the field data manager.
+		/// </summary>
+		public override bool Load(FieldDataManager oFieldDataManager, bool lForceReload)
+		{
+			bool lReturn = true;
+			return lReturn;
+		}
+
+	}
+
+	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
+	public class SurfaceTreatmentWindow : NextPrevSplitWindow
+	{
+		protected AbstractRoom oRoom;
+		protected RoomManager oRoomManager;
+		protected SurfaceTreatmentFlatWindow oFlatWindow;
+		[ClipperCallingConvention(new string[] { })]
+		public override void AddDynamicField(params __Usual[] _)
+		{
+			this.oFlatWindow.AddGroupElements((__Usual) 0);
+		}
+
+		public override bool FillDataSavingFirst(__Usual xIn)
+		{
+			AbstractRoom oRoom = null;
+			// The input can be a numeric id, a room, or a model space; any other type leaves oRoom
+			// empty and the method returns false without loading.
+			if (VulcanRTFuncs.Functions.IsNumeric(xIn))
+			{
+				// CreateDbItemFromId here always returns null, so an id on this class always ends
+				// in the empty branch and returns false.
+				oRoom = this.CreateDbItemFromId((int) xIn);
+			}
+			else if (VulcanRTFuncs.Functions.IsInstanceOf(__Usual.ToObject(xIn), "ABSTRACTROOM"))
+			{
+				oRoom = (AbstractRoom) __Usual.ToObject(xIn);
+			}
+			else if (VulcanRTFuncs.Functions.IsInstanceOf(__Usual.ToObject(xIn), "IFCSPACE"))
+			{
+				IfcSpace oIfcSpace = (IfcSpace) __Usual.ToObject(xIn);
+				// A model space with no linked room is treated the same as an unrecognised input.
+				if (!VulcanRTFuncs.Functions.Empty((__Usual) (object) oIfcSpace.Room))
+				{
+					oRoom = oIfcSpace.Room;
+				}
+			}
+			bool _tmp15 = default(bool);
+			if (VulcanRTFuncs.Functions.Empty((__Usual) (object) oRoom))
+			{
+				_tmp15 = false;
+			}
+			else
+			{
+				// A resolved room is always loaded with the save-first flag set.
+				_tmp15 = this.Load((DBItem) oRoom, true);
+			}
+			return _tmp15;
+		}
+
+		public override bool Load(DBItem oRoom, bool lSaveFirst)
+		{
+			this.oRoom = (AbstractRoom) oRoom;
+			this.Caption = (__Usual) (Language.GetLang("LANG_ROOM_SURFACE_TREATMENT")+": "+this.oRoom.RoomFunctionNumber);
+			bool _tmp9 = default(bool);
+			// Room and caption are set before the flat window loads, so they change even when its
+			// load returns false.
+			bool lReturn = this.oFlatWindow.Load((DBItem) this.oRoom, lSaveFirst);
+			// Runs after the load so the toolbar state reflects the newly loaded room.
+			this.DisableEnableToolBarItems();
+			_tmp9 = lReturn;
+			return _tmp9;
+		}
+
+		[ClipperCallingConvention(new string[] { })]
+		public override void Copy(params __Usual[] _)
+		{
+			this.oRoomManager.CopyRoomSurfaceTreatmentTo((AbstractRoom) this.oRoom);
+		}
+
+		public override AbstractRoom Room
+		{
+			get
+			{
+				AbstractRoom _tmp2 = this.oRoom;
+				return _tmp2;
+			}
+		}
+
+		[ClipperCallingConvention(new string[] { })]
+		public override void CopyFrom(params __Usual[] _)
+		{
+			if (this.oRoomManager.CopyRoomSurfaceTreatmentFrom((AbstractRoom) this.oRoom))
+			{
+				// Reloads without saving first, so the copied finishes shown come from the room
+				// rather than overwriting it with the old edits.
+				this.Load((DBItem) this.oRoom, false);
+			}
+		}
+
+		public override AbstractRoom CreateDbItemFromId(int nId)
+		{
+			AbstractRoom _tmp2 = null;
+			return _tmp2;
+		}
+
+		[ClipperCallingConvention(new string[] { "oEvent" })]
+		public override __Usual QueryClose(params __Usual[] _)
+		{
+			// oEvent is optional; with no argument the default value is passed on.
+			__Usual oEvent = (_ != null && _.Length>=1 ? _[0] : default(__Usual));
+			__Usual _tmp19 = default(__Usual);
+			// The flat window alone decides whether closing may go ahead.
+			__Usual lReturn = this.oFlatWindow.QueryClose(oEvent);
+			_tmp19 = lReturn;
+			return _tmp19;
+		}
+
+		[ClipperCallingConvention(new string[] { })]
+		public override void ShowRoomLogWindow(params __Usual[] _)
+		{
+			this.oRoomManager.ShowRoomLog((AbstractRoom) this.oRoom);
+		}
+
+		[ClipperCallingConvention(new string[] { })]
+		public override void ShowRoomSurfaceTreatmentLogWindow(params __Usual[] _)
+		{
+			this.oRoomManager.ShowRoomSurfaceTreatmentLog((AbstractRoom) this.oRoom);
+		}
+
+	}
+
+	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
+	public class IfcCompareLevelItem : IfcInfoLevelItem
+	{
+		public override __Array Items
+		{
+			get
+			{
+				__Array _tmp14 = new __Array();
+				return _tmp14;
+			}
+		}
+
+		public override string TypeText
+		{
+			get
+			{
+				string _tmp2 = Language.GetLang("LANG_IFC_COMPARE_DB_AND_MODEL");
+				return _tmp2;
+			}
+		}
+
+	}
+
+	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
+	public class IfcInfoLevelItem : LevelItem
+	{
+		public override string Label
+		{
+			get
+			{
+				string _tmp2 = this.cName;
+				return _tmp2;
+			}
+		}
+
+		/// <summary>
+		/// Load and Save always return false for these items.
+		/// </summary>
+		public override bool Load(SQLQuery oQuery)
+		{
+			bool _tmp2 = default(bool);
+			_tmp2 = false;
+			return _tmp2;
+		}
+
+		public override bool Save()
+		{
+			bool _tmp2 = default(bool);
+			_tmp2 = false;
+			return _tmp2;
+		}
+
+	}
+
+}

@@ -1,0 +1,7 @@
+namespace Torvoza.Galtenix.ArchiCAD.Dialogs
+{
+    public interface IItemToFavoriteDialogService
+    {
+        bool ShowItemToFavoriteDialog();
+    }
+}

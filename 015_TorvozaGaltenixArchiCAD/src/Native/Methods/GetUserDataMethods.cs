@@ -1,0 +1,3 @@
+namespace Torvoza.Galtenix.ArchiCAD.Native.Methods
+{
+}

@@ -1,0 +1,5 @@
+using Torvoza.Galtenix.ArchiCAD.Classes;
+
+namespace Torvoza.Galtenix.ArchiCAD.Native.Methods
+{
+}

@@ -1,0 +1,28 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Torvoza.Galtenix.ArchiCAD
+{
+    /// <summary>
+    /// Values are fixed numbers passed to the host, so they must not be renumbered.
+    /// </summary>
+    public enum GetZoneOption
+    {
+        AllInProject = 1,
+        CurrentFloor = 2,
+        Selected = 3
+    }
+
+    public interface ICanOpenModelEquipment
+    {
+        bool OpenModelEquipment(GetZoneOption option);
+    }
+}
+
+namespace Torvoza.Galtenix.ArchiCAD.Native.Methods
+{
+    /// <summary>
+    /// Returns the equipment panel as a WPF control created by the host call.
+    /// </summary>
+    public delegate bool OpenModelEquipmentDelegate(out UserControl userControl, out ErrorDescription errDescPtr);
+}

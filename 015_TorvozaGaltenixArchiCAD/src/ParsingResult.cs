@@ -1,0 +1,11 @@
+namespace Torvoza.Galtenix.ArchiCAD
+{
+	/// <summary>
+	/// Pairs a parsed value with the input it came from.
+	/// </summary>
+	internal struct ParsingResult<TOrigin, TResult>
+	{
+		public TOrigin Source { get; set; }
+		public TResult Parsed { get; set; }
+	}
+}

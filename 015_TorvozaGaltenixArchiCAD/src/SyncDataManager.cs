@@ -1,0 +1,36 @@
+using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
+using Integration.Concepts;
+using Integration.Concepts.Syncing;
+using Torvoza.Galtenix.Classes;
+using Domain;
+using System.Collections.Generic;
+using Torvoza.Galtenix.Addins;
+using Integration.Desktop;
+using Torvoza.Galtenix.ArchiCAD.Classes;
+
+namespace Torvoza.Galtenix.ArchiCAD
+{
+	/// <summary>
+	/// Syncs one occurrence with its model objects and hands back the collected results.
+	/// </summary>
+	public class SyncDataManager : ICanSyncData<Occurrence, ACObjectItem>
+	{
+		private readonly SyncManagerBase<ACObjectItem, Occurrence> syncManager;
+		private readonly bool updateDbItemData;
+
+		public SyncDataManager(SyncManagerBase<ACObjectItem, Occurrence> syncManager, bool updateDbItemData)
+		{
+			this.syncManager = syncManager;
+			this.updateDbItemData = updateDbItemData;
+		}
+
+		public SyncDataResultContainer SyncData(Occurrence dbItem, IEnumerable<ACObjectItem> modelItems, IEnumerable<IAttributeConfigurationElement> configurationElements = null)
+		{
+			var resultCollector = new SyncDataResultContainer();
+			// Warnings are not ignored and model items are deleted without asking; every outcome
+			// ends up in the collector.
+			syncManager.SyncItemData(dbItem, null, modelItems, updateDbItemData: updateDbItemData, ignoreWarnings: false, confirmModelItemDelete: false, resultCollector: resultCollector, configurationElements: configurationElements);
+			return resultCollector;
+		}
+	}
+}

@@ -1,0 +1,29 @@
+using Integration.Components.Events.Occurrences;
+using Torvoza.Galtenix.Revit.Commands.GaltenixRevitCommands.ConfigureMechanicalSystem;
+using Torvoza.Galtenix.Revit.Commands.SyncAndHighlight;
+using Infrastructure.Framework.Events;
+
+namespace Galtenix.Components
+{
+    /// <summary>
+    /// Receives occurrence events; each handler is an empty no-op here.
+    /// </summary>
+    public class OccurrenceSubscriber : IProcessEvents
+    {
+        public void Process(OccurrenceAdded added)
+        {
+        }
+
+        public void Process(OccurrenceRemoved removed)
+        {
+        }
+
+        public void Process(OccurrenceQuantityUpdatedToMatchModel quantityUpdated)
+        {
+        }
+
+        public void Process(OccurrenceSynced synced)
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Galtenix.Components.UI
+{
+    /// <summary>
+    /// Event message type that carries no public data.
+    /// </summary>
+    public class FetchingGroups
+    {
+        private object Scope { get; set; }
+    }
+}

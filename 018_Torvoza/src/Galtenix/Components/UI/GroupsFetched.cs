@@ -1,0 +1,9 @@
+namespace Galtenix.Components.UI
+{
+    /// <summary>
+    /// Event message type that carries no data.
+    /// </summary>
+    public class GroupsFetched
+    {
+    }
+}

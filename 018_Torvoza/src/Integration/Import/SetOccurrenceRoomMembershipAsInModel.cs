@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+using System.Linq;
+using Integration.Components.Concepts;
+using Infrastructure.Integration.Commands;
+using Infrastructure.Syntax;
+
+namespace Integration.Import {
+    /// <summary>
+    /// Request to place modelled components in a room; the occurrence id may not be known yet.
+    /// </summary>
+    public class SetOccurrenceRoomMembershipAsInModel : CommandRequest {
+        public IEnumerable<string> ModelledComponentIds { get; set; }
+        public Maybe<PlannedOccurrenceId> OccurrenceId { get; set; }
+        public PlannedRoomId RoomId { get; set; }
+
+        /// <summary>
+        /// Joins ids with ", "; for example, a, b and c give "a, b, c". Aggregate throws on an
+        /// empty list, and a null list throws too.
+        /// </summary>
+        public override string ToString() {
+            return
+                $"{nameof(SetOccurrenceRoomMembershipAsInModel)} [ModelledComponentIds: {ModelledComponentIds.Aggregate((sum, next) => sum + ", " + next)}, OccurrenceId: {OccurrenceId}, RoomId: {RoomId}]";
+        }
+    }
+}

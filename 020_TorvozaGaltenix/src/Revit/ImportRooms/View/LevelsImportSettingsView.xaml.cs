@@ -1,0 +1,34 @@
+using System.Windows.Controls;
+using System.Windows.Threading;
+using Frontend.WPF.View;
+
+namespace Torvoza.Galtenix.Revit.ImportRooms.View {
+    /// <summary>
+    /// Логика взаимодействия для LevelsImportSettingsView.xaml
+    /// </summary>
+    public partial class LevelsImportSettingsView : UserControl, IView {
+        public LevelsImportSettingsView()
+        {
+            // Код InitializeComponent сгенерирован событием Build Action=Page
+            InitializeComponent();
+        }
+
+        #region IView Members
+
+        /// <summary>
+        /// Exposes only a setter for DataContext through IView, so presenters can bind the view
+        /// without reading its data back.
+        /// </summary>
+        object IView.DataContext
+        {
+            set { DataContext = value; }
+        }
+
+        Dispatcher IView.Dispatcher
+        {
+            get { return Dispatcher; }
+        }
+
+        #endregion
+    }
+}

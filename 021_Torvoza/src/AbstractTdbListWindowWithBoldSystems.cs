@@ -1,0 +1,24 @@
+using System.Windows;
+using Microsoft.VisualBasic;
+using Vulcan;
+using Vulcan.VO;
+
+using Vo.ProjectLibrary;
+using Torvoza.Galtenix.Classes;
+
+using System.Runtime.InteropServices;
+using Vulcan.Windows;
+
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class AbstractTdbListWindowWithBoldSystems : AbstractTdbListWindow
+{
+    protected Font ptrFontBold;
+    /// <summary>
+    /// List items map straight to their DB records through GetDBRecord.
+    /// </summary>
+    public override DBRecord __GetTdbItem(ListViewItem oLVI)
+    {
+        DBRecord RetVal = GetDBRecord(oLVI);
+        return RetVal;
+    }
+}

@@ -1,0 +1,35 @@
+using Vulcan;
+using Vulcan.VO;
+using VO = Vulcan.VO;
+using VORT = Vulcan.VO.Functions;
+using VOGC = Vulcan.VO.Functions;
+using VOSystemClasses = Vulcan.VO;
+using VOGUIClasses = Vulcan.VO;
+using VOWin32APILibrary = Vulcan.VO;
+using Vo.ProjectLibrary;
+using VulcanVOSystemClasses;
+using VulcanVOWin32APILibrary;
+using VulcanVOGUIClasses;
+using Projektstart5;
+using System.Windows.Forms;
+using VulcanRTFuncs;
+using static VulcanRTFuncs.Functions;
+using Torvoza.Galtenix.Classes;
+using Domain;
+
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+public class AgreementArticleSplitWindow : PurchaseOccurrenceSplitWindow
+
+{
+    override public bool Load(LevelItem oLI,bool lForceReload)
+    {
+        bool RetVal;
+        // The occurrence window must be given the agreement before the base Load runs, so that its
+        // occurrence list matches the agreement that was chosen. This cast assumes oOccurrenceWin
+        // is an AgreementOIRWin.
+        AgreementOIRWin oAgrmOIR = (AgreementOIRWin)(object)oOccurrenceWin;
+        oAgrmOIR.Agreement = (Agreement)(object)oLI;
+        RetVal = base.Load(oLI,lForceReload) ;
+        return RetVal;
+    }
+}

@@ -1,0 +1,163 @@
+using System;
+using System.IO;
+using Vulcan;
+using Vulcan.VO;
+using Vulcan.Win32;
+using System.Windows;
+using VulcanRTFuncs;
+using Desktop.Common.Dialogs.Legacy;
+
+using Library;
+using Torvoza.Galtenix.Classes;
+using Language = Languages.Language;
+using Vo.IntegrationConcepts;
+
+/// <summary>
+/// Imports any file type as article documents, matched to articles by file name the same way as the
+/// image importer.
+/// </summary>
+public class ArticleDocumentImporterDialog : ArticleImporterDialog, IVulcanDialog {
+
+	EventHandler<int> eDialogClosingEvent;
+	public override EventHandler<int> DialogClosingEvent {
+		get { return eDialogClosingEvent; }
+		set { eDialogClosingEvent = value; }
+	}
+	public override void Focus() {
+		SetFocus();
+	}
+
+	public ArticleDocumentImporterDialog(IntPtr oOwner, Torvoza.Galtenix.Classes.Project oProject)
+		: base(oOwner, oProject) {
+		Caption = Language.GetLang("LANG_IMPORT_ARTICLE_DOCUMENTS");
+
+		base.Initialize(Language.GetLang("LANG_DELETE_EXISTING_DOCUMENTS"), Language.GetLang("LANG_DESCRIPTION"));
+	}
+
+	public override IntPtr GetHandle() {
+		return (IntPtr)Handle();
+	}
+
+	public override string GetCaption() {
+		return Caption;
+	}
+
+	public override Vulcan.__Usual EndDialog(params Vulcan.__Usual[] args) {
+		Vulcan.__Usual nResult = default(Vulcan.__Usual);
+		if (args != null && args.Length > 0)
+			nResult = args[0];
+
+		int result = (int)nResult;
+		if (eDialogClosingEvent != null)
+			eDialogClosingEvent(this, result);
+		return base.EndDialog(nResult);
+	}
+
+
+	public override void DoActions() {
+
+		string cArticleNrComplete = "";
+		string cFilePath = "";
+		Library.Functions.ShowWaitCursor();
+
+		Vo.Library.ProgressBarDialog oPrg;
+		Vulcan.__Array aArticles;
+		Article oArticle;
+		int nA, iItem;
+
+		MsgLogger oMsg = new MsgLogger();
+
+		Vulcan.__Array aFiles = new Vulcan.__Array();
+		// An empty extension filter is passed, so every file in the folder is a candidate.
+		_GetFiles((string)oGEFolderButton.Value, (bool)oGEIncludeSubDirs.Value, "", aFiles);
+		string[] splitChars = new[] { (string)oGESplitChar.Control.TextValue };
+		string Comment = (string)oGEComment.Control.TextValue;
+		bool deleteExisting = (bool)oGEDeleteExisting.Value;
+
+		uint aFilesLen = aFiles.Length;
+		oPrg = ShowProgress(true, (int)aFilesLen);
+		LoadArticleMaps();
+		for (iItem = 1; iItem <= aFilesLen; iItem++) {
+			if (lInProgress == false)
+				break;
+
+			cFilePath = (string)aFiles[iItem];
+			oPrg.AdvanceAndProgress(cFilePath);
+			cArticleNrComplete = System.IO.Path.GetFileNameWithoutExtension(cFilePath);
+			aArticles = null;
+			if (string.IsNullOrEmpty(splitChars[0]) == false) {
+				foreach (string str in cArticleNrComplete.Split(splitChars, StringSplitOptions.RemoveEmptyEntries)) {
+					if (oAllArticles.ContainsKey(str))
+						aArticles = oAllArticles[str] as Vulcan.__Array;
+				}
+			}
+			else if (oAllArticles.ContainsKey(cArticleNrComplete)) {
+				aArticles = oAllArticles[cArticleNrComplete] as Vulcan.__Array;
+			}
+
+			if (VulcanRTFuncs.Functions.Empty(aArticles)) {
+				oMsg.LogErrNoRow(cArticleNrComplete + ": " + Language.GetLang("LANG_ARTICLENONOTFOUND") + ": " + cFilePath);
+				continue;
+			}
+
+			for (nA = 1; nA <= aArticles.Length; nA++) {
+				oArticle = (Article)(Vulcan.__Usual)aArticles[nA];
+
+				FileRecord oFileObject;
+				var aOldFiles = oArticle.GetFiles();
+
+				// Unlike the image importer, no per-run set is kept here. A second file matching
+				// the same article deletes the file uploaded for the first one.
+				if (deleteExisting) {
+					foreach (FileRecord f in aOldFiles) {
+						f.Delete();
+						oMsg.LogInfo(oArticle.ArticleNumber + ": " + Language.GetLang("LANG_DELETEDFILE") + " " + f.Name);
+					}
+					// The list is emptied after deletion, so the name lookup below cannot find the
+					// deleted records and the file is always uploaded as new.
+					aOldFiles = new Vulcan.__Array();
+				}
+
+				int iOldFile = 0;
+				// A file with the same name (compared by StrEquals) is replaced in place rather
+				// than added a second time.
+				for (int iOld = 1; iOld <= aOldFiles.Length; iOld++) {
+					if (Library.Functions.StrEquals(((FileRecord)aOldFiles[iOld]).Name, Path.GetFileName(cFilePath))) {
+						iOldFile = iOld;
+						break;
+					}
+				}
+
+				if (iOldFile > 0) {
+					oFileObject = (FileRecord)aOldFiles[iOldFile];
+					if (oFileObject.ReplaceFile(cFilePath, false) == false) {
+						oMsg.LogErrNoRow("Error occurred, file not uploaded: " + cFilePath);
+						continue;
+					}
+					oMsg.LogInfo(oArticle.ArticleNumber + ": " + Language.GetLang("LANG_REPLACEDFILE") + " " + cFilePath);
+				}
+				else {
+					oFileObject = oArticle.NewFile();
+					if (oFileObject.UploadFile(cFilePath, false) == false) {
+						oMsg.LogErrNoRow("Error occurred, file not uploaded: " + cFilePath);
+						continue;
+					}
+					oMsg.LogInfo(oArticle.ArticleNumber + ": " + Language.GetLang("LANG_UPLOADEDFILE") + " " + cFilePath);
+				}
+				oMsg.IncreaseAffectedRows(1);
+				// The description is only written and saved when a comment was entered, so
+				// existing descriptions survive an empty comment.
+				if (VulcanRTFuncs.Functions.Empty(Comment) == false) {
+					oFileObject.Description = Comment;
+					oFileObject.Save();
+				}
+			}
+		}
+		Library.Functions.ShowNormalCursor();
+		HideProgress();
+		oMsg.ShowMessages(this, Caption, Library.Functions.StringMerge(Language.GetLang("LANG_IMPORT_DOCUMENTS_COUNT"), oMsg.AffectedRows));
+		// Unlike the image importer, this dialog always closes after a run, even when errors were
+		// logged.
+		EndDialog(1);
+	}
+}

@@ -1,0 +1,553 @@
+using Desktop.Common.Dialogs.Legacy;
+using Infrastructure.Preferences;
+using Languages;
+using Library;
+using Torvoza.Galtenix.Classes;
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using Vo.Library;
+using Vo.ProjectLibrary;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
+{
+    private string OPTION_INDIVIDUAL_ID = Languages.Language.GetLang("LANG_INDIVID_ID");
+
+    private string OPTION_INDIVIDUAL_NO = Languages.Language.GetLang("LANG_INDIVID_NO");
+
+    private GUIElementComboBox oIndividualIdOptions;
+
+    private SimpleImportAttribute oIndividualIdAttribute;
+
+    private SimpleImportAttribute oIndividualNumberAttribute;
+
+    private SimpleImportAttribute oBarcodeAttribute;
+
+    private SimpleImportAttribute oRegistrationNumberAttribute;
+
+    private SimpleImportAttribute oSerialNumberAttribute;
+
+    private SimpleImportAttribute oCommentAttribute;
+
+    private SimpleImportAttribute oDeliveredQuantityAttribute;
+
+    private SimpleImportAttribute oStatusAttribute;
+
+    private SimpleImportAttribute oArticleNameAttribute;
+
+    private SimpleImportAttribute oFabricateAttribute;
+
+    private SimpleImportAttribute oModelNameAttribute;
+
+    private Dictionary<string, string> oDeliveryEquipmentStatusCodes;
+
+    private Dictionary<string, ConsignationOrderEquipment> oAllDeliveryEquipment;
+
+    private Dictionary<string, ConsignationOrderEquipment> oDuplicateDeliveryEquipment;
+
+    private EventHandler<int> eDialogClosingEvent;
+
+    private string cSelectedIndividualIdOption = "";
+
+    public override EventHandler<int> DialogClosingEvent
+    {
+        get
+        {
+            EventHandler<int> result = eDialogClosingEvent;
+            return result;
+        }
+        set
+        {
+            eDialogClosingEvent = value;
+        }
+    }
+
+    public ConsignationExcelUpdaterDialog(IntPtr oOwner, Project oProject) : base(oOwner, oProject, true)
+    {
+        ConsignationExcelUpdaterDialog consignationExcelUpdaterDialog = this;
+        lEnableMatchedFields = true;
+        Caption = Languages.Language.GetLang("LANG_UPDATE_ORDER_AND_INDIVIDUALS_FROM_EXCEL");
+        cNumberOfRowsAffected = Languages.Language.GetLang("LANG_INDIVIDUALS_WERE_UPDATED1");
+        consignationExcelUpdaterDialog.SelectedIndividualIdOptionChanged(cSelectedIndividualIdOption);
+    }
+
+    public unsafe override IntPtr GetHandle()
+    {
+        IntPtr result = (IntPtr)Handle();
+        return result;
+    }
+
+    public override void AddExtraSettings(DynamicGUIDrawer oDrawer)
+    {
+        cSelectedIndividualIdOption = OPTION_INDIVIDUAL_ID;
+        __Array array = new __Array();
+        VulcanRTFuncs.Functions.AAdd(array, new __Array(new __Usual[] { OPTION_INDIVIDUAL_ID, OPTION_INDIVIDUAL_ID }));
+        VulcanRTFuncs.Functions.AAdd(array, new __Array(new __Usual[] { OPTION_INDIVIDUAL_NO, OPTION_INDIVIDUAL_NO }));
+        oIndividualIdOptions = new GUIElementComboBox(new __Usual[]
+        {
+            array,
+            4,
+            new Dimension(new __Usual[] { 210, 20 }),
+            "",
+            false
+        });
+        oIndividualIdOptions.DefaultVal = cSelectedIndividualIdOption;
+        oDrawer.Add(new __Usual[]
+        {
+            Languages.Language.GetLang("LANG_IDENTIFICATION_OPTION_FOR_INDIVIDUAL"),
+            oIndividualIdOptions
+        });
+    }
+
+    /// <summary>
+    /// Imports one sheet row into the delivered equipment matched by the selected identifier.
+    /// Returning true on a skipped or unmatched row lets the import go on with the next row, while
+    /// returning false marks a failed row: an unknown option, a failed attribute write, an unknown
+    /// status or a failed save.
+    /// </summary>
+    public override bool ImportRow(__Array aRowData, __Array aAttributes)
+    {
+        ConsignationExcelUpdaterDialog consignationExcelUpdaterDialog = this;
+        ((MsgLoggerBase)oLogger).CurrentRowAffected = false;
+        string text = "";
+        if (cSelectedIndividualIdOption == OPTION_INDIVIDUAL_ID)
+        {
+            text = Library.Functions.FromExcelToString(aRowData.__GetElement(((ImportAttribute)oIndividualIdAttribute).DataColInRow - 1));
+        }
+        else if (cSelectedIndividualIdOption == OPTION_INDIVIDUAL_NO)
+        {
+            text = Library.Functions.FromExcelToString(aRowData.__GetElement(((ImportAttribute)oIndividualNumberAttribute).DataColInRow - 1));
+        }
+        else
+        {
+            ((MsgLoggerBase)oLogger).LogErr("Invalid individual id option type provided: '" + cSelectedIndividualIdOption + "'");
+            return false;
+        }
+        // A row without an identifier is skipped; the warning appears only when the row still
+        // holds other values, so fully blank rows in the sheet pass silently.
+        if (VulcanRTFuncs.Functions.Empty(text))
+        {
+            if (!consignationExcelUpdaterDialog.IsEmptyRow(aRowData))
+            {
+                ((MsgLoggerBase)oLogger).LogWarning(Languages.Language.GetLang("LANG_DELIVERY_EQUIPMENT_HAS_NO_INDIVIDUAL"));
+            }
+            return true;
+        }
+        // A key seen on two or more equipment rows is ambiguous, so the row is logged as an error
+        // and skipped rather than written to whichever entry was loaded first.
+        if (oDuplicateDeliveryEquipment.ContainsKey(text))
+        {
+            ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_MORE_THAN_ONE_INDIVIDUAL_HAS"), cSelectedIndividualIdOption, text));
+            return true;
+        }
+        ConsignationOrderEquipment consignationOrderEquipment = null;
+        if (oAllDeliveryEquipment.ContainsKey(text))
+        {
+            consignationOrderEquipment = oAllDeliveryEquipment[text];
+        }
+        else
+        {
+            ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_COULD_NOT_FIND_AN_INDIVIDUAL_WITH"), cSelectedIndividualIdOption, text));
+            return true;
+        }
+        int num = (int)VulcanRTFuncs.Functions.ALen(aAttributes);
+        for (int i = 1; i <= num; i = checked(i + 1))
+        {
+            ImportAttribute importAttribute = (ImportAttribute)__Usual.ToObject(aAttributes.__GetElement(i - 1));
+            if (consignationExcelUpdaterDialog.SkipImportAttribute(importAttribute))
+            {
+                continue;
+            }
+            // Barcode, alternative ID and serial number live on the individual, the comment and
+            // status on the equipment row itself, and name, manufacturer and model on the item, so
+            // each attribute is written to its own target object.
+            if (importAttribute == oBarcodeAttribute || importAttribute == oRegistrationNumberAttribute || importAttribute == oSerialNumberAttribute)
+            {
+                if (!importAttribute.ImportData(consignationOrderEquipment.Individ, aRowData))
+                {
+                    ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_COULD_NOT_UPDATE_ATTRIBUTE_FOR_INDIVIDUAL"), importAttribute.Name, text));
+                    return false;
+                }
+            }
+            else if (importAttribute == oCommentAttribute)
+            {
+                if (!importAttribute.ImportData(consignationOrderEquipment, aRowData))
+                {
+                    ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_COULD_NOT_UPDATE_ATTRIBUTE_FOR_INDIVIDUAL"), importAttribute.Name, text));
+                    return false;
+                }
+            }
+            else if (importAttribute == oStatusAttribute)
+            {
+                __Usual val = aRowData.__GetElement(importAttribute.DataColInRow - 1);
+                string text3;
+                if (VulcanRTFuncs.Functions.IsNil(val) || VulcanRTFuncs.Functions.Empty(val))
+                {
+                    text3 = string.Empty;
+                }
+                else
+                {
+                    text3 = VulcanRTFuncs.Functions.AsString(val);
+                }
+                // An empty status cell leaves the stored status and the received flag untouched.
+                if (!VulcanRTFuncs.Functions.Empty(text3))
+                {
+                    // The lookup ignores case: "Returned" and "returned" both hit the same entry,
+                    // and the cell is rewritten with the spelling stored in the status table
+                    // before import.
+                    string text4 = text3.ToLower();
+                    if (!oDeliveryEquipmentStatusCodes.ContainsKey(text4))
+                    {
+                        ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_INVALID_STATUS_FOR_INDIVIDUAL"), text3));
+                        return false;
+                    }
+                    aRowData.__SetElement(oDeliveryEquipmentStatusCodes[text4], importAttribute.DataColInRow - 1);
+                    if (!importAttribute.ImportData(consignationOrderEquipment, aRowData))
+                    {
+                        ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_COULD_NOT_UPDATE_ATTRIBUTE_FOR_INDIVIDUAL"), importAttribute.Name, text));
+                        return false;
+                    }
+                    // Setting a status counts as receipt, so the equipment is marked received
+                    // whenever a status is imported.
+                    consignationOrderEquipment.Received = true;
+                }
+            }
+            else if (importAttribute == oArticleNameAttribute || importAttribute == oFabricateAttribute || importAttribute == oModelNameAttribute)
+            {
+                if (!importAttribute.ImportData(consignationOrderEquipment.Item, aRowData))
+                {
+                    ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_COULD_NOT_UPDATE_ATTRIBUTE_FOR_INDIVIDUAL"), importAttribute.Name, text));
+                    return false;
+                }
+            }
+        }
+        bool result;
+        // Change flags are read before saving, because a row counts as updated only if something
+        // actually changed; an unchanged row is still saved but not counted.
+        bool flag = consignationOrderEquipment.HasChanged || consignationOrderEquipment.Individ.HasChanged || consignationOrderEquipment.Item.HasChanged;
+        // Equipment, individual and item are saved in this order and the first failure stops the
+        // rest, so earlier objects may already be stored when a later save fails.
+        if (!consignationOrderEquipment.Save())
+        {
+            ((MsgLoggerBase)oLogger).LogErr(Languages.Language.GetLang("LANG_ERROR_SAVING_INDIVIDUAL"));
+            result = false;
+        }
+        else if (!consignationOrderEquipment.Individ.Save())
+        {
+            ((MsgLoggerBase)oLogger).LogErr(Languages.Language.GetLang("LANG_ERROR_SAVING_INDIVIDUAL"));
+            result = false;
+        }
+        else if (!consignationOrderEquipment.Item.Save())
+        {
+            ((MsgLoggerBase)oLogger).LogErr(Languages.Language.GetLang("LANG_ERROR_SAVING_INDIVIDUAL"));
+            result = false;
+        }
+        else
+        {
+            if (flag)
+            {
+                ((ImportAndUpdateMsgLogger)oLogger).IncreaseImportedRows(1);
+            }
+            result = true;
+        }
+        return result;
+    }
+
+    [ClipperCallingConvention(new string[] { })]
+    public override bool AfterImport(params __Usual[] a)
+    {
+        bool result = base.AfterImport();
+        return result;
+    }
+
+    /// <summary>
+    /// The identifier columns only select the row and are never written back.
+    /// </summary>
+    private bool SkipImportAttribute(ImportAttribute oAttribute)
+    {
+        bool result;
+        if (oAttribute == oIndividualIdAttribute || oAttribute == oIndividualNumberAttribute)
+        {
+            result = true;
+        }
+        else
+        {
+            result = false;
+        }
+        return result;
+    }
+
+    public override void Focus()
+    {
+        SetFocus();
+    }
+
+    /// <summary>
+    /// Builds the lookup from the identifier text (individual ID as a string, or the individual's
+    /// article number) to its equipment. Equipment without an individual is left out. The first
+    /// entry for a key stays in the main map and the key is also recorded as a duplicate when it
+    /// appears again, so ImportRow can reject ambiguous keys.
+    /// </summary>
+    private void LoadDeliveryEquipmentMaps()
+    {
+        ConsignationManager consignationManager = (ConsignationManager)oProject.ConsignationManager;
+        ConsignationEquipmentFilter consignationEquipmentFilter = new ConsignationEquipmentFilter();
+        __Array equipmentWithFilter = consignationManager.GetEquipmentWithFilter(consignationEquipmentFilter);
+        bool flag = false;
+        bool flag2 = false;
+        // If the option matches neither choice, both flags stay false and every entry gets the
+        // empty key; ImportRow never looks that key up because it skips empty identifiers.
+        if (cSelectedIndividualIdOption == OPTION_INDIVIDUAL_ID)
+        {
+            flag = true;
+        }
+        else if (cSelectedIndividualIdOption == OPTION_INDIVIDUAL_NO)
+        {
+            flag2 = true;
+        }
+        oAllDeliveryEquipment = new Dictionary<string, ConsignationOrderEquipment>();
+        oDuplicateDeliveryEquipment = new Dictionary<string, ConsignationOrderEquipment>();
+        string text = "";
+        int num = (int)VulcanRTFuncs.Functions.ALen(equipmentWithFilter);
+        for (int i = 1; i <= num; i = checked(i + 1))
+        {
+            ConsignationOrderEquipment consignationOrderEquipment = (ConsignationOrderEquipment)__Usual.ToObject(equipmentWithFilter.__GetElement(i - 1));
+            if (VulcanRTFuncs.Functions.Empty(consignationOrderEquipment.Individ))
+            {
+                continue;
+            }
+            if (flag)
+            {
+                text = VulcanRTFuncs.Functions.AsString(((Occurrence)consignationOrderEquipment.Individ).ID);
+            }
+            else if (flag2)
+            {
+                text = consignationOrderEquipment.Individ.ArticleNo;
+            }
+            if (oAllDeliveryEquipment.ContainsKey(text))
+            {
+                if (!oDuplicateDeliveryEquipment.ContainsKey(text))
+                {
+                    oDuplicateDeliveryEquipment.Add(text, consignationOrderEquipment);
+                }
+            }
+            else
+            {
+                oAllDeliveryEquipment.Add(text, consignationOrderEquipment);
+            }
+        }
+    }
+
+    public override string GetCaption()
+    {
+        string result = (string)Caption;
+        return result;
+    }
+
+    /// <summary>
+    /// Notifies the closing subscriber before the base teardown runs, so the handler sees the
+    /// dialog still intact.
+    /// </summary>
+    [ClipperCallingConvention(new string[] { })]
+    public override __Usual Destroy(params __Usual[] a)
+    {
+        EventHandler<int> eventHandler = DialogClosingEvent;
+        if (eventHandler != null)
+        {
+            eventHandler(this, 0);
+        }
+        __Usual result = base.Destroy();
+        return result;
+    }
+
+    [ClipperCallingConvention(new string[] { })]
+    public override __Array BuildImportAttributes(params __Usual[] a)
+    {
+        oIndividualIdAttribute = new SimpleImportAttribute(Languages.Language.GetLang("LANG_INDIVID_ID"), new __Symbol("ID"), "I", oProject);
+        // Neither identifier column is mandatory here; SelectedIndividualIdOptionChanged makes
+        // only the chosen one mandatory.
+        oIndividualIdAttribute.IsMandatory = false;
+        oIndividualNumberAttribute = new SimpleImportAttribute(Languages.Language.GetLang("LANG_INDIVID_NO"), new __Symbol("ARTICLENO"), "C", oProject);
+        oIndividualNumberAttribute.IsMandatory = false;
+        oBarcodeAttribute = new SimpleImportAttribute(Languages.Language.GetLang("LANG_BARCODE"), new __Symbol("BARCODE"), "C", oProject);
+        oBarcodeAttribute.IsMandatory = false;
+        oSerialNumberAttribute = new SimpleImportAttribute(Languages.Language.GetLang("LANG_SERIAL_NO"), new __Symbol("SERIALNO"), "C", oProject);
+        oSerialNumberAttribute.IsMandatory = false;
+        // A custom label set in the "alt-id-custom" preference replaces the default alternative ID
+        // caption.
+        string preferenceValue = UserPreferenceServiceExtensions.GetPreferenceValue((IUserPreferenceService)oProject.AppData, "alt-id-custom");
+        string name = (!VulcanRTFuncs.Functions.Empty(preferenceValue)) ? preferenceValue : Languages.Language.GetLang("LANG_ALT_ID");
+        oRegistrationNumberAttribute = new SimpleImportAttribute(name, new __Symbol("ALTERNATIVID"), "C", oProject);
+        oRegistrationNumberAttribute.IsMandatory = false;
+        oStatusAttribute = new SimpleImportAttribute(Languages.Language.GetLang("LANG_STATUS"), new __Symbol("STATUS"), "C", oProject);
+        oStatusAttribute.IsMandatory = false;
+        oArticleNameAttribute = new SimpleImportAttribute(Languages.Language.GetLang("LANG_SUPPLIERS_MODEL_NAME"), new __Symbol("NAME"), "C", oProject);
+        oArticleNameAttribute.IsMandatory = false;
+        oFabricateAttribute = new SimpleImportAttribute(Languages.Language.GetLang("LANG_MANUFACTURE"), new __Symbol("FABRICATE"), "C", oProject);
+        oFabricateAttribute.IsMandatory = false;
+        oModelNameAttribute = new SimpleImportAttribute(Languages.Language.GetLang("LANG_MODEL"), new __Symbol("MODELNAME"), "C", oProject);
+        oModelNameAttribute.IsMandatory = false;
+        oCommentAttribute = new SimpleImportAttribute(Languages.Language.GetLang("LANG_COMMENT"), new __Symbol("COMMENT"), "C", oProject);
+        oCommentAttribute.IsMandatory = false;
+        // This order sets the order in which attributes are listed and processed for each row.
+        __Array array = new __Array();
+        VulcanRTFuncs.Functions.AAdd(array, oIndividualIdAttribute);
+        VulcanRTFuncs.Functions.AAdd(array, oIndividualNumberAttribute);
+        VulcanRTFuncs.Functions.AAdd(array, oArticleNameAttribute);
+        VulcanRTFuncs.Functions.AAdd(array, oModelNameAttribute);
+        VulcanRTFuncs.Functions.AAdd(array, oFabricateAttribute);
+        VulcanRTFuncs.Functions.AAdd(array, oRegistrationNumberAttribute);
+        VulcanRTFuncs.Functions.AAdd(array, oSerialNumberAttribute);
+        VulcanRTFuncs.Functions.AAdd(array, oBarcodeAttribute);
+        VulcanRTFuncs.Functions.AAdd(array, oStatusAttribute);
+        VulcanRTFuncs.Functions.AAdd(array, oCommentAttribute);
+        __Array result = array;
+        return result;
+    }
+
+    [ClipperCallingConvention(new string[] { "oControlEvent" })]
+    public override __Usual ListBoxSelect(params __Usual[] a)
+    {
+        ConsignationExcelUpdaterDialog consignationExcelUpdaterDialog = this;
+        __Usual a2 = ((a != null && a.Length > 0) ? a[0] : default(__Usual));
+        base.ListBoxSelect(a2);
+        ControlEvent controlEvent = (ControlEvent)__Usual.ToObject(a2);
+        if (controlEvent.Control == oIndividualIdOptions.Control)
+        {
+            // Keep the mandatory identifier column in step with the combo box choice.
+            cSelectedIndividualIdOption = (string)((ComboBox)oIndividualIdOptions.Control).CurrentItem;
+            consignationExcelUpdaterDialog.SelectedIndividualIdOptionChanged(cSelectedIndividualIdOption);
+        }
+        __Usual result = __Usual._NIL;
+        return result;
+    }
+
+    /// <summary>
+    /// Tells the shell that individuals changed whether or not the import was committed.
+    /// </summary>
+    public override void NotifyImportDone(bool lCommitted)
+    {
+        VulcanRTFuncs.Functions.Send(oProject.ShellWindow, new __Symbol("NOTIFY"), new __Symbol("INDIVIDUALSCHANGED"));
+    }
+
+    /// <summary>
+    /// Runs before the import: it fixes the chosen identifier option and reloads the status list
+    /// and equipment maps so they match that option. The maps must be built after the option is
+    /// set, since their keys depend on it.
+    /// </summary>
+    public override bool _ValidateImportAttributes(__Array aAttribs)
+    {
+        ConsignationExcelUpdaterDialog consignationExcelUpdaterDialog = this;
+        bool flag = base._ValidateImportAttributes(aAttribs);
+        string text = "";
+        text = (string)((ComboBox)oIndividualIdOptions.Control).CurrentItem;
+        // An unrecognised option stops the import before any row is read.
+        if (text == OPTION_INDIVIDUAL_ID || text == OPTION_INDIVIDUAL_NO)
+        {
+            cSelectedIndividualIdOption = text;
+        }
+        else
+        {
+            ((MsgLoggerBase)oLogger).LogErr("Invalid individual identification option selected: '" + text + "'");
+            return false;
+        }
+        consignationExcelUpdaterDialog.LoadDeliveryEquipmentStatuses();
+        consignationExcelUpdaterDialog.LoadDeliveryEquipmentMaps();
+        return flag;
+    }
+
+    protected override MsgLoggerShowsMessagesBase CreateMsgLogger()
+    {
+        MsgLoggerShowsMessagesBase result = new ImportAndUpdateMsgLogger(Languages.Language.GetLang("LANG_INDIVIDUALS_WERE_UPDATED2"));
+        return result;
+    }
+
+    /// <summary>
+    /// Re-applies the mandatory identifier column after a new sheet is read, since reading may
+    /// rebuild the column matches.
+    /// </summary>
+    protected override void HandleSheetWasRead()
+    {
+        SelectedIndividualIdOptionChanged(cSelectedIndividualIdOption);
+    }
+
+    [ClipperCallingConvention(new string[] { })]
+    protected override void InitializeAttributes(params __Usual[] a)
+    { }
+
+    /// <summary>
+    /// Compares the raw cell text exactly, unlike ImportRow, which lowercases it first, so a status
+    /// that differs only in case fails here.
+    /// </summary>
+    private bool GetValidatedStatus(ImportAttribute oAttribute, __Array aRowData)
+    {
+        string text = "";
+        text = VulcanRTFuncs.Functions.AsString(aRowData.__GetElement(oAttribute.DataColInRow - 1));
+        bool result;
+        if (oDeliveryEquipmentStatusCodes.ContainsKey(text))
+        {
+            result = true;
+        }
+        else
+        {
+            ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_INVALID_STATUS_FOR_INDIVIDUAL"), text));
+            result = false;
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// A row counts as empty only when every cell is empty by the runtime's Empty test.
+    /// </summary>
+    private bool IsEmptyRow(__Array aDataRow)
+    {
+        for (int i = 1; i <= (int)VulcanRTFuncs.Functions.ALen(aDataRow); i = checked(i + 1))
+        {
+            if (!VulcanRTFuncs.Functions.Empty(aDataRow.__GetElement(i - 1)))
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// Fills the map from lowercased status to stored status, keeping the stored spelling for
+    /// writing back. If the query fails the map stays empty and every non-empty status is rejected.
+    /// Two statuses that differ only in case would make Add throw.
+    /// </summary>
+    private void LoadDeliveryEquipmentStatuses()
+    {
+        string text = "";
+        oDeliveryEquipmentStatusCodes = new Dictionary<string, string>();
+        text = "SELECT status FROM consignation_equipment_status_option ORDER BY position ASC";
+        SQLQuery sQLQuery = new SQLQuery(oProject.Connection, text, new __Array(new __Usual[] { oProject.Number }), false);
+        if (!sQLQuery.Success)
+        {
+            sQLQuery.Close();
+            return;
+        }
+        while (!sQLQuery.EOF)
+        {
+            string text2 = Library.Functions.FromDBToString(sQLQuery.FieldGetByName("status"));
+            string text3 = text2.ToLower();
+            oDeliveryEquipmentStatusCodes.Add(text3, text2);
+            sQLQuery.Skip(1);
+        }
+        sQLQuery.Close();
+    }
+
+    /// <summary>
+    /// Exactly one identifier attribute is made mandatory, the one for the selected option, and the
+    /// other is cleared.
+    /// </summary>
+    private void SelectedIndividualIdOptionChanged(string cSelectedOption)
+    {
+        SetMandatoryAttributeStatus(OPTION_INDIVIDUAL_ID, cSelectedOption == OPTION_INDIVIDUAL_ID, true);
+        SetMandatoryAttributeStatus(OPTION_INDIVIDUAL_NO, cSelectedOption == OPTION_INDIVIDUAL_NO, true);
+    }
+}

@@ -1,0 +1,135 @@
+using System;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Vo.ProjectLibrary;
+using Desktop.Common.Dialogs.Legacy;
+using Languages;
+
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+public class ExistingEquipmentSelectDialog : Vo.Library.ResizableDialog
+{
+    protected Torvoza.Galtenix.Classes.ExistingArticle oExistingArticle;
+    protected ExistingEquipmentSelectDialogListWin oListWin;
+    protected Vo.Library.SearchSLE oSearchSLE;
+    protected Torvoza.Galtenix.Classes.Project oProject;
+    protected Torvoza.Galtenix.Classes.Article oArticle;
+    protected Torvoza.Galtenix.Classes.Room oRoom;
+    protected bool lEnterPressedOnSearch;
+
+    [ClipperCallingConvention(new string[] { })]
+    public override void Cancel(params __Usual[] args)
+    {
+        this.EndDialog(0);
+    }
+
+    [ClipperCallingConvention(new string[] { "uControl", "cArticleNo" })]
+    public override __Usual Search(params __Usual[] args)
+    {
+        __Usual uControl = args.Length > 0 ? args[0] : new __Usual();
+        __Usual cArticleNo = args.Length > 1 ? args[1] : new __Usual();
+
+        __Usual result = new __Usual();
+        Vo.Library.SQLQuery oQuery;
+        SearchManager oSM;
+        string cSQL = "";
+        string cSearch = "";
+        Torvoza.Galtenix.Classes.ExistingArticle oSel;
+        __Array oItems = new __Array();
+
+        Library.Functions.ShowWaitCursor();
+        this.lEnterPressedOnSearch = !VulcanRTFuncs.Functions.Empty(uControl);
+        cSearch = (string)this.oSearchSLE.TextValue;
+        // The project number is wrapped in quotes with embedded quotes doubled, and the trailing
+        // "AND " leaves the WHERE clause open for the condition GetSearch appends.
+        cSQL = Library.Functions.StringMerge("SELECT e.*, (SELECT count(*) FROM existing_article_image WHERE existing_article_id=e.id) as image_count, e.created, r.name AS room_name, r.room_func_no, r.arcitect_no, r.user_room_no, a.article_func_no, a.name AS to_article_name, a.price as to_article_price  FROM article_existing_equipment e LEFT JOIN room r ON e.room_id=r.id LEFT JOIN article a USING (article_id)  WHERE project_id = %1 ", "'" + Convert.ToString(this.oProject.Number).Replace("'", "''") + "' AND ");
+        oSM = new SearchManager();
+
+        // An article number limits hits to that article and to rows with no room function number,
+        // and it is searched instead of the typed text.
+        if (!VulcanRTFuncs.Functions.Empty(cArticleNo))
+        {
+            cSQL += "room_func_no IS NULL AND ";
+            oQuery = oSM.GetSearch(cSQL, 2, new __Array(new __Usual[] { "article_func_no" }), (string)cArticleNo, "article_name", this.oProject, (Vulcan.VO.Window)this, null);
+        }
+        else
+        {
+            oQuery = oSM.GetSearch(cSQL, 0, new __Array(new __Usual[] { "article_name", "current_level_1", "registration_no", "status", "room_func_no", "arcitect_no", "article_func_no", "article_model", "manufacture", "supplier" }), cSearch, "article_name", this.oProject, (Vulcan.VO.Window)this, null);
+        }
+
+        // With no query the list keeps its previous items and only the cursor is reset.
+        if (VulcanRTFuncs.Functions.Empty(oQuery))
+        {
+            this.oPointer = new Pointer(6);
+            result = __Usual._NIL;
+            return result;
+        }
+        while (!oQuery.EOF)
+        {
+            oSel = new Torvoza.Galtenix.Classes.ExistingArticle(this.oProject, __Usual._NIL, oQuery);
+            VulcanRTFuncs.Functions.AAdd(oItems, oSel);
+            oQuery.Skip(1);
+        }
+        oQuery.Close();
+        this.oListWin.Items = oItems;
+        this.oPointer = new Pointer(6);
+        // Focus goes to the list when there are hits, otherwise back to the search box for a new
+        // attempt.
+        if (VulcanRTFuncs.Functions.ALen(oItems) != 0u)
+        {
+            this.oListWin.SetFocus();
+        }
+        else
+        {
+            this.oSearchSLE.SetFocus();
+        }
+        result = __Usual._NIL;
+        return result;
+    }
+
+    public override Torvoza.Galtenix.Classes.ExistingArticle ExistingArticle
+    {
+        get
+        {
+            return this.oExistingArticle;
+        }
+    }
+
+    [ClipperCallingConvention(new string[] { })]
+    public override void Ok(params __Usual[] args)
+    {
+        oExistingArticle = (Torvoza.Galtenix.Classes.ExistingArticle)this.oListWin.GetSelectedDBRecord();
+
+        if (this.lEnterPressedOnSearch)
+        {
+            this.lEnterPressedOnSearch = false;
+        }
+        else if (VulcanRTFuncs.Functions.Empty(oExistingArticle))
+        {
+            // With nothing selected the user may abort; answering no leaves the dialog open.
+            if (Library.Functions.YesNoBox(Language.GetLang("LANG_WARNING"), Language.GetLang("LANG_NO_ITEMS_SELECTED_DO_YOU_WANT_TO_ABORT"), this))
+            {
+                this.Cancel();
+            }
+        }
+        else
+        {
+            this.EndDialog(1);
+        }
+    }
+
+    
+}
+
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+public class ExistingEquipmentSelectDialogListWin : Vo.ProjectLibrary.DBRecordListWindow2
+{
+    [ClipperCallingConvention(new string[] { })]
+    public override __Usual OK(params __Usual[] args)
+    {
+        VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("OK"));
+        return __Usual._NIL;
+    }
+
+    
+}

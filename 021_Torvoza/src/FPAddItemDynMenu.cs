@@ -1,0 +1,62 @@
+using System;
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+using VulcanRTFuncs;
+using Vo.ProjectLibrary;
+using Vulcan.Internal;
+using Vo.Library;
+using VulcanRT.LanguageSupport;
+using Labels = Vulcan.Internal.SymbolOrdinalValues;
+
+public partial class FPAddItemDynMenu : Vo.ProjectLibrary.DynamicMenu
+{
+    /// <summary>
+    /// Level whose not-yet-added children this menu lists; nothing is built while it is empty.
+    /// </summary>
+    protected GUICacheContainerLevel oParentLI = default(GUICacheContainerLevel);
+    protected _Menu oMenuToRegisterWith = default(_Menu);
+    public override GUICacheContainerLevel BuildAddMenuForItem { set { oParentLI = value; return; } }
+    /// <summary>
+    /// Groups with no hidden children become ADDFIELD items carrying their level as cargo; groups
+    /// that still have hidden children become nested submenus built the same way.
+    /// </summary>
+    public override void BuildMenu(__Array aAIDs)
+    {
+        int nNextMenuId = 0;
+        if (Functions.Empty((__Usual)oParentLI))
+        {
+        }
+        else
+        {
+            // Arrays are 1-based here, so element strId - 1 is read from the zero-based backing
+            // store.
+            for (int strId = 1, upper = (int)(Functions.ALen(oParentLI.ChildrenNotAdded)); strId <= upper; strId++)
+            {
+                GUICacheContainerLevel oCLI = (GUICacheContainerLevel)__Usual.ToObject(oParentLI.ChildrenNotAdded.__GetElement(strId - 1));
+                if (Functions.ALen(oCLI.ChildrenNotAdded) == 0)
+                {
+                    nNextMenuId = _NextMenuId;
+                    HyperLabelWithCargo oHL = new HyperLabelWithCargo(new __Symbol("ADDFIELD"), oCLI.Label, oCLI.Label, oCLI.Label);
+                    oHL.Cargo = (__Usual)oCLI;
+                    AppendItem(new Torvoza.Galtenix.Classes.Action(nNextMenuId, 133, 0, "", 3, 2, (__Usual)oHL));
+                    EnableItem(nNextMenuId);
+                    // Items are registered with the outer menu only when one was supplied, so its
+                    // command handling can find them.
+                    if (!Functions.Empty((__Usual)oMenuToRegisterWith))
+                    {
+                        oMenuToRegisterWith.RegisterItem(nNextMenuId, (__Usual)oHL);
+                    }
+                }
+                else
+                {
+                    // The submenu shares this menu's registration target, so items at any depth
+                    // route back to the same owner.
+                    FPAddItemDynMenu cli = new FPAddItemDynMenu((__Usual)oProject,2,(__Usual)oMenuToRegisterWith);
+                    cli.BuildAddMenuForItem = oCLI;
+                    AppendItem((__Usual)cli, 3, oCLI.Label);
+                    EnableSubMenu(oCLI.Label,true);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,159 @@
+using System;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Vulcan.XPP;
+using Vulcan.__Functions;
+using VulcanRTFuncs;
+using Vulcan.__WinForms;
+using Vo.Library;
+using Vo.ProjectLibrary;
+using Torvoza.Galtenix.Configuration;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Gui;
+using Torvoza.Galtenix.Security;
+using Torvoza.Galtenix.Query;
+using Torvoza.Galtenix.eBIM.Operations;
+using Languages;
+using ExtensionMethods;
+using Desktop.Common.Dialogs.Legacy;
+
+using Vo.Articles;
+using Object = System.Object;
+
+namespace galteNix.VO
+{
+    /// <summary>
+    /// Window showing one tender article in tabs; closing, loading and tab switching are all
+    /// forwarded to oTabWindow.
+    /// </summary>
+    public class TenderArticleViewWindow : NextPrevSplitWindow, IVulcanDialog
+    {
+        protected PurchaseTabWindow oTabWindow;
+
+        EventHandler<int> eDialogClosingEvent;
+        public override EventHandler<int> DialogClosingEvent
+        {
+            get { return eDialogClosingEvent; }
+            set { eDialogClosingEvent = value; } 
+        }
+
+        [ClipperCallingConvention("oEvent")]
+        public override __Usual QueryClose(params __Usual[] a)
+        {
+            __Usual RetVal;
+            __Usual oEvent = (a.Length > 0) ? a[0] : __Usual._NIL;
+
+            // The tab window decides whether the close may go ahead, so its result is returned
+            // unchanged.
+            RetVal = oTabWindow.QueryClose(oEvent);
+            return (RetVal);
+        }
+
+        public override void Focus()
+        {
+            this.SetFocus();
+        }
+
+        public override IntPtr GetHandle()
+        {
+
+            IntPtr RetVal = (IntPtr)this.Handle();
+            return RetVal;
+        }
+
+        public override string GetCaption()
+        {
+            string RetVal = (string)this.Caption;
+            return RetVal;
+        }
+
+        [ClipperCallingConvention]
+        public override __Usual Destroy(params __Usual[] a)
+        {
+            // Subscribers are told before the base destroy runs, while the window is still intact.
+            if (eDialogClosingEvent != null)
+            {
+                eDialogClosingEvent(this, 0);
+            }
+
+            return base.Destroy();
+        }
+
+        [ClipperCallingConvention]
+        public override void EnableAccelerators(params __Usual[] a)
+        {
+            Accelerator = new _Accelerator(9);
+        }
+
+        public override bool FillDataSavingFirst(__Usual xin)
+        {
+            bool RetVal;
+            
+            // Gives the current article a chance to save before another one is loaded; the result
+            // is ignored, so loading goes ahead even if that step declines.
+            oTabWindow.QueryClose(__Usual._NIL);
+
+            // Tender article
+            if ((VulcanRTFuncs.Functions.IsInstanceOfUsual( xin, "TENDERARTICLE" )))
+            {
+                RetVal = oTabWindow.Load(xin, false);
+            }
+            // Offered article
+            else if ((VulcanRTFuncs.Functions.IsInstanceOfUsual( xin, "OFFEREDARTICLE" )))
+            {
+                // An offered article is shown through its owning tender article, so both kinds of
+                // input land in the same view.
+                RetVal = oTabWindow.Load(((Torvoza.Galtenix.Classes.OfferedArticle) Vulcan.__Usual.ToObject(xin)).TenderArticle, false);
+            }
+            else
+            {
+                // Any other input loads nothing and returns false; the toolbar is still refreshed
+                // below.
+                Library.Functions.DebugOutput("No propert class sent");
+                RetVal = false;
+            }
+            DisableEnableToolBarItems();
+            return RetVal;
+        }
+        [ClipperCallingConvention("oEvent")]
+        public override __Usual MenuCommand(params __Usual[] a)
+        {
+            __Usual oEvent = (a.Length > 0) ? a[0] : __Usual._NIL;
+            // Menu item ids 1123 and 1124 step to the next and previous tab; the base handler runs
+            // first for every command.
+            base.MenuCommand(oEvent);
+            if ((Vulcan.__Usual.ToInt32(VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oEvent), "ItemId"))) == 1123)
+            {
+                oTabWindow.SelectNextTab(true);
+            }
+            else if ((Vulcan.__Usual.ToInt32(VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oEvent), "ItemId"))) == 1124)
+            {
+                oTabWindow.SelectNextTab(false);
+            }
+            return __Usual._NIL;
+        }
+
+        [ClipperCallingConvention]
+        public override void OpenPlannedArticle(params __Usual[] a)
+        {
+            ArticleManager oArticleManager = (ArticleManager)oProject.ArticleManager;
+            // Assumes the tab window holds a TenderArticle; any other item makes this cast throw.
+            Torvoza.Galtenix.Classes.TenderArticle oArticle = (Torvoza.Galtenix.Classes.TenderArticle)(oTabWindow.Item);
+
+            oArticleManager.OpenArticle(oArticle.PlannedArticle, this.ListWindow);
+
+        }
+
+        [ClipperCallingConvention]
+        public override void OpenTenderArticleSpesification(params __Usual[] a)
+        {
+            ArticleManager oArticleManager = (ArticleManager)oProject.ArticleManager;
+            Torvoza.Galtenix.Classes.TenderArticle oArticle = (Torvoza.Galtenix.Classes.TenderArticle)(oTabWindow.Item);
+
+            oArticleManager.OpenTenderArticleSpesification(oArticle, this.ListWindow);
+
+        }
+
+    }
+}

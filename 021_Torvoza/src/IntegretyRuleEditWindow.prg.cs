@@ -1,0 +1,374 @@
+using System;
+using System.Drawing;
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.NET;
+using Vulcan.__WinFormsSDK;
+using Vulcan.VO;
+using Vulcan.VO.Helpers;
+using Vulcan.VOWin32.DataWindow;
+using Vulcan.Windows.Forms;
+using static Vulcan.Globals;
+using static Vulcan.INTERNAL.CompilerIntrinsics;
+using static Vulcan.Math;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.VPValidator;
+using Vulcan.VO.ControlExtension;
+using Domain.DynGui;
+using Vo.Library;
+using Vo.Library.ComboLib;
+using Vulcan.VO.Internal;
+using Desktop.Common.Dialogs.Legacy;
+using Languages;
+using Infrastructure;
+
+[StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+public class IntegretyRuleEditWindow : DataWindow {
+
+    protected GroupBox oDCGB_RFP;
+
+    protected GroupBox oDCGB_ARTICLE;
+
+    protected SingleLineEdit oDCF_rfp_field;
+
+    protected SingleLineEdit oDCF_article_field;
+
+    protected CheckBox oDCCB_countdown;
+
+    protected FixedText oDCL_operator;
+
+    protected FixedText oDCL_rfp_field;
+
+    protected FixedText oDCL_article_field;
+
+    protected MultiLineEdit oDCML_text;
+
+    protected PushButton oCCPB_CLEAR;
+
+    protected PushButton oCCPB_CANCEL;
+
+    protected PushButton oCCPB_OK;
+
+    protected FixedText oDCL_text;
+
+    protected FixedText oDCL_severity;
+
+    protected ComboBoxEx oDCCB_severity;
+
+    protected ComboBox oDCF_operator;
+
+    protected MultiLineEdit oDCML_text_revert;
+
+    protected FixedText oDCL_text_reverse;
+
+    protected TreeWindow oRFPTreeWindow;
+
+    protected TreeWindow oAritcleTreeWindow;
+
+    protected Project oProject;
+
+    protected FieldCache oRFPField;
+
+    protected FieldCache oArticleField;
+
+    protected RuleObject oRule;
+
+    protected __Usual oNotifyWin;
+
+    public override __Usual CB_countdown { 
+		get {
+            return FIELDGET(__Symbol.Get("CB_COUNTDOWN"));
+		} 
+		set {
+            FIELDPUT(__Symbol.Get("CB_COUNTDOWN"), value);
+		} 
+	}
+
+    public override __Usual F_article_field { 
+		get {
+            return FIELDGET(__Symbol.Get("F_ARTICLE_FIELD"));
+		} 
+		set {
+            FIELDPUT(__Symbol.Get("F_ARTICLE_FIELD"), value);
+		} 
+	}
+
+        [ClipperCallingConvention(new string[] { })]
+public override void PB_Ok(params __Usual[] args) {
+            // The saved rule is rebuilt from the current control values, not taken from the
+            // preview rule. Val turns the severity text into a number, so a non-numeric entry
+            // becomes zero.
+            oRule = new RuleObject(nil, oProject, oRFPField, oArticleField, oDCF_operator.TextValue, Val(oDCCB_severity.TextValue), oDCCB_countdown.Value);
+            oRule.Save();
+            // The notify window is optional. It is sent RULECHANGED only when it has that method,
+            // and it is told only after Save has run.
+            if (IsMethod(__Usual.ToObject(oNotifyWin), "RULECHANGED")) {
+                Send(oNotifyWin, __Symbol.Get("RULECHANGED"));
+            }
+            EndWindow();
+        }
+
+    public override __Usual F_operator { 
+		get {
+            return FIELDGET(__Symbol.Get("F_OPERATOR"));
+		} 
+		set {
+            FIELDPUT(__Symbol.Get("F_OPERATOR"), value);
+		} 
+	}
+
+        [ClipperCallingConvention(new string[] { "oWindow", "iCtlID", "oServer", "uExtra" })]
+public override __Usual PostInit(params __Usual[] args) {
+            Icon = new ICONROFUS();
+            EnableBorder(2);
+            oCCPB_OK.TextValue = Language.GetLang("LANG_OK");
+            oCCPB_CANCEL.TextValue = Language.GetLang("LANG_CANCEL");
+            oCCPB_CLEAR.TextValue = Language.GetLang("LANG_CLEAR");
+            oDCCB_countdown.HyperLabel = new HyperLabel(__Symbol.Get("CB_COUNTDOWN"), Language.GetLang("LANG_COUNTDOWN"), "", "");
+            // The equipment field label is passed through EscapeAmpersand, so an ampersand in the
+            // translated text is shown as written and not taken as a mnemonic.
+            oDCGB_ARTICLE.TextValue = Library.Functions.EscapeAmpersand(Language.GetLang("LANG_ARTICLE_FIELD"));
+            oDCGB_RFP.TextValue = Language.GetLang("LANG_RFP_FIELD");
+            oDCL_article_field.TextValue = Library.Functions.EscapeAmpersand(Language.GetLang("LANG_ARTICLE_FIELD"));
+            oDCL_operator.TextValue = Language.GetLang("LANG_OPERATOR");
+            oDCL_rfp_field.TextValue = Language.GetLang("LANG_RFP_FIELD");
+            oDCL_severity.TextValue = Language.GetLang("LANG_SEVERITY");
+            // The label joins "rule" with the lower-cased "underprogrammed" text, which sits above
+            // the Evaluate output. The next label does the same for "overprogrammed" and
+            // EvaluateRevert.
+            oDCL_text.TextValue = Language.GetLang("LANG_RULE") + " " + VulcanRTFuncs.Functions.Lower(Language.GetLang("LANG_UNDERPROGRAMMED"));
+            oDCL_text_reverse.TextValue = Language.GetLang("LANG_RULE") + " " + VulcanRTFuncs.Functions.Lower(Language.GetLang("LANG_OVERPROGRAMMED"));
+            DisableControls();
+            return this;
+        }
+
+    public override __Usual F_rfp_field { 
+		get {
+            return FIELDGET(__Symbol.Get("F_RFP_FIELD"));
+		} 
+		set {
+            FIELDPUT(__Symbol.Get("F_RFP_FIELD"), value);
+		} 
+	}
+
+    public override __Usual ML_text { 
+		get {
+            return FIELDGET(__Symbol.Get("ML_TEXT"));
+		} 
+		set {
+            FIELDPUT(__Symbol.Get("ML_TEXT"), value);
+		} 
+	}
+
+    public override __Usual ML_text_revert { 
+		get {
+            return FIELDGET(__Symbol.Get("ML_TEXT_REVERT"));
+		} 
+		set {
+            FIELDPUT(__Symbol.Get("ML_TEXT_REVERT"), value);
+		} 
+	}
+
+
+        [ClipperCallingConvention(new string[] { })]
+public override void ArticleFieldChoosen(params __Usual[] args) {
+            __Usual xValue;
+            xValue = oAritcleTreeWindow.GetSelectedValue();
+            // Nothing happens unless the selection is a non-empty object. If the object is not a
+            // FieldCache, the field chosen before is kept and its name is shown again.
+            if (!(Empty(xValue)) && IsObject(xValue)) {
+                if (IsInstanceOf(__Usual.ToObject(xValue), "FIELDCACHE")) {
+                    oArticleField = (FieldCache) __Usual.ToObject(xValue);
+                }
+                oDCF_article_field.TextValue = oArticleField.FieldGroupName;
+                // The rule controls are set up only once both sides have a field, so picking the
+                // first side alone leaves them disabled.
+                if (!(Empty(oRFPField))) {
+                    BothFieldChoosen();
+                }
+            }
+        }
+
+        public override void BothFieldChoosen() {
+            DisableControls();
+            oDCML_text.TextValue = "";
+            oDCML_text_revert.TextValue = "";
+            // The enabled controls depend on the pair of field types. Logical/logical lets the
+            // user pick between an operator and countdown. A date on either side forces countdown
+            // on and shows the rule texts at once. Numeric/numeric needs an operator. Any other
+            // pairing leaves everything disabled, so OK can never be reached.
+            if (oArticleField.Type == FieldDataType.Logical) {
+                if (oRFPField.Type == FieldDataType.Logical) {
+                    oDCCB_countdown.Enable();
+                    oDCF_operator.Enable();
+                } else if (oRFPField.Type == FieldDataType.Date) {
+                    oDCCB_countdown.Enable();
+                    oDCCB_countdown.Checked = true;
+                    // This rule only fills the two preview texts. Its severity of 3 is never
+                    // saved, because PB_Ok builds a new rule from the severity the user picks.
+                    oRule = new RuleObject(nil, oProject, oRFPField, oArticleField, "", 3, true);
+                    oDCML_text.TextValue = oRule.Evaluate();
+                    oDCML_text_revert.TextValue = oRule.EvaluateRevert();
+                    oDCCB_severity.Enable();
+                }
+            } else if (oArticleField.Type == FieldDataType.Date) {
+                if (oRFPField.Type == FieldDataType.Logical) {
+                    oDCCB_countdown.Enable();
+                    oDCCB_countdown.Checked = true;
+                    oDCCB_severity.Enable();
+                    oRule = new RuleObject(nil, oProject, oRFPField, oArticleField, "", 3, true);
+                    oDCML_text.TextValue = oRule.Evaluate();
+                    oDCML_text_revert.TextValue = oRule.EvaluateRevert();
+                } else if (oRFPField.Type == FieldDataType.Date) {
+                    // Date against date always has countdown off and no operator, so the preview
+                    // is built with an empty operator and the checkbox stays disabled.
+                    oRule = new RuleObject(nil, oProject, oRFPField, oArticleField, "", 3, false);
+                    oDCML_text.TextValue = oRule.Evaluate();
+                    oDCML_text_revert.TextValue = oRule.EvaluateRevert();
+                    oDCCB_severity.Enable();
+                }
+            } else if (oArticleField.Type == FieldDataType.Numeric) {
+                if (oRFPField.Type == FieldDataType.Numeric) {
+                    oDCF_operator.Enable();
+                    oDCCB_severity.Enable();
+                }
+            }
+        }
+
+        [ClipperCallingConvention(new string[] { "oCE" })]
+public override __Usual ButtonClick(params __Usual[] args) {
+            __Usual xCE = default;
+            if (args != null && args.Length > 0) {
+                xCE = args[0];
+            }
+            // The base handler runs first so the checkbox value read below already reflects this
+            // click.
+            base.ButtonClick(xCE);
+            if (VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(xCE), "NameSym") == __Symbol.Get("CB_COUNTDOWN")) {
+                // Turning countdown on replaces any operator choice, so the operator box is
+                // disabled and the preview is rebuilt as a countdown rule.
+                if (VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(xCE), "Control")), "Value") == true) {
+                    oDCF_operator.Disable();
+                    oRule = new RuleObject(nil, oProject, oRFPField, oArticleField, "", 3, true);
+                    oDCML_text.TextValue = oRule.Evaluate();
+                    oDCML_text_revert.TextValue = oRule.EvaluateRevert();
+                    oDCCB_severity.Enable();
+                } else if (oArticleField.Type == FieldDataType.Logical) {
+                    oDCF_operator.Enable();
+                    oDCML_text.TextValue = "";
+                    oDCML_text_revert.TextValue = "";
+                    oDCCB_severity.Disable();
+                    oDCCB_severity.Value = "";
+                    oCCPB_OK.Disable();
+                } else {
+                    // Unchecking countdown for a date pairing shows the non-countdown rule
+                    // straight away, so no operator has to be picked.
+                    oRule = new RuleObject(nil, oProject, oRFPField, oArticleField, "", 3, false);
+                    oDCML_text.TextValue = oRule.Evaluate();
+                    oDCML_text_revert.TextValue = oRule.EvaluateRevert();
+                    oDCCB_severity.Enable();
+                }
+            }
+            return nil;
+        }
+    [ClipperCallingConvention(new string[] { })]
+    public override void DisableControls(params __Usual[] args) {
+            oDCCB_countdown.Disable();
+            oDCCB_countdown.Value = false;
+            oDCCB_severity.Disable();
+            oDCCB_severity.Value = "";
+            oDCF_operator.Disable();
+            oDCF_operator.Value = "";
+            oCCPB_OK.Disable();
+            oDCML_text.TextValue = "";
+            oDCML_text_revert.TextValue = "";
+        }
+
+        [ClipperCallingConvention(new string[] { "oCE" })]
+public override __Usual ListBoxSelect(params __Usual[] args) {
+            __Usual xCE = default;
+            if (args != null && args.Length > 0) {
+                xCE = args[0];
+            }
+            base.ListBoxSelect(xCE);
+            if (VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(xCE), "NameSym") == __Symbol.Get("F_OPERATOR")) {
+                oDCCB_countdown.Disable();
+                // The operator comes from the event's control rather than oDCF_operator.TextValue.
+                // The preview severity of 3 is not used when saving.
+                oRule = new RuleObject(nil, oProject, oRFPField, oArticleField, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(xCE), "Control")), "Value"), 3, false);
+                oDCML_text.TextValue = oRule.Evaluate();
+                oDCML_text_revert.TextValue = oRule.EvaluateRevert();
+                oDCCB_severity.Enable();
+            }
+            // OK is enabled only by a severity selection. Every path that changes fields, operator
+            // or countdown clears or disables severity, so a severity must be picked again after
+            // each change.
+            if (VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(xCE), "NameSym") == __Symbol.Get("CB_SEVERITY")) {
+                oCCPB_OK.Enable();
+            }
+            return nil;
+        }
+    [ClipperCallingConvention(new string[] { })]
+    public override void PB_Cancel(params __Usual[] args) {
+        EndWindow();
+    }
+
+        [ClipperCallingConvention(new string[] { })]
+public override void PB_Clear(params __Usual[] args) {
+            // The fields are set to null after the controls are reset, so neither chooser calls
+            // BothFieldChoosen until both sides are picked again.
+            DisableControls();
+            oRFPField = null;
+            oArticleField = null;
+            oDCF_article_field.TextValue = "";
+            oDCF_rfp_field.TextValue = "";
+            oRule = null;
+        }
+
+        [ClipperCallingConvention(new string[] { })]
+public override void RFPFieldChoosen(params __Usual[] args) {
+            __Usual xValue;
+            xValue = oRFPTreeWindow.GetSelectedValue();
+            if (!(Empty(xValue)) && IsObject(xValue)) {
+                if (IsInstanceOf(__Usual.ToObject(xValue), "FIELDCACHE")) {
+                    oRFPField = (FieldCache) __Usual.ToObject(xValue);
+                }
+                oDCF_rfp_field.TextValue = oRFPField.FieldGroupName;
+                if (!(Empty(oArticleField))) {
+                    BothFieldChoosen();
+                }
+            }
+        }
+
+}
+
+[StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+public class ArticleExcelUpdaterDialogStarter  {
+
+    protected Project oProject;
+
+    public virtual IVulcanDialog BuildWindow(IntPtr oParentPointer, IEnumerable<object> oDialogParams) {
+        IVulcanDialog oWindow;
+        // The dialog uses the project stored by Start, so BuildWindow must only run after Start
+        // has set oProject.
+        oWindow = new ArticleExcelUpdaterDialog(oParentPointer, oProject);
+        return oWindow;
+    }
+
+    public ArticleExcelUpdaterDialogStarter() {
+    }
+
+    public virtual void Start(Project oProject) {
+        this.oProject = oProject;
+        // The updater dialog is opened only when the project's room manager has level names. When
+        // there are none, the user gets an information box and no dialog appears.
+        if (Empty(VulcanRTFuncs.Functions.IVarGet(oProject.RoomManager, "LevelNames"))) {
+            Library.Functions.InformationBox(Language.GetLang("LANG_NO_LEVELS_DEFINED"), Language.GetLang("LANG_NO_LEVELS_DEFINED_TEXT"), null);
+        } else {
+            VulcanDialogService.ShowDialog(BuildWindow);
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using Torvoza.Galtenix.Classes;
+using Vo.Library;
+using Vo.ProjectLibrary;
+using static Vulcan.Functions;
+using static VulcanRTFuncs.Functions;
+public class ListWindowComponentFieldDataManager : ListWindowFieldDataManager
+{
+	protected ListWindowUniqueComponentFieldDataManager oUniqueManager;
+	protected ListWindowStandardComponentFieldDataManager oStdManager;
+	public override DynamicFieldData Create(SQLQuery oIn)
+	{
+		Torvoza.Galtenix.Classes.DynamicFieldData oFieldData;
+		// Each row is tied to the component named by its component_id column.
+		oFieldData = new TdbComponentFieldData(oIn, oProject, new TdbComponent((int) oIn.FieldGetByName("component_id"), oProject));
+		return oFieldData;
+	}
+	/// <summary>
+	/// Non-components return an empty string. Unique and standard components each use their own
+	/// manager. Any other component takes its unique value when one exists, otherwise the standard
+	/// value.
+	/// </summary>
+	public override __Usual Get(string cFieldId, DBItem oForItem)
+	{
+		TdbComponent oComp;
+		if (!IsInstanceOfUsual(oForItem, "TDBCOMPONENT"))
+		{
+			Library.Functions.DebugOutput("Error: Trying to get data for non component", oForItem);
+			return "";
+		}
+		oComp = (TdbComponent) oForItem;
+		if (oComp.IsUnique)
+		{
+			return oUniqueManager.Get(cFieldId, oForItem);
+		}
+		else if (oComp.IsStandard)
+		{
+			return oStdManager.GetUsingId(cFieldId, oComp.StandardComponentId);
+		}
+		else if (oUniqueManager.HasValue(cFieldId, oForItem))
+		{
+			return oUniqueManager.Get(cFieldId, oForItem);
+		}
+		else
+		{
+			return oStdManager.GetUsingId(cFieldId, oComp.StandardComponentId);
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using Torvoza.Galtenix.Classes;
+using Vo.Library;
+using static VulcanRTFuncs.Functions;
+using Vo.ProjectLibrary;
+public class ListWindowSystemFieldDataManager : ListWindowFieldDataManager
+{
+	public override DynamicFieldData Create(SQLQuery oIn)
+	{
+		Torvoza.Galtenix.Classes.DynamicFieldData oFieldData;
+		// Each row is tied to a system built from its system_id column.
+		oFieldData = new TdbSystemFieldData(oIn, oProject, new TdbSystem(oIn.FieldGetByName("system_id"), "", oProject));
+		return oFieldData;
+	}
+}

@@ -1,0 +1,30 @@
+using Vulcan;
+using Vulcan.VO;
+using Vulcan.Internal;
+using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Classes;
+using VulcanRTFuncs;
+using Infrastructure;
+using RTFuncs = VulcanRTFuncs.Functions;
+
+[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
+public class OfferedArticleSpesificationDetailNoPriceWindow : OfferedArticleDetailBaseWindow
+{
+	[ClipperCallingConvention(new string[] { "oRE" })]
+	public override __Usual Resize(params __Usual[] a)
+	{
+		__Usual iv_Return;
+		__Usual oRE = __Usual._NIL;
+		if (a != null && a.Length > 0)
+		{
+			oRE = a[0];
+		}
+		// After the base layout, pane 1 is set to the owner's canvas width and a fixed height of
+		// 170, so the specification pane never changes height.
+		base.Resize(oRE);
+		__Usual nWidth = RTFuncs.IVarGet(__Usual.ToObject(RTFuncs.IVarGet(__Usual.ToObject(this.Owner), "CanvasArea")), "Width");
+		RTFuncs.Send(this.Owner, "SetPaneSize", new Dimension(nWidth, 170), 1);
+		iv_Return = __Usual._NIL;
+		return iv_Return;
+	}
+}

@@ -1,0 +1,27 @@
+using System;
+
+using Vulcan;
+using Vulcan.VO;
+using VulcanRTFuncs;
+using Vo.Library;
+using Library;
+using Languages;
+
+public class OrderOccurrenceSplitWindow : PurchaseOccurrenceSplitWindow {
+
+    /// <summary>
+    /// The order must be set on the room window before base.Load, so the room list loads with this
+    /// order already in place.
+    /// </summary>
+    public override bool Load(Torvoza.Galtenix.Classes.LevelItem oLI, bool lForceReload)
+    {
+        bool lRetVal;
+        OrderOIRWin pOir = (OrderOIRWin)(System.Object)oOccurrenceWin;
+
+        pOir.Order = (Torvoza.Galtenix.Classes.Order)(System.Object)oLI;
+        lRetVal = base.Load(oLI, lForceReload);
+
+        return lRetVal;
+    }
+    
+}

@@ -1,0 +1,69 @@
+using System;
+using Vo.Library;
+using Library;
+using Torvoza.Galtenix.Classes;
+using Languages;
+using Vo.ProjectLibrary;
+using Vulcan;
+using VirtualForm;
+using VO = global::Vulcan.VO;
+
+/// <summary>
+/// Detail window for Purchase
+/// </summary>
+public class PurchaseDetailDynamicWindow : DBItemDetailWindow
+{
+    #region Load
+
+            /// <summary>
+            /// Load
+            /// </summary>
+            /// <param name="oItem">The level item that this window is shown for</param>
+            /// <param name="lForceReload">Should the data ALWAYS be reloaded from db?</param>
+            /// <returns>false if not loaded, true if loaded</returns>
+    public override bool Load(DBRecord oItem, bool lForceReload)
+    {
+        Boolean ret = true;
+
+        // When the base load fails, the changed flag is left as it was.
+        ret = base.Load(oItem, lForceReload);
+        if (!ret)
+        {
+            return false;    
+        }
+        
+        // Cleared after loading so that values filled in during the load do not count as user
+        // edits and trigger a save.
+        lHasChanged = false;
+
+        return ret;
+    }
+
+    #endregion
+
+    #region Save
+
+            /// <summary>
+            /// Save data to db
+            /// </summary>
+            /// <returns></returns>
+            [CLSCompliant(false)]
+            public override Boolean Save(params Vulcan.__Usual[] _p__table)
+            {
+                // Nothing is written unless something changed, and unchanged data still returns
+                // true.
+                if (lHasChanged)
+                {
+                    if (!base.Save())
+                    {
+                        return false;
+                    }
+
+                    // The flag stays set after a failed save, so a later save tries again.
+                    lHasChanged = false;
+                }
+                return true;
+            }
+
+            #endregion
+}

@@ -1,0 +1,170 @@
+using System;
+
+using Library;
+using Torvoza.Galtenix.Classes;
+using Vo.Library;
+using Vo.ProjectLibrary;
+using Languages;
+using VO = global::Vulcan.VO;
+
+public class PurchaseOccurrenceSplitWindow : PurchaseExportSplitWindow
+{
+    #region Public - functional methods
+
+          public override void AggregatedOccurrenceChanged(Occurrence oO)
+        {
+            // This does nothing until the occurrence pane exists.
+            if (!VulcanRTFuncs.Functions.Empty(oOccurrenceWin))
+            {
+                if (VulcanRTFuncs.Functions.Empty(oO))
+                {
+                    // An empty occurrence clears the occurrence pane with a forced reload.
+                    oOccurrenceWin.Load(null, true);
+                }
+                else
+                {
+                    DBItem oItem2 = oO.Item;
+                    if (VulcanRTFuncs.Functions.Empty(oItem2))
+                    {
+                        // If the occurrence has no item, the pane keeps showing what it showed
+                        // before.
+                        return;
+                    }
+                    else
+                    {
+                        oOccurrenceWin.Load(oItem2, false);
+                    }
+                }
+            }
+        }
+
+    #endregion
+    #region Window functions
+
+            /// <summary>
+            /// Destroy
+            /// </summary>
+            [CLSCompliant(false)]
+    public override Vulcan.__Usual Destroy(params Vulcan.__Usual[] _p__table)
+    {
+        if (!VulcanRTFuncs.Functions.Empty(oOccurrenceWin))
+        {
+            // Child panes are destroyed before the base window so that they are not left referring
+            // to a torn-down parent.
+            oOccurrenceWin.Destroy();
+        }
+        if (!VulcanRTFuncs.Functions.Empty(oArticleWin))
+        {
+            oArticleWin.Destroy();
+        }
+
+        base.Destroy();
+
+        return null;
+    }
+
+    /// <summary>
+    /// Reload this window
+    /// </summary>
+    [CLSCompliant(false)]
+    public override void Reload(params Vulcan.__Usual[] _p__table)
+    {
+        // A forced reload always goes past the same-item shortcut in Load.
+        this.Load(oItem, true);
+    }
+
+    /// <summary>
+    /// Load a levelitem into the treewindow and the listwindow
+    /// </summary>
+    public override Boolean Load(LevelItem oLI, Boolean lForceReload)
+    {
+        // If this item is the same as the previous item and it should not be reloaded, return true
+        if (!VulcanRTFuncs.Functions.Empty(oItem))
+        {
+            if (!lForceReload)
+            {
+                // This checks object identity: the same item without a forced reload skips loading
+                // both panes.
+                if (oItem == oLI)
+                {
+                    return true;
+                }
+            }
+        }
+
+        // The new item for this window
+        oItem = oLI;
+
+        if (!oArticleWin.Load(oLI, lForceReload))
+        {
+            return false;
+        }
+
+        // The occurrence pane is cleared on every load; it is filled later through
+        // AggregatedOccurrenceChanged.
+        if (!oOccurrenceWin.Load(null, lForceReload))
+        {
+            return false;
+        }
+
+        return true;
+    }
+
+            /// <summary>
+            /// All notification methods regarding updates of object states should use this method
+            /// </summary>
+            /// <param name="sEvent">The event this message informs of</param>
+            [CLSCompliant(false)]
+    public override Vulcan.__Usual Notify(params Vulcan.__Usual[] _p__table)
+    {
+        // The event argument is read but not acted on, so notifications go nowhere past this
+        // window.
+        if (_p__table != null && _p__table.Length > 0)
+        {
+            Vulcan.__Usual sEvent = _p__table[0];
+        }
+
+        return null;
+    }
+
+            /// <summary>
+            /// Tab
+            /// </summary>
+            /// <param name="oControl">Control that initiated the tab</param>
+            /// <param name="lNext">true, tab forward, false, SHIFT-TAB</param>
+            [CLSCompliant(false)]
+    public override Vulcan.__Usual OnTabKey(params Vulcan.__Usual[] _p__table)
+    {
+        Vulcan.__Usual oControl = Vulcan.__Usual._NIL, lNext = Vulcan.__Usual._NIL;
+
+        if (_p__table != null && _p__table.Length > 0)
+        {
+            oControl = _p__table[0];
+            if (_p__table.Length > 1)
+            {
+                lNext = _p__table[1];
+            }
+        }
+
+        // Tab switches focus between the two lists, and the direction argument does not matter.
+        if (oControl == this.oArticleWin)
+        {
+            this.oOccurrenceWin.ListView.SetFocus();
+        }
+        else
+        {
+            this.oArticleWin.ListView.SetFocus();
+        }
+
+        return null;
+    }
+
+    protected PurchaseArticleOccurrenceWindow oArticleWin;
+    protected PurchaseOccurrenceInRoomWindow oOccurrenceWin;
+    protected Project oProject;
+    protected LevelItem oItem;
+    protected VO.Window oRealOwner;
+
+
+    #endregion
+}

@@ -1,0 +1,53 @@
+using Vo.ProjectLibrary;
+using Vulcan.VO;
+
+using Languages;
+using VulcanRTFuncs;
+using Library;
+using Desktop.Common.Icons.Internal;
+using static VulcanRTFuncs.Functions;
+
+public class RFPFieldTreeWindow : FieldTreeWindow
+{
+
+    protected override void SetCustomLayout()
+    {
+        //Hvis filtre, oppe til høyre skal vi ha med viewet tager vi også med
+        //filterdropdown under, og gir den den størst andelen av høyden og litt mindre til selve viewet
+        if (!Empty(oProject.RfpViewFilterNames))
+        {
+            // With view filters a dropdown pane sits above the tree, so the tree moves to pane 2.
+            oCustomLayout = new Dimension(1, 2);//dropdown, tree
+            nTreeWiewPaneIndex = 2;
+        }
+        else
+        {
+            oCustomLayout = new Dimension(1, 1);
+            nTreeWiewPaneIndex = 1;
+        }
+
+        lEnableHorizontalDrag = false;
+    }
+    public override void SetRfpViewFilter(string cViewFilterName)
+    {
+        // An empty name clears the filter and rebuilds, but execution continues into the lookup
+        // below.
+        if (Empty(cViewFilterName))
+        {
+            oDynamicCacheFilter = null;
+            BuildTreeView();
+        }
+
+        // Unknown names leave the current filter and tree unchanged.
+        if (AScan(oProject.RfpViewFilterNames, cViewFilterName) == 0)
+        {
+            //Have not found the filter in the collection
+            return;
+        }
+        oDynamicCacheFilter = new RfpViewFilter(oProject);
+        oDynamicCacheFilter.SetViewType(cViewFilterName);
+        BuildTreeView();
+
+    }
+
+}

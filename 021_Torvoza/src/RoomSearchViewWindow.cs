@@ -1,0 +1,41 @@
+using VulcanRTFuncs;
+using Library;
+using Vo.ProjectLibrary;
+
+using Languages;
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+using static VulcanRTFuncs.Functions;
+using static Library.Functions;
+
+public class RoomSearchViewWindow : AbstractSearchViewWindow
+{
+    public override void BuildSearchFields(params __Usual[] _)
+    {
+        RoomManager oManager;
+        __Array aSpecialFields;
+
+        this.aSearchFields = new __Array();
+        oManager = (RoomManager)this.oProject.RoomManager;
+        aSpecialFields = oManager.SearchAttribs();
+        AAppend(this.aSearchFields, aSpecialFields);
+
+        // The separator is added when either right is below Full, but the requirement criterion
+        // only when room rights are below Full.
+        if (oProject.User.RoomRights < UserAccessRight.Full || oProject.User.RoomSurfaceTreatmentRights < UserAccessRight.Full)
+        {
+            AAdd(aSearchFields, new SearchSeparatorAttribute());
+
+            if (oProject.User.RoomRights < UserAccessRight.Full)
+                AAdd(aSearchFields, new RFPSearchAttribute(oProject, Language.GetLang("LANG_CHOOSE_RFP_SPESIFICATION")));
+        }
+
+        // Article and occurrence criteria are offered only when the project has equipment list
+        // types; occurrences join on r.id to room_id.
+        if (oProject.RoomPreferencesManager.EquipmentListTypes.Count > 0)
+        {
+            AAdd(aSearchFields, new RoomArticleSpecSearchAttribute(oProject, Language.GetLang("LANG_CHOOSE_ARTICLE_SPESIFICATION")));
+            AAdd(aSearchFields, new OccurrenceSpecSearchAttribute(oProject, Language.GetLang("LANG_CHOOSE_OCCURRENCE_SPECIFICATION"),"r.id", "room_id"));
+        }
+    }
+}

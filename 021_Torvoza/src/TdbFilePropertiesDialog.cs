@@ -1,0 +1,364 @@
+using Vulcan;
+using Vulcan.VO;
+
+public class TdbFilePropertiesDialog : Vo.Library.ResizableDialog
+{
+	private const uint OFN_SHOWHELP = 0x00000010;
+	private const uint OFN_ALLOWMULTISELECT = 0x00000200;
+	private const uint OFN_ENABLESIZING = 0x00800000;
+	private const uint WS_EX_TRANSPARENT = 0x00000020;
+	private const uint WS_TABSTOP = 0x00010000;
+	private const uint WS_CLIPSIBLINGS = 0x04000000;
+
+	protected Torvoza.Galtenix.Classes.Project oProject;
+	protected bool lGetOnlyComponentFolders;
+
+	protected Vo.ProjectLibrary.GUIElementMultiLine oDescGE;
+	protected Vo.ProjectLibrary.GUIElementMultiLine oFolderGE;
+
+	protected TdbChooseComponentListWin oTdbItemsList;
+	protected TdbSelectedFolderTreeWindow oFolderTree;
+
+	protected Torvoza.Galtenix.Classes.TdbFileRecord oFile;
+	protected Vo.ProjectLibrary.GUIElementDBItemContainer oContainer;
+
+	protected GroupBox oGroupBox;
+	protected Torvoza.Galtenix.Classes.TdbGroupByFolder oGBFolder;
+
+	protected PushButton oChooseFilePB;
+	protected PushButton oChooseFoldersPB;
+	protected PushButton oChooseTdbItemsPB;
+	protected PushButton oOkButton;
+	protected PushButton oPBSuggestions;
+
+	protected bool lFileSet;
+	protected bool lFolderSet;
+
+	public virtual Torvoza.Galtenix.Classes.TdbGroupByFolder TdbGroupByFolder
+	{
+		set
+		{
+			oGBFolder = value;
+
+			// Suggestions are offered only when the file is writable and the user's TdbRights
+			// level is below 3. SetFolders applies the same check.
+			if (!oFile.ReadOnly && (int)oProject.User.TdbRights < 3)
+			{
+				oPBSuggestions.Enable();
+			}
+		}
+	}
+
+	public virtual PushButton _AddHeadingAndButton(string cHeading, __Symbol sMethodSym, int nY, __Usual nHeight)
+	{
+		int nButtonWidth;
+		int nGBWidth;
+		PushButton oButton;
+
+		nButtonWidth = 100;
+		// The button sits at the right edge. With a 400-wide canvas, nGBWidth is 400 - 20 - 100 =
+		// 280, so the button starts at x = 290.
+		nGBWidth = (int)(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Width") - 20 - nButtonWidth);
+
+		oButton = new PushButton(this, -1,
+								new Point(10 + nGBWidth, nY - 20),
+								new Dimension(nButtonWidth, 20));
+		oButton.HyperLabel = new HyperLabel(sMethodSym, Languages.Language.GetLang("LANG_CHOOSE"));
+		oButton.OwnerAlignment = 16512u;
+		oButton.Show();
+
+		// The group box spans the canvas width and extends nHeight + 5 above nY. The button sits
+		// 20 above nY, on the box's heading row.
+		oGroupBox = new GroupBox(this, -1,
+								new Point(10, nY - nHeight - 5),
+								new Dimension(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Width") - 15, nHeight + 20), cHeading);
+		oGroupBox.OwnerAlignment = 1152u;
+		oGroupBox.SetExStyle(WS_EX_TRANSPARENT);
+		oGroupBox.SetStyle(WS_CLIPSIBLINGS);
+		oGroupBox.SetStyle(WS_TABSTOP, false);
+		oGroupBox.Show();
+
+		return oButton;
+	}
+
+	public virtual void SetTdbItems(__Array aItems)
+	{
+		int i;
+
+		for (i = 1; i <= (int)VulcanRTFuncs.Functions.ALen(aItems); i++)
+		{
+			object oItem = __Usual.ToObject(aItems.__GetElement(i - 1));
+
+			// AScanExact returns 0 when no element matches, so only items not already in the list
+			// get added and repeated picks create no duplicates.
+			if (VulcanRTFuncs.Functions.AScanExact(oTdbItemsList.Items, new SameItemCodeblock(oItem)) == 0u)
+			{
+				oTdbItemsList.Add((Torvoza.Galtenix.Classes.DBRecord)oItem);
+			}
+		}
+	}
+
+	public virtual void _UpdateOKStatus(params __Usual[] a)
+	{
+		// OK needs both a non-empty file path and at least one file folder.
+		if (lFileSet && lFolderSet)
+		{
+			oOkButton.Enable();
+		}
+		else
+		{
+			oOkButton.Disable();
+		}
+	}
+
+	public virtual void ChooseFile(params __Usual[] a)
+	{
+		__Usual cPath;
+		StandardFileDialog dlgFileOpen;
+
+		dlgFileOpen = new OpenDialog(this, "");
+
+		//	Setting the styles of the Open File Dialog
+		dlgFileOpen.SetStyle(OFN_ALLOWMULTISELECT, false);
+		dlgFileOpen.SetStyle(OFN_SHOWHELP, false);
+		dlgFileOpen.SetStyle(OFN_ENABLESIZING, true);
+
+		// Opening the dialog window
+		dlgFileOpen.Show(3);
+
+		cPath = dlgFileOpen.FileName;
+
+		// The path falls back to an empty string when the dialog gives no string back, so the cast
+		// below always gets a string and lFileSet ends up false.
+		if (!VulcanRTFuncs.Functions.IsString(cPath))
+		{
+			Library.Functions.DebugOutput("ERROR: file is not string: ", cPath);
+			cPath = "";
+		}
+
+		oFile.UploadFilePath = (string)cPath;
+
+		oContainer.Item = (Torvoza.Galtenix.Classes.DBRecord)oFile;
+
+		this.lFileSet = !VulcanRTFuncs.Functions.Empty(cPath);
+
+		if (lFileSet)
+		{
+			this.Icon = oFile.SmallIcon;
+		}
+		else
+		{
+			this.Icon = new Vo.Library.ICONROFUS();
+		}
+
+		this.Caption = oFile.Name;
+
+		this._UpdateOKStatus();
+	}
+
+	public virtual void Cancel(params __Usual[] a)
+	{
+		this.EndDialog(0);
+	}
+
+	public virtual void ChooseFolders(params __Usual[] a)
+	{
+		TdbChooseFolderTreeDialog oChooseFolderWindow;
+
+		oChooseFolderWindow = new TdbChooseFolderTreeDialog(this,
+															oProject,
+															lGetOnlyComponentFolders,
+															oFolderTree.SelectedLevels);
+
+		oChooseFolderWindow.Show(3);
+
+		Library.Functions.DebugArray(oChooseFolderWindow.SelectedLevels);
+
+		// The chosen folders are applied only when the dialog returns 1. On any other result the
+		// current folders stay.
+		if (oChooseFolderWindow.Result == 1)
+		{
+			this.SetFolders(oChooseFolderWindow.SelectedLevels);
+		}
+	}
+
+	public virtual void ChooseTdbItems(params __Usual[] a)
+	{
+		TdbChooseSystemAndComponentDialog oChooseDialog;
+
+		oChooseDialog = new TdbChooseSystemAndComponentDialog(this, oProject);
+
+		oChooseDialog.SearchOnlyEditable = true;
+
+		oChooseDialog.Show(3);
+
+		if (oChooseDialog.Result == 1)
+		{
+			__Array aSelectedItems;
+
+			aSelectedItems = oChooseDialog.SelectedItems;
+
+			this.SetTdbItems(aSelectedItems);
+		}
+	}
+
+	public virtual void FillTdbItemSuggetsions(params __Usual[] a)
+	{
+		__Array aSuggestions;
+		uint i;
+		Torvoza.Galtenix.Classes.DBRecord oTdbItem;
+
+		// Without a grouping folder, suggestions are skipped silently.
+		if (!VulcanRTFuncs.Functions.Empty(oGBFolder))
+		{
+			aSuggestions = oGBFolder.GetSuggestionForTdbItems();
+
+			for (i = 1; i <= VulcanRTFuncs.Functions.ALen(aSuggestions); i++)
+			{
+				oTdbItem = (Torvoza.Galtenix.Classes.DBRecord)__Usual.ToObject(aSuggestions.__GetElement((int)i - 1));
+
+				// The suggestion dedup uses the list's own type-and-ID check rather than
+				// SameItemCodeblock.
+				if (!oTdbItemsList.ContainsByTypeAndID(oTdbItem))
+				{
+					oTdbItemsList.Add(oTdbItem);
+				}
+			}
+		}
+	}
+
+	public virtual __Array GetTdbItems(params __Usual[] a)
+	{
+		__Array aItems;
+
+		aItems = oTdbItemsList.Items;
+
+		return aItems;
+	}
+
+	public virtual void OK(params __Usual[] a)
+	{
+		uint i;
+		__Array aItems;
+		Torvoza.Galtenix.Classes.DBItem oTdbItem;
+
+		// A new file has no stored record yet. Linked items that are new are saved first, then the
+		// file is uploaded, and the record is saved last. An early return leaves the dialog open
+		// so the user can retry.
+		if (oFile.IsNew)
+		{
+			aItems = oTdbItemsList.Items;
+
+			for (i = 1; i <= VulcanRTFuncs.Functions.ALen(aItems); i++)
+			{
+				oTdbItem = (Torvoza.Galtenix.Classes.DBItem)__Usual.ToObject(aItems.__GetElement((int)i - 1));
+
+				// Unsaved linked items are saved before the file stores its links to them.
+				if (oTdbItem.IsNew)
+				{
+					oTdbItem.Save();
+				}
+			}
+
+			oContainer.SaveToItem(oFile);
+
+			oFile.TdbItems = aItems;
+			oFile.Folders = oFolderTree.SelectedLevels;
+
+			// The description and the record are saved only after the upload succeeds.
+			if (oFile.UploadFile(oFile.UploadFilePath))
+			{
+				oFile.Description = (string)oDescGE.Control.TextValue;
+
+				if (!oFile.Save())
+				{
+					return;
+				}
+			}
+			else
+			{
+				return;
+			}
+		}
+		else
+		{
+			oFile.Folders = oFolderTree.SelectedLevels;
+			oFile.TdbItems = oTdbItemsList.Items;
+
+			if (!oContainer.Save())
+			{
+				return;
+			}
+		}
+
+		this.EndDialog(1);
+	}
+
+	public virtual void RemoveAllTdbItem(params __Usual[] a)
+	{
+		oTdbItemsList.Items = null;
+	}
+
+	public virtual void RemoveTdbItem(params __Usual[] a)
+	{
+		oTdbItemsList.Delete();
+	}
+
+	public virtual void SetFolders(__Array aFolders)
+	{
+		uint i;
+		Torvoza.Galtenix.Classes.TdbFolder oLevelItem;
+
+		//remove old folders first
+		oFolderTree.DeleteAll();
+
+		// The flag is reset because the tree was cleared. If the new selection holds no file
+		// folder, OK stays disabled.
+		lFolderSet = false;
+
+		for (i = 1; i <= VulcanRTFuncs.Functions.ALen(aFolders); i++)
+		{
+			oLevelItem = (Torvoza.Galtenix.Classes.TdbFolder)__Usual.ToObject(aFolders.__GetElement((int)i - 1));
+
+			// A grouping folder is never added to the tree and does not count as a chosen folder.
+			// It only becomes the source for suggestions. If the array holds several, the last one
+			// wins.
+			if (VulcanRTFuncs.Functions.IsInstanceOf(oLevelItem, "TDBGROUPBYFOLDER"))
+			{
+				oGBFolder = (Torvoza.Galtenix.Classes.TdbGroupByFolder)oLevelItem;
+				if (!oFile.ReadOnly && (int)oProject.User.TdbRights < 3)
+				{
+					oPBSuggestions.Enable();
+				}
+			}
+			else if (VulcanRTFuncs.Functions.IsInstanceOf(oLevelItem, "TDBFILEFOLDER"))
+			{
+				oFolderTree.AddLevelItem(oLevelItem);
+				// Only file folders satisfy the folder requirement for OK.
+				lFolderSet = true;
+			}
+		}
+
+		this._UpdateOKStatus();
+	}
+
+	private sealed class SameItemCodeblock : Codeblock
+	{
+		private readonly object oItem;
+
+		internal SameItemCodeblock(object item) : base(1)
+		{
+			oItem = item;
+		}
+
+		public override __Usual Eval(params __Usual[] a)
+		{
+			object x = __Usual.ToObject(Codeblock._BlockArg(a, 0));
+
+			// Items match when the class name and the Id agree. That lets a record picked again,
+			// possibly as a different instance, be recognised as the same item.
+			return VulcanRTFuncs.Functions.ClassName(oItem) == VulcanRTFuncs.Functions.ClassName(x)
+				&& VulcanRTFuncs.Functions.IVarGet(oItem, "Id") == VulcanRTFuncs.Functions.IVarGet(x, "id");
+		}
+	}
+}

@@ -1,0 +1,55 @@
+using Vulcan;
+using Vulcan.VO;
+using Vulcan.Internal;
+using VulcanRTFuncs;
+using Vo.ProjectLibrary;
+using Torvoza.Galtenix.Classes;
+
+/// <summary>
+/// Folder tree for editing database folders, adding a record dialog for name, position and the
+/// component-folder flag.
+/// </summary>
+public class TdbFolderTreeWindow : PartialLevelItemTreeWindow
+{
+
+[ClipperCallingConvention(new string[] { })]
+public override void Edit(params __Usual[] uArg)
+{
+	if (Functions.Empty(GetSelectedLevelItem()))
+		return;
+
+	DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+	GUIElementDBItemContainer oItemContainer = new GUIElementDBItemContainer();
+
+	oDrawer.Add(Languages.Language.GetLang("LANG_NAME"),
+		oItemContainer.bind(new GUIElementText(), new __Symbol("TEXTVALUE"), new __Symbol("NAME")));
+	oDrawer.Add(Languages.Language.GetLang("LANG_POSITION"),
+		oItemContainer.bind(new GUIElementNumeric(2, 0), new __Symbol("VALUE"), new __Symbol("POSITION")));
+	oDrawer.Add(Languages.Language.GetLang("LANG_MIDAFEN_PRODUCT_FOLDER"),
+		oItemContainer.bind(new GUIElementLogical(), new __Symbol("VALUE"), new __Symbol("ISCOMPONENTFOLDER")));
+
+	DynamicDrawerDBRecordDialog eLevelItem = new DynamicDrawerDBRecordDialog(this, oDrawer, oItemContainer, GetSelectedLevelItem(), Languages.Language.GetLang("LANG_EDIT"), true, false);
+
+	eLevelItem.Show();
+	// Only a dialog result of 1 saves the record and refreshes the tree item; any other result
+	// drops the edits.
+	if (((DialogWindow)eLevelItem).Result == (__Usual)1)
+	{
+		eLevelItem.DBRecord.Save();
+		UpdateTreeViewItem((TreeViewItem)null);
+	}
+}
+
+
+/// <summary>
+/// Only TDBFILEFOLDER values are registered with the manager; other tree values are left alone.
+/// </summary>
+public override void PostAdd(TreeViewItem oTVI)
+{
+	TdbManager oTdbManager = oProject.TdbManager;
+	if (Functions.IsInstanceOfUsual(oTVI.Value, "TDBFILEFOLDER"))
+		oTdbManager.AddFolder((TdbFileFolder)__Usual.ToObject(oTVI.Value));
+}
+
+
+}

@@ -1,0 +1,131 @@
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using VulcanRTFuncs;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Library;
+using Torvoza.Galtenix.SQL;
+using Vo;
+using Vo.Library;
+
+[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
+public partial class TdbMaintenanceConnection : DBRecord
+{
+    /// <summary>
+    /// Connections are never loaded on their own; Occurrences builds them in memory, so this always
+    /// reports false.
+    /// </summary>
+    public override bool Load(SQLQuery oQuery)
+    {
+        bool __funcReturn = false;
+        return __funcReturn;
+    }
+    
+    public override DBItem Item
+    {
+        get
+        {
+            DBItem __funcReturn = oItem;
+            return __funcReturn;
+        }
+    }
+    
+    public override TdbMaintenance Maintenance
+    {
+        get
+        {
+            TdbMaintenance __funcReturn = oMaintenance;
+            return __funcReturn;
+        }
+    }
+    
+    /// <summary>
+    /// Link row between a routine and a system or component. The table and column are chosen by the
+    /// item's runtime type.
+    /// </summary>
+    public override bool Save()
+    {
+        bool __funcReturn;
+        SQLQuery oQuery;
+        string cTableName = "";
+        string cColumnName = "";
+        if (Functions.IsInstanceOfUsual(oItem, "TDBSYSTEM"))
+        {
+            cTableName = "tdb_maintenance_system";
+            cColumnName = "system_id";
+        }
+        else
+        {
+            if (Functions.IsInstanceOfUsual(oItem, "TDBCOMPONENT"))
+            {
+                cTableName = "tdb_maintenance_component";
+                cColumnName = "component_id";
+            }
+            else
+            {
+                // Items that are neither a system nor a component are never saved.
+                Library.Functions.DebugOutput("ERROR - empty item or not system or component", oItem);
+                return false;
+            }
+        }
+        if (lNew)
+        {
+            // The table and column names come only from the fixed pairs above. Both ids must
+            // already exist, so the item and the routine must be saved first.
+            oQuery = new SQLQuery(this.oProject.Connection, "INSERT INTO " + cTableName + " (" + cColumnName + ", maintenance_id) VALUES (?,?)", 
+                new __Array {
+                oItem.ID, 
+                oMaintenance.ID
+            }, new __Array {
+                false, 
+                false
+            });
+            if (!(oQuery.Success))
+            {
+                oQuery.Close();
+                return false;
+            }
+            lNew = false;
+            oQuery.Close();
+            __funcReturn = true;
+        }
+        else
+        {
+            if (lDeleted)
+            {
+                // Deletes by the pair of ids, so only this one link is removed.
+                oQuery = new SQLQuery(this.oProject.Connection, "DELETE FROM " + cTableName + " WHERE " + cColumnName + " = ? AND maintenance_id = ?", new __Array {
+                    oItem.ID, 
+                    oMaintenance.ID
+                }, new __Array {
+                    false, 
+                    false
+                });
+                if (!(oQuery.Success))
+                {
+                    oQuery.Close();
+                    return false;
+                }
+                oQuery.Close();
+                __funcReturn = true;
+            }
+            else
+            {
+                if (lHasChanged)
+                {
+                    // A link has no fields of its own to change. It is reported and still counts
+                    // as saved.
+                    Library.Functions.DebugOutput("UPDATE NOT SUPPORTED");
+                }
+                __funcReturn = true;
+            }
+        }
+        return __funcReturn;
+    }
+    
+    protected TdbMaintenance oMaintenance;
+    
+    protected DBItem oItem;
+}

@@ -1,0 +1,137 @@
+using System;
+using Vulcan;
+using Vulcan.VO;
+using Vulcan.Internal;
+using Vo.Library;
+using Vo.ProjectLibrary;
+using Torvoza.Galtenix.Classes;
+using Desktop.Common.Dialogs.Legacy;
+
+/// <summary>
+/// Searchable list of all maintenance routines, optionally limited to those linked in the current
+/// project.
+/// </summary>
+public class TdbMaintenanceView : ListAndTabWindow, IVulcanDialog
+{
+    private EventHandler<int> eDialogClosingEvent;
+    public override void _FillListView(string cSearchQuery, bool lLimitToProject)
+    {
+        Library.Functions.ShowWaitCursor();
+        string cSql = "SELECT m.*, tdb_get_maintenance_used(m.id) AS used_for FROM tdb_maintenance m ";
+        if(lLimitToProject) {
+            // A routine counts as used in the project when any of its systems or components has
+            // this project's number.
+            cSql = string.Concat(cSql, string.Concat("WHERE (EXISTS ( \tSELECT * FROM tdb_maintenance_system sys_m JOIN tdb_system sys ON (sys.id = sys_m.system_id) \tWHERE sys_m.maintenance_id = m.id AND sys.project_id = '", ((ProjectBase)oProject).Number, "') ", "OR EXISTS ( ", "\tSELECT * FROM tdb_maintenance_component comp_m JOIN tdb_component comp ON (comp.id = comp_m.component_id) ", "\tWHERE comp_m.maintenance_id = m.id AND comp.project_id = '", ((ProjectBase)oProject).Number, "') ", ") "));
+        }
+        string aOrder = "used_for, maintenance_routine, maintenance_interval ";
+        SQLQuery oQ = null;
+        // A search adds a condition after the project filter with AND, or starts the WHERE clause
+        // when there is no filter.
+        if(!VulcanRTFuncs.Functions.Empty(cSearchQuery)) {
+            if(lLimitToProject) {
+                cSql = string.Concat(cSql, " AND ");
+            }
+            else {
+                cSql = string.Concat(cSql, " WHERE ");
+            }
+            SearchManager oSearchMgr = new SearchManager(new __Usual[0]);
+            // The search looks in the routine, description and responsible staff columns, ordered
+            // the same way as the unfiltered list.
+            oQ = oSearchMgr.GetSearch(cSql, 0, new __Array(new __Usual[] { "maintenance_routine", "maintenance_description", "responsible_staff" }), cSearchQuery, aOrder, oProject, (Window)this, (__Array)null);
+            // If the search manager returns no query, the list keeps its current items.
+            if(VulcanRTFuncs.Functions.Empty(new __Usual(oQ))) {
+                return;
+            }
+        }
+        else {
+            cSql = string.Concat(cSql, string.Concat(" ORDER BY ", aOrder));
+            oQ = new SQLQuery(((ProjectBase)oProject).Connection, cSql, new __Array(new __Usual[0]), false);
+            if(!oQ.Success) {
+                oQ.Close();
+                return;
+            }
+        }
+        __Array aList = new __Array(new __Usual[0]);
+        TdbMaintenance oM;
+        while(!oQ.EOF) {
+            oM = new TdbMaintenance((int)oQ.FieldGetByName( "id" ), oProject);
+            oM.Load(oQ);
+            VulcanRTFuncs.Functions.AAdd(aList, new __Usual(oM));
+            oQ.Skip(1);
+        }
+        oQ.Close();
+        this.aItems = aList;
+        this.RefreshListView(new __Usual[ 0 ]);
+        // The search box is cleared after every fill.
+        this.oSLE.TextValue = "";
+        this.oPointer = new Pointer(new __Usual[] { 6 });
+        this.oListView.SetFocus(new __Usual[0]);
+    }
+    public override void Focus()
+    {
+        this.SetFocus(new __Usual[ 0 ]);
+    }
+    public override EventHandler<int> DialogClosingEvent
+    {
+        get
+        {
+            EventHandler<int> value = eDialogClosingEvent;
+            return value;
+        }
+        set
+        {
+            eDialogClosingEvent = value;
+        }
+    }
+    public override unsafe IntPtr GetHandle()
+    {
+        IntPtr value = (IntPtr)this.Handle(new __Usual[ 0 ]);
+        return value;
+    }
+    public override string GetCaption()
+    {
+        string value = (string)this.Caption;
+        return value;
+    }
+    /// <summary>
+    /// Shows only the given routine, as when it is opened from a system or component list.
+    /// </summary>
+    public override void LoadMaintenance(TdbMaintenance oM)
+    {
+        this.aItems = new __Array(new __Usual[] { new __Usual(oM) });
+        this.RefreshListView(new __Usual[0]);
+        this.oListView.SetFocus(new __Usual[0]);
+    }
+    public override void AddMenuCommand()
+    {
+        // ID 0 creates a new, unsaved routine.
+        TdbMaintenance oM = new TdbMaintenance(0, oProject);
+        this.Add(oM);
+    }
+    [ClipperCallingConvention(new string[] { })]
+    public override void OpenLog(params __Usual[] a)
+    {
+        DBRecord oM = this.GetSelectedDBRecord(new __Usual[0]);
+        if(!VulcanRTFuncs.Functions.Empty(new __Usual(oM))) {
+            Library.Functions.ShowWaitCursor();
+            LogViewWindowItemStarter logViewWindowItemStarter = new LogViewWindowItemStarter();
+            logViewWindowItemStarter.Start(oProject, "ENUM_LOG_VIEW_TYPE_MIDAFEN", oM);
+            Library.Functions.ShowNormalCursor();
+        }
+    }
+    public override void Search(string cSearch)
+    {
+        // A typed search always covers all routines, never only those in the project.
+        this._FillListView(cSearch, false);
+    }
+    [ClipperCallingConvention(new string[] { })]
+    public override void ShowAll(params __Usual[] a)
+    {
+        this._FillListView("", false);
+    }
+    [ClipperCallingConvention(new string[] { })]
+    public override void ShowAllInProject(params __Usual[] a)
+    {
+        this._FillListView("", true);
+    }
+}

@@ -1,0 +1,142 @@
+using System.Runtime.InteropServices;
+using Vulcan;
+using Vulcan.Internal;
+using Vo.ProjectLibrary;
+using Torvoza.Galtenix.Classes;
+using VulcanRTFuncs;
+
+/// <summary>
+/// Lists the component classifications that have standard components and fills the view window with
+/// the matching standard components.
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class TdbNavigateStandardComponentWindow : DBRecordListWindow
+{
+	protected TdbSearchStandardComponentWindow oSearchWin;
+	protected TdbViewWindow oViewWindow;
+
+	[ClipperCallingConvention(new string[] { })]
+	public override bool LoadClassificationsInUse(params __Usual[] args)
+	{
+		string cQuery;
+		__Array aClassificationFolders;
+		Vo.Library.SQLQuery oSQ;
+		TdbComponentClassificationFolder oFolder;
+
+		cQuery = "";
+
+		// Only classifications used by at least one standard component are listed, ordered by
+		// classification and then name.
+		cQuery += "SELECT cc.classification, cc.name FROM tdb_component_classification cc ";
+		cQuery += "WHERE EXISTS (SELECT * FROM tdb_standard_component_classification sys ";
+		cQuery += "WHERE sys.classification = cc.classification)";
+		cQuery += "ORDER BY 1,2 ";
+
+		oSQ = new Vo.Library.SQLQuery(oProject.Connection, cQuery, new __Array(new __Usual[0]), false);
+
+		// On a failed query no items are replaced and false is returned; the query is still
+		// closed.
+		if (!oSQ.Success)
+		{
+			oSQ.Close();
+			return false;
+		}
+
+		aClassificationFolders = new __Array(new __Usual[0]);
+
+		while (!oSQ.EOF)
+		{
+			// The folder gets the display name, and the classification id is set separately
+			// because the folder is built with 0 as its id.
+			oFolder = new TdbComponentClassificationFolder(0, oSQ.FieldGetByName("name"), oProject);
+			oFolder.ClassificationId = Library.Functions.FromDBToString(oSQ.FieldGetByName("classification"));
+
+			Functions.AAdd(aClassificationFolders, oFolder);
+
+			oSQ.Skip(1);
+		}
+
+		oSQ.Close();
+
+		// Items are replaced only after the whole result has been read, so an empty result gives
+		// an empty list rather than the old one.
+		this.Items = aClassificationFolders;
+
+		return true;
+	}
+
+	[ClipperCallingConvention(new string[] { "oE" })]
+	public override __Usual ListViewSelectionChanged(params __Usual[] args)
+	{
+		__Usual oE = default(__Usual);
+		DBRecord oDBRec;
+		TdbManager oTdbManager;
+		__Array aStandardComponents;
+		TdbComponentClassificationFolder oCcFolder;
+
+		if (args != null && args.Length > 0)
+		{
+			oE = args[0];
+		}
+
+		base.ListViewSelectionChanged(oE);
+
+		// Selection only loads components while the view shows standard components; otherwise the
+		// base handling is all that runs.
+		if (!oViewWindow.IsStandardComponentView)
+		{
+			return __Usual._NIL;
+		}
+
+		oDBRec = this.GetSelectedDBRecord();
+		oTdbManager = (TdbManager)oProject.TdbManager;
+
+		if (Functions.IsInstanceOfUsual(oDBRec, "TDBCOMPONENTCLASSIFICATIONFOLDER"))
+		{
+			oCcFolder = (TdbComponentClassificationFolder)oDBRec;
+			// The wait cursor stays until the list is assigned; an exception in the lookup would
+			// leave it showing.
+			Library.Functions.ShowWaitCursor();
+			aStandardComponents = oTdbManager.GetStandardComponentsForComponentClassification(oCcFolder);
+			oViewWindow.StdListItems = aStandardComponents;
+			Library.Functions.ShowNormalCursor();
+		}
+
+		return __Usual._NIL;
+	}
+
+	[ClipperCallingConvention(new string[] { })]
+	public override void Search(params __Usual[] args)
+	{
+		__Array aResult;
+
+		if (!oViewWindow.IsStandardComponentView)
+		{
+			return;
+		}
+
+		TdbManager oTdbManager = (TdbManager)oProject.TdbManager;
+
+		// The checked cast throws OverflowException if MaxRows is negative instead of wrapping to
+		// a huge row limit.
+		aResult = oTdbManager.SearchStandardComponents(oSearchWin.SearchQuery, checked((uint)oSearchWin.MaxRows));
+		oViewWindow.StdListItems = aResult;
+	}
+
+	[ClipperCallingConvention(new string[] { })]
+	public override void ShowAll(params __Usual[] args)
+	{
+		__Array aResult;
+		TdbManager oTdbManager = (TdbManager)oProject.TdbManager;
+
+		if (!oViewWindow.IsStandardComponentView)
+		{
+			return;
+		}
+
+		// ShowAll uses the wildcard "*" with a limit of 0, unlike Search, which passes the row
+		// limit the user entered.
+		aResult = oTdbManager.SearchStandardComponents("*", 0u);
+		oViewWindow.StdListItems = aResult;
+	}
+}

@@ -1,0 +1,25 @@
+using Vo.ProjectLibrary;
+using Vulcan;
+
+public class TdbNewStandardComponentDetailDialog : TdbStandardComponentDetailWindow
+{
+    /// <summary>
+    /// Clears lHasChanged first so the close does not ask to save the discarded edits.
+    /// </summary>
+    public override void Cancel(params __Usual[] a)
+    {
+
+        this.lHasChanged = false;
+        this.EndDialog(0);
+
+    }
+
+    public override void OK(params __Usual[] a)
+    {
+
+        // Returns 1 even if Save fails.
+        this.Save();
+        this.EndDialog(1);
+
+    }
+}

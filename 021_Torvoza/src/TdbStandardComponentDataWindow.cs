@@ -1,0 +1,30 @@
+using Torvoza.Galtenix.Classes;
+
+public class TdbStandardComponentDataWindow : TdbDataWindow {
+    public override bool Load(DBItem oItem, bool lSavingFirst) {
+        if (!(oItem is TdbStandardComponent)) {
+            if (oItem != null) {
+                Library.Functions.DebugOutput((Vulcan.__Usual)"ERROR: not a TdbStandardComponent!", (Vulcan.__Usual)(object)oItem);
+            }
+            return false;
+        }
+        if (!base.Load(oItem, lSavingFirst)) {
+            return false;
+        }
+        TdbStandardComponent oComponent = (TdbStandardComponent)oItem;
+        this.Caption = (Vulcan.__Usual)oComponent.Name;
+        return true;
+    }
+
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
+    public override bool Save(params Vulcan.__Usual[] aArgs) {
+        DBItem oItem = oFieldDataManager.Item;
+        if (oItem != null) {
+            // New records are written first so they exist before the base save runs.
+            if (((DBRecord)oItem).IsNew) {
+                ((DBRecord)oItem).Save();
+            }
+        }
+        return base.Save();
+    }
+}

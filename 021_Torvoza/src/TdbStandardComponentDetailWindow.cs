@@ -1,0 +1,53 @@
+using Vo.ProjectLibrary;
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+
+public class TdbStandardComponentDetailWindow : TdbItemDetailWindow
+{
+    protected GUIElementButton oGESupplier;
+    protected GUIElementButton oGEManufacturer;
+    protected TdbComponentChooseManager oChooseManager;
+    protected GUIElementText oGEName;
+
+    public override void ChooseManufacturer(params __Usual[] a)
+    {
+        oChooseManager.ChooseManufacturer(oItem);
+    }
+
+    public override void ChooseSupplier(params __Usual[] a)
+    {
+        oChooseManager.ChooseSupplier(oItem);
+    }
+
+    public override void ClearChooseManufacturer(params __Usual[] a)
+    {
+        oChooseManager.ClearChooseManufacturer(oItem);
+    }
+
+    public override void ClearChooseSupplier(params __Usual[] a)
+    {
+        oChooseManager.ClearChooseSupplier(oItem);
+    }
+
+    public override void SetNameControlFocus(params __Usual[] a)
+    {
+        oGEName.SetFocus();
+    }
+
+    public override void SetReadOnly(bool lValue)
+    {
+
+        base.SetReadOnly(lValue);
+
+        // Manufacturer and supplier stay read-only text even when editable, so they change only
+        // through the choose and clear actions.
+        if (!lValue)
+        {
+
+            this.oGEManufacturer.Control.ReadOnly = true;
+            this.oGESupplier.Control.ReadOnly = true;
+
+        }
+
+    }
+}

@@ -1,0 +1,22 @@
+using Vo.ProjectLibrary;
+using Vulcan;
+using Vulcan.Internal;
+using Domain;
+using static VulcanRTFuncs.Functions;
+
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+public class TenderArticleDetailWindow : DBItemDetailWindow
+{
+	/// <summary>
+	/// Does nothing when no item is loaded.
+	/// </summary>
+	[ClipperCallingConvention(new string[] { })]
+	public override void ChangeEvaluationMatrix(params __Usual[] a)
+	{
+		if (!Empty(this.oItem))
+		{
+			var matrixStarter = new ChangeEvaluationMatrixDialogStarter();
+			matrixStarter.Start(this.oProject, this.oItem);
+		}
+	}
+}

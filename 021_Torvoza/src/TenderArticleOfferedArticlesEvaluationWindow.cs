@@ -1,0 +1,101 @@
+using Vulcan;
+using Vulcan.Internal;
+using Vo.ProjectLibrary;
+using Desktop.Common.Extensions;
+using Torvoza.Galtenix.Classes;
+using Functions = Library.Functions;
+using static VulcanRTFuncs.Functions;
+
+/// <summary>
+/// Split window with the offered-article list and the evaluation pane for the selected article.
+/// </summary>
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+public class TenderArticleOfferedArticlesEvaluationWindow : PurchaseExportSplitWindow
+{
+	protected TenderOfferedArticleListWindow oOfferedArticleWindow;
+	protected DBItemDetailWindow oEvaluationWindow;
+	protected Project oProject;
+	protected TenderArticle oCurrentTenderArticle;
+
+
+	/// <summary>
+	/// Saves the pending evaluation for the previous selection before loading the new one, so edits
+	/// are not lost when the selection changes.
+	/// </summary>
+	public override void AggregatedOccurrenceChanged(OfferedArticle oNew)
+	{
+		Functions.ShowWaitCursor();
+
+		if (!Empty(oEvaluationWindow))
+		{
+			oEvaluationWindow.Save();
+		}
+
+		this.oEvaluationWindow.Load(oNew, false);
+		Functions.ShowNormalCursor();
+	}
+
+	/// <summary>
+	/// Only the evaluation pane can hold unsaved edits, so its state alone decides this.
+	/// </summary>
+	public override bool HasChanged
+	{
+		get
+		{
+			var base_hasChanged = this.oEvaluationWindow.HasChanged;
+			return base_hasChanged;
+		}
+	}
+
+	[ClipperCallingConvention(new string[] { "oEvent" })]
+	public override __Usual QueryClose(params __Usual[] a)
+	{
+		__Usual oEvent = __Usual._NIL;
+		if (a != null && a.Length > 0)
+		{ oEvent = a[0]; }
+		var base_QueryClose = this.oEvaluationWindow.QueryClose(oEvent);
+
+		return base_QueryClose;
+
+	}
+
+	[ClipperCallingConvention(new string[] { "sEvent", "oItem" })]
+	public override __Usual Notify(params __Usual[] a)
+	{
+		__Usual oNotifyControlValue = __Usual._NIL;
+		__Usual oItem = __Usual._NIL;
+
+		if (a != null && a.Length > 0)
+		{ oNotifyControlValue = a[0]; if (a.Length > 1)
+			{ oItem = a[1]; }
+		}
+
+		// *** Make local changes on the list items
+		if ((oNotifyControlValue == (__Usual)new __Symbol("UPDATE")) && (!Empty(oItem)))
+		{
+			oOfferedArticleWindow._UpdateItem((DBRecord)__Usual.ToObject(oItem), new __Symbol("NOFOCUS"));
+		}
+		else if ((oNotifyControlValue == (__Usual)new __Symbol("SAVEEVALUATION")))
+		{
+			this.oEvaluationWindow.Save();
+		}
+
+
+		var base_Notify = __Usual._NIL;
+		return base_Notify;
+	}
+
+	public override bool Load(DBItem oItem, bool lForceReload)
+	{
+		// The list must be loaded before the pane is created, because the first selected record is
+		// read from it afterwards.
+		oOfferedArticleWindow.Load(oItem, true);
+		oEvaluationWindow = new OfferedArticleEvaluationMatrixWindow(this, oProject, oItem);
+
+		this.SetPaneClient(oEvaluationWindow, 2);
+		oEvaluationWindow.Show();
+
+		AggregatedOccurrenceChanged((OfferedArticle)oOfferedArticleWindow.GetSelectedDBRecord());
+		return true;
+	}
+}

@@ -1,0 +1,22 @@
+using Vulcan.UserCSharp;
+using Vo.ProjectLibrary;
+using Vulcan.VO;
+using Torvoza.Galtenix.Classes;
+using Languages;
+
+namespace Torvoza.Galtenix.Classes
+{
+    /// <summary>
+    /// Record list window that keeps its own item reference and never loads anything itself: Load
+    /// always returns false.
+    /// </summary>
+    public class DbItemTabListWindow : DBRecordListWindow
+    {
+        protected DBItem oItem = null;
+
+        public override bool Load(DBRecord oItem, bool lForceReload)
+        {
+            return false;
+        }
+    }
+}

@@ -1,0 +1,212 @@
+using System;
+using Vulcan.UserCSharp;
+using Torvoza.Galtenix.Classes;
+using Vulcan.VO;
+using Vo.ProjectLibrary;
+using Projectlibrary;
+
+namespace Torvoza.Galtenix.Classes
+{
+    public class TdbComponentDetailWindow : TdbItemDetailWindow
+    {
+        protected GUIElementLogical oGETypeUnique = null;
+        protected GUIElementText oGEProductName = null;
+        protected GUIElementText oGEAlternativeNumber = null;
+        protected GUIElementButton oGESupplier = null;
+        protected GUIElementButton oGEManufacturer = null;
+        protected GUIElementButton oGERoom = null;
+        protected GUIElementComboBox oGEContract = null;
+        protected Boolean lUserContractsLoaded = false;
+        protected GUIElementCollection oElemCollection;
+        protected TdbComponentChooseManager oChooseManager = null;
+
+        public override Vulcan.__Usual ButtonClick(params Vulcan.__Usual[] uArgs)
+        {
+            Vulcan.__Usual uRet;
+            Vulcan.__Usual oE = uArgs != null && uArgs.Length > 0 ? uArgs[0] : default(Vulcan.__Usual);
+            if (!VulcanRTFuncs.Functions.Empty(oE))
+            {
+                // A click on the uniqueness checkbox is handled by the element first, then still
+                // passed on to the base handler.
+                if (!VulcanRTFuncs.Functions.Empty(oGETypeUnique))
+                {
+                    if (VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oE), "Control") == oGETypeUnique.Control)
+                    {
+                        oGETypeUnique.Click((Vulcan.VO.Control)null);
+                    }
+                }
+            }
+            uRet = base.ButtonClick(oE);
+            return uRet;
+        }
+
+        public override void ClearChooseRoom(params Vulcan.__Usual[] uArgs)
+        {
+            oChooseManager.ClearChooseRoom(oItem, oGERoom);
+        }
+
+        public override void ChooseManufacturer(params Vulcan.__Usual[] uArgs)
+        {
+            oChooseManager.ChooseManufacturer(oItem);
+        }
+
+        public override void ChooseRoom(params Vulcan.__Usual[] uArgs)
+        {
+            oChooseManager.ChooseRoom(oItem, oGERoom);
+        }
+
+        public override void ChooseSupplier(params Vulcan.__Usual[] uArgs)
+        {
+            oChooseManager.ChooseSupplier(oItem);
+        }
+
+        public override void ClearChooseManufacturer(params Vulcan.__Usual[] uArgs)
+        {
+            oChooseManager.ClearChooseManufacturer(oItem);
+        }
+
+        public override void ChooseStandardComponent(params Vulcan.__Usual[] uArgs)
+        {
+            // Product fields are locked only when a standard component was actually chosen; the
+            // owner is told to save the item first.
+            if (!VulcanRTFuncs.Functions.Empty(oChooseManager.ChooseStandardComponent(oItem)))
+            {
+                VulcanRTFuncs.Functions.Send(this.Owner, (Vulcan.__Usual)new Vulcan.__Symbol("NOTIFY"), (Vulcan.__Usual)new Vulcan.__Symbol("SAVE"), oItem);
+                oGEAlternativeNumber.SetReadOnly(true);
+                oGEProductName.SetReadOnly(true);
+                oGESupplier.SetReadOnly(true);
+                oGEManufacturer.SetReadOnly(true);
+            }
+        }
+
+        public override bool Save(params Vulcan.__Usual[] uArgs)
+        {
+            // A successful save forces a reload so fields and lock states reflect the stored
+            // record.
+            if (base.Save())
+            {
+                Load(oItem, true);
+                return true;
+            }
+            return false;
+        }
+        
+        public override void ChooseType(params Vulcan.__Usual[] uArgs)
+        {
+            oChooseManager.ChooseType(oItem, true);
+        }
+
+        /// <summary>
+        /// Clearing the standard component always unlocks the product fields, even if the window
+        /// itself is read-only.
+        /// </summary>
+        public override void ClearChooseStandardComponent(params Vulcan.__Usual[] uArgs)
+        {
+            oChooseManager.ClearChooseStandardComponent(oItem);
+            VulcanRTFuncs.Functions.Send(this.Owner, (Vulcan.__Usual)new Vulcan.__Symbol("NOTIFY"), (Vulcan.__Usual)new Vulcan.__Symbol("SAVE"), oItem);
+            oGEAlternativeNumber.SetReadOnly(false);
+            oGEProductName.SetReadOnly(false);
+            oGESupplier.SetReadOnly(false);
+            oGEManufacturer.SetReadOnly(false);
+        }
+
+        public override void ClearChooseSupplier(params Vulcan.__Usual[] uArgs)
+        {
+            oChooseManager.ClearChooseSupplier(oItem);
+        }
+
+        public override bool Load(DBRecord oItem, Boolean lForceReload)
+        {
+            // The contract list is refilled only for a new item or a forced reload.
+            if (!VulcanRTFuncs.Functions.Empty(this.oGEContract))
+            {
+                if (!VulcanRTFuncs.Functions.Empty(this.oGEContract.Control) && VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "TDBCOMPONENT") &&
+                    ((object)this.oItem != (object)oItem || lForceReload))
+                {
+                    TdbComponent oNewItem = (TdbComponent)oItem;
+
+                    if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oGEContract.Control, "COMBOBOX"))
+                    {
+                        ComboBox oGUIElementsComboBox = (ComboBox)oGEContract.Control;
+                        // A non-editable component shows just its own contract as a single entry,
+                        // which also marks the full user list as not loaded.
+                        if (!oNewItem.Editable)
+                        {
+                            this.lUserContractsLoaded = false;
+                            oGUIElementsComboBox.FillUsing((Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[] { (Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[] { (Vulcan.__Usual)oNewItem.ContractText, (Vulcan.__Usual)oNewItem.ContractNo }) }));
+                        }
+                        else
+                        {
+                            // The full contract list is filled once and reused until a
+                            // non-editable component replaces it.
+                            if (!this.lUserContractsLoaded)
+                            {
+                                TdbManager oTdbManager = (TdbManager)this.oProject.TdbManager;
+                                oGUIElementsComboBox.FillUsing(oTdbManager.Contracts);
+                                this.lUserContractsLoaded = true;
+                            }
+                        }
+                    }
+                }
+            }
+            if (base.Load(oItem, lForceReload))
+            {
+                if (!VulcanRTFuncs.Functions.Empty(this.oGETypeUnique))
+                {
+                    // Enabling or disabling the uniqueness checkbox's children must not mark the
+                    // window as changed, so the flag is saved and restored around it.
+                    Boolean lHasChanged = this.lHasChanged;
+                    this.oGETypeUnique.EnableDisableChildren();
+                    this.lHasChanged = lHasChanged;
+                }
+                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "TDBCOMPONENT"))
+                {
+                    TdbComponent oComponentItem = (TdbComponent)oItem;
+                    // Product fields are editable only for unique components, and then only when
+                    // the window is not read-only; non-unique components always lock them.
+                    if (oComponentItem.IsUnique)
+                    {
+                        if (!this.lIsReadOnly)
+                        {
+                            oGEAlternativeNumber.SetReadOnly(false);
+                            oGEProductName.SetReadOnly(false);
+                            oGESupplier.SetReadOnly(false);
+                            oGEManufacturer.SetReadOnly(false);
+                        }
+                    }
+                    else
+                    {
+                        oGEAlternativeNumber.SetReadOnly(true);
+                        oGEProductName.SetReadOnly(true);
+                        oGESupplier.SetReadOnly(true);
+                        oGEManufacturer.SetReadOnly(true);
+                    }
+                    this.oGERoom.Control.ToolTipText = oComponentItem.RoomFuncNoAndArchitectNo;
+                }
+                return true;
+            }
+            return false;
+        }
+        
+        public override void ReloadStandardComponentData(params Vulcan.__Usual[] uArgs)
+        {
+            // Reloading standard-component values from the record must not count as a user edit,
+            // so the changed flag is restored afterwards.
+            Boolean lHasChanged = this.lHasChanged;
+            oContainer.ReLoadProperty(new Vulcan.__Symbol("STANDARDCOMPONENTNAME"));
+            oContainer.ReLoadProperty(new Vulcan.__Symbol("PRODUCTNAME"));
+            oContainer.ReLoadProperty(new Vulcan.__Symbol("ALTERNATIVENO"));
+            oContainer.ReLoadProperty(new Vulcan.__Symbol("MANUFACTURERNAME"));
+            oContainer.ReLoadProperty(new Vulcan.__Symbol("SUPPLIERNAME"));
+            this.lHasChanged = lHasChanged;
+        }
+
+        public override void SetReadOnly(Boolean lValue)
+        {
+            // Switching read-only state discards the changed flag.
+            oElemCollection.SetReadOnly(lValue);
+            this.lHasChanged = false;
+            this.lIsReadOnly = lValue;
+        }
+    }
+}

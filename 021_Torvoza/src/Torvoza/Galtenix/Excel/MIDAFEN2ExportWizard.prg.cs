@@ -1,0 +1,51 @@
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Classes.Excel;
+using System.Linq;
+using Vulcan.VO;
+
+namespace Torvoza.Galtenix.Excel
+{
+	/// <summary>
+	/// Dialog that runs or edits one saved export definition, identified by oExport.ExportId,
+	/// instead of stepping through the restriction and column pages.
+	/// </summary>
+	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+	public class MIDAFEN2ExportWizard : DialogWindow 
+	{
+		private MIDAFEN2ExcelExport oExport;
+		private Project oProject;
+		private ReportViewWindow oReportWindow;
+		private PushButton oGenerateButton;
+		private PushButton oContinueButton;
+		private FixedText oNameFT;
+		private FixedText oDescriptionFT;
+		private FixedText oSharedFT;
+		private FixedText oCreatedByFT;
+		/// <inheritdoc />
+		public override void ExcelExportDialogClosed(object oParam)
+		{
+			// Reload so that changes saved in the edit dialog show up in the report window's list
+			// of exports.
+			oReportWindow.ReloadMidafen2ExcelExports();
+		}
+		public sealed override void Generate()
+		{
+			// handle export from dialog!
+			Desktop.Common.ExcelExport.ExcelExportForVulcan.ExportToExcel(oExport.ExportId);	
+		}
+		/// <summary>
+		/// Opens the WPF edit dialog for this export; closing it calls ExcelExportDialogClosed,
+		/// which refreshes the report window.
+		/// </summary>
+		public sealed override void Edit()
+		{
+			Desktop.Common.ExcelExport.Views.ExcelExportDialogView view = new Desktop.Common.ExcelExport.Views.ExcelExportDialogView();
+			Desktop.Common.ExcelExport.ViewModels.ExcelExportDialogViewModel viewModel = new Desktop.Common.ExcelExport.ViewModels.ExcelExportDialogViewModel(view, oProject.User, this.oExport.ExportId);
+			view.Title = Languages.Language.GetLang("LANG_EXCEL_REPORTS");
+			view.Height = 600;
+			view.Width = 800;
+			viewModel.CloseEventHandler = this.ExcelExportDialogClosed;
+			new Frontend.WPF.Dialogs.WpfUtilWrapper().ShowDialog(view, viewModel);
+		}
+	}
+}

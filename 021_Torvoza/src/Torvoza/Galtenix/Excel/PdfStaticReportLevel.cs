@@ -1,0 +1,46 @@
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Queries;
+using Languages;
+using Torvoza.Galtenix.Forms;
+using Torvoza.Galtenix.Dialog.Main;
+using Torvoza.Galtenix.Future;
+using Vulcan.VO;
+
+namespace Torvoza.Galtenix.Excel
+{
+    public class PdfStaticReportLevel : StaticReportLevel
+    {
+        #region Constructor
+        /// <summary>
+        /// The project is stored here because the base constructor takes only name, description and
+        /// string id.
+        /// </summary>
+        public PdfStaticReportLevel(string cName, string cDesc, string cStrId, Project oProject)
+            : base(cName, cDesc, cStrId)
+        {
+            this.oProject = oProject;
+        }
+        #endregion
+
+        #region Accessors
+        /// <summary>
+        /// Rebuilt on every read, so the "new" caption follows the current language.
+        /// </summary>
+        public override __Array ContextMenuAIDs
+        {
+            get
+            {
+                // One menu entry: command id 1365, the localized "new" caption, and true as its
+                // third element.
+                __Array a = new __Array(
+                     new __Usual[]{ 
+                        new __Array(new __Usual[] {1365, Language.GetLang("LANG_NEW"), true})
+                    }
+                );
+                return a;
+            }
+        }
+        #endregion
+    }
+
+}

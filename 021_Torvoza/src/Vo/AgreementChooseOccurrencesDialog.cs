@@ -1,0 +1,72 @@
+using Vulcan;
+using Vulcan.VO;
+using Vulcan.Internal;
+using Languages;
+using Library;
+using System.ServiceModel;
+using Torvoza.Galtenix.Classes;
+using Frontend.Infrastructure;
+using Infrastructure;
+using IItemRef = Torvoza.Galtenix.Classes.IItemRef;
+using Task = Torvoza.Galtenix.Classes.Task;
+using Frontend.Controls.WPF;
+using Vo.Library;
+using Vo.ProjectLibrary;
+using Frontend.WPF.CustomWindow;
+
+namespace Vo
+{
+	/// <summary>
+	/// Dialog pairing the aggregated list with its room occurrence list; OK keeps the ticked
+	/// aggregates.
+	/// </summary>
+	public class AgreementChooseOccurrencesDialog : DialogWindow 
+    {
+		
+
+        protected Project oProject;
+        protected AgreementChooseAOWin			oArticleWin;
+		protected AgreementChooseOIRWin			oOccurrenceWin;
+		protected OKCancelButtonDrawer			oBD;
+		protected __Array						aChecedItems;
+			
+
+
+		
+		/// <summary>
+		/// Does nothing if the room window is not there yet.
+		/// </summary>
+		public override void AggregatedOccurrenceChanged(Occurrence oO)
+		{
+			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oOccurrenceWin)))
+			{
+				oOccurrenceWin.Load(oO, false);
+			}
+		}	
+		
+		[ClipperCallingConvention]
+		public override __Usual Cancel(params __Usual[] a)
+		{
+            // Returns 0 and leaves the checked items unset.
+            EndDialog(0);
+			return __Usual._NIL;
+		}
+		
+		[ClipperCallingConvention]
+		public override __Usual OK(params __Usual[] a)
+		{
+			
+			// Captured only on OK; Occurrences is empty until then.
+			aChecedItems = oArticleWin.ItemsChecked;
+
+            EndDialog(1);			
+            return __Usual._NIL;
+		}
+
+        public override __Array Occurrences
+        {
+            get { return aChecedItems; }
+        }
+       
+	}
+}

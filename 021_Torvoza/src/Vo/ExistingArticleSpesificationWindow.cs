@@ -1,0 +1,46 @@
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.Windows;
+using Vulcan.VO;
+using Vo.Library;
+using Vo.ProjectLibrary;
+using VulcanRTFuncs;
+using Torvoza.Galtenix.Classes;
+
+namespace Vo
+{
+	/// <summary>
+	/// This Window is used to display tabs.
+	/// </summary>
+	public class ExistingArticleSpesificationWindow : DynamicTabWindow
+	{
+		protected ExistingEquipmentDetailDialog oExistingEquipmentDetailDialog;
+
+		public override __Usual Close(params __Usual[] args)
+		{
+			__Usual retVal = __Usual._NIL;
+			__Usual oEvent = __Usual._NIL;
+			if (args != null && args.Length > 0)
+			{
+				oEvent = args[0];
+			}
+
+			// Before closing, the detail dialog, if present, has its spec status loaded with
+			// false.
+			if (Functions.Empty(__Usual.op_Implicit((object)oExistingEquipmentDetailDialog)) == false) {
+				oExistingEquipmentDetailDialog.LoadExistingArticleSpecStatus(false);
+			}
+			retVal = base.Close(oEvent);
+			return retVal;
+		}
+
+		public override bool Load(Torvoza.Galtenix.Classes.DBItem oItem, bool lSavingFirst, bool lForceReload)
+		{
+			bool lIsLoaded = base.Load(oItem, lSavingFirst, lForceReload);
+			// Set after base.Load returns, so every load leaves element marking on whatever the
+			// base did.
+			oTabDialog.MarkElements = true;
+			return lIsLoaded;
+		}
+	}
+}

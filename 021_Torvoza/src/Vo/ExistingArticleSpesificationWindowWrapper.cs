@@ -1,0 +1,57 @@
+using Vulcan;
+using Vo;
+using Vulcan.Data;
+using Vulcan.Internal;
+using Vulcan.Windows;
+using Vulcan.VO;
+using Vulcan.XPP;
+using Database;
+using Vo.Library;
+using Vo.ProjectLibrary;
+using Torvoza.Galtenix.Classes;
+using VulcanRTFuncs;
+using Languages;
+
+namespace Vo
+{
+	public class ExistingArticleSpesificationWindowWrapper : ResizableDialog
+	{
+		protected ExistingArticleSpesificationWindow oWin;
+
+		#region Virtual methods
+
+		/// <summary>
+		/// Ends with 0 and saves nothing; OK saves first and ends with 1.
+		/// </summary>
+		public override __Usual Cancel(params __Usual[] args)
+		{
+			EndDialog((__Usual)0);
+			__Usual retVal = __Usual._NIL;
+			return retVal;
+		}
+
+		public override __Usual OK(params __Usual[] args)
+		{
+			oWin.Save();
+			EndDialog((__Usual)1);
+			__Usual retVal = __Usual._NIL;
+			return retVal;
+		}
+
+		#endregion       
+
+		public override bool Load(Torvoza.Galtenix.Classes.DBItem oItem, bool lSavingFirst, bool lForceReload)
+		{
+			ExistingArticle aArticle = (ExistingArticle)oItem;
+
+			// Caption pattern "<label>: Name - Model (Number - ArticleName)"; " - Model" is
+			// dropped when Model is empty, e.g. "<label>: Chair (A12 - Seat)". Article must not be
+			// null.
+			this.Caption = (__Usual)(Language.GetLang("LANG_EXISTING_EQUIPMENT") + ": " + aArticle.Name +
+				(!Functions.Empty((__Usual)aArticle.Model) ? " - " + aArticle.Model : "") +
+				" (" + aArticle.Article.ArticleNumber + " - " + aArticle.Article.Name + ")");
+           	bool returnValue = oWin.Load(oItem, lSavingFirst, lForceReload);
+			return returnValue;
+		}
+	}
+}

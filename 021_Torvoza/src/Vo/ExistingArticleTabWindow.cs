@@ -1,0 +1,26 @@
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.Windows;
+using Vulcan.VO;
+using Vo.Library;
+using Vo.ProjectLibrary;
+using VulcanRTFuncs;
+using Torvoza.Galtenix.Classes;
+
+namespace Vo
+{
+	/// <summary>
+	/// This Window is used to display tabs.
+	/// </summary>
+	public class ExistingArticleTabWindow : DBItemTabInListWindow 
+	{
+		protected ExistingEquipmentDetailDialog oDetailWin;
+		protected PictureAndDocumentsTabPage oPicWin;
+
+		public override bool ForceChanged
+		{
+			// Write-only; the flag goes straight to the detail dialog.
+			set { oDetailWin.HasChanged = value; }
+		}
+	}
+}

@@ -1,0 +1,50 @@
+using Vulcan;
+using Vo;
+using Vulcan.Data;
+using Vulcan.Internal;
+using Vulcan.Windows;
+using Vulcan.VO;
+using Vulcan.XPP;
+using Database;
+using Vo.Library;
+using Vo.ProjectLibrary;
+using Torvoza.Galtenix.Classes;
+using VulcanRTFuncs;
+
+namespace Vo
+{
+	public class ExistingArticleTabWindowWrapper : ResizableDialog
+	{
+		protected ExistingArticleTabWindow oWin;
+
+		public override __Usual Cancel(params __Usual[] args)
+		{
+			EndDialog((__Usual)0);
+			__Usual retVal = __Usual._NIL;
+			return retVal;
+		}
+
+		public override __Usual OK(params __Usual[] args)
+		{
+			DbItemTabWindow ablespenn = oWin;
+			// Saves before EndDialog(1), so the dialog result 1 follows a save.
+			ablespenn.Save();
+			EndDialog((__Usual)1);
+			__Usual retVal = __Usual._NIL;
+			return retVal;
+		}
+
+		public override __Usual QueryClose(params __Usual[] args)
+		{
+			__Usual retVal = oWin.QueryClose();
+			return retVal;
+		}
+
+		public override bool Save(params __Usual[] args)
+		{
+			// Uses SaveAll on the tab window, which differs from the Save call made by OK.
+			bool retVal = oWin.SaveAll();
+			return retVal;
+		}
+	}
+}

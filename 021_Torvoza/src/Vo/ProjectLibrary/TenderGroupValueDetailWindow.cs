@@ -1,0 +1,50 @@
+using Vo.Library;
+using System.Windows.Forms;
+using Vo.ProjectLibrary;
+using Vo.ProjectLibrary.UserControls;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.SQL;
+using Domain;
+using Languages;
+using VulcanRTFuncs;
+
+namespace Vo.ProjectLibrary
+{
+    /// <summary>
+    ///    The TenderGroupValueDetailWindow class.
+    /// </summary>
+    public class TenderGroupValueDetailWindow : Vo.ProjectLibrary.DBItemDetailWindow
+    {
+        protected Vo.ProjectLibrary.GUIElementNumeric oGUIElementBudget;
+        protected Vo.ProjectLibrary.GUIElementNumeric oGUIElementBudgetOption;
+        protected Vo.ProjectLibrary.GUIElementNumeric oGUIElementBudgetSum;
+        /// <summary>
+        /// The base handler runs first. The budget sum is then set again only when the budget or
+        /// the budget option control changed, so editing the sum control leaves it as typed. For
+        /// example, a budget of 1000 and an option of 250 give 1250. All three elements and the sum
+        /// control must exist.
+        /// </summary>
+        public override Vulcan.__Usual EditChange(params Vulcan.__Usual[] a)
+        {
+            Vulcan.__Usual r;
+            Vulcan.__Usual oControlEvent = default(Vulcan.__Usual);
+            if (a != null)
+            {
+                if (a.Length > 0)
+                {
+                    oControlEvent = (Vulcan.__Usual)(a[0]);
+                }
+            }
+            base.EditChange(oControlEvent);
+            if (!Functions.Empty(Vulcan.__Usual.op_Implicit(oGUIElementBudgetSum)) && !Functions.Empty(Vulcan.__Usual.op_Implicit(((Vo.ProjectLibrary.GUIElement)(oGUIElementBudgetSum)).Control))
+                    && !Functions.Empty(Vulcan.__Usual.op_Implicit(oGUIElementBudget))
+                    && !Functions.Empty(Vulcan.__Usual.op_Implicit(oGUIElementBudgetOption)) 
+                    && (Vulcan.__Usual.op_Implicit(((Vo.ProjectLibrary.GUIElement)(oGUIElementBudget)).Control) == Functions.IVarGet(Vulcan.__Usual.ToObject(oControlEvent), "Control") || Vulcan.__Usual.op_Implicit(((Vo.ProjectLibrary.GUIElement)(oGUIElementBudgetOption)).Control) == Functions.IVarGet(Vulcan.__Usual.ToObject(oControlEvent), "Control")))
+            {
+                oGUIElementBudgetSum.Control.Value = (Vulcan.__Usual)(oGUIElementBudget.Control.Value + oGUIElementBudgetOption.Control.Value);
+            }
+            r = Vulcan.__Usual._NIL;
+            return r;
+        }
+    }
+}

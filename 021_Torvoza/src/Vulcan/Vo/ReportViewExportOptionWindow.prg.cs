@@ -1,0 +1,28 @@
+namespace Vulcan.Vo
+{
+    using System.Runtime.CompilerServices;
+    using System.Runtime.InteropServices;
+    using Vulcan;
+    using Vulcan.Assign;
+    using Vulcan.Data;
+    using Vulcan.Internal;
+    using Vulcan.VO;
+    using Vulcan.Vo.ProjectLibrary;
+    using Torvoza.Galtenix.Classes;
+    using vc = Vulcan.Vo;
+    using vcfunctions = Vulcan.Vo.Functions;
+    using vf = Vulcan.Vo.Functions;
+
+    [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
+    public class ReportViewExportOptionWindow : ReportViewOptionWindow
+    {
+        [ClipperCallingConvention(new string[] { })]
+        public override void Choose(params __Usual[] a)
+        {
+            // Builds a fresh export manager on every choice, bound to the window's project, then
+            // runs the current report's static choices with this window as the owner.
+            XmlExportManager manager = new XmlExportManager(new __Usual[] { this.oProject });
+            manager.RunReport(this, this.oCurrentReport.StaticChoices);
+        }
+    }
+}

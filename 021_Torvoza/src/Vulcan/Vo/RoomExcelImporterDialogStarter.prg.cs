@@ -1,0 +1,44 @@
+namespace Vulcan.Vo
+{
+    using System;
+    using System.Runtime.CompilerServices;
+    using System.Runtime.InteropServices;
+    using Vulcan;
+    using Vulcan.Assign;
+    using Vulcan.Data;
+    using Vulcan.Internal;
+    using Vulcan.VO;
+    using Torvoza.Galtenix.Classes;
+    using vc = Vulcan.Vo;
+    using vcfunctions = Vulcan.Vo.Functions;
+    using vf = Vulcan.Vo.Functions;
+
+    [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
+    public class RoomExcelImporterDialogStarter
+    {
+        protected Project oProject;
+
+        public virtual Desktop.Common.Dialogs.Legacy.IVulcanDialog BuildWindow(IntPtr oParentPointer, System.Collections.Generic.IEnumerable<object> oDialogParams)
+        {
+            Desktop.Common.Dialogs.Legacy.IVulcanDialog window = new RoomExcelImporterDialog(oParentPointer, this.oProject);
+            return window;
+        }
+
+        public virtual void Start(Project oProject)
+        {
+            this.oProject = oProject;
+            // Rooms must be placed on a level, so the import dialog is not opened when the project
+            // has no level names; the user gets an information box instead.
+            if (VulcanRTFuncs.Functions.Empty(VulcanRTFuncs.Functions.IVarGet(oProject.RoomManager, "LevelNames")))
+            {
+                vc.Library.Functions.InformationBox(Languages.Language.GetLang("LANG_NO_LEVELS_DEFINED"), Languages.Language.GetLang("LANG_NO_LEVELS_DEFINED_TEXT"), (Window) null);
+            }
+            else
+            {
+                // The dialog service calls BuildWindow back with the parent handle; the project
+                // stored above is what the new dialog receives.
+                Desktop.Common.Dialogs.Legacy.VulcanDialogService.ShowDialog(new Func<IntPtr, System.Collections.Generic.IEnumerable<object>, Desktop.Common.Dialogs.Legacy.IVulcanDialog>(this.BuildWindow));
+            }
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Classes;
+using VulcanRTFuncs;
+using Vulcan;
+using Vulcan.VO;
+using static Vulcan.Globals;
+using static Vulcan.VOConversions;
+using static Vulcan.Functions;
+using Vulcan.Internal;
+using static VulcanRTFuncs.Functions;
+using VulcanVOSystemClasses;
+using Torvoza.Galtenix.Library;
+using Library;
+using Torvoza.Galtenix.SQL;
+
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class XmlExportManager : ReportManager
+{
+    private string GetURL(string cUrl)
+    {
+        string _result = "";
+        var cc = System.Threading.Thread.CurrentThread.CurrentCulture;
+        var ri = new System.Globalization.RegionInfo(cc.Name);
+        var url = "";
+        var urlExtension = "";
+        url = this.oProject.AppData.ReportServerName;
+        if ((url.EndsWith("jrxml")) && (cUrl.StartsWith("jrxml")))
+        {
+            url = url.Substring(0, (url.Length - 5));
+        }
+        urlExtension = (url + cUrl);
+        urlExtension = (urlExtension + ("&server=" + (this.oProject.AppData.ServerName + ("&username=" + (this.oProject.User.UserName + ("&password=md5" + (this.oProject.User.PasswordHash + ("&project-id=" + (this.oProject.Number + ("&database=" + (this.oProject.AppData.DatabaseName + ("&report-id=0" + ("&language=" + (cc.TwoLetterISOLanguageName + ("&country=" + ri.TwoLetterISORegionName)))))))))))))));
+        urlExtension = (urlExtension + ("&" + VulcanRTFuncs.Functions.Time()));
+        _result = urlExtension;
+        return _result;
+    }
+}

@@ -1,0 +1,154 @@
+using System.Collections.Concurrent;
+
+using Vulcan;
+using Vulcan.VO;
+using Vulcan.IO;
+using Vulcan.XPP;
+using VulcanRTFuncs;
+using Functions = VulcanRTFuncs.Functions;
+using Vulcan.XSharp;
+using Vulcan.XSharp.Internal;
+using Vulcan.Internal;
+using Vulcan.Data;
+using Library;
+using Domain;
+using Vulcan.VO.CrossPlatform;
+using System.Windows.Forms;
+using CsLibrary;
+using Vo.ProjectLibrary;
+using Vo.Library;
+using Vulcan.VO.Other;
+using Vulcan.VO.LightPartners.ActiveDB.LINQ.Linq;
+using Vulcan.VO.PropertyGridLibrary;
+using Vo.Comm;
+using Vulcan.XSharp.SQLRdd;
+using Vulcan.IO.Html;
+using Vulcan.VO.WebBrowserLibrary;
+using Torvoza.Galtenix.Classes;
+using TaskDialogInterop;
+using Domain.DynGui;
+using Languages;
+using Infrastructure;
+using Infrastructure.Integration.Concepts;
+using Document = Vulcan.VO.Document;
+using View = Vulcan.VO.View;
+using Integration.Office.Excel;
+using System.Windows;
+using Integration.Office.Excel.Lib.VO;
+using Integration.Office.Excel.Lib.VO.UsedRange;
+using Microsoft.Office.Interop.Excel;
+using Application = Microsoft.Office.Interop.Excel.Application;
+
+
+namespace renraVo
+{
+/// <summary>
+/// Tree level that wraps one dynamic data cache. It also keeps children that belong to it but have
+/// not been added to the tree.
+/// </summary>
+public class GUICacheContainerLevel : LevelItem
+
+{
+	protected DynDataCache oGUICache;
+
+	protected __Array aNotAddedChildren;
+
+	/// <summary>
+	/// The parent is set here, even though the child is not added to the tree.
+	/// </summary>
+	public override LevelItem AppendChildNotAdded(LevelItem oItem)
+	{
+		Functions.AAdd(aNotAddedChildren, oItem);
+		oItem.Parent = this;
+		return oItem;
+	}
+
+	public override bool RemoveChildNotAdded(LevelItem oItem)
+	{
+		// AScan returns a 1-based position, or 0 when the item is not found. ADel leaves an empty
+		// last slot, which ASize then cuts off.
+		var i = Functions.AScan(aNotAddedChildren, oItem);
+		if(i != 0)
+		{
+			Functions.ADel(aNotAddedChildren, (uint)i);
+			Functions.ASize(aNotAddedChildren, (uint)(Functions.ALen(aNotAddedChildren)-1));
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Builds a filter that lets through only this level's cache, or returns null when there is no
+	/// cache.
+	/// </summary>
+	public override SimpleDynCacheFilter CacheFilter
+	{
+		get
+		{
+			if(Functions.Empty(oGUICache))
+			{
+				return null;
+			}
+			var cs = new SimpleDynCacheFilter(oProject, "");
+			cs.Add(oGUICache);
+			return cs;
+		}
+	}
+
+	public override string Label
+	{
+		get
+		{
+			// A blank label is shown as a single space, so the tree item still has text.
+			if(Functions.Empty(cName))
+			{
+				return " ";
+			}
+			return cName;
+		}
+	}
+
+	/// <summary>
+	/// This level is not loaded from a query, so Load always reports failure.
+	/// </summary>
+	public override bool Load(SQLQuery oQuery)
+	{
+		bool lOK;
+		lOK = false;
+		return lOK;
+	}
+
+	public override __Array ChildrenNotAdded
+	{
+		get
+		{
+			return aNotAddedChildren;
+		}
+	}
+
+	public override DynDataCache GUICache
+	{
+		get
+		{
+			return oGUICache;
+		}
+	}
+
+	public override int TreeImageIndex
+	{
+		get
+		{
+			return 2; // Level package
+		}
+	}
+
+	/// <summary>
+	/// Nothing is stored at this level; subclasses that hold data override this.
+	/// </summary>
+	public override bool Save()
+	{
+		var lOK = false;
+		return lOK;
+	}
+}
+}

@@ -1,0 +1,176 @@
+using System.Collections.Concurrent;
+
+using Vulcan;
+using Vulcan.VO;
+using Vulcan.IO;
+using Vulcan.XPP;
+using VulcanRTFuncs;
+using Functions = VulcanRTFuncs.Functions;
+using Vulcan.XSharp;
+using Vulcan.XSharp.Internal;
+using Vulcan.Internal;
+using Vulcan.Data;
+using Library;
+using Domain;
+using Vulcan.VO.CrossPlatform;
+using System.Windows.Forms;
+using CsLibrary;
+using Vo.ProjectLibrary;
+using Vo.Library;
+using Vulcan.VO.Other;
+using Vulcan.VO.LightPartners.ActiveDB.LINQ.Linq;
+using Vulcan.VO.PropertyGridLibrary;
+using Vo.Comm;
+using Vulcan.XSharp.SQLRdd;
+using Vulcan.IO.Html;
+using Vulcan.VO.WebBrowserLibrary;
+using Torvoza.Galtenix.Classes;
+using TaskDialogInterop;
+using Domain.DynGui;
+using Languages;
+using Infrastructure;
+using Infrastructure.Integration.Concepts;
+using Document = Vulcan.VO.Document;
+using View = Vulcan.VO.View;
+using Integration.Office.Excel;
+using System.Windows;
+using Integration.Office.Excel.Lib.VO;
+using Integration.Office.Excel.Lib.VO.UsedRange;
+using Microsoft.Office.Interop.Excel;
+using Application = Microsoft.Office.Interop.Excel.Application;
+
+
+namespace renraVo
+{
+/// <summary>
+/// Tree level for a single group element. It holds the element's note and image state, which belong
+/// to the room level item set through RoomLevelItem.
+/// </summary>
+public class GroupElementCacheContainerLevel : GUICacheContainerLevel
+
+{
+	protected FunctionProgramElementNote oNote;
+
+	protected AbstractRoomLevel oRoomLevelItem;
+
+	protected bool lHasImages;
+
+	/// <summary>
+	/// This must be set before Note, NewImageObject or Images is read, because each of them goes
+	/// through oRoomLevelItem.
+	/// </summary>
+	public override AbstractRoomLevel RoomLevelItem
+	{
+		set
+		{
+			oRoomLevelItem = value;
+		}
+	}
+
+	public override GroupElementCache GroupElementCache
+	{
+		get
+		{
+			var oGEC = (GroupElementCache)oGUICache;
+			return oGEC;
+		}
+	}
+
+	public override bool HasImages
+	{
+		get
+		{
+			return lHasImages;
+		}
+		set
+		{
+			lHasImages = value;
+		}
+	}
+
+	/// <summary>
+	/// The note is created the first time it is read. After that, Save stores it only when it has
+	/// changed.
+	/// </summary>
+	public override FunctionProgramElementNote Note
+	{
+		set
+		{
+			oNote = value;
+		}
+		get
+		{
+			if(Functions.Empty(oNote))
+			{
+				oNote = oRoomLevelItem.NewFunctionProgramElementNote(GroupElementCache);
+			}
+			return oNote;
+		}
+	}
+
+	public override DBItemPicture NewImageObject
+	{
+		get
+		{
+			// The new picture is tied to this group element, so it appears in Images for this
+			// element.
+			var oPicture = (DBItemPictureWithGUICacheElement)oRoomLevelItem.NewImageObject;
+			oPicture.GroupElementCache = GroupElementCache;
+			return oPicture;
+		}
+	}
+
+	public override __Array Images
+	{
+		get
+		{
+			return oRoomLevelItem.GetImagesForGroupElement(GroupElementCache);
+		}
+	}
+
+	/// <summary>
+	/// A note that was never read, or was never changed, is not saved and still counts as success.
+	/// </summary>
+	public override bool Save()
+	{
+		var lOK = true;
+		if(!Functions.Empty(oNote))
+		{
+			if(oNote.HasChanged)
+			{
+				lOK = oNote.Save();
+			}
+		}
+		return lOK;
+	}
+
+	public override int StateImageIndex
+	{
+		get
+		{
+			if(lHasImages)
+			{
+				return 1; //Image Stateimage
+			}
+			else
+			{
+				return 0;
+			}
+		}
+	}
+
+	public override int TreeImageIndex
+	{
+		get
+		{
+			// Shows the note icon only when a note has been loaded and its text is not empty.
+			// Reading Note here would create the note, so the field is used instead.
+			if(!Functions.Empty(oNote) && !Functions.Empty(oNote.Note))
+			{
+				return 4; //Note Icon
+			}
+			return 3; //GE Icon
+		}
+	}
+}
+}

@@ -1,0 +1,23 @@
+using Vulcan.VO;
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+using Vo.Library;
+using Vo.ProjectLibrary;
+
+namespace renraVo
+{
+    public class RfpZoneDataWindow : FlatFlagWindow
+    {
+        public override bool Load(DBItem oItem, bool lSavingFirst)
+        {
+          if (!base.Load(oItem, lSavingFirst))
+            return false;
+          // Users with rights above EDIT get the loaded data as read-only.
+          if ((int)oProject.User.RoomRights>(int)UserRoomRights.EDIT)
+            SetReadOnly(true);
+          return true;
+       
+        }
+    }
+
+}

@@ -1,0 +1,159 @@
+using System.Collections.Concurrent;
+
+using Vulcan;
+using Vulcan.VO;
+using Vulcan.IO;
+using Vulcan.XPP;
+using VulcanRTFuncs;
+using Functions = VulcanRTFuncs.Functions;
+using Vulcan.XSharp;
+using Vulcan.XSharp.Internal;
+using Vulcan.Internal;
+using Vulcan.Data;
+using Library;
+using Domain;
+using Vulcan.VO.CrossPlatform;
+using System.Windows.Forms;
+using CsLibrary;
+using Vo.ProjectLibrary;
+using Vo.Library;
+using Vulcan.VO.Other;
+using Vulcan.VO.LightPartners.ActiveDB.LINQ.Linq;
+using Vulcan.VO.PropertyGridLibrary;
+using Vo.Comm;
+using Vulcan.XSharp.SQLRdd;
+using Vulcan.IO.Html;
+using Vulcan.VO.WebBrowserLibrary;
+using Torvoza.Galtenix.Classes;
+using TaskDialogInterop;
+using Domain.DynGui;
+using Languages;
+using Infrastructure;
+using Infrastructure.Integration.Concepts;
+using Document = Vulcan.VO.Document;
+using View = Vulcan.VO.View;
+using Integration.Office.Excel;
+using System.Windows;
+using Integration.Office.Excel.Lib.VO;
+using Integration.Office.Excel.Lib.VO.UsedRange;
+using Microsoft.Office.Interop.Excel;
+using Application = Microsoft.Office.Interop.Excel.Application;
+
+
+namespace renraVo
+{
+/// <summary>
+/// Filter built from an explicit list of flags, groups and elements. Something passes when it
+/// matches, or sits under, any of them.
+/// </summary>
+public class SimpleDynCacheFilter : DynamicCacheFilter
+
+{
+	protected __Array aGroups;
+
+	protected __Array aElements;
+
+	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
+	public SimpleDynCacheFilter(params __Usual[] a) : base(a)
+	{
+	}
+
+	/// <summary>
+	/// Each list is created on the first Add. Any other cache type is refused with false.
+	/// </summary>
+	public override bool Add(DynDataCache oWC)
+	{
+		if(Functions.IsInstanceOfUsual(oWC, "FLAGCACHE"))
+		{
+			if(aFlags == null)
+			{
+				aFlags = new __Array(new __Usual[0]);
+			}
+			Functions.AAdd(aFlags, oWC);
+		}
+		else if(Functions.IsInstanceOfUsual(oWC, "GROUPCACHE"))
+		{
+			if(aGroups == null)
+			{
+				aGroups = new __Array(new __Usual[0]);
+			}
+			Functions.AAdd(aGroups, oWC);
+		}
+		else if(Functions.IsInstanceOfUsual(oWC, "GROUPELEMENTCACHE"))
+		{
+			if(aElements == null)
+			{
+				aElements = new __Array(new __Usual[0]);
+			}
+			Functions.AAdd(aElements, oWC);
+		}
+		else
+		{
+			return false;
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// There is no item to bind to, because the filter's contents come only from Add.
+	/// </summary>
+	public override bool SetItem(DBItem oItem)
+	{
+		var lOK = true;
+		return lOK;
+	}
+
+	protected override void BuildCacheFilter()
+	{
+		return;
+	}
+
+	public override bool Include(DynDataCache oWC)
+	{
+		// Only field, element, group and flag caches can pass; any other object is rejected.
+		if(!Functions.IsInstanceOfUsual(oWC, "FIELDCACHE") && !Functions.IsInstanceOfUsual(oWC, "GROUPELEMENTCACHE") &&
+			!Functions.IsInstanceOfUsual(oWC, "GROUPCACHE") && !Functions.IsInstanceOfUsual(oWC, "FLAGCACHE"))
+		{
+			Library.Functions.DebugOutput("ERROR: Windowcache object is not fieldcache - not including object", oWC);
+			return false;
+		}
+		FieldCache oFC;
+		FlagCache oFlag;
+		GroupElementCache oGEC;
+		GroupCache oGroup;
+		oFlag = null;
+		oGroup = null;
+		oGEC = null;
+		oFC = null;
+		//Determine objects belonging to ok fieldcache
+		if(Functions.IsInstanceOfUsual(oWC, "FIELDCACHE"))
+		{
+			oFC = (FieldCache)oWC;
+			oGEC = oFC.GroupElement;
+			oGroup = oGEC.Group;
+			oFlag = oGroup.Flag;
+		}
+		else if(Functions.IsInstanceOfUsual(oWC, "GROUPELEMENTCACHE"))
+		{
+			oGEC = (GroupElementCache)oWC;
+			oGroup = oGEC.Group;
+			oFlag = oGroup.Flag;
+		}
+		else if(Functions.IsInstanceOfUsual(oWC, "GROUPCACHE"))
+		{
+			oGroup = (GroupCache)oWC;
+			oFlag = oGroup.Flag;
+		}
+		else if(Functions.IsInstanceOfUsual(oWC, "FLAGCACHE"))
+		{
+			oFlag = (FlagCache)oWC;
+		}
+		// The object is excluded only when none of its flag, group or element was added.
+		if((Functions.Empty(oFlag) || Functions.AScan(aFlags, oFlag) == 0) && (Functions.Empty(oGroup) || Functions.AScan(aGroups, oGroup) == 0) && (Functions.Empty(oGEC) || Functions.AScan(aElements, oGEC) == 0))
+		{
+			return false;
+		}
+		return true;
+	}
+}
+}

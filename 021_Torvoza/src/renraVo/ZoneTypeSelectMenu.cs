@@ -1,0 +1,39 @@
+using Vulcan.VO;
+using Vulcan;
+using Torvoza.Galtenix.Classes;
+using Vo.Library;
+using Vo.ProjectLibrary;
+using Vulcan.VulcanRTFuncs;
+
+namespace renraVo
+{
+    public class ZoneTypeSelectMenu : DynamicMenu
+    {
+        public RoomItemListWindow oRoomListWindow;
+        /// <summary>
+        /// Builds one submenu per zone type, and each submenu lists the zones of that type.
+        /// </summary>
+        public override void BuildMenu(__Array aAIDs)
+        {
+            RoomManager oRoomManager = (RoomManager)oProject.RoomManager;
+            __Array aZoneTypes = oRoomManager.GetZoneTypes();
+            for (uint j = 1; j<= Vulcan.VulcanRTFuncs.Functions.ALen(aZoneTypes);j ++)
+            {
+                ZoneType oZoneType = (ZoneType)__Usual.ToObject(aZoneTypes.__GetElement((int)j - 1));
+                // The room list window and zone type have to be set on the submenu before it
+                // builds its items.
+                ZoneSelectMenu oZoneMenu = new ZoneSelectMenu(oProject,2);
+                oZoneMenu.oRoomListWindow = oRoomListWindow;
+                oZoneMenu.oZoneType = oZoneType;
+                AppendItem(
+                              oZoneMenu, 
+                              1,
+                              oZoneType.Name 
+                              );
+                // Submenus are enabled by name, so zone types with the same name would hit the
+                // same entry.
+                EnableSubMenu(oZoneType.Name, true);
+            }
+        }
+    }	
+}

@@ -1,0 +1,6 @@
+namespace Evrevel.Enterprise
+{
+    internal class NamespaceDoc
+    {
+    }
+}

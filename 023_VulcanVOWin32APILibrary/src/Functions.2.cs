@@ -1,0 +1,936 @@
+using System;
+using Vulcan;
+using Vulcan.VO;
+using Vulcan.Internal;
+using System.Runtime.InteropServices;
+using System.Diagnostics.CodeAnalysis;
+namespace VulcanVOWin32APILibrary
+{
+	public sealed unsafe partial class Functions
+	{
+
+		
+		/// <summary>
+		/// SQLSetPos wrapper; the third argument is the operation code and the fourth the lock
+		/// type, and these wrappers differ only in the codes they pass. Returns the raw ODBC return
+		/// code unchanged.
+		/// </summary>
+		public static short SQL_POSITION_TO(void* hstmt, ushort irow)
+		{
+			var RetVal = SQLSetPos(hstmt, irow, (ushort)(0), (ushort)(0));
+			return RetVal;
+		}
+		/// <summary>
+		/// Same operation code as SQL_POSITION_TO, but the caller's lock type is forwarded instead
+		/// of 0.
+		/// </summary>
+		public static short SQL_LOCK_RECORD(void* hstmt, ushort irow, ushort fLock)
+		{
+			var RetVal = SQLSetPos(hstmt, irow, (ushort)(0), fLock);
+			return RetVal;
+		}
+		public static short SQL_REFRESH_RECORD(void* hstmt, ushort irow, ushort fLock)
+		{
+			var RetVal = SQLSetPos(hstmt, irow, (ushort)(1), fLock);
+			return RetVal;
+		}
+		public static short SQL_UPDATE_RECORD(void* hstmt, ushort irow)
+		{
+			var RetVal = SQLSetPos(hstmt, irow, (ushort)(2), (ushort)(0));
+			return RetVal;
+		}
+		public static short SQL_ADD_RECORD(void* hstmt, ushort irow)
+		{
+			var RetVal = SQLSetPos(hstmt, irow, (ushort)(4), (ushort)(0));
+			return RetVal;
+		}
+		public static ushort Get_Device_lParam(uint lParam)
+		{
+			// Keeps only the top four bits of the high word (mask 0xF000). Example: lParam
+			// 0x80050000 gives high word 0x8005, which becomes 0x8000.
+			var RetVal = (ushort)(VulcanRTFuncs.Functions.HiWord(lParam) & (int)(61440));
+			return RetVal;
+		}
+		public static ushort Get_Flags_lParam(uint lParam)
+		{
+			var RetVal = VulcanRTFuncs.Functions.LoWord(lParam);
+			return RetVal;
+		}
+		public static ushort Get_KeyState_lParam(uint lParam)
+		{
+			// Same value as Get_Flags_lParam: the key state is the low word of lParam.
+			var RetVal = Get_Flags_lParam(lParam);
+			return RetVal;
+		}
+		public static uint Get_AppCommand_lParam(uint lParam)
+		{
+			// The mask is 0xFFFF0FFF, so bits 12 to 15 of the high word are cleared and the upper
+			// 16 bits of the result are always zero. Example: high word 0x8005 gives 0x0005.
+			var RetVal = VulcanRTFuncs.Functions.HiWord(lParam) & 4294905855;
+			return RetVal;
+		}
+		public static bool Header_SetItem(void* hwndHD, int i, _winHD_ITEM* phdi)
+		{
+			// The item pointer is truncated to a 32-bit lParam, so this only round-trips in a
+			// 32-bit process.
+			var RetVal = SendMessage((void*)hwndHD, 4612, (uint)(i), (int)(void*)(nint)(phdi)) != 0;
+			return RetVal;
+		}
+		public static bool TreeView_GetItem(void* hwnd, _winTV_ITEM* pitem)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4364, 0, (int)(void*)(nint)(pitem)) != 0;
+			return RetVal;
+		}
+		public static uint ListView_GetItemState(void* hwndLV, uint i, int mask)
+		{
+			var RetVal = (uint)SendMessage((void*)hwndLV, 4140, i, mask);
+			return RetVal;
+		}
+		public static ushort LANGIDFROMLCID(uint lcid)
+		{
+			// The mask is 0xFFFFF, but the ushort cast keeps only the low 16 bits, which is the
+			// language id. Example: 0x00000409 gives 0x0409.
+			var RetVal = (ushort)(lcid & 1048575);
+			return RetVal;
+		}
+		/// <summary>
+		/// Packs four bytes as c | m&lt;&lt;8 | y&lt;&lt;16 | k&lt;&lt;24. Each argument is
+		/// truncated to a byte first, and a missing argument takes the default __Usual value.
+		/// </summary>
+		[ClipperCallingConvention("c", "m", "y", "k")]
+		public static uint CMYK(params __Usual[] __args__)
+		{
+			var RetVal=uint.MaxValue; __Usual c=default; __Usual m=default; __Usual y=default; __Usual k=default;
+			if (__args__ != null)
+			{
+				if (__args__.Length>0) {c = __args__[0]; }
+				if (__args__.Length>1) {m = __args__[1]; }
+				if (__args__.Length>2) {y = __args__[2]; }
+				if (__args__.Length>3) {k = __args__[3]; }
+			}
+			// Example: c=1, m=2, y=3, k=4 gives 0x04030201.
+			var u16c = (ushort)((uint)(byte)(m) << 8);
+			var num = (uint)((byte)(y)) << 16;
+			var num2 = (uint)((byte)(k)) << 24;
+			var num3 = (uint)((byte)(c) | (uint)(u16c));
+			var num4 = num | num2;
+			RetVal = num3 | num4;
+			return RetVal;
+		}
+		public static int MAKELPARAM(ushort l, ushort h)
+		{
+			var RetVal = VulcanRTFuncs.Functions.MakeLong(l, h);
+			return RetVal;
+		}
+		public static bool ListView_Arrange(void* hwndLV, uint _code)
+		{
+			var RetVal = SendMessage((void*)hwndLV, 4118, _code, 0) != 0;
+			return RetVal;
+		}
+		public static bool FreeModule(void* hLibModule)
+		{
+			var RetVal = FreeLibrary((void*)hLibModule);
+			return RetVal;
+		}
+		public static void* GlobalDiscard(void* h)
+		{
+			// Reallocating to size 0 with flag value 2 discards the block but keeps the handle.
+			// The result is the handle, or null on failure.
+			var hrslt = GlobalReAlloc((void*)h, 0, 2);
+			return hrslt;
+		}
+		public static void* LocalDiscard(void* h)
+		{
+			var hrslt = LocalReAlloc((void*)h, 0, 2);
+			return hrslt;
+		}
+		/// <summary>
+		/// Builds the locale id as srtid&lt;&lt;16 | lgid. Both parts are cut to 16 bits first.
+		/// Example: lgid 0x0409 and srtid 0 give 0x00000409.
+		/// </summary>
+		[ClipperCallingConvention("lgid", "srtid")]
+		public static uint MAKELCID(params __Usual[] __args__)
+		{
+			var RetVal=uint.MaxValue; __Usual lgid=default; __Usual srtid=default;
+			if (__args__ != null)
+			{
+				if (__args__.Length>0) {lgid = __args__[0]; }
+				if (__args__.Length>1) {srtid = __args__[1]; }
+			}
+			var num = (uint)((ushort)(srtid)) << 16;
+			var num2 = (uint)((ushort)(lgid));
+			RetVal = num | num2;
+			return RetVal;
+		}
+		[ClipperCallingConvention()]
+		public static uint GetLastError(params __Usual[] __args__)
+		{
+			// Reads the error the marshaller saved for the last P/Invoke, not the native thread's
+			// live value. Any arguments are ignored.
+			var RetVal = (uint)Marshal.GetLastWin32Error();
+			return RetVal;
+		}
+		public static int ListView_GetStringWidth(void* hwndLV, __Psz _psz)
+		{
+			var RetVal = SendMessage((void*)hwndLV, 4113, 0, (int)_psz);
+			return RetVal;
+		}
+		public static void* TreeView_SetImageList(void* hwnd, void* himl, uint iImage)
+		{
+			var RetVal = (void*)SendMessage((void*)hwnd, 4361, iImage, (int)(void*)(nint)(himl));
+			return RetVal;
+		}
+		public static void TabCtrl_RemoveImage(void* hwnd, uint i)
+		{
+			SendMessage((void*)hwnd, 4906, i, 0);
+			return ;
+		}
+		public static int TabCtrl_AdjustRect(void* hwnd, bool bLarger, _winRECT* prc)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4904, (uint)(bLarger ? 1 : 0), (int)(void*)(nint)(prc));
+			return RetVal;
+		}
+		public static bool TabCtrl_GetItem(void* hwnd, int iItem, _winTC_ITEM* pitem)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4869, (uint)(iItem), (int)(void*)(nint)(pitem)) != 0;
+			return RetVal;
+		}
+		public static int TabCtrl_GetRowCount(void* hwnd)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4908, 0, 0);
+			return RetVal;
+		}
+		public static bool TreeView_SortChildren(void* hwnd, void* hitem, uint recurse)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4371, recurse, (int)(void*)(nint)(hitem)) != 0;
+			return RetVal;
+		}
+		public static void* CreateDialogIndirect(void* hInstance, _winDLGTEMPLATE* lpTemplate, void* hwndParent, void* lpDialogFunc)
+		{
+			var RetVal = CreateDialogIndirectParam((void*)hInstance, lpTemplate, (void*)hwndParent, lpDialogFunc, 0);
+			return RetVal;
+		}
+		public static int TabCtrl_GetItemCount(void* hwnd)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4868, 0, 0);
+			return RetVal;
+		}
+		public static int WSAMAKEASYNCREPLY(ushort buflen, ushort error)
+		{
+			var RetVal = VulcanRTFuncs.Functions.MakeLong(buflen, error);
+			return RetVal;
+		}
+		public static bool ISTAG(uint x)
+		{
+			var RetVal = x == 10 || x == 12 || x == 15;
+			return RetVal;
+		}
+		public static uint SECURITY_INTERNET_MASK()
+		{
+			var RetVal = 61440u;
+			return RetVal;
+		}
+		public static bool Animate_Play(void* hwnd, ushort wFrom, ushort wTo, uint dwRep)
+		{
+			// wParam is the repeat count, and the first and last frames are packed into lParam as
+			// low and high words.
+			var RetVal = SendMessage((void*)hwnd, 1125, dwRep, VulcanRTFuncs.Functions.MakeLong(wFrom, wTo)) != 0;
+			return RetVal;
+		}
+		public static void LPSERVICE_MAIN_FUNCTION(uint dwNumServicesArgs, void* lpServiceArgVectors)
+		{
+			return ;
+		}
+		public static bool Animate_Open(void* hwnd, __Psz szName)
+		{
+			var RetVal = SendMessage((void*)hwnd, 1124, 0, (int)szName) != 0;
+			return RetVal;
+		}
+		public static uint FTP_TRANSFER_TYPE_MASK()
+		{
+			var RetVal = 3u;
+			return RetVal;
+		}
+		public static int INTERNET_MAX_URL_LENGTH()
+		{
+			var RetVal = 2083;
+			return RetVal;
+		}
+		public static uint INTERNET_FLAGS_MASK()
+		{
+			// The value is 0xFFFFFFFB: every bit set except bit 2.
+			var RetVal = 4294967291u;
+			return RetVal;
+		}
+		public static void InternetStatusCallback(void* hInternet, uint dwContext, uint dwInternetStatus, void* pStatusInformation, uint dwStatusInfoLength)
+		{
+			return ;
+		}
+		public static int ImageList_AddIcon(void* himl, void* hicon)
+		{
+			// Index -1 makes ImageList_ReplaceIcon append the icon instead of replacing one. The
+			// return value is the new index, or -1 on failure.
+			var RetVal = ImageList_ReplaceIcon((void*)himl, -1, (void*)hicon);
+			return RetVal;
+		}
+		public static void* ImageList_ExtractIcon(void* hi, void* himl, int i)
+		{
+			// The instance argument hi is not used.
+			var RetVal = ImageList_GetIcon((void*)himl, i, 0);
+			return RetVal;
+		}
+		public static int TabCtrl_GetCurSel(void* hwnd)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4875, 0, 0);
+			return RetVal;
+		}
+		public static void* ImageList_LoadBitmap(void* hi, __Psz lpbmp, int cx, int cGrow, uint crMask)
+		{
+			var RetVal = ImageList_LoadImage((void*)hi, lpbmp, cx, cGrow, crMask, 0, 0);
+			return RetVal;
+		}
+		public static bool Header_GetItem(void* hwndHD, int i, _winHD_ITEM* phdi)
+		{
+			var RetVal = SendMessage((void*)hwndHD, 4611, (uint)(i), (int)(void*)(nint)(phdi)) != 0;
+			return RetVal;
+		}
+		public static void* ListView_GetImageList(void* hwnd, int iImageList)
+		{
+			var RetVal = (void*)SendMessage((void*)hwnd, 4098, (uint)(iImageList), 0);
+			return RetVal;
+		}
+		public static uint INDEXTOSTATEIMAGEMASK(ushort i)
+		{
+			// Shifts the 1-based state image index into bits 12 to 15. Example: 2 becomes 0x2000.
+			// Indexes above 15 spill past the state image bits.
+			var RetVal = (uint)(i) * (uint)(ushort)(4096);
+			return RetVal;
+		}
+		public static bool ListView_DeleteItem(void* hwnd, int i)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4104, (uint)(i), 0) != 0;
+			return RetVal;
+		}
+		public static int ListView_GetNextItem(void* hwnd, int i, ushort flags)
+		{
+			// The flags go in the low word of lParam with the high word zero.
+			var RetVal = SendMessage((void*)hwnd, 4108, (uint)(i), MAKELPARAM((ushort)(flags), (ushort)(0)));
+			return RetVal;
+		}
+		public static int ListView_FindItem(void* hwnd, int iStart, _winLV_FINDINFO* plvfi)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4109, (uint)(iStart), (int)(void*)(nint)(plvfi));
+			return RetVal;
+		}
+		public static bool ListView_SetItemPosition(void* hwndLV, int i, ushort x, ushort y)
+		{
+			// Coordinates are 16-bit. Negative positions cannot be passed through the ushort
+			// parameters.
+			var RetVal = SendMessage((void*)hwndLV, 4111, (uint)(i), MAKELPARAM((ushort)(x), (ushort)(y))) != 0;
+			return RetVal;
+		}
+		public static bool ListView_EnsureVisible(void* hwndLV, int i, ushort fPartialOK)
+		{
+			var RetVal = SendMessage((void*)hwndLV, 4115, (uint)(i), MAKELPARAM((ushort)(fPartialOK), (ushort)(0))) != 0;
+			return RetVal;
+		}
+		public static void* ListView_EditLabel(void* hwndLV, int i)
+		{
+			var RetVal = (void*)SendMessage((void*)hwndLV, 4119, (uint)(i), 0);
+			return RetVal;
+		}
+		public static void* ListView_GetEditControl(void* hwndLV)
+		{
+			var RetVal = (void*)SendMessage((void*)hwndLV, 4120, 0, 0);
+			return RetVal;
+		}
+		public static void* RtlZeroMemory(void* Destination, int Length)
+		{
+			// MemSet takes an unsigned length, so a negative Length would become a very large
+			// count.
+			var RetVal = VulcanRTFuncs.Functions.MemSet(Destination, 0, (uint)(Length));
+			return RetVal;
+		}
+		public static int ListView_InsertColumn(void* hwnd, int iCol, _winLV_COLUMN* pcol)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4123, (uint)(iCol), (int)(void*)(nint)(pcol));
+			return RetVal;
+		}
+		public static bool ListView_DeleteColumn(void* hwnd, int iCol)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4124, (uint)(iCol), 0) != 0;
+			return RetVal;
+		}
+		public static int ListView_GetColumnWidth(void* hwnd, int iCol)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4125, (uint)(iCol), 0);
+			return RetVal;
+		}
+		public static uint ListView_GetTextBkColor(void* hwnd)
+		{
+			var RetVal = (uint)SendMessage((void*)hwnd, 4133, 0, 0);
+			return RetVal;
+		}
+		public static bool ListView_SetTextBkColor(void* hwnd, uint clrTextBk)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4134, 0, (int)clrTextBk) != 0;
+			return RetVal;
+		}
+		public static int ListView_GetCountPerPage(void* hwndLV)
+		{
+			var RetVal = SendMessage((void*)hwndLV, 4136, 0, 0);
+			return RetVal;
+		}
+		public static bool ListView_Update(void* hwndLV, uint i)
+		{
+			var RetVal = SendMessage((void*)hwndLV, 4138, i, 0) != 0;
+			return RetVal;
+		}
+		public static void ListView_SetItemCount(void* hwndLV, uint cItems)
+		{
+			SendMessage((void*)hwndLV, 4143, cItems, 0);
+			return ;
+		}
+		public static bool ListView_GetISearchString(void* hwndLV, __Psz lpsz)
+		{
+			var RetVal = SendMessage((void*)hwndLV, 4148, 0, (int)lpsz) != 0;
+			return RetVal;
+		}
+		public static void* TreeView_InsertItem(void* hwnd, _winTV_INSERTSTRUCT* lpis)
+		{
+			var RetVal = (void*)SendMessage((void*)hwnd, 4352, 0, (int)(void*)(nint)(lpis));
+			return RetVal;
+		}
+		public static bool TreeView_DeleteAllItems(void* hwnd)
+		{
+			// The lParam is TVI_ROOT (0xFFFF0000 reinterpreted as an int), which selects every
+			// item.
+			var RetVal = SendMessage((void*)hwnd, 4353, 0, unchecked((int)4294901760L)) != 0;
+			return RetVal;
+		}
+		public static bool TreeView_Expand(void* hwnd, void* hitem, uint _code)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4354, _code, (int)(void*)(nint)(hitem)) != 0;
+			return RetVal;
+		}
+		public static uint TreeView_GetCount(void* hwnd)
+		{
+			var RetVal = (uint)SendMessage((void*)hwnd, 4357, 0, 0);
+			return RetVal;
+		}
+		public static uint TreeView_GetIndent(void* hwnd)
+		{
+			var RetVal = (uint)SendMessage((void*)hwnd, 4358, 0, 0);
+			return RetVal;
+		}
+		public static bool TreeView_SetIndent(void* hwnd, uint indent)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4359, indent, 0) != 0;
+			return RetVal;
+		}
+		public static void* TreeView_GetChild(void* hwnd, void* hitem)
+		{
+			// The relationship code passed to TreeView_GetNextItem selects which neighbour is
+			// returned. A null result means there is none.
+			var RetVal = TreeView_GetNextItem((void*)hwnd, hitem, 4);
+			return RetVal;
+		}
+		public static void* TreeView_GetParent(void* hwnd, void* hitem)
+		{
+			var RetVal = TreeView_GetNextItem((void*)hwnd, hitem, 3);
+			return RetVal;
+		}
+		public static void* TreeView_GetNextVisible(void* hwnd, void* hitem)
+		{
+			var RetVal = TreeView_GetNextItem((void*)hwnd, hitem, 6);
+			return RetVal;
+		}
+		public static void* TreeView_SelectDropTarget(void* hwnd, void* hitem)
+		{
+			var RetVal = TreeView_Select((void*)hwnd, hitem, 8);
+			return RetVal;
+		}
+		public static void* TreeView_SelectSetFirstVisible(void* hwnd, void* hitem)
+		{
+			var RetVal = TreeView_Select((void*)hwnd, hitem, 5);
+			return RetVal;
+		}
+		public static void* TreeView_GetEditControl(void* hwnd)
+		{
+			var RetVal = (void*)SendMessage((void*)hwnd, 4367, 0, 0);
+			return RetVal;
+		}
+		public static uint TreeView_GetVisibleCount(void* hwnd)
+		{
+			var RetVal = (uint)SendMessage((void*)hwnd, 4368, 0, 0);
+			return RetVal;
+		}
+		public static void* TabCtrl_GetImageList(void* hwnd)
+		{
+			var RetVal = (void*)SendMessage((void*)hwnd, 4866, 0, 0);
+			return RetVal;
+		}
+		public static bool TabCtrl_DeleteAllItems(void* hwnd)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4873, 0, 0) != 0;
+			return RetVal;
+		}
+		public static bool TabCtrl_GetItemRect(void* hwnd, int i, _winRECT* prc)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4874, (uint)(i), (int)(void*)(nint)(prc)) != 0;
+			return RetVal;
+		}
+		public static int TabCtrl_SetCurSel(void* hwnd, uint i)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4876, i, 0);
+			return RetVal;
+		}
+		public static bool TabCtrl_SetItemExtra(void* hwndTC, uint cb)
+		{
+			var RetVal = SendMessage((void*)hwndTC, 4878, cb, 0) != 0;
+			return RetVal;
+		}
+		public static uint TabCtrl_SetItemSize(void* hwnd, ushort x, ushort y)
+		{
+			var RetVal = (uint)SendMessage((void*)hwnd, 4905, 0, MAKELPARAM((ushort)(x), (ushort)(y)));
+			return RetVal;
+		}
+		public static void TabCtrl_SetPadding(void* hwnd, ushort cx, ushort cy)
+		{
+			SendMessage((void*)hwnd, 4907, 0, MAKELPARAM((ushort)(cx), (ushort)(cy)));
+			return ;
+		}
+		public static void TabCtrl_SetToolTips(void* hwnd, uint hwndTT)
+		{
+			SendMessage((void*)hwnd, 4910, hwndTT, 0);
+			return ;
+		}
+		public static void TabCtrl_SetCurFocus(void* hwnd, uint i)
+		{
+			SendMessage((void*)hwnd, 4912, i, 0);
+			return ;
+		}
+		public static bool Animate_Stop(void* hwnd)
+		{
+			var RetVal = SendMessage((void*)hwnd, 1126, 0, 0) != 0;
+			return RetVal;
+		}
+		public static bool Animate_Close(void* hwnd)
+		{
+			// Opening with a null name closes any clip that is currently open.
+			var RetVal = Animate_Open((void*)hwnd, new __Psz((string)null));
+			return RetVal;
+		}
+		public static bool Animate_Seek(void* hwnd, ushort frame)
+		{
+			// Playing from a frame to the same frame once shows that single frame.
+			var RetVal = Animate_Play((void*)hwnd, frame, frame, 1);
+			return RetVal;
+		}
+		public static bool ListView_SetBkColor(void* hwnd, uint clrBk)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4097, 0, (int)clrBk) != 0;
+			return RetVal;
+		}
+		public static void* ListView_SetImageList(void* hwnd, void* himl, uint iImageList)
+		{
+			var RetVal = (void*)SendMessage((void*)hwnd, 4099, iImageList, (int)(void*)(nint)(himl));
+			return RetVal;
+		}
+		public static bool ListView_GetItem(void* hwnd, _winLV_ITEM* pitem)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4101, 0, (int)(void*)(nint)(pitem)) != 0;
+			return RetVal;
+		}
+		public static uint ListView_GetCallbackMask(void* hwnd)
+		{
+			var RetVal = (uint)SendMessage((void*)hwnd, 4106, 0, 0);
+			return RetVal;
+		}
+		public static bool ListView_GetItemPosition(void* hwndLV, int i, _winPOINT* ppt)
+		{
+			var RetVal = SendMessage((void*)hwndLV, 4112, (uint)(i), (int)(void*)(nint)(ppt)) != 0;
+			return RetVal;
+		}
+		public static int ListView_HitTest(void* hwndLV, _winLV_HITTESTINFO* pinfo)
+		{
+			var RetVal = SendMessage((void*)hwndLV, 4114, 0, (int)(void*)(nint)(pinfo));
+			return RetVal;
+		}
+		public static bool ListView_Scroll(void* hwndLV, int dx, int dy)
+		{
+			var RetVal = SendMessage((void*)hwndLV, 4116, (uint)(dx), dy) != 0;
+			return RetVal;
+		}
+		public static bool ListView_RedrawItems(void* hwndLV, int iFirst, int iLast)
+		{
+			var RetVal = SendMessage((void*)hwndLV, 4117, (uint)(iFirst), iLast) != 0;
+			return RetVal;
+		}
+		public static bool ListView_SetColumn(void* hwnd, int iCol, _winLV_COLUMN* pcol)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4122, (uint)(iCol), (int)(void*)(nint)(pcol)) != 0;
+			return RetVal;
+		}
+		public static bool ListView_SetColumnWidth(void* hwnd, int iCol, short cx)
+		{
+			// The width is cut to 16 bits. Negative sentinel widths survive, because the
+			// two's-complement low word is preserved.
+			var RetVal = SendMessage((void*)hwnd, 4126, (uint)(iCol), MAKELPARAM((ushort)(cx), (ushort)(0))) != 0;
+			return RetVal;
+		}
+		public static void* ListView_CreateDragImage(void* hwnd, int i, _winPOINT* lpptUpLeft)
+		{
+			var RetVal = (void*)SendMessage((void*)hwnd, 4129, (uint)(i), (int)(void*)(nint)(lpptUpLeft));
+			return RetVal;
+		}
+		public static bool ListView_GetViewRect(void* hwnd, _winRECT* prc)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4130, 0, (int)(void*)(nint)(prc)) != 0;
+			return RetVal;
+		}
+		public static bool ListView_SetTextColor(void* hwnd, uint clrText)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4132, 0, (int)clrText) != 0;
+			return RetVal;
+		}
+		public static bool ListView_GetOrigin(void* hwndLV, _winPOINT* ppt)
+		{
+			var RetVal = SendMessage((void*)hwndLV, 4137, 0, (int)(void*)(nint)(ppt)) != 0;
+			return RetVal;
+		}
+		public static bool TreeView_SetItem(void* hwnd, _winTV_ITEM* pitem)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4365, 0, (int)(void*)(nint)(pitem)) != 0;
+			return RetVal;
+		}
+		public static void* TreeView_EditLabel(void* hwnd, void* hitem)
+		{
+			var RetVal = (void*)SendMessage((void*)hwnd, 4366, 0, (int)(void*)(nint)(hitem));
+			return RetVal;
+		}
+		public static void* TreeView_HitTest(void* hwnd, _winTV_HITTESTINFO* lpht)
+		{
+			var RetVal = (void*)SendMessage((void*)hwnd, 4369, 0, (int)(void*)(nint)(lpht));
+			return RetVal;
+		}
+		public static void* TreeView_CreateDragImage(void* hwnd, void* hitem)
+		{
+			var RetVal = (void*)SendMessage((void*)hwnd, 4370, 0, (int)(void*)(nint)(hitem));
+			return RetVal;
+		}
+		public static bool TreeView_SortChildrenCB(void* hwnd, _winTV_SORTCB* psort, uint recurse)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4373, recurse, (int)(void*)(nint)(psort)) != 0;
+			return RetVal;
+		}
+		public static void* TabCtrl_SetImageList(void* hwnd, void* himl)
+		{
+			var RetVal = (void*)SendMessage((void*)hwnd, 4867, 0, (int)(void*)(nint)(himl));
+			return RetVal;
+		}
+		public static bool TabCtrl_SetItem(void* hwnd, int iItem, _winTC_ITEM* pitem)
+		{
+			var RetVal = SendMessage((void*)hwnd, 4870, (uint)(iItem), (int)(void*)(nint)(pitem)) != 0;
+			return RetVal;
+		}
+		/// <summary>
+		/// Keeps only the top byte of back&lt;&lt;8 and ORs fore in unmasked. If fore uses the high
+		/// byte, the bits overlap.
+		/// </summary>
+		[ClipperCallingConvention("fore", "back")]
+		public static uint MAKEROP4(params __Usual[] __args__)
+		{
+			var RetVal=uint.MaxValue; __Usual fore=default; __Usual back=default;
+			if (__args__ != null)
+			{
+				if (__args__.Length>0) {fore = __args__[0]; }
+				if (__args__.Length>1) {back = __args__[1]; }
+			}
+			var u16c = (uint)(back) << 8;
+			var num = u16c & 4278190080u;
+			var num2 = (uint)((uint)(fore));
+			RetVal = num | num2;
+			return RetVal;
+		}
+		[ClipperCallingConvention("cmyk")]
+		public static byte GetMValue(params __Usual[] __args__)
+		{
+			var RetVal = default(byte); __Usual cmyk=default;
+			if (__args__ != null)
+			{
+				if (__args__.Length>0) {cmyk = __args__[0]; }
+			}
+			// The magenta byte is bits 8 to 15, matching CMYK's packing.
+			RetVal = (byte)((ushort)(cmyk) >> 8);
+			return RetVal;
+		}
+		[ClipperCallingConvention("cmyk")]
+		public static byte GetYValue(params __Usual[] __args__)
+		{
+			var RetVal = default(byte); __Usual cmyk=default;
+			if (__args__ != null)
+			{
+				if (__args__.Length>0) {cmyk = __args__[0]; }
+			}
+			RetVal = (byte)((uint)(cmyk) >> 16);
+			return RetVal;
+		}
+		public static byte GetRValue(uint rgb)
+		{
+			var RetVal = default(byte);
+			var num = (byte)(rgb);
+			RetVal = num;
+			return RetVal;
+		}
+		public static byte GetGValue(uint rgb)
+		{
+			var RetVal = default(byte);
+			// Drops the high word first and then shifts down bits 8 to 15. Example: 0x00336699
+			// gives 0x66.
+			var u16 = (ushort)((uint)(ushort)rgb >> 8);
+			var num = unchecked((byte)(u16));
+			RetVal = num;
+			return RetVal;
+		}
+		public static byte GetBValue(uint rgb)
+		{
+			var RetVal = default(byte);
+			// Bits 16 to 23. Any high byte is discarded by the byte cast.
+			var num = rgb >> 16;
+			var num2 = unchecked((byte)(num));
+			RetVal = num2;
+			return RetVal;
+		}
+		[ClipperCallingConvention("a", "b")]
+		public static double Int64ShraMod32(params __Usual[] __args__)
+		{
+			var RetVal = default(double); __Usual a=default; __Usual b=default;
+			if (__args__ != null)
+			{
+				if (__args__.Length>0) {a = __args__[0]; }
+				if (__args__.Length>1) {b = __args__[1]; }
+			}
+			// Both variants convert a to double before shifting, so they behave identically here
+			// regardless of the arithmetic or logical naming.
+			var num = (double)(a);
+			RetVal = (double)((__Usual)(num) >> b);
+			return RetVal;
+		}
+		[ClipperCallingConvention("a", "b")]
+		public static double Int64ShrlMod32(params __Usual[] __args__)
+		{
+			var RetVal = default(double); __Usual a=default; __Usual b=default;
+			if (__args__ != null)
+			{
+				if (__args__.Length>0) {a = __args__[0]; }
+				if (__args__.Length>1) {b = __args__[1]; }
+			}
+			var num = (double)(a);
+			RetVal = (double)((__Usual)(num) >> b);
+			return RetVal;
+		}
+		[ClipperCallingConvention("p", "s")]
+		public static ushort MAKELANGID(params __Usual[] __args__)
+		{
+			var RetVal = default(ushort); __Usual p=default; __Usual s=default;
+			if (__args__ != null)
+			{
+				if (__args__.Length>0) {p = __args__[0]; }
+				if (__args__.Length>1) {s = __args__[1]; }
+			}
+			// The sublanguage goes in bits 10 to 15 and the primary language in bits 0 to 9.
+			// Example: p=9, s=1 gives 0x0409. The primary value is not masked, so p above 1023
+			// overwrites sublanguage bits.
+			RetVal = (ushort)((ushort)((ushort)(s) << 10) | (ushort)(p));
+			return RetVal;
+		}
+		[ClipperCallingConvention("lgid")]
+		public static ushort PRIMARYLANGID(params __Usual[] __args__)
+		{
+			var RetVal = default(ushort); __Usual lgid=default;
+			if (__args__ != null)
+			{
+				if (__args__.Length>0) {lgid = __args__[0]; }
+			}
+			// Example: 0x0409 gives 9.
+			RetVal = (ushort)((ushort)((ushort)(lgid)) & 1023);
+			return RetVal;
+		}
+		[ClipperCallingConvention("lgid")]
+		public static ushort SUBLANGID(params __Usual[] __args__)
+		{
+			var RetVal = default(ushort); __Usual lgid=default;
+			if (__args__ != null)
+			{
+				if (__args__.Length>0) {lgid = __args__[0]; }
+			}
+			// Example: 0x0409 gives 1.
+			RetVal = (ushort)((ushort)((ushort)(lgid)) >> 10);
+			return RetVal;
+		}
+		public static ushort SORTVERSIONFROMLCID(uint lcid)
+		{
+			// The sort version lives in bits 20 to 23.
+			var RetVal = (ushort)(lcid >> 20 & 15);
+			return RetVal;
+		}
+		public static uint MAKESORTLCID(uint lgid, uint srtid, uint ver)
+		{
+			// The mask leaves up to 20 bits, but after the shift only the low 12 survive in a
+			// 32-bit result. That means version bits beyond bit 3 spill past bit 23.
+			ver &= 1048575;
+			var RetVal = ver << 20 | MAKELCID(lgid, srtid);
+			return RetVal;
+		}
+		public static void* RtlCopyMemory(void* Destination, void* Source, uint Length)
+		{
+			var RetVal = VulcanRTFuncs.Functions.MemCopy(Destination, (void*)Source, Length);
+			return RetVal;
+		}
+		public static void* RtlFillMemory(void* Destination, int Length, uint Fill)
+		{
+			var RetVal = VulcanRTFuncs.Functions.MemSet(Destination, (byte)(Fill), (uint)(Length));
+			return RetVal;
+		}
+		public static uint WorkItemFunc(void* pvContext)
+		{
+			var RetVal = 0u;
+			return RetVal;
+		}
+		public static void WaitOrTimerCallback(void* pvContext, bool lTimerOrWaitFired)
+		{
+			return ;
+		}
+		public static ushort SORTIDFROMLCID(uint lcid)
+		{
+			var RetVal = default(ushort);
+			var num = lcid;
+			// The sort id is bits 16 to 19. Example: 0x00010407 gives 1.
+			var num2 = 1048575 & num;
+			RetVal = (ushort)(num2 >> 16);
+			return RetVal;
+		}
+		[ClipperCallingConvention("i")]
+		public static uint IN_CLASSA(params __Usual[] __args__)
+		{
+			var RetVal=uint.MaxValue; __Usual i=default;
+			if (__args__ != null)
+			{
+				if (__args__.Length>0) {i = __args__[0]; }
+			}
+			// Class A means the top bit of the address is 0. The value is read as a host-order
+			// uint, so the caller must pass host byte order.
+			if ((uint)((uint)(i) & 2147483648u) == 0)
+			{
+				RetVal = 1;
+			}
+			else
+			{
+				RetVal = 0;
+			}
+			return RetVal;
+		}
+		[ClipperCallingConvention("i")]
+		public static uint IN_CLASSB(params __Usual[] __args__)
+		{
+			var RetVal=uint.MaxValue; __Usual i=default;
+			if (__args__ != null)
+			{
+				if (__args__.Length>0) {i = __args__[0]; }
+			}
+			// Class B means the top two bits are 10.
+			if ((uint)((uint)(i) & 3221225472u) == 2147483648u)
+			{
+				RetVal = 1;
+			}
+			else
+			{
+				RetVal = 0;
+			}
+			return RetVal;
+		}
+		public static void* CreateWindow(__Psz lpClassName, __Psz lpWindowName, uint dwStyle, int x, int y, int nWidth, int nHeight, void* hwndParent, void* hMenu, void* hInstance, void* lpParam)
+		{
+			var RetVal = CreateWindowEx(0, lpClassName, lpWindowName, dwStyle, x, y, nWidth, nHeight, (void*)hwndParent, (void*)hMenu, (void*)hInstance, lpParam);
+			return RetVal;
+		}
+		public static uint _IO(uint x, uint y)
+		{
+			// The constant 0x20000000 marks a request with no data. x is the group, shifted into
+			// bits 8 and up, and y is the number. Example: x=0x66, y=1 gives 0x20006601.
+			var RetVal = 536870912u | (x << 8 | y);
+			return RetVal;
+		}
+		public static uint IN_CLASSC(int i)
+		{
+			var RetVal = default(uint);
+			// Class C means the top three bits are 110.
+			if ((uint)((uint)(i) & 3758096384u) == 3221225472u)
+			{
+				RetVal = 1;
+			}
+			else
+			{
+				RetVal = 0;
+			}
+			return RetVal;
+		}
+		public static bool ExitWindows(uint dwReserved, uint _code)
+		{
+			// Both parameters are ignored. ExitWindowsEx is always called with flags 0 and reason
+			// 0xFFFFFFFF.
+			var RetVal = ExitWindowsEx(0, uint.MaxValue);
+			return RetVal;
+		}
+		public static void* CreateDialog(void* hInstance, __Psz lpName, void* hwndParent, void* lpDialogFunc)
+		{
+			var RetVal = CreateDialogParam((void*)hInstance, lpName, (void*)hwndParent, lpDialogFunc, 0);
+			return RetVal;
+		}
+		public static int DialogBox(void* hInstance, __Psz lpTemplate, void* hwndParent, void* lpDialogFunc)
+		{
+			var RetVal = DialogBoxParam((void*)hInstance, lpTemplate, (void*)hwndParent, lpDialogFunc, 0);
+			return RetVal;
+		}
+		public static void* GetNextWindow(void* hwnd, uint cCmd)
+		{
+			var RetVal = GetWindow((void*)hwnd, cCmd);
+			return RetVal;
+		}
+		public static void* GetWindowTask(void* hwnd)
+		{
+			// The result is the thread id returned as a pointer-sized value, not a real handle.
+			// The process id is not requested.
+			var RetVal = (void*)GetWindowThreadProcessId((void*)hwnd, null);
+			return RetVal;
+		}
+		public static void* CopyCursor(void* pcur)
+		{
+			var RetVal = CopyIcon((void*)pcur);
+			return RetVal;
+		}
+		public static int POINTTOPOINTS(_winPOINT* pt)
+		{
+			int RetVal;
+			// Each coordinate keeps only its low 16 bits. Example: x=-1, y=2 gives 0x0002FFFF.
+			var i16 = unchecked((ushort)(pt->x));
+			var i17 = unchecked((ushort)(pt->y));
+			RetVal = VulcanRTFuncs.Functions.MakeLong(i16, i17);
+			return RetVal;
+		}
+		public static bool PostAppMessage(uint idThread, uint wMsg, uint wParam, int lParam)
+		{
+			var RetVal = PostThreadMessage(idThread, wMsg, wParam, lParam);
+			return RetVal;
+		}
+		/// <summary>
+		/// hTask is passed on as a thread id.
+		/// </summary>
+		public static bool EnumTaskWindows(uint hTask, void* lpfn, int lParam)
+		{
+			var RetVal = EnumThreadWindows(hTask, (void*)lpfn, lParam);
+			return RetVal;
+		}
+	}
+}

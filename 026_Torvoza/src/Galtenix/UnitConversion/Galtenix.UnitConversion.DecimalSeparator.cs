@@ -1,0 +1,11 @@
+namespace Galtenix.UnitConversion
+{
+    /// <summary>
+    /// The decimal separator used when parsing value strings.
+    /// </summary>
+    public enum DecimalSeparator
+    {
+        Dot,
+        Comma
+    }
+}

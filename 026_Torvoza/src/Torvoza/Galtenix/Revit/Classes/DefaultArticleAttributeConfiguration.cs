@@ -1,0 +1,24 @@
+using Integration.Concepts;
+using Integration.Concepts.Configurations;
+using Integration.Concepts.Syncing;
+
+namespace Torvoza.Galtenix.Revit.Classes
+{
+    /// <summary>
+    /// Default article mapping: the id goes to the database, while item number and name come from
+    /// it.
+    /// </summary>
+    public class DefaultArticleAttributeConfiguration : DefaultAttributeConfiguration
+    {
+        public DefaultArticleAttributeConfiguration(IExternalAttributeManager externalAttributeManager, IConfigurationAttributeDefinitionManager galtenixAttributeManager, Domain.IItemCache itemCache)
+            : base(galtenixAttributeManager, "article", itemCache)
+        {
+            this.AddElement("article_id", "galteNix Id", AttributeConfigurationElementDirection.IntegrationToGaltenix);
+            this.AddElement("article_func_no", "galteNix Item no", AttributeConfigurationElementDirection.GaltenixToIntegration);
+            this.AddElement("name", "galteNix Item name", AttributeConfigurationElementDirection.GaltenixToIntegration);
+
+            // Called after the three elements are added so all of them are built and validated.
+            this.BuildAndValidateElements(externalAttributeManager);
+        }
+    }
+}

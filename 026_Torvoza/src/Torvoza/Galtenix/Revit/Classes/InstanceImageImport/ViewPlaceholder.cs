@@ -1,0 +1,16 @@
+using Autodesk.Revit.DB;
+using Infrastructure.Syntax;
+
+namespace Torvoza.Galtenix.Revit.Classes.InstanceImageImport
+{
+    /// <summary>
+    /// Describes a view to produce: its name, an already existing view if any, and how to create it
+    /// otherwise.
+    /// </summary>
+    public class ViewPlaceholder
+    {
+        public string Name { get; set; }
+        public Maybe<View> ExistingView { get; set; }
+        public CreateViewDelegate CreateMethod { get; set; }
+    }
+}

@@ -1,0 +1,1451 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Security.Permissions;
+using System.Text;
+using System.Windows.Forms;
+using Vulcan;
+using Vulcan.Win32;
+using Vulcan._InternalXSharpXRuntimeXHelpers;
+using System.Text.RegularExpressions;
+using Vulcan.Runtime;
+namespace VulcanRTFuncs
+{
+	/// <summary>This class contains the functions of the VulcanRT Run-Time library that are global (file scope) functions.</summary>
+	public sealed partial class Functions
+	{
+		// Methods
+        #region Transform
+        internal static string eo(string cPicture, ref TransformFunc nPicFunc)
+		{
+			// Splits an "@..." picture into function flags and the template. The flags end at the
+			// first whitespace and the template is whatever follows it. A picture without a
+			// leading '@' is returned as the template with no flags. Unknown flag letters are
+			// ignored.
+			string picture;
+			char pictureType;
+            int pictureLen;
+			string functions = "";
+            functions = "";
+            pictureLen = cPicture.Length;
+			nPicFunc = TransformFunc.None;
+			if ((pictureLen <= 1) || (cPicture[0] != '@'))
+			{
+				picture = cPicture;
+				return picture;
+			}
+			for (int num = 1; num <= (pictureLen - 1); num++)
+			{
+				pictureType = cPicture[num];
+				if (! char.IsWhiteSpace(pictureType))
+				{
+					if ((pictureType == 'B') || (pictureType == 'b'))
+					{
+						nPicFunc |= TransformFunc.Left;
+					}
+					else if ((pictureType == 'C') || (pictureType == 'c'))
+					{
+						nPicFunc |= TransformFunc.Credit;
+					}
+					else if ((pictureType == 'D') || (pictureType == 'd'))
+					{
+						nPicFunc |= TransformFunc.Date;
+					}
+					else if ((pictureType == 'E') || (pictureType == 'e'))
+					{
+						nPicFunc |= TransformFunc.British;
+					}
+					else if ((pictureType == 'R') || (pictureType == 'r'))
+					{
+						nPicFunc |= TransformFunc.NonTemplate;
+					}
+					else if ((pictureType == 'X') || (pictureType == 'x'))
+					{
+						nPicFunc |= TransformFunc.Debit;
+					}
+					else if ((pictureType == 'Z') || (pictureType == 'z'))
+					{
+						nPicFunc |= TransformFunc.ZeroBlank;
+					}
+					else if (pictureType == '(')
+					{
+						nPicFunc |= TransformFunc.ParenLeft;
+					}
+					else if (pictureType == ')')
+					{
+						nPicFunc |= TransformFunc.ParenRight;
+					}
+					else if (pictureType == '!')
+					{
+						nPicFunc |= TransformFunc.Upper;
+					}
+					else if ((pictureType == 'Y') || (pictureType == 'y'))
+					{
+						nPicFunc |= TransformFunc.YesNo;
+					}
+					continue;
+				}
+				// Whitespace as the last character leaves the template empty.
+				if (num + 1 < pictureLen)
+				{
+					functions = cPicture.Substring(num + 1);
+				}
+				picture = functions;
+				return picture;
+			}
+			picture = functions;
+			return picture;
+		}
+		/// <summary>Format VODate values.</summary>
+		/// <param name="dValue">The VODate value to format</param>
+		/// <param name="cPicture">Transform function/picture to format the VODate value.</param>
+		public static string Transform(__VODate dValue, string cPicture)
+		{
+			TransformFunc nPicFunc = TransformFunc.None;
+			string result = "";
+			DateTime time;
+            string format = "";
+			eo(cPicture, ref nPicFunc);
+			// These are exact comparisons, so any extra flag, such as "@DZ", falls back to DToC.
+			if (nPicFunc == TransformFunc.Date)
+			{
+				result = DToC(dValue);
+				return result;
+			}
+			if (nPicFunc == TransformFunc.British)
+			{
+				time = dValue.ToDateTime();
+				if (SetCentury())
+				{
+					format = "dd/MM/yyyy";
+				}
+				else
+				{
+					format = "dd/MM/yy";
+				}
+				result = time.ToString(format);
+				return result;
+			}
+			result = DToC(dValue);
+			return result;
+		}
+
+		/// <summary>Format LOGIC values.</summary>
+		/// <param name="lValue">The logical value</param>
+		/// <param name="cPicture">Transform function/picture to format the logical value.</param>
+		public static string Transform(bool lValue, string cPicture)
+		{
+			TransformFunc nPicFunc = TransformFunc.None;
+			bool flag = false;
+			string str = "";
+			string result = "";
+			str = eo(cPicture, ref nPicFunc);
+			if (str == "")
+			{
+				if (nPicFunc == TransformFunc.YesNo)
+				{
+					str = "Y";
+				}
+				else
+				{
+					str = "L";
+				}
+			}
+
+			System.Text.StringBuilder builder;
+			int picLen;
+			// In non-template mode only the first L or Y slot gets the value. Later ones become
+			// blanks.
+			if (nPicFunc == TransformFunc.NonTemplate)
+			{
+				int num;
+				picLen = str.Length;
+				builder = new StringBuilder(picLen);
+				picLen--;
+				num = 0;
+				while (num <= picLen)
+				{
+					char sType = str[num];
+					if ((sType == 'L') || (sType == 'l'))
+					{
+						builder.Append((char)(! flag ? (lValue ? 'T' : 'F') : ' '));
+						flag = true;
+					}
+					else if ((sType == 'Y') || (sType == 'y'))
+					{
+						builder.Append((char)(! flag ? (lValue ? 'Y' : 'N') : ' '));
+						flag = true;
+					}
+					else
+					{
+						builder.Append(sType);
+					}
+					num++;
+				}
+				result = builder.ToString();
+				return result;
+			}
+			// With a template only its first character is used, so a template like "X" returns
+			// just "X".
+			char ch = str[0];
+			if (((ch == 'Y') || (ch == 'y')) || ((nPicFunc == TransformFunc.YesNo) && ((ch == 'L') || (ch == 'l'))))
+			{
+				result = ! lValue ? "N" : "Y";
+				return result;
+			}
+			if ((ch == 'L') || (ch == 'l'))
+			{
+				result = ! lValue ? "F" : "T";
+				return result;
+			}
+			result = ch.ToString();
+			return result;
+		}
+
+		/// <summary>Format FLOAT values.</summary>
+		/// <param name="nValue">The float value</param>
+		/// <param name="cPicture">Transform function/picture to format the float value.</param>
+		public static string Transform(__VOFloat nValue, string cPicture)
+		{
+			return ep(nValue, cPicture);
+		}
+
+		/// <summary>Format STRING values.</summary>
+		/// <param name="c">The string to format</param>
+		/// <param name="cPicture">Transform function/picture to format c.</param>
+		public static string Transform(string c, string cPicture)
+		{
+			TransformFunc nPicFunc = TransformFunc.None;
+			string result;
+			string str2 = "";
+			string str3 = "";
+			string str4 = "";
+			str2 = eo(cPicture, ref nPicFunc);
+			if ((nPicFunc & TransformFunc.Upper) == TransformFunc.Upper)
+			{
+				c = c.ToUpper();
+			}
+
+
+            int k;
+            int templ = str2.Length;
+			if (templ == 0)
+			{
+				str3 = c;
+			}
+			else
+			{
+				// The input is padded to the template length so every slot has a character.
+				c = Functions.Pad(c, templ);
+				str3 = "";
+				int str3Index = 1;
+				k = 1;
+				while (k <= templ)
+				{
+					str4 = Functions.SubStr(str2, k, 1);
+					if (str4 == "!")
+					{
+						str3 = string.Concat(new object[] { str3, Functions.SubStr(c, str3Index, 1).ToUpper() });
+						str3Index++;
+					}
+					else if (Functions.InStr(str4, "ANX9#"))
+					{
+						str3 = str3 + Functions.SubStr(c, str3Index, 1);
+						str3Index++;
+					}
+					else
+					{
+						str3 = str3 + str4;
+						// Literals take up an input position unless NonTemplate is set, in which
+						// case they are inserted between characters.
+						if (nPicFunc != TransformFunc.NonTemplate)
+						{
+							str3Index++;
+						}
+					}
+					k++;
+				}
+			}
+			result = str3;
+			return result;
+		}
+
+		/// <summary>Format USUAL values.</summary>
+		/// <param name="expr">The expression to format (can be any supported VO type).</param>
+		/// <param name="picture">Transform function/picture to format expr.</param>
+		public static string Transform(__Usual expr, string picture)
+		{
+            string resultstr;
+            __Usual result;
+            if (expr.IsNumeric)
+			{
+				result = ep(expr, picture);
+				resultstr = (string) result;
+				return resultstr;
+			}
+			if (expr.IsDate)
+			{
+				result = Transform((__VODate) expr, picture);
+				resultstr = (string) result;
+				return resultstr;
+			}
+			if (expr.IsLogic)
+			{
+				result = Transform((bool) expr, picture);
+				resultstr = (string) result;
+				return resultstr;
+			}
+			if (expr.IsString)
+			{
+				result = Transform((string) expr, picture);
+				resultstr = (string) result;
+				return resultstr;
+			}
+			if (expr.IsNil)
+			{
+				result = "";
+				resultstr = (string) result;
+				return resultstr;
+			}
+			if ((expr.IsObject && IsMethod(__Usual.ToObject(expr), "TRANSFORM")))
+			{
+				result = Send(expr, new __Symbol("TRANSFORM"), picture);
+				resultstr = (string) result;
+				return resultstr;
+			}
+			throw Error.ArgumentError("VULCANRTFUNCS.FUNCTIONS:TRANSFORM", "expr", 1, SR.GetString("InvalidArgType"), new __Array(new __Usual[] { expr }));
+		}
+		/// <summary>
+		/// Numeric Transform core. It counts integer digits (num) and decimal digits (num2) from
+		/// the picture, formats the value through a .NET pattern built from those counts, then lays
+		/// the digits back into the original picture from right to left. Literals are kept and
+		/// commas become thousand separators.
+		/// </summary>
+		internal static string ep(__Usual nValue, string cPicture)
+		{
+			TransformFunc nPicFunc = TransformFunc.None;
+			int num = 0;
+			int num2 = 0;
+			bool flag = false;
+			string r10 = "";
+			StringBuilder builder;
+			string r12 = "";
+			string str4 = "";
+			bool flag2;
+			char ch;
+			char ch2;
+			bool flag3;
+			char ch3;
+			string str5 = "";
+			int num3;
+			int num4;
+			int num5;
+			// Type 22 is treated as the integer path and formatted through Int64. All other
+			// numerics are converted to a float, and flag records that.
+			bool flag4 = UsualType(nValue) == 22;
+			if (! flag4)
+			{
+				nValue = (__VOFloat)nValue;
+				flag = true;
+			}
+			ch2 = (char) Vulcan.Runtime.State.DecimalSep;
+			ch = (char) Vulcan.Runtime.State.ThousandSep;
+			r12 = eo(cPicture, ref nPicFunc);
+			flag3 = (nPicFunc & TransformFunc.British) == TransformFunc.British;
+			if ((nPicFunc & TransformFunc.Date) == TransformFunc.Date)
+			{
+				r12 = GetDateFormat().ToUpper().Replace('D', '#').Replace('M', '#').Replace('Y', '#');
+			}
+			if (r12.Length == 0)
+			{
+				// With an empty picture the default is 10 digit slots, or 20 from 10^10 upwards,
+				// plus one '9' per stored decimal for floats.
+				r12 = new string('#', (nValue >= 10000000000L) ? 20 : 10);
+				if (flag)
+				{
+					if (((__VOFloat) nValue).Decimals != 0)
+					{
+						r12 = r12+ "."+ new string('9', ((__VOFloat) nValue).Decimals);
+					}
+				}
+				r10 = r12;
+			}
+			r10 = r12;
+			flag2 = true;
+			int upper = r12.Length - 1;
+			num5 = 0;
+			while (num5 <= upper)
+			{
+				ch3 = r12[num5];
+				if (((ch3 == '9') || (ch3 == '#')) || ((ch3 == '*') || (ch3 == '$')))
+				{
+					if (flag2)
+					{
+						num++;
+					}
+					else
+					{
+						num2++;
+					}
+				}
+				else if (ch3 == '.')
+				{
+					if (flag2)
+					{
+						flag2 = false;
+					}
+					else
+					{
+						num2++;
+					}
+				}
+				num5++;
+			}
+			builder = new StringBuilder(num + num2 + 1);
+			if (num != 0)
+			{
+				// The last integer slot is '0', so values below one still show a leading zero.
+				// Three slots give "##0".
+				builder.Append('#', num - 1);
+				builder.Append('0');
+			}
+			if (!flag2)
+			{
+				builder.Append('.');
+			}
+			if (num2 != 0)
+			{
+				builder.Append('0', num2);
+			}
+			r12 = builder.ToString();
+			bool flag5;
+			__VOFloat nV = (__VOFloat) Round(nValue, num2);
+			if (nV == new __VOFloat(0.0, 0, 1))
+			{
+				str5 = Str(nV, num, 0);
+				flag5 = str5.IndexOf('*') > -1;
+			}
+			else if (nV < new __VOFloat(0.0, 0, 1))
+			{
+				// A negative value needs one slot for the sign. A single slot cannot hold it, so
+				// it overflows to asterisks.
+				if (num <= 1)
+				{
+					flag5 = true;
+				}
+				else
+				{
+					nV = (__VOFloat) (-nV.CastToInt64());
+					str5 = Str(nV, num - 1, 0);
+					flag5 = str5.IndexOf('*') > -1;
+				}
+			}
+			else
+			{
+				nV = (__VOFloat) nV.CastToInt64();
+				str5 = Str(nV, num, 0);
+				flag5 = str5.IndexOf('*') > -1;
+			}
+			if (flag5)
+			{
+				str4 = r12.Replace('#', '*').Replace('0', '*');
+			}
+			else if (flag4)
+			{
+				str4 = ((Int64) nValue).ToString(r12);
+			}
+			else
+			{
+				str4 = ((double) ((__VOFloat) nValue)).ToString(r12);
+			}
+			if (!flag5 && ((nPicFunc & TransformFunc.ZeroBlank) == TransformFunc.ZeroBlank))
+			{
+				if (nValue == 0)
+				{
+					str4 = new string(' ', str4.Length);
+				}
+				else if (flag && (Math.Abs(((__VOFloat) nValue).Value) < 1.0))
+				{
+					// Zero-blanking a fraction blanks the integer part but keeps the decimals. A
+					// minus sign is kept just before the separator.
+					num5 = str4.IndexOf(ch2);
+					if (num5 == -1)
+					{
+						str4 = new string(' ', str4.Length);
+					}
+					else if ((str4.IndexOf("-") != -1) && (num5 >= 2))
+					{
+						str4 = new string(' ', num5 - 2) + "- " + str4.Substring(num5);
+					}
+					else
+					{
+						str4 = new string(' ', num5) + str4.Substring(num5);
+					}
+				}
+			}
+			num3 = r10.Length - 1;
+			builder = new StringBuilder(num3 + 1);
+			num4 = str4.Length - 1;
+			num5 = num3;
+			while (num5 >= 0)
+			{
+				ch3 = r10[num5];
+				if (((ch3 == '9') || (ch3 == '#')) || (((ch3 == '*') || (ch3 == '$')) || (ch3 == '.')))
+				{
+					if (num4 >= 0)
+					{
+						if (flag3 && (ch3 == '.'))
+						{
+							builder.Insert(0, ',');
+						}
+						else
+						{
+							builder.Insert(0, str4[num4]);
+						}
+					}
+					else if ((ch3 == '*') || (ch3 == '$'))
+					{
+						builder.Insert(0, ch3);
+					}
+					else
+					{
+						builder.Insert(0, ' ');
+					}
+					num4--;
+				}
+				else if (ch3 == ',')
+				{
+					if (num4 >= 0)
+					{
+						// A minus sign that lands on a comma position takes that position instead
+						// of a separator.
+						if ((num4 == 0) && (str4[num4] == '-'))
+						{
+							builder.Insert(0, str4[num4]);
+							num4--;
+						}
+						else if (flag3)
+						{
+							builder.Insert(0, '.');
+						}
+						else
+						{
+							builder.Insert(0, ch);
+						}
+					}
+					else
+					{
+						builder.Insert(0, ' ');
+					}
+				}
+				else
+				{
+					builder.Insert(0, ch3);
+				}
+				num5--;
+			}
+			str4 = builder.ToString();
+			if (nValue < 0)
+			{
+				if ((nPicFunc & TransformFunc.ParenLeft) == TransformFunc.ParenLeft)
+				{
+					// Left-paren mode drops the first column, which is assumed to hold the sign or
+					// a blank, and wraps the rest in parentheses.
+					str4 = "("+(SubStr(str4, 2))+ ")";
+				}
+				else if ((nPicFunc & TransformFunc.ParenRight) == TransformFunc.ParenRight)
+				{
+					r10 = str4.Trim();
+					num = str4.Length - r10.Length;
+					if (num == 0)
+					{
+						r10 = SubStr(r10, 2);
+					}
+					else
+					{
+						num--;
+					}
+					str4 = new string(' ', num)+ "(" + r10 + ")";
+				}
+			}
+			if (nValue > 0)
+			{
+				if ((nPicFunc & TransformFunc.Credit) == TransformFunc.Credit)
+				{
+					str4 = str4 + " CR";
+				}
+			}
+			else if ((nValue < 0) && ((nPicFunc & TransformFunc.Debit) == TransformFunc.Debit))
+			{
+				str4 += " DB";
+			}
+			if ((nPicFunc & TransformFunc.Left) == TransformFunc.Left)
+			{
+				// Left-aligns the text while keeping its total width.
+				str4 = str4.TrimStart(new char[0]).PadRight(str4.Length);
+			}
+			return str4;
+		}
+		#endregion
+		#region String Functions
+		/// <summary>Trim the right side of a string of whitespace.</summary>
+		/// <returns>The resultant string.</returns>
+		/// <param name="s">The string to trim.</param>
+		public static string Trim(string s)
+		{
+			// Despite its name, this strips trailing characters from the bq set only.
+			string result = s.TrimEnd(Functions.bq);
+			return result;
+		}
+		
+		/// <summary>Convert to UpperCase.</summary>
+		public static string Upper(string s)
+		{
+			string result = s.ToUpper();
+			return result;
+		}
+
+		/// <summary>Convert a string to UpperCase (passed by ref).</summary>
+		/// <returns>the converted string.</returns>
+		public static string UpperA(ref string c)
+		{
+			c = c.ToUpper();
+			string result = c;
+			return result;
+		}
+		#endregion		
+
+        #region Val
+        /// <summary>Convert a string to a number.</summary>
+        /// <param name="str">The string to convert.</param>
+        /// <returns>The numeric value contained in the input string.</returns>
+        /// <remarks>
+        /// <para><b>Val()</b> reads letters in an alphabetic string until it encounters an unrecognized character.  The number resulting from the conversion is returned as type FLOAT. The following table illustrates the translation that <b>Val()</b> performs:</para>
+        /// <code>
+        ///    Val("abc")         == 0
+        ///    Val("-12345.12")   == -12345.12
+        ///    Val("1.23.45")     == 1.23
+        ///    Val("123abc456")   == 123
+        ///    Val("0x0D2F")      == 3375
+        /// </code>
+        /// </remarks>
+        /// <seealso cref="Int(USUAL)"/>
+        public static __Usual Val(string str)
+        {
+            __Usual result, r = default(__Usual);
+            bool converted = false;
+            if (string.IsNullOrEmpty(str))
+            {
+                result = 0;
+            }
+            else if (string.Compare(str, "+INF", StringComparison.OrdinalIgnoreCase) == 0)
+            {
+                result = double.PositiveInfinity;
+            }
+            else if (string.Compare(str, "-INF", StringComparison.OrdinalIgnoreCase) == 0)
+            {
+                result = double.NegativeInfinity;
+            }
+            else
+            {
+                #region Create Regex
+                // The regex is built once and cached, so the decimal separator in effect at first
+                // use is baked into it. It accepts either that separator or '.'.
+                if (_ValRegex == null)
+                {
+                    string separator = "";
+                    string pattern = "";
+                    separator = ((char)(SetDecimalSep())).ToString();
+                    if (separator != ".")
+                    {
+                        separator = string.Format("[{0}{1}]", Regex.Escape(separator), Regex.Escape("."));
+                    }
+                    else
+                    {
+                        separator = Regex.Escape(".");
+                    }
+                    pattern =
+                        @"^\s*" +
+                        @"(?:" +
+                        @"(?<hex>0x[0-9a-f]{1,8})" +
+                        @"|" +
+                        @"(0b(?<bin>[01]{1,32}))" +
+                        @"|" +
+                        @"(?<dec>[-+]?(?:\d+" + separator + @"\d*|" + separator + @"\d+)(?:e[-+]?\d+)?)" +
+                        @"|" +
+                        @"((?<int>[-+]?[0-9]+)(?:e[-+]?\d)?)" +
+                        @")" +
+                        @"";
+
+                    _ValRegex = new Regex(
+                        pattern,
+                        RegexOptions.IgnoreCase | RegexOptions.Compiled);
+                }
+                #endregion
+                Match m = _ValRegex.Match(str);
+                if (m.Success)
+                {
+                    if (m.Groups["int"].Success)
+                    {
+                        str = m.Groups["int"].Value;
+                        try
+                        {
+                            r = System.Convert.ToInt32(str);
+                            converted = true;
+                        }
+                        catch (OverflowException)
+                        {
+                            // Only strings longer than 15 characters try Int64. Shorter
+                            // overflowing values, and those that fail as Int64, become float with
+                            // 0 decimals.
+                            if (str.Length > 15)
+                            {
+                                try
+                                {
+                                    r = System.Convert.ToInt64(str);
+                                    converted = true;
+                                }
+                                catch
+                                {
+                                }
+                            }
+                            if (!converted)
+                            {
+                                r = new __VOFloat(Double.Parse(str), 0);
+                            }
+                        }
+                    }
+                    else if (m.Groups["dec"].Success)
+                    {
+                        uint dec = SetDecimalSep();
+                        // Groups[0] includes the leading whitespace, so pos counts the characters
+                        // after the separator. For "1.25" the result is 2 decimals. When no
+                        // separator is present, a negative pos falls back to SetDecimal().
+                        str = m.Groups[0].Value;
+                        if (dec != (uint)'.' && str.IndexOf('.') > -1)
+                        {
+                            // Input contains a non-RTL decimal separator!
+                            str = str.Replace('.', (char)dec);
+                        }
+                        int pos = str.Length - str.IndexOf((char)dec) - 1;
+                        if (pos < 0 || pos >= str.Length)
+                        {
+                            pos = (int)SetDecimal();
+                        }
+
+
+                        r = new __VOFloat(Double.Parse(str), pos);
+                    }
+                    else
+                    {
+                        str = m.Groups[0].Value;
+                        if (m.Groups["hex"].Success)
+                        {
+                            // The "0x" prefix in str is accepted by Convert.ToUInt32 with base 16.
+                            // Eight hex digits fit in a uint.
+                            r = System.Convert.ToUInt32(str, 16);
+                        }
+                        else
+                        {
+                            str = m.Groups["bin"].Value;
+                            r = System.Convert.ToUInt32(str, 2);
+                        }
+                    }
+                }                /* non-numeric string returns 0 */
+                else
+                {
+                    r = 0;
+                }
+                result = r;
+            }
+            return result;
+        }
+        #endregion
+
+        #region STR
+        internal static string eq(long lVal) 
+		{
+			string lpsString;
+			string sZero = "";
+			try 
+			{
+				sZero = er(lVal, -1);
+			}
+			catch 
+			{
+			}
+			lpsString = sZero;
+			return lpsString;
+		}
+	
+		/// <summary>
+		/// Writes a long right-aligned into a field of iStateDigits characters, or trims to fit
+		/// when the width is -1 (a 30-character work field). A value that does not fit gives
+		/// iStateDigits asterisks. With the dynamic width that would be new string('*', -1), which
+		/// throws, and eq catches it and returns "".
+		/// </summary>
+		internal static string er(long iSource, int iStateDigits) 
+		{
+			bool emptyDigit = false;
+			string result;
+			int num;
+			ulong num2;
+			uint num3;
+			bool isNegative;
+			int len;
+			uint iValLen;
+			bool dynLen;
+			if (iStateDigits == -1)
+			{
+				dynLen = true;
+				len = 30;
+			}
+			else
+			{
+				dynLen = false;
+				len = iStateDigits;
+			}
+			isNegative = false;
+			if (iSource < 0L)
+			{
+				isNegative = true;
+				num2 = (ulong) ((-1L) * iSource);
+                // Negative values above 999,999,999 get one extra column so the minus sign does
+                // not take a digit's place. Any blanks in front are then stripped.
+                if (num2 > 999999999)
+                {
+                    len++;
+                    emptyDigit = true;
+                }
+			}
+			else
+			{
+				num2 = (ulong) iSource;
+			}
+			iValLen = (uint)len;
+			StringBuilder builder = new StringBuilder((int) iValLen);
+			builder.Append(' ', (int) iValLen);
+			num = ((int) iValLen) - 1;
+			if (num2 == 0)
+			{
+				builder[num] = '0';
+				len--;
+				num--;
+			}
+			while (num2 != 0)
+			{
+				num3 = (uint) (num2 % 10);
+				num2 /= 10;
+				builder[num] = (char) ('0' + num3);
+				len--;
+				if ((len == 0) && (num2 != 0))
+				{
+					result = new string('*', iStateDigits);
+					return result;
+				}
+				num--;
+			}
+			if (isNegative)
+			{
+				// No column is left for the minus sign, which counts as an overflow.
+				if (len == 0)
+				{
+					result = new string('*', iStateDigits);
+					return result;
+				}
+				builder[num] = '-';
+                if (emptyDigit)
+                {
+                    if (num > -1)
+                    {
+                        builder.Remove(0, num);
+                        num = -1;
+                    }
+                }
+			}
+			else
+			{
+				num++;
+				len++;
+			}
+			if (dynLen && (num > -1))
+			{
+				builder.Remove(0, num);
+			}
+			result = builder.ToString();
+			return result;
+		}
+	
+		/// <summary>
+		/// Formats a long at width uiLen. With decimals it goes through the float path, but only
+		/// when at least one integer column is left after the point and the decimals, otherwise it
+		/// returns all asterisks. Any exception yields "".
+		/// </summary>
+		internal static string es(long lSource, uint uiLen, uint uiDec) 
+		{
+			string result;
+			int iStateDigits;
+			string retVal = "";
+			iStateDigits = (int) uiLen;
+			try 
+			{
+				if (uiDec != 0) 
+				{
+					if ((int) ((uiLen - uiDec) - 1) > 0) 
+					{
+						retVal = et((__VOFloat) lSource, uiLen, uiDec, iStateDigits);
+					}
+					else
+					{
+						retVal = new string('*', (int) uiLen);
+					}
+				}
+				else
+				{
+					retVal = er(lSource, iStateDigits);
+				}
+			}
+			catch 
+			{
+			}
+			result = retVal;
+			return result;
+		}
+	
+		/// <summary>
+		/// Formats a float to a fixed width with uiDec decimals, with at most 15 decimals honoured.
+		/// The whole field becomes asterisks when the integer part does not fit, or when padding
+		/// moves the decimal point left.
+		/// </summary>
+		internal static string et(__VOFloat voflSource, uint uiLen, uint uiDec, int iStateDigits) 
+		{
+			string result;
+			uint uiPos;
+			uint start;
+			uint num3;
+			string source = "";
+			num3 = uiDec;
+			uiDec = Math.Min((uint)15, uiDec);
+			// When the requested width exceeds the digit setting, the width is used as it is.
+			// Otherwise room is added for the decimals and the point.
+			if (uiLen > (uint) iStateDigits) 
+			{
+				start = uiLen;
+			}
+			else 
+			{
+				start = uiLen + uiDec;
+				if (uiDec != 0)
+				{
+					start++;
+				}
+			}
+			source = (string) eu((double) voflSource, start, uiDec);
+			uiPos = (uint) (source.IndexOf('.')+1);
+			start = (uint) source.Length;
+			if (uiPos != 0)
+			{
+				if (uiDec != 0)
+				{
+					uiPos--;
+					System.Text.StringBuilder temp = new StringBuilder(source);
+					temp[(int)uiPos] = '.';
+					uiPos += uiDec;
+					// The decimals are zero-filled when the formatted string has fewer than uiDec
+					// of them.
+					while (uiPos > start)
+					{
+						if(start >= temp.Length)
+						{
+							temp.Append('0');
+						}
+						else
+						{
+							temp[(int)start] = '0';
+						}
+						start++;
+					}
+					source = temp.ToString();
+					uiPos++;
+				}
+				else
+				{
+					start = uiPos-1;
+					uiPos = start;
+				}
+			}
+			else
+			{
+				uiPos = start;
+			}
+			if (uiPos > uiLen) 
+			{
+				result = new string('*', (int) uiLen);
+			}
+			else 
+			{
+				uiPos = (uint) (source.IndexOf('.')+1);
+				source = ev(source, uiLen, num3);
+				// A decimal point that ends up further left after ev means integer digits were
+				// lost to the width limit.
+				if ((uint) (source.IndexOf('.') + 1) < uiPos) 
+				{
+					result = new string('*', (int) uiLen);
+				}
+				else 
+				{
+					// Scientific output skips the separator swap, because ew does its own
+					// separator handling.
+					if (Vulcan.Runtime.State.Science) 
+					{
+						source = ew(source, iStateDigits);
+					}
+					else if ((Vulcan.Runtime.State.DecimalSep != (uint)'.') && (source.IndexOf('.') > -1))
+					{
+						// Looks like the number was passed inside a string!
+						// we need to convert the decimalpoint to the correct value
+						source = source.Replace('.', (char) Vulcan.Runtime.State.DecimalSep);
+					}
+					result = source;
+				}
+			}
+			return result;
+		}
+	
+		/// <summary>
+		/// Always uses en-US number formatting, so the point is '.'. Callers swap in the runtime
+		/// separator later. For nDec 3 the pattern is "0.000".
+		/// </summary>
+		internal static __Usual eu(double xd, uint nSize, uint nDec) 
+		{
+			__Usual result;
+			string numberString = "";
+			if (ca == null)
+			{
+				ca = CultureInfo.GetCultureInfo("en-us").NumberFormat;
+			}
+			if (nDec != 0)
+			{
+				StringBuilder temp = new StringBuilder("0.");
+				temp.Append('0',(int) nDec);
+				numberString = xd.ToString(temp.ToString(),ca);
+			}
+			else 
+			{
+				numberString = xd.ToString("0",ca);
+			}
+			result = numberString;
+			return result;
+		}
+	
+		/// <summary>
+		/// Right-aligns a numeric string into a field uiLen wide, padding the decimal part with
+		/// zeros up to uiDec digits and writing the runtime decimal separator. The field starts as
+		/// 256 blanks, so uiLen must stay below 256 for builder[dest] to be in range.
+		/// </summary>
+		internal static string ev(string lpbNum, uint uiLen, uint uiDec) 
+		{
+			string result;
+			StringBuilder builder = new StringBuilder(0x100);
+			builder.Append(' ', 0x100);
+			uint nDecPos = 0;
+			int end;
+			int dest;
+			uint num3;
+			bool flag2;
+			if (uiDec != 0)
+			{
+				num3 = (uiLen - uiDec) - 1;
+			}
+			else
+			{
+				num3 = 0;
+			}
+			if (!string.IsNullOrEmpty(lpbNum))
+			{
+				uint lpbLen = (uint) lpbNum.Length;
+				uint min = Math.Min(uiLen, lpbLen) - 1;
+				end = (int) min;
+				dest = (int) uiLen;
+				// num3 is the column of the decimal point inside the field, or zero when no
+				// decimals are wanted. For uiLen 8 and uiDec 2 it is 5.
+				if (num3 != 0)
+				{
+					for (uint j = (uint) (min + 1); j != 0; j--)
+					{
+						if (lpbNum[(int) j-1] != ' ')
+						{
+							break;
+						}
+						min--;
+					}
+					for (uint i = (uint) (min + 1); i != 0; i--)
+					{
+						if (lpbNum[(int) i-1] == '.')
+						{
+							nDecPos = (uint) (i - 1);
+							break;
+						}
+					}
+					if (nDecPos != 0)
+					{
+						min = (uint) (nDecPos + uiDec);
+						num3 = (uint) (min - uiDec);
+					}
+					else
+					{
+						min++;
+						num3 = min;
+						min += uiDec;
+					}
+				}
+				else if (min != 0)
+				{
+					for (uint k = (uint) (min + 1); k != 0; k--)
+					{
+						if (lpbNum[(int) k-1] == ' ')
+						{
+							end = (int) (k - 1);
+							min = (uint) end;
+							break;
+						}
+					}
+				}
+				// The terminator sits just past the field, and the returned substring stops before
+				// it.
+				builder[dest] = '\0';
+				dest--;
+				while (min > (uint) end)
+				{
+					if (min == num3)
+					{
+						builder[dest] = (char) Vulcan.Runtime.State.DecimalSep;
+					}
+					else
+					{
+						builder[dest] = '0';
+					}
+					dest--;
+					min--;
+				}
+				flag2 = num3 != 0;
+				end = (int) min;
+				while ((end >= 0) && (dest >= 0))
+				{
+					if (flag2)
+					{
+						if ((lpbNum[end] == '-') || (lpbNum[end] == '+'))
+						{
+							builder[dest] = lpbNum[end];
+							flag2 = false;
+						}
+						else if (lpbNum[end] == ' ')
+						{
+							if (end == num3)
+							{
+								builder[dest] = (char) Vulcan.Runtime.State.DecimalSep;
+							}
+							else
+							{
+								builder[dest] = '0';
+							}
+						}
+						else if (lpbNum[end] == '.')
+						{
+							builder[dest] = lpbNum[end];
+						}
+						else
+						{
+							builder[dest] = lpbNum[end];
+						}
+					}
+					else
+					{
+						builder[dest] = lpbNum[end];
+					}
+					// Once the source decimal column has been written, num3 moves to the output
+					// column so later checks use the output position.
+					if (end == num3)
+					{
+						num3 = (uint) dest;
+					}
+					end--;
+					dest--;
+				}
+			}
+			result = builder.ToString(0, Math.Min((int) uiLen, 0x100));
+			return result;
+		}
+	
+		/// <summary>
+		/// Builds scientific notation (mantissa "d.ddd", then 'e', a sign and a zero-padded
+		/// exponent) from an already formatted fixed-point string. The global DecimalSep is forced
+		/// to '.' while this runs and put back on every return path, so any new early return must
+		/// restore it too.
+		/// </summary>
+		internal static string ew(string pszRet, int iStateDigits) 
+		{
+			string result;
+			uint num4;
+			uint num5;
+			uint num6 = 0;
+			uint num12;
+			uint num7;
+			uint num8;
+			StringBuilder builder;
+			bool flag;
+			char ch;
+			char digit;
+			string sExponent = "";
+			uint iLen;
+			uint iDecPos = 0;
+			uint num17;
+			uint lenPoint;
+			bool flag2 = false;
+			bool isNeg = false;
+			StringBuilder builder2;
+			num8 = (uint) pszRet.Length;
+			iLen = num8;
+			builder = new StringBuilder(pszRet);
+			uint decimalSep = Vulcan.Runtime.State.DecimalSep;
+			Vulcan.Runtime.State.DecimalSep = (uint)'.';
+			num7 = 0;
+			while (num7 < iLen)
+			{
+				char c = pszRet[(int) num7];
+				if (c == ' ')
+				{
+					num8--;
+					builder.Remove(0, 1);
+				}
+				else if (c == '-')
+				{
+					num8--;
+					builder.Remove(0, 1);
+					isNeg = true;
+				}
+				else if (c == '.')
+				{
+					iDecPos = num7;
+				}
+				if (c == decimalSep)
+				{
+					iDecPos = num7;
+				}
+				num7++;
+			}
+			// An input made only of blanks and a minus sign has no digits, so it is returned
+			// unchanged.
+			if (num8 == 0)
+			{
+				Vulcan.Runtime.State.DecimalSep = decimalSep;
+				result = pszRet;
+				return result;
+			}
+			builder2 = new StringBuilder(60);
+			builder2.Append('\0', 60);
+			lenPoint = iLen - iDecPos - 1;
+			iDecPos = num8 - lenPoint - 1;
+			num17 = iDecPos -1;
+			if (isNeg)
+			{
+				builder2[0] = '-';
+				num4 = 1;
+				num8++;
+			}
+			else
+			{
+				num4 = 0;
+			}
+			if (iLen < (uint) iStateDigits)
+			{
+				iLen = (uint) iStateDigits;
+			}
+			builder2[(int) num4] = builder[0];
+			num4++;
+			// A leading zero means the value is below one, so the exponent is negative. Leading
+			// zeros after the point are skipped and counted into num17. For example "0.0012" gives
+			// a mantissa starting at 1 and an exponent of 3.
+			if (builder[0] == '0')
+			{
+				num17 = 1;
+				ch = '-';
+				num8--;
+				builder.Remove(0, Math.Min(2, builder.Length));
+				while ((builder.Length > 0) && (num8 != 0))
+				{
+					if (builder[0] != '0')
+					{
+						flag2 = true;
+						break;
+					}
+					builder.Remove(0, 1);
+					num8--;
+					num17++;
+				}
+				// All digits were zero, so there is no significant digit to normalise and the
+				// input is returned as it came in.
+				if (! flag2)
+				{
+					Vulcan.Runtime.State.DecimalSep = decimalSep;
+					result = pszRet;
+					return result;
+				}
+				builder2[(int) num4-1] = builder[0];
+				lenPoint = 0;
+				num12 = 1;
+				iDecPos = num8 - 1;
+			}
+			else
+			{
+				num12 = 1;
+				ch = '+';
+			}
+			builder2[(int) num4] = '.';
+			num4++;
+			int i;
+			int n;
+			int j;
+			if (lenPoint != 0)
+			{
+				 i = (int) num4;
+				 n = (int) num12;
+				 j = 1;
+				while ((j <= num8))
+				{
+					if ((i < builder2.Length) && (n < builder.Length))
+					{
+						builder2[i++] = builder[n++];
+					}
+					else
+					{
+						break;
+					}
+					j++;
+				}
+				num4 = iDecPos + 1;
+                i = (int) num4;
+                n = (int) (iDecPos + 1);
+
+                j = 1;
+
+                // A negative start index is clipped to zero, and the source index and counter are
+                // shifted by the same amount so the copy stays aligned.
+                if (i < 0)
+                {
+                    n -= i;
+                    j -= i;
+                    i = 0;
+                }
+
+                while (j <= lenPoint)
+                {
+                    if ((i < builder2.Length) && (n < builder.Length))
+                    {
+                        builder2[i++] = builder[n++];
+                    }
+                    else
+                    {
+                        break;
+                    }
+                    j++;
+                }
+				num4 += lenPoint;
+			}
+			else
+			{
+				 i = (int) num4;
+				 n = (int) num12;
+				 j = 1;
+				while ((j <= num8))
+				{
+					if ((i < builder2.Length) && (n < builder.Length))
+					{
+						builder2[i++] = builder[n++];
+					}
+					else
+					{
+						break;
+					}
+					j++;
+				}
+			}
+			// When the mantissa plus "e", sign and two exponent digits would exceed the target
+			// width, the mantissa is cut to iLen-4 characters and rounded half-up on the first
+			// dropped digit (0x34 is '4').
+			if ((num8 + 2 + 2) > iLen)
+			{
+				num4 = (iLen - 2) - 2;
+				num5 = 2;
+				if (((int) builder2[(int) num4]) > 0x34)
+				{
+					flag = true;
+					num6 = num4-1;
+				}
+				else
+				{
+					flag = false;
+				}
+				// The carry ripples leftwards through the digits. When it reaches the decimal
+				// point, every digit was a 9, so the lead digit becomes '1' and the exponent grows
+				// by one.
+				while (flag && (num6 != 0))
+				{
+					digit = builder2[(int) num6];
+					if (digit != Vulcan.Runtime.State.DecimalSep)
+					{
+						digit++;
+						if (digit <= '9')
+						{
+							flag = false;
+						}
+						else
+						{
+							digit = '0';
+						}
+						builder2[(int) num6] = digit;
+						num6--;
+					}
+					else
+					{
+						flag = false;
+						builder2[0] = '1';
+						num17++;
+					}
+				}
+			}
+			else
+			{
+				num4 = iDecPos + lenPoint + 1;
+				num5 = iLen - (num4 + 2);
+			}
+			builder2[(int) num4] = 'e';
+			builder2[(int) num4 + 1] = ch;
+			// The exponent is rendered at width num5. es pads with blanks, so those blanks are
+			// turned into zeros, for example " 3" becomes "03".
+			sExponent = es(num17, num5, 0);
+			sExponent = sExponent.Replace(' ', '0');
+			i = (int) num4;
+			n = 0;
+			// An exponent wider than num5 would index past sExponent. The catch stops the copy
+			// there and the result keeps only the digits that fit.
+			try
+			{
+				for (j = 1; j <= num5; j++)
+				{
+					builder2[i++] = sExponent[n++];
+				}
+			}
+			catch
+			{
+			}
+			Vulcan.Runtime.State.DecimalSep = decimalSep;
+			result = builder2.ToString(0, Math.Min(builder2.Length, (int) (num4 + num5)));
+			return result;
+		}
+        #endregion
+
+
+    }
+}

@@ -1,0 +1,9 @@
+using System.Runtime.Serialization;
+
+namespace Ifc.Base.IfcClasses
+{
+	[DataContract()] // Interface: IfcDraughtingCalloutElement
+	public partial class IfcAnnotationCurveOccurrence : IfcAnnotationOccurrence, IfcDraughtingCalloutElement // Entity
+	{ 
+	} // ENTITY
+} // NAMESPACE

@@ -1,0 +1,10 @@
+using System.Runtime.Serialization;
+
+namespace Ifc.Base.IfcClasses
+{
+	[DataContract()] // Interface: IfcDraughtingCalloutElement
+	public partial class IfcAnnotationTextOccurrence : IfcAnnotationOccurrence, IfcDraughtingCalloutElement // Entity
+	{ 
+
+	} // ENTITY
+} // NAMESPACE

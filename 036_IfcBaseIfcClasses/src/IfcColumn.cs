@@ -1,0 +1,9 @@
+namespace Ifc.Base.IfcClasses
+{
+    /// <summary>
+    /// Column element; it adds no attributes.
+    /// </summary>
+    public class IfcColumn : IfcBuildingElement
+    {
+    }
+}

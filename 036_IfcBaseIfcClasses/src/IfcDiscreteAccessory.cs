@@ -1,0 +1,10 @@
+using Ifc.Base;
+namespace Ifc.Base.IfcClasses
+{
+	/// <summary>
+	/// Supertype: IfcElementComponent
+	/// </summary>
+	public class IfcDiscreteAccessory : IfcElementComponent
+	{
+	}
+}

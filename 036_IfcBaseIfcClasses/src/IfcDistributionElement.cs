@@ -1,0 +1,10 @@
+using Ifc.Base;
+namespace Ifc.Base.IfcClasses
+{
+	/// <summary>
+	/// Supertype: IfcElement
+	/// </summary>
+	public class IfcDistributionElement : IfcElement
+	{
+	}
+}

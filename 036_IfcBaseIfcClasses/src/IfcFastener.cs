@@ -1,0 +1,9 @@
+namespace Ifc.Base.IfcClasses
+{
+    /// <summary>
+    /// Concrete component with no attributes beyond IfcElementComponent.
+    /// </summary>
+    public class IfcFastener : IfcElementComponent
+    {
+    }
+}

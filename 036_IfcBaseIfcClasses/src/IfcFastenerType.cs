@@ -1,0 +1,9 @@
+namespace Ifc.Base.IfcClasses
+{
+    /// <summary>
+    /// Concrete component type with no attributes of its own.
+    /// </summary>
+    public class IfcFastenerType : IfcElementComponentType
+    {
+    }
+}

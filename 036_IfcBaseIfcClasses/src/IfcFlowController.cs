@@ -1,0 +1,7 @@
+namespace Ifc.Base.IfcClasses
+{
+	// ENTITY IfcFlowController
+	public class IfcFlowController : IfcDistributionFlowElement
+	{
+	}
+}

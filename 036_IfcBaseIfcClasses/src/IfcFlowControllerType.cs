@@ -1,0 +1,7 @@
+namespace Ifc.Base.IfcClasses
+{
+	// ENTITY IfcFlowControllerType
+	public abstract class IfcFlowControllerType : IfcDistributionFlowElementType
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Ifc.Base.IfcClasses
+{
+	// ENTITY IfcFlowFitting
+	public class IfcFlowFitting : IfcDistributionFlowElement
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Ifc.Base.IfcClasses
+{
+	// ENTITY IfcFlowFittingType
+	public abstract class IfcFlowFittingType : IfcDistributionFlowElementType
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Ifc.Base.IfcClasses
+{
+	// ENTITY IfcFlowMovingDevice
+	public class IfcFlowMovingDevice : IfcDistributionFlowElement
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Ifc.Base.IfcClasses
+{
+	// ENTITY IfcFlowMovingDeviceType
+	public abstract class IfcFlowMovingDeviceType : IfcDistributionFlowElementType
+	{
+	}
+}

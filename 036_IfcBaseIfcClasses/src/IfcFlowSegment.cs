@@ -1,0 +1,7 @@
+namespace Ifc.Base.IfcClasses
+{
+	// ENTITY IfcFlowSegment
+	public class IfcFlowSegment : IfcDistributionFlowElement
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Ifc.Base.IfcClasses
+{
+	// ENTITY IfcFlowSegmentType
+	public abstract class IfcFlowSegmentType : IfcDistributionFlowElementType
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Ifc.Base.IfcClasses
+{
+	// ENTITY IfcFlowStorageDevice
+	public class IfcFlowStorageDevice : IfcDistributionFlowElement
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Ifc.Base.IfcClasses
+{
+	// ENTITY IfcFlowStorageDeviceType
+	public abstract class IfcFlowStorageDeviceType : IfcDistributionFlowElementType
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Ifc.Base.IfcClasses
+{
+	// ENTITY IfcFlowTerminal
+	public class IfcFlowTerminal : IfcDistributionFlowElement
+	{
+	}
+}

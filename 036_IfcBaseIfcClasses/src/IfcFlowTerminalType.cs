@@ -1,0 +1,7 @@
+namespace Ifc.Base.IfcClasses
+{
+	// ENTITY IfcFlowTerminalType
+	public abstract class IfcFlowTerminalType : IfcDistributionFlowElementType
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Ifc.Base.IfcClasses
+{
+	// ENTITY IfcFlowTreatmentDevice
+	public class IfcFlowTreatmentDevice : IfcDistributionFlowElement
+	{
+	}
+}

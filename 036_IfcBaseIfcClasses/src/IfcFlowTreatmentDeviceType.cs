@@ -1,0 +1,7 @@
+namespace Ifc.Base.IfcClasses
+{
+	// ENTITY IfcFlowTreatmentDeviceType
+	public abstract class IfcFlowTreatmentDeviceType : IfcDistributionFlowElementType
+	{
+	}
+}

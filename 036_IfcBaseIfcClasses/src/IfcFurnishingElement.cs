@@ -1,0 +1,7 @@
+namespace Ifc.Base.IfcClasses
+{
+	// ENTITY IfcFurnishingElement
+	public class IfcFurnishingElement : IfcElement
+	{
+	}
+}

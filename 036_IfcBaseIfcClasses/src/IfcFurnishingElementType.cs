@@ -1,0 +1,7 @@
+namespace Ifc.Base.IfcClasses
+{
+	// ENTITY IfcFurnishingElementType
+	public class IfcFurnishingElementType : IfcElementType
+	{
+	}
+}

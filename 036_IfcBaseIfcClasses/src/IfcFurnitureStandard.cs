@@ -1,0 +1,7 @@
+namespace Ifc.Base.IfcClasses
+{
+	// ENTITY IfcFurnitureStandard
+	public class IfcFurnitureStandard : IfcControl
+	{
+	}
+}

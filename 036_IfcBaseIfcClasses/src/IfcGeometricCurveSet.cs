@@ -1,0 +1,7 @@
+namespace Ifc.Base.IfcClasses
+{
+	// ENTITY IfcGeometricCurveSet
+	public class IfcGeometricCurveSet : IfcGeometricSet
+	{
+	}
+}

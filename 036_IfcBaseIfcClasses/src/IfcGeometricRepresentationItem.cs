@@ -1,0 +1,7 @@
+namespace Ifc.Base.IfcClasses
+{
+	// ENTITY IfcGeometricRepresentationItem
+	public abstract class IfcGeometricRepresentationItem : IfcRepresentationItem
+	{
+	}
+}

@@ -1,0 +1,11 @@
+namespace Ifc.Base.IfcClasses
+{
+	using static IfcConstants;
+	
+	/// <summary>
+	/// Adds no members; all behaviour is inherited.
+	/// </summary>
+	public class IfcProjectionElement : IfcFeatureElementAddition
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Ifc.Base.IfcClasses {
+    /// <summary>
+    /// Element with no own attributes.
+    /// </summary>
+    public class IfcVirtualElement : IfcElement {
+    }
+}

@@ -1,0 +1,9 @@
+namespace soltaDex.edmiCOM
+{
+	/// <summary>
+	/// The ED-Miner Remote Administrator APIs
+	/// </summary>
+	public class RemoteAdmin : edmiCOMapi
+	{
+	}
+}

@@ -1,0 +1,14 @@
+using System.ComponentModel;
+using Infrastructure.ORM.Attribute;
+using Infrastructure.ORM.Query.Full;
+
+namespace Frontend.Controls.WPF.AttributePicker
+{
+    /// <summary>
+    /// Included attribute that carries its attribute descriptor.
+    /// </summary>
+    public interface IIncludedDescriptorAttribute : IIncludedAttribute, INotifyPropertyChanged
+    {
+        IAttributeDescriptor AttributeDescriptor { get; }
+    }
+}

@@ -1,0 +1,39 @@
+using Frontend.Controls.WPF.GridListView.AddRemoveColumns;
+using Frontend.Controls.WPF.GridListView.Builders;
+using Frontend.Controls.WPF.TreeView;
+using Infrastructure.ORM;
+using Infrastructure.ORM.Property;
+using Ninject.Modules;
+
+namespace Frontend.Controls.WPF.Configuration
+{
+    /// <summary>
+    /// Each service has a non-generic binding to an empty or default implementation and an open
+    /// generic binding. Ninject closes the open generic over the requested entity type.
+    /// </summary>
+    public class ControlsNinjectModule : NinjectModule
+    {
+        public override void Load()
+        {
+            // Dynamic AvailableAttributesHierarchyConfiguration
+            Bind<IAvailableAttributeHierarchyBuilder>().To<EmptyAvailableAttributeHierarchyBuilder>();
+            // An open generic binding has to use the typeof overload, because generic type
+            // arguments cannot be left open in Bind<T>().
+            Bind(typeof(IAvailableAttributeHierarchyBuilder<>)).To(typeof(AvailableAttributeHierarchyBuilder<>));
+
+            // Dynamic IAttributeDescriptorBuilder
+            Bind<IItemPropertyMapperAttributeDescriptorBuilder>().To<EmptyAttributeDescriptorBuilder>();
+            Bind(typeof(IItemPropertyMapperAttributeDescriptorBuilder<>)).To(typeof(ItemPropertyMapperAttributeDescriptorBuilder<>));
+
+            // DynamicColumnBuilder.
+            Bind<IColumnBuilder>().To<ColumnBuilder>();
+            Bind(typeof(IColumnBuilder<>)).To(typeof(ColumnBuilder<>));
+
+            // Dynamic ColumnManager.
+            Bind<IColumnManager>().To<ColumnManager>();
+            Bind(typeof(IColumnManager<>)).To(typeof(ColumnManager<>));
+
+            Bind<IContextMenuItemsProvider>().To<EmptyContextMenuItemsProvider>();
+        }
+    }
+}

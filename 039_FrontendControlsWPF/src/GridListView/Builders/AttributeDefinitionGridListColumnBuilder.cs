@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using System.Linq;
+using Infrastructure.ORM.Attribute;
+using Frontend.Controls.Svc.User;
+
+namespace Frontend.Controls.WPF.GridListView.Builders
+{
+	public class AttributeDefinitionGridListColumnBuilder : AttributeDefinitionGridListColumnBuilderBase
+	{
+		public AttributeDefinitionGridListColumnBuilder (IEnumerable<AttributeDefinition> availableAttributes)
+		{
+			AddAvailableColumns (availableAttributes);
+		}
+
+		/// <summary>
+		/// Used only by Create, which returns a builder with no columns so callers can add them in
+		/// stages.
+		/// </summary>
+		private AttributeDefinitionGridListColumnBuilder ()
+		{
+
+		}
+
+		public static AttributeDefinitionGridListColumnBuilder Create()
+		{
+			return new AttributeDefinitionGridListColumnBuilder();
+		}
+
+		/// <summary>
+		/// Looks up the column by StringId; an unknown id yields null, which the overload
+		/// dereferences when it sets IncludeOption.
+		/// </summary>
+		public void SetDefaultColumn(string columnId, int? width = null)
+		{
+			AttributeGridListViewColumnDefinition column = ColumnDefinitions.FirstOrDefault(d => d.StringId == columnId);
+
+			SetDefaultColumn(column, width);
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace Frontend.Controls.WPF.GridListView
+{
+    /// <summary>
+    /// Values may be stored as integers, so append new members; inserting one shifts every later
+    /// ordinal.
+    /// </summary>
+    public enum ListViewColumnDataFormat { Text, Integer, Numeric, Currency, Boolean, Date, DateTime, Color, EditableText, EditableColor, ImageAsString, ImageSource }
+}

@@ -1,0 +1,36 @@
+using System.Windows.Controls;
+
+namespace Frontend.Controls.WPF.LazyTreeView
+{
+    public static class TreeViewExtensions
+    {
+        /// <summary>
+        /// Depth-first search for the container of o, starting at this control's items.
+        /// </summary>
+        public static TreeViewItem FindTreeViewItemRecursive(this ItemsControl ic, object o)
+        {
+            // Search for the object model in first level children (recursively)
+            if (ic.ItemContainerGenerator.ContainerFromItem(o) is TreeViewItem tvi)
+                return tvi;
+
+            // Loop through user object models
+            foreach (object o2 in ic.Items)
+            {
+                // Get the TreeViewItem associated with the iterated object model
+                var tvi2 = ic.ItemContainerGenerator.ContainerFromItem(o2) as TreeViewItem;
+
+                // Stops the whole search at the first item without a container, so later siblings
+                // are never examined.
+                if (tvi2 == null)
+                    return null;
+
+                // Search in the next level of the hierarchy
+                tvi = tvi2.FindTreeViewItemRecursive(o);
+                if (tvi != null)
+                    return tvi;
+            }
+
+            return null;
+        }
+    }
+}

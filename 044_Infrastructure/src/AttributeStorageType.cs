@@ -1,0 +1,18 @@
+using System;
+
+namespace Infrastructure
+{
+    /// <summary>
+    /// Physical storage kind of an attribute value.
+    /// </summary>
+    public enum AttributeStorageType
+    {
+        Text,
+        Int,
+        Decimal,
+        Boolean,
+        DateTime,
+        Array,
+        Binary
+    }
+}

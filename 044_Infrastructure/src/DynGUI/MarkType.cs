@@ -1,0 +1,15 @@
+namespace Infrastructure.DynGUI
+{
+    /// <summary>
+    /// Error is pinned to 4, so ClearError is 5 and Yellow is 6; value 3 is unused.
+    /// </summary>
+    public enum MarkType
+    {
+        None,
+        Red,
+        Blue,
+        Error = 4,
+        ClearError,
+        Yellow
+    }
+}

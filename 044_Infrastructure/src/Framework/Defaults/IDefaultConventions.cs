@@ -1,0 +1,10 @@
+namespace Infrastructure.Framework.Defaults
+{
+    /// <summary>
+    /// Sets up default conventions.
+    /// </summary>
+    public interface IDefaultConventions
+    {
+        void Initialize();
+    }
+}

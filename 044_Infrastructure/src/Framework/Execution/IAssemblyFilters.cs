@@ -1,0 +1,7 @@
+namespace Infrastructure.Framework.Execution
+{
+    public interface IAssemblyFilters
+    {
+        bool ShouldInclude(string filename);
+    }
+}

@@ -1,0 +1,81 @@
+using System;
+using System.Reflection;
+using Infrastructure.Data;
+
+namespace Infrastructure.ORM.Attribute
+{
+  /// <summary>
+  /// Attribute backed by a bound CLR property; the property is the source of its value.
+  /// </summary>
+  public class DbPropertyAttribute : DbAttribute
+  {
+    private readonly IBoundProperty boundProperty;
+
+    internal DbPropertyAttribute(DbValueAttributeDefinition definition, DbParametricItem forItem)
+      : this((IBoundProperty) definition, (DbAttributeDefinition) definition, forItem)
+    {
+    }
+
+    internal DbPropertyAttribute(DbContextSelectAttributeDefinition definition, DbParametricItem forItem)
+      : this((IBoundProperty) definition, (DbAttributeDefinition) definition, forItem)
+    {
+    }
+
+    private DbPropertyAttribute(IBoundProperty boundProperty, DbAttributeDefinition definition, DbParametricItem forItem)
+      : base(definition, forItem)
+    {
+      this.boundProperty = boundProperty;
+    }
+
+    public override object Value
+    {
+      get
+      {
+        return BoxedValues.TryBox(this.boundProperty.PropertyInfo.GetValue((object) this.Item, (object[]) null));
+      }
+      set
+      {
+        // The value is converted to the property type, then passed through the base setter, and
+        // the result is written back to the property.
+        object obj = value;
+        PropertyInfo property = ((IBoundProperty) this.Definition).PropertyInfo;
+        object convertedValue = DataConverter.ChangeType(obj, property.PropertyType);
+        base.Value = convertedValue;
+        convertedValue = base.Value;
+        property.SetValue((object) this.Item, convertedValue, (object[]) null);
+      }
+    }
+
+    public void Refresh()
+    {
+      PropertyInfo property = ((IBoundProperty) this.Definition).PropertyInfo;
+      object obj = property.GetValue((object) this.Item, (object[]) null);
+      // Read-only attributes are never written from the property. Only debug builds check for a
+      // mismatch.
+      if (this.Definition.IsReadOnly)
+      {
+        if (!GaltenixInfo.DebugBuild())
+          return;
+        object currentStorageValue = this.GetCurrentStorageValue();
+        // Enum properties are compared with the stored value cast to the enum type.
+        if (property.PropertyType.IsEnum && currentStorageValue != null)
+          currentStorageValue = Enum.ToObject(property.PropertyType, currentStorageValue);
+        if (object.Equals(obj, currentStorageValue))
+          return;
+        bool flag = false;
+        // A property holding its type's default value while storage is null is still treated as
+        // matching.
+        if (obj != null && currentStorageValue == null)
+        {
+          Type type = obj.GetType();
+          object objB = type.IsValueType ? Activator.CreateInstance(type) : (object) null;
+          flag = object.Equals(obj, objB);
+        }
+        if (currentStorageValue != null || !flag)
+          throw new OrmException("Can not set value to a read only attribute using property!");
+      }
+      else
+        base.Value = obj;
+    }
+  }
+}

@@ -1,0 +1,12 @@
+using System.Reflection;
+
+namespace Infrastructure.ORM.Attribute
+{
+    /// <summary>
+    /// Binding to a concrete property.
+    /// </summary>
+    public interface IBoundProperty : ICanBindProperty
+    {
+        PropertyInfo PropertyInfo { get; }
+    }
+}

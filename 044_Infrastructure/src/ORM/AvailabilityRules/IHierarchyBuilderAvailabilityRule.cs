@@ -1,0 +1,10 @@
+namespace Infrastructure.ORM.AvailabilityRules
+{
+    /// <summary>
+    /// False removes the attribute from the hierarchy.
+    /// </summary>
+    public interface IHierarchyBuilderAvailabilityRule
+    {
+        bool IsLegal(IAttributeDefinition attributeDefinition);
+    }
+}

@@ -1,0 +1,11 @@
+namespace Infrastructure.ORM
+{
+    /// <summary>
+    /// Sort direction.
+    /// </summary>
+    public enum OrderByDirection
+    {
+        Ascending,
+        Descending
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Integration.Components.Grouping
+{
+    public class ArticleGroupUnknownException : Exception
+    {
+        public ArticleGroupUnknownException(string message) : base(message)
+        {
+        }
+    }
+}

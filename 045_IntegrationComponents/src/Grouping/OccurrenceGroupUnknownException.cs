@@ -1,0 +1,11 @@
+using System;
+
+namespace Integration.Components.Grouping
+{
+    public class OccurrenceGroupUnknownException : Exception
+    {
+        public OccurrenceGroupUnknownException(string message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Integration.Concepts.Import.Classification
+{
+    public enum InvalidReason
+    {
+        NoClassificationSystemInDatabase,
+        ClassificationNotPossibleInDatabase,
+        NotTfmClassification
+    }
+}

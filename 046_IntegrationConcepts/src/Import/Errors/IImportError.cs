@@ -1,0 +1,10 @@
+namespace Integration.Concepts.Import.Errors
+{
+    /// <summary>
+    /// A single import problem carrying only its message text.
+    /// </summary>
+    public interface IImportError
+    {
+        string ErrorMessage { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Integration.Concepts.Import.RoomLevelImporter
+{
+    /// <summary>
+    /// Selects how parent level values are converted; full number is the only option.
+    /// </summary>
+    public enum ConverterOption
+    {
+        ConvertByFullNumber
+    }
+}

@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using Infrastructure;
+using Infrastructure.ORM;
+using Infrastructure.Translations;
+using Integration.Concepts.Model;
+
+namespace Integration.Concepts.Syncing
+{
+    /// <summary>
+    /// Base class for integration plugins that transfers/syncs data from galteNix to external applications.
+    /// </summary>
+    /// <typeparam name="TExternalElement">The type of the t external element.</typeparam>
+    /// <remarks>
+    /// Constructor parameters also get exposed to the matcher and syncmanager views through the ViewModel
+    /// The integration plugin should use these constructor parameter if needed.
+    /// </remarks>
+    public abstract class SyncManagerBase<TExternalElement, TDbItem> : SyncDataManagerBase, IMatcher<TExternalElement, TDbItem>, ICanWriteKeyData where TExternalElement : class, IExternalItem where TDbItem : IParametricItem
+    {
+        /// <summary>
+        /// Gets the element key value as string.
+        /// </summary>
+        /// <param name="externalElement">The element.</param>
+        /// <param name="externalAttributeKeyDefinition">The external attribute key definition.</param>
+        /// <returns></returns>
+        public abstract string GetElementKeyValueAsString(IExternalItem externalElement, IExternalAttributeDefinition externalAttributeKeyDefinition);
+
+        /// <summary>
+        /// Preserved attribute ids are matched against StringId when clearing database-bound
+        /// values.
+        /// </summary>
+        protected SyncManagerBase(IAttributeConfiguration config, IEnumerable<string> preservedAttributes) : base(config, preservedAttributes) { }
+        protected SyncManagerBase(IAttributeConfiguration config) : this(config, Enumerable.Empty<string>()) { }
+    }
+}

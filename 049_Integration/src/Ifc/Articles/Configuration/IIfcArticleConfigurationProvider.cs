@@ -1,0 +1,10 @@
+namespace Integration.IFC.Articles.Configuration
+{
+    /// <summary>
+    /// Supplies the article configuration that decides how articles are loaded.
+    /// </summary>
+    public interface IIfcArticleConfigurationProvider
+    {
+        IHaveArticleConfiguration GetArticleConfiguration();
+    }
+}

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Domain;
+using Integration.Concepts;
+using Integration.Concepts.ExternalDataSources.Rooms;
+using Integration.IFC.EDM;
+using Integration.IFC.Model;
+using Infrastructure.Extensions;
+using Torvoza.Edm;
+using Torvoza.Edm.IfcClasses;
+
+namespace Integration.IFC.Room
+{
+    /// <summary>
+    /// Handler for rooms read from the model as spaces, synced against planned rooms.
+    /// </summary>
+    public class EdmIfcRoomHandler : EdmIfcObjectHandler<Domain.Room, IExternalRoom>
+    {
+        private readonly ICanGetIfcObject<IfcSpace> externalRoomsStore;
+
+        private IList<IfcSpaceOrRoom> cachedResult;
+
+        protected EdmIfcRoomHandler(IAttributeConfiguration configuration, SyncManager<IExternalRoom, Domain.Room> syncManager,
+            ICanGetIfcObject<IfcSpace> externalRoomsStore) : base(configuration, syncManager)
+        {
+            this.externalRoomsStore = externalRoomsStore;
+        }
+
+        /// <summary>
+        /// Only EDM attribute definitions from the configuration become select items for the spaces
+        /// provider.
+        /// </summary>
+        public static EdmIfcRoomHandler Create(IAttributeConfiguration config, Func<IIfcObjectStore> getStore)
+        {
+
+            var manager = new SyncManager<IExternalRoom, Domain.Room>(config);
+
+            var attributesToLoad =
+                config.Elements.Select(x => x.ExternalAttributeDefinition)
+                       .OfType<EdmExternalAttributeDefinition>()
+                       .Select(att => new Configuration.IfcAttributeToLoad()
+                                          {
+                                              Key = att.StringId,
+                                              Value = att.GetEdmiSelect()
+                                          });
+
+            var provider = new IfcSpacesProvider(
+                () => getStore(), attributesToLoad);
+
+            return new EdmIfcRoomHandler(config, manager, provider);
+        }
+
+        /// <summary>
+        /// Loaded once per handler and then cached; a new handler is needed to see a changed store.
+        /// </summary>
+        public override IEnumerable<IExternalRoom> GetExternalItems()
+        {
+            return (cachedResult = 
+                cachedResult ??
+                this.externalRoomsStore.GetFromStore().Select(x => new IfcSpaceOrRoom(x)).ToList());
+        }
+    }
+}

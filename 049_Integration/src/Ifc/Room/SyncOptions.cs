@@ -1,0 +1,17 @@
+using Domain;
+using Frontend.ExternalDataSourcesSync;
+using Integration.Concepts;
+using Integration.Desktop;
+
+namespace Integration.Ifc.Room
+{
+    /// <summary>
+    /// Plain option holder passed to the room sync.
+    /// </summary>
+    public class SyncOptions : ISyncOptions
+    {
+        public bool UpdateGaltenixFromIfc { get; set; }
+        public bool CobieCompliance { get; set; }
+        public bool UpdateFunctionProgram { get; set; }
+    }
+}

@@ -1,0 +1,87 @@
+using System;
+using System.Drawing;
+using System.Windows.Media;
+using Color = System.Windows.Media.Color;
+using ColorConverter = System.Windows.Media.ColorConverter;
+
+namespace Integration.Office
+{
+  public partial class ExcelWrapperBase : ISpreadSheet, IDisposable, IExcelImport, IWrapperForExcel, ISpreadSheetWriter
+  {
+    /// <summary>
+    /// Returns the first worksheet whose type code is -4167 and whose name matches after
+    /// validation, or null when none matches.
+    /// </summary>
+    private object GetTargetSheet(string sheetName)
+    {
+      object targetSheet = null;
+      sheetName = ValidateSheetName(sheetName);
+      foreach (var worksheet in excelApp.Worksheets)
+      {
+        if (worksheet != null && worksheet.Type == -4167 && CompareSheetNames(worksheet.Name, sheetName))
+        {
+          targetSheet = worksheet;
+          break;
+        }
+      }
+
+      return targetSheet;
+    }
+
+    private void FormatColorColumn(object[,] data, int column, int startRow)
+    {
+      try
+      {
+        worksheet = GetActiveSheet();
+
+        var rows = data.GetLength(0);
+
+        for (int row = 0; row < rows; row++)
+        {
+          // Column and row numbers are 1-based in the sheet and shifted by the write offsets; the
+          // data index is 0-based.
+          var col = ColumnAddressFromNumber(offsetColumnStart + column + 1);
+          var c = col + (offsetRowStart + startRow + row).ToString();
+          var rug = worksheet.Range[c, c];
+
+          String value = (String)data[row, column];
+
+          if (string.IsNullOrEmpty(value))
+            continue;
+
+          Color color;
+          try
+          {
+            // Accepts any string WPF's converter parses; a null result or FormatException skips
+            // the cell and leaves its colour unchanged.
+            Object colorObject = ColorConverter.ConvertFromString(value);
+            if (colorObject == null)
+              continue;
+
+            color = (Color)colorObject;
+          }
+          catch (System.FormatException)
+          {
+            continue;
+          }
+
+          // Interior.Color takes an OLE colour, so the WPF colour goes through System.Drawing to
+          // be translated.
+          var systemColor = System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);
+          rug.Interior.Color = ColorTranslator.ToOle(systemColor);
+        }
+      }
+      catch (System.Runtime.InteropServices.COMException e)
+      {
+        // A busy application becomes ExcelBusyException; any other COM error is rethrown
+        // unchanged.
+        if (ComHelper.IsBusyError(e))
+        {
+          throw new ExcelBusyException(e);
+        }
+
+        throw;
+      }
+    }
+  }
+}

@@ -1,0 +1,53 @@
+using System;
+using System.Linq;
+using Infrastructure.Utils;
+using Infrastructure.Utils.DataTransferObjects;
+using Domain.Type.Path;
+
+namespace Integration.Office
+{
+	public partial class ExcelWrapperBase : ISpreadSheet, IDisposable, IExcelImport, IWrapperForExcel, ISpreadSheetWriter
+	{
+		public virtual void ShowExcel()
+		{
+			if (!IsStarted)
+			{
+				return;
+			}
+			UseDefaultCulture();
+			try
+			{
+				if (defaultWorksheet != null)
+				{
+					worksheet = defaultWorksheet;
+					((dynamic)worksheet).Activate();
+					// Cleared so later calls use the active sheet.
+					defaultWorksheet = null;
+				}
+				else
+				{
+					worksheet = GetActiveSheet();
+				}
+				((dynamic)worksheet).Range["A1", "A1"].Select();
+				excelApp.UserControl = AllowUserControl;
+				excelApp.ScreenUpdating = true;
+				excelApp.Visible = true;
+				worksheet.Visible = -1;
+			}
+			catch (global::System.Runtime.InteropServices.COMException ex)
+			{
+				// Only busy errors are wrapped; others rethrow unchanged.
+				if (ComHelper.IsBusyError(ex))
+				{
+					throw new ExcelBusyException(ex);
+				}
+				throw;
+			}
+			finally
+			{
+				// In finally so the user culture returns even when a COM call throws.
+				UseUserCulture();
+			}
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace Integration.Office.Import {
+
+    public partial class RoomLevelParentGroupView : UserControl {
+
+        public RoomLevelParentGroupView () {
+            InitializeComponent ();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Torvoza.Galtenix.Language
+{
+    using System.Globalization;
+
+    /// <summary>
+    /// Supplies the culture used for lookups.
+    /// </summary>
+    public interface ICultureProvider
+    {
+        CultureInfo GetCulture();
+    }
+}

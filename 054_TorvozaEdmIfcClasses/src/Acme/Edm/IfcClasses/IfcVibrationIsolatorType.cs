@@ -1,0 +1,22 @@
+using System;
+using System.Data;
+using Microsoft.SqlServer.Server;
+using Acme.Edm.EdmClasses;
+using Acme.Edm.IfcGuids;
+
+namespace Acme.Edm.IfcClasses {
+    public class IfcVibrationIsolatorType : IfcDiscreteAccessoryType {
+	    #region Attributes
+	    public IfcVibrationIsolatorTypeEnum PredefinedType { get; private set; }
+	    #endregion
+	    
+	    protected override void LoadValues(DataRow row) {
+	        base.LoadValues(row);
+	        string e_PredefinedType = row.Field<string>("PredefinedType");
+	        if (!String.IsNullOrEmpty(e_PredefinedType)) {
+	            // An empty column keeps the enum default; unknown text makes Enum.Parse throw.
+	            PredefinedType = (IfcVibrationIsolatorTypeEnum)Enum.Parse(typeof(IfcVibrationIsolatorTypeEnum), e_PredefinedType);
+	        }
+	    }
+	}
+}

@@ -1,0 +1,18 @@
+using System.Data;
+using Microsoft.SqlServer.Server;
+using Acme.Edm.EdmClasses;
+using Acme.Edm.IfcGuids;
+
+namespace Acme.Edm.IfcClasses {
+    public class IfcWallStandardCase : IfcWall {
+	    #region Attributes
+	    #endregion
+	    
+	    /// <summary>
+	    /// Adds no columns; all values come from the IfcWall chain.
+	    /// </summary>
+	    protected override void LoadValues(DataRow row) {
+	        base.LoadValues(row);
+	    }
+	}
+}

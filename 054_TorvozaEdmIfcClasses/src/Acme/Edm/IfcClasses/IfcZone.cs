@@ -1,0 +1,18 @@
+using System.Data;
+using Microsoft.SqlServer.Server;
+using Acme.Edm.EdmClasses;
+using Acme.Edm.IfcGuids;
+
+namespace Acme.Edm.IfcClasses {
+    public class IfcZone : IfcGroup {
+	    #region Attributes
+	    #endregion
+	    
+	    /// <summary>
+	    /// No columns of its own; only IfcGroup attributes are loaded.
+	    /// </summary>
+	    protected override void LoadValues(DataRow row) {
+	        base.LoadValues(row);
+	    }
+	}
+}

@@ -1,0 +1,23 @@
+using System.Data;
+
+namespace Torvoza.Edm.IfcClasses
+{
+    /// <summary>Abstract entity (subtype of IfcBuildingElement) for BuildingElementComponent representation</summary>
+    /// <remarks>BuildingElementComponent</remarks>
+    /// <developers>IfcEntities.cs c#-template</developers>
+    public abstract class IfcBuildingElementComponent : IfcBuildingElement
+    {
+        #region Methods
+        /// <summary>This method defines the Entity reading actions of the EDM system.</summary>
+        /// <param name="row">Datarow that holds the parameters of the entity to be loaded</param>
+        /// <developers>IfcEntities.cs c#-template</developers>
+        protected override void LoadValues(DataRow row)
+        {
+            // This class has no columns of its own and only passes the row to the building element
+            // loader.
+            base.LoadValues(row);
+
+        }
+        #endregion Methods
+    }
+}

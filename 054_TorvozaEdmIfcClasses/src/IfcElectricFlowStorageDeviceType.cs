@@ -1,0 +1,26 @@
+using Torvoza.Edm;
+using Torvoza.Edm.IfcClasses;
+using System;
+using System.Data;
+
+namespace Torvoza.Edm.IfcClasses
+{
+    /// <summary>
+    /// Electric flow storage device type; PredefinedType keeps the enum default when the column is
+    /// empty.
+    /// </summary>
+    public class IfcElectricFlowStorageDeviceType : IfcFlowStorageDeviceType
+    {
+        public IfcElectricFlowStorageDeviceTypeEnum PredefinedType { get; private set; }
+        protected override void LoadValues(DataRow row)
+        {
+            base.LoadValues(row);
+            String pPredefinedType = row.Field<String>("PredefinedType");
+            if (!String.IsNullOrEmpty(pPredefinedType)) {
+                // An unknown enum name throws here instead of being skipped.
+                this.PredefinedType = (IfcElectricFlowStorageDeviceTypeEnum)Enum.Parse(typeof(IfcElectricFlowStorageDeviceTypeEnum), pPredefinedType);
+            }
+        }
+        
+    }
+}

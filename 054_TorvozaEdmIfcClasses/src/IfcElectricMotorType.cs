@@ -1,0 +1,25 @@
+using Torvoza.Edm;
+using Torvoza.Edm.IfcClasses;
+using System;
+using System.Data;
+
+namespace Torvoza.Edm.IfcClasses
+{
+    /// <summary>
+    /// Electric motor type; PredefinedType keeps the enum default when the column is empty.
+    /// </summary>
+    public class IfcElectricMotorType : IfcEnergyConversionDeviceType
+    {
+        public IfcElectricMotorTypeEnum PredefinedType { get; private set; }
+        protected override void LoadValues(DataRow row)
+        {
+            base.LoadValues(row);
+            String pPredefinedType = row.Field<String>("PredefinedType");
+            if (!String.IsNullOrEmpty(pPredefinedType)) {
+                // An unknown enum name throws here instead of being skipped.
+                this.PredefinedType = (IfcElectricMotorTypeEnum)Enum.Parse(typeof(IfcElectricMotorTypeEnum), pPredefinedType);
+            }
+        }
+        
+    }
+}

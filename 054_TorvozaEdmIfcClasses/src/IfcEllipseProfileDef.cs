@@ -1,0 +1,24 @@
+using Torvoza.Edm;
+using Torvoza.Edm.IfcClasses;
+using System;
+using System.Data;
+
+namespace Torvoza.Edm.IfcClasses
+{
+    /// <summary>
+    /// Ellipse profile whose two semi-axes are nullable decimals; nothing here checks that they are
+    /// positive.
+    /// </summary>
+    public class IfcEllipseProfileDef : IfcParameterizedProfileDef
+    {
+        public IfcPositiveLengthMeasure SemiAxis1 { get; private set; }
+        public IfcPositiveLengthMeasure SemiAxis2 { get; private set; }
+        protected override void LoadValues(DataRow row)
+        {
+            base.LoadValues(row);
+            this.SemiAxis1 = row.Field<Decimal?>("SemiAxis1");
+            this.SemiAxis2 = row.Field<Decimal?>("SemiAxis2");
+        }
+        
+    }
+}

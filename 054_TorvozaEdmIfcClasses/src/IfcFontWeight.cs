@@ -1,0 +1,36 @@
+using System;
+
+namespace Torvoza.Edm.IfcClasses
+{
+    /// <summary>
+    /// Holds a string reference with no check on its content. The default struct holds null.
+    /// </summary>
+    [Serializable]
+    public struct IfcFontWeight
+    {
+        private string value;
+        [BuildGeneratorIgnore]
+        public IfcFontWeight(string value)
+        {
+            this.value = value;
+        }
+
+        public static implicit operator string(IfcFontWeight ifcValue)
+        {
+            return ifcValue.value;
+        }
+
+        [BuildGeneratorIgnore]
+        public static implicit operator IfcFontWeight(string netValue)
+        {
+            return new IfcFontWeight(netValue);
+        }
+        [BuildGeneratorIgnore]
+        public override String ToString()
+        {
+            // The string overload returns its argument, so a null value prints as null, not as an
+            // empty string.
+            return Convert.ToString(value);
+        }
+    }
+}

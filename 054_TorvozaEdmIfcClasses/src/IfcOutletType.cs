@@ -1,0 +1,19 @@
+using System;
+using System.Data;
+using Torvoza.Edm.Exceptions;
+
+namespace Torvoza.Edm.IfcClasses
+{
+	public class IfcOutletType : IfcFlowTerminalType
+	{
+		public IfcOutletTypeEnum PredefinedType { get; private set; }
+		protected override void LoadValues(System.Data.DataRow row)
+		{
+			base.LoadValues(row);
+			// Null or empty text leaves the default value.
+			string stringPredefinedType = row.Field<string>("PredefinedType");
+			// Unknown text makes Enum.Parse throw.
+			if (!string.IsNullOrEmpty(stringPredefinedType)) this.PredefinedType = (IfcOutletTypeEnum) Enum.Parse(typeof(IfcOutletTypeEnum), stringPredefinedType);
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace Torvoza.Edm.IfcClasses
+{
+  /// <summary>
+  /// Adds nothing to IfcPreDefinedSymbol. Loading only runs the base class.
+  /// </summary>
+  public class IfcPreDefinedPointMarkerSymbol : IfcPreDefinedSymbol
+  {
+    protected override void LoadValues(System.Data.DataRow row)
+    {
+      base.LoadValues(row);
+    }
+  }
+}

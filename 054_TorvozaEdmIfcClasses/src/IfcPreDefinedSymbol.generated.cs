@@ -1,0 +1,13 @@
+namespace Torvoza.Edm.IfcClasses
+{
+  /// <summary>
+  /// Abstract symbol that can be used wherever IfcDefinedSymbolSelect is expected.
+  /// </summary>
+  public abstract class IfcPreDefinedSymbol : IfcPreDefinedItem, IfcDefinedSymbolSelect, Express.ISelectClass
+  {
+    protected override void LoadValues(System.Data.DataRow row)
+    {
+      base.LoadValues(row);
+    }
+  }
+}

@@ -1,0 +1,12 @@
+namespace Torvoza.Edm.IfcClasses
+{
+    /// <summary>
+    /// Adds nothing to IfcRelAssociates.
+    /// </summary>
+    public class IfcRelAssociatesClassification : IfcRelAssociates
+    {
+        protected override void LoadValues(System.Data.DataRow row) {
+            base.LoadValues(row);
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Data;
+
+namespace Torvoza.Edm.IfcClasses
+{
+    public class IfcStructuralPointReaction : IfcStructuralReaction
+    {
+        /// <summary>
+        /// Adds no attributes; the override only forwards to the base loader.
+        /// </summary>
+        protected override void LoadValues(DataRow row)
+        {
+            base.LoadValues(row);
+        }
+    }
+}

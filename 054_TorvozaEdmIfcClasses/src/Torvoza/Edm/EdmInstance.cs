@@ -1,0 +1,72 @@
+namespace Torvoza.Edm
+{
+    /// <summary>
+    /// Базовый класс экземпляров EXPRESS-схем.
+    /// </summary>
+    public abstract class EdmInstance : IEdmInstance
+    {
+        #region IEdmInstance Members
+
+        /// <summary>
+        /// Загрузка всех полей экземпляра сущности в ОП.
+        /// </summary>
+        protected abstract void LoadValues(System.Data.DataRow row);
+
+        /// <summary>
+        /// Загруженность экземпляра в ОП. Так как полной информации об экземпляре
+        /// может еще не быть.
+        /// </summary>
+        public bool IsLoaded { get; private set; }
+
+        #endregion
+
+        #region IIdentifiable Members
+
+        /// <summary>
+        /// Идентификатор экземпляра в БД. Так же о номере в хэш-таблице
+        /// хранилища.
+        /// </summary>
+        public int InstanceId { get; set; }
+
+        #endregion
+
+        #region IResident Members
+
+        /// <summary>
+        /// Хранилище, которому принадлежит данный объект.
+        /// </summary>
+        public IfcObjectStore ObjectStore { get; set; }
+
+        /// <summary>
+        /// Имя класса сущности.
+        /// </summary>
+        public string ClassName
+        {
+            // Uses the runtime type, so a subclass reports its own name rather than the declared
+            // base.
+            get
+            {
+                return this.GetType().Name;
+            }
+        }
+
+        #endregion
+
+        #region IEdmInstance Members
+
+        /// <summary>
+        /// Загрузка экземпляра класса сущности в ООП.
+        /// </summary>
+        /// <param name="row">
+        /// Строка таблицы с данными экземпляра из ДБ.
+        /// </param>
+        public void Load(System.Data.DataRow row)
+        {
+            // Loading the values comes first, so if LoadValues throws, IsLoaded stays false.
+            this.LoadValues(row);
+            this.IsLoaded = true;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,58 @@
+using System;
+
+namespace Evrevel.Enterprise.Private.Parametric
+{
+    /// <summary>
+    /// Looks up the three navigation tools once at construction; any tool the engine does not
+    /// provide stays null.
+    /// </summary>
+    internal class PNavigationMode : BaseObject, NavigationMode
+    {
+		private SelectObjectTool _selectObjectTool;
+		private MeasurementTool _measurementTool;
+		private ZoomWindowTool _zoomWindowTool;
+
+		/// <summary>
+		/// The -1 id marks this object as not backed by a parametric attribute.
+		/// </summary>
+		public PNavigationMode(Model model, EnterpriseInstance enterpriseInstance)
+            : base(enterpriseInstance, -1)
+        {
+			IntPtr ptrRaw = Native.Enterprise_GetToolById(enterpriseInstance.VerifiedPtr, "SelectTool");
+			_selectObjectTool = ptrRaw != IntPtr.Zero ? new PSelectObjectTool(ptrRaw, enterpriseInstance) : null;
+			IntPtr ptrRaw2 = Native.Enterprise_GetToolById(enterpriseInstance.VerifiedPtr, "MeasurementTool");
+			_measurementTool = ptrRaw2 != IntPtr.Zero ? new PMeasurementTool(ptrRaw2, enterpriseInstance, model) : null;
+			IntPtr ptrRaw3 = Native.Enterprise_GetToolById(enterpriseInstance.VerifiedPtr, "ZoomWindowTool");
+			_zoomWindowTool = ptrRaw3 != IntPtr.Zero ? new PZoomWindowTool(ptrRaw3, enterpriseInstance, model) : null;
+        }
+		
+		/// <summary>
+		/// May return null when the engine has no "SelectTool".
+		/// </summary>
+		public SelectObjectTool SelectObject()
+		{
+			return _selectObjectTool;
+		}
+
+		public MeasurementTool Measurement()
+		{
+			return _measurementTool;
+		}
+
+		public ZoomWindowTool ZoomWindow()
+		{
+			return _zoomWindowTool;
+		}
+		
+		/// <summary>
+		/// A null tool is ignored; a non-null one must be an Enterprise.Tool or the cast throws.
+		/// </summary>
+		public void Activate(Tool tool)
+		{			
+			if (tool != null)
+			{
+				((Enterprise.Tool)tool).Activate();
+			}
+		}
+    }
+}

@@ -1,0 +1,16 @@
+public class ListItemsMenu : _Menu {
+	protected _Menu oSubMenu;
+	/// <summary>
+	/// The getter casts the stored menu to ListItemsSubMenu, so a menu of any other type set here
+	/// fails on read.
+	/// </summary>
+	public override ListItemsSubMenu SubMenu {
+		get {
+			ListItemsSubMenu __tmp_ret = (ListItemsSubMenu)oSubMenu;
+			return __tmp_ret;
+		}
+		set {
+			oSubMenu = value;
+		}
+	}
+}

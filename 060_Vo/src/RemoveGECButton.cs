@@ -1,0 +1,24 @@
+using Vulcan;
+using Vulcan.VO;
+
+/// <summary>
+/// Push button that carries the GroupElementCache of the field it removes.
+/// </summary>
+public class RemoveGECButton : PushButton
+{
+    protected Torvoza.Galtenix.Classes.GroupElementCache oGEC;
+
+    public override Torvoza.Galtenix.Classes.GroupElementCache GroupElementCache
+    {
+        get
+        {
+            Torvoza.Galtenix.Classes.GroupElementCache oRes;
+            oRes = oGEC;
+            return oRes;
+        }
+        set
+        {
+            oGEC = value;
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.Runtime.InteropServices;
+using Vulcan;
+using Vulcan.Com;
+using Vulcan.VO;
+using Torvoza.Galtenix.Classes;
+
+namespace Torvoza.Galtenix.ProjectLibrary
+{
+	/// <summary>
+	/// Dialog hosting a DynSearchSplitWindow; its result comes from the split window's search pane.
+	/// </summary>
+	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)] 	public class DynSearchViewWindow : ResizableDialog
+	{
+		protected DynSearchSplitWindow oSplitWin;
+		public override SearchViewWindowResult SearchBuilderResult
+		{
+			get
+			{
+				SearchViewWindowResult retval;
+				retval = oSplitWin.SearchBuilderResult;
+				return retval;
+			}
+		}
+
+	}
+}

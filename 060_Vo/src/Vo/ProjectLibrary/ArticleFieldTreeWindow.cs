@@ -1,0 +1,26 @@
+using Vulcan;
+using Vulcan.VO;
+using Vulcan.Windows;
+using Torvoza.Galtenix.ProjectLibrary;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Desktop.Common;
+using Torvoza.Galtenix.MainWindow;
+using Torvoza.Common.Frontend.Controls.WPF.Wpf.Controls.TreeViewControls;
+using Domain.DynGui; 
+
+namespace Vo.ProjectLibrary
+{
+	/// <summary>
+	/// Field tree built from the project's ArticleTypeWindowCache. The tree is filled at once
+	/// during construction.
+	/// </summary>
+	public class ArticleFieldTreeWindow : FieldTreeWindow
+	{
+		public ArticleFieldTreeWindow(Window oOwner, Torvoza.Galtenix.Classes.Project oProject, Point oPoint, Dimension oDimension)
+				: base(oOwner, oProject, oPoint, oDimension, oProject.ArticleTypeWindowCache)
+
+		{
+			BuildTreeView();
+		}
+	}
+}

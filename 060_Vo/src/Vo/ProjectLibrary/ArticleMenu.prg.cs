@@ -1,0 +1,26 @@
+using System.Windows.Forms;
+using Vulcan.VO;
+using Vulcan.Internal;
+using VulcanRTFuncs;
+using static VulcanRTFuncs.Functions;
+using Vulcan;
+
+using Languages;
+using Library;
+namespace Vo.ProjectLibrary
+{
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+    public class ArticleMenu : _Menu
+    {
+        private __Array aEquipmentTypeItems;
+        
+        // Properties 
+        public override __Array EquipmentTypeItems
+        {
+            // Read-only. It returns the stored array itself, so callers share the same instance.
+            get { 
+                return aEquipmentTypeItems ; } 
+        }
+
+    }
+}

@@ -1,0 +1,117 @@
+using Vulcan;
+using Vulcan.VO;
+using Vo.Library;
+using static VulcanRTFuncs.Functions;
+using Action = Torvoza.Galtenix.Classes.Action;
+
+namespace Vo.ProjectLibrary
+{
+    /// <summary>
+    /// The ContextMenu class.
+    /// </summary>
+    public class ContextMenu : _Menu
+    {
+        /// <summary>
+        /// The items are added to this inner menu; Destroy releases it before the base menu.
+        /// </summary>
+        protected _Menu oMenu;
+        protected int nGroupPermission;
+
+        public virtual _Menu Menu
+        {
+            get
+            {
+                return oMenu;
+            }
+        }
+
+        public virtual void AddSeperator()
+        {
+            oMenu.AppendItem((__Usual)(-1));
+        }
+
+        public virtual void AddAID(int nAID)
+        {
+            oMenu.AppendItem((__Usual)nAID);
+            // Enabling is needed because AppendItem adds actions disabled.
+            oMenu.EnableItem((__Usual)nAID);
+        }
+
+        public virtual void AddAIDAndRegister(int nAID, _Menu oMenuToRegister)
+        {
+            this.AddAID(nAID);
+
+            oMenuToRegister.RegisterItemByAID(nAID);
+        }
+
+        public virtual int AddItem(string cMenuText, __Symbol sMethod, int nPermission, bool lEnableItem)
+        {
+            Action oAction;
+            int nAID;
+
+            oAction = this.AddItemWithCargo(cMenuText, sMethod, nPermission, lEnableItem, __Usual._NIL);
+
+            nAID = oAction.AID;
+
+            return nAID;
+        }
+
+        public virtual int AddItemAndRegister(string cMenuText, __Symbol sMethod, int nPermission, bool lEnableItem, _Menu oMenuToRegister)
+        {
+            Action oAction;
+            int nAID;
+
+            oAction = this.AddItemWithCargo(cMenuText, sMethod, nPermission, lEnableItem, __Usual._NIL);
+
+            nAID = oAction.AID;
+
+            oMenuToRegister.RegisterItem((__Usual)oAction.AID, (__Usual)oAction.HyperLabel);
+
+            return nAID;
+        }
+
+        public virtual Action AddItemWithCargo(string cMenuText, __Symbol sMethod, int nPermission, bool lEnableItem, __Usual uCargo)
+        {
+            Action oAction;
+            HyperLabel oHyperLabel;
+            HyperLabelWithCargo oHyperLabelWithCargo;
+            int nNewAID;
+
+            nNewAID = _NextMenuId;
+            if (Empty(uCargo))
+            {
+                oHyperLabel = new HyperLabel(new __Usual[] { (__Usual)sMethod, (__Usual)cMenuText, (__Usual)cMenuText, (__Usual)cMenuText });
+            }
+            else
+            {
+                oHyperLabelWithCargo = new HyperLabelWithCargo(new __Usual[] { (__Usual)sMethod, (__Usual)cMenuText, (__Usual)cMenuText, (__Usual)cMenuText });
+                oHyperLabelWithCargo.Cargo = uCargo;
+                oHyperLabel = oHyperLabelWithCargo;
+            }
+
+
+            // Items get the group permission of this context menu rather than the one passed per
+            // item.
+            oAction = new Action(new __Usual[] { (__Usual)nNewAID, (__Usual)133, (__Usual)0, (__Usual)"", (__Usual)nPermission, (__Usual)nGroupPermission, (__Usual)oHyperLabel });
+
+            oMenu.AppendItem((__Usual)oAction);
+            if (lEnableItem)
+            {
+                // The item was appended to oMenu, yet enabling is called on this instance.
+                this.EnableItem((__Usual)nNewAID);
+            }
+            return oAction;
+        }
+
+        public override __Usual Destroy(params __Usual[] args)
+        {
+            if (oMenu != null)
+            {
+                oMenu.Destroy();
+                oMenu = null;
+            }
+
+            return base.Destroy();
+        }
+    }
+}

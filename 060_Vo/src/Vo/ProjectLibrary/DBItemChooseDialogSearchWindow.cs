@@ -1,0 +1,120 @@
+using System;
+using System.Linq;
+using Vulcan;
+using Vulcan.VO;
+using Vulcan.Internal;
+using System.Windows.Forms;
+using System.IO;
+
+using TreeViewItem = System.Windows.Controls.TreeViewItem;
+using MouseEvents = System.Windows.Input.MouseButtonEventArgs;
+using TreeView = Vulcan.VO.TreeView;
+using TextControl = Vulcan.VO.TextControl;
+
+namespace Vo.ProjectLibrary
+{
+    /// <summary>
+    /// Search dialog that runs a text query through oSearchManager and lists each matching row as
+    /// an item in oListWin.
+    /// </summary>
+    public class DBItemChooseDialogSearchWindow : DialogWindow
+    {
+
+        protected Torvoza.Galtenix.Classes.Project oProject;
+        protected DBItemChooseDialog oChooseDialog;
+        public new DBItemChooseDialogSearchListWindow oListWin;
+        
+        protected SingleLineEdit oSearchSLE;
+
+        protected SearchManager oSearchManager;
+        protected string cSearchString;
+        protected __Array aSearchParams;
+        protected __Array aSearchAttr;
+        protected String cSearchOrderAttr;
+
+        protected new Torvoza.Galtenix.Classes.LevelItemFactory oItemFactory;
+
+
+
+
+
+
+        /// <summary>
+        /// Forwards the chosen record to the choose dialog as a LevelItem and returns focus to the
+        /// search box so the user can search again.
+        /// </summary>
+        public override void Add(Torvoza.Galtenix.Classes.DBRecord oItem)
+        {
+            oChooseDialog.Add((Torvoza.Galtenix.Classes.LevelItem)oItem);
+            oSearchSLE.SetFocus();
+        }
+
+        public sealed override DBItemChooseDialogSearchListWindow ListWindow
+        {
+            get
+            {
+                return oListWin;
+            }
+        }
+
+        [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
+        public override void Search(params __Usual[] a)
+        {
+            // An empty search text leaves the list and cursor untouched, so no query runs.
+            string cText = "";
+            cText = (string)oSearchSLE.CurrentText;
+            if (VulcanRTFuncs.Functions.Empty(cText))
+            {
+            }
+            else
+            {
+                global::Library.Functions.ShowWaitCursor();
+                
+                // aSearchParams is cloned so the search manager cannot alter the stored parameters
+                // between searches.
+                Vo.Library.SQLQuery test =   oSearchManager.GetSearch(cSearchString, 0, aSearchAttr, cText, cSearchOrderAttr, oProject, this, (__Array)VulcanRTFuncs.Functions.AClone(aSearchParams));
+                Refresh(test);
+
+                
+            }
+        }
+
+
+        /// <param name="oQuery">Vo.Library.SQLQuery</param>
+        public override void Refresh(Vo.Library.SQLQuery oQuery)
+        {
+            Vulcan.__Array aListViewItems = new Vulcan.__Array(new __Usual[] { });
+            // A missing query or zero rows clears the list and sets the cursor back to normal, so
+            // old results do not stay visible.
+            if (VulcanRTFuncs.Functions.Empty(oQuery) || ((Torvoza.Galtenix.Library.CSQLQuery)oQuery).RowCount == 0)
+            {
+                oListWin.ListView.DeleteAll();
+                oSearchSLE.SetFocus();
+                global::Library.Functions.ShowNormalCursor();
+            }
+            else
+            {
+                // remove old items
+                oListWin.ListView.DeleteAll();
+                
+                // Reads every row until EOF, building one item per row through the factory.
+                while (!((Torvoza.Galtenix.Library.CSQLQuery)oQuery).EOF)
+                {
+                    Torvoza.Galtenix.Classes.DBItem item = oItemFactory.Create(oQuery, oProject);
+                    VulcanRTFuncs.Functions.AAdd(aListViewItems, item);
+                    ((Torvoza.Galtenix.Library.CSQLQuery)oQuery).Skip(1);
+                }
+                
+                // Items must be assigned before RefreshListView, which rebuilds the list from
+                // them.
+                oListWin.Items = aListViewItems;
+                oListWin.RefreshListView();
+                oListWin.SetFocus();
+                // Removing the default push button here lets Enter in the list act on the list
+                // rather than trigger the dialog's default button.
+                global::Library.Functions.DialogWindow_RemoveDefaultPB(this);
+                global::Library.Functions.ShowNormalCursor();
+            }
+        }
+    }
+}

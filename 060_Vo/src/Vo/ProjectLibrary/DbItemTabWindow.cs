@@ -1,0 +1,283 @@
+using System;
+using System.Linq;
+using Vulcan;
+using Vulcan.VO;
+using Vulcan.Rdd;
+using Vulcan.VOWin32Api;
+using __VO_ArrayBase = Vulcan.__VO.__ArrayBase;
+using Vulcan.Windows.Forms;
+using Vo.Library;
+using Vo.ProjectLibrary;
+using Vo.Library.Mail;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Library;
+using Vulcan.TextEditor.Document;
+using System.Windows.Forms;
+using Vulcan.TextEditor;
+using Vo;
+
+#region DEFINEs
+
+#endregion
+
+namespace Vo.ProjectLibrary
+{
+	/// <summary>
+	/// Tab window for one DBItem; forwards load, save, read-only and drop calls to its tab pages,
+	/// to the current page or to every page.
+	/// </summary>
+	public class DbItemTabWindow : global::Vo.Library.OfficeExportDynDataDialog
+	{
+		protected Vulcan.VO.FixedText	oHeading;
+		protected Vulcan.VO.FixedIcon	oFixedIcon;
+
+		protected bool	lQueryCloseDialog;
+
+		/// <summary>
+		/// Always refuses drops.
+		/// </summary>
+		public override bool AcceptDropObjects(__Array a)
+		{
+			bool r = false;
+
+			return r;
+		}
+
+		public override void DropObjects(__Array aObjects)
+		{
+			if (Functions.IsMethod(oTabControl.CurrentPage, "DROPOBJECTS"))
+				Functions.Send(oTabControl.CurrentPage, "DROPOBJECTS", aObjects);
+		}
+
+
+		/// <summary>
+		/// Casts the inherited oItem, so it holds a DBItem or null.
+		/// </summary>
+		public override DBItem Item
+		{
+			get
+			{
+				return (DBItem)oItem;
+			}
+		}
+
+		public override __Usual Destroy(params __Usual[] args)
+		{
+			// The context menu is destroyed and its reference cleared before the base window is
+			// destroyed.
+			Functions.__InternalSend(ContextMenu, "Destroy");
+			ContextMenu = null;
+			return base.Destroy();
+		}
+
+
+		public override __Usual TabSelect(params __Usual[] args)
+		{
+			__Usual r, nTabID = default;
+
+			if (args != null && args.Length > 0)
+				nTabID = args[0];
+
+			global::Library.Functions.ShowWaitCursor();
+			base.TabSelect(nTabID);
+			Load(oItem, false);
+			oTabControl.SelectTab(oTabControl.SelectedTab);
+			global::Library.Functions.ShowNormalCursor();
+
+			r = null;
+			return r;
+		}
+
+		/// <summary>
+		/// Read-once flag: returns true once after QueryClose met a changed page, then resets, so a
+		/// second read gives false.
+		/// </summary>
+		public override bool LastQueryCloseDialogFired
+		{
+			get
+			{
+				if (lQueryCloseDialog){
+					lQueryCloseDialog = false;
+					return true;
+				} else {
+					return false;
+				}
+			}
+		}
+
+		public override __Usual QueryClose(params __Usual[] args)
+		{
+			__Usual lDontAsk = default;
+
+			if (args != null && args.Length > 0)
+				lDontAsk = args[0];
+
+			if (!Functions.Empty(oTabControl)){
+				// Tab pages are 1-based here, while __GetSymbolFromIndex takes a 0-based index,
+				// hence i - 1.
+				for (int i = 1; i <= oTabControl.TabCount; i++) {
+					Vulcan.VO.Window o = (Vulcan.VO.Window)(object)oTabControl.GetTabPage(i);
+		
+					if (!Functions.Empty(o)) {
+						if (Functions.IsAccess(o, "HASCHANGED")) {
+							if ((bool)Functions.IVarGet(o, "HASCHANGED")){
+								lQueryCloseDialog = true;
+								// The changed page is brought to the front before it asks, so the
+								// user sees what the prompt is about.
+								oTabControl.SelectTab(oTabControl.__GetSymbolFromIndex(i - 1));
+								// The first page that refuses to close stops the loop; later pages
+								// are not asked.
+								if ((!o.QueryClose(lDontAsk))) {
+									return false;
+								}
+							}
+						}
+					}
+				}
+			}
+			return true;
+		}
+
+
+		/// <summary>
+		/// Only the current page is loaded. The first type check that matches wins, so the order of
+		/// the checks decides which load call a page receives.
+		/// </summary>
+		public override bool Load(params __Usual[] args)
+		{
+			__Usual oItem = default, lForceReload = default;
+
+			if (args != null && args.Length > 0) {
+				oItem = args[0];
+				if (args.Length > 1)
+					lForceReload = args[1];
+			}
+
+			base.oItem = (DBItem) oItem;
+			if (!Functions.Empty(oTabControl)) {
+				if (Functions.IsInstanceOfUsual(oTabControl.CurrentPage, "DYNAMICFLAGWINDOW")) {
+					if (Functions.Empty(oFieldDataManager)) {
+						global::Library.Functions.ErrorMsgBox("", Functions.AsString(this) + " Load() FieldDataManager not set. Must be set at Init()", this);
+					} else {
+						// The field data manager is only given the item again when it changed or a
+						// reload is forced.
+						if (oFieldDataManager.Item != base.oItem || (bool)lForceReload) {
+							oFieldDataManager.Item = (DBItem) oItem;
+						}
+						if ((!((DynamicFlagWindow)oTabControl.CurrentPage).Load(oFieldDataManager, lForceReload))) {
+							return false;
+						}
+					}
+				} else if (Functions.IsInstanceOfUsual(oTabControl.CurrentPage, "PICTUREWINDOW")) {
+					if (!(bool)Functions.__InternalSend(oTabControl.CurrentPage, "LoadFromItem", oItem, lForceReload)) {
+						return false;
+					}
+				} else if (Functions.IsInstanceOfUsual(oTabControl.CurrentPage, "FLATFLAGWINDOW")) {
+					if ((!((FlatFlagWindow)oTabControl.CurrentPage).LoadWithForced((DBItem) oItem, lForceReload))) {
+						return false;
+					}
+				} else if (!Functions.Empty(oTabControl.CurrentPage) && Functions.IsMethod(oTabControl.CurrentPage, "LOADFROMITEM")) {
+					if (!(bool)Functions.__InternalSend(oTabControl.CurrentPage, "LoadFromItem", oItem, lForceReload)) {
+						return false;
+					}
+				} else if (!Functions.Empty(oTabControl.CurrentPage) && Functions.IsMethod(oTabControl.CurrentPage, "LOAD")) {
+					if (!(bool)Functions.__InternalSend(oTabControl.CurrentPage, "Load", oItem, lForceReload)) {
+						return false;
+					}
+				}
+			}
+			return true;
+		}
+
+		public override bool Save(params __Usual[] args)
+		{
+			if (!Functions.Empty(oTabControl) && !Functions.Empty(oTabControl.CurrentPage) && Functions.IsMethod(oTabControl.CurrentPage, "SAVE")) {
+				if ((!(bool)Functions.__InternalSend(oTabControl.CurrentPage, "Save"))) {
+					return false;
+				}
+			}
+			return true;
+		}
+		/// <summary>
+		/// Saves every page even after one fails; the result is true only when all SAVE calls
+		/// returned true.
+		/// </summary>
+		public override bool SaveAll(params __Usual[] args)
+		{
+			bool r;
+			int i;
+			bool lSuccess = true;
+
+			if (!Functions.Empty(oTabControl)) {
+				for (i = 1; i <= oTabControl.TabCount; i++){
+					if(!Functions.Empty(oTabControl.GetTabPage(i))&& Functions.IsMethod(oTabControl.GetTabPage(i), "SAVE")){
+						lSuccess &= (bool)Functions.Send(oTabControl.GetTabPage(i), "SAVE");
+					}
+				}
+			}
+			r = lSuccess;
+			return r;
+		}
+
+		public override void SelectNextTab(bool lNext)
+		{
+			global::Library.Functions.ShowWaitCursor();
+			// The current tab comes from the native control as a 0-based index. Stepping wraps
+			// around: past the last tab goes to 0, before the first goes to the last, e.g. 3 tabs
+			// at index 2 moving next gives 0.
+			int nTab = VulcanVOWin32APILibrary.Functions.TabCtrl_GetCurSel(oTabControl.Handle());
+			if (lNext) {
+				nTab++;
+			} else {
+				nTab--;
+			}
+			if (nTab >= (int) oTabControl.TabCount) {
+				nTab = 0;
+			} else if (nTab < 0) {
+				// Math.Max keeps the index at 0 when there are no tabs.
+				nTab = Math.Max((int) oTabControl.TabCount - 1, 0);
+			}
+			oTabControl.SelectTab(oTabControl.__GetSymbolFromIndex(nTab));
+			Load(oItem, false);
+			global::Library.Functions.ShowNormalCursor();
+
+			return;
+		}
+
+		public override void SetReadOnly(bool lValue)
+		{
+			if (!Functions.Empty(oTabControl)) {
+				for (int i = 1; i <= oTabControl.TabCount; i++) {
+					if (Functions.IsMethod(oTabControl.GetTabPage(i), "SETREADONLY")) {
+						Functions.Send(oTabControl.GetTabPage(i), "SETREADONLY", lValue);
+					}
+				}
+			}
+
+			return;
+		}
+
+		public override __Usual StartDrag(params __Usual[] args)
+		{
+			__Usual r, oWin = default;
+
+			if (args != null && args.Length > 0)
+				oWin = args[0];
+
+			// Dragging is handed to the owner; without an owner nothing starts and null is
+			// returned.
+			if (!Functions.Empty(Owner)) {
+				r = Functions.Send(Owner, "STARTDRAG", oWin);
+			} else {
+				r = null;
+			}
+			return r;
+		}
+
+		public override Vo.Library.MyTabControl	TabControl
+		{
+			get { return oTabControl; }
+		}
+	}
+
+}

@@ -1,0 +1,34 @@
+using Vo.Library;
+
+namespace Vo.ProjectLibrary
+{
+	public class DummyLevelItem : Torvoza.Galtenix.Classes.LevelItem
+	{
+		// This is a dummy LevelItem that is used to temporarily create a new Child's
+		// FileRecordListWindow until the Child has been saved.
+		public override string ParentStrId
+		{ 
+			get { return cParentStrId; } 
+			set { cParentStrId = value; }
+		}
+		public override string StrId
+		{
+			// A parent id of "P12" gives "DUMMY_CHILD_P12".
+			get { return "DUMMY_CHILD_" + cParentStrId; }
+		}
+		/// <summary>
+		/// Load and Save always report failure, so the placeholder is never loaded or saved.
+		/// </summary>
+		public override bool Load(SQLQuery oQuery)
+		{
+			bool lSuccess = false; 
+			return lSuccess;
+		}
+		public override bool Save()
+		{
+			bool lSuccess = false; 
+			return lSuccess;
+		}
+	}
+
+}

@@ -1,0 +1,124 @@
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.XPP;
+using Vulcan.XSharp;
+using Vulcan.VO;
+using System.Windows.Forms;
+using System.Windows;
+using Torvoza.Galtenix.Classes;
+
+namespace Vo.ProjectLibrary
+{
+	/// <summary>
+	/// Dies ist de Klasse "DynamicDrawerDBRecordDialog".
+	/// Diese Klasse zeichnet alle DBRecord 
+	/// </summary>
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+public class DynamicDrawerDBRecordDialog : DialogWindow
+{
+    protected DynamicGUIDrawer oDrawer;
+    protected GUIElementDBItemContainer oContainer;
+    protected Torvoza.Galtenix.Classes.DBRecord oItem;
+    protected bool lOnlyRead;
+    
+    protected PushButton oOKButton;
+    
+    
+    protected PushButton oCloseButton;
+    
+    
+    
+
+    [ClipperCallingConvention(new string[] { })]
+	public override __Usual CancelButton(params __Usual[] args) 
+	{
+		// Cancel and Close both end with result 0 and never save.
+		EndDialog((__Usual)0);
+		return __Usual._NIL;
+	}
+
+
+
+
+
+    [ClipperCallingConvention(new string[] { })]
+	public override __Usual CloseButton(params __Usual[] args) 
+	{
+		EndDialog((__Usual)0);
+		return __Usual._NIL;
+	}
+
+
+        public override Torvoza.Galtenix.Classes.DBRecord DBRecord
+        {
+            get
+            {
+                return this.oItem;
+            }
+        }
+
+
+
+    [ClipperCallingConvention(new string[] { })]
+	public override __Usual OKButton(params __Usual[] args) 
+	{
+		// A failed save clears the record but the dialog still closes with result 1, so callers
+		// must test DBRecord for null rather than rely on the result alone.
+		if ( ! oContainer.Save() )
+        {
+            oItem = null;
+        }
+
+		EndDialog((__Usual)1);
+		return __Usual._NIL;
+	}
+ 
+
+
+
+        [ClipperCallingConvention(new string[] { "kShowState" })]
+	public override __Usual Show(params __Usual[] parms)
+	{
+		__Usual kShowState = parms != null && parms.Length > 0 ? parms[0] : __Usual._NIL;
+
+        // With no argument, kShowState defaults to 3.
+        VulcanRTFuncs.Functions.Default(ref kShowState, (__Usual)3);
+
+		// Without a drawer there are no fields to show, so the dialog returns before base.Show and
+		// is never displayed.
+		if (VulcanRTFuncs.Functions.Empty((object)this.oDrawer))
+        {
+			global::Library.Functions.DebugOutput(new __Usual[]{(__Usual)"DynamicDrawerDBRecordDialog:Show() Drawer empty - unable to draw"});
+			return __Usual._NIL;
+        }
+
+        // Workaround um das erste GUIElement anzuzeigen
+		uint upperBound = VulcanRTFuncs.Functions.ALen(this.oDrawer.DataGUIElements);
+		// DataGUIElements is 1-based in the runtime, hence the loop from 1 and the index i - 1
+		// when reading an element.
+		for (uint i = 1; i <= upperBound; i++)
+		{
+			GUIElement oX = (GUIElement)__Usual.ToObject(this.oDrawer.DataGUIElements.__GetElement((int)i - 1));
+
+			// Only the first editable field with a non-empty control gets focus; if every field is
+			// read-only, no focus is set and the dialog still shows.
+			if (oX.IsReadOnly == false)
+			{
+				Vulcan.VO.Control oXControl = oX.Control;
+
+				if (!VulcanRTFuncs.Functions.Empty((object)oXControl))
+				{
+					oXControl.SetFocus();
+					break;
+				}
+			}
+		}
+
+		return base.Show(kShowState);
+	}
+}
+
+
+
+
+}

@@ -1,0 +1,142 @@
+#pragma warning disable RCS1036 // Remove unnecessary blank line.
+#pragma warning disable RCS1037 // Remove trailing white-space.
+#pragma warning disable SA1129 // Do not use default value type constructor
+#pragma warning disable SA1305 // Field names should not use Hungarian notation
+namespace Vo.ProjectLibrary
+{
+    using Vulcan;
+    using Vulcan.Internal;
+    using Vulcan.VO;
+    using System;
+    using Vo.Library;
+    using Torvoza.Galtenix.Classes;
+    using Library;
+    using Languages;
+    using Desktop.Common.Dialogs.Legacy;
+
+    /// ViewFilterAdminWindow
+    [global::System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+    public class DynamicViewFilterAdminWindow : FixedSplitWindow, IVulcanDialog
+    {
+        #region Protected Properties
+        protected DynamicViewFilterSelectionWindow oTrees;
+        protected DynamicViewFilterAdminDetailWindow oDetail;
+        protected Project oProject;
+        protected Window oWindowToNotifyOnChangeInFilter;
+        private EventHandler<int> eDialogClosingEvent;
+        #endregion
+
+        public override EventHandler<int> DialogClosingEvent { get => eDialogClosingEvent; set => eDialogClosingEvent = value; }
+
+        /// QueryClose
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessage("SonarLint", "S2265")]
+        [ClipperCallingConventionAttribute(new string[] { "oE" })]
+        public override Vulcan.__Usual QueryClose(params Vulcan.__Usual[] a) {
+            Vulcan.__Usual oE = a != null && a.Length > 0 ? a[0] : (Vulcan.__Usual)null;
+            // Only asks when the filter trees have unsaved changes; otherwise closing is always
+            // allowed.
+            if (this.oTrees.HasChanged) {
+                int nRes = Functions.YesNoCancelBox(Language.GetLang("LANG_WARNING"), Language.GetLang("LANG_CONFIRM_SAVE"), this);
+                // 1 means Yes: save before closing. 3 means Cancel and stops the close. Any other
+                // answer, such as No, closes without saving.
+                if (nRes == 1) {
+                    this.SaveCurrentTYpe();
+                } else if (nRes == 3) {
+                    // user wants to cancel the operation, so return FALSE
+                    return false;
+                }
+            }
+
+            return true;
+        }
+
+        /// <summary>Method SetFocus</summary>
+        public override void Focus() {
+            this.SetFocus();
+        }
+
+        /// <summary>Method Handle</summary>
+        public override unsafe IntPtr GetHandle() {
+            IntPtr u;
+            u = (IntPtr)this.Handle();
+            return u;
+        }
+
+        /// <summary>Method Caption</summary>
+        public override string GetCaption() {
+            string u;
+            u = (string)this.Caption;
+            return u;
+        }
+
+        /// <summary>Method EndDialog</summary>
+        [ClipperCallingConventionAttribute(new string[] { "nResult" })]
+        public override Vulcan.__Usual EndDialog(params Vulcan.__Usual[] a) {
+            Vulcan.__Usual u;
+            Vulcan.__Usual nResult = a != null && a.Length > 0 ? a[0] : (Vulcan.__Usual)null;
+            // The result is converted to int before the closing event, so the handlers get the
+            // dialog result as a number.
+            int lResult = (int)nResult;
+
+            // Listeners are told before EndWindow, while the window still exists.
+            if (eDialogClosingEvent != null)
+            {
+                eDialogClosingEvent(this, lResult);
+            }
+
+            u = this.EndWindow();
+
+            return u;
+        }
+
+        [ClipperCallingConventionAttribute(new string[] { })]
+        public override void SaveCurrentTYpe(params Vulcan.__Usual[] a) {
+            // The wait cursor covers only the save of the trees, not notifying the linked window.
+            Functions.ShowWaitCursor();
+            this.oTrees.SaveCurrentType();
+            Functions.ShowNormalCursor();
+            // The linked window is optional and gets the message only if it has a
+            // DYNAMICVIEWFILTERSAVED method, so windows without one are skipped silently.
+            if (!VulcanRTFuncs.Functions.Empty(oWindowToNotifyOnChangeInFilter)) {
+                if (VulcanRTFuncs.Functions.IsMethod(this.oWindowToNotifyOnChangeInFilter, "DYNAMICVIEWFILTERSAVED")) {
+                    VulcanRTFuncs.Functions.Send(this.oWindowToNotifyOnChangeInFilter, new Vulcan.__Symbol("DYNAMICVIEWFILTERSAVED"));
+                }
+            }
+        }
+
+        [ClipperCallingConventionAttribute(new string[] { })]
+        public override void HideNewDelete(params Vulcan.__Usual[] a) {
+            this.oDetail.HideNewDelete();
+        }
+
+        [ClipperCallingConventionAttribute(new string[] { })]
+        public override void HideSelect(params Vulcan.__Usual[] a) {
+            this.oDetail.HideSelect();
+        }
+
+        public override void NotifyOnChangeInFilter(Window oNotifyWindow) {
+            this.oWindowToNotifyOnChangeInFilter = oNotifyWindow;
+        }
+
+        /// <summary>
+        /// Unlike SaveCurrentTYpe, saving under a named type does not notify the linked window.
+        /// </summary>
+        public override void SaveUserView(string cType) {
+            Functions.ShowWaitCursor();
+            this.oTrees.SaveType(cType);
+            Functions.ShowNormalCursor();
+        }
+
+        public override void UserViewTypeChanged(string cToType) {
+            // An empty name skips the unsaved-changes prompt; the detail window uses this after a
+            // delete, when the old type no longer exists.
+            if (cToType != ""){
+                // A Cancel in the prompt keeps the current type and leaves the trees unchanged.
+                if (!this.QueryClose()){
+                    return;
+                }
+            }
+            this.oTrees.UserViewTypeChanged(cToType);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Runtime.InteropServices;
+using Vulcan.VO;
+
+namespace Vo.ProjectLibrary
+{
+	/// <summary>
+	/// Dialog for file properties with a file list and save and open buttons.
+	/// </summary>
+	[StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+	public class FilePropertiesDialog : DynamicDrawerDBRecordDialog
+	{
+		protected FileRecordListWindow oFileRecordListView;
+		protected PushButton oSaveButton;
+		protected PushButton oOpenButton;
+	}
+}

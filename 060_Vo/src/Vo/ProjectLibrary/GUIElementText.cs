@@ -1,0 +1,58 @@
+using Domain.DynGui;
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using VulcanLibs.Libs;
+using VulcanRTFuncs.VOVulcan;
+using static Vo.Library.Functions;
+using Functions = VulcanRTFuncs.Functions;
+using VO = Vulcan.VO;
+
+namespace Vo.ProjectLibrary
+{
+	/// <summary>
+	/// Eine Text-Eingabe des Benutzers.
+	/// </summary>
+	public class GUIElementText : GUIElementAbstractText
+	{
+		/// <summary>
+		/// Soll der Text rechtsbuendig ausgegeben werden?
+		/// </summary>
+		protected bool lRightAlign;
+		public override void Draw( VO.Window oOwner, VO.Point oPoint )
+		{
+			uint nStyle;
+			nStyle = WS_TABSTOP | ES_AUTOHSCROLL;
+			if (lRightAlign)
+			{
+				// Right alignment only takes effect if it is set before Draw, because the edit
+				// style is fixed when the control is created.
+				nStyle = nStyle | ES_RIGHT;
+			}
+			oCon = new SingleLineEdit(oOwner, -1
+			, new Point(oPoint.X, oPoint.Y - oSize.Height ), oSize,nStyle);
+			// Removes the border that the style would otherwise give the control.
+			oCon.SetStyle(WS_BORDER, false);
+			if (!Functions.Empty(__Usual.op_Implicit(oFieldSpec)))
+			{
+				oCon.FieldSpec = __Usual.op_Implicit(oFieldSpec);
+			}
+			oCon.ToolTipText = cToolTipText;
+			oCon.Show( );
+			this.PostDraw( );
+		}
+
+		/// <summary>
+		/// Welche Ausgerichtung hat der Text? false = linksbuendig, true = rechtsbuendig.
+		/// </summary>
+		public virtual bool RightAlign
+		{
+			set
+			{
+				lRightAlign = value;
+			}
+		}
+		
+	}
+}

@@ -1,0 +1,536 @@
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Language;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Windows.Forms;
+using Vo.Library;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using static VulcanRTFuncs.Functions;
+
+namespace Vo.ProjectLibrary
+{
+	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
+	public class IfcViewerWindow : ChildWinForm
+	{
+		protected Project oProject;
+
+		protected Torvoza.Galtenix.EvrevelViewerForm oViewerForm;
+
+		protected string cView;
+
+		protected string cInitialView;
+
+		protected IfcViewerSelectionChanged oSelectionDelegatesToNotify;
+
+		protected IfcViewerReady oViewerReadyDelegatesToNotify;
+
+		protected PleaseWaitChildDialog oWaitDialog;
+
+		protected int nUIThreadID;
+
+		/// <summary>
+		/// True only when the viewer form is set and initialized; a missing form yields false
+		/// instead of throwing.
+		/// </summary>
+		public override bool IsValid
+		{
+			get
+			{
+				int num;
+				if (!Empty(__Usual.op_Implicit(oViewerForm)))
+				{
+					num = 1;
+				}
+				else
+				{
+					num = 0;
+				}
+				bool isInitialized;
+				if (num != 0)
+				{
+					isInitialized = oViewerForm.IsInitialized();
+				}
+				else
+				{
+					isInitialized = false;
+				}
+				return isInitialized;
+			}
+		}
+
+		/// <summary>
+		/// Marks a single object in red and clears earlier colors, because the last argument passes
+		/// true.
+		/// </summary>
+		public override void HighlightObject(string cGuid)
+		{
+			if ((IsValid ? 0 : 1) != 0)
+			{
+				return;
+			}
+			oViewerForm.ColorObjects(new string[] { cGuid }, Color.Red, true);
+		}
+
+		[ClipperCallingConventionAttribute(new string[] { "oE" })]
+		public override unsafe __Usual Close(params __Usual[] a)
+		{
+			__Usual __u;
+			__Usual vulcanUsual = default;
+			if (a != null && (int)a.Length > 0)
+			{
+				vulcanUsual = a[0];
+			}
+			// Stores whether the viewer is wired in the registry before closing, so the setting is
+			// written even if the base close is then cancelled.
+			FabRegistry fabRegistry = new FabRegistry("Software\\\\galteNix\\\\IFC\\", (void *)2147483649u);
+			FabRegistry fabRegistry1 = fabRegistry;
+			string str = "";
+			string str1 = "viewer-wired";
+			int num;
+			if (oViewerForm.Wired)
+			{
+				num = 1;
+			}
+			else
+			{
+				num = 0;
+			}
+			fabRegistry1.WriteInt(str, str1, num);
+			int num1;
+			if (!Empty(__Usual.op_Implicit(oProject.EDM)))
+			{
+				num1 = 1;
+			}
+			else
+			{
+				num1 = 0;
+			}
+			// Unsubscribes from model status callbacks so the server connection no longer calls
+			// into a closed window.
+			if (num1 != 0)
+			{
+				oProject.EDM.UnSubscribeViewerModelStatus(new ViewerModelFileGenerationCallback(ViewerModelFileUpdated));
+			}
+			__Usual[] objArray = new __Usual[] { vulcanUsual };
+			__u = base.Close(objArray);
+			return __u;
+		}
+
+		/// <summary>
+		/// An empty GUID still notifies subscribers, but with a null selection object, which lets
+		/// listeners clear their selection.
+		/// </summary>
+		public override void GuidSelected(string cGuid, string cType)
+		{
+			IfcViewerSelectionChangedObject ifcViewerSelectionChangedObject = null;
+			if (oSelectionDelegatesToNotify != null)
+			{
+				if (!Empty((__Usual)cGuid))
+				{
+					ifcViewerSelectionChangedObject = new IfcViewerSelectionChangedObject(new __Usual[] { (__Usual)cGuid, (__Usual)cType });
+				}
+				oSelectionDelegatesToNotify(ifcViewerSelectionChangedObject);
+			}
+		}
+
+		/// <summary>
+		/// Converts the one-based Vulcan array to GUIDs; every element must be an IfcRoot or the
+		/// cast throws.
+		/// </summary>
+		public override bool ShowOnlyObjects(__Array aObjects)
+		{
+			bool flag;
+			if ((IsValid ? 0 : 1) != 0)
+			{
+				flag = false;
+			}
+			else
+			{
+				IfcRoot ifcRoot;
+				uint num;
+				uint num1;
+				List<string> strs = new List<string>();
+				num1 = ALen(aObjects);
+				num = 1;
+				while (num <= num1)
+				{
+					ifcRoot = (IfcRoot)__Usual.ToObject(aObjects.__GetElement((int)num - 1));
+					strs.Add(ifcRoot.GUID);
+					num++;
+				}
+				flag = ShowOnlyGuids(strs.ToArray());
+			}
+			return flag;
+		}
+
+		public override void UnSubscribeOnViewerSelectionChanged(IfcViewerSelectionChanged oM)
+		{
+			if (oSelectionDelegatesToNotify != null)
+			{
+				oSelectionDelegatesToNotify -= oM;
+			}
+		}
+
+		public override bool CreateImageOfCurrentView(string cFileName)
+		{
+			// Not guarded by IsValid, so this throws if the viewer form was never created.
+			bool flag = oViewerForm.CreateImageOfCurrentView(cFileName);
+			return flag;
+		}
+
+		public override bool HideInstancesOfClasses(string[] aIfcClasses)
+		{
+			bool flag;
+			if ((IsValid ? 0 : 1) != 0)
+			{
+				flag = false;
+			}
+			else
+			{
+				oViewerForm.HideInstancesOfClasses(aIfcClasses);
+				flag = true;
+			}
+			return flag;
+		}
+
+		/// <summary>
+		/// A view requested before the viewer was ready is applied here, before ready subscribers
+		/// run, so they see the final view.
+		/// </summary>
+		public override void IfcViewerReady()
+		{
+			IfcViewerWindow ifcViewerWindow = this;
+			ifcViewerWindow.HideStatusDialog();
+			if (!Empty((__Usual)this.cInitialView))
+			{
+				this.SetView((string)this.cInitialView);
+			}
+			if (this.oViewerReadyDelegatesToNotify != null)
+			{
+				this.oViewerReadyDelegatesToNotify();
+			}
+		}
+
+		public override void ZoomIfcObjectsFromTop(__Array aObjects)
+		{
+			if ((IsValid ? 0 : 1) != 0)
+			{
+				return;
+			}
+			List<string> strs = new List<string>();
+			uint num;
+			uint num1 = ALen(aObjects);
+			num = 1;
+			while (num <= num1)
+			{
+				IfcRoot ifcRoot = (IfcRoot)__Usual.ToObject(aObjects.__GetElement((int)num - 1));
+				strs.Add(ifcRoot.GUID);
+				num++;
+			}
+			oViewerForm.LookAtObjectsFromTop(strs);
+		}
+
+		public override string CurrentView
+		{
+			get
+			{
+				string str = this.cView;
+				return str;
+			}
+		}
+
+		public override void SubscribeOnViewerSelectionChanged(IfcViewerSelectionChanged oM)
+		{
+			oSelectionDelegatesToNotify += oM;
+		}
+
+		public override void SubscribeViewerReady(IfcViewerReady oM)
+		{
+			oViewerReadyDelegatesToNotify += oM;
+		}
+
+		/// <summary>
+		/// Reuses one wait dialog for the whole lifetime and changes only its message for each
+		/// status.
+		/// </summary>
+		private void ShowStatusDialog(ViewerModelFileGenerationStatus nStatusType)
+		{
+			if (Empty(__Usual.op_Implicit(oWaitDialog)))
+			{
+				oWaitDialog = new PleaseWaitChildDialog(this, string.Empty)
+				{
+					OwnerAlignment = 10
+				};
+			}
+			if (nStatusType == ViewerModelFileGenerationStatus.Success)
+			{
+				oWaitDialog.WaitMessage = Language.GetLang("LANG_3D_LOADING");
+			}
+			else if (nStatusType == ViewerModelFileGenerationStatus.FormatInvalid)
+			{
+				oWaitDialog.WaitMessage = Language.GetLang("Invalid 3D Viewer model");
+			}
+			else if (nStatusType == ViewerModelFileGenerationStatus.Generating)
+			{
+				oWaitDialog.WaitMessage = Language.GetLang("Generating 3D Viewer model...");
+			}
+			else if (nStatusType == ViewerModelFileGenerationStatus.Downloading)
+			{
+				oWaitDialog.WaitMessage = Language.GetLang("LANG_DOWNLOADING_3D_DATA");
+			}
+			else if (nStatusType == ViewerModelFileGenerationStatus.Checking)
+			{
+				oWaitDialog.WaitMessage = Language.GetLang("Checking 3D model");
+			}
+			// For every status except Success the viewer is hidden behind the dialog, but only on
+			// the UI thread, because callbacks may arrive from another thread.
+			if (((nStatusType == ViewerModelFileGenerationStatus.Success ? 1 : 0) ^ 1) != 0)
+			{
+				if (this.nUIThreadID == Thread.CurrentThread.ManagedThreadId)
+				{
+					WinForm.Hide();
+				}
+			}
+			oWaitDialog.Show(new __Usual[0]);
+		}
+
+		private void HideStatusDialog()
+		{
+			int num;
+			if (!Empty(__Usual.op_Implicit(oWaitDialog)))
+			{
+				num = 1;
+			}
+			else
+			{
+				num = 0;
+			}
+			if (num != 0)
+			{
+				oWaitDialog.Hide(new __Usual[0]);
+			}
+			// Showing the form is limited to the thread recorded as the UI thread; from other
+			// threads only the dialog is hidden.
+			if (this.nUIThreadID == Thread.CurrentThread.ManagedThreadId)
+			{
+				WinForm.Show();
+			}
+		}
+
+		public override bool SetView(string cView)
+		{
+			bool flag;
+			// Before the viewer is ready the view is remembered and applied later in
+			// IfcViewerReady; false means it was deferred.
+			if ((IsValid ? 0 : 1) != 0)
+			{
+				this.cInitialView = cView;
+				flag = false;
+			}
+			else if ((this.cView != cView ? false : cView != "Home"))
+			{
+				flag = true;
+			}
+			else
+			{
+				this.cView = cView;
+				if (cView == "SPACES")
+				{
+					oViewerForm.SetViewPoint("Perspective");
+					flag = ShowOnlyInstancesOfClasses(new string[] { "IfcSpace" });
+				}
+				else if (cView == "ALL")
+				{
+					oViewerForm.SetViewPoint("Perspective");
+					oViewerForm.ShowAllObjects();
+					flag = true;
+				}
+				else if (cView == "STOREY")
+				{
+					oViewerForm.SetViewPoint("Plan");
+					flag = true;
+				}
+				else if (cView != "SPACEDETAIL")
+				{
+					oViewerForm.SetViewPoint(cView);
+					flag = false;
+				}
+				else
+				{
+					oViewerForm.SetViewPoint("SpaceDetail");
+					oViewerForm.ShowAllObjects();
+					flag = true;
+				}
+			}
+			return flag;
+		}
+
+		/// <summary>
+		/// Hides all objects first so a stale model is never shown beside the status dialog; the
+		/// model is loaded only on Success and only when a path is available.
+		/// </summary>
+		public override void ViewerModelFileUpdated(ViewerModelFileGenerationStatus nType)
+		{
+			IfcViewerWindow ifcViewerWindow = this;
+			oViewerForm.HideAllObjects();
+			ifcViewerWindow.ShowStatusDialog(nType);
+			if (nType != ViewerModelFileGenerationStatus.Success)
+			{
+				return;
+			}
+			EDMIConnection eDM = oProject.EDM;
+			if (Empty(__Usual.op_Implicit(eDM)))
+			{
+				return;
+			}
+			int num;
+			if (!Empty((__Usual)eDM.ViewerModelPath))
+			{
+				num = 1;
+			}
+			else
+			{
+				num = 0;
+			}
+			if (num != 0)
+			{
+				oViewerForm.SetTargetModel(eDM.ViewerModelPath);
+			}
+		}
+
+		public override bool ShowOnlyGuids(string[] aGuids)
+		{
+			bool flag;
+			if ((IsValid ? 0 : 1) != 0)
+			{
+				flag = false;
+			}
+			else
+			{
+				oViewerForm.ShowOnlyObjects(aGuids);
+				flag = true;
+			}
+			return flag;
+		}
+
+		public override bool ShowOnlyInstancesOfClasses(string[] aIfcClasses)
+		{
+			bool flag;
+			if ((IsValid ? 0 : 1) != 0)
+			{
+				flag = false;
+			}
+			else
+			{
+				oViewerForm.ShowOnlyInstancesOfClasses(aIfcClasses);
+				flag = true;
+			}
+			return flag;
+		}
+
+		public override uint HighlightObjects(__Array aObjects)
+		{
+			uint num = this.HighlightObjects(aObjects, Color.Red, true);
+			return num;
+		}
+
+		/// <summary>
+		/// Color.Empty means the default red. The return value counts the GUIDs sent, not the
+		/// objects the viewer matched.
+		/// </summary>
+		public override uint HighlightObjects(__Array aObjects, Color oColor, bool lClearColors)
+		{
+			uint num;
+			if ((IsValid ? 0 : 1) != 0)
+			{
+				num = 0;
+			}
+			else
+			{
+				if (oColor == Color.Empty)
+				{
+					oColor = Color.Red;
+				}
+				IfcRoot ifcRoot;
+				uint num1;
+				uint num2 = ALen(aObjects);
+				List<string> strs = new List<string>();
+				num1 = 1;
+				while (num1 <= num2)
+				{
+					ifcRoot = (IfcRoot)__Usual.ToObject(aObjects.__GetElement((int)num1 - 1));
+					strs.Add(ifcRoot.GUID);
+					num1++;
+				}
+				oViewerForm.ColorObjects(strs.ToArray(), oColor, lClearColors);
+				num = (uint)strs.Count;
+			}
+			return num;
+		}
+
+		public override void ColorAllObjects(Color oColor)
+		{
+			if ((IsValid ? 0 : 1) != 0)
+			{
+				return;
+			}
+			oViewerForm.ColorAllObjects(oColor);
+		}
+
+		public override void ResetAllObjectColors()
+		{
+			if ((IsValid ? 0 : 1) != 0)
+			{
+				return;
+			}
+			oViewerForm.ResetAllBuildingColors();
+		}
+
+		public override void Zoom(string cGUID)
+		{
+			if ((IsValid ? 0 : 1) != 0)
+			{
+				return;
+			}
+			oViewerForm.LookAtObject(cGUID);
+		}
+
+		/// <summary>
+		/// Switches to the SPACEDETAIL view first; Color.Empty leaves the object uncolored while it
+		/// is clipped.
+		/// </summary>
+		public override void ZoomDetailsAndClip(string cGUID, bool lColorGuid)
+		{
+			if ((IsValid ? 0 : 1) != 0)
+			{
+				return;
+			}
+			this.SetView("SPACEDETAIL");
+			if (lColorGuid)
+			{
+				oViewerForm.LookAtObjectClipTop(cGUID, Color.Red);
+				return;
+			}
+			oViewerForm.LookAtObjectClipTop(cGUID, Color.Empty);
+		}
+
+		public override bool SetAnimateNavigation()
+		{
+			bool flag;
+			if ((IsValid ? 0 : 1) != 0)
+			{
+				flag = false;
+			}
+			else
+			{
+				oViewerForm.NavigationStyle = Torvoza.Galtenix.EvrevelViewerForm.NavigationType.Animated;
+				flag = true;
+			}
+			return flag;
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using System.Runtime.InteropServices;
+
+namespace Vo.ProjectLibrary
+{
+	/// <summary>
+	/// Split window that shows an image.
+	/// </summary>
+	[StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+	public class ImageWindow : Vo.Library.FixedSplitWindow
+	{
+		protected FabPaintLib oImg;
+		protected FabPaintLibCtrl oC;
+	}
+}

@@ -1,0 +1,51 @@
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using VulcanLibs.Libs;
+using VulcanRTFuncs.VOVulcan;
+using Languages;
+
+namespace Vo.ProjectLibrary
+{
+	/// <summary>
+	/// Dialog for MultiLineEdits
+	/// </summary>
+	public class MultiLineEditExpandTextDialog : Vo.Library.ResizableDialog
+	{
+		protected ExpandTextDialigMLE oMLE;
+		
+		protected PushButton oCancelPB;
+		
+		protected PushButton oOKPB;
+		
+		/// <inheritdoc />
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
+		public override __Usual Cancel( params __Usual[] args )
+		{
+			// A result of 0 means cancel and 1 means OK; callers tell the two apart by this
+			// result.
+			EndDialog( 0 );
+			return __Usual._NIL;
+		}
+
+		/// <inheritdoc />
+		public override MultiLineEdit MultiLineEdit
+		{
+			get
+			{
+				var result = oMLE;
+				return result;
+			}
+		}
+		
+		/// <inheritdoc />
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
+		public override __Usual OK( params __Usual[] args )
+		{
+			EndDialog( 1 );
+			return __Usual._NIL;
+		}
+
+	}
+	
+}

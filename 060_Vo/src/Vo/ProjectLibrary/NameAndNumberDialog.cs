@@ -1,0 +1,36 @@
+namespace Vo.ProjectLibrary
+{
+using System.Windows.Forms;
+using Vulcan;
+using Vulcan.VO;
+using Vulcan.Internal;
+using Vulcan.Win32;
+using VulcanRTFuncs;
+using Vulcan.Database;
+
+using Vo.Library;
+using Torvoza.Galtenix.Library;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Library.CL;
+using Torvoza.Galtenix.SharedUnits;
+public partial class NameAndNumberDialog : DynamicDrawerDBRecordDialog{
+	
+	protected bool lSaveToDB;
+	
+	[ClipperCallingConvention(new string[] { })]
+	public override __Usual OKButton(params __Usual[] a){
+		if((bool)((lSaveToDB)))  {
+			// A failed save clears oItem, which the tree window treats as a failed edit.
+			if((bool)((oContainer.Save()==false)))  {
+				oItem = null;
+			}
+		}
+		else {
+			oContainer.SaveToItem(oItem);
+		}
+		EndDialog(1);
+		return __Usual._NIL;
+	}
+	
+}
+}

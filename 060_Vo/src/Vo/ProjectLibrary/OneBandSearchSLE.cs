@@ -1,0 +1,36 @@
+using Library;
+using System.Runtime.CompilerServices;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using VulcanRTFuncs;
+using Functions = VulcanRTFuncs.Functions;
+
+namespace Vo.ProjectLibrary
+{
+	/// <summary>
+	/// Search box that sends Enter to a separately stored owner object instead of the control's own
+	/// Owner.
+	/// </summary>
+	public class OneBandSearchSLE : SearchSingleLineEdit
+	{
+		protected object oOwnerWindow;
+
+		protected uint dwLastMessage;
+
+		public OneBandSearchSLE()
+		{
+		}
+
+		[ClipperCallingConvention(new string[] { })]
+		public override int ProcessEnter(params __Usual[] a)
+		{
+			// Nothing is sent when that object has no SEARCH method; 1 is returned either way.
+			if (Functions.IsMethod(this.oOwnerWindow, "SEARCH"))
+			{
+				Functions.Send(new __Usual[] { this.oOwnerWindow, (__Usual)(new __Symbol("SEARCH")), this.TextValue });
+			}
+			return 1;
+		}
+	}
+}

@@ -1,0 +1,37 @@
+using Vulcan;
+using Vulcan.IO;
+using Vulcan.Data;
+using Vulcan.Sdk;
+using Vulcan.VO;
+using Vulcan.VOWin32API;
+using Vulcan.VOWin32API.Constants;
+using static Vulcan.VOWin32API.Functions;
+using System;
+using Vo.Library;
+using Vo.ProjectLibrary.Languages;
+using Array = Vulcan.__Array;
+namespace Vo.ProjectLibrary
+{
+	#pragma warning disable 219
+	
+	#region defines
+	
+	#endregion
+
+	#region Structures
+	
+	#endregion
+
+	public partial class DynamicGUIDialog
+	{
+		public override Array ElementAlignment
+		{
+			set
+			{
+				// Used only when DrawControls passes it to the drawer, so it must be set before
+				// the first Show.
+				this.aElementAlignment = value;
+			}
+		}
+	}
+}

@@ -1,0 +1,49 @@
+using Vulcan;
+using Vulcan.IO;
+using Vulcan.Data;
+using Vulcan.Sdk;
+using Vulcan.VO;
+using Vulcan.VOWin32API;
+using Vulcan.VOWin32API.Constants;
+using static Vulcan.VOWin32API.Functions;
+using System;
+using Vo.Library;
+using Vo.ProjectLibrary.Languages;
+using Array = Vulcan.__Array;
+using Functions = VulcanRTFuncs.Functions;
+namespace Vo.ProjectLibrary
+{
+	#pragma warning disable 219
+	
+	#region defines
+	
+	#endregion
+
+	#region Structures
+	
+	#endregion
+
+	public partial class DynamicGUIDialog
+	{
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
+		public override Vulcan.__Usual OKButton(params Vulcan.__Usual[] a)
+		{
+			Vulcan.__Usual result = Vulcan.__Usual._NIL;
+			uint MaxGUIElementX;
+			// The local shadows the field and is assigned to it only after every element has been
+			// read.
+			Array aValues = new Array(new Vulcan.__Usual[]{} );
+			uint GUIElementX;
+			MaxGUIElementX = Functions.ALen(aGUIElements);
+			for(GUIElementX=1;GUIElementX<=MaxGUIElementX;GUIElementX++) 
+			{
+				var oGUIElement = (GUIElement)Vulcan.__Usual.ToObject(aGUIElements[(int)((long)((ulong)GUIElementX))-1]);
+				Functions.AAdd(aValues, oGUIElement.Value);
+			}
+			this.aValues = aValues;
+			// Result 1 tells the caller the values were accepted.
+			EndDialog(new Vulcan.__Usual[]{ 1 });
+			return result;
+		}
+	}
+}

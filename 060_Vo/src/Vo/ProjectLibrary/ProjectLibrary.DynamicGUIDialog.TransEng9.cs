@@ -1,0 +1,39 @@
+using Vulcan;
+using Vulcan.IO;
+using Vulcan.Data;
+using Vulcan.Sdk;
+using Vulcan.VO;
+using Vulcan.VOWin32API;
+using Vulcan.VOWin32API.Constants;
+using static Vulcan.VOWin32API.Functions;
+using System;
+using Vo.Library;
+using Vo.ProjectLibrary.Languages;
+using Array = Vulcan.__Array;
+namespace Vo.ProjectLibrary
+{
+	#pragma warning disable 219
+	
+	#region defines
+	
+	#endregion
+
+	#region Structures
+	
+	#endregion
+
+	public partial class DynamicGUIDialog
+	{
+		public override Array Values
+		{
+			get
+			{
+				// Holds the entered values only after OK; after Cancel it is the array created
+				// when the drawer was built.
+				Array result;
+				result = this.aValues;
+				return result;
+			}
+		}
+	}
+}

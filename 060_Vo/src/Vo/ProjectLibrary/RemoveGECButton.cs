@@ -1,0 +1,26 @@
+using Vulcan;
+using Vulcan.VO;
+
+using Domain.DynGui;
+
+namespace Vo.ProjectLibrary
+{
+	public class RemoveGECButton : PushButton
+	{
+		/// <summary>
+		/// Set by the creating element so the click can be traced back to its group entry.
+		/// </summary>
+		protected GroupElementCache oGEC;
+
+		public override GroupElementCache GroupElementCache
+		{
+			get
+			{
+				var result = oGEC;
+				return result;
+			}
+
+            set => oGEC = value;
+        }
+    }
+}

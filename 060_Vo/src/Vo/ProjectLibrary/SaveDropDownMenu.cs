@@ -1,0 +1,175 @@
+namespace Vo.ProjectLibrary
+{
+    using System;
+    using System.Runtime.InteropServices;
+    using Vulcan;
+    using Vulcan.Internal;
+
+    
+    [StructLayout(LayoutKind.Auto, CharSet= System.Runtime.InteropServices.CharSet.Auto)]
+    public class SaveDropDownMenu : global::Vo.ProjectLibrary.ContextMenu
+    {
+        
+        protected global::Torvoza.Galtenix.Classes.Action oSaveNormalAction;
+        
+        protected global::Torvoza.Galtenix.Classes.Action oSaveChangeListAction;
+        
+        protected global::Torvoza.Galtenix.Classes.Action oSaveNoteAction;
+        
+        protected global::Torvoza.Galtenix.Classes.Action oDefaultAction;
+        
+        protected int nToolbarButtonId;
+        
+        protected global::Vo.ProjectLibrary._Menu oRegMenu;
+        
+        protected global::Vo.ProjectLibrary._DropDownToolBar oToolbarItsOn;
+        
+        protected bool lEnableOnlyDefaultDropDown;
+        
+        /// <summary>
+        /// With lEnableOnlyDefaultDropDown set, only the current default action stays clickable;
+        /// otherwise all given actions are enabled. An empty action is ignored.
+        /// </summary>
+        public override void _EnableDisableItem(global::Torvoza.Galtenix.Classes.Action oAction)
+        {
+            if (global::VulcanRTFuncs.Functions.Empty(oAction))
+            {
+                return;
+            }
+            if (this.lEnableOnlyDefaultDropDown)
+            {
+                // This compares references, so only the very object held as default counts as
+                // default.
+                if ((object) oAction == (object) this.oDefaultAction)
+                {
+                    this.EnableItem(oAction.AID);
+                }
+                else
+                {
+                    this.DisableItem(oAction.AID);
+                }
+            }
+            else
+            {
+                this.EnableItem(oAction.AID);
+            }
+        }
+        
+        [ClipperCallingConvention(new string[] { })]
+        public override __Usual Destroy(params __Usual[] args)
+        {
+            // Without a project or change list manager this returns before base.Destroy, so the
+            // base teardown is not run in that case.
+            if (global::VulcanRTFuncs.Functions.Empty(this.oProject))
+            {
+                return __Usual._NIL;
+            }
+            if (global::VulcanRTFuncs.Functions.Empty(this.oProject.ChangeListManager))
+            {
+                return __Usual._NIL;
+            }
+            ChangeListManager oChangeListManager = (ChangeListManager) (object) this.oProject.ChangeListManager;
+            // The unsubscribe comes before base teardown so the change list manager drops its
+            // reference to this menu first.
+            oChangeListManager.UnsubscribeToSessionChangelistUpdates((object) this);
+            return base.Destroy(new __Usual[0]);
+        }
+        
+        public override bool SetDefaultAction(__Symbol symAction)
+        {
+            global::Torvoza.Galtenix.Classes.Action oAction;
+            string cCaption;
+            oAction = null;
+            cCaption = "";
+            // An action is chosen only if its symbol matches and the matching action exists; any
+            // other case leaves oAction null.
+            if (symAction == new __Symbol("BUTTONSAVE") && !global::VulcanRTFuncs.Functions.Empty(this.oSaveNormalAction))
+            {
+                cCaption = global::Languages.Language.GetLang("LANG_SAVE");
+                oAction = this.oSaveNormalAction;
+            }
+            else if (symAction == new __Symbol("BUTTONSAVECHANGELIST") && !global::VulcanRTFuncs.Functions.Empty(this.oSaveChangeListAction))
+            {
+                // The change list save differs from the plain save only by the "(*)" suffix, e.g.
+                // "Save (*)".
+                cCaption = global::Languages.Language.GetLang("LANG_SAVE") + " " + "(*)";
+                oAction = this.oSaveChangeListAction;
+            }
+            else if (symAction == new __Symbol("BUTTONSAVENOTE") && !global::VulcanRTFuncs.Functions.Empty(this.oSaveNoteAction))
+            {
+                cCaption = global::Languages.Language.GetLang("LANG_SAVE");
+                oAction = this.oSaveNoteAction;
+            }
+            // The default is overwritten even when no action matched, so an unknown symbol clears
+            // the current default and returns false.
+            this.oDefaultAction = oAction;
+            if (global::VulcanRTFuncs.Functions.Empty(oAction))
+            {
+                return false;
+            }
+            // The toolbar button's label is unregistered before the new one is registered, so the
+            // button carries only the new symbol and caption.
+            this.oRegMenu.UnregisterItem(this.nToolbarButtonId);
+            this.oRegMenu.RegisterItem(this.nToolbarButtonId, new global::Vulcan.VO.HyperLabel(symAction, cCaption));
+            this.oToolbarItsOn.SetButtonText(checked((uint) this.nToolbarButtonId), cCaption);
+            // Marks the chosen action's item as the menu default by command id, which the final 0
+            // selects.
+            global::VulcanVOWin32APILibrary.Functions.SetMenuDefaultItem(this.oMenu.Handle(), checked((uint) oAction.AID), 0u);
+            return true;
+        }
+        
+        [ClipperCallingConvention(new string[] { "oOwner", "oPoint", "kButton", "kAlignment", "oNotOverlap" })]
+        public override __Usual ShowAsPopup(params __Usual[] args)
+        {
+            __Usual oOwner = __Usual._NIL;
+            __Usual oPoint = __Usual._NIL;
+            __Usual kButton = __Usual._NIL;
+            __Usual kAlignment = __Usual._NIL;
+            __Usual oNotOverlap = __Usual._NIL;
+            if ((args != null) && (args.Length > 0))
+            {
+                oOwner = args[0];
+            }
+            if ((args != null) && (args.Length > 1))
+            {
+                oPoint = args[1];
+            }
+            if ((args != null) && (args.Length > 2))
+            {
+                kButton = args[2];
+            }
+            if ((args != null) && (args.Length > 3))
+            {
+                kAlignment = args[3];
+            }
+            if ((args != null) && (args.Length > 4))
+            {
+                oNotOverlap = args[4];
+            }
+            // Enable states are refreshed on every popup, so a default set or a flag changed since
+            // the last popup takes effect here.
+            this._EnableDisableItem(this.oSaveNormalAction);
+            this._EnableDisableItem(this.oSaveChangeListAction);
+            this._EnableDisableItem(this.oSaveNoteAction);
+            // Missing arguments are passed on as NIL in their fixed positions.
+            return base.ShowAsPopup(new __Usual[] { oOwner, oPoint, kButton, kAlignment, oNotOverlap });
+        }
+        
+        public override void EnableOnlyDefaultDropDown(bool lVal)
+        {
+            this.lEnableOnlyDefaultDropDown = lVal;
+        }
+        
+        [ClipperCallingConvention(new string[] { })]
+        public override __Symbol GetDefaultActionSym(params __Usual[] args)
+        {
+            // With no default action this returns a symbol built from null, not the default's
+            // name.
+            if (global::VulcanRTFuncs.Functions.Empty(this.oDefaultAction))
+            {
+                return new __Symbol((string) null);
+            }
+            return (__Symbol) this.oDefaultAction.HyperLabel.NameSym;
+        }
+    }
+}

@@ -1,0 +1,40 @@
+#region Using Directives
+
+using Vulcan;
+using Vulcan.VO;
+using Vulcan.Internal;
+using static VulcanRTFuncs.Functions;
+
+using VulcanRTFuncs;
+#endregion
+
+namespace Vo.ProjectLibrary
+{
+	/// <summary>
+	/// Supplier selector whose New creates a supplier in a modal dialog and, if it is confirmed,
+	/// returns it as the selection.
+	/// </summary>
+	public class SelectSupplierDialog : SearchableListSelectorDialog
+	{
+        [ClipperCallingConvention()]
+        public override void New(params __Usual[] args)
+        {
+            // New()
+            Torvoza.Galtenix.Classes.Supplier oItem = new Torvoza.Galtenix.Classes.Supplier((__Usual)oProject);
+            SimpleSupplierDialog oDialog = new SimpleSupplierDialog(Owner, (__Usual)oProject, (__Usual)oItem, (__Usual)true);
+            oDialog.Caption = (__Usual)Languages.Language.GetLang("LANG_NEW");
+            oDialog.Load(oItem, true);
+            oDialog.Show((__Usual)3);
+            // A result of 1 means the dialog was confirmed with OK. Setting oNewItem first makes
+            // the GetSelected methods return the new supplier when OKButton closes this dialog.
+            if (oDialog.Result == (__Usual)1)
+            {
+                oNewItem = oItem;
+                OKButton();
+            }
+        }
+
+
+    }
+
+}

@@ -1,0 +1,446 @@
+using Torvoza.Galtenix.Classes;
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using Vo.Library;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using VulcanVOWin32APILibrary;
+using static VulcanRTFuncs.Functions;
+
+namespace Vo.ProjectLibrary
+{
+	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
+	public class SplitWindowWithIfcPane : SplitWinWithDragAndDrop
+	{
+		protected Torvoza.Galtenix.Classes.Project oProject;
+
+		protected bool lShowIfcDataView;
+
+		protected bool lShowIFcViewer;
+
+		protected bool lShowIFcPropertyWindow;
+
+		protected IfcPropertiesListFloatWindow oIfcPropertiesWindow;
+
+		protected IfcViewerWindow oIfcViewer;
+
+		protected int nViewerPane;
+
+		protected int nPropertyPane;
+
+		protected Torvoza.Galtenix.Classes.IfcRoot oCurrentIfcObject;
+
+		protected bool lPreventFocusChange;
+
+		protected __Array aObjectsSelected;
+
+		protected __Array aIfcSelectedObjects;
+
+		public override bool ShowIfcDataView
+		{
+			get
+			{
+				bool flag = this.lShowIfcDataView;
+				return flag;
+			}
+		}
+
+		[ClipperCallingConventionAttribute(new string[] { "oSelectedGUID" })]
+		public override void ZoomIfcViewerToInstance(params __Usual[] a)
+		{
+			__Usual __u = default;
+			if (a != null && (int)a.Length > 0)
+			{
+				__u = a[0];
+			}
+			int num;
+			// Zooms only while the data view is on, a GUID was passed and a viewer exists.
+			if ((!this.lShowIfcDataView ? false : !Empty(__u)))
+			{
+				if (!Empty(__Usual.op_Implicit(oIfcViewer)))
+				{
+					num = 1;
+				}
+				else
+				{
+					num = 0;
+				}
+			}
+			else
+			{
+				num = 0;
+			}
+			if (num != 0)
+			{
+				this.oIfcViewer.Zoom((string)__u);
+			}
+		}
+
+		/// <summary>
+		/// Unsubscribes before ending the viewer so no selection callback reaches a window that is
+		/// being torn down; clearing the field makes repeated calls do nothing.
+		/// </summary>
+		private void DisposeIfcViewer()
+		{
+			int num;
+			if (!Empty(__Usual.op_Implicit(this.oIfcViewer)))
+			{
+				num = 1;
+			}
+			else
+			{
+				num = 0;
+			}
+			if (num != 0)
+			{
+				this.oIfcViewer.UnSubscribeOnViewerSelectionChanged(new IfcViewerSelectionChanged(IfcViewerSelectionChanged));
+				IfcViewerWindow ifcViewerWindow = this.oIfcViewer;
+				__Usual[] vulcanUsual = new __Usual[] { true };
+				ifcViewerWindow.EndWindow(vulcanUsual);
+				this.oIfcViewer = null;
+			}
+		}
+
+		public override IfcPropertiesListFloatWindow IfcPropertiesWindow
+		{
+			get
+			{
+				IfcPropertiesListFloatWindow ifcPropertiesListFloatWindow = this.oIfcPropertiesWindow;
+				return ifcPropertiesListFloatWindow;
+			}
+		}
+
+		/// <summary>
+		/// Connect and disconnect only toggle the view when it is not already in the wanted state,
+		/// so repeated notifications are harmless.
+		/// </summary>
+		public override void NotifyIfcConnect()
+		{
+			if ((this.lShowIfcDataView ? 0 : 1) != 0)
+			{
+				this.SwitchIfcDataView();
+			}
+		}
+
+		public override IfcViewerWindow IfcViewerWindow
+		{
+			get
+			{
+				IfcViewerWindow ifcViewerWindow = this.oIfcViewer;
+				return ifcViewerWindow;
+			}
+		}
+
+		/// <summary>
+		/// A null selection becomes an empty array, which clears the property pane. The viewer is
+		/// passed as the source.
+		/// </summary>
+		public override void IfcViewerSelectionChanged(IfcViewerSelectionChangedObject oSelected)
+		{
+			SplitWindowWithIfcPane splitWindowWithIfcPane = this;
+			__Array empty = new __Array(new __Usual[0]);
+			__Array empty1;
+			if (Empty(__Usual.op_Implicit(oSelected)))
+			{
+				empty1 = new __Array(new __Usual[0]);
+			}
+			else
+			{
+				empty1 = new __Array(new __Usual[] { __Usual.op_Implicit(oSelected) });
+			}
+			splitWindowWithIfcPane.SelectedObjectsChanged(empty, empty1, this.oIfcViewer, Color.Empty);
+		}
+
+		private IfcPropertiesListFloatWindow _GetIfcPropertyWindow()
+		{
+			IfcPropertiesListFloatWindow ifcPropertiesListFloatWindow = new IfcPropertiesListFloatWindow(new __Usual[] { __Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject) });
+			return ifcPropertiesListFloatWindow;
+		}
+
+		public override void NotifyIfcDisconnect()
+		{
+			if (this.lShowIfcDataView)
+			{
+				this.SwitchIfcDataView();
+			}
+		}
+
+		/// <summary>
+		/// The selection is always cached, even when the property pane is hidden, so it can refill
+		/// the pane when it is shown again.
+		/// </summary>
+		public override void SelectedObjectsChanged(__Array aObjectsSelected, __Array aIfcObjectsSelected, object oSource, Color oSelectionColor)
+		{
+			this.aObjectsSelected = aObjectsSelected;
+			this.aIfcSelectedObjects = aIfcObjectsSelected;
+			int num;
+			if (!Empty(__Usual.op_Implicit(this.oIfcPropertiesWindow)))
+			{
+				num = 1;
+			}
+			else
+			{
+				num = 0;
+			}
+			bool flag;
+			if (num != 0)
+			{
+				// Does not refill the property window when it is itself the source, which avoids
+				// feedback loops.
+				if ((this.oIfcPropertiesWindow != oSource ? 1 : 0) != 0)
+				{
+					flag = this.lShowIFcPropertyWindow;
+				}
+				else
+				{
+					flag = false;
+				}
+			}
+			else
+			{
+				flag = false;
+			}
+			if (flag)
+			{
+				this.oIfcPropertiesWindow.FillByIfcObjects(aIfcObjectsSelected);
+			}
+		}
+
+		[ClipperCallingConventionAttribute(new string[] { "kState", "nPane" })]
+		public override __Usual Show(params __Usual[] a)
+		{
+			__Usual __u;
+			__Usual vulcanUsual = default;
+			__Usual vulcanUsual1 = default;
+			if (a != null && (int)a.Length > 0)
+			{
+				vulcanUsual = a[0];
+				if ((int)a.Length > 1)
+				{
+					vulcanUsual1 = a[1];
+				}
+			}
+			__Usual[] objArray = new __Usual[] { vulcanUsual, vulcanUsual1 };
+			// Panes start hidden after the base show, and the data view is switched on only when a
+			// server connection already exists.
+			base.Show(objArray);
+			int num;
+			if (!this.lShowIfcDataView)
+			{
+				num = 1;
+			}
+			else
+			{
+				num = 0;
+			}
+			if (num != 0)
+			{
+				SplitWindowWithIfcPane splitWindowWithIfcPane = this;
+				__Usual[] vulcanUsual2 = new __Usual[] { this.nPropertyPane };
+				splitWindowWithIfcPane.HidePane(vulcanUsual2);
+			}
+			int num1;
+			if (!this.lShowIFcViewer)
+			{
+				num1 = 1;
+			}
+			else
+			{
+				num1 = 0;
+			}
+			if (num1 != 0)
+			{
+				SplitWindowWithIfcPane splitWindowWithIfcPane1 = this;
+				__Usual[] vulcanUsual3 = new __Usual[] { this.nViewerPane };
+				splitWindowWithIfcPane1.HidePane(vulcanUsual3);
+			}
+			int num2;
+			if (!Empty(__Usual.op_Implicit(this.oProject)))
+			{
+				num2 = 1;
+			}
+			else
+			{
+				num2 = 0;
+			}
+			int num3;
+			if (num2 != 0)
+			{
+				if (!Empty(__Usual.op_Implicit(this.oProject.EDM)))
+				{
+					num3 = 1;
+				}
+				else
+				{
+					num3 = 0;
+				}
+			}
+			else
+			{
+				num3 = 0;
+			}
+			if (num3 != 0)
+			{
+				this.SwitchIfcDataView();
+			}
+			__u = __Usual._NIL;
+			return __u;
+		}
+
+		public override bool ShowIfcPropertyWindow
+		{
+			get
+			{
+				bool flag = this.lShowIFcPropertyWindow;
+				return flag;
+			}
+		}
+
+		public override bool ShowIfcViewer
+		{
+			get
+			{
+				bool flag = this.lShowIFcViewer;
+				return flag;
+			}
+		}
+
+		/// <summary>
+		/// Window updates stay locked throughout to avoid flicker; every exit path must release the
+		/// lock, including the early return.
+		/// </summary>
+		public override unsafe bool SwitchIfcDataView()
+		{
+			VulcanVOWin32APILibrary.Functions.LockWindowUpdate(this.Handle(new __Usual[0]));
+			bool flag;
+			if (this.lShowIfcDataView)
+			{
+				if (this.lShowIFcViewer)
+				{
+					this.SwitchIfcViewer();
+				}
+				if (this.lShowIFcPropertyWindow)
+				{
+					this.SwitchIfcPropertyWindow();
+				}
+				this.lShowIfcDataView = false;
+			}
+			else
+			{
+				// Without a connection the owner is asked to log in if it supports IFCLOGIN; if
+				// there is still no connection, the view stays off.
+				if (Empty(__Usual.op_Implicit(this.oProject.EDM)))
+				{
+					if (IsMethod(__Usual.ToObject(this.Owner), "IFCLOGIN"))
+					{
+						Send(new __Usual[] { this.Owner, new __Symbol("IFCLOGIN") });
+					}
+					if (Empty(__Usual.op_Implicit(this.oProject.EDM)))
+					{
+						VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
+						flag = false;
+						return flag;
+					}
+				}
+				// Turning the data view on only sets the flag; the viewer and property panes are
+				// opened separately.
+				this.lShowIfcDataView = true;
+			}
+			VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
+			flag = true;
+			return flag;
+		}
+
+		public override void SwitchIfcPropertyWindow()
+		{
+			SplitWindowWithIfcPane splitWindowWithIfcPane = this;
+			if (this.lShowIFcPropertyWindow)
+			{
+				SplitWindowWithIfcPane splitWindowWithIfcPane1 = this;
+				__Usual[] vulcanUsual = new __Usual[] { this.nPropertyPane };
+				splitWindowWithIfcPane1.HidePane(vulcanUsual);
+				SplitWindowWithIfcPane splitWindowWithIfcPane2 = this;
+				// Hiding the property pane gives its height to pane 1, which keeps its own width
+				// and takes the full window height.
+				__Usual[] vulcanUsual1 = new __Usual[] { __Usual.op_Implicit(new Dimension(new __Usual[] { IVarGet(__Usual.ToObject(splitWindowWithIfcPane.GetPaneSize(new __Usual[] { 1 })), "Width"), IVarGet(__Usual.ToObject(this.Size), "Height") })), 1 };
+				splitWindowWithIfcPane2.SetPaneSize(vulcanUsual1);
+				this.lShowIFcPropertyWindow = false;
+			}
+			else
+			{
+				SplitWindowWithIfcPane splitWindowWithIfcPane3 = this;
+				__Usual[] vulcanUsual2 = new __Usual[] { this.nPropertyPane };
+				splitWindowWithIfcPane3.ShowPane(vulcanUsual2);
+				if (Empty(__Usual.op_Implicit(this.oIfcPropertiesWindow)))
+				{
+					// The property window is created lazily and reused on later toggles; it is
+					// refilled from the cached selection.
+					this.oIfcPropertiesWindow = this._GetIfcPropertyWindow();
+				}
+				SplitWindowWithIfcPane splitWindowWithIfcPane4 = this;
+				__Usual[] vulcanUsual3 = new __Usual[] { __Usual.op_Implicit(this.oIfcPropertiesWindow), this.nPropertyPane };
+				splitWindowWithIfcPane4.SetPaneClient(vulcanUsual3);
+				this.lShowIFcPropertyWindow = true;
+				this.SelectedObjectsChanged(this.aObjectsSelected, this.aIfcSelectedObjects, this, Color.Empty);
+			}
+			this.NotifyShowIfcPropertiesChanged();
+		}
+
+		protected override void NotifyShowIfcPropertiesChanged()
+		{
+		}
+
+		/// <summary>
+		/// The viewer is recreated each time it is shown and destroyed each time it is hidden, so
+		/// no viewer state survives a toggle.
+		/// </summary>
+		public override bool SwitchIfcViewer()
+		{
+			SplitWindowWithIfcPane splitWindowWithIfcPane = this;
+			if ((!this.lShowIFcViewer ? 1 : 0) != 0)
+			{
+				SplitWindowWithIfcPane splitWindowWithIfcPane1 = this;
+				__Usual[] vulcanUsual = new __Usual[] { __Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject) };
+				splitWindowWithIfcPane1.oIfcViewer = new IfcViewerWindow(vulcanUsual);
+				SplitWindowWithIfcPane splitWindowWithIfcPane2 = this;
+				__Usual[] vulcanUsual1 = new __Usual[] { this.nViewerPane };
+				splitWindowWithIfcPane2.ShowPane(vulcanUsual1);
+				this.lShowIFcViewer = true;
+				SplitWindowWithIfcPane splitWindowWithIfcPane3 = this;
+				__Usual[] vulcanUsual2 = new __Usual[] { __Usual.op_Implicit(this.oIfcViewer), this.nViewerPane };
+				splitWindowWithIfcPane3.SetPaneClient(vulcanUsual2);
+				this.oIfcViewer.SubscribeOnViewerSelectionChanged(new IfcViewerSelectionChanged(IfcViewerSelectionChanged));
+				this.SelectedObjectsChanged(this.aObjectsSelected, this.aIfcSelectedObjects, this, Color.Empty);
+			}
+			else
+			{
+				splitWindowWithIfcPane.DisposeIfcViewer();
+				SplitWindowWithIfcPane splitWindowWithIfcPane4 = this;
+				__Usual[] vulcanUsual3 = new __Usual[] { this.nViewerPane };
+				splitWindowWithIfcPane4.HidePane(vulcanUsual3);
+				this.lShowIFcViewer = false;
+			}
+			this.NotifyShowIfcPropertiesChanged();
+			bool flag = true;
+			return flag;
+		}
+
+		[ClipperCallingConventionAttribute(new string[] { "oE" })]
+		public override __Usual Close(params __Usual[] a)
+		{
+			SplitWindowWithIfcPane splitWindowWithIfcPane = this;
+			__Usual __u;
+			__Usual vulcanUsual = default;
+			if (a != null && (int)a.Length > 0)
+			{
+				vulcanUsual = a[0];
+			}
+			// The viewer is released before the base close so its callbacks are detached first.
+			splitWindowWithIfcPane.DisposeIfcViewer();
+			__u = base.Close(new __Usual[] { vulcanUsual });
+			return __u;
+		}
+	}
+}

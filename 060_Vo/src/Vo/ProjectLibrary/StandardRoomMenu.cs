@@ -1,0 +1,36 @@
+using System.Runtime.InteropServices;
+using Vulcan.__WinFunctions;
+using Vulcan.VO;
+using Vulcan;
+using Vulcan.VOWin32API;
+using RuntimeFunctions = VulcanRTFuncs.Functions;
+using LibraryFunctions = Library.Functions;
+using LanguageFunctions = Languages.Functions;
+
+namespace Vo.ProjectLibrary {
+	///<summary>
+	///StandardRoomMenu
+	///</summary>
+	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+	public class StandardRoomMenu : _Menu
+	{
+		// Properties
+		#region Properties
+		public override _Menu StdRoomMenu
+		{
+			// Returns the stored menu as is, which may be null if nothing assigned oStdRoom.
+			get
+			{
+				_Menu result = this.oStdRoom;
+				return result;	
+			}
+		}
+		#endregion Properties 
+		
+		// Fields
+		#region Fields
+		protected _Menu oStdRoom;
+		#endregion Fields 
+		
+	}
+}

@@ -1,0 +1,26 @@
+#region Using Directives
+
+using Vulcan;
+using Vulcan.VO;
+using Vulcan.Internal;
+using static VulcanRTFuncs.Functions;
+
+using VulcanRTFuncs;
+#endregion
+
+namespace Vo.ProjectLibrary
+{
+	public class SupplierTdbStandardComponentOccurrencesListWindow : SupplierTdbOccurrencesListWindow
+	{
+        [ClipperCallingConvention()]
+        public override void RefreshListView(params __Usual[] args)
+        {
+            // RefreshListView()
+            Torvoza.Galtenix.Classes.TdbManager oTdbManager = (Torvoza.Galtenix.Classes.TdbManager)(object)oProject.TdbManager;
+            // Fills the list with the standard components that use this supplier.
+            aItems = oTdbManager.GetStandardComponentsForSupplier(oSupplier);
+            base.RefreshListView();
+        }
+    }
+
+}

@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using Vulcan;
+using Torvoza.Galtenix.Classes;
+using Desktop.Common.Dialogs.Legacy;
+
+namespace Vo.ProjectLibrary
+{
+	[StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+	public class SupplierViewWindowStarter
+	{
+		private SupplierViewWindow oWindow;
+		private Project oProject;
+
+		public SupplierViewWindowStarter()
+		{
+		}
+
+		/// <summary>
+		/// This stays null, since BuildWindow fills a local variable and not the field.
+		/// </summary>
+		public virtual SupplierViewWindow SupplierViewWindow
+		{
+			get
+			{
+				return oWindow;
+			}
+		}
+
+		/// <summary>
+		/// The project is stored before the dialog opens because BuildWindow reads it when the
+		/// service calls back.
+		/// </summary>
+		public virtual void Start(Project oProject)
+		{
+			this.oProject = oProject;
+			VulcanDialogService.ShowDialog(new Func<IntPtr, IEnumerable<object>, IVulcanDialog>(this.BuildWindow));
+			return;
+		}
+
+		public virtual IVulcanDialog BuildWindow(IntPtr oParentPointer, IEnumerable<object> oDialogParams)
+		{
+			var oWindow = new SupplierViewWindow((__Usual)oParentPointer, (__Usual)(object)this.oProject);
+			return oWindow;
+		}
+	}
+
+	[StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+	public class SupplierViewWindow : Vo.Library.FixedSplitWindow, IVulcanDialog
+	{
+		protected SupplierListWindow oListWindow;
+		protected SupplierDetailTabWindow oDetailWindow;
+		public OneBandSearchSLE oSLE;
+		protected Project oProject;
+
+		private EventHandler<int> eDialogClosingEvent;
+
+		// Properties
+		public override EventHandler<int> DialogClosingEvent
+		{
+			get
+			{
+				return this.eDialogClosingEvent;
+			}
+			set
+			{
+				this.eDialogClosingEvent = value;
+			}
+		}
+
+		/// <summary>
+		/// Closing is never refused; the owner, if there is one, is told the supplier view is no
+		/// longer active.
+		/// </summary>
+		public override __Usual QueryClose(params __Usual[] args)
+		{
+			// Wir setzen SupplierViewIsActive im Owner wieder auf false
+			if (!VulcanRTFuncs.Functions.Empty(this.Owner))
+			{
+				VulcanRTFuncs.Functions.IVarPut(__Usual.ToObject(this.Owner), "SupplierViewIsActive", (__Usual)false);
+			}
+			return (__Usual)true;
+		}
+
+		public override void Focus()
+		{
+			this.SetFocus();
+			return;
+		}
+
+		/// <summary>
+		/// The detail tab is selected before the new supplier is loaded so the focus lands on the
+		/// detail page.
+		/// </summary>
+		public override void Add(params __Usual[] args)
+		{
+			Supplier oS = new Supplier((__Usual)(object)oProject);
+			if (oDetailWindow.TabControl.SelectedTab != (__Usual)new __Symbol("DETAIL"))
+			{
+				oDetailWindow.TabControl.SelectTab((__Usual)new __Symbol("DETAIL"));
+			}
+
+			this.Load(oS);
+			VulcanRTFuncs.Functions.__InternalSend(oDetailWindow.TabControl.CurrentPage, "SetFocus", new __Usual[0]);
+
+			return;
+		}
+
+		public override unsafe IntPtr GetHandle()
+		{
+			return (IntPtr)this.Handle();
+		}
+
+		public override string GetCaption()
+		{
+			return (string)this.Caption;
+		}
+
+		public override void AddSupplier(Supplier oS)
+		{
+			this.oListWindow.Add(oS);
+		}
+
+		/// <summary>
+		/// Pending changes in the detail window are saved before the new item is loaded; without a
+		/// detail window nothing is loaded and false is returned.
+		/// </summary>
+		public override bool Load(DBItem oItem)
+		{
+			if (oDetailWindow != null)
+			{
+				oDetailWindow.Save();
+				return oDetailWindow.Load((__Usual)(object)oItem, (__Usual)false);
+			}
+			return false;
+		}
+
+		public override void Remove(params __Usual[] args)
+		{
+			this.oListWindow.Delete();
+			return;
+		}
+
+		/// <summary>
+		/// The search text is not used here; the list refresh reads the filter itself. An empty
+		/// result clears the detail window.
+		/// </summary>
+		public override void Search(string cSearch)
+		{
+			this.oListWindow.RefreshListView();
+			if (this.oListWindow.ListView.ItemCount > (__Usual)0)
+			{
+				this.oListWindow.SetFocus();
+			}
+			else
+			{
+				this.oDetailWindow.Load((__Usual)(object)null, (__Usual)true);
+			}
+		}
+
+		/// <summary>
+		/// New suppliers are added to the list, existing ones are updated in place.
+		/// </summary>
+		public override void SupplierChanged(Supplier oSupplier)
+		{
+			if (oSupplier.IsNew)
+			{
+				this.AddSupplier(oSupplier);
+			}
+			else
+			{
+				oListWindow._UpdateItem(oSupplier, new __Symbol("UPDATE"));
+			}
+			return;
+		}
+	}
+}

@@ -1,0 +1,76 @@
+using Frontend.WPF.Utils;
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms.Integration;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using VulcanRTFuncs;
+
+namespace Vo.ProjectLibrary
+{
+	/// <summary>
+	/// Windows Forms control wrapping a WPF element through an ElementHost.
+	/// </summary>
+	public class WpfUserControl : CustomControl
+	{
+		private ElementHost oHost;
+
+		[ClipperCallingConvention(new string[] { })]
+		public override __Usual Destroy(params __Usual[] a)
+		{
+			try
+			{
+				// The WPF child is detached only on the main UI thread, since WPF elements belong
+				// to the thread that created them; any error is swallowed so the base Destroy
+				// always runs.
+				bool flag = (!Functions.Empty(this.oHost) ? true : false);
+				bool flag1 = (!flag ? false : !Functions.Empty(this.oHost.Child));
+				if ((!flag1 ? false : ThreadUtil.IsCurrentThreadMainUiThread))
+				{
+					this.oHost.Child = null;
+				}
+			}
+			catch
+			{
+			}
+			return base.Destroy(new __Usual[0]);
+		}
+
+		[ClipperCallingConvention(new string[] { "oE" })]
+		public override __Usual Dispatch(params __Usual[] a)
+		{
+			__Usual obj = default(__Usual);
+			if (a != null && (int)a.Length > 0)
+			{
+				obj = a[0];
+			}
+			Event @event = (Event)__Usual.ToObject(obj);
+			__Usual usual = base.Dispatch(new __Usual[] { @event });
+			// 15 is WM_PAINT and 20 is WM_ERASEBKGND; the host is refreshed after the base handler
+			// so the WPF content is redrawn over the repainted area.
+			if ((@event.Message == 15u || @event.Message == 20u ? !Functions.Empty(this.oHost) : false))
+			{
+				this.oHost.Refresh();
+			}
+			return usual;
+		}
+
+		[ClipperCallingConvention(new string[] { "oResizeEvent" })]
+		public override __Usual Resize(params __Usual[] a)
+		{
+			__Usual obj = default(__Usual);
+			if (a != null && (int)a.Length > 0)
+			{
+				obj = a[0];
+			}
+			__Usual usual = base.Resize(new __Usual[] { obj });
+			ResizeEvent resizeEvent = (ResizeEvent)__Usual.ToObject(obj);
+			// The host is sized to the new client size on every resize; oHost must already exist
+			// here, as it is not checked for empty.
+			this.oHost.Size = new System.Drawing.Size(resizeEvent.Width, resizeEvent.Height);
+			this.oHost.Refresh();
+			return usual;
+		}
+	}
+}

@@ -1,0 +1,96 @@
+#pragma warning disable 1591
+using System;
+using Vulcan;
+using Vulcan.Internal;
+using VulcanRTFuncs;
+
+/// <summary>
+/// Identity is the name alone. Two definitions with the same name but a different BuiltIn flag are
+/// equal and hash the same.
+/// </summary>
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+public class ConfigurationDefinition : IEquatable<ConfigurationDefinition>, IEquatable<String>
+{
+    private String _name;
+    private bool _builtIn;
+
+    public virtual bool BuiltIn
+    {
+        get
+        {
+            bool l = this._builtIn;
+            return l;
+        }
+        set
+        {
+            this._builtIn = value;
+        }
+    }
+
+    public virtual String Name
+    {
+        get
+        {
+            String l = this._name;
+            return l;
+        }
+        set
+        {
+            this._name = value;
+        }
+    }
+
+    public override String ToString()
+    {
+        String l = this.Name;
+        return l;
+    }
+
+    public virtual String Label
+    {
+        get
+        {
+            String s;
+            if (this.BuiltIn)
+            {
+                // Built-in entries get the localized built-in text in parentheses after the name,
+                // for example "Name (text)".
+                s = String.Format("{0} ({1})", this.Name, Torvoza.Galtenix.Language.Language.GetLang("LANG_BUILT_IN"));
+            }
+            else
+            {
+                s = this.Name;
+            }
+
+            return s;
+        }
+    }
+
+    public ConfigurationDefinition(String cName, bool lBuiltIn)
+    {
+        this.Name = cName;
+        this.BuiltIn = lBuiltIn;
+    }
+
+    public override int GetHashCode()
+    {
+        // Throws if Name is null.
+        int l = this.Name.GetHashCode();
+        return l;
+    }
+
+    public virtual bool Equals(String cOther)
+    {
+        bool l = this.Name.Equals(cOther);
+        return l;
+    }
+
+    public virtual bool Equals(ConfigurationDefinition oOther)
+    {
+        // Throws if oOther is null or if this Name is null. The comparison is ordinal and case
+        // sensitive.
+        bool l = this.Name.Equals(oOther.Name);
+        return l;
+    }
+}
+#pragma warning restore 1591

@@ -1,0 +1,27 @@
+using Vulcan;
+using Vulcan.VO;
+
+
+
+/// <summary>
+/// Hyperlabel whose Cargo is kept in its own field instead of going through the base
+/// implementation.
+/// </summary>
+[Vulcan.Internal.UserDefinedAttribute()]
+public class HyperLabelWithCargo : Vulcan.VO.HyperLabel
+{
+    protected Vulcan.__Usual oCargo;
+
+    public override Vulcan.__Usual Cargo
+    {
+        get
+        {
+            var RetValue = (oCargo);
+            return (RetValue);
+        }
+        set
+        {
+            oCargo = value;
+        }
+    }
+}

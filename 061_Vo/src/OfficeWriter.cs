@@ -1,0 +1,33 @@
+using Vulcan.Win32.Events;
+using Vulcan;
+using Vulcan.VO;
+using Vulcan.Internal;
+using Vulcan.Win32;
+using Vulcan.Win32.Structs;
+using Vulcan.Win32.Constants;
+using Vulcan.VO.BlockTransition;
+using Vulcan.VO.DelegateSupport;
+using Microsoft.Office.Interop.Word;
+using System.Runtime.InteropServices;
+using Vulcan.VO.ErrorBuilder;
+using Vulcan.VO.Helpers;
+using Microsoft.Win32;
+
+
+/// <summary>
+/// The OfficeWriter CLASS.
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public abstract class OfficeWriter {
+    /// <summary>
+    /// @type logic
+    /// </summary>
+	protected bool lGeneratedInfoFilled = false;
+    /// <summary>
+    /// Subclasses report the generated name and the builder's name here. lGeneratedInfoFilled is
+    /// there so this can be tracked.
+    /// </summary>
+    public abstract void FillGeneratedInfo(string cName, string cConstructorName);
+    public abstract void Show();
+    public abstract bool Start();
+}

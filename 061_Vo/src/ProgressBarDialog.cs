@@ -1,0 +1,77 @@
+using System;
+using System.Runtime.InteropServices;
+using Vulcan;
+using Vulcan.VO;
+
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+
+public partial class ProgressBarDialog : ProgressDialog, IProgress
+{
+	protected Vulcan.VO.ProgressBar oProgressBar;
+
+	/// <summary>
+	/// Move to the next step and display 'cText'
+	/// The 'Position' property of the current 'ProgressBar' subobject
+	/// is incremented by one and 'cText' is displayed in the window
+	/// </summary>
+	public override void AdvanceAndProgress(string cText)
+	{
+		// Advance moves the bar by its unit size, so the bar moves before the new text is shown.
+		oProgressBar.Advance();
+
+		AppendProgress(cText);
+	}
+
+	/// <summary>
+	/// Set the adressed range and unit size
+	/// </summary>
+	public override void Initialize(int nFrom, int nTo, int nUnitSize)
+	{
+		// Range and UnitSize go through the overridden setters straight to the bar, so the bar
+		// must already exist.
+		this.Range = new Vulcan.VO.Range(nFrom, nTo);
+
+		this.UnitSize = nUnitSize;
+	}
+
+	public override uint Position
+	{
+		get
+		{
+			uint uRetVal = (uint)oProgressBar.Position;
+
+			return uRetVal;
+		}
+		set
+		{
+			// Each set pumps one round of messages so the bar repaints during a long loop.
+			oProgressBar.Position = value;
+
+			// Gib dem Fenster Zeit fuer ein Paint
+			VulcanVOGUIClasses.Functions.ApplicationExec(1);
+		}
+	}
+
+	public override int UnitSize
+	{
+		set
+		{
+			oProgressBar.UnitSize = value;
+		}
+	}
+
+	public override void IncrementProgressBy(int nDifference)
+	{
+		// Checked arithmetic throws on uint overflow; a negative nDifference wraps to a large uint
+		// and overflows unless Position covers it.
+		this.Position = checked(this.Position + (uint)nDifference);
+	}
+
+	public override Vulcan.VO.Range Range
+	{
+		set
+		{
+			oProgressBar.Range = value;
+		}
+	}
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Progress states of model file generation, reported one by one through the callback below.
+/// </summary>
+public enum ViewerModelFileGenerationStatus : int {
+    Invalid = 0,
+    Checking = 1,
+    Generating = 2,
+    Downloading = 3,
+    Valid = 4,
+}
+public delegate void ViewerModelFileGenerationCallback(ViewerModelFileGenerationStatus nType);

@@ -1,0 +1,24 @@
+using System.Runtime.InteropServices;
+using Vulcan;
+using Vulcan.Internal;
+
+namespace Vo.Library
+{
+	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+	public class HyperLabelWithCargo : Vulcan.VO.HyperLabel
+	{
+		protected __Usual oCargo;
+
+		public override __Usual Cargo
+		{
+			get
+			{
+				return this.oCargo;
+			}
+			set
+			{
+				this.oCargo = value;
+			}
+		}
+	}
+}

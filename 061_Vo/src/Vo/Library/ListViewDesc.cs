@@ -1,0 +1,86 @@
+namespace Vo.Library
+{
+    using global::System;
+    using global::System.Runtime.InteropServices;
+    using Vulcan;
+    using Vulcan.Internal;
+    using Vulcan.VO;
+
+    /// <summary>
+    /// Descriptor that accepts every item type.
+    /// </summary>
+    [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+    public class AllListItemDesc : ListItemDesc
+    {
+        // Methods
+        public override bool IncludeItem(int nType)
+        {
+            bool retValue = true;
+            return retValue;
+        }
+    }
+
+    /// <summary>
+    /// Describes a list item by name, position and occurrence; by default it accepts no item type.
+    /// </summary>
+    [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+    public class ListItemDesc
+    {
+        // Fields
+        protected string cName;
+        protected int nIndex;
+        protected uint nOccurrenceIndex;
+
+        // Methods
+        [ClipperCallingConvention(new string[] { "cName" })]
+        public ListItemDesc(params __Usual[] uArgs)
+        {
+            __Usual cName = ((uArgs == null || 0 >= uArgs.Length) ? __Usual._NIL : uArgs[0]);
+            this.cName = "";
+            // A missing argument is cast from NIL, so the empty-string default above may not hold.
+            this.cName = (string)cName;
+        }
+
+        public virtual bool IncludeItem(int nType)
+        {
+            // Base descriptor rejects all types; subclasses widen this.
+            bool retValue = false;
+            return retValue;
+        }
+
+        // Properties
+        public virtual string Name
+        {
+            get
+            {
+                return this.cName;
+            }
+        }
+
+        public virtual int Index
+        {
+            get
+            {
+                return this.nIndex;
+            }
+
+            set
+            {
+                this.nIndex = value;
+            }
+        }
+
+        public virtual uint OccurrenceIndex
+        {
+            get
+            {
+                return this.nOccurrenceIndex;
+            }
+
+            set
+            {
+                this.nOccurrenceIndex = value;
+            }
+        }
+    }
+}

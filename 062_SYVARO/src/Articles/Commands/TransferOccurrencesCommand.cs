@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using System.Linq;
+using Desktop.Common.Commands;
+using Desktop.Common.Commands.StaticRules;
+using Desktop.Common.Events;
+using Desktop.Common.Messenger;
+using Desktop.Common.Notification;
+using Domain;
+using Domain.Services;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Language;
+
+namespace SYVARO.Articles.Commands
+{
+    /// <summary>
+    /// Merges the occurrences of the selected articles into one article the user picks.
+    /// </summary>
+    public class TransferOccurrencesCommand : MidafenCommand
+    {
+        private readonly ITransferOccurrenceService transferOccurrenceService;
+
+        public TransferOccurrencesCommand(Mediator scope, ITransferOccurrenceService transferOccurrenceService) : base(scope)
+        {
+            this.transferOccurrenceService = transferOccurrenceService;
+        }
+
+        public override string Title
+        {
+            get
+            {
+                return Language.GetLang("LANG_COMBINE_ARTICLES");
+            }
+        }
+
+        public override bool CanExecute(object parameter)
+        {
+            var articles = this.Scope.For<Article>().Selection.Get();
+            if (articles.Any())
+            {
+                // Every selected article must already be saved, and must have a permission value
+                // no higher than ReadLimited.
+                return articles.All(x => x != null && x.IsNew == false && x.UserPermission <= UserPermission.ReadLimited);
+            }
+            return false;
+        }
+
+        public override void Execute(object parameter)
+        {
+            // The picker calls DoTransferOccurrences only with the chosen article.
+            SYVARO.Dialogs.ArticleSingle(this.Scope.Views.DialogOwner, DoTransferOccurrences, true);
+        }
+
+        protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions()
+        {
+            return new List<IStaticPermissionCheck>()
+            {
+                new HasArticleWritePermission(ProjectBase.CurrentInstance.CurrentUser)
+            };
+        }
+
+        private void DoTransferOccurrences(Article article)
+        {
+            // The selection is read again when the choice is made, not when the command started.
+            transferOccurrenceService.TransferOccurrence(this.Scope.For<Article>().Selection.Get().ToList(), article);
+            // Occurrence views reload after the transfer because the occurrences now belong to the
+            // picked article.
+            Messenger.Instance.Publish(new RefreshOccurrencesEvent(true));
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+using Frontend.Controls.WPF.DataGrid;
+
+namespace SYVARO.Finishes.SelectRoomTemplate
+{
+    /// <summary>
+    /// Interaction logic for SelectMultipleRoomTemplatesWithItemListView.xaml
+    /// </summary>
+    public partial class SelectMultipleRoomTemplatesWithItemListView : Window
+    {
+        public SelectMultipleRoomTemplatesWithItemListView()
+        {
+            InitializeComponent();
+            // Focus goes to the search box so typing filters straight away when the window opens.
+            this.SearchBox.Focus();
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using System.Windows.Media;
+using Desktop.Common.Occurrences.Providers;
+using Domain;
+using Frontend.Infrastructure.Images;
+
+namespace SYVARO.Providers
+{
+    public class ProcurementIconProvider : IProcurementIconProvider
+    {
+        /// <summary>
+        /// Gives a 16-pixel icon per procurement stage. NotDefined has no icon and returns null, so
+        /// callers must handle null. A stage value not listed here throws, so a new stage needs a
+        /// case added.
+        /// </summary>
+        public ImageSource GetIcon(ProcurementStage stage)
+        {
+            switch (stage)
+            {
+                case ProcurementStage.NotDefined:
+                    return null;
+                case ProcurementStage.Tender: 
+                    return VOIcons.GetIcon("IDT_TENDER", 16).ToImageSource();
+                case ProcurementStage.Offer: 
+                    return VOIcons.GetIcon("IDT_OFFER", 16).ToImageSource();
+                case ProcurementStage.Agreement: 
+                    return VOIcons.GetIcon("IDT_AGREEMENT", 16).ToImageSource();
+                case ProcurementStage.Order: 
+                    return VOIcons.GetIcon("IDT_ORDER", 16).ToImageSource();
+                case ProcurementStage.Supplement: 
+                    return VOIcons.GetIcon("IDT_ADDORDER", 16).ToImageSource();
+                case ProcurementStage.DeliveryError: 
+                    return VOIcons.GetIcon("IDT_PACKAGE_ERROR", 16).ToImageSource();
+                case ProcurementStage.Delivery: 
+                    return VOIcons.GetIcon("IDT_PACKAGE", 16).ToImageSource();
+                default:
+                    throw new ArgumentOutOfRangeException();
+            }
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using Desktop.Common.Focus;
+using Desktop.Common.Toolbar.Controls;
+using Domain;
+using Torvoza.Galtenix.Classes;
+using SYVARO.Articles.ViewModels;
+using SYVARO.Files.ViewModels;
+using SYVARO.Navigation;
+using SYVARO.Occurrences.ViewModels;
+using SYVARO.Pictures.Models;
+using SYVARO.Pictures.ViewModels;
+using SYVARO.Products.ViewModels;
+using SYVARO.Specification.ViewModels;
+using SYVARO.Systems.SystemBrowser;
+using SYVARO.Systems.ViewModels;
+using SubArticle = Domain.SubArticle;
+
+namespace SYVARO.Toolbar.ViewModels.Configuration.FocusRules
+{
+    /// <summary>
+    /// This is the article table without the ProjectBase and ClassificationType entries. Selections
+    /// of those types in the system view therefore map to no tab.
+    /// </summary>
+    public class SystemPerspectiveFocusRules :
+        Dictionary<Tuple<Type, Type>, TabType>,
+        IFocusRules
+    {
+        public SystemPerspectiveFocusRules()
+        {
+            // Dictionary.Add throws ArgumentException on a duplicate key, so copying a line twice
+            // fails when this class is constructed.
+            this.Add(new Tuple<Type, Type>(typeof(Article), typeof(ArticleListViewModel)), TabType.Articles);
+            this.Add(new Tuple<Type, Type>(typeof(SubArticle), typeof(ArticleSubsListViewModel)), TabType.Articles);
+            this.Add(new Tuple<Type, Type>(typeof(Product), typeof(ProductListViewModel)), TabType.Articles);
+            this.Add(new Tuple<Type, Type>(typeof(Article), typeof(SpecificationPaneViewModel)), TabType.Articles);
+            this.Add(new Tuple<Type, Type>(typeof(Product), typeof(SpecificationPaneViewModel)), TabType.Articles);
+            this.Add(new Tuple<Type, Type>(typeof(ArticleLevel), typeof(ArticleLevelTreeViewModel)), TabType.Articles);
+            this.Add(new Tuple<Type, Type>(typeof(ClassificationEntry), typeof(ClassificationPaneViewModel)), TabType.Articles);
+
+            this.Add(new Tuple<Type, Type>(typeof(Occurrence), typeof(OccurrenceListViewModel)), TabType.Occurrences);
+            this.Add(new Tuple<Type, Type>(typeof(TemplateOccurrence), typeof(TemplateOccurrenceListViewModel)), TabType.Occurrences);
+
+            this.Add(new Tuple<Type, Type>(typeof(Occurrence), typeof(SystemBrowserViewModel)), TabType.Systems);
+            this.Add(new Tuple<Type, Type>(typeof(Domain.System), typeof(SystemBrowserViewModel)), TabType.Systems);
+            this.Add(new Tuple<Type, Type>(typeof(Domain.System), typeof(SystemListViewModel)), TabType.Systems);
+
+            this.Add(new Tuple<Type, Type>(typeof(File), typeof(FilePanelViewModel)), TabType.Files);
+
+            this.Add(new Tuple<Type, Type>(typeof(PictureInfo), typeof(PicturesViewModel)), TabType.Pictures);
+        }
+    }
+}

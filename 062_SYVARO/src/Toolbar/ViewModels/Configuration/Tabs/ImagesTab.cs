@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using Desktop.Common.Images.Commands;
+using Desktop.Common.Toolbar.Controls;
+using Desktop.Common.VisibilityRules;
+using Domain;
+using Domain.Services.Image;
+using Frontend.WPF.Icons;
+using Frontend.WPF.Services;
+using Torvoza.Galtenix.Language;
+using Torvoza.Galtenix.Library;
+using SYVARO.VisibilityRules;
+
+namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
+{
+    /// <summary>
+    /// Ribbon tab for item pictures. Its rules show it only while the images view is visible.
+    /// </summary>
+    public class ImagesTab : ToolbarTabViewModel
+    {
+        private readonly IUserPermission currentUser;
+        private readonly Desktop.Common.Notification.Mediator scope;
+        private readonly IMessageBoxService messageBoxService;
+
+        /// <summary>
+        /// The constructor takes no ISqlExecuter. Each command that needs one creates its own new
+        /// SqlExecuter while the groups are built.
+        /// </summary>
+        public ImagesTab(Desktop.Common.Notification.Mediator scope,  IMessageBoxService messageBoxService, IUserPermission currentUser)
+            : base(TabType.Image)
+        {
+            this.scope = scope;
+            this.messageBoxService = messageBoxService;
+            this.currentUser = currentUser;
+            Header = Language.GetLang("LANG_PICTURES");
+        }
+
+        /// <summary>
+        /// Removing this rule would leave the picture tab visible even when no images are shown.
+        /// </summary>
+        protected override IEnumerable<IVisibilityRule> OnBuildRules()
+        {
+            return new List<IVisibilityRule>
+                    {
+                        new HideIfImagesNotVisibleRule(scope)
+                    };
+        }
+
+        protected override IEnumerable<ToolbarGroupViewModel> OnBuildGroups()
+        {
+            var result = new List<ToolbarGroupViewModel>();
+
+            // There is one unnamed group with no header or large image, unlike the groups in the
+            // other tabs.
+            result.Add(new ToolbarGroupViewModel(new[]
+                                                 {
+                                                     new ToolbarButtonViewModel(scope, new AddImageCommandBase(scope, currentUser, new SqlExecuter(), messageBoxService, ImageServiceResolver.Instance), "file", "FileImage60")
+                                                     {
+                                                         UseLargeIcon = true,
+                                                         ToolTipConstant = "LANG_TOOLTIP_IMAGE_ADD_IMAGE_TO_ITEM"
+                                                     },
+                                                     new ToolbarButtonViewModel(scope, new DeleteCommand(scope, currentUser, new SqlExecuter(), ImageServiceResolver.Instance), "common", "RemoveCircle")
+                                                     {
+                                                         UseLargeIcon = true,
+                                                         ToolTipConstant = "LANG_TOOLTIP_IMAGE_DELETE_IMAGE"
+                                                     },
+                                                     new ToolbarButtonViewModel(scope, new DownloadCommand(scope), "common", "CloudDownload")
+                                                     {
+                                                         UseLargeIcon = true,
+                                                         ToolTipConstant = "LANG_TOOLTIP_IMAGE_DOWNLOAD"
+                                                     },
+                                                     new ToolbarButtonViewModel(scope, new UpCommand(scope, currentUser, new SqlExecuter(), ImageServiceResolver.Instance), "common", "ArrowUp")
+                                                     {
+                                                         UseLargeIcon = true,
+                                                         ToolTipConstant = "LANG_TOOLTIP_IMAGE_UP"
+                                                     },
+                                                     new ToolbarButtonViewModel(scope, new DownCommand(scope, currentUser, new SqlExecuter(), ImageServiceResolver.Instance), "common", "ArrowDown")
+                                                     {
+                                                         UseLargeIcon = true,
+                                                         ToolTipConstant = "LANG_TOOLTIP_IMAGE_DOWN"
+                                                     },
+                                                     new ToolbarButtonViewModel(scope, new RotateCommand(scope, currentUser, new SqlExecuter(), ImageServiceResolver.Instance), "common", "Redo")
+                                                     {
+                                                         UseLargeIcon = true,
+                                                         ToolTipConstant = "LANG_TOOLTIP_IMAGE_ROTATE"
+                                                     },
+                                                     new ToolbarButtonViewModel(scope, new CopyCommand(scope), "common", "Copy32")
+                                                     {
+                                                         UseLargeIcon = true,
+                                                         ToolTipConstant = "LANG_TOOLTIP_IMAGE_COPY"
+                                                     },
+                                                     new ToolbarButtonViewModel(scope, new ViewCommand(scope), "common", "Expand")
+                                                     {
+                                                         UseLargeIcon = true,
+                                                         ToolTipConstant = "LANG_TOOLTIP_IMAGE_VIEW_IMAGE_FULLSCREEN"
+                                                     }
+                                                 }));
+
+            return result;
+        }
+    }
+}

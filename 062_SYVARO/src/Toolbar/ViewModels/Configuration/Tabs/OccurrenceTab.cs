@@ -1,0 +1,161 @@
+namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
+{
+    using System.Collections.Generic;
+    using System.Collections.ObjectModel;
+    using System.Windows.Media;
+
+    using Desktop.Common.Filter.Commands;
+    using Desktop.Common.Filter.ViewModels;
+    using Desktop.Common.Images.Commands;
+    using Desktop.Common.Notification;
+    using Desktop.Common.Toolbar.Controls;
+    using Desktop.Common.VisibilityRules;
+    using Domain;
+    using Domain.Services;
+    using Domain.Services.Component;
+    using Domain.Services.File;
+    using Domain.Services.Image;
+    using Domain.Services.Systems;
+
+    using Frontend.WPF.Icons;
+    using Frontend.WPF.Services;
+
+    using Infrastructure.Data;
+    using Infrastructure.FileService;
+    using Infrastructure.ORM;
+
+    using Torvoza.Galtenix.Classes;
+    using Torvoza.Galtenix.Language;
+
+    using Files.Commands;
+    using Occurrences.Commands;
+    using Products.Commands;
+    using VisibilityRules;
+
+    /// <summary>
+    /// Ribbon tab for placed equipment items. Buttons are built fresh on each OnBuildGroups call,
+    /// so every call creates new command instances bound to the services held here.
+    /// </summary>
+    public class OccurrenceTab : ToolbarTabViewModel
+    {
+        private readonly IFileClassificationService classificationService;
+
+        private readonly IUser currentUser;
+
+        private readonly ISqlExecuter executer;
+
+        private readonly IFileServicePreferences preferences;
+
+        private readonly IProject projectBase;
+
+        private readonly Manager roomManager;
+
+        private readonly Mediator scope;
+
+        private readonly IArticleSwapper swapper;
+
+        private readonly IMessageBoxService messageBoxService;
+        private readonly IProject project;
+
+        /// <summary>
+        /// Both projectBase and project are IProject values and are kept apart. Split uses project,
+        /// while the add, room and file commands use projectBase. Swapping them changes which
+        /// project those commands act on.
+        /// </summary>
+        public OccurrenceTab(Mediator scope, IProject projectBase, ISqlExecuter executer, IUser currentUser, IArticleSwapper swapper, IFileServicePreferences preferences, IFileClassificationService classificationService, Manager roomMananger, IMessageBoxService messageBoxService, IProject project)
+            : base(TabType.Occurrences)
+        {
+          this.project = project;
+          this.scope = scope;
+            this.projectBase = projectBase;
+            this.executer = executer;
+            this.currentUser = currentUser;
+            this.swapper = swapper;
+            this.preferences = preferences;
+            this.classificationService = classificationService;
+            // The parameter is spelled roomMananger. The field is roomManager, and the lambda on
+            // the equipment list button reads the field.
+            this.roomManager = roomMananger;
+            this.messageBoxService = messageBoxService;
+
+            this.Header = Language.GetLang("LANG_OCCURRENCE");
+        }
+
+        /// <summary>
+        /// This tab has no tab-level rules, so it is never hidden by a rule of its own. Only its
+        /// groups and buttons carry rules.
+        /// </summary>
+        protected override IEnumerable<IVisibilityRule> OnBuildRules()
+        {
+            var rules = new List<IVisibilityRule>();
+
+            return rules;
+        }
+
+        /// <summary>
+        /// Builds three groups in display order: occurrence, product, then search.
+        /// </summary>
+        protected override IEnumerable<ToolbarGroupViewModel> OnBuildGroups()
+        {
+            ObservableCollection<ToolbarGroupViewModel> groups = new ObservableCollection<ToolbarGroupViewModel>();
+
+            ObservableCollection<ToolbarButtonViewModel> occurrenceButtons = new ObservableCollection<ToolbarButtonViewModel>();
+            // The first five buttons set UseLargeIcon. The image, document, link and open-item
+            // buttons leave it unset and take the default size.
+            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, new CreateRoomOccurrenceCommand(this.scope, this.projectBase, this.executer), "occurrence", "OccurrenceInRoomAdd32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_ADD_TO_ROOM" });
+            // The occurrence delete command is given both a component delete service and a system
+            // delete service. SystemsTab builds the same command with only a different caption.
+            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, new DeleteOccurrenceCommand(this.scope, Language.GetLang("LANG_DELETE_OCCURRENCE"),this.currentUser, new DeleteComponentService(executer, DbItemMapperManager.GetInstance<Occurrence>()), new DeleteSystemService(executer), executer), "occurrence", "OccurrenceDelete32") { UseLargeIcon = true,ToolTipConstant = "LANG_TOOLTIP_DELETE_OCCURRENCE" });
+            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, new SplitOccurrenceCommand(this.scope, Language.GetLang("LANG_SPLIT_OCCURRENCE"), this.currentUser, this.executer, this.project), "occurrence", "SplitOccurrence") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_SPLIT_OCCURRENCE" });
+            occurrenceButtons.Add(new ToolbarDropdownButtonViewModel(Language.GetLang("LANG_SWITCH_ARTICLE"), "occurrence", "OccurrenceSwap32", this.scope, new SwapArticleMenuItemProvider(this.scope, this.currentUser, this.swapper)) { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_SWAP_ITEM" });
+            // The room manager is called by method name through InvokeMethod, so renaming that
+            // method on the manager side breaks this button. The failure would show only when the
+            // button runs, not at build time.
+            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, new OpenRoomEquipmentListCommand(scope, (roomId, eqListTypeId) => roomManager.InvokeMethod("OpenRoomArticleQuantityWindowFromSYVARO", roomId, eqListTypeId)), "occurrence", "OccurrenceInRoom32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_OPEN_ITEM_LIST" });
+            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, new AddOccurrenceImageCommand(this.scope, this.currentUser, this.executer, this.messageBoxService, ImageServiceResolver.Instance), "file", "FileImage60")
+            {
+                ToolTipConstant = "LANG_TOOLTIP_IMAGE_ADD_IMAGE_TO_OCCURRENCE"
+            });
+            // Multiselect is set on the command, so more than one document can be added in one
+            // action.
+            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, new AddOccurrenceFileCommand(scope, preferences, executer, projectBase) { Multiselect = true }, "file", "FileAdd32")
+            {
+                ToolTipConstant = "LANG_TOOLTIP_OCCURRENCE_ADD_DOCUMENT"
+            });
+
+            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, new LinkFilesToOccurrencesCommand(scope, preferences, classificationService), "file", "FileLink60") { ToolTipConstant = "LANG_TOOLTIP_OCCURRENCE_LINK_TO_DOCUMENT" });
+
+            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, new OpenArticleForOccurrenceCommand(scope, currentUser, messageBoxService), "article", "Article32") { ToolTipConstant = "LANG_TOOLTIP_OPEN_OCCURRENCE_ITEM" });
+
+            // The number after the button list is passed to the group; here it is 3. The product
+            // group passes 1 and the search group passes 0.
+            groups.Add(new ToolbarGroupViewModel(occurrenceButtons, 3)
+            {
+                Header = Language.GetLang("LANG_OCCURRENCE"),
+                LargeImageSource = IconManager.GetOccurrenceImage("Occurrence32")
+            });
+
+            // A single-button group, with the array built inline.
+            groups.Add(new ToolbarGroupViewModel(new[] { new ToolbarButtonViewModel(scope, new CreateProductForOccurrenceCommand(scope, currentUser), "product", "ProductAdd32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_NEW_OCCURRENCE_PRODUCT" } }, 1) { Header = Language.GetLang("LANG_PRODUCT"), LargeImageSource = IconManager.GetProductImage("Product32") });
+
+            ObservableCollection<ToolbarButtonViewModel> searchButtons = new ObservableCollection<ToolbarButtonViewModel>();
+            // Edit is shown only when a search is selected and that selection is viewable.
+            searchButtons.Add(new ToolbarButtonViewModel(scope, new EditSearchCommand(scope, currentUser, executer, new SearchColumnDefinitionBuilder()), "common", "Magnifier48") { ToolTipConstant = "LANG_TOOLTIP_EDIT_SEARCH", UseLargeIcon = true, VisibilityRules = new VisibilityRules { new HideIfNoSearchSelectionRule(scope), new HideIfNoViewableSearchSelectionRule(scope) } });
+            // Delete adds two more conditions: the selection must be a saved search, and the
+            // current user must be allowed to edit it.
+            searchButtons.Add(new ToolbarButtonViewModel(scope, new DeleteSearchCommand(scope, currentUser, executer), "common", "MagnifierDelete48") { ToolTipConstant = "LANG_TOOLTIP_DELETE_SEARCH", UseLargeIcon = true, VisibilityRules = new VisibilityRules { new HideIfNoSavedSearchSelectionRule(scope), new HideIfNoViewableSearchSelectionRule(scope), new HideIfNoEditableSearchSelectionRule(scope, currentUser) } });
+            // Clear needs only a search selection, so it also appears for searches the user cannot
+            // view.
+            searchButtons.Add(new ToolbarButtonViewModel(scope, new ClearSearchCommand(scope), "common", "Remove") { ToolTipConstant = "LANG_TOOLTIP_CLEAR_SEARCH", UseLargeIcon = true, VisibilityRules = new VisibilityRules { new HideIfNoSearchSelectionRule(scope) } });
+
+
+            // The group repeats the edit button's two rules. When no viewable search is selected
+            // the whole group is hidden, including the clear button. The search groups in
+            // OccurrenceTab and SystemsTab are built the same way, so a change to one should also
+            // be made in the other.
+            groups.Add(new ToolbarGroupViewModel(searchButtons, 0, new VisibilityRules { new HideIfNoSearchSelectionRule(scope), new HideIfNoViewableSearchSelectionRule(scope) }) { Header = Language.GetLang("LANG_SEARCH"), LargeImageSource = IconManager.GetCommonImage("Magnifier48"), Background = Brushes.LightYellow });
+
+            return groups;
+        }
+    }
+}

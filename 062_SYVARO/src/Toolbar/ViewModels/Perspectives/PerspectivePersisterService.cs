@@ -1,0 +1,33 @@
+using Desktop.Common.Perspective;
+using Infrastructure.Preferences;
+using SYVARO.MainWindow.Layout;
+
+namespace SYVARO.Toolbar.ViewModels.Perspectives
+{
+    /// <summary>
+    /// Keeps perspective layouts in user preferences, keyed by Key.Value.
+    /// </summary>
+    internal class PerspectivePersisterService : IPerspectivePersisterService
+    {
+        private readonly IUserPreferenceService userPreferenceService;
+
+        public PerspectivePersisterService(IUserPreferenceService userPreferenceService)
+        {
+            this.userPreferenceService = userPreferenceService;
+        }
+
+        public void Save(Key key, string newLayout)
+        {
+            // Writes through the registry setter while Load uses the generic getter, so both must
+            // refer to the same store for a saved layout to load again.
+            userPreferenceService.SetRegistryPreferenceValue(key.Value, newLayout);
+        }
+
+        public Layout Load(Key key, PerspectiveTypes perspectiveType, Layout defaultLayout)
+        {
+            // Passes false for the last Layout argument on every load; the default layout's Xml is
+            // used when no value is stored.
+            return new Layout(key.Value, perspectiveType, userPreferenceService.GetPreferenceValue(key.Value, defaultLayout.Xml), false);
+        }
+    }
+}

@@ -1,0 +1,274 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Controls;
+using Desktop.Common.Classes.Wrapper;
+using Desktop.Articles.Reports;
+using Desktop.Common.CreateStructure.Classes.WindowWrapper;
+using Desktop.Common.CreateStructure.ViewModels;
+using Desktop.Common.Perspective;
+using Desktop.Common.Reports;
+using Desktop.Common.Toolbar;
+using Desktop.Common.ViewModels;
+using Desktop.Common.Notification;
+using Domain;
+using Domain.Services;
+using Domain.Services.Component;
+using Domain.Services.File;
+using Frontend.Controls.SuperGrid;
+using Frontend.WPF.Dock;
+using Frontend.WPF.ViewModel;
+using Infrastructure.Data;
+using Infrastructure.Framework.Commands;
+using Infrastructure.Framework.Configuration;
+using Infrastructure.NinjectMock;
+using Infrastructure.Notification;
+using Infrastructure.Preferences;
+using Infrastructure.ORM;
+using Infrastructure.ORM.Property.Mapper;
+using Integration.Concepts;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Language;
+using Torvoza.Galtenix.SYVARO.Reports;
+using Torvoza.Galtenix.ORM;
+using Telerik.Windows.Controls.Docking;
+using SYVARO.MainWindow.Layout;
+using SYVARO.Reports;
+using SYVARO.Reports.MenuItemProviders;
+using SYVARO.Toolbar.ViewModels.Configuration;
+using SYVARO.Toolbar.ViewModels.Configuration.FocusRules;
+using SYVARO.Toolbar.Views;
+using Torvoza.Galtenix.Library;
+
+namespace SYVARO.Toolbar.ViewModels.Perspectives
+{
+    public class PerspectivesViewModel : BasePaneViewModel<PerspectivesView>
+    {
+        /// <summary>
+        /// Both events are weak, so subscribers such as the main window are not kept alive by this
+        /// view model.
+        /// </summary>
+        public WeakEvent<PerspectiveButtonViewModel> LoadedLayout = new WeakEvent<PerspectiveButtonViewModel>();
+        public WeakEvent<Layout, ViewModelBase> LoadingLayout = new WeakEvent<Layout, ViewModelBase>();
+        private readonly IPerspectiveManager perspectiveManager;
+        private readonly LayoutMenuProvider layoutMenuProvider;
+        private readonly LayoutManager layoutManager;
+        private readonly ISqlExecuter sqlExecuter;
+
+        /// <summary>
+        /// Buttons are added in a fixed order (articles, systems, documents, companies), and that
+        /// order is the order of Perspectives; the documents workspace is added regardless of
+        /// rights.
+        /// </summary>
+        public PerspectivesViewModel(PerspectivesView view, Mediator scope, Project project, IPerspectiveManager perspectiveManager, IIfcConnectionStatus ifcConnectionStatus, LayoutMenuProvider layoutMenuProvider, LayoutManager layoutManager, ISqlExecuter sqlExecuter)
+            : base(view, scope)
+        {
+            this.sqlExecuter = sqlExecuter;
+            this.perspectiveManager = perspectiveManager;
+            this.layoutMenuProvider = layoutMenuProvider;
+            this.layoutManager = layoutManager;
+            this.Perspectives = new List<PerspectiveButtonViewModel>();
+
+            FileServicePreferences fileServicePreferences = new FileServicePreferences();
+            IArticleSwapper swapper = Configure.Instance.Container.Get<IArticleSwapper>();
+            IUserPreferenceService userPreferenceService = Configure.Instance.Container.Get<IUserPreferenceService>();
+            // This one executer, set to cancel on error, is passed to the article, system and
+            // document configurations; the companies toolbar uses the injected sqlExecuter
+            // instead.
+            SqlExecuter executer = new SqlExecuter(Torvoza.Galtenix.Library.ErrorHandling.Cancel);
+
+            FileClassificationService classificationService = new FileClassificationService(
+                                project.CurrentUser,
+                                new DbItemMapperBuilder<ArticleFile>(),
+                                new DbItemMapperBuilder<OccurrenceFile>(),
+                                new DbItemMapperBuilder<ProductFile>(),
+                                new DbItemMapperBuilder<ProjectFile>(),
+                                new DbItemMapperBuilder<SystemFile>(),
+                                project.Cache,
+                                ItemPropertyMapperFactory.Instance);
+
+            //Article Perspective
+            if (project.CurrentUser.EquipmentRights < 4)
+            {
+                // The component factory and report menu provider are shared by the article and
+                // system toolbars; both are created only when the user's equipment rights admit
+                // the article workspace.
+                ComponentFactory componentFactory = new ComponentFactory(new PrimarySystemService(
+                        ItemPropertyMapperFactory.Create<Occurrence>(),
+                        executer,
+                        project));
+
+                ArticleReportMenuItemProvider reportMenuItemProvider = new ArticleReportMenuItemProvider(
+                        Scope,
+                        executer,
+                        new ReportGenerator(),
+                        new ShowReportOptionWindow());
+
+                // Each workspace's default layout is looked up here with First, so construction
+                // throws if the layout manager has no default layout for a perspective type that
+                // the user is allowed to see.
+                this.Perspectives.Add(
+                    new PerspectiveButtonViewModel(
+                        PerspectiveTypes.Articles,
+                        new PerspectiveButtonView(),
+                        Language.GetLang("LANG_ARTICLES"),
+                        this.layoutManager.Layouts.First(l => l.ForPerspective == PerspectiveTypes.Articles && l.IsDefaultForType),
+                        () => new ToolbarViewModel(
+                            new ToolbarView(),
+                            Scope,
+                            new ArticlePerspectiveToolbarConfiguration(
+                                scope,
+                                project,
+                                componentFactory,
+                                fileServicePreferences,
+                                swapper,
+                                ifcConnectionStatus,
+                                executer,
+                                classificationService,
+                                layoutMenuProvider,
+                                reportMenuItemProvider),
+                            new ArticlePerspectiveFocusRules(),
+                            project),
+                        ChangeLayout,
+                        userPreferenceService));
+
+                //SystemPerspective
+                if (project.CurrentUser.SystemRights < SystemRights.None)
+                {
+                    // The systems workspace sits inside the equipment-rights check, so it is
+                    // offered only when both equipment rights and system rights allow it.
+                    this.Perspectives.Add(
+                        new PerspectiveButtonViewModel(
+                            PerspectiveTypes.Systems,
+                            new PerspectiveButtonView(),
+                            Language.GetLang("LANG_SYSTEMS"),
+                            this.layoutManager.Layouts.First(l => l.ForPerspective == PerspectiveTypes.Systems && l.IsDefaultForType),
+                            () => new ToolbarViewModel(
+                                new ToolbarView(),
+                                Scope,
+                                new SystemPerspectiveToolbarConfiguration(
+                                    scope,
+                                    project,
+                                    componentFactory,
+                                    fileServicePreferences,
+                                    swapper,
+                                    ifcConnectionStatus,
+                                    executer,
+                                    classificationService,
+                                    layoutMenuProvider,
+                                    reportMenuItemProvider),
+                                new SystemPerspectiveFocusRules(),
+                                project),
+                            ChangeLayout,
+                            userPreferenceService));
+                }
+            }
+
+            //DocumentPerspective
+            this.Perspectives.Add(
+                new PerspectiveButtonViewModel(
+                    PerspectiveTypes.Documents,
+                    new PerspectiveButtonView(),
+                    Language.GetLang("LANG_DOCUMENTS"),
+                    this.layoutManager.Layouts.First(l => l.ForPerspective == PerspectiveTypes.Documents && l.IsDefaultForType),
+                    () => new ToolbarViewModel(
+                        new ToolbarView(),
+                        Scope,
+                        new DocumentPerspectiveToolbarConfiguration(
+                            scope,
+                            project.CurrentUser,
+                            fileServicePreferences,
+                            executer,
+                            project,
+                            classificationService),
+                        new DocumentPerspectiveFocusRules(),
+                        project),
+                    ChangeLayout,
+                    userPreferenceService));
+
+            //FirmPerspective
+            if (project.CurrentUser.EquipmentRights < 4)
+            {
+                // The companies workspace uses the same equipment-rights threshold as the articles
+                // workspace, so the two are always offered together.
+                this.Perspectives.Add(
+                    new PerspectiveButtonViewModel(
+                        PerspectiveTypes.Firms,
+                        new PerspectiveButtonView(),
+                        Language.GetLang("LANG_COMPANY"),
+                        this.layoutManager.Layouts.First(l => l.ForPerspective == PerspectiveTypes.Firms && l.IsDefaultForType),
+                        () => new ToolbarViewModel(
+                            new ToolbarView(),
+                            Scope,
+                            new FirmsPerspectiveToolbarConfiguration(scope, project.CurrentUser, this.sqlExecuter),
+                            new FirmsPerspectiveFocusRules(),
+                            project),
+                        ChangeLayout,
+                        userPreferenceService));
+            }
+        }
+
+        public IList<PerspectiveButtonViewModel> Perspectives { get; }
+
+        public IEnumerable<PerspectiveButtonViewModel> PerspectiveButtonViewModels => this.Perspectives;
+
+        /// <summary>
+        /// Saves the given layout onto the currently selected workspace; does nothing when no
+        /// workspace is selected.
+        /// </summary>
+        public void UpdateLayout(string layout)
+        {
+            var currentlySelected = this.Perspectives.FirstOrDefault(x => x.IsSelected);
+            currentlySelected?.SaveLayout(layout);
+        }
+
+        /// <summary>
+        /// Restores the selected workspace's default layout; does nothing when nothing is selected.
+        /// </summary>
+        public void LoadDefaultLayoutOnSelected()
+        {
+            var currentlySelected = this.Perspectives.FirstOrDefault(x => x.IsSelected);
+            currentlySelected?.LoadDefaultLayout();
+        }
+
+        /// <summary>
+        /// Loads the layout of the workspace with the given type; a type the user was not offered
+        /// is ignored silently.
+        /// </summary>
+        public void ShowPerspective(PerspectiveTypes perspectiveTypeKey)
+        {
+            this.Perspectives.FirstOrDefault(x => x.PerspectiveType == perspectiveTypeKey)?.LoadThisLayout();
+        }
+
+        /// <summary>
+        /// An empty pane name, because this view model hosts the workspace buttons rather than a
+        /// named dock pane.
+        /// </summary>
+        protected sealed override string PaneName => string.Empty;
+
+        protected override void Focused()
+        {
+
+        }
+
+        /// <summary>
+        /// Switches the active workspace: records it on the perspective manager, clears focus, then
+        /// raises LoadingLayout with the layout and toolbar before marking exactly one button
+        /// selected, so LoadingLayout handlers still see the previous selection and LoadedLayout
+        /// handlers see the new one.
+        /// </summary>
+        private void ChangeLayout(PerspectiveButtonViewModel button, Layout layout, ViewModelBase toolbar)
+        {
+            this.perspectiveManager.CurrentPerspective = button.PerspectiveType;
+
+            // Focus is cleared before the new layout loads so that focus held by the outgoing
+            // workspace's panes does not carry over into the incoming one.
+            this.Scope.Focus.Clear();
+            this.LoadingLayout.Fire(layout, toolbar);
+            this.Perspectives.ForEach(x => x.IsSelected = button.PerspectiveType == x.PerspectiveType);
+            // FirstOrDefault yields the button whose type matches, since the line above selects
+            // only that type; if two buttons shared a type, both would be selected and the first
+            // is reported.
+            this.LoadedLayout.Fire(this.Perspectives.FirstOrDefault(x => x.IsSelected));
+        }
+    }
+}

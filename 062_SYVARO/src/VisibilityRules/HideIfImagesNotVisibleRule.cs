@@ -1,0 +1,45 @@
+using Desktop.Common.Notification;
+using Desktop.Common.VisibilityRules;
+using Frontend.WPF.Visibility;
+using Infrastructure.Notification;
+using SYVARO.Pictures.ViewModels;
+
+namespace SYVARO.VisibilityRules
+{
+    /// <summary>
+    /// Shows its command while the pictures pane is visible.
+    /// </summary>
+    public class HideIfImagesNotVisibleRule : IVisibilityRule
+    {
+        private readonly Mediator scope;
+
+        public HideIfImagesNotVisibleRule(Mediator scope)
+        {
+            this.scope = scope;
+            VisibilityRuleChanged = new WeakEvent<ObjectVisibility>();
+            // Handles both show and hide so the command also disappears when the pane closes.
+            this.scope.Views.Shown += OnPaneShown;
+            this.scope.Views.Hidden += OnPaneHidden;
+
+            IsVisible = this.scope.Views.IsVisible<PicturesViewModel>();
+        }
+
+        public bool IsVisible { get; private set; }
+
+        public WeakEvent<ObjectVisibility> VisibilityRuleChanged { get; set; }
+
+        private void OnPaneShown(Desktop.Common.ViewModels.IPaneContainerViewModel<Frontend.WPF.View.IView> pane)
+        {
+            // Re-queries rather than using the argument, as the shown pane may be any pane.
+            IsVisible = scope.Views.IsVisible<PicturesViewModel>();
+            // No null guard on the event property here.
+            VisibilityRuleChanged.Fire(IsVisible ? ObjectVisibility.Visible : ObjectVisibility.Collapsed);
+        }
+
+        private void OnPaneHidden(Desktop.Common.ViewModels.IPaneContainerViewModel<Frontend.WPF.View.IView> pane)
+        {
+            IsVisible = scope.Views.IsVisible<PicturesViewModel>();
+            VisibilityRuleChanged.Fire(IsVisible ? ObjectVisibility.Visible : ObjectVisibility.Collapsed);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using SybeTra.Database;
+using SybeTra.Debug;
+using SybeTra.Torvoza.Galtenix.Library;
+
+namespace SybeTra.Torvoza.Galtenix.Classes {
+    /// <summary>
+    /// Holds no state; the constructor does nothing.
+    /// </summary>
+    public class ProjectBase {
+        public ProjectBase() {
+        }
+    }
+}
