@@ -20,7 +20,7 @@ namespace Ifc.Base
 
         /// <summary>Gets a particular IInstance from the store by its ifc id.</summary>
         /// <param name="load">If true, IInstance will be initialised immediately.</param>
-        TInstanceType Get<TInstanceType>(long instanceId, bool load, DataRow row) where TInstanceType : IInstance, new();
+        TInstanceType Get<TInstanceType>(long instanceId, bool load = false, DataRow row = null) where TInstanceType : IInstance, new();
 
         /// <summary>Gets a particular IInstance from the store by its ifc id. IInstance will not be initialised by this method. That function will return an uninitialised IInstance. If that IInstance is later Load()ed it will get its values.</summary>
         IInstance Get(long instanceId, string type, bool load, DataRow row);
@@ -33,6 +33,9 @@ namespace Ifc.Base
 
         /// <summary>Gets an IInstance out of an IInstance or creates a new one</summary>
         TInstanceType Get<TInstanceType>(IInstance instance) where TInstanceType : IInstance, new();
+
+        /// <summary>Gets the stored, loaded object for a reference that a getter keeps; the type is taken from the reference.</summary>
+        TInstanceType Get<TInstanceType>(TInstanceType instance) where TInstanceType : IInstance, new();
 
 
         /// <param name="attributes">An optional raw attributes string</param>
@@ -69,6 +72,9 @@ namespace Ifc.Base
         /// <summary>Sets the aggregate instance for the specified instance. MUST be saved with SaveChanges</summary>
         /// <returns>The id of the new instance</returns>
         long SetAggregateAttribute<T>(Instance instance, string key, Aggregate<T> value);
+
+        /// <summary>Sets the aggregate from any sequence of members; an Aggregate is used as it is.</summary>
+        long SetAggregateAttribute<T>(Instance instance, string key, IEnumerable<T> value);
 
         /// <summary>Adds the value to the specified aggregate instance in real time.</summary>
         void AppendAggregateMember(IAggregate aggregateInstance, object member);

@@ -130,7 +130,13 @@ namespace Ifc.Base
             return Get<TInstanceType>(instance.InstanceId, true, null);
         }
 
-        public TInstanceType Get<TInstanceType>(long instanceId, bool load, DataRow row)
+        public TInstanceType Get<TInstanceType>(TInstanceType instance)
+            where TInstanceType : IInstance, new()
+        {
+            return Get<TInstanceType>((IInstance)instance);
+        }
+
+        public TInstanceType Get<TInstanceType>(long instanceId, bool load = false, DataRow row = null)
             where TInstanceType : IInstance, new()
         {
             // The value factory is built on every call, even when the id is already cached. Only
@@ -298,6 +304,11 @@ namespace Ifc.Base
             where T : Instance;
 
         public abstract long SetAggregateAttribute<T>(Instance instance, string key, Aggregate<T> value);
+
+        public long SetAggregateAttribute<T>(Instance instance, string key, IEnumerable<T> value)
+        {
+            return SetAggregateAttribute(instance, key, value == null ? null : value as Aggregate<T> ?? new Aggregate<T>(value));
+        }
 
         public abstract void RemoveAggregateMember(IAggregate aggregateInstance, object member);
 
