@@ -142,6 +142,29 @@ namespace soltaDex
         }
 
         /// <summary>
+        /// Value type of a result-set column or cell, as edmiColType and edmiCellType report it.
+        /// SDAI_UNSET_TYPE (0) means the column has no single type and each cell must be asked.
+        /// </summary>
+        public enum tagEdmiValueType
+        {
+            SDAI_UNSET_TYPE,
+            SDAI_INTEGER_TYPE,
+            SDAI_REAL_TYPE,
+            SDAI_NUMBER_TYPE,
+            SDAI_BOOLEAN_TYPE,
+            SDAI_LOGICAL_TYPE,
+            SDAI_STRING_TYPE,
+            SDAI_BINARY_TYPE,
+            SDAI_ENUMERATION_TYPE_STRING,
+            SDAI_ENUMERATION_TYPE_INTEGER,
+            SDAI_ENUMERATION_TYPE_BOOLEAN,
+            SDAI_ENUMERATION_TYPE_LOGICAL,
+            SDAI_ENUMERATION_TYPE_DATE,
+            SDAI_INSTANCE_TYPE,
+            SDAI_AGGREGATE_TYPE_LIST,
+        }
+
+        /// <summary>
         /// Starts at 1, so default(tagEdmiSchemaType) is 0, which is not a named member.
         /// </summary>
         public enum tagEdmiSchemaType
@@ -150,6 +173,7 @@ namespace soltaDex
             ExpressXSchemaType,
             QuerySchemaType,
             RuleSchemaType,
+            MapSchemaType,
         }
 
         /// <summary>

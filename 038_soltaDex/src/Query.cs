@@ -6,7 +6,7 @@ using System.Data;
 using System.Runtime.InteropServices;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
-using EDMIVBLib;
+using static soltaDex.EDMIVBLib;
 
 namespace soltaDex
 {

@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using Microsoft.VisualBasic.CompilerServices;
 using Strings = Microsoft.VisualBasic.Strings;
 using DateAndTime = Microsoft.VisualBasic.DateAndTime;
+using edmiCOMContext = soltaDex.garvotoCOM.garvotoCOMContext;
 
 namespace soltaDex.edmiCOM{
     public partial class edmiCOMapi : edmiClass {
