@@ -112,7 +112,18 @@ namespace soltaDex
             /// <summary>
             /// Set explicitly to 21, which leaves 19 and 20 without names.
             /// </summary>
-            sdaiINDETERMINATE = 21
+            sdaiINDETERMINATE = 21,
+            sdaiEXPRESSSTRING,
+            sdaiGENERIC,
+            sdaiGENERIC_TYPE,
+            sdaiGENERIC_ENUM,
+            sdaiNULL,
+            sdaiDATA,
+            sdaiDATE_TIME,
+            sdaiUNDEFINED_TYPE,
+            // Other names of members above.
+            sdaiENUM = sdaiENUMERATION,
+            sdaiNUMBER = edmNUMBER,
         }
 
         public enum tagSdaiAccessMode

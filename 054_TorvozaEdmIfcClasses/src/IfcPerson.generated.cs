@@ -6,7 +6,7 @@ namespace Torvoza.Edm.IfcClasses
   /// Actor that holds names, titles, roles and addresses. Each list is a separate aggregate in the
   /// object store.
   /// </summary>
-  public class IfcPerson : Torvoza.Edm.EdmInstance, IfcActorSelect, IfcObjectReferenceSelect, Express.ISelectClass
+  public class IfcPerson : Torvoza.Edm.EdmInstance, IfcActorSelect, IfcObjectReferenceSelect, ISelectClass
   {
     /// <summary>
     /// Each aggregate field holds a handle obtained at load and stays null when its column is null.

@@ -6,7 +6,7 @@ namespace Torvoza.Edm.IfcClasses
   /// Link between one person and one organization, with optional roles. It reads only its own
   /// columns and does not call base.LoadValues.
   /// </summary>
-  public class IfcPersonAndOrganization : Torvoza.Edm.EdmInstance, IfcActorSelect, IfcObjectReferenceSelect, Express.ISelectClass
+  public class IfcPersonAndOrganization : Torvoza.Edm.EdmInstance, IfcActorSelect, IfcObjectReferenceSelect, ISelectClass
   {
     private IfcPerson refThePerson;
     private IfcOrganization refTheOrganization;

@@ -8,8 +8,6 @@ namespace Torvoza.Edm.IfcClasses
 	using System.Security.Permissions;
 	using System.CodeDom;
 	using scg = System.Collections.Generic;
-	using eDMI.DatabaseAccess;
-	using eDMI.DataMart;
 
 	/// <summary>
 	/// View over a light distribution data row. Both aggregates are kept only as handles from the
@@ -26,8 +24,8 @@ namespace Torvoza.Edm.IfcClasses
 		/// resolved through the store on every access, so cache the result if you read it in a
 		/// loop.
 		/// </summary>
-		public EdmAggregate<IfcPlaneAngleMeasure> SecondaryPlaneAngle { get { return (aggSecondaryPlaneAngle != null) ? EdmInstance.ObjectStore.Get<EdmAggregate<IfcPlaneAngleMeasure>>(aggSecondaryPlaneAngle) : null; } }
-		public EdmAggregate<IfcLuminousIntensityDistributionMeasure> LuminousIntensity { get { return (aggLuminousIntensity != null) ? EdmInstance.ObjectStore.Get<EdmAggregate<IfcLuminousIntensityDistributionMeasure>>(aggLuminousIntensity) : null; } }
+		public EdmAggregate<IfcPlaneAngleMeasure> SecondaryPlaneAngle { get { return (aggSecondaryPlaneAngle != null) ? ObjectStore.Get<EdmAggregate<IfcPlaneAngleMeasure>>(aggSecondaryPlaneAngle) : null; } }
+		public EdmAggregate<IfcLuminousIntensityDistributionMeasure> LuminousIntensity { get { return (aggLuminousIntensity != null) ? ObjectStore.Get<EdmAggregate<IfcLuminousIntensityDistributionMeasure>>(aggLuminousIntensity) : null; } }
 		/// <summary>
 		/// Does not call base.LoadValues, so only the columns named here are read from the row.
 		/// </summary>
@@ -38,10 +36,10 @@ namespace Torvoza.Edm.IfcClasses
 			// property then returns null instead of throwing.
 			int? aggIndexSecondaryPlaneAngle = row.Field<int?>("SecondaryPlaneAngle");
 			if (aggIndexSecondaryPlaneAngle != null)
-				this.aggSecondaryPlaneAngle = EdmInstance.ObjectStore.Get<EdmAggregate<IfcPlaneAngleMeasure>>((int)aggIndexSecondaryPlaneAngle, false);
+				this.aggSecondaryPlaneAngle = ObjectStore.Get<EdmAggregate<IfcPlaneAngleMeasure>>((int)aggIndexSecondaryPlaneAngle, false);
 			int? aggIndexLuminousIntensity = row.Field<int?>("LuminousIntensity");
 			if (aggIndexLuminousIntensity != null)
-				this.aggLuminousIntensity = EdmInstance.ObjectStore.Get<EdmAggregate<IfcLuminousIntensityDistributionMeasure>>((int)aggIndexLuminousIntensity, false);
+				this.aggLuminousIntensity = ObjectStore.Get<EdmAggregate<IfcLuminousIntensityDistributionMeasure>>((int)aggIndexLuminousIntensity, false);
 		}
 	}
 
@@ -73,7 +71,7 @@ namespace Torvoza.Edm.IfcClasses
 	{
 		EdmAggregate<IfcLightDistributionData> aggDistributionData;
 		public IfcLightDistributionCurveEnum LightDistributionCurve { get; private set; }
-		public EdmAggregate<IfcLightDistributionData> DistributionData { get { return (aggDistributionData != null) ? EdmInstance.ObjectStore.Get<EdmAggregate<IfcLightDistributionData>>(aggDistributionData) : null; } }
+		public EdmAggregate<IfcLightDistributionData> DistributionData { get { return (aggDistributionData != null) ? ObjectStore.Get<EdmAggregate<IfcLightDistributionData>>(aggDistributionData) : null; } }
 		protected override void LoadValues(DataRow row)
 		{
 			string __LightDistributionCurve = row.Field<string>("LightDistributionCurve");
@@ -83,7 +81,7 @@ namespace Torvoza.Edm.IfcClasses
 				this.LightDistributionCurve = (IfcLightDistributionCurveEnum)Enum.Parse(typeof(IfcLightDistributionCurveEnum), __LightDistributionCurve);
 			int? aggIndexDistributionData = row.Field<int?>("DistributionData");
 			if (aggIndexDistributionData != null)
-				this.aggDistributionData = EdmInstance.ObjectStore.Get<EdmAggregate<IfcLightDistributionData>>((int)aggIndexDistributionData, false);
+				this.aggDistributionData = ObjectStore.Get<EdmAggregate<IfcLightDistributionData>>((int)aggIndexDistributionData, false);
 		}
 	}
 
@@ -102,7 +100,7 @@ namespace Torvoza.Edm.IfcClasses
 		/// Null when the LightColour column was null. Otherwise the colour is looked up in the
 		/// store each time the property is read.
 		/// </summary>
-		public IfcColourRgb LightColour { get { return (refLightColour != null) ? EdmInstance.ObjectStore.Get<IfcColourRgb>(refLightColour) : null; } }
+		public IfcColourRgb LightColour { get { return (refLightColour != null) ? ObjectStore.Get<IfcColourRgb>(refLightColour) : null; } }
 		protected override void LoadValues(DataRow row)
 		{
 			base.LoadValues(row);
@@ -111,7 +109,7 @@ namespace Torvoza.Edm.IfcClasses
 			this.Intensity = (IfcNormalisedRatioMeasure)row.Field<decimal?>("Intensity");
 			int? refIndexLightColour = row.Field<int?>("LightColour");
 			if (refIndexLightColour != null)
-				this.refLightColour = EdmInstance.ObjectStore.Get<IfcColourRgb>((int)refIndexLightColour, false);
+				this.refLightColour = ObjectStore.Get<IfcColourRgb>((int)refIndexLightColour, false);
 		}
 	}
 
@@ -129,13 +127,13 @@ namespace Torvoza.Edm.IfcClasses
 	public class IfcLightSourceDirectional : IfcLightSource
 	{
 		IfcDirection refOrientation;
-		public IfcDirection Orientation { get { return (refOrientation != null) ? EdmInstance.ObjectStore.Get<IfcDirection>(refOrientation) : null; } }
+		public IfcDirection Orientation { get { return (refOrientation != null) ? ObjectStore.Get<IfcDirection>(refOrientation) : null; } }
 		protected override void LoadValues(DataRow row)
 		{
 			base.LoadValues(row);
 			int? refIndexOrientation = row.Field<int?>("Orientation");
 			if (refIndexOrientation != null)
-				this.refOrientation = EdmInstance.ObjectStore.Get<IfcDirection>((int)refIndexOrientation, false);
+				this.refOrientation = ObjectStore.Get<IfcDirection>((int)refIndexOrientation, false);
 		}
 	}
 
@@ -150,8 +148,8 @@ namespace Torvoza.Edm.IfcClasses
 		public IfcThermodynamicTemperatureMeasure ColourTemperature { get; private set; }
 		public IfcLuminousFluxMeasure LuminousFlux { get; private set; }
 		public IfcLightEmissionSourceEnum LightEmissionSource { get; private set; }
-		public IfcAxis2Placement3D Position { get { return (refPosition != null) ? EdmInstance.ObjectStore.Get<IfcAxis2Placement3D>(refPosition) : null; } }
-		public IfcColourRgb ColourAppearance { get { return (refColourAppearance != null) ? EdmInstance.ObjectStore.Get<IfcColourRgb>(refColourAppearance) : null; } }
+		public IfcAxis2Placement3D Position { get { return (refPosition != null) ? ObjectStore.Get<IfcAxis2Placement3D>(refPosition) : null; } }
+		public IfcColourRgb ColourAppearance { get { return (refColourAppearance != null) ? ObjectStore.Get<IfcColourRgb>(refColourAppearance) : null; } }
 		protected override void LoadValues(DataRow row)
 		{
 			base.LoadValues(row);
@@ -164,10 +162,10 @@ namespace Torvoza.Edm.IfcClasses
 				this.LightEmissionSource = (IfcLightEmissionSourceEnum)Enum.Parse(typeof(IfcLightEmissionSourceEnum), __LightEmissionSource);
 			int? refIndexPosition = row.Field<int?>("Position");
 			if (refIndexPosition != null)
-				this.refPosition = EdmInstance.ObjectStore.Get<IfcAxis2Placement3D>((int)refIndexPosition, false);
+				this.refPosition = ObjectStore.Get<IfcAxis2Placement3D>((int)refIndexPosition, false);
 			int? refIndexColourAppearance = row.Field<int?>("ColourAppearance");
 			if (refIndexColourAppearance != null)
-				this.refColourAppearance = EdmInstance.ObjectStore.Get<IfcColourRgb>((int)refIndexColourAppearance, false);
+				this.refColourAppearance = ObjectStore.Get<IfcColourRgb>((int)refIndexColourAppearance, false);
 		}
 	}
 
@@ -182,7 +180,7 @@ namespace Torvoza.Edm.IfcClasses
 		public IfcReal ConstantAttenuation { get; private set; }
 		public IfcReal DistanceAttenuation { get; private set; }
 		public IfcReal QuadricAttenuation { get; private set; }
-		public IfcCartesianPoint Position { get { return (refPosition != null) ? EdmInstance.ObjectStore.Get<IfcCartesianPoint>(refPosition) : null; } }
+		public IfcCartesianPoint Position { get { return (refPosition != null) ? ObjectStore.Get<IfcCartesianPoint>(refPosition) : null; } }
 		protected override void LoadValues(DataRow row)
 		{
 			base.LoadValues(row);
@@ -192,7 +190,7 @@ namespace Torvoza.Edm.IfcClasses
 			this.QuadricAttenuation = (IfcReal)row.Field<decimal?>("QuadricAttenuation");
 			int? refIndexPosition = row.Field<int?>("Position");
 			if (refIndexPosition != null)
-				this.refPosition = EdmInstance.ObjectStore.Get<IfcCartesianPoint>((int)refIndexPosition, false);
+				this.refPosition = ObjectStore.Get<IfcCartesianPoint>((int)refIndexPosition, false);
 		}
 	}
 
@@ -206,7 +204,7 @@ namespace Torvoza.Edm.IfcClasses
 		public IfcReal ConcentrationExponent { get; private set; }
 		public IfcPositivePlaneAngleMeasure SpreadAngle { get; private set; }
 		public IfcPositivePlaneAngleMeasure BeamWidthAngle { get; private set; }
-		public IfcDirection Orientation { get { return (refOrientation != null) ? EdmInstance.ObjectStore.Get<IfcDirection>(refOrientation) : null; } }
+		public IfcDirection Orientation { get { return (refOrientation != null) ? ObjectStore.Get<IfcDirection>(refOrientation) : null; } }
 		protected override void LoadValues(DataRow row)
 		{
 			// Must run first so that Position, Radius and the attenuation values are filled before
@@ -217,7 +215,7 @@ namespace Torvoza.Edm.IfcClasses
 			this.BeamWidthAngle = (IfcPositivePlaneAngleMeasure)row.Field<decimal?>("BeamWidthAngle");
 			int? refIndexOrientation = row.Field<int?>("Orientation");
 			if (refIndexOrientation != null)
-				this.refOrientation = EdmInstance.ObjectStore.Get<IfcDirection>((int)refIndexOrientation, false);
+				this.refOrientation = ObjectStore.Get<IfcDirection>((int)refIndexOrientation, false);
 		}
 	}
 
@@ -229,17 +227,17 @@ namespace Torvoza.Edm.IfcClasses
 	{
 		IfcCartesianPoint refPnt;
 		IfcVector refDir;
-		public IfcCartesianPoint Pnt { get { return (refPnt != null) ? EdmInstance.ObjectStore.Get<IfcCartesianPoint>(refPnt) : null; } }
-		public IfcVector Dir { get { return (refDir != null) ? EdmInstance.ObjectStore.Get<IfcVector>(refDir) : null; } }
+		public IfcCartesianPoint Pnt { get { return (refPnt != null) ? ObjectStore.Get<IfcCartesianPoint>(refPnt) : null; } }
+		public IfcVector Dir { get { return (refDir != null) ? ObjectStore.Get<IfcVector>(refDir) : null; } }
 		protected override void LoadValues(DataRow row)
 		{
 			base.LoadValues(row);
 			int? refIndexPnt = row.Field<int?>("Pnt");
 			if (refIndexPnt != null)
-				this.refPnt = EdmInstance.ObjectStore.Get<IfcCartesianPoint>((int)refIndexPnt, false);
+				this.refPnt = ObjectStore.Get<IfcCartesianPoint>((int)refIndexPnt, false);
 			int? refIndexDir = row.Field<int?>("Dir");
 			if (refIndexDir != null)
-				this.refDir = EdmInstance.ObjectStore.Get<IfcVector>((int)refIndexDir, false);
+				this.refDir = ObjectStore.Get<IfcVector>((int)refIndexDir, false);
 		}
 	}
 
@@ -262,7 +260,7 @@ namespace Torvoza.Edm.IfcClasses
 		/// Asks the store for the stored index as IfcObjectPlacement at read time. A null result
 		/// here means the row had no parent placement.
 		/// </summary>
-		public IfcObjectPlacement PlacementRelTo { get { return (refPlacementRelTo != null) ? EdmInstance.ObjectStore.Get<IfcObjectPlacement>(refPlacementRelTo) : null; } }
+		public IfcObjectPlacement PlacementRelTo { get { return (refPlacementRelTo != null) ? ObjectStore.Get<IfcObjectPlacement>(refPlacementRelTo) : null; } }
 		protected override void LoadValues(DataRow row)
 		{
 			base.LoadValues(row);
@@ -283,7 +281,7 @@ namespace Torvoza.Edm.IfcClasses
 		public IfcMinuteInHour MinuteComponent { get; private set; }
 		public IfcSecondInMinute SecondComponent { get; private set; }
 		public IfcDaylightSavingHour DaylightSavingOffset { get; private set; }
-		public IfcCoordinatedUniversalTimeOffset Zone { get { return (refZone != null) ? EdmInstance.ObjectStore.Get<IfcCoordinatedUniversalTimeOffset>(refZone) : null; } }
+		public IfcCoordinatedUniversalTimeOffset Zone { get { return (refZone != null) ? ObjectStore.Get<IfcCoordinatedUniversalTimeOffset>(refZone) : null; } }
 		protected override void LoadValues(DataRow row)
 		{
 			// Does not call a base loader. Each component is cast from a nullable column, so a
@@ -294,7 +292,7 @@ namespace Torvoza.Edm.IfcClasses
 			this.DaylightSavingOffset = (IfcDaylightSavingHour)row.Field<int?>("DaylightSavingOffset");
 			int? refIndexZone = row.Field<int?>("Zone");
 			if (refIndexZone != null)
-				this.refZone = EdmInstance.ObjectStore.Get<IfcCoordinatedUniversalTimeOffset>((int)refIndexZone, false);
+				this.refZone = ObjectStore.Get<IfcCoordinatedUniversalTimeOffset>((int)refIndexZone, false);
 		}
 	}
 
@@ -306,18 +304,18 @@ namespace Torvoza.Edm.IfcClasses
 	{
 		IfcRepresentationMap refMappingSource;
 		EdmUnknown refMappingTarget;
-		public IfcRepresentationMap MappingSource { get { return (refMappingSource != null) ? EdmInstance.ObjectStore.Get<IfcRepresentationMap>(refMappingSource) : null; } }
+		public IfcRepresentationMap MappingSource { get { return (refMappingSource != null) ? ObjectStore.Get<IfcRepresentationMap>(refMappingSource) : null; } }
 		/// <summary>
 		/// The target is requested as IfcCartesianTransformationOperator when read, because loading
 		/// recorded only its index.
 		/// </summary>
-		public IfcCartesianTransformationOperator MappingTarget { get { return (refMappingTarget != null) ? EdmInstance.ObjectStore.Get<IfcCartesianTransformationOperator>(refMappingTarget) : null; } }
+		public IfcCartesianTransformationOperator MappingTarget { get { return (refMappingTarget != null) ? ObjectStore.Get<IfcCartesianTransformationOperator>(refMappingTarget) : null; } }
 		protected override void LoadValues(DataRow row)
 		{
 			base.LoadValues(row);
 			int? refIndexMappingSource = row.Field<int?>("MappingSource");
 			if (refIndexMappingSource != null)
-				this.refMappingSource = EdmInstance.ObjectStore.Get<IfcRepresentationMap>((int)refIndexMappingSource, false);
+				this.refMappingSource = ObjectStore.Get<IfcRepresentationMap>((int)refIndexMappingSource, false);
 			int? refIndexMappingTarget = row.Field<int?>("MappingTarget");
 			if (refIndexMappingTarget != null)
 				this.refMappingTarget = new EdmUnknown((int)refIndexMappingTarget);
@@ -333,8 +331,8 @@ namespace Torvoza.Edm.IfcClasses
 		EdmAggregate<IfcMaterialDefinitionRepresentation> invAggHasRepresentation;
 		EdmAggregate<IfcMaterialClassificationRelationship> invAggClassifiedAs;
 		public IfcLabel Name { get; private set; }
-		public EdmAggregate<IfcMaterialDefinitionRepresentation> HasRepresentation { get { return (invAggHasRepresentation != null) ? EdmInstance.ObjectStore.Get<EdmAggregate<IfcMaterialDefinitionRepresentation>>(invAggHasRepresentation) : null; } }
-		public EdmAggregate<IfcMaterialClassificationRelationship> ClassifiedAs { get { return (invAggClassifiedAs != null) ? EdmInstance.ObjectStore.Get<EdmAggregate<IfcMaterialClassificationRelationship>>(invAggClassifiedAs) : null; } }
+		public EdmAggregate<IfcMaterialDefinitionRepresentation> HasRepresentation { get { return (invAggHasRepresentation != null) ? ObjectStore.Get<EdmAggregate<IfcMaterialDefinitionRepresentation>>(invAggHasRepresentation) : null; } }
+		public EdmAggregate<IfcMaterialClassificationRelationship> ClassifiedAs { get { return (invAggClassifiedAs != null) ? ObjectStore.Get<EdmAggregate<IfcMaterialClassificationRelationship>>(invAggClassifiedAs) : null; } }
 		protected override void LoadValues(DataRow row)
 		{
 			this.Name = (IfcLabel)row.Field<string>("Name");
@@ -342,10 +340,10 @@ namespace Torvoza.Edm.IfcClasses
 			// returns null rather than an empty aggregate.
 			int? invAggIndexHasRepresentation = row.Field<int?>("HasRepresentation");
 			if (invAggIndexHasRepresentation != null)
-				this.invAggHasRepresentation = EdmInstance.ObjectStore.Get<EdmAggregate<IfcMaterialDefinitionRepresentation>>((int)invAggIndexHasRepresentation, false);
+				this.invAggHasRepresentation = ObjectStore.Get<EdmAggregate<IfcMaterialDefinitionRepresentation>>((int)invAggIndexHasRepresentation, false);
 			int? invAggIndexClassifiedAs = row.Field<int?>("ClassifiedAs");
 			if (invAggIndexClassifiedAs != null)
-				this.invAggClassifiedAs = EdmInstance.ObjectStore.Get<EdmAggregate<IfcMaterialClassificationRelationship>>((int)invAggIndexClassifiedAs, false);
+				this.invAggClassifiedAs = ObjectStore.Get<EdmAggregate<IfcMaterialClassificationRelationship>>((int)invAggIndexClassifiedAs, false);
 		}
 	}
 
@@ -353,16 +351,16 @@ namespace Torvoza.Edm.IfcClasses
 	{
 		EdmAggregate<IfcClassificationNotationSelect> aggMaterialClassifications;
 		IfcMaterial refClassifiedMaterial;
-		public EdmAggregate<IfcClassificationNotationSelect> MaterialClassifications { get { return (aggMaterialClassifications != null) ? EdmInstance.ObjectStore.Get<EdmAggregate<IfcClassificationNotationSelect>>(aggMaterialClassifications) : null; } }
-		public IfcMaterial ClassifiedMaterial { get { return (refClassifiedMaterial != null) ? EdmInstance.ObjectStore.Get<IfcMaterial>(refClassifiedMaterial) : null; } }
+		public EdmAggregate<IfcClassificationNotationSelect> MaterialClassifications { get { return (aggMaterialClassifications != null) ? ObjectStore.Get<EdmAggregate<IfcClassificationNotationSelect>>(aggMaterialClassifications) : null; } }
+		public IfcMaterial ClassifiedMaterial { get { return (refClassifiedMaterial != null) ? ObjectStore.Get<IfcMaterial>(refClassifiedMaterial) : null; } }
 		protected override void LoadValues(DataRow row)
 		{
 			int? aggIndexMaterialClassifications = row.Field<int?>("MaterialClassifications");
 			if (aggIndexMaterialClassifications != null)
-				this.aggMaterialClassifications = EdmInstance.ObjectStore.Get<EdmAggregate<IfcClassificationNotationSelect>>((int)aggIndexMaterialClassifications, false);
+				this.aggMaterialClassifications = ObjectStore.Get<EdmAggregate<IfcClassificationNotationSelect>>((int)aggIndexMaterialClassifications, false);
 			int? refIndexClassifiedMaterial = row.Field<int?>("ClassifiedMaterial");
 			if (refIndexClassifiedMaterial != null)
-				this.refClassifiedMaterial = EdmInstance.ObjectStore.Get<IfcMaterial>((int)refIndexClassifiedMaterial, false);
+				this.refClassifiedMaterial = ObjectStore.Get<IfcMaterial>((int)refIndexClassifiedMaterial, false);
 		}
 	}
 
@@ -371,14 +369,14 @@ namespace Torvoza.Edm.IfcClasses
 		EdmAggregate<IfcRepresentation> aggRepresentations;
 		public IfcLabel Name { get; private set; }
 		public IfcText Description { get; private set; }
-		public EdmAggregate<IfcRepresentation> Representations { get { return (aggRepresentations != null) ? EdmInstance.ObjectStore.Get<EdmAggregate<IfcRepresentation>>(aggRepresentations) : null; } }
+		public EdmAggregate<IfcRepresentation> Representations { get { return (aggRepresentations != null) ? ObjectStore.Get<EdmAggregate<IfcRepresentation>>(aggRepresentations) : null; } }
 		protected override void LoadValues(DataRow row)
 		{
 			this.Name = (IfcLabel)row.Field<string>("Name");
 			this.Description = (IfcText)row.Field<string>("Description");
 			int? aggIndexRepresentations = row.Field<int?>("Representations");
 			if (aggIndexRepresentations != null)
-				this.aggRepresentations = EdmInstance.ObjectStore.Get<EdmAggregate<IfcRepresentation>>((int)aggIndexRepresentations, false);
+				this.aggRepresentations = ObjectStore.Get<EdmAggregate<IfcRepresentation>>((int)aggIndexRepresentations, false);
 		}
 	}
 
@@ -389,13 +387,13 @@ namespace Torvoza.Edm.IfcClasses
 	public class IfcMaterialDefinitionRepresentation : IfcProductRepresentation
 	{
 		IfcMaterial refRepresentedMaterial;
-		public IfcMaterial RepresentedMaterial { get { return (refRepresentedMaterial != null) ? EdmInstance.ObjectStore.Get<IfcMaterial>(refRepresentedMaterial) : null; } }
+		public IfcMaterial RepresentedMaterial { get { return (refRepresentedMaterial != null) ? ObjectStore.Get<IfcMaterial>(refRepresentedMaterial) : null; } }
 		protected override void LoadValues(DataRow row)
 		{
 			base.LoadValues(row);
 			int? refIndexRepresentedMaterial = row.Field<int?>("RepresentedMaterial");
 			if (refIndexRepresentedMaterial != null)
-				this.refRepresentedMaterial = EdmInstance.ObjectStore.Get<IfcMaterial>((int)refIndexRepresentedMaterial, false);
+				this.refRepresentedMaterial = ObjectStore.Get<IfcMaterial>((int)refIndexRepresentedMaterial, false);
 		}
 	}
 
@@ -409,13 +407,13 @@ namespace Torvoza.Edm.IfcClasses
 		EdmAggregate<IfcMaterialLayerSet> invAggRefToMaterialLayerSet;
 		public IfcPositiveLengthMeasure LayerThickness { get; private set; }
 		public IfcLogical IsVentilated { get; private set; }
-		public IfcMaterial Material { get { return (refMaterial != null) ? EdmInstance.ObjectStore.Get<IfcMaterial>(refMaterial) : null; } }
+		public IfcMaterial Material { get { return (refMaterial != null) ? ObjectStore.Get<IfcMaterial>(refMaterial) : null; } }
 		/// <summary>
 		/// Returns null when no inverse index was stored or when the aggregate is empty. Otherwise
 		/// it returns only element 0, and any further sets in the aggregate are not exposed through
 		/// this property.
 		/// </summary>
-		public IfcMaterialLayerSet ToMaterialLayerSet { get { if (invAggRefToMaterialLayerSet == null) return null; EdmAggregate<IfcMaterialLayerSet> invAggSelected = EdmInstance.ObjectStore.Get<EdmAggregate<IfcMaterialLayerSet>>(invAggRefToMaterialLayerSet); if (invAggSelected.Count > 0) return invAggSelected[0]; return null;} }
+		public IfcMaterialLayerSet ToMaterialLayerSet { get { if (invAggRefToMaterialLayerSet == null) return null; EdmAggregate<IfcMaterialLayerSet> invAggSelected = ObjectStore.Get<EdmAggregate<IfcMaterialLayerSet>>(invAggRefToMaterialLayerSet); if (invAggSelected.Count > 0) return invAggSelected[0]; return null;} }
 		protected override void LoadValues(DataRow row)
 		{
 			this.LayerThickness = (IfcPositiveLengthMeasure)row.Field<decimal?>("LayerThickness");
@@ -424,10 +422,10 @@ namespace Torvoza.Edm.IfcClasses
 			this.IsVentilated = (IfcLogical)row.Field<bool?>("IsVentilated");
 			int? refIndexMaterial = row.Field<int?>("Material");
 			if (refIndexMaterial != null)
-				this.refMaterial = EdmInstance.ObjectStore.Get<IfcMaterial>((int)refIndexMaterial, false);
+				this.refMaterial = ObjectStore.Get<IfcMaterial>((int)refIndexMaterial, false);
 			int? invAggIndexToMaterialLayerSet = row.Field<int?>("ToMaterialLayerSet");
 			if (invAggIndexToMaterialLayerSet != null)
-				this.invAggRefToMaterialLayerSet = EdmInstance.ObjectStore.Get<EdmAggregate<IfcMaterialLayerSet>>((int)invAggIndexToMaterialLayerSet, false);
+				this.invAggRefToMaterialLayerSet = ObjectStore.Get<EdmAggregate<IfcMaterialLayerSet>>((int)invAggIndexToMaterialLayerSet, false);
 		}
 	}
 
@@ -439,13 +437,13 @@ namespace Torvoza.Edm.IfcClasses
 	{
 		EdmAggregate<IfcMaterialLayer> aggMaterialLayers;
 		public IfcLabel LayerSetName { get; private set; }
-		public EdmAggregate<IfcMaterialLayer> MaterialLayers { get { return (aggMaterialLayers != null) ? EdmInstance.ObjectStore.Get<EdmAggregate<IfcMaterialLayer>>(aggMaterialLayers) : null; } }
+		public EdmAggregate<IfcMaterialLayer> MaterialLayers { get { return (aggMaterialLayers != null) ? ObjectStore.Get<EdmAggregate<IfcMaterialLayer>>(aggMaterialLayers) : null; } }
 		protected override void LoadValues(DataRow row)
 		{
 			this.LayerSetName = (IfcLabel)row.Field<string>("LayerSetName");
 			int? aggIndexMaterialLayers = row.Field<int?>("MaterialLayers");
 			if (aggIndexMaterialLayers != null)
-				this.aggMaterialLayers = EdmInstance.ObjectStore.Get<EdmAggregate<IfcMaterialLayer>>((int)aggIndexMaterialLayers, false);
+				this.aggMaterialLayers = ObjectStore.Get<EdmAggregate<IfcMaterialLayer>>((int)aggIndexMaterialLayers, false);
 		}
 	}
 
@@ -459,7 +457,7 @@ namespace Torvoza.Edm.IfcClasses
 		public IfcLayerSetDirectionEnum LayerSetDirection { get; private set; }
 		public IfcDirectionSenseEnum DirectionSense { get; private set; }
 		public IfcLengthMeasure OffsetFromReferenceLine { get; private set; }
-		public IfcMaterialLayerSet ForLayerSet { get { return (refForLayerSet != null) ? EdmInstance.ObjectStore.Get<IfcMaterialLayerSet>(refForLayerSet) : null; } }
+		public IfcMaterialLayerSet ForLayerSet { get { return (refForLayerSet != null) ? ObjectStore.Get<IfcMaterialLayerSet>(refForLayerSet) : null; } }
 		protected override void LoadValues(DataRow row)
 		{
 			string __LayerSetDirection = row.Field<string>("LayerSetDirection");
@@ -471,7 +469,7 @@ namespace Torvoza.Edm.IfcClasses
 			this.OffsetFromReferenceLine = (IfcLengthMeasure)row.Field<decimal?>("OffsetFromReferenceLine");
 			int? refIndexForLayerSet = row.Field<int?>("ForLayerSet");
 			if (refIndexForLayerSet != null)
-				this.refForLayerSet = EdmInstance.ObjectStore.Get<IfcMaterialLayerSet>((int)refIndexForLayerSet, false);
+				this.refForLayerSet = ObjectStore.Get<IfcMaterialLayerSet>((int)refIndexForLayerSet, false);
 		}
 	}
 
@@ -482,12 +480,12 @@ namespace Torvoza.Edm.IfcClasses
 	public class IfcMaterialList : EdmInstance, IfcMaterialSelect, IfcObjectReferenceSelect
 	{
 		EdmAggregate<IfcMaterial> aggMaterials;
-		public EdmAggregate<IfcMaterial> Materials { get { return (aggMaterials != null) ? EdmInstance.ObjectStore.Get<EdmAggregate<IfcMaterial>>(aggMaterials) : null; } }
+		public EdmAggregate<IfcMaterial> Materials { get { return (aggMaterials != null) ? ObjectStore.Get<EdmAggregate<IfcMaterial>>(aggMaterials) : null; } }
 		protected override void LoadValues(DataRow row)
 		{
 			int? aggIndexMaterials = row.Field<int?>("Materials");
 			if (aggIndexMaterials != null)
-				this.aggMaterials = EdmInstance.ObjectStore.Get<EdmAggregate<IfcMaterial>>((int)aggIndexMaterials, false);
+				this.aggMaterials = ObjectStore.Get<EdmAggregate<IfcMaterial>>((int)aggIndexMaterials, false);
 		}
 	}
 

@@ -12,7 +12,7 @@ namespace Torvoza.Edm
 
         void ClearCache();
 
-        TInstanceType Get<TInstanceType>(int instanceID, bool load)
+        TInstanceType Get<TInstanceType>(int instanceID, bool load = false)
             where TInstanceType : IEdmInstance, new();
 
         IEdmInstance Get(int instanceId, string type, bool load);

@@ -107,7 +107,7 @@ namespace Torvoza.Edm
         /// Returns the cached object or creates an empty one. It is fetched from the server only
         /// when load is true and it is not loaded yet.
         /// </summary>
-        public TInstanceType Get<TInstanceType>(int instanceID, bool load)
+        public TInstanceType Get<TInstanceType>(int instanceID, bool load = false)
             where TInstanceType : IEdmInstance, new()
         {
             IEdmInstance obj;
@@ -131,6 +131,13 @@ namespace Torvoza.Edm
             where TInstanceType : IEdmInstance, new()
         {
             return Get<TInstanceType>(instance.InstanceId, true);
+        }
+
+        /// <summary>Loaded object for a reference a getter keeps; the type is taken from the reference.</summary>
+        public TInstanceType Get<TInstanceType>(TInstanceType instance)
+            where TInstanceType : IEdmInstance, new()
+        {
+            return Get<TInstanceType>((IEdmInstance)instance);
         }
 
         internal TInstanceType Get<TInstanceType>(EdmUnknown instance)

@@ -4,7 +4,7 @@ using Microsoft.SqlServer.Server;
 using Acme.Edm.EdmClasses;
 using Acme.Edm.IfcGuids;
 
-namespace Acme.Edm.IfcClasses {
+namespace Torvoza.Edm.IfcClasses {
     public class IfcUnitaryEquipmentType : IfcEnergyConversionDeviceType {
 	    #region Attributes
 	    public IfcUnitaryEquipmentTypeEnum PredefinedType { get; private set; }

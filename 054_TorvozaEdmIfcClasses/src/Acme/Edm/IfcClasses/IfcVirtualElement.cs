@@ -3,7 +3,7 @@ using Microsoft.SqlServer.Server;
 using Acme.Edm.EdmClasses;
 using Acme.Edm.IfcGuids;
 
-namespace Acme.Edm.IfcClasses {
+namespace Torvoza.Edm.IfcClasses {
     public class IfcVirtualElement : IfcElement {
 	    #region Attributes
 	    #endregion

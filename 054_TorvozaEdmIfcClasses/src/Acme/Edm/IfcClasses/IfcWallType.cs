@@ -4,7 +4,7 @@ using Microsoft.SqlServer.Server;
 using Acme.Edm.EdmClasses;
 using Acme.Edm.IfcGuids;
 
-namespace Acme.Edm.IfcClasses {
+namespace Torvoza.Edm.IfcClasses {
     public class IfcWallType : IfcBuildingElementType {
 	    #region Attributes
 	    public IfcWallTypeEnum PredefinedType { get; private set; }

@@ -4,7 +4,7 @@ using Microsoft.SqlServer.Server;
 using Acme.Edm.EdmClasses;
 using Acme.Edm.IfcGuids;
 
-namespace Acme.Edm.IfcClasses {
+namespace Torvoza.Edm.IfcClasses {
     public class IfcWindowPanelProperties : IfcPropertySetDefinition {
 	    #region Attributes
 	    public IfcWindowPanelOperationEnum OperationType { get; private set; }

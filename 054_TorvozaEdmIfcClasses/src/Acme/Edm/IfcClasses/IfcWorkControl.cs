@@ -4,7 +4,7 @@ using Microsoft.SqlServer.Server;
 using Acme.Edm.EdmClasses;
 using Acme.Edm.IfcGuids;
 
-namespace Acme.Edm.IfcClasses {
+namespace Torvoza.Edm.IfcClasses {
     /// <summary>
     /// Abstract; rows are loaded through subclasses such as IfcWorkPlan and IfcWorkSchedule.
     /// </summary>
