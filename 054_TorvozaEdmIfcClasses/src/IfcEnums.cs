@@ -1,7 +1,7 @@
 namespace Torvoza.Edm.IfcClasses
 {
-    // The schema's enumerations from E on (those up to D stand beside the instance types). Members
-    // keep the schema order; names that the product's own mappings use were added before USERDEFINED.
+    // The schema's enumerations that IClassEnums.cs does not hold. Members keep the schema order;
+    // names that the product's own mappings use were added before USERDEFINED.
     public enum IfcCurrencyEnum { AED, AES, ATS, AUD, BBD, BEG, BGL, BHD, BMD, BND, BRL, BSD, BWP, BZD, CAD, CBD, CHF, CLP, CNY, CYS, CZK, DDP, DEM, DKK, EGL, EST, EUR, FAK, FIM, FJD, FKP, FRF, GBP, GIP, GMD, GRX, HKD, HUF, ICK, IDR, ILS, INR, IRP, ITL, JMD, JOD, JPY, KES, KRW, KWD, KYD, LKR, LUF, MTL, MUR, MXN, MYR, NLG, NOK, NZD, OMR, PGK, PHP, PKR, PLN, PTN, QAR, RUR, SAR, SCR, SEK, SGD, SKP, THB, TRL, TTD, TWD, USD, VEB, VND, XEU, ZAR, ZWD }
     public enum IfcCurtainWallTypeEnum { USERDEFINED, NOTDEFINED }
     public enum IfcDamperTypeEnum { CONTROLDAMPER, FIREDAMPER, SMOKEDAMPER, FIRESMOKEDAMPER, BACKDRAFTDAMPER, RELIEFDAMPER, BLASTDAMPER, GRAVITYDAMPER, GRAVITYRELIEFDAMPER, BALANCINGDAMPER, FUMEHOODEXHAUST, USERDEFINED, NOTDEFINED }

@@ -18,7 +18,6 @@ namespace soltaDex
         public string MLastErrorText;
 
         public int LastErrorCode { get { return MLastErrorCode; } }
-        public string LastErrorText { get { return MLastErrorText; } }
 
         /// <summary>Throws an EDMException carrying Message and the error of the last call, if it failed.</summary>
         protected void edmiErrorTest(ref string Message)
