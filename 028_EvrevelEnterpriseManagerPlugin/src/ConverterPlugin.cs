@@ -6,7 +6,7 @@ namespace Evrevel.Enterprise.Manager.Plugin
 	/// This attribute is used on types that implement the ConverterPlugin interface.
 	/// If this attribute is set on a type, the application framework searches for it.
 	/// </summary>
-	public sealed class ConverterPluginAttribute : Attribute
+	public sealed class ConverterPluginAttribute : System.Attribute
 	{
 	}
 

@@ -28,7 +28,7 @@ namespace Evrevel.Enterprise.Manager.Common
         public ColorPattern()
         {
             attributeName = "";
-            attributeType = Common.AttributeType.Attribute;
+            attributeType = AttributeType.Attribute;
             pattern = "";
             colorValue = System.Drawing.Color.Black;
         }

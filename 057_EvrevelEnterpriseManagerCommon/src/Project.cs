@@ -537,7 +537,7 @@ namespace Evrevel.Enterprise.Manager.Common
                     // Stored fractions are scaled back to 0–255 and truncated: 0.502 gives 128.
                     // Values above 1 make FromArgb throw.
                     System.Drawing.Color v = System.Drawing.Color.FromArgb((int)(red * 255), (int)(green * 255), (int)(blue * 255));
-                    data.ColorPatternList.Add(new ColorPattern((Common.AttributeType)attrType, attribute, pattern, v));
+                    data.ColorPatternList.Add(new ColorPattern((AttributeType)attrType, attribute, pattern, v));
                 }
             }
         }
@@ -579,7 +579,7 @@ namespace Evrevel.Enterprise.Manager.Common
                     }
                 }
                 if (entries.Length > 1)
-                    data.AttributePropertyList.Add(new AttributeProperty(attribute,value,(Common.AttributeRole) role,(Common.AttributeType) attrType));
+                    data.AttributePropertyList.Add(new AttributeProperty(attribute,value,(AttributeRole) role,(AttributeType) attrType));
             }
         }
 
@@ -697,7 +697,7 @@ namespace Evrevel.Enterprise.Manager.Common
             int projectType = System.Runtime.InteropServices.Marshal.ReadInt32(pprojectType);
             // Enum.ToObject accepts any integer, so an unknown type number gives a ZoneType with
             // no named value rather than an error.
-            data.ProjectType = (Common.ZoneType)Enum.ToObject(typeof(Common.ZoneType), projectType);
+            data.ProjectType = (ZoneType)Enum.ToObject(typeof(ZoneType), projectType);
 
             // The buffers are freed only after all values have been copied into managed strings.
             System.Runtime.InteropServices.Marshal.FreeCoTaskMem(pname);
