@@ -68,15 +68,15 @@ namespace Evrevel.Enterprise.Manager.Geometry
             switch (geometry.GetType().ToString())
             {
                 case "X3DSharp.IndexedFaceSet":
-                    header.nodeType = (int)BinaryNodeType.IndexedFaceSet;
+                    header.nodeType = (int)NodeType.TYPE_INDEXEDFACESET;
                     header.indexCount = (uint)((IndexedFaceSet)geometry).Index.Count;
                     break;
                 case "X3DSharp.IndexedTriangleSet":
-                    header.nodeType = (int)BinaryNodeType.IndexedTriangleSet;
+                    header.nodeType = (int)NodeType.TYPE_INDEXEDTRIANGLESET;
                     header.indexCount = (uint)((IndexedTriangleSet)geometry).Index.Count;
                     break;
                 case "X3DSharp.IndexedTriangleStripSet":
-                    header.nodeType = (int)BinaryNodeType.IndexedTriangleStripSet;
+                    header.nodeType = (int)NodeType.TYPE_INDEXEDTRIANGLESTRIPSET;
                     header.indexCount = (uint)((IndexedTriangleStripSet)geometry).Index.Count;
                     break;
             }

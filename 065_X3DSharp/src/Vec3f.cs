@@ -38,6 +38,12 @@ namespace X3DSharp
             }
         }
 
+        /// <summary>The components as { X, Y, Z }.</summary>
+        public float[] ToArray()
+        {
+            return new[] { x, y, z };
+        }
+
         public float Length()
         {
             return (float)Math.Sqrt(x * x + y * y + z * z);
