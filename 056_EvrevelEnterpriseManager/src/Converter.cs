@@ -44,7 +44,7 @@ namespace Evrevel.Enterprise.Manager
 
         private void CreateRuntimeDirectory()
         {
-            AssemblyFileVersionAttribute versionAttribute = (AssemblyFileVersionAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyFileVersionAttribute));
+            AssemblyFileVersionAttribute versionAttribute = (AssemblyFileVersionAttribute)System.Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyFileVersionAttribute));
             string version = versionAttribute.Version;
 
 			string evrevelLocalAppDataDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Evrevel");

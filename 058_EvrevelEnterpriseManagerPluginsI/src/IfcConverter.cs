@@ -92,7 +92,7 @@ namespace Evrevel.Enterprise.Manager.Plugins.Ifc
         {
             // The file version names the final folder, so each plug-in build extracts into its own
             // folder.
-            AssemblyFileVersionAttribute versionInfo = (AssemblyFileVersionAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyFileVersionAttribute));
+            AssemblyFileVersionAttribute versionInfo = (AssemblyFileVersionAttribute)System.Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyFileVersionAttribute));
             //First part of runtime path
             string evrevelPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Evrevel");
             if (!Directory.Exists(evrevelPath))

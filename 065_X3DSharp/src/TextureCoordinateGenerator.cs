@@ -13,5 +13,11 @@ namespace X3DSharp
 
         public string Mode { get { return mode; } set { mode = value; } }
         public List<float> Parameter { get { return parameter; } set { parameter = value; } }
+
+        public override string ToString()
+        {
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture,
+                "TextureCoordinateGenerator {{\n\tmode \"{0}\"\n\tparameter [{1}]\n}}\n", mode, string.Join(", ", parameter));
+        }
     }
 }
