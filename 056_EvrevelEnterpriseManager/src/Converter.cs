@@ -69,6 +69,8 @@ namespace Evrevel.Enterprise.Manager
 
 		}
 
+		internal Source Source { get { return source; } }
+
 		internal void ChangeSource(Source s) {
 			source= s;
 
