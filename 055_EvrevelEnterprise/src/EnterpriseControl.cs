@@ -605,8 +605,8 @@ namespace Evrevel.Enterprise
             if (IsValid())
             {
                 // Clamped to 0-70: a request of 90 becomes 70 and -5 becomes 0.
-                percent = Math.Min(percent, 70);
-                percent = Math.Max(percent, 0);
+                percent = System.Math.Min(percent, 70);
+                percent = System.Math.Max(percent, 0);
                 Native.Enterprise_SetMemoryCanUse(_browser.EnterpriseInstance.VerifiedPtr, percent);
             }
         }

@@ -1,6 +1,6 @@
 using System;
 
-namespace Evrevel.Enterprise.Private
+namespace Evrevel.Enterprise
 {
     /// <summary>
     /// Holds the native engine pointer. Disposing only clears the pointer and frees no native

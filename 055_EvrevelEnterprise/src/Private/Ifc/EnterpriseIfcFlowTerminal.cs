@@ -1,8 +1,5 @@
-using Evrevel.Enterprise.Attributes;
 using Evrevel.Enterprise.Ifc;
-using Evrevel.Enterprise.Parametric;
 using Evrevel.Enterprise.Private.Parametric;
-using Evrevel.Enterprise.Exceptions;
 
 namespace Evrevel.Enterprise.Private.Ifc {
   /// <summary>

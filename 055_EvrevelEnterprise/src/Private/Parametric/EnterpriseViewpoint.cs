@@ -1,4 +1,3 @@
-using Evrevel.Enterprise.Bcf;
 using Evrevel.Enterprise.Math;
 
 namespace Evrevel.Enterprise.Private.Parametric
