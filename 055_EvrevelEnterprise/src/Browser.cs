@@ -38,6 +38,11 @@ namespace Evrevel.Enterprise
 		Updated,
 		Shutdown,
 		UrlError,
-		ConnectionError
+		ConnectionError,
+		/// <summary>A model has loaded (raised as Initialized).</summary>
+		LoadFinished = Initialized,
+		Success = Initialized,
+		/// <summary>A model could not be loaded (raised as UrlError).</summary>
+		Error = UrlError
 	}
 }

@@ -23,6 +23,9 @@ namespace Evrevel.Enterprise.Manager
 		/// <summary>
 		/// Conversion is successful, but something went wrong (TriangleMesh to OMX conversion).
 		/// </summary>
-		SuccessWithExceptions
+		SuccessWithExceptions,
+
+		/// <summary>Same as Success.</summary>
+		resOK = Success
 	}
 }

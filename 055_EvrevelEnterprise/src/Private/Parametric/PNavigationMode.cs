@@ -19,7 +19,7 @@ namespace Evrevel.Enterprise.Private.Parametric
             : base(enterpriseInstance, -1)
         {
 			IntPtr ptrRaw = Native.Enterprise_GetToolById(enterpriseInstance.VerifiedPtr, "SelectTool");
-			_selectObjectTool = ptrRaw != IntPtr.Zero ? new PSelectObjectTool(ptrRaw, enterpriseInstance) : null;
+			_selectObjectTool = ptrRaw != IntPtr.Zero ? new PSelectObjectTool(ptrRaw, enterpriseInstance, model) : null;
 			IntPtr ptrRaw2 = Native.Enterprise_GetToolById(enterpriseInstance.VerifiedPtr, "MeasurementTool");
 			_measurementTool = ptrRaw2 != IntPtr.Zero ? new PMeasurementTool(ptrRaw2, enterpriseInstance, model) : null;
 			IntPtr ptrRaw3 = Native.Enterprise_GetToolById(enterpriseInstance.VerifiedPtr, "ZoomWindowTool");

@@ -3,12 +3,28 @@ using System;
 namespace Evrevel.Enterprise.Private.Parametric
 {
     /// <summary>
-    /// A tool with no members of its own; it only adds the SelectObjectTool interface to PTool.
+    /// The select tool; its selection events are the model's, which the engine raises.
     /// </summary>
     internal class PSelectObjectTool : PTool, SelectObjectTool
     {
-        public PSelectObjectTool(IntPtr tool, EnterpriseInstance enterpriseInstance)
+        private readonly Model model;
+
+        public PSelectObjectTool(IntPtr tool, EnterpriseInstance enterpriseInstance, Model model)
             : base(tool, enterpriseInstance)
-        { }
+        {
+            this.model = model;
+        }
+
+        public event ModelCancelEventHandler BeforeSelect
+        {
+            add { model.BeforeSelect += value; }
+            remove { model.BeforeSelect -= value; }
+        }
+
+        public event ModelEventHandler AfterSelect
+        {
+            add { model.AfterSelect += value; }
+            remove { model.AfterSelect -= value; }
+        }
     }
 }
