@@ -37,6 +37,7 @@ namespace Evrevel.Enterprise.Manager
         public EnterpriseManager()
         {
             Logger.SetLogger(new ConsoleLogger());
+            _streaming = new StreamingControllercs();
         }
 
         /// <summary>
