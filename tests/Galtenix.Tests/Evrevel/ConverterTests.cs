@@ -119,7 +119,7 @@ namespace Galtenix.Tests.Evrevel
         }
 
         [Fact]
-        public void A_cancelled_run_stops_before_the_next_item_and_closes_nothing_it_did_not_open()
+        public void A_run_cancelled_during_setup_converts_no_item()
         {
             PluginRegistry registry = RegistryFromPluginsFolder();
             var project = new Project();
