@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
 
 namespace Integration {
@@ -6,8 +8,23 @@ namespace Integration {
         #region Methods
 
         public static bool IsInstalled(string progId) {
-            var type = Type.GetTypeFromProgID(progId);
+            var type = GetTypeFromProgID(progId);
             return type != null;
+        }
+
+        /// <summary>
+        /// The COM class registered for the ProgId. Where the runtime has no COM activation (Mono throws
+        /// NotImplementedException), the class of the Office interop assembly that carries this ProgId
+        /// stands in for the registered server.
+        /// </summary>
+        public static Type GetTypeFromProgID(string progId) {
+            try {
+                var type = Type.GetTypeFromProgID(progId);
+                if (type != null) return type;
+            } catch (NotImplementedException) {
+            }
+            return typeof(Microsoft.Office.Interop.Excel.Application).Assembly.GetTypes()
+                .FirstOrDefault(t => t.GetCustomAttribute<ProgIdAttribute>()?.Value == progId);
         }
 
         public static void CleanComObjects() {
@@ -35,7 +52,7 @@ namespace Integration {
         public static void FreeComObject(object comObject) {
 
             // Null entries are skipped, so callers may pass unassigned objects.
-            if (comObject == null) return;
+            if (comObject == null || !Marshal.IsComObject(comObject)) return;
             Marshal.ReleaseComObject(comObject);
 
         }

@@ -78,14 +78,14 @@ namespace Integration.Excel
                 // startRow + noRows - 1, shifted by the stored offsets; e.g. offsets 0, startRow
                 // 3, noRows 4, noCols 2 gives A3:B6. Range.FillDown copies the top row of that
                 // range into the rows below it.
-                var range = this.worksheet.Range[this.ColumnAddressFromNumber(this.offsetColumnStart+1) + (this.offsetRowStart + startRow), this.ColumnAddressFromNumber(this.offsetColumnStart + noCols) + (this.offsetRowStart + startRow + noRows - 1)];
+                var range = this.worksheet.Range[ColumnAddressFromNumber(this.offsetColumnStart+1) + (this.offsetRowStart + startRow), ColumnAddressFromNumber(this.offsetColumnStart + noCols) + (this.offsetRowStart + startRow + noRows - 1)];
                 range.FillDown();
             }
             catch (System.Runtime.InteropServices.COMException ex)
             {
                 // A busy application raises its own exception type so callers can tell it apart
                 // from other automation failures.
-                if (Office.ComHelper.IsBusyError(ex))
+                if (ComHelper.IsBusyError(ex))
                     throw new ExcelBusyException(ex);
 
                 // Transform COM to readable Exception
@@ -151,7 +151,7 @@ namespace Integration.Excel
 
                 // The column is one past the column offset and the row is counted from the row
                 // offset, so the same row number stays relative to the block's origin.
-                var address = this.ColumnAddressFromNumber(this.offsetColumnStart+1) + (this.offsetRowStart + row);
+                var address = ColumnAddressFromNumber(this.offsetColumnStart+1) + (this.offsetRowStart + row);
 
                 var cell = this.worksheet.Range[address, address];
 
@@ -165,7 +165,7 @@ namespace Integration.Excel
             }
             catch (System.Runtime.InteropServices.COMException ex)
             {
-                if (Office.ComHelper.IsBusyError(ex))
+                if (ComHelper.IsBusyError(ex))
                     throw new ExcelBusyException(ex);
 
                 // Transform COM to readable Exception

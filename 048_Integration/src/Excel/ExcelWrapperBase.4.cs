@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Runtime.Remoting.Messaging;
-using Integration.Excel.Interface;
 using Torvoza.Galtenix.Language;
 
 namespace Integration.Excel {

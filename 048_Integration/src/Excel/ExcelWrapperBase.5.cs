@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using Torvoza.Galtenix.Export.Excel.ExcelWrapper;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.Logging;
 
 namespace Integration.Excel
 {

@@ -27,7 +27,7 @@ namespace Integration.Excel
                     throw new ExcelWrapperException(Language.GetLang("LANG_ERROR_STARTING_EXCEL"));
                 }
 
-                Type officeType = Type.GetTypeFromProgID("Excel.Application");
+                Type officeType = ComHelper.GetTypeFromProgID("Excel.Application");
                 this.excelApp = Activator.CreateInstance(officeType);
                 if (this.excelApp == null)
                 {

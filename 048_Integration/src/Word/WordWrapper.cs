@@ -14,7 +14,7 @@ namespace Integration.Word
 
         public bool IsInstalled()
         {
-            return Type.GetTypeFromProgID("Word.Application") != null;
+            return ComHelper.GetTypeFromProgID("Word.Application") != null;
         }
 
         protected virtual void Dispose(bool disposing)
@@ -158,7 +158,7 @@ namespace Integration.Word
 
             try
             {
-                var wordAppType = Type.GetTypeFromProgID("Word.Application");
+                var wordAppType = ComHelper.GetTypeFromProgID("Word.Application");
                 wordApp = Activator.CreateInstance(wordAppType);
                 // Reading a property makes a call on the new instance inside the try, so a failed
                 // start surfaces here as a COMException.

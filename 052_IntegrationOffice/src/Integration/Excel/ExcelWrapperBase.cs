@@ -5,14 +5,6 @@ namespace Integration.Excel
 {
     public partial class ExcelWrapperBase : IExcelWrapper2
     {
-        private readonly CultureInfo defaultCulture = new CultureInfo("en-US");
-        private int headerRowStart = 6;
-        private int currentHeaderPos = 1;
-        private string filePath = string.Empty;
-        private int sheetNumber = -1;
-
-        public bool AllowUserControl { get; set; } = true;
-
         /// <summary>
         /// Releases the worksheet, then the workbook collection, then the application, so children
         /// go before the object that owns them. Each reference is nulled even if release throws, so
@@ -30,7 +22,7 @@ namespace Integration.Excel
                 {
                     // A COMException from release is swallowed so the remaining objects still get
                     // released.
-                    Marshal.ReleaseComObject(worksheet);
+                    ComHelper.FreeComObject(worksheet);
                 }
                 catch (COMException)
                 {
@@ -43,7 +35,7 @@ namespace Integration.Excel
             {
                 try
                 {
-                    Marshal.ReleaseComObject(workbooks);
+                    ComHelper.FreeComObject(workbooks);
                 }
                 catch (COMException)
                 {
@@ -56,7 +48,7 @@ namespace Integration.Excel
             {
                 try
                 {
-                    Marshal.ReleaseComObject(excelApp);
+                    ComHelper.FreeComObject(excelApp);
                 }
                 catch (COMException)
                 {
