@@ -2,12 +2,7 @@ using System;
 using System.Drawing;
 using Integration.Concepts;
 using Microsoft.Win32;
-using ErrorMessage = Infrastructure.ErrorMessage;
 using System.Windows;
-using Telerik.Windows.Documents.Spreadsheet.Features;
-using Telerik.Windows.Documents.Spreadsheet.FormatProviders;
-using Telerik.Windows.Documents.Spreadsheet.FormatProviders.OpenXml.Xlsx;
-using Telerik.Windows.Documents.Spreadsheet;
 using Size = System.Drawing.Size;
 
 namespace Integration.Office

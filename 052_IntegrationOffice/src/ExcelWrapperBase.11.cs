@@ -3,7 +3,6 @@ namespace Integration.Office {
     using System.Drawing;
     using System.Linq;
     using System.Reflection;
-    using Shared;
 
     using Window = System.Windows.Window;
     using System.Diagnostics.CodeAnalysis;
@@ -11,11 +10,7 @@ namespace Integration.Office {
     using System.Runtime.InteropServices;
 
     using Infrastructure;
-    using Infrastructure.Services.Logging;
     using Integration.Concepts;
-    using Infrastructure.Services.Caching;
-    using Integration.Office.SheetParsing;
-    using static Integration.Office.ExcelRangeValidation;
     using System.Linq.Expressions;
 
     /// <summary>

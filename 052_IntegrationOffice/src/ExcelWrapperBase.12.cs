@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Media;
 using Color = System.Windows.Media.Color;
 using ColorConverter = System.Windows.Media.ColorConverter;
+using Languages;
 
 namespace Integration.Office
 {
@@ -12,9 +13,9 @@ namespace Integration.Office
     /// Returns the first worksheet whose type code is -4167 and whose name matches after
     /// validation, or null when none matches.
     /// </summary>
-    private object GetTargetSheet(string sheetName)
+    private dynamic GetTargetSheet(string sheetName)
     {
-      object targetSheet = null;
+      dynamic targetSheet = null;
       sheetName = ValidateSheetName(sheetName);
       foreach (var worksheet in excelApp.Worksheets)
       {
@@ -26,6 +27,43 @@ namespace Integration.Office
       }
 
       return targetSheet;
+    }
+
+    /// <summary>
+    /// The active sheet of the active workbook; a chart sheet or no sheet at all is an error.
+    /// </summary>
+    private dynamic GetActiveSheet()
+    {
+      dynamic activeSheet = excelApp?.ActiveSheet;
+      if (activeSheet == null || activeSheet.Type != -4167)
+      {
+        throw new ExcelWrapperException(Language.GetLang("LANG_EXCEL_NO_ACTIVE_SHEET"));
+      }
+      return activeSheet;
+    }
+
+    /// <summary>
+    /// Activates the sheet with the 0-based index; the sheet that was active is kept as the one
+    /// ShowExcel returns to.
+    /// </summary>
+    private void SetActiveSheet(int sheetIndex)
+    {
+      UseDefaultCulture();
+      try
+      {
+        var sheets = excelApp.Sheets;
+        if (sheetIndex >= 0 && sheetIndex < sheets.Count)
+        {
+          defaultWorksheet = excelApp.ActiveSheet;
+          var sheet = sheets.Item[sheetIndex + 1];
+          sheet.Activate();
+          worksheet = sheet;
+        }
+      }
+      finally
+      {
+        UseUserCulture();
+      }
     }
 
     private void FormatColorColumn(object[,] data, int column, int startRow)

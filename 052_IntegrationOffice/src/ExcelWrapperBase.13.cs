@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using Win32.Office.Excel;
-using Lib.Office;
 using System.Globalization;
 
 namespace Integration.Office

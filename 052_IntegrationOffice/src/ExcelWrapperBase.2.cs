@@ -267,5 +267,71 @@ namespace Integration.Office
                 this.UseUserCulture();
             }
         }
+
+        /// <summary>
+        /// Writes the block into the sheet at startRow, shifted by the offsets. Texts of "C" columns
+        /// get the text prefix, texts too long for a cell are cut with a warning in front, and texts
+        /// that Excel would read as formulas are kept as text.
+        /// </summary>
+        private void FillData(dynamic sheet, object[,] data, int startRow)
+        {
+            if (data == null || data.Length == 0)
+            {
+                return;
+            }
+
+            UseDefaultCulture();
+            try
+            {
+                worksheet = sheet;
+                if (formats != null)
+                {
+                    PrefixStringValues(data, formats);
+                }
+
+                int rows = data.GetLength(0);
+                int columns = data.GetLength(1);
+                string from = ColumnAddressFromNumber(offsetColumnStart + 1) + (offsetRowStart + startRow);
+                string to = ColumnAddressFromNumber(offsetColumnStart + columns) + (offsetRowStart + startRow + rows - 1);
+
+                string prefix = Language.GetLang("LANG_WARNING_EXCEL_EXPORT_SHORTENED_TEXT") + " ";
+                int maxLength = (currentExcelVersion >= ExcelVersion11 ? CellDataMaxLengthVersion11 : CellDataMaxLengthVersion10) - prefix.Length;
+                for (int row = 0; row < rows; row++)
+                {
+                    for (int column = 0; column < columns; column++)
+                    {
+                        if (data[row, column] is string text)
+                        {
+                            if (text.Length > maxLength)
+                            {
+                                text = prefix + text.Substring(0, maxLength - prefix.Length);
+                            }
+                            if (text.StartsWith("=") || text.StartsWith("+"))
+                            {
+                                text = "'" + text;
+                            }
+                            data[row, column] = text;
+                        }
+                    }
+                }
+
+                dynamic range = worksheet.Range[from, to];
+                range.Value = data;
+                range.WrapText = false;
+            }
+            catch (COMException ex)
+            {
+                if (ComHelper.IsBusyError(ex))
+                {
+                    throw new ExcelBusyException(ex);
+                }
+
+                throw new ExcelWrapperException(Language.GetLang("LANG_COM_EXCEPTION_OCCURRED_WHEN_EXPORTING_TO_EXCEL"), ex);
+            }
+            finally
+            {
+                UseUserCulture();
+            }
+        }
     }
 }

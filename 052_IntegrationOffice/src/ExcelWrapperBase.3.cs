@@ -1,4 +1,3 @@
-using Infrastructure.GlobalResources;
 using Microsoft.CSharp;
 using Microsoft.CSharp.RuntimeBinder;
 using System;

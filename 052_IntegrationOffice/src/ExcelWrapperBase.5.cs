@@ -1,5 +1,4 @@
 using Integration.Concepts;
-using Integration.ExcelSheet;
 using System;
 using System.Runtime.InteropServices;
 

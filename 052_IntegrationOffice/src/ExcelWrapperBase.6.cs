@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using Integration.Concepts.Enums;
 using Integration.Concepts.Import;
 using Integration.Concepts.Import.Data;
-using Integration.Concepts.Print;
-using Integration.Concepts.Print.Word;
 using Languages;
 
 namespace Integration.Office

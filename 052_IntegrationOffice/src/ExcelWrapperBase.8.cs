@@ -1,8 +1,5 @@
 using System;
 using System.Linq;
-using Infrastructure.Utils;
-using Infrastructure.Utils.DataTransferObjects;
-using Domain.Type.Path;
 
 namespace Integration.Office
 {

@@ -6,14 +6,9 @@ using System.Security.Cryptography;
 using System.Threading;
 using System.Windows;
 
-using Infrastructure.Interface.Office.Excel;
-using Infrastructure.Service.Office.Excel;
-using Integration.Office.Entities;
 using Languages;
 
-using Telerik.Windows.Documents.Model;
 
-using FileInfo = Infrastructure.Interface.FileSystem.FileInfo;
 
 namespace Integration.Office
 {

@@ -6,8 +6,6 @@ namespace Integration.Office
 
     using Integration.Concepts;
     using Integration.Office;
-    using Integration.Common;
-    using Integration.Resources;
 
     using Languages;
 
@@ -41,10 +39,10 @@ namespace Integration.Office
         #region Fields
 
         private dynamic excelApp;
-        private object workbooks;
-        private object workbook;
-        private object worksheet;
-        private object defaultWorksheet;
+        private dynamic workbooks;
+        private dynamic workbook;
+        private dynamic worksheet;
+        private dynamic defaultWorksheet;
         private CultureInfo userCulture;
         private int offsetColumnStart;
         private int offsetRowStart;

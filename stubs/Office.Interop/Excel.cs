@@ -247,6 +247,13 @@ namespace Microsoft.Office.Interop.Excel
         public object Value2 { get => Value; set => Value = value; }
         public string Text => Xl.FirstCell().GetFormattedString();
 
+        /// <summary>The first cell's formula with its "=", or its value as text.</summary>
+        public object Formula
+        {
+            get => Xl.FirstCell().HasFormula ? "=" + Xl.FirstCell().FormulaA1 : Xl.FirstCell().GetString();
+            set => Value = value;
+        }
+
         public object NumberFormat { get => Xl.FirstCell().Style.NumberFormat.Format; set => Xl.Style.NumberFormat.Format = (string)value; }
         public object WrapText { get => Xl.FirstCell().Style.Alignment.WrapText; set => Xl.Style.Alignment.WrapText = Convert.ToBoolean(value); }
 
