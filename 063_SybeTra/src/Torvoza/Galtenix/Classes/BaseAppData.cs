@@ -1,5 +1,3 @@
-using TaskDialogInterop;
-using SybeTra.Database;
 using SybeTra.Torvoza.Galtenix.Classes;
 using SybeTra.Torvoza.Galtenix.Library;
 

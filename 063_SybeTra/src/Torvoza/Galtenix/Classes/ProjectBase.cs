@@ -1,5 +1,3 @@
-using SybeTra.Database;
-using SybeTra.Debug;
 using SybeTra.Torvoza.Galtenix.Library;
 
 namespace SybeTra.Torvoza.Galtenix.Classes {

@@ -11,7 +11,6 @@ using Npgsql;
 
 using SybeTra.Torvoza.Galtenix.SQL;
 using SybeTra.Infrastructure.Data;
-using SybeTra.Extensions;
 
 namespace SybeTra.Torvoza.Galtenix.Library
 {
@@ -19,7 +18,7 @@ namespace SybeTra.Torvoza.Galtenix.Library
     /// Forwards every query member to Origin through dynamic dispatch, so member names and
     /// signatures are resolved only at run time and a mismatch fails when the member is first used.
     /// </summary>
-    public class CSQLQuery : ICSQLQueryForSytarix, ICSharpClassProxy
+    public class CSQLQuery : ICSQLQueryForVulcan, ICSharpClassProxy
     {
         /// <summary>
         /// Wraps an object that already exists; origin is stored as given, without any check.
@@ -53,7 +52,7 @@ namespace SybeTra.Torvoza.Galtenix.Library
 
         #endregion
 
-        #region ICSQLQueryForSytarix implementation
+        #region ICSQLQueryForVulcan implementation
 
         public ISqlConnection Connection
         {

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using SybeTra.Database;
 
 namespace SybeTra.Torvoza.Galtenix.Library
 {

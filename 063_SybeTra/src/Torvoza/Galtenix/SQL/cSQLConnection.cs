@@ -39,7 +39,7 @@ namespace SybeTra.Torvoza.Galtenix.SQL
             }
             // Stores the unwrapped host object, not this proxy; assigning null throws because
             // value.Origin is read.
-            set => Reflection.SetStaticFieldOrProperty(typeof(Reflection), typeof(cSQLConnection), nameof(Current), value.Origin);
+            set => Reflection.SetStaticFieldOrProperty(typeof(cSQLConnection), nameof(Current), value.Origin);
         }
         public Exception Error => (Origin.Error);
         public bool Connected => (Origin.Connected);
