@@ -11,6 +11,28 @@ using ClosedXML.Excel;
 
 namespace Microsoft.Office.Interop.Excel
 {
+    public enum XlSheetVisibility { xlSheetVisible = -1, xlSheetHidden = 0, xlSheetVeryHidden = 2 }
+
+    public enum XlAutoFilterOperator { xlAnd = 1, xlOr = 2, xlTop10Items = 3, xlBottom10Items = 4, xlTop10Percent = 5, xlBottom10Percent = 6, xlFilterValues = 7 }
+
+    /// <summary>The typed view of a worksheet (early binding); late-bound callers see the class's own members.</summary>
+    public interface _Worksheet
+    {
+        string Name { get; set; }
+        XlSheetVisibility Visible { get; set; }
+        Range UsedRange { get; }
+        bool AutoFilterMode { get; set; }
+        void Activate();
+        Range get_Range(object Cell1, object Cell2 = null);
+        PivotTables PivotTables(object Index = null);
+    }
+
+    public interface _Workbook
+    {
+        void SaveAs(object Filename);
+        void Close(object SaveChanges = null);
+    }
+
     /// <summary>The Excel application; its ProgId is what the code asks COM for ("Excel.Application").</summary>
     [ProgId("Excel.Application")]
     public class Application
@@ -54,7 +76,9 @@ namespace Microsoft.Office.Interop.Excel
             return Register(new Workbook(app, xl, null, false));
         }
 
-        public Workbook Open(string Filename, object UpdateLinks = null, object ReadOnly = null)
+        public Workbook Open(string Filename, object UpdateLinks = null, object ReadOnly = null, object Format = null, object Password = null,
+            object WriteResPassword = null, object IgnoreReadOnlyRecommended = null, object Origin = null, object Delimiter = null, object Editable = null,
+            object Notify = null, object Converter = null, object AddToMru = null, object Local = null, object CorruptLoad = null)
         {
             var readOnly = ReadOnly is bool b && b;
             return Register(new Workbook(app, new XLWorkbook(Filename), Filename, readOnly));
@@ -70,7 +94,7 @@ namespace Microsoft.Office.Interop.Excel
         public IEnumerator GetEnumerator() => List.ToList().GetEnumerator();
     }
 
-    public class Workbook
+    public class Workbook : _Workbook
     {
         private readonly Application app;
         internal readonly XLWorkbook Xl;
@@ -127,6 +151,7 @@ namespace Microsoft.Office.Interop.Excel
 
         public int Count => workbook.Xl.Worksheets.Count;
         public Sheets Item => this;
+        public Worksheet get_Item(object Index) => this[Index];
         [System.Runtime.CompilerServices.IndexerName("At")]
         public Worksheet this[object index] => index is string name
             ? Wrap(workbook.Xl.Worksheet(name))
@@ -145,7 +170,7 @@ namespace Microsoft.Office.Interop.Excel
         public IEnumerator GetEnumerator() => workbook.Xl.Worksheets.Select(Wrap).ToList().GetEnumerator();
     }
 
-    public class Worksheet
+    public class Worksheet : _Worksheet
     {
         private readonly Workbook workbook;
         internal readonly IXLWorksheet Xl;
@@ -162,7 +187,10 @@ namespace Microsoft.Office.Interop.Excel
             set => Xl.Visibility = value == 0 ? XLWorksheetVisibility.Hidden : value == 2 ? XLWorksheetVisibility.VeryHidden : XLWorksheetVisibility.Visible;
         }
 
+        XlSheetVisibility _Worksheet.Visible { get => (XlSheetVisibility)Visible; set => Visible = (int)value; }
+
         public RangeIndexer Range => new RangeIndexer(this);
+        public Range get_Range(object Cell1, object Cell2 = null) => Range[Cell1, Cell2];
         public RangeIndexer Cells => new RangeIndexer(this);
         public Range UsedRange => new Range(this, Xl.RangeUsed(XLCellsUsedOptions.All) ?? Xl.Range("A1:A1"));
 
@@ -178,7 +206,7 @@ namespace Microsoft.Office.Interop.Excel
             workbook.Active = this;
         }
 
-        public PivotTables PivotTables() => new PivotTables(Xl);
+        public PivotTables PivotTables(object Index = null) => new PivotTables(Xl);
     }
 
     /// <summary>Worksheet.Range[cell1, cell2] (addresses or ranges) and Worksheet.Cells[row, column].</summary>
@@ -245,6 +273,8 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         public object Value2 { get => Value; set => Value = value; }
+        public object get_Value(object RangeValueDataType) => Value;
+        public void set_Value(object RangeValueDataType, object value) => Value = value;
         public string Text => Xl.FirstCell().GetFormattedString();
 
         /// <summary>The first cell's formula with its "=", or its value as text.</summary>

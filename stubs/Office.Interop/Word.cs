@@ -85,8 +85,11 @@ namespace Microsoft.Office.Interop.Word
         public Selection Selection { get; }
         public Sections Sections { get; }
         public string FullName { get; private set; }
-        internal string HeaderText = string.Empty;
-        internal string FooterText = string.Empty;
+        private Document header, footer;
+        internal Document Header => header ?? (header = new Document(app));
+        internal Document Footer => footer ?? (footer = new Document(app));
+        internal string HeaderText => header == null ? string.Empty : header.Text.ToString(0, header.Text.Length - 1);
+        internal string FooterText => footer == null ? string.Empty : footer.Text.ToString(0, footer.Text.Length - 1);
 
         public Range Range(object Start = null, object End = null)
         {
@@ -267,26 +270,16 @@ namespace Microsoft.Office.Interop.Word
         internal HeadersFooters(Document document, bool header) { this.document = document; this.header = header; }
 
         /// <summary>Only the primary header and footer are kept.</summary>
-        public HeaderFooter this[object index] => new HeaderFooter(document, header);
+        public HeaderFooter this[object index] => new HeaderFooter(header ? document.Header : document.Footer);
     }
 
     public class HeaderFooter
     {
-        internal HeaderFooter(Document document, bool header) { Range = new HeaderFooterRange(document, header); }
-        public HeaderFooterRange Range { get; }
-    }
+        private readonly Document story;
+        internal HeaderFooter(Document story) { this.story = story; }
 
-    public class HeaderFooterRange
-    {
-        private readonly Document document;
-        private readonly bool header;
-        internal HeaderFooterRange(Document document, bool header) { this.document = document; this.header = header; }
-
-        public string Text
-        {
-            get => header ? document.HeaderText : document.FooterText;
-            set { if (header) document.HeaderText = value ?? string.Empty; else document.FooterText = value ?? string.Empty; }
-        }
+        /// <summary>The header or footer text, without its closing paragraph mark.</summary>
+        public Range Range => story.Range(0, story.Text.Length - 1);
     }
 
     internal static class DocxWriter
