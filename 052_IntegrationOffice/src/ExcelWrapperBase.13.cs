@@ -31,7 +31,7 @@ namespace Integration.Office
             try
             {
                 if (worksheet != null)
-                    Marshal.ReleaseComObject(worksheet);
+                    ComHelper.FreeComObject(worksheet);
             }
             catch (COMException) { }
             finally
@@ -41,7 +41,7 @@ namespace Integration.Office
             try
             {
                 if (workbooks != null)
-                    Marshal.ReleaseComObject(workbooks);
+                    ComHelper.FreeComObject(workbooks);
             }
             catch (COMException) { }
             finally
@@ -51,7 +51,7 @@ namespace Integration.Office
             try
             {
                 if (excelApp != null)
-                    Marshal.ReleaseComObject(excelApp);
+                    ComHelper.FreeComObject(excelApp);
             }
             catch (COMException) { }
             finally

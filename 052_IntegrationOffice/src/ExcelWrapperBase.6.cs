@@ -29,7 +29,7 @@ namespace Integration.Office
 				// wrapped separately.
 				if (!(range.Value is object[,]))
 				{
-					return CreateDynamicArrayOfValue(range.Value);
+					return new object[] { CreateDynamicArrayOfValue(range.Value)[1, 1] };
 				}
 				object[,] val = (object[,])range.Value;
 				object[] array = new object[val.GetLength(1)];

@@ -31,7 +31,7 @@ namespace Integration.Office
                     throw new ExcelWrapperException(Language.GetLang("LANG_ERROR_STARTING_EXCEL"));
                 }
 
-                Type excel = Type.GetTypeFromProgID("Excel.Application");
+                Type excel = ComHelper.GetTypeFromProgID("Excel.Application");
                 excelApp = Activator.CreateInstance(excel);
 
                 if (excelApp == null)

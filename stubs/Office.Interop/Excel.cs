@@ -116,6 +116,7 @@ namespace Microsoft.Office.Interop.Excel
         public Sheets Sheets { get; }
         public Sheets Worksheets => Sheets;
         public Worksheet ActiveSheet => Active;
+        public Queries Queries { get; } = new Queries();
 
         public void Save()
         {
@@ -135,6 +136,35 @@ namespace Microsoft.Office.Interop.Excel
             app.Workbooks.List.Remove(this);
             if (app.ActiveWorkbook == this) app.ActiveWorkbook = app.Workbooks.List.LastOrDefault();
         }
+    }
+
+    /// <summary>
+    /// Power Query queries (name and M formula). They are kept with the workbook while it is open;
+    /// ClosedXML has no Power Query part, so a saved file holds none.
+    /// </summary>
+    public class Queries : IEnumerable
+    {
+        private readonly List<WorkbookQuery> list = new List<WorkbookQuery>();
+
+        public int Count => list.Count;
+
+        public WorkbookQuery Add(string Name, string Formula, object Description = null)
+        {
+            if (list.Any(q => string.Equals(q.Name, Name, StringComparison.OrdinalIgnoreCase)))
+                throw new COMException("A query with the name '" + Name + "' already exists.");
+            var query = new WorkbookQuery { Name = Name, Formula = Formula, Description = Description as string };
+            list.Add(query);
+            return query;
+        }
+
+        public IEnumerator GetEnumerator() => list.GetEnumerator();
+    }
+
+    public class WorkbookQuery
+    {
+        public string Name { get; set; }
+        public string Formula { get; set; }
+        public string Description { get; set; }
     }
 
     public class Sheets : IEnumerable
@@ -226,7 +256,12 @@ namespace Microsoft.Office.Interop.Excel
                 }
                 var from = cell1 is Range r1 ? r1.Xl.FirstCell().Address.ToString() : (string)cell1;
                 var to = cell2 == null || cell2 == Type.Missing ? null : cell2 is Range r2 ? r2.Xl.LastCell().Address.ToString() : (string)cell2;
-                return new Range(sheet, to == null ? sheet.Xl.Range(from) : sheet.Xl.Range(from, to));
+                IXLRange range;
+                try { range = to == null ? sheet.Xl.Range(from) : sheet.Xl.Range(from, to); }
+                catch (Exception) { range = null; }
+                // Excel answers an address it can't read with this HRESULT.
+                if (range == null) throw new COMException("Exception from HRESULT: 0x800A03EC", unchecked((int)0x800A03EC));
+                return new Range(sheet, range);
             }
         }
     }
