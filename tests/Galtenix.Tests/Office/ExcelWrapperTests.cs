@@ -121,5 +121,20 @@ namespace Galtenix.Tests.Office
             Assert.Equal(28, ExcelWrapperBase.ColumnNumberFromAddress("ab"));
             Assert.Equal(string.Empty, ExcelWrapperBase.ColumnAddressFromNumber(0));
         }
+
+        [Fact]
+        public void Header_rows_merge_equal_neighbouring_captions_above_the_last_row()
+        {
+            using (var excel = new ExcelWrapperBase { AllowUserControl = false })
+            {
+                excel.StartExcel();
+                var firstDataRow = excel.FillHeader(new[,] { { "Room", "Room", "Area" }, { "No", "Name", "m2" } });
+
+                Assert.Equal(8, firstDataRow);
+                Assert.True(excel.IsCellsInRangeMerged(6, 1, 2));
+                Assert.False(excel.IsCellsInRangeMerged(6, 2, 3));
+                Assert.False(excel.IsCellsInRangeMerged(7, 1, 2));
+            }
+        }
     }
 }
