@@ -19,12 +19,11 @@ namespace Integration {
         /// </summary>
         public static Type GetTypeFromProgID(string progId) {
             try {
-                var type = Type.GetTypeFromProgID(progId);
-                if (type != null) return type;
+                return Type.GetTypeFromProgID(progId);
             } catch (NotImplementedException) {
+                return typeof(Microsoft.Office.Interop.Excel.Application).Assembly.GetTypes()
+                    .FirstOrDefault(t => t.GetCustomAttribute<ProgIdAttribute>()?.Value == progId);
             }
-            return typeof(Microsoft.Office.Interop.Excel.Application).Assembly.GetTypes()
-                .FirstOrDefault(t => t.GetCustomAttribute<ProgIdAttribute>()?.Value == progId);
         }
 
         public static void CleanComObjects() {
