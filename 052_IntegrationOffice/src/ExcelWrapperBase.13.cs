@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using Win32.Office.Excel;
-using Lib.Office;
 using System.Globalization;
 
 namespace Integration.Office
@@ -33,7 +31,7 @@ namespace Integration.Office
             try
             {
                 if (worksheet != null)
-                    Marshal.ReleaseComObject(worksheet);
+                    ComHelper.FreeComObject(worksheet);
             }
             catch (COMException) { }
             finally
@@ -43,7 +41,7 @@ namespace Integration.Office
             try
             {
                 if (workbooks != null)
-                    Marshal.ReleaseComObject(workbooks);
+                    ComHelper.FreeComObject(workbooks);
             }
             catch (COMException) { }
             finally
@@ -53,7 +51,7 @@ namespace Integration.Office
             try
             {
                 if (excelApp != null)
-                    Marshal.ReleaseComObject(excelApp);
+                    ComHelper.FreeComObject(excelApp);
             }
             catch (COMException) { }
             finally

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using Integration.Concepts.Enums;
 using Integration.Concepts.Import;
 using Integration.Concepts.Import.Data;
-using Integration.Concepts.Print;
-using Integration.Concepts.Print.Word;
 using Languages;
 
 namespace Integration.Office
@@ -32,7 +29,7 @@ namespace Integration.Office
 				// wrapped separately.
 				if (!(range.Value is object[,]))
 				{
-					return CreateDynamicArrayOfValue(range.Value);
+					return new object[] { CreateDynamicArrayOfValue(range.Value)[1, 1] };
 				}
 				object[,] val = (object[,])range.Value;
 				object[] array = new object[val.GetLength(1)];
