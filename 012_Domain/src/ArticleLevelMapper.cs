@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Linq;
 using System.Linq.Expressions;
@@ -118,7 +119,7 @@ namespace Domain
 			);
 		}
 
-		public DbContextSelectAttributeDefinition GetArticleCountByResponsibilitiesAttributeDefinition(System.Collections.Generic.IEnumerable<string> responsibilities)
+		public DbContextSelectAttributeDefinition GetArticleCountByResponsibilitiesAttributeDefinition(IEnumerable<string> responsibilities)
 		{
 			return new DbContextSelectAttributeDefinition(
 				Language.Empty,
@@ -129,7 +130,7 @@ namespace Domain
 			);
 		}
 
-		public DbContextSelectAttributeDefinition GetArticleCountByResponsibilitiesWithPermissionAttributeDefinition(System.Collections.Generic.IEnumerable<string> responsibilities, PermissionLevel permission)
+		public DbContextSelectAttributeDefinition GetArticleCountByResponsibilitiesWithPermissionAttributeDefinition(IEnumerable<string> responsibilities, PermissionLevel permission)
 		{
 			return new DbContextSelectAttributeDefinition(
 				Language.Empty,

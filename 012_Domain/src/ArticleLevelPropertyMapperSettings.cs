@@ -3,6 +3,7 @@ using System.Linq;
 
 using Infrastructure;
 using Infrastructure.Extensions;
+using Domain.Services;
 
 namespace Domain
 {

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System;
 using System.Collections.Generic;
 using Infrastructure;
@@ -6,7 +7,7 @@ using Infrastructure.ORM.Attribute;
 
 namespace Domain
 {
-    [System.Diagnostics.DebuggerDisplay("ClassificationEntry: {CodeAndName}")]
+    [DebuggerDisplay("ClassificationEntry: {CodeAndName}")]
     public class ClassificationEntry : DbParametricItem, IPermissionCheck
     {
         private ClassificationEntry parent;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Domain.DynGui;
+using Domain.Services;
 
 namespace Domain
 {

@@ -1,6 +1,7 @@
+using Domain.CompositeAttributes;
+using System.Collections.Generic;
 namespace Domain
 {
-    using System.Collections.Generic;
 
     /// <summary>
     /// Values the product mapping reads, including the composite attributes it turns into display
@@ -12,7 +13,7 @@ namespace Domain
 
         string CurrentCurrency { get; }
 
-        IList<CompositeAttribute.CompositeAttribute> CompositeAttributes { get; }
+        IList<CompositeAttribute> CompositeAttributes { get; }
 
         IList<Responsibility> Responsibilities { get; }
 

@@ -6,6 +6,7 @@ using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Read;
 using Infrastructure.Notification;
+using Domain.Services;
 
 namespace Domain
 {

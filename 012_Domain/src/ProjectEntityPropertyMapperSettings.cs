@@ -4,6 +4,7 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;
 using Languages;
 using Domain.DynGui;
+using Domain.Services;
 
 namespace Domain
 {

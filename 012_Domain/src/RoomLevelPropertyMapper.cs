@@ -1,7 +1,7 @@
+using System;
+using System.Linq;
 namespace Domain
 {
-    using System;
-    using System.Linq;
 
     using Domain.DynGui;
 

@@ -1,6 +1,6 @@
+using System;
 namespace Domain
 {
-    using System;
 
     using Infrastructure.Data;
     using Infrastructure.ORM;

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Infrastructure;
 using Infrastructure.Extensions;
@@ -17,7 +18,7 @@ namespace Domain
         {
             mapper = mapperFactory.Get<Room>();
             this.mapperSettings = mapperSettings;
-            reportFields = new Dictionary<string, IReportField>(System.StringComparer.Ordinal);
+            reportFields = new Dictionary<string, IReportField>(StringComparer.Ordinal);
             BuildReportFields();
         }
 

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using Infrastructure;
 using Infrastructure.ExtensionMethods.GaltenixTypes;
 using Infrastructure.Extensions;
@@ -8,7 +9,7 @@ namespace Domain
     /// <summary>
     /// An article occurrence placed in a standard room template.
     /// </summary>
-    [System.Diagnostics.DebuggerDisplay("Id={ObjectId}, Quantity id: {QuantityId}, ArticleId: {ArticleId}, Room id: {RoomTemplateId}, SubOrderId: {SubOrderId}")]
+    [DebuggerDisplay("Id={ObjectId}, Quantity id: {QuantityId}, ArticleId: {ArticleId}, Room id: {RoomTemplateId}, SubOrderId: {SubOrderId}")]
     public class TemplateOccurrence : AbstractOccurrence
     {
         public int RoomTemplateId { get; set; }

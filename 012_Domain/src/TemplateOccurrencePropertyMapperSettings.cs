@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Domain.Services;
 
 namespace Domain
 {

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using Infrastructure;
 using Infrastructure.Data;
 using Infrastructure.ORM;
@@ -8,7 +9,7 @@ using System.Linq.Expressions;
 
 namespace Domain
 {
-    [System.Diagnostics.DebuggerDisplay("Id: {Id} Code: {Code} - Name: {Name}, ParentId {ParentId}")]
+    [DebuggerDisplay("Id: {Id} Code: {Code} - Name: {Name}, ParentId {ParentId}")]
     public class TenderGroup : DbParametricItem
     {
         public string Code { get; set; }

@@ -2,6 +2,7 @@ using Domain.DynGui;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Domain.Services;
 
 namespace Domain
 {

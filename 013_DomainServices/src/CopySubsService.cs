@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Domain.Entities.Article;
 using Infrastructure.Data;
@@ -26,7 +27,7 @@ namespace Domain.Services
         /// One statement copies onto every target article; an empty list gives "IN ()", which the
         /// database rejects.
         /// </summary>
-        public void CopySubs(Article from, System.Collections.Generic.IList<Article> to)
+        public void CopySubs(Article from, IList<Article> to)
         {
             executer.ExecuteNonQuery($"SELECT copy_subarticle(:fromId, article_id) FROM article WHERE article_id IN ({string.Join(",", to.Select(a => a.Id))})",
                                     new ParamDictionary {{"fromId", from.Id}});

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Domain.DynGui;
 using Infrastructure.ORM;
@@ -63,8 +64,8 @@ namespace Domain.Services
 
             // Properties named occurrence_..._article_id are editable only while they already hold
             // a value.
-            if(attributeDefinition.StringId.StartsWith("occurrence_", System.StringComparison.OrdinalIgnoreCase)
-                && attributeDefinition.StringId.EndsWith("_article_id", System.StringComparison.OrdinalIgnoreCase))
+            if(attributeDefinition.StringId.StartsWith("occurrence_", StringComparison.OrdinalIgnoreCase)
+                && attributeDefinition.StringId.EndsWith("_article_id", StringComparison.OrdinalIgnoreCase))
             {
                 return occurrence.GetValue(attributeDefinition) == null;
             }

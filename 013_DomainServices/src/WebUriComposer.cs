@@ -1,3 +1,4 @@
+using System;
 using System.Net;
 using Infrastructure.ORM;
 using Infrastructure.Extensions;
@@ -70,7 +71,7 @@ namespace Domain.Services
         /// </summary>
         private bool IsValidServerUrl(string serverUrl)
         {
-            return !string.IsNullOrWhiteSpace(serverUrl) && System.Uri.TryCreate(serverUrl, System.UriKind.Absolute, out var _);
+            return !string.IsNullOrWhiteSpace(serverUrl) && Uri.TryCreate(serverUrl, UriKind.Absolute, out var _);
         }
     }
 }

@@ -1,4 +1,4 @@
-namespace Domain.CompositeAttribute
+namespace Domain.CompositeAttributes
 {
     using Infrastructure.ORM;
 

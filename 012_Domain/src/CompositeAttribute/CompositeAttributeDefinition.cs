@@ -1,8 +1,8 @@
-namespace Domain.CompositeAttribute
+using System;
+using System.Collections.Generic;
+using System.Linq;
+namespace Domain.CompositeAttributes
 {
-    using System;
-    using System.Collections.Generic;
-    using System.Linq;
 
     using Infrastructure;
     using Infrastructure.Extensions;

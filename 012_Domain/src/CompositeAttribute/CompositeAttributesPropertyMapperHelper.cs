@@ -1,7 +1,7 @@
-namespace Domain.CompositeAttribute
+using System;
+using System.Collections.Generic;
+namespace Domain.CompositeAttributes
 {
-    using System;
-    using System.Collections.Generic;
 
     using Infrastructure.ORM;
     using Infrastructure.ORM.Attribute;

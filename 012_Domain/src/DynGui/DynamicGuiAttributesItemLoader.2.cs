@@ -1,3 +1,4 @@
+using System.Linq.Expressions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,8 +21,8 @@ namespace Domain.DynGui
     {
         private readonly IDbItemBuilderFactory builderFactory;
         private readonly Func<TItem, TKeyType> itemsKeySelector;
-        private readonly System.Linq.Expressions.Expression<Func<TDynData, TItem>> dynDataTItemSelector;
-        private readonly System.Linq.Expressions.Expression<Func<TDynData, TKeyType>> dynDataTItemKeySelector;
+        private readonly Expression<Func<TDynData, TItem>> dynDataTItemSelector;
+        private readonly Expression<Func<TDynData, TKeyType>> dynDataTItemKeySelector;
 
         /// <summary>
         /// Only one of the two selectors is set. The load prefers the key selector and otherwise
@@ -29,7 +30,7 @@ namespace Domain.DynGui
         /// </summary>
         protected DynamicGuiAttributesItemLoader(
             IDbItemBuilderFactory builderFactory, Func<TItem, TKeyType> itemsKeySelector,
-            System.Linq.Expressions.Expression<Func<TDynData, TKeyType>> dynDataTItemKeySelector)
+            Expression<Func<TDynData, TKeyType>> dynDataTItemKeySelector)
         {
             this.builderFactory = builderFactory;
             this.itemsKeySelector = itemsKeySelector;
@@ -37,7 +38,7 @@ namespace Domain.DynGui
         }
 
         protected DynamicGuiAttributesItemLoader(IDbItemBuilderFactory builderFactory,
-            Func<TItem, TKeyType> itemsKeySelector, System.Linq.Expressions.Expression<Func<TDynData, TItem>> dynDataTItemSelector)
+            Func<TItem, TKeyType> itemsKeySelector, Expression<Func<TDynData, TItem>> dynDataTItemSelector)
         {
             this.builderFactory = builderFactory;
             this.itemsKeySelector = itemsKeySelector;

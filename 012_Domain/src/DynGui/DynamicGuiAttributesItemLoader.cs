@@ -1,3 +1,4 @@
+using System.Linq.Expressions;
 using Infrastructure.ORM;
 using System;
 
@@ -14,12 +15,12 @@ namespace Domain.DynGui
 		where TItem : DbParametricItem
 		where TDynData : DynGuiData, new()
 	{
-		protected DynamicGuiAttributesItemLoader(IDbItemBuilderFactory builderFactory, Func<TItem, int> itemsKeySelector, System.Linq.Expressions.Expression<Func<TDynData, int>> dynDataTItemKeySelector)
+		protected DynamicGuiAttributesItemLoader(IDbItemBuilderFactory builderFactory, Func<TItem, int> itemsKeySelector, Expression<Func<TDynData, int>> dynDataTItemKeySelector)
 			: base(builderFactory, itemsKeySelector, dynDataTItemKeySelector)
 		{
 		}
 
-		protected DynamicGuiAttributesItemLoader(IDbItemBuilderFactory builderFactory, Func<TItem, int> itemsKeySelector, System.Linq.Expressions.Expression<Func<TDynData, TItem>> dynDataTItemSelector)
+		protected DynamicGuiAttributesItemLoader(IDbItemBuilderFactory builderFactory, Func<TItem, int> itemsKeySelector, Expression<Func<TDynData, TItem>> dynDataTItemSelector)
 			: base(builderFactory, itemsKeySelector, dynDataTItemSelector)
 		{
 		}

@@ -1,10 +1,10 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 namespace Domain.DynGui
 {
 	using Infrastructure;
 
-	using System;
-	using System.Collections.Generic;
-	using System.Linq;
 
 	/// <summary>
 	/// Collects copy, move and flag-change notifications during an edit, then rewrites each field's

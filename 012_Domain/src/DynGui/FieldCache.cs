@@ -1,14 +1,14 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Windows.Input;
 namespace Domain.DynGui
 {
 	using Infrastructure;
 	using Languages;
-	using System;
-	using System.Collections.Generic;
-	using System.Diagnostics;
-	using System.Linq;
 	using Infrastructure.DynGUI;
 	using Infrastructure.Property.Model;
-	using System.Windows.Input;
 
     using Infrastructure.Extensions;
 

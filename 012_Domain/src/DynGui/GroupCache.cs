@@ -1,9 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 namespace Domain.DynGui
 {
-    using System;
-    using System.Collections.Generic;
-    using System.Globalization;
-    using System.Linq;
     using Infrastructure;
     using Infrastructure.DynGUI;
     using Infrastructure.Extensions;

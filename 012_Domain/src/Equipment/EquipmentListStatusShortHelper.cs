@@ -1,4 +1,4 @@
-namespace Domain.Equipment
+namespace Domain.Equipments
 {
     public static class EquipmentListStatusShortHelper
     {

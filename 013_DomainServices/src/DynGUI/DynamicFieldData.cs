@@ -1,6 +1,6 @@
+using System;
 namespace Domain.Services.DynGUI
 {
-    using System;
     using Domain.DynGui;
     using Infrastructure;
     using Infrastructure.DynGUI;

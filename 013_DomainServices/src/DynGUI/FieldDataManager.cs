@@ -1,7 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
 namespace Domain.Services.DynGUI
 {
-    using System.Collections.Generic;
-    using System.Linq;
     using Domain.DynGui;
     using Infrastructure.Data;
     using Infrastructure.DynGUI;

@@ -1,8 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 namespace Domain.Services.DynGUI
 {
-    using System;
-    using System.Collections.Generic;
-    using System.Linq;
     using Domain.DynGui;
     using Infrastructure;
     using Infrastructure.DynGUI;

@@ -1,7 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
 namespace Domain.Services.EquipmentLists
 {
-    using System.Collections.Generic;
-    using System.Linq;
     using Infrastructure.ORM;
     using Infrastructure.ORM.Filter;
 

@@ -1,6 +1,6 @@
+using System;
 namespace Domain.Services.Files
 {
-    using System;
     using Infrastructure.FileServices;
     using Infrastructure.Preferences;
 

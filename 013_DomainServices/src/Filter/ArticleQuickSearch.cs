@@ -1,10 +1,10 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 namespace Domain.Services.Filter
 {
     using Infrastructure.ORM;
     using Infrastructure.ORM.Filter;
-    using System;
-    using System.Collections.Generic;
-    using System.Linq;
 
     /// <summary>
     /// Quick search is not bound to one entity type (null is passed to the base), so it offers

@@ -1,12 +1,12 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 namespace Domain.Services.Filter
 {
     using Infrastructure.Extensions;
     using Infrastructure.ORM;
     using Infrastructure.ORM.Filter;
     using Languages;
-    using System;
-    using System.Collections.Generic;
-    using System.Linq;
 
     public class ArticleSearch : SearchBase
     {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Linq;
 using Infrastructure;
@@ -30,7 +31,7 @@ namespace Domain.Services.FilterConditions
         public override void SetValue(object value)
         {
             // Expects a sequence of DateTime?; any other type fails the null check.
-            var values = value as System.Collections.Generic.IEnumerable<DateTime?>;
+            var values = value as IEnumerable<DateTime?>;
             values.ThrowIfNullOrEmpty(nameof(value));
             this.SetValues(values.Select(v => (object)v));
         }
@@ -39,7 +40,7 @@ namespace Domain.Services.FilterConditions
         /// Only DateTime storage is accepted. A single value sets both start and end to the same
         /// date, and with more than two values the middle ones are ignored.
         /// </summary>
-        public override void SetValues(System.Collections.Generic.IEnumerable<object> values)
+        public override void SetValues(IEnumerable<object> values)
         {
             if (this.Definition.AttributeType.StorageType != AttributeStorageType.DateTime)
             {

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 namespace Domain.Services.Images
 {
     using Infrastructure.Data;
@@ -5,9 +8,6 @@ namespace Domain.Services.Images
     using Infrastructure.ORM;
     using Infrastructure.ORM.Persistence;
     using Infrastructure.ORM.Read;
-    using System;
-    using System.Collections.Generic;
-    using System.Linq;
 
     /// <summary>
     /// Base for the per-entity image services. The table, owner column and filter used by every

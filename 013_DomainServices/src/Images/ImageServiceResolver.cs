@@ -1,9 +1,9 @@
+using System;
 namespace Domain.Services.Images
 {
     using Infrastructure.ORM;
     using Infrastructure.TypeDiscovery;
     using Infrastructure.Utils;
-    using System;
 
     /// <summary>
     /// Maps an entity type, or its image type, to a new image service instance on every call.

@@ -1,7 +1,7 @@
+using System;
 namespace Domain.Services.Images
 {
     using Infrastructure.ORM;
-    using System;
 
     public class ProjectImageService : ImageServiceBase<ProjectImage, ProjectEntity>
     {

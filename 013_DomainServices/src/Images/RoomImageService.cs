@@ -1,10 +1,10 @@
+using System.Collections.Generic;
+using System.Linq;
 namespace Domain.Services.Images
 {
     using Infrastructure.Data;
     using Infrastructure.Extensions;
     using Infrastructure.ORM;
-    using System.Collections.Generic;
-    using System.Linq;
 
     public class RoomImageService : ImageServiceBase<RoomImage, Room>
     {

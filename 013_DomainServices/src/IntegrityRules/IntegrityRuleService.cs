@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Infrastructure.Extensions;
@@ -62,14 +63,14 @@ namespace Domain.Services.IntegrityRules
             // List.Sort is not stable, so rows with equal keys may change places.
             results.Sort((r1, r2) =>
             {
-                var compRoom = string.Compare(r1.RoomFunctionNumber, r2.RoomFunctionNumber, System.StringComparison.CurrentCultureIgnoreCase);
+                var compRoom = string.Compare(r1.RoomFunctionNumber, r2.RoomFunctionNumber, StringComparison.CurrentCultureIgnoreCase);
 
                 if(compRoom!=0)
                 {
                     return compRoom;
                 }
 
-                var compArtc = string.Compare(r1.ArticleNumber, r2.ArticleNumber, System.StringComparison.CurrentCultureIgnoreCase);
+                var compArtc = string.Compare(r1.ArticleNumber, r2.ArticleNumber, StringComparison.CurrentCultureIgnoreCase);
 
                 return compArtc ;
             });

@@ -1,7 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 namespace Domain.Services.Log {
-    using System;
-    using System.Collections.Generic;
-    using System.Linq;
 
     /// <summary>
     /// Sorts each version into new, deleted or updated and passes it to the row analyzer.

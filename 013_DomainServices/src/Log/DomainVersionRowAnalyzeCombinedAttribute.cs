@@ -1,6 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
 namespace Domain.Services.Log {
-    using System.Collections.Generic;
-    using System.Linq;
     using Infrastructure.ORM;
     using Infrastructure.ORM.Attribute;
     using Torvoza.Galtenix.Language;

@@ -1,5 +1,5 @@
+using System;
 namespace Domain.Services.Log {
-    using System;
 
     /// <summary>
     /// One row read from an older log table; all values are already display strings, not versions.

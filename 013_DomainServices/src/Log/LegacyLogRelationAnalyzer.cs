@@ -1,6 +1,6 @@
+using System;
+using System.Collections.Generic;
 namespace Domain.Services.Log {
-    using System;
-    using System.Collections.Generic;
     using Domain.DynGui;
     using Infrastructure.Data;
     using Torvoza.Galtenix.Language;

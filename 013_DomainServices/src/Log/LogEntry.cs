@@ -1,5 +1,5 @@
+using System;
 namespace Domain.Services.Log {
-    using System;
 
     /// <summary>
     /// Log entry built from a row version; time, user, note and change list all come from the

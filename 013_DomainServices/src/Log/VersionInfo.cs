@@ -1,5 +1,5 @@
+using System;
 namespace Domain.Services.Log {
-    using System;
 
     /// <summary>
     /// One row version's metadata; previous and next ids link the versions into a chain.

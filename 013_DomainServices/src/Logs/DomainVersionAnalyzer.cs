@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -35,7 +36,7 @@ namespace Domain.Services.Logs
                     foreach (var x in this.rowAnalyzer.AnalyzeNewVersion(currVersion))
                         yield return x;
                 }
-                else if (currVersion.Version.NextId == null && currVersion.Version.VersionEnd < System.DateTime.MaxValue)
+                else if (currVersion.Version.NextId == null && currVersion.Version.VersionEnd < DateTime.MaxValue)
                 {
                     foreach (var x in this.rowAnalyzer.AnalyzeDeletedVersion(currVersion))
                         yield return x;

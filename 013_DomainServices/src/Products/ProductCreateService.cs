@@ -1,10 +1,10 @@
+using System.Linq;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Extensions;
 using Infrastructure.ORM.Persistence;
 
 namespace Domain.Services.Products
 {
-    using System.Linq;
 
     public class ProductCreateService : IProductCreateService
     {

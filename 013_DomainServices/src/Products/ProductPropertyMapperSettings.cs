@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.Collections.Generic;
 using Domain.CompositeAttributes;
@@ -6,7 +7,6 @@ using Infrastructure.Preferences;
 
 namespace Domain.Services.Products
 {
-    using System.Linq;
 
     public class ProductPropertyMapperSettings : IProductPropertyMapperSettings,
                                                  IProductDisplayablePropertyMapperSettings

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Infrastructure;
@@ -17,14 +18,14 @@ namespace Domain.Services.Products
     {
         private readonly ISqlExecuter sqlExecuter;
         private readonly IDbItemMapperFactory mapperFactory;
-        private readonly System.Lazy<IDbItemBuilder<Product>> productBuilder;
-        private readonly System.Lazy<IItemPropertyMapper<Product>> itemPropertyMapper;
+        private readonly Lazy<IDbItemBuilder<Product>> productBuilder;
+        private readonly Lazy<IItemPropertyMapper<Product>> itemPropertyMapper;
 
         public ProductService(
             ISqlExecuter sqlExecuter, 
             IDbItemMapperFactory mapperFactory, 
-            System.Lazy<IDbItemBuilder<Product>> productBuilder,
-            System.Lazy<IItemPropertyMapper<Product>> itemPropertyMapper
+            Lazy<IDbItemBuilder<Product>> productBuilder,
+            Lazy<IItemPropertyMapper<Product>> itemPropertyMapper
             )
         {
             this.sqlExecuter = sqlExecuter;

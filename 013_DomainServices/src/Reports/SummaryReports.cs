@@ -1,11 +1,11 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Infrastructure.Data;
 using Infrastructure.Extensions;
 
 namespace Domain.Services.Reports
 {
-    using System;
-    using System.Collections.Generic;
-    using System.Linq;
 
     /// <summary>  
     /// Reports about the status of the project

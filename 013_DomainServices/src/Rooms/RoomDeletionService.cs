@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Data;
 using System.Linq;
@@ -27,7 +28,7 @@ namespace Domain.Services.Rooms
         /// Marks each room deleted via the database function delete_room and passes the reason
         /// along. An empty sequence returns true and issues no query.
         /// </summary>
-        public bool MarkRoomAsDeleted(System.Collections.Generic. IEnumerable<Room> rooms, string reason)
+        public bool MarkRoomAsDeleted(IEnumerable<Room> rooms, string reason)
         {
             if (!rooms.Any())
             {
@@ -59,7 +60,7 @@ namespace Domain.Services.Rooms
         /// Removes the rows outright. Unlike MarkRoomAsDeleted there is no empty check, so an empty
         /// sequence produces "IN ()" in the SQL.
         /// </summary>
-        public bool DeleteRooms(System.Collections.Generic. IEnumerable<Room> rooms)
+        public bool DeleteRooms(IEnumerable<Room> rooms)
         {
             if (rooms.Any(r=>r.IsNew))
             {

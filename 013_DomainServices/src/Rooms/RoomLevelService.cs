@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Infrastructure.Data;
 using Infrastructure.ORM;
@@ -93,7 +94,7 @@ namespace Domain.Services.Rooms
         {
             return executer.Query("SELECT copy_room_level(:source_room_level_id, :target_room_level_id, :target_project_id, :source_room_number) as id;")
                 .Arg("source_room_level_id", roomLevelSource.Id)
-                .Arg("target_room_level_id", System.DBNull.Value)
+                .Arg("target_room_level_id", DBNull.Value)
                 .Arg("target_project_id", projectTarget.Id)
                 .Arg("source_room_number", roomLevelSource.Number)
                 .ExecuteScalar<int>();
@@ -119,7 +120,7 @@ namespace Domain.Services.Rooms
         public bool MoveRoomLevelIntoProject(RoomLevel roomLevelSource, ProjectEntity projectTarget)
         {
             return executer.Query("UPDATE room_function_structure SET parent = :parent_id, project_id = :project_id WHERE id = :room_level_id;")
-                .Arg("parent_id", System.DBNull.Value)
+                .Arg("parent_id", DBNull.Value)
                 .Arg("project_id", projectTarget.Id)
                 .Arg("room_level_id", roomLevelSource.Id)
                 .ExecuteNonQuery();

@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Collections.Generic;
 using Infrastructure.Data;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
@@ -7,8 +9,6 @@ using Infrastructure.ORM.Persistence;
 using Infrastructure.Transactions;
 namespace Domain.Services.Rooms
 {
-    using System.Linq;
-    using System.Collections.Generic;
 
     /// <summary>
     /// Service for copying, deleting, saving and converting room templates between the standard,

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Linq;
 using System.Runtime.Serialization;
@@ -236,7 +237,7 @@ namespace Domain.Services.Filter.Serialization
 
                     // Int sequences are stored comma-separated, e.g. [3, 5] becomes "3,5", which
                     // is the form ToEnumerableOrInt parses back.
-                    var relationValue = value as System.Collections.Generic.IEnumerable<int>;
+                    var relationValue = value as IEnumerable<int>;
                     if (relationValue != null)
                     {
                         return string.Join(",", relationValue.Cast<object>());
@@ -261,7 +262,7 @@ namespace Domain.Services.Filter.Serialization
         /// Wraps a single int in a one-element array, e.g. "7" gives [7] and an empty string gives
         /// [0]. Unparsable input yields null.
         /// </summary>
-        public static System.Collections.Generic.IEnumerable<int> ToEnumerableInt(string value)
+        public static IEnumerable<int> ToEnumerableInt(string value)
         {
             var temp = ToEnumerableOrInt(value);
             if (temp is int)
@@ -269,7 +270,7 @@ namespace Domain.Services.Filter.Serialization
                 return new[] { (int)temp };
             }
 
-            return temp as System.Collections.Generic.IEnumerable<int>;
+            return temp as IEnumerable<int>;
         }
 
         /// <summary>

@@ -1,8 +1,8 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
 namespace Domain.Services.Filter.Serialization
 {
-    using System;
-    using System.Linq;
-    using System.Text.RegularExpressions;
 
     public static class TargetTypeConverter
     {

@@ -1,0 +1,17 @@
+namespace Domain
+{
+    /// <summary>
+    /// State of one equipment list in one room, stored as the int "type" of room_equipment_type
+    /// (1 unique, 2 from template, 3 derived from template); a room without a row has NotCreated.
+    /// </summary>
+    public enum EquipmentStatus
+    {
+        NotCreated = 0,
+        NotSet = NotCreated,
+        Unique = 1,
+        FromTemplate = 2,
+        StandardFromTemplate = FromTemplate,
+        Standard = FromTemplate,
+        Derived = 3
+    }
+}

@@ -1,0 +1,13 @@
+namespace Domain
+{
+    /// <summary>
+    /// The project the program works in (see ProjectEntity).
+    /// </summary>
+    public interface IProject
+    {
+        string Id { get; }
+        string Name { get; }
+        string DatabaseName { get; }
+        string ServerName { get; }
+    }
+}
