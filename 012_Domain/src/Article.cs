@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Diagnostics;
 using Domain.DynGui;
-using Domain.Languages;
 using Infrastructure;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;

@@ -1,4 +1,3 @@
-using Domain.Languages;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;
 

@@ -10,17 +10,22 @@ namespace Domain.Services
 		/// <summary>
 		/// Raised with the item type whose cache entries were cleared.
 		/// </summary>
-		WeakEvent<Type> ItemsCacheCleared { get; set; }
+		WeakEvent<Type> ItemCacheCleared { get; set; }
 
 		/// <summary>
 		/// If cache doesnt have these items it will try to get them and refresh cache
 		/// </summary>
-		IList<T> Items<T>() where T : DbParametricItem, new();
+		IReadOnlyCollection<T> Items<T>() where T : DbParametricItem, new();
 
 		/// <summary>
 		/// Clears the cache for one item type only; Clear empties the whole cache.
 		/// </summary>
-		void ClearCache<T>() where T : DbParametricItem, new();
+		bool ClearCache<T>() where T : DbParametricItem, new();
 		void Clear();
+
+		/// <summary>
+		/// Loads the items of one type now, so later Items calls need not wait.
+		/// </summary>
+		void Preload<T>() where T : DbParametricItem, new();
 	}
 }

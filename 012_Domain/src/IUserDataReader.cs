@@ -29,7 +29,7 @@ namespace Domain
         /// </summary>
         /// <param name="userName">The user</param>
         /// <returns>Tuples of the appcode of the responsibility, the bim360 name of the responsibility and the permissionlevel of the responsibility</returns>
-        IEnumerable<(string responsibiltyAppcode, string bim360Responsibility, PermissionLevel permissionLevel)> GetUsersResponsibilities(string userName);
+        IEnumerable<(string Code, string Name, PermissionLevel Permission)> GetUsersResponsibilities(string userName);
 
 
     }

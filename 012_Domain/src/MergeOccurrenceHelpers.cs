@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using Domain.Properties;
 using Languages;
 using static Domain.OccurrenceComparisonStatus;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Domain.CompositeAttributes;
-using Domain.Comparers;
 using Domain.DynGui;
 using Infrastructure;
 using Infrastructure.ORM;

@@ -1,8 +1,6 @@
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property;
 using Infrastructure.ORM.Property.Specific;
-using Infrastructure.ORM.Property.Strategy;
-using Infrastructure.ORM.Property.Visitor;
 using System;
 using Infrastructure.ORM.Property.Mapper;
 using Domain.DynGui;

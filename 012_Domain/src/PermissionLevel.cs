@@ -7,6 +7,7 @@ namespace Domain
     {
         Error = 0,
         Write = 1,
+        Editor = Write,
         Limited = 2,
         Read = 3,
         None = 4

@@ -6,7 +6,6 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.ORM.Relations;
-using Infrastructure.ORM.Vec;
 
 using Languages;
 

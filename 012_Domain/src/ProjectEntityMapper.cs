@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using Language;
 using Infrastructure;
 using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Filter;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.Search;
-using Infrastructure.Rest;
 using Infrastructure.Logging;
 using Infrastructure.Commands;
 

@@ -10,7 +10,6 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.ORM.Relations;
-using Infrastructure.ORM.Values;
 using Languages;
 
 namespace Domain {

@@ -7,7 +7,7 @@ using Languages;
 
 namespace Domain
 {
-    public sealed class SubArticle : DbParametricItem, IPermissionCheck
+    public class SubArticle : DbParametricItem, IPermissionCheck
     {
         public Article Parent { get; set; }
 

@@ -1,4 +1,3 @@
-using Domain.Properties;
 using Infrastructure;
 using Infrastructure.ExtensionMethods.GaltenixTypes;
 using Infrastructure.Extensions;

@@ -1,5 +1,3 @@
-using Domain.Entities;
-using Domain.ValueObjects;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System;
 using System.Text.RegularExpressions;
-using Domain.Entity.Contact;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;
 

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Domain.Base;
-using Domain.RoomAggregate;
 using Infrastructure.Data;
 using Infrastructure.Extensions;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Domain.Base;
-using Domain.RoomAggregate;
 using Infrastructure.Data;
 using Infrastructure.Extensions;
 

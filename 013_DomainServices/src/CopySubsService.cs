@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Domain.Entities.Article;
 using Infrastructure.Data;
 
 namespace Domain.Services

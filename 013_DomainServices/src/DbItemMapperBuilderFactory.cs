@@ -1,16 +1,6 @@
-using Domain.Services.Logs.ArticleFileChanges;
 using Domain.Services.Logs.Occurrences;
-using Domain.Services.Logs.OccurrenceFile;
-using Domain.Services.Logs.Product;
-using Domain.Services.Logs.ProductFileChanges;
-using Domain.Services.Logs.Projects;
-using Domain.Services.Logs.Responsibility;
 using Domain.Services.Logs.Rooms;
 using Domain.Services.Logs.Systems;
-using Domain.Services.Logs.SystemsFile;
-using Domain.Services.RoomLevels;
-using Domain.Services.RoomOrDeletedRooms;
-using Domain.Services.RoomTemplates;
 using Infrastructure.Data;
 using Infrastructure.ORM;
 using System;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Domain.Entity;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.SearchColumns;

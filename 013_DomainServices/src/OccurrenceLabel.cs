@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Infrastructure.ORM;
 using Infrastructure.Property;
-using Domain.Helpers;
 using Languages;
 
 namespace Domain.Services

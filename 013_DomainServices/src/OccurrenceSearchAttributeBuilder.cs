@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Domain.Entity;
-using Domain.Entity.Matrix;
-using Domain.Entity.System;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;

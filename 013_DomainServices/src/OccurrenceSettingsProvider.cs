@@ -1,8 +1,6 @@
 using System;
-using Domain.Entity;
 using Infrastructure.Preferences;
 using System.Linq;
-using Infrastructure.ORM.Preference;
 
 namespace Domain.Services
 {

@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using Domain.Entity;
-using Domain.Entity.Matrix;
-using Domain.Entity.System;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;

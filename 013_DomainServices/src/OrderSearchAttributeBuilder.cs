@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Domain.Services.CachedItems;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;

@@ -1,5 +1,4 @@
 using System.Linq;
-using Domain.Services.CachedItems;
 
 namespace Domain.Services
 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Domain.Entities;
-using Domain.Entities.Article;
 using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;

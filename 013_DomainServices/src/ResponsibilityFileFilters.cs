@@ -1,4 +1,3 @@
-using Domain.Entities;
 using Infrastructure.Data;
 using Infrastructure.ORM;
 

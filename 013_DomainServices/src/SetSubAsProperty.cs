@@ -1,4 +1,3 @@
-using Domain.Entities.Article;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;
 using System;

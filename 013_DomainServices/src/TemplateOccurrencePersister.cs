@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Domain.Entity;
 using Infrastructure.Extensions;
 using Infrastructure.ORM.Persistence;
 

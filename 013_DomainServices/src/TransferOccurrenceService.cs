@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Domain.Entities.Article;
 using Infrastructure.Data;
 
 namespace Domain.Services

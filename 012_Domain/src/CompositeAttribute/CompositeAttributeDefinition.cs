@@ -57,7 +57,7 @@ namespace Domain.CompositeAttributes
             return this.DependantDefinitions.All(forItem.HasAttribute);
         }
 
-        public override IList<DbAttributeDefinition> ToDbAttributes()
+        public override IEnumerable<DbAttributeDefinition> ToDbAttributes()
         {
             return this.DependantDefinitions.ToList();
         }

@@ -1,4 +1,3 @@
-using Infrastructure.DynGUI.Common;
 
 namespace Domain.DynGui
 {

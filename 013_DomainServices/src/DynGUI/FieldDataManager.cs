@@ -117,6 +117,15 @@ namespace Domain.Services.DynGUI
 
         #region Public Methods and Operators
 
+        /// <summary>
+        /// A tab is marked when one of its fields holds a value a user changed (read from the
+        /// log); otherwise it has no mark.
+        /// </summary>
+        public override MarkType GetMarkTypeIfFlagHasAny(string flagNo)
+        {
+            return GetAsArray(flagNo).Any(data => data.MarkType == MarkType.Changed) ? MarkType.Changed : MarkType.None;
+        }
+
         public override bool HasAnyFieldDataChanged()
         {
             return this.dynGuiData.Values.Any(ad => ad.IsNew || ad.IsModified);

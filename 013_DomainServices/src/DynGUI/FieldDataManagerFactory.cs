@@ -1,6 +1,5 @@
 namespace Domain.Services.DynGUI
 {
-    using Infrastructure.Data.DataAccess;
     using Infrastructure.ORM;
     using Infrastructure.ORM.Persistence;
     using Infrastructure.Security;

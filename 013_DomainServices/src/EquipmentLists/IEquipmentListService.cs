@@ -1,6 +1,5 @@
 namespace Domain.Services.EquipmentLists
 {
-    using global::Common;
     using global::Domain;
     using global::System.Collections.Generic;
     using global::System.Linq;

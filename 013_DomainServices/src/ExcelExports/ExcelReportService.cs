@@ -1,11 +1,9 @@
-using Class;
 using Domain.Services;
 using Domain.Services.ExcelExports;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;
 using Infrastructure.Extensions;
 using Languages;
-using Mapping.Metadata;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -8,10 +8,8 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.ORM.Query;
-using Infrastructure.ORM.Caching;
 using Infrastructure.ORM.Persistence;
 using Infrastructure.Helpers;
-using Infrastructure.ORM.QueryPart;
 using Infrastructure.Extensions;
 
 namespace Domain.Services.Files

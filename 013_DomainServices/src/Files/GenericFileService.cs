@@ -94,6 +94,39 @@ namespace Domain.Services.Files
 		}
 
 		/// <summary>
+		/// The created and updated info needs CreatedBy and UpdatedBy. When either is missing, the
+		/// file is reloaded in place through the builder of its own type, and the same instance is
+		/// returned.
+		/// </summary>
+		public File ReloadIfRequiredAttributesMissing(File fileEntity)
+		{
+			if (fileEntity.CreatedBy != null && fileEntity.UpdatedBy != null)
+			{
+				return fileEntity;
+			}
+
+			switch (fileEntity)
+			{
+				case ProjectFile file: Reload(file); break;
+				case ArticleFile file: Reload(file); break;
+				case OccurrenceFile file: Reload(file); break;
+				case ProductFile file: Reload(file); break;
+				case SystemFile file: Reload(file); break;
+				case RoomFile file: Reload(file); break;
+				case RoomTemplateFile file: Reload(file); break;
+				case RoomLevelFile file: Reload(file); break;
+				case ResponsibilityFile file: Reload(file); break;
+				default: Reload(fileEntity); break;
+			}
+			return fileEntity;
+		}
+
+		private void Reload<TFile>(TFile file) where TFile : File, new()
+		{
+			itemMapperBuilderFactory.Get<TFile>().Including(x => x.UpdatedBy).Including(x => x.CreatedBy).Reload(file);
+		}
+
+		/// <summary>
 		/// Dispatch here is on the generic argument, so every element of entities must be castable
 		/// to that type; Cast throws when a handler enumerates a mismatched element.
 		/// </summary>

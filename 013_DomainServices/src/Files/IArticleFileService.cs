@@ -1,6 +1,5 @@
 namespace Domain.Services.Files
 {
-    using global::Common.Domain;
     using global::Infrastructure.ORM.Attribute;
     using global::System.Collections.Generic;
     using global::System.Linq;

@@ -2,7 +2,6 @@ namespace Domain.Services.Files {
     using global::System;
     using global::System.Collections.Generic;
     using global::System.Linq;
-    using Common.Domain;
     using global::Domain;
     using Infrastructure.ORM.Attribute;
 

@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using Domain.Model.Rooms;
-using Domain.Model.Services.Files;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Extensions;
-using Domain.Persistence.Filters;
 
 namespace Domain.Services.Files
 {

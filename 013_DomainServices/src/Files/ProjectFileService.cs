@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Domain.Model.Services.Files;
 using System.Linq;
-using Domain.Persistence;
 using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Domain.Model.Services.Files;
 using System.Linq;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Domain.Model.Rooms;
-using Domain.Model.Services.Files;
-using Domain.Persistence;
-using Domain.Persistence.Filters;
 using Domain.Services.Rooms;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Domain.Model.Rooms;
-using Domain.Model.Services.Files;
 using Domain.Services.Rooms;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;

@@ -31,7 +31,7 @@ namespace Domain.Services.Filter
         /// </summary>
         public bool IsValid => Attribute != null && FilterOperator != null && !(FilterOperator.RequireValue && Value == null);
 
-        public DbFilter GetFilterFor(Type entityType)
+        public virtual DbFilter GetFilterFor(Type entityType)
         {
             // Returns null for a different entity type, which lets a composite group mix factories
             // for several types.

@@ -1,6 +1,5 @@
 namespace Domain.Services.Filter
 {
-    using Common.Domain;
     using Domain;
     using global::System;
     using global::System.Collections.Generic;

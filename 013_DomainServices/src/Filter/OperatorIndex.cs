@@ -1,7 +1,5 @@
 namespace Domain.Services.Filter
 {
-    using Domain.Filter.Definition;
-    using Domain.Filter.QuickSearch;
 
     /// <summary>
     /// Which operator to use.

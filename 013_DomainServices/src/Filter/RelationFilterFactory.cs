@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.Expressions;
 
 namespace Domain.Services.Filter
 {

@@ -1,5 +1,4 @@
 namespace Domain.Services.FilterConditions {
-    using Infrastructure.ORM.LocalizedValues;
     using global::System;
     using global::System.Collections.Generic;
     using global::System.Linq;

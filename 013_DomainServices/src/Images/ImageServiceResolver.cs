@@ -3,7 +3,6 @@ namespace Domain.Services.Images
 {
     using Infrastructure.ORM;
     using Infrastructure.TypeDiscovery;
-    using Infrastructure.Utils;
 
     /// <summary>
     /// Maps an entity type, or its image type, to a new image service instance on every call.

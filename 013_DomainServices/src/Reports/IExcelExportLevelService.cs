@@ -1,5 +1,4 @@
 namespace Domain.Services.Reports {
-    using global::Common.Domain;
     using global::Domain;
 
     using global::System.Collections.Generic;

@@ -2,7 +2,6 @@ namespace Domain.Services.Reports
 {
     using global::System.Collections.Generic;
     using global::System.Linq;
-    using Common.Domain;
     using global::Domain;
 
     /// <summary>

@@ -1,6 +1,5 @@
 namespace Domain.Services.Reports
 {
-    using Common.Domain;
     using global::Domain;
     using global::System.Collections.Generic;
     using global::System.Linq;

@@ -1,4 +1,3 @@
-using Domain.Data.Persistence;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Filter;

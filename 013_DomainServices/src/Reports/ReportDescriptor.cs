@@ -1,4 +1,3 @@
-using Domain.Services.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Filter;
 using System.Collections.Generic;

@@ -1,5 +1,3 @@
-using Domain.Data.Persistence;
-using Domain.Services.Data;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;

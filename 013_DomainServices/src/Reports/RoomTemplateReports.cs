@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Domain.Services.Data;
 using Infrastructure.Extensions;
 
 namespace Domain.Services.Reports

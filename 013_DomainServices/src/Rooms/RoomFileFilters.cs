@@ -1,4 +1,3 @@
-using Domain.Model.Files;
 using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.MetaData;

@@ -2,14 +2,10 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Linq.Expressions;
-using Domain.Model;
-using Domain.Model.Gender;
-using Domain.Model.SpaceSheet;
 using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute.Generated;
 using Infrastructure.ORM.Filter;
-using Infrastructure.ORM.Join;
 using Infrastructure.ORM.MetaData;
 using Infrastructure.ORM.Query;
 using Infrastructure.ORM.Query.Builders;
@@ -20,7 +16,6 @@ using Infrastructure.ORM.Query.Parts.Columns;
 using Infrastructure.ORM.Query.Parts.From;
 using Infrastructure.ORM.Query.Parts.OrderBy;
 using Infrastructure.ORM.Read;
-using Infrastructure.ORM.Generation;
 
 namespace Domain.Services.Rooms
 {

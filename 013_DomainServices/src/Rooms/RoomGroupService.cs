@@ -5,8 +5,6 @@ using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute.Generated;
 using Infrastructure.ORM.Persistence;
-using Domain.Model;
-using Domain.Model.DataTransfer.EquipmentInventory;
 using Infrastructure.ORM.MetaData;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.ORM.Read;

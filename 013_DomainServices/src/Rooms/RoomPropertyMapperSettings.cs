@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Domain.CompositeAttributes;
 using Domain.DynGui;
-using Domain.Services.Settings;
 using Infrastructure.Extensions;
 
 namespace Domain.Services.Rooms

@@ -9,7 +9,6 @@ using Infrastructure.ORM;
 using Infrastructure.Preferences;
 using Infrastructure.Property.Model;
 using Torvoza.Galtenix.Language;
-using IViewFilterElement = Infrastructure.Data.IViewFilterElement;
 
 namespace Domain.Services.Rooms
 {
@@ -158,17 +157,17 @@ namespace Domain.Services.Rooms
                 return this;
             }
 
-            public bool IncludeElement(IViewFilterElement element)
+            public bool IsElementIncluded(IViewFilterElement element)
             {
                 return true;
             }
 
-            public bool IncludeElement(IDynGuiElement element)
+            public bool IsElementIncluded(IDynGuiElement element)
             {
                 return true;
             }
 
-            public bool IncludeProperty(IDisplayablePropertyDefinition property)
+            public bool IsPropertyIncluded(IDisplayablePropertyDefinition property)
             {
                 return true;
             }

@@ -6,7 +6,6 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Filter;
 using Infrastructure.ORM.Persistence;
-using Infrastructure.Transactions;
 namespace Domain.Services.Rooms
 {
 

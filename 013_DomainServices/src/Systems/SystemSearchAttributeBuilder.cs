@@ -1,6 +1,5 @@
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.DbItemMapOperators;
-using Infrastructure.ORM.Models;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.SearchColumns;
 using Infrastructure.ORM.Read;

@@ -8,7 +8,6 @@ namespace Domain.Systems
     using Infrastructure.ORM.Filter;
     using Infrastructure.ORM.Mapper;
     using Infrastructure.ORM.Persistence;
-    using Infrastructure.ORM.SqlTask;
     
     /// <summary>
     /// Every occurrence query and count also passes through the stored condition and search

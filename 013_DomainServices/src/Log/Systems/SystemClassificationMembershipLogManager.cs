@@ -4,7 +4,6 @@ namespace Domain.Services.Log.Systems {
     using Infrastructure.ORM;
     using Infrastructure.ORM.Attribute;
     using Infrastructure.ORM.Filter;
-    using Infrastructure.ORM.Property.Struct;
     using Torvoza.Galtenix.Language;
 
     /// <summary>

@@ -1,4 +1,3 @@
-using Domain.Languages;
 using Domain.Services.Logs.Occurrences;
 using Infrastructure.Data;
 using Infrastructure.ORM;

@@ -1,5 +1,4 @@
 using Domain.DynGui;
-using Domain.Services.Logs.Product;
 using Infrastructure.Data;
 using Infrastructure.ORM.Property.Mapper;
 using System;

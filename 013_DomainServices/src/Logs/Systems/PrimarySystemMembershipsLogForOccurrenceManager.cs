@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Domain.Constants;
-using Domain.ES3KeyValue;
 using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;

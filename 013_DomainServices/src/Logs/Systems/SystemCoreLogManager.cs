@@ -1,11 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Domain.AppSetting;
-using Domain.Constants;
-using Domain.ES3KeyValue;
-using Domain.Logs.Caching;
 using Infrastructure.Data;
-using Infrastructure.Data.SQLFilter;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Filter;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Domain.DynGui;
-using Domain.ES3KeyValue;
-using Domain.Logs.Caching;
 using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Domain.DynGui;
-using Domain.ES3KeyValue;
 using Infrastructure.Data;
 using Infrastructure.ORM.Property.Mapper;
 

@@ -1,11 +1,8 @@
-using Domain.DynGui.Attributes;
 using Infrastructure.Data;
 using Infrastructure.ORM.Property.Mapper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Domain.Services.DynGui;
-using Domain.Systems.BaseDynamicPropertiesAttributes;
 
 namespace Domain.Services.Logs.Systems
 {

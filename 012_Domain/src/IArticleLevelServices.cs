@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Domain
+{
+    public interface IArticleLevelServices
+    {
+        bool CanMoveItems(IEnumerable<Article> items, ArticleLevel itemGroup);
+    }
+}

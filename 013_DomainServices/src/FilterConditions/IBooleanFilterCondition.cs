@@ -1,0 +1,5 @@
+namespace Domain.Services.FilterConditions {
+    public interface IBooleanFilterCondition : IFilterCondition {
+        IBooleanFilterValue FilterValue { get; }
+    }
+}
