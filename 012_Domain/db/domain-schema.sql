@@ -1,0 +1,1419 @@
+-- PostgreSQL schema of the domain tables that the entities of 012_Domain and the services of
+-- 013_DomainServices read and write, in its plainest form: one table per mapper (the columns its
+-- Value, SerialId and BelongsTo entries name, typed from the mapped properties), the link tables
+-- of its HasMany entries, the read views of the mappers that read a view and write a table, and
+-- the tree closures the services' SQL joins. The ORM's own tables are not here.
+
+CREATE TABLE agreement (
+    agreement_id serial PRIMARY KEY,
+    name text,
+    no text,
+    locked boolean,
+    agreement_date date,
+    comment text,
+    sum_purchase numeric,
+    sum_option numeric
+);
+
+CREATE TABLE agreement_data (
+    agreement_id integer,
+    tender_id integer,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text
+);
+
+CREATE TABLE article_classification (
+    classification_type_id integer,
+    classification_entry_id integer,
+    article_id integer
+);
+
+CREATE TABLE article_data (
+    article_id integer,
+    inherited_from integer,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text
+);
+
+CREATE TABLE default_offered_article (
+    offered_article_id integer,
+    article_id integer
+);
+
+CREATE TABLE product (
+    id serial PRIMARY KEY,
+    no text,
+    name text,
+    model text,
+    fabricate text,
+    article_id integer,
+    supplier_id integer,
+    manufacturer_id integer,
+    comment text,
+    price numeric,
+    tender_id integer,
+    currency text,
+    product_permission integer,
+    alternative_no text,
+    responsibility integer
+);
+
+CREATE TABLE article_file_relations (
+    article_id integer,
+    fileid integer,
+    classification_id integer
+);
+
+CREATE TABLE article_file (
+    fileid serial PRIMARY KEY,
+    document_name text,
+    document_type text,
+    description text,
+    size bigint,
+    compressed_size bigint,
+    revision bigint,
+    uploaded timestamp,
+    uploaded_by text,
+    updated timestamp,
+    updated_by text
+);
+
+CREATE TABLE article_file_classification_map (
+    fileid integer,
+    classification_id integer
+);
+
+CREATE TABLE article_file_map (
+    fileid integer,
+    article_id integer
+);
+
+CREATE TABLE article_func_structure_name (
+    no integer,
+    name text
+);
+
+CREATE TABLE article_image (
+    article_id integer,
+    id serial PRIMARY KEY,
+    time timestamp,
+    username text,
+    note text,
+    position integer
+);
+
+CREATE TABLE article_level_classification (
+    type_id integer,
+    level_id integer,
+    entry_id integer
+);
+
+CREATE TABLE article_func_structure (
+    level_id serial PRIMARY KEY,
+    no text,
+    name text,
+    description text,
+    parent integer,
+    view_type text,
+    responsibility text
+);
+
+CREATE TABLE article_func_structure_article_sub_category_map (
+    article_level_id integer,
+    sub_category_id integer
+);
+
+CREATE TABLE log_article (
+    article_id integer,
+    id integer PRIMARY KEY,
+    source text,
+    field text,
+    action text,
+    time timestamp,
+    old_value text,
+    new_value text,
+    note text,
+    change_list integer,
+    username text
+);
+
+CREATE TABLE article (
+    article_id serial PRIMARY KEY,
+    article_func_no text,
+    article_permission integer,
+    no text,
+    name text,
+    bim_id text,
+    price double precision,
+    price_date date,
+    price_comment text,
+    price_reference text,
+    bip boolean,
+    to_be_drawn boolean,
+    spesification_note text,
+    run_no text,
+    classification_number text,
+    responsibility text,
+    budget_group text,
+    created_by text,
+    nkkn_group integer,
+    parent_id integer,
+    tender_id integer,
+    level_id integer
+);
+
+CREATE TABLE article_view (
+    type text,
+    flag_no text,
+    group_no text,
+    group_element_no text
+);
+
+CREATE TABLE article_view_type (
+    type text
+);
+
+CREATE TABLE budget_group (
+    no text,
+    name text
+);
+
+CREATE TABLE classification_entry (
+    id serial PRIMARY KEY,
+    code text,
+    name text,
+    description text,
+    due_date timestamp,
+    parent_id integer,
+    type_id integer
+);
+
+CREATE TABLE classification_type (
+    id serial PRIMARY KEY,
+    name text,
+    is_number_giving boolean,
+    is_system_classification boolean,
+    is_type_classification boolean,
+    is_occurrence_classification boolean,
+    is_room_classification boolean,
+    is_offered_article_classification boolean,
+    is_status boolean,
+    is_sequential boolean,
+    has_due_date boolean
+);
+
+CREATE TABLE composite_attribute (
+    id serial PRIMARY KEY,
+    target_type text,
+    columns text[],
+    picture text,
+    name text,
+    displaygroup text,
+    tooltip text,
+    position integer,
+    show_in_pane boolean
+);
+
+CREATE TABLE currency (
+    name text,
+    note text,
+    rate integer
+);
+
+CREATE TABLE consignation_view (
+    individual_id integer,
+    occurrence_id integer,
+    comment text,
+    followup boolean,
+    followup_by text,
+    status text
+);
+
+CREATE TABLE consignation_equipment_status_option (
+    status text
+);
+
+CREATE TABLE equipment_list_category (
+    id serial PRIMARY KEY,
+    name text,
+    position integer,
+    equipment_list_type_id integer,
+    article_level_id integer
+);
+
+CREATE TABLE equipment_list_type (
+    id serial PRIMARY KEY,
+    name text,
+    position integer,
+    type text
+);
+
+CREATE TABLE excel_export_data_source (
+    id serial PRIMARY KEY,
+    name text,
+    filter text,
+    columns text[],
+    target_type text,
+    reference_data_source_id integer,
+    reference_column text,
+    is_attribute boolean,
+    position integer,
+    excel_export_page_id integer
+);
+
+CREATE TABLE excel_export_favorite (
+    id serial PRIMARY KEY,
+    export_id integer,
+    username text
+);
+
+CREATE TABLE excel_export_level (
+    id serial PRIMARY KEY,
+    name text,
+    parent integer,
+    description text
+);
+
+CREATE TABLE excel_export (
+    id serial PRIMARY KEY,
+    name text,
+    description text,
+    format text,
+    shared boolean,
+    level integer,
+    excel_export_level integer,
+    created_by text
+);
+
+CREATE TABLE excel_export_page (
+    id serial PRIMARY KEY,
+    excel_export_id integer,
+    sheet_name text,
+    starting_row integer,
+    starting_column integer,
+    position integer
+);
+
+CREATE TABLE article_existing_equipment (
+    id serial PRIMARY KEY,
+    quantity_id text,
+    project_id text,
+    article_name text,
+    article_code text,
+    article_model text,
+    registration_no text,
+    different_spec_comment text,
+    comment text,
+    current_room text,
+    current_building text,
+    current_level_1 text,
+    current_level_2 text,
+    barcode text,
+    price text,
+    transfer_cost text,
+    upgrade_cost text,
+    value text,
+    purcase_date date,
+    supplier text,
+    manufacture text,
+    created timestamp
+);
+
+CREATE TABLE article_existing_equipment_status (
+    name text
+);
+
+CREATE TABLE existing_article_data (
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text
+);
+
+CREATE TABLE file_classification (
+    id serial PRIMARY KEY,
+    parent_id integer,
+    name text,
+    position integer
+);
+
+CREATE TABLE file (
+    fileid serial PRIMARY KEY,
+    document_name text,
+    document_type text,
+    description text,
+    size bigint,
+    compressed_size bigint,
+    revision bigint,
+    uploaded timestamp,
+    uploaded_by text,
+    updated timestamp,
+    updated_by text
+);
+
+CREATE TABLE file_classification_map (
+    fileid integer,
+    classification_id integer
+);
+
+CREATE TABLE filter_definition (
+    id serial PRIMARY KEY,
+    name text,
+    entity_type text,
+    definition text,
+    shared boolean,
+    created_by text
+);
+
+CREATE TABLE supplier_contact (
+    id serial PRIMARY KEY,
+    first_name text,
+    last_name text,
+    phone_cell text,
+    phone_work text,
+    fax text,
+    email text,
+    position text,
+    note text,
+    supplier_id integer
+);
+
+CREATE TABLE supplier (
+    supplier_id serial PRIMARY KEY,
+    name text,
+    address text,
+    address2 text,
+    phone_1 text,
+    phone_2 text,
+    fax_1 text,
+    fax_2 text,
+    email text,
+    homepage text,
+    organization_no text,
+    business_type text,
+    note text,
+    country text,
+    parent_id integer
+);
+
+CREATE TABLE function_program_data_project (
+    project_no text,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text
+);
+
+CREATE TABLE function_program_data_function_structure (
+    level_id text,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text
+);
+
+CREATE TABLE users (
+    username text,
+    email text,
+    first_name text,
+    last_name text
+);
+
+CREATE TABLE tdb_ifc_import_component_attribute_configuration (
+    id serial PRIMARY KEY,
+    ifc_attribute text,
+    tdb_attribute text,
+    type text,
+    comp_configuration integer
+);
+
+CREATE TABLE tdb_ifc_import_component_configuration (
+    id serial PRIMARY KEY,
+    ifc_classes text,
+    configuration integer
+);
+
+CREATE TABLE tdb_ifc_import_configuration (
+    id serial PRIMARY KEY,
+    name text,
+    domain text
+);
+
+CREATE TABLE article_individual (
+    individual_id serial PRIMARY KEY,
+    barcode text,
+    note text,
+    no text,
+    owner text,
+    alt_id text,
+    serial_no text
+);
+
+CREATE TABLE nkkn_group (
+    code text,
+    reference text,
+    name text,
+    description text
+);
+
+CREATE TABLE occurrence_classification (
+    classification_type_id integer,
+    occurrence_id integer
+);
+
+CREATE TABLE occurrence_copied_from (
+    occurrence_id integer,
+    from_version_id integer
+);
+
+CREATE TABLE occurrence_data (
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text
+);
+
+CREATE TABLE occurrence_file (
+    fileid serial PRIMARY KEY,
+    document_name text,
+    document_type text,
+    description text,
+    size bigint,
+    compressed_size bigint,
+    revision bigint,
+    uploaded timestamp,
+    uploaded_by text,
+    updated timestamp,
+    updated_by text
+);
+
+CREATE TABLE occurrence_file_classification_map (
+    fileid integer,
+    classification_id integer
+);
+
+CREATE TABLE occurrence_file_map (
+    fileid integer,
+    occurrence_id integer
+);
+
+CREATE TABLE occurrence_file_relations (
+    occurrence_id integer,
+    fileid integer,
+    classification_id integer
+);
+
+CREATE TABLE occurrence_guid (
+    ifc_guid text,
+    occurrence_id integer
+);
+
+CREATE TABLE occurrence_image (
+    occurrence_id integer,
+    id serial PRIMARY KEY,
+    time timestamp,
+    username text,
+    note text,
+    position integer
+);
+
+CREATE TABLE log_occurrence_view (
+    occurrence_id integer,
+    id integer PRIMARY KEY,
+    source text,
+    field text,
+    action text,
+    time timestamp,
+    old_value text,
+    new_value text,
+    note text,
+    change_list integer,
+    username text
+);
+
+CREATE TABLE occurrence (
+    occurrence_id serial PRIMARY KEY,
+    quantity_id integer,
+    quantity integer,
+    existing_quantity integer,
+    net_quantity integer,
+    real_existing_quantity integer,
+    tender_quantity integer,
+    tender_locked boolean,
+    tender_quantity_option integer,
+    agreement_quantity integer,
+    agreement_quantity_option integer,
+    ordered_quantity integer,
+    addition_order_quantity integer,
+    order_count integer,
+    individual_count integer,
+    consignation_count integer,
+    received_quantity integer,
+    comment text,
+    classification_number text,
+    run_no text,
+    occurrence_name text,
+    to_tender boolean,
+    source text,
+    category_id integer,
+    parent_occurrence_id integer,
+    equipment_list_type_id integer,
+    project_id text,
+    room_id integer,
+    article_id integer,
+    product_id integer,
+    occurrence_permission integer,
+    owner integer,
+    priority integer,
+    article_sub_category_id integer,
+    agreement_id integer,
+    order_id integer,
+    tender_id integer,
+    responsibility text
+);
+
+CREATE TABLE article_room_owner (
+    name integer
+);
+
+CREATE TABLE article_room_priority (
+    priority integer,
+    description text
+);
+
+CREATE TABLE offer (
+    tender_id integer,
+    supplier_id integer,
+    no integer,
+    recived timestamp,
+    offer_approved boolean,
+    offer_approved_comment text,
+    supplier_approved boolean,
+    supplier_approved_comment text,
+    evaluation text,
+    opening_sum text,
+    opening_comment text,
+    created timestamp,
+    last_changed timestamp,
+    created_by text,
+    last_changed_by text,
+    supplier_contact_id integer
+);
+
+CREATE TABLE order_data (
+    agreement_id integer,
+    order_id integer,
+    tender_id integer,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text
+);
+
+CREATE TABLE tender_order (
+    order_id serial PRIMARY KEY,
+    no text,
+    name text,
+    locked boolean,
+    consignation_comment text,
+    supplier_comment text,
+    delivery_date text,
+    confirmed_delivery_date text,
+    received_date text,
+    agreement_id integer
+);
+
+CREATE TABLE system (
+    id serial PRIMARY KEY,
+    number text,
+    run_no text,
+    name text,
+    base_occurrence_id integer,
+    description text,
+    guid text,
+    project_id text
+);
+
+CREATE TABLE primary_system (
+    system_id integer,
+    occurrence_id integer
+);
+
+CREATE TABLE offered_article_classification (
+    classification_type_id integer,
+    offered_article_id integer,
+    classification_entry_id integer
+);
+
+CREATE TABLE product_data (
+    product_id integer,
+    source integer,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text
+);
+
+CREATE TABLE offered_article_file (
+    fileid serial PRIMARY KEY,
+    document_name text,
+    document_type text,
+    description text,
+    size bigint,
+    compressed_size bigint,
+    revision bigint,
+    uploaded timestamp,
+    uploaded_by text,
+    updated timestamp,
+    updated_by text
+);
+
+CREATE TABLE offered_article_file_classification_map (
+    fileid integer,
+    classification_id integer
+);
+
+CREATE TABLE offered_article_file_map (
+    fileid integer,
+    offered_article_id integer
+);
+
+CREATE TABLE product_file_relations (
+    offered_article_id integer,
+    fileid integer,
+    classification_id integer
+);
+
+CREATE TABLE offered_article_image (
+    offered_article_id integer,
+    id serial PRIMARY KEY,
+    time timestamp,
+    username text,
+    note text,
+    position integer
+);
+
+CREATE TABLE project (
+    id text PRIMARY KEY,
+    name text,
+    constructor text,
+    planned_gross_area numeric,
+    project_gross_net_factor numeric,
+    room_level_gross_net_factor numeric,
+    project_designed_gross_area numeric
+);
+
+CREATE TABLE project_file (
+    fileid serial PRIMARY KEY,
+    document_name text,
+    document_type text,
+    description text,
+    size bigint,
+    compressed_size bigint,
+    revision bigint,
+    uploaded timestamp,
+    uploaded_by text,
+    updated timestamp,
+    updated_by text
+);
+
+CREATE TABLE project_file_classification_map (
+    fileid integer,
+    classification_id integer
+);
+
+CREATE TABLE project_file_map (
+    fileid integer,
+    project_id text
+);
+
+CREATE TABLE project_file_relations (
+    project_id text,
+    fileid integer,
+    classification_id integer
+);
+
+CREATE TABLE function_program_project_image (
+    project_no text,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    id serial PRIMARY KEY,
+    time timestamp,
+    username text,
+    note text,
+    position integer
+);
+
+CREATE TABLE log_project_view (
+    project_id text,
+    id integer PRIMARY KEY,
+    source text,
+    field text,
+    action text,
+    time timestamp,
+    old_value text,
+    new_value text,
+    note text,
+    change_list integer,
+    username text
+);
+
+CREATE TABLE rfp_values (
+    id integer PRIMARY KEY,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text,
+    source text,
+    has_std_data boolean,
+    std_text_data text,
+    std_numeric_data numeric,
+    std_logical_data boolean,
+    std_html_data text,
+    zone text,
+    zone_type text
+);
+
+CREATE TABLE rfp_view (
+    type text,
+    flag_no text,
+    group_no text,
+    group_element_no text
+);
+
+CREATE TABLE rfp_view_type (
+    type text,
+    default_type boolean,
+    user_view boolean
+);
+
+CREATE TABLE report_data (
+    id integer PRIMARY KEY,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text
+);
+
+CREATE TABLE report_favorite (
+    id serial PRIMARY KEY,
+    report_id integer,
+    username text
+);
+
+CREATE TABLE report_level (
+    level_id serial PRIMARY KEY,
+    name text,
+    parent integer,
+    description text,
+    built_in boolean
+);
+
+CREATE TABLE report (
+    report_id serial PRIMARY KEY,
+    name text,
+    description text,
+    module text,
+    flag_no text,
+    parent integer,
+    xsl_path text,
+    static_choices text,
+    created_at timestamp,
+    created_by text,
+    built_in boolean,
+    shared boolean,
+    xsl_template_filename text,
+    design_template_filename text
+);
+
+CREATE TABLE article_responsibility (
+    responsibility text,
+    name text
+);
+
+CREATE TABLE article_responsibility_file (
+    responsibility integer,
+    fileid serial PRIMARY KEY,
+    document_name text,
+    document_type text,
+    description text,
+    size bigint,
+    compressed_size bigint,
+    revision bigint,
+    uploaded timestamp,
+    uploaded_by text,
+    updated timestamp,
+    updated_by text
+);
+
+CREATE TABLE article_responsibility_file_classification_map (
+    fileid integer,
+    classification_id integer
+);
+
+CREATE TABLE responsibility_file_relations (
+    responsibility integer,
+    fileid integer,
+    classification_id integer
+);
+
+CREATE TABLE room_classification (
+    classification_type_id integer,
+    room_id integer,
+    classification_entry_id integer,
+    source text
+);
+
+CREATE TABLE room_description_field (
+    id integer PRIMARY KEY,
+    name text,
+    position integer,
+    read_only boolean
+);
+
+CREATE TABLE room_description (
+    room integer,
+    name text,
+    value text
+);
+
+CREATE TABLE room_drawing_name (
+    name text,
+    description text,
+    drawing_name text
+);
+
+CREATE TABLE room_equipment_type (
+    type integer,
+    standard_room_id integer,
+    room_id integer,
+    equipment_list_type_id integer,
+    created_by text
+);
+
+CREATE TABLE room_file (
+    fileid serial PRIMARY KEY,
+    document_name text,
+    document_type text,
+    description text,
+    size bigint,
+    compressed_size bigint,
+    revision bigint,
+    uploaded timestamp,
+    uploaded_by text,
+    updated timestamp,
+    updated_by text
+);
+
+CREATE TABLE room_file_classification_map (
+    fileid integer,
+    classification_id integer
+);
+
+CREATE TABLE room_file_map (
+    fileid integer,
+    room_id integer
+);
+
+CREATE TABLE room_file_relations (
+    room_id integer,
+    fileid integer,
+    classification_id integer
+);
+
+CREATE TABLE room_function_structure_name (
+    no integer,
+    project_id text,
+    name text
+);
+
+CREATE TABLE zone (
+    id serial PRIMARY KEY,
+    name text,
+    description text,
+    classification_reference text,
+    color text,
+    created timestamp,
+    planned_gross_net_factor numeric,
+    planned_gross_area numeric,
+    designed_gross_area numeric,
+    zone_type_id integer,
+    created_by text
+);
+
+CREATE TABLE rfp_zone_view (
+    type text,
+    flag_no text,
+    group_no text,
+    group_element_no text
+);
+
+CREATE TABLE zone_room_map (
+    room integer,
+    zone_type_id integer,
+    source text,
+    zone_id integer
+);
+
+CREATE TABLE zone_std_room_map (
+    room integer,
+    zone_type_id integer,
+    zone_id integer
+);
+
+CREATE TABLE zone_type (
+    id serial PRIMARY KEY,
+    name text,
+    description text,
+    classification_type text,
+    classification_url text,
+    created timestamp,
+    created_by text,
+    enable_areas text
+);
+
+CREATE TABLE room_image (
+    room_id integer,
+    id serial PRIMARY KEY,
+    time timestamp,
+    username text,
+    note text,
+    position integer
+);
+
+CREATE TABLE room_function_structure_file (
+    fileid serial PRIMARY KEY,
+    document_name text,
+    document_type text,
+    description text,
+    size bigint,
+    compressed_size bigint,
+    revision bigint,
+    uploaded timestamp,
+    uploaded_by text,
+    updated timestamp,
+    updated_by text
+);
+
+CREATE TABLE room_function_structure_file_classification_map (
+    fileid integer,
+    classification_id integer
+);
+
+CREATE TABLE room_function_structure_file_map (
+    fileid integer,
+    level_id integer
+);
+
+CREATE TABLE room_function_structure_file_relations (
+    level_id integer,
+    fileid integer,
+    classification_id integer
+);
+
+CREATE TABLE function_program_function_structure_image (
+    level_id integer,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    id serial PRIMARY KEY,
+    time timestamp,
+    username text,
+    note text,
+    position integer
+);
+
+CREATE TABLE log_room_function_structure_view (
+    level_id integer,
+    id integer PRIMARY KEY,
+    source text,
+    field text,
+    action text,
+    time timestamp,
+    old_value text,
+    new_value text,
+    note text,
+    change_list integer,
+    username text
+);
+
+CREATE TABLE room_function_structure (
+    id serial PRIMARY KEY,
+    project_id text,
+    no text,
+    name text,
+    color text,
+    parent integer,
+    gross_area double precision,
+    net_area double precision,
+    gross_net_factor numeric,
+    designed_gross_area double precision
+);
+
+CREATE TABLE log_room_view (
+    room_id integer,
+    id integer PRIMARY KEY,
+    source text,
+    field text,
+    action text,
+    time timestamp,
+    old_value text,
+    new_value text,
+    note text,
+    change_list integer,
+    username text
+);
+
+CREATE TABLE room (
+    id serial PRIMARY KEY,
+    room_func_no text,
+    arcitect_no text,
+    name text,
+    description text,
+    room_note text,
+    drawing_no text,
+    user_room_no text,
+    drawing_name text,
+    deleted boolean,
+    rfp_standard_room integer,
+    programmed_sqm numeric,
+    actual_sqm numeric,
+    treatment_circumference double precision,
+    treatment_height double precision,
+    level integer,
+    created timestamp,
+    created_by text
+);
+
+CREATE TABLE room_measurement_type (
+    id integer PRIMARY KEY,
+    name text,
+    position integer,
+    read_only boolean,
+    data_type text
+);
+
+CREATE TABLE room_measurement (
+    room_id integer,
+    type integer,
+    value numeric
+);
+
+CREATE TABLE room_name_description (
+    name text,
+    description text
+);
+
+CREATE TABLE room_name (
+    name text
+);
+
+CREATE TABLE log_standard_room_view (
+    standard_room_id integer,
+    id integer PRIMARY KEY,
+    source text,
+    field text,
+    action text,
+    time timestamp,
+    old_value text,
+    new_value text,
+    note text,
+    change_list integer,
+    username text
+);
+
+CREATE TABLE standard_room_classification (
+    classification_type_id integer,
+    standard_room_id integer,
+    classification_entry_id integer
+);
+
+CREATE TABLE standard_room_description_field (
+    id integer PRIMARY KEY,
+    name text,
+    position integer,
+    read_only boolean
+);
+
+CREATE TABLE standard_room_description (
+    room integer,
+    name text,
+    value text
+);
+
+CREATE TABLE standard_room_file (
+    fileid serial PRIMARY KEY,
+    document_name text,
+    document_type text,
+    description text,
+    size bigint,
+    compressed_size bigint,
+    revision bigint,
+    uploaded timestamp,
+    uploaded_by text,
+    updated timestamp,
+    updated_by text
+);
+
+CREATE TABLE standard_room_file_classification_map (
+    fileid integer,
+    classification_id integer
+);
+
+CREATE TABLE standard_room_file_map (
+    fileid integer,
+    room_id integer
+);
+
+CREATE TABLE standard_room_file_relations (
+    room_id integer,
+    fileid integer,
+    classification_id integer
+);
+
+CREATE TABLE standard_room_image (
+    room_id integer,
+    id serial PRIMARY KEY,
+    time timestamp,
+    username text,
+    note text,
+    position integer
+);
+
+CREATE TABLE standard_room (
+    id serial PRIMARY KEY,
+    room_func_no text,
+    name text,
+    description text,
+    room_note text,
+    programmed_sqm numeric,
+    template_type text,
+    equipment_list_type_id integer,
+    created timestamp,
+    created_by text
+);
+
+CREATE TABLE rfp_std_values (
+    room integer,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text
+);
+
+CREATE TABLE article_sub_category (
+    id serial PRIMARY KEY,
+    name text,
+    article_level_id integer
+);
+
+CREATE TABLE article_sub_article (
+    parent_id integer,
+    sub_id integer,
+    category_id integer,
+    quantity integer,
+    quantity_calculate boolean
+);
+
+CREATE TABLE system_classification (
+    classification_type_id integer,
+    system_id integer,
+    classification_entry_id integer
+);
+
+CREATE TABLE system_data (
+    system_id integer,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text
+);
+
+CREATE TABLE system_file_relations (
+    system_id integer,
+    fileid integer,
+    classification_id integer
+);
+
+CREATE TABLE system_file (
+    fileid serial PRIMARY KEY,
+    document_name text,
+    document_type text,
+    description text,
+    size bigint,
+    compressed_size bigint,
+    revision bigint,
+    uploaded timestamp,
+    uploaded_by text,
+    updated timestamp,
+    updated_by text
+);
+
+CREATE TABLE system_file_classification_map (
+    fileid integer,
+    classification_id integer
+);
+
+CREATE TABLE system_file_map (
+    fileid integer,
+    system_id integer
+);
+
+CREATE TABLE system_occurrence_map (
+    system_id integer,
+    occurrence_id integer
+);
+
+CREATE TABLE article_std_room_quantity (
+    room_id integer,
+    article_id integer,
+    quantity_id integer,
+    category_id integer,
+    quantity integer,
+    comment text,
+    table_name text,
+    occurrence_permission integer,
+    sub_id text,
+    equipment_list_type_id integer,
+    owner uuid,
+    priority uuid
+);
+
+CREATE TABLE tender_data (
+    tender_id integer,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text
+);
+
+CREATE TABLE article_tender_structure (
+    level_id serial PRIMARY KEY,
+    no text,
+    name text,
+    parent integer,
+    type text,
+    tender_demands text
+);
+
+CREATE TABLE tender (
+    tender_id serial PRIMARY KEY,
+    name text,
+    tender_no text,
+    locked boolean,
+    budget_price numeric,
+    budget_price_option numeric,
+    note text,
+    progress_comment text,
+    conclusion text,
+    created timestamp,
+    last_changed timestamp,
+    created_by text,
+    last_changed_by text,
+    tender_structure_id integer
+);
+
+CREATE TABLE offered_article_data (
+    offered_article_id integer,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text
+);
+
+CREATE VIEW purchase_occurrence_view AS SELECT * FROM occurrence;
+
+CREATE VIEW template_occurrence_view AS SELECT * FROM article_std_room_quantity;
+
+-- Closures of the parent links that the services' SQL reads (every ancestor with every descendant,
+-- a row's own id not included).
+CREATE VIEW room_function_structure_tree_helper AS
+WITH RECURSIVE t(parent_id, child_id) AS (
+    SELECT parent, id FROM room_function_structure WHERE parent IS NOT NULL
+    UNION SELECT t.parent_id, c.id FROM t JOIN room_function_structure c ON c.parent = t.child_id)
+SELECT parent_id, child_id FROM t;
+
+CREATE VIEW article_func_structure_tree_helper AS
+WITH RECURSIVE t(parent_id, child_id) AS (
+    SELECT parent, level_id FROM article_func_structure WHERE parent IS NOT NULL
+    UNION SELECT t.parent_id, c.level_id FROM t JOIN article_func_structure c ON c.parent = t.child_id)
+SELECT parent_id, child_id FROM t;
+
+CREATE VIEW classification_entry_tree_helper AS
+WITH RECURSIVE t(parent_id, child_id) AS (
+    SELECT parent_id, id FROM classification_entry WHERE parent_id IS NOT NULL
+    UNION SELECT t.parent_id, c.id FROM t JOIN classification_entry c ON c.parent_id = t.child_id)
+SELECT parent_id, child_id FROM t;
+
+CREATE VIEW file_classification_tree_helper AS
+WITH RECURSIVE t(parent_id, child_id) AS (
+    SELECT parent_id, id FROM file_classification WHERE parent_id IS NOT NULL
+    UNION SELECT t.parent_id, c.id FROM t JOIN file_classification c ON c.parent_id = t.child_id)
+SELECT parent_id, child_id FROM t;
+
+CREATE VIEW article_children AS
+WITH RECURSIVE t(parent_id, child_id) AS (
+    SELECT parent_id, sub_id FROM article_sub_article
+    UNION SELECT t.parent_id, s.sub_id FROM t JOIN article_sub_article s ON s.parent_id = t.child_id)
+SELECT parent_id, child_id FROM t;
