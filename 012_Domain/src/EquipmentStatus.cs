@@ -9,9 +9,12 @@ namespace Domain
         NotCreated = 0,
         NotSet = NotCreated,
         Unique = 1,
+        CreatedUnique = Unique,
         FromTemplate = 2,
         StandardFromTemplate = FromTemplate,
         Standard = FromTemplate,
-        Derived = 3
+        CreatedStandard = FromTemplate,
+        Derived = 3,
+        CreatedDerivedFromStandards = Derived
     }
 }
