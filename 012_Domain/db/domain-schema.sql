@@ -1417,3 +1417,32 @@ WITH RECURSIVE t(parent_id, child_id) AS (
     SELECT parent_id, sub_id FROM article_sub_article
     UNION SELECT t.parent_id, s.sub_id FROM t JOIN article_sub_article s ON s.parent_id = t.child_id)
 SELECT parent_id, child_id FROM t;
+
+-- The layouts of the dynamic forms, one set per area (flags are the tabs), as the IDynCacheSettings
+-- queries and DynamicCacheBuilder read them.
+DO $$
+DECLARE p text;
+BEGIN
+    FOREACH p IN ARRAY ARRAY['article', 'function_program', 'purchase', 'report', 'rfp', 'room_surface_treatment', 'system', 'tdb'] LOOP
+        EXECUTE format('CREATE TABLE %I (flag_no text, name text, flag_position integer, flag_template text, placement text)', p || '_flag');
+        EXECUTE format('CREATE TABLE %I (flag_no text, group_no text, frame text, group_help_text text, group_label text, pos_column integer, pos_row integer, group_template text)', p || '_group');
+        EXECUTE format('CREATE TABLE %I (flag_no text, group_no text, group_element_no text, group_element_help_text text, group_element_label text, group_element_position integer, group_element_template text, label_owner_alignment integer, element_type text)', p || '_group_element');
+        EXECUTE format('CREATE TABLE %I (flag_no text, group_no text, group_element_no text, field_no text, description text, type text, default_num integer, default_logic boolean, default_char text, data_enum text[], disabled_by text[], gui_num integer, gui_logic boolean, gui_char text, is_gui boolean, field_label text, field_position integer, field_label_show integer, read_only boolean, calculate_func oid, calculate_field text, ifc_propertyset_name text, ifc_property_name text, width integer, height integer, owner_alignment integer, guid text, data_type integer)', p || '_field');
+    END LOOP;
+END $$;
+
+-- The tabs a user may see: a user with rows in a flag map sees only those tabs (as User reads it).
+CREATE TABLE user_article_flag_map (username text, flag_no text);
+CREATE TABLE user_rfp_flag_map (username text, flag_no text);
+
+CREATE FUNCTION can_access_this_article_flag(flag text) RETURNS boolean LANGUAGE sql STABLE AS $$
+    SELECT NOT EXISTS (SELECT 1 FROM user_article_flag_map WHERE username = current_user)
+        OR EXISTS (SELECT 1 FROM user_article_flag_map WHERE username = current_user AND flag_no = flag) $$;
+
+CREATE FUNCTION can_access_this_rfp_flag(flag text) RETURNS boolean LANGUAGE sql STABLE AS $$
+    SELECT NOT EXISTS (SELECT 1 FROM user_rfp_flag_map WHERE username = current_user)
+        OR EXISTS (SELECT 1 FROM user_rfp_flag_map WHERE username = current_user AND flag_no = flag) $$;
+
+-- Room surface treatment tabs have no per-user map.
+CREATE FUNCTION can_access_this_room_surface_treatment_flag(flag text) RETURNS boolean LANGUAGE sql STABLE AS $$
+    SELECT true $$;

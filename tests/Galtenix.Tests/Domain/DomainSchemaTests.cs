@@ -1,16 +1,70 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using Domain.DynGui;
 using Npgsql;
 using Xunit;
 
 namespace Galtenix.Tests.Domain
 {
-    // Job L4: the domain schema that ships in 012_Domain/db loads into PostgreSQL, with the read
-    // views and tree closures the services' SQL joins.
+    // Job L4 (and the form layouts behind D6/D9): the domain schema that ships in 012_Domain/db loads
+    // into PostgreSQL, with the read views, tree closures and form layout tables the code queries.
     public class DomainSchemaTests
     {
         [Fact]
         public void Schema_loads_and_the_room_level_closure_holds_every_descendant()
+        {
+            WithSchema(connection =>
+            {
+                Execute(connection,
+                    "INSERT INTO room_function_structure (id, project_id, parent, name) VALUES (1, 'p', NULL, 'A'), (2, 'p', 1, 'B'), (3, 'p', 2, 'C');" +
+                    "INSERT INTO occurrence (occurrence_id, quantity) VALUES (7, 2);");
+
+                Assert.Equal(2L, Scalar(connection, "SELECT count(*) FROM room_function_structure_tree_helper WHERE parent_id = 1"));
+                Assert.Equal(0L, Scalar(connection, "SELECT count(*) FROM room_function_structure_tree_helper WHERE parent_id = 3"));
+                Assert.Equal(2, Scalar(connection, "SELECT quantity FROM purchase_occurrence_view WHERE occurrence_id = 7"));
+            });
+        }
+
+        [Fact]
+        public void Every_form_layout_query_runs_on_the_schema()
+        {
+            var settings = typeof(IDynCacheSettings).Assembly.GetTypes()
+                .Where(t => typeof(IDynCacheSettings).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface)
+                .Select(t => (IDynCacheSettings)Activator.CreateInstance(t))
+                .ToList();
+            Assert.NotEmpty(settings);
+
+            WithSchema(connection =>
+            {
+                foreach (var s in settings)
+                {
+                    foreach (var query in new[] { s.FlagQuery, s.GroupQuery, s.GroupElementQuery, s.FieldQuery })
+                    {
+                        Execute(connection, query);
+                    }
+                }
+            });
+        }
+
+        [Fact]
+        public void Room_data_sheet_tabs_are_limited_to_the_users_flag_map()
+        {
+            WithSchema(connection =>
+            {
+                Execute(connection, "INSERT INTO rfp_flag (flag_no, name) VALUES ('10', 'General'), ('20', 'Technical');");
+                var query = new RDSCacheSettings().FlagQuery;
+
+                Assert.Equal(new[] { true, true }, Column<bool>(connection, query, "enable"));
+
+                Execute(connection, "INSERT INTO user_rfp_flag_map (username, flag_no) VALUES (current_user, '20'), ('other', '10');");
+
+                Assert.Equal(new[] { false, true }, Column<bool>(connection, query, "enable"));
+            });
+        }
+
+        private static void WithSchema(Action<NpgsqlConnection> test)
         {
             var connectionString = Environment.GetEnvironmentVariable("GALTENIX_TEST_PG")
                 ?? throw new InvalidOperationException("GALTENIX_TEST_PG is not set (see .ci/run)");
@@ -22,13 +76,7 @@ namespace Galtenix.Tests.Domain
                 try
                 {
                     Execute(connection, File.ReadAllText(FindSchemaFile()));
-                    Execute(connection,
-                        "INSERT INTO room_function_structure (id, project_id, parent, name) VALUES (1, 'p', NULL, 'A'), (2, 'p', 1, 'B'), (3, 'p', 2, 'C');" +
-                        "INSERT INTO occurrence (occurrence_id, quantity) VALUES (7, 2);");
-
-                    Assert.Equal(2L, Scalar(connection, "SELECT count(*) FROM room_function_structure_tree_helper WHERE parent_id = 1"));
-                    Assert.Equal(0L, Scalar(connection, "SELECT count(*) FROM room_function_structure_tree_helper WHERE parent_id = 3"));
-                    Assert.Equal(2, Scalar(connection, "SELECT quantity FROM purchase_occurrence_view WHERE occurrence_id = 7"));
+                    test(connection);
                 }
                 finally
                 {
@@ -65,6 +113,21 @@ namespace Galtenix.Tests.Domain
             {
                 return command.ExecuteScalar();
             }
+        }
+
+        private static List<T> Column<T>(NpgsqlConnection connection, string sql, string column)
+        {
+            var result = new List<T>();
+            using (var command = new NpgsqlCommand(sql, connection))
+            using (var reader = command.ExecuteReader())
+            {
+                while (reader.Read())
+                {
+                    result.Add((T)reader[column]);
+                }
+            }
+
+            return result;
         }
     }
 }
