@@ -1,6 +1,8 @@
+using System;
 using System.Globalization;
 using System.Threading;
 using Domain;
+using Domain.Services.FilterConditions;
 using Domain.Services.Filter.Serialization;
 using Xunit;
 
@@ -36,6 +38,43 @@ namespace Galtenix.Tests.Domain
         public void Equipment_list_status_columns_are_named_by_list_id()
         {
             Assert.Equal("equipment_status_short_3", EquipmentListStatusShortHelper.FormatStringId(3));
+        }
+
+        // The list filter pane: one active condition per attribute id, ids compared without case.
+        [Fact]
+        public void FilterConditionManager_keeps_one_condition_per_attribute_id()
+        {
+            var manager = new FilterConditionManager();
+            var first = new NumberCondition("room_no");
+            var second = new NumberCondition("ROOM_NO");
+
+            manager.AddFilter(first, 1);
+            manager.AddFilter(second, 2);
+            Assert.Same(second, Assert.Single(manager.ActiveFilters.Values));
+            Assert.Equal(2, second.Value);
+
+            // A value the condition rejects leaves the active set as it was.
+            Assert.Throws<InvalidCastException>(() => manager.AddFilter(new NumberCondition("area"), "large"));
+            Assert.False(manager.ActiveFilters.ContainsKey("area"));
+
+            manager.ClearFilter(first);
+            Assert.Empty(manager.ActiveFilters);
+        }
+
+        private sealed class NumberCondition : FilterCondition
+        {
+            public NumberCondition(string stringId) : base(stringId, stringId, typeof(int))
+            {
+            }
+
+            public int Value { get; private set; }
+
+            public override FilterConditionOperator Operator => FilterConditionOperator.Equals;
+
+            public override void SetValue(object value)
+            {
+                Value = (int)value;
+            }
         }
     }
 }
