@@ -9,7 +9,9 @@ namespace Domain
         Write = 1,
         Editor = Write,
         Limited = 2,
+        LimitedWrite = Limited,
         Read = 3,
-        None = 4
+        None = 4,
+        Undefined = None
     }
 }

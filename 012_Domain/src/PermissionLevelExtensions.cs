@@ -5,30 +5,30 @@ using Domain;
 namespace Domain
 {
 	/// <summary>
-	/// Lower enum values mean more rights: None sits below Write, then LimitedWrite, then Read,
+	/// Lower enum values mean more rights: Error (unset) sits below Write, then LimitedWrite, then Read,
 	/// then Undefined. The checks compare ordinals, so that enum order must hold.
 	/// </summary>
 	public static class PermissionLevelExtensions
 	{
 		public static bool HasWritePermission(this PermissionLevel rights)
 		{
-			return rights > PermissionLevel.None && rights <= PermissionLevel.Write;
+			return rights > PermissionLevel.Error && rights <= PermissionLevel.Write;
 		}
 
 		public static bool HasLimitedPermission(this PermissionLevel rights)
 		{
-			return rights > PermissionLevel.None && rights <= PermissionLevel.LimitedWrite;
+			return rights > PermissionLevel.Error && rights <= PermissionLevel.LimitedWrite;
 		}
 
 		public static bool HasReadPermission(this PermissionLevel rights)
 		{
-			return rights > PermissionLevel.None && rights <= PermissionLevel.Read;
+			return rights > PermissionLevel.Error && rights <= PermissionLevel.Read;
 		}
 
 		public static bool HasNoPermission(this PermissionLevel rights)
 		{
-			// Values outside the open range between None and Undefined count as no permission.
-			return rights <= PermissionLevel.None || rights >= PermissionLevel.Undefined;
+			// Values outside the open range between Error and Undefined count as no permission.
+			return rights <= PermissionLevel.Error || rights >= PermissionLevel.Undefined;
 		}
 
 		public static bool IsReadOnly(this PermissionLevel rights)
@@ -43,7 +43,7 @@ namespace Domain
 		/// </summary>
 		public static bool HasAtLeast(this PermissionLevel rights, PermissionLevel minLevel)
 		{
-			return rights > PermissionLevel.None && rights <= minLevel;
+			return rights > PermissionLevel.Error && rights <= minLevel;
 		}
 
 		/// <summary>

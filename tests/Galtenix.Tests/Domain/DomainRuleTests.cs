@@ -40,6 +40,43 @@ namespace Galtenix.Tests.Domain
             Assert.Equal("equipment_status_short_3", EquipmentListStatusShortHelper.FormatStringId(3));
         }
 
+        // The rights checks behind every command and read-only rule: lower levels grant more.
+        [Fact]
+        public void Permission_levels_grant_write_limited_and_read_rights_in_order()
+        {
+            Assert.True(PermissionLevel.Write.HasWritePermission());
+            Assert.False(PermissionLevel.Limited.HasWritePermission());
+            Assert.True(PermissionLevel.Limited.HasLimitedPermission());
+            Assert.False(PermissionLevel.Read.HasLimitedPermission());
+            Assert.True(PermissionLevel.Read.HasReadPermission());
+            Assert.True(PermissionLevel.Write.HasAtLeast(PermissionLevel.Limited));
+            Assert.False(PermissionLevel.Read.HasAtLeast(PermissionLevel.Limited));
+        }
+
+        [Fact]
+        public void No_rights_and_unset_levels_grant_nothing()
+        {
+            foreach (var level in new[] { PermissionLevel.None, PermissionLevel.Error })
+            {
+                Assert.False(level.HasReadPermission());
+                Assert.False(level.HasAtLeast(PermissionLevel.Read));
+                Assert.True(level.HasNoPermission());
+            }
+
+            Assert.True(PermissionLevel.None.IsReadOnly());
+            Assert.True(PermissionLevel.Read.IsReadOnly());
+            Assert.False(PermissionLevel.Limited.IsReadOnly());
+        }
+
+        [Fact]
+        public void Stored_rights_become_levels_unset_takes_the_default_and_unknown_means_none()
+        {
+            Assert.Equal(PermissionLevel.Limited, PermissionLevelExtensions.ToPermissionLevel(2));
+            Assert.Equal(PermissionLevel.Read, PermissionLevelExtensions.ToPermissionLevel(0, PermissionLevel.Read));
+            Assert.Equal(PermissionLevel.None, PermissionLevelExtensions.ToPermissionLevel(0));
+            Assert.Equal(PermissionLevel.None, PermissionLevelExtensions.ToPermissionLevel(9));
+        }
+
         // The list filter pane: one active condition per attribute id, ids compared without case.
         [Fact]
         public void FilterConditionManager_keeps_one_condition_per_attribute_id()
