@@ -1446,3 +1446,23 @@ CREATE FUNCTION can_access_this_rfp_flag(flag text) RETURNS boolean LANGUAGE sql
 -- Room surface treatment tabs have no per-user map.
 CREATE FUNCTION can_access_this_room_surface_treatment_flag(flag text) RETURNS boolean LANGUAGE sql STABLE AS $$
     SELECT true $$;
+
+-- Room level numbers and depth, as RoomLevelMapper selects them: the full number joins the numbers
+-- from the root down with "." (as the room import builds it), a root level has depth 1 (the depth
+-- names room_function_structure_name.no).
+CREATE FUNCTION full_room_level_no(level_id integer) RETURNS text LANGUAGE sql STABLE AS $$
+    WITH RECURSIVE up(id, parent, no, depth) AS (
+        SELECT id, parent, no, 0 FROM room_function_structure WHERE id = level_id
+        UNION ALL SELECT r.id, r.parent, r.no, up.depth + 1 FROM up JOIN room_function_structure r ON r.id = up.parent)
+    SELECT string_agg(no, '.' ORDER BY depth DESC) FROM up $$;
+
+CREATE FUNCTION full_room_level_no_and_name(level_id integer) RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT full_room_level_no(id) || ' ' || name FROM room_function_structure WHERE id = level_id $$;
+
+CREATE FUNCTION room_level_depth(level_id integer) RETURNS integer LANGUAGE sql STABLE AS $$
+    SELECT 1 + count(*)::integer FROM room_function_structure_tree_helper WHERE child_id = level_id $$;
+
+-- The status text of one equipment list in one room (room_equipment_type.type 1, 2, 3 or no row).
+CREATE FUNCTION room_equipment_type(room integer, list integer) RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT COALESCE((SELECT CASE type WHEN 1 THEN 'Unique' WHEN 2 THEN 'From template' WHEN 3 THEN 'Derived from template' END
+        FROM room_equipment_type WHERE room_id = room AND equipment_list_type_id = list), 'Not Created') $$;

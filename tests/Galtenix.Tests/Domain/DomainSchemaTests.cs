@@ -13,17 +13,20 @@ namespace Galtenix.Tests.Domain
     public class DomainSchemaTests
     {
         [Fact]
-        public void Schema_loads_and_the_room_level_closure_holds_every_descendant()
+        public void Schema_loads_with_the_room_level_closure_numbers_and_depths()
         {
             WithSchema(connection =>
             {
                 Execute(connection,
-                    "INSERT INTO room_function_structure (id, project_id, parent, name) VALUES (1, 'p', NULL, 'A'), (2, 'p', 1, 'B'), (3, 'p', 2, 'C');" +
+                    "INSERT INTO room_function_structure (id, project_id, parent, no, name) VALUES (1, 'p', NULL, '1', 'A'), (2, 'p', 1, '2', 'B'), (3, 'p', 2, '05', 'C');" +
                     "INSERT INTO occurrence (occurrence_id, quantity) VALUES (7, 2);");
 
                 Assert.Equal(2L, Scalar(connection, "SELECT count(*) FROM room_function_structure_tree_helper WHERE parent_id = 1"));
                 Assert.Equal(0L, Scalar(connection, "SELECT count(*) FROM room_function_structure_tree_helper WHERE parent_id = 3"));
                 Assert.Equal(2, Scalar(connection, "SELECT quantity FROM purchase_occurrence_view WHERE occurrence_id = 7"));
+                // The select attributes of RoomLevelMapper.
+                Assert.Equal("1.2.05 C", Scalar(connection, "SELECT full_room_level_no_and_name(3)"));
+                Assert.Equal(3, Scalar(connection, "SELECT room_level_depth(3)"));
             });
         }
 
