@@ -1,7 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
 namespace Domain.Services.DynGUI
 {
-    using System.Collections.Generic;
-    using System.Linq;
     using Domain.DynGui;
     using Infrastructure.Data;
     using Infrastructure.DynGUI;
@@ -116,6 +116,15 @@ namespace Domain.Services.DynGUI
         #endregion
 
         #region Public Methods and Operators
+
+        /// <summary>
+        /// A tab is marked when one of its fields holds a value a user changed (read from the
+        /// log); otherwise it has no mark.
+        /// </summary>
+        public override MarkType GetMarkTypeIfFlagHasAny(string flagNo)
+        {
+            return GetAsArray(flagNo).Any(data => data.MarkType == MarkType.Changed) ? MarkType.Changed : MarkType.None;
+        }
 
         public override bool HasAnyFieldDataChanged()
         {

@@ -1,14 +1,13 @@
+using System.Linq;
+using System.Collections.Generic;
 using Infrastructure.Data;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Filter;
 using Infrastructure.ORM.Persistence;
-using Infrastructure.Transactions;
 namespace Domain.Services.Rooms
 {
-    using System.Linq;
-    using System.Collections.Generic;
 
     /// <summary>
     /// Service for copying, deleting, saving and converting room templates between the standard,

@@ -1,0 +1,117 @@
+using System;
+using System.Globalization;
+using System.Threading;
+using Domain;
+using Domain.Services.FilterConditions;
+using Domain.Services.Filter.Serialization;
+using Xunit;
+
+namespace Galtenix.Tests.Domain
+{
+    // Job L4 (domain rules that need no database): saved filters and export sources name their
+    // target type, report values are written to the XSL documents.
+    public class DomainRuleTests
+    {
+        [Fact]
+        public void TargetTypeConverter_keeps_only_the_short_type_name()
+        {
+            Assert.Equal("Room", TargetTypeConverter.Convert("Domain.Room, Domain, Version=1.0.0.0"));
+            Assert.Equal("Room", TargetTypeConverter.Convert("Room"));
+        }
+
+        [Fact]
+        public void UnitValue_is_written_to_XSL_with_a_point_whatever_the_user_culture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("nb-NO");
+            try
+            {
+                Assert.Equal("12.5m2", new UnitValue(12.5, new UnitType("Square metre", "m2")).ToXslString());
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void Equipment_list_status_columns_are_named_by_list_id()
+        {
+            Assert.Equal("equipment_status_short_3", EquipmentListStatusShortHelper.FormatStringId(3));
+        }
+
+        // The rights checks behind every command and read-only rule: lower levels grant more.
+        [Fact]
+        public void Permission_levels_grant_write_limited_and_read_rights_in_order()
+        {
+            Assert.True(PermissionLevel.Write.HasWritePermission());
+            Assert.False(PermissionLevel.Limited.HasWritePermission());
+            Assert.True(PermissionLevel.Limited.HasLimitedPermission());
+            Assert.False(PermissionLevel.Read.HasLimitedPermission());
+            Assert.True(PermissionLevel.Read.HasReadPermission());
+            Assert.True(PermissionLevel.Write.HasAtLeast(PermissionLevel.Limited));
+            Assert.False(PermissionLevel.Read.HasAtLeast(PermissionLevel.Limited));
+        }
+
+        [Fact]
+        public void No_rights_and_unset_levels_grant_nothing()
+        {
+            foreach (var level in new[] { PermissionLevel.None, PermissionLevel.Error })
+            {
+                Assert.False(level.HasReadPermission());
+                Assert.False(level.HasAtLeast(PermissionLevel.Read));
+                Assert.True(level.HasNoPermission());
+            }
+
+            Assert.True(PermissionLevel.None.IsReadOnly());
+            Assert.True(PermissionLevel.Read.IsReadOnly());
+            Assert.False(PermissionLevel.Limited.IsReadOnly());
+        }
+
+        [Fact]
+        public void Stored_rights_become_levels_unset_takes_the_default_and_unknown_means_none()
+        {
+            Assert.Equal(PermissionLevel.Limited, PermissionLevelExtensions.ToPermissionLevel(2));
+            Assert.Equal(PermissionLevel.Read, PermissionLevelExtensions.ToPermissionLevel(0, PermissionLevel.Read));
+            Assert.Equal(PermissionLevel.None, PermissionLevelExtensions.ToPermissionLevel(0));
+            Assert.Equal(PermissionLevel.None, PermissionLevelExtensions.ToPermissionLevel(9));
+        }
+
+        // The list filter pane: one active condition per attribute id, ids compared without case.
+        [Fact]
+        public void FilterConditionManager_keeps_one_condition_per_attribute_id()
+        {
+            var manager = new FilterConditionManager();
+            var first = new NumberCondition("room_no");
+            var second = new NumberCondition("ROOM_NO");
+
+            manager.AddFilter(first, 1);
+            manager.AddFilter(second, 2);
+            Assert.Same(second, Assert.Single(manager.ActiveFilters.Values));
+            Assert.Equal(2, second.Value);
+
+            // A value the condition rejects leaves the active set as it was.
+            Assert.Throws<InvalidCastException>(() => manager.AddFilter(new NumberCondition("area"), "large"));
+            Assert.False(manager.ActiveFilters.ContainsKey("area"));
+
+            manager.ClearFilter(first);
+            Assert.Empty(manager.ActiveFilters);
+        }
+
+        private sealed class NumberCondition : FilterCondition
+        {
+            public NumberCondition(string stringId) : base(stringId, stringId, typeof(int))
+            {
+            }
+
+            public int Value { get; private set; }
+
+            public override FilterConditionOperator Operator => FilterConditionOperator.Equals;
+
+            public override void SetValue(object value)
+            {
+                Value = (int)value;
+            }
+        }
+    }
+}
