@@ -11,7 +11,7 @@ namespace Autodesk.Revit.DB {
         public double ProjectElevation { get { return Elevation; } }
     }
 
-    public class View : Element {
+    public partial class View : Element {
         public View(Document document) : base(document) { }
         public ViewType ViewType { get; set; }
         public bool IsTemplate { get; set; }
@@ -103,7 +103,7 @@ namespace Autodesk.Revit.DB {
         public System.Collections.IEnumerator GetEnumerator() { return items.GetEnumerator(); }
     }
 
-    public class Connector {
+    public partial class Connector {
         public MEPSystem MEPSystem { get; set; }
         public Element Owner { get; set; }
     }

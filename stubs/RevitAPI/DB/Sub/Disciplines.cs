@@ -48,6 +48,13 @@ namespace Autodesk.Revit.DB.Mechanical {
     }
 }
 
+namespace Autodesk.Revit.DB {
+    public class AreaFilter : ElementFilter {
+        public AreaFilter() : base(false) { }
+        protected override bool Passes(Element e) { return e is Area; }
+    }
+}
+
 namespace Autodesk.Revit.DB.Plumbing {
     public class PipingSystem : MEPSystem {
         public PipingSystem(Document document) : base(document) { Category = document.Settings.Categories.get_Item(BuiltInCategory.OST_PipingSystem); }
