@@ -11,7 +11,6 @@ namespace Autodesk.Revit.UI.Events {
     }
 
     public class IdlingEventArgs : RevitAPIEventArgs {
-        public void SetRaiseWithoutDelay() { }
     }
 
     public class ViewActivatedEventArgs : RevitAPIEventArgs {
@@ -52,7 +51,6 @@ namespace Autodesk.Revit.UI {
     public class DockablePaneProviderData {
         public FrameworkElement FrameworkElement { get; set; }
         public DockablePaneState InitialState { get; set; }
-        public bool VisibleByDefault { get; set; }
     }
 
     public interface IDockablePaneProvider {
@@ -62,7 +60,7 @@ namespace Autodesk.Revit.UI {
     /// <summary>A registered pane; showing and hiding only flips its state.</summary>
     public class DockablePane {
         private bool shown;
-        internal DockablePane(DockablePaneId id, string title, DockablePaneProviderData data) { Id = id; Title = title; Data = data; shown = data.VisibleByDefault; }
+        internal DockablePane(DockablePaneId id, string title, DockablePaneProviderData data) { Id = id; Title = title; Data = data; }
         public DockablePaneId Id { get; private set; }
         public string Title { get; private set; }
         internal DockablePaneProviderData Data { get; private set; }

@@ -58,9 +58,19 @@ namespace Autodesk.Revit.UI {
     }
 
     public class UIDocument {
-        public UIDocument(Document document) {
+        public UIDocument(Document document) : this(document, null) { }
+
+        public UIDocument(Document document, UIApplication application) {
             Document = document;
+            Application = application;
             Selection = new Autodesk.Revit.UI.Selection.Selection(document);
+        }
+
+        public UIApplication Application { get; private set; }
+
+        /// <summary>Placing asks the user to click in the view; here the user cancels, as with Esc.</summary>
+        public void PromptForFamilyInstancePlacement(FamilySymbol symbol) {
+            throw new Autodesk.Revit.Exceptions.OperationCanceledException("The placement was cancelled.");
         }
 
         public Document Document { get; private set; }
@@ -144,7 +154,6 @@ namespace Autodesk.Revit.UI {
         protected RibbonItemData(string name) { Name = name; }
         public string Name { get; private set; }
         public string ToolTip { get; set; }
-        public string LongDescription { get; set; }
         internal abstract RibbonItem Create();
     }
 
@@ -225,7 +234,6 @@ namespace Autodesk.Revit.UI {
 
     public class SplitButton : PulldownButton {
         internal SplitButton(string name) : base(name) { }
-        public PushButton CurrentButton { get; set; }
     }
 
     public enum TaskDialogResult {

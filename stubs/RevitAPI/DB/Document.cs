@@ -14,7 +14,7 @@ namespace Autodesk.Revit.DB {
             Application = application;
             Title = title;
             PathName = string.Empty;
-            ParameterBindings = new DefinitionBindingMap(this);
+            ParameterBindings = new BindingMap(this);
             Create = new Autodesk.Revit.Creation.Document(this);
             ProjectInformation = new ProjectInfo(this) { Category = Settings.Categories.get_Item(BuiltInCategory.OST_ProjectInformation) };
             Phases = new PhaseArray();
@@ -32,7 +32,7 @@ namespace Autodesk.Revit.DB {
         public bool IsModifiable { get { return OpenTransaction != null; } }
         public Settings Settings { get; } = new Settings();
         public ProjectInfo ProjectInformation { get; private set; }
-        public DefinitionBindingMap ParameterBindings { get; private set; }
+        public BindingMap ParameterBindings { get; private set; }
         public PhaseArray Phases { get; private set; }
         public View ActiveView { get; set; }
 
@@ -104,9 +104,6 @@ namespace Autodesk.Revit.DB {
         public ProjectInfo(Document document) : base(document) { }
         public string Number { get; set; }
         public string Address { get; set; }
-        public string ClientName { get; set; }
-        public string BuildingName { get; set; }
-        public string Author { get; set; }
         public string Status { get; set; }
     }
 

@@ -101,7 +101,7 @@ namespace Autodesk.Revit.DB {
         public Transform GetTotalTransform() { return Transform; }
     }
 
-    public class Category {
+    public partial class Category {
         private static readonly Dictionary<BuiltInCategory, Category> builtIns = new Dictionary<BuiltInCategory, Category>();
 
         public Category(ElementId id, string name) {
@@ -149,6 +149,9 @@ namespace Autodesk.Revit.DB {
     public class Categories : CategoryNameMap {
         private readonly Dictionary<BuiltInCategory, Category> builtIn = new Dictionary<BuiltInCategory, Category>();
 
+        [System.Runtime.CompilerServices.IndexerName("ItemAt")]
+        public Category this[BuiltInCategory category] { get { return get_Item(category); } }
+
         public Category get_Item(BuiltInCategory category) {
             if (!builtIn.TryGetValue(category, out var c)) {
                 string name = category.ToString().StartsWith("OST_") ? category.ToString().Substring(4) : category.ToString();
@@ -165,7 +168,6 @@ namespace Autodesk.Revit.DB {
         public int Size { get { return items.Count; } }
         public bool IsEmpty { get { return items.Count == 0; } }
         public bool Insert(Category category) { if (Contains(category)) return false; items.Add(category); return true; }
-        public bool Erase(Category category) { return items.Remove(category); }
         public bool Contains(Category category) { return items.Contains(category); }
         public System.Collections.IEnumerator GetEnumerator() { return items.GetEnumerator(); }
     }
@@ -190,7 +192,6 @@ namespace Autodesk.Revit.DB {
     public class LocationPoint : Location {
         public LocationPoint(XYZ point) { Point = point; }
         public XYZ Point { get; set; }
-        public double Rotation { get; set; }
     }
 
     public class LocationCurve : Location {

@@ -8,7 +8,6 @@ namespace Autodesk.Revit.DB {
     public class Level : Element {
         public Level(Document document) : base(document) { }
         public double Elevation { get; set; }
-        public double ProjectElevation { get { return Elevation; } }
     }
 
     public partial class View : Element {
@@ -23,11 +22,11 @@ namespace Autodesk.Revit.DB {
         public BoundingBoxXYZ CropBox { get; set; }
     }
 
-    public class ViewPlan : View {
+    public partial class ViewPlan : View {
         public ViewPlan(Document document) : base(document) { ViewType = ViewType.FloorPlan; }
     }
 
-    public class View3D : View {
+    public partial class View3D : View {
         public View3D(Document document) : base(document) { ViewType = ViewType.ThreeD; }
     }
 
@@ -36,7 +35,7 @@ namespace Autodesk.Revit.DB {
         public ViewFamily ViewFamily { get; set; }
     }
 
-    public class Family : Element {
+    public partial class Family : Element {
         public Family(Document document) : base(document) { }
         public Category FamilyCategory { get; set; }
         public FamilyPlacementType FamilyPlacementType { get; set; }
@@ -65,7 +64,7 @@ namespace Autodesk.Revit.DB {
         public void Activate() { IsActive = true; }
     }
 
-    public class FamilyInstance : Instance {
+    public partial class FamilyInstance : Instance {
         public FamilyInstance(Document document, FamilySymbol symbol) : base(document) {
             Symbol = symbol;
             if (symbol != null) {
@@ -112,7 +111,6 @@ namespace Autodesk.Revit.DB {
         protected SpatialElement(Document document) : base(document) { }
         public string Number { get; set; }
         public double Area { get; set; }
-        public double Perimeter { get; set; }
         public Level Level { get { return Document.GetElement(LevelId) as Level; } }
 
         public IList<IList<Autodesk.Revit.DB.BoundarySegment>> GetBoundarySegments(SpatialElementBoundaryOptions options) {
@@ -120,7 +118,7 @@ namespace Autodesk.Revit.DB {
         }
     }
 
-    public class BoundarySegment {
+    public partial class BoundarySegment {
     }
 
     public class SpatialElementBoundaryOptions {
@@ -131,7 +129,7 @@ namespace Autodesk.Revit.DB {
         public Area(Document document) : base(document) { Category = document.Settings.Categories.get_Item(BuiltInCategory.OST_Areas); }
     }
 
-    public class HostObject : Element {
+    public partial class HostObject : Element {
         public HostObject(Document document) : base(document) { }
     }
 
@@ -139,15 +137,15 @@ namespace Autodesk.Revit.DB {
         public HostObjAttributes(Document document) : base(document) { }
     }
 
-    public class Wall : HostObject {
+    public partial class Wall : HostObject {
         public Wall(Document document) : base(document) { }
     }
 
-    public class Floor : HostObject {
+    public partial class Floor : HostObject {
         public Floor(Document document) : base(document) { }
     }
 
-    public class Material : Element {
+    public partial class Material : Element {
         public Material(Document document) : base(document) { Category = document.Settings.Categories.get_Item(BuiltInCategory.OST_Materials); }
         public Color Color { get; set; }
     }
@@ -169,7 +167,7 @@ namespace Autodesk.Revit.DB {
         public Document GetLinkDocument() { return LinkDocument; }
     }
 
-    public class MEPSystem : Element {
+    public partial class MEPSystem : Element {
         public MEPSystem(Document document) : base(document) { }
         public ElementSet Elements { get; } = new ElementSet();
         public Element BaseEquipment { get; set; }

@@ -20,6 +20,12 @@ namespace Autodesk.Revit.DB.Events {
         public Document Document { get; private set; }
     }
 
+    public class DocumentSynchronizingWithCentralEventArgs : RevitAPIEventArgs {
+    }
+
+    public class DocumentSynchronizedWithCentralEventArgs : RevitAPIEventArgs {
+    }
+
     public class FailuresProcessingEventArgs : RevitAPIEventArgs {
         private readonly FailuresAccessor accessor;
         public FailuresProcessingEventArgs(FailuresAccessor accessor) { this.accessor = accessor; }

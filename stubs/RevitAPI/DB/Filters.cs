@@ -6,7 +6,9 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace Autodesk.Revit.DB {
-    public class FilteredElementCollector : IEnumerable<Element> {
+    public partial class FilteredElementCollector : IEnumerable<Element>, IDisposable {
+        public void Dispose() { }
+
         private readonly Document document;
         private readonly List<Func<Element, bool>> conditions = new List<Func<Element, bool>>();
 
@@ -35,8 +37,6 @@ namespace Autodesk.Revit.DB {
         public IList<Element> ToElements() { return this.ToList(); }
         public ICollection<ElementId> ToElementIds() { return this.Select(e => e.Id).ToList(); }
         public Element FirstElement() { return this.FirstOrDefault(); }
-        public ElementId FirstElementId() { return FirstElement()?.Id ?? ElementId.InvalidElementId; }
-        public int GetElementCount() { return this.Count(); }
 
         public IEnumerator<Element> GetEnumerator() {
             return document.Elements.Where(e => conditions.All(c => c(e))).OrderBy(e => e.Id.IntegerValue).GetEnumerator();
@@ -45,7 +45,9 @@ namespace Autodesk.Revit.DB {
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
-    public abstract class ElementFilter {
+    public abstract class ElementFilter : IDisposable {
+        public void Dispose() { }
+
         protected ElementFilter(bool inverted) { Inverted = inverted; }
         public bool Inverted { get; private set; }
         public bool PassesFilter(Element element) { return Passes(element) != Inverted; }
@@ -135,7 +137,9 @@ namespace Autodesk.Revit.DB {
 
     /// <summary>Reads one parameter, given by id, of an element. The type parameters give the
     /// element's type id.</summary>
-    public abstract class FilterableValueProvider {
+    public abstract class FilterableValueProvider : IDisposable {
+        public void Dispose() { }
+
         internal abstract object GetValue(Element e);
     }
 
@@ -158,11 +162,15 @@ namespace Autodesk.Revit.DB {
         }
     }
 
-    public abstract class FilterRule {
+    public abstract class FilterRule : IDisposable {
+        public void Dispose() { }
+
         internal abstract bool ElementPasses(Element e);
     }
 
-    public abstract class FilterStringRuleEvaluator {
+    public abstract class FilterStringRuleEvaluator : IDisposable {
+        public void Dispose() { }
+
         internal abstract bool Evaluate(string value, string ruleString, bool caseSensitive);
     }
 
@@ -172,7 +180,9 @@ namespace Autodesk.Revit.DB {
         }
     }
 
-    public abstract class FilterNumericRuleEvaluator {
+    public abstract class FilterNumericRuleEvaluator : IDisposable {
+        public void Dispose() { }
+
         internal abstract bool Evaluate(double value, double ruleValue, double epsilon);
     }
 

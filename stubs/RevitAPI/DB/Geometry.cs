@@ -6,7 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 namespace Autodesk.Revit.DB {
-    public class XYZ {
+    public partial class XYZ {
         public static readonly XYZ Zero = new XYZ(0, 0, 0);
         public static readonly XYZ BasisX = new XYZ(1, 0, 0);
         public static readonly XYZ BasisY = new XYZ(0, 1, 0);
@@ -22,9 +22,7 @@ namespace Autodesk.Revit.DB {
         public XYZ Add(XYZ o) { return new XYZ(X + o.X, Y + o.Y, Z + o.Z); }
         public XYZ Subtract(XYZ o) { return new XYZ(X - o.X, Y - o.Y, Z - o.Z); }
         public XYZ Multiply(double f) { return new XYZ(X * f, Y * f, Z * f); }
-        public double DistanceTo(XYZ o) { return Subtract(o).GetLength(); }
-        public double GetLength() { return Math.Sqrt(X * X + Y * Y + Z * Z); }
-        public bool IsAlmostEqualTo(XYZ o) { return DistanceTo(o) < 1e-9; }
+        internal double GetLength() { return Math.Sqrt(X * X + Y * Y + Z * Z); }
 
         public static XYZ operator +(XYZ a, XYZ b) { return a.Add(b); }
         public static XYZ operator -(XYZ a, XYZ b) { return a.Subtract(b); }
@@ -58,12 +56,6 @@ namespace Autodesk.Revit.DB {
         public XYZ BasisX { get; set; }
         public XYZ BasisY { get; set; }
         public XYZ BasisZ { get; set; }
-
-        public static Transform CreateTranslation(XYZ vector) {
-            var t = Identity;
-            t.Origin = vector;
-            return t;
-        }
 
         public static Transform CreateRotation(XYZ axis, double angle) {
             // Rotation about an axis through the origin (Rodrigues' formula).
@@ -106,7 +98,7 @@ namespace Autodesk.Revit.DB {
     public abstract class GeometryObject {
     }
 
-    public abstract class Curve : GeometryObject {
+    public abstract partial class Curve : GeometryObject {
         internal readonly XYZ[] Ends = new XYZ[2];
         public XYZ GetEndPoint(int index) { return Ends[index]; }
     }
@@ -141,8 +133,6 @@ namespace Autodesk.Revit.DB {
     }
 
     public class Options {
-        public bool ComputeReferences { get; set; }
-        public bool IncludeNonVisibleObjects { get; set; }
         public View View { get; set; }
     }
 }

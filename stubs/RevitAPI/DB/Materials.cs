@@ -61,7 +61,6 @@ namespace Autodesk.Revit.DB {
 
     public class GeometryInstance : GeometryObject {
         public GeometryElement GetSymbolGeometry() { return new GeometryElement(); }
-        public GeometryElement GetInstanceGeometry() { return new GeometryElement(); }
         public Element Symbol { get; set; }
     }
 

@@ -21,7 +21,7 @@ namespace Autodesk.Revit.DB {
         public static string GetLabelFor(DisplayUnitType unit) { return Label(unit.ToString(), "DUT_"); }
     }
 
-    public class DesignOption : Element {
+    public partial class DesignOption : Element {
         public DesignOption(Document document) : base(document) { }
         public bool IsPrimary { get; set; }
     }
@@ -36,6 +36,7 @@ namespace Autodesk.Revit.DB {
         Curve = 2,
         Reference = 4,
         EndSurface = 8,
+        Logical = 16,
     }
 
     public partial class Connector {

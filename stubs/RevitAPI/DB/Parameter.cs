@@ -7,7 +7,7 @@ using System.Globalization;
 using System.Linq;
 
 namespace Autodesk.Revit.DB {
-    public class Parameter {
+    public partial class Parameter {
         private object value;
 
         internal Parameter(Element element, Definition definition) {
@@ -89,7 +89,7 @@ namespace Autodesk.Revit.DB {
         public IEnumerator GetEnumerator() { return items.GetEnumerator(); }
     }
 
-    public abstract class Definition {
+    public abstract partial class Definition {
         private static int nextId = 1000000;
 
         protected Definition(string name, ParameterType parameterType) {
@@ -99,6 +99,7 @@ namespace Autodesk.Revit.DB {
         }
 
         public string Name { get; private set; }
+        public bool IsValidObject { get { return true; } }
         public ParameterType ParameterType { get; protected set; }
         public BuiltInParameterGroup ParameterGroup { get; set; } = BuiltInParameterGroup.PG_DATA;
         internal ElementId Id { get; private set; }
@@ -141,12 +142,10 @@ namespace Autodesk.Revit.DB {
     public class ExternalDefinition : Definition {
         internal ExternalDefinition(string name, ParameterType type, Guid guid, DefinitionGroup owner) : base(name, type) {
             GUID = guid;
-            OwnerGroup = owner;
             Visible = true;
         }
 
         public Guid GUID { get; private set; }
-        public DefinitionGroup OwnerGroup { get; private set; }
         public bool Visible { get; private set; }
         public string Description { get; set; }
     }
@@ -249,21 +248,23 @@ namespace Autodesk.Revit.DB {
         public object Current { get { return e.Current.Value; } }
     }
 
-    public abstract class BindingMap : IEnumerable {
+    public abstract class DefinitionBindingMap : IEnumerable {
         protected readonly Dictionary<Definition, Binding> items = new Dictionary<Definition, Binding>();
         public int Size { get { return items.Count; } }
         public bool IsEmpty { get { return items.Count == 0; } }
         public bool Contains(Definition key) { return items.ContainsKey(key); }
         public Binding get_Item(Definition key) { return items.TryGetValue(key, out var b) ? b : null; }
+        [System.Runtime.CompilerServices.IndexerName("ItemAt")]
+        public Binding this[Definition key] { get { return get_Item(key); } }
         public IEnumerator GetEnumerator() { return items.Values.GetEnumerator(); }
         public DefinitionBindingMapIterator ForwardIterator() { return new DefinitionBindingMapIterator(items); }
     }
 
     /// <summary>The parameter bindings of a document: binding a definition gives every element of
     /// the bound categories (instances, or types for a type binding) that parameter.</summary>
-    public class DefinitionBindingMap : BindingMap {
+    public class BindingMap : DefinitionBindingMap {
         private readonly Document document;
-        internal DefinitionBindingMap(Document document) { this.document = document; }
+        internal BindingMap(Document document) { this.document = document; }
 
         public bool Insert(Definition key, Binding item) {
             if (items.ContainsKey(key))

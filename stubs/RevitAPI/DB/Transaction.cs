@@ -52,7 +52,6 @@ namespace Autodesk.Revit.DB {
 
         public TransactionStatus GetStatus() { return status; }
         public bool HasStarted() { return status != TransactionStatus.Uninitialized; }
-        public bool HasEnded() { return status == TransactionStatus.Committed || status == TransactionStatus.RolledBack; }
 
         public FailureHandlingOptions GetFailureHandlingOptions() { return new FailureHandlingOptions(); }
         public void SetFailureHandlingOptions(FailureHandlingOptions options) { }
@@ -68,6 +67,6 @@ namespace Autodesk.Revit.DB {
         }
     }
 
-    public class FailureHandlingOptions {
+    public partial class FailureHandlingOptions {
     }
 }

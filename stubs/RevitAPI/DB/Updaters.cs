@@ -17,7 +17,6 @@ namespace Autodesk.Revit.DB {
         private AddInId AddInId { get; set; }
         private Guid Guid { get; set; }
         public Guid GetGUID() { return Guid; }
-        public AddInId GetAddInId() { return AddInId; }
         public override bool Equals(object obj) { return obj is UpdaterId u && u.Guid == Guid; }
         public override int GetHashCode() { return Guid.GetHashCode(); }
     }
@@ -62,22 +61,12 @@ namespace Autodesk.Revit.DB {
         public ICollection<ElementId> GetAddedElementIds() { return added.ToList(); }
         public ICollection<ElementId> GetDeletedElementIds() { return deleted.ToList(); }
         public ICollection<ElementId> GetModifiedElementIds() { return modified.ToList(); }
-
-        public bool IsChangeTriggered(ElementId id, ChangeType type) {
-            switch (type.What) {
-                case ChangeType.Kind.Addition: return added.Contains(id);
-                case ChangeType.Kind.Deletion: return deleted.Contains(id);
-                case ChangeType.Kind.Parameter: return changes.Any(c => c.Item1 == id && c.Item2 == type.ParameterId);
-                default: return added.Contains(id) || deleted.Contains(id) || modified.Contains(id);
-            }
-        }
     }
 
     public static class UpdaterRegistry {
         private class Registration {
             public IUpdater Updater;
             public Document Document;
-            public bool Enabled = true;
             public readonly List<Tuple<Document, ElementFilter, ChangeType>> Triggers = new List<Tuple<Document, ElementFilter, ChangeType>>();
         }
 
@@ -97,9 +86,6 @@ namespace Autodesk.Revit.DB {
             registrations.Add(new Registration { Updater = updater, Document = document });
         }
 
-        public static bool IsUpdaterRegistered(UpdaterId id) { return Find(id) != null; }
-        public static bool IsUpdaterRegistered(UpdaterId id, Document document) { return Find(id) != null; }
-
         public static void UnregisterUpdater(UpdaterId id) {
             var r = Find(id);
             if (r == null)
@@ -116,15 +102,11 @@ namespace Autodesk.Revit.DB {
             r.Triggers.Add(Tuple.Create(document, filter, change));
         }
 
-        public static void RemoveAllTriggers(UpdaterId id) { Find(id)?.Triggers.Clear(); }
-        public static void EnableUpdater(UpdaterId id) { var r = Find(id); if (r != null) r.Enabled = true; }
-        public static void DisableUpdater(UpdaterId id) { var r = Find(id); if (r != null) r.Enabled = false; }
-        public static bool IsUpdaterEnabled(UpdaterId id) { return Find(id)?.Enabled ?? false; }
 
         /// <summary>Runs the updaters whose triggers match the changes of a committing transaction.</summary>
         internal static void Run(Document document, Transaction t) {
             foreach (var r in registrations.ToList()) {
-                if (!r.Enabled || (r.Document != null && r.Document != document))
+                if (r.Document != null && r.Document != document)
                     continue;
                 var added = new List<ElementId>();
                 var deleted = new List<ElementId>();

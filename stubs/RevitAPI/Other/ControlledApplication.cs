@@ -18,6 +18,8 @@ namespace Autodesk.Revit.ApplicationServices {
         public event EventHandler<DocumentOpenedEventArgs> DocumentOpened;
         public event EventHandler<DocumentClosingEventArgs> DocumentClosing;
         public event EventHandler<FailuresProcessingEventArgs> FailuresProcessing;
+        public event EventHandler<DocumentSynchronizingWithCentralEventArgs> DocumentSynchronizingWithCentral;
+        public event EventHandler<DocumentSynchronizedWithCentralEventArgs> DocumentSynchronizedWithCentral;
 
         // The host's side: the stand-in's user (a test or example playing Revit) raises these.
         public void RaiseDocumentOpened(Document document) { DocumentOpened?.Invoke(Application, new DocumentOpenedEventArgs(document)); }

@@ -40,9 +40,7 @@ namespace Autodesk.Revit.ApplicationServices {
             throw new Autodesk.Revit.Exceptions.InvalidOperationException("The file " + path + " can't be opened.");
         }
 
-        public CategorySet NewCategorySet() { return new CategorySet(); }
-        public InstanceBinding NewInstanceBinding(CategorySet categories) { return new InstanceBinding(categories); }
-        public TypeBinding NewTypeBinding(CategorySet categories) { return new TypeBinding(categories); }
+        public Autodesk.Revit.Creation.Application Create { get; } = new Autodesk.Revit.Creation.Application();
     }
 
     public enum ProductType {
@@ -54,8 +52,8 @@ namespace Autodesk.Revit.ApplicationServices {
 }
 
 namespace Autodesk.Revit.DB {
-    public class DocumentSet : System.Collections.IEnumerable {
-        private readonly List<Document> items = new List<Document>();
+    public partial class DocumentSet : System.Collections.IEnumerable {
+        internal readonly List<Document> items = new List<Document>();
         public int Size { get { return items.Count; } }
         public bool IsEmpty { get { return items.Count == 0; } }
         public bool Insert(Document document) { if (items.Contains(document)) return false; items.Add(document); return true; }
@@ -64,6 +62,12 @@ namespace Autodesk.Revit.DB {
 }
 
 namespace Autodesk.Revit.Creation {
+    public class Application {
+        public CategorySet NewCategorySet() { return new CategorySet(); }
+        public InstanceBinding NewInstanceBinding(CategorySet categories) { return new InstanceBinding(categories); }
+        public TypeBinding NewTypeBinding(CategorySet categories) { return new TypeBinding(categories); }
+    }
+
     /// <summary>Creates elements in a document; each call needs an open transaction.</summary>
     public class Document {
         private readonly Autodesk.Revit.DB.Document document;

@@ -4,7 +4,7 @@
 using Autodesk.Revit.DB;
 
 namespace Autodesk.Revit.DB.Architecture {
-    public class Room : SpatialElement {
+    public partial class Room : SpatialElement {
         public Level UpperLimit { get; set; }
         public double BaseOffset { get; set; }
         public double LimitOffset { get; set; }
@@ -27,7 +27,7 @@ namespace Autodesk.Revit.DB.Architecture {
 }
 
 namespace Autodesk.Revit.DB.Mechanical {
-    public class Space : SpatialElement {
+    public partial class Space : SpatialElement {
         public Level UpperLimit { get; set; }
         public double BaseOffset { get; set; }
         public double LimitOffset { get; set; }
@@ -43,7 +43,7 @@ namespace Autodesk.Revit.DB.Mechanical {
         protected override bool Passes(Element e) { return e is Space; }
     }
 
-    public class MechanicalSystem : MEPSystem {
+    public partial class MechanicalSystem : MEPSystem {
         public MechanicalSystem(Document document) : base(document) { Category = document.Settings.Categories.get_Item(BuiltInCategory.OST_DuctSystem); }
     }
 }
@@ -56,13 +56,13 @@ namespace Autodesk.Revit.DB {
 }
 
 namespace Autodesk.Revit.DB.Plumbing {
-    public class PipingSystem : MEPSystem {
+    public partial class PipingSystem : MEPSystem {
         public PipingSystem(Document document) : base(document) { Category = document.Settings.Categories.get_Item(BuiltInCategory.OST_PipingSystem); }
     }
 }
 
 namespace Autodesk.Revit.DB.Electrical {
-    public class ElectricalSystem : MEPSystem {
+    public partial class ElectricalSystem : MEPSystem {
         public ElectricalSystem(Document document) : base(document) { Category = document.Settings.Categories.get_Item(BuiltInCategory.OST_ElectricalCircuit); }
         public string PanelName { get; set; }
         public string LoadName { get; set; }
