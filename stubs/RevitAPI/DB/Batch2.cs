@@ -344,3 +344,28 @@ namespace Autodesk.Revit.DB.Analysis {
         public void UpdateSpatialFieldPrimitive(int id, FieldDomainPointsByUV points, FieldValues values, int resultIndex) { }
     }
 }
+
+namespace Autodesk.Revit.DB {
+    public class AnnotationSymbol : FamilyInstance {
+        public AnnotationSymbol(Document document, FamilySymbol symbol) : base(document, symbol) { }
+    }
+
+    public class Panel : FamilyInstance {
+        public Panel(Document document, FamilySymbol symbol) : base(document, symbol) { }
+    }
+
+    public class Mullion : FamilyInstance {
+        public Mullion(Document document, FamilySymbol symbol) : base(document, symbol) { }
+    }
+}
+
+namespace Autodesk.Revit.DB.Electrical {
+    public class ElectricalEquipment : MEPModel { }
+    public class LightingDevice : MEPModel { }
+    public class LightingFixture : MEPModel { }
+}
+
+namespace Autodesk.Revit.DB.Mechanical {
+    public class MechanicalEquipment : MEPModel { }
+    public class MechanicalFitting : MEPModel { }
+}
