@@ -240,7 +240,6 @@ namespace Autodesk.Revit.UI {
         None = 0,
         Ok = 1,
         Cancel = 2,
-        Retry = 4,
         Yes = 6,
         No = 7,
         Close = 8,
@@ -257,7 +256,6 @@ namespace Autodesk.Revit.UI {
         Yes = 2,
         No = 4,
         Cancel = 8,
-        Retry = 16,
         Close = 32,
     }
 
@@ -272,7 +270,6 @@ namespace Autodesk.Revit.UI {
         TaskDialogIconNone,
         TaskDialogIconWarning,
         TaskDialogIconError,
-        TaskDialogIconInformation,
     }
 
     /// <summary>A task dialog. Nothing is shown here: each dialog is written to the console and
@@ -284,7 +281,6 @@ namespace Autodesk.Revit.UI {
         public string MainInstruction { get; set; }
         public string MainContent { get; set; }
         public string ExpandedContent { get; set; }
-        public string FooterText { get; set; }
         public string VerificationText { get; set; }
         public TaskDialogCommonButtons CommonButtons { get; set; }
         public TaskDialogResult DefaultButton { get; set; }
@@ -319,14 +315,5 @@ namespace Autodesk.Revit.UI.Selection {
 
         public ICollection<ElementId> GetElementIds() { return ids.ToList(); }
         public void SetElementIds(ICollection<ElementId> elementIds) { ids = elementIds.ToList(); }
-    }
-
-    public enum ObjectType {
-        Element,
-    }
-
-    public interface ISelectionFilter {
-        bool AllowElement(Element element);
-        bool AllowReference(Reference reference, XYZ position);
     }
 }

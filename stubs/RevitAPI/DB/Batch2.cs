@@ -10,7 +10,7 @@ namespace Autodesk.Revit.DB {
     public partial class XYZ {
         public XYZ Divide(double f) { return new XYZ(X / f, Y / f, Z / f); }
         public XYZ Normalize() { double l = GetLength(); return new XYZ(X / l, Y / l, Z / l); }
-        public double DotProduct(XYZ o) { return X * o.X + Y * o.Y + Z * o.Z; }
+        internal double DotProduct(XYZ o) { return X * o.X + Y * o.Y + Z * o.Z; }
 
         /// <summary>The angle (0 to 2 pi) from this vector to the other, both projected onto the
         /// plane of the normal, counter-clockwise about the normal.</summary>
@@ -291,7 +291,6 @@ namespace Autodesk.Revit.DB.Electrical {
     public enum CircuitType {
         Circuit,
         Space,
-        Spare,
     }
 
     public partial class ElectricalSystem {

@@ -123,6 +123,5 @@ namespace Autodesk.Revit.DB {
     public class Reference {
         public Reference(Element element) { ElementId = element.Id; }
         public ElementId ElementId { get; private set; }
-        public ElementId LinkedElementId { get; set; } = ElementId.InvalidElementId;
     }
 }

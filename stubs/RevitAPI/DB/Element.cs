@@ -24,7 +24,6 @@ namespace Autodesk.Revit.DB {
         public ElementId LevelId { get; set; } = ElementId.InvalidElementId;
         public Location Location { get; set; }
         public ElementId CreatedPhaseId { get; set; } = ElementId.InvalidElementId;
-        public ElementId DemolishedPhaseId { get; set; } = ElementId.InvalidElementId;
         public ElementId TypeId { get; set; } = ElementId.InvalidElementId;
         public bool IsValidObject { get { return Document != null && Document.Contains(this); } }
         public BoundingBoxXYZ BoundingBox { get; set; }
@@ -98,7 +97,6 @@ namespace Autodesk.Revit.DB {
         public Instance(Document document) : base(document) { }
         public Transform Transform { get; set; } = Transform.Identity;
         public Transform GetTransform() { return Transform; }
-        public Transform GetTotalTransform() { return Transform; }
     }
 
     public partial class Category {
@@ -132,7 +130,6 @@ namespace Autodesk.Revit.DB {
 
     public enum CategoryType {
         Model,
-        Annotation,
     }
 
     public class CategoryNameMap : System.Collections.IEnumerable {

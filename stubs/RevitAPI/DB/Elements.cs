@@ -47,7 +47,6 @@ namespace Autodesk.Revit.DB {
 
     public enum FamilyPlacementType {
         OneLevelBased,
-        WorkPlaneBased,
         Invalid,
     }
 
@@ -158,13 +157,9 @@ namespace Autodesk.Revit.DB {
     }
 
     public class RevitLinkInstance : Instance {
-        public RevitLinkInstance(Document document, Document linked) : base(document) {
-            LinkDocument = linked;
+        public RevitLinkInstance(Document document) : base(document) {
             Category = document.Settings.Categories.get_Item(BuiltInCategory.OST_RvtLinks);
         }
-
-        private Document LinkDocument { get; set; }
-        public Document GetLinkDocument() { return LinkDocument; }
     }
 
     public partial class MEPSystem : Element {

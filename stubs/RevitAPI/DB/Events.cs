@@ -6,7 +6,6 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB.Events {
     public class RevitAPIEventArgs : EventArgs {
-        public bool Cancellable { get; protected set; }
         public bool IsCancelled() { return false; }
     }
 

@@ -6,9 +6,8 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB {
     public class FamilyParameter {
-        internal FamilyParameter(Definition definition, bool isInstance) { Definition = definition; IsInstance = isInstance; }
+        internal FamilyParameter(Definition definition) { Definition = definition; }
         public Definition Definition { get; private set; }
-        public bool IsInstance { get; private set; }
         public StorageType StorageType { get { return Definition.StorageType; } }
     }
 
@@ -52,7 +51,7 @@ namespace Autodesk.Revit.DB {
 
         public FamilyParameter AddParameter(ExternalDefinition definition, BuiltInParameterGroup group, bool isInstance) {
             definition.ParameterGroup = group;
-            var p = new FamilyParameter(definition, isInstance);
+            var p = new FamilyParameter(definition);
             parameters.Add(p);
             return p;
         }

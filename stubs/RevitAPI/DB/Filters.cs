@@ -26,7 +26,6 @@ namespace Autodesk.Revit.DB {
         private FilteredElementCollector With(Func<Element, bool> condition) { conditions.Add(condition); return this; }
 
         public FilteredElementCollector OfClass(Type type) { return With(type.IsInstanceOfType); }
-        public FilteredElementCollector OfCategory(BuiltInCategory category) { return OfCategoryId(new ElementId(category)); }
         public FilteredElementCollector OfCategoryId(ElementId id) { return With(e => e.Category != null && e.Category.Id == id); }
         public FilteredElementCollector WhereElementIsElementType() { return With(e => e is ElementType); }
         public FilteredElementCollector WhereElementIsNotElementType() { return With(e => !(e is ElementType)); }
@@ -49,7 +48,7 @@ namespace Autodesk.Revit.DB {
         public void Dispose() { }
 
         protected ElementFilter(bool inverted) { Inverted = inverted; }
-        public bool Inverted { get; private set; }
+        private bool Inverted { get; set; }
         public bool PassesFilter(Element element) { return Passes(element) != Inverted; }
         public bool PassesFilter(Document document, ElementId id) { return PassesFilter(document.GetElement(id)); }
         protected abstract bool Passes(Element element);

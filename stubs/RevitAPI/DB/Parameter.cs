@@ -212,12 +212,10 @@ namespace Autodesk.Revit.DB {
 
     /// <summary>A shared parameter file, kept in memory for the session.</summary>
     public class DefinitionFile {
-        internal DefinitionFile(string filename) {
-            Filename = filename;
+        internal DefinitionFile() {
             Groups = new DefinitionGroups();
         }
 
-        public string Filename { get; private set; }
         public DefinitionGroups Groups { get; private set; }
     }
 

@@ -9,14 +9,12 @@ namespace Autodesk.Revit.DB {
     public class AddInId {
         public AddInId(Guid guid) { Guid = guid; }
         private Guid Guid { get; set; }
-        public Guid GetGUID() { return Guid; }
     }
 
     public class UpdaterId {
         public UpdaterId(AddInId addInId, Guid guid) { AddInId = addInId; Guid = guid; }
         private AddInId AddInId { get; set; }
         private Guid Guid { get; set; }
-        public Guid GetGUID() { return Guid; }
         public override bool Equals(object obj) { return obj is UpdaterId u && u.Guid == Guid; }
         public override int GetHashCode() { return Guid.GetHashCode(); }
     }
@@ -38,7 +36,6 @@ namespace Autodesk.Revit.DB {
 
     public partial class Element {
         public static ChangeType GetChangeTypeElementAddition() { return new ChangeType { What = ChangeType.Kind.Addition }; }
-        public static ChangeType GetChangeTypeElementDeletion() { return new ChangeType { What = ChangeType.Kind.Deletion }; }
         public static ChangeType GetChangeTypeAny() { return new ChangeType { What = ChangeType.Kind.Any }; }
         public static ChangeType GetChangeTypeParameter(ElementId parameterId) { return new ChangeType { What = ChangeType.Kind.Parameter, ParameterId = parameterId }; }
         public static ChangeType GetChangeTypeParameter(Parameter parameter) { return GetChangeTypeParameter(parameter.Id); }
@@ -59,7 +56,6 @@ namespace Autodesk.Revit.DB {
 
         public Document GetDocument() { return document; }
         public ICollection<ElementId> GetAddedElementIds() { return added.ToList(); }
-        public ICollection<ElementId> GetDeletedElementIds() { return deleted.ToList(); }
         public ICollection<ElementId> GetModifiedElementIds() { return modified.ToList(); }
     }
 

@@ -11,7 +11,6 @@ namespace Autodesk.Revit.ApplicationServices {
         internal Application Application { get; private set; }
         public LanguageType Language { get { return Application.Language; } }
         public string VersionName { get { return Application.VersionName; } }
-        public string VersionNumber { get { return Application.VersionNumber; } }
         public string VersionBuild { get { return Application.VersionBuild; } }
         public ProductType Product { get { return Application.Product; } }
 

@@ -16,7 +16,6 @@ namespace Autodesk.Revit.ApplicationServices {
 
         public LanguageType Language { get; set; } = LanguageType.English_USA;
         public string VersionName { get; set; } = "Revit stand-in";
-        public string VersionNumber { get; set; } = "2020";
         public string VersionBuild { get; set; } = "0";
         public ProductType Product { get; set; } = ProductType.Revit;
         public string SharedParametersFilename { get; set; } = string.Empty;
@@ -28,7 +27,7 @@ namespace Autodesk.Revit.ApplicationServices {
             if (string.IsNullOrEmpty(SharedParametersFilename))
                 return null;
             if (!sharedParameterFiles.TryGetValue(SharedParametersFilename, out var file))
-                sharedParameterFiles[SharedParametersFilename] = file = new DefinitionFile(SharedParametersFilename);
+                sharedParameterFiles[SharedParametersFilename] = file = new DefinitionFile();
             return file;
         }
 
@@ -144,13 +143,11 @@ namespace Autodesk.Revit.Attributes {
 
     [AttributeUsage(AttributeTargets.Class)]
     public class TransactionAttribute : Attribute {
-        public TransactionAttribute(TransactionMode mode) { Mode = mode; }
-        public TransactionMode Mode { get; private set; }
+        public TransactionAttribute(TransactionMode mode) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class RegenerationAttribute : Attribute {
-        public RegenerationAttribute(RegenerationOption option) { Option = option; }
-        public RegenerationOption Option { get; private set; }
+        public RegenerationAttribute(RegenerationOption option) { }
     }
 }
