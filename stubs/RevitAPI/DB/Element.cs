@@ -169,7 +169,7 @@ namespace Autodesk.Revit.DB {
         public System.Collections.IEnumerator GetEnumerator() { return items.GetEnumerator(); }
     }
 
-    public class Settings {
+    public partial class Settings {
         public Categories Categories { get; } = new Categories();
     }
 

@@ -115,7 +115,7 @@ namespace Autodesk.Revit.DB {
         }
     }
 
-    public class Outline {
+    public partial class Outline {
         public Outline(XYZ minimumPoint, XYZ maximumPoint) {
             MinimumPoint = minimumPoint;
             MaximumPoint = maximumPoint;

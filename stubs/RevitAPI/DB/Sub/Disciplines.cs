@@ -72,6 +72,7 @@ namespace Autodesk.Revit.DB.Electrical {
 namespace Autodesk.Revit.DB.Structure {
     public enum StructuralType {
         NonStructural,
+        UnknownFraming,
     }
 }
 
