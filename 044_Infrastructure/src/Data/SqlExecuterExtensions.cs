@@ -218,7 +218,7 @@ namespace Infrastructure.Data
                 {
                     // Materialized with AsList inside the callback because the reader is only
                     // valid while the callback runs.
-                    result = reader.Parse<TResult>().AsList();
+                    result = EnumerableExtensions.AsList(reader.Parse<TResult>());
                 });
                 return result.AsReadOnly();
             }

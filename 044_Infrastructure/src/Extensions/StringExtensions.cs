@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
-using Text = Languages.Text;
 
 namespace Infrastructure.Extensions {
     public static class StringExtensions {
