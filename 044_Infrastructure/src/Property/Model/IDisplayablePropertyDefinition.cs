@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using System.Windows.Input;
+
+namespace Infrastructure.Property.Model
+{
+    /// <summary>
+    /// What a property pane needs to show one property: its label, texts, control and formatting.
+    /// </summary>
+    public interface IDisplayablePropertyDefinition
+    {
+        string Id { get; }
+
+        string Label { get; }
+
+        string Category { get; }
+
+        string Description { get; }
+
+        string HelpText { get; }
+
+        AttributeType AttributeType { get; }
+
+        ControlType ControlType { get; }
+
+        int NumberOfDigits { get; }
+
+        int Precision { get; }
+
+        string StringFormat { get; }
+
+        IList<object> ValueChoices { get; }
+
+        bool IncludeEmptyValueChoice { get; }
+
+        ICommand Command { get; }
+
+        string DisplayMemberPath { get; }
+
+        string EnabledDisabledById { get; }
+
+        string ButtonLabel { get; }
+
+        int Width { get; }
+
+        int Height { get; }
+
+        bool IsReadOnly { get; }
+
+        ValueUpdateBehavior ValueUpdateBehavior { get; }
+    }
+
+    /// <summary>The control a property is shown in; Undefined lets the data type decide.</summary>
+    public enum ControlType
+    {
+        Undefined,
+        Text,
+        MultiLineText,
+        RichText,
+        Number,
+        Logic,
+        DateTime,
+        Color,
+        ComboBox,
+        ComboBoxEditable,
+        Button,
+        ButtonLink,
+        Label
+    }
+
+    /// <summary>When an edited value is written back.</summary>
+    public enum ValueUpdateBehavior
+    {
+        PropertyChanged,
+        LostFocus,
+        IgnoreValueUpdate
+    }
+}
