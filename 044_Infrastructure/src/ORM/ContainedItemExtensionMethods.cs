@@ -7,7 +7,6 @@ namespace Infrastructure.ORM
 
 	using Infrastructure.Extensions;
 	using Infrastructure.ORM.Attribute;
-	using Infrastructure.ORM.DatabaseCalls;
 	using Infrastructure.ORM.Relations;
 
 	public static class ContainedItemExtensionMethods {

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using Infrastructure.ORM.Attribute;
 
@@ -9,6 +10,13 @@ namespace Infrastructure.ORM
     /// <typeparam name="TSource"></typeparam>
     public abstract class DbItemBuilderCustomAttributeHandler<TSource> : IDbItemBuilderCustomAttributeHandler<TSource>
     {
+        // The builders call the handler through the interface, with attribute interfaces.
+        IEnumerable<IAttributeDefinition> IDbItemBuilderCustomAttributeHandler<TSource>.GetAttributesToHandle(IEnumerable<IAttributeDefinition> attributesToLoad) =>
+            GetAttributesToHandle(attributesToLoad.OfType<AttributeDefinition>());
+
+        void IDbItemBuilderCustomAttributeHandler<TSource>.LoadAttributeValues(IEnumerable<TSource> itemsToLoadAttributesFor, IEnumerable<IAttributeDefinition> customAttributesToLoad) =>
+            LoadAttributeValues(itemsToLoadAttributesFor, customAttributesToLoad.OfType<AttributeDefinition>());
+
         /// <summary>
         /// Gets a list of all attributes that this custom handler takes responsibility for loading
         /// </summary>

@@ -8,7 +8,6 @@ using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Filter;
 using Infrastructure.ORM.Read;
 using Infrastructure.ORM.Relations;
-using Language;
 
 namespace Infrastructure.ORM
 {
@@ -95,6 +94,16 @@ namespace Infrastructure.ORM
             this.runtimeAttributes.Add(definition);
             return this;
         }
+
+        // The fluent reads (BuilderHelper) call these through IDbItemBuilder with attribute interfaces.
+        IDbItemBuilder<TDbItem> IDbItemBuilder<TDbItem>.WithRuntimeAttribute(DbSelectAttributeDefinition definition) => WithRuntimeAttribute(definition);
+        IList<TDbItem> IDbItemBuilder<TDbItem>.GetItems(IEnumerable<IAttributeDefinition> attributesToLoad) => GetItems(attributesToLoad.Cast<AttributeDefinition>());
+        IList<TDbItem> IDbItemBuilder<TDbItem>.GetItems(IEnumerable<IAttributeDefinition> attributesToLoad, IEnumerable<DbFilterAttribute> filter) =>
+            filter.IsNullOrEmpty() ? GetItems(attributesToLoad.Cast<AttributeDefinition>()) : GetItems(attributesToLoad.Cast<AttributeDefinition>(), DbFilter.And(filter));
+        IList<TDbItem> IDbItemBuilder<TDbItem>.GetItems(IEnumerable<IAttributeDefinition> attributesToLoad, DbFilter filter) => GetItems(attributesToLoad.Cast<AttributeDefinition>(), filter);
+        IList<TDbItem> IDbItemBuilder<TDbItem>.GetItems(IEnumerable<IAttributeDefinition> attributesToLoad, DbFilter filter, int limit, int offset, OrderByCollection sortDescriptions) =>
+            GetItems(attributesToLoad.Cast<AttributeDefinition>(), filter, limit, offset, sortDescriptions);
+        TDbItem IDbItemBuilder<TDbItem>.GetItem(object keyValue, IEnumerable<IAttributeDefinition> attributesToLoad) => GetItem(keyValue, attributesToLoad.Cast<AttributeDefinition>());
 
         /// <summary>
         /// Replaces the lazy lists and lazy items on the record, so previously loaded related

@@ -1,9 +1,5 @@
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.Filtering;
-using Infrastructure.ORM.Property.Filtering;
-using Infrastructure.ORM.Property.LoadBalancing;
 using Infrastructure.ORM.Property.Mapper;
-using Infrastructure.ORM.Sorting;
 
 namespace Infrastructure.ORM
 {

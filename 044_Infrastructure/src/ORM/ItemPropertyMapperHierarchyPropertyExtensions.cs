@@ -3,7 +3,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Relations;
-using Infrastructure.ORM.Utils;
 
 namespace Infrastructure.ORM {
     public static class ItemPropertyMapperHierarchyPropertyExtensions {

@@ -10,6 +10,8 @@ namespace Infrastructure.TypeDiscovery
     {
         IEnumerable<Type> FindMultiple<T>();
 
+        IEnumerable<Type> FindMultiple(Type type);
+
         /// <summary>The one implementing type, or null when there is none.</summary>
         Type FindSingle(Type type);
     }

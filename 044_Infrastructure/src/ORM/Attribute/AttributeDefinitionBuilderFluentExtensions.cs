@@ -1,6 +1,5 @@
 using Infrastructure.Extensions;
 using Languages;
-using Languages.Interfaces;
 using System;
 
 namespace Infrastructure.ORM.Attribute

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Infrastructure.Languages;
+using Languages;
 
 namespace Infrastructure.ORM.Attribute
 {

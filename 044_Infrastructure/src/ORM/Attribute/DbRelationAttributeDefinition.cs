@@ -1,5 +1,5 @@
 using System;
-using Infrastructure.Languages;
+using Languages;
 using Infrastructure.ORM.Relations;
 
 namespace Infrastructure.ORM.Attribute

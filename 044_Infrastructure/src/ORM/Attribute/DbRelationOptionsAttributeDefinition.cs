@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Infrastructure.Extensions;
-using Infrastructure.Languages;
+using Languages;
 using Infrastructure.ORM.Relations;
 
 namespace Infrastructure.ORM.Attribute

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Infrastructure.Data;
-using Infrastructure.Languages;
+using Languages;
 
 namespace Infrastructure.ORM.Attribute
 {

@@ -1,5 +1,5 @@
 using System;
-using Infrastructure.Languages;
+using Languages;
 
 //  ReSharper disable once CheckNamespace
 namespace Infrastructure.ORM.Attribute

@@ -1,7 +1,7 @@
 using System;
 using System.Linq.Expressions;
 using System.Reflection;
-using Infrastructure.Languages;
+using Languages;
 
 namespace Infrastructure.ORM.Attribute
 {

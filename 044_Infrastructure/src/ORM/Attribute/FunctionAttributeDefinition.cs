@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Infrastructure.Languages;
+using Languages;
 
 namespace Infrastructure.ORM.Attribute
 {

@@ -2,7 +2,6 @@ using System;
 using Infrastructure.DynGUI;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.Property.Model;
-using Infrastructure.Property.Model.Interface;
 
 namespace Infrastructure.ORM.Property
 {

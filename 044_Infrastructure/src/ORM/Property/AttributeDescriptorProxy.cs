@@ -1,7 +1,6 @@
 using System;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.Property.Model;
-using Infrastructure.Property.Model.Interface;
 
 namespace Infrastructure.ORM.Property
 {

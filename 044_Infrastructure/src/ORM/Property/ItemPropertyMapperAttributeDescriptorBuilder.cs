@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using App.Constants;
 using Infrastructure.Extensions;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using Infrastructure.Extensions;
-using Infrastructure.ORM.Annotations;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
 #endregion

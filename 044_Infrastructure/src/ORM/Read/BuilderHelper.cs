@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Infrastructure.Extensions;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.SqlServer;
 
 namespace Infrastructure.ORM.Read
 {

@@ -4,12 +4,9 @@ using Infrastructure.ORM.Attribute;
 namespace Infrastructure.ORM.Read
 {
     /// <summary>
-    /// Fluent options for a builder.
+    /// Fluent options for a builder (the builders' own AllowPartialEntities is on IDbItemBuilder).
     /// </summary>
     public interface IItemBuilderFluent<TDbItem> where TDbItem : IParametricItem
     {
-        // For unit testing
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        void AllowPartialEntities();
     }
 }

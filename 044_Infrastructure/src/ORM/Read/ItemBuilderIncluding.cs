@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.SqlServer;
 
 namespace Infrastructure.ORM.Read
 {

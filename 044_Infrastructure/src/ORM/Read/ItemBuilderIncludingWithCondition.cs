@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.SqlServer;
 
 namespace Infrastructure.ORM.Read
 {

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
-using App.Constants;
 using Infrastructure.Extensions;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Internal;
-using Infrastructure.ORM.Mapping;
 using Infrastructure.ORM.Relations;
 using Infrastructure.Property.Model;
 
