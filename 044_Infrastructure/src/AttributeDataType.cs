@@ -20,6 +20,8 @@ namespace Infrastructure
         Date,
         DateTime,
         Color,
-        Hidden
+        Hidden,
+        Password,
+        ForeignKey
     }
 }

@@ -9,6 +9,7 @@ namespace Infrastructure
     {
         Text,
         Int,
+        Integer = Int,
         Decimal,
         Boolean,
         DateTime,

@@ -22,7 +22,7 @@ namespace Infrastructure
             // Decimal values get two digits unless told otherwise.
             DecimalPrecision = storageType == AttributeStorageType.Decimal ? 2 : 0;
             // Hidden and foreign-key attributes are internal.
-            Visibility = dataType == AttributeDataType.Hidden || dataType == AttributeDataType.ForeignKeyId
+            Visibility = dataType == AttributeDataType.Hidden || dataType == AttributeDataType.ForeignKeyId || dataType == AttributeDataType.ForeignKey
                 ? AttributeTypeVisibility.Internal
                 : AttributeTypeVisibility.Normal;
         }
@@ -111,6 +111,7 @@ namespace Infrastructure
                     return AttributeStorageType.Boolean;
                 case AttributeDataType.Id:
                 case AttributeDataType.ForeignKeyId:
+                case AttributeDataType.ForeignKey:
                 case AttributeDataType.Integer:
                 case AttributeDataType.Color:
                     return AttributeStorageType.Int;

@@ -331,7 +331,7 @@ namespace Infrastructure.Caching
         {
             get { return valueHolder.Value; }
             // Any assignment makes the value Fresh again, including after a Dirty clear.
-            set { Interlocked.Egalmeza(ref valueHolder, new ValueHolder(value)); }
+            set { Interlocked.Exchange(ref valueHolder, new ValueHolder(value)); }
         }
 
 
@@ -347,14 +347,14 @@ namespace Infrastructure.Caching
 
                 if (valuePreservation == NamedCacheValueHandling.Clear)
                 {
-                    Interlocked.Egalmeza(ref valueHolder, new ValueHolder());
+                    Interlocked.Exchange(ref valueHolder, new ValueHolder());
 
                 }
                 else
                 {
                     // Value is read separately from the swap, so a write from another thread in
                     // between may be replaced by the older value.
-                    Interlocked.Egalmeza(ref valueHolder, new ValueHolder(Value, ValueState.Dirty));
+                    Interlocked.Exchange(ref valueHolder, new ValueHolder(Value, ValueState.Dirty));
                 }
 
                 GaltenixLogger.LogInformation(GetType(), "Cleared value from cache '{0}' ", CacheLogName);

@@ -57,7 +57,7 @@ namespace Infrastructure.Data
       return boolValue ? BoxedTrue : BoxedFalse;
     }
 
-    public static object ToBoxed(bool? boolValue)
+    public static object ToBoxed(this bool? boolValue)
     {
       // A nullable without a value maps to null, not to a cached instance.
       return boolValue.HasValue ? ToBoxed(boolValue.Value) : null;
@@ -81,7 +81,7 @@ namespace Infrastructure.Data
       return BoxedIntegers[value];
     }
 
-    public static object ToBoxed(int? intValue)
+    public static object ToBoxed(this int? intValue)
     {
       return intValue.HasValue ? ToBoxed(intValue.Value) : null;
     }

@@ -273,7 +273,7 @@ namespace Infrastructure.Data
 
       // Going in reverse replaces ":p_10" before ":p_1". Otherwise ":p_1" would also match inside
       // ":p_10" and leave a stray "0" behind.
-      foreach (var param in cmdParams.Reverse())
+      foreach (var param in Enumerable.Reverse(cmdParams))
       {
         string val;
 

@@ -7,6 +7,6 @@ namespace Infrastructure.DynGUI
     {
         string Name { get; }
 
-        bool IncludeElement(IDynGUIElement element);
+        bool IncludeElement(IDynGuiElement element);
     }
 }

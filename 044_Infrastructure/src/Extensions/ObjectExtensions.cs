@@ -1,11 +1,8 @@
-using System.Linq;
-
-namespace Infrastructure.Extensions {
-    public static class ObjectExtensions {
-        public static bool In<T>(this T obj, params T[] args)
-        {
-            // Uses default equality for T. Calling with no args gives false.
-            return args.Contains(obj);
-        }
+namespace Infrastructure.Extensions
+{
+    public static class ObjectExtensions
+    {
+        /// <summary>The object as a T, or null when it is no T.</summary>
+        public static T AsType<T>(this object value) where T : class => value as T;
     }
 }

@@ -274,7 +274,7 @@ namespace Infrastructure.ORM
         {
             // Only primary and visible related mappers are followed; secondary or other
             // visibilities are not expanded.
-            var relatedMappersNoneRecursive = relatedMapper.Mapper.RelatedPropertiesMappersNoneReqursive.Where(m => m.Visibility == AttributeTypeVisibility.Primary || m.Visibility == AttributeTypeVisibility.Visible);
+            var relatedMappersNoneRecursive = relatedMapper.Mapper.RelatedPropertiesMappersNoneReqursive.Where(m => m.Visibility == PropertyMapperInfoVisibility.Primary || m.Visibility == PropertyMapperInfoVisibility.Visible);
             return new GroupDescriptor(
                 CreateEntityDescriptorGroups(relatedMappersNoneRecursive, relatedMapper.Mapper.PropertyGroups, relatedMapper.Mapper.AttributeAndGroupsOrderer).ToList(),
                 relatedMapper.Prefix,

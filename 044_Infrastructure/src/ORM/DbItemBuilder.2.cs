@@ -249,7 +249,7 @@ namespace Infrastructure.ORM
         public IEnumerable<TDbItem> GetPaged(int offset, int pageSize)
         {
             var attrToGet = GetDefaultAttributeDefinitions();
-            return this.GetPaged(attrToGet, null, offset, pageSize);
+            return this.GetPaged(attrToGet, null, offset, pageSize, null);
         }
 
         public TDbItem GetItem(object keyValue, IEnumerable<IAttributeDefinition> attributesToLoad)
@@ -518,7 +518,7 @@ namespace Infrastructure.ORM
                     // removed from the select list.
                     var excludedUsedInSorting = sortdescriptions != null ? 
                         attributesRelevantToHandler.Where(a => sortdescriptions.Any(sd => sd.StringId == a.StringId)).ToList() : 
-                        System.Collections.Generic.List.Empty<IAttributeDefinition>();
+                        new List<IAttributeDefinition>();
 
                     if (excludedUsedInSorting.Any())
                     {

@@ -9,6 +9,9 @@ namespace Infrastructure.ORM
 	public abstract class DbItemBuilderCommon<TDbItem> : DbItemBuilderCommon, IDbItemBuilderCommon<TDbItem>, Infrastructure.ORM.Read.IItemBuilderFluent<TDbItem>
 		where TDbItem : DbParametricItem
 	{
+		// The most columns a PostgreSQL select list takes here, as in DbItemBuilder.
+		private const int PostgresMaxColumnsCnt = 1600;
+
 		protected abstract IList<DbAttributeDefinition> BuildAttributes();
 		protected abstract IEnumerable<DbAttributeDefinition> GetKeyAttributesForReload();
 		protected DbItemBuilderCommon(Infrastructure.Data.ISqlExecuter executer)
@@ -168,7 +171,7 @@ namespace Infrastructure.ORM
 			var parameters = new Infrastructure.Data.ParamDictionary();
 			// Only the FROM and WHERE parts are used here, so no attribute columns are passed.
 			// Filter parameters are still collected into parameters.
-			var queryBuilder = new QueryBuilder(attributesToFetch: new DbAttributeDefinition[0], filter: filter, fromPart: FromPart, dpWherePart: WherePart, injectedParams: parameters);
+			var queryBuilder = new QueryBuilder(new DbAttributeDefinition[0], filter, FromPart, WherePart, parameters);
 			var query = "SELECT count(*) AS count " + queryBuilder.FromPart + queryBuilder.WherePart;
 
 			var sqlResult = Executer.ExecuteQuery(query, parameters);
@@ -317,15 +320,16 @@ namespace Infrastructure.ORM
 			// Key attributes are always fetched, even when not requested, so each row can be
 			// matched back to its in-memory items.
 			var queryBuilder = new QueryBuilder(
-				attributesToFetch: attributesToGet.Union(keyDefs),
-				filter: filter,
-				fromPart: FromPart,
-				dpWherePart: WherePart,
-				orderby: orderby,
-				loadKeysLast: keyDefs,
-				limit: limit,
-				offset: offset,
-				injectedParams: parameters
+				Executer.ServerInfo.ServerVersion,
+				attributesToGet.Union(keyDefs),
+				filter,
+				FromPart,
+				WherePart,
+				orderby,
+				keyDefs,
+				limit,
+				offset,
+				parameters
 				);
 
 			string query = queryBuilder.Query;
@@ -457,14 +461,14 @@ namespace Infrastructure.ORM
 			{
 				// A sort entry without a definition is matched by property name against the
 				// fetched attributes. If nothing matches, the entry is ignored.
-				var attributeDef = sortdescription.AttributeDefinition ?? attributesToGet.FirstOrDefault(attribDef => attribDef.StringId == sortdescription.PropertyName);
+				var attributeDef = sortdescription.AttributeDefinition ?? attributesToGet.FirstOrDefault(attribDef => attribDef.StringId == sortdescription.StringId);
 				if (attributeDef != null)
 				{
 					var attributeWithQueryParams = sortdescription.AttributeDefinition as IAttributeWithQueryParams;
 					if (attributeWithQueryParams != null)
 					{
 						//The parameters of attreibutes used for filtering those are already passed
-						var addQueryParams = attributesToGet.All(toGet => toGet.StringId != sortdescription.PropertyName);
+						var addQueryParams = attributesToGet.All(toGet => toGet.StringId != sortdescription.StringId);
 						if (addQueryParams)
 						{
 							sqlParams.AddRangeUnique(attributeWithQueryParams.QueryParams);

@@ -104,7 +104,7 @@ namespace Infrastructure.ORM
         }
         [Obsolete("Use Get() instead")]
         public static IList<TDbItem> GetAllItems<TDbItem>(this IDbItemBuilder<TDbItem> builder)
-           where TDbItem : DbParametricItem
+           where TDbItem : DbParametricItem, new()
         {
             return builder.Get().AsList();
         }

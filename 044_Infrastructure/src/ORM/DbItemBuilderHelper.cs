@@ -14,7 +14,7 @@ namespace Infrastructure.ORM
         /// Consumes the passed list: it is empty on return. The result lists dependencies before
         /// dependents, with no duplicates.
         /// </summary>
-        public static List<DbAttributeDefinition> GetAttributeDefinitionsIncludingDependentAttributes(IList<DbAttributeDefinition> attributesToLoad)
+        public static List<DbAttributeDefinition> GetAttributeDefinitionsIncludingDependentAttributes(this IList<DbAttributeDefinition> attributesToLoad)
         {
             var result = new List<DbAttributeDefinition>();
             // Caps the number of passes at 99; cyclic or very deep dependency chains throw instead

@@ -167,7 +167,7 @@ namespace Infrastructure.ORM
             var myIdBuilder = this.attributeBuilders.FirstOrDefault(def => def.AttributeType.DataType == AttributeDataType.Id);
             if (myIdBuilder == null)
                 throw new OrmException(String.Format("Unable to get id parameter from builder {0}", this));
-            var relation = new InverseRelatedlItemDefinition<TReferencing, TDbItem>(new DbValueAttributeDefinition(Languages.Language.Empty, referencingAttribute, isReadOnly: false, isReturning: true, attributeTypeOverride: new AttributeType(myIdBuilder.AttributeType.StorageType, AttributeDataType.ForeignKeyId)), myIdBuilder.Build());
+            var relation = new InverseRelatedlItemDefinition<TReferencing, TDbItem>(new DbValueAttributeDefinition(Languages.Language.Empty, referencingAttribute, false, false, new AttributeType(myIdBuilder.AttributeType.StorageType, AttributeDataType.ForeignKeyId)) { IsReturningAttribute = true }, myIdBuilder.Build());
             relation.BindTo(sourcePropertyLambda);
             this.inverseRelatedItemDefinitions.Add(relation);
             return relation;

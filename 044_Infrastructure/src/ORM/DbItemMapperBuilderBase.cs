@@ -174,7 +174,7 @@ namespace Infrastructure.ORM
         {
             // Columns a custom handler claims are taken out of the reload so the base reload does
             // not read them; the handler then loads them into the reloaded items.
-            var customAttributeHandlers = new List<(IDbItemBuilderCustomAttributeHandler<TDbItem> handler, List<AttributeDefinition> attributesToHandle)>();
+            var customAttributeHandlers = new List<(IDbItemBuilderCustomAttributeHandler<TDbItem> handler, List<IAttributeDefinition> attributesToHandle)>();
             foreach (IDbItemBuilderCustomAttributeHandler<TDbItem> handler in this.Mapper.GetCustomAttributeHandlers(DbItemBuilderCommon.ContainerFactory).AsList())
             {
                 var attributesToHandle = handler.GetAttributesToHandle(attributesToReload.OfType<AttributeDefinition>()).AsList();
@@ -228,11 +228,12 @@ namespace Infrastructure.ORM
             // column that was already requested from appearing twice in the select list.
             attributeDefinitions.AddRangeUnique(this.runtimeAttributes);
 
-            var customAttributeHandlers = new List<(IDbItemBuilderCustomAttributeHandler<TDbItem> handler, List<DbAttributeDefinition> attributesToHandle)>();
+            var customAttributeHandlers = new List<(DbItemBuilderCustomAttributeHandler<TDbItem> handler, List<DbAttributeDefinition> attributesToHandle)>();
             // Each handler takes the columns it can load itself; they are removed from the select
             // list so the query never reads them, and the handler fills them after the base read
-            // has populated the list.
-            foreach (IDbItemBuilderCustomAttributeHandler<TDbItem> handler in this.Mapper.GetCustomAttributeHandlers(DbItemBuilderCommon.ContainerFactory).AsList())
+            // has populated the list. Only handlers built on DbItemBuilderCustomAttributeHandler
+            // load database columns.
+            foreach (var handler in this.Mapper.GetCustomAttributeHandlers(DbItemBuilderCommon.ContainerFactory).OfType<DbItemBuilderCustomAttributeHandler<TDbItem>>().AsList())
             {
                 var attributesToHandle = handler.GetDbAttributesToHandle(attributeDefinitions).AsList();
                 if (attributesToHandle.Any())
@@ -244,7 +245,7 @@ namespace Infrastructure.ORM
                     // so its sort entries are rebuilt around the handler's definition instead of
                     // the bare property name.
                     var excludedUsedInSorting = sortdescriptions != null
-                        ? attributesToHandle.Where(a => sortdescriptions.Any(sd => sd.PropertyName == a.StringId)).ToList()
+                        ? attributesToHandle.Where(a => sortdescriptions.Any(sd => sd.StringId == a.StringId)).ToList()
                         : new List<DbAttributeDefinition>();
 
                     if (excludedUsedInSorting.Any())
@@ -252,7 +253,7 @@ namespace Infrastructure.ORM
                         var sduplicates = sortdescriptions?.Select(
                             desc =>
                                 {
-                                    var dup = excludedUsedInSorting.FirstOrDefault(x => x.StringId == desc.PropertyName);
+                                    var dup = excludedUsedInSorting.FirstOrDefault(x => x.StringId == desc.StringId);
                                     if (dup == null)
                                     {
                                         return desc;

@@ -239,7 +239,7 @@ namespace Infrastructure.ORM {
         /// Can return null if there is no relation and no property between
         /// </summary>
         public static AttributeDefinition GetPropertyByExpression<TDbItem>(
-            IItemPropertyMapper<TDbItem> fromMapper
+            this IItemPropertyMapper<TDbItem> fromMapper
             , LambdaExpression expression) where TDbItem : DbParametricItem, new() {
             MemberExpression exp;
 
@@ -258,7 +258,7 @@ namespace Infrastructure.ORM {
             }
 
             // navigate to relation, if any
-            var rootMapper = fromMapper;
+            IItemPropertyMapper rootMapper = fromMapper;
             // A nested access such as x => x.Rel.Name first resolves the mapper of Rel, then looks
             // up Name there.
             if (exp.Expression.NodeType == ExpressionType.MemberAccess) {

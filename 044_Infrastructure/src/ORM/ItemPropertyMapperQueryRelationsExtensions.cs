@@ -99,7 +99,7 @@ namespace Infrastructure.ORM
 			fromItem.ThrowIfNull("fromItem");
 
 			var relation = DbItemMapperManager.GetInstance<TDbItem>().GetRelation(relatedItemExpression);
-			relation.RefreshKeyAttributes(fromItem, lazyLoadingIsKey: false);
+			relation.RefreshKeyAttributes(fromItem, false);
 
 			if (!fromItem.HasAttribute(relation.ForeignKeyDefinition)) return null;
 
@@ -111,7 +111,7 @@ namespace Infrastructure.ORM
 		/// never returns null.
 		/// </summary>
 		internal static IRuntimeItemPropertyMapper GetRelatedMapper(
-			IItemPropertyMapper fromMapper, PropertyInfo propertyInfo)
+			this IItemPropertyMapper fromMapper, PropertyInfo propertyInfo)
 		{
 			fromMapper.ThrowIfNull("fromMapper");
 

@@ -256,7 +256,7 @@ namespace Infrastructure.ORM
             {
                 return orderByAttributes.Select(a => a.Definition).ToList();
             }
-            return List.Empty<DbAttributeDefinition>();
+            return new List<DbAttributeDefinition>();
         }
 
         private IList<DbAttributeDefinition> FilterAttributes(DbFilter filter)
@@ -265,7 +265,7 @@ namespace Infrastructure.ORM
             {
                 return filter.Attributes.Select(a => a.Definition).ToList();
             }
-            return List.Empty<DbAttributeDefinition>();
+            return new List<DbAttributeDefinition>();
         }
 
         /// <summary>

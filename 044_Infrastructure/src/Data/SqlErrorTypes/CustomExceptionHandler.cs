@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Infrastructure.Data.SqlServiceRequest;
 using Infrastructure.Extensions;
 using Languages;
 namespace Infrastructure.Data.SqlErrorTypes

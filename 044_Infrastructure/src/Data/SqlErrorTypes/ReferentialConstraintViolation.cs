@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Infrastructure.Util;
 using Languages;
 
 namespace Infrastructure.Data.SqlErrorTypes

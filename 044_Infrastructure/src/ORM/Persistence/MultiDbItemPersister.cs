@@ -224,7 +224,7 @@ namespace Infrastructure.ORM.Persistence
                         a.ValuePersisted(item);
 
                     // Moves to the next returned row; without this the loop never ends.
-                    result.Skip();
+                    result.Skip(1);
                 }
             }
             else

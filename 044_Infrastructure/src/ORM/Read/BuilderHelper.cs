@@ -138,18 +138,17 @@ namespace Infrastructure.ORM.Read
             // and the item builder is told to accept partially filled entities.
             if (this.onlyLoadAttribs.Any())
             {
-                builtAttributesToGet = this.onlyLoadAttribs.ToHashSet();
+                builtAttributesToGet = EnumerableExtensions.ToHashSet(this.onlyLoadAttribs);
                 this.builder.AllowPartialEntities();
             }
             else
             {
                 // Without an only-load list, this is the mapper defaults plus every included
                 // attribute, with duplicates removed by the set.
-                builtAttributesToGet = this.builder
+                builtAttributesToGet = EnumerableExtensions.ToHashSet(this.builder
                                            .GetDefaultAttributeDefinitions()
                                            .Cast<IAttributeDefinition>()
-                                           .Union(this.attributesToInclude)
-                                           .ToHashSet();
+                                           .Union(this.attributesToInclude));
             }
 
             return builtAttributesToGet;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using Infrastructure.Extensions;
 using Infrastructure.ORM.Attribute;
 
 namespace Infrastructure.ORM.Read

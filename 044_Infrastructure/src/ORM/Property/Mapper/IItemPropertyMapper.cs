@@ -13,6 +13,8 @@ namespace Infrastructure.ORM.Property.Mapper
     /// </summary>
     public interface IItemPropertyMapper
     {
+        Type TargetType { get; }
+
         IEnumerable<IPropertyGroup> PropertyGroups { get; }
 
         /// <summary>Related mappers that are not internal.</summary>
@@ -50,7 +52,8 @@ namespace Infrastructure.ORM.Property.Mapper
     /// </summary>
     public interface IRuntimeItemPropertyMapper : IItemPropertyMapper
     {
-        Type TargetType { get; }
+        /// <summary>The related mappers, each without its own related mappers.</summary>
+        IEnumerable<IPropertyMapperInfo> RelatedPropertiesMappersNoneReqursive { get; }
 
         IRelatedItemDefinition Context { get; }
 
@@ -66,20 +69,20 @@ namespace Infrastructure.ORM.Property.Mapper
         bool IsBoundTo(PropertyInfo propertyInfo);
     }
 
-    public interface IRuntimeItemPropertyMapper<TItem> : IRuntimeItemPropertyMapper, IItemPropertyMapper<TItem> where TItem : DbParametricItem
-    {
-    }
-
     /// <summary>
     /// A related mapper that can also show itself as one attribute with value choices.
     /// </summary>
-    public interface IRuntimeItemPropertyMapperExtra<TItem> : IRuntimeItemPropertyMapper<TItem> where TItem : DbParametricItem
+    public interface IRuntimeItemPropertyMapper<TItem> : IRuntimeItemPropertyMapper, IItemPropertyMapper<TItem> where TItem : DbParametricItem
     {
         void AsValueOptionsAttribute<TSource, TProperty>(FormattableString labelFormat, FormattableString groupFormat, bool includeEmptyValueChoice, IList<TItem> options, Expression<Func<TItem, TProperty>> displayPropertyLambda)
             where TSource : DbParametricItem;
 
         void AsDynamicValueOptionsAttribute<TSource, TProperty>(FormattableString labelFormat, FormattableString groupFormat, Func<IEnumerable<TSource>, IList<TItem>> optionsFunc, Expression<Func<TItem, TProperty>> displayPropertyLambda, bool includeEmptyValueOption)
             where TSource : DbParametricItem;
+    }
+
+    public interface IRuntimeItemPropertyMapperExtra<TItem> : IRuntimeItemPropertyMapper<TItem> where TItem : DbParametricItem
+    {
     }
 
     /// <summary>
@@ -112,6 +115,7 @@ namespace Infrastructure.ORM.Property.Mapper
     public enum PropertyMapperInfoVisibility
     {
         Primary,
+        Visible,
         Internal
     }
 

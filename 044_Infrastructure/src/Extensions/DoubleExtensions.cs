@@ -1,0 +1,12 @@
+using System;
+
+namespace Infrastructure.Extensions
+{
+    public static class DoubleExtensions
+    {
+        /// <summary>
+        /// True for zero (positive or negative), false for any other value and for NaN.
+        /// </summary>
+        public static bool IsZero(this double value) => Math.Abs(value) < double.Epsilon;
+    }
+}
