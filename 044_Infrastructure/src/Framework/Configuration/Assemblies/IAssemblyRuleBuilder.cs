@@ -1,4 +1,4 @@
-using Infrastructure.Framework.Specifications;
+using Infrastructure.Framework.Specification;
 
 namespace Infrastructure.Framework.Configuration.Assemblies
 {
