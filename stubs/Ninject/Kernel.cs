@@ -207,6 +207,19 @@ namespace Ninject
 
         internal object SingletonScope => singletonScope;
 
+        readonly ConditionalWeakTable<object, object> activated = new ConditionalWeakTable<object, object>();
+
+        bool MarkActivated(object instance)
+        {
+            lock (activated)
+            {
+                if (activated.TryGetValue(instance, out _))
+                    return false;
+                activated.Add(instance, null);
+                return true;
+            }
+        }
+
         object Create(Context context, Binding binding)
         {
             object instance;
@@ -219,7 +232,8 @@ namespace Ninject
                     type = type.MakeGenericType(context.Request.Service.GetGenericArguments());
                 instance = Construct(context, type);
             }
-            if (instance is IInitializable initializable && binding.Method == null)
+            // Each instance is initialized once, whichever binding hands it out first.
+            if (instance is IInitializable initializable && MarkActivated(instance))
                 initializable.Initialize();
             return instance;
         }
@@ -408,9 +422,7 @@ namespace Ninject
         public IBindingWhenInNamedWithOrOnSyntax<T> ToConstructor<TImplementation>(Func<IConstructorArgumentSyntax, TImplementation> newExpression) where TImplementation : T =>
             Set(b => b.Method = c =>
             {
-                var instance = newExpression(new ConstructorArgumentSyntax(c));
-                (instance as IInitializable)?.Initialize();
-                return instance;
+                return newExpression(new ConstructorArgumentSyntax(c));
             });
 
         public IBindingNamedWithOrOnSyntax<T> InSingletonScope() => Set(b => b.Scope = c => ((StandardKernel)c.Kernel).SingletonScope);

@@ -1,6 +1,7 @@
 using System.Linq;
 using Infrastructure;
 using Infrastructure.ORM;
+using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Persistence;
 using Xunit;
 
@@ -101,6 +102,33 @@ namespace Galtenix.Tests.Infrastructure
 
             Assert.Equal(4, Builder.GetCount(null));
             Assert.Empty(Builder.Filter(f => f.Where(x => x.Symbol).IsEqualTo("ft")).Get());
+        }
+
+        [Fact]
+        public void Insert_leaves_null_values_out_so_the_column_gets_its_database_default()
+        {
+            Insert(5, null, 1, 0.0254m);
+
+            Assert.Equal("", db.Scalar("SELECT symbol FROM data_type WHERE id = 5"));
+        }
+
+        [Fact]
+        public void The_item_builder_reads_with_attribute_filters_and_a_get_by_key()
+        {
+            Insert(1, "m", 1, 1m);
+            Insert(4, "ft", 1, 0.3048m);
+            Insert(10, "m2", 10, 1m);
+            var builder = DbItemBuilder<DataTypeRow>.CreateInternal(mapper, db.Executer);
+
+            var lengths = builder.GetItems(DbFilter.And(new[]
+            {
+                new DbFilterAttribute(mapper.GetProperty(x => x.BaseTypeId), 1),
+                new DbFilterAttribute(mapper.GetProperty(x => x.ConversionFactor), "<", 1m)
+            }));
+
+            Assert.Equal("ft", Assert.Single(lengths).Symbol);
+            Assert.Equal("m2", builder.GetItem(10).Symbol);
+            Assert.Null(builder.GetItem(7));
         }
 
         [Fact]
