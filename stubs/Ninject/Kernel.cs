@@ -22,7 +22,7 @@ namespace Ninject
         readonly List<Binding> bindings = new List<Binding>();
         readonly List<INinjectModule> modules = new List<INinjectModule>();
         readonly object singletonScope = new object();
-        readonly ConditionalWeakTable<object, Dictionary<Binding, object>> cache = new ConditionalWeakTable<object, Dictionary<Binding, object>>();
+        readonly ConditionalWeakTable<object, Dictionary<(Binding, Type), object>> cache = new ConditionalWeakTable<object, Dictionary<(Binding, Type), object>>();
         internal bool FuncInjection;
 
         public StandardKernel(params INinjectModule[] modules)
@@ -194,12 +194,14 @@ namespace Ninject
             if (scope == null)
                 return Create(context, binding);
             var instances = cache.GetOrCreateValue(scope);
+            // An open generic binding holds one instance per closed service type.
+            var key = (binding, binding.Service.IsGenericTypeDefinition ? request.Service : binding.Service);
             lock (instances)
             {
-                if (!instances.TryGetValue(binding, out var instance))
+                if (!instances.TryGetValue(key, out var instance))
                 {
                     instance = Create(context, binding);
-                    instances[binding] = instance;
+                    instances[key] = instance;
                 }
                 return instance;
             }

@@ -27,7 +27,7 @@ namespace Galtenix.Tests.Infrastructure
         }
     }
 
-    // Jobs L1/L2: the ORM's write path (DbItemPersisterBase) and read path (DbItemMapperBuilderBase
+    // Job L4 (domain and data access): the ORM's write path (DbItemPersisterBase) and read path (DbItemMapperBuilderBase
     // with filters and sorting) against PostgreSQL.
     public class OrmTests : System.IDisposable
     {
