@@ -111,12 +111,24 @@ namespace Infrastructure.ORM.Property.Mapper
         bool IsBoundTo(PropertyInfo propertyInfo);
     }
 
-    /// <summary>Where a related mapper's attributes are offered; Internal hides them.</summary>
+    /// <summary>
+    /// Where a related mapper's attributes are offered: Primary and Visible mappers are expanded in
+    /// the attribute hierarchy, Internal ones are hidden from RelatedPropertiesMappers; the other
+    /// values are set by the domain mappers for their views.
+    /// </summary>
     public enum PropertyMapperInfoVisibility
     {
         Primary,
         Visible,
-        Internal
+        Internal,
+        All,
+        Extended,
+        Expert,
+        AdvancedOnly,
+        OnlyInDetails,
+        OnlyGrid,
+        NoView,
+        RemoveWithoutRemovingColumn
     }
 
     /// <summary>
