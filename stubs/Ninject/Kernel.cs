@@ -27,6 +27,8 @@ namespace Ninject
 
         public StandardKernel(params INinjectModule[] modules)
         {
+            // The kernel resolves itself, for classes that take IKernel.
+            Bind<IKernel>().ToConstant(this);
             Load(modules);
         }
 
