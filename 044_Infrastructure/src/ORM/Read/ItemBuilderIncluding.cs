@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using Infrastructure.Extensions;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.SqlServer;
 
 namespace Infrastructure.ORM.Read
 {
