@@ -385,7 +385,7 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static void* TreeView_Select(void* hwnd, void* hitem, UInt32 _code)
 		{
-			void* RetCode = SendMessage((void*)hwnd, 4363, (UInt32)_code, (Int32)hitem);
+			void* RetCode = (void*)SendMessage((void*)hwnd, 4363, (UInt32)_code, (Int32)hitem);
 			return RetCode;
 		}
 		
@@ -406,7 +406,7 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static void* TabCtrl_GetToolTips(void* hwnd)
 		{
-			void* RetCode = SendMessage((void*)hwnd, 4909, (UInt32)0U, 0);
+			void* RetCode = (void*)SendMessage((void*)hwnd, 4909, (UInt32)0U, 0);
 			return RetCode;
 		}
 		
@@ -604,7 +604,7 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static void* MCIWndGetPalette(void* hwnd)
 		{
-			void* RetCode = SendMessage((void*)hwnd, 1150, (UInt32)0, (Int32)0);
+			void* RetCode = (void*)SendMessage((void*)hwnd, 1150, (UInt32)0, (Int32)0);
 			return RetCode;
 		}
 		
@@ -1286,7 +1286,7 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static void* TreeView_GetImageList(void* hwnd, UInt32 iImage)
 		{
-			void* RetCode = SendMessage((void*)hwnd, 4360, (UInt32)iImage, 0);
+			void* RetCode = (void*)SendMessage((void*)hwnd, 4360, (UInt32)iImage, 0);
 			return RetCode;
 		}
 		
@@ -1390,7 +1390,7 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static void* TreeView_GetNextItem(void* hwnd, void* hitem, UInt32 _code)
 		{
-			void* RetCode = SendMessage((void*)hwnd, 4362, (UInt32)_code, (Int32)hitem);
+			void* RetCode = (void*)SendMessage((void*)hwnd, 4362, (UInt32)_code, (Int32)hitem);
 			return RetCode;
 		}
 		

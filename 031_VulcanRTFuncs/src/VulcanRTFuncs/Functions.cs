@@ -659,13 +659,13 @@ namespace VulcanRTFuncs
 		// error.
 		switch (uValue.UsualType)
 		{
-		case UsualType.STRING:
+		case Vulcan.UsualType.STRING:
 			symRet = new __Symbol((string) uValue, true);
 			break;
-		case UsualType.PSZ:
+		case Vulcan.UsualType.PSZ:
 			symRet = new __Symbol(Psz2String((__Psz) uValue), true);
 			break;
-		case UsualType.SYMBOL:
+		case Vulcan.UsualType.SYMBOL:
 			// An existing symbol is returned as it is, without building a new one.
 			symRet = (__Symbol) uValue;
 			break;

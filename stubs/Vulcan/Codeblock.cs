@@ -1,0 +1,42 @@
+// Stand-in for the Vulcan runtime (VulcanRT.dll), which can't be had here: VO's CODEBLOCK. The
+// compiled code derives one class per block and overrides Eval.
+using System;
+
+namespace Vulcan
+{
+	public abstract class Codeblock : Runtime.ICodeblock
+	{
+		private readonly int _pcount;
+
+		protected Codeblock(int pcount) { _pcount = pcount; }
+
+		public virtual int PCount() => _pcount;
+		public abstract __Usual Eval(params __Usual[] args);
+		object Runtime.ICodeblock.EvalBlock(params object[] args)
+		{
+			var a = new __Usual[args?.Length ?? 0];
+			for (int i = 0; i < a.Length; i++) a[i] = new __Usual(args[i]);
+			return __Usual.ToObject(Eval(a));
+		}
+
+		/// <summary>The i-th (0-based) block argument, NIL when the caller passed fewer.</summary>
+		public static __Usual _BlockArg(__Usual[] args, int i) => args != null && i < args.Length ? args[i] : __Usual._NIL;
+
+		public override string ToString() => "{|| ... }";
+	}
+}
+
+namespace Vulcan.Runtime
+{
+	public interface ICodeblock
+	{
+		object EvalBlock(params object[] args);
+		int PCount();
+	}
+
+	/// <summary>Compiles a macro (a string of code) into a code block; the program registers its own.</summary>
+	public interface IMacroCompiler
+	{
+		ICodeblock Compile(string cMacro, bool lOldStyle, System.Reflection.Module module, ref bool lIsBlock);
+	}
+}
