@@ -19,3 +19,14 @@ namespace Vulcan.Internal
 		public int Flag { get; }
 	}
 }
+
+namespace Vulcan.Internal
+{
+	/// <summary>The VO type of a parameter that .NET sees as another (e.g. a PSZ passed as a pointer).</summary>
+	[AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue | AttributeTargets.Field)]
+	public sealed class ActualTypeAttribute : Attribute
+	{
+		public ActualTypeAttribute(Type type) { Type = type; }
+		public Type Type { get; }
+	}
+}

@@ -49,3 +49,4 @@ namespace Vulcan.RDD
 namespace Vulcan.Win32 { internal static class _Ns { } }
 namespace Vulcan._InternalXSharpXRuntimeXHelpers { internal static class _Ns { } }
 namespace Vulcan.VO { internal static class _Ns { } }
+namespace Vulcan.Windows { internal static class _Ns { } }

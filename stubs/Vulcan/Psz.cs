@@ -1,5 +1,6 @@
 // Stand-in for the Vulcan runtime (VulcanRT.dll), which can't be had here: VO's PSZ, a pointer to
-// a zero-terminated ANSI string, kept here as the managed string (and an unmanaged copy on demand).
+// a zero-terminated ANSI string. It holds only the pointer, so it passes to Win32 as VO passes it;
+// a PSZ made from a string holds an unmanaged copy of it (as VO's String2Psz, never freed here).
 using System;
 using System.Runtime.InteropServices;
 
@@ -7,25 +8,24 @@ namespace Vulcan
 {
 	public unsafe struct __Psz
 	{
-		private readonly string _s;
 		private readonly IntPtr _p;
 
-		public __Psz(string s) { _s = s; _p = IntPtr.Zero; }
-		public __Psz(IntPtr p) { _p = p; _s = p == IntPtr.Zero ? null : Marshal.PtrToStringAnsi(p); }
+		public __Psz(string s) { _p = s == null ? IntPtr.Zero : Marshal.StringToHGlobalAnsi(s); }
+		public __Psz(IntPtr p) { _p = p; }
 		public __Psz(void* p) : this(new IntPtr(p)) { }
 		public __Psz(sbyte* p) : this(new IntPtr(p)) { }
 
-		public bool IsNull => _s == null;
-		public IntPtr Address => _p != IntPtr.Zero || _s == null ? _p : Marshal.StringToHGlobalAnsi(_s);
+		public bool IsNull => _p == IntPtr.Zero;
+		public IntPtr Address => _p;
 
 		public static __Psz op_Implicit(string s) => new __Psz(s);
-		public static implicit operator string(__Psz p) => p._s;
+		public static implicit operator string(__Psz p) => p.ToString();
 		public static explicit operator __Psz(string s) => new __Psz(s);
 		public static implicit operator void*(__Psz p) => p.Address.ToPointer();
 		public static implicit operator __Psz(void* p) => new __Psz(p);
 		public static implicit operator IntPtr(__Psz p) => p.Address;
 		public static explicit operator int(__Psz p) => (int)p.Address.ToInt64();
 		public static explicit operator __Psz(int address) => new __Psz(new IntPtr(address));
-		public override string ToString() => _s;
+		public override string ToString() => _p == IntPtr.Zero ? null : Marshal.PtrToStringAnsi(_p);
 	}
 }
