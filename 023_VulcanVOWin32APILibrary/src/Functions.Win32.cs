@@ -14,6 +14,33 @@ namespace VulcanVOWin32APILibrary
 	{
 		public const uint TVGN_NEXT = 1, TVGN_PREVIOUS = 2, TVGN_FIRSTVISIBLE = 5, TVGN_PREVIOUSVISIBLE = 7, TVGN_CARET = 9;
 		public const ushort SQL_DELETE = 3;
+		public const uint BS_DEFPUSHBUTTON = 1, DC_HASDEFID = 0x534B, DM_GETDEFID = 0x400, DM_SETDEFID = 0x401, TVM_SETBKCOLOR = 0x111D;
+		public const int GWL_STYLE = -16;
+		public const uint MB_OKCANCEL = 1, MB_YESNOCANCEL = 3, MB_YESNO = 4, MB_ICONQUESTION = 0x20, MB_ICONEXCLAMATION = 0x30;
+		public const uint SWP_NOSIZE = 1, SWP_NOMOVE = 2, SWP_NOZORDER = 4, SWP_FRAMECHANGED = 0x20;
+		public const uint WS_DISABLED = 0x08000000, WS_SYSMENU = 0x00080000;
+
+		[DllImport("user32.dll")] public static extern bool LockWindowUpdate(void* hwnd);
+		[DllImport("user32.dll")] public static extern short GetKeyState(int nVirtKey);
+		[DllImport("user32.dll")] public static extern void* SetCursor(void* hCursor);
+		[DllImport("user32.dll")] public static extern void* LoadCursor(void* hInstance, __Psz lpCursorName);
+		[DllImport("user32.dll")] public static extern int ShowCursor(bool bShow);
+		[DllImport("user32.dll")] public static extern bool ScrollWindow(void* hwnd, int dx, int dy, _winRECT* lpRect, _winRECT* lpClipRect);
+		[DllImport("user32.dll")] public static extern bool PostMessage(void* hwnd, uint msg, uint wParam, int lParam);
+		[DllImport("user32.dll")] public static extern void* SetParent(void* hwndChild, void* hwndNewParent);
+		[DllImport("user32.dll")] public static extern void* SetCapture(void* hwnd);
+		[DllImport("user32.dll")] public static extern bool ReleaseCapture();
+		[DllImport("user32.dll")] public static extern bool SetWindowPos(void* hwnd, void* hwndInsertAfter, int x, int y, int cx, int cy, uint uFlags);
+		[DllImport("user32.dll")] public static extern int GetWindowLong(void* hwnd, int nIndex);
+		[DllImport("user32.dll")] public static extern int GetScrollPos(void* hwnd, int nBar);
+		[DllImport("user32.dll")] public static extern int GetMenuItemCount(void* hMenu);
+		[DllImport("user32.dll")] public static extern int GetMenuString(void* hMenu, uint uIDItem, void* lpString, int nMaxCount, uint uFlag);
+		[DllImport("user32.dll")] public static extern int EnableMenuItem(void* hMenu, uint uIDEnableItem, uint uEnable);
+		[DllImport("user32.dll")] public static extern bool DeleteMenu(void* hMenu, uint uPosition, uint uFlags);
+		[DllImport("user32.dll")] public static extern bool InsertMenu(void* hMenu, uint uPosition, uint uFlags, uint uIDNewItem, __Psz lpNewItem);
+		[DllImport("user32.dll")] public static extern bool SetMenuDefaultItem(void* hMenu, uint uItem, uint fByPos);
+		[DllImport("user32.dll")] public static extern bool GetMenuItemInfo(void* hMenu, uint uItem, bool fByPosition, _winMENUITEMINFO* lpmii);
+		[DllImport("user32.dll")] public static extern bool SetMenuItemInfo(void* hMenu, uint uItem, bool fByPosition, _winMENUITEMINFO* lpmii);
 
 		[DllImport("user32.dll")] public static extern int SendMessage(void* hwnd, uint msg, uint wParam, int lParam);
 		[DllImport("user32.dll")] public static extern int CallNextHookEx(void* hhk, int nCode, uint wParam, int lParam);
@@ -39,6 +66,14 @@ namespace VulcanVOWin32APILibrary
 		[DllImport("comctl32.dll", CharSet = CharSet.Ansi)] public static extern void* ImageList_LoadImage(void* hi, __Psz lpbmp, int cx, int cGrow, uint crMask, uint uType, uint uFlags);
 		[DllImport("oleaut32.dll")] public static extern int LHashValOfNameSys(uint syskind, uint lcid, void* szName);
 		[DllImport("odbc32.dll")] public static extern short SQLSetPos(void* hstmt, ushort irow, ushort fOption, ushort fLock);
+	}
+}
+
+namespace VulcanVOWin32APILibrary
+{
+	public static class Constants
+	{
+		public const int VK_CONTROL = 17;
 	}
 }
 

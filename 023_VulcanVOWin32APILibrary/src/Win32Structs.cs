@@ -22,6 +22,7 @@ namespace Vulcan.VO
 	[StructLayout(LayoutKind.Sequential)] public struct _winLV_FINDINFO { public uint flags; }
 	[StructLayout(LayoutKind.Sequential)] public struct _winHD_LAYOUT { public System.IntPtr prc, pwpos; }
 	[StructLayout(LayoutKind.Sequential)] public struct _winRASADPARAMS { public uint dwSize; }
+	[StructLayout(LayoutKind.Sequential)] public struct _winMENUITEMINFO { public uint cbSize, fMask, fType, fState, wID; public System.IntPtr hSubMenu, hbmpChecked, hbmpUnchecked, dwItemData, dwTypeData; public uint cch; public System.IntPtr hbmpItem; }
 	[StructLayout(LayoutKind.Sequential)] public struct _winEXCEPINFO { public ushort wCode; }
 	[StructLayout(LayoutKind.Sequential)] public struct _WINBITMAPINFOHEADER { public uint biSize; public int biWidth, biHeight; public ushort biPlanes, biBitCount; public uint biCompression, biSizeImage; public int biXPelsPerMeter, biYPelsPerMeter; public uint biClrUsed, biClrImportant; }
 	[StructLayout(LayoutKind.Sequential)] public struct _WINBITMAPINFO { public _WINBITMAPINFOHEADER bmiHeader; public uint bmiColors; }

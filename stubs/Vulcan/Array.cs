@@ -13,8 +13,7 @@ namespace Vulcan
 
 		public __Array() { _items = new List<__Usual>(); }
 		public __Array(uint nElements) { _items = new List<__Usual>(new __Usual[nElements]); }
-		public __Array(int nElements) : this((uint)Math.Max(0, nElements)) { }
-		public __Array(__Usual[] elements) { _items = new List<__Usual>(elements ?? new __Usual[0]); }
+		public __Array(params __Usual[] elements) { _items = new List<__Usual>(elements ?? new __Usual[0]); }
 		public __Array(IEnumerable<__Usual> elements) { _items = new List<__Usual>(elements); }
 		public __Array(object[] elements) : this()
 		{
@@ -22,12 +21,21 @@ namespace Vulcan
 		}
 
 		public uint Length => (uint)_items.Count;
+		public int Count => _items.Count;
+
+		public static implicit operator __Array(__Usual[] elements) => new __Array(elements);
 
 		/// <summary>0-based access, as .NET code sees it.</summary>
 		public __Usual this[int index]
 		{
 			get => _items[index];
 			set => _items[index] = value;
+		}
+
+		public __Usual this[int index, int index2]
+		{
+			get => __GetElement(index, index2);
+			set => __SetElement(value, index, index2);
 		}
 
 		public __Usual __GetElement(int index) => _items[index];
@@ -56,9 +64,67 @@ namespace Vulcan
 		}
 		public void Sort(IComparer<__Usual> comparer, int start, int count) => _items.Sort(start, count, comparer);
 
+		/// <summary>1-based position of the first element matching u (or for which the code block
+		/// u gives TRUE) among count elements from start; 0 when none. Without exact, strings match
+		/// by VO's = (the element starts with u, unless SetExact(TRUE)).</summary>
+		public uint Scan(__Usual u, uint start, uint count, bool exact)
+		{
+			Codeblock cb = u.IsCodeBlock ? (Codeblock)u : null;
+			for (uint i = Math.Max(start, 1); i < (ulong)start + count && i <= Length; i++)
+			{
+				__Usual e = _items[(int)i - 1];
+				bool sameKind = e.UsualType == u.UsualType || e.IsNumeric && u.IsNumeric;
+				bool hit = cb != null ? (bool)cb.Eval(e, (int)i) : sameKind && (exact ? e == u : __Usual.__InexactEquals(e, u));
+				if (hit) return i;
+			}
+			return 0;
+		}
+
+		/// <summary>Deletes element n (1-based): the rest move up, the last becomes NIL, the length stays.</summary>
+		public void Delete(uint n)
+		{
+			if (n < 1 || n > Length) return;
+			_items.RemoveAt((int)n - 1);
+			_items.Add(__Usual._NIL);
+		}
+
+		/// <summary>Inserts a NIL at n (1-based): the last element falls off, the length stays.</summary>
+		public void InsertNil(uint n)
+		{
+			if (n < 1 || n > Length) return;
+			_items.Insert((int)n - 1, __Usual._NIL);
+			_items.RemoveAt(_items.Count - 1);
+		}
+
 		public IEnumerator<__Usual> GetEnumerator() => _items.GetEnumerator();
 		IEnumerator IEnumerable.GetEnumerator() => _items.GetEnumerator();
 
 		public override string ToString() => "{[" + _items.Count + "]}";
+	}
+}
+
+namespace Vulcan
+{
+	/// <summary>The array functions as methods of the array, as the code calls them (a.AAdd(x), a.ALen()...).</summary>
+	public static class ArrayExtensions
+	{
+		public static __Usual AAdd(this __Array a, __Usual u) { a.Add(u); return u; }
+		public static uint ALen(this __Array a) => a == null ? 0u : a.Length;
+		public static bool Empty(this __Array a) => a == null || a.Length == 0;
+		public static __Array ASize(this __Array a, uint n) { a.Resize((int)n); return a; }
+		public static uint AScan(this __Array a, __Usual u) => a.Scan(u, 1, a.Length, false);
+		public static __Array ADel(this __Array a, uint n) { a.Delete(n); return a; }
+		public static __Array AEval(this __Array a, Codeblock cb)
+		{
+			for (int i = 1; i <= a.Length; i++) cb.Eval(a[i - 1], i);
+			return a;
+		}
+		/// <summary>Adds the elements of another array at the end.</summary>
+		public static __Array AAppend(this __Array a, __Array other)
+		{
+			if (other != null) foreach (__Usual u in new List<__Usual>(other)) a.Add(u);
+			return a;
+		}
+		public static __Array ACloneShallow(this __Array a) => a == null ? null : new __Array(new List<__Usual>(a));
 	}
 }

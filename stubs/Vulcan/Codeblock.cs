@@ -4,14 +4,17 @@ using System;
 
 namespace Vulcan
 {
-	public abstract class Codeblock : Runtime.ICodeblock
+	public class Codeblock : Runtime.ICodeblock
 	{
 		private readonly int _pcount;
+		private readonly Func<__Usual[], __Usual> _body;
 
 		protected Codeblock(int pcount) { _pcount = pcount; }
+		public Codeblock(Func<__Usual, __Usual> body) : this(1) { _body = a => body(_BlockArg(a, 0)); }
+		public Codeblock(Func<__Usual, __Usual, __Usual> body) : this(2) { _body = a => body(_BlockArg(a, 0), _BlockArg(a, 1)); }
 
 		public virtual int PCount() => _pcount;
-		public abstract __Usual Eval(params __Usual[] args);
+		public virtual __Usual Eval(params __Usual[] args) => _body(args);
 		object Runtime.ICodeblock.EvalBlock(params object[] args)
 		{
 			var a = new __Usual[args?.Length ?? 0];

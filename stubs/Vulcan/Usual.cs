@@ -288,6 +288,8 @@ namespace Vulcan
 		public override int GetHashCode() => _value == null ? 0 : IsNumber(_value) ? ToDouble(_value).GetHashCode() : _value.GetHashCode();
 		public static bool operator ==(__Usual a, __Usual b) => a.Equals(b);
 		public static bool operator !=(__Usual a, __Usual b) => !a.Equals(b);
+		public static bool operator ==(__Usual a, __Symbol b) => a.Equals(b);
+		public static bool operator !=(__Usual a, __Symbol b) => !a.Equals(b);
 
 		internal static bool IsNumber(object o) => o is int || o is long || o is __VOFloat;
 		internal static double ToDouble(object o) => o is int i ? i : o is long l ? l : ((__VOFloat)o).Value;

@@ -110,21 +110,13 @@ namespace VulcanRTFuncs
 		/// <summary>Inserts a NIL at position n; the last element falls off, the length stays.</summary>
 		public static __Array AIns(__Array a, uint n)
 		{
-			if (n >= 1 && n <= a.Length)
-			{
-				a.Insert((int)n - 1, __Usual._NIL);
-				a.RemoveAt((int)a.Length - 1);
-			}
+			a.InsertNil(n);
 			return a;
 		}
 		/// <summary>Deletes element n; the rest move up and the last becomes NIL, the length stays.</summary>
 		public static __Array ADel(__Array a, uint n)
 		{
-			if (n >= 1 && n <= a.Length)
-			{
-				a.RemoveAt((int)n - 1);
-				a.Add(__Usual._NIL);
-			}
+			a.Delete(n);
 			return a;
 		}
 		public static __Array AFill(__Array a, __Usual u) => AFill(a, u, 1u, a.Length);
@@ -156,20 +148,7 @@ namespace VulcanRTFuncs
 		public static uint AScanExact(__Array a, __Usual u, __Usual start, __Usual count) =>
 			Scan(a, u, start.IsNil ? 1 : (uint)start, count.IsNil ? a?.Length ?? 0 : (uint)count, true);
 
-		private static uint Scan(__Array a, __Usual u, uint start, uint count, bool exact)
-		{
-			if (a == null) return 0;
-			Codeblock cb = u.IsCodeBlock ? (Codeblock)u : null;
-			for (uint i = Math.Max(start, 1); i < start + count && i <= a.Length; i++)
-			{
-				__Usual e = a[(int)i - 1];
-				bool hit = cb != null ? (bool)cb.Eval(e, (int)i)
-					: exact ? e == u && e.UsualType == u.UsualType || e.IsNumeric && u.IsNumeric && e == u
-					: e.UsualType == u.UsualType || e.IsNumeric && u.IsNumeric ? __Usual.__InexactEquals(e, u) : false;
-				if (hit) return i;
-			}
-			return 0;
-		}
+		private static uint Scan(__Array a, __Usual u, uint start, uint count, bool exact) => a == null ? 0u : a.Scan(u, start, count, exact);
 
 		/// <summary>Binary search of a sorted array with exact comparison; 0 when not found.</summary>
 		public static uint AScanBinExact(__Array a, __Usual u)
@@ -300,7 +279,7 @@ namespace VulcanRTFuncs
 
 		/// <summary>Calls a method by name (case-insensitive). A CLIPPER method (params __Usual[])
 		/// gets the arguments as they are, others get them converted; a missing one goes to NoMethod.</summary>
-		public static __Usual __InternalSend(__Usual o, string method, __Usual[] args)
+		public static __Usual __InternalSend(__Usual o, string method, params __Usual[] args)
 		{
 			object target = __Usual.ToObject(o);
 			if (target == null) throw new Error("Send " + method + " to NIL") { GenCode = 16u };
@@ -651,6 +630,12 @@ namespace VulcanRTFuncs
 		#endregion
 
 		#region Errors, call stack, memory
+
+		/// <summary>Writes the values on a new line of the console (VO's ? command).</summary>
+		public static void QOut(params __Usual[] values) => Console.Write(Environment.NewLine + QText(values));
+		/// <summary>Writes the values on the current line (VO's ?? command).</summary>
+		public static void QQOut(params __Usual[] values) => Console.Write(QText(values));
+		private static string QText(__Usual[] values) => string.Join(" ", (values ?? new __Usual[0]).Select(AsString));
 
 		/// <summary>Shows an error (no window here: written to the trace output).</summary>
 		public static void ErrorDialog(Exception e) => Trace.WriteLine("Error: " + e);
