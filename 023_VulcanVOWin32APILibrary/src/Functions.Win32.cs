@@ -20,7 +20,18 @@ namespace VulcanVOWin32APILibrary
 		public const uint SWP_NOSIZE = 1, SWP_NOMOVE = 2, SWP_NOZORDER = 4, SWP_FRAMECHANGED = 0x20;
 		public const uint WS_DISABLED = 0x08000000, WS_SYSMENU = 0x00080000;
 
+		public static void* TreeView_GetSelection(void* hwnd) => TreeView_GetNextItem(hwnd, null, TVGN_CARET);
+
 		[DllImport("user32.dll")] public static extern bool LockWindowUpdate(void* hwnd);
+		[DllImport("user32.dll")] public static extern bool InvalidateRect(void* hwnd, _winRECT* lpRect, bool bErase);
+		[DllImport("user32.dll")] public static extern bool RedrawWindow(void* hwnd, _winRECT* lprcUpdate, void* hrgnUpdate, uint flags);
+		[DllImport("user32.dll")] public static extern int GetSystemMetrics(int nIndex);
+		[DllImport("user32.dll")] public static extern uint GetSysColor(int nIndex);
+		[DllImport("user32.dll")] public static extern int SetWindowLong(void* hwnd, int nIndex, int dwNewLong);
+		[DllImport("user32.dll")] public static extern void* GetParent(void* hwnd);
+		[DllImport("user32.dll")] public static extern short GetAsyncKeyState(int vKey);
+		[DllImport("gdi32.dll")] public static extern bool DeleteObject(void* hObject);
+		[DllImport("kernel32.dll")] public static extern bool SetFileAttributes(__Psz lpFileName, uint dwFileAttributes);
 		[DllImport("user32.dll")] public static extern short GetKeyState(int nVirtKey);
 		[DllImport("user32.dll")] public static extern void* SetCursor(void* hCursor);
 		[DllImport("user32.dll")] public static extern void* LoadCursor(void* hInstance, __Psz lpCursorName);

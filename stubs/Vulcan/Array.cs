@@ -13,8 +13,8 @@ namespace Vulcan
 
 		public __Array() { _items = new List<__Usual>(); }
 		public __Array(uint nElements) { _items = new List<__Usual>(new __Usual[nElements]); }
+		public __Array(int nElements) : this((uint)Math.Max(0, nElements)) { }
 		public __Array(params __Usual[] elements) { _items = new List<__Usual>(elements ?? new __Usual[0]); }
-		public __Array(IEnumerable<__Usual> elements) { _items = new List<__Usual>(elements); }
 		public __Array(object[] elements) : this()
 		{
 			foreach (object o in elements) _items.Add(new __Usual(o));
@@ -110,6 +110,7 @@ namespace Vulcan
 	{
 		public static __Usual AAdd(this __Array a, __Usual u) { a.Add(u); return u; }
 		public static uint ALen(this __Array a) => a == null ? 0u : a.Length;
+		public static uint Len(this __Array a) => a == null ? 0u : a.Length;
 		public static bool Empty(this __Array a) => a == null || a.Length == 0;
 		public static __Array ASize(this __Array a, uint n) { a.Resize((int)n); return a; }
 		public static uint AScan(this __Array a, __Usual u) => a.Scan(u, 1, a.Length, false);
@@ -125,6 +126,6 @@ namespace Vulcan
 			if (other != null) foreach (__Usual u in new List<__Usual>(other)) a.Add(u);
 			return a;
 		}
-		public static __Array ACloneShallow(this __Array a) => a == null ? null : new __Array(new List<__Usual>(a));
+		public static __Array ACloneShallow(this __Array a) => a == null ? null : new __Array(new List<__Usual>(a).ToArray());
 	}
 }

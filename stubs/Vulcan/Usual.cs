@@ -87,6 +87,8 @@ namespace Vulcan
 		public static __Usual op_Implicit(object o) => new __Usual(o);
 
 		public static object ToObject(__Usual u) => u._value;
+		public object ToObject() => _value;
+		public object GetObject() => _value;
 		public static bool ToLogic(__Usual u) => (bool)u;
 		public static bool ToLogical(__Usual u) => (bool)u;
 		public static int ToInt(__Usual u) => (int)u;
@@ -290,6 +292,9 @@ namespace Vulcan
 		public static bool operator !=(__Usual a, __Usual b) => !a.Equals(b);
 		public static bool operator ==(__Usual a, __Symbol b) => a.Equals(b);
 		public static bool operator !=(__Usual a, __Symbol b) => !a.Equals(b);
+		/// <summary>Compares with any object (null is NIL), e.g. u == typeof(X).</summary>
+		public static bool operator ==(__Usual a, object b) => a.Equals(b);
+		public static bool operator !=(__Usual a, object b) => !a.Equals(b);
 
 		internal static bool IsNumber(object o) => o is int || o is long || o is __VOFloat;
 		internal static double ToDouble(object o) => o is int i ? i : o is long l ? l : ((__VOFloat)o).Value;

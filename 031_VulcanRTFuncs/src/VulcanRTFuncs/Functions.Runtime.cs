@@ -568,6 +568,30 @@ namespace VulcanRTFuncs
 
 		public static __VODate Today() => new __VODate(DateTime.Today);
 		public static string Time() => DateTime.Now.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
+		/// <summary>Takes a value back out of its formatted text: N gives the number (template
+		/// characters and thousands separators dropped), L a logic (T/Y), D a date, C the text.</summary>
+		public static __Usual Unformat(string c, string picture, string type)
+		{
+			c = c ?? "";
+			switch ((type ?? "C").ToUpperInvariant())
+			{
+				case "N":
+					var sb = new StringBuilder();
+					foreach (char ch in c)
+						if (char.IsDigit(ch) || ch == '-' || ch == (char)State.DecimalSep) sb.Append(ch == (char)State.DecimalSep ? '.' : ch);
+					uint old = SetDecimalSep('.');
+					try { return sb.Length == 0 ? (__Usual)0 : Val(sb.ToString()); }
+					finally { SetDecimalSep(old); }
+				case "L":
+					string t = c.Trim().ToUpperInvariant();
+					return t.StartsWith("T") || t.StartsWith("Y");
+				case "D":
+					return CToD(c);
+				default:
+					return c;
+			}
+		}
+
 		public static uint Year(__VODate d) => (uint)d.Year;
 		public static uint Month(__VODate d) => (uint)d.Month;
 		public static uint Day(__VODate d) => (uint)d.Day;
