@@ -114,12 +114,14 @@ namespace Vulcan
 		public static bool Empty(this __Array a) => a == null || a.Length == 0;
 		public static __Array ASize(this __Array a, uint n) { a.Resize((int)n); return a; }
 		public static uint AScan(this __Array a, __Usual u) => a.Scan(u, 1, a.Length, false);
+		public static uint AScanExact(this __Array a, __Usual u) => a.Scan(u, 1, a.Length, true);
 		public static __Array ADel(this __Array a, uint n) { a.Delete(n); return a; }
 		public static __Array AEval(this __Array a, Codeblock cb)
 		{
 			for (int i = 1; i <= a.Length; i++) cb.Eval(a[i - 1], i);
 			return a;
 		}
+		public static __Array AEval(this __Array a, Func<__Usual, __Usual> f) => a.AEval(new Codeblock(f));
 		/// <summary>Adds the elements of another array at the end.</summary>
 		public static __Array AAppend(this __Array a, __Array other)
 		{

@@ -36,8 +36,6 @@ namespace Vulcan
 		public bool Equals(__Symbol other) => string.Equals(_name ?? "", other._name ?? "", StringComparison.Ordinal);
 		public override bool Equals(object obj) => obj is __Symbol s && Equals(s);
 		public override int GetHashCode() => (_name ?? "").GetHashCode();
-		public static bool operator ==(__Symbol a, __Symbol b) => a.Equals(b);
-		public static bool operator !=(__Symbol a, __Symbol b) => !a.Equals(b);
 		public override string ToString() => _name ?? "";
 	}
 }

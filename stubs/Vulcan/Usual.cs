@@ -290,8 +290,6 @@ namespace Vulcan
 		public override int GetHashCode() => _value == null ? 0 : IsNumber(_value) ? ToDouble(_value).GetHashCode() : _value.GetHashCode();
 		public static bool operator ==(__Usual a, __Usual b) => a.Equals(b);
 		public static bool operator !=(__Usual a, __Usual b) => !a.Equals(b);
-		public static bool operator ==(__Usual a, __Symbol b) => a.Equals(b);
-		public static bool operator !=(__Usual a, __Symbol b) => !a.Equals(b);
 		/// <summary>Compares with any object (null is NIL), e.g. u == typeof(X).</summary>
 		public static bool operator ==(__Usual a, object b) => a.Equals(b);
 		public static bool operator !=(__Usual a, object b) => !a.Equals(b);

@@ -329,6 +329,7 @@ namespace VulcanRTFuncs
 
 		public static __Usual Send(__Usual o, string method, params __Usual[] args) => __InternalSend(o, method, args);
 		public static __Usual Send(__Usual o, __Symbol method, params __Usual[] args) => __InternalSend(o, method.ToString(), args);
+		public static __Usual Send(__Usual o, __Usual method, params __Usual[] args) => __InternalSend(o, (string)method, args);
 
 		public static bool IsMethod(object o, string method)
 		{
