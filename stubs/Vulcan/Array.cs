@@ -115,6 +115,8 @@ namespace Vulcan
 		public static __Array ASize(this __Array a, uint n) { a.Resize((int)n); return a; }
 		public static uint AScan(this __Array a, __Usual u) => a.Scan(u, 1, a.Length, false);
 		public static uint AScanExact(this __Array a, __Usual u) => a.Scan(u, 1, a.Length, true);
+		public static uint AScan(this __Array a, Func<__Usual, bool> f) => a.Scan(new Codeblock(x => f(x)), 1, a.Length, false);
+		public static uint AScanExact(this __Array a, Func<__Usual, bool> f) => a.Scan(new Codeblock(x => f(x)), 1, a.Length, true);
 		public static __Array ADel(this __Array a, uint n) { a.Delete(n); return a; }
 		public static __Array AEval(this __Array a, Codeblock cb)
 		{

@@ -30,3 +30,30 @@ namespace Vulcan.Internal
 		public Type Type { get; }
 	}
 }
+
+namespace Vulcan.Internal
+{
+	/// <summary>Marks a class written by the user (not one of the runtime's own).</summary>
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class UserDefinedAttribute : Attribute { }
+
+	/// <summary>What the compiled code calls to pass strings to native functions as PSZ.</summary>
+	public static class CompilerServices
+	{
+		/// <summary>An unmanaged ANSI copy of the string, remembered in the list to be freed later.</summary>
+		public static IntPtr String2Psz(string s, System.Collections.Generic.List<IntPtr> allocated)
+		{
+			if (s == null) return IntPtr.Zero;
+			IntPtr p = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(s);
+			allocated?.Add(p);
+			return p;
+		}
+
+		public static void String2PszRelease(System.Collections.Generic.List<IntPtr> allocated)
+		{
+			if (allocated == null) return;
+			foreach (IntPtr p in allocated) System.Runtime.InteropServices.Marshal.FreeHGlobal(p);
+			allocated.Clear();
+		}
+	}
+}

@@ -93,7 +93,8 @@ namespace Vulcan
 		public static bool ToLogical(__Usual u) => (bool)u;
 		public static int ToInt(__Usual u) => (int)u;
 		public static int ToInt32(__Usual u) => (int)u;
-		public static bool Empty(__Usual u) => u.IsEmpty;
+		/// <summary>The empty value (NIL).</summary>
+		public static readonly __Usual Empty = default(__Usual);
 
 		/// <summary>VO's EMPTY(): NIL, 0, "" or blanks, .F., a null date, an empty array, a null object.</summary>
 		public bool IsEmpty
