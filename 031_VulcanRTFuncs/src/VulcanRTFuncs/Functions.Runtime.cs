@@ -240,8 +240,26 @@ namespace VulcanRTFuncs
 			return v;
 		}
 
-		private static MemberInfo FindIVar(Type t, string name) =>
-			(MemberInfo)t.GetProperty(name, Members) ?? t.GetField(name, Members);
+		/// <summary>The property or field of that name, the most derived class's first (a class may
+		/// hide its parent's member with a new one).</summary>
+		private static MemberInfo FindIVar(Type t, string name)
+		{
+			const BindingFlags declared = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly;
+			for (Type x = t; x != null; x = x.BaseType)
+			{
+				MemberInfo m = x.GetProperties(declared).FirstOrDefault(p => p.GetIndexParameters().Length == 0 && string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase))
+					?? (MemberInfo)x.GetFields(declared).FirstOrDefault(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase));
+				if (m != null) return m;
+			}
+			return null;
+		}
+
+		private static int Depth(Type t)
+		{
+			int n = 0;
+			for (; t != null; t = t.BaseType) n++;
+			return n;
+		}
 
 		/// <summary>Reads an instance variable or ACCESS by name (case-insensitive); NoIVarGet when absent.</summary>
 		public static __Usual IVarGet(object o, string name)
@@ -251,7 +269,7 @@ namespace VulcanRTFuncs
 			Type t = o.GetType();
 			switch (FindIVar(t, name))
 			{
-				case PropertyInfo p: return new __Usual(p.GetValue(o, null));
+				case PropertyInfo p when p.CanRead: return new __Usual(p.GetValue(o, null));
 				case FieldInfo f: return new __Usual(f.GetValue(o));
 			}
 			MethodInfo no = t.GetMethod("NoIVarGet", Members);
@@ -285,7 +303,8 @@ namespace VulcanRTFuncs
 			if (target == null) throw new Error("Send " + method + " to NIL") { GenCode = 16u };
 			args = args ?? new __Usual[0];
 			Type t = target.GetType();
-			var candidates = t.GetMethods(Members).Where(m => string.Equals(m.Name, method, StringComparison.OrdinalIgnoreCase)).ToList();
+			var candidates = t.GetMethods(Members).Where(m => string.Equals(m.Name, method, StringComparison.OrdinalIgnoreCase))
+				.OrderByDescending(m => Depth(m.DeclaringType)).ToList();
 			MethodInfo best = candidates.FirstOrDefault(m => m.GetParameters().Length == args.Length && !IsClipper(m))
 				?? candidates.FirstOrDefault(IsClipper)
 				?? candidates.FirstOrDefault(m => m.GetParameters().Length >= args.Length);

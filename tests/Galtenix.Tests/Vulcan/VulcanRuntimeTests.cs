@@ -99,6 +99,9 @@ namespace Galtenix.Tests.Vulcan
 			Assert.False(RT.IsInstanceOfUsual(default(__Usual), "SAMPLE"));
 			Assert.Equal("SAMPLE", RT.ClassName(o).ToString());
 			Assert.Throws<Error>(() => RT.Send(__Usual.op_Implicit(o), "Missing"));
+
+			// A class that hides its parent's ACCESS with its own is read through its own.
+			Assert.Equal("hidden", (string)RT.IVarGet(new HidingSample { Name = "Hall" }, "name"));
 		}
 
 		[Fact]
@@ -163,6 +166,11 @@ namespace Galtenix.Tests.Vulcan
 
 			[ClipperCallingConvention(new[] { "nCount" })]
 			public __Usual Describe(params __Usual[] args) => Name + "/" + RT.AsString(args[0]);
+		}
+
+		public class HidingSample : Sample
+		{
+			public new string Name { get => "hidden"; set => base.Name = value; }
 		}
 	}
 }
