@@ -32,6 +32,12 @@ namespace Vulcan
 			set => _items[index] = value;
 		}
 
+		public __Usual this[uint index]
+		{
+			get => _items[(int)index];
+			set => _items[(int)index] = value;
+		}
+
 		public __Usual this[int index, int index2]
 		{
 			get => __GetElement(index, index2);

@@ -27,6 +27,13 @@ namespace Vulcan
 
 		public override string ToString() => "{|| ... }";
 	}
+
+	/// <summary>The base of code blocks written out as classes, which read their own parameters.</summary>
+	public abstract class CodeblockImplementation : Codeblock
+	{
+		protected CodeblockImplementation() : base(0) { }
+		public abstract override __Usual Eval(params __Usual[] args);
+	}
 }
 
 namespace Vulcan.Runtime

@@ -19,10 +19,12 @@ namespace Vulcan
 		public IntPtr Address => _p;
 
 		public static __Psz op_Implicit(string s) => new __Psz(s);
+		/// <summary>A PSZ that is a number rather than a string (e.g. a resource id), as the code calls it.</summary>
+		public static __Psz op_Implicit(void* p) => new __Psz(p);
 		public static implicit operator string(__Psz p) => p.ToString();
 		public static explicit operator __Psz(string s) => new __Psz(s);
 		public static implicit operator void*(__Psz p) => p.Address.ToPointer();
-		public static implicit operator __Psz(void* p) => new __Psz(p);
+		public static explicit operator __Psz(void* p) => new __Psz(p);
 		public static implicit operator IntPtr(__Psz p) => p.Address;
 		public static explicit operator int(__Psz p) => (int)p.Address.ToInt64();
 		public static explicit operator __Psz(int address) => new __Psz(new IntPtr(address));
