@@ -34,7 +34,7 @@ namespace VulcanVOWin32APILibrary
 		[DllImport("kernel32.dll")] public static extern bool SetFileAttributes(__Psz lpFileName, uint dwFileAttributes);
 		[DllImport("user32.dll")] public static extern short GetKeyState(int nVirtKey);
 		[DllImport("user32.dll")] public static extern void* SetCursor(void* hCursor);
-		[DllImport("user32.dll")] public static extern void* LoadCursor(void* hInstance, __Psz lpCursorName);
+		[DllImport("user32.dll")] public static extern void* LoadCursor(void* hInstance, void* lpCursorName);
 		[DllImport("user32.dll")] public static extern int ShowCursor(bool bShow);
 		[DllImport("user32.dll")] public static extern bool ScrollWindow(void* hwnd, int dx, int dy, _winRECT* lpRect, _winRECT* lpClipRect);
 		[DllImport("user32.dll")] public static extern bool PostMessage(void* hwnd, uint msg, uint wParam, int lParam);

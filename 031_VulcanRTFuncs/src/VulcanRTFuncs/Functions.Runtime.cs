@@ -148,6 +148,17 @@ namespace VulcanRTFuncs
 		public static uint AScanExact(__Array a, __Usual u, __Usual start, __Usual count) =>
 			Scan(a, u, start.IsNil ? 1 : (uint)start, count.IsNil ? a?.Length ?? 0 : (uint)count, true);
 
+		/// <summary>The CLIPPER forms: (array, value or block [, start [, count]]).</summary>
+		public static uint AScan(params __Usual[] a) => ScanArgs(a, false);
+		public static uint AScanExact(params __Usual[] a) => ScanArgs(a, true);
+		private static uint ScanArgs(__Usual[] a, bool exact)
+		{
+			__Array arr = Arg(a, 0);
+			__Usual start = Arg(a, 2), count = Arg(a, 3);
+			return Scan(arr, Arg(a, 1), start.IsNil ? 1 : (uint)start, count.IsNil ? arr?.Length ?? 0 : (uint)count, exact);
+		}
+		private static __Usual Arg(__Usual[] a, int i) => a != null && i < a.Length ? a[i] : __Usual._NIL;
+
 		private static uint Scan(__Array a, __Usual u, uint start, uint count, bool exact) => a == null ? 0u : a.Scan(u, start, count, exact);
 
 		/// <summary>Binary search of a sorted array with exact comparison; 0 when not found.</summary>
@@ -347,6 +358,8 @@ namespace VulcanRTFuncs
 		}
 
 		public static __Usual Send(__Usual o, string method, params __Usual[] args) => __InternalSend(o, method, args);
+		/// <summary>The CLIPPER form: (object, method name, arguments...).</summary>
+		public static __Usual Send(params __Usual[] a) => __InternalSend(Arg(a, 0), (string)Arg(a, 1), (a ?? new __Usual[0]).Skip(2).ToArray());
 		public static __Usual Send(__Usual o, __Symbol method, params __Usual[] args) => __InternalSend(o, method.ToString(), args);
 		public static __Usual Send(__Usual o, __Usual method, params __Usual[] args) => __InternalSend(o, (string)method, args);
 
@@ -423,6 +436,8 @@ namespace VulcanRTFuncs
 			if (start < 1 || start > s.Length || count <= 0) return "";
 			return s.Substring((int)start - 1, (int)Math.Min(count, s.Length - start + 1));
 		}
+		/// <summary>The CLIPPER form: (string, start [, count]).</summary>
+		public static string SubStr(params __Usual[] a) => Arg(a, 2).IsNil ? SubStr((string)Arg(a, 0), (long)Arg(a, 1)) : SubStr((string)Arg(a, 0), (long)Arg(a, 1), (long)Arg(a, 2));
 		public static string SubStr2(string s, uint start) => SubStr(s, start);
 		public static string SubStr3(string s, uint start, uint count) => SubStr(s, start, count);
 		public static string Left(string s, long n) => s == null ? null : n >= s.Length ? s : s.Substring(0, (int)n);
@@ -447,6 +462,8 @@ namespace VulcanRTFuncs
 		/// <summary>1-based position of the search string, 0 when absent.</summary>
 		public static uint At(string search, string target) => search == null || target == null || search.Length == 0 ? 0u : (uint)(target.IndexOf(search, StringComparison.Ordinal) + 1);
 		public static uint At2(string search, string target) => At(search, target);
+		/// <summary>1-based position of the last occurrence, 0 when absent.</summary>
+		public static uint RAt(string search, string target) => search == null || target == null || search.Length == 0 ? 0u : (uint)(target.LastIndexOf(search, StringComparison.Ordinal) + 1);
 		public static uint At3(string search, string target, uint offset)
 		{
 			if (search == null || target == null || search.Length == 0 || offset >= target.Length) return 0;
@@ -460,10 +477,8 @@ namespace VulcanRTFuncs
 			for (int i = target.IndexOf(search, StringComparison.Ordinal); i >= 0; i = target.IndexOf(search, i + search.Length, StringComparison.Ordinal)) n++;
 			return n;
 		}
-		public static string StrTran(string s, string search) => StrTran(s, search, "");
-		public static string StrTran(string s, string search, string replace) => s == null || string.IsNullOrEmpty(search) ? s : s.Replace(search, replace ?? "");
 		/// <summary>Replaces the occurrences from the start-th (1-based), at most count of them.</summary>
-		public static string StrTran(string s, string search, string replace, uint start, uint count)
+		private static string _StrTran(string s, string search, string replace, uint start, uint count)
 		{
 			if (s == null || string.IsNullOrEmpty(search)) return s;
 			var sb = new StringBuilder();
@@ -478,6 +493,13 @@ namespace VulcanRTFuncs
 				pos = i + search.Length;
 			}
 			return sb.Append(s, pos, s.Length - pos).ToString();
+		}
+		/// <summary>StrTran(string, search [, replace [, start [, count]]]): replaces the occurrences of
+		/// search from the start-th on (1-based), at most count of them; without replace they are removed.</summary>
+		public static string StrTran(params __Usual[] a)
+		{
+			string s = Arg(a, 0), search = Arg(a, 1), replace = Arg(a, 2).IsNil ? "" : (string)Arg(a, 2);
+			return _StrTran(s, search, replace, Arg(a, 3).IsNil ? 1u : (uint)Arg(a, 3), Arg(a, 4).IsNil ? uint.MaxValue : (uint)Arg(a, 4));
 		}
 		public static string Proper(string s) => s == null ? null : CultureInfo.CurrentCulture.TextInfo.ToTitleCase(s.ToLower());
 		public static uint Asc(string s) => string.IsNullOrEmpty(s) ? 0u : s[0];

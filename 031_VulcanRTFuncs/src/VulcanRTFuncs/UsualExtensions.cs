@@ -11,6 +11,17 @@ namespace Vulcan
 		public static string AsString(this object o) => Functions.AsString(new __Usual(o));
 		public static bool IsInstanceOf(this __Usual u, string className) => Functions.IsInstanceOfUsual(u, className);
 		public static uint Len(this string s) => Functions.Len(s);
+
+		// String functions with the string as receiver: s.At(x) is At(x, s), s.InStr(x) is InStr(x, s).
+		public static string AllTrim(this string s) => Functions.AllTrim(s);
+		public static string Lower(this string s) => Functions.Lower(s);
+		public static uint At(this string target, string search) => Functions.At(search, target);
+		public static uint RAt(this string target, string search) => Functions.RAt(search, target);
+		public static bool InStr(this string target, string search) => Functions.InStr(search, target);
+		public static string SubStr(this string s, long start) => Functions.SubStr(s, start);
+		public static string SubStr(this string s, long start, long count) => Functions.SubStr(s, start, count);
+		public static string StrTran(this string s, string search, string replace) => Functions.StrTran(s, search, replace);
+		public static string StrTran(this string s, string search, string replace, __Usual start, __Usual count) => Functions.StrTran(s, search, replace, start, count);
 		/// <summary>VO's Empty() of any value; a null object is empty.</summary>
 		public static bool Empty(this object o) => o is __Usual u ? u.IsEmpty : new __Usual(o).IsEmpty;
 	}

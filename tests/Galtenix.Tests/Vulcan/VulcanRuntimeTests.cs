@@ -138,6 +138,9 @@ namespace Galtenix.Tests.Vulcan
 			Assert.Equal("Room 1", RT.AllTrim("  Room 1 "));
 			Assert.Equal(3u, RT.At("om", "Room"));
 			Assert.Equal("  7", RT.PadL(7, 3));
+			Assert.Equal("a-b-c", RT.StrTran("a b c", " ", "-"));
+			Assert.Equal("a b-c", RT.StrTran("a b c", " ", "-", 2, 1));
+			Assert.Equal("abc", RT.StrTran("a b c", " "));
 		}
 
 		private static string Join(__Array a)
