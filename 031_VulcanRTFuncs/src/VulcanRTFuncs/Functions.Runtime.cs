@@ -689,7 +689,32 @@ namespace VulcanRTFuncs
 		public static uint SetThousandSep() => State.ThousandSep;
 		public static bool SetCentury(bool l) { bool old = State.Century; State.Century = l; return old; }
 		public static bool SetCentury() => State.Century;
-		public static bool SetInternational(string mode) { bool old = State.International; State.International = !string.Equals(mode, "Clipper", StringComparison.OrdinalIgnoreCase); return old; }
+		/// <summary>"WINDOWS" takes the date format and the separators from the regional settings
+		/// (the current culture); "CLIPPER" sets the American ones (MM/DD/YY, '.' and ',').</summary>
+		public static bool SetInternational(string mode)
+		{
+			bool old = State.International;
+			State.International = !string.Equals(mode, "Clipper", StringComparison.OrdinalIgnoreCase);
+			if (State.International)
+			{
+				CultureInfo c = CultureInfo.CurrentCulture;
+				string fmt = c.DateTimeFormat.ShortDatePattern.ToUpperInvariant();
+				fmt = Regex.Replace(fmt, "D+", "DD");
+				fmt = Regex.Replace(fmt, "M+", "MM");
+				State.Century = fmt.Contains("YYYY");
+				State.DateFormat = Regex.Replace(fmt, "Y+", "YYYY");
+				State.DecimalSep = c.NumberFormat.NumberDecimalSeparator[0];
+				State.ThousandSep = c.NumberFormat.NumberGroupSeparator.Length > 0 ? c.NumberFormat.NumberGroupSeparator[0] : ',';
+			}
+			else
+			{
+				State.DateFormat = "MM/DD/YYYY";
+				State.Century = false;
+				State.DecimalSep = '.';
+				State.ThousandSep = ',';
+			}
+			return old;
+		}
 		public static bool SetAnsi() => true;
 		public static void SetMacroCompiler(Type t) => State.MacroCompiler = (IMacroCompiler)Activator.CreateInstance(t);
 

@@ -124,6 +124,14 @@ namespace Galtenix.Tests.Vulcan
 			Assert.Equal(d, RT.SToD("20240228"));
 			Assert.True(RT.SToD("").IsEmpty);
 			Assert.Equal("        ", RT.DToS(default(__VODate)));
+			string oldFormat = RT.SetDateFormat("DD.MM.YYYY");
+			try
+			{
+				Assert.Equal(d, RT.CToD("28.02.2024"));
+				Assert.Equal("28.02.2024", RT.DToC(d));
+				Assert.True(RT.CToD("31.02.2024").IsEmpty);
+			}
+			finally { RT.SetDateFormat(oldFormat); }
 
 			Assert.Equal("        12", RT.Str(12));
 			Assert.Equal("  3.14", RT.Str(3.14159, 6, 2));
