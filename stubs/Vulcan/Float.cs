@@ -14,7 +14,7 @@ namespace Vulcan
 		public __VOFloat(double value) : this(value, -1, -1) { }
 		public __VOFloat(double value, int digits, int decimals) { Value = value; Digits = digits; Decimals = decimals; }
 
-		public __VOFloat(double value, int digits) : this(value, digits, -1) { }
+		public __VOFloat(double value, int decimals) : this(value, -1, decimals) { }
 		/// <summary>The value cut to a whole number (towards zero).</summary>
 		public long CastToInt64() => (long)Value;
 

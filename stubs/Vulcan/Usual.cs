@@ -322,7 +322,7 @@ namespace Vulcan
 			if (op == '-' && x is string s3 && y is string s4) return s3.TrimEnd() + s4 + new string(' ', s3.Length - s3.TrimEnd().Length);
 			if (x is __VODate d)
 			{
-				if (y is __VODate d2 && op == '-') return (int)(d.JulianDay - d2.JulianDay);
+				if (y is __VODate dd && op == '-') return (int)(d.JulianDay - dd.JulianDay);
 				int n = (int)b;
 				return op == '+' ? d.AddDays(n) : d.AddDays(-n);
 			}
@@ -342,13 +342,17 @@ namespace Vulcan
 			double f1 = (double)a, f2 = (double)b;
 			if (op == '/' && (x is int || x is long) && (y is int || y is long) && f2 != 0 && ((long)f1) % ((long)f2) == 0)
 				return (long)f1 / (long)f2;
+			// A FLOAT result keeps decimals as VO gives them: the larger of the two for + and -,
+			// their sum for *, the SetDecimal() setting for / (-1).
+			int d1 = x is __VOFloat v1 ? v1.Decimals : 0, d2 = y is __VOFloat v2 ? v2.Decimals : 0;
+			int dec = d1 < 0 || d2 < 0 ? -1 : Math.Max(d1, d2);
 			switch (op)
 			{
-				case '+': return f1 + f2;
-				case '-': return f1 - f2;
-				case '*': return f1 * f2;
-				case '/': return f1 / f2;
-				default: return f1 % f2;
+				case '+': return new __VOFloat(f1 + f2, dec);
+				case '-': return new __VOFloat(f1 - f2, dec);
+				case '*': return new __VOFloat(f1 * f2, d1 < 0 || d2 < 0 ? -1 : d1 + d2);
+				case '/': return new __VOFloat(f1 / f2);
+				default: return new __VOFloat(f1 % f2, dec);
 			}
 		}
 		public static __Usual operator +(__Usual a, __Usual b) => Arith(a, b, '+');

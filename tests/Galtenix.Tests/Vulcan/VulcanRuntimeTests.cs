@@ -139,6 +139,9 @@ namespace Galtenix.Tests.Vulcan
 			Assert.Equal("0042", RT.StrZero(42, 4));
 			Assert.Equal(12.5, (double)RT.Val("12.5"));
 			Assert.Equal(12, (int)RT.Val(" 12abc"));
+			// A FLOAT keeps its decimals through Val and arithmetic, and Str shows them.
+			Assert.Equal("12.5", RT.NTrim(RT.Val("12.5")));
+			Assert.Equal("3.50", RT.NTrim((__Usual)new __VOFloat(1.5, 2) + 2));
 			Assert.Equal("oom", RT.SubStr("Room", 2));
 			Assert.Equal("oo", RT.SubStr("Room", 2, 2));
 			Assert.Equal("om", RT.SubStr("Room", -2));
