@@ -565,11 +565,10 @@ namespace VulcanRTFuncs
 				__VOFloat f = n.IsFloat ? (__VOFloat)n : default(__VOFloat);
 				width = (n.IsFloat && f.Digits > 0 ? f.Digits : State.Digits) + (decimals > 0 ? decimals + 1 : 0);
 			}
-			double v = Math.Round((double)n, decimals, MidpointRounding.AwayFromZero);
-			string s = v.ToString("F" + decimals, CultureInfo.InvariantCulture);
-			if (State.DecimalSep != '.') s = s.Replace('.', (char)State.DecimalSep);
-			if (s.Length > width) return new string('*', Math.Max(width, 0));
-			return s.PadLeft(width);
+			if (width <= 0) return "";
+			// The field itself is written by the runtime's own formatters (er/es/et in Functions.2.cs).
+			if (n.IsLong) return decimals == 0 ? er((long)n, width) : es((long)n, (uint)width, (uint)decimals);
+			return et((__VOFloat)n, (uint)width, (uint)decimals, width);
 		}
 		public static string NTrim(__Usual n) => Str(n).Trim();
 		public static string StrZero(__Usual n, __Usual len) => StrZero(n, len, 0);
