@@ -2,12 +2,29 @@
 // compiled code carries (parameter names of CLIPPER methods, default values of parameters).
 using System;
 
+namespace Vulcan
+{
+	public enum CallingConvention { Clipper }
+}
+
+namespace Vulcan.Design
+{
+	/// <summary>Names the source (.prg) file a class came from.</summary>
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class PRGAttribute : Attribute
+	{
+		public PRGAttribute(string fileName) { FileName = fileName; }
+		public string FileName { get; }
+	}
+}
+
 namespace Vulcan.Internal
 {
 	[AttributeUsage(AttributeTargets.Method | AttributeTargets.Constructor)]
 	public sealed class ClipperCallingConventionAttribute : Attribute
 	{
 		public ClipperCallingConventionAttribute(params string[] parameterNames) { ParameterNames = parameterNames; }
+		public ClipperCallingConventionAttribute(CallingConvention convention) { ParameterNames = new string[0]; }
 		public string[] ParameterNames { get; }
 	}
 
