@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 
 using global::Vulcan;
-using global::Vulcan.Windows;
 using global::Vulcan.VO;
 using global::Vulcan.__VOWin32APILibrary;
 
@@ -22,7 +21,6 @@ internal class Module
 namespace EvmeTro
 {
     using global::Vulcan;
-    using global::Vulcan.Windows;
     using global::Vulcan.VO;
     using global::Vulcan.__VOWin32APILibrary;
     using global::System;

@@ -46,7 +46,3 @@ namespace Vulcan.RDD
 	}
 }
 
-namespace Vulcan.Win32 { internal static class _Ns { } }
-namespace Vulcan._InternalXSharpXRuntimeXHelpers { internal static class _Ns { } }
-namespace Vulcan.VO { internal static class _Ns { } }
-namespace Vulcan.Windows { internal static class _Ns { } }

@@ -6,8 +6,6 @@ using System.Security.Permissions;
 using System.Text;
 using System.Windows.Forms;
 using Vulcan;
-using Vulcan.Win32;
-using Vulcan._InternalXSharpXRuntimeXHelpers;
 using System.Text.RegularExpressions;
 using Vulcan.Runtime;
 namespace VulcanRTFuncs
