@@ -6,7 +6,7 @@ namespace Frontend.Infrastructure.Credentials
     /// Contract for keeping per-server sign-in details; lookups and removal take server first, then
     /// username, unlike the save call.
     /// </summary>
-    public interface ICrendentialsHelper
+    public interface ICredentialsHelper
     {
         /// <summary>
         /// Save user Credentials to Credential Manager

@@ -1,5 +1,4 @@
 using System;
-using Ninject;
 using ToastNotifications;
 using ToastNotifications.Lifetime;
 using ToastNotifications.Messages;
