@@ -31,7 +31,7 @@ namespace Frontend.WPF.DragAndDrop
         public void Update()
         {
             adornerLayer.Update(AdornedElement);
-            Visibility = Visibility.Visible;
+            Visibility = System.Windows.Visibility.Visible;
         }
 
         /// <summary>
@@ -39,7 +39,7 @@ namespace Frontend.WPF.DragAndDrop
         /// </summary>
         public void Remove()
         {
-            Visibility = Visibility.Hidden;
+            Visibility = System.Windows.Visibility.Hidden;
         }
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace Frontend.WPF.DragAndDrop
         public void Update()
         {
             adornerLayer.Update(AdornedElement);
-            Visibility = Visibility.Visible;
+            Visibility = System.Windows.Visibility.Visible;
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace Frontend.WPF.DragAndDrop
         /// </summary>
         public void Remove()
         {
-            Visibility = Visibility.Hidden;
+            Visibility = System.Windows.Visibility.Hidden;
         }
 
         /// <summary>

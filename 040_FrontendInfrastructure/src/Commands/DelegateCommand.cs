@@ -1,0 +1,65 @@
+using System;
+
+namespace Frontend.Infrastructure.Commands
+{
+    /// <summary>
+    /// A command that runs the given delegates. Without a canExecute delegate it can always run.
+    /// </summary>
+    public class DelegateCommand : CommandBase
+    {
+        private readonly Action<object> execute;
+        private readonly Func<object, bool> canExecute;
+
+        public DelegateCommand(Action<object> execute)
+            : this(execute, (Func<object, bool>)null)
+        {
+        }
+
+        public DelegateCommand(Action<object> execute, Func<object, bool> canExecute)
+        {
+            this.execute = execute ?? throw new ArgumentNullException(nameof(execute));
+            this.canExecute = canExecute;
+        }
+
+        public DelegateCommand(Action execute, Func<bool> canExecute = null)
+            : this(WithoutParameter(execute), canExecute == null ? (Func<object, bool>)null : o => canExecute())
+        {
+        }
+
+        public DelegateCommand(Action execute, Func<object, bool> canExecute)
+            : this(WithoutParameter(execute), canExecute)
+        {
+        }
+
+        public override bool CanExecute(object parameter) => canExecute == null || canExecute(parameter);
+
+        public override void Execute(object parameter) => execute(parameter);
+
+        private static Action<object> WithoutParameter(Action execute)
+        {
+            if (execute == null) throw new ArgumentNullException(nameof(execute));
+            return o => execute();
+        }
+    }
+
+    /// <summary>
+    /// A command whose parameter is of type T.
+    /// </summary>
+    public class DelegateCommand<T> : CommandBase
+    {
+        private readonly Action<T> execute;
+        private readonly Func<T, bool> canExecute;
+
+        public DelegateCommand(Action<T> execute, Func<T, bool> canExecute = null)
+        {
+            this.execute = execute ?? throw new ArgumentNullException(nameof(execute));
+            this.canExecute = canExecute;
+        }
+
+        public override bool CanExecute(object parameter) => canExecute == null || canExecute(Cast(parameter));
+
+        public override void Execute(object parameter) => execute(Cast(parameter));
+
+        private static T Cast(object parameter) => parameter == null ? default(T) : (T)parameter;
+    }
+}
