@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using Types.Strings;
 
 namespace Frontend.Controls.WPF.AttributePicker
 {
