@@ -9,6 +9,6 @@ namespace Frontend.WPF.Visibility
         /// Invisible corresponds to Visibility.Collapsed, so the element also gives up its layout
         /// space.
         /// </summary>
-        Visible, Invisible
+        Visible, Invisible, Hidden = Invisible, Collapsed = Invisible
     }
 }
