@@ -13,3 +13,28 @@ namespace Telerik.Windows.Controls
         public object WatermarkContent { get; set; }
     }
 }
+
+namespace Telerik.Windows.Controls
+{
+    /// <summary>A command over an action and an optional predicate.</summary>
+    public class DelegateCommand : System.Windows.Input.ICommand
+    {
+        private readonly System.Action<object> execute;
+        private readonly System.Predicate<object> canExecute;
+
+        public DelegateCommand(System.Action<object> execute) : this(execute, null) { }
+
+        public DelegateCommand(System.Action<object> execute, System.Predicate<object> canExecute)
+        {
+            this.execute = execute;
+            this.canExecute = canExecute;
+        }
+
+        public event System.EventHandler CanExecuteChanged { add { } remove { } }
+
+        public bool CanExecute(object parameter) => canExecute == null || canExecute(parameter);
+
+        public void Execute(object parameter) => execute(parameter);
+
+    }
+}

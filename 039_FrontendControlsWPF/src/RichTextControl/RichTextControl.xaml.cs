@@ -235,7 +235,7 @@ namespace Frontend.Controls.WPF.RichTextControl
         /// The menu is plugged into the RadRichTextBox through IContextMenu. Items are rebuilt on
         /// every Show because the table entries depend on where the caret is.
         /// </summary>
-        private class RichTextBoxContectMenu : ContextMenu, IContextMenu
+        private class RichTextBoxContectMenu : System.Windows.Controls.ContextMenu, IContextMenu
         {
 
             /// <summary>

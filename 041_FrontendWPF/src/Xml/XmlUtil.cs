@@ -10,7 +10,7 @@ namespace Frontend.WPF.Xml
         /// Rewrites each entity reference, from '&amp;' up to the next ';', as a numeric character
         /// reference; every other character is copied unchanged.
         /// </summary>
-        public static string XmlEncode(string input)
+        public static string XmlEncode(this string input)
         {
             StringBuilder builder = new StringBuilder(input.Length); 
 
