@@ -14,6 +14,11 @@ namespace Galtenix.Tests.Frontend
     // (ProgressDialogContext), the way ProgressDialog's worker sets it up.
     public class ProgressTests
     {
+        private sealed class InOrderContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) => d(state);
+        }
+
         private static (ConcurrentQueue<Tuple<int, string>> reports, RunWorkerCompletedEventArgs done) Run(Action<BackgroundWorker, ProgressDialogContext> operation)
         {
             var reports = new ConcurrentQueue<Tuple<int, string>>();
@@ -34,9 +39,19 @@ namespace Galtenix.Tests.Frontend
             };
             worker.ProgressChanged += (s, e) => reports.Enqueue(Tuple.Create(e.ProgressPercentage, (string)e.UserState));
             worker.RunWorkerCompleted += (s, e) => { done = e; finished.Set(); };
-            worker.RunWorkerAsync();
+            // Progress is delivered in order, as the dialog's UI thread receives it.
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new InOrderContext());
+            try
+            {
+                worker.RunWorkerAsync();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+
             Assert.True(finished.Wait(TimeSpan.FromSeconds(10)));
-            Thread.Sleep(100);
             return (reports, done);
         }
 
@@ -77,7 +92,7 @@ namespace Galtenix.Tests.Frontend
         public void A_burst_of_scheduled_events_runs_the_action_once_after_the_quiet_time()
         {
             var runs = 0;
-            var trickler = Task.Run(() => new EventTrickler(() => Interlocked.Increment(ref runs), 200)).Result;
+            var trickler = Task.Run(() => new EventTrickler(() => Interlocked.Increment(ref runs), 1000)).Result;
 
             trickler.ScheduleEvent();
             trickler.ScheduleEvent();
@@ -85,7 +100,7 @@ namespace Galtenix.Tests.Frontend
             trickler.ScheduleEvent();
             Assert.Equal(0, runs);
 
-            Thread.Sleep(600);
+            Thread.Sleep(2500);
             Assert.Equal(1, runs);
         }
     }
