@@ -8,25 +8,25 @@ namespace Frontend.Infrastructure.Commands
     public class DelegateCommand : CommandBase
     {
         private readonly Action<object> execute;
-        private readonly Func<object, bool> canExecute;
+        private readonly Predicate<object> canExecute;
 
         public DelegateCommand(Action<object> execute)
-            : this(execute, (Func<object, bool>)null)
+            : this(execute, (Predicate<object>)null)
         {
         }
 
-        public DelegateCommand(Action<object> execute, Func<object, bool> canExecute)
+        public DelegateCommand(Action<object> execute, Predicate<object> canExecute)
         {
             this.execute = execute ?? throw new ArgumentNullException(nameof(execute));
             this.canExecute = canExecute;
         }
 
         public DelegateCommand(Action execute, Func<bool> canExecute = null)
-            : this(WithoutParameter(execute), canExecute == null ? (Func<object, bool>)null : o => canExecute())
+            : this(WithoutParameter(execute), canExecute == null ? (Predicate<object>)null : o => canExecute())
         {
         }
 
-        public DelegateCommand(Action execute, Func<object, bool> canExecute)
+        public DelegateCommand(Action execute, Predicate<object> canExecute)
             : this(WithoutParameter(execute), canExecute)
         {
         }
@@ -48,9 +48,9 @@ namespace Frontend.Infrastructure.Commands
     public class DelegateCommand<T> : CommandBase
     {
         private readonly Action<T> execute;
-        private readonly Func<T, bool> canExecute;
+        private readonly Predicate<T> canExecute;
 
-        public DelegateCommand(Action<T> execute, Func<T, bool> canExecute = null)
+        public DelegateCommand(Action<T> execute, Predicate<T> canExecute = null)
         {
             this.execute = execute ?? throw new ArgumentNullException(nameof(execute));
             this.canExecute = canExecute;
