@@ -12,6 +12,22 @@ namespace Frontend.WPF.Icons
 
 		ImageSource GetIcon(string iconName);
 
+		ImageSource GetIcon(string iconName, string overlayName, int width, int height);
+
+		ImageSource GetIcon(string iconName, int width, int height);
+
+		ImageSource GetLargeIcon(string iconName, string overlayName);
+
+		ImageSource GetLargeIcon(string iconName);
+
+		ImageSource GetMediumIcon(string iconName, string overlayName);
+
+		ImageSource GetMediumIcon(string iconName);
+
+		ImageSource GetSmallIcon(string iconName, string overlayName);
+
+		ImageSource GetSmallIcon(string iconName);
+
 		Image GetImage(string iconName, string overlayName, int width, int height);
 
 		Image GetImage(string iconName, int width, int height);

@@ -24,6 +24,26 @@ namespace Frontend.WPF.Icons
 			return GetIcon(iconName, string.Empty);
 		}
 
+		/// <summary>
+		/// The icons are vector drawings, so one image serves every size; the size variants
+		/// return the same image as GetIcon.
+		/// </summary>
+		public ImageSource GetIcon(string iconName, string overlayName, int width, int height) => GetIcon(iconName, overlayName);
+
+		public ImageSource GetIcon(string iconName, int width, int height) => GetIcon(iconName);
+
+		public ImageSource GetLargeIcon(string iconName, string overlayName) => GetIcon(iconName, overlayName);
+
+		public ImageSource GetLargeIcon(string iconName) => GetIcon(iconName);
+
+		public ImageSource GetMediumIcon(string iconName, string overlayName) => GetIcon(iconName, overlayName);
+
+		public ImageSource GetMediumIcon(string iconName) => GetIcon(iconName);
+
+		public ImageSource GetSmallIcon(string iconName, string overlayName) => GetIcon(iconName, overlayName);
+
+		public ImageSource GetSmallIcon(string iconName) => GetIcon(iconName);
+
 		public Image GetImage(string iconName, string overlayName, int width, int height)
 		{
 			var icon = GetIcon(iconName, overlayName);
