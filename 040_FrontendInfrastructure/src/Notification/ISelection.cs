@@ -17,9 +17,9 @@ namespace Frontend.Infrastructure.Notification
    }
 
    /// <summary>
-   /// A mediator context that holds a selection.
+   /// A mediator context that holds a selection (and handlers of its events).
    /// </summary>
-   public interface ISelectionHolder
+   public interface ISelectionHolder : IHandlerHolder
    {
       ISelection Selection { get; }
    }
