@@ -17,7 +17,7 @@ namespace Frontend.WPF.Dialogs
         #region OBSOLETE METHODS
 
         [Obsolete("Don't use the static methods - they can't be mocked.")]
-        public static bool? ShowModal(Window dialogWindow, Window owner, bool fadeBackground)
+        public static bool? ShowModal(Window dialogWindow, Window owner, bool fadeBackground = true)
         {
             return _ShowModal(dialogWindow, owner, fadeBackground);
         }
@@ -51,7 +51,10 @@ namespace Frontend.WPF.Dialogs
         }
 
         [Obsolete("Don't use the static methods - they can't be mocked.")]
-        public static bool ShowDialog(Window win, ViewModelBase viewModel, bool setOwner)
+        public static bool ShowModalDialog(Window win, ViewModelBase viewModel) => StaticShowModalDialog(win, viewModel);
+
+        [Obsolete("Don't use the static methods - they can't be mocked.")]
+        public static bool ShowDialog(Window win, ViewModelBase viewModel, bool setOwner = true)
         {
             CheckInitializeViewModel(viewModel);
 
@@ -78,7 +81,7 @@ namespace Frontend.WPF.Dialogs
         }
 
         [Obsolete("Don't use the static methods - they can't be mocked.")]
-        public static void Show(Window win, ViewModelBase viewModel, bool setOwner)
+        public static void Show(Window win, ViewModelBase viewModel, bool setOwner = true)
         {
             CheckInitializeViewModel(viewModel);
 
