@@ -20,6 +20,8 @@ namespace Telerik.Windows.Controls
     {
         private RadDocument document = new RadDocument();
 
+        public static double MaxScaleFactor { get; } = 4;
+
         public RadRichTextBox()
         {
             Commands = new RichTextBoxCommands();
@@ -43,6 +45,10 @@ namespace Telerik.Windows.Controls
         }
 
         public bool IsReadOnly { get; set; }
+
+        public bool IsSpellCheckingEnabled { get; set; }
+
+        public Telerik.Windows.Documents.Proofing.ISpellChecker SpellChecker { get; set; }
 
         public double ViewportHeight => ActualHeight;
 
@@ -334,5 +340,44 @@ namespace Telerik.Windows.Documents.FormatProviders.Txt
             text = Regex.Replace(text, "<[^>]+>", string.Empty);
             return WebUtility.HtmlDecode(text);
         }
+    }
+}
+
+namespace Telerik.Windows.Documents.Proofing
+{
+    public class SpellCheckerSettings
+    {
+        public bool SpellCheckUppercaseWords { get; set; }
+        public bool SpellCheckWordsWithNumbers { get; set; }
+    }
+
+    public interface IWordDictionary
+    {
+    }
+
+    public interface ICustomWordDictionary : IWordDictionary
+    {
+    }
+
+    /// <summary>The spell checker the rich text box asks about words.</summary>
+    public interface ISpellChecker
+    {
+        event System.EventHandler DataChanged;
+        System.Globalization.CultureInfo SpellCheckingCulture { get; set; }
+        SpellCheckerSettings Settings { get; set; }
+        bool CheckWordIsCorrect(string word);
+        bool CheckWordIsCorrect(string word, System.Globalization.CultureInfo culture);
+        System.Collections.Generic.ICollection<string> GetSuggestions(string word);
+        System.Collections.Generic.ICollection<string> GetSuggestions(string word, System.Globalization.CultureInfo culture);
+        bool CanAddWord();
+        bool CanAddWord(System.Globalization.CultureInfo culture);
+        void AddWord(string word);
+        void AddWord(string word, System.Globalization.CultureInfo culture);
+        void RemoveWord(string word);
+        void RemoveWord(string word, System.Globalization.CultureInfo culture);
+        IWordDictionary GetDictionary();
+        IWordDictionary GetDictionary(System.Globalization.CultureInfo culture);
+        ICustomWordDictionary GetCustomDictionary();
+        ICustomWordDictionary GetCustomDictionary(System.Globalization.CultureInfo culture);
     }
 }
