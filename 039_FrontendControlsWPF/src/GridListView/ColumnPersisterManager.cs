@@ -1,3 +1,4 @@
+using Infrastructure.Extensions;
 namespace Frontend.Controls.WPF.GridListView {
     using System.Collections.Generic;
     using System.ComponentModel;
@@ -8,7 +9,6 @@ namespace Frontend.Controls.WPF.GridListView {
     using Frontend.Controls.WPF.AttributePicker;
     using Frontend.Controls.WPF.GridListView.AddRemoveColumns;
 
-    using Infrastructure.Extensions;
 
     /// <summary>
     /// Facilitates querying for and persisting column defaults for a given key

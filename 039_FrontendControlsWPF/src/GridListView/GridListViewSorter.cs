@@ -1,9 +1,9 @@
+using Infrastructure.Extensions;
+using Infrastructure.Helpers;
 namespace Frontend.Controls.WPF.GridListView
 {
     using System.ComponentModel;
 
-    using Infrastructure.Extensions;
-    using Infrastructure.Helpers;
 
     /// <summary>
     /// inspired from a blog post on flexible GridViewColumn sorting and adapted to our framwork

@@ -1,11 +1,11 @@
+using Infrastructure.Extensions;
+using Infrastructure.ORM;
+using Infrastructure.ORM.Attribute;
 namespace Frontend.Controls.WPF.GridListView
 {
     using System;
     using System.ComponentModel;
 
-    using Infrastructure.Extensions;
-    using Infrastructure.ORM;
-    using Infrastructure.ORM.Attribute;
 
     /// <summary>
     /// Groups a parametric item by a specified GroupAttributeDefinition

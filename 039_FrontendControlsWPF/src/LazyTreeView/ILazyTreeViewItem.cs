@@ -1,10 +1,10 @@
+using Infrastructure.ORM;
 namespace Frontend.Controls.WPF.LazyTreeView {
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Windows;
 
-    using Infrastructure.ORM;
 
     /// <summary>
     /// Children is exposed read-only, so callers change a node's children through Populate and

@@ -1,10 +1,10 @@
 using Frontend.WPF.Visibility;
 
+using Infrastructure.ORM;
 namespace Frontend.Controls.WPF.LazyTreeView
 {
     using System.Collections.Generic;
 
-    using Infrastructure.ORM;
 
     /// <summary>
     /// Contravariant in the config type, so a factory for a base config type can serve where a more

@@ -1,3 +1,5 @@
+using Infrastructure.Notification;
+using Infrastructure.ORM;
 namespace Frontend.Controls.WPF.LazyTreeView
 {
     #region USING
@@ -5,7 +7,6 @@ namespace Frontend.Controls.WPF.LazyTreeView
     using System.Collections.Generic;
 
     using Infrastructure.Notification;
-    using Infrastructure.ORM;
 
     #endregion
 

@@ -1,10 +1,10 @@
+using Infrastructure.ORM;
 namespace Frontend.Controls.WPF.Lists {
     using System;
     using System.Collections.Generic;
 
     using GridListView;
 
-    using Infrastructure.ORM;
 
     /// <summary>
     /// The database export takes an entity type and a filter; the list export takes objects already

@@ -1,3 +1,4 @@
+using Infrastructure.Notification;
 namespace Frontend.Controls.WPF.Lists {
     using System.Collections;
     using System.ComponentModel;

@@ -1,7 +1,7 @@
+using Infrastructure.ORM;
 namespace Frontend.Controls.WPF.ParametricItemList
 {
     using System.ComponentModel;
-    using Infrastructure.ORM;
 
     public static class SortDescriptionCollectionExtentions
     {

@@ -1,6 +1,6 @@
+using Infrastructure.Property.Model;
 namespace Frontend.Controls.WPF.Property {
     using System.Collections.Generic;
-    using Infrastructure.Property.Model;
 
     /// <summary>
     /// A labelled group of property rows. GetRowsFor and CanShowInPropertyPanel take a definition

@@ -1,7 +1,7 @@
+using Infrastructure.Property.Model;
 namespace Frontend.Controls.WPF.Property {
     using System.Collections.Generic;
 
-    using Infrastructure.Property.Model;
 
     public interface IDisplayablePropertiesGroupCollection {
         #region PROPERTIES

@@ -1,9 +1,9 @@
 using Infrastructure.Property.Model;
 
+using Infrastructure.ORM;
 namespace Frontend.Controls.WPF.Property {
     using System.Collections.Generic;
 
-    using Infrastructure.ORM;
 
     /// <summary>
     /// Supplies the property panel for one item. Load sets that item; GetValue, SetValue and Save

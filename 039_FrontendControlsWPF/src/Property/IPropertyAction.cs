@@ -1,9 +1,9 @@
 using Frontend.WPF.Property;
 
+using Infrastructure.ORM.Attribute;
 namespace Frontend.Controls.WPF.Property {
     using System.Collections.Generic;
 
-    using Infrastructure.ORM.Attribute;
 
     /// <summary>
     /// Links one or more source properties to a single target property; providers list their

@@ -1,3 +1,4 @@
+using Infrastructure.Notification;
 namespace Frontend.Controls.WPF.TreeView {
     using System;
     using System.Collections.ObjectModel;

@@ -1,10 +1,10 @@
+using Infrastructure.ORM.Attribute;
 namespace Frontend.Controls.WPF.GridListView.Builders {
     using System;
     using System.Collections.Generic;
 
     using Frontend.Controls.WPF.GridListView.AddRemoveColumns;
 
-    using Infrastructure.ORM.Attribute;
     using System.Windows.Media;
 
     /// <summary>

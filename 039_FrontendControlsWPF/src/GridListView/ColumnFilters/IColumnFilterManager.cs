@@ -1,8 +1,9 @@
+using Infrastructure.Notification;
+using Infrastructure.ORM;
 namespace Frontend.Controls.WPF.GridListView.ColumnFilters {
     using System.Collections.Generic;
 
     using Infrastructure.Notification;
-    using Infrastructure.ORM;
 
     public interface IColumnFilterManager {
         #region PROPERTIES

@@ -1,3 +1,5 @@
+using Infrastructure;
+using Infrastructure.Notification;
 namespace Frontend.Controls.WPF.GridListView.ColumnFilters {
     using System.Collections.Generic;
 

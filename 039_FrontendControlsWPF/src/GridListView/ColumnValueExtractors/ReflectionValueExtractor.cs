@@ -1,9 +1,9 @@
+using Infrastructure.Helpers;
+using Infrastructure.ORM;
 namespace Frontend.Controls.WPF.GridListView.ColumnValueExtractors
 {
     using Infrastructure.Attributes;
     using Infrastructure.Delegates;
-    using Infrastructure.Helpers;
-    using Infrastructure.ORM;
 
     /// <summary>
     /// Returns column value for instance via Reflection (where Reflection usage is hidden away for loading the target method - which defaults to an attribute "Get").
