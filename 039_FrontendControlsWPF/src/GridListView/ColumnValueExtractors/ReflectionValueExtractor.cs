@@ -2,9 +2,6 @@ using Infrastructure.Helpers;
 using Infrastructure.ORM;
 namespace Frontend.Controls.WPF.GridListView.ColumnValueExtractors
 {
-    using Infrastructure.Attributes;
-    using Infrastructure.Delegates;
-
     /// <summary>
     /// Returns column value for instance via Reflection (where Reflection usage is hidden away for loading the target method - which defaults to an attribute "Get").
     /// </summary>
