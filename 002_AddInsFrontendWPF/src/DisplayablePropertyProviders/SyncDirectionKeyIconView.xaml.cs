@@ -15,7 +15,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
             this.SetCommonProperties();
             this.InitializeComponent();
             // Fixed tooltip, since a key icon carries no attribute label.
-            this.Icon.ToolTip = Language.GetLang("LANG_PROPERTYPANEL_SYNCDIRECTION_KEY_TOOLTIP");
+            this.Icon.ToolTip = Languages.Language.GetLang("LANG_PROPERTYPANEL_SYNCDIRECTION_KEY_TOOLTIP");
         }
     }
 }

@@ -14,7 +14,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
             this.InitializeComponent();
             // The caller chooses the text constant; the external attribute label fills its
             // placeholder.
-            this.Icon.ToolTip = Language.GetLang(languageConstant, externalAttributeLabel);
+            this.Icon.ToolTip = Languages.Language.GetLang(languageConstant, externalAttributeLabel);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
             this.SetCommonProperties();
             this.InitializeComponent();
             // The external attribute label is passed as the format argument of the chosen text.
-            this.Icon.ToolTip = Language.GetLang(languageConstant, externalAttributeLabel);
+            this.Icon.ToolTip = Languages.Language.GetLang(languageConstant, externalAttributeLabel);
         }
     }
 }
