@@ -27,9 +27,6 @@ namespace ToastNotifications
             configureAction(configuration);
         }
 
-        /// <summary>The (kind, text) pairs currently shown.</summary>
-        public IReadOnlyList<KeyValuePair<string, string>> Shown => shown;
-
         internal void Show(string kind, string text)
         {
             lock (shown)
