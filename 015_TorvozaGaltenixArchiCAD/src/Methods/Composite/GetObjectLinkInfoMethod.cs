@@ -1,6 +1,5 @@
 using System.Linq;
 using Torvoza.Galtenix.ArchiCAD.Classes;
-using Torvoza.Galtenix.ArchiCAD.Methods.Primitive;
 using Frontend.Infrastructure.DI;
 
 namespace Torvoza.Galtenix.ArchiCAD.Methods.Composite

@@ -1,5 +1,4 @@
 using Torvoza.Galtenix.ArchiCAD.Classes;
-using Torvoza.Galtenix.ArchiCAD.Methods.Primitive;
 using System.Linq;
 using Frontend.Infrastructure.DI;
 
