@@ -37,7 +37,6 @@ using Integration.Concepts.Syncing;
 using Integration.Concepts.Exceptions;
 using Frontend.WPF;
 using AddIns.Frontend.WPF.Panel;
-using ContextShared;
 using System.Windows.Controls;
 using Torvoza.Galtenix.Library.Enums;
 
