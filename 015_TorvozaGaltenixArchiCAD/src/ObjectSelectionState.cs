@@ -5,7 +5,6 @@ using Infrastructure.ORM;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
 using Integration.Concepts.Model;
-using CsLibrary;
 using Frontend.Infrastructure.Notification;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using Torvoza.Galtenix.ORM;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AddIns;
-using AddIns.ArchiCAD;
 using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Torvoza.Galtenix.Classes;
 using Domain;

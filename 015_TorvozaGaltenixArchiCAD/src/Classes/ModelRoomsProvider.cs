@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using AddIns.ArchiCAD;
 using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Integration.Concepts;
 

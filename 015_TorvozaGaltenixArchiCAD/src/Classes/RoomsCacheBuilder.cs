@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using AddIns;
-using AddIns.ArchiCAD;
 using Domain;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;

@@ -6,7 +6,6 @@ using Infrastructure.Framework.Execution;
 using Infrastructure.Framework.Ninject;
 using Ninject;
 using Ninject.Modules;
-using Torvoza.Galtenix.ArchiCAD.Command;
 using Desktop.Reports.Configuration;
 using Torvoza.Galtenix.Configuration;
 using Desktop.Common.Configuration;
@@ -19,7 +18,6 @@ using Torvoza.Galtenix.AddOns.ArchiCAD;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using AddIns;
 using Frontend.WPF.Command;
-using Torvoza.Galtenix.ArchiCAD.Command.MenuUtils;
 using Torvoza.Galtenix.ArchiCAD.ViewModel;
 using Torvoza.Galtenix.Classes;
 

@@ -34,8 +34,6 @@ using Torvoza.Galtenix.Classes;
 using Infrastructure.Data;
 using Infrastructure.Data.DatabaseServices;
 using Infrastructure.Sockets;
-using Torvoza.Galtenix.ArchiCAD.Command;
-using Torvoza.Galtenix.ArchiCAD.Command.MenuUtils;
 using Torvoza.Galtenix.ArchiCAD.ViewModel;
 using Torvoza.Galtenix.Classes.Parsing;
 using Torvoza.Galtenix.Client.Sockets;

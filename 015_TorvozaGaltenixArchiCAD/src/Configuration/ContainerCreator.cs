@@ -20,8 +20,6 @@ using Ninject.Extensions.Factory;
 using Ninject.Modules;
 using Torvoza.Galtenix.AddOns.ArchiCAD;
 using Torvoza.Galtenix.ArchiCAD.Classes;
-using Torvoza.Galtenix.ArchiCAD.Command;
-using Torvoza.Galtenix.ArchiCAD.Command.MenuUtils;
 using Torvoza.Galtenix.ArchiCAD.ViewModel;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Configuration;

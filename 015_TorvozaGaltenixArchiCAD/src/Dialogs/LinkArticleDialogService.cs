@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Torvoza.Galtenix.AddOns.ArchiCAD;
-using Torvoza.Galtenix.ArchiCAD.Callback;
 using Torvoza.Galtenix.ArchiCAD.Views;
 using Integration.Concepts;
 using Frontend.Infrastructure;

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using Torvoza.Galtenix.AddOns.ArchiCAD;
-using Torvoza.Galtenix.ArchiCAD.Callback;
 using Torvoza.Galtenix.ArchiCAD.Views;
 using Microsoft.Win32;
 using Integration.Concepts;

@@ -1,6 +1,5 @@
 using AddIns;
 using Torvoza.Galtenix.ArchiCAD.Classes;
-using Torvoza.Galtenix.ArchiCAD.Classes.API;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -31,8 +31,6 @@ using Integration.Concepts.Syncing;
 using Integration.Desktop;
 using Languages;
 using Torvoza.Galtenix.ArchiCAD.Classes;
-using Torvoza.Galtenix.ArchiCAD.ORM.Persistence;
-using Torvoza.Galtenix.ArchiCAD.WPF.UseCase.Link;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Domain;
 using Torvoza.Galtenix.Domain.Concepts;

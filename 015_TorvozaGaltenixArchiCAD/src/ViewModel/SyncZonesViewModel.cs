@@ -24,7 +24,6 @@ using Integration.Concepts.Configurations;
 using Integration.Concepts.Syncing;
 using Integration.Desktop;
 using Torvoza.Galtenix.ArchiCAD.Classes;
-using Torvoza.Galtenix.ArchiCAD.ViewModel.Re;
 using Torvoza.Galtenix.Domain;
 using Torvoza.Galtenix.ORM;
 using AttributeDefinition = Infrastructure.ORM.Attribute.AttributeDefinition;

@@ -7,7 +7,6 @@ using Torvoza.Galtenix.Addins.ViewModels;
 using Torvoza.Galtenix.Addins.ViewModels.API;
 using Torvoza.Galtenix.Addins.ViewModels.ObjectLinker;
 using Torvoza.Galtenix.ArchiCAD.Classes;
-using Torvoza.Galtenix.ArchiCAD.ViewModels;
 using Frontend.WPF.Behaviors;
 using Torvoza.Galtenix.Addins.Repositories;
 

@@ -4,7 +4,6 @@ using Torvoza.Galtenix.Addins.ViewModels;
 using Torvoza.Galtenix.Addins.ViewModels.API;
 using Torvoza.Galtenix.Addins.ViewModels.ObjectLinker;
 using Torvoza.Galtenix.ArchiCAD.Classes;
-using Torvoza.Galtenix.ArchiCAD.ViewModels;
 using System.Windows;
 using System.Windows.Interop;
 

@@ -18,7 +18,6 @@ using Integration.Concepts;
 using Languages;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using Integration.Concepts.Model;
-using Torvoza.Galtenix.ArchiCAD.Properties;
 
 namespace Torvoza.Galtenix.ArchiCAD.PropertyPanel.DisplayablePropertiesProviders;
 
