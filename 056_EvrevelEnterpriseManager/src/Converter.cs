@@ -44,7 +44,7 @@ namespace Evrevel.Enterprise.Manager
 
         private void CreateRuntimeDirectory()
         {
-            AssemblyFileVersionAttribute versionAttribute = (AssemblyFileVersionAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyFileVersionAttribute));
+            AssemblyFileVersionAttribute versionAttribute = (AssemblyFileVersionAttribute)System.Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyFileVersionAttribute));
             string version = versionAttribute.Version;
 
 			string evrevelLocalAppDataDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Evrevel");
@@ -68,6 +68,8 @@ namespace Evrevel.Enterprise.Manager
 			target = t;
 
 		}
+
+		internal Source Source { get { return source; } }
 
 		internal void ChangeSource(Source s) {
 			source= s;
