@@ -1,0 +1,275 @@
+// Stand-in for the VO GUI classes' controls (Control, TextControl, edits, buttons, list boxes,
+// combo boxes, tab control, tool bar, status bar, scroll bars...): no Win32 control is made. Each
+// keeps its owner, id, caption/text, value, state and item list for the code to read back.
+using System.Collections.Generic;
+using Vulcan;
+
+namespace Vulcan.VO
+{
+	public class Control : VObject
+	{
+		public object Owner { get; set; }
+		public __Usual ControlID { get; }
+		public Control(params __Usual[] args)
+		{
+			Owner = Obj(args, 0);
+			var id = Arg(args, 1);
+			ControlID = id.ToObject() is ResourceID r ? r.ID : id;
+			if (Owner is Window w) w._controls.Add(this);
+		}
+		public virtual __Usual Caption { get; set; } = "";
+		public virtual string TextValue { get; set; } = "";
+		public virtual __Usual Value { get; set; }
+		public virtual bool ReadOnly { get; set; }
+		public virtual string ToolTipText { get; set; }
+		public virtual Point Origin { get; set; } = new Point(0, 0);
+		public virtual Dimension Size { get; set; } = new Dimension(0, 0);
+		public virtual HyperLabel HyperLabel { get; set; }
+		public virtual FieldSpec FieldSpec { get; set; }
+		public virtual Font Font { get; set; }
+		public virtual Brush Background { get; set; }
+		public virtual __Usual TextColor { get; set; }
+		public virtual Menu ContextMenu { get; set; }
+		public virtual __Symbol NameSym => HyperLabel != null ? HyperLabel.NameSym : default(__Symbol);
+		public virtual bool IsVisible(params __Usual[] args) => _visible;
+		public virtual bool IsEnabled(params __Usual[] args) => _enabled;
+		bool _visible = true, _enabled = true;
+		public unsafe virtual void* Handle(params __Usual[] args) => null;
+		public virtual __Usual Show(params __Usual[] args) { _visible = true; return __Usual._NIL; }
+		public virtual __Usual Hide(params __Usual[] args) { _visible = false; return __Usual._NIL; }
+		public virtual __Usual Enable(params __Usual[] args) { _enabled = true; return __Usual._NIL; }
+		public virtual __Usual Disable(params __Usual[] args) { _enabled = false; return __Usual._NIL; }
+		public virtual __Usual SetFocus(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual SetStyle(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual SetExStyle(params __Usual[] args) => __Usual._NIL;
+		public virtual bool HasStyle(params __Usual[] args) => false;
+		public virtual __Usual Create(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Dispatch(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Default(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Move(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Resize(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Expose(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual FocusChange(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual KeyDown(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual KeyUp(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual MouseButtonDown(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual MouseButtonUp(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual MouseButtonDoubleClick(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual MouseDrag(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual MouseMove(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Drop(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Notify(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Update(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Paint(params __Usual[] args) => __Usual._NIL;
+		public static implicit operator Control(__Usual u) => (Control)u.ToObject();
+	}
+
+	public class TextControl : Control
+	{
+		public TextControl(params __Usual[] args) : base(args) { if (args.Length > 3) Caption = Arg(args, 3); }
+	}
+
+	public class Edit : TextControl
+	{
+		public Edit(params __Usual[] args) : base(args) { }
+		public virtual Selection Selection { get; set; } = new Selection(0, 0);
+		public virtual __Usual Picture { get; set; }
+		public virtual __Usual SelectAll(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Clear(params __Usual[] args) { TextValue = ""; return __Usual._NIL; }
+		public virtual __Usual Cut(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Copy(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Paste(params __Usual[] args) => __Usual._NIL;
+	}
+
+	public class SingleLineEdit : Edit
+	{
+		public SingleLineEdit(params __Usual[] args) : base(args) { }
+	}
+
+	public class MultiLineEdit : Edit
+	{
+		public MultiLineEdit(params __Usual[] args) : base(args) { }
+		public virtual int LineCount => string.IsNullOrEmpty(TextValue) ? 0 : TextValue.Split('\n').Length;
+	}
+
+	public class RichEdit : MultiLineEdit
+	{
+		public RichEdit(params __Usual[] args) : base(args) { }
+	}
+
+	public class Button : TextControl
+	{
+		public Button(params __Usual[] args) : base(args) { }
+		public virtual __Usual Image { get; set; }
+	}
+
+	public class PushButton : Button
+	{
+		public PushButton(params __Usual[] args) : base(args) { }
+	}
+
+	public class CheckBox : Button
+	{
+		public CheckBox(params __Usual[] args) : base(args) { }
+		public virtual bool Checked { get => Value.ToObject() is bool b && b; set => Value = value; }
+	}
+
+	public class RadioButton : Button
+	{
+		public RadioButton(params __Usual[] args) : base(args) { }
+		public virtual bool Pressed { get => Value.ToObject() is bool b && b; set => Value = value; }
+	}
+
+	public class GroupBox : TextControl
+	{
+		public GroupBox(params __Usual[] args) : base(args) { }
+	}
+
+	public class RadioButtonGroup : GroupBox
+	{
+		public RadioButtonGroup(params __Usual[] args) : base(args) { }
+		public virtual __Usual FillUsing(params __Usual[] args) => __Usual._NIL;
+	}
+
+	public class FixedText : TextControl
+	{
+		public FixedText(params __Usual[] args) : base(args) { }
+	}
+
+	public class FixedIcon : Control
+	{
+		public FixedIcon(params __Usual[] args) : base(args) { }
+	}
+
+	public class CustomControl : Control
+	{
+		public CustomControl(params __Usual[] args) : base(args) { }
+	}
+
+	public class BaseListBox : TextControl
+	{
+		internal readonly List<__Usual[]> _items = new List<__Usual[]>();
+		int _sel;
+		public BaseListBox(params __Usual[] args) : base(args) { }
+		public virtual int ItemCount => _items.Count;
+		public virtual int CurrentItemNo { get => _sel; set => _sel = value; }
+		public virtual string CurrentItem => _sel > 0 && _sel <= _items.Count ? (string)_items[_sel - 1][0] : "";
+		public virtual __Usual AddItem(params __Usual[] args)
+		{
+			int at = Int(args, 1);
+			var item = new[] { Arg(args, 0), Arg(args, 2) };
+			if (at > 0 && at <= _items.Count) _items.Insert(at - 1, item); else { _items.Add(item); at = _items.Count; }
+			return at;
+		}
+		public virtual __Usual DeleteItem(params __Usual[] args) { int i = Int(args, 0); if (i > 0 && i <= _items.Count) _items.RemoveAt(i - 1); return true; }
+		public virtual __Usual DeleteAll(params __Usual[] args) { _items.Clear(); _sel = 0; return true; }
+		public virtual __Usual GetItem(params __Usual[] args) { int i = Int(args, 0); return i > 0 && i <= _items.Count ? _items[i - 1][0] : (__Usual)""; }
+		public virtual __Usual GetItemValue(params __Usual[] args) { int i = Int(args, 0); return i > 0 && i <= _items.Count ? _items[i - 1][1] : __Usual._NIL; }
+		public virtual __Usual FindItem(params __Usual[] args)
+		{
+			string s = Str(args, 0);
+			for (int i = 0; i < _items.Count; i++) if (((string)_items[i][0]).StartsWith(s)) return i + 1;
+			return 0;
+		}
+		public virtual __Usual SelectItem(params __Usual[] args) { _sel = Int(args, 0); return true; }
+		public virtual __Usual FillUsing(params __Usual[] args)
+		{
+			_items.Clear();
+			if (Obj(args, 0) is __Array a)
+				for (int i = 1; i <= (int)a.Length; i++)
+				{
+					var e = a[i];
+					if (e.ToObject() is __Array pair) _items.Add(new[] { pair[1], pair[(int)pair.Length >= 2 ? 2 : 1] });
+					else _items.Add(new[] { e, e });
+				}
+			return __Usual._NIL;
+		}
+	}
+
+	public class ListBox : BaseListBox
+	{
+		public ListBox(params __Usual[] args) : base(args) { }
+	}
+
+	public class ComboBox : ListBox
+	{
+		public ComboBox(params __Usual[] args) : base(args) { }
+	}
+
+	public class TabControl : TextControl
+	{
+		readonly List<object[]> _pages = new List<object[]>();
+		public TabControl(params __Usual[] args) : base(args) { }
+		public virtual object SelectedTabPage { get; set; }
+		public virtual int TabCount => _pages.Count;
+		public virtual __Usual AppendTab(params __Usual[] args) { _pages.Add(new[] { Obj(args, 0), Obj(args, 1), Obj(args, 2) }); if (SelectedTabPage == null) SelectedTabPage = Obj(args, 2); return true; }
+		public virtual __Usual SelectTab(params __Usual[] args) => true;
+		public virtual __Usual GetTabPage(params __Usual[] args)
+		{
+			var k = Obj(args, 0);
+			foreach (var p in _pages) if (Equals(p[0], k)) return new __Usual(p[2]);
+			return __Usual._NIL;
+		}
+		public virtual __Usual DeleteTab(params __Usual[] args) => true;
+	}
+
+	public class ToolBar : Control
+	{
+		public ToolBar(params __Usual[] args) : base(args) { }
+		public virtual __Usual AppendItem(params __Usual[] args) => true;
+		public virtual __Usual EnableItem(params __Usual[] args) => true;
+		public virtual __Usual DisableItem(params __Usual[] args) => true;
+		public virtual __Usual DeleteItem(params __Usual[] args) => true;
+	}
+
+	public class StatusBar : Control
+	{
+		public StatusBar(params __Usual[] args) : base(args) { }
+		public virtual __Usual SetText(params __Usual[] args) { TextValue = Str(args, 0); return __Usual._NIL; }
+	}
+
+	public class ScrollBar : Control
+	{
+		public ScrollBar(params __Usual[] args) : base(args) { }
+		public virtual Range Range { get; set; } = new Range(0, 0);
+		public virtual int ThumbPosition { get; set; }
+		public virtual int PageSize { get; set; }
+		public virtual __Usual SetRange(params __Usual[] args) => __Usual._NIL;
+	}
+
+	public class HorizontalScrollBar : ScrollBar
+	{
+		public HorizontalScrollBar(params __Usual[] args) : base(args) { }
+	}
+
+	public class VerticalScrollBar : ScrollBar
+	{
+		public VerticalScrollBar(params __Usual[] args) : base(args) { }
+	}
+
+	public class WindowVerticalScrollBar : VerticalScrollBar
+	{
+		public WindowVerticalScrollBar(params __Usual[] args) : base(args) { }
+	}
+
+	public class ProgressBar : Control
+	{
+		public ProgressBar(params __Usual[] args) : base(args) { }
+		public virtual Range Range { get; set; } = new Range(0, 100);
+		public virtual int Position { get; set; }
+		public virtual __Usual Advance(params __Usual[] args) { Position += args.Length > 0 ? Int(args, 0) : 1; return Position; }
+	}
+
+	public class VerticalSpinner : Control
+	{
+		public VerticalSpinner(params __Usual[] args) : base(args) { }
+		public virtual Range Range { get; set; } = new Range(0, 100);
+		public virtual int Position { get; set; }
+	}
+
+	public class DateTimePicker : TextControl
+	{
+		public DateTimePicker(params __Usual[] args) : base(args) { }
+		public virtual __VODate SelectedDate { get; set; }
+	}
+}

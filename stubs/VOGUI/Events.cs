@@ -1,0 +1,79 @@
+// Stand-in for the VO GUI classes' events: the objects that the event methods receive. Nothing
+// raises them here (no Win32 message loop); they carry what they are made with.
+using Vulcan;
+
+namespace Vulcan.VO
+{
+	public class Event : VObject
+	{
+		public object Window { get; set; }
+		public __Usual Message { get; set; }
+		public __Usual wParam { get; set; }
+		public __Usual lParam { get; set; }
+		public Event(params __Usual[] args) { Window = Obj(args, 0); }
+		public static implicit operator Event(__Usual u) => (Event)u.ToObject();
+	}
+	public class ControlEvent : Event
+	{
+		public ControlEvent(params __Usual[] args) : base(args) { }
+		public virtual object Control { get; set; }
+		public virtual __Symbol NameSym => Control is Control c ? c.NameSym : default(__Symbol);
+	}
+	public class MouseEvent : Event
+	{
+		public MouseEvent(params __Usual[] args) : base(args) { }
+		public virtual Point Position { get; set; } = new Point(0, 0);
+		public virtual __Usual ButtonID { get; set; }
+		public virtual bool IsLeftButton => true;
+		public virtual bool IsRightButton => false;
+	}
+	public class KeyEvent : Event
+	{
+		public KeyEvent(params __Usual[] args) : base(args) { }
+		public virtual __Usual KeyCode { get; set; }
+	}
+	public class ResizeEvent : Event
+	{
+		public ResizeEvent(params __Usual[] args) : base(args) { }
+		public virtual Dimension Size { get; set; } = new Dimension(0, 0);
+	}
+	public class MenuCommandEvent : Event
+	{
+		public MenuCommandEvent(params __Usual[] args) : base(args) { }
+		public virtual __Usual ItemID { get; set; }
+		public virtual __Symbol NameSym { get; set; }
+	}
+	public class ScrollEvent : ControlEvent
+	{
+		public ScrollEvent(params __Usual[] args) : base(args) { }
+		public virtual __Usual Position { get; set; }
+		public virtual __Usual OldPosition { get; set; }
+		public virtual __Usual Type { get; set; }
+	}
+	public class FocusChangeEvent : Event
+	{
+		public FocusChangeEvent(params __Usual[] args) : base(args) { }
+		public virtual bool GotFocus { get; set; }
+	}
+	public class ControlFocusChangeEvent : ControlEvent
+	{
+		public ControlFocusChangeEvent(params __Usual[] args) : base(args) { }
+		public virtual bool GotFocus { get; set; }
+	}
+	public class EditFocusChangeEvent : ControlEvent
+	{
+		public EditFocusChangeEvent(params __Usual[] args) : base(args) { }
+		public virtual bool GotFocus { get; set; }
+	}
+	public class ListViewItemEvent : ControlEvent
+	{
+		public ListViewItemEvent(params __Usual[] args) : base(args) { }
+		public virtual ListViewItem ListViewItem { get; set; }
+	}
+	public class TreeViewMouseEvent : ControlEvent
+	{
+		public TreeViewMouseEvent(params __Usual[] args) : base(args) { }
+		public virtual TreeViewItem TreeViewItem { get; set; }
+		public virtual Point Position { get; set; } = new Point(0, 0);
+	}
+}

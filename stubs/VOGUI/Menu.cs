@@ -1,0 +1,31 @@
+// Stand-in for the VO GUI classes' Menu: no Win32 menu is made; it keeps its items and their
+// enabled/checked state for the code to read back.
+using System.Collections.Generic;
+using Vulcan;
+
+namespace Vulcan.VO
+{
+	public class Menu : VObject
+	{
+		readonly List<__Usual[]> _items = new List<__Usual[]>();
+		readonly HashSet<int> _disabled = new HashSet<int>(), _checked = new HashSet<int>();
+		public Menu(params __Usual[] args) { }
+		public virtual ToolBar ToolBar { get; set; }
+		public virtual Accelerator Accelerator { get; set; }
+		public virtual __Usual RegisterItem(params __Usual[] args) => true;
+		public virtual __Usual AppendItem(params __Usual[] args) { _items.Add(new[] { Arg(args, 0), Arg(args, 1) }); return true; }
+		public virtual __Usual InsertItem(params __Usual[] args) => AppendItem(args);
+		public virtual __Usual DeleteItem(params __Usual[] args) => true;
+		public virtual int ItemCount => _items.Count;
+		public virtual __Usual EnableItem(params __Usual[] args) { _disabled.Remove(Int(args, 0)); return true; }
+		public virtual __Usual DisableItem(params __Usual[] args) { _disabled.Add(Int(args, 0)); return true; }
+		public virtual __Usual CheckItem(params __Usual[] args) { _checked.Add(Int(args, 0)); return true; }
+		public virtual __Usual UncheckItem(params __Usual[] args) { _checked.Remove(Int(args, 0)); return true; }
+		public virtual bool IsItemEnabled(params __Usual[] args) => !_disabled.Contains(Int(args, 0));
+		public virtual bool IsItemChecked(params __Usual[] args) => _checked.Contains(Int(args, 0));
+		public virtual __Usual ShowAsPopup(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual GetSubMenu(params __Usual[] args) => __Usual._NIL;
+		public unsafe virtual void* Handle(params __Usual[] args) => null;
+		public static implicit operator Menu(__Usual u) => (Menu)u.ToObject();
+	}
+}

@@ -1,0 +1,162 @@
+// Stand-in for the VO GUI classes' windows (Window, AppWindow, ChildAppWindow, TopAppWindow,
+// ShellWindow, SplitWindow, DialogWindow, DataWindow): no Win32 window is made or shown here.
+// They keep their owner, caption, size, menu and child controls; the event methods are the
+// do-nothing defaults that the program's windows override.
+using System.Collections.Generic;
+using Vulcan;
+
+namespace Vulcan.VO
+{
+	public class Window : VObject
+	{
+		internal readonly List<Control> _controls = new List<Control>();
+		public object Owner { get; set; }
+		public Window(params __Usual[] args) { Owner = Obj(args, 0); }
+
+		public virtual string Caption { get; set; } = "";
+		public virtual Point Origin { get; set; } = new Point(0, 0);
+		public virtual Dimension Size { get; set; } = new Dimension(0, 0);
+		public virtual BoundingBox CanvasArea => new BoundingBox(new Point(0, 0), Size);
+		public virtual BoundingBox WindowArea => new BoundingBox(Origin, Size);
+		public virtual HyperLabel HyperLabel { get; set; }
+		public virtual Font Font { get; set; }
+		public virtual Pointer Pointer { get; set; }
+		public virtual Menu Menu { get; set; }
+		public virtual Menu ContextMenu { get; set; }
+		public virtual Icon Icon { get; set; }
+		public virtual Icon IconSm { get; set; }
+		public virtual Brush Background { get; set; }
+		public virtual ToolBar ToolBar { get; set; }
+		public virtual StatusBar StatusBar { get; set; }
+		public virtual Accelerator Accelerator { get; set; }
+		public virtual __Usual Status { get; set; }
+		public virtual bool IsVisible(params __Usual[] args) => false;
+		public virtual bool IsEnabled(params __Usual[] args) => true;
+		public unsafe virtual void* Handle(params __Usual[] args) => null;
+		public virtual __Array GetAllChildren(params __Usual[] args) => new __Array(_controls.ConvertAll(c => new __Usual((object)c)).ToArray());
+
+		public virtual __Usual Show(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Hide(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Close(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual EndWindow(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Enable(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Disable(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual SetFocus(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Update(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Repaint(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Invalidate(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Draw(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Print(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual PostInit(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual PreInit(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Default(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Dispatch(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual ToTop(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Center(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual SetStyle(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual SetExStyle(params __Usual[] args) => __Usual._NIL;
+
+		// Events: the defaults do nothing.
+		public virtual __Usual Activate(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Deactivate(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual ButtonClick(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual ButtonDoubleClick(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual ControlNotify(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual ControlFocusChange(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual DateTimeSelectionChanged(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Drop(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual EditChange(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual EditFocusChange(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Expose(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual FocusChange(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual HelpRequest(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual HorizontalScroll(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual VerticalScroll(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual KeyDown(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual KeyUp(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual ListBoxClick(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual ListBoxSelect(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual ListViewColumnClick(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual ListViewItemChanged(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual ListViewItemDrag(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual ListViewItemEdit(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual ListViewKeyDown(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual ListViewMouseButtonDoubleClick(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual ListViewMouseButtonDown(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual MenuCommand(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual MenuInit(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual MenuSelect(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual MouseButtonDoubleClick(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual MouseButtonDown(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual MouseButtonUp(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual MouseDrag(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual MouseMove(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Move(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual QueryClose(params __Usual[] args) => true;
+		public virtual __Usual Resize(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual TabSelect(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual TabSelectionChanging(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual ToolBarHeightChanged(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual TreeViewItemDrag(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual TreeViewItemEdit(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual TreeViewItemExpanding(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual TreeViewItemExpanded(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual TreeViewKeyDown(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual TreeViewMouseButtonDoubleClick(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual TreeViewMouseButtonDown(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual TreeViewSelectionChanged(params __Usual[] args) => __Usual._NIL;
+		public static implicit operator Window(__Usual u) => (Window)u.ToObject();
+	}
+
+	public class AppWindow : Window
+	{
+		public AppWindow(params __Usual[] args) : base(args) { }
+		public virtual __Usual EnableStatusBar(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual EnableBorder(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual EnableVerticalScroll(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual EnableHorizontalScroll(params __Usual[] args) => __Usual._NIL;
+	}
+
+	public class ChildAppWindow : AppWindow
+	{
+		public ChildAppWindow(params __Usual[] args) : base(args) { }
+	}
+
+	public class TopAppWindow : AppWindow
+	{
+		public TopAppWindow(params __Usual[] args) : base(args) { }
+	}
+
+	public class ShellWindow : AppWindow
+	{
+		public ShellWindow(params __Usual[] args) : base(args) { }
+		public virtual __Usual CloseAll(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Arrange(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual GetActiveChild(params __Usual[] args) => __Usual._NIL;
+	}
+
+	public class SplitWindow : ChildAppWindow
+	{
+		readonly Dictionary<int, object> _panes = new Dictionary<int, object>();
+		public SplitWindow(params __Usual[] args) : base(args) { }
+		public virtual __Usual SetPaneClient(params __Usual[] args) { _panes[Int(args, 1)] = Obj(args, 0); return __Usual._NIL; }
+		public virtual __Usual GetPaneClient(params __Usual[] args) => _panes.TryGetValue(Int(args, 0), out var o) ? new __Usual(o) : __Usual._NIL;
+		public virtual __Usual SetPaneSize(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual HidePane(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual ShowPane(params __Usual[] args) => __Usual._NIL;
+	}
+
+	public class DialogWindow : Window
+	{
+		public __Usual Result { get; set; }
+		public bool IsModal { get; }
+		public DialogWindow(params __Usual[] args) : base(args) { IsModal = Arg(args, 2).ToObject() is bool b && b; }
+		public virtual __Usual EndDialog(params __Usual[] args) { Result = Arg(args, 0); return __Usual._NIL; }
+		public virtual __Usual ExecModal(params __Usual[] args) => __Usual._NIL;
+	}
+
+	public class DataWindow : ChildAppWindow
+	{
+		public DataWindow(params __Usual[] args) : base(args) { }
+	}
+}
