@@ -11,8 +11,8 @@ namespace Vulcan.VO
 		public object Owner { get; }
 		public __Usual Caption { get; set; }
 		public __Usual Message { get; set; }
-		public __Usual Type { get; set; }
-		public TextBox(params __Usual[] args) { Owner = Obj(args, 0); Caption = Arg(args, 1); Message = Arg(args, 2); Type = Arg(args, 3); }
+		public __Usual TYPE { get; set; }
+		public TextBox(params __Usual[] args) { Owner = Obj(args, 0); Caption = Arg(args, 1); Message = Arg(args, 2); TYPE = Arg(args, 3); }
 		public const int BOXREPLYOKAY = 1;
 		public virtual __Usual Show(params __Usual[] args) => BOXREPLYOKAY;
 	}

@@ -18,18 +18,19 @@ namespace Vulcan.VO
 			if (Owner is Window w) w._controls.Add(this);
 		}
 		public virtual __Usual Caption { get; set; } = "";
-		public virtual string TextValue { get; set; } = "";
+		public virtual __Usual TextValue { get; set; } = "";
 		public virtual __Usual Value { get; set; }
-		public virtual bool ReadOnly { get; set; }
-		public virtual string ToolTipText { get; set; }
+		public virtual __Usual ReadOnly { get; set; } = false;
+		public virtual __Usual ToolTipText { get; set; }
 		public virtual Point Origin { get; set; } = new Point(0, 0);
 		public virtual Dimension Size { get; set; } = new Dimension(0, 0);
 		public virtual HyperLabel HyperLabel { get; set; }
 		public virtual FieldSpec FieldSpec { get; set; }
 		public virtual Font Font { get; set; }
-		public virtual Brush Background { get; set; }
+		public virtual __Usual Background { get; set; }
 		public virtual __Usual TextColor { get; set; }
-		public virtual Menu ContextMenu { get; set; }
+		public virtual __Usual ContextMenu { get; set; }
+		public virtual __Usual OwnerAlignment { get; set; }
 		public virtual __Symbol NameSym => HyperLabel != null ? HyperLabel.NameSym : default(__Symbol);
 		public virtual bool IsVisible(params __Usual[] args) => _visible;
 		public virtual bool IsEnabled(params __Usual[] args) => _enabled;
@@ -74,6 +75,7 @@ namespace Vulcan.VO
 		public Edit(params __Usual[] args) : base(args) { }
 		public virtual Selection Selection { get; set; } = new Selection(0, 0);
 		public virtual __Usual Picture { get; set; }
+		public virtual __Usual CurrentText { get => TextValue; set => TextValue = value; }
 		public virtual __Usual SelectAll(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual Clear(params __Usual[] args) { TextValue = ""; return __Usual._NIL; }
 		public virtual __Usual Cut(params __Usual[] args) => __Usual._NIL;
@@ -84,12 +86,23 @@ namespace Vulcan.VO
 	public class SingleLineEdit : Edit
 	{
 		public SingleLineEdit(params __Usual[] args) : base(args) { }
+		// Members that the program's spinner edit overrides.
+		public virtual __Usual Spinner { get; set; }
+		public virtual __Usual IsWrapping { get; set; }
+		public virtual __Usual MaxValue { get; set; }
+		public virtual __Usual MinValue { get; set; }
+		public virtual __Usual Position { get; set; }
+		public virtual __Usual SetRange(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual UpdateFromSpinner(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual FillUsing(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual RunMethodOwner(params __Usual[] args) => __Usual._NIL;
 	}
 
 	public class MultiLineEdit : Edit
 	{
 		public MultiLineEdit(params __Usual[] args) : base(args) { }
-		public virtual int LineCount => string.IsNullOrEmpty(TextValue) ? 0 : TextValue.Split('\n').Length;
+		public virtual __Usual ScrollVertical(params __Usual[] args) => __Usual._NIL;
+		public virtual int LineCount => string.IsNullOrEmpty((string)TextValue) ? 0 : ((string)TextValue).Split('\n').Length;
 	}
 
 	public class RichEdit : MultiLineEdit
@@ -134,6 +147,7 @@ namespace Vulcan.VO
 	public class FixedText : TextControl
 	{
 		public FixedText(params __Usual[] args) : base(args) { }
+		public virtual __Usual SetDrawStyle(params __Usual[] args) => __Usual._NIL;
 	}
 
 	public class FixedIcon : Control
@@ -199,6 +213,7 @@ namespace Vulcan.VO
 	public class TabControl : TextControl
 	{
 		readonly List<object[]> _pages = new List<object[]>();
+		protected __Array aPages = new __Array();
 		public TabControl(params __Usual[] args) : base(args) { }
 		public virtual object SelectedTabPage { get; set; }
 		public virtual int TabCount => _pages.Count;
@@ -211,6 +226,8 @@ namespace Vulcan.VO
 			return __Usual._NIL;
 		}
 		public virtual __Usual DeleteTab(params __Usual[] args) => true;
+		public virtual void SelectAll() { }
+		public virtual __Symbol GetTabPageSymName(int nPage) => _pages.Count >= nPage && nPage > 0 && _pages[nPage - 1][0] is __Symbol s ? s : default(__Symbol);
 	}
 
 	public class ToolBar : Control
@@ -257,12 +274,14 @@ namespace Vulcan.VO
 		public ProgressBar(params __Usual[] args) : base(args) { }
 		public virtual Range Range { get; set; } = new Range(0, 100);
 		public virtual int Position { get; set; }
+		public virtual __Usual UnitSize { get; set; } = 1;
 		public virtual __Usual Advance(params __Usual[] args) { Position += args.Length > 0 ? Int(args, 0) : 1; return Position; }
 	}
 
 	public class VerticalSpinner : Control
 	{
 		public VerticalSpinner(params __Usual[] args) : base(args) { }
+		public virtual __Usual Client { get; set; }
 		public virtual Range Range { get; set; } = new Range(0, 100);
 		public virtual int Position { get; set; }
 	}
@@ -270,6 +289,10 @@ namespace Vulcan.VO
 	public class DateTimePicker : TextControl
 	{
 		public DateTimePicker(params __Usual[] args) : base(args) { }
-		public virtual __VODate SelectedDate { get; set; }
+		public virtual __Usual SelectedDate { get; set; }
+		public virtual __Usual SelectedTime { get; set; }
+		public virtual __Usual Format { get; set; }
+		public virtual __Usual SetDateTime(params __Usual[] args) { SelectedDate = Arg(args, 0); SelectedTime = Arg(args, 1); return true; }
+		public virtual string ISODateTimeText { get; set; } = "";
 	}
 }

@@ -57,5 +57,6 @@ namespace Vulcan.VO
 		public int Start { get; set; }
 		public int Finish { get; set; }
 		public Selection(params __Usual[] args) { Start = Int(args, 0); Finish = Int(args, 1); }
+		public static implicit operator Selection(__Usual u) => (Selection)u.ToObject();
 	}
 }

@@ -14,6 +14,7 @@ namespace Vulcan.VO
 		public __Symbol NameSym { get; set; }
 		public __Usual Alignment { get; set; }
 		public ListView Owner { get; internal set; }
+		public __Array __ValueList { get; set; } = new __Array();
 		public ListViewColumn(params __Usual[] args)
 		{
 			Width = Arg(args, 0);
@@ -62,6 +63,9 @@ namespace Vulcan.VO
 		public virtual int ColumnCount => _columns.Count;
 		public virtual int SelectedCount => _items.FindAll(i => i.Selected).Count;
 		public virtual __Array ColumnOrderArray { get; set; }
+		public virtual int __GetColumnIndexFromSymbol(__Symbol symName) => _columns.FindIndex(c => c.NameSym.ToString() == symName.ToString()) + 1;
+		public virtual __Usual SetSortColumn(params __Usual[] args) => true;
+		public virtual __Usual SetSelectedColumn(params __Usual[] args) => true;
 		public virtual __Usual AddColumn(params __Usual[] args) { if (Obj(args, 0) is ListViewColumn c) { c.Owner = this; _columns.Add(c); } return true; }
 		public virtual __Usual InsertColumn(params __Usual[] args) => AddColumn(args);
 		public virtual __Usual DeleteColumn(params __Usual[] args) { if (Obj(args, 0) is ListViewColumn c) _columns.Remove(c); return true; }
@@ -111,6 +115,14 @@ namespace Vulcan.VO
 		public virtual __Usual EditItemLabel(params __Usual[] args) => true;
 		public virtual __Usual Scroll(params __Usual[] args) => true;
 		public virtual __Usual AutoSizeColumn(params __Usual[] args) => true;
+		// Members that the program's sorting list view overrides.
+		public virtual void Autosize(params __Usual[] args) { }
+		public virtual void AutoSizeColumn(ListViewColumn oColumn) { }
+		public virtual __Array GetCheckedArray(bool lChecked) => new __Array(_items.FindAll(i => i.Checked == lChecked).ConvertAll(i => new __Usual((object)i)).ToArray());
+		public virtual __Array GetSelectedArray(params __Usual[] args) => new __Array(_items.FindAll(i => i.Selected).ConvertAll(i => new __Usual((object)i)).ToArray());
+		public virtual void SortByColumn(__Usual uColumn, bool lAscending) { }
+		public virtual void RemoveSort() { }
+		public virtual __Usual SortRule(params __Usual[] args) => 0;
 		public virtual __Usual GetAllItems(params __Usual[] args) => new __Array(_items.ConvertAll(i => new __Usual((object)i)).ToArray());
 	}
 
@@ -136,12 +148,24 @@ namespace Vulcan.VO
 		public bool Checked { get; set; }
 		public TreeView TreeViewControl { get; internal set; }
 		public TreeViewItem Parent { get; internal set; }
+		public __Usual FirstChild => _children.Count > 0 ? new __Usual((object)_children[0]) : __Usual._NIL;
+		public __Usual NextSibling
+		{
+			get
+			{
+				var list = Parent != null ? Parent._children : TreeViewControl?._roots;
+				int i = list?.IndexOf(this) ?? -1;
+				return i >= 0 && i + 1 < list.Count ? new __Usual((object)list[i + 1]) : __Usual._NIL;
+			}
+		}
 		public static implicit operator TreeViewItem(__Usual u) => (TreeViewItem)u.ToObject();
 	}
 
 	public class TreeView : TextControl
 	{
-		readonly List<TreeViewItem> _roots = new List<TreeViewItem>();
+		internal readonly List<TreeViewItem> _roots = new List<TreeViewItem>();
+		protected __Array aTreeItems = new __Array();
+		protected __Array aValues = new __Array();
 		TreeViewItem _selected;
 		public TreeView(params __Usual[] args) : base(args) { }
 		public virtual ImageList ImageList { get; set; }
@@ -216,5 +240,12 @@ namespace Vulcan.VO
 		public virtual __Usual EditItemLabel(params __Usual[] args) => true;
 		public virtual __Usual SortChildren(params __Usual[] args) => true;
 		public virtual __Usual EnableDragDrop(params __Usual[] args) => true;
+		// Members that the program's explorer tree view overrides.
+		public virtual bool CanDrag { get; set; }
+		public virtual __Usual TreeItems { get; set; }
+		public virtual __Usual Values { get; set; }
+		public virtual __Usual SetItemValue(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual cExpand(__Symbol symItem) => Expand(symItem);
+		public virtual __Usual cCollapse(__Symbol symItem) => Collapse(symItem);
 	}
 }

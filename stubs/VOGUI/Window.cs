@@ -22,7 +22,7 @@ namespace Vulcan.VO
 		public virtual Font Font { get; set; }
 		public virtual Pointer Pointer { get; set; }
 		public virtual Menu Menu { get; set; }
-		public virtual Menu ContextMenu { get; set; }
+		public virtual __Usual ContextMenu { get; set; }
 		public virtual Icon Icon { get; set; }
 		public virtual Icon IconSm { get; set; }
 		public virtual Brush Background { get; set; }
@@ -105,6 +105,10 @@ namespace Vulcan.VO
 		public virtual __Usual TreeViewMouseButtonDoubleClick(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual TreeViewMouseButtonDown(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual TreeViewSelectionChanged(params __Usual[] args) => __Usual._NIL;
+		public virtual bool _SetFocusToNextChild(object oFrom, bool lNext, bool lTab) => false;
+		public virtual bool _DoSetNextFocus(uint hWnd, bool lNext, bool lTab) => false;
+		public virtual void Dispose() { }
+		public virtual void DISPOSE(bool disposing) { }
 		public static implicit operator Window(__Usual u) => (Window)u.ToObject();
 	}
 
@@ -137,6 +141,7 @@ namespace Vulcan.VO
 
 	public class SplitWindow : ChildAppWindow
 	{
+		public virtual Dimension Layout { get; set; } = new Dimension(1, 1);
 		readonly Dictionary<int, object> _panes = new Dictionary<int, object>();
 		public SplitWindow(params __Usual[] args) : base(args) { }
 		public virtual __Usual SetPaneClient(params __Usual[] args) { _panes[Int(args, 1)] = Obj(args, 0); return __Usual._NIL; }
@@ -153,6 +158,36 @@ namespace Vulcan.VO
 		public DialogWindow(params __Usual[] args) : base(args) { IsModal = Arg(args, 2).ToObject() is bool b && b; }
 		public virtual __Usual EndDialog(params __Usual[] args) { Result = Arg(args, 0); return __Usual._NIL; }
 		public virtual __Usual ExecModal(params __Usual[] args) => __Usual._NIL;
+
+		// Members that the program's dialogs override (IVulcanDialog, progress and tree dialogs).
+		public virtual System.EventHandler<int> DialogClosingEvent { get; set; }
+		public virtual void Focus() => SetFocus();
+		public unsafe virtual System.IntPtr GetHandle() => (System.IntPtr)Handle();
+		public virtual string GetCaption() => Caption;
+		public virtual __Array Fields { get; } = new __Array();
+		public virtual __Array Values { get; } = new __Array();
+		public virtual __Array Id { get; } = new __Array();
+		public virtual __Array SelectedItems { get; } = new __Array();
+		public virtual __Array SelectedItemFuncNos { get; } = new __Array();
+		public virtual __Array SelectedLevels { get; } = new __Array();
+		public virtual void OKButton() { }
+		public virtual void CancelButton() { }
+		public virtual void Checkboxes(bool lOn) { }
+		public virtual string ProgressText { get; set; } = "";
+		public virtual Range Range { get; set; } = new Range(0, 100);
+		public virtual int Position { get; set; }
+		public virtual bool IsCanceled { get; set; }
+		public virtual void AdvanceProgress(params __Usual[] args) { }
+		public virtual void AdvanceProgressSteps(int nSteps) { }
+		public virtual void AppendProgress(string cText) { }
+		public virtual void EnableCancelButton(params __Usual[] args) { }
+		public virtual bool ReadOnly { get; set; }
+		public virtual string TextValue { get; set; } = "";
+	}
+
+	public class ModelessDialog : DialogWindow
+	{
+		public ModelessDialog(params __Usual[] args) : base(args) { }
 	}
 
 	public class DataWindow : ChildAppWindow
