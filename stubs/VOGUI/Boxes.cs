@@ -53,6 +53,7 @@ namespace Vulcan.VO
 	{
 		public __Usual Result { get; private set; }
 		public StandardFolderDialog(params __Usual[] args) { }
+		public virtual __Usual DialogCallBack(params __Usual[] args) => 0;
 		public virtual __Usual Show(params __Usual[] args) => false;
 	}
 }

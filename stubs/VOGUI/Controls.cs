@@ -31,6 +31,10 @@ namespace Vulcan.VO
 		public virtual __Usual TextColor { get; set; }
 		public virtual __Usual ContextMenu { get; set; }
 		public virtual __Usual OwnerAlignment { get; set; }
+		// Internals that the GUI function library (064) uses.
+		public virtual int EventReturnValue { get; set; }
+		public ControlWindow __ControlWindow;
+		public unsafe void* __lpfnDefaultProc;
 		public virtual __Symbol NameSym => HyperLabel != null ? HyperLabel.NameSym : default(__Symbol);
 		public virtual bool IsVisible(params __Usual[] args) => _visible;
 		public virtual bool IsEnabled(params __Usual[] args) => _enabled;
@@ -108,6 +112,7 @@ namespace Vulcan.VO
 	public class RichEdit : MultiLineEdit
 	{
 		public RichEdit(params __Usual[] args) : base(args) { }
+		public unsafe void* __StreamPos;
 	}
 
 	public class Button : TextControl
@@ -148,6 +153,12 @@ namespace Vulcan.VO
 	{
 		public FixedText(params __Usual[] args) : base(args) { }
 		public virtual __Usual SetDrawStyle(params __Usual[] args) => __Usual._NIL;
+	}
+
+	/// <summary>The window that wraps a control when it is used as a window.</summary>
+	public class ControlWindow : Window
+	{
+		public ControlWindow(params __Usual[] args) : base(args) { }
 	}
 
 	public class FixedIcon : Control

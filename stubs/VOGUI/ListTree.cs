@@ -52,6 +52,7 @@ namespace Vulcan.VO
 	{
 		internal readonly List<ListViewItem> _items = new List<ListViewItem>();
 		readonly List<ListViewColumn> _columns = new List<ListViewColumn>();
+		public __Symbol __SortRoutineName;
 		public ListView(params __Usual[] args) : base(args) { }
 		public virtual ImageList SmallImageList { get; set; }
 		public virtual ImageList LargeImageList { get; set; }
@@ -165,6 +166,7 @@ namespace Vulcan.VO
 	{
 		internal readonly List<TreeViewItem> _roots = new List<TreeViewItem>();
 		protected __Array aTreeItems = new __Array();
+		public __Symbol __SortRoutineName;
 		protected __Array aValues = new __Array();
 		TreeViewItem _selected;
 		public TreeView(params __Usual[] args) : base(args) { }

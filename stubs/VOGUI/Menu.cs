@@ -23,6 +23,7 @@ namespace Vulcan.VO
 		public virtual __Usual UncheckItem(params __Usual[] args) { _checked.Remove(Int(args, 0)); return true; }
 		public virtual bool IsItemEnabled(params __Usual[] args) => !_disabled.Contains(Int(args, 0));
 		public virtual bool IsItemChecked(params __Usual[] args) => _checked.Contains(Int(args, 0));
+		public virtual __Usual GetAutoUpdate(params __Usual[] args) => -1;
 		public virtual __Usual ShowAsPopup(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual GetSubMenu(params __Usual[] args) => __Usual._NIL;
 		public unsafe virtual void* Handle(params __Usual[] args) => null;

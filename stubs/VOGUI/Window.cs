@@ -31,6 +31,13 @@ namespace Vulcan.VO
 		public virtual Accelerator Accelerator { get; set; }
 		public virtual __Usual Status { get; set; }
 		public virtual bool IsVisible(params __Usual[] args) => false;
+		public virtual bool IsIconic(params __Usual[] args) => false;
+		public virtual bool IsZoomed(params __Usual[] args) => false;
+		// Internals that the GUI function library (064) uses.
+		public virtual int EventReturnValue { get; set; }
+		public virtual __Usual SetHandle(params __Usual[] args) => __Usual._NIL;
+		public virtual void __ReleaseDC() { }
+		public virtual __Usual __HandleListItemDrag(params __Usual[] args) => __Usual._NIL;
 		public virtual bool IsEnabled(params __Usual[] args) => true;
 		public unsafe virtual void* Handle(params __Usual[] args) => null;
 		public virtual __Array GetAllChildren(params __Usual[] args) => new __Array(_controls.ConvertAll(c => new __Usual((object)c)).ToArray());
@@ -155,6 +162,7 @@ namespace Vulcan.VO
 	{
 		public __Usual Result { get; set; }
 		public bool IsModal { get; }
+		public unsafe void* __lpfnOldDlgProc;
 		public DialogWindow(params __Usual[] args) : base(args) { IsModal = Arg(args, 2).ToObject() is bool b && b; }
 		public virtual __Usual EndDialog(params __Usual[] args) { Result = Arg(args, 0); return __Usual._NIL; }
 		public virtual __Usual ExecModal(params __Usual[] args) => __Usual._NIL;
