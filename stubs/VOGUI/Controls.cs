@@ -164,6 +164,8 @@ namespace Vulcan.VO
 	public class FixedIcon : Control
 	{
 		public FixedIcon(params __Usual[] args) : base(args) { }
+		public virtual Icon Icon { get; set; }
+		public virtual __Usual SetIcon(params __Usual[] args) { Icon = Obj(args, 0) as Icon; return __Usual._NIL; }
 	}
 
 	public class CustomControl : Control

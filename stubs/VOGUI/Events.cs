@@ -36,6 +36,8 @@ namespace Vulcan.VO
 	{
 		public ResizeEvent(params __Usual[] args) : base(args) { }
 		public virtual Dimension Size { get; set; } = new Dimension(0, 0);
+		public virtual int Width => Size.Width;
+		public virtual int Height => Size.Height;
 	}
 	public class MenuCommandEvent : Event
 	{

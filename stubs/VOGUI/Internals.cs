@@ -10,6 +10,7 @@ namespace Vulcan.VO
 	[StructLayout(LayoutKind.Sequential)] public unsafe struct SelfPtr { public void* ptrSelf; }
 	[StructLayout(LayoutKind.Sequential)] public unsafe struct _winRECORDCORE { public void* lpUserData; }
 	[StructLayout(LayoutKind.Sequential)] public unsafe struct _winFIELDINFO { public void* lpUserData; }
+	[StructLayout(LayoutKind.Sequential)] public struct _winNM_LISTVIEW { public System.IntPtr hwndFrom; public System.UIntPtr idFrom; public uint code; public int iItem, iSubItem; public uint uNewState, uOldState, uChanged; public int ptActionX, ptActionY; public System.IntPtr lParam; }
 	[StructLayout(LayoutKind.Sequential)] public struct _winSIZE { public int cx, cy; }
 	[StructLayout(LayoutKind.Sequential)] public struct _WINOPENFILENAME { public uint lStructSize; }
 	[StructLayout(LayoutKind.Sequential)] public struct _WINDEVMODE { public short dmSize; }

@@ -64,7 +64,7 @@ namespace Vulcan.VO
 		public virtual int ColumnCount => _columns.Count;
 		public virtual int SelectedCount => _items.FindAll(i => i.Selected).Count;
 		public virtual __Array ColumnOrderArray { get; set; }
-		public virtual int __GetColumnIndexFromSymbol(__Symbol symName) => _columns.FindIndex(c => c.NameSym.ToString() == symName.ToString()) + 1;
+		public virtual uint __GetColumnIndexFromSymbol(__Symbol symName) => (uint)(_columns.FindIndex(c => c.NameSym.ToString() == symName.ToString()) + 1);
 		public virtual __Usual SetSortColumn(params __Usual[] args) => true;
 		public virtual __Usual SetSelectedColumn(params __Usual[] args) => true;
 		public virtual __Usual AddColumn(params __Usual[] args) { if (Obj(args, 0) is ListViewColumn c) { c.Owner = this; _columns.Add(c); } return true; }

@@ -11,10 +11,7 @@ namespace Vulcan
 		/// <summary>Asked before each message is dispatched; true lets dispatch go ahead.</summary>
 		public virtual __Usual BeforeDispatch(params __Usual[] args) => true;
 	}
-}
 
-namespace Vulcan.VO
-{
 	public class ChildWinForm : ChildAppWindow
 	{
 		public ChildWinForm(params __Usual[] args) : base(args) { WinForm = Obj(args, 1) as System.Windows.Forms.Form; }

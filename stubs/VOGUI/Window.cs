@@ -99,6 +99,7 @@ namespace Vulcan.VO
 		public virtual __Usual MouseDrag(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual MouseMove(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual Move(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual Notify(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual QueryClose(params __Usual[] args) => true;
 		public virtual __Usual Resize(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual TabSelect(params __Usual[] args) => __Usual._NIL;
@@ -141,7 +142,7 @@ namespace Vulcan.VO
 	public class ShellWindow : AppWindow
 	{
 		public ShellWindow(params __Usual[] args) : base(args) { }
-		public virtual __Usual CloseAll(params __Usual[] args) => __Usual._NIL;
+		public virtual void CloseAll(params __Usual[] args) { }
 		public virtual __Usual Arrange(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual GetActiveChild(params __Usual[] args) => __Usual._NIL;
 	}
@@ -149,6 +150,7 @@ namespace Vulcan.VO
 	public class SplitWindow : ChildAppWindow
 	{
 		public virtual Dimension Layout { get; set; } = new Dimension(1, 1);
+		public virtual void __ResizeSplitView() { }
 		readonly Dictionary<int, object> _panes = new Dictionary<int, object>();
 		public SplitWindow(params __Usual[] args) : base(args) { }
 		public virtual __Usual SetPaneClient(params __Usual[] args) { _panes[Int(args, 1)] = Obj(args, 0); return __Usual._NIL; }
