@@ -8,14 +8,14 @@ namespace Vulcan.VO
 {
 	public class Control : VObject
 	{
-		public object Owner { get; set; }
+		public virtual __Usual Owner { get; set; }
 		public __Usual ControlID { get; }
 		public Control(params __Usual[] args)
 		{
-			Owner = Obj(args, 0);
+			Owner = Arg(args, 0);
 			var id = Arg(args, 1);
 			ControlID = id.ToObject() is ResourceID r ? r.ID : id;
-			if (Owner is Window w) w._controls.Add(this);
+			if (Owner.ToObject() is Window w) w._controls.Add(this);
 		}
 		public virtual __Usual Caption { get; set; } = "";
 		public virtual __Usual TextValue { get; set; } = "";
@@ -228,9 +228,9 @@ namespace Vulcan.VO
 		readonly List<object[]> _pages = new List<object[]>();
 		protected __Array aPages = new __Array();
 		public TabControl(params __Usual[] args) : base(args) { }
-		public virtual object SelectedTabPage { get; set; }
+		public virtual __Usual SelectedTabPage { get; set; }
 		public virtual int TabCount => _pages.Count;
-		public virtual __Usual AppendTab(params __Usual[] args) { _pages.Add(new[] { Obj(args, 0), Obj(args, 1), Obj(args, 2) }); if (SelectedTabPage == null) SelectedTabPage = Obj(args, 2); return true; }
+		public virtual __Usual AppendTab(params __Usual[] args) { _pages.Add(new[] { Obj(args, 0), Obj(args, 1), Obj(args, 2) }); if (SelectedTabPage.ToObject() == null) SelectedTabPage = Arg(args, 2); return true; }
 		public virtual __Usual SelectTab(params __Usual[] args) => true;
 		public virtual __Usual GetTabPage(params __Usual[] args)
 		{

@@ -10,8 +10,8 @@ namespace Vulcan.VO
 	public class Window : VObject
 	{
 		internal readonly List<Control> _controls = new List<Control>();
-		public object Owner { get; set; }
-		public Window(params __Usual[] args) { Owner = Obj(args, 0); }
+		public virtual __Usual Owner { get; set; }
+		public Window(params __Usual[] args) { Owner = Arg(args, 0); }
 
 		public virtual string Caption { get; set; } = "";
 		public virtual Point Origin { get; set; } = new Point(0, 0);
