@@ -178,6 +178,7 @@ namespace Vulcan.VO
 		{
 			if (k is TreeViewItem t) return t;
 			string name = k is __Symbol s ? s.ToString() : (k?.ToString() ?? "").ToUpperInvariant();
+			if (name.Length == 0) return null;
 			foreach (var i in All(_roots)) if (i.NameSym.ToString() == name) return i;
 			return null;
 		}
