@@ -7,8 +7,11 @@ namespace Domain
     {
         Error = 0,
         Write = 1,
+        Editor = Write,
         Limited = 2,
+        LimitedWrite = Limited,
         Read = 3,
-        None = 4
+        None = 4,
+        Undefined = None
     }
 }

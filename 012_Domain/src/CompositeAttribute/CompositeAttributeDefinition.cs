@@ -1,8 +1,8 @@
-namespace Domain.CompositeAttribute
+using System;
+using System.Collections.Generic;
+using System.Linq;
+namespace Domain.CompositeAttributes
 {
-    using System;
-    using System.Collections.Generic;
-    using System.Linq;
 
     using Infrastructure;
     using Infrastructure.Extensions;
@@ -57,7 +57,7 @@ namespace Domain.CompositeAttribute
             return this.DependantDefinitions.All(forItem.HasAttribute);
         }
 
-        public override IList<DbAttributeDefinition> ToDbAttributes()
+        public override IEnumerable<DbAttributeDefinition> ToDbAttributes()
         {
             return this.DependantDefinitions.ToList();
         }
