@@ -7,7 +7,6 @@ using Infrastructure;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.Query;
 
 namespace Domain
 {

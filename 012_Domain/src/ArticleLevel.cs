@@ -3,7 +3,6 @@ using Domain.DynGui;
 using Infrastructure;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
-using Infrastructure.ORM.Query;
 
 namespace Domain
 {

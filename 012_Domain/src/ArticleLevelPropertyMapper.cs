@@ -5,7 +5,6 @@ using Infrastructure.ORM.Property.Mapper;
 using Languages;
 
 using Infrastructure;
-using Infrastructure.Attributes;
 using Infrastructure.Extensions;
 
 namespace Domain

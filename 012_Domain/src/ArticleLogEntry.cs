@@ -2,8 +2,6 @@ using Infrastructure;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
-using Infrastructure.Property.Mapper;
-using Infrastructure.Property.Mapper.Model;
 using Languages;
 using System.Collections.Generic;
 

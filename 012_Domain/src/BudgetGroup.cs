@@ -2,7 +2,6 @@ using System.Linq.Expressions;
 using Infrastructure;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.Date;
 using Languages;
 
 namespace Domain

@@ -1,6 +1,5 @@
 using Infrastructure;
 using Infrastructure.Extensions;
-using Infrastructure.Mapping;
 using Infrastructure.ORM;
 using System.ComponentModel.DataAnnotations;
 

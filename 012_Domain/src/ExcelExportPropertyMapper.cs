@@ -1,6 +1,5 @@
 using Domain;
 using Infrastructure.ORM;
-using Infrastructure.ORM.Mapper;
 using Infrastructure.ORM.Property.Mapper;
 using Languages;
 

@@ -1,7 +1,6 @@
 using Infrastructure;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.Sql;
 
 namespace Domain
 {

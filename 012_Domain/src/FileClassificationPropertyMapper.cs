@@ -1,4 +1,5 @@
 using Infrastructure.ORM.Property.Mapper;
+using Infrastructure.ORM;
 using Languages;
 
 namespace Domain

@@ -4,8 +4,6 @@ using System.Linq;
 using System.Text;
 using Infrastructure;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.QueryBuller;
-using Infrastructure.ORM.QueryBuller.Impl.Query;
 using Languages;
 
 namespace Domain

@@ -4,7 +4,6 @@ using Domain.DynGui;
 using Infrastructure;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.Utility.DataRelated.Data.Type;
 using Languages;
 
 namespace Domain

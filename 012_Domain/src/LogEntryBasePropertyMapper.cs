@@ -5,7 +5,6 @@ using Infrastructure;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
-using Infrastructure.Property.Mapper.Model;
 using Infrastructure.Property.Model;
 using Language = Languages.Language;
 using System.Collections.Generic;

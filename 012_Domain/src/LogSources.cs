@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Infrastructure.Resources;
-using Infrastructure.Property.Mapper.Model;
 using Infrastructure.ORM.Attribute;
 using Languages;
 

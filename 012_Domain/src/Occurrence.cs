@@ -1,7 +1,6 @@
 using Infrastructure;
 using Infrastructure.Data;
 using Infrastructure.Extensions;
-using Infrastructure.Mapping;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Filter;

@@ -1,5 +1,4 @@
 using Infrastructure;
-using Infrastructure.Mapping;
 using Infrastructure.ORM;
 using System.ComponentModel.DataAnnotations;
 

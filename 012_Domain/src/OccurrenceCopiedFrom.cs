@@ -1,4 +1,3 @@
-using Infrastructure.Mapping;
 using Infrastructure.ORM;
 
 namespace Domain

@@ -1,6 +1,5 @@
 using Domain.DynGui;
 using Infrastructure;
-using Infrastructure.Mapping;
 using Infrastructure.ORM;
 
 namespace Domain

@@ -1,6 +1,5 @@
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property;
-using Infrastructure.ORM.Property.Specific;
 using System;
 using Infrastructure.ORM.Property.Mapper;
 using Domain.DynGui;

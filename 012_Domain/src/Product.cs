@@ -1,9 +1,6 @@
 using Infrastructure.ORM;
 using Infrastructure.Data;
-using Infrastructure.ORM.Mapper;
 using Infrastructure.ORM.Property.Mapper;
-using Infrastructure.ORM.Property.Specific;
-using Infrastructure.Security;
 
 namespace Domain
 {

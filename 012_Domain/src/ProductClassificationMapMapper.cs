@@ -1,4 +1,4 @@
-using Infrastructure.ORM.Mapper;
+using Infrastructure.ORM;
 using AttributeDataType = Infrastructure.AttributeDataType;
 
 namespace Domain

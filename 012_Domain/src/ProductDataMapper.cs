@@ -3,7 +3,6 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property;
 using Infrastructure.ORM.Property.Mapper;
-using Infrastructure.ORM.Property.Specific;
 using AttributeDataType = Infrastructure.AttributeDataType;
 
 namespace Domain

@@ -1,8 +1,6 @@
 using Infrastructure.ORM;
-using Infrastructure.ORM.Mapper;
 using Infrastructure.ORM.Property;
 using Infrastructure.ORM.Property.Mapper;
-using Infrastructure.ORM.Relation;
 using Languages;
 
 namespace Domain

@@ -1,6 +1,5 @@
 using Domain.DynGui;
 using Infrastructure.ORM;
-using Infrastructure.ORM.Mapper;
 using Infrastructure.ORM.Property.Mapper;
 using AttributeDataType = Infrastructure.AttributeDataType;
 using DataType = Infrastructure.AttributeType;

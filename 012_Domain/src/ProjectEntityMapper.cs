@@ -7,8 +7,6 @@ using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Filter;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.Logging;
-using Infrastructure.Commands;
 
 namespace Domain
 {

@@ -1,5 +1,4 @@
 using Infrastructure.ORM;
-using Infrastructure.ORM.Mapper;
 using Infrastructure.ORM.Property.Mapper;
 using Languages;
 

@@ -1,8 +1,6 @@
 using Infrastructure;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.Date;
-using Infrastructure.Util;
 using Languages;
 using System;
 

@@ -3,8 +3,6 @@ using System.Linq;
 using Infrastructure;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.Filtering;
-using Infrastructure.ORM.Filtering.ValueItem;
 using Infrastructure.ORM.Property;
 using Infrastructure.ORM.Property.Mapper;
 using Language = Languages.Language;

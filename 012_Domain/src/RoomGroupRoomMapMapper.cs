@@ -1,8 +1,5 @@
 using Infrastructure;
 using Infrastructure.ORM;
-using Infrastructure.ORM.Filtering;
-using Infrastructure.ORM.Filtering.ValueItem;
-using Infrastructure.ORM.Mapper;
 
 namespace Domain
 {

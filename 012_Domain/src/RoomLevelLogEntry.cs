@@ -1,11 +1,7 @@
 using Infrastructure;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.Attribute.Model;
 using Infrastructure.ORM.Property.Mapper;
-using Infrastructure.Property.Mapper;
-using Infrastructure.Property.Mapper.Model;
-using Infrastructure.Resources;
 using Language = Languages.Language;
 
 namespace Domain

@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using Infrastructure;
-using Infrastructure.ExtensionMethods.GaltenixTypes;
 using Infrastructure.Extensions;
 using Languages;
 

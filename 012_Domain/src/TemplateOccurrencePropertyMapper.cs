@@ -1,5 +1,4 @@
 using Infrastructure;
-using Infrastructure.ExtensionMethods.GaltenixTypes;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;

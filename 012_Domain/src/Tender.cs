@@ -1,8 +1,6 @@
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;
-using Infrastructure.ORM.Property.Specific;
 using Infrastructure.Data;
-using Infrastructure.Security;
 
 namespace Domain
 {

@@ -1,7 +1,6 @@
 using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;
-using Infrastructure.ORM.Property.Specific;
 using Infrastructure.ORM.Filter;
 using Domain.DynGui;
 

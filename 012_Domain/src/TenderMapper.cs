@@ -2,7 +2,6 @@ using Domain.DynGui;
 using Infrastructure.Data;
 using Infrastructure.ORM;
 using System;
-using Infrastructure.ORM.Mapper;
 using Languages;
 using DataType = Infrastructure.AttributeType;
 using AttributeDataType = Infrastructure.AttributeDataType;

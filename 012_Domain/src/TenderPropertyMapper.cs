@@ -2,7 +2,6 @@ using Domain.DynGui;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property;
 using Infrastructure.ORM.Property.Mapper;
-using Infrastructure.ORM.Property.Specific;
 using System.Linq;
 using ILanguage = Languages.Language;
 using AttributeDataType = Infrastructure.AttributeDataType;

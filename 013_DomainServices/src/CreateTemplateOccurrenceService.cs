@@ -1,5 +1,4 @@
 using Domain.Services.EquipmentLists;
-using Domain.Validations;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Domain.Validations;
 
 namespace Domain.Services
 {

@@ -1,4 +1,3 @@
-using Infrastructure.Framework.Concepts;
 
 namespace Domain.Validations
 {

@@ -2,7 +2,6 @@ namespace Domain.Services.DynGUI
 {
     using Infrastructure.ORM;
     using Infrastructure.ORM.Persistence;
-    using Infrastructure.Security;
 
     /// <summary>
     /// Creates a new report field manager on every call, so no state is shared between callers.

@@ -7,7 +7,6 @@ namespace Domain.Services.DynGUI
     using Infrastructure;
     using Infrastructure.DynGUI;
     using Infrastructure.ORM.Persistence;
-    using Infrastructure.Persistence.PersistenceOperation;
 
     /// <summary>
     /// Keeps report fields in memory only. Save does nothing and the manager never reports changes.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Infrastructure.Attributes;
 using Infrastructure.Data;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;

@@ -7,7 +7,6 @@ using Infrastructure.Notification;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
-using Infrastructure.ORM.Query;
 using Infrastructure.ORM.Persistence;
 using Infrastructure.Helpers;
 using Infrastructure.Extensions;

@@ -6,9 +6,7 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Extensions;
-using Infrastructure.ORM.SqlSupport;
 using Infrastructure.ORM.Internal;
-using Infrastructure.ORM.SqlSupport.SqlCreators;
 
 namespace Domain.Services.Files
 {

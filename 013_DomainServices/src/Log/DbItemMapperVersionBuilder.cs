@@ -6,7 +6,6 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.Data;
 using Torvoza.Galtenix.Language;
-using Infrastructure.Util;
 
 namespace Domain.Services.Log
 {

@@ -1,6 +1,5 @@
 using System.Linq;
 using Infrastructure.ORM;
-using Infrastructure.ORM.Extensions;
 using Infrastructure.ORM.Persistence;
 
 namespace Domain.Services.Products

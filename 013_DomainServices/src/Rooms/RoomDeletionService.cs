@@ -5,10 +5,6 @@ using System.Linq;
 using Infrastructure.Data;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
-using Infrastructure.ORM.MetaData;
-using Infrastructure.ORM.Query;
-using Infrastructure.ORM.Query.Builders;
-using Infrastructure.ORM.Query.Parts.Columns;
 using QueryBuilderExtensions = Infrastructure.ORM.Query.Builders.QueryBuilderExtensions;
 
 namespace Domain.Services.Rooms

@@ -1,8 +1,5 @@
 using Infrastructure.ORM;
-using Infrastructure.ORM.MetaData;
 using Infrastructure.ORM.Persistence;
-using Infrastructure.ORM.Query;
-using Infrastructure.ORM.Query.Builders;
 using QueryBuilderExtensions = Infrastructure.ORM.Query.Builders.QueryBuilderExtensions;
 
 namespace Domain.Services.Rooms

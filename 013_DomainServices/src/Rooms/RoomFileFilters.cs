@@ -1,6 +1,5 @@
 using Infrastructure.Data;
 using Infrastructure.ORM;
-using Infrastructure.ORM.MetaData;
 
 namespace Domain.Services.Rooms
 {

@@ -4,17 +4,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using Infrastructure.Data;
 using Infrastructure.ORM;
-using Infrastructure.ORM.Attribute.Generated;
 using Infrastructure.ORM.Filter;
-using Infrastructure.ORM.MetaData;
-using Infrastructure.ORM.Query;
-using Infrastructure.ORM.Query.Builders;
-using Infrastructure.ORM.Query.Expressions;
-using Infrastructure.ORM.Query.JoinConditions;
-using Infrastructure.ORM.Query.OperatorClauses;
-using Infrastructure.ORM.Query.Parts.Columns;
-using Infrastructure.ORM.Query.Parts.From;
-using Infrastructure.ORM.Query.Parts.OrderBy;
 using Infrastructure.ORM.Read;
 
 namespace Domain.Services.Rooms

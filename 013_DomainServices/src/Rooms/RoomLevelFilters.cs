@@ -1,5 +1,4 @@
 using Infrastructure.ORM;
-using Infrastructure.ORM.MetaData;
 
 namespace Domain.Services.Rooms
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Infrastructure.Data;
-using Infrastructure.Events;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;

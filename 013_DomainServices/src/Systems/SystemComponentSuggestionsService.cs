@@ -1,7 +1,6 @@
 using Domain.Services.Rooms;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.DbItemMapOperators;
 using Infrastructure.ORM.Filter;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Infrastructure.ORM;
-using Infrastructure.ORM.Query;
 
 namespace Domain.Services.Systems
 {

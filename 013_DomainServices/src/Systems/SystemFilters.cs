@@ -1,5 +1,4 @@
 using Infrastructure.ORM;
-using Infrastructure.ORM.Query;
 using Infrastructure.ORM.Read;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Filter;
-using Infrastructure.ORM.Query;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.DbItemMapOperators;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.SearchColumns;
 using Infrastructure.ORM.Read;

@@ -6,7 +6,6 @@ namespace Domain.Systems
     using Infrastructure.Extensions;
     using Infrastructure.ORM;
     using Infrastructure.ORM.Filter;
-    using Infrastructure.ORM.Mapper;
     using Infrastructure.ORM.Persistence;
     
     /// <summary>
