@@ -12,7 +12,7 @@ namespace Integration.Concepts
     [DebuggerDisplay("ElementValue: {Value}, UnitType: {UnitType}")]
     public sealed class ElementValue
     {
-        public ElementValue(object value) : this(value, UnitTypes.None)
+        public ElementValue(object value) : this(value, UnitTypes.Undefined)
         {
         }
 

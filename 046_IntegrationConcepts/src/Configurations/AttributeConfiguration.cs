@@ -1,5 +1,4 @@
 using Domain;
-using Domain.Services.IfcSerialization.General;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
@@ -9,7 +8,6 @@ using Integration.Concepts.Syncing;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Integration.Concepts.Converting;
 using Language = Languages.Language;
 
 namespace Integration.Concepts.Configurations

@@ -1,5 +1,4 @@
 using Infrastructure.Syntax;
-using Integration.Concepts.Converting;
 using Integration.Concepts.Model;
 
 namespace Integration.Concepts.Configurations

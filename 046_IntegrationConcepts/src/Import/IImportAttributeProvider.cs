@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Domain.Services.ExternalSystem;
 using Infrastructure.ORM.Attribute;
 
 namespace Integration.Concepts.Import

@@ -24,4 +24,11 @@ namespace Integration.Concepts.Syncing
         IAvailableAttributeHierarchyBuilder AvailableAttributeHierarchyBuilder { get; }
         ItemPropertyMapperAttributeDescriptorBuilder DescriptorBuilder { get; }
     }
+
+    /// <summary>
+    /// The attribute manager for one item type, as the modules bind it.
+    /// </summary>
+    public interface IConfigurationAttributeDefinitionManager<TItem> : IConfigurationAttributeDefinitionManager
+    {
+    }
 }

@@ -374,6 +374,8 @@ namespace Integration.Concepts.Syncing
             public AttributeDataType RequestDataType { get; }
 
             public UnitTypes RequestUnitType { get; }
+
+            public int? Precision { get; }
         }
 
         // This check makes it possible to see which Revit-parameter that causes "Number was too high:" errors.

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using Infrastructure;
 using Infrastructure.ORM;
-using Infrastructure.Translations;
 using Integration.Concepts.Model;
 
 namespace Integration.Concepts.Syncing
@@ -32,5 +31,13 @@ namespace Integration.Concepts.Syncing
         /// </summary>
         protected SyncManagerBase(IAttributeConfiguration config, IEnumerable<string> preservedAttributes) : base(config, preservedAttributes) { }
         protected SyncManagerBase(IAttributeConfiguration config) : this(config, Enumerable.Empty<string>()) { }
+
+        /// <summary>
+        /// A new matcher is built per call from the current configuration.
+        /// </summary>
+        public virtual SyncMatchResult<TExternalElement, TDbItem> Match(IEnumerable<TDbItem> galtenixItems, IEnumerable<TExternalElement> externalElements, bool oneToMany = false)
+        {
+            return new Matcher<TExternalElement, TDbItem>(Configuration).Match(galtenixItems, externalElements, oneToMany);
+        }
     }
 }

@@ -3,7 +3,6 @@ using System.Linq;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
-using Integration.Concepts.ExternalDataSources.Occurrences.Initializers;
 using Domain;
 using Domain.Services;
 using Integration.Concepts.ExternalDataSources.Articles;

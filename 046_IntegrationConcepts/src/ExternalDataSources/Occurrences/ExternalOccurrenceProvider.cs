@@ -3,7 +3,6 @@ using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Integration.Concepts.ConnectionStatus;
 using Domain;
-using Integration.Concepts.ExternalDataSources.Occurrences.Initializers;
 using Integration.Concepts.ExternalDataSources.Articles;
 using Integration.Concepts.ExternalDataSources.Rooms;
 

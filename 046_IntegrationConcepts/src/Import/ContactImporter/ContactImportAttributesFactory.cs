@@ -3,15 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using Domain;
-using Domain.Interface;
 using Infrastructure.Data;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property;
-using Infrastructure.ORM.Query.OrderBy;
-using Infrastructure.ORM.Query.SelectList;
-using Infrastructure.ORM.Query.Where;
 using Infrastructure.ORM.Property.Mapper;
 using Languages;
 namespace Integration.Concepts.Import.ContactImporter

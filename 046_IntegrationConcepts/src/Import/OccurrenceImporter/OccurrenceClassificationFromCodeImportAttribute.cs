@@ -1,7 +1,6 @@
 using Domain;
 using Infrastructure.Data;
 using Infrastructure.ORM.Property.Mapper;
-using Infrastructure.ORM.Query;
 
 namespace Integration.Concepts.Import.OccurrenceImporter
 {

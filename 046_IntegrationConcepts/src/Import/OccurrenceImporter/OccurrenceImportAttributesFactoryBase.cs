@@ -1,5 +1,4 @@
 using Domain;
-using Domain.Factories;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property;

@@ -1,6 +1,5 @@
 using Domain;
 using Domain.Services;
-using Domain.Services.Products;
 using Infrastructure.ORM;
 using Languages;
 using System.Linq;
