@@ -1,4 +1,5 @@
 using Domain.Services.EquipmentLists;
+using Domain.Validations;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;

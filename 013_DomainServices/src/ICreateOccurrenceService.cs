@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Domain.Validations;
 
 namespace Domain.Services
 {

@@ -1,3 +1,4 @@
+using Infrastructure.Framework.Concepts;
 
 namespace Domain.Validations
 {

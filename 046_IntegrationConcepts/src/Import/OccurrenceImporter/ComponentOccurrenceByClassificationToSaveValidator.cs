@@ -1,6 +1,7 @@
 using System.Linq;
 using Domain;
 using Domain.Services;
+using Domain.Services.Products;
 using Integration.Concepts.Import.Errors;
 using Languages;
 

@@ -1,5 +1,6 @@
 using Domain;
 using Domain.Services;
+using Domain.Services.Products;
 using Infrastructure.ORM;
 using Languages;
 using System.Linq;
