@@ -51,7 +51,8 @@ namespace Integration.Components.Concepts
 
         public override int GetHashCode()
         {
-            return AsString.GetHashCode();
+            // Keys that compare equal without regard to case must hash alike.
+            return caseSensitive ? AsString.GetHashCode() : StringComparer.OrdinalIgnoreCase.GetHashCode(AsString);
         }
     }
 }

@@ -1,0 +1,43 @@
+using System;
+using Infrastructure.Framework.Concepts;
+
+namespace Integration.Components.Concepts
+{
+    /// <summary>
+    /// Id of a planned system in the loading caches; a plain string converts to it implicitly.
+    /// </summary>
+    public class PlannedSystemId : ConceptAs<String>, IEquatable<PlannedSystemId>
+    {
+        public static readonly PlannedSystemId Empty = string.Empty;
+
+        public static implicit operator PlannedSystemId(String value)
+        {
+            return new PlannedSystemId { Value = value };
+        }
+
+        public static bool operator ==(PlannedSystemId a, PlannedSystemId b)
+        {
+            return (ConceptAs<String>)a == (ConceptAs<String>)b;
+        }
+
+        public static bool operator !=(PlannedSystemId a, PlannedSystemId b)
+        {
+            return !(a == b);
+        }
+
+        public bool Equals(PlannedSystemId other)
+        {
+            return base.Equals(other);
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is PlannedSystemId && Equals((PlannedSystemId) obj);
+        }
+
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+    }
+}
