@@ -9,7 +9,7 @@ using Infrastructure.Syntax;
 using Infrastructure.Units;
 using Integration.Concepts.Import;
 using Integration.Concepts.Model;
-using Integration.Concepts.Syncing.Result;
+using Integration.Concepts.Syncing.Results;
 
 namespace Integration.Concepts.Syncing
 {
@@ -52,7 +52,7 @@ namespace Integration.Concepts.Syncing
 
             foreach (IAttributeConfigurationElement configuration in elements)
             {
-                if (configuration.Direction == AttributeConfigurationElementDirection.KeyValue)
+                if (configuration.Direction == AttributeConfigurationElementDirection.Key)
                 {
                     // A writable external key is cleared on the external side by ClearKeyValue, so
                     // the database copy is kept.
@@ -172,7 +172,7 @@ namespace Integration.Concepts.Syncing
             {
                 AttributeConfigurationElementDirection direction = configuration.Direction;
 
-                if (direction == AttributeConfigurationElementDirection.KeyValue)
+                if (direction == AttributeConfigurationElementDirection.Key)
                     continue;                
 
                 // For a new database item, any non-null external value overrides the configured
@@ -511,7 +511,7 @@ namespace Integration.Concepts.Syncing
                             }
 
                             ValidationResult validationResult =
-                                galtenixAttribute.Validator.Validate(conversionResult.Value);
+                                galtenixAttribute.Validator.Validate(conversionResult.Value, galtenixItem);
 
                             if (!validationResult.IsValid)
                             {
