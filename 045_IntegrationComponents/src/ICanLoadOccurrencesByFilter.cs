@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using Domain;
+using Infrastructure.ORM;
+
+namespace Integration.Components
+{
+	/// <summary>
+	/// Reads the planned occurrences that a database filter selects, without container wrapping.
+	/// </summary>
+	public interface ICanLoadOccurrencesByFilter
+	{
+		IEnumerable<Occurrence> LoadOccurrences(DbFilter filter);
+	}
+}
