@@ -4,9 +4,11 @@ using System.Linq;
 using Infrastructure;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
+using Infrastructure.Syntax;
 using Integration.Components.Concepts;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
+using Integration.Concepts.Import;
 using Integration.Concepts.ExternalDataSources.Rooms;
 using Integration.Concepts.Model;
 using Integration.Concepts.Syncing;
@@ -203,6 +205,49 @@ namespace Galtenix.Tests.Sync
             Assert.Equal("space 1", modelledByKey[new PlannedRoomKey("A-101")]);
             Assert.False(new PlannedRoomKey(" ").Equals(new ModelledRoomKey(" ")));
             Assert.False(PlannedRoomKey.Empty == new PlannedRoomKey(null));
+        }
+    }
+    // The checks a sync configuration passes before values move: a target side that can't be
+    // written, an outside parameter named twice, a missing attribute.
+    public class ConfigurationRuleTests
+    {
+        private static AttributeConfigurationElement Element(AttributeConfigurationElementDirection direction, string parameter, bool parameterReadOnly = false, bool withDbAttribute = true)
+        {
+            var element = new AttributeConfigurationElement
+            {
+                Direction = direction,
+                ExternalAttributeDefinition = new ExternalAttributeDefinitionCommon(parameter, parameter, "Data") { IsReadOnly = parameterReadOnly },
+            };
+            if (withDbAttribute)
+                element.SetGaltenixAttributeDefinition(new PlannedRowMapper().GetProperty(x => x.Number), "Number", _ => Maybe<IImportAttribute>.Nothing, "number");
+            return element;
+        }
+
+        private static bool Valid(AttributeConfigurationElement element, HashSet<string> names = null, bool canCreate = false) =>
+            new AttributeElementValidator(element, canCreate).Validate(names ?? new HashSet<string>(), out _);
+
+        [Fact]
+        public void A_target_side_that_cannot_be_written_fails_the_configuration()
+        {
+            Assert.True(Valid(Element(AttributeConfigurationElementDirection.Key, "Number")));
+            // No import attribute: the database side is read-only.
+            Assert.False(Valid(Element(AttributeConfigurationElementDirection.ToGaltenix, "Number")));
+            Assert.False(Valid(Element(AttributeConfigurationElementDirection.ToExternalApplication, "Number", parameterReadOnly: true)));
+            Assert.True(Valid(Element(AttributeConfigurationElementDirection.ToExternalApplication, "Number")));
+            Assert.False(Valid(Element(AttributeConfigurationElementDirection.Key, "Number", withDbAttribute: false)));
+        }
+
+        [Fact]
+        public void An_outside_parameter_may_be_configured_once_and_may_be_missing_only_where_it_can_be_created()
+        {
+            var names = new HashSet<string>();
+            Assert.True(Valid(Element(AttributeConfigurationElementDirection.Key, "Number"), names));
+            Assert.False(Valid(Element(AttributeConfigurationElementDirection.ToExternalApplication, "Number"), names));
+
+            var missing = new AttributeConfigurationElement { Direction = AttributeConfigurationElementDirection.ToExternalApplication, ExternalAttributeLabel = "Comment" };
+            missing.SetGaltenixAttributeDefinition(new PlannedRowMapper().GetProperty(x => x.Number), "Number", null, "number");
+            Assert.False(Valid(missing));
+            Assert.True(Valid(missing, canCreate: true));
         }
     }
 }
