@@ -6,11 +6,14 @@ namespace Domain
     public enum PermissionLevel
     {
         Error = 0,
+        Unspecified = Error,
         Write = 1,
         Editor = Write,
+        Modify = Write,
         Limited = 2,
         LimitedWrite = Limited,
         Read = 3,
+        ReadOnly = Read,
         None = 4,
         Undefined = None
     }

@@ -49,7 +49,7 @@ namespace Domain
 		/// <summary>
 		/// A stored 0 means unset and takes the given default instead of None.
 		/// </summary>
-		public static PermissionLevel ToPermissionLevel(int dbLevel, PermissionLevel defaultLevel)
+		public static PermissionLevel ToPermissionLevel(this int dbLevel, PermissionLevel defaultLevel)
 		{
 			if (dbLevel == 0)
 			{
@@ -62,7 +62,7 @@ namespace Domain
 		/// Out-of-range values become None. Undefined itself is kept, and so are values that name
 		/// no member below it.
 		/// </summary>
-		public static PermissionLevel ToPermissionLevel(int dbLevel)
+		public static PermissionLevel ToPermissionLevel(this int dbLevel)
 		{
 			if (dbLevel <= 0 || dbLevel > (int)PermissionLevel.Undefined)
 			{
