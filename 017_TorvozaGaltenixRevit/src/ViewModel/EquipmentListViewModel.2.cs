@@ -17,8 +17,6 @@ using Torvoza.Wpf;
 using IGaltenixFileServiceProgress = Torvoza.Galtenix.Fileservice.IFileProgress;
 using System.IO;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.ViewModel.Comparer;
-using Torvoza.Galtenix.Exceptions;
 using System.Windows.Data;
 
 

@@ -12,7 +12,6 @@ using Torvoza.Galtenix.Addins.OccurrenceSync.View;
 using Torvoza.Galtenix.Annotations;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.Exceptions;
 using Torvoza.Galtenix.Fileservice;
 using Torvoza.Galtenix.Properties;
 using Torvoza.Galtenix.Revit.Classes;

@@ -5,7 +5,6 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.Proxies;
 using Torvoza.Galtenix.ViewModel;
 using Torvoza.MVVM;
 using Torvoza.Wpf;

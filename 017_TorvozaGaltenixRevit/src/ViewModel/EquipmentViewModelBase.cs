@@ -13,7 +13,6 @@ using Torvoza.Galtenix.Revit.Model;
 using Torvoza.Galtenix.ViewModel;
 using Torvoza.MVVM;
 using Torvoza.Wpf;
-using Torvoza.Galtenix.Revit.Services;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {

@@ -5,7 +5,6 @@ using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.Services;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {

@@ -5,7 +5,6 @@ using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.MVVM;
 using Torvoza.Wpf;
-using Torvoza.Galtenix.Revit.Services;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {

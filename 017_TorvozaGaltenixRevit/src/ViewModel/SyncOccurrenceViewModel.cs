@@ -13,7 +13,6 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Extensions;
 using Torvoza.Galtenix.Classes.Registry;
-using Torvoza.Galtenix.Props;
 using Torvoza.Galtenix.View;
 using Torvoza.Galtenix.Addins.OccurrenceSync;
 using Torvoza.Galtenix.Revit.Classes;

@@ -1,7 +1,5 @@
 using Integration.Components.Events.Occurrences;
 using Torvoza.Galtenix.Revit.Commands.GaltenixRevitCommands.ConfigureMechanicalSystem;
-using Torvoza.Galtenix.Revit.Commands.SyncAndHighlight;
-using Infrastructure.Framework.Events;
 
 namespace Galtenix.Components
 {

@@ -12,7 +12,6 @@ using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ViewModel;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;
-using Torvoza.Galtenix.Revit.ViewModel.AttributeDefinitions;
 
 namespace Integration.Revit
 {

@@ -10,7 +10,6 @@ using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Instance;
-using Torvoza.Galtenix.Classes.AttributeDefinitionSync;
 using Infrastructure.Syntax;
 using Torvoza.Galtenix.Source;
 

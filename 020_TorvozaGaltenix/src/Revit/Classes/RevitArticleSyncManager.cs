@@ -7,7 +7,6 @@ using Integration.Concepts.Model;
 using Integration.Desktop;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Persistence;
 
 namespace Torvoza.Galtenix.Revit.Classes {
 	public class RevitArticleSyncManager : RevitSyncManager<RevitArticle, Domain.Article> {

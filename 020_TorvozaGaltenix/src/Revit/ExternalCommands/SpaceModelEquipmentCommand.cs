@@ -11,7 +11,6 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands {
     using Torvoza.Galtenix.Addins.Syncing;
     using Torvoza.Galtenix.Classes;
     using Torvoza.Galtenix.Library;
-    using Torvoza.Galtenix.ORM.Persistence;
     using Torvoza.Galtenix.Revit.AttributeDefinitionSyncing.SyncConfiguration;
     using Torvoza.Galtenix.Revit.Classes;
     using Torvoza.Galtenix.Revit.RevitServices;

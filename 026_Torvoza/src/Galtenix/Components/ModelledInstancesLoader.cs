@@ -4,7 +4,6 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Frontend.Infrastructure;
-using Infrastructure.ORM.AttributeTypes;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;

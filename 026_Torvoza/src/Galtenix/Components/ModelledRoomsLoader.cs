@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
-using Galtenix.Components.Concepts;
 using Infrastructure.Extensions;
 using Infrastructure.Syntax;
 using Integration.Components;

@@ -8,7 +8,6 @@ using Infrastructure.Syntax;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;
 using Frontend.Infrastructure;
-using Infrastructure.ORM.AttributeTypes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Color = Autodesk.Revit.DB.Color;
 using Integration.Concepts;

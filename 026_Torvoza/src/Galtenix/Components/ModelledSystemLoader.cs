@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Galtenix.Components.Concepts;
 using Integration.Components;
 using Integration.Components.Concepts;
 using Integration.Components.Loading;

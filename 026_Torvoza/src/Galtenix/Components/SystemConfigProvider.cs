@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Galtenix.Components.Concepts;
 using Galtenix.Getters.Revit.SpecificData;
 using Integration.Components;
 using Integration.Components.Concepts;

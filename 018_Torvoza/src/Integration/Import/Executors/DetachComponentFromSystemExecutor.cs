@@ -2,7 +2,6 @@ namespace Integration.Import.Executors
 {
 	using Infrastructure.Data;
 	using Infrastructure.Integration.Commands;
-	using Torvoza.Galtenix.ORM.Persistence;
 
 	/// <summary>
 	/// Handles DetachComponentFromSystem by removing the system from the occurrence's system

@@ -3,7 +3,6 @@ using Domain;
 using Infrastructure;
 using Infrastructure.Data;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.ORM.Persistence;
 using Services.Domain;
 
 namespace Integration.Import.Services

@@ -6,7 +6,6 @@ using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Persistence;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Syntax;
-using Torvoza.Galtenix.ORM.Persistence;
 
 namespace Integration.Import.Services
 {

@@ -6,7 +6,6 @@ using Infrastructure.Data;
 using Infrastructure.ORM.Persistence;
 using Integration.Concepts;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.ORM.Persistence;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing
 {

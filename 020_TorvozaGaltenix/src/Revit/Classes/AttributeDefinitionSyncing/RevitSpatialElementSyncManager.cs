@@ -4,10 +4,8 @@ using Autodesk.Revit.DB;
 using Domain;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;
-using Infrastructure.Logging;
 using Integration.Concepts;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.ORM.Persistence;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing
 {

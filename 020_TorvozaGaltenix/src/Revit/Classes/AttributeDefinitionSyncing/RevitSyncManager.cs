@@ -3,7 +3,6 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Domain;
 using Infrastructure.ORM;
-using Infrastructure.Logging;
 using Integration.Concepts;
 using Integration.Desktop;
 using Torvoza.Galtenix.Classes;

@@ -2,7 +2,6 @@ using Infrastructure.ORM.Persistence;
 using Infrastructure.Syntax;
 using Integration.Concepts;
 using Torvoza.Galtenix.Addins;
-using Torvoza.Galtenix.ORM.Persistence;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing
 {

@@ -1,5 +1,4 @@
 using Frontend.WPF.ViewModel;
-using Torvoza.Galtenix.Revit.ImportRooms.Controls;
 using Torvoza.Galtenix.Revit.ImportRooms.Model;
 using System.Collections.Generic;
 using System.Linq;

@@ -29,7 +29,6 @@ using Torvoza.Galtenix.Revit.Views;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
 using System.Collections;
-using Frontend.WPF.ViewModel.ValidationRules;
 
 namespace Torvoza.Galtenix.Revit.ImportRooms.ViewModel
 {

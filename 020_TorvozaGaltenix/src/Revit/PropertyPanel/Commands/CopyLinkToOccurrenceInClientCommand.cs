@@ -29,7 +29,6 @@ using Frontend.WPF.Dialogs;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Torvoza.Galtenix.Language;
 
-using Integration.Concepts.Helpers;
 
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;

@@ -1,7 +1,6 @@
 using Domain;
 using Infrastructure.Integration.Commands;
 using Infrastructure.Data;
-using Torvoza.Galtenix.ORM.Persistence;
 using System.Collections.Generic;
 using System.Linq;
 using Infrastructure.Syntax;

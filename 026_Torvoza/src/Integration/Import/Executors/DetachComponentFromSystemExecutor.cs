@@ -1,7 +1,6 @@
 using Domain;
 using Infrastructure.Data;
 using Infrastructure.Integration.Commands;
-using Torvoza.Galtenix.ORM.Persistence;
 
 namespace Integration.Import.Executors
 {

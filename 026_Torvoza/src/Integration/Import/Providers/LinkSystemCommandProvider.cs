@@ -1,7 +1,6 @@
 using Integration.Import.InitialState;
 using Infrastructure.Integration.Commands;
 using Infrastructure.Syntax;
-using Integration.Safety;
 using Languages;
 
 namespace Integration.Import.Providers

@@ -3,7 +3,6 @@ using Integration.Import.InitialState;
 using Infrastructure.Integration.Commands;
 using Infrastructure.Syntax;
 using Integration.Components.Concepts;
-using Integration.Safety;
 using System.Linq;
 using Languages;
 

@@ -7,8 +7,6 @@ using Integration.Concepts;
 using Integration.Concepts.Model;
 using Integration.Concepts.Syncing;
 using Integration.Desktop;
-using Integration.Revit.Galtenix;
-using Integration.Revit.Logging;
 using Torvoza.Galtenix.Addins;
 using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Torvoza.Galtenix.Revit.Classes;

@@ -21,7 +21,6 @@ using Integration.Components.Loading.Planned;
 using Integration.Concepts;
 using Ninject;
 using Ninject.Parameters;
-using Frontend.Infrastructure.Ninject;
 using Torvoza.Galtenix.Revit.ViewModel;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;
 

@@ -4,12 +4,10 @@ using GaltenixRevitPlugin;
 using Integration.Concepts;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.Interop;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.ProjectInformation;
-using Torvoza.Galtenix.Revit.Properties;
 using Torvoza.Galtenix.Revit.RevitServices;
 using Torvoza.Galtenix.Revit.Wrappers;
 

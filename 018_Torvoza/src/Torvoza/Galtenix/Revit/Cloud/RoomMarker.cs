@@ -10,7 +10,6 @@ using Autodesk.Revit.UI.Selection;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.Properties;
 
 namespace Torvoza.Galtenix.Revit.Cloud
 {

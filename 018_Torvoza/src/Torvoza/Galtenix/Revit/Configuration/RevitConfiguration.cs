@@ -6,7 +6,6 @@ using Autodesk.Revit.UI;
 using Frontend.WPF;
 using Frontend.WPF.Framework.Configuration;
 using Infrastructure.Framework.Configuration;
-using Infrastructure.Framework.Events;
 using Infrastructure.Modules;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.TypeDiscovery;

@@ -13,7 +13,6 @@ using Infrastructure.ORM.Attribute;
 
 using Integration.Concepts;
 using Integration.Concepts.Syncing;
-using Integration.Components.Soap;
 
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Addins.Classes;

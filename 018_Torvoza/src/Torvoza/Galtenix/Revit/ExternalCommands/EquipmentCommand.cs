@@ -11,7 +11,6 @@ using Infrastructure.Framework.Configuration;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Addins.Syncing;
-using Frontend.Infrastructure.Ninject;
 using Ninject.Parameters;
 using Frontend.WPF.Dialogs;
 using Infrastructure.Data;

@@ -12,7 +12,6 @@ using Integration.Concepts;
 using Integration.Concepts.Syncing;
 using Torvoza.Galtenix;
 using Torvoza.Galtenix.Addins.Classes;
-using Torvoza.Galtenix.Addins.Classes.Message;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Revit;

@@ -13,7 +13,6 @@ using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ViewModel;
 using Torvoza.Galtenix.View;
-using Frontend.Infrastructure.Ninject;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.ViewModel;
 

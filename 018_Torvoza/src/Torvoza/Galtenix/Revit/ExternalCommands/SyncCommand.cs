@@ -2,7 +2,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Desktop.Common.ChangeList;
-using Frontend.Infrastructure.Ninject;
 using Frontend.WPF.Dialogs;
 using Integration.Components.Concepts;
 using Torvoza.Galtenix.Classes;

@@ -21,7 +21,6 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Collections;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Classes.Registry;
-using Torvoza.Galtenix.Interfaces;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.MVVM;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Domain;
 using Domain.Services;
-using Infrastructure.Framework.Classes;
 using Infrastructure.Syntax;
 using Integration.Components;
 using Integration.Components.Loading.Planned;

@@ -14,7 +14,6 @@ using Integration.Components.Loading.Planned;
 using Integration.Framework.Extensions;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.ORM.Persistence;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.ComponentLinking;

@@ -1,5 +1,4 @@
 using System;
-using Infrastructure.ORM.SharedDomain;
 using Infrastructure.Syntax;
 using Integration.Concepts.ExternalDataSources.Occurrences;
 using Integration.Components;

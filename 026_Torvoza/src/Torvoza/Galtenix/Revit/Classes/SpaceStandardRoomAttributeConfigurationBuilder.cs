@@ -2,8 +2,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Desktop.Common.AttributeConfiguration;
 using Desktop.Common.Registry;
-using Desktop.Rooms.Attributes;
-using Desktop.Rooms.Syncing;
 using Domain;
 using Frontend.WPF.Services;
 using Integration.AddIns.Parameters.ConfigurationPatterns;

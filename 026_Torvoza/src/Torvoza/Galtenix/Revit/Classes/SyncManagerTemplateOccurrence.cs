@@ -7,7 +7,6 @@ using Infrastructure.ORM.Persistence;
 using Integration.AddIns.Parameters.ConfigurationPatterns;
 using Integration.Concepts.Configurations;
 using Integration.Desktop;
-using Torvoza.Galtenix.Addins.OccurrenceMapping;
 
 namespace Torvoza.Galtenix.Revit.Classes
 {

@@ -7,7 +7,6 @@ using System.Reflection;
 using AddIns;
 using Infrastructure.Extensions;
 using Infrastructure.Framework.Configuration;
-using Infrastructure.Framework.Events;
 using Infrastructure.Framework.Execution;
 using Infrastructure.Framework.Ninject;
 using Infrastructure.Modules;

@@ -19,7 +19,6 @@ namespace Torvoza.Galtenix.Revit.Configuration
 	using Integration.Components.Matching;
 	using Integration.Concepts;
 	using Integration.Concepts.Model;
-	using Integration.Concepts.Mapping;
 	using Integration.Concepts.Syncing;
 	using Integration.Import;
 	using Integration.Import.Services;
@@ -32,13 +31,10 @@ namespace Torvoza.Galtenix.Revit.Configuration
 
 	using AddIns.Revit.Import.Instances;
 	using AddIns.Revit.Import.Instances.ContextItem;
-	using AddIns.Revit.Import.Instances.Integration;
 
 	using Torvoza.Galtenix.Classes;
 	using Torvoza.Galtenix.Library;
 	using Torvoza.Galtenix.ORM;
-	using Torvoza.Galtenix.ORM.DbService;
-	using Torvoza.Galtenix.ORM.Persistence;
 	using Torvoza.Galtenix.Revit.Classes;
 	using Torvoza.Galtenix.Revit.Components;
 	using Torvoza.Galtenix.Revit.RevitServices;
@@ -47,9 +43,7 @@ namespace Torvoza.Galtenix.Revit.Configuration
 
 	using Infrastructure.Framework.Commands;
 	using Domain;
-	using Infrastructure.Framework.Patterns;
 	using Command.Handling;
-	using Frontend.WPF.UndoRedo;
 
 	using ProjectSystem = global::Domain.System;
 

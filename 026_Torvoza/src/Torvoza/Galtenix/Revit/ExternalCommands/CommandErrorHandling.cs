@@ -9,7 +9,6 @@ using Infrastructure.Data;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Desktop.Common;
-using Frontend.WPF.Exceptions;
 using Infrastructure.Integration;
 using Languages;
 

@@ -11,7 +11,6 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.ORM;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;
-using Torvoza.Galtenix.Revit.RevitUi;
 using Torvoza.Galtenix.Revit.Wrappers;
 using Torvoza.Galtenix.Revit.WCF;
 

@@ -13,16 +13,12 @@ using Integration.Concepts;
 using Languages;
 using Torvoza.Galtenix.Addins.OccurrenceSync;
 using Torvoza.Galtenix.Addins.Syncing;
-using Torvoza.Galtenix.Addins.Syncing.Exceptions;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Persistence;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
-using Torvoza.Galtenix.Revit.RevitObjects;
 using Torvoza.Galtenix.Revit.RevitServices;
-using Torvoza.Galtenix.Revit.RevitUi;
 using Torvoza.Galtenix.Revit.Wrappers;
 using Torvoza.Galtenix.Revit.WCF;
 

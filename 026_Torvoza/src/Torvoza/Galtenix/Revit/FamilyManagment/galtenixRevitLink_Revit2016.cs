@@ -187,12 +187,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
     using Domain;
     
     using Torvoza.Galtenix.Revit.Linking;
-    using Torvoza.Galtenix.Revit.Linking.MergeEquipmentView;
     using Frontend.WPF.ViewModel;
     using Common.Images.Services;
     using AddIns;
     using Classes;
-    using AddIns.UpdateSystem;
     using Infrastructure.ORM;
     using Frontend.Infrastructure.Commands;
     using Integration.Concepts;
@@ -280,8 +278,6 @@ namespace Torvoza.Galtenix.Revit.ViewModel
     using Autodesk.Revit.DB;
 
     using Desktop.Common.Registry;
-    using Desktop.Global;
-    using Desktop.ModelService;
 
     using Frontend.WPF.ViewModel;
 
@@ -302,7 +298,6 @@ namespace Torvoza.Galtenix.Revit.ViewModel
     using Infrastructure.Data;
     using Infrastructure.ORM;
     using Infrastructure.ORM.Attribute;
-    using Infrastructure.ORM.FilterComponents;
     using Infrastructure.Syntax;
 
     using AddIns.Frontend.WPF;
@@ -310,7 +305,6 @@ namespace Torvoza.Galtenix.Revit.ViewModel
     using CategorySelection;
     using Integration.Concepts;
     using Integration.Concepts.Configurations;
-    using Integration.Concepts.Exceptions;
     using Integration.Concepts.Model;
 
     public interface ISyncType
@@ -422,14 +416,12 @@ namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
     using Attribute = global::Domain.Attribute;
     using ConfigurationConcepts = global::Domain.AggregateFields.ConfigurationConcepts;
     using Desktop.Common.Registry;
-    using Desktop.Global;
 
     using Frontend.WPF.ViewModel;
     using CategorySelection;
     using Addins.Syncing;
     using AttributeLowLevel;
 
-    using Desktop.ModelService;
     using Torvoza.Galtenix.Revit.Classes;
 
     public interface IAttributeConfigurationCategoryGroup

@@ -1,7 +1,6 @@
 using System;
 using AddIns.Frontend.WPF;
 using Autodesk.Revit.UI;
-using Desktop.Common.Classes;
 using Desktop.Common.Classes.RevitAddin.CommandDataAction;
 using Domain;
 using Frontend.Infrastructure.Notification;

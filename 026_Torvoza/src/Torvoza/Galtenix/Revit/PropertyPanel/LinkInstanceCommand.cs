@@ -6,7 +6,6 @@ using System.Windows;
 using Desktop.Common.Commands;
 using Domain;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Visibility;
 using Frontend.WPF.Dialogs;
 using Torvoza.Galtenix.Revit.ComponentLinking.Dialog;
 

@@ -1,7 +1,6 @@
 using AddIns.Frontend.WPF.Common;
 using AddIns.Frontend.WPF.PropertyPanel;
 using Autodesk.Revit.Attributes;
-using Frontend.Infrastructure.Visibility;
 using Frontend.WPF.Services;
 using Frontend.WPF.Visibility;
 using Languages;

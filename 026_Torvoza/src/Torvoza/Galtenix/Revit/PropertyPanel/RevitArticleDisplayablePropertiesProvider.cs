@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Linq;
 using System.Windows;
 using AddIns.Frontend.WPF.Common;
-using AddIns.Frontend.WPF.Control;
 using AddIns.Frontend.WPF.DisplayablePropertyProviders;
 using Desktop.Articles.PropertyPane;
 using Desktop.Common;

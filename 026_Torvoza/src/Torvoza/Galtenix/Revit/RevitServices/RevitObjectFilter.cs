@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using Infrastructure.Complete;
 using Languages;
 using Torvoza.Galtenix.Addins.Classes;
 

@@ -3,8 +3,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Events;
 using Autodesk.Revit.UI;
 using Frontend.Infrastructure;
-using Infrastructure.Complete;
-using Infrastructure.Logging;
 using Languages;
 
 namespace Torvoza.Galtenix.Revit.RevitServices

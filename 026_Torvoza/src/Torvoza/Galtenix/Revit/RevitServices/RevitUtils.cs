@@ -19,7 +19,6 @@ using System.IO;
 using System.Linq;
 using Languages;
 using Infrastructure.Extensions;
-using Frontend.Infrastructure.Syntax;
 using View = Autodesk.Revit.DB.View;
 using ArgumentException = Autodesk.Revit.Exceptions.ArgumentException;
 using InvalidOperationException = Autodesk.Revit.Exceptions.InvalidOperationException;

@@ -8,10 +8,8 @@ using GaltenixRevitPlugin;
 using Frontend.WPF.Services;
 using Languages;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Revit.Auth;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ExternalCommands;
-using Torvoza.Galtenix.Revit.HotKeys;
 
 namespace Torvoza.Galtenix.Revit.Updater
 {

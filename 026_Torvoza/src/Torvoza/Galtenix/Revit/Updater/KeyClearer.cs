@@ -8,7 +8,6 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.ExternalCommands;
-using Torvoza.Galtenix.Revit.Forms;
 using Torvoza.Galtenix.Revit.Wrappers;
 using Autodesk.Revit.DB;
 using Domain;
@@ -21,7 +20,6 @@ using Integration.Concepts.Model;
 using Integration.Concepts.Syncing;
 using Language = Languages.Language;
 using Torvoza.Galtenix.Revit.RevitServices;
-using Torvoza.Galtenix.Revit.Services;
 using Autodesk.Revit.UI;
 using Extensions = Infrastructure.Extensions.StringExtensions;
 

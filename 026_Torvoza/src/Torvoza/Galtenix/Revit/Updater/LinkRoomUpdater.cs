@@ -18,7 +18,6 @@ using Integration.Concepts;
 using Integration.Concepts.Syncing;
 using Integration.Desktop;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Logging;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.ExternalCommands;

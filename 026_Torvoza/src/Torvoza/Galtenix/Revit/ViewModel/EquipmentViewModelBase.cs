@@ -10,7 +10,6 @@ using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Syntax;
 using Integration.Concepts;
 using Integration.Concepts.AggregateOccurrences;
-using Integration.Concepts.EquipmentListOccurrences;
 using Languages;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Revit.FamilyManagment;

@@ -1,6 +1,5 @@
 using Autodesk.Revit.DB;
 using Domain;
-using Frontend.Controls.WPF.Help;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Commands;
 using Frontend.Infrastructure.Notification;
@@ -8,7 +7,6 @@ using Integration.Concepts.Helpers.Room;
 using Languages;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room;
-using Torvoza.Galtenix.Revit.Classes.Workflow;
 using Torvoza.Galtenix.Revit.RevitServices;
 
 namespace Torvoza.Galtenix.Revit.ViewModel

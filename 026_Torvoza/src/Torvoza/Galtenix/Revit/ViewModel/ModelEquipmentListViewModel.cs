@@ -36,7 +36,6 @@ using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.RevitServices;
 using Torvoza.Galtenix.ViewModel;
 using Torvoza.Galtenix.ViewModel.EquipmentListViewModel;
-using Infrastructure.Syntax.NegotiatingTypes;
 using Infrastructure.Extensions;
 using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Frontend.WPF.ViewModel;

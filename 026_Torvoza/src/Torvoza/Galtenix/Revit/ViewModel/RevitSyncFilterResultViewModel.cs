@@ -17,7 +17,6 @@ using Ninject;
 using Ninject.Extensions.Factory;
 using Desktop.Common.Sync;
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.Controllers;
 using Desktop.Common.Dialog;
 
 namespace Torvoza.Galtenix.Revit.ViewModel

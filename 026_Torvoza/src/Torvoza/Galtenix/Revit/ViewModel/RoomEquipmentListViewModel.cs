@@ -10,7 +10,6 @@ using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.Library;
 using Torvoza.Galtenix.Revit.RevitServices;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;
 using Torvoza.Galtenix.ViewModel;

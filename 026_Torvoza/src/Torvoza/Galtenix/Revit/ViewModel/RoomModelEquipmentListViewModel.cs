@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.UI.Selection;
-using Desktop.Common.AttributeConfiguration.Filters;
 using Desktop.Systems;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Infrastructure;

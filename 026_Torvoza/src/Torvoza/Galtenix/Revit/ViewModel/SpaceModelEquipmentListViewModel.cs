@@ -27,9 +27,7 @@ using Desktop.Rooms;
 using Domain;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;
-using Torvoza.Galtenix.Revit.RevitServices.RoseCache;
 using Frontend.Infrastructure.Preferences;
-using Frontend.Controls.WPF.Lists.ListExport;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {

@@ -38,6 +38,7 @@ using Desktop.Common.Registry;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using View = Autodesk.Revit.DB.View;
     public abstract class SyncType<TDbItem> : ISyncType where TDbItem : DbParametricItem, IPermissionCheck
     {
         protected bool isInitialized;

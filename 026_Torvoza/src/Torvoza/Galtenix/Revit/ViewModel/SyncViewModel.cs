@@ -35,7 +35,6 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
     using Integration.Concepts;
     using Integration.Concepts.Configurations;
-    using Integration.Concepts.Exceptions;
 
     using Languages;
 

@@ -34,7 +34,6 @@ using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;
 using Torvoza.Galtenix.Revit.Views;
 using Torvoza.Galtenix.Language;
 using Galtenix.Components;
-using Frontend.Infrastructure.Ninject;
 using Ninject;
 using Ninject.Parameters;
 using System.Threading;

@@ -1,6 +1,5 @@
 using Domain;
 using Domain.Services;
-using Domain.Services.Interface;
 using Infrastructure.Syntax;
 using System;
 using System.Collections.Generic;

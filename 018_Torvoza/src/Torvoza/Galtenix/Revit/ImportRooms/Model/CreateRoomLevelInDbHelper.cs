@@ -1,7 +1,6 @@
 using System;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.Exceptions;
 
 namespace Torvoza.Galtenix.Revit.ImportRooms.Model
 {

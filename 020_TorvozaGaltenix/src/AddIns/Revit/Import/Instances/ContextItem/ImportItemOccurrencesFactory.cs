@@ -23,7 +23,6 @@ using Ninject;
 using Ninject.Parameters;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.ORM.Persistence;
 using Torvoza.Galtenix.Revit;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ComponentLinking;

@@ -7,11 +7,9 @@ using Integration.Frontend.Infrastructure.IntegrationComponents;
 using Integration.Frontend.Presenter;
 using Integration.Import;
 using Integration.Import.InitialState;
-using Integration.Syncing;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ComponentLinking;
 using Torvoza.Galtenix.Revit.ComponentLinking.Services;
-using Torvoza.Galtenix.Revit.TagCreation;
 using System;
 using System.Collections.Generic;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AddIns.Revit.Import.Providers;
 using Domain;
 using Domain.Services;
 using Domain.Services.EquipmentLists;
@@ -34,7 +33,6 @@ using Ninject.Parameters;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.ComponentLinking.Extensions;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.ORM.Persistence;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ComponentLinking.Extensions;
 using Torvoza.Galtenix.Revit.ComponentLinking.Services;

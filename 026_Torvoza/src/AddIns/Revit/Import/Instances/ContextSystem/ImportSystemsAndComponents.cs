@@ -35,7 +35,6 @@ using Ninject.Parameters;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.ORM.Persistence;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article;
 using Torvoza.Galtenix.Revit.ComponentLinking;

@@ -2,13 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Galtenix.Components;
-using Galtenix.Components.Components;
 using Galtenix.Components.Components.TypedValues;
 using Galtenix.Components.Components.TypedValues.Structure;
-using Galtenix.Components.Modelled;
-using Galtenix.Components.Systems;
 using Infrastructure.Framework.Concepts;
-using Infrastructure.Metadata;
 using Infrastructure.Syntax;
 using Integration.Components;
 using Integration.Components.Loading.Modelled;
@@ -16,7 +12,6 @@ using Integration.Components.Matching;
 using Integration.Import.Services;
 using Integration.Import.InitialState;
 using Desktop.Common.Registry;
-using Desktop.Common.Registry.Keys;
 
 namespace AddIns.Revit.Import.Instances.ContextSystem {
 

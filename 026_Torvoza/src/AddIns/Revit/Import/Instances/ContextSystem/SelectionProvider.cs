@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.UI;
-using Galtenix.Components.Natives;
 using Torvoza.Galtenix.Revit.ExternalCommands;
 
 namespace AddIns.Revit.Import.Instances.ContextSystem {

@@ -6,7 +6,6 @@ using Infrastructure.ORM;
 using Infrastructure.Syntax;
 using Infrastructure.ORM.Attribute;
 using Frontend.Infrastructure;
-using Integration.Components.Attributes;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing
 {

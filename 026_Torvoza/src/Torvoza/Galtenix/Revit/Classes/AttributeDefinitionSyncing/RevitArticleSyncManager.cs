@@ -3,7 +3,6 @@ using Integration.Concepts;
 using System.Collections.Generic;
 using System.Linq;
 using Infrastructure.Syntax;
-using Torvoza.Galtenix.ORM.Persistence;
 using Domain;
 using Frontend.Infrastructure;
 using Torvoza.Galtenix.Classes;

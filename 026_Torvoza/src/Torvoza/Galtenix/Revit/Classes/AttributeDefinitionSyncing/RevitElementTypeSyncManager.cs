@@ -7,7 +7,6 @@ using Infrastructure.Syntax;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article;
 using Languages;
 using Domain;
-using Torvoza.Galtenix.ORM.Persistence;
 using Frontend.Infrastructure;
 using Torvoza.Galtenix.Classes;
 using Frontend.WPF.Services;

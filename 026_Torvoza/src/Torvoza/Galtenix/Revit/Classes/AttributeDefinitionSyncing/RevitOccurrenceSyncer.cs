@@ -10,7 +10,6 @@ using Frontend.Infrastructure;
 using Infrastructure.ORM;
 using Torvoza.Galtenix.Addins;
 using Torvoza.Galtenix.Addins.OccurrenceSync;
-using Torvoza.Galtenix.Addins.OccurrenceSync.Merge;
 using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Torvoza.Galtenix.Addins.Repositories;
 using Torvoza.Galtenix.Addins.Syncing;

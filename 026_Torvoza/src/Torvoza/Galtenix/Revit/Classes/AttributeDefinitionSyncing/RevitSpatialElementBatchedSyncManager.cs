@@ -3,7 +3,6 @@ using Infrastructure.ORM;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Persistence;
 using Torvoza.Galtenix.ViewModel;
 using System.Threading.Tasks;
 

@@ -8,7 +8,6 @@ using Integration.Desktop;
 using Domain;
 using Frontend.Infrastructure;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.ORM.Persistence;
 using Domain.Services;
 using Infrastructure.ORM;
 

@@ -1,6 +1,5 @@
 using Integration.Concepts.Configurations;
 using Domain;
-using Torvoza.Galtenix.ORM.Persistence;
 using Torvoza.Galtenix.Addins;
 using Integration.Concepts;
 using Frontend.Infrastructure;

@@ -5,6 +5,7 @@ using Autodesk.Revit.UI;
 
 namespace Torvoza.Galtenix.Revit.Classes.InstanceImageImport
 {
+    using View = Autodesk.Revit.DB.View;
     /// <summary>
     /// Makes a cropped floor plan around one family instance on the instance's level.
     /// </summary>

@@ -7,6 +7,7 @@ using Application = Autodesk.Revit.ApplicationServices.Application;
 
 namespace Torvoza.Galtenix.Revit.Classes.InstanceImageImport
 {
+    using View = Autodesk.Revit.DB.View;
     /// <summary>
     /// Makes a section of one family instance looked at from the front, right, back or left.
     /// </summary>

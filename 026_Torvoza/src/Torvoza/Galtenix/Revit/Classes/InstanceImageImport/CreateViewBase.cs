@@ -3,6 +3,7 @@ using Autodesk.Revit.DB;
 
 namespace Torvoza.Galtenix.Revit.Classes.InstanceImageImport
 {
+    using View = Autodesk.Revit.DB.View;
     /// <summary>
     /// Shared sizing and view template handling for instance image views; all distances are held in
     /// millimetres and converted to Revit internal feet.

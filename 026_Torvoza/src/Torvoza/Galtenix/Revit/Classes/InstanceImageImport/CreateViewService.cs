@@ -3,7 +3,6 @@ using Autodesk.Revit.DB.Architecture;
 using Infrastructure.Extensions;
 using Infrastructure.Syntax;
 using Torvoza.Galtenix.Revit.RevitServices;
-using Torvoza.Galtenix.Revit.Views.Creation;
 using System;
 using System.Collections.Generic;
 using System.Linq;

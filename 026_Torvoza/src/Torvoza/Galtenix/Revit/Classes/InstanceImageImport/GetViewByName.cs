@@ -4,6 +4,7 @@ using System.Linq;
 
 namespace Torvoza.Galtenix.Revit.Classes.InstanceImageImport
 {
+    using View = Autodesk.Revit.DB.View;
     public class GetViewByName : IGetViewByName
     {
         private readonly Document currentDocument;

@@ -5,6 +5,7 @@ using System;
 
 namespace Torvoza.Galtenix.Revit.Classes.InstanceImageImport
 {
+    using View = Autodesk.Revit.DB.View;
     public delegate View CreateViewDelegate(Transaction tx);
     /// <summary>
     /// Runs the body inside a transaction and returns its result.

@@ -4,6 +4,7 @@ using Torvoza.Galtenix.Revit.Classes;
 
 namespace Torvoza.Galtenix.Revit.Classes.InstanceImageImport
 {
+    using View = Autodesk.Revit.DB.View;
     public interface IGetViewByName
     {
         /// <summary>

@@ -2,12 +2,12 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Infrastructure;
 using Torvoza.Galtenix.Revit.RevitServices;
-using Torvoza.Galtenix.Revit.Views.Creation;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace Torvoza.Galtenix.Revit.Classes.InstanceImageImport
 {
+    using View = Autodesk.Revit.DB.View;
     public class InstanceViewCreator
     {
         private readonly IRevitCommandData data;

@@ -3,7 +3,6 @@ using Desktop.Common.Images.Services;
 using Domain;
 using Domain.Services.Images;
 using Integration.Concepts.Model;
-using Torvoza.Galtenix.Revit.Classes.Models;
 using System.IO;
 using System.Linq;
 

@@ -3,6 +3,7 @@ using Infrastructure.Syntax;
 
 namespace Torvoza.Galtenix.Revit.Classes.InstanceImageImport
 {
+    using View = Autodesk.Revit.DB.View;
     /// <summary>
     /// Describes a view to produce: its name, an already existing view if any, and how to create it
     /// otherwise.

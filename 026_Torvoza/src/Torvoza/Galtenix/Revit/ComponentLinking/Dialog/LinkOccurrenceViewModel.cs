@@ -17,7 +17,6 @@ using Frontend.WPF.Services;
 using Frontend.WPF.Utils;
 using Frontend.WPF.ViewModel;
 using Integration.Concepts.Model;
-using Integration.Concepts.Services;
 using Integration.Revit.ComponentLinking.Services;
 using Languages;
 using Torvoza.Galtenix.Revit.Classes;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using AddIns.Revit.AttributeSyncing;
 using AddIns.Revit.AttributeSyncing.Occurrence;
 using Infrastructure.Extensions;
 using Infrastructure.ORM.Attribute;

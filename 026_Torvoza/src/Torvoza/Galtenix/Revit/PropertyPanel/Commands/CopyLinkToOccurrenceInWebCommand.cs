@@ -9,7 +9,6 @@ using Integration.Concepts;
 using Integration.Concepts.Model;
 using Infrastructure;
 using Desktop.Common.Commands;
-using Desktop.Common.Localization;
 using Desktop.Common.Commands.StaticRules;
 using Domain;
 

@@ -3,7 +3,6 @@ using System.Linq;
 using AddIns.Frontend.WPF;
 using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
-using Desktop.Common.Localization;
 using Domain;
 using Frontend.Infrastructure.Notification;
 using Languages;

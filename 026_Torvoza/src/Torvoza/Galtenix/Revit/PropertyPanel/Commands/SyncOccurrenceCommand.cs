@@ -4,7 +4,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using AddIns.Frontend.AutosyncModels.Rooms.Enums;
 using AddIns.Frontend.Common.MergedConfiguration;
-using AddIns.Frontend.Configuration;
 using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
 using Domain;

@@ -9,7 +9,6 @@ using Galtenix.Components;
 using Frontend.Infrastructure.Notification;
 using Languages;
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.Classes.RevitCommandActions;
 using Torvoza.Galtenix.Revit.Linking;
 using Torvoza.Galtenix.Revit.RevitServices;
 

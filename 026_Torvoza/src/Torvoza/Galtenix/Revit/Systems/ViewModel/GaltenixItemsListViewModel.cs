@@ -15,7 +15,6 @@ using Frontend.Infrastructure.Commands;
 using Frontend.Infrastructure.Multithreading;
 using Frontend.Infrastructure.Notification;
 using Frontend.WPF.Services;
-using Infrastructure.Attributes;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
@@ -24,14 +23,12 @@ using Integration.Concepts.Model;
 using Integration.Concepts.Syncing;
 using Integration.Desktop;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Logging;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Extensions;
 using Torvoza.Galtenix.Revit.RevitServices;
 using Torvoza.Galtenix.Revit.Systems;
 using Torvoza.Galtenix.Revit.Systems.View;
 using Torvoza.Galtenix.Revit.ViewModel;
-using Desktop.Common.Services;
 using Torvoza.Galtenix.Revit.Systems.ViewModel;
 
 namespace Torvoza.Galtenix.Revit.Systems.ViewModel

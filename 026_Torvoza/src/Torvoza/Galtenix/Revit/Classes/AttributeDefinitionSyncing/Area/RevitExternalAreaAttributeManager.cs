@@ -1,7 +1,6 @@
 using Autodesk.Revit.Exceptions;
 using Autodesk.Revit.DB;
 using Integration.Concepts;
-using Torvoza.Galtenix.Revit.Architecture;
 using Torvoza.Galtenix.Revit.RevitServices;
 using System.Collections.Generic;
 

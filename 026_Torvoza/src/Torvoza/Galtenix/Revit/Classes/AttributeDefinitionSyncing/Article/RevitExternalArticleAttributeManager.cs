@@ -1,7 +1,6 @@
 using Integration.Concepts;
 using Torvoza.Galtenix.Classes;
 using Infrastructure.Extensions;
-using Torvoza.Galtenix.Revit.Architecture;
 using Torvoza.Galtenix.Revit.RevitServices;
 using Autodesk.Revit.Exceptions;
 using Autodesk.Revit.DB;

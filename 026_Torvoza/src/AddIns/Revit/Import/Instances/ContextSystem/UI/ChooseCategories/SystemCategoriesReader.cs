@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
-using Infrastructure.Classes;
 using Infrastructure.Extensions;
 
 namespace AddIns.Revit.Import.Instances.ContextSystem.UI.ChooseCategories

@@ -1,6 +1,5 @@
 using System.Linq;
 using Infrastructure.Extensions;
-using Infrastructure.Presentation;
 using Infrastructure.Syntax;
 
 namespace AddIns.Revit.Import.Instances.ContextSystem.UI.ChooseSystemsToImport {

@@ -13,7 +13,6 @@ using Infrastructure.Notification;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
-using Infrastructure.Presentation;
 using Infrastructure.Syntax;
 using Integration.Import;
 using Languages;
