@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Autodesk.Revit.DB;
 using System.Windows;
-using Torvoza.Galtenix.Revit.View;
 using Torvoza.Galtenix.View;
 using Torvoza.Galtenix.ViewModel;
 using Torvoza.Galtenix.Classes.Item;

@@ -17,7 +17,6 @@ using Torvoza.Galtenix.Classes.Exceptions;
 using Torvoza.Galtenix.Dialogs;
 using System.Windows;
 using Torvoza.Galtenix.View;
-using Torvoza.Galtenix.Revit.View;
 using Torvoza.Galtenix.Revit.Classes;
 using System.Collections.ObjectModel;
 using Torvoza.Galtenix.Revit.ViewModel;

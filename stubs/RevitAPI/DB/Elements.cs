@@ -94,7 +94,7 @@ namespace Autodesk.Revit.DB {
         public ConnectorSet Connectors { get; } = new ConnectorSet();
     }
 
-    public class ConnectorSet : System.Collections.IEnumerable {
+    public partial class ConnectorSet : System.Collections.IEnumerable {
         private readonly List<Connector> items = new List<Connector>();
         public int Size { get { return items.Count; } }
         public bool IsEmpty { get { return items.Count == 0; } }

@@ -27,6 +27,18 @@ namespace Autodesk.Revit.DB {
 
     public partial class Connector {
         public bool IsConnected { get { return AllRefs.Size > 0; } }
+        public bool IsConnectedTo(Connector other) { return AllRefs.Contains(other); }
+        // The host's side: joins two connectors both ways, as drawing a connection in Revit does.
+        public void ConnectTo(Connector other) { AllRefs.Insert(other); other.AllRefs.Insert(this); }
+    }
+
+    public partial class ConnectorSet {
+        public bool Insert(Connector connector) {
+            if (items.Contains(connector)) return false;
+            items.Add(connector);
+            return true;
+        }
+        public bool Contains(Connector connector) { return items.Contains(connector); }
     }
 
     public partial class FamilyInstance {
@@ -41,6 +53,7 @@ namespace Autodesk.Revit.DB {
 
     public partial class MEPSystem {
         public bool IsEmpty { get { return Elements.IsEmpty; } }
+        public ConnectorManager ConnectorManager { get; } = new ConnectorManager();
     }
 
     public partial class Curve {

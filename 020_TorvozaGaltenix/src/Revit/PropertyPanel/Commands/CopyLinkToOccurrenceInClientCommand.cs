@@ -34,7 +34,6 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.View;
 
 using Frontend.WPF.Helpers;
 

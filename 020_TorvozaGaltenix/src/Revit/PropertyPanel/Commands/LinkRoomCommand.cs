@@ -14,7 +14,6 @@ using System.Windows;
 using Frontend.Controls.WPF.GridListView.Builders;
 
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.View;
 using Torvoza.Galtenix.Revit.ViewModel;
 using Torvoza.Galtenix.Revit.Views;
 

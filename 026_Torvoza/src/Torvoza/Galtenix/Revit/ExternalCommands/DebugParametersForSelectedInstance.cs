@@ -17,6 +17,7 @@ using System.Linq;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {
+    using Result = Autodesk.Revit.UI.Result;
 	/// <summary>
 	/// Diagnostic command: reads values of the first selected element and writes them out; nothing
 	/// in the model changes.

@@ -8,7 +8,7 @@ using Ninject;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;
-using OpenEquipment = Torvoza.Galtenix.Revit.Commands.OpenEquipment;
+using OpenEquipment = Torvoza.Galtenix.Revit.ExternalCommands.OpenEquipment;
 
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands

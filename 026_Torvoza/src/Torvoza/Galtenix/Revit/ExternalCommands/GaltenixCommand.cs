@@ -9,7 +9,6 @@ using Languages;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;
-using Torvoza.Galtenix.Revit.View;
 
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands

@@ -270,6 +270,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 }
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using Document = Autodesk.Revit.DB.Document;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;

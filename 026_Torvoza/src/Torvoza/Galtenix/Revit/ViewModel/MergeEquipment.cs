@@ -21,6 +21,7 @@ using Torvoza.Galtenix.Revit.RevitServices;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using Document = Autodesk.Revit.DB.Document;
     public class RevitEquipmentListEntry
     {
         public ElementType Type { get; set; }

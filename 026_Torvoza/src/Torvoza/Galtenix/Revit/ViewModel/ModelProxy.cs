@@ -8,6 +8,7 @@ using AddIns;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using Document = Autodesk.Revit.DB.Document;
     /// <summary>
     /// This proxy supports results from instances which may lay in the main and linked models.
     /// </summary>

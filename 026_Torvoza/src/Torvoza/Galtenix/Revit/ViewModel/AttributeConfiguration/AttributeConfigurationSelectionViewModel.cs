@@ -21,7 +21,6 @@ using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Instance;
 using Torvoza.Galtenix.Revit.Systems.Domain;
-using Torvoza.Galtenix.Revit.View;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration.CategorySelection;
 using Torvoza.Galtenix.View;
 using Remotion.Linq.Utilities;

@@ -1,0 +1,9 @@
+namespace Infrastructure.Integration.Commands
+{
+    /// <summary>
+    /// An item of the model being imported, for which the request providers register requests.
+    /// </summary>
+    public interface IDomainObject
+    {
+    }
+}
