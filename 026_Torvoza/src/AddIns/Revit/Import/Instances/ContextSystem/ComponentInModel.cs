@@ -8,7 +8,6 @@ using Torvoza.Galtenix.Revit.Classes;
 using Integration.Components.Concepts;
 using Infrastructure.Extensions;
 using Infrastructure.Syntax;
-using frontend.Integration.Extensions;
 
 namespace AddIns.Revit.Import.Instances.ContextSystem
 {

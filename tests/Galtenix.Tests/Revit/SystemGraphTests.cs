@@ -1,0 +1,48 @@
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Plumbing;
+using Torvoza.Galtenix.Revit.Components.SystemGraph;
+using Xunit;
+
+namespace Galtenix.Tests.Revit
+{
+    // Job R11 (import MEP systems and their components): the system graph that ModelledScopeLoader walks,
+    // over a piping system held by the Revit stand-in: pump (base equipment) - pipe - terminal.
+    public class SystemGraphTests
+    {
+        private static Connector Connector(Element owner, MEPSystem system, ConnectorManager manager)
+        {
+            var c = new Connector { Owner = owner, MEPSystem = system };
+            manager.Connectors.Insert(c);
+            return c;
+        }
+
+        private static FamilyInstance Instance(Document doc)
+        {
+            return new FamilyInstance(doc, null) { MEPModel = new MEPModel { ConnectorManager = new ConnectorManager() } };
+        }
+
+        [Fact]
+        public void Walks_the_network_from_the_base_equipment_and_sorts_terminals_equipment_then_pipes()
+        {
+            var doc = new Document(null, "model");
+            var system = new PipingSystem(doc);
+            var pump = Instance(doc);
+            var pipe = new MEPCurve(doc);
+            var terminal = Instance(doc);
+            var other = Instance(doc);
+            system.BaseEquipment = pump;
+            system.Elements.Insert(terminal);
+            Connector(pump, system, pump.MEPModel.ConnectorManager).ConnectTo(Connector(pipe, system, pipe.ConnectorManager));
+            Connector(pipe, system, pipe.ConnectorManager).ConnectTo(Connector(terminal, system, terminal.MEPModel.ConnectorManager));
+            // a connection of the terminal that belongs to another system is not followed
+            Connector(terminal, new PipingSystem(doc), terminal.MEPModel.ConnectorManager).ConnectTo(Connector(other, null, other.MEPModel.ConnectorManager));
+
+            var graph = SystemGraph.Create(system, doc);
+            graph.Inspect(new TraverseSystemSetting());
+
+            Assert.Equal(new[] { terminal.Id, pump.Id, pipe.Id }, graph.GetComponentsSorted().Select(e => e.Id).ToArray());
+            Assert.False(graph.ContainsElement(other.Id));
+        }
+    }
+}
