@@ -9,7 +9,7 @@ namespace Integration.Import.Providers
 {
     public class SwapArticleRequestProvider : IRequestProviderSingle<ComponentToImport>
     {
-        public Maybe<Either<ICommandRequest, ICommandRequestFailure>> ApppliesTo(ComponentToImport forObject, ICommandGenerationContext context)
+        public Maybe<Either<ICommandRequest, ICommandRequestFailure>> AppliesTo(ComponentToImport forObject, ICommandGenerationContext context)
         {
             // A request is raised only when the instances report a replaced family type; otherwise
             // this provider yields Nothing.

@@ -614,6 +614,8 @@ namespace Torvoza.Galtenix.Revit
 
 		public bool IsLoggedIn => ProjectBase.CurrentInstance != null;
 
+		public bool EnsureLoggedIn() => IsLoggedIn || Login();
+
 		/// <summary>
 		/// The naming is inverted: when modeless is true, the dialog is shown modally and the
 		/// result is returned directly. When it is false, the window opens without blocking, false

@@ -2,7 +2,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.Services.LinkedModelsSelection;
 using Languages;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands

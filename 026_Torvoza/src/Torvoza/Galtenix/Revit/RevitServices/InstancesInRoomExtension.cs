@@ -9,7 +9,6 @@ using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.Exceptions;
 using Infrastructure.Syntax;
 using Integration.Concepts;
-using Torvoza.Galtenix.Revit.Adapter.Revit;
 using Torvoza.Galtenix.Revit.Classes;
 using Space = Autodesk.Revit.DB.Mechanical.Space;
 using InvalidOperationException = Autodesk.Revit.Exceptions.InvalidOperationException;

@@ -1,7 +1,6 @@
 using Autodesk.Revit.DB;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
-using Torvoza.Galtenix.Revit.Systems.MechanicalSystemAttributeSync.SystemExternalCategory;
 using System.Collections.Generic;
 namespace Torvoza.Galtenix.Revit.Systems.Domain
 {
