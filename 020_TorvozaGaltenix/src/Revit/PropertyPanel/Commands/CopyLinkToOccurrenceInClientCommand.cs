@@ -29,13 +29,11 @@ using Frontend.WPF.Dialogs;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Torvoza.Galtenix.Language;
 
-using Integration.Concepts.Helpers;
 
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.View;
 
 using Frontend.WPF.Helpers;
 

@@ -12,7 +12,6 @@ using Frontend.Infrastructure.Preferences;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.ViewModel;
 using Languages;
-using Torvoza.Galtenix.ORM.Persistence;
 using Torvoza.Galtenix.Revit.ViewModel;
 using Ninject;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;
@@ -21,7 +20,6 @@ using AddIns;
 using AddIns.Revit;
 using AddIns.Revit.Import.Instances;
 using AddIns.Revit.Import.Instances.ContextItem;
-using AddIns.Revit.RevitServices;
 using Desktop.Common.AttributeConfiguration;
 using Desktop.Common.Files;
 using Frontend.Controls.WPF.GridListView;
@@ -33,13 +31,13 @@ using Integration.Concepts;
 using Integration.Concepts.AggregateOccurrences;
 using Integration.Concepts.AggregateOccurrences.Strategies;
 using Integration.Concepts.Configurations;
-using Integration.Concepts.MEP;
 using Integration.Concepts.Syncing;
 using Model = Torvoza.Galtenix.Classes;
 
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {
+    using Result = Autodesk.Revit.UI.Result;
     /// <summary>
     /// With TransactionMode.Manual, Revit opens no transaction for this command; any model change
     /// made from the dialog has to open its own.

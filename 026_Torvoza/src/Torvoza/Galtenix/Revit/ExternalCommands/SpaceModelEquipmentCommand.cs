@@ -11,7 +11,6 @@ using galteNix_Connector.Properties;
 using Desktop.Common.AttributeConfiguration;
 using Desktop.Common.Uri;
 using Desktop.Systems;
-using Desktop.Systems.Forms;
 using Domain;
 using Domain.Services;
 using Infrastructure.Data;
@@ -33,11 +32,9 @@ using Torvoza.Galtenix.Addins.OccurrenceSync;
 using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Torvoza.Galtenix.Addins.Repositories;
 using Torvoza.Galtenix.Addins.Syncing;
-using Torvoza.Galtenix.Addins.Syncing.Exceptions;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Persistence;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.RevitServices;
@@ -47,6 +44,7 @@ using Torvoza.Galtenix.Services.Domain;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {
+    using Result = Autodesk.Revit.UI.Result;
     /// <summary>
     /// Revit does not open a transaction for this command; any model changes made from the dialog
     /// must start their own transactions.

@@ -5,11 +5,9 @@ using AddIns;
 using AddIns.MergeEquipment;
 using Autodesk.Revit.DB;
 using Domain;
-using Domain.ORM;
 using Domain.Services;
 using Integration.Concepts;
 using Integration.Concepts.AggregateOccurrences;
-using Integration.Concepts.Helpers;
 using Infrastructure.Extensions;
 using Infrastructure.Syntax;
 using Desktop.Common.Registry;
@@ -23,6 +21,7 @@ using Torvoza.Galtenix.Revit.RevitServices;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using Document = Autodesk.Revit.DB.Document;
     public class RevitEquipmentListEntry
     {
         public ElementType Type { get; set; }
