@@ -2,12 +2,7 @@ namespace Torvoza.Galtenix.Classes {
 using System.Linq;
 using System.Runtime.InteropServices;
 using Vulcan;
-using Vulcan.NET;
 using Vulcan.Internal;
-using Vulcan.Windows;
-using Vulcan.Data;
-using Vulcan.XSharp;
-using Vulcan.XSharp.VFP;
 using static Vulcan.XSharp.Functions;
 using static Vulcan.XSharp.VO;
 using static Vulcan.XSharp.VFP.Functions;

@@ -1,11 +1,10 @@
 using System;
 using Vulcan;
-using Vulcan.XPP;
 using Vulcan.VO;
 using Vo.Library;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.SQL;
-using Torvoza.Galtenix.Languages;
+using Languages;
 using VulcanRTFuncs;
 
 

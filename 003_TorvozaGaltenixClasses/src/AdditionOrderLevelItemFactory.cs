@@ -1,6 +1,5 @@
 using System;
 using Vulcan;
-using Vulcan.XPP;
 using Vulcan.VO;
 using Vo.Library;
 using Torvoza.Galtenix.Library;

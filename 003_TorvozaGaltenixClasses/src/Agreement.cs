@@ -4,11 +4,8 @@ using static VulcanRTFuncs.Functions;
 
 namespace Torvoza.Galtenix.Classes
 {
-    using Torvoza.Galtenix.Interfaces;
     using Torvoza.Galtenix.Library;
-    using Torvoza.Galtenix.Languages;
-    using global::Domain.Application;
-    using global::Domain.Application.Services;
+    using Languages;
     using Torvoza.Galtenix.SQL;
     using Vo.Library;
 

@@ -5,11 +5,7 @@ using Torvoza.Galtenix.Library;
 
 using Text = System.String;
 using Vulcan;
-using Vulcan.Database;
-using Vulcan.Windows;
 
-using Vulcan.__WinFuncs;
-using Vulcan.IO.__WinFuncs;
 using Languages;
 
 using System.Collections;

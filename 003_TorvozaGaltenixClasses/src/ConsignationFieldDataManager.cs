@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 
 using Vo.Library;
 using Vulcan;
-using Vulcan.Data;
 using Vulcan.VO;
 
 namespace Torvoza.Galtenix.Classes

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 
 using Vo.Library;
 using Vulcan;
-using Vulcan.Data;
 using Vulcan.VO;
 
 namespace Torvoza.Galtenix.Classes

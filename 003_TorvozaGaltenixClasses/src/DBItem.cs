@@ -11,7 +11,6 @@ using Desktop.Common.Registry;
 using Frontend.Infrastructure.Images;
 using VulcanVOWin32APILibrary;
 using Torvoza.Galtenix.SQL;
-using Torvoza.Galtenix.IO;
 using Vo.Library;
 
 namespace Torvoza.Galtenix.Classes {

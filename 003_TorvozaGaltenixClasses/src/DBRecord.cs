@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.Internal;
 using Torvoza.Galtenix.SQL;
-using Torvoza.Galtenix.IO;
 using Vo.Library;
 
 namespace Torvoza.Galtenix.Classes {

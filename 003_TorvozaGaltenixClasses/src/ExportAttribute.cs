@@ -4,7 +4,6 @@ namespace Torvoza.Galtenix.Classes {
     using Frontend.Controls.WPF.GridListView;
     using Vulcan;
     using Vulcan.Internal;
-    using Vulcan.Windows;
     using VulcanRTFuncs;
     
     

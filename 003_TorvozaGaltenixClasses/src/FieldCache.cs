@@ -3,8 +3,6 @@ using System;
 using System.Runtime.InteropServices;
 using VulcanRTFuncs;
 using Library;
-using VulcanRT;
-using CsLibrary;
 
 namespace Torvoza.Galtenix.Classes
 {

@@ -5,14 +5,7 @@ using System.ServiceModel.Channels;
 using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.Windows;
-using Vulcan.Data;
-using Vulcan.Console;
-using Vulcan.Graphics;
-using Vulcan.Rdd;
-using Vulcan.Internal.Windows;
-using Vulcan.Internal.VGui;
-using Language;
+using Languages;
 using static VulcanRTFuncs.Functions;
 using static Library.Functions;
 

@@ -1,19 +1,10 @@
 using System.Runtime.InteropServices;
 
 using Vulcan;
-using Vulcan.Database;
-using Vulcan.Windows;
-using Vulcan.VOWin32;
-using Vulcan.VOWin32.DataServer;
-using Vulcan.XSharp;
-using Vulcan.XSharp.Internal;
-using Vulcan.VulcanRvn;
 
 using VulcanRTFuncs;
-using VulcanRTFuncs.New;
 using Vo.Library;
 
-using Torvoza.Galtenix.Domain;
 using Torvoza.Galtenix.Classes;
 
 namespace Torvoza.Galtenix.Classes {

@@ -3,8 +3,6 @@ using Vo.Library;
 using System.Runtime;
 using System.Runtime.InteropServices;
 using Vulcan;
-using Vulcan.IFC.DBU;
-using Vulcan.IFC.DBU.TelusControls;
 using System.ComponentModel;
 using soltaDex;
 using Torvoza.Galtenix.Language;

@@ -2,8 +2,6 @@ using System.Windows;
 using Vo.Library;
 using System.Runtime;
 using System.Runtime.InteropServices;
-using Vulcan.IFC.DBU;
-using Vulcan.IFC.DBU.TelusControls;
 using soltaDex;
 
 namespace Torvoza.Galtenix.Classes

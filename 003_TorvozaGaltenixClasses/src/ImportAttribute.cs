@@ -6,20 +6,12 @@ namespace Torvoza.Galtenix.Classes
 	using global::System.Runtime.InteropServices;
 	using Vulcan;
 	using Vulcan.Internal;
-	using Business.Items;
-	using Business.Contacts;
-	using Domain.Items;
 	using Domain.Services;
-	using Domain.Utils;
-	using Domain.Contacts;
-	using Administration;
 	using Frontend.Infrastructure;
 	using Infrastructure;
 	using Infrastructure.DynGUI;
 	using Languages;
-	using Business.Common;
 	using Integration.Office;
-	using Torvoza.Galtenix.Library.Classes;
 
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public abstract class ImportAttribute : DBRecord

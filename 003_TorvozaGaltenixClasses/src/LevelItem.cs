@@ -2,17 +2,9 @@ using System;
 using System.Runtime.InteropServices;
 
 using Vulcan;
-using Vulcan.Database;
-using Vulcan.Windows;
-using Vulcan.VOWin32;
-using Vulcan.VOWin32.DataServer;
-using Vulcan.XSharp;
-using Vulcan.XSharp.Internal;
 
 using VulcanRTFuncs;
-using VulcanRTFuncs.New;
 
-using Torvoza.Galtenix.Domain;
 using Torvoza.Galtenix.Classes;
 
 namespace Torvoza.Galtenix.Classes {

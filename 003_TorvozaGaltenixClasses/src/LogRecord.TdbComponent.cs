@@ -2,7 +2,7 @@ namespace Torvoza.Galtenix.Classes
 {
 	using System;
 	using Torvoza.Galtenix.Library;
-	using Torvoza.Galtenix.Languages;
+	using Languages;
 
 	using Vulcan;
 	using Vo.Library;

@@ -1,7 +1,7 @@
 namespace Torvoza.Galtenix.Classes
 {
 	using Torvoza.Galtenix.Library;
-	using Torvoza.Galtenix.Languages;
+	using Languages;
 
 	using Vulcan;
 

@@ -3,10 +3,8 @@ using System;
 using Vulcan;
 using VulcanRTFuncs;
 using Library;
-using Domain.CompositeTypes;
 using Domain;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Registries;
 using Domain.DynGui;
 
 

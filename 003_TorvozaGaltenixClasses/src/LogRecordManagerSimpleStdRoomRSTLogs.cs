@@ -1,5 +1,4 @@
 using Vo.Library;
-using Vo.Library.BaseDBTableMappings;
 using soltaDex;
 using System.ServiceModel;
 using Domain.DynGui;

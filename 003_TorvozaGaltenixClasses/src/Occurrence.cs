@@ -1,7 +1,6 @@
 namespace Torvoza.Galtenix.Classes
 {
 using System.Runtime.InteropServices;
-using Torvoza.Galtenix.Domain;
 
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public abstract class Occurrence : DBItem

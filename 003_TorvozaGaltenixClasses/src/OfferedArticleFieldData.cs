@@ -2,11 +2,9 @@ using System;
 using Vulcan;
 using VulcanRTFuncs;
 using Vo.Library;
-using Torvoza.Galtenix.Globals;
 using Torvoza.Galtenix.ORM;
 using Domain;
 using Domain.Services.DynGUI;
-using Infrastructure.ORM.DbCommands;
 
 namespace Torvoza.Galtenix.Classes
 {

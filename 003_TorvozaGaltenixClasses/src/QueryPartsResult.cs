@@ -5,9 +5,7 @@ using System.Windows;
 using Vulcan;
 using VulcanRTFuncs;
 using VulcanVOGUIClasses;
-using VulcanVOSystemClasses;
 using VulcanVOWin32APILibrary;
-using CsLibrary;
 using Library;
 namespace Torvoza.Galtenix.Classes
 {

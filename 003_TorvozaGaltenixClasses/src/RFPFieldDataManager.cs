@@ -4,7 +4,6 @@ using Vulcan;
 using Vulcan.VO;
 using Vo.Library;
 using Torvoza.Galtenix.Library;
-using Domain.Menu;
 using Domain.DynGui;
 using Domain.Services.DynGUI;
 

@@ -2,8 +2,6 @@ using System;
 using Vulcan;
 using Vulcan.VO;
 using Vo.Library;
-using Domain.Data.Project;
-using Domain.Menu;
 using Torvoza.Galtenix.Library;
 using Domain.DynGui;
 using Domain.Services.DynGUI;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.VOWin32;
 using Torvoza.Galtenix;
 using Vo.Library;
 using Torvoza.Galtenix.SQL;

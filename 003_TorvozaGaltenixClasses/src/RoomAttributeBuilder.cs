@@ -6,18 +6,8 @@ using Vulcan;
 using Torvoza.Galtenix.SQL;
 using Vo.Library;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Administration;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.Languages;
-using Torvoza.Galtenix.RoomFolders;
-using Torvoza.Galtenix.RFPs;
-using Torvoza.Galtenix.Equipment;
-using Torvoza.Galtenix.RoomStates;
-using Torvoza.Galtenix.Articles;
-using Torvoza.Galtenix.Constructions;
-using Torvoza.Galtenix.QuantityListTypes;
-using Torvoza.Galtenix.RoomZones;
-using Torvoza.Galtenix.LevelStructure;
+using Languages;
 namespace Torvoza.Galtenix.Classes
 {
 	/// <summary>

@@ -11,10 +11,9 @@ using VulcanRTFuncs;
 using Vo.Library;
 using Library;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.Languages;
+using Languages;
 using Torvoza.Galtenix.SQL;
 using Domain;
-using Domain.Services.Domain;
 
 namespace Torvoza.Galtenix.Classes
 {

@@ -1,5 +1,4 @@
 using Vo.Library;
-using Vo.Library.BaseDBTableMappings;
 using Vulcan;
 using soltaDex;
 using System.ServiceModel;

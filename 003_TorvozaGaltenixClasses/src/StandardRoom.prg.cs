@@ -6,7 +6,6 @@ namespace Torvoza.Galtenix.Classes
     using global::Vulcan.Internal;
     using global::Torvoza.Galtenix;
     using global::Torvoza.Galtenix.SQL;
-    using global::Torvoza.Galtenix.File;
     using global::Torvoza.Galtenix.Library;
     using SQLQuery = global::Vo.Library.SQLQuery;
     using LibFunctions = global::Library.Functions;

@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using Frontend.Controls.WPF.GridListView;
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.Windows;
 using VulcanRTFuncs;
 
 

@@ -3,8 +3,6 @@ using System.Linq;
 using Vulcan;
 using Vulcan.VO;
 using Vo.Library;
-using Domain.Data.Project;
-using Domain.Menu;
 using Domain.DynGui;
 using Domain.Services.DynGUI;
 

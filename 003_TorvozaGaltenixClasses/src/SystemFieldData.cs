@@ -6,11 +6,7 @@ using Torvoza.Galtenix.Library;
 // not in root namespace, so we have to reference:
 using Text = System.String;
 using Vulcan;
-using Vulcan.Database;
-using Vulcan.Windows;
 
-using Vulcan.__WinFuncs;
-using Vulcan.IO.__WinFuncs;
 
 using Languages;
 using Infrastructure.DynGUI;

@@ -5,7 +5,7 @@ namespace Torvoza.Galtenix.Classes
 
 	using global::Library;
 	using Torvoza.Galtenix.Library;
-	using Torvoza.Galtenix.Languages;
+	using Languages;
 
 	/// <summary>
 	/// Base class for a system that holds its components and a run number, and is placed under a

@@ -2,7 +2,6 @@ using Library;
 using Vulcan;
 using Vo.Library;
 using Domain.DynGui;
-using Domain.Services.Project;
 
 namespace Torvoza.Galtenix.Classes
 {

@@ -1,11 +1,7 @@
 using Vulcan;
 using Vulcan.VO;
 using Library;
-using Domain.Services.Menu;
-using Domain.Data.Project;
 using Domain.DynGui;
-using Domain.Services.Project;
-using Domain.Menu;
 using Domain.Services.DynGUI;
 using Vo.Library;
 

@@ -7,7 +7,7 @@ namespace Torvoza.Galtenix.Classes
 
 	using global::Library;
 	using Torvoza.Galtenix.Library;
-	using Torvoza.Galtenix.Languages;
+	using Languages;
 
 	/// <summary>
 	/// Base for building-data tree items. The setters flag a change only when the value really

@@ -1,11 +1,7 @@
 using Vo.Library;
 using Library;
-using Domain.Services.Menu;
-using Domain.Data.Project;
 using Domain.DynGui;
-using Domain.Menu;
 using Domain.Services.DynGUI;
-using Domain.Services.Project;
 
 namespace Torvoza.Galtenix.Classes
 {

@@ -1,7 +1,6 @@
 using Library;
 using Vulcan;
 using Vo.Library;
-using Domain.Services.Project;
 using Domain.DynGui;
 
 namespace Torvoza.Galtenix.Classes

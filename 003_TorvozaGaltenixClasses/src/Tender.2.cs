@@ -3,20 +3,13 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Vulcan;
-using Vulcan.Windows.Forms;
-using Vulcan.Database;
-using Vulcan.Data;
 using VulcanRTFuncs;
 using Vulcan.VO;
-using Vulcan.VOPDB;
 using Vo.Library;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.SQL;
-using Torvoza.Galtenix.Services.Client;
-using Torvoza.Galtenix.Documents;
 using Library;
 using Languages;
-using CsLibrary;
 using Desktop.Common;
 
 namespace Torvoza.Galtenix.Classes

@@ -1,7 +1,5 @@
 using Vulcan;
 using Vulcan.VO;
-using Domain.Data.Project;
-using Domain.Menu;
 using Domain.Services.DynGUI;
 using Vo.Library;
 using Domain.DynGui;

@@ -1,8 +1,6 @@
 using System;
 using Vulcan;
-using Vulcan.Data;
 namespace Torvoza.Galtenix.Classes{
-	using Torvoza.Galtenix.SQLLib;
 	using Vo.Library;
 	using Torvoza.Galtenix.Library;
 	using Torvoza.Galtenix.SQL;

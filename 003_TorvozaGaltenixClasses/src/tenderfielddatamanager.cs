@@ -1,5 +1,4 @@
 using Vulcan;
-using Torvoza.Galtenix.DataDictionary;
 using Library;
 using Domain;
 using Domain.DynGui;

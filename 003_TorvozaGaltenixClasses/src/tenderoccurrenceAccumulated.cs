@@ -1,5 +1,4 @@
 using Vulcan;
-using Torvoza.Galtenix.DataDictionary;
 using Domain;
 using Library;
 using Vo.Library;

@@ -14,7 +14,6 @@ using Torvoza.Galtenix.Language;
 
 using soltaDex;
 using soltaDex.edmiCOM;
-using soltaDex.EDMIVBLib;
 
 /// <summary>
 /// Holds one model-server query connection, together with the session data, configuration and

@@ -1,18 +1,10 @@
 using System;
-using Vulcan.Win32.Events;
 using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;
-using Vulcan.Win32;
-using Vulcan.Win32.Structs;
-using Vulcan.Win32.Constants;
-using Vulcan.VO.BlockTransition;
-using Vulcan.VO.DelegateSupport;
 using soltaDex;
 using soltaDex.edmiCOM;
 using System.Runtime.InteropServices;
-using Vulcan.VO.ErrorBuilder;
-using Vulcan.VO.Helpers;
 
 /// <summary>
 /// Dialog that lists query rows in a sortable list and returns either the single highlighted row

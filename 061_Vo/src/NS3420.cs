@@ -1,17 +1,9 @@
 using System;
-using Vulcan.Win32.Events;
 using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;
-using Vulcan.Win32;
-using Vulcan.Win32.Structs;
-using Vulcan.Win32.Constants;
-using Vulcan.VO.BlockTransition;
-using Vulcan.VO.DelegateSupport;
 using System.Runtime.InteropServices;
 using System.Xml;
-using Vulcan.VO.ErrorBuilder;
-using Vulcan.VO.Helpers;
 
 /// <summary>
 /// One construction-specification code read from a single XML document. Every string starts as ""

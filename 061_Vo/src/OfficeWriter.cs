@@ -1,16 +1,8 @@
-using Vulcan.Win32.Events;
 using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;
-using Vulcan.Win32;
-using Vulcan.Win32.Structs;
-using Vulcan.Win32.Constants;
-using Vulcan.VO.BlockTransition;
-using Vulcan.VO.DelegateSupport;
 using Microsoft.Office.Interop.Word;
 using System.Runtime.InteropServices;
-using Vulcan.VO.ErrorBuilder;
-using Vulcan.VO.Helpers;
 using Microsoft.Win32;
 
 

@@ -1,7 +1,6 @@
 namespace Torvoza.Galtenix.Classes.Excel
 {
 	using System.Runtime.InteropServices;
-	using Vulcan.Windows;
 	using Vulcan;
 	using VulcanRTFuncs;
 	

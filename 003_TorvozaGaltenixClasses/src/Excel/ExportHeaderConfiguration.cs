@@ -2,7 +2,6 @@ namespace Torvoza.Galtenix.Classes.Excel
 {
 	using Frontend.Controls.WPF.GridListView;
 	using System.Runtime.InteropServices;
-	using Vulcan.Windows;
 	using Vulcan;
 	using Vulcan.Internal;
 	using VulcanRTFuncs;

@@ -19,28 +19,20 @@ using Vulcan;
 using Vulcan.Internal;
 using System.Windows.Forms;
 using Word = Microsoft.Office.Interop.Word;
-using Vulcan.Winforms;
 using VO = Vulcan.VO;
-using Vulcan.VOWin32;
-using Vulcan.Data;
-using Vulcan.VOExp;
 using Torvoza.Galtenix.Language;
 using VulcanRTFuncs;
 using __VO = VulcanRTFuncs.VOGlobals;
 using __Core = VulcanRTFuncs.Core;
 using __Functions = VulcanRTFuncs.Functions;
-using NS3420Lib;
 using Npgsql;
 using Exception = System.Exception;
 using System.Net.NetworkInformation;
 using Torvoza.Galtenix.Library;
-using CsLibrary;
 using System.ServiceModel.Description;
 using Resources;
-using TaskDialog;
 using VulcanVOWin32APILibrary;
 using Task = System.Threading.Tasks.Task;
-using vorightSLE;
 namespace Library;
 
 [StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = CharSet.Auto)]

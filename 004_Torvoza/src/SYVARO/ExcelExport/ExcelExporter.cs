@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Domain;
 using Domain.Services;
-using Domain.Services.DataSource.Excel;
 using Domain.Services.Filter.Serialization;
 using Infrastructure.Data;
 using Infrastructure.Extensions;
@@ -16,7 +15,6 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
 using SYVARO.ExcelExport.Attributes;
 using SYVARO.ExcelExport.ExcelColumns;
-using SYVARO.ExcelExport.Utility;
 using SYVARO.ExcelExport.Domain.ExcelExport;
 
 namespace SYVARO.ExcelExport

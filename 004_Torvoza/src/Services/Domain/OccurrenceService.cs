@@ -6,7 +6,6 @@ namespace Services.Domain {
 	using System.Linq;
 	using Torvoza.Galtenix.Classes;
 	using Torvoza.Galtenix.ORM;
-	using Torvoza.Galtenix.ORM.Persistence;
 	using Torvoza.Galtenix.Library;
 	using Infrastructure.Data;
 	using Infrastructure.Extensions;

@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Shell;
 using Torvoza.Galtenix.Classes;
-using ToolSupport.Utilities;
 
 namespace Torvoza.Galtenix
 {

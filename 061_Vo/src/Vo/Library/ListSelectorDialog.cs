@@ -4,9 +4,7 @@ using System.Runtime.CompilerServices;
 
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.Data;
 using Vulcan.Internal;
-using Vulcan.VOWin32APILibrary;
 
 namespace Vo.Library
 {

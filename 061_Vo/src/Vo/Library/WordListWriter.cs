@@ -3,13 +3,9 @@ using Languages;
 using System.Windows;
 using Vulcan;
 using Vulcan.VO;
-using VulcanRTFuncs.StringUtils;
 using VulcanRTFuncs;
 using static VulcanRTFuncs.Functions;
-using Vulcan.Windows;
 using global::Library;
-using Application.Business;
-using VulcanRTFuncs.Types;
 
 
 namespace Vo.Library

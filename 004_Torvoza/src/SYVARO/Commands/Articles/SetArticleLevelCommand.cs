@@ -7,7 +7,6 @@ namespace SYVARO.Commands.Articles
     using Torvoza.Galtenix.Language;
     using System.Collections.Generic;
     using SYVARO.ViewModels.ArticleLevel;
-    using SYVARO.Views.ArticleLevel;
 
     public class SetArticleLevelCommand
         : MidafenCommand

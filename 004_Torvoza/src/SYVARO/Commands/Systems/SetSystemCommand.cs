@@ -10,7 +10,6 @@ namespace SYVARO.Commands.Systems
     using System.Collections.Generic;
     using System.Linq;
     using System.Windows;
-    using SYVARO.ViewModels.Systems;
 
     /// <summary>
     /// Opens a system picker for an occurrence and writes the chosen system back to the calling

@@ -6,8 +6,6 @@ using System.Data;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.QueryObject;
-using Infrastructure.ORM.Selects;
 
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Data;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
-using Infrastructure.ORM.Selects;
 
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;

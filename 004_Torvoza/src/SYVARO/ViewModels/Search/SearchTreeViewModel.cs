@@ -1,14 +1,10 @@
-using Frontend.Controls.WPF.Help;
 using Frontend.Controls.WPF.Lists;
-using Frontend.Controls.WPF.TaskboardView;
 using Frontend.Controls.WPF.TreeView;
-using Frontend.Controls.WPF.Work;
 using Frontend.WPF;
 using Frontend.WPF.ViewModel;
 using Infrastructure.Notification;
 using Infrastructure.ORM;
-using Infrastructure.RX;
-using Language;
+using Languages;
 using PGK.Extensions;
 using System;
 using System.Collections;
@@ -16,8 +12,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Windows.Threading;
-using SYVARO.Interfaces;
-using SYVARO.Views.Common;
 using SYVARO.Views.Search;
 
 namespace SYVARO.ViewModels.Search

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using Frontend.WPF.Commands;
 using Frontend.WPF.View;
 
 namespace SYVARO.Views.Search

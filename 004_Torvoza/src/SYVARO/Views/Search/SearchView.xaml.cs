@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Frontend.WPF.Commands;
 using Frontend.WPF.View;
 using Infrastructure.Preferences;
 using Torvoza.Galtenix.Classes;

@@ -5,7 +5,6 @@ namespace Torvoza.Galtenix.Addins
   using Infrastructure.Data;
   using Infrastructure.ORM;
   using Infrastructure.ORM.Persistence;
-  using Torvoza.Galtenix.ORM.Persistence;
 
   /// <summary>
   /// Sync wrapper for systems: editability follows system write rights, and new systems are

@@ -7,7 +7,6 @@ using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Attribute;
 using System;
 using System.Collections.Generic;
 using System.Data;

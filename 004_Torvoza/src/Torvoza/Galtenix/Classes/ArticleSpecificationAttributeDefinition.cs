@@ -2,7 +2,6 @@ using Infrastructure;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.Units;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Attribute;
 using System.Collections.Generic;
 
 namespace Torvoza.Galtenix.Classes

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Torvoza.Galtenix.Classes.Action;
 using Torvoza.Galtenix.Classes.Item;
 using Npgsql;
 using NpgsqlTypes;

@@ -3,7 +3,6 @@ using Desktop.Common.DynGui.Manager;
 using Desktop.Common.Events;
 using Domain;
 using Domain.DynGui;
-using Frontend.Infrastructure.Notification.Messenger;
 using Frontend.Infrastructure.Preferences;
 using Frontend.WPF.Services;
 using Infrastructure;

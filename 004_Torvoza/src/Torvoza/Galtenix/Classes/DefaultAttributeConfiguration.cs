@@ -1,5 +1,4 @@
 using System;
-using Torvoza.Galtenix.Classes.ExtensionMethods;
 using Torvoza.Galtenix.Classes.Item;
 using Npgsql;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using AddIns;
 using Domain;
-using Infrastructure.Logging;
 using Infrastructure.ORM;
 using Infrastructure.Syntax;
 using Torvoza.Galtenix.Library;

@@ -1,4 +1,3 @@
-using Domain.InstanceData;
 
 namespace Torvoza.Galtenix.Classes
 {

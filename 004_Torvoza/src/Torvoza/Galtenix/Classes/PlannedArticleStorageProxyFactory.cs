@@ -8,7 +8,6 @@ using Infrastructure.ORM.Persistence;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Syntax;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Persistence;
 
 namespace Torvoza.Galtenix.Classes
 {

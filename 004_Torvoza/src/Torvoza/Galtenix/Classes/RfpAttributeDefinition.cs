@@ -1,5 +1,4 @@
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.ORM.Attribute;
 using Infrastructure.ORM.Attribute;
 using System;
 using Infrastructure.Units;

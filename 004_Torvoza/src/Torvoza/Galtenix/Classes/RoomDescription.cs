@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Attribute;
 using Infrastructure;
 
 namespace Torvoza.Galtenix.Classes

@@ -2,7 +2,6 @@ using System.Linq;
 using Domain;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;
-using Torvoza.Galtenix.Classes.Item.Room;
 
 namespace Torvoza.Galtenix.Classes
 {

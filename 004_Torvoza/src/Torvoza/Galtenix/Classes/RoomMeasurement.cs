@@ -1,5 +1,4 @@
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Attribute;
 using Infrastructure;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Torvoza.Galtenix.ORM.Attribute;
 using Infrastructure;
 using Infrastructure.Units;
 using System;

@@ -1,18 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.Domain.Repositories;
-using Torvoza.Galtenix.Domain.Services;
-using Torvoza.Galtenix.Infrastructure;
-using Torvoza.Galtenix.Infrastructure.ORM;
-using Torvoza.Galtenix.Infrastructure.ORM.Attribute;
-using Torvoza.Galtenix.Infrastructure.ORM.Attribute.Operator;
-using Torvoza.Galtenix.Infrastructure.ORM.Database;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.Library.Constants;
 using System.Linq;
-using Torvoza.Galtenix.Library.EventHandling;
-using Torvoza.Galtenix.Library.Types;
 
 namespace Torvoza.Galtenix.Classes
 {

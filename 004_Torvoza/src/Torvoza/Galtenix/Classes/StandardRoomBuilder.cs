@@ -6,7 +6,6 @@ using Torvoza.Galtenix.Library;
 using Infrastructure;
 using Infrastructure.ORM.Attribute;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Attribute;
 using Infrastructure.Units;
 using DBUtil = Infrastructure.Data.DBUtil;
 

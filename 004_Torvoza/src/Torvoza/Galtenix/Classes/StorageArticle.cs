@@ -10,7 +10,6 @@ using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Syntax;
 using Languages;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Persistence;
 
 namespace Torvoza.Galtenix.Classes
 {

@@ -1,14 +1,12 @@
 using Ninject;
 using Ninject.Modules;
 using Frontend.Controls.WPF.ParametricItemList;
-using Frontend.WPF.ClientConfiguration;
 using Frontend.WPF.Multithreading;
 using Frontend.WPF.Utils;
 using Infrastructure.FileService;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Caches;
 using Torvoza.Galtenix.MVVM.Multithreading;
-using Torvoza.Galtenix.WPF;
 using Domain.Services;
 using IIfcConnectionStatus = Integration.Concepts.IIfcConnectionStatus;
 

@@ -1,12 +1,10 @@
 using Desktop.Common.Registry;
 using Domain;
-using Frontend.WPF.ClientConfiguration;
 using Frontend.WPF.Multithreading;
 using Ninject;
 using Ninject.Modules;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.MVVM.Multithreading;
-using Torvoza.Galtenix.WPF;
 
 namespace Torvoza.Galtenix.Configuration
 {

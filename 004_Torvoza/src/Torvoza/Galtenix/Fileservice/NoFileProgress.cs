@@ -1,5 +1,4 @@
 using System;
-using Torvoza.Galtenix.Memory;
 
 namespace Torvoza.Galtenix.Fileservice {
     /// <summary>

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Input;
 using Frontend.Controls.WPF.RichTextControl;
-using Frontend.Controls.WPF.StandardControls;
 using Frontend.WPF.Xml;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Documents.FormatProviders.Html;

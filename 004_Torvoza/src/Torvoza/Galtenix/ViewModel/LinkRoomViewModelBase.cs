@@ -26,7 +26,6 @@ using Domain;
 using Integration.Concepts;
 using Domain.Services;
 using Languages;
-using Torvoza.Galtenix.ORM.Persistence;
 using Torvoza.Galtenix.View;
 
 namespace Torvoza.Galtenix.ViewModel

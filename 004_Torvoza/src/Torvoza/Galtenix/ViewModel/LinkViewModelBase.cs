@@ -5,10 +5,7 @@ using Frontend.WPF;
 using Frontend.WPF.ViewModel;
 using Integration.Concepts;
 using Integration.Excel;
-using Integration.QuickFilter;
-using Torvoza.QuickFilter;
 using Torvoza.Wpf;
-using Torvoza.Wpf.Commands;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,8 +13,7 @@ using System.Windows;
 using System.Xaml;
 using WpfUtil = Torvoza.Wpf.WpfUtil;
 using Infrastructure.ORM.Attribute;
-using Frontend.WPF.Dialog;
-using Language;
+using Languages;
 
 namespace Torvoza.Galtenix.ViewModel
 {

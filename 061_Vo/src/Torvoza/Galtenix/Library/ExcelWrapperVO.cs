@@ -6,7 +6,6 @@ using Frontend.Controls.WPF;
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
-using VulcanRTFuncs.File;
 using VulcanRTFuncs;
 using static VulcanRTFuncs.Functions;
 using global::Library;

@@ -1,6 +1,5 @@
 using System;
 using Domain;
-using Domain.Fields;
 using Infrastructure;
 using Infrastructure.ORM;
 using SYVARO.ExcelExport.Domain;

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using Domain;
 using Infrastructure;
-using Infrastructure.Notifications;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.Syntax;

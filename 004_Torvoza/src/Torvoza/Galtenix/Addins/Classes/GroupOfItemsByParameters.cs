@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Utils;
 
 namespace Torvoza.Galtenix.Addins.Classes
 {

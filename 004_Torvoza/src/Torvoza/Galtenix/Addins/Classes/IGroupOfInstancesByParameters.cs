@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
-using Language;
+using Languages;
 
 namespace Torvoza.Galtenix.Addins.Classes
 {

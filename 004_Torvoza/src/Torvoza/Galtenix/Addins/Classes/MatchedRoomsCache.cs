@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Torvoza.Galtenix.Addins.Properties;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Room = Torvoza.Galtenix.Classes.Item.Room;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Infrastructure.Logging;
 using Infrastructure.Syntax;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;

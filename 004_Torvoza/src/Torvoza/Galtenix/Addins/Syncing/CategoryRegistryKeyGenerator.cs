@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Desktop.Common.Registry;
-using Desktop.Common.Registry.Registry;
 using Infrastructure.Extensions;
 using Infrastructure.Framework.Execution;
 using Integration.Concepts;

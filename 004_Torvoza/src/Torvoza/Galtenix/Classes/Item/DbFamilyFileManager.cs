@@ -4,7 +4,6 @@ using Torvoza.Galtenix.Library;
 
 namespace Torvoza.Galtenix.Classes.Item
 {
-    using Core.Util;
     using Infrastructure.FileService;
     using DBUtil = Infrastructure.Data.DBUtil;
 

@@ -4,8 +4,6 @@ using System.Linq;
 
 using Npgsql;
 
-using Torvoza.Galtenix.Values;
-using Torvoza.Galtenix.Attributes;
 using Torvoza.Galtenix.Classes;
 using PGK.Extensions;
 

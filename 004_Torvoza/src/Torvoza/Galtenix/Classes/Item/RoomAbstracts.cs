@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Attribute;
 using Infrastructure.ORM.Attribute;
 
 namespace Torvoza.Galtenix.Classes.Item

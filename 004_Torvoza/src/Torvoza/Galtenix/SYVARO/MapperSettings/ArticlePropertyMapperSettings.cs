@@ -5,11 +5,9 @@ using Infrastructure.Data;
 using System.Collections;
 using Domain;
 using Domain.DynGui;
-using Domain.Queryable;
 using Domain.Services;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
-using Infrastructure.Utility;
 using Torvoza.Galtenix.Classes;
 
 namespace Torvoza.Galtenix.SYVARO.MapperSettings

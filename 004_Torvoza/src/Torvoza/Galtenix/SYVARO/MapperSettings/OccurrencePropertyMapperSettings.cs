@@ -1,6 +1,5 @@
 using Domain;
 using Domain.DynGui;
-using Domain.Queryable;
 using Domain.Services;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
@@ -10,8 +9,6 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.ORM;
 using System.Collections.Generic;
 using System.Linq;
-using Domain.CompositeAttribute;
-using Infrastructure.Utility;
 
 namespace Torvoza.Galtenix.SYVARO.MapperSettings
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Domain;
-using Domain.CompositeAttribute;
 using Domain.DynGui;
 using Torvoza.Galtenix.Classes;
 

@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using Domain;
 using Frontend.Infrastructure.Commands;
-using Frontend.WPF.DialogService;
 using Frontend.WPF.ViewModel;
 using System.Collections.Generic;
 using Infrastructure.Extensions;

@@ -2,7 +2,6 @@ using System;
 
 using Infrastructure;
 using Infrastructure.DynGUI;
-using Infrastructure.Item;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Torvoza.Galtenix.Services.Domain.Validators;

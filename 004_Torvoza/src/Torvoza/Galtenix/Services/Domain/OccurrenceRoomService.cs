@@ -5,7 +5,6 @@ using Domain.Services.EquipmentLists;
 using Infrastructure.Syntax;
 using Languages;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.ORM.Persistence;
 
 namespace Torvoza.Galtenix.Services.Domain
 {

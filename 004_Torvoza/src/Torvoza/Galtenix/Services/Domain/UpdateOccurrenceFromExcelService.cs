@@ -17,7 +17,6 @@ using Integration.Concepts.Import.ArticleImporter;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.ORM.Persistence;
 
 namespace Torvoza.Galtenix.Services.Domain {
 	/// <summary>

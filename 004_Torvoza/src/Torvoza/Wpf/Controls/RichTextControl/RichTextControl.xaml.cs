@@ -8,7 +8,6 @@ using Telerik.Windows.Controls;
 using Telerik.Windows.Documents;
 using Telerik.Windows.Documents.FormatProviders;
 using Telerik.Windows.Documents.FormatProviders.Html;
-using Telerik.Windows.Documents.FormatProviders.Xaml;
 using Telerik.Windows.Documents.Lists;
 using Telerik.Windows.Documents.Model;
 using Telerik.Windows.Documents.RichTextBoxCommands;

@@ -1,4 +1,3 @@
-using Torvoza.Galtenix.Integration.Concepts.Model;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Torvoza.Galtenix.Integration.Concepts;
-using Torvoza.Galtenix.Integration.Concepts.Model;
-using Torvoza.Galtenix.Integration.Concepts.Syncing;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {

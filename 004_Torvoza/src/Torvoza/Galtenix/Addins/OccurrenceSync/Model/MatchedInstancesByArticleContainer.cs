@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Torvoza.Galtenix.Integration.Concepts.Model;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {

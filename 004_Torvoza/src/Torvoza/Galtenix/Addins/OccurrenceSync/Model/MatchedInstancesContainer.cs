@@ -1,8 +1,3 @@
-using Torvoza.Galtenix.Integration.Concepts.Model;
-using Torvoza.Galtenix.AddIns;
-using Torvoza.Galtenix.AddIns.Model;
-using Torvoza.Galtenix.Infrastructure.Extensions;
-using Torvoza.Galtenix.Integration.Concepts.Model.Container;
 using System;
 using System.Collections.Generic;
 using System.Linq;

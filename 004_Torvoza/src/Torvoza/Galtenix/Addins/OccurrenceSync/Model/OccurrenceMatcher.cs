@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
-using Torvoza.Galtenix.Addins.OccurrenceSync.Mapper;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using Language;
+using Languages;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.View
 {

@@ -5,7 +5,6 @@ using Infrastructure;
 using Infrastructure.DynGUI;
 using Infrastructure.ORM.Attribute;
 using Languages;
-using Torvoza.Galtenix.Exceptions;
 
 namespace Torvoza.Galtenix.Services.Domain.Validators
 {

@@ -3,7 +3,6 @@ using System.Security.Cryptography;
 using System.Windows.Controls;
 using Infrastructure.ORM.Attribute;
 using Languages;
-using Torvoza.Galtenix.Exceptions;
 
 namespace Torvoza.Galtenix.Services.Domain.Validators 
 {
