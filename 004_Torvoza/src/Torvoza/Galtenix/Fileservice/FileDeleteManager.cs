@@ -1,3 +1,4 @@
+using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 
 namespace Torvoza.Galtenix.Fileservice

@@ -6,6 +6,8 @@ using System.ServiceModel;
 using System.Net;
 using System.Net.Sockets;
 using Ionic.Zlib;
+using PGK.Extensions;
+using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Language;
 

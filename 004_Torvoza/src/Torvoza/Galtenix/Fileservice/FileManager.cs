@@ -1,3 +1,5 @@
+using Infrastructure;
+using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 
 namespace Torvoza.Galtenix.Fileservice

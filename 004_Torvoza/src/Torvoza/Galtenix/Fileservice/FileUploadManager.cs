@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using Ionic.Zlib;
+using PGK.Extensions;
+using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Language;
 

@@ -13,3 +13,15 @@ namespace Torvoza.Galtenix.Fileservice.Delete {
         deleteResponse delete(deleteRequest request);
     }
 }
+
+namespace Torvoza.Galtenix.Fileservice.Delete {
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.0.0")]
+    [System.Xml.Serialization.XmlTypeAttribute(TypeName="Exception", Namespace="http://wsFile.wsServer.galtenix.torvoza.no")]
+    public partial class Exception1 {
+        
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=0)]
+        public object Exception { get; set; }
+    }
+}
