@@ -5,6 +5,7 @@ using Npgsql;
 using Vulcan;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.SQL;
+using cSQLConnection = Torvoza.Galtenix.SQL.cSQLConnection;
 using RTFuncs = VulcanRTFuncs.Functions;
 
 namespace Vo.Library
@@ -78,7 +79,7 @@ namespace Vo.Library
 
 			cRow = GetResultTable().Rows[this.CurrentRowPosition];
 
-			return cRow[nCol - 1];
+			return __Usual.op_Implicit(cRow[nCol - 1]);
 		}
 
 		/// <summary> Execute given query </summary>
@@ -245,7 +246,7 @@ namespace Vo.Library
 
 			cRow = GetResultTable().Rows[this.CurrentRowPosition];
 
-			return cRow[cName];
+			return __Usual.op_Implicit(cRow[cName]);
 		}
 
 		/// <summary>Execute query with params and return SQLQuery object</summary>

@@ -7,6 +7,8 @@ namespace Torvoza.Galtenix.Library
     {
         UI,
         Handle,
-        Throw
+        Throw,
+        // The standard handling runs (as UI).
+        LetItRun = UI
     }
 }

@@ -166,13 +166,12 @@ namespace Torvoza.Galtenix.Library
             {
                 Host = host,
                 Port = port,
-                UserName = username,
+                Username = username,
                 Password = pwd,
                 Database = database,
                 Pooling = false,
                 ConnectionLifeTime = 0,
                 CommandTimeout = 600,
-                SSL = true,
                 SslMode = SslMode.Prefer
             };
             try
@@ -180,7 +179,6 @@ namespace Torvoza.Galtenix.Library
                 npgsqlConnection = new NpgsqlConnection()
                 {
                     
-                    UseSslStream = true,
                     ConnectionString = connString.ConnectionString
                 };
             }
@@ -193,7 +191,7 @@ namespace Torvoza.Galtenix.Library
             }
 
             // The server certificate is accepted only when there are no SSL policy errors at all.
-            this.npgsqlConnection.ValidateRemoteCertificateCallback += (cert, certChain, policyErrors) => policyErrors == SslPolicyErrors.None;
+            this.npgsqlConnection.UserCertificateValidationCallback += (sender, cert, certChain, policyErrors) => policyErrors == SslPolicyErrors.None;
 
             try
             {

@@ -11,6 +11,8 @@ using Npgsql;
 using NpgsqlTypes;
 
 namespace Torvoza.Galtenix.SQL {
+	using Language = Languages.Language;
+
 	public class cSQLConnection : ISqlConnection, ISqlServerInfo {
 		public static cSQLConnection Current;
 
@@ -125,7 +127,7 @@ namespace Torvoza.Galtenix.SQL {
 			var connStr = new NpgsqlConnectionStringBuilder();
 			connStr.Host = host;
 			connStr.Port = port;
-			connStr.UserName = username;
+			connStr.Username = username;
 			connStr.Password = PasswordHelper.ConvertToUnsecureString(securePassword);
 
 			connStr.Database = database;
@@ -133,7 +135,6 @@ namespace Torvoza.Galtenix.SQL {
 			connStr.Pooling = false;
 			connStr.ConnectionLifeTime = 0;
 
-			connStr.SSL = true;
 			connStr.SslMode = SslMode.Prefer;
 
 			// Commands time out after 60 s in debug builds and 600 s otherwise.
@@ -145,7 +146,6 @@ namespace Torvoza.Galtenix.SQL {
 
 			try {
 				this.npgsqlConnection = new NpgsqlConnection {
-					UseSslStream = true, 
 					ConnectionString = connStr.ConnectionString
 				};
 			} catch (ArgumentException e) {
@@ -155,7 +155,7 @@ namespace Torvoza.Galtenix.SQL {
 				return false;
 			}
 
-			this.npgsqlConnection.ValidateRemoteCertificateCallback += (certificate, chain, errors) => errors == SslPolicyErrors.None;
+			this.npgsqlConnection.UserCertificateValidationCallback += (sender, certificate, chain, errors) => errors == SslPolicyErrors.None;
 
 			try {
 				this.npgsqlConnection.Open();
