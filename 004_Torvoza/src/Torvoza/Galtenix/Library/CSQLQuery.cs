@@ -15,9 +15,10 @@ namespace Torvoza.Galtenix.Library
 	/// Runs one command on a cSQLConnection and keeps its result: the rows in a DataTable read
 	/// through a zero-based cursor (ToTable), an open reader (ToReader) or the number of affected
 	/// rows (NoneQuery). A database error sets Success to false and is shown, handled or thrown as
-	/// ErrorHandling says.
+	/// ErrorHandling says. The static forms run on the current connection: with named parameters, or
+	/// with "?" placeholders bound in order to the given values.
 	/// </summary>
-	public class CSQLQuery : IDisposable, IEnumerable<DataRow>
+	public class CSQLQuery : ISqlEnumerableResult, IEnumerable<DataRow>
 	{
 		private DataTable resultTable;
 
@@ -33,9 +34,102 @@ namespace Torvoza.Galtenix.Library
 		}
 
 		protected CSQLQuery(SQL.cSQLConnection connection, ErrorHandling handling = ErrorHandling.UI)
+			: this((ISqlConnection)connection, handling)
+		{
+		}
+
+		private CSQLQuery(ISqlConnection connection, ErrorHandling handling)
 		{
 			this.Connection = connection;
 			this.ErrorHandling = handling;
+		}
+
+		public static CSQLQuery ExecuteQuery(string command, IReadOnlyDictionary<string, object> parameters, ExecuteMethod method = ExecuteMethod.ToTable, ErrorHandling handling = ErrorHandling.UI) =>
+			Run(SQL.cSQLConnection.Current, command, parameters, CommandType.Text, method, handling);
+
+		public static CSQLQuery ExecuteQueryWithConnection(ISqlConnection connection, string command, IReadOnlyDictionary<string, object> parameters, ExecuteMethod method = ExecuteMethod.ToTable, ErrorHandling handling = ErrorHandling.UI) =>
+			Run(connection, command, parameters, CommandType.Text, method, handling);
+
+		public static bool ExecuteNoneQueryWithConnection(ISqlConnection connection, string command, IReadOnlyDictionary<string, object> parameters, CommandType commandType, ErrorHandling handling = ErrorHandling.UI)
+		{
+			using (var query = Run(connection, command, parameters, commandType, ExecuteMethod.NoneQuery, handling))
+			{
+				return query.Success;
+			}
+		}
+
+		public static bool ExecuteNoneQuery(string command, IReadOnlyDictionary<string, object> parameters, ErrorHandling handling = ErrorHandling.UI) =>
+			ExecuteNoneQuery(command, parameters, CommandType.Text, handling);
+
+		public static bool ExecuteNoneQuery(string command, IReadOnlyDictionary<string, object> parameters, CommandType commandType, ErrorHandling handling = ErrorHandling.UI) =>
+			ExecuteNoneQueryWithConnection(SQL.cSQLConnection.Current, command, parameters, commandType, handling);
+
+		public static bool ExecuteNoneQuery(string command, params object[] queryParams) => ExecuteNoneQuery(command, queryParams, null);
+
+		public static bool ExecuteNoneQuery(string command, object[] queryParams, bool?[] replaceEmptyValues)
+		{
+			var parameters = Positional(ref command, queryParams, replaceEmptyValues);
+			using (var query = Run(SQL.cSQLConnection.Current, command, parameters, CommandType.Text, ExecuteMethod.NoneQuery, ErrorHandling.UI))
+			{
+				return query.Success;
+			}
+		}
+
+		public static CSQLQuery ExecuteQuery(string command, params object[] queryParams) => ExecuteQuery(command, queryParams, null);
+
+		public static CSQLQuery ExecuteQuery(string command, object[] queryParams, bool?[] replaceEmptyValues)
+		{
+			var parameters = Positional(ref command, queryParams, replaceEmptyValues);
+			return Run(SQL.cSQLConnection.Current, command, parameters, CommandType.Text, ExecuteMethod.ToTable, ErrorHandling.UI);
+		}
+
+		/// <summary>The first column of the first row, or null when the query fails or gives no row.</summary>
+		public static object ExecuteScalar(string command, params object[] queryParams)
+		{
+			using (var query = ExecuteQuery(command, queryParams))
+			{
+				return query.Success && !query.EOF ? query.FieldGetObject(1) : null;
+			}
+		}
+
+		private static CSQLQuery Run(ISqlConnection connection, string command, IReadOnlyDictionary<string, object> parameters, CommandType commandType, ExecuteMethod method, ErrorHandling handling)
+		{
+			var query = new CSQLQuery(connection, handling);
+			var dbCommand = query.Connection.CreateCommand();
+			dbCommand.CommandText = command;
+			dbCommand.CommandType = commandType;
+			foreach (var parameter in parameters ?? new Dictionary<string, object>())
+			{
+				dbCommand.Parameters.Add(new NpgsqlParameter(parameter.Key, parameter.Value ?? DBNull.Value));
+			}
+			query.Execute(dbCommand, method);
+			return query;
+		}
+
+		/// <summary>
+		/// Turns each "?" of command into @p1, @p2... bound to queryParams in order. A value that is
+		/// empty (null or "") is bound as NULL where replaceEmptyValues says true for it.
+		/// </summary>
+		private static Dictionary<string, object> Positional(ref string command, object[] queryParams, bool?[] replaceEmptyValues)
+		{
+			var parameters = new Dictionary<string, object>();
+			var text = new System.Text.StringBuilder();
+			var index = 0;
+			foreach (var c in command)
+			{
+				if (c != '?' || queryParams == null || index >= queryParams.Length)
+				{
+					text.Append(c);
+					continue;
+				}
+				var value = queryParams[index];
+				var replace = replaceEmptyValues != null && index < replaceEmptyValues.Length && replaceEmptyValues[index] == true;
+				index++;
+				text.Append("@p" + index);
+				parameters["p" + index] = replace && (value == null || value as string == string.Empty) ? DBNull.Value : value;
+			}
+			command = text.ToString();
+			return parameters;
 		}
 
 		public ISqlConnection Connection { get; private set; }
