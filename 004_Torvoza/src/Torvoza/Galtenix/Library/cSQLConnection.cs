@@ -170,7 +170,6 @@ namespace Torvoza.Galtenix.Library
                 Password = pwd,
                 Database = database,
                 Pooling = false,
-                ConnectionLifeTime = 0,
                 CommandTimeout = 600,
                 SslMode = SslMode.Prefer
             };

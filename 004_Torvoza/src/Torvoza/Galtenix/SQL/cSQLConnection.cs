@@ -133,7 +133,6 @@ namespace Torvoza.Galtenix.SQL {
 			connStr.Database = database;
 			// With pooling off, Close ends the physical connection and each Open makes a new one.
 			connStr.Pooling = false;
-			connStr.ConnectionLifeTime = 0;
 
 			connStr.SslMode = SslMode.Prefer;
 
