@@ -15,31 +15,24 @@ namespace Torvoza.Galtenix.Classes {
     public class GroupElementCache : WindowCacheObject {
         
         [CLSCompliant(true)]
-        [DebuggerNonUserCode()]
         public __Array aFields;
         
         [CLSCompliant(true)]
-        [DebuggerNonUserCode()]
         protected string cGroupElementNo;
         
         [CLSCompliant(true)]
-        [DebuggerNonUserCode()]
         protected string cHelpText;
         
         [CLSCompliant(true)]
-        [DebuggerNonUserCode()]
         protected string cTemplate;
 
         [CLSCompliant(true)]
-        [DebuggerNonUserCode()]
         protected global::Torvoza.Galtenix.Classes.ElementType oElementType;
         
         [CLSCompliant(true)]
-        [DebuggerNonUserCode()]
         protected uint nOwnerAlignment;
         
         [CLSCompliant(true)]
-        [DebuggerNonUserCode()]
         protected global::Torvoza.Galtenix.Classes.GroupCache oGroupCache;
         
         /// <summary>

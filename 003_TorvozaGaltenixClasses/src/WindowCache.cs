@@ -10,11 +10,9 @@ namespace Torvoza.Galtenix.Classes {
     public partial class WindowCache : WindowCacheObject {
         
         [CLSCompliant(true)]
-        [DebuggerNonUserCode()]
         public __Array aFlags;
         
         [CLSCompliant(true)]
-        [DebuggerNonUserCode()]
         protected bool lDrawTabs;
         
         [CLSCompliant(false)]

@@ -15,7 +15,6 @@ namespace Torvoza.Galtenix.Classes {
     public abstract class WindowCacheObject : DBRecord {
         
         [CLSCompliant(true)]
-        [DebuggerNonUserCode()]
         protected int nPosition;
 
         [CLSCompliant(false)]
@@ -181,15 +180,12 @@ namespace Torvoza.Galtenix.Classes {
         }
         
         [CLSCompliant(true)]
-        [DebuggerNonUserCode()]
         protected bool lMustSort = true;
         
         [CLSCompliant(true)]
-        [DebuggerNonUserCode()]
         protected string cNo = "";
         
         [CLSCompliant(true)]
-        [DebuggerNonUserCode()]
         protected string cLabel = "";
 
         /// <summary>
