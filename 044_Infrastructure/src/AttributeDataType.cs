@@ -22,6 +22,13 @@ namespace Infrastructure
         Color,
         Hidden,
         Password,
-        ForeignKey
+        ForeignKey,
+        // Other names the callers use for the same types:
+        String = Text,
+        Int = Integer,
+        Long = Integer,
+        Boolean = Logic,
+        Bool = Logic,
+        Money = Currency
     }
 }

@@ -21,7 +21,15 @@ namespace Infrastructure.Units
         Areaunit,
         Volumeunit,
         Timeunit,
-        Massunit
+        Massunit,
+        /// <summary>Counted pieces (data_type id 71).</summary>
+        Number,
+        // Other names the callers use for the same kinds:
+        Length = Lengthunit,
+        Area = Areaunit,
+        Volume = Volumeunit,
+        Time = Timeunit,
+        Weight = Massunit
     }
 
     /// <summary>

@@ -56,6 +56,11 @@ namespace Infrastructure.Units
                 return true;
             }
 
+            if (kind == UnitKind.Number && t == 71)
+            {
+                return true;
+            }
+
             if (kind == UnitKind.Massunit && t >= 80 && t < 90)
             {
                 return true;
