@@ -7,6 +7,7 @@ using Infrastructure.Framework.Commands;
 using Infrastructure.Framework.Events;
 using Infrastructure.Framework.Execution;
 using Infrastructure.Framework.Sagas;
+using Infrastructure.Framework.Security;
 using Infrastructure.Framework.Validation;
 using Infrastructure.TypeDiscovery;
 using Ninject;
@@ -60,6 +61,20 @@ namespace Galtenix.Tests.Infrastructure
             IEnumerable<ValidationResult> ICanValidate.ValidateFor(object target) => ValidateFor((RenameRoom)target);
         }
 
+        public class NotLocked : ISecurityRule
+        {
+            public string Description => "room is locked";
+            public bool IsAuthorized(object securable) => ((RenameRoom)securable).Name != "locked";
+        }
+
+        public class RoomSecurity : BaseSecurityDescriptor
+        {
+            public RoomSecurity()
+            {
+                When.Handling().Commands().InstanceOf<RenameRoom>(c => c.User().AddRule(new NotLocked()));
+            }
+        }
+
         public class RecordingContext : ICommandContext
         {
             private readonly Log log;
@@ -101,6 +116,7 @@ namespace Galtenix.Tests.Infrastructure
             kernel.Bind<ICommandHandlerManager>().To<CommandHandlerManager>();
             kernel.Bind<ICommandValidators>().To<CommandValidators>();
             kernel.Bind<ICommandForProxies>().To<CommandForProxies>();
+            kernel.Bind<ICommandSecurityManager>().To<CommandSecurityManager>();
             return (kernel, kernel.Get<Log>());
         }
 
@@ -158,6 +174,22 @@ namespace Galtenix.Tests.Infrastructure
             command.Execute(null);
             Assert.True(succeeded.Success);
             Assert.Contains("renamed B2", log.Lines);
+        }
+
+        [Fact]
+        public void A_command_a_security_rule_refuses_is_not_handled_and_fails_with_the_rule()
+        {
+            var (kernel, log) = Kernel();
+            CommandResult failed = null;
+
+            var command = kernel.Get<ICommandForProxies>().GetFor(new RenameRoom { Name = "locked" });
+            command.Failed((c, r) => failed = r);
+            Assert.Equal(new[] { "room is locked" }, command.CheckCanExecute().AllErrors);
+            command.Execute(null);
+
+            Assert.Equal(new[] { "room is locked" }, failed.SecurityMessages);
+            Assert.False(failed.Success);
+            Assert.Empty(log.Lines);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Infrastructure.Framework.Security;
 using Infrastructure.Framework.Validation;
 using Infrastructure.TypeDiscovery;
 using Ninject;
@@ -52,36 +53,41 @@ namespace Infrastructure.Framework.Commands
     {
         private readonly ICommandHandlerManager _manager;
         private readonly ICommandValidators _validators;
+        private readonly ICommandSecurityManager _security;
 
-        public CommandForProxies(ICommandHandlerManager manager, ICommandValidators validators)
+        public CommandForProxies(ICommandHandlerManager manager, ICommandValidators validators, ICommandSecurityManager security)
         {
             _manager = manager;
             _validators = validators;
+            _security = security;
         }
 
         public ICommandFor<T> GetFor<T>() where T : ICommand, new() => GetFor(new T());
 
         public ICommandFor<T> GetFor<T>(T instance) where T : ICommand =>
-            new CommandFor<T>(_manager, _validators) { Instance = instance };
+            new CommandFor<T>(_manager, _validators, _security) { Instance = instance };
     }
 
     /// <summary>
-    /// Executing validates the instance and, when valid, hands it to the command handler manager; the
+    /// Executing authorizes and validates the instance and, when it passes both, hands it to the command
+    /// handler manager; the
     /// outcome goes to the Handled callbacks, then to the Succeeded or Failed ones.
     /// </summary>
     public class CommandFor<T> : ICommandFor<T> where T : ICommand
     {
         private readonly ICommandHandlerManager _manager;
         private readonly ICommandValidators _validators;
+        private readonly ICommandSecurityManager _security;
         private readonly List<Action<ICommand, CommandResult>> _handled = new List<Action<ICommand, CommandResult>>();
         private readonly List<Action<ICommand, CommandResult>> _succeeded = new List<Action<ICommand, CommandResult>>();
         private readonly List<Action<ICommand, CommandResult>> _failed = new List<Action<ICommand, CommandResult>>();
         private T _instance;
 
-        public CommandFor(ICommandHandlerManager manager, ICommandValidators validators)
+        public CommandFor(ICommandHandlerManager manager, ICommandValidators validators, ICommandSecurityManager security)
         {
             _manager = manager;
             _validators = validators;
+            _security = security;
         }
 
         public T Instance
@@ -99,13 +105,17 @@ namespace Infrastructure.Framework.Commands
         public bool CanExecute(object parameter) => CheckCanExecute().CanExecute;
 
         public CanExecuteStatus CheckCanExecute() =>
-            new CanExecuteStatus(_validators.Validate(Instance).ValidationMessages);
+            new CanExecuteStatus(_security.Authorize(Instance).Concat(_validators.Validate(Instance).ValidationMessages));
 
         public void Execute(object parameter)
         {
             var result = new CommandResult { Command = Instance };
-            result.ValidationMessages.AddRange(_validators.Validate(Instance).ValidationMessages);
-            if (!result.Invalid)
+            result.SecurityMessages.AddRange(_security.Authorize(Instance));
+            if (!result.Unauthorized)
+            {
+                result.ValidationMessages.AddRange(_validators.Validate(Instance).ValidationMessages);
+            }
+            if (result.Success)
             {
                 try
                 {
