@@ -1,4 +1,5 @@
 namespace Frontend.Infrastructure {
+    using global::Infrastructure;
     using Ninject;
     using Ninject.Activation;
     using Ninject.Parameters;
