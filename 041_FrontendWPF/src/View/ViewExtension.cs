@@ -2,6 +2,7 @@ namespace Frontend.WPF.View
 {
     using Frontend.Infrastructure;
     using Frontend.Infrastructure.DI;
+    using Container = Frontend.Infrastructure.DI.Container;
     using System;
     using System.ComponentModel;
     using System.Windows;
@@ -9,7 +10,7 @@ namespace Frontend.WPF.View
 
     public static class ViewExtension
     {
-        public static object SetCreateViewDataContext(Window window, Type viewModelType)
+        public static object SetCreateViewDataContext(this Window window, Type viewModelType)
         {
             // In the designer, returns an instance of a generated class built from the view
             // model's properties instead of resolving it from the container.

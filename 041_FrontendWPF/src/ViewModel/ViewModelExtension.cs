@@ -2,6 +2,7 @@ namespace Frontend.WPF.ViewModel
 {
     using Frontend.Infrastructure;
     using Frontend.Infrastructure.DI;
+    using Container = Frontend.Infrastructure.DI.Container;
 
     using System;
     using System.ComponentModel;

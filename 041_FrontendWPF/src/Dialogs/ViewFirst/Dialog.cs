@@ -8,6 +8,7 @@ namespace Frontend.WPF.Dialogs.ViewFirst
     using Frontend.Infrastructure;
     using Frontend.WPF.Framework.Values;
     using Ninject;
+    using DI = Frontend.Infrastructure.DI;
 
     public abstract class Dialog : Freezable, IDialog
     {
