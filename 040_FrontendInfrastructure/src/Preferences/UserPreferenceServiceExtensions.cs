@@ -2,7 +2,6 @@ namespace Frontend.Infrastructure.Preferences {
     using global::Infrastructure;
     using global::Infrastructure.Data;
     using global::Infrastructure.Extensions;
-    using global::Infrastructure.Preferences;
     using System;
 
     public static class UserPreferenceServiceExtensions {
