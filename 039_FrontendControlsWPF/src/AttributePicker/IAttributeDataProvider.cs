@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Frontend.Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property;

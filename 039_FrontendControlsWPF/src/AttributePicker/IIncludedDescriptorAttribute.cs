@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.Query.Full;
 
 namespace Frontend.Controls.WPF.AttributePicker
 {

@@ -13,7 +13,7 @@ namespace Frontend.Controls.WPF.GridListView.AddRemoveColumns
     internal class ColumnToInUseFactory
     {
         private readonly IAttributeDataProvider dataProvider;
-        private readonly Infrastructure.ORM.Property.IItemPropertyMapperAttributeDescriptorBuilder descriptorBuilder;
+        private readonly global::Infrastructure.ORM.Property.IItemPropertyMapperAttributeDescriptorBuilder descriptorBuilder;
 
         public ColumnToInUseFactory(IAttributeDataProvider dataProvider)
         {

@@ -56,7 +56,7 @@ namespace Frontend.Controls.WPF.GridListView.AddRemoveColumns {
         ///     a function that takes an attribute and returns true if the attribute should <b>not</b> be
         ///     filtered
         /// </param>
-        void RegisterIsAvailableFunc(Func<Infrastructure.ORM.Attribute.IAttributeDescriptor, bool> isAvailableFunc);
+        void RegisterIsAvailableFunc(Func<global::Infrastructure.ORM.Attribute.IAttributeDescriptor, bool> isAvailableFunc);
 
         IEnumerable<IGridListViewColumnDefinition> GetExtraColumns();
         void Populate();
@@ -80,7 +80,7 @@ namespace Frontend.Controls.WPF.GridListView.AddRemoveColumns {
     /// The new GetAttributeDataProvider hides the untyped one. Called through an IColumnManager
     /// reference, the untyped member runs instead.
     /// </summary>
-    public interface IColumnManager<TEntityType> : IColumnManager where TEntityType : Infrastructure.ORM.DbParametricItem {
+    public interface IColumnManager<TEntityType> : IColumnManager where TEntityType : global::Infrastructure.ORM.DbParametricItem {
         new IAttributeDataProvider<TEntityType> GetAttributeDataProvider();
         void RegisterColumnFilterManager(ColumnFilters.IColumnFilterManager<TEntityType> newFilterManager);
 

@@ -32,7 +32,7 @@ namespace Frontend.Controls.WPF.GridListView.Builders {
     /// CreateColumnManager returns IColumnManager&lt;TItem&gt; and hides the untyped one when
     /// called through this interface.
     /// </summary>
-    public interface IColumnBuilder<TItem> : IColumnBuilder where TItem: Infrastructure.ORM.DbParametricItem {
+    public interface IColumnBuilder<TItem> : IColumnBuilder where TItem: global::Infrastructure.ORM.DbParametricItem {
         void DisableColumnFilters();
         new IColumnManager<TItem> CreateColumnManager(string key);
         ColumnFilters.IColumnFilterManager<TItem> GetColumnFilterManager();
@@ -57,7 +57,7 @@ namespace Frontend.Controls.WPF.GridListView.Builders {
         void SetDefaultColumn<TRelatedItem, TProperty>(System.Linq.Expressions.Expression<Func<TItem, TRelatedItem>> relatedPropertyLambda,
                                                        System.Linq.Expressions.Expression<Func<TRelatedItem, TProperty>> sourcePropertyLambda,
                                                        int? width = null, System.Windows.DataTemplate customTemplate = null)
-            where TRelatedItem : Infrastructure.ORM.DbParametricItem;
+            where TRelatedItem : global::Infrastructure.ORM.DbParametricItem;
 
         void SetDefaultColumn<TProperty>(System.Linq.Expressions.Expression<Func<TItem, TProperty>> sourcePropertyLambda, int width);
 
