@@ -1,0 +1,540 @@
+using System;
+using System.Collections.Generic;
+
+namespace Desktop.Common.Lists.Decorators
+{
+    /// <summary>
+    /// TItem must be a DbParametricItem with a public parameterless constructor, and TVmItem a list
+    /// item view model for that same TItem, so the decorator works with the item and list types of
+    /// the list it decorates.
+    /// </summary>
+    public interface IListItemAddedDecorator<TItem, TVmItem>
+        where TItem : Infrastructure.ORM.DbParametricItem, new()
+        where TVmItem : Frontend.Controls.WPF.ParametricItemList.ParametricItemListItemViewModelBase<TItem>
+    {
+        /// <summary>
+        /// Receives both the list view model and the item that was added, so a decorator can act on
+        /// the item within the list it came from.
+        /// </summary>
+        void ItemAdded(Lists.ListViewModelBase<TItem, TVmItem> listVm, TItem item);
+    }
+}
+
+namespace Desktop.Common.Logs.LogEntryList
+{
+    public interface IDynWindowCacheProvider
+    {
+        Domain.DynGui.WindowCache SystemDynGuiCache { get; }
+        Domain.DynGui.WindowCache ArticleDynGuiCache { get; }
+        Domain.DynGui.WindowCache OccurrenecDynGuiCache { get; }
+        Domain.DynGui.WindowCache RdsDynGuiCache { get; }
+
+    }
+}
+
+namespace Desktop.Common.MainViews
+{
+    public interface ICustomButtonGroup
+    {
+        string Title { get; }
+        bool IsVisible { get; }
+        IEnumerable<Toolbar.Controls.IToolbarButtonViewModel> Buttons { get; }
+
+    }
+
+    public interface ICustomModule : IModule
+    {
+        Type ViewType { get; }
+
+    }
+
+    public interface ICustomTabContent
+    {
+        void Load();
+        void Unload();
+    }
+
+    public interface IModule
+    {
+        string Title { get; }
+        string IconResourceName { get; }
+        bool IsSelected { get; set; }
+        bool HasMainButton { get; }
+        int MainButtonDesiredOrder { get; }
+        SidebarState SidebarState { get; }
+        SidebarOverlapBehavior OverlapBehavior { get; }
+        Type ViewConfigurationType { get; }
+        System.Windows.Input.Key KeybindingKey { get; }
+        System.Windows.Input.ModifierKeys KeybindingModifiers { get; }
+        Perspective.ModuleType ModuleType { get; }
+
+    }
+
+    public interface IModuleManager
+    {
+        /// <summary>
+        /// Change notifications go through WeakEvent instead of a plain event.
+        /// </summary>
+        Infrastructure.Notification.WeakEvent<ModuleChangedEventArgs> ModuleChanged { get; set; }
+        Infrastructure.Notification.WeakEvent<ModuleChangingEventArgs> ModuleChanging { get; set; }
+        IModule CurrentModule { get; }
+        IEnumerable<IModule> Modules { get; }
+        /// <summary>
+        /// Returns a bool, so a switch of module can be reported as not taken.
+        /// </summary>
+        bool SetCurrentModule(IModule newModule);
+        void AddModule(IModule module);
+        /// <summary>
+        /// Looks up a perspective module by its ModuleType, not by instance.
+        /// </summary>
+        IPerspectiveModule GetPerspectiveModule(Desktop.Common.Perspective.ModuleType perspectiveType);
+    }
+
+    /// <summary>
+    /// Ties startup, activation and deactivation callbacks to a single ModuleType. Activation and
+    /// deactivation get the Mediator for that perspective's scope.
+    /// </summary>
+    public interface IPerspectiveHook
+    {
+        Perspective.ModuleType Type { get; }
+        void OnStartup(IPerspectiveModule module);
+        void OnActivate(Frontend.Infrastructure.Notification.Mediator perspectiveScope);
+        void OnDeactivate(Frontend.Infrastructure.Notification.Mediator perspectiveScope);
+    }
+
+    public interface IPerspectiveModule : MainViews.IModule
+    {
+        List<Perspective.Infrastructure.Layout> LayoutChoices { get; set; }
+        Toolbar.IToolbarConfiguration ToolbarConfiguration { get; }
+        Focus.IFocusRules FocusRules { get; }
+        Perspective.Infrastructure.Layout CurrentLayout { get; set; }
+        Notification.IViewsHandler Views { get; }
+
+    }
+
+    /// <summary>
+    /// A module that is also an IUnloadableMainView, so it carries a window builder and a dispose
+    /// action.
+    /// </summary>
+    public interface IVulcanModule : IModule, IUnloadableMainView
+    {
+        Dialogs.Legacy.BuildWindow BuildWindowFunc { get; }
+        Action DisposeAction { get; }
+
+    }
+
+#pragma warning disable RCS1154 // Sort enum members.
+#pragma warning disable RCS1235 // Optimize method call.
+
+    /// <summary>
+    /// Overlap is 0 and so the default; Push follows as 1.
+    /// </summary>
+    public enum SidebarOverlapBehavior
+    {
+        Overlap = 0,
+        Push,
+    }
+
+    /// <summary>
+    /// Wide is 0 and so the default sidebar state.
+    /// </summary>
+    public enum SidebarState
+    {
+        Wide = 0,
+        Narrow
+    }
+
+#pragma warning restore RCS1235 // Optimize method call.
+#pragma warning restore RCS1154 // Sort enum members.
+}
+
+namespace Desktop.Common.Managers
+{
+    public interface IArticleLevelInheritedPropertiesManager
+    {
+        Domain.IViewFilter GetViewFilter(Domain.Article article);
+        Domain.IViewFilter GetViewFilter(IEnumerable<Domain.Article> articles);
+        IEnumerable<Domain.SubArticleCategory> GetSubArticleCategories(Domain.Article article);
+        IEnumerable<Domain.SubArticleCategory> GetSubArticleCategories(IEnumerable<Domain.Article> articles);
+    }
+}
+
+namespace Desktop.Common.Navigation
+{
+    public interface IExternalNavigationPane
+    {
+        bool IsVisible { get; }
+        IVisibilityRules VisibilityRules { get; }
+
+    }
+
+    public interface IHideableNavigationTabProvider
+    {
+        IEnumerable<IHideableNavigationTabViewModel> HideableNavigationTabs { get; }
+
+    }
+
+    public interface IHideableNavigationTabViewModel : INavigationTab, Frontend.Controls.WPF.NavigationPane.ISupportPreservedSelection
+    {
+        bool IsVisible { get; }
+        Infrastructure.Notification.WeakEvent<Frontend.WPF.Visibility.ObjectVisibility, INavigationTab> TabVisibilityChanged { get; set; }
+
+    }
+
+    /// <summary>
+    /// Subscribe and unsubscribe are separate calls that come as a pair.
+    /// </summary>
+    public interface INavigationFilterProvider
+    {
+        NavigationTabViewModel NavigationViewModel { get; }
+
+        IEnumerable<ISupportConditionalFilters> GetFilterViewModels();
+
+        void OnSubscribeToEvents();
+        void OnUnsubscribeFromEvents();
+    }
+
+    public interface INavigationPaneViewModelProvider
+    {
+        System.Collections.ObjectModel.ReadOnlyObservableCollection<INavigationTab> VisiblePaneViewModels { get; }
+
+    }
+
+    /// <summary>
+    /// Has both Setup and Unload, and IsLoaded reports whether the tab is loaded.
+    /// </summary>
+    public interface INavigationTab : Frontend.Controls.WPF.NavigationPane.ISupportPreservedSelection
+    {
+        bool IsDefault { get; }
+        Type EntityType { get; }
+        bool IsLoaded { get; }
+        bool IsSelected { get; set; }
+        Type RootNodeType { get; }
+        Frontend.WPF.View.IView View { get; }
+        void Focus();
+        void ReloadData();
+        void Unload();
+        void Setup();
+    }
+
+    public interface ISearchPaneViewModel : ISupportConditionalFilters
+    {
+        Frontend.WPF.View.IView View { get; set; }
+
+    }
+
+    public enum IsDefault
+    {
+        /// <summary>
+        /// Yes is 0, so default(IsDefault) and an unset field of this type both read as Yes, not
+        /// No.
+        /// </summary>
+        Yes = 0,
+        No,
+    }
+}
+
+namespace Desktop.Common.Occurrences.ExternalComparison.Rows
+{
+    public interface IOccurrenceMatchResultRowViewModelFactory
+    {
+        Rows.RowImplementations.OccurrenceMatchResultRowViewModel CreateForPerspective(Integration.Concepts.ExternalDataSources.MatchResult.ResultTypes.IOccurrenceMatchResult ocurrenceMatchResult, Perspective.ModuleType perspectiveType);
+        Rows.RowImplementations.ExternalOccurrencesOnlyRowViewModel CreateForPerspective(Integration.Concepts.ExternalDataSources.IInstanceGroupedForType instanceGroup, Perspective.ModuleType perspectiveType);
+
+        Rows.RowImplementations.GaltenixOccurrencesOnlyRowViewModel CreateForPerspective(Domain.Occurrence occurrence, Perspective.ModuleType perspectiveType);
+    }
+
+    public interface IOccurrenceMatchResultRowViewModelProvider
+    {
+        IEnumerable<Rows.RowImplementations.BaseRowViewModel> GetRowViewModelsForLinkedItems(IEnumerable<Integration.Concepts.ILinkedItem<Integration.Concepts.ExternalDataSources.Articles.IExternalArticle, Domain.Article>> selectedLinkedItems, IEnumerable<Infrastructure.ORM.IAttributeDefinition> attributes);
+        IEnumerable<Rows.RowImplementations.BaseRowViewModel> GetRowViewModelsForUnlinkedItems(IEnumerable<Integration.Concepts.ExternalDataSources.Articles.IExternalArticle> externalArticles);
+        IEnumerable<Rows.RowImplementations.BaseRowViewModel> GetRowViewModelsForArticles(IEnumerable<Domain.Article> articles, IEnumerable<Infrastructure.ORM.IAttributeDefinition> attributeDefinitions);
+
+        IEnumerable<Rows.RowImplementations.BaseRowViewModel> GetRowViewModelsForLinkedRooms(IEnumerable<Integration.Concepts.ILinkedItem<Integration.Concepts.ExternalDataSources.Rooms.IExternalRoom, Domain.Room>> selectedLinkedRooms, IEnumerable<Infrastructure.ORM.IAttributeDefinition> attributeDefinitions);
+        IEnumerable<Rows.RowImplementations.BaseRowViewModel> GetRowViewModelsForUnlinkedRooms(IEnumerable<Integration.Concepts.ExternalDataSources.Rooms.IExternalRoom> externalRooms);
+        IEnumerable<Rows.RowImplementations.BaseRowViewModel> GetRowViewModelsForRooms(IEnumerable<Domain.Room> rooms, IEnumerable<Infrastructure.ORM.IAttributeDefinition> attributeDefinitions);
+    }
+}
+
+namespace Desktop.Common.Occurrences.Providers
+{
+    public interface IOccurrenceListContextMenuItemsProvider
+    {
+        IEnumerable<Frontend.Controls.WPF.ContextMenu.ContextMenuItemViewModel> GetMenuItems(IEnumerable<Domain.Occurrence> selection);
+
+    }
+
+    public interface IProcurementIconProvider
+    {
+        System.Windows.Media.ImageSource GetIcon(Domain.ProcurementStage stage);
+
+    }
+}
+
+namespace Desktop.Common.PaneTitles
+{
+    public interface ITitleBuilder
+    {
+        Title Title { get; }
+
+        void UpdateSelectionTitleBasedOn<T>(IEnumerable<T> selection);
+        void UpdateSearchTitleFor(Domain.Services.Filter.ISearch search);
+        void ClearSearchTitle();
+        void ClearSelectionTitle();
+    }
+
+    public interface ITitleGenerationRules
+    {
+        /// <summary>
+        /// Rule sets are keyed by Type and registered through Register&lt;T&gt;.
+        /// </summary>
+        IReadOnlyDictionary<Type, RuleSet> RuleSets { get; }
+        void Register<T>(RuleSet<T> ruleSet);
+    }
+
+    public enum SupportsMultiSelection
+    {
+        /// <summary>
+        /// Yes is 0, so default(SupportsMultiSelection) means multi-selection is supported.
+        /// </summary>
+        Yes = 0,
+        No
+    }
+}
+
+namespace Desktop.Common.Perspective.Infrastructure
+{
+    public interface IAssemblyProvider
+    {
+        System.Reflection.Assembly GetEntryAssembly();
+    }
+
+    /// <summary>
+    /// Load takes a default layout alongside the key.
+    /// </summary>
+    public interface IPerspectivePersisterService
+    {
+        void Save(Layout newLayout);
+        Layout Load(Key key, Layout defaultLayout);
+    }
+
+    public enum UserHasPermission
+    {
+        /// <summary>
+        /// Yes is 0, so default(UserHasPermission) grants permission. Values are explicit so a
+        /// stored or cast integer keeps its meaning if members are reordered.
+        /// </summary>
+        Yes = 0,
+        No = 1
+    }
+}
+
+namespace Desktop.Common.Products.Commands
+{
+    public interface IAssignProductToOccurrencesOption
+    {
+        string Description { get; }
+        Dialogs.Product.IAssignProduct Method { get; }
+
+    }
+
+    public interface ICreateProductService
+    {
+        OptionWrapper ShowCreateProductForOccurrenceDialog(Domain.Article article, IEnumerable<Domain.Occurrence> selectedOccurrences);
+        OptionWrapper ShowCreateProductForArticleDialog(Domain.Article article);
+    }
+}
+
+namespace Desktop.Common.Property.Providers
+{
+    public interface IIfcExternalObjectDisplayablePropertiesProvider : Frontend.Controls.WPF.Property.IDisplayablePropertiesProvider
+    {
+        /// <summary>
+        /// Despite the plural name, it holds a single Type.
+        /// </summary>
+        Type SupportedTypes { get; }
+        Integration.Ifc.Model.IExternalIfcItem IfcObject { get; }
+
+    }
+
+    public interface IPropertyPanelProviderRepository
+    {
+        IEnumerable<IPropertyPanelTypeViewModelProvider> ViewModelProviders { get; }
+
+    }
+
+    public interface IPropertyPanelTypeViewModelProvider
+    {
+        /// <summary>
+        /// Checked before CreateViewModelForType.
+        /// </summary>
+        bool CanProvideFor(Type type);
+        Property.IDynamicPropertiesViewModel CreateViewModelForType(Type type, Frontend.WPF.View.IView view);
+    }
+}
+
+namespace Desktop.Common.Search
+{
+    public enum AllowMultiSelect
+    {
+        Yes = 0,
+        No
+    }
+
+    public interface IQuickSearchFilterBuilder
+    {
+        string ToolTipText { get; }
+
+        Domain.Services.Filter.IFilterFactory BuildSearchFilter(string searchText);
+    }
+
+    public interface ISearchTermToDbFilterConverter
+    {
+        /// <summary>
+        /// TEntity must be a DbParametricItem with a public parameterless constructor.
+        /// </summary>
+        Infrastructure.ORM.DbFilter CreateDefaultSearchFilterFor<TEntity>(string searchTerm) where TEntity : Infrastructure.ORM.DbParametricItem, new();
+    }
+
+    /// <summary>
+    /// Lazy is first and so 0, which makes it the default loading strategy.
+    /// </summary>
+    public enum TreeLoadingStrategy
+    {
+        Lazy,
+        Normal
+    }
+}
+
+namespace Desktop.Common.Sync
+{
+    public interface ISyncFilterResultViewModelFactory
+    {
+        /// <summary>
+        /// The extra type parameters let a single factory serve any pair of external element and
+        /// database item. isOneToManyAllowed defaults to false. TDbItem needs a public
+        /// parameterless constructor.
+        /// </summary>
+        SyncFilterResultViewModelBase<TExternalElement, TDbItem> CreateViewModel<TExternalElement, TDbItem>(Integration.Concepts.IMatcher<TExternalElement, TDbItem> matcher, Infrastructure.ORM.IDbItemBuilder<TDbItem> dbItemBuilder, Integration.Concepts.IAttributeConfiguration attributeConfiguration, IEnumerable<TExternalElement> externalElements, IList<string> defaultDbItemAttributeIds, IList<string> defaultExternalAttributeIds, string saveLayoutKey, Infrastructure.ORM.DbFilter itemFilter, string externalApplicationName, Frontend.Infrastructure.IInjectionFactory<Frontend.Controls.WPF.GridListView.Builders.IColumnBuilder<TDbItem>> dbItemColumnBuilderFactory, Integration.Concepts.IExternalAttributeManager externalAttributeManager, bool isOneToManyAllowed = false) where TExternalElement : class, Integration.Concepts.Model.IExternalItem where TDbItem : Infrastructure.ORM.DbParametricItem, new();
+    }
+    /// <summary>
+    /// A variant of the factory with the element and item types fixed by its type parameters, so
+    /// CreateViewModel takes no matcher builder or column builder factory.
+    /// </summary>
+    public interface ISyncFilterResultViewModelFactoryT<TExternalElement, TDbItem> where TExternalElement : class, Integration.Concepts.Model.IExternalItem where TDbItem : Infrastructure.ORM.DbParametricItem, new()
+    {
+        SyncFilterResultViewModelBase<TExternalElement, TDbItem> CreateViewModel(Integration.Concepts.IAttributeConfiguration attributeConfiguration, IEnumerable<TExternalElement> externalElements, IList<string> defaultDbItemAttributeIds, IList<string> defaultExternalAttributeIds, string saveLayoutKey, Infrastructure.ORM.DbFilter itemFilter, string externalApplicationName, Integration.Concepts.IMatcher<TExternalElement, TDbItem> matcher, Integration.Concepts.IExternalAttributeManager externalAttributeManager, bool isOneToManyAllowed = false);
+    }
+}
+
+namespace Desktop.Common.Toolbar
+{
+    public interface IToolbarConfiguration
+    {
+        IEnumerable<Controls.ToolbarTabViewModel> BuildMenu();
+    }
+}
+
+namespace Desktop.Common.Toolbar.Controls
+{
+    /// <summary>
+    /// UI is first and so 0, which makes it the default thread for a can-execute check.
+    /// </summary>
+    public enum CanExecuteThread
+    {
+        UI,
+        Background
+    }
+
+    public interface IMenuItemProvider
+    {
+        bool CanBeVisible { get; }
+        bool IsEnabled { get; }
+        IList<object> MenuItems { get; }
+
+        Infrastructure.Notification.WeakEvent IsEnabledChanged { get; set; }
+
+    }
+
+    public interface INeedOwner
+    {
+        ToolbarButtonViewModel Owner { get; set; }
+
+    }
+
+    public interface IRefreshableSplitButtonCommandProvider
+    {
+        /// <summary>
+        /// The bool argument carries the new pressed state.
+        /// </summary>
+        event EventHandler<bool> OnIsPressedChanged;
+
+        /// <summary>
+        /// Pressed and unpressed states each have their own command list.
+        /// </summary>
+        bool IsPressed();
+        IEnumerable<Commands.IDesktopCommand> GetPressedCommands();
+        IEnumerable<Commands.IDesktopCommand> GetUnpressedCommands();
+    }
+
+    /// <summary>
+    /// A toolbar button that is itself the ICommand and can raise CanExecuteChanged.
+    /// </summary>
+    public interface IToolbarButtonViewModel : System.Windows.Input.ICommand, Frontend.Infrastructure.Commands.ICanRaiseCanExecuteChanged
+    {
+        IVisibilityRules VisibilityRules { get; set; }
+        string Title { get; set; }
+        string ToolTip { get; set; }
+        bool UseLargeIcon { get; set; }
+        string Icon { get; }
+        string Overlay { get; set; }
+        System.Windows.Media.ImageSource LargeIcon { get; }
+        System.Windows.Media.ImageSource SmallIcon { get; }
+        System.Windows.Media.ImageSource SmallImage { get; }
+        System.Windows.Media.ImageSource LargeImage { get; }
+        bool IsVisible { get; }
+        bool CanBeVisible { get; }
+
+        void Unload();
+    }
+
+    public interface IToolbarGroupViewModel
+    {
+        string IconName { get; set; }
+        string Header { get; set; }
+        bool CanBeVisible { get; }
+        System.Collections.ObjectModel.ObservableCollection<ToolbarButtonViewModel> Buttons { get; }
+        bool IsVisible { get; }
+        System.Windows.Media.Brush Background { get; set; }
+
+    }
+
+#pragma warning disable RCS1154 // Sort enum members.
+
+    public enum TabFocusBehavior
+    {
+        SwitchTabOnFocusChange = 0,
+        SkipSwitchTabOnFocusChange
+    }
+
+    /// <summary>
+    /// Values follow on from Article = 0 in declaration order, for example Rooms is 7. Inserting a
+    /// member shifts all later numbers.
+    /// </summary>
+    public enum TabType
+    {
+        Article = 0,
+        Occurrence,
+        System,
+        Documents,
+        Views,
+        Bim,
+        Firm,
+        Rooms,
+        Export,
+        RoomTemplates,
+        Images,
+        ChangeList
+    }
+}
+
