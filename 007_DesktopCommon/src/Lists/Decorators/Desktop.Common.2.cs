@@ -437,44 +437,10 @@ namespace Desktop.Common.Toolbar
 
 namespace Desktop.Common.Toolbar.Controls
 {
-    /// <summary>
-    /// UI is first and so 0, which makes it the default thread for a can-execute check.
-    /// </summary>
-    public enum CanExecuteThread
-    {
-        UI,
-        Background
-    }
-
-    public interface IMenuItemProvider
-    {
-        bool CanBeVisible { get; }
-        bool IsEnabled { get; }
-        IList<object> MenuItems { get; }
-
-        Infrastructure.Notification.WeakEvent IsEnabledChanged { get; set; }
-
-    }
-
     public interface INeedOwner
     {
         ToolbarButtonViewModel Owner { get; set; }
 
-    }
-
-    public interface IRefreshableSplitButtonCommandProvider
-    {
-        /// <summary>
-        /// The bool argument carries the new pressed state.
-        /// </summary>
-        event EventHandler<bool> OnIsPressedChanged;
-
-        /// <summary>
-        /// Pressed and unpressed states each have their own command list.
-        /// </summary>
-        bool IsPressed();
-        IEnumerable<Commands.IDesktopCommand> GetPressedCommands();
-        IEnumerable<Commands.IDesktopCommand> GetUnpressedCommands();
     }
 
     /// <summary>
@@ -508,33 +474,80 @@ namespace Desktop.Common.Toolbar.Controls
         System.Windows.Media.Brush Background { get; set; }
 
     }
+}
 
-#pragma warning disable RCS1154 // Sort enum members.
-
-    public enum TabFocusBehavior
+namespace Desktop.Common.Occurrences.Commands
+{
+    public interface IMoveOccurrencesToEqListCommandFactory
     {
-        SwitchTabOnFocusChange = 0,
-        SkipSwitchTabOnFocusChange
-    }
-
-    /// <summary>
-    /// Values follow on from Article = 0 in declaration order, for example Rooms is 7. Inserting a
-    /// member shifts all later numbers.
-    /// </summary>
-    public enum TabType
-    {
-        Article = 0,
-        Occurrence,
-        System,
-        Documents,
-        Views,
-        Bim,
-        Firm,
-        Rooms,
-        Export,
-        RoomTemplates,
-        Images,
-        ChangeList
+        IEnumerable<MoveOccurrencesToEqListCommand> GetCommands();
     }
 }
 
+namespace Desktop.Common.Property
+{
+    public interface IPropertyValidator
+    {
+        bool Validate(IEnumerable<PropertyViewModel> properties);
+
+    }
+}
+
+namespace Desktop.Common.Reports
+{
+    public interface IRunningReportsManager
+    {
+        bool IsRunning { get; }
+        /// <summary>
+        /// The outcome of runReportAction is handed to either onFailure or onSuccess as a
+        /// ReportResult.
+        /// </summary>
+        void RunReport(Func<ReportResult> runReportAction, RunningReport runningReport, Action<ReportResult> onFailure, Action<ReportResult> onSuccess);
+
+    }
+}
+
+namespace Desktop.Common.Toolbar.Controls
+{
+    public interface IRefreshableSplitButtonCommandProvider
+    {
+        /// <summary>
+        /// The bool argument carries the new pressed state.
+        /// </summary>
+        event EventHandler<bool> OnIsPressedChanged;
+
+        /// <summary>
+        /// Pressed and unpressed states each have their own command list.
+        /// </summary>
+        bool IsPressed();
+        IEnumerable<Commands.IDesktopCommand> GetPressedCommands();
+        IEnumerable<Commands.IDesktopCommand> GetUnpressedCommands();
+    }
+}
+
+namespace Desktop.Common.Property
+{
+    public interface IPropertyDialogViewModel
+    {
+        System.Windows.Input.ICommand CancelCommand { get; }
+        bool FocusFirstEditable { get; }
+        object Icon { get; }
+        bool IsMultiEdit { get; }
+        bool IsSaving { get; set; }
+        System.Windows.Input.ICommand OkCommand { get; }
+        IEnumerable<Frontend.WPF.Property.IProperty> Properties { get; }
+        string Title { get; }
+        IList<Infrastructure.DynGUI.IElementsGroup> UIGroups { get; }
+
+        bool CanSave();
+        void Close(object obj);
+        /// <summary>
+        /// The validator is optional and defaults to null.
+        /// </summary>
+        void Load(IPropertyDialogDataProvider dialogDataProvider, IPropertyValidator propertyValidator = null);
+        void PropertyHasChanged(PropertyHasChangedEvent propertyHasChanged);
+        void Save(object obj);
+        void Unload();
+
+    }
+}

@@ -91,10 +91,6 @@ namespace Desktop.Common.Notification
 
 namespace Desktop.Common.Occurrences.Commands
 {
-    public interface IMoveOccurrencesToEqListCommandFactory
-    {
-        IEnumerable<MoveOccurrencesToEqListCommand> GetCommands();
-    }
 }
 
 namespace Desktop.Common.OverwrittenData.ViewModels
@@ -295,30 +291,6 @@ namespace Desktop.Common.Property
         void EnsureAllDataIsLoaded();
     }
 
-    public interface IPropertyDialogViewModel
-    {
-        System.Windows.Input.ICommand CancelCommand { get; }
-        bool FocusFirstEditable { get; }
-        object Icon { get; }
-        bool IsMultiEdit { get; }
-        bool IsSaving { get; set; }
-        System.Windows.Input.ICommand OkCommand { get; }
-        IEnumerable<Frontend.WPF.Property.IProperty> Properties { get; }
-        string Title { get; }
-        IList<Infrastructure.DynGUI.IElementsGroup> UIGroups { get; }
-
-        bool CanSave();
-        void Close(object obj);
-        /// <summary>
-        /// The validator is optional and defaults to null.
-        /// </summary>
-        void Load(IPropertyDialogDataProvider dialogDataProvider, IPropertyValidator propertyValidator = null);
-        void PropertyHasChanged(PropertyHasChangedEvent propertyHasChanged);
-        void Save(object obj);
-        void Unload();
-
-    }
-
     /// <summary>
     /// Before-events carry OperationInfo next to the entities; after-events carry only the
     /// entities.
@@ -337,12 +309,6 @@ namespace Desktop.Common.Property
 
         IEnumerable<TEntity> GetSelection();
         void Teardown();
-
-    }
-
-    public interface IPropertyValidator
-    {
-        bool Validate(IEnumerable<PropertyViewModel> properties);
 
     }
 
@@ -462,17 +428,6 @@ namespace Desktop.Common.Reports
         void ReportError(string text);
     }
 
-    public interface IRunningReportsManager
-    {
-        bool IsRunning { get; }
-        /// <summary>
-        /// The outcome of runReportAction is handed to either onFailure or onSuccess as a
-        /// ReportResult.
-        /// </summary>
-        void RunReport(Func<ReportResult> runReportAction, RunningReport runningReport, Action<ReportResult> onFailure, Action<ReportResult> onSuccess);
-
-    }
-
 #pragma warning disable RCS1154 // Sort enum members.
 
     public interface IShowReportOptionWindow
@@ -481,7 +436,7 @@ namespace Desktop.Common.Reports
 
     }
 
-#pragma warning restore RCS1154 // Sort enum members.
+
 }
 
 namespace Desktop.Common.Toolbar.GaltenixToolbar
@@ -516,6 +471,56 @@ namespace Desktop.Common.Uri
     {
         void AppendRoomDialogStatusToUri(System.Text.StringBuilder roomUri);
 
+    }
+}
+
+namespace Desktop.Common.Toolbar.Controls
+{
+    /// <summary>
+    /// UI is first and so 0, which makes it the default thread for a can-execute check.
+    /// </summary>
+    public enum CanExecuteThread
+    {
+        UI,
+        Background
+    }
+
+    public interface IMenuItemProvider
+    {
+        bool CanBeVisible { get; }
+        bool IsEnabled { get; }
+        IList<object> MenuItems { get; }
+
+        Infrastructure.Notification.WeakEvent IsEnabledChanged { get; set; }
+
+    }
+
+#pragma warning disable RCS1154 // Sort enum members.
+
+    public enum TabFocusBehavior
+    {
+        SwitchTabOnFocusChange = 0,
+        SkipSwitchTabOnFocusChange
+    }
+
+    /// <summary>
+    /// Values follow on from Article = 0 in declaration order, for example Rooms is 7. Inserting a
+    /// member shifts all later numbers.
+    /// </summary>
+    public enum TabType
+    {
+        Article = 0,
+        Occurrence,
+        System,
+        Documents,
+        Views,
+        Bim,
+        Firm,
+        Rooms,
+        Export,
+        RoomTemplates,
+        Images,
+        ChangeList
     }
 }
 

@@ -1,0 +1,12 @@
+namespace Desktop.Common.Uri
+{
+    /// <summary>
+    /// Builds a link to what the running application shows (UriComposer).
+    /// </summary>
+    public interface IUriComposer
+    {
+        string BuildUriFromRunningApplication();
+
+        string BuildUriFromRunningApplicationForType(object selection);
+    }
+}
