@@ -484,28 +484,7 @@ namespace Desktop.Common.Occurrences.Commands
     }
 }
 
-namespace Desktop.Common.Property
-{
-    public interface IPropertyValidator
-    {
-        bool Validate(IEnumerable<PropertyViewModel> properties);
 
-    }
-}
-
-namespace Desktop.Common.Reports
-{
-    public interface IRunningReportsManager
-    {
-        bool IsRunning { get; }
-        /// <summary>
-        /// The outcome of runReportAction is handed to either onFailure or onSuccess as a
-        /// ReportResult.
-        /// </summary>
-        void RunReport(Func<ReportResult> runReportAction, RunningReport runningReport, Action<ReportResult> onFailure, Action<ReportResult> onSuccess);
-
-    }
-}
 
 namespace Desktop.Common.Toolbar.Controls
 {
@@ -522,32 +501,5 @@ namespace Desktop.Common.Toolbar.Controls
         bool IsPressed();
         IEnumerable<Commands.IDesktopCommand> GetPressedCommands();
         IEnumerable<Commands.IDesktopCommand> GetUnpressedCommands();
-    }
-}
-
-namespace Desktop.Common.Property
-{
-    public interface IPropertyDialogViewModel
-    {
-        System.Windows.Input.ICommand CancelCommand { get; }
-        bool FocusFirstEditable { get; }
-        object Icon { get; }
-        bool IsMultiEdit { get; }
-        bool IsSaving { get; set; }
-        System.Windows.Input.ICommand OkCommand { get; }
-        IEnumerable<Frontend.WPF.Property.IProperty> Properties { get; }
-        string Title { get; }
-        IList<Infrastructure.DynGUI.IElementsGroup> UIGroups { get; }
-
-        bool CanSave();
-        void Close(object obj);
-        /// <summary>
-        /// The validator is optional and defaults to null.
-        /// </summary>
-        void Load(IPropertyDialogDataProvider dialogDataProvider, IPropertyValidator propertyValidator = null);
-        void PropertyHasChanged(PropertyHasChangedEvent propertyHasChanged);
-        void Save(object obj);
-        void Unload();
-
     }
 }

@@ -236,6 +236,36 @@ namespace Desktop.Common.Perspective
 
 namespace Desktop.Common.Property
 {
+    public interface IPropertyDialogViewModel
+    {
+        System.Windows.Input.ICommand CancelCommand { get; }
+        bool FocusFirstEditable { get; }
+        object Icon { get; }
+        bool IsMultiEdit { get; }
+        bool IsSaving { get; set; }
+        System.Windows.Input.ICommand OkCommand { get; }
+        IEnumerable<Frontend.WPF.Property.IProperty> Properties { get; }
+        string Title { get; }
+        IList<Infrastructure.DynGUI.IElementsGroup> UIGroups { get; }
+
+        bool CanSave();
+        void Close(object obj);
+        /// <summary>
+        /// The validator is optional and defaults to null.
+        /// </summary>
+        void Load(IPropertyDialogDataProvider dialogDataProvider, IPropertyValidator propertyValidator = null);
+        void PropertyHasChanged(PropertyHasChangedEvent propertyHasChanged);
+        void Save(object obj);
+        void Unload();
+
+    }
+
+    public interface IPropertyValidator
+    {
+        bool Validate(IEnumerable<PropertyViewModel> properties);
+
+    }
+
     /// <summary>
     /// Values are fixed at 0, 1 and 2, so default(AskResult) is Yes and not Cancel.
     /// </summary>
@@ -398,6 +428,17 @@ namespace Desktop.Common.Registry
 
 namespace Desktop.Common.Reports
 {
+    public interface IRunningReportsManager
+    {
+        bool IsRunning { get; }
+        /// <summary>
+        /// The outcome of runReportAction is handed to either onFailure or onSuccess as a
+        /// ReportResult.
+        /// </summary>
+        void RunReport(Func<ReportResult> runReportAction, RunningReport runningReport, Action<ReportResult> onFailure, Action<ReportResult> onSuccess);
+
+    }
+
     public interface IReportDropDownViewModel
     {
         System.Windows.Input.ICommand Command { get; }
