@@ -7,7 +7,6 @@ using Ifc.Base.IfcClasses;
 using Infrastructure.Extensions;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
-using Integration.Ifc.Export;
 
 namespace Integration.Ifc.Occurrences
 {

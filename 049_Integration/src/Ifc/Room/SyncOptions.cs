@@ -1,7 +1,5 @@
 using Domain;
-using Frontend.ExternalDataSourcesSync;
 using Integration.Concepts;
-using Integration.Desktop;
 
 namespace Integration.Ifc.Room
 {

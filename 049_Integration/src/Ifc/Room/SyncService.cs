@@ -1,5 +1,4 @@
 using Domain;
-using Frontend.ExternalDataSourcesSync;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
 using Integration.Concepts.ExternalDataSources;
