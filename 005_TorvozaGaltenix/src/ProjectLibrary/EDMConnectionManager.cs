@@ -1,5 +1,6 @@
 namespace Torvoza.Galtenix.ProjectLibrary
 {
+    using Language = Torvoza.Galtenix.Language.Language;
     using System;
     using System.Linq;
     using System.Windows.Forms;

@@ -1,4 +1,5 @@
 namespace Torvoza.Galtenix.ViewModel {
+    using Language = Languages.Language;
 	using Classes.Excel;
 	using System.Windows;
 	using Microsoft.Win32;

@@ -12,6 +12,7 @@ using Frontend.WPF.ViewModel;
 
 namespace Torvoza.Galtenix.ViewModel
 {
+    using Language = Torvoza.Galtenix.Language.Language;
     /// <summary>
     /// Class that connects the presentation layer with the logic layer.
     /// </summary>

@@ -1,7 +1,6 @@
 namespace Desktop.Articles.Commands
 {
     using System.Collections.Generic;
-    using Desktop.Articles.Text;
 
     using Domain;
     using Domain.Services;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Desktop.Common.DynGui.GuiElements;
-using Desktop.Reports.Favourities;
 using Domain;
 using Infrastructure.Extensions;
 using Languages;

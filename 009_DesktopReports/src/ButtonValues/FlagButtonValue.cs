@@ -1,5 +1,4 @@
 using Desktop.Common.Dialogs.EntitySelection.Multiple.Setup.WithoutDropdown;
-using Desktop.Reports.Favourities;
 using Infrastructure.Extensions;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Desktop.Reports.Favourities;
 using Domain;
 using Infrastructure.Extensions;
 using Languages;

@@ -1,4 +1,3 @@
-using Desktop.Reports.Favourities;
 using Domain;
 using Infrastructure.Extensions;
 using System.Collections.Generic;

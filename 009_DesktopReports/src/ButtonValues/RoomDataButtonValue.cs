@@ -1,5 +1,4 @@
 using Desktop.Common.DynGui.GuiElements;
-using Desktop.Reports.Favourities;
 using Infrastructure.Extensions;
 using Languages;
 

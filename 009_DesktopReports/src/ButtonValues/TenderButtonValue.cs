@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Desktop.Reports.Commands;
-using Desktop.Reports.Languages;
+using Languages;
 using Domain;
 using Infrastructure.Extensions;
 

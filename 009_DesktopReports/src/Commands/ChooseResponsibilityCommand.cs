@@ -13,7 +13,7 @@ using Frontend.Controls.WPF.GridListView.Builders;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Compiling.Exceptions;
 using Infrastructure.ORM.Filter;
-using Language;
+using Languages;
 using Infrastructure.Extensions;
 
 namespace Desktop.Reports.Commands

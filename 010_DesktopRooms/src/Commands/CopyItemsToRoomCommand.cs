@@ -9,7 +9,7 @@ using Languages;
 
 namespace Desktop.Rooms.Commands
 {
-	using Common.Commands;
+	using Desktop.Common.Commands;
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;

@@ -1,8 +1,8 @@
 namespace Desktop.Rooms.Ifc
 {
     using System.Windows;
-    using Common.Commands;
-    using Common.MainViews;
+    using Desktop.Common.Commands;
+    using Desktop.Common.MainViews;
     using Frontend.Infrastructure.Notification;
 
     /// <summary>

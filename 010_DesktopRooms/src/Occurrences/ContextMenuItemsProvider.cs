@@ -21,7 +21,7 @@ namespace Desktop.Rooms.Occurrences {
 	public class ContextMenuItemsProvider {
 		private readonly IPerspectiveModule perspectiveModule;
 		private readonly SwapArticleMenuItemProvider swapMenuItemProvider;
-		private readonly Common.Commands.ICommandFactory cmdFactory;
+		private readonly Desktop.Common.Commands.ICommandFactory cmdFactory;
 		private readonly IMoveOccurrencesToEqListCommandFactory moveMoveOccurrencesToCommandFactory;
 		private readonly IExistingEquipmentService existingEquipmentService;
 		private readonly Mediator scope;
@@ -29,7 +29,7 @@ namespace Desktop.Rooms.Occurrences {
 		public ContextMenuItemsProvider(
 				IPerspectiveModule perspectiveModule,
 				SwapArticleMenuItemProvider swapMenuItemProvider,
-				Common.Commands.ICommandFactory cmdFactory,
+				Desktop.Common.Commands.ICommandFactory cmdFactory,
 				IMoveOccurrencesToEqListCommandFactory moveMoveOccurrencesToCommandFactory,
 				IExistingEquipmentService existingEquipmentService,
 				Mediator scope) {

@@ -5,8 +5,8 @@ namespace Desktop.Rooms.Reports
     using System.Globalization;
     using System.Linq;
     using System.Text;
-    using Common.Reports;
-    using Common.Toolbar.Controls;
+    using Desktop.Common.Reports;
+    using Desktop.Common.Toolbar.Controls;
     using Domain;
     using Domain.Services.Reports;
     using Frontend.Infrastructure.Notification;

@@ -22,10 +22,10 @@ namespace Desktop.Rooms.RoomList
     {
         private readonly IPerspectiveModule module;
         private readonly ICommandFactory cmdFactory;
-        private readonly Common.Configuration.IItemResolver<EquipmentListSubMenu, EquipmentListType> equipmentListSubMenus;
+        private readonly Desktop.Common.Configuration.IItemResolver<EquipmentListSubMenu, EquipmentListType> equipmentListSubMenus;
         private readonly IUserPermission permission;
 
-        public RoomContextMenu(IPerspectiveModule module, ICommandFactory cmdFactory, Common.Configuration.IItemResolver<EquipmentListSubMenu, EquipmentListType> equipmentListSubMenus, IUserPermission permission)
+        public RoomContextMenu(IPerspectiveModule module, ICommandFactory cmdFactory, Desktop.Common.Configuration.IItemResolver<EquipmentListSubMenu, EquipmentListType> equipmentListSubMenus, IUserPermission permission)
         {
             this.module = module;
             this.cmdFactory = cmdFactory;

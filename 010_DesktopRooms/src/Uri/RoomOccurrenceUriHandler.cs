@@ -2,7 +2,7 @@ namespace Desktop.Rooms.Uri
 {
     using System;
 
-    using Common.MainViews;
+    using Desktop.Common.MainViews;
     using Common.Uri;
 
     using Desktop.Rooms.Occurrences;

@@ -2,7 +2,7 @@ using Domain;
 using Infrastructure.Notification.Interface;
 using Infrastructure.Patterns.Commands.Interface;
 using Integration.Desktop;
-using Language;
+using Languages;
 using System.Collections.Generic;
 
 namespace Desktop.Rooms.ViewFilter {

@@ -1,8 +1,8 @@
 namespace Desktop.Rooms.ViewFilter
 {
     using System.Collections.Generic;
-    using Common.Filter;
-    using Common.Toolbar.Controls;
+    using Desktop.Common.Filter;
+    using Desktop.Common.Toolbar.Controls;
     using Domain;
 
     /// <summary>

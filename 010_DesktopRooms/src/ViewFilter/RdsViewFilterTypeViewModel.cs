@@ -1,7 +1,7 @@
 namespace Desktop.Rooms.ViewFilter
 {
     using System.Windows.Input;
-    using Common.Filter;
+    using Desktop.Common.Filter;
     using Domain;
     using Frontend.Infrastructure.Commands;
     using Frontend.WPF.ViewModel;

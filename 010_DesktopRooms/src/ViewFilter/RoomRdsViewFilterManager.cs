@@ -3,8 +3,8 @@ namespace Desktop.Rooms.ViewFilter
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using Common.Events;
-    using Common.Filter;
+    using Desktop.Common.Events;
+    using Desktop.Common.Filter;
     using Domain;
     using Domain.Services.ViewFilters;
     using Infrastructure.Framework.Execution;

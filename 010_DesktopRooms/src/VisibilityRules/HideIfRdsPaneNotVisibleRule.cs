@@ -1,7 +1,7 @@
 namespace Desktop.Rooms.VisibilityRules
 {
     using Common;
-    using Common.MainViews;
+    using Desktop.Common.MainViews;
     using Common.Panes;
     using Rooms.RDS.Panes;
 

@@ -3,6 +3,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 namespace Torvoza.Galtenix.Graph.Model
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Tracks which object the diagram editor is working on and derives the context type from its
     /// runtime type.

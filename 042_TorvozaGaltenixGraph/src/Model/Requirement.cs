@@ -5,6 +5,7 @@ using System.ComponentModel;
 using Languages;
 namespace Torvoza.Galtenix.Graph.Model
 {
+    using Language = Languages.Language;
     /// <summary>
     /// A rule linking a source and a target, each either a Room or a RoomLevel (function), under a
     /// shared RequirementDefinition.

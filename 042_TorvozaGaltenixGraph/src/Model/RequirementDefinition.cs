@@ -8,6 +8,7 @@ using Torvoza.Galtenix.Graph.ViewModel;
 
 namespace Torvoza.Galtenix.Graph.Model
 {
+    using Language = Languages.Language;
     /// <summary>
     /// A named rule type with line styles for normal and inverted display. Rows with UserDefined
     /// false are built-in and localized on load.

@@ -3,6 +3,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Graph.Model
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Implements a custom text caption node.
     /// </summary>

@@ -13,6 +13,7 @@ using System.Globalization;
 
 namespace Torvoza.Galtenix.Graph.ViewModel
 {
+    using Language = Languages.Language;
 	#region RequirementDefinitionViewModel
 	/// <summary>
 	/// Provides the data container for the requirement definition editor dialog window.

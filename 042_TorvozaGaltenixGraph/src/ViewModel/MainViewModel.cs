@@ -30,6 +30,7 @@ using Diagram = Torvoza.Galtenix.Graph.Model.Diagram;
 using Requirement = Torvoza.Galtenix.Graph.Model.Requirement;
 
 namespace Torvoza.Galtenix.Graph.ViewModel {
+    using Language = Languages.Language;
     /// <summary>
     /// View model for the MainWindow.
     /// </summary>

@@ -9,6 +9,7 @@ using Torvoza.Galtenix.Classes;
 
 namespace Torvoza.Galtenix.Graph.ViewModel
 {
+    using Language = Languages.Language;
 	/// <summary>
 	/// Provides a data container for a project element found in a project tree.
 	/// </summary>

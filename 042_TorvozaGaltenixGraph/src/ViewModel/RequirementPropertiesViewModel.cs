@@ -3,6 +3,7 @@ using System.Collections.Generic;using System.Collections.ObjectModel;using Syst
 
 namespace Torvoza.Galtenix.Graph.ViewModel
 {
+    using Language = Languages.Language;
 
     class RequirementPropertiesViewModel : PropertiesViewModel
     {

@@ -13,6 +13,7 @@ using Torvoza.Galtenix.Classes;
 
 namespace Torvoza.Galtenix.Graph.ViewModel
 {
+    using Language = Languages.Language;
 	/// <summary>
 	/// Tree node for a single room; it is created without children and carries the room model as
 	/// its DataObject.

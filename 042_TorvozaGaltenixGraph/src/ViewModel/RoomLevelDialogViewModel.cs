@@ -2,6 +2,7 @@ using System.Text;using Frontend.Infrastructure.Commands;using Frontend.WPF.View
 
 namespace Torvoza.Galtenix.Graph.ViewModel
 {
+    using Language = Languages.Language;
     class RoomLevelDialogViewModel : ViewModelBase
     {
         #region Private Fields

@@ -13,6 +13,7 @@ using Torvoza.Galtenix.Graph.ViewModel;
 
 namespace Torvoza.Galtenix.Graph.ViewModel
 {
+    using Language = Languages.Language;
 	/// <summary>
 	/// Tree node for one level of the room hierarchy; its depth selects its structure name.
 	/// </summary>

@@ -12,6 +12,7 @@ using Frontend.Controls.WPF.ContextMenu;
 
 namespace Torvoza.Galtenix.Graph.ViewModel
 {
+    using Language = Languages.Language;
     class RoomLevelPropertiesViewModel : PropertiesViewModel
     {
         #region Private Fields

@@ -15,6 +15,7 @@ using System.Windows;
 
 namespace Torvoza.Galtenix.Graph.ViewModel
 {
+    using Language = Languages.Language;
     /// <summary>
     /// ViewModel for the room properties tab. Shows information about the current room, the room's descriptions 
     /// and the room's requirements.

@@ -12,6 +12,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Graph.ViewModel
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Base for tree items. It provides lazy child loading through a placeholder child, expansion
     /// that climbs to the root, and per-diagram usage flags.

@@ -10,6 +10,7 @@ using System.Linq;
 
 namespace Torvoza.Galtenix.Graph.ViewModel
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Mirrors the level and room collections it is given as a tree under one project root. Every
     /// item is also kept in a flat list so it can be found by its domain object without walking the

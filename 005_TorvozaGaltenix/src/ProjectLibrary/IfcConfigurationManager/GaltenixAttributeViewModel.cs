@@ -6,6 +6,7 @@ using System.Linq;
 
 namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
 {
+    using Language = Languages.Language;
     public class GaltenixAttributeViewModel : ViewModelBase, IEquatable<GaltenixAttributeViewModel>
     {
         /// <summary>

@@ -1,8 +1,9 @@
 using System;
-using Torvoza.Galtenix.Languages;
+using Languages;
 
 namespace Torvoza.Galtenix.Settings.Model
 {
+    using Language = Languages.Language;
     public class Validations
     {
         /// <summary>

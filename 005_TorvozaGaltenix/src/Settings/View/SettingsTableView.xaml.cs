@@ -11,6 +11,7 @@ using PGK.Extensions;
 
 namespace Torvoza.Galtenix.Settings.View
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Interaction logic for SettingsTableView.xaml
     /// </summary>

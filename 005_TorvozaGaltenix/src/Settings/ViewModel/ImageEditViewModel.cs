@@ -8,6 +8,7 @@ using Torvoza.Galtenix.Settings.View;
 
 namespace Torvoza.Galtenix.Settings.ViewModel
 {
+    using Language = Languages.Language;
     public class ImageEditViewModel : ViewModelBase<ImageEditView>
     {
         private const int FilesizeThreshold = 52428800; // 50 MByte

@@ -8,6 +8,7 @@ using Torvoza.Galtenix.Settings.View;
 
 namespace Torvoza.Galtenix.Settings.ViewModel
 {
+    using Language = Languages.Language;
     public class LogoEditDetailViewModel : ViewModelBase<LogoEditDetailView>, IDetail
     {
         private readonly string projectId;

@@ -10,7 +10,7 @@ using Frontend.WPF.ViewModel;
 using Infrastructure.Data;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Domain;
-using Torvoza.Galtenix.Languages;
+using Languages;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Settings.Model;
 using Torvoza.Galtenix.Settings.Model.Persisters;
@@ -19,6 +19,7 @@ using PGK.Extensions;
 
 namespace Torvoza.Galtenix.Settings.ViewModel
 {
+    using Language = Languages.Language;
     public class SettingsDialogViewModel : ViewModelBase
     {
         readonly string projectId;

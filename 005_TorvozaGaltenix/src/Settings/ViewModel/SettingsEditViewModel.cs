@@ -13,6 +13,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Settings.ViewModel
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Builds one input widget per stored value and lets the view close only through Ok or a Cancel
     /// prompt.

@@ -12,6 +12,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Settings.ViewModel
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Shows one preference group, the rows whose value_group equals section, as a single editable
     /// record plus any extra columns.

@@ -10,6 +10,7 @@ using System.Windows;
 
 namespace Torvoza.Galtenix.Settings.ViewModel
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Page for one settings table: rows are edited in memory, and each row's state picks the
     /// persister that writes it back when the page is saved.

@@ -13,6 +13,7 @@ using System.Windows.Controls;
 
 namespace Torvoza.Galtenix.ViewModel.OverwrittenData
 {
+    using Language = Torvoza.Galtenix.Language.Language;
     public class ArticleHeader : IHeaderLabels
     {
         public string InheritedValue

@@ -4,7 +4,6 @@ namespace Desktop.Articles.Commands.DynamicTitled
     using System.Linq;
 
     using Desktop.Articles.PropertyPane;
-    using Desktop.Articles.Text;
 
     using Domain;
     using Domain.Services;

@@ -2,7 +2,6 @@ namespace Desktop.Articles.Commands.DynamicTitled
 {
     using System.Linq;
 
-    using Desktop.Articles.Text;
 
     using Domain;
     using Domain.Services;

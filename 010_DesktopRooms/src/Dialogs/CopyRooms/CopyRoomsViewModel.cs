@@ -87,7 +87,7 @@ namespace Desktop.Rooms.Dialogs.CopyRooms
 			selectedRooms.Select(room => room.RoomLevel)
 				.ThrowIfNullOrEmpty("currentRoomLevels");
 
-			var requestSelectRoomFunctionEvent = new Common.Events.RequestSelectSingleRoomFunctionEvent(
+			var requestSelectRoomFunctionEvent = new Desktop.Common.Events.RequestSelectSingleRoomFunctionEvent(
 				OnRoomLevelSelected,
 				Language.GetLang("LANG_COPY_ROOMS_TO"));
 

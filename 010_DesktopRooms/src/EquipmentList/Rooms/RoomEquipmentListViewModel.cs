@@ -39,7 +39,7 @@ namespace Desktop.Rooms.EquipmentList.Rooms
       IColumnProvider columnProvider,
       OccurrenceVmFactory rowFactory,
       IArticleReloader articleReloader,
-      Common.Commands.StaticRules.HasAtLeastLimitedEquipmentPermission permissionCheck,
+      Desktop.Common.Commands.StaticRules.HasAtLeastLimitedEquipmentPermission permissionCheck,
       IDbItemBuilder<RoomTemplate> roomTemplateBuilder,
       ICommandFactory commandFactory,
       Func<ChangeListViewModel> newChangeListVm, IMessenger messenger, IDbItemBuilderFactory mapperBuilderFactory, 

@@ -2,7 +2,7 @@ namespace Desktop.Rooms.RoomTemplates.Commands
 {
     using System.Collections.Generic;
     using System.Linq;
-    using Common.Commands;
+    using Desktop.Common.Commands;
     using Domain;
     using Dialogs.ConvertRoomTemplate;
     using Frontend.WPF.Dialogs;

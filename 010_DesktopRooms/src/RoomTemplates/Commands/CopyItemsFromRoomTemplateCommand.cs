@@ -3,10 +3,10 @@ namespace Desktop.Rooms.RoomTemplates.Commands
     using System;
     using System.Linq;
 
-    using Common.Commands;
-    using Common.CommonDialogs;
-    using Common.DialogServices.DialogConfigurations;
-    using Common.Events;
+    using Desktop.Common.Commands;
+    using Desktop.Common.CommonDialogs;
+    using Desktop.Common.DialogServices.DialogConfigurations;
+    using Desktop.Common.Events;
 
     using Domain;
     using Domain.Services;

@@ -1,5 +1,6 @@
 namespace Torvoza.Galtenix.Settings.ViewModel.EditWidgets
 {
+    using Language = Languages.Language;
 	using Desktop.Common.Events;
 	using Frontend.Controls.WPF.AttributePicker;
 	using Frontend.Controls.WPF.Misc;
