@@ -22,7 +22,6 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;
 using Infrastructure.View;
 using Languages;
-using MindFusion.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
