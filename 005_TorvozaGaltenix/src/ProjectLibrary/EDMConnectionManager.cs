@@ -9,7 +9,6 @@ namespace Torvoza.Galtenix.ProjectLibrary
     using Torvoza.Galtenix.IfcConfiguration;
     using Torvoza.Galtenix.Language;
     using Torvoza.Galtenix.Library;
-    using Torvoza.Galtenix.ProjectLibrary.Properties;
     using Vo.Library;
     using System.Collections.Generic;
     using System.Windows;

@@ -1,6 +1,5 @@
 using Desktop.Articles.ArticleDialog;
 using Desktop.Articles.Dialogs;
-using Desktop.Articles.Managers;
 using Desktop.Articles.Navigation;
 using Desktop.Articles.ProductDialog;
 using Desktop.Articles.Reports;

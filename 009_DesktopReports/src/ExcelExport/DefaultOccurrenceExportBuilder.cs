@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Desktop.Common;
-using Desktop.Reports.ArticleInformationDocuments;
-using Desktop.Reports.Project.OverViews.Summary;
 using Domain;
 using Infrastructure.ORM.Property;
 using Integration.Office.ExcelExport.ExcelColumns;

@@ -1,5 +1,4 @@
 using Desktop.Reports.Commands.ContextMenuItemsCommands;
-using Desktop.Reports.ReportViewModels.Interfaces;
 using Frontend.Controls.WPF.BasicTreeView;
 using Infrastructure.ORM;
 using System.Collections.Generic;

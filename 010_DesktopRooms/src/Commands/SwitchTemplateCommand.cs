@@ -6,7 +6,6 @@ using Desktop.Common.Commands;
 using Desktop.Common.CommonDialogs;
 using Desktop.Common.Commands.StaticRules;
 using Desktop.Common.DialogServices.DialogConfigurations;
-using Desktop.Rooms.Database.Repositories.Cache;
 using Domain;
 using Domain.Services;
 using Domain.Services.Rooms;

@@ -4,7 +4,7 @@ using Desktop.Common.FilterConditions;
 using Desktop.Common.Lists;
 using Desktop.Common.MainViews;
 using Desktop.Rooms.Commands;
-using Desktop.Rooms.Languages;
+using Languages;
 using Domain;
 using Domain.Services.Rooms;
 using Frontend.Controls.WPF.ContextMenu;

@@ -3,7 +3,7 @@ namespace Desktop.Rooms.Uri
     using System;
 
     using Desktop.Common.MainViews;
-    using Common.Uri;
+    using Desktop.Common.Uri;
 
     using Desktop.Rooms.Occurrences;
 

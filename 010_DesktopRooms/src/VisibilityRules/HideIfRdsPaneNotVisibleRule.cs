@@ -2,7 +2,7 @@ namespace Desktop.Rooms.VisibilityRules
 {
     using Common;
     using Desktop.Common.MainViews;
-    using Common.Panes;
+    using Desktop.Common.Panes;
     using Rooms.RDS.Panes;
 
     /// <summary>

@@ -4,7 +4,6 @@ using Desktop.Common.Dialogs.Standardized.TaskDialog;
 using Desktop.Common.MainViews;
 using Desktop.Systems.AddComponent;
 using Desktop.Systems.DialogServices;
-using Desktop.Systems.Dialogs.ItemEdit;
 using Desktop.Systems.Lists;
 using Domain;
 using Domain.Services.Systems;

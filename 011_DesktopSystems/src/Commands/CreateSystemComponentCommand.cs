@@ -4,7 +4,6 @@ using System.Linq;
 using Desktop.Common.Commands;
 using Desktop.Common.MainViews;
 using Desktop.Systems.DialogServices;
-using Desktop.Systems.Dialogs.ItemEdit;
 using Desktop.Systems.Lists;
 using Domain;
 using Frontend.Infrastructure.Notification;

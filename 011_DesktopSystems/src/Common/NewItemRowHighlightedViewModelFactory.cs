@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Media;
 
 using Desktop.Common;
-using Desktop.Systems.QuantityMaterialPicker;
 
 using Frontend.Controls.WPF.ParametricItemList;
 

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Desktop.Systems.FrameworkElements;
 using Frontend.Controls.WPF.Lists;
 using Frontend.WPF.Dialogs;
 using Domain;

@@ -21,7 +21,6 @@ using MindFusion.Diagramming.Wpf.Behaviors;
 using MindFusion.Diagramming.Wpf.Layout;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Graph.Model;
-using Torvoza.Galtenix.Graph.View;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.View;
 using Vo.Library;

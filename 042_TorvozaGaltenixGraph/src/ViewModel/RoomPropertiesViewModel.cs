@@ -7,7 +7,6 @@ using System.Windows.Data;
 
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Graph.Model;
-using Torvoza.Galtenix.Graph.ModelWrappers.Mappers;
 
 using Frontend.Controls.WPF.ContextMenu;
 using Frontend.Infrastructure.Commands;

@@ -8,12 +8,9 @@ using Domain.Library;
 using Domain.ConceptGraph;
 
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Localization;
-using Torvoza.Galtenix.ManageData;
 
 using Infrastructure.Library;
 
-using Torvoza.Galtenix.Common;
 
 namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
 {

@@ -9,7 +9,6 @@ using System.Linq;
 using System.Windows;
 using Frontend.WPF.ViewModel;
 using Frontend.Infrastructure.Utilities;
-using Torvoza.Galtenix.Project;
 
 namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
 {

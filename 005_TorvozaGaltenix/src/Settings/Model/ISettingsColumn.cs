@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Torvoza.Galtenix.Settings.Model.Validation;
 
 namespace Torvoza.Galtenix.Settings.Model
 {

@@ -1,5 +1,5 @@
 using System;
-using Torvoza.Galtenix.Infrastructure.ORM;
+using Infrastructure.ORM;
 
 namespace Torvoza.Galtenix.Settings.Model
 {

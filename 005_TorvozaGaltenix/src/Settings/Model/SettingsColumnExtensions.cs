@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Torvoza.Galtenix.Infrastructure.Data;
-using Torvoza.Galtenix.Infrastructure.ORM;
+using Infrastructure.Data;
+using Infrastructure.ORM;
 
 namespace Torvoza.Galtenix.Settings.Model
 {

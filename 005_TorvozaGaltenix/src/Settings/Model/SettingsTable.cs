@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Torvoza.Galtenix.Infrastructure.Data;
+using Infrastructure.Data;
 using Torvoza.Galtenix.Library;
 
 namespace Torvoza.Galtenix.Settings.Model

@@ -9,7 +9,7 @@ using Frontend.Infrastructure.DI;
 using Frontend.WPF.ViewModel;
 using Infrastructure.Data;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Domain;
+using Domain;
 using Languages;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Settings.Model;

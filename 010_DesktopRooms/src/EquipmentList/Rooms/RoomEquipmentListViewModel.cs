@@ -6,7 +6,6 @@ using Desktop.Rooms.EquipmentList.Rooms;
 using Desktop.Rooms.EquipmentList.Shared;
 using Desktop.Rooms.RoomDialog;
 using Desktop.Rooms.Services;
-using Desktop.Rooms.SubDialog;
 using Domain;
 using Domain.Services;
 using Domain.Services.ChangeLists;

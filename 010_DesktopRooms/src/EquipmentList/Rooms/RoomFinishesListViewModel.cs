@@ -5,7 +5,6 @@ using Desktop.Common.Commands.StaticRules;
 using Desktop.Common.Dialogs;
 using Desktop.Rooms.Commands;
 using Desktop.Rooms.EquipmentList.Finishes;
-using Desktop.Rooms.EquipmentList.RoomDialog;
 using Desktop.Rooms.EquipmentList.Shared;
 using Desktop.Rooms.RoomDialog;
 using Desktop.Rooms.Services;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Desktop.Rooms.Helpers;
 using Desktop.Common.Toolbar.Controls;
 
 namespace Desktop.Rooms.EquipmentList.Shared

@@ -3,8 +3,6 @@ namespace Desktop.Rooms.ImportRooms.Model
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using Desktop.Rooms.Function;
-    using Desktop.Rooms.Shared;
     using Domain;
     using Frontend.Infrastructure;
     using Infrastructure.ORM;
