@@ -1,4 +1,5 @@
 using Torvoza.Galtenix.Settings.View;
+using Infrastructure.Extensions;
 using PGK.Extensions;
 using System;
 using System.Collections.Generic;
