@@ -2,8 +2,8 @@ namespace Desktop.Rooms.Uri
 {
     using System;
 
-    using Common.MainViews;
-    using Common.Uri;
+    using Desktop.Common.MainViews;
+    using Desktop.Common.Uri;
 
     using Desktop.Rooms.Occurrences;
 

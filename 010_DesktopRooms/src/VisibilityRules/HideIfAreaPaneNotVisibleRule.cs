@@ -1,8 +1,8 @@
 namespace Desktop.Rooms.VisibilityRules
 {
     using Common;
-    using Common.MainViews;
-    using Common.Panes;
+    using Desktop.Common.MainViews;
+    using Desktop.Common.Panes;
     using Rooms.Area;
 
     /// <summary>

@@ -21,7 +21,6 @@ using MindFusion.Diagramming.Wpf.Behaviors;
 using MindFusion.Diagramming.Wpf.Layout;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Graph.Model;
-using Torvoza.Galtenix.Graph.View;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.View;
 using Vo.Library;
@@ -30,6 +29,7 @@ using Diagram = Torvoza.Galtenix.Graph.Model.Diagram;
 using Requirement = Torvoza.Galtenix.Graph.Model.Requirement;
 
 namespace Torvoza.Galtenix.Graph.ViewModel {
+    using Language = Languages.Language;
     /// <summary>
     /// View model for the MainWindow.
     /// </summary>

@@ -7,7 +7,6 @@ using System.Windows.Data;
 
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Graph.Model;
-using Torvoza.Galtenix.Graph.ModelWrappers.Mappers;
 
 using Frontend.Controls.WPF.ContextMenu;
 using Frontend.Infrastructure.Commands;
@@ -15,6 +14,7 @@ using System.Windows;
 
 namespace Torvoza.Galtenix.Graph.ViewModel
 {
+    using Language = Languages.Language;
     /// <summary>
     /// ViewModel for the room properties tab. Shows information about the current room, the room's descriptions 
     /// and the room's requirements.

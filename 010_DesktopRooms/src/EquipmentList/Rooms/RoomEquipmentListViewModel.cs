@@ -6,7 +6,6 @@ using Desktop.Rooms.EquipmentList.Rooms;
 using Desktop.Rooms.EquipmentList.Shared;
 using Desktop.Rooms.RoomDialog;
 using Desktop.Rooms.Services;
-using Desktop.Rooms.SubDialog;
 using Domain;
 using Domain.Services;
 using Domain.Services.ChangeLists;
@@ -39,7 +38,7 @@ namespace Desktop.Rooms.EquipmentList.Rooms
       IColumnProvider columnProvider,
       OccurrenceVmFactory rowFactory,
       IArticleReloader articleReloader,
-      Common.Commands.StaticRules.HasAtLeastLimitedEquipmentPermission permissionCheck,
+      Desktop.Common.Commands.StaticRules.HasAtLeastLimitedEquipmentPermission permissionCheck,
       IDbItemBuilder<RoomTemplate> roomTemplateBuilder,
       ICommandFactory commandFactory,
       Func<ChangeListViewModel> newChangeListVm, IMessenger messenger, IDbItemBuilderFactory mapperBuilderFactory, 
