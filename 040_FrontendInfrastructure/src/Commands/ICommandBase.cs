@@ -5,8 +5,7 @@ namespace Frontend.Infrastructure.Commands
     /// <summary>
     /// A command that can tell its listeners that CanExecute may have changed.
     /// </summary>
-    public interface ICommandBase : ICommand
+    public interface ICommandBase : ICommand, ICanRaiseCanExecuteChanged
     {
-        void RaiseCanExecuteChanged();
     }
 }
