@@ -238,6 +238,15 @@ namespace EvmeTro
         [System.Runtime.InteropServices.DllImport("fabpaint.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto, EntryPoint = "FabDIBShowExDC", ExactSpelling = true, SetLastError = true),  System.Security.SuppressUnmanagedCodeSecurity()]
         public static extern unsafe void DIBShowExDC(void* pWinBmp, void* hDC, int XPos, int YPos);
         
+        [System.Runtime.InteropServices.DllImport("fabpaint.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto, EntryPoint = "FabDIBShowFitToWindow", ExactSpelling = true, SetLastError = true),  System.Security.SuppressUnmanagedCodeSecurity()]
+        public static extern unsafe void DIBShowFitToWindow(void* pWinBmp, void* hWnd);
+        
+        [System.Runtime.InteropServices.DllImport("fabpaint.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto, EntryPoint = "FabDIBShowFitToWindowInDC", ExactSpelling = true, SetLastError = true),  System.Security.SuppressUnmanagedCodeSecurity()]
+        public static extern unsafe void DIBShowFitToWindowInDC(void* pWinBmp, void* hWnd, void* hDC);
+        
+        [System.Runtime.InteropServices.DllImport("fabpaint.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto, EntryPoint = "FabDIBCopyScreenToBitmap", ExactSpelling = true, SetLastError = true),  System.Security.SuppressUnmanagedCodeSecurity()]
+        public static extern unsafe void* DIBCopyScreenToBitmap(int nLeft, int nTop, int nRight, int nBottom);
+        
         [System.Runtime.InteropServices.DllImport("fabpaint.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto, EntryPoint = "FabDIBLightness", ExactSpelling = true, SetLastError = true),  System.Security.SuppressUnmanagedCodeSecurity()]
         public static extern unsafe void DIBLightness(void* pWinBmp, int iLightness);
         

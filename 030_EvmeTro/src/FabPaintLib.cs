@@ -10,12 +10,12 @@ using Win32Api = VulcanVOWin32APILibrary.Functions;
 namespace EvmeTro
 {
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-	public class ZalvozoPaintLib
+	public class FabPaintLib
 	{
 		public unsafe void* pDibObject;
 		protected object oOwner;
 		protected bool lSuspendNotification;
-		protected ZalvozoMultiPage oContainer;
+		protected FabMultiPage oContainer;
 		protected int nExifModel;
 
 
@@ -64,7 +64,7 @@ namespace EvmeTro
 		/// The finalizer frees the native image when no explicit Destroy happened. An owner still
 		/// set at that point may receive a DESTROY notification from the finalizer thread.
 		/// </summary>
-		~ZalvozoPaintLib()
+		~FabPaintLib()
 		{
 			Destroy();
 			RTFuncs.UnregisterAxit(this);
@@ -233,7 +233,7 @@ namespace EvmeTro
 		/// The copy gets no owner and no container, so it raises no notifications. A bpp of 0 is
 		/// passed to DIBCreateCopy unchanged.
 		/// </summary>
-		public virtual unsafe ZalvozoPaintLib Copy(int bpp = 0)
+		public virtual unsafe FabPaintLib Copy(int bpp = 0)
 		{
 			if (IsValid)
 			{
@@ -242,7 +242,7 @@ namespace EvmeTro
 
 				// The native pointer is wrapped as a usual so the constructor takes its pointer
 				// branch and adopts it without copying.
-				ZalvozoPaintLib pNewZalvozoPictureLib = new ZalvozoPaintLib((__Usual)(IntPtr)pNewPicture);
+				FabPaintLib pNewZalvozoPictureLib = new FabPaintLib((__Usual)(IntPtr)pNewPicture);
 
 				return pNewZalvozoPictureLib;
 			}
@@ -265,7 +265,7 @@ namespace EvmeTro
 		/// The arguments are optional and positional: source (file name string or native pointer),
 		/// owner object, then multi-page container.
 		/// </summary>
-		public unsafe ZalvozoPaintLib(params __Usual[] args)
+		public unsafe FabPaintLib(params __Usual[] args)
 		{
 			__Usual cFile = default(__Usual);
 			__Usual oOwner = default(__Usual);
@@ -304,7 +304,7 @@ namespace EvmeTro
 
 			if (RTFuncs.IsObject(oMultiContainer))
 			{
-				oContainer = (ZalvozoMultiPage)__Usual.ToObject(oMultiContainer);
+				oContainer = (FabMultiPage)__Usual.ToObject(oMultiContainer);
 			}
 
 			// This is set last, so EXIFModel is still 0 during the loading and notifications
@@ -404,7 +404,7 @@ namespace EvmeTro
 
 			// The integer ID is cast to a Psz, so the resource is looked up by ID in the
 			// MAKEINTRESOURCE style rather than by name.
-			pDibObject = Functions.DIBCreateFromResource(hInst, (__Psz)nID);
+			pDibObject = Functions.DIBCreateFromResource(hInst, (__Psz)(int)nID);
 			__NotifyOwner(new __Symbol("CREATEFROMRESOURCEID"));
 
 			return IsValid;
