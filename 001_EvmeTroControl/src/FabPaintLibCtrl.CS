@@ -1,3 +1,4 @@
+using FabPaintLib = EvmeTro.FabPaintLib;
 [ System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto) ]
 public class FabPaintLibCtrl
 : Vulcan.VO.CustomControl {
@@ -16,7 +17,7 @@ public class FabPaintLibCtrl
    protected bool lTrackSelection;
    protected Vulcan.VO.Pointer oPointer;
    protected bool lForceRedraw;
-   protected override unsafe void __ValidateScrolling(bool lHorz) {
+   protected virtual unsafe void __ValidateScrolling(bool lHorz) {
       if (lHorz) {
          if (liHorzPos < 0) {
             liHorzPos = 0;
@@ -39,7 +40,7 @@ public class FabPaintLibCtrl
       }
       return;
    }
-   protected override double __RealZoom {
+   protected virtual double __RealZoom {
       get {
          double result;
          if (r8Zoom == 0) {
@@ -55,7 +56,7 @@ public class FabPaintLibCtrl
       }
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-   protected override unsafe void __ValidateScrollBars(params Vulcan.__Usual[] args) {
+   protected virtual unsafe void __ValidateScrollBars(params Vulcan.__Usual[] args) {
       int iWidth = this.ImageWidth;
       int iHeight = this.ImageHeight;
       liHorzPos = 0;
@@ -201,12 +202,12 @@ public class FabPaintLibCtrl
       return result;
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-   public override Vulcan.__Usual ForceDrawBackground(params Vulcan.__Usual[] args) {
+   public virtual Vulcan.__Usual ForceDrawBackground(params Vulcan.__Usual[] args) {
       lForceRedraw = true;
       Vulcan.__Usual result = (Vulcan.__Usual)(object)this;
       return result;
    }
-   public override bool ImageFit {
+   public virtual bool ImageFit {
       get {
          bool result =lFit;
          return result;
@@ -220,7 +221,7 @@ public class FabPaintLibCtrl
          this.Invalidate();
       }
    }
-   public override Vulcan.__Usual IsValid {
+   public virtual Vulcan.__Usual IsValid {
       get {
          Vulcan.__Usual result;
          bool lValid = false;
@@ -232,7 +233,7 @@ public class FabPaintLibCtrl
       }
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {"oE"})]
-   public override Vulcan.__Usual HorizontalScroll(params Vulcan.__Usual[] args) {
+   public virtual Vulcan.__Usual HorizontalScroll(params Vulcan.__Usual[] args) {
       Vulcan.__Usual result;
       Vulcan.__Usual oE = default(Vulcan.__Usual);
       if (args != null && args.Length > 0) {
@@ -261,7 +262,7 @@ public class FabPaintLibCtrl
       result = (Vulcan.__Usual)(object)this;
       return result;
    }
-   public override FabPaintLib Image {
+   public virtual FabPaintLib Image {
       get {
          FabPaintLib result = oImg;
          return result;
@@ -287,7 +288,7 @@ public class FabPaintLibCtrl
          }
       }
    }
-   public override bool WantScrollBar {
+   public virtual bool WantScrollBar {
       get {
          bool result =lWantScrollBar;
          return result;
@@ -300,14 +301,14 @@ public class FabPaintLibCtrl
          }
       }
    }
-   public override int ImageHeight {
+   public virtual int ImageHeight {
       get {
          double rZoom = this.__RealZoom;
          int result = System.Convert.ToInt32((double)oImg.Height * rZoom);
          return result;
       }
    }
-   public override int ImageWidth {
+   public virtual int ImageWidth {
       get {
          double rZoom = this.__RealZoom;
          int result = System.Convert.ToInt32((double)oImg.Width * rZoom);
@@ -315,7 +316,7 @@ public class FabPaintLibCtrl
       }
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-   public override unsafe Vulcan.__Usual Invalidate(params Vulcan.__Usual[] args) {
+   public virtual unsafe Vulcan.__Usual Invalidate(params Vulcan.__Usual[] args) {
       VulcanVOWin32APILibrary.Functions.InvalidateRect(this.Handle(0), null, true);
       Vulcan.__Usual result = (Vulcan.__Usual)(object)this;
       return result;
@@ -356,7 +357,7 @@ public class FabPaintLibCtrl
       return result;
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {"oFabPaintLib", "symEvent"})]
-   public override Vulcan.__Usual OnFabPaintLib(params Vulcan.__Usual[] args) {
+   public virtual Vulcan.__Usual OnFabPaintLib(params Vulcan.__Usual[] args) {
       Vulcan.__Usual result;
       Vulcan.__Usual oFabPaintLib, symEvent = default(Vulcan.__Usual);
       if (args != null && args.Length > 0) {
@@ -376,7 +377,7 @@ public class FabPaintLibCtrl
       result = (Vulcan.__Usual)(object)this;
       return result;
    }
-   public override bool TrackSelection {
+   public virtual bool TrackSelection {
       get {
          bool result =lTrackSelection;
          return result;
@@ -386,7 +387,7 @@ public class FabPaintLibCtrl
       }
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {"oE"})]
-   public override Vulcan.__Usual VerticalScroll(params Vulcan.__Usual[] args) {
+   public virtual Vulcan.__Usual VerticalScroll(params Vulcan.__Usual[] args) {
       Vulcan.__Usual result;
       Vulcan.__Usual oE = default(Vulcan.__Usual);
       if (args != null && args.Length > 0) {
@@ -415,7 +416,7 @@ public class FabPaintLibCtrl
       result = (Vulcan.__Usual)(object)this;
       return result;
    }
-   public override Vulcan.__Usual Zoom {
+   public virtual Vulcan.__Usual Zoom {
       get {
          Vulcan.__Usual result = r8Zoom;
          return result;
