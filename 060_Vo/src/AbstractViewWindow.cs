@@ -13,9 +13,7 @@ using CsProjectLibrary;
 
 using soltaDex;
 
-using EvrevelViewerForm;
 
-using KTS.Evrevel.FabLibrary;
 
 /// <summary>
 /// Split window that pairs a level tree with a record list and remembers which of the two last had

@@ -2,16 +2,10 @@ using System.Linq;
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
-using Vulcan.Data;
-using Vulcan.Windows;
-using Vulcan.Win32;
-using Vulcan.XSharp.VFP;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Library;
-using VulcanClassesOLD;
 using Npgsql;
-using NetLabUser;
 using static VulcanRTFuncs.Functions;
 using static Library.Functions;
 

@@ -2,7 +2,6 @@ using Vulcan;
 using Vulcan.VO;
 using Vulcan.VO.DataBrowserClasses;
 using Vulcan.Internal;
-using VulcanRT.Transactions;
 using VulcanRTFuncs;
 using System.Linq;
 using Torvoza.Galtenix.Classes;

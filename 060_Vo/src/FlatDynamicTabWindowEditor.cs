@@ -4,7 +4,6 @@ using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
 using System.Windows.Forms;
 using Torvoza.Galtenix.ProjectLibrary;
-using Vulcan.Data.Utility;
 
 public class FlatDynamicTabWindowEditor : DynamicTabWindowEditor
 {

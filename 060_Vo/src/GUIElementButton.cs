@@ -2,10 +2,8 @@ using System;
 using System.ComponentModel;
 
 using Vulcan;
-using Vulcan.Data;
 using Vulcan.Internal;
 using Vulcan.VO;
-using Vulcan.Windows;
 
 using VulcanRTFuncs;
 using static VulcanRTFuncs.Functions;

@@ -7,16 +7,11 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 using Vulcan;
-using Vulcan.VOSystemClasses;
-using Vulcan.VOWin32APILibrary;
 using Vulcan.Internal;
 using Vulcan.VO;
 using Vulcan.VOGUIClasses;
-using Vulcan.Resources;
 
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.Database;
-using Torvoza.Galtenix.Threading;
 using Torvoza.Galtenix.Frontend;
 using Torvoza.Galtenix.Classes;
 

@@ -6,7 +6,6 @@ using soltaDex;
 using soltaDex.edmiCOM;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Widgets;
 
 
 /// <summary>

@@ -3,7 +3,6 @@ using Vulcan.VO;
 using Vulcan.Internal;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
-using Project;
 
 /// <summary>
 /// Split button for the save modes; tracks which save mode was chosen last and keeps its change

@@ -3,7 +3,6 @@ using Vulcan.VO;
 using Vulcan.Internal;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
-using Project;
 
 /// <summary>
 /// Draws a main button plus, when more than one option exists, a 20-pixel arrow button opening a

@@ -11,9 +11,7 @@ using CsProjectLibrary;
 
 using soltaDex;
 
-using EvrevelViewerForm;
 
-using KTS.Evrevel.FabLibrary;
 
 /// <summary>
 /// Split window with optional model data view, 3D viewer pane and property pane, each switched by

@@ -4,9 +4,6 @@ using Vulcan.VO;
 
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Classes;
-using Vulcan.Windows.Forms;
-using WindowsApplication;
-using edmilib;
 
 	public class SupplierListWindow : DBRecordListWindow
 	{

@@ -1,10 +1,7 @@
 using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.IO;
 using Vulcan.Internal;
-using Vulcan.Data;
-using Vulcan.Data.PostgreSQL;
 using VulcanRTFuncs;
 /// <summary>
 /// List of supplier-to-tender-group relations; only users with tender rights of 1 or lower may

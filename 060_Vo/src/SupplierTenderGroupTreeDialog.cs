@@ -2,10 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.IO;
 using Vulcan.Internal;
-using Vulcan.Data;
-using Vulcan.Data.PostgreSQL;
 using VulcanRTFuncs;
 /// <summary>
 /// Tree picker that only lets a tender group of type 2 be confirmed.

@@ -4,10 +4,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.IO;
 using Vulcan.Internal;
-using Vulcan.Data;
-using Vulcan.Data.PostgreSQL;
 using VulcanRTFuncs;
 /// <summary>
 /// Toolbar whose buttons can carry drop-down menus, kept as pairs of item id and menu in

@@ -4,10 +4,7 @@ using System.Runtime.InteropServices;
 using System.Drawing;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.IO;
 using Vulcan.Internal;
-using Vulcan.Data;
-using Vulcan.Data.PostgreSQL;
 using VulcanRTFuncs;
 /// <summary>
 /// Base toolbar that adds buttons only when the current user's rights allow the action.

@@ -3,10 +3,7 @@ using System.Runtime.InteropServices;
 using System.Drawing;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.IO;
 using Vulcan.Internal;
-using Vulcan.Data;
-using Vulcan.Data.PostgreSQL;
 using VulcanRTFuncs;
 /// <summary>
 /// Toolbar that draws each button from its own 16x16 icon added to oImageList.

@@ -4,7 +4,6 @@ using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;
 using VulcanRTFuncs;
-using Vulcan.IO;
 using System.Text;
 using Torvoza.Galtenix;
 namespace ProjectLibrary

@@ -1,15 +1,9 @@
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.XSharp;
 using Vulcan.VO;
-using Vulcan.Windows;
-using Vulcan.Windows.Controls;
-using Vulcan.Linq;
 
 using Torvoza.Galtenix;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Enums;
-using Torvoza.Galtenix.Extensions;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 

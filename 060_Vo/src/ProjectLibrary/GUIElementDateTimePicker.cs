@@ -1,7 +1,6 @@
 using System;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.Win32;
 
 namespace ProjectLibrary
 {

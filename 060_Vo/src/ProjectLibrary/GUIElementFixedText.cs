@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.Win32;
 
 namespace ProjectLibrary
 {

@@ -1,6 +1,5 @@
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.Win32;
 
 namespace ProjectLibrary
 {

@@ -1,14 +1,11 @@
 using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.Data;
 using Vulcan.Internal;
 using VulcanRTFuncs;
 using System.Windows;
 using System.Windows.Controls;
-using Vulcan.Windows;
 using System.Windows.Interop;
-using Vulcan.Windows.Controls;
 using System.Windows.Forms.Integration;
 
 namespace ProjectLibrary

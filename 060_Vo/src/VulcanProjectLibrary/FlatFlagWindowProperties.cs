@@ -2,11 +2,6 @@ using System.Runtime.InteropServices;
 
 using VulcanRTFuncs;
 using Vulcan;
-using Vulcan.Database;
-using Vulcan.IO;
-using Vulcan.Windows;
-using VulcanClasses;
-using VulcanLibrary;
 
 namespace VulcanProjectLibrary
 {

@@ -7,15 +7,11 @@ using System.Windows.Forms;
 using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;
-using Vulcan.Win32;
 using VulcanRTFuncs;
-using Vulcan.Database;
 
 using Vo.Library;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Library.CL;
-using Torvoza.Galtenix.SharedUnits;
 
 public abstract class AbstractDBRecordListWindow : DBRecordListWindow2{
 	

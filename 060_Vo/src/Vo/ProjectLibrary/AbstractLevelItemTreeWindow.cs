@@ -4,15 +4,11 @@ using System.Windows.Forms;
 using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;
-using Vulcan.Win32;
 using VulcanRTFuncs;
-using Vulcan.Database;
 
 using Vo.Library;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Library.CL;
-using Torvoza.Galtenix.SharedUnits;
 /// <summary>
 /// Klasse für die TreeView in dem Modellaufbau-Fenster
 /// <seealso cref="LevelItemTreeWindow"/>

@@ -2,7 +2,7 @@ using System;
 using Vo;
 using Vo.ProjectLibrary;
 using Vo.Library;
-using Language;
+using Languages;
 using Torvoza.Galtenix.Classes;
 using System.Windows.Forms;
 

@@ -2,18 +2,12 @@ using System;
 using System.Linq;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.Rdd;
-using Vulcan.VOWin32Api;
 using __VO_ArrayBase = Vulcan.__VO.__ArrayBase;
-using Vulcan.Windows.Forms;
 using Vo.Library;
 using Vo.ProjectLibrary;
-using Vo.Library.Mail;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
-using Vulcan.TextEditor.Document;
 using System.Windows.Forms;
-using Vulcan.TextEditor;
 using Vo;
 
 #region DEFINEs

@@ -1,7 +1,5 @@
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.XPP;
-using Vulcan.XSharp;
 using Vulcan.VO;
 using System.Windows.Forms;
 using System.Windows;

@@ -6,12 +6,7 @@ using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
 
-using Core;
-using Core.Domain;
-using Core.Domain.Extensions;
-using Core.Domain.Extensions.Generic;
 using Domain.DynGui;
-using ExtensionMethods;
 using Infrastructure.DynGUI;
 using Languages;
 using Torvoza.Galtenix.Classes;

@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
-using Vulcan.__WinFunctions;
 using Vulcan.VO;
 using Vulcan;
-using Vulcan.VOWin32API;
 using RuntimeFunctions = VulcanRTFuncs.Functions;
 using LibraryFunctions = Library.Functions;
 using LanguageFunctions = Languages.Functions;

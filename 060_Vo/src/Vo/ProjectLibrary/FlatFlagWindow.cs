@@ -1,11 +1,8 @@
 using System;
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.Windows;
 using Vulcan.VO;
-using Vulcan.XSharp;
 using VulcanRTFuncs;
-using Integration.Forms;
 
 namespace Vo.ProjectLibrary
 {

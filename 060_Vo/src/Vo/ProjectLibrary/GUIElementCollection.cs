@@ -5,7 +5,6 @@ using Vulcan;
 using System.Runtime.InteropServices;
 using Vulcan.Internal;
 using VulcanRTFuncs;
-using VulcanRTFuncs.LanguageService;
 using static VulcanRTFuncs.Functions;
 using Torvoza.Galtenix.Classes;
 using Infrastructure;

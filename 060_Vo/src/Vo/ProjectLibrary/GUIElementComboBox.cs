@@ -1,15 +1,10 @@
 using System;
 using System.Linq;
-using Torvoza.Generic.WPF;
 using Vulcan;
 using Vulcan.VO;
-using Torvoza.Generic.DBGUI;
 using Torvoza.Galtenix.Classes;
-using Generic.Business.Types;
 using Integration;
 using Infrastructure.DynGUI;
-using Torvoza.Generic.Util;
-using Galtenix.Diagnostics;
 using static VulcanRTFuncs.Functions;
 
 namespace Vo.ProjectLibrary

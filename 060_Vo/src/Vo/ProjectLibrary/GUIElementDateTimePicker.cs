@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
-using Torvoza.Generic.WPF;
 using Vulcan;
 using Vulcan.VO;
-using Torvoza.Generic.DBGUI;
 using Torvoza.Galtenix.Classes;
 using Domain;
 using Integration;

@@ -1,12 +1,8 @@
 using System;
 using System.Linq;
-using Torvoza.Generic.WPF;
 using Vulcan;
 using Vulcan.VO;
-using Torvoza.Generic.DBGUI;
 using Domain;
-using Generic.Business.Types;
-using VulcanRT;
 using Integration;
 using Infrastructure.DynGUI;
 using static VulcanRTFuncs.Functions;

@@ -3,8 +3,6 @@ using System.Linq;
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
-using VulcanLibs.Libs;
-using VulcanRTFuncs.VOVulcan;
 using static Vo.Library.Functions;
 using static Languages.Language;
 using Functions = VulcanRTFuncs.Functions;

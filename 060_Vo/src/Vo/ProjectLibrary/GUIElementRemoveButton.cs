@@ -4,8 +4,6 @@ using Torvoza.Galtenix.Classes;
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
-using VulcanLibs.Libs;
-using VulcanRTFuncs.VOVulcan;
 
 namespace Vo.ProjectLibrary
 {

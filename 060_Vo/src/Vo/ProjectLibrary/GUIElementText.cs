@@ -3,8 +3,6 @@ using Torvoza.Galtenix.Classes;
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
-using VulcanLibs.Libs;
-using VulcanRTFuncs.VOVulcan;
 using static Vo.Library.Functions;
 using Functions = VulcanRTFuncs.Functions;
 using VO = Vulcan.VO;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using Vo;
-using Vo.GeometryLibrary;
 using Vo.Library;
 using Vulcan;
 using Vulcan.VO;

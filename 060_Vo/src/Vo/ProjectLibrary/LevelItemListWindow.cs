@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using global::Torvoza.Galtenix.Library;
 using global::Torvoza.Galtenix.Classes;
 using __VO_ArrayBase = Vulcan.__VO.__ArrayBase;
-using Vulcan.Windows.Forms;
 using Vo.Library;
 
 #region DEFINEs

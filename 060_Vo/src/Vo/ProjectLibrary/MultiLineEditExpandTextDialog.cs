@@ -1,8 +1,6 @@
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
-using VulcanLibs.Libs;
-using VulcanRTFuncs.VOVulcan;
 using Languages;
 
 namespace Vo.ProjectLibrary

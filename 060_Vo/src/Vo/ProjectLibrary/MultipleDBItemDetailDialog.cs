@@ -10,15 +10,12 @@ using Vulcan.VO;
 
 using Vulcan.Internal;
 
-using Vulcan.IDE;
 
-using Vulcan.Windows;
 
 
 
 using Torvoza.Galtenix.Classes;
 
-using Torvoza.Galtenix.Classes.VI;
 
 using static VulcanRTFuncs.Functions;
 

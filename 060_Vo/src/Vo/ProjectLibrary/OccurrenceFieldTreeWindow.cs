@@ -1,11 +1,7 @@
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.Windows;
 using Torvoza.Galtenix.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Desktop.Common;
-using Torvoza.Galtenix.MainWindow;
-using Torvoza.Common.Frontend.Controls.WPF.Wpf.Controls.TreeViewControls;
 using Domain.DynGui;
 
 

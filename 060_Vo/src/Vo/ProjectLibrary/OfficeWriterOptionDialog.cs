@@ -1,7 +1,6 @@
 using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.VOWin32API;
 
 using LibraryFunctions = Library.Functions;
 using RuntimeFunctions = VulcanRTFuncs.Functions;

@@ -1,16 +1,11 @@
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.VOAPI;
 
-using Torvoza.Galtenix.Desktop.Common;
 
 using System;
-using Vulcan.IO;
 using Torvoza.Galtenix.Classes;
 using Languages;
 using CsProjectLibrary;
-using Vo.FabPaintLib;
-using Vo.FabPaintLib.Ctrl;
 using EvmeTro;
 using EvmeTro_Control;
 using ProjectLibrary;

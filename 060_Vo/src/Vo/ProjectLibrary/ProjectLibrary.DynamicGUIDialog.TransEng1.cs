@@ -1,14 +1,9 @@
 using Vulcan;
-using Vulcan.IO;
-using Vulcan.Data;
-using Vulcan.Sdk;
 using Vulcan.VO;
-using Vulcan.VOWin32API;
-using Vulcan.VOWin32API.Constants;
 using static Vulcan.VOWin32API.Functions;
 using System;
 using Vo.Library;
-using Vo.ProjectLibrary.Languages;
+using Languages;
 using Array = Vulcan.__Array;
 namespace Vo.ProjectLibrary
 {

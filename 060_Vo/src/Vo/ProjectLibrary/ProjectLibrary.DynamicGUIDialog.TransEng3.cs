@@ -1,13 +1,8 @@
 using Vulcan;
-using Vulcan.IO;
-using Vulcan.Data;
-using Vulcan.Sdk;
 using Vulcan.VO;
-using Vulcan.VOWin32API;
-using Vulcan.VOWin32API.Constants;
 using static Vulcan.VOWin32API.Functions;
 using Vo.Library;
-using Vo.ProjectLibrary.Languages;
+using Languages;
 namespace Vo.ProjectLibrary
 {
 	#pragma warning disable 219

@@ -1,10 +1,5 @@
 using Vulcan;
-using Vulcan.IO;
-using Vulcan.Data;
-using Vulcan.Sdk;
 using Vulcan.VO;
-using Vulcan.VOWin32API;
-using Vulcan.VOWin32API.Constants;
 using static Vulcan.VOWin32API.Functions;
 using System;
 using System.Runtime.InteropServices;

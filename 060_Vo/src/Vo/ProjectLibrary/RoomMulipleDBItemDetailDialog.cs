@@ -13,12 +13,8 @@ namespace Vo.ProjectLibrary
     using global::System.Text;
     using global::System.Windows.Forms;
     using global::Vulcan;
-    using global::Vulcan.Data;
     using global::Vulcan.Internal;
-    using global::Vulcan.IO;
     using global::Vulcan.VO;
-    using global::Vulcan.VOWin32.DataEntry;
-    using global::Vulcan.Windows;
     
     
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]

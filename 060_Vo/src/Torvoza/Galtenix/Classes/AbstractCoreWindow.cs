@@ -4,7 +4,6 @@ using Vulcan.Internal;
 using VulcanRTFuncs;
 using System.Runtime.InteropServices;
 
-using Vulcan.Cs.Windows;
 
 
 namespace Torvoza.Galtenix.Classes

@@ -7,7 +7,6 @@ using Vulcan.VO;
 using Vulcan.Internal;
 using VulcanRTFuncs;
 
-using Vulcan.Cs.Windows;
 
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;

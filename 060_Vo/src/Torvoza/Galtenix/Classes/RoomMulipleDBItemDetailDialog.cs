@@ -4,7 +4,6 @@ using Vulcan.VO;
 using Vulcan.Internal;
 using VulcanRTFuncs;
 
-using Vulcan.Cs.Windows;
 
 namespace Torvoza.Galtenix.Classes
 {

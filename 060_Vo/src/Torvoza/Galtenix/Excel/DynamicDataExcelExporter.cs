@@ -7,7 +7,6 @@ namespace Torvoza.Galtenix.Excel
     using System.Runtime.InteropServices;
     using System.Collections.ObjectModel;
 
-    using Domain.Galtenix;
     using Domain.DynGui;
     using Frontend.Controls.WPF.GridListView;
     using Integration.Concepts;

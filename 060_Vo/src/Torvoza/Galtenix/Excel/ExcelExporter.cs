@@ -11,25 +11,16 @@ using System.Runtime.InteropServices;
 using global::Library;
 using global::Torvoza.Galtenix;
 using global::Torvoza.Galtenix.Library;
-using global::Torvoza.Layout;
-using global::Vo.SYSTEM;
-using global::Vo.GUI;
 using global::Vulcan;
-using global::Vulcan.Data;
-using global::Vulcan.Windows;
 
 using global::Torvoza.Galtenix.SQL;
 
-using Domain.Admin;
 using Domain.DynGui;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Excel;
-using Domain.Models.Idp;
 
 using Frontend.Controls.WPF.GridListView;
 using Idp = Domain.Models.Idp;
-using Frontend.WPF.Controls;
-using Frontend.WPF.Desktop;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public abstract class ExcelExporter

@@ -4,7 +4,7 @@ using VulcanRTFuncs;
 using Vo.Library;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Excel;
-using Torvoza.Galtenix.Languages;
+using Languages;
 
 namespace Torvoza.Galtenix.Excel
 {

@@ -5,7 +5,6 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Excel;
 using Torvoza.Galtenix.Library;
 using Domain.DynGui;
-using Torvoza.Galtenix.Csl;
 using System.Runtime.InteropServices;
 
 

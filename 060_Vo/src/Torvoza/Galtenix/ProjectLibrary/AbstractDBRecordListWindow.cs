@@ -6,7 +6,6 @@ using System.Diagnostics;
 using Vulcan;
 using Vulcan.Internal;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Controls;
 
 using VulcanRTFuncs;
 

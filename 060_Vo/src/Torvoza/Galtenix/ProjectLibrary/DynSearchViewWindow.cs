@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 using Vulcan;
-using Vulcan.Com;
 using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
 

@@ -1,9 +1,7 @@
 using System.Runtime.InteropServices;
 using Vulcan;
-using Vulcan.Com;
 using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.TaskDialog;
 using Functions = VulcanRTFuncs.Functions;
 
 namespace Torvoza.Galtenix.ProjectLibrary

@@ -1,5 +1,4 @@
 using System;
-using Vulcan.VGUIConstants;
 using System.Collections.Generic;
 using System.Text;
 using Vulcan.VO;

@@ -9,24 +9,16 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
     using VulcanVOSystemClasses;
     using VulcanVOWin32APILibrary;
     using VulcanVOGUIClasses;
-    using VulcanRT;
-    using VulcanVOGUIClasses.Errorsystem;
     using Vulcan.VO;
     using Vulcan.Internal;
-    using Vulcan.Data;
     using VulcanRTFuncs;
-    using MultilingualControlsLib;
     using Torvoza.Galtenix.Classes;
-    using Torvoza.Galtenix.Classes.Equipment;
-    using Torvoza.Galtenix.Classes.ClassificationStructure;
     using Torvoza.Galtenix.Language;
     using Vo.Library;
     using Library;
-    using Source.Pureit.Ifc.Rendering;
     using Torvoza.Galtenix.Library;
     using Infrastructure.Data;
     using Integration.Excel;
-    using Torvoza.Galtenix.Components.Rooms;
     using Infrastructure.Preferences;
 
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
