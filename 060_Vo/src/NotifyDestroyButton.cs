@@ -37,7 +37,7 @@ public class NotifyDestroyButton : PushButton
         return usResult;
     }
 
-    public override object ObjectToNotify
+    public virtual object ObjectToNotify
     {
         set
         {

@@ -10,7 +10,7 @@ using VulcanRTFuncs;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public abstract class WpfContainerDialog : Vulcan.VO.DialogWindow
 {
-    public abstract override bool HasChanged
+    public abstract bool HasChanged
     {
         get;
     }

@@ -26,6 +26,7 @@ namespace Vulcan.VO
 		public virtual __Usual ButtonID { get; set; }
 		public virtual bool IsLeftButton => true;
 		public virtual bool IsRightButton => false;
+		public virtual bool IsShiftButton => false;
 	}
 	public class KeyEvent : Event
 	{

@@ -29,7 +29,7 @@ namespace Vo.ProjectLibrary
             return base.Destroy();
         }
 
-        public override object ObjectToNotify
+        public virtual object ObjectToNotify
         {
             set
             {

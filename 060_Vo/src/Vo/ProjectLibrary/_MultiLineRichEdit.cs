@@ -106,7 +106,7 @@ namespace Vo.ProjectLibrary
 			this._CheckControlHeight();
 		}
 
-		public override bool NotifyOnHeightChange
+		public virtual bool NotifyOnHeightChange
 		{
 			set
 			{
@@ -152,7 +152,7 @@ namespace Vo.ProjectLibrary
 			}
 		}
 
-		public override GUIElementMultiLine GUIElement
+		public virtual GUIElementMultiLine GUIElement
 		{
 			set
 			{
@@ -197,7 +197,7 @@ namespace Vo.ProjectLibrary
 			}
 		}
 
-		public override void SetBackgroundColorRGB(byte nR, byte nG, byte nB)
+		public virtual void SetBackgroundColorRGB(byte nR, byte nG, byte nB)
 		{
 			System.Windows.Media.SolidColorBrush oSolidColorBrush = new System.Windows.Media.SolidColorBrush();
 			oSolidColorBrush.Color = System.Windows.Media.Color.FromRgb(nR, nG, nB);
@@ -205,7 +205,7 @@ namespace Vo.ProjectLibrary
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void ClearBackgroundColor(params __Usual[] args)
+		public virtual void ClearBackgroundColor(params __Usual[] args)
 		{
 			// White is the unmarked background that SetBackgroundColorRGB marks replace.
 			oRtfControl.MarkBrush = System.Windows.Media.Brushes.White;
@@ -235,7 +235,7 @@ namespace Vo.ProjectLibrary
 			}
 		}
 
-		public override string PlainTextValue
+		public virtual string PlainTextValue
 		{
 			get
 			{

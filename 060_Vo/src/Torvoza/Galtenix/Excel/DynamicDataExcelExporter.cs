@@ -1,5 +1,6 @@
 namespace Torvoza.Galtenix.Excel
 {
+	using Language = Languages.Language;
     #region Using Directives
 
     using System;

@@ -77,7 +77,7 @@ public abstract class ExcelExporter
 		this.aTmpTables = new __Array();
 		this.aItemAttributes = new __Array();
 		this.lItemExportAttributesBuilt = false;
-		this.cHeader = Torvoza.Galtenix.Languages.Language.GetLang("LANG_GENERATED_BY_GALTENIX");
+		this.cHeader = Languages.Language.GetLang("LANG_GENERATED_BY_GALTENIX");
 		// A random suffix so temporary table names from separate exports are kept apart on the
 		// same connection.
 		this.RandomSeed = string.Format("_{0}", new Random().Next());
@@ -441,7 +441,7 @@ public abstract class ExcelExporter
 		// The progress unit is the batch size, and ProgressAdvance runs once before the loop and
 		// once after each batch.
 		ProgressInitialize(0, nRowCount, oDataBatchSize);
-		ProgressAdvance(Torvoza.Galtenix.Languages.Language.GetLang("LANG_WRITING_DATA_TO_EXCEL"));
+		ProgressAdvance(Languages.Language.GetLang("LANG_WRITING_DATA_TO_EXCEL"));
 		for (nOffset = 0; nOffset <= nRowCount - 1; nOffset += oDataBatchSize)
 		{
 			if (nExcelVersion < 12 && nOffset > 65528 - oDataBatchSize)
@@ -502,7 +502,7 @@ public abstract class ExcelExporter
 			}
 			oQuery.Close();
 			this.oExcel.FillData(aData, nDataStartRowNo + nOffset);
-			ProgressAdvance(Torvoza.Galtenix.Languages.Language.GetLang("LANG_WRITING_DATA_TO_EXCEL"));
+			ProgressAdvance(Languages.Language.GetLang("LANG_WRITING_DATA_TO_EXCEL"));
 		}
 		result = true;
 		return result;

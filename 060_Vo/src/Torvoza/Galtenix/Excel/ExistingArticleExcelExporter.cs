@@ -8,6 +8,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Excel
 {
+	using Language = Languages.Language;
     public class ExistingArticleExcelExporter : DynamicDataExcelExporter
     {
         private string[] DEFAULT_INCLUDED_COLUMNS = new string[] { 

@@ -11,6 +11,7 @@ using Vo.Library;
 
 namespace Torvoza.Galtenix.Excel
 {
+	using Language = Languages.Language;
 	/// <summary>
 	/// Exporter class for orders.
 	/// </summary>

@@ -7,6 +7,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Excel
 {
+	using Language = Languages.Language;
     public class RoomFunctionExcelExporter : DynamicDataExcelExporter
     {
         private string[] DEFAULT_INCLUDED_COLUMNS = new string[] { 

@@ -1,5 +1,6 @@
 namespace Torvoza.Galtenix.ProjectLibrary.IFC
 {
+	using Language = Torvoza.Galtenix.Language.Language;
 	using System;
 	using System.Runtime.InteropServices;
 	using Vulcan;
