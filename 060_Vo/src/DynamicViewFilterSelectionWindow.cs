@@ -3,7 +3,6 @@ using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;
 using Torvoza.Galtenix.Classes;
-using Label = Vulcan.VO.Label;
 using DataWindow = Vulcan.VO.DataWindow;
 
 /// <summary>

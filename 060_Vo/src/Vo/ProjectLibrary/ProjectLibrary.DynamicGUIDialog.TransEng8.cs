@@ -1,6 +1,6 @@
 using Vulcan;
 using Vulcan.VO;
-using static Vulcan.VOWin32API.Functions;
+using static VulcanVOWin32APILibrary.Functions;
 using Vo.Library;
 using Languages;
 namespace Vo.ProjectLibrary
