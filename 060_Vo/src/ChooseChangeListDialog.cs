@@ -46,13 +46,13 @@ public partial class ChooseChangeListDialog : DialogWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void Cancel(params __Usual[] uParams)
+    public virtual void Cancel(params __Usual[] uParams)
     {
         EndDialog(0);
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void Delete(params __Usual[] uParams)
+    public virtual void Delete(params __Usual[] uParams)
     {
 
         // The delete button is enabled only when something is selected, but the combo value is
@@ -80,7 +80,7 @@ public partial class ChooseChangeListDialog : DialogWindow
         return;
     }
 
-    public override Changelist SelectedChangeList
+    public virtual Changelist SelectedChangeList
     {
         get
         {
@@ -90,7 +90,7 @@ public partial class ChooseChangeListDialog : DialogWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void _UpdateButtons(params __Usual[] uParams)
+    public virtual void _UpdateButtons(params __Usual[] uParams)
     {
         if (!Empty(oSelectedChangeList))
         {
@@ -132,7 +132,7 @@ public partial class ChooseChangeListDialog : DialogWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void New(params __Usual[] uParams)
+    public virtual void New(params __Usual[] uParams)
     {
         DynamicGUIDialog oNewNameDialog;
         Changelist oNewChangeList;
@@ -168,7 +168,7 @@ public partial class ChooseChangeListDialog : DialogWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void Ok(params __Usual[] uParams)
+    public virtual void Ok(params __Usual[] uParams)
     {
 
         if (Empty(oSelectedChangeList))

@@ -21,7 +21,7 @@ public class DynamicDrawerDBRecordDialog : DialogWindow
 	protected PushButton oCloseButton;
 
 	[ClipperCallingConvention(new string[] { })]
-	public override __Usual CancelButton(params __Usual[] a)
+	public virtual __Usual CancelButton(params __Usual[] a)
 	{
 		EndDialog(0);
 
@@ -29,20 +29,20 @@ public class DynamicDrawerDBRecordDialog : DialogWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override __Usual CloseButton(params __Usual[] a)
+	public virtual __Usual CloseButton(params __Usual[] a)
 	{
 		EndDialog(0);
 
 		return __Usual._NIL;
 	}
 
-	public override DBRecord DBRecord
+	public virtual DBRecord DBRecord
 	{
 		get { return oItem; }
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override __Usual OKButton(params __Usual[] a)
+	public virtual __Usual OKButton(params __Usual[] a)
 	{
 		// A failed save clears the record, so callers see a null DBRecord even though the dialog
 		// ends with 1.

@@ -22,12 +22,12 @@ public class DynamicViewFilterAdminDetailWindow : DialogWindow
 	protected FixedText oFT;
 	private IViewFilterManager oViewFilterManager;
 
-	public override IViewFilterManager ViewFilterManager
+	public virtual IViewFilterManager ViewFilterManager
 	{
 		set { oViewFilterManager = value; }
 	}
 
-	public override void Delete(params __Usual[] args)
+	public virtual void Delete(params __Usual[] args)
 	{
 		string cValue = "";
 		cValue = AsString(oViewsCB.Value);
@@ -52,7 +52,7 @@ public class DynamicViewFilterAdminDetailWindow : DialogWindow
 		}
 	}
 
-	public override bool Load(params __Usual[] args)
+	public virtual bool Load(params __Usual[] args)
 	{
 		SQLQuery SQuery;
 		bool lRetVal = true;
@@ -82,7 +82,7 @@ public class DynamicViewFilterAdminDetailWindow : DialogWindow
 		return lRetVal;
 	}
 
-	public override void Edit(params __Usual[] args)
+	public virtual void Edit(params __Usual[] args)
 	{
 		SQLQuery SQuery;
 		string cFrom = "", cTo = "";
@@ -129,14 +129,14 @@ public class DynamicViewFilterAdminDetailWindow : DialogWindow
 		}
 	}
 
-	public override void HideNewDelete(params __Usual[] args)
+	public virtual void HideNewDelete(params __Usual[] args)
 	{
 		oPBNew.Hide();
 		oPBEdit.Hide();
 		oPBDelete.Hide();
 	}
 
-	public override void HideSelect(params __Usual[] args)
+	public virtual void HideSelect(params __Usual[] args)
 	{
 		oFT.Hide();
 		oViewsCB.Hide();
@@ -160,7 +160,7 @@ public class DynamicViewFilterAdminDetailWindow : DialogWindow
 		return __Usual._NIL;
 	}
 
-	public override void NewViewType(params __Usual[] args)
+	public virtual void NewViewType(params __Usual[] args)
 	{
 		SQLQuery SQuery;
 		string cTo = "";
@@ -204,7 +204,7 @@ public class DynamicViewFilterAdminDetailWindow : DialogWindow
 		return __Usual._NIL;
 	}
 
-	public override void Save(params __Usual[] args)
+	public virtual void Save(params __Usual[] args)
 	{
 		string cTypeFrom = "";
 		cTypeFrom = AsString(oViewsCB.Value);

@@ -27,13 +27,13 @@ public class EnableByWindow : Vulcan.VO.DialogWindow
 	protected TreeViewItem oSelectedItem;
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void Cancel(params __Usual[] _p_args)
+	public virtual void Cancel(params __Usual[] _p_args)
 	{
 		EndDialog(0);
 		return;
 	}
 
-	public override string[] Element
+	public virtual string[] Element
 	{
 		get
 		{
@@ -155,7 +155,7 @@ public class EnableByWindow : Vulcan.VO.DialogWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void OK(params __Usual[] _p_args)
+	public virtual void OK(params __Usual[] _p_args)
 	{
 		oSelectedItem = (TreeViewItem)__Usual.ToObject(oTreeView.GetSelectedItem());
 		TreeViewItem oTVI = oSelectedItem;

@@ -143,7 +143,7 @@ public partial class _Menu : VO.Menu {
 	protected Project oProject;
 	protected int nPermissionGroup;
 
-	public override unsafe void _SetAutoUpDate (string cLable) {
+	public virtual unsafe void _SetAutoUpDate (string cLable) {
 		var pcItemTextLen = RTFuncs.StringAlloc("                     ");
 		int nCountMenuItems = Win32.GetMenuItemCount(Handle());
 		if (nCountMenuItems > 0) {
@@ -213,7 +213,7 @@ public partial class _Menu : VO.Menu {
 		return lRetVal;
 	}
 
-	protected override int _NextMenuId {
+	protected virtual int _NextMenuId {
 		get {
 			// This pre-increments the shared counter, so each call returns a new ID across all
 			// menus.
@@ -221,7 +221,7 @@ public partial class _Menu : VO.Menu {
 		}
 	}
 
-	public override int Add(string cMenuText, __Symbol sMethod, int nPermission, bool lEnableItem, int nGroupPermission) {
+	public virtual int Add(string cMenuText, __Symbol sMethod, int nPermission, bool lEnableItem, int nGroupPermission) {
 		var nItemId = this._NextMenuId ;
 		var hypLabel = new HyperLabel(sMethod, LibFuncs.EscapeAmpersand(cMenuText), cMenuText, cMenuText) ;
 		var oOption = new Action(nItemId, 133, 0, "", nPermission, nGroupPermission, hypLabel) ;
@@ -257,7 +257,7 @@ public partial class _Menu : VO.Menu {
 	}
 
 	// It's used to find the menu item by text
-	public override unsafe void EnableSubMenu(string cDesc, bool lEnable) {
+	public virtual unsafe void EnableSubMenu(string cDesc, bool lEnable) {
 		int nCountMenuItems = Win32.GetMenuItemCount(Handle()) ;
 		if (nCountMenuItems <= 0) {
 			return;
@@ -328,20 +328,20 @@ public partial class _Menu : VO.Menu {
 		}
 	}
 
-	public override int PermissionGroup {
+	public virtual int PermissionGroup {
 		get {
 			return nPermissionGroup;
 		}
 	}
 
-	public override void RegisterItemByAID(int nAID) {
+	public virtual void RegisterItemByAID(int nAID) {
 		var oOption = oProject.Action (nAID - AID_BASE) ;
 		if (!RTFuncs.Empty(oOption)) {
 			this.RegisterItem (nAID, oOption.HyperLabel) ;
 		}
 	}
 
-	public override unsafe void SetDefault(uint nAID) {
+	public virtual unsafe void SetDefault(uint nAID) {
 		// The structure's memory is freed at the end of this method.
 		var winMenuItemInfo = (_winMENUITEMINFO*) RTFuncs.MemAlloc ((uint) sizeof(_winMENUITEMINFO)) ;
 			winMenuItemInfo->cbSize = (uint) sizeof(_winMENUITEMINFO) ;
@@ -355,7 +355,7 @@ public partial class _Menu : VO.Menu {
 		RTFuncs.MemFree ((void*) winMenuItemInfo) ;
 	}
 
-	public override void ClearMenu(params __Usual[] args) {
+	public virtual void ClearMenu(params __Usual[] args) {
 		int nMenuItemsCount = Win32.GetMenuItemCount(Handle()) ;
 		if (nMenuItemsCount <= 0) {
 			return;

@@ -8,7 +8,7 @@ public class RemoveGECButton : PushButton
 {
     protected Torvoza.Galtenix.Classes.GroupElementCache oGEC;
 
-    public override Torvoza.Galtenix.Classes.GroupElementCache GroupElementCache
+    public virtual Torvoza.Galtenix.Classes.GroupElementCache GroupElementCache
     {
         get
         {

@@ -31,7 +31,7 @@ public abstract class WpfContainerDialog : Vulcan.VO.DialogWindow
         VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
         return obj;
     }
-    public override WpfUserControl UserControl
+    public virtual WpfUserControl UserControl
     {
         // Alignment 10 makes the control follow the dialog size; the control is not stored, only
         // shown.

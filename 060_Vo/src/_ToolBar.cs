@@ -72,7 +72,7 @@ public class _ToolBar : Vulcan.VO.ToolBar
         }
         return (__Usual)flag;
     }
-    public override int _NextMenuId
+    public virtual int _NextMenuId
     {
         get
         {
@@ -88,7 +88,7 @@ public class _ToolBar : Vulcan.VO.ToolBar
     /// user's value is at most nPermission. Example: TenderRights 1 passes permission 1 but fails
     /// permission 0.
     /// </summary>
-    public override bool _PermissionAddItem([In] int nPermissionGroup, [In] int nPermission)
+    public virtual bool _PermissionAddItem([In] int nPermissionGroup, [In] int nPermission)
     {
         bool flag = false;
         if (nPermissionGroup == 1)
@@ -129,7 +129,7 @@ public class _ToolBar : Vulcan.VO.ToolBar
         }
         return flag;
     }
-    public override int AddItem([In] string cText, [In] string cToolTipText, [In] __Symbol sMethod, [In] int nPermission, [In] int nPermissionGroup, [In] int nBitmapIndex)
+    public virtual int AddItem([In] string cText, [In] string cToolTipText, [In] __Symbol sMethod, [In] int nPermission, [In] int nPermissionGroup, [In] int nBitmapIndex)
     {
         // The id is consumed even when the item is refused, so ids can have gaps.
         int NextMenuId = _NextMenuId;
@@ -144,7 +144,7 @@ public class _ToolBar : Vulcan.VO.ToolBar
         // appending failed.
         return 0;
     }
-    public override void AppendItemAndRegister([In] int nAID, [In] _Menu oMenu)
+    public virtual void AppendItemAndRegister([In] int nAID, [In] _Menu oMenu)
     {
         // The menu item is registered only when the button really appeared.
         if ((bool)AppendItem(new __Usual[1] { (__Usual)nAID }))

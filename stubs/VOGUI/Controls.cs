@@ -221,6 +221,7 @@ namespace Vulcan.VO
 	public class ComboBox : ListBox
 	{
 		public ComboBox(params __Usual[] args) : base(args) { }
+		public virtual __Usual CurrentText { get; set; } = "";
 	}
 
 	public class TabControl : TextControl

@@ -82,16 +82,16 @@ namespace ProjectLibrary
 			}
 			else
 			{
-				cPassLowerCase = Functions.Lower(cPass);
+				cPassLowerCase = VulcanRTFuncs.Functions.Lower(cPass);
 				// The comparison ignores case, so a password equal to the user name in any casing
 				// is rejected.
-				if (Functions.Lower(oLoggedInUser.UserName) == cPassLowerCase)
+				if (VulcanRTFuncs.Functions.Lower(oLoggedInUser.UserName) == cPassLowerCase)
 				{
 					return false;
 				}
 
 				// A password containing a space is rejected.
-				if (Functions.InStr(" ", cPass) == true)
+				if (VulcanRTFuncs.Functions.InStr(" ", cPass) == true)
 				{
 					return false;
 				}
@@ -127,25 +127,25 @@ namespace ProjectLibrary
 				// it matches and that has not scored yet.
 				for (i = 1; i <= cPass.Length; i++)
 				{
-					if (Functions.IsUpper(Functions.SubStr(cPass, i, 1)) == true &&
+					if (VulcanRTFuncs.Functions.IsUpper(VulcanRTFuncs.Functions.SubStr(cPass, i, 1)) == true &&
 						lUpperCase == false)
 					{
 						nPoints++;
 						lUpperCase = true;
 					}
-					else if (Functions.IsLower(Functions.SubStr(cPass, i, 1)) == true &&
+					else if (VulcanRTFuncs.Functions.IsLower(VulcanRTFuncs.Functions.SubStr(cPass, i, 1)) == true &&
 						lLowerCase == false)
 					{
 						nPoints++;
 						lLowerCase = true;
 					}
-					else if (Functions.IsDigit(Functions.SubStr(cPass, i, 1)) == true &&
+					else if (VulcanRTFuncs.Functions.IsDigit(VulcanRTFuncs.Functions.SubStr(cPass, i, 1)) == true &&
 						lDigit == false)
 					{
 						nPoints++;
 						lDigit = true;
 					}
-					else if (Functions.IsAlNum(Functions.SubStr(cPass, i, 1)) == false &&
+					else if (VulcanRTFuncs.Functions.IsAlNum(VulcanRTFuncs.Functions.SubStr(cPass, i, 1)) == false &&
 						lOtherCharacter == false)
 					{
 						nPoints++;
@@ -180,7 +180,7 @@ namespace ProjectLibrary
 				aResult = oWin.Values;
 				// The old password is checked against the in-memory password from login or from
 				// the last change.
-				if (Functions.AsString(aResult.__GetElement(0)) != Functions.AsString(oLoggedInUser.Password))
+				if (VulcanRTFuncs.Functions.AsString(aResult.__GetElement(0)) != VulcanRTFuncs.Functions.AsString(oLoggedInUser.Password))
 				{
 					new ErrorBox(__Usual._NIL, Language.Language.GetLang("LANG_OLD_PASSWORD_NOT_CORRECT")).Show(1 | 2);
 				}
@@ -234,7 +234,7 @@ namespace ProjectLibrary
 			// Get database language for this project
 			cDebugText = oAppData.cDBLang;
 			// Check if database language is supported
-			if (Functions.Empty(GetLang(cDebugText)))
+			if (VulcanRTFuncs.Functions.Empty(GetLang(cDebugText)))
 			{
 				cInfoText = Library.Functions.StringMerge(Language.Language.GetLang("LANG_UNSUPPORTED_LANGUAGE"), cDebugText);
 				new InfoBox(__Usual._NIL, Language.Language.GetLang("LANG_LANGUAGE"), cInfoText).Show();
@@ -242,14 +242,14 @@ namespace ProjectLibrary
 			else
 			{
 				// Check if database language and windows language are different
-				if (Functions.Empty(cDebugText) == false && cRegionLang != cDebugText)
+				if (VulcanRTFuncs.Functions.Empty(cDebugText) == false && cRegionLang != cDebugText)
 				{
 					// Get current language, if current language is not supported, set it to database language
 					oSysLang = GetLang(cRegionLang);
 					oDBLang = GetLang(cDebugText);
 					// If the region language is unsupported, the database language is used without
 					// asking.
-					if (Functions.Empty(oSysLang))
+					if (VulcanRTFuncs.Functions.Empty(oSysLang))
 					{
 						// Set language to database language
 						SetLanguage(cDebugText, true);
@@ -297,7 +297,7 @@ namespace ProjectLibrary
 			{
 				cLang = reg.GetString("", "Language", "");
 				reg.DeleteSection("");
-				if (Functions.Empty(cLang) == false)
+				if (VulcanRTFuncs.Functions.Empty(cLang) == false)
 				{
 					reg.WriteString("", "Language", cLang);
 				}
@@ -306,7 +306,7 @@ namespace ProjectLibrary
 			{
 				uint ctr;
 				__Array aRegPaths = reg.GetStringArray("Windows", "ListWindowPathsToDelete", new __Array());
-				for (ctr = 1; ctr <= Functions.ALen(aRegPaths); ctr++)
+				for (ctr = 1; ctr <= VulcanRTFuncs.Functions.ALen(aRegPaths); ctr++)
 				{
 					if (reg.KeyExist((string)aRegPaths.__GetElement((int)ctr-1)))
 					{
@@ -341,12 +341,12 @@ namespace ProjectLibrary
 			oGUI = new GUIElementLogical();
 			// A missing or "0" NoConfirmOnExit preference means exit confirmation is on. Line 360
 			// stores the inverse back.
-			oGUI.DefaultVal = oLastLoginAppdata.GetPreferenceValue("NoConfirmOnExit") == "0" || Functions.Empty(oLastLoginAppdata.GetPreferenceValue("NoConfirmOnExit")) ? true : false;
+			oGUI.DefaultVal = oLastLoginAppdata.GetPreferenceValue("NoConfirmOnExit") == "0" || VulcanRTFuncs.Functions.Empty(oLastLoginAppdata.GetPreferenceValue("NoConfirmOnExit")) ? true : false;
 			oDrawer.Add(Language.Language.GetLang("LANG_CONFIRM_ON_EXIT"), oGUI);
 
-			__Array aLangNames = Functions.ArrayCreate(Functions.ALen(aLangs));
+			__Array aLangNames = VulcanRTFuncs.Functions.ArrayCreate(VulcanRTFuncs.Functions.ALen(aLangs));
 			uint ctr;
-			for (ctr = 1; ctr <= Functions.ALen(aLangs); ctr++)
+			for (ctr = 1; ctr <= VulcanRTFuncs.Functions.ALen(aLangs); ctr++)
 			{
 				oLang = (System.Globalization.CultureInfo)(object)Vulcan.__Usual.ToObject(aLangs.__GetElement((int)ctr-1, 0));
 				aLangNames.__SetElement(new __Array(oLang.TextInfo.ToTitleCase(oLang.NativeName), aLangs.__GetElement((int)ctr-1, 1)), (int)ctr-1);
@@ -370,9 +370,9 @@ namespace ProjectLibrary
 				oDrawer.Add("NS3420", oGUI);
 			}
 			__Array aCurrentOpenProjectRegistryPath = new __Array();
-			for (ctr = 1; ctr <= Functions.ALen(oLoggedInUser.OpenProjects); ctr++)
+			for (ctr = 1; ctr <= VulcanRTFuncs.Functions.ALen(oLoggedInUser.OpenProjects); ctr++)
 			{
-				Functions.AAdd(aCurrentOpenProjectRegistryPath, "Projects\\" + this.oLastLoginAppdata.ServerName + @"\" + this.oLastLoginAppdata.DatabaseName + @"\" + this.oLoggedInUser.OpenProjects.__GetElement((int)ctr-1));
+				VulcanRTFuncs.Functions.AAdd(aCurrentOpenProjectRegistryPath, "Projects\\" + this.oLastLoginAppdata.ServerName + @"\" + this.oLastLoginAppdata.DatabaseName + @"\" + this.oLoggedInUser.OpenProjects.__GetElement((int)ctr-1));
 			}
 			oApp = new AppPrefsDialog((object)null, 1, Language.Language.GetLang("LANG_PREFERENCES"), oDrawer, oProject);
 			oApp.CurrentOpenProjectsRegistryPaths = aCurrentOpenProjectRegistryPath;
@@ -383,10 +383,10 @@ namespace ProjectLibrary
 				return;
 			}
 			__Array aResult = oApp.Values;
-			if (Functions.ALen(aResult) > 1)
+			if (VulcanRTFuncs.Functions.ALen(aResult) > 1)
 			{
 				oLastLoginAppdata.SetPreferenceValue("NoConfirmOnExit", (bool)aResult.__GetElement(0) ? "0" : "1");
-				if (!Functions.Empty(aResult.__GetElement(1)))
+				if (!VulcanRTFuncs.Functions.Empty(aResult.__GetElement(1)))
 				{
 					oLastLoginAppdata.SetPreferenceValue("Language", (string)aResult.__GetElement(1));
 					SetLanguage((string)aResult.__GetElement(1), false);
@@ -416,7 +416,7 @@ namespace ProjectLibrary
 			}
 
 			nCtr = 0;
-			for (uint i = 1; i <= Functions.ALen(aLangs); i++)
+			for (uint i = 1; i <= VulcanRTFuncs.Functions.ALen(aLangs); i++)
 			{
 				if ((string)aLangs.__GetElement((int)i-1, 1) == cLangID)
 				{
@@ -441,7 +441,7 @@ namespace ProjectLibrary
 			AppControl oHub = this;
 			System.Globalization.CultureInfo oLang = oHub.GetLang(cLangID);
 
-			if (Functions.Empty(oLang))
+			if (VulcanRTFuncs.Functions.Empty(oLang))
 			{
 				// Index 3 of aLangs is en-US, the fallback for any unknown or empty language code.
 				// Reordering aLangs changes the fallback.
@@ -450,11 +450,11 @@ namespace ProjectLibrary
 			string cASCIINumberSeperator = oLang.NumberFormat.NumberGroupSeparator;
 			// Only the first character of each separator is used, so a multi-character separator
 			// is truncated. The checked cast throws if Asc yields a negative value.
-			int nASCIINumberSeperator = (int)Functions.Asc(cASCIINumberSeperator);
-			Functions.SetThousandSep(checked((uint)nASCIINumberSeperator));
+			int nASCIINumberSeperator = (int)VulcanRTFuncs.Functions.Asc(cASCIINumberSeperator);
+			VulcanRTFuncs.Functions.SetThousandSep(checked((uint)nASCIINumberSeperator));
 			cASCIINumberSeperator = oLang.NumberFormat.NumberDecimalSeparator;
-			nASCIINumberSeperator = (int)Functions.Asc(cASCIINumberSeperator);
-			Functions.SetDecimalSep(checked((uint)nASCIINumberSeperator));
+			nASCIINumberSeperator = (int)VulcanRTFuncs.Functions.Asc(cASCIINumberSeperator);
+			VulcanRTFuncs.Functions.SetDecimalSep(checked((uint)nASCIINumberSeperator));
 			System.Threading.Thread.CurrentThread.CurrentCulture = oLang;
 			System.Threading.Thread.CurrentThread.CurrentUICulture = oLang;
 			if (lSetWpfLang)
@@ -516,7 +516,7 @@ namespace ProjectLibrary
 			oProject = vm.SelectedProject;
 			if (oProject == null)
 			{
-				Functions.__InternalSend(this.oOwner, "Quit");
+				VulcanRTFuncs.Functions.__InternalSend(this.oOwner, "Quit");
 				return;
 			}
 			oAppdata = vm.AppData;
@@ -530,7 +530,7 @@ namespace ProjectLibrary
 			{
 				if (ChangeOneTimePassword() == 0)
 				{
-					Functions.__InternalSend(this.oOwner, "Quit");
+					VulcanRTFuncs.Functions.__InternalSend(this.oOwner, "Quit");
 					return;
 				}
 			}
@@ -541,7 +541,7 @@ namespace ProjectLibrary
 			InitManagers(oProject);
 
 			// Update open projects
-			Functions.AAdd(oUser.OpenProjects, oProject.Number);
+			VulcanRTFuncs.Functions.AAdd(oUser.OpenProjects, oProject.Number);
 
 			oAppdata.InitActions();
 

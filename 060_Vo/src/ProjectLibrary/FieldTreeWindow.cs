@@ -23,7 +23,7 @@ namespace ProjectLibrary
 				return ;
 			// Flags rejected by the filter are skipped along with all their groups and elements.
 			foreach(__Usual uFlag in oCache.Flags) { FlagCache oFC = (FlagCache) __Usual.ToObject(uFlag);
-				if (!Functions.Empty(oDynamicCacheFilter)) 
+				if (!VulcanRTFuncs.Functions.Empty(oDynamicCacheFilter)) 
 				{
 					if (!oDynamicCacheFilter.Include(oFC)) 
 						continue; 
@@ -48,7 +48,7 @@ namespace ProjectLibrary
 		{
 			Vulcan.VO.TreeViewItem oTI = new TreeViewItem();
 			oTI.Bold = true;// Make bold font to flags
-			oTI.NameSym = Functions.String2Symbol(oFC.FlagNo);
+			oTI.NameSym = VulcanRTFuncs.Functions.String2Symbol(oFC.FlagNo);
 			oTI.Value = oFC.FlagNo;
 			oTI.TextValue = oFC.Name;
 			oTI.ImageIndex = 1;
@@ -59,7 +59,7 @@ namespace ProjectLibrary
 				foreach(__Usual uElement in oGC.Elements) { GroupElementCache oGEC = (GroupElementCache) __Usual.ToObject(uElement);
 					// The filter is applied again per element, so a flag that passes can still
 					// lose some of its elements.
-					if (!Functions.Empty(oDynamicCacheFilter)) 
+					if (!VulcanRTFuncs.Functions.Empty(oDynamicCacheFilter)) 
 					{
 						if (!oDynamicCacheFilter.Include(oGEC)) 
 							continue; 
@@ -78,7 +78,7 @@ namespace ProjectLibrary
 		public override void _BuildGroupElement(GroupElementCache oGEC)
 		{
 			string cSpace = "";
-			if (Functions.Empty(oGEC)) 
+			if (VulcanRTFuncs.Functions.Empty(oGEC)) 
 				return ;
 			GroupCache oGC = oGEC.Group;
 			FlagCache oFC = oGC.Flag;
@@ -86,10 +86,10 @@ namespace ProjectLibrary
 				if (!this.IncludeThisField(oFiC)) 
 					continue; // This field should not be shown
 				Vulcan.VO.TreeViewItem oTI = new TreeViewItem();
-				__Symbol symParent = Functions.String2Symbol(oFC.FlagNo);
+				__Symbol symParent = VulcanRTFuncs.Functions.String2Symbol(oFC.FlagNo);
 				// The key joins flag, group, element and field numbers so that the same field
 				// shown under two elements still gets its own symbol.
-				oTI.NameSym = Functions.String2Symbol(oFC.FlagNo + oGC.GroupNo + oGEC.GroupElementNo + oFiC.FieldNo); // Unique on whole window to be able to select only one item
+				oTI.NameSym = VulcanRTFuncs.Functions.String2Symbol(oFC.FlagNo + oGC.GroupNo + oGEC.GroupElementNo + oFiC.FieldNo); // Unique on whole window to be able to select only one item
 				oTI.Bold = false;
 				oTI.Value = oFiC;
 				oTI.TextValue = oFiC.FieldGroupName;
@@ -103,12 +103,12 @@ namespace ProjectLibrary
 				if (lBuildByType) 
 				{
 					cSpace = oFiC.LabelAndType;
-					__Symbol symSubParent = Functions.String2Symbol(cSpace);
+					__Symbol symSubParent = VulcanRTFuncs.Functions.String2Symbol(cSpace);
 					Vulcan.VO.TreeViewItem oTIP = ((Vulcan.VO.TreeViewItem) __Usual.ToObject(oTreeView.GetItemAttributes(symSubParent)));
-					if (!Functions.Empty(oTIP)) 
+					if (!VulcanRTFuncs.Functions.Empty(oTIP)) 
 					{
 						// Parent treeview exists, add treeviewitem to this
-						Functions.AAdd((__Array) oTIP.Value, oTI);
+						VulcanRTFuncs.Functions.AAdd((__Array) oTIP.Value, oTI);
 					}
 					else
 					{
@@ -136,7 +136,7 @@ namespace ProjectLibrary
 		{
 			// With no cache the user is told that no data exists, which may be a rights issue, and
 			// building stops before the tree is touched.
-			if (Functions.Empty(oCache)) 
+			if (VulcanRTFuncs.Functions.Empty(oCache)) 
 			{
 				Library.Functions.ErrorMsgBox("Ingen spesifikasjon", "Det er ingen data for denne spesifikasjonsbegrenningen.\r\nDette kan være fordi du ikke har rettigheter til denne delen", this);
 				return false;
@@ -195,7 +195,7 @@ namespace ProjectLibrary
 		{
 			// A double-click asks the owner to take the current choice; the owner must answer to
 			// ChooseField1.
-			Functions.__InternalSend(this.Owner, "ChooseField1", new __Usual[0]);
+			VulcanRTFuncs.Functions.__InternalSend(this.Owner, "ChooseField1", new __Usual[0]);
 			return __Usual._NIL;
 		}
 		[ClipperCallingConvention(new string[] { "oE" })]
@@ -206,7 +206,7 @@ namespace ProjectLibrary
 			// The owner is told only when NotifySelectionChanged has been set, after the base
 			// class has handled the change.
 			if (lNotifySelectionChanged) 
-				Functions.Send(Owner, new __Symbol("TREEVIEWSELECTIONCHANGED"), oE);
+				VulcanRTFuncs.Functions.Send(Owner, new __Symbol("TREEVIEWSELECTIONCHANGED"), oE);
 			return __Usual._NIL;
 		}
 	}
@@ -215,7 +215,7 @@ namespace ProjectLibrary
 		
 		public override void _BuildGroupElement(GroupElementCache oGEC)
 		{
-			if (Functions.Empty(oGEC)) 
+			if (VulcanRTFuncs.Functions.Empty(oGEC)) 
 				return ;
 			GroupCache oGC = oGEC.Group;
 			FlagCache oFC = oGC.Flag;
@@ -232,15 +232,15 @@ namespace ProjectLibrary
 			if (!lShow) 
 				return ;
 			Vulcan.VO.TreeViewItem oTI = new TreeViewItem();
-			__Symbol symParent = Functions.String2Symbol(oFC.FlagNo);
+			__Symbol symParent = VulcanRTFuncs.Functions.String2Symbol(oFC.FlagNo);
 			// One item per element, keyed without a field number; only elements with at least one
 			// shown field reach here.
-			oTI.NameSym = Functions.String2Symbol(oFC.FlagNo + oGC.GroupNo + oGEC.GroupElementNo); // Unique on whole window to be able to select only one item
+			oTI.NameSym = VulcanRTFuncs.Functions.String2Symbol(oFC.FlagNo + oGC.GroupNo + oGEC.GroupElementNo); // Unique on whole window to be able to select only one item
 			oTI.Bold = false;
 			oTI.Value = oGEC;
 			// The separator is added only when both labels are non-empty, e.g. "A" and "B" give "A
 			// - B", while "A" and "" give "A".
-			oTI.TextValue = oGC.Label + (Functions.Empty(oGC.Label) || Functions.Empty(oGEC.Label) ? "" : " - ") + oGEC.Label;
+			oTI.TextValue = oGC.Label + (VulcanRTFuncs.Functions.Empty(oGC.Label) || VulcanRTFuncs.Functions.Empty(oGEC.Label) ? "" : " - ") + oGEC.Label;
 			oTI.ImageIndex = 1;
 			oTI.SelectedImageIndex = 1;
 			oTI.StateImageIndex = 3;
@@ -288,13 +288,13 @@ namespace ProjectLibrary
 			FlagCache oFC;
 			// A single requested flag replaces the placement logic and is added straight under the
 			// root, with no technical-data header.
-			if (!Functions.Empty(cOnlyFlagNo)) 
+			if (!VulcanRTFuncs.Functions.Empty(cOnlyFlagNo)) 
 			{
 				oFC = oCache.GetFlag(cOnlyFlagNo);
-				if (Functions.Empty(oFC)) 
+				if (VulcanRTFuncs.Functions.Empty(oFC)) 
 					Library.Functions.DebugOutput("ERROR: unable to get flag cache for flag: ", cOnlyFlagNo);
 				else
-					Functions.AAdd(paFlagsNotNeedRoot, oFC);
+					VulcanRTFuncs.Functions.AAdd(paFlagsNotNeedRoot, oFC);
 			}
 			else
 			{
@@ -308,12 +308,12 @@ namespace ProjectLibrary
 				{
 					foreach(__Usual uFlag in oCache.Flags) { oFC = (FlagCache) __Usual.ToObject(uFlag);
 						if (oFC.Placement == cPlacementType || oFC.Placement == "comp_and_sys" || (cPlacementType == "comp_or_sys" && (oFC.Placement == "component" || oFC.Placement == "system"))) 
-							Functions.AAdd(paFlagsNotNeedRoot, oFC);
+							VulcanRTFuncs.Functions.AAdd(paFlagsNotNeedRoot, oFC);
 					}
 				}
 				// The SPECFLAGS header is only needed when other flags sit beside the spec flags
 				// at root level.
-				if (Functions.ALen(paFlagsNotNeedRoot) != 0) 
+				if (VulcanRTFuncs.Functions.ALen(paFlagsNotNeedRoot) != 0) 
 				{
 					symParentItem = "SPECFLAGS";
 					oTI = new Vulcan.VO.TreeViewItem();

@@ -14,7 +14,7 @@ namespace ProjectLibrary
 	/// <summary>
 	/// Null when the combo box is missing or has no selection.
 	/// </summary>
-	public override IfdConcept CurrentRootConcept
+	public virtual IfdConcept CurrentRootConcept
 	{
 		get
 		{

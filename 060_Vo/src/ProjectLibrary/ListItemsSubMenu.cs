@@ -51,13 +51,13 @@ namespace ProjectLibrary
 		{
 			// Old items go first so that a rebuild replaces the list rather than adding to it;
 			// with an empty aItemIDs nothing is deleted.
-			for (int i = 1, upperBound = (int)(Functions.ALen(aItemIDs)); i <= upperBound; i++)
+			for (int i = 1, upperBound = (int)(VulcanRTFuncs.Functions.ALen(aItemIDs)); i <= upperBound; i++)
 				DeleteItem(aItemIDs.__GetElement(i - 1));
 			aItemIDs = new __Array(new __Usual[]
 			{
 				
 			});
-			for (int i = 1, upperBound1 = (int)(Functions.ALen(a)); i <= upperBound1; i++)
+			for (int i = 1, upperBound1 = (int)(VulcanRTFuncs.Functions.ALen(a)); i <= upperBound1; i++)
 			{
 				int nMenuId;
 				Action oAction;
@@ -78,7 +78,7 @@ namespace ProjectLibrary
 					nPermissionGroup,
 					__Usual.op_Implicit(oHL)});
 				AppendItem(__Usual.op_Implicit(oAction));
-				Functions.AAdd(aItemIDs, nMenuId);
+				VulcanRTFuncs.Functions.AAdd(aItemIDs, nMenuId);
 			}
 		}
 	}

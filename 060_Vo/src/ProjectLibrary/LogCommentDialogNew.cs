@@ -32,7 +32,7 @@ namespace ProjectLibrary
 
 		protected bool lHasChanged = false;
 
-		public override void EnableChangeList(bool lEnable)
+		public virtual void EnableChangeList(bool lEnable)
 		{
 			if (lEnable)
 			{
@@ -46,7 +46,7 @@ namespace ProjectLibrary
 			}
 		}
 
-		public override Changelist Changelist
+		public virtual Changelist Changelist
 		{
 			get
 			{
@@ -60,7 +60,7 @@ namespace ProjectLibrary
 			}
 		}
 
-		public override string Comment
+		public virtual string Comment
 		{
 			get
 			{
@@ -84,7 +84,7 @@ namespace ProjectLibrary
 			__Usual oControlEvent = default(__Usual);
 			if (! (a == null) && a.Length >= 1)
 				oControlEvent = a[0];
-			if (Functions.IVarGet(__Usual.ToObject(oControlEvent), "Control") == __Usual.op_Implicit(oCommentMLE))
+			if (VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oControlEvent), "Control") == __Usual.op_Implicit(oCommentMLE))
 			{
 				oSavePB.Enable();
 				lHasChanged = true;
@@ -94,7 +94,7 @@ namespace ProjectLibrary
 			return result;
 		}
 
-		public override __Array LogRecords
+		public virtual __Array LogRecords
 		{
 			set
 			{
@@ -106,19 +106,19 @@ namespace ProjectLibrary
 				{
 					
 				});
-				for (uint i = 1, upper = Functions.ALen(value); i <= upper; i++)
+				for (uint i = 1, upper = VulcanRTFuncs.Functions.ALen(value); i <= upper; i++)
 				{
 					oRecord = (LogRecordNew) (__Usual.ToObject(value.__GetElement((int)i - 1)));
 					// Records that are not editable are dropped silently, so the count below
 					// covers only editable ones.
 					if (oRecord.Editable)
-						Functions.AAdd(aTempLogRecords, __Usual.op_Implicit(oRecord));
+						VulcanRTFuncs.Functions.AAdd(aTempLogRecords, __Usual.op_Implicit(oRecord));
 				}
 
 				aLogRecords = aTempLogRecords;
 				// Only a single record prefills its values; with several, the fields start as they
 				// are and Save overwrites all of them.
-				if (Functions.ALen(aLogRecords) == 1u)
+				if (VulcanRTFuncs.Functions.ALen(aLogRecords) == 1u)
 				{
 					oSavePB.Caption = Language.GetLang("LANG_SAVE");
 					oChangeListCB.Enable();
@@ -127,7 +127,7 @@ namespace ProjectLibrary
 					oCommentMLE.CurrentText = __Usual.op_Implicit(oRecord.Comment);
 					oChangeListCB.TextValue = __Usual.op_Implicit(oRecord.ChangelistName);
 				}
-				else if (Functions.ALen(aLogRecords) > 1u)
+				else if (VulcanRTFuncs.Functions.ALen(aLogRecords) > 1u)
 				{
 					oChangeListCB.Enable();
 					oCommentMLE.Enable();
@@ -155,7 +155,7 @@ namespace ProjectLibrary
 			// The base handler runs first, then a selection in the change list combo counts as a
 			// change.
 			base.ListBoxSelect(oControlEvent);
-			if (__Usual.op_Implicit(oChangeListCB) == Functions.IVarGet(__Usual.ToObject(oControlEvent), "Control"))
+			if (__Usual.op_Implicit(oChangeListCB) == VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oControlEvent), "Control"))
 			{
 				oSavePB.Enable();
 				lHasChanged = true;
@@ -181,7 +181,7 @@ namespace ProjectLibrary
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override bool QuerySave(params __Usual[] a)
+		public virtual bool QuerySave(params __Usual[] a)
 		{
 			if (lHasChanged)
 				Save();
@@ -190,18 +190,18 @@ namespace ProjectLibrary
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override __Usual Save(params __Usual[] a)
+		public virtual __Usual Save(params __Usual[] a)
 		{
 			__Usual result;
 			string sComment = "";
 			sComment = (string) oCommentMLE.CurrentText;
-			for (uint i = 1u, upperBound = Functions.ALen(aLogRecords); i <= upperBound; i++)
+			for (uint i = 1u, upperBound = VulcanRTFuncs.Functions.ALen(aLogRecords); i <= upperBound; i++)
 			{
 				LogRecordNew oRecord = (LogRecordNew) (__Usual.ToObject(aLogRecords.__GetElement((int)i - 1)));
 				oRecord.Comment = sComment;
 				// Anything in the combo that is not a Changelist, such as empty text, clears the
 				// record's change list.
-				if (Functions.IsInstanceOfUsual(oChangeListCB.Value, "CHANGELIST"))
+				if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oChangeListCB.Value, "CHANGELIST"))
 					oRecord.ChangeList = (Changelist) (__Usual.ToObject(oChangeListCB.Value));
 				else
 					oRecord.ChangeList = null;

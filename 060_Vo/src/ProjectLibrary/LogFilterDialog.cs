@@ -20,20 +20,20 @@ public class LogFilterDialog : DialogWindow
 	protected LogFilterGroupWithSearch			oSearchGroup;
 
 	[ClipperCallingConvention(new string [] {})]
-	public override void AdvancedSearch(params __Usual[] args) { 
+	public virtual void AdvancedSearch(params __Usual[] args) { 
 		oSearchGroup.AdvancedSearch(this);
 		return ; 
 	}
 
 	[ClipperCallingConvention(new string [] {})]
-	public override void ClearAdvancedSearch(params __Usual[] args) { 
+	public virtual void ClearAdvancedSearch(params __Usual[] args) { 
 		uint aLoc;
 		oSearchGroup.ClearAdvancedSearch();
 		if (oSearchGroup.HasOnlyClearButton) {
 			// aLoc is the search group's 1-based position, so the groups after it start at aLoc +
 			// 1. If the group is not in aFilterGroups, aLoc is 0 and MoveGroup starts from group
 			// 1.
-			aLoc = Functions.AScanExact(aFilterGroups,oSearchGroup);
+			aLoc = VulcanRTFuncs.Functions.AScanExact(aFilterGroups,oSearchGroup);
 			((LogFilterGroup)oSearchGroup).Hide();
 			// The height is passed unchanged as the Y shift. Its sign decides whether the
 			// following groups move up or down.
@@ -50,7 +50,7 @@ public class LogFilterDialog : DialogWindow
 		base.DateTimeSelectionChanged(oDE);
 
 		// The summary is refreshed only for events that carry a control.
-		if (!Functions.Empty(oDE) && !Functions.Empty(Functions.IVarGet(__Usual.ToObject(oDE), "Control"))) { 
+		if (!VulcanRTFuncs.Functions.Empty(oDE) && !VulcanRTFuncs.Functions.Empty(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oDE), "Control"))) { 
 			UpdateRestrictionDesc();
 		}
 		return __Usual._NIL; 
@@ -60,13 +60,13 @@ public class LogFilterDialog : DialogWindow
 	public override __Usual EditChange(params __Usual[] args) { 
 		__Usual oCE		= args == null || args.Length  < 1 ? __Usual._NIL  : args[0];
 		base.EditChange(oCE);
-		if (this != __Usual._NIL && Functions.IVarGet(__Usual.ToObject(oCE), "Control") != null) {
+		if (this != __Usual._NIL && VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oCE), "Control") != null) {
 			UpdateRestrictionDesc();
 		}
 		return __Usual._NIL; 
 	}
 
-	public override void DrawGroups(string cSelectedLogType) { 
+	public virtual void DrawGroups(string cSelectedLogType) { 
 		
 		this.Size		= new Dimension(nFilterDialogWidth, 500); 
 		DrawerProperties	cDrawerProps	= new DrawerProperties();
@@ -77,33 +77,33 @@ public class LogFilterDialog : DialogWindow
 		int					l		= 5;
 		// Layout runs downward from the canvas top with decreasing Y, so each next element's Y is
 		// the previous bottom.
-		int                 _lastY							= (int)(Functions.IVarGet(__Usual.ToObject(CanvasArea), "Top") - 5); 
+		int                 _lastY							= (int)(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(CanvasArea), "Top") - 5); 
 		uint				n;
 		uint				_cnt;
 		LogFilterGroup		_fg;
 		DynamicGUIDrawer dyDrawer							= new DynamicGUIDrawer(cDrawerProps); 
 
-		bool lFilterGroupsAreEmpty = Functions.ALen(aFilterGroups) == 0;
+		bool lFilterGroupsAreEmpty = VulcanRTFuncs.Functions.ALen(aFilterGroups) == 0;
 
 		__Array aLogTypes = new __Array(new __Usual[]{
 			new __Array(new __Usual[]{Torvoza.Galtenix.Language.Language.GetLang("LANG_CHOOSE"),"ENUM_LOG_VIEW_TYPE_NONE"})});
 
 		// A log type is offered only when the user's rights value for that area is below 4.
 		if (oProject.User.RoomRights < 4) {
-			Functions.AAdd(aLogTypes, new __Array(new __Usual[]{Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM"),"ENUM_LOG_VIEW_TYPE_ROOM"}));
-			Functions.AAdd(aLogTypes, new __Array(new __Usual[]{Torvoza.Galtenix.Language.Language.GetLang("LANG_STANDARD_ROOM"),"ENUM_LOG_VIEW_TYPE_STANDARD_ROOM"}));
-			Functions.AAdd(aLogTypes, new __Array(new __Usual[]{Torvoza.Galtenix.Language.Language.GetLang("LANG_ZONES"),"ENUM_LOG_VIEW_TYPE_ZONE"}));
-			Functions.AAdd(aLogTypes, new __Array(new __Usual[]{Torvoza.Galtenix.Language.Language.GetLang("LANG_FUNCTION_PROGRAM"),"ENUM_LOG_VIEW_TYPE_FUNCTION_PROGRAM"}));
+			VulcanRTFuncs.Functions.AAdd(aLogTypes, new __Array(new __Usual[]{Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM"),"ENUM_LOG_VIEW_TYPE_ROOM"}));
+			VulcanRTFuncs.Functions.AAdd(aLogTypes, new __Array(new __Usual[]{Torvoza.Galtenix.Language.Language.GetLang("LANG_STANDARD_ROOM"),"ENUM_LOG_VIEW_TYPE_STANDARD_ROOM"}));
+			VulcanRTFuncs.Functions.AAdd(aLogTypes, new __Array(new __Usual[]{Torvoza.Galtenix.Language.Language.GetLang("LANG_ZONES"),"ENUM_LOG_VIEW_TYPE_ZONE"}));
+			VulcanRTFuncs.Functions.AAdd(aLogTypes, new __Array(new __Usual[]{Torvoza.Galtenix.Language.Language.GetLang("LANG_FUNCTION_PROGRAM"),"ENUM_LOG_VIEW_TYPE_FUNCTION_PROGRAM"}));
 		}
 		if (oProject.User.EquipmentRights < 4) {
-			Functions.AAdd(aLogTypes, new __Array(new __Usual[]{Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLE"),"ENUM_LOG_VIEW_TYPE_ARTICLE"}));
-			Functions.AAdd(aLogTypes, new __Array(new __Usual[]{Torvoza.Galtenix.Language.Language.GetLang("LANG_EXISTING_EQUIPMENT"),"ENUM_LOG_VIEW_TYPE_EXISTING_EQUIPMENT"}));
+			VulcanRTFuncs.Functions.AAdd(aLogTypes, new __Array(new __Usual[]{Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLE"),"ENUM_LOG_VIEW_TYPE_ARTICLE"}));
+			VulcanRTFuncs.Functions.AAdd(aLogTypes, new __Array(new __Usual[]{Torvoza.Galtenix.Language.Language.GetLang("LANG_EXISTING_EQUIPMENT"),"ENUM_LOG_VIEW_TYPE_EXISTING_EQUIPMENT"}));
 		}
 		if (oProject.User.TenderRights < 4) {
-			Functions.AAdd(aLogTypes, new __Array(new __Usual[]{Torvoza.Galtenix.Language.Language.GetLang("LANG_PURCHASE"),"ENUM_LOG_VIEW_TYPE_PURCHASE"}));
+			VulcanRTFuncs.Functions.AAdd(aLogTypes, new __Array(new __Usual[]{Torvoza.Galtenix.Language.Language.GetLang("LANG_PURCHASE"),"ENUM_LOG_VIEW_TYPE_PURCHASE"}));
 		}
 		if (oProject.User.TdbRights < 4) {
-			Functions.AAdd(aLogTypes, new __Array(new __Usual[]{Torvoza.Galtenix.Language.Language.GetLang("LANG_MIDAFEN_SHORT"),"ENUM_LOG_VIEW_TYPE_MIDAFEN"}));
+			VulcanRTFuncs.Functions.AAdd(aLogTypes, new __Array(new __Usual[]{Torvoza.Galtenix.Language.Language.GetLang("LANG_MIDAFEN_SHORT"),"ENUM_LOG_VIEW_TYPE_MIDAFEN"}));
 		}
 
 		// The hint is shown only while no filter groups exist. In that case the search button and
@@ -121,7 +121,7 @@ public class LogFilterDialog : DialogWindow
 		oSelectLogsCB								= (ComboBox)cbSelLogs.Control;
 
 		_lastY = (int)(_lastY - (bbox.Height + 5));
-		n = (uint)Functions.ALen(aFilterGroups);
+		n = (uint)VulcanRTFuncs.Functions.ALen(aFilterGroups);
 		for (_cnt = 1; _cnt <= n; ++_cnt) {
 			_fg										= (LogFilterGroup)__Usual.ToObject(aFilterGroups[_cnt-1]);
 			_fg.DrawerProperties					= cDrawerProps;
@@ -143,7 +143,7 @@ public class LogFilterDialog : DialogWindow
 	}
 
 	[ClipperCallingConvention(new string [] {})]
-	public override __Array GetLogRecords(params __Usual[] args) {
+	public virtual __Array GetLogRecords(params __Usual[] args) {
 		__Array result;
 
 		int nLimitSmall		= 750;
@@ -151,7 +151,7 @@ public class LogFilterDialog : DialogWindow
 
 		SearchViewWindowResult cRestriction = GetRestriction();
 		__Array aLogs			= GetLogsToSearch();
-		uint nLogs = Functions.ALen(aLogs);
+		uint nLogs = VulcanRTFuncs.Functions.ALen(aLogs);
 
 		// With no logs selected there is no query to build, and an empty result is returned.
 		if (nLogs == 0) {
@@ -181,7 +181,7 @@ public class LogFilterDialog : DialogWindow
 			for (n1 = 1; n1 <= nLogs; ++n1) {
 				cManager = (LogRecordManager)__Usual.ToObject(aLogs[n1-1]);
 				aQuery = cManager.GetLogQuery(cRestriction);
-				count2 = Functions.ALen(aQuery);
+				count2 = VulcanRTFuncs.Functions.ALen(aQuery);
 				for (n2 = 1; n2 <= count2; ++n2) {
 					if (lFirst) {
 						lFirst = false;
@@ -201,9 +201,9 @@ public class LogFilterDialog : DialogWindow
 					// This checks the whole cSQL built so far, not only the current part. Once any
 					// part uses purchase_occurrence, the first matching "article-occurence-*"
 					// parameters get these values on every later pass as well.
-					if (Functions.At("purchase_occurrence(?,?,?)",cSQL)!=0) {
-						aWhereparams[Functions.AScan(aWhereparams,"article-occurence-type") - 1] = "all-only-room"; 
-						aWhereparams[Functions.AScan(aWhereparams,"article-occurence-restriction") - 1] = 1; 
+					if (VulcanRTFuncs.Functions.At("purchase_occurrence(?,?,?)",cSQL)!=0) {
+						aWhereparams[VulcanRTFuncs.Functions.AScan(aWhereparams,"article-occurence-type") - 1] = "all-only-room"; 
+						aWhereparams[VulcanRTFuncs.Functions.AScan(aWhereparams,"article-occurence-restriction") - 1] = 1; 
 					}
 				}
 			}
@@ -280,8 +280,8 @@ public class LogFilterDialog : DialogWindow
 						// skipped once and only the narrowed record query runs. If no date group
 						// exists, execution falls through and fetches all rows.
 						if (nReply == 6) {
-							for (n2 = 1; n2 <= Functions.ALen(aFilterGroups); ++n2) {
-								if (Functions.IsInstanceOfUsual(aFilterGroups[n2-1], "LOGFILTERGROUPDATE")) {
+							for (n2 = 1; n2 <= VulcanRTFuncs.Functions.ALen(aFilterGroups); ++n2) {
+								if (VulcanRTFuncs.Functions.IsInstanceOfUsual(aFilterGroups[n2-1], "LOGFILTERGROUPDATE")) {
 									LogFilterGroupDate cgrp = (LogFilterGroupDate)__Usual.ToObject(aFilterGroups[n2-1]);
 									if (cgrp.ForceDataTypeFromToDate()) {
 										this.RedrawGroup(n2, null);
@@ -330,7 +330,7 @@ public class LogFilterDialog : DialogWindow
 
 		base.ListBoxSelect(oControlEvent);
 		ControlEvent ce =(ControlEvent)__Usual.ToObject(oControlEvent);
-		if (Functions.Empty(ce) || Functions.Empty(ce.Control)) {
+		if (VulcanRTFuncs.Functions.Empty(ce) || VulcanRTFuncs.Functions.Empty(ce.Control)) {
 			return __Usual._NIL;
 		}
 		else {
@@ -341,12 +341,12 @@ public class LogFilterDialog : DialogWindow
 				return __Usual._NIL;
 			}
 		}
-		n = Functions.ALen(aFilterGroups);
+		n = VulcanRTFuncs.Functions.ALen(aFilterGroups);
 		// Only the first group owning the control is redrawn, because lFound stops the outer loop.
 		for (_cnt = 1; _cnt <= n && !lFound; ++_cnt) {
 			u = (LogFilterGroup)__Usual.ToObject(aFilterGroups[_cnt-1]);
 			__Array cs = u.CBControlsToGetEventsFrom;
-			_count2=Functions.ALen(cs);
+			_count2=VulcanRTFuncs.Functions.ALen(cs);
 			for (_cnt2=1; _cnt2 <= _count2; ++_cnt2) {
 				if (ce.Control == cs[_cnt2-1]) {
 					lFound = true;
@@ -361,11 +361,11 @@ public class LogFilterDialog : DialogWindow
 	}
 
 	[ClipperCallingConvention(new string [] {})]
-	public override __Array GetLogsToSearch(params __Usual[] args) {
+	public virtual __Array GetLogsToSearch(params __Usual[] args) {
 		uint n,_cnt;
 		__Array		result	= new __Array();
 		LogFilterGroup u;
-		n = Functions.ALen(aFilterGroups);
+		n = VulcanRTFuncs.Functions.ALen(aFilterGroups);
 		for (_cnt = 1; _cnt <= n; ++_cnt) {
 			u = (LogFilterGroup)__Usual.ToObject(aFilterGroups[_cnt-1]);
 			Library.Functions.AAppend(result, u.GetLogs());
@@ -374,12 +374,12 @@ public class LogFilterDialog : DialogWindow
 	}
 
 	[ClipperCallingConvention(new string [] {})]
-	public override SearchViewWindowResult GetRestriction(params __Usual[] args) {
+	public virtual SearchViewWindowResult GetRestriction(params __Usual[] args) {
 		uint n,_cnt;
 		SearchViewWindowResult result = new SearchViewWindowResult(0, oProject);
 
 		LogFilterGroup u;
-		n = Functions.ALen(aFilterGroups);
+		n = VulcanRTFuncs.Functions.ALen(aFilterGroups);
 		for (_cnt = 1; _cnt <= n; ++_cnt) {
 			u = (LogFilterGroup)__Usual.ToObject(aFilterGroups[_cnt-1]);
 			u.GetRestriction(result);
@@ -388,19 +388,19 @@ public class LogFilterDialog : DialogWindow
 		return result; 
 	}
 
-	public override void MoveGroup(uint nFilterGroupIndex,int nDiffY) {
+	public virtual void MoveGroup(uint nFilterGroupIndex,int nDiffY) {
 		uint n;
 		uint j;
 		// The index is 1-based. An index past the last group only logs a message, so moving after
 		// the last group does nothing.
-		if (nFilterGroupIndex < 1 || nFilterGroupIndex > Functions.ALen(aFilterGroups)) {
+		if (nFilterGroupIndex < 1 || nFilterGroupIndex > VulcanRTFuncs.Functions.ALen(aFilterGroups)) {
 			Library.Functions.DebugOutput(new __Usual[]{"ERROR. group index out of bounce"});
 		}
 		else {
 			// Window updates are locked while several controls move, so the dialog does not
 			// repaint between steps. The lock is released at the end.
 			VulcanVOWin32APILibrary.Functions.LockWindowUpdate(this.Handle());
-			n = Functions.ALen(aFilterGroups);
+			n = VulcanRTFuncs.Functions.ALen(aFilterGroups);
 			for (j = nFilterGroupIndex; j <= n; ++j) {
 				LogFilterGroup u = (LogFilterGroup)__Usual.ToObject(aFilterGroups[j-1]);
 				u.MoveY(nDiffY);
@@ -408,15 +408,15 @@ public class LogFilterDialog : DialogWindow
 			// Alignment is cleared while the summary's origin is changed and restored afterwards
 			// to the value set in DrawGroups.
 			oFilterDesc.OwnerAlignment=0u;
-			oSearchButton.Origin=new Point(Functions.IVarGet(__Usual.ToObject(oSearchButton.Origin),"X"),Functions.IVarGet(__Usual.ToObject(oSearchButton.Origin),"Y")+nDiffY);
-			oFilterDesc.Origin=new Point(Functions.IVarGet(__Usual.ToObject(oFilterDesc.Origin),"X"),Functions.IVarGet(__Usual.ToObject(oFilterDesc.Origin),"Y")+nDiffY);
+			oSearchButton.Origin=new Point(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oSearchButton.Origin),"X"),VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oSearchButton.Origin),"Y")+nDiffY);
+			oFilterDesc.Origin=new Point(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oFilterDesc.Origin),"X"),VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oFilterDesc.Origin),"Y")+nDiffY);
 			oFilterDesc.OwnerAlignment=1152u;
 			VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
 		}
 	}
 
-	public override void RedrawGroup(uint nFilterGroupIndex, ComboBox oCB) {
-		uint n = Functions.ALen(aFilterGroups);
+	public virtual void RedrawGroup(uint nFilterGroupIndex, ComboBox oCB) {
+		uint n = VulcanRTFuncs.Functions.ALen(aFilterGroups);
 		if (nFilterGroupIndex < 1 || nFilterGroupIndex > n) {
 			Library.Functions.DebugOutput(new __Usual[]{"ERROR. group index out of bounce"});
 		}
@@ -436,20 +436,20 @@ public class LogFilterDialog : DialogWindow
 		}
 	}
 
-	public override __Array SetFilterGroups {
+	public virtual __Array SetFilterGroups {
 		set { 
 			aFilterGroups = value; 
 		} 
 	}
 
-	public override LogFilterGroupWithSearch SetSearchGroup {
+	public virtual LogFilterGroupWithSearch SetSearchGroup {
 		set {
 			oSearchGroup=value;
 		}
 	}
 
 	[ClipperCallingConvention(new string [] {})]
-	public override void UpdateRestrictionDesc(params __Usual[] args) { 
+	public virtual void UpdateRestrictionDesc(params __Usual[] args) { 
 		__Array cLogs			= GetLogsToSearch(); 
 		string cWhereCondDesc;
 		SearchViewWindowResult	cRestriction		= GetRestriction(); 
@@ -459,7 +459,7 @@ public class LogFilterDialog : DialogWindow
 		cLogString				= Torvoza.Galtenix.Language.Language.GetLang("LANG_SEARCHING_LOGS_FOR") + ": " +"\r\n";
 		uint n		,_cnt;
 
-		n = Functions.ALen(cLogs);
+		n = VulcanRTFuncs.Functions.ALen(cLogs);
 		for (_cnt = 1; _cnt <= n; ++_cnt) {
 			g						= (LogRecordManager)__Usual.ToObject(cLogs[_cnt-1]);
 			// Log names are joined with commas, in the same order as GetLogsToSearch returns them.
@@ -467,7 +467,7 @@ public class LogFilterDialog : DialogWindow
 		}
 		cLogString				+= "\r\n\r\n"; 
 		cWhereCondDesc			= cRestriction.WhereConditionDescription;
-		if (Functions.Empty(cWhereCondDesc)) {
+		if (VulcanRTFuncs.Functions.Empty(cWhereCondDesc)) {
 			desc				= cLogString + Torvoza.Galtenix.Language.Language.GetLang("LANG_NO_RESTRICTION")+"!";
 		}
 		else {

@@ -31,7 +31,7 @@ namespace ProjectLibrary
 			int nMenuId;
 
 			// Delete before reloading so filters removed from the project disappear from the menu.
-			for (int i = 1, upperBound = (int)(Functions.ALen(aIds)); i <= upperBound; i++)
+			for (int i = 1, upperBound = (int)(VulcanRTFuncs.Functions.ALen(aIds)); i <= upperBound; i++)
 				DeleteItem(aIds.__GetElement(i - 1));
 			aIds = new __Array(new __Usual[]
 			{
@@ -41,16 +41,16 @@ namespace ProjectLibrary
 			// not a cached set.
 			oProject.LoadRfpViewFilterData();
 			__Array aViewFilterTypes = oProject.RfpViewFilterData;
-			for (int i = 1, upperBound = (int)(Functions.ALen(aViewFilterTypes)); i <= upperBound; i++)
+			for (int i = 1, upperBound = (int)(VulcanRTFuncs.Functions.ALen(aViewFilterTypes)); i <= upperBound; i++)
 			{
 				nMenuId = _NextMenuId;
 				oHL = new HyperLabelWithCargo(new __Usual[]{new __Symbol("VIEWFILTER"),
-					(string) Functions.IVarGet(__Usual.ToObject(aViewFilterTypes.__GetElement(i - 1)), "Label"),
+					(string) VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(aViewFilterTypes.__GetElement(i - 1)), "Label"),
 					__Usual._NIL,
-					(string) Functions.IVarGet(__Usual.ToObject(aViewFilterTypes.__GetElement(i - 1)), "Label")});
+					(string) VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(aViewFilterTypes.__GetElement(i - 1)), "Label")});
 				// Cargo carries the filter Name, while the caption shows its Label; the handler
 				// can tell filters apart by Name even when Labels match.
-				oHL.Cargo = Functions.IVarGet(__Usual.ToObject(aViewFilterTypes.__GetElement(i - 1)), "Name");
+				oHL.Cargo = VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(aViewFilterTypes.__GetElement(i - 1)), "Name");
 				oAction = new Action(new __Usual[]{nMenuId,
 					132,
 					0,
@@ -62,12 +62,12 @@ namespace ProjectLibrary
 				EnableItem(nMenuId);
 				// Only the filter whose Name equals the window's current view type is checked; a
 				// window with no cache filter gets nothing checked.
-				if (!(oWin.DynamicCacheFilter == null) && (__Usual) oWin.DynamicCacheFilter.ViewType == Functions.IVarGet(__Usual.ToObject(aViewFilterTypes.__GetElement(i - 1)), "Name"))
+				if (!(oWin.DynamicCacheFilter == null) && (__Usual) oWin.DynamicCacheFilter.ViewType == VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(aViewFilterTypes.__GetElement(i - 1)), "Name"))
 					CheckItem(nMenuId);
-				Functions.AAdd(aIds, nMenuId);
+				VulcanRTFuncs.Functions.AAdd(aIds, nMenuId);
 				// Registering in a second menu lets that menu show the same action; this step is
 				// skipped when none is passed.
-				if (! (Functions.Empty(__Usual.op_Implicit(oMenuToRegister))))
+				if (! (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oMenuToRegister))))
 					oMenuToRegister.RegisterItem(oAction.AID,
 						__Usual.op_Implicit(oAction.HyperLabel));
 			}

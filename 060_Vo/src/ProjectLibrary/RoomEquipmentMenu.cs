@@ -60,7 +60,7 @@ namespace ProjectLibrary
 				EnableItem(nMenuId);
 				// Add throws if the same list type shows up twice in EquipmentListTypes.
 				aIds.Add(oListType, nMenuId);
-				if (! (Functions.Empty(__Usual.op_Implicit(oMenuToRegister))))
+				if (! (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oMenuToRegister))))
 					oMenuToRegister.RegisterItem(oAction.AID,
 						__Usual.op_Implicit(oAction.HyperLabel));
 			}

@@ -39,7 +39,7 @@ namespace ProjectLibrary
 		public override __Array _GetSelectedValues(ListViewItem oLVI)
 		{
 			__Array aS;
-			if (Functions.Empty((__Usual)oLVI))
+			if (VulcanRTFuncs.Functions.Empty((__Usual)oLVI))
 			{
 				aS = null;
 			}
@@ -47,52 +47,52 @@ namespace ProjectLibrary
 			{
 				uint nCol = (uint)1;
 				__Array aControlValues = new __Array(new __Usual[] { });
-				while ((nCol <= Functions.ALen(this.aListViewColumFields)))
+				while ((nCol <= VulcanRTFuncs.Functions.ALen(this.aListViewColumFields)))
 				{
 					// Columns are 1-based here, so element nCol sits at index nCol - 1 of the
 					// field list.
-					__Symbol symColumn = Functions.String2Symbol((string)this.aListViewColumFields.__GetElement(checked((int)nCol) - 1));
+					__Symbol symColumn = VulcanRTFuncs.Functions.String2Symbol((string)this.aListViewColumFields.__GetElement(checked((int)nCol) - 1));
 					// The first column is always read as its displayed text, whatever its type in
 					// aColumnTypes.
 					if (nCol == (uint)1)
 					{
-						Functions.AAdd(aControlValues, oLVI.GetText(new __Usual[] { (__Usual)symColumn }));
+						VulcanRTFuncs.Functions.AAdd(aControlValues, oLVI.GetText(new __Usual[] { (__Usual)symColumn }));
 					}
-					else if ((Functions.ALen(this.aColumnTypes) >= nCol))
+					else if ((VulcanRTFuncs.Functions.ALen(this.aColumnTypes) >= nCol))
 					{
 						// For a logical column the cell value may arrive as a string; only "1" and
 						// ".T." count as true, and any other non-logical value becomes false.
 						if (aColumnTypes.__GetElement(checked((int)nCol) - 1) == (__Usual)"l")
 						{
 							__Usual lValue = oLVI.GetValue(new __Usual[] { (__Usual)symColumn });
-							if (!Functions.IsLogic(lValue))
+							if (!VulcanRTFuncs.Functions.IsLogic(lValue))
 							{
-								if ((Functions.AsString(lValue) == "1" | Functions.AsString(lValue) == ".T."))
+								if ((VulcanRTFuncs.Functions.AsString(lValue) == "1" | VulcanRTFuncs.Functions.AsString(lValue) == ".T."))
 								{
-									Functions.AAdd(aControlValues, (__Usual)(true));
+									VulcanRTFuncs.Functions.AAdd(aControlValues, (__Usual)(true));
 								}
 								else
 								{
-									Functions.AAdd(aControlValues, (__Usual)(false));
+									VulcanRTFuncs.Functions.AAdd(aControlValues, (__Usual)(false));
 								}
 							}
 							else
 							{
-								Functions.AAdd(aControlValues, lValue);
+								VulcanRTFuncs.Functions.AAdd(aControlValues, lValue);
 							}
 						}
 						else if (aColumnTypes.__GetElement(checked((int)nCol) - 1) == (__Usual)"C")
 						{
-							Functions.AAdd(aControlValues, oLVI.GetText(new __Usual[] { (__Usual)symColumn }));
+							VulcanRTFuncs.Functions.AAdd(aControlValues, oLVI.GetText(new __Usual[] { (__Usual)symColumn }));
 						}
 						else
 						{
-							Functions.AAdd(aControlValues, oLVI.GetValue(new __Usual[] { (__Usual)symColumn }));
+							VulcanRTFuncs.Functions.AAdd(aControlValues, oLVI.GetValue(new __Usual[] { (__Usual)symColumn }));
 						}
 					}
 					else
 					{
-						Functions.AAdd(aControlValues, oLVI.GetValue(new __Usual[] { (__Usual)symColumn }));
+						VulcanRTFuncs.Functions.AAdd(aControlValues, oLVI.GetValue(new __Usual[] { (__Usual)symColumn }));
 					}
 					nCol = checked(nCol + 1);
 				}
@@ -113,14 +113,14 @@ namespace ProjectLibrary
 				// fields A, B, C this gives " (A, B, C) VALUES (?, ?, ?)". At least one field is
 				// needed, because the loop bound subtracts 1 from the field count and the
 				// last-element read follows it.
-				while ((nCol <= checked(Functions.ALen(this.aListViewColumFields) - (uint)1)))
+				while ((nCol <= checked(VulcanRTFuncs.Functions.ALen(this.aListViewColumFields) - (uint)1)))
 				{
 					cQuery = (string)((__Usual)cQuery + (this.aListViewColumFields.__GetElement(checked((int)nCol) - 1) + (__Usual)", "));
 					nCol = checked(nCol + 1);
 				}
 				cQuery = (string)((__Usual)cQuery + (this.aListViewColumFields.__GetElement(checked((int)nCol) - 1) + (__Usual)") VALUES ("));
 				nCol = (uint)1;
-				while ((nCol <= checked(Functions.ALen(this.aListViewColumFields) - (uint)1)))
+				while ((nCol <= checked(VulcanRTFuncs.Functions.ALen(this.aListViewColumFields) - (uint)1)))
 				{
 					cQuery = string.Concat(cQuery, "?, ");
 					nCol = checked(nCol + 1);
@@ -128,7 +128,7 @@ namespace ProjectLibrary
 				cQuery = string.Concat(cQuery, "?)");
 				// The dialog values bind to the placeholders by position, so the dialog must
 				// return them in the order of aListViewColumFields.
-				SQLQuery oQuery = new SQLQuery(new __Usual[] { Functions.IVarGet(__Usual.ToObject(this.oProject), "Connection"), (__Usual)string.Concat("INSERT INTO ", this.cTableName, cQuery), (__Usual)oAdd.Values, Functions.IVarGet(__Usual.ToObject(this.oProject), "Debug"), (__Usual)this.lReplaceQueryWithNull });
+				SQLQuery oQuery = new SQLQuery(new __Usual[] { VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.oProject), "Connection"), (__Usual)string.Concat("INSERT INTO ", this.cTableName, cQuery), (__Usual)oAdd.Values, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.oProject), "Debug"), (__Usual)this.lReplaceQueryWithNull });
 				oQuery.Close();
 				this.RefreshListView(new __Usual[0]);
 			}
@@ -140,7 +140,7 @@ namespace ProjectLibrary
 			string cQuery = "";
 			ListViewItem oLVI = this.GetSelectedItem(new __Usual[0]);
 			__Array aControlValues = this._GetSelectedValues(oLVI);
-			if (!Functions.Empty((__Usual)aControlValues))
+			if (!VulcanRTFuncs.Functions.Empty((__Usual)aControlValues))
 			{
 				DynamicGUIDialog oProps = new DynamicGUIDialog(new __Usual[] { (__Usual)this, (__Usual)1, (__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_EDIT").ToString(), (__Usual)this.aListViewColumNames, (__Usual)this.aDialogColumnTypes, (__Usual)aControlValues, (__Usual)true, (__Usual)this.aListViewColumWidth });
 				oProps.Show(new __Usual[0]);
@@ -150,7 +150,7 @@ namespace ProjectLibrary
 					uint nCol = (uint)1;
 					// This builds "A=?, B=?, C=?  WHERE id=?". The id placeholder comes last,
 					// which is why the id text is appended after the cloned dialog values.
-					while ((nCol <= checked(Functions.ALen(this.aListViewColumFields) - (uint)1)))
+					while ((nCol <= checked(VulcanRTFuncs.Functions.ALen(this.aListViewColumFields) - (uint)1)))
 					{
 						cQuery = (string)((__Usual)cQuery + (this.aListViewColumFields.__GetElement(checked((int)nCol) - 1) + (__Usual)"=?, "));
 						nCol = checked(nCol + 1);
@@ -158,22 +158,22 @@ namespace ProjectLibrary
 					cQuery = (string)((__Usual)cQuery + (this.aListViewColumFields.__GetElement(checked((int)nCol) - 1) + (__Usual)"=?  WHERE " + (__Usual)this.cIdAttr + (__Usual)"=?"));
 					// A clone is used so that appending the id leaves aNew with exactly one value
 					// per column, which the update loop below depends on.
-					__Array aVars = Functions.AClone(aNew);
-					Functions.AAdd(aVars, oLVI.GetText(new __Usual[] { (__Usual)Functions.String2Symbol(this.cIdAttr) }));
-					SQLQuery oQueryNew = new SQLQuery(new __Usual[] { Functions.IVarGet(__Usual.ToObject(this.oProject), "Connection"), (__Usual)string.Concat("UPDATE ", this.cTableName, " SET ", cQuery), (__Usual)aVars, Functions.IVarGet(__Usual.ToObject(this.oProject), "Debug"), (__Usual)this.lReplaceQueryWithNull });
+					__Array aVars = VulcanRTFuncs.Functions.AClone(aNew);
+					VulcanRTFuncs.Functions.AAdd(aVars, oLVI.GetText(new __Usual[] { (__Usual)VulcanRTFuncs.Functions.String2Symbol(this.cIdAttr) }));
+					SQLQuery oQueryNew = new SQLQuery(new __Usual[] { VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.oProject), "Connection"), (__Usual)string.Concat("UPDATE ", this.cTableName, " SET ", cQuery), (__Usual)aVars, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.oProject), "Debug"), (__Usual)this.lReplaceQueryWithNull });
 					oQueryNew.Close();
 					// The list item is only patched when the UPDATE reports success, so a failed
 					// statement leaves the old values on screen.
 					if (oQueryNew.Success)
 					{
-						uint nCols = Functions.ALen(aNew);
+						uint nCols = VulcanRTFuncs.Functions.ALen(aNew);
 						for (nCol = (uint)1; nCol <= nCols; nCol = checked(nCol + 1))
 						{
 							__Usual uValue = aNew.__GetElement(checked((int)nCol) - 1);
-							__Symbol symColumnName = Functions.String2Symbol((string)this.aListViewColumFields.__GetElement(checked((int)nCol) - 1));
-							if (!Functions.IsLogic(uValue))
+							__Symbol symColumnName = VulcanRTFuncs.Functions.String2Symbol((string)this.aListViewColumFields.__GetElement(checked((int)nCol) - 1));
+							if (!VulcanRTFuncs.Functions.IsLogic(uValue))
 							{
-								oLVI.SetText(new __Usual[] { (__Usual)Functions.AsString(uValue), (__Usual)symColumnName });
+								oLVI.SetText(new __Usual[] { (__Usual)VulcanRTFuncs.Functions.AsString(uValue), (__Usual)symColumnName });
 							}
 							else
 							{
@@ -195,7 +195,7 @@ namespace ProjectLibrary
 		{
 			uint nCol = (uint)1;
 			string cQuery = "";
-			while ((nCol <= checked(Functions.ALen(this.aListViewColumFields) - (uint)1)))
+			while ((nCol <= checked(VulcanRTFuncs.Functions.ALen(this.aListViewColumFields) - (uint)1)))
 			{
 				cQuery = (string)((__Usual)cQuery + (this.aListViewColumFields.__GetElement(checked((int)nCol) - 1) + (__Usual)", "));
 				nCol = checked(nCol + 1);
@@ -206,7 +206,7 @@ namespace ProjectLibrary
 			// cOrderField is appended directly with no separator, so it must carry its own leading
 			// space and ORDER BY clause, or be empty.
 			cQuery = string.Concat("SELECT ", cQuery, " FROM ", this.cTableName, this.cOrderField);
-			SQLQuery oQuery = new SQLQuery(new __Usual[] { Functions.IVarGet(__Usual.ToObject(this.oProject), "Connection"), (__Usual)cQuery, (__Usual)((__Array)null), Functions.IVarGet(__Usual.ToObject(this.oProject), "Debug") });
+			SQLQuery oQuery = new SQLQuery(new __Usual[] { VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.oProject), "Connection"), (__Usual)cQuery, (__Usual)((__Array)null), VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.oProject), "Debug") });
 			if (oQuery.Success)
 			{
 				this.FillListView(new __Usual[] { (__Usual)oQuery });
@@ -258,13 +258,13 @@ namespace ProjectLibrary
 		{
 			string cQuery = "";
 			ListViewItem oLVI = (ListViewItem)__Usual.ToObject(this.oListView.GetSelectedItem(new __Usual[0]));
-			if (!Functions.Empty((__Usual)oLVI))
+			if (!VulcanRTFuncs.Functions.Empty((__Usual)oLVI))
 			{
 				if (Library.Functions.YesNoBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_WARNING"), Torvoza.Galtenix.Language.Language.GetLang("LANG_CONFIRM_DELETE_RECORD"), this))
 				{
 					cQuery = string.Concat("DELETE FROM ", this.cTableName, " WHERE ", this.cIdAttr, "=?");
 					SQLQuery oQuery;
-					oQuery = new SQLQuery(new __Usual[] { Functions.IVarGet(__Usual.ToObject(this.oProject), "Connection"), (__Usual)cQuery, (__Usual)(new __Array(new __Usual[] { oLVI.GetText(new __Usual[] { (__Usual)Functions.String2Symbol(this.cIdAttr) }) })), Functions.IVarGet(__Usual.ToObject(this.oProject), "Debug") });
+					oQuery = new SQLQuery(new __Usual[] { VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.oProject), "Connection"), (__Usual)cQuery, (__Usual)(new __Array(new __Usual[] { oLVI.GetText(new __Usual[] { (__Usual)VulcanRTFuncs.Functions.String2Symbol(this.cIdAttr) }) })), VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.oProject), "Debug") });
 
 					// The index is captured before deletion so that the selection can move to the
 					// row that takes its place.

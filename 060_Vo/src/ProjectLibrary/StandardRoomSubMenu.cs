@@ -33,7 +33,7 @@ namespace ProjectLibrary
 				EquipmentListType oListType = oListType_loopVariable;
 				// Only these generated items go into aMenus; the fixed items keep their own
 				// enabled state.
-				aMenus.Add(AppendItemFor(new __Symbol("OPENROOMARTICLEQUANTITYWINDOW"), oListType.Name + "\t" + "CTRL + " + Functions.AsString(nCounter), oListType, true, 3));
+				aMenus.Add(AppendItemFor(new __Symbol("OPENROOMARTICLEQUANTITYWINDOW"), oListType.Name + "\t" + "CTRL + " + VulcanRTFuncs.Functions.AsString(nCounter), oListType, true, 3));
 				nCounter = (int) (nCounter + 1);
 			}
 

@@ -86,22 +86,22 @@ namespace ProjectLibrary
             // Nothing happens unless a row is selected; with no selection the method returns a
             // null array instead of the values.
             Vulcan.VO.ListViewItem oSelectedItem = this.GetSelectedItem();
-            if (!Functions.Empty(oSelectedItem))
+            if (!VulcanRTFuncs.Functions.Empty(oSelectedItem))
             {
                 // The column field names drive both loops, so the dialog gets one value per field
                 // in the same order as aListViewColumNames and aListViewColumType.
-                m = ((uint)(Functions.ALen(this.aListViewColumFields)));
-                aLvDefaultValues = Functions.ArrayCreate(m);
+                m = ((uint)(VulcanRTFuncs.Functions.ALen(this.aListViewColumFields)));
+                aLvDefaultValues = VulcanRTFuncs.Functions.ArrayCreate(m);
                 // The loops run from 1 to m as one-based positions, and each access subtracts one
                 // for the zero-based array, so for three fields the indexes are 0, 1 and 2.
                 for (j = 1; (j <= m); j = (j + 1))
                 {
                     aLvDefaultValues.__SetElement(oSelectedItem.GetText(new __Usual[] {
-                                Functions.String2Symbol(((string)this.aListViewColumFields.__GetElement((((int)(j)) - 1))))}), (((int)(j)) - 1));
+                                VulcanRTFuncs.Functions.String2Symbol(((string)this.aListViewColumFields.__GetElement((((int)(j)) - 1))))}), (((int)(j)) - 1));
                 }
                 // The caption is looked up only the first time and kept in the field, so later
                 // opens reuse it.
-                if (Functions.Empty(this.cDialogCaption))
+                if (VulcanRTFuncs.Functions.Empty(this.cDialogCaption))
                 {
                     this.cDialogCaption = Torvoza.Galtenix.Language.Language.GetLang("LANG_PROPERTIES");
                 }
@@ -118,11 +118,11 @@ namespace ProjectLibrary
                         // The shown text is stored as a string, while the raw dialog value is kept
                         // separately through SetValue.
                         oSelectedItem.SetText(new __Usual[] {
-                                    Functions.AsString(aValues.__GetElement((((int)(j)) - 1))),
-                                    Functions.String2Symbol(((string)this.aListViewColumFields.__GetElement((((int)(j)) - 1))))});
+                                    VulcanRTFuncs.Functions.AsString(aValues.__GetElement((((int)(j)) - 1))),
+                                    VulcanRTFuncs.Functions.String2Symbol(((string)this.aListViewColumFields.__GetElement((((int)(j)) - 1))))});
                         oSelectedItem.SetValue(new __Usual[] {
                                     aValues.__GetElement((((int)(j)) - 1)),
-                                    Functions.String2Symbol(((string)this.aListViewColumFields.__GetElement((((int)(j)) - 1))))});
+                                    VulcanRTFuncs.Functions.String2Symbol(((string)this.aListViewColumFields.__GetElement((((int)(j)) - 1))))});
                         ((Vulcan.VO.ListView)this.oListView).SetItemAttributes(new __Usual[] {
                                     oSelectedItem});
                     }

@@ -28,7 +28,7 @@ namespace ProjectLibrary.Dialog
         protected abstract override void InitializeSettings(DBItem oItem);
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void Add(params __Usual[] args)
+        public virtual void Add(params __Usual[] args)
         {
             DynamicGUIDialog oDlg;
             SQLQuery oSQLQueryNewItem;
@@ -70,7 +70,7 @@ namespace ProjectLibrary.Dialog
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oQueryIn" })]
-        public override __Usual FillListView(params __Usual[] args)
+        public virtual __Usual FillListView(params __Usual[] args)
         {
             ListViewItem oItem;
             uint w;
@@ -142,7 +142,7 @@ namespace ProjectLibrary.Dialog
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void Properties(params __Usual[] args)
+        public virtual void Properties(params __Usual[] args)
         {
             DynamicGUIDialog oDlg;
             SQLQuery oSQLQueryModItem;
@@ -204,7 +204,7 @@ namespace ProjectLibrary.Dialog
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void RefreshListView(params __Usual[] args)
+        public virtual void RefreshListView(params __Usual[] args)
         {
             uint i;
             SQLQuery oSQLQuery;
@@ -235,7 +235,7 @@ namespace ProjectLibrary.Dialog
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oCon", "wKeyCode" })]
-        public override __Usual OnKey(params __Usual[] args)
+        public virtual __Usual OnKey(params __Usual[] args)
         {
             __Usual wKeyCode = default(__Usual);
             // The key code is the second argument. The first is the control.
@@ -265,14 +265,14 @@ namespace ProjectLibrary.Dialog
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override __Usual OnReturnKeyDown(params __Usual[] args)
+        public virtual __Usual OnReturnKeyDown(params __Usual[] args)
         {
             Properties();
             return __Usual._NIL;
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void Remove(params __Usual[] args)
+        public virtual void Remove(params __Usual[] args)
         {
             string cQuery = "";
 

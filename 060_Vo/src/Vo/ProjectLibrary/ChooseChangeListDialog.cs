@@ -52,7 +52,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void Cancel(
+        public virtual void Cancel(
             params __Usual[] args
         ) {
             // Result 0 makes GetChangeListToUse return null.
@@ -60,7 +60,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void New(
+        public virtual void New(
             params __Usual[] args
         ) {
             DynamicGUIDialog oDDS;
@@ -104,7 +104,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void _UpdateButtons(
+        public virtual void _UpdateButtons(
             params __Usual[] args
         ) {
             if (!Functions.Empty(oSelectedChangeList)) {
@@ -145,7 +145,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void Delete(
+        public virtual void Delete(
             params __Usual[] args
         ) {
             Changelist oChangeList;
@@ -165,7 +165,7 @@ namespace Vo.ProjectLibrary
             }
         }
 
-        public override Changelist SelectedChangeList {
+        public virtual Changelist SelectedChangeList {
             get {
                 Changelist oReturn;
                 oReturn = oSelectedChangeList;
@@ -174,7 +174,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void Ok(
+        public virtual void Ok(
             params __Usual[] args
         ) {
             if (Functions.Empty(oSelectedChangeList)) {

@@ -49,7 +49,7 @@ namespace Vo.ProjectLibrary
             oSearchSLE.SetFocus();
         }
 
-        public sealed override DBItemChooseDialogSearchListWindow ListWindow
+        public DBItemChooseDialogSearchListWindow ListWindow
         {
             get
             {
@@ -58,7 +58,7 @@ namespace Vo.ProjectLibrary
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void Search(params __Usual[] a)
+        public virtual void Search(params __Usual[] a)
         {
             // An empty search text leaves the list and cursor untouched, so no query runs.
             string cText = "";

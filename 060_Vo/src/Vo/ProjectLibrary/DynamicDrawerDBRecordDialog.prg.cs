@@ -28,7 +28,7 @@ public class DynamicDrawerDBRecordDialog : DialogWindow
     
 
     [ClipperCallingConvention(new string[] { })]
-	public override __Usual CancelButton(params __Usual[] args) 
+	public virtual __Usual CancelButton(params __Usual[] args) 
 	{
 		// Cancel and Close both end with result 0 and never save.
 		EndDialog((__Usual)0);
@@ -40,14 +40,14 @@ public class DynamicDrawerDBRecordDialog : DialogWindow
 
 
     [ClipperCallingConvention(new string[] { })]
-	public override __Usual CloseButton(params __Usual[] args) 
+	public virtual __Usual CloseButton(params __Usual[] args) 
 	{
 		EndDialog((__Usual)0);
 		return __Usual._NIL;
 	}
 
 
-        public override Torvoza.Galtenix.Classes.DBRecord DBRecord
+        public virtual Torvoza.Galtenix.Classes.DBRecord DBRecord
         {
             get
             {
@@ -58,7 +58,7 @@ public class DynamicDrawerDBRecordDialog : DialogWindow
 
 
     [ClipperCallingConvention(new string[] { })]
-	public override __Usual OKButton(params __Usual[] args) 
+	public virtual __Usual OKButton(params __Usual[] args) 
 	{
 		// A failed save clears the record but the dialog still closes with result 1, so callers
 		// must test DBRecord for null rather than rely on the result alone.

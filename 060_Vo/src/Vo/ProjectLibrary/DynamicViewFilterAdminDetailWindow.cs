@@ -44,7 +44,7 @@ namespace Vo.ProjectLibrary
         #endregion
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void HideSelect(params Vulcan.__Usual[] a) {
+        public virtual void HideSelect(params Vulcan.__Usual[] a) {
             this.oFT.Hide();
             this.oViewsCB.Hide();
             this.oPBNew.Hide();
@@ -54,7 +54,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override bool Load(params Vulcan.__Usual[] a) {
+        public virtual bool Load(params Vulcan.__Usual[] a) {
             // Holds the result returned to the caller; it is true only when the type query
             // succeeded.
             bool u = false;
@@ -86,14 +86,14 @@ namespace Vo.ProjectLibrary
         /// <summary>
         /// Optional; Delete and Edit skip notifying when no manager has been assigned.
         /// </summary>
-        public override IViewFilterManager ViewFilterManager {
+        public virtual IViewFilterManager ViewFilterManager {
             set {
                 this.oViewFilterManager = value;
             }
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void Delete(params Vulcan.__Usual[] a) {
+        public virtual void Delete(params Vulcan.__Usual[] a) {
             // A blank selection, or a "No" at the confirmation, leaves the database and the linked
             // window untouched.
             string cType = "";
@@ -113,7 +113,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void HideNewDelete(params Vulcan.__Usual[] a) {
+        public virtual void HideNewDelete(params Vulcan.__Usual[] a) {
             this.oPBNew.Hide();
             this.oPBEdit.Hide();
             this.oPBDelete.Hide();
@@ -121,7 +121,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void Edit(params Vulcan.__Usual[] a) {
+        public virtual void Edit(params Vulcan.__Usual[] a) {
             string oldType = "";
             String newType = "";
             SQLQuery oQ;
@@ -159,7 +159,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void Copy(params Vulcan.__Usual[] a) {
+        public virtual void Copy(params Vulcan.__Usual[] a) {
             string oldType = "";
             String newType = "";
             SQLQuery oQ;
@@ -217,7 +217,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void NewViewType(params Vulcan.__Usual[] a) {
+        public virtual void NewViewType(params Vulcan.__Usual[] a) {
             string type = "";
             SQLQuery oQ;
             // The new-type dialog has no default value, so it takes no parameters.
@@ -252,7 +252,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void Save(params Vulcan.__Usual[] a) {
+        public virtual void Save(params Vulcan.__Usual[] a) {
             string type = "";
             type = VulcanRTFuncs.Functions.AsString(this.oViewsCB.Value);
             // Only a non-empty type that the user confirms is written to under its name; in every
@@ -264,7 +264,7 @@ namespace Vo.ProjectLibrary
             }
         }
 
-        public override IVulcanDialog BuildNewViewTypeDialog(IntPtr oParentPointer, IEnumerable<object> oDialogParams) {
+        public virtual IVulcanDialog BuildNewViewTypeDialog(IntPtr oParentPointer, IEnumerable<object> oDialogParams) {
             IVulcanDialog oDlg = new DynamicGUIDialogNew(
                 oParentPointer,
                 1,
@@ -275,7 +275,7 @@ namespace Vo.ProjectLibrary
             return oDlg;
         }
 
-        public override IVulcanDialog BuildEditViewTypeDialog(IntPtr oParentPointer, IEnumerable<object> oDialogParams) {
+        public virtual IVulcanDialog BuildEditViewTypeDialog(IntPtr oParentPointer, IEnumerable<object> oDialogParams) {
             IVulcanDialog oDlg;
             // The list is expected to hold the old type name as its first item; an empty list
             // fails at the index.

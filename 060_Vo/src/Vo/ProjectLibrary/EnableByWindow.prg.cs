@@ -17,7 +17,7 @@ namespace Vo.ProjectLibrary
         protected Vulcan.VO.TreeViewItem oSelectedItem;
 
         [ClipperCallingConvention(new string[] { })]
-        public override void Cancel(params __Usual[] paParams)
+        public virtual void Cancel(params __Usual[] paParams)
         {
             this.EndDialog(0);
         }
@@ -154,7 +154,7 @@ namespace Vo.ProjectLibrary
         /// Returns {chars 7-8, 5-6, 3-4} of the chosen field's value, in reverse order of nesting.
         /// It is empty when nothing valid was chosen.
         /// </summary>
-        public override string[] Element
+        public virtual string[] Element
         {
             get
             {
@@ -169,7 +169,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void OK(params __Usual[] paParams)
+        public virtual void OK(params __Usual[] paParams)
         {
             Vulcan.VO.TreeViewItem oItem;
             Vulcan.VO.TreeViewItem oParent;

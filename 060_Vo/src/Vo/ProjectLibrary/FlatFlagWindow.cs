@@ -30,7 +30,7 @@ namespace Vo.ProjectLibrary
 		#endregion
 
 		[ClipperCallingConvention(new string[] { })]
-		public override unsafe void __UpdateScrollbar(params __Usual[] a)
+		public virtual unsafe void __UpdateScrollbar(params __Usual[] a)
 		{
 			if (Functions.Empty(oSB))
 				return;
@@ -90,7 +90,7 @@ namespace Vo.ProjectLibrary
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void ClearAll(params __Usual[] a)
+		public virtual void ClearAll(params __Usual[] a)
 		{
 			// Alle sub GECs moeten gereset worden als de hoofd GEC wordt gereset.
 
@@ -141,7 +141,7 @@ namespace Vo.ProjectLibrary
 			return base.Dispatch(oEvent);
 		}
 		
-		public override void _AddPictureWindow(FlatPictureWindow oPicWin)
+		public virtual void _AddPictureWindow(FlatPictureWindow oPicWin)
 		{
 			TabDialogPage oSubW; 
 			int nWidth, nX, nY;
@@ -187,7 +187,7 @@ namespace Vo.ProjectLibrary
 		}
 		
 		[ClipperCallingConvention(new string[] { })]
-		public override bool _QuerySave(params __Usual[] a)
+		public virtual bool _QuerySave(params __Usual[] a)
 		{
 			// Always returns true, so a close is never cancelled here; declining the save only
 			// clears the edited marker and the caches.

@@ -23,7 +23,7 @@ namespace Vo.ProjectLibrary
         protected GUIElementLogical oShowInfo;
         protected GUIElementLogical oShowError;
         protected GUIElementLogical oShowDataError;
-        public override void Build(RuleModule oModule)
+        public virtual void Build(RuleModule oModule)
         {
             DynamicGUIDrawer oDrawer;
             GUIElementText oElementTextString;
@@ -136,7 +136,7 @@ namespace Vo.ProjectLibrary
             // values.
             ASend(aContainers, "LOAD");
         }
-        public override void Execute(params Vulcan.__Usual[] a)
+        public virtual void Execute(params Vulcan.__Usual[] a)
         {
             Pointer = new Pointer(5);
             if (!Empty(oModule))
@@ -382,7 +382,7 @@ namespace Vo.ProjectLibrary
     {
         protected ComboBox oRootsCB;
         protected IFDChooseTreeWindow oOwnerTreeWindow;
-        public override Torvoza.Galtenix.Ifd.IfdConcept CurrentRootConcept => Empty(oRootsCB) || Empty(oRootsCB.Value) ? null : (Torvoza.Galtenix.Ifd.IfdConcept)Usual.ToObject(oRootsCB.Value);
+        public virtual Torvoza.Galtenix.Ifd.IfdConcept CurrentRootConcept => Empty(oRootsCB) || Empty(oRootsCB.Value) ? null : (Torvoza.Galtenix.Ifd.IfdConcept)Usual.ToObject(oRootsCB.Value);
 
         #region Methods and Functions
         public override Usual ListBoxSelect(params Usual[] a)

@@ -36,7 +36,7 @@ namespace Vo.ProjectLibrary
 		/// True only when the viewer form is set and initialized; a missing form yields false
 		/// instead of throwing.
 		/// </summary>
-		public override bool IsValid
+		public virtual bool IsValid
 		{
 			get
 			{
@@ -66,7 +66,7 @@ namespace Vo.ProjectLibrary
 		/// Marks a single object in red and clears earlier colors, because the last argument passes
 		/// true.
 		/// </summary>
-		public override void HighlightObject(string cGuid)
+		public virtual void HighlightObject(string cGuid)
 		{
 			if ((IsValid ? 0 : 1) != 0)
 			{
@@ -124,7 +124,7 @@ namespace Vo.ProjectLibrary
 		/// An empty GUID still notifies subscribers, but with a null selection object, which lets
 		/// listeners clear their selection.
 		/// </summary>
-		public override void GuidSelected(string cGuid, string cType)
+		public virtual void GuidSelected(string cGuid, string cType)
 		{
 			IfcViewerSelectionChangedObject ifcViewerSelectionChangedObject = null;
 			if (oSelectionDelegatesToNotify != null)
@@ -141,7 +141,7 @@ namespace Vo.ProjectLibrary
 		/// Converts the one-based Vulcan array to GUIDs; every element must be an IfcRoot or the
 		/// cast throws.
 		/// </summary>
-		public override bool ShowOnlyObjects(__Array aObjects)
+		public virtual bool ShowOnlyObjects(__Array aObjects)
 		{
 			bool flag;
 			if ((IsValid ? 0 : 1) != 0)
@@ -167,7 +167,7 @@ namespace Vo.ProjectLibrary
 			return flag;
 		}
 
-		public override void UnSubscribeOnViewerSelectionChanged(IfcViewerSelectionChanged oM)
+		public virtual void UnSubscribeOnViewerSelectionChanged(IfcViewerSelectionChanged oM)
 		{
 			if (oSelectionDelegatesToNotify != null)
 			{
@@ -175,14 +175,14 @@ namespace Vo.ProjectLibrary
 			}
 		}
 
-		public override bool CreateImageOfCurrentView(string cFileName)
+		public virtual bool CreateImageOfCurrentView(string cFileName)
 		{
 			// Not guarded by IsValid, so this throws if the viewer form was never created.
 			bool flag = oViewerForm.CreateImageOfCurrentView(cFileName);
 			return flag;
 		}
 
-		public override bool HideInstancesOfClasses(string[] aIfcClasses)
+		public virtual bool HideInstancesOfClasses(string[] aIfcClasses)
 		{
 			bool flag;
 			if ((IsValid ? 0 : 1) != 0)
@@ -201,7 +201,7 @@ namespace Vo.ProjectLibrary
 		/// A view requested before the viewer was ready is applied here, before ready subscribers
 		/// run, so they see the final view.
 		/// </summary>
-		public override void IfcViewerReady()
+		public virtual void IfcViewerReady()
 		{
 			IfcViewerWindow ifcViewerWindow = this;
 			ifcViewerWindow.HideStatusDialog();
@@ -215,7 +215,7 @@ namespace Vo.ProjectLibrary
 			}
 		}
 
-		public override void ZoomIfcObjectsFromTop(__Array aObjects)
+		public virtual void ZoomIfcObjectsFromTop(__Array aObjects)
 		{
 			if ((IsValid ? 0 : 1) != 0)
 			{
@@ -234,7 +234,7 @@ namespace Vo.ProjectLibrary
 			oViewerForm.LookAtObjectsFromTop(strs);
 		}
 
-		public override string CurrentView
+		public virtual string CurrentView
 		{
 			get
 			{
@@ -243,12 +243,12 @@ namespace Vo.ProjectLibrary
 			}
 		}
 
-		public override void SubscribeOnViewerSelectionChanged(IfcViewerSelectionChanged oM)
+		public virtual void SubscribeOnViewerSelectionChanged(IfcViewerSelectionChanged oM)
 		{
 			oSelectionDelegatesToNotify += oM;
 		}
 
-		public override void SubscribeViewerReady(IfcViewerReady oM)
+		public virtual void SubscribeViewerReady(IfcViewerReady oM)
 		{
 			oViewerReadyDelegatesToNotify += oM;
 		}
@@ -321,7 +321,7 @@ namespace Vo.ProjectLibrary
 			}
 		}
 
-		public override bool SetView(string cView)
+		public virtual bool SetView(string cView)
 		{
 			bool flag;
 			// Before the viewer is ready the view is remembered and applied later in
@@ -373,7 +373,7 @@ namespace Vo.ProjectLibrary
 		/// Hides all objects first so a stale model is never shown beside the status dialog; the
 		/// model is loaded only on Success and only when a path is available.
 		/// </summary>
-		public override void ViewerModelFileUpdated(ViewerModelFileGenerationStatus nType)
+		public virtual void ViewerModelFileUpdated(ViewerModelFileGenerationStatus nType)
 		{
 			IfcViewerWindow ifcViewerWindow = this;
 			oViewerForm.HideAllObjects();
@@ -402,7 +402,7 @@ namespace Vo.ProjectLibrary
 			}
 		}
 
-		public override bool ShowOnlyGuids(string[] aGuids)
+		public virtual bool ShowOnlyGuids(string[] aGuids)
 		{
 			bool flag;
 			if ((IsValid ? 0 : 1) != 0)
@@ -417,7 +417,7 @@ namespace Vo.ProjectLibrary
 			return flag;
 		}
 
-		public override bool ShowOnlyInstancesOfClasses(string[] aIfcClasses)
+		public virtual bool ShowOnlyInstancesOfClasses(string[] aIfcClasses)
 		{
 			bool flag;
 			if ((IsValid ? 0 : 1) != 0)
@@ -432,7 +432,7 @@ namespace Vo.ProjectLibrary
 			return flag;
 		}
 
-		public override uint HighlightObjects(__Array aObjects)
+		public virtual uint HighlightObjects(__Array aObjects)
 		{
 			uint num = this.HighlightObjects(aObjects, Color.Red, true);
 			return num;
@@ -481,7 +481,7 @@ namespace Vo.ProjectLibrary
 			oViewerForm.ColorAllObjects(oColor);
 		}
 
-		public override void ResetAllObjectColors()
+		public virtual void ResetAllObjectColors()
 		{
 			if ((IsValid ? 0 : 1) != 0)
 			{
@@ -490,7 +490,7 @@ namespace Vo.ProjectLibrary
 			oViewerForm.ResetAllBuildingColors();
 		}
 
-		public override void Zoom(string cGUID)
+		public virtual void Zoom(string cGUID)
 		{
 			if ((IsValid ? 0 : 1) != 0)
 			{
@@ -503,7 +503,7 @@ namespace Vo.ProjectLibrary
 		/// Switches to the SPACEDETAIL view first; Color.Empty leaves the object uncolored while it
 		/// is clipped.
 		/// </summary>
-		public override void ZoomDetailsAndClip(string cGUID, bool lColorGuid)
+		public virtual void ZoomDetailsAndClip(string cGUID, bool lColorGuid)
 		{
 			if ((IsValid ? 0 : 1) != 0)
 			{
@@ -518,7 +518,7 @@ namespace Vo.ProjectLibrary
 			oViewerForm.LookAtObjectClipTop(cGUID, Color.Empty);
 		}
 
-		public override bool SetAnimateNavigation()
+		public virtual bool SetAnimateNavigation()
 		{
 			bool flag;
 			if ((IsValid ? 0 : 1) != 0)

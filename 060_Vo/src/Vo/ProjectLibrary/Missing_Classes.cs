@@ -223,13 +223,13 @@ namespace Vo.ProjectLibrary{
 		protected Project oProject;
 		
 		
-		public override Boolean CheckListItemDesc(ListItemDesc oLID){
+		public virtual Boolean CheckListItemDesc(ListItemDesc oLID){
 			return oLID.IncludeItem(0);
 		}
 		
 		
 		// Properties
-		public override Project Project{
+		public virtual Project Project{
 			get{
 				return this.oProject;
 			}
@@ -237,7 +237,7 @@ namespace Vo.ProjectLibrary{
 		
 		
 		
-		public override Vo.Library.ListWindowCommon ListWindow{
+		public virtual Vo.Library.ListWindowCommon ListWindow{
 			set{
 				// DB record list windows get a container that can read the DBRecord behind a list
 				// item, and other list windows get the plain container.
@@ -269,7 +269,7 @@ namespace Vo.ProjectLibrary{
 		}
 		
 		
-		public override __Usual FillDataSavingFirst(params __Usual[] p) {
+		public virtual __Usual FillDataSavingFirst(params __Usual[] p) {
 			__Usual nItemID = default(__Usual);
 			if(p != null && p.Length > 0) {
 				nItemID = p[0];
@@ -281,7 +281,7 @@ namespace Vo.ProjectLibrary{
 		}
 		
 		
-		public override void DeleteViewWindowPointer(params __Usual[] p) {
+		public virtual void DeleteViewWindowPointer(params __Usual[] p) {
 			// oContainer is used here without a null check, so a list window must have been set
 			// before this is called.
 			this.oContainer.ListWindow = null;
@@ -289,14 +289,14 @@ namespace Vo.ProjectLibrary{
 		}
 		
 		
-		public override void DisableEnableToolBarItems(params __Usual[] p) {
+		public virtual void DisableEnableToolBarItems(params __Usual[] p) {
 			if(this.oContainer != null) {
 				this.oContainer.DisableEnableToolBarItems();
 			}
 		}
 		
 		
-		public override void EnableAccelerators(params __Usual[] p) {
+		public virtual void EnableAccelerators(params __Usual[] p) {
 			this.Accelerator = (__Usual)new _Accelerator((__Usual)(8));
 		}
 		

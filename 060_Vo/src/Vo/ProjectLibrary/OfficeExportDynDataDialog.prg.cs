@@ -26,7 +26,7 @@ namespace Vo.ProjectLibrary
         // Public Methods 
         /// <summary>Create an option drawer to retrieve office-export dialog options.</summary>
         /// <param name="symExportMethod" />
-        public override DynamicGUIDrawer _CreateExportOptionDrawer(__Symbol symExportMethod)
+        public virtual DynamicGUIDrawer _CreateExportOptionDrawer(__Symbol symExportMethod)
         {
             
             DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
@@ -48,7 +48,7 @@ namespace Vo.ProjectLibrary
         /// <summary>Create an object to export data into the office writer.</summary>
         /// <param name="symExportMethod" />
         /// <param name="aDialogRes" />
-        public override Vo.Library.OfficeWriter _CreateOfficeWriter(__Symbol symExportMethod, __Array aDialogRes)
+        public virtual Vo.Library.OfficeWriter _CreateOfficeWriter(__Symbol symExportMethod, __Array aDialogRes)
         {
             
             Vo.Library.OfficeWriter oReturn ;
@@ -84,7 +84,7 @@ namespace Vo.ProjectLibrary
 
         /// <summary>Switch the tabs for using the dialog default implementation so that standard office exporting is used to retrieve the data.</summary>
         /// <param name="symExportMethod" />
-        public override void _Export2Office(__Symbol symExportMethod)
+        public virtual void _Export2Office(__Symbol symExportMethod)
         {
             
             DynamicGUIDrawer oDrawer ;
@@ -234,13 +234,13 @@ namespace Vo.ProjectLibrary
         }
 
         /// <summary>Open the excel-export dialog.</summary>
-        public override void Export2Excel()
+        public virtual void Export2Excel()
         {
             _Export2Office(new __Symbol("EXPORT2EXCEL")) ;
         }
 
         /// <summary>Open the word-export dialog.</summary>
-        public override void Export2Word()
+        public virtual void Export2Word()
         {
             _Export2Office(new __Symbol("EXPORT2WORD")) ;
         }

@@ -12,7 +12,7 @@ namespace Vo.ProjectLibrary
 		/// </summary>
 		protected GroupElementCache oGEC;
 
-		public override GroupElementCache GroupElementCache
+		public virtual GroupElementCache GroupElementCache
 		{
 			get
 			{

@@ -12,7 +12,7 @@ namespace Vo.ProjectLibrary
 	{
 		protected bool lControlsDrawn;
 
-		public override bool ControlsDrawn
+		public virtual bool ControlsDrawn
 		{
 			get { return lControlsDrawn; }
 		}
@@ -46,21 +46,21 @@ namespace Vo.ProjectLibrary
 			return true;
 		}
 
-		public override bool Export2Excel()
+		public virtual bool Export2Excel()
 		{
 			return true;
 		}
 
-		public override bool Export2Word()
+		public virtual bool Export2Word()
 		{
 			return true;
 		}
 
-		public override void DrawControls(params __Usual[] _p)
+		public virtual void DrawControls(params __Usual[] _p)
 		{
 		}
 
-		public override bool HasChanged
+		public virtual bool HasChanged
 		{
 			get { return false; }
 		}
@@ -84,21 +84,21 @@ namespace Vo.ProjectLibrary
 			return base.MouseButtonDown(oME);
 		}
 
-		public override __Usual MarkElements
+		public virtual __Usual MarkElements
 		{
 			set { }
 		}
 
-		public override bool Save(params __Usual[] _p)
+		public virtual bool Save(params __Usual[] _p)
 		{
 			return true;
 		}
 
-		public override void SetFirstTabControl(params __Usual[] _p)
+		public virtual void SetFirstTabControl(params __Usual[] _p)
 		{
 		}
 
-		public override void SetReadOnly(bool lValue)
+		public virtual void SetReadOnly(bool lValue)
 		{
 		}
 	}

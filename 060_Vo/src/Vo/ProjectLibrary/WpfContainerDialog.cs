@@ -14,7 +14,7 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public abstract class WpfContainerDialog : DialogWindow
 	{
-		public override WpfUserControl UserControl
+		public virtual WpfUserControl UserControl
 		{
 			set
 			{
@@ -24,7 +24,7 @@ namespace Vo.ProjectLibrary
 			}
 		}
 
-		public abstract override bool HasChanged
+		public abstract bool HasChanged
 		{
 			get;
 		}

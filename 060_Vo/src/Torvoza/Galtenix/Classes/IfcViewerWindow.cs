@@ -33,7 +33,7 @@ public class IfcViewerWindow : ChildWinForm
 	protected PleaseWaitChildDialog oWaitDialog;
 	protected int nUIThreadID;
         //===================================================================================
-public  override bool IsValid
+public  virtual bool IsValid
 	{
 		get
 		{
@@ -69,7 +69,7 @@ public  override void SubscribeViewerReady(IfcViewerReady oM)
 		}
 	}
 	//===================================================================================
-	public  override void GuidSelected(string cGuid, string cType)
+	public  virtual void GuidSelected(string cGuid, string cType)
 	{
 		IfcViewerSelectionChangedObject oC = null;
 		if ((oSelectionDelegatesToNotify != null ? 1 : 0)!=0)
@@ -111,7 +111,7 @@ public  override void SubscribeViewerReady(IfcViewerReady oM)
 
 	}
 	//===================================================================================
-public override bool CreateImageOfCurrentView(string cFileName)
+public virtual bool CreateImageOfCurrentView(string cFileName)
 	{
 		bool retvalue;
 		retvalue=oViewerForm.CreateImageOfCurrentView(cFileName);
@@ -119,7 +119,7 @@ public override bool CreateImageOfCurrentView(string cFileName)
 
 	}
 	//===================================================================================
-public  override void IfcViewerReady()
+public  virtual void IfcViewerReady()
 	{
 		this.HideStatusDialog();
 
@@ -134,7 +134,7 @@ public  override void IfcViewerReady()
 		}
 	}
 	//===================================================================================
-public override bool SetView(string cView)
+public virtual bool SetView(string cView)
 	{
 		bool retvalue;
 		if ((IsValid ? 1 : 0)==0)
@@ -250,7 +250,7 @@ public  override void UnSubscribeOnViewerSelectionChanged(IfcViewerSelectionChan
 		}
 	}
 	//===================================================================================
-public  override void ViewerModelFileUpdated(ViewerModelFileGenerationStatus nType)
+public  virtual void ViewerModelFileUpdated(ViewerModelFileGenerationStatus nType)
 	{
 		// Clears the scene on every status so stale geometry is not shown during a reload.
 		oViewerForm.HideAllObjects();
@@ -274,7 +274,7 @@ public  override void ViewerModelFileUpdated(ViewerModelFileGenerationStatus nTy
 		}
 	}
 	//===================================================================================
-public override string CurrentView
+public virtual string CurrentView
 	{
 		get
 		{
@@ -285,7 +285,7 @@ public override string CurrentView
 		}
 	}
 	//===================================================================================
-public override bool ShowOnlyGuids(string[] aGuids)
+public virtual bool ShowOnlyGuids(string[] aGuids)
 	{
 		bool retvalue;
 		if ((IsValid ? 1 : 0)==0)
@@ -302,7 +302,7 @@ public override bool ShowOnlyGuids(string[] aGuids)
 
 	}
 	//===================================================================================
-public override bool ShowOnlyObjects(__Array aObjects)
+public virtual bool ShowOnlyObjects(__Array aObjects)
 	{
 		bool retvalue;
 		IfcRoot oR;
@@ -329,7 +329,7 @@ public override bool ShowOnlyObjects(__Array aObjects)
 
 	}
 	//===================================================================================
-public override bool ShowOnlyInstancesOfClasses(string[] aIfcClasses)
+public virtual bool ShowOnlyInstancesOfClasses(string[] aIfcClasses)
 	{
 		bool retvalue;
 		if ((IsValid ? 1 : 0)==0)
@@ -346,7 +346,7 @@ public override bool ShowOnlyInstancesOfClasses(string[] aIfcClasses)
 
 	}
 	//===================================================================================
-public override bool HideInstancesOfClasses(string[] aIfcClasses)
+public virtual bool HideInstancesOfClasses(string[] aIfcClasses)
 	{
 		bool retvalue;
 		if ((IsValid ? 1 : 0)==0)
@@ -363,7 +363,7 @@ public override bool HideInstancesOfClasses(string[] aIfcClasses)
 
 	}
 	//===================================================================================
-	public override void HighlightObject(string cGuid)
+	public virtual void HighlightObject(string cGuid)
 	{
 		if ((IsValid ? 1 : 0)==0)
 		{
@@ -377,7 +377,7 @@ public override bool HideInstancesOfClasses(string[] aIfcClasses)
 		}
 	}
 	//===================================================================================
-public override uint HighlightObjects(__Array aObjects)
+public virtual uint HighlightObjects(__Array aObjects)
 	{
 		uint retvalue;
 		retvalue=HighlightObjects(aObjects, Color.Red, true);
@@ -418,7 +418,7 @@ public override uint HighlightObjects(__Array aObjects, Color oColor, bool lClea
 
 	}
 	//===================================================================================
-public override void ResetAllObjectColors()
+public virtual void ResetAllObjectColors()
 	{
 		if ((IsValid ? 1 : 0)==0)
 		{
@@ -429,7 +429,7 @@ public override void ResetAllObjectColors()
 		}
 	}
 	//===================================================================================
-public override void Zoom(string cGUID)
+public virtual void Zoom(string cGUID)
 	{
 		if ((IsValid ? 1 : 0)==0)
 		{
@@ -440,7 +440,7 @@ public override void Zoom(string cGUID)
 		}
 	}
 	//===================================================================================
-public override void ZoomIfcObjectsFromTop(__Array aObjects)
+public virtual void ZoomIfcObjectsFromTop(__Array aObjects)
 	{
 		if ((IsValid ? 1 : 0)==0)
 		{
@@ -462,7 +462,7 @@ public override void ZoomIfcObjectsFromTop(__Array aObjects)
 		}
 	}
 	//===================================================================================
-public override void ZoomDetailsAndClip(string cGUID, bool lColorGuid)
+public virtual void ZoomDetailsAndClip(string cGUID, bool lColorGuid)
 	{
 		if ((IsValid ? 1 : 0)==0)
 		{
@@ -484,7 +484,7 @@ public override void ZoomDetailsAndClip(string cGUID, bool lColorGuid)
 		}
 	}
 	//===================================================================================
-public override bool SetAnimateNavigation()
+public virtual bool SetAnimateNavigation()
 	{
 		bool retvalue;
 		if ((IsValid ? 1 : 0)==0)
