@@ -252,7 +252,7 @@ namespace Vo.ProjectLibrary
 		}
 		
 		[ClipperCallingConvention(new string[] { "nSelectSubWinIndex" })]
-		public override void AddGroupElements(params __Usual[] a)
+		public virtual void AddGroupElements(params __Usual[] a)
 		{
 			__Usual nSelectSubWinIndex = null;
 			if ((a != null) && (a.Length > 0))
@@ -271,7 +271,7 @@ namespace Vo.ProjectLibrary
 			}
 		}
 
-		public  override void DrawControls(int nWidth)
+		public  virtual void DrawControls(int nWidth)
 		{
 			this.Background = new Brush(new Color(7));
 			TabWindowDrawerProperties oProps = new TabWindowDrawerProperties() { RowSpacing = 10 };
@@ -426,7 +426,7 @@ namespace Vo.ProjectLibrary
 				SetReadOnly(true);
 		}
 		
-		public override Vulcan.__Array FlagCaches
+		public virtual Vulcan.__Array FlagCaches
 		{
 			set
 			{
@@ -445,7 +445,7 @@ namespace Vo.ProjectLibrary
 			return base.Destroy();
 		}
 
-		public override unsafe void EnsureVisible(uint nChildIndex, BoundingBox oBB)
+		public virtual unsafe void EnsureVisible(uint nChildIndex, BoundingBox oBB)
 		{
 			// nChildIndex is one-based and must lie within 1 to the panel count; otherwise only a
 			// debug line is written.
@@ -512,7 +512,7 @@ namespace Vo.ProjectLibrary
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override bool ExportAll2Excel(params Vulcan.__Usual[] a)
+		public virtual bool ExportAll2Excel(params Vulcan.__Usual[] a)
 		{
 			ExcelWriter oWriter = new ExcelWriter();
 			if(!oWriter.Start())
@@ -524,7 +524,7 @@ namespace Vo.ProjectLibrary
 			return true;
 		}
 		
-		public override bool DoExportAll2Excel(ExcelWriter oWriter)
+		public virtual bool DoExportAll2Excel(ExcelWriter oWriter)
 		{
 			oWriter.AppendHeader((string)this.Caption, 14);
 			for (uint i = 1; i <= Functions.ALen(aSubWindows); i++)
@@ -545,7 +545,7 @@ namespace Vo.ProjectLibrary
 		}
 		
 		[ClipperCallingConvention(new string[] { })]
-		public override bool ExportAll2Word(params Vulcan.__Usual[] a)
+		public virtual bool ExportAll2Word(params Vulcan.__Usual[] a)
 		{
 			WordWriter oWriter = new WordWriter();
 			if(!oWriter.Start())
@@ -557,7 +557,7 @@ namespace Vo.ProjectLibrary
 			return true;
 		}
 		
-		public override bool DoExportAll2Word(WordWriter oWriter)
+		public virtual bool DoExportAll2Word(WordWriter oWriter)
 		{
 			oWriter.AppendHeader((string)this.Caption, -2);
 			for (uint i = 1; i <= Functions.ALen(aSubWindows); i++)
@@ -581,7 +581,7 @@ namespace Vo.ProjectLibrary
 		{ 
 		}
 
-		public override bool HasChanged
+		public virtual bool HasChanged
 		{
 			get
 			{
@@ -708,7 +708,7 @@ namespace Vo.ProjectLibrary
 			return __Usual._NIL;
 		}
 
-		public override void ResizeAndMove(uint nResizeChildIndex) {
+		public virtual void ResizeAndMove(uint nResizeChildIndex) {
 			uint nI;
 			int nResizeHeightDiff = 0;
 			
@@ -758,7 +758,7 @@ namespace Vo.ProjectLibrary
 			
 		}
 		
-		public override void SetReadOnly(bool l)
+		public virtual void SetReadOnly(bool l)
 		{
 			lIsReadOnly = l;
 			for (uint i = 1; i <= Functions.ALen(aSubWindows); i++)
@@ -773,7 +773,7 @@ namespace Vo.ProjectLibrary
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override bool Save(params Vulcan.__Usual[] a)
+		public virtual bool Save(params Vulcan.__Usual[] a)
 		{
 			bool lResult;
 			uint i;
