@@ -6,13 +6,6 @@ using Vulcan.VO;
 using VulcanRTFuncs;
 using static VulcanRTFuncs.Functions;
 using VulcanVOWin32APILibrary;
-using VulcanVOWin32APILibrary.User32;
-using VulcanVOWin32APILibrary.Kernel32;
-using VulcanVOWin32APILibrary.GDI32;
-using VulcanVOWin32APILibrary.Structs;
-using VulcanVOWin32APILibrary.Enumerations;
-using VulcanVOWin32APILibrary.Delegates;
-using VulcanVOWin32APILibrary.Classes;
 using VulcanVOSystemClasses;
 using VulcanVOGUIClasses;
 using Classes;
@@ -34,13 +27,13 @@ public class EnableByWindow : Vulcan.VO.DialogWindow
 	protected TreeViewItem oSelectedItem;
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void Cancel(params __Usual[] _p_args)
+	public virtual void Cancel(params __Usual[] _p_args)
 	{
 		EndDialog(0);
 		return;
 	}
 
-	public override string[] Element
+	public virtual string[] Element
 	{
 		get
 		{
@@ -162,7 +155,7 @@ public class EnableByWindow : Vulcan.VO.DialogWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void OK(params __Usual[] _p_args)
+	public virtual void OK(params __Usual[] _p_args)
 	{
 		oSelectedItem = (TreeViewItem)__Usual.ToObject(oTreeView.GetSelectedItem());
 		TreeViewItem oTVI = oSelectedItem;

@@ -1,10 +1,7 @@
 using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.IO;
 using Vulcan.Internal;
-using Vulcan.Data;
-using Vulcan.Data.PostgreSQL;
 using VulcanRTFuncs;
 /// <summary>
 /// Dialog hosting an embedded control; subclasses decide change tracking and whether closing is
@@ -13,7 +10,7 @@ using VulcanRTFuncs;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public abstract class WpfContainerDialog : Vulcan.VO.DialogWindow
 {
-    public abstract override bool HasChanged
+    public abstract bool HasChanged
     {
         get;
     }
@@ -34,7 +31,7 @@ public abstract class WpfContainerDialog : Vulcan.VO.DialogWindow
         VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
         return obj;
     }
-    public override WpfUserControl UserControl
+    public virtual WpfUserControl UserControl
     {
         // Alignment 10 makes the control follow the dialog size; the control is not stored, only
         // shown.

@@ -4,10 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.Windows;
 using Vulcan.VO;
-using Vulcan.Data;
-using VulcanRT;
 using VulcanRTFuncs;
 using Languages;
 using Torvoza.Galtenix.SQL;
@@ -55,7 +52,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void Cancel(
+        public virtual void Cancel(
             params __Usual[] args
         ) {
             // Result 0 makes GetChangeListToUse return null.
@@ -63,7 +60,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void New(
+        public virtual void New(
             params __Usual[] args
         ) {
             DynamicGUIDialog oDDS;
@@ -107,7 +104,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void _UpdateButtons(
+        public virtual void _UpdateButtons(
             params __Usual[] args
         ) {
             if (!Functions.Empty(oSelectedChangeList)) {
@@ -148,7 +145,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void Delete(
+        public virtual void Delete(
             params __Usual[] args
         ) {
             Changelist oChangeList;
@@ -168,7 +165,7 @@ namespace Vo.ProjectLibrary
             }
         }
 
-        public override Changelist SelectedChangeList {
+        public virtual Changelist SelectedChangeList {
             get {
                 Changelist oReturn;
                 oReturn = oSelectedChangeList;
@@ -177,7 +174,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void Ok(
+        public virtual void Ok(
             params __Usual[] args
         ) {
             if (Functions.Empty(oSelectedChangeList)) {

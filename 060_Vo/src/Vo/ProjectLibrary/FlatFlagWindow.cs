@@ -1,11 +1,8 @@
 using System;
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.Windows;
 using Vulcan.VO;
-using Vulcan.XSharp;
 using VulcanRTFuncs;
-using Integration.Forms;
 
 namespace Vo.ProjectLibrary
 {
@@ -33,7 +30,7 @@ namespace Vo.ProjectLibrary
 		#endregion
 
 		[ClipperCallingConvention(new string[] { })]
-		public override unsafe void __UpdateScrollbar(params __Usual[] a)
+		public virtual unsafe void __UpdateScrollbar(params __Usual[] a)
 		{
 			if (Functions.Empty(oSB))
 				return;
@@ -93,7 +90,7 @@ namespace Vo.ProjectLibrary
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void ClearAll(params __Usual[] a)
+		public virtual void ClearAll(params __Usual[] a)
 		{
 			// Alle sub GECs moeten gereset worden als de hoofd GEC wordt gereset.
 
@@ -144,7 +141,7 @@ namespace Vo.ProjectLibrary
 			return base.Dispatch(oEvent);
 		}
 		
-		public override void _AddPictureWindow(FlatPictureWindow oPicWin)
+		public virtual void _AddPictureWindow(FlatPictureWindow oPicWin)
 		{
 			TabDialogPage oSubW; 
 			int nWidth, nX, nY;
@@ -190,7 +187,7 @@ namespace Vo.ProjectLibrary
 		}
 		
 		[ClipperCallingConvention(new string[] { })]
-		public override bool _QuerySave(params __Usual[] a)
+		public virtual bool _QuerySave(params __Usual[] a)
 		{
 			// Always returns true, so a close is never cancelled here; declining the save only
 			// clears the edited marker and the caches.
@@ -255,7 +252,7 @@ namespace Vo.ProjectLibrary
 		}
 		
 		[ClipperCallingConvention(new string[] { "nSelectSubWinIndex" })]
-		public override void AddGroupElements(params __Usual[] a)
+		public virtual void AddGroupElements(params __Usual[] a)
 		{
 			__Usual nSelectSubWinIndex = null;
 			if ((a != null) && (a.Length > 0))
@@ -274,7 +271,7 @@ namespace Vo.ProjectLibrary
 			}
 		}
 
-		public  override void DrawControls(int nWidth)
+		public  virtual void DrawControls(int nWidth)
 		{
 			this.Background = new Brush(new Color(7));
 			TabWindowDrawerProperties oProps = new TabWindowDrawerProperties() { RowSpacing = 10 };
@@ -429,7 +426,7 @@ namespace Vo.ProjectLibrary
 				SetReadOnly(true);
 		}
 		
-		public override Vulcan.__Array FlagCaches
+		public virtual Vulcan.__Array FlagCaches
 		{
 			set
 			{
@@ -448,7 +445,7 @@ namespace Vo.ProjectLibrary
 			return base.Destroy();
 		}
 
-		public override unsafe void EnsureVisible(uint nChildIndex, BoundingBox oBB)
+		public virtual unsafe void EnsureVisible(uint nChildIndex, BoundingBox oBB)
 		{
 			// nChildIndex is one-based and must lie within 1 to the panel count; otherwise only a
 			// debug line is written.
@@ -515,7 +512,7 @@ namespace Vo.ProjectLibrary
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override bool ExportAll2Excel(params Vulcan.__Usual[] a)
+		public virtual bool ExportAll2Excel(params Vulcan.__Usual[] a)
 		{
 			ExcelWriter oWriter = new ExcelWriter();
 			if(!oWriter.Start())
@@ -527,7 +524,7 @@ namespace Vo.ProjectLibrary
 			return true;
 		}
 		
-		public override bool DoExportAll2Excel(ExcelWriter oWriter)
+		public virtual bool DoExportAll2Excel(ExcelWriter oWriter)
 		{
 			oWriter.AppendHeader((string)this.Caption, 14);
 			for (uint i = 1; i <= Functions.ALen(aSubWindows); i++)
@@ -548,7 +545,7 @@ namespace Vo.ProjectLibrary
 		}
 		
 		[ClipperCallingConvention(new string[] { })]
-		public override bool ExportAll2Word(params Vulcan.__Usual[] a)
+		public virtual bool ExportAll2Word(params Vulcan.__Usual[] a)
 		{
 			WordWriter oWriter = new WordWriter();
 			if(!oWriter.Start())
@@ -560,7 +557,7 @@ namespace Vo.ProjectLibrary
 			return true;
 		}
 		
-		public override bool DoExportAll2Word(WordWriter oWriter)
+		public virtual bool DoExportAll2Word(WordWriter oWriter)
 		{
 			oWriter.AppendHeader((string)this.Caption, -2);
 			for (uint i = 1; i <= Functions.ALen(aSubWindows); i++)
@@ -584,7 +581,7 @@ namespace Vo.ProjectLibrary
 		{ 
 		}
 
-		public override bool HasChanged
+		public virtual bool HasChanged
 		{
 			get
 			{
@@ -711,7 +708,7 @@ namespace Vo.ProjectLibrary
 			return __Usual._NIL;
 		}
 
-		public override void ResizeAndMove(uint nResizeChildIndex) {
+		public virtual void ResizeAndMove(uint nResizeChildIndex) {
 			uint nI;
 			int nResizeHeightDiff = 0;
 			
@@ -761,7 +758,7 @@ namespace Vo.ProjectLibrary
 			
 		}
 		
-		public override void SetReadOnly(bool l)
+		public virtual void SetReadOnly(bool l)
 		{
 			lIsReadOnly = l;
 			for (uint i = 1; i <= Functions.ALen(aSubWindows); i++)
@@ -776,7 +773,7 @@ namespace Vo.ProjectLibrary
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override bool Save(params Vulcan.__Usual[] a)
+		public virtual bool Save(params Vulcan.__Usual[] a)
 		{
 			bool lResult;
 			uint i;

@@ -1,5 +1,6 @@
 namespace Torvoza.Galtenix.Excel
 {
+	using Language = Languages.Language;
     #region Using Directives
 
     using System;
@@ -7,7 +8,6 @@ namespace Torvoza.Galtenix.Excel
     using System.Runtime.InteropServices;
     using System.Collections.ObjectModel;
 
-    using Domain.Galtenix;
     using Domain.DynGui;
     using Frontend.Controls.WPF.GridListView;
     using Integration.Concepts;

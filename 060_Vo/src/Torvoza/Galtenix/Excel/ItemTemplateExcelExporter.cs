@@ -4,10 +4,11 @@ using VulcanRTFuncs;
 using Vo.Library;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Excel;
-using Torvoza.Galtenix.Languages;
+using Languages;
 
 namespace Torvoza.Galtenix.Excel
 {
+	using Language = Languages.Language;
     public class ItemTemplateExcelExporter : DynamicDataExcelExporter
     {        
         private string[] DEFAULT_INCLUDED_COLUMNS = new string[] { "room_func_no", "room_name" };

@@ -3,10 +3,11 @@ using VulcanRTFuncs;
 using Vo.Library;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Excel;
-using Torvoza.Galtenix.Languages;
+using Languages;
 
 namespace Torvoza.Galtenix.Excel
 {
+	using Language = Languages.Language;
     public class RoomFunctionExcelExporter : DynamicDataExcelExporter
     {
         private string[] DEFAULT_INCLUDED_COLUMNS = new string[] { 
