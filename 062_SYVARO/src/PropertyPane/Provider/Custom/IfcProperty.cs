@@ -48,6 +48,12 @@ namespace SYVARO.PropertyPane.Provider.Custom {
 
         public bool IncludeEmptyValueChoice => false;
 
+        public string StringFormat => null;
+
+        public string ButtonLabel => null;
+
+        public ValueUpdateBehavior ValueUpdateBehavior => ValueUpdateBehavior.IgnoreValueUpdate;
+
         public ICommand Command => null;
         public string DisplayMemberPath { get; }
         public string Id { get; }

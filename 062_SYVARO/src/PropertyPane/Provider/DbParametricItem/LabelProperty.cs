@@ -81,6 +81,21 @@ namespace SYVARO.PropertyPane.Provider.DbParametricItem
 
         public string Label { get; set; }
 
+        public string ButtonLabel
+        {
+            get { return null; }
+        }
+
+        public string StringFormat
+        {
+            get { return null; }
+        }
+
+        public ValueUpdateBehavior ValueUpdateBehavior
+        {
+            get { return ValueUpdateBehavior.IgnoreValueUpdate; }
+        }
+
         public int NumberOfDigits { get { return 0; } }
 
         public int Precision { get { return 0; } }
