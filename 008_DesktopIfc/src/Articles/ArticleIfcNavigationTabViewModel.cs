@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 
-using Desktop.Common.Classification.Views;
 using Desktop.Common.Navigation;
 using Desktop.Common.Panes;
 

@@ -1,5 +1,4 @@
 using System.Windows;
-using Desktop.Common.Controls;
 using Frontend.Infrastructure.Commands;
 using Frontend.WPF.Dialogs;
 using Infrastructure.ORM.Attribute;

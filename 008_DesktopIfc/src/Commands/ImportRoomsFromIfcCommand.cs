@@ -10,7 +10,6 @@ using Domain;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Notification;
 using Frontend.WPF.Dialogs;
-using Frontend.WPF.Setup;
 using Frontend.WPF.ViewModel;
 using Integration.Concepts.ConnectionStatus;
 

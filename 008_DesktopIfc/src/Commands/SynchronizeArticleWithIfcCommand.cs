@@ -5,8 +5,6 @@ using Frontend.Infrastructure.Notification;
 using Integration.Concepts.ConnectionStatus;
 using Integration.Concepts.ExternalDataSources.Articles;
 using Integration.Desktop;
-using Integration.Ifc.Article;
-using Integration.Ifc.Article.MIDAFEN;
 using Languages;
 
 namespace Desktop.Ifc.Commands

@@ -7,7 +7,6 @@ using Desktop.Rooms.Ifc;
 using Desktop.Ifc.Commands;
 using Desktop.Ifc.Articles;
 using Desktop.Ifc.Rooms;
-using Domain.Ifc.Services;
 using Desktop.Common.Property.Providers;
 using Infrastructure.Extensions;
 using Desktop.Common.ViewModels;

@@ -3,7 +3,6 @@ using Frontend.Infrastructure.Notification;
 using Frontend.WPF.Services;
 using Integration.Concepts.ConnectionStatus;
 using Integration.Concepts.ExternalDataSources;
-using Infrastructure.ORM.IfcIntegration;
 using System.Collections.Generic;
 using System.Linq;
 using Infrastructure;

@@ -8,7 +8,6 @@ using System.Windows.Media;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Midafen.IfcImport.Model;
-using Torvoza.Galtenix.Midafen.IfcImport.View;
 using Torvoza.Edm.IfcClasses;
 using PGK.Extensions;
 using Torvoza.MVVM;

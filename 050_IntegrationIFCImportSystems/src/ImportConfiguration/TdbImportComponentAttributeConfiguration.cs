@@ -3,7 +3,6 @@ using Torvoza.Galtenix.ORM;
 using Torvoza.Galtenix.Classes;
 using Infrastructure.ORM.Attribute;
 using Domain.DynGui;
-using Torvoza.Galtenix.FrontendFramework;
 
 namespace Integration.IFCImport.Systems.ImportConfiguration
 {

@@ -5,9 +5,7 @@ using Torvoza.Galtenix.ORM;
 using Torvoza.Galtenix.Classes;
 using System.Collections.ObjectModel;
 using Ifc.Base.IfcClasses;
-using Torvoza.Galtenix.FrontendFramework;
 using Integration.Ifc;
-using Integration.Ifc.Query;
 
 namespace Integration.IFCImport.Systems.ImportConfiguration
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Domain;
-using Domain.Extensions;
 using Frontend.Infrastructure;
 using Ifc.Base.IfcClasses;
 using Infrastructure.Data;

@@ -5,7 +5,6 @@ using Infrastructure.ORM.Filter;
 using Infrastructure.ORM.Persistence;
 using Languages;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Persistence;
 using Infrastructure.ORM.Property.Mapper;
 
 namespace Integration.IFCImport.Systems.Model

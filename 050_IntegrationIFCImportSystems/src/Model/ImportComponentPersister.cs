@@ -14,7 +14,6 @@ namespace Integration.IFCImport.Systems.Model
     using Infrastructure.ORM.Attribute;
     using Infrastructure.ORM.Property.Mapper;
 
-    using Torvoza.Galtenix.ORM.Persistence;
 
     /// <summary>
     /// Persists imports through the domain layer: articles, occurrences, GUIDs, system membership

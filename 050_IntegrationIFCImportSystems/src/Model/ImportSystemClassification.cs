@@ -4,7 +4,6 @@ using Frontend.Infrastructure;
 using Infrastructure.ORM.Filter;
 using Infrastructure.ORM.Persistence;
 using Infrastructure.ORM.Property.Mapper;
-using Torvoza.Galtenix.ORM.Persistence;
 
 namespace Integration.IFCImport.Systems.Model
 {

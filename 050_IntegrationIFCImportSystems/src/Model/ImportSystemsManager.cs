@@ -8,7 +8,6 @@ using Infrastructure.ORM.Property.Mapper;
 using Integration.IFCImport.Systems.ImportConfiguration;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Persistence;
 using Infrastructure.Data;
 using System.Collections.Generic;
 using System.Linq;

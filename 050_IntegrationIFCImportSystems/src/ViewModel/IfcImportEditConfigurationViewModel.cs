@@ -6,7 +6,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Reflection;
 using Desktop.Common.Filter;
-using Desktop.Common.Waiting;
 using Domain;
 using Domain.Ifc;
 using Domain.Services.Filter;
@@ -18,16 +17,11 @@ using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;
 using Integration.Concepts;
-using Integration.Concepts.Resolve;
-using Integration.IFC.ServiceInterface;
 using Ifc.Base.IfcClasses;
 using Torvoza.Galtenix.Classes;
-using Desktop.Common.Filter.Factory;
 using Integration.IFCImport.Systems.Model;
 using Torvoza.Galtenix.Resources;
-using Integration.IFCImport.Properties;
 using System.Windows;
-using Integration.IFCImport.Systems.Business;
 using System.Windows.Data;
 
 namespace Integration.IFCImport.Systems.ViewModel

@@ -3,7 +3,6 @@ using Integration.IFCImport.Systems.ImportConfiguration;
 using Integration.IFCImport.Systems.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
-using Ifc.Base.Meta.Individual;
 using Ifc.Base.IfcClasses;
 using Ifc.Base;
 using Integration.Ifc;

@@ -1,6 +1,5 @@
 using Frontend.Infrastructure.Commands;
 using Frontend.WPF.ViewModel;
-using Integration.IFCImport.Systems.View;
 using Frontend.Infrastructure;
 
 namespace Integration.IFCImport.Systems.ViewModel

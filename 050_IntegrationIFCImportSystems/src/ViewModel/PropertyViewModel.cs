@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using Ifc.Base;
 using Ifc.Base.IfcClasses;
-using Ifc.Base.Meta.Individual;
 using Integration.IFCImport.Systems.ImportConfiguration;
 using Integration.Ifc;
 using Languages;

@@ -7,9 +7,7 @@ using Integration.IFCImport.Systems.ImportConfiguration;
 using Integration.IFCImport.Systems.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
-using Ifc.Base.Meta.Individual;
 using Ifc.Base.IfcClasses;
-using Integration.Ifc.ObjectHandling.Properties;
 
 namespace Integration.IFCImport.Systems.ViewModel
 {

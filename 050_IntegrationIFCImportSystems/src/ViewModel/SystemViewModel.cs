@@ -1,9 +1,7 @@
 using Domain;
 using Frontend.Controls.WPF.ContextMenu;
 using Frontend.Controls.WPF.Progress;
-using Frontend.Controls.WPF.Services;
 using Frontend.WPF.Icons;
-using GalaSoft.MvvmLight.CommandWpf;
 using Ifc.Base.IfcClasses;
 using Integration.IFCImport.Systems.DialogService;
 using Integration.IFCImport.Systems.ImportConfiguration;

@@ -1,9 +1,7 @@
 using Desktop.Common.Events;
-using Desktop.Common.Messenger;
 using Desktop.Common.Notification;
 using Domain;
 using Infrastructure.ORM.Property.Mapper;
-using Torvoza.Galtenix.ORM.Persistence;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -5,7 +5,6 @@ using Infrastructure.Framework.Ninject;
 using Integration.IFC.ModuleConfiguration;
 using Torvoza.Galtenix.Configuration;
 using Desktop.Common.Configuration;
-using Frontend.WPF.Configuration;
 using Ninject;
 
 namespace SYVARO.Configuration

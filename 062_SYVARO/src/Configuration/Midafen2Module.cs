@@ -10,7 +10,6 @@ using Integration.Concepts.ConnectionStatus;
 using Integration.IFC.Articles.Configuration;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.ProjectLibrary;
-using Torvoza.Galtenix.SYVARO.ViewModels.Classification;
 using Torvoza.Edm;
 using Ninject;
 using Ninject.Modules;

@@ -3,17 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using Domain;
 using Frontend.Controls.WPF.Property;
-using Infrastructure.Database;
 using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Persistence;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Property.Model;
-using Infrastructure.Repository;
-using Infrastructure.Repository.Persister;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Persistence;
 using SYVARO.PropertyPane.Provider.DbParametricItem;
 
 namespace SYVARO.Finishes

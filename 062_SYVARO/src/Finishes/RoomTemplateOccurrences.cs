@@ -5,7 +5,6 @@ using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Filter;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Property.Model;
-using Torvoza.Galtenix.ORM.Persistence;
 using System;
 using System.Collections.Generic;
 using System.Linq;

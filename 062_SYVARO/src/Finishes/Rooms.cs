@@ -8,7 +8,6 @@ using Infrastructure.ORM.Filter;
 using Infrastructure.ORM.Persistence;
 using Infrastructure.ORM.Property.Mapper;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Persistence;
 using SYVARO.Finishes.Copy;
 
 namespace SYVARO.Finishes

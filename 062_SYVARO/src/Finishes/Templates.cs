@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Domain;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Persistence;
 using Infrastructure.ORM;
 using SYVARO.Finishes.Copy;
 

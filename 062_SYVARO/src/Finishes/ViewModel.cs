@@ -1,6 +1,4 @@
-using CsLibrary;
 using Domain;
-using Domain.Validation;
 using Frontend.Infrastructure.Commands;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.DragAndDrop;

@@ -13,13 +13,8 @@ using Desktop.Common.Commands;
 using Desktop.Common.Navigation;
 using Desktop.Common.Notification;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.SYVARO.Actions.ConcreteActions.ContextMenuActions.ClassificationTreeContextMenu;
-using Torvoza.Galtenix.SYVARO.Classification;
-using Torvoza.Galtenix.SYVARO.ViewModels.Classification;
-using Torvoza.Galtenix.ViewModels;
 using SYVARO.Classification;
 using SYVARO.Classification.Commands;
-using SYVARO.ViewModels.Classification;
 
 namespace SYVARO.Navigation
 {

@@ -9,7 +9,6 @@ using SYVARO.Articles.ViewModels;
 using Desktop.Articles;
 using Torvoza.Galtenix.MVVM.Multithreading;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ViewModels;
 using SYVARO.Navigation;
 using SYVARO.Navigation.Ifc;
 

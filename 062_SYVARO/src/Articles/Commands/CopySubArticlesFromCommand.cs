@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Desktop.Common.Commands;
-using Desktop.Common.Messenger;
 using Domain;
 using Domain.Services;
 using Infrastructure.Extensions;

@@ -1,15 +1,12 @@
 using System.Linq;
 using Desktop.Common.Commands;
-using Desktop.Common.Messenger;
 using Desktop.Common.Property;
 using Domain;
-using Framework.Data;
 using Frontend.WPF.Dialogs;
 using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.ORM.Persistence;
 using Desktop.Common.Notification;
 using SYVARO.Articles.ViewModels;
 using SYVARO.Mappers;

@@ -11,7 +11,6 @@ using Infrastructure.ORM.Read;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Persistence;
 using SYVARO.Articles.ViewModels;
 
 namespace SYVARO.Articles.Commands

@@ -5,7 +5,6 @@ using Domain;
 using Infrastructure.ORM;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.ORM.Persistence;
 using Desktop.Common.Notification;
 using SYVARO.Articles.ViewModels;
 

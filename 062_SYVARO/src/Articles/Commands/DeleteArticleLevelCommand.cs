@@ -1,6 +1,5 @@
 using Infrastructure.ORM;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Interface;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.View;
 using Domain;
@@ -10,12 +9,8 @@ using System.Linq;
 using Desktop.Common.Commands;
 using Desktop.Common.Notification;
 using Infrastructure.ORM.Persistence;
-using Infrastructure.Security;
-using Torvoza.Galtenix.ORM.Persistence;
 using SYVARO.Commands;
 using System.Collections.Generic;
-using Torvoza.Galtenix.Commands;
-using Torvoza.Galtenix.Facet;
 
 namespace SYVARO.Articles.Commands
 {

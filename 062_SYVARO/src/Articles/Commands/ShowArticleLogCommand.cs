@@ -4,7 +4,6 @@ using Desktop.Common.Commands;
 using Desktop.Common.Notification;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
-using Frontend.Controls.WPF.Detail.Grid;
 using SYVARO.Commands;
 using Article = Domain.Article;
 

@@ -2,20 +2,14 @@ using Desktop.Common.Commands;
 using Desktop.Common.Notification;
 using Domain;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Facet;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.View.OverwrittenData;
-using Torvoza.Galtenix.ViewModel.OverwrittenData.ArticleCategoryTreeUtil;
-using Frontend.Controls.WPF.TreeView.Model;
 using Frontend.WPF.Dialogs;
 using Torvoza.Galtenix.ViewModel.OverwrittenData;
-using Articles.ViewModel.Tree;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Frontend.WPF.ViewModel;
 using SYVARO.Commands;
-using Frontend.Controls.WPF.Detail.Grid;
 using Article = Domain.Article;
 
 namespace SYVARO.Articles.Commands

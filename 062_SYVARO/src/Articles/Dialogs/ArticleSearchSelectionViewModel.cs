@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Desktop.Articles.Services;
 using Desktop.Common.Dialogs.Search;
 using Domain;
 using Domain.Services;

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Controls;
 using Desktop.Common.Dialogs.Search;
-using Desktop.Common.DomainExtensions;
 using Desktop.Rooms.Services;
 using Domain;
 using Domain.Services;

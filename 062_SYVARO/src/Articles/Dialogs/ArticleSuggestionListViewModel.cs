@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using Desktop.Articles.Services;
 using Domain;
-using Domain.AttributeDefintions.ArticleAttributesDefinitions;
 using Domain.Services;
 using Frontend.Controls.WPF.Lists;
 using Frontend.Controls.WPF.ParametricItemList;

@@ -16,7 +16,6 @@ namespace SYVARO.Articles.ViewModels
 
     using Torvoza.Galtenix.Classes;
     using Torvoza.Galtenix.ORM;
-    using Torvoza.Galtenix.Views;
 
     using SYVARO.Articles.Commands;
     using SYVARO.Articles.Views;

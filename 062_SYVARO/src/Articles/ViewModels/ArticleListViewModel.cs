@@ -8,7 +8,6 @@ using SYVARO.Articles.Dialogs.ArticleDialog;
 using SYVARO.ExternalSystems.ViewModels;
 using Desktop.Common.Commands;
 using Desktop.Common.Events;
-using Desktop.Common.Messenger;
 using Desktop.Common.Notification;
 using Domain;
 using Domain.Services.Filter;

@@ -16,8 +16,6 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Persistence;
-using Torvoza.Edm.Data;
 
 namespace SYVARO.Classification.Commands
 {

@@ -9,8 +9,6 @@ using Infrastructure.ORM.Persistence;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Persistence;
-using Torvoza.Edm.Data;
 
 namespace SYVARO.Classification.Commands
 {

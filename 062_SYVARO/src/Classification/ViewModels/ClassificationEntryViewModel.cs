@@ -15,11 +15,8 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ORM;
 using Torvoza.Edm;
-using Torvoza.Edm.Data;
 using Infrastructure.ORM;
 using Infrastructure.Property.Model;
-using Torvoza.Galtenix.SYVARO.ViewModels.Classification;
-using SYVARO.ViewModels.Classification;
 
 namespace SYVARO.Classification.ViewModels
 {

@@ -4,7 +4,6 @@ using Desktop.Common.Notification;
 using Domain;
 using System.Collections.Generic;
 using System.Linq;
-using Torvoza.Galtenix.ORM.Persistence;
 using Desktop.Common;
 using Domain.Services.Component;
 

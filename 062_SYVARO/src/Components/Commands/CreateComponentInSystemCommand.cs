@@ -15,7 +15,6 @@ using SYVARO.Systems.SystemBrowser;
 using Infrastructure.Data;
 using Infrastructure.ORM;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.ORM.Persistence;
 
 namespace SYVARO.Components.Commands
 {

@@ -5,7 +5,6 @@ using Desktop.Common.Commands;
 using Desktop.Common.Dialogs.EntitySelection.Multiple;
 using Desktop.Common.Dialogs.EntitySelection.Multiple.Selectors;
 using Desktop.Common.Events;
-using Desktop.Common.Messenger;
 using Desktop.Common.Notification;
 using Domain;
 using Domain.Services;

@@ -5,7 +5,6 @@ using Frontend.WPF.Dialogs;
 using Infrastructure.Notification;
 using Infrastructure.ORM.Persistence;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Persistence;
 using Torvoza.Galtenix.Language;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using Frontend.Infrastructure.Notification;
 using Infrastructure.Notification;
 using Infrastructure.ORM.Persistence;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Persistence;
 using Torvoza.Galtenix.Language;
 using SYVARO.ExcelExport.Domain.ExcelExport;
 using SYVARO.ExcelExport.ViewModels;

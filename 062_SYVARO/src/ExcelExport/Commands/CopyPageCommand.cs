@@ -3,7 +3,6 @@ using Domain;
 using Frontend.Infrastructure.Notification;
 using Infrastructure.Notification;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Persistence;
 using Torvoza.Galtenix.Language;
 using System.Windows;
 using SYVARO.ExcelExport.Domain.ExcelExport;

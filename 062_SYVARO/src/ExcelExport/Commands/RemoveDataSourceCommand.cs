@@ -2,7 +2,6 @@ using Desktop.Common.Commands;
 using Frontend.Infrastructure.Notification;
 using Infrastructure.ORM.Persistence;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.ORM.Persistence;
 using System.Collections.Generic;
 using SYVARO.ExcelExport.Domain.ExcelExport;
 using SYVARO.ExcelExport.ViewModels;

@@ -1,7 +1,6 @@
 using Desktop.Common.Commands;
 using Frontend.Infrastructure.Notification;
 using Infrastructure.Notification;
-using Torvoza.Galtenix.ORM.Persistence;
 using Torvoza.Galtenix.Language;
 using System.Windows;
 using SYVARO.ExcelExport.Domain.ExcelExport;

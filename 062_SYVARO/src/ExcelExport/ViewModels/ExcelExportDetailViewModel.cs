@@ -9,7 +9,6 @@ using Frontend.WPF.ViewModel;
 using Infrastructure.Data;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.ORM.Persistence;
 using SYVARO.ExcelExport.Domain.ExcelExport;
 using SYVARO.ExcelExport.Views;
 

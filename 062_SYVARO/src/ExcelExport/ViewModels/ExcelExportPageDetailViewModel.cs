@@ -3,7 +3,6 @@ using Desktop.Common.ViewModels;
 using Frontend.Infrastructure.Commands;
 using Frontend.WPF.ViewModel;
 using SYVARO.ExcelExport.Views;
-using Torvoza.Galtenix.ORM.Persistence;
 using System.Windows.Input;
 
 namespace SYVARO.ExcelExport.ViewModels {

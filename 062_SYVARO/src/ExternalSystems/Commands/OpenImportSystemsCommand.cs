@@ -7,7 +7,6 @@ using Integration.Concepts;
 using Integration.IFCImport.Systems.ClassificationSuggestions;
 using Integration.IFCImport.Systems.DialogService;
 using Integration.IFCImport.Systems.Model;
-using Integration.IFCImport.Systems.View;
 using Integration.IFCImport.Systems.ViewModel;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;

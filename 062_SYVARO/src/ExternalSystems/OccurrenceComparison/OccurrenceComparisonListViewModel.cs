@@ -21,7 +21,6 @@ using Desktop.Common.Lists;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Language;
-using Frontend.Controls.WPF.GridListView.Interfaces;
 
 namespace SYVARO.ExternalSystems.OccurrenceComparison
 {

@@ -6,7 +6,6 @@ using Domain;
 using Frontend.WPF.Dialogs;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.ORM.Persistence;
 
 namespace SYVARO.Files.Commands
 {

@@ -9,7 +9,6 @@ using Domain;
 using Domain.Services.File;
 using Infrastructure.ORM.Persistence;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.ORM.Persistence;
 
 
 namespace SYVARO.Files.Commands

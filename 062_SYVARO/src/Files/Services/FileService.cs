@@ -10,7 +10,6 @@ using Domain.Services.File;
 using Infrastructure.Data;
 using Infrastructure.Extensions;
 using Infrastructure.FileService;
-using Infrastructure.Properties;
 using Desktop.Common.Notification;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.Utils;

@@ -1,9 +1,7 @@
-using Desktop.Common.Validation;
 using Domain;
 using Frontend.WPF.ViewModel;
 using Infrastructure;
 using Infrastructure.Data;
-using Infrastructure.Validation;
 using SYVARO.Commands;
 using SYVARO.Files.Model;
 

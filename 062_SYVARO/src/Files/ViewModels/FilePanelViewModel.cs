@@ -19,7 +19,6 @@ using Torvoza.Galtenix.Language;
 using SYVARO.Files.Commands;
 using SYVARO.Files.Model;
 using SYVARO.Files.Services;
-using SYVARO.Files.Services.Factories;
 using SYVARO.Files.ViewModels.Dialog;
 using SYVARO.Files.Views;
 

@@ -1,5 +1,4 @@
 using System.Windows.Data;
-using Frontend.WPF.Framework.ValueConverter;
 
 namespace SYVARO.Finishes.Converters
 {

@@ -8,8 +8,6 @@ namespace SYVARO.Finishes.Copy
     using System.Collections.Generic;
     using System.Reflection;
     using System.Windows;
-    using SYVARO.Frontend.WPF.Dialogs.ViewFirst;
-    using SYVARO.Frontend.WPF.Framework.Values;
 
     /// <summary>
     /// Dialog element configured by binding. When the user picks rooms, it calls the method named

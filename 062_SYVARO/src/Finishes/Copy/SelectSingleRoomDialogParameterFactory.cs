@@ -5,8 +5,6 @@ using Frontend.Controls.WPF.ParametricItemList;
 using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.Attribute.TypeConversion;
-using Infrastructure.ORM.Database;
 using Infrastructure.ORM.Filter;
 using Infrastructure.ORM.Property.Mapper;
 using Torvoza.Galtenix;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Reflection;
-using Desktop.Common.Services;
 using Domain;
 using Frontend.WPF.Framework.Values;
 using Torvoza.Galtenix;

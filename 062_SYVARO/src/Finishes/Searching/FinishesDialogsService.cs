@@ -4,7 +4,6 @@ namespace SYVARO.Finishes.Searching
     using System.Collections.Generic;
     using Domain;
     using SYVARO.Articles.Dialogs;
-    using SYVARO.Frontend.WPF.Dialogs;
     using SYVARO.ViewModels.Search;
 
     public class FinishesDialogsService : IFinishesDialogsService

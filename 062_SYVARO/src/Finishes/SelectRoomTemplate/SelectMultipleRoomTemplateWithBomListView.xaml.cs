@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Frontend.Controls.WPF.DataGrid;
 
 namespace SYVARO.Finishes.SelectRoomTemplate
 {

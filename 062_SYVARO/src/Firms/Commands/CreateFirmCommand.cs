@@ -8,7 +8,6 @@ using Frontend.WPF.Dialogs;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Persistence;
 using SYVARO.Firms.Services;
 
 namespace SYVARO.Firms.Commands

@@ -7,7 +7,6 @@ using Domain;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Persistence;
 using SYVARO.Firms.Services;
 
 namespace SYVARO.Firms.Commands

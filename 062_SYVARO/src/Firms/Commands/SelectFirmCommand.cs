@@ -7,7 +7,6 @@ using Desktop.Common.Notification;
 using Domain;
 using SYVARO.Firms.Services;
 using SYVARO.Firms.ViewModels;
-using SYVARO.Views.Firms;
 using Torvoza.Galtenix.ORM;
 
 namespace SYVARO.Firms.Commands

@@ -11,7 +11,6 @@ using Frontend.Controls.WPF.ParametricItemList;
 using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;
-using Infrastructure.ORM.Sorting;
 using SYVARO.Firms.Commands;
 using SYVARO.Firms.Services;
 using Torvoza.Galtenix.Classes;

@@ -12,7 +12,6 @@ using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property;
 using Infrastructure.ORM.Property.Mapper;
-using Infrastructure.ORM.Sorting;
 using SYVARO.Firms.Commands;
 using SYVARO.Firms.Services;
 using Torvoza.Galtenix.Classes;

@@ -15,11 +15,8 @@ namespace SYVARO.Firms.ViewModels
     using Frontend.Infrastructure.Commands;
     using Frontend.WPF.ViewModel;
 
-    using Torvoza.Galtenix.ORM.Persistence;
 
     using SYVARO.Firms.Services;
-    using SYVARO.Properties;
-    using SYVARO.Views.Firms;
 
     #endregion
 

@@ -8,7 +8,6 @@ namespace SYVARO.Log.LogEntryList
     using System.Linq;
     using System.Windows.Data;
 
-    using CsLibrary.Base;
 
     using Desktop.Common.Notification;
     using Desktop.Common.PaneTitles;

@@ -6,7 +6,6 @@ using Infrastructure.Data;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Persistence;
 using System.Collections.Generic;
 using System.Linq;
 using SYVARO.Occurrences.ViewModels;

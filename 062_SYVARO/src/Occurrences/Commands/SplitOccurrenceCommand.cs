@@ -5,7 +5,6 @@ using System.Windows;
 using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
 using Desktop.Common.Events;
-using Desktop.Common.Messenger;
 using Desktop.Common.Notification;
 using Domain;
 using Domain.Services.Occurrences;

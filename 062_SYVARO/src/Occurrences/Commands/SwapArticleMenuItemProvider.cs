@@ -6,7 +6,6 @@ namespace SYVARO.Occurrences.Commands
     using System.Linq;
 
     using Desktop.Common.Events;
-    using Desktop.Common.Messenger;
     using Desktop.Common.Notification;
     using Desktop.Common.Toolbar.Controls;
 
@@ -19,7 +18,6 @@ namespace SYVARO.Occurrences.Commands
     using Infrastructure.ORM.Persistence;
 
     using Torvoza.Galtenix.Language;
-    using Torvoza.Galtenix.ORM.Persistence;
 
     /// <summary>
     /// Context-menu entry that swaps the article of the selected occurrences, either to one of the

@@ -5,11 +5,8 @@ using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Windows.Media;
-using Desktop.Articles.Article.Contracts;
-using Desktop.Articles.Level.Contracts;
 using Desktop.Common.Events;
 using Desktop.Common.Lists;
-using Desktop.Common.Messenger;
 using Desktop.Common.Notification;
 using Desktop.Common.Perspective;
 using Domain;
@@ -28,7 +25,6 @@ using Integration.Concepts.ExternalDataSources.Articles;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
-using SYVARO.Occurrences.Contracts;
 
 namespace SYVARO.Occurrences.ViewModels
 {

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Desktop.Articles.Utils.Dialogs;
 using Desktop.Common.Commands;
 using Desktop.Common.Notification;
-using Desktop.Rooms.Views;
 using Torvoza.Galtenix.Language;
 using SYVARO.Pictures.Models;
 

@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using Desktop.Articles.Utils.Dialogs;
 using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
 using Desktop.Common.Notification;
-using Desktop.Common.Presentation;
 using Domain;
-using Frontend.WPF.Models;
 using SYVARO.Pictures.Models;
 using SYVARO.Pictures.Services;
 using Language = Torvoza.Galtenix.Language.Language;

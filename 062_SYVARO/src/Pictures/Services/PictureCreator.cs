@@ -1,5 +1,4 @@
 using System;
-using Desktop.Articles.Utils;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using SYVARO.Pictures.Models;

@@ -5,7 +5,6 @@ using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
 using Desktop.Common.Notification;
 using Domain;
-using Domain.ControlHelpers;
 using Domain.Services.Products;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;

@@ -8,7 +8,6 @@ using Frontend.Controls.WPF.Property;
 using Infrastructure.ORM.Persistence;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.ORM.Persistence;
 using SYVARO.Articles.Dialogs.AddItem;
 using Desktop.Common.Commands.StaticRules;
 using Desktop.Common.Property;

@@ -7,7 +7,6 @@ using Domain;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.ORM.Persistence;
 using SYVARO.Products.Services;
 using Infrastructure.Data;
 using Frontend.WPF.Dialogs;

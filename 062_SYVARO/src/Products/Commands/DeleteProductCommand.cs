@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SYVARO.Commands;
-using Desktop.Common.ArticleIntegration;
 using Desktop.Common.Commands;
 using Desktop.Common.Notification;
 using System.Windows;

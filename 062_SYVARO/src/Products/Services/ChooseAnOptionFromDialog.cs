@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Frontend.WPF;
-using Frontend.WPF.Presenter;
-using Frontend.WPF.ViewModel.Dialog;
 using System.Windows;
 using Frontend.WPF.Dialogs;
 

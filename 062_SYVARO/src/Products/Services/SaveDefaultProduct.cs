@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Desktop.Articles.Services.Result;
 using Desktop.Common.Notification;
 using Domain;
 using Infrastructure.ORM.Attribute;

@@ -1,5 +1,4 @@
 using Torvoza.Galtenix.Language;
-using SYVARO.PropertyPane.Providers.Properties;
 
 namespace SYVARO.Specification.ViewModels
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Desktop.Common.Commands;
 using Desktop.Common.Dialogs.EntitySelection.Single;
 using Desktop.Common.Events;
-using Desktop.Common.Messenger;
 using Desktop.Common.Notification;
 
 using Domain;
@@ -22,7 +21,6 @@ using Infrastructure.ORM.Persistence;
 using Infrastructure.ORM.Property.Mapper;
 
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.ORM.Persistence;
 
 using SYVARO.Systems.SelectComponent;
 

@@ -2,7 +2,6 @@ using System.Linq;
 
 using Desktop.Common.Commands;
 using Desktop.Common.Events;
-using Desktop.Common.Messenger;
 using Desktop.Common.Notification;
 
 using Domain;
@@ -16,7 +15,6 @@ using Frontend.WPF.ViewModel;
 using Infrastructure.Data;
 using Infrastructure.ORM.Persistence;
 
-using Torvoza.Galtenix.ORM.Persistence;
 
 using SYVARO.Systems.SelectComponent;
 

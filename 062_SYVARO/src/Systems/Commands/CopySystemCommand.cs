@@ -2,7 +2,6 @@ using System.Linq;
 
 using Desktop.Common.Commands;
 using Desktop.Common.Events;
-using Desktop.Common.Messenger;
 using Desktop.Common.Notification;
 
 using Domain;
@@ -15,7 +14,6 @@ using Infrastructure.Data;
 using Infrastructure.ORM.Persistence;
 
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.ORM.Persistence;
 
 namespace SYVARO.Systems.Commands
 {

@@ -1,10 +1,8 @@
 using Domain;
-using Frontend.Controls.WPF.Dialogs;
 using Frontend.WPF.Dialogs;
 using Desktop.Common.Commands;
 using Torvoza.Galtenix.Language;
 using Infrastructure.ORM;
-using Infrastructure.ORM.Query;
 using TaskDialogInterop;
 using System.Linq;
 using Domain.Services.Systems;

@@ -6,19 +6,11 @@ namespace SYVARO.Systems.SelectComponent
 
     using Frontend.Controls.WPF.Lists;
     using Frontend.Infrastructure.Commands;
-    using SYVARO.Desktop.Common.Dialogs.EntitySelection.Single;
     using Frontend.WPF.ViewModel;
 
     using Torvoza.Galtenix.Language;
 
-    using SYVARO.Domain;
     using SYVARO.Systems.SystemBrowser;
-    using SYVARO.Domain.Services;
-    using SYVARO.Desktop.Common.Dialogs.EntitySelection.Single.Abstract;
-    using SYVARO.Infrastructure.ORM;
-    using SYVARO.Infrastructure.ORM.Attribute;
-    using SYVARO.Infrastructure.ORM.Filter;
-    using SYVARO.Infrastructure.ORM.Property.Mapper;
 
     /// <summary>
     /// The select component membership view model.

@@ -13,15 +13,7 @@ namespace SYVARO.Systems.SelectComponent
 
     using Torvoza.Galtenix.Language;
 
-    using SYVARO.Domain;
-    using SYVARO.Domain.Services;
-    using SYVARO.Infrastructure.Data;
-    using SYVARO.Infrastructure.ORM;
-    using SYVARO.Infrastructure.ORM.Attribute;
-    using SYVARO.Infrastructure.ORM.Filter;
-    using SYVARO.Infrastructure.ORM.Property.Mapper;
     using SYVARO.Systems.SystemBrowser;
-    using SYVARO.Desktop.Common.Dialogs.EntitySelection.Single;
 
     using Array = System.Array;
 

@@ -18,7 +18,6 @@ namespace SYVARO.Systems.SystemGraph
     using MindFusion.Diagramming.Wpf;
     using MindFusion.Diagramming.Wpf.Layout;
 
-    using Torvoza.Concepts.Repository;
     using Torvoza.Galtenix.Language;
 
     /// <summary>

@@ -18,7 +18,6 @@ namespace SYVARO.Systems.ViewModels
 
     using Integration.Concepts.ExternalDataSources.Systems;
 
-    using Torvoza.Concepts.Repository;
     using Torvoza.Galtenix.Language;
 
     using SYVARO.ExternalSystems.ViewModels;

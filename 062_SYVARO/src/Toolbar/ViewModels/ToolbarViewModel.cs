@@ -14,7 +14,6 @@ using Frontend.Infrastructure;
 using Frontend.WPF.View;
 using Infrastructure.Extensions;
 using Integration.Concepts;
-using Torvoza.Edm.Time;
 using SYVARO.Articles.ViewModels;
 using SYVARO.Files.Model;
 using SYVARO.Files.ViewModels;

@@ -1,10 +1,8 @@
 using Domain;
 using Domain.Services;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Interface;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ViewModel;
-using Frontend.Controls.WPF.TreeView.Model;
 using System.Linq;
 using Desktop.Common.Notification;
 namespace SYVARO.Articles.Commands.DynamicTitled

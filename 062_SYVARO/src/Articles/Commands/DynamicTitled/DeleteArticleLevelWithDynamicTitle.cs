@@ -1,7 +1,6 @@
 using Domain;
 using Domain.Services;
 using Torvoza.Galtenix.Language;
-using Frontend.Controls.WPF.TreeView.Model;
 using Desktop.Common.Notification;
 using System.Linq;
 

@@ -9,7 +9,6 @@ using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.ORM.Persistence;
 using SYVARO.Mappers;
 
 namespace SYVARO.Articles.Dialogs.AddItem

@@ -7,7 +7,6 @@ using Infrastructure.Property.Model;
 using Desktop.Common.Property;
 using Domain;
 using Infrastructure.Property;
-using SYVARO.Extentions.ViewModelExtentions;
 
 namespace SYVARO.Articles.Dialogs.AddItem
 {

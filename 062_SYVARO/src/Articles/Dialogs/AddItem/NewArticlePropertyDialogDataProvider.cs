@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using Desktop.Common.Notification;
 using Desktop.Common.Property;
 using Domain;
-using Domain.Services.Article;
 using Frontend.Controls.WPF.Property;
-using Frontend.Infrastructure.Message;
 using Infrastructure.Data;
-using Infrastructure.Factory;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
@@ -14,7 +11,6 @@ using Infrastructure.Property.Model;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
 using SYVARO.Commands.Articles;
-using SYVARO.Messages.ViewModelMessages.Property;
 using SYVARO.PropertyPane.Provider.DbParametricItem;
 
 namespace SYVARO.Articles.Dialogs.AddItem

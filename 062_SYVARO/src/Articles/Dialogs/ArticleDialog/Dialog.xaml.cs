@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Frontend.WPF.Application;
 using Frontend.WPF.Dialogs;
 
 namespace SYVARO.Articles.Dialogs.ArticleDialog

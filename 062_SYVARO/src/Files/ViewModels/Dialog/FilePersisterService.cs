@@ -6,7 +6,6 @@ using Domain;
 using Infrastructure.Data;
 using Infrastructure.FileService;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Persistence;
 using Torvoza.Galtenix.Library;
 using Infrastructure.ORM.Persistence;
 using Infrastructure.Extensions;

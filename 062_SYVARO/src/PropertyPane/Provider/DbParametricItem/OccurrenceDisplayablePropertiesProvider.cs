@@ -27,15 +27,8 @@ namespace SYVARO.PropertyPane.Provider.DbParametricItem
   using Domain.DynGui;
 
   using Torvoza.Galtenix.Classes;
-  using Torvoza.Galtenix.Data.Core;
   using Torvoza.Galtenix.Language;
   using Torvoza.Galtenix.Library;
-  using Torvoza.Galtenix.Occurrence.DynGui;
-  using Torvoza.Galtenix.ORM.DynGui;
-  using Torvoza.Galtenix.ORM.EDM;
-  using Torvoza.Galtenix.ORM.Occurrence;
-  using Torvoza.Galtenix.ORM.Persistence;
-  using Torvoza.Galtenix.Protocol;
 
   using Desktop.Common.Commands;
 

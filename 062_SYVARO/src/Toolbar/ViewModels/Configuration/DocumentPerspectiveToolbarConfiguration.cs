@@ -14,7 +14,6 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
     using Infrastructure.Data;
     using Infrastructure.FileService;
     using Torvoza.Galtenix.Language;
-    using Properties;
     using VisibilityRules = Desktop.Common.VisibilityRules.VisibilityRules;
 
     /// <summary>

@@ -15,7 +15,6 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
     using Desktop.Common.Notification;
     using Desktop.Common.Toolbar;
     using Domain;
-    using Properties;
     using Infrastructure.Data;
 
     /// <summary>

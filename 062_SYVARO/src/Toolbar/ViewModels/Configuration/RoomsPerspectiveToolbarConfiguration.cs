@@ -7,7 +7,6 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
     using Desktop.Common.Notification;
     using Desktop.Common.Toolbar;
     using Desktop.Common.Toolbar.Controls;
-    using Properties;
 
     /// <summary>
     /// Builds the Rooms tab with an empty Layout group, so it shows a header and icon but no

@@ -1,12 +1,9 @@
 using System.Collections.Generic;
-using Desktop.Articles.DocumentsAndPictures;
 using Desktop.Common.Commands.StaticRules;
 using Desktop.Common.Lists.Commands;
 using Desktop.Common.Notification;
 using Desktop.Common.Toolbar.Controls;
-using Desktop.Rooms.Browse.ViewModels;
 using Domain;
-using Domain.FileManagement;
 using Frontend.WPF.Icons;
 using Torvoza.Galtenix.Language;
 using SYVARO.Articles.ViewModels;
