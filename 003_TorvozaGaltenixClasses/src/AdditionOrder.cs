@@ -10,6 +10,7 @@ using VulcanRTFuncs;
 
 namespace Torvoza.Galtenix.Classes
 {
+	using Language = Languages.Language;
   public partial class AdditionOrder: Order {
 
 		public override Vulcan.__Array ConsignationOccurrences

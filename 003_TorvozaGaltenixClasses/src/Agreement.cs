@@ -4,6 +4,7 @@ using static VulcanRTFuncs.Functions;
 
 namespace Torvoza.Galtenix.Classes
 {
+    using Language = Languages.Language;
     using Torvoza.Galtenix.Library;
     using Languages;
     using Torvoza.Galtenix.SQL;

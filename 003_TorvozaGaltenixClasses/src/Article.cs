@@ -1,4 +1,5 @@
 namespace Torvoza.Galtenix.Classes {
+	using Language = Languages.Language;
 
 	using global::System;
 	using global::System.Collections.Generic;

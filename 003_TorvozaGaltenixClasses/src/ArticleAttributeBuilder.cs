@@ -11,6 +11,7 @@ using Usual = Vulcan.__Usual;
 
 namespace Torvoza.Galtenix.Classes
 {
+	using Language = Languages.Language;
 	/// <summary>
 	/// Supplies the article fields that can be shown, searched, exported and imported, each tied to
 	/// its SQL expression. XX stands for the article table, whose column prefix is "a".

@@ -17,6 +17,7 @@ using System.Runtime.InteropServices;
 using Vo.Library;
 
 namespace Torvoza.Galtenix.Classes {
+    using Language = Languages.Language;
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)] 
 public class ArticleFieldData:DynamicDerivedFieldData {
     public ArticleFieldData(SQLQuery oQuery, Project oProject, DBItem oItem):base(oQuery, oProject, oItem, oProject.ArticleTypeWindowCache) {

@@ -5,6 +5,7 @@ using Torvoza.Galtenix.SQL;
 
 namespace Torvoza.Galtenix.Classes
 {
+	using Language = Languages.Language;
     /// <summary>
     /// 	Represents the reciept of an order.
     /// 	An instance either represonts a single article with an individ occurrence, asking and awnsering

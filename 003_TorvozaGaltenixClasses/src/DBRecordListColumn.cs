@@ -20,6 +20,7 @@ using Torvoza.Galtenix.Modules;
 using Vo.Library;
 namespace Torvoza.Galtenix.Classes
 {
+	using Language = Languages.Language;
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public partial class DBRecordListColumn : AbstractAttributeClass
 	{

@@ -17,6 +17,7 @@ using Domain.DynGui;
 using Domain.Services.DynGUI;
 
 namespace Torvoza.Galtenix.Classes {
+    using Language = Languages.Language;
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)] 
 public abstract class DynamicDerivedFieldDataCommon:DynamicFieldData, IDerivedFieldData {
     protected  bool lIsDerived  = false;

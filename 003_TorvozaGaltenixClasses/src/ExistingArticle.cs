@@ -11,6 +11,7 @@ using System.Runtime.InteropServices;
 
 namespace Torvoza.Galtenix.Classes
 {
+    using Language = Languages.Language;
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class ExistingArticle : DBItem
     {

@@ -2,6 +2,7 @@
 
 namespace Torvoza.Galtenix.Classes
 {
+	using Language = Languages.Language;
 	using System;
 	using global::System.Runtime.InteropServices;
 	using Vulcan;

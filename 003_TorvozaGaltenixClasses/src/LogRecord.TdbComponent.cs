@@ -1,5 +1,6 @@
 namespace Torvoza.Galtenix.Classes
 {
+	using Language = Languages.Language;
 	using System;
 	using Torvoza.Galtenix.Library;
 	using Languages;

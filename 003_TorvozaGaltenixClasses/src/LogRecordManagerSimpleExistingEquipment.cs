@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 namespace Torvoza.Galtenix.Classes {
+	using Language = Languages.Language;
 /// <summary>
 /// Log manager for existing equipment, shown through the article type window cache.
 /// </summary>

@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 namespace Torvoza.Galtenix.Classes {
+	using Language = Languages.Language;
 /// <summary>
 /// Project-wide function program log.
 /// </summary>

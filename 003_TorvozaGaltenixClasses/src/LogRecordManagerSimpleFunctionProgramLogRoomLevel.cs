@@ -9,6 +9,7 @@ using System.Windows.Controls;
 
 
 namespace Torvoza.Galtenix.Classes {
+	using Language = Languages.Language;
 /// <summary>
 /// Function program log for one room level below the top item.
 /// </summary>

@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 namespace Torvoza.Galtenix.Classes {
+	using Language = Languages.Language;
 /// <summary>
 /// Restricts a log to one purchase occurrence of an article in a room.
 /// </summary>

@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 namespace Torvoza.Galtenix.Classes {
+	using Language = Languages.Language;
 /// <summary>
 /// Restricts purchase logs to one tender group, which is matched through t.level_id.
 /// </summary>

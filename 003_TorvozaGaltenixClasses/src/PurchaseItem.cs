@@ -12,6 +12,7 @@ using Domain.DynGui;
 
 namespace Torvoza.Galtenix.Classes
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Root node of the purchasing tree. It is labelled with the project name and is never saved.
     /// </summary>

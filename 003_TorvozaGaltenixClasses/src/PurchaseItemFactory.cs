@@ -13,6 +13,7 @@ using Domain.DynGui;
 
 namespace Torvoza.Galtenix.Classes
 {
+    using Language = Languages.Language;
     [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
     public class PurchaseItemFactory : LevelItemFactory
     {

@@ -12,6 +12,7 @@ using Usual = Vulcan.__Usual;
 
 namespace Torvoza.Galtenix.Classes
 {
+	using Language = Languages.Language;
 	/// <summary>
 	/// A user-defined report held in a report folder tree. Save writes only the template columns
 	/// that have a pending upload, so an unchanged template is never re-read or re-sent.

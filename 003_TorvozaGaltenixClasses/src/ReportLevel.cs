@@ -10,6 +10,7 @@ using Usual = Vulcan.__Usual;
 
 namespace Torvoza.Galtenix.Classes
 {
+	using Language = Languages.Language;
 	/// <summary>
 	/// A report folder. Report derives from it, so built-in handling, description and parent are
 	/// shared by both.

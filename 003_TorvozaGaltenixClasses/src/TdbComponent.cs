@@ -15,6 +15,7 @@ using Vo.Library;
 using Library;
 using Languages;
 namespace Torvoza.Galtenix.Classes {
+	using Language = Languages.Language;
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class TdbComponent : TdbAbstractComponent
 	{

@@ -13,6 +13,7 @@ namespace Torvoza.Galtenix.Classes
 
 
 {
+    using Language = Languages.Language;
     public class TdbFileFolder : TdbFolder
     {
 

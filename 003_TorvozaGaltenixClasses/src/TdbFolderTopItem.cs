@@ -8,6 +8,7 @@ using Usual = Vulcan.__Usual;
 using Array = Vulcan.__Array;
 namespace Torvoza.Galtenix.Classes
 {
+    using Language = Languages.Language;
     public class TdbFolderTopItem : TdbFolder
     {
 

@@ -5,6 +5,7 @@ using Vo.Library;
 using Languages;
 
 namespace Torvoza.Galtenix.Classes {
+    using Language = Languages.Language;
 
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class TdbStandardComponent : TdbAbstractComponent {

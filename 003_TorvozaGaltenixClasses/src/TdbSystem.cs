@@ -9,6 +9,7 @@ using Functions = VulcanRTFuncs.Functions;
 
 namespace Torvoza.Galtenix.Classes
 {
+	using Language = Languages.Language;
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)] 
 	public class TdbSystem : TdbAbstractSystem
 	{

@@ -14,6 +14,7 @@ using Desktop.Common;
 
 namespace Torvoza.Galtenix.Classes
 {
+    using Language = Languages.Language;
     /// <summary>
     /// A tender inside the procurement tree. It keeps its own header fields, and it caches the
     /// money totals computed from its occurrences, agreements and orders until a reload is forced.

@@ -12,6 +12,7 @@ using Torvoza.Galtenix.SQL;
 
 namespace Torvoza.Galtenix.Classes
 {
+	using Language = Languages.Language;
 	/// <summary>
 	/// The TenderGroup class.
 	/// </summary>

@@ -12,6 +12,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Classes
 {
+	using Language = Languages.Language;
 	#region Zone
 
 	public class Zone : AbstractZone

@@ -11,6 +11,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 namespace Torvoza.Galtenix.Classes {
+	using Language = Languages.Language;
 /// <summary>
 /// Zone log, shown through the RFP window cache.
 /// </summary>

@@ -21,6 +21,7 @@ using Torvoza.Galtenix.ViewModel;
 
 namespace Torvoza.Galtenix.ArchiCAD
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Lazy singleton that handles login, the permission check and the update check.
     /// </summary>

@@ -27,6 +27,7 @@ using Frontend.WPF;
 
 namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Opens the mapping dialog that matches the kind of configuration given, after the user has
     /// logged in.

@@ -23,6 +23,7 @@ using Integration.Concepts.AggregateOccurrences;
 
 namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Imports zones of the model as rooms and levels, lists zones that have no database room, and
     /// edits the room-to-zone attribute mapping.

@@ -13,6 +13,7 @@ using Area = UnitsNet.Area;
 
 namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 {
+	using Language = Languages.Language;
     /// <summary>
     /// One equipment row for a zone, tying database occurrences to the model objects placed in that
     /// zone.

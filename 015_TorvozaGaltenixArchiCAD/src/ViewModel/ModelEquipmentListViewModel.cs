@@ -1,5 +1,6 @@
 namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 {
+    using Language = Languages.Language;
     using AddIns;
     using AddIns.Frontend.WPF;
     using AddIns.MergeEquipment;

@@ -19,6 +19,7 @@ using Torvoza.Galtenix.ORM;
 
 namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 {
+	using Language = Languages.Language;
 	/// <summary>
 	/// The options panel for occurrence sync edits the room, article and instance configurations
 	/// and keeps each one's last valid choice.

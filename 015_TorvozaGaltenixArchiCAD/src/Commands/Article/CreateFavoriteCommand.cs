@@ -12,6 +12,7 @@ using Torvoza.Galtenix.ArchiCAD.Dialogs;
 
 namespace Torvoza.Galtenix.ArchiCAD.Commands.Article
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Command that turns the selected object's linked article into a tool favorite. Enabled only
     /// for a single object selection whose article and object item both resolve.

@@ -9,6 +9,7 @@ using Torvoza.Galtenix.ArchiCAD.Dialogs;
 
 namespace Torvoza.Galtenix.ArchiCAD.Commands.Article
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Opens the link dialog. The permission and dialog service are lazy, so neither is resolved
     /// until they are first used.

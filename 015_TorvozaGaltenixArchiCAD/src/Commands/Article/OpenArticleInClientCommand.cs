@@ -11,6 +11,7 @@ using Torvoza.Galtenix.ArchiCAD.Classes;
 
 namespace Torvoza.Galtenix.ArchiCAD.Commands.Article
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Opens the selected article in the desktop client through a WCF call.
     /// </summary>

@@ -11,6 +11,7 @@ using Torvoza.Galtenix.ArchiCAD.Classes;
 
 namespace Torvoza.Galtenix.ArchiCAD.Commands.Article
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Shows modelled equipment across all zones of the project, and only when the selected item is
     /// a tool object.

@@ -17,6 +17,7 @@ using Desktop.Common.Uri;
 
 namespace Torvoza.Galtenix.ArchiCAD.Commands.Room
 {
+    using Language = Languages.Language;
     public class OpenRdsCommand : DesktopCommand
     {
         private readonly IRoomConfigProvider roomConfigProvider;

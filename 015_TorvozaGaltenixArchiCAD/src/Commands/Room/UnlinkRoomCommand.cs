@@ -18,6 +18,7 @@ using Infrastructure.ORM;
 
 namespace Torvoza.Galtenix.ArchiCAD.Commands.Room
 {
+    using Language = Languages.Language;
     public class UnlinkRoomCommand : DesktopCommand
     {
         private readonly HasAtLeastWriteRoomPermission atLeastWriteRoomPermission;

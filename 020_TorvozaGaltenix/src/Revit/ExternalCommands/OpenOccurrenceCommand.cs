@@ -1,4 +1,5 @@
 namespace Torvoza.Galtenix.Revit.ExternalCommands {
+    using Language = Languages.Language;
     using System;
     using System.Collections.Generic;
     using System.Linq;

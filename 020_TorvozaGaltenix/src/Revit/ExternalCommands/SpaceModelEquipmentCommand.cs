@@ -1,4 +1,5 @@
 namespace Torvoza.Galtenix.Revit.ExternalCommands {
+    using Language = Languages.Language;
     using System;
     using Autodesk.Revit.Attributes;
     using Autodesk.Revit.Exceptions;

@@ -29,6 +29,7 @@ using ContextMenuItemViewModel = Frontend.Controls.WPF.ContextMenu.ContextMenuIt
 
 namespace Torvoza.Galtenix.Revit.PropertyPanel
 {
+    using Language = Torvoza.Galtenix.Language.Language;
     /// <summary>
     /// Property-panel provider for room levels linked to a Revit spatial element. Edits to the
     /// Revit side are held back until Save so nothing reaches the model if the user cancels.

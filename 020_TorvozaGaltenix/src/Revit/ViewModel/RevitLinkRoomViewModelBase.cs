@@ -1,4 +1,5 @@
 namespace Torvoza.Galtenix.Revit.ViewModel {
+    using Language = Languages.Language;
     using System;
     using System.Collections.Generic;
     using System.Linq;

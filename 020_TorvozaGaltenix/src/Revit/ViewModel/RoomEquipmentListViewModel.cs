@@ -55,6 +55,7 @@ using ViewModelBase = Frontend.WPF.ViewModel.ViewModelBase;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using Language = Torvoza.Galtenix.Language.Language;
     /// <summary>
     /// View model for the room or space equipment list. It follows the Revit selection through a
     /// queued task, shows planned occurrences merged with the equipment placed in the selected room

@@ -10,6 +10,7 @@ using Torvoza.Galtenix.Classes;
 
 namespace Torvoza.Galtenix
 {
+	using Language = Languages.Language;
 	public class PDFOptionWindow : ReportViewOptionWindow
 	{
 		protected __Array aMoreOptionsControls;

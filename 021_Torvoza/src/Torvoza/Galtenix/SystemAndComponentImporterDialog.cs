@@ -17,6 +17,7 @@ using VulcanVOWin32APILibrary;
 
 namespace Torvoza.Galtenix
 {
+	using Language = Languages.Language;
 	/// <summary>
 	/// This class represents a dialog which is able to import systems and/or components from an excel file.
 	/// The data should be one row per system/component

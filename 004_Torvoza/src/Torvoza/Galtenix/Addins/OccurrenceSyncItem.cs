@@ -11,6 +11,7 @@ using System.Linq;
 
 namespace Torvoza.Galtenix.Addins
 {
+    using Language = Languages.Language;
   /// <summary>
   /// Presents a room occurrence to the CAD sync as a planned occurrence; every value is read live
   /// from the source.

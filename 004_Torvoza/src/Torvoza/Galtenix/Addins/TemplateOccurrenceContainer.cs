@@ -9,6 +9,7 @@ using System.Linq;
 
 namespace Torvoza.Galtenix.Addins
 {
+    using Language = Languages.Language;
   /// <summary>
   /// Presents a template occurrence to the CAD sync; a template has no room and no existing stock.
   /// </summary>

@@ -1,5 +1,6 @@
 namespace Torvoza.Galtenix.Classes
 {
+    using Language = Torvoza.Galtenix.Language.Language;
     using System.Collections.Generic;
 
     using Infrastructure;

@@ -13,6 +13,7 @@ using Torvoza.Galtenix.ORM;
 
 namespace Torvoza.Galtenix.Classes
 {
+    using Language = Languages.Language;
     public class StorageArticle
     {
         private readonly IDbItemBuilder<Article> readerArticle;

@@ -18,6 +18,7 @@ using Torvoza.Galtenix.Services.Domain;
 
 namespace Torvoza.Galtenix.Classes
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Room-side storage for planned occurrences. Each public member resolves the wrapped item to
     /// its domain Occurrence before reading or writing, and wraps results back with Encapsulate.

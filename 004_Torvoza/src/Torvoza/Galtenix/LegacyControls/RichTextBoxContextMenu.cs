@@ -15,6 +15,7 @@ using Separator = System.Windows.Controls.Separator;
 
 namespace Torvoza.Galtenix.LegacyControls
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Context menu handed to the Telerik rich text box; it rebuilds its items on every Show so
     /// spelling suggestions and table commands match the caret position at that moment.

@@ -4,6 +4,7 @@ using Infrastructure.Data;
 
 namespace Torvoza.Galtenix.Library
 {
+	using Language = Languages.Language;
 	using Languages;
 
 	public class ErrorMessagePresenter

@@ -30,6 +30,7 @@ using Torvoza.Galtenix.View;
 
 namespace Torvoza.Galtenix.ViewModel
 {
+    using Language = Languages.Language;
     public abstract class LinkRoomViewModelBase : LinkViewModelBase
     {
         private readonly ISqlExecuter sqlExecuter;

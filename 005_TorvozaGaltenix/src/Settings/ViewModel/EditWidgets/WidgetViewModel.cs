@@ -1,5 +1,6 @@
 namespace Torvoza.Galtenix.Settings.ViewModel.EditWidgets
 {
+	using Language = Languages.Language;
 	using Frontend.WPF.ViewModel;
 	using Languages;
 	using Torvoza.Galtenix.Settings.Model;

@@ -17,6 +17,7 @@ using Torvoza.Galtenix.Library.Helpers;
 
 namespace Torvoza.Galtenix.Desktop
 {
+    using Language = Torvoza.Galtenix.Language.Language;
     /// <summary>
     /// List of standard room templates owned by a TemplateWindow; adds, edits and copies templates
     /// but never opens one on double-click.

@@ -13,6 +13,7 @@ using Torvoza.Galtenix.Classes;
 using VulcanRTFuncs;
 namespace Torvoza.Galtenix.Desktop
 {
+    using Language = Torvoza.Galtenix.Language.Language;
     /// <summary>
     /// Split window holding a TemplateSelectorWindow; room-specific actions are turned into no-ops
     /// here.

@@ -10,6 +10,7 @@ using static Vulcan.__VulcanXpp;
 
 namespace Torvoza.Galtenix.Excel
 {
+	using Language = Languages.Language;
 	using global::Torvoza.Galtenix.Classes;
 	using global::Torvoza.Galtenix.Classes.Excel;
 	using global::Torvoza.Galtenix.Common;

@@ -1,4 +1,5 @@
 namespace Torvoza.Galtenix.Main{
+	using Language = Torvoza.Galtenix.Language.Language;
 using System.Runtime.CompilerServices;
 using Vulcan;
 using Vulcan.VO;

@@ -1,5 +1,6 @@
 namespace Torvoza.Galtenix.Presentation
 {
+    using Language = Torvoza.Galtenix.Language.Language;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;

@@ -35,6 +35,7 @@ using Domain;
 
 namespace Torvoza.Galtenix.Revit.PropertyPanel.Commands
 {
+    using Language = Torvoza.Galtenix.Language.Language;
     /// <summary>
     /// Opens the dialog that links the first selected space to an existing room.
     /// </summary>

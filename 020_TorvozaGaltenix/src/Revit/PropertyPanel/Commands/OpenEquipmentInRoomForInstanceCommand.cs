@@ -35,6 +35,7 @@ using Infrastructure;
 
 namespace Torvoza.Galtenix.Revit.PropertyPanel.Commands
 {
+    using Language = Torvoza.Galtenix.Language.Language;
     /// <summary>
     /// Opens the equipment of the room that contains the selected instance.
     /// </summary>

@@ -10,6 +10,7 @@ using Vulcan.VO;
 
 namespace Torvoza.Galtenix.Actipro
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Prepares the project, log type and entity for a log view window and shows it, unless no
     /// levels are defined.

@@ -7,6 +7,7 @@ using Vo.ProjectLibrary;
 
 namespace Torvoza.Galtenix.Actipro
 {
+	using Language = Languages.Language;
 	/// <summary>
 	/// Occurrence window for one order; every edit, move or delete is refused with an information
 	/// box while the order is locked.

@@ -12,6 +12,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Classes
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Links one room requirement (RFP) field to one article field using an operator, a severity
     /// and a count-down flag. Evaluate and EvaluateRevert describe the rule in words, and Save

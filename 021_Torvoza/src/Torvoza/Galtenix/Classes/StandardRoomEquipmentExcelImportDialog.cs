@@ -19,6 +19,7 @@ using Domain;
 
 namespace Torvoza.Galtenix.Classes
 {
+    using Language = Languages.Language;
     public partial class StandardRoomEquipmentExcelImportDialog : ExcelUpdaterDialog, IVulcanDialog
     {
         #region Dialog options

@@ -8,6 +8,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Classes
 {
+    using Language = Languages.Language;
     public class TdbComponentTabWindow : TdbTabWindow
     {
         protected bool lFirstShow = true;

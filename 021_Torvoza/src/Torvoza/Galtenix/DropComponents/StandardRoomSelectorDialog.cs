@@ -36,6 +36,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.DropComponents
 {
+    using Language = Languages.Language;
 public class StandardRoomSelectorDialog : ListSelectorDialog
 {
    /// <summary>

@@ -8,6 +8,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Excel
 {
+    using Language = Languages.Language;
   [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
   public abstract class ExportOptionWindow : global::ReportOptionWindow
   {

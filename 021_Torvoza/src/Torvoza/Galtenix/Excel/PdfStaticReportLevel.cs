@@ -8,6 +8,7 @@ using Vulcan.VO;
 
 namespace Torvoza.Galtenix.Excel
 {
+    using Language = Languages.Language;
     public class PdfStaticReportLevel : StaticReportLevel
     {
         #region Constructor

@@ -11,6 +11,7 @@ using Action = System.Action;
 
 namespace Torvoza.Galtenix.Excel
 {
+    using Language = Languages.Language;
   [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
   public class ProjectExportLevelDialog : DialogWindow
   {

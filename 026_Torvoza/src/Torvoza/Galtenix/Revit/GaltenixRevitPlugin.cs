@@ -48,6 +48,7 @@ using System.Windows.Media;
 
 namespace Torvoza.Galtenix.Revit
 {
+	using Language = Languages.Language;
 
 	[Regeneration(RegenerationOption.Manual)]
 	[Transaction(TransactionMode.Manual)]

@@ -17,6 +17,7 @@ using System.Windows;
 
 namespace Torvoza.Galtenix.Revit
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Caches the selected attribute mapping set for each kind of item until it is cleared or
     /// replaced.

@@ -15,6 +15,7 @@ using Infrastructure.Extensions;
 
 namespace Torvoza.Galtenix.Revit
 {
+    using Language = Languages.Language;
     public static class LinkedModelsManager
     {
         public static IEnumerable<LinkedModelData> GetAllLinkedDocumentInstances(IRevitCommandData data)

@@ -10,6 +10,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Revit
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Dialog provider that always offers both room and space configuration pickers, unlike
     /// LinkedModelsManager.SelectLinkedDocuments, which drops the space picker when no space

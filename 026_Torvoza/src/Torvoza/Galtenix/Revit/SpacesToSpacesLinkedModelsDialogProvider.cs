@@ -8,6 +8,7 @@ using Torvoza.Galtenix.Revit.Views;
 
 namespace Torvoza.Galtenix.Revit
 {
+    using Language = Languages.Language;
     public class SpacesToSpacesLinkedModelsDialogProvider : ILinkedModelsDialogProvider
     {
         /// <summary>

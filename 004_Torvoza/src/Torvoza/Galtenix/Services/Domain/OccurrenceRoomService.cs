@@ -8,6 +8,7 @@ using Torvoza.Galtenix.Classes;
 
 namespace Torvoza.Galtenix.Services.Domain
 {
+    using Language = Languages.Language;
     /// <summary>
     ///     Contains logic on handling occurrence and rooms
     /// </summary>

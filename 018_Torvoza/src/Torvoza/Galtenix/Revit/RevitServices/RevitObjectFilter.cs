@@ -1,5 +1,6 @@
 namespace Torvoza.Galtenix.Revit.RevitServices
 {
+    using Language = Languages.Language;
     using System.Collections.ObjectModel;
     using global::Torvoza.Galtenix.Addins.Classes;
     using Language;

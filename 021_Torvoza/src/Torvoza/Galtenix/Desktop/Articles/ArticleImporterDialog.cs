@@ -13,6 +13,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Desktop.Articles
 {
+    using Language = Languages.Language;
     public abstract class ArticleImporterDialog: FileImportDialog
     {
 

@@ -3,6 +3,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Revit.ArticleSync
 {
+    using Language = Languages.Language;
     public partial class ArticleAutoSyncOptionsWindow : Window
     {
         /// <summary>

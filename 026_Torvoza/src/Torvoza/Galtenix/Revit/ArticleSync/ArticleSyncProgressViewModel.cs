@@ -7,6 +7,7 @@ using System.Text;
 
 namespace Torvoza.Galtenix.Revit.ArticleSync
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Progress and log state for an article sync. Each change is notified and followed by
     /// WpfUtil.DoEvents so the dialog repaints while the sync runs on the UI thread.

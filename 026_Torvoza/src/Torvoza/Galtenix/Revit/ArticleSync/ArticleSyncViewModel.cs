@@ -66,6 +66,7 @@ using Torvoza.Galtenix.Revit.Wrappers;
 
 namespace Torvoza.Galtenix.Revit.ArticleSync
 {
+    using Language = Languages.Language;
   public sealed partial class ArticleSyncViewModel : ViewModelBase, IDisposable
   {
     private readonly IRevitCommandData data;

@@ -14,6 +14,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {
+    using Language = Languages.Language;
     public static class CommandErrorHandling
     {
         /// <summary>

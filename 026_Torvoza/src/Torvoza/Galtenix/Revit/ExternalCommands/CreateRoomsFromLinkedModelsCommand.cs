@@ -21,6 +21,7 @@ using IExternalAttributeDefinition = Integration.Concepts.IExternalAttributeDefi
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {
+	using Language = Languages.Language;
 	[Transaction(TransactionMode.Manual)]
 	[Regeneration(RegenerationOption.Manual)]
 	public class CreateRoomsFromLinkedModelsCommand : GaltenixCommand

@@ -6,6 +6,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {
+    using Language = Languages.Language;
     [Regeneration(RegenerationOption.Manual)]
     [Transaction(TransactionMode.Manual)]
     public class CreateSpacesFromSpacesFromLinkedModelsCommand : GaltenixCommand

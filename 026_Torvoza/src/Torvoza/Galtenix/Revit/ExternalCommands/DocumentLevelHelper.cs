@@ -10,6 +10,7 @@ using Torvoza.Galtenix.Revit.Classes;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {
+	using Language = Languages.Language;
     /// <summary>
     /// Maps levels of another model onto levels of the current document by name, asking the user
     /// when a level is missing or sits at a different elevation. BuildLevelInfo must run before

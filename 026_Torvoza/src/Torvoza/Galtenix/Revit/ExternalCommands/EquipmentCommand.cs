@@ -13,6 +13,7 @@ using OpenEquipment = Torvoza.Galtenix.Revit.ExternalCommands.OpenEquipment;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {
+	using Language = Languages.Language;
 	[Transaction(TransactionMode.Manual)]
 	[Regeneration(RegenerationOption.Manual)]
 

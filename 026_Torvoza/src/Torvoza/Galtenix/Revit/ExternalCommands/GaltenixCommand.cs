@@ -13,6 +13,7 @@ using Torvoza.Galtenix.Revit.RevitServices;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {
+	using Language = Languages.Language;
 	/// <summary>
 	/// Base for add-in commands: it finds the plugin, asks for login when needed, refuses family
 	/// documents, and sets the current command data for the subclass.

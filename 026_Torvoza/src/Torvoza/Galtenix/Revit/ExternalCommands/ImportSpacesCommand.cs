@@ -23,6 +23,7 @@ using Application = Autodesk.Revit.ApplicationServices.Application;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Manual transaction mode lets the view model open and commit its own Revit transaction.
     /// </summary>

@@ -18,6 +18,7 @@ using Torvoza.Galtenix.Revit.Classes;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {
+    using Language = Languages.Language;
     using Result = Autodesk.Revit.UI.Result;
     /// <summary>
     /// Manual transaction mode: the command opens any transactions it needs itself.

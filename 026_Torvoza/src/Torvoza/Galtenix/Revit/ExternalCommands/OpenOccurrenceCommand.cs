@@ -24,6 +24,7 @@ using Torvoza.Galtenix.Revit.WCF;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {
+    using Language = Languages.Language;
     [Transaction(TransactionMode.Manual), Regeneration(RegenerationOption.Manual)]
     public partial class OpenOccurrenceCommand : GaltenixCommand
     {

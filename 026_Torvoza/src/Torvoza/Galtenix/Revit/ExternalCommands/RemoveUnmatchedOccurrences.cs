@@ -21,6 +21,7 @@ using Torvoza.Galtenix.Revit.Views;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Lists database equipment placements whose article is marked to be modelled but has no
     /// matching element type in the current model, and deletes them only if the user confirms.

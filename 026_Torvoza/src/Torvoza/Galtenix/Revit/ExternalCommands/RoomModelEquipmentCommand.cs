@@ -37,6 +37,7 @@ using Model = Torvoza.Galtenix.Classes;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {
+    using Language = Languages.Language;
     using Result = Autodesk.Revit.UI.Result;
     /// <summary>
     /// With TransactionMode.Manual, Revit opens no transaction for this command; any model change

@@ -44,6 +44,7 @@ using Torvoza.Galtenix.Services.Domain;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {
+    using Language = Languages.Language;
     using Result = Autodesk.Revit.UI.Result;
     /// <summary>
     /// Revit does not open a transaction for this command; any model changes made from the dialog

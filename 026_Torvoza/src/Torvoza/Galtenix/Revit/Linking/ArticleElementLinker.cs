@@ -42,6 +42,7 @@ using ArticleAttributeConfigurationBuilder = Torvoza.Galtenix.Revit.Classes.Arti
 
 namespace Torvoza.Galtenix.Revit.Linking
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Links Revit element types and instances to articles through the article sync dialog, then
     /// reselects what was linked.

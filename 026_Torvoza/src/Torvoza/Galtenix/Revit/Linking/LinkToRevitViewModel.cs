@@ -22,6 +22,7 @@ using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article;
 
 namespace Torvoza.Galtenix.Revit.Linking
 {
+    using Language = Languages.Language;
     /// <summary>
     /// ViewModel to be used with <see cref="LinkToRevitView"/> View
     /// </summary>

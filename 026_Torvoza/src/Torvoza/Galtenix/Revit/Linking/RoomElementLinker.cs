@@ -22,6 +22,7 @@ using Torvoza.Galtenix.View;
 
 namespace Torvoza.Galtenix.Revit.Linking
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Links a Revit room or space to an existing room record through a non-modal dialog.
     /// </summary>

@@ -17,6 +17,7 @@ using Torvoza.Galtenix.Revit.RevitServices;
 
 namespace Torvoza.Galtenix.Revit.Linking
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Unlinks rooms, areas and spaces inside a model transaction and then selects the now unlinked
     /// element.

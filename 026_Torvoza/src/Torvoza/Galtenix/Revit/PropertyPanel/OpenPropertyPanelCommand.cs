@@ -13,6 +13,7 @@ using Autodesk.Revit.Exceptions;
 
 namespace Torvoza.Galtenix.Revit.PropertyPanel
 {
+    using Language = Languages.Language;
     /// <inheritdoc />
     /// <summary>
     /// External command that displays the property panel (selection info)

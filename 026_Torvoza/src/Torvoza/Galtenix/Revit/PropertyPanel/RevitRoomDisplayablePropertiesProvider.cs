@@ -27,6 +27,7 @@ using Torvoza.Galtenix.Revit.RevitServices;
 
 namespace Torvoza.Galtenix.Revit.PropertyPanel
 {
+    using Language = Languages.Language;
     internal class RevitRoomDisplayablePropertiesProvider : LinkedRoomDisplayablePropertiesProvider
     {
         private readonly IUserPermission userPermission;

@@ -24,6 +24,7 @@ using Torvoza.Galtenix.Revit.RevitServices;
 
 namespace Torvoza.Galtenix.Revit.PropertyPanel
 {
+    using Language = Languages.Language;
     internal class RevitRoomLevelDisplayablePropertiesProvider : LinkedRoomLevelDisplayablePropertiesProvider
     {
         private readonly IRoomLevelService roomLevelService;

@@ -5,6 +5,7 @@ using Torvoza.Galtenix.Addins.Classes;
 
 namespace Torvoza.Galtenix.Revit.RevitServices
 {
+	using Language = Languages.Language;
 	/// <summary>
 	/// Specifies the different filter modes that can be used for collecting Revit Elements.
 	/// </summary>

@@ -7,6 +7,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Revit.RevitServices
 {
+	using Language = Languages.Language;
 	/// <summary>
 	/// Scopes a Revit <see cref="Transaction" /> as an <see cref="IDisposable" />.
 	/// Exiting the scope without committing results in an automatic rollback of the transaction.

@@ -26,6 +26,7 @@ using ApplicationException = System.ApplicationException;
 
 namespace Torvoza.Galtenix.Revit.RevitServices
 {
+    using Language = Languages.Language;
     static class RevitUtils
     {
         /// <summary>

@@ -21,6 +21,7 @@ using Integration.Concepts.Syncing;
 
 namespace Torvoza.Galtenix.Revit.Updater
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Handles rooms, spaces and areas that have lost their placement (Location is null) and asks
     /// the user what to do with the linked database item.

@@ -15,6 +15,7 @@ using Integration.Concepts.Configurations;
 
 namespace Torvoza.Galtenix.Revit.Updater
 {
+    using Language = Languages.Language;
     public abstract class ElementUpdater : IElementUpdater
     {
         public abstract void HandleElementChanges(IRevitCommandData commandData, ICollection<ElementId> elementIds);

@@ -17,6 +17,7 @@ using Torvoza.Galtenix.ViewModel;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Joins planned equipment from the database with the instances and types found in the model,
     /// and derives the labels, counts and menu actions from both.

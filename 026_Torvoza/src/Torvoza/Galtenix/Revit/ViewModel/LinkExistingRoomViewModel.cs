@@ -13,6 +13,7 @@ using Torvoza.Galtenix.Revit.RevitServices;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Modeless room-linking window that tracks the Revit selection through a recurring idling task
     /// and runs every model change as a one-time task, since the Revit API may only be used from

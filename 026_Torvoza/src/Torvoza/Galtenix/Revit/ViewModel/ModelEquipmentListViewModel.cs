@@ -49,6 +49,7 @@ using Frontend.WPF;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using Language = Languages.Language;
     public abstract class ModelEquipmentListViewModel
         : EquipmentListViewModel<ModelEquipmentViewModel>, ISharedListCommandsProvider
     {

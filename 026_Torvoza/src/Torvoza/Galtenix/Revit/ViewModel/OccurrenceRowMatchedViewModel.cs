@@ -25,6 +25,7 @@ using Transaction = Autodesk.Revit.DB.Transaction;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using Language = Languages.Language;
     public class OccurrenceRowMatchedViewModel : OccurrenceRowViewModel
     {
         private readonly IAttributeConfigurationExtended instanceConfig;

@@ -8,6 +8,7 @@ using Frontend.Infrastructure.Commands;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using Language = Languages.Language;
     /// <summary>
     /// A row for one model element that has no database record, offering link, show, delete and add
     /// actions.

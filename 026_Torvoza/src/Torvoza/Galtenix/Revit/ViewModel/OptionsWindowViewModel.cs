@@ -22,6 +22,7 @@ using Infrastructure;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Options window: model settings are stored in the Revit document, image size and bounding-box
     /// export in the registry, and unit, tracking and tolerance settings as database preferences.

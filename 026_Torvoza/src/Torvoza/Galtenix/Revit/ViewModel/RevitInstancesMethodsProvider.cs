@@ -10,6 +10,7 @@ using Frontend.Infrastructure;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Places and deletes family instances in the model for the linked spatial elements; every call
     /// acts on the document held in the command data.

@@ -41,6 +41,7 @@ using Integration.Desktop;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using Language = Languages.Language;
     public abstract class RevitLinkRoomViewModelBase : LinkRoomViewModelBase, ITaskOwner
     {
         private readonly Mediator scope;

@@ -21,6 +21,7 @@ using Desktop.Common.Dialog;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using Language = Languages.Language;
     public class RevitSyncFilterResultViewModel<TItem, TRevitExternalItem> :
         SyncFilterResultViewModelBase<TRevitExternalItem, TItem>,
         IRevitSyncFilterResultViewModel where TItem : DbParametricItem, new() 

@@ -53,6 +53,7 @@ using RoomTemplate = Domain.RoomTemplate;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using Language = Languages.Language;
   /// <summary>
   /// View model for the room/space equipment window. It lists planned occurrences from the database
   /// next to the instances placed in the selected room or space, and adds a link mode in which only

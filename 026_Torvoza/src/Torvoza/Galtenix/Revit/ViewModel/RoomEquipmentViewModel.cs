@@ -31,6 +31,7 @@ using Application = Autodesk.Revit.UI.UIApplication;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Represents a view model for an article item in a room
     /// </summary>

@@ -34,6 +34,7 @@ using Level = Autodesk.Revit.DB.Level;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Synchronises database room functions with Revit areas; the labels and registry filter keys
     /// set here are kept per sync type.

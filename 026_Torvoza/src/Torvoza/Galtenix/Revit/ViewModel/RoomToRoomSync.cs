@@ -30,6 +30,7 @@ using Torvoza.Galtenix.ViewModel;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Synchronises database rooms with Revit architectural rooms.
     /// </summary>

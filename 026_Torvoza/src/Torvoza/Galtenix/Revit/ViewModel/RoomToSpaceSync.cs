@@ -31,6 +31,7 @@ using Torvoza.Galtenix.ViewModel;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Synchronises database rooms with Revit MEP spaces, reusing the room registry filter keys so
     /// both room syncs share one saved filter.

@@ -8,6 +8,7 @@ using Torvoza.Galtenix.Revit.Classes;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Dialog model for choosing linked models to read rooms from. Only CreateRooms sets HasResult,
     /// so a cancelled or closed dialog yields no selection.

@@ -1,5 +1,6 @@
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using Language = Languages.Language;
     using System;
     using System.Collections.Generic;
     using System.Data;

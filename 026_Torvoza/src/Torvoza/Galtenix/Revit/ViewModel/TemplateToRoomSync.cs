@@ -23,6 +23,7 @@ using Desktop.Common.Registry;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+	using Language = Languages.Language;
     /// <summary>
     /// Links room templates from the database to Revit rooms; the space variant differs only in
     /// labels, element type, config options and the attribute manager it creates.

@@ -23,6 +23,7 @@ using Desktop.Common.Registry;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+	using Language = Languages.Language;
     /// <summary>
     /// Space counterpart of TemplateToRoomSync; it works on Revit MEP spaces and uses the same room
     /// templates.

@@ -27,6 +27,7 @@ using Frontend.Infrastructure.DI;
 
 namespace Torvoza.Galtenix.Revit.WCF
 {
+    using Language = Languages.Language;
     /// <summary>
     /// With InstanceContextMode.Single, WCF routes every call from the database program through one
     /// service object, so this class keeps no per-call state.

@@ -19,6 +19,7 @@ using System.Windows.Controls;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.ViewModel
 {
+    using Language = Languages.Language;
     /// <summary>
     /// This holds one comparison result and exposes three row lists, linked, only in the model and
     /// only planned, each with its own column manager and counts.

@@ -6,6 +6,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Services.Domain.Validators 
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Provides methods for validating attributes of type 'rich text'.
     /// </summary>

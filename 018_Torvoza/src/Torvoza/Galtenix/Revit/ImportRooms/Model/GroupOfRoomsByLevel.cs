@@ -1,5 +1,6 @@
 namespace Torvoza.Galtenix.Revit.ImportRooms.Model
 {
+    using Language = Torvoza.Galtenix.Language.Language;
     using System.Collections.Generic;
     using System.Linq;
 

@@ -12,6 +12,7 @@ using System.Linq;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing
 {
+    using Language = Languages.Language;
 
 
     /// <summary>

@@ -7,6 +7,7 @@ using Integration.Components.Loading;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Turns the model name filter into room view model filter info with the visible caption text.
     /// </summary>

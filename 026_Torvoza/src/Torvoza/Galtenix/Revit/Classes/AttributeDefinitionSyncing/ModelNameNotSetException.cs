@@ -3,6 +3,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Represents an expception that is thrown if the model name should be set, but it is NULL or EMPTY
     /// </summary>

@@ -13,6 +13,7 @@ using Frontend.WPF.Services;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Matches Revit element types, wrapped as RevitElementType, to database articles, and stops
     /// the type name from being cleared when it is the key.

@@ -24,6 +24,7 @@ using Torvoza.Galtenix.Revit.RevitServices;
 
 namespace Torvoza.Galtenix.Revit.ComponentLinking.Dialog
 {
+    using Language = Languages.Language;
     public class LinkOccurrenceViewModel : ViewModelBase, ITaskOwner
     {
         private readonly Action<UIApplication> selectionChangeListener;

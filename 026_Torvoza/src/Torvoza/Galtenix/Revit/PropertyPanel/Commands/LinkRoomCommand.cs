@@ -23,6 +23,7 @@ using Frontend.Controls.WPF.GridListView.Builders;
 
 namespace Torvoza.Galtenix.Revit.PropertyPanel.Commands
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Opens the dialog that links the selected model room to an existing database room.
     /// </summary>

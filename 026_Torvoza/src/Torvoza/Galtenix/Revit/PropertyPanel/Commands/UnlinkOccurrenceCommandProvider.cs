@@ -15,6 +15,7 @@ using Torvoza.Galtenix.Revit.Classes;
 
 namespace Torvoza.Galtenix.Revit.PropertyPanel.Commands
 {
+    using Language = Languages.Language;
     internal class UnlinkOccurrenceCommandProvider
     {
         private readonly IUserPermission userPermission;

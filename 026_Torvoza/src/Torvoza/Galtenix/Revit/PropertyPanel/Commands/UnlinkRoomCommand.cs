@@ -14,6 +14,7 @@ using Torvoza.Galtenix.Revit.RevitServices;
 
 namespace Torvoza.Galtenix.Revit.PropertyPanel.Commands
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Unlinks the first selected element only when it is a linked Room backed by a Revit spatial
     /// element; anything else is silently ignored.

@@ -14,6 +14,7 @@ using System.Linq;
 
 namespace Torvoza.Galtenix.Revit.Systems.Domain
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Supplies the electrical circuit category, its instance parameters and a derived panel and
     /// circuit attribute for egalmeza with the external database. It offers no type parameters.

@@ -12,6 +12,7 @@ using Torvoza.Galtenix.Classes;
 
 namespace Torvoza.Galtenix.Revit.Systems.ViewModel
 {
+	using Language = Languages.Language;
 	/// <summary>
 	/// Groups database systems by the code and name of the first classification type that is
 	/// system, number-giving and item classification at once.

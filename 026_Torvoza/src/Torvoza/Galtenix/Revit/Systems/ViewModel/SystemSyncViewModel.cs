@@ -56,6 +56,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Revit.Systems.ViewModel
 {
+    using Language = Languages.Language;
     public class SystemSyncViewModel : Frontend.WPF.ViewModel.ViewModelBase<SystemSyncWindow>
     {
         private readonly IRevitCommandData data;

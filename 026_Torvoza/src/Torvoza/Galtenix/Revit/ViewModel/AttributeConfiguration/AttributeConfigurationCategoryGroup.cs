@@ -9,6 +9,7 @@ using Torvoza.Galtenix.Addins.Syncing;
 
 namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
 {
+    using Language = Languages.Language;
     /// <summary>
     /// View model for one group of category-bound configurations, listing its options and the
     /// option currently picked for those categories.

@@ -7,6 +7,7 @@ using Torvoza.Galtenix.Addins.Syncing;
 
 namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Orders options as user-visible configurations first, then admin-only ones under their own
     /// header.

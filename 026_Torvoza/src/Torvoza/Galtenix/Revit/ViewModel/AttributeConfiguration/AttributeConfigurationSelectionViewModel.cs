@@ -31,6 +31,7 @@ using System.Windows;
 
 namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
 {
+    using Language = Languages.Language;
     /// <summary>
     /// View model for the attribute configuration settings dialog. Each category property stays
     /// null unless its ShowConfigOptions flag was passed (and, for spaces, systems, items and

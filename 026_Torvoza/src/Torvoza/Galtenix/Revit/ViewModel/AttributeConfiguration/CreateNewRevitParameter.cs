@@ -8,6 +8,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Builds a configuration element that creates a new Revit parameter from a chosen database
     /// attribute and copies data into the model.

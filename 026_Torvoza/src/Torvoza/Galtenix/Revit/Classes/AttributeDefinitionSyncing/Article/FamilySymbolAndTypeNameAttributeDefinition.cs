@@ -6,6 +6,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Identity attribute reading "family - type", for example "Desk - 1600x800".
     /// </summary>

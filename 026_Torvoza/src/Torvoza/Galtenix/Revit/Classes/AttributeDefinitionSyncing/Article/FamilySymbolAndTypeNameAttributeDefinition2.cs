@@ -8,6 +8,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Like the dash variant but joined with a colon, and it also accepts materials, giving
     /// "category: name".

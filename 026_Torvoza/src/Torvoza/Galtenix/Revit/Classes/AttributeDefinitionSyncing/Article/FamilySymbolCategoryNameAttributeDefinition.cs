@@ -6,6 +6,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Identity attribute holding the name of the element's category.
     /// </summary>

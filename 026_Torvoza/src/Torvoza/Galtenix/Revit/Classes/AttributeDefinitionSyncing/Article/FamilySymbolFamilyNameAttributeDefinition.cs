@@ -6,6 +6,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Identity attribute holding the family name of a type.
     /// </summary>

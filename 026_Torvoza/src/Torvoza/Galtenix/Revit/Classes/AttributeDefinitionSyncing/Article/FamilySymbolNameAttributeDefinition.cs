@@ -7,6 +7,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Type name attribute; unlike its siblings it can also be written back.
     /// </summary>

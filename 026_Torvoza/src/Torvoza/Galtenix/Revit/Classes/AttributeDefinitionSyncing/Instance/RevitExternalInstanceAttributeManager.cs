@@ -14,6 +14,7 @@ using System.Linq;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Instance
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Builds the full list of attributes that can be mapped for placed elements. These are the
     /// element's own attributes, plus those reached through its type, its room, its host and its

@@ -5,6 +5,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Material
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Reports the painted area of a material on an element, converted to the requested unit. The
     /// label describes it as a sum over the model; the summing itself happens outside this class.

@@ -5,6 +5,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Material
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Material volume summed across all elements in the model that use the material.
     /// </summary>

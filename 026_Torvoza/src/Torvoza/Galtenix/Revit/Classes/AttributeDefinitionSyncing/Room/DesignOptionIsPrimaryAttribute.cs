@@ -5,6 +5,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
 {
+    using Language = Languages.Language;
     /// <summary>
     /// True only when the element belongs to a design option that is primary; elements in no option
     /// give false.

@@ -6,6 +6,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Design option name, or null when the element is in no option.
     /// </summary>

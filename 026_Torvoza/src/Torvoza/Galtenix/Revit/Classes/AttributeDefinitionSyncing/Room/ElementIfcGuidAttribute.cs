@@ -8,6 +8,7 @@ using Infrastructure.Syntax;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
 {
+	using Language = Languages.Language;
 	/// <summary>
 	/// Exposes an element's IFC GUID as a read-only identity attribute keyed "IfcGuid".
 	/// </summary>

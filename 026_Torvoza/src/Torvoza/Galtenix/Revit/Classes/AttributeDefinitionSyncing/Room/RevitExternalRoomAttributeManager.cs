@@ -17,6 +17,7 @@ using Infrastructure.Syntax;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
 {
+	using Language = Languages.Language;
 	/// <summary>
 	/// Supplies the attribute definitions offered for rooms: built-in room parameters, identifiers,
 	/// instance parameters of the room category, computed values and parameters of elements that

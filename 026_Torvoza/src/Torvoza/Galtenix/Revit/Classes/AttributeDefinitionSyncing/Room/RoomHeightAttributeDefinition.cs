@@ -13,6 +13,7 @@ using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
 {
+	using Language = Languages.Language;
 	/// <summary>
 	/// Room or space height as volume divided by area when the document computes volumes, otherwise
 	/// the unbounded height.

@@ -5,6 +5,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
 {
+    using Language = Languages.Language;
     /// <summary>
     /// True when a spatial element has a location, false when it is unplaced.
     /// </summary>

@@ -13,6 +13,7 @@ using Torvoza.Galtenix.Revit.RevitServices;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Space
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Number of people of an MEP space, read and written directly on the Space.
     /// </summary>

@@ -7,6 +7,7 @@ using Torvoza.Galtenix.Revit.RevitServices;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Space
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Lists the attributes of MEP spaces that can be synchronised: a fixed set of built-in and
     /// custom definitions followed by every instance parameter currently bound to the space

@@ -1,5 +1,6 @@
 namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration.CategorySelection
 {
+    using Language = Languages.Language;
     using System;
     using System.Collections;
     using System.Collections.Generic;
