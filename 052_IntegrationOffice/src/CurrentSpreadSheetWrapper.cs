@@ -1,5 +1,5 @@
 using Frontend.Infrastructure;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Infrastructure.Framework.Execution;
 using System;
 

@@ -23,7 +23,7 @@ using Frontend.Infrastructure.Commands;
 using Frontend.Infrastructure.Filtering.Model;
 using Frontend.Infrastructure.Model.Dependent;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Converters;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.Generics;

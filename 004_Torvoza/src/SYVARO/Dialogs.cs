@@ -5,7 +5,7 @@ using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.ParametricItemList;
 using Frontend.Controls.WPF.Lists;
 using Frontend.Infrastructure;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Infrastructure.Data;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;

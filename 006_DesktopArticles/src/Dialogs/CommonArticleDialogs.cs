@@ -9,7 +9,7 @@ using Infrastructure.Extensions;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.Lists;
 using Frontend.Controls.WPF.ParametricItemList;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Dialogs;
 using Infrastructure.Data;
 using Infrastructure.ORM;

@@ -7,7 +7,7 @@ using Integration.Concepts.Syncing;
 using Frontend.WPF.Services;
 using Domain;
 using Frontend.Controls.WPF.AttributePicker;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 
 namespace Desktop.Common.AttributeConfiguration
 {

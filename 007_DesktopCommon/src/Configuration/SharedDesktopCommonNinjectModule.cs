@@ -21,7 +21,7 @@ using Frontend.Controls.WPF.GridListView.ColumnFilters;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.FileServices;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Services;
 using Ninject;
 using Ninject.Activation;

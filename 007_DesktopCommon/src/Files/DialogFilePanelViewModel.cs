@@ -5,7 +5,7 @@ using Desktop.Common.PaneTitles;
 using Domain;
 using Domain.Services.Files;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Multithreading;
 
 namespace Desktop.Common.Files

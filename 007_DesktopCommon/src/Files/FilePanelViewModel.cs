@@ -12,7 +12,7 @@ using Domain.Services.Files;
 using Frontend.Controls.WPF.Lists;
 using Frontend.Controls.WPF.ParametricItemList;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.DragAndDrop;
 using Frontend.WPF.Multithreading;
 using Infrastructure;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Desktop.Common.Commands;
 using Desktop.Common.Toolbar.Controls;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Languages;
 
 namespace Desktop.Common.Files

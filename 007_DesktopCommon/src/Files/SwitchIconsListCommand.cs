@@ -3,7 +3,7 @@ using Desktop.Common.Commands;
 using Desktop.Common.MainViews;
 using Desktop.Common.Toolbar.Controls;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Languages;
 
 namespace Desktop.Common.Files

@@ -8,7 +8,7 @@ using Infrastructure.ORM.Property.Mapper;
 using Frontend.Controls.WPF.Lists;
 using System.Collections.Generic;
 using Frontend.Infrastructure;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 
 namespace Desktop.Common.Search
 {

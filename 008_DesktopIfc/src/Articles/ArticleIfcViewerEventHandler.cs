@@ -12,7 +12,7 @@ namespace Desktop.Ifc.Articles
     using Domain.Services.Rooms;
 
     using Frontend.Infrastructure.Notification;
-    using Frontend.Infrastructure.Preferences;
+    using global::Infrastructure.Preferences;
     using Frontend.WPF.Multithreading;
 
     using Infrastructure.Data;

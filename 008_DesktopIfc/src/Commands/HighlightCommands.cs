@@ -8,7 +8,7 @@ using Desktop.Common.Panes;
 using Domain;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Integration.Concepts.ConnectionStatus;
 using Integration.Ifc;
 using Languages;

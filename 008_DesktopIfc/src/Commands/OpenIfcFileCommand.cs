@@ -1,6 +1,6 @@
 using Desktop.Common.Commands;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.Services;
 using Integration.Concepts.ConnectionStatus;

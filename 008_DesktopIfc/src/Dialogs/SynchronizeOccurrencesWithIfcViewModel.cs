@@ -13,7 +13,7 @@ using Infrastructure.ORM;
 using Integration.Desktop;
 using Integration.Concepts.ExternalDataSources.Occurrences;
 using Infrastructure.ORM.Attribute;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Integration.Concepts.Syncing;
 using Integration.Concepts;
 using Infrastructure.Data;

@@ -14,7 +14,7 @@ using Integration.Desktop;
 using Integration.Concepts.ExternalDataSources.Rooms;
 using Integration.Concepts;
 using Infrastructure.ORM.Attribute;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Services;
 using Infrastructure.Data;
 

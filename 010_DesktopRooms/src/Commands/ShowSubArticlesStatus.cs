@@ -1,6 +1,6 @@
 using Desktop.Common.Events;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 
 namespace Desktop.Rooms.Commands
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using Domain;
 using Domain.Services.EquipmentLists;
 using Frontend.WPF.ViewModel;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Infrastructure.Notification;
 using System.Windows;
 using Infrastructure.Extensions;

@@ -9,7 +9,7 @@ using Frontend.Controls.WPF.GridListView;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.Lists;
 using Frontend.Infrastructure;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.ViewModel;
 using Infrastructure.Data;
 using Infrastructure.Extensions;

@@ -11,7 +11,7 @@ using Frontend.Controls.WPF.Property;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Commands;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.Icons;
 using Frontend.WPF.Property;

@@ -7,7 +7,7 @@ using Desktop.Common.Toolbar.Controls;
 using Desktop.Rooms.Commands;
 using Domain;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.PropertyChanged;
 using File = Domain.File;
 using Infrastructure.Extensions;

@@ -10,7 +10,7 @@ using Domain.Validations;
 using FilePanelViewModel = Desktop.Common.Files.FilePanelViewModel;
 using Frontend.Infrastructure.Commands;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.PropertyChanged;
 using Infrastructure.Extensions;
 

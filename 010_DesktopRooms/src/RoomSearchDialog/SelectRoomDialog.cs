@@ -4,7 +4,7 @@ using System.Windows;
 using Desktop.Common.Search;
 using Domain;
 using Frontend.WPF.Dialogs;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Infrastructure.Data;
 using Infrastructure.ORM.Filter;
 using Infrastructure.ORM.Property.Mapper;

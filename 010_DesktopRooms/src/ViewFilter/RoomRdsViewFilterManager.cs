@@ -10,7 +10,7 @@ namespace Desktop.Rooms.ViewFilter
     using Infrastructure.Framework.Execution;
     using Infrastructure.Notification;
     using Frontend.Infrastructure.Notification;
-    using Frontend.Infrastructure.Preferences;
+    using global::Infrastructure.Preferences;
     using Frontend.WPF.Multithreading;
     using Frontend.WPF.ViewModel;
     using Languages;

@@ -19,7 +19,7 @@ using Domain;
 using Domain.DynGui;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.ClientConfiguration;
 using Integration.Concepts;
 using Integration.Concepts.Model;

@@ -9,7 +9,7 @@ using Frontend.Controls.WPF.GridListView.ContextMenuStrategy;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.DI;
 using Frontend.Infrastructure.Events;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Services;
 using Infrastructure.Framework.Configuration;
 using Infrastructure.Framework.Execution;

@@ -7,7 +7,7 @@ using Desktop.Common.Sync;
 using Domain;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.DI;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Dialogs;
 using Infrastructure.Data;
 using Infrastructure.ORM;

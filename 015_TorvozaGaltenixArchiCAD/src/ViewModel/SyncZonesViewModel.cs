@@ -13,7 +13,7 @@ using Domain.Services.Images;
 using Domain.Services.Images.Size;
 using Domain.Services.Images.Upload;
 using Frontend.Infrastructure;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;

@@ -3,7 +3,7 @@ using Domain;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.Lists;
 using Frontend.Infrastructure;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Infrastructure.Data;
 using Infrastructure.ORM.Property.Mapper;
 using Desktop.Common.Classification;

@@ -4,7 +4,7 @@ using Domain;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.Lists;
 using Frontend.Infrastructure;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.ViewModel;
 using Infrastructure.Data;
 using Infrastructure.Notification;

@@ -1,6 +1,6 @@
 using Frontend.Infrastructure.Images;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Services;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using Desktop.Common.Images.Services;
 using Desktop.Common.Images.ViewModels;
 using Domain;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Services;
 using Infrastructure.Data;
 using Infrastructure.Extensions;

@@ -1,6 +1,6 @@
 using System.Linq;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Domain.Services.Images;
 using Desktop.Common.Commands;
 using Desktop.Common.Images.Services;

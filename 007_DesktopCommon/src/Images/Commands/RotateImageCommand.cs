@@ -1,7 +1,7 @@
 using System.Linq;
 using Frontend.Infrastructure.Notification;
 using Frontend.Infrastructure.Images;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Domain.Services.Images;
 using Desktop.Common.Commands;
 using Desktop.Common.Images.Services;

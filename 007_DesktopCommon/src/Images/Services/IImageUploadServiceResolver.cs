@@ -1,7 +1,7 @@
 namespace Desktop.Common.Images.Services
 {
 	using Domain.Services.Images;
-    using Frontend.Infrastructure.Preferences;
+    using global::Infrastructure.Preferences;
     using Infrastructure.ORM;
 
     public interface IImageUploadServiceResolver : IImageServiceResolver

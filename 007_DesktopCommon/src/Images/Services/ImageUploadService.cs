@@ -3,7 +3,7 @@ using System.IO;
 using Domain;
 using Domain.Services.Images;
 using Frontend.Infrastructure.Images;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Infrastructure;
 using Infrastructure.Data;
 using Infrastructure.ORM;

@@ -1,5 +1,5 @@
 using System;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Infrastructure.ORM;
 
 namespace Desktop.Common.Images.Services

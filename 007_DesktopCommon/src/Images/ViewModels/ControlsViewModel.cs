@@ -4,7 +4,7 @@ using Desktop.Common.Images.Views;
 using Domain;
 using Domain.Services.Images;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.ViewModel;
 using Infrastructure.Data;
 using Infrastructure.Notification;

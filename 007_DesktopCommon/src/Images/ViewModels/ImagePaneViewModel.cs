@@ -15,7 +15,7 @@ using Desktop.Common.Toolbar.Controls;
 using Domain;
 using Domain.Services.Images;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Multithreading;
 using Frontend.WPF.Services;
 using Infrastructure.Data;

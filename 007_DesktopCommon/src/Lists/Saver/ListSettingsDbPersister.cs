@@ -5,7 +5,7 @@ using System.Linq;
 using Domain;
 using Frontend.Controls.WPF.AttributePicker;
 using Frontend.Controls.WPF.GridListView;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Infrastructure;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;

@@ -3,7 +3,7 @@ using AddIns.Frontend.WPF.DisplayablePropertyProviders;
 using Domain;
 using Domain.Services.Rooms;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Icons;
 using Frontend.WPF.Services;
 using Desktop.Common;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Domain;
 using Domain.Services.Rooms;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Services;
 using Infrastructure.Data;
 using Integration.Concepts;

@@ -9,7 +9,7 @@ using Infrastructure.Extensions;
 using Infrastructure.Units;
 using Domain;
 using Domain.Services.Rooms;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Ifc.Base.IfcClasses;
 
 namespace Integration.Ifc.Room

@@ -3,7 +3,7 @@ using Desktop.Common.DynGui.Manager;
 using Desktop.Common.Events;
 using Domain;
 using Domain.DynGui;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Services;
 using Infrastructure;
 using Infrastructure.Data;

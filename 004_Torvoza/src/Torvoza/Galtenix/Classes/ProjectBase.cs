@@ -5,7 +5,7 @@ namespace Torvoza.Galtenix.Classes
     using Domain.Services;
     using Frontend.Infrastructure;
     using Frontend.Infrastructure.Images;
-    using Frontend.Infrastructure.Preferences;
+    using global::Infrastructure.Preferences;
     using Frontend.WPF.Icons;
     using Infrastructure;
     using Infrastructure.Extensions;

@@ -1,5 +1,4 @@
 using Frontend.Infrastructure;
-using Frontend.Infrastructure.Preferences;
 using Frontend.WPF.Utils;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;

@@ -6,7 +6,7 @@ using Domain;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.DI;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Infrastructure.Data;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;

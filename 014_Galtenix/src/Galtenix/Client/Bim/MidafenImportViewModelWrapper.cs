@@ -9,7 +9,6 @@ using Frontend.Controls.WPF.Lists;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Commands;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
 using Frontend.WPF.Dialogs;
 using Infrastructure.Data;
 using Infrastructure.ORM.Property.Mapper;

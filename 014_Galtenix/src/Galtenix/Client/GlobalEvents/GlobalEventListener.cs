@@ -28,7 +28,7 @@ using Frontend.Infrastructure.DI;
 using Frontend.Infrastructure.Events;
 using Frontend.Infrastructure.Multithreading;
 using Frontend.Infrastructure.Notification.Messenger;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.Services;
 using Frontend.WPF.ViewModel;

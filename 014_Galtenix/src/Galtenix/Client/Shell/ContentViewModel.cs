@@ -9,7 +9,7 @@ using Galtenix.Client.MainViews.ViewTypes;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Commands;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Services;
 using Frontend.WPF.View;
 using Frontend.WPF.ViewModel;

@@ -16,7 +16,7 @@ using Desktop.Ifc.AttributeConfigurations;
 using Desktop.Common;
 using Domain;
 using Frontend.Infrastructure;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Desktop.IFC;
 using System.Linq.Expressions;
 using galteNix.Domain.Extensions;

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Input;
 using Domain;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Torvoza.Galtenix.Graph.View;
 using Desktop.Common.Perspective;
 

@@ -6,7 +6,7 @@ using Domain.Perspective;
 using Galtenix.Client.MainViews.Configuration;
 using Galtenix.Client.Shell.FunctionProgram;
 using Desktop.Common.MainViews;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Languages;
 
 namespace Galtenix.Client.MainViews.FunctionProgram

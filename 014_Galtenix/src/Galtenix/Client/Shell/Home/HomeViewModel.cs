@@ -1,6 +1,6 @@
 using System.Windows;
 using Domain;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.ViewModel;
 using Torvoza.Galtenix.Classes;
 

@@ -6,7 +6,7 @@ using System.Timers;
 using System.Windows.Data;
 using Domain.Services.Reports;
 using Frontend.Infrastructure.Commands;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.ViewModel;
 
 namespace Galtenix.Client.Shell.Home

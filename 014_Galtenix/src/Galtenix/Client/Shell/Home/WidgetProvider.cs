@@ -1,5 +1,5 @@
 using Desktop.Common.Updates;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 
 namespace Galtenix.Client.Shell.Home {
     class WidgetProvider : IWidgetProvider {

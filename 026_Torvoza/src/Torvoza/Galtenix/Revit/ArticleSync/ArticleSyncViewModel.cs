@@ -34,7 +34,7 @@ using Frontend.Infrastructure;
 using Frontend.Infrastructure.Commands;
 using Frontend.Infrastructure.DI;
 using Frontend.Infrastructure.Multithreading;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.Controls.WPF;
 using Frontend.Controls.WPF.GridListView;
 using Frontend.Controls.WPF.Lists;

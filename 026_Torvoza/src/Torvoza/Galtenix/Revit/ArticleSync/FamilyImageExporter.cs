@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.Exceptions;
 using Desktop.Common.Registry;
 using Frontend.Infrastructure;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Infrastructure;
 using Infrastructure.Data;
 using Infrastructure.Extensions;

@@ -18,7 +18,7 @@ using Domain.DynGui;
 using Domain.Services;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Multithreading;
 using Infrastructure.ORM;
 using Infrastructure.Units;

@@ -8,7 +8,7 @@ using Domain;
 using Domain.Services;
 using Frontend.Infrastructure;
 using DI = Frontend.Infrastructure.DI;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.ViewModel;
 using Languages;

@@ -5,7 +5,7 @@ using GaltenixRevitPlugin;
 using Domain.Services;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.DI;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Integration.Revit.ComponentLinking.Services;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Revit.Classes;

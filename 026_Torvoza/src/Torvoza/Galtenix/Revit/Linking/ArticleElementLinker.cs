@@ -16,7 +16,7 @@ using Frontend.Controls.WPF.Lists;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.DI;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.Services;
 using Frontend.WPF.View;

@@ -8,7 +8,7 @@ using Desktop.Common;
 using Desktop.Rooms;
 using Domain;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Services;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;

@@ -10,7 +10,7 @@ using Domain;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Commands;
 using Frontend.Infrastructure.Images;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.ViewModel;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Revit.Classes;

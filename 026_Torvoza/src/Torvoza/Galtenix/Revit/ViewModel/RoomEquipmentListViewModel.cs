@@ -32,7 +32,7 @@ using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.Lists;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Commands;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Services;
 using Frontend.WPF.ViewModel;
 

@@ -21,7 +21,7 @@ using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;
 using Domain;
 using Domain.Services;
 using Frontend.Controls.WPF.Lists;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;
 using Integration.Concepts.AggregateOccurrences;

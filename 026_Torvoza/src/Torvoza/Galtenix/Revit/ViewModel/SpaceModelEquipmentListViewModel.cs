@@ -27,7 +27,7 @@ using Desktop.Rooms;
 using Domain;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {

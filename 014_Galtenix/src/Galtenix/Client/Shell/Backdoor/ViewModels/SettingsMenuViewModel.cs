@@ -26,7 +26,6 @@ namespace Galtenix.Client.Shell.Backdoor.ViewModels
     using Integration.Concepts.ConnectionStatus;
     using Frontend.Controls.WPF;
     using Frontend.Infrastructure.Notification;
-    using Frontend.Infrastructure.Preferences;
     using Frontend.WPF.ClientConfiguration;
     using Frontend.WPF.ClientConfiguration.Commands;
     using Frontend.WPF.Dialogs;

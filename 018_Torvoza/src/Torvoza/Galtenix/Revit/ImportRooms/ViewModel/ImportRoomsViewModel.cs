@@ -7,7 +7,7 @@ using CsLibrary.Extensions;
 using Frontend.Classes;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Commands;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.ViewModel;
 using Infrastructure.Framework.Configuration;

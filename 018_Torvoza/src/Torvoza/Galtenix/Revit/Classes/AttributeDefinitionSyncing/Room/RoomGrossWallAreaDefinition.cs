@@ -1,7 +1,7 @@
 using System;
 using Autodesk.Revit.DB;
 using Galtenix.UnitConversion;
-using Frontend.Infrastructure.Preferences;
+using Infrastructure.Preferences;
 using Infrastructure.Syntax;
 using Infrastructure.Units;
 using Integration.Concepts;
