@@ -47,7 +47,7 @@ def fix(p):
                 base=os.path.basename(f)
                 stem=re.sub(r'\.g(\.i)?\.cs$','',base)
                 cands=[]
-                for d in [pdir]+[os.path.normpath(os.path.join(pdir,x.rstrip('/**/*.cs').rstrip('/**/*.xaml'))) for x in re.findall(r'<Page Include="([^"]+)"',open(os.path.join(root,p)).read())]:
+                for d in [pdir]+[os.path.normpath(os.path.join(pdir,x.split('/**')[0])) for x in re.findall(r'<Page Include="([^"]+)"',open(os.path.join(root,p)).read())]:
                     for dp,dn,fn in os.walk(d):
                         if '/obj' in dp or '/bin' in dp: continue
                         if stem+'.xaml' in fn: cands.append(os.path.join(dp,stem+'.xaml'))
