@@ -1,6 +1,7 @@
 using Infrastructure;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
+using Infrastructure.ORM.Attribute;
 using System.ComponentModel.DataAnnotations;
 
 namespace Domain

@@ -3,7 +3,6 @@ using Infrastructure.ORM.Attribute;
 
 namespace Domain
 {
-    using static Infrastructure.ORM.DbItemMapperBuilder;
     using static Infrastructure.ORM.DbItemBuilder;
     /// <summary>
     /// Maps saved export definitions to the excel_export table.

@@ -2,7 +2,6 @@ using Infrastructure.ORM;
 
 namespace Domain
 {
-    using static DbItemMapperBuilder;
     using static DbItemBuilder;
     /// <summary>
     /// Maps pages; DataSources and Export are not mapped here.

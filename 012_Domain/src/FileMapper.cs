@@ -1,6 +1,7 @@
 using System.IO;
 using Infrastructure;
 using Infrastructure.ORM;
+using Infrastructure.ORM.Attribute;
 using Languages;
 // ReSharper disable ExplicitCallerInfoArgument
 namespace Domain

@@ -222,7 +222,7 @@ namespace Domain
           return true;
         }
 
-        return UserPermission > UserPermission.WriteWithTemplates;
+        return UserPermission > PermissionLevel.LimitedWrite;
       }
     }
 
@@ -339,7 +339,7 @@ namespace Domain
     /// </summary>
     public override bool IsReadOnly(IUserPermission user)
     {
-      if (UserPermission > UserPermission.WriteWithTemplates)
+      if (UserPermission > PermissionLevel.LimitedWrite)
       {
         return true;
       }
@@ -354,7 +354,7 @@ namespace Domain
         return true;
       }
 
-      if (IsSystemComponent && user.SystemRights > UserPermission.WriteWithTemplates)
+      if (IsSystemComponent && user.SystemRights > PermissionLevel.LimitedWrite)
       {
         return true;
       }
@@ -393,7 +393,7 @@ namespace Domain
         return false;
       }
 
-      return UserPermission <= UserPermission.WriteWithTemplates;
+      return UserPermission <= PermissionLevel.LimitedWrite;
     }
 
     public string GetStatus(IAttributeDefinition parentArticleFuncNo, IAttributeDefinition subArticleCount, IAttributeDefinition originalArticleFuncNoDef, IAttributeDefinition occurrenceChangeStatusDef)

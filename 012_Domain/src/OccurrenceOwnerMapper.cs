@@ -1,5 +1,6 @@
 using Infrastructure;
 using Infrastructure.ORM;
+using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
 using Languages;
 

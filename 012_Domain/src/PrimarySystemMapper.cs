@@ -1,4 +1,5 @@
 using Infrastructure.ORM;
+using Infrastructure.ORM.Attribute;
 using Languages;
 
 namespace Domain

@@ -3,7 +3,6 @@ using Infrastructure.ORM;
 
 namespace Domain
 {
-    using static DbItemMapperBuilder;
     /// <summary>
     /// The product key column is offered_article_id, which must match the product builder subquery.
     /// </summary>

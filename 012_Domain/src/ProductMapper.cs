@@ -1,5 +1,6 @@
 using Domain.DynGui;
 using Infrastructure.ORM;
+using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
 using AttributeDataType = Infrastructure.AttributeDataType;
 using DataType = Infrastructure.AttributeType;

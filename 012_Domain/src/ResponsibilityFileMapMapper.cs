@@ -3,7 +3,6 @@ using Infrastructure.ORM;
 
 namespace Domain
 {
-    using static DbItemMapperBuilder;
     /// <summary>
     /// The responsibility column is read straight from the file row rather than from a map table.
     /// </summary>

@@ -1,5 +1,6 @@
 using Infrastructure;
 using Infrastructure.ORM;
+using Infrastructure.ORM.Attribute;
 
 namespace Domain
 {

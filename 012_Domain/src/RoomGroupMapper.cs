@@ -1,6 +1,7 @@
 using System;
 using Infrastructure;
 using Infrastructure.ORM;
+using Infrastructure.ORM.Attribute;
 
 namespace Domain
 {

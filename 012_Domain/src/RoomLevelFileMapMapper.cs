@@ -3,7 +3,6 @@ using Infrastructure.ORM;
 
 namespace Domain
 {
-    using static DbItemMapperBuilder;
     /// <summary>
     /// Column names must match the ones the room level builder subquery outputs.
     /// </summary>

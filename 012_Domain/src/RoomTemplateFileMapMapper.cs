@@ -3,7 +3,6 @@ using Infrastructure.ORM;
 
 namespace Domain
 {
-    using static DbItemMapperBuilder;
     /// <summary>
     /// Here room_id refers to a room template, not to a room.
     /// </summary>

@@ -1,6 +1,7 @@
 using Domain.DynGui;
 using Infrastructure.Data;
 using Infrastructure.ORM;
+using Infrastructure.ORM.Attribute;
 using System;
 using Languages;
 using DataType = Infrastructure.AttributeType;

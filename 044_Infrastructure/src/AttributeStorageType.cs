@@ -14,6 +14,34 @@ namespace Infrastructure
         Boolean,
         DateTime,
         Array,
-        Binary
+        Binary,
+        // Other names the callers use for the same kinds:
+        String = Text,
+        TEXT = Text,
+        Character = Text,
+        INTEGER = Int,
+        Date = DateTime,
+        List = Array,
+        // Names that say where a value comes from, not how it is kept: the kind then follows the
+        // attribute's data type (see AttributeType).
+        FromDataType = 100,
+        Standard = FromDataType,
+        Default = FromDataType,
+        Persistent = FromDataType,
+        Physical = FromDataType,
+        Database = FromDataType,
+        Column = FromDataType,
+        Domain = FromDataType,
+        System = FromDataType,
+        User = FromDataType,
+        Reference = FromDataType,
+        ImplicitId = FromDataType,
+        DbText = FromDataType,
+        DbSelect = FromDataType,
+        DbContextData = FromDataType,
+        Returning = FromDataType,
+        Volatile = FromDataType,
+        Static = FromDataType,
+        None = FromDataType
     }
 }

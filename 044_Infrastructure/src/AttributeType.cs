@@ -16,7 +16,7 @@ namespace Infrastructure
 
         public AttributeType(AttributeStorageType storageType, AttributeDataType dataType, UnitTypes unitType = UnitTypes.Undefined)
         {
-            StorageType = storageType;
+            StorageType = storageType == AttributeStorageType.FromDataType ? StorageTypeFor(dataType) : storageType;
             DataType = dataType;
             UnitType = unitType;
             // Decimal values get two digits unless told otherwise.
@@ -44,7 +44,7 @@ namespace Infrastructure
         {
             var copy = (AttributeType)MemberwiseClone();
             copy.DataType = dataType ?? DataType;
-            copy.StorageType = storageType ?? StorageType;
+            copy.StorageType = storageType == AttributeStorageType.FromDataType ? StorageTypeFor(copy.DataType) : storageType ?? StorageType;
             copy.UnitType = unit ?? UnitType;
             copy.DecimalPrecision = decimalPrecision ?? DecimalPrecision;
             copy.Visibility = visibility ?? Visibility;
@@ -53,6 +53,11 @@ namespace Infrastructure
 
         public AttributeType Mutate(UnitTypes? unitType = null, int? precision = null) =>
             Mutate(unit: unitType, decimalPrecision: precision);
+
+        public static AttributeType Int() => new AttributeType(AttributeDataType.Integer);
+
+        public static AttributeType Create(AttributeDataType dataType, AttributeTypeVisibility visible = AttributeTypeVisibility.Normal) =>
+            new AttributeType(dataType).Mutate(visibility: visible);
 
         /// <summary>
         /// The type of an attribute bound to a property of this .NET type.
@@ -118,6 +123,10 @@ namespace Infrastructure
                 case AttributeDataType.Date:
                 case AttributeDataType.DateTime:
                     return AttributeStorageType.DateTime;
+                case AttributeDataType.Array:
+                    return AttributeStorageType.Array;
+                case AttributeDataType.Binary:
+                    return AttributeStorageType.Binary;
                 default:
                     return AttributeStorageType.Text;
             }

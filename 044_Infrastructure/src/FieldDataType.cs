@@ -17,6 +17,29 @@ namespace Infrastructure
         RichText,
         Text,
         Color,
-        Note
+        Note,
+        // Other names the callers use for the same types:
+        None = Unknown,
+        Bool = Logic,
+        YesNo = Logic,
+        Char = Text,
+        Path = Text,
+        Numeric = Number,
+        Date = DateTime,
+        Enum = ComboBox,
+        DropDown = ComboBox,
+        Html = RichText,
+        FormattedString = MultiLineText,
+        Memo = MultiLineText,
+        OracleServerProperty = MultiLineText,
+        Info = Note,
+        Label = Note,
+        // Fields that hold no value of their own:
+        Picture = Gui,
+        PCBlock = Gui,
+        BrickCalculator = Gui,
+        Document = Button,
+        BrickCalculatorOld = Button,
+        Separator = ButtonSelect
     }
 }

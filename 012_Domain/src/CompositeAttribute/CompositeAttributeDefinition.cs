@@ -15,7 +15,7 @@ namespace Domain.CompositeAttributes
     /// Read-only string attribute whose value is built from other stored attributes through a
     /// format pattern; it maps to the database only through those dependent attributes.
     /// </summary>
-    public class CompositeAttributeDefinition<TItem> : AttributeDefinition, IHasDependantDbAttributeDefinitions, IGetValueThroughDefinition
+    public class CompositeAttributeDefinition<TItem> : AttributeDefinition, IHasDependentDbAttributeDefinitions, IGetValueThroughDefinition
         where TItem : DbParametricItem
     {
         private readonly Lazy<FunctionAttributeDefinition<TItem, string>> functionalAttribute;
@@ -38,9 +38,9 @@ namespace Domain.CompositeAttributes
                     compositeAttribute));
         }
 
-        public IEnumerable<DbAttributeDefinition> DependantDefinitions
+        public IEnumerable<DbAttributeDefinition> DependentDefinitions
         {
-            get { return this.functionalAttribute.Value.DependantDefinitions; }
+            get { return this.functionalAttribute.Value.DependentDefinitions; }
         }
 
         public object GetValue(DbParametricItem forItem)
@@ -54,12 +54,12 @@ namespace Domain.CompositeAttributes
         {
             // True only when the item holds every dependent attribute; with no dependants
             // (unresolved columns) this is always true.
-            return this.DependantDefinitions.All(forItem.HasAttribute);
+            return this.DependentDefinitions.All(forItem.HasAttribute);
         }
 
         public override IEnumerable<DbAttributeDefinition> ToDbAttributes()
         {
-            return this.DependantDefinitions.ToList();
+            return this.DependentDefinitions.ToList();
         }
 
         private static FunctionAttributeDefinition<TItem, string> BuildCompositeAttribute(string stringId, IItemPropertyMapper itemPropertyMapper, CompositeAttribute compositeAttribute)

@@ -144,7 +144,7 @@ namespace Infrastructure.ORM
         /// <summary>
         /// Key columns are pointed at this builder's alias so reload filters match the FROM clause.
         /// </summary>
-        protected sealed override IEnumerable<DbAttributeDefinition> GetKeyAttributesForReload()
+        protected override IEnumerable<DbAttributeDefinition> GetKeyAttributesForReload()
         {
             var result = this.Mapper.GetKeyAttributesForReload().ToList();
             foreach (var def in result.OfType<DbValueAttributeDefinition>())

@@ -39,6 +39,7 @@ namespace Infrastructure.Units
     public enum UnitTypes
     {
         Undefined = 0,
+        NotDefined = Undefined,
         Meters = 1,
         Feet = 4,
         SquareMeters = 10,

@@ -64,7 +64,18 @@ namespace Infrastructure.Property.Model
         ComboBoxEditable,
         Button,
         ButtonLink,
-        Label
+        Label,
+        // Other names the callers use:
+        Numeric = Number,
+        TextArea = MultiLineText,
+        LongString = MultiLineText,
+        Html = RichText,
+        WysiwygTextArea = RichText,
+        DropDown = ComboBox,
+        Choice = ComboBox,
+        ListControl = ComboBox,
+        Checkbox = Logic,
+        BadCheckbox = Logic
     }
 
     /// <summary>When an edited value is written back.</summary>
