@@ -1,3 +1,4 @@
+using Languages;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

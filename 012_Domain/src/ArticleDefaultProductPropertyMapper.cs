@@ -1,3 +1,4 @@
+using Languages;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;
 

@@ -69,7 +69,7 @@ namespace Domain
             AddRelatedMapper(a => a.Responsibility, Languages.Language.Get("LANG_RESPONSIBILITY"))
                 .WithAttributeGroupConstant("LANG_CONNECTIONS");
             this.GetRelatedMapper(a => a.Responsibility)
-                .AsDynamicValueOptionsAttribute(Languages.Language.Get("LANG_RESPONSIBILITY"),
+                .AsDynamicValueOptionsAttribute<Article, string>(Languages.Language.Get("LANG_RESPONSIBILITY"),
                     Languages.Language.Get("LANG_CODING"),
                     articles =>
                     {
@@ -91,7 +91,7 @@ namespace Domain
                         return settings.WritableResponsibilitiesForCurrentUser.AsList();
                     },
                     r => r.CodeAndName,
-                    contentValidationEnabled: false
+                    false
                 );
 
             AddRelatedMapper(a => a.BudgetGroup, Languages.Language.Get("LANG_BUDGET"))
@@ -150,7 +150,7 @@ namespace Domain
             AddRelatedMapper((ArticleDefaultProductMap map) => map.Product, defaultProductMap.ForeignKey(x => x.ArticleId), Languages.Language.Get("LANG_DEFAULT_PRODUCT"))
                     .WithAttributeGroupConstant("LANG_CONNECTIONS");
             GetExtraRelatedMapper<ArticleDefaultProduct>(true)
-                    .AsDynamicValueOptionsAttribute(Languages.Language.Get("LANG_DEFAULT_PRODUCT"), 
+                    .AsDynamicValueOptionsAttribute<Article, string>(Languages.Language.Get("LANG_DEFAULT_PRODUCT"), 
                         Languages.Language.Get("LANG_DEFAULT_PRODUCT"), 
                         articles => settings.GetDefaultProductOptions(articles).AsList(),
                         sys => sys.Label);
@@ -191,11 +191,11 @@ namespace Domain
                     classificationType.Name.ToFormattableOrEmpty())
                     .WithAttributeGroupConstant("LANG_STATUS");
 
-                GetExtraRelatedMapper<ClassificationEntry>(classificationType.Id).AsDynamicValueOptionsAttribute(classificationType.Name.ToFormattableOrEmpty(), 
+                GetExtraRelatedMapper<ClassificationEntry>(classificationType.Id).AsDynamicValueOptionsAttribute<Article, string>(classificationType.Name.ToFormattableOrEmpty(), 
                         classificationType.IsNumberGiving? Languages.Language.Get("LANG_CODING") : Languages.Language.Get("LANG_STATUS"),
                         articles => settings.GetAvailableClassificationEntries(articles, classificationType).AsList(), 
                         entry => entry.DisplayValue,
-                        contentValidationEnabled: false
+                        false
                         );
 
                 AddPropertiesToGroup(classificationSelectAttributesPropertyMapperHelper.CreateForArticle(classificationType), Languages.Language.Get("LANG_STATUS"));

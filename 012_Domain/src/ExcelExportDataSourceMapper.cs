@@ -17,7 +17,7 @@ namespace Domain
             // Columns are stored as a string array.
             Value("columns")
                 .BindTo(x => x.Columns)
-                .WithAttributeType(Infrastructure.AttributeStorageTypes.ARRAY, Infrastructure.AttributeDataType.STRING);
+                .WithAttributeType(Infrastructure.AttributeStorageType.Array, Infrastructure.AttributeDataType.STRING);
             // Target type, is_attribute, name and position must not be null.
             Value("target_type")
                 .BindTo(x => x.TargetTypeName)

@@ -49,13 +49,13 @@ namespace Domain
             // object is updated with the stored timestamp.
             Value("created").AsReadOnly().AsReturning().WithAttributeType(AttributeDataType.Timestamp).WithLabelConstant("LANG_CREATED").WithGroupLabelConstant("LANG_HISTORY").BindTo(x => x.Created);
             // Written only by the database side; changes to CreatedBy in code are not saved.
-            BelongsTo("created_by").AsReadOnly().ForeignKeyType(new AttributeType(AttributeDataType.Integer)).BindTo(x => x.CreatedBy);
+            BelongsTo<GaltenixUser>("created_by").AsReadOnly().ForeignKeyType(new AttributeType(AttributeDataType.Integer)).BindTo(x => x.CreatedBy);
 
             // The status foreign key is stored as an integer, and always-bind loads the status
             // with every equipment row.
-            BelongsTo("status").ForeignKeyType(AttributeStorageType.Integer).BindAlwaysTo(x => x.Status);
-            BelongsTo("article_id").BindTo(x => x.Article);
-            BelongsTo("room_id").BindTo(x => x.Room);
+            BelongsTo<ExistingEquipmentStatus>("status").ForeignKeyType(AttributeStorageType.Integer).BindAlwaysTo(x => x.Status);
+            BelongsTo<Article>("article_id").BindTo(x => x.Article);
+            BelongsTo<Room>("room_id").BindTo(x => x.Room);
         }
     }
 }

@@ -78,7 +78,7 @@ namespace Domain
 			// Each dynamic column id joins flag, group, element and field numbers without
 			// separators, so flag 1 group 23 and flag 12 group 3 both start
 			// "dyn_existing_article_123".
-			var dynamicProperties = this.BuildDynamicDataAttributes<ExistingEquipment, ExistingEquipmentData>(
+			var dynamicProperties = ItemPropertyMapperDynamicGuiExtensions.BuildDynamicDataAttributes<ExistingEquipment, ExistingEquipmentData>(
 				mapperSettings.ArticleSpecificationCache,
 				(flag, group) => flag.Name.ToFormattableOrEmpty(),
 				"existing_article_id",

@@ -34,7 +34,7 @@ namespace Domain
 
             // Contacts are loaded by the contacts' supplier_id, matching the key in
             // FirmContactMapper.
-            HasMany(x => x.Contacts, foreignKey: "supplier_id");
+            HasMany(x => x.Contacts, "supplier_id");
             // Uses BindAlwaysTo for the parent, as ImageMapperBase does for the uploader.
             BelongsTo<Firm>("parent_id").BindAlwaysTo(x => x.ParentFirm);
         }

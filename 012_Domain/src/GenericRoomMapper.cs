@@ -155,7 +155,7 @@ namespace Domain
             // instance. It walks the room's level and then each ParentId up the hierarchy.
             return parentLevelsAttributeDefinition ??
                    (parentLevelsAttributeDefinition =
-                       GetHierarchyAttributeForParents(
+                       this.GetHierarchyAttributeForParents(
                            Language.Get("LANG_ROOM_FUNCTION"),
                            room => room.RoomLevel,
                            level => level.Id,

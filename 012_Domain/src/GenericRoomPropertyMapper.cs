@@ -365,7 +365,7 @@ AS all_file_count)", AttributeDataType.Number,
                     classificationType.IsNumberGiving ? Language.Get("LANG_CODING") : Language.Get("LANG_STATUS"),
                     (IEnumerable<Room> rooms) => Settings.GetAvailableClassificationEntries(rooms, classificationType).AsList(),
                     entry => entry.DisplayValue,
-                    con2select: false);
+                    false);
 
                 // Status helper attributes use the plain room_classification table, which matches
                 // the room-only source above.

@@ -36,16 +36,16 @@ namespace Domain
         private static IReadOnlyDictionary<OccurrenceComparisonStatus, string> OccurrenceComparisonStatusToAction { get; } =
             new Dictionary<OccurrenceComparisonStatus, string>
             {
-                [OnlyExistsForSource] = nameof(Resources.LANG_ONLY_EXISTS_FOR_SOURCE_ACTIONS),
-                [OnlyExistsForTarget] = nameof(Resources.LANG_ONLY_EXISTS_FOR_TARGET_ACTIONS),
-                [SourceEqualsTarget] = nameof(Resources.LANG_SOURCE_EQUALS_TARGET_ACTIONS),
-                [SourceExistsTargetDeleted] = nameof(Resources.LANG_SOURCE_EXISTS_TARGET_DELETED_ACTIONS),
-                [SourceDeletedTargetExist] = nameof(Resources.LANG_SOURCE_DELETED_TARGET_EXISTS_ACTIONS),
-                [SourceAndTargetChanged] = nameof(Resources.LANG_INDETERMINATE_ACTIONS),
-                [OnlySourceChanged] = nameof(Resources.LANG_SOURCE_EQUALS_TARGET_ACTIONS),
-                [OnlyTargetChanged] = nameof(Resources.LANG_ONLY_TARGET_CHANGED_ACTIONS),
-                [Indeterminate] = nameof(Resources.LANG_INDETERMINATE_ACTIONS),
-                [SourceIsSystemComponentAndTargetChanged] = nameof(Resources.LANG_INDETERMINATE_ACTIONS),
+                [OnlyExistsForSource] = "LANG_ONLY_EXISTS_FOR_SOURCE_ACTIONS",
+                [OnlyExistsForTarget] = "LANG_ONLY_EXISTS_FOR_TARGET_ACTIONS",
+                [SourceEqualsTarget] = "LANG_SOURCE_EQUALS_TARGET_ACTIONS",
+                [SourceExistsTargetDeleted] = "LANG_SOURCE_EXISTS_TARGET_DELETED_ACTIONS",
+                [SourceDeletedTargetExist] = "LANG_SOURCE_DELETED_TARGET_EXISTS_ACTIONS",
+                [SourceAndTargetChanged] = "LANG_INDETERMINATE_ACTIONS",
+                [OnlySourceChanged] = "LANG_SOURCE_EQUALS_TARGET_ACTIONS",
+                [OnlyTargetChanged] = "LANG_ONLY_TARGET_CHANGED_ACTIONS",
+                [Indeterminate] = "LANG_INDETERMINATE_ACTIONS",
+                [SourceIsSystemComponentAndTargetChanged] = "LANG_INDETERMINATE_ACTIONS",
             };
 
         /// <summary>
@@ -54,16 +54,16 @@ namespace Domain
         private static IReadOnlyDictionary<OccurrenceComparisonStatus, string> OccurrenceComparisonStatusToDescription { get; } =
             new Dictionary<OccurrenceComparisonStatus, string>
             {
-                [OnlyExistsForSource] = nameof(Resources.LANG_ONLY_EXISTS_FOR_SOURCE_DESCRIPTION),
-                [OnlyExistsForTarget] = nameof(Resources.LANG_ONLY_EXISTS_FOR_TARGET_DESCRIPTION),
-                [SourceEqualsTarget] = nameof(Resources.LANG_SOURCE_EQUALS_TARGET_DESCRIPTION),
-                [SourceExistsTargetDeleted] = nameof(Resources.LANG_SOURCE_EXISTS_TARGET_DELETED_DESCRIPTION),
-                [SourceDeletedTargetExist] = nameof(Resources.LANG_SOURCE_DELETED_TARGET_EXISTS_DESCRIPTION),
-                [SourceAndTargetChanged] = nameof(Resources.LANG_SOURCE_AND_TARGET_CHANGED_DESCRIPTION),
-                [OnlySourceChanged] = nameof(Resources.LANG_ONLY_SOURCE_CHANGED_DESCRIPTION),
-                [OnlyTargetChanged] = nameof(Resources.LANG_ONLY_TARGET_CHANGED_DESCRIPTION),
-                [Indeterminate] = nameof(Resources.LANG_INDETERMINATE_DESCRIPTION),
-                [SourceIsSystemComponentAndTargetChanged] = nameof(Resources.LANG_SOURCE_IS_SYSTEM_COMPONENT_AND_TARGET_CHANGE_DESCRIPTION),
+                [OnlyExistsForSource] = "LANG_ONLY_EXISTS_FOR_SOURCE_DESCRIPTION",
+                [OnlyExistsForTarget] = "LANG_ONLY_EXISTS_FOR_TARGET_DESCRIPTION",
+                [SourceEqualsTarget] = "LANG_SOURCE_EQUALS_TARGET_DESCRIPTION",
+                [SourceExistsTargetDeleted] = "LANG_SOURCE_EXISTS_TARGET_DELETED_DESCRIPTION",
+                [SourceDeletedTargetExist] = "LANG_SOURCE_DELETED_TARGET_EXISTS_DESCRIPTION",
+                [SourceAndTargetChanged] = "LANG_SOURCE_AND_TARGET_CHANGED_DESCRIPTION",
+                [OnlySourceChanged] = "LANG_ONLY_SOURCE_CHANGED_DESCRIPTION",
+                [OnlyTargetChanged] = "LANG_ONLY_TARGET_CHANGED_DESCRIPTION",
+                [Indeterminate] = "LANG_INDETERMINATE_DESCRIPTION",
+                [SourceIsSystemComponentAndTargetChanged] = "LANG_SOURCE_IS_SYSTEM_COMPONENT_AND_TARGET_CHANGE_DESCRIPTION",
             };
     }
 }

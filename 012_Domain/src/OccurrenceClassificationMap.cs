@@ -32,7 +32,7 @@ namespace Domain
         .WithAttributeType(AttributeDataType.Integer);
 
       // Stored as a foreign key to the classification entry; ClassificationId is not mapped here.
-      BelongsTo("classification_entry_id")
+      BelongsTo<ClassificationEntry>("classification_entry_id")
         .BindTo(x => x.ClassificationEntry);
     }
   }

@@ -17,7 +17,7 @@ namespace Domain
     public OccurrenceDataMapper() : base("occurrence_data")
     {
       // Foreign key to the occurrence is stored as an integer.
-      BelongsTo("occurrence_id")
+      BelongsTo<Occurrence>("occurrence_id")
         .BindTo(x => x.Occurrence)
         .ForeignKeyType(new AttributeType(AttributeDataType.Integer));
     }

@@ -55,7 +55,7 @@ namespace Domain
 
             //Occurrence - Product
             AddRelatedMapper(x => x.Product, Languages.Language.Get("LANG_PRODUCT")).WithAttributeGroupConstant("LANG_GENERAL_MARKS");
-            this.GetRelatedMapper(x => x.Product).AsDynamicValueOptionsAttribute(Languages.Language.Get("LANG_PRODUCT"), Languages.Language.Get("LANG_OCCURRENCE"),
+            this.GetRelatedMapper(x => x.Product).AsDynamicValueOptionsAttribute<Occurrence, string>(Languages.Language.Get("LANG_PRODUCT"), Languages.Language.Get("LANG_OCCURRENCE"),
                 occ => settings.GetProductsForOccurrences(occ).AsList(),
                 product => product.NumberAndName
                 , true // Added setter because LinkedValue ProductNumber-attribute needs it. Doesn't make attribute publicly writable in Occurrence Connections group.
@@ -91,7 +91,7 @@ namespace Domain
             // deduplicated and sorted by Code. For example, writable {B, C} and all occurrences
             // resolving to A gives A, B, C. An empty selection or mixed codes gives the writable
             // list unchanged.
-            this.GetRelatedMapper(x => x.Responsibility).AsDynamicValueOptionsAttribute(Languages.Language.Empty, Languages.Language.Get("LANG_CODING"),
+            this.GetRelatedMapper(x => x.Responsibility).AsDynamicValueOptionsAttribute<Occurrence, string>(Languages.Language.Empty, Languages.Language.Get("LANG_CODING"),
                 occurrences =>
                 {
                     var occ = occurrences.AsList();
@@ -134,7 +134,7 @@ namespace Domain
                 // Configures the PrimarySystem mapper added just above, so the two calls must stay
                 // in this order.
                 GetExtraRelatedMapper<PrimarySystem>(true)
-                    .AsDynamicValueOptionsAttribute(Languages.Language.Get("LANG_PRIMARY_SYSTEM"), Languages.Language.Get("LANG_CONNECTIONS"),
+                    .AsDynamicValueOptionsAttribute<Occurrence, string>(Languages.Language.Get("LANG_PRIMARY_SYSTEM"), Languages.Language.Get("LANG_CONNECTIONS"),
                     occ => settings.GetPrimarySystemOptionsForOccurrences(occ).AsList(),
                     sys => sys.Label, true);
             }

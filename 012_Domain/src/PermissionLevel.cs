@@ -10,11 +10,13 @@ namespace Domain
         Write = 1,
         Editor = Write,
         Modify = Write,
+        Edit = Write,
         Limited = 2,
         LimitedWrite = Limited,
         Read = 3,
         ReadOnly = Read,
         None = 4,
-        Undefined = None
+        Undefined = None,
+        NoAccess = None
     }
 }

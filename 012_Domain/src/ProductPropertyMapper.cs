@@ -102,7 +102,7 @@ namespace Domain
                 // The extra mapper is looked up by the same id that was used as the static value
                 // above.
                 GetExtraRelatedMapper<ClassificationEntry>(classificationType.Id)
-                    .AsDynamicValueOptionsAttribute($"{classificationType.Name}", Language.Get("LANG_STATUS"), products =>
+                    .AsDynamicValueOptionsAttribute<Product, string>($"{classificationType.Name}", Language.Get("LANG_STATUS"), products =>
                             ProductMapperSettings.GetAvailableClassificationEntries(products, classificationType).AsList(),
                         entry => entry.DisplayValue, false);
             }
@@ -119,7 +119,7 @@ namespace Domain
             // effective responsibility code, taken from the product or else from its article, that
             // one is added, and duplicates by code are dropped.
             this.GetRelatedMapper((Product x) => x.Responsibility)
-                .AsDynamicValueOptionsAttribute(Language.Empty,
+                .AsDynamicValueOptionsAttribute<Product, string>(Language.Empty,
                     Language.Get("LANG_CODING"), products =>
                     {
                         var productList = products.AsList();

@@ -84,11 +84,11 @@ namespace Domain {
                     , roomGroupType.Name.ToFormattableOrEmpty()).WithAttributeGroupConstant("LANG_ZONES");
                 // The options list all groups of the type, whatever templates are selected;
                 // multivalue settings are ignored on purpose.
-                GetExtraRelatedMapper<RoomGroup>(roomGroupType.Id).AsDynamicValueOptionsAttribute(roomGroupType.Name.ToFormattableOrEmpty(),
+                GetExtraRelatedMapper<RoomGroup>(roomGroupType.Id).AsDynamicValueOptionsAttribute<RoomTemplate, string>(roomGroupType.Name.ToFormattableOrEmpty(),
                     FormattableStringFactory.Create("{0} {1}", Language.Get("LANG_ZONES"), Language.Get("LANG_FOLLOWS_RDS_ATTACHMENT")),
                     roomTemplates => settings.GetRoomGroupsForRoomGroupType(roomGroupType).AsList(),
                     g => g.Name,
-                    ignoreMultivalueSettings: true);
+                    true);
             }
 
             // Status types register both the relation and a value list that depends on the
@@ -100,7 +100,7 @@ namespace Domain {
                             .ForeignKey(x => x.RoomTemplateId)
                             .AddStaticValue(x => x.ClassificationTypeId, classificationType.Id)
                     , classificationType.Name.ToFormattableOrEmpty()).WithAttributeGroupConstant("LANG_CLASSIFICATIONS_AND_STATUSES");
-                GetExtraRelatedMapper<ClassificationEntry>(classificationType.Id).AsDynamicValueOptionsAttribute(classificationType.Name.ToFormattableOrEmpty(), Language.Get("LANG_STATUS"),
+                GetExtraRelatedMapper<ClassificationEntry>(classificationType.Id).AsDynamicValueOptionsAttribute<RoomTemplate, string>(classificationType.Name.ToFormattableOrEmpty(), Language.Get("LANG_STATUS"),
                                 roomTemplates => settings.GetAvailableClassificationEntries(roomTemplates, classificationType).AsList(),
                                 entry => entry.DisplayValue, false
                 );

@@ -14,16 +14,16 @@ namespace Domain
         /// </summary>
         public TemplateOccurrenceMapper() : base("template_occurrence_view", "article_std_room_quantity")
         {
-            // The three ids are stored as UUID with INT data type and together identify the row.
+            // The three ids together identify the row.
             Value("room_id")
                 .BindTo(to => to.RoomTemplateId)
-                .WithAttributeType(AttributeStorageTypes.UUID, AttributeDataType.INT);
+                .WithAttributeType(AttributeDataType.INT);
             Value("article_id")
                 .BindTo(to => to.ArticleId)
-                .WithAttributeType(AttributeStorageTypes.UUID, AttributeDataType.INT);
+                .WithAttributeType(AttributeDataType.INT);
             Value("quantity_id")
                 .BindTo(to => to.QuantityId)
-                .WithAttributeType(AttributeStorageTypes.UUID, AttributeDataType.INT)
+                .WithAttributeType(AttributeDataType.INT)
                 .AsReturning()
                 .AsReadOnly();
             Value("category_id")
@@ -53,10 +53,10 @@ namespace Domain
                 .BindTo(to => to.EquipmentListCategory);
             BelongsTo<OccurrenceOwner>("owner")
                 .BindTo(to => to.Owner)
-                .ForeignKeyType(AttributeStorageTypes.UUID);
+                .ForeignKeyType(AttributeStorageType.Text);
             BelongsTo<OccurrencePriority>("priority")
                 .BindTo(to => to.Priority)
-                .ForeignKeyType(AttributeStorageTypes.UUID);
+                .ForeignKeyType(AttributeStorageType.Text);
             BelongsTo<RoomTemplate>("room_id")
                 .BindTo(to => to.RoomTemplate);
         }

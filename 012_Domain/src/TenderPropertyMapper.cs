@@ -1,5 +1,6 @@
 using Domain.DynGui;
 using Infrastructure.ORM;
+using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property;
 using Infrastructure.ORM.Property.Mapper;
 using System.Linq;
@@ -35,7 +36,7 @@ namespace Domain
 
             // Shows the group as a pick list labelled by CodeAndName; the list is copied with
             // ToList when the mapper is built, so groups added later are not offered.
-            GetRelatedMapper(tender => tender.TenderGroup)
+            this.GetRelatedMapper(tender => tender.TenderGroup)
                 .AsValueOptionsAttribute<Article, string>(ILanguage.Get("LANG_TENDER_GROUP"), ILanguage.Get("LANG_CODING"), true,
                    settings.TenderGroups.ToList(), x => x.CodeAndName);
         }

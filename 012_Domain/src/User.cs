@@ -302,7 +302,7 @@ namespace Domain
             }
 
             var flagNums = userDataReader.GetArticleSpecificationFlags( username );
-            articleSpecificationFlags = flagNums.ToHashSet( StringComparer.Ordinal );
+            articleSpecificationFlags = new HashSet<string>( flagNums, StringComparer.Ordinal );
         }
 
         private void LoadRdsFlags()
@@ -313,7 +313,7 @@ namespace Domain
             }
 
             var flagNums = userDataReader.GetRoomDataFlags( username );
-            rdsFlags = flagNums.ToHashSet( StringComparer.Ordinal );
+            rdsFlags = new HashSet<string>( flagNums, StringComparer.Ordinal );
         }
 
         private string ListPermissions()

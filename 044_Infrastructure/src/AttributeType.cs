@@ -54,6 +54,23 @@ namespace Infrastructure
         public AttributeType Mutate(UnitTypes? unitType = null, int? precision = null) =>
             Mutate(unit: unitType, decimalPrecision: precision);
 
+        /// <summary>
+        /// The type of a value kept in this storage kind.
+        /// </summary>
+        public static AttributeType CreateFromStorageType(AttributeStorageType storageType)
+        {
+            switch (storageType)
+            {
+                case AttributeStorageType.Int: return new AttributeType(storageType, AttributeDataType.Integer);
+                case AttributeStorageType.Decimal: return new AttributeType(storageType, AttributeDataType.Numeric);
+                case AttributeStorageType.Boolean: return new AttributeType(storageType, AttributeDataType.Logic);
+                case AttributeStorageType.DateTime: return new AttributeType(storageType, AttributeDataType.DateTime);
+                case AttributeStorageType.Array: return new AttributeType(storageType, AttributeDataType.Array);
+                case AttributeStorageType.Binary: return new AttributeType(storageType, AttributeDataType.Binary);
+                default: return new AttributeType(AttributeStorageType.Text, AttributeDataType.Text);
+            }
+        }
+
         public static AttributeType Int() => new AttributeType(AttributeDataType.Integer);
 
         public static AttributeType Create(AttributeDataType dataType, AttributeTypeVisibility visible = AttributeTypeVisibility.Normal) =>

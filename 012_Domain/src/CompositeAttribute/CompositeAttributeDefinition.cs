@@ -21,13 +21,13 @@ namespace Domain.CompositeAttributes
         private readonly Lazy<FunctionAttributeDefinition<TItem, string>> functionalAttribute;
 
         public CompositeAttributeDefinition(IItemPropertyMapper mapper, CompositeAttribute compositeAttribute)
+            : base(string.Format("composite_{0}", compositeAttribute.Id))
         {
             this.IsReadOnly = true;
-            this.StringId = string.Format("composite_{0}", compositeAttribute.Id);
-            this.Label = compositeAttribute.Name;
+            this.LabelFormat = compositeAttribute.Name.ToFormattableOrEmpty();
             this.AttributeType = AttributeType.CreateFromSystemType(typeof(string));
-            this.HelpText = compositeAttribute.Tooltip;
-            this.AttributeGroup = compositeAttribute.GroupName;
+            this.HelpTextFormat = compositeAttribute.Tooltip.ToFormattableOrEmpty();
+            this.AttributeGroupFormat = compositeAttribute.GroupName.ToFormattableOrEmpty();
 
             // Resolution is deferred until first use, so the columns are looked up in the mapper
             // when the value or its dependencies are first needed, not at construction.
@@ -110,7 +110,7 @@ namespace Domain.CompositeAttributes
 
             return new FunctionAttributeDefinition<TItem, string>(
                 stringId,
-                compositeAttribute.Name,
+                compositeAttribute.Name.ToFormattableOrEmpty(),
                 func,
                 attributeDefinitions,
                 null);

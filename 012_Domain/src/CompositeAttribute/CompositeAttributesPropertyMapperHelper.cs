@@ -15,7 +15,7 @@ namespace Domain.CompositeAttributes
         /// list order; column lookup is not performed here, so an unknown column never fails at
         /// this point.
         /// </summary>
-        public static void GetCompositeAttributesToPropertyMapper(IList<CompositeAttribute> compositeAttributes, IItemPropertyMapper<TItem> itemPropertyMapper, Action<AttributeDefinition> addPropertyAction)
+        public static void GetCompositeAttributesToPropertyMapper(IEnumerable<CompositeAttribute> compositeAttributes, IItemPropertyMapper<TItem> itemPropertyMapper, Action<AttributeDefinition> addPropertyAction)
         {
             foreach (CompositeAttribute compositeAttribute in compositeAttributes)
             {

@@ -1,3 +1,4 @@
+using Infrastructure;
 using Infrastructure.Data;
 using System;
 using System.Collections.Generic;
@@ -157,7 +158,7 @@ namespace Domain.DynGui
                     query.FieldGetIntByName("group_element_position"),
                     query.FieldGetStringByName("group_element_template"),
                     query.FieldGetIntByName("label_owner_alignment"),
-                    query.FieldGetStringByName("element_type") == "I" ? ElementType.Instance : ElementType.Type);
+                    query.FieldGetStringByName("element_type") == "I" ? ElementType.InstanceOnly : ElementType.TypeOnly);
                 }
                 else
                 {

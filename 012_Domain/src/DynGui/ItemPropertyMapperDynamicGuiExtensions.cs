@@ -22,7 +22,7 @@ namespace Domain.DynGui
         /// yields an empty list, not null.
         /// </summary>
         public static IList<AttributeDefinition> BuildDynamicDataAttributes<TItem, TDynGuiData>(
-            WindowCache cache, Func<IFlagDefinition, GroupCache, FormattableString> groupLabelFunc,
+            this WindowCache cache, Func<IFlagDefinition, GroupCache, FormattableString> groupLabelFunc,
             string foreignKey, Func<FieldCache, string> customStringId = null, string publicId = null)
             where TItem : DbParametricItem, new()
             where TDynGuiData : DynGuiData, new()

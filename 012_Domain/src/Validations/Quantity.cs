@@ -1,3 +1,4 @@
+using System;
 using Infrastructure.Framework.Concepts;
 
 namespace Domain.Validations
@@ -11,7 +12,7 @@ namespace Domain.Validations
         {
             if (value < 0)
             {
-                throw new System.ArgumentException("The value needs to be positive");
+                throw new ArgumentException("The value needs to be positive");
             }
 
             Value = value;

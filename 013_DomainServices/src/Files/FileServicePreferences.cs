@@ -1,7 +1,7 @@
 using System;
 namespace Domain.Services.Files
 {
-    using Infrastructure.FileServices;
+    using Infrastructure.FileService;
     using Infrastructure.Preferences;
 
     public sealed class FileServicePreferences : IFileServicePreferences

@@ -5,7 +5,6 @@ using System.Linq;
 using Infrastructure.Data;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
-using QueryBuilderExtensions = Infrastructure.ORM.Query.Builders.QueryBuilderExtensions;
 
 namespace Domain.Services.Rooms
 {

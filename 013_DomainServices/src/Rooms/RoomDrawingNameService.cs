@@ -1,6 +1,5 @@
 using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;
-using QueryBuilderExtensions = Infrastructure.ORM.Query.Builders.QueryBuilderExtensions;
 
 namespace Domain.Services.Rooms
 {

@@ -6,7 +6,6 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.ORM.Read;
-using QueryBuilderMapperExtensions = Infrastructure.ORM.Mapper.QueryBuilderMapperExtensions;
 
 namespace Domain.Services.Rooms
 {   

@@ -14,7 +14,7 @@ namespace Infrastructure.Data
 
   public static class DBUtil
   {
-    public static string FromDbString(object s)
+    public static string FromDbString(this object s)
     {
       if (!(s is string))
       {
@@ -30,7 +30,7 @@ namespace Infrastructure.Data
     // Escape a string to be used in SQL statement
     // Meant to replace SqlString.ToSqlString
     public static string ToSqlString(object o) { return o is string str ? EscapeString(str) : Convert.ToString(o, CultureInfo.InvariantCulture); }
-    public static int ToInt(object s)
+    public static int ToInt(this object s)
     {
       // Null and DBNull read as 0. A non-numeric string throws FormatException.
       return s == null || s is DBNull ? 0 : Convert.ToInt32(s);
@@ -60,7 +60,7 @@ namespace Infrastructure.Data
     }
 
     // Bool
-    public static bool ToBool(object s)
+    public static bool ToBool(this object s)
     {
       if (s is bool)
         return (bool)s;

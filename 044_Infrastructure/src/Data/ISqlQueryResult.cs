@@ -28,6 +28,6 @@ namespace Infrastructure.Data
 
         DateTime FieldGetDateTimeByName(string name);
 
-        void Skip(int rowsToSkip);
+        void Skip(int rowsToSkip = 1);
     }
 }

@@ -13,6 +13,15 @@ namespace Infrastructure.Data
     {
     }
 
+    /// <summary>
+    /// Adds a parameter and returns the dictionary, so parameters can be chained.
+    /// </summary>
+    public new ParamDictionary Add(string key, object value)
+    {
+      base.Add(key, value);
+      return this;
+    }
+
     public static IReadOnlyDictionary<string, object> Empty { get; } = new ParamDictionary();
   }
 }

@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using System.Collections.Generic;
 
 namespace Infrastructure.Extensions
@@ -10,6 +12,15 @@ namespace Infrastructure.Extensions
         /// <summary>
         /// Adds the values the collection does not hold yet, in order; returns how many were added.
         /// </summary>
+        public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> values)
+        {
+            foreach (var value in values.ToList())
+                collection.Add(value);
+        }
+
+        public static bool IsInRange<T>(this T value, T min, T max) where T : IComparable<T> =>
+            value.CompareTo(min) >= 0 && value.CompareTo(max) <= 0;
+
         public static int AddRangeUnique<T>(this ICollection<T> collection, IEnumerable<T> values)
         {
             collection.ThrowIfNull("collection");

@@ -36,6 +36,11 @@ namespace Infrastructure.ORM
             this.query = query;
         }
 
+        public DbFilter(string query, params KeyValuePair<string, object>[] parameters)
+            : this(query, (IEnumerable<KeyValuePair<string, object>>)parameters)
+        {
+        }
+
         public DbFilter(string query, IEnumerable<KeyValuePair<string, object>> parameters)
             : this()
         {

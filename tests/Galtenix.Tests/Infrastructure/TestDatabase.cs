@@ -161,8 +161,10 @@ namespace Galtenix.Tests.Infrastructure
             public bool FieldGetBoolByName(string name) => Convert.ToBoolean(FieldGetObjectByName(name));
             public byte[] FieldGetBinaryByName(string name) => (byte[])FieldGetObjectByName(name);
             public DateTime FieldGetDateTimeByName(string name) => Convert.ToDateTime(FieldGetObjectByName(name));
-            public void Skip(int rowsToSkip) => row += rowsToSkip;
+            public void Skip(int rowsToSkip = 1) => row += rowsToSkip;
             public void Dispose() => table.Dispose();
+            public IEnumerator<DataRow> GetEnumerator() => table.Rows.Cast<DataRow>().GetEnumerator();
+            System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
         }
     }
 }

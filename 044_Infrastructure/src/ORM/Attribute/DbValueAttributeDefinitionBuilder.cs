@@ -137,6 +137,14 @@ namespace Infrastructure.ORM.Attribute
         /// <summary>
         ///     With label describing the attribute.
         /// </summary>
+        public DbValueAttributeDefinitionBuilder<TItem> WithLabel(string label) => WithLabel($"{label}");
+
+        /// <summary>
+        /// Marks the column as the item's serial id, as DbItemMapper.SerialId does.
+        /// </summary>
+        public DbValueAttributeDefinitionBuilder<TItem> SerialId() =>
+            AsReadOnly().AsReturning().NotNullable().WithAttributeType(new AttributeType(AttributeDataType.Id));
+
         public DbValueAttributeDefinitionBuilder<TItem> WithLabel(FormattableString labelFormat)
         {
             Invalidate();
@@ -218,6 +226,15 @@ namespace Infrastructure.ORM.Attribute
 
             return WithAttributeType(new AttributeType(unitType));
         }
+
+        public DbValueAttributeDefinitionBuilder<TItem> WithAttributeType(AttributeStorageType storageType) =>
+            WithAttributeType(AttributeType.CreateFromStorageType(storageType));
+
+        public DbValueAttributeDefinitionBuilder<TItem> WithAttributeType(AttributeDataType dataType, AttributeStorageType storageType) =>
+            WithAttributeType(new AttributeType(storageType, dataType));
+
+        public DbValueAttributeDefinitionBuilder<TItem> WithAttributeType(AttributeStorageType storageType, AttributeDataType dataType) =>
+            WithAttributeType(new AttributeType(storageType, dataType));
 
         /// <summary>
         ///     Specify the number of digits to be used in the GUI. An empty string will be filled with zeros, to match the number

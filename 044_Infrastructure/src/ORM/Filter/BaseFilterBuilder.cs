@@ -109,6 +109,9 @@ namespace Infrastructure.ORM.Filter
             return Cond;
         }
 
+        public DbFilterBuilder<TDbItem> IsEqualToSubQuery(string subQuery, params KeyValuePair<string, object>[] parameter) =>
+            IsEqualToSubQuery(subQuery, (IEnumerable<KeyValuePair<string, object>>)parameter);
+
         public DbFilterBuilder<TDbItem> IsEqualToSubQuery(string subQuery, IEnumerable<KeyValuePair<string, object>> parameter)
         {
             var filter = new DbFilter(string.Format("{0} = {1}", ValueDef.SelectAttrib, subQuery), parameter);

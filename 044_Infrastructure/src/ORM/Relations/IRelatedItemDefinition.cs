@@ -66,7 +66,7 @@ namespace Infrastructure.ORM.Relations
 
         void LoadContainedItem(DbParametricItem containedItem, DbParametricItem forItem);
 
-        void RefreshKeyAttributes(DbParametricItem onItem, bool setNullValues);
+        void RefreshKeyAttributes(DbParametricItem onItem, bool setNullValues = false);
 
         DbFilter GetFilterForRelatedItem(DbParametricItem related);
     }

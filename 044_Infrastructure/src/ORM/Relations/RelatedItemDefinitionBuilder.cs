@@ -53,6 +53,9 @@ namespace Infrastructure.ORM.Relations
             return this;
         }
 
+        public RelatedItemDefinitionBuilder<TDbItem, TRelatedItem> ForeignKeyType(AttributeDataType foreignKeyDataType) =>
+            ForeignKeyType(new AttributeType(foreignKeyDataType));
+
         public RelatedItemDefinitionBuilder<TDbItem, TRelatedItem> ForeignKeyType(AttributeStorageType foreignKeyStorageType)
         {
             Invalidate();

@@ -168,6 +168,12 @@ namespace Infrastructure.ORM.Relations
             return this;
         }
 
+        /// <summary>
+        /// The foreign key as an integer column of the related item.
+        /// </summary>
+        public SingleInverseRelatedItemDefinition<TDbItem, TWrappedItem> ForeignKey(string foreignKeyColumn) =>
+            ForeignKey(new DbValueAttributeDefinitionBuilder<TWrappedItem>(foreignKeyColumn).WithAttributeType(AttributeType.Int()).Build());
+
         public SingleInverseRelatedItemDefinition<TDbItem, TWrappedItem> CustomQuerySource(string subSelectQuery) {
             customSubSelectQuery = subSelectQuery;
             return this;

@@ -77,7 +77,10 @@ namespace Infrastructure.ORM.Property.Mapper
         void AsValueOptionsAttribute<TSource, TProperty>(FormattableString labelFormat, FormattableString groupFormat, bool includeEmptyValueChoice, IList<TItem> options, Expression<Func<TItem, TProperty>> displayPropertyLambda)
             where TSource : DbParametricItem;
 
-        void AsDynamicValueOptionsAttribute<TSource, TProperty>(FormattableString labelFormat, FormattableString groupFormat, Func<IEnumerable<TSource>, IList<TItem>> optionsFunc, Expression<Func<TItem, TProperty>> displayPropertyLambda, bool includeEmptyValueOption)
+        /// <summary>Fixed options, whatever items are edited.</summary>
+        void AsValueOptionsAttribute<TProperty>(FormattableString labelFormat, FormattableString groupFormat, bool includeEmptyValueChoice, IList<TItem> options, Expression<Func<TItem, TProperty>> displayPropertyLambda);
+
+        void AsDynamicValueOptionsAttribute<TSource, TProperty>(FormattableString labelFormat, FormattableString groupFormat, Func<IEnumerable<TSource>, IList<TItem>> optionsFunc, Expression<Func<TItem, TProperty>> displayPropertyLambda, bool includeEmptyValueOption = true)
             where TSource : DbParametricItem;
     }
 
@@ -102,7 +105,7 @@ namespace Infrastructure.ORM.Property.Mapper
 
         IRuntimeItemPropertyMapper Mapper { get; }
 
-        IPropertyMapperInfo WithNeverIncludeGroupPrefix(bool neverIncludeGroupPrefix);
+        IPropertyMapperInfo WithNeverIncludeGroupPrefix(bool neverIncludeGroupPrefix = true);
 
         IPropertyMapperInfo WithVisibility(PropertyMapperInfoVisibility visibility);
 

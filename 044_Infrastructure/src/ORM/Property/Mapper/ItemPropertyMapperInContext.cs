@@ -130,7 +130,10 @@ namespace Infrastructure.ORM.Property.Mapper
 			ExposeAsAttribute = result;
 		}
 
-		public void AsDynamicValueOptionsAttribute<TSource, TProperty>( FormattableString labelFormat, FormattableString groupFormat, Func<IEnumerable<TSource>, IList<TItem>> optionsFunc, Expression<Func<TItem, TProperty>> displayPropertyLambda, bool includeEmptyValueOption ) where TSource : DbParametricItem
+		public void AsValueOptionsAttribute<TProperty>( FormattableString labelFormat, FormattableString groupFormat, bool includeEmptyValueChoice, IList<TItem> options, Expression<Func<TItem, TProperty>> displayPropertyLambda ) =>
+			AsValueOptionsAttribute<DbParametricItem, TProperty>( labelFormat, groupFormat, includeEmptyValueChoice, options, displayPropertyLambda );
+
+		public void AsDynamicValueOptionsAttribute<TSource, TProperty>( FormattableString labelFormat, FormattableString groupFormat, Func<IEnumerable<TSource>, IList<TItem>> optionsFunc, Expression<Func<TItem, TProperty>> displayPropertyLambda, bool includeEmptyValueOption = true ) where TSource : DbParametricItem
 		{
 			var propInfo = ReflectionHelper.GetPropertyInfo( displayPropertyLambda );
 			var result = new DbRelationOptionsAttributeDefinition<TSource, TItem>( Context )

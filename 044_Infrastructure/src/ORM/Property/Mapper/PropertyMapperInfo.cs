@@ -48,7 +48,7 @@ namespace Infrastructure.ORM.Property.Mapper
 		/// <summary>
 		/// The With methods change this instance and return it for chaining, and do not copy.
 		/// </summary>
-		public IPropertyMapperInfo WithNeverIncludeGroupPrefix( bool neverIncludeGroupPrefix )
+		public IPropertyMapperInfo WithNeverIncludeGroupPrefix( bool neverIncludeGroupPrefix = true )
 		{
 			NeverIncludeGroupPrefix = neverIncludeGroupPrefix;
 			return this;
