@@ -10,11 +10,16 @@ namespace Domain
         NotSet = NotCreated,
         Unique = 1,
         CreatedUnique = Unique,
+        Create = Unique,
+        Specified = Unique,
+        NotDecided = Unique,
         FromTemplate = 2,
         StandardFromTemplate = FromTemplate,
         Standard = FromTemplate,
         CreatedStandard = FromTemplate,
+        NotEvaluated = FromTemplate,
         Derived = 3,
-        CreatedDerivedFromStandards = Derived
+        CreatedDerivedFromStandards = Derived,
+        Unidentified = Derived
     }
 }

@@ -11,10 +11,13 @@ namespace Domain
         Editor = Write,
         Modify = Write,
         Edit = Write,
+        ReadWrite = Write,
         Limited = 2,
         LimitedWrite = Limited,
         Read = 3,
         ReadOnly = Read,
+        Use = Read,
+        PermissionUpgrade = Read,
         None = 4,
         Undefined = None,
         NoAccess = None

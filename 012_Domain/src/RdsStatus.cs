@@ -10,5 +10,14 @@ namespace Domain
         Template = 2,
         Derived = 3,
         Copied = 4,
+        // Other names the callers use:
+        NoRds = None,
+        Created = Unique,
+        Standard = Template,
+        NotProcessed = Template,
+        Area_project = Template,
+        Processed = Derived,
+        Room_project = Derived,
+        CopiedLocked = Copied,
     }
 }

@@ -82,10 +82,13 @@ namespace Infrastructure
         AutomaticTimestamp = DateTime,
         DateTimeMinOffsetEverywhere = DateTime,
         DateTimeAttribute = DateTime,
+        Time = DateTime,
         // Values kept as a list (stored as an array) and as raw bytes.
         Array = 100,
         TextArray = Array,
         IntegerArray = Array,
-        Binary
+        Binary,
+        // A file reference.
+        File
     }
 }

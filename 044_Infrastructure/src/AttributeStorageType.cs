@@ -22,6 +22,8 @@ namespace Infrastructure
         INTEGER = Int,
         Date = DateTime,
         List = Array,
+        Numeric = Decimal,
+        Double = Decimal,
         // Names that say where a value comes from, not how it is kept: the kind then follows the
         // attribute's data type (see AttributeType).
         FromDataType = 100,
@@ -42,6 +44,9 @@ namespace Infrastructure
         Returning = FromDataType,
         Volatile = FromDataType,
         Static = FromDataType,
+        Simple = FromDataType,
+        Scalar = FromDataType,
+        DB_COLUMN = FromDataType,
         None = FromDataType
     }
 }

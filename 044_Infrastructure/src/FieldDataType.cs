@@ -29,6 +29,7 @@ namespace Infrastructure
         Enum = ComboBox,
         DropDown = ComboBox,
         Html = RichText,
+        HtmlText = RichText,
         FormattedString = MultiLineText,
         Memo = MultiLineText,
         OracleServerProperty = MultiLineText,

@@ -10,6 +10,11 @@ namespace Infrastructure.DynGUI
         Blue,
         Error = 4,
         ClearError,
-        Yellow
+        Yellow,
+        // What the marks stand for on a form:
+        Standard = None,
+        Changed = Red,
+        Derived = Blue,
+        Zone = Yellow
     }
 }

@@ -6,6 +6,7 @@ namespace Infrastructure.Helpers
     public enum SimpleTypeSwitchMatchBehavior
     {
         Normal,
-        Implements
+        Implements,
+        AllMustMatch = Implements
     }
 }
