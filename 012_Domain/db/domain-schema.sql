@@ -1084,7 +1084,7 @@ CREATE TABLE log_room_function_structure_view (
 
 CREATE TABLE room_function_structure (
     id serial PRIMARY KEY,
-    project_id text,
+    project_id integer,
     no text,
     name text,
     color text,

@@ -112,6 +112,7 @@ namespace Ninject.Activation
         IRequest Request { get; }
         IBinding Binding { get; }
         ICollection<IParameter> Parameters { get; }
+        Type[] GenericArguments { get; }
     }
 }
 

@@ -368,6 +368,7 @@ namespace Ninject
         public IKernel Kernel { get; }
         public IRequest Request { get; }
         public IBinding Binding { get; }
+        public Type[] GenericArguments => Request.Service.IsGenericType ? Request.Service.GetGenericArguments() : new Type[0];
         public ICollection<IParameter> Parameters { get; }
     }
 

@@ -18,7 +18,7 @@ namespace Galtenix.Tests.Domain
             WithSchema(connection =>
             {
                 Execute(connection,
-                    "INSERT INTO room_function_structure (id, project_id, parent, no, name) VALUES (1, 'p', NULL, '1', 'A'), (2, 'p', 1, '2', 'B'), (3, 'p', 2, '05', 'C');" +
+                    "INSERT INTO room_function_structure (id, project_id, parent, no, name) VALUES (1, 1, NULL, '1', 'A'), (2, 1, 1, '2', 'B'), (3, 1, 2, '05', 'C');" +
                     "INSERT INTO occurrence (occurrence_id, quantity) VALUES (7, 2);");
 
                 Assert.Equal(2L, Scalar(connection, "SELECT count(*) FROM room_function_structure_tree_helper WHERE parent_id = 1"));

@@ -36,7 +36,7 @@ namespace Galtenix.Tests.Infrastructure
 
         static OrmTests()
         {
-            DbItemMapperManager.GetTypes = () => new[] { typeof(DataTypeRowMapper) };
+            TestMappers.Register();
         }
 
         public void Dispose() => db.Dispose();

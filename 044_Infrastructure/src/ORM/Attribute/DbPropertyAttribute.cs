@@ -41,7 +41,7 @@ namespace Infrastructure.ORM.Attribute
         PropertyInfo property = ((IBoundProperty) this.Definition).PropertyInfo;
         object convertedValue = DataConverter.ChangeType(obj, property.PropertyType);
         base.Value = convertedValue;
-        convertedValue = base.Value;
+        convertedValue = DataConverter.ChangeType(base.Value, property.PropertyType);
         property.SetValue((object) this.Item, convertedValue, (object[]) null);
       }
     }

@@ -69,6 +69,9 @@ namespace Infrastructure.ORM.Persistence
             bool useLoadedValue)
         {
             object value = useLoadedValue ? definition.GetLastPersistedValue(item) : definition.GetPersistValue(item);
+            // A number kept in a text property (a project id) is sent as the number its column holds.
+            if (value is string text && definition.AttributeStorageType == AttributeStorageType.Int && int.TryParse(text, out var number))
+                value = number;
             // Null values for columns that don't replace empty with null are sent as the storage
             // type's empty value, as set in GetEmptyValue.
             if (definition.ReplaceEmptyWithNull && DBUtil.IsValueEmpty(value))

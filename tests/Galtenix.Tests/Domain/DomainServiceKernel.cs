@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using System.Linq;
+using Domain;
+using Domain.Services;
+using Galtenix.Tests.Infrastructure;
+using Infrastructure.Data;
+using Infrastructure.ORM;
+using Infrastructure.ORM.Persistence;
+using Infrastructure.ORM.Property.Mapper;
+using Ninject;
+
+namespace Galtenix.Tests.Domain
+{
+    /// <summary>
+    /// A PostgreSQL schema holding 044's and 012's schema files, and a kernel that joins the domain
+    /// services as the program does: the ORM bindings of 004's OrmNinjectModule (builders through
+    /// Domain.Services.DbItemBuilderFactory, mappers through DbItemMapperFactory, DbItemPersisterBase)
+    /// and each service interface IX bound to its class X.
+    /// </summary>
+    public sealed class DomainServiceKernel : IDisposable
+    {
+        private readonly TestDatabase db = new TestDatabase();
+
+        static DomainServiceKernel()
+        {
+            TestMappers.Register();
+        }
+
+        public DomainServiceKernel()
+        {
+            db.Run(System.IO.File.ReadAllText(SchemaFile()));
+            Kernel = new StandardKernel();
+            Kernel.Bind<ISqlExecuter>().ToConstant(db.Executer);
+            Kernel.Bind<IProject>().ToConstant(new TestProject());
+            Kernel.Bind<IDbItemMapperFactory>().ToConstant(DbItemMapperFactory.Instance);
+            Kernel.Bind<IItemPropertyMapperFactory>().ToConstant(ItemPropertyMapperFactory.CreateNew());
+            Kernel.Bind(typeof(IDbItemBuilder<>)).ToMethod(c => c.Kernel.Get<IDbItemBuilderFactory>().Get(c.GenericArguments[0]));
+            Kernel.Bind(typeof(IDbItemMapper<>)).ToMethod(c => c.Kernel.Get<IDbItemMapperFactory>().Get(c.GenericArguments[0]));
+            Kernel.Bind(typeof(IDbItemPersister<>)).To(typeof(DbItemPersisterBase<>));
+            foreach (var type in typeof(DbItemBuilderFactory).Assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition))
+            {
+                foreach (var service in type.GetInterfaces().Where(i => i.Name == "I" + type.Name))
+                    Kernel.Bind(service).To(type);
+            }
+        }
+
+        public StandardKernel Kernel { get; }
+
+        public T Get<T>() => Kernel.Get<T>();
+
+        public void Run(string sql) => db.Run(sql);
+
+        public object Scalar(string sql) => db.Scalar(sql);
+
+        public void Dispose() => db.Dispose();
+
+        private static string SchemaFile()
+        {
+            for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
+            {
+                var file = Path.Combine(dir.FullName, "012_Domain", "db", "domain-schema.sql");
+                if (System.IO.File.Exists(file))
+                    return file;
+            }
+            throw new FileNotFoundException("012_Domain/db/domain-schema.sql not found above " + AppDomain.CurrentDomain.BaseDirectory);
+        }
+
+        private sealed class TestProject : IProject
+        {
+            public string Id => "1";
+            public string Name => "Test project";
+            public string DatabaseName => "postgres";
+            public string ServerName => "127.0.0.1";
+        }
+    }
+}

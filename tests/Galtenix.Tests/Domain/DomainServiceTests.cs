@@ -1,0 +1,44 @@
+using System.Linq;
+using Domain;
+using Domain.Services;
+using Domain.Services.Rooms;
+using Infrastructure.ORM;
+using Infrastructure.ORM.Persistence;
+using Xunit;
+
+namespace Galtenix.Tests.Domain
+{
+    // Jobs D5-D15: the domain services against PostgreSQL, joined as the program joins them
+    // (see DomainServiceKernel).
+    public sealed class DomainServiceTests : System.IDisposable
+    {
+        private readonly DomainServiceKernel services = new DomainServiceKernel();
+
+        public void Dispose() => services.Dispose();
+
+        private T Save<T>(T item) where T : DbParametricItem
+        {
+            Assert.True(services.Get<IDbItemPersister<T>>().Save(item));
+            return item;
+        }
+
+        // D5: room levels and rooms created through the ORM, read and counted by the room level
+        // service over the level tree.
+        [Fact]
+        public void Room_levels_and_rooms_are_stored_and_the_level_service_sees_the_tree()
+        {
+            var building = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var floor = Save(new RoomLevel { ProjectId = "1", Number = "2", Name = "Floor", ParentId = building.Id });
+            var levels = services.Get<IRoomLevelService>();
+
+            Assert.Equal("Floor", levels.Get(floor.Id).Name);
+            Assert.True(levels.HasChildrenLevels(building));
+            Assert.False(levels.HasRoomsOrChildrenLevels(floor));
+            Assert.Equal(1, levels.CountDescendants(building.Id).AllDescendantsCount);
+
+            floor.Name = "Ground floor";
+            Save(floor);
+            Assert.Equal("Ground floor", services.Scalar($"SELECT name FROM room_function_structure WHERE id = {floor.Id}"));
+        }
+    }
+}
