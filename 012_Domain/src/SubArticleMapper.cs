@@ -1,6 +1,7 @@
 using Domain.Filter;
 using Infrastructure;
 using Infrastructure.ORM;
+using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Relations;
 using Lang = Torvoza.Galtenix.Language.Language;
 

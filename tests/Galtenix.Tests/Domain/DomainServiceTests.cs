@@ -22,6 +22,26 @@ namespace Galtenix.Tests.Domain
             return item;
         }
 
+        // D12: copy a firm; the copy gets the next free " (n)" name, no organisation number, and
+        // copies of the contacts.
+        [Fact]
+        public void Copying_a_firm_numbers_the_copy_and_copies_its_contacts()
+        {
+            var firm = Save(new Firm { Name = "Acme", OrganizationNumber = "991" });
+            Save(new FirmContact { Firm = firm, FirstName = "Ann", LastName = "Lee" });
+            var copier = services.Get<ICopyFirmService>();
+
+            Assert.True(copier.CopyFirm(firm, out var copy));
+            Assert.True(copier.CopyFirm(copy, out var copyOfCopy));
+
+            Assert.Equal("Acme (1)", copy.Name);
+            Assert.Null(copy.OrganizationNumber);
+            Assert.Equal("Acme (2)", copyOfCopy.Name);
+            Assert.Equal(3L, services.Scalar("SELECT count(*) FROM supplier"));
+            Assert.Equal(3L, services.Scalar("SELECT count(*) FROM supplier_contact WHERE first_name = 'Ann'"));
+            Assert.Equal(1L, services.Scalar($"SELECT count(*) FROM supplier_contact WHERE supplier_id = {copy.Id}"));
+        }
+
         // D5: room levels and rooms created through the ORM, read and counted by the room level
         // service over the level tree.
         [Fact]

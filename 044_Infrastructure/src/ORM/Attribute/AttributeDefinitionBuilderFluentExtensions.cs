@@ -25,6 +25,14 @@ namespace Infrastructure.ORM.Attribute
         }
 
         /// <summary>
+        /// A label already translated (an interpolated label still goes to the builder's own WithLabel).
+        /// </summary>
+        public static TFluent WithLabel<TFluent>(this IAttributeDefinitionBuilderFluent<TFluent> self, string label)
+        {
+            return self.WithLabel(label.ToFormattableOrEmpty());
+        }
+
+        /// <summary>
         /// The parameter is named labelConstant, but the resolved text goes to WithDescription.
         /// </summary>
         public static TFluent WithDescriptionConstant<TFluent>(this IAttributeDefinitionBuilderFluent<TFluent> self, string labelConstant)

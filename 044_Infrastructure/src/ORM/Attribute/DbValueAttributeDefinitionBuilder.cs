@@ -137,8 +137,6 @@ namespace Infrastructure.ORM.Attribute
         /// <summary>
         ///     With label describing the attribute.
         /// </summary>
-        public DbValueAttributeDefinitionBuilder<TItem> WithLabel(string label) => WithLabel($"{label}");
-
         /// <summary>
         /// Marks the column as the item's serial id, as DbItemMapper.SerialId does.
         /// </summary>
