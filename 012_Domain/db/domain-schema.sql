@@ -591,8 +591,8 @@ CREATE TABLE occurrence (
     article_id integer,
     product_id integer,
     occurrence_permission integer,
-    owner integer,
-    priority integer,
+    owner text,
+    priority text,
     article_sub_category_id integer,
     agreement_id integer,
     order_id integer,
@@ -601,11 +601,11 @@ CREATE TABLE occurrence (
 );
 
 CREATE TABLE article_room_owner (
-    name integer
+    name text PRIMARY KEY
 );
 
 CREATE TABLE article_room_priority (
-    priority integer,
+    priority text PRIMARY KEY,
     description text
 );
 
@@ -668,7 +668,7 @@ CREATE TABLE system (
 
 CREATE TABLE primary_system (
     system_id integer,
-    occurrence_id integer
+    occurrence_id integer UNIQUE
 );
 
 CREATE TABLE offered_article_classification (
@@ -1328,8 +1328,8 @@ CREATE TABLE article_std_room_quantity (
     occurrence_permission integer,
     sub_id text,
     equipment_list_type_id integer,
-    owner uuid,
-    priority uuid
+    owner text,
+    priority text
 );
 
 CREATE TABLE tender_data (
@@ -1466,3 +1466,9 @@ CREATE FUNCTION room_level_depth(level_id integer) RETURNS integer LANGUAGE sql 
 CREATE FUNCTION room_equipment_type(room integer, list integer) RETURNS text LANGUAGE sql STABLE AS $$
     SELECT COALESCE((SELECT CASE type WHEN 1 THEN 'Unique' WHEN 2 THEN 'From template' WHEN 3 THEN 'Derived from template' END
         FROM room_equipment_type WHERE room_id = room AND equipment_list_type_id = list), 'Not Created') $$;
+
+-- A system's members, each marked whether the system is its primary system (DeleteSystemService).
+CREATE VIEW system_occurrence_map_with_primary AS
+SELECT m.system_id, m.occurrence_id,
+       EXISTS (SELECT 1 FROM primary_system p WHERE p.system_id = m.system_id AND p.occurrence_id = m.occurrence_id) AS is_primary
+FROM system_occurrence_map m;

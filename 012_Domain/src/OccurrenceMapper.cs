@@ -180,14 +180,14 @@ namespace Domain
             BelongsTo<EquipmentListCategory>("category_id")
                 .BindTo(x => x.EquipmentListCategory);
 
-            // Owner and priority keys are typed as database-stored attributes.
+            // Owner and priority keys are texts.
             BelongsTo<OccurrenceOwner>("owner")
                 .BindTo(x => x.Owner)
-                .ForeignKeyType(AttributeStorageType.Database);
+                .ForeignKeyType(AttributeStorageType.Text);
 
             BelongsTo<OccurrencePriority>("priority")
                 .BindTo(x => x.Priority)
-                .ForeignKeyType(AttributeStorageType.Database);
+                .ForeignKeyType(AttributeStorageType.Text);
 
             BelongsTo<Occurrence>("parent_occurrence_id")
                 .BindTo(x => x.ParentOccurrence);

@@ -10,10 +10,10 @@ namespace Domain
     {
         public OccurrenceOwnerMapper() : base("article_room_owner")
         {
-            // Labelled with the name text but typed as a database-stored integer.
+            // The name is the owner's key (the settings page keys the table on it).
             Value("name")
                 .BindTo(x => x.Name)
-                .WithAttributeType(new AttributeType(AttributeStorageType.Database, AttributeDataType.Integer))
+                .WithAttributeType(new AttributeType(AttributeStorageType.Text, AttributeDataType.Id))
                 .WithLabelConstant("LANG_NAME");
         }
     }

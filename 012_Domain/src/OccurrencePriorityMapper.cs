@@ -10,11 +10,10 @@ namespace Domain
     {
         public OccurrencePriorityMapper() : base("article_room_priority")
         {
-            // The priority is required, and is typed as a database-stored integer though the
-            // property is a string.
+            // The priority is required; it is the key (a short text, as the settings page keys it).
             Value("priority")
                 .BindTo(x => x.Priority)
-                .WithAttributeType(new AttributeType(AttributeStorageType.Database, AttributeDataType.Integer))
+                .WithAttributeType(new AttributeType(AttributeStorageType.Text, AttributeDataType.Id))
                 .NotNullable()
                 .WithLabelConstant("LANG_PRIORITY");
 

@@ -25,8 +25,8 @@ namespace Domain {
     public class ResponsibilityMapper : DbItemMapper<Responsibility> {
         public ResponsibilityMapper() : base("article_responsibility") {
             // The database column is "responsibility" but it holds the code; the long label names
-            // the concept, the short label calls it a code.
-            Value("responsibility").WithLongLabelConstant("LANG_RESPONSIBILITY").WithLabelConstant("LANG_CODE").BindTo(x => x.Code).WithAttributeType(new AttributeType(AttributeStorageType.Standard, AttributeDataType.Char)).NotNullable();
+            // the concept, the short label calls it a code. The code is the key.
+            Value("responsibility").WithLongLabelConstant("LANG_RESPONSIBILITY").WithLabelConstant("LANG_CODE").BindTo(x => x.Code).WithAttributeType(new AttributeType(AttributeStorageType.Text, AttributeDataType.Id)).NotNullable();
             Value("name").WithLabelConstant("LANG_NAME").BindTo(x => x.Name);
         }
     }

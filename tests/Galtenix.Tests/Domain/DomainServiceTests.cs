@@ -2,6 +2,7 @@ using System.Linq;
 using Domain;
 using Domain.Services;
 using Domain.Services.Rooms;
+using Domain.Services.Systems;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;
 using Xunit;
@@ -59,6 +60,31 @@ namespace Galtenix.Tests.Domain
             floor.Name = "Ground floor";
             Save(floor);
             Assert.Equal("Ground floor", services.Scalar($"SELECT name FROM room_function_structure WHERE id = {floor.Id}"));
+        }
+    
+
+        // D8 and D11: occurrences created while being added to a system become its members and,
+        // having no primary system yet, take it as their primary one; deleting the system with its
+        // members removes those primary members and the system.
+        [Fact]
+        public void Occurrences_added_to_a_system_become_primary_members_and_go_with_it()
+        {
+            var pump = Save(new global::Domain.System { ProjectId = "1", Name = "Pump loop" });
+            var other = Save(new global::Domain.System { ProjectId = "1", Name = "Other loop" });
+            var first = new Occurrence { ProjectId = "1", Quantity = 1 };
+            var second = new Occurrence { ProjectId = "1", Quantity = 2 };
+            var adder = services.Get<IAddOccurrencesToSystemService>();
+
+            Assert.True(adder.AddOccurrencesToSystem(pump, new[] { first, second }));
+            Assert.True(adder.AddOccurrencesToSystem(other, new[] { second }));
+
+            Assert.False(first.IsNew);
+            Assert.Equal(2L, services.Scalar($"SELECT count(*) FROM primary_system WHERE system_id = {pump.Id}"));
+            Assert.Equal(0L, services.Scalar($"SELECT count(*) FROM primary_system WHERE system_id = {other.Id}"));
+
+            Assert.True(services.Get<IDeleteSystemService>().DeleteSystemsAndMembers(new[] { pump }));
+            Assert.Equal(0L, services.Scalar("SELECT count(*) FROM occurrence"));
+            Assert.Equal(1L, services.Scalar("SELECT count(*) FROM system"));
         }
     }
 }
