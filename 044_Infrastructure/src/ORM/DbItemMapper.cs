@@ -164,7 +164,7 @@ namespace Infrastructure.ORM
         protected InverseRelatedlItemDefinition<TReferencing, TDbItem> HasMany<TReferencing>(Expression<Func<TDbItem, IList<TReferencing>>> sourcePropertyLambda, string referencingAttribute)
             where TReferencing : DbParametricItem, new()
         {
-            var myIdBuilder = this.attributeBuilders.FirstOrDefault(def => def.AttributeType.DataType == AttributeDataType.Id);
+            var myIdBuilder = this.attributeBuilders.FirstOrDefault(def => def.AttributeType.DataType == AttributeDataType.Id) ?? this.attributeBuilders.FirstOrDefault();
             if (myIdBuilder == null)
                 throw new OrmException(String.Format("Unable to get id parameter from builder {0}", this));
             var relation = new InverseRelatedlItemDefinition<TReferencing, TDbItem>(new DbValueAttributeDefinition(Languages.Language.Empty, referencingAttribute, false, false, new AttributeType(myIdBuilder.AttributeType.StorageType, AttributeDataType.ForeignKeyId)) { IsReturningAttribute = true }, myIdBuilder.Build());
@@ -181,7 +181,7 @@ namespace Infrastructure.ORM
         protected ManyToManyRelatedItemDefinition<TReferencing, TDbItem> HasMany<TReferencing>(Expression<Func<TDbItem, IList<TReferencing>>> sourcePropertyLambda)
             where TReferencing : DbParametricItem, new()
         {
-            var myIdBuilder = this.attributeBuilders.FirstOrDefault(def => def.AttributeType.DataType == AttributeDataType.Id);
+            var myIdBuilder = this.attributeBuilders.FirstOrDefault(def => def.AttributeType.DataType == AttributeDataType.Id) ?? this.attributeBuilders.FirstOrDefault();
             if (myIdBuilder == null)
                 throw new OrmException(String.Format("Unable to get id parameter from builder {0}", this));
             DbAttributeDefinition referencingIdAttribute;

@@ -86,5 +86,25 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(0L, services.Scalar("SELECT count(*) FROM occurrence"));
             Assert.Equal(1L, services.Scalar("SELECT count(*) FROM system"));
         }
+    
+
+        // D9: deleting items removes their room occurrences first, then the items; other items
+        // and their occurrences stay.
+        [Fact]
+        public void Deleting_items_removes_their_occurrences_and_them_only()
+        {
+            var chair = Save(new Article { Name = "Chair" });
+            var desk = Save(new Article { Name = "Desk" });
+            Save(new Occurrence { ProjectId = "1", ArticleId = chair.Id, Quantity = 4 });
+            Save(new Occurrence { ProjectId = "1", ArticleId = desk.Id, Quantity = 1 });
+            var items = services.Get<IArticleServices>();
+
+            Assert.True(items.DeleteRoomOccurrencesForArticles(new[] { chair.Id }));
+            Assert.True(items.DeleteArticles(new[] { chair.Id }));
+
+            Assert.Equal("Desk", services.Scalar("SELECT string_agg(name, ',') FROM article"));
+            Assert.Equal(1L, services.Scalar($"SELECT count(*) FROM occurrence WHERE article_id = {desk.Id}"));
+            Assert.Equal(0L, services.Scalar($"SELECT count(*) FROM occurrence WHERE article_id = {chair.Id}"));
+        }
     }
 }

@@ -132,7 +132,8 @@ namespace Infrastructure.ORM.Relations
 
 
             // One foreign key pairs with one referenced key: the key chosen by References(), or
-            // else the related item's first Id attribute.
+            // else the related item's first Id attribute (a mapper with no Id-typed column is keyed
+            // by its first column, as the code, name and username tables are).
             if (foreignKeys.Count == 1)
             {
                 if (referencedKeyPropertyLambda != null)
@@ -141,7 +142,8 @@ namespace Infrastructure.ORM.Relations
                 }
                 else
                 {
-                    keyDefinitions.Add(relatedItemMapper.ValueAttributes.First(a => a.AttributeType.DataType == AttributeDataType.Id));
+                    keyDefinitions.Add(relatedItemMapper.ValueAttributes.FirstOrDefault(a => a.AttributeType.DataType == AttributeDataType.Id)
+                        ?? relatedItemMapper.ValueAttributes.First());
                 }
             }
             else
