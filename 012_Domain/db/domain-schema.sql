@@ -1472,3 +1472,12 @@ CREATE VIEW system_occurrence_map_with_primary AS
 SELECT m.system_id, m.occurrence_id,
        EXISTS (SELECT 1 FROM primary_system p WHERE p.system_id = m.system_id AND p.occurrence_id = m.occurrence_id) AS is_primary
 FROM system_occurrence_map m;
+
+-- Change lists that logs can be tied to (ChangeListMapper); the creator and time are set here.
+CREATE TABLE change_list (
+    id serial PRIMARY KEY,
+    name text,
+    description text,
+    created timestamp DEFAULT now(),
+    created_by text DEFAULT current_user
+);

@@ -1,3 +1,4 @@
+using System;
 using Infrastructure.Data;
 using Infrastructure.Preferences;
 
@@ -89,7 +90,7 @@ namespace Domain.Services.ChangeLists
                 case ChangeListType.OccurrenceData:
                     return OccurrenceData;
                 default:
-                    throw new System.ArgumentOutOfRangeException(nameof(changeListType), changeListType, null);
+                    throw new ArgumentOutOfRangeException(nameof(changeListType), changeListType, null);
             }
         }
     }

@@ -8,6 +8,7 @@ using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;
 using Infrastructure.ORM.Property.Mapper;
+using Infrastructure.Preferences;
 using Ninject;
 
 namespace Galtenix.Tests.Domain
@@ -34,6 +35,7 @@ namespace Galtenix.Tests.Domain
             Kernel.Bind<ISqlExecuter>().ToConstant(db.Executer);
             Kernel.Bind<IProject>().ToConstant(new TestProject());
             Kernel.Bind<IDbItemMapperFactory>().ToConstant(DbItemMapperFactory.Instance);
+            Kernel.Bind<IDbPreferenceService>().ToConstant(new NoStoredPreferences());
             Kernel.Bind<IItemPropertyMapperFactory>().ToConstant(ItemPropertyMapperFactory.CreateNew());
             Kernel.Bind(typeof(IDbItemBuilder<>)).ToMethod(c => c.Kernel.Get<IDbItemBuilderFactory>().Get(c.GenericArguments[0]));
             Kernel.Bind(typeof(IDbItemMapper<>)).ToMethod(c => c.Kernel.Get<IDbItemMapperFactory>().Get(c.GenericArguments[0]));
@@ -64,6 +66,12 @@ namespace Galtenix.Tests.Domain
                     return file;
             }
             throw new FileNotFoundException("012_Domain/db/domain-schema.sql not found above " + AppDomain.CurrentDomain.BaseDirectory);
+        }
+
+        // The program's preference service is 004's AppData; here no preference is stored.
+        private sealed class NoStoredPreferences : IDbPreferenceService
+        {
+            public object GetDatabasePreference(string key, object defaultValue) => defaultValue;
         }
 
         private sealed class TestProject : IProject

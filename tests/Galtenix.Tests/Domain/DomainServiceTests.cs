@@ -1,6 +1,7 @@
 using System.Linq;
 using Domain;
 using Domain.Services;
+using Domain.Services.ChangeLists;
 using Domain.Services.Rooms;
 using Domain.Services.Systems;
 using Infrastructure.ORM;
@@ -105,6 +106,33 @@ namespace Galtenix.Tests.Domain
             Assert.Equal("Desk", services.Scalar("SELECT string_agg(name, ',') FROM article"));
             Assert.Equal(1L, services.Scalar($"SELECT count(*) FROM occurrence WHERE article_id = {desk.Id}"));
             Assert.Equal(0L, services.Scalar($"SELECT count(*) FROM occurrence WHERE article_id = {chair.Id}"));
+        }
+    
+
+        // D15: a session log to a change list. Start puts the list and the note where the log
+        // triggers of this database session read them, and marks the session; a second start
+        // fails while one is running; Stop ends it.
+        [Fact]
+        public void A_session_logs_to_one_change_list_between_start_and_stop()
+        {
+            var changeList = Save(new ChangeList { Name = "Tender revision" });
+            var state = new SessionState();
+            var changeLists = services.Get<IChangeListService>();
+
+            Assert.True(changeLists.Start(changeList, "moved chairs", state));
+            Assert.True(state.IsLoggingStarted);
+            Assert.Equal(changeList.Id, services.Scalar("SELECT id FROM log_to_change_list"));
+            Assert.Equal("moved chairs", services.Scalar("SELECT log_note FROM log_to_change_list"));
+            Assert.False(changeLists.Start(changeList, "again", new SessionState()));
+
+            Assert.True(changeLists.Stop(state));
+            Assert.False(state.IsLoggingStarted);
+            Assert.Equal(0L, services.Scalar("SELECT count(*) FROM pg_tables WHERE tablename = 'log_to_change_list'"));
+        }
+
+        private sealed class SessionState : IChangeListServiceState
+        {
+            public bool IsLoggingStarted { get; set; }
         }
     }
 }
