@@ -29,12 +29,12 @@ namespace Domain.Services.Log
 
             // Each version column is mapped as a runtime attribute with an empty label; the last
             // argument is the key that Map later reads back through the same definition object.
-            versionIdAttribDef = new DbContextSelectAttributeDefinition(String.Empty, mapper.RelationName, alias => string.Format("{0}.version", alias), "version_id", new AttributeType(AttributeDataType.Int));
-            versionPrevIdAttribDef = new DbContextSelectAttributeDefinition(String.Empty, mapper.RelationName, alias => string.Format("{0}.prev_version", alias), "prev_version", new AttributeType(AttributeDataType.Int));
-            versionNextIdAttribDef = new DbContextSelectAttributeDefinition(String.Empty, mapper.RelationName, alias => string.Format("{0}.next_version", alias), "next_version", new AttributeType(AttributeDataType.Int));
-            versionStartAttribDef = new DbContextSelectAttributeDefinition(String.Empty, mapper.RelationName, alias => string.Format("{0}.version_start", alias), "version_start", new AttributeType(AttributeDataType.DateTime));
-            versionEndAttribDef = new DbContextSelectAttributeDefinition(String.Empty, mapper.RelationName, alias => string.Format("{0}.version_end", alias), "version_end", new AttributeType(AttributeDataType.DateTime));
-            versionNoteAttribDef = new DbContextSelectAttributeDefinition(String.Empty, mapper.RelationName, alias => string.Format("{0}.note", alias), "version_note", new AttributeType(AttributeDataType.String));
+            versionIdAttribDef = new DbContextSelectAttributeDefinition($"", mapper.RelationName, alias => string.Format("{0}.version", alias), "version_id", new AttributeType(AttributeDataType.Int));
+            versionPrevIdAttribDef = new DbContextSelectAttributeDefinition($"", mapper.RelationName, alias => string.Format("{0}.prev_version", alias), "prev_version", new AttributeType(AttributeDataType.Int));
+            versionNextIdAttribDef = new DbContextSelectAttributeDefinition($"", mapper.RelationName, alias => string.Format("{0}.next_version", alias), "next_version", new AttributeType(AttributeDataType.Int));
+            versionStartAttribDef = new DbContextSelectAttributeDefinition($"", mapper.RelationName, alias => string.Format("{0}.version_start", alias), "version_start", new AttributeType(AttributeDataType.DateTime));
+            versionEndAttribDef = new DbContextSelectAttributeDefinition($"", mapper.RelationName, alias => string.Format("{0}.version_end", alias), "version_end", new AttributeType(AttributeDataType.DateTime));
+            versionNoteAttribDef = new DbContextSelectAttributeDefinition($"", mapper.RelationName, alias => string.Format("{0}.note", alias), "version_note", new AttributeType(AttributeDataType.String));
 
             // The change list name comes from a joined table with alias "cl"; when a version has
             // no matching change list the value is read as a null string.

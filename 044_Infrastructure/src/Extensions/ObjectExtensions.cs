@@ -1,7 +1,12 @@
+using System.Collections.Generic;
+using System.Linq;
 namespace Infrastructure.Extensions
 {
     public static class ObjectExtensions
     {
+        /// <summary>True when the value equals one of the given values.</summary>
+        public static bool IsIn<T>(this T value, IEnumerable<T> values) => values.Contains(value);
+
         /// <summary>The object as a T, or null when it is no T.</summary>
         public static T AsType<T>(this object value) where T : class => value as T;
     }

@@ -21,6 +21,20 @@ public static class UserPreferenceServiceExtensions
   }
 
   /// <summary>
+  ///   The database-wide value of a preference (empty when none is stored): from the database
+  ///   preferences where the service holds them, else through its own fallback chain.
+  /// </summary>
+  public static string GetDatabasePreferenceValue(this IUserPreferenceService service, string key)
+  {
+    service.ThrowIfNull(nameof(service));
+
+    var value = service is IDbPreferenceService database
+      ? database.GetDatabasePreference(key, string.Empty)
+      : service.GetPreference(key, string.Empty);
+    return value == null || value is DBNull ? string.Empty : value.ToString();
+  }
+
+  /// <summary>
   ///   Get the value of a user specific preference (dim_User_Role_Component_Preference_vw)
   /// </summary>
   /// <param name="service">The service.</param>
