@@ -349,7 +349,7 @@ namespace Domain
             var articleDataCache = settings.ArticleSpecificationCache;
             // The id joins flag, group, element and field numbers with no separator. Flag 1, group
             // 2, element 3 and field 4 give "dyn_article_1234".
-            var attributes = ItemPropertyMapperDynamicGuiExtensions.BuildDynamicDataAttributes(articleDataCache,
+            var attributes = ItemPropertyMapperDynamicGuiExtensions.BuildDynamicDataAttributes<Article, ArticleData>(articleDataCache,
                 (flag, group) => flag.Name.ToFormattableOrEmpty(),
                 "article_id",
                 field => $"dyn_article_{field.FlagNo}{field.GroupNo}{field.GroupElementNo}{field.FieldNo}");

@@ -53,7 +53,7 @@ namespace Domain
 				alias =>
 				$@"EXISTS(SELECT existing_article_id FROM existing_article_data ed NATURAL JOIN article_field f LEFT JOIN article_data ad ON (f.flag_no = ad.flag_no AND f.group_no = ad.group_no AND f.group_element_no = ad.group_element_no AND f.field_no = ad.field_no AND ad.article_id = {alias}.article_id) WHERE existing_article_id = {alias}.id)",
 				"hasdifferentspec",
-				Infrastructure.AttributeDataType.Binary);
+				new Infrastructure.AttributeType(Infrastructure.AttributeDataType.Logic));
 
 			AddProperty(SpecificationStatusProperty, Language.Get("LANG_GENERAL_MARKS"));
 

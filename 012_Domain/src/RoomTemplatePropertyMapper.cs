@@ -122,7 +122,7 @@ namespace Domain {
             AddProperty(NewSelectAttribute("has_images", alias => string.Format("EXISTS(SELECT 1 FROM standard_room_image img WHERE img.room_id = {0}.id LIMIT 1)", alias), AttributeDataType.Bool, Language.Get("LANG_HAS_IMAGES")), Language.Get("LANG_PICTURES_AND_DOCUMENTS"));
             // Kept as a public property so callers can ask how many rooms use a template.
             RdsCountProperty = NewSelectAttribute("rfp_dependent_room_count", alias => string.Format("(SELECT count(id) FROM room WHERE rfp_standard_room = {0}.id)", alias), AttributeDataType.Integer, FormattableStringFactory.Create("{0}: {1}", Language.Get("LANG_ROOM_COUNT"), Language.Get("LANG_RFP")));
-            AddProperty(RdsCountProperty, Language.Get("LANG_TEMPLATE_USAGE"));
+            AddProperty((AttributeDefinition)RdsCountProperty, Language.Get("LANG_TEMPLATE_USAGE"));
 
             // These attributes exist only for users with equipment read rights; for everyone else
             // EquipmentListsCountProperties stays empty.

@@ -12,7 +12,7 @@ namespace Domain.Filter
     {
         public FilterDefinitionPropertyMapper(IItemPropertyMapperFactory mapperFactory) : base(mapperFactory)
         {
-            AddAllValueProperties("LANG_GENERAL_MARKS");
+            AddAllPropertiesFromDbMapper(Languages.Language.Get("LANG_GENERAL_MARKS"));
         }
     }
 }

@@ -18,8 +18,7 @@ namespace Domain.Ifc
             // Name and domain are both required, so a record missing either cannot be stored.
             Value("name").BindTo(x => x.Name).WithLabelConstant("LANG_NAME").NotNullable();
             Value("domain").BindTo(x => x.Domain).WithLabelConstant("LANG_DOMAIN").NotNullable();
-            HasMany(x => x.TdbIfcImportComponentConfigurations)
-                .WithField("configuration");
+            HasMany(x => x.TdbIfcImportComponentConfigurations, "configuration");
         }
     }
 }
