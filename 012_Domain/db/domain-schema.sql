@@ -1121,6 +1121,7 @@ CREATE TABLE room (
     drawing_name text,
     deleted boolean,
     rfp_standard_room integer,
+    rfp_type integer DEFAULT 0,
     programmed_sqm numeric,
     actual_sqm numeric,
     treatment_circumference double precision,
@@ -1481,3 +1482,16 @@ CREATE TABLE change_list (
     created timestamp DEFAULT now(),
     created_by text DEFAULT current_user
 );
+
+-- A room's own data sheet (RoomRDSService.CreateUniqueRDS): the room leaves its template.
+CREATE FUNCTION create_unique_rfp(room_id integer) RETURNS boolean AS $$
+    UPDATE room SET rfp_type = 1, rfp_standard_room = NULL WHERE id = room_id;
+    SELECT true;
+$$ LANGUAGE sql;
+
+-- Removes a room's data sheet and its values (RoomRDSService.DeleteRDS).
+CREATE FUNCTION delete_rfp(room_id integer) RETURNS boolean AS $$
+    DELETE FROM rfp_values WHERE id = room_id;
+    UPDATE room SET rfp_type = 0, rfp_standard_room = NULL WHERE id = room_id;
+    SELECT true;
+$$ LANGUAGE sql;

@@ -130,6 +130,27 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(0L, services.Scalar("SELECT count(*) FROM pg_tables WHERE tablename = 'log_to_change_list'"));
         }
 
+        // D6: a room gets a data sheet of its own, which leaves its template; deleting the sheet
+        // removes its values and leaves the room without one.
+        [Fact]
+        public void A_room_gets_its_own_data_sheet_and_loses_it_with_its_values()
+        {
+            var level = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var room = Save(new Room { RoomLevelId = level.Id, Number = "101", Name = "Office" });
+            services.Run($"UPDATE room SET rfp_type = 2, rfp_standard_room = 9 WHERE id = {room.Id}; INSERT INTO rfp_values (id, flag_no, text_data) VALUES ({room.Id}, '10', 'oak');");
+            var sheets = services.Get<IRoomRDSService>();
+
+            Assert.True(sheets.CreateUniqueRDS(new[] { room }));
+            Assert.Equal(RDSStatus.Unique, room.RdsType);
+            Assert.Equal(1, services.Scalar($"SELECT rfp_type FROM room WHERE id = {room.Id}"));
+            Assert.True(sheets.CanCopyPartsTo(room));
+
+            Assert.True(sheets.DeleteRDS(new[] { room }));
+            Assert.Equal(RDSStatus.NoRds, room.RdsType);
+            Assert.False(sheets.CanCopyPartsTo(room));
+            Assert.Equal(0L, services.Scalar($"SELECT count(*) FROM rfp_values WHERE id = {room.Id}"));
+        }
+
         private sealed class SessionState : IChangeListServiceState
         {
             public bool IsLoggingStarted { get; set; }
