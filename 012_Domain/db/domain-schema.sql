@@ -308,7 +308,7 @@ CREATE TABLE excel_export_page (
 
 CREATE TABLE article_existing_equipment (
     id serial PRIMARY KEY,
-    quantity_id text,
+    quantity_id integer,
     project_id text,
     article_name text,
     article_code text,
@@ -328,7 +328,11 @@ CREATE TABLE article_existing_equipment (
     purcase_date date,
     supplier text,
     manufacture text,
-    created timestamp
+    created timestamp DEFAULT now(),
+    created_by integer,
+    status text,
+    article_id integer,
+    room_id integer
 );
 
 CREATE TABLE article_existing_equipment_status (

@@ -52,6 +52,11 @@ namespace Infrastructure.ORM
                 .Where(def => def.AttributeType.DataType == AttributeDataType.Id);
 
             OrderByAttributeIds = (from s in idAttr select s.StringId).ToList();
+            // A mapper with no Id-typed column is keyed, and so ordered, by its first column.
+            if (!OrderByAttributeIds.Any())
+            {
+                OrderByAttributeIds = GetDefaultAttributeDefinitions().Take(1).Select(s => s.StringId).ToList();
+            }
 
             // A builder without any Id attribute is rejected at construction, so every later query
             // can rely on a default order.

@@ -34,6 +34,11 @@ namespace Infrastructure.ORM
             // any of them cannot be paged or sorted, so construction fails early.
             var attributeDefinitions = this.GetDefaultAttributeDefinitions().Where(def => def.AttributeType.DataType == AttributeDataType.Id).ToArray();
             this.OrderByAttributeIds = attributeDefinitions.Select(s => s.StringId).ToList();
+            // A mapper with no Id-typed column is keyed, and so ordered, by its first column.
+            if (!this.OrderByAttributeIds.Any())
+            {
+                this.OrderByAttributeIds = this.GetDefaultAttributeDefinitions().Take(1).Select(s => s.StringId).ToList();
+            }
             if (!this.OrderByAttributeIds.Any())
             {
                 throw new OrmException("Order by attribute is empty! Unable to get any attribute of type ID");

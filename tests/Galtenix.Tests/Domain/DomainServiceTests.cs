@@ -2,6 +2,7 @@ using System.Linq;
 using Domain;
 using Domain.Services;
 using Domain.Services.ChangeLists;
+using Domain.Services.ExistingEquipments;
 using Domain.Services.Rooms;
 using Domain.Services.Systems;
 using Infrastructure.ORM;
@@ -149,6 +150,28 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(RDSStatus.NoRds, room.RdsType);
             Assert.False(sheets.CanCopyPartsTo(room));
             Assert.Equal(0L, services.Scalar($"SELECT count(*) FROM rfp_values WHERE id = {room.Id}"));
+        }
+
+        // D10: the existing equipment reused for an occurrence is the equipment registered for
+        // the same item, room and quantity row; an occurrence without a quantity row has none.
+        [Fact]
+        public void Existing_equipment_is_found_for_the_item_room_and_quantity_of_an_occurrence()
+        {
+            var level = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var room = Save(new Room { RoomLevelId = level.Id, Number = "101", Name = "Office" });
+            var chair = Save(new Article { Name = "Chair" });
+            var saved = Save(new Occurrence { ProjectId = "1", ArticleId = chair.Id, Quantity = 2 });
+            services.Run($"UPDATE occurrence SET room_id = {room.Id}, quantity_id = 5 WHERE occurrence_id = {saved.Id}");
+            Save(new ExistingEquipment { ProjectId = "1", Article = chair, Room = room, QuantityId = 5, Name = "Old chair" });
+            Save(new ExistingEquipment { ProjectId = "1", Article = chair, Room = room, QuantityId = 6, Name = "Other chair" });
+            var occurrence = services.Get<IDbItemBuilder<Occurrence>>().GetItem(saved.Id);
+            var reuse = services.Get<IExistingEquipmentService>();
+
+            var found = reuse.GetExistingEquipmentForOccurrence(occurrence).ToList();
+
+            Assert.Equal(new[] { "Old chair" }, found.Select(e => e.Name));
+            Assert.Equal("Office", found[0].Room.Name);
+            Assert.Empty(reuse.GetExistingEquipmentForOccurrence(new Occurrence { ArticleId = chair.Id }));
         }
 
         private sealed class SessionState : IChangeListServiceState
