@@ -1027,7 +1027,8 @@ CREATE TABLE room_image (
     time timestamp,
     username text,
     note text,
-    position integer
+    position integer,
+    image bytea
 );
 
 CREATE TABLE room_function_structure_file (
@@ -1227,7 +1228,8 @@ CREATE TABLE standard_room_image (
     time timestamp,
     username text,
     note text,
-    position integer
+    position integer,
+    image bytea
 );
 
 CREATE TABLE standard_room (

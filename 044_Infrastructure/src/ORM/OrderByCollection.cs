@@ -13,6 +13,10 @@ namespace Infrastructure.ORM
 	/// </summary>
 	public sealed class OrderByDescription
 	{
+		public OrderByDescription()
+		{
+		}
+
 		public OrderByDescription(string stringId, OrderByDirection direction)
 		{
 			this.StringId = stringId;
@@ -35,6 +39,9 @@ namespace Infrastructure.ORM
 
         public DbAttributeDefinition AttributeDefinition { get; private set; }
 		public string StringId { get; set; }
+
+		/// <summary>The attribute to sort by, named as an initializer names it.</summary>
+		public string Expression { get => StringId; set => StringId = value; }
 		public OrderByDirection Direction { get; set; }
 	}
 }

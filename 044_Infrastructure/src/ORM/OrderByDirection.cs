@@ -6,6 +6,8 @@ namespace Infrastructure.ORM
     public enum OrderByDirection
     {
         Ascending,
-        Descending
+        Descending,
+        Asc = Ascending,
+        Desc = Descending
     }
 }

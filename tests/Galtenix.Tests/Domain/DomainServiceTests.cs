@@ -3,6 +3,7 @@ using Domain;
 using Domain.Services;
 using Domain.Services.ChangeLists;
 using Domain.Services.ExistingEquipments;
+using Domain.Services.Images;
 using Domain.Services.Rooms;
 using Domain.Services.Systems;
 using Infrastructure.ORM;
@@ -172,6 +173,28 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(new[] { "Old chair" }, found.Select(e => e.Name));
             Assert.Equal("Office", found[0].Room.Name);
             Assert.Empty(reuse.GetExistingEquipmentForOccurrence(new Occurrence { ArticleId = chair.Id }));
+        }
+
+        // D14: images uploaded for a room keep their data and come back in upload order; a room
+        // whose data sheet comes from a template also shows the template's images, read-only.
+        [Fact]
+        public void Room_images_are_stored_in_order_and_a_templated_room_shows_its_templates_images()
+        {
+            var level = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var room = Save(new Room { RoomLevelId = level.Id, Number = "101", Name = "Office" });
+            var images = ImageServiceResolver.Instance.GetServiceFor(typeof(Room), services.Get<IDbItemBuilderFactory>());
+            var executer = services.Get<global::Infrastructure.Data.ISqlExecuter>();
+
+            var first = images.UploadNewImageRaw(new byte[] { 1, 2 }, room, executer);
+            var second = images.UploadNewImageRaw(new byte[] { 3 }, room, executer);
+
+            Assert.Equal(new byte[] { 3 }, images.SelectImageData(second.Id, executer));
+            Assert.Equal(new[] { first.Id, second.Id }, images.GetImagesMetadataByEntity(room, executer, true).Select(i => i.Id));
+
+            services.Run($"UPDATE room SET rfp_type = 2, rfp_standard_room = 7 WHERE id = {room.Id}; INSERT INTO standard_room_image (room_id, position) VALUES (7, 1);");
+            var shown = images.GetImagesMetadataByEntity(room, executer, true);
+
+            Assert.Equal(new[] { false, false, true }, shown.Select(i => i.IsReadOnly));
         }
 
         private sealed class SessionState : IChangeListServiceState
