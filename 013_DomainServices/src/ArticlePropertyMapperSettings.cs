@@ -104,7 +104,7 @@ namespace Domain.Services {
 				return
 					itemCache.Items<CompositeAttribute>()
 						.Where(
-							compositeAttribute => compositeAttribute.TargetType.TechnicalEquals(NameToTypeMapping.GetNameForType<Article>()))
+							compositeAttribute => compositeAttribute.TargetType.TechnicalEquals(Domain.NameToTypeMapping.GetNameForType<Article>()))
 						.OrderBy(compositeAttribute => compositeAttribute.Position).ToList();
 			}
 		}

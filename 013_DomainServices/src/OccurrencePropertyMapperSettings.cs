@@ -81,7 +81,7 @@ namespace Domain.Services
             get
             {
                 return itemCache.Items<CompositeAttribute>()
-                    .Where(compositeAttribute => compositeAttribute.TargetType.TechnicalEquals(NameToTypeMapping.GetNameForType<Occurrence>()))
+                    .Where(compositeAttribute => compositeAttribute.TargetType.TechnicalEquals(Domain.NameToTypeMapping.GetNameForType<Occurrence>()))
                     .OrderBy(compositeAttribute => compositeAttribute.Position)
                     .ToList();
             }

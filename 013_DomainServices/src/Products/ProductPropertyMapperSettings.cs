@@ -54,7 +54,7 @@ namespace Domain.Services.Products
                 // Only attributes targeting the product type are returned, in their position
                 // order.
                 return this.itemCache.Items<CompositeAttribute>()
-                    .Where(compositeAttribute => compositeAttribute.TargetType.TechnicalEquals(NameToTypeMapping.GetNameForType<Product>()))
+                    .Where(compositeAttribute => compositeAttribute.TargetType.TechnicalEquals(Domain.NameToTypeMapping.GetNameForType<Product>()))
                     .OrderBy(compositeAttribute => compositeAttribute.Position)
                     .ToList();
             }

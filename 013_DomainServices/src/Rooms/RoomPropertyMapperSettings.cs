@@ -31,12 +31,12 @@ namespace Domain.Services.Rooms
         {
             // Each getter copies into a new list, so callers get a snapshot they can enumerate
             // safely while the cache changes.
-            get { return itemCache.Items<RoomCoreField>().OrderBy(field => field.Position).ToList(); }
+            get { return itemCache.Items<RoomCoreField>().OrderBy(@field => @field.Position).ToList(); }
         }
 
         public IEnumerable<RoomMeasurementField> RoomMeasurementFields
         {
-            get { return itemCache.Items<RoomMeasurementField>().OrderBy(field => field.Position).ToList(); }
+            get { return itemCache.Items<RoomMeasurementField>().OrderBy(@field => @field.Position).ToList(); }
         }
 
         public IList<RoomName> RoomNames
@@ -102,7 +102,7 @@ namespace Domain.Services.Rooms
                 // Composite attributes are kept only when their target type name matches the name
                 // mapped for Room.
                 return itemCache.Items<CompositeAttribute>()
-                    .Where(compositeAttribute => compositeAttribute.TargetType.TechnicalEquals(NameToTypeMapping.GetNameForType<Room>()))
+                    .Where(compositeAttribute => compositeAttribute.TargetType.TechnicalEquals(Domain.NameToTypeMapping.GetNameForType<Room>()))
                     .OrderBy(compositeAttribute => compositeAttribute.Position).ToList();
             }
         }

@@ -31,7 +31,7 @@ namespace Domain.Services.Rooms
         public IEnumerable<RoomTemplateCoreField> CoreFields
         {
             // Ordered by Position so the core fields appear in a fixed display order.
-            get { return itemCache.Items<RoomTemplateCoreField>().OrderBy(field => field.Position).ToList(); }
+            get { return itemCache.Items<RoomTemplateCoreField>().OrderBy(@field => @field.Position).ToList(); }
         }
 
         /// <summary>
