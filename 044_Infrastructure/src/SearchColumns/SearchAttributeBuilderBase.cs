@@ -58,6 +58,13 @@ namespace Infrastructure.SearchColumns
         /// Configures relMapper as a value-options attribute over options, then turns its exposed
         /// definition into a descriptor. ExposeAsAttribute is read only after that configuration.
         /// </summary>
+        /// <summary>Fixed options: no source item type is needed to offer them.</summary>
+        protected static IAttributeDescriptor AddOptionsAttribute<T>(IRuntimeItemPropertyMapper<T> relMapper,
+            FormattableString labelFormat, FormattableString groupFormat, IList<T> options, System.Linq.Expressions.Expression<System.Func<T, string>> displayPropertyLambda,
+            IItemPropertyMapperAttributeDescriptorBuilder mapperBuilder)
+            where T : DbParametricItem, new() =>
+            AddOptionsAttribute<DbParametricItem, T>(relMapper, labelFormat, groupFormat, options, displayPropertyLambda, mapperBuilder);
+
         protected static IAttributeDescriptor AddOptionsAttribute<TDbItem, T>(IRuntimeItemPropertyMapper<T> relMapper, 
             FormattableString labelFormat, FormattableString groupFormat, IList<T> options, System.Linq.Expressions.Expression<System.Func<T, string>> displayPropertyLambda,
             IItemPropertyMapperAttributeDescriptorBuilder mapperBuilder)
