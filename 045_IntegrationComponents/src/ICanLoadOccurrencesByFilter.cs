@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Domain;
 using Infrastructure.ORM;
 
 namespace Integration.Components
@@ -9,6 +8,6 @@ namespace Integration.Components
 	/// </summary>
 	public interface ICanLoadOccurrencesByFilter
 	{
-		IEnumerable<Occurrence> LoadOccurrences(DbFilter filter);
+		IEnumerable<Domain.Occurrence> LoadOccurrences(DbFilter filter);
 	}
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Integration.Concepts;
-using Integration.Components.Updating.Items;
 using Infrastructure.Extensions;
 using Integration.Components.Concepts;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Integration.Concepts;
 using Infrastructure.Framework.Commands;
-using Integration.Components.Linking;
 using Integration.Components.Grouping;
 using Integration.Components.Updating.Occurrences;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Domain;
 using Integration.Concepts.Model;
 using Integration.Concepts.Syncing;
-using Integration.Components.Linking;
 using Integration.Components.Loading;
 using Infrastructure.Extensions;
 using Infrastructure.Data;

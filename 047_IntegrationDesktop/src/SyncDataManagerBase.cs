@@ -6,7 +6,6 @@ using Frontend.WPF.Services;
 using Integration.Concepts;
 using Integration.Concepts.Model;
 using Integration.Concepts.Syncing;
-using Integration.Concepts.Syncing.ValueRelations;
 using Infrastructure;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
@@ -15,6 +14,8 @@ using Infrastructure.ORM.Attribute;
     using Frontend.Infrastructure.DI;
 using Integration.Concepts.Import;
 using Language = Languages.Language;
+using GaltenixException = Frontend.Infrastructure.GaltenixException;
+using Units = Infrastructure.Units;
 
 namespace Integration.Desktop
 {
@@ -56,7 +57,7 @@ namespace Integration.Desktop
             {
                 if (element.GaltenixAttributeDefinition != null)
                 {
-                    if (element.Direction == AttributeConfigurationElementDirection.ExternalToGaltenix)
+                    if (element.Direction == AttributeConfigurationElementDirection.Key)
                     {
                         // A writable external attribute is left as is here; only an external
                         // attribute that is read-only or absent lets the database value be
@@ -66,7 +67,7 @@ namespace Integration.Desktop
                         if (!element.GaltenixAttributeDefinition.IsReadOnly)
                             galtenixItem.SetValue(element.GaltenixAttributeDefinition, null);
                     }
-                    else if (element.Direction == AttributeConfigurationElementDirection.SynchronousUnidirectional)
+                    else if (element.Direction == AttributeConfigurationElementDirection.ToGaltenix)
                     {
                         // Preserved attributes keep their values through a clear.
                         if (!this.PreservedAttributes.Contains(element.GaltenixAttributeDefinition.StringId))
@@ -86,7 +87,7 @@ namespace Integration.Desktop
             // along with the attribute changes below.
             ClearKeyValue(externalElement);
             foreach (var element in Configuration.Elements)
-                if (element.Direction == AttributeConfigurationElementDirection.GaltenixToExternal &&
+                if (element.Direction == AttributeConfigurationElementDirection.ToExternalApplication &&
                     element.ExternalAttributeDefinition != null &&
                     !element.ExternalAttributeDefinition.IsReadOnly &&
                     !this.PreservedExternalAttributes.Contains(element.ExternalAttributeDefinition))
@@ -159,15 +160,15 @@ namespace Integration.Desktop
                 {
                     // An Area or Length request with no unit of its own falls back to the user's
                     // current unit preference, or None when no preference service is registered.
-                    if (this.requestUnitType == Units.UnitTypes.None &&
+                    if (this.requestUnitType == Units.UnitTypes.Undefined &&
                         this.RequestDataType == AttributeDataType.Area)
                     {
-                        return this.UnitPreferences?.GetCurrentAreaUnitType() ?? Units.UnitTypes.None;
+                        return this.UnitPreferences?.GetCurrentAreaUnitType() ?? Units.UnitTypes.Undefined;
                     }
-                    if (this.requestUnitType == Units.UnitTypes.None &&
+                    if (this.requestUnitType == Units.UnitTypes.Undefined &&
                         this.RequestDataType == AttributeDataType.Length)
                     {
-                        return this.UnitPreferences?.GetCurrentLengthUnitType() ?? Units.UnitTypes.None;
+                        return this.UnitPreferences?.GetCurrentLengthUnitType() ?? Units.UnitTypes.Undefined;
                     }
                     return this.requestUnitType;
                 }
@@ -213,23 +214,23 @@ namespace Integration.Desktop
             foreach (IAttributeConfigurationElement element in elementsToSync2)
             {
                 var directionToSync = element.Direction;
-                if (directionToSync == AttributeConfigurationElementDirection.ExternalToGaltenix)
+                if (directionToSync == AttributeConfigurationElementDirection.Key)
                     continue;
 
                 // We want to link with existing parameters with value but synchronize with no direciton  
-				if (newGaltenixItem && directionToSync == AttributeConfigurationElementDirection.GaltenixToExternal 
+				if (newGaltenixItem && directionToSync == AttributeConfigurationElementDirection.ToExternalApplication 
                     && !element.GaltenixAttributeDefinition.IsReadOnly 
                     && externalItem != null)
 				{
 					var externalItemValue = externalItem.GetElementValue(element.ExternalAttributeDefinition)?.Value;
 					// A value counts only if it is non-null and its string form is non-empty; then
 					// the existing external value wins and the element is handled as
-					// SynchronousUnidirectional instead of pushing the database value over it.
+					// ToGaltenix instead of pushing the database value over it.
 					var shouldOverrideDirection = externalItemValue != null &&
 					                              !string.IsNullOrEmpty(externalItem.GetElementValue(element.ExternalAttributeDefinition).StringValue);
 					if (shouldOverrideDirection)
 					{
-						directionToSync = AttributeConfigurationElementDirection.SynchronousUnidirectional;
+						directionToSync = AttributeConfigurationElementDirection.ToGaltenix;
 					}
                 }
                 // A new external item takes every element from the database side, whatever its
@@ -239,17 +240,17 @@ namespace Integration.Desktop
                 {
                     if (element.ExternalAttributeDefinition != null && element.ExternalAttributeDefinition.IsReadOnly)
                         continue;
-                    directionToSync = AttributeConfigurationElementDirection.GaltenixToExternal;
+                    directionToSync = AttributeConfigurationElementDirection.ToExternalApplication;
                 }
 
-                // SynchronousUnidirectional elements run only when updateGaltenix is set, since
+                // ToGaltenix elements run only when updateGaltenix is set, since
                 // they may write to the database item; other directions always run.
-                if (directionToSync != AttributeConfigurationElementDirection.SynchronousUnidirectional || updateGaltenix)
+                if (directionToSync != AttributeConfigurationElementDirection.ToGaltenix || updateGaltenix)
                 {
-                    // Only a SynchronousUnidirectional sync can change the database item, so only
+                    // Only a ToGaltenix sync can change the database item, so only
                     // it makes a save needed. If no element sets this, the method returns true
                     // without saving.
-                    if (directionToSync == AttributeConfigurationElementDirection.SynchronousUnidirectional)
+                    if (directionToSync == AttributeConfigurationElementDirection.ToGaltenix)
                         shouldSave = true;
 					
                     SyncElementData(galtenixItem, externalItem, externalItems, directionToSync, element, resultBuilder);
@@ -291,7 +292,7 @@ namespace Integration.Desktop
             }
 
 			var storageType = element.GaltenixAttributeDefinition.AttributeType.StorageType;
-            if (storageType != AttributeStorageType.Number && storageType != AttributeStorageType.Decimal)
+            if (storageType != AttributeStorageType.Int && storageType != AttributeStorageType.Decimal)
             {
                 return;
             }

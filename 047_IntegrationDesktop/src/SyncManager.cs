@@ -2,23 +2,18 @@ using Domain;
 using Frontend.Infrastructure;
 using Frontend.WPF.Services;
 using Infrastructure;
-using Infrastructure.AreaPermission;
 using Infrastructure.Data;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Integration.Concepts;
 using Integration.Concepts.Import;
-using Integration.Concepts.Import.Executors;
-using Integration.Concepts.Import.MapConverters;
-using Integration.Concepts.Import.ModelConverters;
 using Integration.Concepts.Import.Validators;
 using Integration.Concepts.Model;
 using Integration.Concepts.Syncing;
-using Integration.Concepts.Syncing.ValueRelations;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Persistence;
-using Integration.Concepts.Syncing.ValueRelations.Unit;
 using Language = Languages.Language;
+using GaltenixException = Frontend.Infrastructure.GaltenixException;
 
 namespace Integration.Desktop
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Frontend.WPF.Services;
 using Integration.Concepts;
-using Integration.Concepts.Matching;
 using Integration.Concepts.Model;
 using Integration.Concepts.Syncing;
 using Infrastructure;

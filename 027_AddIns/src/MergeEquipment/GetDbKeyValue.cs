@@ -1,5 +1,4 @@
 using Domain.Services;
-using Infrastructure.Enums;
 using Infrastructure.Extensions;
 
 namespace AddIns.MergeEquipment

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Domain.Services;
-using Infrastructure.Enums;
 using Infrastructure.Extensions;
 using Article = Domain.Article;
 

@@ -1,8 +1,4 @@
 #if !revit2014
-using Infrastructure.Logging.Interfaces;
-using Infrastructure.Logging;
-using Infrastructure.Task;
-using Infrastructure.Windows;
 using Desktop.Common.Updates;
 
 

@@ -10,3 +10,13 @@ namespace Integration.Components.Matching
         IEnumerable<TOut> GetWithinScope();
     }
 }
+
+namespace Integration.Components.Matching
+{
+    /// <summary>
+    /// The provider of linked instance and occurrence pairs, as the program binds it.
+    /// </summary>
+    public interface ILinkedInstanceOccurrenceProvider : ILinkedInstanceOccurrenceProvider<LinkedInstanceOccurrence>, IProvideWithMany<LinkedInstanceOccurrence>
+    {
+    }
+}

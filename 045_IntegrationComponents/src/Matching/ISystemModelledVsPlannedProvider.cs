@@ -10,3 +10,13 @@ namespace Integration.Components.Matching
         IEnumerable<TOut> GetSelectedSystemLink();
     }
 }
+
+namespace Integration.Components.Matching
+{
+    /// <summary>
+    /// The provider of the selected systems, modelled against planned, as the program binds it.
+    /// </summary>
+    public interface ISystemModelledVsPlannedProvider : ISystemModelledVsPlannedProvider<SystemModelledVsPlanned>, IProvideWithMany<SystemModelledVsPlanned>
+    {
+    }
+}

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Integration.Components.Repositories;
 
 namespace Integration.Components.Matching
 {

@@ -1,5 +1,4 @@
 using Domain;
-using Integration.Components.Configuration.Providing;
 using Infrastructure.Framework.Commands;
 using Torvoza.Galtenix.ORM;
 

@@ -42,7 +42,7 @@ namespace Integration.Concepts.Import
 			eagerLoaded = false;
 			// String keys are compared in lower case, both in the cache and in the database
 			// filter.
-			caseInsensitive = (this.lookupAttributeDefinition.AttributeType.StorageType == AttributeStorageType.String);
+			caseInsensitive = (this.lookupAttributeDefinition.AttributeType.StorageType == AttributeStorageType.Text);
 		}
 
 		/// <summary>

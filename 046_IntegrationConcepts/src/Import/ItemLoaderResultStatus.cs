@@ -7,6 +7,7 @@ namespace Integration.Concepts.Import
     public enum ItemLoaderResultStatus
     {
         ItemFound,
+        Ok = ItemFound,
         ItemNotFound,
         DuplicateItemFound
     }

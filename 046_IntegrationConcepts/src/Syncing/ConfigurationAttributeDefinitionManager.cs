@@ -3,6 +3,7 @@ namespace Integration.Concepts.Syncing
     using System.Collections.Generic;
     using System.Linq;
 
+    using Infrastructure;
     using Infrastructure.ORM;
     using Infrastructure.ORM.Attribute;
     using Infrastructure.ORM.Property;

@@ -24,7 +24,7 @@ namespace Integration.Concepts.Syncing
         protected SyncDataManagerBase(IAttributeConfiguration config, IEnumerable<string> preservedAttributes)
         {
             Configuration = config;
-            this.preservedAttributes = preservedAttributes.FastToIList();
+            this.preservedAttributes = preservedAttributes.AsList();
         }
 
         protected IAttributeConfiguration Configuration { get; private set; }
@@ -387,8 +387,8 @@ namespace Integration.Concepts.Syncing
                 return;
 
             // We need to observe the "real" galtenix storage type instead of related Data types like Revit 'Number' and 'Integer'
-            if (element.GaltenixAttributeDefinition.AttributeType.StorageType != AttributeStorageType.Complex
-                && element.GaltenixAttributeDefinition.AttributeType.StorageType != AttributeStorageType.Tree)
+            if (element.GaltenixAttributeDefinition.AttributeType.StorageType != AttributeStorageType.Int
+                && element.GaltenixAttributeDefinition.AttributeType.StorageType != AttributeStorageType.Decimal)
                 return;
 
             long value;
@@ -447,7 +447,7 @@ namespace Integration.Concepts.Syncing
                     {
                         // Number attributes add up the values of all items, for example 2.5 and
                         // 3.5 give 6.0; each value must unbox to decimal.
-                        if (element.GaltenixAttributeDefinition.AttributeType.DataType == AttributeDataType.Number)
+                        if (element.GaltenixAttributeDefinition.AttributeType.DataType == AttributeDataType.Numeric)
                         {
                             value =
                             elements.Sum(e => (decimal)

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Infrastructure.Collections;
-using Infrastructure.Enums;
 using Infrastructure.Extensions;
 using Infrastructure.Syntax;
 using Integration.Components.Concepts;

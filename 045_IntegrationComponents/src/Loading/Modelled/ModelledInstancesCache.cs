@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Infrastructure.Collections;
 using Integration.Components.Concepts;
 
 

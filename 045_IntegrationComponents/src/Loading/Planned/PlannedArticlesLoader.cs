@@ -12,6 +12,8 @@ using System.Linq;
 
 namespace Integration.Components.Loading.Planned
 {
+  using Article = Domain.Article;
+
   public class PlannedArticlesLoader : IPlannedArticlesLoader<PlannedArticleContainer>
   {
     private readonly Lazy<IAttributeConfigurationExtended> _configLazy;

@@ -1,16 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CsLibrary.Misc;
 using Domain;
-using Domain.RB;
 using Infrastructure.Data;
-using Infrastructure.DB;
-using Infrastructure.Framework.Functional;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Filter;
-using Infrastructure.ORM.IntegrationMappers;
 using Infrastructure.ORM.Property;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Syntax;
@@ -18,6 +13,8 @@ using Integration.Components.Concepts;
 using Integration.Concepts;
 
 namespace Integration.Components.Loading.Planned {
+	using Occurrence = Domain.Occurrence;
+
 	/// <summary>
 	/// Command is able to load occurrences from database using filter
 	/// </summary>

@@ -6,9 +6,7 @@ namespace Integration.Components.Loading.Planned
 
     using Concepts;
 
-    using Integration.Infrastructure.Concepts.ExtensibleEnums;
 
-    using Persistence;
 
     /// <summary>
     /// In-memory room cache that keeps one entry per external id and issues ids derived from it.

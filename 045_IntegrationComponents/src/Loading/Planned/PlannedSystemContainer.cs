@@ -3,7 +3,7 @@ using Integration.Components.Concepts;
 
 namespace Integration.Components.Loading.Planned
 {
-    public class PlannedSystemContainer : Loading.IPlannedSystemContainer
+    public class PlannedSystemContainer : IPlannedSystemContainer
     {
         /// <summary>
         /// Holds one key per discipline, filled from the key attribute values when the container is

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Integration.Components.Awaiting;
 
 namespace Integration.Components.Updating.Occurrences
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using Infrastructure.Framework.Commands;
 using Integration.Components.Security;
 using Fause = Integration.Components.Events.Occurrences;
-using Services = Integration.Components.Services;
 
 
 namespace Integration.Components.Updating.Occurrences

@@ -1,4 +1,3 @@
-using Integration.Components.Updating.Planning;
 
 namespace Integration.Components.Updating.Occurrences
 {

@@ -55,15 +55,15 @@ namespace Integration.Concepts.Import.CompanyImporter
         {
             var visibleAttributes = attributesToLoadEntitiesWith?.AsList();
             var companyIdDefinition = propertyMapper.GetDbProperty<Firm, int>(company => company.Id);
-            var companyIdAttribute = utils.GetKeyUpdateAttribute(companyIdDefinition, visibleAttributes,
+            var companyIdAttribute = utils.GetKeyUpdateAttribute<Firm>(companyIdDefinition, visibleAttributes,
                 Language.Get("LANG_COMPANY"), companyIdDefinition.LabelFormat,
                 descriptorBuilder.GetAttributeDescriptorForAttributeDefinition(companyIdDefinition).ExtendedLabelNoGroupContext.ToFormattable());
             var companyNameAttributeDefinition = propertyMapper.GetDbProperty<Firm, string>(company => company.Name);
-            var companyNameAttribute = utils.GetKeyUpdateAttribute(companyNameAttributeDefinition, visibleAttributes,
+            var companyNameAttribute = utils.GetKeyUpdateAttribute<Firm>(companyNameAttributeDefinition, visibleAttributes,
                 Language.Get("LANG_COMPANY"), companyNameAttributeDefinition.LabelFormat,
                 descriptorBuilder.GetAttributeDescriptorForAttributeDefinition(companyNameAttributeDefinition).ExtendedLabelNoGroupContext.ToFormattable());
             var companyOrganizationNumberDefinition = propertyMapper.GetDbProperty<Firm, string>(company => company.OrganizationNumber);
-            var companyOrganizationNumberAttribute = utils.GetKeyUpdateAttribute(companyOrganizationNumberDefinition, visibleAttributes,
+            var companyOrganizationNumberAttribute = utils.GetKeyUpdateAttribute<Firm>(companyOrganizationNumberDefinition, visibleAttributes,
                 Language.Get("LANG_COMPANY"), companyOrganizationNumberDefinition.LabelFormat,
                 descriptorBuilder.GetAttributeDescriptorForAttributeDefinition(companyOrganizationNumberDefinition).ExtendedLabelNoGroupContext.ToFormattable());
             return new List<IImportAttribute>

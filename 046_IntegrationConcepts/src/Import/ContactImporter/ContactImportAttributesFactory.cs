@@ -57,7 +57,7 @@ namespace Integration.Concepts.Import.ContactImporter
         {
             var visibleAttributes = attributesToLoadEntitiesWith?.AsList();
             var contactIdDefinition = propertyMapper.GetDbProperty<FirmContact, int>(contact => contact.Id);
-            var contactIdAttribute = utils.GetKeyUpdateAttribute(contactIdDefinition, visibleAttributes,
+            var contactIdAttribute = utils.GetKeyUpdateAttribute<FirmContact>(contactIdDefinition, visibleAttributes,
                 Language.Get("LANG_CONTACT"), contactIdDefinition.LabelFormat,
                 descriptorBuilder.GetAttributeDescriptorForAttributeDefinition(contactIdDefinition).ExtendedLabelNoGroupContext.ToFormattable());
             return new IImportAttribute[]

@@ -56,7 +56,7 @@ namespace Integration.Concepts.Import.OccurrenceImporter
 
             string errorMessage = Language.GetLang("LANG_NOT_A_VALID_OPTION") + " " + this.validOptionsText;
             // The failed value is reported trimmed, labelled as the priority.
-            return new ValidationResult(null, new ValidationError(lookupValue, errorMessage, Language.GetLang("LANG_PRIORITY")));
+            return new ValidationResult(null, new Errors.ValueValidationError(lookupValue, errorMessage, Language.GetLang("LANG_PRIORITY")));
         }
     }
 }

@@ -113,7 +113,7 @@ namespace Integration.Concepts.Import.ValueConverters
 
             switch (lookupDefinition.AttributeType.StorageType)
             {
-                case AttributeStorageType.String: return System.Convert.ToString(value);
+                case AttributeStorageType.Text: return System.Convert.ToString(value);
                 case AttributeStorageType.Int:
                     try
                     {
