@@ -15,6 +15,15 @@ namespace Integration.Components.Concepts
             return new PlannedRoomId { Value = value };
         }
 
+        /// <summary>
+        /// Text that is empty or not numeric gives 0 (the database id of no room or system).
+        /// </summary>
+        public static implicit operator int(PlannedRoomId id)
+        {
+            int result;
+            return int.TryParse(id.Value, out result) ? result : 0;
+        }
+
         public static bool operator ==(PlannedRoomId a, PlannedRoomId b)
         {
             return (ConceptAs<String>)a == (ConceptAs<String>)b;

@@ -4,6 +4,8 @@ using Torvoza.Galtenix.ORM;
 
 namespace Integration.Components.Security
 {
+    using Article = Domain.Article;
+
     public class ArticleIsEditableImp : IProvideAnImplementation<ArticleIsEditable>
     {
         public ArticleIsEditable GetImplementation()

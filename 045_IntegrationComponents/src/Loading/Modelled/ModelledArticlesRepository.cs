@@ -84,7 +84,7 @@ namespace Integration.Components.Loading.Modelled
                Item = new ModelledArticleInfo
                {
                   Id = x.IsLoaded ? cache.Store(x.Article) : ModelledArticleId.Empty,
-                  Status = x.IsLoaded ? RequestStatus.Loaded : RequestStatus.NotLoaded,
+                  Status = x.IsLoaded ? RequestStatus.Existing : RequestStatus.Missing,
                   Description = x.IsLoaded ? x.Article.Description : string.Empty
                }
             });
@@ -109,7 +109,7 @@ namespace Integration.Components.Loading.Modelled
                Item = new ModelledArticleInfo
                {
                   Id = x.IsLinked ? cache.Store(x.Link) : ModelledArticleId.Empty,
-                  Status = x.IsLinked ? RequestStatus.Loaded : RequestStatus.NotLoaded,
+                  Status = x.IsLinked ? RequestStatus.Existing : RequestStatus.Missing,
                   Description = x.IsLinked ? x.Link.Description : string.Empty
                }
             });

@@ -74,7 +74,7 @@ namespace Integration.Components.Loading.Modelled
 					Status = x.IsCached || x.IsLoaded 
 						? RequestStatus.Existing
 						: x.ExtId.IsEmpty() 
-							? RequestStatus.NotApplicable
+							? RequestStatus.Unknown
 							: RequestStatus.Missing
 				}
 			});

@@ -71,7 +71,7 @@ namespace Integration.Components.Loading.Modelled
                     Item = new ModelledSystemInfo
                     {
                         Id = x.IsLoaded ? cache.Store(x.System) : ModelledSystemId.Empty,
-                        Status = x.IsLoaded ? RequestStatus.Existing : RequestStatus.NoMatches,
+                        Status = x.IsLoaded ? RequestStatus.Existing : RequestStatus.Missing,
                         Description = x.IsLoaded ? x.System.Description : "Unknown"
                     }
                 })
@@ -119,7 +119,7 @@ namespace Integration.Components.Loading.Modelled
                 Item = new ModelledSystemInfo
                 {
                     Id = x.LinkStatus == Status.Linked ? cache.Store(x.ModelledSystem) : ModelledSystemId.Empty,
-                    Status = x.LinkStatus == Status.Linked ? RequestStatus.Existing : RequestStatus.NoMatches,
+                    Status = x.LinkStatus == Status.Linked ? RequestStatus.Existing : RequestStatus.Missing,
                     Description = 
                         x.LinkStatus == Status.Linked ? x.ModelledSystem.Description : 
                         x.LinkStatus == Status.Empty || x.LinkStatus == Status.Duplicated ? "Not linked" : 

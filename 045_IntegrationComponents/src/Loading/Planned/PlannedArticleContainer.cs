@@ -3,6 +3,8 @@ using Integration.Components.Concepts;
 
 namespace Integration.Components.Loading.Planned
 {
+  using Article = Domain.Article;
+
   /// <summary>
   /// Joins a planned Article to its external id, its key and a display text.
   /// </summary>

@@ -14,6 +14,7 @@ using Integration.Concepts;
 
 namespace Integration.Components.Loading.Planned {
 	using Occurrence = Domain.Occurrence;
+	using Article = Domain.Article;
 
 	/// <summary>
 	/// Command is able to load occurrences from database using filter

@@ -96,7 +96,7 @@ namespace Integration.Components.Loading.Planned
                                                      Description = x.IsLoaded ? x.Item.Description : string.Empty,
                                                      Status = x.IsLoaded
                                                                   ? RequestStatus.Existing
-                                                                  : x.ExtId.IsEmpty() ? RequestStatus.AccordingToUi : RequestStatus.Missing,
+                                                                  : x.ExtId.IsEmpty() ? RequestStatus.Unknown : RequestStatus.Missing,
                                                      Quantity = x.IsLoaded ? x.Item.Quantity : 0
                                                  }
                                       });

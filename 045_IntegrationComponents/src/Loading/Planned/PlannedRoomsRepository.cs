@@ -64,7 +64,7 @@ namespace Integration.Components.Loading.Planned
 							Item = new PlannedRoomInfo
 									{
 										Id = o.IsRoomLoaded ? cache.Store(o.Room) : PlannedRoomId.Empty,
-										Status = o.IsRoomLoaded ? RequestStatus.Completed : RequestStatus.Pending,
+										Status = o.IsRoomLoaded ? RequestStatus.Existing : RequestStatus.Missing,
 										Description = o.IsRoomLoaded ? o.Room.Description : "Not in Room"
 									}
 						});
@@ -104,7 +104,7 @@ namespace Integration.Components.Loading.Planned
 							 Item = new PlannedRoomInfo
 									 {
 										 Id = m.IsPlannedLoaded ? cache.Store(m.Planned) : PlannedRoomId.Empty,
-										 Status = m.IsPlannedLoaded ? RequestStatus.Completed : RequestStatus.Pending,
+										 Status = m.IsPlannedLoaded ? RequestStatus.Existing : RequestStatus.Missing,
 										 Description = m.IsPlannedLoaded ? m.Planned.Description : (m.ModelledKey.IsEmpty ? "Not linked" : "(???)")
 									 }
 						 });
@@ -143,7 +143,7 @@ namespace Integration.Components.Loading.Planned
 						 Item = new PlannedRoomInfo
 						 {
 							 Id = m.IsPlannedLoaded ? cache.Store(m.Planned) : PlannedRoomId.Empty,
-							 Status = m.IsPlannedLoaded ? RequestStatus.Completed : RequestStatus.Pending,
+							 Status = m.IsPlannedLoaded ? RequestStatus.Existing : RequestStatus.Missing,
 							 Description = m.IsPlannedLoaded ? m.Planned.Description : (m.ModelledKey.IsEmpty ? "Not linked" : "(???)")
 						 }
 					 });

@@ -69,7 +69,7 @@ namespace Integration.Components.Loading.Planned
                 Item = new PlannedSystemInfo
                 {
                     Id = m.IsLinked ? cache.Store(m.Planned) : PlannedSystemId.Empty,
-                    Status = m.IsLinked ? RequestStatus.Success : RequestStatus.LinkingFailed,
+                    Status = m.IsLinked ? RequestStatus.Existing : RequestStatus.Missing,
                     Description = m.IsLinked ? m.Planned.Description : UNKNOWN_SYSTEM
                 }
 
@@ -97,7 +97,7 @@ namespace Integration.Components.Loading.Planned
                 Item = new PlannedSystemInfo
                 {
                     Id = x.IsLoaded ? cache.Store(x.System) : PlannedSystemId.Empty,
-                    Status = x.IsLoaded ? RequestStatus.Success : RequestStatus.NotFound,
+                    Status = x.IsLoaded ? RequestStatus.Existing : RequestStatus.Unknown,
                     Description = x.IsLoaded ? x.System.Description : UNKNOWN_SYSTEM
                 }
             });
@@ -139,8 +139,8 @@ namespace Integration.Components.Loading.Planned
                 {
                     Id = x.IsCached || x.IsLoaded ? cache.Store(x.Item) : PlannedSystemId.Empty,
                     Status = !x.IsCached && !x.IsLoaded
-                        ? (x.ExtId.IsEmpty() ? RequestStatus.NotFound : RequestStatus.LinkingFailed)
-                        : RequestStatus.Success,
+                        ? (x.ExtId.IsEmpty() ? RequestStatus.Unknown : RequestStatus.Missing)
+                        : RequestStatus.Existing,
 
                     Description = x.IsCached || x.IsLoaded? x.Item.Description : UNKNOWN_SYSTEM}});
         }
