@@ -24,7 +24,7 @@ namespace AddIns.Updates
         public bool NewVersionAvailable(string version)
         {
             var lastServer = string.Empty;
-            if (!updater.ShouldAutoUpdate(string.Empty, ref lastServer))
+            if (!updater.ShouldAutoUpdate(string.Empty, out lastServer))
             {
                 return false;
             }
