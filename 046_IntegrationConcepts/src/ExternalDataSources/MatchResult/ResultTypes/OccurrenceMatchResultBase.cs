@@ -39,5 +39,7 @@ namespace Integration.Concepts.ExternalDataSources.MatchResult.ResultTypes
         public IEnumerable<IExternalOccurrence> ExternalInstances { get; set; }
         public Article PlannedArticle { get; set; }
         public IEnumerable<Occurrence> Occurrences { get; set; }
+
+        public OccurrenceMatchResultType OccurrenceMatchResultType { get; set; }
     }
 }
