@@ -1,10 +1,11 @@
 using Domain;
-using Integration.Components.Configuration.Providing;
 using Infrastructure.Framework.Commands;
 using Torvoza.Galtenix.ORM;
 
 namespace Integration.Components.Security
 {
+    using Article = Domain.Article;
+
     public class ArticleIsEditableImp : IProvideAnImplementation<ArticleIsEditable>
     {
         public ArticleIsEditable GetImplementation()
