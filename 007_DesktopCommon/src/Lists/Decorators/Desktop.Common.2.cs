@@ -435,71 +435,10 @@ namespace Desktop.Common.Toolbar
     }
 }
 
-namespace Desktop.Common.Toolbar.Controls
-{
-    public interface INeedOwner
-    {
-        ToolbarButtonViewModel Owner { get; set; }
-
-    }
-
-    /// <summary>
-    /// A toolbar button that is itself the ICommand and can raise CanExecuteChanged.
-    /// </summary>
-    public interface IToolbarButtonViewModel : System.Windows.Input.ICommand, Frontend.Infrastructure.Commands.ICanRaiseCanExecuteChanged
-    {
-        IVisibilityRules VisibilityRules { get; set; }
-        string Title { get; set; }
-        string ToolTip { get; set; }
-        bool UseLargeIcon { get; set; }
-        string Icon { get; }
-        string Overlay { get; set; }
-        System.Windows.Media.ImageSource LargeIcon { get; }
-        System.Windows.Media.ImageSource SmallIcon { get; }
-        System.Windows.Media.ImageSource SmallImage { get; }
-        System.Windows.Media.ImageSource LargeImage { get; }
-        bool IsVisible { get; }
-        bool CanBeVisible { get; }
-
-        void Unload();
-    }
-
-    public interface IToolbarGroupViewModel
-    {
-        string IconName { get; set; }
-        string Header { get; set; }
-        bool CanBeVisible { get; }
-        System.Collections.ObjectModel.ObservableCollection<ToolbarButtonViewModel> Buttons { get; }
-        bool IsVisible { get; }
-        System.Windows.Media.Brush Background { get; set; }
-
-    }
-}
-
 namespace Desktop.Common.Occurrences.Commands
 {
     public interface IMoveOccurrencesToEqListCommandFactory
     {
         IEnumerable<MoveOccurrencesToEqListCommand> GetCommands();
-    }
-}
-
-
-
-namespace Desktop.Common.Toolbar.Controls
-{
-    public interface IRefreshableSplitButtonCommandProvider
-    {
-        /// <summary>
-        /// The bool argument carries the new pressed state.
-        /// </summary>
-        event EventHandler<bool> OnIsPressedChanged;
-
-        /// <summary>
-        /// Pressed and unpressed states each have their own command list.
-        /// </summary>
-        bool IsPressed();
-        IEnumerable<Commands.IDesktopCommand> GetPressedCommands();
-        IEnumerable<Commands.IDesktopCommand> GetUnpressedCommands();
     }
 }

@@ -8,6 +8,7 @@ using Integration.IFC.Articles.Configuration;
 using Integration.IFC.EDM;
 using Integration.IFC.Model;
 using Torvoza.Edm;
+using IHaveArticleConfiguration = Integration.IFC.Articles.Configuration.IHaveArticleConfiguration;
 
 namespace Integration.IFC.Articles
 {

@@ -7,6 +7,7 @@ using Integration.Concepts;
 using Integration.Concepts.ExternalDataSources.Articles;
 using Integration.Concepts.Model;
 using Integration.Ifc.Model;
+using IExProperty = Ifc.Base.IExProperty;
 
 namespace Integration.Ifc.Articles
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Ifc.Base;
 using Integration.Concepts.Model;
+using IExProperty = Ifc.Base.IExProperty;
 
 namespace Integration.Ifc.Model
 {

@@ -5,6 +5,7 @@ using Ifc.Base;
 using Ifc.Base.IfcClasses;
 using Integration.Concepts;
 using Integration.Concepts.Model;
+using IExProperty = Ifc.Base.IExProperty;
 
 namespace Integration.Ifc.Model
 {

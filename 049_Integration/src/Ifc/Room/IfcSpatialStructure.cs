@@ -7,6 +7,7 @@ using Integration.Ifc.Model;
 using Infrastructure.Extensions;
 using Ifc.Base.IfcClasses;
 using Ifc.Base;
+using IExProperty = Ifc.Base.IExProperty;
 
 namespace Integration.Ifc.Room
 {
