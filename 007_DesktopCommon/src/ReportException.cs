@@ -6,7 +6,7 @@ using Frontend.WPF.Services;
 using Infrastructure;
 using Infrastructure.Integration;
 using Desktop.Common.Dialogs;
-using Desktop.Common.Languages;
+using Language = Languages.Language;
 using TaskDialogInterop;
 using MessageBoxService = Frontend.WPF.Services.MessageBoxService;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using JetBrains.Annotations;
 using System.Linq;
 using Infrastructure.Syntax;
@@ -29,6 +30,12 @@ namespace Desktop.Common.Registry
         /// backslash in the input does not round-trip.
         /// </summary>
         public string FullPath => Parent.Take(x => x.FullPath + @"\" + RegistryKey).Else(() => RegistryKey);
+
+        /// <summary>
+        /// The path's nodes from the root key down to this one.
+        /// </summary>
+        public IEnumerable<RegistryKeyPath> StartingFromRoot =>
+            Parent.Take(x => x.StartingFromRoot.Concat(new[] { this })).Else(() => new[] { this });
 
         /// <summary>
         /// Builds the chain from the leaf upward by recursing on the text before the last

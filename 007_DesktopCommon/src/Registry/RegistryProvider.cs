@@ -32,34 +32,34 @@ namespace Desktop.Common.Registry
             LoadDynamicRegistryKeys(project);
         }
 
-        public string ReadString(Desktop.Registry.IKey key)
+        public string ReadString(Registry.IKey key)
         {
-            return Desktop.Registry.ReadString(key);
+            return Registry.ReadString(key);
         }
 
-        public int ReadInt(Desktop.Registry.IKey key)
+        public int ReadInt(Registry.IKey key)
         {
-            return Desktop.Registry.ReadInt(key);
+            return Registry.ReadInt(key);
         }
 
-        public int ReadInt(Desktop.Registry.IKey key, int defaultValue)
+        public int ReadInt(Registry.IKey key, int defaultValue)
         {
-            return Desktop.Registry.ReadInt(key, defaultValue);
+            return Registry.ReadInt(key, defaultValue);
         }
 
-        public void WriteString(Desktop.Registry.IKey key, string value)
+        public void WriteString(Registry.IKey key, string value)
         {
-            Desktop.Registry.WriteString(key, value);
+            Registry.WriteString(key, value);
         }
 
-        public void WriteInt(Desktop.Registry.IKey key, int value)
+        public void WriteInt(Registry.IKey key, int value)
         {
-            Desktop.Registry.WriteInt(key, value);
+            Registry.WriteInt(key, value);
         }
 
-        public void ClearValue(Desktop.Registry.IKey galtenixKey)
+        public void ClearValue(Registry.IKey galtenixKey)
         {
-            Desktop.Registry.ClearValue(galtenixKey);
+            Registry.ClearValue(galtenixKey);
         }
 
         public IEnumerable<RegistryEntry> GetKeyValueNames (RegistryKeyPath key)
@@ -70,7 +70,7 @@ namespace Desktop.Common.Registry
             // An unknown root name yields nothing, and then the method returns an empty sequence
             // instead of throwing.
             Maybe<RegistryKey> lastFoundKey = rootNodeMap.ContainsKey(rootToLeafNames[0])
-                ? rootNodeMap[rootToLeafNames[0]].Invoke().AsMaybe ()
+                ? rootNodeMap[rootToLeafNames[0]].Invoke().AThingOrNothing()
                 : Maybe<RegistryKey>.Nothing;
 
             var nextNode = rootToLeafNames.GetEnumerator();
@@ -81,7 +81,7 @@ namespace Desktop.Common.Registry
                 // Once a subkey is missing, every later step stays empty, and the result is an
                 // empty list.
                 lastFoundKey = lastFoundKey
-                    .TakeMaybe(x => x.OpenSubKey(nextNode.Current.ToString()).AsMaybe());
+                    .TakeMaybe(x => x.OpenSubKey(nextNode.Current.ToString()).AThingOrNothing());
             }
             // A missing value falls back to an empty string.
             return lastFoundKey.Take(x => x.GetValueNames().Select(name => RegistryEntry.Create (name, x.GetValue(name, string.Empty)))).Else(Enumerable.Empty<RegistryEntry>);
@@ -91,9 +91,9 @@ namespace Desktop.Common.Registry
         {
             // Keys are separated by server, database and project id, so settings from different
             // projects never mix.
-            Desktop.Registry.Key.ProjectRegistryKeyPrefix = @"HKEY_CURRENT_USER\Software\galtenix\Projects\" + project.ServerName + @"\" + project.DatabaseName + @"\" + project.Id;
+            Registry.Key.ProjectRegistryKeyPrefix = @"HKEY_CURRENT_USER\Software\galtenix\Projects\" + project.ServerName + @"\" + project.DatabaseName + @"\" + project.Id;
 
-            Desktop.Registry.Key.LastUsedRdsViewFilter = new Desktop.Registry.Key(@"LastUsedRfpViewFilter", false, Desktop.Registry.Key.ProjectRegistryKeyPrefix);
+            Registry.Key.LastUsedRdsViewFilter = new Registry.Key(@"LastUsedRfpViewFilter", false, Registry.Key.ProjectRegistryKeyPrefix);
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Desktop.Common.Languages;
 using Domain;
 using Frontend.Infrastructure.Commands;
 using Frontend.WPF.ViewModel;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Desktop.Common.Languages;
+using Language = Languages.Language;
 using Domain;
 using Infrastructure.Data;
 using Infrastructure.ORM;

@@ -1,4 +1,4 @@
-using Desktop.Common.Languages;
+using Language = Languages.Language;
 using Domain.DynGui;
 using Frontend.WPF.Services;
 
