@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Desktop.Common.Commands.StaticRules;
-using Desktop.View.Views.CommonDialogs;
 using Domain;
 using Domain.Services.Files;
 using Frontend.Infrastructure.Notification;

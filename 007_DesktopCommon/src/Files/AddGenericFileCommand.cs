@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Desktop.View.Views.CommonDialogs;
 using Domain;
 using Domain.Services.Files;
 using Frontend.Infrastructure;

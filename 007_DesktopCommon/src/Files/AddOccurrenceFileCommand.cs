@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
-using Desktop.View.Views.CommonDialogs;
-using Desktop.View.Views.CommonDialogs.Common;
 using Domain;
 using Domain.Services.Files;
 using Frontend.Infrastructure;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using Desktop.View.Views.CommonDialogs;
-using Desktop.View.Views.Notification.FileControl;
 using Domain;
 using Domain.Services.Files;
 using Frontend.Controls.WPF.GridListView.Builders;

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using Desktop.Common.Views;
 using Desktop.Common.Views.PaneGenerics;
-using Desktop.Resources;
 using Domain;
 using Domain.Services;
 using Frontend.Controls.WPF.LazyTreeView;

@@ -4,7 +4,6 @@ using Desktop.Common.DynGui.GuiElements;
 using Desktop.Common.Products.Commands;
 using Desktop.Common.Products.Dialogs.ViewModels;
 using Desktop.Common.Products.Dialogs.Visions;
-using Desktop.Resources;
 using Domain;
 using Domain.Services;
 using Frontend.Infrastructure.Notification;

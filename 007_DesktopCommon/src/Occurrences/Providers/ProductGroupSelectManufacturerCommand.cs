@@ -1,5 +1,4 @@
 using Desktop.Common.Firms.Services;
-using Desktop.Resources;
 using Domain;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Notification;

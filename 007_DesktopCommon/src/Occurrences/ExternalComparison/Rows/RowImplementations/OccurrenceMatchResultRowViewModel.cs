@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Media;
 using Desktop.Common.DynGui;
 using Desktop.Common.Perspective;
-using Desktop.Resources;
 using Integration.Concepts;
 using Integration.Concepts.ExternalDataSources.MatchResult.ResultTypes;
 using Integration.Concepts.Model;
