@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
-using Desktop.Common.Linking;
 using Domain;
 using Domain.Services.Files;
 using Frontend.Controls.WPF.GridListView.Builders;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
-using Desktop.Common.Linking;
 using Domain;
 using Domain.Services.Files;
 using Frontend.Controls.WPF.GridListView.Builders;

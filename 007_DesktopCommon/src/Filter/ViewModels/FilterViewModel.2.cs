@@ -4,7 +4,6 @@ using System.Linq;
 using Desktop.Common.Filter.ViewModels.Preview;
 using Desktop.Common.Filter.Views;
 using Desktop.Common.Filter.Views.Preview;
-using Desktop.Common.Messenger;
 using Domain.Services.Filter;
 using Domain.Services.Filter.Serialization;
 using Frontend.WPF.ViewModel;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Desktop.Common.Filter.Views;
-using Desktop.Common.Messenger;
 using Desktop.Common.Search;
 using Domain;
 using Domain.Services.Filter;
@@ -57,7 +56,7 @@ namespace Desktop.Common.Filter.ViewModels
                 Notify(() => IsDirty);
                 // Every assignment publishes FilterChanged, including setting the flag to false,
                 // so listeners may be told of a change even when nothing was edited.
-                Messenger.Messenger.Instance.Publish(new FilterChanged());
+                Frontend.Infrastructure.Notification.Messenger.GlobalMessenger.Publish(new FilterChanged());
             }
         }
 

@@ -1,5 +1,4 @@
 using Desktop.Common.Filter.Views;
-using Desktop.Common.Messenger;
 using Domain;
 using Domain.Services.Filter;
 using Frontend.WPF.ViewModel;
@@ -48,7 +47,7 @@ namespace Desktop.Common.Filter.ViewModels
             {
                 isDirty = value;
                 Notify(() => IsDirty);
-                Messenger.Messenger.Instance.Publish(new FilterChanged());
+                Frontend.Infrastructure.Notification.Messenger.GlobalMessenger.Publish(new FilterChanged());
             }
         }
 

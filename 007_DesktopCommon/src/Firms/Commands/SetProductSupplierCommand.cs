@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Desktop.Common.Commands;
 using Desktop.Common.Firms.Services;
-using Desktop.Common.Grids.Notification;
 using Domain;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Notification;

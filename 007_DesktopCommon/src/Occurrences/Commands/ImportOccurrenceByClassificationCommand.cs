@@ -1,7 +1,6 @@
 using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
 using Desktop.Common.Occurrences.Import;
-using Desktop.Common.Workspaces.Import;
 using Domain;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Notification;

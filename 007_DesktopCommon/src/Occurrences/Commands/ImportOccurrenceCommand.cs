@@ -6,7 +6,6 @@ using Frontend.Infrastructure;
 using Frontend.Infrastructure.Notification;
 using Integration.Office.Import;
 using Frontend.WPF.Dialogs;
-using Desktop.Common.Workspaces.Import;
 using Languages;
 using Frontend.WPF.Services;
 using Desktop.Common.Occurrences.Import;

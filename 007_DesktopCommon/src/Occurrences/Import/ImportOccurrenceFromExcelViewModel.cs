@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Languages;
 using Domain;
-using Desktop.Common.Workspaces.Import;
 using Frontend.Controls.WPF.Progress;
 using Frontend.Infrastructure.Notification;
 using Frontend.WPF.Dialogs;
