@@ -7,6 +7,7 @@ using Domain;
 using Domain.DynGui;
 using Domain.Services.DynGUI;
 using Infrastructure.DynGUI;
+using IViewFilter = Domain.IViewFilter;
 
 namespace Desktop.Common.DynGui
 {

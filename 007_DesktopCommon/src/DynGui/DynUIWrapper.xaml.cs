@@ -8,6 +8,7 @@ using Domain.DynGui;
 using Domain.Services.DynGUI;
 using Frontend.WPF.Behaviors;
 using Infrastructure.DynGUI;
+using IViewFilter = Domain.IViewFilter;
 
 namespace Desktop.Common.DynGui
 {

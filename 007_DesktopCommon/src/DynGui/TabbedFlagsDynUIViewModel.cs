@@ -11,6 +11,7 @@ using Domain;
 using Frontend.Controls.WPF;
 using Frontend.Infrastructure;
 using Infrastructure.DynGUI;
+using IViewFilter = Domain.IViewFilter;
 
 namespace Desktop.Common.DynGui
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Desktop.Common.ExcelExport.Views;
 using Desktop.Common.ViewModels;
+using ISaveable = Desktop.Common.ViewModels.ISaveable;
 using Domain;
 using Domain.Services;
 using Frontend.Infrastructure;

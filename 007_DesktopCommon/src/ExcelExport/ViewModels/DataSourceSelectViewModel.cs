@@ -8,6 +8,7 @@ using Integration.Office.ExcelExport;
 using Integration.Office.ExcelExport.ExcelColumns;
 using IExcelColumn = Integration.Office.ExcelExport.ExcelColumns.IExcelColumn;
 using Desktop.Common.ViewModels;
+using ISaveable = Desktop.Common.ViewModels.ISaveable;
 
 namespace Desktop.Common.ExcelExport.ViewModels
 {

@@ -7,6 +7,7 @@ using Infrastructure;
 using Integration.Office.ExcelExport.ExcelColumns;
 using Desktop.Common.ExcelExport.Views;
 using Desktop.Common.ViewModels;
+using ISaveable = Desktop.Common.ViewModels.ISaveable;
 using System;
 using System.Windows.Input;
 using Domain;

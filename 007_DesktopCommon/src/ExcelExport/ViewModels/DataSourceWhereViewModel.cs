@@ -10,6 +10,7 @@ using Domain.Services.Filter.Serialization;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.DI;
 using Desktop.Common.ViewModels;
+using ISaveable = Desktop.Common.ViewModels.ISaveable;
 
 namespace Desktop.Common.ExcelExport.ViewModels
 {

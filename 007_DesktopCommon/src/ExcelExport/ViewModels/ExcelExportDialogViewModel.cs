@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Input;
 using Desktop.Common.ExcelExport.Views;
 using Desktop.Common.ViewModels;
+using ISaveable = Desktop.Common.ViewModels.ISaveable;
 using Domain;
 using Domain.Services.ExcelExports;
 using Frontend.Controls.WPF.TreeView;

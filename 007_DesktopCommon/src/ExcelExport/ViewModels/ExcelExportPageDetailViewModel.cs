@@ -2,6 +2,7 @@ using System;
 using System.Windows.Input;
 using Desktop.Common.ExcelExport.Views;
 using Desktop.Common.ViewModels;
+using ISaveable = Desktop.Common.ViewModels.ISaveable;
 using Domain;
 using Frontend.Infrastructure.Commands;
 using Frontend.WPF.ViewModel;

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Input;
 using Desktop.Common.ViewModels;
+using ISaveable = Desktop.Common.ViewModels.ISaveable;
 using Domain;
 
 namespace Desktop.Common.ExcelExport.ViewModels 

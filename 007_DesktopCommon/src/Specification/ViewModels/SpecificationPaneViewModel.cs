@@ -15,6 +15,7 @@ using Frontend.WPF.Services;
 using Infrastructure.Data;
 using Desktop.Common.Panes;
 using Infrastructure.DynGUI;
+using IViewFilter = Domain.IViewFilter;
 using Languages;
 using System;
 using System.Collections.Generic;
