@@ -7,6 +7,8 @@ using Frontend.WPF.ViewModel;
 using Infrastructure.Notification;
 
 namespace Desktop.Common.ExcelExport.ViewModels {
+    using ExcelExport = Domain.ExcelExport;
+
 
     /// <summary>
     /// The view model for the editing of the tree with Excel exports.

@@ -12,6 +12,8 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;
 
 namespace Desktop.Common.ExcelExport.ViewModels {
+    using ExcelExport = Domain.ExcelExport;
+
 
     /// <summary>
     /// The toolbar for editing Excel exports.
