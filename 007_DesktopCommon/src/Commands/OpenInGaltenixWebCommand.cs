@@ -9,6 +9,8 @@ using Language = Languages.Language;
 
 namespace Desktop.Common.Commands
 {
+    using Uri = System.Uri;
+
     public class OpenInGaltenixWebCommand<T> : UriCommandBase<T> where T : DbParametricItem
     {
 	    public OpenInGaltenixWebCommand(Mediator scope, IProject project, IWebUriComposer uriComposer) : base(scope, project, uriComposer) {}

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Desktop.Common.Classification;
+using Desktop.Common.Commands;
 using Desktop.Common.GaltenixLog;
 using Desktop.Common.Extensions;
 using Desktop.Common.FilterConditions;

@@ -9,7 +9,7 @@ namespace Desktop.Common.Dialogs
         /// The list gives the items the dialog can iterate over, and the behaviour decides whether
         /// the global selection follows.
         /// </summary>
-        void OpenProductDialog(Product product, IList<Product> productsToIterateOver, DialogSelectionBehavior selectionBehavior);
+        void OpenProductDialog(Domain.Product product, IList<Domain.Product> productsToIterateOver, DialogSelectionBehavior selectionBehavior);
         void OpenProductForOccurrenceDialog(Occurrence occurrence, IList<Occurrence> occurrencesToIterateOver, DialogSelectionBehavior selectionBehavior);
     }
 }

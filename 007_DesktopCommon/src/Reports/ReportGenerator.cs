@@ -18,6 +18,8 @@ using Domain;
 
 namespace Desktop.Common.Reports
 {
+    using Uri = System.Uri;
+
     public class ReportGenerator : IReportGenerator
     {
         private const string BatchServlet = "batch";

@@ -10,6 +10,8 @@ using Languages;
 
 namespace Desktop.Common.Uri
 {
+    using Uri = System.Uri;
+
     /// <summary>
     /// Turns a link path of the form perspective/(search/term |
     /// type/identifierType/identifier[/postAction])... into an ordered list of UI actions and runs

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
+using Desktop.Common.Commands;
 using Desktop.Common.MainViews;
 using Domain;
 using Domain.Services.Filter;

@@ -18,6 +18,8 @@ using Telerik.Windows.Documents.UI.Extensibility;
 
 namespace Desktop.Common.DynGui.GuiElements
 {
+    using Uri = System.Uri;
+
    /// <summary>
    /// Interaction logic for TelerikRadRichTextBox.xaml
    /// </summary>

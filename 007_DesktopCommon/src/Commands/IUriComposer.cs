@@ -1,4 +1,4 @@
-namespace Desktop.Common.Uri
+namespace Desktop.Common.Commands
 {
     /// <summary>
     /// Builds a link to what the running application shows (UriComposer).
