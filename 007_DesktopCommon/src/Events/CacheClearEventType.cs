@@ -10,6 +10,10 @@ namespace Desktop.Common.Events
 		/// </summary>
 		NamedCache = 1,
 		PropertyMapper = 2,
-		All = 3
+		All = 3,
+
+		// The names the callers in other parts give the same caches.
+		EntityCache = NamedCache,
+		PropertyMapperCache = PropertyMapper
 	}
 }

@@ -10,6 +10,13 @@ namespace Desktop.Common.Events
 		Images,
 		Documents,
 		Finishes,
-		EquipmentList
+		EquipmentList,
+
+		// The names the callers in other parts give the same tabs.
+		Rds = RDS,
+		RFP = RDS,
+		Core = RoomCore,
+		EquipmentLists = EquipmentList,
+		Equipmentlist = EquipmentList
 	}
 }

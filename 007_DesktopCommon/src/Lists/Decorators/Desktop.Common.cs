@@ -523,7 +523,14 @@ namespace Desktop.Common.Toolbar.Controls
     public enum CanExecuteThread
     {
         UI,
-        Background
+        Background,
+
+        // The names the callers in other parts give the same two modes.
+        UiThread = UI,
+        MainThread = UI,
+        InUI = UI,
+        SynchronousExecution = UI,
+        Async = Background
     }
 
     public interface IMenuItemProvider
@@ -561,7 +568,19 @@ namespace Desktop.Common.Toolbar.Controls
         Export,
         RoomTemplates,
         Images,
-        ChangeList
+        ChangeList,
+        NoTabs,
+
+        // The names the callers in other parts give the same tabs.
+        Articles = Article,
+        Occurrences = Occurrence,
+        Occurences = Occurrence,
+        Systems = System,
+        Document = Documents,
+        Image = Images,
+        View = Views,
+        BIM = Bim,
+        Firms = Firm
     }
 }
 
