@@ -7,6 +7,9 @@ namespace Desktop.Common.Events
 		/// it is.
 		/// </summary>
 		SetGlobalSelection, 
-		None
+		None,
+
+		// The name callers in other parts give the same behaviour.
+		ChangeMainSelection = SetGlobalSelection
 	}
 }
