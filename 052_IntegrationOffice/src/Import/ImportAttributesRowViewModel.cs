@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Languages;
-using Infrastructure.Concepts;
 using Infrastructure.Extensions;
 
 namespace Integration.Office.Import

@@ -23,6 +23,8 @@ using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property;
 using Infrastructure.ORM.Property.Mapper;
 using Integration.Concepts.Import.Data;
+using IImportError = Integration.Concepts.Import.IImportError;
+using IImportErrorWithContext = Integration.Concepts.Import.IImportErrorWithContext;
 
 namespace Integration.Office.Import
 {

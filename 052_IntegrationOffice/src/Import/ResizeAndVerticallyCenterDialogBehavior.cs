@@ -1,7 +1,6 @@
 using System;
 using Frontend.Infrastructure;
 using Frontend.WPF.Behaviors;
-using Integration.Office.Import.Entity;
 using System.Windows;
 
 namespace Integration.Office.Import
