@@ -1,5 +1,4 @@
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.Space;
 using Language = Languages.Language;
 
 namespace Frontend.Controls.WPF.AttributePicker

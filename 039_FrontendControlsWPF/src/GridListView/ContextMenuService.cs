@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Frontend.Controls.WPF.ContextMenu;
-using Frontend.Controls.WPF.Resources;
 
 using Infrastructure.Extensions;
 

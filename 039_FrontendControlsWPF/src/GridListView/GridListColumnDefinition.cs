@@ -1,4 +1,3 @@
-using Frontend.Language;
 
 namespace Frontend.Controls.WPF.GridListView
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Frontend.Controls.WPF.GridListView.Editor;
 
 namespace Frontend.Controls.WPF.GridListView
 {
@@ -64,9 +63,9 @@ namespace Frontend.Controls.WPF.GridListView
             get { return ColumnCollection.FirstOrDefault(d => d.BindingPath == bindingPath); }
         }
 
-        public IList<global::Infrastructure.ORM.Attribute.IAttributeDefinition> GetAllAvailableAttributesForEditor()
+        public IList<IAttributeDefinition> GetAllAvailableAttributesForEditor()
         {
-            return GetAllAvailableColumnsForEditor().Cast<global::Infrastructure.ORM.Attribute.IAttributeDefinition>().ToList();
+            return GetAllAvailableColumnsForEditor().Cast<IAttributeDefinition>().ToList();
         }
 
         public IList<IGridListViewColumnDefinition> GetAllAvailableColumnsForEditor()

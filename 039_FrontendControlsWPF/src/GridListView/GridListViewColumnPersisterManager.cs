@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Frontend.Controls.WPF.Framework;
 using Infrastructure;
 using Infrastructure.Framework.Configuration;
 using Infrastructure.TypeDiscovery;

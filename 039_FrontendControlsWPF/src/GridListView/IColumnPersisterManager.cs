@@ -5,7 +5,6 @@ using Frontend.Controls.WPF.AttributePicker;
 using Frontend.Controls.WPF.GridListView.AddRemoveColumns;
 using Infrastructure.Notification;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.Persister;
 
 namespace Frontend.Controls.WPF.GridListView
 {

@@ -21,7 +21,7 @@ namespace Frontend.Controls.WPF.LazyTreeView
         private readonly IContextMenuItemsProvider contextMenuItemsProvider;
         private readonly ObservableCollection<ILazyTreeViewItem> internalRootNodes = new ObservableCollection<ILazyTreeViewItem>();
 
-        private ContextMenu contextMenu;
+        private System.Windows.Controls.ContextMenu contextMenu;
         private int matchingCount;
         private bool nextVisibility;
         private bool isSearchVisible;
@@ -118,7 +118,7 @@ namespace Frontend.Controls.WPF.LazyTreeView
 
         public ICommand ContextMenuOpeningCommand { get; }
 
-        public ContextMenu ContextMenu
+        public System.Windows.Controls.ContextMenu ContextMenu
         {
             get { return contextMenu; }
             set
@@ -314,7 +314,7 @@ namespace Frontend.Controls.WPF.LazyTreeView
             var menuItems = contextMenuItemsProvider.GetContextMenuItems().ToList();
             if (menuItems.Any())
             {
-                var newContextMenu = new ContextMenu { ItemsSource = menuItems };
+                var newContextMenu = new System.Windows.Controls.ContextMenu { ItemsSource = menuItems };
                 ContextMenu = newContextMenu;
             }
             else

@@ -7,11 +7,9 @@ using System.Linq.Expressions;
 using System.Windows;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.ParametricItemList;
-using Frontend.Controls.WPF.ParametricItemList.Attributes;
 using Frontend.Infrastructure.Commands;
 using Infrastructure.Notification;
 using Infrastructure.ORM;
-using Infrastructure.ORM.Parametrics;
 using Infrastructure.ORM.Property.Mapper;
 
 namespace Frontend.Controls.WPF.Lists

@@ -8,14 +8,13 @@ using System.Reflection;
 using System.Windows.Controls;
 using Frontend.Controls.WPF.GridListView;
 using Frontend.Controls.WPF.GridListView.Builders;
-using Frontend.Controls.WPF.GridListView.Extensions;
 using Frontend.Controls.WPF.ParametricItemList;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Commands;
+using Infrastructure;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.Attribute.Identifier;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Notification;
 

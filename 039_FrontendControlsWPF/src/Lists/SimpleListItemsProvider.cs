@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using Frontend.Controls.WPF.GridListView.Helpers;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 

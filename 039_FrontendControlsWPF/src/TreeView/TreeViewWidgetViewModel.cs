@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Frontend.WPF.ViewModel;
-using Frontend.WPF.Widgets;
 using Infrastructure;
 using Infrastructure.Extensions;
 using Infrastructure.Notification;
@@ -24,7 +23,7 @@ namespace Frontend.Controls.WPF.TreeView
         private readonly IContextMenuItemsProvider contextMenuItemsProvider;
         private ObservableCollection<ITreeItemViewModel> source = null!;
         private bool isTabStop;
-        private ContextMenu? contextMenu;
+        private System.Windows.Controls.ContextMenu? contextMenu;
 
         public TreeViewWidgetViewModel(
             ITreeViewWidgetView view,
@@ -80,7 +79,7 @@ namespace Frontend.Controls.WPF.TreeView
 
         public VirtualizationMode VirtualizationMode { get; }
 
-        public ContextMenu? ContextMenu
+        public System.Windows.Controls.ContextMenu? ContextMenu
         {
             get => contextMenu;
             set
@@ -371,7 +370,7 @@ namespace Frontend.Controls.WPF.TreeView
             var menuItems = contextMenuItemsProvider.GetContextMenuItems().ToList();
             if (menuItems.Any())
             {
-                var newContextMenu = new ContextMenu { ItemsSource = menuItems };
+                var newContextMenu = new System.Windows.Controls.ContextMenu { ItemsSource = menuItems };
                 ContextMenu = newContextMenu;
                 return;
             }

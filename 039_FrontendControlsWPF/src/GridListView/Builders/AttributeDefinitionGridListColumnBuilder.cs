@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Infrastructure.ORM.Attribute;
-using Frontend.Controls.Svc.User;
 
 namespace Frontend.Controls.WPF.GridListView.Builders
 {

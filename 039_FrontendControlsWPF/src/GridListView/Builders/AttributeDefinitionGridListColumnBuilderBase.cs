@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using Frontend.Controls.Svc.User;
-using Frontend.Controls.WPF.Controls.ExtendedAttributes;
 using Infrastructure;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.Property.Model;

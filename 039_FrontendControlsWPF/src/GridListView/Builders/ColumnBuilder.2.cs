@@ -4,17 +4,14 @@ using System.Diagnostics;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using Domain.Nex.CustomAttributes;
 using Frontend.Controls.WPF.AttributePicker;
 using Frontend.Controls.WPF.GridListView.AddRemoveColumns;
-using Frontend.Controls.WPF.ImageAsString;
 using Frontend.Infrastructure;
 using Frontend.WPF.Dialogs;
 using Infrastructure;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.Icons;
 using Languages;
 
 namespace Frontend.Controls.WPF.GridListView.Builders

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Data;
-using Domain.Nex.CustomAttributes;
 using Frontend.Controls.WPF.AttributePicker;
 using Frontend.Controls.WPF.GridListView.AddRemoveColumns;
-using Frontend.Controls.WPF.ImageAsString;
 using Frontend.Infrastructure;
 using Frontend.WPF.Dialogs;
 using Infrastructure;
