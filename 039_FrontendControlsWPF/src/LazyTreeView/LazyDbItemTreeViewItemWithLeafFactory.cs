@@ -195,9 +195,10 @@ namespace Frontend.Controls.WPF.LazyTreeView
                     var subCount = (int) item.GetValue(GetChildrenCountAttribute());
                     return childCount + subCount;
                 },
+                prePopulateLeafCount: null,
                 parent: parent,
-                isVisible: false,
-                label: GetLabel(item));
+                canBeInvisible: false,
+                name: GetLabel(item));
 
             ConfigureChildViewModel(treeItem);
             return treeItem;

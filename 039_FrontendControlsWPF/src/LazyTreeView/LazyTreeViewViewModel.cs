@@ -334,7 +334,7 @@ namespace Frontend.Controls.WPF.LazyTreeView
             {
                 // With the hide effect, a double-clicked node that can be hidden disappears before
                 // observers are told.
-                if (Config.OnAddedEffect == OnAddedEffect.Hide && lazyTreeViewItem.CanBeInvisible)
+                if (Config.OnAddedEffect == TreeViewAddedEffect.MakeInvisible && lazyTreeViewItem.CanBeInvisible)
                 {
                     lazyTreeViewItem.IsVisible = false;
                 }
