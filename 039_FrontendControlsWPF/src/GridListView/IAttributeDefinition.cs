@@ -2,17 +2,6 @@ using Frontend.WPF.Property;
 
 namespace Frontend.Controls.WPF.GridListView
 {
-	/// <summary>
-	/// Permanent columns cannot be removed, AllowRemove ones can, and Excluded ones are never
-	/// offered.
-	/// </summary>
-	public enum ListViewColumnIncludeOption
-	{
-		Permanent,
-		AllowRemove,
-		Excluded
-	}
-
 	public interface IAttributeDefinition
 	{
 		string Label { get; set; }
