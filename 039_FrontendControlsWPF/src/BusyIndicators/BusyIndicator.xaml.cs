@@ -51,7 +51,7 @@ namespace Frontend.Controls.WPF.BusyIndicators
         /// <summary>
         /// Initializes a new instance of the <see cref="BusyIndicator"/> class.
         /// </summary>
-        public BusyIndicator() : this(Language.GetLang("LANG_LOADING"))
+        public BusyIndicator() : this(Languages.Language.GetLang("LANG_LOADING"))
         {
         }
 

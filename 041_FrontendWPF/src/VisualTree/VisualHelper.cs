@@ -67,7 +67,7 @@ namespace Frontend.WPF.VisualTree
         /// <typeparam name="T">type to search for</typeparam>
         /// <param name="child">child to search from</param>
         /// <returns>the found ancestor</returns>
-        public static T GetVisualParent<T>(DependencyObject child) where T : DependencyObject
+        public static T GetVisualParent<T>(this DependencyObject child) where T : DependencyObject
         {
             var parentObject = VisualTreeHelper.GetParent(child);
 
