@@ -8,7 +8,8 @@ namespace Frontend.Controls.WPF.AttributePicker
         Mandatory,              // Not in the UI of the Attribute picker (the 'Optional Attributes') and cannot be removed.
         MandatoryInternal,      // Attributes hidden from the Attribute Picker UI, but can specify a default true or false that establishes their inclusion/exclusion in grids.
         OptionalDefaultOn,      // By default the attribute will be shown in the Attribute picker UI with a default state of checked.
-        OptionalDefaultOff      // By default the attribute will be shown in the Attribute picker UI with a default state of unchecked.
+        OptionalDefaultOff,     // By default the attribute will be shown in the Attribute picker UI with a default state of unchecked.
+        Excluded                // Neither offered nor shown (a column that no default names).
     }
 
     /// <summary>

@@ -44,7 +44,7 @@ namespace Frontend.Controls.WPF.GridListView.AddRemoveColumns
 		{
 			// The filter list is built lazily, so the filter manager only needs registering before
 			// filters are first shown, not before columns are created.
-			var column = new AttributeGridListViewColumnDefinition (descriptor.Attribute, descriptor.GroupName, "", "", "", objectPath, new Lazy<FiltersViewModel> (() => new FiltersViewModel (filterManager.GetApplicableFilters (descriptor.StringId))), "");
+			var column = AttributeGridListViewColumnDefinition.CreateFromDefinitionWithoutContext (descriptor.Attribute, descriptor.GroupName, "", "", "", objectPath, new Lazy<FiltersViewModel> (() => new FiltersViewModel (filterManager.GetApplicableFilters (descriptor.StringId))), "");
 
 			// A header override keyed by the descriptor's string id replaces the attribute's own
 			// label.

@@ -26,7 +26,7 @@ namespace Frontend.Controls.WPF.GridListView.AddRemoveColumns
         public SimpleOrderedDictionary(
             Expression<Func<T, int>> sortByPropertyLambda,
             Func<T, string> getIdFunc,
-            int minSortValue)
+            int minSortValue = 1)
         {
             ThrowIfNull(getIdFunc, nameof(getIdFunc));
             // The body is checked before it is kept because sorting, shifting and renumbering all
@@ -127,7 +127,7 @@ namespace Frontend.Controls.WPF.GridListView.AddRemoveColumns
         /// Items are added in ascending sort value so that each insert shifts only the items
         /// already placed at or above it.
         /// </summary>
-        internal void AddRange(IEnumerable<T> items, NotUniqueHandling notUniqueHandling)
+        internal void AddRange(IEnumerable<T> items, NotUniqueHandling notUniqueHandling = NotUniqueHandling.Throw)
         {
             var sortValueDicationary = items
                 .Select(item => new
@@ -142,7 +142,7 @@ namespace Frontend.Controls.WPF.GridListView.AddRemoveColumns
             }
         }
 
-        internal void Add(T item, NotUniqueHandling notUniqueHandling)
+        internal void Add(T item, NotUniqueHandling notUniqueHandling = NotUniqueHandling.Throw)
         {
             var id = getIdFunc.Invoke(item);
             if (notUniqueHandling == NotUniqueHandling.Throw)

@@ -77,8 +77,8 @@ namespace Frontend.Controls.WPF.GridListView.Builders
 
                 string newLabelPrefix = labelPrefix;
 
-                AttributeGridListViewColumnDefinition definition = new AttributeGridListViewColumnDefinition(def, groupName, groupNamePrefix,
-                    newLabelPrefix, parentContext, itemPath, labelHelpTextPrefix);
+                AttributeGridListViewColumnDefinition definition = AttributeGridListViewColumnDefinition.CreateFromDefinitionWithoutContext(def, groupName, groupNamePrefix,
+                    newLabelPrefix, parentContext, itemPath, labelHelpTextPrefix: labelHelpTextPrefix);
 
                 definition.UseExtendedLabel(includeLabelPrefix);
                 currentLabel = definition.Label;
@@ -117,7 +117,7 @@ namespace Frontend.Controls.WPF.GridListView.Builders
             // Union drops duplicates, so an attribute that is both included itself and listed as a
             // dependant of another included column appears once.
             return this.columns.Where(e=>e.Value.IsIncluded).Select(e => e.Key).OfType<DbAttributeDefinition>().Union
-                (this.columns.Where(e => e.Value.IsIncluded).Select(e => e.Key).OfType<IHasDependantDbAttributeDefinitions>().SelectMany(def => def.DependantDefinitions)).ToList();
+                (this.columns.Where(e => e.Value.IsIncluded).Select(e => e.Key).OfType<IHasDependentDbAttributeDefinitions>().SelectMany(def => def.DependentDefinitions)).ToList();
         }
     }
 }
