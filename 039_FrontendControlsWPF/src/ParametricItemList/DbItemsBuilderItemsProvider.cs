@@ -7,6 +7,7 @@ using Frontend.Infrastructure.DI;
 using Infrastructure.ORM;
 using Language = Languages.Language;
 
+using Container = Frontend.Infrastructure.DI.Container;
 namespace Frontend.Controls.WPF.ParametricItemList
 {
 	/// <summary>

@@ -19,6 +19,7 @@ using Infrastructure.Extensions;
 using Infrastructure.Notification;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
+using Container = Frontend.Infrastructure.DI.Container;
 
 namespace Frontend.Controls.WPF.ParametricItemList
 {
@@ -213,7 +214,7 @@ namespace Frontend.Controls.WPF.ParametricItemList
         }
 
         public DelegateCommand ClearColumnFilterCommand { get; }
-        public DelegateCommand ExportToExcelCommand { get; }
+        public DelegateCommand<string> ExportToExcelCommand { get; }
 
         public bool IsInitialized { get; private set; }
 
