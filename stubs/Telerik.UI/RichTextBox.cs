@@ -56,6 +56,9 @@ namespace Telerik.Windows.Controls
 
         public StyleDefinition CurrentEditingStyle { get; }
 
+        /// <summary>The editor that inserts text at the selection; inert here.</summary>
+        public Telerik.Windows.Documents.Model.DocumentEditor ActiveDocumentEditor { get; } = new Telerik.Windows.Documents.Model.DocumentEditor();
+
         public void ChangeTextForeColor(Color color)
         {
             CurrentEditingStyle.SpanStyle.ForeColor = color;
@@ -100,6 +103,44 @@ namespace Telerik.Windows.Documents
         }
 
         public bool IsPositionInsideTable { get; internal set; }
+
+        /// <summary>Where the position is drawn; nothing is laid out here, so it is the origin.</summary>
+        public Point Location { get; } = new Point();
+
+        // No text is laid out in this stand-in: the moves keep the position where it is.
+        public void MoveToCurrentWordStart()
+        {
+        }
+
+        public void MoveToCurrentWordEnd()
+        {
+        }
+
+        public void MoveToInline(Telerik.Windows.Documents.Layout.InlineLayoutBox inlineBox, int offset)
+        {
+        }
+    }
+
+    /// <summary>The document's selection, kept as its start and end positions.</summary>
+    public class DocumentSelection
+    {
+        public DocumentPosition Start { get; private set; }
+        public DocumentPosition End { get; private set; }
+
+        public void Clear()
+        {
+            Start = End = null;
+        }
+
+        public void SetSelectionStart(DocumentPosition position)
+        {
+            Start = position;
+            End = null;
+        }
+
+        public void AddSelectionStart(DocumentPosition position) => Start = position;
+
+        public void AddSelectionEnd(DocumentPosition position) => End = position;
     }
 }
 
@@ -120,6 +161,19 @@ namespace Telerik.Windows.Documents.Model
         internal string Html { get; } = string.Empty;
 
         public DocumentPosition CaretPosition { get; } = new DocumentPosition();
+
+        public DocumentSelection Selection { get; } = new DocumentSelection();
+
+        /// <summary>The laid-out box at a point; nothing is laid out in this stand-in, so there is none.</summary>
+        public Telerik.Windows.Documents.Layout.LayoutBox GetLayoutBoxByPosition(Point location) => null;
+    }
+
+    /// <summary>Inserts text into the document at the selection; inert in this stand-in.</summary>
+    public class DocumentEditor
+    {
+        public void Insert(string text)
+        {
+        }
     }
 
     public enum BorderStyle { None, Single }
@@ -139,6 +193,14 @@ namespace Telerik.Windows.Documents.Model
 
 namespace Telerik.Windows.Documents.Layout
 {
+    public class LayoutBox
+    {
+    }
+
+    public class InlineLayoutBox : LayoutBox
+    {
+    }
+
     public enum RadTextAlignment { Left, Center, Right, Justify }
 
     public enum RadVerticalAlignment { Top, Center, Bottom }

@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using Frontend.Infrastructure.Commands;
+using DelegateCommand = Frontend.Infrastructure.Commands.DelegateCommand;
 using Infrastructure.Extensions;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Documents.Layout;
