@@ -194,13 +194,13 @@ namespace Library
 				{
 					// A nested object[] becomes a nested array recursively; every other element,
 					// null included, is added as it is.
-					if (oElement != null && VulcanRTFuncs.Functions.__InternalSend(oElement, "GetType") == typeof(object[]))
+					if (oElement != null && VulcanRTFuncs.Functions.__InternalSend(__Usual.op_Implicit(oElement), "GetType") == typeof(object[]))
 					{
 						VulcanRTFuncs.Functions.AAdd(aRetNew, ToVoArray((object[])oElement));
 					}
 					else
 					{
-						VulcanRTFuncs.Functions.AAdd(aRetNew, oElement);
+						VulcanRTFuncs.Functions.AAdd(aRetNew, __Usual.op_Implicit(oElement));
 					}
 				}
 				return aRetNew;
@@ -1277,7 +1277,7 @@ namespace Library
 				}
 				hWnd = oTV.Handle();
 				void* hSelected = VulcanVOWin32APILibrary.Functions.TreeView_GetSelection(hWnd);
-				TreeView_SetCheckState(hWnd, hSelected, true);
+				VulcanVOWin32APILibrary.Functions.TreeView_SetCheckState(hWnd, hSelected, true);
 			}
 		}
 
@@ -1344,7 +1344,7 @@ namespace Library
 			__Usual wParam1;
 			__Usual wParam2;
 			__Array aList;
-			FastSortListView fListView = (FastSortListView)(object)VulcanVOGUIClasses.Functions.__WCGetControlByHandle(lHandle);
+			FastSortListView fListView = (FastSortListView)(object)VulcanVOGUIClasses.Functions.__WCGetControlByHandle((void*)lHandle);
 			if (fListView != null)
 			{
 				aList = fListView.oSortColumn.__ValueList;
@@ -1357,11 +1357,11 @@ namespace Library
 				{
 					if (VulcanRTFuncs.Functions.IsString(wParam1))
 					{
-						wParam1 = VulcanRTFuncs.Functions.PadL(__Usual.ToObject(wParam1), 50, " ");
+						wParam1 = VulcanRTFuncs.Functions.PadL(wParam1, 50, " ");
 					}
 					if (VulcanRTFuncs.Functions.IsString(wParam2))
 					{
-						wParam2 = VulcanRTFuncs.Functions.PadL(__Usual.ToObject(wParam2), 50, " ");
+						wParam2 = VulcanRTFuncs.Functions.PadL(wParam2, 50, " ");
 					}
 				}
 

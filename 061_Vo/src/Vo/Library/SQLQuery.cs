@@ -257,7 +257,7 @@ namespace Vo.Library
 
 			// No logger is passed; the replacement array goes per parameter, as in the
 			// constructor.
-			qry = new SQLQuery(connection, query, global::Library.Functions.ToVoArray(@params), oNoLogger, (__Usual)global::Library.Functions.ToVoArray(replaceNulls));
+			qry = new SQLQuery(connection, query, global::Library.Functions.ToVoArray(@params), __Usual.op_Implicit(oNoLogger), (__Usual)global::Library.Functions.ToVoArray(replaceNulls));
 			return qry;
 		}
 
@@ -267,7 +267,7 @@ namespace Vo.Library
 			SQLQuery qry;
 			object oNoLogger = null;
 
-			qry = new SQLQuery(connection, query, global::Library.Functions.ToVoArray(@params), oNoLogger, (__Usual)replaceAllNulls);
+			qry = new SQLQuery(connection, query, global::Library.Functions.ToVoArray(@params), __Usual.op_Implicit(oNoLogger), (__Usual)replaceAllNulls);
 			return qry;
 		}
 

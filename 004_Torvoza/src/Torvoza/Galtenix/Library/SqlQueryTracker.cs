@@ -25,7 +25,7 @@ namespace Torvoza.Galtenix.Library {
       // If BeginTrack never ran on this instance, elapsed is -1 ms, so the query never counts as
       // slow.
       TimeSpan elapsed = this.timer?.Elapsed ?? TimeSpan.FromMilliseconds(-1);
-      string sql = cmd.GetCommandText();
+      string sql = DBUtil.GetCommandText(cmd);
 
       string whichThread = Frontend.WPF.Utils.ThreadUtil.IsCurrentThreadMainUiThread ? "GUI Thread" : "Background thread";
       // Queries over 250 ms count as long lasting.

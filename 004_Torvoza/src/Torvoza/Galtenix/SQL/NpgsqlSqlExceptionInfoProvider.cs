@@ -18,15 +18,15 @@ namespace Torvoza.Galtenix.SQL
 
         public string Message => ngpEx.Message;
 
-        public string BaseMessage => ngpEx.BaseMessage;
+        public string BaseMessage => (ngpEx as PostgresException)?.MessageText ?? ngpEx.Message;
 
-        public string Detail => ngpEx.Detail;
+        public string Detail => (ngpEx as PostgresException)?.Detail;
 
         /// <summary>
         /// The PostgreSQL SQLSTATE code, the stable field to branch on rather than the localized
         /// message text.
         /// </summary>
-        public string Code => ngpEx.Code;
+        public string Code => (ngpEx as PostgresException)?.SqlState;
 
         public override string ToString()
         {
