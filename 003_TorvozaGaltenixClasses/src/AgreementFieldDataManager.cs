@@ -9,6 +9,7 @@ using Vulcan;
 
 namespace Torvoza.Galtenix.Classes
 {
+	using EquipmentListType = Domain.EquipmentListType;
 	public class AgreementFieldDataManager : FieldDataManager
 	{
 		

@@ -5,6 +5,7 @@ using Vulcan;
 
 namespace Torvoza.Galtenix.Classes
 {
+	using SQLQuery = Vo.Library.SQLQuery;
 	using Torvoza.Galtenix.Library;
 	using Functions = global::Library.Functions;
 	using RtFunctions = global::VulcanRTFuncs.Functions;

@@ -1,5 +1,6 @@
 namespace Torvoza.Galtenix.Classes
 {
+	using SQLQuery = Vo.Library.SQLQuery;
 	using global::System;
 	using global::System.Collections.Generic;
 	using global::System.Linq;

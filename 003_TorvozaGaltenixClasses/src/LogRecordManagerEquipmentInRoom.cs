@@ -8,6 +8,7 @@ using Domain;
 
 namespace Torvoza.Galtenix.Classes
 {
+	using EquipmentListType = Domain.EquipmentListType;
 	/// <summary>
 	/// Builds the log of equipment quantities per room, limited to the current project and to one
 	/// equipment list type.

@@ -1,5 +1,6 @@
 namespace Torvoza.Galtenix.Classes
 {
+	using EquipmentListType = Domain.EquipmentListType;
 using System.Runtime.InteropServices;
 
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]

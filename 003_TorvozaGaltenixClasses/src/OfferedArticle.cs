@@ -1,5 +1,6 @@
 namespace Torvoza.Galtenix.Classes
 {
+	using EquipmentListType = Domain.EquipmentListType;
 	using global::System;
 	using global::System.Collections.Generic;
 	using global::System.Linq;

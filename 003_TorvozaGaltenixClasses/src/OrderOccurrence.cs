@@ -9,6 +9,7 @@ using Domain;
 
 namespace Torvoza.Galtenix.Classes
 {
+	using EquipmentListType = Domain.EquipmentListType;
 	public class OrderOccurrence : PurchaseOccurrence
 	{
 		protected int nAgreementId;

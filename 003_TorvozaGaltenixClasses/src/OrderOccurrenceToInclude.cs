@@ -7,6 +7,7 @@ using Domain;
 
 namespace Torvoza.Galtenix.Classes
 {
+    using EquipmentListType = Domain.EquipmentListType;
     /// <summary>
     /// Holds a per-room inclusion choice and a quantity option. The accumulated parent reads both
     /// when it changes inclusion.

@@ -32,32 +32,32 @@ namespace Torvoza.Galtenix.Classes
         protected Vulcan.__Array aRfpViewFilterData;
         protected Vulcan.__Array aRfpViewFilterNames;
 
-        public override Action Action(int nIndex)
+        public virtual Action Action(int nIndex)
         {
             return oAppData.Action(nIndex);
         }
 
-        public override bool IsEnableEquipmentTemplates => oAppData.GetPreferenceValueAsLogic("enable-equipment-templates");
+        public virtual bool IsEnableEquipmentTemplates => oAppData.GetPreferenceValueAsLogic("enable-equipment-templates");
 
-        public override object ReportManager
+        public virtual object ReportManager
         {
             get { return oReportManager; }
             set { oReportManager = value; }
         }
 
-        public override Domain.User User => base.CurrentUser;
+        public virtual User User => base.CurrentUser;
 
-        public override Manager ArticleManager
+        public virtual Manager ArticleManager
         {
             get { return oArticleManager; }
             set { oArticleManager = value; }
         }
 
-        public override AppData VOAppData => oAppData;
+        public virtual AppData VOAppData => oAppData;
 
-        public override Vulcan.__Array RfpViewFilterData => aRfpViewFilterData;
+        public virtual Vulcan.__Array RfpViewFilterData => aRfpViewFilterData;
 
-        public override unsafe int ReadRegistryProjectIntPreference(string cRegistryKey)
+        public virtual unsafe int ReadRegistryProjectIntPreference(string cRegistryKey)
         {
             int nRegistryValue;
             // Every registry accessor opens the same application root; reads default to 0 or an
@@ -69,7 +69,7 @@ namespace Torvoza.Galtenix.Classes
             return nRegistryValue;
         }
 
-        public override int DiagramCount
+        public virtual int DiagramCount
         {
             set
             {
@@ -82,14 +82,9 @@ namespace Torvoza.Galtenix.Classes
             get { return nDiagramCount; }
         }
 
-        public override Vulcan.__Array RfpViewFilterNames => aRfpViewFilterNames;
+        public virtual Vulcan.__Array RfpViewFilterNames => aRfpViewFilterNames;
 
-        public override void remove_PropertyChanged(System.ComponentModel.PropertyChangedEventHandler o)
-        {
-            oPropertyChanged = (System.ComponentModel.PropertyChangedEventHandler)System.Delegate.Remove(oPropertyChanged, o);
-        }
-
-        public override void LoadRfpViewFilterData()
+        public virtual void LoadRfpViewFilterData()
         {
             string cQuery = "";
             // Both arrays are reset on each call and kept in step, so index i of the names matches
@@ -125,9 +120,9 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public override WindowCache RFPWindowCache => oAppData.RdsWindowCache;
+        public virtual WindowCache RFPWindowCache => oAppData.RdsWindowCache;
 
-        public override unsafe string ReadRegistryProjectPreference(string cRegistryKey)
+        public virtual unsafe string ReadRegistryProjectPreference(string cRegistryKey)
         {
             string cRegistryValue;
             Vo.Library.FabRegistry fabRegistry = new Vo.Library.FabRegistry("Software\\\\galteNix\\\\", (void*)2147483649L);
@@ -135,18 +130,19 @@ namespace Torvoza.Galtenix.Classes
             return cRegistryValue;
         }
 
-        public override unsafe void WriteRegistryProjectIntPreference(string cRegistryKey, int nRegistryValue)
+        public virtual unsafe void WriteRegistryProjectIntPreference(string cRegistryKey, int nRegistryValue)
         {
             Vo.Library.FabRegistry fabRegistry = new Vo.Library.FabRegistry("Software\\\\galteNix\\\\", (void*)2147483649L);
             fabRegistry.WriteInt(cProjectRegistryKey, cRegistryKey, nRegistryValue);
         }
 
-        public override void add_PropertyChanged(PropertyChangedEventHandler o)
+        public virtual event PropertyChangedEventHandler PropertyChanged
         {
-            oPropertyChanged += o;
+            add { oPropertyChanged += value; }
+            remove { oPropertyChanged = (System.ComponentModel.PropertyChangedEventHandler)System.Delegate.Remove(oPropertyChanged, value); }
         }
 
-        protected override void OnPropertyChanged(string name)
+        protected virtual void OnPropertyChanged(string name)
         {
             if (oPropertyChanged != null)
             {
@@ -156,11 +152,11 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public override string ProjectRegistryKey => cProjectRegistryKey;
+        public virtual string ProjectRegistryKey => cProjectRegistryKey;
 
-        public override string TdbClassificationTypeName => UserPreferenceServiceExtensions.GetPreferenceValue((IUserPreferenceService)AppData, "tdb-classification-code", "");
+        public virtual string TdbClassificationTypeName => UserPreferenceServiceExtensions.GetPreferenceValue((IUserPreferenceService)AppData, "tdb-classification-code", "");
 
-        public override RoomPreferencesManager RoomPreferencesManager
+        public virtual RoomPreferencesManager RoomPreferencesManager
         {
             get
             {
@@ -172,11 +168,11 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public override WindowCache ArticleInstanceWindowCache => oAppData.ArticleInstanceWindowCache;
+        public virtual WindowCache ArticleInstanceWindowCache => oAppData.ArticleInstanceWindowCache;
 
-        public override bool IsEnableRFPTemplates => oAppData.GetPreferenceValueAsLogic("enable-rds-templates");
+        public virtual bool IsEnableRFPTemplates => oAppData.GetPreferenceValueAsLogic("enable-rds-templates");
 
-        public override Vulcan.__Array ArticleOwner
+        public virtual Vulcan.__Array ArticleOwner
         {
             get
             {
@@ -205,15 +201,15 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public override Manager ConsignationManager
+        public virtual Manager ConsignationManager
         {
             get { return oConsignationManager; }
             set { oConsignationManager = value; }
         }
 
-        public override WindowCache SystemWindowCache => oAppData.SystemWindowCache;
+        public virtual WindowCache SystemWindowCache => oAppData.SystemWindowCache;
 
-        public override Vulcan.__Array ArticlePriorities
+        public virtual Vulcan.__Array ArticlePriorities
         {
             get
             {
@@ -242,13 +238,13 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public override void DeleteArticlePriorities()
+        public virtual void DeleteArticlePriorities()
         {
             // Clearing the cache makes the next ArticlePriorities call reload from the database.
             aArticlePriorities = null;
         }
 
-        public override Vulcan.__Array GetAllSuppliers(string cFilter)
+        public virtual Vulcan.__Array GetAllSuppliers(string cFilter)
         {
             Vulcan.__Array aReturn;
             System.Collections.ArrayList oFoundSuppliers = BuildSuppliers(cFilter);
@@ -264,7 +260,7 @@ namespace Torvoza.Galtenix.Classes
             return aReturn;
         }
 
-        public override Vulcan.__Array ArticleResponsibility
+        public virtual Vulcan.__Array ArticleResponsibility
         {
             get
             {
@@ -293,37 +289,37 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public override WindowCache ArticleTypeWindowCache => oAppData.ArticleTypeWindowCache;
+        public virtual WindowCache ArticleTypeWindowCache => oAppData.ArticleTypeWindowCache;
 
-        public override WindowCache ArticleWindowCache => oAppData.ArticleWindowCache;
+        public virtual WindowCache ArticleWindowCache => oAppData.ArticleWindowCache;
 
-        public override Vulcan.VO.Bitmap Bitmap => oBitmap;
+        public virtual Vulcan.VO.Bitmap Bitmap => oBitmap;
 
-        public override object ChangeListManager
+        public virtual object ChangeListManager
         {
             get { return oChangeListManager; }
             set { oChangeListManager = value; }
         }
 
-        public override Manager ExistingArticleManager
+        public virtual Manager ExistingArticleManager
         {
             get { return oExistingArticleManager; }
             set { oExistingArticleManager = value; }
         }
 
-        public override WindowCache TenderWindowCache => oAppData.TenderWindowCache;
+        public virtual WindowCache TenderWindowCache => oAppData.TenderWindowCache;
 
-        public override FileServiceManager FileServiceManager
+        public virtual FileServiceManager FileServiceManager
         {
             get { return oFileServiceManager; }
             set { oFileServiceManager = value; }
         }
 
-        public override WindowCache FunctionProgramWindowCache => oAppData.FunctionProgramWindowCache;
+        public virtual WindowCache FunctionProgramWindowCache => oAppData.FunctionProgramWindowCache;
 
-        public override bool IsShowNS3420ForArticle => AppData.GetPreferenceValueAsLogic("enable-ns3420-article-page");
+        public virtual bool IsShowNS3420ForArticle => AppData.GetPreferenceValueAsLogic("enable-ns3420-article-page");
 
-        public override WindowCache ReportWindowCache => oAppData.ReportWindowCache;
+        public virtual WindowCache ReportWindowCache => oAppData.ReportWindowCache;
 
         private System.Collections.ArrayList BuildSuppliers(string cFilter)
         {
@@ -360,7 +356,7 @@ namespace Torvoza.Galtenix.Classes
             return oReturn;
         }
 
-        public override Supplier GetOrCreateSupplierByName(string cName)
+        public virtual Supplier GetOrCreateSupplierByName(string cName)
         {
             // The supplier list is loaded once; if that load fails, oSuppliers stays null and the
             // loop below throws.
@@ -402,7 +398,7 @@ namespace Torvoza.Galtenix.Classes
             cProjectRegistryKey = "Projects\\" + this.oAppData.ServerName + "\\" + this.oAppData.DatabaseName + "\\" + Number;
         }
 
-        public override ProjectImageLarge LogoBig
+        public virtual ProjectImageLarge LogoBig
         {
             get
             {
@@ -417,13 +413,13 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public override Manager RoomManager
+        public virtual Manager RoomManager
         {
             get { return oRoomManager; }
             set { oRoomManager = value; }
         }
 
-        public override Manager TdbManager
+        public virtual Manager TdbManager
         {
             get
             {
@@ -436,9 +432,9 @@ namespace Torvoza.Galtenix.Classes
             set { oTdbManager = value; }
         }
 
-        public override WindowCache MidafenWindowCache => oAppData.MidafenWindowCache;
+        public virtual WindowCache MidafenWindowCache => oAppData.MidafenWindowCache;
 
-        public override Vulcan.VO.AppWindow ShellWindow
+        public virtual Vulcan.VO.AppWindow ShellWindow
         {
             set
             {
@@ -451,12 +447,12 @@ namespace Torvoza.Galtenix.Classes
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override WindowCache GetMidafenWindowCache(params Vulcan.__Usual[] a)
+        public virtual WindowCache GetMidafenWindowCache(params Vulcan.__Usual[] a)
         {
             return oAppData.MidafenWindowCache;
         }
 
-        public override string AreaUnit
+        public virtual string AreaUnit
         {
             get
             {
@@ -469,14 +465,14 @@ namespace Torvoza.Galtenix.Classes
         /// <summary>
         /// The NS3420 path may be set when either the article page or the MIDAFEN page is enabled.
         /// </summary>
-        public override bool IsAllowSettingNS3420Path => IsShowNS3420ForArticle || IsShowNS3420ForMIDAFEN;
+        public virtual bool IsAllowSettingNS3420Path => IsShowNS3420ForArticle || IsShowNS3420ForMIDAFEN;
 
-        public override bool IsEnableRoomSurfaceTreatmentTemplates => oAppData.GetPreferenceValueAsLogic("enable-room-surface-treatment-templates");
+        public virtual bool IsEnableRoomSurfaceTreatmentTemplates => oAppData.GetPreferenceValueAsLogic("enable-room-surface-treatment-templates");
 
-        public override bool IsShowNKKN => oAppData.GetPreferenceValueAsLogic("article-show-nkkn");
+        public virtual bool IsShowNKKN => oAppData.GetPreferenceValueAsLogic("article-show-nkkn");
 
-        public override bool IsShowNS3420ForMIDAFEN => AppData.GetPreferenceValueAsLogic("enable-ns3420-midafen-page");
+        public virtual bool IsShowNS3420ForMIDAFEN => AppData.GetPreferenceValueAsLogic("enable-ns3420-midafen-page");
 
-        public override bool IsShowMaintenanceRoutinesForMidafen => AppData.GetPreferenceValueAsLogic("midafen-show-maintenance-routines");
+        public virtual bool IsShowMaintenanceRoutinesForMidafen => AppData.GetPreferenceValueAsLogic("midafen-show-maintenance-routines");
     }
 }

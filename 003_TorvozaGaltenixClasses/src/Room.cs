@@ -15,6 +15,7 @@ using Vulcan.Internal;
 #pragma warning disable 1591
 
 namespace Torvoza.Galtenix.Classes {
+	using EquipmentListType = Domain.EquipmentListType;
 	using Language = Languages.Language;
 	/// <summary>
 	/// Represents the Room VO type.

@@ -5,6 +5,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using Vulcan;
+using SQLQuery = Vo.Library.SQLQuery;
 
 /// <summary>
 /// This is a file record whose folder, component and system links are loaded by LoadMaps and

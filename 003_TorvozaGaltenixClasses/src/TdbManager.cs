@@ -16,6 +16,7 @@ using Torvoza.Galtenix.Library;
 
 namespace Torvoza.Galtenix.Classes
 {
+    using SQLQuery = Vo.Library.SQLQuery;
     /// <summary>
     /// Per-project register manager. It loads and searches systems, components and standard
     /// components, and caches systems, folders, option lists, classifications and IFC GUIDs, each

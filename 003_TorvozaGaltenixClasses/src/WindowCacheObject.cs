@@ -1,4 +1,5 @@
 namespace Torvoza.Galtenix.Classes {
+    using SQLQuery = Vo.Library.SQLQuery;
     using global::System;
     using global::System.Diagnostics;
     using global::System.Runtime.InteropServices;

@@ -6,6 +6,7 @@ using Vo.Library;
 
 namespace Torvoza.Galtenix.Classes
 {
+	using EquipmentListType = Domain.EquipmentListType;
 	public class TenderOccurrence : PurchaseOccurrence
 	{
 		protected int nQuantityOption;

@@ -155,7 +155,7 @@ namespace ModelStoreUpload
                 // Each upload overwrites result before it is printed.
                 foreach (string ifcFile in ifcFiles)
                 {
-                    EdmSegmentHelper.UploadIfcSegment(model, ifcFile, Path.GetFileNameWithoutExtension(ifcFile), "Model", ref result);
+                    EdmSegmentHelper.UploadIfcSegment(model, ifcFile, Path.GetFileNameWithoutExtension(ifcFile), "Model", out result);
                     Console.WriteLine(result);
                 }
 
@@ -170,7 +170,7 @@ namespace ModelStoreUpload
                 clsViewerWrapper worker = new clsViewerWrapper();
                 worker.CurModel = new soltaDex.edmiCOM.RemoteQuery {ModelObject = model};
                 worker.ConversionFinished += RemoteWorkerOnConversionFinished;
-                worker.GenerateWireFrame = clsViewerWrapper.WireFrame.DontGenerate;
+                worker.GenerateWireFrame = clsViewerWrapper.WireFrame.None;
                 worker.Generate3DModelAsync(true);
 
                 Console.WriteLine("Done generating 3D");

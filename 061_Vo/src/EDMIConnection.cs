@@ -14,6 +14,7 @@ using Torvoza.Galtenix.Language;
 
 using soltaDex;
 using soltaDex.edmiCOM;
+using SQLQuery = Vo.Library.SQLQuery;
 
 /// <summary>
 /// Holds one model-server query connection, together with the session data, configuration and

@@ -3,6 +3,7 @@ using Vulcan;
 using Vulcan.VO;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Library;
+using SQLQuery = Vo.Library.SQLQuery;
 
 public class ExcelListWriter : OfficeWriter
 {

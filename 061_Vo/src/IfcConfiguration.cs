@@ -6,6 +6,7 @@ using System.Linq;
 using Vulcan;
 using Vulcan.Internal;
 using VulcanRTFuncs;
+using SQLQuery = Vo.Library.SQLQuery;
 
 
 /// <summary>

@@ -5,6 +5,7 @@ using Vulcan.Internal;
 using soltaDex;
 using soltaDex.edmiCOM;
 using System.Runtime.InteropServices;
+using SQLQuery = Vo.Library.SQLQuery;
 
 /// <summary>
 /// Dialog that lists query rows in a sortable list and returns either the single highlighted row

@@ -28,6 +28,7 @@ using Domain.Services.Files;
 
 namespace SYVARO
 {
+    using IProject = Domain.IProject;
     public static class Dialogs
     {
         /// <summary>

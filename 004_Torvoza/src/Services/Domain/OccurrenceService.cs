@@ -1,4 +1,5 @@
 namespace Services.Domain {
+using IProject = Domain.IProject;
 
 	using Torvoza.Galtenix;
 	using System;

@@ -7,6 +7,7 @@ using static Library.Functions;
 using Infrastructure.Data;
 
 namespace Vo.Library {
+using cSQLConnection = Torvoza.Galtenix.SQL.cSQLConnection;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class IfcConfiguration
 {

@@ -8,6 +8,7 @@ using Infrastructure.Data;
 
 namespace Vo.Library
 {
+    using cSQLConnection = Torvoza.Galtenix.SQL.cSQLConnection;
     /// <summary>
     /// One attribute of an export configuration: the attribute name, the query expression that
     /// reads it and whether the export may write it back to the database.

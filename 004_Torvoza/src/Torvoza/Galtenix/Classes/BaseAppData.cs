@@ -17,6 +17,7 @@ using System.IO;
 
 namespace Torvoza.Galtenix.Classes
 {
+    using cSQLConnection = Torvoza.Galtenix.SQL.cSQLConnection;
     /// <summary>
     /// Holds the session state: the connection, the user, and a cache of database preferences. It
     /// also keeps lazily loaded window caches, each guarded by the user's read rights.

@@ -1,5 +1,7 @@
 namespace Torvoza.Galtenix.Classes
 {
+    using IProject = Domain.IProject;
+    using cSQLConnection = Torvoza.Galtenix.SQL.cSQLConnection;
     using Desktop.Common;
     using Domain;
     using Domain.Services;

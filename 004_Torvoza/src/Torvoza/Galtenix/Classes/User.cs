@@ -15,6 +15,8 @@ using Infrastructure.Helpers;
 
 namespace Torvoza.Galtenix.Classes
 {
+    using IUser = Domain.IUser;
+    using cSQLConnection = Torvoza.Galtenix.SQL.cSQLConnection;
     public class User : IUser, IUserPermission
     {
         #region Private Members

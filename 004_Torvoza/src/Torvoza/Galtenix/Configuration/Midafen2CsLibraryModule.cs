@@ -7,6 +7,7 @@ using System;
 
 namespace Torvoza.Galtenix.Configuration
 {
+	using IProject = Domain.IProject;
 	public class Midafen2CsLibraryModule : NinjectModule
 	{
 		public override void Load()

@@ -83,6 +83,23 @@ namespace Torvoza.Galtenix.Library
 			return Run(SQL.cSQLConnection.Current, command, parameters, CommandType.Text, ExecuteMethod.ToTable, ErrorHandling.UI);
 		}
 
+		/// <summary>As ExecuteQuery, on the given connection.</summary>
+		public static CSQLQuery ExecuteQuery(ISqlConnection connection, string command, params object[] queryParams)
+		{
+			var parameters = Positional(ref command, queryParams, null);
+			return Run(connection, command, parameters, CommandType.Text, ExecuteMethod.ToTable, ErrorHandling.UI);
+		}
+
+		/// <summary>As ExecuteNoneQuery, on the given connection.</summary>
+		public static bool ExecuteNoneQuery(ISqlConnection connection, string command, params object[] queryParams)
+		{
+			var parameters = Positional(ref command, queryParams, null);
+			using (var query = Run(connection, command, parameters, CommandType.Text, ExecuteMethod.NoneQuery, ErrorHandling.UI))
+			{
+				return query.Success;
+			}
+		}
+
 		/// <summary>The first column of the first row, or null when the query fails or gives no row.</summary>
 		public static object ExecuteScalar(string command, params object[] queryParams)
 		{

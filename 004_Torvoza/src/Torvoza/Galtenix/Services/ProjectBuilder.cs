@@ -8,6 +8,7 @@ using Torvoza.Galtenix.SQL;
 
 namespace Torvoza.Galtenix.Services
 {
+    using cSQLConnection = Torvoza.Galtenix.SQL.cSQLConnection;
     public abstract class ProjectBuilder : IProjectBuilder
     {
         public abstract List<ProjectBase> GetSelectedProjects(BaseAppData appData, User currentUser, cSQLConnection connection);

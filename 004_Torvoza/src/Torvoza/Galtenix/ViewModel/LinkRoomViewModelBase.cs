@@ -30,6 +30,7 @@ using Torvoza.Galtenix.View;
 
 namespace Torvoza.Galtenix.ViewModel
 {
+    using IProject = Domain.IProject;
     using Language = Languages.Language;
     public abstract class LinkRoomViewModelBase : LinkViewModelBase
     {

@@ -12,6 +12,7 @@ using Infrastructure.Data;
 
 namespace Torvoza.Galtenix.DynGui.Manager
 {
+    using cSQLConnection = Torvoza.Galtenix.SQL.cSQLConnection;
     public abstract class DynamicCacheManager
     {
         private readonly List<DependantObject> dependantObjects;

@@ -12,6 +12,7 @@ using Torvoza.Galtenix.Classes;
 
 namespace Torvoza.Galtenix.SYVARO.MapperSettings
 {
+    using IProject = Domain.IProject;
     public class ArticlePropertyMapperSettings : IArticlePropertyMapperSettings
     {
         private readonly ISqlExecuter executer;

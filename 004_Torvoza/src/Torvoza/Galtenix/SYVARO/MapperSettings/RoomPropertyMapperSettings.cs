@@ -6,6 +6,7 @@ using Torvoza.Galtenix.Classes;
 
 namespace Torvoza.Galtenix.SYVARO.MapperSettings
 {
+    using EquipmentListType = Domain.EquipmentListType;
     /// <summary>
     /// Every property reads the current project instance at access time, so results follow
     /// whichever project is current when read, not when this object was built.

@@ -19,6 +19,7 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 
 namespace Torvoza.Galtenix.Services.Domain {
+	using IProject = Domain.IProject;
 	/// <summary>
 	/// Applies one spreadsheet row to one occurrence. Each method stops at the first bad cell and
 	/// returns its cell id with a localized message. The instance caches owner and priority lists,
