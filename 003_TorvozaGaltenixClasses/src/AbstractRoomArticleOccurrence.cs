@@ -31,7 +31,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		private string __OrderString = "";
 		
-		public AbstractRoomArticleOccurrence(global::Torvoza.Galtenix.Classes.DBItem oItem, global::Torvoza.Galtenix.Classes.DBItem oOccursIn, global::Torvoza.Galtenix.Domain.EquipmentListType oListType, global::Torvoza.Galtenix.Classes.Project oProject) : 
+		public AbstractRoomArticleOccurrence(global::Torvoza.Galtenix.Classes.DBItem oItem, global::Torvoza.Galtenix.Classes.DBItem oOccursIn, global::Domain.EquipmentListType oListType, global::Torvoza.Galtenix.Classes.Project oProject) : 
 				base(oItem, oOccursIn, oListType, oProject) {
 			this.cPriority = (string)("0");
 			this.cOwner = (string)("");

@@ -9,7 +9,6 @@ using Vulcan;
 
 namespace Torvoza.Galtenix.Classes
 {
-	using EquipmentListType = Domain.EquipmentListType;
 	public class AgreementFieldDataManager : FieldDataManager
 	{
 		
@@ -129,7 +128,7 @@ namespace Torvoza.Galtenix.Classes
 		
 
 		
-		public AgreementOccurrence(__Usual oItem, __Usual oOccursIn, __Usual oProject, __Usual oQuery, EquipmentListType oListType)
+		public AgreementOccurrence(__Usual oItem, __Usual oOccursIn, __Usual oProject, __Usual oQuery, Domain.EquipmentListType oListType)
             :
             base((DBItem)oItem, (DBItem)oOccursIn, (Project)oProject, (SQLQuery)oQuery, oListType)
 		{

@@ -23,7 +23,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		private System.Collections.Generic.Dictionary<FieldCache, Vulcan.__Usual> oDynData;
 
-		public ArticleOccurrence(global::Torvoza.Galtenix.Classes.DBItem oItem, global::Torvoza.Galtenix.Classes.DBItem oOccursIn, global::Torvoza.Galtenix.Domain.EquipmentListType oListType, global::Torvoza.Galtenix.Classes.Project oProject) : 
+		public ArticleOccurrence(global::Torvoza.Galtenix.Classes.DBItem oItem, global::Torvoza.Galtenix.Classes.DBItem oOccursIn, global::Domain.EquipmentListType oListType, global::Torvoza.Galtenix.Classes.Project oProject) : 
 				base(oItem, oOccursIn, oListType, oProject) {
 		}
 		

@@ -89,7 +89,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 		}
 
-		public virtual Torvoza.Galtenix.Domain.DynGui.GroupElementCache GroupElementCache
+		public virtual global::Domain.DynGui.GroupElementCache GroupElementCache
 		{ 
 			set
 			{

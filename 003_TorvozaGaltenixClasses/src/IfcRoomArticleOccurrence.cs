@@ -16,7 +16,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		protected Vulcan.__Array aIfcElements = null;
 		
-		public IfcRoomArticleOccurrence(global::Torvoza.Galtenix.Classes.DBItem oItem, global::Torvoza.Galtenix.Classes.DBItem oOccursIn, global::Torvoza.Galtenix.Domain.EquipmentListType oListType, global::Torvoza.Galtenix.Classes.Project oProject) : 
+		public IfcRoomArticleOccurrence(global::Torvoza.Galtenix.Classes.DBItem oItem, global::Torvoza.Galtenix.Classes.DBItem oOccursIn, global::Domain.EquipmentListType oListType, global::Torvoza.Galtenix.Classes.Project oProject) : 
 				base(oItem, oOccursIn, oListType, oProject) {
 		}
 		

@@ -8,7 +8,6 @@ using Domain;
 
 namespace Torvoza.Galtenix.Classes
 {
-	using EquipmentListType = Domain.EquipmentListType;
 	/// <summary>
 	/// Builds the log of equipment quantities per room, limited to the current project and to one
 	/// equipment list type.
@@ -19,7 +18,7 @@ namespace Torvoza.Galtenix.Classes
 
 		#region Properties
 
-		protected EquipmentListType oListType;
+		protected Domain.EquipmentListType oListType;
 
 		#endregion
 

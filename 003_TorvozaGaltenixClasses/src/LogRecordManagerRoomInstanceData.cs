@@ -8,13 +8,12 @@ using Domain;
 
 namespace Torvoza.Galtenix.Classes
 {
-	using EquipmentListType = Domain.EquipmentListType;
 	[System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class LogRecordManagerRoomInstanceData : LogRecordManagerRoomDynData
 	{
 		#region Properties
 
-		protected EquipmentListType oListType;
+		protected Domain.EquipmentListType oListType;
 
         public override WindowCache WindowCache
         {

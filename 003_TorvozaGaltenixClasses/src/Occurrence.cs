@@ -1,6 +1,5 @@
 namespace Torvoza.Galtenix.Classes
 {
-	using EquipmentListType = Domain.EquipmentListType;
 using System.Runtime.InteropServices;
 
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
@@ -8,14 +7,14 @@ using System.Runtime.InteropServices;
     {
         protected DBItem oItem;
         protected DBItem oOccursIn;
-        protected EquipmentListType oListType;
+        protected Domain.EquipmentListType oListType;
         protected int nEquipmentListCategoryId;
         protected int nSubCategoryId;
 
         protected int nStatus;
         protected int nSubStatus;
 
-        public Occurrence(DBItem oItem, DBItem oOccursIn, EquipmentListType oListType, Project oProject)
+        public Occurrence(DBItem oItem, DBItem oOccursIn, Domain.EquipmentListType oListType, Project oProject)
             : base(0, oProject)
         {
             this.oItem = oItem;
@@ -67,7 +66,7 @@ using System.Runtime.InteropServices;
             }
         }
 
-        public virtual EquipmentListType ListType
+        public virtual Domain.EquipmentListType ListType
         {
             get
             {

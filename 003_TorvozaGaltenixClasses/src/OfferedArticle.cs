@@ -1,6 +1,5 @@
 namespace Torvoza.Galtenix.Classes
 {
-	using EquipmentListType = Domain.EquipmentListType;
 	using global::System;
 	using global::System.Collections.Generic;
 	using global::System.Linq;
@@ -280,7 +279,7 @@ public virtual PriceCorrection AddPriceCorrection(params global::Vulcan.__Usual[
 		public virtual global::Vulcan.__Array AgreementOccurrences(int nAgreementId)
 		{
 			Room oRoom;
-			EquipmentListType oEquipmentListType;
+			Domain.EquipmentListType oEquipmentListType;
 			AgreementOccurrence newAgreementOccurrence;
 			global::Vulcan.__Array aOccurrences;
 			Vo.Library.SQLQuery oQuery;

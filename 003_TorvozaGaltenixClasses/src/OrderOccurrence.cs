@@ -9,7 +9,6 @@ using Domain;
 
 namespace Torvoza.Galtenix.Classes
 {
-	using EquipmentListType = Domain.EquipmentListType;
 	public class OrderOccurrence : PurchaseOccurrence
 	{
 		protected int nAgreementId;
@@ -25,7 +24,7 @@ namespace Torvoza.Galtenix.Classes
 		/// The room id is always read from oOccursIn. The agreement and order ids are read only
 		/// when a query is given, and stay 0 otherwise.
 		/// </summary>
-		public OrderOccurrence(Vulcan.__Usual oItem, Vulcan.__Usual oOccursIn, Vulcan.__Usual oProject, Vulcan.__Usual oQuery, EquipmentListType oListType) :
+		public OrderOccurrence(Vulcan.__Usual oItem, Vulcan.__Usual oOccursIn, Vulcan.__Usual oProject, Vulcan.__Usual oQuery, Domain.EquipmentListType oListType) :
 			base((DBItem)Vulcan.__Usual.ToObject(oItem), (DBItem)Vulcan.__Usual.ToObject(oOccursIn), (Project)Vulcan.__Usual.ToObject(oProject), (Vo.Library.SQLQuery)Vulcan.__Usual.ToObject(oQuery), oListType)
 		{
 			nRoomId = (int)VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oOccursIn), "ID");

@@ -7,7 +7,6 @@ using Domain;
 
 namespace Torvoza.Galtenix.Classes
 {
-    using EquipmentListType = Domain.EquipmentListType;
     /// <summary>
     /// Holds a per-room inclusion choice and a quantity option. The accumulated parent reads both
     /// when it changes inclusion.
@@ -17,7 +16,7 @@ namespace Torvoza.Galtenix.Classes
         protected bool lInclude;
         protected int nQuantityOption;
 
-        public OrderOccurrenceToInclude(Vulcan.__Usual oItem, Vulcan.__Usual oOccursIn, Vulcan.__Usual oProject, Vulcan.__Usual oQuery, EquipmentListType oListType)
+        public OrderOccurrenceToInclude(Vulcan.__Usual oItem, Vulcan.__Usual oOccursIn, Vulcan.__Usual oProject, Vulcan.__Usual oQuery, Domain.EquipmentListType oListType)
             : base(oItem, oOccursIn, oProject, oQuery, oListType)
         {
         }

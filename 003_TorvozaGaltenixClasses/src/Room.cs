@@ -15,7 +15,6 @@ using Vulcan.Internal;
 #pragma warning disable 1591
 
 namespace Torvoza.Galtenix.Classes {
-	using EquipmentListType = Domain.EquipmentListType;
 	using Language = Languages.Language;
 	/// <summary>
 	/// Represents the Room VO type.
@@ -48,9 +47,9 @@ namespace Torvoza.Galtenix.Classes {
 		protected bool lSqmLoaded;
 		protected bool lMeasurementsRead;
 		protected bool lMarked;
-		private IDictionary<EquipmentListType, int> _cacheStandardRoom;
-		private IDictionary<EquipmentListType, int> _cacheType;
-		private IDictionary<EquipmentListType, string> _cacheTypeText;
+		private IDictionary<Domain.EquipmentListType, int> _cacheStandardRoom;
+		private IDictionary<Domain.EquipmentListType, int> _cacheType;
+		private IDictionary<Domain.EquipmentListType, string> _cacheTypeText;
 
 
 		/// <summary>
@@ -193,7 +192,7 @@ namespace Torvoza.Galtenix.Classes {
 		}
 
 
-		public override ArticleOccurrence CreateOccurrence(DBItem oItem, DBItem oOccursIn, EquipmentListType oListType) {
+		public override ArticleOccurrence CreateOccurrence(DBItem oItem, DBItem oOccursIn, Domain.EquipmentListType oListType) {
 			ArticleOccurrence oArticleOccurrence;
 			RoomArticleOccurrence oRoomArticleOccurrence;
 			String cDefaultOwner = "";
@@ -347,7 +346,7 @@ namespace Torvoza.Galtenix.Classes {
 		}
 
 
-		public override __Array GetArticleOccurrences(bool lIncludeSubArticles, FieldQueryParts oQueryParts, EquipmentListType oListType) {
+		public override __Array GetArticleOccurrences(bool lIncludeSubArticles, FieldQueryParts oQueryParts, Domain.EquipmentListType oListType) {
 			RoomArticleOccurrence oReturn;
 			SQLQuery oQuery;
 			Article oArticle;
@@ -705,7 +704,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 		}
 
 
-		public virtual void CreateDerivedEquipment(Vulcan.__Usual nStdRoomId, EquipmentListType oListType) {
+		public virtual void CreateDerivedEquipment(Vulcan.__Usual nStdRoomId, Domain.EquipmentListType oListType) {
 			Vo.Library.SQLQuery oQuery;
 
 			oQuery = new Vo.Library.SQLQuery(oProject.Connection, "SELECT create_dependent_equipment(?, ?, ?)",
@@ -728,9 +727,9 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 		}
 		[ClipperCallingConvention]
 		private void ClearEquipmentCache(params Vulcan.__Usual[] p0) {
-			_cacheTypeText = new Dictionary<EquipmentListType, string>();
-			_cacheStandardRoom = new Dictionary<EquipmentListType, int>();
-			_cacheType = new Dictionary<EquipmentListType, int>();
+			_cacheTypeText = new Dictionary<Domain.EquipmentListType, string>();
+			_cacheStandardRoom = new Dictionary<Domain.EquipmentListType, int>();
+			_cacheType = new Dictionary<Domain.EquipmentListType, int>();
 		}
 
 
@@ -772,7 +771,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 		}
 
 
-		public virtual void CreateStandardEquipment(int nStdRoomId, EquipmentListType oListType) {
+		public virtual void CreateStandardEquipment(int nStdRoomId, Domain.EquipmentListType oListType) {
 			Vo.Library.SQLQuery oQuery;
 
 			oQuery = new Vo.Library.SQLQuery(oProject.Connection,
@@ -860,7 +859,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 		}
 
 
-		public virtual bool CreateUniqueEquipment(EquipmentListType oListType) {
+		public virtual bool CreateUniqueEquipment(Domain.EquipmentListType oListType) {
 			Vo.Library.SQLQuery oQuery;
 			Room oRetVar = this;
 
@@ -878,7 +877,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 			}
 		}
 
-		public override int EquipmentTypeFor(EquipmentListType oListType) {
+		public override int EquipmentTypeFor(Domain.EquipmentListType oListType) {
 			Room oRetVar = this;
 			if (Functions.Empty(oListType)) {
 				return -1;
@@ -957,7 +956,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 		}
 
 
-		public virtual bool DeleteEquipment(EquipmentListType oListType) {
+		public virtual bool DeleteEquipment(Domain.EquipmentListType oListType) {
 			bool lReturn;
 			SQLQuery oQuery;
 			// Rights above 2 are refused with a message, and nothing is deleted.
@@ -1017,7 +1016,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 			}
 		}
 
-		public virtual int EquipmentStandardRoomFor(EquipmentListType oListType) {
+		public virtual int EquipmentStandardRoomFor(Domain.EquipmentListType oListType) {
 			Room oRetVar = this;
 			oRetVar.GetRoomEquipmentData();
 			// There is no key check here, so a list type missing from the project's list types
@@ -1043,7 +1042,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 			// or an empty string, so lookups for types without a row still find a key.
 			if (_cacheStandardRoom.Count == 0) {
 				SQLQuery oQuery = new Vo.Library.SQLQuery(oProject.Connection, "SELECT *, room_equipment_type(room_id, equipment_list_type_id) as type_text FROM room_equipment_type WHERE room_id = ?", new __Array(ID), false);
-				foreach (EquipmentListType oListType in oProject.RoomPreferencesManager.EquipmentListTypes) {
+				foreach (Domain.EquipmentListType oListType in oProject.RoomPreferencesManager.EquipmentListTypes) {
 					_cacheStandardRoom[oListType] = 0;
 					_cacheType[oListType] = 0;
 					_cacheTypeText[oListType] = string.Empty;
@@ -1067,7 +1066,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 			}
 		}
 
-		public override string EquipmentTypeTextFor(EquipmentListType oListType) {
+		public override string EquipmentTypeTextFor(Domain.EquipmentListType oListType) {
 			Room oRetVar = this;
 			if (Functions.Empty(oListType)) {
 				return "";
@@ -1119,7 +1118,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 			}
 		}
 
-		public override void GetLastChangedEquipment(EquipmentListType oListType) {
+		public override void GetLastChangedEquipment(Domain.EquipmentListType oListType) {
 			Vo.Library.SQLQuery oQuery;
 
 			oQuery = new Vo.Library.SQLQuery(oProject.Connection, "SELECT created, COALESCE(modified, created) as modified, created_by, COALESCE(modified_by, created_by) as modified_by FROM (SELECT created, created_by, (select version_start FROM article_room_quantity_version where room_id=? AND equipment_list_type_id=? ORDER BY version_start DESC LIMIT 1) as modified, (select username FROM article_room_quantity_version where room_id=? AND equipment_list_type_id=? ORDER BY version_start DESC LIMIT 1) as modified_by FROM room_equipment_type where room_id=? and equipment_list_type_id=?) as foo",
@@ -1262,10 +1261,10 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 		/// </summary>
 		/// <returns>A list of equipmentlist types containing content.</returns>
 		[ClipperCallingConvention]
-		public virtual System.Collections.Generic.List<EquipmentListType> GetEquipmentLists(params Vulcan.__Usual[] p0) {
-			System.Collections.Generic.List<EquipmentListType> oReturn;
-			System.Collections.Generic.List<EquipmentListType> oList = new System.Collections.Generic.List<EquipmentListType>();
-			foreach(EquipmentListType equipmentList in oProject.RoomPreferencesManager.EquipmentListTypes) {
+		public virtual System.Collections.Generic.List<Domain.EquipmentListType> GetEquipmentLists(params Vulcan.__Usual[] p0) {
+			System.Collections.Generic.List<Domain.EquipmentListType> oReturn;
+			System.Collections.Generic.List<Domain.EquipmentListType> oList = new System.Collections.Generic.List<Domain.EquipmentListType>();
+			foreach(Domain.EquipmentListType equipmentList in oProject.RoomPreferencesManager.EquipmentListTypes) {
 				if (HasEquipmentList(equipmentList)) {
 					oList.Add(equipmentList);
 				}
@@ -1279,7 +1278,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 		/// </summary>
 		/// <param name="equipmentList">the equipmentlist type</param>
 		/// <returns>true if the equipmentlist is present</returns>
-		public virtual bool HasEquipmentList(EquipmentListType equipmentList) {
+		public virtual bool HasEquipmentList(Domain.EquipmentListType equipmentList) {
 			// Only a type value above zero counts as having the list. The seeded value 0 and the
 			// value -1 for an empty or unknown type do not.
 			bool bReturn = EquipmentTypeFor(equipmentList) > 0;
@@ -1366,9 +1365,9 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 			lMeasurementsRead = false;
 			lMarked = false;
 
-			_cacheStandardRoom = new Dictionary<EquipmentListType, int>();
-			_cacheType = new Dictionary<EquipmentListType, int>();
-			_cacheTypeText = new Dictionary<EquipmentListType, string>();
+			_cacheStandardRoom = new Dictionary<Domain.EquipmentListType, int>();
+			_cacheType = new Dictionary<Domain.EquipmentListType, int>();
+			_cacheTypeText = new Dictionary<Domain.EquipmentListType, string>();
 
 			cZoneTable = "zone_room_map";
 			cRoomDescriptionTable = "room_description";
@@ -1402,9 +1401,9 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 			lMeasurementsRead = false;
 			lMarked = false;
 
-			_cacheStandardRoom = new Dictionary<EquipmentListType, int>();
-			_cacheType = new Dictionary<EquipmentListType, int>();
-			_cacheTypeText = new Dictionary<EquipmentListType, string>();
+			_cacheStandardRoom = new Dictionary<Domain.EquipmentListType, int>();
+			_cacheType = new Dictionary<Domain.EquipmentListType, int>();
+			_cacheTypeText = new Dictionary<Domain.EquipmentListType, string>();
 
 			cZoneTable = "zone_room_map";
 			cRoomDescriptionTable = "room_description";
@@ -1568,7 +1567,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 		}
 
 
-		public Vulcan.__Array GetOccurrences(FieldQueryParts oQueryParts, EquipmentListType oListType) {
+		public Vulcan.__Array GetOccurrences(FieldQueryParts oQueryParts, Domain.EquipmentListType oListType) {
 			Vulcan.__Array oReturn;
 
 			oReturn = GetArticleOccurrences(false, oQueryParts, oListType);
@@ -1576,14 +1575,14 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 		}
 
 
-		public Vulcan.__Array GetOccurrencesWithSubArticles(FieldQueryParts oQueryParts, EquipmentListType oListType) {
+		public Vulcan.__Array GetOccurrencesWithSubArticles(FieldQueryParts oQueryParts, Domain.EquipmentListType oListType) {
 			Vulcan.__Array oReturn;
 
 			oReturn = GetArticleOccurrences(true, oQueryParts, oListType);
 			return oReturn;
 		}
 
-		public virtual System.Collections.Generic.IList<RoomArticleOccurrence> GetOccurrencesWithSubArticles2(EquipmentListType oListType) {
+		public virtual System.Collections.Generic.IList<RoomArticleOccurrence> GetOccurrencesWithSubArticles2(Domain.EquipmentListType oListType) {
 			System.Collections.Generic.IList<RoomArticleOccurrence> oReturn;
 
 			var eo = (object[])GetArticleOccurrences(true, null, oListType).ToDotNetArray();

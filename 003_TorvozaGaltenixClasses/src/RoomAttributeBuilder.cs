@@ -266,8 +266,8 @@ namespace Torvoza.Galtenix.Classes
 				}
 				if (((int)(oProject.User.EquipmentRights)) < 4)
 				{
-					Torvoza.Galtenix.Domain.EquipmentListType envEquipmentListType;
-					IEnumerator<Torvoza.Galtenix.Domain.EquipmentListType> envEnumEquipmentListType = oProject.RoomPreferencesManager.EquipmentListTypes.GetEnumerator();
+					global::Domain.EquipmentListType envEquipmentListType;
+					IEnumerator<global::Domain.EquipmentListType> envEnumEquipmentListType = oProject.RoomPreferencesManager.EquipmentListTypes.GetEnumerator();
 					try{
 						while (envEnumEquipmentListType.MoveNext())
 						{

@@ -5,7 +5,6 @@ using Library;
 
 using Vulcan;
 using VulcanRTFuncs;
-using Vo = Vo.Library;
 using Usual = Vulcan.__Usual;
 using Array = Vulcan.__Array;
 using static VulcanRTFuncs.Functions;
@@ -147,31 +146,31 @@ namespace Torvoza.Galtenix.Classes
         /// </summary>
         public override bool Save()
         {
-            Vo.SQLQuery oSQLQuery;
+            Vo.Library.SQLQuery oSQLQuery;
 
             if ((lNew))
             {
                 // The id is taken from the sequence before the insert so the object knows its id
                 // without reading it back.
-                oSQLQuery = new Vo.SQLQuery(oProject.Connection, "SELECT nextval(?)", new Array("tdb_file_folder_folder_id_seq"), false);
+                oSQLQuery = new Vo.Library.SQLQuery(oProject.Connection, "SELECT nextval(?)", new Array("tdb_file_folder_folder_id_seq"), false);
                 nID = oSQLQuery.FieldGet(1);
 
                 // Parent folder is the only value passed as possibly empty, so a top-level folder
                 // is stored without a parent; the insert leaves position unset.
-                oSQLQuery = new Vo.SQLQuery(oProject.Connection, "INSERT INTO tdb_file_folder (folder_id, name, parent_folder, project_id,component_folder) VALUES (?,?,?,?,?)", new Array(nID, cName, nParentID, oProject.Number, lIsComponentFolder), new Array(false, false, true, false, false));
+                oSQLQuery = new Vo.Library.SQLQuery(oProject.Connection, "INSERT INTO tdb_file_folder (folder_id, name, parent_folder, project_id,component_folder) VALUES (?,?,?,?,?)", new Array(nID, cName, nParentID, oProject.Number, lIsComponentFolder), new Array(false, false, true, false, false));
                 
 
             }
             else if (lDeleted)
             {
-                oSQLQuery = new Vo.SQLQuery(oProject.Connection, "DELETE FROM tdb_file_folder WHERE folder_id=?", new Array(nID), false);
+                oSQLQuery = new Vo.Library.SQLQuery(oProject.Connection, "DELETE FROM tdb_file_folder WHERE folder_id=?", new Array(nID), false);
 
 
 
             }
             else if (lHasChanged)
             {
-                oSQLQuery = new Vo.SQLQuery(oProject.Connection, "UPDATE tdb_file_folder SET name=?, parent_folder=?, position=?, component_folder=? WHERE folder_id=?", new Array(cName, nParentID, nPosition, lIsComponentFolder, nID), new Array(false, true, true, false, false));
+                oSQLQuery = new Vo.Library.SQLQuery(oProject.Connection, "UPDATE tdb_file_folder SET name=?, parent_folder=?, position=?, component_folder=? WHERE folder_id=?", new Array(cName, nParentID, nPosition, lIsComponentFolder, nID), new Array(false, true, true, false, false));
 
 
 
@@ -237,7 +236,7 @@ namespace Torvoza.Galtenix.Classes
 
         
         protected bool lGetOnlyComponentFolders;
-        public override LevelItem Create(Vo.SQLQuery oQuery, Project oProject)
+        public override LevelItem Create(Vo.Library.SQLQuery oQuery, Project oProject)
         {
             // Folders already known to the manager are reused, so each folder id maps to one
             // object.
@@ -295,7 +294,7 @@ namespace Torvoza.Galtenix.Classes
             }
 
             
-            Vo.SQLQuery oSQLQuery;
+            Vo.Library.SQLQuery oSQLQuery;
             string cQuery = "";
             string cnewName = "";
             string nNo = "";
@@ -320,7 +319,7 @@ namespace Torvoza.Galtenix.Classes
 
 
 
-            oSQLQuery = new Vo.SQLQuery(this.oProject.Connection,  cQuery,new Array(cnewName,cnewName+"([0-9]*)", oTdbParent.ID), true);
+            oSQLQuery = new Vo.Library.SQLQuery(this.oProject.Connection,  cQuery,new Array(cnewName,cnewName+"([0-9]*)", oTdbParent.ID), true);
             
             if ((oSQLQuery.Success == false))
             {

@@ -2,7 +2,6 @@ using System;
 
 using Vulcan;
 using VulcanRTFuncs;
-using Vo = Vo.Library;
 using Usual = Vulcan.__Usual;
 using Array = Vulcan.__Array;
 using static VulcanRTFuncs.Functions;
@@ -34,7 +33,7 @@ namespace Torvoza.Galtenix.Classes
             }
 
         }
-        public override bool Load(Vo.SQLQuery oQuery)
+        public override bool Load(Vo.Library.SQLQuery oQuery)
         {
             return false;
         }

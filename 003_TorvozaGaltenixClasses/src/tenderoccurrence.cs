@@ -6,13 +6,12 @@ using Vo.Library;
 
 namespace Torvoza.Galtenix.Classes
 {
-	using EquipmentListType = Domain.EquipmentListType;
 	public class TenderOccurrence : PurchaseOccurrence
 	{
 		protected int nQuantityOption;
 		protected string cAgreementNo = "";
 
-		public TenderOccurrence(__Usual oItem, __Usual oOccursIn, __Usual oProject, __Usual oQuery, EquipmentListType oListType)
+		public TenderOccurrence(__Usual oItem, __Usual oOccursIn, __Usual oProject, __Usual oQuery, Domain.EquipmentListType oListType)
 			: base((DBItem)__Usual.ToObject(oItem), (DBItem)__Usual.ToObject(oOccursIn), (Project)__Usual.ToObject(oProject), (SQLQuery)__Usual.ToObject(oQuery), oListType)
 		{
 		}

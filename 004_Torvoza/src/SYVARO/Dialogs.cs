@@ -25,10 +25,10 @@ using System;
 using System.Windows;
 using Domain;
 using Domain.Services.Files;
+using IProject = Domain.IProject;
 
 namespace SYVARO
 {
-    using IProject = Domain.IProject;
     public static class Dialogs
     {
         /// <summary>

@@ -1,5 +1,5 @@
 namespace Services.Domain {
-using IProject = Domain.IProject;
+	using IProject = global::Domain.IProject;
 
 	using Torvoza.Galtenix;
 	using System;

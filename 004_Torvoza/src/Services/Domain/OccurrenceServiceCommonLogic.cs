@@ -1,6 +1,6 @@
 namespace Services.Domain
 {
-    using EquipmentListType = Domain.EquipmentListType;
+    using EquipmentListType = global::Domain.EquipmentListType;
     using global::Domain;
     using Infrastructure.Data;
     using Infrastructure.ORM;

@@ -1,6 +1,5 @@
 namespace Torvoza.Galtenix.Classes
 {
-    using IProject = Domain.IProject;
     using cSQLConnection = Torvoza.Galtenix.SQL.cSQLConnection;
     using Desktop.Common;
     using Domain;
@@ -22,7 +21,7 @@ namespace Torvoza.Galtenix.Classes
     using System;
     using System.Windows.Media;
 
-    public class ProjectBase : IProject, IProjectImages
+    public class ProjectBase : Domain.IProject, IProjectImages
     {
         /// <summary>
         /// The process-wide current project. Builders created lazily below bind to this instance,

@@ -15,9 +15,8 @@ using Infrastructure.Helpers;
 
 namespace Torvoza.Galtenix.Classes
 {
-    using IUser = Domain.IUser;
     using cSQLConnection = Torvoza.Galtenix.SQL.cSQLConnection;
-    public class User : IUser, IUserPermission
+    public class User : Domain.IUser, IUserPermission
     {
         #region Private Members
 

@@ -4,10 +4,10 @@ using Domain;
 using Desktop.Common.Property.Model;
 using Torvoza.Galtenix.Classes;
 using System;
+using IProject = Domain.IProject;
 
 namespace Torvoza.Galtenix.Configuration
 {
-	using IProject = Domain.IProject;
 	public class Midafen2CsLibraryModule : NinjectModule
 	{
 		public override void Load()

@@ -27,10 +27,10 @@ using Integration.Concepts;
 using Domain.Services;
 using Languages;
 using Torvoza.Galtenix.View;
+using IProject = Domain.IProject;
 
 namespace Torvoza.Galtenix.ViewModel
 {
-    using IProject = Domain.IProject;
     using Language = Languages.Language;
     public abstract class LinkRoomViewModelBase : LinkViewModelBase
     {

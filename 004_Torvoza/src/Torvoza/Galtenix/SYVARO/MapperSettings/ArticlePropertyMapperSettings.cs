@@ -9,10 +9,10 @@ using Domain.Services;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Torvoza.Galtenix.Classes;
+using IProject = Domain.IProject;
 
 namespace Torvoza.Galtenix.SYVARO.MapperSettings
 {
-    using IProject = Domain.IProject;
     public class ArticlePropertyMapperSettings : IArticlePropertyMapperSettings
     {
         private readonly ISqlExecuter executer;

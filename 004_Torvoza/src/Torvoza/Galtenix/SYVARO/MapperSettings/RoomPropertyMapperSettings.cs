@@ -3,10 +3,10 @@ using System.Linq;
 using Domain;
 using Domain.DynGui;
 using Torvoza.Galtenix.Classes;
+using EquipmentListType = Domain.EquipmentListType;
 
 namespace Torvoza.Galtenix.SYVARO.MapperSettings
 {
-    using EquipmentListType = Domain.EquipmentListType;
     /// <summary>
     /// Every property reads the current project instance at access time, so results follow
     /// whichever project is current when read, not when this object was built.

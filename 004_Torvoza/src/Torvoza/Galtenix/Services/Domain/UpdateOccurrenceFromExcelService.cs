@@ -17,9 +17,9 @@ using Integration.Concepts.Import.ArticleImporter;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
+using IProject = Domain.IProject;
 
 namespace Torvoza.Galtenix.Services.Domain {
-	using IProject = Domain.IProject;
 	/// <summary>
 	/// Applies one spreadsheet row to one occurrence. Each method stops at the first bad cell and
 	/// returns its cell id with a localized message. The instance caches owner and priority lists,
