@@ -3,15 +3,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.Internal;
-using static Vulcan.XSharp.Functions;
-using static Vulcan.XSharp.VO;
-using static Vulcan.XSharp.VFP.Functions;
-using static global::Library.UsualFunctions;
 using static Languages.Language;
-using static global::Library.PublicDeclares;
-using static global::Library.ClassFunctions;
-using static global::Library.AllClassFunctions;
-using static global::Library.CtrlFoundation;
 using static global::Library.Functions;
 
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]

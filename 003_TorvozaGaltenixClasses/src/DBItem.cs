@@ -14,6 +14,7 @@ using Torvoza.Galtenix.SQL;
 using Vo.Library;
 
 namespace Torvoza.Galtenix.Classes {
+	using FabPaintLib = EvmeTro.FabPaintLib;
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public abstract class DBItem : DBRecord {
 		protected int nImageCount;

@@ -85,6 +85,8 @@ namespace Torvoza.Galtenix.Classes {
 
 		public virtual int ID {
 			get { return nID; }
+			// (VO: the ASSIGN is declared by subclasses such as Occurrence; C# needs it here to be overridden.)
+			set { nID = value; }
 		}
 
 		public DBRecord(int nId, Project oProject) {

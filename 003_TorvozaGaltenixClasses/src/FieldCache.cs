@@ -1189,7 +1189,7 @@ namespace Torvoza.Galtenix.Classes
         /// </summary>
         public override void SetNewParent(WindowCacheObject oNewParent, DynamicCacheManager oManager, Project oProject)
         {
-            global::SQLQuery oSql;
+            Vo.Library.SQLQuery oSql;
             GroupElementCache oNewGroupElement;
             int nCount;
             string cNewFlagNo = "";
@@ -1203,7 +1203,7 @@ namespace Torvoza.Galtenix.Classes
             // Checks whether the new parent already has a row with this field number. The table
             // name comes from the manager and is concatenated into the SQL, while the key values
             // are passed as parameters.
-            oSql = new global::SQLQuery(oProject.Connection, "SELECT * FROM " + oManager.FieldRelation + " WHERE flag_no=? AND group_no=? AND group_element_no=? AND field_no=?", new Vulcan.__Array(new Vulcan.__Usual[]
+            oSql = new Vo.Library.SQLQuery(oProject.Connection, "SELECT * FROM " + oManager.FieldRelation + " WHERE flag_no=? AND group_no=? AND group_element_no=? AND field_no=?", new Vulcan.__Array(new Vulcan.__Usual[]
             {
                 cNewFlagNo,
                 cNewGroupNo,
@@ -1227,7 +1227,7 @@ namespace Torvoza.Galtenix.Classes
                 // 14 under the new element, MAX is 14 and the result is "15". With no rows, MAX is
                 // null and COALESCE gives "10". The cast to integer means a non-numeric field_no
                 // would make this query fail.
-                oSql = new global::SQLQuery(oProject.Connection, "SELECT COALESCE(MAX(field_no)::integer+1,10)::text AS field_no FROM " + oManager.FieldRelation + " WHERE flag_no=? AND group_no=? AND group_element_no=?", new Vulcan.__Array(new Vulcan.__Usual[]
+                oSql = new Vo.Library.SQLQuery(oProject.Connection, "SELECT COALESCE(MAX(field_no)::integer+1,10)::text AS field_no FROM " + oManager.FieldRelation + " WHERE flag_no=? AND group_no=? AND group_element_no=?", new Vulcan.__Array(new Vulcan.__Usual[]
                 {
                     cNewFlagNo,
                     cNewGroupNo,
@@ -1250,7 +1250,7 @@ namespace Torvoza.Galtenix.Classes
             // The WHERE part uses the current FlagNo, GroupNo and GroupElementNo, which still read
             // through the old parent. Because of this, oGroupElementCache must not be reassigned
             // before this statement runs.
-            oSql = new global::SQLQuery(oProject.Connection, "UPDATE " + oManager.FieldRelation + " SET flag_no=?, group_no=?, group_element_no=?, field_no=? WHERE flag_no=? AND group_no=? AND group_element_no=? AND field_no=?", new Vulcan.__Array(new Vulcan.__Usual[]
+            oSql = new Vo.Library.SQLQuery(oProject.Connection, "UPDATE " + oManager.FieldRelation + " SET flag_no=?, group_no=?, group_element_no=?, field_no=? WHERE flag_no=? AND group_no=? AND group_element_no=? AND field_no=?", new Vulcan.__Array(new Vulcan.__Usual[]
             {
                 cNewFlagNo,
                 cNewGroupNo,

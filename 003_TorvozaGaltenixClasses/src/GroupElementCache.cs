@@ -213,7 +213,7 @@ namespace Torvoza.Galtenix.Classes {
         /// </summary>
         [CLSCompliant(false)]
         public override void SetNewParent(global::Torvoza.Galtenix.Classes.WindowCacheObject oNewParent, global::Torvoza.Galtenix.Classes.DynamicCacheManager oManager, Project oProject) {
-            global::SQLQuery q;
+            Vo.Library.SQLQuery q;
             global::Torvoza.Galtenix.Classes.GroupCache oNewGroup;
             int e;
             string cFlagNo;
@@ -234,7 +234,7 @@ namespace Torvoza.Galtenix.Classes {
             cGroupNo = oNewGroup.GroupNo;
             // Checks whether the target group already has an element with this number, which would
             // clash after the move.
-            q = new global::SQLQuery(oProject.Connection, "SELECT * FROM " + oManager.GroupElementRelation + " WHERE flag_no=? AND group_no=? AND group_element_no=?", new __Array(new __Usual[] {
+            q = new Vo.Library.SQLQuery(oProject.Connection, "SELECT * FROM " + oManager.GroupElementRelation + " WHERE flag_no=? AND group_no=? AND group_element_no=?", new __Array(new __Usual[] {
                         (__Usual)cFlagNo,
                         (__Usual)cGroupNo,
                         (__Usual)this.cGroupElementNo}), (__Usual)false);
@@ -249,7 +249,7 @@ namespace Torvoza.Galtenix.Classes {
             // group, or 10 if the group is empty. For example, existing 10, 20 and 25 give "26".
             // This assumes every group_element_no there casts to integer.
             if (e > 0) {
-                q = new global::SQLQuery(oProject.Connection, "SELECT COALESCE(MAX(group_element_no)::integer+1,10)::text AS group_element_no FROM " + oManager.GroupElementRelation + " WHERE flag_no=? AND group_no=?", new __Array(new __Usual[] {
+                q = new Vo.Library.SQLQuery(oProject.Connection, "SELECT COALESCE(MAX(group_element_no)::integer+1,10)::text AS group_element_no FROM " + oManager.GroupElementRelation + " WHERE flag_no=? AND group_no=?", new __Array(new __Usual[] {
                             (__Usual)cFlagNo,
                             (__Usual)cGroupNo}), (__Usual)false);
                 if (!q.Success)
@@ -269,7 +269,7 @@ namespace Torvoza.Galtenix.Classes {
             cOldFlagNo = this.oGroupCache.Flag.FlagNo;
             cOldGroupNo = this.oGroupCache.GroupNo;
             cOldGroupElementNo = this.cGroupElementNo;
-            q = new global::SQLQuery(oProject.Connection, "UPDATE " + oManager.GroupElementRelation + " SET flag_no=?, group_no=?, group_element_no=? WHERE flag_no=? AND group_no=? AND group_element_no=?", new __Array(new __Usual[] {
+            q = new Vo.Library.SQLQuery(oProject.Connection, "UPDATE " + oManager.GroupElementRelation + " SET flag_no=?, group_no=?, group_element_no=? WHERE flag_no=? AND group_no=? AND group_element_no=?", new __Array(new __Usual[] {
                         (__Usual)cFlagNo,
                         (__Usual)cGroupNo,
                         (__Usual)cNewGroupElementNo,

@@ -140,6 +140,9 @@ using System.Runtime.InteropServices;
                     return "";
                 }
             }
+            // (VO: the ASSIGN is declared by the subclasses that keep a status text of their own; a plain
+            // occurrence keeps none, its status follows from IsNew/HasChanged/IsDeleted.)
+            set { }
         }
 
         public virtual int StatusIconIndex { get { return nStatus; } }

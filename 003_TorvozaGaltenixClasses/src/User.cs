@@ -258,7 +258,7 @@ namespace Torvoza.Galtenix.Classes
 			get { return nEquipmentRights; }
 		}
 
-		public virtual bool Load(global::SQLQuery oQuery)
+		public virtual bool Load(Vo.Library.SQLQuery oQuery)
 		{
 			return false;
 		}

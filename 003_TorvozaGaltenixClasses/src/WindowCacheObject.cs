@@ -101,7 +101,7 @@ namespace Torvoza.Galtenix.Classes {
         }
         
         [CLSCompliant(false)]
-        public override bool Load(global::SQLQuery oQuery) {
+        public override bool Load(Vo.Library.SQLQuery oQuery) {
             global::System.Boolean RETURN = false;
             {
                 RETURN = false;

@@ -31,7 +31,7 @@ namespace Torvoza.Galtenix.Classes
 
         private RoomMapperBuilder roomBuilder;
 
-        private DbItemBuilder<RoomLevel> roomlevelBuilder;
+        private DbItemBuilder<Domain.RoomLevel> roomlevelBuilder;
 
         private DbItemBuilder<RoomTemplate> standardroomBuilder;
 
@@ -183,11 +183,11 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public DbItemBuilder<RoomLevel> RoomLevelBuilder
+        public DbItemBuilder<Domain.RoomLevel> RoomLevelBuilder
         {
             get
             {
-                return this.roomlevelBuilder ?? (this.roomlevelBuilder = new DbItemBuilderFactory(new SqlExecuter(), project: CurrentInstance, mapperFactory: DbItemMapperFactory.Instance).Get<RoomLevel>());
+                return this.roomlevelBuilder ?? (this.roomlevelBuilder = new DbItemBuilderFactory(new SqlExecuter(), project: CurrentInstance, mapperFactory: DbItemMapperFactory.Instance).Get<Domain.RoomLevel>());
             }
         }
 
