@@ -92,7 +92,7 @@ public class ExcelListWriter : OfficeWriter
 		return true;
 	}
 
-	public override void FillGeneratedInfo()
+	public virtual void FillGeneratedInfo()
 	{
 		FillGeneratedInfo("", "");
 	}

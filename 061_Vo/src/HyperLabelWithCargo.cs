@@ -12,7 +12,7 @@ public class HyperLabelWithCargo : Vulcan.VO.HyperLabel
 {
     protected Vulcan.__Usual oCargo;
 
-    public override Vulcan.__Usual Cargo
+    public virtual Vulcan.__Usual Cargo
     {
         get
         {

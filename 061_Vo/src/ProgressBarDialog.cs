@@ -14,7 +14,7 @@ public partial class ProgressBarDialog : ProgressDialog, IProgress
 	/// The 'Position' property of the current 'ProgressBar' subobject
 	/// is incremented by one and 'cText' is displayed in the window
 	/// </summary>
-	public override void AdvanceAndProgress(string cText)
+	public virtual void AdvanceAndProgress(string cText)
 	{
 		// Advance moves the bar by its unit size, so the bar moves before the new text is shown.
 		oProgressBar.Advance();
@@ -25,7 +25,7 @@ public partial class ProgressBarDialog : ProgressDialog, IProgress
 	/// <summary>
 	/// Set the adressed range and unit size
 	/// </summary>
-	public override void Initialize(int nFrom, int nTo, int nUnitSize)
+	public virtual void Initialize(int nFrom, int nTo, int nUnitSize)
 	{
 		// Range and UnitSize go through the overridden setters straight to the bar, so the bar
 		// must already exist.
@@ -52,7 +52,7 @@ public partial class ProgressBarDialog : ProgressDialog, IProgress
 		}
 	}
 
-	public override int UnitSize
+	public virtual int UnitSize
 	{
 		set
 		{
@@ -60,7 +60,7 @@ public partial class ProgressBarDialog : ProgressDialog, IProgress
 		}
 	}
 
-	public override void IncrementProgressBy(int nDifference)
+	public virtual void IncrementProgressBy(int nDifference)
 	{
 		// Checked arithmetic throws on uint overflow; a negative nDifference wraps to a large uint
 		// and overflows unless Position covers it.

@@ -72,7 +72,7 @@ public partial class ProgressBarMLDialog : Vulcan.VO.DialogWindow
 	/// <remarks>
 	/// Parameters: None
 	/// </remarks>
-	public override void Cancel(params Vulcan.__Usual[] args)
+	public virtual void Cancel(params Vulcan.__Usual[] args)
 	{
 		// Cancel only sets the flag and disables the button; the running operation must poll
 		// IsCanceled to stop.

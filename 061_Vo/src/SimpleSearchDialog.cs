@@ -18,7 +18,7 @@ public class SimpleSearchDialog : Vulcan.VO.DialogWindow {
     #region Methods Section
     #region Method Cancel
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override __Usual Cancel(params __Usual[] args) {
+    public virtual __Usual Cancel(params __Usual[] args) {
         this.EndDialog(new Vulcan.__Usual[]{0});
         return __Usual._NIL;
     }
@@ -50,7 +50,7 @@ public class SimpleSearchDialog : Vulcan.VO.DialogWindow {
     #endregion
     #region Method Search
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override __Usual Search(params __Usual[] args) {
+    public virtual __Usual Search(params __Usual[] args) {
         // Search behaves exactly like Ok.
         this.Ok(new Vulcan.__Usual[0]);
         return __Usual._NIL;
@@ -58,7 +58,7 @@ public class SimpleSearchDialog : Vulcan.VO.DialogWindow {
     #endregion
     #region Method Ok
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override __Usual Ok(params __Usual[] args) {
+    public virtual __Usual Ok(params __Usual[] args) {
         // SearchString is set only on Ok, before the dialog ends with result 1; Cancel leaves it
         // unchanged.
         this.SearchString = (string)this.oSLE.TextValue;

@@ -27,14 +27,14 @@ public class TreeDialog : Vulcan.VO.DialogWindow {
     #region Methods Section
     #region Method Cancel
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void Cancel(params __Usual[] args) {
+    public virtual void Cancel(params __Usual[] args) {
         EndDialog(new Vulcan.__Usual[]{0});
     }
     #endregion
     #region Method Ok
     
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override unsafe void Ok(params __Usual[] args) {
+    public virtual unsafe void Ok(params __Usual[] args) {
         
         // Scan through checked items and add Name-properity to
         // corresponding array.
@@ -166,7 +166,7 @@ public class TreeDialog : Vulcan.VO.DialogWindow {
         }
     }
     // Accessor for the oTreeWindow field.
-    public override TreeWindow TreeWindow {
+    public virtual TreeWindow TreeWindow {
         get { 
         	TreeWindow TreeWindow = this.oTreeWindow;
             return TreeWindow; 

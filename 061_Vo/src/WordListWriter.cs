@@ -16,7 +16,7 @@ public class WordListWriter : OfficeWriter
 	/// <summary>
 	/// Fills the header and footer of the document with the generator information.
 	/// </summary>
-	public override void FillGeneratedInfo()
+	public virtual void FillGeneratedInfo()
 	{
 		this.FillGeneratedInfo("", "");
 	}

@@ -9,7 +9,7 @@ namespace Vo.Library
 	{
 		protected __Usual oCargo;
 
-		public override __Usual Cargo
+		public virtual __Usual Cargo
 		{
 			get
 			{

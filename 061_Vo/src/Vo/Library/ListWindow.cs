@@ -16,7 +16,7 @@ namespace Vo.Library
         protected __Array aListViewColumWidth = null;
         protected __Array aListViewColumType = null;
 
-        public override __Array ListViewColumNames
+        public virtual __Array ListViewColumNames
         {
             get
             {
@@ -81,7 +81,7 @@ namespace Vo.Library
         }
 
         [ClipperCallingConvention(new string[] { "oQueryIn", "lClear" })]
-        public override __Usual FillListView(params __Usual[] a)
+        public virtual __Usual FillListView(params __Usual[] a)
         {
             __Usual oQueryIn = a?.Length > 0 ? a[0] : __Usual._NIL;
             var oQuery = (SQLQuery)__Usual.ToObject(oQueryIn);
@@ -224,7 +224,7 @@ namespace Vo.Library
             return s;
         }
 
-        public override __Array ListViewColumFields
+        public virtual __Array ListViewColumFields
         {
             set
             {
@@ -232,7 +232,7 @@ namespace Vo.Library
             }
         }
 
-        public override __Array ListViewColumType
+        public virtual __Array ListViewColumType
         {
             set
             {
@@ -243,7 +243,7 @@ namespace Vo.Library
                 return aListViewColumType;
             }
         }
-        public override __Array ListViewColumWidth
+        public virtual __Array ListViewColumWidth
         {
             set
             {

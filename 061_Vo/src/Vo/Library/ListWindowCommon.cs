@@ -21,9 +21,9 @@ namespace Vo.Library
 		protected Event oLastSelectionEvent;
 		protected int nObjectCol;
 
-		public abstract override bool DoExport2Excel(ExcelListWriter oWriter, int nHeaderStyle);
+		public abstract virtual bool DoExport2Excel(ExcelListWriter oWriter, int nHeaderStyle);
 
-		public override bool Export2Excel()
+		public virtual bool Export2Excel()
 		{
 			ExcelListWriter oWriter = new ExcelListWriter();
 			if (!oWriter.Start())
@@ -37,13 +37,13 @@ namespace Vo.Library
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void BuildListView(params __Usual[] args)
+		public virtual void BuildListView(params __Usual[] args)
 		{
 			((TextBox)new ErrorBox(new __Usual[] { __Usual._NIL, (__Usual)("BuildListView() must be overwritten by sub classes in order to work - " + RT.AsString((__Usual)RT.ClassName((object)this))) })).Show(new __Usual[0]);
 			throw new VulcanWrappedException((object)null);
 		}
 
-		public override bool MultipleSelect
+		public virtual bool MultipleSelect
 		{
 			set
 			{
@@ -52,7 +52,7 @@ namespace Vo.Library
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void DeselectAll(params __Usual[] args)
+		public virtual void DeselectAll(params __Usual[] args)
 		{
 			_SelectAll(false);
 		}
@@ -91,7 +91,7 @@ namespace Vo.Library
 			return uRet;
 		}
 
-		public override bool DoExport2Word(WordListWriter oWriter, int nHeaderStyle)
+		public virtual bool DoExport2Word(WordListWriter oWriter, int nHeaderStyle)
 		{
 			try
 			{
@@ -134,7 +134,7 @@ namespace Vo.Library
 			return __Usual._NIL;
 		}
 
-		public override bool Export2Word()
+		public virtual bool Export2Word()
 		{
 			WordListWriter oWriter = new WordListWriter();
 			if (!oWriter.Start())
@@ -146,7 +146,7 @@ namespace Vo.Library
 		}
 
 		[ClipperCallingConvention(new string[] { "oCon", "wKeyCode" })]
-		public override void OnKey(params __Usual[] args)
+		public virtual void OnKey(params __Usual[] args)
 		{
 			__Usual oCon = default(__Usual), wKeyCode = default(__Usual);
 			if (args != null && args.Length > 0)
@@ -163,7 +163,7 @@ namespace Vo.Library
 			}
 		}
 
-		public override void _SelectAll(bool lSelect)
+		public virtual void _SelectAll(bool lSelect)
 		{
 			Vulcan.VO.ListView oView = oListView;
 			uint nCount = (uint)oView.ItemCount;
@@ -195,7 +195,7 @@ namespace Vo.Library
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void DeleteSelectedItem(params __Usual[] args)
+		public virtual void DeleteSelectedItem(params __Usual[] args)
 		{
 			ListViewItem oItem = GetSelectedItem(new __Usual[0]);
 			if (!RT.Empty(__Usual.op_Implicit((object)oItem)))
@@ -223,7 +223,7 @@ namespace Vo.Library
 		/// or any value that is not a ListItemDesc, discards the whole result and returns an empty
 		/// array rather than a partial one.
 		/// </summary>
-		public override __Array GetNextListItems(bool lNext, int nNoMaxHistory, int nIndex)
+		public virtual __Array GetNextListItems(bool lNext, int nNoMaxHistory, int nIndex)
 		{
 			__Array aItems = new __Array(new __Usual[0]);
 			Vulcan.VO.ListView oView = oListView;
@@ -291,7 +291,7 @@ namespace Vo.Library
 			return aItems;
 		}
 
-		public override bool Empty
+		public virtual bool Empty
 		{
 			get
 			{
@@ -303,7 +303,7 @@ namespace Vo.Library
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void EnableCheckBoxes(params __Usual[] args)
+		public virtual void EnableCheckBoxes(params __Usual[] args)
 		{
 			oListView.CheckBoxes = (__Usual)true;
 			Menu oMenu = new Menu(new __Usual[0]);
@@ -334,7 +334,7 @@ namespace Vo.Library
 		}
 
 		[ClipperCallingConvention(new string[] { "oQuery", "cDefaultName" })]
-		public override __Usual GetListItemDesc(params __Usual[] args)
+		public virtual __Usual GetListItemDesc(params __Usual[] args)
 		{
 			__Usual cDefaultName = default(__Usual);
 			if (args != null && args.Length > 1)
@@ -343,13 +343,13 @@ namespace Vo.Library
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override __Array GetSelectedItems(params __Usual[] args)
+		public virtual __Array GetSelectedItems(params __Usual[] args)
 		{
 			return oListView.GetSelectedArray(new __Usual[0]);
 		}
 
 		[ClipperCallingConvention(new string[] { "oCon", "wKeyCode" })]
-		public override void OnKeyDown(params __Usual[] args)
+		public virtual void OnKeyDown(params __Usual[] args)
 		{
 			__Usual wKeyCode = default(__Usual);
 			if (args != null && args.Length > 1)
@@ -363,13 +363,13 @@ namespace Vo.Library
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override ListViewItem GetSelectedItem(params __Usual[] args)
+		public virtual ListViewItem GetSelectedItem(params __Usual[] args)
 		{
 			return (ListViewItem)__Usual.ToObject(oListView.GetSelectedItem(new __Usual[0]));
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void ReportView(params __Usual[] args)
+		public virtual void ReportView(params __Usual[] args)
 		{
 			// Menu and toolbar IDs map to views like this: 1106 icon, 1107 report, 1252 tile, 1108
 			// small icon, 1109 list. Each view method checks its own ID and unchecks the other
@@ -394,7 +394,7 @@ namespace Vo.Library
 			SaveView(new __Usual[0]);
 		}
 
-		public override void DeleteAllColumns()
+		public virtual void DeleteAllColumns()
 		{
 			// The sort is removed before clearing, so that rows and columns are cleared without
 			// sort state left from the old columns.
@@ -403,7 +403,7 @@ namespace Vo.Library
 			oListView.DeleteAllColumns(new __Usual[0]);
 		}
 
-		public override __Usual Header
+		public virtual __Usual Header
 		{
 			get
 			{
@@ -412,7 +412,7 @@ namespace Vo.Library
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override unsafe void SaveView(params __Usual[] args)
+		public virtual unsafe void SaveView(params __Usual[] args)
 		{
 			FabRegistry oReg;
 			string cKey = "";
@@ -424,7 +424,7 @@ namespace Vo.Library
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void IconView(params __Usual[] args)
+		public virtual void IconView(params __Usual[] args)
 		{
 			oListView.ViewAs(new __Usual[] { (__Usual)new __Symbol("ICONVIEW") });
 			if (!RT.Empty(((Control)oListView).ContextMenu))
@@ -459,7 +459,7 @@ namespace Vo.Library
 			return __Usual._NIL;
 		}
 
-		public override FastSortListView ListView
+		public virtual FastSortListView ListView
 		{
 			get
 			{
@@ -467,7 +467,7 @@ namespace Vo.Library
 			}
 		}
 
-		public override int SelectedCount
+		public virtual int SelectedCount
 		{
 			get
 			{
@@ -493,7 +493,7 @@ namespace Vo.Library
 		}
 
 		[ClipperCallingConvention(new string[] { "oControl", "lNext" })]
-		public override __Usual OnTabKey(params __Usual[] args)
+		public virtual __Usual OnTabKey(params __Usual[] args)
 		{
 			__Usual lNext = default(__Usual);
 			if (args != null && args.Length > 1)
@@ -529,7 +529,7 @@ namespace Vo.Library
 			return base.ListViewItemChanged(new __Usual[] { oEvent });
 		}
 
-		public override void RefreshList()
+		public virtual void RefreshList()
 		{
 			// The selection is remembered by position, because the refresh may rebuild the items.
 			int nSelectedItem = 0;
@@ -576,7 +576,7 @@ namespace Vo.Library
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void SetListViewLayout(params __Usual[] args)
+		public virtual void SetListViewLayout(params __Usual[] args)
 		{
 			oListView.ViewAs(new __Usual[] { (__Usual)new __Symbol("LISTVIEW") });
 			if (!RT.Empty(((Control)oListView).ContextMenu))
@@ -614,7 +614,7 @@ namespace Vo.Library
 		}
 
 		[ClipperCallingConvention(new string[] { "oListView" })]
-		public override __Usual OnReturnKeyDown(params __Usual[] args)
+		public virtual __Usual OnReturnKeyDown(params __Usual[] args)
 		{
 			__Usual oListView = default(__Usual);
 			if (args != null && args.Length > 0)
@@ -627,7 +627,7 @@ namespace Vo.Library
 		}
 
 		[ClipperCallingConvention(new string[] { "oEvent" })]
-		public override __Usual ListViewSelectionChanged(params __Usual[] args)
+		public virtual __Usual ListViewSelectionChanged(params __Usual[] args)
 		{
 			// This deliberately does nothing; selection changes go through the message posted from
 			// ListViewItemChanged.
@@ -635,7 +635,7 @@ namespace Vo.Library
 		}
 
 		[ClipperCallingConvention(new string[] { "oListView" })]
-		public override __Usual OnReturnKey(params __Usual[] args)
+		public virtual __Usual OnReturnKey(params __Usual[] args)
 		{
 			__Usual oListView = default(__Usual);
 			if (args != null && args.Length > 0)
@@ -648,7 +648,7 @@ namespace Vo.Library
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override unsafe bool RestoreView(params __Usual[] args)
+		public virtual unsafe bool RestoreView(params __Usual[] args)
 		{
 			string cClass = "";
 			string cView = "";
@@ -674,13 +674,13 @@ namespace Vo.Library
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void SelectAll(params __Usual[] args)
+		public virtual void SelectAll(params __Usual[] args)
 		{
 			_SelectAll(true);
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void SmallIconView(params __Usual[] args)
+		public virtual void SmallIconView(params __Usual[] args)
 		{
 			oListView.ViewAs(new __Usual[] { (__Usual)new __Symbol("SMALLICONVIEW") });
 			if (!RT.Empty(((Control)oListView).ContextMenu))
@@ -703,7 +703,7 @@ namespace Vo.Library
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void TileView(params __Usual[] args)
+		public virtual void TileView(params __Usual[] args)
 		{
 			ListView.ViewAs(new __Usual[] { (__Usual)new __Symbol("TILEVIEW") });
 			if (!RT.Empty(((Control)oListView).ContextMenu))

@@ -41,14 +41,14 @@ namespace Vo.Library
         /// progress for the step, start and end calls.
         /// </summary>
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{})]
-        public override Vulcan.__Usual NS3420IndexDBStep(params Vulcan.__Usual[] a)
+        public virtual Vulcan.__Usual NS3420IndexDBStep(params Vulcan.__Usual[] a)
         {
             Vulcan.__Usual res = Vulcan.__Usual._NIL;
             return res;
         }
 
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{"nSteps"})]
-        public override Vulcan.__Usual NS3420IndexDBStart(params Vulcan.__Usual[] a)
+        public virtual Vulcan.__Usual NS3420IndexDBStart(params Vulcan.__Usual[] a)
         {
             Vulcan.__Usual res = Vulcan.__Usual._NIL;
             Vulcan.__Usual nSteps = a != null && a.Length>0 ? a[0] : Vulcan.__Usual._NIL;
@@ -56,13 +56,13 @@ namespace Vo.Library
         }
 
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{})]
-        public override Vulcan.__Usual NS3420IndexDBEnd(params Vulcan.__Usual[] a)
+        public virtual Vulcan.__Usual NS3420IndexDBEnd(params Vulcan.__Usual[] a)
         {
             Vulcan.__Usual res = Vulcan.__Usual._NIL;
             return res;
         }
 
-        public override void SetActiveCode(string cCode)
+        public virtual void SetActiveCode(string cCode)
         {
             oForm.oNS.ActiveCode = cCode;
         }

@@ -64,7 +64,7 @@ namespace Vo.Library
             return base.Destroy(new __Usual[0]);
         }
 
-        public override __Usual Cancel(params __Usual[] args)
+        public virtual __Usual Cancel(params __Usual[] args)
         {
             // Cancel ends the dialog with result 0 and leaves SearchString unset.
             EndDialog(new __Usual[] { (__Usual)0 });
@@ -98,7 +98,7 @@ namespace Vo.Library
             }
         }
 
-        public override __Usual Ok(params __Usual[] args)
+        public virtual __Usual Ok(params __Usual[] args)
         {
             // SearchString is only set on Ok, so callers can tell a confirmed search from a
             // cancel.
@@ -110,7 +110,7 @@ namespace Vo.Library
         /// <summary>
         /// A search action is treated exactly as Ok.
         /// </summary>
-        public override __Usual Search(params __Usual[] args)
+        public virtual __Usual Search(params __Usual[] args)
         {
             Ok(new __Usual[0]);
             return __Usual._NIL;

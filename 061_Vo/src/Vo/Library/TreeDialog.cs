@@ -21,7 +21,7 @@ namespace Vo.Library
 		protected __Array aSelectedItemFuncNos;
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-		public override void Cancel(params __Usual[] a)
+		public virtual void Cancel(params __Usual[] a)
 		{
 			this.EndDialog(0);
 
@@ -49,7 +49,7 @@ namespace Vo.Library
 			get { return aID; }
 		}
 
-		public override TreeWindow TreeWindow
+		public virtual TreeWindow TreeWindow
 		{
 			get { return oTreeWindow; }
 		}
@@ -60,7 +60,7 @@ namespace Vo.Library
 		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-		public override unsafe void Ok(params __Usual[] a)
+		public virtual unsafe void Ok(params __Usual[] a)
 		{
 			// Collects into the existing arrays without clearing them first, so anything already
 			// in them stays ahead of the new entries.

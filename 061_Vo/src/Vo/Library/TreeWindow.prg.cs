@@ -23,7 +23,7 @@ namespace Vo.Library
 		protected bool lEnableHorizontalDrag ;
 
 [VulcanInternal.ClipperCallingConventionAttribute(new string[] { })]
-		public override void _ShowSearchBox(params global::Vulcan.__Usual[] uaArgs ) 
+		public virtual void _ShowSearchBox(params global::Vulcan.__Usual[] uaArgs ) 
 {
 			// The dialog opens prefilled with the last search term.
 			SimpleSearchDialogStarter oSearchDialog = new SimpleSearchDialogStarter() ;
@@ -39,7 +39,7 @@ namespace Vo.Library
 		}
 		
 [VulcanInternal.ClipperCallingConventionAttribute(new string[] { })]
-		public override void AddLevel(params global::Vulcan.__Usual[] uaArgs) {
+		public virtual void AddLevel(params global::Vulcan.__Usual[] uaArgs) {
 			global::Vulcan.VO.TreeView oTreeV ;
 
 			global::Vulcan.VO.TreeViewItem oParentItem ;
@@ -128,7 +128,7 @@ namespace Vo.Library
 			}  
 		} 
 
-		public override void BuildTreeView(string cRootName) 
+		public virtual void BuildTreeView(string cRootName) 
 {
 				// The manager works like a cursor: GetLevels opens it, Has and Skip walk it, and
 				// EndGet closes it. A false result from GetLevels leaves the tree empty.
@@ -181,7 +181,7 @@ namespace Vo.Library
 			} 
 
 [VulcanInternal.ClipperCallingConventionAttribute(new string[] { })]
-		public override void DeleteLevel(params global::Vulcan.__Usual[] uaArgs) {
+		public virtual void DeleteLevel(params global::Vulcan.__Usual[] uaArgs) {
 			global::Vulcan.VO.TreeView oTreeV ;
 
 			global::Vulcan.VO.TreeViewItem oCurrent ;
@@ -204,7 +204,7 @@ namespace Vo.Library
 			}  
 		} 
 
-		public override int CurrentLevel {
+		public virtual int CurrentLevel {
 			get {
 				return (System.Int32)(nLevelID) ;
 			}
@@ -212,7 +212,7 @@ namespace Vo.Library
 			
 		
 [VulcanInternal.ClipperCallingConventionAttribute(new string[] { })]
-		public override global::Vulcan.VO.TreeViewItem GetSelectedItem(params global::Vulcan.__Usual[] uaArgs) 
+		public virtual global::Vulcan.VO.TreeViewItem GetSelectedItem(params global::Vulcan.__Usual[] uaArgs) 
 		{
 			global::Vulcan.VO.TreeViewItem oItem ;
 
@@ -222,7 +222,7 @@ namespace Vo.Library
 		}
 		
 [VulcanInternal.ClipperCallingConventionAttribute(new string[] { })]
-		public override int GetSelectedItemID(params global::Vulcan.__Usual[] uaArgs) 
+		public virtual int GetSelectedItemID(params global::Vulcan.__Usual[] uaArgs) 
 		{
 			global::Vulcan.VO.TreeViewItem oItem ;
 
@@ -236,7 +236,7 @@ namespace Vo.Library
 		}
 		
 [VulcanInternal.ClipperCallingConventionAttribute(new string[] { })]
-		public override int GetSelectedLevelID(params global::Vulcan.__Usual[] uaArgs) 
+		public virtual int GetSelectedLevelID(params global::Vulcan.__Usual[] uaArgs) 
 		{
 			global::Vulcan.VO.TreeViewItem oItem ;
 
@@ -249,12 +249,12 @@ namespace Vo.Library
 				return (System.Int32)(0) ;
 		}
 		
-		override protected  void SetCustomLayout() {
+		virtual protected  void SetCustomLayout() {
 
 		} 
 
 [VulcanInternal.ClipperCallingConventionAttribute(new string[] { })]
-		public override string GetSelectedLevelName(params global::Vulcan.__Usual[] uaArgs) 
+		public virtual string GetSelectedLevelName(params global::Vulcan.__Usual[] uaArgs) 
 		{
 			global::Vulcan.VO.TreeViewItem oItem ;
 
@@ -288,7 +288,7 @@ namespace Vo.Library
 		}
 		
 [VulcanInternal.ClipperCallingConventionAttribute(new string[] { })]
-		public override global::Vulcan.__Usual GetSelectedValue(params global::Vulcan.__Usual[] uaArgs) 
+		public virtual global::Vulcan.__Usual GetSelectedValue(params global::Vulcan.__Usual[] uaArgs) 
 		{
 			global::Vulcan.VO.TreeViewItem oItem ;
 
@@ -322,7 +322,7 @@ namespace Vo.Library
 			return base. Destroy( ) ;
 		}
 		
-		public override global::Vulcan.__Usual Manager {
+		public virtual global::Vulcan.__Usual Manager {
 			get {
 				return (global::Vulcan.__Usual)(oManager) ;
 			}
@@ -330,7 +330,7 @@ namespace Vo.Library
 			
 
 [VulcanInternal.ClipperCallingConventionAttribute(new string[] { "oCon", "wKeyCode" })]
-		public override global::Vulcan.__Usual OnKey(params global::Vulcan.__Usual[] uaArgs) 
+		public virtual global::Vulcan.__Usual OnKey(params global::Vulcan.__Usual[] uaArgs) 
 		{
 			global::Vulcan.__Usual oCon = uaArgs != null && uaArgs.Length>0 ? uaArgs[0] : global::Vulcan.__Usual._NIL;
 
@@ -350,7 +350,7 @@ namespace Vo.Library
 		} 
 
 [VulcanInternal.ClipperCallingConventionAttribute(new string[] { "oCon", "wKeyCode" })]
-		public override global::Vulcan.__Usual OnKeyDown(params global::Vulcan.__Usual[] uaArgs) 
+		public virtual global::Vulcan.__Usual OnKeyDown(params global::Vulcan.__Usual[] uaArgs) 
 		{
 			global::Vulcan.__Usual oCon ;
 
@@ -378,7 +378,7 @@ namespace Vo.Library
 		}
 		
 [VulcanInternal.ClipperCallingConventionAttribute(new string[] { "oControl", "lNext" })]
-		public override global::Vulcan.__Usual OnTabKey(params global::Vulcan.__Usual[] uaArgs) 
+		public virtual global::Vulcan.__Usual OnTabKey(params global::Vulcan.__Usual[] uaArgs) 
 		{
 			global::Vulcan.__Usual oControl = uaArgs != null && uaArgs.Length>0 ? uaArgs[0] : global::Vulcan.__Usual._NIL;
 
@@ -397,7 +397,7 @@ namespace Vo.Library
 		}
 		
 [VulcanInternal.ClipperCallingConventionAttribute(new string[] { })]
-		public override void RenameLevel(params global::Vulcan.__Usual[] uaArgs) {
+		public virtual void RenameLevel(params global::Vulcan.__Usual[] uaArgs) {
 			global::Vulcan.VO.TreeView oTreeV ;
 
 			global::Vulcan.VO.TreeViewItem oCurrent ;
@@ -487,7 +487,7 @@ namespace Vo.Library
 		} 
 
 [VulcanInternal.ClipperCallingConventionAttribute(new string[] { })]
-		public override void SearchNext(params global::Vulcan.__Usual[] uaArgs) {
+		public virtual void SearchNext(params global::Vulcan.__Usual[] uaArgs) {
 			this.Search(cSearchString ) ;
 		} 
 
@@ -496,7 +496,7 @@ namespace Vo.Library
 			return (global::Vulcan.__Usual)((this.oTreeView ).SetFocus() ) ;
 		} 
 
-		public override global::Vulcan.VO.TreeView TreeView {
+		public virtual global::Vulcan.VO.TreeView TreeView {
 			get {
 				return (global::Vulcan.VO.TreeView)(oTreeView) ;
 			}

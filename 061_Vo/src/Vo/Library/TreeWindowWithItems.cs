@@ -41,7 +41,7 @@ namespace Vo.Library
 			oTreeView.Collapse(new __Usual[] { (__Usual)new __Symbol("PROJECT") });
 		}
 
-		public override void BuildTreeViewItems(string cItemQuery, TreeViewItem oTVI)
+		public virtual void BuildTreeViewItems(string cItemQuery, TreeViewItem oTVI)
 		{
 			// If the query cannot be run, the level is left without children, so selecting it
 			// again retries the load.
@@ -74,7 +74,7 @@ namespace Vo.Library
 			oTreeView.SetItemAttributes(new __Usual[] { (__Usual)(object)oTVI });
 		}
 
-		public override bool DisableLevelSelectionChanged
+		public virtual bool DisableLevelSelectionChanged
 		{
 			set { lDisableSelectionChanged = value; }
 		}

@@ -114,7 +114,7 @@ namespace Vo.Library
 			}
 		}
 		
-		public override void FillGeneratedInfo()
+		public virtual void FillGeneratedInfo()
 		{
 			this.FillGeneratedInfo("", "");
 		}

@@ -26,7 +26,7 @@ namespace Vo.Library
 
         // Methods
         [ClipperCallingConvention(new string[] { })]
-        public override __Usual Cancel(params __Usual[] uArgs)
+        public virtual __Usual Cancel(params __Usual[] uArgs)
         {
             // Cleared before closing so QueryClose does not ask about changes the user chose to
             // discard.
@@ -36,7 +36,7 @@ namespace Vo.Library
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override __Usual Delete(params __Usual[] uArgs)
+        public virtual __Usual Delete(params __Usual[] uArgs)
         {
             ((Edit)this.oMLE).TextValue = (__Usual)"";
             // Clearing the text counts as a change, so closing will prompt to save.
@@ -57,7 +57,7 @@ namespace Vo.Library
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override __Usual OK(params __Usual[] uArgs)
+        public virtual __Usual OK(params __Usual[] uArgs)
         {
             // Saves before closing; the dialog ends with result 1.
             this.Save(new __Usual[0]);
@@ -91,7 +91,7 @@ namespace Vo.Library
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override __Usual Save(params __Usual[] uArgs)
+        public virtual __Usual Save(params __Usual[] uArgs)
         {
             // Does nothing here; subclasses supply the actual save used by OK and QueryClose.
             return __Usual._NIL;
@@ -159,7 +159,7 @@ namespace Vo.Library
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override __Usual Save(params __Usual[] uArgs)
+        public virtual __Usual Save(params __Usual[] uArgs)
         {
             // Does nothing here; subclasses supply the save.
             return __Usual._NIL;
