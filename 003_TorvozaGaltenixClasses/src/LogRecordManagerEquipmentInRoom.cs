@@ -18,7 +18,7 @@ namespace Torvoza.Galtenix.Classes
 
 		#region Properties
 
-		protected EquipmentListType oListType;
+		protected Domain.EquipmentListType oListType;
 
 		#endregion
 

@@ -13,7 +13,7 @@ namespace Torvoza.Galtenix.Classes
 	{
 		#region Properties
 
-		protected EquipmentListType oListType;
+		protected Domain.EquipmentListType oListType;
 
         public override WindowCache WindowCache
         {

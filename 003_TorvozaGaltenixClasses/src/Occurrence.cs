@@ -7,14 +7,14 @@ using System.Runtime.InteropServices;
     {
         protected DBItem oItem;
         protected DBItem oOccursIn;
-        protected EquipmentListType oListType;
+        protected Domain.EquipmentListType oListType;
         protected int nEquipmentListCategoryId;
         protected int nSubCategoryId;
 
         protected int nStatus;
         protected int nSubStatus;
 
-        public Occurrence(DBItem oItem, DBItem oOccursIn, EquipmentListType oListType, Project oProject)
+        public Occurrence(DBItem oItem, DBItem oOccursIn, Domain.EquipmentListType oListType, Project oProject)
             : base(0, oProject)
         {
             this.oItem = oItem;
@@ -66,7 +66,7 @@ using System.Runtime.InteropServices;
             }
         }
 
-        public virtual EquipmentListType ListType
+        public virtual Domain.EquipmentListType ListType
         {
             get
             {
@@ -140,6 +140,9 @@ using System.Runtime.InteropServices;
                     return "";
                 }
             }
+            // (VO: the ASSIGN is declared by the subclasses that keep a status text of their own; a plain
+            // occurrence keeps none, its status follows from IsNew/HasChanged/IsDeleted.)
+            set { }
         }
 
         public virtual int StatusIconIndex { get { return nStatus; } }

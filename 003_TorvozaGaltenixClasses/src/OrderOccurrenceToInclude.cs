@@ -16,7 +16,7 @@ namespace Torvoza.Galtenix.Classes
         protected bool lInclude;
         protected int nQuantityOption;
 
-        public OrderOccurrenceToInclude(Vulcan.__Usual oItem, Vulcan.__Usual oOccursIn, Vulcan.__Usual oProject, Vulcan.__Usual oQuery, EquipmentListType oListType)
+        public OrderOccurrenceToInclude(Vulcan.__Usual oItem, Vulcan.__Usual oOccursIn, Vulcan.__Usual oProject, Vulcan.__Usual oQuery, Domain.EquipmentListType oListType)
             : base(oItem, oOccursIn, oProject, oQuery, oListType)
         {
         }

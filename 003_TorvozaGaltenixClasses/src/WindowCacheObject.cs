@@ -1,4 +1,5 @@
 namespace Torvoza.Galtenix.Classes {
+    using SQLQuery = Vo.Library.SQLQuery;
     using global::System;
     using global::System.Diagnostics;
     using global::System.Runtime.InteropServices;
@@ -100,7 +101,7 @@ namespace Torvoza.Galtenix.Classes {
         }
         
         [CLSCompliant(false)]
-        public override bool Load(global::SQLQuery oQuery) {
+        public override bool Load(Vo.Library.SQLQuery oQuery) {
             global::System.Boolean RETURN = false;
             {
                 RETURN = false;

@@ -11,7 +11,7 @@ namespace Torvoza.Galtenix.Classes
 		protected int nQuantityOption;
 		protected string cAgreementNo = "";
 
-		public TenderOccurrence(__Usual oItem, __Usual oOccursIn, __Usual oProject, __Usual oQuery, EquipmentListType oListType)
+		public TenderOccurrence(__Usual oItem, __Usual oOccursIn, __Usual oProject, __Usual oQuery, Domain.EquipmentListType oListType)
 			: base((DBItem)__Usual.ToObject(oItem), (DBItem)__Usual.ToObject(oOccursIn), (Project)__Usual.ToObject(oProject), (SQLQuery)__Usual.ToObject(oQuery), oListType)
 		{
 		}

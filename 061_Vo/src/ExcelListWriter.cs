@@ -3,6 +3,7 @@ using Vulcan;
 using Vulcan.VO;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Library;
+using SQLQuery = Vo.Library.SQLQuery;
 
 public class ExcelListWriter : OfficeWriter
 {
@@ -91,7 +92,7 @@ public class ExcelListWriter : OfficeWriter
 		return true;
 	}
 
-	public override void FillGeneratedInfo()
+	public virtual void FillGeneratedInfo()
 	{
 		FillGeneratedInfo("", "");
 	}

@@ -25,6 +25,7 @@ using System;
 using System.Windows;
 using Domain;
 using Domain.Services.Files;
+using IProject = Domain.IProject;
 
 namespace SYVARO
 {

@@ -1,5 +1,6 @@
 namespace Torvoza.Galtenix.Classes
 {
+    using cSQLConnection = Torvoza.Galtenix.SQL.cSQLConnection;
     using Desktop.Common;
     using Domain;
     using Domain.Services;
@@ -20,7 +21,7 @@ namespace Torvoza.Galtenix.Classes
     using System;
     using System.Windows.Media;
 
-    public class ProjectBase : IProject, IProjectImages
+    public class ProjectBase : Domain.IProject, IProjectImages
     {
         /// <summary>
         /// The process-wide current project. Builders created lazily below bind to this instance,
@@ -30,7 +31,7 @@ namespace Torvoza.Galtenix.Classes
 
         private RoomMapperBuilder roomBuilder;
 
-        private DbItemBuilder<RoomLevel> roomlevelBuilder;
+        private DbItemBuilder<Domain.RoomLevel> roomlevelBuilder;
 
         private DbItemBuilder<RoomTemplate> standardroomBuilder;
 
@@ -182,11 +183,11 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public DbItemBuilder<RoomLevel> RoomLevelBuilder
+        public DbItemBuilder<Domain.RoomLevel> RoomLevelBuilder
         {
             get
             {
-                return this.roomlevelBuilder ?? (this.roomlevelBuilder = new DbItemBuilderFactory(new SqlExecuter(), project: CurrentInstance, mapperFactory: DbItemMapperFactory.Instance).Get<RoomLevel>());
+                return this.roomlevelBuilder ?? (this.roomlevelBuilder = new DbItemBuilderFactory(new SqlExecuter(), project: CurrentInstance, mapperFactory: DbItemMapperFactory.Instance).Get<Domain.RoomLevel>());
             }
         }
 

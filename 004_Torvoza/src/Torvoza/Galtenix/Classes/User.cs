@@ -15,7 +15,8 @@ using Infrastructure.Helpers;
 
 namespace Torvoza.Galtenix.Classes
 {
-    public class User : IUser, IUserPermission
+    using cSQLConnection = Torvoza.Galtenix.SQL.cSQLConnection;
+    public class User : Domain.IUser, IUserPermission
     {
         #region Private Members
 

@@ -4,6 +4,7 @@ using Domain;
 using Desktop.Common.Property.Model;
 using Torvoza.Galtenix.Classes;
 using System;
+using IProject = Domain.IProject;
 
 namespace Torvoza.Galtenix.Configuration
 {

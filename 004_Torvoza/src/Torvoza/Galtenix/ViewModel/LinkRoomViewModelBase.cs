@@ -27,6 +27,7 @@ using Integration.Concepts;
 using Domain.Services;
 using Languages;
 using Torvoza.Galtenix.View;
+using IProject = Domain.IProject;
 
 namespace Torvoza.Galtenix.ViewModel
 {

@@ -9,6 +9,7 @@ using Domain.Services;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Torvoza.Galtenix.Classes;
+using IProject = Domain.IProject;
 
 namespace Torvoza.Galtenix.SYVARO.MapperSettings
 {

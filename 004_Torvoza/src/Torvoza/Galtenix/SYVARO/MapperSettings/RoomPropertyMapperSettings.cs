@@ -3,6 +3,7 @@ using System.Linq;
 using Domain;
 using Domain.DynGui;
 using Torvoza.Galtenix.Classes;
+using EquipmentListType = Domain.EquipmentListType;
 
 namespace Torvoza.Galtenix.SYVARO.MapperSettings
 {

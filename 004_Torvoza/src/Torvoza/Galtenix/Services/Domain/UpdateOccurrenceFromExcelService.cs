@@ -17,6 +17,7 @@ using Integration.Concepts.Import.ArticleImporter;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
+using IProject = Domain.IProject;
 
 namespace Torvoza.Galtenix.Services.Domain {
 	/// <summary>
