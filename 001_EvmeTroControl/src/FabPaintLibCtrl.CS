@@ -1,4 +1,5 @@
 using FabPaintLib = EvmeTro.FabPaintLib;
+namespace EvmeTro.Controls {
 [ System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto) ]
 public class FabPaintLibCtrl
 : Vulcan.VO.CustomControl {
@@ -429,4 +430,5 @@ public class FabPaintLibCtrl
          this.Invalidate();
       }
    }
+}
 }

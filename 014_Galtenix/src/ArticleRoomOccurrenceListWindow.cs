@@ -10,7 +10,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 	protected bool lShowIfc = false;
 	public bool lFilterPurchaseData = false;
 
-	public override void BuildIFCListView(params __Usual[] args)
+	public virtual void BuildIFCListView(params __Usual[] args)
 	{
 		aColumns = new __Array(new __Usual[0]);
 		((VO.ListView)oListView).DeleteAll();
@@ -63,7 +63,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 		return base.MenuCommand(oEvent);
 	}
 
-	public override void MoveOccurrences()
+	public virtual void MoveOccurrences()
 	{
 		// Move selected occurrences to a new room
 		RoomChooseDialog _oDlg1;
@@ -239,7 +239,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 		return nItemIndex;
 	}
 
-	public override __Array OccurrencesInRoomPlanned()
+	public virtual __Array OccurrencesInRoomPlanned()
 	{
 		Vo.Library.SQLQuery oQuery;
 		Room oThisRoom;
@@ -369,7 +369,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 		return lIsOk;
 	}
 
-	public override void ArticleQuantityMenuDeleteQuantity(params __Usual[] args)
+	public virtual void ArticleQuantityMenuDeleteQuantity(params __Usual[] args)
 	{
 		Delete();
 	}
@@ -411,7 +411,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 		return __Usual._NIL;
 	}
 
-	public override void BuildNormalListView(params __Usual[] args)
+	public virtual void BuildNormalListView(params __Usual[] args)
 	{
 		RoomManager oManager;
 		__Array aCols;
@@ -580,7 +580,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 		return true;
 	}
 
-	public override unsafe void ToggleIfcView(params __Usual[] args)
+	public virtual unsafe void ToggleIfcView(params __Usual[] args)
 	{
 		DeleteAllColumns();
 		// Lock window update while updating window.
@@ -599,7 +599,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 		VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
 	}
 
-	public override void IFCHighlightArticleSpaceOccurrences(params __Usual[] args)
+	public virtual void IFCHighlightArticleSpaceOccurrences(params __Usual[] args)
 	{
 		oView.IfcHighlightEquipmentInRoom(GetSelectedDBRecords());
 	}
@@ -614,7 +614,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 		return __Usual._NIL;
 	}
 
-	public override void SwitchArticle(params __Usual[] args)
+	public virtual void SwitchArticle(params __Usual[] args)
 	{
 		ArticleChooseDialog oChooseBookingGroupWindow;
 		DBItem oChoosenItem;
@@ -653,7 +653,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 		oReportManager.RunReport(11, "&article-number=" + oArticle.ArticleNumber);
 	}
 
-	public override void ArticleMenuNewChildArticle(params __Usual[] args)
+	public virtual void ArticleMenuNewChildArticle(params __Usual[] args)
 	{
 		Article oParentArticle;
 		AbstractRoomArticleOccurrence oAO;

@@ -34,13 +34,13 @@ public class ConsignationEquipmentSearchOptionWindow : DialogWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void Export2Excel(params __Usual[] a)
+    public virtual void Export2Excel(params __Usual[] a)
     {
         oSearchWin.Export2Excel();
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void Search(params __Usual[] a)
+    public virtual void Search(params __Usual[] a)
     {
         // Shows the hourglass pointer during the search; if the search throws, the arrow is not
         // restored.
@@ -53,7 +53,7 @@ public class ConsignationEquipmentSearchOptionWindow : DialogWindow
         this.Pointer = new Vulcan.VO.Pointer(POINTER_ARROW);
     }
 
-    public override void ImportFromExcel()
+    public virtual void ImportFromExcel()
     {
         var dialog = new ConsignationExcelUpdaterDialog(this, oProject);
         dialog.Show(3);

@@ -270,7 +270,7 @@ public class OfferChooseOccurrencesDialog: DialogWindow
     protected OKCancelButtonDrawer oBD;
     protected __Array aChecedItems;
 
-    [Vulcan.Internal.ClipperCallingConvention(new string[] { })] public override __Usual Cancel(params __Usual[] a)
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { })] public virtual __Usual Cancel(params __Usual[] a)
     {
         this.EndDialog(new __Usual[]{0});
         __Usual result;
@@ -278,7 +278,7 @@ public class OfferChooseOccurrencesDialog: DialogWindow
         return result;
     }
 
-    [Vulcan.Internal.ClipperCallingConvention(new string[] { })] public override __Usual OK(params __Usual[] a)
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { })] public virtual __Usual OK(params __Usual[] a)
     {
         // The checked items are taken before the dialog closes, because the list window is not
         // available to read afterwards.
@@ -293,7 +293,7 @@ public class OfferChooseOccurrencesDialog: DialogWindow
     /// This holds the items checked on OK only. After Cancel, or before OK, it keeps whatever value
     /// it had before.
     /// </summary>
-    public override __Array Occurrences
+    public virtual __Array Occurrences
     {
         get {
             __Array result;

@@ -263,7 +263,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 		return result;
 	}
 
-	public override bool _SetEditLayout(__Symbol symType)
+	public virtual bool _SetEditLayout(__Symbol symType)
 	{
 		//LOGIC bool FunctionProgramTopWindow:_SetEditLayout(Symbol symType)
 		if ( (! VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oFlatWindow)) ))
@@ -313,7 +313,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 		return true;
 	}
 
-	public override unsafe void DoShowLeft(bool lLeft, bool lReadFromRegistry)
+	public virtual unsafe void DoShowLeft(bool lLeft, bool lReadFromRegistry)
 	{
 		//void FunctionProgramTopWindow:DoShowLeft(Boolean lLeft, Boolean lReadFromRegistry)
 		FabRegistry oReg = new FabRegistry(@"Software\\galteNix\\", (void*)unchecked(((long)(2147483649u))));
@@ -364,7 +364,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 		VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
 	}
 
-	public override void _ClickToolbarItem(int nMenuItemId, bool lClick)
+	public virtual void _ClickToolbarItem(int nMenuItemId, bool lClick)
 	{
 		//void FunctionProgramTopWindow:_ClickToolbarItem(Int32 nMenuItemId, LOGIC lClick)
 		if ( lClick )
@@ -547,7 +547,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void RemoveSelectedElement(params __Usual[] a)
+	public virtual void RemoveSelectedElement(params __Usual[] a)
 	{
 		//void FunctionProgramTopWindow:RemoveSelectedElement()
 		if ( oProject.User.RoomRights > 2 )
@@ -642,7 +642,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 	}
 
 	[ClipperCallingConvention(new string[] { "oControl", "lNext" })]
-	public override __Usual OnTabKey(params __Usual[] a)
+	public virtual __Usual OnTabKey(params __Usual[] a)
 	{
 		__Usual result;
 		__Usual oControl = default(__Usual), lNext = default(__Usual);
@@ -659,7 +659,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void SwitchShowPicture(params __Usual[] a)
+	public virtual void SwitchShowPicture(params __Usual[] a)
 	{
 		//void FunctionProgramTopWindow:SwitchShowPicture()
 		if ( (! VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oEditWin)) ))
@@ -763,14 +763,14 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void ShowAbove(params __Usual[] a)
+	public virtual void ShowAbove(params __Usual[] a)
 	{
 		//void FunctionProgramTopWindow:ShowAbove()
 		DoShowLeft(false, false);
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void ShowFunctionProgramLogWindow(params __Usual[] a)
+	public virtual void ShowFunctionProgramLogWindow(params __Usual[] a)
 	{
 		if ( VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oCurrentItem)) )
 		{
@@ -781,14 +781,14 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void ShowLeft(params __Usual[] a)
+	public virtual void ShowLeft(params __Usual[] a)
 	{
 		//void FunctionProgramTopWindow:ShowLeft()
 		DoShowLeft(true, false);
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void SwitchExpandTree(params __Usual[] a)
+	public virtual void SwitchExpandTree(params __Usual[] a)
 	{
 		//void FunctionProgramTopWindow:SwitchExpandTree()
 		if ( oFieldTreeWin.SwhichExpandTree() )
@@ -798,7 +798,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void SwitchShowNote(params __Usual[] a)
+	public virtual void SwitchShowNote(params __Usual[] a)
 	{
 		//void FunctionProgramTopWindow:SwitchShowNote()
 		if ( (! VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oEditWin)) ))

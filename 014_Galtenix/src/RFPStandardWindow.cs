@@ -18,7 +18,7 @@ using Array = Vulcan.__Array;
 public class RFPStandardWindow : RoomDynamicTabWindow
 {
 	[ClipperCallingConvention(new string[0])]
-	public override void CopyRFPFrom(params Usual[] a)
+	public virtual void CopyRFPFrom(params Usual[] a)
 	{
 		if (!Functions.Empty(oRoom))
 		{
@@ -31,7 +31,7 @@ public class RFPStandardWindow : RoomDynamicTabWindow
 	}
 
 	[ClipperCallingConvention(new string[0])]
-	public override void CopyRFPFromUnique(params Usual[] a)
+	public virtual void CopyRFPFromUnique(params Usual[] a)
 	{
 		if (!Functions.Empty(oRoom))
 		{
@@ -72,7 +72,7 @@ public class RFPStandardWindow : RoomDynamicTabWindow
 		return result;
 	}
 
-	public override void CopyPartOfRFPFrom()
+	public virtual void CopyPartOfRFPFrom()
 	{
 		if (!Functions.Empty(oRoom))
 		{
@@ -207,7 +207,7 @@ public class RFPStandardWindow : RoomDynamicTabWindow
 	}
 
 	[ClipperCallingConvention(new string[0])]
-	public override void SaveNote(params Usual[] a)
+	public virtual void SaveNote(params Usual[] a)
 	{
 		if ((bool)oNoteWindow.Save())
 		{
@@ -262,7 +262,7 @@ public class RFPStandardWindow : RoomDynamicTabWindow
 	}
 
 	[ClipperCallingConvention(new string[0])]
-	public override void ShowRFPLogWindow(params Usual[] a)
+	public virtual void ShowRFPLogWindow(params Usual[] a)
 	{
 		oRoomManager.ShowRFPLog(oRoom);
 	}

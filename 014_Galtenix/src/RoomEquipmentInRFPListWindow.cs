@@ -43,7 +43,7 @@ public class RoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
 
     /// <param name="a"></param>
     [ClipperCallingConvention(new string[] { })]
-    public override void BuildIfcListView(params __Usual[] a)
+    public virtual void BuildIfcListView(params __Usual[] a)
     {
         // The list window is created on first use, so this method can run before anything else has
         // set it up.
@@ -99,7 +99,7 @@ public class RoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
 
     /// <param name="oEvent"></param>
     [ClipperCallingConvention(new string[] { "oEvent" })]
-    public override __Usual ListViewSelectionChanged(params __Usual[] a)
+    public virtual __Usual ListViewSelectionChanged(params __Usual[] a)
     {
         // Selections are forwarded only in IFC mode and only when a handler was supplied. True is
         // returned either way.
@@ -114,12 +114,12 @@ public class RoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
         return true;
     }
 
-    public override void NotifyIfcConnect()
+    public virtual void NotifyIfcConnect()
     {
         this.ShowIfcData(true);
     }
 
-    public override __Usual ShowIfcData(bool lShow)
+    public virtual __Usual ShowIfcData(bool lShow)
     {
         // The flag is set before DrawControls and the rebuild, because both run with the new mode
         // already in effect.
@@ -139,7 +139,7 @@ public class RoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
         return __Usual._NIL;
     }
 
-    public override void NotifyIfcDisconnect()
+    public virtual void NotifyIfcDisconnect()
     {
         this.ShowIfcData(false);
     }

@@ -134,7 +134,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void HideRoomCoreTab(params __Usual[] aParameters)
+    public virtual void HideRoomCoreTab(params __Usual[] aParameters)
     {
         if (Functions.Empty(this.oTabWindow) || !this.lShowRoomCore) {
             return;
@@ -143,7 +143,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void ReconnectIfc(params __Usual[] aParameters)
+    public virtual void ReconnectIfc(params __Usual[] aParameters)
     {
         this.ConnectAndShowIfcData(!(this.ShowIfcDataView));
     }
@@ -153,7 +153,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     /// IfcSpace records are then skipped entirely. Without it, each selected IfcSpace contributes
     /// the Room it is linked to.
     /// </summary>
-    public override __Array _DoGetSelectedRooms(bool lOnlyWithoutSpace)
+    public virtual __Array _DoGetSelectedRooms(bool lOnlyWithoutSpace)
     {
         __Array aRoom;
         __Array aDBRecord = this.GetSelectedDBRecords();
@@ -180,7 +180,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void DeleteRoom(params __Usual[] aParameters)
+    public virtual void DeleteRoom(params __Usual[] aParameters)
     {
         __Array aRoom = this.GetSelectedRooms();
         uint n;
@@ -203,7 +203,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void IfcCreateRoomFromSpace(params __Usual[] aParameters)
+    public virtual void IfcCreateRoomFromSpace(params __Usual[] aParameters)
     {
         RoomTreeDialog o = new RoomTreeDialog(this, oProject, false);
         o.Show(new __Usual[] {
@@ -258,7 +258,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [ClipperCallingConvention(new string[] { "oTreeView", "oFocusChangeEvent" })]
-    public override __Usual ListViewFocusChanged(params __Usual[] aParameters)
+    public virtual __Usual ListViewFocusChanged(params __Usual[] aParameters)
     {
         __Usual RetVal = __Usual._NIL;
         __Usual oFocusChangeEvent = __Usual._NIL;

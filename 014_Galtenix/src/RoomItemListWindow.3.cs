@@ -69,7 +69,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
  
 
     // <_EnableDisableToolbarItems>
-    public override void _EnableDisableToolbarItems(params __Usual[] a)
+    public virtual void _EnableDisableToolbarItems(params __Usual[] a)
     {
         if (!Empty(ToolBar))
         {
@@ -90,7 +90,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     /// Toggles drag and drop for the list view; calls without write rights or a room view window
     /// change nothing.
     /// </summary>
-    public override void _EnableDragDrop(Boolean l)
+    public virtual void _EnableDragDrop(Boolean l)
     {
         // Only Write users should be able to DragDrop rooms
         if (oProject.User.RoomRights == PermissionLevel.Write && !Empty(oRoomViewWindow))
@@ -99,7 +99,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     // </_EnableDisableToolbarItems>
 
     // <AddRoom>
-    public override unsafe void AddRoom(params __Usual[] a)
+    public virtual unsafe void AddRoom(params __Usual[] a)
     {
         // Rooms can only be added to a room level with no child levels; a zone takes the separate
         // AddRoomToZone path.
@@ -160,7 +160,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     // </AddRoom>
 
     // <_GetRoomsFromQuery>
-    public override __Array _GetRoomsFromQuery(string cQuery, __Array aParams)
+    public virtual __Array _GetRoomsFromQuery(string cQuery, __Array aParams)
     {
         // Returns null both for an empty query and for a failed one, while a successful query with
         // no rows returns an empty array; callers need to handle both.
@@ -242,7 +242,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
      #region Code from RoomCoreViewWindow
 
     // <_SwitchRoomCoreTab>
-    public override unsafe void _SwitchRoomCoreTab(__Symbol symNameToSelect, __Array aRooms)
+    public virtual unsafe void _SwitchRoomCoreTab(__Symbol symNameToSelect, __Array aRooms)
     {
         // Freezes redraw of the window while panes are shown, hidden and reloaded; line 258
         // releases it, so every path through this method must reach that call or the window stays
@@ -300,7 +300,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 
     #region RoomListView methods
     // <AddRoomToZoneFromMenu>
-    public override void AddRoomToZoneFromMenu(params __Usual[] a)
+    public virtual void AddRoomToZoneFromMenu(params __Usual[] a)
     {
         this.AddRoomToZone(null, null);
     }
@@ -337,7 +337,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     #region Room right (datarow-specific) button functions
 
     // <CreateCopiedRoomSurfaceTreatment>
-    public override void CreateCopiedRoomSurfaceTreatment(params __Usual[] a)
+    public virtual void CreateCopiedRoomSurfaceTreatment(params __Usual[] a)
     {
         if (oManager.CreateCopiedRoomSurfaceTreatment(GetSelectedRooms(), this))
         {
@@ -346,7 +346,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     // <CopyRoom>
-    public override void CopyRoom(params __Usual[] a)
+    public virtual void CopyRoom(params __Usual[] a)
     {
         DynamicGUIDialog oGUIDlg = new DynamicGUIDialog(this, 1, Language.GetLang("LANG_COPY_ROOM"), new __Array(Language.GetLang("LANG_COUNT")), new __Array("I"), new __Array("1"));
         oGUIDlg.Show(3);
@@ -368,14 +368,14 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
     // </CopyRoom>
 
-    public override void CreateCopiedEquipment(EquipmentListType oListType)
+    public virtual void CreateCopiedEquipment(EquipmentListType oListType)
     {
         if (oManager.CopyEquipmentFrom(GetSelectedRooms(), this, oListType))
             this.CurrentRoomCoreChanged();
     }
 
     // <CreateDerivedRoomSurfaceTreatment>
-    public override void CreateDerivedRoomSurfaceTreatment(params __Usual[] a)
+    public virtual void CreateDerivedRoomSurfaceTreatment(params __Usual[] a)
     {
         if (oManager.CreateDerivedRoomSurfaceTreatment(GetSelectedRooms(), this))
         {
@@ -385,7 +385,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     // </CreateDerivedRoomSurfaceTreatment>
 
     // <CreateCopiedRFP>
-    public override void CreateCopiedRFP(params __Usual[] a)
+    public virtual void CreateCopiedRFP(params __Usual[] a)
     {
         __Array aRooms = GetSelectedRooms();
 
@@ -397,7 +397,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     // </CreateCopiedRFP>
 
     // <CreateDerivedRFP>
-    public override void CreateDerivedRFP(params __Usual[] a)
+    public virtual void CreateDerivedRFP(params __Usual[] a)
     {
         if (oManager.CreateDerivedRFP(GetSelectedRooms(), this))
         {
@@ -442,7 +442,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
     #endregion
 
-    public override void IfcAssignSpaceToRoom(params __Usual[] a)
+    public virtual void IfcAssignSpaceToRoom(params __Usual[] a)
     {
         // The type test runs before the cast on line 407, so only IFC spaces can be linked to a
         // room.

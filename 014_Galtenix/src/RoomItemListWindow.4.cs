@@ -12,7 +12,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 {
 	
 	#region Overridable methods
-	public override void CreateStandardAll()
+	public virtual void CreateStandardAll()
 	{
 		this.Pointer = new Vulcan.VO.Pointer((int)5);
 		// CurrentRoomCoreChanged runs only when the manager reports success, so the view isn't
@@ -25,7 +25,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		return;
 	}
 	
-	public override void EditRFPNewWindow(params Vulcan.__Usual[] args)
+	public virtual void EditRFPNewWindow(params Vulcan.__Usual[] args)
 	{
 		oManager.EditRFP((AbstractRoom)GetSelectedRoom(), (ListWindowCommon)this, true);
 	}
@@ -41,7 +41,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		return;
 	}
 	
-	public override void IfcDeleteObject(params Vulcan.__Usual[] args)
+	public virtual void IfcDeleteObject(params Vulcan.__Usual[] args)
 	{
 		Vulcan.__Array aSelectedRecords = GetSelectedIfcSpaces(false);
 		uint nStart = VulcanRTFuncs.Functions.ALen(aSelectedRecords);
@@ -72,7 +72,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		oEDMConnectionManager.UpdateViewerModel(true);
 	}
 
-	public override void CreateStandardRFP(params Vulcan.__Usual[] args)
+	public virtual void CreateStandardRFP(params Vulcan.__Usual[] args)
 	{
 		if ((bool)oManager.CreateStandardRFP((Vulcan.__Array)GetSelectedRooms(), (Vulcan.VO.Window)this))
 		{
@@ -80,7 +80,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		}
 	}
 	
-	public override void CreateStandardRoomSurfaceTreatment(params Vulcan.__Usual[] args)
+	public virtual void CreateStandardRoomSurfaceTreatment(params Vulcan.__Usual[] args)
 	{
 		if ((bool)oManager.CreateStandardRoomSurfaceTreatment((Vulcan.__Array)GetSelectedRooms(), (Vulcan.VO.Window)this))
 		{
@@ -88,7 +88,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		}
 	}
 	
-	public override void EditStdRFP(params Vulcan.__Usual[] args)
+	public virtual void EditStdRFP(params Vulcan.__Usual[] args)
 	{
 		Room oRoom = GetSelectedRoom();
 		// Fråga först om RFP för rummet ska öppnas
@@ -119,7 +119,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		return;
 	}
 	
-	public override void CreateUniqueRFP(params Vulcan.__Usual[] args)
+	public virtual void CreateUniqueRFP(params Vulcan.__Usual[] args)
 	{
 		Vulcan.__Array aSelectedRooms = GetSelectedRooms();
 		bool lRetval = (bool)oManager.CreateUniqueRFP((Vulcan.__Array)aSelectedRooms, (Vulcan.VO.Window)this);
@@ -134,7 +134,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		}
 	}
 	
-	public override void DeleteRFP(params Vulcan.__Usual[] args)
+	public virtual void DeleteRFP(params Vulcan.__Usual[] args)
 	{
 		if ((bool)oManager.DeleteRFP((Vulcan.__Array)GetSelectedRooms()))
 		{
@@ -142,7 +142,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		}
 	}
 
-	public override void CreateUniqueRoomSurfaceTreatment(params Vulcan.__Usual[] args)
+	public virtual void CreateUniqueRoomSurfaceTreatment(params Vulcan.__Usual[] args)
 	{
 		Vulcan.__Array aSelectedRooms = GetSelectedRooms();
 		var result = (bool)oManager.CreateUniqueRoomSurfaceTreatment((Vulcan.__Array)aSelectedRooms, (Vulcan.VO.Window)this);
@@ -158,7 +158,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		return;		
 	}
 	
-	public override Vulcan.__Array GetSelectedRoomsWithoutIfcSpaces(params Vulcan.__Usual[] args)
+	public virtual Vulcan.__Array GetSelectedRoomsWithoutIfcSpaces(params Vulcan.__Usual[] args)
 	{
 		Vulcan.__Array oRetval = _DoGetSelectedRooms(true);
 		return oRetval;
@@ -219,7 +219,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		return;
 	}
 	
-	public override void DeleteRoomSurfaceTreatment(params Vulcan.__Usual[] args)
+	public virtual void DeleteRoomSurfaceTreatment(params Vulcan.__Usual[] args)
 	{
 		if ((bool)oManager.DeleteRoomSurfaceTreatment((Vulcan.__Array)GetSelectedRooms()))
 		{
@@ -268,7 +268,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		oJrxmlReportManager.RunReport(oReport.ReportID, location);
 	}
 
-	public override Room GetSelectedRoom(params Vulcan.__Usual[] args)
+	public virtual Room GetSelectedRoom(params Vulcan.__Usual[] args)
 	{
 		Room oRoom;
 
@@ -292,7 +292,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		return oRoom;
 	}
 
-	public override void EditRFP(params Vulcan.__Usual[] args)
+	public virtual void EditRFP(params Vulcan.__Usual[] args)
 	{
 		oManager.EditRFP((AbstractRoom)GetSelectedRoom(), (ListWindowCommon)this, false);
 		return;
@@ -302,17 +302,17 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 	/// The program switches to the detail tab where editing of RoomData for the
 	/// selected room or rooms can be made.
 	///
-	public override void EditRoom(params Vulcan.__Usual[] args)
+	public virtual void EditRoom(params Vulcan.__Usual[] args)
 	{
 		_SwitchRoomCoreTab(new Vulcan.__Symbol("DETAIL"), GetSelectedRooms());
 	}
 	
-	public override void EditRoomSurfaceTreatment(params Vulcan.__Usual[] args)
+	public virtual void EditRoomSurfaceTreatment(params Vulcan.__Usual[] args)
 	{
 		oManager.EditRoomSurfaceTreatment((AbstractRoom)GetSelectedRoom(), (ListWindowCommon)this, true);
 	}
 
-	public override void EditStdRoomSurfaceTreatment(params Vulcan.__Usual[] args)
+	public virtual void EditStdRoomSurfaceTreatment(params Vulcan.__Usual[] args)
 	{
 		Room osr = GetSelectedRoom();
 		// Edits the standard room that this room's surface treatment refers to, not the room
@@ -320,7 +320,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		oManager.EditRoomSurfaceTreatment((AbstractRoom)new StandardRoom(osr.RoomSurfaceTreatmentStandardRoom, oProject), (ListWindowCommon)null, true);
 	}
 
-	public override Vulcan.__Array GetIfcSpaces(params Vulcan.__Usual[] args)
+	public virtual Vulcan.__Array GetIfcSpaces(params Vulcan.__Usual[] args)
 	{
 		Vulcan.__Array aRetval;
 
@@ -404,7 +404,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		return nRetval;
 	}
 
-	public override IfcSpace GetSelectedIfcSpace(params Vulcan.__Usual[] args)
+	public virtual IfcSpace GetSelectedIfcSpace(params Vulcan.__Usual[] args)
 	{
 		IfcSpace oRetval;
 
@@ -428,7 +428,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		return oRetval;
 	}
 
-	public override Vulcan.__Array GetSelectedRooms(params Vulcan.__Usual[] args)
+	public virtual Vulcan.__Array GetSelectedRooms(params Vulcan.__Usual[] args)
 	{
 		Vulcan.__Array oRetval = _DoGetSelectedRooms(false);
 		return oRetval;
@@ -468,7 +468,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		return bRetval;
 	}
 	
-	public override void IfcAssignRoomToSpace(params Vulcan.__Usual[] args)
+	public virtual void IfcAssignRoomToSpace(params Vulcan.__Usual[] args)
 	{
 		Room oRoom = GetSelectedRoom();
 		if (VulcanRTFuncs.Functions.Empty(oRoom))
@@ -504,7 +504,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		}
 	}
 	
-	public override void IFCCheckEquipment(params Vulcan.__Usual[] args)
+	public virtual void IFCCheckEquipment(params Vulcan.__Usual[] args)
 	{
 		Vulcan.__Array aSelectedRooms;
 		uint nStart;
@@ -532,7 +532,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		this.Pointer = new Vulcan.VO.Pointer((int)6);
 	}
 
-	public override void IfcCreateSpaceFromRooms(params Vulcan.__Usual[] args)
+	public virtual void IfcCreateSpaceFromRooms(params Vulcan.__Usual[] args)
 	{
 		IFCRoomWriter oWriter = new IFCRoomWriter(oProject);
 		// Only rooms that have no space yet are passed on, so no room gets a second space.
@@ -547,7 +547,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 	/// The program displays a dialog where editing of attributes for the
 	/// selected IFC-objects can be made
 	///
-	public override void IfcEditObject(params Vulcan.__Usual[] args)
+	public virtual void IfcEditObject(params Vulcan.__Usual[] args)
 	{
 		IfcSpace oIfcSpace = GetSelectedIfcSpace();
 		if(!VulcanRTFuncs.Functions.Empty(oIfcSpace))

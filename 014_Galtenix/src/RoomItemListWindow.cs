@@ -15,7 +15,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 	protected Torvoza.Galtenix.WCF.IDbToModelWcfClient oArchiCadLink;
 	protected Torvoza.Galtenix.WCF.IDbToModelWcfClient oRevitLink;
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-	public override void _AddToolBar(params Vulcan.__Usual[] a)
+	public virtual void _AddToolBar(params Vulcan.__Usual[] a)
 	{
 		// Integer arithmetic in this block throws on overflow instead of wrapping.
 		checked

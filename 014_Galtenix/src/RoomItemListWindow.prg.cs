@@ -258,7 +258,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         }
     }
 
-    public override __Array GetSelectedIfcSpaces(bool lOnlyModelObjects)
+    public virtual __Array GetSelectedIfcSpaces(bool lOnlyModelObjects)
     {
         __Array aResult = new __Array(new __Usual[0]);
         __Array aRecords = GetSelectedDBRecords();
@@ -310,7 +310,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         }
     }
 
-    public override void OpenStdRoomArticleQuantityWindow(Domain.EquipmentListType oListType)
+    public virtual void OpenStdRoomArticleQuantityWindow(Domain.EquipmentListType oListType)
     {
         Room oRoom = GetSelectedRoom();
 
@@ -523,7 +523,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         return cResult;
     }
 
-    public override void CreateDerivedEquipment(Domain.EquipmentListType oListType)
+    public virtual void CreateDerivedEquipment(Domain.EquipmentListType oListType)
     {
         // The room view reloads only when the manager reports that equipment was created.
         if (oManager.CreateDerivedEquipment(GetSelectedRooms(), oListType))

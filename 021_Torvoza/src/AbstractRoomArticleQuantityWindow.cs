@@ -52,7 +52,7 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
         set { eDialogClosingEvent = value; }
     }
 
-    public override void SelectOccurrence(int nArticleId, int nQuantityId)
+    public virtual void SelectOccurrence(int nArticleId, int nQuantityId)
     {
         uint i;
         uint nMax;
@@ -89,7 +89,7 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
         }
     }
 
-    public override void SplitOccurrences()
+    public virtual void SplitOccurrences()
     {
         bool lNotEditable = false;
         __Array records = oItemsListWindow.GetSelectedDBRecords();
@@ -150,12 +150,12 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
         this.SetFocus();
     }
 
-    public override void ShowRoomLogWindow(params __Usual[] a)
+    public virtual void ShowRoomLogWindow(params __Usual[] a)
     {
         oRoomManager.ShowRoomLog((AbstractRoom)oItem);
     }
 
-    public override AbstractRoom Room
+    public virtual AbstractRoom Room
     {
         get { return (AbstractRoom)this.oItem; }
     }
@@ -349,7 +349,7 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
         }
     }
 
-    public override void OpenYellowNote()
+    public virtual void OpenYellowNote()
     {
         if (this.oNoteWindow != null)
         {
@@ -376,7 +376,7 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
         }
     }
 
-    public override void _CopyFromRoom(params __Usual[] a)
+    public virtual void _CopyFromRoom(params __Usual[] a)
     {
         // The list is rebuilt and a change message is sent only when the copy reports success.
         if (oRoomManager.CopyEquipmentFrom(new __Array(new __Usual[] { oItem }), this, oListType))
@@ -453,7 +453,7 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
         return true;
     }
 
-    public override __Usual EditRFP(params __Usual[] a)
+    public virtual __Usual EditRFP(params __Usual[] a)
     {
         oRoomManager.EditRFP((AbstractRoom)oItem, null, false);
         return __Usual._NIL;
@@ -616,7 +616,7 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
         return true;
     }
 
-    public override __Usual FillDataItemSavingFirst(params __Usual[] a)
+    public virtual __Usual FillDataItemSavingFirst(params __Usual[] a)
     {
         VulcanRTFuncs.Functions.QOut("AbstractRoomArticleQuantityWindow:FillDataItemSavingFirst() must be reimplemented");
         return __Usual._NIL;
@@ -695,12 +695,12 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
         return true;
     }
 
-    public override void ShowRFPLogWindow(params __Usual[] a)
+    public virtual void ShowRFPLogWindow(params __Usual[] a)
     {
         oRoomManager.ShowRFPLog((AbstractRoom)oItem);
     }
 
-    public override void UpdateInfo(AbstractRoom oRoom)
+    public virtual void UpdateInfo(AbstractRoom oRoom)
     {
         // The last-changed data is loaded first, and the CreatedBy/Changed getters below read it.
         // The costs are loaded the same way just before GrossEquipmentCost and NetEquipmentCost
@@ -754,7 +754,7 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
         return base.MenuCommand(oEvent);
     }
 
-    public override void PopulateImageList(params __Usual[] a)
+    public virtual void PopulateImageList(params __Usual[] a)
     {
         ImageList oL;
         // Thirteen icons are added in a fixed order. The list view refers to images by position,

@@ -18,7 +18,7 @@ public class AbstractTdbListWindow : DynDbRecordListWindow
 	protected TdbViewWindow oTdbViewWindow;
 	protected bool lUserViewFilterOn;
 	protected DBRecord oLastChangedItem;
-	public override void _Copy(__Array aRecords, int nTimes)
+	public virtual void _Copy(__Array aRecords, int nTimes)
 	{
 		if (Empty(aRecords))
 		{
@@ -69,7 +69,7 @@ public class AbstractTdbListWindow : DynDbRecordListWindow
 		Library.Functions.ShowNormalCursor();
 		return;
 	}
-	public override void Clear(params __Usual[] a)
+	public virtual void Clear(params __Usual[] a)
 	{
 		aItems = new __Array();
 		RefreshListView();
@@ -141,7 +141,7 @@ public class AbstractTdbListWindow : DynDbRecordListWindow
 	/// An empty view type turns the user-view filter off. The filter is applied either way, which
 	/// rebuilds the dynamic columns.
 	/// </summary>
-	public override void UserViewTypeChanged(string cToType)
+	public virtual void UserViewTypeChanged(string cToType)
 	{
 		DynamicCacheFilter oFilter;
 		oFilter = new TdbUserViewCacheFilter(oProject);

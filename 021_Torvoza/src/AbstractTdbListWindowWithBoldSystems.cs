@@ -16,7 +16,7 @@ public class AbstractTdbListWindowWithBoldSystems : AbstractTdbListWindow
     /// <summary>
     /// List items map straight to their DB records through GetDBRecord.
     /// </summary>
-    public override DBRecord __GetTdbItem(ListViewItem oLVI)
+    public virtual DBRecord __GetTdbItem(ListViewItem oLVI)
     {
         DBRecord RetVal = GetDBRecord(oLVI);
         return RetVal;

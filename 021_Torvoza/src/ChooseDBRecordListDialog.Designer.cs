@@ -20,13 +20,13 @@ using VulcanWin32APILibrary;
 		protected OKCancelButtonDrawer oBD;
 		protected __Array aChecedItems;
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void Cancel(params Vulcan.__Usual[] _p)
+	public virtual void Cancel(params Vulcan.__Usual[] _p)
 	{
 		EndDialog(0);
 		return;
 	}
 
-	public override Vulcan.__Array CheckedItems
+	public virtual Vulcan.__Array CheckedItems
 	{
 		get
 		{
@@ -35,7 +35,7 @@ using VulcanWin32APILibrary;
 		}
 	}
 
-	public override void InitSize(Vulcan.VO.Dimension oDim)
+	public virtual void InitSize(Vulcan.VO.Dimension oDim)
 	{
 		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oDim)))
 		{
@@ -49,7 +49,7 @@ using VulcanWin32APILibrary;
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void Ok(params Vulcan.__Usual[] _p)
+	public virtual void Ok(params Vulcan.__Usual[] _p)
 	{
 		aChecedItems = oListWin.ItemsChecked;
 		EndDialog(1);

@@ -11,7 +11,7 @@ public class ConsignationOccurrenceTopWindow : Vulcan.VO.DialogWindow
     protected ConsignationArticleWindow oArticleWin = null;
 
     [ClipperCallingConvention(new string[] { })]
-    public override void EditAll(params __Usual[] a)
+    public virtual void EditAll(params __Usual[] a)
     {
         ConsignationEquipmentDetailDialog oEQD;
         // Editing all equipment of the order needs ConsignationRights of 1 or less and an order in

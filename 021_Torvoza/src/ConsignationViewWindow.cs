@@ -87,7 +87,7 @@ public class ConsignationViewWindow : ConsignationOrderListWindow
         return __Usual._NIL;
     }
 
-    public override void Search(string cSearch)
+    public virtual void Search(string cSearch)
     {
         ((ConsignationOrderLevelItemFactory)oFactory).SetFilter(new __Array(new __Usual[] { "o.no", "o.name", "a.no", "a.name", "s.name" }), cSearch, oCB.Value);
         // The filter only takes effect after the list is rebuilt.
@@ -184,12 +184,12 @@ public class ConsignationViewWindow : ConsignationOrderListWindow
         return true;
     }
 
-    public override void SearchConsignationEquipment(params __Usual[] a)
+    public virtual void SearchConsignationEquipment(params __Usual[] a)
     {
         new ConsignationEquipmentSearchWindowStarter().Start(oProject, (Order)this.GetSelectedDBRecord());
     }
 
-    public override unsafe void ShowAbove(params __Usual[] a)
+    public virtual unsafe void ShowAbove(params __Usual[] a)
     {
         // Screen drawing is frozen while the panes are rearranged to avoid flicker; the lock is
         // released at the end.
@@ -203,7 +203,7 @@ public class ConsignationViewWindow : ConsignationOrderListWindow
         VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
     }
 
-    public override void ShowConsignationLog(params __Usual[] a)
+    public virtual void ShowConsignationLog(params __Usual[] a)
     {
         Order oItem;
         oItem = (Order)this.GetSelectedDBRecord();
@@ -217,7 +217,7 @@ public class ConsignationViewWindow : ConsignationOrderListWindow
         }
     }
 
-    public override unsafe void ShowLeft(params __Usual[] a)
+    public virtual unsafe void ShowLeft(params __Usual[] a)
     {
         VulcanVOWin32APILibrary.Functions.LockWindowUpdate(this.Handle());
         this.Layout = new Dimension(2, 1);
@@ -229,7 +229,7 @@ public class ConsignationViewWindow : ConsignationOrderListWindow
         VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
     }
 
-    public override void SwitchView(params __Usual[] a)
+    public virtual void SwitchView(params __Usual[] a)
     {
         // A layout width of 2 means side by side, so the view flips to stacked, and any other
         // layout flips to side by side.

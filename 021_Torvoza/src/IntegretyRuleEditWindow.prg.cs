@@ -78,7 +78,7 @@ public class IntegretyRuleEditWindow : DataWindow {
 
     protected __Usual oNotifyWin;
 
-    public override __Usual CB_countdown { 
+    public virtual __Usual CB_countdown { 
 		get {
             return FIELDGET(__Symbol.Get("CB_COUNTDOWN"));
 		} 
@@ -87,7 +87,7 @@ public class IntegretyRuleEditWindow : DataWindow {
 		} 
 	}
 
-    public override __Usual F_article_field { 
+    public virtual __Usual F_article_field { 
 		get {
             return FIELDGET(__Symbol.Get("F_ARTICLE_FIELD"));
 		} 
@@ -97,7 +97,7 @@ public class IntegretyRuleEditWindow : DataWindow {
 	}
 
         [ClipperCallingConvention(new string[] { })]
-public override void PB_Ok(params __Usual[] args) {
+public virtual void PB_Ok(params __Usual[] args) {
             // The saved rule is rebuilt from the current control values, not taken from the
             // preview rule. Val turns the severity text into a number, so a non-numeric entry
             // becomes zero.
@@ -111,7 +111,7 @@ public override void PB_Ok(params __Usual[] args) {
             EndWindow();
         }
 
-    public override __Usual F_operator { 
+    public virtual __Usual F_operator { 
 		get {
             return FIELDGET(__Symbol.Get("F_OPERATOR"));
 		} 
@@ -145,7 +145,7 @@ public override __Usual PostInit(params __Usual[] args) {
             return this;
         }
 
-    public override __Usual F_rfp_field { 
+    public virtual __Usual F_rfp_field { 
 		get {
             return FIELDGET(__Symbol.Get("F_RFP_FIELD"));
 		} 
@@ -154,7 +154,7 @@ public override __Usual PostInit(params __Usual[] args) {
 		} 
 	}
 
-    public override __Usual ML_text { 
+    public virtual __Usual ML_text { 
 		get {
             return FIELDGET(__Symbol.Get("ML_TEXT"));
 		} 
@@ -163,7 +163,7 @@ public override __Usual PostInit(params __Usual[] args) {
 		} 
 	}
 
-    public override __Usual ML_text_revert { 
+    public virtual __Usual ML_text_revert { 
 		get {
             return FIELDGET(__Symbol.Get("ML_TEXT_REVERT"));
 		} 
@@ -174,7 +174,7 @@ public override __Usual PostInit(params __Usual[] args) {
 
 
         [ClipperCallingConvention(new string[] { })]
-public override void ArticleFieldChoosen(params __Usual[] args) {
+public virtual void ArticleFieldChoosen(params __Usual[] args) {
             __Usual xValue;
             xValue = oAritcleTreeWindow.GetSelectedValue();
             // Nothing happens unless the selection is a non-empty object. If the object is not a
@@ -192,7 +192,7 @@ public override void ArticleFieldChoosen(params __Usual[] args) {
             }
         }
 
-        public override void BothFieldChoosen() {
+        public virtual void BothFieldChoosen() {
             DisableControls();
             oDCML_text.TextValue = "";
             oDCML_text_revert.TextValue = "";
@@ -275,7 +275,7 @@ public override __Usual ButtonClick(params __Usual[] args) {
             return nil;
         }
     [ClipperCallingConvention(new string[] { })]
-    public override void DisableControls(params __Usual[] args) {
+    public virtual void DisableControls(params __Usual[] args) {
             oDCCB_countdown.Disable();
             oDCCB_countdown.Value = false;
             oDCCB_severity.Disable();
@@ -312,12 +312,12 @@ public override __Usual ListBoxSelect(params __Usual[] args) {
             return nil;
         }
     [ClipperCallingConvention(new string[] { })]
-    public override void PB_Cancel(params __Usual[] args) {
+    public virtual void PB_Cancel(params __Usual[] args) {
         EndWindow();
     }
 
         [ClipperCallingConvention(new string[] { })]
-public override void PB_Clear(params __Usual[] args) {
+public virtual void PB_Clear(params __Usual[] args) {
             // The fields are set to null after the controls are reset, so neither chooser calls
             // BothFieldChoosen until both sides are picked again.
             DisableControls();
@@ -329,7 +329,7 @@ public override void PB_Clear(params __Usual[] args) {
         }
 
         [ClipperCallingConvention(new string[] { })]
-public override void RFPFieldChoosen(params __Usual[] args) {
+public virtual void RFPFieldChoosen(params __Usual[] args) {
             __Usual xValue;
             xValue = oRFPTreeWindow.GetSelectedValue();
             if (!(Empty(xValue)) && IsObject(xValue)) {

@@ -16,7 +16,7 @@ public class NewOfferedArticleDialog : Vulcan.VO.DialogWindow
     protected Vo.ProjectLibrary.GUIElementDBItemContainer oContainer;
     protected Vo.ProjectLibrary.GUIElementButton oArticleButton;
 
-    public override void Cancel(params __Usual[] args) 
+    public virtual void Cancel(params __Usual[] args) 
     {
         EndDialog(0);
     }
@@ -24,7 +24,7 @@ public class NewOfferedArticleDialog : Vulcan.VO.DialogWindow
     /// <summary>
     /// Only articles with article_permission of 2 or less can be chosen.
     /// </summary>
-    public override void ChoosePlannedArticle(params __Usual[] args)
+    public virtual void ChoosePlannedArticle(params __Usual[] args)
     {
         ArticleChooseDialog oDialog;
         galtenix.Article oArticle;
@@ -60,14 +60,14 @@ public class NewOfferedArticleDialog : Vulcan.VO.DialogWindow
     /// <summary>
     /// Only the button is reset; the article already set on the offered article stays as it is.
     /// </summary>
-    public override void ClearChoosePlannedArticle(params __Usual[] args)
+    public virtual void ClearChoosePlannedArticle(params __Usual[] args)
     {
         oArticleButton.Control.Value = 0;
         oArticleButton.Control.TextValue = "";
     }
 
     
-    public override galtenix.OfferedArticle OfferedArticle // ONLY READ
+    public virtual galtenix.OfferedArticle OfferedArticle // ONLY READ
     {
         get
         {
@@ -75,7 +75,7 @@ public class NewOfferedArticleDialog : Vulcan.VO.DialogWindow
         }
     }
 
-    public override void OK(params __Usual[] args) 
+    public virtual void OK(params __Usual[] args) 
     {
         // Bindings are saved into the container item before closing; Cancel skips this, so the
         // form values are not written back.

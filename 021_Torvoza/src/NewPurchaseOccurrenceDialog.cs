@@ -51,7 +51,7 @@ public class NewPurchaseOccurrenceDialog : VO.DialogWindow
             /// Cancel button
             /// </summary>
             [CLSCompliant(false)]
-    public override void Cancel(params Vulcan.__Usual[] _p__table)
+    public virtual void Cancel(params Vulcan.__Usual[] _p__table)
     {
         this.EndDialog(0);
     }
@@ -60,7 +60,7 @@ public class NewPurchaseOccurrenceDialog : VO.DialogWindow
             /// Room button - Brings up room chooser window and sets the chosen room
             /// </summary>
             [CLSCompliant(false)]
-    public override void ChooseRoom(params Vulcan.__Usual[] _p__table)
+    public virtual void ChooseRoom(params Vulcan.__Usual[] _p__table)
     {
         RoomChooseDialog win = new RoomChooseDialog(this, oProject, false);
         
@@ -92,7 +92,7 @@ public class NewPurchaseOccurrenceDialog : VO.DialogWindow
     /// Choose OfferedArticle button
     /// </summary>
     [CLSCompliant(false)]
-    public override void ChooseOfferedArticle(params Vulcan.__Usual[] _p__table)
+    public virtual void ChooseOfferedArticle(params Vulcan.__Usual[] _p__table)
     {
         // Reads the Offer property, so a subclass that does not override it shows an error box and
         // passes null here.
@@ -140,7 +140,7 @@ public class NewPurchaseOccurrenceDialog : VO.DialogWindow
             /// New OfferedArticle button
             /// </summary>
             [CLSCompliant(false)]
-    public override void NewOfferedArticle(params Vulcan.__Usual[] _p__table)
+    public virtual void NewOfferedArticle(params Vulcan.__Usual[] _p__table)
     {        
         // A new article with ID 0, tied to the current project and offer; it is only kept if the
         // dialog returns 1.

@@ -38,7 +38,7 @@ public class OrderChooseOccurrencsDialog : DialogWindow
         }
     }
 
-    public override Vulcan.__Usual Cancel(params Vulcan.__Usual[] a)
+    public virtual Vulcan.__Usual Cancel(params Vulcan.__Usual[] a)
     {
         Vulcan.__Usual xRetValue;
 
@@ -48,7 +48,7 @@ public class OrderChooseOccurrencsDialog : DialogWindow
         return xRetValue;
     }
 
-    public override Vulcan.__Usual OK(params Vulcan.__Usual[] a)
+    public virtual Vulcan.__Usual OK(params Vulcan.__Usual[] a)
     {
 
         Vulcan.__Usual xRetValue;
@@ -59,7 +59,7 @@ public class OrderChooseOccurrencsDialog : DialogWindow
         return xRetValue;
     }
 
-    public override Vulcan.__Array Occurrences
+    public virtual Vulcan.__Array Occurrences
     {
         get
         {

@@ -35,14 +35,14 @@ public partial class ProjectWindow : ShellWindow, IProgressWin
 	private EquipmentListType oSelectedListType;
 	private WpfChildWindow oWelcomeWindow;
 
-	public override void AddProgLine(string c)
+	public virtual void AddProgLine(string c)
 	{
 		this.oStatusBar.TextValue = c;
 	}
 
-	public override Torvoza.Galtenix.Classes.Project Project => this.oProject;
+	public virtual Torvoza.Galtenix.Classes.Project Project => this.oProject;
 
-	public override void OpenEquipmentTemplateWindow() {
+	public virtual void OpenEquipmentTemplateWindow() {
 		this.SetPointerHourGlass();
 		EquipmentTemplateWindow equipmentTemplateWindow = new EquipmentTemplateWindow(this, this.oProject, this.oSelectedListType);
 		equipmentTemplateWindow.Show();
@@ -63,7 +63,7 @@ public partial class ProjectWindow : ShellWindow, IProgressWin
 			}
 		}
 	}
-	public override unsafe int GetRoomTemplatesViewModel(params __Usual[] a)
+	public virtual unsafe int GetRoomTemplatesViewModel(params __Usual[] a)
 	{
 		__Usual[] args = new __Usual[]
 		{
@@ -75,7 +75,7 @@ public partial class ProjectWindow : ShellWindow, IProgressWin
 
 	}
 
-	public override void RefreshSettings()
+	public virtual void RefreshSettings()
 	{
 		var cNo = "";
 		// The old change list manager is read before the project is replaced so its state can be
@@ -117,11 +117,11 @@ public partial class ProjectWindow : ShellWindow, IProgressWin
 			this.OpenWelcomeWindow();
 		}
 	}
-	public override void Abort(params __Usual[] a)
+	public virtual void Abort(params __Usual[] a)
 	{
 		this.EndWindow();
 	}
-	public override void CheckForUpdates(params __Usual[] a)
+	public virtual void CheckForUpdates(params __Usual[] a)
 	{
 		this.oFT = new FixedText(new __Usual[]
 		{
@@ -137,7 +137,7 @@ public partial class ProjectWindow : ShellWindow, IProgressWin
 		UpdateChecker updateChecker = new UpdateChecker();
 		updateChecker.UpdateApplication(this);
 	}
-	public override void OpenSupplierWindow(params __Usual[] a)
+	public virtual void OpenSupplierWindow(params __Usual[] a)
 	{
 		// The flag is reset through SupplierViewIsActive; if the flag is set but no matching child
 		// is found, nothing is shown and no new window is opened.
@@ -165,7 +165,7 @@ public partial class ProjectWindow : ShellWindow, IProgressWin
 		this.lSupplierViewIsActive = true;
 		this.SetPointerArrow();
 	}
-	public override void About(params __Usual[] a)
+	public virtual void About(params __Usual[] a)
 	{
 		var cString = "";
 		cString = Languages.Language.GetLang("LANG_GALTENIX_DESC");
@@ -175,7 +175,7 @@ public partial class ProjectWindow : ShellWindow, IProgressWin
 		          Languages.Language.GetLang("LANG_EMAIL") + ": support@vendor.example" + "\r\n";
 		Library.Functions.InformationBox(Languages.Language.GetLang("LANG_ABOUT") + " " + Languages.Language.GetLang("LANG_GALTENIX"), cString, this);
 	}
-	public override void StartSessionLogWithNote(params __Usual[] a)
+	public virtual void StartSessionLogWithNote(params __Usual[] a)
 	{
 		ChangeListManager changeListManager = (ChangeListManager)this.oProject.ChangeListManager;
 		if (changeListManager.BeginLogToSessionChangeList(true, this))
@@ -183,7 +183,7 @@ public partial class ProjectWindow : ShellWindow, IProgressWin
 			Library.Functions.InformationBox(Languages.Language.GetLang("LANG_WARNING"), Languages.Language.GetLang("LANG_WARN_USE_OF_SESSION_LOG"), this);
 		}
 	}
-	public override void AddProgMsg(string c)
+	public virtual void AddProgMsg(string c)
 	{
 		this.oStatusBar.TextValue = this.oStatusBar.TextValue + (__Usual)c;
 	}
@@ -283,7 +283,7 @@ public partial class ProjectWindow : ShellWindow, IProgressWin
 		return result;
 	}
 
-	public override void OpenTdbUserViewTypesEditor(params __Usual[] a)
+	public virtual void OpenTdbUserViewTypesEditor(params __Usual[] a)
 	{
 		new TdbUserViewAdminWindow(new __Usual[]
 		{
@@ -291,7 +291,7 @@ public partial class ProjectWindow : ShellWindow, IProgressWin
 			this.oProject
 		}).Show();
 	}
-public override bool ArticleViewIsActive
+public virtual bool ArticleViewIsActive
 	{
 		set
 		{
@@ -366,7 +366,7 @@ public override bool ArticleViewIsActive
 		result = usual;
 		return result;
 	}
-	public override unsafe int GetRoomsViewModel(params __Usual[] a)
+	public virtual unsafe int GetRoomsViewModel(params __Usual[] a)
 	{
 		__Usual[] args = new __Usual[]
 		{
@@ -376,25 +376,25 @@ public override bool ArticleViewIsActive
 		return (int)(IntPtr)new RoomViewWindow(args).Handle();
 
 	}
-	public override bool StandardRoomWindowIsActive
+	public virtual bool StandardRoomWindowIsActive
 	{
 		set
 		{
 			this.lStandardRoomWindowIsActive = value;
 		}
 	}
-	public override void OpenReleaseNotes(params __Usual[] a)
+	public virtual void OpenReleaseNotes(params __Usual[] a)
 	{
 		this.OpenURLFromPreference("release-notes-url");
 	}
-	public override void ShowReportOptionWindowWithExtraOptions(int nReportId, string cExtraOptions)
+	public virtual void ShowReportOptionWindowWithExtraOptions(int nReportId, string cExtraOptions)
 	{
 		this.SetPointerHourGlass();
 		JrxmlReportManager jrxmlReportManager = (JrxmlReportManager)this.oProject.ReportManager;
 		jrxmlReportManager.RunReportShowDialog(nReportId, cExtraOptions);
 		this.SetPointerArrow();
 	}
-	public override void ShowReportOptionWindowWithMethodResult(int nReportId, string cReportLimitType, string cReportLimitValue)
+	public virtual void ShowReportOptionWindowWithMethodResult(int nReportId, string cReportLimitType, string cReportLimitValue)
 	{
 		this.SetPointerHourGlass();
 		JrxmlReportManager jrxmlReportManager = (JrxmlReportManager)this.oProject.ReportManager;
@@ -402,7 +402,7 @@ public override bool ArticleViewIsActive
 		this.SetPointerArrow();
 	}
 
-	public override object LastFocusedObject => this.oLastFocusedObject;
+	public virtual object LastFocusedObject => this.oLastFocusedObject;
 
 	public override __Usual MenuInit(params __Usual[] a)
 	{
@@ -542,11 +542,11 @@ public override bool ArticleViewIsActive
 			}
 		}
 	}
-	public override void OnOpen(params __Usual[] a)
+	public virtual void OnOpen(params __Usual[] a)
 	{
 	}
 
-	public override unsafe void ShowNotification(string text)
+	public virtual unsafe void ShowNotification(string text)
 	{
 		if (this.oNotifyIcon == null)
 		{
@@ -560,7 +560,7 @@ public override bool ArticleViewIsActive
 		// The balloon is shown for 5000 ms.
 		this.oNotifyIcon.ShowBalloonTip(5000, "", text, ToolTipIcon.Info);
 	}
-	public override void OpenBugView(params __Usual[] a)
+	public virtual void OpenBugView(params __Usual[] a)
 	{
 		new ErrorBox(new __Usual[]
 		{
@@ -590,29 +590,29 @@ public override bool ArticleViewIsActive
 		result = __Usual._NIL;
 		return result;
 	}
-public override bool SupplierViewIsActive
+public virtual bool SupplierViewIsActive
 	{
 		set
 		{
 			this.lSupplierViewIsActive = value;
 		}
 	}
-	public override void OpenHelpDocument(params __Usual[] a)
+	public virtual void OpenHelpDocument(params __Usual[] a)
 	{
 		this.OpenURLFromPreference("userguide-url");
 	}
-	public override void ReportBug(params __Usual[] a)
+	public virtual void ReportBug(params __Usual[] a)
 	{
 		this.OpenURLFromPreference("contact-support-url");
 	}
-	public override void OpenSupportVideos(params __Usual[] a)
+	public virtual void OpenSupportVideos(params __Usual[] a)
 	{
 		this.OpenURLFromPreference("support-videos-url");
 	}
-	public override void OpenMainProjectAdmWindow()
+	public virtual void OpenMainProjectAdmWindow()
 	{
 	}
-	public override void OpenPurchaseWindow()
+	public virtual void OpenPurchaseWindow()
 	{
 		if (this.lPurchaseViewIsActive)
 		{
@@ -671,7 +671,7 @@ public override bool SupplierViewIsActive
 		return result;
 	}
 
-	public override void OpenReportViewWindow()
+	public virtual void OpenReportViewWindow()
 	{
 		this.SetPointerHourGlass();
 		ReportViewWindow reportViewWindow = new ReportViewWindow(new __Usual[]
@@ -687,11 +687,11 @@ public override bool SupplierViewIsActive
 		this.SetPointerArrow();
 	}
 
-	public override void OpenFunctionProgramNoParams()
+	public virtual void OpenFunctionProgramNoParams()
 	{
 		this.OpenFunctionProgram();
 	}
-	public override void OpenRFPTemplateWindow(params __Usual[] a)
+	public virtual void OpenRFPTemplateWindow(params __Usual[] a)
 	{
 		this.SetPointerHourGlass();
 		ChildAppWindow childAppWindow = new RFPTemplateWindow(new __Usual[]
@@ -702,7 +702,7 @@ public override bool SupplierViewIsActive
 		childAppWindow.Show();
 		this.SetPointerArrow();
 	}
-	public override bool WelcomeWindowIsActive
+	public virtual bool WelcomeWindowIsActive
 	{
 		set
 		{
@@ -710,7 +710,7 @@ public override bool SupplierViewIsActive
 		}
 	}
 
-	public override RoomViewWindow OpenRoomViewWindow()
+	public virtual RoomViewWindow OpenRoomViewWindow()
 	{
 		RoomViewWindow result;
 		if (this.lRoomViewIsActive)
@@ -747,7 +747,7 @@ public override bool SupplierViewIsActive
 		}
 		return result;
 	}
-	public override void OpenStandardRoomWindow()
+	public virtual void OpenStandardRoomWindow()
 	{
 		if (this.lStandardRoomWindowIsActive)
 		{
@@ -779,7 +779,7 @@ public override bool SupplierViewIsActive
 	}
 	
 
-	public override void SetLoginInfo(params __Usual[] a)
+	public virtual void SetLoginInfo(params __Usual[] a)
 	{
 		var cString = "";
 		cString = this.oProject.User.UserName + "@" + this.oProject.AppData.ServerName + "/" +
@@ -811,7 +811,7 @@ public override bool SupplierViewIsActive
 	
 
 
-	public override void OpenTdbTypeViewTypesEditor(params __Usual[] a)
+	public virtual void OpenTdbTypeViewTypesEditor(params __Usual[] a)
 	{
 		new TdbTypeViewAdminWindow(new __Usual[]
 		{
@@ -819,10 +819,10 @@ public override bool SupplierViewIsActive
 			this.oProject
 		}).Show();
 	}
-	public override void OpenMIDAFEN(params __Usual[] a)
+	public virtual void OpenMIDAFEN(params __Usual[] a)
 	{
 	}
-	public override void OpenWelcomeWindow(params __Usual[] a)
+	public virtual void OpenWelcomeWindow(params __Usual[] a)
 	{
 		WelcomeWindowViewModel welcomeWindowViewModel = new WelcomeWindowViewModel(this.oProject, this);
 		Torvoza.Galtenix.View.WelcomeWindow userControl = new Torvoza.Galtenix.View.WelcomeWindow
@@ -839,7 +839,7 @@ public override bool SupplierViewIsActive
 			wpfChildWindow
 		});
 	}
-	public override bool PurchaseViewIsActive
+	public virtual bool PurchaseViewIsActive
 	{
 		set
 		{
@@ -847,15 +847,15 @@ public override bool SupplierViewIsActive
 		}
 	}
 
-	public override bool RoomViewIsActive
+	public virtual bool RoomViewIsActive
 	{
 		get => this.lRoomViewIsActive;
 		set => this.lRoomViewIsActive = value;
 	}
 
-	public override void SetPointerArrow(params __Usual[] a) => Library.Functions.ShowNormalCursor();
+	public virtual void SetPointerArrow(params __Usual[] a) => Library.Functions.ShowNormalCursor();
 
-	public override void StartSessionLogChangeList(params __Usual[] a)
+	public virtual void StartSessionLogChangeList(params __Usual[] a)
 	{
 		ChangeListManager changeListManager = (ChangeListManager)this.oProject.ChangeListManager;
 		if (changeListManager.BeginLogToSessionChangeList(false, this))
@@ -864,17 +864,17 @@ public override bool SupplierViewIsActive
 		}
 	}
 
-	public override void SetPointerHourGlass(params __Usual[] a)
+	public virtual void SetPointerHourGlass(params __Usual[] a)
 	{
 		Library.Functions.ShowWaitCursor();
 	}
 
-	public override void StopSessionLogChangeList(params __Usual[] a)
+	public virtual void StopSessionLogChangeList(params __Usual[] a)
 	{
 		ChangeListManager changeListManager = (ChangeListManager)this.oProject.ChangeListManager;
 		changeListManager.CommitLogToSessionChangeList();
 	}
-	public override void OpenFunctionProgram()
+	public virtual void OpenFunctionProgram()
 	{
 		RoomViewWindow roomViewWindow = this.OpenRoomViewWindow();
 		roomViewWindow.ShowFunctionProgram();
@@ -884,12 +884,12 @@ public override bool SupplierViewIsActive
 		RoomViewWindow roomViewWindow = this.OpenRoomViewWindow();
 		roomViewWindow.ShowFunctionProgram(oRoomLevel);
 	}
-	public override void StopSessionLogWithNote(params __Usual[] a)
+	public virtual void StopSessionLogWithNote(params __Usual[] a)
 	{
 		ChangeListManager changeListManager = (ChangeListManager)this.oProject.ChangeListManager;
 		changeListManager.CommitLogToSessionChangeList();
 	}
-	public override void WindowCascade(params __Usual[] a)
+	public virtual void WindowCascade(params __Usual[] a)
 	{
 		// Arrange mode 1 cascades the child windows; mode 2 in WindowTile tiles them.
 		this.Arrange(new __Usual[]
@@ -897,7 +897,7 @@ public override bool SupplierViewIsActive
 			1
 		});
 	}
-	public override void WindowTile(params __Usual[] a)
+	public virtual void WindowTile(params __Usual[] a)
 	{
 		this.Arrange(new __Usual[]
 		{
@@ -911,7 +911,7 @@ public override bool SupplierViewIsActive
 		articleManager.OpenArticle(oArticle, null);
 	}
 
-	public override void ArchiCadRegistration()
+	public virtual void ArchiCadRegistration()
 	{
 		if (this.oAddOnInstaller == null)
 		{
@@ -930,7 +930,7 @@ public override bool SupplierViewIsActive
 		this.lAddOnUninstallEnabled = this.oAddOnInstaller.AnyAddOnInstalled();
 	}
 
-	public override void ArchiCadUninstallation()
+	public virtual void ArchiCadUninstallation()
 	{
 		if (this.oAddOnInstaller == null)
 		{
@@ -946,7 +946,7 @@ public override bool SupplierViewIsActive
 	}
 	
 
-	public override void PerformGarbageCollection()
+	public virtual void PerformGarbageCollection()
 	{
 		Library.Functions.ShowWaitCursor();
 		// Collect runs twice with a wait for finalizers after each, so objects freed by the first

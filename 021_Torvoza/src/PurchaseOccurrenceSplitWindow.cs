@@ -67,7 +67,7 @@ public class PurchaseOccurrenceSplitWindow : PurchaseExportSplitWindow
     /// Reload this window
     /// </summary>
     [CLSCompliant(false)]
-    public override void Reload(params Vulcan.__Usual[] _p__table)
+    public virtual void Reload(params Vulcan.__Usual[] _p__table)
     {
         // A forced reload always goes past the same-item shortcut in Load.
         this.Load(oItem, true);
@@ -133,7 +133,7 @@ public class PurchaseOccurrenceSplitWindow : PurchaseExportSplitWindow
             /// <param name="oControl">Control that initiated the tab</param>
             /// <param name="lNext">true, tab forward, false, SHIFT-TAB</param>
             [CLSCompliant(false)]
-    public override Vulcan.__Usual OnTabKey(params Vulcan.__Usual[] _p__table)
+    public virtual Vulcan.__Usual OnTabKey(params Vulcan.__Usual[] _p__table)
     {
         Vulcan.__Usual oControl = Vulcan.__Usual._NIL, lNext = Vulcan.__Usual._NIL;
 

@@ -52,7 +52,7 @@ public class RFPTemplateWindow : TemplateWindow
   }
 
   [ClipperCallingConvention(new string[] { })]
-  public override void CopyRFPFromUnique(params  __Usual[] a)
+  public virtual void CopyRFPFromUnique(params  __Usual[] a)
   {
     oRFPWin.CopyRFPFromUnique();
   }
@@ -70,7 +70,7 @@ public class RFPTemplateWindow : TemplateWindow
   }
 
   [ClipperCallingConvention(new string[] { "oRoom", "l" })]
-  public override void LogMenuShowRFPLogWindow(params  __Usual[] a)
+  public virtual void LogMenuShowRFPLogWindow(params  __Usual[] a)
   {
     __Usual oRoom = default(__Usual), l = default(__Usual);
     if (a != null && a.Length > 0)
@@ -88,7 +88,7 @@ public class RFPTemplateWindow : TemplateWindow
   }
 
   [ClipperCallingConvention(new string[] { "oRoom", "l" })]
-  public override void LogMenuShowRoomLogWindow(params  __Usual[] a)
+  public virtual void LogMenuShowRoomLogWindow(params  __Usual[] a)
   {
     __Usual oRoom = default(__Usual), l = default(__Usual);
     if (a != null && a.Length > 0)
@@ -126,7 +126,7 @@ public class RFPTemplateWindow : TemplateWindow
   }
 
   [ClipperCallingConvention(new string[] { })]
-  public override void CopyRFPFrom(params  __Usual[] a)
+  public virtual void CopyRFPFrom(params  __Usual[] a)
   {
     oRFPWin.CopyRFPFrom();
   }
@@ -151,7 +151,7 @@ public class RFPTemplateWindow : TemplateWindow
   }
 
   [ClipperCallingConvention(new string[] { })]
-  public override bool Save(params  __Usual[] a)
+  public virtual bool Save(params  __Usual[] a)
   {
     bool Retval = default(bool);
     Retval = oRFPWin.Save();

@@ -67,7 +67,7 @@ public class RFPWindow : RoomDynamicTabWindow
         return oLID.IncludeItem(ROOMITEM_IN_LISTTYPE_RFP_WINDOW);
     }
 
-    public override void CopyPartOfRFPFrom()
+    public virtual void CopyPartOfRFPFrom()
     {
         // Reload after the copy so the window shows the copied data and not the values held
         // before.
@@ -78,7 +78,7 @@ public class RFPWindow : RoomDynamicTabWindow
         Load(oRoom, false, true);
     }
 
-    public override void CopyRFP(params __Usual[] args)
+    public virtual void CopyRFP(params __Usual[] args)
     {
         oRoomManager.CopyRFPTo((Torvoza.Galtenix.Classes.Room)oRoom);
     }
@@ -88,7 +88,7 @@ public class RFPWindow : RoomDynamicTabWindow
         return new Torvoza.Galtenix.Classes.Room(nId, oProject);
     }
 
-    public override void CopyRFPFrom(params __Usual[] args)
+    public virtual void CopyRFPFrom(params __Usual[] args)
     {
         oRoomManager.CopyRFPFromUnique(oRoom);
 
@@ -97,7 +97,7 @@ public class RFPWindow : RoomDynamicTabWindow
         Load(oRoom, false, true);
     }
 
-    public override void CopyPartOfRFPTo()
+    public virtual void CopyPartOfRFPTo()
     {
         oRoomManager.CopyPartOfRFPTo((Torvoza.Galtenix.Classes.Room)oRoom);
     }
@@ -275,7 +275,7 @@ public class RFPWindow : RoomDynamicTabWindow
         return lOK;
     }
 
-    public override void CreateRFPSameAsRoom()
+    public virtual void CreateRFPSameAsRoom()
     {
         if (oRoomManager.CreateRFPSameAsRoom(new __Array(new __Usual[] { oRoom }), this))
         {
@@ -399,7 +399,7 @@ public class RFPWindow : RoomDynamicTabWindow
         Accelerator = new _Accelerator((__Usual)4);
     }
 
-    public override void EditDerivedData()
+    public virtual void EditDerivedData()
     {
         // first save old values
         if (!_QuerySave())
@@ -429,7 +429,7 @@ public class RFPWindow : RoomDynamicTabWindow
         }
     }
 
-    public override __Usual EnableEquipmentForListType(AbstractRoom oAbstractRoom, EquipmentListType oListType)
+    public virtual __Usual EnableEquipmentForListType(AbstractRoom oAbstractRoom, EquipmentListType oListType)
     {
         // A list type is enabled when the room has no equipment of that type, or when the user may
         // edit every responsibility of the list type; a list type with no responsibilities
@@ -437,7 +437,7 @@ public class RFPWindow : RoomDynamicTabWindow
         return (__Usual)((oAbstractRoom.EquipmentTypeFor(oListType) == EQUIPMENT_IN_ROOM_NO_EQUIPMENT) || oListType.Responsibilities.All(r => oProject.User.HasResponsibilityPermission(r, UserRights.Edit)));
     }
 
-    public override void SetToolbarEquipmentRights(params __Usual[] args)
+    public virtual void SetToolbarEquipmentRights(params __Usual[] args)
     {
         // With a dropdown menu (more than one list type) each type is switched separately; with a
         // single list type only the plain toolbar button is disabled when not allowed.
@@ -541,13 +541,13 @@ public class RFPWindow : RoomDynamicTabWindow
         return __Usual._NIL;
     }
 
-    public override void MarkRoom(params __Usual[] args)
+    public virtual void MarkRoom(params __Usual[] args)
     {
         oRoomManager.MarkRooms(new __Array(new __Usual[] { oRoom }));
         this.EndWindow();
     }
 
-    public override void OpenRoomArticleQuantityWindow(EquipmentListType oListType)
+    public virtual void OpenRoomArticleQuantityWindow(EquipmentListType oListType)
     {
         oRoomManager.OpenRoomArticleQuantityWindow(oRoom, this.ListWindow, oListType, false);
     }
@@ -602,7 +602,7 @@ public class RFPWindow : RoomDynamicTabWindow
         return true;
     }
 
-    public override void ShowRFPLogWindow(params __Usual[] args)
+    public virtual void ShowRFPLogWindow(params __Usual[] args)
     {
         oRoomManager.ShowRFPLog(oRoom);
     }

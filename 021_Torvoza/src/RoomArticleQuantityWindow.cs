@@ -18,7 +18,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 	public static RoomArticleQuantityWindow CurrentWindow;
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void AssignNewExistingEquipementToOccurrence(params __Usual[] args)
+	public virtual void AssignNewExistingEquipementToOccurrence(params __Usual[] args)
 	{
 		ExistingArticleTabWindowWrapper tabWindow;
 		ExistingArticle existingArticle;
@@ -264,7 +264,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void AddExistingArticle(params __Usual[] args)
+	public virtual void AddExistingArticle(params __Usual[] args)
 	{
 		__Usual[] dialogArgs = new __Usual[4];
 		dialogArgs[0] = this;
@@ -331,7 +331,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void AssignExistingEquipmentToOccurrence(params __Usual[] args)
+	public virtual void AssignExistingEquipmentToOccurrence(params __Usual[] args)
 	{
 		if (VulcanRTFuncs.Functions.Empty(oItem))
 		{
@@ -419,7 +419,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void BuildListView(params __Usual[] args)
+	public virtual void BuildListView(params __Usual[] args)
 	{
 		((AbstractRoomArticleQuantityWindow)this).PopulateImageList(new __Usual[0]);
 		((Vo.Library.ListWindowCommon)oItemsListWindow).DeleteAllColumns();
@@ -522,7 +522,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void ShowInRevit(params __Usual[] args)
+	public virtual void ShowInRevit(params __Usual[] args)
 	{
 		RoomArticleOccurrence occurrence = (RoomArticleOccurrence)(object)((Vo.ProjectLibrary.DBRecordListWindowCommon)oItemsListWindow).GetSelectedDBRecord(new __Usual[0]);
 		// Highlighting needs a loaded room and a selected row with an article, since the CAD
@@ -758,7 +758,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void OpenRuleRunWindow(params __Usual[] args)
+	public virtual void OpenRuleRunWindow(params __Usual[] args)
 	{
 		RuleRunWindow ruleWindow;
 		Room room = (Room)(object)oItem;
@@ -794,7 +794,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 		return result;
 	}
 
-	public override void MoveOccurrences()
+	public virtual void MoveOccurrences()
 	{
 		bool blocked = false;
 		__Array selectedRecords, movableRecords;

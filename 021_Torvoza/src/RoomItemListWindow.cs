@@ -37,7 +37,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void _AddToolBar(params __Usual[] a)
+    public virtual void _AddToolBar(params __Usual[] a)
     {
         Vo.ProjectLibrary._Menu oMenu;
         Vo.ProjectLibrary._ToolbarWithIcons oToolBar;
@@ -93,7 +93,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         oToolBar.EnablePrintDropDown(1090, oMenu, oFRReports, null, true);
     }
 
-    public override __Array _DoGetSelectedRooms(bool lOnlyWithoutSpace)
+    public virtual __Array _DoGetSelectedRooms(bool lOnlyWithoutSpace)
     {
         __Array aRecords = GetSelectedDBRecords();
         __Array aRooms = new __Array(new __Usual[0]);
@@ -110,7 +110,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void DeleteRoom(params __Usual[] a)
+    public virtual void DeleteRoom(params __Usual[] a)
     {
         __Array aRooms = GetSelectedRooms();
         Torvoza.Galtenix.Classes.Room oRoom;
@@ -128,7 +128,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { "oTreeView", "oFocusChangeEvent" })]
-    public override __Usual ListViewFocusChanged(params __Usual[] a)
+    public virtual __Usual ListViewFocusChanged(params __Usual[] a)
     {
         __Usual oFocusChangeEvent = default(__Usual);
         if (a != null && a.Length > 1)
@@ -345,7 +345,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
             oTabWindow.Load(ToUsual(GetSelectedRoom()), true);
     }
 
-    public override void OpenStdRoomArticleQuantityWindow(Domain.EquipmentListType oListType)
+    public virtual void OpenStdRoomArticleQuantityWindow(Domain.EquipmentListType oListType)
     {
         Torvoza.Galtenix.Classes.Room oRoom = GetSelectedRoom();
         System.Windows.MessageBoxResult msgResult = System.Windows.MessageBox.Show(Languages.Language.GetLang("LANG_CONFIRM_OPEN_STANDARD_ARTICLE_OCCURRENCE_WINDOW"), string.Empty, System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question);
@@ -513,7 +513,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         return cQuery;
     }
 
-    public override void CreateDerivedEquipment(Domain.EquipmentListType oListType)
+    public virtual void CreateDerivedEquipment(Domain.EquipmentListType oListType)
     {
         if (oManager.CreateDerivedEquipment((__Usual)GetSelectedRooms(), oListType))
             CurrentRoomCoreChanged();
@@ -739,7 +739,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void HideRoomCoreTab(params __Usual[] a)
+    public virtual void HideRoomCoreTab(params __Usual[] a)
     {
         if (RT.Empty(ToUsual(oTabWindow)) || !lShowRoomCore)
             return;
@@ -747,7 +747,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void _EnableDisableToolbarItems(params __Usual[] a)
+    public virtual void _EnableDisableToolbarItems(params __Usual[] a)
     {
         if (!RT.Empty(ToolBar))
         {
@@ -758,7 +758,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         }
     }
 
-    public override void _EnableDragDrop(bool l)
+    public virtual void _EnableDragDrop(bool l)
     {
         // Dragging is enabled only for room managers, and only when a room view window is set to
         // receive the drop.
@@ -767,7 +767,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override unsafe void AddRoom(params __Usual[] a)
+    public virtual unsafe void AddRoom(params __Usual[] a)
     {
         // Rooms are only created on a leaf room level. On a zone, this adds existing rooms to the
         // zone instead.
@@ -820,7 +820,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         }
     }
 
-    public override __Array _GetRoomsFromQuery(string cQuery, __Array aParams)
+    public virtual __Array _GetRoomsFromQuery(string cQuery, __Array aParams)
     {
         Torvoza.Galtenix.Classes.Room oRoom;
         Vo.Library.SQLQuery oQuery;
@@ -847,7 +847,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         return aRes;
     }
 
-    public override unsafe void _SwitchRoomCoreTab(__Symbol symNameToSelect, __Array aRooms)
+    public virtual unsafe void _SwitchRoomCoreTab(__Symbol symNameToSelect, __Array aRooms)
     {
         // Repaints are suspended while the pane is created, shown or hidden, and released at the
         // end.
@@ -898,7 +898,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void AddRoomToZoneFromMenu(params __Usual[] a)
+    public virtual void AddRoomToZoneFromMenu(params __Usual[] a)
     {
         AddRoomToZone((__Array)null, (Torvoza.Galtenix.Classes.Zone)null);
     }
@@ -923,7 +923,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void CreateCopiedRoomSurfaceTreatment(params __Usual[] a)
+    public virtual void CreateCopiedRoomSurfaceTreatment(params __Usual[] a)
     {
         if (oManager.CreateCopiedRoomSurfaceTreatment((__Usual)GetSelectedRooms(), this))
             CurrentRoomCoreChanged();
@@ -942,7 +942,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void CopyRoom(params __Usual[] a)
+    public virtual void CopyRoom(params __Usual[] a)
     {
         Vo.ProjectLibrary.DynamicGUIDialog oPromptForm = new Vo.ProjectLibrary.DynamicGUIDialog(
             ToUsual(this), 1, Languages.Language.GetLang("LANG_COPY_ROOM"),
@@ -963,14 +963,14 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         }
     }
 
-    public override void CreateCopiedEquipment(Domain.EquipmentListType oListType)
+    public virtual void CreateCopiedEquipment(Domain.EquipmentListType oListType)
     {
         if (oManager.CopyEquipmentFrom(GetSelectedRooms(), this, oListType))
             CurrentRoomCoreChanged();
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void CreateDerivedRoomSurfaceTreatment(params __Usual[] a)
+    public virtual void CreateDerivedRoomSurfaceTreatment(params __Usual[] a)
     {
         if (oManager.CreateDerivedRoomSurfaceTreatment((__Usual)GetSelectedRooms(), this))
             CurrentRoomCoreChanged();
@@ -1002,7 +1002,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void CreateCopiedRFP(params __Usual[] a)
+    public virtual void CreateCopiedRFP(params __Usual[] a)
     {
         __Array aRooms;
         aRooms = GetSelectedRooms();
@@ -1011,7 +1011,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void CreateDerivedRFP(params __Usual[] a)
+    public virtual void CreateDerivedRFP(params __Usual[] a)
     {
         if (oManager.CreateDerivedRFP((__Usual)GetSelectedRooms(), this))
             CurrentRoomCoreChanged();
@@ -1064,7 +1064,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         base.OnKeyDown(oControl, wKeyCode);
     }
 
-    public override void CreateStandardAll()
+    public virtual void CreateStandardAll()
     {
         Library.Functions.ShowWaitCursor();
         if (oManager.CreateStandardAll((__Usual)GetSelectedRooms()))
@@ -1073,12 +1073,12 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void EditRFPNewWindow(params __Usual[] a)
+    public virtual void EditRFPNewWindow(params __Usual[] a)
     {
         oManager.EditRFP(GetSelectedRoom(), this, true);
     }
 
-    public override void CreateStandardEquipment(Domain.EquipmentListType oListType)
+    public virtual void CreateStandardEquipment(Domain.EquipmentListType oListType)
     {
         Library.Functions.ShowWaitCursor();
         if (oManager.CreateStandardEquipment((__Usual)GetSelectedRooms(), oListType))
@@ -1087,21 +1087,21 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void CreateStandardRFP(params __Usual[] a)
+    public virtual void CreateStandardRFP(params __Usual[] a)
     {
         if (oManager.CreateStandardRFP((__Usual)GetSelectedRooms(), this))
             CurrentRoomCoreChanged();
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void CreateStandardRoomSurfaceTreatment(params __Usual[] a)
+    public virtual void CreateStandardRoomSurfaceTreatment(params __Usual[] a)
     {
         if (oManager.CreateStandardRoomSurfaceTreatment((__Usual)GetSelectedRooms(), this))
             CurrentRoomCoreChanged();
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void EditStdRFP(params __Usual[] a)
+    public virtual void EditStdRFP(params __Usual[] a)
     {
         Torvoza.Galtenix.Classes.Room oRoom = GetSelectedRoom();
         System.Windows.MessageBoxResult msgResult = System.Windows.MessageBox.Show(Languages.Language.GetLang("LANG_CONFIRM_OPEN_STANDARD_RDS_WINDOW"), string.Empty, System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question);
@@ -1109,7 +1109,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
             oManager.EditRFP(new Torvoza.Galtenix.Classes.StandardRoom(oRoom.RFPStandardRoom, oProject), (Vo.Library.ListWindowCommon)null, false);
     }
 
-    public override void CreateUniqueEquipment(Domain.EquipmentListType oListType)
+    public virtual void CreateUniqueEquipment(Domain.EquipmentListType oListType)
     {
         __Array aRooms = GetSelectedRooms();
         bool bRet = oManager.CreateUniqueEquipment((__Usual)aRooms, this, oListType);
@@ -1122,7 +1122,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void CreateUniqueRFP(params __Usual[] a)
+    public virtual void CreateUniqueRFP(params __Usual[] a)
     {
         __Array aRooms = GetSelectedRooms();
         bool bRet = oManager.CreateUniqueRFP((__Usual)aRooms, this);
@@ -1135,7 +1135,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void DeleteRFP(params __Usual[] a)
+    public virtual void DeleteRFP(params __Usual[] a)
     {
         if (oManager.DeleteRFP((__Usual)GetSelectedRooms()))
             CurrentRoomCoreChanged();
@@ -1225,14 +1225,14 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         }
     }
 
-    public override void DeleteEquipment(Domain.EquipmentListType oListType)
+    public virtual void DeleteEquipment(Domain.EquipmentListType oListType)
     {
         if (oManager.DeleteEquipment((__Usual)GetSelectedRooms(), oListType))
             CurrentRoomCoreChanged();
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void DeleteRoomSurfaceTreatment(params __Usual[] a)
+    public virtual void DeleteRoomSurfaceTreatment(params __Usual[] a)
     {
         if (oManager.DeleteRoomSurfaceTreatment((__Usual)GetSelectedRooms()))
             CurrentRoomCoreChanged();
@@ -1281,7 +1281,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override Torvoza.Galtenix.Classes.Room GetSelectedRoom(params __Usual[] a)
+    public virtual Torvoza.Galtenix.Classes.Room GetSelectedRoom(params __Usual[] a)
     {
         Torvoza.Galtenix.Classes.Room oRoom;
         Torvoza.Galtenix.Classes.DBRecord oItem = GetSelectedDBRecord();
@@ -1293,13 +1293,13 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void EditRFP(params __Usual[] a)
+    public virtual void EditRFP(params __Usual[] a)
     {
         oManager.EditRFP(GetSelectedRoom(), this, false);
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void EditRoom(params __Usual[] a)
+    public virtual void EditRoom(params __Usual[] a)
     {
         _SwitchRoomCoreTab(new __Symbol("DETAIL"), GetSelectedRooms());
     }
@@ -1323,7 +1323,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override __Array GetSelectedRooms(params __Usual[] a)
+    public virtual __Array GetSelectedRooms(params __Usual[] a)
     {
         __Array aRooms;
         aRooms = _DoGetSelectedRooms(false);
@@ -1405,7 +1405,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void MarkRoom(params __Usual[] a)
+    public virtual void MarkRoom(params __Usual[] a)
     {
         __Array aRooms;
         Torvoza.Galtenix.Classes.Room oRoom;
@@ -1493,7 +1493,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { "keyPressed" })]
-    public override int GetNumericKeyValue(params __Usual[] a)
+    public virtual int GetNumericKeyValue(params __Usual[] a)
     {
         __Usual keyPressed = default(__Usual);
         if (a != null && a.Length > 0)
@@ -1503,7 +1503,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { "keyPressed" })]
-    public override bool IsNumericKey(params __Usual[] a)
+    public virtual bool IsNumericKey(params __Usual[] a)
     {
         __Usual keyPressed = default(__Usual);
         if (a != null && a.Length > 0)
@@ -1514,13 +1514,13 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override bool EquipmentListTypesAreReady(params __Usual[] a)
+    public virtual bool EquipmentListTypesAreReady(params __Usual[] a)
     {
         return !RT.Empty(ToUsual(oProject)) && !RT.Empty(ToUsual(oProject.RoomPreferencesManager)) && !RT.Empty(ToUsual(oProject.RoomPreferencesManager.EquipmentListTypes));
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void OpenPurchaseSummaryOccurrenceWindow(params __Usual[] a)
+    public virtual void OpenPurchaseSummaryOccurrenceWindow(params __Usual[] a)
     {
         PurchaseRoomSummaryOccurrenceWindow oWindow;
         Torvoza.Galtenix.Classes.Room oRoom = GetSelectedRoom();

@@ -41,7 +41,7 @@ public abstract class RoomLevelBaseViewModel : LevelItemAreaViewModel {
     /// <summary>
     /// NetArea is the programmed net area, not the designed one.
     /// </summary>
-    public sealed override decimal NetArea {
+    public virtual decimal NetArea {
         get { return oAreaData.ProgrammedNetArea; }
     }
 
@@ -69,7 +69,7 @@ public abstract class RoomLevelBaseViewModel : LevelItemAreaViewModel {
     /// change also raises DiffDesignedGrossProgrammedGrossArea because that value depends on it.
     /// Names not listed are ignored.
     /// </summary>
-    protected override void AreaDataPropertyChanged(object oSender, System.ComponentModel.PropertyChangedEventArgs e) {
+    protected virtual void AreaDataPropertyChanged(object oSender, System.ComponentModel.PropertyChangedEventArgs e) {
         if (e.PropertyName == "DesignedGrossArea") {
             OnPropertyChanged("DesignedGrossArea");
             OnPropertyChanged("DiffDesignedGrossProgrammedGrossArea");

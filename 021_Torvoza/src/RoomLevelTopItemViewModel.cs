@@ -26,7 +26,7 @@ public class RoomLevelTopItemViewModel : RoomLevelBaseViewModel {
         get { return oRoomLevelTopItem; }
     }
 
-    public override Torvoza.Galtenix.Classes.RoomLevelTopItem RoomLevelTopItem {
+    public virtual Torvoza.Galtenix.Classes.RoomLevelTopItem RoomLevelTopItem {
         get { return oRoomLevelTopItem; }
     }
 
@@ -51,7 +51,7 @@ public class RoomLevelTopItemViewModel : RoomLevelBaseViewModel {
     /// Adds to the running totals and to NoMembers without resetting them, so each extra call
     /// counts the children again.
     /// </summary>
-    public override void SumData() {
+    public virtual void SumData() {
         Vulcan.__Array aChildren = oRoomLevelTopItem.Children;
         int nCount = aChildren.Count;
         // The Vulcan array is 1-based in this loop, while __GetElement takes a 0-based index.

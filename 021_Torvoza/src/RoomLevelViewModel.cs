@@ -41,7 +41,7 @@ public class RoomLevelViewModel : RoomLevelBaseViewModel {
         get { return oRoomLevel; }
     }
 
-    public override Torvoza.Galtenix.Classes.RoomLevel RoomLevel {
+    public virtual Torvoza.Galtenix.Classes.RoomLevel RoomLevel {
         get { return oRoomLevel; }
     }
 

@@ -12,7 +12,7 @@ using Usual = Vulcan.__Usual;
 
 public class RoomNameListEditorWindowName : RoomNameListEditorWindowCommon
 {
-    public override void AddMenuCommand()
+    public virtual void AddMenuCommand()
     {
         this.Add(null);
     }
@@ -98,7 +98,7 @@ public class RoomNameListEditorWindowName : RoomNameListEditorWindowCommon
         base.RefreshListView(new Usual[0]);
     }
 
-    public override void Edit(params Usual[] a)
+    public virtual void Edit(params Usual[] a)
     {
         _DoEdit(true);
         // Descriptions depend on the name being edited, so they are reloaded after the edit.

@@ -8,7 +8,7 @@ using Vo.Library;
 public class RoomNameListEditorWindowDesc : RoomNameListEditorWindowCommon
 {
 	protected RoomNameRecordName oNameRec;
-	public override void AddMenuCommand()
+	public virtual void AddMenuCommand()
 	{
 		Add((DBRecord) null);
 	}
@@ -105,7 +105,7 @@ new __Array(oNameRec.Val
 		base.RefreshListView();
 	}
 
-	public override void Edit(params __Usual[] a)
+	public virtual void Edit(params __Usual[] a)
 	{
 		_DoEdit(false);
 	}
@@ -114,7 +114,7 @@ new __Array(oNameRec.Val
 	/// Assigning the record already shown does not reload. Any other record reloads its
 	/// descriptions, and null empties the list.
 	/// </summary>
-	public override RoomNameRecordName NameRec
+	public virtual RoomNameRecordName NameRec
 	{
 		set
 		{

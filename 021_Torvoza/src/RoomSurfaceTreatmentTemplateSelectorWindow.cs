@@ -14,7 +14,7 @@ public class RoomSurfaceTreatmentTemplateSelectorWindow : TemplateSelectorWindow
 {
   #region Methods
 
-  public override void CopyCoveringTemplate()
+  public virtual void CopyCoveringTemplate()
   {
     // Copying needs both a selected template and full surface-treatment rights; otherwise it
     // silently does nothing.

@@ -15,7 +15,7 @@ using Vo.ProjectLibrary;
     CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow
 {
-    public override bool CopyRoomTemplate()
+    public virtual bool CopyRoomTemplate()
     {
         var lSuccess = false;
 
@@ -374,7 +374,7 @@ public class StandardRoomTabWindow : ChildAppWindow
             new Vulcan.__Symbol("NOROOMS"));
     }
 
-    public override bool HasChanged
+    public virtual bool HasChanged
     {
         get
         {
@@ -419,7 +419,7 @@ public class StandardRoomTabWindow : ChildAppWindow
     }
 
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public override void ReloadRoomCore(params Vulcan.__Usual[] a)
+    public virtual void ReloadRoomCore(params Vulcan.__Usual[] a)
     {
         oRoomCore.Reload();
     }
@@ -437,7 +437,7 @@ public class StandardRoomTabWindow : ChildAppWindow
     }
 
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public override void Save(params Vulcan.__Usual[] a)
+    public virtual void Save(params Vulcan.__Usual[] a)
     {
         oRoomCore.Save();
     }

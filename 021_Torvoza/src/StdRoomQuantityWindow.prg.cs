@@ -34,7 +34,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
     }
 
 
-    public override void CopyFromRoom(params Vulcan.__Usual[] a)
+    public virtual void CopyFromRoom(params Vulcan.__Usual[] a)
     {
         _CopyFromRoom();
     }
@@ -54,7 +54,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 
         return base.QueryClose();
     }
-    public override void SaveNote(params Vulcan.__Usual[] a)
+    public virtual void SaveNote(params Vulcan.__Usual[] a)
     {
         // Observers are notified only when the note save reports a change.
         if ((bool)oNoteWindow.Save())
@@ -238,7 +238,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
         var occurrences = oRoom.GetArticleOccurrences((bool)oShowSubArticlesCB.Value, oExtra, oListType);
         return occurrences;
     }
-    public override void BuildListView(params Vulcan.__Usual[] a)
+    public virtual void BuildListView(params Vulcan.__Usual[] a)
     {
         PopulateImageList();
         oItemsListWindow.BuildListView();

@@ -89,7 +89,7 @@ public class SubArticleQuantityWindow : ArticleQuantityWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void ArticleMenuShowArticleLogWindow(params __Usual[] args)
+	public virtual void ArticleMenuShowArticleLogWindow(params __Usual[] args)
 	{
 		oArticleManager.ShowArticleLog((Article)oItem);
 	}

@@ -14,7 +14,7 @@ public class TdbBuildingFilterWindow : DialogWindow
 	protected Vo.ProjectLibrary.SearchSingleLineEdit oSLE;
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void ClearFilter(params __Usual[] args)
+	public virtual void ClearFilter(params __Usual[] args)
 	{
 		((TextControl)oSLE).CurrentText = "";
 		oTreeWindow.SetFilter("");
@@ -48,13 +48,13 @@ public class TdbBuildingFilterWindow : DialogWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void Search(params __Usual[] args)
+	public virtual void Search(params __Usual[] args)
 	{
 		SetFilter();
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void SetFilter(params __Usual[] args)
+	public virtual void SetFilter(params __Usual[] args)
 	{
 		oTreeWindow.SetFilter((string)((TextControl)oSLE).CurrentText);
 	}

@@ -9,7 +9,7 @@ using Torvoza.Galtenix.Languages;
 
 	public class TdbComponentRelationListWindow : TdbRelationListWindow
 	{
-	public override void _AddRelations(Vulcan.__Array aItems)
+	public virtual void _AddRelations(Vulcan.__Array aItems)
 	{
 	TdbConnection oTdbConnection = default;
 	string sConRole = "";

@@ -169,7 +169,7 @@ public class TdbFolderAndMetaFolderTreeWindow : TdbFolderTreeWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void AddNewGrouping(params __Usual[] args)
+	public virtual void AddNewGrouping(params __Usual[] args)
 	{
 		// The dialog offers only contract, system and product folder. Types (3) is always appended
 		// as the last level below, after dropping empty choices, so it is always the leaf level.
@@ -215,7 +215,7 @@ public class TdbFolderAndMetaFolderTreeWindow : TdbFolderTreeWindow
 	} // AddNewGrouping [method]
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void DownloadFiles(params __Usual[] args)
+	public virtual void DownloadFiles(params __Usual[] args)
 	{
 		TdbFolder fld;
 		fld = (TdbFolder)__Usual.ToObject(IVarGet(__Usual.ToObject(this.oTreeView.GetSelectedItem()), "Value"));
@@ -302,7 +302,7 @@ public class TdbFolderAndMetaFolderTreeWindow : TdbFolderTreeWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void Refresh(params __Usual[] args)
+	public virtual void Refresh(params __Usual[] args)
 	{
 		TdbGroupByFolder oGroupByItem;
 		TdbGroupByFolderFactory oGroupByFactory;

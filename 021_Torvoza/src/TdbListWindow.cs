@@ -11,7 +11,7 @@ public class TdbListWindow : AbstractTdbListWindow
     protected Vulcan.VO.Font ptrFontBold;
     protected bool lListFilledFromSearch;
 
-    public override Vulcan.__Array _CopyComponentSpesification(bool lMultipleSelect, string cCaption)
+    public virtual Vulcan.__Array _CopyComponentSpesification(bool lMultipleSelect, string cCaption)
     {
         Vulcan.__Array aRet;
         DBRecord oAvailable = GetSelectedDBRecord();
@@ -55,7 +55,7 @@ public class TdbListWindow : AbstractTdbListWindow
         return aRet;
     }
 
-    public override Vulcan.__Array _GetEditableItems(Vulcan.__Array aItems, Vulcan.__Symbol symType, Vulcan.__Symbol symAccessForId, bool lWarnIfCantEditAll)
+    public virtual Vulcan.__Array _GetEditableItems(Vulcan.__Array aItems, Vulcan.__Symbol symType, Vulcan.__Symbol symAccessForId, bool lWarnIfCantEditAll)
     {
         Vulcan.__Array aEditables;
         uint dwCnt;
@@ -104,7 +104,7 @@ public class TdbListWindow : AbstractTdbListWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void CopyComponentToSystem(params Vulcan.__Usual[] a)
+    public virtual void CopyComponentToSystem(params Vulcan.__Usual[] a)
     {
         Vulcan.__Array oCurrent = GetSelectedDBRecords();
         uint dwCnt = VulcanRTFuncs.Functions.ALen(oCurrent);
@@ -265,7 +265,7 @@ public class TdbListWindow : AbstractTdbListWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void CopyComponentSpesificationFrom(params Vulcan.__Usual[] a)
+    public virtual void CopyComponentSpesificationFrom(params Vulcan.__Usual[] a)
     {
         DBRecord oAvailable = GetSelectedDBRecord();
 
@@ -335,7 +335,7 @@ public class TdbListWindow : AbstractTdbListWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void AddComponent(params Vulcan.__Usual[] a)
+    public virtual void AddComponent(params Vulcan.__Usual[] a)
     {
         DBRecord oSelected = GetSelectedDBRecord();
 
@@ -360,7 +360,7 @@ public class TdbListWindow : AbstractTdbListWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void GoTo(params Vulcan.__Usual[] a)
+    public virtual void GoTo(params Vulcan.__Usual[] a)
     {
         DBRecord oSelected = GetSelectedDBRecord();
 
@@ -657,7 +657,7 @@ public class TdbListWindow : AbstractTdbListWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void CopyComponentSpesificationTo(params Vulcan.__Usual[] a)
+    public virtual void CopyComponentSpesificationTo(params Vulcan.__Usual[] a)
     {
         DBRecord oAvailable = GetSelectedDBRecord();
 
@@ -721,7 +721,7 @@ public class TdbListWindow : AbstractTdbListWindow
         }
     }
 
-    public override void CopyToAnotherLocation()
+    public virtual void CopyToAnotherLocation()
     {
         Vulcan.__Array aSelected = GetSelectedDBRecords();
         if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)aSelected))
@@ -794,7 +794,7 @@ public class TdbListWindow : AbstractTdbListWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void CopyPartOfComponentSpesificationTo(params Vulcan.__Usual[] a)
+    public virtual void CopyPartOfComponentSpesificationTo(params Vulcan.__Usual[] a)
     {
         DBRecord oAvailable = GetSelectedDBRecord();
 
@@ -905,7 +905,7 @@ public class TdbListWindow : AbstractTdbListWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void CreateStandardComponentData(params Vulcan.__Usual[] a)
+    public virtual void CreateStandardComponentData(params Vulcan.__Usual[] a)
     {
         Vulcan.__Array aComponents = GetSelectedEditableComponents(true);
         // A null result means the choice was cancelled, and then no items are refreshed.
@@ -928,7 +928,7 @@ public class TdbListWindow : AbstractTdbListWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void CreateStandardComponentFromUniqueComponent(params Vulcan.__Usual[] a)
+    public virtual void CreateStandardComponentFromUniqueComponent(params Vulcan.__Usual[] a)
     {
         DBRecord oAvailable = GetSelectedDBRecord();
 
@@ -984,7 +984,7 @@ public class TdbListWindow : AbstractTdbListWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void DropStandardComponentData(params Vulcan.__Usual[] a)
+    public virtual void DropStandardComponentData(params Vulcan.__Usual[] a)
     {
         Vulcan.__Array aComponents = GetSelectedEditableComponents(true);
 
@@ -1020,18 +1020,18 @@ public class TdbListWindow : AbstractTdbListWindow
         return iOverlayIndex;
     }
 
-    public override Vulcan.__Array GetSelectedEditableComponents(bool lWarnIfCantEditAll)
+    public virtual Vulcan.__Array GetSelectedEditableComponents(bool lWarnIfCantEditAll)
     {
         return _GetEditableItems(GetSelectedDBRecords(), new Vulcan.__Symbol("TDBCOMPONENT"), new Vulcan.__Symbol("NUMBER"), lWarnIfCantEditAll);
     }
 
-    public override Vulcan.__Array GetSelectedEditableSystems(bool lWarnIfCantEditAll)
+    public virtual Vulcan.__Array GetSelectedEditableSystems(bool lWarnIfCantEditAll)
     {
         return _GetEditableItems(GetSelectedDBRecords(), new Vulcan.__Symbol("TDBSYSTEM"), new Vulcan.__Symbol("NUMBER"), lWarnIfCantEditAll);
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void GoToStandardComponent(params Vulcan.__Usual[] a)
+    public virtual void GoToStandardComponent(params Vulcan.__Usual[] a)
     {
         DBRecord oSelected = GetSelectedDBRecord();
 
@@ -1056,7 +1056,7 @@ public class TdbListWindow : AbstractTdbListWindow
         }
     }
 
-    public override TdbSystemClassification Classification
+    public virtual TdbSystemClassification Classification
     {
         set
         {
@@ -1092,7 +1092,7 @@ public class TdbListWindow : AbstractTdbListWindow
         }
     }
 
-    public override bool ListFilledFromSearch
+    public virtual bool ListFilledFromSearch
     {
         set
         {

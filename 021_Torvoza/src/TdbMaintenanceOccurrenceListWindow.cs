@@ -29,7 +29,7 @@ public class TdbMaintenanceOccurrenceListWindow : AbstractTdbListWindowWithBoldS
 		}
 		return value;
 	}
-	public override void AddMenuCommand()
+	public virtual void AddMenuCommand()
 	{
         if(VulcanRTFuncs.Functions.Empty(new __Usual(oMaitenance))) {
             __Usual[] nArgs = new __Usual[ 1 ];

@@ -14,7 +14,7 @@ public class TdbMultipleElementsTabWindow : TdbTabWindow
     /// The heading counts only editable components and systems; items of any other type are
     /// skipped.
     /// </summary>
-    public override void LoadMultiple(__Array aElems)
+    public virtual void LoadMultiple(__Array aElems)
     {
 
         uint i;

@@ -6,7 +6,7 @@ public class TdbNewStandardComponentDetailDialog : TdbStandardComponentDetailWin
     /// <summary>
     /// Clears lHasChanged first so the close does not ask to save the discarded edits.
     /// </summary>
-    public override void Cancel(params __Usual[] a)
+    public virtual void Cancel(params __Usual[] a)
     {
 
         this.lHasChanged = false;
@@ -14,7 +14,7 @@ public class TdbNewStandardComponentDetailDialog : TdbStandardComponentDetailWin
 
     }
 
-    public override void OK(params __Usual[] a)
+    public virtual void OK(params __Usual[] a)
     {
 
         // Returns 1 even if Save fails.

@@ -15,7 +15,7 @@ using Torvoza.Galtenix.Languages;
 		protected bool lIsReadOnly;
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-		public override string _GetConnectionRole(params Vulcan.__Usual[] _p)
+		public virtual string _GetConnectionRole(params Vulcan.__Usual[] _p)
 		{
 		string sRetVal = "";
 		DynamicGUIDrawer xDraw = default;
@@ -88,7 +88,7 @@ using Torvoza.Galtenix.Languages;
 		return sRetVal;
 		}
 
-		public override bool IsReadOnly
+		public virtual bool IsReadOnly
 		{
 			get
 			{
@@ -116,7 +116,7 @@ using Torvoza.Galtenix.Languages;
 		return IRetVal;
 		}
 
-		public override void DropObjects(Vulcan.__Array a)
+		public virtual void DropObjects(Vulcan.__Array a)
 		{
 		Library.Functions.DebugOutput("ERROR: Must be overwritten");
 		return;
@@ -168,20 +168,20 @@ using Torvoza.Galtenix.Languages;
 		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-		public override void NewRelation(params Vulcan.__Usual[] _p)
+		public virtual void NewRelation(params Vulcan.__Usual[] _p)
 		{
 		Library.Functions.DebugOutput("WARNING: Must be overwritten");
 		return;
 		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-		public override void GoTo(params Vulcan.__Usual[] _p)
+		public virtual void GoTo(params Vulcan.__Usual[] _p)
 		{
 		Library.Functions.DebugOutput("ERROR: Must be overwritten");
 		return;
 		}
 
-		public override void SetReadOnly(bool lValue)
+		public virtual void SetReadOnly(bool lValue)
 		{
 		this.lIsReadOnly = lValue;
 		return;

@@ -13,7 +13,7 @@ public class TdbSearchStandardComponentWindow : DialogWindow
 	protected Vo.ProjectLibrary.GUIElementText oSearchQueryGE;
 	protected Vo.ProjectLibrary.GUIElementNumeric oMaxRowsGE;
 
-	public override int MaxRows
+	public virtual int MaxRows
 	{
 		get
 		{
@@ -45,7 +45,7 @@ public class TdbSearchStandardComponentWindow : DialogWindow
 		return uRet;
 	}
 
-	public override string SearchQuery
+	public virtual string SearchQuery
 	{
 		get
 		{

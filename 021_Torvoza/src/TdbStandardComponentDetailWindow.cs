@@ -9,27 +9,27 @@ public class TdbStandardComponentDetailWindow : TdbItemDetailWindow
     protected TdbComponentChooseManager oChooseManager;
     protected GUIElementText oGEName;
 
-    public override void ChooseManufacturer(params __Usual[] a)
+    public virtual void ChooseManufacturer(params __Usual[] a)
     {
         oChooseManager.ChooseManufacturer(oItem);
     }
 
-    public override void ChooseSupplier(params __Usual[] a)
+    public virtual void ChooseSupplier(params __Usual[] a)
     {
         oChooseManager.ChooseSupplier(oItem);
     }
 
-    public override void ClearChooseManufacturer(params __Usual[] a)
+    public virtual void ClearChooseManufacturer(params __Usual[] a)
     {
         oChooseManager.ClearChooseManufacturer(oItem);
     }
 
-    public override void ClearChooseSupplier(params __Usual[] a)
+    public virtual void ClearChooseSupplier(params __Usual[] a)
     {
         oChooseManager.ClearChooseSupplier(oItem);
     }
 
-    public override void SetNameControlFocus(params __Usual[] a)
+    public virtual void SetNameControlFocus(params __Usual[] a)
     {
         oGEName.SetFocus();
     }

@@ -41,7 +41,7 @@ public class TdbStandardComponentTabWindow : TdbTabWindow
 
     }
 
-    public override void UserViewTypeChanged(string cToType)
+    public virtual void UserViewTypeChanged(string cToType)
     {
 
         Library.Functions.DebugOutput("UserViewTypeChanged NA");

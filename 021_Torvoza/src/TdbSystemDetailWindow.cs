@@ -16,7 +16,7 @@ public class TdbSystemDetailWindow : TdbItemDetailWindow
     protected bool lUserContractsLoaded;
     protected TdbComponentChooseManager oChooseManager;
 
-    public override void ChooseManufacturer(params __Usual[] a)
+    public virtual void ChooseManufacturer(params __Usual[] a)
     {
         oChooseManager.ChooseManufacturer(oItem);
     }
@@ -24,7 +24,7 @@ public class TdbSystemDetailWindow : TdbItemDetailWindow
     /// <summary>
     /// Clears only when a room is set, so clearing an empty room does not mark the form as changed.
     /// </summary>
-    public override void ClearChooseRoom(params __Usual[] a)
+    public virtual void ClearChooseRoom(params __Usual[] a)
     {
 
         if (!Functions.Empty(oItem))
@@ -48,7 +48,7 @@ public class TdbSystemDetailWindow : TdbItemDetailWindow
 
     }
 
-    public override void ChooseRoom(params __Usual[] a)
+    public virtual void ChooseRoom(params __Usual[] a)
     {
 
         TdbSystem oSystem;
@@ -91,17 +91,17 @@ public class TdbSystemDetailWindow : TdbItemDetailWindow
 
     }
 
-    public override void ChooseSupplier(params __Usual[] a)
+    public virtual void ChooseSupplier(params __Usual[] a)
     {
         oChooseManager.ChooseSupplier(oItem);
     }
 
-    public override void ClearChooseManufacturer(params __Usual[] a)
+    public virtual void ClearChooseManufacturer(params __Usual[] a)
     {
         oChooseManager.ClearChooseManufacturer(oItem);
     }
 
-    public override void ClearChooseSupplier(params __Usual[] a)
+    public virtual void ClearChooseSupplier(params __Usual[] a)
     {
         oChooseManager.ClearChooseSupplier(oItem);
     }

@@ -18,7 +18,7 @@ public class TdbSystemRelationListWindow : TdbRelationListWindow
 	/// Does nothing when the window is read-only, no items are given or no connection role is
 	/// chosen. Only connections that save are added to the list.
 	/// </summary>
-	public override void _AddRelations(__Array aItems)
+	public virtual void _AddRelations(__Array aItems)
 	{
 		uint nI;
 		uint nLen;

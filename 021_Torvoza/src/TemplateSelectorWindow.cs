@@ -23,7 +23,7 @@ public abstract class TemplateSelectorWindow : AbstractStandardRoomSelectorWindo
   #endregion
 
   #region Methods
-  public override void AddMenuCommand()
+  public virtual void AddMenuCommand()
   {
     StandardRoom oRoom = new StandardRoom(0, this.oProject);
     oRoom.TemplateType = this.TemplateType;
@@ -67,7 +67,7 @@ public abstract class TemplateSelectorWindow : AbstractStandardRoomSelectorWindo
     return Retval;
   }
 
-  protected sealed override void CopyTemplate(int nTemplateId, string cTemplateName)
+  protected virtual void CopyTemplate(int nTemplateId, string cTemplateName)
   {
     if (Functions.Empty(nTemplateId))
     {

@@ -38,7 +38,7 @@ public class TenderArticleOfferedArticlesEvaluationWindow : PurchaseExportSplitW
 	/// <summary>
 	/// Only the evaluation pane can hold unsaved edits, so its state alone decides this.
 	/// </summary>
-	public override bool HasChanged
+	public virtual bool HasChanged
 	{
 		get
 		{

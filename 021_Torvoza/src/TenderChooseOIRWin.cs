@@ -27,7 +27,7 @@ public class TenderChooseOIRWin : TenderOIRWin
     protected TenderChooseAOWin oAccumulatedWin;
     #endregion
 
-    public override TenderChooseAOWin AccumulatedWin {
+    public virtual TenderChooseAOWin AccumulatedWin {
         set { oAccumulatedWin = value; }
     }
 

@@ -39,7 +39,7 @@ public class TenderGroupOccurrenceSplitWindow : PurchaseOccurrenceSplitWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { "oWin" })]
-    public override Vulcan.__Usual StartDrag(params Vulcan.__Usual[] a)
+    public virtual Vulcan.__Usual StartDrag(params Vulcan.__Usual[] a)
     {
         Vulcan.__Usual result;
         Vulcan.__Usual oWin = default(Vulcan.__Usual);

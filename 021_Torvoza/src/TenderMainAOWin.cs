@@ -78,7 +78,7 @@ public class TenderMainAOWin : TenderAOWin
     }
 
     [ClipperCallingConvention(new string[] { })]    
-    public override void ArticleMenuOpenArticle(params Vulcan.__Usual[] a) {
+    public virtual void ArticleMenuOpenArticle(params Vulcan.__Usual[] a) {
         TenderOccurrenceAccumulated oAdItem;
         DBRecord oItem;
         TenderArticle oArtItem;
@@ -94,7 +94,7 @@ public class TenderMainAOWin : TenderAOWin
     }
 
     [ClipperCallingConvention(new string[] { })]    
-    public override void OpenTenderArticleSpesification(params Vulcan.__Usual[] a) {
+    public virtual void OpenTenderArticleSpesification(params Vulcan.__Usual[] a) {
         TenderOccurrenceAccumulated oAdItem;
 
         oAdItem = (TenderOccurrenceAccumulated)GetSelectedDBRecord();
@@ -106,12 +106,12 @@ public class TenderMainAOWin : TenderAOWin
     }
 
     [ClipperCallingConvention(new string[] { })]    
-    public override void OpenTenderArticle(params Vulcan.__Usual[] a) {
+    public virtual void OpenTenderArticle(params Vulcan.__Usual[] a) {
         DoOpen(null);
     }
 
     [ClipperCallingConvention(new string[] { })]    
-    public override void ExportArticlesToExcel(params Vulcan.__Usual[] a)
+    public virtual void ExportArticlesToExcel(params Vulcan.__Usual[] a)
     {
         // Export only applies when this window shows a tender; for any other item it returns
         // without doing anything.

@@ -13,7 +13,7 @@ public class TdbStandardComponentListWindow : AbstractTdbListWindow
     private const int MenuEditAdd = 1230;
     private const int MenuEditDelete = 1229;
 
-    public override void AddStandardComponent(params __Usual[] arguments)
+    public virtual void AddStandardComponent(params __Usual[] arguments)
     {
         TdbStandardComponent oComp;
         oComp = new TdbStandardComponent(0, oProject);
@@ -84,7 +84,7 @@ public class TdbStandardComponentListWindow : AbstractTdbListWindow
 /// </summary>
 public class TdbStandardComponentOccurrenceListWindow : TdbChooseComponentListWin
 {
-    public override void GoTo(params __Usual[] arguments)
+    public virtual void GoTo(params __Usual[] arguments)
     {
         DBRecord oItem = this.GetSelectedDBRecord();
         if (!(oItem is TdbComponent))

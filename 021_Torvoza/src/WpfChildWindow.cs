@@ -17,27 +17,27 @@ public partial class WpfChildWindow : ChildWinForm
 
 	protected bool lIgnoreRegistry;
 
-	public override Action CloseAction
+	public virtual Action CloseAction
 	{
 		set { oCloseAction = value; }
 	}
 
-	public override void CloseWindow(object oSender, EventArgs oArgs)
+	public virtual void CloseWindow(object oSender, EventArgs oArgs)
 	{
 		this.EndWindow();
 	}
 
-	public override EventHandler WindowCloseEventHandler
+	public virtual EventHandler WindowCloseEventHandler
 	{
 		get { return oWindowCloseEventHandler; }
 	}
 
-	public override DelegateCommand CloseCommand
+	public virtual DelegateCommand CloseCommand
 	{
 		set { oCloseCommand = value; }
 	}
 
-	public override System.Windows.Controls.UserControl WpfUserControl
+	public virtual System.Windows.Controls.UserControl WpfUserControl
 	{
 		get
 		{

@@ -21,7 +21,7 @@ public class ZoneViewModel : Torvoza.RoomClient.LevelItemAreaViewModel
         this.cClassificationReference = this.oZone.ClassificationReference;
     }
     
-    public override Vulcan.__Array IfcSpaces
+    public virtual Vulcan.__Array IfcSpaces
     {
         get
         {
@@ -33,7 +33,7 @@ public class ZoneViewModel : Torvoza.RoomClient.LevelItemAreaViewModel
         }
     }
     
-    public override string ClassificationReference
+    public virtual string ClassificationReference
     {
         get
         {
@@ -52,7 +52,7 @@ public class ZoneViewModel : Torvoza.RoomClient.LevelItemAreaViewModel
         }
     }
     
-    public override Vulcan.__Array Rooms
+    public virtual Vulcan.__Array Rooms
     {
         get
         {
@@ -60,7 +60,7 @@ public class ZoneViewModel : Torvoza.RoomClient.LevelItemAreaViewModel
         }
     }
     
-    public override System.Windows.Visibility ClassificationReferenceVisibility
+    public virtual System.Windows.Visibility ClassificationReferenceVisibility
     {
         get
         {
@@ -84,7 +84,7 @@ public class ZoneViewModel : Torvoza.RoomClient.LevelItemAreaViewModel
         }
     }
     
-    public override Torvoza.Galtenix.Classes.Zone Zone
+    public virtual Torvoza.Galtenix.Classes.Zone Zone
     {
         get
         {
@@ -92,7 +92,7 @@ public class ZoneViewModel : Torvoza.RoomClient.LevelItemAreaViewModel
         }
     }
     
-    public override void AddRoom(string cRoomFunctionNumber)
+    public virtual void AddRoom(string cRoomFunctionNumber)
     {
         Torvoza.Galtenix.Classes.Room oRoom = new Torvoza.Galtenix.Classes.Room(0, null, null, false);
         oRoom.RoomFunctionNumber = cRoomFunctionNumber;

@@ -77,6 +77,36 @@ namespace VulcanVOWin32APILibrary
 		[DllImport("comctl32.dll", CharSet = CharSet.Ansi)] public static extern void* ImageList_LoadImage(void* hi, __Psz lpbmp, int cx, int cGrow, uint crMask, uint uType, uint uFlags);
 		[DllImport("oleaut32.dll")] public static extern int LHashValOfNameSys(uint syskind, uint lcid, void* szName);
 		[DllImport("odbc32.dll")] public static extern short SQLSetPos(void* hstmt, ushort irow, ushort fOption, ushort fLock);
+		// window procedures, properties and classes (064's GUI function library)
+		[DllImport("user32.dll")] public static extern int CallWindowProc(void* lpPrevWndFunc, void* hwnd, uint msg, uint wParam, int lParam);
+		[DllImport("user32.dll")] public static extern int DefWindowProc(void* hwnd, uint msg, uint wParam, int lParam);
+		[DllImport("user32.dll")] public static extern uint GetClassLong(void* hwnd, int nIndex);
+		[DllImport("user32.dll")] public static extern uint SetClassLong(void* hwnd, int nIndex, int dwNewLong);
+		[DllImport("user32.dll", CharSet = CharSet.Ansi)] public static extern void* GetProp(void* hwnd, __Psz lpString);
+		[DllImport("user32.dll", CharSet = CharSet.Ansi)] public static extern bool SetProp(void* hwnd, __Psz lpString, void* hData);
+		[DllImport("user32.dll", CharSet = CharSet.Ansi)] public static extern void* RemoveProp(void* hwnd, __Psz lpString);
+		[DllImport("user32.dll")] public static extern void* GetFocus();
+		[DllImport("user32.dll")] public static extern void* GetCapture();
+		[DllImport("user32.dll")] public static extern bool IsWindow(void* hwnd);
+		[DllImport("user32.dll")] public static extern bool ShowWindow(void* hwnd, int nCmdShow);
+		[DllImport("user32.dll")] public static extern bool GetWindowRect(void* hwnd, _winRECT* lpRect);
+		[DllImport("user32.dll")] public static extern bool OffsetRect(_winRECT* lprc, int dx, int dy);
+		[DllImport("user32.dll")] public static extern int SetScrollPos(void* hwnd, int nBar, int nPos, bool bRedraw);
+		[DllImport("user32.dll")] public static extern bool SetScrollRange(void* hwnd, int nBar, int nMinPos, int nMaxPos, bool bRedraw);
+		[DllImport("user32.dll")] public static extern bool ShowScrollBar(void* hwnd, int wBar, bool bShow);
+		// device contexts and drawing (064, 001)
+		[DllImport("user32.dll")] public static extern void* GetDC(void* hwnd);
+		[DllImport("user32.dll")] public static extern int ReleaseDC(void* hwnd, void* hdc);
+		[DllImport("gdi32.dll")] public static extern bool DeleteDC(void* hdc);
+		[DllImport("gdi32.dll")] public static extern int GetDeviceCaps(void* hdc, int nIndex);
+		[DllImport("gdi32.dll")] public static extern int GetObject(void* h, int c, void* pv);
+		[DllImport("gdi32.dll")] public static extern void* GetROP2(void* hdc);
+		[DllImport("gdi32.dll")] public static extern int SetROP2(void* hdc, int rop2);
+		[DllImport("gdi32.dll")] public static extern bool PatBlt(void* hdc, int x, int y, int w, int h, uint rop);
+		[DllImport("gdi32.dll")] public static extern bool MoveToEx(void* hdc, int x, int y, _winPOINT* lppt);
+		[DllImport("gdi32.dll")] public static extern bool LineTo(void* hdc, int x, int y);
+		[DllImport("kernel32.dll")] public static extern int MulDiv(int nNumber, int nNumerator, int nDenominator);
+		[DllImport("kernel32.dll")] public static extern int MultiByteToWideChar(uint codePage, uint dwFlags, __Psz lpMultiByteStr, int cbMultiByte, __Psz lpWideCharStr, int cchWideChar);
 	}
 }
 

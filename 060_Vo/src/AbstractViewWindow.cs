@@ -128,7 +128,7 @@ public class AbstractViewWindow : SplitWindowWithIfcPane
             }
         return r__;
     }
-    public override void IfcSync(__Array aObjects)
+    public virtual void IfcSync(__Array aObjects)
         {
             if (this.sWindowInFocus==new __Symbol("TREE"))
             {
@@ -140,7 +140,7 @@ public class AbstractViewWindow : SplitWindowWithIfcPane
             }
         return;
     }
-    public override void ListWindowGotFocus()
+    public virtual void ListWindowGotFocus()
         {
             this.sWindowInFocus=new __Symbol("LIST");
         return;
@@ -200,7 +200,7 @@ public class AbstractViewWindow : SplitWindowWithIfcPane
         return true;
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void TreeWindowGotFocus(params __Usual[] a)
+    public virtual void TreeWindowGotFocus(params __Usual[] a)
         {
             this.sWindowInFocus=new __Symbol("TREE");
         return;

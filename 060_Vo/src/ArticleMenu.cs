@@ -5,7 +5,7 @@ public class ArticleMenu : _Menu {
 	/// This field is exposed read-only through EquipmentTypeItems.
 	/// </summary>
 	private __Array	 aEquipmentTypeItems;
-	public override __Array EquipmentTypeItems {
+	public virtual __Array EquipmentTypeItems {
 		get {
 			__Array __tmp_ret = aEquipmentTypeItems;
 			return __tmp_ret;

@@ -9,33 +9,33 @@ using Action = Torvoza.Galtenix.Classes.Action;
 public class ContextMenu : _Menu {
 	protected _Menu	oMenu;
 	protected int	nGroupPermission;
-	public override void AddAID(int nAID){
+	public virtual void AddAID(int nAID){
 		// The item is appended and then enabled so that it shows as usable from the start.
 		oMenu.AppendItem(new __Usual[] { nAID });
 		oMenu.EnableItem(new __Usual[] { nAID });
 	}
-	public override void AddSeperator(){
+	public virtual void AddSeperator(){
 		// An AID of -1 makes AppendItem add a separator instead of an action.
 		oMenu.AppendItem(new __Usual[] { -1 });
 	}
-	public override void AddAIDAndRegister(int nAID, _Menu oMenuToRegister){
+	public virtual void AddAIDAndRegister(int nAID, _Menu oMenuToRegister){
 		AddAID(nAID);
 		oMenuToRegister.RegisterItemByAID(nAID);
 	}
-	public override int AddItem(string cMenuText, __Symbol sMethod, int nPermission, bool lEnableItem){
+	public virtual int AddItem(string cMenuText, __Symbol sMethod, int nPermission, bool lEnableItem){
 		int	nToReturn;
 		Action	oAction = AddItemWithCargo(cMenuText, sMethod, nPermission, lEnableItem, __Usual._NIL);
 		nToReturn = oAction.AID;
 		return nToReturn;
 	}
-	public override int AddItemAndRegister(string cMenuText, __Symbol sMethod, int nPermission, bool lEnableItem, _Menu oMenuToRegister){
+	public virtual int AddItemAndRegister(string cMenuText, __Symbol sMethod, int nPermission, bool lEnableItem, _Menu oMenuToRegister){
 		int	nToReturn;
 		Action	oAction = AddItemWithCargo(cMenuText, sMethod, nPermission, lEnableItem, __Usual._NIL);
 		oMenuToRegister.RegisterItem(new __Usual[] { oAction.AID, oAction.HyperLabel });
 		nToReturn = oAction.AID;
 		return nToReturn;
 	}
-	public override Action AddItemWithCargo(string cMenuText, __Symbol sMethod, int nPermission, bool lEnableItem, __Usual uCargo) {
+	public virtual Action AddItemWithCargo(string cMenuText, __Symbol sMethod, int nPermission, bool lEnableItem, __Usual uCargo) {
 		Action		oAction;
 		HyperLabel	oHyperLabel;
 		// The AID is taken from _NextMenuId, so every item added here gets its own ID.

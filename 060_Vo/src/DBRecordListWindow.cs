@@ -164,7 +164,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
         return oResult;
     }
 
-    public override Vulcan.__Array ListViewColumNames
+    public virtual Vulcan.__Array ListViewColumNames
     {
         get
         {
@@ -370,7 +370,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
     }
 
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public override void Copy(params Vulcan.__Usual[] a)
+    public virtual void Copy(params Vulcan.__Usual[] a)
     {
         {
             // Each selected record is copied once, saved, and then inserted into the list, so only
@@ -484,7 +484,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 
     // GetDBRecordVal
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public override void CopyMultiple(params Vulcan.__Usual[] a)
+    public virtual void CopyMultiple(params Vulcan.__Usual[] a)
     {
         {
             Vulcan.__Array aSelected;
@@ -535,7 +535,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
     }
 
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public override unsafe void Delete(params Vulcan.__Usual[] a)
+    public virtual unsafe void Delete(params Vulcan.__Usual[] a)
     {
         {
             uint nIndex, nLen;
@@ -604,7 +604,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
         // Delete
     }
 
-    public override Vulcan.__Array ListViewColumFields
+    public virtual Vulcan.__Array ListViewColumFields
     {
         set
         {
@@ -613,7 +613,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
         }
     }
 
-    public override Vulcan.__Array ListViewColumType
+    public virtual Vulcan.__Array ListViewColumType
     {
         get
         {
@@ -633,7 +633,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
         }
     }
 
-    public override Vulcan.__Array ListViewColumWidth
+    public virtual Vulcan.__Array ListViewColumWidth
     {
         set
         {

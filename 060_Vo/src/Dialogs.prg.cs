@@ -13,8 +13,8 @@ public class AppPrefsDialog : DynamicGUIDialog
 	{
 		protected Vulcan.__Usual aCurrentOpenProjectsRegistryPaths;
 		protected Torvoza.Galtenix.Classes.Project oProject;
-		override public Vulcan.__Array CurrentOpenProjectsRegistryPaths { set { aCurrentOpenProjectsRegistryPaths = (Vulcan.__Usual) value ; }}
-		override public void DeleteFiles( string cPath )
+		virtual public Vulcan.__Array CurrentOpenProjectsRegistryPaths { set { aCurrentOpenProjectsRegistryPaths = (Vulcan.__Usual) value ; }}
+		virtual public void DeleteFiles( string cPath )
 		{
 			
 			// Nothing to delete when the folder is absent, so no prompt is shown.
@@ -58,7 +58,7 @@ public class AppPrefsDialog : DynamicGUIDialog
 			}
 		}
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})] 
-		override public void DeleteProjectLocalIfcFiles( params Vulcan.__Usual[] a )
+		virtual public void DeleteProjectLocalIfcFiles( params Vulcan.__Usual[] a )
 		{
 			
 			Torvoza.Galtenix.ProjectLibrary.EDMLocalModelConnectionParameters oConParameters = null;
@@ -68,7 +68,7 @@ public class AppPrefsDialog : DynamicGUIDialog
 			this.DeleteFiles(oConParameters.DbPath);
 		}
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})] 
-		override public unsafe void MarkDeleteUserSettingsFromRegistry( params Vulcan.__Usual[] a )
+		virtual public unsafe void MarkDeleteUserSettingsFromRegistry( params Vulcan.__Usual[] a )
 		{
 			
 			FabRegistry oFabRegistry = null;
@@ -92,7 +92,7 @@ public class AppPrefsDialog : DynamicGUIDialog
 			return base.OKButton();
 		}
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})] 
-		override public unsafe void MarkDeleteUserWindowPlacementFromRegistry( params Vulcan.__Usual[] a )
+		virtual public unsafe void MarkDeleteUserWindowPlacementFromRegistry( params Vulcan.__Usual[] a )
 		{
 			
 			FabRegistry oFabRegistry = null;
@@ -120,7 +120,7 @@ public class AppPrefsDialog : DynamicGUIDialog
 			this.OKButton();
 		}
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})] 
-		override public void DeleteAllLocalIfcFiles( params Vulcan.__Usual[] a )
+		virtual public void DeleteAllLocalIfcFiles( params Vulcan.__Usual[] a )
 		{
 			
 			Torvoza.Galtenix.ProjectLibrary.EDMLocalModelConnectionParameters oConParameters = null;

@@ -9,7 +9,7 @@ public class DynamicMenu : _Menu {
 	/// Items that are arrays are read as {AID, caption, enabled}, and any other item is appended as
 	/// given. Search and Search Next are always added at the end.
 	/// </summary>
-	public override void BuildMenu(__Array aAIDs){
+	public virtual void BuildMenu(__Array aAIDs){
 		uint		el;
 		uint		nAID;
 		HyperLabel	oHyperLabel;

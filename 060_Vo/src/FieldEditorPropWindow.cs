@@ -32,7 +32,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 	protected GUIElementButton oIFDGuid;
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void CalculateButton(params __Usual[] _p_args)
+	public virtual void CalculateButton(params __Usual[] _p_args)
 	{
 		if (!Empty(oItem))
 		{
@@ -96,7 +96,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void IFDGuidButton(params __Usual[] _p_args)
+	public virtual void IFDGuidButton(params __Usual[] _p_args)
 	{
 		if (Empty(oItem))
 		{
@@ -159,7 +159,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void ClearCalculateButton(params __Usual[] _p_args)
+	public virtual void ClearCalculateButton(params __Usual[] _p_args)
 	{
 		if (!Empty(oItem))
 		{
@@ -225,7 +225,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void ClearIFDGuidButton(params __Usual[] _p_args)
+	public virtual void ClearIFDGuidButton(params __Usual[] _p_args)
 	{
 		if (!Empty(oItem))
 		{

@@ -28,7 +28,7 @@ public class FileRecordListWindow : DBRecordListWindow {
     /// Save one or more files to FS(to a file if only one is supplied or to a folder if more than one is supplied
     /// </summary>
     /// <param name="aFiles"></param>
-    public override void _DoSaveAs(__Array aFiles) {
+    public virtual void _DoSaveAs(__Array aFiles) {
 
         StandardFolderDialog dlgFolder;
         SaveAsDialog dlgSaveAs;
@@ -119,7 +119,7 @@ public class FileRecordListWindow : DBRecordListWindow {
 
     }
 
-    public override __Symbol DefaultAction {
+    public virtual __Symbol DefaultAction {
         set {
             sDefaultAction = value;
         }
@@ -130,7 +130,7 @@ public class FileRecordListWindow : DBRecordListWindow {
     /// Disables the file service list box and displays a message that this window has been deactivated
     /// </summary>
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void DisableFileService(params __Usual[] uParams) {
+    public virtual void DisableFileService(params __Usual[] uParams) {
         // The list pane is replaced by a dialog holding a message, and the flag set below stops
         // any later load from refreshing the list.
         DialogWindow oWin = new DialogWindow(__Usual.op_Implicit((object) this), (__Usual) "IDD_DEFDLG", (__Usual) false);
@@ -155,7 +155,7 @@ public class FileRecordListWindow : DBRecordListWindow {
 
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void DrawControls(params __Usual[] uParams) {
+    public virtual void DrawControls(params __Usual[] uParams) {
 
     }
 
@@ -251,14 +251,14 @@ public class FileRecordListWindow : DBRecordListWindow {
 
     }
 
-    public override void PropertiesMenuCommand() {
+    public virtual void PropertiesMenuCommand() {
 
         Properties(null);
 
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void MenuDisableEnable(params __Usual[] uParams)
+    public virtual void MenuDisableEnable(params __Usual[] uParams)
     {
 
         if (Functions.Empty(__Usual.op_Implicit((object) oListView))) {
@@ -440,7 +440,7 @@ public class FileRecordListWindow : DBRecordListWindow {
     }
 
 
-    public override void New(__Usual uFileName) {
+    public virtual void New(__Usual uFileName) {
 
         var oThread = new cp();
 
@@ -561,12 +561,12 @@ public class FileRecordListWindow : DBRecordListWindow {
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void Rename(params __Usual[] uParams) {
+    public virtual void Rename(params __Usual[] uParams) {
 
     }
 
 
-    public override bool Save() {
+    public virtual bool Save() {
 
         bool lSaved = true;
         return lSaved;
@@ -575,7 +575,7 @@ public class FileRecordListWindow : DBRecordListWindow {
 
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void SaveAs(params __Usual[] uParams) {
+    public virtual void SaveAs(params __Usual[] uParams) {
 
         _DoSaveAs(this.GetSelectedDBRecords());
 
@@ -586,7 +586,7 @@ public class FileRecordListWindow : DBRecordListWindow {
     /// 
     /// </summary>
     /// <param name="lReadOnly"></param>
-    public override void SetReadOnly(bool lReadOnly) {
+    public virtual void SetReadOnly(bool lReadOnly) {
 
         // Without a file service url preference the read-only state and the drag and drop setting
         // are left as they are.

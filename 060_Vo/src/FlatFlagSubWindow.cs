@@ -15,7 +15,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
     private Vulcan.__Array aCachedMoveMessages;
     private System.Collections.Generic.Dictionary<GUIElement, int> oCacheMoveControlMessages;
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public override unsafe void __DrawFlagHeading(params Vulcan.__Usual[] a)
+    public virtual unsafe void __DrawFlagHeading(params Vulcan.__Usual[] a)
     {
         Vulcan.VO.Font oFont;
         Vulcan.VO.FixedText oHeadingFixedText;
@@ -330,7 +330,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
         return lReturn;
     }
 
-    public override void _CacheMoveMessages(bool lStart)
+    public virtual void _CacheMoveMessages(bool lStart)
     {
         Vulcan.__Array aRows = oGUIElementCollection.GUIElements;
         if ((lStart))
@@ -374,7 +374,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
         }
     }
 
-    public override void _ResizeRowHeight(GUIElement oChangedGUIElem, int nDiffY)
+    public virtual void _ResizeRowHeight(GUIElement oChangedGUIElem, int nDiffY)
     {
         // A non-empty aCachedMoveMessages means a batch is open between _CacheMoveMessages(true)
         // and (false), as during Load.
@@ -504,12 +504,12 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
     }
 
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public override void AddDynamicField(params Vulcan.__Usual[] a)
+    public virtual void AddDynamicField(params Vulcan.__Usual[] a)
     {
         oFlatWin.AddGroupElements(this.nPosition);
     }
 
-    public override void AddGroupElements(Vulcan.__Array aGroupElementCaches)
+    public virtual void AddGroupElements(Vulcan.__Array aGroupElementCaches)
     {
         // An empty or NIL list changes nothing.
         if (VulcanRTFuncs.Functions.Empty(aGroupElementCaches))
@@ -592,7 +592,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
         }
     }
 
-    public override bool AutoSaveOnRemoveElement {
+    public virtual bool AutoSaveOnRemoveElement {
         set {
             this.lAutoSaveOnRemoveElement = value;
         }
@@ -618,13 +618,13 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
         return u;
     }
 
-    public override bool DrawAddDynamicFieldButton {
+    public virtual bool DrawAddDynamicFieldButton {
         set {
             this.lDrawAddDynamicFieldButton = value;
         }
     }
 
-    public override bool DrawAllHeaders {
+    public virtual bool DrawAllHeaders {
         set {
             this.lDrawAllHeaders = value;
         }
@@ -680,7 +680,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
         }
     }
 
-    public override bool DrawHeader {
+    public virtual bool DrawHeader {
         set {
             this.lDrawHeader = value;
         }
@@ -705,7 +705,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
         return u;
     }
 
-    public override bool ExpandTextGUIElementeHeight {
+    public virtual bool ExpandTextGUIElementeHeight {
         set {
             // Height expansion needs a width offset, because only elements collected for that
             // offset are resized.
@@ -721,7 +721,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
         }
     }
 
-    public override Torvoza.Galtenix.Classes.FieldDataManager FieldDataManager {
+    public virtual Torvoza.Galtenix.Classes.FieldDataManager FieldDataManager {
         set {
             this.oFDM = value;
         }
@@ -757,7 +757,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
         return u;
     }
 
-    public override Vulcan.__Array NotAddedGroupElementCaches {
+    public virtual Vulcan.__Array NotAddedGroupElementCaches {
         get {
             Vulcan.__Array aReturn;
             aReturn = this.aNotAddedGroupElementCaches;
@@ -863,7 +863,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
         }
     }
 
-    public override uint XOffetOfExpandedGUIElements {
+    public virtual uint XOffetOfExpandedGUIElements {
         set {
             this.nXOffetOfExpandedGUIElements = value;
         }

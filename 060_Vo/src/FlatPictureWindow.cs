@@ -35,7 +35,7 @@ public class FlatPictureWindow : PictureWindow
 		}
 	}
 
-	public override Dimension DrawSize
+	public virtual Dimension DrawSize
 	{
 		get { return oDrawSize; }
 	}

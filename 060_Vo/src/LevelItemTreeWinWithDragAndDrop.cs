@@ -6,7 +6,7 @@ using VulcanVOGUIClasses;
 [StructLayout(LayoutKind.Auto,CharSet=CharSet.Auto)]
 public class LevelItemTreeWinWithDragAndDrop : LevelItemTreeWindow
 {
-    public override void DoMouseButtonUp(MouseEvent oMouseEvent,__Array aObjects,int nOffset )
+    public virtual void DoMouseButtonUp(MouseEvent oMouseEvent,__Array aObjects,int nOffset )
         {
             // Takes the window origin Y from the offset so the hit test uses tree-view
             // coordinates, e.g. an offset of 30 and an origin of 10 move the point down by 20.
@@ -30,7 +30,7 @@ public class LevelItemTreeWinWithDragAndDrop : LevelItemTreeWindow
             this.TreeView.SelectItem(__Usual._NIL,new __Symbol("DROPHIGHLIGHT"),false);
             return;
         }
-    public override bool DoMouseDrag(MouseEvent oMouseEvent,__Array aObjects,int nOffset )
+    public virtual bool DoMouseDrag(MouseEvent oMouseEvent,__Array aObjects,int nOffset )
         {
             nOffset-=(int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.Origin),"Y");
             var oTreeViewItem=(TreeViewItem)this.TreeView.GetItemAtPosition(new Point(oMouseEvent.Position.X,oMouseEvent.Position.Y+nOffset));

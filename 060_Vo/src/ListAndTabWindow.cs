@@ -25,7 +25,7 @@ public class ListAndTabWindow : DBRecordListWindow {
 
 	//METHOD _AddSearchBanner( ... ) CLASS ListAndTabWindow
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-	public override void _AddSearchBanner(params Vulcan.__Usual[] a) {
+	public virtual void _AddSearchBanner(params Vulcan.__Usual[] a) {
 		oSLE = new OneBandSearchSLE(
 			(Vulcan.__Usual)(object)this,
 			ToolBar,
@@ -139,7 +139,7 @@ public class ListAndTabWindow : DBRecordListWindow {
 	}
 
 	//METHOD Search
-	public override void Search(string cSearch) {
+	public virtual void Search(string cSearch) {
 		// Subclasses provide the real search. This fallback just shows an empty list.
 		Library.Functions.DebugOutput((Vulcan.__Usual)"ERROR: Search must be overwritten");
 		aItems = new Vulcan.__Array(new Vulcan.__Usual[0]);
@@ -230,7 +230,7 @@ public class ListAndTabWindow : DBRecordListWindow {
 		return result;
 	}
 
-	public override void SetEditSingleView(bool lToSingleView) {
+	public virtual void SetEditSingleView(bool lToSingleView) {
 		// This returns early when the mode is unchanged, so pane 2 is never reassigned to the
 		// client it already has.
 		if (lToSingleView == lSingleEditMode) {

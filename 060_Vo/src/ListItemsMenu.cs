@@ -4,7 +4,7 @@ public class ListItemsMenu : _Menu {
 	/// The getter casts the stored menu to ListItemsSubMenu, so a menu of any other type set here
 	/// fails on read.
 	/// </summary>
-	public override ListItemsSubMenu SubMenu {
+	public virtual ListItemsSubMenu SubMenu {
 		get {
 			ListItemsSubMenu __tmp_ret = (ListItemsSubMenu)oSubMenu;
 			return __tmp_ret;

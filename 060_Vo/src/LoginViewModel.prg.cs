@@ -98,17 +98,17 @@ public class LoginViewModel : ViewModelBase
 		protected bool lUsernameFocus;
 		protected bool lPasswordFocus;
 		protected bool lProjectsFocus;
-		public override AppData AppData { get { return this.oAppData; } }
-		public override Visibility LoginDetailsVisibility { get { return this._LoginDetailsVisibility; } }
-		public override User User { get { return this.oUser; } }
-		public override string AppVersion { get { return "v." + Torvoza.Galtenix.GaltenixInfo.GetInformationalVersion(); } }
-		public override Visibility ProgressTextVisibility { get { return this._ProgressTextVisibility; } }
-		public override string Password { get { return this.cPassword; } set {this.cPassword = value;
+		public virtual AppData AppData { get { return this.oAppData; } }
+		public virtual Visibility LoginDetailsVisibility { get { return this._LoginDetailsVisibility; } }
+		public virtual User User { get { return this.oUser; } }
+		public virtual string AppVersion { get { return "v." + Torvoza.Galtenix.GaltenixInfo.GetInformationalVersion(); } }
+		public virtual Visibility ProgressTextVisibility { get { return this._ProgressTextVisibility; } }
+		public virtual string Password { get { return this.cPassword; } set {this.cPassword = value;
 			
 			// Each input setter refreshes the Login command, because CanLogin depends on all four
 			// inputs.
 			this.Login.RaiseCanExecuteChanged();} }
-		public override void ShowControls( )
+		public virtual void ShowControls( )
 		{
 			
 			this._LoginDetailsVisibility = System.Windows.Visibility.Visible;
@@ -131,15 +131,15 @@ public class LoginViewModel : ViewModelBase
 			// UI thread.
 			WpfUtil.DoEvents();
 		}
-		public override string SelectedServer { get { return this.cSelectedServer; } set {this.cSelectedServer = value;
+		public virtual string SelectedServer { get { return this.cSelectedServer; } set {this.cSelectedServer = value;
 			
 			this.Login.RaiseCanExecuteChanged();} }
-		public override string Username { get { return this.cUsername; } set {this.cUsername = value;
+		public virtual string Username { get { return this.cUsername; } set {this.cUsername = value;
 			
 			this.Login.RaiseCanExecuteChanged();} }
-		public override string ProgressText { get { return this.cProgressText; } }
-		public override bool ProjectsHasFocus { get { return this.lProjectsFocus; } }
-		public override string SelectedDatabase { get { return this.cSelectedDatabase; } set {this.cSelectedDatabase = value;
+		public virtual string ProgressText { get { return this.cProgressText; } }
+		public virtual bool ProjectsHasFocus { get { return this.lProjectsFocus; } }
+		public virtual string SelectedDatabase { get { return this.cSelectedDatabase; } set {this.cSelectedDatabase = value;
 			
 			this.Login.RaiseCanExecuteChanged();} }
 		private void ShowForgotPasswordWebpage( object oParam )
@@ -147,13 +147,13 @@ public class LoginViewModel : ViewModelBase
 			
 			Process.Start(Language.GetLang("LANG_FORGOT_PASSWORD_URL"));
 		}
-		public override string[] Servers { get { return Library.Functions.VoArray2StringArray(this.aServers); } }
-		public override string[] Databases { get { return Library.Functions.VoArray2StringArray(this.aDatabases); } }
-		public override DelegateCommand CancelLogin { get { return new DelegateCommand(this.CloseLogin); } }
-		public override DelegateCommand Login { get { return this.oLogin; } }
-		public override DelegateCommand ShowForgotPasswordWebpageCommand { get { return new DelegateCommand(this.ShowForgotPasswordWebpage); } }
-		public override Project SelectedProject { get { return this.oSelectedProject; } set {this.oSelectedProject = value;} }
-		public override bool CanLogin( Object param )
+		public virtual string[] Servers { get { return Library.Functions.VoArray2StringArray(this.aServers); } }
+		public virtual string[] Databases { get { return Library.Functions.VoArray2StringArray(this.aDatabases); } }
+		public virtual DelegateCommand CancelLogin { get { return new DelegateCommand(this.CloseLogin); } }
+		public virtual DelegateCommand Login { get { return this.oLogin; } }
+		public virtual DelegateCommand ShowForgotPasswordWebpageCommand { get { return new DelegateCommand(this.ShowForgotPasswordWebpage); } }
+		public virtual Project SelectedProject { get { return this.oSelectedProject; } set {this.oSelectedProject = value;} }
+		public virtual bool CanLogin( Object param )
 		{
 			
 			// Login is enabled only when username, password, database and server are all
@@ -169,13 +169,13 @@ public class LoginViewModel : ViewModelBase
 				return false;
 			}
 		}
-		public override Object[] Projects { get { return Library.Functions.ToDotNetArray(this.aProjects); } }
-		public override Visibility ProjectsVisibility { get { return this._ProjectsVisibility; } }
-		public override Visibility ErrorTextVisibility { get { return this._ErrorTextVisibility; } }
-		public override string ErrorText { get { return this.cErrorText; } }
-		public override bool UsernameHasFocus { get { return this.lUsernameFocus; } }
-		public override bool PasswordHasFocus { get { return this.lPasswordFocus; } }
-		public override bool InitAppData( cSQLConnection oConnection, string cServerName, string cDatabaseName, string cUserName, string cPassword )
+		public virtual Object[] Projects { get { return Library.Functions.ToDotNetArray(this.aProjects); } }
+		public virtual Visibility ProjectsVisibility { get { return this._ProjectsVisibility; } }
+		public virtual Visibility ErrorTextVisibility { get { return this._ErrorTextVisibility; } }
+		public virtual string ErrorText { get { return this.cErrorText; } }
+		public virtual bool UsernameHasFocus { get { return this.lUsernameFocus; } }
+		public virtual bool PasswordHasFocus { get { return this.lPasswordFocus; } }
+		public virtual bool InitAppData( cSQLConnection oConnection, string cServerName, string cDatabaseName, string cUserName, string cPassword )
 		{
 			
 			oAppData = new AppData(oConnection, cServerName, cDatabaseName);
@@ -554,7 +554,7 @@ public class LoginViewModel : ViewModelBase
 			
 			this.Close();
 		}
-		public override void CloseLogin( Object param )
+		public virtual void CloseLogin( Object param )
 		{
 			
 			// Clearing the selection on cancel tells the caller that no project was chosen.
@@ -562,7 +562,7 @@ public class LoginViewModel : ViewModelBase
 			
 			this.Close();
 		}
-		public override void HideControls( )
+		public virtual void HideControls( )
 		{
 			
 			this._LoginDetailsVisibility = System.Windows.Visibility.Collapsed;

@@ -34,7 +34,7 @@ public partial class PartialLevelItemTreeWindow : LevelItemTreeWindow {
 		return base._AddLevelItem(oLevelItem);
 	}
 
-	public override void _BuildLazyLoadItems (VO.TreeViewItem oTVI) {
+	public virtual void _BuildLazyLoadItems (VO.TreeViewItem oTVI) {
 		if (RTFuncs.Empty(oTVI)) {
 			LibFuncs.DebugOutput("ERROR: unable to build lazy items for empty level");
 			return;

@@ -1,3 +1,4 @@
+using FabPaintLibCtrl = EvmeTro.Controls.FabPaintLibCtrl;
 using Vulcan;
 using Vulcan.VO;
 using VulcanRTFuncs;

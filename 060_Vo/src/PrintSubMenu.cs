@@ -47,7 +47,7 @@ public class PrintSubMenu : _Menu {
 			this.AppendItem(new __Usual[] { -1 });
 		}
 	}
-	public override void AddExportEntries(_Menu oMenuToRegister, bool lSeparator = true){
+	public virtual void AddExportEntries(_Menu oMenuToRegister, bool lSeparator = true){
 		if (lSeparator) {
 			this.AppendItem(new __Usual[] { -1 });
 		}

@@ -19,7 +19,7 @@ public class PurchaseTreeWindow : LevelItemTreeWindow
     protected LevelItem oDragItem;
 
     [ClipperCallingConvention(new string[] { })]
-    public override void AddAgreement(params __Usual[] a)
+    public virtual void AddAgreement(params __Usual[] a)
     {
         Offer oOffer = null;
         Tender oTender = null;
@@ -117,7 +117,7 @@ public class PurchaseTreeWindow : LevelItemTreeWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void AddOffer(params __Usual[] a)
+    public virtual void AddOffer(params __Usual[] a)
     {
         Tender oTender = (Tender)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oTreeView.GetSelectedItem()), "Value"));
 
@@ -232,19 +232,19 @@ public class PurchaseTreeWindow : LevelItemTreeWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void AddLevel4(params __Usual[] a)
+    public virtual void AddLevel4(params __Usual[] a)
     {
         ((LevelItemTreeWindow)this).Add(4);
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void AddLevel2(params __Usual[] a)
+    public virtual void AddLevel2(params __Usual[] a)
     {
         ((LevelItemTreeWindow)this).Add(2);
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void AddLevel3(params __Usual[] a)
+    public virtual void AddLevel3(params __Usual[] a)
     {
         ((LevelItemTreeWindow)this).Add(3);
     }
@@ -443,7 +443,7 @@ public class PurchaseTreeWindow : LevelItemTreeWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void ShowLog(params __Usual[] a)
+    public virtual void ShowLog(params __Usual[] a)
     {
         LevelItem oItem = (LevelItem)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oTreeView.GetSelectedItem()), "Value"));
 

@@ -51,11 +51,11 @@ public class SaveDropDownMenu : ContextMenu {
 		return			uToReturn;
 	}
 
-	public override void EnableOnlyDefaultDropDown(bool lVal){
+	public virtual void EnableOnlyDefaultDropDown(bool lVal){
 		lEnableOnlyDefaultDropDown = lVal;
 	}
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override __Symbol GetDefaultActionSym(params __Usual[] aArgs){
+	public virtual __Symbol GetDefaultActionSym(params __Usual[] aArgs){
 		if (VulcanRTFuncs.Functions.Empty(oDefaultAction)){
 			// With no default action, a symbol made from a null string is returned instead of a
 			// label name.
@@ -63,7 +63,7 @@ public class SaveDropDownMenu : ContextMenu {
 		}
 		return oDefaultAction.HyperLabel.NameSym;
 	}
-	public override unsafe bool SetDefaultAction(__Symbol symAction){
+	public virtual unsafe bool SetDefaultAction(__Symbol symAction){
 		string	cText = "";
 		Action	oAction = null;	
 		bool	lToReturn = false;

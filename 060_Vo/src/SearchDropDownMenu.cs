@@ -7,7 +7,7 @@ public class SearchDropDownMenu : ContextMenu {
 	protected __Array		aAddedAIDS;
 	protected _Menu		oMenuToRegisterWith;
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void Build(params __Usual[] aArgs){
+	public virtual void Build(params __Usual[] aArgs){
 		uint nCount = VulcanRTFuncs.Functions.ALen(aAddedAIDS);
 		for (uint i = 1; i <= nCount; i++) {
 			oMenu.DeleteItem(new __Usual[] { aAddedAIDS.__GetElement((int)i - 1) });

@@ -9,7 +9,7 @@ using Torvoza.Galtenix.Classes;
 		protected Vulcan.VO.Control oFirstControl;
 
 		[ClipperCallingConventionAttribute(new string[] { })]
-		public override __Usual Cancel(params __Usual[] a)
+		public virtual __Usual Cancel(params __Usual[] a)
 		{
 			// Result 0 signals cancel to callers that check Result.
 			EndDialog(0);
@@ -17,7 +17,7 @@ using Torvoza.Galtenix.Classes;
 		}
 
 		[ClipperCallingConventionAttribute(new string[] { })]
-		public override __Usual OK(params __Usual[] a)
+		public virtual __Usual OK(params __Usual[] a)
 		{
 			// Save runs before the dialog closes; callers treat Result 1 as "saved".
 			Save();

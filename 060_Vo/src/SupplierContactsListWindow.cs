@@ -39,14 +39,14 @@ public class SupplierContactsListWindow : DBRecordListWindow
 		}
 
 		[ClipperCallingConventionAttribute(new string[] { })]
-		public override void AddMenuCommand(params __Usual[] a)
+		public virtual void AddMenuCommand(params __Usual[] a)
 		{
 			this.Add((DBRecord)null);
 			return;
 		}
 
 		[ClipperCallingConventionAttribute(new string[] { })]
-		public override void PropertiesMenuCommand(params __Usual[] a)
+		public virtual void PropertiesMenuCommand(params __Usual[] a)
 		{
 			Properties((DBRecord)null);
 			return;

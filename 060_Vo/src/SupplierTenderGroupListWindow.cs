@@ -14,7 +14,7 @@ using Torvoza.Galtenix.Classes;
 		protected Supplier oSupplier;
 
 		[ClipperCallingConventionAttribute(new string[] { })]
-		public override void AddMenuCommand(params __Usual[] a)
+		public virtual void AddMenuCommand(params __Usual[] a)
 		{
 
 			// Relations need the supplier's id, so an unsaved supplier is refused.

@@ -21,7 +21,7 @@ public class SupplierTenderGroupRelationListWndow : DBRecordListWindow
         }
         base.Delete(new __Usual[0]);
     }
-    public override void PropertiesMenuCommand()
+    public virtual void PropertiesMenuCommand()
     {
         Torvoza.Galtenix.Classes.TenderGroupSupplierRelation oRelation;
         // Users with other rights values get no dialog, and the list is not refreshed either.

@@ -15,7 +15,7 @@ public class _DropDownToolBar : _ToolBar
 {
     protected __Array _aDropDownMenus;
     [ClipperCallingConvention(new string[] { "hToolBar", "nItemId" })]
-    public override __Usual __GetButtonDropDownMenu(params __Usual[] _p)
+    public virtual __Usual __GetButtonDropDownMenu(params __Usual[] _p)
     {
         __Usual hToolBar = default(__Usual);
         __Usual nItemId = default(__Usual);
@@ -75,7 +75,7 @@ public class _DropDownToolBar : _ToolBar
         }
         EnablePrintDropDownMenu(nToolbarAIDToAddDropDown, oPrintSubMenu);
     }
-    public override void EnablePrintDropDownMenu([In] int nToolbarAIDToAddDropDown, [In] PrintSubMenu oPrintSubMenu)
+    public virtual void EnablePrintDropDownMenu([In] int nToolbarAIDToAddDropDown, [In] PrintSubMenu oPrintSubMenu)
     {
         ContextMenu con = new ContextMenu(new __Usual[4] { (__Usual)(object)oPrintSubMenu, (__Usual)(object)oProject, (__Usual)888, (__Usual)888 });
         EnableButtonDropDown(nToolbarAIDToAddDropDown, (_Menu)con, true);

@@ -12,18 +12,18 @@ using VulcanRTFuncs;
 public class _ToolbarWithIcons : _DropDownToolBar
 {
     protected Vulcan.VO.ImageList oImageList;
-    public override int AppendItemAID([In] int nAID, [In] Vulcan.VO.ResourceID oIconResourceId, [In] _Menu oRegisterWithMenu)
+    public virtual int AppendItemAID([In] int nAID, [In] Vulcan.VO.ResourceID oIconResourceId, [In] _Menu oRegisterWithMenu)
     {
         // Action ids are offset by 1024, as in _ToolBar.AppendItem.
         Torvoza.Galtenix.Classes.Action action = oProject.Action(checked(nAID - 1024));
         return AppendItemParams((__Symbol)action.HyperLabel.NameSym, Functions.AsString(action.HyperLabel.HelpContext), action.TipText, oIconResourceId, action.Permission, action.PermissionGroup, nAID, oRegisterWithMenu);
     }
-    public override int AppendItemAID([In] int nAID, [In] string cCustomText, [In] Vulcan.VO.ResourceID oIconResourceId, [In] _Menu oRegisterWithMenu)
+    public virtual int AppendItemAID([In] int nAID, [In] string cCustomText, [In] Vulcan.VO.ResourceID oIconResourceId, [In] _Menu oRegisterWithMenu)
     {
         Torvoza.Galtenix.Classes.Action action = oProject.Action(checked(nAID - 1024));
         return AppendItemParams((__Symbol)action.HyperLabel.NameSym, cCustomText, action.TipText, oIconResourceId, action.Permission, action.PermissionGroup, nAID, oRegisterWithMenu);
     }
-    public override int AppendItemParams([In] __Symbol symAction, [In] string cToolbarText, [In] string cToolTipText, [In] Vulcan.VO.ResourceID oIconResource, [In] int nPermission, [In] int nPermissionGroup, [In] int nMenuItemID, [In] _Menu oMenuToRegisterWith)
+    public virtual int AppendItemParams([In] __Symbol symAction, [In] string cToolbarText, [In] string cToolTipText, [In] Vulcan.VO.ResourceID oIconResource, [In] int nPermission, [In] int nPermissionGroup, [In] int nMenuItemID, [In] _Menu oMenuToRegisterWith)
     {
         if (!_PermissionAddItem(nPermissionGroup, nPermission))
         {
@@ -52,7 +52,7 @@ public class _ToolbarWithIcons : _DropDownToolBar
         return nMenuItemID;
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void AppendSeperator(params __Usual[] _p)
+    public virtual void AppendSeperator(params __Usual[] _p)
     {
         AppendItem(new __Usual[1] { (__Usual)0 });
     }

@@ -28,7 +28,7 @@ public class TabEditorWindowNew : DBItemDetailWindow
 		return rVal;
 	}
 
-	public override void RefreshTab(params __Usual[] args)
+	public virtual void RefreshTab(params __Usual[] args)
 	{
 		// Tab refresh is passed on to the owner, which must answer RefreshTab.
 		VulcanRTFuncs.Functions.__InternalSend(Owner, "RefreshTab", new __Usual[0]);

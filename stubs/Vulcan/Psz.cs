@@ -28,6 +28,8 @@ namespace Vulcan
 		public static implicit operator IntPtr(__Psz p) => p.Address;
 		public static explicit operator int(__Psz p) => (int)p.Address.ToInt64();
 		public static explicit operator __Psz(int address) => new __Psz(new IntPtr(address));
+		/// <summary>An atom or resource number as a PSZ (MAKEINTATOM).</summary>
+		public static explicit operator __Psz(uint atom) => new __Psz(new IntPtr((long)atom));
 		public override string ToString() => _p == IntPtr.Zero ? null : Marshal.PtrToStringAnsi(_p);
 	}
 }

@@ -28,7 +28,7 @@ namespace galteNix {
         /// <summary>
         /// Reloads with a forced refresh so the copied values are shown at once.
         /// </summary>
-        public override void CopyPartOfRFPFrom() {
+        public virtual void CopyPartOfRFPFrom() {
             oRoomManager.CopyPartOfRFPFrom(((Torvoza.Galtenix.Classes.Room)(oRoom)));
             Load(((Torvoza.Galtenix.Classes.DBItem)(oRoom)), false, true);
         }
@@ -58,7 +58,7 @@ namespace galteNix {
         }
         
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-        public override void CopyRFP(params Vulcan.__Usual[] a) {
+        public virtual void CopyRFP(params Vulcan.__Usual[] a) {
             oRoomManager.CopyRFPTo(((Torvoza.Galtenix.Classes.Room)(oRoom)));
         }
         
@@ -68,12 +68,12 @@ namespace galteNix {
         }
         
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-        public override void CopyRFPFrom(params Vulcan.__Usual[] a) {
+        public virtual void CopyRFPFrom(params Vulcan.__Usual[] a) {
             oRoomManager.CopyRFPFromUnique(oRoom);
             Load(((Torvoza.Galtenix.Classes.DBItem)(oRoom)), false, true);
         }
         
-        public override void CopyPartOfRFPTo() {
+        public virtual void CopyPartOfRFPTo() {
             oRoomManager.CopyPartOfRFPTo(((Torvoza.Galtenix.Classes.Room)(oRoom)));
         }
         
@@ -231,7 +231,7 @@ namespace galteNix {
             return r;
         }
         
-        public override void CreateRFPSameAsRoom() {
+        public virtual void CreateRFPSameAsRoom() {
             if (oRoomManager.CreateRFPSameAsRoom(new Vulcan.__Array(((Vulcan.__Usual)(oRoom))), this)) {
                 Load(((Torvoza.Galtenix.Classes.DBItem)(oRoom)), false, true);
             }
@@ -331,7 +331,7 @@ namespace galteNix {
         /// After the dialog closes, the room's last-change info is refreshed and the room is
         /// reloaded to show any overwritten values.
         /// </summary>
-        public override void EditDerivedData() {
+        public virtual void EditDerivedData() {
             // Must be sure to save first
             if (!_QuerySave()) {
                 return;
@@ -374,7 +374,7 @@ namespace galteNix {
         }
         
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-        public override void SetToolbarEquipmentRights(params Vulcan.__Usual[] a) {
+        public virtual void SetToolbarEquipmentRights(params Vulcan.__Usual[] a) {
             // oEqCM exists only when there are two or more list types. With exactly one, the
             // single toolbar button is disabled directly. It is never re-enabled here.
             if ((VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oEqCM)) == false)) {
@@ -462,13 +462,13 @@ namespace galteNix {
         }
         
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-        public override void MarkRoom(params Vulcan.__Usual[] a) {
+        public virtual void MarkRoom(params Vulcan.__Usual[] a) {
             // The window is closed after marking, since a marked room is shown read-only anyway.
             oRoomManager.MarkRooms(new Vulcan.__Array(((Vulcan.__Usual)(oRoom))));
             EndWindow();
         }
         
-        public override void OpenRoomArticleQuantityWindow(Domain.EquipmentListType oListType) {
+        public virtual void OpenRoomArticleQuantityWindow(Domain.EquipmentListType oListType) {
             oRoomManager.OpenRoomArticleQuantityWindow(oRoom, this.ListWindow, oListType, false);
         }
         
@@ -514,7 +514,7 @@ namespace galteNix {
         }
         
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-        public override void ShowRFPLogWindow(params Vulcan.__Usual[] a) {
+        public virtual void ShowRFPLogWindow(params Vulcan.__Usual[] a) {
             oRoomManager.ShowRFPLog(oRoom);
         }
         

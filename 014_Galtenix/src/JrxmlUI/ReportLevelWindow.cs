@@ -17,7 +17,7 @@ namespace JrxmlUI
 		/// Description and Heading can only be set; they fill the description box and the heading
 		/// label.
 		/// </summary>
-		public override string Description
+		public virtual string Description
 		{
 			set
 			{
@@ -25,7 +25,7 @@ namespace JrxmlUI
 			}
 		}
 
-		public override string Heading
+		public virtual string Heading
 		{
 			set
 			{

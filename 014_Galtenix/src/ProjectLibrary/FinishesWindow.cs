@@ -24,7 +24,7 @@ namespace ProjectLibrary
         protected Domain.EquipmentListType    oListType;
         protected FinishesWindowMode oMode;
 
-        public override Domain.EquipmentListType ListType
+        public virtual Domain.EquipmentListType ListType
         {
             get
             {
@@ -34,7 +34,7 @@ namespace ProjectLibrary
             }
         }
 
-        public override bool CanGoNext(object o)
+        public virtual bool CanGoNext(object o)
         {
             int hasContainer = VulcanRTFuncs.Functions.Empty(oContainer) ? 0 : 1;
 
@@ -138,7 +138,7 @@ namespace ProjectLibrary
             this.oContainer.ListWindow = oWin;
         }
 
-        public override FinishesWindowMode Mode
+        public virtual FinishesWindowMode Mode
         {
             get
             {
@@ -148,7 +148,7 @@ namespace ProjectLibrary
             }
         }
 
-        public override void SelectOccurrence(int nArticleId, int nOccurrenceId)
+        public virtual void SelectOccurrence(int nArticleId, int nOccurrenceId)
         {
             this.oViewModel.SelectOccurrence(nOccurrenceId);
         }
@@ -157,7 +157,7 @@ namespace ProjectLibrary
         /// After moving, both commands are refreshed so the buttons follow the new position in the
         /// list.
         /// </summary>
-        public override void GoNext(object o)
+        public virtual void GoNext(object o)
         {
             this.oContainer.GoNext();
             oViewModel.GoNextCommand.RaiseCanExecuteChanged();
@@ -169,14 +169,14 @@ namespace ProjectLibrary
             this.oViewModel.SelectOccurrences(oArticle.ID);
         }
 
-        public override void GoPrev(object o)
+        public virtual void GoPrev(object o)
         {
             this.oContainer.GoPrev();
             oViewModel.GoNextCommand.RaiseCanExecuteChanged();
             oViewModel.GoPrevCommand.RaiseCanExecuteChanged();
         }
 
-        public override bool CanGoPrev(object o)
+        public virtual bool CanGoPrev(object o)
         {
             int hasContainer = VulcanRTFuncs.Functions.Empty(oContainer) ? 0 : 1;
 
@@ -189,7 +189,7 @@ namespace ProjectLibrary
         /// type; a room entry that is not a ROOM gives false. Other entries are passed to
         /// IncludeItem(2).
         /// </summary>
-        public override bool CheckListItemDesc(ListItemDesc oLID)
+        public virtual bool CheckListItemDesc(ListItemDesc oLID)
         {
             if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oLID, "ROOMLISTITEMDESC"))
             {
@@ -217,7 +217,7 @@ namespace ProjectLibrary
         /// input, or an IfcSpace without a room, Load is called with 0 and the caption stays as it
         /// was. The method always returns true.
         /// </summary>
-        public override bool FillDataSavingFirst(__Usual xin)
+        public virtual bool FillDataSavingFirst(__Usual xin)
         {
             int nRoomId = 0;
             AbstractRoom room = null;

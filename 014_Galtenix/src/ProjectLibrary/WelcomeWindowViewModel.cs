@@ -63,17 +63,17 @@ namespace ProjectLibrary
             oCommands.Add(new WelcomeWindowCommand(Language.GetLang("LANG_REPORTS"), new DelegateCommand(OpenReportWindow)));
         }
 
-        public override void OpenDocumentsWindow(Object param)
+        public virtual void OpenDocumentsWindow(Object param)
         {
             oProjectWindow.OpenNewMidafenDocuments();
         }
 
-        public override void OpenDrawingWindow(Object param)
+        public virtual void OpenDrawingWindow(Object param)
         {
             oProjectWindow.OpenDrawingModule();
         }
 
-        public override ArrayList Commands
+        public virtual ArrayList Commands
         {
             get
             {
@@ -81,7 +81,7 @@ namespace ProjectLibrary
             }
         }
 
-        public override Project Project
+        public virtual Project Project
         {
             get
             {
@@ -89,7 +89,7 @@ namespace ProjectLibrary
             }
         }
 
-        public override ImageSource ProjectImage
+        public virtual ImageSource ProjectImage
         {
             get
             {
@@ -100,47 +100,47 @@ namespace ProjectLibrary
             }
         }
 
-        public override void OpenFunctionProgram(Object param)
+        public virtual void OpenFunctionProgram(Object param)
         {
             oProjectWindow.OpenFunctionProgram();
         }
 
-        public override void OpenRoomWindow(Object param)
+        public virtual void OpenRoomWindow(Object param)
         {
             oProjectWindow.OpenRoomViewWindow();
         }
 
-        public override void OpenStandardRoomWindow(Object param)
+        public virtual void OpenStandardRoomWindow(Object param)
         {
             oProjectWindow.OpenStandardRoomWindow();
         }
 
-        public override void OpenArticleWindow(Object param)
+        public virtual void OpenArticleWindow(Object param)
         {
             oProjectWindow.OpenArticleViewWindow();
         }
 
-        public override void OpenSystemsWindow(Object param)
+        public virtual void OpenSystemsWindow(Object param)
         {
             oProjectWindow.OpenNewMidafenSystems();
         }
 
-        public override void OpenTdbWindow(Object param)
+        public virtual void OpenTdbWindow(Object param)
         {
             oProjectWindow.OpenMIDAFEN();
         }
 
-        public override void OpenReportWindow(Object param)
+        public virtual void OpenReportWindow(Object param)
         {
             oProjectWindow.OpenReportViewWindow();
         }
 
-        public override void OpenPurchaseWindow(Object param)
+        public virtual void OpenPurchaseWindow(Object param)
         {
             oProjectWindow.OpenPurchaseWindow();
         }
 
-        public override void RunGC(Object param)
+        public virtual void RunGC(Object param)
         {
             oProjectWindow.PerformGarbageCollection();
         }

@@ -44,7 +44,7 @@ namespace CsProjectLibrary
 		/// Rebuilds the whole tree for a new filter and tries to keep the previous selection
 		/// afterwards.
 		/// </summary>
-		public override void SetFilter(string cFilter)
+		public virtual void SetFilter(string cFilter)
 		{
 			string cTemp = "";
 			string cText = "";
@@ -208,7 +208,7 @@ namespace CsProjectLibrary
 		/// Same rebuild as SetFilter without restoring the selection; the caption shows the pattern
 		/// after wildcard conversion.
 		/// </summary>
-		public override void RebuildSystemTree()
+		public virtual void RebuildSystemTree()
 		{
 			string cTemp = "";
 			Library.Functions.ShowWaitCursor();
@@ -230,7 +230,7 @@ namespace CsProjectLibrary
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void ShowAllChildSystems(params Usual[] __args)
+		public virtual void ShowAllChildSystems(params Usual[] __args)
 		{
 			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(VulcanRTFuncs.Functions.IVarGet(Usual.ToObject(oTreeView.GetSelectedItem()), "Value"), "TDBSYSTEMCLASSIFICATION"))
 			{
@@ -242,7 +242,7 @@ namespace CsProjectLibrary
 		}
 		
 		[ClipperCallingConvention(new string[] { })]
-		public override void ShowAllChildSystemsWithComponents(params Usual[] __args)
+		public virtual void ShowAllChildSystemsWithComponents(params Usual[] __args)
 		{
 			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(VulcanRTFuncs.Functions.IVarGet(Usual.ToObject(oTreeView.GetSelectedItem()), "Value"), "TDBSYSTEMCLASSIFICATION"))
 			{

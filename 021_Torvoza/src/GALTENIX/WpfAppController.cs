@@ -266,7 +266,7 @@ public class RuleRunWindowDialog : DialogWindow
 {
     private RuleRunWindow oRuleRunWin;
 
-    public override void CheckProject(int nRuleId, bool lReverse)
+    public virtual void CheckProject(int nRuleId, bool lReverse)
     {
         oRuleRunWin.CheckProject(nRuleId, lReverse);
     }

@@ -26,7 +26,7 @@ namespace Vo
         /// Must be set before any item-changed event, since the handler reads it without a null
         /// check.
         /// </summary>
-        public override AgreementChooseAOWin AccumulatedWin
+        public virtual AgreementChooseAOWin AccumulatedWin
         {
             set { oAccumulatedWin = value; }
         }

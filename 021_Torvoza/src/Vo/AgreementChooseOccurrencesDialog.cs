@@ -45,7 +45,7 @@ namespace Vo
 		}	
 		
 		[ClipperCallingConvention]
-		public override __Usual Cancel(params __Usual[] a)
+		public virtual __Usual Cancel(params __Usual[] a)
 		{
             // Returns 0 and leaves the checked items unset.
             EndDialog(0);
@@ -53,7 +53,7 @@ namespace Vo
 		}
 		
 		[ClipperCallingConvention]
-		public override __Usual OK(params __Usual[] a)
+		public virtual __Usual OK(params __Usual[] a)
 		{
 			
 			// Captured only on OK; Occurrences is empty until then.
@@ -63,7 +63,7 @@ namespace Vo
             return __Usual._NIL;
 		}
 
-        public override __Array Occurrences
+        public virtual __Array Occurrences
         {
             get { return aChecedItems; }
         }

@@ -20,13 +20,13 @@ namespace Vo
 		/// <summary>
 		/// Clearing also runs a search, so the owner's list goes back to the unfiltered result.
 		/// </summary>
-		public override void ClearSearch()
+		public virtual void ClearSearch()
 		{
 			oQuickSearch.TextValue = (__Usual)"";
 			this.Search();
 		}
 
-		public override void Search()
+		public virtual void Search()
 		{
 			// Passes the text to the owner's Search method by name, so the owner must define one.
 			Functions.__InternalSend(Owner, "Search", oQuickSearch.TextValue);
@@ -34,7 +34,7 @@ namespace Vo
 
 
 
-		public override void SetFocusInQuickSearch()
+		public virtual void SetFocusInQuickSearch()
 		{
 			// Selection from 0 to -1 selects the whole text, so the next keystroke replaces it.
 			oQuickSearch.SetFocus();		oQuickSearch.Selection = __Usual.op_Implicit((object)new Selection(0, -1));

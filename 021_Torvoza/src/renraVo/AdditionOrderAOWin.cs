@@ -12,7 +12,7 @@ namespace renraVo
 	public class AdditionOrderAOWin : OrderAOWin
 	{
 	
-		public override void AddOccurrence( params __Usual[] a )
+		public virtual void AddOccurrence( params __Usual[] a )
 		{
 			// A locked order blocks adding and shows only an information box.
 			AdditionOrder oOrd = (AdditionOrder) this.oItem;

@@ -99,7 +99,7 @@ namespace renraVo
             }
         }
 
-        public override void CopyEquipmentTemplate()
+        public virtual void CopyEquipmentTemplate()
         {
             // Copying needs a selected template and ReadWrite equipment rights.
             if (!oSelectedStandardRoom.Empty() && oProject.User.EquipmentRights == Domain.PermissionLevel.ReadWrite)
@@ -180,7 +180,7 @@ namespace renraVo
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void PopulateImageList(params Usual[] a)
+        public virtual void PopulateImageList(params Usual[] a)
         {
 
             // Both template windows build the image list the same way.

@@ -97,7 +97,7 @@ namespace renraVo
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override Usual SendCloseWindow(params Usual[] a)
+        public virtual Usual SendCloseWindow(params Usual[] a)
         {
             this.EndWindow();
 

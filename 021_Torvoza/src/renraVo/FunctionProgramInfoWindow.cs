@@ -25,7 +25,7 @@ namespace renraVo
         /// <summary>
         /// Sets the text of the info label; oInfoText must already be created.
         /// </summary>
-        public override void SetInfoText(string cText)
+        public virtual void SetInfoText(string cText)
         {
             this.oInfoText.TextValue = cText;
         }

@@ -59,7 +59,7 @@ public class GroupElementCacheContainerLevel : GUICacheContainerLevel
 	/// This must be set before Note, NewImageObject or Images is read, because each of them goes
 	/// through oRoomLevelItem.
 	/// </summary>
-	public override AbstractRoomLevel RoomLevelItem
+	public virtual AbstractRoomLevel RoomLevelItem
 	{
 		set
 		{
@@ -67,7 +67,7 @@ public class GroupElementCacheContainerLevel : GUICacheContainerLevel
 		}
 	}
 
-	public override GroupElementCache GroupElementCache
+	public virtual GroupElementCache GroupElementCache
 	{
 		get
 		{
@@ -76,7 +76,7 @@ public class GroupElementCacheContainerLevel : GUICacheContainerLevel
 		}
 	}
 
-	public override bool HasImages
+	public virtual bool HasImages
 	{
 		get
 		{

@@ -22,7 +22,7 @@ namespace renraVo
     public class RFPTemplateSelectorWindow : TemplateSelectorWindow
     {
 
-        public override void CopyRDSTemplate()
+        public virtual void CopyRDSTemplate()
         {
             // Copying needs a selected template and ReadWrite room rights.
             if (!oSelectedStandardRoom.Empty() && oProject.User.RoomRights == Domain.PermissionLevel.ReadWrite)
@@ -96,7 +96,7 @@ namespace renraVo
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void PopulateImageList(params Usual[] a)
+        public virtual void PopulateImageList(params Usual[] a)
         {
             // Same image set as the equipment selector: a base icon, the note icon at index 2, and
             // overlay 1 from image 10.

@@ -48,19 +48,19 @@ namespace renraVo
           }
 
           [ClipperCallingConvention]
-          public override void ButtonSave(params __Usual[] a)
+          public virtual void ButtonSave(params __Usual[] a)
           {
             DoButtonSave(false, false);
           }
 
           [ClipperCallingConvention]
-          public override void ButtonSaveChangeList(params __Usual[] a)
+          public virtual void ButtonSaveChangeList(params __Usual[] a)
           {
             DoButtonSave(true, false);
           }
 
           [ClipperCallingConvention]
-          public override void ButtonSaveNote(params __Usual[] a)
+          public virtual void ButtonSaveNote(params __Usual[] a)
           {
             DoButtonSave(false, true);
           }
@@ -69,7 +69,7 @@ namespace renraVo
           /// Only one of lChangeList and lLogNote is set by the buttons; a note save keeps the
           /// current default action.
           /// </summary>
-          public override bool DoButtonSave(bool lChangeList, bool lLogNote)
+          public virtual bool DoButtonSave(bool lChangeList, bool lLogNote)
           {
             // This needs oSaveDDMenu, which only exists for admin users.
             if (lChangeList)
@@ -131,7 +131,7 @@ namespace renraVo
           }
 
           [ClipperCallingConvention]
-          public override void ShowRFPLogWindow(params __Usual[] a)
+          public virtual void ShowRFPLogWindow(params __Usual[] a)
           {
             // With no current item there is nothing to show a log for.
             if (Vulcan.VulcanRTFuncs.Functions.Empty(oCurrentItem)) return;

@@ -52,7 +52,7 @@ namespace renraVo
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oEvent" })]
-        public override __Usual ListViewSelectionChanged(params __Usual[] a)
+        public virtual __Usual ListViewSelectionChanged(params __Usual[] a)
         {
             __Usual Result = (__Usual)true;
 

@@ -45,7 +45,7 @@ namespace renraVo{
 		/// Overrides ModelessDialog
 		/// </summary>
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-		public override void Add(params Vulcan.__Usual[] a)
+		public virtual void Add(params Vulcan.__Usual[] a)
 		{
 			// Variable declaration
 			Vo.ProjectLibrary.DynamicGUIDialog oDialog= null;
@@ -97,7 +97,7 @@ namespace renraVo{
 		/// Overrides ModelessDialog
 		/// </summary>
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-		public override void RefreshListView(params Vulcan.__Usual[] a)
+		public virtual void RefreshListView(params Vulcan.__Usual[] a)
 		{
 			// Variable declaration
 			uint i = (uint)0;
@@ -130,7 +130,7 @@ namespace renraVo{
 		/// Overrides ModelessDialog
 		/// </summary>
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {"oQueryIn"})]
-		public override Vulcan.__Usual FillListView(params Vulcan.__Usual[] a)
+		public virtual Vulcan.__Usual FillListView(params Vulcan.__Usual[] a)
 		{
 			// Variable declaration
 			Vulcan.__Usual oQueryIn = Vulcan.__Usual._NIL;
@@ -210,7 +210,7 @@ namespace renraVo{
 		/// Overrides ModelessDialog
 		/// </summary>
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-		public override Vulcan.__Usual OnReturnKeyDown(params Vulcan.__Usual[] a)
+		public virtual Vulcan.__Usual OnReturnKeyDown(params Vulcan.__Usual[] a)
 		{
 			Properties();
 			
@@ -223,7 +223,7 @@ namespace renraVo{
 		/// Overrides ModelessDialog
 		/// </summary>
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-		public override void Properties(params Vulcan.__Usual[] a)
+		public virtual void Properties(params Vulcan.__Usual[] a)
 		{
 			// Variable declaration
 			string cSQL = "";
@@ -296,7 +296,7 @@ namespace renraVo{
 		/// Overrides ModelessDialog
 		/// </summary>
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {"oCon", "wKeyCode"})]
-		public override void OnKey(params Vulcan.__Usual[] a)
+		public virtual void OnKey(params Vulcan.__Usual[] a)
 		{
 			Vulcan.__Usual wKeyCode = Vulcan.__Usual._NIL;
 			
@@ -322,7 +322,7 @@ namespace renraVo{
 		/// Overrides ModelessDialog
 		/// </summary>
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-		public override void Remove(params Vulcan.__Usual[] a)
+		public virtual void Remove(params Vulcan.__Usual[] a)
 		{
 			// Variable declaration
 			string cSQL = "";

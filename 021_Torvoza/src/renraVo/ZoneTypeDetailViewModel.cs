@@ -51,9 +51,9 @@ namespace renraVo
 
         #region --- Properties
 
-        public override List<LevelItemAreaViewModel> LevelItemVMs { get { return oAllZoneVMs; } }
+        public virtual List<LevelItemAreaViewModel> LevelItemVMs { get { return oAllZoneVMs; } }
 
-        public override string[] ClassificationTypes
+        public virtual string[] ClassificationTypes
         {
             get
             {
@@ -69,7 +69,7 @@ namespace renraVo
             }
         }
 
-        public override bool HasChanged
+        public virtual bool HasChanged
         {
             get
             {
@@ -96,7 +96,7 @@ namespace renraVo
             } // get
         } // HasChanged
 
-        public override string Key
+        public virtual string Key
         {
             get
             {
@@ -112,17 +112,17 @@ namespace renraVo
             return IsNotReadOnly;
         } // CanEditZoneType
 
-        public override DelegateCommand BuildLevelItemVMsCommand { get { return oBuildLevelItemVMsCommand; } }
+        public virtual DelegateCommand BuildLevelItemVMsCommand { get { return oBuildLevelItemVMsCommand; } }
 
-        public override bool IsReadOnly { get { return IsNotReadOnly ? false : true; } }
+        public virtual bool IsReadOnly { get { return IsNotReadOnly ? false : true; } }
 
-        public override Frontend.Controls.WPF.GridListView.VulcanGridListViewColumnDefinitionsManager ColumnDefinitions { get { return oColumnDefinitions; } }
+        public virtual Frontend.Controls.WPF.GridListView.VulcanGridListViewColumnDefinitionsManager ColumnDefinitions { get { return oColumnDefinitions; } }
 
         /// <summary>
         /// Users with RoomRights 0 or 1 may edit; any higher value makes the view read-only. The
         /// save command and the editable column formats both depend on this.
         /// </summary>
-        public override bool IsNotReadOnly { get { return (int)oProject.User.RoomRights <= 1 ? true : false; } }
+        public virtual bool IsNotReadOnly { get { return (int)oProject.User.RoomRights <= 1 ? true : false; } }
 
         private Frontend.Controls.WPF.GridListView.VulcanGridListViewColumnDefinitionsManager CreateLevelItemColumnsCollection(bool lShowIfcColumns)
         {
@@ -202,20 +202,20 @@ namespace renraVo
             return oRetValue;
         }
 
-        public override DelegateCommand SaveCommand { get { return oSaveCommand; } }
+        public virtual DelegateCommand SaveCommand { get { return oSaveCommand; } }
         #endregion
 
         #region --- Public methods
-        public override void HandleLevelItemColorChanged(LevelItemAreaViewModel oLevelItemVM)
+        public virtual void HandleLevelItemColorChanged(LevelItemAreaViewModel oLevelItemVM)
         {
         } // HandleLevelItemColorChanged
 
-        public override ZoneType SelectedZoneType { get { return oSelectedZoneType; } set { oSelectedZoneType = value; OnPropertyChanged("SelectedZoneType"); } }
+        public virtual ZoneType SelectedZoneType { get { return oSelectedZoneType; } set { oSelectedZoneType = value; OnPropertyChanged("SelectedZoneType"); } }
 
         /// <summary>
         /// Set to true if this window shall show IFC-data
         /// </summary>
-        public override bool ShowIfcColumns
+        public virtual bool ShowIfcColumns
         {
             set
             {
@@ -235,7 +235,7 @@ namespace renraVo
             } // set
         } // ShowIfcColumns
 
-        public override void CleanUpViewModels()
+        public virtual void CleanUpViewModels()
         {
             if (Empty(oAllZoneVMs))
                 return;
@@ -251,7 +251,7 @@ namespace renraVo
             } // i
         } // CleanUpViewModels
 
-        public override void HandleSelectedLevelItemsChanged()
+        public virtual void HandleSelectedLevelItemsChanged()
         {
             bool lFound = false;
 
@@ -287,12 +287,12 @@ namespace renraVo
             return true;
         } // Load
 
-        public override void NotifyViewFilterSaved()
+        public virtual void NotifyViewFilterSaved()
         {
             OnPropertyChanged("SelectedZoneType");
         } // NotifyViewFilterSaved
 
-        public override void ShowIfcData(bool lShow)
+        public virtual void ShowIfcData(bool lShow)
         {
             // The columns are switched first. Hiding IFC data also turns off the property window
             // and viewer flags, so selection handling stops.
@@ -466,7 +466,7 @@ namespace renraVo
         /// The summary row has no classification of its own. Writes to this property are ignored
         /// and the column is hidden.
         /// </summary>
-        public override string ClassificationReference { get { return string.Empty; } set { /* Do nothing */ } }
+        public virtual string ClassificationReference { get { return string.Empty; } set { /* Do nothing */ } }
 
         #endregion
 
@@ -475,7 +475,7 @@ namespace renraVo
         /// Adds every non-summary row into this row's fields. For example, zones with designed net
         /// areas of 40.5 and 20 give a summary of 60.5.
         /// </summary>
-        public override void SumData()
+        public virtual void SumData()
         {
             // LevelItemVMs is the parent's full list, which includes this row; it is skipped below
             // so that it is not added to itself.
@@ -502,7 +502,7 @@ namespace renraVo
             OnPropertyChanged("RoomCount");
         } // SumData
 
-        public override System.Windows.Visibility ClassificationReferenceVisibility { get { return System.Windows.Visibility.Hidden; } }
+        public virtual System.Windows.Visibility ClassificationReferenceVisibility { get { return System.Windows.Visibility.Hidden; } }
 
 
         public override string Label { get { return oZoneType.Name; } }

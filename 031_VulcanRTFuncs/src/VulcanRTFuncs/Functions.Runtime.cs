@@ -590,6 +590,8 @@ namespace VulcanRTFuncs
 		public static __Usual Floor(__Usual n) => (long)Math.Floor((double)n);
 		public static __Usual Ceil(__Usual n) => (long)Math.Ceiling((double)n);
 		public static __VOFloat AbsFloat(__VOFloat f) => new __VOFloat(Math.Abs(f.Value), f.Digits, f.Decimals);
+		/// <summary>VO's Abs: the absolute value, of the same type as the argument.</summary>
+		public static __Usual Abs(__Usual n) => n.IsFloat ? (__Usual)AbsFloat((__VOFloat)n) : n.IsLong ? (__Usual)Math.Abs((long)n) : (__Usual)Math.Abs((double)n);
 		/// <summary>VO's Mod: the result takes the sign of the divisor.</summary>
 		public static __Usual Mod(__Usual a, __Usual b)
 		{
@@ -808,6 +810,9 @@ namespace VulcanRTFuncs
 			if (!ok) __SetFError();
 			return written;
 		}
+		/// <summary>The forms taking the handle as a number (a rich edit stream's cookie).</summary>
+		public static unsafe uint FWrite3(uint h, void* p, uint n) => FWrite3((void*)h, p, n);
+		public static unsafe uint FRead3(uint h, void* p, uint n) => FRead3((void*)h, p, n);
 		public static unsafe uint FRead3(void* h, void* p, uint n)
 		{
 			bool ok = ReadFile(new IntPtr(h), new IntPtr(p), n, out uint read, IntPtr.Zero);

@@ -21,7 +21,7 @@ namespace ProjectLibrary
 
 		protected bool lNext;
 
-		public override bool NextItems
+		public virtual bool NextItems
 		{
 			get
 			{
@@ -34,7 +34,7 @@ namespace ProjectLibrary
 			}
 		}
 
-		public override __Array ItemIds
+		public virtual __Array ItemIds
 		{
 			get
 			{
@@ -47,7 +47,7 @@ namespace ProjectLibrary
 			}
 		}
 
-		public override void RebuildFromArray(__Array a, int nPermissionGroup, int nPermission)
+		public virtual void RebuildFromArray(__Array a, int nPermissionGroup, int nPermission)
 		{
 			// Old items go first so that a rebuild replaces the list rather than adding to it;
 			// with an empty aItemIDs nothing is deleted.

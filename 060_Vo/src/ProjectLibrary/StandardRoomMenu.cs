@@ -14,7 +14,7 @@ namespace ProjectLibrary
 	{
 		protected _Menu oStdRoom = null;
 
-		public override _Menu StdRoomMenu
+		public virtual _Menu StdRoomMenu
 		{
 			get
 			{

@@ -58,7 +58,7 @@ namespace ProjectLibrary
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void EnableListTypeItems(params __Usual[] a)
+		public virtual void EnableListTypeItems(params __Usual[] a)
 		{
 			// Toggles every list type item at once; the arguments are ignored.
 			foreach (int nMenu_loopVariable in this.aMenus)
@@ -70,7 +70,7 @@ namespace ProjectLibrary
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void DisableListTypeItems(params __Usual[] a)
+		public virtual void DisableListTypeItems(params __Usual[] a)
 		{
 			foreach (int nMenu_loopVariable in this.aMenus)
 			{

@@ -664,7 +664,7 @@ namespace VulcanVOGUIClasses
             object oObject = __WCGetObjectByHandle((void*)oEvent.lParam);
             if (oObject != null && Rt.IsMethod(oObject, "ODMENUCHAR"))
             {
-                __Usual target = oObject;
+                __Usual target = __Usual.op_Implicit(oObject);
                 int retVal = (int)Rt.Send(new __Usual[] { target, (__Usual)new __Symbol("ODMENUCHAR"), (__Usual)oEvent });
                 // A negative result from ODMENUCHAR means the menu did not handle the key, and
                 // default processing follows.
@@ -676,7 +676,7 @@ namespace VulcanVOGUIClasses
             }
             if (Rt.IsInstanceOf(oWindow, "WINDOW"))
             {
-                __Usual window = oWindow;
+                __Usual window = __Usual.op_Implicit(oWindow);
                 Rt.__InternalSend(window, "Default", new __Usual[] { (__Usual)oEvent });
             }
             return 0;
@@ -756,7 +756,7 @@ namespace VulcanVOGUIClasses
 
         public static unsafe void* __WCGetHConvFromConv(object oIpc)
         {
-            __Usual ipc = oIpc;
+            __Usual ipc = __Usual.op_Implicit(oIpc);
             uint count = Rt.ALen(aDdeConv);
             for (uint i = 1u; i <= count; i++)
             {
@@ -1233,7 +1233,7 @@ namespace VulcanVOGUIClasses
                 if (Rt.IsInstanceOf(oOwner, "DATABROWSER"))
                 {
                     void* pDefaultProc = (void*)(IntPtr)Rt.IVarGet(oOwner, "ptrControlDefaultProc");
-                    __Usual owner = oOwner;
+                    __Usual owner = __Usual.op_Implicit(oOwner);
                     // When __EditDispatch returns true, the message has been used up and 1 is
                     // returned without the default procedure running.
                     if ((bool)Rt.__InternalSend(owner, "__EditDispatch", new __Usual[] { (__Usual)uMsg, (__Usual)wParam, (__Usual)lParam }))
@@ -1444,7 +1444,7 @@ namespace VulcanVOGUIClasses
         {
             lock (__WCTimerObjects)
             {
-                __Usual target = oDel;
+                __Usual target = __Usual.op_Implicit(oDel);
                 uint count = Rt.ALen(__WCTimerObjects);
                 uint i;
                 for (i = 1u; i <= count; i++)
@@ -1515,11 +1515,11 @@ namespace VulcanVOGUIClasses
                 // handle keeps a single row.
                 if (aDdeConv.__GetElement(new int[] { (int)i - 1, 0 }) == (__Usual)(IntPtr)hConv)
                 {
-                    aDdeConv.__SetElement(oIpc, new int[] { (int)i - 1, 1 });
+                    aDdeConv.__SetElement(__Usual.op_Implicit(oIpc), new int[] { (int)i - 1, 1 });
                     return;
                 }
             }
-            Rt.AAdd(aDdeConv, (__Usual)new __Array(new __Usual[] { (__Usual)(IntPtr)hConv, oIpc }));
+            Rt.AAdd(aDdeConv, (__Usual)new __Array(new __Usual[] { (__Usual)(IntPtr)hConv, __Usual.op_Implicit(oIpc) }));
         }
 
         public static unsafe void __WCAddServerToHsz(void* dwHsz, IpcServer oServer)
@@ -1583,7 +1583,7 @@ namespace VulcanVOGUIClasses
 
         public static unsafe void* __WCGetHszFromHsz(object oIpc)
         {
-            __Usual ipc = oIpc;
+            __Usual ipc = __Usual.op_Implicit(oIpc);
             uint count = Rt.ALen(aDdeServer);
             for (uint i = 1u; i <= count; i++)
             {
@@ -1640,7 +1640,7 @@ namespace VulcanVOGUIClasses
             object oIPCObject = oIPCEvent.oIPCObject;
             if (oIPCObject != null)
             {
-                __Usual target = oIPCObject;
+                __Usual target = __Usual.op_Implicit(oIPCObject);
                 return (int)Rt.Send(new __Usual[] { target, (__Usual)new __Symbol("DISPATCH"), (__Usual)oIPCEvent });
             }
             return 0;
@@ -1653,7 +1653,7 @@ namespace VulcanVOGUIClasses
             {
                 if (Rt.IsMethod(oObject, "ONOLESTATUSMESSAGE"))
                 {
-                    __Usual target = oObject;
+                    __Usual target = __Usual.op_Implicit(oObject);
                     Rt.__InternalSend(target, "OnOleStatusMessage", new __Usual[] { (__Usual)Rt.Psz2String(StatusMsg) });
                     return 0u;
                 }
@@ -2265,7 +2265,7 @@ namespace VulcanVOGUIClasses
                         object oObject = __Usual.ToObject(__WCTimerObjects.__GetElement(i - 1));
                         if (Rt.IsMethod(oObject, "__TIMER"))
                         {
-                            __Usual target = oObject;
+                            __Usual target = __Usual.op_Implicit(oObject);
                             Rt.__InternalSend(target, "__Timer", new __Usual[0]);
                         }
                     }

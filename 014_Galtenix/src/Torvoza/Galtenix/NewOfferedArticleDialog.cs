@@ -20,12 +20,12 @@ public class NewOfferedArticleDialog : Vulcan.VO.DialogWindow
 	protected GUIElementButton oArticleButton;
 	#endregion
 
-    public override void Cancel(params Vulcan.__Usual[] a)
+    public virtual void Cancel(params Vulcan.__Usual[] a)
     {
 		this.EndDialog(0);
     }
 
-    public override void ChoosePlannedArticle(params Vulcan.__Usual[] a)
+    public virtual void ChoosePlannedArticle(params Vulcan.__Usual[] a)
     {
 		// Only articles with article_permission of 2 or less are offered for choosing.
 		ArticleChooseDialog oChooseDialog = new ArticleChooseDialog(this, this.oProject, false, @"article_permission <= 2");
@@ -53,14 +53,14 @@ public class NewOfferedArticleDialog : Vulcan.VO.DialogWindow
     /// Clears only the button display; the ArticleID already written to the offered article stays
     /// set.
     /// </summary>
-    public override void ClearChoosePlannedArticle(params Vulcan.__Usual[] a)
+    public virtual void ClearChoosePlannedArticle(params Vulcan.__Usual[] a)
     {
 		this.oArticleButton.Control.Value = 0;
 		this.oArticleButton.Control.TextValue = "";
     }
 	
 	#region Accesses/Assigns....
-	public override OfferedArticle OfferedArticle
+	public virtual OfferedArticle OfferedArticle
 	{
 		get
 		{
@@ -70,7 +70,7 @@ public class NewOfferedArticleDialog : Vulcan.VO.DialogWindow
 	}
 	#endregion
 
-    public override void OK(params Vulcan.__Usual[] a)
+    public virtual void OK(params Vulcan.__Usual[] a)
     {
 		// Bindings are saved before ending with 1, so edits made in the form reach the container
 		// item the caller reads.

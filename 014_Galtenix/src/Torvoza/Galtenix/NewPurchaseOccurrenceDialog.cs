@@ -30,12 +30,12 @@ public class NewPurchaseOccurrenceDialog : Vulcan.VO.DialogWindow
 		Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"),"NewPurchaseOccurrenceDialog:AddQuantityElements() must be overwritten", (Vulcan.VO.Window)this);
     }
 
-    public override void Cancel(params Vulcan.__Usual[] a)
+    public virtual void Cancel(params Vulcan.__Usual[] a)
     {
 		this.EndDialog(0);
     }
 
-    public override void ChooseRoom(params Vulcan.__Usual[] a)
+    public virtual void ChooseRoom(params Vulcan.__Usual[] a)
     {
 		RoomChooseDialog oChooseDialog = new RoomChooseDialog(this, this.oProject, false); 
 		this.Pointer = new Vulcan.VO.Pointer(6);
@@ -54,7 +54,7 @@ public class NewPurchaseOccurrenceDialog : Vulcan.VO.DialogWindow
 		this.Pointer = new Vulcan.VO.Pointer(6);
     }
 
-    public override void ChooseOfferedArticle(params Vulcan.__Usual[] a)
+    public virtual void ChooseOfferedArticle(params Vulcan.__Usual[] a)
     {
 		// Choosing is limited to articles of this.Offer, so a subclass must provide Offer before
 		// this runs.
@@ -71,7 +71,7 @@ public class NewPurchaseOccurrenceDialog : Vulcan.VO.DialogWindow
 		}
     }
 
-    public override void Ok(params Vulcan.__Usual[] a)
+    public virtual void Ok(params Vulcan.__Usual[] a)
     {
 		Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"),"NewPurchaseOccurrenceDialog:Ok() must be overwritten", (Vulcan.VO.Window)this);
 		// Ends with 0, so callers never see a result of 1 unless a subclass overrides Ok.
@@ -79,7 +79,7 @@ public class NewPurchaseOccurrenceDialog : Vulcan.VO.DialogWindow
     }
 	
 	#region Accesses/Assigns....
-	public override Offer Offer
+	public virtual Offer Offer
 	{
 		get
 		{
@@ -91,7 +91,7 @@ public class NewPurchaseOccurrenceDialog : Vulcan.VO.DialogWindow
 	}
 	#endregion
 
-    public override void NewOfferedArticle(params Vulcan.__Usual[] a)
+    public virtual void NewOfferedArticle(params Vulcan.__Usual[] a)
     {
 		Classes.OfferedArticle oOfferedArticle;
 		// ID 0 marks an offered article not yet stored; it is adopted only when the dialog ends
@@ -110,7 +110,7 @@ public class NewPurchaseOccurrenceDialog : Vulcan.VO.DialogWindow
 	/// Returns oNewOccurrence, which nothing in this class sets; it stays at its default until a
 	/// subclass assigns it.
 	/// </summary>
-	public override PurchaseOccurrence Occurrence
+	public virtual PurchaseOccurrence Occurrence
 	{
 		get
 		{
@@ -120,7 +120,7 @@ public class NewPurchaseOccurrenceDialog : Vulcan.VO.DialogWindow
 	}
 	#endregion
 
-    public override bool ValidateData(params Vulcan.__Usual[] a)
+    public virtual bool ValidateData(params Vulcan.__Usual[] a)
     {
 		// A room ID of 0 counts as empty, so no room chosen blocks saving.
 		if (VulcanRTFuncs.Functions.Empty(this.nRoomId))

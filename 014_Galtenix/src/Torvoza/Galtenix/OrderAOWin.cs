@@ -22,7 +22,7 @@ namespace Torvoza.Galtenix
 	public class OrderAOWin : PurchaseArticleOccurrenceWindow
 	{
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-		public override void AddMenuCommand(params __Usual[] a)
+		public virtual void AddMenuCommand(params __Usual[] a)
 		{
 			Order oOrder = null;
 			OrderChooseOccurrencsDialog oOrderChooseOccurrencesDialog = null;
@@ -103,13 +103,13 @@ namespace Torvoza.Galtenix
 		}
 
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-		public override void DoOpenMenuCommand(params __Usual[] a)
+		public virtual void DoOpenMenuCommand(params __Usual[] a)
 		{
 			DoOpen(null);
 		}
 
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-		public override void OpenOfferedArticleSpesification(params __Usual[] a)
+		public virtual void OpenOfferedArticleSpesification(params __Usual[] a)
 		{
 			DBRecord oDBRecord = null;
 			OrderOccurrenceAccumulated oOrderOccurrenceAccumulated = null;
@@ -338,7 +338,7 @@ namespace Torvoza.Galtenix
 		}
 
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-		public override void OpenOfferedArticle(params __Usual[] a)
+		public virtual void OpenOfferedArticle(params __Usual[] a)
 		{
 			DBRecord oDBRecord = null;
 			OrderOccurrenceAccumulated oOrderOccurrence = null;
@@ -356,7 +356,7 @@ namespace Torvoza.Galtenix
 			}
 		}
 
-		public override void PrintReport()
+		public virtual void PrintReport()
 		{
 			// The report manager must be a JrxmlReportManager or the cast fails. The report covers
 			// the whole order by its ID, not the selected rows.

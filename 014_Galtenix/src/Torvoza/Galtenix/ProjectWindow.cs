@@ -97,12 +97,12 @@ namespace Torvoza.Galtenix
 
 // METHOD
 
-        public override void AddProgLine(string c)
+        public virtual void AddProgLine(string c)
         {
             oStatusBar.TextValue = c;
         }
 
-        public override void OpenEquipmentTemplateWindow()
+        public virtual void OpenEquipmentTemplateWindow()
         {
             SetPointerHourGlass();
 
@@ -112,7 +112,7 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenIfcConfigurationWindow(params Usual[] aArgs)
+        public virtual void OpenIfcConfigurationWindow(params Usual[] aArgs)
         {
             Pointer = new Pointer(5);
             IfcConfigurationViewModel aModel = new IfcConfigurationViewModel(oProject);
@@ -130,14 +130,14 @@ namespace Torvoza.Galtenix
             Pointer = new Pointer(6);
         }
 
-        public override int GetRoomTemplatesViewModel(params Usual[] aArgs)
+        public virtual int GetRoomTemplatesViewModel(params Usual[] aArgs)
         {
             int hViewModel = (int)new StandardRoomWindow(this, oProject).Handle();
 
             return hViewModel;
         }
 
-        public override void RefreshSettings()
+        public virtual void RefreshSettings()
         {
             //Workaround to avoid SQL queries blocked in the queue of the previous SQL connection
             ChangeListManager aChangeListManager = (ChangeListManager)oProject.ChangeListManager;
@@ -179,12 +179,12 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void Abort(params Usual[] aArgs)
+        public virtual void Abort(params Usual[] aArgs)
         {
             EndWindow();
         }
 
-        public override void ForceGetClickOnceDependencies(params Usual[] aArgs)
+        public virtual void ForceGetClickOnceDependencies(params Usual[] aArgs)
         {
             // The exporter is created only so the geometry assembly is referenced and loaded. The
             // Equals call keeps the object in use.
@@ -192,7 +192,7 @@ namespace Torvoza.Galtenix
             oExporter.Equals(oExporter);
         }
 
-        public override void CheckForUpdates(params Usual[] aArgs)
+        public virtual void CheckForUpdates(params Usual[] aArgs)
         {
             // This fixed text sits in the status bar at x 150 with a size of 100 by 15, and is
             // created before the update check starts.
@@ -202,7 +202,7 @@ namespace Torvoza.Galtenix
             new UpdateChecker().UpdateApplication(this);
         }
 
-        public override void About(params Usual[] aArgs)
+        public virtual void About(params Usual[] aArgs)
         {
             string cMessage = "";
             cMessage = Language.Language.GetLang("LANG_GALTENIX_DESC");
@@ -223,7 +223,7 @@ namespace Torvoza.Galtenix
                 cMessage, this);
         }
 
-        public override void StartSessionLogWithNote(params Usual[] aArgs)
+        public virtual void StartSessionLogWithNote(params Usual[] aArgs)
         {
             ChangeListManager aChangeListManager = (ChangeListManager)oProject.ChangeListManager;
             if (aChangeListManager.BeginLogToSessionChangeList(true, this))
@@ -235,17 +235,17 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void AddProgMsg(string c)
+        public virtual void AddProgMsg(string c)
         {
             oStatusBar.TextValue = oStatusBar.TextValue + c;
         }
 
-        public override void OpenFinishesImportForRoomTemplateFromExcel()
+        public virtual void OpenFinishesImportForRoomTemplateFromExcel()
         {
             new FinishesForRoomTemplateExcelImporterDialog(this, oProject).Show(3);
         }
 
-        public override void ExportArticleImages(params Usual[] aArgs)
+        public virtual void ExportArticleImages(params Usual[] aArgs)
         {
             ArticleImageExporter.DownloadFiles(oProject);
         }
@@ -305,17 +305,17 @@ namespace Torvoza.Galtenix
             return oUsual;
         }
 
-        public override void OpenArticleImportDocuments()
+        public virtual void OpenArticleImportDocuments()
         {
             new ArticleDocumentImporterDialog(this, oProject).Show(3);
         }
 
-        public override void OpenRoomImportImages(params Usual[] aArgs)
+        public virtual void OpenRoomImportImages(params Usual[] aArgs)
         {
             new RoomImageImporterDialog(this, oProject).Show(3);
         }
 
-        public override void OpenMidafenImportWindow()
+        public virtual void OpenMidafenImportWindow()
         {
             Pointer = new Pointer(5);
 
@@ -405,7 +405,7 @@ namespace Torvoza.Galtenix
             return base.Close(oEvent);
         }
 
-        public override void OpenConsignationWindow(params Usual[] aArgs)
+        public virtual void OpenConsignationWindow(params Usual[] aArgs)
         {
             Pointer = new Pointer(5);
             ConsignationViewWindow aWindow = new ConsignationViewWindow(this, oProject);
@@ -415,9 +415,9 @@ namespace Torvoza.Galtenix
             Pointer = new Pointer(6);
         }
 
-        public override bool ArticleViewIsActive { set { lArticleViewIsActive = value; } }
+        public virtual bool ArticleViewIsActive { set { lArticleViewIsActive = value; } }
 
-        public override void ChangePassword(params Usual[] aArgs)
+        public virtual void ChangePassword(params Usual[] aArgs)
         {
             oOwner.ChangePassword();
         }
@@ -435,7 +435,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void ExportArticleDocuments(params Usual[] aArgs)
+        public virtual void ExportArticleDocuments(params Usual[] aArgs)
         {
             ArticleDocumentExporter.DownloadFiles(oProject);
         }
@@ -468,7 +468,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void OpenMidafenEditImportConfigurationWindow()
+        public virtual void OpenMidafenEditImportConfigurationWindow()
         {
             Pointer = new Pointer(5);
             oProject.GetMidafenWindowCache();
@@ -526,17 +526,17 @@ namespace Torvoza.Galtenix
             return res;
         }
 
-        public override void OpenArticleViewAdminWindow(params Usual[] aArgs)
+        public virtual void OpenArticleViewAdminWindow(params Usual[] aArgs)
         {
             new ArticleViewAdminWindow(this, oProject).Show();
         }
 
-        public override void EditAppPrefs(params Usual[] aArgs)
+        public virtual void EditAppPrefs(params Usual[] aArgs)
         {
             oOwner.EditAppPrefs(oProject);
         }
 
-        public override void OpenMainProjectAdmWindow()
+        public virtual void OpenMainProjectAdmWindow()
         {
             var oSettingsWindow = new SettingsWindow(this);
 
@@ -544,7 +544,7 @@ namespace Torvoza.Galtenix
             oSettingsWindow.Show();
         }
 
-        public override void IfcDisconnect(params Usual[] aArgs)
+        public virtual void IfcDisconnect(params Usual[] aArgs)
         {
             try
             {
@@ -566,7 +566,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void IfcLogin()
+        public virtual void IfcLogin()
         {
             Pointer = new Pointer(5);
             var aModel = new EDMConnectionViewModel(new View.EDMConnectionView(), oProject);
@@ -580,12 +580,12 @@ namespace Torvoza.Galtenix
             Pointer = new Pointer(6);
         }
 
-        public override void OnOpen(params Usual[] aArgs)
+        public virtual void OnOpen(params Usual[] aArgs)
         {
             ClientWarmUp.Start();
         }
 
-        public override void IfcOpenRuleWindow(params Usual[] aArgs)
+        public virtual void IfcOpenRuleWindow(params Usual[] aArgs)
         {
             // When no EDM is connected, the login window is opened first. The rule checker opens
             // only if a connection exists afterwards.
@@ -600,7 +600,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void OnEdmConnectionDown(string cErrorMsg)
+        public virtual void OnEdmConnectionDown(string cErrorMsg)
         {
             // The connection is torn down before the user is told, so the menu and status state
             // already show it as disconnected.
@@ -608,12 +608,12 @@ namespace Torvoza.Galtenix
             System.Windows.MessageBox.Show(Language.Language.GetLang("LANG_EDM_CONNECTION_ERROR_REPORT"), Language.Language.GetLang("LANG_ERROR"), MessageBoxButton.OK, MessageBoxImage.Asterisk);
         }
 
-        public override void OpenSupportVideos(params Usual[] aArgs)
+        public virtual void OpenSupportVideos(params Usual[] aArgs)
         {
             OpenURLFromPreference("support-videos-url");
         }
 
-        public override bool IfcView 
+        public virtual bool IfcView 
             => !Empty(oProject.EDM); 
 
         public override void Notify(__Symbol sMethod, Usual oObject)
@@ -648,17 +648,17 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void OpenArticleImportFromExcel(params Usual[] aArgs)
+        public virtual void OpenArticleImportFromExcel(params Usual[] aArgs)
         {
             new ArticleExcelImporterDialog(this, oProject).Show(3);
         }
 
-        public override void OpenArticleViewWindow(params Usual[] aArgs)
+        public virtual void OpenArticleViewWindow(params Usual[] aArgs)
         {
             OpenNewMidafenFFE();
         }
 
-        public override void OpenSystemDynamicWindowEditor(params Usual[] aArgs)
+        public virtual void OpenSystemDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
             ChildAppWindow aWindow = new FlatDynamicTabWindowEditor(this, oProject, new DynGui.Manager.SystemCacheManager());
@@ -667,14 +667,14 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override int GetRoomsViewModel(params Usual[] aArgs)
+        public virtual int GetRoomsViewModel(params Usual[] aArgs)
         {
             int hViewModel = (int) new RoomViewWindow(this, oProject).Handle();
 
             return hViewModel;
         }
 
-        public override object GetArticleLogViewModel(object oLogWindow, int nArticleId)
+        public virtual object GetArticleLogViewModel(object oLogWindow, int nArticleId)
         {
             object oResult;
             // Only a positive id loads an article. An id of zero or less opens the log without an
@@ -691,13 +691,13 @@ namespace Torvoza.Galtenix
             return oResult;
         }
 
-        public override void OpenRoomNameEditorWin(params Usual[] aArgs)
+        public virtual void OpenRoomNameEditorWin(params Usual[] aArgs)
         {
             var window = new RoomNameEditorViewWindow(this, oProject);
             window.Show();
         }
 
-        public override ExistingEquipmentView OpenExistingEquipmentWindow(params Usual[] aArgs)
+        public virtual ExistingEquipmentView OpenExistingEquipmentWindow(params Usual[] aArgs)
         {
             ExistingEquipmentView result;
             ExistingEquipmentView window = new ExistingEquipmentView(this, Project);
@@ -706,17 +706,17 @@ namespace Torvoza.Galtenix
             return result;
         }
 
-        public override void OpenIntegretyRuleWindow(params Usual[] aArgs)
+        public virtual void OpenIntegretyRuleWindow(params Usual[] aArgs)
         {
             new IntegrityRuleListWindow(this, Project).Show();
         }
 
-        public override void OpenReleaseNotes(params Usual[] aArgs)
+        public virtual void OpenReleaseNotes(params Usual[] aArgs)
         {
             OpenURLFromPreference("release-notes-url");
         }
 
-        public override void ShowReportOptionWindowWithExtraOptions(int nReportId, string cExtraOptions)
+        public virtual void ShowReportOptionWindowWithExtraOptions(int nReportId, string cExtraOptions)
         {
             SetPointerHourGlass();
 
@@ -726,7 +726,7 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void ShowReportOptionWindowWithMethodResult(int nReportId, string cReportLimitType, string cReportLimitValue)
+        public virtual void ShowReportOptionWindowWithMethodResult(int nReportId, string cReportLimitType, string cReportLimitValue)
         {
             SetPointerHourGlass();
 
@@ -763,7 +763,7 @@ namespace Torvoza.Galtenix
 
         // IMENU METHOD
 
-        public override void OpenArticleOccurrenceDynamicWindowEditor()
+        public virtual void OpenArticleOccurrenceDynamicWindowEditor()
         {
             SetPointerHourGlass();
 
@@ -774,11 +774,11 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenHelpDocument(params Usual[] aArgs)
+        public virtual void OpenHelpDocument(params Usual[] aArgs)
         {
             OpenURLFromPreference("userguide-url");
         }
-        public override object LastFocusedObject => oLastFocusedObject;
+        public virtual object LastFocusedObject => oLastFocusedObject;
 
         public override Usual MenuInit(params Usual[] aArgs)
         {
@@ -877,7 +877,7 @@ namespace Torvoza.Galtenix
             return Usual._NIL;
         }
 
-        public override void OpenArticleDynamicWindowEditor()
+        public virtual void OpenArticleDynamicWindowEditor()
         {
             SetPointerHourGlass();
 
@@ -888,20 +888,20 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenArticleUpdateFromExcel(params Usual[] aArgs)
+        public virtual void OpenArticleUpdateFromExcel(params Usual[] aArgs)
         {
             new ArticleExcelUpdaterDialog(this, oProject).Show(3);
         }
 
-        public override void OpenLogWindow(params Usual[] aArgs)
+        public virtual void OpenLogWindow(params Usual[] aArgs)
         {
             LogViewWindow aLog = new LogViewWindowItem(this, Project);
             aLog.Show();
         }
 
-        public override bool WelcomeWindowIsActive { set { lWelcomeWindowIsActive = value; } }
+        public virtual bool WelcomeWindowIsActive { set { lWelcomeWindowIsActive = value; } }
 
-        public override void OpenOldArticleViewWindow(params Usual[] aArgs)
+        public virtual void OpenOldArticleViewWindow(params Usual[] aArgs)
         {
             ChildAppWindow oWindow;
 
@@ -935,7 +935,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void OpenRFPTemplateWindow(params Usual[] aArgs)
+        public virtual void OpenRFPTemplateWindow(params Usual[] aArgs)
         {
             SetPointerHourGlass();
             ChildAppWindow aWindow = new RFPTemplateWindow(this, oProject);
@@ -944,12 +944,12 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenFunctionProgramNoParams()
+        public virtual void OpenFunctionProgramNoParams()
         {
             OpenFunctionProgram();
         }
 
-        public override void OpenReportDynamicWindowEditor(params Usual[] aArgs)
+        public virtual void OpenReportDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
             DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new DynGui.Manager.ReportCacheManager());
@@ -958,12 +958,12 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenBugView(params Usual[] aArgs)
+        public virtual void OpenBugView(params Usual[] aArgs)
         {
             new ErrorBox(this, "Not implemented").Show();
         }
 
-        public override void OpenDrawingModule()
+        public virtual void OpenDrawingModule()
         {
             Pointer = new Pointer(5);
             var aModel = new Graph.ViewModel.MainViewModel(oProject);
@@ -979,14 +979,14 @@ namespace Torvoza.Galtenix
             Pointer = new Pointer(6);
         }
 
-        public override void OpenExistingArticleImportFromExcel(params Usual[] aArgs)
+        public virtual void OpenExistingArticleImportFromExcel(params Usual[] aArgs)
         {
             // The existing-equipment window is opened first and given to the importer dialog as
             // its target.
             new ExistingArticleExcelImporterDialog(this, oProject, OpenExistingEquipmentWindow()).Show(3);
         }
 
-        public override void OpenRFPViewFilterWindow(params Usual[] aArgs)
+        public virtual void OpenRFPViewFilterWindow(params Usual[] aArgs)
         {
             var cacheManager = new DynGui.Manager.RdsCacheManager();
             var windowCache = oProject.RFPWindowCache;
@@ -1011,7 +1011,7 @@ namespace Torvoza.Galtenix
             new RfpViewAdminWindow(this, oProject).Show();
         }
 
-        public override void OpenFPDynamicWindowEditor(params Usual[] aArgs)
+        public virtual void OpenFPDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
             ChildAppWindow aWindow = new FlatDynamicTabWindowEditor(this, oProject, new DynGui.Manager.FunctionProgramCacheManager());
@@ -1020,7 +1020,7 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenReportViewWindow()
+        public virtual void OpenReportViewWindow()
         {
             SetPointerHourGlass();
             ReportViewWindow oWindow = new ReportViewWindow(this, Project);
@@ -1030,17 +1030,17 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenProductExcelUpdaterDialog()
+        public virtual void OpenProductExcelUpdaterDialog()
         {
             new ProductExcelUpdaterDialog(this, oProject).Show(3);
         }
 
-        public override void ReportBug(params Usual[] aArgs)
+        public virtual void ReportBug(params Usual[] aArgs)
         {
             OpenURLFromPreference("contact-support-url");
         }
 
-        public override bool OpenIfcFile()
+        public virtual bool OpenIfcFile()
         {
             IfcConfiguration oConfiguration = null;
             string cFileName = "";
@@ -1175,7 +1175,7 @@ namespace Torvoza.Galtenix
             return false;
         }
 
-        public override void OpenPurchaseWindow()
+        public virtual void OpenPurchaseWindow()
         {
             ChildAppWindow oWindow;
 
@@ -1205,7 +1205,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void OpenRFPDynamicWindowEditor(params Usual[] aArgs)
+        public virtual void OpenRFPDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
             DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new DynGui.Manager.RdsCacheManager());
@@ -1214,12 +1214,12 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenRFPZoneFilterWindow(params Usual[] aArgs)
+        public virtual void OpenRFPZoneFilterWindow(params Usual[] aArgs)
         {
             new RfpZoneAdminWindow(oProject.ShellWindow, oProject).Show();
         }
 
-        public override void OpenRoomImportFromExcel(params Usual[] aArgs)
+        public virtual void OpenRoomImportFromExcel(params Usual[] aArgs)
         {
             // Rooms cannot be imported until levels exist, so the dialog is not opened when
             // LevelNames is empty.
@@ -1233,42 +1233,42 @@ namespace Torvoza.Galtenix
                 new RoomExcelImporterDialog(this, oProject).Show(3);
         }
 
-        public override void OpenRoomEquipmentFromExcel(params Usual[] aArgs)
+        public virtual void OpenRoomEquipmentFromExcel(params Usual[] aArgs)
         {
             new RoomEquipmentExcelImportDialog(this, oProject).Show(3);
         }
 
-        public override void OpenStandardRoomImportFromExcel(params Usual[] aArgs)
+        public virtual void OpenStandardRoomImportFromExcel(params Usual[] aArgs)
         {
             new StandardRoomExcelImporterDialog(this, oProject).Show(3);
         }
 
-        public override void OpenStandardRoomEquipmentFromExcel(params Usual[] aArgs)
+        public virtual void OpenStandardRoomEquipmentFromExcel(params Usual[] aArgs)
         {
             new StandardRoomEquipmentExcelImportDialog(this, oProject).Show(3);
         }
 
-        public override void OpenRoomImportDocuments()
+        public virtual void OpenRoomImportDocuments()
         {
             new RoomDocumentImporterDialog(this, oProject).Show(3);
         }
 
-        public override void OpenArticleImportImages()
+        public virtual void OpenArticleImportImages()
         {
             new ArticleImageImporterDialog(this, oProject).Show(3);
         }
 
-        public override void OpenSystemAndComponentImportFromExcel()
+        public virtual void OpenSystemAndComponentImportFromExcel()
         {
             new SystemAndComponentImporterDialog(this, oProject).Show(3);
         }
 
-        public override void OpenFinishesImportForRoomFromExcel()
+        public virtual void OpenFinishesImportForRoomFromExcel()
         {
             new FinishesForRoomExcelImporterDialog(this, oProject).Show(3);
         }
 
-        public override void OpenRoomSurfaceTreatementTemplateWindow(params Usual[] aArgs)
+        public virtual void OpenRoomSurfaceTreatementTemplateWindow(params Usual[] aArgs)
         {
             SetPointerHourGlass();
 
@@ -1278,12 +1278,12 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenRoomUpdateFromExcel(params Usual[] aArgs)
+        public virtual void OpenRoomUpdateFromExcel(params Usual[] aArgs)
         {
             new RoomExcelUpdaterDialog(this, oProject).Show(3);
         }
 
-        public override RoomViewWindow OpenRoomViewWindow()
+        public virtual RoomViewWindow OpenRoomViewWindow()
         {
             RoomViewWindow oWindow = null;
             if (lRoomViewIsActive)
@@ -1319,7 +1319,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void OpenRSTDynamicWindowEditor(params Usual[] aArgs)
+        public virtual void OpenRSTDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
             DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new DynGui.Manager.FinishesCacheManager());
@@ -1328,7 +1328,7 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenStandardRoomWindow()
+        public virtual void OpenStandardRoomWindow()
         {
             ChildAppWindow oWindow;
             if (lStandardRoomWindowIsActive)
@@ -1358,7 +1358,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void SetLoginInfo(params Usual[] aArgs)
+        public virtual void SetLoginInfo(params Usual[] aArgs)
         {
             string cInfo = "";
             cInfo = oProject.User.UserName + "@" + ((ProjectBase) oProject).AppData.ServerName + "/" + ((ProjectBase) oProject).AppData.DatabaseName;
@@ -1412,7 +1412,7 @@ namespace Torvoza.Galtenix
             ApplicationExec(1);
         }
 
-        public override void OpenSupplierWindow(params Usual[] aArgs)
+        public virtual void OpenSupplierWindow(params Usual[] aArgs)
         {
             ChildAppWindow oWindow;
             if (lSupplierViewIsActive)
@@ -1441,18 +1441,18 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void OpenTdbTypeViewTypesEditor(params Usual[] aArgs)
+        public virtual void OpenTdbTypeViewTypesEditor(params Usual[] aArgs)
         {
             new TdbTypeViewAdminWindow(this, oProject).Show();
         }
 
-        public override void OpenTdbUserViewTypesEditor(params Usual[] aArgs)
+        public virtual void OpenTdbUserViewTypesEditor(params Usual[] aArgs)
         {
             new TdbUserViewAdminWindow(this, oProject).Show();
         }
 
 
-        public override void OpenTenderDynamicWindowEditor(params Usual[] aArgs)
+        public virtual void OpenTenderDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
             DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new DynGui.Manager.PurchaseAndConsignationCacheManager());
@@ -1461,12 +1461,12 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenMIDAFEN(params Usual[] aArgs)
+        public virtual void OpenMIDAFEN(params Usual[] aArgs)
         {
             new TdbViewWindow(this, oProject).Show();
         }
 
-        public override void OpenNewMidafenFFE(params Usual[] aArgs)
+        public virtual void OpenNewMidafenFFE(params Usual[] aArgs)
         {
             SetPointerHourGlass();
             var viewModel = MidafenViewModel.GetInstance(oProject);
@@ -1476,7 +1476,7 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenNewMidafenDocuments(params Usual[] aArgs)
+        public virtual void OpenNewMidafenDocuments(params Usual[] aArgs)
         {
             var viewModel = MidafenViewModel.GetInstance(oProject);
             viewModel.Perspectives.ShowPerspective(Desktop.Common.Perspective.PerspectiveTypes.Documents);
@@ -1484,7 +1484,7 @@ namespace Torvoza.Galtenix
             viewModel.View.BringToFront();
         }
 
-        public override void OpenNewMidafenCompanies(params Usual[] aArgs)
+        public virtual void OpenNewMidafenCompanies(params Usual[] aArgs)
         {
             var viewModel = MidafenViewModel.GetInstance(oProject);
             viewModel.Perspectives.ShowPerspective(Desktop.Common.Perspective.PerspectiveTypes.Companies);
@@ -1492,12 +1492,12 @@ namespace Torvoza.Galtenix
             viewModel.View.BringToFront();
         }
 
-        public override void OpenNewMidafenDataSource(params Usual[] aArgs)
+        public virtual void OpenNewMidafenDataSource(params Usual[] aArgs)
         {
             OpenExcelConfigWindow(-1, null);
         }
 
-        public override void OpenExcelConfigWindow(int nExportId, Action oCloseAction)
+        public virtual void OpenExcelConfigWindow(int nExportId, Action oCloseAction)
         {
             var view = new SYVARO.ExcelExport.Views.ExcelExportDialogView();
             var viewModel = new SYVARO.ExcelExport.ViewModels.ExcelExportDialogViewModel(view, nExportId);
@@ -1510,7 +1510,7 @@ namespace Torvoza.Galtenix
         }
 
 
-        public override void OpenNewMidafenSystems(params Usual[] aArgs)
+        public virtual void OpenNewMidafenSystems(params Usual[] aArgs)
         {
             var viewModel = MidafenViewModel.GetInstance(oProject);
             viewModel.Perspectives.ShowPerspective(Desktop.Common.Perspective.PerspectiveTypes.Systems);
@@ -1518,7 +1518,7 @@ namespace Torvoza.Galtenix
             viewModel.View.BringToFront();
         }
 
-        public override void OpenMidafenDynamicWindowEditor(params Usual[] aArgs)
+        public virtual void OpenMidafenDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
             ChildAppWindow oWindow = new FlatDynamicTabWindowEditor(this, oProject, new DynGui.Manager.MidafenCacheManager());
@@ -1527,7 +1527,7 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenWelcomeWindow(params Usual[] aArgs)
+        public virtual void OpenWelcomeWindow(params Usual[] aArgs)
         {
             var model = new WelcomeWindowViewModel(oProject, this);
             var view = new View.WelcomeWindow { DataContext = model };
@@ -1553,9 +1553,9 @@ namespace Torvoza.Galtenix
             return Usual._NIL;
         }
 
-        public override Project Project => oProject;
+        public virtual Project Project => oProject;
 
-        public override bool PurchaseViewIsActive { set { lPurchaseViewIsActive = value; } }
+        public virtual bool PurchaseViewIsActive { set { lPurchaseViewIsActive = value; } }
 
         public override Usual QueryClose(params Usual[] aArgs)
         {
@@ -1577,13 +1577,13 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override bool RoomViewIsActive
+        public virtual bool RoomViewIsActive
         {
             get { return lRoomViewIsActive; }
             set { lRoomViewIsActive = value; }
         }
 
-        public override void SaveIfcModel(params Usual[] aArgs)
+        public virtual void SaveIfcModel(params Usual[] aArgs)
         {
             SaveAsDialog aSaveAsDialog;
             string lFileName = "";
@@ -1657,7 +1657,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void RevitDeregistration()
+        public virtual void RevitDeregistration()
         {
             String RevitInstallerDll = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\\\RevitPluginInstaller.dll";
             
@@ -1701,7 +1701,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override unsafe void ShowNotification(string text)
+        public virtual unsafe void ShowNotification(string text)
         {
             if (Empty(oNotifyIcon))
                 oNotifyIcon = new NotifyIcon();
@@ -1715,12 +1715,12 @@ namespace Torvoza.Galtenix
             oNotifyIcon.ShowBalloonTip(5000, "", text, ToolTipIcon.Info);
         }
 
-        public override void SetPointerArrow(params Usual[] aArgs)
+        public virtual void SetPointerArrow(params Usual[] aArgs)
         {
             Pointer = new Pointer(6);
         }
 
-        public override void StartSessionLogChangeList(params Usual[] aArgs)
+        public virtual void StartSessionLogChangeList(params Usual[] aArgs)
         {
             ChangeListManager aChangeListManager = (ChangeListManager)oProject.ChangeListManager;
             if (aChangeListManager.BeginLogToSessionChangeList(false, this))
@@ -1732,44 +1732,44 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void SetPointerHourGlass(params Usual[] aArgs)
+        public virtual void SetPointerHourGlass(params Usual[] aArgs)
         {
             Pointer = new Pointer(5);
         }
 
-        public override bool StandardRoomWindowIsActive { set { lStandardRoomWindowIsActive = value; } }
+        public virtual bool StandardRoomWindowIsActive { set { lStandardRoomWindowIsActive = value; } }
 
-        public override void StopSessionLogChangeList(params Usual[] aArgs)
+        public virtual void StopSessionLogChangeList(params Usual[] aArgs)
         {
             ChangeListManager aChangeListManager = (ChangeListManager)oProject.ChangeListManager;
             aChangeListManager.CommitLogToSessionChangeList();
         }
 
-        public override void StopSessionLogWithNote(params Usual[] aArgs)
+        public virtual void StopSessionLogWithNote(params Usual[] aArgs)
         {
             ChangeListManager aChangeListManager = (ChangeListManager)oProject.ChangeListManager;
             aChangeListManager.CommitLogToSessionChangeList();
         }
 
-        public override bool SupplierViewIsActive { set { lSupplierViewIsActive = value; } }
+        public virtual bool SupplierViewIsActive { set { lSupplierViewIsActive = value; } }
 
-        public override bool SwitchIfcView(Vulcan.VO.Window oSender)
+        public virtual bool SwitchIfcView(Vulcan.VO.Window oSender)
         {
             Notify(new __Symbol("SWITCHIFCVIEW"), oSender);
             return IfcView;
         }
 
-        public override void WindowCascade(params Usual[] aArgs)
+        public virtual void WindowCascade(params Usual[] aArgs)
         {
             Arrange(1);
         }
 
-        public override void WindowTile(params Usual[] aArgs)
+        public virtual void WindowTile(params Usual[] aArgs)
         {
             Arrange(2);
         }
 
-        public override void OpenFunctionProgram()
+        public virtual void OpenFunctionProgram()
         {
             RoomViewWindow aViewWindow = OpenRoomViewWindow();
             aViewWindow.ShowFunctionProgram();
@@ -1781,7 +1781,7 @@ namespace Torvoza.Galtenix
             aViewWindow.ShowFunctionProgram(oRoomLevel);
         }
 
-        public override void OpenRFPWindow(AbstractRoom oRoom)
+        public virtual void OpenRFPWindow(AbstractRoom oRoom)
         {
             var pManager = (RoomManager) oProject.RoomManager;
             pManager.EditRFP(oRoom, null, false);
@@ -1793,7 +1793,7 @@ namespace Torvoza.Galtenix
             pManager.OpenArticle(oArticle, null);
         }
 
-        public override void ArchiCadRegistration()
+        public virtual void ArchiCadRegistration()
         {
             if (oAddOnInstaller == null)
                 return;
@@ -1811,7 +1811,7 @@ namespace Torvoza.Galtenix
             lAddOnUninstallEnabled = oAddOnInstaller.AnyAddOnInstalled();
         }
 
-        public override void ArchiCadUninstallation()
+        public virtual void ArchiCadUninstallation()
         {
             if (oAddOnInstaller == null)
                 return;
@@ -1825,7 +1825,7 @@ namespace Torvoza.Galtenix
             lAddOnUninstallEnabled = oAddOnInstaller.AnyAddOnInstalled();
         }
 
-        public override void PerformGarbageCollection()
+        public virtual void PerformGarbageCollection()
         {
             Pointer = new Pointer(5);
 

@@ -46,7 +46,7 @@ public class PurchaseArticleOccurrenceWindow : PurchaseOccurrenceWindow
     }
 	
 	#region Accesses/Assigns....
-	public override PurchaseOccurrenceInRoomWindow OccurrenceInItemWin
+	public virtual PurchaseOccurrenceInRoomWindow OccurrenceInItemWin
 	{
 		set
 		{

@@ -17,7 +17,7 @@ public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow
 	protected PurchaseArticleOccurrenceWindow oArticleWin;
 	#endregion
 
-    public override void OpenRoomArticleQuantityWindow(params Vulcan.__Usual[] a)
+    public virtual void OpenRoomArticleQuantityWindow(params Vulcan.__Usual[] a)
     {
 		PurchaseOccurrence oOcc = (PurchaseOccurrence)this.GetSelectedDBRecord();
 		if (!VulcanRTFuncs.Functions.Empty(oOcc) && !VulcanRTFuncs.Functions.Empty(oOcc.Room))
@@ -49,7 +49,7 @@ public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow
     }
 	
 	#region Accesses/Assigns....
-	public override PurchaseArticleOccurrenceWindow ArticleWin
+	public virtual PurchaseArticleOccurrenceWindow ArticleWin
 	{
 		set
 		{
@@ -92,7 +92,7 @@ public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow
 		}
     }
 
-    public override void ShowLog(params Vulcan.__Usual[] a)
+    public virtual void ShowLog(params Vulcan.__Usual[] a)
     {
 		if (VulcanRTFuncs.Functions.Empty((PurchaseOccurrence)this.GetSelectedDBRecord()))
 		{
@@ -103,7 +103,7 @@ public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow
 		oWin.Show();
     }
 
-    public override void OpenPurchaseSummaryOccurrenceWindow(params Vulcan.__Usual[] a)
+    public virtual void OpenPurchaseSummaryOccurrenceWindow(params Vulcan.__Usual[] a)
     {
 		PurchaseRoomSummaryOccurrenceWindow oWin;
 		Occurrence oOccurrence = (Occurrence)this.GetSelectedDBRecord();
@@ -121,7 +121,7 @@ public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow
 		}
     }
 
-    public override void UpdateAggregated(params Vulcan.__Usual[] a)
+    public virtual void UpdateAggregated(params Vulcan.__Usual[] a)
     {
 		// oArticleWin must have been set through ArticleWin before this runs.
 		this.oArticleWin.ReloadSelectedItem();

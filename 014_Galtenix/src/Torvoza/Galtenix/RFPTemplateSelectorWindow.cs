@@ -14,7 +14,7 @@ namespace Torvoza.Galtenix
     /// </summary>
     public class RFPTemplateSelectorWindow : TemplateSelectorWindow
     {
-        public override void CopyRDSTemplate()
+        public virtual void CopyRDSTemplate()
         {
             // Needs both a selected standard room and ReadWrite room rights; otherwise the call
             // does nothing.
@@ -93,7 +93,7 @@ namespace Torvoza.Galtenix
         /// <summary>
         /// Images are added in order, so the icon index depends on the order of the Add calls.
         /// </summary>
-        public override void PopulateImageList(params __Usual[] _args)
+        public virtual void PopulateImageList(params __Usual[] _args)
         {
             ImageList oList = new ImageList(1, new Dimension(16, 16), __Usual._NIL, 33);
             oList.Add(new Icon(5));

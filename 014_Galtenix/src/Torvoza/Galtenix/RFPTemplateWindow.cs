@@ -45,7 +45,7 @@ namespace Torvoza.Galtenix
             return _rValue;
         }
 
-        public override void CopyRFPFromUnique(params __Usual[] _args)
+        public virtual void CopyRFPFromUnique(params __Usual[] _args)
         {
             this.oRFPWin.CopyRFPFromUnique();
         }
@@ -64,7 +64,7 @@ namespace Torvoza.Galtenix
             return _rValue;
         }
 
-        public override void LogMenuShowRFPLogWindow(params __Usual[] _args)
+        public virtual void LogMenuShowRFPLogWindow(params __Usual[] _args)
         {
             __Usual oRoom = _args != null && _args.Length > 0 ? _args[0] : __Usual._NIL;
             __Usual l = _args != null && _args.Length > 1 ? _args[1] : __Usual._NIL;
@@ -78,7 +78,7 @@ namespace Torvoza.Galtenix
             Functions.Send(this.Owner, "LogMenuShowRFPLogWindow", oRoom, l);
         }
 
-        public override void LogMenuShowRoomLogWindow(params __Usual[] _args)
+        public virtual void LogMenuShowRoomLogWindow(params __Usual[] _args)
         {
             __Usual oRoom = _args != null && _args.Length > 0 ? _args[0] : __Usual._NIL;
             __Usual l = _args != null && _args.Length > 1 ? _args[1] : __Usual._NIL;
@@ -109,7 +109,7 @@ namespace Torvoza.Galtenix
             return _rValue;
         }
 
-        public override void CopyRFPFrom(params __Usual[] _args)
+        public virtual void CopyRFPFrom(params __Usual[] _args)
         {
             this.oRFPWin.CopyRFPFrom();
         }
@@ -138,7 +138,7 @@ namespace Torvoza.Galtenix
         /// <summary>
         /// Returns the detail window's save result unchanged.
         /// </summary>
-        public override Boolean Save(params __Usual[] _args)
+        public virtual Boolean Save(params __Usual[] _args)
         {
             Boolean _rValue = false;
             _rValue = this.oRFPWin.Save();

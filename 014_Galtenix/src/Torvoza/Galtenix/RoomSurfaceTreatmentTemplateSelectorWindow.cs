@@ -14,7 +14,7 @@ namespace Torvoza.Galtenix
     /// </summary>
     public class RoomSurfaceTreatmentTemplateSelectorWindow : TemplateSelectorWindow
     {
-        public override void CopyCoveringTemplate()
+        public virtual void CopyCoveringTemplate()
         {
             // Needs both a selected standard room and ReadWrite surface treatment rights;
             // otherwise nothing is copied.

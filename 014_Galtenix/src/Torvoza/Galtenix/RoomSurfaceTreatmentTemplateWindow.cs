@@ -46,7 +46,7 @@ namespace Torvoza.Galtenix
             return _rValue;
         }
 
-        public override void LogMenuShowRoomLogWindow(params __Usual[] _args)
+        public virtual void LogMenuShowRoomLogWindow(params __Usual[] _args)
         {
             __Usual oRoom = _args != null && _args.Length > 0 ? _args[0] : __Usual._NIL;
             __Usual l = _args != null && _args.Length > 1 ? _args[1] : __Usual._NIL;
@@ -60,7 +60,7 @@ namespace Torvoza.Galtenix
             Functions.Send(this.Owner, "LogMenuShowRoomLogWindow", oRoom, l);
         }
 
-        public override void LogMenuShowRoomSurfaceTreatmentLogWindow(params __Usual[] _args)
+        public virtual void LogMenuShowRoomSurfaceTreatmentLogWindow(params __Usual[] _args)
         {
             __Usual oRoom = _args != null && _args.Length > 0 ? _args[0] : __Usual._NIL;
             __Usual l = _args != null && _args.Length > 1 ? _args[1] : __Usual._NIL;

@@ -68,7 +68,7 @@ namespace Pri.GalteNix
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override Class GetSelectedLevelItem(params __Usual[] args)
+        public virtual Class GetSelectedLevelItem(params __Usual[] args)
         {
             // Returns null when the selected page is not a level-item tree, so callers must handle
             // a missing selection.
@@ -80,12 +80,12 @@ namespace Pri.GalteNix
             return null;
         }
 
-        public override void ChildGotFocus(__Symbol symChildInFocus, object oSelectedObject)
+        public virtual void ChildGotFocus(__Symbol symChildInFocus, object oSelectedObject)
         {
             oViewWindow.ChildGotFocus(symChildInFocus, oSelectedObject);
         }
 
-        public override bool DoMouseDrag(MouseEvent oMouseEvent, __Array aObjects, int nOffset)
+        public virtual bool DoMouseDrag(MouseEvent oMouseEvent, __Array aObjects, int nOffset)
         {
             // Drag events are forwarded only to a window page that implements DOMOUSEDRAG;
             // otherwise false reports the drag as unhandled.
@@ -103,7 +103,7 @@ namespace Pri.GalteNix
             return false;
         }
 
-        public override void ClearSearchLevel(bool lForce)
+        public virtual void ClearSearchLevel(bool lForce)
         {
             if (!Functions.IsInstanceOfUsual(((Vulcan.VO.TabControl)this.oTabControl).SelectedTabPage, "LEVELITEMTREEWINDOW"))
             {
@@ -124,7 +124,7 @@ namespace Pri.GalteNix
             return;
         }
 
-        public override __Symbol CurrentTab
+        public virtual __Symbol CurrentTab
         {
             get
             {
@@ -140,7 +140,7 @@ namespace Pri.GalteNix
             return __Usual._NIL;
         }
 
-        public override void DoMouseButtonUp(MouseEvent oMouseEvent, __Array aObjects, int nOffset)
+        public virtual void DoMouseButtonUp(MouseEvent oMouseEvent, __Array aObjects, int nOffset)
         {
             if (!Functions.Empty(this.oTabControl) && Functions.IsInstanceOfUsual(((Vulcan.VO.TabControl)this.oTabControl).SelectedTabPage, "WINDOW"))
             {
@@ -178,7 +178,7 @@ namespace Pri.GalteNix
         }
 
         [ClipperCallingConvention(new string[] { "oLevelItem" })]
-        public override void LevelItemUpdated(params __Usual[] args)
+        public virtual void LevelItemUpdated(params __Usual[] args)
         {
             __Usual oLevelItem = (args != null && args.Length>0?args[0]:__Usual._NIL);
             // Only an update of the currently selected item is forwarded; other items change
@@ -190,7 +190,7 @@ namespace Pri.GalteNix
         }
 
         [ClipperCallingConvention(new string[] { "oControl", "wKeyCode" })]
-        public override __Usual OnKey(params __Usual[] args)
+        public virtual __Usual OnKey(params __Usual[] args)
         {
             __Usual oControl = (args != null && args.Length>0?args[0]:__Usual._NIL), wKeyCode = (args != null && args.Length>1?args[1]:__Usual._NIL);
             // Keys are reported with this dialog as the source, not the control that received
@@ -200,7 +200,7 @@ namespace Pri.GalteNix
         }
 
         [ClipperCallingConvention(new string[] { "oControl", "lNext" })]
-        public override __Usual OnTabKey(params __Usual[] args)
+        public virtual __Usual OnTabKey(params __Usual[] args)
         {
             __Usual oControl = (args != null && args.Length>0?args[0]:__Usual._NIL), lNext = (args != null && args.Length>1?args[1]:__Usual._NIL);
             // Tab navigation is likewise delegated to the view window with this dialog as the
@@ -209,7 +209,7 @@ namespace Pri.GalteNix
             return __Usual._NIL;
         }
 
-        public override RoomLevelTreeWindow RoomLevelTreeWindow
+        public virtual RoomLevelTreeWindow RoomLevelTreeWindow
         {
             get
             {
@@ -218,7 +218,7 @@ namespace Pri.GalteNix
 
         }
 
-        public override Window SelectedTabPage
+        public virtual Window SelectedTabPage
         {
             get
             {
@@ -227,7 +227,7 @@ namespace Pri.GalteNix
 
         }
 
-        public override void SelectTabPage(string cTabName)
+        public virtual void SelectTabPage(string cTabName)
         {
             ((Vulcan.VO.TabControl)this.oTabControl).SelectTab(cTabName);
         }

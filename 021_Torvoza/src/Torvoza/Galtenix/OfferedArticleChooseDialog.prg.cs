@@ -43,7 +43,7 @@ namespace Torvoza.Galtenix
 		
 		;
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{  })]
-		public override void Cancel(params @__Usual[] ptrArgs)
+		public virtual void Cancel(params @__Usual[] ptrArgs)
 		{
 			// A result of 0 means cancel, and ChoosenOfferedArticle stays unset.
 			EndDialog( 0 );
@@ -52,7 +52,7 @@ namespace Torvoza.Galtenix
 		/// <summary>
 		/// This is null unless OK was pressed.
 		/// </summary>
-		public override OfferedArticle ChoosenOfferedArticle
+		public virtual OfferedArticle ChoosenOfferedArticle
 		
 		{
 			get
@@ -61,7 +61,7 @@ namespace Torvoza.Galtenix
 			}
 		}
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{  })]
-		public override void OK(params @__Usual[] ptrArgs)
+		public virtual void OK(params @__Usual[] ptrArgs)
 		{
 			// The selection is read before EndDialog closes the list window. A result of 1 means
 			// an article was chosen.

@@ -20,13 +20,13 @@ namespace Torvoza.Galtenix
 	{
 
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{  })]
-		public override void Cancel(params @__Usual[] ptrArgs)
+		public virtual void Cancel(params @__Usual[] ptrArgs)
 		{
 			this.EndDialog( 0 );
 		}
 
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{  })]
-		public override void Ok(params @__Usual[] ptrArgs)
+		public virtual void Ok(params @__Usual[] ptrArgs)
 		{
 			this.EndDialog( 1 );
 		}

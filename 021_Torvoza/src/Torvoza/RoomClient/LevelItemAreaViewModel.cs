@@ -36,9 +36,9 @@ namespace Torvoza.RoomClient
 		protected decimal				nProgrammedGrossNetFactor;
 		protected decimal				nProgrammedNetArea;
 		
-		public abstract override string Label { get; }
+		public abstract virtual string Label { get; }
 		
-      	public abstract override Torvoza.Galtenix.Classes.LevelItem Level { get; }
+      	public abstract virtual Torvoza.Galtenix.Classes.LevelItem Level { get; }
 
         public LevelItemAreaViewModel(IMainAreaViewModel oMainAreaVM)
         {
@@ -50,13 +50,13 @@ namespace Torvoza.RoomClient
 		/// The colour string has to be a format that ColorConverter accepts, such as "#FFFFFFFF",
 		/// otherwise the conversion throws.
 		/// </summary>
-		public sealed override System.Drawing.Color GetSystemDrawingColor()
+		public virtual System.Drawing.Color GetSystemDrawingColor()
 		{
 			System.Drawing.ColorConverter c = new System.Drawing.ColorConverter();
 			return (System.Drawing.Color)c.ConvertFromString(this.Color);
 		}
 
-		public override string Color 
+		public virtual string Color 
 		{
             get { return this.cColor; }
             set
@@ -72,13 +72,13 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public override void Save()
+        public virtual void Save()
         {
         }
 
-        public sealed override int FontSize { get { return this.nFontSize; } }
-        public sealed override FontWeight FontWeight { get { return this.oFontWeight; } }
-        public sealed override bool IsSelected
+        public virtual int FontSize { get { return this.nFontSize; } }
+        public virtual FontWeight FontWeight { get { return this.oFontWeight; } }
+        public virtual bool IsSelected
         {
             get { return this.lIsSelected; }
             set
@@ -90,9 +90,9 @@ namespace Torvoza.RoomClient
                 oMainAreaVM.HandleSelectedLevelItemsChanged();
             }
         }
-        public sealed override bool HasChanged { get { return this.lHasChanged; } }
+        public virtual bool HasChanged { get { return this.lHasChanged; } }
 
-        public override int IfcSpaceCount
+        public virtual int IfcSpaceCount
         {
             set
             {
@@ -101,12 +101,12 @@ namespace Torvoza.RoomClient
             get { return this.nIfcSpaceCount; }
         }
 
-        public override decimal ProgrammedGrossNetFactor
+        public virtual decimal ProgrammedGrossNetFactor
         {
             get { return this.nProgrammedGrossNetFactor; }
         }
 
-        public override int RoomCount
+        public virtual int RoomCount
         {
             set
             {
@@ -116,12 +116,12 @@ namespace Torvoza.RoomClient
             get { return this.nRoomCount; }
         }
 
-        public override decimal FunctionPlannerGrossArea
+        public virtual decimal FunctionPlannerGrossArea
         {
             get { return this.nFunctionPlannerGrossArea; }
         }
 
-        public override int StandardRoomCount
+        public virtual int StandardRoomCount
         {
             set
             {
@@ -131,7 +131,7 @@ namespace Torvoza.RoomClient
             get { return this.nStdRoomCount; }
         }
 
-        public override decimal BimArea
+        public virtual decimal BimArea
         {
             set
             {
@@ -141,7 +141,7 @@ namespace Torvoza.RoomClient
             get { return this.nBimArea; }
         }
 
-        public override decimal DesignedGrossArea
+        public virtual decimal DesignedGrossArea
         {
             set
             {
@@ -155,7 +155,7 @@ namespace Torvoza.RoomClient
             get { return this.nDesignedGrossArea; }
         }
 
-        public override decimal DesignedGrossNetFactor
+        public virtual decimal DesignedGrossNetFactor
         {
             get
             {
@@ -168,12 +168,12 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public override decimal FunctionPlannerNetArea
+        public virtual decimal FunctionPlannerNetArea
         {
             get { return 0; }
         }
 
-        public override decimal DesignedNetArea
+        public virtual decimal DesignedNetArea
         {
             set
             {
@@ -189,21 +189,21 @@ namespace Torvoza.RoomClient
         /// <summary>
         /// A positive value means the modelled area is greater than the programmed net area.
         /// </summary>
-        public sealed override decimal DiffBimProgrammedNetArea
+        public virtual decimal DiffBimProgrammedNetArea
         {
             get
             {
                 return this.BimArea - this.ProgrammedNetArea;
             }
         }
-        public sealed override decimal DiffDesignedGrossProgrammedGrossArea
+        public virtual decimal DiffDesignedGrossProgrammedGrossArea
         {
             get
             {
                 return this.DesignedGrossArea - this.ProgrammedGrossArea;
             }
         }
-        public sealed override decimal DiffDesignedNetProgrammedNetArea
+        public virtual decimal DiffDesignedNetProgrammedNetArea
         {
             get
             {
@@ -211,7 +211,7 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public override decimal FunctionPlannerGrossNetFactor
+        public virtual decimal FunctionPlannerGrossNetFactor
         {
             get
             {
@@ -224,7 +224,7 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public override decimal ProgrammedGrossArea
+        public virtual decimal ProgrammedGrossArea
         {
             set
             {
@@ -236,7 +236,7 @@ namespace Torvoza.RoomClient
             get { return this.nProgrammedGrossArea; }
         }
 
-        public override decimal ProgrammedNetArea
+        public virtual decimal ProgrammedNetArea
         {
             set
             {
@@ -248,7 +248,7 @@ namespace Torvoza.RoomClient
             get { return this.nProgrammedNetArea; }
         }
 		
-		public override void Reload()
+		public virtual void Reload()
 		{
 		}
 	}

@@ -188,7 +188,7 @@ namespace Torvoza.RoomClient
       lirAreaViewModel.SumData();
     }
 
-    public override string Color
+    public virtual string Color
     {
       set
       {
@@ -200,7 +200,7 @@ namespace Torvoza.RoomClient
       get => this.oCurrentLevelItemVM != null ? this.oCurrentLevelItemVM.Color : "#FF000000";
     }
 
-    public override Visibility CommonPanelVisibility
+    public virtual Visibility CommonPanelVisibility
     {
       get => this.oCurrentRoomLevelVM != null ? Visibility.Visible : Visibility.Collapsed;
     }
@@ -257,7 +257,7 @@ namespace Torvoza.RoomClient
       }
     }
 
-    public override string Key
+    public virtual string Key
     {
       get
       {
@@ -267,19 +267,19 @@ namespace Torvoza.RoomClient
       }
     }
 
-    public override DelegateCommand BuildLevelItemVMsCommand => this.oBuildLevelItemVMsCommand;
+    public virtual DelegateCommand BuildLevelItemVMsCommand => this.oBuildLevelItemVMsCommand;
 
-    public override ImageSource ExportToExcelIcon
+    public virtual ImageSource ExportToExcelIcon
     {
       get => Frontend.Infrastructure.Images.BitmapExtensions.BitmapToImageSource(VOIcons.GetIcon("IDT_EXCEL", 16));
     }
 
-    public override Frontend.Controls.WPF.GridListView.VulcanGridListViewColumnDefinitionsManager ColumnDefinitions
+    public virtual Frontend.Controls.WPF.GridListView.VulcanGridListViewColumnDefinitionsManager ColumnDefinitions
     {
       get => this.oColumnDefinitions;
     }
 
-    public override decimal DesignedGrossArea
+    public virtual decimal DesignedGrossArea
     {
       get => this.oCurrentAreaData != null ? this.oCurrentAreaData.DesignedGrossArea : 0M;
       set
@@ -290,7 +290,7 @@ namespace Torvoza.RoomClient
       }
     }
 
-    public override decimal FunctionPlannerGrossArea
+    public virtual decimal FunctionPlannerGrossArea
     {
       get => this.oCurrentAreaData != null ? this.oCurrentAreaData.FunctionPlannerGrossArea : 0M;
       set
@@ -301,7 +301,7 @@ namespace Torvoza.RoomClient
       }
     }
 
-    public override bool IsFunctionPlannerGrossAreaEnabled
+    public virtual bool IsFunctionPlannerGrossAreaEnabled
     {
       // The planner gross area can be edited only while the planner factor is locked, and the
       // factor only while the gross area is locked (see IsFunctionPlannerGrossNetFactorEnabled),
@@ -309,7 +309,7 @@ namespace Torvoza.RoomClient
       get => this.IsNotReadOnly && this.LockFunctionPlannerGrossNetFactor;
     }
 
-    public override bool ShowRoomLevelTopItem
+    public virtual bool ShowRoomLevelTopItem
     {
       get => this.lShowRoomLevelTopItem;
       set
@@ -331,12 +331,12 @@ namespace Torvoza.RoomClient
       }
     }
 
-    public override decimal DesignedGrossNetFactor
+    public virtual decimal DesignedGrossNetFactor
     {
       get => this.oCurrentAreaData != null ? this.oCurrentAreaData.DesignedGrossNetFactor : 0M;
     }
 
-    public override decimal FunctionPlannerNetArea
+    public virtual decimal FunctionPlannerNetArea
     {
       get => this.oCurrentAreaData != null ? this.oCurrentAreaData.FunctionPlannerNetArea : 0M;
       set
@@ -347,7 +347,7 @@ namespace Torvoza.RoomClient
       }
     }
 
-    public override decimal DesignedNetArea
+    public virtual decimal DesignedNetArea
     {
       get => this.oCurrentAreaData != null ? this.oCurrentAreaData.DesignedNetArea : 0M;
     }
@@ -366,7 +366,7 @@ namespace Torvoza.RoomClient
       }
     }
 
-    public override decimal ProgrammedGrossNetFactor
+    public virtual decimal ProgrammedGrossNetFactor
     {
       get => this.oCurrentAreaData != null ? this.oCurrentAreaData.ProgrammedGrossNetFactor : 0M;
       set
@@ -384,7 +384,7 @@ namespace Torvoza.RoomClient
       return true;
     }
 
-    public override decimal FunctionPlannerGrossNetFactor
+    public virtual decimal FunctionPlannerGrossNetFactor
     {
       get => this.oCurrentAreaData != null ? this.oCurrentAreaData.FunctionPlannerGrossNetFactor : 0M;
       set
@@ -395,12 +395,12 @@ namespace Torvoza.RoomClient
       }
     }
 
-    public override decimal ProgrammedGrossArea
+    public virtual decimal ProgrammedGrossArea
     {
       get => this.oCurrentAreaData != null ? this.oCurrentAreaData.ProgrammedGrossArea : 0M;
     }
 
-    public override ObservableCollection<string> FunctionStructureNames => this.oFunctionStructureNames;
+    public virtual ObservableCollection<string> FunctionStructureNames => this.oFunctionStructureNames;
 
         /// <summary>
         /// The stored level is compared against its area data field by field, so edits made only
@@ -432,11 +432,11 @@ namespace Torvoza.RoomClient
         /// A level with child levels gets its designed gross area from them, so the field is
         /// editable only on a leaf.
         /// </summary>
-        public override bool IsDesignedGrossAreaEnabled => this.IsNotReadOnly && !this.lHasLevelChildren;
+        public virtual bool IsDesignedGrossAreaEnabled => this.IsNotReadOnly && !this.lHasLevelChildren;
 
-    public override List<LevelItemAreaViewModel> LevelItemVMs => this.oVisibleLevelItemVMs;
+    public virtual List<LevelItemAreaViewModel> LevelItemVMs => this.oVisibleLevelItemVMs;
 
-    public override bool LockFunctionPlannerGrossNetFactor
+    public virtual bool LockFunctionPlannerGrossNetFactor
     {
       // With nothing selected both locks read as true. The setters have no null guard and rely on
       // bindings being disabled while there is no selection.
@@ -474,7 +474,7 @@ namespace Torvoza.RoomClient
       this.OnPropertyChanged("PropertiesPanelVisibility");
     }
 
-    public override bool IsFunctionPlannerGrossNetFactorEnabled
+    public virtual bool IsFunctionPlannerGrossNetFactorEnabled
     {
       get => this.IsNotReadOnly && this.LockFunctionPlannerGrossArea;
     }
@@ -482,9 +482,9 @@ namespace Torvoza.RoomClient
     /// <summary>
     /// Rights values 0 and 1 allow editing; any higher value makes the panel read-only.
     /// </summary>
-    public override bool IsNotReadOnly => this.oProject.User.RoomRights <= (short) 1;
+    public virtual bool IsNotReadOnly => this.oProject.User.RoomRights <= (short) 1;
 
-    public override bool LockFunctionPlannerGrossArea
+    public virtual bool LockFunctionPlannerGrossArea
     {
       get => this.oCurrentAreaData == null || this.oCurrentAreaData.LockFunctionPlannerGrossArea;
       set => this.oCurrentAreaData.LockFunctionPlannerGrossArea = value;
@@ -494,7 +494,7 @@ namespace Torvoza.RoomClient
     /// The pending edit is settled before handlers are moved: the user either saves it or reloads
     /// both objects, so unsaved changes never carry over to another level.
     /// </summary>
-    public override void HandleSelectedLevelItemsChanged()
+    public virtual void HandleSelectedLevelItemsChanged()
     {
       if (this.HasSelectedRoomLevelChanged())
       {
@@ -552,7 +552,7 @@ namespace Torvoza.RoomClient
       this.OnPropertyChanged("Color");
     }
 
-    public override decimal ProgrammedNetArea
+    public virtual decimal ProgrammedNetArea
     {
       get => this.oCurrentAreaData != null ? this.oCurrentAreaData.ProgrammedNetArea : 0M;
     }
@@ -566,7 +566,7 @@ namespace Torvoza.RoomClient
       this.oCurrentAreaData.Save();
     }
 
-    public override Visibility PropertiesPanelVisibility
+    public virtual Visibility PropertiesPanelVisibility
     {
             get
             {
@@ -623,13 +623,13 @@ namespace Torvoza.RoomClient
       oManager.Add((IGridListViewColumnDefinition) oColumn);
     }
 
-    public override DelegateCommand SaveCommand => this.oSaveCommand;
+    public virtual DelegateCommand SaveCommand => this.oSaveCommand;
 
-    public override void HandleLevelItemColorChanged(LevelItemAreaViewModel oLevelItemVM)
+    public virtual void HandleLevelItemColorChanged(LevelItemAreaViewModel oLevelItemVM)
     {
     }
 
-    public override string SelectedFunctionStructureName
+    public virtual string SelectedFunctionStructureName
     {
       get => this.cSelectedFunctionStructureName;
       set
@@ -646,7 +646,7 @@ namespace Torvoza.RoomClient
       }
     }
 
-    public override RoomLevelViewModel SelectedRoomLevelVM => this.oCurrentRoomLevelVM;
+    public virtual RoomLevelViewModel SelectedRoomLevelVM => this.oCurrentRoomLevelVM;
 
     private void LoadSelectedLevelItemVMs()
     {
@@ -658,7 +658,7 @@ namespace Torvoza.RoomClient
       }
     }
 
-    public override bool ShowIfcColumns
+    public virtual bool ShowIfcColumns
     {
       set
       {
@@ -674,7 +674,7 @@ namespace Torvoza.RoomClient
       }
     }
 
-    public override void HandleRoomLevelChanged(RoomLevelViewModel oRoomLevelVM)
+    public virtual void HandleRoomLevelChanged(RoomLevelViewModel oRoomLevelVM)
     {
       this.UpdatePropertiesPanel(oRoomLevelVM);
     }

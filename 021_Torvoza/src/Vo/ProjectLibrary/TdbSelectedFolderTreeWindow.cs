@@ -43,7 +43,7 @@ namespace Vo.ProjectLibrary
 		}
 
 		[ClipperCallingConvention()]
-		public override void DeleteAll(params __Usual[] args)
+		public virtual void DeleteAll(params __Usual[] args)
 			{
 			oTreeView.DeleteAll();
 			

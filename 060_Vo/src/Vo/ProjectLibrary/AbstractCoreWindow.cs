@@ -19,13 +19,13 @@ namespace Vo.ProjectLibrary
 		protected	bool lFillingLastChangedInfo;
 
 		[ClipperCallingConvention(new string[] { })]
-		 public 		override		void 			AbortChanges(params __Usual[] arguments)
+		 public 		virtual		void 			AbortChanges(params __Usual[] arguments)
 		{
 			// Only the flag is cleared; the caption keeps any edited marker until the next Save.
 			lChanged = false;
 		}
 
-		override	public  bool			HasChanged
+		virtual	public  bool			HasChanged
 		{
 			get
 			{
@@ -137,7 +137,7 @@ namespace Vo.ProjectLibrary
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		 public 		override		void 			FillLanguage(params __Usual[] arguments)
+		 public 		virtual		void 			FillLanguage(params __Usual[] arguments)
 		{
 			return;
 		}
@@ -177,13 +177,13 @@ namespace Vo.ProjectLibrary
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		 public 		override		void 			UpdateLastChanged(params __Usual[] arguments)
+		 public 		virtual		void 			UpdateLastChanged(params __Usual[] arguments)
 		{
 			return;
 		}
 
 		[ClipperCallingConvention(new string[] { "oProject" })]
-		 public 		override		__Usual			New(params __Usual[] arguments)
+		 public 		virtual		__Usual			New(params __Usual[] arguments)
 		{
 			 __Usual oProject = default(__Usual);
 			if ( arguments != null && arguments.Length > 0 ){
@@ -223,7 +223,7 @@ namespace Vo.ProjectLibrary
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		 public 		override		bool			Save(params __Usual[] arguments)
+		 public 		virtual		bool			Save(params __Usual[] arguments)
 		{
 			// A failed save shows an error but does not stop the method: lChanged is still
 			// cleared, the owner may still be notified and the caption is reset.
@@ -254,7 +254,7 @@ namespace Vo.ProjectLibrary
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		 public 		override		void 			ValuesCanged(params __Usual[] arguments)
+		 public 		virtual		void 			ValuesCanged(params __Usual[] arguments)
 		{
 			if (  !  lChanged  )
 			{

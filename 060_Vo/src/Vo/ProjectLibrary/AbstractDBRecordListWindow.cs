@@ -260,7 +260,7 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow2{
 	}
 	
 	[ClipperCallingConvention(new string[] { })]
-	public override void IfcSync(params __Usual[] a){
+	public virtual void IfcSync(params __Usual[] a){
 	
 	}
 	
@@ -268,7 +268,7 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow2{
 	/// Hiding sets widths to 0 and remembers each column's name and width; showing restores them.
 	/// Repeated calls in the same direction do nothing.
 	/// </summary>
-	public override void ShowExtraCols(bool lShow){
+	public virtual void ShowExtraCols(bool lShow){
 		DBRecordListColumnExtra oCol;
 		ListViewColumn oColumn;
 		uint i;

@@ -19,7 +19,7 @@ public class AbstractLevelItemTreeWindow : LevelItemTreeWinWithDragAndDrop{
 	protected bool lShowIfcLevels;
 	
 	[ClipperCallingConvention(new string[] { })]
-	public override void HideIFCLevels(params __Usual[] a){
+	public virtual void HideIFCLevels(params __Usual[] a){
 		lShowIfcLevels = false;
 	}
 	
@@ -57,7 +57,7 @@ public class AbstractLevelItemTreeWindow : LevelItemTreeWinWithDragAndDrop{
 	}
 	
 	[ClipperCallingConvention(new string[] { })]
-	public override void IfcSync(params __Usual[] a){
+	public virtual void IfcSync(params __Usual[] a){
 	
 	}
 	
@@ -123,7 +123,7 @@ public class AbstractLevelItemTreeWindow : LevelItemTreeWinWithDragAndDrop{
 	}
 	
 	[ClipperCallingConvention(new string[] { })]
-	public override void ShowIFCLevels(params __Usual[] a){
+	public virtual void ShowIFCLevels(params __Usual[] a){
 		lShowIfcLevels = true;
 	}
 	

@@ -92,7 +92,7 @@ namespace Vo.ProjectLibrary
 			return base.Dispatch(oEvent);
 		}
 
-		public override void ListWindowGotFocus()
+		public virtual void ListWindowGotFocus()
 		{
 			sWindowInFocus = new __Symbol("LIST");
 		}
@@ -104,7 +104,7 @@ namespace Vo.ProjectLibrary
 		}
 
 
-		public override void IfcSync(__Array aObjects)
+		public virtual void IfcSync(__Array aObjects)
 		{
 			// Any focus value other than TREE, including no value yet, syncs the list window.
 			if (sWindowInFocus == new __Symbol("TREE"))
@@ -118,7 +118,7 @@ namespace Vo.ProjectLibrary
 		}
 
 
-		public override void TreeWindowGotFocus(params __Usual[] args)
+		public virtual void TreeWindowGotFocus(params __Usual[] args)
 		{
 			sWindowInFocus = new __Symbol("TREE");
 		}

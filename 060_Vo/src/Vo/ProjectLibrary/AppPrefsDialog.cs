@@ -51,7 +51,7 @@ namespace Vo.ProjectLibrary
 		/// Asks to Delete all local Evrevel modelstore contents of this project.
 		/// </summary>
 		[ClipperCallingConvention(new string[] { })]
-		public override void DeleteProjectLocalIfcFiles(params __Usual[] a)
+		public virtual void DeleteProjectLocalIfcFiles(params __Usual[] a)
 		{
 			// DbPath is this project's model store, so only the current project's local files are
 			// offered for deletion.
@@ -64,7 +64,7 @@ namespace Vo.ProjectLibrary
 		/// Asks to delete local created Evrevel model stores for all galteNix projects on the device.
 		/// </summary>
 		[ClipperCallingConvention(new string[] { })]
-		public override void DeleteAllLocalIfcFiles(params __Usual[] a)
+		public virtual void DeleteAllLocalIfcFiles(params __Usual[] a)
 		{
 			Torvoza.Galtenix.ProjectLibrary.EDMLocalModelConnectionParameters oProjectEDMParms = new Torvoza.Galtenix.ProjectLibrary.EDMLocalModelConnectionParameters(oProject);
 

@@ -15,7 +15,7 @@ namespace Vo.ProjectLibrary
         private __Array aEquipmentTypeItems;
         
         // Properties 
-        public override __Array EquipmentTypeItems
+        public virtual __Array EquipmentTypeItems
         {
             // Read-only. It returns the stored array itself, so callers share the same instance.
             get { 

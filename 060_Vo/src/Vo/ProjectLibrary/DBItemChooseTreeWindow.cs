@@ -31,7 +31,7 @@ namespace Vo.ProjectLibrary
         /// Enter adds the selected item; the key event argument is not used.
         /// </summary>
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oTreeViewKeyEvent" })]
-        public override __Usual OnReturnKeyDown(params __Usual[] a)
+        public virtual __Usual OnReturnKeyDown(params __Usual[] a)
         {
             __Usual RetCode = __Usual._NIL;
             __Usual oTreeViewKeyEvent = a != null && a.Length > 0 ? a[0] : __Usual._NIL;

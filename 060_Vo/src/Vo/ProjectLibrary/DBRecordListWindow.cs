@@ -61,7 +61,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 		return uRet1;
 	}
 [Vulcan.Internal.ClipperCallingConvention()]
-	public override void Copy(params Vulcan.__Usual[] args) 
+	public virtual void Copy(params Vulcan.__Usual[] args) 
 	{
 		DBRecord oItem, oNewItem; 
 		Vulcan.__Array aArray;
@@ -384,7 +384,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
         this.nObjectCol = (int)this.oListView.ColumnCount;
 	}
 [Vulcan.Internal.ClipperCallingConvention()]
-	public override void CopyMultiple(params Vulcan.__Usual[] args) 
+	public virtual void CopyMultiple(params Vulcan.__Usual[] args) 
 	{
 		DBRecord oItem;
 		Vulcan.__Array oDB;
@@ -419,7 +419,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 			}
 	}
 [Vulcan.Internal.ClipperCallingConvention()]
-	public override unsafe void Delete(params Vulcan.__Usual[] args) 
+	public virtual unsafe void Delete(params Vulcan.__Usual[] args) 
 	{
 		Vulcan.__Array oDB;
 		DBRecord oItem;
@@ -484,14 +484,14 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 		if ((!VulcanRTFuncs.Functions.Empty( tRecord ))) DoOpen( tRecord );
 		return Vulcan.__Usual._NIL;
 	}
-	public override Vulcan.__Array ListViewColumFields
+	public virtual Vulcan.__Array ListViewColumFields
 	{
 		 set
 			{
 			 this.aListViewColumFields = value;
 			 }
 	}
-	public override Vulcan.__Array ListViewColumNames
+	public virtual Vulcan.__Array ListViewColumNames
 	{
 		get
 			{
@@ -504,7 +504,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 			 this.aListViewColumNames = value;
 			}
 	}
-	public override Vulcan.__Array ListViewColumType
+	public virtual Vulcan.__Array ListViewColumType
 	{
 		get
 			{
@@ -517,7 +517,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 			 this.aListViewColumType = value;
 			 }
 	}
-	public override Vulcan.__Array ListViewColumWidth
+	public virtual Vulcan.__Array ListViewColumWidth
 	{
 		 set
 			{

@@ -191,7 +191,7 @@ namespace Vo.ProjectLibrary
 	    /// Write operations need all three: a window that is not read-only, the operation enabled
 	    /// in the properties, and write permission on the window's group.
 	    /// </summary>
-	    public override bool _CanUserDoWriteOperation(bool lOperationEnabled)
+	    public virtual bool _CanUserDoWriteOperation(bool lOperationEnabled)
 	    {
 		    if (lReadOnly)
 			    return false;
@@ -202,7 +202,7 @@ namespace Vo.ProjectLibrary
 		    return true;
 	    }
 
-	    public override __Array Columns
+	    public virtual __Array Columns
 	    {
 		    get 
 		    {
@@ -213,7 +213,7 @@ namespace Vo.ProjectLibrary
 	    #region Main method
 
         [ClipperCallingConvention(new string[] { })]
-        public override unsafe void _ReadColumnSettings(params __Usual[] args)
+        public virtual unsafe void _ReadColumnSettings(params __Usual[] args)
         {
             uint i, nColumns, n, j;
             string cRegKey;
@@ -352,7 +352,7 @@ namespace Vo.ProjectLibrary
 
         #region Methods
         [ClipperCallingConvention(new string[] { })]
-        public override void _DebugColumnSettings(params __Usual[] args)
+        public virtual void _DebugColumnSettings(params __Usual[] args)
         {
             uint i, nColumns;
             DBRecordListColumn oCol;
@@ -383,7 +383,7 @@ namespace Vo.ProjectLibrary
 
         #region Methods
 
-        public override unsafe void _WriteColumnSettings(bool lClear)
+        public virtual unsafe void _WriteColumnSettings(bool lClear)
         {
             uint i, n;
             ListViewColumn oCol;
@@ -445,7 +445,7 @@ namespace Vo.ProjectLibrary
 
 		#region Methods
 
-		public override void AddColumns(Vulcan.__Array aColumns)
+		public virtual void AddColumns(Vulcan.__Array aColumns)
         {
             uint i, n;
 
@@ -457,7 +457,7 @@ namespace Vo.ProjectLibrary
         }
 
 
-        public override void AddMethodColumn(string cName, __Symbol sMethod, __Usual uParam, int nWidth, string cType, int nIncludeOption)
+        public virtual void AddMethodColumn(string cName, __Symbol sMethod, __Usual uParam, int nWidth, string cType, int nIncludeOption)
         {
             AAdd(aColumns, __Usual.op_Implicit((object)new DBRecordListColumn(
                 cName,
@@ -501,7 +501,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override string _GetWindowRegistryKey(params __Usual[] args)
+        public virtual string _GetWindowRegistryKey(params __Usual[] args)
         {
             string cRes;
             string cSection;
@@ -522,7 +522,7 @@ namespace Vo.ProjectLibrary
             return cRes;
         }
 
-        public override void AddAccessColumn(string cName, __Symbol sAccess, __Symbol sVar, int nWidth, string cType, int nIncludeOption)
+        public virtual void AddAccessColumn(string cName, __Symbol sAccess, __Symbol sVar, int nWidth, string cType, int nIncludeOption)
         {
             AAdd(aColumns, __Usual.op_Implicit((object)new DBRecordListColumn(
                 cName,
@@ -543,7 +543,7 @@ namespace Vo.ProjectLibrary
             }
         }
 
-        public override void AddSimpleColumn(string cName, __Symbol sVar, int nWidth, string cType, int nIncludeOption)
+        public virtual void AddSimpleColumn(string cName, __Symbol sVar, int nWidth, string cType, int nIncludeOption)
         {
             AAdd(aColumns, __Usual.op_Implicit((object)new DBRecordListColumn(
                 cName,
@@ -556,17 +556,17 @@ namespace Vo.ProjectLibrary
                 nIncludeOption)));
         }
 
-        public override void AddSimpleColumnCON(string cName, __Symbol sVar, int nWidth)
+        public virtual void AddSimpleColumnCON(string cName, __Symbol sVar, int nWidth)
         {
             this.AddSimpleColumn(cName, sVar, nWidth, "C", INCLUDE_MANUAL);
         }
 
-        public override void AddSimpleReflectionColumn(string cName, string sMethodName, int nWidth)
+        public virtual void AddSimpleReflectionColumn(string cName, string sMethodName, int nWidth)
         {
             this.AddReflectionColumn(cName, sMethodName, nWidth, "C", INCLUDE_MANUAL);
         }
 
-        public override void AddReflectionColumn(string cName, string sMethodName, int nWidth, string cType, int nIncludeOption)
+        public virtual void AddReflectionColumn(string cName, string sMethodName, int nWidth, string cType, int nIncludeOption)
         {
             AAdd(aColumns, __Usual.op_Implicit((object)new DBRecordListColumn(
                 cName,
@@ -583,7 +583,7 @@ namespace Vo.ProjectLibrary
         #region Methods
 
         [ClipperCallingConvention(new string[] { })]
-        public override void Copy(params __Usual[] args)
+        public virtual void Copy(params __Usual[] args)
         {
             __Array aSelectedItems;
             DBRecord oRecord, oCopy;
@@ -756,7 +756,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void ClearColumns(params __Usual[] args)
+        public virtual void ClearColumns(params __Usual[] args)
         {
             aColumns = new __Array();
         }
@@ -768,7 +768,7 @@ namespace Vo.ProjectLibrary
         /// The first defined column is taken as the one carrying the record; null is returned when
         /// no columns are defined.
         /// </summary>
-        public override DBRecordListColumn ColumnWithDbRecord
+        public virtual DBRecordListColumn ColumnWithDbRecord
         {
             get 
             {
@@ -783,7 +783,7 @@ namespace Vo.ProjectLibrary
         #region Methods
 
         [ClipperCallingConvention(new string[] { })]
-        public override void CopyMultiple(params __Usual[] args)
+        public virtual void CopyMultiple(params __Usual[] args)
         {
             __Array aSelectedItems;
             DBRecord oRecord;
@@ -825,7 +825,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void ClearSort(params __Usual[] args)
+        public virtual void ClearSort(params __Usual[] args)
         {
             oListView.RemoveSort();
             sCurrentSort = new __Symbol((string)null);
@@ -833,7 +833,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override unsafe void Delete(params __Usual[] args)
+        public virtual unsafe void Delete(params __Usual[] args)
         {
             uint i, n;
             __Array aSelectedItems;
@@ -916,7 +916,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override unsafe void EditColumnSettings(params __Usual[] args)
+        public virtual unsafe void EditColumnSettings(params __Usual[] args)
         {
             var oWin = new DBRecordListColumnEditor(__Usual.op_Implicit((object)this), __Usual.op_Implicit((object)this.oProject), this.aColumns);
             oWin.Show(3);
@@ -958,7 +958,7 @@ namespace Vo.ProjectLibrary
             }
         }
 
-        public override DBRecordListColumn GetColumnBySymName(__Symbol sNameSym)
+        public virtual DBRecordListColumn GetColumnBySymName(__Symbol sNameSym)
         {
             uint i, n;
             DBRecordListColumn oCol;
@@ -1082,13 +1082,13 @@ namespace Vo.ProjectLibrary
             return aRes;
         }
 
-        public override void SaveSortOrder(__Symbol column, bool lDescending)
+        public virtual void SaveSortOrder(__Symbol column, bool lDescending)
         {
             sCurrentSort = column;
             lCurrentSortDescending = lDescending;
         }
 
-        public override bool IsColumnVisible(string cName)
+        public virtual bool IsColumnVisible(string cName)
         {
             bool bResult;
 
@@ -1112,7 +1112,7 @@ namespace Vo.ProjectLibrary
 
         #region Methods
 
-        public override void SetProperties(DBRecordListWindowProperties oProperties)
+        public virtual void SetProperties(DBRecordListWindowProperties oProperties)
         {
             this.oProperties = oProperties;
         }

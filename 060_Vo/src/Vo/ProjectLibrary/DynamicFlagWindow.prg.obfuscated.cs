@@ -23,7 +23,7 @@ namespace Vo.ProjectLibrary
     public class DynamicFlagWindow : TabDialogPage
     {
         // Methods
-        public override void AppendButton(HyperLabel oHyperLabel, bool lShow)
+        public virtual void AppendButton(HyperLabel oHyperLabel, bool lShow)
         {
             PushButton button;
             uint num = ALen(this.aButtons);
@@ -46,7 +46,7 @@ namespace Vo.ProjectLibrary
         /// NOTIFY EDITED to the owner when it has a NOTIFY method, and, if the manager marks
         /// elements, updates the element's mark.
         /// </summary>
-        public override void ControlValueHasChanged(GUIElement oGE)
+        public virtual void ControlValueHasChanged(GUIElement oGE)
         {
             DynamicDerivedFieldDataCommon objectToTestObj;
             string flagNo = "";
@@ -614,9 +614,9 @@ namespace Vo.ProjectLibrary
         }
 
         // Properties
-        public override bool DrawOnlyElementsWithData { set { this.lDrawOnlyData = value; } }
-        public override Dimension DrawSize { get { return this.oDrawSize; } set { this.oDrawSize = value; } }
-        public override IDynamicCacheFilter DynamicCacheFilter { set { this.oDynamicCacheFilter = value; } }
+        public virtual bool DrawOnlyElementsWithData { set { this.lDrawOnlyData = value; } }
+        public virtual Dimension DrawSize { get { return this.oDrawSize; } set { this.oDrawSize = value; } }
+        public virtual IDynamicCacheFilter DynamicCacheFilter { set { this.oDynamicCacheFilter = value; } }
         /// <summary>
         /// Uses header style 14; returns false if the spreadsheet cannot start or writing fails,
         /// and the spreadsheet is shown only on success.
@@ -666,10 +666,10 @@ namespace Vo.ProjectLibrary
             writer.Show();
             return true;
         }
-        public override string FlagNo { get { return this.cFlagNo; } }
-        public override GUIElementCollection GUIElementCollection { get { return this.oGUIElementCollection; } }
+        public virtual string FlagNo { get { return this.cFlagNo; } }
+        public virtual GUIElementCollection GUIElementCollection { get { return this.oGUIElementCollection; } }
         public override bool HasChanged { get { return this.lHasChanged; } }
-        public override bool IsReadOnly { get { return this.lIsReadOnly; } }
+        public virtual bool IsReadOnly { get { return this.lIsReadOnly; } }
         [ClipperCallingConvention(new string[] { "oCE" })]
         public override __Usual
             ListBoxSelect(params __Usual[] a)
@@ -752,7 +752,7 @@ namespace Vo.ProjectLibrary
         /// Shows or hides every button whose hyperlabel NameSym matches, so duplicate names are all
         /// affected.
         /// </summary>
-        public override void ShowButton(__Symbol sButtonSymbol, bool lShow)
+        public virtual void ShowButton(__Symbol sButtonSymbol, bool lShow)
         {
             PushButton button;
             uint count = ALen(this.aButtons);

@@ -12,7 +12,7 @@ namespace Vo.ProjectLibrary
         /// Each element of aAIDs is either a plain action id or an array of { id, caption, enabled
         /// }; a null list is treated as empty, so only the search entries are added.
         /// </summary>
-        public override void BuildMenu(global::Vulcan.__Array aAIDs)
+        public virtual void BuildMenu(global::Vulcan.__Array aAIDs)
         {
             global::Vulcan.VO.HyperLabel oLabel;
             uint nItem;

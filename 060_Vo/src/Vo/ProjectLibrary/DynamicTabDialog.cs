@@ -55,7 +55,7 @@ namespace Vo.ProjectLibrary
         /// A page's controls are drawn on its first visit only, so tabs that are never opened cost
         /// nothing to build.
         /// </summary>
-        public override unsafe void _TabSelectionChangingTo(uint nIndex)
+        public virtual unsafe void _TabSelectionChangingTo(uint nIndex)
         {
             TabDialogPage oTab;
             // nIndex is 1-based. 0 or anything above _nNoFlags only shows an error box.
@@ -98,7 +98,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void ButtonSave(params __Usual[] args)
+        public virtual void ButtonSave(params __Usual[] args)
         {
             // The controller records which save button was used before the owner is asked to save,
             // so the owner can read SaveUsingChangeList and SaveUsingLogNote for this save.
@@ -106,12 +106,12 @@ namespace Vo.ProjectLibrary
             VulcanRTFuncs.Functions.Send(Owner, (__Usual)new __Symbol("SAVE"));
         }
 
-        public override bool SaveUsingLogNote
+        public virtual bool SaveUsingLogNote
         {
             get { return oSaveButtonController.SaveUsingLogNote; }
         }
 
-        public override bool MarkElements
+        public virtual bool MarkElements
         {
             get
             {
@@ -139,7 +139,7 @@ namespace Vo.ProjectLibrary
             }
         }
 
-        public sealed override void SetTabReadOnly(string cFlagNo, bool lReadOnly)
+        public virtual void SetTabReadOnly(string cFlagNo, bool lReadOnly)
         {
             // Before DrawTabs, and for flag numbers with no tab, the call does nothing.
             if (oFlagNumberToTabIndexMap == null)
@@ -153,21 +153,21 @@ namespace Vo.ProjectLibrary
             }
         }
 
-        public override void AppendTab(TabDialogPage oTabDialogPage, string cCaption)
+        public virtual void AppendTab(TabDialogPage oTabDialogPage, string cCaption)
         {
             // Queued only; the page becomes a tab, after all configured pages, when DrawTabs runs.
             VulcanRTFuncs.Functions.AAdd(aCustomTabs, (__Usual)new __Array(new __Usual[] { (__Usual)cCaption, __Usual.op_Implicit((object)oTabDialogPage) }));
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void ButtonSaveChangeList(params __Usual[] args)
+        public virtual void ButtonSaveChangeList(params __Usual[] args)
         {
             oSaveButtonController.SaveMethodCalled(new __Symbol("BUTTONSAVECHANGELIST"));
             VulcanRTFuncs.Functions.Send(Owner, (__Usual)new __Symbol("SAVE"));
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void ButtonSaveNote(params __Usual[] args)
+        public virtual void ButtonSaveNote(params __Usual[] args)
         {
             oSaveButtonController.SaveMethodCalled(new __Symbol("BUTTONSAVENOTE"));
             VulcanRTFuncs.Functions.Send(Owner, (__Usual)new __Symbol("SAVE"));
@@ -177,7 +177,7 @@ namespace Vo.ProjectLibrary
         /// Moves to the next or previous tab and wraps around. With 4 tabs, next from 4 gives 1 and
         /// previous from 1 gives 4.
         /// </summary>
-        public override void SelectNextFlag(bool lNext)
+        public virtual void SelectNextFlag(bool lNext)
         {
             uint nIndex = 1;
             TabDialogPage oCurrentFlag = CurrentFlag;
@@ -207,7 +207,7 @@ namespace Vo.ProjectLibrary
             }
         }
 
-        public override void SetReadOnly(bool lValue)
+        public virtual void SetReadOnly(bool lValue)
         {
             lIsReadOnly = lValue;
 
@@ -228,7 +228,7 @@ namespace Vo.ProjectLibrary
             }
         }
 
-        public override TabDialogPage CurrentFlag
+        public virtual TabDialogPage CurrentFlag
         {
             get { return (TabDialogPage)(object)__Usual.ToObject(((Vulcan.VO.TabControl)oTabControl).CurrentPage); }
         }
@@ -406,7 +406,7 @@ namespace Vo.ProjectLibrary
             }
         }
 
-        public override __Array CurrentTabPageGUIelements
+        public virtual __Array CurrentTabPageGUIelements
         {
             get
             {
@@ -417,29 +417,29 @@ namespace Vo.ProjectLibrary
             }
         }
 
-        public override Torvoza.Galtenix.ProjectLibrary.IDynamicCacheFilter DynamicCacheFilter
+        public virtual Torvoza.Galtenix.ProjectLibrary.IDynamicCacheFilter DynamicCacheFilter
         {
             get { return oDynamicCacheFilter; }
             set { oDynamicCacheFilter = value; }
         }
 
-        public override bool LoadAndSave
+        public virtual bool LoadAndSave
         {
             set { lLoadAndSave = value; }
         }
 
-        public override Torvoza.Galtenix.Classes.FieldDataManager FieldDataManager
+        public virtual Torvoza.Galtenix.Classes.FieldDataManager FieldDataManager
         {
             get { return oFieldDataManager; }
         }
 
-        public override __Array Flags
+        public virtual __Array Flags
         {
             get { return aFlags; }
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void HideSaveButton(params __Usual[] args)
+        public virtual void HideSaveButton(params __Usual[] args)
         {
             if (oSaveButtonController != null)
             {
@@ -560,7 +560,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override bool Save(params __Usual[] args)
+        public virtual bool Save(params __Usual[] args)
         {
             bool lReturn = true;
             TabDialogPage oTab;
@@ -576,12 +576,12 @@ namespace Vo.ProjectLibrary
             return lReturn;
         }
 
-        public override bool SaveUsingChangeList
+        public virtual bool SaveUsingChangeList
         {
             get { return oSaveButtonController.SaveUsingChangeList; }
         }
 
-        public override bool SelectFlag(string cFlagNo)
+        public virtual bool SelectFlag(string cFlagNo)
         {
             // Returns false on an empty flag number and before DrawTabs has created the tab
             // control.
@@ -606,19 +606,19 @@ namespace Vo.ProjectLibrary
             return false;
         }
 
-        public override Vo.Library.MyTabControl TabControl
+        public virtual Vo.Library.MyTabControl TabControl
         {
             get { return oTabControl; }
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void ShowDropDownButtonMenu(params __Usual[] args)
+        public virtual void ShowDropDownButtonMenu(params __Usual[] args)
         {
             ((SplitButtonController)oSaveButtonController).ShowDropDownButtonMenu();
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void ShowSaveButton(params __Usual[] args)
+        public virtual void ShowSaveButton(params __Usual[] args)
         {
             if (oSaveButtonController != null)
             {

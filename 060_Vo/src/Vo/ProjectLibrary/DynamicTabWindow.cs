@@ -24,7 +24,7 @@ namespace Vo.ProjectLibrary
 		/// Returns true when the caller may go on and false to cancel. With no field manager there
 		/// is nothing to save, so it always allows.
 		/// </summary>
-		public override bool _QuerySave(params __Usual[] _p)
+		public virtual bool _QuerySave(params __Usual[] _p)
 		{
 			int cReturn;
 
@@ -73,7 +73,7 @@ namespace Vo.ProjectLibrary
 		/// Derived windows must override this; the base version shows an error and returns null, so
 		/// FillDataSavingFirst reports a fill failure.
 		/// </summary>
-		public override Torvoza.Galtenix.Classes.DBItem CreateDbItemFromId(int nId)
+		public virtual Torvoza.Galtenix.Classes.DBItem CreateDbItemFromId(int nId)
 		{
 			global::Library.Functions.ErrorMsgBox("", "DynamicTabWindow:CreateDbItemFromId() Must be overwritten by all windows navigating on ListWindows.", this);
 			Torvoza.Galtenix.Classes.DBItem oReturn = null;
@@ -84,7 +84,7 @@ namespace Vo.ProjectLibrary
 		/// Rebuilds the whole tab dialog from scratch for the current item and tries to keep the
 		/// selected flag page.
 		/// </summary>
-		public override unsafe void Redraw(params __Usual[] _p)
+		public virtual unsafe void Redraw(params __Usual[] _p)
 		{
 			string cFlagNo = "";
 
@@ -117,7 +117,7 @@ namespace Vo.ProjectLibrary
 			global::Library.Functions.ShowNormalCursor();
 		}
 
-		public override void DrawDynamicTabDialog(params __Usual[] _p)
+		public virtual void DrawDynamicTabDialog(params __Usual[] _p)
 		{
 			this.SetPaneClient((this.oTabDialog), nPane);
 
@@ -128,7 +128,7 @@ namespace Vo.ProjectLibrary
 		/// <summary>
 		/// Every assignment triggers a full Redraw, even when the same filter is set again.
 		/// </summary>
-		public override Torvoza.Galtenix.ProjectLibrary.IDynamicCacheFilter DynamicCacheFilter
+		public virtual Torvoza.Galtenix.ProjectLibrary.IDynamicCacheFilter DynamicCacheFilter
 		{
 			set { oDynamicCacheFilter = value; Redraw(); }
 			get { return oDynamicCacheFilter; }
@@ -139,7 +139,7 @@ namespace Vo.ProjectLibrary
 			Accelerator = new _Accelerator(9);
 		}
 
-		public override void SetReadOnly(bool lValue)
+		public virtual void SetReadOnly(bool lValue)
 		{
 			lIsReadOnly = lValue;
 			oTabDialog.SetReadOnly(lValue);
@@ -250,7 +250,7 @@ namespace Vo.ProjectLibrary
 		/// SAVED is sent even if the dialog save fails, so the edited mark clears whatever lReturn
 		/// says.
 		/// </summary>
-		public override bool Save(params __Usual[] _p)
+		public virtual bool Save(params __Usual[] _p)
 		{
 			bool lReturn = oTabDialog.Save();
 			Notify((__Usual) new __Symbol("SAVED"));

@@ -108,7 +108,7 @@ namespace Vo.ProjectLibrary
         /// Add menu items for equipment lists in this method to adapt the usage to different behaviors
         /// </summary>
         /// <param name="nEquipment" />
-        public override void ActivateSubMenuOptions(Int32 nEquipment) 
+        public virtual void ActivateSubMenuOptions(Int32 nEquipment) 
         {
             // Example: type 0 enables all four items, and type 2 enables unique, derived and
             // copied. Copied is always enabled.

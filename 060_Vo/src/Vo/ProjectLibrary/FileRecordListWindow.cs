@@ -28,7 +28,7 @@ namespace Vo.ProjectLibrary
 
         protected bool lFileServiceDisabled;
 
-        public override void _DoSaveAs(__Array aFiles)
+        public virtual void _DoSaveAs(__Array aFiles)
         {
             Vulcan.VO.StandardFolderDialog oDialog;
             Vulcan.VO.SaveAsDialog oDialog2;
@@ -129,7 +129,7 @@ namespace Vo.ProjectLibrary
             return iImage;
         }
 
-        public override void New(__Usual uFileName)
+        public virtual void New(__Usual uFileName)
         {
             string cFileName = "";
             if (RTFuncs.Empty(uFileName))
@@ -224,7 +224,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void DisableFileService(params __Usual[] a)
+        public virtual void DisableFileService(params __Usual[] a)
         {
             Vulcan.VO.DialogWindow oDialog = new Vulcan.VO.DialogWindow(new __Usual((object)this), (__Usual)"IDD_DEFDLG", (__Usual)false);
             SetPaneClient(new __Usual((object)oDialog), (__Usual)1);
@@ -247,7 +247,7 @@ namespace Vo.ProjectLibrary
             lFileServiceDisabled = true;
         }
 
-        public override __Symbol DefaultAction
+        public virtual __Symbol DefaultAction
         {
             set
             {
@@ -293,7 +293,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void DrawControls(params __Usual[] a)
+        public virtual void DrawControls(params __Usual[] a)
         {
             // No header is drawn in an inline dialog
         }
@@ -353,7 +353,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void SaveAs(params __Usual[] a)
+        public virtual void SaveAs(params __Usual[] a)
         {
             _DoSaveAs(GetSelectedDBRecords());
         }
@@ -382,7 +382,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void MenuDisableEnable(params __Usual[] a)
+        public virtual void MenuDisableEnable(params __Usual[] a)
         {
             if (oListView == null)
             {
@@ -473,7 +473,7 @@ namespace Vo.ProjectLibrary
             }
         }
 
-        public override void PropertiesMenuCommand()
+        public virtual void PropertiesMenuCommand()
         {
             Properties((DBRecord)null);
         }
@@ -565,7 +565,7 @@ namespace Vo.ProjectLibrary
             return oRecord;
         }
 
-        public override void SetReadOnly(bool lReadOnly)
+        public virtual void SetReadOnly(bool lReadOnly)
         {
             // Without the file-service preference, lReadOnly and drag-and-drop are left unchanged,
             // whatever value is passed.
@@ -609,7 +609,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void Rename(params __Usual[] a)
+        public virtual void Rename(params __Usual[] a)
         {
             // Overridden to do nothing, handled instead through properties
         }
@@ -618,7 +618,7 @@ namespace Vo.ProjectLibrary
         /// Nothing is persisted here. Uploads, replacements and property changes are saved as they
         /// happen, so this always reports success.
         /// </summary>
-        public override bool Save()
+        public virtual bool Save()
         {
             bool lOk = true;
             return lOk;

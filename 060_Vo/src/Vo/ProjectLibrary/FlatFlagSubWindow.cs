@@ -46,7 +46,7 @@ namespace Vo.ProjectLibrary
         }
 
         // Draws the heading of the flag
-        public override unsafe void __DrawFlagHeading(params __Usual[] xParams)
+        public virtual unsafe void __DrawFlagHeading(params __Usual[] xParams)
         {
             VO.Font oFont = new Vulcan.VO.Font(11);
             oFont.Italic = true;
@@ -123,7 +123,7 @@ namespace Vo.ProjectLibrary
 
 
 
-        public override bool AutoSaveOnRemoveElement
+        public virtual bool AutoSaveOnRemoveElement
         {
             set
             {
@@ -362,7 +362,7 @@ namespace Vo.ProjectLibrary
         /// each sub-array contains the elements for one row
         /// </summary>
         /// <param name="aGroupElementCaches"></param>
-        public override void AddGroupElements(__Array aGroupElementCaches)
+        public virtual void AddGroupElements(__Array aGroupElementCaches)
         {
             // flag has elements?
             if (Empty(aGroupElementCaches)) return;
@@ -614,7 +614,7 @@ namespace Vo.ProjectLibrary
             return true;
         }
 
-        public override void _CacheMoveMessages(Boolean lStart)
+        public virtual void _CacheMoveMessages(Boolean lStart)
         {
             
             __Array aRows = oGUIElementCollection.GUIElements;
@@ -671,7 +671,7 @@ namespace Vo.ProjectLibrary
 
         // size has changed or an element has changed and resize coordinates
         // WARNING: expects rows to be sorted!
-        public override void _ResizeRowHeight(GUIElement oChangedGUIElem, int nDiffY)
+        public virtual void _ResizeRowHeight(GUIElement oChangedGUIElem, int nDiffY)
         {
             
             // A non-empty cache means Load is running between _CacheMoveMessages(true) and
@@ -809,14 +809,14 @@ namespace Vo.ProjectLibrary
         /// called if add button is pressed
         /// </summary>
         /// <param name="xParams"></param>
-        public override void AddDynamicField(params __Usual[] xParams)
+        public virtual void AddDynamicField(params __Usual[] xParams)
         {
             oFlatWin.AddGroupElements(new __Usual[] { nPosition });
         }
 
 
         // draw flag header
-        public override bool DrawHeader
+        public virtual bool DrawHeader
         {
             set{ lDrawHeader = value; }
         }
@@ -855,14 +855,14 @@ namespace Vo.ProjectLibrary
 
 
         // draw the button to add dynamic fields
-        public override bool DrawAddDynamicFieldButton
+        public virtual bool DrawAddDynamicFieldButton
         {
             set { lDrawAddDynamicFieldButton = value; }
         }
 
 
         // draw_all_headers
-        public override bool DrawAllHeaders
+        public virtual bool DrawAllHeaders
         {
             set { lDrawAllHeaders = value; }
         }
@@ -943,7 +943,7 @@ namespace Vo.ProjectLibrary
         // set method that GUIelements which are created by text elemments should be expanded by 
         // this amount of space,
         // NOTE: height does not recalculate to textheight and should be done if needed!
-        public override uint XOffetOfExpandedGUIElements
+        public virtual uint XOffetOfExpandedGUIElements
         {
             set
             {
@@ -954,7 +954,7 @@ namespace Vo.ProjectLibrary
 
         // set whether the height of the expanded text GUIElements is expanded too,
         // only possible if XOffetOfExpandedGUIElements has been set
-        public override bool ExpandTextGUIElementeHeight
+        public virtual bool ExpandTextGUIElementeHeight
         {
             set
             {
@@ -973,7 +973,7 @@ namespace Vo.ProjectLibrary
 
 
         // set the field data manager used to load and save the values of the flag
-        public override FieldDataManager FieldDataManager
+        public virtual FieldDataManager FieldDataManager
         {
             set
             {
@@ -1016,7 +1016,7 @@ namespace Vo.ProjectLibrary
 
 
         // method of referencing saveaway array with all flags which were not inserted till now
-        public override __Array NotAddedGroupElementCaches
+        public virtual __Array NotAddedGroupElementCaches
         {
             get { return aNotAddedGroupElementCaches; }
         }

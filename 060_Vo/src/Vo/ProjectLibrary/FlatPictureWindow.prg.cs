@@ -33,7 +33,7 @@ namespace Vo.ProjectLibrary
             }
         }
 
-        public override Vulcan.VO.Dimension DrawSize
+        public virtual Vulcan.VO.Dimension DrawSize
         {
             get { return oDrawSize; }
         }

@@ -39,7 +39,7 @@ namespace Vo.ProjectLibrary
             oDrawSize = new Vulcan.VO.Dimension(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Width"), oSize.Height * 2);
         }
 
-        public override Vulcan.VO.Dimension DrawSize
+        public virtual Vulcan.VO.Dimension DrawSize
         {
             get { return oDrawSize; }
         }

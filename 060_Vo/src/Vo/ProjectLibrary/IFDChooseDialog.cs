@@ -10,7 +10,7 @@ namespace Vo.ProjectLibrary
         /// <summary>
         /// Returns an object only when exactly one item is chosen; none or several give null.
         /// </summary>
-        public override object ChoosenObject
+        public virtual object ChoosenObject
         {
             get
             {

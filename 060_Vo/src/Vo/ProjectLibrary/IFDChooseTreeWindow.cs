@@ -34,7 +34,7 @@ namespace Vo.ProjectLibrary
         /// Rebuilds the whole tree below the concept with the given GUID; an empty GUID keeps the
         /// last top concept, e.g. after a language change.
         /// </summary>
-        public override void RebuildTree(string cTopGUID)
+        public virtual void RebuildTree(string cTopGUID)
         {
             if (VulcanRTFuncs.Functions.Empty(cTopGUID))
             {

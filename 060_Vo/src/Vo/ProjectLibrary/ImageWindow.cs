@@ -1,3 +1,4 @@
+using FabPaintLibCtrl = EvmeTro.Controls.FabPaintLibCtrl;
 using System.Runtime.InteropServices;
 
 namespace Vo.ProjectLibrary

@@ -20,7 +20,7 @@ namespace Vo.ProjectLibrary
 	{
 		private const int SHOW_CENTERED = 3;
 
-		public override void DoMouseButtonUp(MouseEvent oMouseEvent, __Array aObjects, int nOffset)
+		public virtual void DoMouseButtonUp(MouseEvent oMouseEvent, __Array aObjects, int nOffset)
 		{
 			TreeViewItem oTreeItem;
 
@@ -97,7 +97,7 @@ namespace Vo.ProjectLibrary
 		}
 
 
-		public override bool DoMouseDrag(MouseEvent oMouseEvent, __Array aObjects, int nOffset)
+		public virtual bool DoMouseDrag(MouseEvent oMouseEvent, __Array aObjects, int nOffset)
 		{
 			TreeViewItem oTreeItem;
 			bool lOk;

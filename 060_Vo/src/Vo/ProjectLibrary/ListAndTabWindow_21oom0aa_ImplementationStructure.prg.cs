@@ -20,7 +20,7 @@ namespace Vo.ProjectLibrary
         protected DBRecord oLastChangedItem;
 
         [ClipperCallingConvention(new string[] { })]
-        public override void _AddSearchBanner(params __Usual[] aArgs)
+        public virtual void _AddSearchBanner(params __Usual[] aArgs)
         {
             oSLE = new OneBandSearchSLE((__Usual)this, ToolBar, (__Usual)(-1), (__Usual)new Point((__Usual)255, (__Usual)4), (__Usual)new Dimension((__Usual)60, (__Usual)40));
             oSLE.SetStyle((__Usual)0x00800000u, (__Usual)false);
@@ -134,7 +134,7 @@ namespace Vo.ProjectLibrary
             return __Usual._NIL;
         }
 
-        public override void Search(string cSearch)
+        public virtual void Search(string cSearch)
         {
             global::Library.Functions.DebugOutput((__Usual)"ERROR: Search must be overwritten");
             aItems = new __Array(new __Usual[0]);
@@ -185,7 +185,7 @@ namespace Vo.ProjectLibrary
             return (__Usual)((bool)base.QueryClose(oEvent) && lCanClose);
         }
 
-        public override void SetEditSingleView(bool lToSingleView)
+        public virtual void SetEditSingleView(bool lToSingleView)
         {
             // Re-setting the pane client is avoided when the mode is unchanged.
             if (lToSingleView == lSingleEditMode)

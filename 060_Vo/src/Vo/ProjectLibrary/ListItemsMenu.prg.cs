@@ -17,7 +17,7 @@ namespace Vo.ProjectLibrary
         protected _Menu oSubMenu;
         
         // Properties 
-        public override ListItemsSubMenu SubMenu
+        public virtual ListItemsSubMenu SubMenu
         {
             get { 
                 // The setter takes any _Menu, but the getter throws InvalidCastException unless

@@ -19,7 +19,7 @@ namespace Vo.ProjectLibrary
         protected Boolean lNext;
         
         // Properties 
-        public override __Array ItemIds
+        public virtual __Array ItemIds
         {
             get { 
                 return aItemIDs ; } 
@@ -27,7 +27,7 @@ namespace Vo.ProjectLibrary
                 aItemIDs = value ; } 
         }
         
-        public override Boolean NextItems
+        public virtual Boolean NextItems
         {
             get { 
                 return lNext ; } 
@@ -40,7 +40,7 @@ namespace Vo.ProjectLibrary
         /// <param name="a" />
         /// <param name="nPermissionGroup" />
         /// <param name="nPermission" />
-        public override void RebuildFromArray(__Array a, Int32 nPermissionGroup, Int32 nPermission) 
+        public virtual void RebuildFromArray(__Array a, Int32 nPermissionGroup, Int32 nPermission) 
         {
             Int32 nCounter ;
             // The items from the previous build are removed by their stored ids before new ones

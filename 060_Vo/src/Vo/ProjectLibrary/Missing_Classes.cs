@@ -21,7 +21,7 @@ namespace Vo.ProjectLibrary{
 		protected string cViewTable;
 		protected string cTypeTable;
 		
-		public override void SaveType(string cViewType){
+		public virtual void SaveType(string cViewType){
 			string cWhere;
 			String cInsert;
 			__Array arViewItems;
@@ -119,7 +119,7 @@ namespace Vo.ProjectLibrary{
 		
 		
 		// Properties
-		public override IViewFilterManager ViewFilterManager{
+		public virtual IViewFilterManager ViewFilterManager{
 			set{
 				this.oViewFilterManager = value;
 			}
@@ -182,7 +182,7 @@ namespace Vo.ProjectLibrary{
 		}
 
 
-		public override void SaveCurrentType(params __Usual[] p) {
+		public virtual void SaveCurrentType(params __Usual[] p) {
 			SaveType(this.oFilter.ViewType); 
 		}
 
@@ -191,7 +191,7 @@ namespace Vo.ProjectLibrary{
 		/// Switching type clears the selection first. An empty type disables the window, and
 		/// otherwise the elements the filter includes are moved into the selected tree.
 		/// </summary>
-		public override void UserViewTypeChanged(string cViewType){
+		public virtual void UserViewTypeChanged(string cViewType){
 			this.RemoveAll();
 			if(VulcanRTFuncs.Functions.Empty((__Usual)cViewType)) {
 				this.Disable();

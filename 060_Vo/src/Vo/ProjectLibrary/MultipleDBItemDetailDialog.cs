@@ -68,7 +68,7 @@ namespace Vo.ProjectLibrary
 		/// Records the binding and binds the element, but draws nothing. The caller must already
 		/// have placed oGE and oL in the layout.
 		/// </summary>
-		public override void _AddOnlyToBindings(GUIElementLogical oL, GUIElement oGE, __Symbol sControlProperty,
+		public virtual void _AddOnlyToBindings(GUIElementLogical oL, GUIElement oGE, __Symbol sControlProperty,
 
 			__Symbol sItemProperty)
 
@@ -102,7 +102,7 @@ namespace Vo.ProjectLibrary
 
 		
 
-		public override __Array Items
+		public virtual __Array Items
 
 		{
 
@@ -118,7 +118,7 @@ namespace Vo.ProjectLibrary
 
 		
 
-		public override void _AddControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE,
+		public virtual void _AddControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE,
 
 			__Symbol sControlProperty, __Symbol sItemProperty)
 
@@ -130,7 +130,7 @@ namespace Vo.ProjectLibrary
 
 		
 
-		public override void _AddControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE,
+		public virtual void _AddControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE,
 
 			__Symbol sControlProperty, __Symbol sItemProperty, __Usual oLabelOwnerAlignment)
 
@@ -206,7 +206,7 @@ namespace Vo.ProjectLibrary
 
 		
 
-		public override void _AddReadOnlyControlBindMethod(DynamicGUIDrawer oDrawer, string cLabel,
+		public virtual void _AddReadOnlyControlBindMethod(DynamicGUIDrawer oDrawer, string cLabel,
 
 			GUIElement oGE, __Symbol sControlProperty, string cItemMethodBase, __Usual uParam,
 
@@ -283,7 +283,7 @@ namespace Vo.ProjectLibrary
 		/// <summary>
 		/// Returns the row's checkbox, or null when checkboxes are off.
 		/// </summary>
-		public override GUIElementLogical _AddControl2(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE,
+		public virtual GUIElementLogical _AddControl2(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE,
 
 			__Symbol sControlProperty, __Symbol sItemProperty)
 
@@ -346,7 +346,7 @@ namespace Vo.ProjectLibrary
 
 		
 
-		public override void _AddControlBindMethod(DynamicGUIDrawer oDrawer, string cLabel,
+		public virtual void _AddControlBindMethod(DynamicGUIDrawer oDrawer, string cLabel,
 
 			GUIElement oGE, __Symbol sControlProperty, string cItemMethodBase, __Usual uParam)
 
@@ -358,7 +358,7 @@ namespace Vo.ProjectLibrary
 
 		
 
-		public override void _AddControlBindMethod(DynamicGUIDrawer oDrawer, string cLabel,
+		public virtual void _AddControlBindMethod(DynamicGUIDrawer oDrawer, string cLabel,
 
 			GUIElement oGE, __Symbol sControlProperty, string cItemMethodBase, __Usual uParam,
 
@@ -428,7 +428,7 @@ namespace Vo.ProjectLibrary
 
 		
 
-		public override void _AddControlsFromArray(DynamicGUIDrawer oDrawer, string cLabel,
+		public virtual void _AddControlsFromArray(DynamicGUIDrawer oDrawer, string cLabel,
 
 			__Array aGUIElements, __Array aControlProperties, __Array aItemProperties)
 
@@ -513,7 +513,7 @@ namespace Vo.ProjectLibrary
 
 		
 
-		public override void _AddReadOnlyControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE,
+		public virtual void _AddReadOnlyControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE,
 
 			__Symbol sControlProperty, __Symbol sItemProperty)
 
@@ -525,7 +525,7 @@ namespace Vo.ProjectLibrary
 
 		
 
-		public override void _AddReadOnlyControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE,
+		public virtual void _AddReadOnlyControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE,
 
 			__Symbol sControlProperty, __Symbol sItemProperty, __Usual oLabelOwnerAlignment)
 
@@ -595,7 +595,7 @@ namespace Vo.ProjectLibrary
 
 		[ClipperCallingConvention(new string[] { })]
 
-		public override void _DrawControls(params __Usual[] uParams)
+		public virtual void _DrawControls(params __Usual[] uParams)
 
 		{
 
@@ -603,7 +603,7 @@ namespace Vo.ProjectLibrary
 
 		
 
-		public override void _DrawControlsOnLoad(__Array aDrawForItems)
+		public virtual void _DrawControlsOnLoad(__Array aDrawForItems)
 
 		{
 
@@ -615,7 +615,7 @@ namespace Vo.ProjectLibrary
 
 		[ClipperCallingConvention(new string[] { })]
 
-		public override void Cancel(params __Usual[] uParams)
+		public virtual void Cancel(params __Usual[] uParams)
 
 		{
 
@@ -631,7 +631,7 @@ namespace Vo.ProjectLibrary
 		/// first one. Example: three items with values "A","A","B" differ at the third, so that
 		/// field stays blank.
 		/// </summary>
-		public override void _FillCommonData(__Array aItems)
+		public virtual void _FillCommonData(__Array aItems)
 
 		{
 
@@ -894,7 +894,7 @@ namespace Vo.ProjectLibrary
 		/// Links each checkbox to the controls it enables. If the checkbox comes first, the label
 		/// and the element are its children. If it comes after the label, only the element is.
 		/// </summary>
-		public override void _PostDrawControls(__Array aElems)
+		public virtual void _PostDrawControls(__Array aElems)
 
 		{
 
@@ -1043,7 +1043,7 @@ namespace Vo.ProjectLibrary
 
 		
 
-		public override void LoadMultiple(__Array aItems)
+		public virtual void LoadMultiple(__Array aItems)
 
 		{
 
@@ -1112,7 +1112,7 @@ namespace Vo.ProjectLibrary
 
 		[ClipperCallingConvention(new string[] { })]
 
-		public override void OK(params __Usual[] uParams)
+		public virtual void OK(params __Usual[] uParams)
 
 		{
 

@@ -18,13 +18,13 @@ namespace Vo.ProjectLibrary
         protected bool lFillingData;
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void ChooseNSCode(params __Usual[] uParams)
+        public virtual void ChooseNSCode(params __Usual[] uParams)
         {
             oManager.ChooseNSCode();
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void ClearChooseNSCode(params __Usual[] uParams)
+        public virtual void ClearChooseNSCode(params __Usual[] uParams)
         {
             oManager.ClearChooseNSCode();
         }

@@ -20,7 +20,7 @@ namespace Vo.ProjectLibrary
 		/// next. Each button then gets its own drop-down, with NextItems false for previous and
 		/// true for next.
 		/// </summary>
-		public override void _DrawNextPrevMenus(int nGroupRight)
+		public virtual void _DrawNextPrevMenus(int nGroupRight)
 		{
 			ListItemsMenu oItem;
 			if (RT.Empty(ToolBar))
@@ -42,7 +42,7 @@ namespace Vo.ProjectLibrary
 		/// Every row is offered to IncludeItem with 0; a row is stepped over when this returns
 		/// false.
 		/// </summary>
-		public override bool CheckListItemDesc(ListItemDesc oLID)
+		public virtual bool CheckListItemDesc(ListItemDesc oLID)
 		{
 			bool lRet = oLID.IncludeItem(0);
 			return lRet;
@@ -62,12 +62,12 @@ namespace Vo.ProjectLibrary
 		/// <summary>
 		/// Returns false without loading anything.
 		/// </summary>
-		public override bool FillDataSavingFirst(__Usual xin)
+		public virtual bool FillDataSavingFirst(__Usual xin)
 		{
 			return false;
 		}
 
-		public override void DeleteViewWindowPointer(params __Usual[] args)
+		public virtual void DeleteViewWindowPointer(params __Usual[] args)
 		{
 			// oContainer is only set by the ListWindow setter, so this assumes a list window was
 			// assigned earlier.
@@ -75,7 +75,7 @@ namespace Vo.ProjectLibrary
 			DisableEnableToolBarItems();
 		}
 
-		public override void DisableEnableToolBarItems(params __Usual[] args)
+		public virtual void DisableEnableToolBarItems(params __Usual[] args)
 		{
 			// With no container yet, neither button can work, so both are disabled.
 			if (oContainer != null)
@@ -92,13 +92,13 @@ namespace Vo.ProjectLibrary
 			}
 		}
 
-		public override void EnableAccelerators(params __Usual[] args)
+		public virtual void EnableAccelerators(params __Usual[] args)
 		{
 			Accelerator = (__Usual)(object)new _Accelerator((__Usual)8);
 		}
 
 		#region Programmer Methods
-		public override ListWindowCommon ListWindow
+		public virtual ListWindowCommon ListWindow
 		{
 			get
 			{

@@ -55,7 +55,7 @@ namespace Vo.ProjectLibrary
         }
 
         // Routine CREATES CHILDREN AND SHOWS IT IN TREEVIEW
-        public override void _BuildLazyLoadItems(TreeViewItem oTVI)
+        public virtual void _BuildLazyLoadItems(TreeViewItem oTVI)
         {
             LevelItem oLevel;
             LevelItemFactory oFactory;

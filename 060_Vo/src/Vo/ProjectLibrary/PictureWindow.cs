@@ -1,3 +1,4 @@
+using FabPaintLibCtrl = EvmeTro.Controls.FabPaintLibCtrl;
 using Vulcan;
 using Vulcan.VO;
 
@@ -113,7 +114,7 @@ namespace Vo.ProjectLibrary
         /// are appended in the order given, and the last one in the list is then selected.
         /// </summary>
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "aFiles" })]
-        public override void _AddImages(params Vulcan.__Usual[] args)
+        public virtual void _AddImages(params Vulcan.__Usual[] args)
         {
             Vulcan.__Usual aFiles = default(Vulcan.__Usual);
             if(args != null && args.Length > 0)
@@ -227,7 +228,7 @@ namespace Vo.ProjectLibrary
         /// _AddImages.
         /// </summary>
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void AddImage(params Vulcan.__Usual[] args)
+        public virtual void AddImage(params Vulcan.__Usual[] args)
         {
             Vulcan.VO.OpenDialog oDialog = new Vulcan.VO.OpenDialog(new Vulcan.__Usual[] {
                 Vulcan.__Usual.op_Implicit((object)this), 
@@ -263,7 +264,7 @@ namespace Vo.ProjectLibrary
             }
         }
 
-        public override bool DrawButtonsVertically
+        public virtual bool DrawButtonsVertically
         {
             set
             {
@@ -275,7 +276,7 @@ namespace Vo.ProjectLibrary
         /// Deletes the selected picture from storage and from the list, then renumbers and saves
         /// the remaining pictures.
         /// </summary>
-        public override void DeleteImage()
+        public virtual void DeleteImage()
         {
             global::Library.Functions.ShowWaitCursor();
 
@@ -310,7 +311,7 @@ namespace Vo.ProjectLibrary
         /// Swaps the selected picture with the next one, then renumbers and saves all pictures and
         /// keeps the moved picture selected.
         /// </summary>
-        public override void MoveImagePositionDown()
+        public virtual void MoveImagePositionDown()
         {
             int nCount;
 
@@ -387,7 +388,7 @@ namespace Vo.ProjectLibrary
         /// <summary>
         /// Mirror of MoveImagePositionDown: swaps the selected picture with the previous one.
         /// </summary>
-        public override void MoveImagePositionUp()
+        public virtual void MoveImagePositionUp()
         {
             // count of images left in the array
             int nCount = (int)VulcanRTFuncs.Functions.ALen(aImages);
@@ -485,7 +486,7 @@ namespace Vo.ProjectLibrary
         /// clipboard.
         /// </summary>
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void CopyImage(params Vulcan.__Usual[] args)
+        public virtual void CopyImage(params Vulcan.__Usual[] args)
         {
             global::Library.Functions.ShowWaitCursor();
 
@@ -914,7 +915,7 @@ namespace Vo.ProjectLibrary
             return uResult;
         }
 
-        public override string HeadingText
+        public virtual string HeadingText
         {
             set
             {
@@ -945,7 +946,7 @@ namespace Vo.ProjectLibrary
         /// Wraps from the last picture back to the first.
         /// </summary>
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void NextImage(params Vulcan.__Usual[] args)
+        public virtual void NextImage(params Vulcan.__Usual[] args)
         {
             int nCount = (int)VulcanRTFuncs.Functions.ALen(aImages);
 
@@ -1009,7 +1010,7 @@ namespace Vo.ProjectLibrary
         /// Returns the pictures whose Editable is false, in list order.
         /// </summary>
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override Vulcan.__Array ReadonlyImages(params Vulcan.__Usual[] args)
+        public virtual Vulcan.__Array ReadonlyImages(params Vulcan.__Usual[] args)
         {
             Vulcan.__Array aResult;
 
@@ -1092,7 +1093,7 @@ namespace Vo.ProjectLibrary
             return uResult;
         }
 
-        public override int NumberOfImages
+        public virtual int NumberOfImages
         {
             get
             {
@@ -1104,7 +1105,7 @@ namespace Vo.ProjectLibrary
         /// Wraps from the first picture to the last.
         /// </summary>
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void PreviousImage(params Vulcan.__Usual[] args)
+        public virtual void PreviousImage(params Vulcan.__Usual[] args)
         {
             if (nSelectedImage == 1)
             {
@@ -1197,7 +1198,7 @@ namespace Vo.ProjectLibrary
         /// read-only state. It does not change the selection.
         /// </summary>
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void RefreshImageInfo(params Vulcan.__Usual[] args)
+        public virtual void RefreshImageInfo(params Vulcan.__Usual[] args)
         {
             uint nCount;
 
@@ -1276,7 +1277,7 @@ namespace Vo.ProjectLibrary
         /// Turns the selected picture by 90 degrees, stores it and shows it again.
         /// </summary>
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void Rotate(params Vulcan.__Usual[] args)
+        public virtual void Rotate(params Vulcan.__Usual[] args)
         {
             global::Library.Functions.ShowWaitCursor();
 
@@ -1322,7 +1323,7 @@ namespace Vo.ProjectLibrary
         /// Shows the picture at nIndex (1-based). An index out of range falls back to 1. If the
         /// picture fails to load, the selection stays unchanged.
         /// </summary>
-        public override void SelectImage(int nIndex)
+        public virtual void SelectImage(int nIndex)
         {
             uint nCount;
 
@@ -1413,7 +1414,7 @@ namespace Vo.ProjectLibrary
         /// Writes the bitmap currently shown in the image control to a JPEG file.
         /// </summary>
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void SaveImage(params Vulcan.__Usual[] args)
+        public virtual void SaveImage(params Vulcan.__Usual[] args)
         {
             global::Library.Functions.ShowWaitCursor();
 
@@ -1457,7 +1458,7 @@ namespace Vo.ProjectLibrary
 
         // shows the image in its own window
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void ShowImageFullSize(params Vulcan.__Usual[] args)
+        public virtual void ShowImageFullSize(params Vulcan.__Usual[] args)
         {
             FabPaintLib oImage = oImgControl.Image;
 

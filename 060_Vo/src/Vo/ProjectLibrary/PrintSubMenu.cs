@@ -88,7 +88,7 @@ namespace Vo.ProjectLibrary
         /// lSeparator defaults to true, so callers get a separator above the two export entries
         /// unless they pass false.
         /// </summary>
-        public override void AddExportEntries(global::Vo.ProjectLibrary._Menu oMenuToRegister, [global::Vulcan.Internal.DefaultParameterValue(true, 0)] bool lSeparator)
+        public virtual void AddExportEntries(global::Vo.ProjectLibrary._Menu oMenuToRegister, [global::Vulcan.Internal.DefaultParameterValue(true, 0)] bool lSeparator)
         {
             if (lSeparator)
             {

@@ -383,7 +383,7 @@ namespace Vo.ProjectLibrary
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void RefreshTab(params __Usual[] args)
+		public virtual void RefreshTab(params __Usual[] args)
 		{
 			RT.Send(Owner, (__Usual)new __Symbol("REFRESHTAB"));
 		}

@@ -20,7 +20,7 @@ namespace Vo.ProjectLibrary
 		protected LevelItem oDragItem;
 	
 		[ClipperCallingConvention(new string[] { })]
-		public override void AddAgreement(params __Usual[] a)
+		public virtual void AddAgreement(params __Usual[] a)
 		{
 			Offer oOffer = null;
 			Tender oTender = null;
@@ -125,7 +125,7 @@ namespace Vo.ProjectLibrary
 		}
 	
 		[ClipperCallingConvention(new string[] { })]
-		public override void AddOffer(params __Usual[] a)
+		public virtual void AddOffer(params __Usual[] a)
 		{
 			Tender oTender;
 			TreeViewItem oOfferTVI;
@@ -255,19 +255,19 @@ namespace Vo.ProjectLibrary
         }
 	
 		[ClipperCallingConvention(new string[] { })]
-		public override void AddLevel2(params __Usual[] a)
+		public virtual void AddLevel2(params __Usual[] a)
 		{
 			this.Add(2);
 		}
 	
 		[ClipperCallingConvention(new string[] { })]
-		public override void AddLevel3(params __Usual[] a)
+		public virtual void AddLevel3(params __Usual[] a)
 		{
 			this.Add(3);
 		}
 	
 		[ClipperCallingConvention(new string[] { })]
-		public override void AddLevel4(params __Usual[] a)
+		public virtual void AddLevel4(params __Usual[] a)
 		{
 			this.Add(4);
 		}
@@ -441,7 +441,7 @@ namespace Vo.ProjectLibrary
 		}
 	
 		[ClipperCallingConvention(new string[] { })]
-		public override void ShowLog(params __Usual[] a)
+		public virtual void ShowLog(params __Usual[] a)
 		{
 			LevelItem oCurrentLevelItem = (LevelItem) __Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oTreeView.GetSelectedItem()), "Value"));
 			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oCurrentLevelItem)))

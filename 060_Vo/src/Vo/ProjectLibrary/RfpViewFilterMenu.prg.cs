@@ -18,7 +18,7 @@ namespace Vo.ProjectLibrary
         
         /// <summary>Rebuild the menu with data from the project.</summary>
         /// <param name="oWin" />
-        public override void Rebuild(DynamicTabWindow oWin) 
+        public virtual void Rebuild(DynamicTabWindow oWin) 
         {
             // Rebuilds without registering the items on any other menu.
             Rebuild(oWin, null) ;
@@ -27,7 +27,7 @@ namespace Vo.ProjectLibrary
         /// <summary>Rebuild the menu options with data of the current loaded obejcts.</summary>
         /// <param name="oWin"></param>
         /// <param name="oMenuToRegister"></param>
-        public override void Rebuild(DynamicTabWindow oWin, _Menu oMenuToRegister) 
+        public virtual void Rebuild(DynamicTabWindow oWin, _Menu oMenuToRegister) 
         {
             Int32 nCounter ;
             // remove all menu items

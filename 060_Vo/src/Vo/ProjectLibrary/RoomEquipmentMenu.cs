@@ -18,7 +18,7 @@ namespace Vo.ProjectLibrary {
 		protected System.Collections.Generic.IDictionary<Domain.EquipmentListType, int> aIds;
 		// Methods
 		#region Methods
-		public override bool EnableEquipmentType(Domain.EquipmentListType oListType)
+		public virtual bool EnableEquipmentType(Domain.EquipmentListType oListType)
 		{
 			// The lookup throws KeyNotFoundException for a list type that was not present at the
 			// last Rebuild, so callers must rebuild after the project's list types change.
@@ -30,7 +30,7 @@ namespace Vo.ProjectLibrary {
 		/// <summary>
 		/// Rebuilds without registering the new items with any second menu.
 		/// </summary>
-		public override void Rebuild(DynamicTabWindow oWin)
+		public virtual void Rebuild(DynamicTabWindow oWin)
 		{
 			this.Rebuild(oWin, (_Menu) null);
 		}
@@ -39,7 +39,7 @@ namespace Vo.ProjectLibrary {
 		/// Removes every item this menu added before, then appends one item per equipment list
 		/// type, in the order the project's preferences manager yields them.
 		/// </summary>
-		public override void Rebuild(DynamicTabWindow oWin, _Menu oMenuToRegister)
+		public virtual void Rebuild(DynamicTabWindow oWin, _Menu oMenuToRegister)
 		{
 			Torvoza.Galtenix.Classes.Action action;
 			Vo.Library.HyperLabelWithCargo objHyperLabel;
@@ -119,7 +119,7 @@ namespace Vo.ProjectLibrary {
 		/// Same rule as EnableEquipmentType: the list type must have been added by the last
 		/// Rebuild.
 		/// </summary>
-		public override bool DisableEquipmentType(Domain.EquipmentListType oListType)
+		public virtual bool DisableEquipmentType(Domain.EquipmentListType oListType)
 		{
 			this.DisableItem(new __Usual[] {(__Usual) this.aIds[oListType]});
 			bool result = true;

@@ -75,7 +75,7 @@ namespace Vo.ProjectLibrary
             return base.Destroy(new __Usual[0]);
         }
         
-        public override bool SetDefaultAction(__Symbol symAction)
+        public virtual bool SetDefaultAction(__Symbol symAction)
         {
             global::Torvoza.Galtenix.Classes.Action oAction;
             string cCaption;
@@ -155,13 +155,13 @@ namespace Vo.ProjectLibrary
             return base.ShowAsPopup(new __Usual[] { oOwner, oPoint, kButton, kAlignment, oNotOverlap });
         }
         
-        public override void EnableOnlyDefaultDropDown(bool lVal)
+        public virtual void EnableOnlyDefaultDropDown(bool lVal)
         {
             this.lEnableOnlyDefaultDropDown = lVal;
         }
         
         [ClipperCallingConvention(new string[] { })]
-        public override __Symbol GetDefaultActionSym(params __Usual[] args)
+        public virtual __Symbol GetDefaultActionSym(params __Usual[] args)
         {
             // With no default action this returns a symbol built from null, not the default's
             // name.

@@ -17,7 +17,7 @@ namespace Vo.ProjectLibrary
         protected global::Vo.ProjectLibrary._Menu oMenuToRegisterWith;
         
         [ClipperCallingConvention(new string[] { })]
-        public override void Build(params __Usual[] args)
+        public virtual void Build(params __Usual[] args)
         {
             uint nItem;
             uint nCount;

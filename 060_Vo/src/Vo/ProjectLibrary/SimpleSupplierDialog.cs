@@ -20,7 +20,7 @@ namespace Vo.ProjectLibrary
 		/// Result 0 tells the caller that nothing was saved.
 		/// </summary>
 		[ClipperCallingConvention()]
-        public override __Usual Cancel(params __Usual[] args)
+        public virtual __Usual Cancel(params __Usual[] args)
         {
             // Cancel()
             EndDialog((__Usual)0);
@@ -31,7 +31,7 @@ namespace Vo.ProjectLibrary
         /// Saves before ending with result 1, so callers that see result 1 can use the saved item.
         /// </summary>
         [ClipperCallingConvention()]
-        public override __Usual OK(params __Usual[] args)
+        public virtual __Usual OK(params __Usual[] args)
         {
             // OK()
             Save();

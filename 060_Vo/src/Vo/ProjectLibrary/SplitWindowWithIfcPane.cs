@@ -38,7 +38,7 @@ namespace Vo.ProjectLibrary
 
 		protected __Array aIfcSelectedObjects;
 
-		public override bool ShowIfcDataView
+		public virtual bool ShowIfcDataView
 		{
 			get
 			{
@@ -48,7 +48,7 @@ namespace Vo.ProjectLibrary
 		}
 
 		[ClipperCallingConventionAttribute(new string[] { "oSelectedGUID" })]
-		public override void ZoomIfcViewerToInstance(params __Usual[] a)
+		public virtual void ZoomIfcViewerToInstance(params __Usual[] a)
 		{
 			__Usual __u = default;
 			if (a != null && (int)a.Length > 0)
@@ -103,7 +103,7 @@ namespace Vo.ProjectLibrary
 			}
 		}
 
-		public override IfcPropertiesListFloatWindow IfcPropertiesWindow
+		public virtual IfcPropertiesListFloatWindow IfcPropertiesWindow
 		{
 			get
 			{
@@ -116,7 +116,7 @@ namespace Vo.ProjectLibrary
 		/// Connect and disconnect only toggle the view when it is not already in the wanted state,
 		/// so repeated notifications are harmless.
 		/// </summary>
-		public override void NotifyIfcConnect()
+		public virtual void NotifyIfcConnect()
 		{
 			if ((this.lShowIfcDataView ? 0 : 1) != 0)
 			{
@@ -124,7 +124,7 @@ namespace Vo.ProjectLibrary
 			}
 		}
 
-		public override IfcViewerWindow IfcViewerWindow
+		public virtual IfcViewerWindow IfcViewerWindow
 		{
 			get
 			{
@@ -159,7 +159,7 @@ namespace Vo.ProjectLibrary
 			return ifcPropertiesListFloatWindow;
 		}
 
-		public override void NotifyIfcDisconnect()
+		public virtual void NotifyIfcDisconnect()
 		{
 			if (this.lShowIfcDataView)
 			{
@@ -289,7 +289,7 @@ namespace Vo.ProjectLibrary
 			return __u;
 		}
 
-		public override bool ShowIfcPropertyWindow
+		public virtual bool ShowIfcPropertyWindow
 		{
 			get
 			{
@@ -298,7 +298,7 @@ namespace Vo.ProjectLibrary
 			}
 		}
 
-		public override bool ShowIfcViewer
+		public virtual bool ShowIfcViewer
 		{
 			get
 			{
@@ -311,7 +311,7 @@ namespace Vo.ProjectLibrary
 		/// Window updates stay locked throughout to avoid flicker; every exit path must release the
 		/// lock, including the early return.
 		/// </summary>
-		public override unsafe bool SwitchIfcDataView()
+		public virtual unsafe bool SwitchIfcDataView()
 		{
 			VulcanVOWin32APILibrary.Functions.LockWindowUpdate(this.Handle(new __Usual[0]));
 			bool flag;
@@ -353,7 +353,7 @@ namespace Vo.ProjectLibrary
 			return flag;
 		}
 
-		public override void SwitchIfcPropertyWindow()
+		public virtual void SwitchIfcPropertyWindow()
 		{
 			SplitWindowWithIfcPane splitWindowWithIfcPane = this;
 			if (this.lShowIFcPropertyWindow)
@@ -388,7 +388,7 @@ namespace Vo.ProjectLibrary
 			this.NotifyShowIfcPropertiesChanged();
 		}
 
-		protected override void NotifyShowIfcPropertiesChanged()
+		protected virtual void NotifyShowIfcPropertiesChanged()
 		{
 		}
 
@@ -396,7 +396,7 @@ namespace Vo.ProjectLibrary
 		/// The viewer is recreated each time it is shown and destroyed each time it is hidden, so
 		/// no viewer state survives a toggle.
 		/// </summary>
-		public override bool SwitchIfcViewer()
+		public virtual bool SwitchIfcViewer()
 		{
 			SplitWindowWithIfcPane splitWindowWithIfcPane = this;
 			if ((!this.lShowIFcViewer ? 1 : 0) != 0)

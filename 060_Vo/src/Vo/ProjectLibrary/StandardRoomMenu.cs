@@ -14,7 +14,7 @@ namespace Vo.ProjectLibrary {
 	{
 		// Properties
 		#region Properties
-		public override _Menu StdRoomMenu
+		public virtual _Menu StdRoomMenu
 		{
 			// Returns the stored menu as is, which may be null if nothing assigned oStdRoom.
 			get

@@ -68,7 +68,7 @@ namespace Vo.ProjectLibrary {
 		}
 		
 		[global::Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-		public override void DisableListTypeItems(params __Usual[] ptrArgList)
+		public virtual void DisableListTypeItems(params __Usual[] ptrArgList)
 		{
 			// Only ids in aMenus are touched, so the call is a no-op when the project has no
 			// equipment list types.
@@ -93,7 +93,7 @@ namespace Vo.ProjectLibrary {
 		}
 		
 		[global::Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-		public override void EnableListTypeItems(params __Usual[] ptrArgList)
+		public virtual void EnableListTypeItems(params __Usual[] ptrArgList)
 		{
 			int num;
 			System.Collections.Generic.IEnumerator<int> enumerator = ((System.Collections.Generic.IEnumerable<int>) this.aMenus).GetEnumerator();

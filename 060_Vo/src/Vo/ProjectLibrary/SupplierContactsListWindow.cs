@@ -43,7 +43,7 @@ namespace Vo.ProjectLibrary
 		/// than on a given record.
 		/// </summary>
 		[ClipperCallingConvention()]
-        public override void AddMenuCommand(params __Usual[] args)
+        public virtual void AddMenuCommand(params __Usual[] args)
         {
             // AddMenuCommand()
             Add((Torvoza.Galtenix.Classes.DBRecord)null);
@@ -55,7 +55,7 @@ namespace Vo.ProjectLibrary
 		}
 
 		[ClipperCallingConvention()]
-        public override void PropertiesMenuCommand(params __Usual[] args)
+        public virtual void PropertiesMenuCommand(params __Usual[] args)
         {
             // PropertiesMenuCommand()
             Properties((Torvoza.Galtenix.Classes.DBRecord)null);

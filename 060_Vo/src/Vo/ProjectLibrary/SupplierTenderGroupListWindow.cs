@@ -20,7 +20,7 @@ namespace Vo.ProjectLibrary
 		#region METHODS
 
 		[ClipperCallingConvention()]
-        public override void AddMenuCommand(params __Usual[] args)
+        public virtual void AddMenuCommand(params __Usual[] args)
         {
             // AddMenuCommand()
             if (oSupplier.IsNew)

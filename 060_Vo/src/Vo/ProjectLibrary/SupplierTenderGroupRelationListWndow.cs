@@ -29,7 +29,7 @@ namespace Vo.ProjectLibrary
 		/// <summary>
 		/// Without rights above read-only neither the dialog nor the list refresh runs.
 		/// </summary>
-		public override void PropertiesMenuCommand()
+		public virtual void PropertiesMenuCommand()
 		{
 			if (oProject.User.TenderRights > Domain.PermissionLevel.ReadOnly)
 			{

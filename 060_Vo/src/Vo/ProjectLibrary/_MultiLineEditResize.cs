@@ -48,7 +48,7 @@ namespace Vo.ProjectLibrary
 		protected GUIElementMultiLine oMLE;
 
 		[ClipperCallingConvention(new string[0] {})]
-		public override void _CheckLineCountChange(params __Usual[] args)
+		public virtual void _CheckLineCountChange(params __Usual[] args)
 		{
 			int lineCount = (int)this.LineCount;
 			// Reports only changes; the same count twice in a row is reported once. Needs oMLE set
@@ -73,7 +73,7 @@ namespace Vo.ProjectLibrary
 			return vulcanUsual;
 		}
 
-		public override GUIElementMultiLine GUIElement
+		public virtual GUIElementMultiLine GUIElement
 		{
 			set
 			{

@@ -28,7 +28,7 @@ namespace Vulcan.BaseLib
         protected bool lCheckBoxBeforeLabel;
 
         #region New variables and methods for MultipleDBItemDetailDialog
-        public override __Array Items
+        public virtual __Array Items
         {
             get
             {
@@ -36,13 +36,13 @@ namespace Vulcan.BaseLib
             }
         }
 
-        public override void _AddControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty)
+        public virtual void _AddControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty)
         {
             this._AddControl(oDrawer, cLabel, oGE, sControlProperty, sItemProperty, 0);
             return;
         }
 
-        public override void _AddControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty, __Usual oLabelOwnerAlignment)
+        public virtual void _AddControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty, __Usual oLabelOwnerAlignment)
         {
             GUIElementFixedText oLabel;
             GUIElementLogical oLogical;
@@ -80,7 +80,7 @@ namespace Vulcan.BaseLib
             return;
         }
 
-        public override GUIElementLogical _AddControl2(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty)
+        public virtual GUIElementLogical _AddControl2(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty)
         {
             GUIElementLogical oReturn;
             if (lWithCheckBoxes)
@@ -108,13 +108,13 @@ namespace Vulcan.BaseLib
             return oReturn;
         }
 
-        public override void _AddControlBindMethod(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, string cItemMethodBase, __Usual uParam)
+        public virtual void _AddControlBindMethod(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, string cItemMethodBase, __Usual uParam)
         {
             this._AddControlBindMethod(oDrawer, cLabel, oGE, sControlProperty, cItemMethodBase, uParam, 0);
             return;
         }
 
-        public override void _AddControlBindMethod(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, string cItemMethodBase, __Usual uParam, __Usual oLabelOwnerAlignment)
+        public virtual void _AddControlBindMethod(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, string cItemMethodBase, __Usual uParam, __Usual oLabelOwnerAlignment)
         {
             GUIElementFixedText oLabel;
             GUIElementLogical oLogical;
@@ -180,7 +180,7 @@ namespace Vulcan.BaseLib
             return __Usual._NIL;
         }
 
-        public override void _AddReadOnlyControlBindMethod(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, string cItemMethodBase, __Usual uParam, __Usual oLabelOwnerAlignment)
+        public virtual void _AddReadOnlyControlBindMethod(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, string cItemMethodBase, __Usual uParam, __Usual oLabelOwnerAlignment)
         {
             GUIElementFixedText oLabel;
             GUIElementFixedText oLogical;
@@ -249,7 +249,7 @@ namespace Vulcan.BaseLib
         }
 
         //Somebody has constructed a group of controls in their own DynamicGUIDrawer, and wants it added to this window, with checkboxes
-        public override void _AddControlsFromArray(DynamicGUIDrawer oDrawer, string cLabel, __Array aGUIElements, __Array aControlProperties, __Array aItemProperties)
+        public virtual void _AddControlsFromArray(DynamicGUIDrawer oDrawer, string cLabel, __Array aGUIElements, __Array aControlProperties, __Array aItemProperties)
         {
             // One checkbox is shared by every element in the group, so checking it writes all of
             // the group's fields together.
@@ -295,7 +295,7 @@ namespace Vulcan.BaseLib
             }
         }
 
-        public override void _AddOnlyToBindings(GUIElementLogical oL, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty)
+        public virtual void _AddOnlyToBindings(GUIElementLogical oL, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty)
         {
             if (lWithCheckBoxes)
             {
@@ -312,13 +312,13 @@ namespace Vulcan.BaseLib
             return;
         }
 
-        public override void _AddReadOnlyControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty)
+        public virtual void _AddReadOnlyControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty)
         {
             this._AddReadOnlyControl(oDrawer, cLabel, oGE, sControlProperty, sItemProperty, 0);
             return;
         }
 
-        public override void _AddReadOnlyControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty, __Usual oLabelOwnerAlignment)
+        public virtual void _AddReadOnlyControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty, __Usual oLabelOwnerAlignment)
         {
             GUIElementFixedText oLabel;
             GUIElementFixedText oLogical;
@@ -350,19 +350,19 @@ namespace Vulcan.BaseLib
             return;
         }
 
-        public override void _DrawControlsOnLoad(__Array aDrawForItems)
+        public virtual void _DrawControlsOnLoad(__Array aDrawForItems)
         {
             this._DrawControls();
             return;
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void _DrawControls(params __Usual[] args)
+        public virtual void _DrawControls(params __Usual[] args)
         {
             return;
         }
 
-        public override void _FillCommonData(__Array aItems)
+        public virtual void _FillCommonData(__Array aItems)
         {
             int cnt, cnt2, r, m, n;
             int nCommon;
@@ -514,7 +514,7 @@ namespace Vulcan.BaseLib
             this.Pointer = new Pointer(6);
         }
 
-        public override void _PostDrawControls(__Array aElems)
+        public virtual void _PostDrawControls(__Array aElems)
         {
             if (lWithCheckBoxes)
             {
@@ -557,12 +557,12 @@ namespace Vulcan.BaseLib
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void Cancel(params __Usual[] args)
+        public virtual void Cancel(params __Usual[] args)
         {
             this.EndDialog(0);
         }
 
-        public override void LoadMultiple(__Array aItems)
+        public virtual void LoadMultiple(__Array aItems)
         {
             GUIElementLogical oGE;
 
@@ -605,7 +605,7 @@ namespace Vulcan.BaseLib
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void OK(params __Usual[] args)
+        public virtual void OK(params __Usual[] args)
         {
             // The dialog closes with result 1 even when Save returns false.
             this.Save();

@@ -23,7 +23,7 @@ namespace Torvoza.Galtenix.Classes
         protected DialogWindow oInfoDialog;
         protected RoomYellowNoteWindow oNoteWindow;
 
-        public override AbstractRoom Room => (AbstractRoom)oItem;
+        public virtual AbstractRoom Room => (AbstractRoom)oItem;
 
         [ClipperCallingConvention(new string[] { "oArticle" })]
         public override __Usual CheckRights(params __Usual[] args)
@@ -155,7 +155,7 @@ namespace Torvoza.Galtenix.Classes
             return __Usual._NIL;
         }
 
-        public override void OpenYellowNote()
+        public virtual void OpenYellowNote()
         {
             // The yellow note and the info text share the top pane, so showing one hides the
             // other. The note is saved before it is hidden, and toolbar item 1125 follows the
@@ -179,7 +179,7 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public override void SelectOccurrence(int nArticleId, int nQuantityId)
+        public virtual void SelectOccurrence(int nArticleId, int nQuantityId)
         {
             UInt32 i;
             int nItemCount = oListView.ItemCount;
@@ -216,7 +216,7 @@ namespace Torvoza.Galtenix.Classes
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void _CopyFromRoom(params __Usual [] args)
+        public virtual void _CopyFromRoom(params __Usual [] args)
         {
             if (oRoomManager.CopyEquipmentFrom(new __Array(new __Usual[] { oItem }), this, oListType))
             {
@@ -281,7 +281,7 @@ namespace Torvoza.Galtenix.Classes
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override __Usual EditRFP(params __Usual [] args)
+        public virtual __Usual EditRFP(params __Usual [] args)
         {
             oRoomManager.EditRFP((AbstractRoom)oItem, null, false);
             return __Usual._NIL;
@@ -410,7 +410,7 @@ namespace Torvoza.Galtenix.Classes
         }
 
         [ClipperCallingConvention(new string[] { "nItemID" })]
-        public override __Usual FillDataItemSavingFirst(params __Usual[] args)
+        public virtual __Usual FillDataItemSavingFirst(params __Usual[] args)
         {
             // Subclasses must override this; the base only writes a message and returns NIL.
             VulcanRTFuncs.Functions.QOut("AbstractRoomArticleQuantityWindow:FillDataItemSavingFirst() must be reimplemented");
@@ -441,7 +441,7 @@ namespace Torvoza.Galtenix.Classes
             oSum.Show();
         }
 
-        public override void SplitOccurrences()
+        public virtual void SplitOccurrences()
         {
             bool bWrongChoice = false;
             var oObjects = oItemsListWindow.GetSelectedDBRecords(); // DESSA ÄR DE SOM SKALL ÄNDRAS
@@ -521,18 +521,18 @@ namespace Torvoza.Galtenix.Classes
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void ShowRFPLogWindow(params __Usual[] args)
+        public virtual void ShowRFPLogWindow(params __Usual[] args)
         {
             oRoomManager.ShowRFPLog((AbstractRoom)oItem);
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void ShowRoomLogWindow(params __Usual[] args)
+        public virtual void ShowRoomLogWindow(params __Usual[] args)
         {
             oRoomManager.ShowRoomLog((AbstractRoom)oItem);
         }
 
-        public override void UpdateInfo(AbstractRoom oRoom)
+        public virtual void UpdateInfo(AbstractRoom oRoom)
         {
         	 // The last-changed data is loaded first, so the created and changed values read next
         	 // are current.
@@ -571,7 +571,7 @@ namespace Torvoza.Galtenix.Classes
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void PopulateImageList(params __Usual[] args)
+        public virtual void PopulateImageList(params __Usual[] args)
         {
             // The order icons are added in gives each its index in the image list, so rows refer
             // to them by position. The package icon is added twice on purpose, to keep those

@@ -31,7 +31,7 @@ public class RuleRunDialog : DialogWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void RunOver(params __Usual[] a)
+    public virtual void RunOver(params __Usual[] a)
     {
         // Over sets lReverse to true, while Under leaves it at its default false; both end with
         // result 1, which the list window takes as run.
@@ -40,7 +40,7 @@ public class RuleRunDialog : DialogWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void RunUnder(params __Usual[] a)
+    public virtual void RunUnder(params __Usual[] a)
     {
         EndDialog((__Usual)1);
     }

@@ -28,7 +28,7 @@ namespace Torvoza.Galtenix.Desktop
         
         
 
-        public override void AddMenuCommand()
+        public virtual void AddMenuCommand()
         {
             // A new template starts with id 0 and gets this window's TemplateType so it lands in
             // the matching list; it is added to the list only if the save succeeds, so a failed
@@ -79,7 +79,7 @@ namespace Torvoza.Galtenix.Desktop
             return (__Usual._NIL);
         }
 
-        protected sealed override void CopyTemplate(int nTemplateId, string cTemplateName)
+        protected virtual void CopyTemplate(int nTemplateId, string cTemplateName)
         {
             // An id of 0 means no template is selected, so nothing is copied and no dialog
             // appears.

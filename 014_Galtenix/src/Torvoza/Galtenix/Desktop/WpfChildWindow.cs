@@ -29,7 +29,7 @@ namespace Torvoza.Galtenix.Desktop
 
         protected bool lIgnoreRegistry;
 
-        public override Action CloseAction
+        public virtual Action CloseAction
         {
             set
             {
@@ -37,12 +37,12 @@ namespace Torvoza.Galtenix.Desktop
             }
         }
 
-        public override void CloseWindow(object oSender, EventArgs oArgs)
+        public virtual void CloseWindow(object oSender, EventArgs oArgs)
         {
             this.EndWindow();
         }
 
-        public override EventHandler WindowCloseEventHandler
+        public virtual EventHandler WindowCloseEventHandler
         {
             get
             {
@@ -52,7 +52,7 @@ namespace Torvoza.Galtenix.Desktop
             }
         }
 
-        public override DelegateCommand CloseCommand
+        public virtual DelegateCommand CloseCommand
         {
             set
             {
@@ -60,7 +60,7 @@ namespace Torvoza.Galtenix.Desktop
             }
         }
 
-        public override System.Windows.Controls.UserControl WpfUserControl
+        public virtual System.Windows.Controls.UserControl WpfUserControl
         {
             get
             {

@@ -77,7 +77,7 @@ namespace Torvoza.Galtenix.Library
 			Pointer = new Pointer(Pointer.CursorType.Arrow);
 		}
 
-		public override void AddExistingArticle(params __Usual[] a)
+		public virtual void AddExistingArticle(params __Usual[] a)
 		{
 			ExistingEquipmentSelectDialog oEquipmentSelectDialog;
 			ExistingArticle oExistingEquipmentArticle;
@@ -126,7 +126,7 @@ namespace Torvoza.Galtenix.Library
 			}
 		}
 
-		public override void AssignExistingEquipmentToOccurrence(params __Usual[] a)
+		public virtual void AssignExistingEquipmentToOccurrence(params __Usual[] a)
 		{
 			RoomArticleOccurrence oRoomOccurrenceQuantityOld;
 			ExistingEquipmentSelectDialog oEquipmentSelectDialog;
@@ -181,7 +181,7 @@ namespace Torvoza.Galtenix.Library
 			_CopyFromRoom();
 		}
 
-		public override void AssignNewExistingEquipementToOccurrence(params __Usual[] a)
+		public virtual void AssignNewExistingEquipementToOccurrence(params __Usual[] a)
 		{
 			ExistingArticleTabWindowWrapper oWindow;
 			ExistingArticle oExistingEquipmentArticle;
@@ -403,7 +403,7 @@ namespace Torvoza.Galtenix.Library
 		}
 
 
-		public override void ShowInRevit(params __Usual[] a)
+		public virtual void ShowInRevit(params __Usual[] a)
 		{
 			RoomArticleOccurrence roomOccurence = (RoomArticleOccurrence)(oItemsListWindow.GetSelectedDBRecord());
 			if (!Functions.Empty((__Usual) oItem) && !Functions.Empty((__Usual) roomOccurence) && !Functions.Empty((__Usual) roomOccurence.Article))
@@ -415,7 +415,7 @@ namespace Torvoza.Galtenix.Library
 
 		}
 
-		public override void BuildListView(params __Usual[] a)
+		public virtual void BuildListView(params __Usual[] a)
 		{
 
 			PopulateImageList();
@@ -716,7 +716,7 @@ namespace Torvoza.Galtenix.Library
 			return arOccs;
 		}
 
-		public override void OpenRuleRunWindow(params Vulcan.__Usual[] a)
+		public virtual void OpenRuleRunWindow(params Vulcan.__Usual[] a)
 		{
 			RuleRunWindow runrulewindow;
 			Torvoza.Galtenix.Classes.Room oRoom = (Torvoza.Galtenix.Classes.Room) oItem;
@@ -747,7 +747,7 @@ namespace Torvoza.Galtenix.Library
 			return base.QueryClose(); 
 		}
 
-		public override void MoveOccurrences()
+		public virtual void MoveOccurrences()
 		{
 			bool hasForbidden = false;
 			__Array selectedRecords = oItemsListWindow.GetSelectedDBRecords();

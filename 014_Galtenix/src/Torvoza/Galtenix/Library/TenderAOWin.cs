@@ -27,7 +27,7 @@ namespace Torvoza.Galtenix.Library
         #region Overrides
 
         [ClipperCallingConvention(new string[] { })]
-        public override void AddMenuCommand(params Vulcan.__Usual[] a)
+        public virtual void AddMenuCommand(params Vulcan.__Usual[] a)
         {
             Tender oT = (Tender)oItem;
             TenderChooseOccurrencsDialog oD = new TenderChooseOccurrencsDialog(this, oProject, oT);

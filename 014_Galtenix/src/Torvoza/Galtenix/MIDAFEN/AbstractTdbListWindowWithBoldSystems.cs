@@ -14,7 +14,7 @@ namespace Torvoza.Galtenix.MIDAFEN {
 		protected Vulcan.VO.Font ptrFontBold;
 
 		#region Access/Assign
-		public override DBRecord __GetTdbItem(Vulcan.VO.ListViewItem oLVI) {
+		public virtual DBRecord __GetTdbItem(Vulcan.VO.ListViewItem oLVI) {
 			DBRecord oTdb;
 			oTdb = GetDBRecord(oLVI);
 			return oTdb;

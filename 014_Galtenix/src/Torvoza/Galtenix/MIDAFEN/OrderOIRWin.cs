@@ -19,7 +19,7 @@ namespace Torvoza.Galtenix.Midafen {
 
 		#region Declare methods
 
-		public override void ChangeRoomPlacement(params __Usual[] a) {
+		public virtual void ChangeRoomPlacement(params __Usual[] a) {
 			RoomChooseDialog oRoomChooseDialog;
 			OrderOccurrence oOccurrence;
 
@@ -56,14 +56,14 @@ namespace Torvoza.Galtenix.Midafen {
 		}
 
 
-		public override void DoOpenMenuCommand(params __Usual[] a) {
+		public virtual void DoOpenMenuCommand(params __Usual[] a) {
 			// A null record is passed, so DoOpen and Properties act on the current selection
 			// rather than on an argument.
 			DoOpen((DBRecord)null);
 		}
 
 
-		public override void PropertiesMenuCommand(params __Usual[] a) {
+		public virtual void PropertiesMenuCommand(params __Usual[] a) {
 			Properties((DBRecord)null);
 		}
 
@@ -88,7 +88,7 @@ namespace Torvoza.Galtenix.Midafen {
 			}
 		}
 
-		public override Order Order {
+		public virtual Order Order {
 			get {
 				return oOrder;
 			}
@@ -241,7 +241,7 @@ namespace Torvoza.Galtenix.Midafen {
 		}
 
 
-		public override bool ValidataData(__Array aRes) {
+		public virtual bool ValidataData(__Array aRes) {
 			bool lSucsess;
 			// Zero passes. Only negative quantities are rejected, even though the message says the
 			// quantity must be positive.

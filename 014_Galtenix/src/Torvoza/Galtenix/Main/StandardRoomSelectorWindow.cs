@@ -20,7 +20,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 	/// Shows a count dialog and makes that many copies of the selected template, then reloads the
 	/// list. Returns false on every path, including after all copies succeed.
 	/// </summary>
-	public override bool CopyRoomTemplate() {
+	public virtual bool CopyRoomTemplate() {
 		bool ret = false;
 
 		// Copying needs a selected template and room rights of exactly 1; any other rights value
@@ -201,7 +201,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 		RefreshListView();
 	}
 
-	public override void IfcExport() {
+	public virtual void IfcExport() {
 		SaveAsDialog oFileDialog = new SaveAsDialog(this, "");
 		oFileDialog.DefExt = "IFC";
 		// Filter index 1 is STEP P21; any other index makes the export below write XML.
@@ -217,7 +217,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 		}
 	}
 
-	public override void IfcImportMenu() {
+	public virtual void IfcImportMenu() {
 		
 		OpenDialog oFileDialog = new IfcOpenDialog(this);
 		oFileDialog.Show();

@@ -43,7 +43,7 @@ public class StandardRoomTabWindow : ChildAppWindow {
 		VulcanRTFuncs.Functions.__InternalSend(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.Owner), "StatusBar"), "SetText", new __Usual[] {VulcanRTFuncs.Functions.AsString(oQuery.RowCount) + " " + Language.GetLang("LANG_ROOMS"), new __Symbol("NOROOMS")});
 	}
 
-	public override bool HasChanged {
+	public virtual bool HasChanged {
 		get {
 			// Only the core tab counts as unsaved changes; edits on the dependent tabs are not
 			// part of this flag.
@@ -81,7 +81,7 @@ public class StandardRoomTabWindow : ChildAppWindow {
 	}
 
 	[Vulcan.Internal.ClipperCallingConventionAttribute()]
-	public override void ReloadRoomCore(params __Usual[] a) {
+	public virtual void ReloadRoomCore(params __Usual[] a) {
 		this.oRoomCore.Reload();
 	}
 
@@ -101,7 +101,7 @@ public class StandardRoomTabWindow : ChildAppWindow {
 	}
 
 	[Vulcan.Internal.ClipperCallingConventionAttribute()]
-	public override void Save(params __Usual[] a) {
+	public virtual void Save(params __Usual[] a) {
 		// Saves only the core tab.
 		this.oRoomCore.Save();
 	}

@@ -24,7 +24,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { "oQueryIn" })]
-		public override __Usual FillListView(params __Usual[] a)
+		public virtual __Usual FillListView(params __Usual[] a)
 		{
 			__Usual result;
 			__Usual oQueryIn = a != null && a.Length > 0 ? a[0] : default;
@@ -69,7 +69,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-		public override void AddAdditionalColumns(params __Usual[] a)
+		public virtual void AddAdditionalColumns(params __Usual[] a)
 		{
 
 		}

@@ -133,7 +133,7 @@ namespace Torvoza.Galtenix.Room
                 oTabWindow.ChangeSelectionToArticle(oIfcArticle);
         }
         [ClipperCallingConvention(new string[] { "keyPressed" })]
-        public override bool IsNumericKey(params Usual[] __Usual)
+        public virtual bool IsNumericKey(params Usual[] __Usual)
         {
             bool result = false;
             Usual keyPressed = __Usual.Length >= 1 ? __Usual[0] : null;
@@ -142,7 +142,7 @@ namespace Torvoza.Galtenix.Room
             return result!;
         }
 
-        public override void SelectIfcArticles(Array oIfcArticles)
+        public virtual void SelectIfcArticles(Array oIfcArticles)
         {
             // The owner window handles article selection in the model view.
             this.Owner.Send("SelectIfcArticles", (Usual)oIfcArticles);
@@ -249,7 +249,7 @@ namespace Torvoza.Galtenix.Room
             return result!;
         }
         [ClipperCallingConvention(new string[] { })]
-        public override void MarkRoom(params Usual[] ___arguments)
+        public virtual void MarkRoom(params Usual[] ___arguments)
         {
             // Marks the selected rooms. When deleted rooms are hidden, rooms that are now marked
             // leave the list; otherwise the whole list is refreshed.
@@ -356,7 +356,7 @@ namespace Torvoza.Galtenix.Room
             return result!;
         }
         [ClipperCallingConvention(new string[] { "keyPressed" })]
-        public override int GetNumericKeyValue(params Usual[] __Usual)
+        public virtual int GetNumericKeyValue(params Usual[] __Usual)
         {
             int result = 0;
             Usual keyPressed = __Usual.Length >= 1 ? __Usual[0] : null;
@@ -365,7 +365,7 @@ namespace Torvoza.Galtenix.Room
             return result!;
         }
         [ClipperCallingConvention(new string[] { })]
-        public override bool EquipmentListTypesAreReady(params Usual[] ___arguments)
+        public virtual bool EquipmentListTypesAreReady(params Usual[] ___arguments)
         {
             // Each test runs only if the one before it passed, so a missing project or preferences
             // manager gives false.
@@ -373,7 +373,7 @@ namespace Torvoza.Galtenix.Room
             return result!;
         }
         [ClipperCallingConvention(new string[] { })]
-        public override void OpenPurchaseSummaryOccurrenceWindow(params Usual[] ___arguments)
+        public virtual void OpenPurchaseSummaryOccurrenceWindow(params Usual[] ___arguments)
         {
             PurchaseRoomSummaryOccurrenceWindow oPurchaseRoomSummaryOccurrenceWindow;
             Classes.Room oRoom = GetSelectedRoom();

@@ -49,14 +49,14 @@ namespace Frontend.WPF.ViewModel
             oCommands.Add(new WelcomeWindowCommand(Languages.Language.GetLang("LANG_REPORTS"), new DelegateCommand(OpenReportWindow)));
         }
 
-        public override void OpenDrawingWindow(object param)
+        public virtual void OpenDrawingWindow(object param)
         {
             
         }
 
         #region ViewModel properties
 
-        public override ArrayList Commands
+        public virtual ArrayList Commands
         {
             get {
                 ArrayList result = this.oCommands;
@@ -65,7 +65,7 @@ namespace Frontend.WPF.ViewModel
 
         }
 
-        public override Project Project
+        public virtual Project Project
         {
             get {
                 Project result = this.oProject;
@@ -73,7 +73,7 @@ namespace Frontend.WPF.ViewModel
             }
         }
 
-        public override ImageSource ProjectImage {
+        public virtual ImageSource ProjectImage {
             get {
                 ImageSource result;
                 // A logo without a bitmap gives a null image instead of an error.
@@ -92,37 +92,37 @@ namespace Frontend.WPF.ViewModel
 
         #region Commands
 
-        public override void OpenFunctionProgram(object param)
+        public virtual void OpenFunctionProgram(object param)
         {
             oProjectWindow.OpenFunctionProgram();
         }
 
-        public override void OpenRoomWindow(object param)
+        public virtual void OpenRoomWindow(object param)
         {
             oProjectWindow.OpenRoomViewWindow();
         }
 
-        public override void OpenStandardRoomWindow(object param)
+        public virtual void OpenStandardRoomWindow(object param)
         {
             oProjectWindow.OpenStandardRoomWindow();
         }
 
-        public override void OpenTdbWindow(object param)
+        public virtual void OpenTdbWindow(object param)
         {
             oProjectWindow.OpenMIDAFEN();
         }
 
-        public override void OpenReportWindow(object param)
+        public virtual void OpenReportWindow(object param)
         {
             oProjectWindow.OpenReportViewWindow();
         }
 
-        public override void OpenPurchaseWindow(object param)
+        public virtual void OpenPurchaseWindow(object param)
         {
             oProjectWindow.OpenPurchaseWindow();
         }
 
-		public override void RunGC(object param)
+		public virtual void RunGC(object param)
 		{
             oProjectWindow.PerformGarbageCollection();
         }

@@ -17,7 +17,7 @@ namespace Torvoza.Galtenix.Actipro
 		protected Order oOrder;
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void ChangeRoomPlacement (params __Usual[] args)
+		public virtual void ChangeRoomPlacement (params __Usual[] args)
 		{
 			if (oOrder.Locked)
 			{
@@ -63,13 +63,13 @@ namespace Torvoza.Galtenix.Actipro
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void DoOpenMenuCommand (params __Usual[] args)
+		public virtual void DoOpenMenuCommand (params __Usual[] args)
 		{
 			this.DoOpen(null);
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void PropertiesMenuCommand (params __Usual[] args)
+		public virtual void PropertiesMenuCommand (params __Usual[] args)
 		{
 			this.Properties(null);
 		}
@@ -101,7 +101,7 @@ namespace Torvoza.Galtenix.Actipro
 
 		#region Public Properties
 
-		public override Order Order
+		public virtual Order Order
 		{
 			set { oOrder = value; }
 		}
@@ -251,7 +251,7 @@ namespace Torvoza.Galtenix.Actipro
 			return oOrderOccurrence;
 		}
 
-		public override bool ValidataData(__Array aRes)
+		public virtual bool ValidataData(__Array aRes)
 		{
 			// Zero passes; only negative quantities are rejected.
 			if (aRes.__GetElement(0) < 0)

@@ -43,7 +43,7 @@ namespace Torvoza.Galtenix.Actipro
 			}			
 		}
 		
-		public override PurchaseOccurrenceInRoomWindow OccurrenceInItemWin
+		public virtual PurchaseOccurrenceInRoomWindow OccurrenceInItemWin
 		{
 			set {oOccurrenceInItemWin = value;}
 		}

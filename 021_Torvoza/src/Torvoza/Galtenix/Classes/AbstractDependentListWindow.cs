@@ -40,7 +40,7 @@ namespace Torvoza.Galtenix.Classes
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oQueryIn" })]
-        public override Vulcan.__Usual FillListView(params Vulcan.__Usual[] a)
+        public virtual Vulcan.__Usual FillListView(params Vulcan.__Usual[] a)
         {
             Vulcan.__Usual _Returnvalue, oQueryIn;
             Vo.Library.SQLQuery oQuery;
@@ -79,7 +79,7 @@ namespace Torvoza.Galtenix.Classes
 
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void AddAdditionalColumns(params Vulcan.__Usual[] a)
+        public virtual void AddAdditionalColumns(params Vulcan.__Usual[] a)
         {            
         }
     }

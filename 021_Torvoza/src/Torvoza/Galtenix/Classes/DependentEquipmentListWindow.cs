@@ -111,7 +111,7 @@ namespace Torvoza.Galtenix.Classes
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override Vulcan.__Usual OpenEquipmentList(params Vulcan.__Usual[] a)
+        public virtual Vulcan.__Usual OpenEquipmentList(params Vulcan.__Usual[] a)
         {
             // Opens a list only when exactly one room is selected. A multiple selection does
             // nothing.
@@ -124,7 +124,7 @@ namespace Torvoza.Galtenix.Classes
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override Vulcan.__Usual DeleteEquipmentLists(params Vulcan.__Usual[] a)
+        public virtual Vulcan.__Usual DeleteEquipmentLists(params Vulcan.__Usual[] a)
         {
             Vulcan.__Usual _Returnvalue;
             __Array selectedRooms = GetSelectedRooms();

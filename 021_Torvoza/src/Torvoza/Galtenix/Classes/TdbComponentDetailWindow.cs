@@ -40,32 +40,32 @@ namespace Torvoza.Galtenix.Classes
             return uRet;
         }
 
-        public override void ClearChooseRoom(params Vulcan.__Usual[] uArgs)
+        public virtual void ClearChooseRoom(params Vulcan.__Usual[] uArgs)
         {
             oChooseManager.ClearChooseRoom(oItem, oGERoom);
         }
 
-        public override void ChooseManufacturer(params Vulcan.__Usual[] uArgs)
+        public virtual void ChooseManufacturer(params Vulcan.__Usual[] uArgs)
         {
             oChooseManager.ChooseManufacturer(oItem);
         }
 
-        public override void ChooseRoom(params Vulcan.__Usual[] uArgs)
+        public virtual void ChooseRoom(params Vulcan.__Usual[] uArgs)
         {
             oChooseManager.ChooseRoom(oItem, oGERoom);
         }
 
-        public override void ChooseSupplier(params Vulcan.__Usual[] uArgs)
+        public virtual void ChooseSupplier(params Vulcan.__Usual[] uArgs)
         {
             oChooseManager.ChooseSupplier(oItem);
         }
 
-        public override void ClearChooseManufacturer(params Vulcan.__Usual[] uArgs)
+        public virtual void ClearChooseManufacturer(params Vulcan.__Usual[] uArgs)
         {
             oChooseManager.ClearChooseManufacturer(oItem);
         }
 
-        public override void ChooseStandardComponent(params Vulcan.__Usual[] uArgs)
+        public virtual void ChooseStandardComponent(params Vulcan.__Usual[] uArgs)
         {
             // Product fields are locked only when a standard component was actually chosen; the
             // owner is told to save the item first.
@@ -91,7 +91,7 @@ namespace Torvoza.Galtenix.Classes
             return false;
         }
         
-        public override void ChooseType(params Vulcan.__Usual[] uArgs)
+        public virtual void ChooseType(params Vulcan.__Usual[] uArgs)
         {
             oChooseManager.ChooseType(oItem, true);
         }
@@ -100,7 +100,7 @@ namespace Torvoza.Galtenix.Classes
         /// Clearing the standard component always unlocks the product fields, even if the window
         /// itself is read-only.
         /// </summary>
-        public override void ClearChooseStandardComponent(params Vulcan.__Usual[] uArgs)
+        public virtual void ClearChooseStandardComponent(params Vulcan.__Usual[] uArgs)
         {
             oChooseManager.ClearChooseStandardComponent(oItem);
             VulcanRTFuncs.Functions.Send(this.Owner, (Vulcan.__Usual)new Vulcan.__Symbol("NOTIFY"), (Vulcan.__Usual)new Vulcan.__Symbol("SAVE"), oItem);
@@ -110,7 +110,7 @@ namespace Torvoza.Galtenix.Classes
             oGEManufacturer.SetReadOnly(false);
         }
 
-        public override void ClearChooseSupplier(params Vulcan.__Usual[] uArgs)
+        public virtual void ClearChooseSupplier(params Vulcan.__Usual[] uArgs)
         {
             oChooseManager.ClearChooseSupplier(oItem);
         }
@@ -188,7 +188,7 @@ namespace Torvoza.Galtenix.Classes
             return false;
         }
         
-        public override void ReloadStandardComponentData(params Vulcan.__Usual[] uArgs)
+        public virtual void ReloadStandardComponentData(params Vulcan.__Usual[] uArgs)
         {
             // Reloading standard-component values from the record must not count as a user edit,
             // so the changed flag is restored afterwards.

@@ -55,7 +55,7 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public override void UserViewTypeChanged(string cToType)
+        public virtual void UserViewTypeChanged(string cToType)
         {
             // The SPEC page is cast to TdbComponentDataWindow, so that tab must hold that window
             // type.

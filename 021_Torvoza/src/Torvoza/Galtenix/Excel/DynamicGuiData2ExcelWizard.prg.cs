@@ -262,7 +262,7 @@ namespace Torvoza.Galtenix.Excel
 			return base.Destroy();
 		}
 
-		protected override void FixOptionExporterType()
+		protected virtual void FixOptionExporterType()
 		{
 			// Do nothing by default to keep export option exporter types
 		}
@@ -281,7 +281,7 @@ namespace Torvoza.Galtenix.Excel
       return includedColumns;
     }
 
-    protected sealed override void InitWizard()
+    protected virtual void InitWizard()
 		{
 			ObservableCollection<Frontend.Controls.WPF.GridListView.IGridAttributeDefinition> allColumns;
 

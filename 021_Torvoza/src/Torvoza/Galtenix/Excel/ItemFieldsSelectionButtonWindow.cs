@@ -19,7 +19,7 @@ namespace Torvoza.Galtenix.Excel
 		protected ItemFieldsSelectionWindow oSelectionWin;
 
 		[ClipperCallingConvention( new string[] { } )]
-		public override void DeSelectAll( params __Usual[] a )
+		public virtual void DeSelectAll( params __Usual[] a )
 		{
 			oSelectionWin.DeselectAll();
 		}
@@ -35,7 +35,7 @@ namespace Torvoza.Galtenix.Excel
 			return __Usual._NIL;
 		}
 		[ClipperCallingConvention( new string[] { } )]
-		public override void SelectAll( params __Usual[] a )
+		public virtual void SelectAll( params __Usual[] a )
 		{
 			oSelectionWin.SelectAll();
 		}

@@ -22,13 +22,13 @@ namespace Torvoza.Galtenix.Excel
 		private FixedText oSharedFT;
 		private FixedText oCreatedByFT;
 		/// <inheritdoc />
-		public override void ExcelExportDialogClosed(object oParam)
+		public virtual void ExcelExportDialogClosed(object oParam)
 		{
 			// Reload so that changes saved in the edit dialog show up in the report window's list
 			// of exports.
 			oReportWindow.ReloadMidafen2ExcelExports();
 		}
-		public sealed override void Generate()
+		public virtual void Generate()
 		{
 			// handle export from dialog!
 			Desktop.Common.ExcelExport.ExcelExportForVulcan.ExportToExcel(oExport.ExportId);	
@@ -37,7 +37,7 @@ namespace Torvoza.Galtenix.Excel
 		/// Opens the WPF edit dialog for this export; closing it calls ExcelExportDialogClosed,
 		/// which refreshes the report window.
 		/// </summary>
-		public sealed override void Edit()
+		public virtual void Edit()
 		{
 			Desktop.Common.ExcelExport.Views.ExcelExportDialogView view = new Desktop.Common.ExcelExport.Views.ExcelExportDialogView();
 			Desktop.Common.ExcelExport.ViewModels.ExcelExportDialogViewModel viewModel = new Desktop.Common.ExcelExport.ViewModels.ExcelExportDialogViewModel(view, oProject.User, this.oExport.ExportId);

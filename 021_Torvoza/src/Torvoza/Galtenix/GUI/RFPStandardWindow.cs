@@ -48,7 +48,7 @@ namespace Torvoza.Galtenix.GUI
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		override public void CopyRFPFrom(params __Usual[] a)
+		virtual public void CopyRFPFrom(params __Usual[] a)
 		{
 			// With no room loaded there is nothing to copy into, so the copy and reload are
 			// skipped.
@@ -63,7 +63,7 @@ namespace Torvoza.Galtenix.GUI
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		override public void CopyRFPFromUnique(params __Usual[] a)
+		virtual public void CopyRFPFromUnique(params __Usual[] a)
 		{
 			if (!VulcanRTFuncs.Functions.Empty(oRoom))
 			{
@@ -106,7 +106,7 @@ namespace Torvoza.Galtenix.GUI
 			lEdited = false;
 		}
 
-		override public void CopyPartOfRFPFrom()
+		virtual public void CopyPartOfRFPFrom()
 		{
 			if (!VulcanRTFuncs.Functions.Empty(oRoom))
 			{
@@ -238,7 +238,7 @@ namespace Torvoza.Galtenix.GUI
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		override public void SaveNote(params __Usual[] a)
+		virtual public void SaveNote(params __Usual[] a)
 		{
 			if (oNoteWindow.Save())
 			{
@@ -294,7 +294,7 @@ namespace Torvoza.Galtenix.GUI
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		override public void ShowRFPLogWindow(params __Usual[] a)
+		virtual public void ShowRFPLogWindow(params __Usual[] a)
 		{
 			oRoomManager.ShowRFPLog(oRoom);
 		}

@@ -139,7 +139,7 @@ namespace Torvoza.Galtenix.Library
 		/// unique key is configured, so two windows of the same class share settings without that
 		/// key.
 		/// </summary>
-		public override string _GetWindowRegistryKey(params __Usual[] args)
+		public virtual string _GetWindowRegistryKey(params __Usual[] args)
 		{
 			string cKey;
 			string cTmp;
@@ -156,7 +156,7 @@ namespace Torvoza.Galtenix.Library
 		/// order. A missing key leaves every column setting untouched, but the saved order is still
 		/// cleared.
 		/// </summary>
-		public override unsafe void _ReadColumnSettings(params __Usual[] args)
+		public virtual unsafe void _ReadColumnSettings(params __Usual[] args)
 		{
 			uint n, nCount, nCols, nKey;
 			__Array aColStrings, aWidthStrings, aOrderStrings;
@@ -229,7 +229,7 @@ namespace Torvoza.Galtenix.Library
 		/// Read-only mode, a disabled operation or a missing write permission each block the
 		/// operation.
 		/// </summary>
-		public override bool _CanUserDoWriteOperation(bool lOperationEnabled)
+		public virtual bool _CanUserDoWriteOperation(bool lOperationEnabled)
 		{
 			if (lReadOnly)
 				return false;
@@ -243,7 +243,7 @@ namespace Torvoza.Galtenix.Library
 			return true;
 		}
 
-		public override void _DebugColumnSettings(params __Usual[] args)
+		public virtual void _DebugColumnSettings(params __Usual[] args)
 		{
 			uint n, nCols;
 			DBRecordListColumn oColumn;
@@ -273,7 +273,7 @@ namespace Torvoza.Galtenix.Library
 		/// Otherwise the current columns are stored, but only when the list view has at least one
 		/// column, so an empty view never overwrites earlier settings.
 		/// </summary>
-		public override unsafe void _WriteColumnSettings(bool lClear)
+		public virtual unsafe void _WriteColumnSettings(bool lClear)
 		{
 			uint n, nCols;
 			__Array aCols, aColWidths, aOrder, aColOrder;
@@ -361,7 +361,7 @@ namespace Torvoza.Galtenix.Library
 			return uValue;
 		}
 
-		public override void SaveSortOrder(__Symbol column, bool lDescending)
+		public virtual void SaveSortOrder(__Symbol column, bool lDescending)
 		{
 			sCurrentSort = column;
 			lCurrentSortDescending = lDescending;
@@ -420,7 +420,7 @@ namespace Torvoza.Galtenix.Library
 			return true;
 		}
 
-		public override void AddAccessColumn(string cName, __Symbol sAccess, __Symbol sVar, int nWidth, string cType, int nIncludeOption)
+		public virtual void AddAccessColumn(string cName, __Symbol sAccess, __Symbol sVar, int nWidth, string cType, int nIncludeOption)
 		{
 			RT.AAdd(aColumns, new DBRecordListColumn(cName, RT.Symbol2String(sVar), DBR_PARAM_TYPE_VAR_PARENT, RT.Symbol2String(sAccess), (object)null, nWidth, cType, nIncludeOption));
 		}
@@ -434,7 +434,7 @@ namespace Torvoza.Galtenix.Library
 				RT.AAdd(aColumns, oColumn);
 		}
 
-		public override void AddColumns(__Array aColumns)
+		public virtual void AddColumns(__Array aColumns)
 		{
 			uint n, nCount;
 
@@ -455,7 +455,7 @@ namespace Torvoza.Galtenix.Library
 			return __Usual._NIL;
 		}
 
-		public override void AddMethodColumn(string cName, __Symbol sMethod, __Usual uParam, int nWidth, string cType, int nIncludeOption)
+		public virtual void AddMethodColumn(string cName, __Symbol sMethod, __Usual uParam, int nWidth, string cType, int nIncludeOption)
 		{
 			RT.AAdd(aColumns, new DBRecordListColumn(cName, RT.Symbol2String(sMethod), DBR_PARAM_TYPE_METHOD, "", uParam, nWidth, cType, nIncludeOption));
 		}
@@ -464,7 +464,7 @@ namespace Torvoza.Galtenix.Library
 		/// Asks for confirmation unless lDoNotAskWhenDeleting is set. Nothing happens with an empty
 		/// selection.
 		/// </summary>
-		public override unsafe void Delete(params __Usual[] args)
+		public virtual unsafe void Delete(params __Usual[] args)
 		{
 			DBRecord oDbRecord;
 			string cTmp;
@@ -512,22 +512,22 @@ namespace Torvoza.Galtenix.Library
 			}
 		}
 
-		public override void AddSimpleColumn(string cName, __Symbol sVar, int nWidth, string cType, int nIncludeOption)
+		public virtual void AddSimpleColumn(string cName, __Symbol sVar, int nWidth, string cType, int nIncludeOption)
 		{
 			RT.AAdd(aColumns, new DBRecordListColumn(cName, RT.Symbol2String(sVar), DBR_PARAM_TYPE_VAR, "", (object)null, nWidth, cType, nIncludeOption));
 		}
 
-		public override void AddSimpleColumnCON(string cName, __Symbol sVar, int nWidth)
+		public virtual void AddSimpleColumnCON(string cName, __Symbol sVar, int nWidth)
 		{
 			AddSimpleColumn(cName, sVar, nWidth, "C", COL_OPTION_ON);
 		}
 
-		public override void AddReflectionColumn(string cName, string sMethodName, int nWidth, string cType, int nIncludeOption)
+		public virtual void AddReflectionColumn(string cName, string sMethodName, int nWidth, string cType, int nIncludeOption)
 		{
 			RT.AAdd(aColumns, new DBRecordListColumn(cName, sMethodName, DBR_PARAM_TYPE_REFLECTION, "", (object)null, nWidth, cType, nIncludeOption));
 		}
 
-		public override void AddSimpleReflectionColumn(string cName, string sMethodName, int nWidth)
+		public virtual void AddSimpleReflectionColumn(string cName, string sMethodName, int nWidth)
 		{
 			AddReflectionColumn(cName, sMethodName, nWidth, "C", COL_OPTION_ON);
 		}
@@ -590,7 +590,7 @@ namespace Torvoza.Galtenix.Library
 		/// <summary>
 		/// Matches on caption name among all defined columns, whatever their ShowCol state.
 		/// </summary>
-		public override bool IsColumnVisible(string cName)
+		public virtual bool IsColumnVisible(string cName)
 		{
 			bool lVisible = false;
 			uint n, nCount;
@@ -739,12 +739,12 @@ namespace Torvoza.Galtenix.Library
 			}
 		}
 
-		public override void ClearColumns(params __Usual[] args)
+		public virtual void ClearColumns(params __Usual[] args)
 		{
 			aColumns = new __Array(new __Usual[0]);
 		}
 
-		public override __Array Columns
+		public virtual __Array Columns
 		{
 			get { return aColumns; }
 		}
@@ -752,7 +752,7 @@ namespace Torvoza.Galtenix.Library
 		/// <summary>
 		/// Returns the first defined column, or null when none are defined.
 		/// </summary>
-		public override DBRecordListColumn ColumnWithDbRecord
+		public virtual DBRecordListColumn ColumnWithDbRecord
 		{
 			get
 			{
@@ -763,7 +763,7 @@ namespace Torvoza.Galtenix.Library
 			}
 		}
 
-		public override void Copy(params __Usual[] args)
+		public virtual void Copy(params __Usual[] args)
 		{
 			__Array aItems;
 			uint n, nCount;
@@ -788,7 +788,7 @@ namespace Torvoza.Galtenix.Library
 			}
 		}
 
-		public override void CopyMultiple(params __Usual[] args)
+		public virtual void CopyMultiple(params __Usual[] args)
 		{
 			__Array aItems;
 			uint n, nCount;
@@ -839,7 +839,7 @@ namespace Torvoza.Galtenix.Library
 			return base.Destroy();
 		}
 
-		public override void ClearSort(params __Usual[] args)
+		public virtual void ClearSort(params __Usual[] args)
 		{
 			oListView.RemoveSort();
 			sCurrentSort = new __Symbol((string)null);
@@ -850,7 +850,7 @@ namespace Torvoza.Galtenix.Library
 		/// Result 2 resets the saved settings, and result 1 keeps the order chosen in the dialog.
 		/// Both rebuild all columns.
 		/// </summary>
-		public override unsafe void EditColumnSettings(params __Usual[] args)
+		public virtual unsafe void EditColumnSettings(params __Usual[] args)
 		{
 			bool lReinitColumns = true;
 			DBRecordListColumnEditor dlg;
@@ -891,7 +891,7 @@ namespace Torvoza.Galtenix.Library
 			}
 		}
 
-		public override DBRecordListColumn GetColumnBySymName(__Symbol sNameSym)
+		public virtual DBRecordListColumn GetColumnBySymName(__Symbol sNameSym)
 		{
 			uint n, nCount;
 			DBRecordListColumn oCol;

@@ -23,7 +23,7 @@ namespace Torvoza.Galtenix.Midafen
 	/// Lists standard components classified under cComponentType, ordered by name. Switches the
 	/// list columns before querying, so an empty type still leaves the product layout showing.
 	/// </summary>
-	public override __Array _GetStandardComponentsForComponentType(params __Usual[] args) {
+	public virtual __Array _GetStandardComponentsForComponentType(params __Usual[] args) {
 		__Array aRet;
 		__Array aResult;
 		SQLQuery SQL;
@@ -70,7 +70,7 @@ namespace Torvoza.Galtenix.Midafen
 	/// Lists type suggestions for the building system's classification; with no system the list is
 	/// switched to suggestion columns and left empty.
 	/// </summary>
-	public override __Array _GetSuggestionsFromSystem(params __Usual[] args) {
+	public virtual __Array _GetSuggestionsFromSystem(params __Usual[] args) {
 		__Array aRet;
 		TdbChooseTypeAndStandardCompListWindow oListwin;
 		oListwin=(TdbChooseTypeAndStandardCompListWindow)oListWin;
@@ -104,7 +104,7 @@ namespace Torvoza.Galtenix.Midafen
 	/// Keyword search over code, name, synonyms and examples. The text is wrapped in % and each *
 	/// becomes %, so "pump*valve" matches "%pump%valve%". ILIKE makes it case-insensitive.
 	/// </summary>
-	public override __Array _SearchComponentTypes(params __Usual[] args) {
+	public virtual __Array _SearchComponentTypes(params __Usual[] args) {
 		__Array aRet;
 		SQLQuery SQL;
 		TdbChooseTypeAndStandardCompListWindow oListwin;
@@ -142,7 +142,7 @@ namespace Torvoza.Galtenix.Midafen
 	/// On no suggestions, focus returns to the search field and button 100 becomes default so Enter
 	/// starts a search.
 	/// </summary>
-	public override void ShowSuggestions(params __Usual[] args) {
+	public virtual void ShowSuggestions(params __Usual[] args) {
 		ShowWaitCursor();
 		__Array aRet=DoShowSuggestions();
 		if (ALen(aRet)!=0)
@@ -171,7 +171,7 @@ namespace Torvoza.Galtenix.Midafen
 	/// Delegates the keyword search to the project's TdbManager and reports the hit count in the
 	/// description line.
 	/// </summary>
-	public override __Array _SearchStandardComponents(params __Usual[] args) {
+	public virtual __Array _SearchStandardComponents(params __Usual[] args) {
 		__Array aRet;
 		TdbChooseTypeAndStandardCompListWindow oListwin;
 		TdbManager oManager=(TdbManager)oProject.TdbManager;
@@ -183,7 +183,7 @@ namespace Torvoza.Galtenix.Midafen
 		aRet=aItemsSearch;
 		return aRet;
 	}
-	public override __Array DoShowSuggestions(params __Usual[] args) {
+	public virtual __Array DoShowSuggestions(params __Usual[] args) {
 		__Array aTypes;
 		DebugOutput("WARNING: Should be overwritten");
 		aTypes=new __Array();

@@ -23,7 +23,7 @@ namespace Torvoza.Galtenix.Midafen
 	/// Each layout uses its own saved-columns key, so user column widths for products, type search
 	/// and suggestions are stored separately.
 	/// </summary>
-	public override void BuildStdCompListView(params __Usual[] args) {
+	public virtual void BuildStdCompListView(params __Usual[] args) {
 		if (lStdCompListView)
 		{
 			return ;
@@ -45,7 +45,7 @@ namespace Torvoza.Galtenix.Midafen
 		this.BuildListView();
 		return;
 	}
-	public override void BuildTypeSearchListView(params __Usual[] args) {
+	public virtual void BuildTypeSearchListView(params __Usual[] args) {
 		if (lTypeSearchListView)
 		{
 			return ;
@@ -63,7 +63,7 @@ namespace Torvoza.Galtenix.Midafen
 		this.BuildListView();
 		return;
 	}
-	public override void BuildTypeSuggestionListView(params __Usual[] args) {
+	public virtual void BuildTypeSuggestionListView(params __Usual[] args) {
 		if (lTypeSuggestionListView)
 		{
 			return ;
@@ -110,7 +110,7 @@ namespace Torvoza.Galtenix.Midafen
 	/// <summary>
 	/// Only one subscriber is kept; a later call replaces the earlier one.
 	/// </summary>
-	public override void SubscribeToSelectionNotifications(Window oSubscriberWin) {
+	public virtual void SubscribeToSelectionNotifications(Window oSubscriberWin) {
 		this.oSubscriberWin=oSubscriberWin;
 		return;
 	}

@@ -80,14 +80,14 @@ namespace Torvoza.Galtenix.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void HideIFCLevels(params __Usual[] a)
+        public virtual void HideIFCLevels(params __Usual[] a)
         {
             this.lShowIfcLevels = false;
             return;
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void IfcSync(params __Usual[] a)
+        public virtual void IfcSync(params __Usual[] a)
         {
             return;
         }
@@ -193,7 +193,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
             return result;
         }
 
-        public override IfcViewerWindow IfcViewer
+        public virtual IfcViewerWindow IfcViewer
         {
             set
             {
@@ -210,7 +210,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void ShowIFCLevels(params __Usual[] a)
+        public virtual void ShowIFCLevels(params __Usual[] a)
         {
             this.lShowIfcLevels = true;
             return;

@@ -1,3 +1,4 @@
+using FabPaintLibCtrl = EvmeTro.Controls.FabPaintLibCtrl;
 using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.VO;

@@ -21,7 +21,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 
         protected bool lControlsDrawn;
 
-        public override bool Export2Excel()
+        public virtual bool Export2Excel()
         {
             bool RetVal;
 
@@ -32,7 +32,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
             return RetVal;
         }
 
-        public override bool ControlsDrawn
+        public virtual bool ControlsDrawn
         {
             get
             {
@@ -56,7 +56,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
             return RetVal;
         }
 
-        public override bool Export2Word()
+        public virtual bool Export2Word()
         {
             bool RetVal;
 
@@ -79,7 +79,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void DrawControls(params __Usual[] arglist)
+        public virtual void DrawControls(params __Usual[] arglist)
         {
             // This should be overwritten in all TabDialogPage classes..You WILL NOT have a choice:o)
             DoEpilog:
@@ -115,7 +115,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
         /// The base page never reports changes, so a page that edits data has to override this for
         /// the change to be seen.
         /// </summary>
-        public override bool HasChanged
+        public virtual bool HasChanged
         {
             get
             {
@@ -142,7 +142,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
             return RetVal;
         }
 
-        public override __Usual MarkElements
+        public virtual __Usual MarkElements
         {
             set
             {
@@ -170,7 +170,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
         /// Returns true so read-only or non-editing pages never block a save of the whole dialog.
         /// </summary>
         [ClipperCallingConvention(new string[] { })]
-        public override bool Save(params __Usual[] arglist)
+        public virtual bool Save(params __Usual[] arglist)
         {
             bool RetVal;
 
@@ -182,7 +182,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void SetFirstTabControl(params __Usual[] arglist)
+        public virtual void SetFirstTabControl(params __Usual[] arglist)
         {
             // Default behaviour in TabDialogPage class
             // Should be overwritten by all child controls
@@ -191,7 +191,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
             return;
         }
 
-        public override void SetReadOnly(bool lValue)
+        public virtual void SetReadOnly(bool lValue)
         {
             // Must be overwritten by childs
             DoEpilog:

@@ -71,7 +71,7 @@ namespace Torvoza.Galtenix.Gui.Windows
             DoOpenMenuCommand();
         }
 
-        public override void DoOpenMenuCommand()
+        public virtual void DoOpenMenuCommand()
         {  
             // Open goes through the status manager. The list is refreshed only when the manager
             // reports that something changed.
@@ -84,7 +84,7 @@ namespace Torvoza.Galtenix.Gui.Windows
         #region public  methods
         //-------------------------------------------------------------------------------
         [ClipperCallingConvention(new string[] { })]
-        public override DBRecord OpenOfferedArticleSpesification(params __Usual[] args)
+        public virtual DBRecord OpenOfferedArticleSpesification(params __Usual[] args)
         {
             ConsignationOrderEquipmentAccumulated oEquipment = (ConsignationOrderEquipmentAccumulated)GetSelectedDBRecord();
             OfferedArticle oOfferedArticle = null;
@@ -130,7 +130,7 @@ namespace Torvoza.Galtenix.Gui.Windows
         //-------------------------------------------------------------------------------
         //Geneate individuals aside from the original article
         [ClipperCallingConvention(new string[] { })]
-        public override void GenerateIndividuals(params __Usual[] args)
+        public virtual void GenerateIndividuals(params __Usual[] args)
         {
             OfferedArticle oOfferedArticle;
             ConsignationOrderEquipmentAccumulated oEquipment = (ConsignationOrderEquipmentAccumulated)GetSelectedDBRecord();
@@ -363,7 +363,7 @@ namespace Torvoza.Galtenix.Gui.Windows
 
         //-------------------------------------------------------------------------------
         [ClipperCallingConvention(new string[] { })]
-        public override void RemoveFromConsignation(params __Usual[] args)
+        public virtual void RemoveFromConsignation(params __Usual[] args)
         {
             // If removed, update items
             if (oStatusManager.RemoveFromConsignation())
@@ -373,7 +373,7 @@ namespace Torvoza.Galtenix.Gui.Windows
         }
         //-------------------------------------------------------------------------------
         [ClipperCallingConvention(new string[] { })]
-        public override void NewPartOf(params __Usual[] args)
+        public virtual void NewPartOf(params __Usual[] args)
         {
             ConsignationOrderEquipmentAccumulated oEquipment = (ConsignationOrderEquipmentAccumulated)GetSelectedDBRecord();
             if (Functions.Empty(oEquipment))
@@ -426,7 +426,7 @@ namespace Torvoza.Galtenix.Gui.Windows
 
         #region standard methods
         //-------------------------------------------------------------------------------
-        public override Order Order
+        public virtual Order Order
         {
             get
             {
@@ -436,7 +436,7 @@ namespace Torvoza.Galtenix.Gui.Windows
 
         //-------------------------------------------------------------------------------
         [ClipperCallingConvention(new string[] { })]
-        public override void PrintLabel(params __Usual[] args)
+        public virtual void PrintLabel(params __Usual[] args)
         {
             __Array aRecords = GetSelectedDBRecords();
             int x;
@@ -465,7 +465,7 @@ namespace Torvoza.Galtenix.Gui.Windows
 
         //-------------------------------------------------------------------------------
         [ClipperCallingConvention(new string[] { })]
-        public override void RefreshOccurrences(params __Usual[] args)
+        public virtual void RefreshOccurrences(params __Usual[] args)
         {
             // Nothing is refreshed, reloaded or focused unless the occurrence window exists.
             if (!Functions.Empty(oOccurrenceInItemWin))
@@ -490,7 +490,7 @@ namespace Torvoza.Galtenix.Gui.Windows
         //-------------------------------------------------------------------------------
 
         [ClipperCallingConvention(new string[] { })]
-        public override void RemoveIndividuals(params __Usual[] args)
+        public virtual void RemoveIndividuals(params __Usual[] args)
         {
             ConsignationOrderEquipmentAccumulated oEquipment = (ConsignationOrderEquipmentAccumulated)GetSelectedDBRecord();
 
@@ -507,7 +507,7 @@ namespace Torvoza.Galtenix.Gui.Windows
             }
         }
 
-        public override void SetStatus(string cStatus)
+        public virtual void SetStatus(string cStatus)
         {
             // If status set, update items
             if (oStatusManager.SetStatus(cStatus))

@@ -101,7 +101,7 @@ namespace Torvoza.Galtenix.Modules.Equipment
 			    base.Delete();
 		}
 
-		public override void CopyEquipmentTemplate()
+		public virtual void CopyEquipmentTemplate()
 		{
             if (!Empty(oSelectedStandardRoom) && oProject.User.EquipmentRights == 1)
 			    CopyTemplate(oSelectedStandardRoom.ID, oSelectedStandardRoom.Name);
@@ -170,7 +170,7 @@ namespace Torvoza.Galtenix.Modules.Equipment
 			return __Usual._NIL;
 		}
 
-		public override void PopulateImageList(params __Usual[] a)
+		public virtual void PopulateImageList(params __Usual[] a)
 		{
 			Vulcan.VO.ImageList oImageList = new Vulcan.VO.ImageList(1,new Vulcan.VO.Dimension(16, 16), __Usual._NIL , 33);
 			

@@ -114,7 +114,7 @@ namespace Torvoza.Galtenix.Modules.Equipment
 			}
 		}
 
-		public override __Usual SendCloseWindow(params __Usual[] a)
+		public virtual __Usual SendCloseWindow(params __Usual[] a)
 		{
 			this.EndWindow();
 			return __Usual._NIL;

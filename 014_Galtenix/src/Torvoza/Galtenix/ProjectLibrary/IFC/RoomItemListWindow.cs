@@ -18,7 +18,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 	public partial class RoomItemListWindow : RoomListAndTabWindow
 	{
 		[ClipperCallingConvention]
-		public override void IfcAssignSpaceToRoomsAutomatic(params __Usual[] a)
+		public virtual void IfcAssignSpaceToRoomsAutomatic(params __Usual[] a)
 		{
 			__Array aSpaces = null;
 			IfcSpace ifcSpace = null;

@@ -26,7 +26,7 @@ namespace Galtenix.General.Windows.List
 		protected PurchaseArticleOccurrenceWindow oArticleWin;
 
 		[ ClipperCallingConvention( new string[] { } ) ]
-		public override void OpenRoomArticleQuantityWindow( params __Usual[] a )
+		public virtual void OpenRoomArticleQuantityWindow( params __Usual[] a )
 		{
 			// Acts only when a record is selected and it has a room; the room is loaded before the
 			// quantity window opens so that window receives a loaded room.
@@ -57,7 +57,7 @@ namespace Galtenix.General.Windows.List
 			}
 		}
 
-		public override PurchaseArticleOccurrenceWindow ArticleWin
+		public virtual PurchaseArticleOccurrenceWindow ArticleWin
 		{
 			set
 			{
@@ -108,7 +108,7 @@ namespace Galtenix.General.Windows.List
 		}
 
 		[ ClipperCallingConvention( new string[] { } ) ]
-		public override void ShowLog( params __Usual[] a )
+		public virtual void ShowLog( params __Usual[] a )
 		{
 			PurchaseOccurrence oOccurrence = (PurchaseOccurrence) GetSelectedDBRecord( );
 			if ( VulcanRTFuncs.Functions.Empty( oOccurrence ) )
@@ -120,7 +120,7 @@ namespace Galtenix.General.Windows.List
 		}
 
 		[ ClipperCallingConvention( new string[] { } ) ]
-		public override void OpenPurchaseSummaryOccurrenceWindow( params __Usual[] a )
+		public virtual void OpenPurchaseSummaryOccurrenceWindow( params __Usual[] a )
 		{
 			Occurrence oOccurrence = (Occurrence) GetSelectedDBRecord( );
 			if ( !VulcanRTFuncs.Functions.Empty( oOccurrence ) )
@@ -135,7 +135,7 @@ namespace Galtenix.General.Windows.List
 		/// Assumes ArticleWin was set beforehand; when it was not, the call hits a null reference.
 		/// </summary>
 		[ ClipperCallingConvention( new string[] { } ) ]
-		public override void UpdateAggregated( params __Usual[] a )
+		public virtual void UpdateAggregated( params __Usual[] a )
 		{
 			( (PurchaseOccurrenceWindow) oArticleWin ).ReloadSelectedItem();
 		}

@@ -97,7 +97,7 @@ namespace Torvoza.Galtenix.Desktop.Articles
         /// Rebuilds the lookup from every article in the project, keyed by the field chosen in the
         /// combo box. On a failed query the map stays empty.
         /// </summary>
-        protected sealed override void LoadArticleMaps()
+        protected virtual void LoadArticleMaps()
         {
             SQLQuery oQuery;
             // The key is not reset per row. A selection outside the four options files every

@@ -19,7 +19,7 @@ namespace Torvoza.Galtenix.Dialog.Main
         protected MultiLineEdit oMultiLine;
 
         #region Accessors
-        public override string Description
+        public virtual string Description
         {
             set
             {
@@ -27,7 +27,7 @@ namespace Torvoza.Galtenix.Dialog.Main
                 oMultiLine.CurrentText = value;
             }
         }
-        public override string Heading
+        public virtual string Heading
         {
             set
             {
