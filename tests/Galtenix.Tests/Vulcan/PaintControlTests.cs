@@ -1,0 +1,23 @@
+using EvmeTro.Controls;
+using Xunit;
+
+namespace Galtenix.Tests.Vulcan
+{
+	// The picture control (001) that 060's picture windows show images in: its zoom rule.
+	public class PaintControlTests
+	{
+		private sealed class Probe : FabPaintLibCtrl
+		{
+			public double RealZoomFor(double zoom) { r8Zoom = zoom; return __RealZoom; }
+		}
+
+		[Fact]
+		public void Zoom_zero_is_full_size_and_a_negative_zoom_divides()
+		{
+			var c = new Probe();
+			Assert.Equal(1.0, c.RealZoomFor(0));
+			Assert.Equal(2.0, c.RealZoomFor(2));
+			Assert.Equal(0.25, c.RealZoomFor(-4));
+		}
+	}
+}
