@@ -3,7 +3,6 @@ using VO = Vulcan.VO;
 using Torvoza.Galtenix.Classes;
 using Vo.ProjectLibrary;
 using Vo.Library;
-using Torvoza.Galtenix.Integration;
 using Torvoza.Galtenix.Language;
 using Library = Torvoza.Galtenix.Library;
 using System.Runtime.CompilerServices;

@@ -3,12 +3,8 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.Data;
-using Vulcan.Graphics;
 using Vulcan.Internal;
-using Vulcan.VRT;
 using Library;
-using Library.cs_modlib;
 
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class AgreementSupplierWindow : AbstractSupplierWindow

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Torvoza.Framework;
-using Torvoza.Galtenix.Shared;
 using Torvoza.Galtenix.Classes;
 using Vo.ProjectLibrary;
 using Vo.Library;

@@ -4,18 +4,11 @@ using Vulcan;
 using Vulcan.VO;
 using Domain.DynGui;
 using Vulcan.Internal;
-using VulcanRT.Data;
 using VulcanRTFuncs;
-using Vulcan.Runtime.Internal;
 using Torvoza.Galtenix.Classes;
 using Library;
-using Vulcan.IO;
-using Vulcan.LinqProvider;
-using Vulcan.Data;
-using Vulcan.DllLoader;
 using Vo.Library;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.Classes.Queue;
 using Vo.ProjectLibrary;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]

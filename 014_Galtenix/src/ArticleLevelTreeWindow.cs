@@ -6,16 +6,12 @@ using System.Windows.Forms;
 using Vulcan;
 using Vo.Library;
 using Vo.ProjectLibrary;
-using Torvoza.Galtenix.Classes.Interfaces;
 using Torvoza.Galtenix.Classes;
 using Library;
 using Torvoza.Galtenix.Language;
 using Vulcan.VO;
 using soltaDex;
 using Torvoza.Galtenix.ProjectLibrary.IFC;
-using Vulcan.Data;
-using Vulcan.LinqProvider;
-using Vulcan.IO;
 #endregion
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]

@@ -1,13 +1,6 @@
 using Vulcan;
-using Vulcan.Contracts;
-using Vulcan.Core;
-using Vulcan.IO;
 using Vulcan.Internal;
-using Vulcan.NET;
-using Vulcan.Net;
-using Vulcan.Support;
 using Vulcan.VO;
-using Vulcan.VOWin32APILibrary;
 
 public abstract class ArticleOccurrenceListWindow : Vo.ProjectLibrary.AbstractDBRecordListWindow
 {

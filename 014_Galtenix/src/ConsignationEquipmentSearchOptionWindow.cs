@@ -1,8 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using Library;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Extensions;
-using Torvoza.Galtenix.Objects;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Vulcan;

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using Vo;
-using Vo.VOAPI;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;

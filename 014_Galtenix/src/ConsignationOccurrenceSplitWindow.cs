@@ -3,7 +3,6 @@ using Vulcan;
 using Vo;
 using Vo.ProjectLibrary;
 using Vulcan.VO;
-using Vulcan.Data; 
 
 
 [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]

@@ -1,13 +1,9 @@
 using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.VOWin32;
-using Vulcan.Windows;
-using Vulcan.XSharp;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.UserFuncs;
 using Vo.ProjectLibrary;
 
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]

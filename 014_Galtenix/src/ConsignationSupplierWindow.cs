@@ -1,14 +1,8 @@
 using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.VOWin32;
-using Vulcan.Windows;
-using Vulcan.XSharp;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.Report;
-using Torvoza.Galtenix.UserFuncs;
-using Torvoza.Galtenix.Dialogs.Supplier;
 using Vo.ProjectLibrary;
 
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]

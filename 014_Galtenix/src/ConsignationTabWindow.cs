@@ -2,15 +2,9 @@ using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
-using Vulcan.VOWin32;
-using Vulcan.Windows;
-using Vulcan.XSharp;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.Report;
-using Torvoza.Galtenix.UserFuncs;
-using Torvoza.Galtenix.Classes.Mailing;
 
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class ConsignationTabWindow : PurchaseTabWindow

@@ -1,9 +1,7 @@
-using VOGlobals;
 using System.Reflection;
 using VulcanRTFuncs;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.XSharp;
 using Vo.ProjectLibrary;
 using Vo;
 using Vo.Library;

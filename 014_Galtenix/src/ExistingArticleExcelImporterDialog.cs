@@ -1,5 +1,3 @@
-using Torvoza.Framework;
-using Torvoza.Galtenix.Shared;
 using Torvoza.Galtenix.Classes;
 using Vo.ProjectLibrary;
 

@@ -1,8 +1,6 @@
 using Vulcan;
 using Vulcan.Internal;
-using Vo.User;
 using Vo.Library;
-using Vo.VulcanLibrary;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;

@@ -1,8 +1,6 @@
 using System.Windows;
-using nGaltenixClient;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.Objects.BIM;
 using Torvoza.RoomClient;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;
-using Torvoza.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
 using Vo.ProjectLibrary;
 using Language = Torvoza.Galtenix.Language;

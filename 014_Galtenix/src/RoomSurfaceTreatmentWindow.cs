@@ -1,6 +1,5 @@
 using Vo.Library;
 using Vo.ProjectLibrary;
-using Vo.ProjectLibrary.GUIElements;
 using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Language;

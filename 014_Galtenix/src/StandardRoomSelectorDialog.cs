@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Vulcan;
-using Vulcan.Windows;
 using VO = Vulcan.VO;
 using System.Runtime.CompilerServices;
 using Torvoza.Galtenix.Classes;

@@ -1,8 +1,6 @@
 using Vulcan.VO;
 using Vulcan;
-using Vo.User;
 using Vo.Library;
-using Vo.VulcanLibrary;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
 using static VulcanRTFuncs.Functions;

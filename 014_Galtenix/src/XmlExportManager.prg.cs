@@ -6,7 +6,6 @@ using Vulcan.Windows;
 using Vulcan.VO;
 using Vulcan.Internal;
 using Infrastructure.Preferences;
-using static Vulcan.__VulcanXpp;
 
 /// <summary>The XmlExportManager class.</summary>
 public class XmlExportManager : ReportManager

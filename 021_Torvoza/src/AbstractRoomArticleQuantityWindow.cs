@@ -1,5 +1,4 @@
 using System;
-using Desktop.Articles.RoomArticleQuantity;
 using Desktop.Common.Dialogs.Legacy;
 using Domain;
 using Frontend.Infrastructure.Notification;

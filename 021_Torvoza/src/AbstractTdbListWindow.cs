@@ -1,13 +1,12 @@
 using System.Runtime.InteropServices;
 using Vulcan.Internal;
-using Vulcan.Win32;
 using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Languages;
-using static Vulcan.Functions;
+using static VulcanRTFuncs.Functions;
 using static VulcanVOWin32APILibrary.Functions;
 using static VulcanRTFuncs.Functions;
 using static VulcanVOSystemClasses.Functions;

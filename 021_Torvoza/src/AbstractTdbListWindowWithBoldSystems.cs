@@ -7,7 +7,6 @@ using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
 
 using System.Runtime.InteropServices;
-using Vulcan.Windows;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class AbstractTdbListWindowWithBoldSystems : AbstractTdbListWindow

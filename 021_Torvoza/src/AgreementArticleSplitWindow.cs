@@ -1,8 +1,6 @@
 using Vulcan;
 using Vulcan.VO;
 using VO = Vulcan.VO;
-using VORT = Vulcan.VO.Functions;
-using VOGC = Vulcan.VO.Functions;
 using VOSystemClasses = Vulcan.VO;
 using VOGUIClasses = Vulcan.VO;
 using VOWin32APILibrary = Vulcan.VO;
@@ -10,7 +8,6 @@ using Vo.ProjectLibrary;
 using VulcanVOSystemClasses;
 using VulcanVOWin32APILibrary;
 using VulcanVOGUIClasses;
-using Projektstart5;
 using System.Windows.Forms;
 using VulcanRTFuncs;
 using static VulcanRTFuncs.Functions;

@@ -1,7 +1,5 @@
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.Data;
-using Vulcan.Windows;
 using Vulcan.Internal;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.Win32;
 using System.Windows;
 using VulcanRTFuncs;
 using Desktop.Common.Dialogs.Legacy;
@@ -9,7 +8,6 @@ using Desktop.Common.Dialogs.Legacy;
 using Library;
 using Torvoza.Galtenix.Classes;
 using Language = Languages.Language;
-using Vo.IntegrationConcepts;
 
 	public class ArticleDocumentExporter {
 		public static void DownloadFiles(Torvoza.Galtenix.Classes.Project oProject) {

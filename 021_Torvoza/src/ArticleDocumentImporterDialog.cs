@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.Win32;
 using System.Windows;
 using VulcanRTFuncs;
 using Desktop.Common.Dialogs.Legacy;
@@ -10,7 +9,6 @@ using Desktop.Common.Dialogs.Legacy;
 using Library;
 using Torvoza.Galtenix.Classes;
 using Language = Languages.Language;
-using Vo.IntegrationConcepts;
 
 /// <summary>
 /// Imports any file type as article documents, matched to articles by file name the same way as the

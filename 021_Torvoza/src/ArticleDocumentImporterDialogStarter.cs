@@ -7,7 +7,6 @@ using Desktop.Common.Dialogs.Legacy;
 using Library;
 using Torvoza.Galtenix.Classes;
 using Language = Languages.Language;
-using Vo.IntegrationConcepts;
 
 public class ArticleDocumentImporterDialogStarter
 {

@@ -3,7 +3,6 @@ using System.IO;
 using System.Collections.Generic;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.Win32;
 using System.Windows;
 using VulcanRTFuncs;
 using Desktop.Common.Dialogs.Legacy;
@@ -11,7 +10,6 @@ using Desktop.Common.Dialogs.Legacy;
 using Library;
 using Torvoza.Galtenix.Classes;
 using Language = Languages.Language;
-using Vo.IntegrationConcepts;
 
 	/// <summary>
 	/// Imports image files into articles, matching each file name (without extension) to an article

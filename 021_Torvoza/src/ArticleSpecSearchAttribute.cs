@@ -1,6 +1,5 @@
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.Win32;
 using System.Windows;
 using VulcanRTFuncs;
 using Desktop.Common.Dialogs.Legacy;
@@ -8,7 +7,6 @@ using Desktop.Common.Dialogs.Legacy;
 using Library;
 using Torvoza.Galtenix.Classes;
 using Language = Languages.Language;
-using Vo.IntegrationConcepts;
 
 	public partial class ArticleSpecSearchAttribute : DynamicFieldSearchAttribute {
 

@@ -1,17 +1,9 @@
-using Vo.Articles;
 using Vulcan;
 using Vulcan.VO;
 using Vo.ProjectLibrary;
 using Vo.Library;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Projects;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.Languages;
-using Fab.PaintLib;
-using _Fab.PaintLib;
-using Fab.PaintLib.Charts;
-using Fab.PaintLib.Charts.Elements;
-using VulcanWin32APILibrary;
 
 	public class ChooseDBRecordListDialog : DialogWindow
 	{

@@ -8,7 +8,6 @@ using Vulcan;
 using Vulcan.VO;
 using Desktop.Articles;
 using Desktop.Articles.ArticleDialog;
-using Desktop.Articles.Managers;
 using Domain;
 using Domain.DynGui;
 using Domain.Services;

@@ -4,7 +4,6 @@ using Vulcan;
 using Vulcan.VO;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
-using Vulcan.VO.Xtra;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using System.Runtime.InteropServices;

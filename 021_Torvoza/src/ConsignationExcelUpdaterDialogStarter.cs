@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.XSharp;
-using Vulcan.Win32;
 using System.Windows.Forms;
 using Vulcan.VO;
 using Torvoza.Galtenix.Classes;

@@ -1,11 +1,8 @@
 using Vulcan;
-using Vulcan.IO;
 using Vulcan.Internal;
 using Vulcan.VO;
 using Vulcan.VOGUIClasses;
-using Vulcan.Win32API;
-using Vulcan.Win32API.VO;
-using static Vulcan.Functions;
+using static VulcanRTFuncs.Functions;
 using static VulcanRTFuncs.Functions;
 using static VulcanRTFuncs.Functions.DateTimeHelpers;
 using VulcanBrowseCursors = Vulcan.VOGUIClasses.BrowseCursors;

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using Vulcan.Internal;
-using Vulcan.Win32;
 using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
@@ -11,7 +10,7 @@ using Infrastructure;
 using Domain.Services;
 using Domain;
 using Domain.DynGui;
-using static Vulcan.Functions;
+using static VulcanRTFuncs.Functions;
 using static VulcanVOWin32APILibrary.Functions;
 using static VulcanRTFuncs.Functions;
 using static VulcanVOSystemClasses.Functions;

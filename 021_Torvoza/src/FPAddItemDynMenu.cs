@@ -5,8 +5,6 @@ using VulcanRTFuncs;
 using Vo.ProjectLibrary;
 using Vulcan.Internal;
 using Vo.Library;
-using VulcanRT.LanguageSupport;
-using Labels = Vulcan.Internal.SymbolOrdinalValues;
 
 public partial class FPAddItemDynMenu : Vo.ProjectLibrary.DynamicMenu
 {

@@ -3,20 +3,12 @@ using System.ComponentModel;
 using System.Linq;
 using System.Resources;
 using Vulcan.VO;
-using Vulcan.XPP;
-using Vulcan.USHARPXPP;
-using P3.Core.Data.Sql;
-using P3.Core.Data;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.SQL;
-using Torvoza.Core.Data.SQL;
-using Torvoza.Core.Data;
 using Library = Torvoza.Galtenix.Library;
 using GaltenixClasses = Torvoza.Galtenix.Classes;
-using GaltenixOperators = Torvoza.Galtenix.Operators;
-using GaltenixLanguages = Torvoza.Galtenix.Languages;
 
 /// <summary>
 /// Checks for and installs updates through the deployment API, reporting steps to the progress

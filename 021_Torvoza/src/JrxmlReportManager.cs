@@ -7,9 +7,8 @@ using Torvoza.Galtenix.SQL;
 using VulcanRTFuncs;
 using Vulcan;
 using Vulcan.VO;
-using static Vulcan.Globals;
 using static Vulcan.VOConversions;
-using static Vulcan.Functions;
+using static VulcanRTFuncs.Functions;
 using Vulcan.Internal;
 using static VulcanRTFuncs.Functions;
 using VulcanVOSystemClasses;
@@ -18,7 +17,6 @@ using Vo.Library;
 using Desktop.Common.Reports;
 using Vo.ProjectLibrary;
 using Frontend.Infrastructure.DI;
-using Domain.Services.Services;
 using Infrastructure.Framework.Execution;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]

@@ -1,7 +1,7 @@
 using Torvoza.Galtenix.Classes;
 using Vo.Library;
 using Vo.ProjectLibrary;
-using static Vulcan.Functions;
+using static VulcanRTFuncs.Functions;
 using static VulcanRTFuncs.Functions;
 public class ListWindowComponentFieldDataManager : ListWindowFieldDataManager
 {

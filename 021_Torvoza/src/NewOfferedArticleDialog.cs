@@ -3,7 +3,6 @@ using Vo.ProjectLibrary;
 using galtenix = Torvoza.Galtenix.Classes;
 using Domain;
 using VulcanRTFuncs;
-using Torvoza.Galtenix.Apps.Tenders;
 
 /// <summary>
 /// Dialog that edits an offered article bound to oContainer; its fields are written back only on

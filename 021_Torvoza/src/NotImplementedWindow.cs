@@ -5,7 +5,6 @@ using Torvoza.Galtenix.Classes;
 using Languages;
 using Vo.ProjectLibrary;
 using Vulcan;
-using VirtualForm;
 using VO = global::Vulcan.VO;
 
 /// <summary>

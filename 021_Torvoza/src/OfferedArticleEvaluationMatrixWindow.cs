@@ -4,11 +4,8 @@ using Vulcan.VO;
 using Vulcan.Internal;
 using Torvoza.Galtenix.Classes;
 using Languages;
-using ParameterClasses;
-using Torvoza.Galtenix.ParameterForms;
 using Desktop.Common.Extensions;
 using Domain;
-using Torvoza.Galtenix.ParameterHandlers;
 using static VulcanRTFuncs.Functions;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;
-using Vulcan.CData;
 using VulcanVOGUIClasses;
 using VulcanVOSystemClasses;
 using System.Runtime.InteropServices;

@@ -11,8 +11,6 @@ using Vo.Library;
 using Vo.ProjectLibrary;
 using Library;
 using Domain;
-using Infrastructure.Contract;
-using Infrastructure.Services;
 
 public class OrderAOWin : PurchaseArticleOccurrenceWindow
 {

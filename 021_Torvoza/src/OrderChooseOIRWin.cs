@@ -1,6 +1,5 @@
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.VO.GUIClasses;
 using VulcanRTFuncs;
 
 using Frontend.Controls.WPF;

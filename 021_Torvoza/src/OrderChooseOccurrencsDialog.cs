@@ -8,7 +8,6 @@ using Library;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Languages;
-using Vulcan.VO.GUIClasses;
 using Resources;
 
 /// <summary>

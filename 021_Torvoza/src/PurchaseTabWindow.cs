@@ -7,7 +7,6 @@ using Torvoza.Galtenix.Classes;
 using Languages;
 using Vo.Library;
 using Vo.ProjectLibrary;
-using Constants;
 using Domain.DynGui;
 using VO = global::Vulcan.VO;
 

@@ -4,7 +4,6 @@ using Vulcan.VO;
 using Languages;
 using VulcanRTFuncs;
 using Library;
-using Desktop.Common.Icons.Internal;
 using static VulcanRTFuncs.Functions;
 
 public class RFPFieldTreeWindow : FieldTreeWindow

@@ -6,9 +6,7 @@ using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
 using VulcanRTFuncs;
-using ProjectLibraryGUIElement = Vo.ProjectLibrary._GUIElement;
 using Languages;
-using Desktop.Common.ModulesImpl.GUIFactory;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class RFPTemplateWindow : TemplateWindow

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.XSharp;
-using Vulcan.Win32;
 using System.Windows.Forms;
 using Vulcan.VO;
 using Vo.ProjectLibrary;

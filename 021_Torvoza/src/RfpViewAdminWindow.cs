@@ -1,8 +1,6 @@
 using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.XSharp;
-using Vulcan.Win32;
 using System.Windows.Forms;
 using Vulcan.VO;
 using Vo.ProjectLibrary;

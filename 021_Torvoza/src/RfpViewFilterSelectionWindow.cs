@@ -1,9 +1,7 @@
 using Vulcan.VO;
 using Vo.ProjectLibrary;
 using Desktop.Common.Dialogs.Legacy;
-using Desktop.Common.Actions;
 
-using Desktop.Common.OpenProject.Legacy;
 
 using Torvoza.Galtenix.Classes;
 using VulcanRTFuncs;

@@ -1,20 +1,12 @@
 using System.Resources;
 using System.Runtime.InteropServices;
 using Vulcan.VO;
-using Vulcan.XPP;
-using Vulcan.USHARPXPP;
-using P3.Core.Data.Sql;
-using P3.Core.Data;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.SQL;
-using Torvoza.Core.Data.SQL;
-using Torvoza.Core.Data;
 using Library = Torvoza.Galtenix.Library;
 using GaltenixClasses = Torvoza.Galtenix.Classes;
-using GaltenixOperators = Torvoza.Galtenix.Operators;
-using GaltenixLanguages = Torvoza.Galtenix.Languages;
 
 /// <summary>
 /// Maps a room number from a spreadsheet column onto an existing equipment item, picking the

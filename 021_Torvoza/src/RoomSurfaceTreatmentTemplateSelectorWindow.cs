@@ -6,7 +6,6 @@ using System.Windows;
 using Languages;
 using VulcanRTFuncs;
 using Vo.ProjectLibrary;
-using Applications;
 using Domain;
 
 [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]

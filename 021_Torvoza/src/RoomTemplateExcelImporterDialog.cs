@@ -8,9 +8,7 @@ using Library;
 using System.Windows;
 using Torvoza.Galtenix.Library;
 using Vo.Library;
-using Desktop.Common.EventArgs;
 using Desktop.Common.Dialogs.Legacy;
-using Desktop.Common.Actions;
 
 
 using System.Windows.Forms;

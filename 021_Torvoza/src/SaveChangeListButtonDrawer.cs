@@ -1,9 +1,8 @@
 using System.Runtime.InteropServices;
 using Vo.ProjectLibrary;
 using Vulcan;
-using static Vulcan.Globals;
 using static Vulcan.VOConversions;
-using static Vulcan.Functions;
+using static VulcanRTFuncs.Functions;
 using Vulcan.Internal;
 using Vulcan.VO;
 using VulcanRTFuncs;

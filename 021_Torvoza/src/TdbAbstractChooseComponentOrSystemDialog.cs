@@ -12,7 +12,6 @@ using Vo.Library;
 using Languages;
 
 using System.Runtime.InteropServices;
-using Vulcan.Windows;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbAbstractChooseComponentOrSystemDialog : TdbAbstractChooseItemsDialog

@@ -12,7 +12,6 @@ using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Midafen;
 
 using System.Runtime.InteropServices;
-using Vulcan.Windows;
 
 /// <summary>
 /// Two-step dialog: choose component types (multi-select), or go on to pick one standard component

@@ -11,7 +11,6 @@ using Torvoza.Galtenix.Midafen;
 using Vo.Library;
 
 using System.Runtime.InteropServices;
-using Vulcan.Windows;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbChooseComponentDialog : TdbAbstractChooseComponentOrSystemDialog

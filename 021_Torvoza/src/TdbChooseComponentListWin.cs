@@ -11,7 +11,6 @@ using Vo.Library;
 using Torvoza.Galtenix.Library;
 
 using System.Runtime.InteropServices;
-using Vulcan.Windows;
 
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]

@@ -10,7 +10,6 @@ using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Midafen;
 
 using System.Runtime.InteropServices;
-using Vulcan.Windows;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbChooseStandardComponentDialog : TdbAbstractChooseTypeAndStandardCompDialog

@@ -3,9 +3,7 @@ using Vulcan.VO;
 using Vo.ProjectLibrary;
 using Vo.Library;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Projects;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.Languages;
 
 	public class TdbComponentRelationListWindow : TdbRelationListWindow
 	{

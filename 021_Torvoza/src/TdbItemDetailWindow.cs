@@ -1,7 +1,6 @@
 using Vo.ProjectLibrary;
 using Vulcan;
 using VulcanRTFuncs;
-using Torvoza.Galtenix.Classes.Reports;
 
 public class TdbItemDetailWindow : DBItemDetailWindow
 {

@@ -1,5 +1,4 @@
 using Vo.ProjectLibrary;
-using Torvoza.Galtenix.Classes.Reports;
 
 using Vulcan;
 using VulcanRTFuncs;

@@ -1,13 +1,10 @@
-using Vo.Articles;
 using Vulcan;
 using Vulcan.VO;
 using Vo.ProjectLibrary;
 using Vo.Library;
 using Domain;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Projects;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.Languages;
 
 	public class TdbRelationListWindow : DbItemTabListWindow
 	{

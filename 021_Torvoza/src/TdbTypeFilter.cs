@@ -11,7 +11,6 @@ using Vo.ProjectLibrary;
 using Vo.Library;
 
 using System.Runtime.InteropServices;
-using Vulcan.Windows;
 
 /// <summary>
 /// Filter for classification caches: Include accepts a group element only if its

@@ -7,11 +7,7 @@ using Vulcan.Internal;
 using Language = Languages.Language;
 using Functions = Library.Functions;
 using System.Windows.Forms;
-using Torvoza.Galtenix.ParameterHandlers;
 using Desktop.Common.Extensions;
-using Torvoza.Galtenix.ParameterForms;
-using Torvoza.Galtenix.Classes.DropDownLists;
-using ParameterClasses;
 using Desktop.Common.Dialogs.Legacy;
 using static VulcanRTFuncs.Functions;
 

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.IO;
 using Vulcan.Internal;
 using Vulcan.Runtime;
 using Torvoza.Galtenix.SQL;
@@ -11,14 +10,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Vo.ProjectLibrary;
 using Languages;
-using Profit.MailAgents;
-using Profit.MailAgents.Win;
 using System.Windows.Forms.Integration;
-using Profit.MailAgents;
-using Profit.MailAgents.Win;
-using Profit.MailAgents;
-using Profit.MailAgents.Win;
-using Profit.MailAgents;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class TenderChooseOIRWin : TenderOIRWin

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.IO;
 using Vulcan.Internal;
 using Vulcan.Runtime;
 using Torvoza.Galtenix.SQL;
@@ -10,15 +9,8 @@ using Vo.Library;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Vo.ProjectLibrary;
-using Profit.MailAgents;
-using Profit.MailAgents.Win;
 using Languages;
 using System.Windows.Forms.Integration;
-using Profit.MailAgents;
-using Profit.MailAgents.Win;
-using Profit.MailAgents;
-using Profit.MailAgents.Win;
-using Profit.MailAgents;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class TenderMainAOWin : TenderAOWin

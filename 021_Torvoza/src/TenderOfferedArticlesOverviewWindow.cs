@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.IO;
 using Vulcan.Internal;
 using Vulcan.Runtime;
 using Torvoza.Galtenix.SQL;
@@ -13,13 +12,6 @@ using Torvoza.Galtenix.Library;
 using Vo.ProjectLibrary;
 using Languages;
 using System.Windows.Forms.Integration;
-using Profit.MailAgents;
-using Profit.MailAgents.Win;
-using Profit.MailAgents;
-using Profit.MailAgents.Win;
-using Profit.MailAgents;
-using Profit.MailAgents.Win;
-using Profit.MailAgents;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class TenderOfferedArticlesOverviewWindow : Vo.Library.ListWindow

@@ -7,7 +7,6 @@ using VulcanVOGUIClasses;
 
 using VulcanVOWin32APILibrary;
 
-using CsLibrary;
 
 using CsProjectLibrary;
 

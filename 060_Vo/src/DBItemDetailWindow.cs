@@ -2,11 +2,9 @@ using System;
 using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.VO;
-using Functions = Vulcan.VO.Functions;
 using RtFunctions = VulcanRTFuncs.Functions;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.CSLibrary;
 using Torvoza.Galtenix.Language;
 
 

@@ -15,7 +15,6 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 
 using enums = VulcanVOWin32APILibrary.Enums;
-using structs = VulcanVOWin32APILibrary.Structs;
 using funcs = VulcanVOWin32APILibrary.Functions;
 
 using Library;

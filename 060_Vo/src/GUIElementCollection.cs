@@ -12,7 +12,6 @@ using Vulcan.VO;
 using Vulcan.VOGUIClasses;
 
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.Frontend;
 using Torvoza.Galtenix.Classes;
 
 

@@ -1,7 +1,6 @@
 using System;using System.Runtime.CompilerServices; using System.Runtime.InteropServices; using Vulcan;using Vulcan.VO;using Torvoza.Galtenix; using Torvoza.Galtenix.Language; using Torvoza.Galtenix.Classes;
 using VulcanRTFuncs;
 
-using CsLibrary;
 
 /// <summary>
 /// A tree node that only stands for search results, so loading from and saving to the database

@@ -5,7 +5,6 @@ using VulcanVOGUIClasses;
 
 using VulcanVOWin32APILibrary;
 
-using CsLibrary;
 
 using CsProjectLibrary;
 

@@ -2,7 +2,6 @@ using VulcanRTFuncs;
 using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;
-using Label = Vulcan.VO.Label;
 using DataWindow = Vulcan.VO.DataWindow;
 using Torvoza.Galtenix.Classes;
 

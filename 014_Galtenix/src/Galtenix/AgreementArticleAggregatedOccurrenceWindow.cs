@@ -4,15 +4,11 @@ using System.Runtime.CompilerServices;
 
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.Rdd;
 using Vulcan.VO;
-using Vulcan.XSharp;
-using Vulcan.XSharp.VOWin32;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using System.Runtime.InteropServices;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.PurchaseClasses;
 using Torvoza.Galtenix.Language;
 using Domain;
 

@@ -1,10 +1,6 @@
 using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;
-using Vulcan.XPP;
-using Vulcan.XSharp;
-using Vulcan.VOGuiControls;
-using Vulcan.DotNet;
 using Torvoza.Galtenix.Classes;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Language;

@@ -4,7 +4,6 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Vo.Library;
 using Vo.ProjectLibrary;
-using Vo.Classes.VOExt.wpf;
 
 
 namespace Vo

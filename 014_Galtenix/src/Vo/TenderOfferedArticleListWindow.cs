@@ -5,7 +5,6 @@ using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Domain;
-using Vo.Classes.VOExt.wpf;
 
 namespace Vo
 {

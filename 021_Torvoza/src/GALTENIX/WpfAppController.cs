@@ -8,38 +8,19 @@ using System.Xml.XPath;
 using System.Windows.Ink;
 using System.Windows.Media.Effects;
 using System.Media;
-using renraVo.Import.Import;
-using Library.DAO;
 
 using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;
-using Vulcan.Scripting;
-using Vulcan.Data;
-using Vulcan.Drivers;
-using Vulcan.Windows.Forms;
 using VulcanRTFuncs;
 
 using Torvoza.Galtenix.AddOns.ArchiCAD;
-using Torvoza.Galtenix.Services.Cost;
-using Torvoza.Galtenix.Common;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Services;
-using Torvoza.Galtenix.Services.Klasser;
-using Torvoza.Galtenix.Services.Locator;
-using Torvoza.Galtenix.Dataservice.Services;
-using Torvoza.Galtenix.Dataservice.Dtos;
-using Torvoza.Galtenix.Services.Duniteam;
-using Torvoza.Galtenix.Dataservice;
-using Torvoza.Galtenix.Services.Json;
 using System.ServiceModel;
-using Torvoza.Galtenix.Dtos.Onscreen;
-using Torvoza.Galtenix.Services.Converters;
 
-using Torvoza.Galtenix.Services.Services.QA;
 using TaskDialogInterop;
 using Vo.Library;
-using TdbConfigurationDialog = Vo.Library.TdbConfigurationDialog;
 
 namespace GALTENIX
 {

@@ -6,8 +6,6 @@ using Languages;
 using Torvoza.Galtenix.Classes;
 using Library;
 using System.ServiceModel;
-using IItemRef = Torvoza.Galtenix.Classes.IItemRef;
-using Task = Torvoza.Galtenix.Classes.Task;
 using Vo.Library;
 using Vo.ProjectLibrary;
 

@@ -7,10 +7,7 @@ using Vo.Library;
 using Library;
 using System.ServiceModel;
 using Torvoza.Galtenix.Classes;
-using IItemRef = Torvoza.Galtenix.Classes.IItemRef;
-using Task = Torvoza.Galtenix.Classes.Task;
 using System.Windows;
-using Frontend.Controls.WPF.FrontendEventArgs.BaseDataBinding;
 
 namespace Vo
 {

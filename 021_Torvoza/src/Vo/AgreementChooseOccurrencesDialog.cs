@@ -7,12 +7,9 @@ using System.ServiceModel;
 using Torvoza.Galtenix.Classes;
 using Frontend.Infrastructure;
 using Infrastructure;
-using IItemRef = Torvoza.Galtenix.Classes.IItemRef;
-using Task = Torvoza.Galtenix.Classes.Task;
 using Frontend.Controls.WPF;
 using Vo.Library;
 using Vo.ProjectLibrary;
-using Frontend.WPF.CustomWindow;
 
 namespace Vo
 {

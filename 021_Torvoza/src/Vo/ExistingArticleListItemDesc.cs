@@ -1,9 +1,6 @@
 using Vulcan;
-using Vulcan.Data;
 using Vulcan.Internal;
-using Vulcan.Windows;
 using Vulcan.VO;
-using Vulcan.XPP;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;

@@ -1,11 +1,7 @@
 using Vulcan;
 using Vo;
-using Vulcan.Data;
 using Vulcan.Internal;
-using Vulcan.Windows;
 using Vulcan.VO;
-using Vulcan.XPP;
-using Database;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;

@@ -1,6 +1,5 @@
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.Windows;
 using Vulcan.VO;
 using Vo;
 using Vo.Library;

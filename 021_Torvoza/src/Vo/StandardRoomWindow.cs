@@ -1,20 +1,13 @@
 using Vulcan;
-using Vulcan.Data;
 using Vulcan.Internal;
-using Vulcan.Windows;
 using Vulcan.VO;
-using Vulcan.XPP;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
 using Domain;
-using Domain.Repositories;
 using Domain.Services;
-using Database;
-using Domain.Factories;
 using VulcanRTFuncs;
 using Languages;
-using VulcanRT;
 
 namespace Vo
 {

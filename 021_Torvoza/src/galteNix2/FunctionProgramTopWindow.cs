@@ -7,7 +7,6 @@ using Vulcan;
 using VulcanRTFuncs;
 using Vulcan.Internal;
 using Vulcan.VO;
-using CsLibrary;
 namespace galteNix2
 {
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]

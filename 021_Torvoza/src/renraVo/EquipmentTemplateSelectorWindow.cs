@@ -6,14 +6,8 @@ using Library;
 using renraVo;
 using Vo.ProjectLibrary;
 using Vo.Library;
-using Continets;
-using VulcanRTFuncs.VO;
-using Vo.DockManager;
 using Domain;
-using Resource_Files;
 using Vulcan.Internal;
-using Aga.Controls.Tree;
-using Gui.Frontend.WinForms.Errors;
 using static VulcanRTFuncs.Functions;
 using Usual = Vulcan.__Usual;
 

@@ -1,11 +1,8 @@
 using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.XPP;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
-using Vulcan.Data;
-using Torvoza.Galtenix.Classes.Constants;
 using Languages;
 using static VulcanRTFuncs.Functions;
 using static Library.Functions;

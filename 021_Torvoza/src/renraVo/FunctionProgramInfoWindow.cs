@@ -2,18 +2,11 @@ using Vulcan;
 using Vulcan.Internal;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using Vulcan.WinForms.Constants;
-using Vulcan.WinForms;
-using Vulcan.XPP;
 using Vulcan.Runtime;
 using Vulcan.VO;
 
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Classes.Flags;
-using Torvoza.Galtenix.Classes.Exceptions;
 using Domain.DynGui;
-using Torvoza.Galtenix.Classes.Constants;
-using Vulcan.Data;
 using Languages;
 namespace renraVo
 {

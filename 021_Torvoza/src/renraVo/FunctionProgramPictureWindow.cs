@@ -1,7 +1,5 @@
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.XPP;
-using Vulcan.Data;
 using Vulcan.VO;
 using Vulcan.Runtime;
 using Torvoza.Galtenix.Classes;

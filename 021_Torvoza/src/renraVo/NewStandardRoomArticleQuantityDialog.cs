@@ -1,6 +1,5 @@
 using Torvoza.Galtenix.Classes;
 using Languages;
-using VulcanRTFuncs.VO;
 using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;

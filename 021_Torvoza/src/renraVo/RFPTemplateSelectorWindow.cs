@@ -6,11 +6,7 @@ using Library;
 using renraVo;
 using Vo.ProjectLibrary;
 using Vo.Library;
-using Continets;
-using VulcanRTFuncs.VO;
-using Vo.DockManager;
 using Domain;
-using Resource_Files;
 using Vulcan.Internal;
 using Usual = Vulcan.__Usual;
 

@@ -5,9 +5,6 @@ using Torvoza.Galtenix.Classes;
 using Vo.Library;
 using Vulcan;
 using Vo.ProjectLibrary;
-using Vo.Library.Controls;
-using Vulcan.Data;
-using Vulcan.Win32;
 using Torvoza.Galtenix.Graph;
 using Torvoza.Galtenix.Graph.Model;
 

@@ -3,7 +3,6 @@ using Vulcan;
 using Vulcan.VO;
 using Vo.Library;
 using Vo.ProjectLibrary;
-using Globalization.Messages;
 
 namespace renraVo
 {

@@ -4,18 +4,11 @@ using Vulcan;
 using Vulcan.VO;
 using IOPath = System.IO.Path;
 using System.Windows.Forms;
-using Vulcan.Windows.Forms;
 using Vulcan.Internal;
 using Vo.Library;
 using Torvoza.Galtenix.Classes;
 using Vo.ProjectLibrary;
-using Vulcan.Win32;
-using Vulcan.Windows.WPF;
-using Vulcan.Data;
-using GALTENIX_Classes.GeneratedClasses;
-using GALTENIX_Classes.ExtendedClasses;
 using VulcanRTFuncs;
-using Torvoza.Framework.Utility;
 
 namespace renraVo
 {

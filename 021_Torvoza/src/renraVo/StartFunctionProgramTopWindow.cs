@@ -1,6 +1,5 @@
 using System;
 using Vulcan;
-using Vulcan.Data;
 using Vulcan.VO;
 using Vulcan.Internal;
 

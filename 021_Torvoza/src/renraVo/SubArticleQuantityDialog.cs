@@ -1,7 +1,6 @@
 using Torvoza.Galtenix.Classes;
 using Vulcan;
 using VulcanRTFuncs;
-using VulcanRTFuncs.VO;
 
 namespace renraVo
 {

@@ -3,13 +3,8 @@ using Vo.ProjectLibrary;
 using Vulcan;
 using Vulcan.Internal;
 using Languages;
-using Globalization.Messages;
 using Vulcan.VO;
-using Vulcan.VulcanRTFuncs;
-using Vulcan.Windows;
-using Foundation;
 using Desktop.Common.Dialogs.Legacy;
-using vorightSLEWindows;
 
 namespace renraVo
 {

@@ -4,13 +4,11 @@ using Vo.Library;
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
-using Vulcan.VulcanRTFuncs;
 using Torvoza.Galtenix.ViewModel;
 using Torvoza.Galtenix.View;
 using Vo.ProjectLibrary;
 using Languages;
 using Desktop.Common.Dialogs.Legacy;
-using vorightSLEWindows;
 
 namespace renraVo
 {

@@ -3,7 +3,6 @@ using Vulcan;
 using Torvoza.Galtenix.Classes;
 using Vo.Library;
 using Vo.ProjectLibrary;
-using Vulcan.VulcanRTFuncs;
 
 namespace renraVo
 {

@@ -7,7 +7,6 @@ using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Vulcan.VO;
-using Action = Torvoza.Galtenix.Classes.Action;
 
 namespace ProjectLibrary
 {

@@ -8,7 +8,6 @@ namespace Torvoza.Galtenix
     using Vulcan.Internal;
     using Vulcan.VO;
     using Vulcan;
-    using Vulcan.Draw;
     using VulcanRTFuncs;
     using Vo.ProjectLibrary;
     using Vo.Library;

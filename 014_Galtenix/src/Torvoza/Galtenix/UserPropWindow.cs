@@ -2,14 +2,12 @@ using System.Windows;
 using System.Windows.Controls;
 
 using VulcanRTFuncs;
-using VulcanRTFuncs.Internal;
 
 using Torvoza.Galtenix.Classes;
 
 using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;
-using Vulcan.Windows;
 namespace Torvoza.Galtenix {
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 public class UserPropWindow : ResizableDialog

@@ -1,11 +1,10 @@
 using Vulcan;
-using Vulcan.XPP;
+using Usual = Vulcan.__Usual;
 using Vulcan.Internal;
 using System.Runtime.InteropServices;
 using System.Diagnostics.CodeAnalysis;
 
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Classes.Events;
 using Torvoza.Galtenix.Library;
 using Vo.Library;
 using Domain = Torvoza.Galtenix.Classes.Domain;

@@ -1,5 +1,4 @@
 using Vulcan;
-using Vulcan.IO;
 using Vulcan.VO;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;

@@ -1,6 +1,5 @@
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.IO;
 using VulcanRTFuncs;
 using Library;
 using Torvoza.Galtenix.Classes;

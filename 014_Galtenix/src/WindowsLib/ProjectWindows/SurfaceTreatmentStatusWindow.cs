@@ -5,12 +5,9 @@ using Vulcan.Internal;
 using System.Runtime.InteropServices;
 using Vo.ProjectLibrary;
 using Vo.Library;
-using Controls = Torvoza.Galtenix.Frontend.Controls;
 using Language = Torvoza.Galtenix.Language.Language;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Domain.Common;
-using Torvoza.Galtenix.Domain.Model;
 using Vulcan;
 namespace WindowsLib.ProjectWindows
 {

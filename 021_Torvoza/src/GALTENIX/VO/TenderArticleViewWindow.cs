@@ -2,23 +2,15 @@ using System;
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
-using Vulcan.XPP;
-using Vulcan.__Functions;
 using VulcanRTFuncs;
-using Vulcan.__WinForms;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Configuration;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Gui;
-using Torvoza.Galtenix.Security;
-using Torvoza.Galtenix.Query;
-using Torvoza.Galtenix.eBIM.Operations;
 using Languages;
-using ExtensionMethods;
 using Desktop.Common.Dialogs.Legacy;
 
-using Vo.Articles;
 using Object = System.Object;
 
 namespace galteNix.VO

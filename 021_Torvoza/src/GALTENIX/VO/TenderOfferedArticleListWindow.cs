@@ -1,10 +1,7 @@
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
-using Vulcan.XPP;
-using Vulcan.__Functions;
 using VulcanRTFuncs;
-using Vulcan.__WinForms;
 using System.Drawing;
 using Vo.Library;
 using Vo.ProjectLibrary;

@@ -9,23 +9,11 @@ using Vo::Vo;
 using Vo::Vo.Library;
 using Vo::Vo.ProjectLibrary;
 using System.ServiceModel;
-using Torvoza.Galtenix.Domain.Services.Messages.DataContracts.Requests;
-using Torvoza.Galtenix.Domain.Services.Messages.DataContracts.Responses;
-using Torvoza.Galtenix.Domain.Services.Interfaces;
-using Torvoza.Galtenix.Domain.Types.BusinessLogic.SequenceTypeSpecific;
-using Torvoza.Galtenix.Domain.Services.Messages.DataContracts;
 using Torvoza.Galtenix.Classes;
 using Vo::Vo.Library.Constants;
 using System.Windows.Forms;
-using Torvoza.Galtenix.Domain.Types.BusinessLogic.LoginService;
 using Desktop.Common.Dialogs.Legacy;
 using Desktop.Common.Dialogs;
-using Desktop.Common.Dialogs.Model.VulcanDataContracts;
-using Desktop.Common.Dialogs.Data;
-using Desktop.Common.Dialogs.Services;
-using Desktop.Common.Support.Interfaces;
-using Desktop.Common.Dialogs.ViewModel;
-using Infrastructure.Desktop.Common.Services.LocalStorage;
 
 namespace Torvoza.Galtenix
 {

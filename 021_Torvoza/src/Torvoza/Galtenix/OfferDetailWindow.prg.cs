@@ -2,7 +2,6 @@ using Vo.ProjectLibrary;
 using Vo.Library;
 using Torvoza.Galtenix.Classes;
 using Vulcan;
-using static Vulcan.Globals;
 using Vulcan.VO;
 using static Vulcan.VO.Functions;
 using static VulcanRTFuncs.Functions;

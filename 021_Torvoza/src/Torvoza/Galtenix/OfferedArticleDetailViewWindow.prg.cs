@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Vo.ProjectLibrary;
 using Vo.Library;
 using Vulcan;
-using static Vulcan.Globals;
 using Vulcan.VO;
 using static Vulcan.VO.Functions;
 using static VulcanRTFuncs.Functions;

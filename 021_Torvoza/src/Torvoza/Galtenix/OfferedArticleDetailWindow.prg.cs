@@ -6,7 +6,6 @@ namespace Torvoza.Galtenix
 	using Torvoza.Galtenix.Classes;
 	using Vulcan;
 	using Vulcan.VO;
-	using static Vulcan.Globals;
 	using static Vulcan.VO.Functions;
 	using static VulcanRTFuncs.Functions;
 	using static Library.Functions;

@@ -4,8 +4,6 @@ using System.Windows;
 using Frontend.Infrastructure;
 using Frontend.WPF.ViewModel;
 using Infrastructure.Exceptions;
-using Infrastructure.Logger;
-using Model;
 using System.Drawing;
 
 namespace Torvoza.RoomClient

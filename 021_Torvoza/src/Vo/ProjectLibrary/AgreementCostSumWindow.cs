@@ -5,8 +5,6 @@ using Vo.Library;
 using Torvoza.Galtenix.Classes;
 using Vo.ProjectLibrary;
 using Frontend.Controls.WPF;
-using Frontend.WPF.ControlEvents;
-using IItemRef = Torvoza.Galtenix.Classes.IItemRef;
 
 namespace Vo.ProjectLibrary
 {

@@ -7,7 +7,6 @@ using Torvoza.Galtenix.Classes;
 using Library;
 using Languages;
 using System.ServiceModel;
-using Task = Torvoza.Galtenix.Classes.Task;
 using Action = Torvoza.Galtenix.Classes.Action;
 
 namespace Vo.ProjectLibrary

@@ -1,14 +1,11 @@
 using Vulcan;
-using Vulcan.Windows.Forms;
 using Vulcan.VO;
-using Vulcan.VOSDK;
 using Vulcan.Internal;
 
 using static VulcanRTFuncs.Functions;
 
 using Library;
 using Torvoza.Galtenix.Classes;
-using Concepts;
 using Vo.ProjectLibrary;
 
 using Languages;

@@ -1,8 +1,6 @@
 using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;
-using Vulcan.Windows.Forms;
-using Vulcan.VOSDK;
 
 using VulcanRTFuncs;
 using static VulcanRTFuncs.Functions;
@@ -11,7 +9,6 @@ using Library;
 using static Library.Functions;
 using Torvoza.Galtenix.Classes;
 using Vo.ProjectLibrary;
-using Concepts;
 using Languages;
 
 namespace Vo.ProjectLibrary

@@ -1,14 +1,12 @@
 using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;
-using Vulcan.Windows.Forms;
 using VulcanRTFuncs;
 using static VulcanRTFuncs.Functions;
 
 using Library;
 using Torvoza.Galtenix.Classes;
 using Vo.ProjectLibrary;
-using Concepts;
 using Languages;
 
 namespace Vo.ProjectLibrary

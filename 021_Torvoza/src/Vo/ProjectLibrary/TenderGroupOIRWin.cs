@@ -1,7 +1,6 @@
 using Vo.Library;
 using System.Windows.Forms;
 using Vo.ProjectLibrary;
-using Vo.ProjectLibrary.UserControls;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.SQL;
 using Domain;

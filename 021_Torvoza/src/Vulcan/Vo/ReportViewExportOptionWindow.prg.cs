@@ -3,15 +3,10 @@ namespace Vulcan.Vo
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
     using Vulcan;
-    using Vulcan.Assign;
-    using Vulcan.Data;
     using Vulcan.Internal;
     using Vulcan.VO;
-    using Vulcan.Vo.ProjectLibrary;
     using Torvoza.Galtenix.Classes;
     using vc = Vulcan.Vo;
-    using vcfunctions = Vulcan.Vo.Functions;
-    using vf = Vulcan.Vo.Functions;
 
     [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
     public class ReportViewExportOptionWindow : ReportViewOptionWindow

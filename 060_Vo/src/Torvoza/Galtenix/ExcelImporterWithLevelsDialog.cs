@@ -4,7 +4,6 @@ using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
 
 using Library;
-using CSLibrary;
 using Torvoza.Galtenix.Language;
 
 using Functions = VulcanRTFuncs.Functions;

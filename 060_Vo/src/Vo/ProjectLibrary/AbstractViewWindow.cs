@@ -4,12 +4,9 @@ using Vulcan.VO;
 using VulcanRTFuncs;
 using BoundingBox=Vulcan.VO.BoundingBox;
 using Color=System.Drawing.Color;
-using DeviceContext=Vulcan.VO.DeviceContext;
 using Dimension=Vulcan.VO.Dimension;
-using File=Vulcan.VO.File;
 using Point=Vulcan.VO.Point;
 using Range=Vulcan.VO.Range;
-using SQLQuery=Vo.Library.SQLQuery;
 using RT=VulcanRTFuncs.Functions;
 using LibraryFunctions=Library.Functions;
 

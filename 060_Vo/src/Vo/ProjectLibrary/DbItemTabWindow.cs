@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Vulcan;
 using Vulcan.VO;
-using __VO_ArrayBase = Vulcan.__VO.__ArrayBase;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;

@@ -8,7 +8,6 @@ using Torvoza.Galtenix.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
 
 using Vulcan;
-using __VulcanPCH = global::__VulcanPCH;
 using __Usual = global::Vulcan.__Usual;
 namespace Vo.ProjectLibrary
 {

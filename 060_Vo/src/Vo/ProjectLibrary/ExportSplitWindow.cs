@@ -3,7 +3,6 @@ using Vulcan.VO;
 using Vulcan;
 using RuntimeFunctions = VulcanRTFuncs.Functions;
 using LibraryFunctions = Library.Functions;
-using LanguageFunctions = Languages.Functions;
 
 namespace Vo.ProjectLibrary {
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]

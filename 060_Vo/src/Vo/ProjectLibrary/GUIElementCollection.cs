@@ -8,7 +8,6 @@ using VulcanRTFuncs;
 using static VulcanRTFuncs.Functions;
 using Torvoza.Galtenix.Classes;
 using Infrastructure;
-using Torvoza.Galtenix.GUI;
 using Domain.DynGui;
 
 namespace Vo.ProjectLibrary {

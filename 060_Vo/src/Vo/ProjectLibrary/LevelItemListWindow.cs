@@ -4,7 +4,6 @@ using Vulcan.VO;
 using System.Windows.Forms;
 using global::Torvoza.Galtenix.Library;
 using global::Torvoza.Galtenix.Classes;
-using __VO_ArrayBase = Vulcan.__VO.__ArrayBase;
 using Vo.Library;
 
 #region DEFINEs

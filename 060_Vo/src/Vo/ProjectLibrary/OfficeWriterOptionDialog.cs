@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.VO;
 
-using LibraryFunctions = Library.Functions;
 using RuntimeFunctions = VulcanRTFuncs.Functions;
 
 namespace Vo.ProjectLibrary {

@@ -5,12 +5,9 @@ using VulcanRTFuncs;
 using VulcanVOWin32APILibrary;
 using BoundingBox=Vulcan.VO.BoundingBox;
 using Color=System.Drawing.Color;
-using DeviceContext=Vulcan.VO.DeviceContext;
 using Dimension=Vulcan.VO.Dimension;
-using File=Vulcan.VO.File;
 using Point=Vulcan.VO.Point;
 using Range=Vulcan.VO.Range;
-using SQLQuery=Vo.Library.SQLQuery;
 using RT=VulcanRTFuncs.Functions;
 using Win32=VulcanVOWin32APILibrary.Functions;
 

@@ -4,8 +4,6 @@ using System.Runtime.InteropServices;
 using Vulcan.VO;
 using Vulcan;
 using RuntimeFunctions = VulcanRTFuncs.Functions;
-using LibraryFunctions = Library.Functions;
-using LanguageFunctions = Languages.Functions;
 
 namespace Vo.ProjectLibrary {
 	///<summary>

@@ -17,7 +17,6 @@ using Integration.Concepts.ConnectionStatus;
 using Integration.IFCImport.Systems.ClassificationSuggestions;
 using Integration.IFCImport.Systems.DialogService;
 using Integration.IFCImport.Systems.Model;
-using Integration.IFCImport.Systems.View;
 using Integration.IFCImport.Systems.ViewModel;
 using Integration.Ifc;
 using Ifc.Base;

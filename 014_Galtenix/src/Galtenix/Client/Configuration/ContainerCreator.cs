@@ -5,15 +5,6 @@ using Desktop.Common.Occurrences;
 using Desktop.Common.Occurrences.Import;
 using Desktop.Common.Property;
 using Desktop.Common.Property.Model;
-using Desktop.Common.Property.ViewModel;
-using Desktop.Common.ReferenceTables.Classification.Tabs;
-using Desktop.Common.ReferenceTables.Classification.ViewModels;
-using Desktop.Common.ReferenceTables.Fix;
-using Desktop.Common.ReferenceTables.Master.Tabs;
-using Desktop.Common.ReferenceTables.Master.ViewModels;
-using Desktop.Common.Subjects;
-using Desktop.Common.Subjects.Review;
-using Desktop.Common.Systems.Import;
 using Desktop.Ifc.Configuration;
 using Desktop.Reports.Configuration;
 using Desktop.Rooms.Configuration;
@@ -28,13 +19,8 @@ using Integration.Components.Configuration;
 using Integration.Ifc.Configuration;
 using Ninject;
 using Torvoza.Galtenix.Configuration;
-using Desktop.Common.Classification.Tabs;
 using Desktop.Common.Classification.ViewModels;
-using Desktop.Common.ReferenceTables.Classification;
-using Desktop.Common.ReferenceTables.Classification.Import;
 using Desktop.Common.Systems;
-using Desktop.Common.Systems.Tabs;
-using Desktop.Common.Systems.ViewModels;
 
 namespace Galtenix.Client.Configuration
 {

@@ -1,12 +1,9 @@
 using Desktop.Articles.Navigation;
 using Desktop.Common;
 using Desktop.Common.Articles;
-using Desktop.Common.Documents.ViewModels;
 using Desktop.Common.Firms.ViewModels;
 using Desktop.Common.MainViews;
-using Desktop.Common.MainViews.ViewModels;
 using Desktop.Common.Perspective;
-using Desktop.Common.Systems.ViewModels;
 using Galtenix.Client.MainViews.Articles;
 using Galtenix.Client.MainViews.Documents;
 using Galtenix.Client.MainViews.Firms;

@@ -1,12 +1,8 @@
 using System;
 using System.Windows;
 using Desktop.Common.Events;
-using Desktop.Common.History;
 using Desktop.Common.Perspective;
-using Desktop.Common.Query;
-using Desktop.Controller;
 using Desktop.Reports.ExcelExport.Views;
-using Galtenix.Client.Starter;
 using Frontend.Infrastructure.DI;
 using Frontend.Infrastructure.Notification.Messenger;
 using Frontend.WPF.Dialogs;

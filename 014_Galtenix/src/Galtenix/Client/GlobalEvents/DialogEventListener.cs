@@ -14,35 +14,24 @@ using Desktop.Common.Views;
 using Desktop.Common.Wcf;
 using Desktop.Reports;
 using Desktop.Rooms.RoomDialog;
-using Desktop.Systems.Ribbon.Tabs;
-using Desktop.Systems.Spec.Events;
 
 using Domain;
 
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.DI;
-using Frontend.Infrastructure.Notification.MediatorEvents;
-using Frontend.Resources.WPF;
 using Frontend.WPF.Dialogs;
 
-using Infrastructure.Config;
 using Infrastructure.ORM;
 using Infrastructure.Syntax;
 
-using MainDll.Dialog.OccurrenceTransform;
 
-using Master;
 using Infrastructure.ORM.Filter;
 
 using Desktop.Rooms;
 
-using galteNix.Domain.Extensions;
-using Integration.Concepts.Requests;
 
 using Frontend.Infrastructure.Notification;
-using Desktop.Common.MainViews.Perspective;
 using System.Windows;
-using Desktop.Rooms.RoomDialog.Views;
 using Frontend.WPF.ViewModel;
 using Desktop.Common.Perspective;
 

@@ -3,7 +3,6 @@ using Desktop.Common;
 using Desktop.Common.ModuleRegistration;
 using Galtenix.Client.WCF;
 using Frontend.Infrastructure.DI;
-using Frontend.Resources.WPF.ResourceDictionaryVault;
 using Frontend.WPF.Icons;
 using Infrastructure;
 using Infrastructure.Extensions;

@@ -10,7 +10,6 @@ using System.ComponentModel.Composition;
 using System.Dynamic;
 using System.Runtime.InteropServices;
 using System.Windows.Forms.Integration;
-using Accessibility;
 using Microsoft.Windows.Themes;
 using Splat;
 using Telerik.Windows.Controls;

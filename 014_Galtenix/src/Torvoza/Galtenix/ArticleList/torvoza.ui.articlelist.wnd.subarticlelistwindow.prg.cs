@@ -1,7 +1,5 @@
 using Frontend.Controls.WPF;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Classes.Interface;
-using Torvoza.Galtenix.Projects;
 using System.Runtime.InteropServices;
 using Union = Vulcan.__Usual;
 using Literal = Vulcan.__Symbol;

@@ -5,7 +5,6 @@ using Domain;
 using Vulcan.VO;
 using Infrastructure.Data;
 using Torvoza.Galtenix.Library;
-using ProjectLibrary.Classes;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using static Library.Functions;

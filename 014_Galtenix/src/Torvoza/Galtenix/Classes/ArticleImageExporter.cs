@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Vulcan;
-using Vulcan.IO;
 using Vulcan.VO;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;

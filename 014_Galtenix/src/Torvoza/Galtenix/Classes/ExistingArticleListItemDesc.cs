@@ -1,5 +1,4 @@
 using Vulcan;
-using Vulcan.Ansi;
 using Vulcan.VO;
 using VulcanRTFuncs;
 

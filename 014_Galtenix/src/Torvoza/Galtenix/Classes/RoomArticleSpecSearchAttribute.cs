@@ -1,7 +1,6 @@
 using System.Linq;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.IO;
 using VulcanRTFuncs;
 using Infrastructure;
 using Library;

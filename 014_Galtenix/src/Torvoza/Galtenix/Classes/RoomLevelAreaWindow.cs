@@ -3,7 +3,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using Vulcan.Internal;
 using Vulcan;
-using Vulcan.IFC.Data;
 namespace Torvoza.Galtenix.Classes
 {
     using Torvoza.Galtenix.Classes;

@@ -1,9 +1,7 @@
 using Vo.Library;
 using Vulcan;
-using Vulcan.Windows;
 using System.Windows;
 using System.Windows.Controls;
-using Torvoza.Galtenix.Classes.Settings;
 using Torvoza.Galtenix.Classes;
 
 namespace Torvoza.Galtenix.Desktop

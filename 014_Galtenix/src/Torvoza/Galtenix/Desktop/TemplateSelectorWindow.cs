@@ -3,17 +3,12 @@ using System.Windows;
 using System.Windows.Controls;
 using Vo.Library;
 using Vulcan;
-using Vulcan.Ansi;
 using Vulcan.VO;
-using Vulcan.Windows;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Language;
-using Vulcan.Windows.Controls;
-using Vulcan.Windows.Data;
 using Torvoza.Galtenix.Classes;
 using VulcanRTFuncs;
 
-using Torvoza.Galtenix.Library.Helpers;
 
 namespace Torvoza.Galtenix.Desktop
 {

@@ -2,11 +2,8 @@ using System.Windows.Controls;
 
 using Vo.Library;
 using Vulcan;
-using Vulcan.Windows;
 using Vulcan.VO;
 using Torvoza.Galtenix.Language;
-using Vulcan.Windows.Data;
-using Vulcan.Ansi;
 using System.Windows;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;

@@ -1,11 +1,9 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using Frontend.Controls.WPF.Data;
 using Frontend.Infrastructure.Commands;
 using Vo.Library;
 using Vulcan;
-using Vulcan.Windows;
 using System.Windows.Forms.Integration;
 using System.Windows.Forms;
 using System.Windows;

@@ -1,4 +1,3 @@
-using Vulcan.Windows.Forms;
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
 using System.Windows.Forms.Design;

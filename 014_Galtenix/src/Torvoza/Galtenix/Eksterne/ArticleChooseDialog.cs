@@ -1,14 +1,10 @@
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Vulcan;
-using Vulcan.IO;
 using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Domain;
-using Domain.Helpers;
-using Domain.Interfaces;
-using Frontend.Infrastructure.Logging;
 using Ninject;
 using EvmeTro_Control;
 

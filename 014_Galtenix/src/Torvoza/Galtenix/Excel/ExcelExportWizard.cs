@@ -3,7 +3,6 @@ using Vo.Library;
 using Torvoza.Galtenix.Classes.Excel;
 using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Classes.Report;
 
 namespace Torvoza.Galtenix.Excel {
     using System;

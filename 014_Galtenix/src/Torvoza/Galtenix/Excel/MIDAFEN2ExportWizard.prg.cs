@@ -3,7 +3,6 @@ using Vulcan;
 using Vulcan.Windows;
 using Vulcan.VO;
 using Vulcan.Internal;
-using static Vulcan.__VulcanXpp;
 
 namespace Torvoza.Galtenix.Excel
 {

@@ -1,17 +1,11 @@
 using Vulcan;
-using Vulcan.Windows;
 using Vulcan.VO;
 using Vulcan.Internal;
-using static Vulcan.__VulcanXpp;
 
 namespace Torvoza.Galtenix.Excel { 
 	using global::Torvoza.Galtenix.Classes;
 	using global::Torvoza.Galtenix.Classes.Excel;
-	using global::Torvoza.Galtenix.Common;
-	using global::Torvoza.Galtenix.Domain;
-	using global::Torvoza.Galtenix.Domain.Interfaces;
 	using global::Torvoza.Galtenix.Language;
-	using global::Torvoza.Galtenix.SecurityModule.DomainObjects.Galtenix30Users;
 	using global::VulcanVOGUIClasses;
 
 	public class Order2ExcelWizard : DynamicGuiData2ExcelWizard

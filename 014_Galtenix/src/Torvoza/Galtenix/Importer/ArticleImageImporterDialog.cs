@@ -10,17 +10,11 @@ using Vo.Library;
 using Torvoza.Galtenix.Classes;
 using Infrastructure;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.WindowsControls;
-using Frontend.Controls.Wpf;
 using Frontend.Controls.WPF;
-using Controls;
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Shapes;
-using Torvoza.Galtenix.Classes.Domain;
-using Frontend.Menu;
 using MahApps.Metro.Controls;
-using Frontend.Resources;
 using Integration.Excel;
 using Vo.ProjectLibrary;
 

@@ -8,10 +8,6 @@ using Vo.Library;
 using Vo.ProjectLibrary;
 
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.CustomerExtensions.CYMENEX.VALBEREL;
-using Torvoza.Galtenix.CustomerExtensions.CYMENEX.Logging;
-using Torvoza.Galtenix.CustomerExtensions.CYMENEX.ProgrammingPlugin;
-using Torvoza.Galtenix.Domain.Postgres;
 using Torvoza.Galtenix.Language;
 
 namespace Torvoza.Galtenix.Library

@@ -2,7 +2,6 @@ using System;
 
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.XSharp;
 using Vulcan.VO;
 
 using Vo;
@@ -13,7 +12,6 @@ using Torvoza.Galtenix.Classes;
 
 using XSharp=Vulcan.XSharp;
 
-using BaseTenderWin=Torvoza.Galtenix.Library.PurchaseArticleOccurrenceWindow;
 
 
 namespace Torvoza.Galtenix.Library

@@ -1,12 +1,10 @@
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
-using Vulcan.XSharp;
 
 using Vo;
 using Torvoza.Galtenix.Classes;
 
-using BaseTenderAnnouncmentListWindow = Vo.ProjectLibrary.DBRecordListWindow;
 
 
 namespace Torvoza.Galtenix.Library

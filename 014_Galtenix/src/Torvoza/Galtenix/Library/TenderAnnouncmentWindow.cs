@@ -1,7 +1,6 @@
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
-using Vulcan.XSharp;
 
 using Vo;
 using Torvoza.Galtenix.Classes;
@@ -9,7 +8,6 @@ using Vo.Library;
 using Vo.ProjectLibrary;
 
 
-using BaseTenderAnnouncmentWindow = Vo.ProjectLibrary.ExportSplitWindow;
 
 
 

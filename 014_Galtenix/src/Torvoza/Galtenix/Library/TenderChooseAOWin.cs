@@ -1,6 +1,5 @@
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.XSharp;
 using Vulcan.VO;
 
 using Vo;
@@ -10,7 +9,6 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Classes;
 
 using XSharp=Vulcan.XSharp;
-using BaseTenderChooseAOWin=Torvoza.Galtenix.Library.PurchaseArticleOccurrenceWindow;
 
 
 

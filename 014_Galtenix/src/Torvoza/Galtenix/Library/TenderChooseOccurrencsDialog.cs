@@ -1,7 +1,6 @@
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
-using Vulcan.XSharp;
 
 using Vo;
 using Vo.Library;
@@ -11,7 +10,6 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Classes;
 
 using XSharp=Vulcan.XSharp;
-using BaseTenderChooseOccurrencesDialog=Vo.Library.ResizableDialog;
 
 
 

@@ -1,6 +1,5 @@
 using Vulcan;
 using Vulcan.VO;
-using Torvoza.Galtenix.Functions;
 using Torvoza.Galtenix.Classes;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Language;

@@ -1,7 +1,6 @@
 using Torvoza.Galtenix.Classes;
 using Vo.Library;
 using Vulcan;
-using Page = Vulcan.VO.Page;
 
 namespace Torvoza.Galtenix.ProjectLibrary
 {

@@ -3,33 +3,17 @@ using Vulcan;
 using Vulcan.VO;
 
 using Schema = Torvoza.Galtenix.Schema;
-using Project = Torvoza.Galtenix.Classes.Project;
-using Data = Torvoza.Galtenix.Data;
 using Language = Torvoza.Galtenix.Language.Language;
-using Torvoza.Galtenix.Enum;
 using Vo = VO;
 
 using Torvoza.Galtenix.ProjectLibrary.IFC;
-using Torvoza.Galtenix.ProjectLibrary.Helpers;
 
 using Vo.ProjectLibrary;
 using Vo.Library;
-using Vo.Classes;
 
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Exceptions;
-using Torvoza.Galtenix.Handle.WPF;
-using Torvoza.Galtenix.Domain.Entity;
 using Torvoza.Galtenix.ProjectLibrary;
-using GaltenixSchema = Torvoza.Galtenix.Schema;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.Utils.Misc;
-using Torvoza.Galtenix.Utils.Geo;
-using Torvoza.Galtenix.Integration.Model;
-using Torvoza.Galtenix.Integration.Excel.Source;
-using Torvoza.Galtenix.Domain.Dto.CompareSource;
-using Torvoza.Galtenix.Integration.Model.Services;
-using Torvoza.Galtenix.Utils.List;
 
 namespace Torvoza.Galtenix.ProjectLibrary
 {

@@ -1,17 +1,13 @@
 using Vulcan;
+using Usual = Vulcan.__Usual;
 using Vulcan.VO;
 
-using GaltenixSchema = Torvoza.Galtenix.Schema;
-using Project = Torvoza.Galtenix.Classes.Project;
-using Data = Torvoza.Galtenix.Data;
 using Language = Torvoza.Galtenix.Language.Language;
-using Torvoza.Galtenix.Enum;
 using Vo = VO;
 using Vo.ProjectLibrary;
 using Vo.Library;
 
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.UndoList;
 
 namespace Torvoza.Galtenix.ProjectLibrary
 {

@@ -1,17 +1,13 @@
 using System;
 using Vulcan;
+using Usual = Vulcan.__Usual;
 using Vulcan.VO;
-using GaltenixSchema = Torvoza.Galtenix.Schema;
 using Project = Torvoza.Galtenix.Classes.Project;
-using Data = Torvoza.Galtenix.Data;
 using Language = Torvoza.Galtenix.Language.Language;
-using Torvoza.Galtenix.Enum;
-using Torvoza.Galtenix.Handle.WPF;
 using Vo = VO;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Domain.Entity;
 using Torvoza.Galtenix.ProjectLibrary;
 
 namespace Torvoza.Galtenix.ProjectLibrary

@@ -5,7 +5,6 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Classes;
 using Library;
 using System.ComponentModel;
-using Vulcan.Runtime.Internal;
 
 
 

@@ -5,7 +5,6 @@ using Vulcan.VO;
 using Vo.ProjectLibrary;
 
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.View.LogDialog;
 using Torvoza.Galtenix.ViewModel.LogDialog;
 
 namespace Torvoza.Galtenix.Actipro

@@ -7,10 +7,8 @@ using Vo.Library;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
 using Domain;
-using VulcanGUIClasses;
 using Torvoza.Galtenix.SQL;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.Forms;
 using Library;
 using Languages;
 

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Xml.Schema;
 using Vulcan;
 using Vulcan.VO;
-using VulcanGUIClasses;
 using Vulcan.Internal;
 using Vo.Library;
 using Vo.ProjectLibrary;

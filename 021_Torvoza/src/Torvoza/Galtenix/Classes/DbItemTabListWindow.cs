@@ -1,4 +1,3 @@
-using Vulcan.UserCSharp;
 using Vo.ProjectLibrary;
 using Vulcan.VO;
 using Torvoza.Galtenix.Classes;

@@ -5,18 +5,14 @@ namespace Torvoza.Galtenix.Classes
 	using System;
 	
 	using Vulcan;
-	using Vulcan.Windows;
 	using Vulcan.VO;
 	using Vulcan.Internal;
-	using Vulcan.__WinForms;
-	using Vulcan.Data;
 	using global::Torvoza.Galtenix;
 	using VulcanRTFuncs;
 	using VulcanVOSystemClasses;
 	using VulcanVOGUIClasses;
 	using VulcanVOWin32APILibrary;
 	using static VulcanRTFuncs.Functions;
-	using static Vulcan.Globals;
 	using Languages;
 	
 /// <summary>

@@ -6,14 +6,8 @@ using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Library;
 using Vo.Library;
-using Vulcan.IO;
-using Vulcan.Factories;
-using Torvoza.Galtenix.Design;
-using Torvoza.Galtenix.Data;
 using Languages;
-using Languages.Machines;
 using static VulcanRTFuncs.Functions;
-using static Vulcan.Globals;
 using Desktop.Common.Dialogs.Legacy;
 using Domain;
 

@@ -1,9 +1,7 @@
 using System;
-using Vulcan.UserCSharp;
 using Torvoza.Galtenix.Classes;
 using Vulcan.VO;
 using Vo.ProjectLibrary;
-using Projectlibrary;
 
 namespace Torvoza.Galtenix.Classes
 {

@@ -1,7 +1,4 @@
-using Vulcan.UserCSharp;
 using Vulcan.VO;
-using Torvoza.Galtenix.Programs;
-using Projectlibrary;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Languages;

@@ -1,15 +1,12 @@
 using System.Windows.Forms;
-using Vulcan.Data;
 using Vulcan;
 using Vulcan.VO;
 using Vo.ProjectLibrary;
 using Vo.Library;
 using Torvoza.Galtenix.Classes;
-using Domain.Services.RoomAggregate;
 
 using ListVar = Vulcan.__Array;
 using UsualVar = Vulcan.__Usual;
-using Domain.Models;
 
 namespace Torvoza.Galtenix.DropComponents
 {

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Vulcan.Data;
 using Vulcan;
 using Vulcan.VO;
-using Picklists;
 
 using Vo.ProjectLibrary;
 using Vo.Library;
@@ -14,20 +12,12 @@ using VulcanRTFunctions = VulcanRTFuncs;
 
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Classes;
-using Desktop.WPF.Legacy;
-using Desktop.Common.Abstractions;
 using Desktop.Common;
-using Desktop.WPF.Common;
-using Desktop.Common.Messaging;
 using Domain;
 using Torvoza.Galtenix.Excel;
 using Frontend;
 using Infrastructure;
-using Desktop.Common.Settings;
 
-using Domain.Services.EquipmentElementAgrregate;
-using Frontend.Helper;
-using Frontend.Common.Routing;
 using Desktop.Common.Dialogs.Legacy;
 using Torvoza.Galtenix.Resources;
 using Languages;

@@ -5,12 +5,10 @@ namespace Torvoza.Galtenix.Excel
 	using System.Collections.Generic;
 	using Vulcan;
 	using Vulcan.VO;
-	using Vulcan.Windows;
 	using VulcanVOSystemClasses;
 	using VulcanVOGUIClasses;
 	using VulcanVOWin32APILibrary;
 	using static VulcanRTFuncs.Functions;
-	using Vulcan.__WinForms;
 	using Frontend.Controls.WPF.GridListView;
 	using Vo.ProjectLibrary;
 	using Torvoza.Galtenix.Classes;

@@ -1,9 +1,6 @@
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Queries;
 using Languages;
-using Torvoza.Galtenix.Forms;
 using Torvoza.Galtenix.Dialog.Main;
-using Torvoza.Galtenix.Future;
 using Vulcan.VO;
 
 namespace Torvoza.Galtenix.Excel

@@ -20,7 +20,6 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Excel;
 
 using Frontend.Controls.WPF.GridListView;
-using Idp = Domain.Models.Idp;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public abstract class ExcelExporter

@@ -15,7 +15,6 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Excel;
 
 using Frontend.Controls.WPF.GridListView;
-using Idp = Domain.Models.Idp;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TenderExcelExporter : DynamicDataExcelExporter

@@ -1,5 +1,4 @@
-using Torvoza.Galtenix.Domain;
-using Torvoza.Galtenix.Domain.DynGui;
+using Domain.DynGui;
 
 
 namespace Torvoza.Galtenix.ProjectLibrary

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Desktop.Articles;
 using Desktop.Common;
 using Desktop.Common.Commands;
-using Desktop.Common.ExecutableCommands;
-using Desktop.Common.ExportHelpers;
 using Desktop.Common.Occurrences.Providers;
 using Desktop.Common.Toolbar.Controls;
 using Desktop.Common.Wcf;

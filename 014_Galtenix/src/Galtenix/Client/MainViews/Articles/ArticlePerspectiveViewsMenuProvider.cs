@@ -5,17 +5,13 @@ using Desktop.Common;
 using Desktop.Common.MainViews;
 using Desktop.Common.Perspective;
 using Desktop.Common.Resources;
-using Desktop.Common.Infrastructure;
 using Desktop.Common.Toolbar.Controls;
-using Desktop.Common.Toolbar.Menu;
 
 using Frontend.Controls.WPF.ContextMenu;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Notification;
-using Frontend.Resources.WPF.Commands;
 
 using Domain;
-using Domain.Objects;
 
 using Languages;
 
@@ -24,7 +20,6 @@ using Resources;
 using Infrastructure.ORM;
 using Infrastructure.Syntax;
 
-using galteNix.IO.Helpers;
 
 namespace Galtenix.Client.MainViews.Articles
 {

@@ -5,13 +5,10 @@ using Desktop.Common.Commands;
 using Desktop.Common.Files;
 using Desktop.Common.Toolbar;
 using Desktop.Common.Toolbar.Controls;
-using Desktop.Systems.Ribbon.Tabs;
 using Domain;
 using Frontend.Infrastructure.Notification;
 
 using Languages;
-using galteNix.IO.Helpers;
-using galteNix.Domain.Extensions;
 
 using Resources;
 

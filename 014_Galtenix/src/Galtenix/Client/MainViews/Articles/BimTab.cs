@@ -4,22 +4,16 @@ using System.Windows;
 using Desktop.Common.Commands;
 using Desktop.Common.Files;
 using Desktop.Common.Toolbar.Controls;
-using Desktop.Common.Toolbar.Menu;
 using Desktop.Common.Wcf;
 using Desktop.Ifc.Commands;
-using XConcepts.IfC2x3.Basic;
-using galteNix.IO.IFC.Structures;
 using Frontend.Infrastructure.Notification;
-using GUI.Formatting.RichTextHelper;
 using Languages;
 using Desktop.Ifc.AttributeConfigurations;
 using Desktop.Common;
 using Domain;
 using Frontend.Infrastructure;
 using Infrastructure.Preferences;
-using Desktop.IFC;
 using System.Linq.Expressions;
-using galteNix.Domain.Extensions;
 using Integration.Concepts.ConnectionStatus;
 
 namespace Galtenix.Client.MainViews.Articles

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Input;
 using Domain;
 using Infrastructure.Preferences;
-using Torvoza.Galtenix.Graph.View;
 using Desktop.Common.Perspective;
 
 namespace Galtenix.Client.MainViews.Configuration

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Input;
 using Desktop.Common.Perspective;
-using Galtenix.Client.Shell.Backdoor.View;
 
 namespace Galtenix.Client.MainViews.Configuration
 {

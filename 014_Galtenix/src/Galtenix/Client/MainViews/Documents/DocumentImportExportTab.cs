@@ -1,15 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using Desktop.Common.Documents.Commands;
-using Desktop.Common.Properties;
 using Desktop.Common.Toolbar.Controls;
 using Frontend.Infrastructure.Notification;
-using Desktop.Common.WpfViews;
 using Frontend.Controls.WPF;
 using Desktop.Common.Commands;
 using System.Windows.Controls;
-using Galtenix.Client.Controls;
 using Desktop.Common.MainViews;
 
 namespace Galtenix.Client.MainViews.Documents

@@ -1,9 +1,7 @@
 using Desktop.Common.Commands;
-using Desktop.Common.Documents.Commands;
 using Desktop.Common.Toolbar.Controls;
 using Domain;
 using Frontend.Infrastructure.Notification;
-using Frontend.WPF.Converter;
 using Languages;
 using System.Collections.Generic;
 

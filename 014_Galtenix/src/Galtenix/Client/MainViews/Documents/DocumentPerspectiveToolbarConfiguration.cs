@@ -1,12 +1,8 @@
 using Desktop.Common.Toolbar;
 using System.Collections.Generic;
 using Desktop.Common.Toolbar.Controls;
-using Desktop.Common.Documents.Commands;
 using Desktop.Common.Commands;
-using Desktop.Common.Rooms.Commands;
-using Desktop.Common.Rooms.Focus;
 using Desktop.Common.Views;
-using Desktop.Common.Address;
 using Domain;
 using Frontend.Infrastructure.Notification;
 using Languages;

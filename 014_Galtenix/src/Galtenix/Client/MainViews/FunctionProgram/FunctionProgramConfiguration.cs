@@ -2,7 +2,6 @@ using System;
 using System.Windows.Input;
 using Desktop.Common.Perspective;
 using Domain;
-using Domain.Perspective;
 using Galtenix.Client.MainViews.Configuration;
 using Galtenix.Client.Shell.FunctionProgram;
 using Desktop.Common.MainViews;

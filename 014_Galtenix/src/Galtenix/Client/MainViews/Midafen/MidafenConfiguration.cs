@@ -2,7 +2,6 @@ using System;
 using System.Windows.Input;
 
 using Domain;
-using Infrastructure.Observable;
 
 using Desktop.Common.MainViews;
 using Desktop.Common.Perspective;

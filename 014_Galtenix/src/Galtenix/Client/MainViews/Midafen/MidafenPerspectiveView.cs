@@ -11,10 +11,8 @@ using Desktop.Common.Notification;
 using Desktop.Common.Perspective;
 using Desktop.Common.MainViews;
 using Desktop.Common.Toolbar;
-using Domain.Midafen.Tasks;
 using Galtenix.Client.MainViews.Configuration;
 using Frontend.WPF.PropertyChanged;
-using Frontend.Resources.WPF;
 using Desktop.Common.Panes;
 
 namespace Galtenix.Client.MainViews.Midafen

@@ -2,7 +2,6 @@ using Desktop.Common.Commands;
 using Desktop.Common.Toolbar.Controls;
 using Desktop.Rooms;
 using Desktop.Rooms.Commands;
-using Desktop.Rooms.SubViews.Rows;
 using Domain;
 using Frontend.Infrastructure.Notification;
 using Galtenix.Client.MainViews.Articles;

@@ -4,7 +4,6 @@ using Desktop.Common.Toolbar.Controls;
 using Desktop.Rooms.Commands;
 using Desktop.Rooms.TemplateOccurrences;
 using Domain;
-using Galtenix.Client.MainViews.Occurrence;
 using Frontend.Infrastructure.Notification;
 using Languages;
 

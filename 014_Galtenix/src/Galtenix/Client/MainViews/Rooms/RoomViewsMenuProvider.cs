@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Desktop.Common.Toolbar.Controls;
-using Desktop.ContextMenu.Rooms;
 using Desktop.Rooms.RDS.Panes;
 using Frontend.Infrastructure.Notification;
 using Desktop.Common.Property;
@@ -13,7 +12,6 @@ using Domain;
 using Integration.Concepts.ConnectionStatus;
 using Languages;
 using Desktop.Common.MainViews;
-using Domain.Perspective;
 using Desktop.Common.Perspective;
 
 namespace Galtenix.Client.MainViews.Rooms

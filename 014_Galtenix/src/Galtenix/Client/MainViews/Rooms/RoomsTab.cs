@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Desktop.Common.Toolbar.Controls;
 using Desktop.Rooms.ViewFilter;
-using Desktop.Rooms.RoomList.Setting;
 using Frontend.Infrastructure.Notification;
 using Desktop.Common.Commands;
 using Domain;
@@ -9,7 +8,6 @@ using Desktop.Common.MainViews;
 using Desktop.Rooms.Area.RoomLevels;
 using Languages;
 using Desktop.Common.Focus;
-using Domain.Perspective;
 using Desktop.Common.Wcf;
 
 namespace Galtenix.Client.MainViews.Rooms

@@ -8,12 +8,10 @@ using Desktop.Common.Perspective;
 using Galtenix.Client.MainViews.Articles;
 using Galtenix.Client.MainViews.Configuration;
 using Galtenix.Client.MainViews.Common.Tabs;
-using Galtenix.Client.MainViews.Common.Focus;
 
 using System.Collections.Generic;
 
 using Desktop.Common.Perspective.Infrastructure;
-using Galtenix.Client.MainViews.Common.Toolbar;
 using static Languages.Language;
 
 namespace Galtenix.Client.MainViews.Systems

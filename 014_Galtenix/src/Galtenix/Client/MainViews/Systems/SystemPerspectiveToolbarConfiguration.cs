@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using Frontend.Infrastructure;
 using Desktop.Common.MainViews;
-using Desktop.Common.Rights;
 using Desktop.Common.Toolbar;
 using Desktop.Common.Toolbar.Controls;
 using Galtenix.Client.MainViews.Articles;
 using Galtenix.Client.MainViews.Common.Tabs;
-using Domain.BusinessRules;
 using System.Collections.ObjectModel;
 
 namespace Galtenix.Client.MainViews.Systems

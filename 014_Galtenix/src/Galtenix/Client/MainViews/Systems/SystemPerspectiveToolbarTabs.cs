@@ -4,24 +4,18 @@ using Desktop.Common;
 using Desktop.Articles.Reports;
 using Desktop.Articles.ViewModels;
 using Desktop.Common.Commands;
-using Desktop.Common.Groups.ViewModels;
 using Desktop.Common.MainViews;
-using Desktop.Common.Rights;
 using Desktop.Common.Toolbar;
 using Desktop.Common.Toolbar.Controls;
 using Desktop.Common.VisibilityRules;
 using Desktop.Ifc.AttributeConfigurations;
-using Desktop.IFC.Export.Commands;
 using static Desktop.Common.Commands.CommandList;
 
 using Galtenix.Client.MainViews.Articles;
 
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Notification;
-using Desktop.Common.Groups;
-using Galtenix.Client.MainViews.Common.Toolbar;
 using Galtenix.Client.MainViews.Common.Tabs;
-using Desktop.Common.Classification.Export.Commands;
 using Integration.Concepts.ConnectionStatus;
 using static Languages.Language;
 

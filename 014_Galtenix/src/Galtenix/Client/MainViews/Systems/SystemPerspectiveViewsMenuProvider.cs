@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using Desktop.Common.MainViews;
 using Desktop.Common.Perspective;
-using Desktop.Common.Rights;
 using Desktop.Common.Toolbar.Controls;
 using Galtenix.Client.MainViews.Articles;
 using Galtenix.Client.MainViews.Common.Tabs;
-using Galtenix.Client.MainViews.Common.Toolbar;
-using Galtenix.Client.MainViews.Rights;
 
 namespace Galtenix.Client.MainViews.Systems
 {

@@ -2,7 +2,6 @@ namespace Galtenix.Client.Shell.Midafen
 {
     using System.Windows;
     using System.Windows.Controls;
-    using Frontend.WPF.Extensions;
     using Frontend.WPF.View;
     using Infrastructure.Notification;
 

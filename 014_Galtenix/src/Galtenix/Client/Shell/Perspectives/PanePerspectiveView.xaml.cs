@@ -14,7 +14,6 @@ using Frontend.WPF.View;
 using Infrastructure;
 using Infrastructure.Extensions;
 using Infrastructure.Integration;
-using Infrastructure.Logging;
 using Infrastructure.Notification;
 using Telerik.Windows;
 using Telerik.Windows.Controls;

@@ -13,7 +13,6 @@ using System.Data.OleDb;
 using Torvoza.Galtenix.Language;
 using Vo.ProjectLibrary;
 using Vo.Library;
-using Torvoza.Nutil.Options;
 using ListBox = Vulcan.VO.ListBox;
 
 namespace Torvoza.Galtenix.VO.Dialogs

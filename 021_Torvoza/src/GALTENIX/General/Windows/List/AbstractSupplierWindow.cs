@@ -3,17 +3,9 @@ using System.Runtime.InteropServices;
 
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.XPP;
-using Vulcan.Combo;
-using Vulcan.Property;
-using Vulcan.Rdd;
-using Vulcan.Aqua;
-using Vulcan.Ambient;
-using Vulcan.Metrowerks;
 using Vulcan.Internal;
 using Vo.Library;
 using Vo.ProjectLibrary;
-using Galtenix.General.Classes;
 
 namespace Galtenix.General.Windows.List
 {

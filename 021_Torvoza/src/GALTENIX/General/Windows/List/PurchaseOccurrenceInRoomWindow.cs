@@ -3,19 +3,10 @@ using System.Runtime.InteropServices;
 
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.XPP;
-using Vulcan.Combo;
-using Vulcan.Property;
-using Vulcan.Rdd;
-using Vulcan.Aqua;
-using Vulcan.Ambient;
-using Vulcan.Metrowerks;
 using Vulcan.Internal;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
-using Galtenix.General.Classes;
-using Galtenix.General.Windows.Detail;
 using Languages;
 
 namespace Galtenix.General.Windows.List

@@ -1,7 +1,5 @@
 using Languages;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Forms;
-using Torvoza.Galtenix.Queries;
 using Vulcan.VO;
 using Vulcan.VO;
 

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Torvoza.Galtenix.Domain;
 
 namespace Torvoza.Galtenix.ProjectLibrary.IFC
 {

@@ -4,12 +4,10 @@ using Desktop.Common.Files;
 using Desktop.Common.MainViews;
 using Desktop.Common.Toolbar.Controls;
 using Desktop.Common.Wcf;
-using Desktop.Settings;
 using Domain;
 using Frontend.Infrastructure.Notification;
 using Torvoza.Galtenix.Language;
 using System.Collections.Generic;
-using Desktop.Common.Requests.Client;
 
 namespace Galtenix.Client.MainViews.Articles.Tabs
 {

@@ -21,15 +21,11 @@ namespace Galtenix.Client.Shell.Backdoor.ViewModels
     using Infrastructure;
     using Infrastructure.Extensions;
     using Infrastructure.Helpers;
-    using Infrastructure.IO;
     using Infrastructure.Preferences;
     using Integration.Concepts.ConnectionStatus;
     using Frontend.Controls.WPF;
     using Frontend.Infrastructure.Notification;
-    using Frontend.WPF.ClientConfiguration;
-    using Frontend.WPF.ClientConfiguration.Commands;
     using Frontend.WPF.Dialogs;
-    using Frontend.WPF.Messages;
     using Frontend.WPF.Services;
     using Frontend.WPF.ViewModel;
     using Integration.Office;

@@ -11,14 +11,9 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Vo.Library;
 using Vo.ProjectLibrary;
-using Domain.Helper;
 using Domain.DynGui;
-using Vo.ProjectLibrary.BuildingBrowser;
 using Integration.Excel;
 using Infrastructure;
-using Infrastructure.Data.Structs;
-using Integration.Excel.Exceptions;
-using Integration.Excel.Structs;
 namespace Torvoza.Galtenix.Frontend.WPF.Reports {
 	[Vulcan.Design.PRGAttribute ("")]
 	[System.Runtime.InteropServices.StructLayout (System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]

@@ -11,15 +11,9 @@ using Vo.ProjectLibrary;
 using Domain.DynGui;
 using Infrastructure;
 using Integration.Excel;
-using Vo.ProjectLibrary.BuildingBrowser;
-using Torvoza.Galtenix.Frontend.Controls.WPF;
 using System.Windows.Shell;
 using System.Diagnostics;
 using System.Windows;
-using Domain.Connection;
-using Domain.Helper.WpfHelper;
-using Torvoza.Galtenix.Reporting.WPF;
-using License = Torvoza.Galtenix.ProjectLibrary.License;
 namespace Torvoza.Galtenix.Frontend.WPF.Reports {
 	[Vulcan.Design.PRGAttribute ("")]
 	[System.Runtime.InteropServices.StructLayout (System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]

@@ -6,7 +6,6 @@ using System.Deployment;
 using Vulcan.VO;
 using Vulcan;
 using Microsoft.Win32;
-using VulcanRTTypeAlias;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
 using Vo.Library;

@@ -1,9 +1,6 @@
 using System;
 using Vulcan;
 using Vo.Library;
-using Db = Vo.Library.DBMS;
-using My = Vo.Library.My;
-using VoDatabase = Vo.Library.DBMS.Database;
 using Functions = VulcanRTFuncs.Functions;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Classes;
