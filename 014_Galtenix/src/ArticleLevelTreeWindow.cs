@@ -105,7 +105,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 			return;
 		}
 		oAL = ((ArticleLevel) oLI);
-		oSAD = new SaveAsDialog(new __Usual[]{this, ""});
+		oSAD = new SaveAsDialog(new __Usual[]{__Usual.op_Implicit(this), ""});
 		oSAD.DefExt = "IFC";
 		// The first array holds the filter patterns and the second the labels, with index 1
 		// preselected; XML export is chosen by any filter index other than 1.
@@ -148,7 +148,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 		// work.
 		if (VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(Owner), "LEVELITEMCHANGED"))
 		{
-			VulcanRTFuncs.Functions.Send(new __Usual[]{Owner, new __Symbol("LEVELITEMCHANGED"), oAL, (object) null, GetSelectedItem()});
+			VulcanRTFuncs.Functions.Send(new __Usual[]{Owner, new __Symbol("LEVELITEMCHANGED"), oAL, __Usual.op_Implicit((object) null), GetSelectedItem()});
 		}
 	}
 
@@ -233,7 +233,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 			oDrawer.Add(new __Usual[]{Language.GetLang("LANG_VIEW_FILTER"), 
 								oGUICont.bind(new __Usual[]{oGUIelCmbBx, new __Symbol("TEXTVALUE"), new __Symbol("VIEWTYPE")})
 							});
-			oDDR = new DynamicDrawerDBRecordDialog(new __Usual[]{this, oDrawer, oGUICont, GetSelectedLevelItem(), Language.GetLang("LANG_VIEW_FILTER")});
+			oDDR = new DynamicDrawerDBRecordDialog(new __Usual[]{__Usual.op_Implicit(this), oDrawer, oGUICont, GetSelectedLevelItem(), Language.GetLang("LANG_VIEW_FILTER")});
 			// A result of 1 means the dialog was confirmed; only then are listeners told the
 			// filter changed.
 			if (oDDR.Show(3) == 1)

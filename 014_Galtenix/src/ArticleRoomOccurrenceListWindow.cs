@@ -525,11 +525,11 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 		// whole selection.
 		if (RT.IsInstanceOf(oAO, "STANDARDROOMARTICLEOCCURRENCE"))
 		{
-			oDlgNewA = new NewStandardRoomArticleQuantityDialog((__Usual)this, (__Usual)oProject);
+			oDlgNewA = new NewStandardRoomArticleQuantityDialog(__Usual.op_Implicit(this), (__Usual)oProject);
 		}
 		else
 		{
-			oDlgNewA = new NewRoomArticleQuantityDialog((__Usual)this, (__Usual)oProject);
+			oDlgNewA = new NewRoomArticleQuantityDialog(__Usual.op_Implicit(this), (__Usual)oProject);
 		}
 		// Er aSR en array med et valgt element eller aSR en array med flere elementer.
 		if (((VO.ListView)ListView).SelectedCount > (__Usual)1)

@@ -88,7 +88,7 @@ public class ArticleWindow : DynamicTabWindow
             return;
         }
         Pointer = new Pointer((__Usual)5);
-        ArticleChooseDialog articleChooseDialog = new ArticleChooseDialog((__Usual)this, (__Usual)oProject, (__Usual)false, (__Usual)"article_permission <= 1", (global::System.Windows.Window)null);
+        ArticleChooseDialog articleChooseDialog = new ArticleChooseDialog(__Usual.op_Implicit(this), (__Usual)oProject, (__Usual)false, (__Usual)"article_permission <= 1", (global::System.Windows.Window)null);
         articleChooseDialog.Show((__Usual)3);
         if (articleChooseDialog.Result == (__Usual)1)
         {
@@ -116,7 +116,7 @@ public class ArticleWindow : DynamicTabWindow
             return;
         }
 
-        ArticleChooseDialog articleChooseDialog = new ArticleChooseDialog((__Usual)this, (__Usual)oProject, (__Usual)true, (__Usual)"article_permission <= 1", (global::System.Windows.Window)null);
+        ArticleChooseDialog articleChooseDialog = new ArticleChooseDialog(__Usual.op_Implicit(this), (__Usual)oProject, (__Usual)true, (__Usual)"article_permission <= 1", (global::System.Windows.Window)null);
         articleChooseDialog.Show((__Usual)3);
 
 
@@ -348,13 +348,13 @@ public class ArticleWindow : DynamicTabWindow
         }
         // An open note window first saves the note of the previous article, then is switched to
         // the new one. A closed note window is opened only when the new article has a note.
-        if (!Empty((__Usual)this.oNoteWindow))
+        if (!Empty(__Usual.op_Implicit(this.oNoteWindow)))
         {
 
             this.oNoteWindow.Save();
             this.oNoteWindow.Article = this.oArticle;
         }
-        else if (Empty((__Usual)this.oNoteWindow) & !Empty((__Usual)this.oArticle.Note))
+        else if (Empty(__Usual.op_Implicit(this.oNoteWindow)) & !Empty((__Usual)this.oArticle.Note))
         {
             this.OpenYellowNote();
         }
@@ -403,7 +403,7 @@ public class ArticleWindow : DynamicTabWindow
             oEvent = uParams[0];
         }
 
-        if (!Empty((__Usual)this.oNoteWindow))
+        if (!Empty(__Usual.op_Implicit(this.oNoteWindow)))
         {
             this.oNoteWindow.Save();
         }
@@ -553,7 +553,7 @@ public class ArticleWindow : DynamicTabWindow
 
         this.oTabDialog = new DynamicTabDialog(new __Usual[]
         {
-            this,
+            __Usual.op_Implicit(this),
             this.oProject
         });
         DrawDynamicTabDialog();
@@ -573,7 +573,7 @@ public class ArticleWindow : DynamicTabWindow
     [ClipperCallingConventionAttribute(new string[] { })]
     public override bool Save(params __Usual[] uParams)
     {
-        if (!Empty((__Usual)this.oNoteWindow))
+        if (!Empty(__Usual.op_Implicit(this.oNoteWindow)))
         {
             this.oNoteWindow.Save();
         }

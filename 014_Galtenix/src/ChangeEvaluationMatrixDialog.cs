@@ -47,7 +47,7 @@ public class ChangeEvaluationMatrixDialog : TableEditorDialog
             // aListViewColumFields; nothing is inserted when it falls outside 0..1.
             if (Values[1] < 0 || Values[1] > 1)
             {
-                new ErrorBox(this, Language.GetLang("LANG_WEIGHT_BETWEEN_0_1")).Show();
+                new ErrorBox(Vulcan.__Usual.op_Implicit(this), Language.GetLang("LANG_WEIGHT_BETWEEN_0_1")).Show();
             }
             else
             {

@@ -33,7 +33,7 @@ public class ConsignationEquipmentWindow : PurchaseOccurrenceInRoomWindow
             // One numeric field ("N") prefilled with the current quantity; the inner array {7, 0}
             // is passed per field alongside it.
             DynamicGUIDialog oDialog = new DynamicGUIDialog(new Vulcan.__Usual[] {
-                (Vulcan.__Usual)this,
+                __Usual.op_Implicit(this),
                 (Vulcan.__Usual)1,
                 (Vulcan.__Usual)Language.GetLang("LANG_CHANGE_CONSIGNATION_QUANTITY"),
                 (Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[] { (Vulcan.__Usual)Language.GetLang("LANG_QUANTITY_RECEIVED") }),
@@ -296,7 +296,7 @@ public class ConsignationEquipmentWindow : PurchaseOccurrenceInRoomWindow
             return;
         }
         oCM = (Vulcan.__Usual)oProject.ConsignationManager;
-        VulcanRTFuncs.Functions.__InternalSend(oCM, "printLabels", new Vulcan.__Usual[] { (Vulcan.__Usual)aSelectedOccurrences, (Vulcan.__Usual)this });
+        VulcanRTFuncs.Functions.__InternalSend(oCM, "printLabels", new Vulcan.__Usual[] { (Vulcan.__Usual)aSelectedOccurrences, __Usual.op_Implicit(this) });
     }
     [Vulcan.Internal.ClipperCallingConvention(new string[] {})]
     public override void SetColumns(params Vulcan.__Usual[] a)

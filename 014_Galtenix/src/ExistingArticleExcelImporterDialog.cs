@@ -103,7 +103,7 @@ public class ExistingArticleExcelImporterDialog : ExcelUpdaterDialog
             // must receive this same instance. It reads the article this attribute sets on the
             // item and checks its column.
             oArticleAttrib = new ArticleImportAttribute(Language.Language.GetLang("LANG_ARTICLE_NO"), new Symbol("ARTICLE"), oProject);
-            aImportAttribs.Add(oArticleAttrib);
+            aImportAttribs.Add(__Usual.op_Implicit(oArticleAttrib));
 
             // This is added last so that it runs after every other attribute has filled the item,
             // including its article.
@@ -120,7 +120,7 @@ public class ExistingArticleExcelImporterDialog : ExcelUpdaterDialog
     {
         // New rows are shown in the view only when the import was committed and a view window
         // exists. Otherwise the saved objects would not match the database.
-        if (lCommitted && !VulcanRTFuncs.Functions.Empty(oViewWindow))
+        if (lCommitted && !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oViewWindow)))
         {
             uint i;
 

@@ -19,7 +19,7 @@ public class FPFieldTreeSelectorWin : Vo.ProjectLibrary.LevelItemTreeWindow
         // marking is left unchanged.
         if (Functions.IsInstanceOfUsual(oLI, "GUICACHECONTAINERLEVEL"))
         {
-            if (!Functions.Empty(oTopWindow))
+            if (!Functions.Empty(__Usual.op_Implicit(oTopWindow)))
             {
                 GUICacheContainerLevel oCLI = (GUICacheContainerLevel)(object)oLI;
                 // Bold marks the level the data is filtered on, so only one item is bold at a

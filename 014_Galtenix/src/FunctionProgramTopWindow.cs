@@ -33,9 +33,9 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 			oToolBar.AppendItemAID(1225, new Resource_IDT_DISC_BLUE(), oMenu);
 			// The ids returned here are kept in fields so that later code can enable, disable,
 			// click, show and hide these buttons. They stay 0 until this runs.
-			nRemoveFieldMenuId = oToolBar.AppendItemParams(__Symbol.op_Implicit("REMOVESELECTEDELEMENT"), Torvoza.Galtenix.Language.Language.GetLang("LANG_DELETE"), "", new Resource_IDT_X(), 2, 2, 0, oMenu);
-			nShowNoteWinMenuId = oToolBar.AppendItemParams(__Symbol.op_Implicit("SWITCHSHOWNOTE"), Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_OR_HIDE") + " " + VulcanRTFuncs.Functions.Lower(Torvoza.Galtenix.Language.Language.GetLang("LANG_NOTE")), "", new Resource_IDT_DOCUMENT_NOTE_16(), 3, 2, 0, oMenu);
-			nShowPictureWinMenuId = oToolBar.AppendItemParams(__Symbol.op_Implicit("SWITCHSHOWPICTURE"), Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_OR_HIDE") + " " + VulcanRTFuncs.Functions.Lower(Torvoza.Galtenix.Language.Language.GetLang("LANG_PICTURES")), "", new Resource_IDT_IMAGES(), 3, 2, 0, oMenu);
+			nRemoveFieldMenuId = oToolBar.AppendItemParams((__Symbol)"REMOVESELECTEDELEMENT", Torvoza.Galtenix.Language.Language.GetLang("LANG_DELETE"), "", new Resource_IDT_X(), 2, 2, 0, oMenu);
+			nShowNoteWinMenuId = oToolBar.AppendItemParams((__Symbol)"SWITCHSHOWNOTE", Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_OR_HIDE") + " " + VulcanRTFuncs.Functions.Lower(Torvoza.Galtenix.Language.Language.GetLang("LANG_NOTE")), "", new Resource_IDT_DOCUMENT_NOTE_16(), 3, 2, 0, oMenu);
+			nShowPictureWinMenuId = oToolBar.AppendItemParams((__Symbol)"SWITCHSHOWPICTURE", Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_OR_HIDE") + " " + VulcanRTFuncs.Functions.Lower(Torvoza.Galtenix.Language.Language.GetLang("LANG_PICTURES")), "", new Resource_IDT_IMAGES(), 3, 2, 0, oMenu);
 			((Vulcan.VO.ToolBar)(_ToolbarWithIcons)oToolBar).DisableItem(__Usual.op_Implicit(nRemoveFieldMenuId));
 			((Vulcan.VO.ToolBar)(_ToolbarWithIcons)oToolBar).DisableItem(__Usual.op_Implicit(nShowNoteWinMenuId));
 			((Vulcan.VO.ToolBar)(_ToolbarWithIcons)oToolBar).DisableItem(__Usual.op_Implicit(nShowPictureWinMenuId));
@@ -43,9 +43,9 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 			oToolBar.AppendItemAID(1224, new Resource_IDT_LOG(), oMenu);
 			oToolBar.AppendItemAID(1226, new Resource_IDT_PRINTER(), (_Menu)null);
 			oToolBar.AppendSeperator();
-			nShowLeftMenuId = oToolBar.AppendItemParams(__Symbol.op_Implicit("SHOWLEFT"), Torvoza.Galtenix.Language.Language.GetLang("LANG_CHANGE_VIEW"), Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_TREE_PANE_LEFT"), new Resource_IDT_SHOW_PANE_LEFT(), 3, 2, 0, oMenu);
-			nShowAboveMenuId = oToolBar.AppendItemParams(__Symbol.op_Implicit("SHOWABOVE"), Torvoza.Galtenix.Language.Language.GetLang("LANG_CHANGE_VIEW"), Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_TREE_PANE_ABOVE"), new Resource_IDT_SHOW_PANE_ABOVE_16(), 3, 2, 0, oMenu);
-			nShowTreeExpandedMenuId = oToolBar.AppendItemParams(__Symbol.op_Implicit("SWITCHEXPANDTREE"), Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_EXPANDED_TREE"), "", new Resource_IDT_TREE_VIEW_EXPANDED(), 3, 2, 0, oMenu);
+			nShowLeftMenuId = oToolBar.AppendItemParams((__Symbol)"SHOWLEFT", Torvoza.Galtenix.Language.Language.GetLang("LANG_CHANGE_VIEW"), Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_TREE_PANE_LEFT"), new Resource_IDT_SHOW_PANE_LEFT(), 3, 2, 0, oMenu);
+			nShowAboveMenuId = oToolBar.AppendItemParams((__Symbol)"SHOWABOVE", Torvoza.Galtenix.Language.Language.GetLang("LANG_CHANGE_VIEW"), Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_TREE_PANE_ABOVE"), new Resource_IDT_SHOW_PANE_ABOVE_16(), 3, 2, 0, oMenu);
+			nShowTreeExpandedMenuId = oToolBar.AppendItemParams((__Symbol)"SWITCHEXPANDTREE", Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_EXPANDED_TREE"), "", new Resource_IDT_TREE_VIEW_EXPANDED(), 3, 2, 0, oMenu);
 			// The expand button is pressed to match the tree's current state, so the two agree
 			// from the start.
 			if ( oFieldTreeWin.TreeIsExpanded )
@@ -276,7 +276,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 		{
 			return true;
 		}
-		if ( symType == __Symbol.op_Implicit("SINLGEELEMENT") )
+		if ( symType == (__Symbol)"SINLGEELEMENT" )
 		{
 			if ( VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oEditWin)) )
 			{
@@ -287,7 +287,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 		}
 		// This test is a separate if, not an else-if. The INFO branch below is therefore reached
 		// from here only when symType is not MULTIPLEELEMENT.
-		if ( symType == __Symbol.op_Implicit("MULTIPLEELEMENT") )
+		if ( symType == (__Symbol)"MULTIPLEELEMENT" )
 		{
 			if ( VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oFunctionProgramWin)) )
 			{
@@ -296,7 +296,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 			oFlatWindow = oFunctionProgramWin;
 			SetPaneClient(oFunctionProgramWin, 2);
 		}
-		else if ( symType == __Symbol.op_Implicit("INFO") )
+		else if ( symType == (__Symbol)"INFO" )
 		{
 			if ( VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oInfoWin)) )
 			{
@@ -399,7 +399,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 		//void FunctionProgramTopWindow:EditGroupElementCacheLevel(GroupElementCacheContainerLevel oCL)
 		oFieldTreeWin.ClearAllBold();
 		oFieldTreeWin.SetStrIdBold(oCL.StrId, true, false);
-		_SetEditLayout(__Symbol.op_Implicit("SINLGEELEMENT"));
+		_SetEditLayout((__Symbol)"SINLGEELEMENT");
 		oEditWin.EditGroupElementCacheLevel(oCL, oCurrentItem);
 		VulcanRTFuncs.Functions.__InternalSend(ToolBar, "EnableItem", new __Usual[] { (__Usual)nRemoveFieldMenuId });
 		VulcanRTFuncs.Functions.__InternalSend(ToolBar, "EnableItem", new __Usual[] { (__Usual)nShowNoteWinMenuId });
@@ -462,7 +462,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 		Pointer = __Usual.op_Implicit(new Pointer(5));
 		VulcanVOWin32APILibrary.Functions.LockWindowUpdate(Handle());
 		_AddToolbar();
-		_SetEditLayout(__Symbol.op_Implicit("INFO"));
+		_SetEditLayout((__Symbol)"INFO");
 		oInfoWin.SetInfoText(Torvoza.Galtenix.Language.Language.GetLang("LANG_NAVIGATE_FUNCTION_PROGRAM"));
 		// The saved tree orientation is applied only on the first load. After that the user's
 		// current choice is kept.
@@ -536,7 +536,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 		// ADDFIELD command. Everything is still passed to the base handler.
 		if ( ((VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oEvent), "ItemId") > 2048) && (! VulcanRTFuncs.Functions.Empty(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oEvent), "HyperLabel")) )) )
 		{
-			if ( VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oEvent), "HyperLabel")), "NameSym") == __Usual.op_Implicit(__Symbol.op_Implicit("ADDFIELD")) )
+			if ( VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oEvent), "HyperLabel")), "NameSym") == __Usual.op_Implicit((__Symbol)"ADDFIELD") )
 			{
 				HyperLabelWithCargo oHL = (HyperLabelWithCargo)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oEvent), "HyperLabel"));
 				AddGroupElementsFromLevelItem((LevelItem)__Usual.ToObject(oHL.Cargo));
@@ -557,7 +557,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 		GUICacheContainerLevel oGUI;
 		// In single-element editing the edit window removes the element and may refuse. The tree
 		// node is removed only when that succeeds.
-		if ( (symCurrentEditLayout == (__Usual)__Symbol.op_Implicit("SINLGEELEMENT")) && VulcanRTFuncs.Functions.IsInstanceOf((object)oSelectedLI, "GROUPELEMENTCACHECONTAINERLEVEL") )
+		if ( (symCurrentEditLayout == (__Usual)(__Symbol)"SINLGEELEMENT") && VulcanRTFuncs.Functions.IsInstanceOf((object)oSelectedLI, "GROUPELEMENTCACHECONTAINERLEVEL") )
 		{
 			if ( oEditWin.RemoveCurrentGroupElement() )
 			{
@@ -566,7 +566,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 				{
 					oFieldTreeWin.RemoveLevelItemAndParents(oGUI);
 				}
-				_SetEditLayout(__Symbol.op_Implicit("INFO"));
+				_SetEditLayout((__Symbol)"INFO");
 			}
 		}
 		else if ( Library.Functions.YesNoWarningBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_CONFIRM_DELETE"), Torvoza.Galtenix.Language.Language.GetLang("LANG_CONFIRM_DELETE") + " " + oSelectedLI.Label, this) )
@@ -625,7 +625,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 			if ( a.Length > 1 )
 				uValue = a[1];
 		}
-		if ( sEvent == (__Usual)__Symbol.op_Implicit("UPDATETREELEVELITEM") )
+		if ( sEvent == (__Usual)(__Symbol)"UPDATETREELEVELITEM" )
 		{
 			if ( VulcanRTFuncs.Functions.IsInstanceOfUsual(uValue, "LEVELITEM") )
 			{
@@ -728,7 +728,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 		{
 			// The tree is changed here only in multiple-element layout. If the flat window refuses
 			// the removal, the tree is left untouched.
-			if ( symCurrentEditLayout == (__Usual)__Symbol.op_Implicit("MULTIPLEELEMENT") )
+			if ( symCurrentEditLayout == (__Usual)(__Symbol)"MULTIPLEELEMENT" )
 			{
 				if ( lRemoveFromFlatWindow )
 				{
@@ -753,7 +753,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 		// oPreviosLoadedLI is set before the layout switch, so Load can restore this filter on
 		// reload.
 		oPreviosLoadedLI = oCLI;
-		_SetEditLayout(__Symbol.op_Implicit("MULTIPLEELEMENT"));
+		_SetEditLayout((__Symbol)"MULTIPLEELEMENT");
 		oFieldTreeWin.TreeView.EnsureVisible(__Usual.op_Implicit(VulcanRTFuncs.Functions.String2Symbol(oPreviosLoadedLI.StrId)));
 		oFieldTreeWin.ClearAllBold();
 		oFieldTreeWin.SetStrIdBold(oPreviosLoadedLI.StrId, true, false);

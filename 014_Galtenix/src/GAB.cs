@@ -286,7 +286,7 @@ public abstract class RoomListAndTabWindow : Vo.ProjectLibrary.AbstractDBRecordL
  Vulcan.__Usual oEvent = (a != null && a.Length > 0) ? ((Vulcan.__Usual)a[0]) : Vulcan.__Usual._NIL;
  bool lClose = (bool)(true);
  // With no tab window, only the base class decides.
- if (!VulcanRTFuncs.Functions.Empty(oTabWindow))
+ if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oTabWindow)))
  { 
  lClose = (bool)(oTabWindow.QueryClose(oEvent));}
  // The base QueryClose is always called. The window closes only if both the base and the tab

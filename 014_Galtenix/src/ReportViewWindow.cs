@@ -242,7 +242,7 @@ public class ReportViewWindow : FixedSplitWindow
         var oReport = (ReportLevel)oLevelItem;
         Pointer = new Pointer(5);
         SelectReport(oReport);
-        if (!Functions.Empty(oTreeWindow)) 
+        if (!Functions.Empty(__Usual.op_Implicit(oTreeWindow))) 
             oTreeWindow.TreeView.SetFocus();
         Pointer = new Pointer(6);
     }
@@ -381,7 +381,7 @@ public class ReportViewWindow : FixedSplitWindow
     /// </summary>
     private void DestroyExportWizards()
     {
-        if (!Functions.Empty(oExportWizards) && oExportWizards.Count > 0)
+        if (!Functions.Empty(__Usual.op_Implicit(oExportWizards)) && oExportWizards.Count > 0)
         {
             foreach (var oItem in oExportWizards)
                 oItem.Destroy();

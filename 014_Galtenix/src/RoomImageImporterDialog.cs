@@ -69,7 +69,7 @@ public class RoomImageImporterDialog : RoomImporterDialog
 					aRooms = this.oAllRooms[ch];
 			}
 
-			if (Functions.Empty(aRooms))
+			if (Functions.Empty(__Usual.op_Implicit(aRooms)))
 			{
 				oMsgLogger.LogErrNoRow(Language.GetLang("LANG_ROOM_NOT_FOUND") + ". File: " + sFile);
 				continue;

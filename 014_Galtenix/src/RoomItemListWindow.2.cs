@@ -122,7 +122,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     [ClipperCallingConvention(new string[] { })]
     public virtual void HideRoomCoreTab(params __Usual[] aParameters)
     {
-        if (Functions.Empty(this.oTabWindow) || !this.lShowRoomCore) {
+        if (Functions.Empty(__Usual.op_Implicit(this.oTabWindow)) || !this.lShowRoomCore) {
             return;
         }
         this._SwitchRoomCoreTab(this.oTabWindow.SelectedTab, null);
@@ -205,7 +205,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
                 uint n;
                 uint len = Functions.ALen(aDBRecord);
                 ProgressBarDialog myDialog = new ProgressBarDialog(new __Usual[] {
-                    this
+                    __Usual.op_Implicit(this)
                 });
                 // The range covers every selected record, so records that are not IfcSpace still
                 // advance the bar, which keeps positions in step with n.

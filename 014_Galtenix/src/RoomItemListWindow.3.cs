@@ -120,7 +120,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
                 // Opens the DETAIL tab for the new room unless it is already showing. Because
                 // _SwitchRoomCoreTab toggles, calling it while DETAIL is selected would close the
                 // pane.
-                if (!lShowRoomCore || (!Empty(oTabWindow) &&
+                if (!lShowRoomCore || (!Empty(__Usual.op_Implicit(oTabWindow)) &&
                     oTabWindow.SelectedTab != new __Symbol("DETAIL")))
                     _SwitchRoomCoreTab(new __Symbol("DETAIL"), new __Array(oRoom));
                 this.Add(oRoom);
@@ -253,7 +253,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 
         if (lNeedToSwitch)
         {
-            if (Empty(oTabWindow))
+            if (Empty(__Usual.op_Implicit(oTabWindow)))
             {
                 oTabWindow = new RoomTabWindow(this, oProject, this, this.lShowIfcDataView);
 
@@ -267,7 +267,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
             else if (aRooms.Length == 1)
                 oTabWindow.Load(aRooms.__GetElement(0), false);
             else
-                oTabWindow.Load(null, true);
+                oTabWindow.Load(__Usual._NIL, true);
             oTabWindow.Show();
             oListView.SetFocus();
         }

@@ -52,7 +52,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 			// are created with this window as owner and then placed into the bands.
 			base.ToolBar = toolbar;
 			Vulcan.__Usual[] checkBoxArgs = new Vulcan.__Usual[4];
-			checkBoxArgs[0] = this;
+			checkBoxArgs[0] = Vulcan.__Usual.op_Implicit(this);
 			checkBoxArgs[1] = 988;
 			checkBoxArgs[2] = new Vulcan.VO.Point(new Vulcan.__Usual[]
 			{
@@ -77,7 +77,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 			});
 			this.oQuickSearchSLE = new Vo.ProjectLibrary.SearchSingleLineEdit(new Vulcan.__Usual[]
 			{
-				this, 
+				Vulcan.__Usual.op_Implicit(this), 
 				777, 
 				new Vulcan.VO.Point(new Vulcan.__Usual[]
 				{

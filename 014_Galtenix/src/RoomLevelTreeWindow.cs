@@ -1261,7 +1261,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
             this._UpdateIfcStatusForLevels(aRoomLevels, aZones);
 
             // Update zone tree
-            if (!VulcanRTFuncs.Functions.Empty(this.oZoneTreeView))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oZoneTreeView)))
             {
                 // The zone tree is refreshed only when one was set through the ZoneTreeView
                 // property.

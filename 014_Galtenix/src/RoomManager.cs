@@ -609,7 +609,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
                             break;
                         }
                     }
-                    if (!VulcanRTFuncs.Functions.Empty(window))
+                    if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(window)))
                     {
                         window.SetFocus(new __Usual[0]);
                         window.Show(new __Usual[0]);
@@ -734,7 +734,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
                     RFPWindow rfpWindow = (RFPWindow)window;
                     // An RFP window with no room, or a different room, is reloaded and rebound to
                     // the list window.
-                    if (VulcanRTFuncs.Functions.Empty(rfpWindow.Room) || !rfpWindow.Room.ID.Equals(oRoom.ID))
+                    if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(rfpWindow.Room)) || !rfpWindow.Room.ID.Equals(oRoom.ID))
                     {
                         window.Load(oRoom, true, true);
                         window.ListWindow = oListWindow;

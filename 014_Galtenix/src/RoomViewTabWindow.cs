@@ -81,9 +81,9 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
     // Extra tabs are only built when RoomRights is below 4. With a higher value only the room list
     // remains and it is selected.
     if (this.oProject.User.RoomRights < 4) {
-      FunctionProgramTopWindow functionProgramTopWindow = new FunctionProgramTopWindow((Vulcan.__Usual) this, (Vulcan.__Usual) this.oProject);
-      this.oTabControl.AppendTab((Vulcan.__Usual) new Vulcan.__Symbol("FUNCTIONPROGRAM"), (Vulcan.__Usual) Language.GetLang("LANG_FUNCTION_PROGRAM"), (Vulcan.__Usual) functionProgramTopWindow, (Vulcan.__Usual) 0);
-      PictureAndDocumentsTabPage pictureAndDocumentsTabPage = new PictureAndDocumentsTabPage((Vulcan.__Usual) this, (Vulcan.__Usual) this.oProject);
+      FunctionProgramTopWindow functionProgramTopWindow = new FunctionProgramTopWindow(__Usual.op_Implicit(this), (Vulcan.__Usual) this.oProject);
+      this.oTabControl.AppendTab((Vulcan.__Usual) new Vulcan.__Symbol("FUNCTIONPROGRAM"), (Vulcan.__Usual) Language.GetLang("LANG_FUNCTION_PROGRAM"), __Usual.op_Implicit(functionProgramTopWindow), (Vulcan.__Usual) 0);
+      PictureAndDocumentsTabPage pictureAndDocumentsTabPage = new PictureAndDocumentsTabPage(__Usual.op_Implicit(this), (Vulcan.__Usual) this.oProject);
       // A RoomRights value of exactly 3 gets the pictures and documents page in read-only mode,
       // while values 0 to 2 can edit it.
       if (this.oProject.User.RoomRights > 2) {
@@ -93,7 +93,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
       // The area window is kept in a field so that NotifyShowIfcPropertiesChanged can reach it
       // later. It keeps the last instance even after a later layout change deletes its tab.
       this.oRoomLevelArea = new RoomLevelAreaWindow(this, this.oProject, this.oViewWindow);
-      this.oTabControl.AppendTab((Vulcan.__Usual) new Vulcan.__Symbol("ROOMLEVELAREA"), (Vulcan.__Usual) Language.GetLang("LANG_AREA"), (Vulcan.__Usual) this.oRoomLevelArea, (Vulcan.__Usual) 0);
+      this.oTabControl.AppendTab((Vulcan.__Usual) new Vulcan.__Symbol("ROOMLEVELAREA"), (Vulcan.__Usual) Language.GetLang("LANG_AREA"), __Usual.op_Implicit(this.oRoomLevelArea), (Vulcan.__Usual) 0);
       this.oTabControl.SelectAll();
     }
     this.oTabControl.SelectTab((Vulcan.__Usual) new Vulcan.__Symbol("ROOMLIST"));
@@ -105,13 +105,13 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
       return;
     }
     if (this.oProject.User.RoomRights < 4) {
-      RfpZoneDataTopWindow rfpZoneDataTopWindow = new RfpZoneDataTopWindow((Vulcan.__Usual) this, (Vulcan.__Usual) this.oProject);
+      RfpZoneDataTopWindow rfpZoneDataTopWindow = new RfpZoneDataTopWindow(__Usual.op_Implicit(this), (Vulcan.__Usual) this.oProject);
       // The standard room selector is stored because EditRFP, EditRFPNewWindow,
       // EditRoomSurfaceTreatment, RemoveStandardRoomFromGroup and OpenRoomArticleQuantityWindow
       // all read its selected record. Those commands rely on the zone layout having been built at
       // least once.
-      this.oStdRoomListWindow = new StandardRoomSelectorWindow((Vulcan.__Usual) this, (Vulcan.__Usual) this.oProject, (Vulcan.__Usual) true);
-      this.oTabControl.AppendTab((Vulcan.__Usual) new Vulcan.__Symbol("STANDARDROOMLIST"), (Vulcan.__Usual) Language.GetLang("LANG_STANDARD_ROOMS"), (Vulcan.__Usual) this.oStdRoomListWindow, (Vulcan.__Usual) 0);
+      this.oStdRoomListWindow = new StandardRoomSelectorWindow(__Usual.op_Implicit(this), (Vulcan.__Usual) this.oProject, (Vulcan.__Usual) true);
+      this.oTabControl.AppendTab((Vulcan.__Usual) new Vulcan.__Symbol("STANDARDROOMLIST"), (Vulcan.__Usual) Language.GetLang("LANG_STANDARD_ROOMS"), __Usual.op_Implicit(this.oStdRoomListWindow), (Vulcan.__Usual) 0);
       this.oTabControl.AppendTab((Vulcan.__Usual) new Vulcan.__Symbol("RFPZONEDATA"), (Vulcan.__Usual) Language.GetLang("LANG_RFP"), (Vulcan.__Usual) rfpZoneDataTopWindow, (Vulcan.__Usual) 0);
       this.oTabControl.SelectTab((Vulcan.__Usual) new Vulcan.__Symbol("ROOMLIST"));
     }
@@ -348,7 +348,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
   }
   
   public override void NotifyShowIfcPropertiesChanged() {
-    if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual) this.oRoomLevelArea)) {
+    if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oRoomLevelArea))) {
       this.oRoomLevelArea.NotifyShowIfcPropertiesChanged();
     }
   }

@@ -26,7 +26,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
     protected override void NotifyShowIfcPropertiesChanged()
     {
         // Skipped while the tab window is still empty.
-        if (!Functions.Empty((oRoomViewTabWindow)))
+        if (!Functions.Empty((__Usual.op_Implicit(oRoomViewTabWindow))))
         {
             oRoomViewTabWindow.NotifyShowIfcPropertiesChanged();
         }
@@ -38,7 +38,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 
         // oZone changes only when a zone gets focus. Other selections keep the last zone, and
         // RemoveStandardRoomFromGroup acts on that zone.
-        if(Functions.IsInstanceOfUsual((oSelectedObject),"ZONE"))
+        if(Functions.IsInstanceOfUsual((__Usual.op_Implicit(oSelectedObject)),"ZONE"))
 		{
 			oZone=(Zone)(oSelectedObject);
 		}
@@ -48,17 +48,17 @@ public class RoomViewWindow : SplitWindowWithIfcPane
             DBItem o=null;
             IfcObject oIfcObject = null;
 
-            if (Functions.IsInstanceOfUsual((oSelectedObject), "ROOM"))
+            if (Functions.IsInstanceOfUsual((__Usual.op_Implicit(oSelectedObject)), "ROOM"))
             {
                 o = (DBItem)(oSelectedObject);
                 oIfcObject = ((Room)(o)).IfcSpace;
             }
-            else if(Functions.IsInstanceOfUsual((oSelectedObject),"LEVELITEM"))
+            else if(Functions.IsInstanceOfUsual((__Usual.op_Implicit(oSelectedObject)),"LEVELITEM"))
             {
                 o=(LevelItem)(oSelectedObject);
                 oIfcObject=((LevelItem)(o)).IfcObject;
             }
-            else if (Functions.Empty((oSelectedObject)))
+            else if (Functions.Empty((__Usual.op_Implicit(oSelectedObject))))
             {
                 oIfcObject = null;
             }
@@ -437,7 +437,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
                 // current view unless the viewer has none yet.
                 if (Functions.ALen(aObjectsSelected) != 0)
                 {
-                    Usual oSelected = null;
+                    Usual oSelected = __Usual._NIL;
                     oSelected = ((DBItem)(aObjectsSelected[0]));
                     if (Functions.IsInstanceOfUsual(oSelected, "IFCPROJECT")
                         || Functions.IsInstanceOfUsual(oSelected, "IFCSITE")
@@ -567,7 +567,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 		bool lClose=true;
 		if(Functions.IsInstanceOfUsual((this.Owner),"PROJECTWINDOW"))
 		{
-			if(!Functions.Empty((oRoomViewTabWindow)))
+			if(!Functions.Empty((__Usual.op_Implicit(oRoomViewTabWindow))))
             {
                 lClose = (bool)(oRoomViewTabWindow.QueryClose());
 

@@ -252,7 +252,7 @@ public class UserAdminWindow : ListWindow {
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
     public override void Add(params Vulcan.__Usual[] a) {
         Vulcan.__Usual[] dialogArgs = new Vulcan.__Usual[9];
-        dialogArgs[0] = (Vulcan.__Usual)this;
+        dialogArgs[0] = Vulcan.__Usual.op_Implicit(this);
         dialogArgs[1] = (Vulcan.__Usual)1;
         dialogArgs[2] = (Vulcan.__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_ADD_USER");
         Vulcan.__Usual[] labels = new Vulcan.__Usual[4];
@@ -390,7 +390,7 @@ public class UserAdminWindow : ListWindow {
         windowArgs[0] = VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(this.Owner), "Owner");
         windowArgs[1] = oProject;
         windowArgs[2] = (Vulcan.__Usual)user;
-        windowArgs[3] = (Vulcan.__Usual)this;
+        windowArgs[3] = Vulcan.__Usual.op_Implicit(this);
         new UserPropWindow(windowArgs).Show(new Vulcan.__Usual[0]);
     }
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]

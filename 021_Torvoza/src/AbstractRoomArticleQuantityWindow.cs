@@ -632,7 +632,7 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
 
         this.Size = new Dimension(600, 600);
 
-        this.oInfoDialog = new DialogWindow(this, "IDD_DEFDLG", false);
+        this.oInfoDialog = new DialogWindow(__Usual.op_Implicit(this), "IDD_DEFDLG", false);
         this.oInfoDialog.Size = new Dimension(600, 90);
         this.oInfoWindow = new InfoWindowDrawer(this.oInfoDialog, new Point(0, 5));
         this.SetPaneClient(this.oInfoDialog, 1);

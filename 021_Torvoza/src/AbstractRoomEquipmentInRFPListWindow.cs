@@ -168,7 +168,7 @@ oMenu = default(__Usual);
 			{
 				Functions.__InternalSend(oMenu, "DisableItem", new __Usual[] { (__Usual)1387 });
 				Functions.__InternalSend(oMenu, "DisableItem", new __Usual[] { (__Usual)1069 });
-				return (object)null;
+				return __Usual.op_Implicit((object)null);
 			}
 			
 			if (Functions.Empty((object)oArticleOccurrence.ListType))
@@ -187,7 +187,7 @@ oMenu = default(__Usual);
 			{
 				Functions.__InternalSend(oMenu, "EnableItem", new __Usual[] { (__Usual)1069 });
 			}
-			return (object)null;
+			return __Usual.op_Implicit((object)null);
 		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
@@ -261,7 +261,7 @@ oMenu = default(__Usual);
 			this.oRoom = oRoom;
 			// With no list window yet, or no room, nothing is loaded and false is returned, though
 			// the room is still kept for later calls.
-			if (!Functions.Empty((object)oListWindow) && !Functions.Empty((object)this.oRoom))
+			if (!Functions.Empty((object)oListWindow) && !Functions.Empty(__Usual.op_Implicit((object)this.oRoom)))
 			{
 				// The query is built from the current columns so the dynamic attribute columns get
 				// their data. This is why the list is reloaded after the column settings change.

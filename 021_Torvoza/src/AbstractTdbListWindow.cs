@@ -58,7 +58,7 @@ public class AbstractTdbListWindow : DynDbRecordListWindow
 					Add(oNew);
 					// New systems also go into the view window's level items when a view window is
 					// attached.
-					if ((IsInstanceOf(oNew, "TDBSYSTEM") ? !Empty(oTdbViewWindow) : false))
+					if ((IsInstanceOf(oNew, "TDBSYSTEM") ? !Empty(__Usual.op_Implicit(oTdbViewWindow)) : false))
 					{
 						oTdbViewWindow.AddLevelItem((TdbLevelItem) oNew);
 					}

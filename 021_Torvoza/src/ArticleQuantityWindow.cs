@@ -696,7 +696,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 		}
 		Library.Functions.ShowWaitCursor();
 
-		if (! Empty(oBD))
+		if (! Empty(__Usual.op_Implicit(oBD)))
 		{
 			lUseChangeList = oBD.SaveButtonController.SaveUsingChangeList;
 			lChangeListNote = oBD.SaveButtonController.SaveUsingLogNote;

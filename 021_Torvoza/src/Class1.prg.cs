@@ -46,7 +46,7 @@ public class ArticleManagerOpenArticle
 		this.oArticle = oArticle;
 		SqlExecuter sqlExecuter = new SqlExecuter(ErrorHandling.Default);
 		DefaultClassificationTreeWidgetBoldManager oClassificationTreeWidgetBoldManager = new DefaultClassificationTreeWidgetBoldManager();
-		this.oDialog = new OpenDialog(new GetMainWindow(this.GetMainWindow), sqlExecuter, Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.CurrentUser, Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.Cache, null, new ArticleLevelInheritedPropertiesManager(new Mediator("Test"), new ArticleViewFilterService(Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.Cache, sqlExecuter), new SubArticleCategoryService(Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.Cache)), new LegacyDialog(new GetMainWindow(this.GetMainWindow), sqlExecuter, Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance, Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.AppData, Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.Cache, oClassificationTreeWidgetBoldManager, Frontend.Infrastructure.DI.Container.Instance.Get<Infrastructure.IInjectionFactory<Frontend.Controls.WPF.Lists.IListExporter>>()), new ChooseAnOptionFromDialog(), Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.AppData, Frontend.Infrastructure.DI.Container.Instance.Get<ICommandFactory>(), Frontend.Infrastructure.DI.Container.Instance.Get<Lazy<ICommonArticleDialogs>>(), Frontend.Infrastructure.DI.Container.Instance.Get<IVisualTreeService>(), new Func<IArticleFieldDataManager>(this.GetArticleFieldDataManager));
+		this.oDialog = new OpenDialog(__Usual.op_Implicit(new GetMainWindow(this.GetMainWindow)), sqlExecuter, Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.CurrentUser, Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.Cache, null, new ArticleLevelInheritedPropertiesManager(new Mediator("Test"), new ArticleViewFilterService(Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.Cache, sqlExecuter), new SubArticleCategoryService(Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.Cache)), new LegacyDialog(new GetMainWindow(this.GetMainWindow), sqlExecuter, Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance, Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.AppData, Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.Cache, oClassificationTreeWidgetBoldManager, Frontend.Infrastructure.DI.Container.Instance.Get<Infrastructure.IInjectionFactory<Frontend.Controls.WPF.Lists.IListExporter>>()), __Usual.op_Implicit(new ChooseAnOptionFromDialog()), Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.AppData, __Usual.op_Implicit(Frontend.Infrastructure.DI.Container.Instance.Get<ICommandFactory>()), __Usual.op_Implicit(Frontend.Infrastructure.DI.Container.Instance.Get<Lazy<ICommonArticleDialogs>>()), __Usual.op_Implicit(Frontend.Infrastructure.DI.Container.Instance.Get<IVisualTreeService>()), __Usual.op_Implicit(new Func<IArticleFieldDataManager>(this.GetArticleFieldDataManager)));
 		this.oDialog.Open(oArticle.ID, this.GoNextCommand, this.GoPrevCommand);
 		// Pushes the opened article back into the list window so its row shows current data.
 		this.UpdateList(oArticle);
@@ -62,21 +62,21 @@ public class ArticleManagerOpenArticle
 		{
 			this.oContainer = new DBRecord2NextPrevContainer(new __Usual[]
 			{
-				this
+				__Usual.op_Implicit(this)
 			});
 		}
 		else if (VulcanRTFuncs.Functions.IsInstanceOf(oWin, "DBRECORDLISTWINDOW"))
 		{
 			this.oContainer = new DBRecordNextPrevContainer(new __Usual[]
 			{
-				this
+				__Usual.op_Implicit(this)
 			});
 		}
 		else
 		{
 			this.oContainer = new NextPrevContainer(new __Usual[]
 			{
-				this
+				__Usual.op_Implicit(this)
 			});
 		}
 		this.oContainer.ListWindow = oWin;

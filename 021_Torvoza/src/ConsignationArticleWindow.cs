@@ -133,7 +133,7 @@ public class ConsignationArticleWindow : PurchaseArticleOccurrenceWindow
 		oMenu=new ConsignationArticleMenu(oProject);
 		// The status manager gets the menu's status ID map, so it can recognise the status
 		// commands in MenuCommand and OnKey.
-		this.oStatusManager=new ConsignationStatusListManager(oProject, (__Usual)(this), (__Usual)(((ConsignationMenu)oMenu).StatusMenuIdMap));
+		this.oStatusManager=new ConsignationStatusListManager(oProject, __Usual.op_Implicit((this)), (__Usual)(((ConsignationMenu)oMenu).StatusMenuIdMap));
 		this.oListView.ContextMenu=(__Usual)(oMenu);
 		// The window is read-only when the rights value is numerically greater than Write, so this
 		// code treats lower values as more rights.
@@ -293,7 +293,7 @@ public class ConsignationArticleWindow : PurchaseArticleOccurrenceWindow
 		// The new sub-component starts with ID 0 and no Article. It is linked to the selected
 		// article through its ID and shares that article's offer.
 		oPartOfOfferedArticle=new PartOfOfferedArticle(0, oProject, oArticle.Offer, (Article)null, oArticle.ID);
-		oDialog=new NewOfferedArticleDialog((__Usual)(this), (__Usual)(oProject), (__Usual)(oPartOfOfferedArticle));
+		oDialog=new NewOfferedArticleDialog(__Usual.op_Implicit((this)), (__Usual)(oProject), (__Usual)(oPartOfOfferedArticle));
 		oDialog.Show(3);
 		// A result of 1 means the dialog was accepted. Nothing is saved unless the user also
 		// confirms the warning.
@@ -358,7 +358,7 @@ public class ConsignationArticleWindow : PurchaseArticleOccurrenceWindow
 			// so printLabels is called once for all of them.
 			aConsignationOrderEquipment=Library.Functions.ArrayMerge(aConsignationOrderEquipment, oItem.OfferedArticle.GetConsignationOrderEquipment((Order)this.oItem));
 		}
-		Functions.__InternalSend((__Usual)(oProject.ConsignationManager), "printLabels", new __Usual[] {(__Usual)(aConsignationOrderEquipment), (__Usual)(this)});
+		Functions.__InternalSend((__Usual)(oProject.ConsignationManager), "printLabels", new __Usual[] {(__Usual)(aConsignationOrderEquipment), __Usual.op_Implicit((this))});
 		return ;
 	}
 	[ClipperCallingConvention(new string[] { })]

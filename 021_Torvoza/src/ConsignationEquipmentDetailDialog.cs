@@ -65,7 +65,7 @@ public class ConsignationEquipmentDetailDialog : MultipleDBItemDetailDialog
         oCB = new GUIElementComboBox(new __Usual[]{oConsigMan.ConsignationEquipmentStatusOptions, 4, oIndentHeader, __Usual._NIL, false});
         oCB.DefaultEnableVal = oConsigMan.ConsignationEquipmentStatusOptions.__GetElement(0);
         _AddControl(oPanel, Languages.Language.GetLang("LANG_STATUS"), oCB, new __Symbol("VALUE"), new __Symbol("STATUS"));
-        _AddControl(oPanel, Languages.Language.GetLang("LANG_COMMENT"), new GUIElementMultiLine(new __Usual[]{new __Array(new __Usual[]{200, 4}), 2, __Usual._NIL, __Usual._NIL, this}), new __Symbol("CURRENTTEXT"), new __Symbol("COMMENT"));
+        _AddControl(oPanel, Languages.Language.GetLang("LANG_COMMENT"), new GUIElementMultiLine(new __Usual[]{new __Array(new __Usual[]{200, 4}), 2, __Usual._NIL, __Usual._NIL, __Usual.op_Implicit(this)}), new __Symbol("CURRENTTEXT"), new __Symbol("COMMENT"));
         _AddControl(oPanel, Languages.Language.GetLang("LANG_FOLLOWUP"), new GUIElementLogical(new __Usual[]{}), new __Symbol("VALUE"), new __Symbol("FOLLOWUP"));
         _AddControl(oPanel, Languages.Language.GetLang("LANG_RESPONSIBILITY"), new GUIElementText(new __Usual[]{oIndentHeader}), new __Symbol("CURRENTTEXT"), new __Symbol("FOLLOWUPBY"));
         _AddControl(oPanel, Languages.Language.GetLang("LANG_DEADLINE"), new GUIElementDateTimePicker(new __Usual[]{__Usual._NIL, __Usual._NIL, __Usual._NIL, oIndentHeader}), new __Symbol("VALUE"), new __Symbol("FOLLOWUPDEADLINE"));

@@ -96,7 +96,7 @@ public class ConsignationViewWindow : ConsignationOrderListWindow
         // that is no longer listed.
         if (this.Empty)
         {
-            this.oTabWindow.Load((object)null, true);
+            this.oTabWindow.Load(__Usual.op_Implicit((object)null), true);
         }
         ((Vulcan.VO.Control)this.oListView).SetFocus();
     }

@@ -58,7 +58,7 @@ public class ExistingEquipmentDetailDialog : Vo.ProjectLibrary.MultipleDBItemDet
 		dp.VerticalSpacingBetweenRows = 5;
 		dp.CaptionHeightBelowBorder = 10;
 		dp.GroupWidth = 250;
-		oDrawer = new Vo.ProjectLibrary.DynamicGUIDrawer((__Usual) dp);
+		oDrawer = new Vo.ProjectLibrary.DynamicGUIDrawer(__Usual.op_Implicit(dp));
 		this._AddControl(oDrawer, Language.GetLang("LANG_BUILDING"), new Vo.ProjectLibrary.GUIElementText(), new __Symbol("TEXTVALUE"), new __Symbol("CURRENTBUILDING"));
 		this._AddControl(oDrawer, Language.GetLang("LANG_DEPARTMENT_LEVEL1"), new Vo.ProjectLibrary.GUIElementText(), new __Symbol("TEXTVALUE"), new __Symbol("CURRENTLEVEL1"));
 		this._AddControl(oDrawer, Language.GetLang("LANG_SECTION_LEVEL2"), new Vo.ProjectLibrary.GUIElementText(), new __Symbol("TEXTVALUE"), new __Symbol("CURRENTLEVEL2"));
@@ -67,7 +67,7 @@ public class ExistingEquipmentDetailDialog : Vo.ProjectLibrary.MultipleDBItemDet
 		this.oGEArticle = new Vo.ProjectLibrary.GUIElementButton((__Usual) "ChooseArticle", (__Usual) 1);
 		this.oGERoom = new Vo.ProjectLibrary.GUIElementButton((__Usual) "ChooseRoom", (__Usual) 1);
 		dp.BorderLabel = Language.GetLang("LANG_ATTACHED_ROOM_ARTICLE");
-		oDrawer = new Vo.ProjectLibrary.DynamicGUIDrawer((__Usual) dp);
+		oDrawer = new Vo.ProjectLibrary.DynamicGUIDrawer(__Usual.op_Implicit(dp));
 		Vo.ProjectLibrary.GUIElementLogical		oGELogical = null;
 		// In checkbox mode there is no spec button and no room row, only a checkbox paired with
 		// the article button.
@@ -89,7 +89,7 @@ public class ExistingEquipmentDetailDialog : Vo.ProjectLibrary.MultipleDBItemDet
 		}
 		// The linked article and room group sits below the placement group and is aligned with its
 		// left edge.
-		obb = oDrawer.Draw((__Usual) this, (__Usual) new Vulcan.VO.Point(obb.Left, obb.Bottom));
+		obb = oDrawer.Draw(__Usual.op_Implicit(this), (__Usual) new Vulcan.VO.Point(obb.Left, obb.Bottom));
 		if (this.lWithCheckBoxes)
 		{
 			// Registers the checkbox and the article button as one pair, so the checkbox governs
@@ -189,7 +189,7 @@ public class ExistingEquipmentDetailDialog : Vo.ProjectLibrary.MultipleDBItemDet
 		int		ia;
 		int		ira;
 		ExistingArticle		ea = (ExistingArticle) this.oItem;
-		OccurrenceSelectorDialog		osd = new OccurrenceSelectorDialog((__Usual) this, (__Usual) this.oProject, (__Usual) ea.Article.ID);
+		OccurrenceSelectorDialog		osd = new OccurrenceSelectorDialog(__Usual.op_Implicit(this), (__Usual) this.oProject, (__Usual) ea.Article.ID);
 		((Vo.Library.ResizableDialog) osd).Show((__Usual) 3);
 		// The wait cursor is set after the dialog closes, and every path out of this method
 		// restores the normal cursor.
@@ -319,7 +319,7 @@ public class ExistingEquipmentDetailDialog : Vo.ProjectLibrary.MultipleDBItemDet
 					return;
 				}
 			}
-			oSpecWindow = new ExistingArticleSpesificationWindowWrapper((__Usual) this, (__Usual) this.oProject, (__Usual) this.oListWindow, (__Usual) this);
+			oSpecWindow = new ExistingArticleSpesificationWindowWrapper(__Usual.op_Implicit(this), (__Usual) this.oProject, (__Usual) this.oListWindow, __Usual.op_Implicit(this));
 			oSpecWindow.Load(ea, false, true);
 			oSpecWindow.Show();
 		}

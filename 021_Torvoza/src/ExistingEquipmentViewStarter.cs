@@ -210,7 +210,7 @@ public class ExistingEquipmentView : Vo.ProjectLibrary.ListAndTabWindow, IVulcan
 
         base.MenuInit(oME);
 
-        if (VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oME), "Menu") != null)
+        if (VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oME), "Menu") != __Usual._NIL)
         {
             // Menus that are not _MENU are left unchanged.
             if (VulcanRTFuncs.Functions.IsInstanceOf(__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oME), "Menu")), "_MENU") == false)

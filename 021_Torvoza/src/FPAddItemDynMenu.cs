@@ -51,7 +51,7 @@ public partial class FPAddItemDynMenu : Vo.ProjectLibrary.DynamicMenu
                     // route back to the same owner.
                     FPAddItemDynMenu cli = new FPAddItemDynMenu((__Usual)oProject,2,(__Usual)oMenuToRegisterWith);
                     cli.BuildAddMenuForItem = oCLI;
-                    AppendItem((__Usual)cli, 3, oCLI.Label);
+                    AppendItem(__Usual.op_Implicit(cli), 3, oCLI.Label);
                     EnableSubMenu(oCLI.Label,true);
                 }
             }

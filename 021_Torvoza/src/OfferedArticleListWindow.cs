@@ -157,7 +157,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 		// least one spreadsheet was dropped.
 		if (RTFuncs.ALen(aFiles) != 0)
 		{
-			if (new TextBox(this, Language.GetLang("LANG_IMPORT_FROM_EXCEL"),cMessage,BoxYesNo).Show() == BoxResultYes)
+			if (new TextBox(__Usual.op_Implicit(this), Language.GetLang("LANG_IMPORT_FROM_EXCEL"),cMessage,BoxYesNo).Show() == BoxResultYes)
 			{
 				lTo = RTFuncs.ALen(aFiles);
 				// Files are imported one after another in drop order, each through its own import

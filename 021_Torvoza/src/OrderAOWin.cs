@@ -26,7 +26,7 @@ public class OrderAOWin : PurchaseArticleOccurrenceWindow
         }
         else
         {
-            OrderChooseOccurrencsDialog oChooseDialog = new OrderChooseOccurrencsDialog((__Usual)this, oProject, oItem);
+            OrderChooseOccurrencsDialog oChooseDialog = new OrderChooseOccurrencsDialog(__Usual.op_Implicit(this), oProject, oItem);
             oChooseDialog.Show(3);
 
             // Nothing is added unless the choose dialog returned 1.
@@ -35,7 +35,7 @@ public class OrderAOWin : PurchaseArticleOccurrenceWindow
                 __Array aOccurrences = oChooseDialog.Occurrences;
                 uint nLen = VulcanRTFuncs.Functions.ALen(aOccurrences);
 
-                ProgressBarDialog oProgressDialog = new ProgressBarDialog((__Usual)this);
+                ProgressBarDialog oProgressDialog = new ProgressBarDialog(__Usual.op_Implicit(this));
                 oProgressDialog.Range = new Range(0, (int)nLen);
                 oProgressDialog.Caption = Language.GetLang("LANG_ADDING");
                 oProgressDialog.Show(3);

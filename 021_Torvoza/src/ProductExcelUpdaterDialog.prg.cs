@@ -328,7 +328,7 @@ public class ProductExcelUpdaterDialog : Vo.ProjectLibrary.ExcelUpdaterDialog, D
                 // When the chosen identifier cell is empty, the whole row is dropped and nothing
                 // goes into oDataToImport.
                 oCellValue = Vulcan.__Usual.ToObject(aRowData[(int) (this.oArticleNumberAttribute.DataColInRow - 1)]);
-                if(VulcanRTFuncs.Functions.Empty(oCellValue))
+                if(VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oCellValue)))
                 {
                     return;
                 }
@@ -337,7 +337,7 @@ public class ProductExcelUpdaterDialog : Vo.ProjectLibrary.ExcelUpdaterDialog, D
             else if(cSelectedArticleIDOption == OPTION_ARTICLE_NAME)
             {
                 oCellValue = Vulcan.__Usual.ToObject(aRowData[(int) (this.oArticleNameAttribute.DataColInRow - 1)]);
-                if(VulcanRTFuncs.Functions.Empty(oCellValue))
+                if(VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oCellValue)))
                 {
                     return;
                 }
@@ -346,7 +346,7 @@ public class ProductExcelUpdaterDialog : Vo.ProjectLibrary.ExcelUpdaterDialog, D
             else if(cSelectedArticleIDOption == OPTION_ARTICLE_BIM_ID)
             {
                 oCellValue = Vulcan.__Usual.ToObject(aRowData[(int) (this.oArticleBIMIDAttribute.DataColInRow - 1)]);
-                if(VulcanRTFuncs.Functions.Empty(oCellValue))
+                if(VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oCellValue)))
                 {
                     return;
                 }
@@ -359,7 +359,7 @@ public class ProductExcelUpdaterDialog : Vo.ProjectLibrary.ExcelUpdaterDialog, D
         if(lUpdate)
         {
             oCellValue = Vulcan.__Usual.ToObject(aRowData[(int) (this.oProductIdAttribute.DataColInRow - 1)]);
-            if (VulcanRTFuncs.Functions.Empty(oCellValue))
+            if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oCellValue)))
             {
                 return;
             }

@@ -339,7 +339,7 @@ public virtual bool ArticleViewIsActive
 		{
 			this.oLastFocusedObject = GUIFunctions.GetFocusedObject();
 			// The application object itself is not kept as the remembered focus.
-			if (Functions.IsInstanceOfUsual(this.oLastFocusedObject, "__DocApp"))
+			if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(this.oLastFocusedObject), "__DocApp"))
 			{
 				this.oLastFocusedObject = null;
 			}
@@ -511,7 +511,7 @@ public virtual bool ArticleViewIsActive
 
 	public override void Notify(__Symbol sMethod, __Usual oObject)
 	{
-		Functions.Default(ref oObject, (object)null);
+		Functions.Default(ref oObject, __Usual.op_Implicit((object)null));
 		if (!this.lStopNotify)
 		{
 			__Array aChildren = (__Array)this.GetAllChildren();
@@ -524,7 +524,7 @@ public virtual bool ArticleViewIsActive
 				if (Functions.IsInstanceOfUsual(usual, "WpfChildWindow"))
 				{
 					WpfChildWindow wpfChildWindow = (WpfChildWindow)__Usual.ToObject(usual);
-					usual = wpfChildWindow.WpfUserControl;
+					usual = __Usual.op_Implicit(wpfChildWindow.WpfUserControl);
 				}
 				// A child is sent the message only when it has a method with that name, so windows
 				// without it are skipped.
@@ -681,7 +681,7 @@ public virtual bool SupplierViewIsActive
 		});
 		Library.Functions.CenterWin(new __Usual[]
 		{
-			reportViewWindow
+			__Usual.op_Implicit(reportViewWindow)
 		});
 		reportViewWindow.Show();
 		this.SetPointerArrow();
@@ -738,7 +738,7 @@ public virtual bool SupplierViewIsActive
 			});
 			Library.Functions.CenterWin(new __Usual[]
 			{
-				roomViewWindow
+				__Usual.op_Implicit(roomViewWindow)
 			});
 			roomViewWindow.Show();
 			this.lRoomViewIsActive = true;

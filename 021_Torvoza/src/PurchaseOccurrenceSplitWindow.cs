@@ -60,7 +60,7 @@ public class PurchaseOccurrenceSplitWindow : PurchaseExportSplitWindow
 
         base.Destroy();
 
-        return null;
+        return Vulcan.__Usual._NIL;
     }
 
     /// <summary>
@@ -124,7 +124,7 @@ public class PurchaseOccurrenceSplitWindow : PurchaseExportSplitWindow
             Vulcan.__Usual sEvent = _p__table[0];
         }
 
-        return null;
+        return Vulcan.__Usual._NIL;
     }
 
             /// <summary>
@@ -156,7 +156,7 @@ public class PurchaseOccurrenceSplitWindow : PurchaseExportSplitWindow
             this.oArticleWin.ListView.SetFocus();
         }
 
-        return null;
+        return Vulcan.__Usual._NIL;
     }
 
     protected PurchaseArticleOccurrenceWindow oArticleWin;

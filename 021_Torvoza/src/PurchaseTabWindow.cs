@@ -179,7 +179,7 @@ public class PurchaseTabWindow : DbItemTabWindow
                 oHeading.TextValue = oLI.TypeText + ": " + oLI.Label;
             }
         }
-        return null;
+        return Vulcan.__Usual._NIL;
     }
 
     #endregion

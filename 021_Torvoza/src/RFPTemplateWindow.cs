@@ -27,17 +27,17 @@ public class RFPTemplateWindow : TemplateWindow
     if (a != null && a.Length > 0)
       oItem = a[0];
     // Nothing happens until oRFPWin exists, so calls before it is created are ignored.
-    if (!Functions.Empty(oRFPWin))
+    if (!Functions.Empty(__Usual.op_Implicit(oRFPWin)))
     {//show default screen
       // An empty item, such as when the list has become empty, puts the default dialog in pane 2
       // instead of the template editor.
       if (Functions.Empty(oItem))
       {
-        this.SetPaneClient(new __Usual[] { new DialogWindow(this, "IDD_DEFDLG", false), 2 });
+        this.SetPaneClient(new __Usual[] { new DialogWindow(__Usual.op_Implicit(this), "IDD_DEFDLG", false), 2 });
       }
       else
       {
-        this.SetPaneClient(new __Usual[] { oRFPWin, 2 });
+        this.SetPaneClient(new __Usual[] { __Usual.op_Implicit(oRFPWin), 2 });
         // The pane is assigned before Load so the editor is visible when it fills from the item.
         oRFPWin.Load((Torvoza.Galtenix.Classes.DBItem)__Usual.ToObject(oItem), true, true);
       }

@@ -45,7 +45,7 @@ public abstract class ReportManager {
                     // case-insensitively against the boolean true string, so the round trip holds.
                     if (oFieldCache.Type==Infrastructure.FieldDataType.Logical && Functions.IsLogic(oGuiEle.Value) && (bool)oGuiEle.Value == lChecked) ContentToDraw = "TRUE";
                     else if (oFieldCache.Type==Infrastructure.FieldDataType.Date) ContentToDraw = Functions.AllTrim(Functions.DToS((__VODate)oGuiEle.Value));
-                    else if (oFieldCache.Type==Infrastructure.FieldDataType.MemoArray && Functions.Empty(oGuiEle.Value)==false && ((__Usual)Functions.__InternalSend(oGuiEle.Value, "GetType")) == ((__Usual)typeof(string[]))) ContentToDraw = StringHelper.StringArrayToString((string[])__Usual.ToObject(oGuiEle.Value));
+                    else if (oFieldCache.Type==Infrastructure.FieldDataType.MemoArray && Functions.Empty(oGuiEle.Value)==false && ((__Usual)Functions.__InternalSend(oGuiEle.Value, "GetType")) == (__Usual.op_Implicit(typeof(string[])))) ContentToDraw = StringHelper.StringArrayToString((string[])__Usual.ToObject(oGuiEle.Value));
                         else ContentToDraw = Functions.AsString(oGuiEle.Value);
                     // Each pair is prefixed with "&", so the result starts with "&" and an empty
                     // form gives "". Example: labels A=1 and B=x give "&A=1&B=x". Labels and
@@ -82,7 +82,7 @@ public abstract class ReportManager {
                     ContentToDraw = "";
                     if (oFieldCache.Type==Infrastructure.FieldDataType.Logical && Functions.IsLogic(oGuiEle.Value) && (bool)oGuiEle.Value == lChecked) ContentToDraw = "TRUE";
                     else if (oFieldCache.Type==Infrastructure.FieldDataType.Date) ContentToDraw = Functions.AllTrim(Functions.DToS((__VODate)oGuiEle.Value));
-                    else if (oFieldCache.Type==Infrastructure.FieldDataType.MemoArray && Functions.Empty(oGuiEle.Value)==false && ((__Usual)Functions.__InternalSend(oGuiEle.Value, "GetType")) == ((__Usual)typeof(string[]))) ContentToDraw = StringHelper.StringArrayToString((string[])__Usual.ToObject(oGuiEle.Value));
+                    else if (oFieldCache.Type==Infrastructure.FieldDataType.MemoArray && Functions.Empty(oGuiEle.Value)==false && ((__Usual)Functions.__InternalSend(oGuiEle.Value, "GetType")) == (__Usual.op_Implicit(typeof(string[])))) ContentToDraw = StringHelper.StringArrayToString((string[])__Usual.ToObject(oGuiEle.Value));
                         else ContentToDraw = Functions.AsString(oGuiEle.Value);
                     // Add throws if two enabled, non-empty elements share the same label, whereas
                     // the string variant simply repeats the pair.

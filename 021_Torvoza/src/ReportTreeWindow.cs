@@ -46,11 +46,11 @@ public class ReportTreeWindow : LevelItemTreeWindow
             oCustomPDFLevelX.TreeSelectedImageIndex = 2;
             if (oCustomPDFLevelX.BuiltIn)
             {
-                VulcanRTFuncs.Functions.AAdd(aBuiltInLevels, oCustomPDFLevelX);
+                VulcanRTFuncs.Functions.AAdd(aBuiltInLevels, __Usual.op_Implicit(oCustomPDFLevelX));
             }
             else
             {
-                VulcanRTFuncs.Functions.AAdd(aCustomLevels, oCustomPDFLevelX);
+                VulcanRTFuncs.Functions.AAdd(aCustomLevels, __Usual.op_Implicit(oCustomPDFLevelX));
             }
             q.Skip(1);
         }
@@ -134,7 +134,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
 
         // The custom root now becomes a candidate in the scan at line 146. Custom reports whose
         // ParentID matches its ID attach directly under it.
-        VulcanRTFuncs.Functions.AAdd(aCustomLevels, oCustomPDFLevel);
+        VulcanRTFuncs.Functions.AAdd(aCustomLevels, __Usual.op_Implicit(oCustomPDFLevel));
         while ((q.EOF == false))
         {
             Report oReport = new Report(Library.Functions.FromDBToInt(q.FieldGetByName("report_id")), Library.Functions.FromDBToString(q.FieldGetByName("name")), oProject);

@@ -267,7 +267,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 	public virtual void AddExistingArticle(params __Usual[] args)
 	{
 		__Usual[] dialogArgs = new __Usual[4];
-		dialogArgs[0] = this;
+		dialogArgs[0] = __Usual.op_Implicit(this);
 		dialogArgs[1] = oProject;
 		dialogArgs[2] = (__Usual)(object)null;
 		dialogArgs[3] = (__Usual)(object)null;
@@ -343,7 +343,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 			return;
 		}
 		__Usual[] dialogArgs = new __Usual[4];
-		dialogArgs[0] = this;
+		dialogArgs[0] = __Usual.op_Implicit(this);
 		dialogArgs[1] = oProject;
 		dialogArgs[2] = ((ArticleOccurrence)occurrence).Article;
 		dialogArgs[3] = ((AbstractRoomArticleOccurrence)occurrence).Room;
@@ -478,7 +478,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 
 	public override bool CheckListItemDesc(Vo.Library.ListItemDesc oLID)
 	{
-		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oLID, "ROOMLISTITEMDESC"))
+		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLID), "ROOMLISTITEMDESC"))
 		{
 			Room room;
 			RoomlistItemDesc roomDesc = (RoomlistItemDesc)(object)oLID;
@@ -623,7 +623,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 				{
 					((Vulcan.VO.Menu)oMenu).DisableItem((__Usual)1381);
 				}
-				if (!VulcanRTFuncs.Functions.Empty(oRevitLink) && oRevitLink.CadInstanceIsRunning() && !VulcanRTFuncs.Functions.Empty(selected) && !VulcanRTFuncs.Functions.Empty(((ArticleOccurrence)selected).Article))
+				if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRevitLink)) && oRevitLink.CadInstanceIsRunning() && !VulcanRTFuncs.Functions.Empty(selected) && !VulcanRTFuncs.Functions.Empty(((ArticleOccurrence)selected).Article))
 				{
 					((Vulcan.VO.Menu)oMenu).EnableItem((__Usual)1385);
 				}
@@ -783,7 +783,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 	[ClipperCallingConvention(new string[] { })]
 	public override __Usual QueryClose(params __Usual[] args)
 	{
-		if (!VulcanRTFuncs.Functions.Empty(oNoteWindow))
+		if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oNoteWindow)))
 		{
 			oNoteWindow.Save(new __Usual[0]);
 			// QueryClose always publishes the room change after saving the note, unlike FillData,

@@ -81,7 +81,7 @@ public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
             // more for the input.
             int iMaxWidthTop = checked(nMaxWidthLeft - oDrawerProperties.HorizontalSpacingBetweenElements - 40);
             oDrawerProperties.GroupWidth = nCanvasWidth;
-            DynamicGUIDrawer oDynamicGUIDrawer = new DynamicGUIDrawer(new Vulcan.__Usual[] {oDrawerProperties});
+            DynamicGUIDrawer oDynamicGUIDrawer = new DynamicGUIDrawer(new Vulcan.__Usual[] {__Usual.op_Implicit(oDrawerProperties)});
             Vulcan.VO.BoundingBox oBoundingBox;
             // The placement and status rows are shown only for a single room. In multi-room mode
             // an empty box at the same origin stands in, so the groups below start at the same
@@ -110,7 +110,7 @@ public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
             oDrawerProperties.GroupWidth = nMaxWidthLeft;
             oDrawerProperties.GroupOwnerAlignment = uNamesGroupAlignment;
             oDrawerProperties.BorderLabel = Language.GetLang("LANG_NAMES_AND_NUMBERS");
-            oDynamicGUIDrawer = new DynamicGUIDrawer(new Vulcan.__Usual[] {oDrawerProperties});
+            oDynamicGUIDrawer = new DynamicGUIDrawer(new Vulcan.__Usual[] {__Usual.op_Implicit(oDrawerProperties)});
             if (!this.lWithCheckBoxes)
             {
                 oGE = new Vo.ProjectLibrary.GUIElementText(new __Usual[] {__Usual._NIL, Language.GetLang("LANG_ROOMFUNCNO_DESC")});
@@ -197,7 +197,7 @@ public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
             {
                 oDrawerProperties.BorderLabel = Language.GetLang("LANG_ZONES");
                 oDrawerProperties.GroupOwnerAlignment = uZonesGroupAlignment;
-                oDynamicGUIDrawer = new DynamicGUIDrawer(new Vulcan.__Usual[] {oDrawerProperties});
+                oDynamicGUIDrawer = new DynamicGUIDrawer(new Vulcan.__Usual[] {__Usual.op_Implicit(oDrawerProperties)});
                 this.aZonesGE = new Vulcan.__Array(new __Usual[0]);
                 for (uint nIndex = 1u; nIndex <= nCount; nIndex++)
                 {
@@ -223,7 +223,7 @@ public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
             oDrawerProperties.BorderLabel = Language.GetLang("LANG_SQMS_AND_MEASURES");
             oDrawerProperties.GroupOwnerAlignment = uSqmGroupAlignment;
             oDrawerProperties.GroupWidth = nMaxWidthLeft;
-            oDynamicGUIDrawer = new DynamicGUIDrawer(new Vulcan.__Usual[] {oDrawerProperties});
+            oDynamicGUIDrawer = new DynamicGUIDrawer(new Vulcan.__Usual[] {__Usual.op_Implicit(oDrawerProperties)});
             aAttributeNames = this.oProject.RoomPreferencesManager.RoomSqmAttributeNames;
             nCount = VulcanRTFuncs.Functions.ALen(aAttributeNames);
             oGE = new Vo.ProjectLibrary.GUIElementNumeric(new __Usual[] {12, 2});

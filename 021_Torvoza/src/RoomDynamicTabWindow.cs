@@ -140,7 +140,7 @@ public partial class RoomDynamicTabWindow : DynamicTabWindow
     [ClipperCallingConvention()]
     public override void OpenYellowNote(params __Usual[] args)
     {
-        if (!VulcanRTFuncs.Functions.Empty(this.oNoteWindow))
+        if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oNoteWindow)))
         {
             if (this.oNoteWindow.IsVisible())
             {
@@ -167,7 +167,7 @@ public partial class RoomDynamicTabWindow : DynamicTabWindow
     public override __Usual QueryClose(params __Usual[] args)
     {
         __Usual oEvent = args.Length > 0 ? args[0] : __Usual._NIL;
-        if (!VulcanRTFuncs.Functions.Empty(this.oNoteWindow))
+        if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oNoteWindow)))
         {
             this.oNoteWindow.Save();
             // We may have changed owner in room before closing the window

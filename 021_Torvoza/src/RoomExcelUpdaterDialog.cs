@@ -464,7 +464,7 @@ public class RoomExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
             {
                  TemplateItemListImportAttribute oItemListAttribute=new TemplateItemListImportAttribute(Language.GetLang("LANG_EQUIPMENT_STATUS")+" - "+oListType.Name,new __Symbol("FOO"),"C",oProject,oListType);
                 oItemListAttribute.IsMandatory=false; 
-                AAdd(paAttribs,oItemListAttribute); 
+                AAdd(paAttribs,__Usual.op_Implicit(oItemListAttribute)); 
                 oTemplateItemListAttributes.Add(oItemListAttribute);
             } 
         } 

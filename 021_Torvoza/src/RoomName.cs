@@ -643,7 +643,7 @@ public abstract class FileImportDialog : DialogWithProgressWindow
     
     public override void ChooseFolder(params Usual[] a)
     {
-        StandardFolderDialog folderDialog = new StandardFolderDialog(this, "");
+        StandardFolderDialog folderDialog = new StandardFolderDialog(__Usual.op_Implicit(this), "");
         if (!folderDialog.Show())
         {
             return;

@@ -60,7 +60,7 @@ public class RoomNameEditorViewWindow : FixedSplitWindow, IVulcanDialog
 				// A description record is written only for a non-empty description when the name
 				// is not listed or lacks this description. The selected room count is passed in as
 				// its occurrence count.
-				if (Functions.Empty((__Usual) oNameRec) || (Functions.AScanExact(aDesc, cDescr)==0u))
+				if (Functions.Empty(__Usual.op_Implicit(oNameRec)) || (Functions.AScanExact(aDesc, cDescr)==0u))
 				{
 					oDescRec = new RoomNameRecordDesc(
 																oProject,
@@ -118,8 +118,8 @@ public class RoomNameEditorViewWindow : FixedSplitWindow, IVulcanDialog
 		}
 		__Array aWindows;
 		aWindows = new __Array(
-									(__Usual) oNameList,
-									(__Usual) oDescList,
+									__Usual.op_Implicit(oNameList),
+									__Usual.op_Implicit(oDescList),
 									(__Usual) oRoomList
 									);
 		int i;
@@ -173,9 +173,9 @@ public class RoomNameEditorViewWindow : FixedSplitWindow, IVulcanDialog
 	public override void RoomNameChanged(RoomNameRecordCommon oName, bool lForce)
 	{
 		// An empty record is ignored unless lForce is set, in which case the room list is cleared.
-		if (Functions.Empty((__Usual) oName) && (lForce==false)) return ;
+		if (Functions.Empty(__Usual.op_Implicit(oName)) && (lForce==false)) return ;
 		Library.Functions.ShowWaitCursor();
-		if (Functions.Empty((__Usual) oName))
+		if (Functions.Empty(__Usual.op_Implicit(oName)))
 		{
 			oRoomList.Items = new __Array();
 			Library.Functions.ShowNormalCursor();
@@ -184,7 +184,7 @@ public class RoomNameEditorViewWindow : FixedSplitWindow, IVulcanDialog
 		{
 			// Only a name record drives the description list. A description record just fills the
 			// room list.
-			if (Functions.IsInstanceOfUsual((__Usual) oName, "ROOMNAMERECORDNAME"))
+			if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oName), "ROOMNAMERECORDNAME"))
 			{
 				oDescList.NameRec = (RoomNameRecordName) oName;
 			}

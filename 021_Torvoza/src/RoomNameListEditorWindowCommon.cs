@@ -32,7 +32,7 @@ public class RoomNameListEditorWindowCommon : DBRecordListWindow2
 		// Rights ranking numerically above Write cannot edit.
 		if ((int) oProject.User.RoomRights > (int) Domain.PermissionLevel.Write) return;
 		oNameRec = (RoomNameRecordCommon) GetSelectedDBRecord();
-		if (Functions.Empty((__Usual) oNameRec)) return;
+		if (Functions.Empty(__Usual.op_Implicit(oNameRec))) return;
 		cName = oNameRec.Val;
 		aNameDrawingName = _GetName(cName, oNameRec.DrawingName);
 		if (Functions.Empty(aNameDrawingName)) return ;
@@ -43,7 +43,7 @@ public class RoomNameListEditorWindowCommon : DBRecordListWindow2
 		{
 			oTestRec = GetNameRecord(cTmpName);
 			int i;
-			if (!Functions.Empty((__Usual) oTestRec))
+			if (!Functions.Empty(__Usual.op_Implicit(oTestRec)))
 			{
 				i = 1;
 			}
@@ -148,7 +148,7 @@ public class RoomNameListEditorWindowCommon : DBRecordListWindow2
 		cQuestion = "";
 		for (i = 1; i<=l; i++)
 		{
-			oRecord = (RoomNameRecordCommon) aRecords[i - 1];
+			oRecord = (RoomNameRecordCommon)__Usual.ToObject(aRecords[i - 1]);
 			if (oRecord.NoOccurrences > 0u)
 			{
 				cQuestion = cQuestion + "\r\n   " + oRecord.Val + " - " + Functions.AsString(oRecord.NoOccurrences) + " " + Language.GetLang("LANG_ROOMS");
@@ -160,7 +160,7 @@ public class RoomNameListEditorWindowCommon : DBRecordListWindow2
 		}
 		else if (l == 1u)
 		{
-			oRecord = (RoomNameRecordCommon) aRecords[0];
+			oRecord = (RoomNameRecordCommon)__Usual.ToObject(aRecords[0]);
 			cQuestion = Language.GetLang("LANG_CONFIRM_DELETE") + " " + oRecord.Val;
 		}
 		else
@@ -171,7 +171,7 @@ public class RoomNameListEditorWindowCommon : DBRecordListWindow2
 		{
 			for (i = 1; i<=l; i++)
 			{
-				oRecord = (RoomNameRecordCommon) aRecords[i - 1];
+				oRecord = (RoomNameRecordCommon)__Usual.ToObject(aRecords[i - 1]);
 				Remove(oRecord);
 				oProject.RoomPreferencesManager.InvalidateRoomNamesAndDescriptions();
 			}
@@ -241,7 +241,7 @@ new __Array(250,250));
 		oMenu.AddAID(1271);
 		oMenu.SetDefault((uint) nEditMenuId);
 		oListView.ContextMenu = (__Usual) oMenu;
-		oRes = (__Usual) this;
+		oRes = __Usual.op_Implicit(this);
 		return oRes;
 	}
 

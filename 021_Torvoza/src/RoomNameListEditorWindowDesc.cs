@@ -20,7 +20,7 @@ public class RoomNameListEditorWindowDesc : RoomNameListEditorWindowCommon
 	/// </summary>
 	public override void Add(DBRecord oRecord)
 	{
-		if (Functions.Empty((__Usual) oNameRec))
+		if (Functions.Empty(__Usual.op_Implicit(oNameRec)))
 		{
 			Library.Functions.DebugOutput((__Usual) "ERROR empty name rec");
 			return;
@@ -60,7 +60,7 @@ public class RoomNameListEditorWindowDesc : RoomNameListEditorWindowCommon
 		__Array aTmpItems;
 		aTmpItems = new __Array();
 		int i;
-		if (!Functions.Empty((__Usual) oNameRec))
+		if (!Functions.Empty(__Usual.op_Implicit(oNameRec)))
 		{
 			i = 1;
 		}
@@ -96,7 +96,7 @@ new __Array(oNameRec.Val
 );
 				oRec.Name=oNameRec.Val;
 				oRec.IsNew=false;
-				Functions.AAdd(aTmpItems, oRec);
+				Functions.AAdd(aTmpItems, __Usual.op_Implicit(oRec));
 				oQuery.Skip(1);
 			}
 			oQuery.Close();

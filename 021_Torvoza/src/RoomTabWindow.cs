@@ -166,14 +166,14 @@ public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 
 		if (this.lSingleView)
 		{
-			if (oSelection != null)
+			if (oSelection != __Usual._NIL)
 			{
 				this.Load((DBItem)__Usual.ToObject(oSelection), false);
 			}
 		}
 		else
 		{
-			if (oSelection != null)
+			if (oSelection != __Usual._NIL)
 			{
 				this.LoadMultiple((__Array)oSelection);
 			}
@@ -289,7 +289,7 @@ public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 		__Usual RETVAL = default(__Usual);
 		// Items of any event are added to the list only when the event is ADD; UPDATESELECTED is
 		// handled only when the list window is empty or no object item is given.
-		if (Functions.Empty(this.oListWindow) == false && (Functions.Empty(oItem) == false && Functions.IsObject(oItem)))
+		if (Functions.Empty(__Usual.op_Implicit(this.oListWindow)) == false && (Functions.Empty(oItem) == false && Functions.IsObject(oItem)))
 		{
 			if (sEvent == unchecked((__Symbol) "ADD"))
 			{
@@ -354,7 +354,7 @@ public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 		// the current item is still in that list.
 		if (lDoNotClose)
 		{
-			if ((Functions.Empty(this.oItem) == false && Functions.Empty(this.oListWindow) == false) && Functions.AScanExact(this.oListWindow.Items, (__Usual)(this.oItem)) != 0U)
+			if ((Functions.Empty(this.oItem) == false && Functions.Empty(__Usual.op_Implicit(this.oListWindow)) == false) && Functions.AScanExact(this.oListWindow.Items, (__Usual)(this.oItem)) != 0U)
 			{
 				this.oListWindow._UpdateItem((DBRecord) this.oItem, unchecked((__Symbol) "UPDATE"));
 			}

@@ -49,7 +49,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
     {
         // QueryClose saves the note only when a note window exists. SaveNote itself does not check
         // for this.
-        if (!Functions.Empty(oNoteWindow))
+        if (!Functions.Empty(__Usual.op_Implicit(oNoteWindow)))
             SaveNote();
 
         return base.QueryClose();
@@ -211,7 +211,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
             oMenu.DisableItem(1077 /*ID_NEW*/);
             oMenu.DisableItem(1078 /*ID_DELETE*/);
 
-            if (!Functions.Empty(oBD))
+            if (!Functions.Empty(__Usual.op_Implicit(oBD)))
                 oBD.HideSaveButton();
         }
         else if (oListView.ItemCount > 0)

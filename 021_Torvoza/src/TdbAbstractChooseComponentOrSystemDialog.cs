@@ -29,18 +29,18 @@ public class TdbAbstractChooseComponentOrSystemDialog : TdbAbstractChooseItemsDi
         FixedText oFixedText;
         int nY = (int)(Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height") - 25);
         int nX = 5;
-        oFixedText = new FixedText((__Usual)this, -1, (__Usual)new Vulcan.VO.Point(nX, nY), (__Usual)new Vulcan.VO.Dimension(40, 20), Languages.Language.GetLang("LANG_NO"));
+        oFixedText = new FixedText(__Usual.op_Implicit(this), -1, (__Usual)new Vulcan.VO.Point(nX, nY), (__Usual)new Vulcan.VO.Dimension(40, 20), Languages.Language.GetLang("LANG_NO"));
         oFixedText.Show();
         nX = (int)(nX + Functions.IVarGet(__Usual.ToObject(oFixedText.Size), "Width"));
         // Each field starts at the right edge of the previous control, so the fields must be
         // created in this order.
-        oSearchNumberSLE = new TdbComponentDialogSearch((__Usual)this, -1, (__Usual)new Vulcan.VO.Point(nX, nY), (__Usual)new Vulcan.VO.Dimension((nWidth - 90) * 0.4, 20), 65664);
+        oSearchNumberSLE = new TdbComponentDialogSearch(__Usual.op_Implicit(this), -1, (__Usual)new Vulcan.VO.Point(nX, nY), (__Usual)new Vulcan.VO.Dimension((nWidth - 90) * 0.4, 20), 65664);
         oSearchNumberSLE.Show();
         nX = (int)(nX + (Functions.IVarGet(__Usual.ToObject(oSearchNumberSLE.Size), "Width") + 5));
-        oFixedText = new FixedText((__Usual)this, -1, (__Usual)new Vulcan.VO.Point(nX, nY), (__Usual)new Vulcan.VO.Dimension(40, 20), Languages.Language.GetLang("LANG_NAME"));
+        oFixedText = new FixedText(__Usual.op_Implicit(this), -1, (__Usual)new Vulcan.VO.Point(nX, nY), (__Usual)new Vulcan.VO.Dimension(40, 20), Languages.Language.GetLang("LANG_NAME"));
         oFixedText.Show();
         nX = (int)(nX + Functions.IVarGet(__Usual.ToObject(oFixedText.Size), "Width"));
-        oSearchNameSLE = new TdbComponentDialogSearch((__Usual)this, -1, (__Usual)new Vulcan.VO.Point(nX, nY), (__Usual)new Vulcan.VO.Dimension((nWidth - 90) * 0.6, 20), 65664, new __Symbol("SEARCH"));
+        oSearchNameSLE = new TdbComponentDialogSearch(__Usual.op_Implicit(this), -1, (__Usual)new Vulcan.VO.Point(nX, nY), (__Usual)new Vulcan.VO.Dimension((nWidth - 90) * 0.6, 20), 65664, new __Symbol("SEARCH"));
         oSearchNameSLE.Show();
         // Focus starts on the number field so typing begins there.
         oSearchNameSLE.OwnerAlignment = 1152U;

@@ -60,7 +60,7 @@ public class TdbFilePropertiesDialog : Vo.Library.ResizableDialog
 		// 280, so the button starts at x = 290.
 		nGBWidth = (int)(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Width") - 20 - nButtonWidth);
 
-		oButton = new PushButton(this, -1,
+		oButton = new PushButton(__Usual.op_Implicit(this), -1,
 								new Point(10 + nGBWidth, nY - 20),
 								new Dimension(nButtonWidth, 20));
 		oButton.HyperLabel = new HyperLabel(sMethodSym, Languages.Language.GetLang("LANG_CHOOSE"));
@@ -69,7 +69,7 @@ public class TdbFilePropertiesDialog : Vo.Library.ResizableDialog
 
 		// The group box spans the canvas width and extends nHeight + 5 above nY. The button sits
 		// 20 above nY, on the box's heading row.
-		oGroupBox = new GroupBox(this, -1,
+		oGroupBox = new GroupBox(__Usual.op_Implicit(this), -1,
 								new Point(10, nY - nHeight - 5),
 								new Dimension(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Width") - 15, nHeight + 20), cHeading);
 		oGroupBox.OwnerAlignment = 1152u;
@@ -116,7 +116,7 @@ public class TdbFilePropertiesDialog : Vo.Library.ResizableDialog
 		__Usual cPath;
 		StandardFileDialog dlgFileOpen;
 
-		dlgFileOpen = new OpenDialog(this, "");
+		dlgFileOpen = new OpenDialog(__Usual.op_Implicit(this), "");
 
 		//	Setting the styles of the Open File Dialog
 		dlgFileOpen.SetStyle(OFN_ALLOWMULTISELECT, false);

@@ -225,7 +225,7 @@ public class TdbFolderAndMetaFolderTreeWindow : TdbFolderTreeWindow
 			string sPath = "";
 			string sTitle = "";
 			sTitle = GetLang("LANG_CHOOSE_FOLDER");
-			StandardFolderDialog oFolderWindow = new StandardFolderDialog(this, sTitle);
+			StandardFolderDialog oFolderWindow = new StandardFolderDialog(__Usual.op_Implicit(this), sTitle);
 			oFolderWindow.Show();
 			sPath = (string)oFolderWindow.FolderName;
 			if (!Empty(sPath))

@@ -450,7 +450,7 @@ public class TdbMaintenance : DBItem
                     oTemp = new TdbMaintenanceConnection(oTdbComponent, this, this.oProject);
                     oTemp.IsNew = false;
                     oTemp.Editable = oTdbComponent.Editable;
-                    Functions.AAdd(aTempArray, oTemp);
+                    Functions.AAdd(aTempArray, __Usual.op_Implicit(oTemp));
                     oQuery.Skip(1);
                 }
             }
@@ -473,7 +473,7 @@ public class TdbMaintenance : DBItem
                     oTemp = new TdbMaintenanceConnection(oTdbSystem, this, this.oProject);
                     oTemp.IsNew = false;
                     oTemp.Editable = oTdbSystem.Editable;
-                    Functions.AAdd(aTempArray, oTemp);
+                    Functions.AAdd(aTempArray, __Usual.op_Implicit(oTemp));
                     oQuery.Skip(1);
                 }
             }

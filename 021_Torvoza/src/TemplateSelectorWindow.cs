@@ -76,7 +76,7 @@ public abstract class TemplateSelectorWindow : AbstractStandardRoomSelectorWindo
 
     // Dialog with one integer field "count" that defaults to 1; elements 3 to 5 are labels, types
     // and initial values.
-    __Usual[] acDialog = new __Usual[] { this, 1, Language.GetLang("LANG_COPY_TEMPLATE"), __Usual._NIL, __Usual._NIL, __Usual._NIL };
+    __Usual[] acDialog = new __Usual[] { __Usual.op_Implicit(this), 1, Language.GetLang("LANG_COPY_TEMPLATE"), __Usual._NIL, __Usual._NIL, __Usual._NIL };
     acDialog[3] = (__Usual)new __Array(new __Usual[] { Language.GetLang("LANG_COUNT") });
     acDialog[4] = (__Usual)new __Array(new __Usual[] { "I" });
     acDialog[5] = (__Usual)new __Array(new __Usual[] { "1" });

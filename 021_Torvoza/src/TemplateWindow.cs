@@ -72,7 +72,7 @@ public abstract class TemplateWindow : FixedSplitWindow
     if (!Functions.Empty(oRoom))
     {
       // Element 6 is true, element 7 is left NIL, and element 8 gives field widths of 30 and 200.
-      __Usual[] sParams = new __Usual[] { this, 1, Language.GetLang("LANG_EDIT"), __Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL };
+      __Usual[] sParams = new __Usual[] { __Usual.op_Implicit(this), 1, Language.GetLang("LANG_EDIT"), __Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL };
       sParams[3] = (__Usual)new __Array(new __Usual[] { Language.GetLang("LANG_CODE"), Language.GetLang("LANG_NAME") });
       sParams[4] = (__Usual)new __Array(new __Usual[] { "C", "C" });
       sParams[5] = (__Usual)new __Array(new __Usual[] { oRoom.RoomFunctionNumber, oRoom.Name });

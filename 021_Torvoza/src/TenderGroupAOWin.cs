@@ -209,9 +209,9 @@ public class TenderGroupAOWin : PurchaseArticleOccurrenceWindow
         }
         else
         {
-            result = new Vo.Library.ListItemDesc(new __Usual[] {
+            result = __Usual.op_Implicit(new Vo.Library.ListItemDesc(new __Usual[] {
     				   ""
-    			   });
+    			   }));
         }
 
         return result;
@@ -234,7 +234,7 @@ public class TenderGroupAOWin : PurchaseArticleOccurrenceWindow
         // The owner may provide the drop target window; without STARTDRAG no capture happens.
         if (VulcanRTFuncs.Functions.IsMethod(Vulcan.__Usual.ToObject(this.Owner), "STARTDRAG"))
         {
-            oWin = (Vulcan.VO.Window)Vulcan.__Usual.ToObject(VulcanRTFuncs.Functions.Send(new __Usual[] { this.Owner, new __Symbol("STARTDRAG"), this }));
+            oWin = (Vulcan.VO.Window)Vulcan.__Usual.ToObject(VulcanRTFuncs.Functions.Send(new __Usual[] { this.Owner, new __Symbol("STARTDRAG"), __Usual.op_Implicit(this) }));
         }
 
         if (!VulcanRTFuncs.Functions.Empty(oWin))

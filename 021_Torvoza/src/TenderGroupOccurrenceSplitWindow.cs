@@ -56,7 +56,7 @@ public class TenderGroupOccurrenceSplitWindow : PurchaseOccurrenceSplitWindow
         }
         else
         {
-            result = (object)null;
+            result = Vulcan.__Usual.op_Implicit((object)null);
         }
 
         return result;

@@ -30,7 +30,7 @@ public class TenderOfferedArticlesOptionOverviewWindow : Vulcan.VO.DialogWindow
         Vulcan.__Usual oCE = a == null || a.Length == 0 ? Vulcan.__Usual._NIL : a[0];
         base.ButtonClick(oCE);
         // Skipped when the event is empty or no list window is attached.
-        if ((!(VulcanRTFuncs.Functions.Empty(oCE))) && (!(VulcanRTFuncs.Functions.Empty(oListWin))))
+        if ((!(VulcanRTFuncs.Functions.Empty(oCE))) && (!(VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oListWin)))))
         {
             oListWin.Reload();
         }

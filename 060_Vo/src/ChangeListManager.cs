@@ -415,13 +415,13 @@ public class ChangeListManager
 
     public virtual void SubscribeToSessionChangelistUpdates(object oMenuOrButton)
     {
-        if (!IsInstanceOfUsual(oMenuOrButton, "SAVECHANGELISTSPLITBUTTONCONTROLLER") && !IsInstanceOfUsual(oMenuOrButton, "SAVEDROPDOWNMENU"))
+        if (!IsInstanceOfUsual(__Usual.op_Implicit(oMenuOrButton), "SAVECHANGELISTSPLITBUTTONCONTROLLER") && !IsInstanceOfUsual(__Usual.op_Implicit(oMenuOrButton), "SAVEDROPDOWNMENU"))
         {
             DebugOutput("ERROR - unable to add this object to subscription! ", oMenuOrButton);
         }
         else
         {
-            AAdd(aSaveControlsToNotify, oMenuOrButton);
+            AAdd(aSaveControlsToNotify, __Usual.op_Implicit(oMenuOrButton));
             // A control that subscribes during an active session is switched at once. This pass
             // also re-applies the same state to every control already subscribed.
             if (SessionLoggingUsingChangeList || SessionLoggingUsingLogNote)
@@ -452,7 +452,7 @@ public class ChangeListManager
                     return;
                 }
             }
-            DebugOutput("WARNING - unable to unsubscribe object. Not found", AsString(oMenuOrButton));
+            DebugOutput("WARNING - unable to unsubscribe object. Not found", AsString(__Usual.op_Implicit(oMenuOrButton)));
         }
         return;
     }

@@ -144,7 +144,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
             }
             ;
             oDialog =
-            new ProjectLibrary.DynamicDrawerDBRecordDialog((Vulcan.__Usual)this, oDrawer, oIVarGate, oItem, this.cDialogCaption, Vulcan.__Usual._NIL,
+            new ProjectLibrary.DynamicDrawerDBRecordDialog(Vulcan.__Usual.op_Implicit(this), oDrawer, oIVarGate, oItem, this.cDialogCaption, Vulcan.__Usual._NIL,
             this.lGUIElementsDialogAsReadOnly);
             oDialog.Show();
             // A result of 1 returns the dialog's record. Otherwise null is returned, and

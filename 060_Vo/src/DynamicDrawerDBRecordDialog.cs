@@ -72,7 +72,7 @@ public class DynamicDrawerDBRecordDialog : DialogWindow
 		RT.Default(ref kShowState, 3);
 
 		// Without a drawer there is nothing to draw, so the dialog is not shown at all.
-		if (RT.Empty(oDrawer))
+		if (RT.Empty(__Usual.op_Implicit(oDrawer)))
 		{
 			Library.Functions.DebugOutput("DynamicDrawerDBRecordDialog:Show() Drawer empty - unable to draw");
 			return __Usual._NIL;

@@ -56,7 +56,7 @@ public class DynamicFlagWindow : TabDialogPage
 		c = RT.ALen(aButtons);
 		// Buttons fill from the right edge leftwards in 100-pixel steps. With a width of 600, the
 		// first button lands at x 500 and the second at 400.
-		oPB = new PushButton(this, -1, new Point(RT.IVarGet(__Usual.ToObject(this.Size), "Width") - 100u * (c + 1u), 10), new Dimension(80, 20));
+		oPB = new PushButton(__Usual.op_Implicit(this), -1, new Point(RT.IVarGet(__Usual.ToObject(this.Size), "Width") - 100u * (c + 1u), 10), new Dimension(80, 20));
 		oPB.HyperLabel = oHyperLabel;
 		oPB.OwnerAlignment = 20608u;
 		if (lShow)
@@ -164,7 +164,7 @@ public class DynamicFlagWindow : TabDialogPage
 
 				oProp = oDrawerProperties.GroupDrawerProperties.Copy();
 
-				oBoxDwr = new DynamicGUIDrawer(oProp);
+				oBoxDwr = new DynamicGUIDrawer(__Usual.op_Implicit(oProp));
 
 				if (lDrawOnlyData)
 				{
@@ -182,7 +182,7 @@ public class DynamicFlagWindow : TabDialogPage
 				dwGreatestElemNoLabel = (uint)RT.Max(dwGreatestElemNoLabel, oBoxDwr.GetMaxElemsWidthNoLabel(this));
 				dwGreatestElemLabel = (uint)RT.Max(dwGreatestElemLabel, oBoxDwr.GetMaxElemsWidthHasLabel(this));
 
-				RT.AAdd(aDrawn, oBoxDwr);
+				RT.AAdd(aDrawn, __Usual.op_Implicit(oBoxDwr));
 			}
 
 			// A group must fit either a label plus its element or the widest element that has no
@@ -225,7 +225,7 @@ public class DynamicFlagWindow : TabDialogPage
 					lGroupPadding = true;
 				}
 				oBoxDwr.DrawerProperties = oProp;
-				oDrawResult = oBoxDwr.Draw(this, new Point(nGroupX, nCurHeight), 1, new __Array(new __Usual[] { 2 }));
+				oDrawResult = oBoxDwr.Draw(__Usual.op_Implicit(this), new Point(nGroupX, nCurHeight), 1, new __Array(new __Usual[] { 2 }));
 				Lib.AAppend(aGUIElements, oBoxDwr.GUIElements);
 
 				nMaxWidth = (int)RT.Max(nMaxWidth, oDrawResult.Width);

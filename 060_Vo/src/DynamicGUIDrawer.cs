@@ -28,7 +28,7 @@ public class DynamicGUIDrawer
 		{
 			oDrawerProperties = args[0];
 		}
-		RT.Default(ref oDrawerProperties, new DrawerProperties());
+		RT.Default(ref oDrawerProperties, __Usual.op_Implicit(new DrawerProperties()));
 		oProperties = (DrawerProperties)__Usual.ToObject(oDrawerProperties);
 		aGUIElements = new __Array(new __Usual[0]);
 	}
@@ -57,23 +57,23 @@ public class DynamicGUIDrawer
 				for (uint y = 1; y <= nCols; y++)
 				{
 					GUIElement oElement = (GUIElement)__Usual.ToObject(aGUIElements.__GetElement(new int[] { (int)i - 1, (int)y - 1 }));
-					if (RT.IsInstanceOfUsual(oElement, "GUIELEMENTFIXEDTEXT"))
+					if (RT.IsInstanceOfUsual(__Usual.op_Implicit(oElement), "GUIELEMENTFIXEDTEXT"))
 					{
 						GUIElementFixedText oElemFixedText = (GUIElementFixedText)oElement;
 						oElemFixedText.CalculateSize(oWin, 0);
 					}
-					else if (RT.IsInstanceOfUsual(oElement, "GUIELEMENTMULTILINE"))
+					else if (RT.IsInstanceOfUsual(__Usual.op_Implicit(oElement), "GUIELEMENTMULTILINE"))
 					{
 						GUIElementMultiLine oElemMultiLine = (GUIElementMultiLine)oElement;
 						oElemMultiLine.CalculateSize(oWin, oProperties);
 					}
-					else if (RT.IsInstanceOfUsual(oElement, "GUIELEMENTRADIO"))
+					else if (RT.IsInstanceOfUsual(__Usual.op_Implicit(oElement), "GUIELEMENTRADIO"))
 					{
 						GUIElementRadio oElemRadio = (GUIElementRadio)oElement;
 						oElemRadio.CalculateSize(oWin);
 					}
 					int nCurWidth = oElement.Size.Width;
-					if (y == nLabelColumn && RT.IsInstanceOfUsual(oElement, "GUIELEMENTFIXEDTEXT"))
+					if (y == nLabelColumn && RT.IsInstanceOfUsual(__Usual.op_Implicit(oElement), "GUIELEMENTFIXEDTEXT"))
 					{
 						nMaxLabelWidth = (uint)RT.Max((__Usual)nMaxLabelWidth, (__Usual)nCurWidth);
 						lHasLabel = true;
@@ -245,7 +245,7 @@ public class DynamicGUIDrawer
 					oCurElem.Draw(oWin, new Point((__Usual)nColumnX, (__Usual)nExtraY));
 					if (lDebug)
 					{
-						RT.AAdd(aDebug, (__Usual)new __Array(new __Usual[] { oCurElem, new BoundingBox(new Point((__Usual)nColumnX, (__Usual)(nExtraY - oCurElem.Size.Height)), oCurElem.Size), new Color((__Usual)2) }));
+						RT.AAdd(aDebug, (__Usual)new __Array(new __Usual[] { __Usual.op_Implicit(oCurElem), new BoundingBox(new Point((__Usual)nColumnX, (__Usual)(nExtraY - oCurElem.Size.Height)), oCurElem.Size), new Color((__Usual)2) }));
 					}
 
 					bool lAddToRightEdge = true;
@@ -314,7 +314,7 @@ public class DynamicGUIDrawer
 							oCurElem.Draw(oWin, new Point((__Usual)nRowX, (__Usual)nExtraY));
 							if (lDebug)
 							{
-								RT.AAdd(aDebug, (__Usual)new __Array(new __Usual[] { oCurElem, new BoundingBox(new Point((__Usual)nRowX, (__Usual)(nExtraY - oCurElem.Size.Height)), oCurElem.Size), new Color((__Usual)2) }));
+								RT.AAdd(aDebug, (__Usual)new __Array(new __Usual[] { __Usual.op_Implicit(oCurElem), new BoundingBox(new Point((__Usual)nRowX, (__Usual)(nExtraY - oCurElem.Size.Height)), oCurElem.Size), new Color((__Usual)2) }));
 							}
 
 							nRowX = nRowX + (oCurElem.Size.Width + oProperties.HorizontalSpacingBetweenElements);
@@ -384,18 +384,18 @@ public class DynamicGUIDrawer
 			GUIElement oLabel = new GUIElementFixedText((__Usual)sLabel);
 			if (RT.Empty(uIn2))
 			{
-				aRow = new __Array(new __Usual[] { oLabel });
+				aRow = new __Array(new __Usual[] { __Usual.op_Implicit(oLabel) });
 			}
 			else if (RT.IsObject(uIn2) && RT.IsInstanceOf(__Usual.ToObject(uIn2), "GUIELEMENT"))
 			{
-				aRow = new __Array(new __Usual[] { oLabel, uIn2 });
+				aRow = new __Array(new __Usual[] { __Usual.op_Implicit(oLabel), uIn2 });
 			}
 			else if (RT.IsArray(uIn2))
 			{
 				aRow = (__Array)uIn2;
 				RT.AAdd(aRow, __Usual._NIL);
 				RT.AIns(aRow, 1u);
-				aRow.__SetElement(oLabel, 0);
+				aRow.__SetElement(__Usual.op_Implicit(oLabel), 0);
 			}
 			else
 			{
@@ -545,7 +545,7 @@ public class DynamicGUIDrawer
 					oElemML.CalculateSize(oWindow, oProperties);
 				}
 				// Perform calculations for element size here - i.e. value elements that has alignment along the border
-				if (nNoColumnWidths >= iCurCol && RT.IsInstanceOfUsual(oElem, "GUIELEMENTFIXEDTEXT") && !RT.IsInstanceOfUsual(oElem, "GUIELEMENTHEADER"))
+				if (nNoColumnWidths >= iCurCol && RT.IsInstanceOfUsual(__Usual.op_Implicit(oElem), "GUIELEMENTFIXEDTEXT") && !RT.IsInstanceOfUsual(__Usual.op_Implicit(oElem), "GUIELEMENTHEADER"))
 				{
 					GUIElementFixedText oElemFixedText = (GUIElementFixedText)oElem;
 					oElemFixedText.CropToFixedWidth = oProperties.CropToColumnWidth;
@@ -633,7 +633,7 @@ public class DynamicGUIDrawer
 				nMaxColHeight = (int)RT.Max(oBB.Height, (__Usual)nMaxColHeight);
 				if (lDebug)
 				{
-					RT.AAdd((__Array)aBB, (__Usual)new __Array(new __Usual[] { (GUIElement)null, oBB, new Color((__Usual)4) }));
+					RT.AAdd((__Array)aBB, (__Usual)new __Array(new __Usual[] { __Usual.op_Implicit((GUIElement)null), oBB, new Color((__Usual)4) }));
 				}
 				oColPoint = new Point(oBB.Right + (__Usual)oProperties.HorizontalSpacingBetweenColumns, oBB.Top);
 			}
@@ -673,7 +673,7 @@ public class DynamicGUIDrawer
 		{
 			if (lDebug)
 			{
-				RT.AAdd((__Array)aBB, (__Usual)new __Array(new __Usual[] { (GUIElement)null, new BoundingBox(new Point(oBB.Left, oBB.Bottom), new Dimension(oBB.Width, oBB.Height)), new Color((__Usual)0) }));
+				RT.AAdd((__Array)aBB, (__Usual)new __Array(new __Usual[] { __Usual.op_Implicit((GUIElement)null), new BoundingBox(new Point(oBB.Left, oBB.Bottom), new Dimension(oBB.Width, oBB.Height)), new Color((__Usual)0) }));
 			}
 			this.oBB = new BoundingBox(new Point((__Usual)oStartPoint.X, oBB.Bottom - (__Usual)oProperties.BorderPadding), new Dimension(oBB.Width + (__Usual)(2 * oProperties.BorderPadding), oBB.Height + (__Usual)oProperties.BorderPadding + (__Usual)(oStartPoint.Y - oPointToDrawFrom.Y)));
 			GroupBox oBorder = new GroupBox(oWin, (__Usual)(-1), oBB.Origin, oBB.Size, (__Usual)oProperties.BorderLabel);
@@ -687,7 +687,7 @@ public class DynamicGUIDrawer
 		}
 		if (lDebug)
 		{
-			RT.AAdd((__Array)aBB, (__Usual)new __Array(new __Usual[] { (GUIElement)null, oBB, new Color((__Usual)0) }));
+			RT.AAdd((__Array)aBB, (__Usual)new __Array(new __Usual[] { __Usual.op_Implicit((GUIElement)null), oBB, new Color((__Usual)0) }));
 		}
 		return oBB;
 	}
@@ -970,7 +970,7 @@ public class DynamicGUIDrawer
 					RT.AAdd(aCtl, oLabel);
 					oCurElem.Label = oLabel;
 				}
-				RT.AAdd(aCtl, oCurElem);
+				RT.AAdd(aCtl, __Usual.op_Implicit(oCurElem));
 				if (!RT.Empty(oLabel2))
 				{
 					RT.AAdd(aCtl, oLabel2);
@@ -988,7 +988,7 @@ public class DynamicGUIDrawer
 			{
 				oCurElem = new GUIElementRemoveButton();
 				oCurElem.GroupElementCache = oGEC;
-				RT.AAdd(aCtl, oCurElem);
+				RT.AAdd(aCtl, __Usual.op_Implicit(oCurElem));
 			}
 			if (lAddCheckBoxBeforeLabel)
 			{
@@ -1003,7 +1003,7 @@ public class DynamicGUIDrawer
 				}
 				RT.ASize(aCtl, RT.ALen(aCtl) + 1);
 				RT.AIns(aCtl, 1u);
-				aCtl.__SetElement(oGuiElemSpacing, 0);
+				aCtl.__SetElement(__Usual.op_Implicit(oGuiElemSpacing), 0);
 			}
 
 			this.Add((__Usual)aCtl);

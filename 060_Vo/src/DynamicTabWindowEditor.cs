@@ -281,7 +281,7 @@ public class DynamicTabWindowEditor : FixedSplitWindow
         var oCacheObj = GetSelectedObject();
         if (!Functions.Empty((__Usual)oCacheObj))
         {
-            __Usual[] p = new __Usual[] { this, 1, Language.Language.GetLang("LANG_COPY"), new __Array(new __Usual[] { Language.Language.GetLang("LANG_COUNT") }), new __Array(new __Usual[] { "I" }), new __Array(new __Usual[] { "1" }) };
+            __Usual[] p = new __Usual[] { __Usual.op_Implicit(this), 1, Language.Language.GetLang("LANG_COPY"), new __Array(new __Usual[] { Language.Language.GetLang("LANG_COUNT") }), new __Array(new __Usual[] { "I" }), new __Array(new __Usual[] { "1" }) };
             var oDlg = new DynamicGUIDialog(p);
             oDlg.Show(3);
             if (oDlg.Result == 1)
@@ -1179,7 +1179,7 @@ public class DynamicTabWindowEditor : FixedSplitWindow
 				continue;
 			}
 			aReplacements = null;
-			var oDrawer = new DynamicGUIDrawer(oDrawerProperties);
+			var oDrawer = new DynamicGUIDrawer(__Usual.op_Implicit(oDrawerProperties));
 			var aOldValues = new __Array();
 			for (int iValue = 1; iValue <= (int)Functions.ALen(oField.OriginalDataEnum); iValue++)
 			{

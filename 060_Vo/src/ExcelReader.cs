@@ -120,7 +120,7 @@ public class ExcelReader
 			// template.
 			if (Functions.Empty((__Usual)cFileName))
 			{
-				new Vulcan.VO.InfoBox((object)null, (object)Language.GetLang("LANG_ERROR"), (object)string.Format(Language.GetLang("LANG_UNABLE_TO_OPEN_TEMPLATE_FILE"), (object)cFileName)).Show();
+				new Vulcan.VO.InfoBox(__Usual.op_Implicit((object)null), __Usual.op_Implicit((object)Language.GetLang("LANG_ERROR")), __Usual.op_Implicit((object)string.Format(Language.GetLang("LANG_UNABLE_TO_OPEN_TEMPLATE_FILE"), (object)cFileName))).Show();
 				result = false;
 			}
 			else

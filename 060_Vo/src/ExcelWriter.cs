@@ -58,7 +58,7 @@ public class ExcelWriter : ExcelListWriter
 		__Array aRow;
 		if (Functions.Empty(this.oEW))
 		{
-			new Vulcan.VO.ErrorBox((object) null, "Unable to write to excel - empty writer").Show();
+			new Vulcan.VO.ErrorBox(__Usual.op_Implicit((object) null), "Unable to write to excel - empty writer").Show();
 		}
 		else
 		{
@@ -131,7 +131,7 @@ public class ExcelWriter : ExcelListWriter
 		__Array aContent = default(__Array);
 		if (Functions.Empty(this.oEW))
 		{
-			new Vulcan.VO.ErrorBox((object) null, "Unable to write to excel - empty writer").Show();
+			new Vulcan.VO.ErrorBox(__Usual.op_Implicit((object) null), "Unable to write to excel - empty writer").Show();
 		}
 		else
 		{
@@ -168,7 +168,7 @@ public class ExcelWriter : ExcelListWriter
 			{
 				for (nOutputColumn = 1u; nOutputColumn <= aGUIElements.__GetElement((int) nOutputLine - 1).Length; nOutputColumn += 1u)
 				{
-					oContent = (GUIElement) aGUIElements.__GetElement((int) nOutputLine - 1,(int) nOutputColumn-1);
+					oContent = (GUIElement)__Usual.ToObject(aGUIElements.__GetElement((int) nOutputLine - 1,(int) nOutputColumn-1));
 					if (Functions.IsInstanceOfUsual(oContent, "GUIELEMENTHEADER"))
 					{
 						// Header elements are written as their own header rows right away. Their

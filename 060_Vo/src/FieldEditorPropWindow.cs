@@ -51,7 +51,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 						ErrorMsgBox(Language.GetLang("LANG_SAVE_TO_DB_FIRST_CAPTION"), Language.GetLang("LANG_SAVE_TO_DB_FIRST_TEXT"), this);
 						return;
 					}
-					ListSelectorDialog oListSelector = new ListSelectorDialog(new __Usual[] { this, oProject });
+					ListSelectorDialog oListSelector = new ListSelectorDialog(new __Usual[] { __Usual.op_Implicit(this), oProject });
 					FastSortListView oListView = oListSelector.ListView;
 					ListViewColumn oColumn = new ListViewColumn(new __Usual[] { 20, new __Symbol("VAL") });
 					oColumn.Caption = "";
@@ -107,7 +107,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 		string cIfdGuid = "";
 		IFDChooseDialog oIFDChoose = new IFDChooseDialog(new __Usual[]
 		{
-			this,
+			__Usual.op_Implicit(this),
 			oProject,
 			new __Array(new __Usual[0])
 		});
@@ -245,7 +245,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 		FieldCache oEnabledField = (FieldCache)oItem;
 		EnableByWindow enableBy = new EnableByWindow(new __Usual[]
 		{
-			this
+			__Usual.op_Implicit(this)
 		});
 		enableBy.FillTreeView((FlagCache)__Usual.ToObject(IVarGet(__Usual.ToObject(this.Owner), "CurrentFlag")), oEnabledField);
 		enableBy.Show(new __Usual[]

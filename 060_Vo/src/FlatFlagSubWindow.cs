@@ -30,13 +30,13 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
         int nTop = (this.oDrawOrigin.Y + oDrawSize.Height) - oTextSize.Height;
         if ((this.lDrawAddDynamicFieldButton == true))
         {
-            this.oAddFieldPB = new Vulcan.VO.PushButton(this, -1, new Vulcan.VO.Point(nLeft, nTop), new Vulcan.VO.Dimension(20, 20));
+            this.oAddFieldPB = new Vulcan.VO.PushButton(Vulcan.__Usual.op_Implicit(this), -1, new Vulcan.VO.Point(nLeft, nTop), new Vulcan.VO.Dimension(20, 20));
             this.oAddFieldPB.ToolTipText = Torvoza.Galtenix.Language.Language.GetLang("LANG_ADD_TREATMENT");
             this.oAddFieldPB.HyperLabel = new Vulcan.VO.HyperLabel(new Vulcan.__Symbol("ADDDYNAMICFIELD"), "+", "", "");
             this.oAddFieldPB.Show();
             nLeft = nLeft + 25;
         }
-        oHeadingFixedText = new Vulcan.VO.FixedText(this, -1, new Vulcan.VO.Point(nLeft, nTop), new Vulcan.VO.Dimension(oTextSize.Width, oTextSize.Height), cText);
+        oHeadingFixedText = new Vulcan.VO.FixedText(Vulcan.__Usual.op_Implicit(this), -1, new Vulcan.VO.Point(nLeft, nTop), new Vulcan.VO.Dimension(oTextSize.Width, oTextSize.Height), cText);
         oHeadingFixedText.OwnerAlignment = 1152;
         oHeadingFixedText.ControlFont = oFont;
         oHeadingFixedText.Show();
@@ -147,7 +147,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
                 if ((VulcanRTFuncs.Functions.ALen(aGUIElementRow = (Vulcan.__Array)aGUIElements.__GetElement(checked(unchecked((int)i) - 1))) > (uint)0))
                 {
                     oGUIElem = (GUIElement)Vulcan.__Usual.ToObject(aGUIElements.__GetElement(new int[] { unchecked((int)i) - 1, 0 }));
-                    if ((VulcanRTFuncs.Functions.IsInstanceOfUsual(oGUIElem, "GUIELEMENTHEADER") 
+                    if ((VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oGUIElem), "GUIELEMENTHEADER") 
                                 && (oGUIElem.GroupElementCache.Group == oGEC.Group)))
                     {
                         oDrawerProperties.GroupDrawerProperties.DrawBorder = false;
@@ -159,7 +159,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
         }
         oDynGUIDrawer = new DynamicGUIDrawer(this.oDrawerProperties.GroupDrawerProperties);
         oDynGUIDrawer.AddGroupElementCache(oGEC, this);
-        oDrawSize = oDynGUIDrawer.Draw(this, nDrawOrigin, 1, new Vulcan.__Array(new Vulcan.__Usual[] { 2 }));
+        oDrawSize = oDynGUIDrawer.Draw(Vulcan.__Usual.op_Implicit(this), nDrawOrigin, 1, new Vulcan.__Array(new Vulcan.__Usual[] { 2 }));
         aNewGUIElementRow = oDynGUIDrawer.GUIElements;
         if ((this.nXOffetOfExpandedGUIElements != (uint)0))
         {
@@ -170,10 +170,10 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
                 if ((VulcanRTFuncs.Functions.ALen((Vulcan.__Array)aNewGUIElementRow.__GetElement(checked(unchecked((int)i) - 1))) > (uint)1))
                 {
                     oGUIElem = (GUIElement)Vulcan.__Usual.ToObject(aNewGUIElementRow.__GetElement(new int[] { unchecked((int)i) - 1, checked((int)VulcanRTFuncs.Functions.ALen((Vulcan.__Array)aNewGUIElementRow.__GetElement(unchecked((int)i) - 1)) - 2) }));
-                    if (((VulcanRTFuncs.Functions.IsInstanceOfUsual(oGUIElem, "GUIELEMENTMULTILINE") == true) 
-                                || (VulcanRTFuncs.Functions.IsInstanceOfUsual(oGUIElem, "GUIELEMENTTEXT") == true)))
+                    if (((VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oGUIElem), "GUIELEMENTMULTILINE") == true) 
+                                || (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oGUIElem), "GUIELEMENTTEXT") == true)))
                     {
-                        VulcanRTFuncs.Functions.AAdd(this.aExpandedTextGUIElements, oGUIElem);
+                        VulcanRTFuncs.Functions.AAdd(this.aExpandedTextGUIElements, Vulcan.__Usual.op_Implicit(oGUIElem));
                     }
                 }
             }
@@ -300,10 +300,10 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
                         && (VulcanRTFuncs.Functions.ALen((Vulcan.__Array)aGUIElements.__GetElement(checked(unchecked((int)nFoundRow) - 1))) > (uint)1))
             {
                 oGUIElem = (GUIElement)Vulcan.__Usual.ToObject(aGUIElements.__GetElement(new int[] { unchecked((int)nFoundRow) - 1, checked((int)VulcanRTFuncs.Functions.ALen((Vulcan.__Array)aGUIElements.__GetElement(unchecked((int)nFoundRow) - 1)) - 2) }));
-                if (((VulcanRTFuncs.Functions.IsInstanceOfUsual(oGUIElem, "GUIELEMENTMULTILINE") == true) 
-                            || (VulcanRTFuncs.Functions.IsInstanceOfUsual(oGUIElem, "GUIELEMENTTEXT") == true)))
+                if (((VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oGUIElem), "GUIELEMENTMULTILINE") == true) 
+                            || (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oGUIElem), "GUIELEMENTTEXT") == true)))
                 {
-                    i = VulcanRTFuncs.Functions.AScan(aExpandedTextGUIElements, oGUIElem);
+                    i = VulcanRTFuncs.Functions.AScan(aExpandedTextGUIElements, Vulcan.__Usual.op_Implicit(oGUIElem));
                     if ((i != (uint)0))
                     {
                         VulcanRTFuncs.Functions.ADel(aExpandedTextGUIElements, i);
@@ -446,7 +446,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
                 {
                     continue;
                 }
-                if ((VulcanRTFuncs.Functions.IsInstanceOfUsual(oGUIElem, "GUIELEMENTFIXEDTEXT") == true))
+                if ((VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oGUIElem), "GUIELEMENTFIXEDTEXT") == true))
                 {
                     continue;
                 }
@@ -473,7 +473,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
                 {
                     continue;
                 }
-                if ((VulcanRTFuncs.Functions.IsInstanceOfUsual(oGUIElem, "GUIELEMENTFIXEDTEXT") == true))
+                if ((VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oGUIElem), "GUIELEMENTFIXEDTEXT") == true))
                 {
                     continue;
                 }
@@ -671,10 +671,10 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
                         oGUIElem = null;
                     }
                 }
-                if (((VulcanRTFuncs.Functions.IsInstanceOfUsual(oGUIElem, "GUIELEMENTMULTILINE") == true) 
-                            || (VulcanRTFuncs.Functions.IsInstanceOfUsual(oGUIElem, "GUIELEMENTTEXT") == true)))
+                if (((VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oGUIElem), "GUIELEMENTMULTILINE") == true) 
+                            || (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oGUIElem), "GUIELEMENTTEXT") == true)))
                 {
-                    VulcanRTFuncs.Functions.AAdd(this.aExpandedTextGUIElements, oGUIElem);
+                    VulcanRTFuncs.Functions.AAdd(this.aExpandedTextGUIElements, Vulcan.__Usual.op_Implicit(oGUIElem));
                 }
             }
         }

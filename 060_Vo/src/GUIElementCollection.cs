@@ -131,7 +131,7 @@ public partial class GUIElementCollection
                 {
                     continue;
                 }
-                AAdd( aReturn, oElement );
+                AAdd( aReturn, __Usual.op_Implicit(oElement) );
             }
         }
         
@@ -160,7 +160,7 @@ public partial class GUIElementCollection
             oCurrentRow = new List<GUIElement>();
             for( int j = 1; j <= nColCount; j++ )
             {
-                oCurrentRow.Add( (GUIElement)((__Usual)aGUIElements[i, j]) );
+                oCurrentRow.Add( (GUIElement)__Usual.ToObject(((__Usual)aGUIElements[i, j])) );
             }
             oGUIElements.Add( oCurrentRow );
         }

@@ -88,9 +88,9 @@ public class GUIElementLogical : GUIElement
     /// </summary>
     public virtual void AddChild(object oGUIElement)
     {
-        VulcanRTFuncs.Functions.AAdd(aChildren, oGUIElement);
+        VulcanRTFuncs.Functions.AAdd(aChildren, __Usual.op_Implicit(oGUIElement));
         lHasChildren = true;
-        VulcanRTFuncs.Functions.__InternalSend(oGUIElement, "Disable", new __Usual[0]);
+        VulcanRTFuncs.Functions.__InternalSend(__Usual.op_Implicit(oGUIElement), "Disable", new __Usual[0]);
     }
 
     public override __Usual Value

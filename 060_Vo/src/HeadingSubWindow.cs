@@ -27,7 +27,7 @@ public class HeadingSubWindow : TabDialogPage
 			return;
 		}
 		oFont = new Font(13);
-		oHeading = new FixedText(this, -1, new Point(), new Dimension(), "");
+		oHeading = new FixedText(__Usual.op_Implicit(this), -1, new Point(), new Dimension(), "");
 
 		oHeading.ControlFont = oFont;
 		oHeading.OwnerAlignment = 10;

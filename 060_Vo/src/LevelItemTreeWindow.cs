@@ -229,7 +229,7 @@ public class LevelItemTreeWindow : TreeWindow
                 {
                     oParent = (LevelItem)this.aAddedLevelItems.__GetElement((int)nAdded - 1);
                     this._AddLevelItem(oLevelItem);
-                    this.aRestLevelItems.__SetElement(null, (int)n - 1);
+                    this.aRestLevelItems.__SetElement(__Usual._NIL, (int)n - 1);
                 }
             }
             by = new __Array();

@@ -73,7 +73,7 @@ public class LogFilterGroup {
 	}
 
 	public virtual void GetRestriction(SearchViewWindowResult oRestriction) {
-		Library.Functions.DebugOutput((__Usual)"ERROR - must be overwritten in ", (__Usual)this);
+		Library.Functions.DebugOutput((__Usual)"ERROR - must be overwritten in ", __Usual.op_Implicit(this));
 	}
 
 	public virtual void MoveY(int nPixs) {
@@ -113,7 +113,7 @@ public class LogFilterGroupChangelist : LogFilterGroup {
 		aChngLists.__SetElement((__Usual) new __Array(new __Usual[]{(__Usual) Language.Language.GetLang("LANG_NOTSET"), (__Usual) Language.Language.GetLang("LANG_NOTSET")}), 0);
 
 		oGEChangelist = new GUIElementComboBox(aChngLists, 5, __Usual._NIL, __Usual._NIL, false);
-		oGUI = new DynamicGUIDrawer((__Usual) oDrawerProperties);
+		oGUI = new DynamicGUIDrawer(__Usual.op_Implicit(oDrawerProperties));
 		oGUI.Add((__Usual) oGEChangelist);
 		oGUI.Draw((__Usual) oWin, (__Usual) new Point(nX, nY));
 
@@ -149,7 +149,7 @@ public class LogFilterGroupDate : LogFilterGroup {
 
 		this.oDrawerProperties.BorderLabel = Language.Language.GetLang("LANG_DATE_FILTER");
 
-		oGUI = new DynamicGUIDrawer((__Usual) this.oDrawerProperties);
+		oGUI = new DynamicGUIDrawer(__Usual.op_Implicit(this.oDrawerProperties));
 
 		if (VulcanRTFuncs.Functions.Empty((__Usual) oCB)) {
 			sVal = Language.Language.GetLang("LANG_ANY");

@@ -33,7 +33,7 @@ public class LogFilterGroupForLogs : LogFilterGroup
     {
         if (!Functions.Empty(oCache))
         {
-            __Array aFlagElements = new __Array(new __Usual[] {new __Array(new __Usual[] {Language.GetLang("LANG_ANY"), (object)null})});
+            __Array aFlagElements = new __Array(new __Usual[] {new __Array(new __Usual[] {Language.GetLang("LANG_ANY"), __Usual.op_Implicit((object)null)})});
             __Array aFlags = oCache.Flags;
             for (uint nI = 1; nI <= Functions.ALen(aFlags); nI ++)
             {
@@ -42,7 +42,7 @@ public class LogFilterGroupForLogs : LogFilterGroup
             }
             oLogFieldRestrictionCB = new GUIElementComboBox(new __Usual[] {aFlagElements, 4, __Usual._NIL, __Usual._NIL, false});
             oLogFieldRestrictionCB.DefaultVal = Language.GetLang("LANG_ANY");
-            oDynGroupElemsCB = new GUIElementComboBox(new __Usual[] {new __Array(new __Usual[] {new __Array(new __Usual[] {Language.GetLang("LANG_ANY"), (object)null})}), 4, __Usual._NIL, __Usual._NIL, false});
+            oDynGroupElemsCB = new GUIElementComboBox(new __Usual[] {new __Array(new __Usual[] {new __Array(new __Usual[] {Language.GetLang("LANG_ANY"), __Usual.op_Implicit((object)null)})}), 4, __Usual._NIL, __Usual._NIL, false});
             oDynGroupElemsCB.DefaultVal = Language.GetLang("LANG_ANY");
             oDrawer.Add(oLogFieldRestrictionCB);
             oDrawer.Add(oDynGroupElemsCB);
@@ -75,7 +75,7 @@ public class LogFilterGroupForLogs : LogFilterGroup
         if (Functions.IsInstanceOfUsual(oLogFieldRestrictionCB.Value, "FLAGCACHE"))
         {
             FlagCache oFlag = (FlagCache)__Usual.ToObject(oLogFieldRestrictionCB.Value);
-            __Array aComboBoxElements = new __Array(new __Usual[] {new __Array(new __Usual[] {Language.GetLang("LANG_ANY"), (object)null})});
+            __Array aComboBoxElements = new __Array(new __Usual[] {new __Array(new __Usual[] {Language.GetLang("LANG_ANY"), __Usual.op_Implicit((object)null)})});
             __Array groups = (__Array)oFlag.Groups;
             for (uint nI = 1; nI <= Functions.ALen(groups); nI ++)
             {
@@ -137,7 +137,7 @@ public class LogFilterGroupForLogs : LogFilterGroup
                 oLogFieldRestrictionCB = null;
             }
             oDrawerProperties.BorderLabel = Language.GetLang("LANG_LOGS") + " / " + Language.GetLang("LANG_ACTIONS");
-            oDrawer = new DynamicGUIDrawer(new __Usual[] {oDrawerProperties});
+            oDrawer = new DynamicGUIDrawer(new __Usual[] {__Usual.op_Implicit(oDrawerProperties)});
             //Log type
             oWin.Pointer = new global::Vulcan.VO.Pointer(new __Usual[] {5});
             __Array aLogNames = new __Array(new __Usual[] { });
@@ -244,7 +244,7 @@ public class LogFilterGroupForLogs : LogFilterGroup
                 // The group element combo exists only when the log has dynamic flags to pick from.
                 if (Functions.ALen(aDynFlags) > 0)
                 {
-                    oDynGroupElemsCB = new GUIElementComboBox(new __Usual[] {new __Array(new __Usual[] {new __Array(new __Usual[] {Language.GetLang("LANG_ANY"), (object)null})}), 4, __Usual._NIL, __Usual._NIL, false});
+                    oDynGroupElemsCB = new GUIElementComboBox(new __Usual[] {new __Array(new __Usual[] {new __Array(new __Usual[] {Language.GetLang("LANG_ANY"), __Usual.op_Implicit((object)null)})}), 4, __Usual._NIL, __Usual._NIL, false});
                     oDynGroupElemsCB.DefaultVal = Language.GetLang("LANG_ANY");
                     oDrawer.Add(oDynGroupElemsCB);
                 }

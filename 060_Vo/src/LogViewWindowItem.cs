@@ -95,7 +95,7 @@ public class LogViewWindowItem : DBRecordListWindow2
         // When the view is limited to one object, only the log managers that accept that object
         // are kept; each manager gets the shared search result and learns whether an earlier
         // manager has already accepted it.
-        if (!Functions.Empty(oLimitToObject))
+        if (!Functions.Empty(__Usual.op_Implicit(oLimitToObject)))
         {
             aLogsSingleObject = new __Array();
             oLoadWithSearch = new SearchViewWindowResult(0, oProject);
@@ -120,17 +120,17 @@ public class LogViewWindowItem : DBRecordListWindow2
         // A search group is added when either a fixed object or a manager to search in is given;
         // oSearchGroup is otherwise left from any earlier view and is still passed to the dialog
         // below.
-        if (!Functions.Empty(oLimitToObject) || !Functions.Empty(oManager))
+        if (!Functions.Empty(__Usual.op_Implicit(oLimitToObject)) || !Functions.Empty(oManager))
         {
             oSearchGroup = new LogFilterGroupWithSearch(oProject, oManager, cSearchBorder, lOnlyClearSearchButton, lFixedSearch);
-            Functions.AAdd(aGroups, (__Usual)oSearchGroup);
+            Functions.AAdd(aGroups, __Usual.op_Implicit(oSearchGroup));
         }
         // With no matching log managers the filter dialog keeps no groups, so a view limited to an
         // object that no manager accepts shows no filters.
         if (Functions.ALen(aLogsSingleObject) > 0)
         {
             oFilterGroupForLogs = new LogFilterGroupForLogs(oProject, aLogsSingleObject, cLogViewSubType);
-            Functions.AAdd(aGroups, (__Usual)oFilterGroupForLogs);
+            Functions.AAdd(aGroups, __Usual.op_Implicit(oFilterGroupForLogs));
             Functions.AAdd(aGroups, (__Usual)new LogFilterGroupDate(oProject));
             if (lUseChangeList)
             {
@@ -138,7 +138,7 @@ public class LogViewWindowItem : DBRecordListWindow2
             }
             LogFilterGroupLogData oFilterGroupLogData;
             (oFilterGroupLogData = new LogFilterGroupLogData(oProject)).IncludeNumberFilter = lIncludeNumberFilter;
-            Functions.AAdd(aGroups, (__Usual)oFilterGroupLogData);
+            Functions.AAdd(aGroups, __Usual.op_Implicit(oFilterGroupLogData));
             oFilterDialog.SetFilterGroups = aGroups;
             oFilterDialog.SetSearchGroup = oSearchGroup;
         }
@@ -313,7 +313,7 @@ public class LogViewWindowItem : DBRecordListWindow2
     {
         // The restriction description is redrawn only when the filter group reports that the
         // restriction was accepted.
-        if (!Functions.Empty(this.oFilterGroupForLogs) && this.oFilterGroupForLogs.SetLogFieldRestriction(cFieldRestriction))
+        if (!Functions.Empty(__Usual.op_Implicit(this.oFilterGroupForLogs)) && this.oFilterGroupForLogs.SetLogFieldRestriction(cFieldRestriction))
         {
             this.oFilterDialog.UpdateRestrictionDesc(new __Usual[0]);
         }

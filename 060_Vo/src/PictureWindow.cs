@@ -112,7 +112,7 @@ public class PictureWindow : TabDialogPage {
         public override void SaveImage(params __Usual[] a) {
                 SaveAsDialog oSAD;
                 this.Pointer = (new Vulcan.VO.Pointer(5));
-                oSAD = new SaveAsDialog(this, "*.jpg");
+                oSAD = new SaveAsDialog(__Usual.op_Implicit(this), "*.jpg");
                 if ((bool) (((SaveAsDialog)oSAD).Show()) && !Functions.Empty (oSAD.FileName)) {
                         FabPaintLib oFab;
                         oFab = ((FabPaintLib) (oImgControl.Image));
@@ -160,7 +160,7 @@ public class PictureWindow : TabDialogPage {
                 this.Pointer = (new Vulcan.VO.Pointer(5));
                 // Both the control and its image are checked, because the control has no image
                 // when the list is empty.
-                if (!Functions.Empty (oImgControl) && !Functions.Empty (oImgControl.Image)) {
+                if (!Functions.Empty (oImgControl) && !Functions.Empty (__Usual.op_Implicit(oImgControl.Image))) {
                         oImgControl.Image.ToClipboard();
                 }
                 this.Pointer = (new Vulcan.VO.Pointer(6));
@@ -214,7 +214,7 @@ public class PictureWindow : TabDialogPage {
                 // The dialog runs with three style flags set. FileName comes back as a single
                 // string for one file and as an array for several, so both shapes are turned into
                 // an array below.
-                oAFD = new OpenDialog(this, "*.JPG;*.JPEG;*.GIF;*.BMP;*.TIFF;*.TIF;*.PNG");
+                oAFD = new OpenDialog(__Usual.op_Implicit(this), "*.JPG;*.JPEG;*.GIF;*.BMP;*.TIFF;*.TIF;*.PNG");
                 oAFD.SetFilter("*.JPG;*.JPEG;*.GIF;*.BMP;*.TIFF;*.TIF;*.PNG", Torvoza.Galtenix.Language.Language.GetLang("LANG_PICTURES"));
                 oAFD.SetStyle(512u);
                 oAFD.SetStyle(4u);
@@ -345,7 +345,7 @@ public class PictureWindow : TabDialogPage {
                         // heading is set. In both cases it leaves 62 pixels for the controls at y
                         // 10 to 52.
                         nTextHeight = (int) (Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height") - oDimension.Height - 5 - 62);
-                        oHeadingFT = new FixedText(this, -1, new Point(nAreaEdgeDist, Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height") - oDimension.Height - 5), new Dimension(oDimension.Width + 30, oDimension.Height), cHeadingText);
+                        oHeadingFT = new FixedText(__Usual.op_Implicit(this), -1, new Point(nAreaEdgeDist, Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height") - oDimension.Height - 5), new Dimension(oDimension.Width + 30, oDimension.Height), cHeadingText);
                         oHeadingFT.ControlFont = oFont;
                         oHeadingFT.Show();
                 } else {
@@ -359,16 +359,16 @@ public class PictureWindow : TabDialogPage {
                 // The "no images" text covers the same area as the image plus the 42 pixels below
                 // it, down to y 10, so it replaces the image, description and editor when the list
                 // is empty.
-                this.oNoImageFT = new FixedText(this, -1, new Point(nAreaEdgeDist, 10), new Dimension(nWidth, nTextHeight + 42));
+                this.oNoImageFT = new FixedText(__Usual.op_Implicit(this), -1, new Point(nAreaEdgeDist, 10), new Dimension(nWidth, nTextHeight + 42));
                 this.oNoImageFT.SetDrawStyle(4u, true);
                 this.oNoImageFT.SetDrawStyle(1u, true);
                 this.oNoImageFT.OwnerAlignment = 1408u;
                 this.oNoImageFT.TextValue = Torvoza.Galtenix.Language.Language.GetLang("LANG_NO_IMAGES_LOADED");
-                this.oImageDescFT = new FixedText(this, -1, new Point(nAreaEdgeDist, 32), new Dimension(nWidth, 20));
+                this.oImageDescFT = new FixedText(__Usual.op_Implicit(this), -1, new Point(nAreaEdgeDist, 32), new Dimension(nWidth, 20));
                 this.oImageDescFT.SetDrawStyle(32u, true);
                 this.oImageDescFT.SetDrawStyle(8u, true);
                 this.oImageDescFT.OwnerAlignment = 5248u;
-                this.oSLE = new SingleLineEdit(this, -1, new Point(nAreaEdgeDist, 10), new Dimension(nWidth, 20), 128u);
+                this.oSLE = new SingleLineEdit(__Usual.op_Implicit(this), -1, new Point(nAreaEdgeDist, 10), new Dimension(nWidth, 20), 128u);
                 this.oSLE.OwnerAlignment = 5248u;
                 oSLE.SetCueBanner(Torvoza.Galtenix.Language.Language.GetLang("LANG_COMMENT"));
                 txtpoints = new __Array();
@@ -393,62 +393,62 @@ public class PictureWindow : TabDialogPage {
                                 x += (nButtonSize + nSpace);
                         }
                 }
-                this.oNextPB = new PushButton(this, -1, txtpoints[0], new Dimension(nButtonSize, nButtonSize));
+                this.oNextPB = new PushButton(__Usual.op_Implicit(this), -1, txtpoints[0], new Dimension(nButtonSize, nButtonSize));
                 this.oNextPB.HyperLabel = new HyperLabel(new __Symbol("NEXTIMAGE"), "");
                 this.oNextPB.ToolTipText = Torvoza.Galtenix.Language.Language.GetLang("LANG_NEXT_IMAGE");
                 this.oNextPB.Image = new Icon(new Resource_IDT_BLUE_ARROW_RIGHT(), __Usual._NIL, nFullSizePointSize, nFullSizePointSize);
                 this.oNextPB.OwnerAlignment = 16512u;
                 this.oNextPB.Show();
-                this.oPrevPB = new PushButton(this, -1, txtpoints[1], new Dimension(nButtonSize, nButtonSize));
+                this.oPrevPB = new PushButton(__Usual.op_Implicit(this), -1, txtpoints[1], new Dimension(nButtonSize, nButtonSize));
                 this.oPrevPB.HyperLabel = new HyperLabel(new __Symbol("PREVIOUSIMAGE"), "");
                 this.oPrevPB.ToolTipText = Torvoza.Galtenix.Language.Language.GetLang("LANG_PREVIOUS_IMAGE");
                 this.oPrevPB.Image = new Icon(new Resource_IDT_BLUE_ARROW_LEFT(), __Usual._NIL, nFullSizePointSize, nFullSizePointSize);
                 this.oPrevPB.OwnerAlignment = 16512u;
                 this.oPrevPB.Show();
-                this.oRotate = new PushButton(this, -1, txtpoints[2], new Dimension(nButtonSize, nButtonSize));
+                this.oRotate = new PushButton(__Usual.op_Implicit(this), -1, txtpoints[2], new Dimension(nButtonSize, nButtonSize));
                 this.oRotate.HyperLabel = new HyperLabel(new __Symbol("ROTATE"), "");
                 this.oRotate.ToolTipText = Torvoza.Galtenix.Language.Language.GetLang("LANG_ROTATE");
                 this.oRotate.Image = new Icon(new Resource_IDT_BLUE_BRING_TO_FRONT(), __Usual._NIL, nFullSizePointSize, nFullSizePointSize);
                 this.oRotate.OwnerAlignment = 16512u;
                 this.oRotate.Show();
 
-                this.oMoveImagePositionUpPB = new PushButton(this, -1, txtpoints[3], new Dimension(nButtonSize, nButtonSize));
+                this.oMoveImagePositionUpPB = new PushButton(__Usual.op_Implicit(this), -1, txtpoints[3], new Dimension(nButtonSize, nButtonSize));
                 this.oMoveImagePositionUpPB.HyperLabel = new HyperLabel(new __Symbol("MOVEIMAGEPOSITIONUP"), "");
                 this.oMoveImagePositionUpPB.ToolTipText = Torvoza.Galtenix.Language.Language.GetLang("LANG_MOVE_IMAGE_POSITION_UP");
                 this.oMoveImagePositionUpPB.Image = new Icon(new Resource_IDT_ARROW_UP_BLUE(), __Usual._NIL, nFullSizePointSize, nFullSizePointSize);
                 this.oMoveImagePositionUpPB.OwnerAlignment = 16512u;
                 this.oMoveImagePositionUpPB.Show();
-                this.oMoveImagePositionDownPB = new PushButton(this, -1, txtpoints[4], new Dimension(nButtonSize, nButtonSize));
+                this.oMoveImagePositionDownPB = new PushButton(__Usual.op_Implicit(this), -1, txtpoints[4], new Dimension(nButtonSize, nButtonSize));
                 this.oMoveImagePositionDownPB.HyperLabel = new HyperLabel(new __Symbol("MOVEIMAGEPOSITIONDOWN"), "");
                 this.oMoveImagePositionDownPB.ToolTipText = Torvoza.Galtenix.Language.Language.GetLang("LANG_MOVE_IMAGE_POSITION_DOWN");
                 this.oMoveImagePositionDownPB.Image = new Icon(new Resource_IDT_ARROW_DOWN_BLUE(), __Usual._NIL, nFullSizePointSize, nFullSizePointSize);
                 this.oMoveImagePositionDownPB.OwnerAlignment = 16512u;
                 this.oMoveImagePositionDownPB.Show();
-                this.oDelPB = new PushButton(this, -1, txtpoints[5], new Dimension(nButtonSize, nButtonSize));
+                this.oDelPB = new PushButton(__Usual.op_Implicit(this), -1, txtpoints[5], new Dimension(nButtonSize, nButtonSize));
                 this.oDelPB.HyperLabel = new HyperLabel(new __Symbol("DELETEIMAGE"), "");
                 this.oDelPB.ToolTipText = Torvoza.Galtenix.Language.Language.GetLang("LANG_DELETE_SELECTED_IMAGE");
                 this.oDelPB.Image = new Icon(new Resource_IDT_X(), __Usual._NIL, nFullSizePointSize, nFullSizePointSize);
                 this.oDelPB.OwnerAlignment = 16512u;
                 this.oDelPB.Show();
-                this.oUploadPB = new PushButton(this, -1, txtpoints[6], new Dimension(nButtonSize, nButtonSize));
+                this.oUploadPB = new PushButton(__Usual.op_Implicit(this), -1, txtpoints[6], new Dimension(nButtonSize, nButtonSize));
                 this.oUploadPB.HyperLabel = new HyperLabel(new __Symbol("ADDIMAGE"), "");
                 this.oUploadPB.ToolTipText = Torvoza.Galtenix.Language.Language.GetLang("LANG_UPLOAD_IMAGES");
                 this.oUploadPB.Image = new Icon(new Resource_IDT_UPLOAD(), __Usual._NIL, nFullSizePointSize, nFullSizePointSize);
                 this.oUploadPB.OwnerAlignment = 16512u;
                 this.oUploadPB.Show();
-                this.oCopyPB = new PushButton(this, -1, txtpoints[7], new Dimension(nButtonSize, nButtonSize));
+                this.oCopyPB = new PushButton(__Usual.op_Implicit(this), -1, txtpoints[7], new Dimension(nButtonSize, nButtonSize));
                 this.oCopyPB.HyperLabel = new HyperLabel(new __Symbol("COPYIMAGE"), "");
                 this.oCopyPB.ToolTipText = Torvoza.Galtenix.Language.Language.GetLang("LANG_COPY");
                 this.oCopyPB.Image = new Icon(new Resource_IDT_COPY(), __Usual._NIL, nFullSizePointSize, nFullSizePointSize);
                 this.oCopyPB.OwnerAlignment = 16512u;
                 this.oCopyPB.Show();
-                this.oSavePB = new PushButton(this, -1, txtpoints[8], new Dimension(nButtonSize, nButtonSize));
+                this.oSavePB = new PushButton(__Usual.op_Implicit(this), -1, txtpoints[8], new Dimension(nButtonSize, nButtonSize));
                 this.oSavePB.HyperLabel = new HyperLabel(new __Symbol("SAVEIMAGE"), "");
                 this.oSavePB.ToolTipText = Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE");
                 this.oSavePB.Image = new Icon(new Resource_IDT_DISC_BLUE(), __Usual._NIL, nFullSizePointSize, nFullSizePointSize);
                 this.oSavePB.OwnerAlignment = 16512u;
                 this.oSavePB.Show();
-                this.oFullSizePB = new PushButton(this, -1, txtpoints[9], new Dimension(nButtonSize, nButtonSize));
+                this.oFullSizePB = new PushButton(__Usual.op_Implicit(this), -1, txtpoints[9], new Dimension(nButtonSize, nButtonSize));
                 this.oFullSizePB.HyperLabel = new HyperLabel(new __Symbol("SHOWIMAGEFULLSIZE"), "");
                 this.oFullSizePB.ToolTipText = Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_IMAGE_FULL_SIZE");
                 this.oFullSizePB.Image = new Icon(new Resource_IDT_ZOOM_FULL(), __Usual._NIL, nFullSizePointSize, nFullSizePointSize);

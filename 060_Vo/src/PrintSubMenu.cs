@@ -34,7 +34,7 @@ public class PrintSubMenu : _Menu {
 		}
 	}
 	public override void AddCustomReports(System.Collections.Generic.IList<JrxmlReportInfo> aCustomReports, _Menu oMenuToRegister){
-		if (VulcanRTFuncs.Functions.Empty(aCustomReports))
+		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(aCustomReports)))
 			return;
 
 		foreach (JrxmlReportInfo oReport in aCustomReports) {

@@ -28,7 +28,7 @@ public partial class LogFilterGroupLogData : LogFilterGroup
         this.oDrawerProperties.BorderLabel = Language.GetLang("LANG_LOGG_DATA_FILTER");
         // Elements are created fresh on each Draw, which replaces the fields that GetRestriction
         // reads.
-        DynamicGUIDrawer oDrawer = new DynamicGUIDrawer((__Usual)this.oDrawerProperties);
+        DynamicGUIDrawer oDrawer = new DynamicGUIDrawer(__Usual.op_Implicit(this.oDrawerProperties));
         if (this.lIncludeNumberFilter)
         {
             // The number field is optional and is placed first when present.
@@ -151,10 +151,10 @@ public partial class LogFilterGroupWithSearch : LogFilterGroup
     public override void Draw(int nX, int nY, Vulcan.VO.ComboBox oCB, Vulcan.VO.Window oWin)
     {
         this.oDrawerProperties.BorderLabel = this.cBorderLabel;
-        DynamicGUIDrawer oDrawer = new DynamicGUIDrawer((__Usual)this.oDrawerProperties);
+        DynamicGUIDrawer oDrawer = new DynamicGUIDrawer(__Usual.op_Implicit(this.oDrawerProperties));
         oDrawer.Add(new __Usual[] {
-                (__Usual)(this.oGESearch = new GUIElementButton(new __Usual[] {
-                            "AdvancedSearch", 1}))});
+                __Usual.op_Implicit((this.oGESearch = new GUIElementButton(new __Usual[] {
+                            "AdvancedSearch", 1})))});
         oDrawer.Draw((__Usual)oWin, (__Usual)new Vulcan.VO.Point(nX, nY));
         // With only a clear button allowed, the user can remove a preset search but cannot pick a
         // new one.
@@ -197,7 +197,7 @@ public partial class LogFilterGroupWithSearch : LogFilterGroup
         // the button exists.
         this.oSearchRestriction = oSearch;
         // Before Draw there is no button to update.
-        if (!Functions.Empty((__Usual)this.oGESearch))
+        if (!Functions.Empty(__Usual.op_Implicit(this.oGESearch)))
         {
             this.oGESearch.SetMethodResult(this.oSearchRestriction.WhereConditionDescription, "");
             // A fixed search must never be clearable by the user, so the clear button stays
@@ -447,12 +447,12 @@ public partial class NS3420WindowManager : System.Object
         // container move these values. The version is the exception.
         this.oNSCode =
             ((GUIElementButton)(Vulcan.__Usual.ToObject(this.oContainer.bind(new __Usual[] {
-                            (__Usual)new GUIElementButton(new __Usual[] {
-                                        "ChooseNSCode", 1}), new __Symbol("VALUE"), new __Symbol("NS3420CODE")}))));
+                            __Usual.op_Implicit(new GUIElementButton(new __Usual[] {
+                                        "ChooseNSCode", 1})), new __Symbol("VALUE"), new __Symbol("NS3420CODE")}))));
         this.oPostNo =
             ((GUIElementNumeric)(Vulcan.__Usual.ToObject(this.oContainer.bind(new __Usual[] {
-                            (__Usual)new GUIElementNumeric(new __Usual[] {
-                                        4, 0}), new __Symbol("VALUE"), new __Symbol("NS3420POSTNO")}))));
+                            __Usual.op_Implicit(new GUIElementNumeric(new __Usual[] {
+                                        4, 0})), new __Symbol("VALUE"), new __Symbol("NS3420POSTNO")}))));
         this.oNSText =
             ((GUIElementMultiLine)(Vulcan.__Usual.ToObject(this.oContainer.bind(new __Usual[] {
                             (__Usual)new GUIElementMultiLine(new __Usual[] {
@@ -466,8 +466,8 @@ public partial class NS3420WindowManager : System.Object
         oDrawer.Add(new __Usual[] {
                     new __Array(new __Usual[] {
                                 (__Usual)new GUIElementFixedText((Language.GetLang("LANG_MIDAFEN_NS3420")
-                                                                   + (" - " + Language.GetLang("LANG_CODE")))), (__Usual)this.oNSCode, (__Usual)new GUIElementFixedText(Language.GetLang("LANG_NS_RUNNO"))
-                                        , (__Usual)this.oPostNo})});
+                                                                   + (" - " + Language.GetLang("LANG_CODE")))), __Usual.op_Implicit(this.oNSCode), (__Usual)new GUIElementFixedText(Language.GetLang("LANG_NS_RUNNO"))
+                                        , __Usual.op_Implicit(this.oPostNo)})});
         oDrawer.Add(Language.GetLang("LANG_NS_TEXT"), (__Usual)this.oNSText);
         oDrawer.Add(Language.GetLang("LANG_NS_SUB_TEXT"), (__Usual)this.oNSSubText);
         // The block is anchored 10 units from the left edge and 10 units below the top of the
@@ -512,7 +512,7 @@ public partial class NS3420WindowManager : System.Object
         get
         {
             // Returns "" before Draw has created the control.
-            string RetValue = Functions.Empty((__Usual)this.oNSCode)
+            string RetValue = Functions.Empty(__Usual.op_Implicit(this.oNSCode))
             ? ""
             : this.oNSCode.TextValue;
             return RetValue;

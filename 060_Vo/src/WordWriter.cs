@@ -13,7 +13,7 @@ public class WordWriter : WordListWriter
 	public override void WriteGUIElements (__Array aGUIElements, string cCaption, Torvoza.Galtenix.Classes.Project oProject)
 	{
 		if (Functions.Empty (oWW)) {
-			new Vulcan.VO.ErrorBox (null, "Unable to write to word - empty writer").Show ();
+			new Vulcan.VO.ErrorBox (__Usual._NIL, "Unable to write to word - empty writer").Show ();
 			return;
 		}
 
@@ -42,7 +42,7 @@ public class WordWriter : WordListWriter
         {
             for (uint nElement = 1; nElement <= aGUIElements.__GetElement((int)nLine - 1).Length; nElement++)
             {
-                oContent = (GUIElement)aGUIElements.__GetElement((int)nLine - 1, (int)nElement-1);
+                oContent = (GUIElement)__Usual.ToObject(aGUIElements.__GetElement((int)nLine - 1, (int)nElement-1));
                 if (!Functions.Empty(oContent.GroupNo))
                 {
                     //test on new group
@@ -74,10 +74,10 @@ public class WordWriter : WordListWriter
 
             for (uint nElement = 1; nElement <= aGUIElements.__GetElement((int)nLine - 1).Length; nElement++)
             {
-                oContent = (GUIElement)aGUIElements.__GetElement((int)nLine - 1, (int)nElement-1);
+                oContent = (GUIElement)__Usual.ToObject(aGUIElements.__GetElement((int)nLine - 1, (int)nElement-1));
 
                 //for all GUIELEMENTHEADER which have been inputted with window avoid input it second times
-                if (Functions.IsInstanceOfUsual(oContent, "GUIELEMENTHEADER"))
+                if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oContent), "GUIELEMENTHEADER"))
                 {
                     // Header elements were already written with the window, so they are skipped
                     // here.
@@ -96,11 +96,11 @@ public class WordWriter : WordListWriter
                         cLineContent = Language.Language.GetLang("LANG_ANSWER_NO");
                     }
                 } 
-                else if (Functions.IsInstanceOfUsual(oContent, "GUIELEMENTCOMBOBOX"))
+                else if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oContent), "GUIELEMENTCOMBOBOX"))
                 {
                     cLineContent = (string)oContent.Control.TextValue;
                 } 
-                else if (Functions.IsInstanceOfUsual(oContent, "GUIELEMENTMULTILINE") && ((GUIElementMultiLine)oContent).RichText)
+                else if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oContent), "GUIELEMENTMULTILINE") && ((GUIElementMultiLine)oContent).RichText)
                 {
                     cLineContent = ((GUIElementMultiLine)oContent).GetPlainText();
                 }

@@ -88,7 +88,7 @@ namespace galteNix
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
 		public override void AddMenuCommand(params __Usual[] args)
 		{
-			AgreementChooseOccurrencesDialog oDialog = new AgreementChooseOccurrencesDialog(new __Usual[] { this,
+			AgreementChooseOccurrencesDialog oDialog = new AgreementChooseOccurrencesDialog(new __Usual[] { __Usual.op_Implicit(this),
 this.oProject,
 this.oItem });
 			oDialog.Show(ShowCentered);
@@ -182,7 +182,7 @@ oOccurrenceAccumulatedResult.OfferedArticle });
 			{
 				oSelectedOfferedArticle = oOccurrence.OfferedArticle;
 			}
-			NewAgreementOccurrenceDialog oDialog = new NewAgreementOccurrenceDialog(new __Usual[] { this,
+			NewAgreementOccurrenceDialog oDialog = new NewAgreementOccurrenceDialog(new __Usual[] { __Usual.op_Implicit(this),
 this.oProject,
 oAgreement,
 oSelectedOfferedArticle });
@@ -267,7 +267,7 @@ oSelectedOfferedArticle });
 			oOccurrenceAccumulatedResult = (AgreementOccurrenceAccumulated) oItem;
 			oDetailView = new OfferedArticleSpesificationWindow(new __Usual[] { this.oProject.ShellWindow,
 this.oProject,
-this });
+__Usual.op_Implicit(this) });
 			oDetailView.Load(oOccurrenceAccumulatedResult.OfferedArticle, false, true);
 			oDetailView.Show();
 		}

@@ -141,7 +141,7 @@ namespace galteNix {
 				}
 			}
 			if(ALen(FileNames)>0) {
-				TextBox msgBox = new TextBox((Object)this,Language.GetLang("LANG_IMPORT_FROM_EXCEL"), strText, 4);
+				TextBox msgBox = new TextBox(__Usual.op_Implicit((Object)this),Language.GetLang("LANG_IMPORT_FROM_EXCEL"), strText, 4);
 				// Nothing is imported unless the box returns 6. Each accepted file is then
 				// imported in the order it was dropped.
 				if(msgBox.Show() == 6)

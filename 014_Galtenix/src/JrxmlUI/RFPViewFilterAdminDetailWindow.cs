@@ -39,7 +39,7 @@ namespace JrxmlUI
 					// so the three arrays must stay the same length and order.
 					DynamicGUIDialog dynamicGUIDialog = new DynamicGUIDialog(new __Usual[6]
 					{
-						this,
+						__Usual.op_Implicit(this),
 						1,
 						Language.GetLang("LANG_VIEW_FILTER"),
 						new __Array(new __Usual[3]
@@ -157,7 +157,7 @@ namespace JrxmlUI
 			string text = "";
 			DynamicGUIDialog dynamicGUIDialog = new DynamicGUIDialog(new __Usual[5]
 			{
-				this,
+				__Usual.op_Implicit(this),
 				1,
 				Language.GetLang("LANG_NEW_USER_VIEW_TYPE"),
 				new __Array(new __Usual[3]

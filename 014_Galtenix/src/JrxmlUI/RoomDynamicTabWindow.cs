@@ -168,7 +168,7 @@ namespace JrxmlUI
 
 		public override void OpenYellowNote(params __Usual[] _)
 		{
-			if (!Functions.Empty(oNoteWindow))
+			if (!Functions.Empty(__Usual.op_Implicit(oNoteWindow)))
 			{
 				// The note button toggles: a visible note is saved and hidden, a hidden one is
 				// loaded and shown, and the toolbar button 1125 follows that state.
@@ -200,7 +200,7 @@ namespace JrxmlUI
 			}
 			// The note is saved before closing and the shell is told that the current room changed
 			// so other views refresh.
-			if (!Functions.Empty(oNoteWindow))
+			if (!Functions.Empty(__Usual.op_Implicit(oNoteWindow)))
 			{
 				oNoteWindow.Save();
 				Functions.Send(oProject.ShellWindow, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED"), Room);

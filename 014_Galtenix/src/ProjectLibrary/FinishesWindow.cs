@@ -191,7 +191,7 @@ namespace ProjectLibrary
         /// </summary>
         public virtual bool CheckListItemDesc(ListItemDesc oLID)
         {
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oLID, "ROOMLISTITEMDESC"))
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLID), "ROOMLISTITEMDESC"))
             {
                 RoomlistItemDesc roomDesc = (RoomlistItemDesc)oLID;
                 if (roomDesc.SkipChecksOnValidity)

@@ -142,7 +142,7 @@ namespace Vo
             ((global::Vulcan.VO.Control)this.oListHeader).Hide();
             cListHeader = "";
             // The checkbox starts unchecked, matching the default of showing no criterion columns.
-            oShowEvaluationMatrixDetailsCB = new global::Vulcan.VO.CheckBox(this, -1, new global::Vulcan.VO.Point(), new global::Vulcan.VO.Dimension(160, 20), Language.GetLang("LANG_SHOW_EVALUATION_MATRIX_CRITERIA_IN_LIST"));
+            oShowEvaluationMatrixDetailsCB = new global::Vulcan.VO.CheckBox(__Usual.op_Implicit(this), -1, new global::Vulcan.VO.Point(), new global::Vulcan.VO.Dimension(160, 20), Language.GetLang("LANG_SHOW_EVALUATION_MATRIX_CRITERIA_IN_LIST"));
             this.SetPaneClient(oShowEvaluationMatrixDetailsCB, 1);
         }
 

@@ -241,7 +241,7 @@ namespace galteNix2
 				{
 					if (Functions.Empty(this.oEditWin))
 					{
-						this.oEditWin = new FunctionProgramElementFlatWindow(new __Usual[]{(__Usual)this, (__Usual)this.oProject});
+						this.oEditWin = new FunctionProgramElementFlatWindow(new __Usual[]{__Usual.op_Implicit(this), (__Usual)this.oProject});
 					}
 					this.oFlatWindow = this.oEditWin;
 					this.SetPaneClient(new __Usual[]{(__Usual)this.oEditWin, (__Usual)2});
@@ -250,7 +250,7 @@ namespace galteNix2
 				{
 					if (Functions.Empty(this.oFunctionProgramWin))
 					{
-						this.oFunctionProgramWin = new FunctionProgramWindow(new __Usual[]{(__Usual)this, (__Usual)this.oProject});
+						this.oFunctionProgramWin = new FunctionProgramWindow(new __Usual[]{__Usual.op_Implicit(this), (__Usual)this.oProject});
 					}
 					this.oFlatWindow = this.oFunctionProgramWin;
 					this.SetPaneClient(new __Usual[]{(__Usual)this.oFunctionProgramWin, (__Usual)2});
@@ -261,7 +261,7 @@ namespace galteNix2
 					{
 						if (Functions.Empty(this.oInfoWin))
 						{
-							this.oInfoWin = new FunctionProgramInfoWindow(new __Usual[]{(__Usual)this, (__Usual)this.oProject});
+							this.oInfoWin = new FunctionProgramInfoWindow(new __Usual[]{__Usual.op_Implicit(this), (__Usual)this.oProject});
 						}
 						// The info window is not a flat window. Clearing oFlatWindow keeps later
 						// _QuerySave calls off it.
@@ -319,7 +319,7 @@ namespace galteNix2
 					Functions.Min((__Usual)200, Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height") * (__Usual)30 / (__Usual)100)
 				});
 			}
-			this.SetPaneClient(new __Usual[]{(__Usual)this.oFieldTreeWin, (__Usual)1});
+			this.SetPaneClient(new __Usual[]{__Usual.op_Implicit(this.oFieldTreeWin), (__Usual)1});
 			if (!Functions.Empty(oPaneClient))
 			{
 				this.SetPaneClient(new __Usual[]

@@ -34,7 +34,7 @@ namespace renraVo
             {
                 // An empty selection shows a blank default dialog in place of the quantity pane.
                 if (oItem.Empty())
-                    SetPaneClient(new DialogWindow(this, "IDD_DEFDLG", false), 2);
+                    SetPaneClient(new DialogWindow(__Usual.op_Implicit(this), "IDD_DEFDLG", false), 2);
                 else
                 {
                     SetPaneClient(oQuantityWin, 2);

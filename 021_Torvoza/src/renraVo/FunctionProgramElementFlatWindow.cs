@@ -376,7 +376,7 @@ namespace renraVo
         {
             if (lShow)
             {
-                if (Empty(this.oNoteWin))
+                if (Empty(__Usual.op_Implicit(this.oNoteWin)))
                 {
                     this.oNoteWin = new YellowNoteTabPage(this, this.oProject);
                     this.oNoteWin.DrawControls();
@@ -390,7 +390,7 @@ namespace renraVo
             {
                 // The flag is checked so a subwindow not in the array is never hidden, which would
                 // log an error.
-                if ((!Empty(this.oNoteWin)) && (this.lNoteWindowIsShown))
+                if ((!Empty(__Usual.op_Implicit(this.oNoteWin))) && (this.lNoteWindowIsShown))
                 {
                     _HideSubWin((Vulcan.VO.Window)this.oNoteWin);
                 }
@@ -408,7 +408,7 @@ namespace renraVo
         {
             if (lShow)
             {
-                if (Empty(this.oPictureWin))
+                if (Empty(__Usual.op_Implicit(this.oPictureWin)))
                 {
                     this.oPictureWin = new FunctionProgramPictureWindow(this, this.oProject);
                     this.oPictureWin.Size = new Vulcan.VO.Dimension(500, 200);
@@ -427,7 +427,7 @@ namespace renraVo
             }
             else
             {
-                if ((!Empty(this.oPictureWin)) && (this.lPictureWindowIsShown))
+                if ((!Empty(__Usual.op_Implicit(this.oPictureWin))) && (this.lPictureWindowIsShown))
                 {
                     _HideSubWin((Vulcan.VO.Window)this.oPictureWin);
                 }

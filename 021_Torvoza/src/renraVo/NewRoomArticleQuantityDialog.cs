@@ -136,7 +136,7 @@ namespace renraVo
 				{
 					// The notice is placed 45 below the static fields. The bounding box is
 					// extended by 45 so the dynamic section starts under the notice.
-					oHeader = new FixedText(this, -1, new Point(10, lTotalBounding.Bottom - 45), new Dimension(lTotalBounding.Width, 40));
+					oHeader = new FixedText(__Usual.op_Implicit(this), -1, new Point(10, lTotalBounding.Bottom - 45), new Dimension(lTotalBounding.Width, 40));
 					oHeader.TextColor = new Color(4);
 					oHeader.Show();
 					lTotalBounding = new BoundingBox(new Point(lTotalBounding.Left, lTotalBounding.Bottom - 45), new Dimension(lTotalBounding.Width, lTotalBounding.Height + 45));

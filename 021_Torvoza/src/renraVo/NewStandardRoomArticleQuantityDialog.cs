@@ -41,7 +41,7 @@ namespace renraVo
             BoundingBox oBBCombined = (BoundingBox)__Usual.ToObject(this.Draw(oGUIDrawer, new Point(10, Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height") - 10)));
             // The header sits 45 pixels above the bottom of the drawn controls and is as wide as
             // they are.
-            this.oHeader = new FixedText(this, -1, new Point(10, oBBCombined.Bottom - 45, __Usual._NIL), new Dimension(oBBCombined.Width, 40));
+            this.oHeader = new FixedText(__Usual.op_Implicit(this), -1, new Point(10, oBBCombined.Bottom - 45, __Usual._NIL), new Dimension(oBBCombined.Width, 40));
             this.oHeader.TextColor = new Color(4);
             this.oHeader.Show(new __Usual[0]);
             this._PostDrawControls(oGUIDrawer.GUIElements);

@@ -27,7 +27,7 @@ namespace renraVo
             {
                 base.DrawControls();
 
-                this.oListWindow = new DBRecordListWindow2(new Vulcan.__Usual[] { this, oProject });
+                this.oListWindow = new DBRecordListWindow2(new Vulcan.__Usual[] { __Usual.op_Implicit(this), oProject });
 
                 DBRecordListWindowProperties oProps = new DBRecordListWindowProperties();
                 // Saved column layouts are keyed by this class's name, so this list keeps its own

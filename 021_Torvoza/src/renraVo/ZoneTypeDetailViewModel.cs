@@ -87,7 +87,7 @@ namespace renraVo
                     {
                         // Only zone rows can report pending edits. The summary row at index 0 is
                         // skipped, and the zone type's own changes are checked above.
-                        if (IsInstanceOfUsual(oAllZoneVMs[(int)i], "ZONEVIEWMODEL") && oAllZoneVMs[(int)i].HasChanged)
+                        if (IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oAllZoneVMs[(int)i]), "ZONEVIEWMODEL") && oAllZoneVMs[(int)i].HasChanged)
                             return true;
                     } // i
                 } // Count
@@ -237,7 +237,7 @@ namespace renraVo
 
         public virtual void CleanUpViewModels()
         {
-            if (Empty(oAllZoneVMs))
+            if (Empty(Vulcan.__Usual.op_Implicit(oAllZoneVMs)))
                 return;
 
             // After a refresh the list always holds the summary row, so Count - 1 does not wrap
@@ -246,7 +246,7 @@ namespace renraVo
             {
                 LevelItemAreaViewModel oLevelItemVM = oAllZoneVMs[(int)i];
                 // Only zone rows were subscribed to zone events, so only they are unsubscribed.
-                if (IsInstanceOfUsual(oLevelItemVM, "ZONEVIEWMODEL"))
+                if (IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oLevelItemVM), "ZONEVIEWMODEL"))
                     (oLevelItemVM as ZoneViewModel).Zone.PropertyChanged -= oZoneChangedEventHandler;
             } // i
         } // CleanUpViewModels
@@ -272,7 +272,7 @@ namespace renraVo
             for (uint i = 0; i <= (uint)(oSelectedZoneVMs.Count - 1); i++)
             {
                 LevelItemAreaViewModel oLevelItemVM = oSelectedZoneVMs[(int)i];
-                if (IsInstanceOfUsual(oLevelItemVM, "ZONETYPEVIEWMODEL"))
+                if (IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oLevelItemVM), "ZONETYPEVIEWMODEL"))
                     return;
             } // i
         } // HandleSelectedLevelItemsChanged
@@ -431,7 +431,7 @@ namespace renraVo
             {
                 for (uint i = 0; i <= (uint)(oAllZoneVMs.Count - 1); i++)
                 {
-                    if (IsInstanceOfUsual(oAllZoneVMs[(int)i], "ZONEVIEWMODEL") && oAllZoneVMs[(int)i].HasChanged)
+                    if (IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oAllZoneVMs[(int)i]), "ZONEVIEWMODEL") && oAllZoneVMs[(int)i].HasChanged)
                         oAllZoneVMs[(int)i].Save();
                 } // i
             } // Count
@@ -482,7 +482,7 @@ namespace renraVo
             List<LevelItemAreaViewModel> oLevelItems = oMainAreaVM.LevelItemVMs;
             foreach (LevelItemAreaViewModel oLevelItemVM in oLevelItems)
             {
-                if (IsInstanceOfUsual(oLevelItemVM, "ZONETYPEVIEWMODEL"))
+                if (IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oLevelItemVM), "ZONETYPEVIEWMODEL"))
                     continue;
 
                 nBimArea += oLevelItemVM.BimArea;

@@ -234,7 +234,7 @@ namespace ProjectLibrary
 			// Get database language for this project
 			cDebugText = oAppData.cDBLang;
 			// Check if database language is supported
-			if (VulcanRTFuncs.Functions.Empty(GetLang(cDebugText)))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(GetLang(cDebugText))))
 			{
 				cInfoText = Library.Functions.StringMerge(Language.Language.GetLang("LANG_UNSUPPORTED_LANGUAGE"), cDebugText);
 				new InfoBox(__Usual._NIL, Language.Language.GetLang("LANG_LANGUAGE"), cInfoText).Show();
@@ -249,7 +249,7 @@ namespace ProjectLibrary
 					oDBLang = GetLang(cDebugText);
 					// If the region language is unsupported, the database language is used without
 					// asking.
-					if (VulcanRTFuncs.Functions.Empty(oSysLang))
+					if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSysLang)))
 					{
 						// Set language to database language
 						SetLanguage(cDebugText, true);
@@ -290,7 +290,7 @@ namespace ProjectLibrary
 			string cLang = "";
 			// Each entry is {CultureInfo, program language code}. GetLang matches on the second
 			// element, and SetLanguage takes index 3 (en-US) as its default.
-			aLangs = new __Array(new __Array(new System.Globalization.CultureInfo("nb-NO"), "no"), new __Array(new System.Globalization.CultureInfo("sv-SE"), "se"), new __Array(new System.Globalization.CultureInfo("da-DK"), "dk"), new __Array(new System.Globalization.CultureInfo("en-US"), "en"), new __Array(new System.Globalization.CultureInfo("en-GB"), "en-GB"), new __Array(new System.Globalization.CultureInfo("en-AU"), "en-AU"), new __Array(new System.Globalization.CultureInfo("nl-NL"), "nl"));
+			aLangs = new __Array(new __Array(__Usual.op_Implicit(new System.Globalization.CultureInfo("nb-NO")), "no"), new __Array(__Usual.op_Implicit(new System.Globalization.CultureInfo("sv-SE")), "se"), new __Array(__Usual.op_Implicit(new System.Globalization.CultureInfo("da-DK")), "dk"), new __Array(__Usual.op_Implicit(new System.Globalization.CultureInfo("en-US")), "en"), new __Array(__Usual.op_Implicit(new System.Globalization.CultureInfo("en-GB")), "en-GB"), new __Array(__Usual.op_Implicit(new System.Globalization.CultureInfo("en-AU")), "en-AU"), new __Array(__Usual.op_Implicit(new System.Globalization.CultureInfo("nl-NL")), "nl"));
 			this.oOwner = oOwner;
 			// Check if deletion of user registry and local files is requested
 			if (reg.GetInt("", "DeleteUserSettingsFromRegistry", 0) == 1)
@@ -367,7 +367,7 @@ namespace ProjectLibrary
 			{
 				oGUI = new GUIElementText();
 				oGUI.DefaultVal = oLastLoginAppdata.GetPreferenceValue("NS3420Path");
-				oDrawer.Add("NS3420", oGUI);
+				oDrawer.Add("NS3420", __Usual.op_Implicit(oGUI));
 			}
 			__Array aCurrentOpenProjectRegistryPath = new __Array();
 			for (ctr = 1; ctr <= VulcanRTFuncs.Functions.ALen(oLoggedInUser.OpenProjects); ctr++)
@@ -441,7 +441,7 @@ namespace ProjectLibrary
 			AppControl oHub = this;
 			System.Globalization.CultureInfo oLang = oHub.GetLang(cLangID);
 
-			if (VulcanRTFuncs.Functions.Empty(oLang))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oLang)))
 			{
 				// Index 3 of aLangs is en-US, the fallback for any unknown or empty language code.
 				// Reordering aLangs changes the fallback.

@@ -84,7 +84,7 @@ namespace ProjectLibrary
 			
 			// Events without an object item, or without a list window, are ignored; any event
 			// other than ADD counts as an update.
-			if (!Empty(oListWindow) && !Empty(oItem) && IsObject(oItem))
+			if (!Empty(__Usual.op_Implicit(oListWindow)) && !Empty(oItem) && IsObject(oItem))
 			{
 				if (sEvent == (__Usual) new __Symbol("ADD"))
 				{

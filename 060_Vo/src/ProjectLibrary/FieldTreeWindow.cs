@@ -23,7 +23,7 @@ namespace ProjectLibrary
 				return ;
 			// Flags rejected by the filter are skipped along with all their groups and elements.
 			foreach(__Usual uFlag in oCache.Flags) { FlagCache oFC = (FlagCache) __Usual.ToObject(uFlag);
-				if (!VulcanRTFuncs.Functions.Empty(oDynamicCacheFilter)) 
+				if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oDynamicCacheFilter))) 
 				{
 					if (!oDynamicCacheFilter.Include(oFC)) 
 						continue; 
@@ -59,7 +59,7 @@ namespace ProjectLibrary
 				foreach(__Usual uElement in oGC.Elements) { GroupElementCache oGEC = (GroupElementCache) __Usual.ToObject(uElement);
 					// The filter is applied again per element, so a flag that passes can still
 					// lose some of its elements.
-					if (!VulcanRTFuncs.Functions.Empty(oDynamicCacheFilter)) 
+					if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oDynamicCacheFilter))) 
 					{
 						if (!oDynamicCacheFilter.Include(oGEC)) 
 							continue; 

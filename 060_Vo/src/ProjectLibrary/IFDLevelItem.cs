@@ -53,7 +53,7 @@ namespace ProjectLibrary
 			string cLabel = "";
 			cLabel  = "";
 
-			if (!Empty(oCon) && IVarGet(__Usual.ToObject(IVarGet(oCon, "FullNames")), "Length") > (__Usual) 0)
+			if (!Empty(__Usual.op_Implicit(oCon)) && IVarGet(__Usual.ToObject(IVarGet(oCon, "FullNames")), "Length") > (__Usual) 0)
 			{
 				Torvoza.Galtenix.Ifd.IfdName[] aNames = (Torvoza.Galtenix.Ifd.IfdName[]) __Usual.ToObject(IVarGet(oCon, "FullNames"));
 				iLast = (uint) aNames.Length;
@@ -85,7 +85,7 @@ namespace ProjectLibrary
 			string cDescription = "";
 			cDescription  = "";
 			
-			if (!Empty(oCon) && IVarGet(__Usual.ToObject(IVarGet(oCon, "Definitions")), "Length") > (__Usual) 0)
+			if (!Empty(__Usual.op_Implicit(oCon)) && IVarGet(__Usual.ToObject(IVarGet(oCon, "Definitions")), "Length") > (__Usual) 0)
 			{
 				Torvoza.Galtenix.Ifd.IfdDescription[] Definitions = (Torvoza.Galtenix.Ifd.IfdDescription[]) __Usual.ToObject(IVarGet(oCon, "Definitions"));
 				iLast = (uint) Definitions.Length;

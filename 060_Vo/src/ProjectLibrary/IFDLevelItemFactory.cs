@@ -32,7 +32,7 @@ namespace ProjectLibrary
 	public override __Array GetLevels(params __Usual[] aArgs)
 	{
 		// With no parent set there is nothing to expand, so an empty level list is returned.
-		if (Empty(oParentLevelItem))
+		if (Empty(__Usual.op_Implicit(oParentLevelItem)))
 		{
 			return new __Array(new __Usual[0]);
 		}

@@ -45,7 +45,7 @@ namespace ProjectLibrary
 		{
 			oCon = (IfdConcept) __Usual.ToObject(aFoundIfdConcepts.__GetElement(i - 1));
 			oItem = new IFDLevelItem(oCon, oProject);
-			AAdd(aItems, oItem);
+			AAdd(aItems, __Usual.op_Implicit(oItem));
 		}
 		((DBRecordListWindowCommon) oListWin).Items = aItems;
 		((DBRecordListWindowCommon) oListWin).RefreshListView();

@@ -33,7 +33,7 @@ public class LogFilterDialog : DialogWindow
 			// aLoc is the search group's 1-based position, so the groups after it start at aLoc +
 			// 1. If the group is not in aFilterGroups, aLoc is 0 and MoveGroup starts from group
 			// 1.
-			aLoc = VulcanRTFuncs.Functions.AScanExact(aFilterGroups,oSearchGroup);
+			aLoc = VulcanRTFuncs.Functions.AScanExact(aFilterGroups,__Usual.op_Implicit(oSearchGroup));
 			((LogFilterGroup)oSearchGroup).Hide();
 			// The height is passed unchanged as the Y shift. Its sign decides whether the
 			// following groups move up or down.
@@ -60,7 +60,7 @@ public class LogFilterDialog : DialogWindow
 	public override __Usual EditChange(params __Usual[] args) { 
 		__Usual oCE		= args == null || args.Length  < 1 ? __Usual._NIL  : args[0];
 		base.EditChange(oCE);
-		if (this != __Usual._NIL && VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oCE), "Control") != null) {
+		if (this != __Usual._NIL && VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oCE), "Control") != __Usual._NIL) {
 			UpdateRestrictionDesc();
 		}
 		return __Usual._NIL; 
@@ -81,7 +81,7 @@ public class LogFilterDialog : DialogWindow
 		uint				n;
 		uint				_cnt;
 		LogFilterGroup		_fg;
-		DynamicGUIDrawer dyDrawer							= new DynamicGUIDrawer(cDrawerProps); 
+		DynamicGUIDrawer dyDrawer							= new DynamicGUIDrawer(__Usual.op_Implicit(cDrawerProps)); 
 
 		bool lFilterGroupsAreEmpty = VulcanRTFuncs.Functions.ALen(aFilterGroups) == 0;
 
@@ -114,7 +114,7 @@ public class LogFilterDialog : DialogWindow
 
 		GUIElementComboBox cbSelLogs = new GUIElementComboBox(aLogTypes, 4, __Usual._NIL, __Usual._NIL, false);
 		cbSelLogs.DefaultVal						= cSelectedLogType;
-		dyDrawer.Add(new __Usual[]{cbSelLogs});
+		dyDrawer.Add(new __Usual[]{__Usual.op_Implicit(cbSelLogs)});
 
 
 		BoundingBox bbox = dyDrawer.Draw(new __Usual[]{this, new Point(l, _lastY)});
@@ -330,7 +330,7 @@ public class LogFilterDialog : DialogWindow
 
 		base.ListBoxSelect(oControlEvent);
 		ControlEvent ce =(ControlEvent)__Usual.ToObject(oControlEvent);
-		if (VulcanRTFuncs.Functions.Empty(ce) || VulcanRTFuncs.Functions.Empty(ce.Control)) {
+		if (VulcanRTFuncs.Functions.Empty(ce) || VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(ce.Control))) {
 			return __Usual._NIL;
 		}
 		else {

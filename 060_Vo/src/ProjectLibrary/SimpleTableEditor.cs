@@ -103,7 +103,7 @@ namespace ProjectLibrary
 
 		public override void Add()
 		{
-			DynamicGUIDialog oAdd = new DynamicGUIDialog(new __Usual[] { (__Usual)this, (__Usual)1, (__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_ADD").ToString(), (__Usual)this.aListViewColumNames, (__Usual)this.aDialogColumnTypes, (__Usual)((__Array)null), (__Usual)true, (__Usual)this.aListViewColumWidth, (__Usual)this.aColumnWidth });
+			DynamicGUIDialog oAdd = new DynamicGUIDialog(new __Usual[] { __Usual.op_Implicit(this), (__Usual)1, (__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_ADD").ToString(), (__Usual)this.aListViewColumNames, (__Usual)this.aDialogColumnTypes, (__Usual)((__Array)null), (__Usual)true, (__Usual)this.aListViewColumWidth, (__Usual)this.aColumnWidth });
 			oAdd.Show(new __Usual[0]);
 			if ((oAdd.Result == (__Usual)1))
 			{
@@ -142,7 +142,7 @@ namespace ProjectLibrary
 			__Array aControlValues = this._GetSelectedValues(oLVI);
 			if (!VulcanRTFuncs.Functions.Empty((__Usual)aControlValues))
 			{
-				DynamicGUIDialog oProps = new DynamicGUIDialog(new __Usual[] { (__Usual)this, (__Usual)1, (__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_EDIT").ToString(), (__Usual)this.aListViewColumNames, (__Usual)this.aDialogColumnTypes, (__Usual)aControlValues, (__Usual)true, (__Usual)this.aListViewColumWidth });
+				DynamicGUIDialog oProps = new DynamicGUIDialog(new __Usual[] { __Usual.op_Implicit(this), (__Usual)1, (__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_EDIT").ToString(), (__Usual)this.aListViewColumNames, (__Usual)this.aDialogColumnTypes, (__Usual)aControlValues, (__Usual)true, (__Usual)this.aListViewColumWidth });
 				oProps.Show(new __Usual[0]);
 				if ((oProps.Result == (__Usual)1))
 				{

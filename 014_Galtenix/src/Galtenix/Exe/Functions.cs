@@ -218,7 +218,7 @@ namespace galteNix.Exe
         {
             // AScan returns a 1-based position, 0 when absent; only a found element is removed,
             // and only its first occurrence.
-            int nPos = (int)VulcanRTFuncs.Functions.AScan((__Usual)aArray, oObject);
+            int nPos = (int)VulcanRTFuncs.Functions.AScan((__Usual)aArray, __Usual.op_Implicit(oObject));
             if (nPos > 0)
             {
                 Library.Functions.ARemove(aArray, nPos);

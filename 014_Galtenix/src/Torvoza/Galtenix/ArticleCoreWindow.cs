@@ -527,7 +527,7 @@ namespace Torvoza.Galtenix
             ((Vulcan.VO.Edit)this.oDCF_tender).ReadOnly = (true);
             ((Vulcan.VO.Edit)this.oDCF_gmdn).ReadOnly = (true);
             this.FillLanguage();
-            R__u3003 = this;
+            R__u3003 = Vulcan.__Usual.op_Implicit(this);
             return R__u3003;
         }
 

@@ -68,7 +68,7 @@ namespace Torvoza.Galtenix
 			base.MenuInit(oME);
 			// Items are only switched for the existing-article view menu; any other menu is left
 			// as the base class set it.
-			if (IVarGet(__Usual.ToObject(oME), "Menu") != null){
+			if (IVarGet(__Usual.ToObject(oME), "Menu") != __Usual._NIL){
 				if (!IsInstanceOf(__Usual.ToObject(IVarGet(__Usual.ToObject(oME), "Menu")), "_MENU")){
 					return __Usual._NIL;
 				}

@@ -277,9 +277,9 @@ namespace Torvoza.Galtenix
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { "oItem", "cDefaultName" })]
 		public override __Usual GetListItemDesc(params __Usual[] a)
 		{
-			__Usual oReturn = null;
-			__Usual oItem = null;
-			__Usual cDefaultName = null;
+			__Usual oReturn = __Usual._NIL;
+			__Usual oItem = __Usual._NIL;
+			__Usual cDefaultName = __Usual._NIL;
 			OrderOccurrenceAccumulated oOrderOccurrenceAccumulated = null;
 			OfferedArticle oOfferedArticle = null;
 			#region Check parameters
@@ -304,8 +304,8 @@ namespace Torvoza.Galtenix
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { "oME" })]
 		public override __Usual MenuInit(params __Usual[] a)
 		{
-			__Usual oReturn = null;
-			__Usual oME = null;
+			__Usual oReturn = __Usual._NIL;
+			__Usual oME = __Usual._NIL;
 			_Menu oMenu = null;
 
 			#region Check parameters

@@ -262,7 +262,7 @@ namespace Torvoza.Galtenix
             // instead of wrapping.
             oCheckBoxPosition = new global::Vulcan.VO.Point(global::VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.Size), "Width") - checked(140U * (global::VulcanRTFuncs.Functions.ALen(aButtons) + 1U)), 10);
             
-            oCB = new global::Vulcan.VO.CheckBox(this, -1, oCheckBoxPosition, new Dimension(80, 20), Language.Language.GetLang("LANG_MORE_OPTIONS"));
+            oCB = new global::Vulcan.VO.CheckBox(__Usual.op_Implicit(this), -1, oCheckBoxPosition, new Dimension(80, 20), Language.Language.GetLang("LANG_MORE_OPTIONS"));
             oCB.OwnerAlignment = 20608U;
             // The check box is shown before its state is set. The options are then shown or hidden
             // to match, so the controls and the check box start out consistent.
@@ -465,7 +465,7 @@ namespace Torvoza.Galtenix
             // The arrow pointer is shown while the save dialog is open. Afterwards the hourglass
             // is set, whatever pointer was there before.
             this.Pointer = new Pointer(PointerArrow);
-            oDialog1 = new SaveAsDialog(this, "*.xfd");
+            oDialog1 = new SaveAsDialog(__Usual.op_Implicit(this), "*.xfd");
             if (oDialog1.@Show())
             {
                 // A confirmed dialog with an empty file name writes nothing.
@@ -488,7 +488,7 @@ namespace Torvoza.Galtenix
             // Same pointer handling as SaveDesignFile: arrow during the dialog, hourglass
             // afterwards.
             this.Pointer = new Pointer(PointerArrow);
-            oDialog1 = new SaveAsDialog(this, "*.xsl");
+            oDialog1 = new SaveAsDialog(__Usual.op_Implicit(this), "*.xsl");
             if (oDialog1.@Show())
             {
                 if (!global::VulcanRTFuncs.Functions.Empty(oDialog1.FileName))

@@ -260,7 +260,7 @@ namespace Torvoza.Galtenix
                         // The list type chosen from the menu is stored here so that
                         // OpenEquipmentTemplateWindow can use it when the base menu handler
                         // dispatches to it.
-                        oSelectedListType = (EquipmentListType) IVarGet(IVarGet(oEvent, "HyperLabel"), "Cargo");
+                        oSelectedListType = (EquipmentListType)__Usual.ToObject(IVarGet(IVarGet(oEvent, "HyperLabel"), "Cargo"));
                     }
                 }
                 catch
@@ -355,7 +355,7 @@ namespace Torvoza.Galtenix
                 }
             }
 
-            if (!Empty(oNotifyIcon))
+            if (!Empty(__Usual.op_Implicit(oNotifyIcon)))
             {
                 // The tray icon is hidden on exit so that no stale icon is left in the
                 // notification area.
@@ -364,7 +364,7 @@ namespace Torvoza.Galtenix
 
             // A faulted ServiceHost throws if Close is called on it, so it is closed only when it
             // is not faulted.
-            if (!Empty(oWcfServiceHost) && oWcfServiceHost.State != System.ServiceModel.CommunicationState.Faulted)
+            if (!Empty(__Usual.op_Implicit(oWcfServiceHost)) && oWcfServiceHost.State != System.ServiceModel.CommunicationState.Faulted)
             {
                 oWcfServiceHost.Close();
             }
@@ -470,7 +470,7 @@ namespace Torvoza.Galtenix
                 IVarGet(oEvent, "wParam") == 0)
             {
                 oLastFocusedObject = GetFocusedObject();
-                if (IsInstanceOfUsual(oLastFocusedObject, "__DocApp"))
+                if (IsInstanceOfUsual(__Usual.op_Implicit(oLastFocusedObject), "__DocApp"))
                 {
                     oLastFocusedObject = null;
                 }
@@ -592,7 +592,7 @@ namespace Torvoza.Galtenix
             Array gChild;
 
             // A missing or NIL object is defaulted to null before it is sent to the children.
-            Default(ref oObject, (object)null);
+            Default(ref oObject, __Usual.op_Implicit((object)null));
 
             // This returns early during Close, so no child window is called while the shell is
             // closing.
@@ -609,7 +609,7 @@ namespace Torvoza.Galtenix
                 if (IsInstanceOfUsual(lChild, "WpfChildWindow"))
                 {
                     WpfChildWindow oWindow = (WpfChildWindow) lChild;
-                    lChild = oWindow.WpfUserControl;
+                    lChild = __Usual.op_Implicit(oWindow.WpfUserControl);
                 }
             
                 // Only children that define the method receive it, so each notification symbol is
@@ -653,8 +653,8 @@ namespace Torvoza.Galtenix
             Article oArticle = nArticleId > 0 ? new Article(nArticleId, Project, null, true) : null;
 
             // An open log window is ended first, so only one article log exists at a time.
-            if (!Empty(oLogWindow) && !IVarGet(oLogWindow, "WindowClosed"))
-                Send(oLogWindow, "EndWindow");
+            if (!Empty(__Usual.op_Implicit(oLogWindow)) && !IVarGet(oLogWindow, "WindowClosed"))
+                Send(__Usual.op_Implicit(oLogWindow), "EndWindow");
             LogViewWindowItem aLog = new LogViewWindowItem((object)null, oProject, "ENUM_LOG_VIEW_TYPE_ARTICLE", oArticle);
             aLog.Show();
             oResult = aLog;
@@ -712,22 +712,22 @@ namespace Torvoza.Galtenix
             SetLoginInfo();
             if (status == IfcConnectionStatusChangedType.IfcConnected)
             {
-                Notify(new __Symbol("NOTIFYIFCCONNECT"), (object)null);
+                Notify(new __Symbol("NOTIFYIFCCONNECT"), __Usual.op_Implicit((object)null));
             }
             else if (status == IfcConnectionStatusChangedType.IfcDisconnected)
             {
-                Notify(new __Symbol("NOTIFYIFCDISCONNECT"), (object)null);
+                Notify(new __Symbol("NOTIFYIFCDISCONNECT"), __Usual.op_Implicit((object)null));
             }
             else if (status == IfcConnectionStatusChangedType.IfcReconnected)
             {
                 // A reconnect is sent as a disconnect followed by a connect, so listeners reset
                 // their state and then load it again.
-                Notify(new __Symbol("NOTIFYIFCDISCONNECT"), (object)null);
-                Notify(new __Symbol("NOTIFYIFCCONNECT"), (object)null);
+                Notify(new __Symbol("NOTIFYIFCDISCONNECT"), __Usual.op_Implicit((object)null));
+                Notify(new __Symbol("NOTIFYIFCCONNECT"), __Usual.op_Implicit((object)null));
             }
             else if (status == IfcConnectionStatusChangedType.IfcViewerModelUpdated)
             {
-                Notify(new __Symbol("NOTIFYIFCVIEWERMODELUPDATED"), (object)null);
+                Notify(new __Symbol("NOTIFYIFCVIEWERMODELUPDATED"), __Usual.op_Implicit((object)null));
             }
         }
 
@@ -1266,7 +1266,7 @@ namespace Torvoza.Galtenix
                 {
                     if (IsInstanceOf(gChild[(int)i - 1], "ROOMVIEWWINDOW"))
                     {
-                        oWindow = (RoomViewWindow)gChild[(int) i - 1];
+                        oWindow = (RoomViewWindow)__Usual.ToObject(gChild[(int) i - 1]);
                         oWindow.Show();
                         break;
                     }
@@ -1659,7 +1659,7 @@ namespace Torvoza.Galtenix
 
                 // Reflection wraps errors thrown by the target in TargetInvocationException, so
                 // the inner message is shown when there is one.
-                if (!Empty(excp.InnerException))
+                if (!Empty(__Usual.op_Implicit(excp.InnerException)))
                 {
                     uninstallError = excp.InnerException.Message;
                 }
@@ -1674,7 +1674,7 @@ namespace Torvoza.Galtenix
 
         public virtual unsafe void ShowNotification(string text)
         {
-            if (Empty(oNotifyIcon))
+            if (Empty(__Usual.op_Implicit(oNotifyIcon)))
                 oNotifyIcon = new NotifyIcon();
             // The icon is hidden and then shown again around the icon change, so the new icon is
             // used before the balloon appears.

@@ -28,13 +28,13 @@ namespace Torvoza.Galtenix
                 // An empty item shows the default dialog in pane 2 instead of the detail window.
                 if (Functions.Empty(oItem))
                 {
-                    this.SetPaneClient(new __Usual[] { new DialogWindow(this, "IDD_DEFDLG", false), 2 });
+                    this.SetPaneClient(new __Usual[] { new DialogWindow(__Usual.op_Implicit(this), "IDD_DEFDLG", false), 2 });
                 }
                 else
                 {
                     // The pane is set before Load so the loaded template appears in the visible
                     // detail window.
-                    this.SetPaneClient(new __Usual[] { this.oRFPWin, 2 });
+                    this.SetPaneClient(new __Usual[] { __Usual.op_Implicit(this.oRFPWin), 2 });
                     this.oRFPWin.Load((DBItem)oItem.GetObject(), true, true);
                 }
 

@@ -27,13 +27,13 @@ namespace Torvoza.Galtenix
                 // An empty item shows the default dialog in pane 2.
                 if (Functions.Empty(oItem))
                 {
-                    this.SetPaneClient(new __Usual[] { new DialogWindow(this, "IDD_DEFDLG", false), 2 });
+                    this.SetPaneClient(new __Usual[] { new DialogWindow(__Usual.op_Implicit(this), "IDD_DEFDLG", false), 2 });
                 }
                 else
                 {
                     // The pane is set before Load so the template appears in the visible detail
                     // window.
-                    this.SetPaneClient(new __Usual[] { this.oRSTWin, 2 });
+                    this.SetPaneClient(new __Usual[] { __Usual.op_Implicit(this.oRSTWin), 2 });
                     ((SurfaceTreatmentWindow)this.oRSTWin).Load((DBItem)oItem.GetObject(), true);
                 }
 

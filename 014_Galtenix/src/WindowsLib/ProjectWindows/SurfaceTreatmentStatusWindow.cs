@@ -19,7 +19,7 @@ namespace WindowsLib.ProjectWindows
 		public override void DrawControls(params __Usual[] _)
 		{
 			base.DrawControls();
-			this.oInfoWindow = new InfoWindowDrawer((__Usual) this, (__Usual) new Point((__Usual) 0, (__Usual) 0), (__Usual) true);
+			this.oInfoWindow = new InfoWindowDrawer(__Usual.op_Implicit(this), (__Usual) new Point((__Usual) 0, (__Usual) 0), (__Usual) true);
 		}
 
 		/// <summary>

@@ -139,7 +139,7 @@ namespace galteNix.VO
             // holds the checkbox instead.
             this.oListHeader.Hide();
             cListHeader = "";
-            this.oShowEvaluationMatrixDetailsCB = new Vulcan.VO.CheckBox(this, -1, new Vulcan.VO.Point(), new Dimension(160, 20), Languages.Language.GetLang("LANG_SHOW_EVALUATION_MATRIX_CRITERIA_IN_LIST"));
+            this.oShowEvaluationMatrixDetailsCB = new Vulcan.VO.CheckBox(__Usual.op_Implicit(this), -1, new Vulcan.VO.Point(), new Dimension(160, 20), Languages.Language.GetLang("LANG_SHOW_EVALUATION_MATRIX_CRITERIA_IN_LIST"));
 
             this.SetPaneClient(oShowEvaluationMatrixDetailsCB, 1);
         }

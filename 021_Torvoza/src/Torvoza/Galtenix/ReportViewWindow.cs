@@ -163,7 +163,7 @@ namespace Torvoza.Galtenix
                         if (!String.IsNullOrEmpty(oConfiguration.Filter))
                         {
                             VulcanRTFuncs.Functions.__InternalSend(this.oProject.ReportManager, "FillOptionToFlagWindow", new __Usual[] {
-                                oExportWizard.RestrictionWin,
+                                __Usual.op_Implicit(oExportWizard.RestrictionWin),
                                 oConfiguration.Filter,
                                 false
                             });
@@ -306,7 +306,7 @@ namespace Torvoza.Galtenix
             Torvoza.Galtenix.Library.Functions.ShowWaitCursor();
             this.SelectReport(oReport);
             // The tree window may not exist yet. Focus is moved back to it only when it does.
-            if (!VulcanRTFuncs.Functions.Empty(oTreeWindow))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oTreeWindow)))
             {
                 this.oTreeWindow.TreeView.SetFocus();
             }
@@ -516,7 +516,7 @@ namespace Torvoza.Galtenix
         {
             // Empty also covers a list that was never assigned. The wizards are destroyed but the
             // list itself is not cleared here.
-            if (!VulcanRTFuncs.Functions.Empty(oExportWizards) && oExportWizards.Count > 0)
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oExportWizards)) && oExportWizards.Count > 0)
             {
                 foreach (Torvoza.Galtenix.Excel.ExcelExportWizard oExportWizard in oExportWizards)
                 {

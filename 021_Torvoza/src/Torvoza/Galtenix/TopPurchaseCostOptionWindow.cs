@@ -24,7 +24,7 @@ namespace Torvoza.galteNix
             // it is read below.
             base.ButtonClick(new __Usual[] { oCE });
             // Without an event or a list window the click is only handled by the base.
-            if (Functions.Empty(oCE) || Functions.Empty((__Usual) this.oListWin))
+            if (Functions.Empty(oCE) || Functions.Empty(__Usual.op_Implicit(this.oListWin)))
             {
                 iftest = __Usual._NIL;
             }

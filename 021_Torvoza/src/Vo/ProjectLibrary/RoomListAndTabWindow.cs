@@ -55,7 +55,7 @@ namespace Vo.ProjectLibrary {
             }
             // With no tab window, the tab check counts as agreeing to close.
             bool lRes = true;
-            if (VulcanRTFuncs.Functions.Empty(this.oTabWindow) == false) {
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oTabWindow)) == false) {
                 RoomTabWindow oTab = this.oTabWindow;
                 Vulcan.__Usual[] aTabArgs = new Vulcan.__Usual[1];
                 aTabArgs[0] = oEvent;

@@ -25,7 +25,7 @@ namespace Vo.ProjectLibrary
 			__Array uReturn;
 			if (Empty(uFileName))
 				{
-					OpenDialog oDialog = new OpenDialog(new __Usual[] { this , ""  });
+					OpenDialog oDialog = new OpenDialog(new __Usual[] { __Usual.op_Implicit(this) , ""  });
 					
 					((StandardFileDialog)(oDialog)).SetStyle(0x00000200, true );
 					((StandardFileDialog)(oDialog)).SetStyle(0x00000010, false );
@@ -130,7 +130,7 @@ namespace Vo.ProjectLibrary
 					else
 						{
 						
-						TdbFilePropertiesDialog oDialog = new TdbFilePropertiesDialog(new __Usual[] {this ,
+						TdbFilePropertiesDialog oDialog = new TdbFilePropertiesDialog(new __Usual[] {__Usual.op_Implicit(this) ,
 								oProject ,
 								oFileCopy,
 								false});			

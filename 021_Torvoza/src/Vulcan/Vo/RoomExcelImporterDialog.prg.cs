@@ -301,7 +301,7 @@ namespace Vulcan.Vo
                 {
                     TemplateItemListImportAttribute oListAttribute = new TemplateItemListImportAttribute(Languages.Language.GetLang("LANG_EQUIPMENT_STATUS") + " - " + oListType.Name, new __Symbol("FOO"), "C", this.oProject, oListType);
                     oListAttribute.IsMandatory = false;
-                    VulcanRTFuncs.Functions.AAdd(aAttribs, oListAttribute);
+                    VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oListAttribute));
                     this.oTemplateItemListAttributes.Add(oListAttribute);
                 }
             }

@@ -286,7 +286,7 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow2{
 					if((bool)((nIdx!=0))) {
 						oCol.ShowCol = true;
 						oColumn = ((ListViewColumn)__Usual.ToObject(oListView.GetColumn((__Usual)oCol.NameSym)));
-						if((bool)((VulcanRTFuncs.Functions.Empty((object)oColumn))))  {
+						if((bool)((VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oColumn)))))  {
 							global::Library.Functions.DebugOutput(new __Usual[]{"ERROR - about to show a column that does not exist in list",(__Usual)oCol.NameSym});
 						}
 						else {
@@ -312,7 +312,7 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow2{
 						oCol.ShowCol = false;
 						VulcanRTFuncs.Functions.AAdd(aHiddenExtraCols,(__Usual)oCol.NameSym);
 						oColumn = ((ListViewColumn)__Usual.ToObject(oListView.GetColumn((__Usual)oCol.NameSym)));
-						if((bool)((VulcanRTFuncs.Functions.Empty((object)oColumn))))  {
+						if((bool)((VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oColumn)))))  {
 							global::Library.Functions.DebugOutput(new __Usual[]{"ERROR: about to hide a column that does not exist:",(__Usual)oCol.NameSym});
 							// A width of 10 is stored as a placeholder so the widths stay aligned
 							// by index with aHiddenExtraCols.

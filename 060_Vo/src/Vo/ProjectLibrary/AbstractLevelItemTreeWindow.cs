@@ -75,7 +75,7 @@ public class AbstractLevelItemTreeWindow : LevelItemTreeWinWithDragAndDrop{
 		TreeViewItem oTVI;
 		if((bool)(VulcanRTFuncs.Functions.Empty((object)oLI)))  {
 			oTVI = ((TreeViewItem)__Usual.ToObject(oTreeView.GetSelectedItem()));
-			if((bool)(((VulcanRTFuncs.Functions.Empty((object)oTVI))||((oTVI.Value==oTopLevelItem)))))  {
+			if((bool)(((VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oTVI)))||((oTVI.Value==oTopLevelItem)))))  {
 				return false;
 			}
 			oLI = ((LevelItem)GetSelectedLevelItem());

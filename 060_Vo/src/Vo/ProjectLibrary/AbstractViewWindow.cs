@@ -136,7 +136,7 @@ namespace Vo.ProjectLibrary
 
 			// The tree gets initial focus after showing; TreeWindowGotFocus is expected to record
 			// TREE from there.
-			if (!RT.Empty(oTreeLevelWindow))
+			if (!RT.Empty(__Usual.op_Implicit(oTreeLevelWindow)))
 			{
 				oTreeLevelWindow.SetFocus();
 			}

@@ -91,7 +91,7 @@ namespace Vo.ProjectLibrary
         {
             System.Globalization.CultureInfo lang;
             lang = this.GetLang(cLangID);
-            if (VulcanRTFuncs.Functions.Empty(lang))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(lang)))
             {
                 lang = (CultureInfo)__Usual.ToObject(this.aLangs.__GetElement(new int[] { 3, 0 }));
             }
@@ -137,7 +137,7 @@ namespace Vo.ProjectLibrary
             cActiveLanguage = ((BaseAppData)this.oAppData).Language;
             // An unsupported profile language only shows a notice; the system language is then
             // applied further down.
-            if (VulcanRTFuncs.Functions.Empty(this.GetLang(cActiveLanguage)))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.GetLang(cActiveLanguage))))
             {
                 cMessage = global::Library.Functions.StringMerge(Languages.Language.GetLang("LANG_UNSUPPORTED_LANGUAGE"), cActiveLanguage);
                 new InfoBox(new __Usual[] { __Usual._NIL, Languages.Language.GetLang("LANG_LANGUAGE"), cMessage }).Show(new __Usual[] { });
@@ -150,7 +150,7 @@ namespace Vo.ProjectLibrary
                     oLangNew = this.GetLang(cActiveLanguage);
                     // If the system language is not in the list there is nothing to offer as an
                     // alternative, so the profile language is applied without asking.
-                    if (VulcanRTFuncs.Functions.Empty(oLang))
+                    if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oLang)))
                     {
                         this.SetLanguage(cActiveLanguage, true);
                         lLocalLanguageAlreadyChanged = true;

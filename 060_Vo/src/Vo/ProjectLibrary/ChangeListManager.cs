@@ -437,10 +437,10 @@ namespace Vo.ProjectLibrary
         public virtual void SubscribeToSessionChangelistUpdates(
             object oMenuOrButton
         ) {
-            if ((!(Functions.IsInstanceOfUsual(oMenuOrButton, "SAVECHANGELISTSPLITBUTTONCONTROLLER") || Functions.IsInstanceOfUsual(oMenuOrButton, "SAVEDROPDOWNMENU")))) {
+            if ((!(Functions.IsInstanceOfUsual(__Usual.op_Implicit(oMenuOrButton), "SAVECHANGELISTSPLITBUTTONCONTROLLER") || Functions.IsInstanceOfUsual(__Usual.op_Implicit(oMenuOrButton), "SAVEDROPDOWNMENU")))) {
                 global::Library.Functions.DebugOutput("ERROR - unable to add this object to subscription! ", oMenuOrButton);
             } else {
-                Functions.AAdd(aSaveControlsToNotify, oMenuOrButton);
+                Functions.AAdd(aSaveControlsToNotify, __Usual.op_Implicit(oMenuOrButton));
                 // A control that subscribes in the middle of a session is brought into the session
                 // state right away.
                 if (this.SessionLoggingUsingChangeList || this.SessionLoggingUsingLogNote) {
@@ -470,7 +470,7 @@ namespace Vo.ProjectLibrary
                     return;
                 }
             }
-            global::Library.Functions.DebugOutput("WARNING - unable to unsubscribe object. Not found", Functions.AsString(oMenuOrButton));
+            global::Library.Functions.DebugOutput("WARNING - unable to unsubscribe object. Not found", Functions.AsString(__Usual.op_Implicit(oMenuOrButton)));
         }
     }
 }

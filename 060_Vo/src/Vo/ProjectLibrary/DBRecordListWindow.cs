@@ -197,19 +197,19 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 						{
 						// An element of unknown type is added unbound, so it appears in the dialog
 						// but its value is not written back to the record.
-						global::Library.Functions.DebugOutput("DBRecordListWindowCommon:__PropertiesUsingGUIElements() - uable to bind element: " +  VulcanRTFuncs.Functions.AsString(oGE) );
-						oGUIDrawer.Add(ccColumnName, oGE ); // just add it
+						global::Library.Functions.DebugOutput("DBRecordListWindowCommon:__PropertiesUsingGUIElements() - uable to bind element: " +  VulcanRTFuncs.Functions.AsString(__Usual.op_Implicit(oGE)) );
+						oGUIDrawer.Add(ccColumnName, __Usual.op_Implicit(oGE) ); // just add it
 						continue;
 						}
 					}
 				}
 			if (this.lGUIElementsDialogAsReadOnly) 
 				{
-				oGUIDrawer.Add(ccColumnName, oGUIContainer.bindOnlyRead( oGE, symTextVariable, VulcanRTFuncs.Functions.String2Symbol( (string) (this.aListViewColumFields[(int)((int)n-1)]))            ) );
+				oGUIDrawer.Add(ccColumnName, oGUIContainer.bindOnlyRead( __Usual.op_Implicit(oGE), symTextVariable, VulcanRTFuncs.Functions.String2Symbol( (string) (this.aListViewColumFields[(int)((int)n-1)]))            ) );
 				}
 			else
 				{
-				oGUIDrawer.Add(ccColumnName, oGUIContainer.bind( oGE, symTextVariable, VulcanRTFuncs.Functions.String2Symbol( (string) (this.aListViewColumFields[(int)((int)n-1)])) ) );
+				oGUIDrawer.Add(ccColumnName, oGUIContainer.bind( __Usual.op_Implicit(oGE), symTextVariable, VulcanRTFuncs.Functions.String2Symbol( (string) (this.aListViewColumFields[(int)((int)n-1)])) ) );
 				}
 			}
 		oDialog = new DynamicDrawerDBRecordDialog(this,  oGUIDrawer, oGUIContainer, oItem, this.cDialogCaption, Vulcan.__Usual._NIL, this.lGUIElementsDialogAsReadOnly  );

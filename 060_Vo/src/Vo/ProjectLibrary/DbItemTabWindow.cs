@@ -77,7 +77,7 @@ namespace Vo.ProjectLibrary
 			oTabControl.SelectTab(oTabControl.SelectedTab);
 			global::Library.Functions.ShowNormalCursor();
 
-			r = null;
+			r = __Usual._NIL;
 			return r;
 		}
 
@@ -262,7 +262,7 @@ namespace Vo.ProjectLibrary
 			if (!Functions.Empty(Owner)) {
 				r = Functions.Send(Owner, "STARTDRAG", oWin);
 			} else {
-				r = null;
+				r = __Usual._NIL;
 			}
 			return r;
 		}

@@ -84,7 +84,7 @@ public class DynamicDrawerDBRecordDialog : DialogWindow
 
 		// Without a drawer there are no fields to show, so the dialog returns before base.Show and
 		// is never displayed.
-		if (VulcanRTFuncs.Functions.Empty((object)this.oDrawer))
+		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)this.oDrawer)))
         {
 			global::Library.Functions.DebugOutput(new __Usual[]{(__Usual)"DynamicDrawerDBRecordDialog:Show() Drawer empty - unable to draw"});
 			return __Usual._NIL;
@@ -104,7 +104,7 @@ public class DynamicDrawerDBRecordDialog : DialogWindow
 			{
 				Vulcan.VO.Control oXControl = oX.Control;
 
-				if (!VulcanRTFuncs.Functions.Empty((object)oXControl))
+				if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oXControl)))
 				{
 					oXControl.SetFocus();
 					break;

@@ -1057,7 +1057,7 @@ namespace Vo.ProjectLibrary {
 				Functions.__InternalSend(this.ToolBar, "DisableItem", 1086);
 			}
 			this.SetPaneClient(this.oCurrentWindow, 2);
-			Functions.Send(this.oCurrentWindow, new __Symbol("FILL"), new CacheAsDBRecord(oObj));
+			Functions.Send(this.oCurrentWindow, new __Symbol("FILL"), __Usual.op_Implicit(new CacheAsDBRecord(oObj)));
 			this.oCurrentWindow.Show();
 			return;
 		}
@@ -1082,7 +1082,7 @@ namespace Vo.ProjectLibrary {
 					continue;
 				}
 
-				DynamicGUIDrawer oDrawer = new DynamicGUIDrawer(oProp);
+				DynamicGUIDrawer oDrawer = new DynamicGUIDrawer(__Usual.op_Implicit(oProp));
 				__Array aDraw = new __Array();
 				foreach(System.Object oOldValue in oField.OldDataEnum) {
 					cOldValue = (String)oOldValue;
@@ -1104,7 +1104,7 @@ namespace Vo.ProjectLibrary {
 					}
 					GUIElementComboBox oComboBox = new GUIElementComboBox(aEnums, 4);
 					oComboBox.OwnerAlignment = 1152u;
-					oDrawer.Add(String.Format(Languages.Language.GetLang("LANG_CHOOSE_REPLACEMENT_VALUE"), cOldValue), oComboBox);
+					oDrawer.Add(String.Format(Languages.Language.GetLang("LANG_CHOOSE_REPLACEMENT_VALUE"), cOldValue), __Usual.op_Implicit(oComboBox));
 					// aDraw keeps the old values in the same order as the dialog's combo boxes, so
 					// Values[j - 1] is the answer for aDraw[j - 1].
 					aDraw.Add(cOldValue);

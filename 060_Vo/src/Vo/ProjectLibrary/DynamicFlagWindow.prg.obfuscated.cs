@@ -85,7 +85,7 @@ namespace Vo.ProjectLibrary
                 {
                     flag3 = true;
                 }
-                if (((flag3 ? this.oFDM.MarkElements : false) ? !Empty(oGE) : false))
+                if (((flag3 ? this.oFDM.MarkElements : false) ? !Empty(Vulcan.__Usual.op_Implicit(oGE)) : false))
                 {
                     if (IsInstanceOfUsual((__Usual)oGE.DynamicFieldData, "DYNAMICDERIVEDFIELDDATACOMMON"))
                     {
@@ -171,7 +171,7 @@ namespace Vo.ProjectLibrary
                     if ((bool)ce.ValueChanged)
                     {
                         bool flag2;
-                        if (Empty(objectToTestObj))
+                        if (Empty(Vulcan.__Usual.op_Implicit(objectToTestObj)))
                         {
                             flag2 = false;
                         }
@@ -196,7 +196,7 @@ namespace Vo.ProjectLibrary
             __Usual oScrollEvent = (a != null && a.Length > 0) ? a[0] : global::Vulcan.__Usual._NIL;
             ScrollEvent objectToTestObj = (ScrollEvent)__Usual.ToObject(oScrollEvent);
             bool flag;
-            if (Empty(this.oScrollBarHelper))
+            if (Empty(Vulcan.__Usual.op_Implicit(this.oScrollBarHelper)))
             {
                 flag = false;
             }
@@ -226,7 +226,7 @@ namespace Vo.ProjectLibrary
             }
             GUIElement objectToTestObj = this.oGUIElementCollection.GetGUIElementFromControl(ce);
             bool flag;
-            if (Empty(objectToTestObj))
+            if (Empty(Vulcan.__Usual.op_Implicit(objectToTestObj)))
             {
                 flag = false;
             }
@@ -265,7 +265,7 @@ namespace Vo.ProjectLibrary
                 control2 = event2.Control;
                 objectToTestObj = this.oGUIElementCollection.GetGUIElementFromControl(control2);
                 bool flag2;
-                if (Empty(objectToTestObj))
+                if (Empty(Vulcan.__Usual.op_Implicit(objectToTestObj)))
                 {
                     flag2 = false;
                 }
@@ -287,7 +287,7 @@ namespace Vo.ProjectLibrary
                     if (flag3 ? IsMethod(__Usual.ToObject(this.Owner), "NOTIFY") : false)
                     {
                         Send(
-                            new __Usual[] { this.Owner, (__Usual)new __Symbol("NOTIFY"), (__Usual)new __Symbol("SELECTEDCONTROLCHANGED"), objectToTestObj });
+                            new __Usual[] { this.Owner, (__Usual)new __Symbol("NOTIFY"), (__Usual)new __Symbol("SELECTEDCONTROLCHANGED"), Vulcan.__Usual.op_Implicit(objectToTestObj) });
                     }
                 }
             }
@@ -415,7 +415,7 @@ namespace Vo.ProjectLibrary
                     GroupCache groupCache = this.oFlagCache.Columns[j][k];
                     drawerProperties = this.oDrawerProperties.GroupDrawerProperties.Copy();
                     DynamicGUIDrawer drawer = new DynamicGUIDrawer(
-                        new __Usual[] { drawerProperties });
+                        new __Usual[] { Vulcan.__Usual.op_Implicit(drawerProperties) });
                     if (this.lDrawOnlyData)
                     {
                         drawer.AddGroupCacheOnlyData(groupCache, this.oFDM, this.oDynamicCacheFilter, this);
@@ -428,7 +428,7 @@ namespace Vo.ProjectLibrary
                     num8 = (uint)Max((__Usual)num8, (__Usual)drawer.GetMaxLabelWidth(this));
                     num9 = (uint)Max((__Usual)num9, (__Usual)drawer.GetMaxElemsWidthNoLabel(this));
                     num10 = (uint)Max((__Usual)num10, (__Usual)drawer.GetMaxElemsWidthHasLabel(this));
-                    AAdd(array2, drawer);
+                    AAdd(array2, Vulcan.__Usual.op_Implicit(drawer));
                 }
                 uint num12 = num8 + num10;
                 num12 = (uint)Max((__Usual)num12, (__Usual)num9);
@@ -547,7 +547,7 @@ namespace Vo.ProjectLibrary
             ResizeEvent objectToTestObj = (ResizeEvent)__Usual.ToObject(oResizeEvent);
             base.Resize(new __Usual[] { oResizeEvent });
             bool flag;
-            if (Empty(this.oScrollBarHelper))
+            if (Empty(Vulcan.__Usual.op_Implicit(this.oScrollBarHelper)))
             {
                 flag = false;
             }
@@ -568,7 +568,7 @@ namespace Vo.ProjectLibrary
             __Usual oScrollEvent = (a != null && a.Length > 0) ? a[0] : global::Vulcan.__Usual._NIL;
             ScrollEvent objectToTestObj = (ScrollEvent)__Usual.ToObject(oScrollEvent);
             bool flag;
-            if (Empty(this.oScrollBarHelper))
+            if (Empty(Vulcan.__Usual.op_Implicit(this.oScrollBarHelper)))
             {
                 flag = false;
             }

@@ -200,8 +200,8 @@ namespace Vo.ProjectLibrary
             Vulcan.__Usual e = a != null && a.Length > 0 ? a[0] : (Vulcan.__Usual)null;
             Vulcan.__Usual u;
             Vulcan.VO.Control oCtrl;
-            if (e == null) {
-                u = null;
+            if (e == __Usual._NIL) {
+                u = __Usual._NIL;
             } else {
                 u = (Vulcan.__Usual)VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(e), "Control");
             }
@@ -213,7 +213,7 @@ namespace Vo.ProjectLibrary
             if (oCtrl == this.oViewsCB) {
                 this.oViewWin.UserViewTypeChanged(VulcanRTFuncs.Functions.AsString(this.oViewsCB.Value));
             }
-            return null;
+            return __Usual._NIL;
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
@@ -244,11 +244,11 @@ namespace Vo.ProjectLibrary
             Vulcan.__Usual oRE = a != null && a.Length > 0 ? a[0] : (Vulcan.__Usual)null;
             // The base resize runs first so the admin window's canvas already has its final width.
             base.Resize(oRE);
-            if (!VulcanRTFuncs.Functions.Empty(this.oViewWin)) {
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oViewWin))) {
                 // Keeps the top pane as wide as the canvas and 30 high.
                 this.oViewWin.SetPaneSize((Vulcan.__Usual)new Dimension((Vulcan.__Usual)VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(this.oViewWin.CanvasArea), "Width"), 30), 1);
             }
-            return null;
+            return __Usual._NIL;
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]

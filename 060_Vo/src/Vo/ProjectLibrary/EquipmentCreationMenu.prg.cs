@@ -30,7 +30,7 @@ namespace Vo.ProjectLibrary
             Int32 nRooms = (Int32)ALen(aRooms) ;
             // The count is seeded from the first room, so the first loop pass compares that room
             // with itself.
-            nEquipment = (Int32)Send(aRooms.__GetElement(0), new __Symbol("EquipmentTypeFor"), oListType) ;
+            nEquipment = (Int32)Send(aRooms.__GetElement(0), new __Symbol("EquipmentTypeFor"), __Usual.op_Implicit(oListType)) ;
             for (nCount = 1; nCount <= nRooms; nCount++)
             {
                 nTemp = ((Torvoza.Galtenix.Classes.Room)__Usual.ToObject(aRooms.__GetElement(nCount - 1))).EquipmentTypeFor(oListType) ;

@@ -108,7 +108,7 @@ namespace Vo.ProjectLibrary
             foreach (FlagCache oFC in aFlags)
             {
                 // With no filter set, every flag is built.
-                if (!VulcanRTFuncs.Functions.Empty((__Usual)this.oDynamicCacheFilter) &&
+                if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oDynamicCacheFilter)) &&
                     !this.oDynamicCacheFilter.Include(oFC))
                 {
                     continue;
@@ -150,7 +150,7 @@ namespace Vo.ProjectLibrary
             {
                 foreach (GroupElementCache oGE in oGC.GroupElements)
                 {
-                    if (!VulcanRTFuncs.Functions.Empty((__Usual)this.oDynamicCacheFilter) &&
+                    if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oDynamicCacheFilter)) &&
                         !this.oDynamicCacheFilter.Include(oGE))
                     {
                         continue;

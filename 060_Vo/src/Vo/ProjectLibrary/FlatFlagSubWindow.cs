@@ -109,7 +109,7 @@ namespace Vo.ProjectLibrary
                     {
                         oGUIElement = _GetGUIElement(aRows, nRow, nCol);
 
-                        if (IsInstanceOfUsual(oGUIElement, "GUIELEMENTFIXEDTEXT"))
+                        if (IsInstanceOfUsual(__Usual.op_Implicit(oGUIElement), "GUIELEMENTFIXEDTEXT"))
                         {
                         }
                         else
@@ -266,7 +266,7 @@ namespace Vo.ProjectLibrary
                         oGUIElement = _GetGUIElement(aRows, i, 1);
                         // A header element of the same group already draws the frame, so a second
                         // border is turned off.
-                        if (IsInstanceOfUsual(oGUIElement, "GUIELEMENTHEADER") &&
+                        if (IsInstanceOfUsual(__Usual.op_Implicit(oGUIElement), "GUIELEMENTHEADER") &&
                             oGUIElement.GroupElementCache.Group == oGEC.Group)
                         {
                             oDrawerProperties.GroupDrawerProperties.DrawBorder = false;
@@ -277,7 +277,7 @@ namespace Vo.ProjectLibrary
                 }
             }
 
-            DynamicGUIDrawer oGUIDrawer = new DynamicGUIDrawer(oDrawerProperties.GroupDrawerProperties);
+            DynamicGUIDrawer oGUIDrawer = new DynamicGUIDrawer(__Usual.op_Implicit(oDrawerProperties.GroupDrawerProperties));
             oGUIDrawer.AddGroupElementCache(oGEC, this);
 
             // draw all needed elements
@@ -300,10 +300,10 @@ namespace Vo.ProjectLibrary
                         // holds the remove button; only text elements there get their width
                         // expanded.
                         oGUIElement = _GetGUIElement(aNewElems, i, nNewCols - 1);
-                        if ((IsInstanceOfUsual(oGUIElement, "GUIELEMENTMULTILINE") ||
-                            IsInstanceOfUsual(oGUIElement, "GUIELEMENTTEXT")))
+                        if ((IsInstanceOfUsual(__Usual.op_Implicit(oGUIElement), "GUIELEMENTMULTILINE") ||
+                            IsInstanceOfUsual(__Usual.op_Implicit(oGUIElement), "GUIELEMENTTEXT")))
                         {
-                            AAdd(aExpandedTextGUIElements, oGUIElement);
+                            AAdd(aExpandedTextGUIElements, __Usual.op_Implicit(oGUIElement));
                         }
                     }
                 }
@@ -575,9 +575,9 @@ namespace Vo.ProjectLibrary
                     // Uses the same column before last as __InsertGroupElementCache, so the entry
                     // added there is the one removed.
                     oGUIElement = _GetGUIElement(aRows, nFoundRow, ALen(_GetRow(aRows, nFoundRow)) - 1);
-                    if ((IsInstanceOfUsual(oGUIElement, "GUIELEMENTMULTILINE") || IsInstanceOfUsual(oGUIElement, "GUIELEMENTTEXT")))
+                    if ((IsInstanceOfUsual(__Usual.op_Implicit(oGUIElement), "GUIELEMENTMULTILINE") || IsInstanceOfUsual(__Usual.op_Implicit(oGUIElement), "GUIELEMENTTEXT")))
                     {
-                        uint nPos = AScan(aExpandedTextGUIElements, oGUIElement);
+                        uint nPos = AScan(aExpandedTextGUIElements, __Usual.op_Implicit(oGUIElement));
                         if (nPos != 0)
                         {
                             Functions.ADel(aExpandedTextGUIElements, nPos);
@@ -746,7 +746,7 @@ namespace Vo.ProjectLibrary
                 for (nCol = 1; nCol <= nColsCount; nCol++)
                 {
                     oGUIElem = _GetGUIElement(aRows, nRow, nCol);
-                    if ((oGUIElem != oChangedGUIElem) && !IsInstanceOfUsual(oGUIElem, "GUIELEMENTFIXEDTEXT"))
+                    if ((oGUIElem != oChangedGUIElem) && !IsInstanceOfUsual(__Usual.op_Implicit(oGUIElem), "GUIELEMENTFIXEDTEXT"))
                     {
                         if (oCacheMoveControlMessages.ContainsKey(oGUIElem))
                         {
@@ -774,7 +774,7 @@ namespace Vo.ProjectLibrary
                 for (nCol = 1; nCol <= nColsCount; nCol++)
                 {
                     oGUIElem = _GetGUIElement(aRows, nRow, nCol);
-                    if ((oGUIElem != oChangedGUIElem) && !IsInstanceOfUsual(oGUIElem, "GUIELEMENTFIXEDTEXT"))
+                    if ((oGUIElem != oChangedGUIElem) && !IsInstanceOfUsual(__Usual.op_Implicit(oGUIElem), "GUIELEMENTFIXEDTEXT"))
                         oGUIElem.MoveY(-nDiffY / 2);
                 }
                 
@@ -904,9 +904,9 @@ namespace Vo.ProjectLibrary
                     else
                         oTmpElem = null;
 
-                    if (IsInstanceOfUsual(oTmpElem, "GUIELEMENTMULTILINE") || IsInstanceOfUsual(oTmpElem, "GUIELEMENTTEXT"))
+                    if (IsInstanceOfUsual(__Usual.op_Implicit(oTmpElem), "GUIELEMENTMULTILINE") || IsInstanceOfUsual(__Usual.op_Implicit(oTmpElem), "GUIELEMENTTEXT"))
                     {
-                        AAdd(aExpandedTextGUIElements, oTmpElem);
+                        AAdd(aExpandedTextGUIElements, __Usual.op_Implicit(oTmpElem));
                     }
                 }
                 

@@ -108,7 +108,7 @@ namespace Vo.ProjectLibrary
 		[ClipperCallingConvention(new string[] { "oEvent" })]
 		public override __Usual Dispatch(params __Usual[] a)
 		{
-			__Usual uEvent = null;
+			__Usual uEvent = __Usual._NIL;
 			if ((a != null) && (a.Length > 0))
 				uEvent = a[0];
 
@@ -219,10 +219,10 @@ namespace Vo.ProjectLibrary
 
 				// An existing context menu is destroyed before a new non-null menu is assigned, so
 				// the native menu isn't left behind.
-				if ((value != null) && (this.ContextMenu != null))
+				if ((value != __Usual._NIL) && (this.ContextMenu != __Usual._NIL))
 				{
 					Functions.Send(new __Usual[] { this.ContextMenu, new __Symbol("DESTROY") });
-					this.ContextMenu = null;
+					this.ContextMenu = __Usual._NIL;
 				}
 
 				// Set setter so that the Window-class itself holds the value as well
@@ -234,7 +234,7 @@ namespace Vo.ProjectLibrary
 		[ClipperCallingConvention(new string[] { "oScrollEvent" })]
 		public override unsafe __Usual VerticalScroll(params __Usual[] a)
 		{
-			__Usual uScrollEvent = null;
+			__Usual uScrollEvent = __Usual._NIL;
 			if ((a != null) && (a.Length > 0))
 				uScrollEvent = a[0];
 
@@ -254,7 +254,7 @@ namespace Vo.ProjectLibrary
 		[ClipperCallingConvention(new string[] { "nSelectSubWinIndex" })]
 		public virtual void AddGroupElements(params __Usual[] a)
 		{
-			__Usual nSelectSubWinIndex = null;
+			__Usual nSelectSubWinIndex = __Usual._NIL;
 			if ((a != null) && (a.Length > 0))
 				nSelectSubWinIndex = a[0];
 
@@ -397,10 +397,10 @@ namespace Vo.ProjectLibrary
 				}
 
 				// Any menu created for the panel is destroyed before the shared menu replaces it.
-				if (oFFSW.ContextMenu != null)
+				if (oFFSW.ContextMenu != __Usual._NIL)
 				{
 					Functions.Send(new __Usual[] { oFFSW.ContextMenu, new __Symbol("DESTROY") });
-					oFFSW.ContextMenu = null;
+					oFFSW.ContextMenu = __Usual._NIL;
 				}
 
 				oFFSW.ContextMenu = new ContextMenu(aSubWinContextMenuAIDS, oProject, 2, 3);
@@ -437,10 +437,10 @@ namespace Vo.ProjectLibrary
 		[ClipperCallingConvention(new string[] { })]
 		public override Vulcan.__Usual Destroy(params Vulcan.__Usual[] a)
 		{
-			if (this.ContextMenu != null)
+			if (this.ContextMenu != __Usual._NIL)
 			{
 				Functions.Send(new __Usual[] { this.ContextMenu, new __Symbol("DESTROY") });
-				this.ContextMenu = null;
+				this.ContextMenu = __Usual._NIL;
 			}
 			return base.Destroy();
 		}
@@ -489,7 +489,7 @@ namespace Vo.ProjectLibrary
 		[ClipperCallingConvention(new string[] { "oRE" })]
 		public override Vulcan.__Usual Resize(params Vulcan.__Usual[] a)
 		{
-			__Usual oRE = null;
+			__Usual oRE = __Usual._NIL;
 			if ((a != null) && (a.Length > 0))
 				oRE = a[0];
 
@@ -592,7 +592,7 @@ namespace Vo.ProjectLibrary
 		[ClipperCallingConvention(new string[] { "oE" })]
 		public override Vulcan.__Usual QueryClose(params Vulcan.__Usual[] a)
 		{
-			__Usual oE = null;
+			__Usual oE = __Usual._NIL;
 			if ((a != null) && (a.Length > 0))
 				oE = a[0];
 
@@ -625,7 +625,7 @@ namespace Vo.ProjectLibrary
 
 			oFieldDataManager.Item = oItem;
 
-			if (!Functions.Empty(oDynamicCacheFilter))
+			if (!Functions.Empty(__Usual.op_Implicit(oDynamicCacheFilter)))
 			{
 				lNoDataFilter = oDynamicCacheFilter.SetItem(oItem);
 			} 
@@ -662,8 +662,8 @@ namespace Vo.ProjectLibrary
 		[ClipperCallingConvention(new string[] { "sEvent", "uValue" })]
 		public override Vulcan.__Usual Notify(params Vulcan.__Usual[] a)
 		{
-			__Usual sEvent = null;
-			__Usual uValue = null;
+			__Usual sEvent = __Usual._NIL;
+			__Usual uValue = __Usual._NIL;
 
 			if ((a != null) && (a.Length > 0))
 			{

@@ -416,7 +416,7 @@ namespace Vo.ProjectLibrary
             // its previous content.
             oCon.Value = "";
             lEnabled = false;
-            if (!Rt.Empty(oLabel))
+            if (!Rt.Empty(__Usual.op_Implicit(oLabel)))
             {
                 oLabel.Disable();
             }
@@ -434,7 +434,7 @@ namespace Vo.ProjectLibrary
             {
                 SetReadOnly(true);
             }
-            if (!Rt.Empty(oLabel))
+            if (!Rt.Empty(__Usual.op_Implicit(oLabel)))
             {
                 oLabel.Enable();
             }

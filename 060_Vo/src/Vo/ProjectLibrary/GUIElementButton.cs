@@ -299,7 +299,7 @@ namespace Vo.ProjectLibrary
                 if (lDeleted || lForceChanged)
                     ret = true;
                 else if ((lEditableResult && !Empty(oSLE.TextValue)) ||
-                         (!lEditableResult && !Empty(oMethodResult)))
+                         (!lEditableResult && !Empty(__Usual.op_Implicit(oMethodResult))))
                     ret = true;
                 else
                     ret = false;
@@ -423,7 +423,7 @@ namespace Vo.ProjectLibrary
                 oMethodResult = oValue;
                 // A display text that differs from a string value turns the field into a
                 // non-editable result, so Value returns oValue from then on.
-                if (IsString(oValue) && !StrEquals(cText, AsString(oValue)))
+                if (IsString(__Usual.op_Implicit(oValue)) && !StrEquals(cText, AsString(__Usual.op_Implicit(oValue))))
                     lEditableResult = false;
         }
 

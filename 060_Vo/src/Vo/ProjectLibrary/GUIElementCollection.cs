@@ -152,7 +152,7 @@ namespace Vo.ProjectLibrary {
 						// With lIncludeEmpty false, elements whose value is empty are left out as
 						// well as fixed text.
 						if (lIncludeEmpty || !Empty(elem.Value)) {
-							AAdd(aGUIElements, elem);
+							AAdd(aGUIElements, __Usual.op_Implicit(elem));
 						}
 					}
 				}

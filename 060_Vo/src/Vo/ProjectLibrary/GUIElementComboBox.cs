@@ -262,7 +262,7 @@ namespace Vo.ProjectLibrary
 
         public GUIElementComboBox(params __Usual[] anArgs) : base()
         {
-            __Usual uParam1 = null, uType = null, uDimension = null, uToolTipText = null, uSort = null;
+            __Usual uParam1 = __Usual._NIL, uType = __Usual._NIL, uDimension = __Usual._NIL, uToolTipText = __Usual._NIL, uSort = __Usual._NIL;
 
             if (anArgs != null && anArgs.Length > 0)
             {

@@ -151,7 +151,7 @@ namespace Vo.ProjectLibrary
 
         public GUIElementDateTimePicker(params __Usual[] anArgs) : base()
         {
-            __Usual uToolTipText = null, uRollbackDays = null, uFormat = null, uDimension = null;
+            __Usual uToolTipText = __Usual._NIL, uRollbackDays = __Usual._NIL, uFormat = __Usual._NIL, uDimension = __Usual._NIL;
 
             if (anArgs != null && anArgs.Length > 0)
             {

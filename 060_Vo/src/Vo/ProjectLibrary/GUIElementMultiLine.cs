@@ -298,7 +298,7 @@ namespace Vo.ProjectLibrary
 				{
 					// The parent must move the rows below by the same difference; without
 					// _ResizeRowHeight the layout is not adjusted.
-					RT.Send(new __Usual[] { oParentWindowToResizeOn, new __Symbol("_RESIZEROWHEIGHT"), this, nHeightDiff });
+					RT.Send(new __Usual[] { oParentWindowToResizeOn, new __Symbol("_RESIZEROWHEIGHT"), __Usual.op_Implicit(this), nHeightDiff });
 				}
 				else
 				{

@@ -44,7 +44,7 @@ namespace Vo.ProjectLibrary
             {
                 oSub = (Torvoza.Galtenix.Ifd.IfdConcept)__Usual.ToObject(aSub.__GetElement(i - 1));
                 oLvl = new IFDLevelItem(oSub, oProject);
-                VulcanRTFuncs.Functions.AAdd(aResult, oLvl);
+                VulcanRTFuncs.Functions.AAdd(aResult, __Usual.op_Implicit(oLvl));
             }
 
             oListWin.Items = aResult;

@@ -51,7 +51,7 @@ namespace Vo.ProjectLibrary
                     oFixedText = new GUIElementFixedText(Language.GetLang("LANG_CHOOSE_IFC_RULE_TO_RUN"), Usual._NIL, Usual._NIL, true);
                     
                     oDrawer.Add(
-                        oFixedText);
+                        __Usual.op_Implicit(oFixedText));
 
                 }
                 oElementLogical = new GUIElementLogical();
@@ -66,16 +66,16 @@ namespace Vo.ProjectLibrary
                 {
                     cName = oItem.Settings;
                 }
-                oDrawer.Add(cName, oElementLogical);
+                oDrawer.Add(cName, __Usual.op_Implicit(oElementLogical));
                 // Each checkbox is tied to the Option field of its item, and each text box below
                 // to the Default field, so Execute reads what the user entered through those
                 // fields.
                 oElementContainer.bind(
-                        oElementLogical,
+                        __Usual.op_Implicit(oElementLogical),
                         new __Symbol("VALUE"),
                         new __Symbol("OPTION"));
                 oElementContainer.ItemNoLoad = oItem;
-                AAdd(aContainers, oElementContainer);
+                AAdd(aContainers, __Usual.op_Implicit(oElementContainer));
             }
             for (i = 1; i <= ALen(oModule.aparameters); i++)
             {
@@ -86,22 +86,22 @@ namespace Vo.ProjectLibrary
                     oFixedText = new GUIElementFixedText(Language.GetLang("LANG_SET_IFC_RULE_PARAMETERS"), Usual._NIL, Usual._NIL, true);
 
                     oDrawer.Add(
-                        oFixedText);
+                        __Usual.op_Implicit(oFixedText));
                      
 
                 }
                 oElementTextString = new GUIElementText();
                 oDrawer.Add(
                     oItem.Settings,
-                    oElementTextString);
+                    __Usual.op_Implicit(oElementTextString));
 
                 oElementContainer.bind(
-                        oElementTextString,
+                        __Usual.op_Implicit(oElementTextString),
                         new __Symbol("TEXTVALUE"),
                         new __Symbol("DEFAULT"));
 
                 oElementContainer.ItemNoLoad = oItem;
-                AAdd(aContainers, oElementContainer);
+                AAdd(aContainers, __Usual.op_Implicit(oElementContainer));
             }
 
             // The rule controls are drawn downward from near the top of the canvas; the severity
@@ -121,9 +121,9 @@ namespace Vo.ProjectLibrary
             oShowInfo.OwnerAlignment = 4224u;
             oDrawer.Add(
                 new Array( 
-                    oShowError,
-                    oShowDataError,
-                    oShowInfo));
+                    __Usual.op_Implicit(oShowError),
+                    __Usual.op_Implicit(oShowDataError),
+                    __Usual.op_Implicit(oShowInfo)));
 
             oDrawer.Draw(this,
                 new Point(10,20));
@@ -139,7 +139,7 @@ namespace Vo.ProjectLibrary
         public virtual void Execute(params Vulcan.__Usual[] a)
         {
             Pointer = new Pointer(5);
-            if (!Empty(oModule))
+            if (!Empty(__Usual.op_Implicit(oModule)))
             {
                 // SAVE writes the control values back into the items before the module builds its
                 // request from them.
@@ -191,7 +191,7 @@ namespace Vo.ProjectLibrary
             // The selected result's Object text is read as a number and, together with its GUID,
             // used to show that object's properties in the property window.
             CheckResult oResult = (CheckResult)(object)GetSelectedDBRecord();
-            if (!Empty(oResult))
+            if (!Empty(__Usual.op_Implicit(oResult)))
             {
         
                 Usual oElement =new IfcRoot((int)Val((string)oResult.oObject), "", oProject );
@@ -218,19 +218,19 @@ namespace Vo.ProjectLibrary
         /// </summary>
         public virtual void AddItem(CheckerItem oItem)
         {
-            AAdd(items, oItem);
+            AAdd(items, __Usual.op_Implicit(oItem));
 
             if (oItem.V == "Parameters")
             {
-                AAdd(aparameters, oItem);
+                AAdd(aparameters, __Usual.op_Implicit(oItem));
             }
             else if (oItem.V == "Options")
             {
-                AAdd(aOptions, oItem);
+                AAdd(aOptions, __Usual.op_Implicit(oItem));
             }
             else if (oItem.V == "Scope")
             {
-                AAdd(aScope, oItem);
+                AAdd(aScope, __Usual.op_Implicit(oItem));
             }
         }
         /// <summary>
@@ -365,7 +365,7 @@ namespace Vo.ProjectLibrary
                     oRes.cObjectGUID = oResult.CellTextByName(i, "ObjectGUID");
                     oRes.oObject = oResult.CellTextByName(i, "Object");
                     oRes.cSeverity = oResult.CellTextByName(i, "Severity");
-                    AAdd(RetVal, oRes);
+                    AAdd(RetVal, __Usual.op_Implicit(oRes));
                 }
             }
             return RetVal;

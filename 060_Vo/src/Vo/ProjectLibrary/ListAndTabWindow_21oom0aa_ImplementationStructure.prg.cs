@@ -22,13 +22,13 @@ namespace Vo.ProjectLibrary
         [ClipperCallingConvention(new string[] { })]
         public virtual void _AddSearchBanner(params __Usual[] aArgs)
         {
-            oSLE = new OneBandSearchSLE((__Usual)this, ToolBar, (__Usual)(-1), (__Usual)new Point((__Usual)255, (__Usual)4), (__Usual)new Dimension((__Usual)60, (__Usual)40));
+            oSLE = new OneBandSearchSLE(__Usual.op_Implicit(this), ToolBar, (__Usual)(-1), (__Usual)new Point((__Usual)255, (__Usual)4), (__Usual)new Dimension((__Usual)60, (__Usual)40));
             oSLE.SetStyle((__Usual)0x00800000u, (__Usual)false);
             oSLE.SetStyle((__Usual)0x00001000u, (__Usual)false);
             oSLE.SetCueBanner((__Usual)Language.GetLang("LANG_F3_BRINGS_YOU_HERE"));
             oSLE.Show();
             // The search box lives in its own toolbar band rather than on the window.
-            VulcanRTFuncs.Functions.__InternalSend(ToolBar, "AddBand", new __Usual[] { (__Usual)new __Symbol("SEARCHBAND"), (__Usual)oSLE, (__Usual)(-1), (__Usual)180, (__Usual)20, (__Usual)Language.GetLang("LANG_SEARCH") });
+            VulcanRTFuncs.Functions.__InternalSend(ToolBar, "AddBand", new __Usual[] { (__Usual)new __Symbol("SEARCHBAND"), __Usual.op_Implicit(oSLE), (__Usual)(-1), (__Usual)180, (__Usual)20, (__Usual)Language.GetLang("LANG_SEARCH") });
         }
 
         public override void Add(DBRecord oDBRecord)
@@ -196,12 +196,12 @@ namespace Vo.ProjectLibrary
 
             if (lToSingleView)
             {
-                SetPaneClient((__Usual)oTabWindow, (__Usual)2);
+                SetPaneClient(__Usual.op_Implicit(oTabWindow), (__Usual)2);
                 return;
             }
             if (lEnableMultipleEdit)
             {
-                SetPaneClient((__Usual)oMultiEditDialog, (__Usual)2);
+                SetPaneClient(__Usual.op_Implicit(oMultiEditDialog), (__Usual)2);
             }
         }
 

@@ -42,7 +42,7 @@ namespace Vo.ProjectLibrary
 			{
 				// The index is found before hiding so the groups below can be moved up by the
 				// hidden group's height.
-				uint nIndex = RT.AScanExact(aFilterGroups, oSearchGroup);
+				uint nIndex = RT.AScanExact(aFilterGroups, __Usual.op_Implicit(oSearchGroup));
 				oSearchGroup.Hide();
 				// A positive height moves the lower groups down; here they should close the gap of
 				// the hidden group, so the sign passed matters.
@@ -124,7 +124,7 @@ namespace Vo.ProjectLibrary
 			// the search button and description stay hidden.
 			bool lIsFirst = RT.ALen(aFilterGroups) == 0;
 
-			DynamicGUIDrawer oGaltenix = new DynamicGUIDrawer(oProps);
+			DynamicGUIDrawer oGaltenix = new DynamicGUIDrawer(__Usual.op_Implicit(oProps));
 
 			__Array aChoices = new __Array(new __Usual[0]);
 			RT.AAdd(aChoices, new __Array(new __Usual[] { Language.GetLang("LANG_CHOOSE"), "ENUM_LOG_VIEW_TYPE_NONE" }));
@@ -162,7 +162,7 @@ namespace Vo.ProjectLibrary
 
 			GUIElementComboBox oSelectLogs = new GUIElementComboBox(aChoices, 4, __Usual._NIL, __Usual._NIL, false);
 			oSelectLogs.DefaultVal = cSelectedLogType;
-			oGaltenix.Add(oSelectLogs);
+			oGaltenix.Add(__Usual.op_Implicit(oSelectLogs));
 
 			BoundingBox oBB;
 			oBB = oGaltenix.Draw(this, new Point(nLeft, nTop));
@@ -494,7 +494,7 @@ namespace Vo.ProjectLibrary
 			base.ListBoxSelect(oControlEvent);
 
 			ControlEvent oCtrlEvent = (ControlEvent)__Usual.ToObject(oControlEvent);
-			if (RT.Empty(oCtrlEvent) || RT.Empty(oCtrlEvent.Control))
+			if (RT.Empty(oCtrlEvent) || RT.Empty(__Usual.op_Implicit(oCtrlEvent.Control)))
 			{
 				return __Usual._NIL;
 			}

@@ -165,9 +165,9 @@ namespace Vo.ProjectLibrary
 			
 			oGEChangelist = new GUIElementComboBox(aChangeLists, 5, __Usual._NIL, __Usual._NIL, false);
 
-			oDrawer = new DynamicGUIDrawer(oDrawerProperties);
+			oDrawer = new DynamicGUIDrawer(__Usual.op_Implicit(oDrawerProperties));
 			
-			oDrawer.Add(oGEChangelist);
+			oDrawer.Add(__Usual.op_Implicit(oGEChangelist));
 
 			oDrawer.Draw(oWin, new Point(nX,nY));
 			
@@ -223,7 +223,7 @@ namespace Vo.ProjectLibrary
 			
 			oDrawerProperties.BorderLabel = Languages.Language.GetLang("LANG_DATE_FILTER");
 			
-			oDrawer = new DynamicGUIDrawer(oDrawerProperties);
+			oDrawer = new DynamicGUIDrawer(__Usual.op_Implicit(oDrawerProperties));
 			
 			if (RT.Empty(oCB))
 				sType = Languages.Language.GetLang("LANG_ANY");
@@ -254,7 +254,7 @@ namespace Vo.ProjectLibrary
 			
 			oDateType.DefaultVal = sType;
 			
-			oDrawer.Add(oDateType);
+			oDrawer.Add(__Usual.op_Implicit(oDateType));
 			
 			
 			
@@ -263,8 +263,8 @@ namespace Vo.ProjectLibrary
 			// same type.
 			if (sType==Languages.Language.GetLang("LANG_FROM_TO_DATE"))
 			{
-				oDrawer.Add(Languages.Language.GetLang("LANG_FROM"),oFromDate = new GUIElementDateTimePicker());
-				oDrawer.Add(Languages.Language.GetLang("LANG_TO"),oToDate = new GUIElementDateTimePicker());
+				oDrawer.Add(Languages.Language.GetLang("LANG_FROM"),__Usual.op_Implicit(oFromDate = new GUIElementDateTimePicker()));
+				oDrawer.Add(Languages.Language.GetLang("LANG_TO"),__Usual.op_Implicit(oToDate = new GUIElementDateTimePicker()));
 				
 				oDateType.DefaultVal = Languages.Language.GetLang("LANG_FROM_TO_DATE");
 			}

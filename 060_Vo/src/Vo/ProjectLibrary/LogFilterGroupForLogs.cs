@@ -71,8 +71,8 @@ namespace Vo.ProjectLibrary
                 );
                 oDynGroupElemsCB.DefaultVal = Language.GetLang("LANG_ANY");
 
-                oDrawer.Add(oLogFieldRestrictionCB);
-                oDrawer.Add(oDynGroupElemsCB);
+                oDrawer.Add(Vulcan.__Usual.op_Implicit(oLogFieldRestrictionCB));
+                oDrawer.Add(Vulcan.__Usual.op_Implicit(oDynGroupElemsCB));
 
                 return true;
             }
@@ -125,14 +125,14 @@ namespace Vo.ProjectLibrary
             uint nDynFlags;
 
             // Updating combo box on field scope for actions
-            if (!Empty((object)oCB) && !Empty((object)oLogFieldRestrictionCB) && (object)oCB == (object)oLogFieldRestrictionCB.Control)
+            if (!Empty(Vulcan.__Usual.op_Implicit((object)oCB)) && !Empty(Vulcan.__Usual.op_Implicit((object)oLogFieldRestrictionCB)) && (object)oCB == (object)oLogFieldRestrictionCB.Control)
             {
                 _HandleFlagSelectionChanged();
             }
             else
             {
                 // Initial draw
-                if (!Empty((object)oBorder))
+                if (!Empty(Vulcan.__Usual.op_Implicit((object)oBorder)))
                 {
                     // Hide the previous controls and drop the old restriction combo so a stale
                     // selection cannot count as a filter while the panel is rebuilt.
@@ -141,7 +141,7 @@ namespace Vo.ProjectLibrary
                 }
 
                 oDrawerProperties.BorderLabel = Language.GetLang("LANG_LOGS") + " / " + Language.GetLang("LANG_ACTIONS");
-                oDrawer = new DynamicGUIDrawer(oDrawerProperties);
+                oDrawer = new DynamicGUIDrawer(Vulcan.__Usual.op_Implicit(oDrawerProperties));
 
                 ShowWaitCursor();
 
@@ -163,11 +163,11 @@ namespace Vo.ProjectLibrary
 
                 oLogTypeCB = new GUIElementComboBox(aVals, 4, Vulcan.__Usual._NIL, Vulcan.__Usual._NIL, false);
 
-                oDrawer.Add(oLogTypeCB);
+                oDrawer.Add(Vulcan.__Usual.op_Implicit(oLogTypeCB));
 
                 // The log is picked in this order: the one chosen in the caller's combo, the only
                 // log, then the log whose sub type matches cLogViewSubType.
-                if (!Empty((object)oCB) && IsInstanceOfUsual(oCB.Value, "LOGRECORDMANAGER"))
+                if (!Empty(Vulcan.__Usual.op_Implicit((object)oCB)) && IsInstanceOfUsual(oCB.Value, "LOGRECORDMANAGER"))
                 {
                     oLogRecord = (LogRecordManager)Vulcan.__Usual.ToObject(oCB.Value);
                 }
@@ -283,7 +283,7 @@ namespace Vo.ProjectLibrary
 
                     oLogFieldRestrictionCB = new GUIElementComboBox(aLogFieldRestrictions, 4, Vulcan.__Usual._NIL, Vulcan.__Usual._NIL, false);
                     oLogFieldRestrictionCB.DefaultVal = Language.GetLang("LANG_ANY");
-                    oDrawer.Add(oLogFieldRestrictionCB);
+                    oDrawer.Add(Vulcan.__Usual.op_Implicit(oLogFieldRestrictionCB));
 
                     // Adding the combo box that will control which groups and
                     // dynamic fields to show into the listview below
@@ -298,7 +298,7 @@ namespace Vo.ProjectLibrary
                         );
                         oDynGroupElemsCB.DefaultVal = Language.GetLang("LANG_ANY");
 
-                        oDrawer.Add(oDynGroupElemsCB);
+                        oDrawer.Add(Vulcan.__Usual.op_Implicit(oDynGroupElemsCB));
                     }
                 }
 
@@ -306,7 +306,7 @@ namespace Vo.ProjectLibrary
 
                 oDrawer.Draw(oWin, new Vulcan.VO.Point(nX, nY));
 
-                if (!Empty((object)oDynGroupElemsCB))
+                if (!Empty(Vulcan.__Usual.op_Implicit((object)oDynGroupElemsCB)))
                 {
                     // It stays disabled until a dynamic flag is chosen;
                     // _HandleFlagSelectionChanged enables it.
@@ -317,7 +317,7 @@ namespace Vo.ProjectLibrary
                 // The group element combo does not.
                 aCBControlsToGetEventsFrom = new Vulcan.__Array(new Vulcan.__Usual[] { oLogTypeCB.Control });
 
-                if (!Empty((object)oLogFieldRestrictionCB))
+                if (!Empty(Vulcan.__Usual.op_Implicit((object)oLogFieldRestrictionCB)))
                 {
                     AAdd((Vulcan.__Array)aCBControlsToGetEventsFrom, oLogFieldRestrictionCB.Control);
                 }
@@ -379,7 +379,7 @@ namespace Vo.ProjectLibrary
                             AAdd(aVals, new Vulcan.__Array(new Vulcan.__Usual[]
                             {
                                 cAddText,
-                                oElement
+                                Vulcan.__Usual.op_Implicit(oElement)
                             }));
                         }
                     }
@@ -393,7 +393,7 @@ namespace Vo.ProjectLibrary
             }
             else
             {
-                if (!Empty((object)oDynGroupElemsCB))
+                if (!Empty(Vulcan.__Usual.op_Implicit((object)oDynGroupElemsCB)))
                 {
                     oDynGroupElemsCB.Control.TextValue = Language.GetLang("LANG_ANY");
                     oDynGroupElemsCB.Disable();
@@ -494,7 +494,7 @@ namespace Vo.ProjectLibrary
             {
                 // There is no filter when the combo is missing, its value is empty, or the "Any"
                 // text is selected.
-                var result = !(Empty((object)oLogFieldRestrictionCB) ||
+                var result = !(Empty(Vulcan.__Usual.op_Implicit((object)oLogFieldRestrictionCB)) ||
                     Empty(oLogFieldRestrictionCB.Value) ||
                     IsString(oLogFieldRestrictionCB.Value) && oLogFieldRestrictionCB.Value == Language.GetLang("LANG_ANY"));
                 return result;
@@ -531,7 +531,7 @@ namespace Vo.ProjectLibrary
         /// </summary>
         public virtual bool SetLogFieldRestriction( string cFieldRestriction )
         {
-            if (Empty((object)oLogFieldRestrictionCB) || Empty(cFieldRestriction))
+            if (Empty(Vulcan.__Usual.op_Implicit((object)oLogFieldRestrictionCB)) || Empty(cFieldRestriction))
             {
                 return false;
             }

@@ -46,21 +46,21 @@ namespace Vo.ProjectLibrary
 		public override void Draw(int nX, int nY, ComboBox oCB, Window oWin)
 		{
 			this.oDrawerProperties.BorderLabel = Language.GetLang("LANG_LOGG_DATA_FILTER");
-			DynamicGUIDrawer dynamicGUIDrawer = new DynamicGUIDrawer(new __Usual[] { this.oDrawerProperties });
+			DynamicGUIDrawer dynamicGUIDrawer = new DynamicGUIDrawer(new __Usual[] { __Usual.op_Implicit(this.oDrawerProperties) });
 			// The number field is optional and comes first in the layout when present.
 			if (this.lIncludeNumberFilter)
 			{
 				this.oGENumber = new GUIElementText(new __Usual[0]);
-				dynamicGUIDrawer.Add(new __Usual[] { Language.GetLang("LANG_NO"), this.oGENumber });
+				dynamicGUIDrawer.Add(new __Usual[] { Language.GetLang("LANG_NO"), __Usual.op_Implicit(this.oGENumber) });
 			}
 			this.oGEOldVal = new GUIElementText(new __Usual[0]);
-			dynamicGUIDrawer.Add(new __Usual[] { Language.GetLang("LANG_OLD_VALUE"), this.oGEOldVal });
+			dynamicGUIDrawer.Add(new __Usual[] { Language.GetLang("LANG_OLD_VALUE"), __Usual.op_Implicit(this.oGEOldVal) });
 			this.oGENewVal = new GUIElementText(new __Usual[0]);
-			dynamicGUIDrawer.Add(new __Usual[] { Language.GetLang("LANG_NEW_VALUE"), this.oGENewVal });
+			dynamicGUIDrawer.Add(new __Usual[] { Language.GetLang("LANG_NEW_VALUE"), __Usual.op_Implicit(this.oGENewVal) });
 			this.oGEUsername = new GUIElementText(new __Usual[0]);
-			dynamicGUIDrawer.Add(new __Usual[] { Language.GetLang("LANG_USERNAME"), this.oGEUsername });
+			dynamicGUIDrawer.Add(new __Usual[] { Language.GetLang("LANG_USERNAME"), __Usual.op_Implicit(this.oGEUsername) });
 			this.oGENote = new GUIElementText(new __Usual[0]);
-			dynamicGUIDrawer.Add(new __Usual[] { Language.GetLang("LANG_NOTE"), this.oGENote });
+			dynamicGUIDrawer.Add(new __Usual[] { Language.GetLang("LANG_NOTE"), __Usual.op_Implicit(this.oGENote) });
 			dynamicGUIDrawer.Draw(new __Usual[] { oWin, new Point(new __Usual[] { nX, nY }) });
 			// Element list and border come from the drawer only after Draw, so they replace
 			// whatever a previous Draw left.

@@ -73,9 +73,9 @@ namespace Vo.ProjectLibrary
 		public override void Draw(int nX, int nY, ComboBox oCB, Window oWin)
 		{
 			this.oDrawerProperties.BorderLabel = this.cBorderLabel;
-			DynamicGUIDrawer dynamicGUIDrawer = new DynamicGUIDrawer(new __Usual[] { this.oDrawerProperties });
+			DynamicGUIDrawer dynamicGUIDrawer = new DynamicGUIDrawer(new __Usual[] { __Usual.op_Implicit(this.oDrawerProperties) });
 			this.oGESearch = new GUIElementButton(new __Usual[] { "AdvancedSearch", 1 });
-			dynamicGUIDrawer.Add(new __Usual[] { this.oGESearch });
+			dynamicGUIDrawer.Add(new __Usual[] { __Usual.op_Implicit(this.oGESearch) });
 			dynamicGUIDrawer.Draw(new __Usual[] { oWin, new Point(new __Usual[] { nX, nY }) });
 			// Clear-only mode blocks choosing a new search but still lets a preset one be removed.
 			if (this.lOnlyAddClearButton)
@@ -108,7 +108,7 @@ namespace Vo.ProjectLibrary
 		public virtual void SetAdvancedSearch(SearchViewWindowResult oSearch)
 		{
 			this.oSearchRestriction = oSearch;
-			if (!Functions.Empty(this.oGESearch))
+			if (!Functions.Empty(__Usual.op_Implicit(this.oGESearch)))
 			{
 				this.oGESearch.SetMethodResult(this.oSearchRestriction.WhereConditionDescription, "");
 				if (!this.lFixedSearch)

@@ -120,11 +120,11 @@ namespace Vo.ProjectLibrary
 
 		public virtual void _BuildLogFilterDialog(__Array aLogs, object oLimitToObject, string cLogViewSubType, bool lUseChangeList, bool lIncludeNumberFilter, Manager oManager, string cSearchBorder, bool lOnlyClearSearchButton, bool lFixedSearch)
 		{
-			oFilterDialog = new LogFilterDialog(this, oProject, nFilterWidth);
+			oFilterDialog = new LogFilterDialog(__Usual.op_Implicit(this), oProject, nFilterWidth);
 
 			__Array aLogsLimited;
 			__Array aFilterGroups = new __Array(new __Usual[0]);
-			if (!RT.Empty(oLimitToObject))
+			if (!RT.Empty(__Usual.op_Implicit(oLimitToObject)))
 			{
 				aLogsLimited = new __Array(new __Usual[0]);
 				oLoadWithSearch = new SearchViewWindowResult(0, oProject);
@@ -148,10 +148,10 @@ namespace Vo.ProjectLibrary
 				aLogsLimited = aLogs;
 			}
 
-			if (!RT.Empty(oLimitToObject) || !RT.Empty(oManager))
+			if (!RT.Empty(__Usual.op_Implicit(oLimitToObject)) || !RT.Empty(oManager))
 			{
 				oSearchGroup = new LogFilterGroupWithSearch(oProject, oManager, cSearchBorder, lOnlyClearSearchButton, lFixedSearch);
-				RT.AAdd(aFilterGroups, oSearchGroup);
+				RT.AAdd(aFilterGroups, __Usual.op_Implicit(oSearchGroup));
 			}
 
 			// With no log managers left after limiting, no filter groups are handed to the dialog,
@@ -159,7 +159,7 @@ namespace Vo.ProjectLibrary
 			if (RT.ALen(aLogsLimited) > 0)
 			{
 				oFilterGroupForLogs = new LogFilterGroupForLogs(oProject, aLogsLimited, cLogViewSubType);
-				RT.AAdd(aFilterGroups, oFilterGroupForLogs);
+				RT.AAdd(aFilterGroups, __Usual.op_Implicit(oFilterGroupForLogs));
 				RT.AAdd(aFilterGroups, new LogFilterGroupDate(oProject));
 
 				if (lUseChangeList)
@@ -169,7 +169,7 @@ namespace Vo.ProjectLibrary
 
 				LogFilterGroupLogData logFilterGroupLogData = new LogFilterGroupLogData(oProject);
 				logFilterGroupLogData.IncludeNumberFilter = lIncludeNumberFilter;
-				RT.AAdd(aFilterGroups, logFilterGroupLogData);
+				RT.AAdd(aFilterGroups, __Usual.op_Implicit(logFilterGroupLogData));
 				oFilterDialog.SetFilterGroups = aFilterGroups;
 				oFilterDialog.SetSearchGroup = oSearchGroup;
 			}
@@ -186,7 +186,7 @@ namespace Vo.ProjectLibrary
 
 		public virtual void SetLogFieldRestriction(string cFieldRestriction)
 		{
-			if (!RT.Empty(oFilterGroupForLogs))
+			if (!RT.Empty(__Usual.op_Implicit(oFilterGroupForLogs)))
 			{
 				if (oFilterGroupForLogs.SetLogFieldRestriction(cFieldRestriction))
 				{
@@ -386,7 +386,7 @@ namespace Vo.ProjectLibrary
 					// field already matches the old state, so nothing is created or saved.
 					if (RT.Empty(oFieldData))
 					{
-						if (RT.Empty(oRevertData.OldData))
+						if (RT.Empty(__Usual.op_Implicit(oRevertData.OldData)))
 						{
 							// if old value is empty it is because field data was empty...
 							// in such cases we don't need to change anything
@@ -540,7 +540,7 @@ namespace Vo.ProjectLibrary
 		/// </summary>
 		public virtual __Usual EndDialog(params __Usual[] nResult)
 		{
-			return (object)null;
+			return __Usual.op_Implicit((object)null);
 		}
 
 		public override __Usual ListViewSelectionChanged(params __Usual[] oE)

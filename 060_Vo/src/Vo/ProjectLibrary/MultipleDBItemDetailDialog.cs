@@ -78,13 +78,13 @@ namespace Vo.ProjectLibrary
 
 			{
 
-				AAdd(aGUIElementBindings, new __Array(new __Usual[] { oL, oGE, sControlProperty, sItemProperty }));
+				AAdd(aGUIElementBindings, new __Array(new __Usual[] { __Usual.op_Implicit(oL), __Usual.op_Implicit(oGE), sControlProperty, sItemProperty }));
 
-				if (!Empty(oContainer))
+				if (!Empty(__Usual.op_Implicit(oContainer)))
 
 				{
 
-					oContainer.bind(oGE, sControlProperty, sItemProperty);
+					oContainer.bind(__Usual.op_Implicit(oGE), sControlProperty, sItemProperty);
 
 				}
 
@@ -162,7 +162,7 @@ namespace Vo.ProjectLibrary
 
 				{
 
-					oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { oL, oStaticText, oGE }) });
+					oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { __Usual.op_Implicit(oL), __Usual.op_Implicit(oStaticText), __Usual.op_Implicit(oGE) }) });
 
 				}
 
@@ -170,23 +170,23 @@ namespace Vo.ProjectLibrary
 
 				{
 
-					oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { oStaticText, oL, oGE }) });
+					oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { __Usual.op_Implicit(oStaticText), __Usual.op_Implicit(oL), __Usual.op_Implicit(oGE) }) });
 
 				}
 
 				// Needed even when no container exists yet. _FillCommonData and Save walk this
 				// list, not the container.
-				AAdd(aGUIElementBindings, new __Array(new __Usual[] { oL, oGE, sControlProperty, sItemProperty }));
+				AAdd(aGUIElementBindings, new __Array(new __Usual[] { __Usual.op_Implicit(oL), __Usual.op_Implicit(oGE), sControlProperty, sItemProperty }));
 
 				
 
 				// With checkboxes the container may be set later. Without them it is used at once
 				// and must already exist.
-				if (!Empty(oContainer))
+				if (!Empty(__Usual.op_Implicit(oContainer)))
 
 				{
 
-					oContainer.bind(oGE, sControlProperty, sItemProperty);
+					oContainer.bind(__Usual.op_Implicit(oGE), sControlProperty, sItemProperty);
 
 				}
 
@@ -196,9 +196,9 @@ namespace Vo.ProjectLibrary
 
 			{
 
-				oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { oStaticText, oGE }) });
+				oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { __Usual.op_Implicit(oStaticText), __Usual.op_Implicit(oGE) }) });
 
-				oContainer.bind(oGE, sControlProperty, sItemProperty);
+				oContainer.bind(__Usual.op_Implicit(oGE), sControlProperty, sItemProperty);
 
 			}
 
@@ -240,7 +240,7 @@ namespace Vo.ProjectLibrary
 
 				{
 
-					oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { oL, oStaticText, oGE }) });
+					oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { __Usual.op_Implicit(oL), __Usual.op_Implicit(oStaticText), __Usual.op_Implicit(oGE) }) });
 
 				}
 
@@ -248,7 +248,7 @@ namespace Vo.ProjectLibrary
 
 				{
 
-					oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { oStaticText, oL, oGE }) });
+					oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { __Usual.op_Implicit(oStaticText), __Usual.op_Implicit(oL), __Usual.op_Implicit(oGE) }) });
 
 				}
 
@@ -256,13 +256,13 @@ namespace Vo.ProjectLibrary
 
 				// A null checkbox with a method base gives a 5-entry row. It is shown and filled
 				// but never written on save.
-				AAdd(aGUIElementBindings, new __Array(new __Usual[] { (object)null, oGE, sControlProperty, cItemMethodBase, uParam }));
+				AAdd(aGUIElementBindings, new __Array(new __Usual[] { __Usual.op_Implicit((object)null), __Usual.op_Implicit(oGE), sControlProperty, cItemMethodBase, uParam }));
 
-				if (!Empty(oContainer))
+				if (!Empty(__Usual.op_Implicit(oContainer)))
 
 				{
 
-					oContainer.bindMethodReadOnly(oGE, sControlProperty, cItemMethodBase, uParam);
+					oContainer.bindMethodReadOnly(__Usual.op_Implicit(oGE), sControlProperty, cItemMethodBase, uParam);
 
 				}
 
@@ -272,7 +272,7 @@ namespace Vo.ProjectLibrary
 
 			{
 
-				oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { oStaticText, oContainer.bindMethodReadOnly(oGE, sControlProperty, cItemMethodBase, uParam) }) });
+				oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { __Usual.op_Implicit(oStaticText), oContainer.bindMethodReadOnly(__Usual.op_Implicit(oGE), sControlProperty, cItemMethodBase, uParam) }) });
 
 			}
 
@@ -301,7 +301,7 @@ namespace Vo.ProjectLibrary
 
 				{
 
-					oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { oL, new GUIElementFixedText(cLabel), oGE }) });
+					oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { __Usual.op_Implicit(oL), new GUIElementFixedText(cLabel), __Usual.op_Implicit(oGE) }) });
 
 				}
 
@@ -312,19 +312,19 @@ namespace Vo.ProjectLibrary
 					// Here the label goes in as a plain string ahead of a nested array.
 					// _PostDrawControls needs at least three entries per row, so it does not link
 					// this checkbox to children.
-					oDrawer.Add(new __Usual[] { cLabel, new __Array(new __Usual[] { oL, oGE }) });
+					oDrawer.Add(new __Usual[] { cLabel, new __Array(new __Usual[] { __Usual.op_Implicit(oL), __Usual.op_Implicit(oGE) }) });
 
 				}
 
-				AAdd(aGUIElementBindings, new __Array(new __Usual[] { oL, oGE, sControlProperty, sItemProperty }));
+				AAdd(aGUIElementBindings, new __Array(new __Usual[] { __Usual.op_Implicit(oL), __Usual.op_Implicit(oGE), sControlProperty, sItemProperty }));
 
 				
 
-				if (!Empty(oContainer))
+				if (!Empty(__Usual.op_Implicit(oContainer)))
 
 				{
 
-					oContainer.bind(oGE, sControlProperty, sItemProperty);
+					oContainer.bind(__Usual.op_Implicit(oGE), sControlProperty, sItemProperty);
 
 				}
 
@@ -336,7 +336,7 @@ namespace Vo.ProjectLibrary
 
 			{
 
-				oDrawer.Add(new __Usual[] { cLabel, oContainer.bind(oGE, sControlProperty, sItemProperty) });
+				oDrawer.Add(new __Usual[] { cLabel, oContainer.bind(__Usual.op_Implicit(oGE), sControlProperty, sItemProperty) });
 
 				return null;
 
@@ -390,7 +390,7 @@ namespace Vo.ProjectLibrary
 
 				{
 
-					oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { oL, oStaticText, oGE }) });
+					oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { __Usual.op_Implicit(oL), __Usual.op_Implicit(oStaticText), __Usual.op_Implicit(oGE) }) });
 
 				}
 
@@ -398,17 +398,17 @@ namespace Vo.ProjectLibrary
 
 				{
 
-					oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { oStaticText, oL, oGE }) });
+					oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { __Usual.op_Implicit(oStaticText), __Usual.op_Implicit(oL), __Usual.op_Implicit(oGE) }) });
 
 				}
 
-				AAdd(aGUIElementBindings, new __Array(new __Usual[] { oL, oGE, sControlProperty, cItemMethodBase, uParam }));
+				AAdd(aGUIElementBindings, new __Array(new __Usual[] { __Usual.op_Implicit(oL), __Usual.op_Implicit(oGE), sControlProperty, cItemMethodBase, uParam }));
 
-				if (!Empty(oContainer))
+				if (!Empty(__Usual.op_Implicit(oContainer)))
 
 				{
 
-					oContainer.bindMethod(oGE, sControlProperty, cItemMethodBase, uParam);
+					oContainer.bindMethod(__Usual.op_Implicit(oGE), sControlProperty, cItemMethodBase, uParam);
 
 				}
 
@@ -418,9 +418,9 @@ namespace Vo.ProjectLibrary
 
 			{
 
-				oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { oStaticText, oGE }) });
+				oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { __Usual.op_Implicit(oStaticText), __Usual.op_Implicit(oGE) }) });
 
-				oContainer.bindMethod(oGE, sControlProperty, cItemMethodBase, uParam);
+				oContainer.bindMethod(__Usual.op_Implicit(oGE), sControlProperty, cItemMethodBase, uParam);
 
 			}
 
@@ -455,11 +455,11 @@ namespace Vo.ProjectLibrary
 
 					// Arrays are 1-based in the loop and 0-based in __GetElement. All three arrays
 					// must be at least as long as aGUIElements.
-					AAdd(aGUIElementBindings, new __Array(new __Usual[] { oL, aGUIElements.__GetElement((int)n - 1), aControlProperties.__GetElement((int)n - 1), aItemProperties.__GetElement((int)n - 1) }));
+					AAdd(aGUIElementBindings, new __Array(new __Usual[] { __Usual.op_Implicit(oL), aGUIElements.__GetElement((int)n - 1), aControlProperties.__GetElement((int)n - 1), aItemProperties.__GetElement((int)n - 1) }));
 
 				}
 
-				if (!Empty(oContainer))
+				if (!Empty(__Usual.op_Implicit(oContainer)))
 
 				{
 
@@ -487,7 +487,7 @@ namespace Vo.ProjectLibrary
 
 				{
 
-					oDrawer.Add(new __Usual[] { LibFunctions.ArrayMerge(new __Array(new __Usual[] { oL, new GUIElementFixedText(cLabel) }), aGUIElements) });
+					oDrawer.Add(new __Usual[] { LibFunctions.ArrayMerge(new __Array(new __Usual[] { __Usual.op_Implicit(oL), new GUIElementFixedText(cLabel) }), aGUIElements) });
 
 				}
 
@@ -495,7 +495,7 @@ namespace Vo.ProjectLibrary
 
 				{
 
-					oDrawer.Add(new __Usual[] { cLabel, LibFunctions.ArrayMerge(new __Array(new __Usual[] { oL }), aGUIElements) });
+					oDrawer.Add(new __Usual[] { cLabel, LibFunctions.ArrayMerge(new __Array(new __Usual[] { __Usual.op_Implicit(oL) }), aGUIElements) });
 
 				}
 
@@ -555,7 +555,7 @@ namespace Vo.ProjectLibrary
 
 				{
 
-					oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { oL, oStaticText, oGE }) });
+					oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { __Usual.op_Implicit(oL), __Usual.op_Implicit(oStaticText), __Usual.op_Implicit(oGE) }) });
 
 				}
 
@@ -563,19 +563,19 @@ namespace Vo.ProjectLibrary
 
 				{
 
-					oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { oStaticText, oL, oGE }) });
+					oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { __Usual.op_Implicit(oStaticText), __Usual.op_Implicit(oL), __Usual.op_Implicit(oGE) }) });
 
 				}
 
 				oGE.SetReadOnly(true);
 
-				AAdd(aGUIElementBindings, new __Array(new __Usual[] { (object)null, oGE, sControlProperty, sItemProperty }));
+				AAdd(aGUIElementBindings, new __Array(new __Usual[] { __Usual.op_Implicit((object)null), __Usual.op_Implicit(oGE), sControlProperty, sItemProperty }));
 
-				if (!Empty(oContainer))
+				if (!Empty(__Usual.op_Implicit(oContainer)))
 
 				{
 
-					oContainer.bindOnlyRead(oGE, sControlProperty, sItemProperty);
+					oContainer.bindOnlyRead(__Usual.op_Implicit(oGE), sControlProperty, sItemProperty);
 
 				}
 
@@ -585,7 +585,7 @@ namespace Vo.ProjectLibrary
 
 			{
 
-				oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { oStaticText, oContainer.bindOnlyRead(oGE, sControlProperty, sItemProperty) }) });
+				oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { __Usual.op_Implicit(oStaticText), oContainer.bindOnlyRead(__Usual.op_Implicit(oGE), sControlProperty, sItemProperty) }) });
 
 			}
 
@@ -651,7 +651,7 @@ namespace Vo.ProjectLibrary
 
 			bool lDiffers;
 
-			if (Empty(oContainer))
+			if (Empty(__Usual.op_Implicit(oContainer)))
 
 			{
 
@@ -750,7 +750,7 @@ namespace Vo.ProjectLibrary
 
 						{
 
-							AAdd(aElements, new __Array(new __Usual[] { uValue, oGE, uSymbol, aGUIElementBindings.__GetElement(new int[] { (int)i - 1, 3 }), aGUIElementBindings.__GetElement(new int[] { (int)i - 1, 4 }) }));
+							AAdd(aElements, new __Array(new __Usual[] { uValue, __Usual.op_Implicit(oGE), uSymbol, aGUIElementBindings.__GetElement(new int[] { (int)i - 1, 3 }), aGUIElementBindings.__GetElement(new int[] { (int)i - 1, 4 }) }));
 
 						}
 
@@ -758,7 +758,7 @@ namespace Vo.ProjectLibrary
 
 						{
 
-							AAdd(aElements, new __Array(new __Usual[] { uValue, oGE, uSymbol, sItemSymbol }));
+							AAdd(aElements, new __Array(new __Usual[] { uValue, __Usual.op_Implicit(oGE), uSymbol, sItemSymbol }));
 
 						}
 
@@ -846,7 +846,7 @@ namespace Vo.ProjectLibrary
 
 						// Clearing the element marks the field as differing. The fill loop below
 						// then skips it.
-						aElements.__SetElement((object)null, new int[] { (int)i - 1, 1 });
+						aElements.__SetElement(__Usual.op_Implicit((object)null), new int[] { (int)i - 1, 1 });
 
 					}
 
@@ -866,7 +866,7 @@ namespace Vo.ProjectLibrary
 
 						oGE = (GUIElement)__Usual.ToObject(aElements.__GetElement(new int[] { (int)i - 1, 1 }));
 
-						if (!Empty(oGE))
+						if (!Empty(__Usual.op_Implicit(oGE)))
 
 						{
 
@@ -995,7 +995,7 @@ namespace Vo.ProjectLibrary
 
 			oGE = oGUIElementCollection.GetGUIElementFromControl(oControl);
 
-			if (!Empty(oGE))
+			if (!Empty(__Usual.op_Implicit(oGE)))
 
 			{
 
@@ -1214,7 +1214,7 @@ namespace Vo.ProjectLibrary
 
 								// Button elements keep their own value. Other elements are read
 								// through the bound control property.
-								if (IsInstanceOfUsual(oGE, "GUIELEMENTBUTTON"))
+								if (IsInstanceOfUsual(__Usual.op_Implicit(oGE), "GUIELEMENTBUTTON"))
 
 								{
 

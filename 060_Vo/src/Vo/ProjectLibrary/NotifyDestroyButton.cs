@@ -20,12 +20,12 @@ namespace Vo.ProjectLibrary
         {
             // Skips the notification when no target is set or the target lacks ButtonDestroyed,
             // but the button itself is still destroyed on both paths.
-            if (VulcanRTFuncs.Functions.Empty(oObjectToNotify) || VulcanRTFuncs.Functions.IsMethod(oObjectToNotify, "BUTTONDESTROYED") == false)
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oObjectToNotify)) || VulcanRTFuncs.Functions.IsMethod(oObjectToNotify, "BUTTONDESTROYED") == false)
             {
-                global::Library.Functions.DebugOutput(new __Usual[] { "ERROR - unable to send message. Empty object or no implementation of method 'ButtonDestroyed'", this, oObjectToNotify });
+                global::Library.Functions.DebugOutput(new __Usual[] { "ERROR - unable to send message. Empty object or no implementation of method 'ButtonDestroyed'", this, __Usual.op_Implicit(oObjectToNotify) });
                 return base.Destroy();
             }
-            VulcanRTFuncs.Functions.Send(oObjectToNotify, new __Symbol("BUTTONDESTROYED"), this);
+            VulcanRTFuncs.Functions.Send(__Usual.op_Implicit(oObjectToNotify), new __Symbol("BUTTONDESTROYED"), this);
             return base.Destroy();
         }
 

@@ -37,7 +37,7 @@ namespace Vo.ProjectLibrary
                 GUIElementLogical oElementLogical;
                 oElementLogical = new GUIElementLogical();
                 oElementLogical.DefaultVal = true;
-                oDrawer.Add(Languages.Language.GetLang(@"LANG_WORD_EXPORT_AS_TABLES"), oElementLogical);
+                oDrawer.Add(Languages.Language.GetLang(@"LANG_WORD_EXPORT_AS_TABLES"), __Usual.op_Implicit(oElementLogical));
                 // Empty entry as a separator between the Word option and the tab checkboxes that
                 // _Export2Office appends.
                 oDrawer.Add("");
@@ -120,7 +120,7 @@ namespace Vo.ProjectLibrary
                             oElementLogical.DefaultVal = true ;
                         }
                         
-                        oDrawer.Add(dynwinTemp.Caption, oElementLogical) ;
+                        oDrawer.Add(dynwinTemp.Caption, __Usual.op_Implicit(oElementLogical)) ;
                         // 1-based tab index, kept in the same order as the checkboxes, so checkbox
                         // n maps to aImplementedTabIds[n].
                         AAdd(aImplementedTabIds, nCounter) ;
@@ -136,7 +136,7 @@ namespace Vo.ProjectLibrary
             }
             aValues = oDialog.Values ;
             oWriter = _CreateOfficeWriter(symExportMethod, aValues) ;
-            if (Empty(oWriter)) 
+            if (Empty(__Usual.op_Implicit(oWriter))) 
             {
                 return ;
             }

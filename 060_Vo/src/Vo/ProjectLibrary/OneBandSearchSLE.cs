@@ -28,7 +28,7 @@ namespace Vo.ProjectLibrary
 			// Nothing is sent when that object has no SEARCH method; 1 is returned either way.
 			if (Functions.IsMethod(this.oOwnerWindow, "SEARCH"))
 			{
-				Functions.Send(new __Usual[] { this.oOwnerWindow, (__Usual)(new __Symbol("SEARCH")), this.TextValue });
+				Functions.Send(new __Usual[] { __Usual.op_Implicit(this.oOwnerWindow), (__Usual)(new __Symbol("SEARCH")), this.TextValue });
 			}
 			return 1;
 		}

@@ -39,7 +39,7 @@ namespace Vo.ProjectLibrary
         /// </summary>
         public override void AddCustomReports(global::System.Collections.Generic.IList<global::Torvoza.Galtenix.Classes.JrxmlReportInfo> aCustomReports, global::Vo.ProjectLibrary._Menu oMenuToRegister)
         {
-            if (global::VulcanRTFuncs.Functions.Empty((object) aCustomReports))
+            if (global::VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object) aCustomReports)))
             {
                 return;
             }

@@ -150,7 +150,7 @@ namespace Vo.ProjectLibrary
 							// given.
 							oElementDimension = new Vulcan.VO.Dimension(45, 20);
 						}
-						oGuiElem = new GUIElementNumeric(9, 0, (object)null,  oElementDimension, "");
+						oGuiElem = new GUIElementNumeric(9, 0, __Usual.op_Implicit((object)null),  oElementDimension, "");
 					}
 					else if ( sType == "P" )
 					{
@@ -236,11 +236,11 @@ namespace Vo.ProjectLibrary
 						}
 						if (lAutoInsertLabels)
 						{
-							oDrawer.Add(aLabels[(int)((long)((ulong)n))-1], oGuiElem);
+							oDrawer.Add(aLabels[(int)((long)((ulong)n))-1], __Usual.op_Implicit(oGuiElem));
 						}
 						else
 						{
-							oDrawer.Add(oGuiElem);
+							oDrawer.Add(__Usual.op_Implicit(oGuiElem));
 						}
 					}
 					else // This is for grid panels
@@ -249,7 +249,7 @@ namespace Vo.ProjectLibrary
 						{
 							Functions.AAdd(aDataGUIElementsForPanel, new GUIElementFixedText(aLabels[(int)((long)((ulong)n))-1]) );
 						}
-						Functions.AAdd(aDataGUIElementsForPanel, oGuiElem);
+						Functions.AAdd(aDataGUIElementsForPanel, __Usual.op_Implicit(oGuiElem));
 					}
 				}
 				// Only type 2 adds the collected grid elements, so a value other than 1 or 2

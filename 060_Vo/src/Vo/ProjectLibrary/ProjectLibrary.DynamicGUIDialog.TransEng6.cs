@@ -22,7 +22,7 @@ namespace Vo.ProjectLibrary
 		public override void DrawControls(params Vulcan.__Usual[] a)
 		{
 			int nGuiElementX = 15;
-			if (Functions.Empty((object)oDrawer))
+			if (Functions.Empty(__Usual.op_Implicit((object)oDrawer)))
 			{
 				Functions.QOut(@"DynamicGUIDialog:Show() Drawer empty - unable to draw");
 			}
@@ -51,14 +51,14 @@ namespace Vo.ProjectLibrary
 
 				if (lShowCancelButton)
 				{
-					var oGUICancelButton = new Vulcan.VO.PushButton(this,2,new Vulcan.VO.Point(lButtonX,oDrawerBBox.Bottom-20-nGuiElementX) ,new Vulcan.VO.Dimension(80,20) ,"",65536u);
+					var oGUICancelButton = new Vulcan.VO.PushButton(__Usual.op_Implicit(this),2,new Vulcan.VO.Point(lButtonX,oDrawerBBox.Bottom-20-nGuiElementX) ,new Vulcan.VO.Dimension(80,20) ,"",65536u);
 					oGUICancelButton.HyperLabel = new Vulcan.VO.HyperLabel(new Vulcan.__Symbol("CANCELBUTTON"),Language.GetLang("LANG_CANCEL"),"","");
 					oGUICancelButton.OwnerAlignment = 16512u;
 					oGUICancelButton.Show();
 					// OK sits 100 pixels left of Cancel: an 80 pixel button plus a 20 pixel gap.
 					lButtonX = lButtonX - 100;
 				}
-				oOKPB = new Vulcan.VO.PushButton(this,1,new Vulcan.VO.Point(lButtonX,oDrawerBBox.Bottom-20-nGuiElementX) ,new Vulcan.VO.Dimension(80,20) ,"",65537);
+				oOKPB = new Vulcan.VO.PushButton(__Usual.op_Implicit(this),1,new Vulcan.VO.Point(lButtonX,oDrawerBBox.Bottom-20-nGuiElementX) ,new Vulcan.VO.Dimension(80,20) ,"",65537);
 				this.oOKPB.HyperLabel = new Vulcan.VO.HyperLabel(new Vulcan.__Symbol("OKBUTTON"),Language.GetLang("LANG_OK"),"","");
 				this.oOKPB.OwnerAlignment = 16512u;
 				if (lReadOnly||!lDefaultEnableOkButton)

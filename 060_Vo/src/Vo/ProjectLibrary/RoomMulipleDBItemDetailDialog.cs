@@ -53,7 +53,7 @@ namespace Vo.ProjectLibrary
 								element = (GUIElement)__Usual.ToObject(aGUIElementBindings.__GetElement(checked(unchecked((int)index) - 1), 1));
 								// Button elements carry their own value, so the control's property
 								// is not read for them.
-								if (VulcanRTFuncs.Functions.IsInstanceOfUsual(element, "GUIELEMENTBUTTON"))
+								if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(element), "GUIELEMENTBUTTON"))
 								{
 									value = element.Value;
 								}

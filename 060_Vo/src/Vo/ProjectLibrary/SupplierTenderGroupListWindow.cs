@@ -28,7 +28,7 @@ namespace Vo.ProjectLibrary
                 global::Library.Functions.InformationBox(Languages.Language.GetLang("LANG_CONTACT"), Languages.Language.GetLang("LANG_SAVE_SUPPLIER_FIRST"), (Window)this);
                 return;
             }
-            TenderGroupTreeDialog oTreeDialog = new SupplierTenderGroupTreeDialog((__Usual)this, (__Usual)oProject);
+            TenderGroupTreeDialog oTreeDialog = new SupplierTenderGroupTreeDialog(__Usual.op_Implicit(this), (__Usual)oProject);
             oTreeDialog.Checkboxes(true);
             oTreeDialog.Show((__Usual)3);
             __Array aLevels = oTreeDialog.SelectedLevels;

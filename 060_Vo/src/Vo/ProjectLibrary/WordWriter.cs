@@ -106,7 +106,7 @@ namespace Vo.ProjectLibrary
             for (p = 1; p <= t; p += 1)
             {
                 oElement = (GUIElement)Vulcan.__Usual.ToObject(aGUIElements.__GetElement((int)((j) - (1)), (int)((p) - (1))));
-                if ((IsInstanceOfUsual((__Usual)oElement, "GUIELEMENTHEADER")))
+                if ((IsInstanceOfUsual(__Usual.op_Implicit(oElement), "GUIELEMENTHEADER")))
                 {
                     continue;
                 }
@@ -122,11 +122,11 @@ namespace Vo.ProjectLibrary
                         cValue = ((global::Languages.Language.GetLang("LANG_ANSWER_NO")));
                     }
                 }
-                else if ((IsInstanceOfUsual((__Usual)oElement, "GUIELEMENTCOMBOBOX")))
+                else if ((IsInstanceOfUsual(__Usual.op_Implicit(oElement), "GUIELEMENTCOMBOBOX")))
                 {
                     cValue = (s.String)(oElement.Control.TextValue);
                 }
-                else if ((IsInstanceOfUsual((__Usual)oElement, "GUIELEMENTMULTILINE") && ((GUIElementMultiLine)oElement).RichText))
+                else if ((IsInstanceOfUsual(__Usual.op_Implicit(oElement), "GUIELEMENTMULTILINE") && ((GUIElementMultiLine)oElement).RichText))
                 {
                     cValue = ((GUIElementMultiLine)oElement).GetPlainText();
                 }

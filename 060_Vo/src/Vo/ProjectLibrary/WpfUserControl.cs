@@ -24,8 +24,8 @@ namespace Vo.ProjectLibrary
 				// The WPF child is detached only on the main UI thread, since WPF elements belong
 				// to the thread that created them; any error is swallowed so the base Destroy
 				// always runs.
-				bool flag = (!Functions.Empty(this.oHost) ? true : false);
-				bool flag1 = (!flag ? false : !Functions.Empty(this.oHost.Child));
+				bool flag = (!Functions.Empty(__Usual.op_Implicit(this.oHost)) ? true : false);
+				bool flag1 = (!flag ? false : !Functions.Empty(__Usual.op_Implicit(this.oHost.Child)));
 				if ((!flag1 ? false : ThreadUtil.IsCurrentThreadMainUiThread))
 				{
 					this.oHost.Child = null;
@@ -49,7 +49,7 @@ namespace Vo.ProjectLibrary
 			__Usual usual = base.Dispatch(new __Usual[] { @event });
 			// 15 is WM_PAINT and 20 is WM_ERASEBKGND; the host is refreshed after the base handler
 			// so the WPF content is redrawn over the repainted area.
-			if ((@event.Message == 15u || @event.Message == 20u ? !Functions.Empty(this.oHost) : false))
+			if ((@event.Message == 15u || @event.Message == 20u ? !Functions.Empty(__Usual.op_Implicit(this.oHost)) : false))
 			{
 				this.oHost.Refresh();
 			}

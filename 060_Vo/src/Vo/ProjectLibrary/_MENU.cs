@@ -63,7 +63,7 @@ namespace Vo.ProjectLibrary
             int nAID;
 
             oHyperLabel = new HyperLabelWithCargo(new __Usual[] { (__Usual)String2Symbol(Symbol2String(sMethod) + "ListType"), (__Usual)cName, __Usual._NIL, (__Usual)cName });
-            oHyperLabel.Cargo = (__Usual)oListType;
+            oHyperLabel.Cargo = __Usual.op_Implicit(oListType);
 
             nAID = ++global::Library.Functions.MenuIDCounter;
 

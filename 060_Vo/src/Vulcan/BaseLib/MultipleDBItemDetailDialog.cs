@@ -54,28 +54,28 @@ namespace Vulcan.BaseLib
                 oLogical.OwnerAlignment = oLabelOwnerAlignment;
                 if (lCheckBoxBeforeLabel)
                 {
-                    oDrawer.Add(new __Array(new __Usual[] { oLogical, oLabel, oGE }));
+                    oDrawer.Add(new __Array(new __Usual[] { __Usual.op_Implicit(oLogical), oLabel, __Usual.op_Implicit(oGE) }));
                 }
                 else
                 {
-                    oDrawer.Add(new __Array(new __Usual[] { oLabel, oLogical, oGE }));
+                    oDrawer.Add(new __Array(new __Usual[] { oLabel, __Usual.op_Implicit(oLogical), __Usual.op_Implicit(oGE) }));
                 }
                 // Binding row layout used by fill and save: checkbox, element, control property,
                 // item property. Save writes a field only when slot 0 holds a checked checkbox.
-                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { oLogical, oGE, sControlProperty, sItemProperty }));
+                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { __Usual.op_Implicit(oLogical), __Usual.op_Implicit(oGE), sControlProperty, sItemProperty }));
                 // The container may not be set yet in multi-edit mode; the row is still recorded
                 // so fill and save can use it later.
-                if (!RT.Empty(oContainer))
+                if (!RT.Empty(__Usual.op_Implicit(oContainer)))
                 {
-                    oContainer.bind(oGE, sControlProperty, sItemProperty);
+                    oContainer.bind(__Usual.op_Implicit(oGE), sControlProperty, sItemProperty);
                 }
             }
             else
             {
-                oDrawer.Add(new __Array(new __Usual[] { oLabel, oGE }));
+                oDrawer.Add(new __Array(new __Usual[] { oLabel, __Usual.op_Implicit(oGE) }));
                 // In single-edit mode the container must already exist, because bind is called on
                 // it without a check.
-                oContainer.bind(oGE, sControlProperty, sItemProperty);
+                oContainer.bind(__Usual.op_Implicit(oGE), sControlProperty, sItemProperty);
             }
             return;
         }
@@ -88,21 +88,21 @@ namespace Vulcan.BaseLib
                 oReturn = new GUIElementLogical();
                 if (lCheckBoxBeforeLabel)
                 {
-                    oDrawer.Add(new __Array(new __Usual[] { oReturn, new GUIElementFixedText(cLabel), oGE }));
+                    oDrawer.Add(new __Array(new __Usual[] { __Usual.op_Implicit(oReturn), new GUIElementFixedText(cLabel), __Usual.op_Implicit(oGE) }));
                 }
                 else
                 {
-                    oDrawer.Add(cLabel, new __Array(new __Usual[] { oReturn, oGE }));
+                    oDrawer.Add(cLabel, new __Array(new __Usual[] { __Usual.op_Implicit(oReturn), __Usual.op_Implicit(oGE) }));
                 }
-                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { oReturn, oGE, sControlProperty, sItemProperty }));
-                if (!RT.Empty(oContainer))
+                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { __Usual.op_Implicit(oReturn), __Usual.op_Implicit(oGE), sControlProperty, sItemProperty }));
+                if (!RT.Empty(__Usual.op_Implicit(oContainer)))
                 {
-                    oContainer.bind(oGE, sControlProperty, sItemProperty);
+                    oContainer.bind(__Usual.op_Implicit(oGE), sControlProperty, sItemProperty);
                 }
             }
             else
             {
-                oDrawer.Add(cLabel, oContainer.bind(oGE, sControlProperty, sItemProperty));
+                oDrawer.Add(cLabel, oContainer.bind(__Usual.op_Implicit(oGE), sControlProperty, sItemProperty));
                 oReturn = null;
             }
             return oReturn;
@@ -126,24 +126,24 @@ namespace Vulcan.BaseLib
                 oLogical.OwnerAlignment = oLabelOwnerAlignment;
                 if (lCheckBoxBeforeLabel)
                 {
-                    oDrawer.Add(new __Array(new __Usual[] { oLogical, oLabel, oGE }));
+                    oDrawer.Add(new __Array(new __Usual[] { __Usual.op_Implicit(oLogical), oLabel, __Usual.op_Implicit(oGE) }));
                 }
                 else
                 {
-                    oDrawer.Add(new __Array(new __Usual[] { oLabel, oLogical, oGE }));
+                    oDrawer.Add(new __Array(new __Usual[] { oLabel, __Usual.op_Implicit(oLogical), __Usual.op_Implicit(oGE) }));
                 }
                 // The fifth slot marks this as a method binding: fill calls "get" plus the method
                 // base and save calls "set" plus the method base, each with uParam.
-                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { oLogical, oGE, sControlProperty, cItemMethodBase, uParam }));
-                if (!RT.Empty(oContainer))
+                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { __Usual.op_Implicit(oLogical), __Usual.op_Implicit(oGE), sControlProperty, cItemMethodBase, uParam }));
+                if (!RT.Empty(__Usual.op_Implicit(oContainer)))
                 {
-                    oContainer.bindMethod(oGE, sControlProperty, cItemMethodBase, uParam);
+                    oContainer.bindMethod(__Usual.op_Implicit(oGE), sControlProperty, cItemMethodBase, uParam);
                 }
             }
             else
             {
-                oDrawer.Add(new __Array(new __Usual[] { oLabel, oGE }));
-                oContainer.bindMethod(oGE, sControlProperty, cItemMethodBase, uParam);
+                oDrawer.Add(new __Array(new __Usual[] { oLabel, __Usual.op_Implicit(oGE) }));
+                oContainer.bindMethod(__Usual.op_Implicit(oGE), sControlProperty, cItemMethodBase, uParam);
             }
             return;
         }
@@ -169,7 +169,7 @@ namespace Vulcan.BaseLib
             {
                 GUIElement oGE;
                 oGE = oGUIElementCollection.GetGUIElementFromControl(oControl);
-                if (!RT.Empty(oGE))
+                if (!RT.Empty(__Usual.op_Implicit(oGE)))
                 {
                     if (oGE.Click(oControl))
                     {
@@ -194,24 +194,24 @@ namespace Vulcan.BaseLib
                 oLogical.OwnerAlignment = oLabelOwnerAlignment;
                 if (lCheckBoxBeforeLabel)
                 {
-                    oDrawer.Add(new __Array(new __Usual[] { oLogical, oLabel, oGE }));
+                    oDrawer.Add(new __Array(new __Usual[] { oLogical, oLabel, __Usual.op_Implicit(oGE) }));
                 }
                 else
                 {
-                    oDrawer.Add(new __Array(new __Usual[] { oLabel, oLogical, oGE }));
+                    oDrawer.Add(new __Array(new __Usual[] { oLabel, oLogical, __Usual.op_Implicit(oGE) }));
                 }
                 oGE.SetReadOnly(true);
                 // A null first slot means fill still shows the shared value, but save never writes
                 // this field.
-                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { (object)null, oGE, sControlProperty, cItemMethodBase, uParam }));
-                if (!RT.Empty(oContainer))
+                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { __Usual.op_Implicit((object)null), __Usual.op_Implicit(oGE), sControlProperty, cItemMethodBase, uParam }));
+                if (!RT.Empty(__Usual.op_Implicit(oContainer)))
                 {
-                    oContainer.bindMethodReadOnly(oGE, sControlProperty, cItemMethodBase, uParam);
+                    oContainer.bindMethodReadOnly(__Usual.op_Implicit(oGE), sControlProperty, cItemMethodBase, uParam);
                 }
             }
             else
             {
-                oDrawer.Add(new __Array(new __Usual[] { oLabel, oContainer.bindMethodReadOnly(oGE, sControlProperty, cItemMethodBase, uParam) }));
+                oDrawer.Add(new __Array(new __Usual[] { oLabel, oContainer.bindMethodReadOnly(__Usual.op_Implicit(oGE), sControlProperty, cItemMethodBase, uParam) }));
             }
             return;
         }
@@ -265,9 +265,9 @@ namespace Vulcan.BaseLib
             {
                 if (lWithCheckBoxes)
                 {
-                    RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { oGE, aGUIElements.__GetElement(cnt), aControlProperties.__GetElement(cnt), aItemProperties.__GetElement(cnt) }));
+                    RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { __Usual.op_Implicit(oGE), aGUIElements.__GetElement(cnt), aControlProperties.__GetElement(cnt), aItemProperties.__GetElement(cnt) }));
                 }
-                if (!RT.Empty(oContainer))
+                if (!RT.Empty(__Usual.op_Implicit(oContainer)))
                 {
                     oContainer.bind(aGUIElements.__GetElement(cnt), aControlProperties.__GetElement(cnt), aItemProperties.__GetElement(cnt));
                 }
@@ -282,11 +282,11 @@ namespace Vulcan.BaseLib
             {
                 if (lCheckBoxBeforeLabel)
                 {
-                    oDrawer.Add(LibFunctions.ArrayMerge(new __Array(new __Usual[] { oGE, new GUIElementFixedText(cLabel) }), aGUIElements));
+                    oDrawer.Add(LibFunctions.ArrayMerge(new __Array(new __Usual[] { __Usual.op_Implicit(oGE), new GUIElementFixedText(cLabel) }), aGUIElements));
                 }
                 else
                 {
-                    oDrawer.Add(cLabel, LibFunctions.ArrayMerge(new __Array(new __Usual[] { oGE }), aGUIElements));
+                    oDrawer.Add(cLabel, LibFunctions.ArrayMerge(new __Array(new __Usual[] { __Usual.op_Implicit(oGE) }), aGUIElements));
                 }
             }
             else
@@ -299,10 +299,10 @@ namespace Vulcan.BaseLib
         {
             if (lWithCheckBoxes)
             {
-                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { oL, oGE, sControlProperty, sItemProperty }));
-                if (!RT.Empty(oContainer))
+                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { __Usual.op_Implicit(oL), __Usual.op_Implicit(oGE), sControlProperty, sItemProperty }));
+                if (!RT.Empty(__Usual.op_Implicit(oContainer)))
                 {
-                    oContainer.bind(oGE, sControlProperty, sItemProperty);
+                    oContainer.bind(__Usual.op_Implicit(oGE), sControlProperty, sItemProperty);
                 }
             }
             else
@@ -330,22 +330,22 @@ namespace Vulcan.BaseLib
                 oLogical.OwnerAlignment = oLabelOwnerAlignment;
                 if (lCheckBoxBeforeLabel)
                 {
-                    oDrawer.Add(new __Array(new __Usual[] { oLogical, oLabel, oGE }));
+                    oDrawer.Add(new __Array(new __Usual[] { oLogical, oLabel, __Usual.op_Implicit(oGE) }));
                 }
                 else
                 {
-                    oDrawer.Add(new __Array(new __Usual[] { oLabel, oLogical, oGE }));
+                    oDrawer.Add(new __Array(new __Usual[] { oLabel, oLogical, __Usual.op_Implicit(oGE) }));
                 }
                 oGE.SetReadOnly(true);
-                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { (object)null, oGE, sControlProperty, sItemProperty }));
-                if (!RT.Empty(oContainer))
+                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { __Usual.op_Implicit((object)null), __Usual.op_Implicit(oGE), sControlProperty, sItemProperty }));
+                if (!RT.Empty(__Usual.op_Implicit(oContainer)))
                 {
-                    oContainer.bindOnlyRead(oGE, sControlProperty, sItemProperty);
+                    oContainer.bindOnlyRead(__Usual.op_Implicit(oGE), sControlProperty, sItemProperty);
                 }
             }
             else
             {
-                oDrawer.Add(new __Array(new __Usual[] { oLabel, oContainer.bindOnlyRead(oGE, sControlProperty, sItemProperty) }));
+                oDrawer.Add(new __Array(new __Usual[] { oLabel, oContainer.bindOnlyRead(__Usual.op_Implicit(oGE), sControlProperty, sItemProperty) }));
             }
             return;
         }
@@ -375,7 +375,7 @@ namespace Vulcan.BaseLib
             GUIElement oGE;
             bool lDiffers;
 
-            if (RT.Empty(this.oContainer))
+            if (RT.Empty(__Usual.op_Implicit(this.oContainer)))
             {
                 LibFunctions.DebugOutput("ERROR: In order to use fill - you must set a container fist");
                 return;
@@ -438,11 +438,11 @@ namespace Vulcan.BaseLib
                     cControlProperty = (__Symbol)aBinding.__GetElement(2);
                     if (RT.ALen(aBinding) == 5)  //Has overriding get-method
                     {
-                        RT.AAdd(aInProgress, new __Array(new __Usual[] { uResult, oGE, cControlProperty, aBinding.__GetElement(3), aBinding.__GetElement(4) }));
+                        RT.AAdd(aInProgress, new __Array(new __Usual[] { uResult, __Usual.op_Implicit(oGE), cControlProperty, aBinding.__GetElement(3), aBinding.__GetElement(4) }));
                     }
                     else
                     {
-                        RT.AAdd(aInProgress, new __Array(new __Usual[] { uResult, oGE, cControlProperty, cItemProperty }));
+                        RT.AAdd(aInProgress, new __Array(new __Usual[] { uResult, __Usual.op_Implicit(oGE), cControlProperty, cItemProperty }));
                     }
                 }
             }
@@ -489,7 +489,7 @@ namespace Vulcan.BaseLib
                 {
                     // Clearing the element slot marks the row as not shared, so the fill loop
                     // below skips it; uValue stays in the row but is never written.
-                    aInProgress.__SetElement((object)null, new int[] { cnt, 1 });
+                    aInProgress.__SetElement(__Usual.op_Implicit((object)null), new int[] { cnt, 1 });
                 }
             }
             // Detaches the container before values are pushed into controls, so controls show only
@@ -503,7 +503,7 @@ namespace Vulcan.BaseLib
                 {
                     __Array aEntry = (__Array)aInProgress.__GetElement(cnt);
                     oGE = (GUIElement)__Usual.ToObject(aEntry.__GetElement(1));
-                    if (!RT.Empty(oGE))
+                    if (!RT.Empty(__Usual.op_Implicit(oGE)))
                     {
                         uValue = aEntry.__GetElement(0);
                         cControlProperty = (__Symbol)aEntry.__GetElement(2);
@@ -648,7 +648,7 @@ namespace Vulcan.BaseLib
                                 // Button elements hold their own value rather than exposing it
                                 // through a control property, so the element's Value is taken
                                 // directly.
-                                if (RT.IsInstanceOfUsual(oGE, "GUIELEMENTBUTTON"))
+                                if (RT.IsInstanceOfUsual(__Usual.op_Implicit(oGE), "GUIELEMENTBUTTON"))
                                 {
                                     uResult = oGE.Value;
                                 }

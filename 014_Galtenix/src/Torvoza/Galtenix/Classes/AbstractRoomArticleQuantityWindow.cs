@@ -427,7 +427,7 @@ namespace Torvoza.Galtenix.Classes
             this.oListType = oListType;
             oItemsListWindow.Caption = Torvoza.Galtenix.Language.Language.GetLang("LANG_EQUIPMENT_IN_ROOM") + ": " + oListType.Name;
             Size = new Dimension(new __Usual[] { 600, 600 });
-            oInfoDialog = new DialogWindow(new __Usual[] { this, "IDD_DEFDLG", false });
+            oInfoDialog = new DialogWindow(new __Usual[] { __Usual.op_Implicit(this), "IDD_DEFDLG", false });
             oInfoDialog.Size = new Dimension(new __Usual[] { 600, 90 });
             oInfoWindow = new InfoWindowDrawer(new __Usual[] { oInfoDialog, new Point(new __Usual[] { 0, 5 }) });
             SetPaneClient(new __Usual[] { oInfoDialog, 1 });

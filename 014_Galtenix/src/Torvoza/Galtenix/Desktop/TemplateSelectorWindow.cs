@@ -83,7 +83,7 @@ namespace Torvoza.Galtenix.Desktop
             else
             {
                 __Usual[] pars = new __Usual[6];
-                pars[0] = (__Usual)(__Usual)this;
+                pars[0] = (__Usual)__Usual.op_Implicit(this);
                 pars[1] = (__Usual)1;
                 pars[2] = (__Usual)Language.GetLang("LANG_COPY_TEMPLATE");
                 pars[3] = (__Usual)new __Array(new __Usual[]{(__Usual)Language.GetLang("LANG_COUNT")});

@@ -57,7 +57,7 @@ namespace Torvoza.Galtenix.Desktop
             {
                 // Display dialog
                 __Usual[] pars = new __Usual[9];
-                pars[0] = (__Usual)(__Usual)this;
+                pars[0] = (__Usual)__Usual.op_Implicit(this);
                 pars[1] = (__Usual)1;
                 pars[2] = (__Usual)Language.GetLang("LANG_EDIT");
                 pars[3] = (__Usual)new __Array(new __Usual[]{Language.GetLang("LANG_CODE"), Language.GetLang("LANG_NAME")});

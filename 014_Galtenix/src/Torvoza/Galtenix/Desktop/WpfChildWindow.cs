@@ -207,7 +207,7 @@ namespace Torvoza.Galtenix.Desktop
             __Usual res1 = base.Resize(oResizeEvent);
             // Resizes the form only when a form exists and its size actually differs from the
             // canvas, which avoids needless resize work.
-            if ((!(bool)((__Usual)__Usual.ToLogic(Functions.Empty((__Usual)WinForm)))) && ((__Usual)WinForm.Size.Width != Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Width") || (__Usual)WinForm.Size.Height != Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height"))) 
+            if ((!(bool)((__Usual)__Usual.ToLogic(Functions.Empty(__Usual.op_Implicit(WinForm))))) && ((__Usual)WinForm.Size.Width != Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Width") || (__Usual)WinForm.Size.Height != Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height"))) 
             {
                 WinForm.Size = new System.Drawing.Size((int)Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Width"), (int)Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height"));
 
@@ -223,7 +223,7 @@ namespace Torvoza.Galtenix.Desktop
 
             Vulcan.VO.Event oEvent = (Vulcan.VO.Event)__Usual.ToObject(oE);
             // On message 3 the host is refreshed before the base handles the event.
-            if (oEvent.Message == 3u && !Functions.Empty((__Usual)WinForm)) 
+            if (oEvent.Message == 3u && !Functions.Empty(__Usual.op_Implicit(WinForm))) 
             {
                 ((WpfWindowsForm)WinForm).oHost.Refresh();
             }

@@ -468,7 +468,7 @@ namespace Torvoza.Galtenix.Library
 
 		public override bool CheckListItemDesc(ListItemDesc oLID)
 		{
-			if (Functions.IsInstanceOfUsual((__Usual) oLID, "ROOMLISTITEMDESC"))
+			if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLID), "ROOMLISTITEMDESC"))
 			{
 				RoomlistItemDesc oLID2 = (RoomlistItemDesc)oLID;
 				// Descriptors flagged to skip validity checks are always accepted.
@@ -574,7 +574,7 @@ namespace Torvoza.Galtenix.Library
 
 					// CAD selection needs a link that reports a single running CAD instance, plus
 					// a selected occurrence with an article.
-					if (!Functions.Empty(oRevitLink) && oRevitLink.SingleCadInstanceIsRunning() && !Functions.Empty(oAO) && !Functions.Empty(oAO.Article))
+					if (!Functions.Empty(__Usual.op_Implicit(oRevitLink)) && oRevitLink.SingleCadInstanceIsRunning() && !Functions.Empty(oAO) && !Functions.Empty(oAO.Article))
 					{
 						oMenu.EnableItem(Id.MENU_SELECT_IN_CAD);
 					}
@@ -738,7 +738,7 @@ namespace Torvoza.Galtenix.Library
 
 		public override Vulcan.__Usual QueryClose(params Vulcan.__Usual[] a)
 		{	
-			if (!Functions.Empty(oNoteWindow))
+			if (!Functions.Empty(__Usual.op_Implicit(oNoteWindow)))
 			{
 				// The owner is notified whether or not the note had changes.
 				oNoteWindow.Save();

@@ -122,7 +122,7 @@ namespace Torvoza.Galtenix.Library
 			{
 				TemplateItemListImportAttribute attributeItemList = new TemplateItemListImportAttribute(Torvoza.Galtenix.Language.Language.GetLang("LANG_EQUIPMENT_STATUS") + " - " + equipmentListType.Name, new __Symbol("FOO"), "C", oProject, equipmentListType);
 				attributeItemList.IsMandatory = false;
-				VulcanRTFuncs.Functions.AAdd(aImportAttribs, attributeItemList);
+				VulcanRTFuncs.Functions.AAdd(aImportAttribs, __Usual.op_Implicit(attributeItemList));
 				oTemplateItemListAttributes.Add(attributeItemList);
 			}
 

@@ -30,9 +30,9 @@ namespace Torvoza.Galtenix.Library
             bool lRetVal = true;
             // Either child list may not exist; a missing one is skipped and does not count as a
             // failure.
-            if (!VulcanRTFuncs.Functions.Empty(oAnnouncments))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oAnnouncments)))
                 lRetVal = oAnnouncments.Load(oItem, false);
-            if (!VulcanRTFuncs.Functions.Empty(oSentTo))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSentTo)))
                 lRetVal = lRetVal ? oSentTo.Load((Tender)oItem, false) : false;
             return lRetVal;
         }

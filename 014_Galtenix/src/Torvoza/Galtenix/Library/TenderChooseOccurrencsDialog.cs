@@ -44,7 +44,7 @@ namespace Torvoza.Galtenix.Library
         /// </summary>
         public override void AggregatedOccurrenceChanged(Occurrence oO)
         {
-            if (!VulcanRTFuncs.Functions.Empty(oOccurrenceWin))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oOccurrenceWin)))
                 oOccurrenceWin.Load(oO, false);
         }
         [ClipperCallingConventionAttribute("oBCE")]

@@ -23,7 +23,7 @@ namespace Torvoza.Galtenix.Midafen {
 
 			Vulcan.VO.FixedText oNumberFT;
 
-			oNumberFT = new Vulcan.VO.FixedText(this, -1, new Vulcan.VO.Point(nLeftPos, nTopPos), new Vulcan.VO.Dimension(40, 20), Language.Language.GetLang("LANG_NO"));
+			oNumberFT = new Vulcan.VO.FixedText(__Usual.op_Implicit(this), -1, new Vulcan.VO.Point(nLeftPos, nTopPos), new Vulcan.VO.Dimension(40, 20), Language.Language.GetLang("LANG_NO"));
 			oNumberFT.Show();
 
 			// Each control starts where the previous one ends, with 5 extra pixels after the
@@ -39,7 +39,7 @@ namespace Torvoza.Galtenix.Midafen {
 
 			Vulcan.VO.FixedText oNameFT;
 
-			oNameFT = new Vulcan.VO.FixedText(this, -1, new Vulcan.VO.Point(nLeftPos, nTopPos), new Vulcan.VO.Dimension(40, 20), Language.Language.GetLang("LANG_NAME"));
+			oNameFT = new Vulcan.VO.FixedText(__Usual.op_Implicit(this), -1, new Vulcan.VO.Point(nLeftPos, nTopPos), new Vulcan.VO.Dimension(40, 20), Language.Language.GetLang("LANG_NAME"));
 			oNameFT.Show();
 
 			nLeftPos += (int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oNameFT.Size), "Width");

@@ -79,7 +79,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 	/// succeeded.
 	/// </summary>
 	private bool CopyRoomTemplate(int nFromRoomID) {
-		if (VulcanRTFuncs.Functions.Empty((object)nFromRoomID)) {
+		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)nFromRoomID))) {
 			return false;
 		} else {
 
@@ -96,7 +96,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 
 	[Vulcan.Internal.ClipperCallingConventionAttribute("oEvent")]
 	public override __Usual MenuCommand(params __Usual[] a) {
-		__Usual ret, onEvent = null;
+		__Usual ret, onEvent = __Usual._NIL;
 
 		if ((a != null) && (a.Length > 0)) {
 			onEvent = a[0];
@@ -105,7 +105,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 		// Menu items with an ID above 2048 that carry a hyper label open an equipment list window.
 		// The label's Cargo is cast to EquipmentListType. The base handler still runs afterwards.
 		if (VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(onEvent), "ItemId") > 2048 && !VulcanRTFuncs.Functions.Empty(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(onEvent), "HyperLabel"))) {
-			VulcanRTFuncs.Functions.__InternalSend(this.oParent, "OpenRoomArticleQuantityWindow", new __Usual[] {(Domain.EquipmentListType)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(onEvent), "HyperLabel")), "Cargo"))});
+			VulcanRTFuncs.Functions.__InternalSend(this.oParent, "OpenRoomArticleQuantityWindow", new __Usual[] {__Usual.op_Implicit((Domain.EquipmentListType)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(onEvent), "HyperLabel")), "Cargo")))});
 		}
 
 		ret = base.MenuCommand(onEvent);
@@ -155,7 +155,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 
 	[Vulcan.Internal.ClipperCallingConventionAttribute("oListViewMouseEvent")]
 	public override __Usual ListViewMouseButtonDoubleClick(params __Usual[] a) {
-		__Usual ret, oListViewMouseEvent = null;
+		__Usual ret, oListViewMouseEvent = __Usual._NIL;
 
 		if (a != null && a.Length > 0) {
 			oListViewMouseEvent = a[0];
@@ -165,13 +165,13 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 			VulcanRTFuncs.Functions.__InternalSend(this.Owner, "EditRFP", new __Usual[0]);
 		}
 
-		ret = null;
+		ret = __Usual._NIL;
 		return ret;
 	}
 
 	[Vulcan.Internal.ClipperCallingConventionAttribute("oListView")]
 	public override __Usual OnReturnKeyDown(params __Usual[] a) {
-		__Usual ret, oListView = null;
+		__Usual ret, oListView = __Usual._NIL;
 
 		if (a != null && a.Length > 0) {
 			oListView = a[0];
@@ -190,7 +190,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 			base.OnReturnKeyDown(oListView);
 		}
 
-		ret = null;
+		ret = __Usual._NIL;
 
 		return ret;
 	}
@@ -202,7 +202,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 	}
 
 	public virtual void IfcExport() {
-		SaveAsDialog oFileDialog = new SaveAsDialog(this, "");
+		SaveAsDialog oFileDialog = new SaveAsDialog(__Usual.op_Implicit(this), "");
 		oFileDialog.DefExt = "IFC";
 		// Filter index 1 is STEP P21; any other index makes the export below write XML.
 		oFileDialog.SetFilter(new __Usual[] {new __Array(new __Usual[] {"*.ifc", "*.XML;*.IFCXML"}), new __Array(new __Usual[] {"IFC STEP P21", "IFC XML", "IFC XML"}), 1});
@@ -241,7 +241,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 
 	[Vulcan.Internal.ClipperCallingConventionAttribute("oME")]
 	public override __Usual MenuInit(params __Usual[] a) {
-		__Usual ret, oME = null;
+		__Usual ret, oME = __Usual._NIL;
 
 		if ((a != null) && (a.Length > 0)) {
 			oME = a[0];
@@ -283,7 +283,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 			oMenu.EnableItem(1090);
 		}
 
-		ret = null;
+		ret = __Usual._NIL;
 
 		return ret;
 	}
@@ -301,7 +301,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 
 	[Vulcan.Internal.ClipperCallingConventionAttribute("oCon", "wKeyCode")]
 	public override void OnKeyDown(params __Usual[] a) {
-		__Usual oCon = null, wKeyCode = null;
+		__Usual oCon = __Usual._NIL, wKeyCode = __Usual._NIL;
 
 		if ((a != null) && (a.Length > 0)) {
 			oCon = a[0];

@@ -54,7 +54,7 @@ public class StandardRoomTabWindow : ChildAppWindow {
 
 	[Vulcan.Internal.ClipperCallingConventionAttribute("oE")]
 	public override __Usual QueryClose(params __Usual[] a) {
-		__Usual ret, oE = null;
+		__Usual ret, oE = __Usual._NIL;
 
 		if ((a != null) && (a.Length > 0)) {
 			oE = a[0];
@@ -68,7 +68,7 @@ public class StandardRoomTabWindow : ChildAppWindow {
 
 	[Vulcan.Internal.ClipperCallingConventionAttribute("s", "oRoom")]
 	public override __Usual Notify(params __Usual[] a) {
-		__Usual ret, s = null, oRoom = null;
+		__Usual ret, s = __Usual._NIL, oRoom = __Usual._NIL;
 
 		if ((a != null) && (a.Length > 0)) {
 			s = a[0];
@@ -76,7 +76,7 @@ public class StandardRoomTabWindow : ChildAppWindow {
 		}
 
 		VulcanRTFuncs.Functions.__InternalSend(this.Owner, "Notify", new __Usual[] {s, oRoom});
-		ret = null;
+		ret = __Usual._NIL;
 		return ret;
 	}
 
@@ -87,7 +87,7 @@ public class StandardRoomTabWindow : ChildAppWindow {
 
 	[Vulcan.Internal.ClipperCallingConventionAttribute("oCNE")]
 	public override __Usual TabSelect(params __Usual[] a) {
-		__Usual ret, oCNE = null;
+		__Usual ret, oCNE = __Usual._NIL;
 
 		if ((a != null) && (a.Length > 0)) {
 			oCNE = a[0];
@@ -96,7 +96,7 @@ public class StandardRoomTabWindow : ChildAppWindow {
 		// Switching tabs resends the current room so the newly shown page loads it.
 		this.ChangeRoom(this.oRoom);
 
-		ret = null;
+		ret = __Usual._NIL;
 		return ret;
 	}
 

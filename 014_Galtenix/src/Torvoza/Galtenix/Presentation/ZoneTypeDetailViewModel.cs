@@ -100,7 +100,7 @@ namespace Torvoza.Galtenix.Presentation
                 {
                     for (int i = 0; i <= oAllZoneVMs.Count - 1; i++)
                     {
-                        if (Functions.IsInstanceOfUsual(oAllZoneVMs[i], "ZONEVIEWMODEL") && oAllZoneVMs[i].HasChanged)
+                        if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oAllZoneVMs[i]), "ZONEVIEWMODEL") && oAllZoneVMs[i].HasChanged)
                         {
                             return true;
                         }
@@ -362,7 +362,7 @@ namespace Torvoza.Galtenix.Presentation
         /// </summary>
         public override void CleanUpViewModels()
         {
-            if (Functions.Empty(oAllZoneVMs))
+            if (Functions.Empty(__Usual.op_Implicit(oAllZoneVMs)))
             {
                 return;
             }
@@ -370,7 +370,7 @@ namespace Torvoza.Galtenix.Presentation
             for (int i = 0; i <= oAllZoneVMs.Count - 1; i++)
             {
                 LevelItemAreaViewModel oZoneVM = oAllZoneVMs[i];
-                if (Functions.IsInstanceOfUsual(oZoneVM, "ZONEVIEWMODEL"))
+                if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oZoneVM), "ZONEVIEWMODEL"))
                 {
                     ((ZoneViewModel)oZoneVM).Zone.PropertyChanged -= this.oZoneChangedEventHandler;
                 }
@@ -416,7 +416,7 @@ namespace Torvoza.Galtenix.Presentation
                 LevelItemAreaViewModel oZoneVM = oSelectedZoneVMs[index];
                 // Selecting the zone type row highlights all zones and ends the loop, so zone rows
                 // selected with it are not handled one by one.
-                if (Functions.IsInstanceOfUsual(oZoneVM, "ZONETYPEVIEWMODEL"))
+                if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oZoneVM), "ZONETYPEVIEWMODEL"))
                 {
                     this.HighlightAllZones();
                     break;
@@ -671,7 +671,7 @@ namespace Torvoza.Galtenix.Presentation
                 for (int i = 0; i <= oAllZoneVMs.Count - 1; i++)
                 {
                     //Save all changed zones.
-                    if (Functions.IsInstanceOfUsual(this.oAllZoneVMs[i], "ZONEVIEWMODEL") && oAllZoneVMs[i].HasChanged)
+                    if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(this.oAllZoneVMs[i]), "ZONEVIEWMODEL") && oAllZoneVMs[i].HasChanged)
                     {
                         oAllZoneVMs[i].Save();
                     }

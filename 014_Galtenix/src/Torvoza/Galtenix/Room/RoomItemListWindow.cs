@@ -53,8 +53,8 @@ namespace Torvoza.Galtenix.Room
         [ClipperCallingConvention(new string[] { "oEvent" })]
         public override Usual ListViewItemDrag(params Usual[] __Usual)
         {
-            Usual result = null;
-            Usual oEvent = __Usual.Length >= 1 ? __Usual[0] : null;
+            Usual result = __Usual._NIL;
+            Usual oEvent = __Usual.Length >= 1 ? __Usual[0] : __Usual._NIL;
             if (!(!oTabWindow.Empty() && oTabWindow.LastQueryCloseDialogFired))
             {
                 Usual uTemp = (Usual)base.ListViewItemDrag(oEvent)!;
@@ -69,8 +69,8 @@ namespace Torvoza.Galtenix.Room
         [ClipperCallingConvention(new string[] { "oE" })]
         public override Usual ListViewSelectionChanged(params Usual[] __Usual)
         {
-            Usual result = null;
-            Usual oE = __Usual.Length >= 1 ? __Usual[0] : null;
+            Usual result = __Usual._NIL;
+            Usual oE = __Usual.Length >= 1 ? __Usual[0] : __Usual._NIL;
             // This flag lets bulk updates change the selection without reloading the tabs and
             // model view for each row.
             if (!(lSuspendSelectionChanged))
@@ -118,7 +118,7 @@ namespace Torvoza.Galtenix.Room
                 Array aIfcSpaces = GetSelectedIfcSpaces(false);
                 if (!oRoomViewWindow.Empty())
                     oRoomViewWindow.SelectedObjectsChanged(GetSelectedRooms(), aIfcSpaces, this);
-                result = null;
+                result = __Usual._NIL;
             }//if
             return result!;
         }
@@ -132,7 +132,7 @@ namespace Torvoza.Galtenix.Room
         public virtual bool IsNumericKey(params Usual[] __Usual)
         {
             bool result = false;
-            Usual keyPressed = __Usual.Length >= 1 ? __Usual[0] : null;
+            Usual keyPressed = __Usual.Length >= 1 ? __Usual[0] : __Usual._NIL;
             // Accepts key codes 49 to 58 inclusive; code 48 is not accepted.
             result = keyPressed >= 49 && keyPressed <= 58;
             return result!;
@@ -238,7 +238,7 @@ namespace Torvoza.Galtenix.Room
                 {
                     oTabWindow.QueryClose();
                     // Loading null with a forced reload empties the tabs when there are no rooms.
-                    oTabWindow.Load(null, true);
+                    oTabWindow.Load(__Usual._NIL, true);
                 }
             _EnableDisableToolbarItems();
             result = true;
@@ -268,8 +268,8 @@ namespace Torvoza.Galtenix.Room
         [ClipperCallingConvention(new string[] { "oEvent" })]
         public override Usual MenuCommand(params Usual[] __Usual)
         {
-            Usual result = null;
-            Usual oEvent = __Usual.Length >= 1 ? __Usual[0] : null;
+            Usual result = __Usual._NIL;
+            Usual oEvent = __Usual.Length >= 1 ? __Usual[0] : __Usual._NIL;
             // Only menu items with ids above 2048 that carry a hyper label are handled here. Each
             // branch reads the object it needs from the label cargo.
             if ((Usual)oEvent.IVarGet("ItemId") > 2048 && !((Usual)oEvent.IVarGet("HyperLabel")).Empty())
@@ -314,8 +314,8 @@ namespace Torvoza.Galtenix.Room
         [ClipperCallingConvention(new string[] { "oMenuEvent" })]
         public override Usual MenuInit(params Usual[] __Usual)
         {
-            Usual result = null;
-            Usual oMenuEvent = __Usual.Length >= 1 ? __Usual[0] : null;
+            Usual result = __Usual._NIL;
+            Usual oMenuEvent = __Usual.Length >= 1 ? __Usual[0] : __Usual._NIL;
             DynamicMenu oMenu;
 
             // A room menu is tested before a general dynamic menu, so it is built by this window
@@ -336,26 +336,26 @@ namespace Torvoza.Galtenix.Room
 
             // Enable states are applied to every menu, including ones not rebuilt here.
             this._EnableDisableMenu((_Menu)oMenuEvent.IVarGet("Menu")!);
-            result = null;
+            result = __Usual._NIL;
             return result!;
         }
         [ClipperCallingConvention(new string[] { "oMouseEvent", "aObjects" })]
         public override unsafe Usual MouseDrag(params Usual[] __Usual)
         {
-            Usual result = null;
-            Usual oMouseEvent = __Usual.Length >= 1 ? __Usual[0] : null;
-            Usual aObjects = __Usual.Length >= 2 ? __Usual[1] : null;
+            Usual result = __Usual._NIL;
+            Usual oMouseEvent = __Usual.Length >= 1 ? __Usual[0] : __Usual._NIL;
+            Usual aObjects = __Usual.Length >= 2 ? __Usual[1] : __Usual._NIL;
             // The cursor is set after the base handling so it is the one shown during the drag.
             base.MouseDrag(oMouseEvent);
             VulcanVOWin32APILibrary.Functions.SetCursor(VulcanVOWin32APILibrary.Functions.LoadCursor(null, (Vulcan.__Psz)(void*)32648));
-            result = null;
+            result = __Usual._NIL;
             return result!;
         }
         [ClipperCallingConvention(new string[] { "keyPressed" })]
         public virtual int GetNumericKeyValue(params Usual[] __Usual)
         {
             int result = 0;
-            Usual keyPressed = __Usual.Length >= 1 ? __Usual[0] : null;
+            Usual keyPressed = __Usual.Length >= 1 ? __Usual[0] : __Usual._NIL;
             // Turns a key code into its digit, for example 49 gives 1 and 53 gives 5.
             result = (int)(keyPressed - 48);
             return result!;

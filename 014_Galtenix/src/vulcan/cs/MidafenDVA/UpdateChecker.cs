@@ -112,7 +112,7 @@ namespace vulcan.cs.MidafenDVA
             {
                 oProgress.AddProgLine("The update was cancelled");
             }
-            else if (!(VulcanRTFuncs.Functions.Empty(e.Error)))
+            else if (!(VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(e.Error))))
             {
                 System.Windows.MessageBox.Show("ERROR: Could not install the latest version of the application. Reason: \\n"
                     + e.Error.Message

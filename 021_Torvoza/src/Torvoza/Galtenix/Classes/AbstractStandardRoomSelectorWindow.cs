@@ -54,7 +54,7 @@ namespace Torvoza.Galtenix.Classes
         {
             // Reloads from the database with the current oZone. The null first argument is not a
             // Zone, so Load keeps the zone already set.
-            Load(null, true);
+            Load(__Usual._NIL, true);
         }
 
 

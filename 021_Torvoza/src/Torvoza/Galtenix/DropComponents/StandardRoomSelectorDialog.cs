@@ -109,22 +109,22 @@ void ConfigureDialog()
    {
        // Buttons are placed from the bottom of the freed space upwards; nOffset falls by 20 after
        // each, so later buttons sit higher.
-       VulcanRTFunctions.Functions.AAdd(aButtons, new ListVar(new UsualVar[] { new Vulcan.VO.RadioButton( this, 234, new Point(15, VulcanRTFunctions.Functions.IVarGet(UsualVar.ToObject(oListView.Size), "Height")+nOffset+10), new Dimension(200, 20), Language.GetLang("LANG_ALL"), 0x04000000u ), 1 }));
+       VulcanRTFunctions.Functions.AAdd(aButtons, new ListVar(new UsualVar[] { new Vulcan.VO.RadioButton( __Usual.op_Implicit(this), 234, new Point(15, VulcanRTFunctions.Functions.IVarGet(UsualVar.ToObject(oListView.Size), "Height")+nOffset+10), new Dimension(200, 20), Language.GetLang("LANG_ALL"), 0x04000000u ), 1 }));
        nOffset=nOffset-20;
    }
    if (lShowStandardRooms)
    {
-       VulcanRTFunctions.Functions.AAdd(aButtons, new ListVar(new UsualVar[] { new Vulcan.VO.RadioButton( this, 345, new Point(15, VulcanRTFunctions.Functions.IVarGet(UsualVar.ToObject(oListView.Size), "Height")+nOffset+10), new Dimension(200, 20), Language.GetLang("LANG_STANDARD_ROOM"), 0x04000000u ), 2 }));
+       VulcanRTFunctions.Functions.AAdd(aButtons, new ListVar(new UsualVar[] { new Vulcan.VO.RadioButton( __Usual.op_Implicit(this), 345, new Point(15, VulcanRTFunctions.Functions.IVarGet(UsualVar.ToObject(oListView.Size), "Height")+nOffset+10), new Dimension(200, 20), Language.GetLang("LANG_STANDARD_ROOM"), 0x04000000u ), 2 }));
        nOffset=nOffset-20;
    }
    if (lShowRFPTemplates)
    {
-       VulcanRTFunctions.Functions.AAdd(aButtons, new ListVar(new UsualVar[] { new Vulcan.VO.RadioButton( this, 567, new Point(15, VulcanRTFunctions.Functions.IVarGet(UsualVar.ToObject(oListView.Size), "Height")+nOffset+10), new Dimension(200, 20), Language.GetLang("LANG_RFP_TEMPLATES"), 0x04000000u ), 3 }));
+       VulcanRTFunctions.Functions.AAdd(aButtons, new ListVar(new UsualVar[] { new Vulcan.VO.RadioButton( __Usual.op_Implicit(this), 567, new Point(15, VulcanRTFunctions.Functions.IVarGet(UsualVar.ToObject(oListView.Size), "Height")+nOffset+10), new Dimension(200, 20), Language.GetLang("LANG_RFP_TEMPLATES"), 0x04000000u ), 3 }));
        nOffset=nOffset-20;
    }
    if (lShowRoomSurfaceTreatmentTemplates)
    {
-       VulcanRTFunctions.Functions.AAdd(aButtons, new ListVar(new UsualVar[] { new Vulcan.VO.RadioButton( this, 568, new Point(15, VulcanRTFunctions.Functions.IVarGet(UsualVar.ToObject(oListView.Size), "Height")+nOffset+10), new Dimension(200, 20), Language.GetLang("LANG_ROOM_SURFACE_TREATMENT_TEMPLATES"), 0x04000000u ), 4 }));
+       VulcanRTFunctions.Functions.AAdd(aButtons, new ListVar(new UsualVar[] { new Vulcan.VO.RadioButton( __Usual.op_Implicit(this), 568, new Point(15, VulcanRTFunctions.Functions.IVarGet(UsualVar.ToObject(oListView.Size), "Height")+nOffset+10), new Dimension(200, 20), Language.GetLang("LANG_ROOM_SURFACE_TREATMENT_TEMPLATES"), 0x04000000u ), 4 }));
        nOffset=nOffset-20;
    }
    
@@ -135,13 +135,13 @@ void ConfigureDialog()
       nType=0;
       while (nType<=oEquipmentListTypes.Count-1)
       {
-         VulcanRTFunctions.Functions.AAdd(aButtons, new ListVar(new UsualVar[] { new Vulcan.VO.RadioButton( this, 456, new Point(15, VulcanRTFunctions.Functions.IVarGet(UsualVar.ToObject(oListView.Size), "Height")+nOffset+10), new Dimension(200, 20), global::Library.Functions.EscapeAmpersand(oEquipmentListTypes[nType].Name) + " " + VulcanRTFunctions.Functions.Lower( Language.GetLang("LANG_TEMPLATES") ), 0x04000000u ), EQUIPMENT_TEMPLATE_BASE+nType }));
+         VulcanRTFunctions.Functions.AAdd(aButtons, new ListVar(new UsualVar[] { new Vulcan.VO.RadioButton( __Usual.op_Implicit(this), 456, new Point(15, VulcanRTFunctions.Functions.IVarGet(UsualVar.ToObject(oListView.Size), "Height")+nOffset+10), new Dimension(200, 20), global::Library.Functions.EscapeAmpersand(oEquipmentListTypes[nType].Name) + " " + VulcanRTFunctions.Functions.Lower( Language.GetLang("LANG_TEMPLATES") ), 0x04000000u ), EQUIPMENT_TEMPLATE_BASE+nType }));
          nOffset=nOffset-20;
          nType++;
       }
    }
    
-   oRB = new RadioButtonGroup(this, 123, new Point(10, VulcanRTFunctions.Functions.IVarGet(UsualVar.ToObject(oListView.Size), "Height")+45), new Dimension(270, nGroupHeight), Language.GetLang("LANG_SHOW"));
+   oRB = new RadioButtonGroup(__Usual.op_Implicit(this), 123, new Point(10, VulcanRTFunctions.Functions.IVarGet(UsualVar.ToObject(oListView.Size), "Height")+45), new Dimension(270, nGroupHeight), Language.GetLang("LANG_SHOW"));
    oRB.SetExStyle(0x20,true);
    oRB.SetStyle(0x04000000u, true);
    oRB.FillUsing(aButtons);

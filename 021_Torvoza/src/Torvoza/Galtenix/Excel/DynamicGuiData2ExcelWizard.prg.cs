@@ -297,7 +297,7 @@ namespace Torvoza.Galtenix.Excel
 			// Set before BuildWizard adds the window as a page.
 			oRestrictionWin.EncapsulateMethodResults = false;
 
-			BuildWizard(new Vulcan.__Array(new Vulcan.__Usual[] { oRestrictionWin, oListView }));
+			BuildWizard(new Vulcan.__Array(new Vulcan.__Usual[] { Vulcan.__Usual.op_Implicit(oRestrictionWin), Vulcan.__Usual.op_Implicit(oListView) }));
 
 			// The pages are still built, but they are hidden and a notice dialog is shown in their
 			// place.

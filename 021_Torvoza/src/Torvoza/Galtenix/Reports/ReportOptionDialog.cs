@@ -29,7 +29,7 @@ namespace Torvoza.Galtenix.Reports
 		/// </summary>
 		public override void DrawCache(bool lShowOption)
         {
-            if (!Empty(oOptionWindow))
+            if (!Empty(__Usual.op_Implicit(oOptionWindow)))
             {
                 oOptionWindow.Hide();
                 oOptionWindow = null;

@@ -26,7 +26,7 @@ namespace Torvoza.Galtenix.Reports
 
 		public virtual __Usual ReportOptionDialog
 		{
-            get { return oDialog; }
+            get { return __Usual.op_Implicit(oDialog); }
 		}
 
 		public virtual IVulcanDialog BuildWindow(IntPtr oParentPointer, IEnumerable<object> oDialogParams)

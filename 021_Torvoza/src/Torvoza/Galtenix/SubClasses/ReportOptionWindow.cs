@@ -1126,7 +1126,7 @@ namespace Torvoza.Galtenix.SubClasses
         {
             get
             {
-                return this;
+                return Vulcan.__Usual.op_Implicit(this);
             }
         }
 

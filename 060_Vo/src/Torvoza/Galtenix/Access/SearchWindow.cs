@@ -16,7 +16,7 @@ namespace Torvoza.Galtenix.Access
                 // If the stored owner has no Search method, Enter is ignored.
                 if (VulcanRTFuncs.Functions.IsMethod(oOwnerWindow, "SEARCH"))
                 {
-                    __Usual oOwner = oOwnerWindow;
+                    __Usual oOwner = __Usual.op_Implicit(oOwnerWindow);
                     VulcanRTFuncs.Functions.Send(new __Usual[] { oOwner, (__Usual) new __Symbol("SEARCH"), this.TextValue });
                 }
 

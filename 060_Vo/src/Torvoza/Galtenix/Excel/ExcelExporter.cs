@@ -199,7 +199,7 @@ public abstract class ExcelExporter
 
 	protected virtual void ProgressInitialize(int nFrom, int nTo, int nUnitSize)
 	{
-		var value = !VulcanRTFuncs.Functions.Empty((object)this.oProgress) ? 1 : 0;
+		var value = !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)this.oProgress)) ? 1 : 0;
 
 		if (value != 0)
 		{
@@ -244,7 +244,7 @@ public abstract class ExcelExporter
 
 	protected virtual void ProgressIncrementBy(int nDifference)
 	{
-		var value = !VulcanRTFuncs.Functions.Empty((object)this.oProgress) ? 1 : 0;
+		var value = !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)this.oProgress)) ? 1 : 0;
 
 		if (value != 0)
 		{
@@ -475,7 +475,7 @@ public abstract class ExcelExporter
 				{
 					__Usual uCellValue;
 					object value = oQuery.FieldGetObject(nColumn);
-					bool tempVar2 = value != null ? VulcanRTFuncs.Functions.IsDate(value) : false;
+					bool tempVar2 = value != null ? VulcanRTFuncs.Functions.IsDate(__Usual.op_Implicit(value)) : false;
 					if (tempVar2)
 					{
 						DateTime dtTmp = (DateTime)value;
@@ -492,7 +492,7 @@ public abstract class ExcelExporter
 					}
 					else
 					{
-						uCellValue = value;
+						uCellValue = __Usual.op_Implicit(value);
 					}
 					aData.__SetElement(uCellValue, new int[] { nRow - 1, nColumn - 1 });
 				}
@@ -509,7 +509,7 @@ public abstract class ExcelExporter
 
 	protected virtual void ProgressAdvance(string cText)
 	{
-		var value = !VulcanRTFuncs.Functions.Empty((object)this.oProgress) ? 1 : 0;
+		var value = !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)this.oProgress)) ? 1 : 0;
 
 		if (value != 0)
 		{

@@ -80,10 +80,10 @@ namespace Torvoza.Galtenix.Library
 				if (oCol.VarType == DBR_PARAM_TYPE_REFLECTION)
 				{
 					object varType = _GetDBRecordValFromReflection(oItem, oCol, nRowNo);
-					if (RT.IsDate(varType))
+					if (RT.IsDate(__Usual.op_Implicit(varType)))
 						uValue = (DateTime)varType;
 					else
-						uValue = varType;
+						uValue = __Usual.op_Implicit(varType);
 				}
 				else
 				{

@@ -266,7 +266,7 @@ namespace Torvoza.Galtenix.Library
                 {
                     // The parent gets the signed height change so it can resize the row that holds
                     // this element.
-                    VulcanRTFuncs.Functions.Send(oParentWindowToResizeOn, new Vulcan.__Symbol("_RESIZEROWHEIGHT"), this, nHeightDiff);
+                    VulcanRTFuncs.Functions.Send(oParentWindowToResizeOn, new Vulcan.__Symbol("_RESIZEROWHEIGHT"), __Usual.op_Implicit(this), nHeightDiff);
                 }
                 else
                 {

@@ -205,7 +205,7 @@ namespace Torvoza.Galtenix.Gui.Windows
             ConsignationArticleMenu oMenu = new ConsignationArticleMenu(oProject);
             // The status manager shares the menu's command-id map, so menu commands and status
             // changes resolve to the same ids.
-            oStatusManager = new ConsignationStatusListManager(oProject, this, oMenu.StatusMenuIdMap);
+            oStatusManager = new ConsignationStatusListManager(oProject, __Usual.op_Implicit(this), oMenu.StatusMenuIdMap);
             oListView.ContextMenu = oMenu;
             // Consignation rights above 1 make the window read-only. Only rights equal to 1 enable
             // the editing commands in MenuInit.
@@ -460,7 +460,7 @@ namespace Torvoza.Galtenix.Gui.Windows
             }
             
             // Send the label values to the consignation manager for printing
-            Functions.__InternalSend(oProject.ConsignationManager, "printLabels", new __Usual[] { aArticleLabelPropertyValues, this });               
+            Functions.__InternalSend(oProject.ConsignationManager, "printLabels", new __Usual[] { aArticleLabelPropertyValues, __Usual.op_Implicit(this) });               
         }
 
         //-------------------------------------------------------------------------------
@@ -468,7 +468,7 @@ namespace Torvoza.Galtenix.Gui.Windows
         public virtual void RefreshOccurrences(params __Usual[] args)
         {
             // Nothing is refreshed, reloaded or focused unless the occurrence window exists.
-            if (!Functions.Empty(oOccurrenceInItemWin))
+            if (!Functions.Empty(__Usual.op_Implicit(oOccurrenceInItemWin)))
             {
                 oOccurrenceInItemWin.Refresh();
 

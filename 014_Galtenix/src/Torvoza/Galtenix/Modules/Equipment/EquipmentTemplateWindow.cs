@@ -28,10 +28,10 @@ namespace Torvoza.Galtenix.Modules.Equipment
 
 			// The right pane shows either the quantity window or the finishes window, whichever
 			// the constructor created; with no item it shows an empty default dialog.
-			if (!Empty(this.oQuantityWin))
+			if (!Empty(__Usual.op_Implicit(this.oQuantityWin)))
 			{
 				if (Empty(oItem))
-					this.SetPaneClient(new Vulcan.VO.DialogWindow( this, "IDD_DEFDLG", false ), 2);
+					this.SetPaneClient(new Vulcan.VO.DialogWindow( __Usual.op_Implicit(this), "IDD_DEFDLG", false ), 2);
 				else
 				{
 					this.SetPaneClient(this.oQuantityWin, 2);
@@ -45,7 +45,7 @@ namespace Torvoza.Galtenix.Modules.Equipment
 			{
 				this.oNewFinishesWindow.SetListWindow((ListWindowCommon)this.oListWindow);
 				if (Empty(oItem))
-					this.SetPaneClient(new Vulcan.VO.DialogWindow( this, "IDD_DEFDLG", false), 2);
+					this.SetPaneClient(new Vulcan.VO.DialogWindow( __Usual.op_Implicit(this), "IDD_DEFDLG", false), 2);
 				else
 				{
 					this.SetPaneClient(this.oNewFinishesWindow, 2);

@@ -217,7 +217,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
                             oElement.SetAlwaysReadOnly(true);
                         }
                         oElement.DefaultVal = uVal;
-                        oForm.Add(aValues[i - 1, 0], (object)oElement);
+                        oForm.Add(aValues[i - 1, 0], __Usual.op_Implicit((object)oElement));
                     }
 
                     DynamicGUIDialog oDialog = new DynamicGUIDialog(this.oProject.ShellWindow, 1, Torvoza.Galtenix.Language.Language.GetLang("LANG_IFC_EDIT_OBJECT"), (object)oForm);
@@ -331,7 +331,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
                             oElement.SetAlwaysReadOnly(true);
                         }
                         oElement.DefaultVal = uVal;
-                        oForm.Add(aValues[i - 1, 0], (object)oElement);
+                        oForm.Add(aValues[i - 1, 0], __Usual.op_Implicit((object)oElement));
                     }
 
                     DynamicGUIDialog oDialog = new DynamicGUIDialog(__Usual._NIL, 1, Torvoza.Galtenix.Language.Language.GetLang("LANG_IFC_EDIT_OBJECT"), (object)oForm);

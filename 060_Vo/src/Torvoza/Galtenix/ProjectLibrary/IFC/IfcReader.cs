@@ -196,7 +196,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                     oResult.oRoom = (Room)oOcc.Room;
                 }
 
-                aResult.AAdd(oResult);
+                aResult.AAdd(__Usual.op_Implicit(oResult));
             }
 
             return aResult;
@@ -760,7 +760,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 
                 // This message prefix is reused by the error entries for this row, and it only
                 // shows the value when the value is not empty.
-                cMsg = "\r\n" + Language.GetLang("LANG_FIELD") + ": " + oResSpec.CellTextByName(nRowCnt1, "property_name") + " (" + oResSpec.CellTextByName(nRowCnt1, "ifd_guid") + ") " + (VulcanRTFuncs.Functions.Empty(xVal) ? "" : Language.GetLang("LANG_VALUE") + ": " + VulcanRTFuncs.Functions.AsString(xVal)) + "\r\n" + Language.GetLang("LANG_ERROR") + ": ";
+                cMsg = "\r\n" + Language.GetLang("LANG_FIELD") + ": " + oResSpec.CellTextByName(nRowCnt1, "property_name") + " (" + oResSpec.CellTextByName(nRowCnt1, "ifd_guid") + ") " + (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(xVal)) ? "" : Language.GetLang("LANG_VALUE") + ": " + VulcanRTFuncs.Functions.AsString(__Usual.op_Implicit(xVal))) + "\r\n" + Language.GetLang("LANG_ERROR") + ": ";
 
                 oFC = GetFieldCache(oResSpec.CellTextByName(nRowCnt1, "ifd_guid"), oResSpec.CellTextByName( nRowCnt1, "pset_name"), oResSpec.CellTextByName(nRowCnt1, "property_name"), oCache);
                 // A field that cannot be resolved by GUID or by name is logged and skipped.

@@ -93,7 +93,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 		{
 			if (Functions.Empty(oEDMIConnection) || Functions.Empty(oEDMIConnection.Query))
 			{
-				new ErrorBox(null, "Not connected to EDM").Show();
+				new ErrorBox(__Usual._NIL, "Not connected to EDM").Show();
 				return false;
 			}
 

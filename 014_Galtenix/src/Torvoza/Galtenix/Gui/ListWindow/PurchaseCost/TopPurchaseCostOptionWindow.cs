@@ -51,7 +51,7 @@ namespace Torvoza.Galtenix.Gui.ListWindow.PurchaseCost
 			base.ButtonClick(oCE);
 
 			// Without an event or a linked list window nothing is forwarded.
-			if (VulcanRTFuncs.Functions.Empty(oCE) || VulcanRTFuncs.Functions.Empty(oListWin))
+			if (VulcanRTFuncs.Functions.Empty(oCE) || VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oListWin)))
 			{
 				return __Usual._NIL;
 			}

@@ -301,7 +301,7 @@ namespace Torvoza.Galtenix.Presentation.GUI.DialogContainers
             Vulcan.VO.Control oControl;
 
             oControl = (Vulcan.VO.Control)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oControlEvent), "Control"));
-            if (VulcanRTFuncs.Functions.Empty((object)oControl)) {
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oControl))) {
                 result = __Usual._NIL;
                 return result;
             }
@@ -330,7 +330,7 @@ namespace Torvoza.Galtenix.Presentation.GUI.DialogContainers
             // no control, and nothing further is done.
             Vulcan.VO.Control oControl = (oControlEvent == __Usual._NIL ? (Vulcan.VO.Control)null : (Vulcan.VO.Control)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oControlEvent), "Control")));
             base.ListBoxSelect(oControlEvent);
-            if (!VulcanRTFuncs.Functions.Empty((object)oControl)) {
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oControl))) {
                 // Only a selection in the interval type combo switches the visible interval
                 // editor. Selections in other lists are left to the base handler.
                 if (oGEIntervalType.ContainsControl(oControl)) {
