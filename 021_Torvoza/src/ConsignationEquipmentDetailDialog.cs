@@ -45,7 +45,7 @@ public class ConsignationEquipmentDetailDialog : MultipleDBItemDetailDialog
             oGE2 = (GUIElement) __Usual.ToObject(oContainer.bind(new GUIElementText(oIndentHeader), new __Symbol("TEXTVALUE"), new __Symbol("SERIALNO")));
             // A non-empty "alt-id-custom" preference overrides the standard label for the
             // alternative id.
-            oPanel.Add(new __Usual[]{(!Functions.Empty(cCustomAltIdName)) ? cCustomAltIdName : Languages.Language.GetLang("LANG_ALT_ID"), oGE1});
+            oPanel.Add(new __Usual[]{(!VulcanRTFuncs.Functions.Empty(cCustomAltIdName)) ? cCustomAltIdName : Languages.Language.GetLang("LANG_ALT_ID"), oGE1});
             oPanel.Add(new __Usual[]{Languages.Language.GetLang("LANG_SERIAL_NO"), oGE2});
             this.Size = new Dimension(new __Usual[]{340, 400});
         }
@@ -58,7 +58,7 @@ public class ConsignationEquipmentDetailDialog : MultipleDBItemDetailDialog
                 });
             // The description is drawn on its own and oPanel is then replaced, so the shared
             // fields below are laid out as a separate block.
-            oNotes = (BoundingBox) __Usual.ToObject(this.Draw(oPanel, new Point(new __Usual[]{10, Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height") - 10})));
+            oNotes = (BoundingBox) __Usual.ToObject(this.Draw(oPanel, new Point(new __Usual[]{10, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height") - 10})));
             oPanel = new DynamicGUIDrawer();
             this.Size = new Dimension(new __Usual[]{350, 310});
         }
@@ -69,15 +69,15 @@ public class ConsignationEquipmentDetailDialog : MultipleDBItemDetailDialog
         _AddControl(oPanel, Languages.Language.GetLang("LANG_FOLLOWUP"), new GUIElementLogical(new __Usual[]{}), new __Symbol("VALUE"), new __Symbol("FOLLOWUP"));
         _AddControl(oPanel, Languages.Language.GetLang("LANG_RESPONSIBILITY"), new GUIElementText(new __Usual[]{oIndentHeader}), new __Symbol("CURRENTTEXT"), new __Symbol("FOLLOWUPBY"));
         _AddControl(oPanel, Languages.Language.GetLang("LANG_DEADLINE"), new GUIElementDateTimePicker(new __Usual[]{__Usual._NIL, __Usual._NIL, __Usual._NIL, oIndentHeader}), new __Symbol("VALUE"), new __Symbol("FOLLOWUPDEADLINE"));
-        if (!Functions.Empty(oNotes))
+        if (!VulcanRTFuncs.Functions.Empty(oNotes))
         {
             // In multiple edit the description was drawn at the top, so the editable fields start
             // 40 units lower to leave room for it.
-            iHeight = (uint) (Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height") - 40);
+            iHeight = (uint) (VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height") - 40);
         }
         else
         {
-            iHeight = (uint) Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height");
+            iHeight = (uint) VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height");
         }
         // checked makes the subtraction throw instead of wrapping if the canvas is under 10 units
         // high.
@@ -90,14 +90,14 @@ public class ConsignationEquipmentDetailDialog : MultipleDBItemDetailDialog
         bool lStatusSet = false;
         ConsignationOrderEquipment oConsigOrdEquip;
         // An empty item loads nothing and reports failure.
-        if (Functions.Empty(oItem))
+        if (VulcanRTFuncs.Functions.Empty(oItem))
         {
             a = false;
         }
         else
         {
             oConsigOrdEquip = (ConsignationOrderEquipment) oItem;
-            if (Functions.Empty(oConsigOrdEquip.Status))
+            if (VulcanRTFuncs.Functions.Empty(oConsigOrdEquip.Status))
             {
                 ConsignationManager oConsigMan = (ConsignationManager) oProject.ConsignationManager;
                 // An empty status is replaced with the first status option, the same value the
@@ -110,7 +110,7 @@ public class ConsignationEquipmentDetailDialog : MultipleDBItemDetailDialog
             lRes = base.Load(oItem, lForceReload);
             // Runs after base.Load so the "not individual" text overwrites the bound alternative
             // id and serial number; the fields are disabled so that text is not edited.
-            if (Functions.Empty(oConsigOrdEquip.Individ))
+            if (VulcanRTFuncs.Functions.Empty(oConsigOrdEquip.Individ))
             {
                 this.oGE1.Control.Disable();
                 this.oGE2.Control.Disable();

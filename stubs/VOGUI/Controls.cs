@@ -27,6 +27,10 @@ namespace Vulcan.VO
 		public virtual HyperLabel HyperLabel { get; set; }
 		public virtual FieldSpec FieldSpec { get; set; }
 		public virtual Font Font { get; set; }
+		/// <summary>The font the control draws with (its own, as no window gives one here).</summary>
+		public virtual Font ControlFont => Font;
+		/// <summary>Whether the user changed the value since it was last set by the program.</summary>
+		public virtual bool ValueChanged { get; set; }
 		public virtual __Usual Background { get; set; }
 		public virtual __Usual TextColor { get; set; }
 		public virtual __Usual ContextMenu { get; set; }

@@ -10,7 +10,15 @@ namespace Vulcan.VO
 		public __Usual Message { get; set; }
 		public __Usual wParam { get; set; }
 		public __Usual lParam { get; set; }
-		public Event(params __Usual[] args) { Window = Obj(args, 0); }
+		/// <summary>The Windows message the event came with (VO's exported ivar).</summary>
+		public uint uMsg { get; set; }
+		/// <summary>VO's forms: (hWnd, uMsg, wParam, lParam, oWindow) from a window procedure, or a copy of another event.</summary>
+		public Event(params __Usual[] args)
+		{
+			if (Obj(args, 0) is Event e) { Window = e.Window; Message = e.Message; uMsg = e.uMsg; wParam = e.wParam; lParam = e.lParam; }
+			else if (args != null && args.Length >= 5) { uMsg = (uint)args[1]; Message = args[1]; wParam = args[2]; lParam = args[3]; Window = Obj(args, 4); }
+			else Window = Obj(args, 0);
+		}
 		public static implicit operator Event(__Usual u) => (Event)u.ToObject();
 	}
 	public class ControlEvent : Event

@@ -34,6 +34,7 @@ namespace Vulcan.VO
 		public ListViewItem(params __Usual[] args) { }
 		public int ItemIndex { get; set; }
 		public __Usual ImageIndex { get; set; }
+		public __Usual OverlayImageIndex { get; set; }
 		public __Usual StateImageIndex { get; set; }
 		public bool Selected { get; set; }
 		public bool Focused { get; set; }
@@ -139,6 +140,7 @@ namespace Vulcan.VO
 		public string TextValue { get; set; }
 		public __Usual Value { get; set; }
 		public __Usual ImageIndex { get; set; }
+		public __Usual OverlayImageIndex { get; set; }
 		public __Usual SelectedImageIndex { get; set; }
 		public __Usual StateImageIndex { get; set; }
 		public bool Bold { get; set; }

@@ -30,6 +30,9 @@ namespace Vulcan.VO
 		public virtual StatusBar StatusBar { get; set; }
 		public virtual Accelerator Accelerator { get; set; }
 		public virtual __Usual Status { get; set; }
+		/// <summary>The size of a text in the window's font. No device context can be had here: each character
+		/// takes a fixed 8 x 16 pixel cell.</summary>
+		public virtual __Usual SizeText(params __Usual[] args) => new Dimension(Str(args, 0).Length * 8, 16);
 		public virtual bool IsVisible(params __Usual[] args) => false;
 		public virtual bool IsIconic(params __Usual[] args) => false;
 		public virtual bool IsZoomed(params __Usual[] args) => false;

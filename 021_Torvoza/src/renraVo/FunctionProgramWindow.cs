@@ -90,13 +90,13 @@ public class FunctionProgramWindow : FlatFlagWindow
 	{
 		RoomLevel oRoomLevel;
 		var cName = "";
-		if(Functions.IsInstanceOfUsual(oItem, "ROOMLEVEL"))
+		if(VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ROOMLEVEL"))
 		{
 			oRoomLevel = (RoomLevel)oItem;
 			cName = oRoomLevel.FullNo + " - " + oRoomLevel.Name;
 			oFieldDataManager = new RoomLevelFieldDataManager(oProject);
 		}
-		else if(Functions.IsInstanceOfUsual(oItem, "ROOMLEVELTOPITEM"))
+		else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ROOMLEVELTOPITEM"))
 		{
 			cName = oItem.Name;
 			oFieldDataManager = new ProjectFieldDataManager(oProject);

@@ -98,8 +98,8 @@ namespace renraVo
 			int lWidthFromCheckBox = (int)(lWithCheckBoxes ? 2 : 1); 
 			// Both drawers share the widest label and width, so the static and dynamic fields line
 			// up in one column.
-			__Usual lMaxLabelWidth = Functions.Max(lOldDrawer.GetMaxLabelWidth(this, (uint)lWidthFromCheckBox), lDrawer.GetMaxLabelWidth(this, (uint)lWidthFromCheckBox)); 
-			__Usual lCalculatedWidth = Functions.Max(lOldDrawer.GetCalculatedWidth(this, (uint)lWidthFromCheckBox), lDrawer.GetCalculatedWidth(this, (uint)lWidthFromCheckBox)); 
+			__Usual lMaxLabelWidth = VulcanRTFuncs.Functions.Max(lOldDrawer.GetMaxLabelWidth(this, (uint)lWidthFromCheckBox), lDrawer.GetMaxLabelWidth(this, (uint)lWidthFromCheckBox)); 
+			__Usual lCalculatedWidth = VulcanRTFuncs.Functions.Max(lOldDrawer.GetCalculatedWidth(this, (uint)lWidthFromCheckBox), lDrawer.GetCalculatedWidth(this, (uint)lWidthFromCheckBox)); 
 
 			DrawerProperties lTextBoxProperties = new DrawerProperties(); 
 			lTextBoxProperties.ColumnWidth = new __Array((__Usual)lMaxLabelWidth); 
@@ -170,7 +170,7 @@ namespace renraVo
 			// Height is the content height plus the frame (window height minus canvas height).
 			// When the width is capped, 20 is added to the height so the horizontal scroll bar
 			// does not cover the content.
-			this.Size = new Dimension(Functions.Min(lMaxWidth, lDialogWidth), Functions.Min(lMaxHeight, lPreferedSize.Height + (Functions.IVarGet(__Usual.ToObject(Size), "Height") - Functions.IVarGet(__Usual.ToObject(CanvasArea), "Height"))) + (lDialogWidth > lMaxWidth ? 20 : 0)); 
+			this.Size = new Dimension(VulcanRTFuncs.Functions.Min(lMaxWidth, lDialogWidth), VulcanRTFuncs.Functions.Min(lMaxHeight, lPreferedSize.Height + (Functions.IVarGet(__Usual.ToObject(Size), "Height") - Functions.IVarGet(__Usual.ToObject(CanvasArea), "Height"))) + (lDialogWidth > lMaxWidth ? 20 : 0)); 
 			this.oScrollBarHelper = new ScrollBarHelper(this, lPreferedSize); 
 			this.oScrollBarHelper.EnableScrollBars(); 
 		}

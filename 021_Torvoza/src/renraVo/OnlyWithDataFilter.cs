@@ -36,7 +36,7 @@ public class OnlyWithDataFilter : DynamicCacheFilter
 	/// </summary>
 	public override bool Include(DynDataCache oWC)
 	{
-		if(!Functions.IsInstanceOfUsual(oWC, "GROUPELEMENTCACHE"))
+		if(!VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "GROUPELEMENTCACHE"))
 		{
 			return true;
 		}

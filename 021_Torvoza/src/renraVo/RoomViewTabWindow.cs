@@ -186,14 +186,14 @@ namespace renraVo
 			bool lResult = false;
 			// Search level items are refused before anything else; the layout, heading and icon
 			// stay as they are.
-			if(Functions.IsInstanceOfUsual(oItem, "SEARCHLEVELITEM"))
+			if(VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "SEARCHLEVELITEM"))
 			{
 				return false;
 			}
 			else
 			{
 				bool lLoadResult = true;
-				if (Functions.IsInstanceOfUsual(oItem, "LEVELITEM"))
+				if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "LEVELITEM"))
 				{
                     LevelItem oLevelData = (LevelItem)__Usual.ToObject(oItem);
 					if (!Functions.Empty(oLevelData.TypeText))
@@ -203,28 +203,28 @@ namespace renraVo
 				}
 				// Level items also match one of the checks below. A LEVELITEM gets its heading
 				// here, and the layout is chosen afterwards.
-				if (Functions.IsInstanceOfUsual(oItem, "ABSTRACTROOMLEVEL"))
+				if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ABSTRACTROOMLEVEL"))
 				{
 					_SetRoomLevelLayout();
 				}
-				else if (Functions.IsInstanceOfUsual(oItem, "ZONE"))
+				else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ZONE"))
 				{
 					oIcon = new Icon(new Resource_IDT_ZONES(), __Usual._NIL, 32, 32);
 					_SetZoneLayout();
 				}
-				else if (Functions.IsInstanceOfUsual(oItem, "ZONETOPITEM"))
+				else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ZONETOPITEM"))
 				{
 					// The zone top item hides the tabs and skips loading, yet still falls through
 					// to update the status bar, heading and icon.
 					TabControl.Hide();
                     lLoadResult = false;
 				}
-				else if(Functions.IsInstanceOfUsual(oItem, "ZONETYPE"))
+				else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ZONETYPE"))
 				{
 					oIcon = new Icon(new Resource_IDT_ZONES(), __Usual._NIL, 32, 32);
 					_SetZoneTypeLayout();
 				}
-				else if (Functions.IsInstanceOfUsual(oItem, "SEARCHVIEWWINDOWRESULT"))
+				else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "SEARCHVIEWWINDOWRESULT"))
 				{
 					oSearchResult = (Torvoza.Galtenix.Classes.SearchViewWindowResult)__Usual.ToObject(oItem);
 					cHeading = Languages.Language.GetLang("LANG_SEARCH") + ": " + oSearchResult.WhereConditionDescription;
@@ -240,7 +240,7 @@ namespace renraVo
 					return false;
 				}
 
-				if(!Functions.IsInstanceOfUsual(oItem, "ZONETOPITEM"))
+				if(!VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ZONETOPITEM"))
                     oTabControl.Show();
 
 				if(lLoadResult)
@@ -291,7 +291,7 @@ namespace renraVo
 			// first set focus to tab
 			if(!Functions.Empty(oTabControl) && !Functions.Empty(oTabControl.SelectedTabPage))
 			{
-				Functions.__InternalSend(oTabControl.SelectedTabPage, "SetFocus");
+				VulcanRTFuncs.Functions.__InternalSend(oTabControl.SelectedTabPage, "SetFocus");
 			}
 			
 			return __Usual._NIL;

@@ -13,7 +13,7 @@ namespace renraVo
 			base.FillData(oAO);
 
 			// The second element shows whether the quantity is calculated automatically.
-			Functions.IVarPut(__Usual.ToObject(aElems.__GetElement(1)), "Value", oSAO.QuantityCalculate);
+			VulcanRTFuncs.Functions.IVarPut(__Usual.ToObject(aElems.__GetElement(1)), "Value", oSAO.QuantityCalculate);
 		}
 
 		public override void OKButton()
@@ -21,7 +21,7 @@ namespace renraVo
 			SubArticleOccurrence oSAO = (SubArticleOccurrence)this.oArticleOccurrence;
             __Array values = this.Values;
 
-			oSAO.Quantity = (int)Functions.Val((string)values.__GetElement(0));
+			oSAO.Quantity = (int)VulcanRTFuncs.Functions.Val((string)values.__GetElement(0));
 
             // Only the exact string ".F." turns automatic calculation off; any other value turns
             // it on.

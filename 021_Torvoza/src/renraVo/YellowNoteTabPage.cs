@@ -78,7 +78,7 @@ public class YellowNoteTabPage : TabDialogPage
 	public override __Usual EditChange(params __Usual[] a)
 	{
 		// Tells the owner that the page has unsaved edits.
-		Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("EDITED"));
+		VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("EDITED"));
 		return __Usual._NIL;
 	}
 
@@ -94,7 +94,7 @@ public class YellowNoteTabPage : TabDialogPage
 		{
 			return false;
 		}
-		Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("UPDATETREELEVELITEM"), oGroupElementCacheLevel);
+		VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("UPDATETREELEVELITEM"), oGroupElementCacheLevel);
 		return true;
 	}
 }

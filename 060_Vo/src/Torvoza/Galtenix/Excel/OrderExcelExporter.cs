@@ -1,4 +1,5 @@
 using System;
+using Vulcan;
 using VO = Vulcan;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Excel;
