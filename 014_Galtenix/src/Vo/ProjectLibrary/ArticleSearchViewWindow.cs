@@ -1,4 +1,5 @@
 using Vulcan;
+using Vulcan.Internal;
 using Vulcan.VO;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;

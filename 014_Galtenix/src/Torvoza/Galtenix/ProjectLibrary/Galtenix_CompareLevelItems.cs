@@ -4,7 +4,6 @@ using Vulcan.VO;
 
 using Schema = Torvoza.Galtenix.Schema;
 using Language = Torvoza.Galtenix.Language.Language;
-using Vo = VO;
 
 using Torvoza.Galtenix.ProjectLibrary.IFC;
 

@@ -1,9 +1,9 @@
 using Vulcan;
+using Vulcan.Internal;
 using Usual = Vulcan.__Usual;
 using Vulcan.VO;
 
 using Language = Torvoza.Galtenix.Language.Language;
-using Vo = VO;
 using Vo.ProjectLibrary;
 using Vo.Library;
 

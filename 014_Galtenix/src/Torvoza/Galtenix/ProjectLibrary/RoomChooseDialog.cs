@@ -1,10 +1,10 @@
 using System;
 using Vulcan;
+using Vulcan.Internal;
 using Usual = Vulcan.__Usual;
 using Vulcan.VO;
 using Project = Torvoza.Galtenix.Classes.Project;
 using Language = Torvoza.Galtenix.Language.Language;
-using Vo = VO;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;

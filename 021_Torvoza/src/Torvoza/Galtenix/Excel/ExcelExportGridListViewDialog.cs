@@ -4,6 +4,7 @@ namespace Torvoza.Galtenix.Excel
 {
 	using System.Collections.Generic;
 	using Vulcan;
+using Vulcan.Internal;
 	using Vulcan.VO;
 	using VulcanVOSystemClasses;
 	using VulcanVOGUIClasses;
