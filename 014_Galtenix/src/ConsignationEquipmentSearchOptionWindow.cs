@@ -1,8 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using Library;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Extensions;
-using Torvoza.Galtenix.Objects;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Vulcan;
@@ -34,13 +32,13 @@ public class ConsignationEquipmentSearchOptionWindow : DialogWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void Export2Excel(params __Usual[] a)
+    public virtual void Export2Excel(params __Usual[] a)
     {
         oSearchWin.Export2Excel();
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void Search(params __Usual[] a)
+    public virtual void Search(params __Usual[] a)
     {
         // Shows the hourglass pointer during the search; if the search throws, the arrow is not
         // restored.
@@ -53,7 +51,7 @@ public class ConsignationEquipmentSearchOptionWindow : DialogWindow
         this.Pointer = new Vulcan.VO.Pointer(POINTER_ARROW);
     }
 
-    public override void ImportFromExcel()
+    public virtual void ImportFromExcel()
     {
         var dialog = new ConsignationExcelUpdaterDialog(this, oProject);
         dialog.Show(3);

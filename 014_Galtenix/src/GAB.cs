@@ -2,20 +2,13 @@ using System.Deployment.Application;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
-using Vulcan.__ClassLibrary;
-using Vulcan.Constants;
-using Vulcan.__App;
 using VulcanVOGUIClasses;
-using Vulcan.__Internal;
 using Vulcan.VO;
-using Vulcan.VO.CavoTools;
-using Vulcan.VO.Exceptions;
 using VulcanRTFuncs;
 using VulcanVOSystemClasses;
 using VulcanVOWin32APILibrary;
 using Vulcan;
 using soltaDex;
-using Vo.App;
 using Domain = Torvoza.Galtenix.Classes;
 using Infrastructure;
 using Torvoza.Galtenix.Language;
@@ -293,7 +286,7 @@ public abstract class RoomListAndTabWindow : Vo.ProjectLibrary.AbstractDBRecordL
  Vulcan.__Usual oEvent = (a != null && a.Length > 0) ? ((Vulcan.__Usual)a[0]) : Vulcan.__Usual._NIL;
  bool lClose = (bool)(true);
  // With no tab window, only the base class decides.
- if (!VulcanRTFuncs.Functions.Empty(oTabWindow))
+ if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oTabWindow)))
  { 
  lClose = (bool)(oTabWindow.QueryClose(oEvent));}
  // The base QueryClose is always called. The window closes only if both the base and the tab

@@ -1,8 +1,6 @@
 using Vulcan;
 using Vulcan.Internal;
-using Vo.User;
 using Vo.Library;
-using Vo.VulcanLibrary;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
@@ -38,7 +36,7 @@ public class NewStandardRoomArticleQuantityDialog : NewArticleQuantityDialog
         // the header just above the drawn controls.
         BoundingBox oDrawingBox = (BoundingBox)Usual.ToObject(Draw(oDrawer, new Point(10, IVarGet(Usual.ToObject(this.CanvasArea), "Height") - 10)));
         // The header starts empty and is only filled by Load when the occurrence goes to tender.
-        oHeader = new FixedText(this, -1, new Point(10, oDrawingBox.Bottom - 45), new Dimension(oDrawingBox.Width, 40));
+        oHeader = new FixedText(__Usual.op_Implicit(this), -1, new Point(10, oDrawingBox.Bottom - 45), new Dimension(oDrawingBox.Width, 40));
         oHeader.TextColor = new Color(4);
         oHeader.Show();
         _PostDrawControls(oDrawer.GUIElements);

@@ -6,23 +6,9 @@ using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;
 using VulcanRTFuncs;
-using Vo.Library.Classes;
-using Vo.Library.GeneratedDBClasses;
-using Vo.Library.Forms;
-using Vo.Library.GeneratedDBWindows;
 using Vo.ProjectLibrary;
-using Vo.ProjectLibrary.Classes;
-using Vo.ProjectLibrary.Forms;
-using Vo.ProjectLibrary.GeneratedDBClasses;
-using Vo.ProjectLibrary.GeneratedDBWindows;
-using Vo.App;
-using Vo.App.GeneratedDBWindows;
 using Vo.Library;
 using Torvoza.Galtenix.ProjectLibrary;
-using Torvoza.Galtenix.ProjectLibrary.LangLibrary;
-using Torvoza.Galtenix.ProjectLibrary.Ifc;
-using Torvoza.Galtenix.ProjectLibrary.GeneratedDBClasses;
-using Torvoza.Galtenix.ProjectLibrary.GeneratedDBWindows;
 using Torvoza.Galtenix.ProjectLibrary.IFC;
 using Infrastructure.Data;
 using Torvoza.Galtenix.Library;
@@ -134,16 +120,16 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void HideRoomCoreTab(params __Usual[] aParameters)
+    public virtual void HideRoomCoreTab(params __Usual[] aParameters)
     {
-        if (Functions.Empty(this.oTabWindow) || !this.lShowRoomCore) {
+        if (Functions.Empty(__Usual.op_Implicit(this.oTabWindow)) || !this.lShowRoomCore) {
             return;
         }
         this._SwitchRoomCoreTab(this.oTabWindow.SelectedTab, null);
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void ReconnectIfc(params __Usual[] aParameters)
+    public virtual void ReconnectIfc(params __Usual[] aParameters)
     {
         this.ConnectAndShowIfcData(!(this.ShowIfcDataView));
     }
@@ -153,7 +139,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     /// IfcSpace records are then skipped entirely. Without it, each selected IfcSpace contributes
     /// the Room it is linked to.
     /// </summary>
-    public override __Array _DoGetSelectedRooms(bool lOnlyWithoutSpace)
+    public virtual __Array _DoGetSelectedRooms(bool lOnlyWithoutSpace)
     {
         __Array aRoom;
         __Array aDBRecord = this.GetSelectedDBRecords();
@@ -180,7 +166,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void DeleteRoom(params __Usual[] aParameters)
+    public virtual void DeleteRoom(params __Usual[] aParameters)
     {
         __Array aRoom = this.GetSelectedRooms();
         uint n;
@@ -203,7 +189,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void IfcCreateRoomFromSpace(params __Usual[] aParameters)
+    public virtual void IfcCreateRoomFromSpace(params __Usual[] aParameters)
     {
         RoomTreeDialog o = new RoomTreeDialog(this, oProject, false);
         o.Show(new __Usual[] {
@@ -219,7 +205,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
                 uint n;
                 uint len = Functions.ALen(aDBRecord);
                 ProgressBarDialog myDialog = new ProgressBarDialog(new __Usual[] {
-                    this
+                    __Usual.op_Implicit(this)
                 });
                 // The range covers every selected record, so records that are not IfcSpace still
                 // advance the bar, which keeps positions in step with n.
@@ -258,7 +244,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [ClipperCallingConvention(new string[] { "oTreeView", "oFocusChangeEvent" })]
-    public override __Usual ListViewFocusChanged(params __Usual[] aParameters)
+    public virtual __Usual ListViewFocusChanged(params __Usual[] aParameters)
     {
         __Usual RetVal = __Usual._NIL;
         __Usual oFocusChangeEvent = __Usual._NIL;

@@ -15,7 +15,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 	protected Torvoza.Galtenix.WCF.IDbToModelWcfClient oArchiCadLink;
 	protected Torvoza.Galtenix.WCF.IDbToModelWcfClient oRevitLink;
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-	public override void _AddToolBar(params Vulcan.__Usual[] a)
+	public virtual void _AddToolBar(params Vulcan.__Usual[] a)
 	{
 		// Integer arithmetic in this block throws on overflow instead of wrapping.
 		checked
@@ -52,7 +52,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 			// are created with this window as owner and then placed into the bands.
 			base.ToolBar = toolbar;
 			Vulcan.__Usual[] checkBoxArgs = new Vulcan.__Usual[4];
-			checkBoxArgs[0] = this;
+			checkBoxArgs[0] = Vulcan.__Usual.op_Implicit(this);
 			checkBoxArgs[1] = 988;
 			checkBoxArgs[2] = new Vulcan.VO.Point(new Vulcan.__Usual[]
 			{
@@ -77,7 +77,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 			});
 			this.oQuickSearchSLE = new Vo.ProjectLibrary.SearchSingleLineEdit(new Vulcan.__Usual[]
 			{
-				this, 
+				Vulcan.__Usual.op_Implicit(this), 
 				777, 
 				new Vulcan.VO.Point(new Vulcan.__Usual[]
 				{

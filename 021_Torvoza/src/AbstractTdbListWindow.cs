@@ -1,13 +1,12 @@
 using System.Runtime.InteropServices;
 using Vulcan.Internal;
-using Vulcan.Win32;
 using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Languages;
-using static Vulcan.Functions;
+using static VulcanRTFuncs.Functions;
 using static VulcanVOWin32APILibrary.Functions;
 using static VulcanRTFuncs.Functions;
 using static VulcanVOSystemClasses.Functions;
@@ -18,7 +17,7 @@ public class AbstractTdbListWindow : DynDbRecordListWindow
 	protected TdbViewWindow oTdbViewWindow;
 	protected bool lUserViewFilterOn;
 	protected DBRecord oLastChangedItem;
-	public override void _Copy(__Array aRecords, int nTimes)
+	public virtual void _Copy(__Array aRecords, int nTimes)
 	{
 		if (Empty(aRecords))
 		{
@@ -59,7 +58,7 @@ public class AbstractTdbListWindow : DynDbRecordListWindow
 					Add(oNew);
 					// New systems also go into the view window's level items when a view window is
 					// attached.
-					if ((IsInstanceOf(oNew, "TDBSYSTEM") ? !Empty(oTdbViewWindow) : false))
+					if ((IsInstanceOf(oNew, "TDBSYSTEM") ? !Empty(__Usual.op_Implicit(oTdbViewWindow)) : false))
 					{
 						oTdbViewWindow.AddLevelItem((TdbLevelItem) oNew);
 					}
@@ -69,7 +68,7 @@ public class AbstractTdbListWindow : DynDbRecordListWindow
 		Library.Functions.ShowNormalCursor();
 		return;
 	}
-	public override void Clear(params __Usual[] a)
+	public virtual void Clear(params __Usual[] a)
 	{
 		aItems = new __Array();
 		RefreshListView();
@@ -141,7 +140,7 @@ public class AbstractTdbListWindow : DynDbRecordListWindow
 	/// An empty view type turns the user-view filter off. The filter is applied either way, which
 	/// rebuilds the dynamic columns.
 	/// </summary>
-	public override void UserViewTypeChanged(string cToType)
+	public virtual void UserViewTypeChanged(string cToType)
 	{
 		DynamicCacheFilter oFilter;
 		oFilter = new TdbUserViewCacheFilter(oProject);

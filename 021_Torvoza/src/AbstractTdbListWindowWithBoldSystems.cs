@@ -7,7 +7,6 @@ using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
 
 using System.Runtime.InteropServices;
-using Vulcan.Windows;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class AbstractTdbListWindowWithBoldSystems : AbstractTdbListWindow
@@ -16,7 +15,7 @@ public class AbstractTdbListWindowWithBoldSystems : AbstractTdbListWindow
     /// <summary>
     /// List items map straight to their DB records through GetDBRecord.
     /// </summary>
-    public override DBRecord __GetTdbItem(ListViewItem oLVI)
+    public virtual DBRecord __GetTdbItem(ListViewItem oLVI)
     {
         DBRecord RetVal = GetDBRecord(oLVI);
         return RetVal;

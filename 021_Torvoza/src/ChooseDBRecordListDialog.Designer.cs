@@ -1,17 +1,9 @@
-using Vo.Articles;
 using Vulcan;
 using Vulcan.VO;
 using Vo.ProjectLibrary;
 using Vo.Library;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Projects;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.Languages;
-using Fab.PaintLib;
-using _Fab.PaintLib;
-using Fab.PaintLib.Charts;
-using Fab.PaintLib.Charts.Elements;
-using VulcanWin32APILibrary;
 
 	public class ChooseDBRecordListDialog : DialogWindow
 	{
@@ -20,13 +12,13 @@ using VulcanWin32APILibrary;
 		protected OKCancelButtonDrawer oBD;
 		protected __Array aChecedItems;
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void Cancel(params Vulcan.__Usual[] _p)
+	public virtual void Cancel(params Vulcan.__Usual[] _p)
 	{
 		EndDialog(0);
 		return;
 	}
 
-	public override Vulcan.__Array CheckedItems
+	public virtual Vulcan.__Array CheckedItems
 	{
 		get
 		{
@@ -35,7 +27,7 @@ using VulcanWin32APILibrary;
 		}
 	}
 
-	public override void InitSize(Vulcan.VO.Dimension oDim)
+	public virtual void InitSize(Vulcan.VO.Dimension oDim)
 	{
 		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oDim)))
 		{
@@ -49,7 +41,7 @@ using VulcanWin32APILibrary;
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void Ok(params Vulcan.__Usual[] _p)
+	public virtual void Ok(params Vulcan.__Usual[] _p)
 	{
 		aChecedItems = oListWin.ItemsChecked;
 		EndDialog(1);

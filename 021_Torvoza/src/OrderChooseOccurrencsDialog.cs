@@ -8,7 +8,6 @@ using Library;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Languages;
-using Vulcan.VO.GUIClasses;
 using Resources;
 
 /// <summary>
@@ -38,7 +37,7 @@ public class OrderChooseOccurrencsDialog : DialogWindow
         }
     }
 
-    public override Vulcan.__Usual Cancel(params Vulcan.__Usual[] a)
+    public virtual Vulcan.__Usual Cancel(params Vulcan.__Usual[] a)
     {
         Vulcan.__Usual xRetValue;
 
@@ -48,7 +47,7 @@ public class OrderChooseOccurrencsDialog : DialogWindow
         return xRetValue;
     }
 
-    public override Vulcan.__Usual OK(params Vulcan.__Usual[] a)
+    public virtual Vulcan.__Usual OK(params Vulcan.__Usual[] a)
     {
 
         Vulcan.__Usual xRetValue;
@@ -59,7 +58,7 @@ public class OrderChooseOccurrencsDialog : DialogWindow
         return xRetValue;
     }
 
-    public override Vulcan.__Array Occurrences
+    public virtual Vulcan.__Array Occurrences
     {
         get
         {

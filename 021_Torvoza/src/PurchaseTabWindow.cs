@@ -7,7 +7,6 @@ using Torvoza.Galtenix.Classes;
 using Languages;
 using Vo.Library;
 using Vo.ProjectLibrary;
-using Constants;
 using Domain.DynGui;
 using VO = global::Vulcan.VO;
 
@@ -180,7 +179,7 @@ public class PurchaseTabWindow : DbItemTabWindow
                 oHeading.TextValue = oLI.TypeText + ": " + oLI.Label;
             }
         }
-        return null;
+        return Vulcan.__Usual._NIL;
     }
 
     #endregion

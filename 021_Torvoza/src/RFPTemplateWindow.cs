@@ -6,9 +6,7 @@ using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
 using VulcanRTFuncs;
-using ProjectLibraryGUIElement = Vo.ProjectLibrary._GUIElement;
 using Languages;
-using Desktop.Common.ModulesImpl.GUIFactory;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class RFPTemplateWindow : TemplateWindow
@@ -29,17 +27,17 @@ public class RFPTemplateWindow : TemplateWindow
     if (a != null && a.Length > 0)
       oItem = a[0];
     // Nothing happens until oRFPWin exists, so calls before it is created are ignored.
-    if (!Functions.Empty(oRFPWin))
+    if (!Functions.Empty(__Usual.op_Implicit(oRFPWin)))
     {//show default screen
       // An empty item, such as when the list has become empty, puts the default dialog in pane 2
       // instead of the template editor.
       if (Functions.Empty(oItem))
       {
-        this.SetPaneClient(new __Usual[] { new DialogWindow(this, "IDD_DEFDLG", false), 2 });
+        this.SetPaneClient(new __Usual[] { new DialogWindow(__Usual.op_Implicit(this), "IDD_DEFDLG", false), 2 });
       }
       else
       {
-        this.SetPaneClient(new __Usual[] { oRFPWin, 2 });
+        this.SetPaneClient(new __Usual[] { __Usual.op_Implicit(oRFPWin), 2 });
         // The pane is assigned before Load so the editor is visible when it fills from the item.
         oRFPWin.Load((Torvoza.Galtenix.Classes.DBItem)__Usual.ToObject(oItem), true, true);
       }
@@ -52,7 +50,7 @@ public class RFPTemplateWindow : TemplateWindow
   }
 
   [ClipperCallingConvention(new string[] { })]
-  public override void CopyRFPFromUnique(params  __Usual[] a)
+  public virtual void CopyRFPFromUnique(params  __Usual[] a)
   {
     oRFPWin.CopyRFPFromUnique();
   }
@@ -70,7 +68,7 @@ public class RFPTemplateWindow : TemplateWindow
   }
 
   [ClipperCallingConvention(new string[] { "oRoom", "l" })]
-  public override void LogMenuShowRFPLogWindow(params  __Usual[] a)
+  public virtual void LogMenuShowRFPLogWindow(params  __Usual[] a)
   {
     __Usual oRoom = default(__Usual), l = default(__Usual);
     if (a != null && a.Length > 0)
@@ -88,7 +86,7 @@ public class RFPTemplateWindow : TemplateWindow
   }
 
   [ClipperCallingConvention(new string[] { "oRoom", "l" })]
-  public override void LogMenuShowRoomLogWindow(params  __Usual[] a)
+  public virtual void LogMenuShowRoomLogWindow(params  __Usual[] a)
   {
     __Usual oRoom = default(__Usual), l = default(__Usual);
     if (a != null && a.Length > 0)
@@ -126,7 +124,7 @@ public class RFPTemplateWindow : TemplateWindow
   }
 
   [ClipperCallingConvention(new string[] { })]
-  public override void CopyRFPFrom(params  __Usual[] a)
+  public virtual void CopyRFPFrom(params  __Usual[] a)
   {
     oRFPWin.CopyRFPFrom();
   }
@@ -151,7 +149,7 @@ public class RFPTemplateWindow : TemplateWindow
   }
 
   [ClipperCallingConvention(new string[] { })]
-  public override bool Save(params  __Usual[] a)
+  public virtual bool Save(params  __Usual[] a)
   {
     bool Retval = default(bool);
     Retval = oRFPWin.Save();

@@ -18,7 +18,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 	public static RoomArticleQuantityWindow CurrentWindow;
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void AssignNewExistingEquipementToOccurrence(params __Usual[] args)
+	public virtual void AssignNewExistingEquipementToOccurrence(params __Usual[] args)
 	{
 		ExistingArticleTabWindowWrapper tabWindow;
 		ExistingArticle existingArticle;
@@ -264,10 +264,10 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void AddExistingArticle(params __Usual[] args)
+	public virtual void AddExistingArticle(params __Usual[] args)
 	{
 		__Usual[] dialogArgs = new __Usual[4];
-		dialogArgs[0] = this;
+		dialogArgs[0] = __Usual.op_Implicit(this);
 		dialogArgs[1] = oProject;
 		dialogArgs[2] = (__Usual)(object)null;
 		dialogArgs[3] = (__Usual)(object)null;
@@ -331,7 +331,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void AssignExistingEquipmentToOccurrence(params __Usual[] args)
+	public virtual void AssignExistingEquipmentToOccurrence(params __Usual[] args)
 	{
 		if (VulcanRTFuncs.Functions.Empty(oItem))
 		{
@@ -343,7 +343,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 			return;
 		}
 		__Usual[] dialogArgs = new __Usual[4];
-		dialogArgs[0] = this;
+		dialogArgs[0] = __Usual.op_Implicit(this);
 		dialogArgs[1] = oProject;
 		dialogArgs[2] = ((ArticleOccurrence)occurrence).Article;
 		dialogArgs[3] = ((AbstractRoomArticleOccurrence)occurrence).Room;
@@ -419,7 +419,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void BuildListView(params __Usual[] args)
+	public virtual void BuildListView(params __Usual[] args)
 	{
 		((AbstractRoomArticleQuantityWindow)this).PopulateImageList(new __Usual[0]);
 		((Vo.Library.ListWindowCommon)oItemsListWindow).DeleteAllColumns();
@@ -478,7 +478,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 
 	public override bool CheckListItemDesc(Vo.Library.ListItemDesc oLID)
 	{
-		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oLID, "ROOMLISTITEMDESC"))
+		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLID), "ROOMLISTITEMDESC"))
 		{
 			Room room;
 			RoomlistItemDesc roomDesc = (RoomlistItemDesc)(object)oLID;
@@ -522,7 +522,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void ShowInRevit(params __Usual[] args)
+	public virtual void ShowInRevit(params __Usual[] args)
 	{
 		RoomArticleOccurrence occurrence = (RoomArticleOccurrence)(object)((Vo.ProjectLibrary.DBRecordListWindowCommon)oItemsListWindow).GetSelectedDBRecord(new __Usual[0]);
 		// Highlighting needs a loaded room and a selected row with an article, since the CAD
@@ -623,7 +623,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 				{
 					((Vulcan.VO.Menu)oMenu).DisableItem((__Usual)1381);
 				}
-				if (!VulcanRTFuncs.Functions.Empty(oRevitLink) && oRevitLink.CadInstanceIsRunning() && !VulcanRTFuncs.Functions.Empty(selected) && !VulcanRTFuncs.Functions.Empty(((ArticleOccurrence)selected).Article))
+				if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRevitLink)) && oRevitLink.CadInstanceIsRunning() && !VulcanRTFuncs.Functions.Empty(selected) && !VulcanRTFuncs.Functions.Empty(((ArticleOccurrence)selected).Article))
 				{
 					((Vulcan.VO.Menu)oMenu).EnableItem((__Usual)1385);
 				}
@@ -758,7 +758,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void OpenRuleRunWindow(params __Usual[] args)
+	public virtual void OpenRuleRunWindow(params __Usual[] args)
 	{
 		RuleRunWindow ruleWindow;
 		Room room = (Room)(object)oItem;
@@ -783,7 +783,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 	[ClipperCallingConvention(new string[] { })]
 	public override __Usual QueryClose(params __Usual[] args)
 	{
-		if (!VulcanRTFuncs.Functions.Empty(oNoteWindow))
+		if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oNoteWindow)))
 		{
 			oNoteWindow.Save(new __Usual[0]);
 			// QueryClose always publishes the room change after saving the note, unlike FillData,
@@ -794,7 +794,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 		return result;
 	}
 
-	public override void MoveOccurrences()
+	public virtual void MoveOccurrences()
 	{
 		bool blocked = false;
 		__Array selectedRecords, movableRecords;

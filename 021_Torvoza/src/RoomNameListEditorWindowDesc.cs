@@ -8,7 +8,7 @@ using Vo.Library;
 public class RoomNameListEditorWindowDesc : RoomNameListEditorWindowCommon
 {
 	protected RoomNameRecordName oNameRec;
-	public override void AddMenuCommand()
+	public virtual void AddMenuCommand()
 	{
 		Add((DBRecord) null);
 	}
@@ -20,7 +20,7 @@ public class RoomNameListEditorWindowDesc : RoomNameListEditorWindowCommon
 	/// </summary>
 	public override void Add(DBRecord oRecord)
 	{
-		if (Functions.Empty((__Usual) oNameRec))
+		if (Functions.Empty(__Usual.op_Implicit(oNameRec)))
 		{
 			Library.Functions.DebugOutput((__Usual) "ERROR empty name rec");
 			return;
@@ -60,7 +60,7 @@ public class RoomNameListEditorWindowDesc : RoomNameListEditorWindowCommon
 		__Array aTmpItems;
 		aTmpItems = new __Array();
 		int i;
-		if (!Functions.Empty((__Usual) oNameRec))
+		if (!Functions.Empty(__Usual.op_Implicit(oNameRec)))
 		{
 			i = 1;
 		}
@@ -96,7 +96,7 @@ new __Array(oNameRec.Val
 );
 				oRec.Name=oNameRec.Val;
 				oRec.IsNew=false;
-				Functions.AAdd(aTmpItems, oRec);
+				Functions.AAdd(aTmpItems, __Usual.op_Implicit(oRec));
 				oQuery.Skip(1);
 			}
 			oQuery.Close();
@@ -105,7 +105,7 @@ new __Array(oNameRec.Val
 		base.RefreshListView();
 	}
 
-	public override void Edit(params __Usual[] a)
+	public virtual void Edit(params __Usual[] a)
 	{
 		_DoEdit(false);
 	}
@@ -114,7 +114,7 @@ new __Array(oNameRec.Val
 	/// Assigning the record already shown does not reload. Any other record reloads its
 	/// descriptions, and null empties the list.
 	/// </summary>
-	public override RoomNameRecordName NameRec
+	public virtual RoomNameRecordName NameRec
 	{
 		set
 		{

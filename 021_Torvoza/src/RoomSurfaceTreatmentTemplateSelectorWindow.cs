@@ -6,7 +6,6 @@ using System.Windows;
 using Languages;
 using VulcanRTFuncs;
 using Vo.ProjectLibrary;
-using Applications;
 using Domain;
 
 [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
@@ -14,7 +13,7 @@ public class RoomSurfaceTreatmentTemplateSelectorWindow : TemplateSelectorWindow
 {
   #region Methods
 
-  public override void CopyCoveringTemplate()
+  public virtual void CopyCoveringTemplate()
   {
     // Copying needs both a selected template and full surface-treatment rights; otherwise it
     // silently does nothing.

@@ -34,7 +34,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
     }
 
 
-    public override void CopyFromRoom(params Vulcan.__Usual[] a)
+    public virtual void CopyFromRoom(params Vulcan.__Usual[] a)
     {
         _CopyFromRoom();
     }
@@ -49,12 +49,12 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
     {
         // QueryClose saves the note only when a note window exists. SaveNote itself does not check
         // for this.
-        if (!Functions.Empty(oNoteWindow))
+        if (!Functions.Empty(__Usual.op_Implicit(oNoteWindow)))
             SaveNote();
 
         return base.QueryClose();
     }
-    public override void SaveNote(params Vulcan.__Usual[] a)
+    public virtual void SaveNote(params Vulcan.__Usual[] a)
     {
         // Observers are notified only when the note save reports a change.
         if ((bool)oNoteWindow.Save())
@@ -211,7 +211,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
             oMenu.DisableItem(1077 /*ID_NEW*/);
             oMenu.DisableItem(1078 /*ID_DELETE*/);
 
-            if (!Functions.Empty(oBD))
+            if (!Functions.Empty(__Usual.op_Implicit(oBD)))
                 oBD.HideSaveButton();
         }
         else if (oListView.ItemCount > 0)
@@ -238,7 +238,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
         var occurrences = oRoom.GetArticleOccurrences((bool)oShowSubArticlesCB.Value, oExtra, oListType);
         return occurrences;
     }
-    public override void BuildListView(params Vulcan.__Usual[] a)
+    public virtual void BuildListView(params Vulcan.__Usual[] a)
     {
         PopulateImageList();
         oItemsListWindow.BuildListView();

@@ -3,13 +3,11 @@ using Vulcan.VO;
 using Vo.ProjectLibrary;
 using Vo.Library;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Projects;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.Languages;
 
 	public class TdbComponentRelationListWindow : TdbRelationListWindow
 	{
-	public override void _AddRelations(Vulcan.__Array aItems)
+	public virtual void _AddRelations(Vulcan.__Array aItems)
 	{
 	TdbConnection oTdbConnection = default;
 	string sConRole = "";

@@ -169,7 +169,7 @@ public class TdbFolderAndMetaFolderTreeWindow : TdbFolderTreeWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void AddNewGrouping(params __Usual[] args)
+	public virtual void AddNewGrouping(params __Usual[] args)
 	{
 		// The dialog offers only contract, system and product folder. Types (3) is always appended
 		// as the last level below, after dropping empty choices, so it is always the leaf level.
@@ -215,7 +215,7 @@ public class TdbFolderAndMetaFolderTreeWindow : TdbFolderTreeWindow
 	} // AddNewGrouping [method]
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void DownloadFiles(params __Usual[] args)
+	public virtual void DownloadFiles(params __Usual[] args)
 	{
 		TdbFolder fld;
 		fld = (TdbFolder)__Usual.ToObject(IVarGet(__Usual.ToObject(this.oTreeView.GetSelectedItem()), "Value"));
@@ -225,7 +225,7 @@ public class TdbFolderAndMetaFolderTreeWindow : TdbFolderTreeWindow
 			string sPath = "";
 			string sTitle = "";
 			sTitle = GetLang("LANG_CHOOSE_FOLDER");
-			StandardFolderDialog oFolderWindow = new StandardFolderDialog(this, sTitle);
+			StandardFolderDialog oFolderWindow = new StandardFolderDialog(__Usual.op_Implicit(this), sTitle);
 			oFolderWindow.Show();
 			sPath = (string)oFolderWindow.FolderName;
 			if (!Empty(sPath))
@@ -302,7 +302,7 @@ public class TdbFolderAndMetaFolderTreeWindow : TdbFolderTreeWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void Refresh(params __Usual[] args)
+	public virtual void Refresh(params __Usual[] args)
 	{
 		TdbGroupByFolder oGroupByItem;
 		TdbGroupByFolderFactory oGroupByFactory;

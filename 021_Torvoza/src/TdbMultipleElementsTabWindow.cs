@@ -1,5 +1,4 @@
 using Vo.ProjectLibrary;
-using Torvoza.Galtenix.Classes.Reports;
 
 using Vulcan;
 using VulcanRTFuncs;
@@ -14,7 +13,7 @@ public class TdbMultipleElementsTabWindow : TdbTabWindow
     /// The heading counts only editable components and systems; items of any other type are
     /// skipped.
     /// </summary>
-    public override void LoadMultiple(__Array aElems)
+    public virtual void LoadMultiple(__Array aElems)
     {
 
         uint i;

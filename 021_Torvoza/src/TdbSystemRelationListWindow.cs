@@ -1,13 +1,12 @@
 using System.Runtime.InteropServices;
 using Vulcan.Internal;
-using Vulcan.Win32;
 using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Languages;
-using static Vulcan.Functions;
+using static VulcanRTFuncs.Functions;
 using static VulcanVOWin32APILibrary.Functions;
 using static VulcanRTFuncs.Functions;
 using static VulcanVOSystemClasses.Functions;
@@ -18,7 +17,7 @@ public class TdbSystemRelationListWindow : TdbRelationListWindow
 	/// Does nothing when the window is read-only, no items are given or no connection role is
 	/// chosen. Only connections that save are added to the list.
 	/// </summary>
-	public override void _AddRelations(__Array aItems)
+	public virtual void _AddRelations(__Array aItems)
 	{
 		uint nI;
 		uint nLen;

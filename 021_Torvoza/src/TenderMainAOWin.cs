@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.IO;
 using Vulcan.Internal;
 using Vulcan.Runtime;
 using Torvoza.Galtenix.SQL;
@@ -10,15 +9,8 @@ using Vo.Library;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Vo.ProjectLibrary;
-using Profit.MailAgents;
-using Profit.MailAgents.Win;
 using Languages;
 using System.Windows.Forms.Integration;
-using Profit.MailAgents;
-using Profit.MailAgents.Win;
-using Profit.MailAgents;
-using Profit.MailAgents.Win;
-using Profit.MailAgents;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class TenderMainAOWin : TenderAOWin
@@ -78,7 +70,7 @@ public class TenderMainAOWin : TenderAOWin
     }
 
     [ClipperCallingConvention(new string[] { })]    
-    public override void ArticleMenuOpenArticle(params Vulcan.__Usual[] a) {
+    public virtual void ArticleMenuOpenArticle(params Vulcan.__Usual[] a) {
         TenderOccurrenceAccumulated oAdItem;
         DBRecord oItem;
         TenderArticle oArtItem;
@@ -94,7 +86,7 @@ public class TenderMainAOWin : TenderAOWin
     }
 
     [ClipperCallingConvention(new string[] { })]    
-    public override void OpenTenderArticleSpesification(params Vulcan.__Usual[] a) {
+    public virtual void OpenTenderArticleSpesification(params Vulcan.__Usual[] a) {
         TenderOccurrenceAccumulated oAdItem;
 
         oAdItem = (TenderOccurrenceAccumulated)GetSelectedDBRecord();
@@ -106,12 +98,12 @@ public class TenderMainAOWin : TenderAOWin
     }
 
     [ClipperCallingConvention(new string[] { })]    
-    public override void OpenTenderArticle(params Vulcan.__Usual[] a) {
+    public virtual void OpenTenderArticle(params Vulcan.__Usual[] a) {
         DoOpen(null);
     }
 
     [ClipperCallingConvention(new string[] { })]    
-    public override void ExportArticlesToExcel(params Vulcan.__Usual[] a)
+    public virtual void ExportArticlesToExcel(params Vulcan.__Usual[] a)
     {
         // Export only applies when this window shows a tender; for any other item it returns
         // without doing anything.

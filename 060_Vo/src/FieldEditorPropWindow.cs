@@ -32,7 +32,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 	protected GUIElementButton oIFDGuid;
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void CalculateButton(params __Usual[] _p_args)
+	public virtual void CalculateButton(params __Usual[] _p_args)
 	{
 		if (!Empty(oItem))
 		{
@@ -51,7 +51,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 						ErrorMsgBox(Language.GetLang("LANG_SAVE_TO_DB_FIRST_CAPTION"), Language.GetLang("LANG_SAVE_TO_DB_FIRST_TEXT"), this);
 						return;
 					}
-					ListSelectorDialog oListSelector = new ListSelectorDialog(new __Usual[] { this, oProject });
+					ListSelectorDialog oListSelector = new ListSelectorDialog(new __Usual[] { __Usual.op_Implicit(this), oProject });
 					FastSortListView oListView = oListSelector.ListView;
 					ListViewColumn oColumn = new ListViewColumn(new __Usual[] { 20, new __Symbol("VAL") });
 					oColumn.Caption = "";
@@ -96,7 +96,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void IFDGuidButton(params __Usual[] _p_args)
+	public virtual void IFDGuidButton(params __Usual[] _p_args)
 	{
 		if (Empty(oItem))
 		{
@@ -107,7 +107,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 		string cIfdGuid = "";
 		IFDChooseDialog oIFDChoose = new IFDChooseDialog(new __Usual[]
 		{
-			this,
+			__Usual.op_Implicit(this),
 			oProject,
 			new __Array(new __Usual[0])
 		});
@@ -159,7 +159,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void ClearCalculateButton(params __Usual[] _p_args)
+	public virtual void ClearCalculateButton(params __Usual[] _p_args)
 	{
 		if (!Empty(oItem))
 		{
@@ -225,7 +225,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void ClearIFDGuidButton(params __Usual[] _p_args)
+	public virtual void ClearIFDGuidButton(params __Usual[] _p_args)
 	{
 		if (!Empty(oItem))
 		{
@@ -245,7 +245,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 		FieldCache oEnabledField = (FieldCache)oItem;
 		EnableByWindow enableBy = new EnableByWindow(new __Usual[]
 		{
-			this
+			__Usual.op_Implicit(this)
 		});
 		enableBy.FillTreeView((FlagCache)__Usual.ToObject(IVarGet(__Usual.ToObject(this.Owner), "CurrentFlag")), oEnabledField);
 		enableBy.Show(new __Usual[]

@@ -15,7 +15,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
     private Vulcan.__Array aCachedMoveMessages;
     private System.Collections.Generic.Dictionary<GUIElement, int> oCacheMoveControlMessages;
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public override unsafe void __DrawFlagHeading(params Vulcan.__Usual[] a)
+    public virtual unsafe void __DrawFlagHeading(params Vulcan.__Usual[] a)
     {
         Vulcan.VO.Font oFont;
         Vulcan.VO.FixedText oHeadingFixedText;
@@ -30,13 +30,13 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
         int nTop = (this.oDrawOrigin.Y + oDrawSize.Height) - oTextSize.Height;
         if ((this.lDrawAddDynamicFieldButton == true))
         {
-            this.oAddFieldPB = new Vulcan.VO.PushButton(this, -1, new Vulcan.VO.Point(nLeft, nTop), new Vulcan.VO.Dimension(20, 20));
+            this.oAddFieldPB = new Vulcan.VO.PushButton(Vulcan.__Usual.op_Implicit(this), -1, new Vulcan.VO.Point(nLeft, nTop), new Vulcan.VO.Dimension(20, 20));
             this.oAddFieldPB.ToolTipText = Torvoza.Galtenix.Language.Language.GetLang("LANG_ADD_TREATMENT");
             this.oAddFieldPB.HyperLabel = new Vulcan.VO.HyperLabel(new Vulcan.__Symbol("ADDDYNAMICFIELD"), "+", "", "");
             this.oAddFieldPB.Show();
             nLeft = nLeft + 25;
         }
-        oHeadingFixedText = new Vulcan.VO.FixedText(this, -1, new Vulcan.VO.Point(nLeft, nTop), new Vulcan.VO.Dimension(oTextSize.Width, oTextSize.Height), cText);
+        oHeadingFixedText = new Vulcan.VO.FixedText(Vulcan.__Usual.op_Implicit(this), -1, new Vulcan.VO.Point(nLeft, nTop), new Vulcan.VO.Dimension(oTextSize.Width, oTextSize.Height), cText);
         oHeadingFixedText.OwnerAlignment = 1152;
         oHeadingFixedText.ControlFont = oFont;
         oHeadingFixedText.Show();
@@ -147,7 +147,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
                 if ((VulcanRTFuncs.Functions.ALen(aGUIElementRow = (Vulcan.__Array)aGUIElements.__GetElement(checked(unchecked((int)i) - 1))) > (uint)0))
                 {
                     oGUIElem = (GUIElement)Vulcan.__Usual.ToObject(aGUIElements.__GetElement(new int[] { unchecked((int)i) - 1, 0 }));
-                    if ((VulcanRTFuncs.Functions.IsInstanceOfUsual(oGUIElem, "GUIELEMENTHEADER") 
+                    if ((VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oGUIElem), "GUIELEMENTHEADER") 
                                 && (oGUIElem.GroupElementCache.Group == oGEC.Group)))
                     {
                         oDrawerProperties.GroupDrawerProperties.DrawBorder = false;
@@ -159,7 +159,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
         }
         oDynGUIDrawer = new DynamicGUIDrawer(this.oDrawerProperties.GroupDrawerProperties);
         oDynGUIDrawer.AddGroupElementCache(oGEC, this);
-        oDrawSize = oDynGUIDrawer.Draw(this, nDrawOrigin, 1, new Vulcan.__Array(new Vulcan.__Usual[] { 2 }));
+        oDrawSize = oDynGUIDrawer.Draw(Vulcan.__Usual.op_Implicit(this), nDrawOrigin, 1, new Vulcan.__Array(new Vulcan.__Usual[] { 2 }));
         aNewGUIElementRow = oDynGUIDrawer.GUIElements;
         if ((this.nXOffetOfExpandedGUIElements != (uint)0))
         {
@@ -170,10 +170,10 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
                 if ((VulcanRTFuncs.Functions.ALen((Vulcan.__Array)aNewGUIElementRow.__GetElement(checked(unchecked((int)i) - 1))) > (uint)1))
                 {
                     oGUIElem = (GUIElement)Vulcan.__Usual.ToObject(aNewGUIElementRow.__GetElement(new int[] { unchecked((int)i) - 1, checked((int)VulcanRTFuncs.Functions.ALen((Vulcan.__Array)aNewGUIElementRow.__GetElement(unchecked((int)i) - 1)) - 2) }));
-                    if (((VulcanRTFuncs.Functions.IsInstanceOfUsual(oGUIElem, "GUIELEMENTMULTILINE") == true) 
-                                || (VulcanRTFuncs.Functions.IsInstanceOfUsual(oGUIElem, "GUIELEMENTTEXT") == true)))
+                    if (((VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oGUIElem), "GUIELEMENTMULTILINE") == true) 
+                                || (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oGUIElem), "GUIELEMENTTEXT") == true)))
                     {
-                        VulcanRTFuncs.Functions.AAdd(this.aExpandedTextGUIElements, oGUIElem);
+                        VulcanRTFuncs.Functions.AAdd(this.aExpandedTextGUIElements, Vulcan.__Usual.op_Implicit(oGUIElem));
                     }
                 }
             }
@@ -300,10 +300,10 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
                         && (VulcanRTFuncs.Functions.ALen((Vulcan.__Array)aGUIElements.__GetElement(checked(unchecked((int)nFoundRow) - 1))) > (uint)1))
             {
                 oGUIElem = (GUIElement)Vulcan.__Usual.ToObject(aGUIElements.__GetElement(new int[] { unchecked((int)nFoundRow) - 1, checked((int)VulcanRTFuncs.Functions.ALen((Vulcan.__Array)aGUIElements.__GetElement(unchecked((int)nFoundRow) - 1)) - 2) }));
-                if (((VulcanRTFuncs.Functions.IsInstanceOfUsual(oGUIElem, "GUIELEMENTMULTILINE") == true) 
-                            || (VulcanRTFuncs.Functions.IsInstanceOfUsual(oGUIElem, "GUIELEMENTTEXT") == true)))
+                if (((VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oGUIElem), "GUIELEMENTMULTILINE") == true) 
+                            || (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oGUIElem), "GUIELEMENTTEXT") == true)))
                 {
-                    i = VulcanRTFuncs.Functions.AScan(aExpandedTextGUIElements, oGUIElem);
+                    i = VulcanRTFuncs.Functions.AScan(aExpandedTextGUIElements, Vulcan.__Usual.op_Implicit(oGUIElem));
                     if ((i != (uint)0))
                     {
                         VulcanRTFuncs.Functions.ADel(aExpandedTextGUIElements, i);
@@ -330,7 +330,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
         return lReturn;
     }
 
-    public override void _CacheMoveMessages(bool lStart)
+    public virtual void _CacheMoveMessages(bool lStart)
     {
         Vulcan.__Array aRows = oGUIElementCollection.GUIElements;
         if ((lStart))
@@ -374,7 +374,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
         }
     }
 
-    public override void _ResizeRowHeight(GUIElement oChangedGUIElem, int nDiffY)
+    public virtual void _ResizeRowHeight(GUIElement oChangedGUIElem, int nDiffY)
     {
         // A non-empty aCachedMoveMessages means a batch is open between _CacheMoveMessages(true)
         // and (false), as during Load.
@@ -446,7 +446,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
                 {
                     continue;
                 }
-                if ((VulcanRTFuncs.Functions.IsInstanceOfUsual(oGUIElem, "GUIELEMENTFIXEDTEXT") == true))
+                if ((VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oGUIElem), "GUIELEMENTFIXEDTEXT") == true))
                 {
                     continue;
                 }
@@ -473,7 +473,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
                 {
                     continue;
                 }
-                if ((VulcanRTFuncs.Functions.IsInstanceOfUsual(oGUIElem, "GUIELEMENTFIXEDTEXT") == true))
+                if ((VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oGUIElem), "GUIELEMENTFIXEDTEXT") == true))
                 {
                     continue;
                 }
@@ -504,12 +504,12 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
     }
 
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public override void AddDynamicField(params Vulcan.__Usual[] a)
+    public virtual void AddDynamicField(params Vulcan.__Usual[] a)
     {
         oFlatWin.AddGroupElements(this.nPosition);
     }
 
-    public override void AddGroupElements(Vulcan.__Array aGroupElementCaches)
+    public virtual void AddGroupElements(Vulcan.__Array aGroupElementCaches)
     {
         // An empty or NIL list changes nothing.
         if (VulcanRTFuncs.Functions.Empty(aGroupElementCaches))
@@ -592,7 +592,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
         }
     }
 
-    public override bool AutoSaveOnRemoveElement {
+    public virtual bool AutoSaveOnRemoveElement {
         set {
             this.lAutoSaveOnRemoveElement = value;
         }
@@ -618,13 +618,13 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
         return u;
     }
 
-    public override bool DrawAddDynamicFieldButton {
+    public virtual bool DrawAddDynamicFieldButton {
         set {
             this.lDrawAddDynamicFieldButton = value;
         }
     }
 
-    public override bool DrawAllHeaders {
+    public virtual bool DrawAllHeaders {
         set {
             this.lDrawAllHeaders = value;
         }
@@ -671,16 +671,16 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
                         oGUIElem = null;
                     }
                 }
-                if (((VulcanRTFuncs.Functions.IsInstanceOfUsual(oGUIElem, "GUIELEMENTMULTILINE") == true) 
-                            || (VulcanRTFuncs.Functions.IsInstanceOfUsual(oGUIElem, "GUIELEMENTTEXT") == true)))
+                if (((VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oGUIElem), "GUIELEMENTMULTILINE") == true) 
+                            || (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oGUIElem), "GUIELEMENTTEXT") == true)))
                 {
-                    VulcanRTFuncs.Functions.AAdd(this.aExpandedTextGUIElements, oGUIElem);
+                    VulcanRTFuncs.Functions.AAdd(this.aExpandedTextGUIElements, Vulcan.__Usual.op_Implicit(oGUIElem));
                 }
             }
         }
     }
 
-    public override bool DrawHeader {
+    public virtual bool DrawHeader {
         set {
             this.lDrawHeader = value;
         }
@@ -705,7 +705,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
         return u;
     }
 
-    public override bool ExpandTextGUIElementeHeight {
+    public virtual bool ExpandTextGUIElementeHeight {
         set {
             // Height expansion needs a width offset, because only elements collected for that
             // offset are resized.
@@ -721,7 +721,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
         }
     }
 
-    public override Torvoza.Galtenix.Classes.FieldDataManager FieldDataManager {
+    public virtual Torvoza.Galtenix.Classes.FieldDataManager FieldDataManager {
         set {
             this.oFDM = value;
         }
@@ -757,7 +757,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
         return u;
     }
 
-    public override Vulcan.__Array NotAddedGroupElementCaches {
+    public virtual Vulcan.__Array NotAddedGroupElementCaches {
         get {
             Vulcan.__Array aReturn;
             aReturn = this.aNotAddedGroupElementCaches;
@@ -863,7 +863,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
         }
     }
 
-    public override uint XOffetOfExpandedGUIElements {
+    public virtual uint XOffetOfExpandedGUIElements {
         set {
             this.nXOffetOfExpandedGUIElements = value;
         }

@@ -12,7 +12,6 @@ using Vulcan.VO;
 using Vulcan.VOGUIClasses;
 
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.Frontend;
 using Torvoza.Galtenix.Classes;
 
 
@@ -132,7 +131,7 @@ public partial class GUIElementCollection
                 {
                     continue;
                 }
-                AAdd( aReturn, oElement );
+                AAdd( aReturn, __Usual.op_Implicit(oElement) );
             }
         }
         
@@ -161,7 +160,7 @@ public partial class GUIElementCollection
             oCurrentRow = new List<GUIElement>();
             for( int j = 1; j <= nColCount; j++ )
             {
-                oCurrentRow.Add( (GUIElement)((__Usual)aGUIElements[i, j]) );
+                oCurrentRow.Add( (GUIElement)__Usual.ToObject(((__Usual)aGUIElements[i, j])) );
             }
             oGUIElements.Add( oCurrentRow );
         }

@@ -7,10 +7,7 @@ using Vo.Library;
 using Library;
 using System.ServiceModel;
 using Torvoza.Galtenix.Classes;
-using IItemRef = Torvoza.Galtenix.Classes.IItemRef;
-using Task = Torvoza.Galtenix.Classes.Task;
 using System.Windows;
-using Frontend.Controls.WPF.FrontendEventArgs.BaseDataBinding;
 
 namespace Vo
 {
@@ -26,7 +23,7 @@ namespace Vo
         /// Must be set before any item-changed event, since the handler reads it without a null
         /// check.
         /// </summary>
-        public override AgreementChooseAOWin AccumulatedWin
+        public virtual AgreementChooseAOWin AccumulatedWin
         {
             set { oAccumulatedWin = value; }
         }

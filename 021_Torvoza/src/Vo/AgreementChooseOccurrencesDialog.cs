@@ -7,12 +7,9 @@ using System.ServiceModel;
 using Torvoza.Galtenix.Classes;
 using Frontend.Infrastructure;
 using Infrastructure;
-using IItemRef = Torvoza.Galtenix.Classes.IItemRef;
-using Task = Torvoza.Galtenix.Classes.Task;
 using Frontend.Controls.WPF;
 using Vo.Library;
 using Vo.ProjectLibrary;
-using Frontend.WPF.CustomWindow;
 
 namespace Vo
 {
@@ -45,7 +42,7 @@ namespace Vo
 		}	
 		
 		[ClipperCallingConvention]
-		public override __Usual Cancel(params __Usual[] a)
+		public virtual __Usual Cancel(params __Usual[] a)
 		{
             // Returns 0 and leaves the checked items unset.
             EndDialog(0);
@@ -53,7 +50,7 @@ namespace Vo
 		}
 		
 		[ClipperCallingConvention]
-		public override __Usual OK(params __Usual[] a)
+		public virtual __Usual OK(params __Usual[] a)
 		{
 			
 			// Captured only on OK; Occurrences is empty until then.
@@ -63,7 +60,7 @@ namespace Vo
             return __Usual._NIL;
 		}
 
-        public override __Array Occurrences
+        public virtual __Array Occurrences
         {
             get { return aChecedItems; }
         }

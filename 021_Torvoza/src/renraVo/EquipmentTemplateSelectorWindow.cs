@@ -6,14 +6,8 @@ using Library;
 using renraVo;
 using Vo.ProjectLibrary;
 using Vo.Library;
-using Continets;
-using VulcanRTFuncs.VO;
-using Vo.DockManager;
 using Domain;
-using Resource_Files;
 using Vulcan.Internal;
-using Aga.Controls.Tree;
-using Gui.Frontend.WinForms.Errors;
 using static VulcanRTFuncs.Functions;
 using Usual = Vulcan.__Usual;
 
@@ -99,7 +93,7 @@ namespace renraVo
             }
         }
 
-        public override void CopyEquipmentTemplate()
+        public virtual void CopyEquipmentTemplate()
         {
             // Copying needs a selected template and ReadWrite equipment rights.
             if (!oSelectedStandardRoom.Empty() && oProject.User.EquipmentRights == Domain.PermissionLevel.ReadWrite)
@@ -180,7 +174,7 @@ namespace renraVo
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void PopulateImageList(params Usual[] a)
+        public virtual void PopulateImageList(params Usual[] a)
         {
 
             // Both template windows build the image list the same way.

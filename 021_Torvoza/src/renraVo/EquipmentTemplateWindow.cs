@@ -7,14 +7,8 @@ using Library;
 using renraVo;
 using Vo.ProjectLibrary;
 using Vo.Library;
-using Continets;
-using VulcanRTFuncs.VO;
-using Vo.DockManager;
 using Domain;
-using Resource_Files;
 using Vulcan.Internal;
-using Aga.Controls.Tree;
-using Gui.Frontend.WinForms.Errors;
 using Usual = Vulcan.__Usual;
 
 namespace renraVo
@@ -40,7 +34,7 @@ namespace renraVo
             {
                 // An empty selection shows a blank default dialog in place of the quantity pane.
                 if (oItem.Empty())
-                    SetPaneClient(new DialogWindow(this, "IDD_DEFDLG", false), 2);
+                    SetPaneClient(new DialogWindow(__Usual.op_Implicit(this), "IDD_DEFDLG", false), 2);
                 else
                 {
                     SetPaneClient(oQuantityWin, 2);
@@ -97,7 +91,7 @@ namespace renraVo
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override Usual SendCloseWindow(params Usual[] a)
+        public virtual Usual SendCloseWindow(params Usual[] a)
         {
             this.EndWindow();
 

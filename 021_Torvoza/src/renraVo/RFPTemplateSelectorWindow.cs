@@ -6,11 +6,7 @@ using Library;
 using renraVo;
 using Vo.ProjectLibrary;
 using Vo.Library;
-using Continets;
-using VulcanRTFuncs.VO;
-using Vo.DockManager;
 using Domain;
-using Resource_Files;
 using Vulcan.Internal;
 using Usual = Vulcan.__Usual;
 
@@ -22,7 +18,7 @@ namespace renraVo
     public class RFPTemplateSelectorWindow : TemplateSelectorWindow
     {
 
-        public override void CopyRDSTemplate()
+        public virtual void CopyRDSTemplate()
         {
             // Copying needs a selected template and ReadWrite room rights.
             if (!oSelectedStandardRoom.Empty() && oProject.User.RoomRights == Domain.PermissionLevel.ReadWrite)
@@ -96,7 +92,7 @@ namespace renraVo
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void PopulateImageList(params Usual[] a)
+        public virtual void PopulateImageList(params Usual[] a)
         {
             // Same image set as the equipment selector: a base icon, the note icon at index 2, and
             // overlay 1 from image 10.

@@ -5,9 +5,6 @@ using Torvoza.Galtenix.Classes;
 using Vo.Library;
 using Vulcan;
 using Vo.ProjectLibrary;
-using Vo.Library.Controls;
-using Vulcan.Data;
-using Vulcan.Win32;
 using Torvoza.Galtenix.Graph;
 using Torvoza.Galtenix.Graph.Model;
 
@@ -30,7 +27,7 @@ namespace renraVo
             {
                 base.DrawControls();
 
-                this.oListWindow = new DBRecordListWindow2(new Vulcan.__Usual[] { this, oProject });
+                this.oListWindow = new DBRecordListWindow2(new Vulcan.__Usual[] { __Usual.op_Implicit(this), oProject });
 
                 DBRecordListWindowProperties oProps = new DBRecordListWindowProperties();
                 // Saved column layouts are keyed by this class's name, so this list keeps its own

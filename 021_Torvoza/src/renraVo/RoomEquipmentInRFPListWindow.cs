@@ -5,9 +5,6 @@ using Torvoza.Galtenix.Classes;
 using Vo.Library;
 using Vulcan;
 using Vo.ProjectLibrary;
-using Vo.Library.Controls;
-using Vulcan.Data;
-using Vulcan.Win32;
 using Torvoza.Galtenix.Graph.Model;
 
 namespace renraVo
@@ -52,7 +49,7 @@ namespace renraVo
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oEvent" })]
-        public override __Usual ListViewSelectionChanged(params __Usual[] a)
+        public virtual __Usual ListViewSelectionChanged(params __Usual[] a)
         {
             __Usual Result = (__Usual)true;
 

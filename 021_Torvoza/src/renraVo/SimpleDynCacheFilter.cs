@@ -2,40 +2,20 @@ using System.Collections.Concurrent;
 
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.IO;
-using Vulcan.XPP;
 using VulcanRTFuncs;
 using Functions = VulcanRTFuncs.Functions;
-using Vulcan.XSharp;
-using Vulcan.XSharp.Internal;
 using Vulcan.Internal;
-using Vulcan.Data;
 using Library;
 using Domain;
-using Vulcan.VO.CrossPlatform;
 using System.Windows.Forms;
-using CsLibrary;
 using Vo.ProjectLibrary;
 using Vo.Library;
-using Vulcan.VO.Other;
-using Vulcan.VO.LightPartners.ActiveDB.LINQ.Linq;
-using Vulcan.VO.PropertyGridLibrary;
-using Vo.Comm;
-using Vulcan.XSharp.SQLRdd;
-using Vulcan.IO.Html;
-using Vulcan.VO.WebBrowserLibrary;
 using Torvoza.Galtenix.Classes;
 using TaskDialogInterop;
 using Domain.DynGui;
 using Languages;
 using Infrastructure;
-using Infrastructure.Integration.Concepts;
-using Document = Vulcan.VO.Document;
-using View = Vulcan.VO.View;
-using Integration.Office.Excel;
 using System.Windows;
-using Integration.Office.Excel.Lib.VO;
-using Integration.Office.Excel.Lib.VO.UsedRange;
 using Microsoft.Office.Interop.Excel;
 using Application = Microsoft.Office.Interop.Excel.Application;
 
@@ -63,7 +43,7 @@ public class SimpleDynCacheFilter : DynamicCacheFilter
 	/// </summary>
 	public override bool Add(DynDataCache oWC)
 	{
-		if(Functions.IsInstanceOfUsual(oWC, "FLAGCACHE"))
+		if(VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "FLAGCACHE"))
 		{
 			if(aFlags == null)
 			{
@@ -71,7 +51,7 @@ public class SimpleDynCacheFilter : DynamicCacheFilter
 			}
 			Functions.AAdd(aFlags, oWC);
 		}
-		else if(Functions.IsInstanceOfUsual(oWC, "GROUPCACHE"))
+		else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "GROUPCACHE"))
 		{
 			if(aGroups == null)
 			{
@@ -79,7 +59,7 @@ public class SimpleDynCacheFilter : DynamicCacheFilter
 			}
 			Functions.AAdd(aGroups, oWC);
 		}
-		else if(Functions.IsInstanceOfUsual(oWC, "GROUPELEMENTCACHE"))
+		else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "GROUPELEMENTCACHE"))
 		{
 			if(aElements == null)
 			{
@@ -111,8 +91,8 @@ public class SimpleDynCacheFilter : DynamicCacheFilter
 	public override bool Include(DynDataCache oWC)
 	{
 		// Only field, element, group and flag caches can pass; any other object is rejected.
-		if(!Functions.IsInstanceOfUsual(oWC, "FIELDCACHE") && !Functions.IsInstanceOfUsual(oWC, "GROUPELEMENTCACHE") &&
-			!Functions.IsInstanceOfUsual(oWC, "GROUPCACHE") && !Functions.IsInstanceOfUsual(oWC, "FLAGCACHE"))
+		if(!VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "FIELDCACHE") && !VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "GROUPELEMENTCACHE") &&
+			!VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "GROUPCACHE") && !VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "FLAGCACHE"))
 		{
 			Library.Functions.DebugOutput("ERROR: Windowcache object is not fieldcache - not including object", oWC);
 			return false;
@@ -126,25 +106,25 @@ public class SimpleDynCacheFilter : DynamicCacheFilter
 		oGEC = null;
 		oFC = null;
 		//Determine objects belonging to ok fieldcache
-		if(Functions.IsInstanceOfUsual(oWC, "FIELDCACHE"))
+		if(VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "FIELDCACHE"))
 		{
 			oFC = (FieldCache)oWC;
 			oGEC = oFC.GroupElement;
 			oGroup = oGEC.Group;
 			oFlag = oGroup.Flag;
 		}
-		else if(Functions.IsInstanceOfUsual(oWC, "GROUPELEMENTCACHE"))
+		else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "GROUPELEMENTCACHE"))
 		{
 			oGEC = (GroupElementCache)oWC;
 			oGroup = oGEC.Group;
 			oFlag = oGroup.Flag;
 		}
-		else if(Functions.IsInstanceOfUsual(oWC, "GROUPCACHE"))
+		else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "GROUPCACHE"))
 		{
 			oGroup = (GroupCache)oWC;
 			oFlag = oGroup.Flag;
 		}
-		else if(Functions.IsInstanceOfUsual(oWC, "FLAGCACHE"))
+		else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "FLAGCACHE"))
 		{
 			oFlag = (FlagCache)oWC;
 		}

@@ -10,55 +10,26 @@ using Domain;
 using Domain.DynGui;
 using Infrastructure.ORM.Property.Mapper;
 using Torvoza.Galtenix.AddOns.ArchiCAD;
-using Torvoza.Galtenix.ArticleLibrary.ExcelUpdater;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.DrawingModule.Views;
-using Torvoza.Galtenix.DrawingModule.ViewModels;
 using Torvoza.Galtenix.Excel;
-using Torvoza.Galtenix.Excel.ProductExcelUpdater;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.ProjectLibrary.ArticleExcelImporter;
-using Torvoza.Galtenix.ProjectLibrary.ArticleViewAdmin;
-using Torvoza.Galtenix.ProjectLibrary.ExistingEquipment;
 using Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager;
-using Torvoza.Galtenix.ProjectLibrary.ProductExcelUpdater;
-using Torvoza.Galtenix.ProjectLibrary.RfpViewAdmin;
-using Torvoza.Galtenix.ProjectLibrary.RfpZoneAdmin;
-using Torvoza.Galtenix.ProjectLibrary.RoomImporter;
-using Torvoza.Galtenix.ProjectLibrary.RoomViewAdmin;
-using Torvoza.Galtenix.ProjectLibrary.StandardRoomExcelImporter;
-using Torvoza.Galtenix.ProjectLibrary.StandardRoomSurfaceTreatmentTemplate;
-using Torvoza.Galtenix.ProjectLibrary.StandardRoomTemplate;
-using Torvoza.Galtenix.ProjectLibrary.TdbTypesViewAdmin;
-using Torvoza.Galtenix.ProjectLibrary.UploadArticleDocumentDialog;
-using Torvoza.Galtenix.ProjectLibrary.UploadArticleImageDialog;
-using Torvoza.Galtenix.ProjectLibrary.UploadRoomDocumentDialog;
-using Torvoza.Galtenix.ProjectLibrary.UploadRoomImageDialog;
-using Torvoza.Galtenix.QueryLib;
 using Torvoza.Galtenix.Midafen.IfcImport.ViewModel;
 using Torvoza.Galtenix.ViewModel;
-using Torvoza.Galtenix.Views.SystemEquipment;
 using Evrevel.Enterprise.Manager.Geometry;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.Win32.API;
 using static VulcanRTFuncs.Functions;
 using static VulcanVOGUIClasses.Functions;
 using Usual = Vulcan.__Usual;
 using Array = Vulcan.__Array;
 using Functions = Library.Functions;
-using FieldName = Torvoza.Galtenix.ProjectLibrary.TdbUserViewAdmin.FieldName;
-using TableName = Torvoza.Galtenix.ProjectLibrary.TdbUserViewAdmin.TableName;
 using MidafenViewModel = SYVARO.MainWindow.ViewModels.MidafenViewModel;
-using Torvoza.Galtenix.ArticleLibrary.View;
-using Torvoza.Galtenix.ArticleLibrary.ViewModel;
-using Torvoza.Galtenix.ProjectLibrary.ArticleImporter;
 using ArticleDocumentExporter = Torvoza.Galtenix.ArticleLibrary.DocumentExporter.ArticleDocumentExporter;
 using ArticleExcelImporterDialog = Torvoza.Galtenix.ProjectLibrary.ExcelArticleImporter.ArticleExcelImporterDialog;
 using ArticleImageExporter = Torvoza.Galtenix.ArticleLibrary.ImageExporter.ArticleImageExporter;
-using ArticleImporterDialog = Torvoza.Galtenix.ArticleLibrary.Excel.ArticleImporterDialog;
 
 
 namespace Torvoza.Galtenix
@@ -97,12 +68,12 @@ namespace Torvoza.Galtenix
 
 // METHOD
 
-        public override void AddProgLine(string c)
+        public virtual void AddProgLine(string c)
         {
             oStatusBar.TextValue = c;
         }
 
-        public override void OpenEquipmentTemplateWindow()
+        public virtual void OpenEquipmentTemplateWindow()
         {
             SetPointerHourGlass();
 
@@ -112,7 +83,7 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenIfcConfigurationWindow(params Usual[] aArgs)
+        public virtual void OpenIfcConfigurationWindow(params Usual[] aArgs)
         {
             Pointer = new Pointer(5);
             IfcConfigurationViewModel aModel = new IfcConfigurationViewModel(oProject);
@@ -130,14 +101,14 @@ namespace Torvoza.Galtenix
             Pointer = new Pointer(6);
         }
 
-        public override int GetRoomTemplatesViewModel(params Usual[] aArgs)
+        public virtual int GetRoomTemplatesViewModel(params Usual[] aArgs)
         {
             int hViewModel = (int)new StandardRoomWindow(this, oProject).Handle();
 
             return hViewModel;
         }
 
-        public override void RefreshSettings()
+        public virtual void RefreshSettings()
         {
             //Workaround to avoid SQL queries blocked in the queue of the previous SQL connection
             ChangeListManager aChangeListManager = (ChangeListManager)oProject.ChangeListManager;
@@ -179,12 +150,12 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void Abort(params Usual[] aArgs)
+        public virtual void Abort(params Usual[] aArgs)
         {
             EndWindow();
         }
 
-        public override void ForceGetClickOnceDependencies(params Usual[] aArgs)
+        public virtual void ForceGetClickOnceDependencies(params Usual[] aArgs)
         {
             // The exporter is created only so the geometry assembly is referenced and loaded. The
             // Equals call keeps the object in use.
@@ -192,7 +163,7 @@ namespace Torvoza.Galtenix
             oExporter.Equals(oExporter);
         }
 
-        public override void CheckForUpdates(params Usual[] aArgs)
+        public virtual void CheckForUpdates(params Usual[] aArgs)
         {
             // This fixed text sits in the status bar at x 150 with a size of 100 by 15, and is
             // created before the update check starts.
@@ -202,7 +173,7 @@ namespace Torvoza.Galtenix
             new UpdateChecker().UpdateApplication(this);
         }
 
-        public override void About(params Usual[] aArgs)
+        public virtual void About(params Usual[] aArgs)
         {
             string cMessage = "";
             cMessage = Language.Language.GetLang("LANG_GALTENIX_DESC");
@@ -223,7 +194,7 @@ namespace Torvoza.Galtenix
                 cMessage, this);
         }
 
-        public override void StartSessionLogWithNote(params Usual[] aArgs)
+        public virtual void StartSessionLogWithNote(params Usual[] aArgs)
         {
             ChangeListManager aChangeListManager = (ChangeListManager)oProject.ChangeListManager;
             if (aChangeListManager.BeginLogToSessionChangeList(true, this))
@@ -235,17 +206,17 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void AddProgMsg(string c)
+        public virtual void AddProgMsg(string c)
         {
             oStatusBar.TextValue = oStatusBar.TextValue + c;
         }
 
-        public override void OpenFinishesImportForRoomTemplateFromExcel()
+        public virtual void OpenFinishesImportForRoomTemplateFromExcel()
         {
             new FinishesForRoomTemplateExcelImporterDialog(this, oProject).Show(3);
         }
 
-        public override void ExportArticleImages(params Usual[] aArgs)
+        public virtual void ExportArticleImages(params Usual[] aArgs)
         {
             ArticleImageExporter.DownloadFiles(oProject);
         }
@@ -289,7 +260,7 @@ namespace Torvoza.Galtenix
                         // The list type chosen from the menu is stored here so that
                         // OpenEquipmentTemplateWindow can use it when the base menu handler
                         // dispatches to it.
-                        oSelectedListType = (EquipmentListType) IVarGet(IVarGet(oEvent, "HyperLabel"), "Cargo");
+                        oSelectedListType = (EquipmentListType)__Usual.ToObject(IVarGet(IVarGet(oEvent, "HyperLabel"), "Cargo"));
                     }
                 }
                 catch
@@ -305,17 +276,17 @@ namespace Torvoza.Galtenix
             return oUsual;
         }
 
-        public override void OpenArticleImportDocuments()
+        public virtual void OpenArticleImportDocuments()
         {
             new ArticleDocumentImporterDialog(this, oProject).Show(3);
         }
 
-        public override void OpenRoomImportImages(params Usual[] aArgs)
+        public virtual void OpenRoomImportImages(params Usual[] aArgs)
         {
             new RoomImageImporterDialog(this, oProject).Show(3);
         }
 
-        public override void OpenMidafenImportWindow()
+        public virtual void OpenMidafenImportWindow()
         {
             Pointer = new Pointer(5);
 
@@ -384,7 +355,7 @@ namespace Torvoza.Galtenix
                 }
             }
 
-            if (!Empty(oNotifyIcon))
+            if (!Empty(__Usual.op_Implicit(oNotifyIcon)))
             {
                 // The tray icon is hidden on exit so that no stale icon is left in the
                 // notification area.
@@ -393,7 +364,7 @@ namespace Torvoza.Galtenix
 
             // A faulted ServiceHost throws if Close is called on it, so it is closed only when it
             // is not faulted.
-            if (!Empty(oWcfServiceHost) && oWcfServiceHost.State != System.ServiceModel.CommunicationState.Faulted)
+            if (!Empty(__Usual.op_Implicit(oWcfServiceHost)) && oWcfServiceHost.State != System.ServiceModel.CommunicationState.Faulted)
             {
                 oWcfServiceHost.Close();
             }
@@ -405,7 +376,7 @@ namespace Torvoza.Galtenix
             return base.Close(oEvent);
         }
 
-        public override void OpenConsignationWindow(params Usual[] aArgs)
+        public virtual void OpenConsignationWindow(params Usual[] aArgs)
         {
             Pointer = new Pointer(5);
             ConsignationViewWindow aWindow = new ConsignationViewWindow(this, oProject);
@@ -415,9 +386,9 @@ namespace Torvoza.Galtenix
             Pointer = new Pointer(6);
         }
 
-        public override bool ArticleViewIsActive { set { lArticleViewIsActive = value; } }
+        public virtual bool ArticleViewIsActive { set { lArticleViewIsActive = value; } }
 
-        public override void ChangePassword(params Usual[] aArgs)
+        public virtual void ChangePassword(params Usual[] aArgs)
         {
             oOwner.ChangePassword();
         }
@@ -435,7 +406,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void ExportArticleDocuments(params Usual[] aArgs)
+        public virtual void ExportArticleDocuments(params Usual[] aArgs)
         {
             ArticleDocumentExporter.DownloadFiles(oProject);
         }
@@ -468,7 +439,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void OpenMidafenEditImportConfigurationWindow()
+        public virtual void OpenMidafenEditImportConfigurationWindow()
         {
             Pointer = new Pointer(5);
             oProject.GetMidafenWindowCache();
@@ -499,7 +470,7 @@ namespace Torvoza.Galtenix
                 IVarGet(oEvent, "wParam") == 0)
             {
                 oLastFocusedObject = GetFocusedObject();
-                if (IsInstanceOfUsual(oLastFocusedObject, "__DocApp"))
+                if (IsInstanceOfUsual(__Usual.op_Implicit(oLastFocusedObject), "__DocApp"))
                 {
                     oLastFocusedObject = null;
                 }
@@ -526,17 +497,17 @@ namespace Torvoza.Galtenix
             return res;
         }
 
-        public override void OpenArticleViewAdminWindow(params Usual[] aArgs)
+        public virtual void OpenArticleViewAdminWindow(params Usual[] aArgs)
         {
             new ArticleViewAdminWindow(this, oProject).Show();
         }
 
-        public override void EditAppPrefs(params Usual[] aArgs)
+        public virtual void EditAppPrefs(params Usual[] aArgs)
         {
             oOwner.EditAppPrefs(oProject);
         }
 
-        public override void OpenMainProjectAdmWindow()
+        public virtual void OpenMainProjectAdmWindow()
         {
             var oSettingsWindow = new SettingsWindow(this);
 
@@ -544,7 +515,7 @@ namespace Torvoza.Galtenix
             oSettingsWindow.Show();
         }
 
-        public override void IfcDisconnect(params Usual[] aArgs)
+        public virtual void IfcDisconnect(params Usual[] aArgs)
         {
             try
             {
@@ -566,7 +537,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void IfcLogin()
+        public virtual void IfcLogin()
         {
             Pointer = new Pointer(5);
             var aModel = new EDMConnectionViewModel(new View.EDMConnectionView(), oProject);
@@ -580,12 +551,12 @@ namespace Torvoza.Galtenix
             Pointer = new Pointer(6);
         }
 
-        public override void OnOpen(params Usual[] aArgs)
+        public virtual void OnOpen(params Usual[] aArgs)
         {
             ClientWarmUp.Start();
         }
 
-        public override void IfcOpenRuleWindow(params Usual[] aArgs)
+        public virtual void IfcOpenRuleWindow(params Usual[] aArgs)
         {
             // When no EDM is connected, the login window is opened first. The rule checker opens
             // only if a connection exists afterwards.
@@ -600,7 +571,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void OnEdmConnectionDown(string cErrorMsg)
+        public virtual void OnEdmConnectionDown(string cErrorMsg)
         {
             // The connection is torn down before the user is told, so the menu and status state
             // already show it as disconnected.
@@ -608,12 +579,12 @@ namespace Torvoza.Galtenix
             System.Windows.MessageBox.Show(Language.Language.GetLang("LANG_EDM_CONNECTION_ERROR_REPORT"), Language.Language.GetLang("LANG_ERROR"), MessageBoxButton.OK, MessageBoxImage.Asterisk);
         }
 
-        public override void OpenSupportVideos(params Usual[] aArgs)
+        public virtual void OpenSupportVideos(params Usual[] aArgs)
         {
             OpenURLFromPreference("support-videos-url");
         }
 
-        public override bool IfcView 
+        public virtual bool IfcView 
             => !Empty(oProject.EDM); 
 
         public override void Notify(__Symbol sMethod, Usual oObject)
@@ -621,7 +592,7 @@ namespace Torvoza.Galtenix
             Array gChild;
 
             // A missing or NIL object is defaulted to null before it is sent to the children.
-            Default(ref oObject, (object)null);
+            Default(ref oObject, __Usual.op_Implicit((object)null));
 
             // This returns early during Close, so no child window is called while the shell is
             // closing.
@@ -638,7 +609,7 @@ namespace Torvoza.Galtenix
                 if (IsInstanceOfUsual(lChild, "WpfChildWindow"))
                 {
                     WpfChildWindow oWindow = (WpfChildWindow) lChild;
-                    lChild = oWindow.WpfUserControl;
+                    lChild = __Usual.op_Implicit(oWindow.WpfUserControl);
                 }
             
                 // Only children that define the method receive it, so each notification symbol is
@@ -648,17 +619,17 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void OpenArticleImportFromExcel(params Usual[] aArgs)
+        public virtual void OpenArticleImportFromExcel(params Usual[] aArgs)
         {
             new ArticleExcelImporterDialog(this, oProject).Show(3);
         }
 
-        public override void OpenArticleViewWindow(params Usual[] aArgs)
+        public virtual void OpenArticleViewWindow(params Usual[] aArgs)
         {
             OpenNewMidafenFFE();
         }
 
-        public override void OpenSystemDynamicWindowEditor(params Usual[] aArgs)
+        public virtual void OpenSystemDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
             ChildAppWindow aWindow = new FlatDynamicTabWindowEditor(this, oProject, new DynGui.Manager.SystemCacheManager());
@@ -667,14 +638,14 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override int GetRoomsViewModel(params Usual[] aArgs)
+        public virtual int GetRoomsViewModel(params Usual[] aArgs)
         {
             int hViewModel = (int) new RoomViewWindow(this, oProject).Handle();
 
             return hViewModel;
         }
 
-        public override object GetArticleLogViewModel(object oLogWindow, int nArticleId)
+        public virtual object GetArticleLogViewModel(object oLogWindow, int nArticleId)
         {
             object oResult;
             // Only a positive id loads an article. An id of zero or less opens the log without an
@@ -682,8 +653,8 @@ namespace Torvoza.Galtenix
             Article oArticle = nArticleId > 0 ? new Article(nArticleId, Project, null, true) : null;
 
             // An open log window is ended first, so only one article log exists at a time.
-            if (!Empty(oLogWindow) && !IVarGet(oLogWindow, "WindowClosed"))
-                Send(oLogWindow, "EndWindow");
+            if (!Empty(__Usual.op_Implicit(oLogWindow)) && !IVarGet(oLogWindow, "WindowClosed"))
+                Send(__Usual.op_Implicit(oLogWindow), "EndWindow");
             LogViewWindowItem aLog = new LogViewWindowItem((object)null, oProject, "ENUM_LOG_VIEW_TYPE_ARTICLE", oArticle);
             aLog.Show();
             oResult = aLog;
@@ -691,13 +662,13 @@ namespace Torvoza.Galtenix
             return oResult;
         }
 
-        public override void OpenRoomNameEditorWin(params Usual[] aArgs)
+        public virtual void OpenRoomNameEditorWin(params Usual[] aArgs)
         {
             var window = new RoomNameEditorViewWindow(this, oProject);
             window.Show();
         }
 
-        public override ExistingEquipmentView OpenExistingEquipmentWindow(params Usual[] aArgs)
+        public virtual ExistingEquipmentView OpenExistingEquipmentWindow(params Usual[] aArgs)
         {
             ExistingEquipmentView result;
             ExistingEquipmentView window = new ExistingEquipmentView(this, Project);
@@ -706,17 +677,17 @@ namespace Torvoza.Galtenix
             return result;
         }
 
-        public override void OpenIntegretyRuleWindow(params Usual[] aArgs)
+        public virtual void OpenIntegretyRuleWindow(params Usual[] aArgs)
         {
             new IntegrityRuleListWindow(this, Project).Show();
         }
 
-        public override void OpenReleaseNotes(params Usual[] aArgs)
+        public virtual void OpenReleaseNotes(params Usual[] aArgs)
         {
             OpenURLFromPreference("release-notes-url");
         }
 
-        public override void ShowReportOptionWindowWithExtraOptions(int nReportId, string cExtraOptions)
+        public virtual void ShowReportOptionWindowWithExtraOptions(int nReportId, string cExtraOptions)
         {
             SetPointerHourGlass();
 
@@ -726,7 +697,7 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void ShowReportOptionWindowWithMethodResult(int nReportId, string cReportLimitType, string cReportLimitValue)
+        public virtual void ShowReportOptionWindowWithMethodResult(int nReportId, string cReportLimitType, string cReportLimitValue)
         {
             SetPointerHourGlass();
 
@@ -741,29 +712,29 @@ namespace Torvoza.Galtenix
             SetLoginInfo();
             if (status == IfcConnectionStatusChangedType.IfcConnected)
             {
-                Notify(new __Symbol("NOTIFYIFCCONNECT"), (object)null);
+                Notify(new __Symbol("NOTIFYIFCCONNECT"), __Usual.op_Implicit((object)null));
             }
             else if (status == IfcConnectionStatusChangedType.IfcDisconnected)
             {
-                Notify(new __Symbol("NOTIFYIFCDISCONNECT"), (object)null);
+                Notify(new __Symbol("NOTIFYIFCDISCONNECT"), __Usual.op_Implicit((object)null));
             }
             else if (status == IfcConnectionStatusChangedType.IfcReconnected)
             {
                 // A reconnect is sent as a disconnect followed by a connect, so listeners reset
                 // their state and then load it again.
-                Notify(new __Symbol("NOTIFYIFCDISCONNECT"), (object)null);
-                Notify(new __Symbol("NOTIFYIFCCONNECT"), (object)null);
+                Notify(new __Symbol("NOTIFYIFCDISCONNECT"), __Usual.op_Implicit((object)null));
+                Notify(new __Symbol("NOTIFYIFCCONNECT"), __Usual.op_Implicit((object)null));
             }
             else if (status == IfcConnectionStatusChangedType.IfcViewerModelUpdated)
             {
-                Notify(new __Symbol("NOTIFYIFCVIEWERMODELUPDATED"), (object)null);
+                Notify(new __Symbol("NOTIFYIFCVIEWERMODELUPDATED"), __Usual.op_Implicit((object)null));
             }
         }
 
 
         // IMENU METHOD
 
-        public override void OpenArticleOccurrenceDynamicWindowEditor()
+        public virtual void OpenArticleOccurrenceDynamicWindowEditor()
         {
             SetPointerHourGlass();
 
@@ -774,11 +745,11 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenHelpDocument(params Usual[] aArgs)
+        public virtual void OpenHelpDocument(params Usual[] aArgs)
         {
             OpenURLFromPreference("userguide-url");
         }
-        public override object LastFocusedObject => oLastFocusedObject;
+        public virtual object LastFocusedObject => oLastFocusedObject;
 
         public override Usual MenuInit(params Usual[] aArgs)
         {
@@ -877,7 +848,7 @@ namespace Torvoza.Galtenix
             return Usual._NIL;
         }
 
-        public override void OpenArticleDynamicWindowEditor()
+        public virtual void OpenArticleDynamicWindowEditor()
         {
             SetPointerHourGlass();
 
@@ -888,20 +859,20 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenArticleUpdateFromExcel(params Usual[] aArgs)
+        public virtual void OpenArticleUpdateFromExcel(params Usual[] aArgs)
         {
             new ArticleExcelUpdaterDialog(this, oProject).Show(3);
         }
 
-        public override void OpenLogWindow(params Usual[] aArgs)
+        public virtual void OpenLogWindow(params Usual[] aArgs)
         {
             LogViewWindow aLog = new LogViewWindowItem(this, Project);
             aLog.Show();
         }
 
-        public override bool WelcomeWindowIsActive { set { lWelcomeWindowIsActive = value; } }
+        public virtual bool WelcomeWindowIsActive { set { lWelcomeWindowIsActive = value; } }
 
-        public override void OpenOldArticleViewWindow(params Usual[] aArgs)
+        public virtual void OpenOldArticleViewWindow(params Usual[] aArgs)
         {
             ChildAppWindow oWindow;
 
@@ -935,7 +906,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void OpenRFPTemplateWindow(params Usual[] aArgs)
+        public virtual void OpenRFPTemplateWindow(params Usual[] aArgs)
         {
             SetPointerHourGlass();
             ChildAppWindow aWindow = new RFPTemplateWindow(this, oProject);
@@ -944,12 +915,12 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenFunctionProgramNoParams()
+        public virtual void OpenFunctionProgramNoParams()
         {
             OpenFunctionProgram();
         }
 
-        public override void OpenReportDynamicWindowEditor(params Usual[] aArgs)
+        public virtual void OpenReportDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
             DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new DynGui.Manager.ReportCacheManager());
@@ -958,12 +929,12 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenBugView(params Usual[] aArgs)
+        public virtual void OpenBugView(params Usual[] aArgs)
         {
             new ErrorBox(this, "Not implemented").Show();
         }
 
-        public override void OpenDrawingModule()
+        public virtual void OpenDrawingModule()
         {
             Pointer = new Pointer(5);
             var aModel = new Graph.ViewModel.MainViewModel(oProject);
@@ -979,14 +950,14 @@ namespace Torvoza.Galtenix
             Pointer = new Pointer(6);
         }
 
-        public override void OpenExistingArticleImportFromExcel(params Usual[] aArgs)
+        public virtual void OpenExistingArticleImportFromExcel(params Usual[] aArgs)
         {
             // The existing-equipment window is opened first and given to the importer dialog as
             // its target.
             new ExistingArticleExcelImporterDialog(this, oProject, OpenExistingEquipmentWindow()).Show(3);
         }
 
-        public override void OpenRFPViewFilterWindow(params Usual[] aArgs)
+        public virtual void OpenRFPViewFilterWindow(params Usual[] aArgs)
         {
             var cacheManager = new DynGui.Manager.RdsCacheManager();
             var windowCache = oProject.RFPWindowCache;
@@ -1011,7 +982,7 @@ namespace Torvoza.Galtenix
             new RfpViewAdminWindow(this, oProject).Show();
         }
 
-        public override void OpenFPDynamicWindowEditor(params Usual[] aArgs)
+        public virtual void OpenFPDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
             ChildAppWindow aWindow = new FlatDynamicTabWindowEditor(this, oProject, new DynGui.Manager.FunctionProgramCacheManager());
@@ -1020,7 +991,7 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenReportViewWindow()
+        public virtual void OpenReportViewWindow()
         {
             SetPointerHourGlass();
             ReportViewWindow oWindow = new ReportViewWindow(this, Project);
@@ -1030,17 +1001,17 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenProductExcelUpdaterDialog()
+        public virtual void OpenProductExcelUpdaterDialog()
         {
             new ProductExcelUpdaterDialog(this, oProject).Show(3);
         }
 
-        public override void ReportBug(params Usual[] aArgs)
+        public virtual void ReportBug(params Usual[] aArgs)
         {
             OpenURLFromPreference("contact-support-url");
         }
 
-        public override bool OpenIfcFile()
+        public virtual bool OpenIfcFile()
         {
             IfcConfiguration oConfiguration = null;
             string cFileName = "";
@@ -1175,7 +1146,7 @@ namespace Torvoza.Galtenix
             return false;
         }
 
-        public override void OpenPurchaseWindow()
+        public virtual void OpenPurchaseWindow()
         {
             ChildAppWindow oWindow;
 
@@ -1205,7 +1176,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void OpenRFPDynamicWindowEditor(params Usual[] aArgs)
+        public virtual void OpenRFPDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
             DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new DynGui.Manager.RdsCacheManager());
@@ -1214,12 +1185,12 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenRFPZoneFilterWindow(params Usual[] aArgs)
+        public virtual void OpenRFPZoneFilterWindow(params Usual[] aArgs)
         {
             new RfpZoneAdminWindow(oProject.ShellWindow, oProject).Show();
         }
 
-        public override void OpenRoomImportFromExcel(params Usual[] aArgs)
+        public virtual void OpenRoomImportFromExcel(params Usual[] aArgs)
         {
             // Rooms cannot be imported until levels exist, so the dialog is not opened when
             // LevelNames is empty.
@@ -1233,42 +1204,42 @@ namespace Torvoza.Galtenix
                 new RoomExcelImporterDialog(this, oProject).Show(3);
         }
 
-        public override void OpenRoomEquipmentFromExcel(params Usual[] aArgs)
+        public virtual void OpenRoomEquipmentFromExcel(params Usual[] aArgs)
         {
             new RoomEquipmentExcelImportDialog(this, oProject).Show(3);
         }
 
-        public override void OpenStandardRoomImportFromExcel(params Usual[] aArgs)
+        public virtual void OpenStandardRoomImportFromExcel(params Usual[] aArgs)
         {
             new StandardRoomExcelImporterDialog(this, oProject).Show(3);
         }
 
-        public override void OpenStandardRoomEquipmentFromExcel(params Usual[] aArgs)
+        public virtual void OpenStandardRoomEquipmentFromExcel(params Usual[] aArgs)
         {
             new StandardRoomEquipmentExcelImportDialog(this, oProject).Show(3);
         }
 
-        public override void OpenRoomImportDocuments()
+        public virtual void OpenRoomImportDocuments()
         {
             new RoomDocumentImporterDialog(this, oProject).Show(3);
         }
 
-        public override void OpenArticleImportImages()
+        public virtual void OpenArticleImportImages()
         {
             new ArticleImageImporterDialog(this, oProject).Show(3);
         }
 
-        public override void OpenSystemAndComponentImportFromExcel()
+        public virtual void OpenSystemAndComponentImportFromExcel()
         {
             new SystemAndComponentImporterDialog(this, oProject).Show(3);
         }
 
-        public override void OpenFinishesImportForRoomFromExcel()
+        public virtual void OpenFinishesImportForRoomFromExcel()
         {
             new FinishesForRoomExcelImporterDialog(this, oProject).Show(3);
         }
 
-        public override void OpenRoomSurfaceTreatementTemplateWindow(params Usual[] aArgs)
+        public virtual void OpenRoomSurfaceTreatementTemplateWindow(params Usual[] aArgs)
         {
             SetPointerHourGlass();
 
@@ -1278,12 +1249,12 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenRoomUpdateFromExcel(params Usual[] aArgs)
+        public virtual void OpenRoomUpdateFromExcel(params Usual[] aArgs)
         {
             new RoomExcelUpdaterDialog(this, oProject).Show(3);
         }
 
-        public override RoomViewWindow OpenRoomViewWindow()
+        public virtual RoomViewWindow OpenRoomViewWindow()
         {
             RoomViewWindow oWindow = null;
             if (lRoomViewIsActive)
@@ -1295,7 +1266,7 @@ namespace Torvoza.Galtenix
                 {
                     if (IsInstanceOf(gChild[(int)i - 1], "ROOMVIEWWINDOW"))
                     {
-                        oWindow = (RoomViewWindow)gChild[(int) i - 1];
+                        oWindow = (RoomViewWindow)__Usual.ToObject(gChild[(int) i - 1]);
                         oWindow.Show();
                         break;
                     }
@@ -1319,7 +1290,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void OpenRSTDynamicWindowEditor(params Usual[] aArgs)
+        public virtual void OpenRSTDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
             DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new DynGui.Manager.FinishesCacheManager());
@@ -1328,7 +1299,7 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenStandardRoomWindow()
+        public virtual void OpenStandardRoomWindow()
         {
             ChildAppWindow oWindow;
             if (lStandardRoomWindowIsActive)
@@ -1358,7 +1329,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void SetLoginInfo(params Usual[] aArgs)
+        public virtual void SetLoginInfo(params Usual[] aArgs)
         {
             string cInfo = "";
             cInfo = oProject.User.UserName + "@" + ((ProjectBase) oProject).AppData.ServerName + "/" + ((ProjectBase) oProject).AppData.DatabaseName;
@@ -1412,7 +1383,7 @@ namespace Torvoza.Galtenix
             ApplicationExec(1);
         }
 
-        public override void OpenSupplierWindow(params Usual[] aArgs)
+        public virtual void OpenSupplierWindow(params Usual[] aArgs)
         {
             ChildAppWindow oWindow;
             if (lSupplierViewIsActive)
@@ -1441,18 +1412,18 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void OpenTdbTypeViewTypesEditor(params Usual[] aArgs)
+        public virtual void OpenTdbTypeViewTypesEditor(params Usual[] aArgs)
         {
             new TdbTypeViewAdminWindow(this, oProject).Show();
         }
 
-        public override void OpenTdbUserViewTypesEditor(params Usual[] aArgs)
+        public virtual void OpenTdbUserViewTypesEditor(params Usual[] aArgs)
         {
             new TdbUserViewAdminWindow(this, oProject).Show();
         }
 
 
-        public override void OpenTenderDynamicWindowEditor(params Usual[] aArgs)
+        public virtual void OpenTenderDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
             DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new DynGui.Manager.PurchaseAndConsignationCacheManager());
@@ -1461,12 +1432,12 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenMIDAFEN(params Usual[] aArgs)
+        public virtual void OpenMIDAFEN(params Usual[] aArgs)
         {
             new TdbViewWindow(this, oProject).Show();
         }
 
-        public override void OpenNewMidafenFFE(params Usual[] aArgs)
+        public virtual void OpenNewMidafenFFE(params Usual[] aArgs)
         {
             SetPointerHourGlass();
             var viewModel = MidafenViewModel.GetInstance(oProject);
@@ -1476,7 +1447,7 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenNewMidafenDocuments(params Usual[] aArgs)
+        public virtual void OpenNewMidafenDocuments(params Usual[] aArgs)
         {
             var viewModel = MidafenViewModel.GetInstance(oProject);
             viewModel.Perspectives.ShowPerspective(Desktop.Common.Perspective.PerspectiveTypes.Documents);
@@ -1484,7 +1455,7 @@ namespace Torvoza.Galtenix
             viewModel.View.BringToFront();
         }
 
-        public override void OpenNewMidafenCompanies(params Usual[] aArgs)
+        public virtual void OpenNewMidafenCompanies(params Usual[] aArgs)
         {
             var viewModel = MidafenViewModel.GetInstance(oProject);
             viewModel.Perspectives.ShowPerspective(Desktop.Common.Perspective.PerspectiveTypes.Companies);
@@ -1492,12 +1463,12 @@ namespace Torvoza.Galtenix
             viewModel.View.BringToFront();
         }
 
-        public override void OpenNewMidafenDataSource(params Usual[] aArgs)
+        public virtual void OpenNewMidafenDataSource(params Usual[] aArgs)
         {
             OpenExcelConfigWindow(-1, null);
         }
 
-        public override void OpenExcelConfigWindow(int nExportId, Action oCloseAction)
+        public virtual void OpenExcelConfigWindow(int nExportId, Action oCloseAction)
         {
             var view = new SYVARO.ExcelExport.Views.ExcelExportDialogView();
             var viewModel = new SYVARO.ExcelExport.ViewModels.ExcelExportDialogViewModel(view, nExportId);
@@ -1510,7 +1481,7 @@ namespace Torvoza.Galtenix
         }
 
 
-        public override void OpenNewMidafenSystems(params Usual[] aArgs)
+        public virtual void OpenNewMidafenSystems(params Usual[] aArgs)
         {
             var viewModel = MidafenViewModel.GetInstance(oProject);
             viewModel.Perspectives.ShowPerspective(Desktop.Common.Perspective.PerspectiveTypes.Systems);
@@ -1518,7 +1489,7 @@ namespace Torvoza.Galtenix
             viewModel.View.BringToFront();
         }
 
-        public override void OpenMidafenDynamicWindowEditor(params Usual[] aArgs)
+        public virtual void OpenMidafenDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
             ChildAppWindow oWindow = new FlatDynamicTabWindowEditor(this, oProject, new DynGui.Manager.MidafenCacheManager());
@@ -1527,7 +1498,7 @@ namespace Torvoza.Galtenix
             SetPointerArrow();
         }
 
-        public override void OpenWelcomeWindow(params Usual[] aArgs)
+        public virtual void OpenWelcomeWindow(params Usual[] aArgs)
         {
             var model = new WelcomeWindowViewModel(oProject, this);
             var view = new View.WelcomeWindow { DataContext = model };
@@ -1553,9 +1524,9 @@ namespace Torvoza.Galtenix
             return Usual._NIL;
         }
 
-        public override Project Project => oProject;
+        public virtual Project Project => oProject;
 
-        public override bool PurchaseViewIsActive { set { lPurchaseViewIsActive = value; } }
+        public virtual bool PurchaseViewIsActive { set { lPurchaseViewIsActive = value; } }
 
         public override Usual QueryClose(params Usual[] aArgs)
         {
@@ -1577,13 +1548,13 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override bool RoomViewIsActive
+        public virtual bool RoomViewIsActive
         {
             get { return lRoomViewIsActive; }
             set { lRoomViewIsActive = value; }
         }
 
-        public override void SaveIfcModel(params Usual[] aArgs)
+        public virtual void SaveIfcModel(params Usual[] aArgs)
         {
             SaveAsDialog aSaveAsDialog;
             string lFileName = "";
@@ -1657,7 +1628,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void RevitDeregistration()
+        public virtual void RevitDeregistration()
         {
             String RevitInstallerDll = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\\\RevitPluginInstaller.dll";
             
@@ -1688,7 +1659,7 @@ namespace Torvoza.Galtenix
 
                 // Reflection wraps errors thrown by the target in TargetInvocationException, so
                 // the inner message is shown when there is one.
-                if (!Empty(excp.InnerException))
+                if (!Empty(__Usual.op_Implicit(excp.InnerException)))
                 {
                     uninstallError = excp.InnerException.Message;
                 }
@@ -1701,9 +1672,9 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override unsafe void ShowNotification(string text)
+        public virtual unsafe void ShowNotification(string text)
         {
-            if (Empty(oNotifyIcon))
+            if (Empty(__Usual.op_Implicit(oNotifyIcon)))
                 oNotifyIcon = new NotifyIcon();
             // The icon is hidden and then shown again around the icon change, so the new icon is
             // used before the balloon appears.
@@ -1715,12 +1686,12 @@ namespace Torvoza.Galtenix
             oNotifyIcon.ShowBalloonTip(5000, "", text, ToolTipIcon.Info);
         }
 
-        public override void SetPointerArrow(params Usual[] aArgs)
+        public virtual void SetPointerArrow(params Usual[] aArgs)
         {
             Pointer = new Pointer(6);
         }
 
-        public override void StartSessionLogChangeList(params Usual[] aArgs)
+        public virtual void StartSessionLogChangeList(params Usual[] aArgs)
         {
             ChangeListManager aChangeListManager = (ChangeListManager)oProject.ChangeListManager;
             if (aChangeListManager.BeginLogToSessionChangeList(false, this))
@@ -1732,44 +1703,44 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void SetPointerHourGlass(params Usual[] aArgs)
+        public virtual void SetPointerHourGlass(params Usual[] aArgs)
         {
             Pointer = new Pointer(5);
         }
 
-        public override bool StandardRoomWindowIsActive { set { lStandardRoomWindowIsActive = value; } }
+        public virtual bool StandardRoomWindowIsActive { set { lStandardRoomWindowIsActive = value; } }
 
-        public override void StopSessionLogChangeList(params Usual[] aArgs)
+        public virtual void StopSessionLogChangeList(params Usual[] aArgs)
         {
             ChangeListManager aChangeListManager = (ChangeListManager)oProject.ChangeListManager;
             aChangeListManager.CommitLogToSessionChangeList();
         }
 
-        public override void StopSessionLogWithNote(params Usual[] aArgs)
+        public virtual void StopSessionLogWithNote(params Usual[] aArgs)
         {
             ChangeListManager aChangeListManager = (ChangeListManager)oProject.ChangeListManager;
             aChangeListManager.CommitLogToSessionChangeList();
         }
 
-        public override bool SupplierViewIsActive { set { lSupplierViewIsActive = value; } }
+        public virtual bool SupplierViewIsActive { set { lSupplierViewIsActive = value; } }
 
-        public override bool SwitchIfcView(Vulcan.VO.Window oSender)
+        public virtual bool SwitchIfcView(Vulcan.VO.Window oSender)
         {
             Notify(new __Symbol("SWITCHIFCVIEW"), oSender);
             return IfcView;
         }
 
-        public override void WindowCascade(params Usual[] aArgs)
+        public virtual void WindowCascade(params Usual[] aArgs)
         {
             Arrange(1);
         }
 
-        public override void WindowTile(params Usual[] aArgs)
+        public virtual void WindowTile(params Usual[] aArgs)
         {
             Arrange(2);
         }
 
-        public override void OpenFunctionProgram()
+        public virtual void OpenFunctionProgram()
         {
             RoomViewWindow aViewWindow = OpenRoomViewWindow();
             aViewWindow.ShowFunctionProgram();
@@ -1781,7 +1752,7 @@ namespace Torvoza.Galtenix
             aViewWindow.ShowFunctionProgram(oRoomLevel);
         }
 
-        public override void OpenRFPWindow(AbstractRoom oRoom)
+        public virtual void OpenRFPWindow(AbstractRoom oRoom)
         {
             var pManager = (RoomManager) oProject.RoomManager;
             pManager.EditRFP(oRoom, null, false);
@@ -1793,7 +1764,7 @@ namespace Torvoza.Galtenix
             pManager.OpenArticle(oArticle, null);
         }
 
-        public override void ArchiCadRegistration()
+        public virtual void ArchiCadRegistration()
         {
             if (oAddOnInstaller == null)
                 return;
@@ -1811,7 +1782,7 @@ namespace Torvoza.Galtenix
             lAddOnUninstallEnabled = oAddOnInstaller.AnyAddOnInstalled();
         }
 
-        public override void ArchiCadUninstallation()
+        public virtual void ArchiCadUninstallation()
         {
             if (oAddOnInstaller == null)
                 return;
@@ -1825,7 +1796,7 @@ namespace Torvoza.Galtenix
             lAddOnUninstallEnabled = oAddOnInstaller.AnyAddOnInstalled();
         }
 
-        public override void PerformGarbageCollection()
+        public virtual void PerformGarbageCollection()
         {
             Pointer = new Pointer(5);
 

@@ -27,13 +27,13 @@ namespace Torvoza.Galtenix
                 // An empty item shows the default dialog in pane 2.
                 if (Functions.Empty(oItem))
                 {
-                    this.SetPaneClient(new __Usual[] { new DialogWindow(this, "IDD_DEFDLG", false), 2 });
+                    this.SetPaneClient(new __Usual[] { new DialogWindow(__Usual.op_Implicit(this), "IDD_DEFDLG", false), 2 });
                 }
                 else
                 {
                     // The pane is set before Load so the template appears in the visible detail
                     // window.
-                    this.SetPaneClient(new __Usual[] { this.oRSTWin, 2 });
+                    this.SetPaneClient(new __Usual[] { __Usual.op_Implicit(this.oRSTWin), 2 });
                     ((SurfaceTreatmentWindow)this.oRSTWin).Load((DBItem)oItem.GetObject(), true);
                 }
 
@@ -46,7 +46,7 @@ namespace Torvoza.Galtenix
             return _rValue;
         }
 
-        public override void LogMenuShowRoomLogWindow(params __Usual[] _args)
+        public virtual void LogMenuShowRoomLogWindow(params __Usual[] _args)
         {
             __Usual oRoom = _args != null && _args.Length > 0 ? _args[0] : __Usual._NIL;
             __Usual l = _args != null && _args.Length > 1 ? _args[1] : __Usual._NIL;
@@ -60,7 +60,7 @@ namespace Torvoza.Galtenix
             Functions.Send(this.Owner, "LogMenuShowRoomLogWindow", oRoom, l);
         }
 
-        public override void LogMenuShowRoomSurfaceTreatmentLogWindow(params __Usual[] _args)
+        public virtual void LogMenuShowRoomSurfaceTreatmentLogWindow(params __Usual[] _args)
         {
             __Usual oRoom = _args != null && _args.Length > 0 ? _args[0] : __Usual._NIL;
             __Usual l = _args != null && _args.Length > 1 ? _args[1] : __Usual._NIL;

@@ -1,5 +1,5 @@
 using Vulcan;
-using Vulcan.IO;
+using Vulcan.Internal;
 using Vulcan.VO;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;

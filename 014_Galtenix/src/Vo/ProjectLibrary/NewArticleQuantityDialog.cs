@@ -1,6 +1,6 @@
 using Vulcan;
+using Vulcan.Internal;
 using Vulcan.VO;
-using Vulcan.IO;
 using VulcanRTFuncs;
 using Library;
 using Torvoza.Galtenix.Classes;

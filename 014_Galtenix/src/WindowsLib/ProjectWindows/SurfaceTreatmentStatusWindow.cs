@@ -5,12 +5,9 @@ using Vulcan.Internal;
 using System.Runtime.InteropServices;
 using Vo.ProjectLibrary;
 using Vo.Library;
-using Controls = Torvoza.Galtenix.Frontend.Controls;
 using Language = Torvoza.Galtenix.Language.Language;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Domain.Common;
-using Torvoza.Galtenix.Domain.Model;
 using Vulcan;
 namespace WindowsLib.ProjectWindows
 {
@@ -22,7 +19,7 @@ namespace WindowsLib.ProjectWindows
 		public override void DrawControls(params __Usual[] _)
 		{
 			base.DrawControls();
-			this.oInfoWindow = new InfoWindowDrawer((__Usual) this, (__Usual) new Point((__Usual) 0, (__Usual) 0), (__Usual) true);
+			this.oInfoWindow = new InfoWindowDrawer(__Usual.op_Implicit(this), (__Usual) new Point((__Usual) 0, (__Usual) 0), (__Usual) true);
 		}
 
 		/// <summary>

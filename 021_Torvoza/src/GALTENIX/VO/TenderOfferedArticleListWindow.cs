@@ -1,10 +1,7 @@
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
-using Vulcan.XPP;
-using Vulcan.__Functions;
 using VulcanRTFuncs;
-using Vulcan.__WinForms;
 using System.Drawing;
 using Vo.Library;
 using Vo.ProjectLibrary;
@@ -142,7 +139,7 @@ namespace galteNix.VO
             // holds the checkbox instead.
             this.oListHeader.Hide();
             cListHeader = "";
-            this.oShowEvaluationMatrixDetailsCB = new Vulcan.VO.CheckBox(this, -1, new Vulcan.VO.Point(), new Dimension(160, 20), Languages.Language.GetLang("LANG_SHOW_EVALUATION_MATRIX_CRITERIA_IN_LIST"));
+            this.oShowEvaluationMatrixDetailsCB = new Vulcan.VO.CheckBox(__Usual.op_Implicit(this), -1, new Vulcan.VO.Point(), new Dimension(160, 20), Languages.Language.GetLang("LANG_SHOW_EVALUATION_MATRIX_CRITERIA_IN_LIST"));
 
             this.SetPaneClient(oShowEvaluationMatrixDetailsCB, 1);
         }

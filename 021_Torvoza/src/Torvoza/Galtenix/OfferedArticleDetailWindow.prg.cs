@@ -6,7 +6,6 @@ namespace Torvoza.Galtenix
 	using Torvoza.Galtenix.Classes;
 	using Vulcan;
 	using Vulcan.VO;
-	using static Vulcan.Globals;
 	using static Vulcan.VO.Functions;
 	using static VulcanRTFuncs.Functions;
 	using static Library.Functions;
@@ -20,13 +19,13 @@ namespace Torvoza.Galtenix
 	{
 
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{  })]
-		public override void Cancel(params @__Usual[] ptrArgs)
+		public virtual void Cancel(params @__Usual[] ptrArgs)
 		{
 			this.EndDialog( 0 );
 		}
 
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{  })]
-		public override void Ok(params @__Usual[] ptrArgs)
+		public virtual void Ok(params @__Usual[] ptrArgs)
 		{
 			this.EndDialog( 1 );
 		}

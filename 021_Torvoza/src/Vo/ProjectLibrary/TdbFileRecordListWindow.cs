@@ -1,8 +1,6 @@
 using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;
-using Vulcan.Windows.Forms;
-using Vulcan.VOSDK;
 
 using VulcanRTFuncs;
 using static VulcanRTFuncs.Functions;
@@ -11,7 +9,6 @@ using Library;
 using static Library.Functions;
 using Torvoza.Galtenix.Classes;
 using Vo.ProjectLibrary;
-using Concepts;
 using Languages;
 
 namespace Vo.ProjectLibrary
@@ -28,7 +25,7 @@ namespace Vo.ProjectLibrary
 			__Array uReturn;
 			if (Empty(uFileName))
 				{
-					OpenDialog oDialog = new OpenDialog(new __Usual[] { this , ""  });
+					OpenDialog oDialog = new OpenDialog(new __Usual[] { __Usual.op_Implicit(this) , ""  });
 					
 					((StandardFileDialog)(oDialog)).SetStyle(0x00000200, true );
 					((StandardFileDialog)(oDialog)).SetStyle(0x00000010, false );
@@ -133,7 +130,7 @@ namespace Vo.ProjectLibrary
 					else
 						{
 						
-						TdbFilePropertiesDialog oDialog = new TdbFilePropertiesDialog(new __Usual[] {this ,
+						TdbFilePropertiesDialog oDialog = new TdbFilePropertiesDialog(new __Usual[] {__Usual.op_Implicit(this) ,
 								oProject ,
 								oFileCopy,
 								false});			

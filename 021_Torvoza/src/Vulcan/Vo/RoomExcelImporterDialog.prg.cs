@@ -4,16 +4,10 @@ namespace Vulcan.Vo
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
     using Vulcan;
-    using Vulcan.Assign;
-    using Vulcan.Data;
     using Vulcan.Internal;
     using Vulcan.VO;
-    using Vulcan.Vo.Library;
-    using Vulcan.Vo.ProjectLibrary;
     using Torvoza.Galtenix.Classes;
     using vc = Vulcan.Vo;
-    using vcfunctions = Vulcan.Vo.Functions;
-    using vf = Vulcan.Vo.Functions;
 
     [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
     public class RoomExcelImporterDialog : ExcelImporterWithLevelsDialog, Desktop.Common.Dialogs.Legacy.IVulcanDialog
@@ -307,7 +301,7 @@ namespace Vulcan.Vo
                 {
                     TemplateItemListImportAttribute oListAttribute = new TemplateItemListImportAttribute(Languages.Language.GetLang("LANG_EQUIPMENT_STATUS") + " - " + oListType.Name, new __Symbol("FOO"), "C", this.oProject, oListType);
                     oListAttribute.IsMandatory = false;
-                    VulcanRTFuncs.Functions.AAdd(aAttribs, oListAttribute);
+                    VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oListAttribute));
                     this.oTemplateItemListAttributes.Add(oListAttribute);
                 }
             }

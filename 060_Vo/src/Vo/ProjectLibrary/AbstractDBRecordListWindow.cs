@@ -260,7 +260,7 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow2{
 	}
 	
 	[ClipperCallingConvention(new string[] { })]
-	public override void IfcSync(params __Usual[] a){
+	public virtual void IfcSync(params __Usual[] a){
 	
 	}
 	
@@ -268,7 +268,7 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow2{
 	/// Hiding sets widths to 0 and remembers each column's name and width; showing restores them.
 	/// Repeated calls in the same direction do nothing.
 	/// </summary>
-	public override void ShowExtraCols(bool lShow){
+	public virtual void ShowExtraCols(bool lShow){
 		DBRecordListColumnExtra oCol;
 		ListViewColumn oColumn;
 		uint i;
@@ -286,7 +286,7 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow2{
 					if((bool)((nIdx!=0))) {
 						oCol.ShowCol = true;
 						oColumn = ((ListViewColumn)__Usual.ToObject(oListView.GetColumn((__Usual)oCol.NameSym)));
-						if((bool)((VulcanRTFuncs.Functions.Empty((object)oColumn))))  {
+						if((bool)((VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oColumn)))))  {
 							global::Library.Functions.DebugOutput(new __Usual[]{"ERROR - about to show a column that does not exist in list",(__Usual)oCol.NameSym});
 						}
 						else {
@@ -312,7 +312,7 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow2{
 						oCol.ShowCol = false;
 						VulcanRTFuncs.Functions.AAdd(aHiddenExtraCols,(__Usual)oCol.NameSym);
 						oColumn = ((ListViewColumn)__Usual.ToObject(oListView.GetColumn((__Usual)oCol.NameSym)));
-						if((bool)((VulcanRTFuncs.Functions.Empty((object)oColumn))))  {
+						if((bool)((VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oColumn)))))  {
 							global::Library.Functions.DebugOutput(new __Usual[]{"ERROR: about to hide a column that does not exist:",(__Usual)oCol.NameSym});
 							// A width of 10 is stored as a placeholder so the widths stay aligned
 							// by index with aHiddenExtraCols.

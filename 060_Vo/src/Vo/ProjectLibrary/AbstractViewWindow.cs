@@ -4,12 +4,9 @@ using Vulcan.VO;
 using VulcanRTFuncs;
 using BoundingBox=Vulcan.VO.BoundingBox;
 using Color=System.Drawing.Color;
-using DeviceContext=Vulcan.VO.DeviceContext;
 using Dimension=Vulcan.VO.Dimension;
-using File=Vulcan.VO.File;
 using Point=Vulcan.VO.Point;
 using Range=Vulcan.VO.Range;
-using SQLQuery=Vo.Library.SQLQuery;
 using RT=VulcanRTFuncs.Functions;
 using LibraryFunctions=Library.Functions;
 
@@ -92,7 +89,7 @@ namespace Vo.ProjectLibrary
 			return base.Dispatch(oEvent);
 		}
 
-		public override void ListWindowGotFocus()
+		public virtual void ListWindowGotFocus()
 		{
 			sWindowInFocus = new __Symbol("LIST");
 		}
@@ -104,7 +101,7 @@ namespace Vo.ProjectLibrary
 		}
 
 
-		public override void IfcSync(__Array aObjects)
+		public virtual void IfcSync(__Array aObjects)
 		{
 			// Any focus value other than TREE, including no value yet, syncs the list window.
 			if (sWindowInFocus == new __Symbol("TREE"))
@@ -118,7 +115,7 @@ namespace Vo.ProjectLibrary
 		}
 
 
-		public override void TreeWindowGotFocus(params __Usual[] args)
+		public virtual void TreeWindowGotFocus(params __Usual[] args)
 		{
 			sWindowInFocus = new __Symbol("TREE");
 		}
@@ -139,7 +136,7 @@ namespace Vo.ProjectLibrary
 
 			// The tree gets initial focus after showing; TreeWindowGotFocus is expected to record
 			// TREE from there.
-			if (!RT.Empty(oTreeLevelWindow))
+			if (!RT.Empty(__Usual.op_Implicit(oTreeLevelWindow)))
 			{
 				oTreeLevelWindow.SetFocus();
 			}

@@ -61,7 +61,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 		return uRet1;
 	}
 [Vulcan.Internal.ClipperCallingConvention()]
-	public override void Copy(params Vulcan.__Usual[] args) 
+	public virtual void Copy(params Vulcan.__Usual[] args) 
 	{
 		DBRecord oItem, oNewItem; 
 		Vulcan.__Array aArray;
@@ -197,19 +197,19 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 						{
 						// An element of unknown type is added unbound, so it appears in the dialog
 						// but its value is not written back to the record.
-						global::Library.Functions.DebugOutput("DBRecordListWindowCommon:__PropertiesUsingGUIElements() - uable to bind element: " +  VulcanRTFuncs.Functions.AsString(oGE) );
-						oGUIDrawer.Add(ccColumnName, oGE ); // just add it
+						global::Library.Functions.DebugOutput("DBRecordListWindowCommon:__PropertiesUsingGUIElements() - uable to bind element: " +  VulcanRTFuncs.Functions.AsString(__Usual.op_Implicit(oGE)) );
+						oGUIDrawer.Add(ccColumnName, __Usual.op_Implicit(oGE) ); // just add it
 						continue;
 						}
 					}
 				}
 			if (this.lGUIElementsDialogAsReadOnly) 
 				{
-				oGUIDrawer.Add(ccColumnName, oGUIContainer.bindOnlyRead( oGE, symTextVariable, VulcanRTFuncs.Functions.String2Symbol( (string) (this.aListViewColumFields[(int)((int)n-1)]))            ) );
+				oGUIDrawer.Add(ccColumnName, oGUIContainer.bindOnlyRead( __Usual.op_Implicit(oGE), symTextVariable, VulcanRTFuncs.Functions.String2Symbol( (string) (this.aListViewColumFields[(int)((int)n-1)]))            ) );
 				}
 			else
 				{
-				oGUIDrawer.Add(ccColumnName, oGUIContainer.bind( oGE, symTextVariable, VulcanRTFuncs.Functions.String2Symbol( (string) (this.aListViewColumFields[(int)((int)n-1)])) ) );
+				oGUIDrawer.Add(ccColumnName, oGUIContainer.bind( __Usual.op_Implicit(oGE), symTextVariable, VulcanRTFuncs.Functions.String2Symbol( (string) (this.aListViewColumFields[(int)((int)n-1)])) ) );
 				}
 			}
 		oDialog = new DynamicDrawerDBRecordDialog(this,  oGUIDrawer, oGUIContainer, oItem, this.cDialogCaption, Vulcan.__Usual._NIL, this.lGUIElementsDialogAsReadOnly  );
@@ -384,7 +384,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
         this.nObjectCol = (int)this.oListView.ColumnCount;
 	}
 [Vulcan.Internal.ClipperCallingConvention()]
-	public override void CopyMultiple(params Vulcan.__Usual[] args) 
+	public virtual void CopyMultiple(params Vulcan.__Usual[] args) 
 	{
 		DBRecord oItem;
 		Vulcan.__Array oDB;
@@ -419,7 +419,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 			}
 	}
 [Vulcan.Internal.ClipperCallingConvention()]
-	public override unsafe void Delete(params Vulcan.__Usual[] args) 
+	public virtual unsafe void Delete(params Vulcan.__Usual[] args) 
 	{
 		Vulcan.__Array oDB;
 		DBRecord oItem;
@@ -484,14 +484,14 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 		if ((!VulcanRTFuncs.Functions.Empty( tRecord ))) DoOpen( tRecord );
 		return Vulcan.__Usual._NIL;
 	}
-	public override Vulcan.__Array ListViewColumFields
+	public virtual Vulcan.__Array ListViewColumFields
 	{
 		 set
 			{
 			 this.aListViewColumFields = value;
 			 }
 	}
-	public override Vulcan.__Array ListViewColumNames
+	public virtual Vulcan.__Array ListViewColumNames
 	{
 		get
 			{
@@ -504,7 +504,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 			 this.aListViewColumNames = value;
 			}
 	}
-	public override Vulcan.__Array ListViewColumType
+	public virtual Vulcan.__Array ListViewColumType
 	{
 		get
 			{
@@ -517,7 +517,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 			 this.aListViewColumType = value;
 			 }
 	}
-	public override Vulcan.__Array ListViewColumWidth
+	public virtual Vulcan.__Array ListViewColumWidth
 	{
 		 set
 			{

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Vulcan;
 using Vulcan.VO;
-using __VO_ArrayBase = Vulcan.__VO.__ArrayBase;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
@@ -78,7 +77,7 @@ namespace Vo.ProjectLibrary
 			oTabControl.SelectTab(oTabControl.SelectedTab);
 			global::Library.Functions.ShowNormalCursor();
 
-			r = null;
+			r = __Usual._NIL;
 			return r;
 		}
 
@@ -263,7 +262,7 @@ namespace Vo.ProjectLibrary
 			if (!Functions.Empty(Owner)) {
 				r = Functions.Send(Owner, "STARTDRAG", oWin);
 			} else {
-				r = null;
+				r = __Usual._NIL;
 			}
 			return r;
 		}

@@ -46,7 +46,7 @@ namespace Vo.ProjectLibrary
         }
 
         // Draws the heading of the flag
-        public override unsafe void __DrawFlagHeading(params __Usual[] xParams)
+        public virtual unsafe void __DrawFlagHeading(params __Usual[] xParams)
         {
             VO.Font oFont = new Vulcan.VO.Font(11);
             oFont.Italic = true;
@@ -109,7 +109,7 @@ namespace Vo.ProjectLibrary
                     {
                         oGUIElement = _GetGUIElement(aRows, nRow, nCol);
 
-                        if (IsInstanceOfUsual(oGUIElement, "GUIELEMENTFIXEDTEXT"))
+                        if (IsInstanceOfUsual(__Usual.op_Implicit(oGUIElement), "GUIELEMENTFIXEDTEXT"))
                         {
                         }
                         else
@@ -123,7 +123,7 @@ namespace Vo.ProjectLibrary
 
 
 
-        public override bool AutoSaveOnRemoveElement
+        public virtual bool AutoSaveOnRemoveElement
         {
             set
             {
@@ -266,7 +266,7 @@ namespace Vo.ProjectLibrary
                         oGUIElement = _GetGUIElement(aRows, i, 1);
                         // A header element of the same group already draws the frame, so a second
                         // border is turned off.
-                        if (IsInstanceOfUsual(oGUIElement, "GUIELEMENTHEADER") &&
+                        if (IsInstanceOfUsual(__Usual.op_Implicit(oGUIElement), "GUIELEMENTHEADER") &&
                             oGUIElement.GroupElementCache.Group == oGEC.Group)
                         {
                             oDrawerProperties.GroupDrawerProperties.DrawBorder = false;
@@ -277,7 +277,7 @@ namespace Vo.ProjectLibrary
                 }
             }
 
-            DynamicGUIDrawer oGUIDrawer = new DynamicGUIDrawer(oDrawerProperties.GroupDrawerProperties);
+            DynamicGUIDrawer oGUIDrawer = new DynamicGUIDrawer(__Usual.op_Implicit(oDrawerProperties.GroupDrawerProperties));
             oGUIDrawer.AddGroupElementCache(oGEC, this);
 
             // draw all needed elements
@@ -300,10 +300,10 @@ namespace Vo.ProjectLibrary
                         // holds the remove button; only text elements there get their width
                         // expanded.
                         oGUIElement = _GetGUIElement(aNewElems, i, nNewCols - 1);
-                        if ((IsInstanceOfUsual(oGUIElement, "GUIELEMENTMULTILINE") ||
-                            IsInstanceOfUsual(oGUIElement, "GUIELEMENTTEXT")))
+                        if ((IsInstanceOfUsual(__Usual.op_Implicit(oGUIElement), "GUIELEMENTMULTILINE") ||
+                            IsInstanceOfUsual(__Usual.op_Implicit(oGUIElement), "GUIELEMENTTEXT")))
                         {
-                            AAdd(aExpandedTextGUIElements, oGUIElement);
+                            AAdd(aExpandedTextGUIElements, __Usual.op_Implicit(oGUIElement));
                         }
                     }
                 }
@@ -362,7 +362,7 @@ namespace Vo.ProjectLibrary
         /// each sub-array contains the elements for one row
         /// </summary>
         /// <param name="aGroupElementCaches"></param>
-        public override void AddGroupElements(__Array aGroupElementCaches)
+        public virtual void AddGroupElements(__Array aGroupElementCaches)
         {
             // flag has elements?
             if (Empty(aGroupElementCaches)) return;
@@ -575,9 +575,9 @@ namespace Vo.ProjectLibrary
                     // Uses the same column before last as __InsertGroupElementCache, so the entry
                     // added there is the one removed.
                     oGUIElement = _GetGUIElement(aRows, nFoundRow, ALen(_GetRow(aRows, nFoundRow)) - 1);
-                    if ((IsInstanceOfUsual(oGUIElement, "GUIELEMENTMULTILINE") || IsInstanceOfUsual(oGUIElement, "GUIELEMENTTEXT")))
+                    if ((IsInstanceOfUsual(__Usual.op_Implicit(oGUIElement), "GUIELEMENTMULTILINE") || IsInstanceOfUsual(__Usual.op_Implicit(oGUIElement), "GUIELEMENTTEXT")))
                     {
-                        uint nPos = AScan(aExpandedTextGUIElements, oGUIElement);
+                        uint nPos = AScan(aExpandedTextGUIElements, __Usual.op_Implicit(oGUIElement));
                         if (nPos != 0)
                         {
                             Functions.ADel(aExpandedTextGUIElements, nPos);
@@ -614,7 +614,7 @@ namespace Vo.ProjectLibrary
             return true;
         }
 
-        public override void _CacheMoveMessages(Boolean lStart)
+        public virtual void _CacheMoveMessages(Boolean lStart)
         {
             
             __Array aRows = oGUIElementCollection.GUIElements;
@@ -671,7 +671,7 @@ namespace Vo.ProjectLibrary
 
         // size has changed or an element has changed and resize coordinates
         // WARNING: expects rows to be sorted!
-        public override void _ResizeRowHeight(GUIElement oChangedGUIElem, int nDiffY)
+        public virtual void _ResizeRowHeight(GUIElement oChangedGUIElem, int nDiffY)
         {
             
             // A non-empty cache means Load is running between _CacheMoveMessages(true) and
@@ -746,7 +746,7 @@ namespace Vo.ProjectLibrary
                 for (nCol = 1; nCol <= nColsCount; nCol++)
                 {
                     oGUIElem = _GetGUIElement(aRows, nRow, nCol);
-                    if ((oGUIElem != oChangedGUIElem) && !IsInstanceOfUsual(oGUIElem, "GUIELEMENTFIXEDTEXT"))
+                    if ((oGUIElem != oChangedGUIElem) && !IsInstanceOfUsual(__Usual.op_Implicit(oGUIElem), "GUIELEMENTFIXEDTEXT"))
                     {
                         if (oCacheMoveControlMessages.ContainsKey(oGUIElem))
                         {
@@ -774,7 +774,7 @@ namespace Vo.ProjectLibrary
                 for (nCol = 1; nCol <= nColsCount; nCol++)
                 {
                     oGUIElem = _GetGUIElement(aRows, nRow, nCol);
-                    if ((oGUIElem != oChangedGUIElem) && !IsInstanceOfUsual(oGUIElem, "GUIELEMENTFIXEDTEXT"))
+                    if ((oGUIElem != oChangedGUIElem) && !IsInstanceOfUsual(__Usual.op_Implicit(oGUIElem), "GUIELEMENTFIXEDTEXT"))
                         oGUIElem.MoveY(-nDiffY / 2);
                 }
                 
@@ -809,14 +809,14 @@ namespace Vo.ProjectLibrary
         /// called if add button is pressed
         /// </summary>
         /// <param name="xParams"></param>
-        public override void AddDynamicField(params __Usual[] xParams)
+        public virtual void AddDynamicField(params __Usual[] xParams)
         {
             oFlatWin.AddGroupElements(new __Usual[] { nPosition });
         }
 
 
         // draw flag header
-        public override bool DrawHeader
+        public virtual bool DrawHeader
         {
             set{ lDrawHeader = value; }
         }
@@ -855,14 +855,14 @@ namespace Vo.ProjectLibrary
 
 
         // draw the button to add dynamic fields
-        public override bool DrawAddDynamicFieldButton
+        public virtual bool DrawAddDynamicFieldButton
         {
             set { lDrawAddDynamicFieldButton = value; }
         }
 
 
         // draw_all_headers
-        public override bool DrawAllHeaders
+        public virtual bool DrawAllHeaders
         {
             set { lDrawAllHeaders = value; }
         }
@@ -904,9 +904,9 @@ namespace Vo.ProjectLibrary
                     else
                         oTmpElem = null;
 
-                    if (IsInstanceOfUsual(oTmpElem, "GUIELEMENTMULTILINE") || IsInstanceOfUsual(oTmpElem, "GUIELEMENTTEXT"))
+                    if (IsInstanceOfUsual(__Usual.op_Implicit(oTmpElem), "GUIELEMENTMULTILINE") || IsInstanceOfUsual(__Usual.op_Implicit(oTmpElem), "GUIELEMENTTEXT"))
                     {
-                        AAdd(aExpandedTextGUIElements, oTmpElem);
+                        AAdd(aExpandedTextGUIElements, __Usual.op_Implicit(oTmpElem));
                     }
                 }
                 
@@ -943,7 +943,7 @@ namespace Vo.ProjectLibrary
         // set method that GUIelements which are created by text elemments should be expanded by 
         // this amount of space,
         // NOTE: height does not recalculate to textheight and should be done if needed!
-        public override uint XOffetOfExpandedGUIElements
+        public virtual uint XOffetOfExpandedGUIElements
         {
             set
             {
@@ -954,7 +954,7 @@ namespace Vo.ProjectLibrary
 
         // set whether the height of the expanded text GUIElements is expanded too,
         // only possible if XOffetOfExpandedGUIElements has been set
-        public override bool ExpandTextGUIElementeHeight
+        public virtual bool ExpandTextGUIElementeHeight
         {
             set
             {
@@ -973,7 +973,7 @@ namespace Vo.ProjectLibrary
 
 
         // set the field data manager used to load and save the values of the flag
-        public override FieldDataManager FieldDataManager
+        public virtual FieldDataManager FieldDataManager
         {
             set
             {
@@ -1016,7 +1016,7 @@ namespace Vo.ProjectLibrary
 
 
         // method of referencing saveaway array with all flags which were not inserted till now
-        public override __Array NotAddedGroupElementCaches
+        public virtual __Array NotAddedGroupElementCaches
         {
             get { return aNotAddedGroupElementCaches; }
         }

@@ -8,7 +8,6 @@ using VulcanRTFuncs;
 using static VulcanRTFuncs.Functions;
 using Torvoza.Galtenix.Classes;
 using Infrastructure;
-using Torvoza.Galtenix.GUI;
 using Domain.DynGui;
 
 namespace Vo.ProjectLibrary {
@@ -153,7 +152,7 @@ namespace Vo.ProjectLibrary {
 						// With lIncludeEmpty false, elements whose value is empty are left out as
 						// well as fixed text.
 						if (lIncludeEmpty || !Empty(elem.Value)) {
-							AAdd(aGUIElements, elem);
+							AAdd(aGUIElements, __Usual.op_Implicit(elem));
 						}
 					}
 				}

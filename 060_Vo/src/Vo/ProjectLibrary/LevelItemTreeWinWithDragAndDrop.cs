@@ -5,12 +5,9 @@ using VulcanRTFuncs;
 using VulcanVOWin32APILibrary;
 using BoundingBox=Vulcan.VO.BoundingBox;
 using Color=System.Drawing.Color;
-using DeviceContext=Vulcan.VO.DeviceContext;
 using Dimension=Vulcan.VO.Dimension;
-using File=Vulcan.VO.File;
 using Point=Vulcan.VO.Point;
 using Range=Vulcan.VO.Range;
-using SQLQuery=Vo.Library.SQLQuery;
 using RT=VulcanRTFuncs.Functions;
 using LibraryFunctions=Library.Functions;
 
@@ -20,7 +17,7 @@ namespace Vo.ProjectLibrary
 	{
 		private const int SHOW_CENTERED = 3;
 
-		public override void DoMouseButtonUp(MouseEvent oMouseEvent, __Array aObjects, int nOffset)
+		public virtual void DoMouseButtonUp(MouseEvent oMouseEvent, __Array aObjects, int nOffset)
 		{
 			TreeViewItem oTreeItem;
 
@@ -97,7 +94,7 @@ namespace Vo.ProjectLibrary
 		}
 
 
-		public override bool DoMouseDrag(MouseEvent oMouseEvent, __Array aObjects, int nOffset)
+		public virtual bool DoMouseDrag(MouseEvent oMouseEvent, __Array aObjects, int nOffset)
 		{
 			TreeViewItem oTreeItem;
 			bool lOk;

@@ -20,15 +20,15 @@ namespace Vo.ProjectLibrary
         protected DBRecord oLastChangedItem;
 
         [ClipperCallingConvention(new string[] { })]
-        public override void _AddSearchBanner(params __Usual[] aArgs)
+        public virtual void _AddSearchBanner(params __Usual[] aArgs)
         {
-            oSLE = new OneBandSearchSLE((__Usual)this, ToolBar, (__Usual)(-1), (__Usual)new Point((__Usual)255, (__Usual)4), (__Usual)new Dimension((__Usual)60, (__Usual)40));
+            oSLE = new OneBandSearchSLE(__Usual.op_Implicit(this), ToolBar, (__Usual)(-1), (__Usual)new Point((__Usual)255, (__Usual)4), (__Usual)new Dimension((__Usual)60, (__Usual)40));
             oSLE.SetStyle((__Usual)0x00800000u, (__Usual)false);
             oSLE.SetStyle((__Usual)0x00001000u, (__Usual)false);
             oSLE.SetCueBanner((__Usual)Language.GetLang("LANG_F3_BRINGS_YOU_HERE"));
             oSLE.Show();
             // The search box lives in its own toolbar band rather than on the window.
-            VulcanRTFuncs.Functions.__InternalSend(ToolBar, "AddBand", new __Usual[] { (__Usual)new __Symbol("SEARCHBAND"), (__Usual)oSLE, (__Usual)(-1), (__Usual)180, (__Usual)20, (__Usual)Language.GetLang("LANG_SEARCH") });
+            VulcanRTFuncs.Functions.__InternalSend(ToolBar, "AddBand", new __Usual[] { (__Usual)new __Symbol("SEARCHBAND"), __Usual.op_Implicit(oSLE), (__Usual)(-1), (__Usual)180, (__Usual)20, (__Usual)Language.GetLang("LANG_SEARCH") });
         }
 
         public override void Add(DBRecord oDBRecord)
@@ -134,7 +134,7 @@ namespace Vo.ProjectLibrary
             return __Usual._NIL;
         }
 
-        public override void Search(string cSearch)
+        public virtual void Search(string cSearch)
         {
             global::Library.Functions.DebugOutput((__Usual)"ERROR: Search must be overwritten");
             aItems = new __Array(new __Usual[0]);
@@ -185,7 +185,7 @@ namespace Vo.ProjectLibrary
             return (__Usual)((bool)base.QueryClose(oEvent) && lCanClose);
         }
 
-        public override void SetEditSingleView(bool lToSingleView)
+        public virtual void SetEditSingleView(bool lToSingleView)
         {
             // Re-setting the pane client is avoided when the mode is unchanged.
             if (lToSingleView == lSingleEditMode)
@@ -196,12 +196,12 @@ namespace Vo.ProjectLibrary
 
             if (lToSingleView)
             {
-                SetPaneClient((__Usual)oTabWindow, (__Usual)2);
+                SetPaneClient(__Usual.op_Implicit(oTabWindow), (__Usual)2);
                 return;
             }
             if (lEnableMultipleEdit)
             {
-                SetPaneClient((__Usual)oMultiEditDialog, (__Usual)2);
+                SetPaneClient(__Usual.op_Implicit(oMultiEditDialog), (__Usual)2);
             }
         }
 

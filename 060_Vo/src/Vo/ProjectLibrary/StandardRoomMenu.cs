@@ -2,8 +2,6 @@ using System.Runtime.InteropServices;
 using Vulcan.VO;
 using Vulcan;
 using RuntimeFunctions = VulcanRTFuncs.Functions;
-using LibraryFunctions = Library.Functions;
-using LanguageFunctions = Languages.Functions;
 
 namespace Vo.ProjectLibrary {
 	///<summary>
@@ -14,7 +12,7 @@ namespace Vo.ProjectLibrary {
 	{
 		// Properties
 		#region Properties
-		public override _Menu StdRoomMenu
+		public virtual _Menu StdRoomMenu
 		{
 			// Returns the stored menu as is, which may be null if nothing assigned oStdRoom.
 			get

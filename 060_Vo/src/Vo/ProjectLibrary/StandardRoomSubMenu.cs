@@ -4,8 +4,6 @@ using System.Runtime.InteropServices;
 using Vulcan.VO;
 using Vulcan;
 using RuntimeFunctions = VulcanRTFuncs.Functions;
-using LibraryFunctions = Library.Functions;
-using LanguageFunctions = Languages.Functions;
 
 namespace Vo.ProjectLibrary {
 	///<summary>
@@ -68,7 +66,7 @@ namespace Vo.ProjectLibrary {
 		}
 		
 		[global::Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-		public override void DisableListTypeItems(params __Usual[] ptrArgList)
+		public virtual void DisableListTypeItems(params __Usual[] ptrArgList)
 		{
 			// Only ids in aMenus are touched, so the call is a no-op when the project has no
 			// equipment list types.
@@ -93,7 +91,7 @@ namespace Vo.ProjectLibrary {
 		}
 		
 		[global::Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-		public override void EnableListTypeItems(params __Usual[] ptrArgList)
+		public virtual void EnableListTypeItems(params __Usual[] ptrArgList)
 		{
 			int num;
 			System.Collections.Generic.IEnumerator<int> enumerator = ((System.Collections.Generic.IEnumerable<int>) this.aMenus).GetEnumerator();

@@ -28,7 +28,7 @@ namespace Vulcan.BaseLib
         protected bool lCheckBoxBeforeLabel;
 
         #region New variables and methods for MultipleDBItemDetailDialog
-        public override __Array Items
+        public virtual __Array Items
         {
             get
             {
@@ -36,13 +36,13 @@ namespace Vulcan.BaseLib
             }
         }
 
-        public override void _AddControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty)
+        public virtual void _AddControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty)
         {
             this._AddControl(oDrawer, cLabel, oGE, sControlProperty, sItemProperty, 0);
             return;
         }
 
-        public override void _AddControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty, __Usual oLabelOwnerAlignment)
+        public virtual void _AddControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty, __Usual oLabelOwnerAlignment)
         {
             GUIElementFixedText oLabel;
             GUIElementLogical oLogical;
@@ -54,33 +54,33 @@ namespace Vulcan.BaseLib
                 oLogical.OwnerAlignment = oLabelOwnerAlignment;
                 if (lCheckBoxBeforeLabel)
                 {
-                    oDrawer.Add(new __Array(new __Usual[] { oLogical, oLabel, oGE }));
+                    oDrawer.Add(new __Array(new __Usual[] { __Usual.op_Implicit(oLogical), oLabel, __Usual.op_Implicit(oGE) }));
                 }
                 else
                 {
-                    oDrawer.Add(new __Array(new __Usual[] { oLabel, oLogical, oGE }));
+                    oDrawer.Add(new __Array(new __Usual[] { oLabel, __Usual.op_Implicit(oLogical), __Usual.op_Implicit(oGE) }));
                 }
                 // Binding row layout used by fill and save: checkbox, element, control property,
                 // item property. Save writes a field only when slot 0 holds a checked checkbox.
-                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { oLogical, oGE, sControlProperty, sItemProperty }));
+                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { __Usual.op_Implicit(oLogical), __Usual.op_Implicit(oGE), sControlProperty, sItemProperty }));
                 // The container may not be set yet in multi-edit mode; the row is still recorded
                 // so fill and save can use it later.
-                if (!RT.Empty(oContainer))
+                if (!RT.Empty(__Usual.op_Implicit(oContainer)))
                 {
-                    oContainer.bind(oGE, sControlProperty, sItemProperty);
+                    oContainer.bind(__Usual.op_Implicit(oGE), sControlProperty, sItemProperty);
                 }
             }
             else
             {
-                oDrawer.Add(new __Array(new __Usual[] { oLabel, oGE }));
+                oDrawer.Add(new __Array(new __Usual[] { oLabel, __Usual.op_Implicit(oGE) }));
                 // In single-edit mode the container must already exist, because bind is called on
                 // it without a check.
-                oContainer.bind(oGE, sControlProperty, sItemProperty);
+                oContainer.bind(__Usual.op_Implicit(oGE), sControlProperty, sItemProperty);
             }
             return;
         }
 
-        public override GUIElementLogical _AddControl2(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty)
+        public virtual GUIElementLogical _AddControl2(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty)
         {
             GUIElementLogical oReturn;
             if (lWithCheckBoxes)
@@ -88,33 +88,33 @@ namespace Vulcan.BaseLib
                 oReturn = new GUIElementLogical();
                 if (lCheckBoxBeforeLabel)
                 {
-                    oDrawer.Add(new __Array(new __Usual[] { oReturn, new GUIElementFixedText(cLabel), oGE }));
+                    oDrawer.Add(new __Array(new __Usual[] { __Usual.op_Implicit(oReturn), new GUIElementFixedText(cLabel), __Usual.op_Implicit(oGE) }));
                 }
                 else
                 {
-                    oDrawer.Add(cLabel, new __Array(new __Usual[] { oReturn, oGE }));
+                    oDrawer.Add(cLabel, new __Array(new __Usual[] { __Usual.op_Implicit(oReturn), __Usual.op_Implicit(oGE) }));
                 }
-                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { oReturn, oGE, sControlProperty, sItemProperty }));
-                if (!RT.Empty(oContainer))
+                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { __Usual.op_Implicit(oReturn), __Usual.op_Implicit(oGE), sControlProperty, sItemProperty }));
+                if (!RT.Empty(__Usual.op_Implicit(oContainer)))
                 {
-                    oContainer.bind(oGE, sControlProperty, sItemProperty);
+                    oContainer.bind(__Usual.op_Implicit(oGE), sControlProperty, sItemProperty);
                 }
             }
             else
             {
-                oDrawer.Add(cLabel, oContainer.bind(oGE, sControlProperty, sItemProperty));
+                oDrawer.Add(cLabel, oContainer.bind(__Usual.op_Implicit(oGE), sControlProperty, sItemProperty));
                 oReturn = null;
             }
             return oReturn;
         }
 
-        public override void _AddControlBindMethod(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, string cItemMethodBase, __Usual uParam)
+        public virtual void _AddControlBindMethod(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, string cItemMethodBase, __Usual uParam)
         {
             this._AddControlBindMethod(oDrawer, cLabel, oGE, sControlProperty, cItemMethodBase, uParam, 0);
             return;
         }
 
-        public override void _AddControlBindMethod(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, string cItemMethodBase, __Usual uParam, __Usual oLabelOwnerAlignment)
+        public virtual void _AddControlBindMethod(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, string cItemMethodBase, __Usual uParam, __Usual oLabelOwnerAlignment)
         {
             GUIElementFixedText oLabel;
             GUIElementLogical oLogical;
@@ -126,24 +126,24 @@ namespace Vulcan.BaseLib
                 oLogical.OwnerAlignment = oLabelOwnerAlignment;
                 if (lCheckBoxBeforeLabel)
                 {
-                    oDrawer.Add(new __Array(new __Usual[] { oLogical, oLabel, oGE }));
+                    oDrawer.Add(new __Array(new __Usual[] { __Usual.op_Implicit(oLogical), oLabel, __Usual.op_Implicit(oGE) }));
                 }
                 else
                 {
-                    oDrawer.Add(new __Array(new __Usual[] { oLabel, oLogical, oGE }));
+                    oDrawer.Add(new __Array(new __Usual[] { oLabel, __Usual.op_Implicit(oLogical), __Usual.op_Implicit(oGE) }));
                 }
                 // The fifth slot marks this as a method binding: fill calls "get" plus the method
                 // base and save calls "set" plus the method base, each with uParam.
-                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { oLogical, oGE, sControlProperty, cItemMethodBase, uParam }));
-                if (!RT.Empty(oContainer))
+                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { __Usual.op_Implicit(oLogical), __Usual.op_Implicit(oGE), sControlProperty, cItemMethodBase, uParam }));
+                if (!RT.Empty(__Usual.op_Implicit(oContainer)))
                 {
-                    oContainer.bindMethod(oGE, sControlProperty, cItemMethodBase, uParam);
+                    oContainer.bindMethod(__Usual.op_Implicit(oGE), sControlProperty, cItemMethodBase, uParam);
                 }
             }
             else
             {
-                oDrawer.Add(new __Array(new __Usual[] { oLabel, oGE }));
-                oContainer.bindMethod(oGE, sControlProperty, cItemMethodBase, uParam);
+                oDrawer.Add(new __Array(new __Usual[] { oLabel, __Usual.op_Implicit(oGE) }));
+                oContainer.bindMethod(__Usual.op_Implicit(oGE), sControlProperty, cItemMethodBase, uParam);
             }
             return;
         }
@@ -169,7 +169,7 @@ namespace Vulcan.BaseLib
             {
                 GUIElement oGE;
                 oGE = oGUIElementCollection.GetGUIElementFromControl(oControl);
-                if (!RT.Empty(oGE))
+                if (!RT.Empty(__Usual.op_Implicit(oGE)))
                 {
                     if (oGE.Click(oControl))
                     {
@@ -180,7 +180,7 @@ namespace Vulcan.BaseLib
             return __Usual._NIL;
         }
 
-        public override void _AddReadOnlyControlBindMethod(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, string cItemMethodBase, __Usual uParam, __Usual oLabelOwnerAlignment)
+        public virtual void _AddReadOnlyControlBindMethod(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, string cItemMethodBase, __Usual uParam, __Usual oLabelOwnerAlignment)
         {
             GUIElementFixedText oLabel;
             GUIElementFixedText oLogical;
@@ -194,24 +194,24 @@ namespace Vulcan.BaseLib
                 oLogical.OwnerAlignment = oLabelOwnerAlignment;
                 if (lCheckBoxBeforeLabel)
                 {
-                    oDrawer.Add(new __Array(new __Usual[] { oLogical, oLabel, oGE }));
+                    oDrawer.Add(new __Array(new __Usual[] { oLogical, oLabel, __Usual.op_Implicit(oGE) }));
                 }
                 else
                 {
-                    oDrawer.Add(new __Array(new __Usual[] { oLabel, oLogical, oGE }));
+                    oDrawer.Add(new __Array(new __Usual[] { oLabel, oLogical, __Usual.op_Implicit(oGE) }));
                 }
                 oGE.SetReadOnly(true);
                 // A null first slot means fill still shows the shared value, but save never writes
                 // this field.
-                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { (object)null, oGE, sControlProperty, cItemMethodBase, uParam }));
-                if (!RT.Empty(oContainer))
+                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { __Usual.op_Implicit((object)null), __Usual.op_Implicit(oGE), sControlProperty, cItemMethodBase, uParam }));
+                if (!RT.Empty(__Usual.op_Implicit(oContainer)))
                 {
-                    oContainer.bindMethodReadOnly(oGE, sControlProperty, cItemMethodBase, uParam);
+                    oContainer.bindMethodReadOnly(__Usual.op_Implicit(oGE), sControlProperty, cItemMethodBase, uParam);
                 }
             }
             else
             {
-                oDrawer.Add(new __Array(new __Usual[] { oLabel, oContainer.bindMethodReadOnly(oGE, sControlProperty, cItemMethodBase, uParam) }));
+                oDrawer.Add(new __Array(new __Usual[] { oLabel, oContainer.bindMethodReadOnly(__Usual.op_Implicit(oGE), sControlProperty, cItemMethodBase, uParam) }));
             }
             return;
         }
@@ -249,7 +249,7 @@ namespace Vulcan.BaseLib
         }
 
         //Somebody has constructed a group of controls in their own DynamicGUIDrawer, and wants it added to this window, with checkboxes
-        public override void _AddControlsFromArray(DynamicGUIDrawer oDrawer, string cLabel, __Array aGUIElements, __Array aControlProperties, __Array aItemProperties)
+        public virtual void _AddControlsFromArray(DynamicGUIDrawer oDrawer, string cLabel, __Array aGUIElements, __Array aControlProperties, __Array aItemProperties)
         {
             // One checkbox is shared by every element in the group, so checking it writes all of
             // the group's fields together.
@@ -265,9 +265,9 @@ namespace Vulcan.BaseLib
             {
                 if (lWithCheckBoxes)
                 {
-                    RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { oGE, aGUIElements.__GetElement(cnt), aControlProperties.__GetElement(cnt), aItemProperties.__GetElement(cnt) }));
+                    RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { __Usual.op_Implicit(oGE), aGUIElements.__GetElement(cnt), aControlProperties.__GetElement(cnt), aItemProperties.__GetElement(cnt) }));
                 }
-                if (!RT.Empty(oContainer))
+                if (!RT.Empty(__Usual.op_Implicit(oContainer)))
                 {
                     oContainer.bind(aGUIElements.__GetElement(cnt), aControlProperties.__GetElement(cnt), aItemProperties.__GetElement(cnt));
                 }
@@ -282,11 +282,11 @@ namespace Vulcan.BaseLib
             {
                 if (lCheckBoxBeforeLabel)
                 {
-                    oDrawer.Add(LibFunctions.ArrayMerge(new __Array(new __Usual[] { oGE, new GUIElementFixedText(cLabel) }), aGUIElements));
+                    oDrawer.Add(LibFunctions.ArrayMerge(new __Array(new __Usual[] { __Usual.op_Implicit(oGE), new GUIElementFixedText(cLabel) }), aGUIElements));
                 }
                 else
                 {
-                    oDrawer.Add(cLabel, LibFunctions.ArrayMerge(new __Array(new __Usual[] { oGE }), aGUIElements));
+                    oDrawer.Add(cLabel, LibFunctions.ArrayMerge(new __Array(new __Usual[] { __Usual.op_Implicit(oGE) }), aGUIElements));
                 }
             }
             else
@@ -295,14 +295,14 @@ namespace Vulcan.BaseLib
             }
         }
 
-        public override void _AddOnlyToBindings(GUIElementLogical oL, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty)
+        public virtual void _AddOnlyToBindings(GUIElementLogical oL, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty)
         {
             if (lWithCheckBoxes)
             {
-                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { oL, oGE, sControlProperty, sItemProperty }));
-                if (!RT.Empty(oContainer))
+                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { __Usual.op_Implicit(oL), __Usual.op_Implicit(oGE), sControlProperty, sItemProperty }));
+                if (!RT.Empty(__Usual.op_Implicit(oContainer)))
                 {
-                    oContainer.bind(oGE, sControlProperty, sItemProperty);
+                    oContainer.bind(__Usual.op_Implicit(oGE), sControlProperty, sItemProperty);
                 }
             }
             else
@@ -312,13 +312,13 @@ namespace Vulcan.BaseLib
             return;
         }
 
-        public override void _AddReadOnlyControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty)
+        public virtual void _AddReadOnlyControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty)
         {
             this._AddReadOnlyControl(oDrawer, cLabel, oGE, sControlProperty, sItemProperty, 0);
             return;
         }
 
-        public override void _AddReadOnlyControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty, __Usual oLabelOwnerAlignment)
+        public virtual void _AddReadOnlyControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oGE, __Symbol sControlProperty, __Symbol sItemProperty, __Usual oLabelOwnerAlignment)
         {
             GUIElementFixedText oLabel;
             GUIElementFixedText oLogical;
@@ -330,39 +330,39 @@ namespace Vulcan.BaseLib
                 oLogical.OwnerAlignment = oLabelOwnerAlignment;
                 if (lCheckBoxBeforeLabel)
                 {
-                    oDrawer.Add(new __Array(new __Usual[] { oLogical, oLabel, oGE }));
+                    oDrawer.Add(new __Array(new __Usual[] { oLogical, oLabel, __Usual.op_Implicit(oGE) }));
                 }
                 else
                 {
-                    oDrawer.Add(new __Array(new __Usual[] { oLabel, oLogical, oGE }));
+                    oDrawer.Add(new __Array(new __Usual[] { oLabel, oLogical, __Usual.op_Implicit(oGE) }));
                 }
                 oGE.SetReadOnly(true);
-                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { (object)null, oGE, sControlProperty, sItemProperty }));
-                if (!RT.Empty(oContainer))
+                RT.AAdd(aGUIElementBindings, new __Array(new __Usual[] { __Usual.op_Implicit((object)null), __Usual.op_Implicit(oGE), sControlProperty, sItemProperty }));
+                if (!RT.Empty(__Usual.op_Implicit(oContainer)))
                 {
-                    oContainer.bindOnlyRead(oGE, sControlProperty, sItemProperty);
+                    oContainer.bindOnlyRead(__Usual.op_Implicit(oGE), sControlProperty, sItemProperty);
                 }
             }
             else
             {
-                oDrawer.Add(new __Array(new __Usual[] { oLabel, oContainer.bindOnlyRead(oGE, sControlProperty, sItemProperty) }));
+                oDrawer.Add(new __Array(new __Usual[] { oLabel, oContainer.bindOnlyRead(__Usual.op_Implicit(oGE), sControlProperty, sItemProperty) }));
             }
             return;
         }
 
-        public override void _DrawControlsOnLoad(__Array aDrawForItems)
+        public virtual void _DrawControlsOnLoad(__Array aDrawForItems)
         {
             this._DrawControls();
             return;
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void _DrawControls(params __Usual[] args)
+        public virtual void _DrawControls(params __Usual[] args)
         {
             return;
         }
 
-        public override void _FillCommonData(__Array aItems)
+        public virtual void _FillCommonData(__Array aItems)
         {
             int cnt, cnt2, r, m, n;
             int nCommon;
@@ -375,7 +375,7 @@ namespace Vulcan.BaseLib
             GUIElement oGE;
             bool lDiffers;
 
-            if (RT.Empty(this.oContainer))
+            if (RT.Empty(__Usual.op_Implicit(this.oContainer)))
             {
                 LibFunctions.DebugOutput("ERROR: In order to use fill - you must set a container fist");
                 return;
@@ -438,11 +438,11 @@ namespace Vulcan.BaseLib
                     cControlProperty = (__Symbol)aBinding.__GetElement(2);
                     if (RT.ALen(aBinding) == 5)  //Has overriding get-method
                     {
-                        RT.AAdd(aInProgress, new __Array(new __Usual[] { uResult, oGE, cControlProperty, aBinding.__GetElement(3), aBinding.__GetElement(4) }));
+                        RT.AAdd(aInProgress, new __Array(new __Usual[] { uResult, __Usual.op_Implicit(oGE), cControlProperty, aBinding.__GetElement(3), aBinding.__GetElement(4) }));
                     }
                     else
                     {
-                        RT.AAdd(aInProgress, new __Array(new __Usual[] { uResult, oGE, cControlProperty, cItemProperty }));
+                        RT.AAdd(aInProgress, new __Array(new __Usual[] { uResult, __Usual.op_Implicit(oGE), cControlProperty, cItemProperty }));
                     }
                 }
             }
@@ -489,7 +489,7 @@ namespace Vulcan.BaseLib
                 {
                     // Clearing the element slot marks the row as not shared, so the fill loop
                     // below skips it; uValue stays in the row but is never written.
-                    aInProgress.__SetElement((object)null, new int[] { cnt, 1 });
+                    aInProgress.__SetElement(__Usual.op_Implicit((object)null), new int[] { cnt, 1 });
                 }
             }
             // Detaches the container before values are pushed into controls, so controls show only
@@ -503,7 +503,7 @@ namespace Vulcan.BaseLib
                 {
                     __Array aEntry = (__Array)aInProgress.__GetElement(cnt);
                     oGE = (GUIElement)__Usual.ToObject(aEntry.__GetElement(1));
-                    if (!RT.Empty(oGE))
+                    if (!RT.Empty(__Usual.op_Implicit(oGE)))
                     {
                         uValue = aEntry.__GetElement(0);
                         cControlProperty = (__Symbol)aEntry.__GetElement(2);
@@ -514,7 +514,7 @@ namespace Vulcan.BaseLib
             this.Pointer = new Pointer(6);
         }
 
-        public override void _PostDrawControls(__Array aElems)
+        public virtual void _PostDrawControls(__Array aElems)
         {
             if (lWithCheckBoxes)
             {
@@ -557,12 +557,12 @@ namespace Vulcan.BaseLib
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void Cancel(params __Usual[] args)
+        public virtual void Cancel(params __Usual[] args)
         {
             this.EndDialog(0);
         }
 
-        public override void LoadMultiple(__Array aItems)
+        public virtual void LoadMultiple(__Array aItems)
         {
             GUIElementLogical oGE;
 
@@ -605,7 +605,7 @@ namespace Vulcan.BaseLib
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void OK(params __Usual[] args)
+        public virtual void OK(params __Usual[] args)
         {
             // The dialog closes with result 1 even when Save returns false.
             this.Save();
@@ -648,7 +648,7 @@ namespace Vulcan.BaseLib
                                 // Button elements hold their own value rather than exposing it
                                 // through a control property, so the element's Value is taken
                                 // directly.
-                                if (RT.IsInstanceOfUsual(oGE, "GUIELEMENTBUTTON"))
+                                if (RT.IsInstanceOfUsual(__Usual.op_Implicit(oGE), "GUIELEMENTBUTTON"))
                                 {
                                     uResult = oGE.Value;
                                 }

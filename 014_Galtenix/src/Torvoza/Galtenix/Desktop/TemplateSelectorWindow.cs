@@ -3,17 +3,12 @@ using System.Windows;
 using System.Windows.Controls;
 using Vo.Library;
 using Vulcan;
-using Vulcan.Ansi;
 using Vulcan.VO;
-using Vulcan.Windows;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Language;
-using Vulcan.Windows.Controls;
-using Vulcan.Windows.Data;
 using Torvoza.Galtenix.Classes;
 using VulcanRTFuncs;
 
-using Torvoza.Galtenix.Library.Helpers;
 
 namespace Torvoza.Galtenix.Desktop
 {
@@ -28,7 +23,7 @@ namespace Torvoza.Galtenix.Desktop
         
         
 
-        public override void AddMenuCommand()
+        public virtual void AddMenuCommand()
         {
             // A new template starts with id 0 and gets this window's TemplateType so it lands in
             // the matching list; it is added to the list only if the save succeeds, so a failed
@@ -79,7 +74,7 @@ namespace Torvoza.Galtenix.Desktop
             return (__Usual._NIL);
         }
 
-        protected sealed override void CopyTemplate(int nTemplateId, string cTemplateName)
+        protected virtual void CopyTemplate(int nTemplateId, string cTemplateName)
         {
             // An id of 0 means no template is selected, so nothing is copied and no dialog
             // appears.
@@ -88,7 +83,7 @@ namespace Torvoza.Galtenix.Desktop
             else
             {
                 __Usual[] pars = new __Usual[6];
-                pars[0] = (__Usual)(__Usual)this;
+                pars[0] = (__Usual)__Usual.op_Implicit(this);
                 pars[1] = (__Usual)1;
                 pars[2] = (__Usual)Language.GetLang("LANG_COPY_TEMPLATE");
                 pars[3] = (__Usual)new __Array(new __Usual[]{(__Usual)Language.GetLang("LANG_COUNT")});

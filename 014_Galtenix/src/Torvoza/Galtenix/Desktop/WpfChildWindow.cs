@@ -1,11 +1,9 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using Frontend.Controls.WPF.Data;
 using Frontend.Infrastructure.Commands;
 using Vo.Library;
 using Vulcan;
-using Vulcan.Windows;
 using System.Windows.Forms.Integration;
 using System.Windows.Forms;
 using System.Windows;
@@ -29,7 +27,7 @@ namespace Torvoza.Galtenix.Desktop
 
         protected bool lIgnoreRegistry;
 
-        public override Action CloseAction
+        public virtual Action CloseAction
         {
             set
             {
@@ -37,12 +35,12 @@ namespace Torvoza.Galtenix.Desktop
             }
         }
 
-        public override void CloseWindow(object oSender, EventArgs oArgs)
+        public virtual void CloseWindow(object oSender, EventArgs oArgs)
         {
             this.EndWindow();
         }
 
-        public override EventHandler WindowCloseEventHandler
+        public virtual EventHandler WindowCloseEventHandler
         {
             get
             {
@@ -52,7 +50,7 @@ namespace Torvoza.Galtenix.Desktop
             }
         }
 
-        public override DelegateCommand CloseCommand
+        public virtual DelegateCommand CloseCommand
         {
             set
             {
@@ -60,7 +58,7 @@ namespace Torvoza.Galtenix.Desktop
             }
         }
 
-        public override System.Windows.Controls.UserControl WpfUserControl
+        public virtual System.Windows.Controls.UserControl WpfUserControl
         {
             get
             {
@@ -209,7 +207,7 @@ namespace Torvoza.Galtenix.Desktop
             __Usual res1 = base.Resize(oResizeEvent);
             // Resizes the form only when a form exists and its size actually differs from the
             // canvas, which avoids needless resize work.
-            if ((!(bool)((__Usual)__Usual.ToLogic(Functions.Empty((__Usual)WinForm)))) && ((__Usual)WinForm.Size.Width != Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Width") || (__Usual)WinForm.Size.Height != Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height"))) 
+            if ((!(bool)((__Usual)__Usual.ToLogic(Functions.Empty(__Usual.op_Implicit(WinForm))))) && ((__Usual)WinForm.Size.Width != Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Width") || (__Usual)WinForm.Size.Height != Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height"))) 
             {
                 WinForm.Size = new System.Drawing.Size((int)Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Width"), (int)Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height"));
 
@@ -225,7 +223,7 @@ namespace Torvoza.Galtenix.Desktop
 
             Vulcan.VO.Event oEvent = (Vulcan.VO.Event)__Usual.ToObject(oE);
             // On message 3 the host is refreshed before the base handles the event.
-            if (oEvent.Message == 3u && !Functions.Empty((__Usual)WinForm)) 
+            if (oEvent.Message == 3u && !Functions.Empty(__Usual.op_Implicit(WinForm))) 
             {
                 ((WpfWindowsForm)WinForm).oHost.Refresh();
             }

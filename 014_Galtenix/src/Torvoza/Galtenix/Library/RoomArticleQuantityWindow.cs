@@ -77,7 +77,7 @@ namespace Torvoza.Galtenix.Library
 			Pointer = new Pointer(Pointer.CursorType.Arrow);
 		}
 
-		public override void AddExistingArticle(params __Usual[] a)
+		public virtual void AddExistingArticle(params __Usual[] a)
 		{
 			ExistingEquipmentSelectDialog oEquipmentSelectDialog;
 			ExistingArticle oExistingEquipmentArticle;
@@ -126,7 +126,7 @@ namespace Torvoza.Galtenix.Library
 			}
 		}
 
-		public override void AssignExistingEquipmentToOccurrence(params __Usual[] a)
+		public virtual void AssignExistingEquipmentToOccurrence(params __Usual[] a)
 		{
 			RoomArticleOccurrence oRoomOccurrenceQuantityOld;
 			ExistingEquipmentSelectDialog oEquipmentSelectDialog;
@@ -181,7 +181,7 @@ namespace Torvoza.Galtenix.Library
 			_CopyFromRoom();
 		}
 
-		public override void AssignNewExistingEquipementToOccurrence(params __Usual[] a)
+		public virtual void AssignNewExistingEquipementToOccurrence(params __Usual[] a)
 		{
 			ExistingArticleTabWindowWrapper oWindow;
 			ExistingArticle oExistingEquipmentArticle;
@@ -403,7 +403,7 @@ namespace Torvoza.Galtenix.Library
 		}
 
 
-		public override void ShowInRevit(params __Usual[] a)
+		public virtual void ShowInRevit(params __Usual[] a)
 		{
 			RoomArticleOccurrence roomOccurence = (RoomArticleOccurrence)(oItemsListWindow.GetSelectedDBRecord());
 			if (!Functions.Empty((__Usual) oItem) && !Functions.Empty((__Usual) roomOccurence) && !Functions.Empty((__Usual) roomOccurence.Article))
@@ -415,7 +415,7 @@ namespace Torvoza.Galtenix.Library
 
 		}
 
-		public override void BuildListView(params __Usual[] a)
+		public virtual void BuildListView(params __Usual[] a)
 		{
 
 			PopulateImageList();
@@ -468,7 +468,7 @@ namespace Torvoza.Galtenix.Library
 
 		public override bool CheckListItemDesc(ListItemDesc oLID)
 		{
-			if (Functions.IsInstanceOfUsual((__Usual) oLID, "ROOMLISTITEMDESC"))
+			if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLID), "ROOMLISTITEMDESC"))
 			{
 				RoomlistItemDesc oLID2 = (RoomlistItemDesc)oLID;
 				// Descriptors flagged to skip validity checks are always accepted.
@@ -574,7 +574,7 @@ namespace Torvoza.Galtenix.Library
 
 					// CAD selection needs a link that reports a single running CAD instance, plus
 					// a selected occurrence with an article.
-					if (!Functions.Empty(oRevitLink) && oRevitLink.SingleCadInstanceIsRunning() && !Functions.Empty(oAO) && !Functions.Empty(oAO.Article))
+					if (!Functions.Empty(__Usual.op_Implicit(oRevitLink)) && oRevitLink.SingleCadInstanceIsRunning() && !Functions.Empty(oAO) && !Functions.Empty(oAO.Article))
 					{
 						oMenu.EnableItem(Id.MENU_SELECT_IN_CAD);
 					}
@@ -716,7 +716,7 @@ namespace Torvoza.Galtenix.Library
 			return arOccs;
 		}
 
-		public override void OpenRuleRunWindow(params Vulcan.__Usual[] a)
+		public virtual void OpenRuleRunWindow(params Vulcan.__Usual[] a)
 		{
 			RuleRunWindow runrulewindow;
 			Torvoza.Galtenix.Classes.Room oRoom = (Torvoza.Galtenix.Classes.Room) oItem;
@@ -738,7 +738,7 @@ namespace Torvoza.Galtenix.Library
 
 		public override Vulcan.__Usual QueryClose(params Vulcan.__Usual[] a)
 		{	
-			if (!Functions.Empty(oNoteWindow))
+			if (!Functions.Empty(__Usual.op_Implicit(oNoteWindow)))
 			{
 				// The owner is notified whether or not the note had changes.
 				oNoteWindow.Save();
@@ -747,7 +747,7 @@ namespace Torvoza.Galtenix.Library
 			return base.QueryClose(); 
 		}
 
-		public override void MoveOccurrences()
+		public virtual void MoveOccurrences()
 		{
 			bool hasForbidden = false;
 			__Array selectedRecords = oItemsListWindow.GetSelectedDBRecords();

@@ -8,10 +8,6 @@ using Vo.Library;
 using Vo.ProjectLibrary;
 
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.CustomerExtensions.CYMENEX.VALBEREL;
-using Torvoza.Galtenix.CustomerExtensions.CYMENEX.Logging;
-using Torvoza.Galtenix.CustomerExtensions.CYMENEX.ProgrammingPlugin;
-using Torvoza.Galtenix.Domain.Postgres;
 using Torvoza.Galtenix.Language;
 
 namespace Torvoza.Galtenix.Library
@@ -126,7 +122,7 @@ namespace Torvoza.Galtenix.Library
 			{
 				TemplateItemListImportAttribute attributeItemList = new TemplateItemListImportAttribute(Torvoza.Galtenix.Language.Language.GetLang("LANG_EQUIPMENT_STATUS") + " - " + equipmentListType.Name, new __Symbol("FOO"), "C", oProject, equipmentListType);
 				attributeItemList.IsMandatory = false;
-				VulcanRTFuncs.Functions.AAdd(aImportAttribs, attributeItemList);
+				VulcanRTFuncs.Functions.AAdd(aImportAttribs, __Usual.op_Implicit(attributeItemList));
 				oTemplateItemListAttributes.Add(attributeItemList);
 			}
 

@@ -2,7 +2,6 @@ using System;
 
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.XSharp;
 using Vulcan.VO;
 
 using Vo;
@@ -13,7 +12,6 @@ using Torvoza.Galtenix.Classes;
 
 using XSharp=Vulcan.XSharp;
 
-using BaseTenderWin=Torvoza.Galtenix.Library.PurchaseArticleOccurrenceWindow;
 
 
 namespace Torvoza.Galtenix.Library
@@ -27,7 +25,7 @@ namespace Torvoza.Galtenix.Library
         #region Overrides
 
         [ClipperCallingConvention(new string[] { })]
-        public override void AddMenuCommand(params Vulcan.__Usual[] a)
+        public virtual void AddMenuCommand(params Vulcan.__Usual[] a)
         {
             Tender oT = (Tender)oItem;
             TenderChooseOccurrencsDialog oD = new TenderChooseOccurrencsDialog(this, oProject, oT);

@@ -1,7 +1,6 @@
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
-using Vulcan.XSharp;
 
 using Vo;
 using Torvoza.Galtenix.Classes;
@@ -9,7 +8,6 @@ using Vo.Library;
 using Vo.ProjectLibrary;
 
 
-using BaseTenderAnnouncmentWindow = Vo.ProjectLibrary.ExportSplitWindow;
 
 
 
@@ -32,9 +30,9 @@ namespace Torvoza.Galtenix.Library
             bool lRetVal = true;
             // Either child list may not exist; a missing one is skipped and does not count as a
             // failure.
-            if (!VulcanRTFuncs.Functions.Empty(oAnnouncments))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oAnnouncments)))
                 lRetVal = oAnnouncments.Load(oItem, false);
-            if (!VulcanRTFuncs.Functions.Empty(oSentTo))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSentTo)))
                 lRetVal = lRetVal ? oSentTo.Load((Tender)oItem, false) : false;
             return lRetVal;
         }

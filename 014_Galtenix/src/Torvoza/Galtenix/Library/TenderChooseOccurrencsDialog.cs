@@ -1,7 +1,6 @@
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
-using Vulcan.XSharp;
 
 using Vo;
 using Vo.Library;
@@ -11,7 +10,6 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Classes;
 
 using XSharp=Vulcan.XSharp;
-using BaseTenderChooseOccurrencesDialog=Vo.Library.ResizableDialog;
 
 
 
@@ -46,7 +44,7 @@ namespace Torvoza.Galtenix.Library
         /// </summary>
         public override void AggregatedOccurrenceChanged(Occurrence oO)
         {
-            if (!VulcanRTFuncs.Functions.Empty(oOccurrenceWin))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oOccurrenceWin)))
                 oOccurrenceWin.Load(oO, false);
         }
         [ClipperCallingConventionAttribute("oBCE")]

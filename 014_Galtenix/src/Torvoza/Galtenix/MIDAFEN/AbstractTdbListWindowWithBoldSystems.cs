@@ -1,6 +1,5 @@
 using Vulcan;
 using Vulcan.VO;
-using Torvoza.Galtenix.Functions;
 using Torvoza.Galtenix.Classes;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Language;
@@ -14,7 +13,7 @@ namespace Torvoza.Galtenix.MIDAFEN {
 		protected Vulcan.VO.Font ptrFontBold;
 
 		#region Access/Assign
-		public override DBRecord __GetTdbItem(Vulcan.VO.ListViewItem oLVI) {
+		public virtual DBRecord __GetTdbItem(Vulcan.VO.ListViewItem oLVI) {
 			DBRecord oTdb;
 			oTdb = GetDBRecord(oLVI);
 			return oTdb;

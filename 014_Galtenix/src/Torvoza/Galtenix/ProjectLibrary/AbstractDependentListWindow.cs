@@ -1,7 +1,6 @@
 using Torvoza.Galtenix.Classes;
 using Vo.Library;
 using Vulcan;
-using Page = Vulcan.VO.Page;
 
 namespace Torvoza.Galtenix.ProjectLibrary
 {
@@ -24,7 +23,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { "oQueryIn" })]
-		public override __Usual FillListView(params __Usual[] a)
+		public virtual __Usual FillListView(params __Usual[] a)
 		{
 			__Usual result;
 			__Usual oQueryIn = a != null && a.Length > 0 ? a[0] : default;
@@ -69,7 +68,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-		public override void AddAdditionalColumns(params __Usual[] a)
+		public virtual void AddAdditionalColumns(params __Usual[] a)
 		{
 
 		}

@@ -3,10 +3,6 @@ using System.Drawing;
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
-using Vulcan.XPP;
-using Vulcan.XSharp;
-using Vulcan.XSharp.VOWin32;
-using Vulcan.Data;
 using VulcanVOGUIClasses;
 using VulcanVOSystemClasses;
 using VulcanVOWin32APILibrary;
@@ -57,8 +53,8 @@ namespace Torvoza.Galtenix.Room
         [ClipperCallingConvention(new string[] { "oEvent" })]
         public override Usual ListViewItemDrag(params Usual[] __Usual)
         {
-            Usual result = null;
-            Usual oEvent = __Usual.Length >= 1 ? __Usual[0] : null;
+            Usual result = __Usual._NIL;
+            Usual oEvent = __Usual.Length >= 1 ? __Usual[0] : __Usual._NIL;
             if (!(!oTabWindow.Empty() && oTabWindow.LastQueryCloseDialogFired))
             {
                 Usual uTemp = (Usual)base.ListViewItemDrag(oEvent)!;
@@ -73,8 +69,8 @@ namespace Torvoza.Galtenix.Room
         [ClipperCallingConvention(new string[] { "oE" })]
         public override Usual ListViewSelectionChanged(params Usual[] __Usual)
         {
-            Usual result = null;
-            Usual oE = __Usual.Length >= 1 ? __Usual[0] : null;
+            Usual result = __Usual._NIL;
+            Usual oE = __Usual.Length >= 1 ? __Usual[0] : __Usual._NIL;
             // This flag lets bulk updates change the selection without reloading the tabs and
             // model view for each row.
             if (!(lSuspendSelectionChanged))
@@ -122,7 +118,7 @@ namespace Torvoza.Galtenix.Room
                 Array aIfcSpaces = GetSelectedIfcSpaces(false);
                 if (!oRoomViewWindow.Empty())
                     oRoomViewWindow.SelectedObjectsChanged(GetSelectedRooms(), aIfcSpaces, this);
-                result = null;
+                result = __Usual._NIL;
             }//if
             return result!;
         }
@@ -133,16 +129,16 @@ namespace Torvoza.Galtenix.Room
                 oTabWindow.ChangeSelectionToArticle(oIfcArticle);
         }
         [ClipperCallingConvention(new string[] { "keyPressed" })]
-        public override bool IsNumericKey(params Usual[] __Usual)
+        public virtual bool IsNumericKey(params Usual[] __Usual)
         {
             bool result = false;
-            Usual keyPressed = __Usual.Length >= 1 ? __Usual[0] : null;
+            Usual keyPressed = __Usual.Length >= 1 ? __Usual[0] : __Usual._NIL;
             // Accepts key codes 49 to 58 inclusive; code 48 is not accepted.
             result = keyPressed >= 49 && keyPressed <= 58;
             return result!;
         }
 
-        public override void SelectIfcArticles(Array oIfcArticles)
+        public virtual void SelectIfcArticles(Array oIfcArticles)
         {
             // The owner window handles article selection in the model view.
             this.Owner.Send("SelectIfcArticles", (Usual)oIfcArticles);
@@ -242,14 +238,14 @@ namespace Torvoza.Galtenix.Room
                 {
                     oTabWindow.QueryClose();
                     // Loading null with a forced reload empties the tabs when there are no rooms.
-                    oTabWindow.Load(null, true);
+                    oTabWindow.Load(__Usual._NIL, true);
                 }
             _EnableDisableToolbarItems();
             result = true;
             return result!;
         }
         [ClipperCallingConvention(new string[] { })]
-        public override void MarkRoom(params Usual[] ___arguments)
+        public virtual void MarkRoom(params Usual[] ___arguments)
         {
             // Marks the selected rooms. When deleted rooms are hidden, rooms that are now marked
             // leave the list; otherwise the whole list is refreshed.
@@ -272,8 +268,8 @@ namespace Torvoza.Galtenix.Room
         [ClipperCallingConvention(new string[] { "oEvent" })]
         public override Usual MenuCommand(params Usual[] __Usual)
         {
-            Usual result = null;
-            Usual oEvent = __Usual.Length >= 1 ? __Usual[0] : null;
+            Usual result = __Usual._NIL;
+            Usual oEvent = __Usual.Length >= 1 ? __Usual[0] : __Usual._NIL;
             // Only menu items with ids above 2048 that carry a hyper label are handled here. Each
             // branch reads the object it needs from the label cargo.
             if ((Usual)oEvent.IVarGet("ItemId") > 2048 && !((Usual)oEvent.IVarGet("HyperLabel")).Empty())
@@ -318,8 +314,8 @@ namespace Torvoza.Galtenix.Room
         [ClipperCallingConvention(new string[] { "oMenuEvent" })]
         public override Usual MenuInit(params Usual[] __Usual)
         {
-            Usual result = null;
-            Usual oMenuEvent = __Usual.Length >= 1 ? __Usual[0] : null;
+            Usual result = __Usual._NIL;
+            Usual oMenuEvent = __Usual.Length >= 1 ? __Usual[0] : __Usual._NIL;
             DynamicMenu oMenu;
 
             // A room menu is tested before a general dynamic menu, so it is built by this window
@@ -340,32 +336,32 @@ namespace Torvoza.Galtenix.Room
 
             // Enable states are applied to every menu, including ones not rebuilt here.
             this._EnableDisableMenu((_Menu)oMenuEvent.IVarGet("Menu")!);
-            result = null;
+            result = __Usual._NIL;
             return result!;
         }
         [ClipperCallingConvention(new string[] { "oMouseEvent", "aObjects" })]
         public override unsafe Usual MouseDrag(params Usual[] __Usual)
         {
-            Usual result = null;
-            Usual oMouseEvent = __Usual.Length >= 1 ? __Usual[0] : null;
-            Usual aObjects = __Usual.Length >= 2 ? __Usual[1] : null;
+            Usual result = __Usual._NIL;
+            Usual oMouseEvent = __Usual.Length >= 1 ? __Usual[0] : __Usual._NIL;
+            Usual aObjects = __Usual.Length >= 2 ? __Usual[1] : __Usual._NIL;
             // The cursor is set after the base handling so it is the one shown during the drag.
             base.MouseDrag(oMouseEvent);
             VulcanVOWin32APILibrary.Functions.SetCursor(VulcanVOWin32APILibrary.Functions.LoadCursor(null, (Vulcan.__Psz)(void*)32648));
-            result = null;
+            result = __Usual._NIL;
             return result!;
         }
         [ClipperCallingConvention(new string[] { "keyPressed" })]
-        public override int GetNumericKeyValue(params Usual[] __Usual)
+        public virtual int GetNumericKeyValue(params Usual[] __Usual)
         {
             int result = 0;
-            Usual keyPressed = __Usual.Length >= 1 ? __Usual[0] : null;
+            Usual keyPressed = __Usual.Length >= 1 ? __Usual[0] : __Usual._NIL;
             // Turns a key code into its digit, for example 49 gives 1 and 53 gives 5.
             result = (int)(keyPressed - 48);
             return result!;
         }
         [ClipperCallingConvention(new string[] { })]
-        public override bool EquipmentListTypesAreReady(params Usual[] ___arguments)
+        public virtual bool EquipmentListTypesAreReady(params Usual[] ___arguments)
         {
             // Each test runs only if the one before it passed, so a missing project or preferences
             // manager gives false.
@@ -373,7 +369,7 @@ namespace Torvoza.Galtenix.Room
             return result!;
         }
         [ClipperCallingConvention(new string[] { })]
-        public override void OpenPurchaseSummaryOccurrenceWindow(params Usual[] ___arguments)
+        public virtual void OpenPurchaseSummaryOccurrenceWindow(params Usual[] ___arguments)
         {
             PurchaseRoomSummaryOccurrenceWindow oPurchaseRoomSummaryOccurrenceWindow;
             Classes.Room oRoom = GetSelectedRoom();

@@ -7,10 +7,8 @@ using Vo.Library;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
 using Domain;
-using VulcanGUIClasses;
 using Torvoza.Galtenix.SQL;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.Forms;
 using Library;
 using Languages;
 
@@ -40,7 +38,7 @@ namespace Torvoza.Galtenix.Classes
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oQueryIn" })]
-        public override Vulcan.__Usual FillListView(params Vulcan.__Usual[] a)
+        public virtual Vulcan.__Usual FillListView(params Vulcan.__Usual[] a)
         {
             Vulcan.__Usual _Returnvalue, oQueryIn;
             Vo.Library.SQLQuery oQuery;
@@ -79,7 +77,7 @@ namespace Torvoza.Galtenix.Classes
 
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void AddAdditionalColumns(params Vulcan.__Usual[] a)
+        public virtual void AddAdditionalColumns(params Vulcan.__Usual[] a)
         {            
         }
     }

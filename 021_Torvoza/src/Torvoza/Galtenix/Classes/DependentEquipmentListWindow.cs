@@ -8,10 +8,8 @@ using Vo.Library;
 using Domain;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
-using VulcanGUIClasses;
 using Torvoza.Galtenix.SQL;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.Forms;
 using Languages;
 using Library;
 using TaskDialogInterop;
@@ -111,7 +109,7 @@ namespace Torvoza.Galtenix.Classes
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override Vulcan.__Usual OpenEquipmentList(params Vulcan.__Usual[] a)
+        public virtual Vulcan.__Usual OpenEquipmentList(params Vulcan.__Usual[] a)
         {
             // Opens a list only when exactly one room is selected. A multiple selection does
             // nothing.
@@ -124,7 +122,7 @@ namespace Torvoza.Galtenix.Classes
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override Vulcan.__Usual DeleteEquipmentLists(params Vulcan.__Usual[] a)
+        public virtual Vulcan.__Usual DeleteEquipmentLists(params Vulcan.__Usual[] a)
         {
             Vulcan.__Usual _Returnvalue;
             __Array selectedRooms = GetSelectedRooms();

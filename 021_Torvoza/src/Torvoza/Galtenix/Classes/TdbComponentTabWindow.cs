@@ -1,7 +1,4 @@
-using Vulcan.UserCSharp;
 using Vulcan.VO;
-using Torvoza.Galtenix.Programs;
-using Projectlibrary;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Languages;
@@ -55,7 +52,7 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public override void UserViewTypeChanged(string cToType)
+        public virtual void UserViewTypeChanged(string cToType)
         {
             // The SPEC page is cast to TdbComponentDataWindow, so that tab must hold that window
             // type.

@@ -262,7 +262,7 @@ namespace Torvoza.Galtenix.Excel
 			return base.Destroy();
 		}
 
-		protected override void FixOptionExporterType()
+		protected virtual void FixOptionExporterType()
 		{
 			// Do nothing by default to keep export option exporter types
 		}
@@ -281,7 +281,7 @@ namespace Torvoza.Galtenix.Excel
       return includedColumns;
     }
 
-    protected sealed override void InitWizard()
+    protected virtual void InitWizard()
 		{
 			ObservableCollection<Frontend.Controls.WPF.GridListView.IGridAttributeDefinition> allColumns;
 
@@ -297,7 +297,7 @@ namespace Torvoza.Galtenix.Excel
 			// Set before BuildWizard adds the window as a page.
 			oRestrictionWin.EncapsulateMethodResults = false;
 
-			BuildWizard(new Vulcan.__Array(new Vulcan.__Usual[] { oRestrictionWin, oListView }));
+			BuildWizard(new Vulcan.__Array(new Vulcan.__Usual[] { Vulcan.__Usual.op_Implicit(oRestrictionWin), Vulcan.__Usual.op_Implicit(oListView) }));
 
 			// The pages are still built, but they are hidden and a notice dialog is shown in their
 			// place.

@@ -1,7 +1,5 @@
 using Languages;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Forms;
-using Torvoza.Galtenix.Queries;
 using Vulcan.VO;
 using Vulcan.VO;
 
@@ -19,7 +17,7 @@ namespace Torvoza.Galtenix.Dialog.Main
         protected MultiLineEdit oMultiLine;
 
         #region Accessors
-        public override string Description
+        public virtual string Description
         {
             set
             {
@@ -27,7 +25,7 @@ namespace Torvoza.Galtenix.Dialog.Main
                 oMultiLine.CurrentText = value;
             }
         }
-        public override string Heading
+        public virtual string Heading
         {
             set
             {
