@@ -3,7 +3,7 @@ namespace Desktop.Ifc
     using System.Collections.Generic;
     using System.Drawing;
 
-    using Integration.IfcViewer.EvrevelViewerForm;
+    using static Integration.IfcViewer.EvrevelViewerForm;
 
     /// <summary>
     /// The Ifc viewer navigation handler interface.

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Windows.Controls;
 using System.Windows.Data;
-using Frontend.Infrastructure.Utility;
 
 namespace Desktop.Reports
 {

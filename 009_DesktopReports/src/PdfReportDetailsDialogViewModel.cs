@@ -6,7 +6,6 @@ using Frontend.Infrastructure.Commands;
 using Frontend.Infrastructure.Notification;
 using Frontend.WPF.PropertyChanged;
 using Frontend.WPF.ViewModel;
-using Infrastructure.Python;
 using Languages;
 
 namespace Desktop.Reports

@@ -4,7 +4,7 @@ namespace Desktop.Reports
   using Desktop.Common.Events;
   using Desktop.Common.Reports;
 
-  using Frontend.Infrastructure.Notification.Messenger;
+  using static Frontend.Infrastructure.Notification.Messenger;
 
   /// <summary>
   /// Show report option window.

@@ -1,5 +1,5 @@
 // A plain stand-in for MindFusion Diagramming for WPF (a diagram control), which can't be had here.
-// It holds only the members that 042 and 011 call: a diagram keeps its nodes, links and selection
+// It holds only the members that 042, 011 and 062 call: a diagram keeps its nodes, links and selection
 // in lists; nothing is drawn, routed, laid out or printed.
 using System;
 using System.Collections.Generic;
@@ -7,6 +7,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using System.Windows.Media.Imaging;
 using System.Xml;
 
 namespace MindFusion.Diagramming.Wpf
@@ -30,6 +31,8 @@ namespace MindFusion.Diagramming.Wpf
     public class Selection
     {
         public DiagramItemCollection<DiagramItem> Items { get; } = new DiagramItemCollection<DiagramItem>();
+        public IList<DiagramNode> Nodes => Items.OfType<DiagramNode>().ToList();
+        public IList<DiagramLink> Links => Items.OfType<DiagramLink>().ToList();
         public event EventHandler Changed;
 
         public void Clear() { Items.Clear(); Changed?.Invoke(this, EventArgs.Empty); }
@@ -50,8 +53,116 @@ namespace MindFusion.Diagramming.Wpf
         public bool DynamicLinks { get; set; }
         public bool RouteLinks { get; set; }
         public Behavior Behavior { get; set; }
+        public Behaviors.BehaviorBase CustomBehavior { get; set; }
+        public double ZoomFactor { get; set; } = 100;
+        public bool ValidityChecks { get; set; } = true;
+        public Shape LinkHeadShape { get; set; } = ArrowHeads.Arrow;
+        public Rect Bounds { get; set; } = new Rect(0, 0, 210, 297);
+        public UndoManager UndoManager { get; } = new UndoManager();
+        public PrintOptions PrintOptions { get; } = new PrintOptions();
+        // Nothing is drawn, so there is nothing to print: the document has no pages.
+        public DiagramPaginator DocumentPaginator { get; } = new DiagramPaginator();
 
         public static void RegisterItemClass(Type itemClass, string classId, int classVersion) => itemClasses[classId] = itemClass;
+
+        public Factory Factory => new Factory(this);
+
+        // Nothing is drawn, so there is no view to fit, print or preview.
+        public void ZoomToFit() { }
+        public void Print() { }
+        public void PrintPreview(string title) { }
+
+        // A blank image of the diagram's size (nothing is drawn).
+        public BitmapSource CreateImage()
+        {
+            int width = Math.Max(1, (int)Bounds.Width), height = Math.Max(1, (int)Bounds.Height), stride = width * 4;
+            var pixels = Enumerable.Repeat((byte)255, stride * height).ToArray();
+            return BitmapSource.Create(width, height, 96, 96, PixelFormats.Bgra32, null, pixels, stride);
+        }
+
+        public Point ClientToDoc(Point point) => new Point(point.X * 100 / ZoomFactor, point.Y * 100 / ZoomFactor);
+
+        // The bounds become the items' extent plus the margin.
+        public void ResizeToFitItems(double margin)
+        {
+            if (Nodes.Count == 0) return;
+            var extent = Nodes.Select(n => n.Bounds).Aggregate(Rect.Union);
+            Bounds = new Rect(0, 0, extent.Right + margin, extent.Bottom + margin);
+        }
+
+        private static readonly List<DiagramItem> clipboard = new List<DiagramItem>();
+
+        public bool CopyToClipboard(bool persistent)
+        {
+            clipboard.Clear();
+            clipboard.AddRange(Selection.Items);
+            return clipboard.Count > 0;
+        }
+
+        public bool CutToClipboard(bool persistent)
+        {
+            var copied = CopyToClipboard(persistent);
+            foreach (var item in clipboard)
+            {
+                if (item is DiagramNode node) Nodes.Remove(node);
+                if (item is DiagramLink link) Links.Remove(link);
+            }
+            Selection.Clear();
+            return copied;
+        }
+
+        // Pastes copies (made through the items' prototype constructors) moved by the offset.
+        public bool PasteFromClipboard(Vector offset)
+        {
+            foreach (var node in clipboard.OfType<DiagramNode>())
+            {
+                var copy = (DiagramNode)Activator.CreateInstance(node.GetType(), node);
+                copy.Bounds = Rect.Offset(node.Bounds, offset);
+                Nodes.Add(copy);
+            }
+            return clipboard.Count > 0;
+        }
+
+        // Writes the nodes and links: each as an element named after its registered class id,
+        // holding what the item writes itself; links name their end nodes by index.
+        public void SaveToXml(XmlDocument document)
+        {
+            var context = new XmlPersistContext();
+            var root = document.CreateElement("Diagram");
+            document.AppendChild(root);
+            foreach (var item in Items)
+            {
+                var element = document.CreateElement("Item");
+                element.SetAttribute("Class", itemClasses.FirstOrDefault(c => c.Value == item.GetType()).Key ?? item.GetType().FullName);
+                if (item is DiagramLink link)
+                {
+                    context.WriteInt(Nodes.IndexOf(link.Origin), "Origin", element);
+                    context.WriteInt(Nodes.IndexOf(link.Destination), "Destination", element);
+                }
+                item.SaveToXml(element, context);
+                root.AppendChild(element);
+            }
+        }
+
+        // Reads back what SaveToXml wrote; items of unregistered classes are skipped.
+        public void LoadFromXml(XmlDocument document)
+        {
+            ClearAll();
+            var context = new XmlPersistContext();
+            foreach (XmlElement element in document.DocumentElement?.ChildNodes.OfType<XmlElement>() ?? Enumerable.Empty<XmlElement>())
+            {
+                if (!itemClasses.TryGetValue(element.GetAttribute("Class"), out var type)) continue;
+                var item = (DiagramItem)(type.GetConstructor(new[] { typeof(Diagram) }) != null ? Activator.CreateInstance(type, this) : Activator.CreateInstance(type));
+                if (item is DiagramLink link)
+                {
+                    link.Origin = Nodes.ElementAtOrDefault(context.ReadInt("Origin", element));
+                    link.Destination = Nodes.ElementAtOrDefault(context.ReadInt("Destination", element));
+                    Links.Add(link);
+                }
+                else if (item is DiagramNode node) Nodes.Add(node);
+                item.LoadFromXml(element, context);
+            }
+        }
 
         public void ClearAll()
         {
@@ -71,13 +182,17 @@ namespace MindFusion.Diagramming.Wpf
         public double StrokeThickness { get; set; }
         public Brush Brush { get; set; }
         public string Text { get; set; }
+        public DashStyle StrokeDashStyle { get; set; }
+        public AdjustmentHandles EnabledHandles { get; set; }
+        public double FontSize { get; set; }
+        public FontWeight FontWeight { get; set; }
 
-        protected virtual DiagramItemProperties CreateProperties() => new DiagramItemProperties();
-        protected virtual void SaveProperties(DiagramItemProperties props) { }
-        protected virtual void RestoreProperties(DiagramItemProperties props) { }
-        protected virtual void SaveToXml(XmlElement xmlElement, XmlPersistContext context) { }
-        protected virtual void LoadFromXml(XmlElement xmlElement, XmlPersistContext context) { }
-        protected virtual void CompleteModify(Point end, InteractionState state) { }
+        protected internal virtual DiagramItemProperties CreateProperties() => new DiagramItemProperties();
+        protected internal virtual void SaveProperties(DiagramItemProperties props) { }
+        protected internal virtual void RestoreProperties(DiagramItemProperties props) { }
+        protected internal virtual void SaveToXml(XmlElement xmlElement, XmlPersistContext context) { }
+        protected internal virtual void LoadFromXml(XmlElement xmlElement, XmlPersistContext context) { }
+        protected internal virtual void CompleteModify(Point end, InteractionState state) { }
     }
 
     public class DiagramNode : DiagramItem
@@ -87,6 +202,8 @@ namespace MindFusion.Diagramming.Wpf
         public DiagramNode(DiagramNode prototype) : base(prototype) { Bounds = prototype.Bounds; }
 
         public Rect Bounds { get; set; }
+
+        public void Resize(double width, double height) => Bounds = new Rect(Bounds.X, Bounds.Y, width, height);
         public AnchorPattern AnchorPattern { get; set; }
         protected virtual void OnAdd() { }
         protected virtual void OnSizeChanged() { }
@@ -105,6 +222,7 @@ namespace MindFusion.Diagramming.Wpf
         public ShapeNode(Diagram diagram) : base(diagram) { }
         public ShapeNode(ShapeNode prototype) : base(prototype) { }
 
+        public Shape Shape { get; set; } = Shapes.Rectangle;
         public TextAlignment TextAlignment { get; set; }
         public VerticalAlignment TextVerticalAlignment { get; set; }
     }
@@ -121,6 +239,118 @@ namespace MindFusion.Diagramming.Wpf
         public LinkShape Shape { get; set; }
         public bool Dynamic { get; set; }
         public bool AutoRoute { get; set; }
+    }
+
+    // Creates items and adds them to the diagram.
+    public class Factory
+    {
+        private readonly Diagram diagram;
+
+        public Factory(Diagram diagram) { this.diagram = diagram; }
+
+        public ShapeNode CreateShapeNode(Rect bounds)
+        {
+            var node = new ShapeNode(diagram) { Bounds = bounds };
+            diagram.Nodes.Add(node);
+            return node;
+        }
+
+        public DiagramLink CreateDiagramLink(DiagramNode origin, DiagramNode destination)
+        {
+            var link = new DiagramLink(diagram, origin, destination);
+            diagram.Links.Add(link);
+            return link;
+        }
+    }
+
+    // A node outline, known by its id.
+    public sealed class Shape
+    {
+        public Shape(string id) { Id = id; }
+        public string Id { get; }
+
+        // The shape library, as a palette lists it.
+        public static IList<Shape> Shapes => new[] { MindFusion.Diagramming.Wpf.Shapes.Rectangle, MindFusion.Diagramming.Wpf.Shapes.Ellipse };
+    }
+
+    public static class ArrowHeads
+    {
+        public static Shape None { get; } = new Shape("None");
+        public static Shape Arrow { get; } = new Shape("Arrow");
+    }
+
+    // The undo history: changes are not recorded here, so there is never anything to undo or redo.
+    public class UndoHistory
+    {
+        private readonly List<object> records = new List<object>();
+        public object NextUndo => records.LastOrDefault();
+        public object NextRedo => null;
+        public void Clear() => records.Clear();
+    }
+
+    public class UndoManager
+    {
+        public bool UndoEnabled { get; set; }
+        public UndoHistory History { get; } = new UndoHistory();
+        public void Undo() { }
+        public void Redo() { }
+    }
+
+    public class PrintOptions
+    {
+        public string DocumentName { get; set; }
+        public string HeaderFormat { get; set; }
+    }
+
+    public class DiagramPaginator
+    {
+        public int PageCount => 0;
+    }
+
+    public class ItemEventArgs : EventArgs
+    {
+        public ItemEventArgs(DiagramItem item) { Item = item; }
+        public DiagramItem Item { get; }
+    }
+
+    public class NodeEventArgs : EventArgs
+    {
+        public NodeEventArgs(DiagramNode node) { Node = node; }
+        public DiagramNode Node { get; }
+    }
+
+    public class LinkEventArgs : EventArgs
+    {
+        public LinkEventArgs(DiagramLink link) { Link = link; }
+        public DiagramLink Link { get; }
+    }
+
+    // An interaction a handler may veto: CancelDrag stops it.
+    public class ValidationEventArgs : EventArgs
+    {
+        public bool Cancel { get; set; }
+        public AdjustmentHandles AdjustmentHandle { get; set; }
+        public void CancelDrag() => Cancel = true;
+    }
+
+    public class NodeValidationEventArgs : ValidationEventArgs
+    {
+        public NodeValidationEventArgs(DiagramNode node) { Node = node; }
+        public DiagramNode Node { get; }
+    }
+
+    public class LinkValidationEventArgs : ValidationEventArgs
+    {
+        public LinkValidationEventArgs(DiagramLink link, DiagramNode origin, DiagramNode destination) { Link = link; Origin = origin; Destination = destination; }
+        public DiagramLink Link { get; }
+        public DiagramNode Origin { get; }
+        public DiagramNode Destination { get; }
+    }
+
+    public static class Shapes
+    {
+        public static Shape Rectangle { get; } = new Shape("Rectangle");
+        public static Shape Ellipse { get; } = new Shape("Ellipse");
     }
 
     public class AnchorPoint
@@ -215,4 +445,6 @@ namespace MindFusion.Diagramming.Wpf.Layout
     public class TopologicalLayout : Layout { }
     public class CircularLayout : Layout { }
     public class LayeredLayout : Layout { }
+    public class TreeLayout : Layout { }
+    public class AnnealLayout : Layout { public bool Randomize { get; set; } }
 }

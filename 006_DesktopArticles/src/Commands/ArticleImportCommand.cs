@@ -4,9 +4,7 @@ using Desktop.Common.Events;
 using Domain;
 using Frontend.Infrastructure.Notification;
 using Infrastructure.Data;
-using Infrastructure.ORM.AutoMapper;
 using Desktop.Common.Commands.StaticRules;
-using Frontend.Infrastructure.Notification.Messenger;
 using Languages;
 
 namespace Desktop.Articles.Commands

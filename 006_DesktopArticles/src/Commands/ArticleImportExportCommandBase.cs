@@ -3,14 +3,12 @@ using Domain;
 using Frontend.Controls.WPF.Property;
 using Frontend.Infrastructure.Notification;
 using Infrastructure.Data;
-using Infrastructure.ORM.AutoMapper;
 using Infrastructure.ORM.Internal;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Property.Model;
-using Infrastructure.Property.Values.Serialization;
 using Desktop.Common;
 using Desktop.Common.Events;
-using Frontend.Infrastructure.Notification.Messenger;
+using static Frontend.Infrastructure.Notification.Messenger;
 
 namespace Desktop.Articles.Commands
 {

@@ -17,7 +17,6 @@ using Desktop.Common.ViewModels;
 using Domain.Services.FilterConditions.Providers;
 using Domain.Services.ViewFilters;
 using Frontend.Controls.WPF.GridListView.ColumnFilters;
-using Infrastructure.System.Reflection;
 using Ninject;
 using Ninject.Activation;
 using Ninject.Modules;

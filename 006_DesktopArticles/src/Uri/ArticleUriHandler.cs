@@ -13,7 +13,7 @@ namespace Desktop.Articles.Uri
     using Domain.Services.Filter;
 
     using Frontend.Infrastructure.Notification;
-    using Frontend.Infrastructure.Notification.Messenger;
+    using static Frontend.Infrastructure.Notification.Messenger;
 
     using Infrastructure.Extensions;
     using Infrastructure.ORM;

@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Data;
 using Desktop.Articles.ViewModels.Rows;
 using Desktop.Articles.ViewModels.Sorting;
-using Desktop.Common.Dialogs.MarkingAs;
 using Desktop.Common.Events;
 using Desktop.Common.Lists;
 using Desktop.Common.MainViews;

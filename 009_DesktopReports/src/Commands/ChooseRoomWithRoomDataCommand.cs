@@ -8,7 +8,6 @@ using Desktop.Common.LazyTreeViews;
 using Desktop.Common.Search;
 using Desktop.Reports.ButtonValues;
 using Domain;
-using Domain.Utils;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Infrastructure.Notification;
 using Infrastructure.Extensions;

@@ -3,6 +3,7 @@ using Desktop.Reports.Commands;
 using Desktop.Reports.Commands.ContextMenuItemsCommands;
 using Desktop.Reports.ExcelExport;
 using Desktop.Reports.ReportViewModels;
+using Desktop.Reports.Services;
 using Domain.Services.ExcelExports;
 using Domain.Services.Reports;
 using Ninject;
@@ -34,6 +35,12 @@ namespace Desktop.Reports.Configuration
             Bind<IPdfReportFavoriteService>().To<PdfReportFavoriteService>().InSingletonScope();
 
             Bind<IReportRepository>().To<ReportRepository>().InSingletonScope();
+
+            Bind<IPdfReportTreeItemService>().To<PdfReportTreeItemService>();
+            Bind<IExcelReportTreeItemService>().To<ExcelReportTreeItemService>();
+            Bind<IFavoriteReportTreeItemService>().To<FavoriteReportTreeItemService>();
+            Bind<IRenamePdfLevelHandler>().To<RenamePdfLevelHandler>();
+            Bind<IRenameExcelExportLevelHandler>().To<RenameExcelExportLevelHandler>();
         }        
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using Domain;
-using Domain.Entities.Documents;
 using Infrastructure;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;

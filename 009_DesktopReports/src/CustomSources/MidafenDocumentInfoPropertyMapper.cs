@@ -1,5 +1,4 @@
 using Domain;
-using Domain.Entities.Documents;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;
 using Languages;

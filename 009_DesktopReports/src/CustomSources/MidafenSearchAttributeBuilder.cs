@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Domain;
-using Domain.Entities.Documents;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;

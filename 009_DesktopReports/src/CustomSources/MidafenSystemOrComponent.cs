@@ -1,8 +1,6 @@
 using Domain;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
-using Infrastructure.ORM.Fields;
-using Infrastructure.Reports;
 
 
 namespace Desktop.Reports.CustomSources

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Domain;
 using Domain.DynGui;
-using Domain.DynGui.Fields;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property;

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using Frontend.WPF.View;
-using Frontend.WPF.Zoom;
 
 namespace Desktop.Rooms.Area
 {

@@ -5,7 +5,6 @@ using System.Windows;
 using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
 using Desktop.Common.Property;
-using Desktop.Common.Property.Validation;
 using Domain;
 using Domain.Services.Rooms;
 using Frontend.Controls.WPF.Property;

@@ -3,7 +3,7 @@ using Desktop.Common.Events;
 using Domain;
 using Domain.Services;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Notification.Messenger;
+using static Frontend.Infrastructure.Notification.Messenger;
 using Frontend.WPF.Services;
 using Languages;
 

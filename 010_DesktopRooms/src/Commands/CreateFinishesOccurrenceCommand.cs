@@ -6,7 +6,6 @@ using Desktop.Common.Commands.StaticRules;
 using Desktop.Rooms.Services;
 using Domain;
 using Domain.Services;
-using Domain.Services.Exceptions;
 using Domain.Validations;
 using Frontend.Infrastructure.Notification;
 using Infrastructure.Extensions;

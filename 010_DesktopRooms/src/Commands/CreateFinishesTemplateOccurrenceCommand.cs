@@ -9,7 +9,6 @@ using Domain.Services;
 using Domain.Validations;
 using Frontend.Infrastructure.Notification;
 using Infrastructure.Extensions;
-using Infrastructure.Validation;
 using Languages;
 
 namespace Desktop.Rooms.Commands

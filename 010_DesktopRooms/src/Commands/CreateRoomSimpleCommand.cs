@@ -5,7 +5,6 @@ using Desktop.Common;
 using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
 using Desktop.Common.Property;
-using Desktop.Common.Validation;
 using Desktop.Rooms.RoomList;
 using Domain;
 using Domain.Services.Rooms;

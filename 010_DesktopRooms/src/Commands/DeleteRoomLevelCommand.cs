@@ -3,7 +3,6 @@ using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
 using Desktop.Common.Dialogs;
 using Domain;
-using Domain.Extensions;
 using Domain.Services.Rooms;
 using Frontend.Infrastructure.Notification;
 using Frontend.WPF.Dialogs;

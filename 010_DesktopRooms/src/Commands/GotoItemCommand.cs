@@ -5,7 +5,7 @@ using Desktop.Common.Commands.StaticRules;
 using Domain;
 using Frontend.Infrastructure.Events;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Notification.Messenger;
+using static Frontend.Infrastructure.Notification.Messenger;
 using Infrastructure.Extensions;
 using Languages;
 

@@ -2,7 +2,6 @@ using Desktop.Common;
 using Domain;
 using Frontend.Infrastructure.Events;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Services;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Languages;

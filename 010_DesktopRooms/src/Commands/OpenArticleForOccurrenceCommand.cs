@@ -8,7 +8,7 @@ using Desktop.Rooms.Occurrences;
 using Domain;
 using Infrastructure.Extensions;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Notification.Messenger;
+using static Frontend.Infrastructure.Notification.Messenger;
 using Languages;
 
 namespace Desktop.Rooms.Commands

@@ -8,7 +8,7 @@ using Desktop.Rooms.TemplateOccurrences;
 using Domain;
 using Frontend.Controls.WPF.ParametricItemList;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Notification.Messenger;
+using static Frontend.Infrastructure.Notification.Messenger;
 using Infrastructure.Extensions;
 using Languages;
 

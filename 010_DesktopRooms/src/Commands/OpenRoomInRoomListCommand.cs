@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
-using Desktop.Common.Controls.AdvancedItemList;
 using Desktop.Common.Events;
 using Desktop.Common.MainViews;
 using Desktop.Common.Notification;

@@ -1,7 +1,6 @@
 using Desktop.Common;
 using Domain;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Services;
 using Infrastructure.ORM;
 using Languages;
 

@@ -1,7 +1,7 @@
 using Desktop.Common.Commands;
 using Desktop.Common.Events;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Notification.Messenger;
+using static Frontend.Infrastructure.Notification.Messenger;
 
 namespace Desktop.Rooms.Commands
 {

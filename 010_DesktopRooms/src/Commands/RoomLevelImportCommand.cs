@@ -6,7 +6,7 @@ using Desktop.Rooms.Import;
 using Domain;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Notification.Messenger;
+using static Frontend.Infrastructure.Notification.Messenger;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.ViewModel;
 using Integration.Office.Import;

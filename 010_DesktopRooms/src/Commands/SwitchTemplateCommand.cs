@@ -11,7 +11,6 @@ using Domain.Services;
 using Domain.Services.Rooms;
 using Frontend.Infrastructure.Notification;
 using Frontend.WPF.Services;
-using Infrastructure.Validation;
 using Languages;
 
 namespace Desktop.Rooms.Commands

@@ -32,6 +32,7 @@ using Desktop.Rooms.Uri;
 using Desktop.Rooms.EquipmentList.Rooms;
 using Desktop.Rooms.EquipmentList.RoomTemplates;
 using Desktop.Rooms.EquipmentList.Finishes;
+using Desktop.Rooms.Reports;
 
 namespace Desktop.Rooms.Configuration
 {
@@ -94,6 +95,11 @@ namespace Desktop.Rooms.Configuration
             Bind<IRoomUriHandler>().To<RoomUriHandler>();
 
             Bind<IRoomRdsViewFilterManager>().To<RoomRdsViewFilterManager>().InSingletonScope();
+
+            Bind<IRoomReportMenuItemProvider>().To<RoomReportMenuItemProvider>();
+            Bind<IRoomTemplateReportMenuItemProvider>().To<RoomTemplateReportMenuItemProvider>();
+            Bind<IRdsViewFilterMenuItemProvider>().To<RdsViewFilterMenuItemProvider>();
+            Bind<IRoomLevelDragAndDropManager>().To<RoomLevelDragAndDropManager>();
         }
 
         /// <summary>

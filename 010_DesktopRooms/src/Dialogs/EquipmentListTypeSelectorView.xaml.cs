@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using Frontend.WPF.Binding;
 using Frontend.WPF.View;
 
 namespace Desktop.Rooms.Dialogs

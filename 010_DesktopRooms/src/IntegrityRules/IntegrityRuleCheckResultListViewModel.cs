@@ -12,7 +12,7 @@ using Frontend.Controls.WPF.GridListView;
 using Frontend.Controls.WPF.GridListView.AddRemoveColumns;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Infrastructure.Commands;
-using Frontend.Infrastructure.Notification.Messenger;
+using static Frontend.Infrastructure.Notification.Messenger;
 using Frontend.WPF.ViewModel;
 
 namespace Desktop.Rooms.IntegrityRules

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Desktop.Common.FilterConditions.PredefinedHierarchicalFilter;
 using Domain;
 using Frontend.Controls.WPF.GridListView;
 using Frontend.Controls.WPF.ParametricItemList;

@@ -23,7 +23,6 @@ using Infrastructure.Property.Model;
 using Infrastructure.Units;
 using Infrastructure.Data;
 using Desktop.Common;
-using Desktop.Common.Utilities;
 
 namespace Desktop.Rooms.PropertyPane
 {

@@ -8,7 +8,6 @@ using Frontend.Infrastructure.Commands;
 using Languages;
 using System.Collections.Generic;
 using Domain.Services.Rooms;
-using Frontend.Infrastructure.Extensions;
 using Infrastructure.Extensions;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM;

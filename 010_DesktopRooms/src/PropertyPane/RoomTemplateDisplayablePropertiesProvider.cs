@@ -18,7 +18,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using Desktop.Common.DynGui.GuiElements;
-using Infrastructure.Core;
 using Infrastructure.Extensions;
 using Frontend.WPF.Icons;
 namespace Desktop.Rooms.PropertyPane

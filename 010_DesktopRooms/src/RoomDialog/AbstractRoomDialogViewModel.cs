@@ -1,5 +1,4 @@
 using Desktop.Common.Configuration;
-using Desktop.Common.Controls.NextPrevNavigator;
 using Desktop.Common.Events;
 using Desktop.Common.Logs;
 using Desktop.Common.Logs.Commands;

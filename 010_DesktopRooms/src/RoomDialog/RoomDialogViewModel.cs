@@ -3,8 +3,6 @@ using System.Linq;
 using Desktop.Common.Configuration;
 using Domain;
 using Infrastructure.Data;
-using Infrastructure.Events;
-using Frontend.WPF.Commands;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.Icons;
 using Infrastructure.ORM;

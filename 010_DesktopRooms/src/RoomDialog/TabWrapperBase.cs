@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using Desktop.Common.Events;
 using Domain;
-using Frontend.WPF.Icons.SystemIcons;
 using Frontend.WPF.ViewModel;
 
 namespace Desktop.Rooms.RoomDialog

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Desktop.Common.Commands;
 using Desktop.Common.ContextMenus;
-using Desktop.Common.Ifc.Viewer;
 using Desktop.Common.MainViews;
 using Desktop.Rooms.Commands;
 using Desktop.Rooms.Ifc;

@@ -13,7 +13,7 @@ using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.Lists;
 using Frontend.Controls.WPF.ParametricItemList;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Notification.Messenger;
+using static Frontend.Infrastructure.Notification.Messenger;
 using Frontend.WPF.DragAndDrop;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.Multithreading;

@@ -13,7 +13,6 @@ namespace Desktop.Rooms.RoomTemplates
     using Desktop.Rooms.EquipmentList.RoomTemplates;
 
     using Domain;
-    using Domain.EquipmentLists.Calculation;
 
     using Frontend.Controls.WPF.Property;
     using Frontend.Infrastructure;

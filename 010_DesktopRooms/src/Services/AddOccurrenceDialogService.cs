@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Desktop.Common.Lists;
 using Desktop.Common.Search;
-using Frontend.Infrastructure.Notification.Messenger;
+using static Frontend.Infrastructure.Notification.Messenger;
 using Domain;
 using System.Linq;
 using Desktop.Common.Events;

@@ -2,7 +2,6 @@ using System;
 using Desktop.Rooms.Dialogs;
 using Domain;
 using Domain.Services;
-using Frontend.Infrastructure.Notification.Messenger;
 using Frontend.WPF.Dialogs;
 using Infrastructure.Data;
 using Infrastructure.ORM.Property.Mapper;

@@ -12,7 +12,7 @@ using Domain.Services.Filter;
 
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Notification.Messenger;
+using static Frontend.Infrastructure.Notification.Messenger;
 
 using Infrastructure;
 using Infrastructure.ORM;

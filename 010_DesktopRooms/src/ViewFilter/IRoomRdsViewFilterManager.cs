@@ -1,6 +1,4 @@
 using Domain;
-using Infrastructure.Notification.Interface;
-using Infrastructure.Patterns.Commands.Interface;
 using Integration.Desktop;
 using Languages;
 using System.Collections.Generic;

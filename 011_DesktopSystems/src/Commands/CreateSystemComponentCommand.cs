@@ -7,7 +7,6 @@ using Desktop.Systems.DialogServices;
 using Desktop.Systems.Lists;
 using Domain;
 using Frontend.Infrastructure.Notification;
-using Frontend.Resources;
 using Infrastructure.Extensions;
 using Infrastructure.Helpers;
 using Infrastructure.ORM;

@@ -1,6 +1,7 @@
 using Desktop.Common.Uri;
 using Ninject.Modules;
 using Desktop.Systems.Uri;
+using Desktop.Systems.Lists;
 
 namespace Desktop.Systems.Configuration
 {
@@ -14,6 +15,7 @@ namespace Desktop.Systems.Configuration
         {
             Bind<ISystemUriHandler>().To<SystemUriHandler>();
             Bind<IComponentUriHandler>().To<ComponentUriHandler>();
+            Bind<IComponentListFilterConditionManager>().To<ComponentListFilterConditionManager>();
         }
     }
 }

@@ -1,10 +1,8 @@
 using Desktop.Common.DialogServices;
 using Domain;
-using Domain.Services.Systems.Articles;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.Attribute.Domain;
 using Infrastructure.ORM.Persistence;
 using Infrastructure.ORM.Property.Mapper;
 

@@ -5,8 +5,6 @@ namespace Desktop.Systems.DialogServices
     using Desktop.Common.Systems.Commands;
     using Domain;
     using Frontend.Controls.WPF.Property;
-    using Frontend.Infrastructure.Binding;
-    using Frontend.Infrastructure.Extensions;
     using Frontend.WPF.Property;
     using Infrastructure.Data;
     using Infrastructure.Extensions;

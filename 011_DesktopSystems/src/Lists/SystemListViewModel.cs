@@ -22,22 +22,12 @@ using Infrastructure.ORM;
 using Integration.Concepts;
 using Integration.Concepts.ConnectionStatus;
 using Integration.Concepts.ExternalDataSources.Systems;
-using Infrastructure.ORM.Attribute.Domain;
 using Infrastructure.ORM.Property.Mapper;
 using Desktop.Common.Log;
 using System.Windows.Threading;
-using Desktop.Common.Import;
-using Desktop.Common.Import.ImportToolIntegration;
 using System.Windows.Controls;
-using Desktop.Common.Providers;
-using Infrastructure.ContextData;
-using Desktop.Common.Providers.ImageConverter;
-using Infrastructure.Mapper;
 using Infrastructure.ORM.Filter;
-using Desktop.Common.Favorites;
 using Domain.Services.Systems;
-using Desktop.Common.DialogServices.Delete;
-using Frontend.Controls.WPF.BannerDialog;
 using Frontend.Controls.WPF.ParametricItemList;
 
 namespace Desktop.Systems.Lists

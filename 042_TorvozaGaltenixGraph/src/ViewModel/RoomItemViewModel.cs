@@ -4,7 +4,7 @@ using System.ComponentModel;
 using Frontend.Controls.WPF.ContextMenu;
 using Frontend.Infrastructure.Commands;
 using Frontend.Infrastructure.DI;
-using Frontend.Infrastructure.Notification.Messenger;
+using static Frontend.Infrastructure.Notification.Messenger;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Desktop.Common.Events;

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using Torvoza.Galtenix.Graph.Model;
 
 using Frontend.Controls.WPF.ContextMenu;
-using Frontend.Controls.WPF.TreeViewModel;
 using Frontend.Infrastructure.Commands;
 using Languages;
 

@@ -1,15 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using Domain.Classes;
-using Domain.ConceptGraph;
-using Domain.DataDefinitionEditor;
 using Domain.DynGui;
-using Domain.Library;
 
 using Infrastructure;
-using Infrastructure.Classes;
-using Infrastructure.Library;
 using Desktop.Common.DynGui.GuiElements;
 
 namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager

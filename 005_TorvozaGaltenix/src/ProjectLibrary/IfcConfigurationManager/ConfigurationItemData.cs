@@ -2,14 +2,10 @@ using Torvoza.Galtenix.DynGui;
 
 using Integration.Concepts;
 using Integration.IFC;
-using Integration.IFC.Validation;
 
-using Domain.Library;
-using Domain.ConceptGraph;
 
 using Torvoza.Galtenix.Classes;
 
-using Infrastructure.Library;
 
 
 namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager

@@ -8,7 +8,6 @@ using System.Data;
 using System.Linq;
 using System.Windows;
 using Frontend.WPF.ViewModel;
-using Frontend.Infrastructure.Utilities;
 
 namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
 {

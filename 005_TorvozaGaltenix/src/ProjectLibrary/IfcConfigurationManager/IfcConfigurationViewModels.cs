@@ -1,5 +1,4 @@
 using Frontend.Infrastructure.Commands;
-using Frontend.WPF.Controls;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.ViewModel;
 using Torvoza.Galtenix.Classes;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Desktop.Common.FilteredTableView;
 using Domain;
 using Infrastructure;
 using Infrastructure.Data;

@@ -4,7 +4,7 @@ using Desktop.Reports.ExcelExport.ViewModels;
 using Desktop.Reports.ExcelExport.Views;
 using Domain;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Notification.Messenger;
+using static Frontend.Infrastructure.Notification.Messenger;
 using Frontend.WPF.Dialogs;
 using Infrastructure.ORM.Persistence;
 using Integration.Office.ExcelExport.ExcelColumns;

@@ -3,7 +3,7 @@ using Desktop.Common.Commands;
 using Desktop.Reports.Events;
 using Domain.Services.ExcelExports;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Notification.Messenger;
+using static Frontend.Infrastructure.Notification.Messenger;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;
 using Languages;

@@ -2,7 +2,6 @@ using Desktop.Common.ViewModels;
 using Domain;
 using Frontend.Infrastructure.Notification;
 using Frontend.WPF.ViewModel;
-using Infrastructure.Annotations;
 using Infrastructure.Notification;
 using System;
 using System.Collections.Generic;

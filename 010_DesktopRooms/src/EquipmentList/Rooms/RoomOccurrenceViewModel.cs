@@ -1,6 +1,5 @@
 using Desktop.Rooms.EquipmentList.Finishes;
 using Domain;
-using Domain.Events.Occurrences;
 using System.Diagnostics;
 using System.Windows.Media;
 

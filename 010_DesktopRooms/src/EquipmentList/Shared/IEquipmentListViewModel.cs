@@ -1,11 +1,9 @@
 using Domain;
 using Desktop.Common.Panes;
 using Desktop.Common.Toolbar.Controls;
-using Frontend.Controls.WPF.Columns;
 using Frontend.Controls.WPF.GridListView;
 using Infrastructure.ORM.Attribute;
 using Frontend.Controls.WPF.Property;
-using Frontend.Controls.WPF.Selection;
 using Desktop.Common;
 using System.Windows.Input;
 

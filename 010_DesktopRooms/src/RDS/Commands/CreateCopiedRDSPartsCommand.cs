@@ -7,14 +7,11 @@ namespace Desktop.Rooms.RDS.Commands
     using Desktop.Common.Commands;
     using Desktop.Common.Commands.StaticRules;
     using Desktop.Common.CommonDialogs;
-    using Desktop.Common.Fields;
 
     using Domain;
     using Domain.DynGui;
     using Domain.Services.Rooms;
 
-    using Frontend.Controls.Extensions;
-    using Frontend.Controls.Interaction;
     using Frontend.Infrastructure;
     using Frontend.Infrastructure.Notification;
     using Frontend.WPF.Services;

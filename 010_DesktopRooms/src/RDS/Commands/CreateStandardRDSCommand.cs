@@ -12,8 +12,6 @@ namespace Desktop.Rooms.RDS.Commands
     using Domain;
     using Domain.Services.Rooms;
 
-    using Frontend.Controls.Extensions;
-    using Frontend.Controls.Interaction;
     using Frontend.Infrastructure.Notification;
     using Frontend.WPF.Services;
 

@@ -1,4 +1,3 @@
-using Desktop.Common.AttributePicker;
 using Domain;
 using Domain.Services;
 using Infrastructure.ORM;

@@ -1,9 +1,7 @@
 using Desktop.Common.Events;
-using Desktop.Common.Services;
 using Domain;
 using Frontend.Infrastructure.Commands;
 using Frontend.Infrastructure.Notification;
-using Frontend.WPF.Controls;
 using Frontend.WPF.ViewModel;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;

@@ -8,6 +8,7 @@ using Domain.Services;
 using Frontend.Infrastructure.Notification;
 using Frontend.WPF.Services;
 using Infrastructure.ORM;
+using JetBrains.Annotations;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.Syntax;
 using Languages;

@@ -7,6 +7,7 @@ using Domain.Services;
 using Frontend.Infrastructure.Notification;
 using Frontend.WPF.Services;
 using Infrastructure.ORM;
+using JetBrains.Annotations;
 using Infrastructure.ORM.Attribute;
 using Languages;
 using Desktop.Common.CommonDialogs;

@@ -3,7 +3,7 @@ using Desktop.Common.MainViews;
 using Frontend.Controls.WPF.ContextMenu;
 using Frontend.Infrastructure.Commands;
 using Frontend.Infrastructure.DI;
-using Frontend.Infrastructure.Notification.Messenger;
+using static Frontend.Infrastructure.Notification.Messenger;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Languages;

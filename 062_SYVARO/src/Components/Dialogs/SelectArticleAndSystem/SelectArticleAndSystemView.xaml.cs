@@ -1,7 +1,6 @@
 using System.Windows;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.View;
-using SYVARO.Resources;
 
 namespace SYVARO.Components.Dialogs.SelectArticleAndSystem
 {
