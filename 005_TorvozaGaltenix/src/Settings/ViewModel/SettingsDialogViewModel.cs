@@ -16,6 +16,7 @@ using Torvoza.Galtenix.Settings.Model;
 using Torvoza.Galtenix.Settings.Model.Persisters;
 using Torvoza.Galtenix.Settings.View;
 using PGK.Extensions;
+using IProject = Domain.IProject;
 
 namespace Torvoza.Galtenix.Settings.ViewModel
 {
