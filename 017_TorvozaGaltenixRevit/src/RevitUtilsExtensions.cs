@@ -9,7 +9,6 @@ using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 
-using GaltenixRevitPlugin;
 
 namespace Torvoza.Galtenix.Revit
 {

@@ -10,7 +10,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Addins.Revit.MultipleRooms;
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.ViewModel.SyncViewModel;
+using static Torvoza.Galtenix.Revit.ViewModel.SyncViewModel;
 using Torvoza.Galtenix.Revit.Views;
 using Npgsql;
 using Autodesk.Revit.DB;

@@ -10,6 +10,7 @@ using Torvoza.Galtenix.ORM.Persistence;
 
 namespace Torvoza.Galtenix.ArchiCAD.Classes
 {
+    using IExternalItem = Integration.Concepts.Model.IExternalItem;
     /// <summary>
     /// Sync manager that saves through a new persister on every call and checks edit rights against
     /// the project's current user.

@@ -31,6 +31,7 @@ using Infrastructure.ORM.Property.Mapper;
 
 namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 {
+    using IUser = Domain.IUser;
 	/// <summary>
 	/// Opens the modal dialog that synchronizes planned equipment occurrences between the model and
 	/// the project database. Each call to Show builds a fresh set of readers, persisters and

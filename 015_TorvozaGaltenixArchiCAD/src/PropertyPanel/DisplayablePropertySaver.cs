@@ -14,6 +14,7 @@ using AddIns.Frontend.WPF.DisplayablePropertyProviders;
 using Desktop.Common.Property.Base;
 
 namespace Torvoza.Galtenix.ArchiCAD.PropertyPanel {
+    using IExternalItem = Integration.Concepts.Model.IExternalItem;
     internal class DisplayablePropertySaver : ILinkedItemDisplayablePropertySaver {
         private readonly Mediator scope;
         private readonly IExternalSelectionFactory selectionFactory;

@@ -41,6 +41,7 @@
 
     namespace Torvoza.Galtenix.ArchiCAD.ViewModel
     {
+    using IExternalItem = Integration.Concepts.Model.IExternalItem;
         public sealed class LinkObjectsViewModel : LinkViewModelBase<ACObjectItem, Article, ArticleLevel>
         {
             #region Fields

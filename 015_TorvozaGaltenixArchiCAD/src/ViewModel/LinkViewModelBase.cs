@@ -45,6 +45,7 @@ using AddIns.Frontend.WPF;
 
 namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 {
+    using IExternalItem = Integration.Concepts.Model.IExternalItem;
     using Language = Languages.Language;
     public abstract class LinkViewModelBase<TExternalItem, TDbItem, TDbLevelItem> : AddIns.Frontend.WPF.Common.LinkViewModelBase
         where TExternalItem : class, IExternalItem

@@ -6,7 +6,7 @@ namespace Torvoza.Galtenix.Revit.Classes
     using Autodesk.Revit.DB.Architecture;
 
     using Torvoza.Galtenix.Addins.Classes;
-    using Torvoza.Galtenix.Revit.ViewModel.SyncViewModel;
+    using static Torvoza.Galtenix.Revit.ViewModel.SyncViewModel;
 
     /// <summary>
     /// Lists model rooms under the selected filter mode, which may use the current selection.

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using GaltenixRevitPlugin;
 using global::Torvoza.Galtenix.ViewModel;
 using System.Windows;
 using Torvoza.Galtenix.Classes;

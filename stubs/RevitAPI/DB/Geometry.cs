@@ -37,6 +37,14 @@ namespace Autodesk.Revit.DB {
         public double V { get; private set; }
     }
 
+    /// <summary>A closed loop of room-bounding lines on a plan; without a geometry engine no loop is
+    /// known to be closed, so no point inside can be found.</summary>
+    public class PlanCircuit {
+        public UV GetPointInside() {
+            throw new Autodesk.Revit.Exceptions.InvalidOperationException("The circuit is not closed.");
+        }
+    }
+
     /// <summary>An affine transform: a rotation (the three basis vectors) and an origin.</summary>
     public class Transform {
         public Transform(Transform source) {

@@ -9,6 +9,7 @@ using Torvoza.Galtenix.Classes;
 
 namespace Torvoza.Galtenix.ArchiCAD.Native.Methods
 {
+    using IExternalAttributeDefinition = Integration.Concepts.IExternalAttributeDefinition;
 	/// <summary>
 	/// Reads element property values through the native delegate; only values the native side marks
 	/// as defined are returned.

@@ -6,7 +6,6 @@ using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.Exceptions;
 using Domain;
 using Galtenix.UnitConversion;
-using GaltenixRevitPlugin;
 using Frontend.Infrastructure;
 using Infrastructure;
 using Infrastructure.Extensions;

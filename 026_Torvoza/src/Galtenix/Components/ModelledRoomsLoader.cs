@@ -10,7 +10,7 @@ using Integration.Components.Concepts;
 using Integration.Components.Loading.Modelled;
 using Torvoza.Galtenix.Revit;
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.GaltenixRevitPlugin;
+using static Torvoza.Galtenix.Revit.GaltenixRevitPlugin;
 using Torvoza.Galtenix.Revit.RevitServices;
 
 namespace Galtenix.Components

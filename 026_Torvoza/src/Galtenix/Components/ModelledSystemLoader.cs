@@ -8,7 +8,7 @@ using Integration.Components.Loading;
 using Integration.Components.Loading.Modelled;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Components.SystemGraph;
-using Torvoza.Galtenix.Revit.GaltenixRevitPlugin;
+using static Torvoza.Galtenix.Revit.GaltenixRevitPlugin;
 using Torvoza.Galtenix.Revit.GaltenixRevitPlugin.TransactionGroups;
 
 namespace Galtenix.Components

@@ -32,6 +32,7 @@ using System.Collections;
 
 namespace Torvoza.Galtenix.Revit.ImportRooms.ViewModel
 {
+    using IProject = Domain.IProject;
     internal class ImportRoomsViewModel : ViewModelBase
     {
         private readonly bool userCanImport;

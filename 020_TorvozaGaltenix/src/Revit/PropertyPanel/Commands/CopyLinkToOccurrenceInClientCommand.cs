@@ -17,7 +17,6 @@ using Integration.Desktop;
 
 using AddIns.Frontend.WPF;
 
-using CsLibrary;
 using Desktop.Common.Uri;
 using Domain;
 using Domain.Services;

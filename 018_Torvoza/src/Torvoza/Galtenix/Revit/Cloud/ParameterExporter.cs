@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
-using GaltenixRevitPlugin;
 using Integration.Concepts;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
-using GaltenixRevitPlugin;
 using Integration.Concepts;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;

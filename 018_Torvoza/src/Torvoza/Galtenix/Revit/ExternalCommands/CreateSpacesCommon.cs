@@ -27,6 +27,7 @@ using Torvoza.Galtenix.Revit.Updater;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {
+    using IExternalAttributeDefinition = Integration.Concepts.IExternalAttributeDefinition;
     using Language = Torvoza.Galtenix.Language.Language;
 
     public class CreateSpacesCommon

@@ -19,7 +19,7 @@ using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.ComponentLinking;
 using Torvoza.Galtenix.Revit.ComponentLinking.Dialog;
 using Torvoza.Galtenix.Revit.ComponentLinking.Services;
-using Torvoza.Galtenix.Revit.GaltenixRevitPlugin;
+using static Torvoza.Galtenix.Revit.GaltenixRevitPlugin;
 using Torvoza.Galtenix.Revit.ViewModel;
 using Torvoza.Galtenix.Revit.Wrappers;
 using System.Collections.Generic;
@@ -27,6 +27,7 @@ using System.Linq;
 
 namespace Integration.Revit.ComponentLinking.Services
 {
+    using IProject = Domain.IProject;
     /// <summary>
     /// Entry point for the linking dialog: builds loaders and services per call from the current
     /// document's attribute configuration, so each call sees the configuration as it is now.

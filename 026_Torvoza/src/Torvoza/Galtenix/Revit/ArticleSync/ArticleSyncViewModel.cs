@@ -66,6 +66,8 @@ using Torvoza.Galtenix.Revit.Wrappers;
 
 namespace Torvoza.Galtenix.Revit.ArticleSync
 {
+    using ElementType = Autodesk.Revit.DB.ElementType;
+    using IExternalAttributeDefinition = Integration.Concepts.IExternalAttributeDefinition;
     using Language = Languages.Language;
   public sealed partial class ArticleSyncViewModel : ViewModelBase, IDisposable
   {

@@ -43,6 +43,8 @@ using Ninject.Modules;
 
 namespace Torvoza.Galtenix.Revit.Configuration
 {
+    using IExternalAttributeDefinition = Integration.Concepts.IExternalAttributeDefinition;
+    using IExternalItem = Integration.Concepts.Model.IExternalItem;
 	/// <summary>
 	/// Binds services that depend on the Revit session: current command data, active project and
 	/// document-scoped caches.

@@ -2,8 +2,6 @@ using System;
 using System.Data.Common;
 using Autodesk.Revit.Exceptions;
 using Autodesk.Revit.UI;
-using GaltenixRevitFrontEnd;
-using GaltenixRevitPlugin;
 using Frontend.Infrastructure;
 using Infrastructure.Data;
 using Torvoza.Galtenix.Classes;

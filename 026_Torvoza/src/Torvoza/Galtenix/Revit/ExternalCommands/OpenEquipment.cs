@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using AddIns;
 using AddIns.Revit.Import.Instances.ContextItem;
-using CsLibrary.Classes.ERP;
 using Desktop.Common.AttributeConfiguration;
 using Desktop.Common.Files;
 using Domain;

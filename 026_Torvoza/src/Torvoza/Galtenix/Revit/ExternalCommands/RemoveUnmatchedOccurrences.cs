@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using CsLibrary;
 using Domain;
 using Frontend.WPF.Services;
 using Infrastructure.Data;

@@ -7,7 +7,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Events;
-using galteNix_Connector.Properties;
 using Desktop.Common.AttributeConfiguration;
 using Desktop.Common.Uri;
 using Desktop.Systems;

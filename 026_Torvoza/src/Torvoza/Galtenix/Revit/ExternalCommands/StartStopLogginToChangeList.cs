@@ -2,7 +2,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Desktop.Common.ChangeList;
-using GaltenixRevitPlugin;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.DI;
 using Domain.Services.ChangeLists;

@@ -1,7 +1,6 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using GaltenixRevitPlugin;
 using Domain.Services;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.DI;

@@ -109,7 +109,7 @@ namespace Torvoza.Galtenix.Revit.Systems.ViewModel
 {
     using System;
     using System.Collections.Generic;
-    using GaltenixSystem = Domain.System;
+    using GaltenixSystem = global::Domain.System;
 
     using Autodesk.Revit.DB;
 
@@ -188,7 +188,6 @@ namespace Torvoza.Galtenix.Revit.ViewModel
     
     using Torvoza.Galtenix.Revit.Linking;
     using Frontend.WPF.ViewModel;
-    using Common.Images.Services;
     using AddIns;
     using Classes;
     using Infrastructure.ORM;
@@ -283,7 +282,6 @@ namespace Torvoza.Galtenix.Revit.ViewModel
     using Frontend.WPF.ViewModel;
 
     using Domain;
-    using DevelopedByTorvoza.EnumExtension;
     using Domain.Services;
 
     using Desktop.Common.Images.Services;
@@ -303,7 +301,6 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
     using AddIns.Frontend.WPF;
     using AttributeConfigurationCategoryGroup = Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration.AttributeConfigurationCategoryGroup;
-    using CategorySelection;
     using Integration.Concepts;
     using Integration.Concepts.Configurations;
     using Integration.Concepts.Model;
@@ -412,7 +409,6 @@ namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
     using Integration.Concepts;
     using global::Domain;
 
-    using DevelopedByTorvoza.EnumExtension;
 
     using Attribute = global::Domain.Attribute;
     using ConfigurationConcepts = global::Domain.AggregateFields.ConfigurationConcepts;
@@ -421,7 +417,6 @@ namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
     using Frontend.WPF.ViewModel;
     using CategorySelection;
     using Addins.Syncing;
-    using AttributeLowLevel;
 
     using Torvoza.Galtenix.Revit.Classes;
 

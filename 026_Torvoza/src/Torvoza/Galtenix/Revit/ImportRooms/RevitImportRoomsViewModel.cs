@@ -24,6 +24,7 @@ using Attribute = Infrastructure.ORM.Attribute.DbAttributeDefinition;
 
 namespace Torvoza.Galtenix.Revit.ImportRooms
 {
+    using IProject = Domain.IProject;
     using Language = Languages.Language;
     /// <summary>
     /// Import dialog for Revit rooms or spaces, chosen by target, into the room database.

@@ -9,7 +9,6 @@ using Infrastructure.Extensions;
 using Infrastructure.Syntax;
 using Torvoza.Galtenix.Revit.Classes;
 using Rooms.Logic.Types.Interfaces;
-using Systems.Logic.Types.Interfaces;
 using ArgumentNullException = System.ArgumentNullException;
 using InvalidOperationException = Autodesk.Revit.Exceptions.InvalidOperationException;
 

@@ -18,6 +18,7 @@ using Infrastructure;
 
 namespace Torvoza.Galtenix.Revit.RevitServices
 {
+    using ElementType = Autodesk.Revit.DB.ElementType;
     /// <summary>
     /// Treats two element types as equal when they share the same element id, so copies fetched
     /// separately still match.

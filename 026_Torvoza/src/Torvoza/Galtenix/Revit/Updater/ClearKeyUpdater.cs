@@ -4,7 +4,6 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.Exceptions;
 using Autodesk.Revit.UI;
-using GaltenixRevitPlugin;
 using Frontend.WPF.Services;
 using Languages;
 using Torvoza.Galtenix.Classes;

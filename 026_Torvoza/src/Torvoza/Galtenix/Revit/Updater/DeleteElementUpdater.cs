@@ -14,7 +14,6 @@ using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using System.Collections.Generic;
 using System.Linq;
-using GaltenixRevitPlugin;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
 using Integration.Concepts.Syncing;

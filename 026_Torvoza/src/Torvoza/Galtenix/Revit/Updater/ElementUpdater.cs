@@ -7,7 +7,6 @@ using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using System.Linq;
 using Infrastructure.ORM;
-using GaltenixRevitPlugin;
 using Frontend.Infrastructure;
 using Integration.Concepts;
 using Torvoza.Galtenix.Revit.RevitServices;

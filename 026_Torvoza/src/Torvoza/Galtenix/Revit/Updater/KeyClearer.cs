@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GaltenixRevitPlugin;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.DI;
 using Frontend.WPF.Services;

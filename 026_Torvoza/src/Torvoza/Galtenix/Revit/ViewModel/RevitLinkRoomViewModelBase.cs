@@ -33,7 +33,6 @@ using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;
 using Torvoza.Galtenix.Revit.Views;
 using Torvoza.Galtenix.ViewModel;
 using System.Collections.ObjectModel;
-using GaltenixRevitPlugin;
 using AddIns.Frontend.WPF;
 using Desktop.Common.AttributeConfiguration;
 using Integration.Concepts.Syncing;

@@ -9,7 +9,7 @@ using Frontend.Controls.WPF.ContextMenu;
 using Frontend.Controls.WPF.Dialog;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
-using Infrastructure.Utils;
+using static Infrastructure.Utils;
 using Languages;
 using Logger;
 using Torvoza.Galtenix.Revit.RevitServices;

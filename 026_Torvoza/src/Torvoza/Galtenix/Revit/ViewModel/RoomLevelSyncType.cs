@@ -2,7 +2,7 @@ using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Area;
 using Torvoza.Galtenix.Revit.RevitServices;
-using Torvoza.Galtenix.Revit.RevitServices.RevitObjectFilter;
+using static Torvoza.Galtenix.Revit.RevitServices.RevitObjectFilter;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -16,7 +16,7 @@ using Torvoza.Galtenix.AttributeConfiguration;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;
-using Torvoza.Galtenix.Revit.RevitServices.RevitObjectFilter;
+using static Torvoza.Galtenix.Revit.RevitServices.RevitObjectFilter;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;
 using Domain;
 using Domain.Services;

@@ -2,7 +2,7 @@ using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Space;
 using Torvoza.Galtenix.Revit.RevitServices;
-using Torvoza.Galtenix.Revit.RevitServices.RevitObjectFilter;
+using static Torvoza.Galtenix.Revit.RevitServices.RevitObjectFilter;
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;

@@ -19,7 +19,7 @@ using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;
-using Torvoza.Galtenix.Revit.RevitServices.RevitObjectFilter;
+using static Torvoza.Galtenix.Revit.RevitServices.RevitObjectFilter;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;
 using Desktop.Common.AttributeConfiguration;
 using Desktop.Common.Files;

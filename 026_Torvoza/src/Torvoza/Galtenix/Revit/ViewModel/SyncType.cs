@@ -15,7 +15,7 @@ using Autodesk.Revit.UI.Selection;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;
-using Torvoza.Galtenix.Revit.RevitServices.RevitObjectFilter;
+using static Torvoza.Galtenix.Revit.RevitServices.RevitObjectFilter;
 using Torvoza.Galtenix.Revit.RevitServices.RevitObjectFilter.Impl;
 using Torvoza.Galtenix.Revit.Views;
 using Domain;

@@ -27,6 +27,7 @@ using Frontend.Infrastructure.DI;
 
 namespace Torvoza.Galtenix.Revit.WCF
 {
+    using ElementType = Autodesk.Revit.DB.ElementType;
     using Language = Languages.Language;
     /// <summary>
     /// With InstanceContextMode.Single, WCF routes every call from the database program through one

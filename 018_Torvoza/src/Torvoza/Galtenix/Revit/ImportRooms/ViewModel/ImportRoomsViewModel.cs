@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
-using CsLibrary.Extensions;
 using Frontend.Classes;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Commands;

@@ -11,7 +11,6 @@ using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
-using GaltenixRevitPlugin;
 using Frontend.Infrastructure.Commands;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.ViewModel;

@@ -6,7 +6,6 @@ using Autodesk.Revit.ApplicationServices;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Addins.Syncing;
 using Domain;
-using GaltenixRevitPlugin;
 using Frontend.Infrastructure.Commands;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.ViewModel;

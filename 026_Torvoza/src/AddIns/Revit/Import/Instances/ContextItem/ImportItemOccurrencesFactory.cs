@@ -37,7 +37,7 @@ using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ComponentLinking.Extensions;
 using Torvoza.Galtenix.Revit.ComponentLinking.Services;
 using Torvoza.Galtenix.Revit.Components;
-using Torvoza.Galtenix.Revit.Scenarios;
+using static Torvoza.Galtenix.Revit.Scenarios;
 using Torvoza.Galtenix.Revit.Wrappers;
 using Torvoza.Galtenix.Services.Domain;
 

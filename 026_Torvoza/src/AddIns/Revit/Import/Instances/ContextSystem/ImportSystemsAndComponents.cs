@@ -41,7 +41,7 @@ using Torvoza.Galtenix.Revit.ComponentLinking;
 using Torvoza.Galtenix.Revit.ComponentLinking.Services;
 using Torvoza.Galtenix.Revit.Components;
 using Torvoza.Galtenix.Revit.Configuration;
-using Torvoza.Galtenix.Revit.GaltenixRevitPlugin;
+using static Torvoza.Galtenix.Revit.GaltenixRevitPlugin;
 using Torvoza.Galtenix.Revit.RevitServices;
 using Torvoza.Galtenix.Revit.ViewModel;
 using Torvoza.Galtenix.Revit.Views;

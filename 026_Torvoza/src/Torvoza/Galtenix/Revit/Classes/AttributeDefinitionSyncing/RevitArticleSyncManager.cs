@@ -9,6 +9,7 @@ using Torvoza.Galtenix.Classes;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing
 {
+    using ElementType = Autodesk.Revit.DB.ElementType;
     /// <summary>
     /// Matches Revit element types, wrapped as RevitArticle, to database articles.
     /// </summary>

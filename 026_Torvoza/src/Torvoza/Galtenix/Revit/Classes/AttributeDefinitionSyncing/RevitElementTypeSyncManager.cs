@@ -13,6 +13,9 @@ using Frontend.WPF.Services;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing
 {
+    using ElementType = Autodesk.Revit.DB.ElementType;
+    using IExternalAttributeDefinition = Integration.Concepts.IExternalAttributeDefinition;
+    using IExternalItem = Integration.Concepts.Model.IExternalItem;
     using Language = Languages.Language;
     /// <summary>
     /// Matches Revit element types, wrapped as RevitElementType, to database articles, and stops

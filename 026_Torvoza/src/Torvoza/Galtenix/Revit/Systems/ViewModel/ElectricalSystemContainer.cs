@@ -5,6 +5,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Revit.Systems.ViewModel
 {
+    using Domain = global::Domain;
 	using Language = Languages.Language;
 	/// <summary>
 	/// Model list entry for an electrical circuit, grouped under its panel.

@@ -33,6 +33,7 @@ using Torvoza.Galtenix.Revit.Systems.ViewModel;
 
 namespace Torvoza.Galtenix.Revit.Systems.ViewModel
 {
+    using Domain = global::Domain;
   /// <summary>
   /// Lists galteNix systems grouped by classification, sorted by number then name, and filtered by
   /// SearchEnquiry.

@@ -5,6 +5,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Revit.Systems.ViewModel
 {
+    using Domain = global::Domain;
 	using Language = Languages.Language;
 	/// <summary>
 	/// Linked pair whose model side is an electrical circuit.

@@ -3,6 +3,7 @@ using Autodesk.Revit.DB.Plumbing;
 
 namespace Torvoza.Galtenix.Revit.Systems.ViewModel
 {
+    using Domain = global::Domain;
 	/// <summary>
 	/// Linked pair for duct or pipe systems; the system type is held beside the system because the
 	/// type line is read from it.

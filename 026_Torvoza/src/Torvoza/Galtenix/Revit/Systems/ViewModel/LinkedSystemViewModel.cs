@@ -3,6 +3,7 @@ using Frontend.WPF.ViewModel;
 
 namespace Torvoza.Galtenix.Revit.Systems.ViewModel
 {
+    using Domain = global::Domain;
 	/// <summary>
 	/// Pairs one database system with one model system; subclasses supply the model side and its
 	/// display texts.

@@ -3,6 +3,7 @@ using Autodesk.Revit.DB.Plumbing;
 
 namespace Torvoza.Galtenix.Revit.Systems.ViewModel
 {
+    using Domain = global::Domain;
 	/// <summary>
 	/// Model list entry for a duct or pipe system together with its system type, grouped by the
 	/// type's system classification.

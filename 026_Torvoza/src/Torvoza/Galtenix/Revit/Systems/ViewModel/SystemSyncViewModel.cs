@@ -20,7 +20,6 @@ using Frontend.Infrastructure;
 using Frontend.Infrastructure.Commands;
 using Frontend.Infrastructure.DI;
 using Frontend.WPF.Dialogs;
-using GaltenixRevitPlugin;
 using Infrastructure.Data;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
@@ -56,6 +55,7 @@ using Languages;
 
 namespace Torvoza.Galtenix.Revit.Systems.ViewModel
 {
+    using Domain = global::Domain;
     using Language = Languages.Language;
     public class SystemSyncViewModel : Frontend.WPF.ViewModel.ViewModelBase<SystemSyncWindow>
     {

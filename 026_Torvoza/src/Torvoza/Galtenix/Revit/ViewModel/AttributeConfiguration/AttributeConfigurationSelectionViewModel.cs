@@ -1,4 +1,3 @@
-using Architecture.Syntax;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Desktop.Common.AttributeConfiguration;
@@ -23,7 +22,6 @@ using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Instance;
 using Torvoza.Galtenix.Revit.Systems.Domain;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration.CategorySelection;
 using Torvoza.Galtenix.View;
-using Remotion.Linq.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,6 +29,7 @@ using System.Windows;
 
 namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
 {
+    using IUser = Domain.IUser;
     using Language = Languages.Language;
     /// <summary>
     /// View model for the attribute configuration settings dialog. Each category property stays

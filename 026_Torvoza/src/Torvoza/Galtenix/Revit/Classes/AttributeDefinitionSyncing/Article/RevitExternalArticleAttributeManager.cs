@@ -15,6 +15,7 @@ using Torvoza.Galtenix.Revit.Extensions;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article
 {
+    using IExternalAttributeDefinition = Integration.Concepts.IExternalAttributeDefinition;
     partial class RevitExternalArticleAttributeManager : IRevitExternalArticleAttributeManager, IExternalAttributeManager
     {
         /// <summary>
