@@ -13,19 +13,10 @@ using Torvoza.Galtenix.ORM;
 namespace Torvoza.Galtenix.Revit.Classes
 {
 	/// <summary>
-	/// Narrows the write builder to article attributes; members marked new hide the base overloads
-	/// of the same signature.
+	/// Narrows the write builder to article attributes.
 	/// </summary>
 	public interface IArticleAttributeConfigurationBuilder : IAttributeConfigurationBuilderWrite
 	{
-		new void SetPlaceholder(BuiltInParameter revitAttribute, ArticleConfigurationAttributeGroup galtenixAttribute);
-		new void SetPlaceholder(BuiltInParameter revitAttribute, ArticleConfigurationAttributeName galtenixAttribute);
-		void SetPlaceholder(BuiltInParameter revitAttribute, ArticleConfigurationAttributeOwner galtenixAttribute);
-		void SetPlaceholder(BuiltInParameter revitAttribute, ArticleConfigurationAttributeCO2 galtenixAttribute);
-		void SetPlaceholder(BuiltInParameter revitAttribute, ArticleConfigurationAttributeCost galtenixAttribute);
-		void SetPlaceholder(BuiltInParameter revitAttribute, ArticleConfigurationAttributePrice galtenixAttribute);
-		new void SetPlaceholder(BuiltInParameter revitAttribute, ArticleConfigurationAttributeID galtenixAttribute);
-		new void SetPlaceholder(BuiltInParameter revitAttribute, ArticleConfigurationAttributeCategory galtenixAttribute);
 	}
 
 	/// <summary>
