@@ -21,7 +21,7 @@ namespace Galtenix.Tests.Office
     {
         private readonly string path = Path.Combine(Path.GetTempPath(), "galtenix-import-" + Guid.NewGuid().ToString("N") + ".xlsx");
 
-        public void Dispose() { if (File.Exists(path)) File.Delete(path); }
+        public void Dispose() { if (System.IO.File.Exists(path)) System.IO.File.Delete(path); }
 
         private sealed class Context : IImportContext
         {

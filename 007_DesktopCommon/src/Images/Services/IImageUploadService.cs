@@ -1,6 +1,6 @@
+using Domain;
 namespace Desktop.Common.Images.Services
 {
-	using Domain;
 	using Domain.Services.Images;
 	using Infrastructure.Data;
 	using Infrastructure.Syntax;
