@@ -26,6 +26,33 @@ namespace Galtenix.Tests.Domain
             return item;
         }
 
+        // D5's rules: a level number may appear once under one parent; rooms go only on levels
+        // without child levels; new rooms cannot be deleted or marked deleted, and deleting stored
+        // rooms removes only those.
+        [Fact]
+        public void Level_numbers_and_room_placement_and_deletion_follow_the_rules()
+        {
+            var building = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var floor = Save(new RoomLevel { ProjectId = "1", Number = "2", Name = "Floor", ParentId = building.Id });
+            var otherFloor = new RoomLevel { ProjectId = "1", Number = "2", Name = "Copy" };
+            var kept = Save(new Room { RoomLevelId = floor.Id, Number = "101", Name = "Office" });
+            var removed = Save(new Room { RoomLevelId = floor.Id, Number = "102", Name = "Store" });
+            var levels = services.Get<IRoomLevelService>();
+            var deletion = services.Get<IRoomDeletionService>();
+
+            Assert.True(levels.ExistsRoomLevelNumberInRoomLevel(otherFloor, building));
+            Assert.False(levels.ExistsRoomLevelNumberInRoomLevel(otherFloor, floor));
+            Assert.False(levels.CanMoveRooms(new[] { kept }, building));
+            Assert.True(levels.CanMoveRooms(new[] { kept }, floor));
+            Assert.True(levels.HasRoomsOrChildrenLevels(floor));
+
+            Assert.Throws<System.ArgumentException>(() => deletion.DeleteRooms(new[] { new Room() }));
+            Assert.Throws<System.ArgumentException>(() => deletion.MarkRoomAsDeleted(new[] { new Room() }, "gone"));
+            Assert.True(deletion.MarkRoomAsDeleted(new Room[0], "nothing"));
+            Assert.True(deletion.DeleteRooms(new[] { removed }));
+            Assert.Equal("Office", services.Scalar("SELECT string_agg(name, ',') FROM room"));
+        }
+
         // D12: copy a firm; the copy gets the next free " (n)" name, no organisation number, and
         // copies of the contacts.
         [Fact]
