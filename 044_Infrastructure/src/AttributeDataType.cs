@@ -55,7 +55,7 @@ namespace Infrastructure
         IntId = Id,
         ID = Id,
         Reference = ForeignKeyId,
-        Relation = ForeignKeyId,
+        Relation = ForeignKey,
         Char = Text,
         STRING = Text,
         TEXT = Text,

@@ -22,6 +22,9 @@ namespace Infrastructure
         INTEGER = Int,
         Date = DateTime,
         List = Array,
+        Collection = Array,
+        Timestamp = DateTime,
+        Bool = Boolean,
         Numeric = Decimal,
         Double = Decimal,
         // Names that say where a value comes from, not how it is kept: the kind then follows the

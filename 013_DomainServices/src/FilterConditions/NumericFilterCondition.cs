@@ -23,7 +23,7 @@ namespace Domain.Services.FilterConditions
         public override FilterConditionOperator Operator { get; }
 
         /// <summary>
-        /// Only Numeric and Double storage is accepted. Any other storage type throws, even when
+        /// Only Numeric (decimal) storage is accepted. Any other storage type throws, even when
         /// the value itself is valid.
         /// </summary>
         public override void SetValue(object value)
@@ -31,7 +31,6 @@ namespace Domain.Services.FilterConditions
             switch (this.Definition.AttributeType.StorageType)
             {
                 case Infrastructure.AttributeStorageType.Numeric:
-                case Infrastructure.AttributeStorageType.Double:
                     this.FilterValue.Value = value;
                     break;
                 default:
