@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Input;
 using System.Windows.Media;
 using Frontend.WPF.Framework.Values;
+using Infrastructure.Extensions;
 
 namespace Frontend.Controls.WPF.HierarchicalListView
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
+using Infrastructure.Extensions;
 
 namespace Frontend.Controls.WPF.HierarchicalListView
 {
