@@ -1,4 +1,4 @@
-using Domain.DynGui;
+
 using Vulcan;
 using cSQLConnection = Torvoza.Galtenix.SQL.cSQLConnection;
 
@@ -111,7 +111,7 @@ namespace Torvoza.Galtenix.Classes
 		}
 
 		/// <summary>The RFP (room function programme) windows are the room data sheet windows.</summary>
-		public virtual WindowCache RFPWindowCache => RdsWindowCache;
+		public virtual Domain.DynGui.WindowCache RFPWindowCache => RdsWindowCache;
 
 		public virtual void InvalidateRFPWindowCache()
 		{

@@ -120,7 +120,7 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public virtual WindowCache RFPWindowCache => oAppData.RdsWindowCache;
+        public virtual Domain.DynGui.WindowCache RFPWindowCache => oAppData.RdsWindowCache;
 
         public virtual unsafe string ReadRegistryProjectPreference(string cRegistryKey)
         {
@@ -168,7 +168,7 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public virtual WindowCache ArticleInstanceWindowCache => oAppData.ArticleInstanceWindowCache;
+        public virtual Domain.DynGui.WindowCache ArticleInstanceWindowCache => oAppData.ArticleInstanceWindowCache;
 
         public virtual bool IsEnableRFPTemplates => oAppData.GetPreferenceValueAsLogic("enable-rds-templates");
 
@@ -207,7 +207,7 @@ namespace Torvoza.Galtenix.Classes
             set { oConsignationManager = value; }
         }
 
-        public virtual WindowCache SystemWindowCache => oAppData.SystemWindowCache;
+        public virtual Domain.DynGui.WindowCache SystemWindowCache => oAppData.SystemWindowCache;
 
         public virtual Vulcan.__Array ArticlePriorities
         {
@@ -289,9 +289,9 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public virtual WindowCache ArticleTypeWindowCache => oAppData.ArticleTypeWindowCache;
+        public virtual Domain.DynGui.WindowCache ArticleTypeWindowCache => oAppData.ArticleTypeWindowCache;
 
-        public virtual WindowCache ArticleWindowCache => oAppData.ArticleWindowCache;
+        public virtual Domain.DynGui.WindowCache ArticleWindowCache => oAppData.ArticleWindowCache;
 
         public virtual Vulcan.VO.Bitmap Bitmap => oBitmap;
 
@@ -307,7 +307,7 @@ namespace Torvoza.Galtenix.Classes
             set { oExistingArticleManager = value; }
         }
 
-        public virtual WindowCache TenderWindowCache => oAppData.TenderWindowCache;
+        public virtual Domain.DynGui.WindowCache TenderWindowCache => oAppData.TenderWindowCache;
 
         public virtual FileServiceManager FileServiceManager
         {
@@ -315,11 +315,11 @@ namespace Torvoza.Galtenix.Classes
             set { oFileServiceManager = value; }
         }
 
-        public virtual WindowCache FunctionProgramWindowCache => oAppData.FunctionProgramWindowCache;
+        public virtual Domain.DynGui.WindowCache FunctionProgramWindowCache => oAppData.FunctionProgramWindowCache;
 
         public virtual bool IsShowNS3420ForArticle => AppData.GetPreferenceValueAsLogic("enable-ns3420-article-page");
 
-        public virtual WindowCache ReportWindowCache => oAppData.ReportWindowCache;
+        public virtual Domain.DynGui.WindowCache ReportWindowCache => oAppData.ReportWindowCache;
 
         private System.Collections.ArrayList BuildSuppliers(string cFilter)
         {
@@ -432,7 +432,7 @@ namespace Torvoza.Galtenix.Classes
             set { oTdbManager = value; }
         }
 
-        public virtual WindowCache MidafenWindowCache => oAppData.MidafenWindowCache;
+        public virtual Domain.DynGui.WindowCache MidafenWindowCache => oAppData.MidafenWindowCache;
 
         public virtual Vulcan.VO.AppWindow ShellWindow
         {
@@ -447,7 +447,7 @@ namespace Torvoza.Galtenix.Classes
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public virtual WindowCache GetMidafenWindowCache(params Vulcan.__Usual[] a)
+        public virtual Domain.DynGui.WindowCache GetMidafenWindowCache(params Vulcan.__Usual[] a)
         {
             return oAppData.MidafenWindowCache;
         }

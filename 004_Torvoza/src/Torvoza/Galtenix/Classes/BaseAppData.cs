@@ -26,30 +26,30 @@ namespace Torvoza.Galtenix.Classes
     {
         readonly WindowCacheFactory windowCacheFactory;
 
-        WindowCache articleInstanceWindowCache;
-        WindowCache articleTypeWindowCache;
-        WindowCache articleWindowCache;
+        Domain.DynGui.WindowCache articleInstanceWindowCache;
+        Domain.DynGui.WindowCache articleTypeWindowCache;
+        Domain.DynGui.WindowCache articleWindowCache;
         bool articleInstanceWindowCacheLoaded;
         bool articleTypeWindowCacheLoaded;
         bool articleWindowCacheLoaded;
 
         Dictionary<string, string> dbPreferences;
 
-        WindowCache functionProgramWindowCache;
-        WindowCache rdsWindowCache;
+        Domain.DynGui.WindowCache functionProgramWindowCache;
+        Domain.DynGui.WindowCache rdsWindowCache;
         bool functionProgramWindowCacheLoaded;
         bool rdsWindowCacheLoaded;
 
-        WindowCache reportWindowCache;
+        Domain.DynGui.WindowCache reportWindowCache;
 
-        WindowCache tenderWindowCache;
-        WindowCache midafenWindowCache;
+        Domain.DynGui.WindowCache tenderWindowCache;
+        Domain.DynGui.WindowCache midafenWindowCache;
         bool reportWindowCacheLoaded;
         bool tenderWindowCacheLoaded;
         bool midafenWindowCacheLoaded;
 
         bool systemWindowCacheLoaded;
-        WindowCache systemWindowCache;
+        Domain.DynGui.WindowCache systemWindowCache;
 
         public BaseAppData(cSQLConnection connection, string serverName, string databaseName, User user)
         {
@@ -147,7 +147,7 @@ namespace Torvoza.Galtenix.Classes
             get { return GetDatabasePreference("default-currency", string.Empty).ToString(); }
         }
 
-        public WindowCache ArticleInstanceWindowCache
+        public Domain.DynGui.WindowCache ArticleInstanceWindowCache
         {
             get {
                 // The loaded flag, not a null check, marks the cache as filled. A factory result
@@ -168,7 +168,7 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public WindowCache ArticleTypeWindowCache
+        public Domain.DynGui.WindowCache ArticleTypeWindowCache
         {
             get {
                 if (articleTypeWindowCacheLoaded) {
@@ -185,7 +185,7 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public WindowCache ArticleWindowCache
+        public Domain.DynGui.WindowCache ArticleWindowCache
         {
             get {
                 if (articleWindowCacheLoaded) {
@@ -202,7 +202,7 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public WindowCache FunctionProgramWindowCache
+        public Domain.DynGui.WindowCache FunctionProgramWindowCache
         {
             get {
                 if (functionProgramWindowCacheLoaded) {
@@ -219,7 +219,7 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public WindowCache RdsWindowCache
+        public Domain.DynGui.WindowCache RdsWindowCache
         {
             get {
                 if (rdsWindowCacheLoaded) {
@@ -236,7 +236,7 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public WindowCache ReportWindowCache
+        public Domain.DynGui.WindowCache ReportWindowCache
         {
             get {
                 if (reportWindowCacheLoaded) {
@@ -251,7 +251,7 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public WindowCache TenderWindowCache
+        public Domain.DynGui.WindowCache TenderWindowCache
         {
             get {
                 if (tenderWindowCacheLoaded) {
@@ -279,7 +279,7 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public WindowCache MidafenWindowCache
+        public Domain.DynGui.WindowCache MidafenWindowCache
         {
             get {
                 if (midafenWindowCacheLoaded) {
@@ -296,7 +296,7 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public WindowCache SystemWindowCache
+        public Domain.DynGui.WindowCache SystemWindowCache
         {
             get {
                 if (systemWindowCacheLoaded) {

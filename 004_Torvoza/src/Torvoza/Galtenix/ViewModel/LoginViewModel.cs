@@ -150,7 +150,7 @@ namespace Torvoza.Galtenix.ViewModel
 
         public BaseAppData AppData { get; private set; }
 
-        public User User { get; private set; }
+        public Domain.User User { get; private set; }
 
         /// <summary>
         /// A saved password was found for the remembered user on the remembered server, so the login
@@ -253,7 +253,7 @@ namespace Torvoza.Galtenix.ViewModel
                 return false;
             }
 
-            User currentUser = this.projectBuilder.GetCurrentUser(user, securePassword, newConnection);
+            Domain.User currentUser = this.projectBuilder.GetCurrentUser(user, securePassword, newConnection);
             if (currentUser == null)
             {
                 newConnection.Close();
