@@ -258,7 +258,7 @@ public class FPFieldTreeSelectorWin : Vo.ProjectLibrary.LevelItemTreeWindow
         GUICacheContainerLevel retval;
         TreeViewItem oItem;
 
-        if (Functions.Empty(oWC))
+        if (Functions.Empty(__Usual.op_Implicit(oWC)))
         {
             retval = null;
         }

@@ -671,7 +671,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 		}
 	}
 
-	public override void Remove(DynDataCache oWC)
+	public virtual void Remove(DynDataCache oWC)
 	{
 		//void FunctionProgramTopWindow:Remove(DynDataCache oWC)
 		FlagCache oFlag;
@@ -717,7 +717,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 		oFM.SaveOptimized();
 	}
 
-	public override void RemoveGroupElement(GroupElementCache oGEC, bool lRemoveFromFlatWindow)
+	public virtual void RemoveGroupElement(GroupElementCache oGEC, bool lRemoveFromFlatWindow)
 	{
 		//void FunctionProgramTopWindow:RemoveGroupElement(GroupElementCache oGEC, Logic lRemoveFromFlatWindow)
 		if ( VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oGEC)) )

@@ -115,7 +115,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
             }
             // Let's go ahead then
             Room oRoom = Room.Create((RoomLevel)oCurrentLevel);
-            if (!Empty(oRoom))
+            if (!Empty(__Usual.op_Implicit(oRoom)))
             {
                 // Opens the DETAIL tab for the new room unless it is already showing. Because
                 // _SwitchRoomCoreTab toggles, calling it while DETAIL is selected would close the
@@ -172,7 +172,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
             // row; the cursor moves on only after the extra column data for the same row is
             // filled.
             Room oRoom = new Room((Int32)oRoomsQuery.FieldGetByName("id"), oProject, oRoomsQuery, true); 
-            AAdd(aReturn, oRoom);
+            AAdd(aReturn, __Usual.op_Implicit(oRoom));
 
             // extra columns data
             __Array aCurrentRowExtraData = this._FillExtraDataForRow(oRoomsQuery);

@@ -107,7 +107,7 @@ using Torvoza.Galtenix.Language;
 	// e.g. pstd/drafting/size must be = 30
 
 	// if RFP field or article field is empty - return empty string
-	if (VulcanRTFuncs.Functions.Empty(this.oRFPField) || VulcanRTFuncs.Functions.Empty(this.oArticleField))
+	if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oRFPField)) || VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oArticleField)))
 	{
 		result = "";
 		return result;
@@ -180,7 +180,7 @@ using Torvoza.Galtenix.Language;
 	// e.g. pstd/drafting/size must be = 30
 
 	// if RFP field or article field is empty - return empty string
-	if (VulcanRTFuncs.Functions.Empty(this.oRFPField) || VulcanRTFuncs.Functions.Empty(this.oArticleField))
+	if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oRFPField)) || VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oArticleField)))
 	{
 		result = "";
 		return result;

@@ -305,7 +305,7 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
         }
     }
 
-    public override void SelectOccurrences(Article oArticle)
+    public virtual void SelectOccurrences(Article oArticle)
     {
         uint i;
         uint nMax;

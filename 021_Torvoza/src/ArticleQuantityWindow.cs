@@ -57,7 +57,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 
 		oOccOfArt = (ArticleOccurrence)oItemsListWindow.GetSelectedDBRecord();
 		oArtOfItem = oOccOfArt.Article;
-		if (! Empty(oArtOfItem))
+		if (! Empty(__Usual.op_Implicit(oArtOfItem)))
 		{
 			// Id 0 creates a new article; it takes the core data of the selected one and points to
 			// it as its parent. Only after a successful save is it opened and put in place of the
@@ -133,7 +133,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 		for (int wI = 0; wI < ALen(oAOcc); wI++)
 		{
 			oOcc = (Occurrence)Usual.ToObject(oAOcc.__GetElement(wI));
-			if (Empty(oOcc) || ! oOcc.Editable)
+			if (Empty(__Usual.op_Implicit(oOcc)) || ! oOcc.Editable)
 			{
 				result = false;
 				return result;
@@ -416,7 +416,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 		{
 			oSelectedArticle = (Article)Usual.ToObject(aChoosen.__GetElement(wI));
 			// V1.16.54.117 Rechtecheck!!! 
-			if ((bool)CheckRights(oSelectedArticle))
+			if ((bool)CheckRights(__Usual.op_Implicit(oSelectedArticle)))
 			{
 				// The owner of the new occurrence decides how it is created: an article or a room.
 				// Any other item type throws.
@@ -530,7 +530,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 			for (int wI = 0; wI < wCount; wI++)
 			{
 				oOcc = (Occurrence)Usual.ToObject(aOccurrences.__GetElement(wI));
-				if (! Empty(oOcc) && (oOcc.HasChanged || oOcc.IsNew || oOcc.IsDeleted))
+				if (! Empty(__Usual.op_Implicit(oOcc)) && (oOcc.HasChanged || oOcc.IsNew || oOcc.IsDeleted))
 				{
 					lShowChangeListDlg = true;
 				}

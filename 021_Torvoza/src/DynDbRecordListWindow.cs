@@ -91,7 +91,7 @@ public class DynDbRecordListWindow : DBRecordListWindow2
 		// The columns are cleared first. With no cache or filter, the window is left with no
 		// dynamic columns and is not rebuilt.
 		aDynFieldColums = new __Array();
-		if ((Empty(oWindowCache) || Empty(oFilter)))
+		if ((Empty(__Usual.op_Implicit(oWindowCache)) || Empty(oFilter)))
 		{
 			Library.Functions.DebugOutput("ERROR: Empty window cache or filter - not building dyn columns ", oFilter, oWindowCache);
 			return;
@@ -106,7 +106,7 @@ public class DynDbRecordListWindow : DBRecordListWindow2
 					{
 						if (oFilter.Include(oCache))
 						{
-							AAdd(aDynFieldColums, oCache);
+							AAdd(aDynFieldColums, __Usual.op_Implicit(oCache));
 						}
 					}
 				}

@@ -53,7 +53,7 @@ public class PurchaseTabWindow : DbItemTabWindow
                         }
 
                         WindowCache oCache = oProject.TenderWindowCache;
-                        if (VulcanRTFuncs.Functions.Empty(oCache))
+                        if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oCache)))
                         {
                             // Without a tender window cache, no dynamic tabs are added.
                             return;
@@ -63,7 +63,7 @@ public class PurchaseTabWindow : DbItemTabWindow
                         for (int i = 0; i <= dicFlags.Count - 1; i++)
                         {
                             FlagCache oFlag = dicFlags[i];
-                            if (!VulcanRTFuncs.Functions.Empty(oFlag))
+                            if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oFlag)))
                             {
                                 DynamicFlagWindow oWin = new DynamicFlagWindow(this, oProject, oFlag);
                                 oWin.Size = new VO.Dimension(600, 570);

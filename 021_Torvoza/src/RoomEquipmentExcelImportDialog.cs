@@ -802,7 +802,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog, Deskto
         if (oData.Mappings.Count > 0)
         {
             Domain.Occurrence oOccurrence = this.FindOccurrence(nOccurrenceId, oData);
-            if (RuntimeFunctions.Empty(oOccurrence))
+            if (RuntimeFunctions.Empty(Vulcan.__Usual.op_Implicit(oOccurrence)))
             {
                 this.oLogger.LogErr(string.Format(Language.GetLang("LANG_UNABLE_TO_FIND_OCCURRENCE_TO_UPDATE"), RuntimeFunctions.AsString(nOccurrenceId)));
                 return true;

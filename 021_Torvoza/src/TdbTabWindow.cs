@@ -22,7 +22,7 @@ using Functions = VulcanRTFuncs.Functions;
             IList<Domain.DynGui.FlagCache> flags;
             Domain.DynGui.WindowCache oWindow = oProject.MidafenWindowCache;
 
-            if (Functions.Empty(oWindow))
+            if (Functions.Empty(__Usual.op_Implicit(oWindow)))
                 return;
 
             flags = oWindow.GetFlagsWithPlacement(cPlacement);
@@ -34,7 +34,7 @@ using Functions = VulcanRTFuncs.Functions;
             {
                 oFlag = flags[i];
 
-                if (!Functions.Empty(oFlag))
+                if (!Functions.Empty(__Usual.op_Implicit(oFlag)))
                 {
                     // A rights value greater than the required permission means less access, so
                     // the tab opens read-only.

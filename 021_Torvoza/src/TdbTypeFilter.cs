@@ -165,7 +165,7 @@ public class TdbTypeFilter : DynamicCacheFilter
         string cKey;
         cKey = "";
 
-        if (!Functions.IsInstanceOfUsual((__Usual)oWC, "GROUPELEMENTCACHE"))
+        if (!Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "GROUPELEMENTCACHE"))
         {
             Library.Functions.DebugOutput((__Usual)"ERROR: Cache object is not GroupElementCache - not including");
             RetVal = false;

@@ -140,7 +140,7 @@ public class TenderMainAOWin : TenderAOWin
         oArticle = (Article)oAdItem.Item;
         // Each row is keyed by its article number and carries the Article, not the accumulated
         // occurrence.
-        uGetListItemDesc = new DBRecordListItemDesc((__Usual)oArticle.ArticleNumber, (__Usual)oArticle);
+        uGetListItemDesc = new DBRecordListItemDesc((__Usual)oArticle.ArticleNumber, __Usual.op_Implicit(oArticle));
         return uGetListItemDesc;
     }
 

@@ -31,10 +31,10 @@ public class ExcelWriter : ExcelListWriter
 		{
 			return;
 		}
-		__VODate dtday = Functions.Today();
+		__VODate dtday = VulcanRTFuncs.Functions.Today();
 		// Builds text such as "5. March 2024 - 14:03:10 - Ann Lee". The user part is left out when
 		// there is no project.
-		string cText = Functions.AsString(Functions.Day(dtday)) + ". " + Functions.CMonth(dtday) + " " + Functions.AsString(Functions.Year(dtday)) + " - " + Functions.Time() + (!Functions.Empty(oProject) ? " - " + oProject.User.FirstName + " " + oProject.User.LastName : "");
+		string cText = VulcanRTFuncs.Functions.AsString(VulcanRTFuncs.Functions.Day(dtday)) + ". " + VulcanRTFuncs.Functions.CMonth(dtday) + " " + VulcanRTFuncs.Functions.AsString(VulcanRTFuncs.Functions.Year(dtday)) + " - " + VulcanRTFuncs.Functions.Time() + (!VulcanRTFuncs.Functions.Empty(oProject) ? " - " + oProject.User.FirstName + " " + oProject.User.LastName : "");
 		this.oEW.FillText(cText, (int)(this.nLastRow + 1u), 8);
 		this.oEW.FillText(Language.GetLang("LANG_GENERATED_BY_GALTENIX"), (int)(this.nLastRow + 2u), 8);
 		// Two text rows plus one blank row, so the next block starts three rows lower.
@@ -56,7 +56,7 @@ public class ExcelWriter : ExcelListWriter
 		__Array aHeader = new __Array();
 		__Array aOrder;
 		__Array aRow;
-		if (Functions.Empty(this.oEW))
+		if (VulcanRTFuncs.Functions.Empty(this.oEW))
 		{
 			new Vulcan.VO.ErrorBox(__Usual.op_Implicit((object) null), "Unable to write to excel - empty writer").Show();
 		}
@@ -65,24 +65,24 @@ public class ExcelWriter : ExcelListWriter
 			aOrder = (__Array) oListWindow.ListView.ColumnOrderArray;
 			// Walks the columns in the order shown on screen, not the defined order. Columns with
 			// no caption or no record column are skipped.
-			for (nC = 1u; nC <= Functions.ALen(aOrder); nC += 1u)
+			for (nC = 1u; nC <= VulcanRTFuncs.Functions.ALen(aOrder); nC += 1u)
 			{
 				oColInfo = (ListViewColumn) oListWindow.ListView.GetColumn(aOrder.__GetElement((int) nC - 1));
-				if (Functions.Empty(oColInfo.Caption))
+				if (VulcanRTFuncs.Functions.Empty(oColInfo.Caption))
 				{
 					continue;
 				}
 				Torvoza.Galtenix.Classes.DBRecordListColumn oRectCol = oListWindow.GetColumnBySymName((__Symbol) aOrder.__GetElement((int) nC - 1));
-				if (Functions.Empty(oRectCol))
+				if (VulcanRTFuncs.Functions.Empty(oRectCol))
 				{
 					continue;
 				}
-				Functions.AAdd(aContent, aOrder.__GetElement((int) nC - 1));
-				Functions.AAdd(aDataTypes, oRectCol.Type);
-				Functions.AAdd(aHeader, oColInfo.Caption);
+				VulcanRTFuncs.Functions.AAdd(aContent, aOrder.__GetElement((int) nC - 1));
+				VulcanRTFuncs.Functions.AAdd(aDataTypes, oRectCol.Type);
+				VulcanRTFuncs.Functions.AAdd(aHeader, oColInfo.Caption);
 			}
 			// If no column is exportable, nothing is written and nLastRow stays as it was.
-			if (Functions.ALen(aHeader) == 0u)
+			if (VulcanRTFuncs.Functions.ALen(aHeader) == 0u)
 			{
 				return;
 			}
@@ -90,7 +90,7 @@ public class ExcelWriter : ExcelListWriter
 			// FillHeader returns the row it ended on. That row becomes the base row for the
 			// formatting and the data below.
 			this.nLastRow = (uint) this.oEW.FillHeader(new __Array((__Usual) aHeader), true, true, false, 20, 1, 15, (int) this.nLastRow, 1, true);
-			nCols = Functions.ALen(aContent);
+			nCols = VulcanRTFuncs.Functions.ALen(aContent);
 			nRows = (uint) oListWindow.ListView.ItemCount;
 			this.oEW.FormatColumns(aDataTypes, 0, (int) this.nLastRow, (int) nRows);
 			for (nR = 1u; nR <= nRows; nR += 1u)
@@ -99,7 +99,7 @@ public class ExcelWriter : ExcelListWriter
 				// Items are read 1-based. Empty items are skipped, so the output can have fewer
 				// rows than ItemCount.
 				oLVI = (ListViewItem) oListWindow.ListView.GetItemAttributes(nR);
-				if (Functions.Empty(oLVI))
+				if (VulcanRTFuncs.Functions.Empty(oLVI))
 				{
 					continue;
 				}
@@ -107,14 +107,14 @@ public class ExcelWriter : ExcelListWriter
 				{
 					// aDataTypes and aContent were filled in step, so index nC refers to the same
 					// column in both.
-					Functions.AAdd(aRow, _ExtractValueFromLVI(oLVI, (string) aDataTypes.__GetElement((int) nC - 1), (__Symbol) aContent.__GetElement((int) nC - 1)));
+					VulcanRTFuncs.Functions.AAdd(aRow, _ExtractValueFromLVI(oLVI, (string) aDataTypes.__GetElement((int) nC - 1), (__Symbol) aContent.__GetElement((int) nC - 1)));
 				}
-				Functions.AAdd(aOutputData, aRow);
+				VulcanRTFuncs.Functions.AAdd(aOutputData, aRow);
 			}
-			if ((Functions.Empty(aOutputData) ? 0 : 1) != 0)
+			if ((VulcanRTFuncs.Functions.Empty(aOutputData) ? 0 : 1) != 0)
 			{
 				this.oEW.FillData(aOutputData, (int) this.nLastRow);
-				this.nLastRow += Functions.ALen(aOutputData);
+				this.nLastRow += VulcanRTFuncs.Functions.ALen(aOutputData);
 			}
 		}
 	}
@@ -129,7 +129,7 @@ public class ExcelWriter : ExcelListWriter
 	public override void WriteGUIElements(__Array aGUIElements, string cCaption, Torvoza.Galtenix.Classes.Project oProject)
 	{
 		__Array aContent = default(__Array);
-		if (Functions.Empty(this.oEW))
+		if (VulcanRTFuncs.Functions.Empty(this.oEW))
 		{
 			new Vulcan.VO.ErrorBox(__Usual.op_Implicit((object) null), "Unable to write to excel - empty writer").Show();
 		}
@@ -156,20 +156,20 @@ public class ExcelWriter : ExcelListWriter
 			{
 				// Lines can have different lengths. The block is sized to the longest line, and
 				// shorter lines leave trailing cells empty.
-				nMaxLineLength = (uint)Functions.Max(nMaxLineLength, aGUIElements.__GetElement((int) nOutputLine - 1).Length);
+				nMaxLineLength = (uint)VulcanRTFuncs.Functions.Max(nMaxLineLength, aGUIElements.__GetElement((int) nOutputLine - 1).Length);
 			}
 			nOutputLine = aGUIElements.Length;
 			// With no lines, aContent stays at its default and the write below is skipped.
 			if (nOutputLine != 0u)
 			{
-				aContent = Functions.ArrayNew(nOutputLine, nMaxLineLength);
+				aContent = VulcanRTFuncs.Functions.ArrayNew(nOutputLine, nMaxLineLength);
 			}
 			for (nOutputLine = 1u; nOutputLine <= aGUIElements.Length; nOutputLine += 1u)
 			{
 				for (nOutputColumn = 1u; nOutputColumn <= aGUIElements.__GetElement((int) nOutputLine - 1).Length; nOutputColumn += 1u)
 				{
 					oContent = (GUIElement)__Usual.ToObject(aGUIElements.__GetElement((int) nOutputLine - 1,(int) nOutputColumn-1));
-					if (Functions.IsInstanceOfUsual(oContent, "GUIELEMENTHEADER"))
+					if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oContent), "GUIELEMENTHEADER"))
 					{
 						// Header elements are written as their own header rows right away. Their
 						// cells in aContent stay empty.
@@ -177,17 +177,17 @@ public class ExcelWriter : ExcelListWriter
 
 
 					}
-					else if (Functions.IsInstanceOfUsual(oContent, "GUIELEMENTDATETIMEPICKER") && Functions.Empty(oContent.Value))
+					else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oContent), "GUIELEMENTDATETIMEPICKER") && VulcanRTFuncs.Functions.Empty(oContent.Value))
 					{
 						// An empty date picker is written as an empty string rather than its raw
 						// value.
 						aContent.__SetElement("", (int) nOutputLine - 1,(int) nOutputColumn - 1);
 					}
-					else if (Functions.IsInstanceOfUsual(oContent, "GUIELEMENTCOMBOBOX"))
+					else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oContent), "GUIELEMENTCOMBOBOX"))
 					{
 						aContent.__SetElement(oContent.Control.TextValue,(int) nOutputLine - 1,(int) nOutputColumn - 1);
 					}
-					else if (Functions.IsLogic(oContent.Value))
+					else if (VulcanRTFuncs.Functions.IsLogic(oContent.Value))
 					{
 						// Booleans are written as the localized yes or no text.
 						if (oContent.Value)
@@ -199,7 +199,7 @@ public class ExcelWriter : ExcelListWriter
 							aContent.__SetElement(Language.GetLang("LANG_ANSWER_NO"), (int) nOutputLine - 1,(int) nOutputColumn - 1);
 						}
 					}
-					else if (Functions.IsInstanceOfUsual(oContent, "GUIELEMENTMULTILINE") &&  ((GUIElementMultiLine)oContent).RichText)
+					else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oContent), "GUIELEMENTMULTILINE") &&  ((GUIElementMultiLine)oContent).RichText)
                     {
                         aContent.__SetElement(((GUIElementMultiLine)oContent).GetPlainText(), (int)nOutputLine - 1, (int)nOutputColumn - 1);
 					}
@@ -209,12 +209,12 @@ public class ExcelWriter : ExcelListWriter
 					}
 				}
 			}
-			if ((Functions.Empty(aContent) ? 0 : 1) != 0)
+			if ((VulcanRTFuncs.Functions.Empty(aContent) ? 0 : 1) != 0)
 			{
 				// Leaves one blank row between the header and the data.
 				nLastRow += 1u;
                 oEW.FillData(aContent, (int)nLastRow);
-                nLastRow += Functions.ALen(aContent);
+                nLastRow += VulcanRTFuncs.Functions.ALen(aContent);
 			}
 		}
 	}

@@ -184,7 +184,7 @@ oOccurrenceAccumulatedResult.OfferedArticle });
 			}
 			NewAgreementOccurrenceDialog oDialog = new NewAgreementOccurrenceDialog(new __Usual[] { __Usual.op_Implicit(this),
 this.oProject,
-oAgreement,
+__Usual.op_Implicit(oAgreement),
 oSelectedOfferedArticle });
 			oDialog.Show(ShowCentered);
 			if (oDialog.Result == 1)
@@ -238,7 +238,7 @@ oSelectedOfferedArticle });
 					oAgreement = (Agreement) oItem;
 					// Items 1204 and 1206 follow the agreement's lock, matching the lock check in
 					// Delete; with no agreement loaded they stay enabled.
-					if (!VulcanRTFuncs.Functions.Empty(oAgreement) && oAgreement.Locked)
+					if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oAgreement)) && oAgreement.Locked)
 					{
 						oMenu.DisableItem((__Usual) 1204);
 						oMenu.DisableItem((__Usual) 1206);

@@ -97,7 +97,7 @@ namespace galteNix2
 		public override GUICacheContainerLevel _BuildLevelItemTreeFromCache(Domain.DynGui.WindowCache oCache, Vo.ProjectLibrary.DynamicCacheFilter oDynamicCacheFilter, Torvoza.Galtenix.Classes.AbstractRoomLevel oRoomLevelItem)
 		{
 			GUICacheContainerLevel result;
-			if (Functions.Empty(oCache))
+			if (Functions.Empty(__Usual.op_Implicit(oCache)))
 			{
 				result = null;
 			}
@@ -132,10 +132,10 @@ namespace galteNix2
 				GUICacheContainerTopLevel oTopLI = new GUICacheContainerTopLevel(new __Usual[]{(__Usual)this.oProject});
 				foreach (Domain.DynGui.FlagCache oFlagCache in oCache.Flags)
 				{
-					GUICacheContainerLevel oFlagLI = new GUICacheContainerLevel(new __Usual[]{(__Usual)oFlagCache, (__Usual)this.oProject});
+					GUICacheContainerLevel oFlagLI = new GUICacheContainerLevel(new __Usual[]{__Usual.op_Implicit(oFlagCache), (__Usual)this.oProject});
 					foreach (Domain.DynGui.GroupCache oGroupCache in oFlagCache.Groups)
 					{
-						GUICacheContainerLevel oGroupLI = new GUICacheContainerLevel(new __Usual[]{(__Usual)oGroupCache, (__Usual)this.oProject});
+						GUICacheContainerLevel oGroupLI = new GUICacheContainerLevel(new __Usual[]{__Usual.op_Implicit(oGroupCache), (__Usual)this.oProject});
 						foreach (Domain.DynGui.GroupElementCache oGroupElementCache in oGroupCache.GroupElements)
 						{
 							bool lHasNonGuiFields = false;
@@ -149,7 +149,7 @@ namespace galteNix2
 							}
 							if (lHasNonGuiFields)
 							{
-								GroupElementCacheContainerLevel oGroupElementLevelItem = new GroupElementCacheContainerLevel(new __Usual[]{(__Usual)oGroupElementCache, (__Usual)this.oProject});
+								GroupElementCacheContainerLevel oGroupElementLevelItem = new GroupElementCacheContainerLevel(new __Usual[]{__Usual.op_Implicit(oGroupElementCache), (__Usual)this.oProject});
 								oGroupElementLevelItem.Name = (Functions.Empty(oGroupElementCache.Label) ? oGroupCache.Label : oGroupElementCache.Label);
 								oGroupElementLevelItem.RoomLevelItem = oRoomLevelItem;
 								cCurrentGroupElementNo = oGroupElementCache.No;
@@ -726,13 +726,13 @@ namespace galteNix2
 		public override void Remove(Domain.DynGui.DynDataCache oWC)
 		{
 			Domain.DynGui.FlagCache oFC;
-			if (Functions.IsInstanceOfUsual((__Usual)oWC, "GROUPCACHE"))
+			if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "GROUPCACHE"))
 			{
 				oFC = ((Domain.DynGui.GroupCache)oWC).Flag;
 			}
 			else
 			{
-				if (!Functions.IsInstanceOfUsual((__Usual)oWC, "FLAGCACHE"))
+				if (!Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "FLAGCACHE"))
 				{
 					return;
 				}
@@ -767,7 +767,7 @@ namespace galteNix2
 				Torvoza.Galtenix.Classes.DynamicFieldData oField = (Torvoza.Galtenix.Classes.DynamicFieldData)__Usual.ToObject(aFields.__GetElement(i - 1));
 				// For a group, only fields with the same GroupNo are deleted. For a flag, every
 				// field in the flag is deleted.
-				if (Functions.IsInstanceOfUsual((__Usual)oWC, "GROUPCACHE"))
+				if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "GROUPCACHE"))
 				{
 					Domain.DynGui.GroupCache oGC = (Domain.DynGui.GroupCache)oWC;
 					if (oGC.GroupNo != oField.GroupNo)
@@ -787,7 +787,7 @@ namespace galteNix2
 		/// </summary>
 		public override void RemoveGroupElement(Domain.DynGui.GroupElementCache oGEC, bool lRemoveFromFlatWindow)
 		{
-			if (Functions.Empty(oGEC))
+			if (Functions.Empty(__Usual.op_Implicit(oGEC)))
 			{
 				Library.Functions.DebugOutput(new __Usual[]
 				{

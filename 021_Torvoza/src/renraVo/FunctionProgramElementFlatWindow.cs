@@ -204,7 +204,7 @@ namespace renraVo
             oNewGroupCache.IsFramed = oGroupCache.IsFramed;
             oNewGroupCache.Label = oGroupCache.Label;
             oNewGroupCache.AddGroupElement(oGroupElementCache);
-            this.aFlagCaches = new __Array(new __Usual[] { oNewFlagCache });
+            this.aFlagCaches = new __Array(new __Usual[] { __Usual.op_Implicit(oNewFlagCache) });
 
 
 

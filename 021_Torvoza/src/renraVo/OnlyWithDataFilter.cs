@@ -36,7 +36,7 @@ public class OnlyWithDataFilter : DynamicCacheFilter
 	/// </summary>
 	public override bool Include(DynDataCache oWC)
 	{
-		if(!VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "GROUPELEMENTCACHE"))
+		if(!VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "GROUPELEMENTCACHE"))
 		{
 			return true;
 		}

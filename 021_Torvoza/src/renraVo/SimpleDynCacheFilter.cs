@@ -43,7 +43,7 @@ public class SimpleDynCacheFilter : DynamicCacheFilter
 	/// </summary>
 	public override bool Add(DynDataCache oWC)
 	{
-		if(VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "FLAGCACHE"))
+		if(VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "FLAGCACHE"))
 		{
 			if(aFlags == null)
 			{
@@ -51,7 +51,7 @@ public class SimpleDynCacheFilter : DynamicCacheFilter
 			}
 			Functions.AAdd(aFlags, oWC);
 		}
-		else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "GROUPCACHE"))
+		else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "GROUPCACHE"))
 		{
 			if(aGroups == null)
 			{
@@ -59,7 +59,7 @@ public class SimpleDynCacheFilter : DynamicCacheFilter
 			}
 			Functions.AAdd(aGroups, oWC);
 		}
-		else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "GROUPELEMENTCACHE"))
+		else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "GROUPELEMENTCACHE"))
 		{
 			if(aElements == null)
 			{
@@ -91,8 +91,8 @@ public class SimpleDynCacheFilter : DynamicCacheFilter
 	public override bool Include(DynDataCache oWC)
 	{
 		// Only field, element, group and flag caches can pass; any other object is rejected.
-		if(!VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "FIELDCACHE") && !VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "GROUPELEMENTCACHE") &&
-			!VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "GROUPCACHE") && !VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "FLAGCACHE"))
+		if(!VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "FIELDCACHE") && !VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "GROUPELEMENTCACHE") &&
+			!VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "GROUPCACHE") && !VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "FLAGCACHE"))
 		{
 			Library.Functions.DebugOutput("ERROR: Windowcache object is not fieldcache - not including object", oWC);
 			return false;
@@ -106,25 +106,25 @@ public class SimpleDynCacheFilter : DynamicCacheFilter
 		oGEC = null;
 		oFC = null;
 		//Determine objects belonging to ok fieldcache
-		if(VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "FIELDCACHE"))
+		if(VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "FIELDCACHE"))
 		{
 			oFC = (FieldCache)oWC;
 			oGEC = oFC.GroupElement;
 			oGroup = oGEC.Group;
 			oFlag = oGroup.Flag;
 		}
-		else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "GROUPELEMENTCACHE"))
+		else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "GROUPELEMENTCACHE"))
 		{
 			oGEC = (GroupElementCache)oWC;
 			oGroup = oGEC.Group;
 			oFlag = oGroup.Flag;
 		}
-		else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "GROUPCACHE"))
+		else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "GROUPCACHE"))
 		{
 			oGroup = (GroupCache)oWC;
 			oFlag = oGroup.Flag;
 		}
-		else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "FLAGCACHE"))
+		else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "FLAGCACHE"))
 		{
 			oFlag = (FlagCache)oWC;
 		}

@@ -1758,7 +1758,7 @@ namespace Torvoza.Galtenix
             pManager.EditRFP(oRoom, null, false);
         }
 
-        public override void OpenArticleWindow(Article oArticle)
+        public virtual void OpenArticleWindow(Article oArticle)
         {
             var pManager = (ArticleManager) oProject.ArticleManager;
             pManager.OpenArticle(oArticle, null);

@@ -176,7 +176,7 @@ namespace Vo.ProjectLibrary
             }
 
             Tender oTender = oArt.Tender;
-            if (VulcanRTFuncs.Functions.Empty(oTender))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oTender)))
             {
                 return __Usual._NIL;
             }

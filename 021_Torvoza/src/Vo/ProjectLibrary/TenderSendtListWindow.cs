@@ -199,7 +199,7 @@ namespace Vo.ProjectLibrary
             this.oTender = oTender;
             bool lDone = false;
 
-            if (!VulcanRTFuncs.Functions.Empty(oTender))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oTender)))
             {
                 cSQLConnection oConn = oProject.Connection;
                 // The full join lists suppliers that were sent the tender, offered on it, or both;

@@ -127,25 +127,25 @@ namespace Vo.ProjectLibrary
 			FieldCache oField;
 			string cKey = "";
 
-			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oC, "FLAGCACHE"))
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oC), "FLAGCACHE"))
 			{
 				result = IncludeFlag((FlagCache)(oC));
 			}
 			else
 			{
-				if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oC, "GROUPCACHE"))
+				if (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oC), "GROUPCACHE"))
 				{
 					result = IncludeGroup((GroupCache)(oC));
 				}
 				else
 				{
-					if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oC, "GROUPELEMENTCACHE"))
+					if (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oC), "GROUPELEMENTCACHE"))
 					{
 						oElement = (GroupElementCache)(oC);
 					}
 					else
 					{
-						if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oC, "FIELDCACHE"))
+						if (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oC), "FIELDCACHE"))
 						{
 							oField = (FieldCache)(oC);
 							// Fields marked IsGui are always hidden, whatever the view type.
@@ -176,7 +176,7 @@ namespace Vo.ProjectLibrary
 		private bool IncludeFlag(FlagCache oFlag)
 		{
 			bool result;
-			if (VulcanRTFuncs.Functions.Empty(oFlag))
+			if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oFlag)))
 			{
 				result = false;
 			}

@@ -169,21 +169,21 @@ namespace Vo.ProjectLibrary {
 				}
 				oTVItemNext = (TreeViewItem)oTVItemNext.NextSibling;
 			}
-			oData = (DynDataCache)this.aObjects[(int) (Functions.Val(Functions.Symbol2String(oTVItemSelected.NameSym)) - 1)];
+			oData = (DynDataCache)__Usual.ToObject(this.aObjects[(int) (Functions.Val(Functions.Symbol2String(oTVItemSelected.NameSym)) - 1)]);
 			if(Functions.Empty(oTVItemNext)) {
 				oDataNext = null;
 			}
 			else {
-				oDataNext = (DynDataCache)this.aObjects[(int) (Functions.Val(Functions.Symbol2String(oTVItemNext.NameSym)) - 1)];
+				oDataNext = (DynDataCache)__Usual.ToObject(this.aObjects[(int) (Functions.Val(Functions.Symbol2String(oTVItemNext.NameSym)) - 1)]);
 			}
-			if(Functions.Empty(oData)) {
+			if(Functions.Empty(__Usual.op_Implicit(oData))) {
 				return;
 			}
 			// The tree is rebuilt after the move, so the new name of the item is found with AScan
 			// before it is selected again.
 			oData.Parent.MoveChildBefore(oData, oDataNext);
 			this.RefreshTreeView();
-			uint nScan = Functions.AScan(this.aObjects, oData);
+			uint nScan = Functions.AScan(this.aObjects, __Usual.op_Implicit(oData));
 			oTreeView.SelectItem(Functions.String2Symbol(Functions.AsString(nScan)));
 			oTreeView.EnsureVisible(Functions.String2Symbol(Functions.AsString(nScan)));
 		}
@@ -206,7 +206,7 @@ namespace Vo.ProjectLibrary {
 			uint nScan = default(UInt32);
 			FieldCache oFieldArea = default(FieldCache);
 			oDataCache = this.GetSelectedObject();
-			if(Functions.Empty(oDataCache)) {
+			if(Functions.Empty(__Usual.op_Implicit(oDataCache))) {
 				return;
 			}
 			if(!Functions.IsInstanceOf(oDataCache, "GROUPCACHE")) {
@@ -248,10 +248,10 @@ namespace Vo.ProjectLibrary {
 			this.RefreshTreeView();
 			// The tree is renumbered, so the new element and its group are found again by object
 			// before being shown.
-			nScan = Functions.AScan(this.aObjects, oGroupEl);
+			nScan = Functions.AScan(this.aObjects, __Usual.op_Implicit(oGroupEl));
 			oTreeView.EnsureVisible(Functions.String2Symbol(Functions.AllTrim(Functions.Str(nScan))));
 			oTreeView.Expand(Functions.String2Symbol(Functions.AllTrim(Functions.Str(nScan))));
-			nScan = Functions.AScan(this.aObjects, oGroup);
+			nScan = Functions.AScan(this.aObjects, __Usual.op_Implicit(oGroup));
 			oTreeView.SelectItem(Functions.String2Symbol(Functions.AllTrim(Functions.Str(nScan))));
 		}
 
@@ -264,7 +264,7 @@ namespace Vo.ProjectLibrary {
 			uint nScan = default(UInt32);
 			FieldCache oFieldComment = default(FieldCache);
 			oDataCache = this.GetSelectedObject();
-			if(Functions.Empty(oDataCache)) {
+			if(Functions.Empty(__Usual.op_Implicit(oDataCache))) {
 				return;
 			}
 			if(!Functions.IsInstanceOf(oDataCache, "GROUPCACHE")) {
@@ -288,10 +288,10 @@ namespace Vo.ProjectLibrary {
 			oFieldComment.EnabledDisabledBy = new string[] { oFieldCache.FieldNo, oFieldCache.GroupElement.GroupElementNo, oFieldCache.GroupElement.Group.GroupNo };
 			this.TabEditorSaveCache();
 			this.RefreshTreeView();
-			nScan = Functions.AScan(this.aObjects, oGroupEl);
+			nScan = Functions.AScan(this.aObjects, __Usual.op_Implicit(oGroupEl));
 			oTreeView.EnsureVisible(Functions.String2Symbol(Functions.AllTrim(Functions.Str(nScan))));
 			oTreeView.Expand(Functions.String2Symbol(Functions.AllTrim(Functions.Str(nScan))));
-			nScan = Functions.AScan(this.aObjects, oGroup);
+			nScan = Functions.AScan(this.aObjects, __Usual.op_Implicit(oGroup));
 			oTreeView.SelectItem(Functions.String2Symbol(Functions.AllTrim(Functions.Str(nScan))));
 		}
 
@@ -305,7 +305,7 @@ namespace Vo.ProjectLibrary {
 			FieldCache oFieldArea = default(FieldCache);
 			FieldCache oFieldComment = default(FieldCache);
 			oDataCache = this.GetSelectedObject();
-			if(Functions.Empty(oDataCache)) {
+			if(Functions.Empty(__Usual.op_Implicit(oDataCache))) {
 				return;
 			}
 			if(!Functions.IsInstanceOf(oDataCache, "GROUPCACHE")) {
@@ -335,17 +335,17 @@ namespace Vo.ProjectLibrary {
 			oFieldComment.EnabledDisabledBy = new string[] { oFieldCache.FieldNo, oFieldCache.GroupElement.GroupElementNo, oFieldCache.GroupElement.Group.GroupNo };
 			this.TabEditorSaveCache();
 			this.RefreshTreeView();
-			nScan = Functions.AScan(this.aObjects, oGroupEl);
+			nScan = Functions.AScan(this.aObjects, __Usual.op_Implicit(oGroupEl));
 			oTreeView.EnsureVisible(Functions.String2Symbol(Functions.AllTrim(Functions.Str(nScan))));
 			oTreeView.Expand(Functions.String2Symbol(Functions.AllTrim(Functions.Str(nScan))));
-			nScan = Functions.AScan(this.aObjects, oGroup);
+			nScan = Functions.AScan(this.aObjects, __Usual.op_Implicit(oGroup));
 			oTreeView.SelectItem(Functions.String2Symbol(Functions.AllTrim(Functions.Str(nScan))));
 		}
 
 		[ClipperCallingConvention(new string[] { })]
 		public override void CopyMultiple(params __Usual[] a) {
 			DynDataCache oData = default(DynDataCache);
-			if(!Functions.Empty(oData = this.GetSelectedObject())) {
+			if(!Functions.Empty(__Usual.op_Implicit(oData = this.GetSelectedObject()))) {
 				DynamicGUIDialog oDialog = new DynamicGUIDialog(this, 1, Languages.Language.GetLang( "LANG_COPY" ), new __Array(new __Usual[] { Languages.Language.GetLang( "LANG_COUNT" ) }), new __Array(new __Usual[] { "I" }), new __Array(new __Usual[] { "1" }));
 				oDialog.Show(3);
 				if(oDialog.Result == 1) {
@@ -355,12 +355,12 @@ namespace Vo.ProjectLibrary {
 						// passes 2, 3 and 4. If a copy comes back empty, the loop stops and copies
 						// already made are kept.
 						DynDataCache oNew = oData.CopyCache(i + 1, this.oEnableDisableManager);
-						if(Functions.Empty(oNew)) {
+						if(Functions.Empty(__Usual.op_Implicit(oNew))) {
 							break;
 						}
 						this.TabEditorSaveCache();
 						this.RefreshTreeView();
-						Int32 nScan = (Int32) Functions.AScan(this.aObjects, oNew);
+						Int32 nScan = (Int32) Functions.AScan(this.aObjects, __Usual.op_Implicit(oNew));
 						oTreeView.EnsureVisible(Functions.String2Symbol(Functions.AllTrim(Functions.Str(nScan))));
 						oTreeView.SelectItem(Functions.String2Symbol(Functions.AllTrim(Functions.Str(nScan))));
 					}
@@ -401,7 +401,7 @@ namespace Vo.ProjectLibrary {
 
 		[ClipperCallingConvention(new string[] { })]
 		public override void RefreshTreeView(params __Usual[] a) {
-			if(Functions.Empty(this.oWindowCache)) {
+			if(Functions.Empty(__Usual.op_Implicit(this.oWindowCache))) {
 				global::Library.Functions.ErrorMsgBox("No cache", "No cache loaded. Check userrights for loading the cache", this);
 			}
 			else {
@@ -416,7 +416,7 @@ namespace Vo.ProjectLibrary {
 				VulcanVOWin32APILibrary.Functions.LockWindowUpdate(this.oTreeView.Handle());
 				this.oTreeView.DeleteAll();
 				// The window cache always takes index 1, so the root item is named "1".
-				Functions.AAdd(this.aObjects, this.oWindowCache);
+				Functions.AAdd(this.aObjects, __Usual.op_Implicit(this.oWindowCache));
 				nSym = Functions.String2Symbol (Functions.AllTrim (Functions.Str (Functions.ALen (this.aObjects))));
 				oTVItem = new TreeViewItem(nSym, ((DynDataCache)this.oWindowCache).Label, "0", 0, 0);
 				oTVItem.ImageIndex = 99;
@@ -426,7 +426,7 @@ namespace Vo.ProjectLibrary {
 					if(oFlag.IsDeleted) {
 						continue;
 					}
-					Functions.AAdd(this.aObjects, oFlag);
+					Functions.AAdd(this.aObjects, __Usual.op_Implicit(oFlag));
 					nSymFlag = Functions.String2Symbol (Functions.AllTrim (Functions.Str (Functions.ALen (this.aObjects))));
 					oTVItem = new TreeViewItem(nSymFlag, oFlag.Name, oFlag.FlagNo);
 					oTVItem.Bold = true;
@@ -437,7 +437,7 @@ namespace Vo.ProjectLibrary {
 							if(oGroup.IsDeleted) {
 								continue;
 							}
-							Functions.AAdd(this.aObjects, oGroup);
+							Functions.AAdd(this.aObjects, __Usual.op_Implicit(oGroup));
 							nSymGroup = Functions.String2Symbol (Functions.AllTrim (Functions.Str (Functions.ALen (this.aObjects))));
 							// An item's value joins the numbers of its ancestors and its own
 							// number. MouseDrag compares value lengths to tell depth.
@@ -448,7 +448,7 @@ namespace Vo.ProjectLibrary {
 								if(oGroupElement.IsDeleted) {
 									continue;
 								}
-								Functions.AAdd(this.aObjects, oGroupElement);
+								Functions.AAdd(this.aObjects, __Usual.op_Implicit(oGroupElement));
 								__Symbol nSymGroupElement = Functions.String2Symbol(Functions.AllTrim(Functions.Str (Functions.ALen (this.aObjects))));
 								oTVItem = new TreeViewItem(nSymGroupElement, oGroupElement.Label, oFlag.FlagNo + oGroup.GroupNo + oGroupElement.GroupElementNo);
 								this.oTreeView.AddItem(nSymGroup, oTVItem);
@@ -457,7 +457,7 @@ namespace Vo.ProjectLibrary {
 									if(oField.IsDeleted) {
 										continue;
 									}
-									Functions.AAdd(this.aObjects, oField);
+									Functions.AAdd(this.aObjects, __Usual.op_Implicit(oField));
 									nSymField = Functions.String2Symbol (Functions.AllTrim(Functions.Str (Functions.ALen (this.aObjects))));
 									oTVItem = new TreeViewItem(nSymField, oField.Label, oFlag.FlagNo + oGroup.GroupNo + oGroupElement.GroupElementNo + oField.FieldNo);
 									this.oTreeView.AddItem(nSymGroupElement, oTVItem);
@@ -577,18 +577,18 @@ namespace Vo.ProjectLibrary {
 			DynDataCache oData = default(DynDataCache);
 			uint nScan = default(UInt32);
 			oData = this.GetSelectedObject ();
-			if(Functions.Empty(oData)) {
+			if(Functions.Empty(__Usual.op_Implicit(oData))) {
 				return;
 			}
 			// CreateChild decides the kind of child from the selected object. An empty result
 			// means this object cannot take children.
 			oNew = oData.CreateChild();
-			if(Functions.Empty(oNew)) {
+			if(Functions.Empty(__Usual.op_Implicit(oNew))) {
 				return;
 			}
 			this.ConfigureNewChild(oNew);
 			this.RefreshTreeView();
-			nScan = Functions.AScan(this.aObjects, oNew);
+			nScan = Functions.AScan(this.aObjects, __Usual.op_Implicit(oNew));
 			oTreeView.EnsureVisible(Functions.String2Symbol(Functions.AllTrim(Functions.Str(nScan))));
 			oTreeView.SelectItem(Functions.String2Symbol(Functions.AllTrim(Functions.Str(nScan))));
 		}
@@ -622,7 +622,7 @@ namespace Vo.ProjectLibrary {
 			DynDataCache oData = default(DynDataCache);
 			TreeViewItem oTVItemParent = default(TreeViewItem);
 			oData = this.GetSelectedObject ();
-			if(Functions.Empty(oData)) {
+			if(Functions.Empty(__Usual.op_Implicit(oData))) {
 				return;
 			}
 			oData.Delete();
@@ -642,7 +642,7 @@ namespace Vo.ProjectLibrary {
 			TreeViewItem oTVItem = default(TreeViewItem);
 			oTVItem = (TreeViewItem)this.oTreeView.GetSelectedItem();
 			if(!Functions.Empty(oTVItem)) {
-				getselectedobjectRet = (DynDataCache)this.aObjects[(int) (Functions.Val(Functions.Symbol2String(oTVItem.NameSym)) - 1)];
+				getselectedobjectRet = (DynDataCache)__Usual.ToObject(this.aObjects[(int) (Functions.Val(Functions.Symbol2String(oTVItem.NameSym)) - 1)]);
 			}
 			else {
 				getselectedobjectRet = null;
@@ -665,7 +665,7 @@ namespace Vo.ProjectLibrary {
 			oTVItemNew = (TreeViewItem)Functions.IVarGet(__Usual.ToObject(oTreeViewSelectionEvent), "NewTreeViewItem");
 			oTVItemOld = (TreeViewItem)Functions.IVarGet(__Usual.ToObject(oTreeViewSelectionEvent), "OldTreeViewItem");
 			if(!Functions.Empty(oTVItemNew)) {
-				oData = (DynDataCache)this.aObjects[(int) (Functions.Val(Functions.Symbol2String(oTVItemNew.NameSym)) - 1)];
+				oData = (DynDataCache)__Usual.ToObject(this.aObjects[(int) (Functions.Val(Functions.Symbol2String(oTVItemNew.NameSym)) - 1)]);
 			}
 			if(!Functions.Empty(this.oCurrentWindow)) {
 				Functions.Send(this.oCurrentWindow, new __Symbol("SAVE"));
@@ -756,7 +756,7 @@ namespace Vo.ProjectLibrary {
 		public override void RefreshTab(params __Usual[] a) {
 			FlagCache oFlag = default(FlagCache);
 			oFlag = this.CurrentFlag;
-			if(!Functions.Empty(oFlag)) {
+			if(!Functions.Empty(__Usual.op_Implicit(oFlag))) {
 				TabWindowDrawerProperties oProps = new TabWindowDrawerProperties();
 				// Only these two cache manager kinds line up groups by their longest label in the
 				// preview.
@@ -812,21 +812,21 @@ namespace Vo.ProjectLibrary {
 			oMenu.EnableItem(1087);
 			oMenu.EnableItem(1270);
 			oData = this.GetSelectedObject ();
-			if(Functions.Empty(oData)) {
+			if(Functions.Empty(__Usual.op_Implicit(oData))) {
 				return __Usual._NIL;
 			}
-			if(Functions.IsInstanceOfUsual(oData, "FLAGCACHE") || Functions.IsInstanceOfUsual(oData, "GROUPCACHE") || Functions.IsInstanceOfUsual(oData, "GROUPELEMENTCACHE") || Functions.IsInstanceOfUsual(oData, "WINDOWCACHE")) {
+			if(Functions.IsInstanceOfUsual(__Usual.op_Implicit(oData), "FLAGCACHE") || Functions.IsInstanceOfUsual(__Usual.op_Implicit(oData), "GROUPCACHE") || Functions.IsInstanceOfUsual(__Usual.op_Implicit(oData), "GROUPELEMENTCACHE") || Functions.IsInstanceOfUsual(__Usual.op_Implicit(oData), "WINDOWCACHE")) {
 				oMenu.EnableItem(1085);
-				if(!Functions.Empty(this.oCopyFromElement)) {
+				if(!Functions.Empty(__Usual.op_Implicit(this.oCopyFromElement))) {
 					oMenu.EnableItem(1326);
 				}
 			}
-			if(Functions.IsInstanceOfUsual(oData, "FLAGCACHE") || Functions.IsInstanceOfUsual(oData, "GROUPCACHE") || Functions.IsInstanceOfUsual(oData, "GROUPELEMENTCACHE") || Functions.IsInstanceOfUsual(oData, "FIELDCACHE")) {
+			if(Functions.IsInstanceOfUsual(__Usual.op_Implicit(oData), "FLAGCACHE") || Functions.IsInstanceOfUsual(__Usual.op_Implicit(oData), "GROUPCACHE") || Functions.IsInstanceOfUsual(__Usual.op_Implicit(oData), "GROUPELEMENTCACHE") || Functions.IsInstanceOfUsual(__Usual.op_Implicit(oData), "FIELDCACHE")) {
 				oMenu.EnableItem(1086);
 				oMenu.EnableItem(1324);
 				oMenu.EnableItem(1325);
 			}
-			if(Functions.IsInstanceOfUsual(oData, "GROUPCACHE")) {
+			if(Functions.IsInstanceOfUsual(__Usual.op_Implicit(oData), "GROUPCACHE")) {
 				oMenu.EnableItem(1192);
 				oMenu.EnableItem(1191);
 				oMenu.EnableItem(1179);
@@ -855,9 +855,9 @@ namespace Vo.ProjectLibrary {
 				__Symbol nSym = default(__Symbol); DynDataCache oData = default(DynDataCache); DynDataCache oDrop = default(DynDataCache);
 				this.oTreeView.SelectItem(oTVItem, new __Symbol("DROPHIGHLIGHT"), false);
 				nSym = this.oTVItemDrag.NameSym;
-				oData = (DynDataCache)this.aObjects[(int) (Functions.Val (Functions.Symbol2String (nSym)) - 1)];
+				oData = (DynDataCache)__Usual.ToObject(this.aObjects[(int) (Functions.Val (Functions.Symbol2String (nSym)) - 1)]);
 				nSym = this.oTVItemDrop.NameSym;
-				oDrop = (DynDataCache)this.aObjects[(int) (Functions.Val (Functions.Symbol2String (nSym)) - 1)];
+				oDrop = (DynDataCache)__Usual.ToObject(this.aObjects[(int) (Functions.Val (Functions.Symbol2String (nSym)) - 1)]);
 				// There are three cases. Siblings: the item moves before the target. Dropped on
 				// its own parent: the item moves to the end. Otherwise: the item is moved to
 				// another parent.
@@ -907,7 +907,7 @@ namespace Vo.ProjectLibrary {
 				}
 				this.RefreshTreeView();
 				// The tree has been renumbered, so the moved item is looked up again by object.
-				uint nScan = Functions.AScan(this.aObjects, oData);
+				uint nScan = Functions.AScan(this.aObjects, __Usual.op_Implicit(oData));
 				this.oTreeView.SelectItem(Functions.String2Symbol(Functions.AsString(nScan)));
 				this.oTreeView.EnsureVisible(Functions.String2Symbol(Functions.AsString(nScan)));
 				global::Library.Functions.ShowWaitCursor();
@@ -930,19 +930,19 @@ namespace Vo.ProjectLibrary {
 			DynDataCache oDataCache = default(DynDataCache);
 			DynDataCache oDataCacheNew = default(DynDataCache);
 			uint nScan = default(UInt32);
-			if(!Functions.Empty(this.oCopyFromElement)) {
+			if(!Functions.Empty(__Usual.op_Implicit(this.oCopyFromElement))) {
 				oDataCache = this.GetSelectedObject ();
-				if(!Functions.Empty(oDataCache)) {
+				if(!Functions.Empty(__Usual.op_Implicit(oDataCache))) {
 					// PasteCache decides whether the copied item fits under the selected one. An
 					// empty result means it does not fit.
 					oDataCacheNew = oDataCache.PasteCache(this.oCopyFromElement, this.oEnableDisableManager);
-					if(Functions.Empty(oDataCacheNew)) {
+					if(Functions.Empty(__Usual.op_Implicit(oDataCacheNew))) {
 						global::Library.Functions.ErrorMsgBox(Languages.Language.GetLang("LANG_PASTE"), Languages.Language.GetLang("LANG_PASTE_DYNFIELD_INVALID"), this);
 						return;
 					}
 					this.TabEditorSaveCache();
 					this.RefreshTreeView();
-					nScan = Functions.AScan(this.aObjects, oDataCacheNew);
+					nScan = Functions.AScan(this.aObjects, __Usual.op_Implicit(oDataCacheNew));
 					oTreeView.EnsureVisible(Functions.String2Symbol(Functions.AllTrim(Functions.Str(nScan))));
 					oTreeView.SelectItem(Functions.String2Symbol(Functions.AllTrim(Functions.Str(nScan))));
 				}
@@ -967,7 +967,7 @@ namespace Vo.ProjectLibrary {
 			if(Functions.Empty(oTreeViewItem)) {
 				return;
 			}
-			DynDataCache oDrodDownItem = (DynDataCache)this.aObjects[(int) (Functions.Val(Functions.Symbol2String(oTreeViewItem.NameSym)) - 1)];
+			DynDataCache oDrodDownItem = (DynDataCache)__Usual.ToObject(this.aObjects[(int) (Functions.Val(Functions.Symbol2String(oTreeViewItem.NameSym)) - 1)]);
 			if(Functions.IsInstanceOf(oDrodDownItem, "FLAGCACHE")) {
 				FlagCache oFlag = (FlagCache)oDrodDownItem;
 				oTreeViewItem.Value = oFlag.FlagNo;
@@ -1047,7 +1047,7 @@ namespace Vo.ProjectLibrary {
 				lToolbar = false;
 			}
 			else {
-				Functions.QOut("DynamicTabWindowEditor:TreeViewSelectionChanged() Unknown class: " + Functions.AsString(oObj));
+				Functions.QOut("DynamicTabWindowEditor:TreeViewSelectionChanged() Unknown class: " + Functions.AsString(__Usual.op_Implicit(oObj)));
 				lToolbar = false;
 			}
 			if(lToolbar) {
@@ -1077,7 +1077,7 @@ namespace Vo.ProjectLibrary {
 			}
 			for(Int32 i = 1; i <= (Int32) Functions.ALen(aFields); i++) {
 				String cOldValue = "";
-				FieldCache oField = (FieldCache)aFields[i - 1];
+				FieldCache oField = (FieldCache)__Usual.ToObject(aFields[i - 1]);
 				if(!this.oCacheManager.IsDependant(oField, new Torvoza.Galtenix.Library.SqlExecuter())) {
 					continue;
 				}
@@ -1146,7 +1146,7 @@ namespace Vo.ProjectLibrary {
 				if(oDragEvent.IsLeftButton == true && !Functions.Empty(oDragEvent.TreeViewItem)) {
 					DynDataCache oDataCache = default(DynDataCache);
 					oDataCache = (DynDataCache)this.aObjects[(int) (Functions.Val(Functions.Symbol2String(oDragEvent.TreeViewItem.NameSym)) - 1)];
-					if(Functions.IsInstanceOfUsual(oDataCache, "FLAGCACHE") || Functions.IsInstanceOfUsual(oDataCache, "GROUPCACHE") || Functions.IsInstanceOfUsual(oDataCache, "GROUPELEMENTCACHE") || Functions.IsInstanceOfUsual(oDataCache, "FIELDCACHE")) {
+					if(Functions.IsInstanceOfUsual(__Usual.op_Implicit(oDataCache), "FLAGCACHE") || Functions.IsInstanceOfUsual(__Usual.op_Implicit(oDataCache), "GROUPCACHE") || Functions.IsInstanceOfUsual(__Usual.op_Implicit(oDataCache), "GROUPELEMENTCACHE") || Functions.IsInstanceOfUsual(__Usual.op_Implicit(oDataCache), "FIELDCACHE")) {
 						this.oTVItemDrag = oDragEvent.TreeViewItem;
 					}
 					else {

@@ -237,7 +237,7 @@ namespace Vo.ProjectLibrary
         /// Builds the button pane, the tab control and every page. The field map and aFlags are
         /// rebuilt here, so per-tab calls only work after this.
         /// </summary>
-        public override unsafe void DrawTabs(Domain.DynGui.WindowCache oWindowCache, TabWindowDrawerProperties oTabWindowDrawerProperties, int nTabControlHeight, bool lDrawButtonPane)
+        public virtual unsafe void DrawTabs(Domain.DynGui.WindowCache oWindowCache, TabWindowDrawerProperties oTabWindowDrawerProperties, int nTabControlHeight, bool lDrawButtonPane)
         {
             oTWDP = oTabWindowDrawerProperties;
             this.oWindowCache = oWindowCache;

@@ -26,7 +26,7 @@ namespace Vo.ProjectLibrary
         /// Does nothing if the flag or current field is empty. In that case the tree stays unfilled
         /// and Element returns nothing.
         /// </summary>
-        public override void FillTreeView(FlagCache oFlag, FieldCache oCurrentFC)
+        public virtual void FillTreeView(FlagCache oFlag, FieldCache oCurrentFC)
         {
             Vulcan.VO.TreeViewItem oRoot;
             Vulcan.VO.TreeViewItem oGroupTV;
@@ -46,7 +46,7 @@ namespace Vo.ProjectLibrary
             __Symbol dSelectedSym = default(__Symbol);
 
             this.oFlag = oFlag;
-            if (VulcanRTFuncs.Functions.Empty((__Usual)this.oFlag) || VulcanRTFuncs.Functions.Empty((__Usual)oCurrentFC))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oFlag)) || VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oCurrentFC)))
             {
                 return;
             }

@@ -28,7 +28,7 @@ namespace Vo.ProjectLibrary
             GroupCache oGC;
             string cTextValue = "";
 
-            if (VulcanRTFuncs.Functions.Empty((__Usual)oGEC))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oGEC)))
             {
                 return;
             }
@@ -46,7 +46,7 @@ namespace Vo.ProjectLibrary
                     // unique per field only as long as those concatenations do not collide.
                     oTreeViewItem.NameSym = VulcanRTFuncs.Functions.String2Symbol(oFlag.FlagNo + oGC.GroupNo + oGEC.GroupElementNo + oFiC.FieldNo);
                     oTreeViewItem.Bold = false;
-                    oTreeViewItem.Value = (__Usual)oFiC;
+                    oTreeViewItem.Value = __Usual.op_Implicit(oFiC);
                     oTreeViewItem.TextValue = oFiC.FieldGroupName;
                     oTreeViewItem.ImageIndex = 1;
                     oTreeViewItem.SelectedImageIndex = 1;
@@ -169,7 +169,7 @@ namespace Vo.ProjectLibrary
             Vulcan.VO.TreeViewItem oTreeViewItem;
             __Symbol symParent = new __Symbol("ROOT");
 
-            if (VulcanRTFuncs.Functions.Empty((__Usual)this.oCache))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oCache)))
             {
                 global::Library.Functions.ErrorMsgBox("Ingen spesifikasjon", "Det er ingen data for denne spesifikasjonsbegrenningen." + "\r\n" +
                                                       "Dette kan være fordi du ikke har rettigheter til denne delen", (Vulcan.VO.Window)this);

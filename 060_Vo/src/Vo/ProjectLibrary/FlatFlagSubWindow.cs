@@ -136,7 +136,7 @@ namespace Vo.ProjectLibrary
         /// </summary>
         /// <param name="oGEC"></param>
         /// <returns>bounding box of the inserted elements</returns>
-        public override unsafe BoundingBox __InsertGroupElementCache(Domain.DynGui.GroupElementCache oGEC)
+        public virtual unsafe BoundingBox __InsertGroupElementCache(Domain.DynGui.GroupElementCache oGEC)
         {
             BoundingBox oSize = null;
             __Array aRows;
@@ -471,7 +471,7 @@ namespace Vo.ProjectLibrary
         /// </summary>
         /// <param name="oGEC"></param>
         /// <returns></returns>
-        public override unsafe Boolean __RemoveGroupElementCache(Domain.DynGui.GroupElementCache oGEC)
+        public virtual unsafe Boolean __RemoveGroupElementCache(Domain.DynGui.GroupElementCache oGEC)
         {
             __Array aRows = oGUIElementCollection.GUIElements;
             uint nRow = 0;
@@ -591,7 +591,7 @@ namespace Vo.ProjectLibrary
                 oGUIElementCollection.RemoveGUIElementsRow((int)nFoundRow);
                 // The removed cache is added back, and the list is sorted so the "+" button offers
                 // it in group order.
-                AAdd(aNotAddedGroupElementCaches, oGEC);
+                AAdd(aNotAddedGroupElementCaches, __Usual.op_Implicit(oGEC));
 
                 ASort(aNotAddedGroupElementCaches, __Usual._NIL, __Usual._NIL, new GroupElementCacheSortBlock());
 

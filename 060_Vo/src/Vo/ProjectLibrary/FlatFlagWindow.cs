@@ -577,7 +577,7 @@ namespace Vo.ProjectLibrary
 			return true;
 		}
 		
-		public override void GroupElementCacheRemoved(Domain.DynGui.GroupElementCache oGEC)
+		public virtual void GroupElementCacheRemoved(Domain.DynGui.GroupElementCache oGEC)
 		{ 
 		}
 

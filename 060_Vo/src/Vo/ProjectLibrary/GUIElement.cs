@@ -169,15 +169,15 @@ namespace Vo.ProjectLibrary
         {
             get
             {
-                if (Rt.Empty(oFieldCache))
+                if (Rt.Empty(__Usual.op_Implicit(oFieldCache)))
                 {
                     return string.Empty;
                 }
-                if (Rt.Empty(oFieldCache.GroupElement))
+                if (Rt.Empty(__Usual.op_Implicit(oFieldCache.GroupElement)))
                 {
                     return string.Empty;
                 }
-                if (Rt.Empty(oFieldCache.GroupElement.Group))
+                if (Rt.Empty(__Usual.op_Implicit(oFieldCache.GroupElement.Group)))
                 {
                     return string.Empty;
                 }
@@ -188,7 +188,7 @@ namespace Vo.ProjectLibrary
         {
             get
             {
-                return Rt.Empty(oFieldCache) ? "" : oFieldCache.GroupElement.GroupElementNo;
+                return Rt.Empty(__Usual.op_Implicit(oFieldCache)) ? "" : oFieldCache.GroupElement.GroupElementNo;
             }
         }
         public virtual int ElementHeight
@@ -250,7 +250,7 @@ namespace Vo.ProjectLibrary
         {
             get
             {
-                return Rt.Empty(oFieldCache) ? "" : oFieldCache.FieldNo;
+                return Rt.Empty(__Usual.op_Implicit(oFieldCache)) ? "" : oFieldCache.FieldNo;
             }
         }
         public virtual FieldSpec FieldSpec
@@ -264,7 +264,7 @@ namespace Vo.ProjectLibrary
         {
             get
             {
-                return Rt.Empty(oFieldCache) ? "" : oFieldCache.GroupElement.Group.Flag.FlagNo;
+                return Rt.Empty(__Usual.op_Implicit(oFieldCache)) ? "" : oFieldCache.GroupElement.Group.Flag.FlagNo;
             }
         }
         public virtual GroupElementCache GroupElementCache
@@ -497,7 +497,7 @@ namespace Vo.ProjectLibrary
         {
             // Nothing is saved for unchanged or read-only elements or ones without a field; field
             // data is created only when none was loaded.
-            if (!HasChanged || IsReadOnly || Rt.Empty(oFieldCache))
+            if (!HasChanged || IsReadOnly || Rt.Empty(__Usual.op_Implicit(oFieldCache)))
             {
                 return;
             }
@@ -517,7 +517,7 @@ namespace Vo.ProjectLibrary
         /// </summary>
         public virtual void SaveValueToManagerNotLoaded(FieldDataManager oFieldDataManager)
         {
-            if (IsReadOnly || Rt.Empty(oFieldCache))
+            if (IsReadOnly || Rt.Empty(__Usual.op_Implicit(oFieldCache)))
             {
                 return;
             }
@@ -613,7 +613,7 @@ namespace Vo.ProjectLibrary
         {
             // Field-level, always-read-only and data-level read-only settings each override the
             // requested value, so passing false never unlocks an element any of them locks.
-            if (!Rt.Empty(oFieldCache))
+            if (!Rt.Empty(__Usual.op_Implicit(oFieldCache)))
             {
                 if (oFieldCache.ReadOnly)
                 {

@@ -260,7 +260,7 @@ namespace Vo.ProjectLibrary {
 						continue;
 
 					FieldCache oFieldCache = oGUIElement.FieldCache;
-					if (!Empty(oFieldCache)) {
+					if (!Empty(__Usual.op_Implicit(oFieldCache))) {
 						if (oFieldCache.EnabledDisabledBy != null && oFieldCache.EnabledDisabledBy.Length > 0) {
 							// Tries the element's own row first (rows are 1-based here) and only
 							// if that fails searches all rows from the first, stopping at the
@@ -286,7 +286,7 @@ namespace Vo.ProjectLibrary {
 						if (oGUIElementStart.GetType() == typeof(GUIElementLogical)) {
 							GUIElementLogical oGUIElementLogical = (GUIElementLogical)(oGUIElementStart);
 							foreach (var oGUIElement in oGUIRow) {
-								if (oGUIElement != oGUIElementLogical && (Empty(oGUIElement.FieldCache)
+								if (oGUIElement != oGUIElementLogical && (Empty(__Usual.op_Implicit(oGUIElement.FieldCache))
 																			|| oGUIElement.FieldCache.EnabledDisabledBy == null
 																			|| oGUIElement.FieldCache.EnabledDisabledBy.Length == 0)) {
 									oGUIElementLogical.AddChild((object)oGUIElement);

@@ -44,7 +44,7 @@ namespace Vo.ProjectLibrary
                 {
                     cString = "";
                 }
-                VulcanRTFuncs.Functions.AAdd(aFillarray, (__Usual)new __Array(new __Usual[] { cString + oGE.Label, oGE }));
+                VulcanRTFuncs.Functions.AAdd(aFillarray, (__Usual)new __Array(new __Usual[] { cString + oGE.Label, __Usual.op_Implicit(oGE) }));
             }
             oListBox.FillUsing(aFillarray);
         }

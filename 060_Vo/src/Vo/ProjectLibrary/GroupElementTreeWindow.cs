@@ -20,7 +20,7 @@ namespace Vo.ProjectLibrary
             GroupCache oGC;
             bool lIncludedField = false;
 
-            if (VulcanRTFuncs.Functions.Empty((__Usual)oGEC))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oGEC)))
             {
                 return;
             }
@@ -44,7 +44,7 @@ namespace Vo.ProjectLibrary
                 symFlagItem = VulcanRTFuncs.Functions.String2Symbol(oFlag.FlagNo);
                 oTreeViewItem.NameSym = VulcanRTFuncs.Functions.String2Symbol(oFlag.FlagNo + oGC.GroupNo + oGEC.GroupElementNo);
                 oTreeViewItem.Bold = false;
-                oTreeViewItem.Value = (__Usual)oGEC;
+                oTreeViewItem.Value = __Usual.op_Implicit(oGEC);
                 // Label is "group - element", with the separator only when both parts are
                 // non-empty, e.g. "Walls" and "Outer" give "Walls - Outer", while "Walls" and ""
                 // give "Walls".

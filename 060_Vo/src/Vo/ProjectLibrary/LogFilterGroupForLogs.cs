@@ -43,7 +43,7 @@ namespace Vo.ProjectLibrary
         /// </summary>
         public virtual bool _BuildCacheFields( WindowCache oCache , DynamicGUIDrawer oDrawer )
         {
-            if (!Empty((object)oCache))
+            if (!Empty(Vulcan.__Usual.op_Implicit((object)oCache)))
             {
                 var aVals = new Vulcan.__Array(new Vulcan.__Usual[]
                 {
@@ -56,7 +56,7 @@ namespace Vo.ProjectLibrary
 
                 foreach (var oFlagCache in oCache.Flags)
                 {
-                    AAdd(aVals, new Vulcan.__Array(new Vulcan.__Usual[] { oFlagCache.Name, oFlagCache }));
+                    AAdd(aVals, new Vulcan.__Array(new Vulcan.__Usual[] { oFlagCache.Name, Vulcan.__Usual.op_Implicit(oFlagCache) }));
                 }
 
                 oLogFieldRestrictionCB = new GUIElementComboBox(aVals, 4, Vulcan.__Usual._NIL, Vulcan.__Usual._NIL, false);
@@ -277,7 +277,7 @@ namespace Vo.ProjectLibrary
                         AAdd(aLogFieldRestrictions, new Vulcan.__Array(new Vulcan.__Usual[]
                         {
                             Language.GetLang("LANG_CHANGE_IN") + " - " + oDynFlag.Name,
-                            oDynFlag
+                            Vulcan.__Usual.op_Implicit(oDynFlag)
                         }));
                     }
 

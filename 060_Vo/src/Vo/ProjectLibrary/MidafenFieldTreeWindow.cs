@@ -46,13 +46,13 @@ namespace Vo.ProjectLibrary
             if (!VulcanRTFuncs.Functions.Empty(this.cOnlyFlagNo))
             {
                 oFC = this.oCache.GetFlag(this.cOnlyFlagNo);
-                if (VulcanRTFuncs.Functions.Empty((__Usual)oFC))
+                if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oFC)))
                 {
                     global::Library.Functions.DebugOutput("ERROR: unable to get flag cache for flag: ", this.cOnlyFlagNo);
                 }
                 else
                 {
-                    VulcanRTFuncs.Functions.AAdd(aFlag, (__Usual)oFC);
+                    VulcanRTFuncs.Functions.AAdd(aFlag, __Usual.op_Implicit(oFC));
                 }
             }
             else
@@ -70,7 +70,7 @@ namespace Vo.ProjectLibrary
                             || oFlagCache.Placement == "comp_and_sys"
                             || this.cPlacementType == "comp_or_sys" && (oFlagCache.Placement == "component" || oFlagCache.Placement == "system"))
                         {
-                            VulcanRTFuncs.Functions.AAdd(aFlag, (__Usual)oFlagCache);
+                            VulcanRTFuncs.Functions.AAdd(aFlag, __Usual.op_Implicit(oFlagCache));
                         }
                     }
                 }

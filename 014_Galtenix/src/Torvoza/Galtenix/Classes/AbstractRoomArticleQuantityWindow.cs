@@ -91,7 +91,7 @@ namespace Torvoza.Galtenix.Classes
             return true;
         }
 
-        public override void SelectOccurrences(Article oArticle)
+        public virtual void SelectOccurrences(Article oArticle)
         {
             UInt32 i;
             int nItemCount = oListView.ItemCount;

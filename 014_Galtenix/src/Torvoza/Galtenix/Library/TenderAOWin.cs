@@ -10,7 +10,6 @@ using Vo.Library;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Classes;
 
-using XSharp=Vulcan.XSharp;
 
 
 

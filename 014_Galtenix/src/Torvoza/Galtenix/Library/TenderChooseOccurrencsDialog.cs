@@ -9,7 +9,6 @@ using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Classes;
 
-using XSharp=Vulcan.XSharp;
 
 
 

@@ -2,7 +2,6 @@ using System;
 using Vulcan;
 using Vulcan.VO;
 
-using Schema = Torvoza.Galtenix.Schema;
 using Language = Torvoza.Galtenix.Language.Language;
 
 using Torvoza.Galtenix.ProjectLibrary.IFC;

@@ -114,7 +114,7 @@ namespace Torvoza.Galtenix.Classes
         {
             string cReturn = "";
 
-            if (VulcanRTFuncs.Functions.Empty(this.oRFPField) || VulcanRTFuncs.Functions.Empty(this.oArticleField))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oRFPField)) || VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oArticleField)))
             {
                 return "";
             }
@@ -186,7 +186,7 @@ namespace Torvoza.Galtenix.Classes
         {
             string cReturn = "";
 
-            if (VulcanRTFuncs.Functions.Empty(this.oRFPField) || VulcanRTFuncs.Functions.Empty(this.oArticleField))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oRFPField)) || VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oArticleField)))
             {
                 return "";
             }

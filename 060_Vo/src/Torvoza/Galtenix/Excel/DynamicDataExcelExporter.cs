@@ -113,7 +113,7 @@ namespace Torvoza.Galtenix.Excel
             // With no cache, the extra-field attributes count as already built, so
             // BuildExportAttributes never builds them. aDynDataAttributes then stays empty, and
             // every extra-field path returns early.
-            lDynDataAttributesBuilt = VulcanRTFuncs.Functions.Empty((__Usual)this.oDynDataCache);
+            lDynDataAttributesBuilt = VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oDynDataCache));
 
             this.aSpecificationParams = new __Array(new __Usual[0]);
         }

@@ -358,7 +358,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                 aResult.AAdd(oDbArticle);
                 if (lLoadSpacesToRooms)
                 {
-                    aArticleRooms.AAdd(oRoom);
+                    aArticleRooms.AAdd(__Usual.op_Implicit(oRoom));
                 }
                 oRes.Skip(1);
             }
