@@ -57,6 +57,32 @@ namespace Galtenix.Tests.DesktopParts
             Assert.True(FlagButtonValue.FromStringValue("ChooseFlags", "flags", "").IsEmpty);
         }
 
+        // D21: a report's saved zone option comes back as a two-part button value (zones and their type), and
+        // zones picked in the dialog are sent by quoted name with the first zone's type; unknown buttons give nothing.
+        [Fact]
+        public void Report_zone_option_is_rebuilt_from_saved_text_or_from_picked_zones()
+        {
+            var factory = new ButtonValueFactory();
+
+            var saved = (RoomGroupButtonValue)factory.GetButtonValue("ChooseZones", "12,13", "2");
+            Assert.Equal("zone-selection", saved.Key);
+            Assert.Equal("zone-type-selection", saved.SecondKey);
+            Assert.Equal("12,13", saved.ReportOptionValue);
+            Assert.Equal("2", saved.SecondReportOptionValue);
+
+            var wing = new global::Domain.RoomGroupType { Name = "Wing" };
+            var picked = (RoomGroupButtonValue)factory.GetButtonValue("ChooseZones", new[]
+            {
+                new global::Domain.RoomGroup { Name = "North", GroupType = wing }, new global::Domain.RoomGroup { Name = "South", GroupType = wing }
+            });
+            Assert.Equal("\"North\", \"South\"", picked.ReportOptionValue);
+            Assert.Equal("Wing", picked.SecondReportOptionValue);
+            Assert.Equal("North, South", picked.Label);
+            Assert.True(factory.GetButtonValue("ChooseZones", "", "").IsEmpty);
+
+            Assert.Null(factory.GetButtonValue("NoSuchButton", "1"));
+        }
+
         // D38: the admin settings table reads VO logic values as true/false and tracks each row's state.
         [Fact]
         public void Settings_rows_normalise_logic_values_and_keep_their_state()
