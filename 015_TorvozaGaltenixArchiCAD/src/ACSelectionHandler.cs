@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using AddIns.Frontend.WPF;
-using AddIns.Frontend.WPF.EBCommands;
 using AddIns.Frontend.WPF.Panel;
 using Domain;
 using Frontend.Infrastructure;

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows;
-using AddIns.Frontend.WPF.EBCommands;
-using Desktop.Articles.Services;
 using Domain;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.ViewModel;

@@ -1,8 +1,5 @@
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Notification;
-using Frontend.Resources.WPF;
-using Infrastructure.ModuleInfo;
-using Infrastructure.Settings;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -29,10 +29,8 @@ using Autodesk.Revit.DB.Mechanical;
 using Npgsql;
 using Autodesk.Revit.UI.Selection;
 using System.IO;
-using Torvoza.Galtenix.Revit.ExternalCommands.Rooms;
 using System.Windows.Media;
 using System.Windows.Controls;
-using Torvoza.MVVM.Classes;
 using System.Collections.Generic;
 
 namespace Torvoza.Galtenix.Revit

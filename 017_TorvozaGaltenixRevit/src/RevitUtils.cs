@@ -10,7 +10,6 @@ using System.Globalization;
 using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB.Mechanical;
-using Torvoza.Galtenix.Revit.ViewModel.SyncViewModel.RevitObjectFilter;
 using Torvoza.Galtenix.Addins.Classes;
 using System.IO;
 using Autodesk.Revit.UI.Events;

@@ -8,7 +8,6 @@ using System.Windows;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.Addins.Revit.MultipleRooms;
 using Torvoza.Galtenix.Revit.Classes;
 using static Torvoza.Galtenix.Revit.ViewModel.SyncViewModel;
 using Torvoza.Galtenix.Revit.Views;

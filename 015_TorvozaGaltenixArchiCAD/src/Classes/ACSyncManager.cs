@@ -6,7 +6,6 @@ using Integration.Concepts;
 using Integration.Concepts.Model;
 using Integration.Desktop;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.ORM.Persistence;
 
 namespace Torvoza.Galtenix.ArchiCAD.Classes
 {

@@ -6,7 +6,6 @@ using Integration.Concepts.Syncing;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.ORM;
 using Desktop.Common.Registry;
-using Domain.Services.Permission;
 
 namespace Torvoza.Galtenix.ArchiCAD.Classes
 {

@@ -2,7 +2,6 @@ using Domain;
 using Frontend.Infrastructure;
 using Integration.Concepts;
 using Integration.Desktop;
-using Torvoza.Galtenix.ORM.Persistence;
 using Frontend.WPF.Services;
 
 namespace Torvoza.Galtenix.ArchiCAD.Classes

@@ -10,14 +10,12 @@ using Desktop.Reports.Configuration;
 using Torvoza.Galtenix.Configuration;
 using Desktop.Common.Configuration;
 using Desktop.Articles.Configuration;
-using Desktop.Common.Images.Save;
 using Desktop.Rooms.Configuration;
 using Frontend.Controls.WPF.Configuration;
 using Frontend.Infrastructure.DI;
 using Torvoza.Galtenix.AddOns.ArchiCAD;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using AddIns;
-using Frontend.WPF.Command;
 using Torvoza.Galtenix.ArchiCAD.ViewModel;
 using Torvoza.Galtenix.Classes;
 

@@ -17,11 +17,7 @@ using Integration.Concepts.Syncing;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.DI;
 using Torvoza.Galtenix.Addins.Syncing;
-using Torvoza.Galtenix.ORM.EquipmentLists;
 using Torvoza.Galtenix.ArchiCAD.ViewModel;
-using Torvoza.Galtenix.Migration;
-using Desktop.Articles.Configurations;
-using Integration.Concepts.Exceptions;
 using System.Windows;
 using Frontend.WPF;
 

@@ -24,21 +24,17 @@ using Torvoza.Galtenix.Addins;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Persistence;
 using Torvoza.Galtenix.Services.Domain;
 using Desktop.Common.AttributeConfiguration;
-using AddIns.Frontend.WPF.ModelEquipment;
 using Frontend.WPF.Dialogs;
 using Torvoza.Galtenix.Addins.Repositories;
 using Desktop.Common;
 using AddIns.Frontend.WPF;
 using Torvoza.Galtenix.Addins.Syncing;
 using Integration.Concepts.Syncing;
-using Integration.Concepts.Exceptions;
 using Frontend.WPF;
 using AddIns.Frontend.WPF.Panel;
 using System.Windows.Controls;
-using Torvoza.Galtenix.Library.Enums;
 
 
 namespace Torvoza.Galtenix.ArchiCAD.Dialogs

@@ -1,6 +1,5 @@
 using Domain;
 using Frontend.Infrastructure;
-using AddIns.Frontend.WPF.ModelEquipment;
 using AddIns.Frontend.WPF.Panel;
 using System;
 using System.Windows.Controls;

@@ -1,7 +1,6 @@
 using System;
 using Torvoza.Galtenix.ArchiCAD.Views;
 using Desktop.Common.Sync;
-using Torvoza.Galtenix.AddOns.ArchiCAD.AttributeManagers;
 using Desktop.Common.ChangeList;
 using Frontend.WPF.Dialogs;
 using Frontend.Infrastructure.DI;

@@ -10,7 +10,6 @@ using Frontend.WPF.Dialogs;
 using Frontend.WPF.Services;
 using Integration.Concepts;
 using Integration.Desktop;
-using Integration.Desktop.AttributeConfiguration;
 using Infrastructure.ORM;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using Torvoza.Galtenix.ArchiCAD.ViewModel;
@@ -22,11 +21,9 @@ using Torvoza.Galtenix.Addins.Repositories;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Integration.Concepts.Syncing;
-using Torvoza.Galtenix.ORM.Persistence;
 using Torvoza.Galtenix.Services.Domain;
 using Desktop.Common.AttributeConfiguration;
 using Domain.Services.EquipmentLists;
-using Domain.Services.Office.Dialogs.ChangeList;
 using Infrastructure.ORM.Property.Mapper;
 
 namespace Torvoza.Galtenix.ArchiCAD.Dialogs

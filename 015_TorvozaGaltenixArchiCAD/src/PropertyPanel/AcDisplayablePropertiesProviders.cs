@@ -4,7 +4,6 @@ using Integration.Concepts;
 using Integration.Concepts.Model;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using Torvoza.Galtenix.ArchiCAD.PropertyPanel.DisplayablePropertiesProviders;
-using Torvoza.Galtenix.Domain;
 using System;
 using Infrastructure.ORM;
 

@@ -1,13 +1,11 @@
 using AddIns.Frontend.WPF;
 using AddIns.Frontend.WPF.Panel;
 using AddIns.Frontend.WPF.PropertyPanel;
-using Desktop.Common.Property.Base;
 using Desktop.Common.Property.Providers;
 using Frontend.WPF.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AddIns.Frontend.WPF.PropertyPanel.PropertyControlViewModel;
 
 namespace Torvoza.Galtenix.ArchiCAD.PropertyPanel {
     class ArchicadPanelContentProvider : ISelectionBasedContentProvider {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using AddIns.Frontend.WPF;
-using Desktop.Common.PropertyPanel;
 using Frontend.Infrastructure.Notification;
 using Integration.Concepts;
 using Integration.Concepts.Model;
@@ -11,7 +10,6 @@ using Torvoza.Galtenix.Classes;
 using Infrastructure.ORM;
 using Desktop.Common.Property;
 using AddIns.Frontend.WPF.DisplayablePropertyProviders;
-using Desktop.Common.Property.Base;
 
 namespace Torvoza.Galtenix.ArchiCAD.PropertyPanel {
     using IExternalItem = Integration.Concepts.Model.IExternalItem;

@@ -6,14 +6,8 @@ using Integration.Concepts;
 using Infrastructure.ORM.Attribute;
 using Integration.Concepts.Configurations;
 using Integration.Concepts.Model;
-using Infrastructure.Collections;
 using Torvoza.Galtenix.ArchiCAD.Classes;
-using Domain.Repositories;
 using Torvoza.Galtenix.ArchiCAD._Services;
-using Domain.Usage;
-using Domain.Telemetry;
-using Infrastructure.Concepts;
-using Domain.Synchronization;
 
 namespace Torvoza.Galtenix.ArchiCAD.Syncing
 {

@@ -40,7 +40,6 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
     using Torvoza.Galtenix.Addins.Repositories;
     using Torvoza.Galtenix.Addins.Syncing;
     using Torvoza.Galtenix.ArchiCAD.Classes;
-    using Torvoza.Galtenix.ArchiCAD.Model;
     using Torvoza.Galtenix.ArchiCAD.Native;
     using Torvoza.Galtenix.ArchiCAD.Native.Methods;
     using Torvoza.Galtenix.ArchiCAD.Repositories;

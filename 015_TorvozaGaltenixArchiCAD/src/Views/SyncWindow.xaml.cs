@@ -1,8 +1,5 @@
 using AddIns;
 using Torvoza.Galtenix.Addins.Repositories;
-using Torvoza.Galtenix.Addins.ViewModels;
-using Torvoza.Galtenix.Addins.ViewModels.API;
-using Torvoza.Galtenix.Addins.ViewModels.ObjectLinker;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using System.Windows;
 using System.Windows.Interop;

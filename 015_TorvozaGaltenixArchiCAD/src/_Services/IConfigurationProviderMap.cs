@@ -1,16 +1,8 @@
 using System;
 using Domain;
-using Domain.Repositories;
-using Domain.Telemetry;
-using Domain.Telemetry.Dtos;
 using Infrastructure;
-using Infrastructure.Concepts;
 using Infrastructure.ORM;
-using Infrastructure.ORM.Repositories.Factory;
-using Infrastructure.ORM.YellowBrick;
-using Infrastructure.ORM.YellowBrick.Util;
 using Integration.Concepts;
-using Integration.Concepts.FieldInject;
 using JetBrains.Annotations;
 using Ninject;
 using Ninject.Parameters;

@@ -9,7 +9,6 @@ using Torvoza.Galtenix.Addins.OccurrenceSync;
 using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Torvoza.Galtenix.ArchiCAD;
 using Torvoza.Galtenix.ArchiCAD.Classes;
-using Torvoza.Galtenix.ORM.Persistence;
 
 namespace galteNixAddInsShared
 {

@@ -1,6 +1,5 @@
 using System;
 using Torvoza.Galtenix.Addins.Classes;
-using Torvoza.Galtenix.Addins.Classes.Custom;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Classes.Registry;
 

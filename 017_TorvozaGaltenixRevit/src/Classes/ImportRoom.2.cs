@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.Extensions.General;
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB;
 using Torvoza.Galtenix.Classes;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Torvoza.Galtenix.Addins.Classes;
-using Torvoza.Galtenix.Addins.Classes.Custom;
 using Torvoza.Galtenix.Addins.OccurrenceSync;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Revit.Classes;

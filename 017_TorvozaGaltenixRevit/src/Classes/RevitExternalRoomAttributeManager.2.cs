@@ -1,6 +1,5 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Torvoza.Galtenix.Revit.Filters;
 using Torvoza.Galtenix.Classes;
 
 namespace Torvoza.Galtenix.Revit.Classes

@@ -1,7 +1,6 @@
 using System;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Classes.DataManipulation;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Classes.Registry;
 

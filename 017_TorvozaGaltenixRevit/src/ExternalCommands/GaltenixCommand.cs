@@ -17,8 +17,6 @@ using Torvoza.Galtenix.Revit.Views;
 using Torvoza.Galtenix.Revit.ViewModel;
 using Torvoza.Galtenix.WCF;
 using Torvoza.Wpf;
-using Torvoza.Galtenix.Bugreporter;
-using Torvoza.Galtenix.Bugreporter.Jira;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {

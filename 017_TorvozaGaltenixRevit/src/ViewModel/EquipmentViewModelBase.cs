@@ -9,7 +9,6 @@ using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.Model;
 using Torvoza.Galtenix.ViewModel;
 using Torvoza.MVVM;
 using Torvoza.Wpf;

@@ -7,7 +7,6 @@ using Autodesk.Revit.UI;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.SyncViewModel.RevitObjectFilter;
 using Torvoza.Galtenix.Revit.Views;
 using Torvoza.MVVM;
 using Torvoza.Wpf;

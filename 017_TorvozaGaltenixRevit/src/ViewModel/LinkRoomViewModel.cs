@@ -2,7 +2,6 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 {
     using Autodesk.Revit.DB;
     using Autodesk.Revit.UI;
-    using GaltenixRevitPlugin;
     using Torvoza.Galtenix.Addins.Classes;
     using Torvoza.Galtenix.Classes;
     using Torvoza.Galtenix.Classes.Item;

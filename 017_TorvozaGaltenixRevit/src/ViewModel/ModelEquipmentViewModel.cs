@@ -1,6 +1,5 @@
 using Autodesk.Revit.DB;
 using Torvoza.Galtenix.Revit.ViewModel;
-using Torvoza.Galtenix.Revit.Model;
 using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes.Item;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Windows;
-using Torvoza.Galtenix.Addins.AttributeTranslator;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Attribute;
 using Torvoza.Galtenix.Classes.Item;
@@ -8,7 +7,6 @@ using Torvoza.Galtenix.Revit.Classes;
 using Autodesk.Revit.DB;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.ViewModel;
-using Torvoza.Galtenix.Classes.AttributeTranslator;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {

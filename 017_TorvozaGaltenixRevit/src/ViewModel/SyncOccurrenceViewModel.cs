@@ -11,7 +11,6 @@ using Autodesk.Revit.UI.Selection;
 using Torvoza.MVVM;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.Extensions;
 using Torvoza.Galtenix.Classes.Registry;
 using Torvoza.Galtenix.View;
 using Torvoza.Galtenix.Addins.OccurrenceSync;

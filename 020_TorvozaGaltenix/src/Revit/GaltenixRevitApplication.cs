@@ -9,7 +9,6 @@ namespace Torvoza.Galtenix.Revit
     using System.Windows.Threading;
 
     using Frontend.Infrastructure;
-    using Frontend.Resources.WPF;
 
     using Infrastructure;
     using Infrastructure.Helpers;

@@ -6,7 +6,6 @@ using Infrastructure;
 using System.Collections.Generic;
 using System.Linq;
 using Torvoza.Galtenix.ArchiCAD.Classes;
-using Frontend.Controls.WPF.Property.Validation;
 
 namespace Torvoza.Galtenix.ArchiCAD.Commands.Article
 {

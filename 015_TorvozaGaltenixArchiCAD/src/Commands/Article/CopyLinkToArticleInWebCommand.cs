@@ -4,7 +4,6 @@ using Frontend.Infrastructure.Notification;
 using System.Collections.Generic;
 using System.Linq;
 using Domain.Services;
-using Frontend.Controls.WPF.Property.Validation;
 using Infrastructure;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using AddIns.Frontend.WPF;

@@ -5,7 +5,6 @@ using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
 using Frontend.Infrastructure.Notification;
 using Infrastructure;
-using Integration.Desktop.Extensions;
 using Languages;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using Torvoza.Galtenix.ArchiCAD.Dialogs;

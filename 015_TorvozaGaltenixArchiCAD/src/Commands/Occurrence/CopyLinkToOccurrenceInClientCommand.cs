@@ -5,7 +5,6 @@ using Frontend.Infrastructure.Notification;
 using Infrastructure;
 using System.Collections.Generic;
 using System.Linq;
-using Frontend.Controls.WPF.Property.Validation;
 
 namespace Torvoza.Galtenix.ArchiCAD.Commands.Occurrence
 {

@@ -6,7 +6,6 @@ using Domain;
 using Domain.Services;
 using Frontend.Infrastructure.Notification;
 using Infrastructure;
-using Frontend.Controls.WPF.Property.Validation;
 
 namespace Torvoza.Galtenix.ArchiCAD.Commands.Occurrence
 {

@@ -4,7 +4,6 @@ using AddIns.Frontend.WPF.Common;
 using System.Collections.Generic;
 using Frontend.Infrastructure;
 using Frontend.WPF.Dialogs;
-using Frontend.Controls.WPF.Property.Validation;
 using Frontend.Infrastructure.Notification;
 using Frontend.WPF.View;
 using Infrastructure;

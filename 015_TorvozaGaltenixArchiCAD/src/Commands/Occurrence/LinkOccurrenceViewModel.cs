@@ -1,9 +1,6 @@
-using Infrastructure.Validation;
 using Desktop.Common.Commands;
 using Desktop.Common.Dialogs;
-using Frontend.Controls.WPF.Property.Validation;
 using Torvoza.Galtenix.ArchiCAD.Dialogs;
-using Integration.Desktop.Equipment.LinkOccurrence;
 
 namespace Torvoza.Galtenix.ArchiCAD.Commands.Occurrence
 {

@@ -4,7 +4,6 @@ using AddIns.Frontend.WPF;
 using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
 using Domain;
-using Frontend.Controls.WPF.Property.Validation;
 using Frontend.Infrastructure.Notification;
 using Infrastructure;
 using Torvoza.Galtenix.ArchiCAD.Classes;

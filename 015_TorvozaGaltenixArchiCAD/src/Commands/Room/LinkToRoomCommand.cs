@@ -2,10 +2,8 @@ using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
 using Torvoza.Galtenix.ArchiCAD.Dialogs;
 using Frontend.Infrastructure.Notification;
-using Infrastructure.Validation;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using System.Collections.Generic;
-using Frontend.Controls.WPF.Property.Validation;
 using Infrastructure;
 
 namespace Torvoza.Galtenix.ArchiCAD.Commands.Room

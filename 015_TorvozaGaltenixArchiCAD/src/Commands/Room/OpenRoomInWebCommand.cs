@@ -5,7 +5,6 @@ using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
 using Domain;
 using Domain.Services;
-using Frontend.Controls.WPF.Property.Validation;
 using Frontend.Infrastructure.Notification;
 using Infrastructure;
 using Torvoza.Galtenix.ArchiCAD.Classes;

@@ -2,10 +2,8 @@ using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
 using Torvoza.Galtenix.ArchiCAD.Dialogs;
 using Frontend.Infrastructure.Notification;
-using Infrastructure.Validation;
 using System.Collections.Generic;
 using System.Windows;
-using Frontend.Controls.WPF.Property.Validation;
 
 namespace Torvoza.Galtenix.ArchiCAD.Commands.Room
 {

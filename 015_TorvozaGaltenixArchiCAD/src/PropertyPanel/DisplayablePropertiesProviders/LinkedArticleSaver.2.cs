@@ -1,15 +1,6 @@
 using Domain;
-using Domain.Decomposition;
-using Domain.Geometry;
-using Domain.Repositories;
 using Infrastructure;
-using Infrastructure.Concepts;
-using Infrastructure.Concepts.Reports;
-using Infrastructure.Concepts.Result;
-using Infrastructure.ExceptionHandling;
 using Infrastructure.ORM;
-using Infrastructure.ORM.Repositories;
-using Infrastructure.ORM.Repositories.Factory;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
 using Integration.Concepts.Model;

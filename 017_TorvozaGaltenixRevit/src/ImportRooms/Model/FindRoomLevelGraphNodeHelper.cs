@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Torvoza.Galtenix.Revit.ImportRooms.Interface;
 
 namespace Torvoza.Galtenix.Revit.ImportRooms.Model
 {

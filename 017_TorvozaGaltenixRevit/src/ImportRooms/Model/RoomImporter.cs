@@ -4,7 +4,6 @@ using System.Linq;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.ImportRooms.Interface;
 
 namespace Torvoza.Galtenix.Revit.ImportRooms.Model
 {

@@ -9,8 +9,6 @@ using Integration.Components.Loading.Modelled;
 using Integration.Concepts;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;
-using Infrastructure.Syntax.Exceptions;
-using Infrastructure.Syntax.ExtensionOccasions;
 using Autodesk.Revit.DB;
 
 namespace Galtenix.Components

@@ -8,9 +8,7 @@ using Integration.Components.Concepts;
 using Integration.Components.Loading;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.Components.HvacCore.Exceptions;
 using Torvoza.Galtenix.Revit.Components.SystemGraph;
-using Torvoza.Galtenix.Revit.GaltenixRevitPlugin;
 using System.Collections.Generic;
 using System.Linq;
 

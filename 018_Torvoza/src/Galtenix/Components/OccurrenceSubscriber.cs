@@ -1,5 +1,4 @@
 using Integration.Components.Events.Occurrences;
-using Torvoza.Galtenix.Revit.Commands.GaltenixRevitCommands.ConfigureMechanicalSystem;
 
 namespace Galtenix.Components
 {

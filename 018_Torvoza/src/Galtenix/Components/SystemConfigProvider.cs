@@ -4,8 +4,6 @@ using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Revit.Classes;
 using System;
 using System.Collections.Generic;
-using Torvoza.Galtenix.Revit.GaltenixRevitPlugin;
-using Torvoza.Galtenix.Revit.GaltenixRevitPlugin.ObjectLibrary;
 namespace Galtenix.Components
 {
     public class SystemConfigProvider : ISystemConfigProvider

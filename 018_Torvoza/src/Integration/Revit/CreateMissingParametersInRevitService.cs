@@ -5,12 +5,10 @@ using Autodesk.Revit.DB;
 using Integration.Concepts;
 using Integration.Concepts.Model;
 using Torvoza.Galtenix.Addins.Classes;
-using Torvoza.Galtenix.Classes.AttributeDefinitionSync.Instance;
 using Torvoza.Galtenix.Revit;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;
 using Infrastructure.Syntax;
-using Torvoza.Galtenix.Source;
 
 namespace Integration.Revit
 {

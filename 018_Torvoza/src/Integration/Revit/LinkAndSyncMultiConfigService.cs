@@ -7,7 +7,6 @@ using Integration.Concepts.Model;
 using Torvoza.Galtenix.Addins;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Addins.Syncing;
-using Torvoza.Galtenix.Classes.AttributeDefinitionSync.Instance;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ViewModel;

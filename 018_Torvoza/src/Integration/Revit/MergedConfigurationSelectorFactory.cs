@@ -4,14 +4,12 @@ using Infrastructure.ORM.Attribute;
 using Integration.Concepts;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Addins.Syncing;
-using Torvoza.Galtenix.Classes.AttributeDefinitionSync.Instance;
 using Torvoza.Galtenix.Revit.ViewModel;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Instance;
 using Infrastructure.Syntax;
-using Torvoza.Galtenix.Source;
 
 namespace Integration.Revit
 {

@@ -3,7 +3,6 @@ using Autodesk.Revit.UI;
 using Domain.Services;
 using Infrastructure.DI;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.Resolvers;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Linking;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;

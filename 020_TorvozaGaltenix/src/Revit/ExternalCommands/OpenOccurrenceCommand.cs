@@ -12,7 +12,6 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands {
     using Torvoza.Galtenix.Classes;
     using Torvoza.Galtenix.Library;
     using Torvoza.Galtenix.ORM;
-    using Torvoza.Galtenix.Revit.AttributeDefinitionSyncing.SyncConfiguration;
     using Torvoza.Galtenix.Revit.Classes;
     using Torvoza.Galtenix.Revit.RevitServices;
     using Torvoza.Galtenix.Revit.WCF;

@@ -26,7 +26,6 @@ using Torvoza.Galtenix.Services.Domain;
 using Torvoza.Galtenix.ViewModel;
 using System;
 using AddIns;
-using AddIns.Frontend.WPF.ModelEquipment;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.WPF.Dialogs;
 using Infrastructure.Data;

@@ -12,7 +12,6 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands {
     using Torvoza.Galtenix.Addins.Syncing;
     using Torvoza.Galtenix.Classes;
     using Torvoza.Galtenix.Library;
-    using Torvoza.Galtenix.Revit.AttributeDefinitionSyncing.SyncConfiguration;
     using Torvoza.Galtenix.Revit.Classes;
     using Torvoza.Galtenix.Revit.RevitServices;
     using Torvoza.Galtenix.Revit.ViewModel;
@@ -21,13 +20,9 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands {
     using Torvoza.Galtenix.Services.Domain;
     using Desktop.Common;
     using Desktop.Common.Files;
-    using Torvoza.Galtenix.Revit.AttributeDefinitionSyncing.SyncConfiguration.Property;
     using Frontend.WPF.Dialogs;
-    using Enums;
-    using Frontend.WPF.ViewModel.Commands;
     using Integration.Concepts;
     using Integration.Concepts.Syncing;
-    using Integration.Enums.Syncing;
     using Frontend.WPF.ViewModel;
     using Infrastructure;
     using Infrastructure.Syntax;
@@ -35,19 +30,15 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands {
     using Infrastructure.ORM.Property;
     using Ninject;
     using AddIns;
-    using AddIns.Frontend.WPF.ModelEquipment;
     using Infrastructure.ORM;
     using IApplication = Integration.Concepts.IApplication;
     using Infrastructure.ORM.Property.Mapper;
     using Domain;
     using Domain.Services;
-    using Infrastructure.Misc.GridList;
     using Domain.Services.EquipmentLists;
     using Frontend.Controls.WPF.GridListView.Builders;
-    using Translation;
     using Language;
     using Integration.Concepts.AggregateOccurrence;
-    using Domain.Services.ExpressionEngine;
 
     /// <summary>
     /// Opens the model equipment list that matches placed instances against planned occurrences.

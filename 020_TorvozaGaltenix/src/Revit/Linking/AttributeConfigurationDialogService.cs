@@ -4,7 +4,6 @@ using AddIns.Frontend.WPF.Panel;
 using Galtenix.Components;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
-using Torvoza.Galtenix.Addins.Common.AttributeConfiguration;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;

@@ -16,7 +16,6 @@ using Frontend.Infrastructure.Notification;
 using Frontend.WPF.View;
 using Frontend.WPF.ViewModel;
 using Infrastructure.Extensions;
-using Language;
 
 namespace Torvoza.Galtenix.Revit.Linking
 {

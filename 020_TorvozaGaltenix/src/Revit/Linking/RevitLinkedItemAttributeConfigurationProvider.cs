@@ -2,7 +2,6 @@ using System;
 using Galtenix.Components;
 using Integration.Concepts;
 using Integration.Concepts.Model;
-using Torvoza.Galtenix.Addins.Common.AttributeConfiguration;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Revit.ArticleSync;
 using Torvoza.Galtenix.Revit.Classes;

@@ -6,9 +6,7 @@ using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
 using Frontend.Infrastructure.Notification;
 using Integration.Concepts;
-using Torvoza.Galtenix.Class.Classification;
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.Linking.Builders;
 using Torvoza.Galtenix.Revit.RevitServices;
 
 namespace Torvoza.Galtenix.Revit.Linking

@@ -4,7 +4,6 @@ using System.Linq;
 using AddIns.Frontend.WPF;
 using AddIns.Frontend.WPF.Panel;
 using AddIns.Frontend.WPF.PropertyPanel;
-using AddIns.Frontend.WPF.ViewModel;
 using Frontend.WPF.ViewModel;
 
 namespace Torvoza.Galtenix.Revit.Linking

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 
-using AddIns.Frontend.DisplayablePropertyProviders;
 using AddIns.Frontend.WPF.DisplayablePropertyProviders;
 
 using Domain;
@@ -13,7 +12,6 @@ using Integration.Concepts;
 using Integration.Concepts.Model;
 using Integration.Concepts.Syncing;
 
-using Torvoza.Galtenix.Addin.Frontend.DisplayablePropertyProviders.ExpandableConfiguration;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.RevitServices;

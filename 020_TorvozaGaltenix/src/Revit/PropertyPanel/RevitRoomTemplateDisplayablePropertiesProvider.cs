@@ -1,7 +1,6 @@
 using System;
 
 using AddIns.Frontend.WPF.DisplayablePropertyProviders;
-using AddIns.Frontend.WPF.ExpandableConfiguration;
 
 using Domain;
 
@@ -16,7 +15,6 @@ using Integration.Concepts;
 using Integration.Concepts.Model;
 using Integration.Concepts.Syncing;
 
-using Torvoza.Galtenix.Addin.Frontend.DisplayablePropertyProviders.ExpandableConfiguration;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;

@@ -12,7 +12,6 @@ using Integration.Concepts;
 using Integration.Concepts.Model;
 using Torvoza.Galtenix.Revit.PropertyPanel.Commands;
 using Desktop.Common.Toolbar.Controls;
-using Desktop.Common.UI.Toolbar;
 
 namespace Torvoza.Galtenix.Revit.PropertyPanel
 {

@@ -34,9 +34,7 @@ using Infrastructure.Syntax;
 using Integration.Concepts;
 using Integration.Concepts.AggregateOccurrence;
 using Integration.Concepts.Configurations;
-using Torvoza.Galtenix.Revit.Revit;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;
-using Torvoza.Galtenix.Revit.LinkChecker;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {

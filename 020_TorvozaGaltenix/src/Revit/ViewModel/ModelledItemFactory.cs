@@ -2,7 +2,6 @@
 
 using System;
 using Autodesk.Revit.DB;
-using Torvoza.Galtenix.Specification.Language;
 using Infrastructure.Syntax;
 using Torvoza.Galtenix.Revit.Extensions;
 

@@ -23,13 +23,10 @@ using Infrastructure.DI;
 using System.Windows.Controls;
 using Integration.Concepts;
 using Integration.Concepts.AggregateOccurrence;
-using Frontend.WPF.GridListView;
 using Torvoza.Galtenix.Addins.Syncing;
-using Torvoza.Galtenix.Revit.Clients;
 using System.Linq;
 using System.Windows;
 using Torvoza.Galtenix.Addins;
-using Torvoza.Galtenix.Classes.ProjectProperties;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {

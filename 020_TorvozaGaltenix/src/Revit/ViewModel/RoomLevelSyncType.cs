@@ -7,7 +7,6 @@ using Autodesk.Revit.DB;
 using Infrastructure;
 using Infrastructure.ORM;
 using System.Linq;
-using Torvoza.Galtenix.Revit.RevitServices.RevitObjectFilter;
 using Autodesk.Revit.UI.Selection;
 using Torvoza.Galtenix.ORM;
 using Torvoza.Galtenix.Classes.Registry;

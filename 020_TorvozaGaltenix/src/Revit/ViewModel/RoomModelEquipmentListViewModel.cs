@@ -13,12 +13,10 @@ using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;
-using Torvoza.Galtenix.Revit.RevitServices.RevitObjectFilter;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;
 using Torvoza.Galtenix.ViewModel;
 using Desktop.Common.Files;
 using Domain;
-using Frontend.WPF.Settings;
 using Infrastructure;
 using Infrastructure.ORM.Property.Mapper;
 

@@ -6,25 +6,16 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI.Selection;
 using Torvoza.Galtenix.Revit.RevitServices;
-using Torvoza.Galtenix.Revit.RevitServices.RevitObjectFilter;
 using System.Reflection;
-using Torvoza.Galtenix.Specification.Table;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.Assets;
-using Torvoza.Galtenix.Assets.Assigners;
-using Torvoza.Galtenix.Classes.EventHandling;
-using Torvoza.Galtenix.Specification.Language;
 using Infrastructure;
-using BlackWind.Frontend.Infrastructure;
 using Frontend.WPF;
 using Torvoza.Galtenix.Classes.Registry;
-using Torvoza.Galtenix.Localization;
 using System.Windows;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.WPF.ViewModel;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
-using Torvoza.Galtenix.Revit.Enums;
 using Infrastructure.Extensions;
 
 namespace Torvoza.Galtenix.Revit.ViewModel

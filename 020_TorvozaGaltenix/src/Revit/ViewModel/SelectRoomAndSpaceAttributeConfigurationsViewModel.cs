@@ -12,7 +12,6 @@ using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;
-using Torvoza.Galtenix.Revit.ViewModel.AttributeConfigurationManagement;
 using Torvoza.Galtenix.Revit.Views;
 using Torvoza.Galtenix.ViewModel;
 

@@ -1,6 +1,5 @@
 using Autodesk.Revit.DB;
 using Torvoza.Galtenix.Revit.RevitServices;
-using Torvoza.Galtenix.Revit.RevitServices.RevitObjectFilter;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {

@@ -9,7 +9,6 @@ using Integration.Components.Loading.Modelled;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Components.SystemGraph;
 using static Torvoza.Galtenix.Revit.GaltenixRevitPlugin;
-using Torvoza.Galtenix.Revit.GaltenixRevitPlugin.TransactionGroups;
 
 namespace Galtenix.Components
 {

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using Galtenix.Getters.Revit.SpecificData;
 using Integration.Components;
 using Integration.Components.Concepts;
 using Integration.Components.Loading;
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.GaltenixRevitPlugin.TransactionGroups;
 using GaltenixPlugin = Torvoza.Galtenix.Revit.GaltenixRevitPlugin.Plugin;
 using IAttributeConfigurationExtended = Integration.Concepts.IAttributeConfigurationExtended;
 

@@ -1,7 +1,6 @@
 using System;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
-using Integration.Concepts.Extensions;
 using Integration.Concepts.Model;
 using Infrastructure.Syntax;
 

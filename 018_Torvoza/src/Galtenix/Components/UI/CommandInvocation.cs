@@ -1,6 +1,5 @@
 using System;
 using Infrastructure.Framework.Commands;
-using Infrastructure.UI.Concepts;
 
 namespace Galtenix.Components.UI
 {

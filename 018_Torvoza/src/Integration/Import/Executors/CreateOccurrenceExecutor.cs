@@ -7,7 +7,6 @@ using Infrastructure.Integration.Commands;
 using Infrastructure.Syntax;
 using Integration.Components;
 using Integration.Components.Concepts;
-using Torvoza.Galtenix.ORM.Repository;
 
 namespace Integration.Import.Executors
 {

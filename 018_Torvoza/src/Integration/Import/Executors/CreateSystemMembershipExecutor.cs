@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using Domain;
-using Domain.Services.System;
 using Infrastructure.ORM;
 using Infrastructure.Integration;
 using Infrastructure.Integration.Commands;
 using Infrastructure.Syntax;
 using Integration.Components;
 using Integration.Components.Concepts;
-using Torvoza.Galtenix.ORM.Repository;
 
 namespace Integration.Import.Executors
 {

@@ -1,7 +1,6 @@
 using System;
 using Domain;
 using Domain.Services.Component;
-using Domain.Services.System;
 using Infrastructure.ORM;
 using Infrastructure.Integration;
 using Infrastructure.Integration.Commands;

@@ -1,6 +1,5 @@
 namespace Integration.Import.Executors
 {
-	using Commands;
 	using Domain;
 	using Domain.Services.Occurrences;
 	using Infrastructure.Data;

@@ -1,6 +1,5 @@
 namespace Integration.Import.Executors
 {
-	using Commands;
 	using Domain;
 	using Integration.Components.Concepts;
 	using Infrastructure.Integration.Commands;

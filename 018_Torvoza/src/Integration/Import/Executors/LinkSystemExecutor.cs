@@ -1,6 +1,5 @@
 namespace Integration.Import.Executors
 {
-	using Commands;
 	using Concepts.Syncing;
 	using Domain;
 	using Infrastructure.Data;

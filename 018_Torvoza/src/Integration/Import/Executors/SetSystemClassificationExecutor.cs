@@ -1,6 +1,5 @@
 namespace Integration.Import.Executors
 {
-	using Commands;
 	using Infrastructure.Integration.Commands;
 
 	/// <summary>

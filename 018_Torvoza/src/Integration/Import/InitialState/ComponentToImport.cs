@@ -2,7 +2,6 @@ namespace Integration.Import.InitialState
 {
     using System.Collections.Generic;
     using System.Linq;
-    using Infrastructure.Domain;
     using Infrastructure.Syntax;
 
     using Integration.Components;

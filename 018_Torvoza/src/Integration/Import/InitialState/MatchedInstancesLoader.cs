@@ -3,11 +3,9 @@ namespace Integration.Import.InitialState
     using System.Collections.Generic;
     using System.Linq;
 
-    using Infrastructure.Domain;
 
     using Integration.Components;
     using Integration.Components.Matching;
-    using Integration.Components.Matching.Model;
 
     public class MatchedInstancesLoader : ILoadAndMatchInstancesWithRelatedItems
     {

@@ -6,8 +6,6 @@ using Domain.Services.Component;
 using Infrastructure.Syntax;
 using Integration.Components;
 using Integration.Components.Concepts;
-using Torvoza.Galtenix.ORM.Repository;
-using Torvoza.Galtenix.ORM.Transformations;
 
 namespace Integration.Import.InitialState
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Infrastructure.Integration.Commands;
-using Infrastructure.Integration.FlowControl;
 using Infrastructure.Syntax;
 using Integration.Components;
 using Integration.Components.Grouping;

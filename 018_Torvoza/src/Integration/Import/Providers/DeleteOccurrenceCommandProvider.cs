@@ -1,6 +1,5 @@
 using Domain;
 using Infrastructure.Integration.Commands;
-using Infrastructure.Integration.FlowControl;
 using Infrastructure.Syntax;
 using Integration.Components.Loading;
 using Integration.Import.InitialState;

@@ -1,6 +1,5 @@
 using System.Linq;
 using Infrastructure.Integration.Commands;
-using Integration.Command;
 using Integration.Components;
 using Integration.Import.InitialState;
 using Torvoza.Galtenix.Language;

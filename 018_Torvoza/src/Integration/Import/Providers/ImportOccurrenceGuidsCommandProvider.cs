@@ -1,5 +1,4 @@
 using Infrastructure.Integration.Commands;
-using Infrastructure.Integration.FlowControl;
 using Infrastructure.Syntax;
 using Integration.Import.InitialState;
 using System.Linq;

@@ -1,5 +1,4 @@
 using Infrastructure.Integration.Commands;
-using Integration.Command;
 using Integration.Import.InitialState;
 using Torvoza.Galtenix.Language;
 using static Torvoza.Galtenix.Language.Language;

@@ -4,7 +4,6 @@ using Domain;
 using Integration.Components;
 using Integration.Components.Concepts;
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.ElementList;
 
 namespace Integration.Import.Services
 {

@@ -6,7 +6,6 @@ using Galtenix.Components;
 using Galtenix.Components.UI.Views;
 using Galtenix.Components.UI.Views.Mapping;
 using Frontend.Controls.WPF.HierarchicalListView;
-using Frontend.Resources.WPF.DeferredBinding;
 using Frontend.WPF.Multithreading;
 using Infrastructure.Framework.Commands;
 using Infrastructure.ORM;

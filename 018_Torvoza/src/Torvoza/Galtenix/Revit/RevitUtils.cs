@@ -11,7 +11,6 @@ using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
-using Torvoza.Galtenix.Revit.RevitServices.RevitObjectFilter;
 using Document = Autodesk.Revit.DB.Document;
 using ApplicationException = System.ApplicationException;
 using ArgumentException = Autodesk.Revit.Exceptions.ArgumentException;

@@ -5,7 +5,6 @@ using Domain;
 using Frontend.WPF.Dialogs;
 using Integration.Revit.ComponentLinking.Services;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Classes.Interfaces;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Revit;
 using Torvoza.Galtenix.Revit.Classes;

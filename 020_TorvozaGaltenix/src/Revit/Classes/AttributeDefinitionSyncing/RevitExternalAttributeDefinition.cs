@@ -3,7 +3,6 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.Exceptions;
 using Integration.Concepts.Configurations;
-using Torvoza.Galtenix.Classes.Domain;
 using Torvoza.Galtenix.Revit.RevitServices;
 using Infrastructure;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using DI = Autodesk.Revit.UI;
 
 using Desktop.Common;
-using Desktop.Common.Caching;
 using Desktop.Common.Commands;
 using Desktop.Common.Toolbar.Controls;
 
@@ -34,7 +33,6 @@ using Autodesk.Revit.DB;
 
 using Torvoza.Galtenix.Revit.Classes;
 
-using Frontend.WPF.Helpers;
 
 using Infrastructure.ORM;
 using Torvoza.Galtenix.View;
@@ -43,8 +41,6 @@ using Microsoft.Win32;
 using System.Windows;
 using Frontend.Controls.WPF.ContextMenu;
 using Torvoza.Galtenix.Revit.ExternalCommands;
-using Torvoza.Galtenix.Revit.Persistence;
-using Torvoza.Galtenix.Revit.PropertyPanel.Expandable;
 using Torvoza.Galtenix.Revit.RevitServices;
 using Torvoza.Galtenix.Revit.ViewModel;
 

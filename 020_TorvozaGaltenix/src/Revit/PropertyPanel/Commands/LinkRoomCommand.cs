@@ -26,8 +26,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Frontend.Controls.WPF.ContextMenu;
 using Torvoza.Galtenix.Revit.ExternalCommands;
-using Torvoza.Galtenix.Revit.Persistence;
-using Torvoza.Galtenix.Revit.PropertyPanel.Expandable;
 using Torvoza.Galtenix.Revit.RevitServices;
 using Infrastructure.ORM;
 using Torvoza.Galtenix.View;

@@ -11,22 +11,18 @@ using Torvoza.Galtenix.Language;
 using Integration.Concepts;
 using Integration.Concepts.Model;
 using AddIns.Frontend.WPF;
-using Domain.Services.Occurences;
 
 using Autodesk.Revit.DB;
 
-using Torvoza.Galtenix.Public;
 
 using Torvoza.Galtenix.Revit.Classes;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Torvoza.Galtenix.Revit.PropertyPanel.Expandable;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.RevitServices;
 using Torvoza.Galtenix.Revit.ExternalCommands;
 using DomainProperties = Domain.Properties;
-using Domain.Properties.Mapper;
 using Domain;
 
 using Infrastructure.ORM.Property.Mapper;

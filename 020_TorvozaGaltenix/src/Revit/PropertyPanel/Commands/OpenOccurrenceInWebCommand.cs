@@ -4,7 +4,6 @@
 using Desktop.Common.Commands;
 using Domain;
 using Domain.Services;
-using Domain.Services.Equipments;
 using Frontend.Infrastructure.Notification;
 using Language = Torvoza.Galtenix.Language.Language;
 using System.Collections.Generic;

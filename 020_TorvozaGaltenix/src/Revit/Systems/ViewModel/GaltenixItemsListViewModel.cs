@@ -22,8 +22,6 @@ using Integration.Concepts;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.ViewModel;
 using Integration.Desktop;
-using Integration.Desktop.ViewModels.WPF.DataContext;
-using Integration.Concepts.ORM;
 using Torvoza.Galtenix.Revit.ViewModel;
 
 namespace Torvoza.Galtenix.Revit.Systems.ViewModel

@@ -1,7 +1,6 @@
 using Autodesk.Revit.ApplicationServices;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
-using Torvoza.Galtenix.Addins.AddinConfiguration;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;

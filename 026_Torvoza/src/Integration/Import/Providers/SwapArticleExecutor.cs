@@ -1,6 +1,5 @@
 using Domain;
 using Domain.Services;
-using Infrastructure.Framework.ORM.Services;
 using Infrastructure.Integration;
 using Infrastructure.Integration.Commands;
 using Infrastructure.ORM.Persistence;

@@ -1,6 +1,5 @@
 using Autodesk.Revit.UI;
 using Frontend.Infrastructure;
-using Frontend.Resources.WPF;
 using Infrastructure.Helpers;
 using System;
 using System.Collections.Generic;

@@ -5,8 +5,6 @@ using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Components;
 using Frontend.Infrastructure.DI;
 using Infrastructure.Configuration;
-using Infrastructure.UseCase.Logins;
-using Integration.AddIns.Frontend.WPF.Components;
 using Integration.Concepts;
 
 namespace Torvoza.Galtenix.Revit

@@ -9,7 +9,6 @@ using Integration.Components.Loading;
 using Integration.Components.Loading.Planned;
 using Integration.Components.Matching;
 using Integration.Components.Updating;
-using Integration.Domain.Services;
 using Integration.Import.InitialState;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;

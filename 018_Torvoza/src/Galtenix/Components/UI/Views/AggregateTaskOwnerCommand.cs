@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Integration.Components;
-using Desktop.Common.Messenger;
 using Infrastructure.Framework.Commands;
 using Torvoza.Galtenix.Revit;
 using Infrastructure.Helpers;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Integration.Components;
-using Desktop.Common.Messenger;
 using Infrastructure.Framework.Commands;
 using Torvoza.Galtenix.Revit;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Infrastructure.Framework.Commands;
-using Desktop.Common.Messenger;
 using Integration.Components;
 
 namespace Galtenix.Components.UI.Views

@@ -6,7 +6,6 @@ using Galtenix.Components.UI.Views.Mapping;
 using Frontend.Controls.WPF.HierarchicalListView;
 using Infrastructure.Framework.Configuration;
 using Integration.Components;
-using Desktop.Common.Messenger;
 using Integration.Components.Concepts;
 using DomainCommand = Infrastructure.Framework.Commands.ICommand;
 using ICommandForProxies = Infrastructure.Framework.Commands.ICommandForProxies;

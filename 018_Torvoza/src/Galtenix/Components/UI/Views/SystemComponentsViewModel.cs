@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
-using Desktop.Common.Messenger;
 using Galtenix.Components.UI.Views.Mapping;
 using Frontend.Controls.WPF.HierarchicalListView;
 using Frontend.Infrastructure.Commands;

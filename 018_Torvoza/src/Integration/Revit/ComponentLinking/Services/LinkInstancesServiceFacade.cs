@@ -10,7 +10,6 @@ using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Instance;
-using Torvoza.Galtenix.Revit.GaltenixRevitPlugin;
 using Galtenix.Components;
 using Domain;
 using Domain.Services.Occurrences;

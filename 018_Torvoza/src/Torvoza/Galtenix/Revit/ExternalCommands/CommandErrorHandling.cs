@@ -3,7 +3,6 @@ using Autodesk.Revit.UI;
 
 using Infrastructure;
 
-using Torvoza.Galtenix.Bugreporter;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;

@@ -2,7 +2,6 @@ using System.Linq;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.UI;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Classes.Syncing;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Revit.Wrappers;
 using Torvoza.Galtenix.Revit.ViewModel;

@@ -5,7 +5,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Torvoza.Galtenix.Addins.Classes;
-using Torvoza.Galtenix.Addins.Enums;
 using Torvoza.Galtenix.Classes;
 using AddIns.Revit.Import.Instances;
 using Torvoza.Galtenix.Language;

@@ -1,6 +1,5 @@
 using Autodesk.Revit.Attributes;
 using Torvoza.Galtenix.Addins.Classes;
-using Torvoza.Galtenix.Addins.ProjectConfig;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;

@@ -9,7 +9,6 @@ using Frontend.Infrastructure.Commands;
 using Frontend.WPF.ViewModel;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Registry;
-using Torvoza.Galtenix.Domain.Models;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article;

@@ -13,7 +13,6 @@ namespace Torvoza.Galtenix.Revit.ViewModel
     using Galtenix.Addins.Syncing;
     using Galtenix.Classes;
     using Galtenix.Classes.Item;
-    using Galtenix.Classes.Model;
     using Galtenix.ORM;
     using Galtenix.Revit.Classes;
     using Galtenix.Revit.Classes.AttributeDefinitionSyncing;

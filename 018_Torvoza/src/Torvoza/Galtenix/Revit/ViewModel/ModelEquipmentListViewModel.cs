@@ -23,7 +23,6 @@ using Torvoza.Galtenix.Classes.Registry;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
-using Torvoza.Galtenix.Revit.Collections;
 using Torvoza.Galtenix.Revit.RevitServices;
 using Torvoza.Galtenix.ViewModel;
 

@@ -7,7 +7,6 @@ using AddIns;
 using Autodesk.Revit.DB;
 using Frontend.Controls.WPF.ContextMenu;
 using Integration.Concepts;
-using Integration.Concepts.Event;
 using Integration.Concepts.Model;
 using Infrastructure;
 using Infrastructure.ORM.Attribute;

@@ -3,12 +3,10 @@ using Autodesk.Revit.DB;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Integration.Concepts;
-using Torvoza.Galtenix.Addins.ApplicationServices;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.Revit.ApplicationServices;
 using Torvoza.Galtenix.ViewModel;
 
 namespace Torvoza.Galtenix.Revit.ViewModel

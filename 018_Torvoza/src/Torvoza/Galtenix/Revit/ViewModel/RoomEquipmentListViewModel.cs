@@ -18,12 +18,10 @@ using Integration.Concepts;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Classes.Collections;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Classes.Registry;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.MVVM;
 using Torvoza.Galtenix.ViewModel;
 using Element = Autodesk.Revit.DB.Element;
 

@@ -6,8 +6,6 @@ using Autodesk.Revit.UI.Selection;
 using Exception = System.Exception;
 using Infrastructure;
 using Infrastructure.Extensions;
-using Infrastructure.Extensions.NotNullExtensions;
-using Infrastructure.Extensions.System.Conditional;
 using Infrastructure.Framework.Configuration;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;

@@ -11,7 +11,6 @@ using Infrastructure.Syntax;
 using Integration.Components.Concepts;
 using Integration.Components.Loading;
 using Integration.Components.Loading.Planned;
-using Integration.Framework.Extensions;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Revit.Classes;

@@ -1,7 +1,6 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Domain;
-using Integration.AddIns.Parameters.Galtenix;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
 using Integration.Concepts.Syncing;

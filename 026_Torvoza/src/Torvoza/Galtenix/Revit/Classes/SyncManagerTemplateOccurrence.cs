@@ -4,7 +4,6 @@ using Domain;
 using Frontend.Infrastructure;
 using Frontend.WPF.Services;
 using Infrastructure.ORM.Persistence;
-using Integration.AddIns.Parameters.ConfigurationPatterns;
 using Integration.Concepts.Configurations;
 using Integration.Desktop;
 

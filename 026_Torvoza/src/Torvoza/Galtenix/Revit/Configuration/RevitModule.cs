@@ -273,6 +273,8 @@ namespace Torvoza.Galtenix.Revit.Classes
 
 namespace Torvoza.Galtenix.Revit.Classes
 {
+    using IExternalAttributeDefinition = Integration.Concepts.IExternalAttributeDefinition;
+    using IExternalItem = Integration.Concepts.Model.IExternalItem;
 	/// <summary>
 	/// Wraps one family type of a family document so its parameters can be read and written as an
 	/// external item.

@@ -43,7 +43,6 @@ namespace Torvoza.Galtenix.Revit.Configuration
 
 	using Infrastructure.Framework.Commands;
 	using Domain;
-	using Command.Handling;
 
 	using ProjectSystem = global::Domain.System;
 

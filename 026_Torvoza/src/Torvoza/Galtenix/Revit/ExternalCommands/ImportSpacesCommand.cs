@@ -5,7 +5,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
 using Desktop.Rooms.ImportRooms.View;
-using Desktop.Rooms.Model.RoomLevel;
 using Domain;
 using Frontend.Infrastructure.DI;
 using Frontend.WPF.Dialogs;

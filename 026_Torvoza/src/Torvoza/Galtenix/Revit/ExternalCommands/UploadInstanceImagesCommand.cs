@@ -20,7 +20,6 @@ using System.Linq;
 using System;
 using Desktop.Common.Images.Services;
 using Torvoza.Galtenix.Classes;
-using Desktop.Common.Images.ViewModel;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {

@@ -3,7 +3,6 @@ using AddIns.Frontend.WPF;
 using AddIns.Frontend.WPF.Panel;
 using Autodesk.Revit.UI;
 using Desktop.Common.AttributeConfiguration;
-using Desktop.Common.Classes.RevitAddin.CommandDataAction;
 using Domain;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Notification;

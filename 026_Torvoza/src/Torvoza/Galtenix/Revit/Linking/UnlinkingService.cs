@@ -1,7 +1,6 @@
 using System;
 using AddIns.Frontend.WPF;
 using Autodesk.Revit.UI;
-using Desktop.Common.Classes.RevitAddin.CommandDataAction;
 using Domain;
 using Frontend.Infrastructure.Notification;
 using Infrastructure.ORM;
@@ -9,7 +8,6 @@ using Integration.Concepts;
 using Integration.Concepts.Configurations;
 using Integration.Concepts.Model;
 using Languages;
-using Torvoza.Galtenix.Integration.Syncing;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.Extensions;

@@ -1,4 +1,3 @@
-using AddIns.Frontend.WPF.Common.Constants;
 using AddIns.Frontend.WPF.PropertyPanel;
 using Autodesk.Revit.DB;
 using Desktop.Common.Commands;
@@ -8,9 +7,7 @@ using Desktop.Common.Notification;
 using Desktop.Common.Perspective;
 using Desktop.Common.Perspective.Infrastructure;
 using Desktop.Common.Toolbar;
-using Desktop.Common.Utils.ItemActions;
 using Frontend.Infrastructure.DI;
-using Frontend.Resources.WPF;
 using Frontend.WPF.Visibility;
 using Languages;
 using Ninject;

@@ -8,7 +8,6 @@ using Autodesk.Revit.Exceptions;
 using Infrastructure.Extensions;
 using Infrastructure.Syntax;
 using Torvoza.Galtenix.Revit.Classes;
-using Rooms.Logic.Types.Interfaces;
 using ArgumentNullException = System.ArgumentNullException;
 using InvalidOperationException = Autodesk.Revit.Exceptions.InvalidOperationException;
 

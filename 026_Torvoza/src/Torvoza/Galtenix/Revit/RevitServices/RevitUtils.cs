@@ -5,11 +5,9 @@ using Autodesk.Revit.UI.Selection;
 using Galtenix.UnitConversion;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.DI;
-using Frontend.Infrastructure.Extensions;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
 using Integration.Concepts.Model;
-using Integration.Desktop.Core;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.UnitConversion;
@@ -19,6 +17,7 @@ using System.IO;
 using System.Linq;
 using Languages;
 using Infrastructure.Extensions;
+using Infrastructure.Syntax;
 using View = Autodesk.Revit.DB.View;
 using ArgumentException = Autodesk.Revit.Exceptions.ArgumentException;
 using InvalidOperationException = Autodesk.Revit.Exceptions.InvalidOperationException;
@@ -27,6 +26,7 @@ using ApplicationException = System.ApplicationException;
 namespace Torvoza.Galtenix.Revit.RevitServices
 {
     using Language = Languages.Language;
+    using View = Autodesk.Revit.DB.View;
     static class RevitUtils
     {
         /// <summary>

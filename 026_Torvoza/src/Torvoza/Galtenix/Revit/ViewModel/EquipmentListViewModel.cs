@@ -20,7 +20,6 @@ using Frontend.Infrastructure.FileServices;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
 using Integration.Concepts.Model;
-using Integration.Model.Search;
 using Infrastructure;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;

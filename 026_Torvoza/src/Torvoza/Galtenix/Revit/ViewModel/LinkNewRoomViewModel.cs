@@ -3,7 +3,6 @@ using Domain;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Commands;
 using Frontend.Infrastructure.Notification;
-using Integration.Concepts.Helpers.Room;
 using Languages;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room;

@@ -9,7 +9,6 @@ using Autodesk.Revit.UI;
 using AddIns;
 using Torvoza.Galtenix.Addins;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Components.Solvers;
 using Torvoza.Galtenix.Revit;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;

@@ -4,20 +4,16 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Frontend.Controls.WPF.Common;
 using Frontend.Controls.WPF.ContextMenu;
-using Frontend.Controls.WPF.Dialog;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using static Infrastructure.Utils;
 using Languages;
-using Logger;
 using Torvoza.Galtenix.Revit.RevitServices;
 using Ninject;
 using Ninject.Extensions.Factory;
 using Desktop.Common.Sync;
 using Torvoza.Galtenix.Revit.Classes;
-using Desktop.Common.Dialog;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {

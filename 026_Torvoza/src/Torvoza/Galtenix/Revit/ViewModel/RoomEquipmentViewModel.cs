@@ -7,7 +7,6 @@ using Torvoza.Galtenix.Revit.Helpers;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.WCF;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Domain.Classes;
 using Torvoza.Galtenix.ViewModel;
 using Integration.Concepts;
 using System;
@@ -24,9 +23,7 @@ using Infrastructure.Syntax;
 using Torvoza.Galtenix.Revit.RevitServices;
 using Infrastructure.ORM.Property.Mapper;
 using Frontend.Infrastructure.Commands;
-using Torvoza.Galtenix.Revit.ViewModel.Commands.Occurrence;
 using Languages;
-using Infrastructure.ORM.CoreModels.Model;
 using Application = Autodesk.Revit.UI.UIApplication;
 
 namespace Torvoza.Galtenix.Revit.ViewModel

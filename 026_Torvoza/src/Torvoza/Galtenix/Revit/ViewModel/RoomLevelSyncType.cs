@@ -27,7 +27,6 @@ using Integration.Concepts;
 using Integration.Concepts.Syncing;
 using Languages;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Level;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;
 using Torvoza.Galtenix.ViewModel;
 using Level = Autodesk.Revit.DB.Level;

@@ -11,7 +11,6 @@ using Frontend.WPF.ViewModel;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
 using Torvoza.Galtenix.Addins.Syncing;
-using Torvoza.Galtenix.AttributeConfiguration;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;

@@ -5,7 +5,6 @@ using Frontend.Infrastructure.DI;
 using Frontend.WPF.ViewModel;
 using Integration.Concepts;
 using Torvoza.Galtenix.Addins.Syncing;
-using Torvoza.Galtenix.AttributeConfiguration;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;

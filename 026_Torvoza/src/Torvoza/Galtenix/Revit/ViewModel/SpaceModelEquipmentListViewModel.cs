@@ -11,7 +11,6 @@ using Integration.Concepts;
 using Integration.Concepts.AggregateOccurrences;
 using Integration.Concepts.Configurations;
 using Integration.Concepts.Model;
-using Integration.Concepts.Model.Occurrence;
 using Torvoza.Galtenix.Addins;
 using Torvoza.Galtenix.Addins.OccurrenceSync;
 using Torvoza.Galtenix.Addins.OccurrenceSync.Model;

@@ -16,7 +16,6 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;
 using static Torvoza.Galtenix.Revit.RevitServices.RevitObjectFilter;
-using Torvoza.Galtenix.Revit.RevitServices.RevitObjectFilter.Impl;
 using Torvoza.Galtenix.Revit.Views;
 using Domain;
 using Domain.Services;

@@ -41,7 +41,6 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
     using Torvoza.Galtenix.Addins.Syncing;
     using Torvoza.Galtenix.Classes;
-    using Torvoza.Galtenix.Revit.AddIns.Syncing;
     using Torvoza.Galtenix.Revit.Classes;
     using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
     using Torvoza.Galtenix.Revit.RevitServices;

@@ -22,7 +22,6 @@ using Torvoza.Galtenix.Revit.Wrappers;
 using Torvoza.Galtenix.Settings;
 using ExceptionExtension = Infrastructure.Extensions.ExceptionExtension;
 using Infrastructure.Extensions;
-using Torvoza.Galtenix.Dialogs;
 using Frontend.Infrastructure.DI;
 
 namespace Torvoza.Galtenix.Revit.WCF

@@ -11,7 +11,6 @@ namespace AddIns.Revit.Import.Instances.ContextSystem
 
     using Integration.Components;
 
-    using Language;
 
     using Application = Autodesk.Revit.ApplicationServices.Application;
 

@@ -1,6 +1,5 @@
 using Galtenix.Components.UI.Views.Mapping;
 using Integration.Components.Updating.Occurrences;
-using Integration.Components.Updating.Systems;
 using Torvoza.Galtenix.Language;
 using System;
 using System.Collections.Generic;

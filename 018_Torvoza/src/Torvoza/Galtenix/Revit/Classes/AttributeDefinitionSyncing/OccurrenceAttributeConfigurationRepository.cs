@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Addins.Syncing;
-using Torvoza.Galtenix.Addins.Syncing.Instance;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing
 {

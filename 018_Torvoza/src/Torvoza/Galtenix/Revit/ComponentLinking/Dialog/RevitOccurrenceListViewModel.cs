@@ -7,7 +7,6 @@ using Frontend.Controls.WPF.GridListView;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.ParametricItemList;
 using Frontend.Infrastructure.Commands;
-using Frontend.Infrastructure.ViewModel;
 using Frontend.WPF.ViewModel;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;

@@ -1,4 +1,3 @@
-using Frontend.Classes;
 using Frontend.WPF.ViewModel;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Revit.ImportRooms.Model;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Frontend.WPF.ViewModel;
 using Integration.Concepts;
-using Integration.Concepts.Common;
 using Torvoza.Galtenix.Revit.ImportRooms.Model;
 using Torvoza.Galtenix.Revit.ImportRooms.View;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using Torvoza.Galtenix.Addins.Classes;
-using Torvoza.Galtenix.Addins.Workflow.Configuration.Classes;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Registry;
 

@@ -1,5 +1,4 @@
 using Torvoza.Galtenix.Addins.Classes;
-using Torvoza.Galtenix.Addins.Workflow.Configuration.Classes;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Registry;
 

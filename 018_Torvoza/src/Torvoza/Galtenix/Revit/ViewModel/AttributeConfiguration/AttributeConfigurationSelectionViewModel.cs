@@ -24,7 +24,6 @@ using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Space;
 using Torvoza.Galtenix.Revit.Systems.Domain;
 using Torvoza.Galtenix.View;
 using Torvoza.Galtenix.ViewModel;
-using Torvoza.Galtenix.Addins.Configuration;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration.CategorySelection;
 using static Frontend.WPF.Dialogs.DialogServiceBase;
 using IRevitCommandData = Torvoza.Galtenix.Revit.Classes.IRevitCommandData;

@@ -36,7 +36,6 @@ using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article;
 using Torvoza.Galtenix.Revit.ComponentLinking.Services;
 using Torvoza.Galtenix.Revit.Components;
 using Torvoza.Galtenix.Revit.Configuration;
-using Torvoza.Galtenix.Revit.GaltenixRevitPlugin;
 using Torvoza.Galtenix.Revit.RevitServices;
 using Torvoza.Galtenix.Revit.ViewModel;
 using Torvoza.Galtenix.Revit.Views;

@@ -3,8 +3,6 @@ using Infrastructure.Integration.Commands;
 using Infrastructure.Syntax;
 using Integration.Components;
 using Integration.Components.Concepts;
-using Integration.Frontend.Infrastructure.IntegrationComponents;
-using Integration.Frontend.Presenter;
 using Integration.Import;
 using Integration.Import.InitialState;
 using Torvoza.Galtenix.Revit.Classes;

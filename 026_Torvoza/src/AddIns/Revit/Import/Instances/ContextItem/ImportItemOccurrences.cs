@@ -7,7 +7,6 @@ using Domain;
 using Integration.Components;
 using Integration.Components.Concepts;
 using Integration.Import;
-using Integration.Import.Preview;
 using Torvoza.Galtenix.Revit.Classes;
 
 namespace AddIns.Revit.Import.Instances.ContextItem

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AddIns.Common.Selection;
 using Galtenix.Components;
 using Infrastructure.Syntax;
 using Torvoza.Galtenix.Revit.Classes;

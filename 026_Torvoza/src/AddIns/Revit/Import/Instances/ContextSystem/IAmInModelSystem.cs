@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using Integration.Components.Concepts;
 using Infrastructure.Syntax;
 using System.Collections.Generic;
-using Integration.Frontend.Presenter;
 using Integration.Components;
 using Integration.Components.Matching;
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Galtenix.Components;
-using Galtenix.Components.Components.TypedValues;
-using Galtenix.Components.Components.TypedValues.Structure;
 using Infrastructure.Framework.Concepts;
 using Infrastructure.Syntax;
 using Integration.Components;

@@ -11,7 +11,6 @@ using Integration.Concepts.Configurations;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;
 using Torvoza.Galtenix.Revit.Wrappers;
-using Torvoza.Galtenix.Syncing.AttributeSyncing;
 
 namespace Torvoza.Galtenix.Revit.ComponentLinking.Services
 {

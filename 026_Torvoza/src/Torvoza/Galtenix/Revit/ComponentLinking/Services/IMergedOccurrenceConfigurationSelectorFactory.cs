@@ -1,4 +1,3 @@
-using AddIns.Revit.Syncing.Frontend;
 using Torvoza.Galtenix.Addins.Syncing;
 using Integration.Concepts;
 using Torvoza.Galtenix.Revit.Wrappers;

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
-using AddIns.Revit.AttributeSyncing.Instance;
 using AddIns.Revit.Import.Instances.ContextItem;
 using Autodesk.Revit.DB;
 using Domain;
@@ -19,7 +18,6 @@ using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Instance;
 using Torvoza.Galtenix.Revit.RevitServices;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;
-using Torvoza.Galtenix.Syncing.AttributeSyncing;
 
 namespace Torvoza.Galtenix.Revit.ComponentLinking.Services
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using Infrastructure.Syntax;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
-using Integration.Concepts.Database;
 using Torvoza.Galtenix.Addins.Syncing;
 
 namespace Torvoza.Galtenix.Revit.ComponentLinking.Services

@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using AddIns.Revit.AttributeSyncing.Occurrence;
 using Infrastructure.Extensions;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.Syntax;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
-using Integration.Concepts.Database;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;

@@ -6,8 +6,6 @@ using Desktop.Common.Uri;
 using Domain;
 using Infrastructure;
 using Infrastructure.ORM;
-using AddIns.Revit.Common;
-using AddIns.Revit.Common.RevitEvents;
 using AddIns.Frontend.WPF;
 using Frontend.Infrastructure.Notification;
 using Torvoza.Galtenix.Revit.WCF;

@@ -7,8 +7,6 @@ using Domain;
 using Torvoza.Galtenix.Revit.Classes;
 using Infrastructure;
 using Infrastructure.ORM;
-using AddIns.Revit.Common;
-using AddIns.Revit.Common.RevitEvents;
 using AddIns.Frontend.WPF;
 using Frontend.Infrastructure.Notification;
 

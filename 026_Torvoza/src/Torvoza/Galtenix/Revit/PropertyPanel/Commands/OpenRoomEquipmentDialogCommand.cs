@@ -9,8 +9,6 @@ using Domain;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ExternalCommands;
 using Torvoza.Galtenix.Revit.RevitServices;
-using AddIns.Revit.Common;
-using AddIns.Revit.Common.RevitEvents;
 using Frontend.Infrastructure.Notification;
 using AddIns.Frontend.WPF;
 namespace Torvoza.Galtenix.Revit.PropertyPanel.Commands

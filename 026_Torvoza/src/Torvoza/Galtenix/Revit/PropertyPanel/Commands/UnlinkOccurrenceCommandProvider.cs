@@ -10,7 +10,6 @@ using Infrastructure.ORM.Persistence;
 using Integration.Concepts;
 using Integration.Concepts.Model;
 using Languages;
-using Torvoza.Galtenix.Integration.Syncing;
 using Torvoza.Galtenix.Revit.Classes;
 
 namespace Torvoza.Galtenix.Revit.PropertyPanel.Commands

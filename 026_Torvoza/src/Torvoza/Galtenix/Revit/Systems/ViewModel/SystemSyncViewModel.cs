@@ -11,7 +11,6 @@ using Autodesk.Revit.DB.Plumbing;
 
 using Desktop.Common;
 using Desktop.Common.Classification;
-using Desktop.Common.Classification.Views;
 using Desktop.Common.Registry;
 
 using Domain;

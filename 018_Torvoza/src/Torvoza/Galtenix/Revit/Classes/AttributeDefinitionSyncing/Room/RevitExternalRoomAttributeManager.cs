@@ -5,7 +5,6 @@ using Autodesk.Revit.DB.Architecture;
 using Galtenix.UnitConversion;
 using Infrastructure.Preferences;
 using Infrastructure.Framework.Configuration;
-using Infrastructure.Services.Revits;
 using Integration.Concepts;
 using Integration.Concepts.Model;
 using Infrastructure.Syntax;

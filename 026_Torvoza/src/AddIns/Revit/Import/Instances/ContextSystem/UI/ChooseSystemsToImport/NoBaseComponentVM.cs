@@ -20,7 +20,6 @@ using Torvoza.Galtenix.Classes;
 using System.ComponentModel;
 using Desktop.Common;
 using Desktop.Common.Classification;
-using Desktop.Common.Classification.Views;
 using Desktop.Common.Dialogs.EntitySelection.Single;
 using Domain.Services;
 using Torvoza.Galtenix.Library;

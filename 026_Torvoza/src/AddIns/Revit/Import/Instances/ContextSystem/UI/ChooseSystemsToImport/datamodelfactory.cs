@@ -18,7 +18,6 @@ using Torvoza.Galtenix.Revit.ExternalCommands;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AddIns.Revit.Common;
 using Infrastructure.Syntax;
 
 namespace AddIns.Revit.Import.Instances.ContextSystem.UI.ChooseSystemsToImport
