@@ -59,6 +59,7 @@ namespace Galtenix.Tests.Sync
             return true;
         }
         public bool CommitChanges(bool skipMissingAttributes = true, bool skipReadOnlyAttributes = true) => true;
+        public object Value(string parameter) => parameters[parameter];
     }
 
     // Job L5: planned rooms and equipment paired with the model's spaces and instances on the key

@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Galtenix.Tests.Infrastructure;
+using Infrastructure;
+using Infrastructure.ORM;
+using Infrastructure.ORM.Persistence;
+using Integration.Concepts;
+using Integration.Concepts.Configurations;
+using Integration.Concepts.Model;
+using Integration.Concepts.Syncing;
+using Integration.Concepts.Syncing.Results;
+using Integration.Desktop;
+using Xunit;
+
+namespace Galtenix.Tests.Sync
+{
+    /// <summary>A planned room as the database holds it.</summary>
+    public class SyncRoom : DbParametricItem
+    {
+        public int Id { get; set; }
+        public string Number { get; set; }
+        public string Name { get; set; }
+        public decimal Area { get; set; }
+    }
+
+    public class SyncRoomMapper : DbItemMapper<SyncRoom>
+    {
+        public SyncRoomMapper() : base("planned_room")
+        {
+            SerialId("id").BindTo(x => x.Id);
+            Value("number").BindTo(x => x.Number);
+            Value("name").BindTo(x => x.Name);
+            Value("area").BindTo(x => x.Area);
+        }
+    }
+
+    // Job L5: values of matched planned rooms and model spaces synced both ways through the
+    // program's sync manager (the base the desktop IFC sync and the plug-ins derive from), the
+    // plan side saved in PostgreSQL.
+    public class ValueSyncTests : IDisposable
+    {
+        private readonly TestDatabase db = new TestDatabase();
+        private readonly SyncRoomMapper mapper = new SyncRoomMapper();
+
+        public ValueSyncTests()
+        {
+            db.Run("CREATE TABLE planned_room (id serial PRIMARY KEY, number text, name text, area numeric)");
+        }
+
+        public void Dispose() => db.Dispose();
+
+        /// <summary>Like the program's SyncManager, with the test table's mapper handed in.</summary>
+        private sealed class RoomSyncManager : Integration.Desktop.SyncManagerBase<ModelElement, SyncRoom>
+        {
+            private readonly IDbItemPersister<SyncRoom> persister;
+            private readonly bool mayWrite;
+
+            public RoomSyncManager(IAttributeConfiguration config, IDbItemPersister<SyncRoom> persister, bool mayWrite)
+                : base(config, null)
+            {
+                this.persister = persister;
+                this.mayWrite = mayWrite;
+            }
+
+            public override string ExternalLinkedApplicationName => "IFC";
+
+            protected override bool Save(SyncRoom item) => persister.Save(item);
+
+            protected override void CheckIfItemIsEditable(SyncRoom item, string errorMessageIfNot)
+            {
+                if (!mayWrite)
+                    throw new global::Frontend.Infrastructure.GaltenixException(errorMessageIfNot);
+            }
+        }
+
+        private sealed class Results : ISyncDataResultCollector
+        {
+            public readonly List<DiscrepantValuesResult> Reported = new List<DiscrepantValuesResult>();
+            public void ReportElementaryResult(DiscrepantValuesResult contextInfo) => Reported.Add(contextInfo);
+        }
+
+        private AttributeConfigurationElement Element(AttributeConfigurationElementDirection direction, string parameter, System.Linq.Expressions.Expression<Func<SyncRoom, object>> property, string id)
+        {
+            var element = new AttributeConfigurationElement { Direction = direction, ExternalAttributeDefinition = new ExternalAttributeDefinitionCommon(parameter, parameter, "Data") };
+            element.SetGaltenixAttributeDefinition(mapper.GetProperty(property), parameter, null, id);
+            return element;
+        }
+
+        private RoomSyncManager Manager(bool mayWrite = true) => new RoomSyncManager(
+            new RuntimeAttributeConfiguration("Rooms", new[]
+            {
+                Element(AttributeConfigurationElementDirection.Key, "Number", x => x.Number, "number"),
+                Element(AttributeConfigurationElementDirection.ToGaltenix, "Name", x => x.Name, "name"),
+                Element(AttributeConfigurationElementDirection.ToExternalApplication, "Area", x => x.Area, "area"),
+            }),
+            new DbItemPersisterBase<SyncRoom>(mapper, db.Executer),
+            mayWrite);
+
+        private SyncRoom Stored(string number, string name, decimal area)
+        {
+            var room = new SyncRoom { Number = number, Name = name, Area = area };
+            Assert.True(new DbItemPersisterBase<SyncRoom>(mapper, db.Executer).Save(room));
+            return room;
+        }
+
+        private object Column(string column, int id) => db.Scalar($"SELECT {column} FROM planned_room WHERE id = {id}");
+
+        [Fact]
+        public void Matched_rooms_take_names_from_the_model_and_give_it_their_areas()
+        {
+            var office = Stored("A1", "Office", 12.5m);
+            var store = Stored("B1", "Store", 8m);
+            var officeSpace = new ModelElement("s1", new Dictionary<string, object> { ["Number"] = "A1", ["Name"] = "Open office", ["Area"] = null });
+            var manager = Manager();
+
+            var match = manager.Match(new[] { office, store }, new[] { officeSpace });
+            var link = Assert.Single(match.Linked);
+            Assert.True(manager.SyncItemData(link.GaltenixItem, link.ExternalElement, true, false, false));
+
+            Assert.Equal("Open office", Column("name", office.Id));
+            Assert.Equal(12.5m, officeSpace.Value("Area"));
+
+            // The planned-only room gets a new space: key and every value go to the model.
+            var newSpace = new ModelElement("s2", new Dictionary<string, object> { ["Number"] = null, ["Name"] = null, ["Area"] = null });
+            Assert.True(manager.Link(Assert.Single(match.OnlyGaltenix), newSpace, false, true, false));
+            Assert.Equal("B1", newSpace.Value("Number"));
+            Assert.Equal("Store", newSpace.Value("Name"));
+            Assert.Equal(8m, newSpace.Value("Area"));
+            Assert.Equal("Store", Column("name", store.Id));
+        }
+
+        [Fact]
+        public void The_key_goes_from_the_model_into_an_empty_plan_key_and_not_into_a_read_only_plan()
+        {
+            var unnumbered = Stored(null, "Lab", 20m);
+            var space = new ModelElement("s1", new Dictionary<string, object> { ["Number"] = "D1", ["Name"] = "Lab", ["Area"] = null });
+
+            Assert.Throws<global::Frontend.Infrastructure.GaltenixException>(() => Manager(mayWrite: false).WriteKeyData(unnumbered, space));
+            Assert.Equal(DBNull.Value, Column("number", unnumbered.Id));
+
+            Assert.True(Manager().WriteKeyData(unnumbered, space));
+            Assert.Equal("D1", Column("number", unnumbered.Id));
+        }
+
+        [Fact]
+        public void One_room_over_several_spaces_adds_their_areas_and_reports_names_that_differ()
+        {
+            var hall = Stored("H1", "Hall", 0m);
+            var parts = new[]
+            {
+                new ModelElement("h1", new Dictionary<string, object> { ["Number"] = "H1", ["Name"] = "Hall", ["Area"] = 2.5m }),
+                new ModelElement("h2", new Dictionary<string, object> { ["Number"] = "H1", ["Name"] = "Foyer", ["Area"] = 3.5m }),
+            };
+            var area = Element(AttributeConfigurationElementDirection.ToGaltenix, "Area", x => x.Area, "area");
+            var name = Element(AttributeConfigurationElementDirection.ToGaltenix, "Name", x => x.Name, "name");
+            var results = new Results();
+
+            Manager().SyncItemData(hall, null, parts, true, false, false, results, new[] { area, name });
+
+            Assert.Equal(6.0m, Column("area", hall.Id));
+            Assert.Equal("Hall", Column("name", hall.Id));
+            Assert.Same(name.GaltenixAttributeDefinition, Assert.Single(results.Reported).DbConfigurationAttribute);
+
+            Assert.Throws<InvalidOperationException>(() => Manager().SyncItemData(hall, parts[0], parts, true, false, false));
+            Assert.Throws<InvalidOperationException>(() => Manager().SyncItemData(hall, parts[0], true, true, true));
+        }
+    }
+}
