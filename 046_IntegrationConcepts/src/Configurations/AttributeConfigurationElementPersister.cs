@@ -1,4 +1,5 @@
 using Domain;
+using Domain.Services;
 using Infrastructure.ORM.Persistence;
 
 namespace Integration.Concepts.Configurations

@@ -7,7 +7,7 @@ namespace Integration.Concepts.Import.ArticleImporter {
     /// <summary>
     /// Looks up an occurrence classification entry from its code for one classification type.
     /// </summary>
-    public sealed class OccurrenceClassificationFromCodeImportAttribute :
+    sealed class OccurrenceClassificationFromCodeImportAttribute :
                                                                ImportClassificationFromCodeImportAttribute<Occurrence> {
 
         /// <summary>

@@ -5,6 +5,7 @@ namespace Integration.Concepts.Import.ArticleImporter {
     using Infrastructure.ORM.Property.Mapper;
     using Infrastructure.Syntax;
     using Domain;
+    using Domain.Services;
     using System.Collections.Generic;
     using System.Linq;
 

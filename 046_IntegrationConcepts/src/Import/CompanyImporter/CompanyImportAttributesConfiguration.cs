@@ -1,9 +1,9 @@
+using Domain;
 namespace Integration.Concepts.Import.CompanyImporter {
     using Infrastructure.Data;
     using Infrastructure.ORM;
     using Infrastructure.ORM.Attribute;
     using Infrastructure.Syntax;
-    using Domain;
     using Validators;
     using ValueConverters;
     using System;

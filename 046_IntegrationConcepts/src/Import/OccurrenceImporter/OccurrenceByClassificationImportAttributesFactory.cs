@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Domain;
+using Domain.Services;
 using Infrastructure.Data;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;

@@ -1,4 +1,5 @@
 using Domain;
+using Domain.Services;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property;

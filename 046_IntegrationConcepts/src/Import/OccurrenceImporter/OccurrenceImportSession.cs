@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Integration.Concepts.Import.Errors;
 using Domain;
+using Domain.Services;
 using Domain.Services.EquipmentLists;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;

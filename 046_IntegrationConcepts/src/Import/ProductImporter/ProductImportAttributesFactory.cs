@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Domain;
+using Domain.Services;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;

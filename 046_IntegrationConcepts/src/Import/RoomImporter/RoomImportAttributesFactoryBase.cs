@@ -1,4 +1,5 @@
 using Domain;
+using Domain.Services;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Preferences;

@@ -1,4 +1,5 @@
 using Domain;
+using Domain.Services;
 using Infrastructure.ORM.Attribute;
 using Integration.Concepts.Import.Validators;
 using Integration.Concepts.Import.ValueConverters;

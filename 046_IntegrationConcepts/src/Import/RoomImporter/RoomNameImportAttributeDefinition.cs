@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Collections.Generic;
 using Domain;
+using Domain.Services;
 using Infrastructure.ORM.Attribute;
 using Integration.Concepts.Import.Validators;
 using Integration.Concepts.Import.ValueConverters;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Domain;
 
+using Domain.Services;
 namespace Integration.Concepts.Import.RoomLevelImporter
 {
     public static class RoomLevelImportUtils

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Domain;
+using Domain.Services;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
