@@ -8,6 +8,6 @@ namespace Integration.Concepts.Syncing
     /// </summary>
     public interface ISyncDataManager<in TItem> : ICanWriteKeyData<TItem>
     {
-        bool SyncItemData(TItem galtenixItem, IExternalItem externalItem, bool updateGaltenix, bool newGaltenixItem, bool newExternalItem);
+        bool SyncItemData(TItem galtenixItem, IExternalItem externalItem, bool updateGaltenix, bool newGaltenixItem = false, bool newExternalItem = false);
     }
 }
