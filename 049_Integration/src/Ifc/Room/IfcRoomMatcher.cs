@@ -1,7 +1,4 @@
 using Domain;
-using Domain.Events;
-using Infrastructure.Events;
-using Integration.Concepts.Events;
 using Infrastructure.Extensions;
 using Integration.Concepts;
 using Integration.Concepts.ExternalDataSources;
