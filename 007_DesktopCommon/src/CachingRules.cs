@@ -1,7 +1,8 @@
 using Domain;
+using IItemCache = Domain.Services.IItemCache;
 using Infrastructure.ORM;
 using Desktop.Common.Events;
-using Frontend.Infrastructure.Notification.Messenger;
+using static Frontend.Infrastructure.Notification.Messenger;
 
 namespace Desktop.Common
 {

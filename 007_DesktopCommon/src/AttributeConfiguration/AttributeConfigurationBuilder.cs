@@ -7,6 +7,7 @@ using Integration.Concepts;
 using Integration.Concepts.Configurations;
 using Integration.Concepts.Syncing;
 using Domain;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Common.AttributeConfiguration
 {

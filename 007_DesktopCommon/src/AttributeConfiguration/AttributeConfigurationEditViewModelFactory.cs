@@ -6,6 +6,7 @@ using Integration.Concepts.Configurations;
 using Integration.Concepts.Syncing;
 using Frontend.WPF.Services;
 using Domain;
+using IItemCache = Domain.Services.IItemCache;
 using Frontend.Controls.WPF.AttributePicker;
 using Infrastructure.Preferences;
 

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using Domain;
+using IItemCache = Domain.Services.IItemCache;
 using Frontend.Controls.WPF.TreeView;
 using Frontend.WPF.ViewModel;
 using Infrastructure.ORM.Persistence;

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Domain;
+using IItemCache = Domain.Services.IItemCache;
 using Domain.CompositeAttributes;
 using Frontend.Controls.WPF.Property;
 using Infrastructure.Extensions;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Domain;
+using IItemCache = Domain.Services.IItemCache;
 using Infrastructure.Framework.Execution;
 using Infrastructure.Framework.Ninject;
 using Infrastructure.ORM;

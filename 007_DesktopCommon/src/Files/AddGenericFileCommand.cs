@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Domain;
+using File = Domain.File;
 using Domain.Services.Files;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Notification;

@@ -1,10 +1,11 @@
+using Domain;
 namespace Desktop.Common.Files
 {
+    using File = Domain.File;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.IO;
     using System.Linq;
-    using Domain;
     using Domain.Services.GenericFiles;
     using Frontend.Controls.WPF.ContextMenu;
     using Frontend.Infrastructure.Notification;

@@ -1,12 +1,13 @@
+using Domain;
 namespace Desktop.Common.Files
 {
+    using File = Domain.File;
     using System;
     using System.Collections;
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
     using System.Windows;
-    using Domain;
     using Domain.Services.GenericFiles;
     using Frontend.Controls.WPF.ContextMenu;
     using System.Linq.Expressions;

@@ -18,6 +18,7 @@ using Desktop.Common.FileClassifications;
 using Desktop.Common.Lists;
 using Desktop.Common.MainViews;
 using Domain;
+using File = Domain.File;
 using Domain.Services;
 using Domain.Services.Files;
 using Domain.Services.Responsibilities;

@@ -1,9 +1,9 @@
+using Domain;
 namespace Desktop.Common.Files
 {
 	using System.Collections.Generic;
 	using System.Windows.Media;
 	using Desktop.Common.Lists;
-	using Domain;
 
 	public interface IDesktopGenericFileService
 	{

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using Domain;
+using IItemCache = Domain.Services.IItemCache;
 using Domain.Read;
 using Frontend.Controls.WPF.LazyTreeView;
 using Infrastructure.ORM;

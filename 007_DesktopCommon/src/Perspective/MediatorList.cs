@@ -8,6 +8,7 @@ using Infrastructure.Notification;
 using Infrastructure.ORM;
 using Frontend.Infrastructure.Notification;
 using Domain;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Common.Perspective
 {

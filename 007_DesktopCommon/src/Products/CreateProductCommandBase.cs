@@ -4,6 +4,7 @@ using Desktop.Common.Firms.Services;
 using Desktop.Common.Property;
 using Domain;
 using Domain.Services.Products;
+using IProductDisplayablePropertyMapperSettings = Domain.Services.Products.IProductDisplayablePropertyMapperSettings;
 using Frontend.Controls.WPF.Property;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Notification;

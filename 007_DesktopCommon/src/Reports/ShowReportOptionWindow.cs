@@ -1,6 +1,6 @@
 using Desktop.Common.Events;
 using Frontend.Infrastructure;
-using Frontend.Infrastructure.Notification.Messenger;
+using static Frontend.Infrastructure.Notification.Messenger;
 using Microsoft.CSharp.RuntimeBinder;
 
 namespace Desktop.Common.Reports

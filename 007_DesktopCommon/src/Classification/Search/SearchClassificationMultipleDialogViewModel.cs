@@ -4,6 +4,7 @@ using Desktop.Common.Search;
 using System.Collections.Generic;
 using System.Linq;
 using Domain;
+using IItemCache = Domain.Services.IItemCache;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.Lists;
 using Frontend.Infrastructure;

@@ -1,6 +1,7 @@
 using Desktop.Common.Classification.ViewModels;
 using Desktop.Common.Search;
 using Domain;
+using IItemCache = Domain.Services.IItemCache;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.Lists;
 using Frontend.Infrastructure;

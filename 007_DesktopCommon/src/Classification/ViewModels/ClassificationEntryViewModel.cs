@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Desktop.Common.Classification.Views;
 using Domain;
+using IItemCache = Domain.Services.IItemCache;
 using Frontend.Controls.WPF.TreeView;
 using Frontend.Infrastructure.Notification;
 using Infrastructure.Data;

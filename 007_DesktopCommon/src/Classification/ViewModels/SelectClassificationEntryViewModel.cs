@@ -1,5 +1,6 @@
 using Desktop.Common.Classification.Views;
 using Domain;
+using IItemCache = Domain.Services.IItemCache;
 using Frontend.Controls.WPF.TreeView;
 using Frontend.WPF.ViewModel;
 using Infrastructure.Data;

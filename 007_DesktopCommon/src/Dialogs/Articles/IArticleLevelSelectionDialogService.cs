@@ -1,7 +1,7 @@
+using Domain;
 namespace Desktop.Common.Dialogs.Articles
 {
 	using System.Collections.Generic;
-	using Domain;
 
     public interface IArticleLevelSelectionDialogService
 	{

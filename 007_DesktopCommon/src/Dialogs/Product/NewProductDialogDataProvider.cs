@@ -6,6 +6,7 @@ using Desktop.Common.Property;
 using Desktop.Common.Resources.Language;
 using Domain;
 using Domain.Services.Products;
+using IProductDisplayablePropertyMapperSettings = Domain.Services.Products.IProductDisplayablePropertyMapperSettings;
 using Frontend.Controls.WPF.Property;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Notification;

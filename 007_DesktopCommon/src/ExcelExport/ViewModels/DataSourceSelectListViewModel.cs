@@ -6,7 +6,7 @@ using Frontend.Controls.WPF.AttributePicker;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Commands;
 using Frontend.Infrastructure.DI;
-using Frontend.Infrastructure.Notification.Messenger;
+using static Frontend.Infrastructure.Notification.Messenger;
 using Frontend.WPF.ViewModel;
 using Infrastructure.Extensions;
 using Infrastructure.Notification;

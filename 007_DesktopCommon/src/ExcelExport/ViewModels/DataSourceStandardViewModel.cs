@@ -1,6 +1,6 @@
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Commands;
-using Frontend.Infrastructure.Notification.Messenger;
+using static Frontend.Infrastructure.Notification.Messenger;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.ViewModel;
 using Infrastructure;

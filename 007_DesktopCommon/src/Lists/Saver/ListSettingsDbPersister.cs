@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using Domain;
+using IItemCache = Domain.Services.IItemCache;
 using Frontend.Controls.WPF.AttributePicker;
 using Frontend.Controls.WPF.GridListView;
 using Infrastructure.Preferences;

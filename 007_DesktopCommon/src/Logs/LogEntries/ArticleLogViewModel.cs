@@ -1,3 +1,4 @@
+using Domain;
 using System.Linq;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.ParametricItemList;
@@ -9,7 +10,6 @@ namespace Desktop.Common.Logs.LogEntries
 {
     using Desktop.Common.MainViews;
     using Desktop.Common.PaneTitles;
-    using Domain;
     using Frontend.Controls.WPF.Lists;
 
     public class ArticleLogViewModel : 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Languages;
 using Domain;
+using IItemCache = Domain.Services.IItemCache;
 using Frontend.Controls.WPF.Progress;
 using Frontend.Infrastructure.Notification;
 using Frontend.WPF.Dialogs;

@@ -13,6 +13,7 @@ namespace Desktop.Common.Products.Commands
     using Desktop.Common.Occurrences;
     using Domain;
     using Domain.Services.Products;
+    using IProductDisplayablePropertyMapperSettings = Domain.Services.Products.IProductDisplayablePropertyMapperSettings;
     using Frontend.Infrastructure.Notification;
     using Infrastructure.Extensions;
     using Infrastructure.ORM;

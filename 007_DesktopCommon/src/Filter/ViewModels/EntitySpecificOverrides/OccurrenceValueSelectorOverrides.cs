@@ -1,6 +1,7 @@
 using Desktop.Common.Filter.ViewModels.ValueSelectors;
 using Desktop.Common.Filter.Views.ValueSelectors;
 using Domain;
+using IItemCache = Domain.Services.IItemCache;
 using Domain.Services.Filter;
 using Infrastructure.ORM.Attribute;
 using System;

@@ -4,6 +4,7 @@ using Desktop.Common.Dialogs.EntitySelection.Multiple.Setup.WithDropdown;
 using Desktop.Common.Dialogs.EntitySelection.Multiple.Setup.WithoutDropdown;
 using Desktop.Common.LazyTreeViews;
 using Domain;
+using IItemCache = Domain.Services.IItemCache;
 using Frontend.Infrastructure.Notification;
 using Infrastructure.ORM;
 using Languages;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Desktop.Common.Filter.ViewModels.ValueSelectors;
 using Domain;
+using IItemCache = Domain.Services.IItemCache;
 using Domain.Services.Filter.Serialization;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Infrastructure.Commands;

@@ -6,6 +6,7 @@ using Desktop.Common.Dialogs.EntitySelection.Multiple.Setup.WithoutDropdown;
 using Desktop.Common.LazyTreeViews;
 using Desktop.Common.Search;
 using Domain;
+using IItemCache = Domain.Services.IItemCache;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Infrastructure.Notification;
 using Infrastructure.ORM;

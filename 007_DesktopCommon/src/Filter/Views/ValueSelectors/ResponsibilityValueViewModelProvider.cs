@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Domain;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Common.Filter.Views.ValueSelectors
 {

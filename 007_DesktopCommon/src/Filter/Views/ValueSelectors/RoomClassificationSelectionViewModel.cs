@@ -6,6 +6,7 @@ using Desktop.Common.Search;
 using Desktop.Common.Dialogs.EntitySelection.Multiple.Setup.WithDropdown;
 using Desktop.Common.Dialogs.EntitySelection.Multiple.Setup.WithoutDropdown;
 using Domain;
+using IItemCache = Domain.Services.IItemCache;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Infrastructure.Notification;
 using Infrastructure.ORM;
