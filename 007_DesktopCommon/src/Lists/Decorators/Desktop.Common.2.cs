@@ -20,18 +20,6 @@ namespace Desktop.Common.Lists.Decorators
     }
 }
 
-namespace Desktop.Common.Logs.LogEntryList
-{
-    public interface IDynWindowCacheProvider
-    {
-        Domain.DynGui.WindowCache SystemDynGuiCache { get; }
-        Domain.DynGui.WindowCache ArticleDynGuiCache { get; }
-        Domain.DynGui.WindowCache OccurrenecDynGuiCache { get; }
-        Domain.DynGui.WindowCache RdsDynGuiCache { get; }
-
-    }
-}
-
 namespace Desktop.Common.MainViews
 {
     public interface ICustomButtonGroup
@@ -148,17 +136,6 @@ namespace Desktop.Common.MainViews
 #pragma warning restore RCS1154 // Sort enum members.
 }
 
-namespace Desktop.Common.Managers
-{
-    public interface IArticleLevelInheritedPropertiesManager
-    {
-        Domain.IViewFilter GetViewFilter(Domain.Article article);
-        Domain.IViewFilter GetViewFilter(IEnumerable<Domain.Article> articles);
-        IEnumerable<Domain.SubArticleCategory> GetSubArticleCategories(Domain.Article article);
-        IEnumerable<Domain.SubArticleCategory> GetSubArticleCategories(IEnumerable<Domain.Article> articles);
-    }
-}
-
 namespace Desktop.Common.Navigation
 {
     public interface IExternalNavigationPane
@@ -256,52 +233,6 @@ namespace Desktop.Common.Occurrences.ExternalComparison.Rows
     }
 }
 
-namespace Desktop.Common.Occurrences.Providers
-{
-    public interface IOccurrenceListContextMenuItemsProvider
-    {
-        IEnumerable<Frontend.Controls.WPF.ContextMenu.ContextMenuItemViewModel> GetMenuItems(IEnumerable<Domain.Occurrence> selection);
-
-    }
-
-    public interface IProcurementIconProvider
-    {
-        System.Windows.Media.ImageSource GetIcon(Domain.ProcurementStage stage);
-
-    }
-}
-
-namespace Desktop.Common.PaneTitles
-{
-    public interface ITitleBuilder
-    {
-        Title Title { get; }
-
-        void UpdateSelectionTitleBasedOn<T>(IEnumerable<T> selection);
-        void UpdateSearchTitleFor(Domain.Services.Filter.ISearch search);
-        void ClearSearchTitle();
-        void ClearSelectionTitle();
-    }
-
-    public interface ITitleGenerationRules
-    {
-        /// <summary>
-        /// Rule sets are keyed by Type and registered through Register&lt;T&gt;.
-        /// </summary>
-        IReadOnlyDictionary<Type, RuleSet> RuleSets { get; }
-        void Register<T>(RuleSet<T> ruleSet);
-    }
-
-    public enum SupportsMultiSelection
-    {
-        /// <summary>
-        /// Yes is 0, so default(SupportsMultiSelection) means multi-selection is supported.
-        /// </summary>
-        Yes = 0,
-        No
-    }
-}
-
 namespace Desktop.Common.Perspective.Infrastructure
 {
     public interface IAssemblyProvider
@@ -329,83 +260,6 @@ namespace Desktop.Common.Perspective.Infrastructure
     }
 }
 
-namespace Desktop.Common.Products.Commands
-{
-    public interface IAssignProductToOccurrencesOption
-    {
-        string Description { get; }
-        Dialogs.Product.IAssignProduct Method { get; }
-
-    }
-
-    public interface ICreateProductService
-    {
-        OptionWrapper ShowCreateProductForOccurrenceDialog(Domain.Article article, IEnumerable<Domain.Occurrence> selectedOccurrences);
-        OptionWrapper ShowCreateProductForArticleDialog(Domain.Article article);
-    }
-}
-
-namespace Desktop.Common.Property.Providers
-{
-    public interface IIfcExternalObjectDisplayablePropertiesProvider : Frontend.Controls.WPF.Property.IDisplayablePropertiesProvider
-    {
-        /// <summary>
-        /// Despite the plural name, it holds a single Type.
-        /// </summary>
-        Type SupportedTypes { get; }
-        Integration.Ifc.Model.IExternalIfcItem IfcObject { get; }
-
-    }
-
-    public interface IPropertyPanelProviderRepository
-    {
-        IEnumerable<IPropertyPanelTypeViewModelProvider> ViewModelProviders { get; }
-
-    }
-
-    public interface IPropertyPanelTypeViewModelProvider
-    {
-        /// <summary>
-        /// Checked before CreateViewModelForType.
-        /// </summary>
-        bool CanProvideFor(Type type);
-        Property.IDynamicPropertiesViewModel CreateViewModelForType(Type type, Frontend.WPF.View.IView view);
-    }
-}
-
-namespace Desktop.Common.Search
-{
-    public enum AllowMultiSelect
-    {
-        Yes = 0,
-        No
-    }
-
-    public interface IQuickSearchFilterBuilder
-    {
-        string ToolTipText { get; }
-
-        Domain.Services.Filter.IFilterFactory BuildSearchFilter(string searchText);
-    }
-
-    public interface ISearchTermToDbFilterConverter
-    {
-        /// <summary>
-        /// TEntity must be a DbParametricItem with a public parameterless constructor.
-        /// </summary>
-        Infrastructure.ORM.DbFilter CreateDefaultSearchFilterFor<TEntity>(string searchTerm) where TEntity : Infrastructure.ORM.DbParametricItem, new();
-    }
-
-    /// <summary>
-    /// Lazy is first and so 0, which makes it the default loading strategy.
-    /// </summary>
-    public enum TreeLoadingStrategy
-    {
-        Lazy,
-        Normal
-    }
-}
-
 namespace Desktop.Common.Sync
 {
     public interface ISyncFilterResultViewModelFactory
@@ -427,18 +281,3 @@ namespace Desktop.Common.Sync
     }
 }
 
-namespace Desktop.Common.Toolbar
-{
-    public interface IToolbarConfiguration
-    {
-        IEnumerable<Controls.ToolbarTabViewModel> BuildMenu();
-    }
-}
-
-namespace Desktop.Common.Occurrences.Commands
-{
-    public interface IMoveOccurrencesToEqListCommandFactory
-    {
-        IEnumerable<MoveOccurrencesToEqListCommand> GetCommands();
-    }
-}
