@@ -440,11 +440,47 @@ CREATE TABLE function_program_data_function_structure (
     html_data text
 );
 
+-- users: one row per database login (username = the PostgreSQL role). The rights columns hold
+-- PermissionLevel numbers (1 write, 2 limited write, 3 read, 4 none), as UserBuilder reads them.
 CREATE TABLE users (
-    username text,
+    username text PRIMARY KEY,
     email text,
     first_name text,
-    last_name text
+    last_name text,
+    administrator_rights integer NOT NULL DEFAULT 4,
+    room_rights integer NOT NULL DEFAULT 4,
+    equipment_rights integer NOT NULL DEFAULT 4,
+    tender_rights integer NOT NULL DEFAULT 4,
+    room_surface_treatment_rights integer NOT NULL DEFAULT 4,
+    tdb_rights integer NOT NULL DEFAULT 4,
+    consignation_rights integer NOT NULL DEFAULT 4,
+    its_rights integer NOT NULL DEFAULT 4,
+    condition_rights integer NOT NULL DEFAULT 4,
+    modelstore_rights integer NOT NULL DEFAULT 4,
+    system_rights integer NOT NULL DEFAULT 4,
+    can_see_price boolean NOT NULL DEFAULT false,
+    addon_admin boolean NOT NULL DEFAULT false
+);
+
+-- Per-responsibility equipment rights (a user without a row has users.equipment_rights) and
+-- tender group membership (a user in a group sees only its tenders).
+CREATE TABLE user_article_responsibility_map (username text, responsibility text, permission integer);
+CREATE TABLE tendergroup_user_map (username text, tendergroup_id integer);
+
+-- Settings of the database (BaseAppData reads value, or default_value when value is null).
+CREATE TABLE preferences (
+    name text PRIMARY KEY,
+    value text,
+    default_value text
+);
+
+-- One row per project opened (the login writes it).
+CREATE TABLE user_log (
+    id serial PRIMARY KEY,
+    username text NOT NULL DEFAULT current_user,
+    project_id text,
+    client text,
+    logged_in timestamp NOT NULL DEFAULT now()
 );
 
 CREATE TABLE tdb_ifc_import_component_attribute_configuration (
@@ -740,7 +776,8 @@ CREATE TABLE project (
     planned_gross_area numeric,
     project_gross_net_factor numeric,
     room_level_gross_net_factor numeric,
-    project_designed_gross_area numeric
+    project_designed_gross_area numeric,
+    image_large bytea
 );
 
 CREATE TABLE project_file (
@@ -1501,3 +1538,14 @@ CREATE FUNCTION delete_rfp(room_id integer) RETURNS boolean AS $$
     UPDATE room SET rfp_type = 0, rfp_standard_room = NULL WHERE id = room_id;
     SELECT true;
 $$ LANGUAGE sql;
+
+-- The projects the login lists: every project, in this plain form.
+CREATE FUNCTION can_see_this_project(project_id text) RETURNS boolean LANGUAGE sql STABLE AS $$
+    SELECT true $$;
+
+-- Password change of the logged-in user (UserDataPersister).
+CREATE FUNCTION change_pw(pw text) RETURNS boolean AS $$
+BEGIN
+    EXECUTE format('ALTER ROLE %I PASSWORD %L', current_user, pw);
+    RETURN true;
+END $$ LANGUAGE plpgsql;

@@ -12,7 +12,7 @@ using Infrastructure.ORM.Attribute;
 namespace Domain
 {
 	[DebuggerDisplay("Article: Id = {Id}, NumberAndName = {NumberAndName}")]
-	public class Article : DbParametricItem, ISupportImage, ISupportFile<ArticleFile>
+	public class Article : DbParametricItem, ISupportImage, ISupportFile<ArticleFile>, IPermissionCheck
 	{
 		public IList<ArticleData> Specification { get; set; }
 

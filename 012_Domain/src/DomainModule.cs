@@ -11,6 +11,21 @@ namespace Domain
     /// </summary>
     public class DomainModule : IGaltenixModule
     {
+        private readonly IRoomLevelPropertyMapperSettings roomLevelSettings;
+        private readonly IRoomTemplatePropertyMapperSettings roomTemplateSettings;
+        private readonly IUserPermission user;
+
+        /// <summary>
+        /// The module is made by the container (IInstancesOf&lt;IGaltenixModule&gt;), which hands in
+        /// what the room level and room template mappers need.
+        /// </summary>
+        public DomainModule(IRoomLevelPropertyMapperSettings roomLevelSettings, IRoomTemplatePropertyMapperSettings roomTemplateSettings, IUserPermission user)
+        {
+            this.roomLevelSettings = roomLevelSettings;
+            this.roomTemplateSettings = roomTemplateSettings;
+            this.user = user;
+        }
+
         public int DesiredOrder => 10;
 
         /// <summary>
@@ -43,8 +58,8 @@ namespace Domain
             itemPropertyMapperFactory.AddIfNotExists(() => new ResponsibilityPropertyMapper(itemPropertyMapperFactory));
             itemPropertyMapperFactory.AddIfNotExists(() => new RoomCoreFieldPropertyMapper(itemPropertyMapperFactory));
             itemPropertyMapperFactory.AddIfNotExists(() => new RoomEquipmentTypePropertyMapper(itemPropertyMapperFactory));
-            itemPropertyMapperFactory.AddIfNotExists(() => new RoomLevelPropertyMapper(itemPropertyMapperFactory));
-            itemPropertyMapperFactory.AddIfNotExists(() => new RoomTemplatePropertyMapper(itemPropertyMapperFactory));
+            itemPropertyMapperFactory.AddIfNotExists(() => new RoomLevelPropertyMapper(itemPropertyMapperFactory, roomLevelSettings));
+            itemPropertyMapperFactory.AddIfNotExists(() => new RoomTemplatePropertyMapper(itemPropertyMapperFactory, roomTemplateSettings, user));
             itemPropertyMapperFactory.AddIfNotExists(() => new SubArticlePropertyMapper(itemPropertyMapperFactory));
             itemPropertyMapperFactory.AddIfNotExists(() => new ArticleViewFilterTypePropertyMapper(itemPropertyMapperFactory));
             itemPropertyMapperFactory.AddIfNotExists(() => new RoomGroupTypePropertyMapper(itemPropertyMapperFactory));

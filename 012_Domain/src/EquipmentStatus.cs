@@ -12,14 +12,12 @@ namespace Domain
         CreatedUnique = Unique,
         Create = Unique,
         Specified = Unique,
-        NotDecided = Unique,
         FromTemplate = 2,
         StandardFromTemplate = FromTemplate,
         Standard = FromTemplate,
         CreatedStandard = FromTemplate,
         NotEvaluated = FromTemplate,
         Derived = 3,
-        CreatedDerivedFromStandards = Derived,
-        Unidentified = Derived
+        CreatedDerivedFromStandards = Derived
     }
 }

@@ -3,10 +3,11 @@ using System.Collections.Generic;
 namespace Domain
 {
     /// <summary>
-    /// Status types and the responsibilities the current user may write.
+    /// Currencies, status types and the responsibilities the current user may write.
     /// </summary>
     public interface IProductDisplayablePropertyMapperSettings
     {
+        IEnumerable<string> Currencies { get; }
         IEnumerable<ClassificationType> StatusTypes { get; }
         IEnumerable<Responsibility> WritableResponsibilitiesForCurrentUser { get; }
     }

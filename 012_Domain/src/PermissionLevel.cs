@@ -17,7 +17,6 @@ namespace Domain
         Read = 3,
         ReadOnly = Read,
         Use = Read,
-        PermissionUpgrade = Read,
         None = 4,
         Undefined = None,
         NoAccess = None

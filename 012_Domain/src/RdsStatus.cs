@@ -12,7 +12,6 @@ namespace Domain
         Copied = 4,
         // Other names the callers use:
         NoRds = None,
-        Created = Unique,
         Standard = Template,
         NotProcessed = Template,
         Area_project = Template,

@@ -22,9 +22,10 @@ namespace Domain.Services
 
         /// <summary>
         /// Occurrences can only be written into room equipment lists that have one of these
-        /// statuses.
+        /// statuses: the room's own list, or one derived from its template (not one it takes from
+        /// the template unchanged).
         /// </summary>
-        private static readonly EquipmentStatus[] WritableStatuses = new[] { EquipmentStatus.NotDecided, EquipmentStatus.Unidentified };
+        private static readonly EquipmentStatus[] WritableStatuses = new[] { EquipmentStatus.Unique, EquipmentStatus.Derived };
 
         public MoveOccurrenceService(IDbItemPersister<Occurrence> persister, IUserPermission userPermission, IRoomEquipmentTypes roomEquipmentTypes, IEquipmentListService equipmentListService, IDbItemBuilderFactory mapperBuilderFactory)
         {

@@ -87,8 +87,11 @@ namespace Infrastructure
         Array = 100,
         TextArray = Array,
         IntegerArray = Array,
+        LIST_TEXT = Array,
         Binary,
         // A file reference.
-        File
+        File,
+        // An image reference (shown as a picture, not as text).
+        Image
     }
 }

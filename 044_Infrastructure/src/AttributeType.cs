@@ -16,7 +16,8 @@ namespace Infrastructure
 
         public AttributeType(AttributeStorageType storageType, AttributeDataType dataType, UnitTypes unitType = UnitTypes.Undefined)
         {
-            StorageType = storageType == AttributeStorageType.FromDataType ? StorageTypeFor(dataType) : storageType;
+            // A list data type is always kept as an array, whatever scalar kind the caller names.
+            StorageType = storageType == AttributeStorageType.FromDataType || dataType == AttributeDataType.Array ? StorageTypeFor(dataType) : storageType;
             DataType = dataType;
             UnitType = unitType;
             // Decimal values get two digits unless told otherwise.
@@ -73,6 +74,10 @@ namespace Infrastructure
 
         public static AttributeType Int() => new AttributeType(AttributeDataType.Integer);
 
+        public static AttributeType DateTime => new AttributeType(AttributeDataType.DateTime);
+
+        public static AttributeType Date => new AttributeType(AttributeDataType.Date);
+
         public static AttributeType Create(AttributeDataType dataType, AttributeTypeVisibility visible = AttributeTypeVisibility.Normal) =>
             new AttributeType(dataType).Mutate(visibility: visible);
 
@@ -88,7 +93,7 @@ namespace Infrastructure
                 return new AttributeType(AttributeDataType.Numeric);
             if (type == typeof(bool))
                 return new AttributeType(AttributeDataType.Logic);
-            if (type == typeof(DateTime))
+            if (type == typeof(System.DateTime))
                 return new AttributeType(AttributeStorageType.DateTime, AttributeDataType.DateTime);
             if (type == typeof(byte[]))
                 return new AttributeType(AttributeStorageType.Binary, AttributeDataType.Text);

@@ -9,6 +9,8 @@ namespace Domain.Services.ChangeLists
         RoomCore = 1,
         RDS = 2,
         Article = 3,
-        OccurrenceData = 4
+        OccurrenceData = 4,
+        // The name the room sync of the Revit plug-in uses for the room list:
+        Rooms = RoomCore
     }
 }

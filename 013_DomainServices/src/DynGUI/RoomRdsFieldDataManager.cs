@@ -58,13 +58,13 @@ namespace Domain.Services.DynGUI
         public override bool ReadOnly
         {
             // Read-only unless a room is loaded, the user has at least limited room rights, the
-            // sheet is not in Created state and the room is not deleted; the order puts the null
-            // check first.
+            // sheet is not a standard one (its content is the template's) and the room is not
+            // deleted; the order puts the null check first.
             get
             {
                 if (!HasItem()) { return true; }
                 if (!userPermission.RoomRights.HasLimitedPermission()) { return true; }
-                if (Item.RdsType == RDSStatus.Created) { return true; }
+                if (Item.RdsType == RDSStatus.Standard) { return true; }
                 if (Item.Deleted) { return true; }
                 return false;
             }

@@ -52,9 +52,9 @@ namespace Domain.Services.Systems
             // Sorting by the classification code first keeps articles grouped by their
             // number-giving code; ThenBy on Number orders ties inside a code.
             var sysClassCodeDef = articleMapper.GetExtraRelatedMapper<ClassificationEntry>(sysClassCode).GetProperty(ce => ce.Code);
-            // Only articles whose permission is at most PermissionUpgrade are suggested.
+            // Only articles the user may place (at least limited write, as creating a component needs) are suggested.
             return articleBuilder.Filter(w => w.Where(a => a.UserPermission)
-                    .IsEqualOrLessThan(PermissionLevel.PermissionUpgrade)
+                    .IsEqualOrLessThan(PermissionLevel.Limited)
                     .And(a => a.Level).IsEqualTo(forArticleLevel))
                 .SortBy(x =>
                 {
@@ -82,7 +82,7 @@ namespace Domain.Services.Systems
                 return Enumerable.Empty<Article>();
             }
             return articleBuilder.Filter(w => w.Where(a => a.UserPermission)
-                .IsEqualOrLessThan(PermissionLevel.PermissionUpgrade)
+                .IsEqualOrLessThan(PermissionLevel.Limited)
                 .And(a => a.Id).In("SELECT article_id FROM article_classification WHERE classification_entry_id = :entryId AND classification_type_id = :typeId",
                     new ParamDictionary { { "entryId", forClassification.Id }, { "typeId", forTypeId }}))
                 .SortBy(x =>
@@ -180,7 +180,7 @@ namespace Domain.Services.Systems
             }
 
             var filter = DbFilter.For<Article>(w => w.Where(a => a.UserPermission)
-                .IsEqualOrLessThan(PermissionLevel.PermissionUpgrade)
+                .IsEqualOrLessThan(PermissionLevel.Limited)
                 .And(a => a.Id).In("SELECT article_id FROM article_classification WHERE classification_entry_id = :entryId AND classification_type_id = :typeId",
                     new ParamDictionary { { "entryId", forClassification.Id }, { "typeId", forTypeId }}));
             // A null additional filter means only the permission and classification restriction

@@ -15,7 +15,7 @@ namespace Infrastructure.DI
     /// <summary>
     /// The singleton instance of the Container class
     /// </summary>
-    internal static IContainerBinding Instance
+    public static IContainerBinding Instance
     {
       get { return instance; }
       private set

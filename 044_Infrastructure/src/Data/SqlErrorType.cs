@@ -11,6 +11,8 @@ namespace Infrastructure.Data
         CustomError,
         TransactionAborted,
         Ignored,
-        Transient
+        Transient,
+        Authorization,
+        Config
     }
 }

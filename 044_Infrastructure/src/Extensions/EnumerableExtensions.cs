@@ -85,6 +85,16 @@ namespace Infrastructure.Extensions {
             return collection as List<TSource> ?? collection.ToList();
         }
 
+        /// <summary>
+        /// The sequence as an IList: one that already is a list (or array) is returned as is, others
+        /// are copied once.
+        /// </summary>
+        [DebuggerStepThrough]
+        public static IList<TSource> FastToIList<TSource>(this IEnumerable<TSource> collection) {
+            collection.ThrowIfNull("collection");
+            return collection as IList<TSource> ?? collection.ToList();
+        }
+
         [DebuggerStepThrough]
         public static List<TSource> AsListOrEmpty<TSource>(this IEnumerable<TSource> collection) {
             // A null collection becomes a new empty list instead of throwing in AsList.

@@ -3,10 +3,10 @@ using Infrastructure.Framework.Execution;
 namespace Infrastructure.Framework.Configuration
 {
     /// <summary>
-    /// Creates the container binding used for configuration.
+    /// Creates the application's container (Configure.DiscoverAndConfigure finds the one implementation).
     /// </summary>
     public interface ICanCreateContainer
     {
-        IContainerBinding CreateContainer();
+        IContainer CreateContainer();
     }
 }

@@ -11,6 +11,6 @@ namespace Infrastructure.Framework.Configuration
     /// </summary>
     public interface IConfigurationElement
     {
-        void Initialize(IContainerBinding container);
+        void Initialize(IContainer container);
     }
 }

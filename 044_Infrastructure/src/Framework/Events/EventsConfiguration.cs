@@ -34,7 +34,7 @@ namespace Infrastructure.Framework.Events
             }
         }
 
-        public void Initialize(IContainerBinding container)
+        public void Initialize(IContainer container)
         {
             container.Bind(typeof(IUncommittedEventStreamCoordinator), UncommittedEventStreamCoordinatorType);
             container.Bind(typeof(IEventsConfiguration), this);

@@ -271,6 +271,15 @@ namespace Infrastructure.ORM.Attribute
       get { return HelpText; }
     }
 
+    /// <summary>
+    /// The control the attribute is shown in: set explicitly, or derived from the data type.
+    /// </summary>
+    public ControlType ControlType
+    {
+      get { return ((IDisplayablePropertyDefinition)this).ControlType; }
+      set { controlType = value; }
+    }
+
     ControlType IDisplayablePropertyDefinition.ControlType
     {
       get

@@ -42,6 +42,14 @@ namespace Infrastructure.ORM.Attribute
         }
 
         /// <summary>
+        ///     A function attribute that needs no database column (it reads only what the item already holds).
+        /// </summary>
+        public FunctionAttributeDefinition(string stringId, FormattableString labelFormat, Func<TDbItem, TRes> lambdaFunction)
+                : this(stringId, labelFormat, lambdaFunction, Enumerable.Empty<AttributeDefinition>())
+        {
+        }
+
+        /// <summary>
         ///     Initializes a new instance of the <see cref="FunctionAttributeDefinition{TDbItem, TRes}" /> class.
         /// </summary>
         /// <param name="stringId">The ORM string identifier.</param>

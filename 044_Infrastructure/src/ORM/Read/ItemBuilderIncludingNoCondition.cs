@@ -39,6 +39,9 @@ namespace Infrastructure.ORM.Read
         /// <summary>
         /// Adds to the default attributes; it does not limit loading to these attributes.
         /// </summary>
+        public ItemBuilderIncludingNoCondition<TDbItem> WithAttributes(params IAttributeDefinition[] attributesToLoad) =>
+            WithAttributes((IEnumerable<IAttributeDefinition>)attributesToLoad);
+
         public ItemBuilderIncludingNoCondition<TDbItem> WithAttributes(IEnumerable<IAttributeDefinition> attributesToLoad)
         {
             this.Builder.IncludeAttribs(attributesToLoad);

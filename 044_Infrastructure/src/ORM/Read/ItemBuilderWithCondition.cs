@@ -56,6 +56,9 @@ namespace Infrastructure.ORM.Read
         /// </summary>
         /// <param name="attributesToLoad">the list of attributes to load</param>
         /// <returns></returns>
+        public ItemBuilderIncludingWithCondition<TDbItem> WithAttributes(params IAttributeDefinition[] attributesToLoad) =>
+            WithAttributes((IEnumerable<IAttributeDefinition>)attributesToLoad);
+
         public ItemBuilderIncludingWithCondition<TDbItem> WithAttributes(IEnumerable<IAttributeDefinition> attributesToLoad)
         {
             return new ItemBuilderIncludingWithCondition<TDbItem>(builder).WithAttributes(attributesToLoad);

@@ -65,6 +65,9 @@ namespace Infrastructure.Property.Model
         Button,
         ButtonLink,
         Label,
+        // A file picked or opened from the field; a combo box whose choices load when opened.
+        File,
+        LazyComboBox,
         // Other names the callers use:
         Numeric = Number,
         TextArea = MultiLineText,
