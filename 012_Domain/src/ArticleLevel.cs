@@ -28,6 +28,15 @@ namespace Domain
 		public Responsibility Responsibility { get; set; }
 
 		/// <summary>
+		/// The system components (occurrences) whose item lies on this level or on one below it.
+		/// </summary>
+		public DbFilter SystemComponentsFilter => DbFilter.For<Occurrence>(f => f
+				.Where(o => o.Article)
+				.In("SELECT article_id FROM article WHERE level_id = :levelId OR level_id IN (SELECT child_id FROM article_func_structure_tree_helper WHERE parent_id = :levelId)",
+					new Infrastructure.Data.ParamDictionary { { "levelId", Id } }))
+			.And(OccurrenceFilters.GetIsSystemComponentFilter());
+
+		/// <summary>
 		/// Depends only on the caller's equipment rights, not on the level itself.
 		/// </summary>
 		public bool IsReadOnly(IUserPermission permission)

@@ -95,7 +95,7 @@ classification_entry_id IN (SELECT child_id FROM classification_entry_tree_helpe
             return DbFilter.Or(articleFilter, occurrenceFilter, productFilter);
         }
 
-        public static DbFilter GetOccurrenceFilter(ClassificationEntry classificationEntry, IncludeArticleClassificationMatches includeArticleMatches)
+        public static DbFilter GetOccurrenceFilter(ClassificationEntry classificationEntry, IncludeArticleClassificationMatches includeArticleMatches = IncludeArticleClassificationMatches.Yes)
             => GetOccurrenceFilter(new[] { classificationEntry }, includeArticleMatches);
 
         public static DbFilter GetProductsFilter(ClassificationEntry entry)
@@ -178,7 +178,11 @@ WHERE classification_entry_id = :parent OR classification_entry_id IN
             return new DbFilter($"classification_entry.id in (select id from classification_entry_user_can_set_view where permission <= {(int)forPermissionLevel})");
         }
 
-        public static DbFilter GetOccurrenceFilter(IEnumerable<ClassificationEntry> entries, IncludeArticleClassificationMatches includeArticleMatches)
+        /// <summary>
+        /// Without a choice, occurrences whose item is classified under the entries count too
+        /// (an item classification holds no occurrence rows of its own).
+        /// </summary>
+        public static DbFilter GetOccurrenceFilter(IEnumerable<ClassificationEntry> entries, IncludeArticleClassificationMatches includeArticleMatches = IncludeArticleClassificationMatches.Yes)
         {
             // An empty list gives DbFilter.Empty rather than an "IN ()" clause, which would be
             // invalid SQL.

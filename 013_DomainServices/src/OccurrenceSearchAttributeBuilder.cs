@@ -49,7 +49,7 @@ namespace Domain.Services
             // keyed by the type id, and offering only the groups of that type.
             foreach (var groupType in cache.Items<RoomGroupType>())
             {
-                var extra = mapper.GetRelatedMapper(p => p.Room).GetExtraRelatedMapper(groupType.Id);
+                var extra = mapper.GetRelatedMapper(p => p.Room).GetExtraRelatedMapper<RoomGroup>(groupType.Id);
                 descriptors.Add(AddOptionsAttribute(extra, groupType.Name.ToFormattableOrEmpty(), Languages.Language.Get("LANG_ZONE"), cache.Items<RoomGroup>().Where(g => g.GroupType.Equals(groupType)).AsList(), (a) => a.Name, attributeBuilder));
             }
 

@@ -1,5 +1,6 @@
 namespace Domain.CompositeAttributes
 {
+    using Infrastructure.ORM;
     using Infrastructure.ORM.Attribute;
 
     public static class CompositeAttributeExtensions
@@ -8,7 +9,7 @@ namespace Domain.CompositeAttributes
         /// True only for a constructed CompositeAttributeDefinition of some item type; subclasses
         /// are not matched.
         /// </summary>
-        public static bool IsComposite(this AttributeDefinition definition)
+        public static bool IsComposite(this IAttributeDefinition definition)
         {
             return definition.GetType().IsGenericType && definition.GetType().GetGenericTypeDefinition() == typeof(CompositeAttributeDefinition<>);
         }

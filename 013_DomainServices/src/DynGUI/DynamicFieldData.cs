@@ -157,19 +157,19 @@ namespace Domain.Services.DynGUI
             switch (FieldDataType)
             {
                 case FieldDataType.Numeric:
-                    this.data.NumericValue = value.ConvertTo<decimal>();
+                    this.data.NumericValue = Utils.ConvertTo<decimal>(value);
                     break;
 
                 case FieldDataType.Bool:
-                    this.data.LogicValue = value.ConvertTo<bool>();
+                    this.data.LogicValue = Utils.ConvertTo<bool>(value);
                     break;
 
                 case FieldDataType.HtmlText:
-                    this.data.HtmlValue = value.ConvertTo<string>();
+                    this.data.HtmlValue = Utils.ConvertTo<string>(value);
                     break;
 
                 default:
-                    this.data.TextValue = value.ConvertTo<string>();
+                    this.data.TextValue = Utils.ConvertTo<string>(value);
                     break;
             }
         }

@@ -4,6 +4,7 @@ using System.Linq;
 using Domain.DynGui;
 using Domain.Services.DynGUI;
 using Infrastructure.Data;
+using Infrastructure.ORM;
 
 namespace Domain.Services.DynGUI
 {

@@ -1,4 +1,5 @@
 using System;
+using PGK.Extensions;
 using System.Collections.Generic;
 using Infrastructure;
 using Infrastructure.ORM.Attribute;
@@ -38,14 +39,14 @@ namespace Domain.Services.Filter
         private string LabelConstant { get; set; }
 
         /// <summary>
-        /// Selection attributes are searched by the type their values are stored as, e.g. a single
-        /// selection stored as Integer is filtered as a Number. Other data types pass through
-        /// unchanged.
+        /// Selection (foreign key) attributes are searched by the type their values are stored as,
+        /// e.g. a selection stored as Integer is filtered as a Number. Other data types pass
+        /// through unchanged.
         /// </summary>
         public static AttributeDataType FilterTypeFor(AttributeType type)
         {
             var dataType = type.DataType;
-            if (dataType == AttributeDataType.MultipleSelection || dataType == AttributeDataType.SingleSelection || dataType == AttributeDataType.ReverseListSelection)
+            if (dataType == AttributeDataType.ForeignKeyId || dataType == AttributeDataType.ForeignKey)
             {
                 switch (type.StorageType)
                 {
@@ -88,7 +89,9 @@ namespace Domain.Services.Filter
                     return new List<ConditionFactory> { new ConditionFactory(ConditionIndex.EqualsBool, "LANG_SEARCH_EQUALS", value => attribute => new DbFilterAttribute(attribute, "=", value)) };
                 case AttributeDataType.Decimal:
                 case AttributeDataType.Integer:
-                case AttributeDataType.Number:
+                case AttributeDataType.Area:
+                case AttributeDataType.Length:
+                case AttributeDataType.Currency:
                     return new List<ConditionFactory>
 						{
 							new ConditionFactory(ConditionIndex.LessThan, "LANG_SEARCH_LESS_THAN", value => attribute => new DbFilterAttribute(attribute, "<", value)),

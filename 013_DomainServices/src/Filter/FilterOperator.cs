@@ -68,8 +68,8 @@ namespace Domain.Services.Filter
     }
 
     /// <summary>
-    /// Reference, Shared and ChoiceList attributes are filtered by how they are stored, not by
-    /// their declared type; other types pass through unchanged.
+    /// Reference (foreign key) attributes are filtered by how they are stored, not by their
+    /// declared type; other types pass through unchanged.
     /// </summary>
     public static AttributeDataType FilterTypeFor (IAttributeDefinition def)
     {
@@ -77,8 +77,7 @@ namespace Domain.Services.Filter
       var filterType = type.DataType;
 
       if (filterType == AttributeDataType.Reference
-          || filterType == AttributeDataType.Shared
-          || filterType == AttributeDataType.ChoiceList)
+          || filterType == AttributeDataType.ForeignKey)
       {
         switch (def.AttributeType.StorageType)
         {
@@ -95,7 +94,7 @@ namespace Domain.Services.Filter
             filterType = AttributeDataType.Bool;
             break;
           case AttributeStorageType.Date :
-            filterType = AttributeDataType.Day;
+            filterType = AttributeDataType.Date;
             break;
           default:
             // Reached for any other storage type, e.g. Array, so callers must handle arrays before
@@ -182,14 +181,13 @@ namespace Domain.Services.Filter
         // for numerical types:
         // =, >, <
         case AttributeDataType.Date:
-        // Date is grouped with numbers, not with FullDate, so it compares with plain operators and
+        // Date is grouped with numbers, not with DateTime, so it compares with plain operators and
         // has no null check.
-        case AttributeDataType.DeprecatedInternalDate:
-        case AttributeDataType.Number:
-        case AttributeDataType.Real:
-        case AttributeDataType.ExpandableNumber:
-        case AttributeDataType.ExpandableReal:
-        case AttributeDataType.BigInteger:
+        case AttributeDataType.Integer:
+        case AttributeDataType.Numeric:
+        case AttributeDataType.Area:
+        case AttributeDataType.Length:
+        case AttributeDataType.Currency:
           // CoalesceToDefault is set on these comparisons only, so a missing value can be compared
           // as its default rather than dropping out.
           list.AddRange (
@@ -212,8 +210,7 @@ namespace Domain.Services.Filter
 
         // for datetime types
         // before, afters, =
-        case AttributeDataType.FullDate:
-        case AttributeDataType.DeprecatedInternalFullDate:
+        case AttributeDataType.DateTime:
           // These use DbDateFilterAttribute and cast the value to DateTime, so a non-DateTime
           // value throws when the factory is applied.
           list.AddRange (
@@ -242,7 +239,6 @@ namespace Domain.Services.Filter
         // for text types only
         // contains, pattern, regex
         case AttributeDataType.Text:
-        case AttributeDataType.SingleChoice:
           // Backslash is escaped before underscore so the backslashes added for "_" are not
           // doubled; "%" is not escaped and stays a wildcard. Example: "a_b\c" becomes "%a\_b\\c%"
           // for Contains.

@@ -24,7 +24,7 @@ namespace Domain.Services.Filter
                 // Only the first database attribute is used when the attribute maps to several.
                 var dbAttributeDefinition = Attribute.ToDbAttributes().First();
                 var expressionFactory = FilterOperator.FuncFactory(Value);
-                IExpression expression = expressionFactory.Invoke(dbAttributeDefinition);
+                var expression = expressionFactory.Invoke(dbAttributeDefinition);
 
                 return new DbFilter(expression);
             }

@@ -44,7 +44,7 @@ namespace Domain.Services.Logs
         /// Describes the related item by attributes of its own type; the entry is labelled with the
         /// relation's prefix and combines those columns through the foreign key.
         /// </summary>
-        public DomainObjectVersionRowAnalyzer<T> AnalyzeRelation<TRelatedItem>(Expression<Func<T, TRelatedItem>> sourcePropertyLambda, Expression<Func<TRelatedItem, object>>[] relatedItemAttributeDefinitions) where TRelatedItem : DbParametricItem, new()
+        public DomainObjectVersionRowAnalyzer<T> AnalyzeRelation<TRelatedItem>(Expression<Func<T, TRelatedItem>> sourcePropertyLambda, params Expression<Func<TRelatedItem, object>>[] relatedItemAttributeDefinitions) where TRelatedItem : DbParametricItem, new()
         {
             var relatedMapperInfo = ((ItemPropertyMapper<T>)mapperFactory.Get(typeof(T))).GetRelatedMapperInfo(sourcePropertyLambda);
             var relatedMapper = (IItemPropertyMapper<TRelatedItem>)relatedMapperInfo.Mapper;

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Infrastructure.Data;
+using Infrastructure.Extensions;
 using Infrastructure.Syntax;
 
 namespace Domain.Services.Occurrences
@@ -103,7 +104,7 @@ namespace Domain.Services.Occurrences
                 return executor.ExecuteNoneQuery(queries.Select(x => x.Query).Aggregate((res, next) => string.Format("{0};\n{1}", res, next)),
                                                  queries
                                                      .SelectMany(x => x.Parameters)
-                                                     .Distinct(x => x.Key)
+                                                     .DistinctBy(x => x.Key)
                                                      .ToDictionary(x => x.Key, x => x.Value));
             return true;
         }

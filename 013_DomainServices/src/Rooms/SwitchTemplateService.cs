@@ -67,9 +67,9 @@ namespace Domain.Services.Rooms
             {
                 // Existing room data must go first; if any delete fails the method returns false
                 // before lists are touched, though names and areas may already be saved.
-                if (rooms.Any(r => r.RdsType != RdsType.None))
+                if (rooms.Any(r => r.RdsType != RDSStatus.None))
                 {
-                    bool allRDSDeleted = rdsService.DeleteRDS(rooms.Where(r => r.RdsType != RdsType.None));
+                    bool allRDSDeleted = rdsService.DeleteRDS(rooms.Where(r => r.RdsType != RDSStatus.None));
                     if (!allRDSDeleted)
                     {
                         return false;

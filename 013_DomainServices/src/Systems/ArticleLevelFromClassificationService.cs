@@ -49,7 +49,7 @@ namespace Domain.Services.Systems
 
             // Only leaf levels qualify: the filter keeps levels whose child-level count is zero.
             var filter = new DbFilter(new DbFilterAttribute(new ArticleLevelMapper().GetChildArticleLevelCount(), 0))
-                .And(DbFilter.In(attributeDefiniton, list.Select(e => e.Id)));
+                .And(DbFilter.In(attributeDefiniton.ToDbAttributes().First(), list.Select(e => e.Id)));
 
             var all = builder.Filter(filter).WithAttribute(attributeDefiniton).Get().ToList();
             // The cache is cleared only after the query succeeds; each preload replaces earlier

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Infrastructure.Extensions;
+using Infrastructure.Data;
 using Infrastructure.ORM;
 
 namespace Domain.Services.Systems

@@ -48,7 +48,7 @@ namespace Domain.Services.Systems
             }
 
             // The occurrence is saved before the system, which references it as its lead.
-            var success = occurrencePersister.Save(occurrence) == PersistOperationStatus.Success;
+            var success = occurrencePersister.Save(new[] { occurrence }) == PersistOperationStatus.Success;
             if (system != null)
             {
                 // The &= keeps a failed occurrence save reported even when the system save

@@ -318,6 +318,9 @@ namespace Infrastructure.ORM
             return item;
         }
 
+        public void Reload(TDbItem item, params IAttributeDefinition[] attributesToReload) =>
+            Reload(item, (IEnumerable<IAttributeDefinition>)attributesToReload);
+
         public void Reload(TDbItem item, IEnumerable<IAttributeDefinition> attributesToReload)
         {
             var itemList = CreateEmptyItemList(0);

@@ -86,6 +86,15 @@ namespace Infrastructure.ORM
 
         public DbRelationAttributeDefinition<TRelatedItem> GetExtraRelatedPropertyDefinition<TRelatedItem>(DbParametricItem staticValue) where TRelatedItem : DbParametricItem, new() => this.GetExtraRelatedPropertyDefinition<TDbItem, TRelatedItem>(staticValue);
 
+        public IRuntimeItemPropertyMapper<TRelatedItem> GetRelatedMapper<TRelatedItem>(Expression<Func<TDbItem, TRelatedItem>> sourcePropertyLambda) where TRelatedItem : DbParametricItem =>
+            ItemPropertyMapperQueryRelationsExtensions.GetRelatedMapper(this, sourcePropertyLambda);
+
+        public DbRelationAttributeDefinition<TRelatedItem> GetExtraRelatedPropertyDefinition<TRelatedItem>() where TRelatedItem : DbParametricItem, new()
+        {
+            var mapper = this.GetExtraRelatedMappers<TDbItem, TRelatedItem>().SingleOrDefault();
+            return mapper == null ? null : new DbRelationAttributeDefinition<TRelatedItem>(mapper.Context);
+        }
+
         public IRuntimeItemPropertyMapperExtra<TRelatedItem> GetExtraRelatedMapper<TRelatedItem>(object staticValue) where TRelatedItem : DbParametricItem, new() => this.GetExtraRelatedMapper<TDbItem, TRelatedItem>(staticValue);
 
         public IRuntimeItemPropertyMapperExtra<TRelatedItem> GetExtraRelatedMapper<TRelatedItem>(DbParametricItem staticValue) where TRelatedItem : DbParametricItem, new() => this.GetExtraRelatedMapper<TDbItem, TRelatedItem>(staticValue);

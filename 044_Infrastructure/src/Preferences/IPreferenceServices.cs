@@ -18,6 +18,12 @@ namespace Infrastructure.Preferences
         object GetPreference(string key, object defaultValue);
 
         object GetUserPreference(string key, object defaultValue);
+
+        /// <summary>Stores a preference of the user (all projects).</summary>
+        void SetUserPreferenceValue(string key, object value);
+
+        /// <summary>Stores a preference of the user for the current project.</summary>
+        void SetUserProjectPreferenceValue(string key, object value);
     }
 
     public interface IRoomNameEditPreferences

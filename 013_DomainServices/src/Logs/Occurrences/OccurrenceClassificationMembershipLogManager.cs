@@ -1,5 +1,6 @@
 using Domain.Services.Logs.Occurrences;
 using Infrastructure.Data;
+using Languages;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using System.Collections.Generic;
@@ -17,10 +18,10 @@ namespace Domain.Services.Logs.Occurrences
             // A classification entry or type that has since been deleted is shown by its type id
             // or with a question mark, followed by the word for deleted.
             var domainVersionRowAnalyzer = new MemberVersionRowAnalyzer<OccurrenceClassificationMap>(
-                language: Language.GetLang("LANG_CHANGE"),
-                lastPartOfGroup: scm => scm.ClassificationEntry?.ClassificationType?.Name ?? string.Format("{0} ({1})", scm.ClassificationTypeId, Language.GetLang("LANG_DELETED")),
-                memberTitle: scm => scm.ClassificationEntry?.CodeAndName ?? "? ("+ Language.GetLang("LANG_DELETED") + ")",
-                entityId: scm => scm.OccurrenceId
+                actionLabel: Language.GetLang("LANG_CHANGE"),
+                extractFieldLabelFunc: scm => scm.ClassificationEntry?.ClassificationType?.Name ?? string.Format("{0} ({1})", scm.ClassificationTypeId, Language.GetLang("LANG_DELETED")),
+                extractValueLabelFunc: scm => scm.ClassificationEntry?.CodeAndName ?? "? ("+ Language.GetLang("LANG_DELETED") + ")",
+                getEntityIdFunc: scm => scm.OccurrenceId
             );
             
             //Using global mapper to avoid mappings generated that depens on auto resolve of the ApplicationContext mechanisms

@@ -1,5 +1,6 @@
 using Domain.Services.Logs.Occurrences;
 using Infrastructure.Data;
+using Languages;
 using System;
 
 using System.Collections.Generic;

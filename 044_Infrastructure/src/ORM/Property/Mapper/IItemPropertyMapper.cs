@@ -34,6 +34,9 @@ namespace Infrastructure.ORM.Property.Mapper
 
         DbRelationAttributeDefinition<TRelatedItem> GetExtraRelatedPropertyDefinition<TRelatedItem>(object staticValue) where TRelatedItem : DbParametricItem, new();
 
+        /// <summary>The relation attribute of the one extra related mapper of that type (null if there is none).</summary>
+        DbRelationAttributeDefinition<TRelatedItem> GetExtraRelatedPropertyDefinition<TRelatedItem>() where TRelatedItem : DbParametricItem, new();
+
         DbRelationAttributeDefinition<TRelatedItem> GetExtraRelatedPropertyDefinition<TRelatedItem>(DbParametricItem staticValue) where TRelatedItem : DbParametricItem, new();
 
         IRuntimeItemPropertyMapperExtra<TRelatedItem> GetExtraRelatedMapper<TRelatedItem>(object staticValue) where TRelatedItem : DbParametricItem, new();
@@ -43,6 +46,9 @@ namespace Infrastructure.ORM.Property.Mapper
 
     public interface IItemPropertyMapper<TDbItem> : IItemPropertyMapper where TDbItem : DbParametricItem
     {
+        /// <summary>The mapper of a related item, named by its property (the one-type-argument form callers use).</summary>
+        IRuntimeItemPropertyMapper<TRelatedItem> GetRelatedMapper<TRelatedItem>(Expression<Func<TDbItem, TRelatedItem>> sourcePropertyLambda) where TRelatedItem : DbParametricItem;
+
         AttributeDefinition GetProperty<TProperty>(Expression<Func<TDbItem, TProperty>> sourcePropertyLambda);
     }
 

@@ -176,6 +176,16 @@ namespace Infrastructure.ORM.Property.Mapper
 			return PropertyMapper.GetExtraRelatedPropertyDefinition<TRelatedItem>( staticValue );
 		}
 
+		public IRuntimeItemPropertyMapper<TRelatedItem> GetRelatedMapper<TRelatedItem>( Expression<Func<TItem, TRelatedItem>> sourcePropertyLambda ) where TRelatedItem : DbParametricItem
+		{
+			return ItemPropertyMapperQueryRelationsExtensions.GetRelatedMapper( this, sourcePropertyLambda );
+		}
+
+		public DbRelationAttributeDefinition<TRelatedItem> GetExtraRelatedPropertyDefinition<TRelatedItem>() where TRelatedItem : DbParametricItem, new()
+		{
+			return PropertyMapper.GetExtraRelatedPropertyDefinition<TRelatedItem>();
+		}
+
 		public DbRelationAttributeDefinition<TRelatedItem> GetExtraRelatedPropertyDefinition<TRelatedItem>( DbParametricItem staticValue ) where TRelatedItem : DbParametricItem, new()
 		{
 			return PropertyMapper.GetExtraRelatedPropertyDefinition<TRelatedItem>( staticValue );
