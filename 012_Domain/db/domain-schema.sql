@@ -1506,6 +1506,16 @@ CREATE FUNCTION full_room_level_no_and_name(level_id integer) RETURNS text LANGU
 CREATE FUNCTION room_level_depth(level_id integer) RETURNS integer LANGUAGE sql STABLE AS $$
     SELECT 1 + count(*)::integer FROM room_function_structure_tree_helper WHERE child_id = level_id $$;
 
+-- The same for item levels (ArticleLevelMapper's full_no and depth).
+CREATE FUNCTION full_article_level_no(level_id integer) RETURNS text LANGUAGE sql STABLE AS $$
+    WITH RECURSIVE up(id, parent, no, depth) AS (
+        SELECT a.level_id, a.parent, a.no, 0 FROM article_func_structure a WHERE a.level_id = full_article_level_no.level_id
+        UNION ALL SELECT a.level_id, a.parent, a.no, up.depth + 1 FROM up JOIN article_func_structure a ON a.level_id = up.parent)
+    SELECT string_agg(no, '.' ORDER BY depth DESC) FROM up $$;
+
+CREATE FUNCTION article_level_depth(level_id integer) RETURNS integer LANGUAGE sql STABLE AS $$
+    SELECT 1 + count(*)::integer FROM article_func_structure_tree_helper WHERE child_id = level_id $$;
+
 -- The status text of one equipment list in one room (room_equipment_type.type 1, 2, 3 or no row).
 CREATE FUNCTION room_equipment_type(room integer, list integer) RETURNS text LANGUAGE sql STABLE AS $$
     SELECT COALESCE((SELECT CASE type WHEN 1 THEN 'Unique' WHEN 2 THEN 'From template' WHEN 3 THEN 'Derived from template' END

@@ -9,7 +9,7 @@ namespace Domain.Services
 	/// Hands out a DbItemBuilder for an item type, using the specialised builder registered for
 	/// that type when there is one and a generic builder otherwise.
 	/// </summary>
-	public sealed class DbItemBuilderFactory : IDbItemBuilderFactory
+	public sealed class DbItemBuilderFactory : IDbItemBuilderFactory, IDbItemMapperBuilderFactory
 	{
 		static DbItemBuilderFactory()
 		{

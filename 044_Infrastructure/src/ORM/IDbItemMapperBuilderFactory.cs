@@ -1,10 +1,12 @@
 namespace Infrastructure.ORM
 {
     /// <summary>
-    /// Hands out the mapper builder that reads items of a type.
+    /// Hands out the builder that reads items of a type: the name some callers use for
+    /// IDbItemBuilderFactory (Domain.Services.DbItemBuilderFactory serves both, from one table of
+    /// builders).
     /// </summary>
     public interface IDbItemMapperBuilderFactory
     {
-        DbItemMapperBuilderBase<TDbItem> Get<TDbItem>() where TDbItem : DbParametricItem, new();
+        DbItemBuilder<TDbItem> Get<TDbItem>() where TDbItem : DbParametricItem, new();
     }
 }

@@ -224,6 +224,26 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(new[] { false, false, true }, shown.Select(i => i.IsReadOnly));
         }
 
+        // D11 system browser: the system components under an item level are the occurrences that
+        // lead a system and whose item is on that level or one below it.
+        [Fact]
+        public void The_system_components_of_an_item_level_include_its_sublevels_and_only_components()
+        {
+            var furniture = Save(new ArticleLevel { Number = "1", Name = "Furniture" });
+            var chairs = Save(new ArticleLevel { Number = "1", Name = "Chairs", ParentId = furniture.Id });
+            var lamps = Save(new ArticleLevel { Number = "2", Name = "Lamps" });
+            var chair = Save(new Article { Name = "Chair", ArticleLevelId = chairs.Id });
+            var lamp = Save(new Article { Name = "Lamp", ArticleLevelId = lamps.Id });
+            var component = Save(new Occurrence { ProjectId = "1", ArticleId = chair.Id, Quantity = 1 });
+            Save(new Occurrence { ProjectId = "1", ArticleId = chair.Id, Quantity = 3 });
+            var lampComponent = Save(new Occurrence { ProjectId = "1", ArticleId = lamp.Id, Quantity = 1 });
+            services.Run($"INSERT INTO system (name, project_id, base_occurrence_id) VALUES ('Seating', '1', {component.Id}), ('Light', '1', {lampComponent.Id})");
+            var occurrences = services.Get<IDbItemBuilder<Occurrence>>();
+
+            Assert.Equal(new[] { component.Id }, occurrences.Filter(furniture.SystemComponentsFilter).Get().Select(o => o.Id));
+            Assert.Equal(new[] { lampComponent.Id }, occurrences.Filter(lamps.SystemComponentsFilter).Get().Select(o => o.Id));
+        }
+
         private sealed class SessionState : IChangeListServiceState
         {
             public bool IsLoggingStarted { get; set; }
