@@ -8,6 +8,7 @@ namespace Domain
     {
         NotCreated = 0,
         NotSet = NotCreated,
+        None = NotCreated,
         Unique = 1,
         CreatedUnique = Unique,
         Create = Unique,
@@ -17,6 +18,8 @@ namespace Domain
         Standard = FromTemplate,
         CreatedStandard = FromTemplate,
         NotEvaluated = FromTemplate,
+        Template = FromTemplate,
+        PopulatedOnTemplate = FromTemplate,
         Derived = 3,
         CreatedDerivedFromStandards = Derived
     }

@@ -12,13 +12,20 @@ namespace Domain
         Modify = Write,
         Edit = Write,
         ReadWrite = Write,
+        ReadAndWrite = Write,
+        RW = Write,
+        Full = Write,
         Limited = 2,
         LimitedWrite = Limited,
         Read = 3,
         ReadOnly = Read,
+        ReadPermission = Read,
         Use = Read,
         None = 4,
         Undefined = None,
-        NoAccess = None
+        NoAccess = None,
+        NoPermission = None,
+        Hidden = None,
+        Hide = None
     }
 }
