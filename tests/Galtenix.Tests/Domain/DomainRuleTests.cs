@@ -1,7 +1,9 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Threading;
 using Domain;
+using Domain.Services.Filter;
 using Domain.Services.FilterConditions;
 using Domain.Services.Filter.Serialization;
 using Xunit;
@@ -112,6 +114,24 @@ namespace Galtenix.Tests.Domain
             {
                 Value = (int)value;
             }
+        }
+
+        // D38 search/filter editor: the conditions offered follow the attribute's kind. Every
+        // numeric kind compares; a foreign key is compared as the kind it is stored as; dates
+        // compare before/after; the rest is text.
+        [Fact]
+        public void Search_conditions_follow_the_kind_of_the_attribute()
+        {
+            ConditionIndex[] For(global::Infrastructure.AttributeType type) => ConditionFactory.For(type).Select(c => c.Index).ToArray();
+            var numeric = new[] { ConditionIndex.LessThan, ConditionIndex.MoreThan, ConditionIndex.Equals };
+
+            Assert.Equal(numeric, For(new global::Infrastructure.AttributeType(global::Infrastructure.AttributeDataType.Area)));
+            Assert.Equal(numeric, For(new global::Infrastructure.AttributeType(global::Infrastructure.AttributeDataType.Currency)));
+            Assert.Equal(numeric, For(new global::Infrastructure.AttributeType(global::Infrastructure.AttributeDataType.ForeignKeyId)));
+            Assert.Equal(ConditionIndex.Contains, For(new global::Infrastructure.AttributeType(global::Infrastructure.AttributeStorageType.Text, global::Infrastructure.AttributeDataType.ForeignKey)).First());
+            Assert.Equal(ConditionIndex.SearchBefore, For(global::Infrastructure.AttributeType.DateTime).First());
+            Assert.Equal(new[] { ConditionIndex.EqualsBool }, For(new global::Infrastructure.AttributeType(global::Infrastructure.AttributeDataType.Logic)));
+            Assert.Throws<ArgumentOutOfRangeException>(() => For(new global::Infrastructure.AttributeType(global::Infrastructure.AttributeStorageType.Binary, global::Infrastructure.AttributeDataType.ForeignKey)));
         }
     }
 }
