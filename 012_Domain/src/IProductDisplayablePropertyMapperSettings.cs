@@ -3,11 +3,10 @@ using System.Collections.Generic;
 namespace Domain
 {
     /// <summary>
-    /// Currencies, status types and the responsibilities the current user may write.
+    /// Status types and the responsibilities the current user may write.
     /// </summary>
     public interface IProductDisplayablePropertyMapperSettings
     {
-        IEnumerable<string> Currencies { get; }
         IEnumerable<ClassificationType> StatusTypes { get; }
         IEnumerable<Responsibility> WritableResponsibilitiesForCurrentUser { get; }
     }

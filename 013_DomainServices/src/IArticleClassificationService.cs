@@ -18,7 +18,7 @@ namespace Domain.Services
         /// </summary>
         bool CreateArticleForComponent(string name, int levelId, out int articleId);
         void AddOccurenceClassification(int occurenceId, int classificationEntryId, int classificationTypeId);
-        void AddArticleClassification(int articleId, int systemClassificationId, int systemClassificationTypeId, bool checkForClassification);
+        void AddArticleClassification(int articleId, int systemClassificationId, int systemClassificationTypeId, bool checkForClassification = true);
         void RemoveArticleClassificationOfType(int articleId, int systemClassificationTypeId);
     }
 }
