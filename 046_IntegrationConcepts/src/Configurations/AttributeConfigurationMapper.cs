@@ -12,7 +12,7 @@ namespace Integration.Concepts.Configurations
             this.Value("name").BindTo<string>(x => x.Name).NotNullable();
             this.Value("config_type").BindTo<string>(x => x.Type).NotNullable();
             // The identifiers are stored as a text list in a single column.
-            this.Value("applicable_to").BindTo<string[]>(x => x.DbApplicableTo).WithAttributeType(new AttributeType(AttributeStorageType.TEXT, AttributeDataType.LIST_TEXT));
+            this.Value("applicable_to").BindTo<string[]>(x => x.DbApplicableTo).WithAttributeType(new AttributeType(AttributeStorageType.List, AttributeDataType.TEXT));
             this.Value("available_to_users").BindTo<bool>(x => x.AvailableToUsers).NotNullable();
             this.Value("is_default").BindTo<bool>(x => x.IsDefault).NotNullable();
         }

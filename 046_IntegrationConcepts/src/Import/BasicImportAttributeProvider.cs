@@ -30,7 +30,7 @@ namespace Integration.Concepts.Import
             {
                 // Image link fields have no value that can come from a text cell, so they are
                 // excluded from import.
-                if (dbAttribute.GetDynGuiFieldDefinition().Type == FieldDataType.ImageLink)
+                if (dbAttribute.GetDynGuiFieldDefinition().Type == FieldDataType.Picture)
                 {
                     return null;
                 }

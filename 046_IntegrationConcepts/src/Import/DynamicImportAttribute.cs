@@ -65,19 +65,19 @@ namespace Integration.Concepts.Import
                     this.ConfigureComboBoxAttribute(importDefinition);
                     break;
                 case FieldDataType.Date:
-                case FieldDataType.GroupHeader:
+                case FieldDataType.Gui:
                 case FieldDataType.Label:
                 case FieldDataType.Text:
                     this.Validator = new NonValidator();
                     this.Converter = new NonValueConverter();
                     this.internalOptionsProvider = new OptionsNotApplicable();
                     break;
-                case FieldDataType.Float:
+                case FieldDataType.Number:
                     this.Validator = new BasicAttributeImportValidator(this.AttributeDefinition);
                     this.Converter = new ValueToNumberConverter(this.AttributeDefinition);
                     this.internalOptionsProvider = new OptionsNotApplicable();
                     break;
-                case FieldDataType.CheckBox:
+                case FieldDataType.Logic:
                     this.Validator = new BasicAttributeImportValidator(this.AttributeDefinition);
                     this.Converter = new ValueToBooleanConverter(this.AttributeDefinition);
                     this.internalOptionsProvider = new OptionsNotApplicable();

@@ -53,7 +53,7 @@ namespace Integration.Concepts.Import
 		private IImportAttribute GetDynAttribute(AttributeDefinition def)
 		{
 			// File fields cannot come from a cell, so they give no import attribute.
-			if (def.GetDynGuiFieldDefinition().Type == Infrastructure.FieldDataType.File)
+			if (def.GetDynGuiFieldDefinition().Type == Infrastructure.FieldDataType.Document)
 				return null;
 			var result = new DynamicImportAttribute(def);
 			if (this.descriptorBuilder is null)

@@ -33,7 +33,7 @@ namespace Integration.Concepts.Import
             {
                 var type = definition.GetDynGuiFieldDefinition().Type;
                 // Item collection fields have no import attribute, so they are skipped.
-                if (type == FieldDataType.ItemColletion)
+                if (type == FieldDataType.ButtonSelect)
                 {
                     return Maybe<IImportAttribute>.Nothing;
                 }

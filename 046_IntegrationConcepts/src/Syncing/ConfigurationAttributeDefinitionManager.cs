@@ -82,7 +82,7 @@ namespace Integration.Concepts.Syncing
         {
             return new DbItemAttributeDescriptorProxy(
                 new DbSelectAttributeDefinitionBuilder<TItem>("current_datetime", "now()")
-                    .WithAttributeType(AttributeType.DateTime)
+                    .WithAttributeType(new AttributeType(AttributeDataType.DateTime))
                     .WithLabelConstant(Languages.Language.GetLang("LANG_LAST_SYNCRONIZED_DATE_AND_TIME"))
                     .WithDescriptionConstant(Languages.Language.GetLang("LANG_GETS_CURRENT_DATE_AND_TIME_WHEN_THE_SYNCRONIZATION_IS_PERFORMED"))
                     .WithGroupLabelConstant(Languages.Language.GetLang("LANG_STATIC_VALUES"))
@@ -96,7 +96,7 @@ namespace Integration.Concepts.Syncing
         {
             return new DbItemAttributeDescriptorProxy(
                 new DbSelectAttributeDefinitionBuilder<TItem>("current_date", "now()::date")
-                    .WithAttributeType(AttributeType.Date)
+                    .WithAttributeType(new AttributeType(AttributeDataType.Date))
                     .WithLabelConstant(Languages.Language.GetLang("LANG_LAST_SYNCRONIZED_DATE"))
                     .WithDescriptionConstant(Languages.Language.GetLang("LANG_GETS_CURRENT_DATE_WHEN_THE_SYNCRONIZATION_IS_PERFORMED"))
                     .WithGroupLabelConstant(Languages.Language.GetLang("LANG_STATIC_VALUES"))

@@ -107,7 +107,7 @@ namespace Integration.Components.Loading.Planned {
 
 			// When a model-name filter can be built it is ANDed with the caller's filter;
 			// otherwise only the caller's filter is used, so no model-name restriction applies.
-			DbFilter query = modelNameFilterFactory.CreateModelNameFilter(allowDatabase: true).Take(x => DbFilter.And(x.ModelFilter, filter)).Else(() => filter);
+			DbFilter query = modelNameFilterFactory.CreateModelNameFilter(allowEmpty: true).Take(x => DbFilter.And(x.ModelFilter, filter)).Else(() => filter);
 			// The key attributes from the configuration and the article id plus responsibility
 			// attributes are always requested, because Convert reads the key attribute and the
 			// article id from every loaded occurrence.

@@ -127,7 +127,7 @@ namespace Integration.Components.Loading.Planned
             return builder
                 .Filter(filter)
                 .WithAttributes(statuscodeattributes)
-                .WithAttributes(ConfigKeyRoomAttributeDefinition, ConfigKeySpaceAttributeDefinition)
+                .WithAttributes(new[] { ConfigKeyRoomAttributeDefinition, ConfigKeySpaceAttributeDefinition })
                 .Get();
         }
 

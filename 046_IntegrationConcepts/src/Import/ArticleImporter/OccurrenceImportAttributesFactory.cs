@@ -48,12 +48,12 @@ namespace Integration.Concepts.Import.ArticleImporter {
             this.importAttributes = new Dictionary<string, IImportAttribute>();
             // Owner is matched by name against cached owners; the last argument differs from
             // priority's (true vs false).
-            var ownerAttribute = new GenericItemByLookupOptionsImportAttribute<OccurrenceOwner>(this.propertyMapper.GetPropertyForRelation((Occurrence x) => x.Owner), this.cache.Items<OccurrenceOwner>(), x => x.Name, true);
+            var ownerAttribute = new GenericItemByLookupOptionsImportAttribute<OccurrenceOwner>(this.propertyMapper.GetPropertyForRelation((Occurrence x) => x.Owner), () => this.cache.Items<OccurrenceOwner>(), x => x.Name, true);
             // The entry is keyed by the Owner.Name property id, so a column for the owner name
             // resolves to the relation.
             this.importAttributes.Add(this.propertyMapper.GetProperty((Occurrence x) => x.Owner.Name).StringId, ownerAttribute);
 
-            var priorityAttribute = new GenericItemByLookupOptionsImportAttribute<OccurrencePriority>(this.propertyMapper.GetPropertyForRelation((Occurrence x) => x.Priority), this.cache.Items<OccurrencePriority>(), x => x.Priority, false);
+            var priorityAttribute = new GenericItemByLookupOptionsImportAttribute<OccurrencePriority>(this.propertyMapper.GetPropertyForRelation((Occurrence x) => x.Priority), () => this.cache.Items<OccurrencePriority>(), x => x.Priority, false);
             this.importAttributes.Add(this.propertyMapper.GetProperty((Occurrence x) => x.Priority.Priority).StringId, priorityAttribute);
 
             // Each occurrence classification type gets its own entry keyed by its entry's Code

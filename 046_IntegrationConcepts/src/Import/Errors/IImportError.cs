@@ -3,7 +3,7 @@ namespace Integration.Concepts.Import.Errors
     /// <summary>
     /// A single import problem carrying only its message text.
     /// </summary>
-    public interface IImportError
+    public interface IImportError : Import.IImportError
     {
         string ErrorMessage { get; }
     }

@@ -118,7 +118,7 @@ namespace Integration.Concepts.Import.OccurrenceImporter
                 out articleID))
             {
 
-                articleClassificationService.AddArticleClassification(articleID, options.ClassificationId, options.ClassificationTypeId);
+                articleClassificationService.AddArticleClassification(articleID, options.ClassificationId, options.ClassificationTypeId, true);
                 articleClassificationService.RemoveArticleClassificationOfType(articleID, options.SystemClassificationTypeId);
 
                 return articleID;

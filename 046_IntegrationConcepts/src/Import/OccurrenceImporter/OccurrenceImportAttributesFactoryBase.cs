@@ -46,12 +46,12 @@ namespace Integration.Concepts.Import.OccurrenceImporter
             var descriptor = this.descriptorBuilder.GetAttributeDescriptorForAttributeDefinition(ownerNamePropertyDefinition);
 
             return new GenericItemByLookupOptionsImportAttribute<OccurrenceOwner>(
-                relation: ownerRelation,
-                descriptor: descriptor,
-                idOfPropertyToSet: idType == IdType.RelatedPropertyId ? ownerNamePropertyDefinition.StringId : ownerRelation.StringId,
-                getSearchItems: () => this.itemCache.Items<OccurrenceOwner>(),
-                getDescriptor: x => x.Name,
-                showInUI: true);
+                relationToSet: ownerRelation,
+                attributeDescriptor: descriptor,
+                stringId: idType == IdType.RelatedPropertyId ? ownerNamePropertyDefinition.StringId : ownerRelation.StringId,
+                validOptionsProvider: () => this.itemCache.Items<OccurrenceOwner>(),
+                lookupValue: x => x.Name,
+                allowEmptyValue: true);
         }
 
         /// <summary>
@@ -65,12 +65,12 @@ namespace Integration.Concepts.Import.OccurrenceImporter
             var descriptor = this.descriptorBuilder.GetAttributeDescriptorForAttributeDefinition(priorityNamePropertyDefinition);
 
             return new GenericItemByLookupOptionsImportAttribute<OccurrencePriority>(
-                relation: priorityRelation,
-                descriptor: descriptor,
-                idOfPropertyToSet: idType == IdType.RelatedPropertyId ? priorityNamePropertyDefinition.StringId : priorityRelation.StringId,
-                getSearchItems: () => this.itemCache.Items<OccurrencePriority>(),
-                getDescriptor: x => x.Priority,
-                showInUI: true);
+                relationToSet: priorityRelation,
+                attributeDescriptor: descriptor,
+                stringId: idType == IdType.RelatedPropertyId ? priorityNamePropertyDefinition.StringId : priorityRelation.StringId,
+                validOptionsProvider: () => this.itemCache.Items<OccurrencePriority>(),
+                lookupValue: x => x.Priority,
+                allowEmptyValue: true);
         }
 
         /// <summary>

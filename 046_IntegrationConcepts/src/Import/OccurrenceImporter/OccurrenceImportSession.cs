@@ -196,7 +196,7 @@ namespace Integration.Concepts.Import.OccurrenceImporter
                     return false;
                 }
             }
-            else if (roomEquipmentType.EquipmentStatus == EquipmentStatus.Template)
+            else if (roomEquipmentType.EquipmentStatus == EquipmentStatus.FromTemplate)
             {
                 logger.LogError(new OperationFailedError(Language.GetLang("LANG_ROOM_HAS_EQUIPMENT_LIST_FROM_ROOM_TEMPLATE_CANNOT_ADD_OCCURRENCE")), context);
                 return false;
@@ -262,7 +262,7 @@ namespace Integration.Concepts.Import.OccurrenceImporter
                     return false;
                 }
             }
-            else if (roomEquipmentType.EquipmentStatus == EquipmentStatus.Template)
+            else if (roomEquipmentType.EquipmentStatus == EquipmentStatus.FromTemplate)
             {
                 logger.LogError(new OperationFailedError(Language.GetLang("LANG_ROOM_HAS_EQUIPMENT_LIST_FROM_ROOM_TEMPLATE_CANNOT_ADD_OCCURRENCE")), context);
                 return false;
@@ -318,7 +318,7 @@ namespace Integration.Concepts.Import.OccurrenceImporter
                 }
             }
 
-            if (occurrence.RoomEquipmentType.EquipmentStatus == EquipmentStatus.Template)
+            if (occurrence.RoomEquipmentType.EquipmentStatus == EquipmentStatus.FromTemplate)
             {
                 logger.LogError(new OperationFailedError(Language.GetLang("LANG_ROOM_HAS_EQUIPMENT_LIST_FROM_ROOM_TEMPLATE_CANNOT_ADD_OCCURRENCE")), context);
                 return false;

@@ -184,7 +184,7 @@ namespace Integration.Concepts.Import.ProductImporter
             // by the same StringId, so both loops must go over the same StatusTypes.
             foreach (var type in productPropertyMapperSettings.StatusTypes)
             {
-                var attribute = propertyMapper.GetExtraRelatedMapper(type).GetProperty(e => e.Code);
+                var attribute = propertyMapper.GetExtraRelatedMapper<ClassificationEntry>(type).GetProperty(e => e.Code);
                 var attributeLabelDescriptor = descriptorBuilder.GetAttributeDescriptorForAttributeDefinition(attribute);
 
                 var statusImportAttribute = new ProductClassificationFromCodeImportAttribute(type, propertyMapper, sqlExecuter)
@@ -261,7 +261,7 @@ namespace Integration.Concepts.Import.ProductImporter
         {
             var rows = productPropertyMapperSettings.StatusTypes.Select(type =>
              {
-                 var attributeDefinition = propertyMapper.GetExtraRelatedMapper(type).GetProperty(e => e.Code);
+                 var attributeDefinition = propertyMapper.GetExtraRelatedMapper<ClassificationEntry>(type).GetProperty(e => e.Code);
                  // The indexer throws if BuildCustom did not register this status type's code
                  // attribute.
                  return new ImportAttributesRow(CustomImportAttributes[attributeDefinition.StringId]);

@@ -38,7 +38,7 @@ namespace Integration.Concepts.Import.ProductImporter
                     return new ValidationResult(currency.Name);
                 }
             }
-            return new ValidationResult(value: null, validationError: new ValueValidationError(lookupValue, errorMessage, Languages.Language.GetLang("LANG_CURRENCY")));
+            return new ValidationResult(value: null, error: new ValueValidationError(lookupValue, errorMessage, Languages.Language.GetLang("LANG_CURRENCY")));
         }
     }
 }

@@ -5,6 +5,9 @@ namespace Integration.Concepts.Import.RoomLevelImporter
     /// </summary>
     public enum ConverterOption
     {
-        ConvertByFullNumber
+        ConvertByFullNumber,
+        // Other names the callers use for the same option:
+        None = ConvertByFullNumber,
+        AggregateFunction = ConvertByFullNumber
     }
 }

@@ -7,6 +7,8 @@ using Languages;
 
 namespace Integration.Concepts.Import.RoomLevelImporter
 {
+    using ValidationError = Integration.Concepts.Import.Errors.ValidationError;
+
     /// <summary>
     /// Holds the parent number for the current row between SetItemAttributeValue and
     /// ProcessItemAttributeValues, so one instance must not handle rows concurrently.

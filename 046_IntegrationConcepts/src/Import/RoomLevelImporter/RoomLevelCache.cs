@@ -8,6 +8,8 @@ using System.Linq;
 
 namespace Integration.Concepts.Import.RoomLevelImporter
 {
+    using ValidationError = Integration.Concepts.Import.Errors.ValidationError;
+
     /// <summary>
     /// Caches room levels by id, by full number and by parent so that imported rows can be resolved
     /// to existing levels without querying again.

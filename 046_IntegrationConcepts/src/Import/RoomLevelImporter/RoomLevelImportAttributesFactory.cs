@@ -52,20 +52,20 @@ namespace Integration.Concepts.Import.RoomLevelImporter
             var roomFunctionIdAttributeDefinition = propertyMapper.GetDbProperty(o => o.Id);
             var roomFunctionIdImportAttribute =
                 utils.GetKeyUpdateAttribute<RoomLevel>(
-                    attrDefinition: roomFunctionIdAttributeDefinition,
-                    customDefinitions: attrDefinitions,
-                    labelShort: Language.Get("LANG_ROOM_FUNCTION"),
-                    labelLong: roomFunctionIdAttributeDefinition.LabelFormat,
-                    extendedLabel: descriptorBuilder.GetAttributeDescriptorForAttributeDefinition(roomFunctionIdAttributeDefinition).ExtendedLabelNoGroupContext.ToFormattable());
+                    keyDef: roomFunctionIdAttributeDefinition,
+                    attributesToLoadEntitiesWith: attrDefinitions,
+                    entityLabelFormat: Language.Get("LANG_ROOM_FUNCTION"),
+                    attributeLabelShortFormat: roomFunctionIdAttributeDefinition.LabelFormat,
+                    attributeLabelLongFormat: descriptorBuilder.GetAttributeDescriptorForAttributeDefinition(roomFunctionIdAttributeDefinition).ExtendedLabelNoGroupContext.ToFormattable());
 
             var fullNumberAttributeDefinition = propertyMapper.GetDbProperty(o => o.FullNumber);
             var fullNumberImportAttribute =
                 utils.GetKeyUpdateAttribute<RoomLevel>(
-                    attrDefinition: fullNumberAttributeDefinition,
-                    customDefinitions: attrDefinitions,
-                    labelShort: Language.Get("LANG_FULL_NUMBER"),
-                    labelLong: fullNumberAttributeDefinition.LabelFormat,
-                    extendedLabel: descriptorBuilder.GetAttributeDescriptorForAttributeDefinition(fullNumberAttributeDefinition).ExtendedLabelNoGroupContext.ToFormattable());
+                    keyDef: fullNumberAttributeDefinition,
+                    attributesToLoadEntitiesWith: attrDefinitions,
+                    entityLabelFormat: Language.Get("LANG_FULL_NUMBER"),
+                    attributeLabelShortFormat: fullNumberAttributeDefinition.LabelFormat,
+                    attributeLabelLongFormat: descriptorBuilder.GetAttributeDescriptorForAttributeDefinition(fullNumberAttributeDefinition).ExtendedLabelNoGroupContext.ToFormattable());
 
             return new List<IImportAttribute> { fullNumberImportAttribute, roomFunctionIdImportAttribute };
         }
