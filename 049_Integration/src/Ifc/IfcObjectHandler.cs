@@ -21,12 +21,12 @@ namespace Integration.Ifc
         /// Passed to the sync manager to allow one database item to match several model items.
         /// </summary>
         private readonly bool oneToMany;
-        private readonly SyncManager<TExternalItem, TItem> manager;
+        private readonly Desktop.SyncManager<TExternalItem, TItem> manager;
 
         protected IfcObjectHandler(
             IExternalDataSourceExceptionHandler exceptionHandler,
             IAttributeConfiguration configuration,
-            SyncManager<TExternalItem, TItem> manager, bool oneToMany)
+            Desktop.SyncManager<TExternalItem, TItem> manager, bool oneToMany)
         {
             this.oneToMany = oneToMany;
             this.manager = manager;

@@ -7,7 +7,7 @@ namespace Integration.Concepts.ExternalDataSources.ArticleLevels
     /// <summary>
     /// An external grouping level that contains articles.
     /// </summary>
-    public interface IExternalArticleLevel : IExternalItem, IReadOnlyExternalItem
+    public interface IExternalArticleLevel : Articles.IExternalArticleLevel, IExternalItem, IReadOnlyExternalItem
     {
         IEnumerable<IExternalArticle> Articles { get; }
         string Name { get; }

@@ -1,3 +1,4 @@
+using IItemCache = Domain.Services.IItemCache;
 using System.Linq;
 using System.Linq.Expressions;
 using Domain;

@@ -1,3 +1,4 @@
+using IExternalArticleLevel = Integration.Concepts.ExternalDataSources.ArticleLevels.IExternalArticleLevel;
 using System.Collections.Generic;
 using System.Linq;
 using Domain;
@@ -25,7 +26,7 @@ namespace Integration.IFC.Articles
         /// <summary>
         /// The base constructor receives true for every article handler built here.
         /// </summary>
-        protected EdmIfcArticleHandler(IAttributeConfiguration configuration, SyncManager<IExternalArticle, Article> syncManager, ICanGetSingleAndGroupedExternalArticles externalArticlesStore) : base(configuration, syncManager, true)
+        protected EdmIfcArticleHandler(IAttributeConfiguration configuration, Concepts.SyncManager<IExternalArticle, Article> syncManager, ICanGetSingleAndGroupedExternalArticles externalArticlesStore) : base(configuration, syncManager, true)
         {
             this.externalArticlesStore = externalArticlesStore;
         }
@@ -34,7 +35,7 @@ namespace Integration.IFC.Articles
         {
             var conf = ifcConfig.Configuration;
             // Sync manager is created with an empty string as its second argument.
-            var syncManager = new SyncManager<IExternalArticle, Article>(conf, "");
+            var syncManager = new Concepts.SyncManager<IExternalArticle, Article>(conf, "");
             var ifcArticlesStore = GetExternalArticlesImplementation.Create(getStore, ifcConfig);
             return new EdmIfcArticleHandler(conf, syncManager, ifcArticlesStore);
         }

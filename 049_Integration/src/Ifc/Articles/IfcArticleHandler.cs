@@ -30,7 +30,7 @@ namespace Integration.Ifc.Articles
             IfcCreateArticleGroups ifcModelFactory, IMessageBoxService messageBoxService, Func<global::Ifc.Base.IIfcObjectStore> getStore)
             : base(
                 exceptionHandler, config.Configuration,
-                new SyncManager<IExternalArticle, Article>(config.Configuration, userPermission, executer,
+                new Desktop.SyncManager<IExternalArticle, Article>(config.Configuration, userPermission, executer,
                     messageBoxService, ""), true)
         {
             // The strategy is fixed here; changing IsTypeBased later has no effect on an existing

@@ -20,9 +20,9 @@ namespace Integration.IFC.EDM
     {
         private readonly bool oneToMany;
         private IfcExternalAttributeManager externalManager;
-        private readonly SyncManager<TExternalItem, TItem> manager;
+        private readonly Concepts.SyncManager<TExternalItem, TItem> manager;
 
-        protected EdmIfcObjectHandler(IAttributeConfiguration configuration, SyncManager<TExternalItem, TItem> manager, bool oneToMany)
+        protected EdmIfcObjectHandler(IAttributeConfiguration configuration, Concepts.SyncManager<TExternalItem, TItem> manager, bool oneToMany)
         {
             this.oneToMany = oneToMany;
             this.manager = manager;

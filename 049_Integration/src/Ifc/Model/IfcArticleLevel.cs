@@ -1,3 +1,4 @@
+using IExternalArticleLevel = Integration.Concepts.ExternalDataSources.ArticleLevels.IExternalArticleLevel;
 using Integration.Concepts.ExternalDataSources.Articles;
 using Integration.Concepts.ExternalDataSources.ArticleLevels;
 using Torvoza.Edm.IfcClasses;

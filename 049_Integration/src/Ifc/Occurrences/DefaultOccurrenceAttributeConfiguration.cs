@@ -1,3 +1,4 @@
+using IItemCache = Domain.Services.IItemCache;
 using Domain;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;

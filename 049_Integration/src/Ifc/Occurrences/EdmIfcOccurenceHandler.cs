@@ -17,7 +17,7 @@ namespace Integration.IFC.Occurrences
     {
         private readonly GetIfcOccurrencesByIfcArticle getIfcOccurrencesByIfcArticle;
 
-        public EdmIfcOccurenceHandler(IAttributeConfiguration configuration, SyncManager<IExternalOccurrence, Occurrence> manager, GetIfcOccurrencesByIfcArticle getIfcOccurrencesByIfcArticle)
+        public EdmIfcOccurenceHandler(IAttributeConfiguration configuration, Concepts.SyncManager<IExternalOccurrence, Occurrence> manager, GetIfcOccurrencesByIfcArticle getIfcOccurrencesByIfcArticle)
             : base(configuration, manager)
         {
             this.getIfcOccurrencesByIfcArticle = getIfcOccurrencesByIfcArticle;

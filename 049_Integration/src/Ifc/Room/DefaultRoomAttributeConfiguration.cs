@@ -1,3 +1,4 @@
+using IItemCache = Domain.Services.IItemCache;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
 using Integration.Concepts.Syncing;

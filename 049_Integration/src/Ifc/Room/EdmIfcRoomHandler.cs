@@ -21,7 +21,7 @@ namespace Integration.IFC.Room
 
         private IList<IfcSpaceOrRoom> cachedResult;
 
-        protected EdmIfcRoomHandler(IAttributeConfiguration configuration, SyncManager<IExternalRoom, Domain.Room> syncManager,
+        protected EdmIfcRoomHandler(IAttributeConfiguration configuration, Concepts.SyncManager<IExternalRoom, Domain.Room> syncManager,
             ICanGetIfcObject<IfcSpace> externalRoomsStore) : base(configuration, syncManager)
         {
             this.externalRoomsStore = externalRoomsStore;
@@ -34,7 +34,7 @@ namespace Integration.IFC.Room
         public static EdmIfcRoomHandler Create(IAttributeConfiguration config, Func<IIfcObjectStore> getStore)
         {
 
-            var manager = new SyncManager<IExternalRoom, Domain.Room>(config);
+            var manager = new Concepts.SyncManager<IExternalRoom, Domain.Room>(config);
 
             var attributesToLoad =
                 config.Elements.Select(x => x.ExternalAttributeDefinition)

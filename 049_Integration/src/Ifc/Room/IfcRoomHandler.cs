@@ -28,7 +28,7 @@ namespace Integration.Ifc.Room
 
 		public IfcRoomHandler(IExternalDataSourceExceptionHandler exceptionHandler, IIfcConfigurationProvider configurationProvider, Func<IIfcObjectStore> store, IUserPreferenceService preferenceService, IUnitPreferences unitPreferences,
 			IUserPermission userPermission, ISqlExecuter executer, IfcExternalRoomAttributeManager externalAttributeManager, IMessageBoxService messageBoxService, IRoomLevelService roomLevelService)
-			: base(exceptionHandler, configurationProvider.GetRoomConfiguration(), new SyncManager<IExternalRoom, Domain.Room>(configurationProvider.GetRoomConfiguration(), userPermission, executer, messageBoxService), false)
+			: base(exceptionHandler, configurationProvider.GetRoomConfiguration(), new Desktop.SyncManager<IExternalRoom, Domain.Room>(configurationProvider.GetRoomConfiguration(), userPermission, executer, messageBoxService), false)
 		{
 			this.store = store;
 			this.externalAttributeManager = externalAttributeManager;

@@ -21,7 +21,7 @@ namespace Integration.Ifc.Room
 		readonly Func<IIfcObjectStore> objectProvider;
 
 		[CLSCompliant(false)]
-		public IfcRoomLevelHandler(IExternalDataSourceExceptionHandler exceptionHandler, IAttributeConfiguration configuration, Func<IIfcObjectStore> objectProvider, SyncManager<IExternalRoomLevel, RoomLevel> manager)
+		public IfcRoomLevelHandler(IExternalDataSourceExceptionHandler exceptionHandler, IAttributeConfiguration configuration, Func<IIfcObjectStore> objectProvider, Desktop.SyncManager<IExternalRoomLevel, RoomLevel> manager)
 			: base(exceptionHandler, configuration, manager, false)
 		{
 			this.objectProvider = objectProvider;

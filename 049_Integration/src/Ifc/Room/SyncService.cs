@@ -19,9 +19,9 @@ namespace Integration.Ifc.Room
     {
         private readonly ISyncOptions syncOptions;
         private readonly List<LinkedItemBase<Concepts.ExternalDataSources.Rooms.IExternalRoom, Domain.Room>> dataToSync;
-        private readonly SyncManager<Concepts.ExternalDataSources.Rooms.IExternalRoom, Domain.Room> syncManager;
+        private readonly Desktop.SyncManager<Concepts.ExternalDataSources.Rooms.IExternalRoom, Domain.Room> syncManager;
 
-        public SyncService(ISyncOptions syncOptions, List<LinkedItemBase<Concepts.ExternalDataSources.Rooms.IExternalRoom, Domain.Room>> dataToSync, SyncManager<Concepts.ExternalDataSources.Rooms.IExternalRoom, Domain.Room> syncManager)
+        public SyncService(ISyncOptions syncOptions, List<LinkedItemBase<Concepts.ExternalDataSources.Rooms.IExternalRoom, Domain.Room>> dataToSync, Desktop.SyncManager<Concepts.ExternalDataSources.Rooms.IExternalRoom, Domain.Room> syncManager)
         {        
             this.syncOptions = syncOptions;
             this.dataToSync = dataToSync;

@@ -1,3 +1,4 @@
+using IItemCache = Domain.Services.IItemCache;
 using Domain;
 using Infrastructure.ORM.Property.Mapper;
 using Integration.Concepts;

@@ -22,7 +22,7 @@ namespace Integration.IFC.Systems
 
         private IList<IfcSystem> cachedResult; 
 
-        protected EdmIfcSystemHandler(IAttributeConfiguration configuration, SyncManager<IExternalSystem, Domain.System> syncManager,
+        protected EdmIfcSystemHandler(IAttributeConfiguration configuration, Concepts.SyncManager<IExternalSystem, Domain.System> syncManager,
             ICanGetIfcObject<Torvoza.Edm.IfcClasses.IfcSystem> externalSystemsStore)
             : base(configuration, syncManager)
         {
@@ -36,7 +36,7 @@ namespace Integration.IFC.Systems
         public static EdmIfcSystemHandler Create(IAttributeConfiguration configuration, Func<IIfcObjectStore> getStore)
         {
             var config = configuration;
-            var manager = new SyncManager<IExternalSystem, Domain.System>(config);
+            var manager = new Concepts.SyncManager<IExternalSystem, Domain.System>(config);
 
             // Lazy query: it runs each time the provider enumerates it, so the configuration is
             // read again then.

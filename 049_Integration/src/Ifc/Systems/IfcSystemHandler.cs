@@ -24,7 +24,7 @@ namespace Integration.Ifc.Systems
         private IList<IfcSystem> cachedResult;
 
         public IfcSystemHandler(IExternalDataSourceExceptionHandler exceptionHandler, IIfcConfigurationProvider configurationProvider, Domain.IUserPermission userPermission, Infrastructure.Data.ISqlExecuter executer, IMessageBoxService messageBoxService, Func<IIfcObjectStore> getStore)
-            : base(exceptionHandler, configurationProvider.GetSystemConfiguration(), new SyncManager<IExternalSystem, Domain.System>(configurationProvider.GetSystemConfiguration(), userPermission, executer, messageBoxService, ""), false)
+            : base(exceptionHandler, configurationProvider.GetSystemConfiguration(), new Desktop.SyncManager<IExternalSystem, Domain.System>(configurationProvider.GetSystemConfiguration(), userPermission, executer, messageBoxService, ""), false)
         {
             this.getStore = getStore;
         }
