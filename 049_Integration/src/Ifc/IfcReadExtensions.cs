@@ -78,26 +78,26 @@ namespace Integration.Ifc
                             {
                                 if (qty is IfcQuantityArea areaQty)
                                 {
-                                    return new IfcValueWithUnit(areaQty.AreaValue.Value, areaQty.Unit ??
+                                    return new IfcValueWithUnit(((double?)areaQty.AreaValue).Value, areaQty.Unit ??
                                                                                          GetDefaultUnit(ifcRoot,
                                                                                              IfcUnitEnum.AREAUNIT));
                                 }
 
                                 if (qty is IfcQuantityCount countQty)
                                 {
-                                    return new IfcValueWithUnit(countQty.CountValue.Value, countQty.Unit);
+                                    return new IfcValueWithUnit(((int?)countQty.CountValue).Value, countQty.Unit);
                                 }
 
                                 if (qty is IfcQuantityLength lengthQty)
                                 {
-                                    return new IfcValueWithUnit(lengthQty.LengthValue.Value, lengthQty.Unit ??
+                                    return new IfcValueWithUnit(((double?)lengthQty.LengthValue).Value, lengthQty.Unit ??
                                                                                              GetDefaultUnit(ifcRoot,
                                                                                                  IfcUnitEnum.LENGTHUNIT));
                                 }
 
                                 if (qty is IfcQuantityVolume volumeQty)
                                 {
-                                    return new IfcValueWithUnit(volumeQty.VolumeValue.Value, volumeQty.Unit ??
+                                    return new IfcValueWithUnit(((double?)volumeQty.VolumeValue).Value, volumeQty.Unit ??
                                                                                              GetDefaultUnit(ifcRoot,
                                                                                                  IfcUnitEnum.VOLUMEUNIT));
                                 }
@@ -105,7 +105,7 @@ namespace Integration.Ifc
 
                                 if (qty is IfcQuantityWeight weightQty)
                                 {
-                                    return new IfcValueWithUnit(weightQty.WeightValue.Value, weightQty.Unit ??
+                                    return new IfcValueWithUnit(((double?)weightQty.WeightValue).Value, weightQty.Unit ??
                                                                                              GetDefaultUnit(ifcRoot,
                                                                                                  IfcUnitEnum.MASSUNIT));
                                 }
@@ -113,7 +113,7 @@ namespace Integration.Ifc
 
                                 if (qty is IfcQuantityTime timeQty)
                                 {
-                                    return new IfcValueWithUnit(timeQty.TimeValue.Value, timeQty.Unit ??
+                                    return new IfcValueWithUnit(((double?)timeQty.TimeValue).Value, timeQty.Unit ??
                                                                                          GetDefaultUnit(ifcRoot,
                                                                                              IfcUnitEnum.TIMEUNIT));
                                 }

@@ -19,11 +19,11 @@ namespace Integration.Ifc.Articles
             // property mapped.
             AttributeDefinition ifcKeyAttribute = mapper.GetAllProperties().First(x => x.StringId == "bim_key");
             // The key maps to the type's Name, which makes the default configuration type-based.
-            AddElement(ifcKeyAttribute.StringId, IfcConfigKey.ToTypeKey("Name"), AttributeConfigurationElementDirection.None);
+            AddElement(ifcKeyAttribute.StringId, IfcConfigKey.ToTypeKey("Name"), AttributeConfigurationElementDirection.Key);
 
             AttributeDefinition attrDefName = mapper.GetProperty<string>(x => x.Name);
             // Name is filled from the IFC Description and not written back.
-            AddElement(attrDefName.StringId, IfcConfigKey.ToKey("Description"), AttributeConfigurationElementDirection.GaltenixReadonly);
+            AddElement(attrDefName.StringId, IfcConfigKey.ToKey("Description"), AttributeConfigurationElementDirection.ToGaltenix);
             // Runs after all elements are added, so validation sees the complete mapping.
             BuildAndValidateElements(externalAttributeManager);
         }

@@ -56,5 +56,11 @@ namespace Integration.IFC.Articles
             cachedResultGroups = cachedResultGroups ?? externalArticlesStore.GetArticleGroups(ifcModelFactory).ToList();
             return cachedResultGroups;
         }
+
+        public override void OnDataSourceChanged()
+        {
+            cachedResultItems = null;
+            cachedResultGroups = null;
+        }
     }
 }

@@ -52,7 +52,7 @@ namespace Integration.Ifc.Articles
             string key = (isTypeBased && IfcConfigKey.IsTypeKey(fromDefinition.StringId))
                 ? IfcConfigKey.GetKeyFromTypeKey(fromDefinition.StringId)
                 : fromDefinition.StringId;
-            return GetMultipleElementsValue(key);
+            return GetMultipleElementsValue(key, null);
         }
 
         public override ElementValue GetElementValue(IExternalAttributeDefinition fromDefinition,

@@ -30,8 +30,8 @@ namespace Integration.Ifc.Articles
                 // Furnishing elements are read again separately, so their properties may appear
                 // twice in the list; de-duplication, if any, is left to
                 // CreateExternalAttributeDefinition.
-                allElements = ifcObjectStore.GetAllWithSubtypes<IfcElement>(depth:5);
-                allFurnishingElements = ifcObjectStore.GetAllWithSubtypes<IfcFurnishingElement>(depth:5);
+                allElements = ifcObjectStore.GetAllWithSubtypes<IfcElement>();
+                allFurnishingElements = ifcObjectStore.GetAllWithSubtypes<IfcFurnishingElement>();
             }
             catch (Exception)
             {

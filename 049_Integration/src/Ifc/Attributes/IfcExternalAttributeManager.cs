@@ -30,7 +30,7 @@ namespace Integration.IFC.Attributes
             return result;
         }
 
-        public void HandleNotFoundExternalAttribute(IAttributeConfigurationElementPersisted element)
+        public void HandleNotFoundExternalAttribute(IAttributeConfigurationElement element)
         {
             // Always throws, so callers must not rely on this for configured attributes that were
             // not found.

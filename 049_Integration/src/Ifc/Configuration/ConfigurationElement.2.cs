@@ -8,18 +8,11 @@ namespace Integration.IFC.Configuration
     /// One mapping between a database attribute and a store attribute, with the direction in which
     /// values flow.
     /// </summary>
-    public class ConfigurationElement : IAttributeConfigurationElement
+    /// <remarks>
+    /// The same element as Integration.Ifc.Configuration.ConfigurationElement (the fuller copy),
+    /// under the name the Integration.IFC callers use.
+    /// </remarks>
+    public class ConfigurationElement : Ifc.Configuration.ConfigurationElement
     {
-        public AttributeConfigurationElementDirection Direction { get; set; }
-
-        public string GaltenixAttributeLabel { get; set; }
-
-        public IAttributeDefinition GaltenixAttributeDefinition { get; set; }
-
-        public string ExternalAttributeLabel { get; set; }
-
-        public IExternalAttributeDefinition ExternalAttributeDefinition { get; set; }
-
-        public string ExternalAttributeId { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
@@ -69,7 +70,7 @@ namespace Integration.IFC.Configuration
             {
                 // The first element in the key direction is the key; any later key elements are
                 // ignored.
-                return Elements.FirstOrDefault(x => x.Direction == AttributeConfigurationElementDirection.IfcKeyToDb);
+                return Elements.FirstOrDefault(x => x.Direction == AttributeConfigurationElementDirection.Key);
             }
         }
 

@@ -72,7 +72,7 @@ namespace Integration.Ifc.Configuration
             {
                 return
                     Elements.FirstOrDefault(
-                        x => x.Direction == AttributeConfigurationElementDirection.ExternalToGaltenix);
+                        x => x.Direction == AttributeConfigurationElementDirection.Key);
             }
         }
     }

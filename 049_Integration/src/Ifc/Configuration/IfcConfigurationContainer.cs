@@ -85,11 +85,11 @@ namespace Integration.IFC.Configuration
             // CanUpdateDatabase flag.
             if (IsKeyAttribute(x))
             {
-                return AttributeConfigurationElementDirection.IfcKeyToDb;
+                return AttributeConfigurationElementDirection.Key;
             }
 
             // Attributes the store may not update in the database flow the other way.
-            return x.CanUpdateDatabase ? AttributeConfigurationElementDirection.IfcToDb : AttributeConfigurationElementDirection.DbToIfc;
+            return x.CanUpdateDatabase ? AttributeConfigurationElementDirection.ToGaltenix : AttributeConfigurationElementDirection.ToExternalApplication;
         }
 
         protected abstract bool IsKeyAttribute(IfcSourceConfigurationAttribute x);

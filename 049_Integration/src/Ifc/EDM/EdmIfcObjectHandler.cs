@@ -56,9 +56,17 @@ namespace Integration.IFC.EDM
                 }
             }
 
-            return manager.SyncMatch(itemsList, externalItems, oneToMany);
+            return manager.Match(itemsList, externalItems, oneToMany);
         }
 
         public abstract IEnumerable<TExternalItem> GetExternalItems();
+
+        /// <summary>
+        /// A handler that keeps what it read from the store drops it here, so the next read sees
+        /// the new store.
+        /// </summary>
+        public virtual void OnDataSourceChanged()
+        {
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Infrastructure.Extensions;
 using Torvoza.Edm.IfcClasses;
 
 namespace Integration.IFC.Model

@@ -17,7 +17,7 @@ namespace Integration.Ifc.Occurrences
 			var classication = mapper.GetProperty(x => x.ClassificationNumber);
 
 			// The classification number maps both ways to the external Tag attribute.
-			AddElement(classication.StringId, IfcConfigKey.ToKey("Tag"), AttributeConfigurationElementDirection.Bidirectional);
+			AddElement(classication.StringId, IfcConfigKey.ToKey("Tag"), AttributeConfigurationElementDirection.Key);
 
 			BuildAndValidateElements(externalAttributeManager);
 		}

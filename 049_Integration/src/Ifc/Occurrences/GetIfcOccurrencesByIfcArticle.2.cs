@@ -149,8 +149,8 @@ namespace Integration.IFC.Occurrences
         {
             IIfcObjectStore iStore = getStore();
             return iStore.GetAllWithSubtypes<IfcSpatialStructureElement>(
-                    whereClause: string.Join(" OR ", spaceKeys.Select(k => string.Format("(xpfinstanceidtointeger(self)={0})", k))),
-                    selectString: ((IfcConfiguration)this.roomConfigurationProvider.GetConfiguration()).GetEdmiSelect())
+                    condition: string.Join(" OR ", spaceKeys.Select(k => string.Format("(xpfinstanceidtointeger(self)={0})", k))),
+                    attributes: ((IfcConfiguration)this.roomConfigurationProvider.GetConfiguration()).GetEdmiSelect())
                 .ToDictionary(space => space.InstanceId.ToString());
         }
 

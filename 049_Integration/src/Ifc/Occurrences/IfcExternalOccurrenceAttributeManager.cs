@@ -27,7 +27,7 @@ namespace Integration.Ifc.Occurrences
 				return GetBuiltInProperties();
 
             // Element subtypes are included down to a depth of 5.
-            var allIfcObjectsWithPropSets = store.GetAllWithSubtypes<IfcElement>(maxDepth: 5).AsListOrEmpty();
+            var allIfcObjectsWithPropSets = store.GetAllWithSubtypes<IfcElement>().AsListOrEmpty();
 		    var propertiesFromPropSets = allIfcObjectsWithPropSets.SelectMany(s => s.GetAllProperties());
 		    var external = CreateExternalAttributeDefinition(propertiesFromPropSets);
 

@@ -61,7 +61,7 @@ namespace Integration.Ifc.Occurrences
             // Occurrences with no stored identifiers add nothing to the lookup set but are still
             // passed to the matcher.
             var guids = list.Where(o => !o.Guids.IsNullOrEmpty()).SelectMany(o => o.Guids);
-            var allGuids = guids.Select(g => g.Guid).ToHashSet();
+            var allGuids = new HashSet<string>(guids.Select(g => g.Guid));
             // A store returning null yields an empty match set instead of an exception.
             var matchingDocuments = store().GetAllWithSubtypes<IfcElement>().OrEmpty().Where(e => allGuids.Contains(e.GlobalId));
             return matcher.Match(list, matchingDocuments.Select(i => new IfcInstance(i)), true);

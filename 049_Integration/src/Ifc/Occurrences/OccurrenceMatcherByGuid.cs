@@ -69,7 +69,7 @@ namespace Integration.Ifc.Occurrences
 					if (ifcOccurrences.Any())
 					{
 						// Every match, even a single element, is recorded as OneToMany.
-						link.State = LinkedItemStates.OneToMany;
+						link.State = LinkedItemStates.LinkedOneToMany;
 						link.ExternalElements = ifcOccurrences;
 						matchResult.Linked.Add(link);
 					}

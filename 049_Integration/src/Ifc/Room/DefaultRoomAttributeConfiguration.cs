@@ -15,10 +15,10 @@ namespace Integration.Ifc.Room
         {
             // The room function number maps to the IFC Name attribute; this is the key that
             // matches model spaces to register rooms.
-            AddElement(mapper.GetProperty(x => x.RoomFunctionNumber).StringId, IfcConfigKey.ToKey("Name"));
+            AddElement(mapper.GetProperty(x => x.RoomFunctionNumber).StringId, IfcConfigKey.ToKey("Name"), AttributeConfigurationElementDirection.Key);
             // LongName feeds the room name on export only, so an import never overwrites the
             // register's name from the model.
-            AddElement(mapper.GetProperty(x => x.Name).StringId, IfcConfigKey.ToKey("LongName"), AttributeConfigurationElementDirection.Export);
+            AddElement(mapper.GetProperty(x => x.Name).StringId, IfcConfigKey.ToKey("LongName"), AttributeConfigurationElementDirection.ToExternalApplication);
             BuildAndValidateElements(externalAttributeManager);
         }
     }

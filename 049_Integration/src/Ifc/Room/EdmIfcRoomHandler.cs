@@ -22,7 +22,7 @@ namespace Integration.IFC.Room
         private IList<IfcSpaceOrRoom> cachedResult;
 
         protected EdmIfcRoomHandler(IAttributeConfiguration configuration, Concepts.SyncManager<IExternalRoom, Domain.Room> syncManager,
-            ICanGetIfcObject<IfcSpace> externalRoomsStore) : base(configuration, syncManager)
+            ICanGetIfcObject<IfcSpace> externalRoomsStore) : base(configuration, syncManager, false)
         {
             this.externalRoomsStore = externalRoomsStore;
         }
@@ -39,7 +39,7 @@ namespace Integration.IFC.Room
             var attributesToLoad =
                 config.Elements.Select(x => x.ExternalAttributeDefinition)
                        .OfType<EdmExternalAttributeDefinition>()
-                       .Select(att => new Configuration.IfcAttributeToLoad()
+                       .Select(att => new IFC.Configuration.IfcAttributeToLoad()
                                           {
                                               Key = att.StringId,
                                               Value = att.GetEdmiSelect()

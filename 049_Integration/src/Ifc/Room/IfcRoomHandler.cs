@@ -69,7 +69,7 @@ namespace Integration.Ifc.Room
 
 		public IEnumerable<IExternalSpatialStructure> GetSpatialStructure()
 		{
-			return store().GetAll<global::Ifc.Base.IfcClasses.IfcProject>().Select(x => new IfcSpatialStructure(x));
+			return store().GetAll<global::Ifc.Base.IfcClasses.IfcProject>().Select(x => new IfcSpatialStructure(new[] { x }));
 		}
 
         public IEnumerable<RoomLevelQueryResult> GetSpaceCountAndAreaForRoomsInRoomLevels(IEnumerable<RoomLevel> roomLevels)

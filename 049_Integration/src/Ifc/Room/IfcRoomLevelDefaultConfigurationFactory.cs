@@ -27,7 +27,7 @@ namespace Integration.Ifc.Room
 						GaltenixAttributeDefinition = name,
 						GaltenixAttributeId = name.StringId,
 						ExternalAttributeId = IfcConfigKey.ToKey("Name"),
-						Direction = AttributeConfigurationElementDirection.IfcToGaltenix,
+						Direction = AttributeConfigurationElementDirection.ToGaltenix,
 						ExternalAttributeDefinition = new IfcExternalAttributeDefinition(IfcConfigKey.ToKey("Name")),
 					},
 				}

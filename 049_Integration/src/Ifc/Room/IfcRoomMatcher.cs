@@ -25,11 +25,11 @@ namespace Integration.IFC.Room
         /// </summary>
         public SyncMatchResult<IExternalRoom, Domain.Room> GetMatches(IEnumerable<Domain.Room> galtenixRooms, IEnumerable<IExternalRoom> externalRooms)
         {
-            galtenixRooms.ThrowIfNullOrEmpty();
-            galtenixRooms.ThrowIfNotDistinct();
+            galtenixRooms.ThrowIfNullOrEmpty(nameof(galtenixRooms));
+            galtenixRooms.ThrowIfNotDistinct(nameof(galtenixRooms));
 
-            externalRooms.ThrowIfNull();
-            externalRooms.ThrowIfNotDistinct();
+            externalRooms.ThrowIfNull(nameof(externalRooms));
+            externalRooms.ThrowIfNotDistinct(nameof(externalRooms));
 
             // A new handler with fresh configuration is built per call, so nothing is cached
             // between matches.

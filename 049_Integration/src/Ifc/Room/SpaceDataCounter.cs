@@ -37,7 +37,7 @@ namespace Integration.Ifc.Room
             IEnumerable<IExternalRoom> externalRooms)
         {
             // Ifc Structure functional number count level (0,1 or 2)
-            var roomLevelDepth = this.preferenceService.GetPreference("func_no_room_level_depth", 2);
+            var roomLevelDepth = this.preferenceService.GetPreference<int>("func_no_room_level_depth", 2);
             // Collects the ids of all levels that appear as a parent, so a level can later tell
             // whether it has sub-levels without a nested scan.
             var levelsWithSubLevels = new Dictionary<int, bool>();
@@ -96,7 +96,7 @@ namespace Integration.Ifc.Room
             // Area is summed as decimal; a group with no rooms or no area values yields 0 with
             // unit None.
             var sumSpaceArea = 0m;
-            var commonUnitType = UnitTypes.None;
+            var commonUnitType = UnitTypes.Undefined;
             externalRooms.ForEach(externalRoom =>
             {
                 // Every room counts as a matching space even when it has no area value or no area
@@ -115,9 +115,9 @@ namespace Integration.Ifc.Room
                 }
 
                 // Ifc property accept only one type of unit type
-                if (areaElement.UnitType != UnitTypes.None)
+                if (areaElement.UnitType != UnitTypes.Undefined)
                 {
-                    if (commonUnitType == UnitTypes.None)
+                    if (commonUnitType == UnitTypes.Undefined)
                     {
                         commonUnitType = areaElement.UnitType;
                     }
@@ -158,7 +158,7 @@ namespace Integration.Ifc.Room
             }).ToList();
 
             var sumSpaceArea = 0m;
-            var commonUnitType = UnitTypes.None;
+            var commonUnitType = UnitTypes.Undefined;
             filteredExternalRooms.ForEach(externalRoom =>
             {
                 queryResult.MatchingSpaceCount++;
@@ -174,9 +174,9 @@ namespace Integration.Ifc.Room
                 }
 
                 // Ifc property accept only one type of unit type
-                if (areaElement.UnitType != UnitTypes.None)
+                if (areaElement.UnitType != UnitTypes.Undefined)
                 {
-                    if (commonUnitType == UnitTypes.None)
+                    if (commonUnitType == UnitTypes.Undefined)
                     {
                         commonUnitType = areaElement.UnitType;
                     }
@@ -208,7 +208,7 @@ namespace Integration.Ifc.Room
             }).ToList();
 
             var sumSpaceArea = 0m;
-            var commonUnitType = UnitTypes.None;
+            var commonUnitType = UnitTypes.Undefined;
             filteredExternalRooms.ForEach(externalRoom =>
             {
                 queryResult.MatchingSpaceCount++;
@@ -224,9 +224,9 @@ namespace Integration.Ifc.Room
                 }
 
                 // Ifc property accept only one type of unit type
-                if (areaElement.UnitType != UnitTypes.None)
+                if (areaElement.UnitType != UnitTypes.Undefined)
                 {
-                    if (commonUnitType == UnitTypes.None)
+                    if (commonUnitType == UnitTypes.Undefined)
                     {
                         commonUnitType = areaElement.UnitType;
                     }
@@ -270,10 +270,10 @@ namespace Integration.Ifc.Room
             // A level with sub-levels gets a trailing separator so that, e.g., level "5004"
             // matches "5004.60" but not "50041".
             var prefix = roomLevel.FullNumber;
-            var seperator = this.preferenceService.GetPreference("func_no_room_level_seperator", ".");
+            var seperator = this.preferenceService.GetPreference<string>("func_no_room_level_seperator", ".");
             if (roomLevelHasSubLevels)
             {
-                var seperatorArray = this.preferenceService.GetPreference("func_no_room_level_seperator_array", string.Empty);
+                var seperatorArray = this.preferenceService.GetPreference<string>("func_no_room_level_seperator_array", string.Empty);
                 if(!seperatorArray.IsNullOrEmpty())
                 {
                     // The array preference holds one separator per depth, split on '^'; depth 1

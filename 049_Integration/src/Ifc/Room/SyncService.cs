@@ -44,7 +44,7 @@ namespace Integration.Ifc.Room
                 }              
 
                 // The update direction comes from UpdateGaltenixFromIfc.
-                syncManager.SyncItemData(dataLink.GaltenixItem, dataLink.ExternalElement, syncOptions.UpdateGaltenixFromIfc, false);
+                syncManager.SyncItemData(dataLink.GaltenixItem, dataLink.ExternalElement, syncOptions.UpdateGaltenixFromIfc, false, false);
             }
         }
     }

@@ -17,8 +17,8 @@ namespace Integration.Ifc.Systems
         public DefaultSystemAttributeConfiguration(IConfigurationAttributeDefinitionManager galtenixAttributeManager, string configType, IItemCache itemCache, IItemPropertyMapper<Domain.System> mapper, IExternalAttributeManager externalAttributeManager)
             : base(galtenixAttributeManager, configType, itemCache)
         {
-            AddElement(mapper.GetProperty(x => x.Guid).StringId, IfcConfigKey.ToKey("GlobalId"), AttributeConfigurationElementDirection.ProvideValueTodPrisaTra);
-            AddElement(mapper.GetProperty(x => x.Name).StringId, IfcConfigKey.ToKey("Name"), AttributeConfigurationElementDirection.TakeValueFromTheDatabase);
+            AddElement(mapper.GetProperty(x => x.Guid).StringId, IfcConfigKey.ToKey("GlobalId"), AttributeConfigurationElementDirection.ToExternalApplication);
+            AddElement(mapper.GetProperty(x => x.Name).StringId, IfcConfigKey.ToKey("Name"), AttributeConfigurationElementDirection.ToExternalApplication);
             BuildAndValidateElements(externalAttributeManager);
         }
     }

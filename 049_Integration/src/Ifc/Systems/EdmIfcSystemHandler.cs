@@ -24,7 +24,7 @@ namespace Integration.IFC.Systems
 
         protected EdmIfcSystemHandler(IAttributeConfiguration configuration, Concepts.SyncManager<IExternalSystem, Domain.System> syncManager,
             ICanGetIfcObject<Torvoza.Edm.IfcClasses.IfcSystem> externalSystemsStore)
-            : base(configuration, syncManager)
+            : base(configuration, syncManager, false)
         {
             this.externalSystemsStore = externalSystemsStore;
         }
