@@ -20,9 +20,9 @@ namespace Integration.IFC.EDM
     {
         private readonly bool oneToMany;
         private IfcExternalAttributeManager externalManager;
-        private readonly SyncManager<TExternalItem, TItem> manager;
+        private readonly Concepts.SyncManager<TExternalItem, TItem> manager;
 
-        protected EdmIfcObjectHandler(IAttributeConfiguration configuration, SyncManager<TExternalItem, TItem> manager, bool oneToMany)
+        protected EdmIfcObjectHandler(IAttributeConfiguration configuration, Concepts.SyncManager<TExternalItem, TItem> manager, bool oneToMany)
         {
             this.oneToMany = oneToMany;
             this.manager = manager;
@@ -56,9 +56,17 @@ namespace Integration.IFC.EDM
                 }
             }
 
-            return manager.SyncMatch(itemsList, externalItems, oneToMany);
+            return manager.Match(itemsList, externalItems, oneToMany);
         }
 
         public abstract IEnumerable<TExternalItem> GetExternalItems();
+
+        /// <summary>
+        /// A handler that keeps what it read from the store drops it here, so the next read sees
+        /// the new store.
+        /// </summary>
+        public virtual void OnDataSourceChanged()
+        {
+        }
     }
 }

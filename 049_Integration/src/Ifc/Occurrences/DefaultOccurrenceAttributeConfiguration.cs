@@ -1,3 +1,4 @@
+using IItemCache = Domain.Services.IItemCache;
 using Domain;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
@@ -16,7 +17,7 @@ namespace Integration.Ifc.Occurrences
 			var classication = mapper.GetProperty(x => x.ClassificationNumber);
 
 			// The classification number maps both ways to the external Tag attribute.
-			AddElement(classication.StringId, IfcConfigKey.ToKey("Tag"), AttributeConfigurationElementDirection.Bidirectional);
+			AddElement(classication.StringId, IfcConfigKey.ToKey("Tag"), AttributeConfigurationElementDirection.Key);
 
 			BuildAndValidateElements(externalAttributeManager);
 		}

@@ -19,9 +19,9 @@ namespace Integration.Ifc.Room
     {
         private readonly ISyncOptions syncOptions;
         private readonly List<LinkedItemBase<Concepts.ExternalDataSources.Rooms.IExternalRoom, Domain.Room>> dataToSync;
-        private readonly SyncManager<Concepts.ExternalDataSources.Rooms.IExternalRoom, Domain.Room> syncManager;
+        private readonly Desktop.SyncManager<Concepts.ExternalDataSources.Rooms.IExternalRoom, Domain.Room> syncManager;
 
-        public SyncService(ISyncOptions syncOptions, List<LinkedItemBase<Concepts.ExternalDataSources.Rooms.IExternalRoom, Domain.Room>> dataToSync, SyncManager<Concepts.ExternalDataSources.Rooms.IExternalRoom, Domain.Room> syncManager)
+        public SyncService(ISyncOptions syncOptions, List<LinkedItemBase<Concepts.ExternalDataSources.Rooms.IExternalRoom, Domain.Room>> dataToSync, Desktop.SyncManager<Concepts.ExternalDataSources.Rooms.IExternalRoom, Domain.Room> syncManager)
         {        
             this.syncOptions = syncOptions;
             this.dataToSync = dataToSync;
@@ -44,7 +44,7 @@ namespace Integration.Ifc.Room
                 }              
 
                 // The update direction comes from UpdateGaltenixFromIfc.
-                syncManager.SyncItemData(dataLink.GaltenixItem, dataLink.ExternalElement, syncOptions.UpdateGaltenixFromIfc, false);
+                syncManager.SyncItemData(dataLink.GaltenixItem, dataLink.ExternalElement, syncOptions.UpdateGaltenixFromIfc, false, false);
             }
         }
     }
