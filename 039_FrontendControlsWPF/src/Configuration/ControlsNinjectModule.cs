@@ -1,4 +1,6 @@
+using System;
 using Frontend.Controls.WPF.GridListView.AddRemoveColumns;
+using Frontend.Infrastructure;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.TreeView;
 using Infrastructure.ORM;
@@ -34,6 +36,12 @@ namespace Frontend.Controls.WPF.Configuration
             Bind(typeof(IColumnManager<>)).To(typeof(ColumnManager<>));
 
             Bind<IContextMenuItemsProvider>().To<EmptyContextMenuItemsProvider>();
+
+            // Injection factories: the frontend's factory serves both names (044's IInjectionFactory is
+            // its Create()-only base). It is built from the requesting context, so its inherited
+            // parameters reach the objects it creates.
+            Bind(typeof(Frontend.Infrastructure.IInjectionFactory<>), typeof(global::Infrastructure.IInjectionFactory<>))
+                .ToMethod(context => Activator.CreateInstance(typeof(InjectionFactory<>).MakeGenericType(context.GenericArguments), context));
         }
     }
 }

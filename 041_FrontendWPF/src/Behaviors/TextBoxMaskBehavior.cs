@@ -17,7 +17,13 @@ namespace Frontend.WPF.Behaviors
         {
             NoNumeric,
             Integer,
-            Double
+            Double,
+
+            // The names the settings and field editors use for the same three kinds.
+            TEXT = NoNumeric,
+            INTEGER = Integer,
+            DOUBLE = Double,
+            Decimal = Double
         }
 
         #endregion
@@ -275,7 +281,7 @@ namespace Frontend.WPF.Behaviors
 
             // When zero is outside the range, the minimum is used, not the maximum. With min 5 and
             // max 10 the default is "5"; with min -10 and max -1 it is "-10".
-            return defaultValue.IsInRangeInclusive(minimumValueAsDouble, maxmimumValueAsDouble)
+            return defaultValue.IsInRange(minimumValueAsDouble, maxmimumValueAsDouble)
                        ? defaultValue.ToString(CultureInfo.CurrentCulture)
                        : minimumValueAsDouble.ToString(CultureInfo.CurrentCulture);
         }
