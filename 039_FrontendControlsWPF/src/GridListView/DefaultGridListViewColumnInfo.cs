@@ -23,6 +23,14 @@ namespace Frontend.Controls.WPF.GridListView
             State = state;
         }
 
+        /// <summary>
+        /// A column with the default inclusion state.
+        /// </summary>
+        public DefaultGridListViewColumnInfo(string stringId, int position, int width, DataTemplate customTemplate = null)
+            : this(stringId, position, width, customTemplate, ColumnDefaultValues.InclusionState)
+        {
+        }
+
         public string StringId { get; }
         public int Width { get; }
         public DataTemplate CustomTemplate { get; set; }

@@ -28,6 +28,8 @@ using Frontend.WPF.VisualTree;
 using Infrastructure.Extensions;
 using Infrastructure.Helpers;
 using Languages;
+using Torvoza.Wpf.Controls;
+using Torvoza.Wpf.Converters;
 
 namespace Frontend.Controls.WPF.GridListView
 {

@@ -135,8 +135,9 @@ namespace Frontend.Controls.WPF.GridListView
 
         private void AddSystemDefaultInfoFromColumns(IEnumerable<IGridListViewColumnDefinition> columnDefinitions)
         {
-            // Only DEFAULT and OPTIONAL_DEFAULT_ON columns count toward the system default layout.
-            var extendedCols = columnDefinitions.Where(def => def.IncludeOption == ListViewColumnIncludeOption.DEFAULT
+            // Only the mandatory (the default option) and OPTIONAL_DEFAULT_ON columns count toward the
+            // system default layout.
+            var extendedCols = columnDefinitions.Where(def => def.IncludeOption == ListViewColumnIncludeOption.MANDATORY
                 || def.IncludeOption == ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON);
             if (!extendedCols.Any()) return;
 

@@ -25,9 +25,9 @@ namespace Frontend.Controls.WPF.GridListView.Builders
         protected List<IGridListViewColumnDefinition> ExtraColumns { get; } = new List<IGridListViewColumnDefinition>();
 
         protected DefaultColumnRegistrationDictionary RegisteredDefaultColumns { get; } = new DefaultColumnRegistrationDictionary();
-        private readonly IInjectionFactory<IColumnManager> createColumnManager;
+        private readonly Frontend.Infrastructure.IInjectionFactory<IColumnManager> createColumnManager;
 
-        public ColumnBuilder(IInjectionFactory<IColumnManager> createColumnManager)
+        public ColumnBuilder(Frontend.Infrastructure.IInjectionFactory<IColumnManager> createColumnManager)
         {
             this.createColumnManager = createColumnManager;
             converter = new IncludeOptionConverter();
@@ -185,8 +185,7 @@ namespace Frontend.Controls.WPF.GridListView.Builders
 
         protected void AddIconFor<TValueType>(AttributeDefinition sourceDef, Func<TValueType, string> func, bool setAsDefault)
         {
-            // The constant zero passed here is the same in both icon overloads.
-            var columnFunc = new AttributeConverterDefinition<TValueType, string>(sourceDef, func,istance => 0, "icon");
+            var columnFunc = new AttributeConverterDefinition<TValueType, string>(sourceDef, func, "icon");
             var columnDef = AttributeGridListViewColumnDefinition.CreateFromDefinitionWithoutContext(columnFunc, Language.GetLang("LANG_SETUP_ICONS"), "", "", "");
             columnDef.DataFormat = ListViewColumnDataFormat.ImageAsString;
 
@@ -205,7 +204,7 @@ namespace Frontend.Controls.WPF.GridListView.Builders
 
         protected void AddIconFor<TValueType>(AttributeDefinition sourceDef, Func<TValueType, ImageSource> func, bool setAsDefault)
         {
-            var columnFunc = new AttributeConverterDefinition<TValueType, ImageSource>(sourceDef, func, istance => 0, "icon");
+            var columnFunc = new AttributeConverterDefinition<TValueType, ImageSource>(sourceDef, func, "icon");
             var columnDef = AttributeGridListViewColumnDefinition.CreateFromDefinitionWithoutContext(columnFunc, Language.GetLang("LANG_SETUP_ICONS"), "", "", "");
             columnDef.DataFormat = ListViewColumnDataFormat.ImageSource;
             // Image icons use a fixed width of 32, the same value used for the default info below.
@@ -238,11 +237,11 @@ namespace Frontend.Controls.WPF.GridListView.Builders
                 // current position.
                 var position = (def.DefaultPosition == -1) ? GetNextFreeCurrentPosition() : def.DefaultPosition;
                 var info = new DefaultGridListViewColumnInfo(
-                    key: def.StringId,
+                    stringId: def.StringId,
                     position: position,
                     width: (def.DefaultWidth != ColumnDefaultValues.DefaultWidth) ? def.DefaultWidth : ColumnDefaultValues.DefaultWidth,
-                    customDataTemplate: def.CustomTemplate,
-                    inclusionState: converter.Convert(def.IncludeOption));
+                    customTemplate: def.CustomTemplate,
+                    state: converter.Convert(def.IncludeOption));
                 infos.Add(info);
             }
 
@@ -284,7 +283,7 @@ namespace Frontend.Controls.WPF.GridListView.Builders
 
         private static AttributeGridListViewColumnDefinition CreateCustomAttributeGridListViewColumnDefinitionFor(AttributeDefinition definition, IDefaultGridListViewColumnInfo relatedColumnInfo)
         {
-            var def = AttributeGridListViewColumnDefinition.CreateFromDefinitionWithoutContext(definition, converter: null);
+            var def = AttributeGridListViewColumnDefinition.CreateFromDefinitionWithoutContext(definition);
             // Default and current positions both come from the related registered info.
             def.DefaultPosition = relatedColumnInfo.Position;
             def.CurrentPosition = relatedColumnInfo.Position;

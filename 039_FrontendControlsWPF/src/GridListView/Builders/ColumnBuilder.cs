@@ -28,14 +28,14 @@
           protected IItemPropertyMapper<TItem> PropertyMapper { get; }
           protected string ObjectPath { get; private set; }
           private readonly IItemPropertyMapperAttributeDescriptorBuilder<TItem> descriptorBuilder;
-          private readonly IInjectionFactory<IColumnManager<TItem>> createColumnManager;
+          private readonly Frontend.Infrastructure.IInjectionFactory<IColumnManager<TItem>> createColumnManager;
           private readonly IDbItemMapper<TItem> dbMapper;
           private IColumnFilterManager<TItem> columnFilterManager;
   
           public ColumnBuilder(
               IItemPropertyMapper<TItem> propertyMapper,
               IItemPropertyMapperAttributeDescriptorBuilder<TItem> descriptorBuilder,
-              IInjectionFactory<IColumnManager<TItem>> createColumnManager,
+              Frontend.Infrastructure.IInjectionFactory<IColumnManager<TItem>> createColumnManager,
               IColumnFilterManager<TItem> columnFilterManager) 
               : base(createColumnManager)
           {
@@ -154,12 +154,12 @@
   
           public void AddIconFor<TValueType>(string attributeStringId, string label, Func<TItem, TValueType> lambdaFunction, Func<TValueType, string> func, bool setAsDefault)
           {
-              var columnAttribute = new FunctionAttributeDefinition<TItem, TValueType>(attributeStringId, label.ToFormattableOrEmpty(), lambdaFunction);
+              var columnAttribute = new FunctionAttributeDefinition<TItem, TValueType>(attributeStringId, label.ToFormattableOrEmpty(), lambdaFunction, Enumerable.Empty<AttributeDefinition>());
               base.AddIconFor(columnAttribute, func, setAsDefault);
           }
           public void AddIconFor<TValueType>(string attributeStringId, string label, Func<TItem, TValueType> lambdaFunction, Func<TValueType, ImageSource> func, bool setAsDefault)
           {
-              var columnAttribute = new FunctionAttributeDefinition<TItem, TValueType>(attributeStringId, label.ToFormattableOrEmpty(), lambdaFunction);
+              var columnAttribute = new FunctionAttributeDefinition<TItem, TValueType>(attributeStringId, label.ToFormattableOrEmpty(), lambdaFunction, Enumerable.Empty<AttributeDefinition>());
               base.AddIconFor(columnAttribute, func, setAsDefault);
           }
   
@@ -187,7 +187,7 @@
           {
               // Columns found neither in the mapper nor among the extra attribute columns are
               // skipped.
-              var columnAttributes = new List<IAttributeDefinition>();
+              var columnAttributes = new List<global::Infrastructure.ORM.IAttributeDefinition>();
               foreach (var colDef in columns)
               {
                   // if we locate it in every column - fine - it is AttributeDefinition
