@@ -18,7 +18,7 @@ namespace Integration.Office.ExcelExport
     /// </summary>
     public class ItemPropertyMapperExcelColumnBuilder<TItem> : IExcelColumnBuilder where TItem : DbParametricItem, new()
     {
-        private readonly AvailableAttributeHierarchyBuilder allAttributesBuilder;
+        private readonly IAvailableAttributeHierarchyBuilder allAttributesBuilder;
 
         /// <summary>
         /// Ninject uses this constructor; it applies the export-specific availability rules.
@@ -37,6 +37,15 @@ namespace Integration.Office.ExcelExport
         {
             SingleAttributeBuilder = singleAttributeBuilder;
             allAttributesBuilder = new AvailableAttributeHierarchyBuilder<TItem>(mapper, ruleProvider);
+        }
+
+        /// <summary>
+        /// Takes the attribute hierarchy as the caller built it (with the rules it chose).
+        /// </summary>
+        public ItemPropertyMapperExcelColumnBuilder(IAvailableAttributeHierarchyBuilder<TItem> allAttributesBuilder, ItemPropertyMapperAttributeDescriptorBuilder<TItem> singleAttributeBuilder)
+        {
+            SingleAttributeBuilder = singleAttributeBuilder;
+            this.allAttributesBuilder = allAttributesBuilder;
         }
 
         public ItemPropertyMapperAttributeDescriptorBuilder SingleAttributeBuilder { get; }

@@ -154,7 +154,7 @@ namespace Integration.Office.ExcelExport.Attributes
         {
             try
             {
-                var ids = attribute.StringId.Split('_').Reverse().Take(4).Select(x => Convert.ToInt32(x)).ToList();
+                var ids = attribute.StringId.Split('_').AsEnumerable().Reverse().Take(4).Select(x => Convert.ToInt32(x)).ToList();
 
                 return new DynFieldIdentifier(ids[3], ids[2], ids[1], ids[0]);
             }

@@ -49,7 +49,7 @@ namespace Integration.Office.ExcelExport.ExcelColumns
 
         public IList<object> Values(IEnumerable<DbParametricItem> dataSource)
         {
-            return dataSource.Select(x => Value).ToList();
+            return dataSource.Select(x => (object)Value).ToList();
         }
 
         public override string ToString()
