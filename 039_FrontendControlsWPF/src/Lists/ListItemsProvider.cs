@@ -42,7 +42,7 @@ namespace Frontend.Controls.WPF.Lists
 
       public string SearchTerm { get; set; }
 
-      public IList<TEntity> FetchRange(int startIndex, int pageCount, SortDescriptionCollection sortDescriptions)
+      public IReadOnlyCollection<TEntity> FetchRange(int startIndex, int pageCount, SortDescriptionCollection sortDescriptions)
       {
          // When both arguments are zero or negative, the whole list is returned. Otherwise a page
          // is returned, for example start 20 with count 10 gives items 20 through 29.
