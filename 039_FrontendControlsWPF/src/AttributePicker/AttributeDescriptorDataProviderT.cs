@@ -8,7 +8,7 @@ namespace Frontend.Controls.WPF.AttributePicker
 	/// </summary>
 	public class AttributeDescriptorDataProviderT<TEntityType> : AttributeDescriptorDataProvider, IAttributeDataProvider<TEntityType> where TEntityType : DbParametricItem
 	{
-		public AttributeDescriptorDataProviderT (IAvailableAttributeHierarchyBuilderT<TEntityType> builder, IReadOnlyRuleProvider readOnlyRuleProvider, IContextAwareAttributeFactory<TEntityType> attributeFactory, AttributePickerConfiguration configuration)
+		public AttributeDescriptorDataProviderT (IAvailableAttributeHierarchyBuilder<TEntityType> builder, IReadOnlyRuleProvider readOnlyRuleProvider, IContextAwareAttributeFactory<TEntityType> attributeFactory, AttributePickerConfiguration configuration)
 			: base (builder, readOnlyRuleProvider, attributeFactory, configuration)
 		{
 		}

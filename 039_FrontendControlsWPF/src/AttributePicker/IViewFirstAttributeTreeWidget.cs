@@ -9,7 +9,11 @@ namespace Frontend.Controls.WPF.AttributePicker
     public enum HideItemsOnDoubleClick
     {
         Yes,
-        No
+        No,
+
+        // The names the export column picker uses for the same two rules.
+        Always = Yes,
+        Never = No
     }
 
     /// <summary>
@@ -35,9 +39,10 @@ namespace Frontend.Controls.WPF.AttributePicker
         IEnumerable<ITreeItemViewModel> AllItems { get; }
         IEnumerable<IAttributeDescriptor> GetAvilableAttributes();
         /// <summary>
-        /// With autoExpandParents set, the item's parent nodes are expanded so it is visible.
+        /// Offers the attribute again; with makeSelected it is selected and its parent nodes are
+        /// expanded so it is visible.
         /// </summary>
-        void ShowTreeViewItemFor(string stringId, bool autoExpandParents);
+        void ShowTreeViewItemFor(string stringId, bool makeSelected);
         void HideOnly(IEnumerable<string> stringIds);
         void HideTreeViewItemsFor(IEnumerable<string> stringIds);
         void HideTreeViewitemFor(string stringId);
