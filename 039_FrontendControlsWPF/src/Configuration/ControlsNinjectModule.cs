@@ -1,4 +1,5 @@
 using System;
+using Frontend.Controls.WPF.AttributePicker;
 using Frontend.Controls.WPF.GridListView.AddRemoveColumns;
 using Frontend.Infrastructure;
 using Frontend.Controls.WPF.GridListView.Builders;
@@ -34,8 +35,14 @@ namespace Frontend.Controls.WPF.Configuration
             // Dynamic ColumnManager.
             Bind<IColumnManager>().To<ColumnManager>();
             Bind(typeof(IColumnManager<>)).To(typeof(ColumnManager<>));
+            // The column managers' add/remove-columns dialog.
+            Bind<IAttributePickerService>().To<AttributePickerService>();
 
             Bind<IContextMenuItemsProvider>().To<EmptyContextMenuItemsProvider>();
+
+            // The attribute pickers' tree (their views take their view models from the container).
+            Bind<ITreeItemViewFactory>().To<TreeItemViewFactory>();
+            Bind<IViewFirstAttributeTreeWidgetFactory>().To<ViewFirstAttributeTreeWidgetFactory>();
 
             // Injection factories: the frontend's factory serves both names (044's IInjectionFactory is
             // its Create()-only base). It is built from the requesting context, so its inherited
