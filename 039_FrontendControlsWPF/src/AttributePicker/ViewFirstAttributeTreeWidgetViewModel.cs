@@ -53,6 +53,11 @@ namespace Frontend.Controls.WPF.AttributePicker
         /// </summary>
         public void ShowTreeViewItemFor(string stringId, bool makeSelected)
         {
+            if (stringId == null)
+            {
+                return;
+            }
+
             hiddenStringIds.Remove(stringId);
             UpdateVisibility();
             if (!makeSelected)
@@ -78,7 +83,7 @@ namespace Frontend.Controls.WPF.AttributePicker
 
         public void HideTreeViewItemsFor(IEnumerable<string> stringIds)
         {
-            foreach (var stringId in stringIds)
+            foreach (var stringId in stringIds.Where(id => id != null))
             {
                 hiddenStringIds.Add(stringId);
             }
@@ -98,7 +103,7 @@ namespace Frontend.Controls.WPF.AttributePicker
 
         public bool IsVisible(IAttribute attribute)
         {
-            return !hiddenStringIds.Contains(attribute.StringId);
+            return attribute.StringId == null || !hiddenStringIds.Contains(attribute.StringId);
         }
 
         public void ForceClearSelection()
