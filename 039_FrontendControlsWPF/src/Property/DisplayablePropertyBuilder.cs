@@ -69,7 +69,7 @@ namespace Frontend.Controls.WPF.Property
                                                                      Expression<Func<TRelatedItem, string>> displayPropertyLambda)
                 where TRelatedItem : DbParametricItem, new()
         {
-            DbRelationContext<TRelatedItem> context = propertyMapper.GetExtraRelatedMapper(staticValueObject).Context;
+            DbRelationContext<TRelatedItem> context = propertyMapper.GetExtraRelatedMapper<TRelatedItem>(staticValueObject).Context;
             return Build(context, label, group, command, displayPropertyLambda);
         }
 
@@ -78,7 +78,7 @@ namespace Frontend.Controls.WPF.Property
                                                                      Expression<Func<TRelatedItem, string>> displayPropertyLambda, Func<IEnumerable<TItem>, System.Collections.Generic.IList<TRelatedItem>> optionsFunc, bool includeEmptyValueOption)
             where TRelatedItem : DbParametricItem, new()
         {
-            var context = propertyMapper.GetExtraRelatedMapper(staticValueObject).Context;
+            var context = propertyMapper.GetExtraRelatedMapper<TRelatedItem>(staticValueObject).Context;
             return BuildWithOptions(label, group, command, displayPropertyLambda, optionsFunc, includeEmptyValueOption, context);
         }
 

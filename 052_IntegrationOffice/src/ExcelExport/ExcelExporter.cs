@@ -348,7 +348,7 @@ namespace Integration.Office.ExcelExport
 			var order = new OrderByCollection();
 			// Takes at most SortColumnCount attributes, in column order; with no attributes the
 			// collection is empty.
-			var columns = dbAttributeDefinitions.Take(SortColumnCount).Select(col => new OrderByDescription(col.StringId));
+			var columns = dbAttributeDefinitions.Take(SortColumnCount).Select(col => new OrderByDescription(col.StringId, OrderByDirection.Ascending));
 			order.AddRange(columns);
 			return order;
 		}
