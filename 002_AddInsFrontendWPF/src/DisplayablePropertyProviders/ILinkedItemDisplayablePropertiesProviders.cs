@@ -8,7 +8,6 @@ using Frontend.Controls.WPF.Property;
 using Desktop.Common.Toolbar.Controls;
 using Desktop.Common.Property;
 using Ninject;
-using Desktop.Common.Property.Events;
 using System.Windows.Controls;
 
 namespace AddIns.Frontend.WPF.DisplayablePropertyProviders

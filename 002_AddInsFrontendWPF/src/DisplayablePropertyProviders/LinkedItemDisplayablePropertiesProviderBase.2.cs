@@ -1,23 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using AddIns.Frontend.WPF.Controls;
 using Desktop.Articles;
-using Desktop.Articles.Attribute;
 using Desktop.Common.Toolbar.Controls;
 using Desktop.Rooms;
 using Desktop.Systems;
 using Frontend.Controls.WPF.Property;
-using Frontend.WPF.CustomValue;
 using Integration.Concepts;
 using Integration.Concepts.Model;
 using Integration.Desktop;
-using Language;
+using Languages;
 using Infrastructure;
-using Infrastructure.Collection;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.Attribute.Model;
 using Infrastructure.Property.Model;
 using Infrastructure.Property;
 

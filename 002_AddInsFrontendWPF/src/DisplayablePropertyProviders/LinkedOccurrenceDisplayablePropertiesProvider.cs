@@ -4,8 +4,6 @@ using Desktop.Common.Managers;
 using Desktop.Common.Occurrences.Providers;
 using Desktop.Common.Systems.Commands;
 using Domain;
-using Domain.Article;
-using Domain.Article.Extensions;
 using Domain.Services;
 using Domain.Services.Products;
 using Frontend.Controls.WPF.Property;

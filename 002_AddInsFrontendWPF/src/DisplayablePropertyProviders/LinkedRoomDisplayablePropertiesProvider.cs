@@ -1,32 +1,20 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Desktop.Articles.PropertyPane.PropertyChangedActions;
 using Desktop.Common;
 using Desktop.Common.CompositeAttributes;
 using Desktop.Common.DynGui.GuiElements;
 using Desktop.Rooms;
-using Desktop.Rooms.FilterForms;
 using Desktop.Rooms.PropertyPane.PropertyChangedActions;
-using Desktop.Rooms.PropertyPane.PropertyProviders;
 using Desktop.Systems;
-using Desktop.Systems.TagPanel;
 using Domain;
-using Domain.Compare;
-using Domain.Services.Desktop.GenericFilter;
 using Domain.Services.Rooms;
-using Domain.UserAction;
 using Frontend.Controls.WPF.Property;
-using Frontend.Controls.WPF.Rooms.Wpf;
-using Frontend.Controls.WPF.Services;
 using Frontend.Infrastructure.Commands;
-using Frontend.Infrastructure.Filtering.Model;
-using Frontend.Infrastructure.Model.Dependent;
 using Frontend.Infrastructure.Notification;
 using Infrastructure.Preferences;
 using Frontend.WPF.Converters;
 using Frontend.WPF.Dialogs;
-using Frontend.WPF.Generics;
 using Frontend.WPF.Icons;
 using Frontend.WPF.Property;
 using Frontend.WPF.Services;
@@ -39,9 +27,7 @@ using Integration.Concepts;
 using Integration.Desktop;
 using Ninject;
 using Infrastructure.Extensions;
-using Domain.Services.Desktop;
 using Languages;
-using AddIns.Frontend.WPF.Resources.Rooms;
 
 namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
 {

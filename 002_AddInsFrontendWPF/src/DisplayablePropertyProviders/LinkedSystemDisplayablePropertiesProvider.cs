@@ -1,15 +1,12 @@
 using Domain;
-using Infrastructure.ComponentModel;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
-using Infrastructure.ORM.Property.Advanced;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Property;
 using Infrastructure.Property.Model;
 using Frontend.Controls.WPF.Property;
 using Frontend.Infrastructure.Commands;
 using Integration.Concepts;
-using Integration.Desktop.PropertyPane;
 
 namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
 {

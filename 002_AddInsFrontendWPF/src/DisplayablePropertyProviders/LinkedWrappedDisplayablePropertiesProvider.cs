@@ -1,10 +1,8 @@
 using Infrastructure.ORM;
-using Infrastructure.ORM.Property.Advanced;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Property;
 using Frontend.Controls.WPF.Property;
 using Integration.Concepts;
-using Integration.Desktop.PropertyPane;
 
 namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
 {
