@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.Linq;
 
 using Infrastructure.Helpers;
+using Infrastructure.ORM.Attribute;
 using Infrastructure.Syntax;
 
 using JetBrains.Annotations;

@@ -1,4 +1,5 @@
 using Infrastructure.Helpers;
+using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM;
 namespace Frontend.Controls.WPF.GridListView.ColumnValueExtractors
 {
