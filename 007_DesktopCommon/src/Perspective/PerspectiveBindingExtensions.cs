@@ -91,6 +91,7 @@ namespace Desktop.Common.Perspective
             public IRequest Request { get; }
             public IBinding Binding => null;
             public ICollection<IParameter> Parameters { get; }
+            public System.Type[] GenericArguments => Request.Service.IsGenericType ? Request.Service.GetGenericArguments() : null;
         }
     }
 }

@@ -549,10 +549,10 @@ namespace Desktop.Common.DynGui.Manager
             // saved.
             foreach (var field in fields.ToList())
             {
-                // Asks before saving a field whose type changed (OldType is no longer Empty), or a
+                // Asks before saving a field whose type changed (OldType is no longer None), or a
                 // Number field whose gui number drops from 6 or above to below 6. Either change
                 // may lose stored data.
-                if (field.OldType != FieldDataType.Empty || 
+                if (field.OldType != FieldDataType.None || 
                     ((field.OldGuiNumber != 0 && field.Type == FieldDataType.Number && field.GuiNumber < 6 && field.OldGuiNumber >= 6)))
                 {
                     var message = string.Format(
@@ -839,8 +839,8 @@ namespace Desktop.Common.DynGui.Manager
 
                 if (this.ContainsElementType)
                 {
-                    // Stored as "I" for Dochyll and "T" for every other element type.
-                    values.Add(groupElement.ElementType == ElementType.Dochyll ? "I" : "T");
+                    // Stored as "I" for instance-only elements and "T" for type-only ones.
+                    values.Add(groupElement.ElementType == ElementType.InstanceOnly ? "I" : "T");
                     valueNulls.Add(false);
                 }
 
@@ -894,7 +894,7 @@ namespace Desktop.Common.DynGui.Manager
 
                 if (this.ContainsElementType)
                 {
-                    values.Add(groupElement.ElementType == ElementType.Dochyll ? "I" : "T");
+                    values.Add(groupElement.ElementType == ElementType.InstanceOnly ? "I" : "T");
                     valueNulls.Add(false);
                 }
 

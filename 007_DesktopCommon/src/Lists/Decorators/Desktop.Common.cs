@@ -806,3 +806,167 @@ namespace Desktop.Common.Occurrences.Commands
         IEnumerable<MoveOccurrencesToEqListCommand> GetCommands();
     }
 }
+
+namespace Desktop.Common.MainViews
+{
+    public interface ICustomButtonGroup
+    {
+        string Title { get; }
+        bool IsVisible { get; }
+        IEnumerable<Toolbar.Controls.IToolbarButtonViewModel> Buttons { get; }
+
+    }
+
+    public interface ICustomModule : IModule
+    {
+        Type ViewType { get; }
+
+    }
+
+    public interface ICustomTabContent
+    {
+        void Load();
+        void Unload();
+    }
+
+    public interface IModule
+    {
+        string Title { get; }
+        string IconResourceName { get; }
+        bool IsSelected { get; set; }
+        bool HasMainButton { get; }
+        int MainButtonDesiredOrder { get; }
+        SidebarState SidebarState { get; }
+        SidebarOverlapBehavior OverlapBehavior { get; }
+        Type ViewConfigurationType { get; }
+        System.Windows.Input.Key KeybindingKey { get; }
+        System.Windows.Input.ModifierKeys KeybindingModifiers { get; }
+        Perspective.ModuleType ModuleType { get; }
+
+    }
+
+    public interface IModuleManager
+    {
+        /// <summary>
+        /// Change notifications go through WeakEvent instead of a plain event.
+        /// </summary>
+        Infrastructure.Notification.WeakEvent<ModuleChangedEventArgs> ModuleChanged { get; set; }
+        Infrastructure.Notification.WeakEvent<ModuleChangingEventArgs> ModuleChanging { get; set; }
+        IModule CurrentModule { get; }
+        IEnumerable<IModule> Modules { get; }
+        /// <summary>
+        /// Returns a bool, so a switch of module can be reported as not taken.
+        /// </summary>
+        bool SetCurrentModule(IModule newModule);
+        void AddModule(IModule module);
+        /// <summary>
+        /// Looks up a perspective module by its ModuleType, not by instance.
+        /// </summary>
+        IPerspectiveModule GetPerspectiveModule(Desktop.Common.Perspective.ModuleType perspectiveType);
+    }
+
+    /// <summary>
+    /// Ties startup, activation and deactivation callbacks to a single ModuleType. Activation and
+    /// deactivation get the Mediator for that perspective's scope.
+    /// </summary>
+    public interface IPerspectiveHook
+    {
+        Perspective.ModuleType Type { get; }
+        void OnStartup(IPerspectiveModule module);
+        void OnActivate(Frontend.Infrastructure.Notification.Mediator perspectiveScope);
+        void OnDeactivate(Frontend.Infrastructure.Notification.Mediator perspectiveScope);
+    }
+
+    public interface IPerspectiveModule : MainViews.IModule
+    {
+        List<Perspective.Infrastructure.Layout> LayoutChoices { get; set; }
+        Toolbar.IToolbarConfiguration ToolbarConfiguration { get; }
+        Focus.IFocusRules FocusRules { get; }
+        Perspective.Infrastructure.Layout CurrentLayout { get; set; }
+        Notification.IViewsHandler Views { get; }
+
+    }
+
+    /// <summary>
+    /// A module that is also an IUnloadableMainView, so it carries a window builder and a dispose
+    /// action.
+    /// </summary>
+    /// <summary>
+    /// A main view that is unloaded (its content disposed) when the user leaves it.
+    /// </summary>
+    public interface IUnloadableMainView
+    {
+    }
+
+    public interface IVulcanModule : IModule, IUnloadableMainView
+    {
+        Desktop.Common.Dialogs.Legacy.BuildWindow BuildWindowFunc { get; }
+        Action DisposeAction { get; }
+
+    }
+
+#pragma warning disable RCS1154 // Sort enum members.
+#pragma warning disable RCS1235 // Optimize method call.
+
+    /// <summary>
+    /// Overlap is 0 and so the default; Push follows as 1. The other names are the ones the view
+    /// configurations give the same two values: drawn over the view (and the ribbon) is Overlap,
+    /// taking its own space beside the view is Push.
+    /// </summary>
+    public enum SidebarOverlapBehavior
+    {
+        Overlap = 0,
+        Push,
+        Overlapping = Overlap,
+        OverTheView = Overlap,
+        StayOnTop = Overlap,
+        OverlapsRibbon = Overlap,
+        IgnoreRibbon = Push,
+    }
+
+    /// <summary>
+    /// Wide is 0 and so the default sidebar state. The other names are the ones the view
+    /// configurations give the same two widths: icons with text is Wide, icons only is Narrow.
+    /// </summary>
+    public enum SidebarState
+    {
+        Wide = 0,
+        Narrow,
+        Expanded = Wide,
+        Full = Wide,
+        IconsAndText = Wide,
+        Collapsed = Narrow,
+        Icon = Narrow,
+        AutoHide = Narrow,
+    }
+
+#pragma warning restore RCS1235 // Optimize method call.
+#pragma warning restore RCS1154 // Sort enum members.
+}
+
+namespace Desktop.Common.Perspective.Infrastructure
+{
+    public interface IAssemblyProvider
+    {
+        System.Reflection.Assembly GetEntryAssembly();
+    }
+
+    /// <summary>
+    /// Load takes a default layout alongside the key.
+    /// </summary>
+    public interface IPerspectivePersisterService
+    {
+        void Save(Layout newLayout);
+        Layout Load(Registry.Registry.Key key, Layout defaultLayout);
+    }
+
+    public enum UserHasPermission
+    {
+        /// <summary>
+        /// Yes is 0, so default(UserHasPermission) grants permission. Values are explicit so a
+        /// stored or cast integer keeps its meaning if members are reordered.
+        /// </summary>
+        Yes = 0,
+        No = 1
+    }
+}
