@@ -15,6 +15,15 @@ namespace Desktop.Common
             VisibilityRuleChanged = new WeakEvent<ObjectVisibility>();
         }
 
+        /// <summary>
+        /// The same for a command of the Midafen module.
+        /// </summary>
+        public HideIfStaticPermissionCheckFailsRule(IMidafenCommand midafenCommand)
+        {
+            IsVisible = midafenCommand == null || midafenCommand.StaticPermissionChecks.HasPermissions;
+            VisibilityRuleChanged = new WeakEvent<ObjectVisibility>();
+        }
+
         public HideIfStaticPermissionCheckFailsRule(IStaticPermissionCheck staticPermissionCheck)
         {
             // Evaluated once at construction; this rule never raises VisibilityRuleChanged.

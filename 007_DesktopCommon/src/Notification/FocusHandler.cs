@@ -3,7 +3,10 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using Frontend.WPF.View;
 using Infrastructure.Notification;
+using Infrastructure.Extensions;
+using Frontend.Infrastructure.Notification;
 using Desktop.Common.ViewModels;
+using Desktop.Common.Panes;
 using Frontend.WPF.ViewModel;
 
 namespace Desktop.Common.Notification

@@ -3,6 +3,8 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using Desktop.Common.ViewModels;
+using Desktop.Common.Panes;
+using Frontend.Infrastructure.Notification;
 using Infrastructure.Framework.Configuration;
 using Ninject;
 using PGK.Extensions;
@@ -24,7 +26,7 @@ namespace Desktop.Common.Notification {
         }
         private ViewsHandler views;
         public ViewsHandler Views {
-            get { return views ?? (views = new ViewsHandler(Configure.Instance.Container.Get<IPaneFactory>())); }
+            get { return views ?? (views = new ViewsHandler(Frontend.Infrastructure.DI.Container.Instance.Get<IPaneFactory>())); }
         }
 
         /// <summary>

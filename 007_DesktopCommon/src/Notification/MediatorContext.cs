@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using Infrastructure.Notification;
+using Infrastructure.Extensions;
+using Frontend.Infrastructure.Notification;
 using System;
 
 namespace Desktop.Common.Notification
@@ -415,6 +417,31 @@ namespace Desktop.Common.Notification
             });
         }
         #endregion
+
+        public bool Any()
+        {
+            return selection.Any();
+        }
+
+        /// <summary>
+        /// Asks the Changed.Before handlers without changing anything; one that cancels vetoes the
+        /// clear.
+        /// </summary>
+        public bool CanClear()
+        {
+            var operationInfo = new OperationInfo();
+            Changed.Before.Fire(selection.ToList(), operationInfo);
+            return !operationInfo.Cancel;
+        }
+
+        /// <summary>
+        /// True when the selection is empty afterwards (a Before handler may cancel the clear).
+        /// </summary>
+        bool ISelection.Clear()
+        {
+            Clear();
+            return !selection.Any();
+        }
 
         #region Clear
         ///<summary>Clears the selection</summary>
