@@ -1,3 +1,4 @@
+using Desktop.Common.Panes;
 using System;
 using System.Diagnostics;
 using System.Windows;

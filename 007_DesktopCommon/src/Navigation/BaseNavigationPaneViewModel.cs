@@ -1,3 +1,4 @@
+using IPaneViewModel = Desktop.Common.Panes.IPaneViewModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using IPaneViewModel = Desktop.Common.Panes.IPaneViewModel;
 using Desktop.Common.Notification;
 using Desktop.Common.VisibilityRules;
 using Frontend.WPF.View;

@@ -1,3 +1,4 @@
+using IPaneViewModel = Desktop.Common.Panes.IPaneViewModel;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;

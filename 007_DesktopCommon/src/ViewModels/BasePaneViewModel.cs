@@ -1,3 +1,4 @@
+using Desktop.Common.Panes;
 using System;
 using System.Linq;
 using Desktop.Common.Notification;
@@ -41,6 +42,8 @@ namespace Desktop.Common.ViewModels
         }
 
         public bool IsPaneVisible { get; set; }
+
+        public virtual PaneDockPosition DefaultPaneDockPosition => PaneDockPosition.Right;
 
         public string SerializationTag
         {

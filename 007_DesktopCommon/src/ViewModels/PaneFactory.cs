@@ -1,3 +1,4 @@
+using Desktop.Common.Panes;
 using System;
 using Desktop.Common.Docking;
 using Frontend.WPF.View;
