@@ -7,6 +7,11 @@ namespace Desktop.Common.Events
     {
         MemberAdded,
 
-        MemberRemoved
+        MemberRemoved,
+
+        // The names the commands give the same change:
+        NewSystemMember = MemberAdded,
+
+        Connect = MemberAdded
     }
 }

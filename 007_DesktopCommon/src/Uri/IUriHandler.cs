@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Desktop.Common.Perspective;
-using Frontend.Infrastructure.Syntax;
 
 namespace Desktop.Common.Uri
 {

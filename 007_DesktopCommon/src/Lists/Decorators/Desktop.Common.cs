@@ -207,7 +207,7 @@ namespace Desktop.Common.Perspective
     /// Undefined is first and so 0, which makes it the value of default(ModuleType) and of any
     /// unassigned field. Members have no explicit values, so inserting or reordering them shifts
     /// every later number; anything that stores these as integers would then read a different
-    /// module.
+    /// module. The aliases at the end keep their members' numbers.
     /// </summary>
     public enum ModuleType
     {
@@ -229,8 +229,26 @@ namespace Desktop.Common.Perspective
         Home,
         Procurement,
         RevitPlugin,
-        ArchicadPlugin
+        ArchicadPlugin,
 
+        // The names other parts give the same perspectives (aliases, no new numbers):
+        Undefined_DO_NOT_USE = Undefined,
+        StructuresModule = Articles,
+        Template = Articles,
+        System = Systems,
+        Documents = Docs,
+        DocumentModule = Docs,
+        Firms = Company,
+        CompanyModule = Company,
+        Room = Rooms,
+        RoomTemplate = RoomTemplates,
+        StandardRooms = RoomTemplates,
+        SettingsMenu = Settings,
+        ReportsModule = Reports,
+        ConsignationModule = Consignation,
+        GraphicalPlannerModule = GraphicalFunctionPlanner,
+        HelpModule = HelpAbout,
+        HomeModule = Home
     }
 }
 
