@@ -4,7 +4,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using Domain;
 using IItemCache = Domain.Services.IItemCache;
-using Domain.Read;
 using Frontend.Controls.WPF.LazyTreeView;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;

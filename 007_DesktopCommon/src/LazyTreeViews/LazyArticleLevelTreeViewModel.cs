@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using Domain;
-using Domain.Read;
 using Frontend.Controls.WPF.LazyTreeView;
 using Frontend.Controls.WPF.TreeView;
 using Infrastructure.Extensions;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Desktop.Common.Views;
-using Desktop.Common.Views.PaneGenerics;
 using Domain;
 using Frontend.Controls.WPF.LazyTreeView;
 using Frontend.Controls.WPF.TreeView;

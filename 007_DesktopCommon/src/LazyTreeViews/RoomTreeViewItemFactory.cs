@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using Domain;
-using Domain.Read;
 using Domain.Services;
 using Frontend.Controls.WPF.LazyTreeView;
 using Infrastructure.ORM;
