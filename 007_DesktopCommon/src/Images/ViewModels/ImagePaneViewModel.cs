@@ -232,7 +232,7 @@ namespace Desktop.Common.Images.ViewModels
         {
             try
             {
-                if (obj.Type == FileDroppingEvent.EventType.Files)
+                if (obj.Type == FileDroppingEventType.File)
                 {
                     // FileInfo.Length reads the file on disk, which is why a missing path is
                     // caught below as FileNotFoundException.

@@ -222,7 +222,7 @@ namespace Desktop.Common.Images.ViewModels
         /// </summary>
         private void OnFileDropping(FileDroppingEvent obj)
         {
-            if (obj.Type == DragAndDropType.Desktop)
+            if (obj.Type == FileDroppingEventType.File)
             {
                 // Stops after the first message so the user sees one dialog, not one for each
                 // oversized file.
