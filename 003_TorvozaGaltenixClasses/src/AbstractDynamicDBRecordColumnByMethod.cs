@@ -47,7 +47,7 @@ namespace Torvoza.Galtenix.Classes {
 		public virtual string GetFromJoinClause(Vulcan.__Array aParams) {
 			// Only non-empty join parameters are appended; the join clause is returned either way.
 			if (!Empty(aJoinParams)) {
-				Library.Functions.AAppend(aParams,aJoinParams);
+				global::Library.Functions.AAppend(aParams,aJoinParams);
 			}
 			return cTableAndJoin;
 		}

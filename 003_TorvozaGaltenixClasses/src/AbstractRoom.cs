@@ -48,7 +48,7 @@ protected string cRoomDescriptionTable= "";
     {
         // An empty string means "not loaded yet". If the loader leaves the field empty, every
         // access queries again.
-        if (Empty( cRoomSurfaceTreatmentChanged)) 
+        if (VulcanRTFuncs.Functions.Empty( cRoomSurfaceTreatmentChanged)) 
             GetLastChangedRoomSurfaceTreatment();
         
         return cRoomSurfaceTreatmentChanged;
@@ -78,7 +78,7 @@ protected string cRoomDescriptionTable= "";
     set
     {
         // The room is marked changed only when the text differs.
-        if (!cNote.StrEquals(value))
+        if (!global::Library.Functions.StrEquals(cNote, value))
         {
             lHasChanged= true;
             cNote= value;
@@ -158,7 +158,7 @@ protected string cRoomDescriptionTable= "";
     /// </summary>
     public virtual string EquipmentChangedBy(Domain.EquipmentListType oListType)
 {
-    if (Empty( cEquipmentChangedBy)) 
+    if (VulcanRTFuncs.Functions.Empty( cEquipmentChangedBy)) 
         GetLastChangedEquipment(oListType);
     
     return cEquipmentChangedBy;
@@ -178,7 +178,7 @@ protected string cRoomDescriptionTable= "";
     }
     public virtual string EquipmentChanged(Domain.EquipmentListType oListType)
 {
-    if (Empty( cEquipmentChanged)) 
+    if (VulcanRTFuncs.Functions.Empty( cEquipmentChanged)) 
         GetLastChangedEquipment(oListType);
     
     return cEquipmentChanged;
@@ -192,7 +192,7 @@ protected string cRoomDescriptionTable= "";
     
     get
     {
-        if (Empty( cRFPChangedBy)) 
+        if (VulcanRTFuncs.Functions.Empty( cRFPChangedBy)) 
             GetLastChangedRFP();
         
         return cRFPChangedBy;
@@ -201,14 +201,14 @@ protected string cRoomDescriptionTable= "";
 }
     public virtual string EquipmentCreated(Domain.EquipmentListType oListType)
 {
-    if (Empty( cEquipmentCreated)) 
+    if (VulcanRTFuncs.Functions.Empty( cEquipmentCreated)) 
         GetLastChangedEquipment(oListType);
     
     return cEquipmentCreated;
 }
     public virtual string EquipmentCreatedBy(Domain.EquipmentListType oListType)
 {
-    if (Empty( cEquipmentCreatedBy)) 
+    if (VulcanRTFuncs.Functions.Empty( cEquipmentCreatedBy)) 
         GetLastChangedEquipment(oListType);
     
     return cEquipmentCreatedBy;
@@ -217,7 +217,7 @@ protected string cRoomDescriptionTable= "";
 {
     get
     {
-        if (Empty( cRoomSurfaceTreatmentChangedBy)) 
+        if (VulcanRTFuncs.Functions.Empty( cRoomSurfaceTreatmentChangedBy)) 
             GetLastChangedRoomSurfaceTreatment();
         
         return cRoomSurfaceTreatmentChangedBy;
@@ -331,7 +331,7 @@ protected string cRoomDescriptionTable= "";
 {
     get
     {
-        if (Empty( cRFPChanged)) 
+        if (VulcanRTFuncs.Functions.Empty( cRFPChanged)) 
             GetLastChangedRFP();
         
         return cRFPChanged;
@@ -367,7 +367,7 @@ protected string cRoomDescriptionTable= "";
     // an empty string.
     if ((cVal == "" || cVal == null ) && 
      aRoomDescriptor[nRow,2] != "" && 
-     aRoomDescriptor[nRow,2] != null ) 
+     aRoomDescriptor[nRow,2] != __Usual._NIL ) 
     {
         oQ=new SQLQuery(oProject.Connection, $@"DELETE FROM {cRoomDescriptionTable} "+ 
         "WHERE name=? AND room=?", new __Array(cType, nID));
@@ -377,7 +377,7 @@ protected string cRoomDescriptionTable= "";
     {
         // A value where none was stored needs an INSERT, because the row does not exist yet.
         if ((cVal != "" && cVal != null ) && 
-         (aRoomDescriptor[nRow,2] == "" || aRoomDescriptor[nRow,2] == null )) 
+         (aRoomDescriptor[nRow,2] == "" || aRoomDescriptor[nRow,2] == __Usual._NIL )) 
         {
             oQ=new SQLQuery(oProject.Connection,$@"INSERT INTO {cRoomDescriptionTable} (value, name, room) "+ 
             "VALUES (?,?,?)", new __Array(cVal, cType, nID));
@@ -389,8 +389,8 @@ protected string cRoomDescriptionTable= "";
             // both are empty, oQ stays null and no statement runs.
             if ((cVal != "" && cVal != null ) && 
              (aRoomDescriptor[nRow,2] != "" && 
-             aRoomDescriptor[nRow,2] != null ) && 
-             !cVal.StrEquals((string) aRoomDescriptor[nRow,2])) 
+             aRoomDescriptor[nRow,2] != __Usual._NIL ) && 
+             !global::Library.Functions.StrEquals(cVal, (string) aRoomDescriptor[nRow,2])) 
             {
                 oQ=new SQLQuery(oProject.Connection, $@"UPDATE {cRoomDescriptionTable} SET value=? "+ 
                 "WHERE name=? "+ 
@@ -401,7 +401,7 @@ protected string cRoomDescriptionTable= "";
     }
     // If no statement was needed, the call counts as successful.
     var lSuccess=true;
-    if (!Empty( oQ)) 
+    if (!VulcanRTFuncs.Functions.Empty( oQ)) 
     {
         if (oQ.Success) 
         {
@@ -462,7 +462,7 @@ protected string cRoomDescriptionTable= "";
     set
     {
         // The room is marked changed only when the number differs.
-        if (!cRoomFunctionNumber.StrEquals(value))
+        if (!global::Library.Functions.StrEquals(cRoomFunctionNumber, value))
         {
             lHasChanged= true;
             cRoomFunctionNumber= value;

@@ -44,11 +44,11 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual string ArticleNumber {
 			get {
-				if ((bool)(!(Functions.Empty((Vulcan.__Usual)(this.Article))))) {
+				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((this.Article)))))) {
 					// Sub-articles are indented by four spaces so they show nested under their
 					// parent article.
 					if ((bool)(this.SubArticle)) {
-						return (string)Functions.PadL((object)(""), 4) + (string)this.Article.ArticleNumber;
+						return (string)Functions.PadL(__Usual.op_Implicit((object)("")), 4) + (string)this.Article.ArticleNumber;
 					}
 					return (string)(this.Article.ArticleNumber);
 				}
@@ -58,7 +58,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public override string Name {
 			get {
-				if ((bool)(!(Functions.Empty((Vulcan.__Usual)(this.oItem))))) {
+				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((this.oItem)))))) {
 					return (string)this.oItem.Name;
 				}
 				return "";
@@ -153,7 +153,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// missing access, it returns an empty string.
 		/// </summary>
 		public virtual Vulcan.__Usual GetArticleAttribute(Vulcan.__Symbol symAccess) {
-			if ((bool)(Functions.IsInstanceOfUsual((Vulcan.__Usual)(this.oItem), "ARTICLE"))) {
+			if ((bool)(Functions.IsInstanceOfUsual(__Usual.op_Implicit((this.oItem)), "ARTICLE"))) {
 				if ((bool)(Functions.IsAccess((object)(this.oItem), (string)(symAccess)))) {
 					return (Vulcan.__Usual)(Functions.IVarGet((object)(this.oItem), (string)(symAccess)));
 				}

@@ -89,7 +89,7 @@ namespace Torvoza.Galtenix.Classes {
 			string cRet;
 			var cQuery = "";
 			if ( lAssignedToGroupElement ) {
-				if ( Empty( oLimitToGroupElementCache ) ) {
+				if ( Empty( __Usual.op_Implicit(oLimitToGroupElementCache )) ) {
 					cWherePart += " AND group_element_no IS NOT NULL "; }
 				else {
 					cWherePart += " AND flag_no = ? AND group_no = ? AND group_element_no = ? ";

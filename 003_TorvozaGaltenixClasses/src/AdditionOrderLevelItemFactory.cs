@@ -13,7 +13,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			AdditionOrder oCacheItem = null;
 			// With no query there is nothing to build from, so null is returned.
-			if (VulcanRTFuncs.Functions.Empty(oQuery))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery)))
 				return null;
 			oCacheItem = new AdditionOrder(
 				oQuery.FieldGetByName("order_id"),

@@ -21,7 +21,7 @@ namespace Torvoza.Galtenix.Classes
         {
 			bool lSelfMade = false;
 
-			if (VulcanRTFuncs.Functions.Empty(oQuery))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery)))
 			{
 				var additionOrder = (AdditionOrder) oOccursIn;
 

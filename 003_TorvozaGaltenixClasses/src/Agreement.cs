@@ -190,7 +190,7 @@ namespace Torvoza.Galtenix.Classes
                     }
 
                     // Articles with no matching room rows are still added, with zero quantities.
-                    AAdd(aReturn, oIncParent);
+                    AAdd(aReturn, __Usual.op_Implicit(oIncParent));
 
                     qOccurrence.Skip(1);
                 }
@@ -702,7 +702,7 @@ AND agreement_id=? AND ao.tender_id=? ", new __Array(new __Usual[] { nID, Tender
                     oAgreementOccurrenceAccumulated = new AgreementOccurrenceAccumulated(oOA, this, oProject);
                     oAgreementOccurrenceAccumulated.Load(qOccurrence);
 
-                    AAdd(aReturn, oAgreementOccurrenceAccumulated);
+                    AAdd(aReturn, __Usual.op_Implicit(oAgreementOccurrenceAccumulated));
 
                     qOccurrence.Skip(1);
                 }

@@ -59,7 +59,7 @@ namespace Torvoza.Galtenix.Classes
 		public override LevelItem Create(SQLQuery oQuery, Project oProject)
 		{
 			// An empty query gives no agreement.
-			if (VulcanRTFuncs.Functions.Empty(oQuery))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery)))
 			{
 				return null;
 			}
@@ -87,13 +87,13 @@ namespace Torvoza.Galtenix.Classes
 			// that parent's own parent. It is returned only when saved, otherwise null.
 			if (nType == 1)
 			{
-				oChildLevelItem = new AdditionOrder(0, "", ((LevelItem)oParentParent).Name, ((LevelItem)oParentParent).ID, ((LevelItem)((LevelItem)oParentParent).Parent).ID, oProject);
+				oChildLevelItem = new AdditionOrder(0, "", ((LevelItem)__Usual.ToObject(oParentParent)).Name, ((LevelItem)__Usual.ToObject(oParentParent)).ID, ((LevelItem)((LevelItem)__Usual.ToObject(oParentParent)).Parent).ID, oProject);
 			}
 			else
 			{
-				oChildLevelItem = new Order(0, "", ((LevelItem)oParentParent).Name, ((LevelItem)oParentParent).ID, ((LevelItem)((LevelItem)oParentParent).Parent).ID, oProject);
+				oChildLevelItem = new Order(0, "", ((LevelItem)__Usual.ToObject(oParentParent)).Name, ((LevelItem)__Usual.ToObject(oParentParent)).ID, ((LevelItem)((LevelItem)__Usual.ToObject(oParentParent)).Parent).ID, oProject);
 			}
-			((LevelItem)oChildLevelItem).Parent = ((LevelItem)(oParentParent));
+			((LevelItem)oChildLevelItem).Parent = ((LevelItem)__Usual.ToObject((oParentParent)));
 			if (((DBRecord)oChildLevelItem).Save())
 			{
 				return oChildLevelItem;
@@ -130,14 +130,14 @@ namespace Torvoza.Galtenix.Classes
 		
 		public AgreementOccurrence(__Usual oItem, __Usual oOccursIn, __Usual oProject, __Usual oQuery, Domain.EquipmentListType oListType)
             :
-            base((DBItem)oItem, (DBItem)oOccursIn, (Project)oProject, (SQLQuery)oQuery, oListType)
+            base((DBItem)__Usual.ToObject(oItem), (DBItem)__Usual.ToObject(oOccursIn), (Project)__Usual.ToObject(oProject), (SQLQuery)__Usual.ToObject(oQuery), oListType)
 		{
-			nRoomId = ((DBItem)oOccursIn).ID;
+			nRoomId = ((DBItem)__Usual.ToObject(oOccursIn)).ID;
 			// agreement_id is read only when a query is given; otherwise it stays 0 until the
 			// AgreementId setter runs.
 			if ((!VulcanRTFuncs.Functions.Empty(oQuery) ? 1 : 0) != 0)
 			{
-				SQLQuery _oQuery = (SQLQuery)oQuery;
+				SQLQuery _oQuery = (SQLQuery)__Usual.ToObject(oQuery);
 				nAgreementId = (int) _oQuery.FieldGetByName("agreement_id");
 			}
 		}
@@ -340,7 +340,7 @@ namespace Torvoza.Galtenix.Classes
 			// With no query passed in, this loads the sums for this one offered article in this
 			// agreement and closes its own query afterwards; a query passed in stays open for the
 			// caller.
-			if (VulcanRTFuncs.Functions.Empty(oQuery))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery)))
 			{
 				Agreement _oOccursIn = (Agreement)oOccursIn;
 				oQuery = new SQLQuery(this.oProject.Connection, "" +
@@ -493,7 +493,7 @@ namespace Torvoza.Galtenix.Classes
 		
 		public virtual void AddRoomOccurrence(AgreementOccurrenceForPurchase oAOR)
 		{
-			VulcanRTFuncs.Functions.AAdd(aRoomOccurrences, oAOR);
+			VulcanRTFuncs.Functions.AAdd(aRoomOccurrences, __Usual.op_Implicit(oAOR));
 		}
 		
 		public virtual __Array AlternativeChildren
@@ -527,7 +527,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				aAlternativeChildren = new __Array(new __Usual[0]);
 			}
-			VulcanRTFuncs.Functions.AAdd(aAlternativeChildren, oAOA);
+			VulcanRTFuncs.Functions.AAdd(aAlternativeChildren, __Usual.op_Implicit(oAOA));
 			oAOA.AlternativeTo = this;
 		}
 		
@@ -543,7 +543,7 @@ namespace Torvoza.Galtenix.Classes
 			uint iLimit = VulcanRTFuncs.Functions.ALen(aRoomOccurrences);
 			for (uint i = 1; i <= iLimit; i++)
 			{
-				AgreementOccurrenceForPurchase oAOR = ((AgreementOccurrenceForPurchase)(aRoomOccurrences[i - 1]));
+				AgreementOccurrenceForPurchase oAOR = ((AgreementOccurrenceForPurchase)__Usual.ToObject((aRoomOccurrences[i - 1])));
 				if (oAOR.Include)
 				{
 					// Builds one batch of INSERT statements, one per included room occurrence, run
@@ -592,7 +592,7 @@ namespace Torvoza.Galtenix.Classes
 				uint iLimit = VulcanRTFuncs.Functions.ALen(aRoomOccurrences);
 				for (uint i = 1; i <= iLimit; i++)
 				{
-					AgreementOccurrenceForPurchase oAOR = ((AgreementOccurrenceForPurchase)(aRoomOccurrences[i - 1]));
+					AgreementOccurrenceForPurchase oAOR = ((AgreementOccurrenceForPurchase)__Usual.ToObject((aRoomOccurrences[i - 1])));
 					oAOR.SetInclude(value);
 				}
 			}
@@ -619,12 +619,12 @@ namespace Torvoza.Galtenix.Classes
 			__Array aAORToMatch = new __Array();
 			if (l)
 			{
-				if ((!VulcanRTFuncs.Functions.Empty(AlternativeTo) ? 1 : 0) != 0)
+				if ((!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(AlternativeTo)) ? 1 : 0) != 0)
 				{
 					// Shallow copy, so adding the parent below does not grow the parent's own list
 					// of children.
 					aAOToMatch = VulcanRTFuncs.Functions.ACloneShallow(AlternativeTo.AlternativeChildren);
-					VulcanRTFuncs.Functions.AAdd(aAOToMatch, AlternativeTo);
+					VulcanRTFuncs.Functions.AAdd(aAOToMatch, __Usual.op_Implicit(AlternativeTo));
 				}
 				else
 				{
@@ -638,7 +638,7 @@ namespace Torvoza.Galtenix.Classes
 				uint iLimit = VulcanRTFuncs.Functions.ALen(aAOToMatch);
 				for (uint j = 1; j <= iLimit; j++)
 				{
-					AgreementOccurrenceAccumulatedToInclude oAOA = (AgreementOccurrenceAccumulatedToInclude)(aAOToMatch[j - 1]);
+					AgreementOccurrenceAccumulatedToInclude oAOA = (AgreementOccurrenceAccumulatedToInclude)__Usual.ToObject((aAOToMatch[j - 1]));
 					if ((oAOA != this ? 1 : 0) != 0)
 					{
 						if ((oAOA.Include ? 1 : 0) != 0)
@@ -647,7 +647,7 @@ namespace Torvoza.Galtenix.Classes
 							uint iAmount = VulcanRTFuncs.Functions.ALen(aAORToMatch);
 							for (uint k = 1; k <= iAmount; k++)
 							{
-								AgreementOccurrenceForPurchase oAORToMatch = (AgreementOccurrenceForPurchase)(aAORToMatch[k - 1]);
+								AgreementOccurrenceForPurchase oAORToMatch = (AgreementOccurrenceForPurchase)__Usual.ToObject((aAORToMatch[k - 1]));
 								if (oAORToMatch.Include && oAORToMatch.ID == oAOFrom.ID)
 								{
 									// This setter calls back into that alternative's SetInclude
@@ -681,7 +681,7 @@ namespace Torvoza.Galtenix.Classes
 			public override __Usual Eval(params __Usual[] aArgs)
 			{
 				__Usual x = Codeblock._BlockArg(aArgs, 0);
-				return (((AgreementOccurrenceForPurchase)x).Include == true);
+				return (((AgreementOccurrenceForPurchase)__Usual.ToObject(x)).Include == true);
 			}
 		}
 	}

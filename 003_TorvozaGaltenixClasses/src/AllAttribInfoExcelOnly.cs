@@ -18,7 +18,7 @@ namespace Torvoza.Galtenix.Classes {
 			set {
 				base.CustomImportAttribute = value;
 				// Assigning an empty value switches import off again.
-				this.lCanImportAttribute = !Empty(value); }
+				this.lCanImportAttribute = !Empty(__Usual.op_Implicit(value)); }
 		}
 
 		/// <summary>

@@ -2,6 +2,8 @@
 using Vulcan;
 using cSQLConnection = Torvoza.Galtenix.SQL.cSQLConnection;
 
+using User = Domain.User;
+
 namespace Torvoza.Galtenix.Classes
 {
 	/// <summary>

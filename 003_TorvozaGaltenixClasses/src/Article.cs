@@ -95,7 +95,7 @@ namespace Torvoza.Galtenix.Classes {
 
 			// Only a direct row in article_children counts. The check does not walk further down
 			// the hierarchy.
-			if (Empty(oArticle))
+			if (Empty(__Usual.op_Implicit(oArticle)))
 			{
 				return false;
 			}
@@ -120,13 +120,13 @@ namespace Torvoza.Galtenix.Classes {
 
 			cSQL = "SELECT a.*, n.name as nkkn_name, n.description as nkkn_description, tendergroup_name(a.tender_id) as tender_level_name, (select count(*) > 0 from article_file_map file where file.article_id = a.article_id) as has_docs, (SELECT count(*) FROM article_image img WHERE img.article_id=a.article_id) as image_count , sub.quantity as quantity, sub.quantity_calculate, CASE WHEN sub.quantity_calculate IS TRUE THEN '%1' ELSE '%2' END AS quantity_calculate_string";
 
-			if (!Empty(oQueryParts))
+			if (!Empty(__Usual.op_Implicit(oQueryParts)))
 			{
 				cSQL += oQueryParts.Select;
 			}
 			cSQL += " FROM article_sub_article sub, article a LEFT JOIN nkkn_group n ON (a.nkkn_group=n.code) ";
 
-			if (!Empty(oQueryParts))
+			if (!Empty(__Usual.op_Implicit(oQueryParts)))
 			{
 				cSQL += oQueryParts.Join;
 				// The join parameters come first and nID is appended after them. This matches the
@@ -158,9 +158,9 @@ namespace Torvoza.Galtenix.Classes {
 				// occurrence as changed.
 				oSubOccurrence.HasChanged = false;
 
-				aOccurrences.Add(oSubOccurrence);
+				aOccurrences.Add(__Usual.op_Implicit(oSubOccurrence));
 
-				if (!Empty(oQueryParts))
+				if (!Empty(__Usual.op_Implicit(oQueryParts)))
 				{
 					for (int i = 0; i < ALen(oQueryParts.SelectAs); i++)
 					{
@@ -343,7 +343,7 @@ namespace Torvoza.Galtenix.Classes {
 					ArticlePicture oPicture;
 					string dTime = Functions.FormatDateTimeString(oSQL.FieldGetDateTimeByName("time"));
 					oPicture = new ArticlePicture(oProject, oSQL.FieldGetIntByName("id"), dTime, oSQL.FieldGetStringByName("full_name"), oSQL.FieldGetStringByName("note"), oSQL.FieldGetIntByName("position"), oSQL.FieldGetBoolByName("readonly"));
-					AAdd(aImg, oPicture);
+					AAdd(aImg, __Usual.op_Implicit(oPicture));
 					oSQL.Skip(1);
 				}
 				oSQL.Close();
@@ -537,7 +537,7 @@ namespace Torvoza.Galtenix.Classes {
 
 			// With no query passed, the row is fetched by id and closed here. A passed query stays
 			// open for the caller to advance.
-			if (Empty(oQueryIn))
+			if (Empty(__Usual.op_Implicit(oQueryIn)))
 			{
 				oSQL = new SQLQuery(oProject.Connection, "SELECT a.*, n.name as nkkn_name, n.description as nkkn_description, tendergroup_name(a.tender_id) as tender_level_name, (select count(*) > 0 from article_file_map file where file.article_id = a.article_id) as has_docs, (SELECT count(*) FROM article_image img WHERE img.article_id=a.article_id) as image_count  FROM article a LEFT JOIN nkkn_group n ON a.nkkn_group=n.code WHERE article_id=?", new __Array(new __Usual[] { Str(nID) }));
 				if (!oSQL.Success || oSQL.EOF)
@@ -640,7 +640,7 @@ namespace Torvoza.Galtenix.Classes {
 				ArticlePicture oPicture;
 				string dTime = Functions.FormatDateTimeString(oQuery.FieldGetDateTimeByName("time"));
 				oPicture = new ArticlePicture(oProject, oQuery.FieldGetIntByName("id"), dTime, oQuery.FieldGetStringByName("full_name"), oQuery.FieldGetStringByName("note"), oQuery.FieldGetIntByName("position") + nCurrentPosition, lIsInherited);
-				AAdd(aImages, oPicture);
+				AAdd(aImages, __Usual.op_Implicit(oPicture));
 				nCurrentPosition += 1;
 				oQuery.Skip(1);
 			}
@@ -827,7 +827,7 @@ namespace Torvoza.Galtenix.Classes {
 						continue;
 					}
 
-					AAdd(aOccurrences, oRoomArticle);
+					AAdd(aOccurrences, __Usual.op_Implicit(oRoomArticle));
 					oSQL.Skip(1);
 				}
 				oSQL.Close();
@@ -1320,7 +1320,7 @@ namespace Torvoza.Galtenix.Classes {
 				{
 					return null;
 				}
-				if (Empty(oParentArticle))
+				if (Empty(__Usual.op_Implicit(oParentArticle)))
 				{
 					// The parent is loaded once and cached. A parent id of 0 gives null without a
 					// query.
@@ -1331,7 +1331,7 @@ namespace Torvoza.Galtenix.Classes {
 			set
 			{
 				// Setting null only counts as a change when a parent was set.
-				if (Empty(value))
+				if (Empty(__Usual.op_Implicit(value)))
 				{
 					if (nParentId != 0)
 					{
@@ -1343,7 +1343,7 @@ namespace Torvoza.Galtenix.Classes {
 						lHasChanged = true;
 					}
 				}
-				else if (!Empty(value) && nParentId != value.ID)
+				else if (!Empty(__Usual.op_Implicit(value)) && nParentId != value.ID)
 				{
 					nParentId = value.ID;
 					oParentArticle = value;

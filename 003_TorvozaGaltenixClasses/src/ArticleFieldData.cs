@@ -45,12 +45,12 @@ public class ArticleFieldData:DynamicDerivedFieldData {
         if (!base.Load(oQuery))
             return false;
         if (this.lIsDerived) {
-            if (nMarkType == MarkType.ORIGINAL) {
+            if (nMarkType == Infrastructure.DynGUI.MarkType.None) {
                 // The tooltip names the article the inherited value comes from, using the
                 // inherited_from_article_func_no column of the article query.
                 cToolTipText += string.Format("{0} {1}", Language.GetLang("LANG_FROM"), ((CSQLQuery)oQuery).FieldGetStringByName("inherited_from_article_func_no"));
             }
-            else if (nMarkType == MarkType.OVERWRITTEN) {
+            else if (nMarkType == Infrastructure.DynGUI.MarkType.Derived) {
                 string from = ((CSQLQuery)oQuery).FieldGetStringByName("parent_data_from_article_func_no");
                 this.lOverwritten = true;
                 // The "from" suffix is only added when the parent value has a source article

@@ -9,19 +9,19 @@ public class ArticleListItemDesc : DBRecordListItemDesc
 /// </summary>
 public override bool IncludeItem(int nType)
 {
-	if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ARTICLE"))
+	if (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oItem), "ARTICLE"))
 	{
 		Article oArticle = (Article)oItem;
 		if (nType == 1)
 		{
-			if (!VulcanRTFuncs.Functions.Empty(oArticle.OfferedArticle))
+			if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oArticle.OfferedArticle)))
 			{
 				return false;
 			}
 		}
 		else if (nType == 2)
 		{
-			if (VulcanRTFuncs.Functions.Empty(oArticle.OfferedArticle))
+			if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oArticle.OfferedArticle)))
 			{
 				return false;
 			}

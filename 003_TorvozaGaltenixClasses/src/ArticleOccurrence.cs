@@ -8,6 +8,8 @@ using Vo.Library;
 
 using Torvoza.Galtenix.Classes;
 
+using Domain.DynGui;
+
 namespace Torvoza.Galtenix.Classes {
 	/// <summary>
 	/// The ArticleOccurrence class.
@@ -63,7 +65,7 @@ namespace Torvoza.Galtenix.Classes {
 				}
 			}
 			get {
-				if ((bool)(!(Functions.IsInstanceOfUsual((Vulcan.__Usual)(this.oItem), "ARTICLE")))) {
+				if ((bool)(!(Functions.IsInstanceOfUsual(__Usual.op_Implicit((this.oItem)), "ARTICLE")))) {
 					return null;
 				}
 				return (global::Torvoza.Galtenix.Classes.Article)(global::Torvoza.Galtenix.Classes.Article)this.oItem;
@@ -97,7 +99,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public virtual void AddDynData(Domain.DynGui.FieldCache oField, Vulcan.__Usual oValue)
 		{
-			if (Functions.Empty(oDynData))
+			if (Functions.Empty(__Usual.op_Implicit(oDynData)))
 			{
 				oDynData = new Dictionary<Domain.DynGui.FieldCache, __Usual>();
 			}
@@ -121,7 +123,7 @@ namespace Torvoza.Galtenix.Classes {
 			{
 				return oDynData[oField];
 			}
-			return null;
+			return __Usual._NIL;
         }
 	}
 	

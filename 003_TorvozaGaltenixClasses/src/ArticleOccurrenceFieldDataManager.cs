@@ -30,10 +30,10 @@ public class ArticleOccurrenceFieldDataManager:FieldDataManager {
     public override __Array Get(string cFlagNo) {
         __Array retVal;
         // Returns null when there is no item or it is not a room occurrence, so no query runs.
-        if (VulcanRTFuncs.Functions.Empty(oItem)) {
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem))) {
             retVal  = null;
         } else {
-            if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ROOMARTICLEOCCURRENCE")) {
+            if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ROOMARTICLEOCCURRENCE")) {
                 retVal  = null;
             } else {
                 retVal  = _Get(cFlagNo, "SELECT d.*, f.type FROM occurrence_data d NATURAL JOIN article_field f WHERE d.occurrence_id = ? ORDER BY flag_no, group_no, group_element_no, field_no", new __Array(new __Usual[]{(__Usual)this.OccurrenceId}));

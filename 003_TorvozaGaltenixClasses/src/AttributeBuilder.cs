@@ -18,13 +18,13 @@ namespace Torvoza.Galtenix.Classes {
 				var oAttrib = (AllAttribInfo) __Usual.ToObject(aAttribs.__GetElement(i - 1));
 				var oImport = oAttrib.AsImportAttribute(oProject);
 				// Attributes that cannot be imported return an empty value and are dropped.
-				if (!Empty(oImport)) AAdd(retVal, oImport);
+				if (!Empty(__Usual.op_Implicit(oImport))) AAdd(retVal, __Usual.op_Implicit(oImport));
 			}
 			return retVal;
 		}
 		internal abstract string SearchPrefix {get;}
 		internal abstract string ColumnPrefix{get;}
-		internal abstract string ExportPrefix{get;}
+		public abstract string ExportPrefix { internal get; set; }
 		public AttributeBuilder(Project oProject) : base(){
 			this.oProject = oProject;
 		}
@@ -35,7 +35,7 @@ namespace Torvoza.Galtenix.Classes {
 			for (var i = 1; i <= len; i++) {
 				var oAttrib = (AllAttribInfo) __Usual.ToObject(aAttribs.__GetElement(i - 1));
 				var oImport = oAttrib.AsAbstractSimpleSearchAttribute(oProject, SearchPrefix);
-				if (!Empty(oImport)) AAdd(retVal, oImport);
+				if (!Empty(__Usual.op_Implicit(oImport))) AAdd(retVal, __Usual.op_Implicit(oImport));
 			}
 			return retVal;
 		}
@@ -46,7 +46,7 @@ namespace Torvoza.Galtenix.Classes {
 			for (var i = 1; i <= len; i++) {
 				var oAttrib = (AllAttribInfo) __Usual.ToObject(aAttribs.__GetElement(i - 1));
 				var oExport = oAttrib.AsExportAttribute(ExportPrefix);
-				if (!Empty(oExport)) AAdd(retVal, oExport);
+				if (!Empty(__Usual.op_Implicit(oExport))) AAdd(retVal, __Usual.op_Implicit(oExport));
 			}
 			return retVal;
 		}
@@ -59,7 +59,7 @@ namespace Torvoza.Galtenix.Classes {
 				var oColumn = oAttrib.AsDBRecordListColumn(ColumnPrefix);
 				// Columns whose NameSym appears in aDontIncludeSyms are excluded; an empty
 				// exclusion array keeps all.
-				if (!Empty(oColumn) && !(AScan(aDontIncludeSyms, oColumn.NameSym) > 0)) AAdd(retVal, oColumn);
+				if (!Empty(__Usual.op_Implicit(oColumn)) && !(AScan(aDontIncludeSyms, oColumn.NameSym) > 0)) AAdd(retVal, __Usual.op_Implicit(oColumn));
 			}
 			return retVal;
 		}
@@ -72,14 +72,14 @@ namespace Torvoza.Galtenix.Classes {
 				var oColumn = oAttrib.AsDBRecordListColumn(ColumnPrefix);
 				// Only attributes with nSymVarType 0 become columns here, in addition to the
 				// exclusion check.
-				if (!Empty(oColumn) && oAttrib.nSymVarType == 0 && !(AScan(aDontIncludeSyms, oColumn.NameSym) > 0)) {
+				if (!Empty(__Usual.op_Implicit(oColumn)) && oAttrib.nSymVarType == 0 && !(AScan(aDontIncludeSyms, oColumn.NameSym) > 0)) {
 					if (AScan(aDefaultOnSyms, oColumn.NameSym) > 0) {
 						// Option 3 for symbols listed in aDefaultOnSyms, option 4 for all others.
 						oColumn.IncludeOption = 3;
 					} else {
 						oColumn.IncludeOption = 4;
 					}
-					AAdd(retVal, oColumn);
+					AAdd(retVal, __Usual.op_Implicit(oColumn));
 				}
 			}
 			return retVal;

@@ -102,7 +102,7 @@ namespace Torvoza.Galtenix.Classes
             this.nPG = nPG;
             this.oHyperLabel = oHyperLabel;
             this.cTipText = cTipText;
-            return this;
+            return __Usual.op_Implicit(this);
         }
 
         public virtual HyperLabel HyperLabel
@@ -360,7 +360,7 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public virtual string ExportPrefix
+        public override string ExportPrefix
         {
             internal get
             {
@@ -377,14 +377,14 @@ namespace Torvoza.Galtenix.Classes
             __Array _Attribs = new __Array(new __Usual[0]);
             // The list opens with a search separator, ahead of the code, name and template-type
             // attributes.
-            VulcanRTFuncs.Functions.AAdd(_Attribs, new AllAttribInfoSearchSeparator(new __Usual[0]));
+            VulcanRTFuncs.Functions.AAdd(_Attribs, __Usual.op_Implicit(new AllAttribInfoSearchSeparator(new __Usual[0])));
             AllAttribInfoBasic oInfo = new AllAttribInfoBasic(Languages.Language.GetLang("LANG_CODE"), 1, new __Symbol("ROOMFUNCTIONNUMBER"), 12, "CP", "XX.room_func_no", "room_func_no", 3);
-            VulcanRTFuncs.Functions.AAdd(_Attribs, oInfo);
+            VulcanRTFuncs.Functions.AAdd(_Attribs, __Usual.op_Implicit(oInfo));
             // Only the code attribute is flagged as importable; this runs after the attribute has
             // been added to the array.
             oInfo.CanImportAttribute = true;
-            VulcanRTFuncs.Functions.AAdd(_Attribs, new AllAttribInfoBasic(Languages.Language.GetLang("LANG_NAME"), 3, new __Symbol("NAME"), 14, "C", "XX.name", "room_name", 3));
-            VulcanRTFuncs.Functions.AAdd(_Attribs, new AllAttribInfoBasic(Languages.Language.GetLang("LANG_TEMPLATE_TYPE"), 4, new __Symbol("TEMPLATETYPE"), 14, "C", "XX.template_type", "template_type", 3));
+            VulcanRTFuncs.Functions.AAdd(_Attribs, __Usual.op_Implicit(new AllAttribInfoBasic(Languages.Language.GetLang("LANG_NAME"), 3, new __Symbol("NAME"), 14, "C", "XX.name", "room_name", 3)));
+            VulcanRTFuncs.Functions.AAdd(_Attribs, __Usual.op_Implicit(new AllAttribInfoBasic(Languages.Language.GetLang("LANG_TEMPLATE_TYPE"), 4, new __Symbol("TEMPLATETYPE"), 14, "C", "XX.template_type", "template_type", 3)));
             return _Attribs;
         }
 

@@ -251,7 +251,7 @@ namespace Torvoza.Galtenix.Classes
                 oOfferedArticle.PartOfArticleNumber = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("part_of_func_no"));
                 oItemAccumulated = new Torvoza.Galtenix.Classes.ConsignationOrderEquipmentAccumulated(oOfferedArticle, oOrder, oProject);
                 oItemAccumulated.Load(oQuery);
-                VulcanRTFuncs.Functions.AAdd(aItemsAccumulated, oItemAccumulated);
+                VulcanRTFuncs.Functions.AAdd(aItemsAccumulated, __Usual.op_Implicit(oItemAccumulated));
             }
             return aItemsAccumulated;
         }
@@ -410,7 +410,7 @@ namespace Torvoza.Galtenix.Classes
                         oRoom.UserRoomNumber = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("user_room_no"));
                         oItem = new Torvoza.Galtenix.Classes.ConsignationOrderEquipment(oOfferedArticle, oRoom, oProject, oQuery);
                         oItem.Order = oOrder;
-                        VulcanRTFuncs.Functions.AAdd(aItems, oItem);
+                        VulcanRTFuncs.Functions.AAdd(aItems, __Usual.op_Implicit(oItem));
                     }
                 }
                 oQuery.Close();

@@ -51,7 +51,7 @@ namespace Torvoza.Galtenix.Classes
             cFollowupBy = "";
             cStatus = "";
             cItemRestrictionQueryPart = "";
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oOccursIn, "ADDITIONORDER"))
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oOccursIn), "ADDITIONORDER"))
             {
                 lInAdditionOrder = true;
             }

@@ -39,7 +39,7 @@ namespace Torvoza.Galtenix.Classes
                 get
                 {
                 Agreement retValue;
-                if (VulcanRTFuncs.Functions.Empty(oOrder))
+                if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oOrder)))
                 {
                     retValue = null;
                 }
@@ -57,14 +57,14 @@ namespace Torvoza.Galtenix.Classes
                 string retValue;
                 // The placeholder text stands in for items without an article individual; the same
                 // applies to BarCode and SerialNo.
-                retValue = (VulcanRTFuncs.Functions.Empty(oArticleIndividual) ? false : true) ? oArticleIndividual.AlternativID : "---------";
+                retValue = (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oArticleIndividual)) ? false : true) ? oArticleIndividual.AlternativID : "---------";
                 return retValue;
                 }
                 // The change is ignored when there is no individual. When there is one, it is
                 // written by the individual's own Save, which runs at the end of this object's
                 // Save.
                 set
-                {if (!VulcanRTFuncs.Functions.Empty(oArticleIndividual))
+                {if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oArticleIndividual)))
 {
                 oArticleIndividual.AlternativID = value;
                 lHasChanged = true;
@@ -98,7 +98,7 @@ namespace Torvoza.Galtenix.Classes
                 get
                 {
                 string retValue;
-                retValue = (VulcanRTFuncs.Functions.Empty(oArticleIndividual) ? false : true) ? oArticleIndividual.BarCode : "---------";
+                retValue = (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oArticleIndividual)) ? false : true) ? oArticleIndividual.BarCode : "---------";
                 return retValue;
                 }
                 }
@@ -230,7 +230,7 @@ namespace Torvoza.Galtenix.Classes
                 get
                 {
                 string retValue;
-                retValue = VulcanRTFuncs.Functions.Empty(oArticleIndividual) ? "" : oArticleIndividual.ArticleNo;
+                retValue = VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oArticleIndividual)) ? "" : oArticleIndividual.ArticleNo;
                 return retValue;
                 }
                 }
@@ -248,7 +248,7 @@ namespace Torvoza.Galtenix.Classes
                 public virtual string SerialNo
             {
                 set
-                {if (!VulcanRTFuncs.Functions.Empty(oArticleIndividual))
+                {if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oArticleIndividual)))
 {
                 oArticleIndividual.SerialNo = value;
                 lHasChanged = true;
@@ -257,7 +257,7 @@ namespace Torvoza.Galtenix.Classes
                 get
                 {
                 string retValue;
-                retValue = (VulcanRTFuncs.Functions.Empty(oArticleIndividual) ? false : true) ? oArticleIndividual.SerialNo : "---------";
+                retValue = (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oArticleIndividual)) ? false : true) ? oArticleIndividual.SerialNo : "---------";
                 return retValue;
                 }
                 }
@@ -274,7 +274,7 @@ namespace Torvoza.Galtenix.Classes
             // The occurrence id is taken from nID before Load, because Load overwrites nID with
             // the consignation row id.
             this.nOccurrenceID = this.nID;
-            if (!VulcanRTFuncs.Functions.Empty(oQuery))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery)))
             {
                 Load(oQuery);
             }
@@ -469,7 +469,7 @@ namespace Torvoza.Galtenix.Classes
 
                     // The individual id is 0 when there is no individual. The second array has one
                     // flag per value, in the same order.
-                    oQuery = new Vo.Library.SQLQuery(oProject.Connection, cQuery, new __Array(nID, nOccurrenceID, (!VulcanRTFuncs.Functions.Empty(oArticleIndividual) ? oArticleIndividual.ID : 0), cComment, nQuantity, lFollowup, cFollowupBy, dFollowUpDeadline, cStatus), new __Array(false, false, true, true, false, false, true, true, false));
+                    oQuery = new Vo.Library.SQLQuery(oProject.Connection, cQuery, new __Array(nID, nOccurrenceID, (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oArticleIndividual)) ? oArticleIndividual.ID : 0), cComment, nQuantity, lFollowup, cFollowupBy, dFollowUpDeadline, cStatus), new __Array(false, false, true, true, false, false, true, true, false));
                     
                     if (oQuery.Success)
                     {
@@ -502,7 +502,7 @@ namespace Torvoza.Galtenix.Classes
             // change what this method returns.
             lSuccess = oQuery.Success;
             oQuery.Close();
-            if (!VulcanRTFuncs.Functions.Empty(oArticleIndividual))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oArticleIndividual)))
             {
                 if (oArticleIndividual.HasChanged)
                 {
@@ -534,7 +534,7 @@ namespace Torvoza.Galtenix.Classes
                 {
                 Supplier retValue;
                 Agreement oAgree = this.Agreement;
-                if (VulcanRTFuncs.Functions.Empty(oAgree))
+                if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oAgree)))
                 {
                     retValue = null;
                 }
@@ -581,7 +581,7 @@ namespace Torvoza.Galtenix.Classes
             string cQuery = "";
             // Without a query, the summary is fetched for this article. Only a query opened here
             // is closed at the end; one passed in by the caller is left open.
-            if (VulcanRTFuncs.Functions.Empty(oQuery))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery)))
             {
                 oManager = (ConsignationManager)oProject.ConsignationManager;
                 if (lInAdditionOrder)

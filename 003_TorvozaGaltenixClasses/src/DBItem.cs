@@ -118,6 +118,9 @@ namespace Torvoza.Galtenix.Classes {
 			get {
 				return cCreatedBy;
 			}
+			set {
+				cCreatedBy = value;
+			}
 		}
 
 		[ClipperCallingConvention(new string[] { "cFileName" })]
@@ -247,7 +250,7 @@ namespace Torvoza.Galtenix.Classes {
 			uID = oQuery.FieldGet(1);
 			oQuery.Close();
 
-			__Usual uFile = (object)oFile;
+			__Usual uFile = __Usual.op_Implicit((object)oFile);
 			// Table and column names are concatenated into the SQL, so _cTable, _cItemAtt and
 			// _cImageAtt must be set by a subclass before any query; only values go through
 			// parameters.
@@ -307,7 +310,7 @@ namespace Torvoza.Galtenix.Classes {
 			aImageData = new byte[nLen];
 			oFStream.Read(aImageData, 0, nLen);
 
-			__Usual uImageData = (object)aImageData;
+			__Usual uImageData = __Usual.op_Implicit((object)aImageData);
 			oQuery = new SQLQuery(oProject.Connection, "UPDATE " + _cTable + " SET " + _cImageAtt + "=? WHERE id=?", new __Array(new __Usual[] { uImageData, uID }), (__Usual)false);
 
 			lRetVal = oQuery.Success;
@@ -356,7 +359,7 @@ namespace Torvoza.Galtenix.Classes {
 			string cImgFile = "";
 			bool lDeleteFile = false;
 
-			__Usual uSelf = (object)this;
+			__Usual uSelf = __Usual.op_Implicit((object)this);
 			oImg = new FabPaintLib(cFileName, uSelf);
 			if (!oImg.IsValid) {
 				return false;
@@ -364,7 +367,7 @@ namespace Torvoza.Galtenix.Classes {
 			// Height limit comes from the ExportImageSize preference, falling back to nMaxHeight
 			// (800). The returned flag says cImgFile is a new temporary copy that must be erased;
 			// otherwise it may be the caller's own file.
-			lDeleteFile = Frontend.Infrastructure.Images.ImageDownsizer.DownSizeAndSave((string)cFileName, (int)oProject.AppData.GetPreference(Desktop.Common.Registry.Registry.Key.ExportImageSize.RegistryKey, nMaxHeight), ref cImgFile);
+			lDeleteFile = Frontend.Infrastructure.Images.ImageDownsizer.DownSizeAndSave((string)cFileName, (int)oProject.AppData.GetPreference(Desktop.Common.Registry.Registry.Key.ExportImageSize.RegistryKey, nMaxHeight), out cImgFile);
 
 			try {
 				oFStream = File.OpenRead(cImgFile);

@@ -11,12 +11,10 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.GUI;
 using Languages;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.SQL;
 using Torvoza.Galtenix.View;
-using Torvoza.Galtenix.Modules;
 using Vo.Library;
 namespace Torvoza.Galtenix.Classes
 {

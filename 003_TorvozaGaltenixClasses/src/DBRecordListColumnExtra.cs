@@ -62,7 +62,7 @@ namespace Torvoza.Galtenix.Classes
 				// match the placeholders in the join text.
 				if (!VulcanRTFuncs.Functions.Empty(this.aJoinParams))
 				{
-					Library.Functions.AAppend(aParams, this.aJoinParams);
+					global::Library.Functions.AAppend(aParams, this.aJoinParams);
 				}
 				r = this.cTableAndJoin;
 			}
@@ -73,9 +73,9 @@ namespace Torvoza.Galtenix.Classes
 		public override DBRecordListColumn Clone(params __Usual[] a)
 		{
 			// Subclasses must override Clone, otherwise their copy would lose its own type.
-			if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(this, "DBRECORDLISTCOLUMNEXTRA"))
+			if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(this), "DBRECORDLISTCOLUMNEXTRA"))
 			{
-				Library.Functions.DebugOutput("ERROR - must be overwritten by all subclasses");
+				global::Library.Functions.DebugOutput("ERROR - must be overwritten by all subclasses");
 			}
 			DBRecordListColumn r = new DBRecordListColumnExtra(this.cName, (__Symbol) this.cVar, this.nWidth, this.cType, this.nIncludeOption, this.nPermissionGroup, this.cSelectDataAttribute, this.cGetDataAttribute, this.cTableAndJoin, this.lLeftJoin, this.aJoinParams);
 			return r;
@@ -92,7 +92,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				if (!VulcanRTFuncs.Functions.Empty(this.aJoinParams))
 				{
-					Library.Functions.AAppend(aParams, this.aJoinParams);
+					global::Library.Functions.AAppend(aParams, this.aJoinParams);
 				}
 				r = this.cTableAndJoin;
 			}

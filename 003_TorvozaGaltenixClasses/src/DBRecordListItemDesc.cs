@@ -5,7 +5,7 @@ public class DBRecordListItemDesc : global::Vo.Library.AllListItemDesc
 {
 	protected DBRecord? oItem;
 
-public override DBRecord? Item
+public virtual DBRecord? Item
 {
 	get
 	{
@@ -20,7 +20,7 @@ public override bool IncludeItem(int nType)
 {
 	bool ReturnValue;
 
-	if (VulcanRTFuncs.Functions.Empty(oItem))
+	if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oItem)))
 	{
 		ReturnValue = false;
 	}

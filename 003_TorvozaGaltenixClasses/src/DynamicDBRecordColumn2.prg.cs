@@ -7,6 +7,7 @@ namespace Torvoza.Galtenix.Classes
 	using global::System.Runtime.InteropServices;
 	using global::Vulcan;
 	using global::VulcanRTFuncs;
+	using global::Domain.DynGui;
 
 
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]

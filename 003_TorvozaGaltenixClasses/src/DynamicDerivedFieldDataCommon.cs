@@ -84,7 +84,7 @@ public abstract class DynamicDerivedFieldDataCommon:DynamicFieldData, IDerivedFi
                 // Only editable own rows are marked overwritten; the tooltip is set with an empty
                 // original and replaced below when standard data exists.
                 if (!global::Library.Functions.FromDBToLogic(oQuery.FieldGetByName("read_only"))) {
-                    nMarkType = MarkType.OVERWRITTEN;
+                    nMarkType = Infrastructure.DynGUI.MarkType.Derived;
                     cToolTipText = Language.GetLang("LANG_ORIGINAL_VALUE") + ": ''";
                 }
             } else        {
@@ -93,7 +93,7 @@ public abstract class DynamicDerivedFieldDataCommon:DynamicFieldData, IDerivedFi
         }
         // Rows tagged 'changed' get the CHANGED mark whether or not they are derived.
         if(cTablename == "changed")
-            nMarkType = MarkType.CHANGED;
+            nMarkType = Infrastructure.DynGUI.MarkType.Changed;
         lDataFromStandardExists = global::Library.Functions.FromDBToLogic(oQuery.FieldGetByName("has_std_data"));
         if (lDataFromStandardExists) {
             // "N" is numeric and "l" is logical; any other type reads the text column.

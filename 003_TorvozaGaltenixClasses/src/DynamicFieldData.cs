@@ -25,7 +25,7 @@ public abstract class DynamicFieldData : DBRecord, IDynamicFieldData
 	protected string cUnitName;
 	protected string cUnitPrefix;
 	protected int nDataUnitType;
-	protected MarkType nMarkType;
+	protected Infrastructure.DynGUI.MarkType nMarkType;
 	protected string cTextData;
 
 	protected Vulcan.__Array aIdParams;
@@ -48,7 +48,7 @@ public DynamicFieldData(Vo.Library.SQLQuery oQuery, Project oProject, DBItem oIt
 	cUnitType = "";
 	cUnitName = "";
 	cUnitPrefix = "";
-	nMarkType = MarkType.Null;
+	nMarkType = Infrastructure.DynGUI.MarkType.None;
 	cTextData = "";
 	cDataTable = "";
 	cDataAttribute = "";
@@ -64,7 +64,10 @@ public DynamicFieldData(Vo.Library.SQLQuery oQuery, Project oProject, DBItem oIt
 	// Without a cached field definition nDataUnitType stays 0, which turns off unit conversion on
 	// save.
 	if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)(object)oFC))
+	{
 		nDataUnitType = (int)((Vulcan.__Usual)oFC.DataUnitType);
+		Label = oFC.Label;
+	}
 	// A record loaded from the database is not new and starts unchanged.
 	lNew = false;
 	lDeleted = false;
@@ -80,7 +83,7 @@ public DynamicFieldData(Domain.DynGui.FieldCache oFC, Project oProject, DBItem o
 	cUnitType = "";
 	cUnitName = "";
 	cUnitPrefix = "";
-	nMarkType = MarkType.Null;
+	nMarkType = Infrastructure.DynGUI.MarkType.None;
 	cTextData = "";
 	cDataTable = "";
 	cDataAttribute = "";
@@ -92,6 +95,7 @@ public DynamicFieldData(Domain.DynGui.FieldCache oFC, Project oProject, DBItem o
 	cGroup_no = oFC.GroupElement.Group.GroupNo;
 	cGroup_element_no = oFC.GroupElement.GroupElementNo;
 	cField_no = oFC.FieldNo;
+	Label = oFC.Label;
 	FieldType = FieldDataTypeHelper.GetFieldDatabaseValue(oFC.Type);
 	nDataUnitType = (int)((Vulcan.__Usual)oFC.DataUnitType);
 	// A record built from a field definition is new, so its first save inserts.
@@ -339,6 +343,11 @@ public virtual string ValueStr {
 		return sVal;
 	} 
 }
+/// <summary>
+/// The label of the field's definition (FieldCache).
+/// </summary>
+public virtual string Label { get; set; }
+
 public virtual string ToolTipText { 
 	get { 
 		return (cToolTipText); 
@@ -354,7 +363,7 @@ public virtual bool ReadOnly
     }
 }
 
-public virtual MarkType MarkType
+public virtual Infrastructure.DynGUI.MarkType MarkType
 {
     get
     {

@@ -70,14 +70,14 @@ namespace Torvoza.Galtenix.Classes
                     if (value.GuiNumber == 6)
                     {
                         this.oOperatorClass = new OperatorClassTextSelection();
-                        this.aValueOptions = Library.Functions.ToVoArray((IEnumerable)(object[])value.DataEnum);
+                        this.aValueOptions = global::Library.Functions.ToVoArray((IEnumerable)(object[])value.DataEnum);
                     }
                     else
                     {
                         this.oOperatorClass = new OperatorClassSelection();
-                        this.aValueOptions = Library.Functions.ArrayMerge(
+                        this.aValueOptions = global::Library.Functions.ArrayMerge(
                                 new __Array(new __Usual[] { new __Array(new __Usual[] { Languages.Language.GetLang("LANG_NOTSET"), "" }) }),
-                                Library.Functions.ToVoArray((IEnumerable)(object[])value.DataEnum)
+                                global::Library.Functions.ToVoArray((IEnumerable)(object[])value.DataEnum)
                             );
                     }
                     this.cDataAttributeNoTable = "text_data";
@@ -96,7 +96,7 @@ namespace Torvoza.Galtenix.Classes
         /// </summary>
         public virtual DynamicFieldSearchAttribute GetSearchAttribute(Vulcan.VO.Window oOwnerWin)
         {
-            Library.Functions.DebugOutput("ERROR: must be overwritten");
+            global::Library.Functions.DebugOutput("ERROR: must be overwritten");
             DynamicFieldSearchAttribute r = null;
             return r;
         }

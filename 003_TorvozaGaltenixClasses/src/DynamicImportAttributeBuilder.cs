@@ -16,7 +16,7 @@ namespace Torvoza.Galtenix.Classes {
 					foreach(Domain.DynGui.GroupElementCache e in g.GroupElements) {
 						foreach(var d in e.Fields) {
 							if (d.IsGui || d.ReadOnly) continue;
-							AAdd(retVal, new DynamicImportAttribute(d, oFM, oProject));
+							AAdd(retVal, __Usual.op_Implicit(new DynamicImportAttribute(d, oFM, oProject)));
 						}
 					}
 				}

@@ -202,7 +202,7 @@ namespace Torvoza.Galtenix.Classes
             Room result;
             // Placing in a room needs a room id, a quantity id and a planned article; if any is
             // missing nothing changes and null is returned.
-            if (VulcanRTFuncs.Functions.Empty(nRoomID) || VulcanRTFuncs.Functions.Empty(this.oArticle) || VulcanRTFuncs.Functions.Empty(nQuantityID))
+            if (VulcanRTFuncs.Functions.Empty(nRoomID) || VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oArticle)) || VulcanRTFuncs.Functions.Empty(nQuantityID))
             {
                 result = null;
                 return result;
@@ -234,7 +234,7 @@ namespace Torvoza.Galtenix.Classes
                 string cNo;
                 // Without a planned article there is nothing to compare against, so an empty
                 // string is returned.
-                if (VulcanRTFuncs.Functions.Empty(this.oArticle))
+                if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oArticle)))
                 {
                     global::Library.Functions.DebugOutput(new __Usual[]
 					{
@@ -309,7 +309,7 @@ namespace Torvoza.Galtenix.Classes
                     ExistingArticleFile existingArticleFile = new ExistingArticleFile(new __Usual[]
 					{
 						sQLQuery.FieldGetByName("fileid"),
-						this,
+						__Usual.op_Implicit(this),
 						this.oProject
 					});
                     existingArticleFile.Load(sQLQuery);
@@ -754,7 +754,7 @@ namespace Torvoza.Galtenix.Classes
                     {
                         string cTime = global::Library.Functions.FormatDateTimeString(sQLQuery.FieldGetDateTimeByName("time"));
                         ExistingArticlePicture o = new ExistingArticlePicture(this.oProject, sQLQuery.FieldGetIntByName("id"), cTime, sQLQuery.FieldGetStringByName("full_name"), sQLQuery.FieldGetStringByName("note"), sQLQuery.FieldGetIntByName("position"));
-                        VulcanRTFuncs.Functions.AAdd(result, o);
+                        VulcanRTFuncs.Functions.AAdd(result, __Usual.op_Implicit(o));
                         sQLQuery.Skip(1);
                     }
                     sQLQuery.Close();
@@ -770,11 +770,11 @@ namespace Torvoza.Galtenix.Classes
             // columns.
             int num = 0;
             int num2 = 0;
-            if (!VulcanRTFuncs.Functions.Empty(this.oRoom))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oRoom)))
             {
                 num = this.oRoom.ID;
             }
-            if (!VulcanRTFuncs.Functions.Empty(this.oArticle))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oArticle)))
             {
                 num2 = this.oArticle.ID;
             }
@@ -958,7 +958,7 @@ namespace Torvoza.Galtenix.Classes
             ExistingArticleFile existingArticleFile = new ExistingArticleFile(new __Usual[]
 			{
 				0,
-				this,
+				__Usual.op_Implicit(this),
 				this.oProject
 			});
             existingArticleFile.FileServiceManager = fileServiceManager;

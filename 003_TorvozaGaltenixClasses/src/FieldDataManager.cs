@@ -36,6 +36,15 @@ namespace Torvoza.Galtenix.Classes
         public abstract bool MarkElements { get; }
 
         /// <summary>
+        /// Loads the item with this id as the manager's item; the managers that the data-sheet
+        /// controls load by id override it.
+        /// </summary>
+        public virtual void LoadById(int nID)
+        {
+            throw new NotSupportedException(GetType().Name + " is not loaded by id");
+        }
+
+        /// <summary>
         /// Helpers take a 1-based index, as the runtime arrays do, and turn it into the 0-based
         /// element index. ii = 1 reads element 0.
         /// </summary>
@@ -126,7 +135,7 @@ namespace Torvoza.Galtenix.Classes
                 DynamicDerivedFieldData oDFD = (DynamicDerivedFieldData)oFD;
                 // A derived value that the user set, or that is new, counts as overwritten.
                 // GetAllDerivedDataImpl then returns it even if it equals the default.
-                if (oDFD.IsDerived && (oDFD.MarkType == MarkType.UserValue || oDFD.IsNew))
+                if (oDFD.IsDerived && (oDFD.MarkType == Infrastructure.DynGUI.MarkType.Derived || oDFD.IsNew))
                 {
                     oDFD.Overwritten = true;
                 }
@@ -347,21 +356,21 @@ namespace Torvoza.Galtenix.Classes
             return oField;
         }
 
-        public virtual MarkType GetMarkTypeIfFlagHasAny(string cFlagNo)
+        public virtual Infrastructure.DynGUI.MarkType GetMarkTypeIfFlagHasAny(string cFlagNo)
         {
             // Returns the mark type of the first value under the flag whose mark type is in the
-            // list. It returns MarkType.None if none match or the flag has no data.
-            return GetMarkTypeIfFlagHasAnyWithMarkType(cFlagNo, new __Array(new __Usual[] { new __Usual((object)MarkType.UserValue), new __Usual((object)MarkType.TransactionPair), new __Usual((object)MarkType.MarkedUserValue) }));
+            // list. It returns Infrastructure.DynGUI.MarkType.None if none match or the flag has no data.
+            return GetMarkTypeIfFlagHasAnyWithMarkType(cFlagNo, new __Array(new __Usual[] { new __Usual((object)Infrastructure.DynGUI.MarkType.Derived), new __Usual((object)Infrastructure.DynGUI.MarkType.Changed), new __Usual((object)Infrastructure.DynGUI.MarkType.Zone) }));
         }
 
         public virtual bool HasAnyWithMark(string cFlagNo)
         {
-            return GetMarkTypeIfFlagHasAnyWithMarkType(cFlagNo, new __Array(new __Usual[] { new __Usual((object)MarkType.UserValue), new __Usual((object)MarkType.TransactionPair), new __Usual((object)MarkType.MarkedUserValue) })) != MarkType.None;
+            return GetMarkTypeIfFlagHasAnyWithMarkType(cFlagNo, new __Array(new __Usual[] { new __Usual((object)Infrastructure.DynGUI.MarkType.Derived), new __Usual((object)Infrastructure.DynGUI.MarkType.Changed), new __Usual((object)Infrastructure.DynGUI.MarkType.Zone) })) != Infrastructure.DynGUI.MarkType.None;
         }
 
         public virtual bool HasAnyWithMarkType(string cFlagNo, __Array aMarkTypes)
         {
-            return GetMarkTypeIfFlagHasAnyWithMarkType(cFlagNo, aMarkTypes) != MarkType.None;
+            return GetMarkTypeIfFlagHasAnyWithMarkType(cFlagNo, aMarkTypes) != Infrastructure.DynGUI.MarkType.None;
         }
 
         public virtual DynamicFieldData GetFieldVulcan(FieldCache oFieldCache)
@@ -369,7 +378,7 @@ namespace Torvoza.Galtenix.Classes
             return Get(oFieldCache.FlagNo, oFieldCache.GroupNo, oFieldCache.GroupElementNo, oFieldCache.FieldNo);
         }
 
-        private MarkType GetMarkTypeIfFlagHasAnyWithMarkType(string cFlagNo, __Array aMarkTypes)
+        private Infrastructure.DynGUI.MarkType GetMarkTypeIfFlagHasAnyWithMarkType(string cFlagNo, __Array aMarkTypes)
         {
             __Array aData = Get(cFlagNo);
             uint nData = RT.ALen(aData);
@@ -387,7 +396,7 @@ namespace Torvoza.Galtenix.Classes
                 }
             }
 
-            return MarkType.None;
+            return Infrastructure.DynGUI.MarkType.None;
         }
 
         public virtual bool Save()

@@ -159,7 +159,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			bool lRetVal;
 			bool lFreeQuery = false;
-			if (Empty(oQuery))
+			if (Empty(__Usual.op_Implicit(oQuery)))
 			{
 				lFreeQuery = true;
 				oQuery = new SQLQuery(oProject.Connection, "SELECT * FROM " + cFileTable + " LEFT JOIN users u on (uploaded_by=u.username) WHERE fileid =?", new __Array(new __Usual[] { nID }), false);

@@ -13,7 +13,7 @@ namespace Torvoza.Galtenix.Classes
 
 		public override LevelItem Create(SQLQuery oQuery, Project oProject)
 		{
-			if (RT.Empty(oQuery))
+			if (RT.Empty(__Usual.op_Implicit(oQuery)))
 			{
 				return null;
 			}
@@ -44,7 +44,7 @@ namespace Torvoza.Galtenix.Classes
 				{
 					cQuery += " AND " + cExtraWhere;
 				}
-				if (!RT.Empty(oListType))
+				if (!RT.Empty(__Usual.op_Implicit(oListType)))
 				{
 					// If the list type has no responsibilities mapped, every article passes.
 					// Otherwise only articles whose responsibility is mapped to that type are
@@ -216,7 +216,7 @@ namespace Torvoza.Galtenix.Classes
 
 		public override bool Load(SQLQuery oQuery)
 		{
-			if (RT.Empty(oQuery))
+			if (RT.Empty(__Usual.op_Implicit(oQuery)))
 			{
 				return false;
 			}
@@ -272,6 +272,10 @@ namespace Torvoza.Galtenix.Classes
 	public class ArticleLevelItem : LevelItemDBItemWrapper
 	{
 		protected Article oArticle;
+
+		public ArticleLevelItem(int nId, string cName, Project oProject, int nParentID) : base(nId, cName, oProject, nParentID)
+		{
+		}
 
 		public virtual Article Article
 		{
@@ -368,7 +372,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			ArticleLevel oLevelItem;
 
-			if (RT.Empty(oQuery))
+			if (RT.Empty(__Usual.op_Implicit(oQuery)))
 			{
 				return null;
 			}
@@ -392,7 +396,7 @@ namespace Torvoza.Galtenix.Classes
 				{
 					cQuery += " AND " + this.cExtraWhere + "";
 				}
-				if (!RT.Empty(oListType))
+				if (!RT.Empty(__Usual.op_Implicit(oListType)))
 				{
 					cQuery += " AND ((SELECT count(*) from equipment_list_type_responsibility_map WHERE equipment_list_type_id = " + RT.AsString(oListType.Id) + ") = 0 OR (a.responsibility IN (SELECT responsibility from equipment_list_type_responsibility_map WHERE equipment_list_type_id = " + RT.AsString(oListType.Id) + "))) ";
 				}

@@ -23,7 +23,7 @@ namespace Torvoza.Galtenix.Classes
             while (!oQuery.EOF)
             {
                 var oComponentFile = new TdbFileComponent(
-                            oQuery.FieldGetByName("fileid"), (__Usual)oContainingItem, (__Usual)oProject);
+                            oQuery.FieldGetByName("fileid"), __Usual.op_Implicit(oContainingItem), __Usual.op_Implicit(oProject));
                 oComponentFile.Load(oQuery);
                 oComponentFile.FileServiceManager = oFSM;
                 //Component File copied by standard component is always locked for edit

@@ -21,7 +21,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 // Every record shares the same containing item and project passed to the manager's
                 // constructor.
-                var oFolderFile = new TdbFolderFile(oQuery.FieldGetByName("fileid"), (__Usual)oContainingItem, (__Usual)oProject);
+                var oFolderFile = new TdbFolderFile(oQuery.FieldGetByName("fileid"), __Usual.op_Implicit(oContainingItem), __Usual.op_Implicit(oProject));
                 oFolderFile.Load(oQuery);
                 // The file service is assigned after Load.
                 oFolderFile.FileServiceManager = oFSM;

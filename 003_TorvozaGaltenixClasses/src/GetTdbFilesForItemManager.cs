@@ -38,15 +38,15 @@ namespace Torvoza.Galtenix.Classes
 
             // A missing item or containing item returns an empty array rather than null; null is
             // reserved for a failed query.
-            if (VulcanRTFuncs.Functions.Empty((__Usual)oTdbItem))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oTdbItem)))
             {
                 Functions.DebugOutput("ERROR: You must assign an item");
                 aRet = new __Array();
                 return (aRet);
             }
-            else if (VulcanRTFuncs.Functions.Empty((__Usual)oContainingItem))
+            else if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oContainingItem)))
             {
-                Functions.DebugOutput("ERROR: You must give a valid containing item", (__Usual)oContainingItem);
+                Functions.DebugOutput("ERROR: You must give a valid containing item", __Usual.op_Implicit(oContainingItem));
                 aRet = new __Array();
                 return (aRet);
             }

@@ -50,9 +50,9 @@ namespace Torvoza.Galtenix.Classes
                 return aRet;
             }
 
-            if (VulcanRTFuncs.Functions.Empty((__Usual)oContainingItem))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oContainingItem)))
             {
-                Functions.DebugOutput("ERROR: You must give a valid containing item", (__Usual)oContainingItem);
+                Functions.DebugOutput("ERROR: You must give a valid containing item", __Usual.op_Implicit(oContainingItem));
                 aRet = new __Array();
                 return (aRet);
             }
@@ -90,10 +90,10 @@ namespace Torvoza.Galtenix.Classes
             {
                 // Metadata results are plain TdbFileRecord objects, with no per-kind subtype or
                 // read-only marking.
-                oTdbFileRecord = new TdbFileRecord((__Usual)oSQL.FieldGetByName("fileid"), (__Usual)oContainingItem, (__Usual)oProject);
+                oTdbFileRecord = new TdbFileRecord((__Usual)oSQL.FieldGetByName("fileid"), __Usual.op_Implicit(oContainingItem), __Usual.op_Implicit(oProject));
                 oTdbFileRecord.Load(oSQL);
                 oTdbFileRecord.FileServiceManager = oFileServiceManager;
-                VulcanRTFuncs.Functions.AAdd(aRet, (__Usual)oTdbFileRecord);
+                VulcanRTFuncs.Functions.AAdd(aRet, __Usual.op_Implicit(oTdbFileRecord));
                 // Skip(1) moves on one row; leaving it out would loop forever on the same row.
                 oSQL.Skip(1);
             }

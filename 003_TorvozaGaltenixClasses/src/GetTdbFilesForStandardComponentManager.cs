@@ -25,8 +25,8 @@ namespace Torvoza.Galtenix.Classes
                 // manager.
                 var oTdbFileStandardComponent = new TdbFileStandardComponent(
                     oQuery.FieldGetByName("fileid"),
-                    (__Usual)oContainingItem,
-                    (__Usual)oProject);
+                    __Usual.op_Implicit(oContainingItem),
+                    __Usual.op_Implicit(oProject));
 
                 oTdbFileStandardComponent.Load(oQuery);
                 // Assigned after Load, matching the other builders.

@@ -21,7 +21,7 @@ namespace Torvoza.Galtenix.Classes
             while (!oQuery.EOF)
             {
                 // Records keep the manager's containing item and project.
-                var oSystemFile = new TdbSystemFile(oQuery.FieldGetByName("fileid"), (__Usual)oContainingItem, (__Usual)oProject);
+                var oSystemFile = new TdbSystemFile(oQuery.FieldGetByName("fileid"), __Usual.op_Implicit(oContainingItem), __Usual.op_Implicit(oProject));
                 oSystemFile.Load(oQuery);
                 oSystemFile.FileServiceManager = oFSM;
                 VulcanRTFuncs.Functions.AAdd(aRet, (__Usual)oSystemFile);

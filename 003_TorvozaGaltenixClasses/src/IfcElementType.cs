@@ -34,7 +34,7 @@ namespace Torvoza.Galtenix.Classes
         {
 
             
-            if (!Empty((__Usual)this.oArticle))
+            if (!Empty(__Usual.op_Implicit(this.oArticle)))
             {
                 
                 __Array aAttributes = this.oProject.EDM.Configuration.GetAttributesByType("IfcElementType");
@@ -102,7 +102,7 @@ namespace Torvoza.Galtenix.Classes
         // Zentralisiert Zugriffe auf Article-DBA-Objekt
         public override __Usual GetProperty(__Symbol sSym)
         {
-            if (!Empty((__Usual)this.oArticle))
+            if (!Empty(__Usual.op_Implicit(this.oArticle)))
             {
 
                 if (IsAccess(this.oArticle, (string)sSym))
@@ -117,7 +117,7 @@ namespace Torvoza.Galtenix.Classes
 
                 // Property nicht existent - außerhalb des DBA Bereichs
                 if (!IsAccess(oArticle, (string)sSym))
-                    return (object)null;
+                    return __Usual.op_Implicit((object)null);
 
                 // With no article a blank one only reveals the field type, so values from aValues
                 // can be converted the same way as on save.
@@ -145,7 +145,7 @@ namespace Torvoza.Galtenix.Classes
                         return "";
 
                     if (cType == "D")
-                        return (object)null;
+                        return __Usual.op_Implicit((object)null);
 
                     if (cType == "L")
                         return false;

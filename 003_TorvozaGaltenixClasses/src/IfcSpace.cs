@@ -43,7 +43,7 @@ namespace Torvoza.Galtenix.Classes
             uint nMeasurements;
             uint j;
 
-            if (!Functions.Empty(this.oRoom))
+            if (!Functions.Empty(__Usual.op_Implicit(this.oRoom)))
             {
                 aConfigAttributes = oConfig.GetAttributesByType("IfcSpace");
                 nConfigAttributes = Functions.ALen(aConfigAttributes);
@@ -160,7 +160,7 @@ namespace Torvoza.Galtenix.Classes
             Room oRoomHelper;
             string cType = "";
 
-            if (!Functions.Empty(this.oRoom))
+            if (!Functions.Empty(__Usual.op_Implicit(this.oRoom)))
             {
                 if (Functions.IsAccess(this.oRoom, (string)sSym))
                 {
@@ -233,7 +233,7 @@ namespace Torvoza.Galtenix.Classes
             get
             {
                 string result;
-                if (!Functions.Empty(this.oRoom))
+                if (!Functions.Empty(__Usual.op_Implicit(this.oRoom)))
                 {
 
                     result = this.oRoom.RFPTypeText;
@@ -254,7 +254,7 @@ namespace Torvoza.Galtenix.Classes
             get
             {
                 string result;
-                if (!Functions.Empty(this.oRoom))
+                if (!Functions.Empty(__Usual.op_Implicit(this.oRoom)))
                 {
 
                     result = this.oRoom.RoomSurfaceTreatmentTypeText;

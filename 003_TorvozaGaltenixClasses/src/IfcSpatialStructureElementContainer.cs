@@ -140,7 +140,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 // Nested containers build the path recursively, e.g. "Site A,Building 1,Storey 2";
                 // any other parent ends the chain with its own label.
-                if (IsInstanceOfUsual((__Usual)this.Parent, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+                if (IsInstanceOfUsual(__Usual.op_Implicit(this.Parent), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
                 {
                     
                     IfcSpatialStructureElementContainer oParent = (IfcSpatialStructureElementContainer)this.oParent;
@@ -148,7 +148,7 @@ namespace Torvoza.Galtenix.Classes
                     return (oParent.FamilyTreeLabel + "," + this.Label);
                     
                 }
-                else if (!Empty((__Usual)this.Parent))
+                else if (!Empty(__Usual.op_Implicit(this.Parent)))
                 {
                     return (oParent.Label + "," + this.Label);
                 }
@@ -188,7 +188,7 @@ namespace Torvoza.Galtenix.Classes
 
         public void AddChildElement(IfcSpatialStructureElement oElement)
         {
-            AAdd(this.aChildElements, (__Usual)oElement);
+            AAdd(this.aChildElements, __Usual.op_Implicit(oElement));
         }
 
       

@@ -96,7 +96,7 @@ namespace Torvoza.Galtenix.Classes
 					continue;
 				}
 
-				Functions.AAdd(aData, ((cSQLSelect)oQuery).FieldGetByName(oCol.cGetDataAttribute));
+				Functions.AAdd(aData, ((CSQLQuery)oQuery).FieldGetByName(oCol.cGetDataAttribute));
 
 
 			}

@@ -36,7 +36,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// or a top-level item, gives false.
 		/// </summary>
 		public virtual bool _IsAnyParent(global::Torvoza.Galtenix.Classes.LevelItem oLI) {
-			if ((bool)(Functions.Empty((Vulcan.__Usual)(oLI)) || Functions.Empty((Vulcan.__Usual)(this.Parent)))) {
+			if ((bool)(Functions.Empty(__Usual.op_Implicit((oLI))) || Functions.Empty(__Usual.op_Implicit((this.Parent))))) {
 				return false;
 			}
 			if ((object)(oLI) == (object)(this.Parent)) {
@@ -56,7 +56,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public virtual int Depth {
 			get {
-				if ((bool)(Functions.Empty((Vulcan.__Usual)(this.oParent)))) {
+				if ((bool)(Functions.Empty(__Usual.op_Implicit((this.oParent))))) {
 					return 0;
 				}
 				return (int)((this.oParent.Depth + 1));
@@ -68,7 +68,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// setter is what updates ParentID and raises its change events.
 		/// </summary>
 		public virtual global::Torvoza.Galtenix.Classes.LevelItem AppendChild(global::Torvoza.Galtenix.Classes.LevelItem oItem) {
-			Functions.AAdd(this.aChildren, (Vulcan.__Usual)(oItem));
+			Functions.AAdd(this.aChildren, __Usual.op_Implicit((oItem)));
 			oItem.Parent = this;
 			return oItem;
 		}
@@ -89,7 +89,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// could form a cycle.
 		/// </summary>
 		public virtual bool MoveTo(global::Torvoza.Galtenix.Classes.DBRecord o) {
-			if ((bool)(Functions.IsInstanceOfUsual((Vulcan.__Usual)(o), "LEVELITEM"))) {
+			if ((bool)(Functions.IsInstanceOfUsual(__Usual.op_Implicit((o)), "LEVELITEM"))) {
 				// CAST
 				global::Torvoza.Galtenix.Classes.LevelItem oLevelItem = (global::Torvoza.Galtenix.Classes.LevelItem)o;
 				if ((object)(oLevelItem.Parent) == (object)(this)) {
@@ -103,7 +103,7 @@ namespace Torvoza.Galtenix.Classes {
 				}
 				// The item is detached from its old parent first, so it never appears in two child
 				// lists.
-				if ((bool)!(Functions.Empty((Vulcan.__Usual)(oLevelItem.Parent)))) {
+				if ((bool)!(Functions.Empty(__Usual.op_Implicit((oLevelItem.Parent))))) {
 					oLevelItem.Parent.RemoveChild(oLevelItem);
 				}
 				oLevelItem.HasChanged = true;
@@ -121,7 +121,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// entries down and leaves a trailing NIL, which the ASize call then trims off.
 		/// </summary>
 		public virtual bool RemoveChild(global::Torvoza.Galtenix.Classes.LevelItem oItem) {
-			Vulcan.__Usual[] __usualArray1 = new Vulcan.__Usual[] {(Vulcan.__Usual)(this.aChildren), (Vulcan.__Usual)(oItem)};
+			Vulcan.__Usual[] __usualArray1 = new Vulcan.__Usual[] {(Vulcan.__Usual)(this.aChildren), __Usual.op_Implicit((oItem))};
 			int i = (int)(Functions.AScan(__usualArray1));
 			if (i > 0) {
 				Functions.ADel(this.aChildren, (uint)(i));
@@ -177,8 +177,8 @@ namespace Torvoza.Galtenix.Classes {
 			for (int i = 1; i <= nCount; i++) {
 				// CAST
 				global::Torvoza.Galtenix.Classes.LevelItem oLevel = (global::Torvoza.Galtenix.Classes.LevelItem)Vulcan.__Usual.ToObject(this.aChildren[i - 1]);
-				if ((bool)(Functions.IsInstanceOfUsual((Vulcan.__Usual)(oLevel), (string)symType))) {
-					Functions.AAdd(aLevels, (Vulcan.__Usual)(oLevel));
+				if ((bool)(Functions.IsInstanceOfUsual(__Usual.op_Implicit((oLevel)), (string)symType))) {
+					Functions.AAdd(aLevels, __Usual.op_Implicit((oLevel)));
 				}
 				oLevel.RecursiveGetChildrenLevelsOfType(aLevels, symType);
 			}
@@ -192,7 +192,7 @@ namespace Torvoza.Galtenix.Classes {
 			if ((bool)global::Library.Functions.StrEquals(this.TypeText, cType)) {
 				return this;
 			}
-			if ((bool)((bool)!(Functions.Empty((Vulcan.__Usual)(this.oParent))))) {
+			if ((bool)((bool)!(Functions.Empty(__Usual.op_Implicit((this.oParent)))))) {
 				return (global::Torvoza.Galtenix.Classes.LevelItem)this.oParent.GetItemForType(cType);
 			}
 			return null;
@@ -233,7 +233,7 @@ namespace Torvoza.Galtenix.Classes {
 			this.lDeleted = (bool)(true);
 			if ((bool)((global::Torvoza.Galtenix.Classes.DBRecord)this).Save()) {
 				// A top-level item has no parent to unlink from, so it counts as removed.
-				if ((bool)(Functions.Empty((Vulcan.__Usual)(this.oParent)) || this.oParent.RemoveChild(this))) {
+				if ((bool)(Functions.Empty(__Usual.op_Implicit((this.oParent))) || this.oParent.RemoveChild(this))) {
 					this.HandleLevelItemRemoved();
 					return true;
 				}
@@ -253,7 +253,7 @@ namespace Torvoza.Galtenix.Classes {
 				this.cParentStrId = (string)(value);
 			}
 			get {
-				if ((bool)(!(Functions.Empty((Vulcan.__Usual)(this.oParent))))) {
+				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((this.oParent)))))) {
 					return this.oParent.StrId;
 				}
 				return this.cParentStrId;
@@ -272,6 +272,9 @@ namespace Torvoza.Galtenix.Classes {
 		public virtual global::Torvoza.Galtenix.Classes.LevelItemFactory Factory {
 			get {
 				return new global::Torvoza.Galtenix.Classes.LevelItemFactory();
+			}
+			// A plain level item builds a new factory on each read and keeps none.
+			set {
 			}
 		}
 		
@@ -339,7 +342,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public virtual int ClassDepth {
 			get {
-				if (((bool)(Functions.Empty((Vulcan.__Usual)(this.oParent))) || (Functions.ClassName((object)this.oParent) != Functions.ClassName((object)this)))) {
+				if (((bool)(Functions.Empty(__Usual.op_Implicit((this.oParent)))) || (Functions.ClassName((object)this.oParent) != Functions.ClassName((object)this)))) {
 					return 0;
 				}
 				return (int)((this.oParent.ClassDepth + 1));
@@ -382,13 +385,13 @@ namespace Torvoza.Galtenix.Classes {
 			int nCount = (int)Functions.ALen(aLevels);
 			for (i = 1; i <= nCount; i++) {
 				oLevel = (global::Torvoza.Galtenix.Classes.LevelItem)Vulcan.__Usual.ToObject(aLevels[i - 1]);
-				if ((bool)(!(Functions.Empty((Vulcan.__Usual)(oTopLevel))) && !(Functions.Empty((Vulcan.__Usual)(oTopLevel.StrId))))) {
+				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((oTopLevel)))) && !(Functions.Empty((Vulcan.__Usual)(oTopLevel.StrId))))) {
 					// Prefixes the top level's StrId to the ID. For example, "P" and ID 12 give
 					// "P12".
 					oLevel.StrId = (string)(oTopLevel.StrId + ((string)(Functions.AsString((Vulcan.__Usual)(oLevel.ID)))));
 				}
 				if ((oLevel.ParentID == 0)) {
-					if ((bool)!(Functions.Empty((Vulcan.__Usual)(oTopLevel)))) {
+					if ((bool)!(Functions.Empty(__Usual.op_Implicit((oTopLevel))))) {
 						oTopLevel.AppendChild(oLevel);
 						if ((bool)!(Functions.Empty((Vulcan.__Usual)(oTopLevel.StrId)))) {
 							oLevel.ParentStrId = (string)(oTopLevel.StrId);
@@ -398,7 +401,7 @@ namespace Torvoza.Galtenix.Classes {
 				else {
 					nPos = (int)(Functions.AScan((Vulcan.__Usual)(aLevels), (Vulcan.__Usual)((Vulcan.Codeblock)(new ParentIdMatchBlock(oLevel)))));
 					if ((nPos == 0)) {
-						if ((bool)!(Functions.Empty((Vulcan.__Usual)(oTopLevel)))) {
+						if ((bool)!(Functions.Empty(__Usual.op_Implicit((oTopLevel))))) {
 							oTopLevel.AppendChild(oLevel);
 							if ((bool)!(Functions.Empty((Vulcan.__Usual)(oTopLevel.StrId)))) {
 								oLevel.ParentStrId = (string)(oTopLevel.StrId);
@@ -412,7 +415,7 @@ namespace Torvoza.Galtenix.Classes {
 					}
 					{
 						global::Torvoza.Galtenix.Classes.LevelItem oLevelItem1 = (global::Torvoza.Galtenix.Classes.LevelItem)Vulcan.__Usual.ToObject(aLevels[nPos - 1]);
-						if ((bool)(!(Functions.Empty((Vulcan.__Usual)(oTopLevel))) && !(Functions.Empty((Vulcan.__Usual)(oTopLevel.StrId)))) ) {
+						if ((bool)(!(Functions.Empty(__Usual.op_Implicit((oTopLevel)))) && !(Functions.Empty((Vulcan.__Usual)(oTopLevel.StrId)))) ) {
 							oLevel.ParentStrId = (string)(oTopLevel.StrId + ((string)(Functions.AsString((Vulcan.__Usual)(oLevel.ParentID)))));
 						}
 						oLevelItem1.AppendChild(oLevel);
@@ -427,9 +430,12 @@ namespace Torvoza.Galtenix.Classes {
 			}
 		}
 		
+		// A plain level item has no own images; subclasses that keep them override the setters.
 		public virtual int TreeImageIndex {
 			get {
 				return 0;
+			}
+			set {
 			}
 		}
 		
@@ -437,11 +443,13 @@ namespace Torvoza.Galtenix.Classes {
 			get {
 				return this.TreeImageIndex;
 			}
+			set {
+			}
 		}
 		
 		public virtual string GetLabelForType(string cType) {
 			global::Torvoza.Galtenix.Classes.LevelItem oItem = (global::Torvoza.Galtenix.Classes.LevelItem)this.GetItemForType(cType);
-			if ((bool)(!(Functions.Empty((Vulcan.__Usual)(oItem))))) {
+			if ((bool)(!(Functions.Empty(__Usual.op_Implicit((oItem)))))) {
 				return oItem.Label;
 			}
 			return "";

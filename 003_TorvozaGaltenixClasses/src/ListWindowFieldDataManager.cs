@@ -30,7 +30,7 @@ namespace Torvoza.Galtenix.Classes {
             uint nRow;
             string cKey = "";
 
-            if (VulcanRTFuncs.Functions.Empty(oQuery)) {
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery))) {
                 global::Library.Functions.DebugOutput("Empty query - not building manager");
                 return;
             }
@@ -49,7 +49,7 @@ namespace Torvoza.Galtenix.Classes {
                 cKey = string.Concat(VulcanRTFuncs.Functions.AsString(oQuery.FieldGetByName(cItemIdAttribute)), oData.FlagNo, oData.GroupNo, oData.GroupElementNo, oData.FieldNo);
                 oHash.AddKeyValuePair((uint)VulcanRTFuncs.Functions.String2Symbol(cKey), nRow);
                 // Row numbers start at 1 because FindValue returns 0 for a missing key.
-                aData.__SetElement(oData, checked((int)nRow - 1));
+                aData.__SetElement(__Usual.op_Implicit(oData), checked((int)nRow - 1));
                 oQuery.Skip(1);
                 nRow = checked(nRow + 1u);
             }
@@ -70,7 +70,7 @@ namespace Torvoza.Galtenix.Classes {
             uint nIndex;
             string cKey = "";
 
-            if (VulcanRTFuncs.Functions.Empty(oHash) || VulcanRTFuncs.Functions.Empty(aData)) {
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oHash)) || VulcanRTFuncs.Functions.Empty(aData)) {
                 return string.Empty;
             }
 
@@ -80,7 +80,7 @@ namespace Torvoza.Galtenix.Classes {
             nIndex = oHash.FindValue((uint)VulcanRTFuncs.Functions.String2Symbol(cKey));
             if (nIndex != 0u) {
                 DynamicFieldData oData = (DynamicFieldData)__Usual.ToObject(aData.__GetElement(checked((int)nIndex - 1)));
-                if (!VulcanRTFuncs.Functions.Empty(oData)) {
+                if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oData))) {
                     return oData.Value;
                 }
             }

@@ -34,7 +34,7 @@ namespace Torvoza.Galtenix.Classes
 				// Whether the record can be edited depends on the user's permission (6, 2),
 				// checked separately for each row.
 				oLogRecordSimple.Editable = this.oProject.User.HasPermission(6, 2);
-				VulcanRTFuncs.Functions.AAdd(aRes, oLogRecordSimple);
+				VulcanRTFuncs.Functions.AAdd(aRes, __Usual.op_Implicit(oLogRecordSimple));
 			}
 		}
 
@@ -53,7 +53,7 @@ namespace Torvoza.Galtenix.Classes
 
 				Domain.DynGui.WindowCache oWindowCache = this.oProject.MidafenWindowCache;
 
-				if (VulcanRTFuncs.Functions.Empty(oWindowCache))
+				if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oWindowCache)))
 				{
 					return null;
 				}
@@ -61,19 +61,19 @@ namespace Torvoza.Galtenix.Classes
 
 				foreach (Domain.DynGui.FlagCache oFlagCache in oWindowCache.GetFlagsWithPlacement("spec"))
 				{
-					VulcanRTFuncs.Functions.AAdd(aRes, oFlagCache);
+					VulcanRTFuncs.Functions.AAdd(aRes, __Usual.op_Implicit(oFlagCache));
 				}
 
 
 				foreach (Domain.DynGui.FlagCache oFlagCache in oWindowCache.GetFlagsWithPlacement("component"))
 				{
-					VulcanRTFuncs.Functions.AAdd(aRes, oFlagCache);
+					VulcanRTFuncs.Functions.AAdd(aRes, __Usual.op_Implicit(oFlagCache));
 				}
 
 
 				foreach (Domain.DynGui.FlagCache oFlagCache in oWindowCache.GetFlagsWithPlacement("comp_and_sys"))
 				{
-					VulcanRTFuncs.Functions.AAdd(aRes, oFlagCache);
+					VulcanRTFuncs.Functions.AAdd(aRes, __Usual.op_Implicit(oFlagCache));
 				}
 
 
@@ -214,7 +214,7 @@ namespace Torvoza.Galtenix.Classes
 		/// </summary>
 		public override bool LimitToObject(object oLimitToObject, SearchViewWindowResult oRestriction, bool lRestrictionAdded)
 		{
-			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oLimitToObject, "TDBCOMPONENT"))
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLimitToObject), "TDBCOMPONENT"))
 			{
 				TdbComponent oTdbComponent = (TdbComponent)oLimitToObject;
 

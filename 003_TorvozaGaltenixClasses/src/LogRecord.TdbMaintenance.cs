@@ -16,7 +16,7 @@ namespace Torvoza.Galtenix.Classes
 		/// </summary>
 		public override bool LimitToObject(object oLimitToObject, SearchViewWindowResult oRestriction, bool lRestrictionAdded)
 		{
-			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oLimitToObject, "TDBMAINTENANCE"))
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLimitToObject), "TDBMAINTENANCE"))
 			{
 				DBItem oTdbMaintenance = (DBItem)oLimitToObject;
 

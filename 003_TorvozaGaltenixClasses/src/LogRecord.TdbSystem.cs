@@ -26,7 +26,7 @@ namespace Torvoza.Galtenix.Classes
 
 				Domain.DynGui.WindowCache oWindowCache = this.oProject.MidafenWindowCache;
 
-				if (VulcanRTFuncs.Functions.Empty(oWindowCache))
+				if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oWindowCache)))
 				{
 					return null;
 				}
@@ -34,19 +34,19 @@ namespace Torvoza.Galtenix.Classes
 
 				foreach (Domain.DynGui.FlagCache oFlagCache in oWindowCache.GetFlagsWithPlacement("spec"))
 				{
-					VulcanRTFuncs.Functions.AAdd(aRes, oFlagCache);
+					VulcanRTFuncs.Functions.AAdd(aRes, __Usual.op_Implicit(oFlagCache));
 				}
 
 
 				foreach (Domain.DynGui.FlagCache oFlagCache in oWindowCache.GetFlagsWithPlacement("system"))
 				{
-					VulcanRTFuncs.Functions.AAdd(aRes, oFlagCache);
+					VulcanRTFuncs.Functions.AAdd(aRes, __Usual.op_Implicit(oFlagCache));
 				}
 
 
 				foreach (Domain.DynGui.FlagCache oFlagCache in oWindowCache.GetFlagsWithPlacement("comp_and_sys"))
 				{
-					VulcanRTFuncs.Functions.AAdd(aRes, oFlagCache);
+					VulcanRTFuncs.Functions.AAdd(aRes, __Usual.op_Implicit(oFlagCache));
 				}
 
 
@@ -61,7 +61,7 @@ namespace Torvoza.Galtenix.Classes
 		/// </summary>
 		public override bool LimitToObject(object oLimitToObject, SearchViewWindowResult oRestriction, bool lRestrictionAdded)
 		{
-			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oLimitToObject, "TDBSYSTEM"))
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLimitToObject), "TDBSYSTEM"))
 			{
 				TdbSystem oTdbSystem = (TdbSystem)oLimitToObject;
 

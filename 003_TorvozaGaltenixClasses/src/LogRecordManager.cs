@@ -71,7 +71,7 @@ namespace Torvoza.Galtenix.Classes
 
                 WindowCache oCurWindow = this.WindowCache;
 
-                if (VulcanRTFuncs.Functions.Empty(oCurWindow))
+                if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oCurWindow)))
                 {
                     // Should not happen in the standard solution
                     aRet = null;
@@ -128,7 +128,7 @@ namespace Torvoza.Galtenix.Classes
 
             if (lClassAdded)
             {
-                VulcanRTFuncs.Functions.AAdd(aLogsToAppendTo, this);
+                VulcanRTFuncs.Functions.AAdd(aLogsToAppendTo, __Usual.op_Implicit(this));
             }
 
         }

@@ -196,7 +196,7 @@ namespace Torvoza.Galtenix.Classes
         {
             Article oArticle;
 
-            if (Functions.IsInstanceOfUsual(oLimitToObject, "ARTICLE"))
+            if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLimitToObject), "ARTICLE"))
             {
                 if (!lRestrictionAdded)
                 {

@@ -38,7 +38,7 @@ namespace Torvoza.Galtenix.Classes
 
             // A non-null id means the room still exists; those rows belong to the live room
             // history.
-            if ((cLogTable != "log_room") || (oQuery.FieldGetByName("id") != null))
+            if ((cLogTable != "log_room") || (oQuery.FieldGetByName("id") != __Usual._NIL))
             {
                 return;
             }

@@ -36,7 +36,7 @@ namespace Torvoza.Galtenix.Classes
 
             // A null room id means the room was deleted; those rows belong to the deleted-room
             // history.
-            if ((cLogTable != "log_room") || (oQuery.FieldGetByName("id") == null))
+            if ((cLogTable != "log_room") || (oQuery.FieldGetByName("id") == __Usual._NIL))
             {
                 return;
             }

@@ -19,7 +19,7 @@ namespace Torvoza.Galtenix.Classes
         {
             Room oRoom;
 
-            if (Functions.IsInstanceOfUsual(oLimitToObject, "ROOM"))
+            if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLimitToObject), "ROOM"))
             {
                 if (!lRestrictionAdded)
                 {

@@ -20,7 +20,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public override bool LimitToObject(object oLimitToObject, SearchViewWindowResult oRestriction, bool lRestrictionAdded) {
 			bool result;
-			if (IsInstanceOfUsual(oLimitToObject, "AGREEMENT")) {
+			if (IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oLimitToObject), "AGREEMENT")) {
 				var oAgreement = (Agreement)oLimitToObject;
 				oRestriction.AddWhereCondition("AND", 
 					"a.tender_id=? AND a.agreement_id=?", 

@@ -27,7 +27,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public override bool LimitToObject(object oLimitToObject, SearchViewWindowResult oRestriction, bool lRestrictionAdded) {
 			bool result;
-			if (IsInstanceOfUsual(oLimitToObject, "EXISTINGARTICLE")) {
+			if (IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oLimitToObject), "EXISTINGARTICLE")) {
 				var oExistingEquipment = (ExistingArticle)oLimitToObject;
 				oRestriction.AddWhereCondition("AND", "a.id=?", 
 					new Vulcan.__Array(new Vulcan.__Usual[] { oExistingEquipment.ID}), Language.GetLang("LANG_EXISTING_EQUIPMENT"), Language.GetLang("LANG_SEARCH_EQUALS"), 

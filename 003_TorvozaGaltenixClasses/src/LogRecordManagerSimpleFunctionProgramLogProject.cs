@@ -27,7 +27,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public override bool LimitToObject(object oLimitToObject, SearchViewWindowResult oRestriction, bool lRestrictionAdded) {
 			bool result;
-			if (IsInstanceOfUsual(oLimitToObject, "ROOMLEVELTOPITEM")) {
+			if (IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oLimitToObject), "ROOMLEVELTOPITEM")) {
 				oRestriction.AddWhereCondition("AND", "log.project_id=?", 
 					new Vulcan.__Array(new Vulcan.__Usual[] { oProject.Number}),
 					Language.GetLang("LANG_PROJECT"),

@@ -28,7 +28,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public override bool LimitToObject(object oLimitToObject, SearchViewWindowResult oRestriction, bool lRestrictionAdded) {
 			bool result;
-			if (IsInstanceOfUsual(oLimitToObject, "ROOMLEVEL") && !IsInstanceOfUsual(oLimitToObject, "ROOMLEVELTOPITEM")) {
+			if (IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oLimitToObject), "ROOMLEVEL") && !IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oLimitToObject), "ROOMLEVELTOPITEM")) {
 				var oRoomLevel = (RoomLevel)oLimitToObject;
 				oRestriction.AddWhereCondition("AND", "log.level_id=?", 
 					new Vulcan.__Array(new Vulcan.__Usual[] { oRoomLevel.ID}),

@@ -30,7 +30,7 @@ namespace Torvoza.Galtenix.Classes {
 				// Editability comes from the permission group set by the subclass, checked at
 				// level 2.
 				oLog.Editable = oProject.User.HasPermission(nEditLogRecordPermissionGroup, 2);
-				AAdd(aRes, oLog);
+				AAdd(aRes, Vulcan.__Usual.op_Implicit(oLog));
 			}
 			return ;
 		}

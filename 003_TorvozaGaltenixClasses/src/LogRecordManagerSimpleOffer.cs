@@ -19,7 +19,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public override bool LimitToObject(object oLimitToObject, SearchViewWindowResult oRestriction, bool lRestrictionAdded) {
 			bool result;
-			if (IsInstanceOfUsual(oLimitToObject, "OFFER")) {
+			if (IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oLimitToObject), "OFFER")) {
 				var offer = (Offer)oLimitToObject;
 				oRestriction.AddWhereCondition("AND", 
 					"t.tender_id=? AND t.supplier_id=?", 

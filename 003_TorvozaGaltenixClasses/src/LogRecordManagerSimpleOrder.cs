@@ -18,7 +18,7 @@ namespace Torvoza.Galtenix.Classes {
 			bool result;
 			// Addition orders are accepted as well and are cast to Order. The order key is tender,
 			// agreement and order id together.
-			if (IsInstanceOfUsual(oLimitToObject, "ORDER") || IsInstanceOf(oLimitToObject, "ADDITIONORDER")) {
+			if (IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oLimitToObject), "ORDER") || IsInstanceOf(oLimitToObject, "ADDITIONORDER")) {
 				var oOrder = (Order)oLimitToObject;
 				oRestriction.AddWhereCondition("AND", 
 					"o.tender_id=? AND o.agreement_id=? AND o.order_id=?", 

@@ -17,7 +17,7 @@ namespace Torvoza.Galtenix.Classes {
 		public override bool LimitToObject(object oLimitToObject, SearchViewWindowResult oRestriction, bool lRestrictionAdded) {
 			string cItemName = "";
 			bool result;
-			if (IsInstanceOfUsual(oLimitToObject, "PURCHASEOCCURRENCE")) {
+			if (IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oLimitToObject), "PURCHASEOCCURRENCE")) {
 				var oOccurrence = (PurchaseOccurrence)oLimitToObject;
 				DBItem oItem = oOccurrence.Item;
 				// The item is either a tender article or an offered article, and each exposes its

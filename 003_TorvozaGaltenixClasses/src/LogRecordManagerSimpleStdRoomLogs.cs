@@ -16,7 +16,7 @@ namespace Torvoza.Galtenix.Classes {
 	public class LogRecordManagerSimpleStdRoomLogs	: LogRecordManagerSimpleLogs {
 		public override bool LimitToObject(object oLimitToObject, SearchViewWindowResult oRestriction, bool lRestrictionAdded) {
 			bool result;
-			if (IsInstanceOfUsual(oLimitToObject, "STANDARDROOM")) {
+			if (IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oLimitToObject), "STANDARDROOM")) {
 				// When a restriction has already been added, the object is still claimed but no
 				// second s.id condition is appended.
 				if (!lRestrictionAdded) {

@@ -16,7 +16,7 @@ namespace Torvoza.Galtenix.Classes {
 	public class LogRecordManagerSimpleTender	: LogRecordManagerSimplePurchase {
 		public override bool LimitToObject(object oLimitToObject, SearchViewWindowResult oRestriction, bool lRestrictionAdded) {
 			bool result;
-			if (IsInstanceOfUsual(oLimitToObject, "TENDER")) {
+			if (IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oLimitToObject), "TENDER")) {
 				var oTender = (Tender)oLimitToObject;
 				oRestriction.AddWhereCondition("AND", 
 					"t.tender_id=?", 

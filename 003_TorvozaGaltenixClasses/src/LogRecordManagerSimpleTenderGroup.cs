@@ -16,7 +16,7 @@ namespace Torvoza.Galtenix.Classes {
 	public class LogRecordManagerSimpleTenderGroup	: LogRecordManagerSimplePurchase {
 		public override bool LimitToObject(object oLimitToObject, SearchViewWindowResult oRestriction, bool lRestrictionAdded) {
 			bool result;
-			if (IsInstanceOfUsual(oLimitToObject, "TENDERGROUP")) {
+			if (IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oLimitToObject), "TENDERGROUP")) {
 				var oTenderGroup = (TenderGroup)oLimitToObject;
 				oRestriction.AddWhereCondition("AND", 
 					"t.level_id=?", 

@@ -39,7 +39,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public virtual Changelist ChangeList {
 			set {
-				if (Empty(value)) {
+				if (Empty(Vulcan.__Usual.op_Implicit(value))) {
 					if (!Empty(nChangelistId)) {
 						lHasChanged = true;
 						nChangelistId = 0;
@@ -133,7 +133,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// Fails without touching the database when the table or id is empty. Returns true with no
 		/// query when nothing has changed.
 		/// </summary>
-		public override bool Save(string table, string idColumn) {
+		public virtual bool Save(string table, string idColumn) {
 			bool result;
 			var cSQL = "";
 			if (Empty (table) || Empty (nID)) {

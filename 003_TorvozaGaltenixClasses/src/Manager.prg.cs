@@ -54,8 +54,8 @@ namespace Torvoza.Galtenix.Classes {
 				while (!oQuery.EOF) {
 					oItem = oFactory.Create(oQuery, oProject);
 					oQuery.Skip(1);
-					VulcanRTFuncs.Functions.AAdd(aLevelItems, (__Usual)oItem);
-					oHashMap.Put(checked((uint)oItem.ID), (__Usual)oItem);
+					VulcanRTFuncs.Functions.AAdd(aLevelItems, __Usual.op_Implicit(oItem));
+					oHashMap.Put(checked((uint)oItem.ID), __Usual.op_Implicit(oItem));
 				}
 				oQuery.Close();
 				nCount = VulcanRTFuncs.Functions.ALen(aLevelItems);
@@ -227,7 +227,7 @@ namespace Torvoza.Galtenix.Classes {
 							oResult = new SearchViewWindowResult(global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("id")), oProject);
 							// Rows that fail to load are skipped rather than stopping the list.
 							if (oResult.Load(oQuery))
-								VulcanRTFuncs.Functions.AAdd(aSavedSearches, (__Usual)(oResult));
+								VulcanRTFuncs.Functions.AAdd(aSavedSearches, __Usual.op_Implicit((oResult)));
 							oQuery.Skip(1);
 						}
 					}
@@ -281,7 +281,7 @@ namespace Torvoza.Galtenix.Classes {
 			for (y = 1; y <= nCount; y++) {
 				oAttrib = (AllAttribInfo)__Usual.ToObject(aAttribs.__GetElement(checked((int)y - 1)));
 				// An attribute that has no search form yields an empty value and is left out.
-				__Usual oSearchAttrib = (__Usual)(oAttrib.AsAbstractSimpleSearchAttribute(oProject, cSearchPrefix));
+				__Usual oSearchAttrib = __Usual.op_Implicit((oAttrib.AsAbstractSimpleSearchAttribute(oProject, cSearchPrefix)));
 				if (!VulcanRTFuncs.Functions.Empty(oSearchAttrib))
 					VulcanRTFuncs.Functions.AAdd(aSearchAttribs, oSearchAttrib);
 			}
@@ -309,7 +309,7 @@ namespace Torvoza.Galtenix.Classes {
 				oRecordCol = oAttrib.AsDBRecordListColumn(cColumnPrefix);
 				// Only attributes with nSymVarType 0 and a list column are offered. Symbols in
 				// aDontIncludeSyms are excluded.
-				if ((VulcanRTFuncs.Functions.Empty((__Usual)oRecordCol) ? 0 : 1) != 0 && oAttrib.nSymVarType == 0)
+				if ((VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRecordCol)) ? 0 : 1) != 0 && oAttrib.nSymVarType == 0)
 					if (0u == VulcanRTFuncs.Functions.AScan((__Usual)aDontIncludeSyms, (__Usual)(oRecordCol.NameSym))) {
 						// Symbols listed in aDefaultOnSyms get IncludeOption 3 and all others get
 						// 4.
@@ -318,7 +318,7 @@ namespace Torvoza.Galtenix.Classes {
 						} else {
 							oRecordCol.IncludeOption = 4;
 						}
-						VulcanRTFuncs.Functions.AAdd(aRecordAttribs, (__Usual)oRecordCol);
+						VulcanRTFuncs.Functions.AAdd(aRecordAttribs, __Usual.op_Implicit(oRecordCol));
 					}
 			}
 			RETURN = aRecordAttribs;
@@ -346,7 +346,7 @@ namespace Torvoza.Galtenix.Classes {
 				for (y = 1; y <= nCount; y++) {
 					oAttrib = (AllAttribInfo)__Usual.ToObject(aAttribs.__GetElement(checked((int)y - 1)));
 					oImportAttrib = oAttrib.AsImportAttribute(oProject);
-					if ((VulcanRTFuncs.Functions.Empty((__Usual)oImportAttrib) ? 0 : 1) != 0)
+					if ((VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oImportAttrib)) ? 0 : 1) != 0)
 						oArray.Add(oImportAttrib);
 				}
 				RETURN = oArray;
@@ -365,8 +365,8 @@ namespace Torvoza.Galtenix.Classes {
 			for (y = 1; y <= nCount; y++) {
 				oAttrib = (AllAttribInfo)__Usual.ToObject(aAttribs.__GetElement(checked((int)y - 1)));
 				oRecordCol = oAttrib.AsDBRecordListColumn(cColumnPrefix);
-				if ((VulcanRTFuncs.Functions.Empty((__Usual)oRecordCol) ? 0 : 1) != 0 && 0u == VulcanRTFuncs.Functions.AScan((__Usual)aDontIncludeSyms, (__Usual)oRecordCol.NameSym))
-					VulcanRTFuncs.Functions.AAdd(aRecordAttribs, (__Usual)oRecordCol);
+				if ((VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRecordCol)) ? 0 : 1) != 0 && 0u == VulcanRTFuncs.Functions.AScan((__Usual)aDontIncludeSyms, (__Usual)oRecordCol.NameSym))
+					VulcanRTFuncs.Functions.AAdd(aRecordAttribs, __Usual.op_Implicit(oRecordCol));
 			}
 			RETURN = aRecordAttribs;
 			return RETURN;
@@ -383,8 +383,8 @@ namespace Torvoza.Galtenix.Classes {
 			for (y = 1; y <= nCount; y++) {
 				oAttrib = (AllAttribInfo)__Usual.ToObject(aAttribs.__GetElement(checked((int)y - 1)));
 				oExportAttrib = oAttrib.AsExportAttribute(cExportPrefix);
-				if ((VulcanRTFuncs.Functions.Empty((__Usual)oExportAttrib) ? 0 : 1) != 0)
-					VulcanRTFuncs.Functions.AAdd(oArray, (__Usual)(oExportAttrib));
+				if ((VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oExportAttrib)) ? 0 : 1) != 0)
+					VulcanRTFuncs.Functions.AAdd(oArray, __Usual.op_Implicit((oExportAttrib)));
 			}
 			RETURN = oArray;
 			return RETURN;

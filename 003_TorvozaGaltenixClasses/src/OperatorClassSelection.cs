@@ -18,7 +18,7 @@ namespace Torvoza.Galtenix.Classes
                 new __Array(Languages.Language.GetLang("LANG_SEARCH_NOT_EQUALS"), "<>")
             );
             
-            Library.Functions.AAppend(this.aOperators ,new OperatorClassText().Operators);
+            global::Library.Functions.AAppend(this.aOperators ,new OperatorClassText().Operators);
 
             // Quoted empty string literal, so null selections compare as empty text.
             this.cDefaultCoalesceVal = "''";

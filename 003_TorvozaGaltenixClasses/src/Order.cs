@@ -272,12 +272,12 @@ namespace Torvoza.Galtenix.Classes
                 oFile.FileServiceManager = fsm;
                 // Files other than OrderFile belong to the agreement. Here they are read-only and
                 // shown with overlay icon 2.
-                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oFile, "ORDERFILE") == false)
+                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oFile), "ORDERFILE") == false)
                 {
                     oFile.ReadOnly = true;
                     oFile.OverlayIconIndex = 2;
                 }
-                VulcanRTFuncs.Functions.AAdd(aFiles, oFile);
+                VulcanRTFuncs.Functions.AAdd(aFiles, __Usual.op_Implicit(oFile));
                 oQuery.Skip(1);
             }
             oQuery.Close();
@@ -557,7 +557,7 @@ namespace Torvoza.Galtenix.Classes
                         oOcc = new OrderOccurrenceAccumulated(oOfferedArticle, this, this.oProject);
                     }
                     oOcc.Load(oQuery);
-                    VulcanRTFuncs.Functions.AAdd(aOccs, oOcc);
+                    VulcanRTFuncs.Functions.AAdd(aOccs, __Usual.op_Implicit(oOcc));
                     oQuery.Skip(1);
                 }
                 return aOccs;
@@ -699,7 +699,7 @@ namespace Torvoza.Galtenix.Classes
                         oOccAccToInclude.AddOccurrence(oOccToInclude);
                         oQueryQty.Skip(1);
                     }
-                    VulcanRTFuncs.Functions.AAdd(aOccs, oOccAccToInclude);
+                    VulcanRTFuncs.Functions.AAdd(aOccs, __Usual.op_Implicit(oOccAccToInclude));
                     oQuery.Skip(1);
                 }
                 oQuery.Close();

@@ -11,13 +11,13 @@ namespace Torvoza.Galtenix.Classes
         override public LevelItem Create(Vo.Library.SQLQuery oQuery, Project oProject)
         {
             // Returns null for an empty query, so callers must expect no Order.
-            if (VulcanRTFuncs.Functions.Empty(oQuery))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery)))
                 return null;
 
             LevelItem oOrder = new Order(
                 oQuery.FieldGetByName("order_id"),
-                oQuery.FieldGetByName("no").FromDBToString(),
-                oQuery.FieldGetByName("name").FromDBToString(),
+                global::Library.Functions.FromDBToString(oQuery.FieldGetByName("no")),
+                global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name")),
                 oQuery.FieldGetByName("agreement_id"),
                 oQuery.FieldGetByName("tender_id"),
                 oProject);

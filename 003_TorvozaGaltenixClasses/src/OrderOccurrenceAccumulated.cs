@@ -46,7 +46,7 @@ namespace Torvoza.Galtenix.Classes
 			bool lCloseQuery = false;
 
 			// If oQuery is not sent..
-			if (VulcanRTFuncs.Functions.Empty(oQuery))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery)))
 			{
 				// Get the article information.
 
@@ -112,23 +112,23 @@ namespace Torvoza.Galtenix.Classes
 			}
 
 			// Quantities are summed per offered article over the rooms of the order.
-			nQuantity = oQuery.FieldGetByName("quantity").FromDBToInt();
-			nIndividualCount = oQuery.FieldGetByName("individual_count").FromDBToInt();
-			nEquipmentOrdered = oQuery.FieldGetByName("order_count").FromDBToInt();
-			nEquipmentConsignation = oQuery.FieldGetByName("consignation_count").FromDBToInt();
+			nQuantity = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("quantity"));
+			nIndividualCount = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("individual_count"));
+			nEquipmentOrdered = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("order_count"));
+			nEquipmentConsignation = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("consignation_count"));
 
 			// It is not enough to look at counting only, when delivering directly
 			// to consignation. We have to look at the difference between 
 			// ordered and on consignation.
 			if ((nEquipmentOrdered == nEquipmentConsignation) &&
-				oQuery.FieldGetByName("received_quantity").FromDBToInt() > 0)
+				global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("received_quantity")) > 0)
 			{
 				this.StatusIndex = 10;
 			}
 			else
 			{
 				if (
-					oQuery.FieldGetByName("received_quantity").FromDBToInt() > 0 &&
+					global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("received_quantity")) > 0 &&
 					nEquipmentConsignation > 0
 					)
 				{

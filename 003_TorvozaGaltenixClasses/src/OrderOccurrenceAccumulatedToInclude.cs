@@ -22,7 +22,7 @@ namespace Torvoza.Galtenix.Classes
 
         public virtual void AddOccurrence(OrderOccurrenceToInclude o)
         {
-            VulcanRTFuncs.Functions.AAdd(aOccurrences, o);
+            VulcanRTFuncs.Functions.AAdd(aOccurrences, __Usual.op_Implicit(o));
         }
 
         public virtual bool Include

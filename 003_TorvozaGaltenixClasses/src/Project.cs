@@ -3,6 +3,8 @@ using System.Runtime.InteropServices;
 using Domain.DynGui;
 using Infrastructure.Preferences;
 
+using User = Domain.User;
+
 namespace Torvoza.Galtenix.Classes
 {
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
@@ -110,7 +112,7 @@ namespace Torvoza.Galtenix.Classes
                     Torvoza.Galtenix.Classes.RfpViewFilterData oRfpViewFilterData;
                     oRfpViewFilterData = new Torvoza.Galtenix.Classes.RfpViewFilterData(oSqlQuery.FieldGetStringByName("type"), oSqlQuery.FieldGetBoolByName("default_type"), oSqlQuery.FieldGetBoolByName("user_view"));
                     
-                    aRfpViewFilterData.Add(oRfpViewFilterData);
+                    aRfpViewFilterData.Add(Vulcan.__Usual.op_Implicit(oRfpViewFilterData));
                     
                     aRfpViewFilterNames.Add(oRfpViewFilterData.Name);
                     
@@ -160,7 +162,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oRoomPreferencesManager))
+                if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oRoomPreferencesManager)))
                 {
                     oRoomPreferencesManager = new RoomPreferencesManager(this);
                 }
@@ -348,7 +350,7 @@ namespace Torvoza.Galtenix.Classes
             }
             while (oQuery.EOF == false)
             {
-                oSQLSupplier = new Supplier(this, Vulcan.__Usual._NIL, oQuery);
+                oSQLSupplier = new Supplier(Vulcan.__Usual.op_Implicit(this), Vulcan.__Usual._NIL, Vulcan.__Usual.op_Implicit(oQuery));
                 oReturn.Add(oSQLSupplier);
                 oQuery.Skip();
             }
@@ -374,7 +376,7 @@ namespace Torvoza.Galtenix.Classes
                 }
             }
             Supplier oNewSupplier;
-            oNewSupplier = new Supplier(this);
+            oNewSupplier = new Supplier(Vulcan.__Usual.op_Implicit(this));
             oNewSupplier.Name = cName;
             // A new supplier is cached only when it saves; on failure null is returned and nothing
             // is cached.
@@ -404,7 +406,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 // The flag makes sure the image object is created at most once, even if it stays
                 // empty.
-                if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oLogoBig) && !lLogoBigFetched)
+                if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oLogoBig)) && !lLogoBigFetched)
                 {
                     oLogoBig = new Torvoza.Galtenix.Classes.ProjectImageLarge(this, Number);
                     lLogoBigFetched = true;
@@ -423,9 +425,9 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oTdbManager))
+                if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oTdbManager)))
                 {
-                    oTdbManager = new TdbManager(new Vulcan.__Usual[] { this });
+                    oTdbManager = new TdbManager(this);
                 }
                 return oTdbManager;
             }

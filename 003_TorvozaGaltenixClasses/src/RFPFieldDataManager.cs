@@ -37,6 +37,14 @@ namespace Torvoza.Galtenix.Classes
             base.Item = new Room(nID, this.oProject);
         }
 
+        /// <summary>
+        /// The derived values of the room (GetAllDerivedDataImpl) as the data sheet reads them.
+        /// </summary>
+        public virtual IDerivedFieldData[] GetAllDerivedData()
+        {
+            return GetAllDerivedDataVulcan().OfType<IDerivedFieldData>().ToArray();
+        }
+
         public override DynamicFieldData Create(SQLQuery oQuery)
         {
             return this._Append(new RFPFieldData(oQuery, this.oProject, this.oItem));

@@ -246,7 +246,7 @@ namespace Torvoza.Galtenix.Classes
                 {
                     // The insert returns the new key, which replaces the placeholder id 0 set by
                     // NewBasedOnThis or the factory.
-                    SQLQuery query = new SQLQuery(oProject.Connection, String.Format("INSERT INTO report ({0}) VALUES ({1}) RETURNING report_id", stUpdate1, stValues), aValues, (object)null, aParameter);
+                    SQLQuery query = new SQLQuery(oProject.Connection, String.Format("INSERT INTO report ({0}) VALUES ({1}) RETURNING report_id", stUpdate1, stValues), aValues, __Usual.op_Implicit((object)null), aParameter);
 
                     if (!query.Success) {
                         query.Close();
@@ -262,7 +262,7 @@ namespace Torvoza.Galtenix.Classes
                     // pending uploads are dropped together with the row.
                     if (lDeleted)
                     {
-                        SQLQuery query = new SQLQuery(oProject.Connection, "DELETE FROM report WHERE report_id=?", new Array(new Usual[] { this.nID }), (object)null, false);
+                        SQLQuery query = new SQLQuery(oProject.Connection, "DELETE FROM report WHERE report_id=?", new Array(new Usual[] { this.nID }), __Usual.op_Implicit((object)null), false);
                         if (!query.Success) { query.Close(); return false; }
                         query.Close();
                         return true;
@@ -271,7 +271,7 @@ namespace Torvoza.Galtenix.Classes
                     {
                         // report_id is appended last, after the optional template pairs, so it
                         // matches the final placeholder in the WHERE clause.
-                        SQLQuery query = new SQLQuery(oProject.Connection, string.Format("UPDATE report SET {0} WHERE report_id=?", stUpdate2), Functions.ArrayMerge(aValues, new Array(new Usual[] { this.nID })), (object)null, Functions.ArrayMerge(aParameter, new Array(new Usual[] { false })));
+                        SQLQuery query = new SQLQuery(oProject.Connection, string.Format("UPDATE report SET {0} WHERE report_id=?", stUpdate2), Functions.ArrayMerge(aValues, new Array(new Usual[] { this.nID })), __Usual.op_Implicit((object)null), Functions.ArrayMerge(aParameter, new Array(new Usual[] { false })));
                         if (!query.Success) { query.Close(); return false; }
                         query.Close();
                         lHasChanged = false;

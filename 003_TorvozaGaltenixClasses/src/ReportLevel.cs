@@ -132,7 +132,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 if (this.lNew)
                 {
-                    SQLQuery query = new SQLQuery(oProject.Connection, "INSERT INTO report_level (name, parent, description, built_in) VALUES (?,?,?,?) RETURNING level_id", new Array(new Usual[] { cName, nParentID, cDescription, lBuiltIn }), (object)null, new Array(new Usual[] { false, true, true, false }));
+                    SQLQuery query = new SQLQuery(oProject.Connection, "INSERT INTO report_level (name, parent, description, built_in) VALUES (?,?,?,?) RETURNING level_id", new Array(new Usual[] { cName, nParentID, cDescription, lBuiltIn }), __Usual.op_Implicit((object)null), new Array(new Usual[] { false, true, true, false }));
 
                     if (!query.Success)
                     {
@@ -150,7 +150,7 @@ namespace Torvoza.Galtenix.Classes
                     // after the delete.
                     if (lDeleted)
                     {
-                        SQLQuery query = new SQLQuery(oProject.Connection, "DELETE FROM report_level WHERE level_id=?", new Array(new Usual[] { this.nID }), (object)null, false);
+                        SQLQuery query = new SQLQuery(oProject.Connection, "DELETE FROM report_level WHERE level_id=?", new Array(new Usual[] { this.nID }), __Usual.op_Implicit((object)null), false);
                         if (!query.Success)
                         {
                             query.Close();
@@ -161,7 +161,7 @@ namespace Torvoza.Galtenix.Classes
                     }
                     else if (lHasChanged)
                     {
-                        SQLQuery query = new SQLQuery(oProject.Connection, "UPDATE report_level SET name=?, parent=?, description=? WHERE level_id=?", new Array(new Usual[] { cName, nParentID, cDescription, nID }), (object)null, new Array(new Usual[] { false, true, true, false }));
+                        SQLQuery query = new SQLQuery(oProject.Connection, "UPDATE report_level SET name=?, parent=?, description=? WHERE level_id=?", new Array(new Usual[] { cName, nParentID, cDescription, nID }), __Usual.op_Implicit((object)null), new Array(new Usual[] { false, true, true, false }));
                         if (!query.Success)
                         {
                             query.Close();

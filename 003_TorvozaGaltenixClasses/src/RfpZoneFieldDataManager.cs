@@ -71,7 +71,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			// With no item loaded there is no zone to filter by, so the caller gets null instead
 			// of an empty array.
-			if (VulcanRTFuncs.Functions.Empty(oItem))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
 				return null;
 
 			Zone zone = (Zone)oItem;

@@ -56,41 +56,41 @@ namespace Torvoza.Galtenix.Classes {
 		/// Collects the query information from the database
 		/// </summary>
 		public virtual bool _DoLoad(Vo.Library.SQLQuery oQuery) { 
-			if (Functions.Empty(oQuery)) {
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery))) {
 				Functions.DebugOutput("ERROR - empty query");
 				return false;
 			}
 			// FROM SQL QUERY
-			cName = oQuery.FieldGetByName("name").FromDBToString();
-			cCreatedBy = oQuery.FieldGetByName("created_by").FromDBToString();
-			cCreated = ((CSQLQuery)oQuery).FieldGetDateTimeByName("created").FormatDateTimeString();
-			cRoomFunctionNumber = oQuery.FieldGetByName("room_func_no").FromDBToString();
-			nLevel = oQuery.FieldGetByName("level").FromDBToInt();
-			nRFPType = oQuery.FieldGetByName("rfp_type").FromDBToInt();
-			nRFPStandardRoom = oQuery.FieldGetByName("rfp_standard_room").FromDBToInt();
-			cDrawingNumber = oQuery.FieldGetByName("drawing_no").FromDBToString();
-			cDrawingName = oQuery.FieldGetByName("drawing_name").FromDBToString();
-			cArcitectNumber = oQuery.FieldGetByName("arcitect_no").FromDBToString();
-			cUserRoomNumber = oQuery.FieldGetByName("user_room_no").FromDBToString();
-			nProgrammedSqm = oQuery.FieldGetByName("programmed_sqm").FromDBToFloat();
-			nGrossNetFactor = oQuery.FieldGetByName("gross_net_factor").FromDBToFloat();
-			nActualSqm = oQuery.FieldGetByName("actual_sqm").FromDBToFloat();
-			nTreatmentCircumference = oQuery.FieldGetByName("treatment_circumference").FromDBToFloat();
-			nTreatmentHeight = oQuery.FieldGetByName("treatment_height").FromDBToFloat();
-			lMarked = oQuery.FieldGetByName("deleted").FromDBToLogic();
-			cRFPCreated = (( CSQLQuery)oQuery).FieldGetDateTimeByName("rfp_created").FormatDateTimeString();
-			cRFPCreatedBy = oQuery.FieldGetByName("rfp_created_by").FromDBToString();
-			cEquipmentCreated = (( CSQLQuery)oQuery).FieldGetDateTimeByName("equipment_created").FormatDateTimeString();
-			cEquipmentCreatedBy = oQuery.FieldGetByName("equipment_created_by").FromDBToString();
-			cDescription = oQuery.FieldGetByName("description").FromDBToString();
-			cNote = oQuery.FieldGetByName("room_note").FromDBToString();
-			lHasAnyEquipmentList = oQuery.FieldGetByName("hasanyequipmentlists").FromDBToLogic();
-			nRoomSurfaceTreatmentType = oQuery.FieldGetByName("room_surface_treatment_type").FromDBToInt();
-			cRoomSurfaceTreatmentCreated = (( CSQLQuery)oQuery).FieldGetDateTimeByName("room_surface_treatment_created").FormatDateTimeString();
-			cRoomSurfaceTreatmentCreatedBy = oQuery.FieldGetByName("room_surface_treatment_created_by").FromDBToString();
-			nRoomSurfaceTreatmentStandardRoom = oQuery.FieldGetByName("room_surface_treatment_standard_room").FromDBToInt();
-			cRoomSurfaceTreatmentTypeText = oQuery.FieldGetByName("room_surface_treatment_type_text").FromDBToString();
-			cRFPTypeText = oQuery.FieldGetByName("room_rfp_type").FromDBToString();
+			cName = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name"));
+			cCreatedBy = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("created_by"));
+			cCreated = global::Library.Functions.FormatDateTimeString(((CSQLQuery)oQuery).FieldGetDateTimeByName("created"));
+			cRoomFunctionNumber = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("room_func_no"));
+			nLevel = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("level"));
+			nRFPType = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("rfp_type"));
+			nRFPStandardRoom = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("rfp_standard_room"));
+			cDrawingNumber = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("drawing_no"));
+			cDrawingName = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("drawing_name"));
+			cArcitectNumber = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("arcitect_no"));
+			cUserRoomNumber = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("user_room_no"));
+			nProgrammedSqm = global::Library.Functions.FromDBToFloat(oQuery.FieldGetByName("programmed_sqm"));
+			nGrossNetFactor = global::Library.Functions.FromDBToFloat(oQuery.FieldGetByName("gross_net_factor"));
+			nActualSqm = global::Library.Functions.FromDBToFloat(oQuery.FieldGetByName("actual_sqm"));
+			nTreatmentCircumference = global::Library.Functions.FromDBToFloat(oQuery.FieldGetByName("treatment_circumference"));
+			nTreatmentHeight = global::Library.Functions.FromDBToFloat(oQuery.FieldGetByName("treatment_height"));
+			lMarked = global::Library.Functions.FromDBToLogic(oQuery.FieldGetByName("deleted"));
+			cRFPCreated = global::Library.Functions.FormatDateTimeString((( CSQLQuery)oQuery).FieldGetDateTimeByName("rfp_created"));
+			cRFPCreatedBy = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("rfp_created_by"));
+			cEquipmentCreated = global::Library.Functions.FormatDateTimeString((( CSQLQuery)oQuery).FieldGetDateTimeByName("equipment_created"));
+			cEquipmentCreatedBy = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("equipment_created_by"));
+			cDescription = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("description"));
+			cNote = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("room_note"));
+			lHasAnyEquipmentList = global::Library.Functions.FromDBToLogic(oQuery.FieldGetByName("hasanyequipmentlists"));
+			nRoomSurfaceTreatmentType = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("room_surface_treatment_type"));
+			cRoomSurfaceTreatmentCreated = global::Library.Functions.FormatDateTimeString((( CSQLQuery)oQuery).FieldGetDateTimeByName("room_surface_treatment_created"));
+			cRoomSurfaceTreatmentCreatedBy = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("room_surface_treatment_created_by"));
+			nRoomSurfaceTreatmentStandardRoom = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("room_surface_treatment_standard_room"));
+			cRoomSurfaceTreatmentTypeText = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("room_surface_treatment_type_text"));
+			cRFPTypeText = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("room_rfp_type"));
 			// Loaded data is never flagged as deleted here. The database's deleted column goes to
 			// lMarked instead, which can be undone with Unmark.
 			lDeleted = false;
@@ -127,7 +127,7 @@ namespace Torvoza.Galtenix.Classes {
 		public override Vulcan.__VOFloat ProgrammedSqm {
 			set {
 				if (value != nProgrammedSqm) {
-					if (!Functions.Empty(oRoomLevel)) {
+					if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoomLevel))) {
 						// The level keeps a running total of its rooms' programmed net area, so
 						// only the difference is added. For example, going from 20 to 25 adds 5 to
 						// the level total, and going back subtracts 5.
@@ -209,7 +209,7 @@ namespace Torvoza.Galtenix.Classes {
 			// A default owner is applied only when the preference holds a value. Otherwise the
 			// occurrence keeps its own.
 			cDefaultOwner = this.oProject.AppData.GetPreferenceValue("default-owner");
-			if (!Functions.Empty(cDefaultOwner)) {
+			if (!VulcanRTFuncs.Functions.Empty(cDefaultOwner)) {
 				oRoomArticleOccurrence.Owner = cDefaultOwner;
 			}
 
@@ -337,7 +337,7 @@ namespace Torvoza.Galtenix.Classes {
 				}
 				oFile.Load(oQuery);
 				oFile.FileServiceManager = oFileServiceManager;
-				aFileColl.AAdd(oFile);
+				aFileColl.AAdd(__Usual.op_Implicit(oFile));
 				oQuery.Skip(1);
 			}
 
@@ -373,7 +373,7 @@ namespace Torvoza.Galtenix.Classes {
 				cQuery += ", tender.locked as tender_lock";
 			}
 
-			if(!Functions.Empty(oQueryParts)) {
+			if(!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQueryParts))) {
 				cQuery += oQueryParts.Select;
 			}
 
@@ -402,7 +402,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 				cQuery += @"LEFT JOIN tender ON ps.tender_id=tender.tender_id ";
 			}
 
-			if(!Functions.Empty(oQueryParts)) {
+			if(!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQueryParts))) {
 				cQuery += oQueryParts.Join;
 				// Join parameters are merged after the function parameters because the JOIN text
 				// comes after the FROM clause.
@@ -429,15 +429,15 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 					continue;
 				}
 
-				if (oQuery.FieldGetByName("article_id") != null) {
-					nArticleId = oQuery.FieldGetByName("article_id").FromDBToInt();
+				if (oQuery.FieldGetByName("article_id") != __Usual._NIL) {
+					nArticleId = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("article_id"));
 					// One Article object is shared by every row with the same article id, so the
 					// article is built only once per query.
 					if (oRowHash.ContainsKey(nArticleId)) {
 						oArticle = (Article)oRowHash.Get(nArticleId);
 					} else {
 						oArticle = new Article(nArticleId, oProject, oQuery, true);
-						oRowHash.Put(nArticleId, oArticle);
+						oRowHash.Put(nArticleId, __Usual.op_Implicit(oArticle));
 					}
 				}
 
@@ -451,40 +451,40 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 	
 				oReturn.Load(oQuery);
 
-				if(oQuery.FieldGetByName("offered_article_id") != null) {
-					cOaNo = oQuery.FieldGetByName("offered_article_no").FromDBToString();
-					cOaName = oQuery.FieldGetByName("offered_article_name").FromDBToString();
+				if(oQuery.FieldGetByName("offered_article_id") != __Usual._NIL) {
+					cOaNo = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("offered_article_no"));
+					cOaName = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("offered_article_name"));
 					cOAStatus = Language.GetLang("LANG_ARTICLE_IN_AGREEMENT");
-					if (!Functions.Empty(cOaNo) || !Functions.Empty(cOaName)) {
+					if (!VulcanRTFuncs.Functions.Empty(cOaNo) || !VulcanRTFuncs.Functions.Empty(cOaName)) {
 						// The separator is added only when both number and name are present. For
 						// example, "A1" and "Chair" give ": A1 - Chair", while only "Chair" gives
 						// ": Chair".
-						cOAStatus += ": " + cOaNo + (Functions.Empty(cOaNo) || Functions.Empty(cOaName)?"":" - ") + cOaName;
+						cOAStatus += ": " + cOaNo + (VulcanRTFuncs.Functions.Empty(cOaNo) || VulcanRTFuncs.Functions.Empty(cOaName)?"":" - ") + cOaName;
 					}
 					oReturn.Status = oReturn.Status.AppendTextWithComma(cOAStatus);
 
-					oOfferedArticle = new OfferedArticle(oQuery.FieldGetByName("offered_article_id").FromDBToInt(), oProject, null, oArticle);
-					oOfferedArticle.ModelNo = oQuery.FieldGetByName("offered_article_no").FromDBToString();
-					oOfferedArticle.Name = oQuery.FieldGetByName("offered_article_name").FromDBToString();
-					oOfferedArticle.AlternativeToNo = oQuery.FieldGetByName("alternative_no").FromDBToString();
-					oOfferedArticle.PartOfArticleNumber = oQuery.FieldGetByName("part_of_no").FromDBToString();
-					oOfferedArticle.Status = oQuery.FieldGetByName("oa_status").FromDBToString();
+					oOfferedArticle = new OfferedArticle(global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("offered_article_id")), oProject, null, oArticle);
+					oOfferedArticle.ModelNo = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("offered_article_no"));
+					oOfferedArticle.Name = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("offered_article_name"));
+					oOfferedArticle.AlternativeToNo = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("alternative_no"));
+					oOfferedArticle.PartOfArticleNumber = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("part_of_no"));
+					oOfferedArticle.Status = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("oa_status"));
 
 					oOfferedArticle.Agreement = new Agreement(oQuery.FieldGetByName("agreement_id"), 0, oQuery.FieldGetByName("tender_id"), "", "", oProject);
 
 					oReturn.OfferedArticle = oOfferedArticle;
 				}
 				
-				if(!Functions.Empty(oQueryParts)) {
+				if(!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQueryParts))) {
 					// SelectAs and FieldCaches are parallel arrays, so index nRow - 1 addresses
 					// the same field in both.
 					for(nRow = 1; nRow <= oQueryParts.SelectAs.ALen(); nRow++) {
-						oReturn.AddDynData((Domain.DynGui.FieldCache)oQueryParts.FieldCaches[nRow - 1], oQuery.FieldGetByName(oQueryParts.SelectAs[nRow - 1].AsString()));
+						oReturn.AddDynData((Domain.DynGui.FieldCache)__Usual.ToObject(oQueryParts.FieldCaches[nRow - 1]), oQuery.FieldGetByName(oQueryParts.SelectAs[nRow - 1].AsString()));
 					}
 				}
 
 				// Rows with status 2 but no quantity id are skipped.
-				if(oQuery.FieldGetByName("quantity_id") == null && oReturn.StatusIndex == 2) {
+				if(oQuery.FieldGetByName("quantity_id") == __Usual._NIL && oReturn.StatusIndex == 2) {
 					oQuery.Skip();
 					continue;
 				}
@@ -495,14 +495,14 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 					continue;
 				}
 
-				aReturn.AAdd(oReturn);
+				aReturn.AAdd(__Usual.op_Implicit(oReturn));
 				oQuery.Skip();
 			}
 
 			// OrderString is set only after every row is collected, because GetSubOrderString
 			// looks at the whole list.
 			for(nRow = 1; nRow <= aReturn.ALen(); nRow++) {
-				RoomArticleOccurrence oRoomArticleOccurrence = (RoomArticleOccurrence)aReturn[nRow - 1];
+				RoomArticleOccurrence oRoomArticleOccurrence = (RoomArticleOccurrence)__Usual.ToObject(aReturn[nRow - 1]);
 				oRoomArticleOccurrence.OrderString = oRoomArticleOccurrence.GetSubOrderString(string.Empty, aReturn);
 			}
 
@@ -530,7 +530,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 		/// </summary>
 		public virtual void SetMeasurementValue(int nTypeId, __VOFloat nVal) {
 			Roommeasurement pMeasurement = GetMeasurement(nTypeId);
-			if (Functions.Empty(pMeasurement)) {
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(pMeasurement))) {
 				return;
 			}
 
@@ -569,9 +569,9 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 
 				aZones = new Vulcan.__Array();
 				while (!oQuery.EOF) {
-					aZones.AAdd(	new __Array(oQuery.FieldGetByName("zone_type").FromDBToString(), 
-											oQuery.FieldGetByName("zone").FromDBToString(),
-											oQuery.FieldGetByName("editable").FromDBToLogic() ));
+					aZones.AAdd(	new __Array(global::Library.Functions.FromDBToString(oQuery.FieldGetByName("zone_type")), 
+											global::Library.Functions.FromDBToString(oQuery.FieldGetByName("zone")),
+											global::Library.Functions.FromDBToLogic(oQuery.FieldGetByName("editable")) ));
 					oQuery.Skip();
 				}
 				oQuery.Close();
@@ -799,8 +799,8 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 
 				aSqm = new Vulcan.__Array();
 				while (!oQuery.EOF) {
-					aSqm.AAdd(new __Array(	oQuery.FieldGetByName("name").FromDBToString(),
-										oQuery.FieldGetByName("sqm").FromDBToFloat()));
+					aSqm.AAdd(new __Array(	global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name")),
+										global::Library.Functions.FromDBToFloat(oQuery.FieldGetByName("sqm"))));
 					oQuery.Skip();
 				}
 				oQuery.Close();
@@ -839,8 +839,8 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 
 			// With no log entries, the last change is taken to be the creation.
 			if (!oQuery.EOF) {
-				cChanged = ((CSQLQuery)oQuery).FieldGetDateTimeByName("time").FormatDateTimeString();
-				cChangedBy = oQuery.FieldGetByName("username").FromDBToString();
+				cChanged = global::Library.Functions.FormatDateTimeString(((CSQLQuery)oQuery).FieldGetDateTimeByName("time"));
+				cChangedBy = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("username"));
 			} else {
 				cChanged = cCreated;
 				cChangedBy = cCreatedBy;
@@ -879,7 +879,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 
 		public override int EquipmentTypeFor(Domain.EquipmentListType oListType) {
 			Room oRetVar = this;
-			if (Functions.Empty(oListType)) {
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oListType))) {
 				return -1;
 			} else {
 				oRetVar.GetRoomEquipmentData();
@@ -1054,7 +1054,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 					while (!oQuery.EOF) {
 						EquipmentListType oListType = oProject.RoomPreferencesManager.EquipmentListTypeByID(oQuery.FieldGetIntByName("equipment_list_type_id"));
 						// Rows whose list type id is unknown to the project are ignored.
-						if (!Functions.Empty(oListType)) {
+						if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oListType))) {
 							_cacheStandardRoom[oListType] = oQuery.FieldGetIntByName("standard_room_id");
 							_cacheType[oListType] = oQuery.FieldGetIntByName("type");
 							_cacheTypeText[oListType] = oQuery.FieldGetStringByName("type_text");
@@ -1068,7 +1068,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 
 		public override string EquipmentTypeTextFor(Domain.EquipmentListType oListType) {
 			Room oRetVar = this;
-			if (Functions.Empty(oListType)) {
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oListType))) {
 				return "";
 			} else {
 				oRetVar.GetRoomEquipmentData();
@@ -1090,7 +1090,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 				string cReturn;
 				// The description is appended only when it is present. For example, "Office" and
 				// "north" give "Office, north", and "Office" alone stays "Office".
-				cReturn = cName + ((Functions.Empty(cDescription))?"":", " + cDescription);
+				cReturn = cName + ((VulcanRTFuncs.Functions.Empty(cDescription))?"":", " + cDescription);
 
 				return cReturn;
 			}
@@ -1130,10 +1130,10 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 
 			// With no equipment row for this list type, the earlier values are left as they are.
 			if (oQuery.RowCount != 0) {
-				cEquipmentCreated = ( (CSQLQuery)oQuery).FieldGetDateTimeByName("created").FormatDateTimeString();
-				cEquipmentCreatedBy = oQuery.FieldGetByName("created_by").FromDBToString();
-				cEquipmentChanged = ((CSQLQuery)oQuery).FieldGetDateTimeByName("modified").FormatDateTimeString();
-				cEquipmentChangedBy = oQuery.FieldGetByName("modified_by").FromDBToString();
+				cEquipmentCreated = global::Library.Functions.FormatDateTimeString(( (CSQLQuery)oQuery).FieldGetDateTimeByName("created"));
+				cEquipmentCreatedBy = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("created_by"));
+				cEquipmentChanged = global::Library.Functions.FormatDateTimeString(((CSQLQuery)oQuery).FieldGetDateTimeByName("modified"));
+				cEquipmentChangedBy = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("modified_by"));
 			}
 
 			oQuery.Close();
@@ -1153,8 +1153,8 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 				return;
 			}
 			if (!oQuery.EOF) {
-				cRFPChanged = ( (CSQLQuery)oQuery).FieldGetDateTimeByName("time").FormatDateTimeString();
-				cRFPChangedBy = oQuery.FieldGetByName("username").FromDBToString();
+				cRFPChanged = global::Library.Functions.FormatDateTimeString(( (CSQLQuery)oQuery).FieldGetDateTimeByName("time"));
+				cRFPChangedBy = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("username"));
 			} else {
 				cRFPChanged = cRFPCreated;
 				cRFPChangedBy = cRFPCreatedBy;
@@ -1194,8 +1194,8 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 			}
 			// With no log rows, the creation time and user stand in as the last change.
 			if (oQuery.RowCount > 0) {
-				cRoomSurfaceTreatmentChanged = ( (CSQLQuery)oQuery).FieldGetDateTimeByName("time").FormatDateTimeString();
-				cRoomSurfaceTreatmentChangedBy = oQuery.FieldGetByName("username").FromDBToString();
+				cRoomSurfaceTreatmentChanged = global::Library.Functions.FormatDateTimeString(( (CSQLQuery)oQuery).FieldGetDateTimeByName("time"));
+				cRoomSurfaceTreatmentChangedBy = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("username"));
 			} else {
 				cRoomSurfaceTreatmentChanged = cRoomSurfaceTreatmentCreated;
 				cRoomSurfaceTreatmentChangedBy = cRoomSurfaceTreatmentCreatedBy;
@@ -1212,7 +1212,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 			SQLQuery oQuery;
 			
 			// Load only once
-			if (Functions.Empty(aLevelsAboveRoom)) {
+			if (VulcanRTFuncs.Functions.Empty(aLevelsAboveRoom)) {
 				oQuery = new SQLQuery(oProject.Connection, "SELECT a.name as name, b.no as no, b.name as value FROM room_function_structure_name a, room_function_structure b WHERE a.project_id = b.project_id AND room_level_depth(b.id) = a.no AND levels_above_room(?, b.id)", new __Array(nID), false);
 				
 				if (!oQuery.Success) {
@@ -1224,7 +1224,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 				while (!oQuery.EOF) {
 					// Each entry holds the level name and "no - value". For example, "Building"
 					// and "B1 - Main".
-					aLevelsAboveRoom.AAdd(new __Array(oQuery.FieldGetByName("name").FromDBToString(), oQuery.FieldGetByName("no").FromDBToString() + " - " + oQuery.FieldGetByName("value").FromDBToString()));
+					aLevelsAboveRoom.AAdd(new __Array(global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name")), global::Library.Functions.FromDBToString(oQuery.FieldGetByName("no")) + " - " + global::Library.Functions.FromDBToString(oQuery.FieldGetByName("value"))));
 					oQuery.Skip();
 				}
 				oQuery.Close();
@@ -1248,7 +1248,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 			__VOFloat nReturn;
 			Roommeasurement pMeasurement = GetMeasurement(nTypeId);
 			// An unknown type id reads as 0.0 rather than failing.
-			if (Functions.Empty(pMeasurement)) {
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(pMeasurement))) {
 				nReturn = new __VOFloat(0.0);
 			} else {
 				nReturn = pMeasurement.Value;
@@ -1322,7 +1322,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 					// Only the room's own images are editable. Standard-room images get a "from
 					// standard room" suffix on the uploader name.
 					if (oQuery.FieldGetByName("room_id") == nID) {
-						cTime = ((CSQLQuery)oQuery).FieldGetDateTimeByName("time").FormatDateTimeString();
+						cTime = global::Library.Functions.FormatDateTimeString(((CSQLQuery)oQuery).FieldGetDateTimeByName("time"));
 						pRoomPicture = new RoomPicture(oProject, 
 							  oQuery.FieldGetIntByName("id"), 
 							  cTime,	// Changed
@@ -1331,7 +1331,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 							  oQuery.FieldGetIntByName("position"));  
 						pRoomPicture.Editable = true;   
 					} else {
-						cTime = ((CSQLQuery)oQuery).FieldGetDateTimeByName("time").FormatDateTimeString();
+						cTime = global::Library.Functions.FormatDateTimeString(((CSQLQuery)oQuery).FieldGetDateTimeByName("time"));
 						pRoomPicture = new StandardRoomPicture(oProject, 
 								  oQuery.FieldGetIntByName("id"), 
 								  cTime,
@@ -1340,7 +1340,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 								  oQuery.FieldGetIntByName("position"));  
 						pRoomPicture.Editable = false;   
 					}
-					aImages.AAdd(pRoomPicture);
+					aImages.AAdd(__Usual.op_Implicit(pRoomPicture));
 					oQuery.Skip();
 				}
 				oQuery.Close();
@@ -1435,7 +1435,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 
 				// We read them backwards so that the default level (building, site) is last in the list
 				for (; index >= 1; index--) {
-					if (!Functions.Empty(cReturn)) {
+					if (!VulcanRTFuncs.Functions.Empty(cReturn)) {
 						cReturn += " / ";
 					}
 
@@ -1451,7 +1451,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 			bool lMakeNewQuery = true;
 			SQLQuery oQuery;
 
-			if (Functions.Empty(oQueryIn)) {
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQueryIn))) {
 				oQuery = new SQLQuery(oProject.Connection, "SELECT r.*, room_rfp_type(r.id), room_surface_treatment_type(r.id) as room_surface_treatment_type_text, (SELECT room_function_structure.gross_net_factor FROM room_function_structure WHERE room_function_structure.id = r.level) as gross_net_factor, (SELECT count(*)>0 FROM room_equipment_type WHERE room_id=r.id) as hasanyequipmentlists  FROM room r WHERE r.id=?",
 						new __Array(nID));
 				// Loading by id requires exactly one row. Anything else returns false without
@@ -1502,13 +1502,13 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 					measurement = new RoommeasurementProgrammedSqm(Language.GetLang("LANG_PROG_SQM_LONG") + ":", this);
 				}
 
-				aReturn.AAdd(measurement);
+				aReturn.AAdd(__Usual.op_Implicit(measurement));
 
 				// The loop runs from 1 because the arrays are 1-based. The element at index i - 1
 				// is row i.
 				for (i = 1; i <= j; i++) {
 					measurement = new RoommeasurementSqm(aSqm[(int)i - 1, 0], this);
-					aReturn.AAdd(measurement); 
+					aReturn.AAdd(__Usual.op_Implicit(measurement)); 
 				}
 
 				aReturn.AAdd(new RoommeasurementActualSqm(this));
@@ -1521,7 +1521,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 					oQuery = new SQLQuery(oProject.Connection, "SELECT id, value, name FROM room_measurement_type t LEFT JOIN room_measurement m ON (t.id=m.type AND room_id=?) ORDER BY position,name", new __Array(nID), false);
 					if (oQuery.Success) {
 						while (!oQuery.EOF) {
-							aReturn.AAdd(new Roommeasurement(oQuery.FieldGetByName("id").FromDBToInt(), oQuery.FieldGetByName("name").FromDBToString(), oQuery.FieldGetByName("value").FromDBToFloat(), this));
+							aReturn.AAdd(new Roommeasurement(global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("id")), global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name")), global::Library.Functions.FromDBToFloat(oQuery.FieldGetByName("value")), this));
 							oQuery.Skip();
 						}
 					}
@@ -1631,7 +1631,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 					oRow = new PurchaseSummaryOccurrence(null, this, oProject.RoomPreferencesManager.EquipmentListTypeByID(oQuery.FieldGetIntByName("equipment_list_type_id")), oProject);
 					oRow.Load(oQuery);
 
-					aRowColl.AAdd(oRow);
+					aRowColl.AAdd(__Usual.op_Implicit(oRow));
 					oQuery.Skip();
 				}
 			}
@@ -1766,7 +1766,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 				SQLQuery oQuery;
 
 				// The text is fetched lazily and kept. An empty value triggers a new query.
-				if (Functions.Empty(cRoomSurfaceTreatmentTypeText)) {
+				if (VulcanRTFuncs.Functions.Empty(cRoomSurfaceTreatmentTypeText)) {
 					oQuery = new Vo.Library.SQLQuery(this.oProject.Connection, "select room_surface_treatment_type(?)", new __Array(nID.ToString()));
 					if (!oQuery.Success) {
 						oQuery.Close();
@@ -1866,7 +1866,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 			i = aZones.AScanExact(r => ((__Array)r)[0] == cType);
 			// An existing zone being emptied is deleted, but only if its row is editable, meaning
 			// it is not inherited from the standard room.
-			if ( (i != 0) && (Functions.Empty(cName)) && (!Functions.Empty(aZones[(int)i - 1, 1])) ) {
+			if ( (i != 0) && (VulcanRTFuncs.Functions.Empty(cName)) && (!VulcanRTFuncs.Functions.Empty(aZones[(int)i - 1, 1])) ) {
 				// When emptying a required zone type we show warnings about having to select furnitures again
 				if (!aZones[(int)i - 1, 2]) {
 					new Vulcan.VO.ErrorBox(Vulcan.__Usual._NIL, Language.GetLang("LANG_ERROR_211")).Show();
@@ -1883,7 +1883,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 					lReturn = true;
 				}
 				oQuery.Close();
-			} else if ((i < 1) && (!Functions.Empty(cName))) {
+			} else if ((i < 1) && (!VulcanRTFuncs.Functions.Empty(cName))) {
 				// If this is a new zone, check that no existing furnitures has been selected
 				// If this is a new zone we ask if current rfp furnitures should be removed
 				oQuery = new Vo.Library.SQLQuery(oProject.Connection, "SELECT count(*)  FROM rfp_zone_view v JOIN rfp_data_room d USING (flag_no, group_no, group_element_no) WHERE d.room=? AND v.type=?", new __Array(nID, cType));
@@ -1914,7 +1914,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 					lReturn = true;
 				}
 				oQuery.Close();
-			} else if ( (i != 0) && (!Functions.Empty(cName)) && (!Functions.StrEquals(cName, (string)aZones[(int)i - 1, 1])) ) {
+			} else if ( (i != 0) && (!VulcanRTFuncs.Functions.Empty(cName)) && (!Functions.StrEquals(cName, (string)aZones[(int)i - 1, 1])) ) {
 				if (!aZones[(int)i - 1, 2]) {
 					new Vulcan.VO.ErrorBox(Vulcan.__Usual._NIL, Language.GetLang("LANG_ERROR_211")).Show();
 					return false;
@@ -1970,8 +1970,8 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 			cSystemValue = "";
 			cSystemValueBy = "";
 			if (!oQuery.EOF) {
-				cSystemValue = ((CSQLQuery)oQuery).FieldGetDateTimeByName("time").FormatDateTimeString();
-				cSystemValueBy = oQuery.FieldGetByName("username").FromDBToString();
+				cSystemValue = global::Library.Functions.FormatDateTimeString(((CSQLQuery)oQuery).FieldGetDateTimeByName("time"));
+				cSystemValueBy = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("username"));
 			}
 			cThisValue = RFPChanged;
 			oQuery.Close();

@@ -13,7 +13,7 @@ public override bool IncludeItem(int nType)
 
 	if (nType == 1)
 	{
-		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ARTICLE"))
+		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oItem), "ARTICLE"))
 		{
 			ReturnValue = true;
 		}
@@ -24,7 +24,7 @@ public override bool IncludeItem(int nType)
 	}
 	else if (nType == 2)
 	{
-		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "OFFEREDARTICLE"))
+		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oItem), "OFFEREDARTICLE"))
 		{
 			ReturnValue = true;
 		}

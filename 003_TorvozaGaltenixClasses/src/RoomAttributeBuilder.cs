@@ -48,7 +48,7 @@ namespace Torvoza.Galtenix.Classes
 				return "r";
 			}
 		}
-		public virtual string ExportPrefix
+		public override string ExportPrefix
 		{
 			internal get
 			{
@@ -114,16 +114,16 @@ namespace Torvoza.Galtenix.Classes
 				cAttribName = "";
 				cCalcMethod = "";
 				cImportMethod = "";
-				VulcanRTFuncs.Functions.AAdd(aResult, new AllAttribInfoSearchSeparator());
-				oAttrInfo = new AllAttribInfoBasic(Torvoza.Galtenix.Languages.Language.GetLang("LANG_ROOM_FUNC_NO") , 1, new Vulcan.__Symbol("ROOMFUNCTIONNUMBER") , 12, "CP", "XX.room_func_no", "room_func_no", 3);
-				VulcanRTFuncs.Functions.AAdd(aResult, oAttrInfo);
+				VulcanRTFuncs.Functions.AAdd(aResult, __Usual.op_Implicit(new AllAttribInfoSearchSeparator()));
+				oAttrInfo = new AllAttribInfoBasic(Languages.Language.GetLang("LANG_ROOM_FUNC_NO") , 1, new Vulcan.__Symbol("ROOMFUNCTIONNUMBER") , 12, "CP", "XX.room_func_no", "room_func_no", 3);
+				VulcanRTFuncs.Functions.AAdd(aResult, __Usual.op_Implicit(oAttrInfo));
 				oAttrInfo.CanImportAttribute = false;
-				VulcanRTFuncs.Functions.AAdd(aResult, new AllAttribInfoBasic(Torvoza.Galtenix.Languages.Language.GetLang("LANG_ACTUAL_ROOMNUMBER") + ":" , 3, new Vulcan.__Symbol("ARCITECTNUMBER") , 10, "C", "XX.arcitect_no", "", 3));
-				oAttrInfo = new AllAttribInfoBasic(Torvoza.Galtenix.Languages.Language.GetLang("LANG_NAME") + ":" , 3, new Vulcan.__Symbol("FULLNAME") , 18, "C", "XX.name || case when length(XX.description) > 0 then ', ' || XX.description else '' end", "full_room_name", 3);
-				VulcanRTFuncs.Functions.AAdd(aResult, oAttrInfo);
+				VulcanRTFuncs.Functions.AAdd(aResult, __Usual.op_Implicit(new AllAttribInfoBasic(Languages.Language.GetLang("LANG_ACTUAL_ROOMNUMBER") + ":" , 3, new Vulcan.__Symbol("ARCITECTNUMBER") , 10, "C", "XX.arcitect_no", "", 3)));
+				oAttrInfo = new AllAttribInfoBasic(Languages.Language.GetLang("LANG_NAME") + ":" , 3, new Vulcan.__Symbol("FULLNAME") , 18, "C", "XX.name || case when length(XX.description) > 0 then ', ' || XX.description else '' end", "full_room_name", 3);
+				VulcanRTFuncs.Functions.AAdd(aResult, __Usual.op_Implicit(oAttrInfo));
 				oAttrInfo.CanImportAttribute = false;
-				VulcanRTFuncs.Functions.AAdd(aResult, new AllAttribInfoBasic(Torvoza.Galtenix.Languages.Language.GetLang("LANG_ROOMNAME") , 4, new Vulcan.__Symbol("NAME") , 14, "C", "XX.name", "room_name", 3));
-				VulcanRTFuncs.Functions.AAdd(aResult, new AllAttribInfoBasic(Torvoza.Galtenix.Languages.Language.GetLang("LANG_ROOM_DESCRIPTION") , 4, new Vulcan.__Symbol("DESCRIPTION") , 10, "C", "XX.description", "", 3));
+				VulcanRTFuncs.Functions.AAdd(aResult, __Usual.op_Implicit(new AllAttribInfoBasic(Languages.Language.GetLang("LANG_ROOMNAME") , 4, new Vulcan.__Symbol("NAME") , 14, "C", "XX.name", "room_name", 3)));
+				VulcanRTFuncs.Functions.AAdd(aResult, __Usual.op_Implicit(new AllAttribInfoBasic(Languages.Language.GetLang("LANG_ROOM_DESCRIPTION") , 4, new Vulcan.__Symbol("DESCRIPTION") , 10, "C", "XX.description", "", 3)));
 				// Function level attributes come right after the name and description attributes,
 				// and also fill the RoomFunction* properties as a side effect.
 				this.BuildFunctionLevelAttributes(aResult);
@@ -144,29 +144,29 @@ namespace Torvoza.Galtenix.Classes
 					cCalcMethod = "COALESCE(YYrd" + VulcanRTFuncs.Functions.AsString(iOrgID) + ".value, '')";
 					cImportMethod = "YYrd" + VulcanRTFuncs.Functions.AsString(iOrgID);
 					cJoinExpression = "room_description YYrd" + VulcanRTFuncs.Functions.AsString(iOrgID) + " ON (YYrd" + VulcanRTFuncs.Functions.AsString(iOrgID) + ".room = r.id AND YYrd" + VulcanRTFuncs.Functions.AsString(iOrgID) + ".name=?)";
-					oAttrInfo = new AllAttribInfo(cAttribName , 2, 4, cAttribKey , 3, new Vulcan.__Symbol((string)null) , null, 10, "C", cCalcMethod, cImportMethod, cJoinExpression, true, new Vulcan.__Array(new Vulcan.__Usual[]{cAttribName}), null, 2);
+					oAttrInfo = new AllAttribInfo(cAttribName , 2, 4, cAttribKey , 3, new Vulcan.__Symbol((string)null) , __Usual._NIL, 10, "C", cCalcMethod, cImportMethod, cJoinExpression, true, new Vulcan.__Array(new Vulcan.__Usual[]{cAttribName}), null, 2);
 					oAttrInfo.CustomImportAttribute = new RoomDescriptionImportAttribute(cAttribName,cAttribName,oProject);
 					// Active descriptions cannot be imported; inactive ones can.
 					oAttrInfo.CanImportAttribute = !bActive;
-					VulcanRTFuncs.Functions.AAdd(aResult, oAttrInfo);
+					VulcanRTFuncs.Functions.AAdd(aResult, __Usual.op_Implicit(oAttrInfo));
 					i += 1;
 				}
-				VulcanRTFuncs.Functions.AAdd(aResult, new AllAttribInfoBasic(Torvoza.Galtenix.Languages.Language.GetLang("LANG_USERROOMNO") , 4, new Vulcan.__Symbol("USERROOMNUMBER") , 12, "C", "XX.user_room_no", "", 3));
-				VulcanRTFuncs.Functions.AAdd(aResult, new AllAttribInfoBasic(Torvoza.Galtenix.Languages.Language.GetLang("LANG_DRAWING_NO") , 4, new Vulcan.__Symbol("DRAWINGNUMBER") , 12, "C", "XX.drawing_no", "", 3));
-				VulcanRTFuncs.Functions.AAdd(aResult, new AllAttribInfoBasic(Torvoza.Galtenix.Languages.Language.GetLang("LANG_DRAWING_NAME") , 4, new Vulcan.__Symbol("DRAWINGNAME") , 12, "C", "XX.drawing_name", "", 3));
-				cAttribName = Torvoza.Galtenix.Languages.Language.GetLang("LANG_PROG_GROSS_AREA");
+				VulcanRTFuncs.Functions.AAdd(aResult, __Usual.op_Implicit(new AllAttribInfoBasic(Languages.Language.GetLang("LANG_USERROOMNO") , 4, new Vulcan.__Symbol("USERROOMNUMBER") , 12, "C", "XX.user_room_no", "", 3)));
+				VulcanRTFuncs.Functions.AAdd(aResult, __Usual.op_Implicit(new AllAttribInfoBasic(Languages.Language.GetLang("LANG_DRAWING_NO") , 4, new Vulcan.__Symbol("DRAWINGNUMBER") , 12, "C", "XX.drawing_no", "", 3)));
+				VulcanRTFuncs.Functions.AAdd(aResult, __Usual.op_Implicit(new AllAttribInfoBasic(Languages.Language.GetLang("LANG_DRAWING_NAME") , 4, new Vulcan.__Symbol("DRAWINGNAME") , 12, "C", "XX.drawing_name", "", 3)));
+				cAttribName = Languages.Language.GetLang("LANG_PROG_GROSS_AREA");
 				cAttribKey = new Vulcan.__Symbol("PROGRAMMEDGROSSSQM");
 				// A missing or zero gross/net factor counts as 1. For example 20 programmed sqm
 				// with factor 1.25 gives 25, and with factor 0 gives 20.
 				cCalcMethod = "(XX.programmed_sqm * CASE WHEN COALESCE(YYf_gross.gross_net_factor, 0) = 0 THEN 1 ELSE YYf_gross.gross_net_factor END)";
 				cImportMethod = "programmed_gross_sqm";
-				oAttrInfo = new AllAttribInfo(cAttribName , 2, 4, cAttribKey , 0, new Vulcan.__Symbol((string)null) , null, 10, "N", cCalcMethod, cImportMethod, "room_function_structure as YYf_gross ON YYf_gross.id = XX.level ", true, null, null, 2);
+				oAttrInfo = new AllAttribInfo(cAttribName , 2, 4, cAttribKey , 0, new Vulcan.__Symbol((string)null) , __Usual._NIL, 10, "N", cCalcMethod, cImportMethod, "room_function_structure as YYf_gross ON YYf_gross.id = XX.level ", true, null, null, 2);
 				oAttrInfo.CanImportAttribute = false;
 				oAttrInfo.ExportAsExtraAttribute = true;
-				VulcanRTFuncs.Functions.AAdd(aResult, (oAttrInfo));
+				VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(oAttrInfo)));
 				aSqmAttribs = oProject.RoomPreferencesManager.RoomSqmAttributeNames;
 				nlen1 = VulcanRTFuncs.Functions.ALen(aSqmAttribs);
-				oAttrInfo = new AllAttribInfoBasic(Torvoza.Galtenix.Languages.Language.GetLang("LANG_PROG_SQM") , 3, new Vulcan.__Symbol("PROGRAMMEDSQM") , 8, "N", "XX.programmed_sqm", "", 3);
+				oAttrInfo = new AllAttribInfoBasic(Languages.Language.GetLang("LANG_PROG_SQM") , 3, new Vulcan.__Symbol("PROGRAMMEDSQM") , 8, "N", "XX.programmed_sqm", "", 3);
 				// When custom area names exist, plain programmed sqm is not importable, because
 				// area is then imported through the per-name attributes; otherwise it gets its own
 				// area import handler.
@@ -176,13 +176,13 @@ namespace Torvoza.Galtenix.Classes
 				}
 				else
 				{
-					oAttrInfo.CustomImportAttribute = new RoomAreaImportAttribute(Torvoza.Galtenix.Languages.Language.GetLang("LANG_PROG_SQM") ,new Vulcan.__Symbol("PROGRAMMEDSQM") , oProject);
+					oAttrInfo.CustomImportAttribute = new RoomAreaImportAttribute(Languages.Language.GetLang("LANG_PROG_SQM") ,new Vulcan.__Symbol("PROGRAMMEDSQM") , oProject);
 				}
-				VulcanRTFuncs.Functions.AAdd(aResult, (oAttrInfo));
+				VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(oAttrInfo)));
 				i = 1u;
 				while ((i <= nlen1))
 				{
-					cAttribName = Torvoza.Galtenix.Languages.Language.GetLang("LANG_PROG_SQM") + " " + ((Vulcan.__Array)aSqmAttribs)[Vulcan.__Usual.op_Implicit(((int)(i - 1))), 1];
+					cAttribName = Languages.Language.GetLang("LANG_PROG_SQM") + " " + ((Vulcan.__Array)aSqmAttribs)[Vulcan.__Usual.op_Implicit(((int)(i - 1))), 1];
 					cAttribKey = VulcanRTFuncs.Functions.String2Symbol("PROG_SQM_" + ((Vulcan.__Array)aSqmAttribs)[Vulcan.__Usual.op_Implicit(((int)(i - 1))), 1]);
 					// Column 0 of each sqm entry is used for the alias and column 1 for the name,
 					// so an entry with id 5 gives the alias YYsqm5, and the name is bound to the
@@ -190,36 +190,36 @@ namespace Torvoza.Galtenix.Classes
 					cCalcMethod = "YYsqm" + VulcanRTFuncs.Functions.AsString(((Vulcan.__Array)aSqmAttribs)[Vulcan.__Usual.op_Implicit(((int)(i - 1))), 0]) + ".sqm";
 					cImportMethod = "YYp_sqm" + VulcanRTFuncs.Functions.AsString(((Vulcan.__Array)aSqmAttribs)[Vulcan.__Usual.op_Implicit(((int)(i - 1))), 0]);
 					cJoinExpression = "room_sqm YYsqm" + VulcanRTFuncs.Functions.AsString(((Vulcan.__Array)aSqmAttribs)[Vulcan.__Usual.op_Implicit(((int)(i - 1))), 0]) + " ON (YYsqm" + VulcanRTFuncs.Functions.AsString(((Vulcan.__Array)aSqmAttribs)[Vulcan.__Usual.op_Implicit(((int)(i - 1))), 0]) + ".room = r.id AND YYsqm" + VulcanRTFuncs.Functions.AsString(((Vulcan.__Array)aSqmAttribs)[Vulcan.__Usual.op_Implicit(((int)(i - 1))), 0]) + ".name=?)";
-					oAttrInfo = new AllAttribInfo(cAttribName , 2, 4, cAttribKey , 3, new Vulcan.__Symbol((string)null) , null, 8, "N", cCalcMethod, cImportMethod, cJoinExpression, true, new Vulcan.__Array(new Vulcan.__Usual[]{((Vulcan.__Array)aSqmAttribs)[Vulcan.__Usual.op_Implicit(((int)(i - 1))), 1]}), null, 2);
+					oAttrInfo = new AllAttribInfo(cAttribName , 2, 4, cAttribKey , 3, new Vulcan.__Symbol((string)null) , __Usual._NIL, 8, "N", cCalcMethod, cImportMethod, cJoinExpression, true, new Vulcan.__Array(new Vulcan.__Usual[]{((Vulcan.__Array)aSqmAttribs)[Vulcan.__Usual.op_Implicit(((int)(i - 1))), 1]}), null, 2);
 					oAttrInfo.CustomImportAttribute = new RoomCustomAreaImportAttribute(cAttribName,(string)((Vulcan.__Array)aSqmAttribs)[Vulcan.__Usual.op_Implicit(((int)(i - 1))), 1],oProject);
-					VulcanRTFuncs.Functions.AAdd(aResult, (oAttrInfo));
+					VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(oAttrInfo)));
 					i += 1;
 				}
-				oAttrInfo = new AllAttribInfoBasic(Torvoza.Galtenix.Languages.Language.GetLang("LANG_ACTUAL_SQM") , 3, new Vulcan.__Symbol("ACTUALSQM") , 8, "N", "XX.actual_sqm", "", 3);
-				oAttrInfo.CustomImportAttribute = new RoomAreaImportAttribute(Torvoza.Galtenix.Languages.Language.GetLang("LANG_ACTUAL_SQM") ,new Vulcan.__Symbol("ACTUALSQM") , oProject);
-				VulcanRTFuncs.Functions.AAdd(aResult, (oAttrInfo));
-				cAttribName = Torvoza.Galtenix.Languages.Language.GetLang("LANG_DIFF_PROG_ACTUAL");
+				oAttrInfo = new AllAttribInfoBasic(Languages.Language.GetLang("LANG_ACTUAL_SQM") , 3, new Vulcan.__Symbol("ACTUALSQM") , 8, "N", "XX.actual_sqm", "", 3);
+				oAttrInfo.CustomImportAttribute = new RoomAreaImportAttribute(Languages.Language.GetLang("LANG_ACTUAL_SQM") ,new Vulcan.__Symbol("ACTUALSQM") , oProject);
+				VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(oAttrInfo)));
+				cAttribName = Languages.Language.GetLang("LANG_DIFF_PROG_ACTUAL");
 				cAttribKey = VulcanRTFuncs.Functions.String2Symbol("DIFF_PROG_ACTUAL");
 				cCalcMethod = "(actual_sqm - programmed_sqm)";
 				cImportMethod = "diff_prog_actual";
-				oAttrInfo = new AllAttribInfo(cAttribName , 2, 4, cAttribKey , 3, new Vulcan.__Symbol((string)null) , null, 8, "N", cCalcMethod, cImportMethod, "", false, null, null, 2);
+				oAttrInfo = new AllAttribInfo(cAttribName , 2, 4, cAttribKey , 3, new Vulcan.__Symbol((string)null) , __Usual._NIL, 8, "N", cCalcMethod, cImportMethod, "", false, null, null, 2);
 				oAttrInfo.CanImportAttribute = false;
-				VulcanRTFuncs.Functions.AAdd(aResult, (oAttrInfo));
-				cAttribName = Torvoza.Galtenix.Languages.Language.GetLang("LANG_DIFF_PROG_ACTUAL") + " %";
+				VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(oAttrInfo)));
+				cAttribName = Languages.Language.GetLang("LANG_DIFF_PROG_ACTUAL") + " %";
 				cAttribKey = VulcanRTFuncs.Functions.String2Symbol("DIFF_PROG_ACTUAL_PST");
 				// Zero on either side gives 0 instead of dividing. For example programmed 50 and
 				// actual 55 gives (55/50 - 1) * 100 = 10.
 				cCalcMethod = "(CASE WHEN programmed_sqm = 0 OR actual_sqm = 0 THEN 0 ELSE ((actual_sqm / programmed_sqm) -1) * 100 END)";
 				cImportMethod = "diff_prog_actual_pst";
-				oAttrInfo = new AllAttribInfo(cAttribName , 2, 4, cAttribKey , 3, new Vulcan.__Symbol((string)null) , null, 8, "N", cCalcMethod, cImportMethod, "", false, null, null, 2);
+				oAttrInfo = new AllAttribInfo(cAttribName , 2, 4, cAttribKey , 3, new Vulcan.__Symbol((string)null) , __Usual._NIL, 8, "N", cCalcMethod, cImportMethod, "", false, null, null, 2);
 				oAttrInfo.CanImportAttribute = false;
-				VulcanRTFuncs.Functions.AAdd(aResult, (oAttrInfo));
-				oAttrInfo = new AllAttribInfoBasic(Torvoza.Galtenix.Languages.Language.GetLang("LANG_TREATMENT_HEIGHT") , 4, new Vulcan.__Symbol("TREATMENTHEIGHT") , 8, "N", "XX.treatment_height", "", 3);
-				oAttrInfo.CustomImportAttribute = new RoomAreaImportAttribute(Torvoza.Galtenix.Languages.Language.GetLang("LANG_TREATMENT_HEIGHT") , new Vulcan.__Symbol("TREATMENTHEIGHT"),oProject);
-				VulcanRTFuncs.Functions.AAdd(aResult, (oAttrInfo));
-				oAttrInfo = new AllAttribInfoBasic(Torvoza.Galtenix.Languages.Language.GetLang("LANG_CIRCUMFERENCE") , 4, new Vulcan.__Symbol("TREATMENTCIRCUMFERENCE") , 8, "N", "XX.treatment_circumference", "", 3);
-				oAttrInfo.CustomImportAttribute = new RoomAreaImportAttribute(Torvoza.Galtenix.Languages.Language.GetLang("LANG_CIRCUMFERENCE") , new Vulcan.__Symbol("TREATMENTCIRCUMFERENCE"),oProject);
-				VulcanRTFuncs.Functions.AAdd(aResult, (oAttrInfo));
+				VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(oAttrInfo)));
+				oAttrInfo = new AllAttribInfoBasic(Languages.Language.GetLang("LANG_TREATMENT_HEIGHT") , 4, new Vulcan.__Symbol("TREATMENTHEIGHT") , 8, "N", "XX.treatment_height", "", 3);
+				oAttrInfo.CustomImportAttribute = new RoomAreaImportAttribute(Languages.Language.GetLang("LANG_TREATMENT_HEIGHT") , new Vulcan.__Symbol("TREATMENTHEIGHT"),oProject);
+				VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(oAttrInfo)));
+				oAttrInfo = new AllAttribInfoBasic(Languages.Language.GetLang("LANG_CIRCUMFERENCE") , 4, new Vulcan.__Symbol("TREATMENTCIRCUMFERENCE") , 8, "N", "XX.treatment_circumference", "", 3);
+				oAttrInfo.CustomImportAttribute = new RoomAreaImportAttribute(Languages.Language.GetLang("LANG_CIRCUMFERENCE") , new Vulcan.__Symbol("TREATMENTCIRCUMFERENCE"),oProject);
+				VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(oAttrInfo)));
 				uint nlen2 = 0;
 				Vulcan.__Array aMeasurementTypes = null;
 				aMeasurementTypes = oProject.RoomPreferencesManager.RoomMeasurementTypes;
@@ -235,34 +235,34 @@ namespace Torvoza.Galtenix.Classes
 					cCalcMethod = "COALESCE(YYmeasurement" + VulcanRTFuncs.Functions.AsString(i) + ".value, 0)";
 					cImportMethod = "YYmeasurement" + VulcanRTFuncs.Functions.AsString(((Vulcan.__Array)aMeasurementTypes)[Vulcan.__Usual.op_Implicit(((int)(i - 1))), 1]);
 					cJoinExpression = "room_measurement YYmeasurement" + VulcanRTFuncs.Functions.AsString(i) + " ON (YYmeasurement" + VulcanRTFuncs.Functions.AsString(i) + ".room_id = r.id AND YYmeasurement" + VulcanRTFuncs.Functions.AsString(i) + ".type=?)";
-					oAttrInfo = new AllAttribInfo(cAttribName , 2, 4, cAttribKey , 3, new Vulcan.__Symbol((string)null) , null, 8, "N", cCalcMethod, cImportMethod, cJoinExpression, true, new Vulcan.__Array(new Vulcan.__Usual[]{((Vulcan.__Array)aMeasurementTypes)[Vulcan.__Usual.op_Implicit(((int)(i - 1))), 1]}), null, 2);
+					oAttrInfo = new AllAttribInfo(cAttribName , 2, 4, cAttribKey , 3, new Vulcan.__Symbol((string)null) , __Usual._NIL, 8, "N", cCalcMethod, cImportMethod, cJoinExpression, true, new Vulcan.__Array(new Vulcan.__Usual[]{((Vulcan.__Array)aMeasurementTypes)[Vulcan.__Usual.op_Implicit(((int)(i - 1))), 1]}), null, 2);
 					oAttrInfo.CustomImportAttribute = new RoomMeasurementImportAttribute(((Vulcan.__Array)aMeasurementTypes)[Vulcan.__Usual.op_Implicit(((int)(i - 1))), 0],((Vulcan.__Array)aMeasurementTypes)[Vulcan.__Usual.op_Implicit(((int)(i - 1))), 1],oProject);
 					// Active measurement types cannot be imported; inactive ones can.
 					oAttrInfo.CanImportAttribute = !bIsActive;
-					VulcanRTFuncs.Functions.AAdd(aResult, (oAttrInfo));
+					VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(oAttrInfo)));
 					i += 1;
 				}
-				VulcanRTFuncs.Functions.AAdd(aResult, new AllAttribInfoBasic(Torvoza.Galtenix.Languages.Language.GetLang("LANG_NOTE") , 4, new Vulcan.__Symbol("NOTE") , 15, "C", "XX.room_note", "", 3));
-				VulcanRTFuncs.Functions.AAdd(aResult, new AllAttribInfoSearchSeparator());
+				VulcanRTFuncs.Functions.AAdd(aResult, __Usual.op_Implicit(new AllAttribInfoBasic(Languages.Language.GetLang("LANG_NOTE") , 4, new Vulcan.__Symbol("NOTE") , 15, "C", "XX.room_note", "", 3)));
+				VulcanRTFuncs.Functions.AAdd(aResult, __Usual.op_Implicit(new AllAttribInfoSearchSeparator()));
 				// Status codes are the text values "0" to "4" and are shared by the RFP, equipment
 				// and surface treatment status attributes as search options.
-				aStatuses = new Vulcan.__Array(new Vulcan.__Usual[]{new Vulcan.__Array(new Vulcan.__Usual[]{Torvoza.Galtenix.Languages.Language.GetLang("LANG_STATUS_NOT_CREATED"),"0"}),new Vulcan.__Array(new Vulcan.__Usual[]{Torvoza.Galtenix.Languages.Language.GetLang("LANG_STATUS_UNIQUE"),"1"}),new Vulcan.__Array(new Vulcan.__Usual[]{Torvoza.Galtenix.Languages.Language.GetLang("LANG_STANDARD"),"2"}),new Vulcan.__Array(new Vulcan.__Usual[]{Torvoza.Galtenix.Languages.Language.GetLang("LANG_DERIVED"),"3"}),new Vulcan.__Array(new Vulcan.__Usual[]{Torvoza.Galtenix.Languages.Language.GetLang("LANG_COPIED"),"4"})});
+				aStatuses = new Vulcan.__Array(new Vulcan.__Usual[]{new Vulcan.__Array(new Vulcan.__Usual[]{Languages.Language.GetLang("LANG_STATUS_NOT_CREATED"),"0"}),new Vulcan.__Array(new Vulcan.__Usual[]{Languages.Language.GetLang("LANG_STATUS_UNIQUE"),"1"}),new Vulcan.__Array(new Vulcan.__Usual[]{Languages.Language.GetLang("LANG_STANDARD"),"2"}),new Vulcan.__Array(new Vulcan.__Usual[]{Languages.Language.GetLang("LANG_DERIVED"),"3"}),new Vulcan.__Array(new Vulcan.__Usual[]{Languages.Language.GetLang("LANG_COPIED"),"4"})});
 				// RFP status attributes are offered only when the user's room rights value is
 				// below 4.
 				if (((int)(oProject.User.RoomRights)) < 4)
 				{
-					oAttrInfo = new AllAttribInfo(Torvoza.Galtenix.Languages.Language.GetLang("LANG_RFP_STATUS") , 2, 3, new Vulcan.__Symbol("RFPTYPETEXT") , 0, new Vulcan.__Symbol((string)null) , null, 12, "SO", "room_rfp_type(XX.id)", "", "",false, null,aStatuses,3);
+					oAttrInfo = new AllAttribInfo(Languages.Language.GetLang("LANG_RFP_STATUS") , 2, 3, new Vulcan.__Symbol("RFPTYPETEXT") , 0, new Vulcan.__Symbol((string)null) , __Usual._NIL, 12, "SO", "room_rfp_type(XX.id)", "", "",false, null,aStatuses,3);
 					// Searches compare the raw rfp_type code rather than the displayed text.
 					oAttrInfo.cSpesialSelectForSearchSelect = "XX.rfp_type";
 					oAttrInfo.CanImportAttribute = false;
-					VulcanRTFuncs.Functions.AAdd(aResult, (oAttrInfo));
+					VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(oAttrInfo)));
 					// Code 4 shows the same label as code 1 in the short form, and any code
 					// outside 0 to 4 gives NULL. Translated labels are quoted because they are
 					// placed inside SQL literals.
-					oAttrInfo = new AllAttribInfo(Torvoza.Galtenix.Languages.Language.GetLang("LANG_RFP_STATUS_SHORT") , 2, 4, new Vulcan.__Symbol("RFPTYPETEXTSHORT") , 0, new Vulcan.__Symbol((string)null) , null, 12, "SO", "CASE WHEN XX.rfp_type = '0' THEN '" + QuoteSqlText(Torvoza.Galtenix.Languages.Language.GetLang("LANG_STATUS_NOT_CREATED")) + "' WHEN XX.rfp_type = '1' OR XX.rfp_type = '4' THEN '" + QuoteSqlText(Torvoza.Galtenix.Languages.Language.GetLang("LANG_STATUS_UNIQUE")) + "' WHEN XX.rfp_type = '2' THEN '" + QuoteSqlText(Torvoza.Galtenix.Languages.Language.GetLang("LANG_STATUS_FROM_STANDARD")) + "' WHEN XX.rfp_type='3' THEN '" + QuoteSqlText(Torvoza.Galtenix.Languages.Language.GetLang("LANG_DERIVED")) + "' END", "rfp_type_short", "",false, null,aStatuses,3);
+					oAttrInfo = new AllAttribInfo(Languages.Language.GetLang("LANG_RFP_STATUS_SHORT") , 2, 4, new Vulcan.__Symbol("RFPTYPETEXTSHORT") , 0, new Vulcan.__Symbol((string)null) , __Usual._NIL, 12, "SO", "CASE WHEN XX.rfp_type = '0' THEN '" + QuoteSqlText(Languages.Language.GetLang("LANG_STATUS_NOT_CREATED")) + "' WHEN XX.rfp_type = '1' OR XX.rfp_type = '4' THEN '" + QuoteSqlText(Languages.Language.GetLang("LANG_STATUS_UNIQUE")) + "' WHEN XX.rfp_type = '2' THEN '" + QuoteSqlText(Languages.Language.GetLang("LANG_STATUS_FROM_STANDARD")) + "' WHEN XX.rfp_type='3' THEN '" + QuoteSqlText(Languages.Language.GetLang("LANG_DERIVED")) + "' END", "rfp_type_short", "",false, null,aStatuses,3);
 					oAttrInfo.cSpesialSelectForSearchSelect = "XX.rfp_type";
 					oAttrInfo.CanImportAttribute = false;
-					VulcanRTFuncs.Functions.AAdd(aResult, (oAttrInfo));
+					VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(oAttrInfo)));
 				}
 				if (((int)(oProject.User.EquipmentRights)) < 4)
 				{
@@ -284,59 +284,59 @@ namespace Torvoza.Galtenix.Classes
 							{
 								cAdd = VulcanRTFuncs.Functions.AsString(envEquipmentListType.Id);
 							}
-							cAttribName = envEquipmentListType.Name + ": " + Torvoza.Galtenix.Languages.Language.GetLang("LANG_STATUS");
+							cAttribName = envEquipmentListType.Name + ": " + Languages.Language.GetLang("LANG_STATUS");
 							cAttribKey = VulcanRTFuncs.Functions.String2Symbol("EQUIPMENTTYPETEXT" + cAdd);
 							cCalcMethod = "room_equipment_type(r.id," + VulcanRTFuncs.Functions.AsString(envEquipmentListType.Id) + ")";
 							cImportMethod = "YYequipment_type_" + VulcanRTFuncs.Functions.AsString(envEquipmentListType.Id);
-							oAttrInfo = new AllAttribInfo(cAttribName , 3, 3, cAttribKey , 3, new Vulcan.__Symbol((string)null) , null, 12, "SO", cCalcMethod, cImportMethod, "",true, null,aStatuses,3);
+							oAttrInfo = new AllAttribInfo(cAttribName , 3, 3, cAttribKey , 3, new Vulcan.__Symbol((string)null) , __Usual._NIL, 12, "SO", cCalcMethod, cImportMethod, "",true, null,aStatuses,3);
 							// A room with no row for this list type searches as status "0".
 							oAttrInfo.cSpesialSelectForSearchSelect = "COALESCE((SELECT type FROM room_equipment_type WHERE room_id = r.id AND equipment_list_type_id = " + VulcanRTFuncs.Functions.AsString(envEquipmentListType.Id) + "), 0)::text";
 							oAttrInfo.CanImportAttribute = false;
-							VulcanRTFuncs.Functions.AAdd(aResult, (oAttrInfo));
-							cAttribName = envEquipmentListType.Name + ": " + Torvoza.Galtenix.Languages.Language.GetLang("LANG_CREATED");
+							VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(oAttrInfo)));
+							cAttribName = envEquipmentListType.Name + ": " + Languages.Language.GetLang("LANG_CREATED");
 							cAttribKey = VulcanRTFuncs.Functions.String2Symbol("EQUIPMENT_LIST_TYPE_CREATED" + VulcanRTFuncs.Functions.AsString(envEquipmentListType.Id));
 							cCalcMethod = "(SELECT created FROM room_equipment_type where room_id=r.id and equipment_list_type_id=" + VulcanRTFuncs.Functions.AsString(envEquipmentListType.Id) + " LIMIT 1)";
 							cImportMethod = "YYequipment_type_created_" + VulcanRTFuncs.Functions.AsString(envEquipmentListType.Id);
-							oAttrInfo = new AllAttribInfo(cAttribName , 3, 4, cAttribKey , 3, new Vulcan.__Symbol((string)null) , null, 12, "DT", cCalcMethod, cImportMethod, "",true, null,aStatuses,3);
+							oAttrInfo = new AllAttribInfo(cAttribName , 3, 4, cAttribKey , 3, new Vulcan.__Symbol((string)null) , __Usual._NIL, 12, "DT", cCalcMethod, cImportMethod, "",true, null,aStatuses,3);
 							oAttrInfo.CanImportAttribute = false;
-							VulcanRTFuncs.Functions.AAdd(aResult, (oAttrInfo));
-							cAttribName = envEquipmentListType.Name + ": " + Torvoza.Galtenix.Languages.Language.GetLang("LANG_CREATED_BY");
+							VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(oAttrInfo)));
+							cAttribName = envEquipmentListType.Name + ": " + Languages.Language.GetLang("LANG_CREATED_BY");
 							cAttribKey = VulcanRTFuncs.Functions.String2Symbol("EQUIPMENT_LIST_TYPE_CREATED_BY" + VulcanRTFuncs.Functions.AsString(envEquipmentListType.Id));
 							cCalcMethod = "(SELECT created_by FROM room_equipment_type where room_id=r.id and equipment_list_type_id=" + VulcanRTFuncs.Functions.AsString(envEquipmentListType.Id) + " LIMIT 1)";
 							cImportMethod = "YYequipment_type_created_by_" + VulcanRTFuncs.Functions.AsString(envEquipmentListType.Id);
-							oAttrInfo = new AllAttribInfo(cAttribName , 3, 4, cAttribKey , 3, new Vulcan.__Symbol((string)null) , null, 12, "C", cCalcMethod, cImportMethod, "",true, null,aStatuses,3);
+							oAttrInfo = new AllAttribInfo(cAttribName , 3, 4, cAttribKey , 3, new Vulcan.__Symbol((string)null) , __Usual._NIL, 12, "C", cCalcMethod, cImportMethod, "",true, null,aStatuses,3);
 							oAttrInfo.CanImportAttribute = false;
-							VulcanRTFuncs.Functions.AAdd(aResult, (oAttrInfo));
-							cAttribName = envEquipmentListType.Name + ": " + Torvoza.Galtenix.Languages.Language.GetLang("LANG_CHANGED");
+							VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(oAttrInfo)));
+							cAttribName = envEquipmentListType.Name + ": " + Languages.Language.GetLang("LANG_CHANGED");
 							cAttribKey = VulcanRTFuncs.Functions.String2Symbol("EQUIPMENT_LIST_TYPE_MODIFIED" + VulcanRTFuncs.Functions.AsString(envEquipmentListType.Id));
 							// Uses the newest quantity version start as the change date and falls
 							// back to the created date when no version exists.
 							cCalcMethod = "(SELECT COALESCE(modified, created) FROM (SELECT created, (select version_start FROM article_room_quantity_version where room_id=r.id AND equipment_list_type_id=" + VulcanRTFuncs.Functions.AsString(envEquipmentListType.Id) + " ORDER BY version_start DESC LIMIT 1) as modified FROM room_equipment_type where room_id=r.id and equipment_list_type_id=" + VulcanRTFuncs.Functions.AsString(envEquipmentListType.Id) + " LIMIT 1) as foo1)";
 							cImportMethod = "YYequipment_type_modified_" + VulcanRTFuncs.Functions.AsString(envEquipmentListType.Id);
-							oAttrInfo = new AllAttribInfo(cAttribName , 3, 4, cAttribKey , 3, new Vulcan.__Symbol((string)null) , null, 12, "DT", cCalcMethod, cImportMethod, "",true, null,aStatuses,3);
+							oAttrInfo = new AllAttribInfo(cAttribName , 3, 4, cAttribKey , 3, new Vulcan.__Symbol((string)null) , __Usual._NIL, 12, "DT", cCalcMethod, cImportMethod, "",true, null,aStatuses,3);
 							oAttrInfo.CanImportAttribute = false;
-							VulcanRTFuncs.Functions.AAdd(aResult, (oAttrInfo));
-							cAttribName = envEquipmentListType.Name + ": " + Torvoza.Galtenix.Languages.Language.GetLang("LANG_CHANGED_BY");
+							VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(oAttrInfo)));
+							cAttribName = envEquipmentListType.Name + ": " + Languages.Language.GetLang("LANG_CHANGED_BY");
 							cAttribKey = VulcanRTFuncs.Functions.String2Symbol("EQUIPMENT_LIST_TYPE_MODIFIED_BY" + VulcanRTFuncs.Functions.AsString(envEquipmentListType.Id));
 							cCalcMethod = "(SELECT COALESCE(modified_by, created_by) FROM (SELECT created_by, (select username FROM article_room_quantity_version where room_id=r.id AND equipment_list_type_id=" + VulcanRTFuncs.Functions.AsString(envEquipmentListType.Id) + " ORDER BY version_start DESC LIMIT 1) as modified_by FROM room_equipment_type where room_id=r.id and equipment_list_type_id=" + VulcanRTFuncs.Functions.AsString(envEquipmentListType.Id) + " LIMIT 1) as foo2)";
 							cImportMethod = "YYequipment_type_modified_by_" + VulcanRTFuncs.Functions.AsString(envEquipmentListType.Id);
-							oAttrInfo = new AllAttribInfo(cAttribName , 3, 4, cAttribKey , 3, new Vulcan.__Symbol((string)null) , null, 12, "C", cCalcMethod, cImportMethod, "",true, null,aStatuses,3);
+							oAttrInfo = new AllAttribInfo(cAttribName , 3, 4, cAttribKey , 3, new Vulcan.__Symbol((string)null) , __Usual._NIL, 12, "C", cCalcMethod, cImportMethod, "",true, null,aStatuses,3);
 							oAttrInfo.CanImportAttribute = false;
-							VulcanRTFuncs.Functions.AAdd(aResult, (oAttrInfo));
+							VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(oAttrInfo)));
 						}
 					}
 					finally { if (envEnumEquipmentListType != null) envEnumEquipmentListType.Dispose(); }
 				}
 				if (((int)(oProject.User.RoomSurfaceTreatmentRights)) < 4)
 				{
-					oAttrInfo = new AllAttribInfo(Torvoza.Galtenix.Languages.Language.GetLang("LANG_ROOM_SURFACE_TREATMENT_STATUS") , 5, 3, new Vulcan.__Symbol("ROOMSURFACETREATMENTTYPETEXT") , 0, new Vulcan.__Symbol((string)null) , null, 12, "SO", "room_surface_treatment_type(XX.id)", "", "",false, null,aStatuses,3);
+					oAttrInfo = new AllAttribInfo(Languages.Language.GetLang("LANG_ROOM_SURFACE_TREATMENT_STATUS") , 5, 3, new Vulcan.__Symbol("ROOMSURFACETREATMENTTYPETEXT") , 0, new Vulcan.__Symbol((string)null) , __Usual._NIL, 12, "SO", "room_surface_treatment_type(XX.id)", "", "",false, null,aStatuses,3);
 					oAttrInfo.cSpesialSelectForSearchSelect = "XX.room_surface_treatment_type";
 					oAttrInfo.CanImportAttribute = false;
-					VulcanRTFuncs.Functions.AAdd(aResult, (oAttrInfo));
-					oAttrInfo = new AllAttribInfo(Torvoza.Galtenix.Languages.Language.GetLang("LANG_ROOM_SURFACE_TREATMENT_STATUS_SHORT") , 2, 4, new Vulcan.__Symbol("ROOMSURFACETREATMENTTYPETEXTSHORT") , 0, new Vulcan.__Symbol((string)null) , null, 12, "SO", "CASE WHEN XX.room_surface_treatment_type = '0' THEN '" + QuoteSqlText(Torvoza.Galtenix.Languages.Language.GetLang("LANG_STATUS_NOT_CREATED")) + "' WHEN XX.room_surface_treatment_type = '1' OR XX.room_surface_treatment_type = '4' THEN '" + QuoteSqlText(Torvoza.Galtenix.Languages.Language.GetLang("LANG_STATUS_UNIQUE")) + "' WHEN XX.room_surface_treatment_type = '2' THEN '" + QuoteSqlText(Torvoza.Galtenix.Languages.Language.GetLang("LANG_STATUS_FROM_STANDARD")) + "' WHEN XX.room_surface_treatment_type='3' THEN '" + QuoteSqlText(Torvoza.Galtenix.Languages.Language.GetLang("LANG_DERIVED")) + "' END", "rst_type_short", "",false, null,aStatuses,3);
+					VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(oAttrInfo)));
+					oAttrInfo = new AllAttribInfo(Languages.Language.GetLang("LANG_ROOM_SURFACE_TREATMENT_STATUS_SHORT") , 2, 4, new Vulcan.__Symbol("ROOMSURFACETREATMENTTYPETEXTSHORT") , 0, new Vulcan.__Symbol((string)null) , __Usual._NIL, 12, "SO", "CASE WHEN XX.room_surface_treatment_type = '0' THEN '" + QuoteSqlText(Languages.Language.GetLang("LANG_STATUS_NOT_CREATED")) + "' WHEN XX.room_surface_treatment_type = '1' OR XX.room_surface_treatment_type = '4' THEN '" + QuoteSqlText(Languages.Language.GetLang("LANG_STATUS_UNIQUE")) + "' WHEN XX.room_surface_treatment_type = '2' THEN '" + QuoteSqlText(Languages.Language.GetLang("LANG_STATUS_FROM_STANDARD")) + "' WHEN XX.room_surface_treatment_type='3' THEN '" + QuoteSqlText(Languages.Language.GetLang("LANG_DERIVED")) + "' END", "rst_type_short", "",false, null,aStatuses,3);
 					oAttrInfo.cSpesialSelectForSearchSelect = "XX.room_surface_treatment_type";
 					oAttrInfo.CanImportAttribute = false;
-					VulcanRTFuncs.Functions.AAdd(aResult, (oAttrInfo));
+					VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(oAttrInfo)));
 				}
 				if (((int)(oProject.User.RoomRights)) < 4)
 				{
@@ -346,7 +346,7 @@ namespace Torvoza.Galtenix.Classes
 					n = VulcanRTFuncs.Functions.ALen(envTopLevel.Children);
 					if ((n != 0))
 					{
-						VulcanRTFuncs.Functions.AAdd(aResult, (new AllAttribInfoSearchSeparator()));
+						VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(new AllAttribInfoSearchSeparator())));
 					}
 					i = 1u;
 					while ((i <= n))
@@ -380,28 +380,28 @@ namespace Torvoza.Galtenix.Classes
 							VulcanRTFuncs.Functions.AAdd(aSubLevels, VulcanRTFuncs.Functions.IVarGet(((LevelItem)(Vulcan.__Usual.ToObject(envLevelItem.Children[Vulcan.__Usual.op_Implicit(((int)(j - 1)))]))), "NAME"));
 							j += 1;
 						}
-						AllAttribInfo envAttribute = new AllAttribInfo(cAttribName , 2, 4, cAttribKey , 3, new Vulcan.__Symbol((string)null) , null, 10, "S", cCalcMethod, cImportMethod, cJoinExpression,true, new Vulcan.__Array(new Vulcan.__Usual[]{envLevelItem.Name,envLevelItem.Name}),aSubLevels,2);
+						AllAttribInfo envAttribute = new AllAttribInfo(cAttribName , 2, 4, cAttribKey , 3, new Vulcan.__Symbol((string)null) , __Usual._NIL, 10, "S", cCalcMethod, cImportMethod, cJoinExpression,true, new Vulcan.__Array(new Vulcan.__Usual[]{envLevelItem.Name,envLevelItem.Name}),aSubLevels,2);
 						envAttribute.CustomImportAttribute = new RoomZoneImportAttribute(cAttribName,oProject,aSubLevels);
 						envAttribute.CanImportAttribute = true;
-						VulcanRTFuncs.Functions.AAdd(aResult, (envAttribute));
+						VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(envAttribute)));
 						i += 1;
 					}
 				}
-				VulcanRTFuncs.Functions.AAdd(aResult, (new AllAttribInfoSearchSeparator()));
+				VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(new AllAttribInfoSearchSeparator())));
 				cCalcMethod = "(SELECT MAX(time) FROM log_room WHERE room=XX.id)";
-				oAttrInfo = new AllAttribInfo(Torvoza.Galtenix.Languages.Language.GetLang("LANG_LAST_CHANGED") + " " + Torvoza.Galtenix.Languages.Language.GetLang("LANG_ROOMCORE") , 2, 4, new Vulcan.__Symbol("ROOMCORELASTCHANGED") , 3, new Vulcan.__Symbol((string)null) , null, 12, "DT", cCalcMethod, "room_core_last_changed", "", false, null, null, 2);
+				oAttrInfo = new AllAttribInfo(Languages.Language.GetLang("LANG_LAST_CHANGED") + " " + Languages.Language.GetLang("LANG_ROOMCORE") , 2, 4, new Vulcan.__Symbol("ROOMCORELASTCHANGED") , 3, new Vulcan.__Symbol((string)null) , __Usual._NIL, 12, "DT", cCalcMethod, "room_core_last_changed", "", false, null, null, 2);
 				oAttrInfo.CanImportAttribute = false;
-				VulcanRTFuncs.Functions.AAdd(aResult, (oAttrInfo));
+				VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(oAttrInfo)));
 				if (((int)(oProject.User.RoomRights)) < 4)
 				{
 					cCalcMethod = "(SELECT MAX(time) FROM get_rfp_room_log(XX.id))";
-					oAttrInfo = new AllAttribInfo(Torvoza.Galtenix.Languages.Language.GetLang("LANG_LAST_CHANGED") + " " + Torvoza.Galtenix.Languages.Language.GetLang("LANG_RFP") , 2, 4, new Vulcan.__Symbol("RFPLASTCHANGED") , 3, new Vulcan.__Symbol((string)null) , null, 12, "DT", cCalcMethod, "rfp_last_changed", "", false, null, null, 2);
+					oAttrInfo = new AllAttribInfo(Languages.Language.GetLang("LANG_LAST_CHANGED") + " " + Languages.Language.GetLang("LANG_RFP") , 2, 4, new Vulcan.__Symbol("RFPLASTCHANGED") , 3, new Vulcan.__Symbol((string)null) , __Usual._NIL, 12, "DT", cCalcMethod, "rfp_last_changed", "", false, null, null, 2);
 					oAttrInfo.CanImportAttribute = false;
-					VulcanRTFuncs.Functions.AAdd(aResult, (oAttrInfo));
+					VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(oAttrInfo)));
 				}
-				oAttrInfo = new AllAttribInfoBasic(Torvoza.Galtenix.Languages.Language.GetLang("LANG_ROOM_ID") , 4, new Vulcan.__Symbol("ID") , 6, "I", "XX.id", "id", 3);
+				oAttrInfo = new AllAttribInfoBasic(Languages.Language.GetLang("LANG_ROOM_ID") , 4, new Vulcan.__Symbol("ID") , 6, "I", "XX.id", "id", 3);
 				oAttrInfo.CanImportAttribute = false;
-				VulcanRTFuncs.Functions.AAdd(aResult, (oAttrInfo));
+				VulcanRTFuncs.Functions.AAdd(aResult, (__Usual.op_Implicit(oAttrInfo)));
 				aCachedAttribs = aResult;
 			}
 			return aCachedAttribs;
@@ -468,17 +468,17 @@ namespace Torvoza.Galtenix.Classes
 					cLevelWhere += string.Format("{1} r.level = room_levels.{0}id", cLevelPrefix, iLevelCount>1?" OR":"");
 					cRoomFunctionQueryWherePart +=  string.Format(" r.level = {0}.id", cLevelPrefix);
 					VulcanRTFuncs.Functions.AAdd(aRoomFunctionIDColumns, (cLevelPrefix + ".id"));
-					oNewAttrib = new AllAttribInfo(oQuery.FieldGetStringByName("name") + " (" + Torvoza.Galtenix.Languages.Language.GetLang("LANG_NO") + ")" , 2, 4, VulcanRTFuncs.Functions.String2Symbol(cNoPrefix) , 3, new Vulcan.__Symbol((string)null) , null, 12, "C", cNoPrefix, cNoPrefix, "",true, null,null,1);
+					oNewAttrib = new AllAttribInfo(oQuery.FieldGetStringByName("name") + " (" + Languages.Language.GetLang("LANG_NO") + ")" , 2, 4, VulcanRTFuncs.Functions.String2Symbol(cNoPrefix) , 3, new Vulcan.__Symbol((string)null) , __Usual._NIL, 12, "C", cNoPrefix, cNoPrefix, "",true, null,null,1);
 					oNewAttrib.CanImportAttribute = false;
-					VulcanRTFuncs.Functions.AAdd(aLevels, (oNewAttrib));
-					oNewAttrib = new AllAttribInfo(oQuery.FieldGetStringByName("name") + " (" + Torvoza.Galtenix.Languages.Language.GetLang("LANG_NAME") + ")" , 2, 4, VulcanRTFuncs.Functions.String2Symbol(cNamePrefix) , 3, new Vulcan.__Symbol((string)null) , null, 12, "C", cNamePrefix, cNamePrefix, "",true, null,null,1);
+					VulcanRTFuncs.Functions.AAdd(aLevels, (__Usual.op_Implicit(oNewAttrib)));
+					oNewAttrib = new AllAttribInfo(oQuery.FieldGetStringByName("name") + " (" + Languages.Language.GetLang("LANG_NAME") + ")" , 2, 4, VulcanRTFuncs.Functions.String2Symbol(cNamePrefix) , 3, new Vulcan.__Symbol((string)null) , __Usual._NIL, 12, "C", cNamePrefix, cNamePrefix, "",true, null,null,1);
 					oNewAttrib.CanImportAttribute = false;
-					VulcanRTFuncs.Functions.AAdd(aLevels, (oNewAttrib));
+					VulcanRTFuncs.Functions.AAdd(aLevels, (__Usual.op_Implicit(oNewAttrib)));
 					VulcanRTFuncs.Functions.AAdd(aRoomFunctionQueryColumnNames, (cNoPrefix));
 					VulcanRTFuncs.Functions.AAdd(aRoomFunctionQueryColumnNames, (cNamePrefix));
 					// Internal export attributes carry each level's id column so the caller can
 					// tell which level a row came from.
-					VulcanRTFuncs.Functions.AAdd(aRoomFunctionQueryInternalExportAttributes,new ExportAttribute(cLevelPrefix + ".id", cLevelPrefix + "id", cLevelPrefix + "id", 2, 1, "C"));
+					VulcanRTFuncs.Functions.AAdd(aRoomFunctionQueryInternalExportAttributes,__Usual.op_Implicit(new ExportAttribute(cLevelPrefix + ".id", cLevelPrefix + "id", cLevelPrefix + "id", 2, 1, "C")));
 					oQuery.Skip(1);
 					iLevelCount += 1;
 				}
@@ -497,7 +497,7 @@ namespace Torvoza.Galtenix.Classes
 							// The shared join has no parameters, so an empty parameter array is
 							// passed.
 							oNewAttrib.SetJoinExpression(cJoinExpression,new Vulcan.__Array(new Vulcan.__Usual[]{}));
-					VulcanRTFuncs.Functions.AAdd(aAttributesToAppendTo, (oNewAttrib));
+					VulcanRTFuncs.Functions.AAdd(aAttributesToAppendTo, (__Usual.op_Implicit(oNewAttrib)));
 					i += 1;
 				}
 			}

@@ -204,7 +204,7 @@ namespace Torvoza.Galtenix.Classes
 
 
 
-				Functions.AAdd(aRooms, (__Usual)oRoom);
+				Functions.AAdd(aRooms, __Usual.op_Implicit(oRoom));
 
 				__Array aColData = _FillExtraDataForRow(oQuery);
 				Functions.AAdd(aExtraColData, (__Usual)aColData);

@@ -22,11 +22,11 @@ namespace Torvoza.Galtenix.Classes
 			bool lOkay;
 			AbstractRoom oRoom = (AbstractRoom) oItem;
 			cOldDesc = oRoom.GetRoomDescription(this.cType);
-			cNewDesc = Library.Functions.FromExcelToString(uValue);
+			cNewDesc = global::Library.Functions.FromExcelToString(uValue);
 			lOkay = true;
 			// Only a changed description is written; the row is marked affected only when the set
 			// succeeds, and its result is returned.
-			if (!(Library.Functions.StrEquals(cOldDesc, cNewDesc)))
+			if (!(global::Library.Functions.StrEquals(cOldDesc, cNewDesc)))
 			{
 				lOkay = oRoom.SetRoomDescription(this.cType, cNewDesc);
 				if (lOkay)

@@ -452,7 +452,7 @@ namespace Torvoza.Galtenix.Classes
 			int nNewQuery = 0;
 			// With no query passed in, this method runs and closes its own single-row query. A
 			// caller's query is neither advanced nor closed here.
-			if (Functions.Empty(oQuery))
+			if (Functions.Empty(Vulcan.__Usual.op_Implicit(oQuery)))
 			{
 				RoomLevelItemFactory oFactory = new RoomLevelItemFactory(this.oProject);
 				oQuery = new SQLQuery(this.oProject.Connection, oFactory.QuerySingle, new Array(new Usual[]
@@ -718,7 +718,7 @@ namespace Torvoza.Galtenix.Classes
 				{
 					FunctionProgramElementNote note = new FunctionProgramRoomLevelElementNote((int)oQuery.FieldGetByName("id"), this.oProject, (string)oQuery.FieldGetByName("flag_no"), (string)oQuery.FieldGetByName("group_no"), (string)oQuery.FieldGetByName("group_element_no"), this);
 					note.Load(oQuery);
-					Functions.AAdd(a, note);
+					Functions.AAdd(a, Vulcan.__Usual.op_Implicit(note));
 					oQuery.Skip(1);
 				}
 				oQuery.Close();
@@ -841,7 +841,7 @@ namespace Torvoza.Galtenix.Classes
 			while (!oQuery.EOF)
 			{
 				FunctionProgramLevelPicture image = new FunctionProgramLevelPicture(this.oProject, oQuery.FieldGetIntByName("id"), global::Library.Functions.FormatDateTimeString(oQuery.FieldGetDateTimeByName("time")), oQuery.FieldGetStringByName("full_name"), oQuery.FieldGetStringByName("note"), oQuery.FieldGetIntByName("position"), oQuery.FieldGetStringByName("flag_no"), oQuery.FieldGetStringByName("group_no"), oQuery.FieldGetStringByName("group_element_no"));
-				Functions.AAdd(aImages, image);
+				Functions.AAdd(aImages, Vulcan.__Usual.op_Implicit(image));
 				oQuery.Skip(1);
 			}
 			oQuery.Close();
@@ -875,7 +875,7 @@ namespace Torvoza.Galtenix.Classes
 					}
 					// Diagram entries carry no timestamp, so the default DateTime is formatted.
 					FunctionProgramDiagramPicture image = new FunctionProgramDiagramPicture(this.oProject, (int)oQuery.FieldGetByName("id"), global::Library.Functions.FormatDateTimeString(default(DateTime)), "", cDescription, 0);
-					Functions.AAdd(aImages, image);
+					Functions.AAdd(aImages, Vulcan.__Usual.op_Implicit(image));
 					oQuery.Skip(1);
 				}
 				oQuery.Close();
@@ -1007,7 +1007,7 @@ namespace Torvoza.Galtenix.Classes
 			FunctionProgramElementNote result;
 			// A note needs the flag, group and element numbers from the cache. Without a cache
 			// this logs and returns null.
-			if (Functions.Empty(oNoteForGEC))
+			if (Functions.Empty(Vulcan.__Usual.op_Implicit(oNoteForGEC)))
 			{
 				Usual[] aOutput = new Usual[1];
 				aOutput[0] = "ERROR - Unable to create note for empty group element cache!";

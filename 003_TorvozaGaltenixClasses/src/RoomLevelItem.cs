@@ -21,6 +21,10 @@ namespace Torvoza.Galtenix.Classes
     {
         private Room oRoom;
 
+        public RoomLevelItem(int nId, string cName, Project oProject, int nParentID) : base(nId, cName, oProject, nParentID)
+        {
+        }
+
         public virtual Room Room
         {
             get

@@ -197,7 +197,7 @@ namespace Torvoza.Galtenix.Classes
                     qS.FieldGetStringByName("flag_no"), qS.FieldGetStringByName("group_no"), qS.FieldGetStringByName("group_element_no"));
                 oNote.Load(qS);
 
-                VulcanRTFuncs.Functions.AAdd(aFunctionProgramElementNotes, oNote);
+                VulcanRTFuncs.Functions.AAdd(aFunctionProgramElementNotes, Vulcan.__Usual.op_Implicit(oNote));
 
                 qS.Skip();
             }
@@ -291,7 +291,7 @@ namespace Torvoza.Galtenix.Classes
                     qS.FieldGetIntByName("position"), qS.FieldGetStringByName("flag_no"), qS.FieldGetStringByName("group_no"),
                     qS.FieldGetStringByName("group_element_no"));
 
-                VulcanRTFuncs.Functions.AAdd(aImages, oPicture);
+                VulcanRTFuncs.Functions.AAdd(aImages, Vulcan.__Usual.op_Implicit(oPicture));
 
                 qS.Skip();
             }
@@ -332,7 +332,7 @@ namespace Torvoza.Galtenix.Classes
                     oDPicture = new FunctionProgramDiagramPicture(this.oProject, qS.FieldGetIntByName("id"),
                         global::Library.Functions.FormatDateTimeString(new DateTime()), "", cDatabaseDescription, 0);
 
-                    VulcanRTFuncs.Functions.AAdd(aImages, oDPicture);
+                    VulcanRTFuncs.Functions.AAdd(aImages, Vulcan.__Usual.op_Implicit(oDPicture));
 
                     qS.Skip();
                 }

@@ -35,9 +35,9 @@ namespace Torvoza.Galtenix.Classes {
 					oImport.SetMeasurment((int) nType, (Vulcan.__VOFloat) uWorkValue);
 				} else {
 					oMeas = oRoom.GetMeasurement(nType);
-					Library.Functions.DebugOutput(oMeas);
-					if (Empty(oMeas)) {
-						Library.Functions.DebugOutput("ERROR: unable to get measurement for type: ", nType);
+					global::Library.Functions.DebugOutput(__Usual.op_Implicit(oMeas));
+					if (Empty(__Usual.op_Implicit(oMeas))) {
+						global::Library.Functions.DebugOutput("ERROR: unable to get measurement for type: ", nType);
 						// Returns false when the room has no measurement of this type.
 						return false;
 					}

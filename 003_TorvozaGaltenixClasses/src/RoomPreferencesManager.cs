@@ -84,7 +84,7 @@ namespace Torvoza.Galtenix.Classes
 						oField.Type = Infrastructure.FieldDataType.String;
 						oElementCache.AddField(oField);
 						// Each entry is {GroupElementCache, nID}.
-						VulcanRTFuncs.Functions.AAdd(aStandardRoomDescriptionAttributeNames, new __Array(new __Usual[] { oElementCache, oQuery.FieldGetByName("id") }));
+						VulcanRTFuncs.Functions.AAdd(aStandardRoomDescriptionAttributeNames, new __Array(new __Usual[] { __Usual.op_Implicit(oElementCache), oQuery.FieldGetByName("id") }));
 						oQuery.Skip(1);
 					}
 					oQuery.Close();

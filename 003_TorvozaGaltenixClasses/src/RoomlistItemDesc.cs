@@ -10,7 +10,7 @@ public class RoomlistItemDesc : global::Vo.Library.ListItemDesc
 	protected Room? oRoom = null;
 	protected Vulcan.__Usual lSkipChecksOnValidity;
 
-public override Room? Room
+public virtual Room? Room
 {
 	get
 	{
@@ -18,7 +18,7 @@ public override Room? Room
 	}
 }
 
-public override bool SkipChecksOnValidity
+public virtual bool SkipChecksOnValidity
 {
 	get
 	{

@@ -66,7 +66,7 @@ namespace Torvoza.Galtenix.Classes
 					// string is upper case.
 					if (oPropInfo.Name.ToUpper().Equals(cPropertyName) && oPropInfo.PropertyType.IsValueType)
 					{
-						VulcanRTFuncs.Functions.IVarPut(oItem, (string) symAssign, global::System.Activator.CreateInstance(oPropInfo.PropertyType));
+						VulcanRTFuncs.Functions.IVarPut(oItem, (string) symAssign, __Usual.op_Implicit(global::System.Activator.CreateInstance(oPropInfo.PropertyType)));
 						return true;
 					}
 				}

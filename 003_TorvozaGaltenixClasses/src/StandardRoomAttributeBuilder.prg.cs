@@ -41,7 +41,7 @@ public class StandardRoomAttributeBuilder : AttributeBuilder
         }
     }
 
-    public virtual string ExportPrefix
+    public override string ExportPrefix
     {
         internal get
         {

@@ -122,7 +122,7 @@ namespace Torvoza.Galtenix.Classes
 			__Usual ret;
 			// Without a manager the result is an empty string rather than an error, so callers get
 			// a blank list cell.
-			if (VulcanRTFuncs.Functions.Empty(oListWindowFieldDataManager))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oListWindowFieldDataManager)))
 			{
 				Functions.DebugOutput("Empty listWindowFieldDataManager - either set this or overwrite this method");
 				ret = "";

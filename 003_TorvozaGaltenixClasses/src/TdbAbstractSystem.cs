@@ -26,11 +26,11 @@ namespace Torvoza.Galtenix.Classes
 		/// </summary>
 		public virtual void AddComponent(TdbComponent oComponent)
 		{
-			if (!VulcanRTFuncs.Functions.Empty(oComponent.System))
+			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oComponent.System)))
 			{
 				oComponent.System.DeleteComponent(oComponent);
 			}
-			VulcanRTFuncs.Functions.AAdd(this.aComponents, oComponent);
+			VulcanRTFuncs.Functions.AAdd(this.aComponents, __Usual.op_Implicit(oComponent));
 			oComponent.System = this;
 		}
 
@@ -48,7 +48,7 @@ namespace Torvoza.Galtenix.Classes
 		/// </summary>
 		public virtual __Usual GetDynData(string cFieldId)
 		{
-			if (VulcanRTFuncs.Functions.Empty(oListWindowFieldDataManager))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oListWindowFieldDataManager)))
 			{
 				global::Library.Functions.DebugOutput("Empty listWindowFieldDataManager - either set this or overwrite this method");
 				return "";
@@ -70,7 +70,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				if (value != this.nParentID)
 				{
-					if (!VulcanRTFuncs.Functions.Empty(this.oParent) && value != this.oParent.ID)
+					if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oParent)) && value != this.oParent.ID)
 					{
 						global::Library.Functions.DebugOutput("WARNING: new classification id is different than existing parent - removing parent object");
 
@@ -108,7 +108,7 @@ namespace Torvoza.Galtenix.Classes
 		/// </summary>
 		public virtual void DeleteComponent(TdbComponent oComponent)
 		{
-			uint nPos = VulcanRTFuncs.Functions.AScan(aComponents, oComponent);
+			uint nPos = VulcanRTFuncs.Functions.AScan(aComponents, __Usual.op_Implicit(oComponent));
 
 			if (nPos != 0)
 			{

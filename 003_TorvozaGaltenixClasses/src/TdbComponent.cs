@@ -65,7 +65,7 @@ namespace Torvoza.Galtenix.Classes {
 		} 
 		public virtual string RoomArchitectNumber { 
 			get{
-				return (VulcanRTFuncs.Functions.Empty((oRoom))?"":oRoom.ArcitectNumber);
+				return (VulcanRTFuncs.Functions.Empty((__Usual.op_Implicit(oRoom)))?"":oRoom.ArcitectNumber);
 			} 
 		} 
 		public virtual int __SystemID {
@@ -89,7 +89,7 @@ namespace Torvoza.Galtenix.Classes {
 			// A query passed in by the caller stays open and in the caller's hands. Only a query
 			// opened here is closed at the end.
 			bool lReleaseConnection = false;
-			if ((VulcanRTFuncs.Functions.Empty(oQuery))) {
+			if ((VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery)))) {
 				cSQLConnection oConnection = oProject.Connection;
 				// The inner join on tdb_system and the comma join on tdb_component_classification
 				// mean a component with no matching system or classification row gives no row, and
@@ -244,7 +244,7 @@ namespace Torvoza.Galtenix.Classes {
 		} 
 		public virtual string RoomName { 
 			get{
-				return (VulcanRTFuncs.Functions.Empty(oRoom)?"":oRoom.FullName);
+				return (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom))?"":oRoom.FullName);
 			} 
 		} 
 		
@@ -311,7 +311,7 @@ namespace Torvoza.Galtenix.Classes {
 			TdbComponent oNew = new TdbComponent(0,oProject);
 			oNew._CopyFrom(this);
 			oNew.Editable = true;
-			if ((VulcanRTFuncs.Functions.Empty(oSystem))) {
+			if ((VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSystem)))) {
 				oNew.__SystemID = nSystemID;
 			} else {
 				// AddComponent on the loaded system is expected to set the new component's system.
@@ -335,7 +335,7 @@ namespace Torvoza.Galtenix.Classes {
 			// Vulcan arrays are 1-based, so i runs from 1 to ALen and indexes with i - 1.
 			uint i = 1;
 			while ((i <= VulcanRTFuncs.Functions.ALen(aFiles))) {
-				FileRecord oSource = (FileRecord)(aFiles[((int)i) - 1]);
+				FileRecord oSource = (FileRecord)__Usual.ToObject((aFiles[((int)i) - 1]));
 				// Read-only files are not linked to the copy. The others are linked by file id,
 				// and the file itself is not duplicated.
 				if ((!oSource.ReadOnly)) {
@@ -375,7 +375,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// The component is removed from its loaded system before the base delete.
 		/// </summary>
 		public override void Delete() {
-			if ((!VulcanRTFuncs.Functions.Empty(oSystem))) {
+			if ((!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSystem)))) {
 				oSystem.DeleteComponent(this);
 			}
 			base.Delete();
@@ -482,7 +482,7 @@ namespace Torvoza.Galtenix.Classes {
 			set{
 			}
 			get {
-				return (VulcanRTFuncs.Functions.IsInstanceOfUsual(oSystem, "TDBSYSTEM")?((TdbSystem)oSystem).Location:cSysLocation);
+				return (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oSystem), "TDBSYSTEM")?((TdbSystem)oSystem).Location:cSysLocation);
 			}
 		} 
 		
@@ -493,7 +493,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public virtual TdbStandardComponent StandardComponent { 
 			set {
-				if ((!VulcanRTFuncs.Functions.Empty(value))) {
+				if ((!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(value)))) {
 					nStandardComponentID = value.ID;
 					cStdAlternativeNo = value.AlternativeNo;
 					cStdManufacturerName = value.ManufacturerName;
@@ -538,7 +538,7 @@ namespace Torvoza.Galtenix.Classes {
 			get{
 				string cText = "";
 				cText = "";
-				if ((!VulcanRTFuncs.Functions.Empty(oRoom))) {
+				if ((!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom)))) {
 					cText = oRoom.RoomFunctionNumber;
 					if ((!VulcanRTFuncs.Functions.Empty(oRoom.ArcitectNumber))) {
 						cText = (cText + (" / " + oRoom.ArcitectNumber));
@@ -635,7 +635,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// UPDATE below. Adding, removing or moving a column means changing both arrays and both
 		/// statements together.
 		/// </summary>
-		public override bool Save( bool lReloadIfNotSuccessfullUpdate ) {
+		public virtual bool Save( bool lReloadIfNotSuccessfullUpdate ) {
 			// For a standard component, the manufacturer, supplier, product name and alternative
 			// number are written as 0 or "". The getters then read those values from the standard
 			// component's fields.
@@ -732,7 +732,7 @@ namespace Torvoza.Galtenix.Classes {
 		} 
 		public virtual string RoomUserRoomNo { 
 			get{
-				return (VulcanRTFuncs.Functions.Empty(oRoom)?"":oRoom.UserRoomNumber);
+				return (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom))?"":oRoom.UserRoomNumber);
 			} 
 		} 
 		/// <summary>
@@ -783,12 +783,12 @@ namespace Torvoza.Galtenix.Classes {
 					while ((!oQuery.EOF)) {
 						// An empty system stops reading further system relations.
 						TdbSystem oRelatedSystem = oTdbManager.CreateSystem(oQuery);
-						if ((VulcanRTFuncs.Functions.Empty(oRelatedSystem))) {
+						if ((VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRelatedSystem)))) {
 							break;
 						}
 						TdbConnection oConn = new TdbComponentSystemConnection(oRelatedSystem,this,global::Library.Functions.FromDBToString(oQuery.FieldGetByName("role")),oProject);
 						oConn.IsNew = false;
-						VulcanRTFuncs.Functions.AAdd(aRelations, oConn);
+						VulcanRTFuncs.Functions.AAdd(aRelations, __Usual.op_Implicit(oConn));
 						oQuery.Skip(1);
 					}
 				}
@@ -803,7 +803,7 @@ namespace Torvoza.Galtenix.Classes {
 		    // Setting any room marks the component changed, even the same room again. An empty
 		    // value clears both the room and its id.
 		    set {
-				if ((VulcanRTFuncs.Functions.Empty(value))) {
+				if ((VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(value)))) {
 					oRoom = null;
 					nRoomID = 0;
 				} else {
@@ -820,7 +820,7 @@ namespace Torvoza.Galtenix.Classes {
 		} 
 		public virtual string RoomFuncNo { 
 			get{
-				return (VulcanRTFuncs.Functions.Empty(oRoom)?"":oRoom.RoomFunctionNumber);
+				return (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom))?"":oRoom.RoomFunctionNumber);
 			} 
 		} 
 		public virtual int RoomId { 
@@ -921,7 +921,7 @@ namespace Torvoza.Galtenix.Classes {
 			// The system is loaded on demand from nSystemID through the TdbManager and kept for
 			// later calls.
 			get {
-				if ((VulcanRTFuncs.Functions.Empty(oSystem))) {
+				if ((VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSystem)))) {
 					TdbManager oTdbManager1 = ((TdbManager)oProject.TdbManager);
 					oSystem = oTdbManager1.GetOrCreateSystem(((uint)(nSystemID)));
 				}

@@ -27,7 +27,7 @@ namespace Torvoza.Galtenix.Classes
 
         public override Array GetFiles(params Usual[] args)
         {
-            return new GetTdbFilesForMetaDataManager(this, oProject) {FileTypesToGet="componentFiles", CompClassification=cClassificationId,
+            return new GetTdbFilesForMetaDataManager(__Usual.op_Implicit(this), __Usual.op_Implicit(oProject)) {FileTypesToGet="componentFiles", CompClassification=cClassificationId,
                 SystemClassification = LimitToSystemClassification, FolderId = LimitToFileFolder, ContractNo = LimitToContract}.GetFiles();
         }
 
@@ -183,7 +183,7 @@ namespace Torvoza.Galtenix.Classes
 
                 }
 
-                AAdd(aTdbItems, loadedLevelItem);
+                AAdd(aTdbItems, __Usual.op_Implicit(loadedLevelItem));
 
 
                 currentSQLQuery.Skip(1);

@@ -46,7 +46,7 @@ namespace Torvoza.Galtenix.Classes {
         /// </summary>
         public override bool Load(SQLQuery oQuery) {
 
-            if (VulcanRTFuncs.Functions.Empty(oQuery)) {
+            if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oQuery))) {
                 // Debug Error
                 global::Library.Functions.DebugOutput("ERROR: empty query");
                 return false;

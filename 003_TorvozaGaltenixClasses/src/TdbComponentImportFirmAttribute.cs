@@ -77,3 +77,15 @@ namespace Torvoza.Galtenix.Classes
 	
 	}
 }
+
+namespace Torvoza.Galtenix.Classes
+{
+	/// <summary>
+	/// Which firm of a component an import column fills: its manufacturer or its supplier.
+	/// </summary>
+	public enum TdbComponentImportFirmAttributeType
+	{
+		MANUFACTURER,
+		SUPPLIER
+	}
+}

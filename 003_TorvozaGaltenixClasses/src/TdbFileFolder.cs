@@ -25,7 +25,7 @@ namespace Torvoza.Galtenix.Classes
         /// </summary>
         public override LevelItem AppendChild(LevelItem oItem)
         {
-            if(AScanExact(aChildren, oItem) == 0)
+            if(AScanExact(aChildren, __Usual.op_Implicit(oItem)) == 0)
             {
                 base.AppendChild(oItem);
             }
@@ -240,7 +240,7 @@ namespace Torvoza.Galtenix.Classes
         {
             // Folders already known to the manager are reused, so each folder id maps to one
             // object.
-            if (Empty(oQuery))
+            if (Empty(__Usual.op_Implicit(oQuery)))
             {
                 return null;
             }
@@ -253,7 +253,7 @@ namespace Torvoza.Galtenix.Classes
 
                 oItem = oTdbManager.GetFolder(global::Library.Functions.FromDBToDword(oQuery.FieldGetByName("folder_id")));
 
-                if (!Empty(oItem))
+                if (!Empty(__Usual.op_Implicit(oItem)))
                 {
                     return oItem;
                 }

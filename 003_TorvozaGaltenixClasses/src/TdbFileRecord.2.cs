@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Galtenix;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
@@ -109,7 +108,7 @@ public class TdbFileRecord : FileRecord
         bool lOwnQuery = false;
         // Without a query passed in, the record opens and closes its own. A query supplied by the
         // caller is read but left open for the caller to close.
-        if (VulcanRTFuncs.Functions.Empty(oQuery))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery)))
         {
             lOwnQuery = true;
             cSQLConnection oConnection = this.oProject.Connection;
@@ -123,17 +122,17 @@ public class TdbFileRecord : FileRecord
             oQuery = new SQLQuery(oConnection, cSQL, new __Array(array), false);
             if (!oQuery.Success)
             {
-                ((cSQLSelect) oQuery).Close();
+                ((CSQLQuery) oQuery).Close();
                 return false;
             }
         }
         if (base.Load(oQuery))
         {
-            this.cContractNo = Library.Functions.FromDBToString(((cSQLSelect) oQuery).FieldGetByName("contract_no"));
-            this.cContractText = Library.Functions.FromDBToString(((cSQLSelect) oQuery).FieldGetByName("contract_text"));
+            this.cContractNo = Library.Functions.FromDBToString(((CSQLQuery) oQuery).FieldGetByName("contract_no"));
+            this.cContractText = Library.Functions.FromDBToString(((CSQLQuery) oQuery).FieldGetByName("contract_text"));
             // Any value that does not convert to true, including a missing one, makes the record
             // read-only.
-            this.lReadOnly = (Library.Functions.FromDBToLogic(((cSQLSelect) oQuery).FieldGetByName("editable")) != true);
+            this.lReadOnly = (Library.Functions.FromDBToLogic(((CSQLQuery) oQuery).FieldGetByName("editable")) != true);
             if (this.lReadOnly)
             {
                 // The overlay index is set only for read-only records. An editable record keeps
@@ -145,13 +144,13 @@ public class TdbFileRecord : FileRecord
             this.lHasChanged = false;
             if (lOwnQuery)
             {
-                ((cSQLSelect) oQuery).Close();
+                ((CSQLQuery) oQuery).Close();
             }
             return true;
         }
         if (lOwnQuery)
         {
-            ((cSQLSelect) oQuery).Close();
+            ((CSQLQuery) oQuery).Close();
         }
         return false;
     }
@@ -194,9 +193,9 @@ public class TdbFileRecord : FileRecord
         SQLQuery oQuery = new SQLQuery(oConnection, cSQL, new __Array(array), false);
         if (oQuery.Success)
         {
-            while (!((cSQLSelect) oQuery).EOF)
+            while (!((CSQLQuery) oQuery).EOF)
             {
-                TdbComponent oDBItem = new TdbComponent((int) ((cSQLSelect) oQuery).FieldGetByName("id"), this.oProject);
+                TdbComponent oDBItem = new TdbComponent((int) ((CSQLQuery) oQuery).FieldGetByName("id"), this.oProject);
                 if (oDBItem.Load(oQuery) != true)
                 {
                     __Usual[] array2 = new __Usual[2];
@@ -207,11 +206,11 @@ public class TdbFileRecord : FileRecord
                     // before the failure are kept and the rest of the rows are skipped.
                     break;
                 }
-                VulcanRTFuncs.Functions.AAdd(oArray, oDBItem);
-                ((cSQLSelect) oQuery).Skip(1);
+                VulcanRTFuncs.Functions.AAdd(oArray, __Usual.op_Implicit(oDBItem));
+                ((CSQLQuery) oQuery).Skip(1);
             }
         }
-        ((cSQLSelect) oQuery).Close();
+        ((CSQLQuery) oQuery).Close();
         oConnection = this.oProject.Connection;
         cSQL = "SELECT t.*, cl.system_number as classification_number, r.room_func_no, r.name AS room_name, r.description AS room_description, r.arcitect_no, r.user_room_no, can_user_edit_in_tdb_contract(t.contract_no, t.project_id) AS editable, contr.no || ' - ' || contr.name as contract_text, m.name::text AS manufacturer_name, m.organization_no::text AS manufacturer_org_no, sup.name::text AS supplier_name, sup.organization_no::text AS supplier_org_no, file_count.file_count AS document_count " 
         + " FROM tdb_system t JOIN tdb_system_classification cl ON (t.classification_id=cl.id) " 
@@ -225,18 +224,18 @@ public class TdbFileRecord : FileRecord
         SQLQuery oQuery2 = new SQLQuery(oConnection, cSQL, new __Array(array3), false);
         if (oQuery2.Success)
         {
-            while (!((cSQLSelect) oQuery2).EOF)
+            while (!((CSQLQuery) oQuery2).EOF)
             {
                 TdbSystem oDBItem2 = oManager.CreateSystem(oQuery2);
-                if (VulcanRTFuncs.Functions.Empty(oDBItem2))
+                if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oDBItem2)))
                 {
                     break;
                 }
-                VulcanRTFuncs.Functions.AAdd(oArray, oDBItem2);
-                ((cSQLSelect) oQuery2).Skip(1);
+                VulcanRTFuncs.Functions.AAdd(oArray, __Usual.op_Implicit(oDBItem2));
+                ((CSQLQuery) oQuery2).Skip(1);
             }
         }
-        ((cSQLSelect) oQuery2).Close();
+        ((CSQLQuery) oQuery2).Close();
         oConnection = this.oProject.Connection;
         // These components reach the file only through tdb_standard_component_file_map. They are
         // forced read-only below, because the link belongs to the standard component and not to
@@ -254,9 +253,9 @@ public class TdbFileRecord : FileRecord
         oQuery2 = new SQLQuery(oConnection, cSQL, new __Array(array4), false);
         if (oQuery2.Success)
         {
-            while (!((cSQLSelect) oQuery2).EOF)
+            while (!((CSQLQuery) oQuery2).EOF)
             {
-                TdbComponent oDBItem = new TdbComponent((int) ((cSQLSelect) oQuery2).FieldGetByName("id"), this.oProject);
+                TdbComponent oDBItem = new TdbComponent((int) ((CSQLQuery) oQuery2).FieldGetByName("id"), this.oProject);
                 if (oDBItem.Load(oQuery2) != true)
                 {
                     __Usual[] array5 = new __Usual[2];
@@ -268,11 +267,11 @@ public class TdbFileRecord : FileRecord
                 // An inherited link cannot be edited from this file, so this is set even when the
                 // user's contract rights would allow edits.
                 oDBItem.Editable = false;
-                VulcanRTFuncs.Functions.AAdd(oArray, oDBItem);
-                ((cSQLSelect) oQuery2).Skip(1);
+                VulcanRTFuncs.Functions.AAdd(oArray, __Usual.op_Implicit(oDBItem));
+                ((CSQLQuery) oQuery2).Skip(1);
             }
         }
-        ((cSQLSelect) oQuery2).Close();
+        ((CSQLQuery) oQuery2).Close();
         __Usual[] array6 = new __Usual[4];
         array6[0] = (__Usual) oArray;
         array6[1] = __Usual._NIL;
@@ -294,15 +293,15 @@ public class TdbFileRecord : FileRecord
         // but aFolders keeps its previous value.
         if (oQuery2.Success != true)
         {
-            ((cSQLSelect) oQuery2).Close();
+            ((CSQLQuery) oQuery2).Close();
             return;
         }
-        while (!((cSQLSelect) oQuery2).EOF)
+        while (!((CSQLQuery) oQuery2).EOF)
         {
             // Folders come from the manager by id instead of being built from the row, so every
             // record shares the manager's folder instances.
-            VulcanRTFuncs.Functions.AAdd(oArray, oManager.GetFolder(Library.Functions.FromDBToDword(((cSQLSelect) oQuery2).FieldGetByName("folder_id"))));
-            ((cSQLSelect) oQuery2).Skip(1);
+            VulcanRTFuncs.Functions.AAdd(oArray, __Usual.op_Implicit(oManager.GetFolder(Library.Functions.FromDBToDword(((CSQLQuery) oQuery2).FieldGetByName("folder_id")))));
+            ((CSQLQuery) oQuery2).Skip(1);
         }
         this.aFolders = oArray;
     }
@@ -315,14 +314,14 @@ public class TdbFileRecord : FileRecord
         }), false);
         if (oQuery.Success != true)
         {
-            ((cSQLSelect) oQuery).Close();
+            ((CSQLQuery) oQuery).Close();
             return false;
         }
         // A successful query with zero rows means the file was deleted elsewhere. The user is
         // told, and the caller gets false.
-        if (((int) ((cSQLSelect) oQuery).RowCount) == 0)
+        if (((int) ((CSQLQuery) oQuery).RowCount) == 0)
         {
-            ((cSQLSelect) oQuery).Close();
+            ((CSQLQuery) oQuery).Close();
             Library.Functions.ErrorMsgBox(Language.GetLang("LANG_ERROR"), Language.GetLang("LANG_DATA_DELETED"), (Vulcan.VO.Window) null);
             return false;
         }
@@ -380,7 +379,7 @@ public class TdbFileRecord : FileRecord
             }));
             if (oQuery.Success != true)
             {
-                ((cSQLSelect) oQuery).Close();
+                ((CSQLQuery) oQuery).Close();
                 Library.Functions.DebugOutput(new __Usual[]
                 {
                     "ERROR: Save failed",
@@ -389,7 +388,7 @@ public class TdbFileRecord : FileRecord
                 });
                 return false;
             }
-            ((cSQLSelect) oQuery).Close();
+            ((CSQLQuery) oQuery).Close();
         }
         else if (this.lDeletedFailed)
         {
@@ -439,7 +438,7 @@ public class TdbFileRecord : FileRecord
                     SQLQuery oQuery = new SQLQuery(oConnection, cSQL, new __Array(array2), false);
                     if (oQuery.Success != true)
                     {
-                        ((cSQLSelect) oQuery).Close();
+                        ((CSQLQuery) oQuery).Close();
                         Library.Functions.DebugOutput(new __Usual[]
                         {
                             "ERROR: Rollback success: ",
@@ -448,7 +447,7 @@ public class TdbFileRecord : FileRecord
                         });
                         return false;
                     }
-                    ((cSQLSelect) oQuery).Close();
+                    ((CSQLQuery) oQuery).Close();
                 }
             }
             uLen = VulcanRTFuncs.Functions.ALen(this.aFolders);
@@ -472,7 +471,7 @@ public class TdbFileRecord : FileRecord
                     SQLQuery oQuery = new SQLQuery(oConnection, cSQL, new __Array(array3), false);
                     if (oQuery.Success != true)
                     {
-                        ((cSQLSelect) oQuery).Close();
+                        ((CSQLQuery) oQuery).Close();
                         Library.Functions.DebugOutput(new __Usual[]
                         {
                             "ERROR: Rollback success: ",
@@ -481,7 +480,7 @@ public class TdbFileRecord : FileRecord
                         });
                         return false;
                     }
-                    ((cSQLSelect) oQuery).Close();
+                    ((CSQLQuery) oQuery).Close();
                 }
             }
         }
@@ -501,7 +500,7 @@ public class TdbFileRecord : FileRecord
                 }) == 0u)
                 {
                     FileRecord oFile = folder.oDbItem.NewFile();
-                    if (!VulcanRTFuncs.Functions.Empty(oFile))
+                    if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oFile)))
                     {
                         if (oFile._InsertInFileMap(this.nID) != true)
                         {
@@ -523,7 +522,7 @@ public class TdbFileRecord : FileRecord
                 }) == 0u)
                 {
                     FileRecord oFile = folder.oDbItem.NewFile();
-                    if (!VulcanRTFuncs.Functions.Empty(oFile))
+                    if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oFile)))
                     {
                         if (oFile._DeleteInFileMap(this.nID) != true)
                         {

@@ -99,7 +99,7 @@ namespace Torvoza.Galtenix.Classes
                         new ErrorBox(__Usual._NIL, "ERROR: Unable to load component.").Show();
                         break;
                     }
-                    VulcanRTFuncs.Functions.AAdd(aCItems, oItem);
+                    VulcanRTFuncs.Functions.AAdd(aCItems, __Usual.op_Implicit(oItem));
                     oQuery.Skip(1);
                 }
             }
@@ -115,11 +115,11 @@ namespace Torvoza.Galtenix.Classes
                 while (!oQuery.EOF)
                 {
                     var oSystem = oTM.CreateSystem(oQuery);
-                    if (VulcanRTFuncs.Functions.Empty(oSystem))
+                    if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSystem)))
                     {
                         break;
                     }
-                    VulcanRTFuncs.Functions.AAdd(aCItems, oSystem);
+                    VulcanRTFuncs.Functions.AAdd(aCItems, __Usual.op_Implicit(oSystem));
                     oQuery.Skip(1);
                 }
             }
@@ -143,7 +143,7 @@ namespace Torvoza.Galtenix.Classes
                     // These links belong to the standard component, so they are made read-only
                     // here.
                     oItem.Editable = false;
-                    VulcanRTFuncs.Functions.AAdd(aCItems, oItem);
+                    VulcanRTFuncs.Functions.AAdd(aCItems, __Usual.op_Implicit(oItem));
                     oQuery.Skip(1);
                 }
             }
@@ -169,7 +169,7 @@ namespace Torvoza.Galtenix.Classes
 
             while (!oQuery.EOF)
             {
-                VulcanRTFuncs.Functions.AAdd(aCItems, oTM.GetFolder(Functions.FromDBToDword(oQuery.FieldGetByName("folder_id"))));
+                VulcanRTFuncs.Functions.AAdd(aCItems, __Usual.op_Implicit(oTM.GetFolder(Functions.FromDBToDword(oQuery.FieldGetByName("folder_id")))));
                 oQuery.Skip(1);
             }
 
@@ -277,7 +277,7 @@ namespace Torvoza.Galtenix.Classes
             bool lClose = false;
             // With no query given, this record's row is read by itself and the query is closed
             // here; a passed query stays open for the caller.
-            if (VulcanRTFuncs.Functions.Empty(oQuery))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery)))
             {
                 lClose = true;
                 var oDB = this.oProject.Connection;
@@ -460,7 +460,7 @@ namespace Torvoza.Galtenix.Classes
                         FileRecord olRec = oDbItem.NewFile();
                         // Items that cannot give a file record are skipped, so their link is
                         // neither added nor removed and the save still succeeds.
-                        if (VulcanRTFuncs.Functions.Empty(olRec))
+                        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(olRec)))
                         {
                             continue;
                         }
@@ -480,7 +480,7 @@ namespace Torvoza.Galtenix.Classes
                     {
                         //remove file from item
                         FileRecord olRec = oDbItem.NewFile();
-                        if (VulcanRTFuncs.Functions.Empty(olRec))
+                        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(olRec)))
                         {
                             continue;
                         }

@@ -102,7 +102,7 @@ namespace Torvoza.Galtenix.Classes
                     if (IsInstanceOfUsual(aFilesAndFolders.__GetElement((int) nx - 1), "FILERECORD"))
                     {
                         oTdbFileFolder = (FileRecord)Usual.ToObject(aFilesAndFolders.__GetElement((int)nx - 1));
-                        AAdd(aOnlyFiles, oTdbFileFolder);
+                        AAdd(aOnlyFiles, __Usual.op_Implicit(oTdbFileFolder));
                     }
 
 

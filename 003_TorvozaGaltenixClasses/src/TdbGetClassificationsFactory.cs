@@ -22,7 +22,7 @@ namespace Torvoza.Galtenix.Classes
 			string cQuery2 = "";
 			int nLimitToSysClass = 0;			
 
-			if (!Functions.Empty(oCreateItemsForLI))
+			if (!Functions.Empty(Vulcan.__Usual.op_Implicit(oCreateItemsForLI)))
 			{
 				cLimitToContract = oCreateItemsForLI.LimitToContract;
 				nLimitToSysClass = oCreateItemsForLI.LimitToSystemClassification;
@@ -130,7 +130,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			LevelItem oLevelItem;
 
-			if (Functions.Empty(oQuery))
+			if (Functions.Empty(Vulcan.__Usual.op_Implicit(oQuery)))
 			{
 				oLevelItem = null;
 			}

@@ -18,7 +18,7 @@ namespace Torvoza.Galtenix.Classes
 			string cExtraWhere = "";
 			int nLimitToSysClass = 0;
 
-			if (!Functions.Empty(oCreateItemsForLI))
+			if (!Functions.Empty(Vulcan.__Usual.op_Implicit(oCreateItemsForLI)))
 			{
 				nLimitToSysClass = oCreateItemsForLI.LimitToSystemClassification;
 			}
@@ -84,7 +84,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			LevelItem oLevelItem;
 
-			if (Functions.Empty(oQuery))
+			if (Functions.Empty(Vulcan.__Usual.op_Implicit(oQuery)))
 			{
 				oLevelItem = null;
 			}

@@ -34,7 +34,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			LevelItem oLevelItem;
 
-			if (Functions.Empty(oQuery))
+			if (Functions.Empty(Vulcan.__Usual.op_Implicit(oQuery)))
 			{
 				oLevelItem = null;
 			}

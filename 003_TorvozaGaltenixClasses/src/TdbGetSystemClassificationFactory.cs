@@ -14,7 +14,7 @@ namespace Torvoza.Galtenix.Classes
 			string cExtraSelect = "";
 			string cExtraWhere = "";
 
-			if (!Functions.Empty(oCreateItemsForLI))
+			if (!Functions.Empty(Vulcan.__Usual.op_Implicit(oCreateItemsForLI)))
 			{
 				cLimitToContract = oCreateItemsForLI.LimitToContract;
 			}
@@ -71,7 +71,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			LevelItem oLevelItem;
 
-			if (Functions.Empty(oQuery))
+			if (Functions.Empty(Vulcan.__Usual.op_Implicit(oQuery)))
 			{
 				oLevelItem = null;
 			}

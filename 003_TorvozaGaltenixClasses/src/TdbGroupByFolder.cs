@@ -44,7 +44,7 @@ namespace Torvoza.Galtenix.Classes
 					{
 						cLimitToContract = this.cLimitToContract;
 					}
-					else if (Functions.IsInstanceOfUsual(oParent, "TDBGROUPBYFOLDER"))
+					else if (Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oParent), "TDBGROUPBYFOLDER"))
 					{
 						TdbGroupByFolder oGroupFolder = (TdbGroupByFolder)oParent;
 						cLimitToContract = oGroupFolder.LimitToContract;
@@ -129,7 +129,7 @@ namespace Torvoza.Galtenix.Classes
 					{
 						nLimitToFileFolder = this.nLimitToFileFolder;
 					}
-					else if (Functions.IsInstanceOfUsual(oParent, "TDBGROUPBYFOLDER"))
+					else if (Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oParent), "TDBGROUPBYFOLDER"))
 					{
 						TdbGroupByFolder oGroupFolder = (TdbGroupByFolder)oParent;
 						nLimitToFileFolder = oGroupFolder.LimitToFileFolder;
@@ -158,7 +158,7 @@ namespace Torvoza.Galtenix.Classes
 					{
 						nLimitToSystemClassification = this.nLimitToSystemClassification;
 					}
-					else if (Functions.IsInstanceOfUsual(oParent, "TDBGROUPBYFOLDER"))
+					else if (Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oParent), "TDBGROUPBYFOLDER"))
 					{
 						TdbGroupByFolder oGroupFolder = (TdbGroupByFolder)oParent;
 						nLimitToSystemClassification = oGroupFolder.LimitToSystemClassification;
@@ -179,7 +179,7 @@ namespace Torvoza.Galtenix.Classes
 				{
 					string cParentStrId;
 
-					if (Functions.Empty(oParent))
+					if (Functions.Empty(Vulcan.__Usual.op_Implicit(oParent)))
 					{
 						global::Library.Functions.DebugOutput("ERROR: empty parent");
 						cParentStrId = "ERROR";

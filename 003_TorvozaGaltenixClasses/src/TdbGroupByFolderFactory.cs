@@ -67,7 +67,7 @@ namespace Torvoza.Galtenix.Classes
 					// and the next-level factory should be set before this.
 					oCreateItemsForLI = value;
 
-					if (!Functions.Empty(oCreateItemsForLI))
+					if (!Functions.Empty(Vulcan.__Usual.op_Implicit(oCreateItemsForLI)))
 					{
 						//Build query
 						BuildQueryAndParams();

@@ -76,7 +76,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				global::Library.Functions.DebugOutput(VulcanRTFuncs.Functions.AsString(this) + "NA");
+				global::Library.Functions.DebugOutput(VulcanRTFuncs.Functions.AsString(__Usual.op_Implicit(this)) + "NA");
 				LevelItemFactory oRes = null;
 				return oRes;
 			}
@@ -97,7 +97,7 @@ namespace Torvoza.Galtenix.Classes
 		/// </summary>
 		public override bool Load(SQLQuery oQuery)
 		{
-			if (VulcanRTFuncs.Functions.Empty(oQuery) || oQuery.EOF)
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery)) || oQuery.EOF)
 			{
 				global::Library.Functions.DebugOutput("Empty query - aborting load");
 				return false;

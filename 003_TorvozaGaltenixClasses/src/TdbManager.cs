@@ -25,6 +25,10 @@ namespace Torvoza.Galtenix.Classes
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class TdbManager: OldManager
 	{
+		public TdbManager(Project oProject) : base(oProject)
+		{
+		}
+
 		/// <summary>
 		/// Pairs of {"no - name", no}, loaded by MakeValid.
 		/// </summary>
@@ -96,107 +100,107 @@ namespace Torvoza.Galtenix.Classes
 			// with table-specific columns before the query runs.
 			Torvoza.Galtenix.Classes.AllAttribInfo oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_MIDAFEN_CLASSIFICATION_NUMBER"), 1, new Vulcan.__Symbol("NUMBER"), 17, "C", "spes_tfm_no", "", 1);
 			oAttrib.CanImportAttribute = false;
-			VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
+			VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
 			oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfo(Torvoza.Galtenix.Language.Language.GetLang("LANG_LOCATION_CODE"), nLevel, 4, new Vulcan.__Symbol("LOCATION"), 0, new Vulcan.__Symbol((string)null), Vulcan.__Usual._NIL, 10, "S", "coalesce(location, 'XX')::text", "", "", false, null, Locations, 1);
 			oAttrib.CanImportAttribute = false;
-			VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
-			VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)new Torvoza.Galtenix.Classes.AllAttribInfoExcelOnly(Torvoza.Galtenix.Language.Language.GetLang("LANG_SYSTEM_CLASSIFICATION"), nLevel, 1, new Vulcan.__Symbol((string)null), 0, new Vulcan.__Symbol((string)null), Vulcan.__Usual._NIL, 0, "C", "sys_class", "", "", false, null, null, 1));
-			VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)new Torvoza.Galtenix.Classes.AllAttribInfoExcelOnly(Torvoza.Galtenix.Language.Language.GetLang("LANG_MIDAFEN_SYSTEM_RUN_NO"), nLevel, 4, new Vulcan.__Symbol((string)null), 0, new Vulcan.__Symbol((string)null), Vulcan.__Usual._NIL, 0, "C", "sys_runno", "", "", false, null, null, 1));
+			VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
+			VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(new Torvoza.Galtenix.Classes.AllAttribInfoExcelOnly(Torvoza.Galtenix.Language.Language.GetLang("LANG_SYSTEM_CLASSIFICATION"), nLevel, 1, new Vulcan.__Symbol((string)null), 0, new Vulcan.__Symbol((string)null), Vulcan.__Usual._NIL, 0, "C", "sys_class", "", "", false, null, null, 1)));
+			VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(new Torvoza.Galtenix.Classes.AllAttribInfoExcelOnly(Torvoza.Galtenix.Language.Language.GetLang("LANG_MIDAFEN_SYSTEM_RUN_NO"), nLevel, 4, new Vulcan.__Symbol((string)null), 0, new Vulcan.__Symbol((string)null), Vulcan.__Usual._NIL, 0, "C", "sys_runno", "", "", false, null, null, 1)));
 			// An expression with ONLY_COMP. restricts an advanced search to components.
 			// SearchAdvanced rejects a condition that mixes it with ONLY_SYS.
 			oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_TFM_TYPE"), 4, new Vulcan.__Symbol("CLASSIFICATIONCODE"), 10, "C", "ONLY_COMP.classification", "", 1);
 			oAttrib.CanImportAttribute = false;
-			VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
-			VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)new Torvoza.Galtenix.Classes.AllAttribInfoExcelOnly(Torvoza.Galtenix.Language.Language.GetLang("LANG_MIDAFEN_COMPONENT_RUN_NO"), nLevel, 4, new Vulcan.__Symbol((string)null), 0, new Vulcan.__Symbol((string)null), Vulcan.__Usual._NIL, 0, "C", "comp_runno", "", "", false, null, null, 1));
+			VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
+			VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(new Torvoza.Galtenix.Classes.AllAttribInfoExcelOnly(Torvoza.Galtenix.Language.Language.GetLang("LANG_MIDAFEN_COMPONENT_RUN_NO"), nLevel, 4, new Vulcan.__Symbol((string)null), 0, new Vulcan.__Symbol((string)null), Vulcan.__Usual._NIL, 0, "C", "comp_runno", "", "", false, null, null, 1)));
 			if (!DisableResponsibility)
 			{
 				oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_TYPE_UNIQUE"), 4, new Vulcan.__Symbol("ISTYPEUNIQUETEXT"), 8, "L", "(NOT ONLY_COMP.is_unique)", "", 1);
 				oAttrib.CanImportAttribute = false;
-				VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
+				VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
 			}
 			// COMMON. columns exist on both systems and components and are rewritten to c. or t.
 			// for each query.
-			VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"), 3, new Vulcan.__Symbol("NAME"), 15, "C", "COMMON.name", "", 1));
-			VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_LOCATION"), 3, new Vulcan.__Symbol("LOCATIONDESCRIPTION"), 12, "C", "COMMON.location_description", "", 1));
-			VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_DESCRIPTION"), 3, new Vulcan.__Symbol("DESCRIPTION"), 25, "C", "COMMON.description", "", 1));
+			VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"), 3, new Vulcan.__Symbol("NAME"), 15, "C", "COMMON.name", "", 1)));
+			VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_LOCATION"), 3, new Vulcan.__Symbol("LOCATIONDESCRIPTION"), 12, "C", "COMMON.location_description", "", 1)));
+			VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_DESCRIPTION"), 3, new Vulcan.__Symbol("DESCRIPTION"), 25, "C", "COMMON.description", "", 1)));
 			// Product, manufacturer and supplier columns appear only when the project preference
 			// midafen-enable-tiandv is set.
 			if (EnableDV)
 			{
 				// These expressions also contain ONLY_COMP., so searching on them restricts to
 				// components. The standard product's value takes precedence when present.
-				VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_PRODUCT_NAME"), 3, new Vulcan.__Symbol("PRODUCTNAME"), 10, "C", "COALESCE(std.product_name, ONLY_COMP.product_name)", "", 1));
-				VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_ALTERNATIVE_TRADE_NO"), 4, new Vulcan.__Symbol("ALTERNATIVENO"), 10, "C", "COALESCE(std.alternative_no, ONLY_COMP.alternative_no)", "", 1));
+				VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_PRODUCT_NAME"), 3, new Vulcan.__Symbol("PRODUCTNAME"), 10, "C", "COALESCE(std.product_name, ONLY_COMP.product_name)", "", 1)));
+				VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_ALTERNATIVE_TRADE_NO"), 4, new Vulcan.__Symbol("ALTERNATIVENO"), 10, "C", "COALESCE(std.alternative_no, ONLY_COMP.alternative_no)", "", 1)));
 				oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_MANUFACTURER"), 3, new Vulcan.__Symbol("MANUFACTURERNAME"), 10, "C", "spes_manufacturer_name", "manufacturer_name", 1);
 				oAttrib.CustomImportAttribute = new Torvoza.Galtenix.Classes.TdbComponentImportFirmAttribute(Torvoza.Galtenix.Language.Language.GetLang("LANG_MANUFACTURER"), oProject, Torvoza.Galtenix.Classes.TdbComponentImportFirmAttributeType.MANUFACTURER);
-				VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
+				VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
 				oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_MANUFACTURER") + "/" + Torvoza.Galtenix.Language.Language.GetLang("LANG_ORGANIZATIONNO"), 4, new Vulcan.__Symbol("MANUFACTURERORGNO"), 10, "C", "spes_manufacturer_org_no", "manufacturer_org_no", 1);
 				oAttrib.CanSearchAttribute = false;
-				VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
+				VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
 				oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_SUPPLIER"), 3, new Vulcan.__Symbol("SUPPLIERNAME"), 10, "C", "spes_supplier_name", "supplier_name", 1);
 				oAttrib.CustomImportAttribute = new Torvoza.Galtenix.Classes.TdbComponentImportFirmAttribute(Torvoza.Galtenix.Language.Language.GetLang("LANG_SUPPLIER"), oProject, Torvoza.Galtenix.Classes.TdbComponentImportFirmAttributeType.SUPPLIER);
-				VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
+				VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
 				oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_SUPPLIER") + "/" + Torvoza.Galtenix.Language.Language.GetLang("LANG_ORGANIZATIONNO"), 4, new Vulcan.__Symbol("SUPPLIERORGNO"), 10, "C", "spes_supplier_org_no", "supplier_org_no", 1);
 				oAttrib.CanSearchAttribute = false;
-				VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
+				VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
 			}
 			oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_QUANTITY"), 4, new Vulcan.__Symbol("QUANTITYSTRVAL"), 8, "I", "ONLY_COMP.quantity", "", 1);
 			oAttrib.CanImportAttribute = false;
-			VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
+			VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
 			oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_UNIT"), 4, new Vulcan.__Symbol("QUANTITYUNIT"), 10, "C", "ONLY_COMP.quantity_unit", "", 1);
 			oAttrib.CanImportAttribute = false;
-			VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
+			VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
 			// The r., contr. and file_count. prefixes match aliases used in both the system and
 			// the component queries.
 			oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_FUNC_NO"), 4, new Vulcan.__Symbol("ROOMFUNCNO"), 10, "C", "r.room_func_no", "", 1);
 			oAttrib.CanImportAttribute = false;
-			VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
+			VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
 			oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME"), 4, new Vulcan.__Symbol("ROOMNAME"), 15, "C", "r.name", "room_name", 1);
 			oAttrib.CanImportAttribute = false;
-			VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
+			VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
 			oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_ACTUAL_ROOMNUMBER_SHORT"), 4, new Vulcan.__Symbol("ROOMARCHITECTNUMBER"), 10, "C", "r.arcitect_no", "", 1);
 			oAttrib.CanImportAttribute = false;
-			VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
+			VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
 			oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_USERROOMNO"), 4, new Vulcan.__Symbol("ROOMUSERROOMNO"), 10, "C", "r.user_room_no", "", 1);
 			oAttrib.CanImportAttribute = false;
-			VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
+			VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
 			if (!DisableResponsibility)
 			{
 				oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfo(Torvoza.Galtenix.Language.Language.GetLang("LANG_RESPONSIBILITY"), nLevel, 4, new Vulcan.__Symbol("RESPONSIBILITY"), 0, new Vulcan.__Symbol((string)null), Vulcan.__Usual._NIL, 10, "S", "COMMON.responsibility", "", "", false, null, oProject.ArticleResponsibility, 1);
 				oAttrib.CanImportAttribute = false;
-				VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
+				VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
 			}
 			oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfo(Torvoza.Galtenix.Language.Language.GetLang("LANG_CONTRACT") + " - " + VulcanRTFuncs.Functions.Lower(Torvoza.Galtenix.Language.Language.GetLang("LANG_NO")), nLevel, 4, new Vulcan.__Symbol("CONTRACTNO"), 0, new Vulcan.__Symbol((string)null), Vulcan.__Usual._NIL, 10, "S", "COMMON.contract_no", "", "", false, null, Contracts, 1);
 			oAttrib.CanImportAttribute = false;
-			VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
+			VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
 			oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_CONTRACT") + " - " + VulcanRTFuncs.Functions.Lower(Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME")), 4, new Vulcan.__Symbol("CONTRACTTEXT"), 12, "C", "contr.name", "", 1);
 			oAttrib.CanImportAttribute = false;
-			VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
+			VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
 			// NS3420 columns appear only when the project enables them for this register.
 			if (oProject.IsShowNS3420ForMIDAFEN)
 			{
 				oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_MIDAFEN_NS3420") + " - " + Torvoza.Galtenix.Language.Language.GetLang("LANG_CODE"), 4, new Vulcan.__Symbol("NS3420CODE"), 8, "C", "COMMON.ns3420_code", "", 1);
 				oAttrib.CanImportAttribute = false;
-				VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
+				VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
 				oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_MIDAFEN_NS3420") + " - " + Torvoza.Galtenix.Language.Language.GetLang("LANG_NS_RUNNO"), 4, new Vulcan.__Symbol("NS3420POSTNO"), 8, "I", "COMMON.ns3420_runno", "", 1);
 				oAttrib.CanImportAttribute = false;
-				VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
+				VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
 				oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_MIDAFEN_NS3420") + " - " + Torvoza.Galtenix.Language.Language.GetLang("LANG_NS_TEXT"), 4, new Vulcan.__Symbol("NS3420TEXT"), 12, "C", "COMMON.ns3420_text", "", 1);
 				oAttrib.CanImportAttribute = false;
-				VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
+				VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
 				oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_MIDAFEN_NS3420") + " - " + Torvoza.Galtenix.Language.Language.GetLang("LANG_NS_SUB_TEXT"), 4, new Vulcan.__Symbol("NS3420SUBTEXT"), 12, "C", "COMMON.ns3420_sub_text", "", 1);
 				oAttrib.CanImportAttribute = false;
-				VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
+				VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
 			}
 			oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfo(Torvoza.Galtenix.Language.Language.GetLang("LANG_STATUS"), nLevel, 4, new Vulcan.__Symbol("STATUS"), 0, new Vulcan.__Symbol((string)null), Vulcan.__Usual._NIL, 10, "S", "COMMON.status", "", "", false, null, ElementStatusOptions, 1);
 			oAttrib.CanImportAttribute = false;
-			VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
-			VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)new Torvoza.Galtenix.Classes.AllAttribInfoExcelOnly(Torvoza.Galtenix.Language.Language.GetLang("LANG_STANDARD_COMPONENT"), nLevel, 3, new Vulcan.__Symbol((string)null), 0, new Vulcan.__Symbol((string)null), Vulcan.__Usual._NIL, 0, "C", "standard_comp_name", "", "", false, null, null, 1));
+			VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
+			VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(new Torvoza.Galtenix.Classes.AllAttribInfoExcelOnly(Torvoza.Galtenix.Language.Language.GetLang("LANG_STANDARD_COMPONENT"), nLevel, 3, new Vulcan.__Symbol((string)null), 0, new Vulcan.__Symbol((string)null), Vulcan.__Usual._NIL, 0, "C", "standard_comp_name", "", "", false, null, null, 1)));
 			// For components, the document count adds the files attached to the component and
 			// those attached to its standard component.
 			oAttrib = new Torvoza.Galtenix.Classes.AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_NUMBER_OF_DOCUMENTS"), 4, new Vulcan.__Symbol("DOCUMENTCOUNT"), 10, "I", "file_count.file_count", "document_count", 1);
 			oAttrib.CanImportAttribute = false;
-			VulcanRTFuncs.Functions.AAdd(aAttribs, (Vulcan.__Usual)oAttrib);
+			VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
 			return aAttribs;
 		}
 		
@@ -207,7 +211,7 @@ namespace Torvoza.Galtenix.Classes
 		/// </summary>
 		public virtual Vulcan.__Array SearchAdvanced(Torvoza.Galtenix.Classes.SearchViewWindowResult oRes)
 		{
-			if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oRes))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRes)))
 			{
 				return new Vulcan.__Array(new Vulcan.__Usual[0]);
 			}
@@ -241,14 +245,14 @@ namespace Torvoza.Galtenix.Classes
 			{
 				Torvoza.Galtenix.Classes.TdbComponent oComp = (Torvoza.Galtenix.Classes.TdbComponent)Vulcan.__Usual.ToObject(aComponents.__GetElement(checked((int)nPos - 1)));
 				Torvoza.Galtenix.Classes.TdbSystem oSys = GetSystem(oComp.SystemID);
-				if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oSys))
+				if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSys)))
 				{
 					oSys.AddComponent(oComp);
 				}
 			}
 			// The result is one list of components followed by systems, then sorted together by
 			// display name.
-			Library.Functions.AAppend(aComponents, aSystems);
+			global::Library.Functions.AAppend(aComponents, aSystems);
 			VulcanRTFuncs.Functions.ASort(new Vulcan.__Usual[]{(Vulcan.__Usual)aComponents, Vulcan.__Usual._NIL, Vulcan.__Usual._NIL, (Vulcan.__Usual)(Vulcan.Codeblock)new NameSortBlock()});
 			return aComponents;
 		}
@@ -288,13 +292,13 @@ namespace Torvoza.Galtenix.Classes
 		{
 			if (!oFolderHashMap.ContainsKey(checked((uint)oFolder.ID)))
 			{
-				oFolderHashMap.Put(checked((uint)oFolder.ID), (Vulcan.__Usual)oFolder);
+				oFolderHashMap.Put(checked((uint)oFolder.ID), __Usual.op_Implicit(oFolder));
 			}
 		}
 		
 		public virtual Vulcan.__Array SearchComponentsAdvanced(Torvoza.Galtenix.Classes.SearchViewWindowResult oRes)
 		{
-			if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oRes))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRes)))
 			{
 				return new Vulcan.__Array(new Vulcan.__Usual[0]);
 			}
@@ -325,9 +329,9 @@ namespace Torvoza.Galtenix.Classes
 			// Bind values must follow the order of the ? marks in the text: FROM part, LEFT FROM
 			// part, project number, then the WHERE part.
 			Vulcan.__Array aParams = oRes.FromParams;
-			Library.Functions.AAppend(aParams, oRes.LeftFromParams);
+			global::Library.Functions.AAppend(aParams, oRes.LeftFromParams);
 			VulcanRTFuncs.Functions.AAdd(aParams, (Vulcan.__Usual)oProject.Number);
-			Library.Functions.AAppend(aParams, oRes.WhereParams);
+			global::Library.Functions.AAppend(aParams, oRes.WhereParams);
 			SQLQuery oSQL = new SQLQuery(oProject.Connection, cQuery, aParams, (Vulcan.__Usual)false);
 			if (!oSQL.Success)
 			{
@@ -345,7 +349,7 @@ namespace Torvoza.Galtenix.Classes
 					new Vulcan.VO.ErrorBox(new Vulcan.__Usual[]{Vulcan.__Usual._NIL, (Vulcan.__Usual)"ERROR: Unable to load component. "}).Show(new Vulcan.__Usual[0]);
 					return aRet;
 				}
-				VulcanRTFuncs.Functions.AAdd(aRet, (Vulcan.__Usual)oComp);
+				VulcanRTFuncs.Functions.AAdd(aRet, __Usual.op_Implicit(oComp));
 				oSQL.Skip(1);
 			}
 			return aRet;
@@ -421,12 +425,12 @@ namespace Torvoza.Galtenix.Classes
 			}
 			while (!oSQL.EOF)
 			{
-				VulcanRTFuncs.Functions.AAdd(aMaintenanceInternalControlOptions, (Vulcan.__Usual)Library.Functions.FromDBToString(oSQL.FieldGetByName("value")));
+				VulcanRTFuncs.Functions.AAdd(aMaintenanceInternalControlOptions, (Vulcan.__Usual)global::Library.Functions.FromDBToString(oSQL.FieldGetByName("value")));
 				// If several rows are marked default, the last one in value order wins. With none
 				// marked, the previous value stays.
-				if (Library.Functions.FromDBToLogic(oSQL.FieldGetByName("is_default")))
+				if (global::Library.Functions.FromDBToLogic(oSQL.FieldGetByName("is_default")))
 				{
-					cDefaultMaintenanceInternalControlOption = Library.Functions.FromDBToString(oSQL.FieldGetByName("value"));
+					cDefaultMaintenanceInternalControlOption = global::Library.Functions.FromDBToString(oSQL.FieldGetByName("value"));
 				}
 				oSQL.Skip(1);
 			}
@@ -452,12 +456,12 @@ namespace Torvoza.Galtenix.Classes
 		/// </summary>
 		public virtual Torvoza.Galtenix.Classes.TdbSystem CreateNewSystem(string cName, Torvoza.Galtenix.Classes.LevelItem oParent, int nClassificationId)
 		{
-			if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oSystemsHashMap))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSystemsHashMap)))
 			{
-				Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR: Empty hash"});
+				global::Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR: Empty hash"});
 			}
-			Torvoza.Galtenix.Classes.TdbSystem oSys = new Torvoza.Galtenix.Classes.TdbSystem(new Vulcan.__Usual[]{(Vulcan.__Usual)0, (Vulcan.__Usual)cName, (Vulcan.__Usual)oProject});
-			if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oParent))
+			Torvoza.Galtenix.Classes.TdbSystem oSys = new Torvoza.Galtenix.Classes.TdbSystem(new Vulcan.__Usual[]{(Vulcan.__Usual)0, (Vulcan.__Usual)cName, __Usual.op_Implicit(oProject)});
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oParent)))
 			{
 				oSys.ClassificationId = nClassificationId;
 			}
@@ -470,11 +474,11 @@ namespace Torvoza.Galtenix.Classes
 			oSys.Editable = true;
 			if (!oSys.Save())
 			{
-				Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR: unable to save new system"});
+				global::Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR: unable to save new system"});
 				return null;
 			}
 			// The checked cast throws OverflowException for a negative ID.
-			oSystemsHashMap.Put(checked((uint)oSys.ID), (Vulcan.__Usual)oSys);
+			oSystemsHashMap.Put(checked((uint)oSys.ID), __Usual.op_Implicit(oSys));
 			return oSys;
 		}
 		
@@ -566,7 +570,7 @@ namespace Torvoza.Galtenix.Classes
 					new Vulcan.VO.ErrorBox(new Vulcan.__Usual[]{Vulcan.__Usual._NIL, (Vulcan.__Usual)"ERROR: Unable to load component. "}).Show(new Vulcan.__Usual[0]);
 					return aRet;
 				}
-				VulcanRTFuncs.Functions.AAdd(aRet, (Vulcan.__Usual)oComp);
+				VulcanRTFuncs.Functions.AAdd(aRet, __Usual.op_Implicit(oComp));
 				oSQL.Skip(1);
 			}
 			return aRet;
@@ -578,11 +582,11 @@ namespace Torvoza.Galtenix.Classes
 			// Resets the system and folder caches and the contract, location and status lists.
 			// aAllContracts is rebuilt on the next MakeValid. Maintenance options, classification
 			// tables and the IFC GUID map are kept.
-			if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oSystemsHashMap))
+			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSystemsHashMap)))
 			{
 				oSystemsHashMap.Clear(new Vulcan.__Usual[0]);
 			}
-			if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oFolderHashMap))
+			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oFolderHashMap)))
 			{
 				oFolderHashMap.Clear(new Vulcan.__Usual[0]);
 			}
@@ -614,11 +618,11 @@ namespace Torvoza.Galtenix.Classes
 			{
 				while (!oSQL.EOF)
 				{
-					cName = Library.Functions.FromDBToString(oSQL.FieldGetByName("name"));
-					cNo = Library.Functions.FromDBToString(oSQL.FieldGetByName("no"));
+					cName = global::Library.Functions.FromDBToString(oSQL.FieldGetByName("name"));
+					cNo = global::Library.Functions.FromDBToString(oSQL.FieldGetByName("no"));
 					// Set from every row, but since all rows share one value this is the user's
 					// state. With no rows the flag keeps its previous value.
-					lUserLimitedContracts = Library.Functions.FromDBToLogic(oSQL.FieldGetByName("limited"));
+					lUserLimitedContracts = global::Library.Functions.FromDBToLogic(oSQL.FieldGetByName("limited"));
 					// Each entry is a pair {display text, contract number}. The text is "no -
 					// name", or just "no" when the name is empty. Example: {"7 - Heating", "7"}.
 					VulcanRTFuncs.Functions.AAdd(aContracts, (Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[]{(Vulcan.__Usual)(cNo + (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)cName) ? "" : " - " + cName)), (Vulcan.__Usual)cNo}));
@@ -643,8 +647,8 @@ namespace Torvoza.Galtenix.Classes
 			{
 				while (!oSQL.EOF)
 				{
-					cName = Library.Functions.FromDBToString(oSQL.FieldGetByName("name"));
-					cNo = Library.Functions.FromDBToString(oSQL.FieldGetByName("no"));
+					cName = global::Library.Functions.FromDBToString(oSQL.FieldGetByName("name"));
+					cNo = global::Library.Functions.FromDBToString(oSQL.FieldGetByName("no"));
 					VulcanRTFuncs.Functions.AAdd(aAllContracts, (Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[]{(Vulcan.__Usual)(cNo + (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)cName) ? "" : " - " + cName)), (Vulcan.__Usual)cNo}));
 					oSQL.Skip(1);
 				}
@@ -663,7 +667,7 @@ namespace Torvoza.Galtenix.Classes
 				if (oSQL.Success && !oSQL.EOF)
 				{
 					// A default contract is stored for the user
-					cDefaultContractNo = Library.Functions.FromDBToString(oSQL.FieldGetByName("value"));
+					cDefaultContractNo = global::Library.Functions.FromDBToString(oSQL.FieldGetByName("value"));
 					if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)cDefaultContractNo))
 					{
 						// Check that the default contract is one of the user's contracts
@@ -702,8 +706,8 @@ namespace Torvoza.Galtenix.Classes
 			aLocations = new Vulcan.__Array(new Vulcan.__Usual[0]);
 			while (!oSQL.EOF)
 			{
-				cNo = Library.Functions.FromDBToString(oSQL.FieldGetByName("no"));
-				cName = Library.Functions.FromDBToString(oSQL.FieldGetByName("name"));
+				cNo = global::Library.Functions.FromDBToString(oSQL.FieldGetByName("no"));
+				cName = global::Library.Functions.FromDBToString(oSQL.FieldGetByName("name"));
 				VulcanRTFuncs.Functions.AAdd(aLocations, (Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[]{(Vulcan.__Usual)(cNo + (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)cName) ? "" : " - " + cName)), (Vulcan.__Usual)cNo}));
 				oSQL.Skip(1);
 			}
@@ -717,7 +721,7 @@ namespace Torvoza.Galtenix.Classes
 			aElementStatusOptions = new Vulcan.__Array(new Vulcan.__Usual[0]);
 			while (!oSQL.EOF)
 			{
-				VulcanRTFuncs.Functions.AAdd(aElementStatusOptions, (Vulcan.__Usual)Library.Functions.FromDBToString(oSQL.FieldGetByName("status")));
+				VulcanRTFuncs.Functions.AAdd(aElementStatusOptions, (Vulcan.__Usual)global::Library.Functions.FromDBToString(oSQL.FieldGetByName("status")));
 				oSQL.Skip(1);
 			}
 			oSQL.Close();
@@ -795,7 +799,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 			while (!oSQL.EOF)
 			{
-				VulcanRTFuncs.Functions.AAdd(aRet, (Vulcan.__Usual)CreateSystem(oSQL));
+				VulcanRTFuncs.Functions.AAdd(aRet, __Usual.op_Implicit(CreateSystem(oSQL)));
 				oSQL.Skip(1);
 			}
 			oSQL.Close();
@@ -809,12 +813,12 @@ namespace Torvoza.Galtenix.Classes
 		/// </summary>
 		public virtual Torvoza.Galtenix.Classes.TdbSystem CreateSystem(SQLQuery oQuery)
 		{
-			if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oQuery))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery)))
 			{
-				Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR: empty query sent"});
+				global::Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR: empty query sent"});
 				return null;
 			}
-			if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oSystemsHashMap))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSystemsHashMap)))
 			{
 				// The map is created on first use, sized from the row count of the query that
 				// first needs it.
@@ -822,10 +826,10 @@ namespace Torvoza.Galtenix.Classes
 			}
 			int nId = (int)oQuery.FieldGetByName("id");
 			Torvoza.Galtenix.Classes.TdbSystem oSys = (Torvoza.Galtenix.Classes.TdbSystem)Vulcan.__Usual.ToObject(oSystemsHashMap.Get(checked((uint)nId)));
-			if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oSys))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSys)))
 			{
-				oSys = new Torvoza.Galtenix.Classes.TdbSystem(new Vulcan.__Usual[]{(Vulcan.__Usual)nId, (Vulcan.__Usual)Library.Functions.FromDBToString(oQuery.FieldGetByName("name")), (Vulcan.__Usual)oProject});
-				oSystemsHashMap.Put(checked((uint)nId), (Vulcan.__Usual)oSys);
+				oSys = new Torvoza.Galtenix.Classes.TdbSystem(new Vulcan.__Usual[]{(Vulcan.__Usual)nId, (Vulcan.__Usual)global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name")), __Usual.op_Implicit(oProject)});
+				oSystemsHashMap.Put(checked((uint)nId), __Usual.op_Implicit(oSys));
 			}
 			oSys.Load(oQuery);
 			return oSys;
@@ -861,9 +865,9 @@ namespace Torvoza.Galtenix.Classes
 			// Rows go through the project's TdbManager, so the systems land in that manager's
 			// cache.
 			TdbManager oTdbMan = (TdbManager)oProject.TdbManager;
-			if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oSupplier))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSupplier)))
 			{
-				Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR: empy supplier"});
+				global::Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR: empy supplier"});
 				return new Vulcan.__Array(new Vulcan.__Usual[0]);
 			}
 			string cQuery = "SELECT t.*, cl.system_number as classification_number, r.room_func_no, r.name AS room_name, r.description AS room_description, r.arcitect_no, r.user_room_no, can_user_edit_in_tdb_contract(t.contract_no, t.project_id) AS editable, contr.no || ' - ' || contr.name as contract_text, m.name::text AS manufacturer_name, m.organization_no::text AS manufacturer_org_no, sup.name::text AS supplier_name, sup.organization_no::text AS supplier_org_no, file_count.file_count AS document_count  FROM tdb_system t JOIN tdb_system_classification cl ON (t.classification_id=cl.id) "
@@ -881,7 +885,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 			while (!oSQL.EOF)
 			{
-				VulcanRTFuncs.Functions.AAdd(aRet, (Vulcan.__Usual)oTdbMan.CreateSystem(oSQL));
+				VulcanRTFuncs.Functions.AAdd(aRet, __Usual.op_Implicit(oTdbMan.CreateSystem(oSQL)));
 				oSQL.Skip(1);
 			}
 			oSQL.Close();
@@ -946,18 +950,18 @@ namespace Torvoza.Galtenix.Classes
 					Torvoza.Galtenix.Classes.TdbComponent oComponent = new Torvoza.Galtenix.Classes.TdbComponent((int)oSQL.FieldGetByName("id"), oProject);
 					if (oComponent.Load(oSQL))
 					{
-						VulcanRTFuncs.Functions.AAdd(aRet, (Vulcan.__Usual)oComponent);
+						VulcanRTFuncs.Functions.AAdd(aRet, __Usual.op_Implicit(oComponent));
 					}
 					else
 					{
-						Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR Unable to load component"});
+						global::Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR Unable to load component"});
 					}
 					oSQL.Skip(1);
 				}
 			}
 			else
 			{
-				Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR Unable to get components by classification id. Error in tdb_components() sql function."});
+				global::Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR Unable to get components by classification id. Error in tdb_components() sql function."});
 			}
 			oSQL.Close();
 			return (Vulcan.__Usual)aRet;
@@ -972,13 +976,13 @@ namespace Torvoza.Galtenix.Classes
 				while (!oSQL.EOF)
 				{
 					Torvoza.Galtenix.Classes.TdbSystem oSystem = CreateSystem(oSQL);
-					VulcanRTFuncs.Functions.AAdd(aRet, (Vulcan.__Usual)oSystem);
+					VulcanRTFuncs.Functions.AAdd(aRet, __Usual.op_Implicit(oSystem));
 					oSQL.Skip(1);
 				}
 			}
 			else
 			{
-				Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR Unable to get systems by classification id. Error in tdb_components() sql function."});
+				global::Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR Unable to get systems by classification id. Error in tdb_components() sql function."});
 			}
 			oSQL.Close();
 			return aRet;
@@ -986,9 +990,9 @@ namespace Torvoza.Galtenix.Classes
 		
 		public virtual Vulcan.__Array GetComponentsForSupplier(Torvoza.Galtenix.Classes.Supplier oSupplier)
 		{
-			if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oSupplier))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSupplier)))
 			{
-				Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR: empy supplier"});
+				global::Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR: empy supplier"});
 				return new Vulcan.__Array(new Vulcan.__Usual[0]);
 			}
 			string cQuery = " SELECT c.*, cl.name AS classification_name, sys.location, sup.name AS supplier_name, sup.organization_no AS supplier_org_no, m.name AS manufacturer_name, m.organization_no AS manufacturer_org_no, r.room_func_no, r.arcitect_no, r.user_room_no, r.name AS room_name, r.description AS room_description, can_user_edit_in_tdb_contract(c.contract_no, c.project_id) AS editable, contr.no || ' - ' || contr.name as contract_text,  std.name AS std_name, std_man.name::text AS std_manufacturer_name, std_man.organization_no::text AS std_manufacturer_org_no, std_sup.name::text AS std_supplier_name, std_sup.organization_no::text AS std_supplier_org_no, std.product_name AS std_product_name, std.alternative_no AS std_alternative_no, file_count.file_count AS document_count  FROM tdb_component c JOIN tdb_system sys ON (c.system = sys.id) "
@@ -1011,7 +1015,7 @@ namespace Torvoza.Galtenix.Classes
 					new Vulcan.VO.ErrorBox(new Vulcan.__Usual[]{Vulcan.__Usual._NIL, (Vulcan.__Usual)"ERROR: Unable to load component. "}).Show(new Vulcan.__Usual[0]);
 					return aRet;
 				}
-				VulcanRTFuncs.Functions.AAdd(aRet, (Vulcan.__Usual)oComp);
+				VulcanRTFuncs.Functions.AAdd(aRet, __Usual.op_Implicit(oComp));
 				oSQL.Skip(1);
 			}
 			return aRet;
@@ -1022,9 +1026,9 @@ namespace Torvoza.Galtenix.Classes
 		/// </summary>
 		public virtual Torvoza.Galtenix.Classes.TdbFileFolder GetFolder(uint nID)
 		{
-			if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oFolderHashMap))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oFolderHashMap)))
 			{
-				Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR: empty hash"});
+				global::Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR: empty hash"});
 				return null;
 			}
 			return (Torvoza.Galtenix.Classes.TdbFileFolder)Vulcan.__Usual.ToObject(oFolderHashMap.Get(nID));
@@ -1038,7 +1042,7 @@ namespace Torvoza.Galtenix.Classes
 		public virtual void GetIfcDataForSystem(Torvoza.Galtenix.Classes.TdbSystem oSystem)
 		{
 			Torvoza.Galtenix.Classes.IfcSystemObject oObject = null;
-			if (LoadIfcDataToItems && !VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oSystem) && !VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oSystem.Guid))
+			if (LoadIfcDataToItems && !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSystem)) && !VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oSystem.Guid))
 			{
 				EDMIConnection oConnection = oProject.EDM;
 				soltaDex.edmiCOM.RemoteQuery oQuery = oConnection.Query;
@@ -1062,12 +1066,12 @@ namespace Torvoza.Galtenix.Classes
 		/// </summary>
 		public virtual Torvoza.Galtenix.Classes.TdbSystem GetOrCreateSystem(uint nId)
 		{
-			if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oSystemsHashMap))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSystemsHashMap)))
 			{
-				Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR: Empty hash"});
+				global::Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR: Empty hash"});
 			}
 			Torvoza.Galtenix.Classes.TdbSystem oSys = (Torvoza.Galtenix.Classes.TdbSystem)Vulcan.__Usual.ToObject(oSystemsHashMap.Get(nId));
-			if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oSys))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSys)))
 			{
 				string cQuery = "SELECT t.*, cl.system_number as classification_number, r.room_func_no, r.name AS room_name, r.description AS room_description, r.arcitect_no, r.user_room_no, can_user_edit_in_tdb_contract(t.contract_no, t.project_id) AS editable, contr.no || ' - ' || contr.name as contract_text, m.name::text AS manufacturer_name, m.organization_no::text AS manufacturer_org_no, sup.name::text AS supplier_name, sup.organization_no::text AS supplier_org_no, file_count.file_count AS document_count  FROM tdb_system t JOIN tdb_system_classification cl ON (t.classification_id=cl.id) "
 					+ " LEFT JOIN room r ON (r.id=t.room_id) LEFT JOIN tdb_contract contr ON (contr.no = t.contract_no AND contr.project_id = t.project_id) LEFT JOIN supplier sup ON sup.supplier_id=t.supplier LEFT JOIN supplier m ON m.supplier_id=t.manufacturer LEFT JOIN (SELECT system_id as item_id, count(fileid) as file_count FROM tdb_system_file_map sys_file GROUP BY 1) AS file_count ON (file_count.item_id = t.id) "
@@ -1079,9 +1083,9 @@ namespace Torvoza.Galtenix.Classes
 					oSQL.Close();
 					return null;
 				}
-				oSys = new Torvoza.Galtenix.Classes.TdbSystem(new Vulcan.__Usual[]{(Vulcan.__Usual)nId, (Vulcan.__Usual)Library.Functions.FromDBToString(oSQL.FieldGetByName("name")), (Vulcan.__Usual)oProject});
+				oSys = new Torvoza.Galtenix.Classes.TdbSystem(new Vulcan.__Usual[]{(Vulcan.__Usual)nId, (Vulcan.__Usual)global::Library.Functions.FromDBToString(oSQL.FieldGetByName("name")), __Usual.op_Implicit(oProject)});
 				// Cached before Load, in the same order as CreateSystem.
-				oSystemsHashMap.Put(nId, (Vulcan.__Usual)oSys);
+				oSystemsHashMap.Put(nId, __Usual.op_Implicit(oSys));
 				oSys.Load(oSQL);
 				oSQL.Close();
 			}
@@ -1090,9 +1094,9 @@ namespace Torvoza.Galtenix.Classes
 		
 		public virtual Vulcan.__Array GetStandardComponentsForComponentClassification(Torvoza.Galtenix.Classes.TdbComponentClassificationFolder oClassification)
 		{
-			if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oClassification))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oClassification)))
 			{
-				Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR: empy oClassification"});
+				global::Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR: empy oClassification"});
 				return new Vulcan.__Array(new Vulcan.__Usual[0]);
 			}
 			string cQuery = " SELECT c.*, sup.name AS supplier_name, m.name AS manufacturer_name, sup.organization_no AS supplier_org_no, m.organization_no AS manufacturer_org_no  FROM tdb_standard_component c LEFT JOIN supplier sup ON sup.supplier_id=c.supplier LEFT JOIN supplier m ON m.supplier_id=c.manufacturer  WHERE TRUE  AND EXISTS (SELECT * FROM tdb_standard_component_classification std_class              WHERE std_class.standard_component = c.id AND std_class.classification = ?)  ORDER BY c.name";
@@ -1111,7 +1115,7 @@ namespace Torvoza.Galtenix.Classes
 					new Vulcan.VO.ErrorBox(new Vulcan.__Usual[]{Vulcan.__Usual._NIL, (Vulcan.__Usual)"ERROR: Unable to load component. "}).Show(new Vulcan.__Usual[0]);
 					return aRet;
 				}
-				VulcanRTFuncs.Functions.AAdd(aRet, (Vulcan.__Usual)oComp);
+				VulcanRTFuncs.Functions.AAdd(aRet, __Usual.op_Implicit(oComp));
 				oSQL.Skip(1);
 			}
 			return aRet;
@@ -1160,9 +1164,9 @@ namespace Torvoza.Galtenix.Classes
 		
 		public virtual Vulcan.__Array GetStandardComponentsForSupplier(Torvoza.Galtenix.Classes.Supplier oSupplier)
 		{
-			if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oSupplier))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSupplier)))
 			{
-				Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR: empty supplier"});
+				global::Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR: empty supplier"});
 				return new Vulcan.__Array(new Vulcan.__Usual[0]);
 			}
 			string cQuery = " SELECT c.*, sup.name AS supplier_name, m.name AS manufacturer_name, sup.organization_no AS supplier_org_no, m.organization_no AS manufacturer_org_no  FROM tdb_standard_component c LEFT JOIN supplier sup ON sup.supplier_id=c.supplier LEFT JOIN supplier m ON m.supplier_id=c.manufacturer  WHERE TRUE  AND (c.supplier = ? OR c.manufacturer = ?)  ORDER BY c.name";
@@ -1181,7 +1185,7 @@ namespace Torvoza.Galtenix.Classes
 					new Vulcan.VO.ErrorBox(new Vulcan.__Usual[]{Vulcan.__Usual._NIL, (Vulcan.__Usual)"ERROR: Unable to load component. "}).Show(new Vulcan.__Usual[0]);
 					return aRet;
 				}
-				VulcanRTFuncs.Functions.AAdd(aRet, (Vulcan.__Usual)oComp);
+				VulcanRTFuncs.Functions.AAdd(aRet, __Usual.op_Implicit(oComp));
 				oSQL.Skip(1);
 			}
 			return aRet;
@@ -1193,9 +1197,9 @@ namespace Torvoza.Galtenix.Classes
 		/// </summary>
 		public virtual Torvoza.Galtenix.Classes.TdbSystem GetSystem(int nID)
 		{
-			if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oSystemsHashMap))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSystemsHashMap)))
 			{
-				Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR: empty hash"});
+				global::Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR: empty hash"});
 				return null;
 			}
 			return (Torvoza.Galtenix.Classes.TdbSystem)Vulcan.__Usual.ToObject(oSystemsHashMap.Get(checked((uint)nID)));
@@ -1246,7 +1250,7 @@ namespace Torvoza.Galtenix.Classes
 					new Vulcan.VO.ErrorBox(new Vulcan.__Usual[]{Vulcan.__Usual._NIL, (Vulcan.__Usual)"ERROR: Unable to load component. "}).Show(new Vulcan.__Usual[0]);
 					return aSystems;
 				}
-				VulcanRTFuncs.Functions.AAdd(aSystems, (Vulcan.__Usual)oComp);
+				VulcanRTFuncs.Functions.AAdd(aSystems, __Usual.op_Implicit(oComp));
 				oSQL.Skip(1);
 			}
 			
@@ -1265,13 +1269,13 @@ namespace Torvoza.Galtenix.Classes
 			{
 				// These systems are built directly instead of through CreateSystem. They are
 				// neither cached nor shared with the instances in oSystemsHashMap.
-				Torvoza.Galtenix.Classes.TdbSystem oSys = new Torvoza.Galtenix.Classes.TdbSystem(new Vulcan.__Usual[]{oSQL.FieldGetByName("id"), (Vulcan.__Usual)Library.Functions.FromDBToString(oSQL.FieldGetByName("name")), (Vulcan.__Usual)oProject});
+				Torvoza.Galtenix.Classes.TdbSystem oSys = new Torvoza.Galtenix.Classes.TdbSystem(new Vulcan.__Usual[]{oSQL.FieldGetByName("id"), (Vulcan.__Usual)global::Library.Functions.FromDBToString(oSQL.FieldGetByName("name")), __Usual.op_Implicit(oProject)});
 				if (!oSys.Load(oSQL))
 				{
 					new Vulcan.VO.ErrorBox(new Vulcan.__Usual[]{Vulcan.__Usual._NIL, (Vulcan.__Usual)"ERROR: Unable to load system. "}).Show(new Vulcan.__Usual[0]);
 					return aSystems;
 				}
-				VulcanRTFuncs.Functions.AAdd(aSystems, (Vulcan.__Usual)oSys);
+				VulcanRTFuncs.Functions.AAdd(aSystems, __Usual.op_Implicit(oSys));
 				oSQL.Skip(1);
 			}
 			// Components and systems are sorted together by area and name.
@@ -1339,9 +1343,9 @@ namespace Torvoza.Galtenix.Classes
 		/// </summary>
 		public virtual void RemoveSystem(uint nID)
 		{
-			if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oSystemsHashMap))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSystemsHashMap)))
 			{
-				Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR: empty hash"});
+				global::Library.Functions.DebugOutput(new Vulcan.__Usual[]{(Vulcan.__Usual)"ERROR: empty hash"});
 			}
 			else
 			{
@@ -1369,7 +1373,7 @@ namespace Torvoza.Galtenix.Classes
 				}
 				while (!oSQL.EOF)
 				{
-					VulcanRTFuncs.Functions.AAdd(aMaintenanceInternalActionTypes, (Vulcan.__Usual)Library.Functions.FromDBToString(oSQL.FieldGetByName("maintenance_interval_action")));
+					VulcanRTFuncs.Functions.AAdd(aMaintenanceInternalActionTypes, (Vulcan.__Usual)global::Library.Functions.FromDBToString(oSQL.FieldGetByName("maintenance_interval_action")));
 					oSQL.Skip(1);
 				}
 				oSQL.Close();
@@ -1451,12 +1455,12 @@ namespace Torvoza.Galtenix.Classes
 			{
 				Torvoza.Galtenix.Classes.TdbComponent oComp = (Torvoza.Galtenix.Classes.TdbComponent)Vulcan.__Usual.ToObject(aComponents.__GetElement(checked((int)nPos - 1)));
 				Torvoza.Galtenix.Classes.TdbSystem oSys = GetSystem(oComp.SystemID);
-				if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oSys))
+				if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSys)))
 				{
 					oSys.AddComponent(oComp);
 				}
 			}
-			Library.Functions.AAppend(aComponents, aSystems);
+			global::Library.Functions.AAppend(aComponents, aSystems);
 			VulcanRTFuncs.Functions.ASort(new Vulcan.__Usual[]{(Vulcan.__Usual)aComponents, Vulcan.__Usual._NIL, Vulcan.__Usual._NIL, (Vulcan.__Usual)(Vulcan.Codeblock)new NameSortBlock()});
 			return aComponents;
 		}
@@ -1492,7 +1496,7 @@ namespace Torvoza.Galtenix.Classes
 					new Vulcan.VO.ErrorBox(new Vulcan.__Usual[]{Vulcan.__Usual._NIL, (Vulcan.__Usual)"ERROR: Unable to load component. "}).Show(new Vulcan.__Usual[0]);
 					return aRet;
 				}
-				VulcanRTFuncs.Functions.AAdd(aRet, (Vulcan.__Usual)oComp);
+				VulcanRTFuncs.Functions.AAdd(aRet, __Usual.op_Implicit(oComp));
 				oSQL.Skip(1);
 			}
 			return aRet;
@@ -1547,7 +1551,7 @@ namespace Torvoza.Galtenix.Classes
 		
 		public virtual Vulcan.__Array SearchSystemsAdvanced(Torvoza.Galtenix.Classes.SearchViewWindowResult oRes)
 		{
-			if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oRes))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRes)))
 			{
 				return new Vulcan.__Array(new Vulcan.__Usual[0]);
 			}
@@ -1574,9 +1578,9 @@ namespace Torvoza.Galtenix.Classes
 			cQuery += " ORDER BY system_number ";
 			// Same bind order as the text: FROM part, LEFT FROM part, project number, WHERE part.
 			Vulcan.__Array aParams = oRes.FromParams;
-			Library.Functions.AAppend(aParams, oRes.LeftFromParams);
+			global::Library.Functions.AAppend(aParams, oRes.LeftFromParams);
 			VulcanRTFuncs.Functions.AAdd(aParams, (Vulcan.__Usual)oProject.Number);
-			Library.Functions.AAppend(aParams, oRes.WhereParams);
+			global::Library.Functions.AAppend(aParams, oRes.WhereParams);
 			Vulcan.__Array aRet = new Vulcan.__Array(new Vulcan.__Usual[0]);
 			SQLQuery oSQL = new SQLQuery(oProject.Connection, cQuery, aParams, (Vulcan.__Usual)false);
 			if (!oSQL.Success)
@@ -1586,7 +1590,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 			while (!oSQL.EOF)
 			{
-				VulcanRTFuncs.Functions.AAdd(aRet, (Vulcan.__Usual)CreateSystem(oSQL));
+				VulcanRTFuncs.Functions.AAdd(aRet, __Usual.op_Implicit(CreateSystem(oSQL)));
 				oSQL.Skip(1);
 			}
 			oSQL.Close();
@@ -1636,7 +1640,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			// Without a built map there is nothing to refresh. The next ComponentToGuidsMap access
 			// loads every component anyway.
-			if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)componentToGuidsDictionary))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(componentToGuidsDictionary)))
 			{
 				return;
 			}
@@ -1674,7 +1678,7 @@ namespace Torvoza.Galtenix.Classes
 		public virtual void GetIfcDataForComponent(Torvoza.Galtenix.Classes.TdbComponent oComponent, System.Collections.Generic.IList<string> guidsListToUpdate, Vulcan.__Array ifcObjectsToUpdate)
 		{
 			int nChunkSize = 1000;
-			if (!LoadIfcDataToItems || VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oComponent))
+			if (!LoadIfcDataToItems || VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oComponent)))
 			{
 				return;
 			}
@@ -1717,7 +1721,7 @@ namespace Torvoza.Galtenix.Classes
 						{
 							Torvoza.Galtenix.Classes.IfcElement oElement = new Torvoza.Galtenix.Classes.IfcElement(oCursor.RowInstanceId(nRow), VulcanRTFuncs.Functions.AsString((Vulcan.__Usual)oCursor.CellTextByName((long)nRow, "Name")), oProject);
 							oElement.GUID = VulcanRTFuncs.Functions.AsString((Vulcan.__Usual)oCursor.CellTextByName((long)nRow, "GlobalId"));
-							VulcanRTFuncs.Functions.AAdd(ifcObjectsToUpdate, (Vulcan.__Usual)oElement);
+							VulcanRTFuncs.Functions.AAdd(ifcObjectsToUpdate, __Usual.op_Implicit(oElement));
 						}
 					}
 				}
@@ -1734,7 +1738,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			// Does nothing until the full map has been built, so a partial refresh never creates a
 			// map holding only some components.
-			if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)componentToGuidsDictionary))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(componentToGuidsDictionary)))
 			{
 				return;
 			}
@@ -1798,7 +1802,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 			}
 			
-			public override Vulcan.__Usual EvalBlock(params Vulcan.__Usual[] args)
+			public override Vulcan.__Usual Eval(params Vulcan.__Usual[] args)
 			{
 				string cLeft = VulcanRTFuncs.Functions.Upper(VulcanRTFuncs.Functions.AsString(VulcanRTFuncs.Functions.__InternalSend(args[0], "GetTextForName", new Vulcan.__Usual[0])));
 				string cRight = VulcanRTFuncs.Functions.Upper(VulcanRTFuncs.Functions.AsString(VulcanRTFuncs.Functions.__InternalSend(args[1], "GetTextForName", new Vulcan.__Usual[0])));
@@ -1816,7 +1820,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 			}
 			
-			public override Vulcan.__Usual EvalBlock(params Vulcan.__Usual[] args)
+			public override Vulcan.__Usual Eval(params Vulcan.__Usual[] args)
 			{
 				string cLeft = VulcanRTFuncs.Functions.Upper(VulcanRTFuncs.Functions.AsString(VulcanRTFuncs.Functions.IVarGet(args[0], "Area")) + VulcanRTFuncs.Functions.AsString(VulcanRTFuncs.Functions.__InternalSend(args[0], "GetTextForName", new Vulcan.__Usual[0])));
 				string cRight = VulcanRTFuncs.Functions.Upper(VulcanRTFuncs.Functions.AsString(VulcanRTFuncs.Functions.IVarGet(args[1], "Area")) + VulcanRTFuncs.Functions.AsString(VulcanRTFuncs.Functions.__InternalSend(args[1], "GetTextForName", new Vulcan.__Usual[0])));

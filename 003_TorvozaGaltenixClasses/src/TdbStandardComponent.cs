@@ -42,7 +42,7 @@ namespace Torvoza.Galtenix.Classes {
                         break;
                     }
 
-                    VulcanRTFuncs.Functions.AAdd(a, oComp);
+                    VulcanRTFuncs.Functions.AAdd(a, __Usual.op_Implicit(oComp));
 
                     oRec.Skip(1);
 
@@ -116,8 +116,8 @@ namespace Torvoza.Galtenix.Classes {
 
             // Needs a saved id here and a given component; the rows are inserted on top of any
             // data already present, not replacing it.
-            if (VulcanRTFuncs.Functions.Empty(nID) || VulcanRTFuncs.Functions.Empty(oComp)) {
-                global::Library.Functions.DebugOutput("ERROR: empty comp or id: ", oComp, nID);
+            if (VulcanRTFuncs.Functions.Empty(nID) || VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oComp))) {
+                global::Library.Functions.DebugOutput("ERROR: empty comp or id: ", __Usual.op_Implicit(oComp), nID);
                 return false;
             }
 
@@ -142,7 +142,7 @@ namespace Torvoza.Galtenix.Classes {
         public override bool Load(SQLQuery oQuery) {
             bool lRes = false;
 
-            if (VulcanRTFuncs.Functions.Empty(oQuery)) {
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery))) {
                 oQuery = new SQLQuery(oProject.Connection, " SELECT c.*, sup.name AS supplier_name, m.name AS manufacturer_name, sup.organization_no AS supplier_org_no, m.organization_no AS manufacturer_org_no " +
                     " FROM tdb_standard_component c " +
                     "LEFT JOIN supplier sup ON sup.supplier_id=c.supplier " +
@@ -196,8 +196,8 @@ namespace Torvoza.Galtenix.Classes {
         /// </summary>
         public virtual bool MoveFilesFromComponent(TdbComponent oComp) {
 
-            if (VulcanRTFuncs.Functions.Empty(nID) || VulcanRTFuncs.Functions.Empty(oComp)) {
-                global::Library.Functions.DebugOutput("ERROR: empty comp or id: ", oComp, nID);
+            if (VulcanRTFuncs.Functions.Empty(nID) || VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oComp))) {
+                global::Library.Functions.DebugOutput("ERROR: empty comp or id: ", __Usual.op_Implicit(oComp), nID);
                 return false;
             }
 
@@ -226,7 +226,7 @@ namespace Torvoza.Galtenix.Classes {
             if (args != null && args.Length > 0) {
                 sSym = args[0];
             }
-            global::Library.Functions.DebugOutput("ERROR - NoIvarGet", sSym, this);
+            global::Library.Functions.DebugOutput("ERROR - NoIvarGet", sSym, __Usual.op_Implicit(this));
             return "";
         }
 
@@ -278,7 +278,7 @@ namespace Torvoza.Galtenix.Classes {
                         new ErrorBox(__Usual._NIL, "ERROR: Unable to load component. TdbStandardComponent:Occurrences").Show();
                         break;
                     }
-                    VulcanRTFuncs.Functions.AAdd(a, oComp);
+                    VulcanRTFuncs.Functions.AAdd(a, __Usual.op_Implicit(oComp));
 
                     oRec.Skip(1);
 

@@ -92,7 +92,7 @@ namespace Torvoza.Galtenix.Classes
 			// With no query given, the row is fetched by project and id, and the query is closed
 			// here. A query passed in by the caller is left open for the caller to close or
 			// advance.
-			if(Functions.Empty(oQuery))
+			if(Functions.Empty(__Usual.op_Implicit(oQuery)))
 			{
 				lCleanup = true;
 				oQuery = new SQLQuery(oProject.Connection, "SELECT t.*, cl.system_number as classification_number, r.room_func_no, r.name AS room_name, r.description AS room_description, r.arcitect_no, r.user_room_no, can_user_edit_in_tdb_contract(t.contract_no, t.project_id) AS editable, contr.no || ' - ' || contr.name as contract_text, m.name::text AS manufacturer_name, m.organization_no::text AS manufacturer_org_no, sup.name::text AS supplier_name, sup.organization_no::text AS supplier_org_no, file_count.file_count AS document_count  FROM tdb_system t JOIN tdb_system_classification cl ON (t.classification_id=cl.id)  LEFT JOIN room r ON (r.id=t.room_id) LEFT JOIN tdb_contract contr ON (contr.no = t.contract_no AND contr.project_id = t.project_id) LEFT JOIN supplier sup ON sup.supplier_id=t.supplier LEFT JOIN supplier m ON m.supplier_id=t.manufacturer LEFT JOIN (SELECT system_id as item_id, count(fileid) as file_count FROM tdb_system_file_map sys_file GROUP BY 1) AS file_count ON (file_count.item_id = t.id)  WHERE t.project_id=?  AND t.id = ?", new __Array(new __Usual[] {oProject.Number, nID}), false);
@@ -179,7 +179,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				// While attached to a classification parent, the parent's number wins over the
 				// stored field. The setter only changes the stored field.
-				if(!Functions.Empty(oParent))
+				if(!Functions.Empty(__Usual.op_Implicit(oParent)))
 				{
 					TdbSystemClassification oSystemClassification = (TdbSystemClassification) oParent;
 					return(oSystemClassification.Number);
@@ -303,7 +303,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				if(!Functions.Empty(oRoom))
+				if(!Functions.Empty(__Usual.op_Implicit(oRoom)))
 				{
 					return oRoom.FullName;
 				}
@@ -339,13 +339,13 @@ namespace Torvoza.Galtenix.Classes
 			// The copy is created under the same parent and classification and receives an id of
 			// its own, so the child records below can reference it.
 			oSystemCopy					= oTdbManager.CreateNewSystem(cName, oParent, ClassificationId);
-			if(Functions.Empty(oSystemCopy))
+			if(Functions.Empty(__Usual.op_Implicit(oSystemCopy)))
 			{
 				global::Library.Functions.DebugOutput("ERROR empty system");
 				oRet					= null;
 				return oRet;
 			}
-			if(!Functions.Empty(oParent))
+			if(!Functions.Empty(__Usual.op_Implicit(oParent)))
 			oParent.AppendChild(oSystemCopy);
 			// This uses aComponents directly, not the lazy Components property. If the components
 			// were never loaded, none are copied.
@@ -492,7 +492,7 @@ namespace Torvoza.Galtenix.Classes
 				string cFuncNo = "";
 
 				cFuncNo = "";
-				if(!Functions.Empty(oRoom))
+				if(!Functions.Empty(__Usual.op_Implicit(oRoom)))
 				{
 					cFuncNo = oRoom.RoomFunctionNumber;
 					if(!Functions.Empty(oRoom.ArcitectNumber))
@@ -555,7 +555,7 @@ namespace Torvoza.Galtenix.Classes
 		override public bool MoveTo(DBRecord oDBRecord)
 		{
 			// Only components can be moved into a system. Any other record type returns false.
-			if(Functions.IsInstanceOfUsual(oDBRecord, "TDBCOMPONENT"))
+			if(Functions.IsInstanceOfUsual(__Usual.op_Implicit(oDBRecord), "TDBCOMPONENT"))
 			{
 				TdbComponent oComp = (TdbComponent) oDBRecord;
 				// Moving a component to the system it already belongs to does nothing and returns
@@ -615,7 +615,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				if(!Functions.Empty(oRoom))
+				if(!Functions.Empty(__Usual.op_Implicit(oRoom)))
 				{
 					return oRoom.RoomFunctionNumber;
 				}
@@ -765,7 +765,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				if(!Functions.Empty(oRoom))
+				if(!Functions.Empty(__Usual.op_Implicit(oRoom)))
 				{
 					return oRoom.UserRoomNumber;
 				}
@@ -796,7 +796,7 @@ namespace Torvoza.Galtenix.Classes
 					oRelated			= oTdbManager.CreateSystem(oQuery);
 					// Reading stops at the first row that cannot be turned into a system.
 					// Relations read so far are still returned.
-					if(Functions.Empty(oRelated)) break;
+					if(Functions.Empty(__Usual.op_Implicit(oRelated))) break;
 					
 					// The relating_system column tells which side this system is on. That decides
 					// the argument order of the connection.
@@ -807,7 +807,7 @@ namespace Torvoza.Galtenix.Classes
 					// These relations come from the database, so they are marked as existing, not
 					// new.
 					oRelation.IsNew		= false;
-					aRelations.Add(oRelation);
+					aRelations.Add(__Usual.op_Implicit(oRelation));
 					oQuery.Skip(1);
 				}
 				oQuery.Close();
@@ -851,7 +851,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			set
 			{
-				if(Functions.Empty(value))
+				if(Functions.Empty(__Usual.op_Implicit(value)))
 				{
 					oRoom = null;
 					nRoomId = 0;
@@ -870,7 +870,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				if(!Functions.Empty(oRoom))
+				if(!Functions.Empty(__Usual.op_Implicit(oRoom)))
 				{
 					return oRoom.ArcitectNumber;
 				}

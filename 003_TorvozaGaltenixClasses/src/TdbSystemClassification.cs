@@ -29,7 +29,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 // A system already in aChildren is returned unchanged so it is neither appended
                 // twice nor counted twice.
-                if (VulcanRTFuncs.Functions.AScan((__Usual)aChildren, (__Usual)oItem) > 0)
+                if (VulcanRTFuncs.Functions.AScan((__Usual)aChildren, __Usual.op_Implicit(oItem)) > 0)
                 {
                     return oItem;
                 }
@@ -396,7 +396,7 @@ namespace Torvoza.Galtenix.Classes
                 return null;
             }
 
-            TdbSystemClassification oRet = new TdbSystemClassification(new __Usual[] { oQuery.FieldGetByName("id"), VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(oQuery.FieldGetByName("name"))), (__Usual)oProject });
+            TdbSystemClassification oRet = new TdbSystemClassification(new __Usual[] { oQuery.FieldGetByName("id"), VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(oQuery.FieldGetByName("name"))), __Usual.op_Implicit(oProject) });
             // The count comes from the noSystems column of Query, filtered by system number when
             // the filter is set.
             oRet.NoSystemChildren = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("noSystems"));

@@ -20,7 +20,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			// Component classification is left empty, so only system files under this
 			// classification are fetched.
-			Array aFiles = new GetTdbFilesForMetaDataManager(this, oProject) 
+			Array aFiles = new GetTdbFilesForMetaDataManager(Vulcan.__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oProject)) 
 			{
 				FileTypesToGet = "systemFiles", 
 				CompClassification = "", 
@@ -96,7 +96,7 @@ namespace Torvoza.Galtenix.Classes
 
 			while (!oQuery.EOF)
 			{
-				Functions.AAdd(aCreated, oTdbManager.CreateSystem(oQuery));
+				Functions.AAdd(aCreated, Vulcan.__Usual.op_Implicit(oTdbManager.CreateSystem(oQuery)));
 
 				oQuery.Skip(1);
 			}

@@ -45,7 +45,7 @@ namespace Torvoza.Galtenix.Classes
 
             if (oClassification == null)
             {
-                global::Library.Functions.DebugOutput(new __Usual[] { "ERROR - classification is not TdbComponentClassificationRecord", (__Usual)oClassification });
+                global::Library.Functions.DebugOutput(new __Usual[] { "ERROR - classification is not TdbComponentClassificationRecord", __Usual.op_Implicit(oClassification) });
                 return null;
             }
 

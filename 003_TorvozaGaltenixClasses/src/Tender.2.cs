@@ -234,7 +234,7 @@ namespace Torvoza.Galtenix.Classes
 
                 // Its parameter must be added after the two function arguments so that it lines up
                 // with the placeholder order.
-                if (!(VulcanRTFuncs.Functions.Empty(SubGroupFilter)) )
+                if (!(VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(SubGroupFilter))) )
                 {
                     cSQL = cSQL + " AND a.article_id IN (SELECT article_id FROM article WHERE tender_id=?) ";
                     aCond.Add(SubGroupFilter.ID);
@@ -265,7 +265,7 @@ namespace Torvoza.Galtenix.Classes
 
                     oTenderOccurrenceAccumulated.Load(oQuery);
 
-                    aOccurrences.Add(oTenderOccurrenceAccumulated);
+                    aOccurrences.Add(__Usual.op_Implicit(oTenderOccurrenceAccumulated));
 
                     oQuery.Skip();
                 }
@@ -462,7 +462,7 @@ namespace Torvoza.Galtenix.Classes
                     }
                 }
 
-                if (!(VulcanRTFuncs.Functions.Empty(SubGroupFilter)) )
+                if (!(VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(SubGroupFilter))) )
                 {
                     cSQL = cSQL + " AND a.article_id IN (SELECT article_id FROM article WHERE tender_id=?) ";
                     aCondParams.Add(SubGroupFilter.ID);
@@ -485,7 +485,7 @@ namespace Torvoza.Galtenix.Classes
                 // filter's FROM parameters, the owner, the room filter's WHERE parameters, then
                 // the subgroup ID.
                 aCondParams = new Vulcan.__Array(new Vulcan.__Usual[] { nID });
-                if (!(VulcanRTFuncs.Functions.Empty(RoomFilter)) )
+                if (!(VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(RoomFilter))) )
                 {
                     // The FROM fragments come before any WHERE text because they may add joins.
                     cSQL = cSQL + (RoomFilter.FromPart + RoomFilter.LeftFromPart);
@@ -504,7 +504,7 @@ namespace Torvoza.Galtenix.Classes
                     }
                 }
 
-                if (!(VulcanRTFuncs.Functions.Empty(RoomFilter)) )
+                if (!(VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(RoomFilter))) )
                 {
                     // WHERE is used here only when no owner condition has been written.
                     if (VulcanRTFuncs.Functions.Empty(cRestrictToOwner))
@@ -517,11 +517,11 @@ namespace Torvoza.Galtenix.Classes
                     }
                     aCondParams = global::Library.Functions.ArrayMerge(aCondParams, RoomFilter.WhereParams);
                 }
-                if (!(VulcanRTFuncs.Functions.Empty(SubGroupFilter)) )
+                if (!(VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(SubGroupFilter))) )
                 {
                     // WHERE is used here only when neither the owner filter nor the room filter
                     // has written a condition.
-                    if (VulcanRTFuncs.Functions.Empty(cRestrictToOwner) && VulcanRTFuncs.Functions.Empty(RoomFilter))
+                    if (VulcanRTFuncs.Functions.Empty(cRestrictToOwner) && VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(RoomFilter)))
                     {
                         cSQL = cSQL + " WHERE a.article_id IN (SELECT article_id FROM article WHERE tender_id=?) ";
                     }
@@ -584,7 +584,7 @@ namespace Torvoza.Galtenix.Classes
                     // removed them, are left out of the result.
                     if (nC > 0)
                     {
-                        aResult.Add(oTenderOccurence);
+                        aResult.Add(__Usual.op_Implicit(oTenderOccurence));
                     }
                     oQuery.Skip();
                 }
@@ -676,7 +676,7 @@ namespace Torvoza.Galtenix.Classes
                     oTenderAnnouncement.Announcer = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("announcer"));
                     oTenderAnnouncement.Reference = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("reference"));
                     oTenderAnnouncement.AnnouncementDate = global::Library.Functions.FromDBToDate(oQuery.FieldGetByName("announcement_date"));
-                    aA.Add(oTenderAnnouncement);
+                    aA.Add(__Usual.op_Implicit(oTenderAnnouncement));
                     oQuery.Skip();
                 }
                 oQuery.Close();
@@ -923,7 +923,7 @@ namespace Torvoza.Galtenix.Classes
             TenderGroup oGroup;
             int i, nLen;
             aSubgroups = new Vulcan.__Array();
-            if (!(VulcanRTFuncs.Functions.Empty(oParent)))
+            if (!(VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oParent))))
             {
                 aSiblings = oParent.Children;
                 nLen = (int)VulcanRTFuncs.Functions.ALen(aSiblings);
@@ -934,7 +934,7 @@ namespace Torvoza.Galtenix.Classes
                         oGroup = (TenderGroup)Vulcan.__Usual.ToObject(aSiblings[i - 1]);
                         if (oGroup.Type == 4)
                         {
-                            aSubgroups.Add(oGroup);
+                            aSubgroups.Add(__Usual.op_Implicit(oGroup));
                         }
                     }
                 }
@@ -948,7 +948,7 @@ namespace Torvoza.Galtenix.Classes
             get
             {
                 string result;
-                if (!(VulcanRTFuncs.Functions.Empty(SubGroupFilter)))
+                if (!(VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(SubGroupFilter))))
                 {
                     result = cNo + " - " + cName + " (" + Language.GetLang("LANG_FILTER") + ": " + Language.GetLang("LANG_SUBGROUP") + " " + SubGroupFilter.No + ")";
                 }
@@ -1103,7 +1103,7 @@ namespace Torvoza.Galtenix.Classes
             get
             {
                 int result;
-                result = (!(VulcanRTFuncs.Functions.Empty(SubGroupFilter)) ? 1 : 0);
+                result = (!(VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(SubGroupFilter))) ? 1 : 0);
                 return result;
             }
         }
@@ -1300,7 +1300,7 @@ namespace Torvoza.Galtenix.Classes
                         // The cache is updated even if the statement failed, so the next set
                         // compares against the new value.
                         aPriorities[(int) i - 1, 1] = value[(int) i - 1, 1];
-                        if (!VulcanRTFuncs.Functions.Empty(oQuery))
+                        if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery)))
                         {
                             oQuery.Close();
                         }

@@ -266,7 +266,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			nSumPrice += oCost.Price;
 			RT.AAdd(aCostTypes, oCost.Type);
-			RT.AAdd(aCosts, oCost);
+			RT.AAdd(aCosts, __Usual.op_Implicit(oCost));
 		}
 
 		/// <summary>

@@ -102,7 +102,7 @@ namespace Torvoza.Galtenix.Classes
 				while (! oQuery.EOF)
 				{
 					oEvalMatrix = new EvaluationMatrixRecord(__Usual._NIL, oQuery.FieldGetByName("criteria"), (double) Functions.FromDBToFloat(oQuery.FieldGetByName("weight")), 0, "", this.oProject);
-					VulcanRTFuncs.Functions.AAdd(aFound, oEvalMatrix);
+					VulcanRTFuncs.Functions.AAdd(aFound, __Usual.op_Implicit(oEvalMatrix));
 					oQuery.Skip();
 				}
 				oQuery.Close();
@@ -255,7 +255,7 @@ namespace Torvoza.Galtenix.Classes
 					oRoom.RoomFunctionNumber = Functions.FromDBToString(oQuery.FieldGetByName("room_func_no"));
 					oRoom.ArcitectNumber = Functions.FromDBToString(oQuery.FieldGetByName("arcitect_no"));
 					oRoom.Description = Functions.FromDBToString(oQuery.FieldGetByName("description"));
-					oOccurrence = new TenderOccurrence(this, oRoom, this.oProject, oQuery, this.oProject.RoomPreferencesManager.EquipmentListTypeByID(oQuery.FieldGetIntByName("equipment_list_type_id")));
+					oOccurrence = new TenderOccurrence(__Usual.op_Implicit(this), __Usual.op_Implicit(oRoom), __Usual.op_Implicit(this.oProject), __Usual.op_Implicit(oQuery), this.oProject.RoomPreferencesManager.EquipmentListTypeByID(oQuery.FieldGetIntByName("equipment_list_type_id")));
 					oOccurrence.Quantity = (int) oQuery.FieldGetByName("quantity");
 					oOccurrence.QuantityOption = (int) oQuery.FieldGetByName("quantity_option");
 					oOccurrence.Owner = Functions.FromDBToString(oQuery.FieldGetByName("owner"));
@@ -297,7 +297,7 @@ namespace Torvoza.Galtenix.Classes
 						// nothing. 
 						oOccurrence.StatusIndex = 2;
 					}
-					VulcanRTFuncs.Functions.AAdd(aFound, oOccurrence);
+					VulcanRTFuncs.Functions.AAdd(aFound, __Usual.op_Implicit(oOccurrence));
 					oQuery.Skip();
 				}
 				oQuery.Close();
@@ -329,7 +329,7 @@ namespace Torvoza.Galtenix.Classes
 					oOfferedArticle = new OfferedArticle(Functions.FromDBToInt(oQuery.FieldGetByName("offered_article_id")), this.oProject, oOffer, this);
 					oOfferedArticle.SupplierName = Functions.FromDBToString(oQuery.FieldGetByName("supplier_name"));
 					oOfferedArticle.Load(oQuery);
-					VulcanRTFuncs.Functions.AAdd(aFound, oOfferedArticle);
+					VulcanRTFuncs.Functions.AAdd(aFound, __Usual.op_Implicit(oOfferedArticle));
 					oQuery.Skip();
 				}
 				// Load evaluation matrix values

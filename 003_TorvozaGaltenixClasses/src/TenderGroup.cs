@@ -130,7 +130,7 @@ namespace Torvoza.Galtenix.Classes
 			lOpenQuery = false;
 			// When no query is passed the row is fetched by id and closed here; a passed query
 			// stays open for the caller to advance.
-			if (Empty(oQuery))
+			if (Empty(__Usual.op_Implicit(oQuery)))
 			{
 				// A missing parent comes back as -1, which Save and ParentStrId treat as a root.
 				oQuery = new SQLQuery(oProject.Connection, "SELECT level_id as id, coalesce(parent, -1) as parent, no, name, tender_demands, tender_structure_level_depth(level_id) as depth, tendergroup_no(level_id) as full_no, type FROM article_tender_structure WHERE level_id=?", new __Array(new __Usual[] { nID }));
@@ -211,7 +211,7 @@ namespace Torvoza.Galtenix.Classes
 			if (IsInstanceOf(oLI, "TENDERGROUPOCCURRENCEACCUMULATED"))
 			{
 				TenderGroupOccurrenceAccumulated oTGOCC = (TenderGroupOccurrenceAccumulated)oLI;
-				if (Empty(oTGOCC.Article))
+				if (Empty(__Usual.op_Implicit(oTGOCC.Article)))
 					return false;
 				Article oArticle = oTGOCC.Article;
 
@@ -404,7 +404,7 @@ namespace Torvoza.Galtenix.Classes
 						oOcc.SubStatusIndex = 1;
                     }
 
-                    AAdd(aOccs, oOcc);
+                    AAdd(aOccs, __Usual.op_Implicit(oOcc));
 					oQuery.Skip(1);
 				}
 				oQuery.Close();
@@ -522,7 +522,7 @@ namespace Torvoza.Galtenix.Classes
 				// The query's Success is not checked and it is not closed after the loop.
 				while (!(oQuery.EOF))
 				{
-					Supplier oSupplier = new Supplier(oProject, __Usual._NIL, oQuery);
+					Supplier oSupplier = new Supplier(__Usual.op_Implicit(oProject), __Usual._NIL, __Usual.op_Implicit(oQuery));
 					SupplierContact oSupContact;
 					// A supplier mapping without a contact gives a relation whose contact is null.
 					if (!Empty(oQuery.FieldGetByName("supplier_contact")))
@@ -542,7 +542,7 @@ namespace Torvoza.Galtenix.Classes
 					}
 					TenderGroupSupplierRelation oTGSRelation = new TenderGroupSupplierRelation(this, oSupplier, oSupContact);
 					oTGSRelation.IsNew = false;
-					AAdd(aSuppliers, oTGSRelation);
+					AAdd(aSuppliers, __Usual.op_Implicit(oTGSRelation));
 					oQuery.Skip(1);
 				}
 

@@ -12,7 +12,7 @@ namespace Torvoza.Galtenix.Classes
     {
         public override LevelItem Create(SQLQuery oQuery, Project oProject){
             // An empty query yields null rather than a group.
-            if (Empty(oQuery))
+            if (Empty(__Usual.op_Implicit(oQuery)))
                 return null;
             TenderGroupWithInclude oTG = new TenderGroupWithInclude(oQuery.FieldGetByName("id"), AllTrim(AsString(oQuery.FieldGetByName("name"))), oProject);
             oTG.Load(oQuery);

@@ -19,7 +19,7 @@ namespace Torvoza.Galtenix.Classes
         public virtual __Usual GetArticleAttribute(__Symbol symAccess)
         {
             __Usual uRetVal = default;
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual((__Usual)oItem, "ARTICLE"))
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ARTICLE"))
             {
                 if (VulcanRTFuncs.Functions.IsAccess((object)oItem, (string)symAccess))
                 {
@@ -46,7 +46,7 @@ namespace Torvoza.Galtenix.Classes
                 {
                     // The item's name wins, the offered article's name is next, and an empty
                     // string comes last.
-                    CHECK_RESULT = !VulcanRTFuncs.Functions.Empty((__Usual)oItem) ? oItem.Name : (!VulcanRTFuncs.Functions.Empty((__Usual)oOfferedArticle) ? oOfferedArticle.Name : "");
+                    CHECK_RESULT = !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)) ? oItem.Name : (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oOfferedArticle)) ? oOfferedArticle.Name : "");
                     break;
                 }
                 return CHECK_RESULT;
@@ -86,7 +86,7 @@ namespace Torvoza.Galtenix.Classes
                 {
                     // The article number falls back to the offered article's number, then to an
                     // empty string.
-                    CHECK_RESULT = !VulcanRTFuncs.Functions.Empty((__Usual)this.Article) ? this.Article.ArticleNumber : (!VulcanRTFuncs.Functions.Empty((__Usual)oOfferedArticle) ? oOfferedArticle.ArticleNumber : "");
+                    CHECK_RESULT = !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.Article)) ? this.Article.ArticleNumber : (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oOfferedArticle)) ? oOfferedArticle.ArticleNumber : "");
                     break;
                 }
                 return CHECK_RESULT;

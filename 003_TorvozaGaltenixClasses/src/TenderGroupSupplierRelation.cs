@@ -69,7 +69,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 // A missing contact is stored as 0 rather than NULL.
                 oQuery = new Vo.Library.SQLQuery(oProject.Connection, "INSERT INTO supplier_tendergroup_map (supplier_id, tender_group_id, supplier_contact) VALUES (?,?,?)",
-                                        new __Array(new object[] { oSupplier.ID, oTenderGroup.ID, !VulcanRTFuncs.Functions.Empty(oContact) ? oContact.ID : 0 }), new __Array(new object[] { false, false, true }));
+                                        new __Array(new object[] { oSupplier.ID, oTenderGroup.ID, !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oContact)) ? oContact.ID : 0 }), new __Array(new object[] { false, false, true }));
             }
             else if (lDeleted)
             {
@@ -77,7 +77,7 @@ namespace Torvoza.Galtenix.Classes
             }
             else if (lHasChanged) {
                 oQuery = new Vo.Library.SQLQuery(oProject.Connection, "UPDATE supplier_tendergroup_map SET supplier_contact=? WHERE supplier_id=? AND tender_group_id=?",
-                                        new __Array(new object[] { !VulcanRTFuncs.Functions.Empty(oContact) ? oContact.ID : 0, oSupplier.ID, oTenderGroup.ID }), new __Array(new object[] { true, false, false }));
+                                        new __Array(new object[] { !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oContact)) ? oContact.ID : 0, oSupplier.ID, oTenderGroup.ID }), new __Array(new object[] { true, false, false }));
             }
             else {
                 return true;

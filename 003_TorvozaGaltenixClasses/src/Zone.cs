@@ -130,7 +130,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				// Without a parent the zone type name read from the database is used; once
 				// attached, the parent's name wins.
-				var cResult = VulcanRTFuncs.Functions.Empty(this.oParent) ? this.cZoneType : this.oParent.Name;
+				var cResult = VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oParent)) ? this.cZoneType : this.oParent.Name;
 				return cResult;
 			}
 		}
@@ -167,7 +167,7 @@ namespace Torvoza.Galtenix.Classes
 			SQLQuery oQuery;
 			// A zone with no parent zone type is never saved, because every statement below keys
 			// on the parent's name.
-			if ( VulcanRTFuncs.Functions.Empty(this.oParent) )		
+			if ( VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oParent)) )		
 			{
 				lSaved = false;
 			}
@@ -291,6 +291,9 @@ namespace Torvoza.Galtenix.Classes
 
 	public class ZoneFactory : LevelItemFactory
 	{
+		public ZoneFactory(Project oProject) : base(oProject)
+		{
+		}
 
 		public override LevelItem Create(SQLQuery oQuery, Project oProject)
 		{
@@ -414,6 +417,9 @@ namespace Torvoza.Galtenix.Classes
 
 	public class ZoneTopItemFactory : LevelItemFactory
 	{
+		public ZoneTopItemFactory(Project oProject) : base(oProject)
+		{
+		}
 
 		[ClipperCallingConvention(new string[] { "oParent", "oProject", "nType" })]
 		public override LevelItem CreateChild(params __Usual[] a)
@@ -429,7 +435,7 @@ namespace Torvoza.Galtenix.Classes
 			else
 			{
 				LevelItem oLevelItem = (LevelItem) __Usual.ToObject(oParent);
-				var oChild = new ZoneType(0, "", oProject);
+				var oChild = new ZoneType(0, "", (Project)__Usual.ToObject(oProject));
 				// A unique default name is taken among the siblings before the child is appended.
 				oChild.Name = oLevelItem.GetValidChildName( Language.GetLang("LANG_NEW_ZONETYPE") );
 				oLevelItem.AppendChild( oChild );

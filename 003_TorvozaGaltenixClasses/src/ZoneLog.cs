@@ -26,7 +26,7 @@ namespace Torvoza.Galtenix.Classes {
 
 		public override bool LimitToObject(object oLimitToObject, SearchViewWindowResult oRestriction, bool lRestrictionAdded) {
 			bool result;
-			if (IsInstanceOfUsual(oLimitToObject, "ZONE")) {
+			if (IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oLimitToObject), "ZONE")) {
 				if (!lRestrictionAdded) {
 					var oZone = (Zone)oLimitToObject;
 					// A zone is matched by its type name together with its name rather than by an

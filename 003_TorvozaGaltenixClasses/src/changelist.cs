@@ -71,7 +71,7 @@ namespace Torvoza.Galtenix.Classes
 		public override bool Load(Vo.Library.SQLQuery oQuery)
 		{
 			bool lNewConnection = false;
-			if (VulcanRTFuncs.Functions.Empty(oQuery))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery)))
 			{
 				oQuery = new Vo.Library.SQLQuery(this.oProject.Connection, "SELECT * FROM change_list WHERE id = ?", new __Array(new __Usual[]{this.nID}), false);
 				if (!oQuery.Success)

@@ -55,7 +55,7 @@ namespace Torvoza.Galtenix.Classes{
 		public override bool Save() {
 			bool result;
 			
-			if (VulcanRTFuncs.Functions.Empty(oParent) || VulcanRTFuncs.Functions.Empty(nSupplierId)) {
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oParent)) || VulcanRTFuncs.Functions.Empty(nSupplierId)) {
 				result = false;
 				return (result);
 			}
@@ -305,7 +305,7 @@ namespace Torvoza.Galtenix.Classes{
 
 				// With a sub-group filter set, only articles belonging to that sub-group's tender
 				// are kept.
-				if (!VulcanRTFuncs.Functions.Empty(Tender.SubGroupFilter)) {
+				if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(Tender.SubGroupFilter))) {
 					queryStr += " AND a.article_id IN (SELECT article_id FROM article WHERE tender_id=?) ";
 					VulcanRTFuncs.Functions.AAdd(aParameters, Tender.SubGroupFilter.ID);
 				}
@@ -343,7 +343,7 @@ namespace Torvoza.Galtenix.Classes{
                        oa.StatusIndex = 4;
                     }
 
-					VulcanRTFuncs.Functions.AAdd(aResult, oa);
+					VulcanRTFuncs.Functions.AAdd(aResult, __Usual.op_Implicit(oa));
 					oQuery.Skip(1);
 				}
 				oQuery.Close();
@@ -371,7 +371,7 @@ namespace Torvoza.Galtenix.Classes{
 					TenderArticle ta = new TenderArticle(oProject, oQuery, Tender, false);
 					ta.LoadPartly(oQuery);
 
-					VulcanRTFuncs.Functions.AAdd(aResult, ta);
+					VulcanRTFuncs.Functions.AAdd(aResult, __Usual.op_Implicit(ta));
 					oQuery.Skip(1);
 				}
 				oQuery.Close();
@@ -403,8 +403,8 @@ namespace Torvoza.Galtenix.Classes{
 				oSupplier = value;
 			}
 			get {
-				if (VulcanRTFuncs.Functions.Empty(oSupplier)) {
-					oSupplier = new Supplier(oProject, nSupplierId);
+				if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSupplier))) {
+					oSupplier = new Supplier(__Usual.op_Implicit(oProject), nSupplierId);
 					oSupplier.LoadFromDB();
 				}
 				Supplier result = oSupplier;
@@ -524,7 +524,7 @@ namespace Torvoza.Galtenix.Classes{
 				if ((object)value != (object)oTenderContact) {
 					lHasChanged = true;
 
-					if (VulcanRTFuncs.Functions.Empty(value)) {
+					if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(value))) {
 						nTenderContactID = 0;
 					}
 					else {
@@ -538,7 +538,7 @@ namespace Torvoza.Galtenix.Classes{
 
 				// A contact ID of 0 means no contact, and the getter returns the cached value,
 				// which is null after a set.
-				if (!VulcanRTFuncs.Functions.Empty(oTenderContact) || nTenderContactID == 0) {
+				if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oTenderContact)) || nTenderContactID == 0) {
 					result = oTenderContact;
 				}
 				else {

@@ -186,7 +186,7 @@ namespace Torvoza.Galtenix.Classes
 					oContact = new SupplierContact( (int)(oQuery.FieldGetByName( "id" )) , 
 						this.oProject );
 					oContact.Load( oQuery );
-					Functions.AAdd( aContacts , oContact );
+					Functions.AAdd( aContacts , __Usual.op_Implicit(oContact ));
 					oQuery.Skip( 1 );
 				} 
 
@@ -409,7 +409,7 @@ namespace Torvoza.Galtenix.Classes
 		public override bool Load( SQLQuery oQuery ) 
 		{
 			bool lSuccess;
-			if ( Functions.Empty( oQuery ) )
+			if ( Functions.Empty( __Usual.op_Implicit(oQuery )) )
 			{
 				lSuccess = this.LoadFromDB( new __Usual[]{} );
 			}
@@ -533,7 +533,7 @@ namespace Torvoza.Galtenix.Classes
 
 						// These relations come from existing rows, so they are marked as not new.
 						oRelation.IsNew = false;
-						Functions.AAdd( this.aTenderGroups , oRelation );
+						Functions.AAdd( this.aTenderGroups , __Usual.op_Implicit(oRelation ));
 						oQuery.Skip( 1 );
 					}
 

@@ -11,7 +11,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 
 			// An empty query yields no level item rather than a tender with blank fields.
-			if (VulcanRTFuncs.Functions.Empty(oQuery))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery)))
 				return null;
 
 			LevelItem oLevel = new Tender(oQuery.FieldGetByName("id"), global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name")), oQuery.FieldGetByName("parent"), oProject, global::Library.Functions.FromDBToString(oQuery.FieldGetByName("tender_no")));

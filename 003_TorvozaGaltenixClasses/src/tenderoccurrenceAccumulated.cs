@@ -20,7 +20,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get 
 			{
-				if (VulcanRTFuncs.Functions.Empty(this.TenderArticle) || VulcanRTFuncs.Functions.Empty(this.TenderArticle.PlannedArticle) || VulcanRTFuncs.Functions.Empty(this.TenderArticle.PlannedArticle.Responsibility))
+				if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.TenderArticle)) || VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.TenderArticle.PlannedArticle)) || VulcanRTFuncs.Functions.Empty(this.TenderArticle.PlannedArticle.Responsibility))
 				{
 					return "-";
 				}
@@ -34,7 +34,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get 
 			{
-				if (VulcanRTFuncs.Functions.Empty(this.TenderArticle) || VulcanRTFuncs.Functions.Empty(this.TenderArticle.PlannedArticle) || VulcanRTFuncs.Functions.Empty(this.TenderArticle.PlannedArticle.BudgetGroup))
+				if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.TenderArticle)) || VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.TenderArticle.PlannedArticle)) || VulcanRTFuncs.Functions.Empty(this.TenderArticle.PlannedArticle.BudgetGroup))
 				{
 					return "-";
 				}
@@ -76,7 +76,7 @@ namespace Torvoza.Galtenix.Classes
 
 			// Without a query, one is built here for this article in this tender and closed again
 			// before returning.
-			if (VulcanRTFuncs.Functions.Empty(oQuery))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery)))
 			{
 				Tender oTender = (Tender)oOccursIn;
 				oQuery = new SQLQuery(oProject.Connection, "SELECT a.article_id, a.article_func_no, a.bim_id, sum(tender_quantity) AS quantity, sum(tender_quantity_option) AS quantity_option,  ta.price AS ta_price, ta.name AS ta_name, ta.lifetime, ta.lifetime_comment, ta.note, ta.progress_comment, ta.conclusion " +

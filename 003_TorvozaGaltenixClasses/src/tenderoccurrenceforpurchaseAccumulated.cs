@@ -13,7 +13,7 @@ namespace Torvoza.Galtenix.Classes
 	
 		public virtual void AddRoomOccurrence(TenderOccurrenceForPurchase oTAR)
 		{
-			VulcanRTFuncs.Functions.AAdd(aRoomOccurrences, oTAR);
+			VulcanRTFuncs.Functions.AAdd(aRoomOccurrences, __Usual.op_Implicit(oTAR));
 		}
 
 		public virtual bool Include

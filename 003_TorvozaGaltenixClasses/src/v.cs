@@ -92,7 +92,7 @@ namespace Torvoza.Galtenix.Classes
             this.cDescription = cDescription;
         }
 
-        public override v IfcObject
+        public virtual v IfcObject
         {
             get
             {
@@ -145,13 +145,13 @@ namespace Torvoza.Galtenix.Classes
                 cConditions = _GetSpacesWhereCondition;
                 if (Functions.Empty(cConditions))
                 {
-                    global::Library.Functions.DebugOutput("ERROR - no where condition given - unable to get spaces ", this);
+                    global::Library.Functions.DebugOutput("ERROR - no where condition given - unable to get spaces ", __Usual.op_Implicit(this));
                     result = new Array();
                      
                     return result;
                 }
                 oConfigAttribute = oEdmi.Configuration.GetAttribute("IfcSpace", "RoomFunctionNumber");
-                if (Functions.Empty(oConfigAttribute))
+                if (Functions.Empty(__Usual.op_Implicit(oConfigAttribute)))
                 {
                     new ErrorBox(Usual._NIL, global::Library.Functions.StringMergeArray(Language.Language.GetLang("LANG_MISSING_IFC_CONFIGURATION_ENTRY_UNABLE_TO_CONTINUE"), new Array(new Usual[] { "IfcSpace", "RoomFunctionNumber", oEdmi.Configuration.Name }))).Show();
                     result = null;
@@ -177,7 +177,7 @@ namespace Torvoza.Galtenix.Classes
                 {
                     oSpace = new IfcSpace(oResult.RowInstanceId((int)i), (int)Functions.Val(oResult.CellTextByName((long)i, "parentID")), oProject);
                     oSpace.LoadFromEDM(oResult, i);
-                    Functions.AAdd(aResult, oSpace);
+                    Functions.AAdd(aResult, __Usual.op_Implicit(oSpace));
                     // Builds one OR term per space so the placeholder count matches the bind
                     // values added after the project number; two spaces give " r.room_func_no = ?
                     // OR r.room_func_no = ? ".
@@ -200,7 +200,7 @@ namespace Torvoza.Galtenix.Classes
                 oQuerySpaces = new Vo.Library.SQLQuery(oProject.Connection, cSelect, aRoomFuncNo);
                 while (!oQuerySpaces.EOF)
                 {
-                    Functions.AAdd(aRooms, new Room((int)oQuerySpaces.FieldGetByName("id"), oProject, oQuerySpaces, true));
+                    Functions.AAdd(aRooms, __Usual.op_Implicit(new Room((int)oQuerySpaces.FieldGetByName("id"), oProject, oQuerySpaces, true)));
                     oQuerySpaces.Skip(1);
                 }
                  
@@ -245,7 +245,7 @@ namespace Torvoza.Galtenix.Classes
                 string result;
                 // Uses the loaded parent's id when present, otherwise the stored numeric parent
                 // id.
-                if (!Functions.Empty(this.oParent))
+                if (!Functions.Empty(__Usual.op_Implicit(this.oParent)))
                 {
 
                     result = this.oParent.StrId;

@@ -161,7 +161,7 @@ public class cSQLSelect : IDisposable
         __Usual uData = __Usual.Empty;
 
         System.Data.DataRow oData = oTable.Rows[nPos];
-        uData = oData[nCol - 1];
+        uData = __Usual.op_Implicit(oData[nCol - 1]);
         return uData;
     }
 
@@ -203,7 +203,7 @@ public class cSQLSelect : IDisposable
         __Usual uData = __Usual.Empty;
 
         System.Data.DataRow oData = oTable.Rows[nPos];
-        uData = oData[cName];
+        uData = __Usual.op_Implicit(oData[cName]);
         return uData;
     }
 

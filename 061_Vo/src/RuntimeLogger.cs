@@ -14,7 +14,7 @@ public class RuntimeLogger
 		// chained.
 		Library.Functions.DebugOutput(VulcanRTFuncs.Functions.AsString(uSender) + ":" + uLocation + " - " + cMsg);
 
-		return this;
+		return __Usual.op_Implicit(this);
 	}
 
 	/// <summary>
@@ -22,12 +22,12 @@ public class RuntimeLogger
 	/// </summary>
 	public virtual Vulcan.__Usual LogMsg2(string cMsg)
 	{
-		return this;
+		return __Usual.op_Implicit(this);
 	}
 
 	public virtual Vulcan.__Usual Toggle(bool lShow)
 	{
-		return this;
+		return __Usual.op_Implicit(this);
 	}
 
 	public virtual bool Visible

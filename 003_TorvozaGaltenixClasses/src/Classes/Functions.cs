@@ -21,7 +21,7 @@ namespace Classes {
 			else {
 				__Array aFlags = new __Array();
 				foreach (var oFlag in oFlags) {
-					AAdd( aFlags, oFlag ); }
+					AAdd( aFlags, __Usual.op_Implicit(oFlag )); }
 				oReturn = aFlags; }
 			return oReturn; }
 	} // Functions

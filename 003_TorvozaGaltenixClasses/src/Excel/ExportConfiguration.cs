@@ -624,7 +624,7 @@ public virtual void CleanUp()
 	this.oExportOptions.Clear();
 }
 
-public virtual void CreateExportColumnAttribute(Torvoza.Galtenix.Classes.Excel.ExportAttribute oAttribute, string cModuleName)
+public virtual void CreateExportColumnAttribute(Torvoza.Galtenix.Classes.ExportAttribute oAttribute, string cModuleName)
 {
 	ExportColumn oExportColumn = new ExportColumnAttribute(oAttribute, cModuleName);
 	this.oExportColumns.Add(oExportColumn);
@@ -709,7 +709,7 @@ public virtual int GetHeaderRowCount(params Vulcan.__Usual[] a)
 	var loopTo = checked(oExportColumns.Count - 1);
 	for (var i = 0; i <= loopTo; i++)
 	{
-		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oExportColumns[i], "EXPORTCOLUMNDYNGUI"))
+		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oExportColumns[i]), "EXPORTCOLUMNDYNGUI"))
 		{
 			return HEADER_ROW_COUNT_DYN_GUI;
 		}

@@ -91,7 +91,7 @@ namespace Vo.Library
 			cNames = oTmp.GetValueNames();
 			for (i = 1; i <= cNames.Length; i++)
 			{
-				RTFuncs.AAdd(aRes, (__Usual)new __Array(new __Usual[] { (__Usual)cNames[i - 1], oTmp.GetValue(cNames[i - 1]), oTmp.GetValueKind(cNames[i - 1]) }));
+				RTFuncs.AAdd(aRes, (__Usual)new __Array(new __Usual[] { (__Usual)cNames[i - 1], __Usual.op_Implicit(oTmp.GetValue(cNames[i - 1])), __Usual.op_Implicit(oTmp.GetValueKind(cNames[i - 1])) }));
 			}
 			return aRes;
 		}
@@ -124,7 +124,7 @@ namespace Vo.Library
 
 			object oRes = cRes;
 			// A missing entry with no default gives an empty array rather than NIL.
-			if (RTFuncs.Empty(oRes))
+			if (RTFuncs.Empty(__Usual.op_Implicit(oRes)))
 			{
 				return new __Array(new __Usual[0]);
 			}

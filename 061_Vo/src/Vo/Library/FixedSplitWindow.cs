@@ -28,7 +28,7 @@ namespace Vo.Library
 			Win32.RedrawWindow(this.Handle(), (_winRECT*)null, (void*)null, RDW_INVALIDATE | RDW_NOERASE | RDW_UPDATENOW | RDW_FRAME);
 
 			object nullObject = null;
-			result = nullObject;
+			result = __Usual.op_Implicit(nullObject);
 
 			return result;
 		}
@@ -74,7 +74,7 @@ namespace Vo.Library
 
 			// Wrapping to the first or last pane happens only when the caller allows it or when
 			// starting from index 0.
-			if (nCurrentPaneIndex == 0 || (RTFuncs.Empty(oPane) && lAllowWrap))
+			if (nCurrentPaneIndex == 0 || (RTFuncs.Empty(__Usual.op_Implicit(oPane)) && lAllowWrap))
 			{
 				if (lNext)
 				{
@@ -102,7 +102,7 @@ namespace Vo.Library
 				}
 			}
 
-			if (RTFuncs.Empty(oPane))
+			if (RTFuncs.Empty(__Usual.op_Implicit(oPane)))
 			{
 				// no Pane, so simply set the focus to the current window and return an unsuccessful move.
 				((Window)this).SetFocus();
@@ -112,7 +112,7 @@ namespace Vo.Library
 			{
 				// A tab window cannot take focus itself, so its selected tab page is focused
 				// instead. This happens only when the tab control exists and a page is selected.
-				if (RTFuncs.IsInstanceOfUsual(oPane, "DBITEMTABWINDOW"))						// Tab Window requires an extra jump to tab
+				if (RTFuncs.IsInstanceOfUsual(__Usual.op_Implicit(oPane), "DBITEMTABWINDOW"))						// Tab Window requires an extra jump to tab
 				{
 					TabControl oTC = (TabControl)__Usual.ToObject(RTFuncs.IVarGet(oPane, "TABCONTROL"));	// Test to be sure that the Tab sheet container exists
 					if (!RTFuncs.Empty(oTC) && !RTFuncs.Empty(oTC.SelectedTabPage))	// And a Tabpage is Selected
@@ -122,7 +122,7 @@ namespace Vo.Library
 				}
 				// A nested split window restarts from its own first or last pane with wrapping
 				// off. The move counts as successful whatever the nested call returns.
-				if (RTFuncs.IsInstanceOfUsual(oPane, "FIXEDSPLITWINDOW"))
+				if (RTFuncs.IsInstanceOfUsual(__Usual.op_Implicit(oPane), "FIXEDSPLITWINDOW"))
 				{
 					FixedSplitWindow oFSWPane = (FixedSplitWindow)oPane;
 					oFSWPane._DoSetNextFocus(0u, lNext, false);
@@ -132,7 +132,7 @@ namespace Vo.Library
 				else if (RTFuncs.IsMethod(oPane, "SETFOCUS"))
 				{
 					// we've got a window that can receive the focus, so do that
-					__Usual uPane = oPane;
+					__Usual uPane = __Usual.op_Implicit(oPane);
 					// This is a late-bound call, because the pane's type is known only to offer a
 					// SETFOCUS method.
 					RTFuncs.__InternalSend(uPane, "SetFocus", new __Usual[0]);
@@ -158,7 +158,7 @@ namespace Vo.Library
 		{
 			bool lResult = false;
 
-			if (RTFuncs.Empty(oCurrentFocusObject))
+			if (RTFuncs.Empty(__Usual.op_Implicit(oCurrentFocusObject)))
 			{
 				// If the focus is moving from outside SELF:Owner, like clicking on the Task Bar, then the Owner passes
 				// focus to the first available window, regardless of which window is active.
@@ -183,7 +183,7 @@ namespace Vo.Library
 					// to receive focus.
 					// Each containing primary level pane child should be a Fixed or Mdi Window level, meaning we have to repeat this process but at the respective level
 					// below.
-					if (RTFuncs.IsInstanceOfUsual(oCurrentWindow, "FIXEDSPLITWINDOW"))
+					if (RTFuncs.IsInstanceOfUsual(__Usual.op_Implicit(oCurrentWindow), "FIXEDSPLITWINDOW"))
 					{
 						FixedSplitWindow oCurrentFSPVFocus = (FixedSplitWindow)oCurrentWindow;
 						// Nested split windows get the first try with wrapping off, so a move can
@@ -196,7 +196,7 @@ namespace Vo.Library
 					}
 					for (nChildPane = 1u; nChildPane <= nTotPanes; nChildPane = checked(nChildPane + 1u))
 					{
-						__Usual uCurrentWindow = oCurrentWindow;
+						__Usual uCurrentWindow = __Usual.op_Implicit(oCurrentWindow);
 						if (uCurrentWindow == this.GetPaneClient((__Usual)nChildPane))
 						{
 							// We have found the panes inside the current window, so we need to process them as a
@@ -311,7 +311,7 @@ namespace Vo.Library
 					{
 						RTFuncs.__InternalSend(this.ContextMenu, "Destroy", new __Usual[0]);
 						object nullContextMenu = null;
-						this.ContextMenu = nullContextMenu;
+						this.ContextMenu = __Usual.op_Implicit(nullContextMenu);
 					}
 				}
 				catch (Exception)
@@ -367,9 +367,9 @@ namespace Vo.Library
 					if (RTFuncs.IsInstanceOfUsual(this.Owner, "SHELLWINDOW") && RTFuncs.IsAccess(__Usual.ToObject(this.Owner), "LASTFOCUSEDOBJECT"))
 					{
 						oFocus = __Usual.ToObject(RTFuncs.IVarGet(__Usual.ToObject(this.Owner), "LASTFOCUSEDOBJECT"));
-						if (!RTFuncs.Empty(oFocus) && RTFuncs.IsMethod(oFocus, "SETFOCUS"))
+						if (!RTFuncs.Empty(__Usual.op_Implicit(oFocus)) && RTFuncs.IsMethod(oFocus, "SETFOCUS"))
 						{
-							RTFuncs.Send(new __Usual[] { oFocus, (__Usual)new __Symbol("SETFOCUS") });
+							RTFuncs.Send(new __Usual[] { __Usual.op_Implicit(oFocus), (__Usual)new __Symbol("SETFOCUS") });
 						}
 					}
 				}

@@ -45,7 +45,7 @@ namespace Vo.Library
 		public virtual __Usual Get(uint dwKey)
 		{
 			// A missing key gives back NIL.
-			__Usual RetVal = null;
+			__Usual RetVal = __Usual._NIL;
 			uint nIndex = this.oHashTable.FindValue(dwKey);
 			if (nIndex != 0u)
 			{
@@ -130,7 +130,7 @@ namespace Vo.Library
 			}
 			// Remove only clears the slot; its space is freed by the next rebuild. The table entry
 			// stays in place until then.
-			this.aValues[(int)nCurPos - 1] = null;
+			this.aValues[(int)nCurPos - 1] = __Usual._NIL;
 			this.aKeys[(int)nCurPos - 1] = __Usual._NIL;
 			this.nSize = this.nSize - 1u;
 		}

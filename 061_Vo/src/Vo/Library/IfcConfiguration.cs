@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Vulcan;
-using static Vulcan.Globals;
 using static VulcanRTFuncs.Functions;
-using static Library.Globals;
 using static Library.Functions;
 using Infrastructure.Data;
 
@@ -19,7 +17,7 @@ public class IfcConfiguration
         List<ConfigurationDefinition> Returnx;
         List<ConfigurationDefinition> lResultList = new List<ConfigurationDefinition>();
         // On a failed query the list is returned empty rather than null.
-        SQLQuery oQuery = new SQLQuery(oConnection, "SELECT name, built_in FROM ifc_configuration_type ORDER BY name",null,null,false);
+        SQLQuery oQuery = new SQLQuery(oConnection, "SELECT name, built_in FROM ifc_configuration_type ORDER BY name",null,__Usual._NIL,false);
         if (oQuery.Success)
         {
             while (!oQuery.EOF)
@@ -37,7 +35,7 @@ public class IfcConfiguration
         bool lDefault = false;
         // A missing type row makes the whole lookup return null; a failed attribute query returns
         // null as well.
-        SQLQuery oConfigDefQuery = new SQLQuery(oConnection, "SELECT * FROM ifc_configuration_type WHERE name=?",new __Array(cName),null,false);
+        SQLQuery oConfigDefQuery = new SQLQuery(oConnection, "SELECT * FROM ifc_configuration_type WHERE name=?",new __Array(cName),__Usual._NIL,false);
         if (oConfigDefQuery.Success && !oConfigDefQuery.EOF)
         {
             // built_in marks the configuration as a default one, exposed through IsDefault.
@@ -48,7 +46,7 @@ public class IfcConfiguration
             return null;
         }
         // Rows are ordered by object and attribute, so attributes are added object by object.
-        SQLQuery oConfigQuery = new SQLQuery(oConnection, "SELECT * FROM ifc_configuration WHERE type=? ORDER BY object_name, attribute",new __Array(cName),null,false);
+        SQLQuery oConfigQuery = new SQLQuery(oConnection, "SELECT * FROM ifc_configuration WHERE type=? ORDER BY object_name, attribute",new __Array(cName),__Usual._NIL,false);
         if (oConfigQuery.Success)
         {
             _result = new IfcConfiguration(cName,oConfigQuery,lDefault);
@@ -60,7 +58,7 @@ public class IfcConfiguration
     {
         bool Returnx;
         // Only the type row is deleted here; true reflects only that statement's success.
-        SQLQuery oConfigTypeQuery = new SQLQuery(oConnection, "DELETE FROM ifc_configuration_type WHERE name=?",new __Array(cConfigName),null,false);
+        SQLQuery oConfigTypeQuery = new SQLQuery(oConnection, "DELETE FROM ifc_configuration_type WHERE name=?",new __Array(cConfigName),__Usual._NIL,false);
         if (oConfigTypeQuery.Success)
         {
             Returnx = true;
@@ -82,7 +80,7 @@ public class IfcConfiguration
         this.cName    = cName;
         this.lDefault = false;
         this.aConfig          = new __Array();
-        SQLQuery oConfigTypeQuery = new SQLQuery(oConnection, "INSERT INTO ifc_configuration_type (name, built_in) VALUES (?,?)",new __Array(__Usual.op_Implicit(cName),__Usual.op_Implicit(false)),null,false);
+        SQLQuery oConfigTypeQuery = new SQLQuery(oConnection, "INSERT INTO ifc_configuration_type (name, built_in) VALUES (?,?)",new __Array(__Usual.op_Implicit(cName),__Usual.op_Implicit(false)),__Usual._NIL,false);
     }
 
     private IfcConfiguration(string cName, SQLQuery oSQLQuery, bool lConfigDefault)
@@ -133,7 +131,7 @@ public class IfcConfiguration
                 aSingleConfig = (__Array)aConfig[_I,2];
                 for (_C=1; _C<=ALen(aSingleConfig);_C++)
                 {
-                    _result.Add((IfcConfigurationAttribute)(__Usual)(aSingleConfig[_C]));
+                    _result.Add((IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aSingleConfig[_C])));
                 }
             }
             Returnx = _result;
@@ -161,7 +159,7 @@ public class IfcConfiguration
             aSingleConfig = (__Array)aConfig[_I,2];
             for (_C=1; _C<=ALen(aSingleConfig);_C++)
             {
-                oConfigurationAttribute = (IfcConfigurationAttribute)(__Usual)(aSingleConfig[_C]);
+                oConfigurationAttribute = (IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aSingleConfig[_C]));
                 // User-defined attributes are inserted and then flagged as stored; the rest are
                 // updated in place.
                 if (oConfigurationAttribute.IsUserDefined)
@@ -205,7 +203,7 @@ public class IfcConfiguration
             aSingleConfig = (__Array)aConfig[_I,2];
             for (_C=1; _C<=ALen(aSingleConfig);_C++)
             {
-                oConfigurationAttribute = (IfcConfigurationAttribute)(__Usual)(aSingleConfig[_C]);
+                oConfigurationAttribute = (IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aSingleConfig[_C]));
                 // The copy shares the same attribute objects as this configuration.
                 oCopy.AddAttribute(oConfigurationAttribute);
                 oConfigurationAttribute.SaveAttribute(cNewName,oConnection);
@@ -220,7 +218,7 @@ public class IfcConfiguration
         bool Returnx;
         // The type row is renamed first; if that fails no attribute rows are touched and the name
         // stays as it was.
-        SQLQuery oConfigTypeQuery = new SQLQuery(oConnection, "UPDATE ifc_configuration_type SET name=? WHERE name=?",new __Array(__Usual.op_Implicit(cNewName),__Usual.op_Implicit(cName)),null,false);
+        SQLQuery oConfigTypeQuery = new SQLQuery(oConnection, "UPDATE ifc_configuration_type SET name=? WHERE name=?",new __Array(__Usual.op_Implicit(cNewName),__Usual.op_Implicit(cName)),__Usual._NIL,false);
         if (!oConfigTypeQuery.Success)
         {
             return false;
@@ -233,10 +231,10 @@ public class IfcConfiguration
             __Usual aConfigAttributes = aConfig[_I,2];
             for (_A=1; _A<=ALen((__Array)aConfigAttributes);_A++)
             {
-                IfcConfigurationAttribute oAttribute = (IfcConfigurationAttribute)(__Usual)(((__Array)aConfigAttributes)[_A]);
+                IfcConfigurationAttribute oAttribute = (IfcConfigurationAttribute)__Usual.ToObject((__Usual)(((__Array)aConfigAttributes)[_A]));
                 // Each attribute row is moved to the new type one at a time; on failure cName
                 // keeps the old name while the type row already has the new one.
-                SQLQuery oConfigQuery = new SQLQuery(oConnection, "UPDATE ifc_configuration SET type=? WHERE type=? AND object_name=? AND attribute=?",new __Array(__Usual.op_Implicit(cNewName),__Usual.op_Implicit(cName),cObjectType,__Usual.op_Implicit(oAttribute.AttributeName)),null,false);
+                SQLQuery oConfigQuery = new SQLQuery(oConnection, "UPDATE ifc_configuration SET type=? WHERE type=? AND object_name=? AND attribute=?",new __Array(__Usual.op_Implicit(cNewName),__Usual.op_Implicit(cName),cObjectType,__Usual.op_Implicit(oAttribute.AttributeName)),__Usual._NIL,false);
                 if (!oConfigQuery.Success)
                 {
                     return false;
@@ -266,7 +264,7 @@ public class IfcConfiguration
                 aSingleConfig = (__Array)aConfig[_I,2];
                 for (_A=1; _A<=ALen(aSingleConfig);_A++)
                 {
-                    if (((IfcConfigurationAttribute)(__Usual)(aSingleConfig[_A])).AttributeName==oAttribute.AttributeName)
+                    if (((IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aSingleConfig[_A]))).AttributeName==oAttribute.AttributeName)
                     {
                         // A duplicate attribute name within the same object is rejected and
                         // nothing is added.
@@ -299,7 +297,7 @@ public class IfcConfiguration
         {
             return null;
         }
-        Returnx = (IfcConfigurationAttribute)(__Usual)(aSingleConfig[_AAtt]);
+        Returnx = (IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aSingleConfig[_AAtt]));
         return Returnx;
     }
     public virtual IfcConfigurationAttribute GetAttributeDefault(string cObjectType, string cAttributeName, string cDefault)
@@ -308,7 +306,7 @@ public class IfcConfiguration
         IfcConfigurationAttribute att = GetAttribute(cObjectType,cAttributeName);
         // When no stored attribute exists, a default attribute is built with cObjectType in two of
         // its arguments and false as its flag; it is not added to this configuration.
-        if (!Empty(att))
+        if (!Empty(__Usual.op_Implicit(att)))
         {
             Returnx = att;
             return Returnx;
@@ -351,7 +349,7 @@ public class IfcConfiguration
         bool Returnx;
         // The database row is deleted before the in-memory lookup, so a false result can still
         // follow a successful delete.
-        SQLQuery oConfigQuery = new SQLQuery(oConnection, "DELETE FROM ifc_configuration WHERE type=? AND object_name=? AND attribute=?",new __Array(__Usual.op_Implicit(cName),__Usual.op_Implicit(cObjectName),__Usual.op_Implicit(cAttributeName)),null,false);
+        SQLQuery oConfigQuery = new SQLQuery(oConnection, "DELETE FROM ifc_configuration WHERE type=? AND object_name=? AND attribute=?",new __Array(__Usual.op_Implicit(cName),__Usual.op_Implicit(cObjectName),__Usual.op_Implicit(cAttributeName)),__Usual._NIL,false);
         if (!oConfigQuery.Success)
         {
             return false;
@@ -391,7 +389,7 @@ public class IfcConfiguration
         string cResult = "";
         for (i=1; i<=All;i++)
         {
-            IfcConfigurationAttribute oAttribute = (IfcConfigurationAttribute)(__Usual)(aSingleConfig[i]);
+            IfcConfigurationAttribute oAttribute = (IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aSingleConfig[i]));
             // Attribute selects are joined with ", ", for example "a, b, c" for three attributes.
             if (i>1)
             {

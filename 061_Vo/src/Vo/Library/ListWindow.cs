@@ -90,7 +90,7 @@ namespace Vo.Library
             Default(ref lClear, true);
             __Usual s = __Usual._NIL;
             // A nil or non-SQLQuery argument leaves the list untouched and returns NIL.
-            if (Empty(oQuery) || !IsInstanceOf(oQuery, "SQLQUERY"))
+            if (Empty(__Usual.op_Implicit(oQuery)) || !IsInstanceOf(oQuery, "SQLQUERY"))
             {
                 s = __Usual._NIL;
             }
@@ -164,7 +164,7 @@ namespace Vo.Library
                             var jSym = (__Symbol)((ListViewColumn)__Usual.ToObject(oListView.GetColumn(1))).NameSym;
                             // A subclass hook can replace the value of the first column, receiving
                             // the query and the raw first-column field.
-                            oListViewItem.SetValue(Send(this, new __Symbol("GETLISTITEMDESC"), oQuery, FromDBToString(oQuery.FieldGetByName(Symbol2String(jSym)))), jSym);
+                            oListViewItem.SetValue(Send(this, new __Symbol("GETLISTITEMDESC"), __Usual.op_Implicit(oQuery), FromDBToString(oQuery.FieldGetByName(Symbol2String(jSym)))), jSym);
                             if (Empty(oListViewItem.GetText(jSym)))
                             {
                                 oListViewItem.SetText(" ", jSym);
@@ -181,17 +181,17 @@ namespace Vo.Library
                     // window's own hook if both exist.
                     if (IsMethod(__Usual.ToObject(this.Owner), "GETIMAGEINDEX"))
                     {
-                        oListViewItem.ImageIndex = Send(this.Owner, new __Symbol("GetImageIndex"), oQuery);
+                        oListViewItem.ImageIndex = Send(this.Owner, new __Symbol("GetImageIndex"), __Usual.op_Implicit(oQuery));
                     }
                     if (IsMethod(this, "GETIMAGEINDEX"))
                     {
-                        oListViewItem.ImageIndex = Send(this, new __Symbol("GETIMAGEINDEX"), oQuery);
+                        oListViewItem.ImageIndex = Send(this, new __Symbol("GETIMAGEINDEX"), __Usual.op_Implicit(oQuery));
                     }
                     // The status-bar hook is called once per row while the query is positioned on
                     // it, and is flushed once after the loop.
                     if (IsMethod(__Usual.ToObject(this.Owner), "GENERATESTATUSBARINFO"))
                     {
-                        Send(this.Owner, new __Symbol("GenerateStatusBarInfo"), oQuery, this);
+                        Send(this.Owner, new __Symbol("GenerateStatusBarInfo"), __Usual.op_Implicit(oQuery), this);
                     }
 
                     // j here is one past the last column, since the inner loop has just ended.

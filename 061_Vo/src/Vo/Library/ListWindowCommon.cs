@@ -21,7 +21,7 @@ namespace Vo.Library
 		protected Event oLastSelectionEvent;
 		protected int nObjectCol;
 
-		public abstract virtual bool DoExport2Excel(ExcelListWriter oWriter, int nHeaderStyle);
+		public abstract bool DoExport2Excel(ExcelListWriter oWriter, int nHeaderStyle);
 
 		public virtual bool Export2Excel()
 		{

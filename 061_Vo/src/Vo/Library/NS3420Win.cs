@@ -2,7 +2,6 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Vulcan;
-using static Vulcan.Globals;
 using static VulcanRTFuncs.Functions;
 using Torvoza.Galtenix.Language;
 

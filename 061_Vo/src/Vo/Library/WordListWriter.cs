@@ -26,7 +26,7 @@ namespace Vo.Library
 
 		public override void Show()
 		{
-			if (!Empty(this.oWW))
+			if (!Empty(__Usual.op_Implicit(this.oWW)))
 			{
 				this.oWW.AppendProgress(global::Languages.Language.GetLang("LANG_ENDING"));
 				this.oWW.Show();
@@ -39,7 +39,7 @@ namespace Vo.Library
 		public virtual void WriteListWindow(ListWindowCommon oListWindowIn)
 		{
 			string cHeader = "";
-			if (Empty(this.oWW))
+			if (Empty(__Usual.op_Implicit(this.oWW)))
 			{
 				throw new System.ApplicationException("Unable to write to word - empty writer");
 			}

@@ -25,7 +25,7 @@ namespace Vo.Library
         {
         }
 
-        public override void AppendProgress(string cText)
+        public virtual void AppendProgress(string cText)
         {
             this.oProgress.AppendProgress(cText);
         }
@@ -52,7 +52,7 @@ namespace Vo.Library
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void CleanUp(params __Usual[] uArgs)
+        public virtual void CleanUp(params __Usual[] uArgs)
         {
             // Closes the progress dialog with result 1 before the base wrapper is disposed.
             this.oProgress.EndDialog(new __Usual[] { (__Usual)1 });

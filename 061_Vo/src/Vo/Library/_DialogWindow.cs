@@ -112,7 +112,7 @@ namespace Vo.Library
 		/// Builds the fields from parallel arrays. nDialogType 1 stacks label and field per row; 2
 		/// puts all fields in one row with each label above its field.
 		/// </summary>
-		public override _DialogWindow New(int nDialogType, string cCaption, __Array aLabels, __Array aTypes, __Array aDefault, __Array aWidths = null, __Array aElemWidths = null)
+		public virtual _DialogWindow New(int nDialogType, string cCaption, __Array aLabels, __Array aTypes, __Array aDefault, __Array aWidths = null, __Array aElemWidths = null)
 		{
 			int nLabelX = 0;
 			int nYPos = 0;

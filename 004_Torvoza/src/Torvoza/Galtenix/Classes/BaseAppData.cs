@@ -65,7 +65,7 @@ namespace Torvoza.Galtenix.Classes
             // reads dbPreferences without a null check.
             ReadPreferences();
 
-            GlobalMessenger.SubscribeTo<CacheClearEvent>(ClearCache);
+            Frontend.Infrastructure.Notification.Messenger.GlobalMessenger.SubscribeTo<CacheClearEvent>(ClearCache);
 
             // The user is passed as a delegate, so the factory always sees the current value of
             // User even after it is reassigned.
@@ -98,7 +98,7 @@ namespace Torvoza.Galtenix.Classes
 
         public bool? SendReportByEmail
         {
-            get { return this.GetPreferenceNullableBool("SendReportByEmail"); }
+            get { return this.GetPreferenceNullableBool("SendReportByEmail", null); }
         }
 
         public string ServerName { get; }
@@ -118,11 +118,11 @@ namespace Torvoza.Galtenix.Classes
         public object GetPreference(string key, object defaultValue)
         {
             object value;
-            value = Registry.GetValue(GetContextKey(), key, null);
+            value = Microsoft.Win32.Registry.GetValue(GetContextKey(), key, null);
             if (value != null) {
                 return value;
             }
-            value = Registry.GetValue(@"HKEY_CURRENT_USER\Software\galtenix", key, null);
+            value = Microsoft.Win32.Registry.GetValue(@"HKEY_CURRENT_USER\Software\galtenix", key, null);
             if (value != null) {
                 return value;
             }
@@ -138,7 +138,7 @@ namespace Torvoza.Galtenix.Classes
 
         public decimal VatRate
         {
-            get { return DBUtil.ToDecimal(GetDatabasePreference("vat-rate", 0.0)); }
+            get { return Infrastructure.Data.DBUtil.ToDecimal(GetDatabasePreference("vat-rate", 0.0)); }
         }
 
         [Obsolete("Used by Vulcan")]
@@ -320,7 +320,7 @@ namespace Torvoza.Galtenix.Classes
         {
             object value;
 
-            value = Registry.GetValue(@"HKEY_CURRENT_USER\Software\galtenix", key, null);
+            value = Microsoft.Win32.Registry.GetValue(@"HKEY_CURRENT_USER\Software\galtenix", key, null);
             if (value != null) {
                 return value;
             }
@@ -340,7 +340,7 @@ namespace Torvoza.Galtenix.Classes
 
         public bool GetPreferenceValueAsLogic(string key)
         {
-            return DBUtil.ToBool(GetPreference(key, (object)false));
+            return Infrastructure.Data.DBUtil.ToBool(GetPreference(key, (object)false));
         }
 
         public void SetUserPreferenceValue(string key, object value)
@@ -350,19 +350,19 @@ namespace Torvoza.Galtenix.Classes
 
         public void SetUserPreferenceValue(string subRegFolder, string key, object value)
         {
-            Registry.SetValue(Path.Combine(@"HKEY_CURRENT_USER\Software\galtenix", subRegFolder), key, value);
+            Microsoft.Win32.Registry.SetValue(Path.Combine(@"HKEY_CURRENT_USER\Software\galtenix", subRegFolder), key, value);
         }
 
         public void SetUserProjectPreferenceValue(string key, object value)
         {
-            Registry.SetValue(GetContextKey(), key, value);
+            Microsoft.Win32.Registry.SetValue(GetContextKey(), key, value);
         }
 
         public void DeleteUserProjectPreference(string keyName)
         {
             // This deletes from the global galtenix key, not from the per-project key written by
             // SetUserProjectPreferenceValue. A value that does not exist is ignored.
-            RegistryKey rk = Registry.CurrentUser.OpenSubKey("Software\\galtenix", true);
+            RegistryKey rk = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\galtenix", true);
             try {
                 if (rk != null) rk.DeleteValue(keyName);
             }

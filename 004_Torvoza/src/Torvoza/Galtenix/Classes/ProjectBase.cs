@@ -179,7 +179,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 // Passes CurrentInstance rather than this, so a builder created on a project that
                 // is not the current one binds to the current one, or to null.
-                return this.roomBuilder ?? (this.roomBuilder = new RoomMapperBuilder(DbItemMapperManager.GetInstance<Room>(), new SqlExecuter(), CurrentInstance));
+                return this.roomBuilder ?? (this.roomBuilder = new RoomMapperBuilder(DbItemMapperManager.GetInstance<Domain.Room>(), new SqlExecuter(), CurrentInstance));
             }
         }
 
@@ -216,16 +216,16 @@ namespace Torvoza.Galtenix.Classes
 
         public void WriteRegistryProjectPreference(string key, string value)
         {
-            Registry.SetValue("HKEY_CURRENT_USER\\" + this.FullProjectRegistryKey, key, value);
+            Microsoft.Win32.Registry.SetValue("HKEY_CURRENT_USER\\" + this.FullProjectRegistryKey, key, value);
         }
 
         /// <summary>
-        /// Registry.GetValue returns null when the key does not exist and the default when only the
+        /// Microsoft.Win32.Registry.GetValue returns null when the key does not exist and the default when only the
         /// value is missing. Both cases give defaultValue here.
         /// </summary>
         public string ReadRegistryProjectPreference(string key, string defaultValue = "")
         {
-            object value = Registry.GetValue("HKEY_CURRENT_USER\\" + this.FullProjectRegistryKey, key, defaultValue);
+            object value = Microsoft.Win32.Registry.GetValue("HKEY_CURRENT_USER\\" + this.FullProjectRegistryKey, key, defaultValue);
             if (value == null)
             {
                 return defaultValue;
@@ -252,7 +252,7 @@ namespace Torvoza.Galtenix.Classes
 
             if (string.IsNullOrEmpty(prio))
             {
-                throw new GaltenixException("No Item priorities defined. Please insert at least one priority in the administration.");
+                throw new Infrastructure.GaltenixException("No Item priorities defined. Please insert at least one priority in the administration.");
             }
 
             return prio.Trim();

@@ -190,7 +190,7 @@ namespace Torvoza.Galtenix.Library
 
 		public void GoTop() => this.CurrentRowPosition = 0;
 
-		public void Skip(int n) => this.CurrentRowPosition += n;
+		public void Skip(int n = 1) => this.CurrentRowPosition += n;
 
 		/// <summary>The value of column nCol (1-based) in the current row.</summary>
 		public virtual __Usual FieldGet(int nCol) => __Usual.op_Implicit(this.FieldGetObject(nCol));

@@ -28,7 +28,7 @@ namespace Torvoza.Galtenix.Services
             {
                 // Column values pass through FromDbString so database nulls are converted before
                 // reaching the constructor.
-                projects.Add(new ProjectBase(DBUtil.FromDbString(row["constructor"]), DBUtil.FromDbString(row["id"]), DBUtil.FromDbString(row["name"]), appData));
+                projects.Add(new ProjectBase(Infrastructure.Data.DBUtil.FromDbString(row["constructor"]), Infrastructure.Data.DBUtil.FromDbString(row["id"]), Infrastructure.Data.DBUtil.FromDbString(row["name"]), appData));
             }
 
             return projects;

@@ -11,13 +11,14 @@ using Infrastructure;
 using Infrastructure.Data;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Services;
-using Language = Languages.Language;
+using Torvoza.Galtenix.Library;
 using RegistryKey = Desktop.Common.Registry.Registry.Key;
 using Registry = Desktop.Common.Registry.Registry;
 using cSQLConnection = Torvoza.Galtenix.SQL.cSQLConnection;
 
 namespace Torvoza.Galtenix.ViewModel
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Logs a user in to a galteNix database in two steps, as the VO login does: connect, load the
     /// user and the projects he may see; with more than one project the list is shown and a second

@@ -18,7 +18,7 @@ namespace Torvoza.Galtenix.Library
 /// Adapts the base Excel wrapper to the runtime's dynamic arrays, converting them to and from .NET
 /// arrays at each call.
 /// </summary>
-public class ExcelWrapperVO : ExcelWrapperBase, Vo.Library.IExcelWrapper
+public class ExcelWrapperVO : Integration.Office.ExcelWrapperBase, Vo.Library.IExcelWrapper
 {
 
 		int nUserDecimalSeparator;
@@ -37,7 +37,7 @@ public class ExcelWrapperVO : ExcelWrapperBase, Vo.Library.IExcelWrapper
 		}
 
 
-		public sealed override string DataStartCell {set { SetDataStartCell(value); }}
+		public virtual string DataStartCell {set { SetDataStartCell(value); }}
 
 		/// <summary>
 		/// Copies a .NET string array into a dynamic array in the same order; an empty input gives
@@ -82,13 +82,13 @@ public class ExcelWrapperVO : ExcelWrapperBase, Vo.Library.IExcelWrapper
 				for (int j = oOriginal.GetLowerBound(1); j <= oOriginal.GetUpperBound(1); j++)
 				{
 					object oValue = oOriginal.GetValue(i, j);
-					VOArray.__SetElement(oValue, new int[] { i - oOriginal.GetLowerBound(0), j - oOriginal.GetLowerBound(1) });
+					VOArray.__SetElement(__Usual.op_Implicit(oValue), new int[] { i - oOriginal.GetLowerBound(0), j - oOriginal.GetLowerBound(1) });
 				}
 			}
 			return VOArray;
 		}
 
-		public sealed override int OffsetRowStart
+		public virtual int OffsetRowStart
 		{
 			set
 			{
@@ -108,11 +108,11 @@ public class ExcelWrapperVO : ExcelWrapperBase, Vo.Library.IExcelWrapper
 				
 		}
 
-		public sealed override int HeaderRowStart        {     set     {         SetHeaderRowStart(value);     }    }
+		public virtual int HeaderRowStart        {     set     {         SetHeaderRowStart(value);     }    }
 		
-		public sealed override int SheetNumber      {          set {   SetSheetNumber(value);      }   }
+		public virtual int SheetNumber      {          set {   SetSheetNumber(value);      }   }
 
-		public sealed override __Array Sheets
+		public virtual __Array Sheets
 		{
 			get { return StringArrayToVOArray(SheetNames); }
 
@@ -126,20 +126,20 @@ public class ExcelWrapperVO : ExcelWrapperBase, Vo.Library.IExcelWrapper
 
 		}
 
-		public sealed override void FillData(__Array aData, int nStartRow)
+		public virtual void FillData(__Array aData, int nStartRow)
 		{
 			// Rows go out as an object[rows, columns] array, with NIL cells written as null.
 			object[,] oData = VOArrayTo2DObjectArray(aData);
 			base.FillData(oData, nStartRow);
 		}
 
-        public sealed override __Array ReadRow(int nRow, int nFromCol, int nToCol)
+        public virtual __Array ReadRow(int nRow, int nFromCol, int nToCol)
         {
 			object[] oValues = ReadOneRow(nRow, nFromCol, nToCol);
 			return ObjectArrayToVOArray(oValues);
         }
 
-		public sealed override bool TryStartExcel()
+		public virtual bool TryStartExcel()
 		{
 			try
 			{
@@ -147,7 +147,7 @@ public class ExcelWrapperVO : ExcelWrapperBase, Vo.Library.IExcelWrapper
 			}
 			catch (ExcelWrapperException e)
 			{
-				if (!Empty(e.InnerException))
+				if (!Empty(__Usual.op_Implicit(e.InnerException)))
 				{
 					// Shows the inner exception text as the detail line when there is one, and the
 					// message alone otherwise.
@@ -166,14 +166,14 @@ public class ExcelWrapperVO : ExcelWrapperBase, Vo.Library.IExcelWrapper
 			return true;
 		}
 
-		public sealed override int FillHeader(__Array aHeaders, bool lBold, bool lItalic, bool lWrapText,
+		public virtual int FillHeader(__Array aHeaders, bool lBold, bool lItalic, bool lWrapText,
 			int nRowHeight, int nBorderColorIndex, int nInteriorColorIndex)
         {
 			string[,] aArray = VOArrayTo2DStringArray(aHeaders);
 			return base.FillHeader(aArray, lBold, lItalic, lWrapText, nRowHeight, nBorderColorIndex, nInteriorColorIndex);
 		}
 
-		public sealed override int FillHeader(__Array aHeaders, bool lBold, bool lItalic, bool lWrapText,
+		public virtual int FillHeader(__Array aHeaders, bool lBold, bool lItalic, bool lWrapText,
 			int nRowHeight, int nBorderColorIndex, int nInteriorColorIndex, int nStartRow, int nStartColumn, bool lAddAutoFilter)
 		{
 			string[,] aArray = VOArrayTo2DStringArray(aHeaders);
@@ -195,7 +195,7 @@ public class ExcelWrapperVO : ExcelWrapperBase, Vo.Library.IExcelWrapper
 			base.FillText(cText, nRow, nFontSize, lBold);
 		}
 
-		public sealed override void FormatColumns(__Array aFormats, int nStartRow, int nStartColumn, int nRows)
+		public virtual void FormatColumns(__Array aFormats, int nStartRow, int nStartColumn, int nRows)
         {
 			string[] aArray = VOArrayToStringArray(aFormats);
 			base.FormatColumns(aArray, nStartRow, nStartColumn, nRows);
@@ -211,7 +211,7 @@ public class ExcelWrapperVO : ExcelWrapperBase, Vo.Library.IExcelWrapper
 			base.Quit();
 		}
 
-		public sealed override __Array ReadRows(int nFromCol, int nFromRow, int nToCol, int nToRow)
+		public virtual __Array ReadRows(int nFromCol, int nFromRow, int nToCol, int nToRow)
         {
 			object[,] Result = base.ReadMultipleRows(nFromCol, nFromRow, nToCol, nToRow);
 			return ObjectArray2DToVOArray(Result);
@@ -245,7 +245,7 @@ public class ExcelWrapperVO : ExcelWrapperBase, Vo.Library.IExcelWrapper
             }
 			for (int i = 1; i <= nArraySize; i++)
 			{
-				VOArray.AAdd(oOriginal[i-1]);
+				VOArray.AAdd(__Usual.op_Implicit(oOriginal[i-1]));
 			}
 			return VOArray;
 		}
