@@ -1,3 +1,5 @@
+using SQLQuery = Vo.Library.SQLQuery;
+
 namespace Torvoza.Galtenix.Classes {
 using System.Linq;
 using System.Runtime.InteropServices;

@@ -433,11 +433,11 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 					nArticleId = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("article_id"));
 					// One Article object is shared by every row with the same article id, so the
 					// article is built only once per query.
-					if (oRowHash.ContainsKey(nArticleId)) {
-						oArticle = (Article)oRowHash.Get(nArticleId);
+					if (oRowHash.ContainsKey((uint)nArticleId)) {
+						oArticle = (Article)oRowHash.Get((uint)nArticleId);
 					} else {
 						oArticle = new Article(nArticleId, oProject, oQuery, true);
-						oRowHash.Put(nArticleId, __Usual.op_Implicit(oArticle));
+						oRowHash.Put((uint)nArticleId, __Usual.op_Implicit(oArticle));
 					}
 				}
 

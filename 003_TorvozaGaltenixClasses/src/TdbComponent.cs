@@ -14,6 +14,8 @@ using Torvoza.Galtenix.Library;
 using Vo.Library;
 using Library;
 using Languages;
+using cSQLConnection = Torvoza.Galtenix.SQL.cSQLConnection;
+
 namespace Torvoza.Galtenix.Classes {
 	using Language = Languages.Language;
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]

@@ -128,7 +128,7 @@ public class IfcConfiguration
             __Array aSingleConfig;
             for (_I=1; _I<=ALen(aConfig);_I++)
             {
-                aSingleConfig = (__Array)aConfig[_I,2];
+                aSingleConfig = (__Array)aConfig[(int)_I,2];
                 for (_C=1; _C<=ALen(aSingleConfig);_C++)
                 {
                     _result.Add((IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aSingleConfig[_C])));
@@ -156,7 +156,7 @@ public class IfcConfiguration
         IfcConfigurationAttribute oConfigurationAttribute;
         for (_I=1; _I<=ALen(aConfig);_I++)
         {
-            aSingleConfig = (__Array)aConfig[_I,2];
+            aSingleConfig = (__Array)aConfig[(int)_I,2];
             for (_C=1; _C<=ALen(aSingleConfig);_C++)
             {
                 oConfigurationAttribute = (IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aSingleConfig[_C]));
@@ -200,7 +200,7 @@ public class IfcConfiguration
         IfcConfiguration oCopy = new IfcConfiguration(cNewName,oConnection);
         for (_I=1; _I<=ALen(aConfig);_I++)
         {
-            aSingleConfig = (__Array)aConfig[_I,2];
+            aSingleConfig = (__Array)aConfig[(int)_I,2];
             for (_C=1; _C<=ALen(aSingleConfig);_C++)
             {
                 oConfigurationAttribute = (IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aSingleConfig[_C]));
@@ -227,8 +227,8 @@ public class IfcConfiguration
         uint _A;
         for (_I=1; _I<=ALen(aConfig);_I++)
         {
-            __Usual cObjectType = aConfig[_I,1];
-            __Usual aConfigAttributes = aConfig[_I,2];
+            __Usual cObjectType = aConfig[(int)_I,1];
+            __Usual aConfigAttributes = aConfig[(int)_I,2];
             for (_A=1; _A<=ALen((__Array)aConfigAttributes);_A++)
             {
                 IfcConfigurationAttribute oAttribute = (IfcConfigurationAttribute)__Usual.ToObject((__Usual)(((__Array)aConfigAttributes)[_A]));
@@ -259,9 +259,9 @@ public class IfcConfiguration
         {
             // aConfig holds one {objectName, attributeArray} pair per object; the attribute joins
             // the pair whose name is equal.
-            if (aConfig[_I,1] == oAttribute.IfcObjectName)
+            if (aConfig[(int)_I,1] == oAttribute.IfcObjectName)
             {
-                aSingleConfig = (__Array)aConfig[_I,2];
+                aSingleConfig = (__Array)aConfig[(int)_I,2];
                 for (_A=1; _A<=ALen(aSingleConfig);_A++)
                 {
                     if (((IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aSingleConfig[_A]))).AttributeName==oAttribute.AttributeName)
@@ -271,7 +271,7 @@ public class IfcConfiguration
                         return false;
                     }
                 }
-                AAdd((__Array)aConfig[_I,2],__Usual.op_Implicit(oAttribute));
+                AAdd((__Array)aConfig[(int)_I,2],__Usual.op_Implicit(oAttribute));
                 lObjAlreadyExists = true;
             }
         }
@@ -291,7 +291,7 @@ public class IfcConfiguration
         {
             return null;
         }
-        __Array aSingleConfig = (__Array)aConfig[_AConf,2];
+        __Array aSingleConfig = (__Array)aConfig[(int)_AConf,2];
         uint _AAtt = AScan((__Usual)aSingleConfig,(__Usual)(Codeblock)new AttributeNameCodeblock(cAttributeName));
         if (_AAtt == 0)
         {
@@ -325,7 +325,7 @@ public class IfcConfiguration
         }
         // Returns the live attribute array of the matching object, or null when the object type is
         // unknown.
-        Returnx = (__Array)aConfig[_AConf,2];
+        Returnx = (__Array)aConfig[(int)_AConf,2];
         return Returnx;
     }
     public virtual List<string> GetAttributesListByType(string cObjectType)
@@ -359,7 +359,7 @@ public class IfcConfiguration
         {
             return false;
         }
-        __Array aSingleConfig = (__Array)aConfig[_AConf,2];
+        __Array aSingleConfig = (__Array)aConfig[(int)_AConf,2];
         uint _AAtt = AScan((__Usual)aSingleConfig,(__Usual)(Codeblock)new AttributeNameCodeblock(cAttributeName));
         if (_AAtt == 0)
         {
@@ -383,7 +383,7 @@ public class IfcConfiguration
             // Returns an empty string, not null, when the object type is not configured.
             return "";
         }
-        __Array aSingleConfig = (__Array)aConfig[_AConf,2];
+        __Array aSingleConfig = (__Array)aConfig[(int)_AConf,2];
         uint All = ALen(aSingleConfig);
         uint i;
         string cResult = "";
