@@ -1,3 +1,5 @@
+using SQLQuery = Vo.Library.SQLQuery;
+
 namespace Torvoza.Galtenix.Classes
 {
 	using global::System;
@@ -204,7 +206,7 @@ namespace Torvoza.Galtenix.Classes
 
 
 
-				Functions.AAdd(aRooms, (__Usual)oRoom);
+				Functions.AAdd(aRooms, __Usual.op_Implicit(oRoom));
 
 				__Array aColData = _FillExtraDataForRow(oQuery);
 				Functions.AAdd(aExtraColData, (__Usual)aColData);
