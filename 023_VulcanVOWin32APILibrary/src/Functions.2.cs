@@ -604,6 +604,21 @@ namespace VulcanVOWin32APILibrary
 			var RetVal = SendMessage((void*)hwnd, 4365, 0, (int)(void*)(nint)(pitem)) != 0;
 			return RetVal;
 		}
+		/// <summary>
+		/// The SDK macro: sets the item's state image to 2 (checked) or 1 (unchecked) through
+		/// TVM_SETITEM with mask TVIF_STATE and state mask TVIS_STATEIMAGEMASK.
+		/// </summary>
+		public static bool TreeView_SetCheckState(void* hwnd, void* hitem, bool fCheck)
+		{
+			_winTV_ITEM item;
+			item = default(_winTV_ITEM);
+			item.mask = 8;
+			item.hItem = (System.IntPtr)hitem;
+			item.stateMask = 61440;
+			item.state = (uint)(fCheck ? 2 : 1) << 12;
+			var RetVal = TreeView_SetItem(hwnd, &item);
+			return RetVal;
+		}
 		public static void* TreeView_EditLabel(void* hwnd, void* hitem)
 		{
 			var RetVal = (void*)SendMessage((void*)hwnd, 4366, 0, (int)(void*)(nint)(hitem));

@@ -12,7 +12,7 @@ namespace Vulcan.VO
 	[StructLayout(LayoutKind.Sequential)] public struct _winLV_ITEM { public uint mask; public int iItem, iSubItem; }
 	[StructLayout(LayoutKind.Sequential)] public struct _winLV_COLUMN { public uint mask; }
 	[StructLayout(LayoutKind.Sequential)] public struct _winHD_ITEM { public uint mask; }
-	[StructLayout(LayoutKind.Sequential)] public struct _winTV_ITEM { public uint mask; }
+	[StructLayout(LayoutKind.Sequential)] public struct _winTV_ITEM { public uint mask; public System.IntPtr hItem; public uint state, stateMask; public System.IntPtr pszText; public int cchTextMax, iImage, iSelectedImage, cChildren; public System.IntPtr lParam; }
 	[StructLayout(LayoutKind.Sequential)] public struct _winDLGTEMPLATE { public uint style; }
 	[StructLayout(LayoutKind.Sequential)] public struct _winTV_SORTCB { public System.IntPtr hParent; }
 	[StructLayout(LayoutKind.Sequential)] public struct _winTV_INSERTSTRUCT { public System.IntPtr hParent, hInsertAfter; }

@@ -106,6 +106,12 @@ namespace Vulcan.VO
 		public virtual __Usual RunMethodOwner(params __Usual[] args) => __Usual._NIL;
 	}
 
+	/// <summary>The right-aligned single line edit (numbers).</summary>
+	public class rightSLE : SingleLineEdit
+	{
+		public rightSLE(params __Usual[] args) : base(args) { }
+	}
+
 	public class MultiLineEdit : Edit
 	{
 		public MultiLineEdit(params __Usual[] args) : base(args) { }

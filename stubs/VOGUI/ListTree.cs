@@ -59,14 +59,36 @@ namespace Vulcan.VO
 		public virtual ImageList LargeImageList { get; set; }
 		public virtual ImageList StateImageList { get; set; }
 		public virtual ImageList DragImageList { get; set; }
-		public virtual __Usual ViewAs { get; set; }
+		/// <summary>The view the list shows (#ICONVIEW, #REPORTVIEW, #LISTVIEW, #SMALLICONVIEW, #TILEVIEW): kept for CurrentView.</summary>
+		public virtual __Usual ViewAs(params __Usual[] args) { if (Obj(args, 0) is __Symbol s) CurrentView = s; return true; }
+		public virtual __Symbol CurrentView { get; private set; } = new __Symbol("ICONVIEW");
 		public virtual bool CheckBoxes { get; set; }
 		public virtual int ItemCount => _items.Count;
 		public virtual int ColumnCount => _columns.Count;
 		public virtual int SelectedCount => _items.FindAll(i => i.Selected).Count;
 		public virtual __Array ColumnOrderArray { get; set; }
 		public virtual uint __GetColumnIndexFromSymbol(__Symbol symName) => (uint)(_columns.FindIndex(c => c.NameSym.ToString() == symName.ToString()) + 1);
-		public virtual __Usual SetSortColumn(params __Usual[] args) => true;
+		int _sortColumn;
+		/// <summary>Marks column n (1-based) as the sorted one with a sort-up or sort-down flag (HDF_SORTUP, HDF_SORTDOWN);
+		/// any other flag clears the mark.</summary>
+		public virtual __Usual SetSortColumn(params __Usual[] args)
+		{
+			uint flags = (uint)Int(args, 1);
+			if (flags == 1024u || flags == 512u) _sortColumn = Int(args, 0);
+			else if (Int(args, 0) == _sortColumn) _sortColumn = 0;
+			return true;
+		}
+		/// <summary>Orders the items by the values of the marked sort column through SortRule (negative, 0, positive),
+		/// keeping the order of equal items.</summary>
+		public virtual __Usual DoSort(params __Usual[] args)
+		{
+			if (_sortColumn < 1 || _sortColumn > _columns.Count) return false;
+			__Symbol col = _columns[_sortColumn - 1].NameSym;
+			var comparer = Comparer<ListViewItem>.Create((a, b) => (int)SortRule(a.GetValue(col), b.GetValue(col)));
+			var sorted = System.Linq.Enumerable.ToList(System.Linq.Enumerable.OrderBy(_items, i => i, comparer));
+			_items.Clear(); _items.AddRange(sorted); Reindex();
+			return true;
+		}
 		public virtual __Usual SetSelectedColumn(params __Usual[] args) => true;
 		public virtual __Usual AddColumn(params __Usual[] args) { if (Obj(args, 0) is ListViewColumn c) { c.Owner = this; _columns.Add(c); } return true; }
 		public virtual __Usual InsertColumn(params __Usual[] args) => AddColumn(args);

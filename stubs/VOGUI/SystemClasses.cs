@@ -1,4 +1,4 @@
-// Stand-in for the VO system classes that the GUI code uses (HyperLabel, FieldSpec, DataField):
+// Stand-in for the VO system classes that the GUI code uses (HyperLabel, FieldSpec, DataField, OleAutoObject):
 // they keep their names, captions, descriptions and field types for the code to read back.
 using Vulcan;
 
@@ -42,5 +42,14 @@ namespace Vulcan.VO
 		public FieldSpec FieldSpec { get; set; }
 		public DataField(params __Usual[] args) { HyperLabel = Obj(args, 0) as HyperLabel; FieldSpec = Obj(args, 1) as FieldSpec; }
 		public __Symbol NameSym => HyperLabel != null ? HyperLabel.NameSym : default(__Symbol);
+	}
+
+	/// <summary>An OLE automation object by ProgID. There is no COM here: no server is started, fInit stays false
+	/// (the callers check it and report the missing component), and a method sent to it answers NIL.</summary>
+	public class OleAutoObject : VObject
+	{
+		public bool fInit;
+		public OleAutoObject(params __Usual[] args) { }
+		public virtual __Usual NoMethod(params __Usual[] args) => __Usual._NIL;
 	}
 }

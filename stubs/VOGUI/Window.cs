@@ -30,6 +30,9 @@ namespace Vulcan.VO
 		public virtual StatusBar StatusBar { get; set; }
 		public virtual Accelerator Accelerator { get; set; }
 		public virtual __Usual Status { get; set; }
+		public virtual __Usual OwnerAlignment { get; set; }
+		public virtual __Usual SuspendUpdate(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual RestoreUpdate(params __Usual[] args) => __Usual._NIL;
 		/// <summary>The size of a text in the window's font. No device context can be had here: each character
 		/// takes a fixed 8 x 16 pixel cell.</summary>
 		public virtual __Usual SizeText(params __Usual[] args) => new Dimension(Str(args, 0).Length * 8, 16);
@@ -178,7 +181,7 @@ namespace Vulcan.VO
 		public unsafe virtual System.IntPtr GetHandle() => (System.IntPtr)Handle();
 		public virtual string GetCaption() => Caption;
 		public virtual __Array Fields { get; } = new __Array();
-		public virtual __Array Values { get; } = new __Array();
+		public virtual __Array Values { get; set; } = new __Array();
 		public virtual __Array Id { get; } = new __Array();
 		public virtual __Array SelectedItems { get; } = new __Array();
 		public virtual __Array SelectedItemFuncNos { get; } = new __Array();

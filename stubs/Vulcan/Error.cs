@@ -40,6 +40,16 @@ namespace Vulcan
 	}
 }
 
+namespace Vulcan
+{
+	/// <summary>What BREAK throws: any value wrapped as an exception, for BEGIN SEQUENCE / RECOVER USING to take back.</summary>
+	public class VulcanWrappedException : Exception
+	{
+		public object Value { get; }
+		public VulcanWrappedException(object value) : base("BREAK") { Value = value; }
+	}
+}
+
 namespace Vulcan.Runtime
 {
 	public class ErrorInfo
