@@ -1,6 +1,6 @@
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class ArticleFlagRightsWindow : ListWindow {
-    protected Torvoza.Galtenix.Classes.User oUser;
+    protected global::Domain.User oUser;
     protected Torvoza.Galtenix.Classes.Project oProject;
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
     public override void Save(params Vulcan.__Usual[] a) {
@@ -64,7 +64,7 @@ public class ArticleFlagRightsWindow : ListWindow {
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class ProjectRightsWindow : ListWindow {
-    protected Torvoza.Galtenix.Classes.User oUser;
+    protected global::Domain.User oUser;
     protected Torvoza.Galtenix.Classes.Project oProject;
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
     public override void Save(params Vulcan.__Usual[] a) {
@@ -186,7 +186,7 @@ public class RFPFlagRightsWindow : RfpFlagSelectorWindow {
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class TdbContractRights : ListWindow {
-    protected Torvoza.Galtenix.Classes.User oUser;
+    protected global::Domain.User oUser;
     protected Torvoza.Galtenix.Classes.Project oProject;
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
     public override void Save(params Vulcan.__Usual[] a) {
@@ -379,7 +379,7 @@ public class UserAdminWindow : ListWindow {
         string userName = (string)item.GetText(new Vulcan.__Usual[] { (Vulcan.__Usual)new Vulcan.__Symbol("USERNAME") });
         // The rights fields are read from the joined users/pg_roles row and converted through
         // FromDBToInt. The password argument is passed as an empty string.
-        Torvoza.Galtenix.Classes.User user = new Torvoza.Galtenix.Classes.User(userName, Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("administrator_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("room_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("equipment_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("tender_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("room_surface_treatment_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("tdb_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("consignation_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("its_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("condition_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("modelstore_rights")), "", (Torvoza.Galtenix.Classes.Project)Vulcan.__Usual.ToObject(oProject));
+        global::Domain.User user = new global::Domain.User(userName, Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("administrator_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("room_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("equipment_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("tender_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("room_surface_treatment_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("tdb_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("consignation_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("its_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("condition_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("modelstore_rights")), "", (Torvoza.Galtenix.Classes.Project)Vulcan.__Usual.ToObject(oProject));
         user.FirstName = VulcanRTFuncs.Functions.AsString(((cSQLSelect)query).FieldGetByName("first_name"));
         user.LastName = VulcanRTFuncs.Functions.AsString(((cSQLSelect)query).FieldGetByName("last_name"));
         user.Email = VulcanRTFuncs.Functions.AsString(((cSQLSelect)query).FieldGetByName("email"));

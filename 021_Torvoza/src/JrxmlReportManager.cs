@@ -7,7 +7,6 @@ using Torvoza.Galtenix.SQL;
 using VulcanRTFuncs;
 using Vulcan;
 using Vulcan.VO;
-using static Vulcan.VOConversions;
 using static VulcanRTFuncs.Functions;
 using Vulcan.Internal;
 using static VulcanRTFuncs.Functions;

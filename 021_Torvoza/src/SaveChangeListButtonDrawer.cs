@@ -1,13 +1,11 @@
 using System.Runtime.InteropServices;
 using Vo.ProjectLibrary;
 using Vulcan;
-using static Vulcan.VOConversions;
 using static VulcanRTFuncs.Functions;
 using Vulcan.Internal;
 using Vulcan.VO;
 using VulcanRTFuncs;
 using VulcanVOWin32APILibrary;
-using static VulcanVOWin32APILibrary.Globals;
 using static VulcanVOWin32APILibrary.Constants;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;

@@ -6,7 +6,6 @@ using static VulcanRTFuncs.Functions;
 using static VulcanRTFuncs.Functions;
 using static VulcanRTFuncs.Functions.DateTimeHelpers;
 using VulcanBrowseCursors = Vulcan.VOGUIClasses.BrowseCursors;
-using static Vulcan.WinConstants;
 using Frontend.Infrastructure.Notification;
 using NET = Torvoza.Galtenix;
 

@@ -4,7 +4,6 @@ using Torvoza.Galtenix.Classes;
 using VulcanRTFuncs;
 using Vulcan;
 using Vulcan.VO;
-using static Vulcan.VOConversions;
 using static VulcanRTFuncs.Functions;
 using Vulcan.Internal;
 using static VulcanRTFuncs.Functions;

@@ -115,6 +115,7 @@ namespace VulcanVOWin32APILibrary
 	public static class Constants
 	{
 		public const int VK_CONTROL = 17;
+		public const uint TVS_CHECKBOXES = 0x100;
 	}
 }
 

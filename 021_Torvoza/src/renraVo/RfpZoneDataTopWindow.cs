@@ -124,8 +124,8 @@ namespace renraVo
             // The report parameters assume the current item is a Zone, so the cast throws for any
             // other item type.
             Zone oCurrentZone = (Zone)oCurrentItem;
-            strParams = "&zone-type-selection=" + Vulcan.VulcanRTFuncs.Functions.AsString(oCurrentZone.ZoneTypeName) +
-                        "&zone-selection=" + Vulcan.VulcanRTFuncs.Functions.AsString(oCurrentZone.Name);
+            strParams = "&zone-type-selection=" + VulcanRTFuncs.Functions.AsString(oCurrentZone.ZoneTypeName) +
+                        "&zone-selection=" + VulcanRTFuncs.Functions.AsString(oCurrentZone.Name);
             JrxmlReportManager oReports = (JrxmlReportManager)oProject.ReportManager;
             oReports.RunReport(oReport.ReportID, strParams);
           }
@@ -134,7 +134,7 @@ namespace renraVo
           public virtual void ShowRFPLogWindow(params __Usual[] a)
           {
             // With no current item there is nothing to show a log for.
-            if (Vulcan.VulcanRTFuncs.Functions.Empty(oCurrentItem)) return;
+            if (VulcanRTFuncs.Functions.Empty(oCurrentItem)) return;
             LogViewWindowItem oLogView = new LogViewWindowItem(Library.Functions.GetWpfMainWindowHandler(), oProject, "ENUM_LOG_VIEW_TYPE_ZONE", oCurrentItem);
             oLogView.Show();
           }

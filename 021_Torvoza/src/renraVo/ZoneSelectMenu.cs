@@ -20,7 +20,7 @@ namespace renraVo
             RoomManager oRoomManager = (RoomManager)oProject.RoomManager;
             __Array aZones = oRoomManager.GetZones(oZoneType.Name);
             // Vulcan arrays are 1-based, so j runs from 1 to ALen and the element index is j - 1.
-            for (uint j = 1; j<= Vulcan.VulcanRTFuncs.Functions.ALen(aZones);j ++)
+            for (uint j = 1; j<= VulcanRTFuncs.Functions.ALen(aZones);j ++)
             {
                 Zone oZone = (Zone)__Usual.ToObject(aZones.__GetElement((int)j - 1));
                 // Each listed zone is also attached as a child of the zone type.

@@ -22,14 +22,14 @@ namespace renraVo
         // The focus event is the second argument; if it is missing, it stays empty and nothing
         // happens.
         __Usual oFocusChangeEvent = (a != null && a.Length > 1) ? a[1] : default(__Usual);
-        if (!Vulcan.VulcanRTFuncs.Functions.Empty(oFocusChangeEvent) &&
-            (bool)Vulcan.VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oFocusChangeEvent), "GotFocus"))
+        if (!VulcanRTFuncs.Functions.Empty(oFocusChangeEvent) &&
+            (bool)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oFocusChangeEvent), "GotFocus"))
         {
           // The owner is only notified when it has a CHILDGOTFOCUS method, and it receives the
           // selected level item tagged as coming from the tree.
-          if (!Vulcan.VulcanRTFuncs.Functions.Empty(this.Owner) &&
-              Vulcan.VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(this.Owner), "CHILDGOTFOCUS"))
-            Vulcan.VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("CHILDGOTFOCUS"), new __Symbol("TREE"), GetSelectedLevelItem());
+          if (!VulcanRTFuncs.Functions.Empty(this.Owner) &&
+              VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(this.Owner), "CHILDGOTFOCUS"))
+            VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("CHILDGOTFOCUS"), new __Symbol("TREE"), GetSelectedLevelItem());
         }
         return __Usual._NIL;
       }

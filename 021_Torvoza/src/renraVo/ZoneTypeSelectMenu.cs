@@ -16,7 +16,7 @@ namespace renraVo
         {
             RoomManager oRoomManager = (RoomManager)oProject.RoomManager;
             __Array aZoneTypes = oRoomManager.GetZoneTypes();
-            for (uint j = 1; j<= Vulcan.VulcanRTFuncs.Functions.ALen(aZoneTypes);j ++)
+            for (uint j = 1; j<= VulcanRTFuncs.Functions.ALen(aZoneTypes);j ++)
             {
                 ZoneType oZoneType = (ZoneType)__Usual.ToObject(aZoneTypes.__GetElement((int)j - 1));
                 // The room list window and zone type have to be set on the submenu before it

@@ -18,7 +18,7 @@ namespace ProjectLibrary
 
 		protected string cIllegalAsciiCharacters;
 		protected Torvoza.Galtenix.Classes.AppData oLastLoginAppdata;
-		protected Torvoza.Galtenix.Classes.User oLoggedInUser;
+		protected global::Domain.User oLoggedInUser;
 		protected bool lLogWindowChecked;
 		protected __Array aLangs;
 		protected __Usual oOwner;
@@ -492,11 +492,11 @@ namespace ProjectLibrary
 			}
 		}
 
-		public virtual Torvoza.Galtenix.Classes.User LoggedInUser
+		public virtual global::Domain.User LoggedInUser
 		{
 			get
 			{
-				Torvoza.Galtenix.Classes.User oMemberVar;
+				global::Domain.User oMemberVar;
 				oMemberVar = this.oLoggedInUser;
 				return oMemberVar;
 			}
@@ -506,7 +506,7 @@ namespace ProjectLibrary
 		{
 			Torvoza.Galtenix.Classes.AppData oAppdata;
 			Torvoza.Galtenix.Classes.Project oProject;
-			Torvoza.Galtenix.Classes.User oUser;
+			global::Domain.User oUser;
 
 			LoginViewModel vm = new LoginViewModel();
 			Torvoza.Galtenix.View.LoginWindow wnd = new Torvoza.Galtenix.View.LoginWindow();

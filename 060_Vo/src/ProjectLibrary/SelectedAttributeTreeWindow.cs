@@ -28,7 +28,7 @@ namespace ProjectLibrary
 			this.oTreeView.AddItem(new Vulcan.__Usual[]{symRoot, Vulcan.__Usual.op_Implicit((object) oRootItem)});
 			// Expansion is addressed by the symbol made from cRootName, while the item was added
 			// under ROOT, so the two only match when cRootName converts to that symbol.
-			this.oTreeView.Expand(new Vulcan.__Usual[]{Vulcan.VulcanRTFuncs.Functions.String2Symbol(cRootName)});
+			this.oTreeView.Expand(new Vulcan.__Usual[]{VulcanRTFuncs.Functions.String2Symbol(cRootName)});
 			
 			return ;
 		}

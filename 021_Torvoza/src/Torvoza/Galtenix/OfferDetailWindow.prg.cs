@@ -3,7 +3,7 @@ using Vo.Library;
 using Torvoza.Galtenix.Classes;
 using Vulcan;
 using Vulcan.VO;
-using static Vulcan.VO.Functions;
+using static VulcanVOGUIClasses.Functions;
 using static VulcanRTFuncs.Functions;
 using static Library.Functions;
 using static Languages.Language;

@@ -5,7 +5,7 @@ using Vo.ProjectLibrary;
 using Vo.Library;
 using Vulcan;
 using Vulcan.VO;
-using static Vulcan.VO.Functions;
+using static VulcanVOGUIClasses.Functions;
 using static VulcanRTFuncs.Functions;
 using static Library.Functions;
 

@@ -6,7 +6,7 @@ namespace Torvoza.Galtenix
 	using Torvoza.Galtenix.Classes;
 	using Vulcan;
 	using Vulcan.VO;
-	using static Vulcan.VO.Functions;
+	using static VulcanVOGUIClasses.Functions;
 	using static VulcanRTFuncs.Functions;
 	using static Library.Functions;
 	using static Languages.Language;

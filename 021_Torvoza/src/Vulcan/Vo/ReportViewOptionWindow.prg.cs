@@ -23,7 +23,7 @@ namespace Vulcan.Vo
         {
             // Base placeholder that only writes a debug line; subclasses such as the export window
             // replace it to do the actual work.
-            vc.Library.Functions.DebugOutput(new __Usual[] { "Please overwrite" });
+            global::Library.Functions.DebugOutput(new __Usual[] { "Please overwrite" });
         }
 
         public override string Description

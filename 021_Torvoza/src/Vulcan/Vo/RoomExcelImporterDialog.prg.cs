@@ -74,16 +74,16 @@ namespace Vulcan.Vo
             {
                 nQuantity = 1;
             }
-            else if (vc.Library.Functions.FromExcelToInt(aRowData.__GetElement(this.oRoomQuantityAttrib.DataColInRow - 1)) > 0)
+            else if (global::Library.Functions.FromExcelToInt(aRowData.__GetElement(this.oRoomQuantityAttrib.DataColInRow - 1)) > 0)
             {
-                nQuantity = (uint) vc.Library.Functions.FromExcelToInt(aRowData.__GetElement(this.oRoomQuantityAttrib.DataColInRow - 1));
+                nQuantity = (uint) global::Library.Functions.FromExcelToInt(aRowData.__GetElement(this.oRoomQuantityAttrib.DataColInRow - 1));
             }
             else
             {
                 nQuantity = 0;
             }
 
-            if (nQuantity == 0 || VulcanRTFuncs.Functions.Empty(vc.Library.Functions.FromExcelToString(aRowData.__GetElement(this.oNameAttribute.DataColInRow - 1))))
+            if (nQuantity == 0 || VulcanRTFuncs.Functions.Empty(global::Library.Functions.FromExcelToString(aRowData.__GetElement(this.oNameAttribute.DataColInRow - 1))))
             {
                 return true;
             }
@@ -311,14 +311,14 @@ namespace Vulcan.Vo
             this.cDynDataName = Languages.Language.GetLang("LANG_RFP");
             // Custom attributes (levels and count) come before the room attributes in the merged
             // list.
-            return vc.Library.Functions.ArrayMerge(this.aCustomAttributes, aAttribs);
+            return global::Library.Functions.ArrayMerge(this.aCustomAttributes, aAttribs);
         }
 
         private void CheckTemplateItemListAttribute(TemplateItemListImportAttribute oAttribute, Room oRoom, __Array aRowData, MsgLoggerShowsMessagesBase oLogger)
         {
             // An empty cell means no template is applied. An unknown template, or one of the wrong
             // kind or list type, is logged and skipped.
-            string cTemplate = vc.Library.Functions.FromExcelToString(aRowData.__GetElement(oAttribute.DataColInRow - 1));
+            string cTemplate = global::Library.Functions.FromExcelToString(aRowData.__GetElement(oAttribute.DataColInRow - 1));
             if (VulcanRTFuncs.Functions.Empty(cTemplate))
             {
                 return;
@@ -360,7 +360,7 @@ namespace Vulcan.Vo
 
         private void CheckTemplateRdsAttribute(Room oRoom, __Array aRowData, MsgLoggerShowsMessagesBase oLogger)
         {
-            string cTemplate = vc.Library.Functions.FromExcelToString(aRowData.__GetElement(this.oTemplateRdsAttribute.DataColInRow - 1));
+            string cTemplate = global::Library.Functions.FromExcelToString(aRowData.__GetElement(this.oTemplateRdsAttribute.DataColInRow - 1));
             if (VulcanRTFuncs.Functions.Empty(cTemplate))
             {
                 return;

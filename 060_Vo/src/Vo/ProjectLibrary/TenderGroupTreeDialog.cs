@@ -16,14 +16,14 @@ namespace Vo.ProjectLibrary {
 			if (global::Library.Functions.Control_IsEnabled(oOkButton)) {
 				// In checkbox mode the base class handles the checked items before the dialog
 				// closes.
-				if ((bool)oTreeWindow.TreeView.HasStyle(global::VulcanVOWin32APILibrary.Defines.TVS_CHECKBOXES)) {
+				if ((bool)oTreeWindow.TreeView.HasStyle(global::VulcanVOWin32APILibrary.Constants.TVS_CHECKBOXES)) {
 					base.Ok();
 				}
 				this.EndDialog((Vulcan.__Usual)1);
 			}
 		}
 		public override void LevelItemChanged(global::Torvoza.Galtenix.Classes.LevelItem oLVI, Vulcan.VO.TreeViewItem oOldTVI, Vulcan.VO.TreeViewItem oNewTVI) {
-			if ((bool)oTreeWindow.TreeView.HasStyle(global::VulcanVOWin32APILibrary.Defines.TVS_CHECKBOXES)) {
+			if ((bool)oTreeWindow.TreeView.HasStyle(global::VulcanVOWin32APILibrary.Constants.TVS_CHECKBOXES)) {
 			} else {
 				if (VulcanRTFuncs.Functions.IsInstanceOf((object)oLVI, "TENDERGROUP")) {
 					global::Torvoza.Galtenix.Classes.TenderGroup oTG = (global::Torvoza.Galtenix.Classes.TenderGroup)(object)oLVI;

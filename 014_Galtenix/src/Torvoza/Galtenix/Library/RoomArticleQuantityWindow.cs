@@ -248,7 +248,7 @@ namespace Torvoza.Galtenix.Library
 			bool bCopyRights = true;
 			foreach (string cResponsibility in oListType.Responsibilities)
 			{
-				if (!this.oProject.User.HasResponsibilityPermission(cResponsibility, Torvoza.Galtenix.Classes.User.ResponsibilityPermission.Permission_read))
+				if (!this.oProject.User.HasResponsibilityPermission(cResponsibility, global::Domain.User.ResponsibilityPermission.Permission_read))
 				{
 					bCopyRights = false;
 				}
@@ -376,7 +376,7 @@ namespace Torvoza.Galtenix.Library
 
 			// Edit permission on the list is checked last, so it decides the save button and save
 			// item regardless of the checks above.
-			if (oProject.User.HasResponsibilityForList(oListType, Torvoza.Galtenix.Classes.User.ResponsibilityPermission.Permission_edit))
+			if (oProject.User.HasResponsibilityForList(oListType, global::Domain.User.ResponsibilityPermission.Permission_edit))
 			{
 				oMenu.EnableItem(Id.LANG_LABEL_SAVE);
 				oBD.ShowSaveButton();

@@ -37,7 +37,7 @@ namespace Torvoza.Galtenix.Actipro
 					global::Library.Functions.ShowNormalCursor();
 					oSelectWindow.Show(3);			
 					global::Library.Functions.ShowWaitCursor();
-					if (oSelectWindow.Result == __Usual.op_Implicit(Globals.IDOK))
+					if (oSelectWindow.Result == __Usual.op_Implicit(VulcanVOGUIClasses.Globals.IDOK))
 					{
 						Room oRoom;
 						oRoom = (Room)oSelectWindow.ChoosenItem;
@@ -223,7 +223,7 @@ namespace Torvoza.Galtenix.Actipro
 					
 					oSelectWindow.Show();			
 
-				if (oSelectWindow.Result== __Usual.op_Implicit(Globals.IDOK))
+				if (oSelectWindow.Result== __Usual.op_Implicit(VulcanVOGUIClasses.Globals.IDOK))
 				{
 					aRes = oSelectWindow.Values;
 					if (ValidataData(aRes))
