@@ -389,7 +389,7 @@ public class UserAdminWindow : ListWindow {
         // window. This window is passed last as the caller.
         windowArgs[0] = VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(this.Owner), "Owner");
         windowArgs[1] = oProject;
-        windowArgs[2] = (Vulcan.__Usual)user;
+        windowArgs[2] = Vulcan.__Usual.op_Implicit(user);
         windowArgs[3] = Vulcan.__Usual.op_Implicit(this);
         new UserPropWindow(windowArgs).Show(new Vulcan.__Usual[0]);
     }

@@ -133,10 +133,10 @@ public abstract class RoomImporterDialog : FileImportDialog
         oDrawer = new DynamicGUIDrawer(oDP);
         __Array OptionsArray = new __Array(new __Usual[0]);
         // Entries are added in display order; RoomFunctionNumber also becomes the default below.
-        VulcanRTFuncs.Functions.AAdd(OptionsArray, new __Array(new __Usual[] { Languages.Language.GetLang("LANG_ROOM_FUNC_NO_LONG"), IdOption.RoomFunctionNumber }));
-        VulcanRTFuncs.Functions.AAdd(OptionsArray, new __Array(new __Usual[] { Languages.Language.GetLang("LANG_ACTUAL_ROOMNUMBER_SHORT"), IdOption.ArchitectNumber }));
-        VulcanRTFuncs.Functions.AAdd(OptionsArray, new __Array(new __Usual[] { Languages.Language.GetLang("LANG_USERROOMNO"), IdOption.UserRoomNumber }));
-        VulcanRTFuncs.Functions.AAdd(OptionsArray, new __Array(new __Usual[] { Languages.Language.GetLang("LANG_ROOM_ID"), IdOption.RoomId }));
+        VulcanRTFuncs.Functions.AAdd(OptionsArray, new __Array(new __Usual[] { Languages.Language.GetLang("LANG_ROOM_FUNC_NO_LONG"), (int)IdOption.RoomFunctionNumber }));
+        VulcanRTFuncs.Functions.AAdd(OptionsArray, new __Array(new __Usual[] { Languages.Language.GetLang("LANG_ACTUAL_ROOMNUMBER_SHORT"), (int)IdOption.ArchitectNumber }));
+        VulcanRTFuncs.Functions.AAdd(OptionsArray, new __Array(new __Usual[] { Languages.Language.GetLang("LANG_USERROOMNO"), (int)IdOption.UserRoomNumber }));
+        VulcanRTFuncs.Functions.AAdd(OptionsArray, new __Array(new __Usual[] { Languages.Language.GetLang("LANG_ROOM_ID"), (int)IdOption.RoomId }));
 
         oOptions = new GUIElementComboBox(OptionsArray, 4, new Dimension(210, 20), "", false);
         oOptions.DefaultVal = IdOption.RoomFunctionNumber;

@@ -180,7 +180,7 @@ namespace ProjectLibrary
 				aResult = oWin.Values;
 				// The old password is checked against the in-memory password from login or from
 				// the last change.
-				if (VulcanRTFuncs.Functions.AsString(aResult.__GetElement(0)) != VulcanRTFuncs.Functions.AsString(oLoggedInUser.Password))
+				if (VulcanRTFuncs.Functions.AsString(aResult.__GetElement(0)) != Infrastructure.Helpers.PasswordHelper.ConvertToUnsecureString(oLoggedInUser.Password))
 				{
 					new ErrorBox(__Usual._NIL, Language.Language.GetLang("LANG_OLD_PASSWORD_NOT_CORRECT")).Show(1 | 2);
 				}

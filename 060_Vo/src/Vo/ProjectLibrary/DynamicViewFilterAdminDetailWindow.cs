@@ -197,7 +197,7 @@ namespace Vo.ProjectLibrary
         public override Vulcan.__Usual ListBoxSelect(params Vulcan.__Usual[] a) {
             // The control event is optional; without it no control can be matched and only the
             // base handler runs.
-            Vulcan.__Usual e = a != null && a.Length > 0 ? a[0] : (Vulcan.__Usual)null;
+            Vulcan.__Usual e = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
             Vulcan.__Usual u;
             Vulcan.VO.Control oCtrl;
             if (e == __Usual._NIL) {
@@ -241,7 +241,7 @@ namespace Vo.ProjectLibrary
         /// Resize
         [ClipperCallingConventionAttribute(new string[] { "oRE" })]
         public override Vulcan.__Usual Resize(params Vulcan.__Usual[] a) {
-            Vulcan.__Usual oRE = a != null && a.Length > 0 ? a[0] : (Vulcan.__Usual)null;
+            Vulcan.__Usual oRE = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
             // The base resize runs first so the admin window's canvas already has its final width.
             base.Resize(oRE);
             if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oViewWin))) {

@@ -32,7 +32,7 @@ namespace Vo.ProjectLibrary
         [global::System.Diagnostics.CodeAnalysis.SuppressMessage("SonarLint", "S2265")]
         [ClipperCallingConventionAttribute(new string[] { "oE" })]
         public override Vulcan.__Usual QueryClose(params Vulcan.__Usual[] a) {
-            Vulcan.__Usual oE = a != null && a.Length > 0 ? a[0] : (Vulcan.__Usual)null;
+            Vulcan.__Usual oE = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
             // Only asks when the filter trees have unsaved changes; otherwise closing is always
             // allowed.
             if (this.oTrees.HasChanged) {
@@ -73,7 +73,7 @@ namespace Vo.ProjectLibrary
         [ClipperCallingConventionAttribute(new string[] { "nResult" })]
         public override Vulcan.__Usual EndDialog(params Vulcan.__Usual[] a) {
             Vulcan.__Usual u;
-            Vulcan.__Usual nResult = a != null && a.Length > 0 ? a[0] : (Vulcan.__Usual)null;
+            Vulcan.__Usual nResult = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
             // The result is converted to int before the closing event, so the handlers get the
             // dialog result as a number.
             int lResult = (int)nResult;

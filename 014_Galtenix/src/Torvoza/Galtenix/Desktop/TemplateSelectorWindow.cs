@@ -69,7 +69,7 @@ namespace Torvoza.Galtenix.Desktop
             // keep showing a template that is gone.
             if (Functions.ALen(base.Items) == 0u)
             {
-                Functions.__InternalSend(this.Owner, "ChangeRoom", new __Usual[] { (__Usual)null });
+                Functions.__InternalSend(this.Owner, "ChangeRoom", new __Usual[] { __Usual._NIL });
             }
             return (__Usual._NIL);
         }
