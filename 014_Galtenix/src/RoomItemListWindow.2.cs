@@ -128,12 +128,6 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         this._SwitchRoomCoreTab(this.oTabWindow.SelectedTab, null);
     }
 
-    [ClipperCallingConvention(new string[] { })]
-    public virtual void ReconnectIfc(params __Usual[] aParameters)
-    {
-        this.ConnectAndShowIfcData(!(this.ShowIfcDataView));
-    }
-
     /// <summary>
     /// With lOnlyWithoutSpace set, only Room records with no linked IfcSpace are returned; selected
     /// IfcSpace records are then skipped entirely. Without it, each selected IfcSpace contributes
@@ -184,61 +178,6 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
                 if (oRoom.IsDeleted) {
                     this._UpdateItem(oRoom, new __Symbol("REMOVE"));
                 }
-            }
-        }
-    }
-
-    [ClipperCallingConvention(new string[] { })]
-    public virtual void IfcCreateRoomFromSpace(params __Usual[] aParameters)
-    {
-        RoomTreeDialog o = new RoomTreeDialog(this, oProject, false);
-        o.Show(new __Usual[] {
-            3
-        });
-        // A room level must be chosen, and the top item of the tree does not count as a level that
-        // rooms can be created under.
-        if (((o.Result == 1) && !Functions.Empty(o.SelectedLevels)) && !Functions.IsInstanceOf(__Usual.ToObject(o.SelectedLevels.__GetElement(0)), "ROOMLEVELTOPITEM")) {
-            RoomLevel oRoomLevelTopItem = ((RoomLevel)__Usual.ToObject(o.SelectedLevels.__GetElement(0)));
-            if (!Functions.Empty(oRoomLevelTopItem)) {
-                IFCRoomWriter oRW = new IFCRoomWriter(this.oProject);
-                __Array aDBRecord = this.GetSelectedDBRecords();
-                uint n;
-                uint len = Functions.ALen(aDBRecord);
-                ProgressBarDialog myDialog = new ProgressBarDialog(new __Usual[] {
-                    __Usual.op_Implicit(this)
-                });
-                // The range covers every selected record, so records that are not IfcSpace still
-                // advance the bar, which keeps positions in step with n.
-                myDialog.Range = new Range(0, len);
-                myDialog.Show(new __Usual[] {
-                    3
-                });
-                // Lets queued window messages run so the progress dialog paints before the loop
-                // starts.
-                VulcanVOGUIClasses.Functions.ApplicationExec(new __Usual[] {
-                    1
-                });
-                for (n = 1U; (n <= len); n++) {
-                    if (!Functions.IsInstanceOfUsual(aDBRecord.__GetElement(((int)(n - 1))), "IFCSPACE")) {
-                        myDialog.AdvanceAndProgress("");
-                        continue;
-                    }
-
-                    IfcSpace oItem = ((IfcSpace)__Usual.ToObject(aDBRecord.__GetElement(((int)(n - 1)))));
-                    Room oRoom = Room.Create(oRoomLevelTopItem);
-                    if (Functions.Empty(oRoom)) {
-                        // If a room cannot be created, the loop stops; spaces that were already
-                        // linked stay linked, and the view is refreshed anyway.
-                        break;
-                    }
-                    oRW.LinkSpaceAndRoom(oItem, oRoom, true, true, true);
-                    myDialog.AppendProgress(oRoom.RoomFunctionNumber + " - " + oRoom.Name);
-                    myDialog.Position = (n + 1U);
-                }
-                this.CurrentRoomCoreChanged();
-                myDialog.EndDialog(new __Usual[] {
-                    1
-                });
             }
         }
     }

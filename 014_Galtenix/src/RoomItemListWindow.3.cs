@@ -183,49 +183,6 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         oRoomsQuery.Close();
         return (aReturn);
     }
-    // </_GetRoomsFromQuery>
-
-    private void ConnectAndShowIfcData(Boolean lConnect)
-    {
-        Torvoza.Galtenix.ProjectLibrary.EDMConnectionManager edmConnectionManager = Torvoza.Galtenix.ProjectLibrary.EDMConnectionManager.CreateWithExistingProjectConnection(this.oProject);
-        if (lConnect)
-        {
-            // Reconnects only when the project has no EDM connection yet; if one already exists,
-            // connecting does nothing.
-            if (Empty(oProject.EDM))
-            {
-                // Busy cursor during the reconnect; both the try and catch paths restore the
-                // normal cursor.
-                oPointer = new Pointer(5); // Pausering ...
-                Boolean lSuccess = false;
-                try
-                {
-                    lSuccess = edmConnectionManager.Reconnect();
-                    oPointer = new Pointer(6); // Normal pilpeke
-                }
-
-                catch (ApplicationException e)
-                {
-                    oPointer = new Pointer(6); // Normal pilpeke
-
-                    // Only EDM connection failures count as a failed reconnect that leads to the
-                    // login dialog; any other ApplicationException is rethrown after the cursor is
-                    // reset.
-                    if (e.GetType() == typeof(EdmException) || e.GetType() == typeof(Torvoza.Galtenix.ProjectLibrary.EdmManagerException))
-                        lSuccess = false;
-                    else throw e;
-                }
-                if (lSuccess == false)
-                {
-                    ((ProjectWindow)oProject.ShellWindow).IfcLogin();
-                }
-            }
-        }
-        else
-        {
-            edmConnectionManager.Disconnect();
-        }
-    }
 
      #region Code from RoomCoreViewWindow
 
@@ -429,46 +386,6 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         }
     }
     #endregion
-
-    public virtual void IfcAssignSpaceToRoom(params __Usual[] a)
-    {
-        // The type test runs before the cast on line 407, so only IFC spaces can be linked to a
-        // room.
-        if (!IsInstanceOfUsual(this.GetSelectedDBRecord(), 
-            "IFCSPACE")) return;
-        if (Empty(this.GetSelectedDBRecord())) return;
-        IfcSpace oIfcSpace = (IfcSpace)this.GetSelectedDBRecord();
-        IfcRoomReader oIfcRoomReader = new IfcRoomReader(oProject);
-        __Array reslut = oIfcRoomReader.GetRoomWhereClauseData();
-        string cWhere = "";
-        // When the reader returns values, rooms whose function numbers are already in that list
-        // are left out of the chooser.
-        if (!Empty(reslut.__GetElement(1)))
-            cWhere = " (NOT room_func_no IN (" + reslut.__GetElement(0) + ")) ";
-        __Array aWhereParam = null;
-        
-        {
-            aWhereParam = (__Array)reslut.__GetElement(1);
-        }
-        RoomChooseDialog oDlg = new RoomChooseDialog(this, oProject, false, cWhere, false, aWhereParam);
-        oDlg.Show(3);
-
-        if (oDlg.Result == 1)
-        {
-            if (Empty(oDlg.ChoosenItem)) return;
-            else
-            {
-                Room oRoom = (Room)oDlg.ChoosenItem;
-                // The chosen room is loaded in full before the link is written.
-                oRoom.Load();
-
-                IFCRoomWriter oIFCRoomWriter = new IFCRoomWriter(oProject);
-                oIFCRoomWriter.LinkSpaceAndRoom(oIfcSpace, oRoom, false, true, true);
-
-                this.CurrentRoomCoreChanged();
-            }
-        }
-    }
     
 
 

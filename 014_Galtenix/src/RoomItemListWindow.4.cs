@@ -40,37 +40,6 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		this.Pointer = new Vulcan.VO.Pointer((int)6);
 		return;
 	}
-	
-	public virtual void IfcDeleteObject(params Vulcan.__Usual[] args)
-	{
-		Vulcan.__Array aSelectedRecords = GetSelectedIfcSpaces(false);
-		uint nStart = VulcanRTFuncs.Functions.ALen(aSelectedRecords);
-		IFCWriter oWriter = new IFCWriter(oProject);
-		for (uint i = 1u; i <= nStart; i++)
-		{
-			IfcSpace oSpace = (IfcSpace)Vulcan.__Usual.ToObject(aSelectedRecords.__GetElement((int)i - 1));
-			if ((bool)oWriter.DeleteIfcObject(oSpace))
-			{
-				// A space listed as its own row is removed from the list. Otherwise the space
-				// belongs to a listed room, so the room's link is cleared and its row is
-				// refreshed.
-				if (Contains(oSpace))
-				{
-					_UpdateItem(oSpace, new Vulcan.__Symbol("REMOVE"));
-				}
-				else if (!VulcanRTFuncs.Functions.Empty(oSpace.Room))
-				{
-					oSpace.Room.IfcSpace = null;
-					_UpdateItem(oSpace.Room, new Vulcan.__Symbol("UPDATE"));
-				}
-			}
-		}
-		// Ladda om IFC-viewen för att uppdatera borttagna ifcspace-objekt så att rummet visas igen i 3D
-		EDMConnectionManager oEDMConnectionManager= EDMConnectionManager.CreateWithExistingConnection(oProject, oProject.EDM);
-		// The viewer is reloaded once, after all deletions, so rooms whose space was removed show
-		// again in 3D.
-		oEDMConnectionManager.UpdateViewerModel(true);
-	}
 
 	public virtual void CreateStandardRFP(params Vulcan.__Usual[] args)
 	{
@@ -140,28 +109,6 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		{
 			CurrentRoomCoreChanged();
 		}
-	}
-
-	public virtual void CreateUniqueRoomSurfaceTreatment(params Vulcan.__Usual[] args)
-	{
-		Vulcan.__Array aSelectedRooms = GetSelectedRooms();
-		var result = (bool)oManager.CreateUniqueRoomSurfaceTreatment((Vulcan.__Array)aSelectedRooms, (Vulcan.VO.Window)this);
-		if(result)
-		{
-			CurrentRoomCoreChanged();
-			// The surface treatment editor opens only for a single selected room, and only after
-			// success.
-			if (VulcanRTFuncs.Functions.ALen(aSelectedRooms) == 1u) {
-				EditRoomSurfaceTreatment();
-			}
-		}
-		return;		
-	}
-	
-	public virtual Vulcan.__Array GetSelectedRoomsWithoutIfcSpaces(params Vulcan.__Usual[] args)
-	{
-		Vulcan.__Array oRetval = _DoGetSelectedRooms(true);
-		return oRetval;
 	}
 
 	public override void Delete(params Vulcan.__Usual[] args)
@@ -307,48 +254,6 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		_SwitchRoomCoreTab(new Vulcan.__Symbol("DETAIL"), GetSelectedRooms());
 	}
 	
-	public virtual void EditRoomSurfaceTreatment(params Vulcan.__Usual[] args)
-	{
-		oManager.EditRoomSurfaceTreatment((AbstractRoom)GetSelectedRoom(), (ListWindowCommon)this, true);
-	}
-
-	public virtual void EditStdRoomSurfaceTreatment(params Vulcan.__Usual[] args)
-	{
-		Room osr = GetSelectedRoom();
-		// Edits the standard room that this room's surface treatment refers to, not the room
-		// itself.
-		oManager.EditRoomSurfaceTreatment((AbstractRoom)new StandardRoom(osr.RoomSurfaceTreatmentStandardRoom, oProject), (ListWindowCommon)null, true);
-	}
-
-	public virtual Vulcan.__Array GetIfcSpaces(params Vulcan.__Usual[] args)
-	{
-		Vulcan.__Array aRetval;
-
-		Vulcan.__Array aSpaces = new Vulcan.__Array();
-
-		// Rooms without a space add nothing. Space rows are added as they are, so the result mixes
-		// both sources in list order.
-		uint nStart = VulcanRTFuncs.Functions.ALen(aItems);
-		for (uint i = 1u; i <= nStart; i++)
-		{
-			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(aItems.__GetElement((int)i - 1), "ROOM"))
-			{
-				Room oRoom = (Room)Vulcan.__Usual.ToObject(aItems.__GetElement((int)i - 1));
-				if (!VulcanRTFuncs.Functions.Empty(oRoom.IfcSpace))
-				{
-					VulcanRTFuncs.Functions.AAdd(aSpaces, oRoom.IfcSpace);
-				}
-			}
-			else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(aItems.__GetElement((int)i - 1), "IFCSPACE"))
-			{
-				VulcanRTFuncs.Functions.AAdd(aSpaces, aItems.__GetElement((int)i - 1));
-			}
-		}
-
-		aRetval = aSpaces;
-		return aRetval;
-	}
-	
 	public override int GetImageIndex(DBRecord oItem)
 	{
 		int nRetval = 0;
@@ -404,30 +309,6 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		return nRetval;
 	}
 
-	public virtual IfcSpace GetSelectedIfcSpace(params Vulcan.__Usual[] args)
-	{
-		IfcSpace oRetval;
-
-		// Hämta valt objekt från listan med alla i den
-		DBRecord oDBRecord = GetSelectedDBRecord();
-		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oDBRecord, "ROOM"))
-		{
-			Room oRoom = (Room)oDBRecord;
-			// A selected room row maps to its linked space, which can be empty.
-			oRetval = oRoom.IfcSpace;
-		}
-		else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oDBRecord, "IFCSPACE"))
-		{
-			oRetval = (IfcSpace)oDBRecord;
-		}
-		else
-		{
-			oRetval = null;
-		}
-
-		return oRetval;
-	}
-
 	public virtual Vulcan.__Array GetSelectedRooms(params Vulcan.__Usual[] args)
 	{
 		Vulcan.__Array oRetval = _DoGetSelectedRooms(false);
@@ -467,98 +348,6 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		}
 		return bRetval;
 	}
-	
-	public virtual void IfcAssignRoomToSpace(params Vulcan.__Usual[] args)
-	{
-		Room oRoom = GetSelectedRoom();
-		if (VulcanRTFuncs.Functions.Empty(oRoom))
-		{
-			return;
-		}
-		// Avbryt om valt rum redan har en koppling mot ett fysiskt rum
-		if(!VulcanRTFuncs.Functions.Empty(oRoom.IfcSpace))
-		{
-			return;
-		}
-				
-		// Activate hourglass
-		this.Pointer = new Vulcan.VO.Pointer((int)5);
-		
-		IfcRoomReader oRoomReader = new IfcRoomReader(oProject);
-		Vulcan.__Array aRooms = oRoomReader.GetSpacesWithNoRooms();
-		
-		IfcSpace oChosenIfcSpace;
-		ChooseIfcSpaceDialog oDialog = new ChooseIfcSpaceDialog(this, oProject);
-		oDialog.Items = aRooms;
-		// Deactivate hourglass
-		this.Pointer = new Vulcan.VO.Pointer((int)6);
-		
-		oDialog.Show(3);
-		
-		if (oDialog.Result == (int)RETURN.OK) {
-			oChosenIfcSpace = (IfcSpace)oDialog.SelectedItem;
-			IFCRoomWriter oRoomWriter = new IFCRoomWriter(oProject);
-			oRoomWriter.LinkSpaceAndRoom(oChosenIfcSpace, oRoom, false, true, true);
-			
-			CurrentRoomCoreChanged();
-		}
-	}
-	
-	public virtual void IFCCheckEquipment(params Vulcan.__Usual[] args)
-	{
-		Vulcan.__Array aSelectedRooms;
-		uint nStart;
-		Room oRoom;
-		Vulcan.__Array aEquipment = new Vulcan.__Array();
-		
-		this.Pointer = new Vulcan.VO.Pointer((int)5);
-		aSelectedRooms = GetSelectedRooms();
-		IfcRoomReader oReader = new IfcRoomReader(oProject);
-		IfcEquipmentCheckResultWindow oEquipmentResultWindow = new IfcEquipmentCheckResultWindow(oProject.ShellWindow, oProject);
-		nStart = 1u;
-		while (nStart <= VulcanRTFuncs.Functions.ALen(aSelectedRooms))
-		{
-			oRoom = (Room)Vulcan.__Usual.ToObject(aSelectedRooms.__GetElement((int)nStart - 1));
-			// Rooms without a linked space are skipped. Results from all rooms are merged into one
-			// list, and the result window is shown even when that list is empty.
-			if(!VulcanRTFuncs.Functions.Empty(oRoom.IfcSpace)){
-				aEquipment = Library.Functions.ArrayMerge(aEquipment, oReader.CheckEquipment(oRoom));
-			}
-			nStart = nStart + 1;
-		}
-		oEquipmentResultWindow.Items = aEquipment;
-		oEquipmentResultWindow.Show();
-		// The hourglass is reset only after the result window has been shown.
-		this.Pointer = new Vulcan.VO.Pointer((int)6);
-	}
-
-	public virtual void IfcCreateSpaceFromRooms(params Vulcan.__Usual[] args)
-	{
-		IFCRoomWriter oWriter = new IFCRoomWriter(oProject);
-		// Only rooms that have no space yet are passed on, so no room gets a second space.
-		if ((bool)oWriter.CreateSpacesFromRooms(GetSelectedRoomsWithoutIfcSpaces(), null))
-		{
-			CurrentRoomCoreChanged();
-			oRoomViewWindow.UpdateIfcStatusForSelectedAndParentLevels();
-		}
-	}
-	
-	///
-	/// The program displays a dialog where editing of attributes for the
-	/// selected IFC-objects can be made
-	///
-	public virtual void IfcEditObject(params Vulcan.__Usual[] args)
-	{
-		IfcSpace oIfcSpace = GetSelectedIfcSpace();
-		if(!VulcanRTFuncs.Functions.Empty(oIfcSpace))
-		{
-			IFCWriter oWriter = new IFCWriter(oProject);
-			oWriter.EditIfcObject(oIfcSpace);
-			
-			CurrentRoomCoreChanged();
-		}
-		
-	}
 
 	public override void RefreshListView(params Vulcan.__Usual[] args)
 	{
@@ -582,19 +371,6 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 			// Baseklassens logik om roomlevel, zone eller advanced search inte visas
 			base.RefreshListView();
 		}
-	}
-
-	public override void IfcSync(params Vulcan.__Usual[] args)
-	{
-		IFCRoomWriter oWriter = new IFCRoomWriter(oProject);
-		if ((bool)oWriter.IfcSyncRooms(GetSelectedRooms()))
-		{
-			CurrentRoomCoreChanged();
-			// The view window is checked for emptiness here before updating IFC status.
-			if(!VulcanRTFuncs.Functions.Empty(oRoomViewWindow)) {
-				oRoomViewWindow.UpdateIfcStatusForSelectedAndParentLevels();
-			}
-		}	
 	}
 	#endregion
 	#endregion

@@ -9,29 +9,6 @@ using LibFunctions = Library.Functions;
 
 public partial class RoomItemListWindow : RoomListAndTabWindow
 {
-    private const int MENU_CREATE_RFP_REQ_ROOM = 1035;
-    private const int MENU_CREATE_RFP_CREATE_ROOM = 1036;
-    private const int MENU_CREATE_RFP_CANCEL_ROOM = 1037;
-    private const int MENU_CREATE_RFP_ROOM = 1038;
-    private const int MENU_CREATE_RFP_UPDATE_ROOM = 1039;
-    private const int MENU_OPEN_RFP_ROOM = 1027;
-    private const int MENU_SHOW_ROOM = 1041;
-    private const int MENU_REDO_REPROGRAMMING = 1048;
-    private const int MENU_ADD_TO_ZONE = 1050;
-    private const int MENU_ASSIGN_IFC_DATA = 1051;
-    private const int MENU_PROGRAM_ACTIVITY = 1055;
-    private const int MENU_RFP_REMOVE = 1095;
-    private const int MENU_DELETE_UNDELETE = 1125;
-    private const int MENU_ROOM_SURFACE_TREATMENT_OVERVIEW = 1166;
-    private const int MENU_LIST_REQUEST = 1167;
-    private const int MENU_CREATE_ROOM_SURFACE_TREATMENT = 1168;
-    private const int MENU_CANCEL_ROOM_SURFACE_TREATMENT = 1169;
-    private const int MENU_BY_PROVIDER = 1170;
-    private const int MENU_RESET_ROOM_SURFACE_TREATMENT = 1171;
-    private const int MENU_CREATE_ROOM_SURFACE_TREATMENT_OCCURRENCE = 1190;
-    private const int MENU_REQFROMPROV = 1267;
-    private const int MENU_SURFACE_TREATMENT_REQFROMPROV = 1269;
-    private const int MENU_COPY_ROOM = 1294;
 
     public override void _EnableDisableMenu(Vo.ProjectLibrary._Menu oMenu)
     {
@@ -258,33 +235,6 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         }
     }
 
-    public virtual __Array GetSelectedIfcSpaces(bool lOnlyModelObjects)
-    {
-        __Array aResult = new __Array(new __Usual[0]);
-        __Array aRecords = GetSelectedDBRecords();
-
-        uint nSum = Rt.ALen(aRecords);
-        for (uint i = 1; i <= nSum; i++)
-        {
-            __Usual oRecord = aRecords.__GetElement((int)i - 1);
-            // A Room contributes its linked IfcSpace only when non-model objects are wanted and
-            // the link is not null. Records that are already IFCSPACE are always included.
-            if (Rt.IsInstanceOfUsual(oRecord, "ROOM") && !lOnlyModelObjects)
-            {
-                Room oRoom = (Room)__Usual.ToObject(oRecord);
-                if (oRoom.IfcSpace != null)
-                {
-                    Rt.AAdd(aResult, oRoom.IfcSpace);
-                }
-            }
-            else if (Rt.IsInstanceOfUsual(oRecord, "IFCSPACE"))
-            {
-                Rt.AAdd(aResult, oRecord);
-            }
-        }
-        return aResult;
-    }
-
     public override void CurrentRoomCoreChanged(params __Usual[] args)
     {
         if (ShowIfcDataView)
@@ -356,28 +306,6 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
             oMenu.EnableItem(MENU_CREATE_RFP_REQ_ROOM);
             oMenu.EnableItem(MENU_CREATE_RFP_CREATE_ROOM);
             oMenu.EnableItem(MENU_CREATE_RFP_CANCEL_ROOM);
-        }
-    }
-
-    public override bool ShowIfcData
-    {
-        set
-        {
-            // The base state is set first. The tab window, when it exists, and toolbar item 1370
-            // are then kept in step with it.
-            base.ShowIfcData = value;
-            if (oTabWindow != null)
-            {
-                oTabWindow.ShowIfcData(value);
-            }
-            if (value)
-            {
-                Rt.Send(ToolBar, "PressItem", 1370);
-            }
-            else
-            {
-                Rt.Send(ToolBar, "UnPressItem", 1370);
-            }
         }
     }
 
