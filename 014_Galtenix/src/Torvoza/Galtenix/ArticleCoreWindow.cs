@@ -133,7 +133,7 @@ namespace Torvoza.Galtenix
             ((Vulcan.VO.TextControl)this.oDCF_changed_time).TextValue = oArticle.Changed;
             ((Vulcan.VO.TextControl)this.oDCF_price).TextValue = VulcanRTFuncs.Functions.AsString(oArticle.Price);
             ((Vulcan.VO.TextControl)this.oDCF_PriceComment).TextValue = oArticle.PriceComment;
-            ((Vulcan.VO.TextControl)this.oDCF_PriceDate).TextValue = Library.Functions.FormatDateString(oArticle.PriceDate);
+            ((Vulcan.VO.TextControl)this.oDCF_PriceDate).TextValue = global::Library.Functions.FormatDateString(oArticle.PriceDate);
             ((Vulcan.VO.TextControl)this.oDCF_reference).TextValue = oArticle.PriceReference;
             ((Vulcan.VO.CheckBox)this.oDCF_BIP).Checked = oArticle.BIP;
             // The id is kept apart from the text control, which shows only the group name and is
@@ -295,10 +295,10 @@ namespace Torvoza.Galtenix
             })]
         public override void FillLanguage(params Vulcan.__Usual[] a)
         {
-            ((Vulcan.VO.TextControl)this.oDCL_articelno).TextValue = (Library.Functions.EscapeAmpersand(Language.Language.GetLang("LANG_ARTICLE_NO") + ":"));
+            ((Vulcan.VO.TextControl)this.oDCL_articelno).TextValue = (global::Library.Functions.EscapeAmpersand(Language.Language.GetLang("LANG_ARTICLE_NO") + ":"));
             ((Vulcan.VO.TextControl)this.oDCG_coding).TextValue = (Language.Language.GetLang("LANG_CODING"));
             ((Vulcan.VO.TextControl)this.oDCG_general).TextValue = (Language.Language.GetLang("LANG_GENERAL_MARKS"));
-            ((Vulcan.VO.TextControl)this.oDCL_ArticleName).TextValue = (Library.Functions.EscapeAmpersand(Language.Language.GetLang("LANG_NAME") + ":"));
+            ((Vulcan.VO.TextControl)this.oDCL_ArticleName).TextValue = (global::Library.Functions.EscapeAmpersand(Language.Language.GetLang("LANG_NAME") + ":"));
             ((Vulcan.VO.TextControl)this.oDCL_by).TextValue = (Language.Language.GetLang("LANG_BY"));
             ((Vulcan.VO.TextControl)this.oDCL_created).TextValue = (Language.Language.GetLang("LANG_CREATED"));
             ((Vulcan.VO.TextControl)this.oDCL_date).TextValue = (Language.Language.GetLang("LANG_DATETIME"));
@@ -355,7 +355,7 @@ namespace Torvoza.Galtenix
                 (step2 - 1),
                 1}));
                     // The last match wins, and both sides are trimmed before comparing.
-                    if (Library.Functions.StrEquals(VulcanRTFuncs.Functions.AllTrim(cName), VulcanRTFuncs.Functions.AllTrim(cResp)))
+                    if (global::Library.Functions.StrEquals(VulcanRTFuncs.Functions.AllTrim(cName), VulcanRTFuncs.Functions.AllTrim(cResp)))
                         nPos = step2;
                     step2 = ((int)(step2 + 1));
                 }
@@ -374,7 +374,7 @@ namespace Torvoza.Galtenix
                         if (!(step2 < this.oProject.User.ReadableResponsibilities.Length))
                             break;
                         Resp = this.oProject.User.ReadableResponsibilities[step2];
-                        if (Library.Functions.StrEquals(VulcanRTFuncs.Functions.AllTrim(Resp.Item1), VulcanRTFuncs.Functions.AllTrim(cResp)))
+                        if (global::Library.Functions.StrEquals(VulcanRTFuncs.Functions.AllTrim(Resp.Item1), VulcanRTFuncs.Functions.AllTrim(cResp)))
                             cReadName = Resp.Item2;
                     }
                 }
@@ -404,7 +404,7 @@ namespace Torvoza.Galtenix
                         cName = (string)(aResponsibilities.__GetElement(new int[] {
                 (step2 - 1),
                 1}));
-                        if (Library.Functions.StrEquals(VulcanRTFuncs.Functions.AllTrim(cName), VulcanRTFuncs.Functions.AllTrim(cBudgetGroup)))
+                        if (global::Library.Functions.StrEquals(VulcanRTFuncs.Functions.AllTrim(cName), VulcanRTFuncs.Functions.AllTrim(cBudgetGroup)))
                             nPos = step2;
                         step2 = ((int)(step2 + 1));
                     }
@@ -508,10 +508,10 @@ namespace Torvoza.Galtenix
                 this.oSelectNKKNPB = new OpenButton(this, ((Vulcan.__Usual)12345), new Vulcan.VO.Point(570, 15), ((Vulcan.__Symbol) "OPENNKKNGROUPS"));
                 ((Vulcan.VO.Control)this.oSelectNKKNPB).Show();
                 // Each swap puts the new button in the tab order relative to the tender field.
-                Library.Functions.SwapTabStopOrder(this.oDCF_tender, ((Vulcan.VO.Control)this.oSelectNKKNPB));
+                global::Library.Functions.SwapTabStopOrder(this.oDCF_tender, ((Vulcan.VO.Control)this.oSelectNKKNPB));
                 this.oClearNKKNPB = new ClearButton(this, ((Vulcan.__Usual)12346), new Vulcan.VO.Point(590, 15), ((Vulcan.__Symbol) "CLOSENKKNGROUPS"));
                 ((Vulcan.VO.Control)this.oClearNKKNPB).Show();
-                Library.Functions.SwapTabStopOrder(this.oDCF_tender, ((Vulcan.VO.Control)this.oClearNKKNPB));
+                global::Library.Functions.SwapTabStopOrder(this.oDCF_tender, ((Vulcan.VO.Control)this.oClearNKKNPB));
             }
             this.oSelectTenderGroupPB = new OpenButton(this, ((Vulcan.__Usual)12124345), new Vulcan.VO.Point(570, 40), ((Vulcan.__Symbol) "OPENTENDERGROUPS"));
             ((Vulcan.VO.Control)this.oSelectTenderGroupPB).Show();
@@ -571,7 +571,7 @@ namespace Torvoza.Galtenix
                 // not whether the save worked.
                 if (!this.oArticle.Save())
                 {
-                    Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), Language.Language.GetLang("LANG_NOT_SAVED"), ((Vulcan.VO.Window)this));
+                    global::Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), Language.Language.GetLang("LANG_NOT_SAVED"), ((Vulcan.VO.Window)this));
                 }
                 // True only when lChanged was set, which clears it.
                 if (this.lChanged)
@@ -622,7 +622,7 @@ namespace Torvoza.Galtenix
             this.lFillingLastChangedInfo = true;
             ((Vulcan.VO.TextControl)this.oDCF_changed_by).TextValue = (string)(this.oArticle.ChangedBy);
             ((Vulcan.VO.TextControl)this.oDCF_changed_time).TextValue = (string)(this.oArticle.Changed);
-            ((Vulcan.VO.TextControl)this.oDCF_PriceDate).TextValue = (Library.Functions.FormatDateString(this.oArticle.PriceDate));
+            ((Vulcan.VO.TextControl)this.oDCF_PriceDate).TextValue = (global::Library.Functions.FormatDateString(this.oArticle.PriceDate));
             this.lFillingLastChangedInfo = false;
             this.lChanged = false;
         }

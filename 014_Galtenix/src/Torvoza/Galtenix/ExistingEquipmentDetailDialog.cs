@@ -405,7 +405,7 @@ namespace Torvoza.Galtenix
 			Torvoza.Galtenix.Classes.ExistingArticle oExistingArticle;
 			if (VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual(this.oItem)))
 			{
-				Library.Functions.DebugOutput(new Vulcan.__Usual[]
+				global::Library.Functions.DebugOutput(new Vulcan.__Usual[]
 				{
 					(Vulcan.__Usual)"ERROR: empty item - not opening spec."
 				});
@@ -418,7 +418,7 @@ namespace Torvoza.Galtenix
 				// that differs from what is stored.
 				if (this.lHasChanged)
 				{
-					if (Library.Functions.YesNoBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_DATA_CHANGED_CAPTION"),Torvoza.Galtenix.Language.Language.GetLang("LANG_DATA_CHANGED_DESC"),this))
+					if (global::Library.Functions.YesNoBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_DATA_CHANGED_CAPTION"),Torvoza.Galtenix.Language.Language.GetLang("LANG_DATA_CHANGED_DESC"),this))
 					{
 						if (!this.Save())
 						{

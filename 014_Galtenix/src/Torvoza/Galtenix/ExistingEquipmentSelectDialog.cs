@@ -57,7 +57,7 @@ public class ExistingEquipmentSelectDialog : ResizableDialog
 		cSearch = (string)oSearchSLE.TextValue;
 		// The project number is merged into the WHERE clause, and the trailing AND lets the search
 		// manager append its own conditions.
-		cSelectPart = Library.Functions.StringMerge("SELECT e.*, (SELECT count(*) FROM existing_article_image WHERE existing_article_id=e.id) as image_count, e.created, r.name AS room_name, r.room_func_no, r.arcitect_no, r.user_room_no, a.article_func_no, a.name AS to_article_name, a.price as to_article_price " +
+		cSelectPart = global::Library.Functions.StringMerge("SELECT e.*, (SELECT count(*) FROM existing_article_image WHERE existing_article_id=e.id) as image_count, e.created, r.name AS room_name, r.room_func_no, r.arcitect_no, r.user_room_no, a.article_func_no, a.name AS to_article_name, a.price as to_article_price " +
 				" FROM article_existing_equipment e" +
 				" LEFT JOIN room r ON e.room_id=r.id" +
 				" LEFT JOIN article a USING (article_id) " +
@@ -129,7 +129,7 @@ public class ExistingEquipmentSelectDialog : ResizableDialog
 		// open.
 		if (VulcanRTFuncs.Functions.Empty(oExistingArticle))
 		{
-			if (Library.Functions.YesNoBox(Language.Language.GetLang("LANG_WARNING"), Language.Language.GetLang("LANG_NO_ITEMS_SELECTED_DO_YOU_WANT_TO_ABORT"), this))
+			if (global::Library.Functions.YesNoBox(Language.Language.GetLang("LANG_WARNING"), Language.Language.GetLang("LANG_NO_ITEMS_SELECTED_DO_YOU_WANT_TO_ABORT"), this))
 			{
 				this.Cancel();
 			}

@@ -205,7 +205,7 @@ namespace Torvoza.Galtenix
 			SQLQuery oQY;
 			SearchManager oSrchMgr;
 			
-			string cSelectPart = Library.Functions.StringMerge("SELECT e.*, (SELECT count(*) FROM existing_article_image WHERE existing_article_id=e.id) as image_count, e.created, r.name AS room_name, r.room_func_no, r.arcitect_no, r.user_room_no, a.article_func_no, a.name AS to_article_name, a.price as to_article_price " +
+			string cSelectPart = global::Library.Functions.StringMerge("SELECT e.*, (SELECT count(*) FROM existing_article_image WHERE existing_article_id=e.id) as image_count, e.created, r.name AS room_name, r.room_func_no, r.arcitect_no, r.user_room_no, a.article_func_no, a.name AS to_article_name, a.price as to_article_price " +
 				" FROM article_existing_equipment e" +
 				" LEFT JOIN room r ON e.room_id=r.id" +
 				" LEFT JOIN article a USING (article_id) " +
@@ -236,7 +236,7 @@ namespace Torvoza.Galtenix
 			// The local list is copied to the field so the base refresh shows only the hits.
 			this.aItems = aItems;
 			base.RefreshListView();
-			__InternalSend(StatusBar, "SetText", new __Usual[] { PadL(Library.Functions.StringMergeArray(Language.Language.GetLang("LANG_SEARCH_HITS_RESULTS"), new __Array(new __Usual[] { oSLE.TextValue, oListView.ItemCount })), 60), new __Symbol("SEARCHTEXT") });
+			__InternalSend(StatusBar, "SetText", new __Usual[] { PadL(global::Library.Functions.StringMergeArray(Language.Language.GetLang("LANG_SEARCH_HITS_RESULTS"), new __Array(new __Usual[] { oSLE.TextValue, oListView.ItemCount })), 60), new __Symbol("SEARCHTEXT") });
 			__InternalSend(StatusBar, "SetText", new __Usual[] { AsString(oListView.ItemCount) + "/" + AsString(oManager.GetNoItems()), new __Symbol("NO") });
 			// The search field is cleared after the hit count has been built from its text.
 			oSLE.TextValue = "";

@@ -35,7 +35,7 @@ namespace Torvoza.Galtenix
 			// A locked order cannot take new occurrences; the user is told why instead.
 			if (oOrder.Locked)
 			{
-				Library.Functions.InformationBox(Language.Language.GetLang("LANG_ORDER_IS_LOCKED"), Language.Language.GetLang("LANG_ORDER_IS_LOCKED_DESC"), this);
+				global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_ORDER_IS_LOCKED"), Language.Language.GetLang("LANG_ORDER_IS_LOCKED_DESC"), this);
 			}
 			else
 			{
@@ -87,7 +87,7 @@ namespace Torvoza.Galtenix
 			// Same lock rule as adding: rows of a locked order cannot be deleted.
 			if (oOrder.Locked)
 			{
-				Library.Functions.InformationBox(Language.Language.GetLang("LANG_ORDER_IS_LOCKED"), Language.Language.GetLang("LANG_ORDER_IS_LOCKED_DESC"), this);
+				global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_ORDER_IS_LOCKED"), Language.Language.GetLang("LANG_ORDER_IS_LOCKED_DESC"), this);
 			}
 			else
 			{

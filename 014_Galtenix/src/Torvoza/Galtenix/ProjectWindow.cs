@@ -25,7 +25,7 @@ using static VulcanRTFuncs.Functions;
 using static VulcanVOGUIClasses.Functions;
 using Usual = Vulcan.__Usual;
 using Array = Vulcan.__Array;
-using Functions = Library.Functions;
+using Functions = global::Library.Functions;
 using MidafenViewModel = SYVARO.MainWindow.ViewModels.MidafenViewModel;
 using ArticleDocumentExporter = Torvoza.Galtenix.ArticleLibrary.DocumentExporter.ArticleDocumentExporter;
 using ArticleExcelImporterDialog = Torvoza.Galtenix.ProjectLibrary.ExcelArticleImporter.ArticleExcelImporterDialog;

@@ -29,7 +29,7 @@ if (args!=null && args.Length>0)
 oE=args[0];
 }
  int dlgResult;
-dlgResult =Library.Functions.YesNoCancelBox(Language.Language.GetLang("LANG_SAVE"),Language.Language.GetLang("LANG_CONFIRM_SAVE"),this);
+dlgResult =global::Library.Functions.YesNoCancelBox(Language.Language.GetLang("LANG_SAVE"),Language.Language.GetLang("LANG_CONFIRM_SAVE"),this);
 if (dlgResult == 1)
 {
 { VulcanRTFuncs.Functions.ASend(aWin,"SAVE");

@@ -351,7 +351,7 @@ namespace Torvoza.Galtenix
 			PriceCorrection result;
 			if (Functions.Empty(__Usual.op_Implicit(oPC)))
 			{
-				Library.Functions.DebugOutput(new __Usual[]
+				global::Library.Functions.DebugOutput(new __Usual[]
 				{
 				"ERROR: Empty price correction object. Not editing"
 				});

@@ -5,7 +5,7 @@ using Vulcan;
 using Vulcan.VO;
 using static VulcanVOGUIClasses.Functions;
 using static VulcanRTFuncs.Functions;
-using static Library.Functions;
+using static global::Library.Functions;
 using static Languages.Language;
 
 namespace Torvoza.Galtenix

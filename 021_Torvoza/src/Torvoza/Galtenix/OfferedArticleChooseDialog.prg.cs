@@ -8,7 +8,7 @@ using Vulcan;
 using Vulcan.VO;
 using static VulcanVOGUIClasses.Functions;
 using static VulcanRTFuncs.Functions;
-using static Library.Functions;
+using static global::Library.Functions;
 
 namespace Torvoza.Galtenix
 {

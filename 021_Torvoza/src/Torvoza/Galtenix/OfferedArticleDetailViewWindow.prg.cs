@@ -10,7 +10,7 @@ using Vulcan;
 using Vulcan.VO;
 using static VulcanVOGUIClasses.Functions;
 using static VulcanRTFuncs.Functions;
-using static Library.Functions;
+using static global::Library.Functions;
 using static Languages.Language;
 using System.Runtime;
 

@@ -9,7 +9,7 @@ using Vulcan;
 using Vulcan.VO;
 using static VulcanVOGUIClasses.Functions;
 using static VulcanRTFuncs.Functions;
-using static Library.Functions;
+using static global::Library.Functions;
 using static Desktop.Common.Dialogs.Legacy.VulcanDialogService;
 
 namespace Torvoza.Galtenix

@@ -8,7 +8,7 @@ namespace Torvoza.Galtenix
 	using Vulcan.VO;
 	using static VulcanVOGUIClasses.Functions;
 	using static VulcanRTFuncs.Functions;
-	using static Library.Functions;
+	using static global::Library.Functions;
 	using static Languages.Language;
 
 	/// <summary>

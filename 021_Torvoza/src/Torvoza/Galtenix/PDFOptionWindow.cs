@@ -201,7 +201,7 @@ namespace Torvoza.Galtenix
 			// still read from both.
 			if (oGUIElementCollection != null)
 			{
-				oGUIElementCollection = new GUIElementCollection(Library.Functions.ArrayMerge(oGUIElementCollection.GUIElements, aMoreOptionsControls));
+				oGUIElementCollection = new GUIElementCollection(global::Library.Functions.ArrayMerge(oGUIElementCollection.GUIElements, aMoreOptionsControls));
 			}
 			else
 			{
@@ -332,7 +332,7 @@ namespace Torvoza.Galtenix
 		{
 			// The wait cursor is reset only on the normal path; if saving throws, the line that
 			// restores it is never reached.
-			Library.Functions.ShowWaitCursor();
+			global::Library.Functions.ShowWaitCursor();
 			SaveAsDialog oSave;
 
 			oSave = new SaveAsDialog((__Usual)(object)this, oCurrentReport.DesignTemplateFileName);
@@ -341,12 +341,12 @@ namespace Torvoza.Galtenix
 			{
 				oCurrentReport.SaveDesignFile((string)oSave.FileName);
 			}
-			Library.Functions.ShowNormalCursor();
+			global::Library.Functions.ShowNormalCursor();
 		}
 
 		public override void SaveXslFile()
 		{
-			Library.Functions.ShowWaitCursor();
+			global::Library.Functions.ShowWaitCursor();
 			SaveAsDialog oSave;
 
 			oSave = new SaveAsDialog((__Usual)(object)this, oCurrentReport.XslTemplateFileName);
@@ -354,7 +354,7 @@ namespace Torvoza.Galtenix
 			{
 				oCurrentReport.SaveXslFile((string)oSave.FileName);
 			}
-			Library.Functions.ShowNormalCursor();
+			global::Library.Functions.ShowNormalCursor();
 		}
 
 		public override void New()

@@ -123,7 +123,7 @@ namespace Torvoza.Galtenix
             // the dialog directly.
             bool lIsNew = (bool)oExport.IsNew;
             if (!lIsNew ||
-            Torvoza.Galtenix.Library.Functions.YesNoBox(Torvoza.Galtenix.Languages.Language.GetLang("LANG_NEW_SAVE_REPORT"),
+            global::Library.Functions.YesNoBox(Torvoza.Galtenix.Languages.Language.GetLang("LANG_NEW_SAVE_REPORT"),
             Torvoza.Galtenix.Languages.Language.GetLang("LANG_CREATE_NEW_EXCEL_EXPORT_WARNING"), this))
             {
                 Torvoza.Galtenix.ViewModel.NewExcelExportViewModel oInputVM =
@@ -141,10 +141,10 @@ namespace Torvoza.Galtenix
                     }
                     else
                     {
-                        Torvoza.Galtenix.Library.Functions.ShowWaitCursor();
+                        global::Library.Functions.ShowWaitCursor();
                         this.oTreeWindow.UpdateLevelItem(oExport);
                         this.SelectReport(oExport);
-                        Torvoza.Galtenix.Library.Functions.ShowNormalCursor();
+                        global::Library.Functions.ShowNormalCursor();
                     }
                 }
                 else
@@ -216,7 +216,7 @@ namespace Torvoza.Galtenix
             // Stays empty for new reports; only the existing-report branch fills it.
             string strStaticChoicesRest = "";
             if (!lIsNew ||
-            Torvoza.Galtenix.Library.Functions.YesNoBox(Torvoza.Galtenix.Languages.Language.GetLang("LANG_NEW_SAVE_REPORT"),
+            global::Library.Functions.YesNoBox(Torvoza.Galtenix.Languages.Language.GetLang("LANG_NEW_SAVE_REPORT"),
             Torvoza.Galtenix.Languages.Language.GetLang("LANG_CREATE_NEW_REPORT_WARNING"), this))
             {
                 JrxmlReportManager oReportManager = ((JrxmlReportManager)(object)this.oProject.ReportManager);
@@ -275,14 +275,14 @@ namespace Torvoza.Galtenix
                     }
                     else
                     {
-                        Torvoza.Galtenix.Library.Functions.ShowWaitCursor();
+                        global::Library.Functions.ShowWaitCursor();
                         this.oTreeWindow.UpdateLevelItem(oReport);
                         this.SelectReport(oReport);
                         // SelectReport has just created a new option window, so the options
                         // captured before the dialog are restored into it.
                         oReportManager.FillOptionToFlagWindow(((DynamicFlagWindow)this.oOptionWindow),
                         strStaticChoicesRest, false);
-                        Torvoza.Galtenix.Library.Functions.ShowNormalCursor();
+                        global::Library.Functions.ShowNormalCursor();
                     }
                 }
             }
@@ -303,14 +303,14 @@ namespace Torvoza.Galtenix
         {
             Torvoza.Galtenix.Classes.ReportLevel oReport;
             oReport = ((ReportLevel)oLevelItem);
-            Torvoza.Galtenix.Library.Functions.ShowWaitCursor();
+            global::Library.Functions.ShowWaitCursor();
             this.SelectReport(oReport);
             // The tree window may not exist yet. Focus is moved back to it only when it does.
             if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oTreeWindow)))
             {
                 this.oTreeWindow.TreeView.SetFocus();
             }
-            Torvoza.Galtenix.Library.Functions.ShowNormalCursor();
+            global::Library.Functions.ShowNormalCursor();
             return;
         }
 
@@ -334,7 +334,7 @@ namespace Torvoza.Galtenix
             {
                 if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oReport, "EXCELEXPORT"))
                 {
-                    Torvoza.Galtenix.Library.Functions.ShowWaitCursor();
+                    global::Library.Functions.ShowWaitCursor();
                     // Only one export wizard is kept alive at a time. Any earlier wizard is
                     // destroyed before a new one is created.
                     this.DestroyExportWizards();
@@ -345,7 +345,7 @@ namespace Torvoza.Galtenix
                     oExportWizard.SetExportConfiguration(oExcelExport.ExportConfiguration);
                     this.oExportWizards.Add(oExportWizard);
                     this.SetPaneClient(oExportWizard, 2);
-                    Torvoza.Galtenix.Library.Functions.ShowNormalCursor();
+                    global::Library.Functions.ShowNormalCursor();
                 }
                 else
                 {
@@ -392,7 +392,7 @@ namespace Torvoza.Galtenix
                             }
                             else
                             {
-                                Torvoza.Galtenix.Library.Functions.DebugOutput("Unknown input");
+                                global::Library.Functions.DebugOutput("Unknown input");
                             }
                         }
                     }

@@ -132,14 +132,14 @@ namespace Torvoza.Galtenix
 				if (!oAttrib.IncludeInImport)
 					break;
 
-				cNo = Library.Functions.FromExcelToString(aRowData[oAttrib.DataColInRow - 1]);
+				cNo = global::Library.Functions.FromExcelToString(aRowData[oAttrib.DataColInRow - 1]);
 
 				oAttrib = (ImportAttribute)aLevelAttribs[(i + 1) - 1];
 
 				if (!oAttrib.IncludeInImport)   // Level Name not added - then just use empty name
 					cName = "";
 				else
-					cName = Library.Functions.FromExcelToString(aRowData[oAttrib.DataColInRow - 1]);
+					cName = global::Library.Functions.FromExcelToString(aRowData[oAttrib.DataColInRow - 1]);
 
 				if (!Functions.Empty(cNo))
 				{

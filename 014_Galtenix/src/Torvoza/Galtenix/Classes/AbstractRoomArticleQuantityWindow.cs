@@ -7,7 +7,7 @@ using Infrastructure.Data;
 using Torvoza.Galtenix.Library;
 using Vo.Library;
 using Vo.ProjectLibrary;
-using static Library.Functions;
+using static global::Library.Functions;
 
 namespace Torvoza.Galtenix.Classes
 {

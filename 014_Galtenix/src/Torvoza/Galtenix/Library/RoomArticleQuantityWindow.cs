@@ -53,7 +53,7 @@ namespace Torvoza.Galtenix.Library
 					// The overwrite warning appears only when at least one room was chosen.
 					// Declining it restores the arrow cursor, because the wait cursor is already
 					// set.
-					if (!Library.Functions.YesNoBox(Language.Language.GetLang("LANG_COPY_EQUIPMENT_FROM_ROOM"), string.Format(Language.Language.GetLang("LANG_CHANGE_EQUIPMENT_TO_SAME_AS_ROOM_WARNING"), oSourceRoom.RoomFunctionNumber), this))
+					if (!global::Library.Functions.YesNoBox(Language.Language.GetLang("LANG_COPY_EQUIPMENT_FROM_ROOM"), string.Format(Language.Language.GetLang("LANG_CHANGE_EQUIPMENT_TO_SAME_AS_ROOM_WARNING"), oSourceRoom.RoomFunctionNumber), this))
 					{
 						Pointer = new Pointer(Pointer.CursorType.Arrow);
 						return;
@@ -89,7 +89,7 @@ namespace Torvoza.Galtenix.Library
 				oExistingEquipmentArticle = oEquipmentSelectDialog.ExistingArticle;
 				if (Functions.Empty((__Usual) oExistingEquipmentArticle) || Functions.Empty((__Usual) oExistingEquipmentArticle.Article))
 				{
-					Library.Functions.InformationBox(Language.Language.GetLang("You selection was not valid"), Language.Language.GetLang("LANG_SELECT_EXISTING_EQUIPMENT_ATTACHED_TO_PLANNED_ARTICLE"), (Vulcan.VO.Window) this);
+					global::Library.Functions.InformationBox(Language.Language.GetLang("You selection was not valid"), Language.Language.GetLang("LANG_SELECT_EXISTING_EQUIPMENT_ATTACHED_TO_PLANNED_ARTICLE"), (Vulcan.VO.Window) this);
 				}
 				else
 				{
@@ -97,7 +97,7 @@ namespace Torvoza.Galtenix.Library
 					// a room, because it is about to be moved to this room.
 					if (!Functions.Empty((__Usual) oExistingEquipmentArticle.Room))
 					{
-						if (!Library.Functions.YesNoBox(Language.Language.GetLang("LANG_CONFIRM_CHANGE"), Library.Functions.StringMergeArray(Language.Language.GetLang("LANG_CONFIRM_CHANGE_ARTICLE_FOR_EXISTING_ARTICLE"), new __Array(new __Usual[] {oExistingEquipmentArticle.Room.RoomFunctionNumber, ((Torvoza.Galtenix.Classes.Room) oItem).RoomFunctionNumber})), (Vulcan.VO.Window) this))
+						if (!global::Library.Functions.YesNoBox(Language.Language.GetLang("LANG_CONFIRM_CHANGE"), global::Library.Functions.StringMergeArray(Language.Language.GetLang("LANG_CONFIRM_CHANGE_ARTICLE_FOR_EXISTING_ARTICLE"), new __Array(new __Usual[] {oExistingEquipmentArticle.Room.RoomFunctionNumber, ((Torvoza.Galtenix.Classes.Room) oItem).RoomFunctionNumber})), (Vulcan.VO.Window) this))
 						{
 							return;
 						}
@@ -155,14 +155,14 @@ namespace Torvoza.Galtenix.Library
 				// room. Both are skipped when the existing item has no article or room yet.
 				if (!Functions.Empty((__Usual) oExistingEquipmentArticle.Article) && oExistingEquipmentArticle.Article.ArticleNumber != oRoomOccurrenceQuantityOld.Article.ArticleNumber)
 				{
-					if (!Library.Functions.YesNoBox(Language.Language.GetLang("LANG_CONFIRM_CHANGE"), Library.Functions.StringMergeArray(Language.Language.GetLang("LANG_CONFIRM_CHANGE_ROOM_FOR_EXISTING_ARTICLE"), new __Array(new __Usual[] {oExistingEquipmentArticle.Article.ArticleNumber, oRoomOccurrenceQuantityOld.Article.ArticleNumber})), (Vulcan.VO.Window) this))
+					if (!global::Library.Functions.YesNoBox(Language.Language.GetLang("LANG_CONFIRM_CHANGE"), global::Library.Functions.StringMergeArray(Language.Language.GetLang("LANG_CONFIRM_CHANGE_ROOM_FOR_EXISTING_ARTICLE"), new __Array(new __Usual[] {oExistingEquipmentArticle.Article.ArticleNumber, oRoomOccurrenceQuantityOld.Article.ArticleNumber})), (Vulcan.VO.Window) this))
 					{
 						return;
 					}
 				}
 				if (!Functions.Empty((__Usual) oExistingEquipmentArticle.Room) && oExistingEquipmentArticle.Room.RoomFunctionNumber != oRoomOccurrenceQuantityOld.Room.RoomFunctionNumber)
 				{
-					if (!Library.Functions.YesNoBox(Language.Language.GetLang("LANG_CONFIRM_CHANGE"), Library.Functions.StringMergeArray(Language.Language.GetLang("LANG_CONFIRM_CHANGE_ARTICLE_FOR_EXISTING_ARTICLE"), new __Array(new __Usual[] {oExistingEquipmentArticle.Room.RoomFunctionNumber, oRoomOccurrenceQuantityOld.Room.RoomFunctionNumber})), (Vulcan.VO.Window) this))
+					if (!global::Library.Functions.YesNoBox(Language.Language.GetLang("LANG_CONFIRM_CHANGE"), global::Library.Functions.StringMergeArray(Language.Language.GetLang("LANG_CONFIRM_CHANGE_ARTICLE_FOR_EXISTING_ARTICLE"), new __Array(new __Usual[] {oExistingEquipmentArticle.Room.RoomFunctionNumber, oRoomOccurrenceQuantityOld.Room.RoomFunctionNumber})), (Vulcan.VO.Window) this))
 					{
 						return;
 					}
@@ -194,7 +194,7 @@ namespace Torvoza.Galtenix.Library
 			{
 				if (Functions.Empty(oOccurrence.Room) || Functions.Empty(oOccurrence.Article))
 				{
-                    Library.Functions.DebugOutput("ERROR: room or article empty - unable to assign existing quanitty");
+                    global::Library.Functions.DebugOutput("ERROR: room or article empty - unable to assign existing quanitty");
 				}
 				else 
 				{
@@ -676,7 +676,7 @@ namespace Torvoza.Galtenix.Library
 					return base.FillDataSavingFirst(Functions.IVarGet((__Usual.ToObject(xItem)), "oRoom"));
 				}
 			}
-			Library.Functions.DebugOutput("ERROR: Unable to load item", xItem);
+			global::Library.Functions.DebugOutput("ERROR: Unable to load item", xItem);
 			return false;
 		}
 
@@ -802,7 +802,7 @@ namespace Torvoza.Galtenix.Library
 			}
 			if (hasForbidden)
 			{
-				Library.Functions.InformationBox(Language.Language.GetLang("LANG_WARNING"), Language.Language.GetLang("LANG_UNABLE_TO_MOVE_OCCURRENCE"), this);			
+				global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_WARNING"), Language.Language.GetLang("LANG_UNABLE_TO_MOVE_OCCURRENCE"), this);			
 				Pointer = new Vulcan.VO.Pointer(Pointer.CursorType.Arrow);
 			}
 			else // update records in db
@@ -819,7 +819,7 @@ namespace Torvoza.Galtenix.Library
 					SQLQuery q = new SQLQuery(connection, moveOccurencesSql, new __Array(new __Usual[] {targetRoom.ID, oQuantity.Room.ID, oQuantity.Article.ID, oQuantity.ID}), null, false);
 					if (!q.Success)
 					{
-						Library.Functions.InformationBox(Language.Language.GetLang("LANG_ERROR"),string.Format(Language.Language.GetLang("LANG_FAILED_TO_MOVE_OCCURRENCE"), oQuantity.Article.ArticleNumber, oQuantity.Room.RoomFunctionNumber, targetRoom.RoomFunctionNumber), this);
+						global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_ERROR"),string.Format(Language.Language.GetLang("LANG_FAILED_TO_MOVE_OCCURRENCE"), oQuantity.Article.ArticleNumber, oQuantity.Room.RoomFunctionNumber, targetRoom.RoomFunctionNumber), this);
 					}
 					q.Close();
 				}

@@ -132,7 +132,7 @@ namespace Torvoza.Galtenix.Library
 
 			// The custom attributes (levels and quantity, from InitializeAttributes) come first in
 			// the merged array, ahead of the manager's and template attributes.
-			result = Library.Functions.ArrayMerge(this.aCustomAttributes, aImportAttribs);
+			result = global::Library.Functions.ArrayMerge(this.aCustomAttributes, aImportAttribs);
 			return result;
 		}
 
@@ -150,7 +150,7 @@ namespace Torvoza.Galtenix.Library
 		private void CheckTemplateRdsAttribute(Room oRoom, __Array aRowData, MsgLoggerShowsMessagesBase oLogger)
 		{
 			string value = "";
-			value = Library.Functions.FromExcelToString(aRowData.__GetElement(oTemplateRdsAttribute.DataColInRow - 1));
+			value = global::Library.Functions.FromExcelToString(aRowData.__GetElement(oTemplateRdsAttribute.DataColInRow - 1));
 			if (VulcanRTFuncs.Functions.Empty(value))
 			{
 				return;
@@ -204,9 +204,9 @@ namespace Torvoza.Galtenix.Library
 				{
 					iQuantity = 1;
 				}
-				else if (Library.Functions.FromExcelToInt(aRowData.__GetElement(oRoomQuantityAttrib.DataColInRow - 1)) > 0)
+				else if (global::Library.Functions.FromExcelToInt(aRowData.__GetElement(oRoomQuantityAttrib.DataColInRow - 1)) > 0)
 				{
-					iQuantity = Library.Functions.FromExcelToInt(aRowData.__GetElement(oRoomQuantityAttrib.DataColInRow - 1));
+					iQuantity = global::Library.Functions.FromExcelToInt(aRowData.__GetElement(oRoomQuantityAttrib.DataColInRow - 1));
 				}
 				else
 				{
@@ -217,7 +217,7 @@ namespace Torvoza.Galtenix.Library
 
 				// A quantity of zero or below, or an empty name, skips the row quietly without any
 				// log entry.
-				if ((iQuantity == 0) || VulcanRTFuncs.Functions.Empty(Library.Functions.FromExcelToString(aRowData.__GetElement(oNameAttribute.DataColInRow - 1))))
+				if ((iQuantity == 0) || VulcanRTFuncs.Functions.Empty(global::Library.Functions.FromExcelToString(aRowData.__GetElement(oNameAttribute.DataColInRow - 1))))
 				{
 					result = true;
 				}
@@ -342,7 +342,7 @@ namespace Torvoza.Galtenix.Library
 		private void CheckTemplateItemListAttribute(TemplateItemListImportAttribute oAttribute, Room oRoom, __Array aRowData, MsgLoggerShowsMessagesBase oLogger)
 		{
 			string value = "";
-			value = Library.Functions.FromExcelToString(aRowData.__GetElement(oAttribute.DataColInRow - 1));
+			value = global::Library.Functions.FromExcelToString(aRowData.__GetElement(oAttribute.DataColInRow - 1));
 			if (VulcanRTFuncs.Functions.Empty(value))
 			{
 				return;

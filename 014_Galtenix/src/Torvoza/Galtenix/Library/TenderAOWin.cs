@@ -66,7 +66,7 @@ namespace Torvoza.Galtenix.Library
             Tender oTender = (Tender)oItem;
             // The same text is used for both the title and the message of the box.
             if (oTender.Locked)
-                Library.Functions.InformationBox(Language.Language.GetLang("LANG_TENDER_IS_LOCKED"), Language.Language.GetLang("LANG_TENDER_IS_LOCKED"), this);
+                global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_TENDER_IS_LOCKED"), Language.Language.GetLang("LANG_TENDER_IS_LOCKED"), this);
             else
                 base.Delete();
         }

@@ -25,7 +25,7 @@ namespace Torvoza.Galtenix.Midafen {
 
 			// The lock check comes first, so a locked order never opens the room dialog.
 			if (oOrder.Locked) {
-				Library.Functions.InformationBox(Language.Language.GetLang("LANG_ORDER_IS_LOCKED"), Language.Language.GetLang("LANG_ORDER_IS_LOCKED_DESC"), this);
+				global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_ORDER_IS_LOCKED"), Language.Language.GetLang("LANG_ORDER_IS_LOCKED_DESC"), this);
 			} else {
 				oOccurrence = (OrderOccurrence)GetSelectedDBRecord();
 				if (oOccurrence != null) {
@@ -41,7 +41,7 @@ namespace Torvoza.Galtenix.Midafen {
 						Room oRoom;
 						oRoom = (Room)oRoomChooseDialog.ChoosenItem;
 						if (oRoom != null) {
-							if (Library.Functions.YesNoBox("", Language.Language.GetLang("LANG_CONFIRM_MOVE_ROOM_OCCURRENCE") + oRoom.RoomFunctionNumber + "\r\n" + "\r\n" + Language.Language.GetLang("LANG_CONFIRM_CONTINUE"), this)) {
+							if (global::Library.Functions.YesNoBox("", Language.Language.GetLang("LANG_CONFIRM_MOVE_ROOM_OCCURRENCE") + oRoom.RoomFunctionNumber + "\r\n" + "\r\n" + Language.Language.GetLang("LANG_CONFIRM_CONTINUE"), this)) {
 								// The move only changes RoomId and saves. The list is refreshed
 								// afterwards so the row shows under its new room.
 								oOccurrence.RoomId = oRoom.ID;
@@ -73,7 +73,7 @@ namespace Torvoza.Galtenix.Midafen {
 			// nothing happens.
 			if (oProject.User.TenderRights == 1) {
 				if (oOrder.Locked) {
-					Library.Functions.InformationBox(Language.Language.GetLang("LANG_ORDER_IS_LOCKED"), Language.Language.GetLang("LANG_ORDER_IS_LOCKED_DESC"), this);
+					global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_ORDER_IS_LOCKED"), Language.Language.GetLang("LANG_ORDER_IS_LOCKED_DESC"), this);
 				} else {
 					base.Delete();
 				}
@@ -184,7 +184,7 @@ namespace Torvoza.Galtenix.Midafen {
 			int nOriginalQuantity;
 
 			if (oOrder.Locked) {
-				Library.Functions.InformationBox(Language.Language.GetLang("LANG_ORDER_IS_LOCKED"), Language.Language.GetLang("LANG_ORDER_IS_LOCKED_DESC"), this);
+				global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_ORDER_IS_LOCKED"), Language.Language.GetLang("LANG_ORDER_IS_LOCKED_DESC"), this);
 				return null;
 			}
 
@@ -246,7 +246,7 @@ namespace Torvoza.Galtenix.Midafen {
 			// Zero passes. Only negative quantities are rejected, even though the message says the
 			// quantity must be positive.
 			if (aRes.__GetElement(0) < 0) {
-				Library.Functions.InformationBox(Language.Language.GetLang("LANG_ERROR"), Language.Language.GetLang("LANG_ERROR_QUANTITY_MUST_BE_POSITIVE"), this);
+				global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_ERROR"), Language.Language.GetLang("LANG_ERROR_QUANTITY_MUST_BE_POSITIVE"), this);
 				lSucsess = false;
 			} else {
 				lSucsess = true;

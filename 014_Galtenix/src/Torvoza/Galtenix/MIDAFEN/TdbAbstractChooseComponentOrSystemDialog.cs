@@ -62,7 +62,7 @@ namespace Torvoza.Galtenix.Midafen {
 				// default button.
 				if (!VulcanRTFuncs.Functions.Empty(value)) {
 					oListWin.SetFocus();
-					Library.Functions.DialogWindow_ChangeDefaultPB(this, 1u);
+					global::Library.Functions.DialogWindow_ChangeDefaultPB(this, 1u);
 				}
 			}
 		}

@@ -2,7 +2,6 @@ using System;
 using Vulcan;
 using Vulcan.VO;
 
-using Language = Torvoza.Galtenix.Language.Language;
 
 using Torvoza.Galtenix.ProjectLibrary.IFC;
 
@@ -15,6 +14,7 @@ using Torvoza.Galtenix.Language;
 
 namespace Torvoza.Galtenix.ProjectLibrary
 {
+    using Language = Torvoza.Galtenix.Language.Language;
 	/// <summary>
 	/// Lists planned rooms that have no matching space in the imported model, as reported by
 	/// IfcRoomReader.GetRoomsWithNoSpaces.

@@ -3,7 +3,6 @@ using Vulcan.Internal;
 using Usual = Vulcan.__Usual;
 using Vulcan.VO;
 
-using Language = Torvoza.Galtenix.Language.Language;
 using Vo.ProjectLibrary;
 using Vo.Library;
 
@@ -11,6 +10,7 @@ using Torvoza.Galtenix.Classes;
 
 namespace Torvoza.Galtenix.ProjectLibrary
 {
+    using Language = Torvoza.Galtenix.Language.Language;
 	/// <summary>
 	/// Room-marking dialog where a checkbox enables or disables the multi-line text field.
 	/// </summary>

@@ -4,7 +4,6 @@ using Vulcan.Internal;
 using Usual = Vulcan.__Usual;
 using Vulcan.VO;
 using Project = Torvoza.Galtenix.Classes.Project;
-using Language = Torvoza.Galtenix.Language.Language;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
@@ -12,6 +11,7 @@ using Torvoza.Galtenix.ProjectLibrary;
 
 namespace Torvoza.Galtenix.ProjectLibrary
 {
+    using Language = Torvoza.Galtenix.Language.Language;
 	public class RoomChooseDialog : Vo.ProjectLibrary.DBItemChooseDialog
 	{
 		public RoomChooseDialog(Window oOwner, Torvoza.Galtenix.Classes.Project oProject, bool lMultiple)

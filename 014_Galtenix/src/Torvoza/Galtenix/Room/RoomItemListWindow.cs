@@ -216,7 +216,7 @@ namespace Torvoza.Galtenix.Room
                 {
                     IfcObject oIfcObject = (IfcObject)Usual.ToObject(oIfcSpatialStructureElementContainer.ChildElements[nI - 1]);
                     if (!oIfcObject.Spaces!.Empty())
-                        Library.Functions.ArrayAdd(aRooms, oIfcObject.Spaces!);
+                        global::Library.Functions.ArrayAdd(aRooms, oIfcObject.Spaces!);
                 }//for
                 ShowExtraCols(false);
                 this.Items = aRooms;

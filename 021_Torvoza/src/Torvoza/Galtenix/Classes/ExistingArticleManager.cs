@@ -97,7 +97,7 @@ public class ExistingArticleManager : OldManager
 			return;
 		}
 		
-		new Vo.ProjectLibrary.LogViewWindowItem( new __Usual[] { Library.Functions.GetWpfMainWindowHandler (), oProject, "ENUM_LOG_VIEW_TYPE_EXISTING_EQUIPMENT", oEA }).Show( );
+		new Vo.ProjectLibrary.LogViewWindowItem( new __Usual[] { global::Library.Functions.GetWpfMainWindowHandler (), oProject, "ENUM_LOG_VIEW_TYPE_EXISTING_EQUIPMENT", oEA }).Show( );
 		
 	}
 

@@ -46,7 +46,7 @@ public class NKKNListWindow : Vo.Library.ListSelectorDialog
 		base.EditFocusChange ( oEFC );
 
 		if ( ( oEvent.Control == oSLE ) && ( oEvent.GotFocus == bDefault ) ){
-			Library.Functions.DialogWindow_ChangeDefaultPB( this, 827 );
+			global::Library.Functions.DialogWindow_ChangeDefaultPB( this, 827 );
 		}
 
 		uRet = __Usual._NIL;
@@ -92,7 +92,7 @@ public class NKKNListWindow : Vo.Library.ListSelectorDialog
 		 
 
 		if ( Empty( oSLE.TextValue ) ){
-			Library.Functions.InformationBox( "", Languages.Language.GetLang( "LANG_MUST_HAVE_SEARCH_CONDITION" ), this );
+			global::Library.Functions.InformationBox( "", Languages.Language.GetLang( "LANG_MUST_HAVE_SEARCH_CONDITION" ), this );
 		} else {
 			// The search text is wrapped in wildcards and passed as a parameter. ILIKE makes the
 			// substring match case-insensitive on both name and code.
@@ -137,7 +137,7 @@ public class NKKNListWindow : Vo.Library.ListSelectorDialog
 
     public override unsafe void SearchHelp ( String cQuery, __Array aParams ) { 
 	 
-		Library.Functions.ShowWaitCursor();
+		global::Library.Functions.ShowWaitCursor();
 		
 		// Window redraw is locked while the list is refilled. The unlock with null further down
 		// runs whether or not the query succeeds.
@@ -152,9 +152,9 @@ public class NKKNListWindow : Vo.Library.ListSelectorDialog
 			if ( oQuery.RowCount > 0 ){
 				// After a search that finds rows, the default button changes from the search
 				// button to the button with ID 1, so Enter now confirms the choice.
-				Library.Functions.DialogWindow_ChangeDefaultPB( this, 1 );
+				global::Library.Functions.DialogWindow_ChangeDefaultPB( this, 1 );
 			} else {
-				Library.Functions.InformationBox( "", Languages.Language.GetLang( "LANG_NO_SEARCH_HITS" ), (Window) __Usual.ToObject( this.Owner ) );
+				global::Library.Functions.InformationBox( "", Languages.Language.GetLang( "LANG_NO_SEARCH_HITS" ), (Window) __Usual.ToObject( this.Owner ) );
 				oSLE.SetFocus();
 			}
 		}
@@ -162,7 +162,7 @@ public class NKKNListWindow : Vo.Library.ListSelectorDialog
 		oQuery.Close();
 		
 		VulcanVOWin32APILibrary.Functions.LockWindowUpdate( null );
-		Library.Functions.ShowNormalCursor();
+		global::Library.Functions.ShowNormalCursor();
 
 	return; 
 	} //SearchHelp()
@@ -198,10 +198,10 @@ public class NKKNListWindow : Vo.Library.ListSelectorDialog
 
 			if( oQuery.Success ){
 				oHelpItem = new ListViewItem (  );
-				oHelpItem.SetText(	Library.Functions.FromDBToString ( oQuery.FieldGetByName("code") ), String2Symbol( "code" ) );
-				oHelpItem.SetText(	Library.Functions.FromDBToString ( oQuery.FieldGetByName("name") ), String2Symbol( "name" ) );
-				oHelpItem.SetText(	Library.Functions.FromDBToString ( oQuery.FieldGetByName("description") ), String2Symbol( "description" ) );
-				oHelpItem.SetText(	Library.Functions.FromDBToString ( oQuery.FieldGetByName("reference") ), String2Symbol( "reference" ) );
+				oHelpItem.SetText(	global::Library.Functions.FromDBToString ( oQuery.FieldGetByName("code") ), String2Symbol( "code" ) );
+				oHelpItem.SetText(	global::Library.Functions.FromDBToString ( oQuery.FieldGetByName("name") ), String2Symbol( "name" ) );
+				oHelpItem.SetText(	global::Library.Functions.FromDBToString ( oQuery.FieldGetByName("description") ), String2Symbol( "description" ) );
+				oHelpItem.SetText(	global::Library.Functions.FromDBToString ( oQuery.FieldGetByName("reference") ), String2Symbol( "reference" ) );
 	
 				oHelpItem.Selected = true;
 				oHelpItem.Focused = true;

@@ -3,7 +3,7 @@ using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
 using static VulcanRTFuncs.Functions;
-using static Library.Functions;
+using static global::Library.Functions;
 
 namespace Torvoza.Galtenix.Excel
 {

@@ -7,7 +7,7 @@ using Vulcan.VO;
 using VulcanRTFuncs;
 using Window = Vulcan.VO.Window;
 using static VulcanRTFuncs.Functions;
-using static Library.Functions;
+using static global::Library.Functions;
 using Strings = Vulcan.VOClassLibrary.Strings;
 using Torvoza.Galtenix.Excel;
 

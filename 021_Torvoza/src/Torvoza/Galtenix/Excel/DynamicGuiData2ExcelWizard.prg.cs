@@ -106,7 +106,7 @@ namespace Torvoza.Galtenix.Excel
 			// first page and nothing is exported.
 			if (oConfig.ExportHasExportOptions && oConfig.ExportOptionCount == 0)
 			{
-				if (Library.Functions.YesNoBox(Languages.Language.GetLang("LANG_NO_RESTRICTION"), Languages.Language.GetLang("LANG_NO_RESTRICTION_DESC"), this))
+				if (global::Library.Functions.YesNoBox(Languages.Language.GetLang("LANG_NO_RESTRICTION"), Languages.Language.GetLang("LANG_NO_RESTRICTION_DESC"), this))
 				{
 					SelectFirst();
 					lPerformingExport = false;
@@ -143,7 +143,7 @@ namespace Torvoza.Galtenix.Excel
 				// drop some.
 				if (oColumnCount > oColumnCountLimit)
 				{
-					Library.Functions.InformationBox(Languages.Language.GetLang("LANG_NO_MORE_FIELDS"), Languages.Language.GetLang("LANG_FIELDS_EXCEED_EXCEL_256_LIMIT") + oColumnCount, this);
+					global::Library.Functions.InformationBox(Languages.Language.GetLang("LANG_NO_MORE_FIELDS"), Languages.Language.GetLang("LANG_FIELDS_EXCEED_EXCEL_256_LIMIT") + oColumnCount, this);
 					oExcel.Quit();
 					Previous();
 					lPerformingExport = false;
@@ -159,7 +159,7 @@ namespace Torvoza.Galtenix.Excel
 
 				if (!oExcelExporter.PerformExport(oConfig, oProgressBar))
 				{
-					Library.Functions.InformationBox(Languages.Language.GetLang("LANG_ERROR"), Languages.Language.GetLang("LANG_EXCEL_EXPORT_FAILED"), this);
+					global::Library.Functions.InformationBox(Languages.Language.GetLang("LANG_ERROR"), Languages.Language.GetLang("LANG_EXCEL_EXPORT_FAILED"), this);
 					oExcel.Quit();
 					Previous();
 					lPerformingExport = false;

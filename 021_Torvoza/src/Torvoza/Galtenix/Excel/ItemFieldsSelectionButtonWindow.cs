@@ -5,7 +5,7 @@ using Vulcan.Internal;
 using Vulcan.VO;
 using static VulcanRTFuncs.Functions;
 using Window = Vulcan.VO.Window;
-using static Library.Functions;
+using static global::Library.Functions;
 using Vo.Library;
 
 namespace Torvoza.Galtenix.Excel

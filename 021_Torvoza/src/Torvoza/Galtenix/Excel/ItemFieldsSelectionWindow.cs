@@ -6,7 +6,7 @@ using Vulcan.Internal;
 using Vulcan.VO;
 using VulcanRTFuncs;
 using static VulcanRTFuncs.Functions;
-using static Library.Functions;
+using static global::Library.Functions;
 using Window = Vulcan.VO.Window;
 
 namespace Torvoza.Galtenix.Excel

@@ -4,7 +4,7 @@ using Vulcan;
 using Vulcan.VO;
 using static VulcanRTFuncs.Functions;
 using Window = Vulcan.VO.Window;
-using static Library.Functions;
+using static global::Library.Functions;
 using Vo.Library;
 
 namespace Torvoza.Galtenix.Excel

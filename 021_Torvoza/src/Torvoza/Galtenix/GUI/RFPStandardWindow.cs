@@ -269,7 +269,7 @@ namespace Torvoza.Galtenix.GUI
 			{
 				// A Yes/No box lets the user overwrite the other user's change; declining skips
 				// the save.
-				lContinueSave = Library.Functions.YesNoBox(Languages.Language.GetLang("LANG_DATA_CHANGED_OTHER_USER_CAPTION"), Languages.Language.GetLang("LANG_DATA_CHANGED_OTHER_USER_DESC_1") + " " + cMess + " " + Languages.Language.GetLang("LANG_DATA_CHANGED_OTHER_USER_DESC_2"), this);
+				lContinueSave = global::Library.Functions.YesNoBox(Languages.Language.GetLang("LANG_DATA_CHANGED_OTHER_USER_CAPTION"), Languages.Language.GetLang("LANG_DATA_CHANGED_OTHER_USER_DESC_1") + " " + cMess + " " + Languages.Language.GetLang("LANG_DATA_CHANGED_OTHER_USER_DESC_2"), this);
 				lDataChanged = true;
 			}
 			if (lDataChanged)

@@ -259,7 +259,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public override void ChooseArticleSpesefication(Vulcan.__Usual[] args)
         {
-            Library.Functions.DebugOutput(new Vulcan.__Usual[] { "ERROR: Must be overwritten" });
+            global::Library.Functions.DebugOutput(new Vulcan.__Usual[] { "ERROR: Must be overwritten" });
         }
 
         public override void ChooseRoomItemWithEquipmentFuncNos()
@@ -364,9 +364,9 @@ namespace Torvoza.Galtenix.SubClasses
             // The normal cursor is shown while the modal dialog waits for the user. The wait
             // cursor is shown again while the result is built, and the normal cursor comes back at
             // the end whether or not the user confirmed.
-            Library.Functions.ShowNormalCursor();
+            global::Library.Functions.ShowNormalCursor();
             dialog.Show(new Vulcan.__Usual[] { 3 }); // Disable so that the window opens modal.
-            Library.Functions.ShowWaitCursor();
+            global::Library.Functions.ShowWaitCursor();
             Vulcan.__Array liElementsChoosen = dialog.ChoosenItems;
             // The string is built and stored only when the dialog returns 1. Any other result
             // leaves the earlier selection as it was.
@@ -408,7 +408,7 @@ namespace Torvoza.Galtenix.SubClasses
                 SetMethodResult(VulcanRTFuncs.Functions.String2Symbol(cFuncName), cString, cString);
             }
 
-            Library.Functions.ShowNormalCursor();
+            global::Library.Functions.ShowNormalCursor();
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
@@ -505,7 +505,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public override void ChooseRFPSpesefication(Vulcan.__Usual[] args)
         {
-            Library.Functions.DebugOutput(new Vulcan.__Usual[] { "ERROR: Must be overwritten" });
+            global::Library.Functions.DebugOutput(new Vulcan.__Usual[] { "ERROR: Must be overwritten" });
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
@@ -562,7 +562,7 @@ namespace Torvoza.Galtenix.SubClasses
             // Each combo box entry pairs a structure name with its 1-based position. Choosing the
             // second name stores "2", so the depth is stored as a number counted from 1 and not as
             // the name.
-            Vulcan.__Array laStructureNames = Library.Functions.StringArray2VoArray(Torvoza.Galtenix.Classes.RoomLevel.GetRoomFunctionStructureNames(oProject));
+            Vulcan.__Array laStructureNames = global::Library.Functions.StringArray2VoArray(Torvoza.Galtenix.Classes.RoomLevel.GetRoomFunctionStructureNames(oProject));
             Vulcan.__Array laparams = new Vulcan.__Array();
             int i;
             for (i = 1; i <= (int)VulcanRTFuncs.Functions.ALen(laStructureNames); i++)
@@ -635,7 +635,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public override void ChooseRoomSurfaceTreatmentSpesefication(Vulcan.__Usual[] args)
         {
-            Library.Functions.DebugOutput(new Vulcan.__Usual[] { "ERROR: Must be overwritten" });
+            global::Library.Functions.DebugOutput(new Vulcan.__Usual[] { "ERROR: Must be overwritten" });
         }
 
         public override void ChooseRoomLevel()
@@ -753,7 +753,7 @@ namespace Torvoza.Galtenix.SubClasses
         {
             // The wait cursor is shown before the tree dialog is built, and the normal cursor
             // comes back only after the dialog has been closed.
-            Library.Functions.ShowWaitCursor();
+            global::Library.Functions.ShowWaitCursor();
 
             Vo.ProjectLibrary.TenderGroupTreeDialog dialog = new Vo.ProjectLibrary.TenderGroupTreeDialog(this, oProject);
             dialog.Checkboxes(true);
@@ -780,7 +780,7 @@ namespace Torvoza.Galtenix.SubClasses
             // The dialog is closed here whether or not a selection was stored.
             dialog.Close();
 
-            Library.Functions.ShowNormalCursor();
+            global::Library.Functions.ShowNormalCursor();
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
@@ -826,8 +826,8 @@ namespace Torvoza.Galtenix.SubClasses
                 // An empty zone list stores nothing, even when the dialog was confirmed.
                 if (!VulcanRTFuncs.Functions.Empty(laSelectedItems))
                 {
-                    Library.Functions.APUsh(laSelectedItems, dialog.ZoneType);
-                    SetMethodResult("CHOOSEZONES2", Languages.Language.GetLang("LANG_SET"), (Object)Library.Functions.VoArray2StringArray(laSelectedItems));
+                    global::Library.Functions.APUsh(laSelectedItems, dialog.ZoneType);
+                    SetMethodResult("CHOOSEZONES2", Languages.Language.GetLang("LANG_SET"), (Object)global::Library.Functions.VoArray2StringArray(laSelectedItems));
                 }
             }
         }

@@ -87,7 +87,7 @@ namespace Torvoza.Galtenix.Access
 
                     if (VulcanRTFuncs.Functions.Empty(cSearch))
                     {
-                        Library.Functions.InformationBox("", Language.Language.GetLang("LANG_MUST_HAVE_SEARCH_CONDITION"), oWin);
+                        global::Library.Functions.InformationBox("", Language.Language.GetLang("LANG_MUST_HAVE_SEARCH_CONDITION"), oWin);
                         return "";
                     }
 

@@ -81,7 +81,7 @@ namespace Torvoza.Galtenix.Access
 		{
 			// Ok does nothing while the button is disabled, so the dialog cannot close without an
 			// accepted group.
-			if (Library.Functions.Control_IsEnabled(oOkButton))
+			if (global::Library.Functions.Control_IsEnabled(oOkButton))
         	{
                 //for category lists, add new items to project pseudo usually done in treewindow, which is being used for just browsing
 				if (oTreeWindow.TreeView.HasStyle(TVS_CHECKBOXES))

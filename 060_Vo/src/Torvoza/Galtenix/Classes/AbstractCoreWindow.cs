@@ -285,7 +285,7 @@ namespace Torvoza.Galtenix.Classes
             };
 			// Centering and language filling run after the base PostInit so the controls already
 			// exist.
-			Library.Functions.CenterWin(__Usual2);
+			global::Library.Functions.CenterWin(__Usual2);
             __Usual[] __Usual3 = new __Usual[0];
 			FillLanguage(__Usual3);
 			this.Icon = __Usual.op_Implicit((object)new ICONROFUS());
@@ -305,7 +305,7 @@ namespace Torvoza.Galtenix.Classes
 			base.QueryClose(__Usual1);
 			if (lChanged)
 			{
-				nResult=Library.Functions.YesNoCancelBox(Language.Language.GetLang("LANG_DATA_CHANGED_CAPTION"), Language.Language.GetLang("LANG_DATA_CHANGED_DESC"), (Window)this);
+				nResult=global::Library.Functions.YesNoCancelBox(Language.Language.GetLang("LANG_DATA_CHANGED_CAPTION"), Language.Language.GetLang("LANG_DATA_CHANGED_DESC"), (Window)this);
 				// 1 saves then closes, 2 closes and discards, 3 cancels the close; any other
 				// result closes.
 				if (nResult == 1)
@@ -341,7 +341,7 @@ namespace Torvoza.Galtenix.Classes
 			// below still run.
 			if ((!((DBRecord)oItem).Save() ? 1 : 0) != 0)
 			{
-				Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), Language.Language.GetLang("LANG_NOT_SAVED"), (Window)this);
+				global::Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), Language.Language.GetLang("LANG_NOT_SAVED"), (Window)this);
 			}
 		    __Usual[] __Usual1 = new __Usual[0];
 			UpdateLastChanged(__Usual1);

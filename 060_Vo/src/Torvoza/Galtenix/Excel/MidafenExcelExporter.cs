@@ -1,4 +1,3 @@
-using Language = Languages.Language;
 using System;
 using System.Collections.Generic;
 
@@ -11,6 +10,7 @@ using Torvoza.Galtenix.Classes.Excel;
 
 namespace Torvoza.Galtenix.Excel
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Exports the technical register as one flat item table that unions three row kinds: system
     /// classifications, systems and components. Optional filters narrow it by number, contract and

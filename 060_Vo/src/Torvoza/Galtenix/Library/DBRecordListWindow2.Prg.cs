@@ -93,9 +93,9 @@ namespace Torvoza.Galtenix.Library
 				oLVI.SetText(sValue, oCol.NameSym);
 
 				if (oCol.Type == "I")
-					oLVI.SetValue(Library.Functions.FromDBToInt(uValue), oCol.NameSym); // Save value for sorting
+					oLVI.SetValue(global::Library.Functions.FromDBToInt(uValue), oCol.NameSym); // Save value for sorting
 				else if (oCol.Type == "N" || oCol.Type == "Price")
-					oLVI.SetValue(Library.Functions.FromDBToFloat(uValue), oCol.NameSym); // Save value for sorting
+					oLVI.SetValue(global::Library.Functions.FromDBToFloat(uValue), oCol.NameSym); // Save value for sorting
 				else
 					oLVI.SetValue(uValue, oCol.NameSym); // Save value for sorting
 			}
@@ -125,7 +125,7 @@ namespace Torvoza.Galtenix.Library
 			// from a row.
 			if (oListView.ColumnCount == 0)
 			{
-				Library.Functions.DebugOutput("ERROR - No columns set! - Alen(aCols)=", RT.ALen(aColumns));
+				global::Library.Functions.DebugOutput("ERROR - No columns set! - Alen(aCols)=", RT.ALen(aColumns));
 			}
 			else
 			{
@@ -168,7 +168,7 @@ namespace Torvoza.Galtenix.Library
 
 			if (oListView == null)
 			{
-				Library.Functions.DebugOutput("ERROR empty list view unable to read..");
+				global::Library.Functions.DebugOutput("ERROR empty list view unable to read..");
 			}
 			else
 			{
@@ -183,7 +183,7 @@ namespace Torvoza.Galtenix.Library
 				aWidthStrings = oReg.GetStringArray(cKey, "widths", new __Array(new __Usual[0]));
 				aOrderStrings = oReg.GetStringArray(cKey, "order", new __Array(new __Usual[0]));
 				sCurrentSort = RT.String2Symbol(oReg.GetString(cKey, "sort", ""));
-				lCurrentSortDescending = Library.Functions.FromDBToLogic(oReg.GetInt(cKey, "sort_descending", 0));
+				lCurrentSortDescending = global::Library.Functions.FromDBToLogic(oReg.GetInt(cKey, "sort_descending", 0));
 
 				if (!RT.Empty(aColStrings))
 				{
@@ -250,7 +250,7 @@ namespace Torvoza.Galtenix.Library
 			string cInclude;
 
 			nCols = RT.ALen(aColumns);
-			Library.Functions.DebugOutput("Number of columns: ", nCols);
+			global::Library.Functions.DebugOutput("Number of columns: ", nCols);
 			for (n = 1; n <= nCols; n++)
 			{
 				oColumn = (DBRecordListColumn)__Usual.ToObject(aColumns.__GetElement((int)n - 1));
@@ -264,7 +264,7 @@ namespace Torvoza.Galtenix.Library
 					cInclude = "MAN_INT";
 				else
 					cInclude = "OTHER: " + RT.AsString(oColumn.IncludeOption);
-				Library.Functions.DebugOutput(n, oColumn.Name, oColumn.NameSym, oColumn.Type, cInclude, oColumn.Var, oColumn.VarExtra);
+				global::Library.Functions.DebugOutput(n, oColumn.Name, oColumn.NameSym, oColumn.Type, cInclude, oColumn.Var, oColumn.VarExtra);
 			}
 		}
 
@@ -283,7 +283,7 @@ namespace Torvoza.Galtenix.Library
 
 			if (oListView == null)
 			{
-				Library.Functions.DebugOutput("ERROR empty list view unable to save..");
+				global::Library.Functions.DebugOutput("ERROR empty list view unable to save..");
 			}
 			else
 			{
@@ -354,7 +354,7 @@ namespace Torvoza.Galtenix.Library
 			}
 			else
 			{
-				Library.Functions.DebugOutput("Unknown VarType in column");
+				global::Library.Functions.DebugOutput("Unknown VarType in column");
 				uValue = "";
 			}
 
@@ -488,12 +488,12 @@ namespace Torvoza.Galtenix.Library
 				else
 					cTmp = Lang.GetLang("LANG_CONFIRM_DELETE_MARKED_ELEMENT");
 
-				if (!lDoNotAskWhenDeleting ? Library.Functions.YesNoBox(Lang.GetLang("LANG_DELETE"), cTmp, this) : true)
+				if (!lDoNotAskWhenDeleting ? global::Library.Functions.YesNoBox(Lang.GetLang("LANG_DELETE"), cTmp, this) : true)
 					Remove(oDbRecord);
 			}
 			else if (nCount > 1)
 			{
-				if (!lDoNotAskWhenDeleting ? Library.Functions.YesNoBox(Lang.GetLang("LANG_DELETE"), Lang.GetLang("LANG_CONFIRM_DELETE_MARKED_ELEMENTS"), this) : true)
+				if (!lDoNotAskWhenDeleting ? global::Library.Functions.YesNoBox(Lang.GetLang("LANG_DELETE"), Lang.GetLang("LANG_CONFIRM_DELETE_MARKED_ELEMENTS"), this) : true)
 				{
 					Pointer = new Vulcan.VO.Pointer(POINTER_WAIT);
 
@@ -659,8 +659,8 @@ namespace Torvoza.Galtenix.Library
 			}
 			if (!RT.Empty(aNotLoaded))
 			{
-				Library.Functions.ErrorMsgBox(Lang.GetLang("LANG_ERROR"),
-					string.Concat(Lang.GetLang("LANG_COLUMN_IS_NOT_LOADED"), ":\n", Library.Functions.Array2String2(aNotLoaded), ".\n\n", Lang.GetLang("LANG_RESTART_GALTENIX_IF_REPEATED"), "."),
+				global::Library.Functions.ErrorMsgBox(Lang.GetLang("LANG_ERROR"),
+					string.Concat(Lang.GetLang("LANG_COLUMN_IS_NOT_LOADED"), ":\n", global::Library.Functions.Array2String2(aNotLoaded), ".\n\n", Lang.GetLang("LANG_RESTART_GALTENIX_IF_REPEATED"), "."),
 					this);
 			}
 
@@ -698,7 +698,7 @@ namespace Torvoza.Galtenix.Library
 						if (nTmp == 0)
 						{
 							// Remove not existing column
-							Library.Functions.aRemove(aSavedColOrder, (int)n);
+							global::Library.Functions.aRemove(aSavedColOrder, (int)n);
 							// The removal shifts later entries down, so the same index is checked
 							// again.
 							n--;
@@ -933,7 +933,7 @@ namespace Torvoza.Galtenix.Library
 						if (RT.IsAssign(oRec, (string)oProperties.oCheckBoxColumn.Var))
 							RT.IVarPut(oRec, (string)oProperties.oCheckBoxColumn.Var, oLVI.Checked);
 						else
-							Library.Functions.DebugOutput("ERROR: No assign ", oProperties.oCheckBoxColumn.Var, " in ", oRec, " Unable to write value back to object");
+							global::Library.Functions.DebugOutput("ERROR: No assign ", oProperties.oCheckBoxColumn.Var, " in ", oRec, " Unable to write value back to object");
 					}
 				}
 			}

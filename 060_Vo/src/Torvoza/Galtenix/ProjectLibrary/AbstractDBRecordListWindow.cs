@@ -376,7 +376,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
                                 }));
                                 if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)listViewColumn)))
                                 {
-                                    Library.Functions.DebugOutput(new __Usual[]
+                                    global::Library.Functions.DebugOutput(new __Usual[]
                                     {
                                         (__Usual)"ERROR - about to show a column that does not exist in list",
                                         (__Usual)oColExtra.NameSym
@@ -416,7 +416,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
                             }));
                             if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)listViewColumn)))
                             {
-                                Library.Functions.DebugOutput(new __Usual[]
+                                global::Library.Functions.DebugOutput(new __Usual[]
                                 {
                                     (__Usual)"ERROR: about to hide a column that does not exist:",
                                     (__Usual)oColExtra.NameSym

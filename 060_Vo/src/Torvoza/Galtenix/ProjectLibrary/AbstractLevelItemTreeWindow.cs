@@ -176,7 +176,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
                 // straight into the item.
                 if (VulcanRTFuncs.Functions.Empty(VulcanRTFuncs.Functions.IVarGet((object)oLI, "NUMBER")))
                 {
-                    Library.Functions.InformationBox(cTitle, Language.Language.GetLang("LANG_YOU_MUST_ENTER_NUMBER"), this);
+                    global::Library.Functions.InformationBox(cTitle, Language.Language.GetLang("LANG_YOU_MUST_ENTER_NUMBER"), this);
                 }
                 else if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)dynamicDrawerDBRecordDialog.DBRecord)))
                 {

@@ -49,7 +49,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
                     // Focus is taken first so the question box appears over this window rather
                     // than whichever window was active.
                     SetFocus();
-                    nChoice = Library.Functions.YesNoCancelBox(Language.Language.GetLang("LANG_DATA_CHANGED_CAPTION"), Language.Language.GetLang("LANG_DATA_CHANGED_DESC"), this);
+                    nChoice = global::Library.Functions.YesNoCancelBox(Language.Language.GetLang("LANG_DATA_CHANGED_CAPTION"), Language.Language.GetLang("LANG_DATA_CHANGED_DESC"), this);
                 }
                 else
                 {
@@ -85,7 +85,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
                         goto DoEpilog;
 
                     default:
-                        Library.Functions.ErrorMsgBox("", "DynamicTabDialog:_QuerySave() - Unknown error: " + VulcanRTFuncs.Functions.AsString(nChoice), this);
+                        global::Library.Functions.ErrorMsgBox("", "DynamicTabDialog:_QuerySave() - Unknown error: " + VulcanRTFuncs.Functions.AsString(nChoice), this);
                         RetVal = false;
                         goto DoEpilog;
                 }
@@ -109,7 +109,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
         public override DBItem CreateDbItemFromId(int nId)
         {
 
-            Library.Functions.ErrorMsgBox("", "DynamicTabWindow:CreateDbItemFromId() Must be overwritten by all windows navigating on ListWindows.", this);
+            global::Library.Functions.ErrorMsgBox("", "DynamicTabWindow:CreateDbItemFromId() Must be overwritten by all windows navigating on ListWindows.", this);
             DoEpilog:
             return default(DBItem);
         }
@@ -230,7 +230,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 
             if (oItem == null)
             {
-                Library.Functions.ErrorMsgBox("", "DynamicTabWindow:FillDataSavingFirst() - Unable to fill item: " + VulcanRTFuncs.Functions.AsString(xin), this);
+                global::Library.Functions.ErrorMsgBox("", "DynamicTabWindow:FillDataSavingFirst() - Unable to fill item: " + VulcanRTFuncs.Functions.AsString(xin), this);
                 RetVal = false;
                 goto DoEpilog;
             }

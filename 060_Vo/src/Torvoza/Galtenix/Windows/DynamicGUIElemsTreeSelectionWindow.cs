@@ -68,7 +68,7 @@ namespace Torvoza.Galtenix.Windows
 
 				if (oTVIFrom == null)
 				{
-					Library.Functions.DebugOutput((__Usual)"ERROR AddRemove() unable to get paretnitem!");
+					global::Library.Functions.DebugOutput((__Usual)"ERROR AddRemove() unable to get paretnitem!");
 					return false;
 				}
 
@@ -77,7 +77,7 @@ namespace Torvoza.Galtenix.Windows
 				// logged and the loop goes on, so later ancestors may have no parent to attach to.
 				if (!oTooTreeWin.TreeView.AddItem(oParent.NameSym, new __Usual(oTVIFrom)))
 				{
-					Library.Functions.DebugOutput((__Usual)"ERROR - unable to add parent. Abort.", new __Usual(oTVIFrom), oTVIFrom.TextValue, (__Usual)" To parent: ", oTVIFrom.Parent, oParent.TextValue);
+					global::Library.Functions.DebugOutput((__Usual)"ERROR - unable to add parent. Abort.", new __Usual(oTVIFrom), oTVIFrom.TextValue, (__Usual)" To parent: ", oTVIFrom.Parent, oParent.TextValue);
 				}
 			}
 			oParent = (TreeViewItem)__Usual.ToObject(oTVI.Parent);
@@ -334,7 +334,7 @@ namespace Torvoza.Galtenix.Windows
 				}
 				else
 				{
-					Library.Functions.DebugOutput((__Usual)"ERROR - unable to get fieldobject for ", new __Usual(oTVI), oTVI.TextValue);
+					global::Library.Functions.DebugOutput((__Usual)"ERROR - unable to get fieldobject for ", new __Usual(oTVI), oTVI.TextValue);
 				}
 			}
 			return cRet;
@@ -423,7 +423,7 @@ namespace Torvoza.Galtenix.Windows
 					oTVIFrom = (TreeViewItem)__Usual.ToObject(oFromTreeWin.TreeView.GetItemAttributes((__Usual)cName));
 					if (oTVIFrom == null)
 					{
-						Library.Functions.DebugOutput((__Usual)"RFP2ExcelAttributeSelectionWindow:Add() unable to get paretnitem!");
+						global::Library.Functions.DebugOutput((__Usual)"RFP2ExcelAttributeSelectionWindow:Add() unable to get paretnitem!");
 						return;
 					}
 
@@ -574,7 +574,7 @@ namespace Torvoza.Galtenix.Windows
 					}
 					else
 					{
-						Library.Functions.DebugOutput((__Usual)"AttributeSelectionWindow:GetRFPHeaderAndAttributes() failed - unable to get fieldobject for " + oTVI3.TextValue);
+						global::Library.Functions.DebugOutput((__Usual)"AttributeSelectionWindow:GetRFPHeaderAndAttributes() failed - unable to get fieldobject for " + oTVI3.TextValue);
 					}
 					oTVI3 = (TreeViewItem)__Usual.ToObject(oTVI3.NextSibling);
 				}

@@ -198,13 +198,13 @@ namespace Torvoza.Galtenix.Modules.Equipment
 			if (!Empty(oQueryPartsResult))
 			{
 				cQuery = String.Concat(cQuery, oQueryPartsResult.FromPart);		
-				Library.Functions.AAppend(aParams, oQueryPartsResult.FromParams);
+				global::Library.Functions.AAppend(aParams, oQueryPartsResult.FromParams);
 			}
 
 			if (!Empty(oQueryPartsResult))
 			{	
 				cQuery = String.Concat(cQuery, oQueryPartsResult.LeftFromPart);	
-				Library.Functions.AAppend(aParams, oQueryPartsResult.LeftFromParams);
+				global::Library.Functions.AAppend(aParams, oQueryPartsResult.LeftFromParams);
 			}
 
 			if (Empty(this.TemplateType))

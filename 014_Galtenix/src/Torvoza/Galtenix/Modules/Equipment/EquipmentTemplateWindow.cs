@@ -78,7 +78,7 @@ namespace Torvoza.Galtenix.Modules.Equipment
 			{
 				this.oQuantityWin = new StdRoomArticleQuantityWindow(this, oProject, true, oEquipmentListType, true);
 				this.oQuantityWin.ListWindow = (ListWindowCommon)this.oListWindow;
-				this.oQuantityWin.Background = Library.Functions.GetSysBrush(15u);
+				this.oQuantityWin.Background = global::Library.Functions.GetSysBrush(15u);
 				this.SetPaneClient(this.oQuantityWin, 2);
 				this.oQuantityWin.Show();
 			}

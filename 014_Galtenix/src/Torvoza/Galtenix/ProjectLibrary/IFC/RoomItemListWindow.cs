@@ -158,7 +158,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 					// The key is upper-cased so matching against the space value, also
 					// upper-cased, ignores case; room field values that differ only in case
 					// collide as duplicates.
-					key = VulcanRTFuncs.Functions.Upper(Library.Functions.FromDBToString(sqlAvail.FieldGetByName("link_key")));
+					key = VulcanRTFuncs.Functions.Upper(global::Library.Functions.FromDBToString(sqlAvail.FieldGetByName("link_key")));
 					sqlAvail.Skip(1);
 
 					// A key seen twice is ambiguous: the first room is dropped from Rooms and the

@@ -83,15 +83,15 @@ namespace Torvoza.Galtenix.VO.Dialogs
             if (cSelectedRoomIDOption == OPTION_ROOM_ACTUAL_NUMBER)
             {
                 // DataColInRow is 1-based and aRowData is 0-based, hence the minus one.
-                cId = Library.Functions.FromExcelToString(aRowData[oRoomActualNumberAttribute.DataColInRow - 1]);
+                cId = global::Library.Functions.FromExcelToString(aRowData[oRoomActualNumberAttribute.DataColInRow - 1]);
             }
             else if (cSelectedRoomIDOption == OPTION_ROOM_FUNCTION_NUMBER)
             {
-                cId = Library.Functions.FromExcelToString(aRowData[oRoomFunctionNumberAttribute.DataColInRow - 1]);
+                cId = global::Library.Functions.FromExcelToString(aRowData[oRoomFunctionNumberAttribute.DataColInRow - 1]);
             }
             else if (cSelectedRoomIDOption == OPTION_ROOM_USER_NUMBER)
             {
-                cId = Library.Functions.FromExcelToString(aRowData[oRoomUserNumberAttribute.DataColInRow - 1]);
+                cId = global::Library.Functions.FromExcelToString(aRowData[oRoomUserNumberAttribute.DataColInRow - 1]);
             }
             else
             {

@@ -10,7 +10,7 @@ using Torvoza.Galtenix.Classes;
 
 using RT = VulcanRTFuncs.Functions;
 using Win32 = VulcanVOWin32APILibrary.Functions;
-using Lib = Library.Functions;
+using Lib = global::Library.Functions;
 
 namespace Torvoza.Galtenix.ProjectLibrary.FlatFlag
 {

@@ -12,7 +12,7 @@ using Vo.Library;
 using Vo;
 using Library;
 using static VulcanRTFuncs.Functions;
-using static Library.Functions;
+using static global::Library.Functions;
 using static VulcanVOGUIClasses.Functions;
 
 namespace Torvoza.Galtenix.ProjectLibrary.IFC {

@@ -5,7 +5,6 @@ using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.ProjectLibrary;
 using Torvoza.Galtenix.Library;
-using Language = Torvoza.Galtenix.Language.Language;
 using System.Text;
 using Library;
 using Vo.Library;
@@ -17,6 +16,7 @@ using Domain.DynGui;
 
 namespace Torvoza.Galtenix.ProjectLibrary.IFC
 {
+    using Language = Torvoza.Galtenix.Language.Language;
     /// <summary>Base class for the IFC readers</summary>
     public class IfcReader
     {

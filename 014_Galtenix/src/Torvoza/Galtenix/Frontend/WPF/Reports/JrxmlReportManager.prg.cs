@@ -241,7 +241,7 @@ namespace Torvoza.Galtenix.Frontend.WPF.Reports {
 			var cCompleteUrl = oProject.AppData.ReportServerName + "/" + oUrl.ToString ();
 			if (VulcanRTFuncs.Functions.Len (cCompleteUrl) > 2080)
 			{
-				Library.Functions.ErrorMsgBox (Torvoza.Galtenix.Language.Language.GetLang ("LANG_ERROR"), Torvoza.Galtenix.Language.Language.GetLang ("LANG_REPORT_URL_TOO_LONG"), ((Vulcan.VO.Window)oProject.ShellWindow));
+				global::Library.Functions.ErrorMsgBox (Torvoza.Galtenix.Language.Language.GetLang ("LANG_ERROR"), Torvoza.Galtenix.Language.Language.GetLang ("LANG_REPORT_URL_TOO_LONG"), ((Vulcan.VO.Window)oProject.ShellWindow));
 				return false;
 			}
 		

@@ -201,7 +201,7 @@ namespace Torvoza.Galtenix.Presentation.GUI.DialogContainers
                 lHasChanged = testHasChanged;
 
             } else if (!VulcanRTFuncs.Functions.Empty((object)oItem)) {
-                Library.Functions.DebugOutput((__Usual)"WARNING - not of type TdbMaintenance!", (__Usual)oItem);
+                global::Library.Functions.DebugOutput((__Usual)"WARNING - not of type TdbMaintenance!", (__Usual)oItem);
                 result = false;
                 return result;
             }
@@ -249,7 +249,7 @@ namespace Torvoza.Galtenix.Presentation.GUI.DialogContainers
             // Before _DrawControls has created the controls there is nothing to hide or show, so
             // the call stops here with a debug message.
             if (VulcanRTFuncs.Functions.Empty((object)oGECurrentIntervalType.Control )) {
-                Library.Functions.DebugOutput((__Usual)"ERROR: Not setting selection. Current type empty");
+                global::Library.Functions.DebugOutput((__Usual)"ERROR: Not setting selection. Current type empty");
                 return;
             }
 
