@@ -87,4 +87,16 @@ namespace Vulcan.VO
 		public virtual TreeViewItem TreeViewItem { get; set; }
 		public virtual Point Position { get; set; } = new Point(0, 0);
 	}
+	public class TreeViewDragEvent : TreeViewMouseEvent
+	{
+		public TreeViewDragEvent(params __Usual[] args) : base(args) { }
+		public virtual bool IsLeftButton { get; set; }
+	}
+	public class TreeViewEditEvent : ControlEvent
+	{
+		public TreeViewEditEvent(params __Usual[] args) : base(args) { }
+		public virtual TreeViewItem TreeViewItem { get; set; }
+		public virtual bool EditBeginning { get; set; }
+		public virtual string EditText { get; set; } = "";
+	}
 }
