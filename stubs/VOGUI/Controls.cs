@@ -70,12 +70,16 @@ namespace Vulcan.VO
 		public virtual __Usual Notify(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual Update(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual Paint(params __Usual[] args) => __Usual._NIL;
+		public unsafe virtual void* __ToolTipHandle(params __Usual[] args) => null;
 		public static implicit operator Control(__Usual u) => (Control)u.ToObject();
 	}
 
 	public class TextControl : Control
 	{
 		public TextControl(params __Usual[] args) : base(args) { if (args.Length > 3) Caption = Arg(args, 3); }
+		public virtual __Usual CurrentText { get => TextValue; set => TextValue = value; }
+		/// <summary>The grey hint shown in an empty edit; nothing is drawn here.</summary>
+		public virtual __Usual SetCueBanner(params __Usual[] args) => true;
 	}
 
 	public class Edit : TextControl
@@ -83,7 +87,6 @@ namespace Vulcan.VO
 		public Edit(params __Usual[] args) : base(args) { }
 		public virtual Selection Selection { get; set; } = new Selection(0, 0);
 		public virtual __Usual Picture { get; set; }
-		public virtual __Usual CurrentText { get => TextValue; set => TextValue = value; }
 		public virtual __Usual SelectAll(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual Clear(params __Usual[] args) { TextValue = ""; return __Usual._NIL; }
 		public virtual __Usual Cut(params __Usual[] args) => __Usual._NIL;
@@ -117,6 +120,15 @@ namespace Vulcan.VO
 		public MultiLineEdit(params __Usual[] args) : base(args) { }
 		public virtual __Usual ScrollVertical(params __Usual[] args) => __Usual._NIL;
 		public virtual int LineCount => string.IsNullOrEmpty((string)TextValue) ? 0 : ((string)TextValue).Split('\n').Length;
+		/// <summary>Line n (1-based) of the text, at most nMax characters; "" past the last line.</summary>
+		public virtual __Usual GetLine(params __Usual[] args)
+		{
+			string[] lines = ((string)TextValue ?? "").Split('\n');
+			int n = Int(args, 0), max = IsNil(args, 1) ? int.MaxValue : Int(args, 1);
+			if (n < 1 || n > lines.Length) return "";
+			string l = lines[n - 1].TrimEnd('\r');
+			return l.Length > max ? l.Substring(0, max) : l;
+		}
 	}
 
 	public class RichEdit : MultiLineEdit
@@ -199,7 +211,7 @@ namespace Vulcan.VO
 			return at;
 		}
 		public virtual __Usual DeleteItem(params __Usual[] args) { int i = Int(args, 0); if (i > 0 && i <= _items.Count) _items.RemoveAt(i - 1); return true; }
-		public virtual __Usual DeleteAll(params __Usual[] args) { _items.Clear(); _sel = 0; return true; }
+		public virtual __Usual DeleteAll(params __Usual[] args) { _items.Clear(); _sel = 0; _selected.Clear(); return true; }
 		public virtual __Usual GetItem(params __Usual[] args) { int i = Int(args, 0); return i > 0 && i <= _items.Count ? _items[i - 1][0] : (__Usual)""; }
 		public virtual __Usual GetItemValue(params __Usual[] args) { int i = Int(args, 0); return i > 0 && i <= _items.Count ? _items[i - 1][1] : __Usual._NIL; }
 		public virtual __Usual FindItem(params __Usual[] args)
@@ -208,7 +220,18 @@ namespace Vulcan.VO
 			for (int i = 0; i < _items.Count; i++) if (((string)_items[i][0]).StartsWith(s)) return i + 1;
 			return 0;
 		}
-		public virtual __Usual SelectItem(params __Usual[] args) { _sel = Int(args, 0); return true; }
+		public virtual __Usual SelectItem(params __Usual[] args) { _sel = Int(args, 0); if (_sel > 0) _selected.Add(_sel); return true; }
+		readonly SortedSet<int> _selected = new SortedSet<int>();
+		int _walk;
+		/// <summary>The selected items (1-based), walked with FirstSelected and NextSelected; 0 when none is left.</summary>
+		public virtual int SelectedCount => _selected.Count;
+		public virtual __Usual FirstSelected(params __Usual[] args) { _walk = 0; return NextSelected(); }
+		public virtual __Usual NextSelected(params __Usual[] args)
+		{
+			foreach (int i in _selected) if (i > _walk) { _walk = i; return i; }
+			return 0;
+		}
+		public virtual __Usual Clear(params __Usual[] args) => DeleteAll();
 		public virtual __Usual FillUsing(params __Usual[] args)
 		{
 			_items.Clear();
@@ -231,7 +254,7 @@ namespace Vulcan.VO
 	public class ComboBox : ListBox
 	{
 		public ComboBox(params __Usual[] args) : base(args) { }
-		public virtual __Usual CurrentText { get; set; } = "";
+		public override __Usual CurrentText { get; set; } = "";
 	}
 
 	public class TabControl : TextControl
@@ -242,7 +265,25 @@ namespace Vulcan.VO
 		public virtual __Usual SelectedTabPage { get; set; }
 		public virtual int TabCount => _pages.Count;
 		public virtual __Usual AppendTab(params __Usual[] args) { _pages.Add(new[] { Obj(args, 0), Obj(args, 1), Obj(args, 2) }); if (SelectedTabPage.ToObject() == null) SelectedTabPage = Arg(args, 2); return true; }
-		public virtual __Usual SelectTab(params __Usual[] args) => true;
+		__Usual _selectedTab;
+		/// <summary>Makes the page of the given symbol the selected one (SelectedTab, CurrentPage).</summary>
+		public virtual __Usual SelectTab(params __Usual[] args)
+		{
+			foreach (var p in _pages) if (Equals(p[0], Obj(args, 0))) { _selectedTab = Arg(args, 0); SelectedTabPage = new __Usual(p[2]); return true; }
+			return false;
+		}
+		public virtual __Usual SelectedTab => _selectedTab.ToObject() != null ? _selectedTab : (_pages.Count > 0 ? new __Usual(_pages[0][0]) : __Usual._NIL);
+		public virtual __Usual CurrentPage => SelectedTabPage;
+		public virtual __Usual GetCaption(params __Usual[] args)
+		{
+			foreach (var p in _pages) if (Equals(p[0], Obj(args, 0))) return new __Usual(p[1]);
+			return "";
+		}
+		public virtual __Usual SetCaption(params __Usual[] args)
+		{
+			foreach (var p in _pages) if (Equals(p[0], Obj(args, 0))) { p[1] = Obj(args, 1); return true; }
+			return false;
+		}
 		public virtual __Usual GetTabPage(params __Usual[] args)
 		{
 			var k = Obj(args, 0);
@@ -261,6 +302,10 @@ namespace Vulcan.VO
 		public virtual __Usual EnableItem(params __Usual[] args) => true;
 		public virtual __Usual DisableItem(params __Usual[] args) => true;
 		public virtual __Usual DeleteItem(params __Usual[] args) => true;
+		public virtual __Usual PressItem(params __Usual[] args) => true;
+		public virtual __Usual UnPressItem(params __Usual[] args) => true;
+		public virtual __Usual AddTipText(params __Usual[] args) => true;
+		public virtual __Usual ChangeTipText(params __Usual[] args) => true;
 	}
 
 	public class StatusBar : Control
@@ -318,5 +363,14 @@ namespace Vulcan.VO
 		public virtual __Usual Format { get; set; }
 		public virtual __Usual SetDateTime(params __Usual[] args) { SelectedDate = Arg(args, 0); SelectedTime = Arg(args, 1); return true; }
 		public virtual string ISODateTimeText { get; set; } = "";
+		public virtual __Usual DateRange { get; set; }
+	}
+
+	/// <summary>The earliest and latest date a date picker takes.</summary>
+	public class DateRange : VObject
+	{
+		public __Usual Min { get; set; }
+		public __Usual Max { get; set; }
+		public DateRange(params __Usual[] args) { Min = Arg(args, 0); Max = Arg(args, 1); }
 	}
 }

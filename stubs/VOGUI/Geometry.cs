@@ -41,6 +41,8 @@ namespace Vulcan.VO
 		public Point Origin { get => new Point(Left, Bottom); set { Left = value.X; Bottom = value.Y; } }
 		public Dimension Size { get => new Dimension(Width, Height); set { Width = value.Width; Height = value.Height; } }
 		public Point Extent => new Point(Right, Top);
+		/// <summary>Whether the point lies in the box (edges included).</summary>
+		public bool PointInside(params __Usual[] args) => Obj(args, 0) is Point p && p.X >= Left && p.X <= Right && p.Y >= Bottom && p.Y <= Top;
 		public static implicit operator BoundingBox(__Usual u) => (BoundingBox)u.ToObject();
 	}
 

@@ -183,6 +183,16 @@ namespace Vulcan.VO
 				return i >= 0 && i + 1 < list.Count ? new __Usual((object)list[i + 1]) : __Usual._NIL;
 			}
 		}
+		public __Usual PreviousSibling
+		{
+			get
+			{
+				var list = Parent != null ? Parent._children : TreeViewControl?._roots;
+				int i = list?.IndexOf(this) ?? -1;
+				return i > 0 ? new __Usual((object)list[i - 1]) : __Usual._NIL;
+			}
+		}
+		public virtual __Usual Expand(params __Usual[] args) { Expanded = true; return true; }
 		public static implicit operator TreeViewItem(__Usual u) => (TreeViewItem)u.ToObject();
 	}
 

@@ -86,6 +86,7 @@ namespace Vulcan.VO
 		public ImageList(params __Usual[] args) { }
 		public int ImageCount => _images.Count;
 		public __Usual Add(params __Usual[] args) { _images.Add(Obj(args, 0)); return _images.Count; }
+		public __Usual CreateOverlayImage(params __Usual[] args) => true;
 		public unsafe void* Handle(params __Usual[] args) => null;
 		public static implicit operator ImageList(__Usual u) => (ImageList)u.ToObject();
 	}

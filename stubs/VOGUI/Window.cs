@@ -46,6 +46,7 @@ namespace Vulcan.VO
 		public virtual __Usual __HandleListItemDrag(params __Usual[] args) => __Usual._NIL;
 		public virtual bool IsEnabled(params __Usual[] args) => true;
 		public unsafe virtual void* Handle(params __Usual[] args) => null;
+		public unsafe void* hWnd => Handle();
 		public virtual __Array GetAllChildren(params __Usual[] args) => new __Array(_controls.ConvertAll(c => new __Usual((object)c)).ToArray());
 
 		public virtual __Usual Show(params __Usual[] args) => __Usual._NIL;
