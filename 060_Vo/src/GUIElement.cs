@@ -180,7 +180,7 @@ public abstract class GUIElement
                 nDiffX = 5;
                 nWidth = 9;
                 oMarkText = new Vulcan.VO.FixedText(oCon.Owner, -1, new Point(oPoint.X - nDiffX, oPoint.Y + ElementHeight - 20), new Vulcan.VO.Dimension(nWidth, 20));
-                oMarkText.Font(oFont, true);
+                oMarkText.Font = oFont;
                 oMarkText.TextValue = "*";
                 // With no move and no size flags, only the z-order is changed, putting the mark in
                 // front of the control.

@@ -363,7 +363,7 @@ namespace Vo.ProjectLibrary
                         int nLeft = 5;
                         int nWidth = 9;
                         oMarkText = new FixedText(oCon.Owner, -1, new Point(oPoint.X - nLeft, oPoint.Y + ElementHeight - 20), new Dimension(nWidth, 20));
-                        oMarkText.Font(oFont, true);
+                        oMarkText.Font = oFont;
                         oMarkText.TextValue = "*";
                         // With both size and move suppressed, this call only changes the z-order,
                         // placing the label at the top so the control does not cover it.

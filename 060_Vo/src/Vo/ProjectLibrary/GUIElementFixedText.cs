@@ -24,6 +24,22 @@ namespace Vo.ProjectLibrary
         protected Int32         nMinTextHeight;
 
         /// <summary>
+        /// A label: its text, size (empty: CalculateSize measures the text), bold, underline and
+        /// special font, in the order of the fields they fill.
+        /// </summary>
+        public GUIElementFixedText(params __Usual[] a) : base()
+        {
+            __Usual u;
+            this.cText = a != null && a.Length > 0 && !Empty(a[0]) ? (string)a[0] : "";
+            u = a != null && a.Length > 1 ? a[1] : __Usual._NIL;
+            if (!Empty(u)) { this.oSize = (Dimension)__Usual.ToObject(u); }
+            this.lBold = a != null && a.Length > 2 && !Empty(a[2]) && (bool)a[2];
+            this.lUnderline = a != null && a.Length > 3 && !Empty(a[3]) && (bool)a[3];
+            u = a != null && a.Length > 4 ? a[4] : __Usual._NIL;
+            if (!Empty(u)) { this.oSpesialFont = (Font)__Usual.ToObject(u); }
+        }
+
+        /// <summary>
         /// Calculate oSize based on actual needed size and 
         /// eventual nFixedWidth.
         /// </summary>
@@ -174,7 +190,7 @@ namespace Vo.ProjectLibrary
                             global::Library.Functions.EscapeAmpersand(this.cText)           //  Label text
                         );
 
-            oControl.Font(oOwner.Font);
+            oControl.Font = oOwner.Font;
             oControl.ToolTipText = cToolTipText;
 
             oControl.SetStyle((uint)0x100, true);       // SS_NOTIFY
@@ -202,7 +218,7 @@ namespace Vo.ProjectLibrary
                 if (this.lBold) { oFont.Bold = true; }
                 if (this.lUnderline) { oFont.Underline = true; }
 
-                oControl.Font(oFont);
+                oControl.Font = oFont;
             }
 
             this.oCon           = oControl;

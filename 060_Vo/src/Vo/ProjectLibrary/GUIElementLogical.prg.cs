@@ -245,7 +245,7 @@ namespace Vo.ProjectLibrary
             {
                 Vulcan.VO.Font oFont = new Vulcan.VO.Font(new __Usual[] { (__Usual)15 });
                 oFont.Underline = (__Usual)true;
-                ((Vulcan.VO.TextControl)checkBox).Font(new __Usual[] { __Usual.op_Implicit((object)oFont) });
+                ((Vulcan.VO.TextControl)checkBox).Font = oFont;
             }
             ((Vulcan.VO.Control)checkBox).ToolTipText = (__Usual)cToolTipText;
             oCon = checkBox;

@@ -194,7 +194,7 @@ namespace Vo.ProjectLibrary
 			if (!RT.Empty(cLabelAbove))
 			{
 				this.oFT = new _DisableEnableFixedText(oOwner, -1, new Point(oPoint.X, oPoint.Y - 20), new Dimension(_TextWidth(oOwner, cLabelAbove), 20), cLabelAbove);
-				oFT.Font(oOwner.Font);
+				oFT.Font = oOwner.Font;
 				oFT.Show();
 				oFT.OwnerAlignment = nLabelOwnerAlignment;
 				// The label sits 20 pixels above the point and the edit field gets the rest of the

@@ -3,7 +3,7 @@ using Torvoza.Galtenix.Classes;
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
-using static Vo.Library.Functions;
+using static VulcanVOWin32APILibrary.Constants;
 using Functions = VulcanRTFuncs.Functions;
 using VO = Vulcan.VO;
 
@@ -18,6 +18,17 @@ namespace Vo.ProjectLibrary
 		/// Soll der Text rechtsbuendig ausgegeben werden?
 		/// </summary>
 		protected bool lRightAlign;
+
+		/// <summary>
+		/// A single line edit of the given size (none: the drawer assigns it).
+		/// </summary>
+		public GUIElementText(params __Usual[] a) : base()
+		{
+			if (a != null && a.Length > 0 && !Functions.Empty(a[0]))
+			{
+				oSize = (VO.Dimension)__Usual.ToObject(a[0]);
+			}
+		}
 		public override void Draw( VO.Window oOwner, VO.Point oPoint )
 		{
 			uint nStyle;

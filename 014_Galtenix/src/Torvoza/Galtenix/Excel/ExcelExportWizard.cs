@@ -570,7 +570,7 @@ namespace Torvoza.Galtenix.Excel {
                                 VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(this.CanvasArea), "Height") - (Vulcan.__Usual)35 }), 
                         (Vulcan.__Usual)new Vulcan.VO.Dimension(new Vulcan.__Usual[] {
                                 VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(this.CanvasArea), "Width") - (Vulcan.__Usual)90, (Vulcan.__Usual)30 }) });
-            oHeaderFT.Font(new Vulcan.__Usual[] { (Vulcan.__Usual)oFont, (Vulcan.__Usual)false });
+            oHeaderFT.Font = oFont;
             oHeaderFT.OwnerAlignment = (Vulcan.__Usual)1152u;
             oHeaderFT.Show(new Vulcan.__Usual[0]);
             
@@ -584,7 +584,7 @@ namespace Torvoza.Galtenix.Excel {
                         (Vulcan.__Usual)new Vulcan.VO.Dimension(new Vulcan.__Usual[] { (Vulcan.__Usual)60, (Vulcan.__Usual)20 }),
                          (Vulcan.__Usual)"" });
             oSharedFT.OwnerAlignment = (Vulcan.__Usual)20608u;
-            oSharedFT.Font(new Vulcan.__Usual[] { (Vulcan.__Usual)oFont });
+            oSharedFT.Font = oFont;
             oSharedFT.Show(new Vulcan.__Usual[0]);
             
             oCreatedByFT = new Vulcan.VO.FixedText(new Vulcan.__Usual[] { (Vulcan.__Usual)this, (Vulcan.__Usual)(-1), 
