@@ -8,6 +8,7 @@ using Vo.ProjectLibrary;
 
 public class ChangeEvaluationMatrixDialog : TableEditorDialog
 {
+	public ChangeEvaluationMatrixDialog(params Vulcan.__Usual[] args) : base(args) { }
     protected TenderArticle oTA;
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
     public override void Add(params Vulcan.__Usual[] a)

@@ -9,6 +9,7 @@ using Vulcan.VO;
 
 public class ConsignationEquipmentSearchOptionWindow : DialogWindow
 {
+	public ConsignationEquipmentSearchOptionWindow(params Vulcan.__Usual[] args) : base(args) { }
     private const int POINTER_HOURGLASS = 5;
     private const int POINTER_ARROW = 6;
 

@@ -261,6 +261,7 @@ public class OfferChooseAOWin : PurchaseArticleOccurrenceWindow
 
 public class OfferChooseOccurrencesDialog: DialogWindow
 {
+	public OfferChooseOccurrencesDialog(params Vulcan.__Usual[] args) : base(args) { }
 
     protected Project oProject;
     protected OfferChooseAOWin oArticleWin;

@@ -13,6 +13,7 @@ using Vulcan.Internal;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public partial class FPAddItemDynMenu : DynamicMenu
 {
+	public FPAddItemDynMenu(params Vulcan.__Usual[] args) : base(args) { }
     protected GUICacheContainerLevel oParentLI;
 
     protected _Menu oMenuToRegisterWith;

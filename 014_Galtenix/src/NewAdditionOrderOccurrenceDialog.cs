@@ -12,6 +12,7 @@ using Vo.Library;
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class NewAdditionOrderOccurrenceDialog : NewPurchaseOccurrenceDialog
 {
+	public NewAdditionOrderOccurrenceDialog(params Vulcan.__Usual[] args) : base(args) { }
 	[ClipperCallingConvention(new string[] { })]
 	public override void Ok(params __Usual[] a)
 	{

@@ -16,6 +16,7 @@ using Vo.Library;
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class NewAgreementOccurrenceDialog : NewPurchaseOccurrenceDialog
 {
+	public NewAgreementOccurrenceDialog(params Vulcan.__Usual[] args) : base(args) { }
 	protected GUIElementNumeric oGEQuantityOption;
 
 	[ClipperCallingConvention(new string[] { })]

@@ -18,6 +18,7 @@ using Vulcan.Internal;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class RelationRequirementsInRFPListWindow : TabDialogPage
 {
+	public RelationRequirementsInRFPListWindow(params Vulcan.__Usual[] args) : base(args) { }
     protected DBRecordListWindow2 oListWindow;
 
     protected Project oProject;

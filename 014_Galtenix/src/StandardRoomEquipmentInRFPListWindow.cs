@@ -10,6 +10,7 @@ using Array = Vulcan.__Array;
 
 public class StandardRoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
 {
+	public StandardRoomEquipmentInRFPListWindow(params Vulcan.__Usual[] args) : base(args) { }
 	[ClipperCallingConvention(new string[0])]
 	public override void AddSpecialColumn(params Usual[] a)
 	{

@@ -10,6 +10,7 @@ using Infrastructure.Preferences;
 /// <summary>The XmlExportManager class.</summary>
 public class XmlExportManager : ReportManager
 {
+	public XmlExportManager(params Vulcan.__Usual[] args) : base(args) { }
 	public virtual string GetURL(params __Usual[] args) {
 		string RetVal = null;
 		var cUrl = default(__Usual);

@@ -10,6 +10,7 @@ using Languages;
 
 	public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
 	{
+		public AbstractRoomEquipmentInRFPListWindow(params Vulcan.__Usual[] args) : base(args) { }
 
 
 

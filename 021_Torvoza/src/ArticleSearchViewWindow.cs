@@ -12,6 +12,7 @@ using Language = Languages.Language;
 /// Article search window: the article manager's own fields, then the specification pickers.
 /// </summary>
 public class ArticleSearchViewWindow : Vo.ProjectLibrary.AbstractSearchViewWindow {
+	public ArticleSearchViewWindow(params Vulcan.__Usual[] args) : base(args) { }
 	bool lShowPurchaseData;
 	public override void BuildSearchFields(params Vulcan.__Usual[] args) {
 		ArticleManager oMgr = (ArticleManager)oProject.ArticleManager;

@@ -21,6 +21,7 @@ using Infrastructure.Framework.Execution;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class JrxmlReportManager : ReportManager
 {
+	public JrxmlReportManager(params Vulcan.__Usual[] args) : base(args) { }
     [ClipperCallingConvention(new string[]
     {
 

@@ -5,6 +5,7 @@ using static VulcanRTFuncs.Functions;
 using static VulcanRTFuncs.Functions;
 public class ListWindowComponentFieldDataManager : ListWindowFieldDataManager
 {
+	public ListWindowComponentFieldDataManager(params Vulcan.__Usual[] args) : base(args) { }
 	protected ListWindowUniqueComponentFieldDataManager oUniqueManager;
 	protected ListWindowStandardComponentFieldDataManager oStdManager;
 	public override DynamicFieldData Create(SQLQuery oIn)

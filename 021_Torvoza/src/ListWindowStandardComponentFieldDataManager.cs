@@ -4,6 +4,7 @@ using static VulcanRTFuncs.Functions;
 using Vo.ProjectLibrary;
 public class ListWindowStandardComponentFieldDataManager : ListWindowFieldDataManager
 {
+	public ListWindowStandardComponentFieldDataManager(params Vulcan.__Usual[] args) : base(args) { }
 	public override DynamicFieldData Create(SQLQuery oIn)
 	{
 		Torvoza.Galtenix.Classes.DynamicFieldData oFieldData;

@@ -10,6 +10,7 @@ using VulcanRTFuncs;
 /// </summary>
 public class NewOfferedArticleDialog : Vulcan.VO.DialogWindow
 {
+	public NewOfferedArticleDialog(params Vulcan.__Usual[] args) : base(args) { }
 
     protected galtenix.Project oProject;
     protected Vo.ProjectLibrary.GUIElementDBItemContainer oContainer;

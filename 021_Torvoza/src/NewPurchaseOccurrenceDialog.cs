@@ -14,6 +14,7 @@ using VO = global::Vulcan.VO;
 /// </summary>
 public class NewPurchaseOccurrenceDialog : VO.DialogWindow
 {
+	public NewPurchaseOccurrenceDialog(params Vulcan.__Usual[] args) : base(args) { }
     #region Class variables
 
     protected Project oProject;

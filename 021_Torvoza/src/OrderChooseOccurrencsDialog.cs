@@ -15,6 +15,7 @@ using Resources;
 /// </summary>
 public class OrderChooseOccurrencsDialog : DialogWindow
 {
+	public OrderChooseOccurrencsDialog(params Vulcan.__Usual[] args) : base(args) { }
 
     protected Project oProject;
 

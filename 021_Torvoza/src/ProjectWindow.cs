@@ -16,6 +16,7 @@ using GUIFunctions = VulcanVOGUIClasses.Functions;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public partial class ProjectWindow : ShellWindow, IProgressWin
 {
+	public ProjectWindow(params Vulcan.__Usual[] args) : base(args) { }
 	protected AppControl oOwner;
 	protected FixedText oFT;
 	protected Installer oAddOnInstaller;

@@ -223,6 +223,7 @@ public partial class RoomDynamicTabWindow : DynamicTabWindow
 [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public partial class RoomPictureAndDocumentsTabPage : PictureAndDocumentsTabPage
 {
+	public RoomPictureAndDocumentsTabPage(params Vulcan.__Usual[] args) : base(args) { }
     // prevent users with bad rights from changing - prevents assertion "Error with old folder
     // structure"
     public override void SetReadOnly(bool lValue)

@@ -10,6 +10,7 @@ using static Library.Functions;
 
 public class RoomSearchViewWindow : AbstractSearchViewWindow
 {
+	public RoomSearchViewWindow(params Vulcan.__Usual[] args) : base(args) { }
     public override void BuildSearchFields(params __Usual[] _)
     {
         RoomManager oManager;

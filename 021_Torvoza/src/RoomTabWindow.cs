@@ -14,6 +14,7 @@ using Torvoza.Galtenix.Classes;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 {
+	public RoomTabWindow(params Vulcan.__Usual[] args) : base(args) { }
 	protected MyTabControl oSingleTab,
 						oMultipleTab;
 

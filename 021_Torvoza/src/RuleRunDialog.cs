@@ -5,6 +5,7 @@ using Vulcan.Internal;
 using Vulcan.VO;
 
 public class RuleRunDialog : DialogWindow {
+	public RuleRunDialog(params Vulcan.__Usual[] args) : base(args) { }
 	public Boolean lReverse;
 	[ClipperCallingConvention(new string[] { "oEvent" })]
 	public override unsafe __Usual Dispatch(params __Usual[] a) {

@@ -9,6 +9,7 @@ using Vo.Library;
 /// </summary>
 public class TdbExtraDynamicFlagWindow: DynamicFlagWindow
 {
+	public TdbExtraDynamicFlagWindow(params Vulcan.__Usual[] args) : base(args) { }
     public override bool Load(Torvoza.Galtenix.Classes.FieldDataManager oFieldDataManager, bool lForceReload)
     {
 

@@ -12,6 +12,7 @@ using Language = Languages.Language;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbSearchAdvancedViewWindow : AbstractSearchViewWindow
 {
+	public TdbSearchAdvancedViewWindow(params Vulcan.__Usual[] args) : base(args) { }
 	[ClipperCallingConvention(new string[] { })]
 	public override void BuildSearchFields(params __Usual[] args)
 	{

@@ -8,6 +8,7 @@ using Torvoza.Galtenix.Library;
 
 	public class TenderSubgroupMenu : _Menu
 	{
+		public TenderSubgroupMenu(params Vulcan.__Usual[] args) : base(args) { }
 		protected Vulcan.__Array aIds;
 		protected int nMenuIDCount;
 	public override void RebuildFromArray(Tender oTender)

@@ -6,6 +6,7 @@ using RT = VulcanRTFuncs.Functions;
 
 public partial class WpfChildWindow : ChildWinForm
 {
+	public WpfChildWindow(params Vulcan.__Usual[] args) : base(args) { }
 	private const uint HKEY_CURRENT_USER = 0x80000001;
 	private const uint WM_MOVE = 0x0003;
 

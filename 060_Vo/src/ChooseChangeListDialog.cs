@@ -10,6 +10,7 @@ using static Library.Functions;
 
 public partial class ChooseChangeListDialog : DialogWindow
 {
+	public ChooseChangeListDialog(params Vulcan.__Usual[] args) : base(args) { }
     protected Changelist oSelectedChangeList;
     protected Project oProject;
     protected GUIElementComboBox oChangeListGE;

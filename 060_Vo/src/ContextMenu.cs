@@ -7,6 +7,7 @@ using Action = Torvoza.Galtenix.Classes.Action;
 /// here carries nGroupPermission.
 /// </summary>
 public class ContextMenu : _Menu {
+	public ContextMenu(params Vulcan.__Usual[] args) : base(args) { }
 	protected _Menu	oMenu;
 	protected int	nGroupPermission;
 	public virtual void AddAID(int nAID){

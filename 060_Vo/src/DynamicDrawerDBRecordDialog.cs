@@ -12,6 +12,7 @@ using RT = VulcanRTFuncs.Functions;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class DynamicDrawerDBRecordDialog : DialogWindow
 {
+	public DynamicDrawerDBRecordDialog(params Vulcan.__Usual[] args) : base(args) { }
 	protected DynamicGUIDrawer oDrawer;
 	protected GUIElementDBItemContainer oContainer;
 	protected DBRecord oItem;

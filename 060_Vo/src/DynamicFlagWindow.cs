@@ -6,6 +6,7 @@ using W32 = VulcanVOWin32APILibrary.Functions;
 
 public class DynamicFlagWindow : TabDialogPage
 {
+	public DynamicFlagWindow(params Vulcan.__Usual[] args) : base(args) { }
 	protected string cFlagNo;
 	protected Torvoza.Galtenix.Classes.FlagCache oFlagCache;
 	protected bool lNotifySelectedCon;

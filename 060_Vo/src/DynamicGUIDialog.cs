@@ -9,6 +9,7 @@ using static VulcanRTFuncs.Functions;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class DynamicGUIDialog : ResizableDialog
 {
+	public DynamicGUIDialog(params Vulcan.__Usual[] args) : base(args) { }
 
 protected __Array aGUIElements;
 protected __Array aValues;

@@ -3,6 +3,7 @@ using HyperLabel = Vulcan.VO.HyperLabel;
 using Language = Torvoza.Galtenix.Language.Language;
 
 public class DynamicMenu : _Menu {
+	public DynamicMenu(params Vulcan.__Usual[] args) : base(args) { }
 	private const uint UsualTypeArray = 5u;
 
 	/// <summary>

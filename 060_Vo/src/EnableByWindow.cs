@@ -20,6 +20,7 @@ using Torvoza.Galtenix.Classes;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class EnableByWindow : Vulcan.VO.DialogWindow
 {
+	public EnableByWindow(params Vulcan.__Usual[] args) : base(args) { }
 	protected Explorer_TreeView oTreeView;
 
 	protected FlagCache oFlag;

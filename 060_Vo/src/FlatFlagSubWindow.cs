@@ -1,5 +1,6 @@
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class FlatFlagSubWindow : DynamicFlagWindow {
+	public FlatFlagSubWindow(params Vulcan.__Usual[] args) : base(args) { }
     protected uint nPosition;
     protected FlatFlagWindow oFlatWin;
     protected bool lDrawHeader;

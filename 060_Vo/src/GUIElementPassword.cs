@@ -2,6 +2,7 @@ using Vulcan;
 
 public class GUIElementPassword : GUIElementText
 {
+	public GUIElementPassword(params Vulcan.__Usual[] args) : base(args) { }
     public override void Draw(Vulcan.VO.Window oOwner, Vulcan.VO.Point oPoint)
     {
         oCon = new Vulcan.VO.SingleLineEdit(new __Usual[] {

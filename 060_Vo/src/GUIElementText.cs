@@ -5,6 +5,7 @@ using VRT = VulcanRTFuncs.Functions;
 
 public class GUIElementText : GUIElementAbstractText
 {
+	public GUIElementText(params Vulcan.__Usual[] args) : base(args) { }
     private const uint ES_AUTOHSCROLL = 0x00000080u;
     private const uint ES_RIGHT = 0x00000002u;
     private const uint WS_TABSTOP = 0x00010000u;

@@ -12,6 +12,7 @@ using RT = VulcanRTFuncs.Functions;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class HeadingSubWindow : TabDialogPage
 {
+	public HeadingSubWindow(params Vulcan.__Usual[] args) : base(args) { }
 	protected FixedText oHeading;
 	protected Dimension oDrawSize;
 

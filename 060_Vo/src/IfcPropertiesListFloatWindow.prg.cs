@@ -13,6 +13,7 @@ using Torvoza.Galtenix.Classes;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 public class IfcPropertiesListFloatWindow : DialogWindow
 {
+	public IfcPropertiesListFloatWindow(params Vulcan.__Usual[] args) : base(args) { }
     protected ListView oListView;
     protected ListView oListViewRep;
     protected ListView oListViewRel;

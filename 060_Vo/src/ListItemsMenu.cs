@@ -1,4 +1,5 @@
 public class ListItemsMenu : _Menu {
+	public ListItemsMenu(params Vulcan.__Usual[] args) : base(args) { }
 	protected _Menu oSubMenu;
 	/// <summary>
 	/// The getter casts the stored menu to ListItemsSubMenu, so a menu of any other type set here

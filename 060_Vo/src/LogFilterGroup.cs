@@ -97,6 +97,7 @@ public class LogFilterGroup {
 }
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class LogFilterGroupChangelist : LogFilterGroup {
+	public LogFilterGroupChangelist(params Vulcan.__Usual[] args) : base(args) { }
 
 	protected GUIElementComboBox oGEChangelist;
 	public override void Draw(int nX, int nY, ComboBox oCB, Window oWin) {
@@ -136,6 +137,7 @@ public class LogFilterGroupChangelist : LogFilterGroup {
 }
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class LogFilterGroupDate : LogFilterGroup {
+	public LogFilterGroupDate(params Vulcan.__Usual[] args) : base(args) { }
 
 	protected GUIElementDateTimePicker oFromDate;
 	protected GUIElementDateTimePicker oToDate;

@@ -11,6 +11,7 @@ using Functions = VulcanRTFuncs.Functions;
 /// </summary>
 public class LogFilterGroupForLogs : LogFilterGroup
 {
+	public LogFilterGroupForLogs(params Vulcan.__Usual[] args) : base(args) { }
     //! The array of logs.
     protected __Array aLogs = null;
     //! A combo box with the logs.

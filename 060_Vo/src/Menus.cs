@@ -133,6 +133,7 @@ public partial class PartialLevelItemTreeWindow : LevelItemTreeWindow {
 }
 
 public partial class _Menu : VO.Menu {
+	public _Menu(params Vulcan.__Usual[] args) : base(args) { }
 	private const int AID_BASE = 1024;
 	private const uint MF_BYPOSITION = 0x400;
 	private const uint MF_GRAYED = 0x1;

@@ -6,6 +6,7 @@ using Language = Torvoza.Galtenix.Language.Language;
 
 
 public class PictureWindow : TabDialogPage {
+	public PictureWindow(params Vulcan.__Usual[] args) : base(args) { }
         protected Torvoza.Galtenix.Classes.Project oProject;
         protected Torvoza.Galtenix.Classes.DBItem oItem;
         protected FabPaintLibCtrl oImgControl;

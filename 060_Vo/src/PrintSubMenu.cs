@@ -3,6 +3,7 @@ using Torvoza.Galtenix.Classes;
 using Action = Torvoza.Galtenix.Classes.Action;
 
 public class PrintSubMenu : _Menu {
+	public PrintSubMenu(params Vulcan.__Usual[] args) : base(args) { }
 	private const int COOL_EXCEL = 1143;
 	private const int PROJECTMAN_EXPORT = 1201;
 

@@ -10,6 +10,7 @@ using VulcanRTFuncs;
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public partial class LogFilterGroupLogData : LogFilterGroup
 {
+	public LogFilterGroupLogData(params Vulcan.__Usual[] args) : base(args) { }
     
     protected GUIElementText oGENewVal;
     
@@ -106,6 +107,7 @@ public partial class LogFilterGroupLogData : LogFilterGroup
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public partial class LogFilterGroupWithSearch : LogFilterGroup
 {
+	public LogFilterGroupWithSearch(params Vulcan.__Usual[] args) : base(args) { }
     
     protected bool lOnlyAddClearButton;
     

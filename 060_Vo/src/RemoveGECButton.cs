@@ -6,6 +6,7 @@ using Vulcan.VO;
 /// </summary>
 public class RemoveGECButton : PushButton
 {
+	public RemoveGECButton(params Vulcan.__Usual[] args) : base(args) { }
     protected Torvoza.Galtenix.Classes.GroupElementCache oGEC;
 
     public virtual Torvoza.Galtenix.Classes.GroupElementCache GroupElementCache

@@ -19,6 +19,7 @@ using soltaDex;
 [StructLayout(LayoutKind.Auto,CharSet=CharSet.Auto)]
 public class SplitWindowWithIfcPane : SplitWinWithDragAndDrop
 {
+	public SplitWindowWithIfcPane(params Vulcan.__Usual[] args) : base(args) { }
     protected  Project oProject;
     protected  bool lShowIfcDataView;
     protected  bool lShowIFcViewer;

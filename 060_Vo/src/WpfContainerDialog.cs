@@ -10,6 +10,7 @@ using VulcanRTFuncs;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public abstract class WpfContainerDialog : Vulcan.VO.DialogWindow
 {
+	public WpfContainerDialog(params Vulcan.__Usual[] args) : base(args) { }
     public abstract bool HasChanged
     {
         get;

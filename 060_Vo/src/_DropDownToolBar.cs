@@ -13,6 +13,7 @@ using VulcanRTFuncs;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class _DropDownToolBar : _ToolBar
 {
+	public _DropDownToolBar(params Vulcan.__Usual[] args) : base(args) { }
     protected __Array _aDropDownMenus;
     [ClipperCallingConvention(new string[] { "hToolBar", "nItemId" })]
     public virtual __Usual __GetButtonDropDownMenu(params __Usual[] _p)

@@ -12,6 +12,7 @@ using VulcanRTFuncs;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class _ToolBar : Vulcan.VO.ToolBar
 {
+	public _ToolBar(params Vulcan.__Usual[] args) : base(args) { }
     protected Torvoza.Galtenix.Classes.Project oProject;
     protected int nPermissionGroup;
     [ClipperCallingConvention(new string[] { "xNewItem", "nMenuItemID", "oBmp", "nPosition", "cText" })]

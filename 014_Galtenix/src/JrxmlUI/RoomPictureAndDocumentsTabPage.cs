@@ -4,6 +4,7 @@ namespace JrxmlUI
 {
 	public class RoomPictureAndDocumentsTabPage : PictureAndDocumentsTabPage
 	{
+		public RoomPictureAndDocumentsTabPage(params Vulcan.__Usual[] args) : base(args) { }
 		/// <summary>
 		/// Becoming writable is never forwarded; becoming read-only is ignored for room rights 2 or
 		/// less.

@@ -11,6 +11,7 @@ namespace renraVo
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class FunctionProgramPictureWindow : Vo.ProjectLibrary.PictureWindow
     {
+    	public FunctionProgramPictureWindow(params Vulcan.__Usual[] args) : base(args) { }
 
         public override void _UpdateImageStatusInTree(params __Usual[] a)
         {

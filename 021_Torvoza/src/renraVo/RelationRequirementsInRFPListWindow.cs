@@ -16,6 +16,7 @@ namespace renraVo
     /// </summary>
     public class RelationRequirementsInRFPListWindow : Vo.ProjectLibrary.TabDialogPage
     {
+    	public RelationRequirementsInRFPListWindow(params Vulcan.__Usual[] args) : base(args) { }
         protected Vo.ProjectLibrary.DBRecordListWindow2 oListWindow;
         protected Project oProject;
 

@@ -15,6 +15,7 @@ namespace renraVo{
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public abstract class TableEditorDialog : Vulcan.VO.ModelessDialog
 	{
+		public TableEditorDialog(params Vulcan.__Usual[] args) : base(args) { }
 		protected Torvoza.Galtenix.Classes.Project oProject ;
 		
 		protected Vulcan.VO.ListView oListView;

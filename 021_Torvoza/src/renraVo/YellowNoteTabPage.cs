@@ -28,6 +28,7 @@ namespace renraVo
 public class YellowNoteTabPage : TabDialogPage
 
 {
+	public YellowNoteTabPage(params Vulcan.__Usual[] args) : base(args) { }
 	protected Project oProject;
 
 	protected GUIElementMultiLine oNoteGE;

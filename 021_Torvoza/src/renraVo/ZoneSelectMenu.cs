@@ -9,6 +9,7 @@ namespace renraVo
 {
     public class ZoneSelectMenu : DynamicMenu
     {
+    	public ZoneSelectMenu(params Vulcan.__Usual[] args) : base(args) { }
         public RoomItemListWindow oRoomListWindow;
         public ZoneType oZoneType;
         /// <summary>

@@ -7,6 +7,7 @@ namespace ProjectLibrary
 {
     public partial class GUIElementFixedText : GUIElementAbstractText
     {
+    	public GUIElementFixedText(params Vulcan.__Usual[] args) : base(args) { }
         /// <summary>
         /// Non-editable text label sized from its text; never reports a change.
         /// </summary>

@@ -13,6 +13,7 @@ namespace ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class SplitWinWithDragAndDrop : FixedSplitWindow
 	{
+		public SplitWinWithDragAndDrop(params Vulcan.__Usual[] args) : base(args) { }
 		private const int IDC_ARROW = 32512;
 		private const int IDC_NO = 32648;
 

@@ -13,6 +13,7 @@ namespace ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class _MultiLineEdit : Vulcan.VO.MultiLineEdit
 	{
+		public _MultiLineEdit(params Vulcan.__Usual[] args) : base(args) { }
 		private const uint WM_GETDLGCODE = 0x0087;
 		private const uint WM_CHAR = 0x0102;
 		private const uint WM_COMMAND = 0x0111;

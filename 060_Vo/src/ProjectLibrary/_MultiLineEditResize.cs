@@ -11,6 +11,7 @@ namespace ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class _MultiLineEditResize : _MultiLineEdit
 	{
+		public _MultiLineEditResize(params Vulcan.__Usual[] args) : base(args) { }
 		protected int nPrevLineCount;
 		protected bool lValueAssigned;
 		protected GUIElementMultiLine oMLE;

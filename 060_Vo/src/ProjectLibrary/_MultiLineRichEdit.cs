@@ -15,6 +15,7 @@ namespace ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class _MultiLineRichEdit : Vulcan.VO.CustomControl
 	{
+		public _MultiLineRichEdit(params Vulcan.__Usual[] args) : base(args) { }
 		private const uint WM_PAINT = 0x000F;
 		private const uint WM_COMMAND = 0x0111;
 		private const ushort EN_CHANGE = 0x0300;

@@ -13,6 +13,7 @@ using Frontend.Controls.WPF;
 /// </summary>
 public class NewOfferedArticleDialog : Vulcan.VO.DialogWindow
 {
+	public NewOfferedArticleDialog(params Vulcan.__Usual[] args) : base(args) { }
 
 	#region Fields....
 	protected Classes.Project oProject;

@@ -28,6 +28,7 @@ namespace Torvoza.Galtenix
     /// </summary>
     public class PDFOptionWindow : global::Torvoza.Galtenix.ReportViewOptionWindow
     {
+    	public PDFOptionWindow(params Vulcan.__Usual[] args) : base(args) { }
         private const int PointerArrow = 5;
         private const int PointerHourGlass = 6;
 

@@ -36,6 +36,7 @@ namespace Torvoza.Galtenix
 {
     public partial class ProjectWindow : ShellWindow, IProgressWin, IMainWindowMethods, Library.IEdmExceptionHandler
     {
+    	public ProjectWindow(params Vulcan.__Usual[] args) : base(args) { }
 // FIELD
 
         protected AppControl oOwner;

@@ -14,6 +14,7 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class ArticleSearchViewWindow : AbstractSearchViewWindow
 	{
+		public ArticleSearchViewWindow(params Vulcan.__Usual[] args) : base(args) { }
 		// Fields
 		
 		private bool lShowPurchaseData;

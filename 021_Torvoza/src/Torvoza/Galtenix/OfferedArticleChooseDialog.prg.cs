@@ -15,6 +15,7 @@ namespace Torvoza.Galtenix
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class OfferedArticleChooseDialog : Vulcan.VO.DialogWindow
 	{
+		public OfferedArticleChooseDialog(params Vulcan.__Usual[] args) : base(args) { }
 		
 		
 		protected Project oProject

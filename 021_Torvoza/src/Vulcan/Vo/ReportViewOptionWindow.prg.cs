@@ -11,6 +11,7 @@ namespace Vulcan.Vo
     [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
     public class ReportViewOptionWindow : ReportOptionWindow
     {
+    	public ReportViewOptionWindow(params Vulcan.__Usual[] args) : base(args) { }
         protected FixedIcon oFixedIcon;
         protected FixedText oHeading;
         protected MultiLineEdit oMultiLine;

@@ -12,6 +12,7 @@ namespace ProjectLibrary.Dialog
     /// </summary>
     public abstract class TableEditorDialog : ModelessDialog
     {
+    	public TableEditorDialog(params Vulcan.__Usual[] args) : base(args) { }
         protected Project oProject;
         protected ListView oListView;
         protected __Array aButtons;

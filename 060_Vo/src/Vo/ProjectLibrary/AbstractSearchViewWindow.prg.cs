@@ -14,6 +14,7 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class AbstractSearchViewWindow : DialogWindow
 	{
+		public AbstractSearchViewWindow(params Vulcan.__Usual[] args) : base(args) { }
 		protected GUIElementRadio oScopeGE;
 		protected GUIElementRadio oTopCriteriaSelectionGE;
 		protected PushButton oSearchPB;

@@ -16,6 +16,7 @@ namespace Vo.ProjectLibrary
 {
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public partial class ChooseChangeListDialog : DialogWindow {
+    	public ChooseChangeListDialog(params Vulcan.__Usual[] args) : base(args) { }
         /// <summary>
         /// Set only when the combo box holds a Changelist; it controls whether OK and Delete are
         /// enabled.

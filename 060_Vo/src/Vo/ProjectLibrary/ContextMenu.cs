@@ -11,6 +11,7 @@ namespace Vo.ProjectLibrary
     /// </summary>
     public class ContextMenu : _Menu
     {
+    	public ContextMenu(params Vulcan.__Usual[] args) : base(args) { }
         /// <summary>
         /// The items are added to this inner menu; Destroy releases it before the base menu.
         /// </summary>

@@ -21,6 +21,7 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class DbItemTabWindow : global::Vo.Library.OfficeExportDynDataDialog
 	{
+		public DbItemTabWindow(params Vulcan.__Usual[] args) : base(args) { }
 		protected Vulcan.VO.FixedText	oHeading;
 		protected Vulcan.VO.FixedIcon	oFixedIcon;
 

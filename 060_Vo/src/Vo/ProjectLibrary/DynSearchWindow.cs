@@ -7,6 +7,7 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class DynSearchWindow : AbstractSearchViewWindow
 	{
+		public DynSearchWindow(params Vulcan.__Usual[] args) : base(args) { }
 		public override void BuildSearchFields(params __Usual[] a)
 		{
 			// This window starts with no predefined search fields; rows come only from

@@ -14,6 +14,7 @@ namespace Vo.ProjectLibrary
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class DynamicDrawerDBRecordDialog : DialogWindow
 {
+	public DynamicDrawerDBRecordDialog(params Vulcan.__Usual[] args) : base(args) { }
     protected DynamicGUIDrawer oDrawer;
     protected GUIElementDBItemContainer oContainer;
     protected Torvoza.Galtenix.Classes.DBRecord oItem;

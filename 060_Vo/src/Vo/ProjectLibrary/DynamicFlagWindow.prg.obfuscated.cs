@@ -22,6 +22,7 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class DynamicFlagWindow : TabDialogPage
     {
+    	public DynamicFlagWindow(params Vulcan.__Usual[] args) : base(args) { }
         // Methods
         public virtual void AppendButton(HyperLabel oHyperLabel, bool lShow)
         {

@@ -7,6 +7,7 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet= System.Runtime.InteropServices.CharSet.Auto)]
     public class DynamicMenu : global::Vo.ProjectLibrary._Menu
     {
+    	public DynamicMenu(params Vulcan.__Usual[] args) : base(args) { }
         
         /// <summary>
         /// Each element of aAIDs is either a plain action id or an array of { id, caption, enabled

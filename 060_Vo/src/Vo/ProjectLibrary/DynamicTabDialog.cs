@@ -22,6 +22,7 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class DynamicTabDialog : OfficeExportDynDataDialog
     {
+    	public DynamicTabDialog(params Vulcan.__Usual[] args) : base(args) { }
         /// <summary>
         /// Pages in tab order: the filtered configured pages first, then the custom pages from
         /// aCustomTabs.

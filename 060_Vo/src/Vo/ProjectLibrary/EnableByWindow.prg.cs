@@ -12,6 +12,7 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class EnableByWindow : Vulcan.VO.DialogWindow
     {
+    	public EnableByWindow(params Vulcan.__Usual[] args) : base(args) { }
         protected Vo.Library.Explorer_TreeView oTreeView;
         protected FlagCache oFlag;
         protected Vulcan.VO.TreeViewItem oSelectedItem;

@@ -8,6 +8,7 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class FieldPropDrawer : DynamicGUIDrawer
 	{
+		public FieldPropDrawer(params Vulcan.__Usual[] args) : base(args) { }
 		public GUIElement oEnableBy;
 		public GUIElement oHeight;
 		public GUIElement oWidth;

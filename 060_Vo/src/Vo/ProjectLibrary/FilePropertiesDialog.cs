@@ -9,6 +9,7 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class FilePropertiesDialog : DynamicDrawerDBRecordDialog
 	{
+		public FilePropertiesDialog(params Vulcan.__Usual[] args) : base(args) { }
 		protected FileRecordListWindow oFileRecordListView;
 		protected PushButton oSaveButton;
 		protected PushButton oOpenButton;

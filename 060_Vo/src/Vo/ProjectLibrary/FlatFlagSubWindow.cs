@@ -15,6 +15,7 @@ namespace Vo.ProjectLibrary
     // a FlatFlagSubWindow which can show itself as header
     public class FlatFlagSubWindow : DynamicFlagWindow
     {
+    	public FlatFlagSubWindow(params Vulcan.__Usual[] args) : base(args) { }
         // internal values
         protected uint nPosition;
         protected FlatFlagWindow oFlatWin;

@@ -13,6 +13,7 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class GUIElementMultiLine : GUIElementAbstractText
 	{
+		public GUIElementMultiLine(params Vulcan.__Usual[] args) : base(args) { }
 		protected string cLabelAbove;
 		protected __Array aDim;
 		protected int nDimType;

@@ -6,6 +6,7 @@ namespace Vo.ProjectLibrary
 
     public class GUIElementPassword : GUIElementText
     {
+    	public GUIElementPassword(params Vulcan.__Usual[] args) : base(args) { }
         public override void Draw(Vulcan.VO.Window oOwner, Vulcan.VO.Point oPoint)
         {
             // Placed the full height of the element above the given point.

@@ -10,6 +10,7 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class HeadingSubWindow : TabDialogPage
     {
+    	public HeadingSubWindow(params Vulcan.__Usual[] args) : base(args) { }
         protected Vulcan.VO.FixedText oHeading;
         protected Vulcan.VO.Dimension oDrawSize;
 

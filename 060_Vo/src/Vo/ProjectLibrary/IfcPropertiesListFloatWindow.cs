@@ -11,6 +11,7 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class IfcPropertiesListFloatWindow : Vulcan.VO.DialogWindow
 	{
+		public IfcPropertiesListFloatWindow(params Vulcan.__Usual[] args) : base(args) { }
 		protected Vulcan.VO.ListView oListView, oListViewRep, oListViewRel;
 		protected Project oProject;
 		protected MyTabControl oTab;

@@ -15,6 +15,7 @@ namespace Vo.ProjectLibrary
 {
     public class IfcRuleCheckParameterDialog : Vulcan.VO.DialogWindow
     {
+    	public IfcRuleCheckParameterDialog(params Vulcan.__Usual[] args) : base(args) { }
         protected global::Torvoza.Galtenix.Classes.Project oProject;
         protected RuleModule oModule;
         protected IfcRuleResultWindow oResultWin;

@@ -16,6 +16,7 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class IfcViewerWindow : ChildWinForm
 	{
+		public IfcViewerWindow(params Vulcan.__Usual[] args) : base(args) { }
 		protected Project oProject;
 
 		protected Torvoza.Galtenix.EvrevelViewerForm oViewerForm;

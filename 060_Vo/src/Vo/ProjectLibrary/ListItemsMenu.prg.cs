@@ -12,6 +12,7 @@ namespace Vo.ProjectLibrary
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class ListItemsMenu : _Menu
     {
+    	public ListItemsMenu(params Vulcan.__Usual[] args) : base(args) { }
         // Protected Fields 
         
         protected _Menu oSubMenu;

@@ -142,6 +142,7 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class LogFilterGroupChangelist : LogFilterGroup
 	{
+		public LogFilterGroupChangelist(params Vulcan.__Usual[] args) : base(args) { }
 		// Protected Fields
 		protected GUIElementComboBox oGEChangelist;
 		
@@ -208,6 +209,7 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class LogFilterGroupDate : LogFilterGroup
 	{
+		public LogFilterGroupDate(params Vulcan.__Usual[] args) : base(args) { }
 		// Protected Fields
 		protected GUIElementDateTimePicker oFromDate;
 		protected GUIElementDateTimePicker oToDate;

@@ -17,6 +17,7 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class LogFilterGroupForLogs : LogFilterGroup
     {
+    	public LogFilterGroupForLogs(params Vulcan.__Usual[] args) : base(args) { }
         /// <summary>
         /// The LogRecordManager objects this panel can filter on.
         /// </summary>

@@ -316,6 +316,7 @@ namespace Vo.ProjectLibrary{
 		}
 	}
 	public class DBRecord2NextPrevContainer : NextPrevContainer{
+		public DBRecord2NextPrevContainer(params Vulcan.__Usual[] args) : base(args) { }
 		public override void NextItem() {
 			if(this.oListWindow == null) {
 				return;
@@ -363,6 +364,7 @@ namespace Vo.ProjectLibrary{
 		}
 	}
 	public class DBRecordNextPrevContainer : NextPrevContainer{
+		public DBRecordNextPrevContainer(params Vulcan.__Usual[] args) : base(args) { }
 		// Methods
 		
 		

@@ -10,6 +10,7 @@ using Vo.Library;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Classes;
 public partial class NameAndNumberDialog : DynamicDrawerDBRecordDialog{
+	public NameAndNumberDialog(params Vulcan.__Usual[] args) : base(args) { }
 	
 	protected bool lSaveToDB;
 	

@@ -13,6 +13,7 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class NotifyDestroyButton : PushButton
     {
+    	public NotifyDestroyButton(params Vulcan.__Usual[] args) : base(args) { }
         protected object oObjectToNotify;
 
         [ClipperCallingConvention(new string[] { })]

@@ -18,6 +18,7 @@ namespace Vo.ProjectLibrary
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class OfficeExportDynDataDialog : Vulcan.VO.DialogWindow
     {
+    	public OfficeExportDynDataDialog(params Vulcan.__Usual[] args) : base(args) { }
         protected Vo.Library.MyTabControl oTabControl;
         protected Torvoza.Galtenix.Classes.FieldDataManager oFieldDataManager;
         protected Torvoza.Galtenix.Classes.Project oProject;

@@ -7,6 +7,7 @@ namespace Vo.ProjectLibrary {
 	/// Tab page that loads, saves and locks the picture and document windows together.
 	/// </summary>
 	public class PictureAndDocumentsTabPage : global::Vo.ProjectLibrary.TabDialogPage {
+		public PictureAndDocumentsTabPage(params Vulcan.__Usual[] args) : base(args) { }
 
 		protected global::Vo.ProjectLibrary.PictureAndDocumentsSplitWindow oSplitWin;
 		protected global::Torvoza.Galtenix.Classes.Project oProject;

@@ -21,6 +21,7 @@ namespace Vo.ProjectLibrary
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class PictureWindow : TabDialogPage
     {
+    	public PictureWindow(params Vulcan.__Usual[] args) : base(args) { }
         /// <summary>
         /// Win32 open-file dialog flags, passed to SetStyle one at a time.
         /// </summary>

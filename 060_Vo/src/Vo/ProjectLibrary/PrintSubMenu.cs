@@ -9,6 +9,7 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet= System.Runtime.InteropServices.CharSet.Auto)]
     public class PrintSubMenu : global::Vo.ProjectLibrary._Menu
     {
+    	public PrintSubMenu(params Vulcan.__Usual[] args) : base(args) { }
         
         /// <summary>
         /// Each report gets the next free menu id and carries itself as the label cargo, so the

@@ -11,6 +11,7 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public partial class DynamicGUIDialog : Vo.Library.ResizableDialog
 	{
+		public DynamicGUIDialog(params Vulcan.__Usual[] args) : base(args) { }
 		/// <summary>
 		/// Filled with one value per data element when OK is pressed; before that it holds the
 		/// array sized by the number of labels.

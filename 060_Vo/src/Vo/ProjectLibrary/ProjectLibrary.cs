@@ -528,6 +528,7 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class _ComboBox : ComboBox
 	{
+		public _ComboBox(params Vulcan.__Usual[] args) : base(args) { }
 		public override __Usual CurrentText
 		{
 			get
@@ -544,6 +545,7 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class _DisableEnableFixedText : FixedText
 	{
+		public _DisableEnableFixedText(params Vulcan.__Usual[] args) : base(args) { }
 		[ClipperCallingConvention(new string[] { })]
 		public override __Usual Disable(params __Usual[] args)
 		{
@@ -565,6 +567,7 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class _RightSLE : rightSLE
 	{
+		public _RightSLE(params Vulcan.__Usual[] args) : base(args) { }
 		private const uint WM_RBUTTONDOWN = 0x0204;
 
 		[ClipperCallingConvention(new string[] { "oEvent" })]

@@ -15,6 +15,7 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class SaveChangeListSplitButtonController : SplitButtonController
     {
+    	public SaveChangeListSplitButtonController(params Vulcan.__Usual[] args) : base(args) { }
         /// <summary>
         /// Starts as the main button's symbol after Draw and then holds the last symbol passed to
         /// SaveMethodCalled.

@@ -15,6 +15,7 @@ namespace Vo.ProjectLibrary
 {
 	public class SplitWinWithDragAndDrop : Vo.Library.FixedSplitWindow
 	{
+		public SplitWinWithDragAndDrop(params Vulcan.__Usual[] args) : base(args) { }
 		private const int IDC_ARROW = 32512;
 		private const int IDC_NO = 32648;
 

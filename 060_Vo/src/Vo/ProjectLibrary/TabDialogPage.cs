@@ -10,6 +10,7 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class TabDialogPage : DialogWindow, IExport2Excel, IExport2Word
 	{
+		public TabDialogPage(params Vulcan.__Usual[] args) : base(args) { }
 		protected bool lControlsDrawn;
 
 		public virtual bool ControlsDrawn

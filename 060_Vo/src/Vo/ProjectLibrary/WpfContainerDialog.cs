@@ -14,6 +14,7 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public abstract class WpfContainerDialog : DialogWindow
 	{
+		public WpfContainerDialog(params Vulcan.__Usual[] args) : base(args) { }
 		public virtual WpfUserControl UserControl
 		{
 			set

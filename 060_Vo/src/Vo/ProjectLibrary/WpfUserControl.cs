@@ -14,6 +14,7 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class WpfUserControl : CustomControl
 	{
+		public WpfUserControl(params Vulcan.__Usual[] args) : base(args) { }
 		private ElementHost oHost;
 
 		[ClipperCallingConvention(new string[] { })]

@@ -14,6 +14,7 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public partial class _DropDownToolBar : _ToolBar
 	{
+		public _DropDownToolBar(params Vulcan.__Usual[] args) : base(args) { }
 		protected __Array _aDropDownMenus;
 
 		/// <summary>

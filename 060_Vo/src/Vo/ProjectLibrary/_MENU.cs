@@ -14,6 +14,7 @@ namespace Vo.ProjectLibrary
     /// </summary>
     public class _Menu : Vulcan.VO.Menu
     {
+    	public _Menu(params Vulcan.__Usual[] args) : base(args) { }
         protected Project oProject;
         protected int nPermissionGroup;
 

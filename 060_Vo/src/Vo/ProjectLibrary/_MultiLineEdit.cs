@@ -40,6 +40,7 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class _MultiLineEdit : Vulcan.VO.MultiLineEdit
 	{
+		public _MultiLineEdit(params Vulcan.__Usual[] args) : base(args) { }
 		[ClipperCallingConvention(new string[1]
     {
       "oEvent"

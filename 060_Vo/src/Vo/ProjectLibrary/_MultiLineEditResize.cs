@@ -38,6 +38,7 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class _MultiLineEditResize : _MultiLineEdit
 	{
+		public _MultiLineEditResize(params Vulcan.__Usual[] args) : base(args) { }
 		/// <summary>
 		/// Zero counts as not yet recorded, so the first check always reports.
 		/// </summary>

@@ -12,6 +12,7 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public partial class _MultiLineRichEdit : CustomControl
 	{
+		public _MultiLineRichEdit(params Vulcan.__Usual[] args) : base(args) { }
 		private const uint WM_COMMAND = 273u;
 		private const uint WM_PAINT = 15u;
 		private const ushort EN_CHANGE = 768;

@@ -8,6 +8,7 @@ namespace Vo.ProjectLibrary
 {
 	public class _ToolBar : ToolBar
 	{
+		public _ToolBar(params Vulcan.__Usual[] args) : base(args) { }
 		protected galtenix.Project oProject;
 		protected int nPermissionGroup;
 

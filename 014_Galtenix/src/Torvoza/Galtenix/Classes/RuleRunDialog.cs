@@ -13,6 +13,7 @@ namespace Torvoza.Galtenix.Classes;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class RuleRunDialog : DialogWindow
 {
+	public RuleRunDialog(params Vulcan.__Usual[] args) : base(args) { }
     public bool lReverse;
 
     [ClipperCallingConvention(new string[] { "oEvent" })]

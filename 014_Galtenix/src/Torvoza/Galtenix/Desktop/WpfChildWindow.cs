@@ -17,6 +17,7 @@ namespace Torvoza.Galtenix.Desktop
     /// </summary>
     public class WpfChildWindow : ChildWinForm
     {
+    	public WpfChildWindow(params Vulcan.__Usual[] args) : base(args) { }
         private Action oCloseAction;
 
         private DelegateCommand oCloseCommand;

@@ -17,6 +17,7 @@ namespace Torvoza.Galtenix.Excel {
     /// </summary>
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
     public abstract class ExcelExportWizard : Vulcan.VO.DialogWindow {
+    	public ExcelExportWizard(params Vulcan.__Usual[] args) : base(args) { }
         protected Torvoza.Galtenix.Classes.Project oProject;
         
         private global::ReportViewWindow oReportWindow;

@@ -21,6 +21,7 @@ namespace Torvoza.Galtenix.Excel
 	/// </summary>
 	public abstract class ExportOptionWindow : ReportOptionWindow
 	{
+		public ExportOptionWindow(params Vulcan.__Usual[] args) : base(args) { }
 		protected string cHeader;
 		protected string cDescription;
 		protected string cDynTablePrefix;

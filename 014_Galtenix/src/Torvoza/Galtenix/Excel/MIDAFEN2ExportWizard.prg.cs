@@ -29,6 +29,7 @@ namespace Torvoza.Galtenix.Excel
 
 	public class MIDAFEN2ExportWizard : Vulcan.VO.DialogWindow
 	{
+		public MIDAFEN2ExportWizard(params Vulcan.__Usual[] args) : base(args) { }
 		MIDAFEN2ExcelExport oExport;
 		Project oProject;
 		ReportViewWindow oReportWindow;

@@ -15,6 +15,7 @@ namespace Torvoza.Galtenix.Excel
   [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
   public class ProjectExportLevelDialog : DialogWindow
   {
+  	public ProjectExportLevelDialog(params Vulcan.__Usual[] args) : base(args) { }
     #region Attributes
 
     private Project oProject;

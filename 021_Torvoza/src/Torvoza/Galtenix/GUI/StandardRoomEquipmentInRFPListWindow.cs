@@ -8,6 +8,7 @@ namespace Torvoza.Galtenix.GUI
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class StandardRoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
 	{
+		public StandardRoomEquipmentInRFPListWindow(params Vulcan.__Usual[] args) : base(args) { }
 		[ClipperCallingConvention(new string[] { })]
 		override public void AddSpecialColumn(params __Usual[] a)
 		{

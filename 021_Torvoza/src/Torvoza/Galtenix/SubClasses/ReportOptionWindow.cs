@@ -11,6 +11,7 @@ namespace Torvoza.Galtenix.SubClasses
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public partial class ReportOptionWindow : Vo.ProjectLibrary.DynamicFlagWindow
     {
+    	public ReportOptionWindow(params Vulcan.__Usual[] args) : base(args) { }
 
         #region Attributes
 

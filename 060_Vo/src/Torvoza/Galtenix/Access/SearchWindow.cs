@@ -7,6 +7,7 @@ namespace Torvoza.Galtenix.Access
     /// </summary>
     public class OneBandSearchSLE : SearchSingleLineEdit
         {
+        	public OneBandSearchSLE(params Vulcan.__Usual[] args) : base(args) { }
             protected object oOwnerWindow;
             protected uint dwLastMessage;
         
@@ -27,6 +28,7 @@ namespace Torvoza.Galtenix.Access
 
     public class SearchSingleLineEdit : rightSLE
         {
+        	public SearchSingleLineEdit(params Vulcan.__Usual[] args) : base(args) { }
             private const uint WM_KEYUP = 0x0101;
             private const uint VK_RETURN = 0x0D;
 

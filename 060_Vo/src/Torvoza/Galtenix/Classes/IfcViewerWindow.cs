@@ -24,6 +24,7 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class IfcViewerWindow : ChildWinForm
 	{
+		public IfcViewerWindow(params Vulcan.__Usual[] args) : base(args) { }
 		protected Project oProject;
 	protected EvrevelViewerForm oViewerForm;
 	protected string cView;

@@ -10,6 +10,7 @@ namespace Torvoza.Galtenix.Library
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class GUIElementMultiLine : GUIElementAbstractText
     {
+    	public GUIElementMultiLine(params Vulcan.__Usual[] args) : base(args) { }
         protected string cLabelAbove;
         protected Vulcan.__Array aDim;
         protected int nDimType;

@@ -8,6 +8,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 {
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)] 	public class DynSearchWindow : AbstractSearchViewWindow
 	{
+		public DynSearchWindow(params Vulcan.__Usual[] args) : base(args) { }
 		public override void BuildSearchFields(params __Usual[] args)
 		{
 			// Starts with no search fields; every row comes from the owner's field tree.

@@ -12,6 +12,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 	/// </summary>
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)] 	public class PictureAndDocumentsTabPage : TabDialogPage
 	{
+		public PictureAndDocumentsTabPage(params Vulcan.__Usual[] args) : base(args) { }
 		protected PictureAndDocumentsSplitWindow oSplitWin;
 		protected Project oProject;
 		public override void DrawControls(params __Usual[] args)

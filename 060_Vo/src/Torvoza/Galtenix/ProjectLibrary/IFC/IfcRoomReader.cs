@@ -25,6 +25,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class IfcRoomReader : IfcReader
     {
+    	public IfcRoomReader(params Vulcan.__Usual[] args) : base(args) { }
         /// <exclude/>
         public virtual Vulcan.__Array _GetActiveRoomsInProject(string cExtraWhere, Vulcan.__Array aExtraWhereParams)
         {

@@ -18,6 +18,7 @@ namespace Torvoza.Galtenix.Frontend.WPF.Reports {
 	[Vulcan.Design.PRGAttribute ("")]
 	[System.Runtime.InteropServices.StructLayout (System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 	public class JrxmlReportManager : Torvoza.Galtenix.Frontend.WPF.Reports.ReportManager {
+		public JrxmlReportManager(params Vulcan.__Usual[] args) : base(args) { }
 		
 		[System.Diagnostics.DebuggerStepThroughAttribute ()]
 		[Vulcan.Internal.ClipperCallingConvention (new string[] {
