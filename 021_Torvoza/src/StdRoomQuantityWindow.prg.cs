@@ -1,6 +1,6 @@
 using Languages;
 using System.Collections.Generic;
-using Frontend.Infrastructure.Notification.Messenger;
+using static Frontend.Infrastructure.Notification.Messenger;
 using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Classes;

@@ -4,7 +4,7 @@ using Desktop.Common.Events;
 using Desktop.Common.Perspective;
 using Desktop.Reports.ExcelExport.Views;
 using Frontend.Infrastructure.DI;
-using Frontend.Infrastructure.Notification.Messenger;
+using static Frontend.Infrastructure.Notification.Messenger;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.ViewModel;
 using Torvoza.Galtenix.Settings.View;

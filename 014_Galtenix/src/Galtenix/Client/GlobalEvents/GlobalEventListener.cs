@@ -25,7 +25,7 @@ using Frontend.Infrastructure.Commands;
 using Frontend.Infrastructure.DI;
 using Frontend.Infrastructure.Events;
 using Frontend.Infrastructure.Multithreading;
-using Frontend.Infrastructure.Notification.Messenger;
+using static Frontend.Infrastructure.Notification.Messenger;
 using Infrastructure.Preferences;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.Services;

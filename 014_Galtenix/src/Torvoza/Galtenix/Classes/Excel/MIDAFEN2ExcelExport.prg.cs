@@ -5,12 +5,12 @@ using Vulcan.Internal;
 namespace Torvoza.Galtenix.Classes.Excel
 {
 	using global::Torvoza.Galtenix.Library;
-	using global::Infrastructure.Utils;
+	using static global::Infrastructure.Utils;
 	using global::Infrastructure.Preferences;
 	using global::Torvoza.Galtenix.Gui;
 	using global::Torvoza.Galtenix.Library;
 	using global::Torvoza.Galtenix.Language;
-	using global::Infrastructure.Utils;
+	using static global::Infrastructure.Utils;
 	using global::Infrastructure.Preferences;
 	using global::System.Windows.Forms;
 	using global::Torvoza.Galtenix.Gui;
