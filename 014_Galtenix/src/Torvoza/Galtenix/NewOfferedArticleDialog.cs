@@ -5,7 +5,7 @@ using Library;
 using Vo.ProjectLibrary;
 using Vulcan.VO;
 using Language;
-using Frontend.Controls.WPF;
+using global::Frontend.Controls.WPF;
 
 /// <summary>
 /// Edits the offered article held by oContainer; the caller reads it back through OfferedArticle

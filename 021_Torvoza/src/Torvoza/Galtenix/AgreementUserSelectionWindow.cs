@@ -1,16 +1,14 @@
-extern alias Vo;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.Internal;
 using VulcanRTFuncs;
-using Vo::Vo;
-using Vo::Vo.Library;
-using Vo::Vo.ProjectLibrary;
+using Vo;
+using Vo.Library;
+using Vo.ProjectLibrary;
 using System.ServiceModel;
 using Torvoza.Galtenix.Classes;
-using Vo::Vo.Library.Constants;
 using System.Windows.Forms;
 using Desktop.Common.Dialogs.Legacy;
 using Desktop.Common.Dialogs;
@@ -167,7 +165,7 @@ namespace Torvoza.Galtenix
 
 			// Example caption: "<label>: 12 - Chair (Oak)"; the bracketed name is left out when
 			// Name is empty.
-			this.Caption = (__Usual)(Torvoza.Galtenix.Languages.Language.GetLang("LANG_OFFERED_ARTICLE") + ": " + offeredArticle.TenderArticleNumber + " - " + offeredArticle.TenderArticleName + ((!Functions.Empty((__Usual)offeredArticle.Name)) ? (" (" + offeredArticle.Name + ")"): ""));
+			this.Caption = (__Usual)(Languages.Language.GetLang("LANG_OFFERED_ARTICLE") + ": " + offeredArticle.TenderArticleNumber + " - " + offeredArticle.TenderArticleName + ((!Functions.Empty((__Usual)offeredArticle.Name)) ? (" (" + offeredArticle.Name + ")"): ""));
 			oDetailWindow.Caption = this.Caption;
 			// The detail window is loaded after the caption so it takes the same title.
 			oDetailWindow.Load((DBRecord)oItem, true);
@@ -365,7 +363,7 @@ namespace Torvoza.Galtenix
 				// price field spec.
 				dynamicGUIDrawer.Add(new __Usual[]
 				{
-				Torvoza.Galtenix.Languages.Language.GetLang("LANG_AMOUNT"),
+				Languages.Language.GetLang("LANG_AMOUNT"),
 				dynamicItemContainer.bind(new __Usual[]
 				{
 					__Usual.op_Implicit(new GUIElementNumeric(new __Usual[]
@@ -382,7 +380,7 @@ namespace Torvoza.Galtenix
 				// project's currency list.
 				dynamicGUIDrawer.Add(new __Usual[]
 				{
-				Torvoza.Galtenix.Languages.Language.GetLang("LANG_CURRENCY"),
+				Languages.Language.GetLang("LANG_CURRENCY"),
 				dynamicItemContainer.bind(new __Usual[]
 				{
 					__Usual.op_Implicit(new GUIElementComboBox(new __Usual[]
@@ -397,7 +395,7 @@ namespace Torvoza.Galtenix
 				// Comment binds a multi-line box, sized 140 by 4, to COMMENT.
 				dynamicGUIDrawer.Add(new __Usual[]
 				{
-				Torvoza.Galtenix.Languages.Language.GetLang("LANG_COMMENT"),
+				Languages.Language.GetLang("LANG_COMMENT"),
 				dynamicItemContainer.bind(new __Usual[]
 				{
 					__Usual.op_Implicit(new GUIElementMultiLine(new __Usual[]
@@ -419,7 +417,7 @@ namespace Torvoza.Galtenix
 				__Usual.op_Implicit(dynamicGUIDrawer),
 				__Usual.op_Implicit(dynamicItemContainer),
 				__Usual.op_Implicit(oPC),
-				Torvoza.Galtenix.Languages.Language.GetLang("LANG_PRICE_CORRECTION")
+				Languages.Language.GetLang("LANG_PRICE_CORRECTION")
 				});
 				dynamicDrawerDBRecordDialog.Show(new __Usual[0]);
 				if (dynamicDrawerDBRecordDialog.Result == 1)

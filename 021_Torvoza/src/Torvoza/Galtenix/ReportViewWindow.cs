@@ -123,12 +123,12 @@ namespace Torvoza.Galtenix
             // the dialog directly.
             bool lIsNew = (bool)oExport.IsNew;
             if (!lIsNew ||
-            global::Library.Functions.YesNoBox(Torvoza.Galtenix.Languages.Language.GetLang("LANG_NEW_SAVE_REPORT"),
-            Torvoza.Galtenix.Languages.Language.GetLang("LANG_CREATE_NEW_EXCEL_EXPORT_WARNING"), this))
+            global::Library.Functions.YesNoBox(Languages.Language.GetLang("LANG_NEW_SAVE_REPORT"),
+            Languages.Language.GetLang("LANG_CREATE_NEW_EXCEL_EXPORT_WARNING"), this))
             {
                 Torvoza.Galtenix.ViewModel.NewExcelExportViewModel oInputVM =
                 new Torvoza.Galtenix.ViewModel.NewExcelExportViewModel(oExport);
-                bool lOk = (bool)Frontend.WPF.Dialogs.DialogHelper.StaticShowModalDialog(new Torvoza.Galtenix.View.NewExcelExportWindow(), oInputVM);
+                bool lOk = (bool)global::Frontend.WPF.Dialogs.DialogHelper.StaticShowModalDialog(new Torvoza.Galtenix.View.NewExcelExportWindow(), oInputVM);
                 if (lOk)
                 {
                     // The tree shows the export's own Name and Description, so they are copied
@@ -216,8 +216,8 @@ namespace Torvoza.Galtenix
             // Stays empty for new reports; only the existing-report branch fills it.
             string strStaticChoicesRest = "";
             if (!lIsNew ||
-            global::Library.Functions.YesNoBox(Torvoza.Galtenix.Languages.Language.GetLang("LANG_NEW_SAVE_REPORT"),
-            Torvoza.Galtenix.Languages.Language.GetLang("LANG_CREATE_NEW_REPORT_WARNING"), this))
+            global::Library.Functions.YesNoBox(Languages.Language.GetLang("LANG_NEW_SAVE_REPORT"),
+            Languages.Language.GetLang("LANG_CREATE_NEW_REPORT_WARNING"), this))
             {
                 JrxmlReportManager oReportManager = ((JrxmlReportManager)(object)this.oProject.ReportManager);
                 IContainer oContainer = Container.Instance;
@@ -250,7 +250,7 @@ namespace Torvoza.Galtenix
                 LevelItem oOldParent = oReport.Parent;
                 Torvoza.Galtenix.ViewModel.NewReportViewModel oInputVM =
                 new Torvoza.Galtenix.ViewModel.NewReportViewModel(oReport, this.oTreeWindow.CustomPDFLevel);
-                bool lOk = (bool)Frontend.WPF.Dialogs.DialogHelper.StaticShowModalDialog(new Torvoza.Galtenix.View.NewReportWindow(), oInputVM);
+                bool lOk = (bool)global::Frontend.WPF.Dialogs.DialogHelper.StaticShowModalDialog(new Torvoza.Galtenix.View.NewReportWindow(), oInputVM);
                 if (lOk)
                 {
                     // ParentStrId is "PDFCUSTOM" followed by the parent id. For example, parent id

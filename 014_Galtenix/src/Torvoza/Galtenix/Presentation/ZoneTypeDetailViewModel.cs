@@ -5,9 +5,9 @@ namespace Torvoza.Galtenix.Presentation
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Windows;
-    using Frontend.Controls.WPF.GridListView;
-    using Frontend.Infrastructure.Commands;
-    using Frontend.WPF.ViewModel;
+    using global::Frontend.Controls.WPF.GridListView;
+    using global::Frontend.Infrastructure.Commands;
+    using global::Frontend.WPF.ViewModel;
     using Torvoza.Galtenix.Classes;
     using Torvoza.Galtenix.Language;
     using Torvoza.Galtenix.ProjectLibrary.IFC;

@@ -283,11 +283,11 @@ namespace Torvoza.Galtenix.Excel
 
     protected virtual void InitWizard()
 		{
-			ObservableCollection<Frontend.Controls.WPF.GridListView.IGridAttributeDefinition> allColumns;
+			ObservableCollection<global::Frontend.Controls.WPF.GridListView.IGridAttributeDefinition> allColumns;
 
 			oExcelExporter.BuildExportAttributes();
 
-			allColumns = new ObservableCollection<Frontend.Controls.WPF.GridListView.IGridAttributeDefinition>();
+			allColumns = new ObservableCollection<global::Frontend.Controls.WPF.GridListView.IGridAttributeDefinition>();
 			oExcelExporter.FillExportAttributeCollection(allColumns);
 
 			oListView = new ExcelExportGridListViewDialog(this, oProject, allColumns);

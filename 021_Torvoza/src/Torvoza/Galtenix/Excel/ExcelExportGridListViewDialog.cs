@@ -10,7 +10,7 @@ using Vulcan.Internal;
 	using VulcanVOGUIClasses;
 	using VulcanVOWin32APILibrary;
 	using static VulcanRTFuncs.Functions;
-	using Frontend.Controls.WPF.GridListView;
+	using global::Frontend.Controls.WPF.GridListView;
 	using Vo.ProjectLibrary;
 	using Torvoza.Galtenix.Classes;
 	using Languages;
@@ -22,8 +22,8 @@ using Vulcan.Internal;
     /// </summary>
     public class ExcelExportGridListViewDialog : WpfContainerDialog
     {
-		private Frontend.Controls.WPF.GridListView.GridListViewColumnEditorControl oView;
-        private Frontend.Controls.WPF.GridListView.GridListViewColumnEditorViewModel oViewModel;
+		private global::Frontend.Controls.WPF.GridListView.GridListViewColumnEditorControl oView;
+        private global::Frontend.Controls.WPF.GridListView.GridListViewColumnEditorViewModel oViewModel;
 
 		private string cHeader;
         private string cDescription;
@@ -31,7 +31,7 @@ using Vulcan.Internal;
         /// <summary>
         /// Constructor
         /// </summary>
-        public ExcelExportGridListViewDialog(Vulcan.VO.Window oOwner, Torvoza.Galtenix.Classes.Project oProject, IList<Frontend.Controls.WPF.GridListView.IGridAttributeDefinition> columndefinitions) : base(oOwner) {
+        public ExcelExportGridListViewDialog(Vulcan.VO.Window oOwner, Torvoza.Galtenix.Classes.Project oProject, IList<global::Frontend.Controls.WPF.GridListView.IGridAttributeDefinition> columndefinitions) : base(oOwner) {
 
             cHeader = "";
             cDescription = "";
@@ -39,13 +39,13 @@ using Vulcan.Internal;
 			this.Size = new Dimension ( 600 , 310 );
 
             // the work class for the column editor control
-			oViewModel = new Frontend.Controls.WPF.GridListView.GridListViewColumnEditorViewModel ( columndefinitions );
+			oViewModel = new global::Frontend.Controls.WPF.GridListView.GridListViewColumnEditorViewModel ( columndefinitions );
             // The hosting dialog supplies its own buttons, so the editor's own OK and Cancel are
             // hidden.
             oViewModel.IsCancelAndOKButtonVisible = false;
             
 			// the column editor control
-			oView = new Frontend.Controls.WPF.GridListView.GridListViewColumnEditorControl ();
+			oView = new global::Frontend.Controls.WPF.GridListView.GridListViewColumnEditorControl ();
             oView.DataContext = oViewModel;
            
 		    // Init sub controls
@@ -171,7 +171,7 @@ using Vulcan.Internal;
             }
 
             // this will not work otherwise: because WPF needs a new object
-            oView.DataContext = oViewModel = new Frontend.Controls.WPF.GridListView.GridListViewColumnEditorViewModel(newcd);
+            oView.DataContext = oViewModel = new global::Frontend.Controls.WPF.GridListView.GridListViewColumnEditorViewModel(newcd);
             oViewModel.IsCancelAndOKButtonVisible = false;
         }
 

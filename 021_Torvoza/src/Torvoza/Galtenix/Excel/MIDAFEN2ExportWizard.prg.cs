@@ -45,7 +45,7 @@ namespace Torvoza.Galtenix.Excel
 			view.Height = 600;
 			view.Width = 800;
 			viewModel.CloseEventHandler = this.ExcelExportDialogClosed;
-			new Frontend.WPF.Dialogs.WpfUtilWrapper().ShowDialog(view, viewModel);
+			new global::Frontend.WPF.Dialogs.WpfUtilWrapper().ShowDialog(view, viewModel);
 		}
 	}
 }
