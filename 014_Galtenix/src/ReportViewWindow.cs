@@ -17,6 +17,7 @@ using Torvoza.Galtenix;
 using Vo.ProjectLibrary;
 using Usual = Vulcan.__Usual;
 using Array = Vulcan.__Array;
+using DialogWindow = Vulcan.VO.DialogWindow;
 
 public class ReportViewWindow : FixedSplitWindow
 {

@@ -11,6 +11,7 @@ using Vo.Library;
 using Torvoza.Galtenix.Library;
 
 using System.Runtime.InteropServices;
+using Window = Vulcan.VO.Window;
 
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]

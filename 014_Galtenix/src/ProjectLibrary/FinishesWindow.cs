@@ -13,6 +13,7 @@ using SYVARO.Finishes.Copy;
 using SYVARO.Finishes.Reports;
 using SYVARO.Finishes.SelectRoomTemplate;
 using Frontend.WPF.Dialogs;
+using Window = Vulcan.VO.Window;
 
 namespace ProjectLibrary
 {

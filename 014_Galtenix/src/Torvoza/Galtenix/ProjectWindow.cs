@@ -30,6 +30,7 @@ using MidafenViewModel = SYVARO.MainWindow.ViewModels.MidafenViewModel;
 using ArticleDocumentExporter = Torvoza.Galtenix.ArticleLibrary.DocumentExporter.ArticleDocumentExporter;
 using ArticleExcelImporterDialog = Torvoza.Galtenix.ProjectLibrary.ExcelArticleImporter.ArticleExcelImporterDialog;
 using ArticleImageExporter = Torvoza.Galtenix.ArticleLibrary.ImageExporter.ArticleImageExporter;
+using Pointer = Vulcan.VO.Pointer;
 
 
 namespace Torvoza.Galtenix

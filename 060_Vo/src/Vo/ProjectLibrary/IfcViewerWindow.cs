@@ -10,6 +10,7 @@ using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
 using static VulcanRTFuncs.Functions;
+using Color = System.Drawing.Color;
 
 namespace Vo.ProjectLibrary
 {

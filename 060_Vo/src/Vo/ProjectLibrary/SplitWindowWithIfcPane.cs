@@ -8,6 +8,7 @@ using Vulcan.Internal;
 using Vulcan.VO;
 using VulcanVOWin32APILibrary;
 using static VulcanRTFuncs.Functions;
+using Color = System.Drawing.Color;
 
 namespace Vo.ProjectLibrary
 {

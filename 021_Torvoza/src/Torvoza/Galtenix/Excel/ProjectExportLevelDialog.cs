@@ -8,6 +8,7 @@ using Torvoza.Galtenix.Classes;
 using Vulcan;
 using Vulcan.VO;
 using Action = System.Action;
+using DialogWindow = Vulcan.VO.DialogWindow;
 
 namespace Torvoza.Galtenix.Excel
 {

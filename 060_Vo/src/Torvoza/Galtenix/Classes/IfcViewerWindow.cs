@@ -14,6 +14,7 @@ using Torvoza.Galtenix.Language;
 using System.Drawing;
 
 using _system=System;
+using Color = System.Drawing.Color;
 
 namespace Torvoza.Galtenix.Classes
 {
