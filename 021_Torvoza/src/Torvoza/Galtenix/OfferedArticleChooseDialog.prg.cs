@@ -6,15 +6,16 @@ using Vo.ProjectLibrary;
 using Vo.Library;
 using Vulcan;
 using Vulcan.VO;
-using static Vulcan.VO.Functions;
+using static VulcanVOGUIClasses.Functions;
 using static VulcanRTFuncs.Functions;
-using static Library.Functions;
+using static global::Library.Functions;
 
 namespace Torvoza.Galtenix
 {
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class OfferedArticleChooseDialog : Vulcan.VO.DialogWindow
 	{
+		public OfferedArticleChooseDialog(params Vulcan.__Usual[] args) : base(args) { }
 		
 		
 		protected Project oProject

@@ -11,6 +11,7 @@ namespace Vulcan.Vo
     [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
     public class ReportViewOptionWindow : ReportOptionWindow
     {
+    	public ReportViewOptionWindow(params Vulcan.__Usual[] args) : base(args) { }
         protected FixedIcon oFixedIcon;
         protected FixedText oHeading;
         protected MultiLineEdit oMultiLine;
@@ -23,7 +24,7 @@ namespace Vulcan.Vo
         {
             // Base placeholder that only writes a debug line; subclasses such as the export window
             // replace it to do the actual work.
-            vc.Library.Functions.DebugOutput(new __Usual[] { "Please overwrite" });
+            global::Library.Functions.DebugOutput(new __Usual[] { "Please overwrite" });
         }
 
         public override string Description

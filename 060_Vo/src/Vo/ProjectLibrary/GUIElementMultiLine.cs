@@ -13,6 +13,7 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class GUIElementMultiLine : GUIElementAbstractText
 	{
+		public GUIElementMultiLine(params Vulcan.__Usual[] args) : base(args) { }
 		protected string cLabelAbove;
 		protected __Array aDim;
 		protected int nDimType;
@@ -194,7 +195,7 @@ namespace Vo.ProjectLibrary
 			if (!RT.Empty(cLabelAbove))
 			{
 				this.oFT = new _DisableEnableFixedText(oOwner, -1, new Point(oPoint.X, oPoint.Y - 20), new Dimension(_TextWidth(oOwner, cLabelAbove), 20), cLabelAbove);
-				oFT.Font(oOwner.Font);
+				oFT.Font = oOwner.Font;
 				oFT.Show();
 				oFT.OwnerAlignment = nLabelOwnerAlignment;
 				// The label sits 20 pixels above the point and the edit field gets the rest of the

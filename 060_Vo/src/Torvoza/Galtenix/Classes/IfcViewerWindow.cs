@@ -14,6 +14,7 @@ using Torvoza.Galtenix.Language;
 using System.Drawing;
 
 using _system=System;
+using Color = System.Drawing.Color;
 
 namespace Torvoza.Galtenix.Classes
 {
@@ -24,6 +25,7 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class IfcViewerWindow : ChildWinForm
 	{
+		public IfcViewerWindow(params Vulcan.__Usual[] args) : base(args) { }
 		protected Project oProject;
 	protected EvrevelViewerForm oViewerForm;
 	protected string cView;

@@ -18,6 +18,7 @@ namespace Torvoza.Galtenix.Frontend.WPF.Reports {
 	[Vulcan.Design.PRGAttribute ("")]
 	[System.Runtime.InteropServices.StructLayout (System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 	public class JrxmlReportManager : Torvoza.Galtenix.Frontend.WPF.Reports.ReportManager {
+		public JrxmlReportManager(params Vulcan.__Usual[] args) : base(args) { }
 		
 		[System.Diagnostics.DebuggerStepThroughAttribute ()]
 		[Vulcan.Internal.ClipperCallingConvention (new string[] {
@@ -241,7 +242,7 @@ namespace Torvoza.Galtenix.Frontend.WPF.Reports {
 			var cCompleteUrl = oProject.AppData.ReportServerName + "/" + oUrl.ToString ();
 			if (VulcanRTFuncs.Functions.Len (cCompleteUrl) > 2080)
 			{
-				Library.Functions.ErrorMsgBox (Torvoza.Galtenix.Language.Language.GetLang ("LANG_ERROR"), Torvoza.Galtenix.Language.Language.GetLang ("LANG_REPORT_URL_TOO_LONG"), ((Vulcan.VO.Window)oProject.ShellWindow));
+				global::Library.Functions.ErrorMsgBox (Torvoza.Galtenix.Language.Language.GetLang ("LANG_ERROR"), Torvoza.Galtenix.Language.Language.GetLang ("LANG_REPORT_URL_TOO_LONG"), ((Vulcan.VO.Window)oProject.ShellWindow));
 				return false;
 			}
 		
