@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+using System.Linq;
+using Desktop.Rooms.Commands;
+using Desktop.Rooms.RoomDialog;
+using Domain;
+using Galtenix.Tests.Domain;
+using Infrastructure.ORM;
+using Xunit;
+
+namespace Galtenix.Tests.DesktopParts
+{
+    public class RoomDialogAndEquipmentTests
+    {
+        // D6: the room dialog's next/previous buttons step through the rooms in scope; a refused
+        // load (unsaved changes kept) leaves the current room, and the ends disable the buttons.
+        [Fact]
+        public void Room_dialog_steps_through_the_rooms_in_scope_and_stays_when_a_load_is_refused()
+        {
+            var loaded = new List<string>();
+            var accept = true;
+            var navigator = new NextPrevNavigatorHelper<string>(room => { loaded.Add(room); return accept; }, () => true);
+            navigator.SetScope(new List<string> { "101", "102", "103" });
+            navigator.SetCurrent("101");
+
+            Assert.False(navigator.GoPrevCommand.CanExecute(null));
+            navigator.GoNextCommand.Execute(null);
+            navigator.GoNextCommand.Execute(null);
+            Assert.Equal(new[] { "102", "103" }, loaded);
+            Assert.False(navigator.GoNextCommand.CanExecute(null));
+
+            accept = false;
+            navigator.GoPrevCommand.Execute(null);
+            navigator.GoPrevCommand.Execute(null);
+            Assert.Equal(new[] { "102", "103", "102", "102" }, loaded);
+
+            // a room outside the scope, or a dialog that may not move, offers neither direction
+            navigator.SetCurrent("999");
+            Assert.False(navigator.GoNextCommand.CanExecute(null) || navigator.GoPrevCommand.CanExecute(null));
+            var locked = new NextPrevNavigatorHelper<string>(room => true, () => false);
+            locked.SetScope(new List<string> { "101", "102" });
+            locked.SetCurrent("101");
+            Assert.False(locked.GoNextCommand.CanExecute(null));
+        }
+
+        // D8: which equipment lists a room has is read from room_equipment_type and kept for the rooms
+        // last asked for; asking for another room, or clearing, reads the database again.
+        [Fact]
+        public void Room_equipment_lists_are_cached_for_the_rooms_last_asked_for()
+        {
+            using (var kernel = new DomainServiceKernel())
+            {
+                // EquipmentListType's mapper reads this map, which 012's schema still lacks (reported to domain).
+                kernel.Run("CREATE TABLE IF NOT EXISTS equipment_list_type_responsibility_map (equipment_list_type_id integer, responsibility text);");
+                kernel.Run("INSERT INTO equipment_list_type (id, name, position) VALUES (1, 'FF&E', 1), (2, 'Finishes', 2);" +
+                           "INSERT INTO room (id, name) VALUES (10, 'Office'), (20, 'Lab');" +
+                           "INSERT INTO room_equipment_type (type, room_id, equipment_list_type_id) VALUES (1, 10, 1), (1, 20, 2);");
+                var cache = new RoomEquipmentTypeCache(kernel.Get<IDbItemBuilder<RoomEquipmentType>>());
+
+                Assert.True(cache.DoesRoomHaveGivenEquipmentList(10, 1));
+                Assert.False(cache.DoesRoomHaveGivenEquipmentList(10, 2));
+
+                kernel.Run("INSERT INTO room_equipment_type (type, room_id, equipment_list_type_id) VALUES (1, 10, 2);");
+                Assert.False(cache.DoesRoomHaveGivenEquipmentList(10, 2));
+
+                Assert.Equal(new[] { 2 }, cache.GetAllForRoom(20).Select(t => t.Id));
+                Assert.True(cache.DoesRoomHaveGivenEquipmentList(10, 2));
+
+                kernel.Run("DELETE FROM room_equipment_type WHERE room_id = 10 AND equipment_list_type_id = 1;");
+                Assert.True(cache.DoesRoomHaveGivenEquipmentList(10, 1));
+                cache.Clear();
+                Assert.False(cache.DoesRoomHaveGivenEquipmentList(10, 1));
+            }
+        }
+    }
+}
