@@ -21,6 +21,7 @@ using Integration.Desktop;
 using Integration.Ifc;
 using Integration.Ifc.Model;
 using ControlType = Infrastructure.Property.Model.ControlType;
+using IExProperty = global::Ifc.Base.IExProperty;
 using Frontend.WPF.Services;
 
 

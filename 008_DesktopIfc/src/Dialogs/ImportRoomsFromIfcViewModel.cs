@@ -36,7 +36,7 @@ namespace Desktop.Ifc.Dialogs
         private readonly DbItemBuilder<Room> roomBuilder;
         private readonly IExternalDataSourceRegistry dataSourceRegistry;
         private readonly IExternalObjectHandler<Room, IExternalRoom> ifcHandler;
-        private readonly SyncManager<IExternalRoom, Room> syncManager;
+        private readonly Integration.Desktop.SyncManager<IExternalRoom, Room> syncManager;
         private readonly Lazy<IOpenIfcConfigurationDialog> openConfigurationDialog;
         private readonly IRoomIfcConfigurationManager configProvider;
 

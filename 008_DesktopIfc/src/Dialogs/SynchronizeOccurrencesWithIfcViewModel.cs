@@ -32,7 +32,7 @@ namespace Desktop.Ifc.Dialogs
         private const string UpdateDbKey = "ifc-occsync-update-db";
 
         private readonly IExternalObjectHandler<Domain.Occurrence, IExternalOccurrence> ifcHandler;
-        private readonly SyncManager<IExternalOccurrence, Domain.Occurrence> syncManager;
+        private readonly Integration.Desktop.SyncManager<IExternalOccurrence, Domain.Occurrence> syncManager;
         private readonly IDbItemBuilder<Domain.Occurrence> reader;
         private readonly ReadOnlyList<DbAttributeDefinition> attributes;
         private readonly IUserPreferenceService preference;
@@ -58,7 +58,7 @@ namespace Desktop.Ifc.Dialogs
             ConfigName = Languages.Language.GetLang("LANG_USING_CONFIGURATION") + " " + configuration.Name;
 
             attributes = configuration.AllGaltenixDbAttributes.OfType<DbAttributeDefinition>().AsReadOnly();
-            syncManager = new SyncManager<IExternalOccurrence, Domain.Occurrence>(configuration, userPermission, executer, messageBoxService, current.Name);
+            syncManager = new Integration.Desktop.SyncManager<IExternalOccurrence, Domain.Occurrence>(configuration, userPermission, executer, messageBoxService, current.Name);
             SetupOptions();
 
             // A stored preference never enables an update the user lacks rights for; both default

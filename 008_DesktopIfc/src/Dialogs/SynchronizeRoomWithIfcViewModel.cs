@@ -30,7 +30,7 @@ namespace Desktop.Ifc.Dialogs
         private const string UpdateDbKey = "ifc-roomsync-update-db";
 
         private readonly IExternalObjectHandler<Domain.Room, IExternalRoom> ifcHandler;
-        private readonly SyncManager<IExternalRoom, Domain.Room> syncManager;
+        private readonly Integration.Desktop.SyncManager<IExternalRoom, Domain.Room> syncManager;
         private readonly IDbItemBuilder<Domain.Room> roomReader;
         private readonly ReadOnlyList<DbAttributeDefinition> attributes;
         private readonly IUserPreferenceService preference;
@@ -56,7 +56,7 @@ namespace Desktop.Ifc.Dialogs
             var levelToSync = scope.For<RoomLevel>().Selection.Get().FirstOrDefault();
             var selectedRooms = scope.For<Domain.Room>().Selection.Get().Select(r => r.Id).ToList();
             
-            syncManager = new SyncManager<IExternalRoom, Domain.Room>(configuration, userPermission, executer, messageBoxService, current.Name);
+            syncManager = new Integration.Desktop.SyncManager<IExternalRoom, Domain.Room>(configuration, userPermission, executer, messageBoxService, current.Name);
 
             var options = new SynchronizeRoomWithIfcOptions
             {
