@@ -15,6 +15,7 @@ using Infrastructure.ORM.Persistence;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Extensions;
 using Languages;
+using IArticleDisplayablePropertyMapperSettings = Domain.Services.IArticleDisplayablePropertyMapperSettings;
 
 namespace Desktop.Articles.Commands {
     public class CreateArticleCommand : Common.Commands.DesktopCommand {

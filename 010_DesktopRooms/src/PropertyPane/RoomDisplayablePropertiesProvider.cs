@@ -23,6 +23,7 @@ using Infrastructure.Property.Model;
 using Infrastructure.Units;
 using Infrastructure.Data;
 using Desktop.Common;
+using IRoomDisplayablePropertyMapperSettings = Domain.Services.Rooms.IRoomDisplayablePropertyMapperSettings;
 
 namespace Desktop.Rooms.PropertyPane
 {

@@ -17,6 +17,7 @@ using Infrastructure.Property.Model;
 using Infrastructure.Extensions;
 using Infrastructure.ORM.Internal;
 using Language = Languages.Language;
+using IRoomLevelDisplayablePropertyMapperSettings = Domain.Services.Rooms.IRoomLevelDisplayablePropertyMapperSettings;
 
 namespace Desktop.Rooms.PropertyPane
 {

@@ -25,6 +25,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using IArticleLevelSelectionDialogService = Desktop.Common.Dialogs.Articles.IArticleLevelSelectionDialogService;
 
 namespace Desktop.Systems.Commands
 {

@@ -22,6 +22,7 @@ using Infrastructure.ORM.Persistence;
 using System.Windows.Interop;
 using System.Windows;
 using Torvoza.Galtenix.Language;
+using IComponentFactory = Domain.Services.Components.IComponentFactory;
 
 namespace Desktop.Systems.Commands
 {

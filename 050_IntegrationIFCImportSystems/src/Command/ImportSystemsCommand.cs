@@ -14,6 +14,7 @@ using Integration.IFCImport.Systems.ViewModel;
 
 using System.Windows.Threading;
 using Torvoza.Galtenix.Classes;
+using IProject = Domain.IProject;
 
 namespace Integration.IFCImport.Systems.Command
 {

@@ -11,6 +11,7 @@ using Torvoza.Galtenix.ORM;
 using Infrastructure.Data;
 using System.Collections.Generic;
 using System.Linq;
+using IProject = Domain.IProject;
 
 namespace Integration.IFCImport.Systems.Model
 {

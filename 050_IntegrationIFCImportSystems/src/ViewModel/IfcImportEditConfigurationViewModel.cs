@@ -23,6 +23,7 @@ using Integration.IFCImport.Systems.Model;
 using Torvoza.Galtenix.Resources;
 using System.Windows;
 using System.Windows.Data;
+using IUser = Domain.IUser;
 
 namespace Integration.IFCImport.Systems.ViewModel
 {

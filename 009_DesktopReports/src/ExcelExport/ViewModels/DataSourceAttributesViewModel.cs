@@ -12,6 +12,7 @@ using Frontend.WPF.ViewModel;
 using Infrastructure.ORM.Persistence;
 using Infrastructure.ORM.Property.Mapper;
 using Integration.Office.ExcelExport.ExcelColumns;
+using ISaveable = Desktop.Common.ViewModels.ISaveable;
 using static Frontend.Infrastructure.Notification.Messenger;
 
 namespace Desktop.Reports.ExcelExport.ViewModels

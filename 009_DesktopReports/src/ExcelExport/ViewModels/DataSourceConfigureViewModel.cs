@@ -13,6 +13,7 @@ using Infrastructure.Notification;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;
 using Integration.Office.ExcelExport.ExcelColumns;
+using ISaveable = Desktop.Common.ViewModels.ISaveable;
 
 namespace Desktop.Reports.ExcelExport.ViewModels
 {

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using ISaveable = Desktop.Common.ViewModels.ISaveable;
 
 namespace Desktop.Reports.ExcelExport.ViewModels
 {

@@ -12,6 +12,7 @@ using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Notification;
 using Integration.Office.ExcelExport.ExcelColumns;
 using Infrastructure.Extensions;
+using ISaveable = Desktop.Common.ViewModels.ISaveable;
 
 
 namespace Desktop.Reports.ExcelExport.ViewModels

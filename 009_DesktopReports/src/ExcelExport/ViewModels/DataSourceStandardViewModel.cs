@@ -16,6 +16,7 @@ using Frontend.WPF.ViewModel;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;
 using Integration.Office.ExcelExport.ExcelColumns;
+using ISaveable = Desktop.Common.ViewModels.ISaveable;
 
 namespace Desktop.Reports.ExcelExport.ViewModels
 {

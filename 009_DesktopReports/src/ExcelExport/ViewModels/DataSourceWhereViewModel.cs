@@ -11,6 +11,7 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Extensions;
 using System.Runtime.Serialization;
+using ISaveable = Desktop.Common.ViewModels.ISaveable;
 
 namespace Desktop.Reports.ExcelExport.ViewModels
 {

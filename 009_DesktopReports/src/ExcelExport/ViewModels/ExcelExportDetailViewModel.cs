@@ -22,6 +22,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Forms = System.Windows.Forms;
+using ISaveable = Desktop.Common.ViewModels.ISaveable;
 
 namespace Desktop.Reports.ExcelExport.ViewModels
 {
