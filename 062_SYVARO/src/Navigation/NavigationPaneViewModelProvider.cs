@@ -11,6 +11,7 @@ using Torvoza.Galtenix.MVVM.Multithreading;
 using Torvoza.Galtenix.ORM;
 using SYVARO.Navigation;
 using SYVARO.Navigation.Ifc;
+using IUser = Domain.IUser;
 
 namespace SYVARO.Navigation {
     /// <summary>

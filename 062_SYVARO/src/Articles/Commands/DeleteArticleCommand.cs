@@ -10,6 +10,7 @@ using Torvoza.Galtenix.Language;
 using SYVARO.Commands;
 using Frontend.WPF.Dialogs;
 using Article = Domain.Article;
+using IProject = Domain.IProject;
 
 namespace SYVARO.Articles.Commands
 {

@@ -28,6 +28,7 @@ using Integration.Concepts.ExternalDataSources.ArticleLevels;
 using Integration.Concepts.ExternalDataSources.Articles;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
+using IProject = Domain.IProject;
 
 namespace SYVARO.Articles.ViewModels
 {

@@ -18,6 +18,7 @@ using SYVARO.Occurrences.Commands;
 using SYVARO.Products.Commands;
 using SYVARO.Specification.ViewModels;
 using Language = Torvoza.Galtenix.Language.Language;
+using IProject = Domain.IProject;
 
 namespace SYVARO.Articles.ViewModels
 {

@@ -18,6 +18,8 @@ using Infrastructure.ORM.Persistence;
 using Infrastructure.ORM.Property.Mapper;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
+using IUser = Domain.IUser;
+using IProject = Domain.IProject;
 
 namespace SYVARO.Components.Commands
 {

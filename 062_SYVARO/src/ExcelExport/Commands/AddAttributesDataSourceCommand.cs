@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using SYVARO.ExcelExport.Domain.ExcelExport;
+using ExcelExportDataSource = SYVARO.ExcelExport.Domain.ExcelExport.ExcelExportDataSource;
 using SYVARO.ExcelExport.Domain;
 using SYVARO.ExcelExport.ExcelColumns;
 using SYVARO.ExcelExport.ViewModels;

@@ -6,6 +6,7 @@ using Torvoza.Galtenix.Language;
 using System.Collections.Generic;
 using System.Linq;
 using SYVARO.ExcelExport.Domain.ExcelExport;
+using ExcelExportDataSource = SYVARO.ExcelExport.Domain.ExcelExport.ExcelExportDataSource;
 using SYVARO.ExcelExport.ViewModels;
 
 namespace SYVARO.ExcelExport.Commands

@@ -10,6 +10,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using SYVARO.Files.Model;
 using SYVARO.Files.Services;
+using IProject = Domain.IProject;
 
 namespace SYVARO.Files.Commands
 {

@@ -9,6 +9,7 @@ using Infrastructure.FileService;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using SYVARO.Files.Model;
+using IProject = Domain.IProject;
 
 namespace SYVARO.Files.Commands
 {

@@ -11,6 +11,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
 using SYVARO.Files.Model;
+using IProject = Domain.IProject;
 
 namespace SYVARO.Files.Commands
 {

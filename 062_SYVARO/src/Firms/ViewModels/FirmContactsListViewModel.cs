@@ -16,6 +16,7 @@ using SYVARO.Firms.Services;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
+using IUser = Domain.IUser;
 
 namespace SYVARO.Firms.ViewModels
 {

@@ -31,6 +31,7 @@ namespace SYVARO.Log.LogEntryList
 
     using Occurrence = Domain.Occurrence;
     using System = Domain.System;
+    using IProject = Domain.IProject;
 
     #endregion
 

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SYVARO.Occurrences.ViewModels;
 using SYVARO.Rooms.Dialog;
+using IProject = Domain.IProject;
 
 namespace SYVARO.Occurrences.Commands
 {

@@ -19,6 +19,7 @@ using Infrastructure.Data;
 using Domain.Services.Systems;
 using SYVARO.Products.Commands;
 using SYVARO.Files.Commands;
+using IProject = Domain.IProject;
 
 namespace SYVARO.Occurrences.ViewModels
 {

@@ -25,6 +25,7 @@ using Integration.Concepts.ExternalDataSources.Articles;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
+using IProject = Domain.IProject;
 
 namespace SYVARO.Occurrences.ViewModels
 {

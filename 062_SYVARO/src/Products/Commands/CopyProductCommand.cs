@@ -8,6 +8,7 @@ using Domain;
 using Domain.Services.Products;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
+using IUser = Domain.IUser;
 
 namespace SYVARO.Products.Commands
 {

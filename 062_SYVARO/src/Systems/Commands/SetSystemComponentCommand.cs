@@ -16,6 +16,7 @@ using Infrastructure.ORM.Attribute;
 using Infrastructure.Data;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Classes;
+using IUser = Domain.IUser;
 
 namespace SYVARO.Systems.Commands
 {

@@ -16,6 +16,7 @@ using SYVARO.Files.Model;
 using SYVARO.Files.ViewModels;
 using SYVARO.Files.ViewModels.Dialog;
 using Infrastructure.Framework.Configuration;
+using IUser = Domain.IUser;
 
 namespace SYVARO.Articles.Dialogs.ArticleDialog
 {

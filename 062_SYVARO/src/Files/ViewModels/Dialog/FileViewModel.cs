@@ -46,6 +46,8 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ORM;
 using File = Domain.File;
+using IUser = Domain.IUser;
+using IProject = Domain.IProject;
 
 namespace SYVARO.Files.ViewModels.Dialog
 {

@@ -41,6 +41,7 @@ namespace SYVARO.PropertyPane.Provider.DbParametricItem
   using SYVARO.Products.Commands;
 
   using StringExtensions = global::StringExtensions;
+  using IProject = Domain.IProject;
 
   public class OccurrenceDisplayablePropertiesProvider : DbParametricItemDisplayablePropertiesProvider<Occurrence>
   {

@@ -31,6 +31,8 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
     using Occurrences.Commands;
     using Products.Commands;
     using VisibilityRules;
+    using IUser = Domain.IUser;
+    using IProject = Domain.IProject;
 
     /// <summary>
     /// Ribbon tab for placed equipment items. Buttons are built fresh on each OnBuildGroups call,
