@@ -10,6 +10,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
     using Torvoza.Galtenix.Language;
     using Torvoza.Galtenix.Library;
     using Vo.Library;
+    using IfcConfiguration = Vo.Library.IfcConfiguration;
     using System.Collections.Generic;
     using System.Windows;
     using System.Xml.Serialization;

@@ -1,10 +1,7 @@
 namespace Torvoza.Galtenix.View {
-	using System.Data.Objects;
 	using System.Windows;
 	using System.Windows.Controls;
 	using Domain;
-	using Domain.Loaders;
-	using UIClasses;
 	using Torvoza.Galtenix.ViewModel;
 	using Desktop.Common;
 	using PGK.Extensions;
