@@ -19,6 +19,7 @@ using Infrastructure.ORM.Persistence;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Property.Model;
 using Languages;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Articles.Commands
 {

@@ -26,6 +26,7 @@ using Frontend.WPF.Icons;
 using Frontend.WPF.Services;
 using Desktop.Articles.Commands;
 using Languages;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Articles.PropertyPane
 {

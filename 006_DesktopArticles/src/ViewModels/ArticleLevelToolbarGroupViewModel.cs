@@ -6,6 +6,7 @@ using Desktop.Common.Toolbar.Controls;
 using Domain;
 using Infrastructure.Extensions;
 using Frontend.Infrastructure.Notification;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Articles.ViewModels
 {

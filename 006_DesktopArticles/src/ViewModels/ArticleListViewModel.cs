@@ -34,6 +34,7 @@ using Integration.Concepts.ConnectionStatus;
 using Integration.Concepts.ExternalDataSources;
 using Integration.Concepts.ExternalDataSources.Articles;
 using Languages;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Articles.ViewModels
 {

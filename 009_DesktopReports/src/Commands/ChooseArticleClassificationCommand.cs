@@ -12,6 +12,7 @@ using Frontend.Infrastructure.Notification;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Filter;
 using Languages;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Reports.Commands
 {

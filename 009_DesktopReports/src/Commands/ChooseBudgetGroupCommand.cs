@@ -12,6 +12,7 @@ using Frontend.Infrastructure.Notification;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Filter;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Reports.Commands
 {

@@ -11,6 +11,7 @@ using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Filter;
 using Languages;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Reports.Commands
 {

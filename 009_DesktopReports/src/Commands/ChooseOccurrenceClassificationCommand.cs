@@ -10,6 +10,7 @@ using Domain;
 using Frontend.Infrastructure.Notification;
 using Infrastructure.ORM;
 using Languages;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Reports.Commands
 {

@@ -13,6 +13,7 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Filter;
 using Languages;
 using Infrastructure.Extensions;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Reports.Commands
 {

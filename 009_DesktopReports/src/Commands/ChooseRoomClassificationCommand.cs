@@ -9,6 +9,7 @@ using Domain;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Infrastructure.Notification;
 using Infrastructure.ORM;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Reports.Commands
 {

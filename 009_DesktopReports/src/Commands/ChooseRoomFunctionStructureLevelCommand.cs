@@ -11,6 +11,7 @@ namespace Desktop.Reports.Commands
   using Infrastructure.Extensions;
 
   using Languages;
+  using IItemCache = Domain.Services.IItemCache;
 
   /// <summary>
   /// Opens a single-choice dropdown of room function structure levels and stores the chosen level,

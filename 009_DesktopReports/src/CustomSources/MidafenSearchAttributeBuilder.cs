@@ -7,6 +7,7 @@ using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.SearchColumns;
 using Languages;
+using IItemCache = Domain.Services.IItemCache;
 
 
 namespace Desktop.Reports.CustomSources

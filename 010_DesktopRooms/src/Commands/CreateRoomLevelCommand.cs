@@ -14,6 +14,7 @@ using Infrastructure.Extensions;
 using Infrastructure.ORM.Persistence;
 using Infrastructure.ORM.Property.Mapper;
 using Languages;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Rooms.Commands
 {

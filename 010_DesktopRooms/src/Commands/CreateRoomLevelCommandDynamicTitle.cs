@@ -8,6 +8,7 @@ using Infrastructure.Data;
 using Infrastructure.Extensions;
 using Infrastructure.ORM.Persistence;
 using Languages;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Rooms.Commands
 {

@@ -9,6 +9,7 @@ using Frontend.WPF.Dialogs;
 using Infrastructure.Data;
 using Infrastructure.ORM.Persistence;
 using Languages;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Rooms.Commands
 {

@@ -7,6 +7,7 @@ using Infrastructure.Data;
 using Infrastructure.ORM.Persistence;
 using Languages;
 using Infrastructure.Extensions;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Rooms.Commands
 {

@@ -4,6 +4,7 @@ using Desktop.Common.Events;
 using Frontend.Infrastructure.Notification;
 using Domain;
 using Languages;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Rooms.Commands
 {

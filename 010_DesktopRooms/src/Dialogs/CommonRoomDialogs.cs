@@ -27,6 +27,7 @@ using Infrastructure.ORM.AvailabilityRules;
 using Infrastructure.ORM.Filter;
 using Infrastructure.ORM.Property.Mapper;
 using Languages;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Rooms.Dialogs
 {

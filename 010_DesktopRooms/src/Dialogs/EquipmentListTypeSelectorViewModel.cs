@@ -7,6 +7,7 @@ using Infrastructure.Preferences;
 using Infrastructure.Notification;
 using System.Windows;
 using Infrastructure.Extensions;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Rooms.Dialogs
 {

@@ -17,6 +17,7 @@ using Infrastructure.ORM.Filter;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Syntax;
 using Language = Languages.Language;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Rooms.Dialogs
 {

@@ -13,6 +13,7 @@ using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;
 using Languages;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Rooms.Import
 {

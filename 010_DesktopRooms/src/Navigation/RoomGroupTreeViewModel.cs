@@ -11,6 +11,7 @@ using Frontend.WPF.DragAndDrop;
 using Frontend.WPF.Multithreading;
 using Infrastructure.Extensions;
 using Languages;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Rooms.Navigation
 {

@@ -24,6 +24,7 @@ using Infrastructure.Units;
 using Infrastructure.Data;
 using Desktop.Common;
 using IRoomDisplayablePropertyMapperSettings = Domain.Services.Rooms.IRoomDisplayablePropertyMapperSettings;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Rooms.PropertyPane
 {

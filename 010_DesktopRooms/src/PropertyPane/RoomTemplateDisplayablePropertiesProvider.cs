@@ -20,6 +20,7 @@ using System.Linq.Expressions;
 using Desktop.Common.DynGui.GuiElements;
 using Infrastructure.Extensions;
 using Frontend.WPF.Icons;
+using IItemCache = Domain.Services.IItemCache;
 namespace Desktop.Rooms.PropertyPane
 {
     /// <summary>

@@ -30,6 +30,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Input;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Rooms.RoomList
 {

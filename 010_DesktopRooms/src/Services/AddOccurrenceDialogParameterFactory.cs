@@ -8,6 +8,7 @@ using Infrastructure.ORM.Attribute;
 using Domain;
 using Domain.Services.EquipmentLists;
 using Infrastructure.Data;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Rooms.Services
 {

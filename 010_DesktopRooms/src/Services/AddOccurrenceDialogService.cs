@@ -6,6 +6,7 @@ using Domain;
 using System.Linq;
 using Desktop.Common.Events;
 using Domain.Services.EquipmentLists;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Rooms.Services
 {

@@ -3,8 +3,10 @@ using System.Linq;
 
 using Domain;
 
+using Infrastructure.ORM;
 using Infrastructure.ORM.Filter;
 using Infrastructure.Extensions;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Rooms.TemplateUsageList
 {

@@ -15,6 +15,7 @@ using Frontend.Infrastructure.Notification;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Extensions;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Rooms.TemplateUsageList
 {

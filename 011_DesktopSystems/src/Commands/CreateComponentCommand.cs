@@ -26,6 +26,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using IArticleLevelSelectionDialogService = Desktop.Common.Dialogs.Articles.IArticleLevelSelectionDialogService;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Systems.Commands
 {

@@ -20,6 +20,7 @@ namespace Desktop.Systems.DialogServices
 
     using Infrastructure.Data;
     using Infrastructure.Extensions;
+    using IItemCache = Domain.Services.IItemCache;
 
     /// <summary>   View model for the create system component view.
     ///             This view model is registered as view first, hence the name of

@@ -13,6 +13,7 @@ using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Property.Model;
 using Languages;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Systems.PropertyPane
 {

@@ -14,6 +14,7 @@ using Torvoza.Galtenix.Midafen.IfcImport.Model;
 using Torvoza.Edm;
 using Torvoza.MVVM;
 using TaskDialogInterop;
+using IProgress = global::IProgress;
 
 namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel
 {

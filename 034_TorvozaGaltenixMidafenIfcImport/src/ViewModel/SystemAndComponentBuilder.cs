@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows.Threading;
+using IProgress = global::IProgress;
 
 namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel
 {

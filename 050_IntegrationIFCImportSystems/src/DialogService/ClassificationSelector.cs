@@ -10,6 +10,7 @@ using Desktop.Common.Classification;
 using Integration.IFCImport.Systems.Model;
 
 using System.Windows;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Integration.IFCImport.Systems.DialogService
 {

@@ -21,6 +21,7 @@ using IProject = Domain.IProject;
 namespace Torvoza.Galtenix.Settings.ViewModel
 {
     using Language = Languages.Language;
+    using IItemCache = Domain.Services.IItemCache;
     public class SettingsDialogViewModel : ViewModelBase
     {
         readonly string projectId;

@@ -10,7 +10,7 @@ namespace Desktop.Reports.Commands.ContextMenuItemsCommands
     /// <summary>
     /// Deletes a spreadsheet-export folder through the export level service.
     /// </summary>
-    public class DeleteExcelExportFolderCommand : DeleteFolderCommandBase<ExcelExportLevel, ExcelExport>
+    public class DeleteExcelExportFolderCommand : DeleteFolderCommandBase<ExcelExportLevel, Domain.ExcelExport>
     {
         private readonly IExcelExportLevelService excelExportLevelService;
 

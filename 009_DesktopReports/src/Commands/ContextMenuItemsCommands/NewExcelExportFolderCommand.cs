@@ -9,7 +9,7 @@ namespace Desktop.Reports.Commands.ContextMenuItemsCommands
     /// <summary>
     /// Creates spreadsheet-export folders, saved through the export level service.
     /// </summary>
-    public class NewExcelExportFolderCommand : NewFolderCommandBase<ExcelExportLevel, ExcelExport>
+    public class NewExcelExportFolderCommand : NewFolderCommandBase<ExcelExportLevel, Domain.ExcelExport>
     {
         private readonly IExcelExportLevelService excelExportLevelService;
 

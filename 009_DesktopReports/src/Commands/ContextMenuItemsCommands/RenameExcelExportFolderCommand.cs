@@ -4,7 +4,7 @@ using Frontend.Infrastructure.Notification;
 
 namespace Desktop.Reports.Commands.ContextMenuItemsCommands
 {
-    public class RenameExcelExportFolderCommand : RenameFolderCommandBase<ExcelExportLevel, ExcelExport>
+    public class RenameExcelExportFolderCommand : RenameFolderCommandBase<ExcelExportLevel, Domain.ExcelExport>
     {
         public RenameExcelExportFolderCommand(Mediator scope, IRenameExcelExportLevelHandler renameExcelExportLevelHandler) : base(scope, renameExcelExportLevelHandler)
         {

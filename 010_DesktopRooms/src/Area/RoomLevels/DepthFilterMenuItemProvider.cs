@@ -5,6 +5,7 @@ using Desktop.Common.Toolbar.Controls;
 using Domain;
 using Frontend.Infrastructure.Commands;
 using Infrastructure.Extensions;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Rooms.Area.RoomLevels
 {

@@ -28,6 +28,7 @@ using Integration.Concepts.ConnectionStatus;
 using Integration.Concepts.ExternalDataSources.Rooms;
 using Integration.Concepts.Model;
 using Languages;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Rooms.Area.RoomLevels
 {

@@ -7,6 +7,7 @@ using Domain;
 using Frontend.Infrastructure.Commands;
 using Frontend.WPF.ViewModel;
 using Languages;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Rooms.Dialogs.ConvertRoomTemplate
 {

@@ -4,6 +4,7 @@ using Domain;
 using Infrastructure.Framework.Execution;
 using Languages;
 using Ninject;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Rooms.EquipmentList.Finishes
 {

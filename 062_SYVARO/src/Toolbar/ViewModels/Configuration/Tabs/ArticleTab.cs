@@ -95,7 +95,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         /// and any visibility rules see the same selection and pane state as the rest of the
         /// toolbar.
         /// </summary>
-        protected override IEnumerable<ToolbarGroupViewModel> OnBuildGroups()
+        protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
         {
             var groups = new List<ToolbarGroupViewModel>();
             // The main article group lays its ten buttons out in 4 columns; only Create and Open

@@ -63,7 +63,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         /// Two groups are built: the document commands, then a layout group with the single view
         /// switch. The list order is the order they appear on the ribbon.
         /// </summary>
-        protected override IEnumerable<ToolbarGroupViewModel> OnBuildGroups()
+        protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
         {
             var result = new List<ToolbarGroupViewModel>();
 

@@ -30,7 +30,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
             Header = Language.GetLang("LANG_EXPORT");
         }
 
-        protected override IEnumerable<ToolbarGroupViewModel> OnBuildGroups()
+        protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
         {
             var result = new List<ToolbarGroupViewModel>();
 

@@ -55,7 +55,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         /// Three groups are built: company create and delete, contact create and delete, and pane
         /// toggles. The list order is the order they appear on the ribbon.
         /// </summary>
-        protected override IEnumerable<ToolbarGroupViewModel> OnBuildGroups()
+        protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
         {
             var result = new List<ToolbarGroupViewModel>();
 

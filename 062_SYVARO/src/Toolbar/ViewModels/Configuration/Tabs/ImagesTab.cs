@@ -45,7 +45,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
                     };
         }
 
-        protected override IEnumerable<ToolbarGroupViewModel> OnBuildGroups()
+        protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
         {
             var result = new List<ToolbarGroupViewModel>();
 

@@ -29,7 +29,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 			Header = Language.GetLang("LANG_LOG");
 		}
 
-		protected override IEnumerable<ToolbarGroupViewModel> OnBuildGroups()
+		protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
 		{
 			List<ToolbarGroupViewModel> groups = new List<ToolbarGroupViewModel>();
 

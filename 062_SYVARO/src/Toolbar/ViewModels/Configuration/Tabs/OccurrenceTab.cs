@@ -97,7 +97,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         /// <summary>
         /// Builds three groups in display order: occurrence, product, then search.
         /// </summary>
-        protected override IEnumerable<ToolbarGroupViewModel> OnBuildGroups()
+        protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
         {
             ObservableCollection<ToolbarGroupViewModel> groups = new ObservableCollection<ToolbarGroupViewModel>();
 

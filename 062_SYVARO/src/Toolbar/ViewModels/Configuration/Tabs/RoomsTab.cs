@@ -30,7 +30,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
             return rules;
         }
 
-        protected override IEnumerable<ToolbarGroupViewModel> OnBuildGroups()
+        protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
         {
             // Passing an empty button array makes the group show only its header and image.
             return new List<ToolbarGroupViewModel>() {new ToolbarGroupViewModel(new ToolbarButtonViewModel[0], 0)

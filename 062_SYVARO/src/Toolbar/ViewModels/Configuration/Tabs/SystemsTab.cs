@@ -86,7 +86,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         /// <summary>
         /// Builds three groups in order: component, system, search.
         /// </summary>
-        protected override IEnumerable<ToolbarGroupViewModel> OnBuildGroups()
+        protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
         {
             List<ToolbarGroupViewModel> groups = new List<ToolbarGroupViewModel>();
             // The component group passes 2 after its buttons. Only the two create buttons set

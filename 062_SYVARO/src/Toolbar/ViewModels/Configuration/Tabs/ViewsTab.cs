@@ -50,7 +50,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
             return result;
         }
 
-        protected override IEnumerable<ToolbarGroupViewModel> OnBuildGroups()
+        protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
         {
             var result = new List<ToolbarGroupViewModel>();
 
