@@ -30,9 +30,9 @@ namespace SYVARO.MainWindow.Layout {
 		/// <summary>
 		/// Rebuilt on every read, so it follows perspective changes.
 		/// </summary>
-		public IList MenuItems {
+		public IList<object> MenuItems {
 			get {
-				var items = new List<MenuItem>();
+				var items = new List<object>();
 
 				foreach (var layout in this.layoutManager.Layouts
 					.Where(l => l.ForPerspective == this.perspectiveManager.CurrentPerspective)) {

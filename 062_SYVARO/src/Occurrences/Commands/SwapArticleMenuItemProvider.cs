@@ -78,12 +78,12 @@ namespace SYVARO.Occurrences.Commands
             }
         }
 
-        public IList MenuItems
+        public IList<object> MenuItems
         {
             get
             {
                 ReadOnlyCollection<Occurrence> result = scope.For<Occurrence>().Selection.Get();
-                return this.GetSwapMenuItems(result);
+                return this.GetSwapMenuItems(result)?.Cast<object>().ToList();
             }
         }
 
