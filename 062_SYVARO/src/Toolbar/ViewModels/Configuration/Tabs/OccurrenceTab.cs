@@ -31,6 +31,8 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
     using Occurrences.Commands;
     using Products.Commands;
     using VisibilityRules;
+    using IUser = Domain.IUser;
+    using IProject = Domain.IProject;
 
     /// <summary>
     /// Ribbon tab for placed equipment items. Buttons are built fresh on each OnBuildGroups call,
@@ -95,7 +97,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         /// <summary>
         /// Builds three groups in display order: occurrence, product, then search.
         /// </summary>
-        protected override IEnumerable<ToolbarGroupViewModel> OnBuildGroups()
+        protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
         {
             ObservableCollection<ToolbarGroupViewModel> groups = new ObservableCollection<ToolbarGroupViewModel>();
 
