@@ -15,10 +15,10 @@ namespace Torvoza.Galtenix.ArchiCAD
 	/// </summary>
 	public class SyncDataManager : ICanSyncData<Occurrence, ACObjectItem>
 	{
-		private readonly SyncManagerBase<ACObjectItem, Occurrence> syncManager;
+		private readonly Integration.Desktop.SyncManagerBase<ACObjectItem, Occurrence> syncManager;
 		private readonly bool updateDbItemData;
 
-		public SyncDataManager(SyncManagerBase<ACObjectItem, Occurrence> syncManager, bool updateDbItemData)
+		public SyncDataManager(Integration.Desktop.SyncManagerBase<ACObjectItem, Occurrence> syncManager, bool updateDbItemData)
 		{
 			this.syncManager = syncManager;
 			this.updateDbItemData = updateDbItemData;

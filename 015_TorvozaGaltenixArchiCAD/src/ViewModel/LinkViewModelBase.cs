@@ -198,7 +198,7 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 
         protected HashSet<string> LinkedDbItems { get; set; }
 
-        protected SyncManagerBase<TExternalItem, TDbItem> SyncManager { get; set; }
+        protected Integration.Desktop.SyncManagerBase<TExternalItem, TDbItem> SyncManager { get; set; }
 
         protected DbItemBuilder<TDbLevelItem> DbLevelItemBuilder
         {

@@ -19,6 +19,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using ModelItemFilter = Torvoza.Galtenix.ArchiCAD.Classes.ModelItemFilter;
 
 namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 {
@@ -168,6 +169,6 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 				new ModelItemFilter(GetObjectsOption.SameLibraryPart, "Objects of the same library part")
 			};
 
-		protected override SyncManagerBase<ACObjectItem, Article> GetSyncManager(IAttributeConfigurationExtended config) => new ACSyncManager<ACObjectItem, Article>(config);
+		protected override Integration.Desktop.SyncManagerBase<ACObjectItem, Article> GetSyncManager(IAttributeConfigurationExtended config) => new ACSyncManager<ACObjectItem, Article>(config);
 	}
 }

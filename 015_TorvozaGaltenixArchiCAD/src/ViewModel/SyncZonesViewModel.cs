@@ -157,7 +157,7 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel {
                 new ModelItemFilter(GetZoneOption.Selected, "Selected zones")
             };
         }
-        protected override SyncManagerBase<AcZoneItem, Room> GetSyncManager(IAttributeConfigurationExtended config) => new ACSyncManager<AcZoneItem, Room>(config);
+        protected override Integration.Desktop.SyncManagerBase<AcZoneItem, Room> GetSyncManager(IAttributeConfigurationExtended config) => new ACSyncManager<AcZoneItem, Room>(config);
         private ImageSource GetZoneImage(string zoneId) {
             // Falls back to 1080 pixels when no export size preference is stored; the calculator
             // then derives the thumbnail size for this zone from it.

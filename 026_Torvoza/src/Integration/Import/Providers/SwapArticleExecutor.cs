@@ -7,6 +7,7 @@ using Integration.Components;
 using Integration.Components.Concepts;
 using Integration.Import.Services;
 using Languages;
+using Occurrence = Domain.Occurrence;
 
 namespace Integration.Import.Providers
 {

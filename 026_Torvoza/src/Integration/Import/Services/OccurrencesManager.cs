@@ -9,6 +9,7 @@ namespace Integration.Import.Services
     using Integration.Components.Concepts;
     using Integration.Components.Loading.Planned;
     using Languages;
+    using Occurrence = Domain.Occurrence;
 
     public class OccurrencesManager : IOccurrencesManager
     {

@@ -5,6 +5,7 @@ namespace Integration.Import.Services
     using Integration.Components;
     using Integration.Components.Concepts;
     using Integration.Components.Loading.Planned;
+    using Article = Domain.Article;
 
     /// <summary>
     /// Thin lookup from internal planned article id to the domain article.

@@ -22,12 +22,12 @@ namespace Torvoza.Galtenix.Revit
     {
         private readonly ICreateSharedParametersService sharedParameterCreator;
         private readonly IAttributeConfiguration configuration;
-        private readonly SyncManagerBase<IRevitInstance, TPlannedOccurrence> syncManager;
+        private readonly Integration.Desktop.SyncManagerBase<IRevitInstance, TPlannedOccurrence> syncManager;
         private readonly bool updateDbItemData;
 
         public SyncDataManager(ICreateSharedParametersService sharedParameterCreator,
             IAttributeConfiguration configuration,
-            SyncManagerBase<IRevitInstance, TPlannedOccurrence> syncManager,
+            Integration.Desktop.SyncManagerBase<IRevitInstance, TPlannedOccurrence> syncManager,
             bool updateDbItemData)
         {
             this.sharedParameterCreator = sharedParameterCreator;

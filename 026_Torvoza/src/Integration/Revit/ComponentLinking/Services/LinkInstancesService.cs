@@ -9,6 +9,7 @@ using Integration.Components.Loading.Planned;
 using Torvoza.Galtenix.Revit;
 using Torvoza.Galtenix.Revit.ComponentLinking;
 using Torvoza.Galtenix.Revit.Classes;
+using Occurrence = Domain.Occurrence;
 
 namespace Integration.Revit.ComponentLinking.Services
 {

@@ -29,7 +29,7 @@ using Infrastructure.ORM.Attribute;
         private readonly IRevitCommandData data;
         private readonly DbItemBuilder<Domain.ArticleFile> articleFileReader;
         private readonly Domain.IUserPermission user;
-        private readonly SyncManager<Classes.RevitElementType, Domain.Article> syncer;
+        private readonly Integration.Desktop.SyncManager<Classes.RevitElementType, Domain.Article> syncer;
 
         public FamilyLibraryService(IRevitCommandData data, IAttributeConfiguration config, ISqlExecuter sqlExecuter, IMessageBoxService messageBoxService, IFileProgress fileProgress) {
             this.config = config;
@@ -49,7 +49,7 @@ using Infrastructure.ORM.Attribute;
             var attributeProvider = Container.Instance.Get<IDefaultAttributeConfigurationProvider>();
 
             var attributeConfig = attributeProvider.GetCurrentArticleAttributeConfiguration(new RevitCommandDataWrapper(data));
-            this.syncer = new SyncManager<RevitElementType, Domain.Article>(attributeConfig, user, sqlExecuter, messageBoxService, "");
+            this.syncer = new Integration.Desktop.SyncManager<RevitElementType, Domain.Article>(attributeConfig, user, sqlExecuter, messageBoxService, "");
 
             this.exporter = new FamilyFileExporter(data);
         }

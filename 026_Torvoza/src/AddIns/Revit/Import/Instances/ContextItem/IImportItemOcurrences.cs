@@ -10,6 +10,7 @@ using Torvoza.Galtenix.Revit.ComponentLinking;
 using Torvoza.Galtenix.Revit.ComponentLinking.Services;
 using System;
 using System.Collections.Generic;
+using Occurrence = Domain.Occurrence;
 
 namespace AddIns.Revit.Import.Instances.ContextItem
 {

@@ -8,6 +8,7 @@ using Integration.Components;
 using Integration.Components.Concepts;
 using Integration.Import;
 using Torvoza.Galtenix.Revit.Classes;
+using Occurrence = Domain.Occurrence;
 
 namespace AddIns.Revit.Import.Instances.ContextItem
 {

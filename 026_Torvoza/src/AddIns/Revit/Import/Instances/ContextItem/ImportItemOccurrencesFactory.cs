@@ -37,6 +37,7 @@ using Torvoza.Galtenix.Revit.Components;
 using static Torvoza.Galtenix.Revit.Scenarios;
 using Torvoza.Galtenix.Revit.Wrappers;
 using Torvoza.Galtenix.Services.Domain;
+using Occurrence = Domain.Occurrence;
 
 namespace AddIns.Revit.Import.Instances.ContextItem
 {

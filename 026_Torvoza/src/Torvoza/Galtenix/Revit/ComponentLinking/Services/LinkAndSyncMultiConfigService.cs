@@ -18,6 +18,7 @@ using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Instance;
 using Torvoza.Galtenix.Revit.RevitServices;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;
+using Occurrence = Domain.Occurrence;
 
 namespace Torvoza.Galtenix.Revit.ComponentLinking.Services
 {

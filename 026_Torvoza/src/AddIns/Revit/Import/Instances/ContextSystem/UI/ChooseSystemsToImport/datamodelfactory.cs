@@ -19,6 +19,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Infrastructure.Syntax;
+using Occurrence = Domain.Occurrence;
 
 namespace AddIns.Revit.Import.Instances.ContextSystem.UI.ChooseSystemsToImport
 {
