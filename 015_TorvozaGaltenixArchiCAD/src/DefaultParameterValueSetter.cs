@@ -39,7 +39,7 @@ public class WriteObjectParameterValues : ICanWriteParameterValues {
 		var ifcAttributesToSet = remainingParamsToWrite
 			.Where(x => ifcAttributeParser.IsIFCAttributeDefinition(x.ParamName))
 			.Where(x => x.Value!=null)
-			.Select(x => new u<ParameterValue ,IAmIFCAttributeHeader>(x, ifcAttributeParser.Parse (x.ParamName)))
+			.Select(x => new ParsingResult<ParameterValue ,IAmIFCAttributeHeader>(x, ifcAttributeParser.Parse (x.ParamName)))
 			.ToList();
 		foreach (var ifcAttributeToSet in ifcAttributesToSet) {
 			// Only writes reported as successful are echoed back, marked defined and editable; a
@@ -57,7 +57,7 @@ public class WriteObjectParameterValues : ICanWriteParameterValues {
 		var ifcPropertiesToSet = remainingParamsToWrite
 			.Where(x => ifcPropertyParser.IsIFCPropertyDefinition(x.ParamName))
 			.Where(x => x.Value!=null)
-			.Select(x => new u<ParameterValue, IAmIFCPropertyHeader>(x, ifcPropertyParser.Parse (x.ParamName)))
+			.Select(x => new ParsingResult<ParameterValue, IAmIFCPropertyHeader>(x, ifcPropertyParser.Parse (x.ParamName)))
 			.ToList();
 
 		foreach (var ifcPropertyToSet in ifcPropertiesToSet) {
@@ -79,8 +79,8 @@ public class WriteObjectParameterValues : ICanWriteParameterValues {
 		// parse every section of the list of parameter values setting them on the element property values
 		var elementPropertyValues = remainingParamsToWrite
 			.Where(x => serializer.IsValidFormat(x.ParamName))
-			.Select(x => new u<ParameterValue, ACPropertyDefinition>(x, serializer.Deserialize(x.ParamName)))
-			.Select(x => new u<ParameterValue, ACPropertyValue>(x.Source, new ACPropertyValue {
+			.Select(x => new ParsingResult<ParameterValue, ACPropertyDefinition>(x, serializer.Deserialize(x.ParamName)))
+			.Select(x => new ParsingResult<ParameterValue, ACPropertyValue>(x.Source, new ACPropertyValue {
 				ParamName  = x.Parsed.PropertyName,
 				GroupName  = x.Parsed.GroupName,
 				Value      = x.Source.Value,
@@ -152,7 +152,7 @@ public class WriteZoneParameterValues : ICanWriteParameterValues {
 		var ifcAttributesToSet = paramsToSet
 			.Where(x => ifcAttributeParser.IsIFCAttributeDefinition(x.ParamName))
 			.Where(x => x.Value!=null)
-			.Select(x => new u<ParameterValue, IAmIFCAttributeHeader>(x, ifcAttributeParser.Parse (x.ParamName)))
+			.Select(x => new ParsingResult<ParameterValue, IAmIFCAttributeHeader>(x, ifcAttributeParser.Parse (x.ParamName)))
 			.ToList();
 		foreach (var ifcAttributeToSet in ifcAttributesToSet) {
 			if (ifcAttbsWriter.WriteIFCAttributeValue(elemGuid, ifcAttributeToSet.Parsed.Name, ifcAttributeToSet.Parsed.IFCType, ifcAttributeToSet.Source.Value)) {
@@ -166,7 +166,7 @@ public class WriteZoneParameterValues : ICanWriteParameterValues {
 		var ifcPropertiesToSet = paramsToSet
 			.Where(x => ifcPropertyParser.IsIFCPropertyDefinition(x.ParamName))
 			.Where(x => x.Value!=null)
-			.Select(x => new u<ParameterValue, IAmIFCPropertyHeader>(x, ifcPropertyParser.Parse (x.ParamName)))
+			.Select(x => new ParsingResult<ParameterValue, IAmIFCPropertyHeader>(x, ifcPropertyParser.Parse (x.ParamName)))
 			.ToList();
 
 		foreach (var ifcPropertyToSet in ifcPropertiesToSet) {
@@ -188,8 +188,8 @@ public class WriteZoneParameterValues : ICanWriteParameterValues {
 			// parse every section of the list of parameter values setting them on the element property values
 			var zonePropertyValues = remainingParamsToWrite
 				.Where(x => zonePropDefSerializer.IsValidFormat(x.ParamName))
-				.Select(x => new u<ParameterValue, ACPropertyDefinition>(x, zonePropDefSerializer.Deserialize(x.ParamName)))
-				.Select(x => new u<ParameterValue, ACPropertyValue>(x.Source, new ACPropertyValue {
+				.Select(x => new ParsingResult<ParameterValue, ACPropertyDefinition>(x, zonePropDefSerializer.Deserialize(x.ParamName)))
+				.Select(x => new ParsingResult<ParameterValue, ACPropertyValue>(x.Source, new ACPropertyValue {
 					ParamName  = x.Parsed.PropertyName,
 					GroupName  = x.Parsed.GroupName,
 					Value      = x.Source.Value,

@@ -5,6 +5,12 @@ namespace Torvoza.Galtenix.ArchiCAD
 	/// </summary>
 	internal struct ParsingResult<TOrigin, TResult>
 	{
+		public ParsingResult(TOrigin source, TResult parsed) : this()
+		{
+			Source = source;
+			Parsed = parsed;
+		}
+
 		public TOrigin Source { get; set; }
 		public TResult Parsed { get; set; }
 	}

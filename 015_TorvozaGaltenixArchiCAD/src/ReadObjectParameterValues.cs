@@ -68,21 +68,21 @@ public class ReadObjectParameterValues : ICanReadElementParameterValues
         remainingParameterDescriptors = remainingParameterDescriptors.Where((string p) => !ifcPropertyDescriptors.Select((ParsingResult<string, IAmIFCPropertyHeader> x) => x.Source).Contains(p) && !ifcAttributeDescriptors.Select((ParsingResult<string, IAmIFCAttributeHeader> x) => x.Source).Contains(p)).ToList();
         // Only descriptors the serializer accepts as property definitions are deserialized; the
         // rest stay in the remaining list for the last reader.
-        List<t<string, ACPropertyDefinition>> objectPropertyParameters = (from x in remainingParameterDescriptors
+        List<ParsingResult<string, ACPropertyDefinition>> objectPropertyParameters = (from x in remainingParameterDescriptors
                                                                           where serializer.IsValidFormat(x)
-                                                                          select new t<string, ACPropertyDefinition>(x, serializer.Deserialize(x))).ToList();
-        IEnumerable<ACPropertyValue> values = implReadObjectPropertyValues.ReadElementPropertyValues(elementGuid, objectPropertyParameters.Select((t<string, ACPropertyDefinition> x) => x.Parsed));
+                                                                          select new ParsingResult<string, ACPropertyDefinition>(x, serializer.Deserialize(x))).ToList();
+        IEnumerable<ACPropertyValue> values = implReadObjectPropertyValues.ReadElementPropertyValues(elementGuid, objectPropertyParameters.Select((ParsingResult<string, ACPropertyDefinition> x) => x.Parsed));
         foreach (ACPropertyValue propertyValue in values)
         {
             // A value is matched back to its descriptor by group and property name; First throws
             // if the reader returns a value no requested definition matches.
-            t<string, ACPropertyDefinition> t = objectPropertyParameters.First((t<string, ACPropertyDefinition> x) => x.Parsed.GroupName == propertyValue.GroupName && x.Parsed.PropertyName == propertyValue.ParamName);
+            ParsingResult<string, ACPropertyDefinition> t = objectPropertyParameters.First((ParsingResult<string, ACPropertyDefinition> x) => x.Parsed.GroupName == propertyValue.GroupName && x.Parsed.PropertyName == propertyValue.ParamName);
             // Values found as properties, defined or not, are removed so the final reader does not
             // report them again.
-            remainingParameterDescriptors.Remove(t.StringId);
+            remainingParameterDescriptors.Remove(t.Source);
             yield return new ParameterValue
             {
-                ParamName = t.StringId,
+                ParamName = t.Source,
                 Value = propertyValue.Value,
                 IsDefined = propertyValue.IsDefined,
                 IsEditable = propertyValue.IsEditable

@@ -65,7 +65,7 @@ public class ReadZoneParameterValues : ICanReadElementParameterValues
         // Skipping on empty keeps the property reader from being called with no definitions.
         if (remainingParameterDescrs.Any())
         {
-            var zonePropDefs = remainingParameterDescrs.Where(propertyDefinitionParser.IsValidFormat).Select(x => new t<string, ACPropertyDefinition>(x, propertyDefinitionParser.Deserialize(x))).ToList();
+            var zonePropDefs = remainingParameterDescrs.Where(propertyDefinitionParser.IsValidFormat).Select(x => new ParsingResult<string, ACPropertyDefinition>(x, propertyDefinitionParser.Deserialize(x))).ToList();
             var zonePropertyValues = readElementPropertiesServices.ReadElementPropertyValues(elementGuid, zonePropDefs.Select(x => x.Parsed));
             // Undefined property values are skipped, so their descriptors stay in the list and get
             // a second chance from the general reader.
@@ -74,10 +74,10 @@ public class ReadZoneParameterValues : ICanReadElementParameterValues
                 // First throws if a returned defined value matches no requested group and property
                 // name.
                 var foundPropDef = zonePropDefs.First(x => x.Parsed.GroupName == propertyValue.GroupName && x.Parsed.PropertyName == propertyValue.ParamName);
-                remainingParameterDescrs.Remove(foundPropDef.StringId);
+                remainingParameterDescrs.Remove(foundPropDef.Source);
                 yield return new ParameterValue
                 {
-                    ParamName = foundPropDef.StringId,
+                    ParamName = foundPropDef.Source,
                     Value = propertyValue.Value,
                     IsDefined = propertyValue.IsDefined,
                     IsEditable = propertyValue.IsEditable

@@ -27,9 +27,8 @@ namespace Torvoza.Galtenix.ArchiCAD
 		public SyncDataResultContainer SyncData(Occurrence dbItem, IEnumerable<ACObjectItem> modelItems, IEnumerable<IAttributeConfigurationElement> configurationElements = null)
 		{
 			var resultCollector = new SyncDataResultContainer();
-			// Warnings are not ignored and model items are deleted without asking; every outcome
-			// ends up in the collector.
-			syncManager.SyncItemData(dbItem, null, modelItems, updateDbItemData: updateDbItemData, ignoreWarnings: false, confirmModelItemDelete: false, resultCollector: resultCollector, configurationElements: configurationElements);
+			// Neither side is new; every outcome ends up in the collector.
+			syncManager.SyncItemData(dbItem, null, modelItems, updateDbItemData, false, false, resultCollector, configurationElements);
 			return resultCollector;
 		}
 	}

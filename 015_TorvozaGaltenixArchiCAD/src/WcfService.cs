@@ -77,7 +77,7 @@ namespace Torvoza.Galtenix.ArchiCAD
 					// of matching a zone with an empty key.
 					foreach (var zone in string.IsNullOrWhiteSpace(roomKeyParameterValue) ? Enumerable.Empty<AcZoneItem>() : this.zonesProvider.GetModelItems(GetZoneOption.AllInProject, config.KeyAttributeDefinition.ExternalAttributeDefinition)) //don't attempt linking if key value is missing - ensures no random zone gets selected
 					{
-						var parameterOnZone = zoneParametersReader.GetParameterValues(zone.Id, zoneKeyParameter).FirstOrDefault();
+						var parameterOnZone = zoneParametersReader.GetParameterValues(zone.Id, new[] { zoneKeyParameter }).FirstOrDefault();
 						// The first zone whose key matches is selected, and any later matches are
 						// ignored.
 						if (parameterOnZone.IsDefined && roomKeyParameterValue == parameterOnZone.Value)
@@ -119,7 +119,7 @@ namespace Torvoza.Galtenix.ArchiCAD
 				{
 					foreach (var zone in string.IsNullOrWhiteSpace(roomKeyParameterValue) ? Enumerable.Empty<AcZoneItem>() : this.zonesProvider.GetModelItems(GetZoneOption.AllInProject, roomConfig.KeyAttributeDefinition.ExternalAttributeDefinition)) //don't attempt linking if key value is missing - ensures no random zone gets selected
 					{
-						var parameterOnZone = zoneParametersReader.GetParameterValues(zone.Id, zoneKeyParameter).FirstOrDefault();
+						var parameterOnZone = zoneParametersReader.GetParameterValues(zone.Id, new[] { zoneKeyParameter }).FirstOrDefault();
 						if (parameterOnZone.IsDefined && roomKeyParameterValue == parameterOnZone.Value)
 						{
 							// Only objects inside the matched zone whose key value equals the

@@ -86,7 +86,7 @@ namespace Torvoza.Galtenix.ArchiCAD
 			var zoneLinkInfo = zoneLinkInfoProvider.GetZoneLinkInfo(zoneGuid, parameterIdOnZone); //get Name and value of key parameter
 			// The parameter is read fresh each time because the configuration can change after the
 			// zone was cached.
-			var parameterOnZone = Container.NinjectInstance.Kernel.Get<ReadZoneParameterValues>().GetParameterValues(zoneGuid, parameterIdOnZone).FirstOrDefault(); //Have to request parameter every time since user can change config after opening this
+			var parameterOnZone = Container.NinjectInstance.Kernel.Get<ReadZoneParameterValues>().GetParameterValues(zoneGuid, new[] { parameterIdOnZone }).FirstOrDefault(); //Have to request parameter every time since user can change config after opening this
 			zoneLinkInfo = new ACElementInfo { Guid = zoneGuid, IsEditable = zoneLinkInfo.IsEditable, IsKeyParamDefined = parameterOnZone.IsDefined, Name = zoneLinkInfo.Name, KeyParamValue = parameterOnZone.Value };
 
 			var linker = new Integration.Concepts.GetLinkedDbItem<AcZoneItem, Room>(config, Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.RoomBuilder);

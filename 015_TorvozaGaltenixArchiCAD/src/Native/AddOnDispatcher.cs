@@ -77,13 +77,13 @@ namespace Torvoza.Galtenix.ArchiCAD.Native
         }
 
         /// <summary>
-        /// Order of checks matters: a user cancel maps to AddOnException, and the product error to
+        /// Order of checks matters: an add-on error (such as a user cancel) maps to AddOnException, and the product error to
         /// GaltenixException, both with the message only; any other code becomes a generic
         /// Exception with the native call stack appended.
         /// </summary>
         private static void ReportError(ErrorDescription errDesc)
         {
-            if (errDesc.ErrCode == ErrorCode.UserCanceled) {
+            if (errDesc.ErrCode == ErrorCode.AddOnException) {
                 throw new AddOnException(errDesc.Message);
             }
             if (errDesc.ErrCode == ErrorCode.GaltenixException) {

@@ -14,6 +14,7 @@ using Languages;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 
 namespace Torvoza.Galtenix.ArchiCAD.PropertyPanel;
+using Language = Languages.Language;
 
 /// <summary>
 /// View model for the panel that offers to link the single external element selected in the model

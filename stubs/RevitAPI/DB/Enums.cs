@@ -461,6 +461,7 @@ namespace Autodesk.Revit.DB {
         Elevation,
         FloorPlan,
         ThreeD,
+        Section,
     }
 
     public enum ViewFamily {

@@ -56,6 +56,14 @@ namespace Autodesk.Revit.DB {
             return p;
         }
 
+        public FamilyParameter AddParameter(string parameterName, BuiltInParameterGroup parameterGroup, ParameterType parameterType, bool isInstance) {
+            if (get_Parameter(parameterName) != null)
+                throw new Autodesk.Revit.Exceptions.ArgumentException("A family parameter named " + parameterName + " already exists.");
+            var p = new FamilyParameter(new InternalDefinition(parameterName, parameterType) { ParameterGroup = parameterGroup });
+            parameters.Add(p);
+            return p;
+        }
+
         public void Set(FamilyParameter p, string value) { Store(p, value); }
         public void Set(FamilyParameter p, double value) { Store(p, value); }
         public void Set(FamilyParameter p, int value) { Store(p, value); }

@@ -13,6 +13,16 @@ namespace Autodesk.Revit.DB {
 
     public class AreaVolumeSettings {
         public VolumeCalculationOptions VolumeCalculationOptions { get; } = new VolumeCalculationOptions();
+
+        /// <summary>The same switch as VolumeCalculationOptions.VolumeComputationEnable.</summary>
+        public bool ComputeVolumes {
+            get { return VolumeCalculationOptions.VolumeComputationEnable; }
+            set { VolumeCalculationOptions.VolumeComputationEnable = value; }
+        }
+
+        public static AreaVolumeSettings GetAreaVolumeSettings(Document document) {
+            return document.Settings.VolumeCalculationSetting;
+        }
     }
 
     public partial class Settings {

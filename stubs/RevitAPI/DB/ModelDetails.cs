@@ -242,6 +242,17 @@ namespace Autodesk.Revit.DB {
         public SpatialElementGeometryResults CalculateSpatialElementGeometry(SpatialElement element) { return new SpatialElementGeometryResults(); }
     }
 
+    /// <summary>A section view: the host keeps the section box it was created with.</summary>
+    public class ViewSection : View {
+        public ViewSection(Document document) : base(document) { ViewType = ViewType.Section; }
+
+        public static ViewSection CreateSection(Document document, ElementId viewFamilyTypeId, BoundingBoxXYZ sectionBox) {
+            if (!document.IsModifiable)
+                throw new Autodesk.Revit.Exceptions.ModificationOutsideTransactionException("Attempt to modify the model outside of transaction.");
+            return new ViewSection(document) { TypeId = viewFamilyTypeId, CropBox = sectionBox, CropBoxActive = true };
+        }
+    }
+
     public partial class ViewPlan {
         public ElementId AnalysisDisplayStyleId { get; set; } = ElementId.InvalidElementId;
 

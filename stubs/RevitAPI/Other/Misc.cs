@@ -88,6 +88,13 @@ namespace Autodesk.Revit.Creation {
             return f;
         }
 
+        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Element host, Level level, Autodesk.Revit.DB.Structure.StructuralType structuralType) {
+            var f = NewFamilyInstance(location, symbol, level, structuralType);
+            f.Host = host;
+            f.Room = host as Autodesk.Revit.DB.Architecture.Room;
+            return f;
+        }
+
         public Autodesk.Revit.DB.Architecture.Room NewRoom(Level level, UV point) {
             Check();
             return new Autodesk.Revit.DB.Architecture.Room(document) { LevelId = level.Id, Location = new LocationPoint(new XYZ(point.U, point.V, level.Elevation)) };
@@ -127,6 +134,10 @@ namespace Autodesk.Revit.Exceptions {
 
     public class OperationCanceledException : ApplicationException {
         public OperationCanceledException(string message) : base(message) { }
+    }
+
+    public class InternalException : ApplicationException {
+        public InternalException(string message) : base(message) { }
     }
 }
 

@@ -20,8 +20,8 @@ public class LinkedArticleSaver : LinkedParametricItemSaver<Article>, ILinkedArt
         bool sync = SyncDataManager.SyncItemData(galtenixItem, externalItem, shouldPersist);
         if (shouldPersist)
         {
-            // Any attribute in the remote direction means the database write is skipped.
-            if (configuration.Elements.Any(x => x.Direction == AttributeConfigurationElementDirection.Remote))
+            // Any attribute synced to the external (remote) application means the database write is skipped.
+            if (configuration.Elements.Any(x => x.Direction == AttributeConfigurationElementDirection.ToExternalApplication))
             {
                 return sync;
             }

@@ -24,8 +24,8 @@ public class LinkedOccurrenceSaver : LinkedParametricItemSaver<Occurrence>, ILin
         {
             return sync;
         }
-        // Any attribute in the remote direction means the database write is skipped.
-        if (configuration.Elements.Any(x => x.Direction == AttributeConfigurationElementDirection.Remote))
+        // Any attribute synced to the external (remote) application means the database write is skipped.
+        if (configuration.Elements.Any(x => x.Direction == AttributeConfigurationElementDirection.ToExternalApplication))
         {
             return sync;
         }

@@ -23,9 +23,9 @@ public class LinkedRoomSaver : LinkedParametricItemSaver<Room>, ILinkedRoomSaver
         {
             return sync;
         }
-        // If any attribute syncs in the remote direction, the database write is skipped and only
+        // If any attribute syncs to the external (remote) application, the database write is skipped and only
         // the sync result counts.
-        if (configuration.Elements.Any(x => x.Direction == AttributeConfigurationElementDirection.Remote))
+        if (configuration.Elements.Any(x => x.Direction == AttributeConfigurationElementDirection.ToExternalApplication))
         {
             return sync;
         }

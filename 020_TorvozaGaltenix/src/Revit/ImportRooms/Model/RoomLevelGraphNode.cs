@@ -84,7 +84,7 @@ namespace Torvoza.Galtenix.Revit.ImportRooms.Model
         {
             // Only database levels can have rooms. The room count attribute being non-zero means
             // the level has rooms.
-            get { return RoomLevelInDb != null && !Convert.ToInt32(((Attribute<DbAttributeDefinition>)RoomLevelInDb.GetAttribute(new RoomLevelMapper().GetRoomCountAttributeDefintion())).Value).Equals(0); }
+            get { return RoomLevelInDb != null && !Convert.ToInt32(((Attribute<DbAttributeDefinition>)RoomLevelInDb.GetAttribute(new RoomLevelMapper().GetRoomCountAttributeDefinition())).Value).Equals(0); }
         }
 
         public bool HasSubLevels { get { return NestedLevels.Any(); } }

@@ -190,7 +190,7 @@ namespace Torvoza.Galtenix.Revit.ImportRooms.ViewModel
             List<DbAttributeDefinition> attributeDefinitions = levelBuilder.GetDefaultAttributeDefinitions();
             // The room count attribute is added to the default definitions. AddUnique keeps it
             // from appearing twice if it is already among them.
-            attributeDefinitions.AddUnique(new RoomLevelMapper().GetRoomCountAttributeDefintion());
+            attributeDefinitions.AddUnique(new RoomLevelMapper().GetRoomCountAttributeDefinition());
 
             IList<RoomLevel> roomLevels = levelBuilder.GetItems(attributeDefinitions, DbFilter.For<RoomLevel>(builder => builder.Where(l => l.ProjectId).IsEqualTo(project.Id)));
             return new RoomLevelsGraph(roomLevels);

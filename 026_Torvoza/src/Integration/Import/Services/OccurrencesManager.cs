@@ -31,14 +31,14 @@ namespace Integration.Import.Services
         /// </summary>
         public IEnumerable<KeyValuePair<int, PlannedOccurrenceId>> RefetchItems(IEnumerable<Occurrence> externalItems)
         {
-            return this.repository.GetByExtIds(externalItems.Select(occurrence => new PlannedOccurrenceExtId { Value = System.Convert.ToString(occurrence.Id) }))
-                .Select(x => new KeyValuePair<int, PlannedOccurrenceId>(System.Convert.ToInt32(x.RelatedTo.Value), x.Item.Id));
+            return this.repository.GetByExtIds(externalItems.Select(occurrence => new PlannedOccurrenceExtId { Value = global::System.Convert.ToString(occurrence.Id) }))
+                .Select(x => new KeyValuePair<int, PlannedOccurrenceId>(global::System.Convert.ToInt32(x.RelatedTo.Value), x.Item.Id));
         }
 
         public Result<Occurrence> Reload(Occurrence occurrence)
         {
             // Looks the occurrence up by its ext id rather than its internal id.
-            var related = this.repository.GetByExtIds(new[] { occurrence }.Select(x => new PlannedOccurrenceExtId { Value = System.Convert.ToString(x.Id) })).ToList();
+            var related = this.repository.GetByExtIds(new[] { occurrence }.Select(x => new PlannedOccurrenceExtId { Value = global::System.Convert.ToString(x.Id) })).ToList();
 
             // Both no match and several matches count as failure, so an ambiguous ext id is never
             // resolved to one occurrence.

@@ -8,7 +8,6 @@ using Integration.Revit.ComponentLinking.Services;
 using JetBrains.Annotations;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;
-using Getters = Galtenix.Getters;
 
 namespace Torvoza.Galtenix.Revit
 {

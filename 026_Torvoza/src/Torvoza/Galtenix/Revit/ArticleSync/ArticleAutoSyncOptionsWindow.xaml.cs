@@ -21,7 +21,7 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
         {
             get
             {
-                return Language.GetLang("LANG_AUTO_LINK");
+                return global::Languages.Language.GetLang("LANG_AUTO_LINK");
             }
         }
 

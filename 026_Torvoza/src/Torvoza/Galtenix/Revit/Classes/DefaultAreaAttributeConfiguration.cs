@@ -19,8 +19,8 @@ namespace Torvoza.Galtenix.Revit.Classes
             // strings.
             var mapper = new RoomLevelMapper();
 
-            AddElement(mapper.GetProperty(x => x.FullNumber).StringId, "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.IntegrationToGaltenix);
-            AddElement(mapper.GetProperty(x => x.Name).StringId, "BuiltInParameter.ROOM_NAME", AttributeConfigurationElementDirection.GaltenixToIntegration);
+            AddElement(mapper.GetProperty(x => x.FullNumber).StringId, "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.ToGaltenix);
+            AddElement(mapper.GetProperty(x => x.Name).StringId, "BuiltInParameter.ROOM_NAME", AttributeConfigurationElementDirection.ToExternalApplication);
             AddElement(mapper.GetProperty(x => x.DesignedGrossArea).StringId, "BuiltInParameter.ROOM_AREA", AttributeConfigurationElementDirection.Bidirectional);
 
             // Runs after all AddElement calls so every added element is built and checked against

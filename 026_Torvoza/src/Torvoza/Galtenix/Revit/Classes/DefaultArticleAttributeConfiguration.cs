@@ -13,9 +13,9 @@ namespace Torvoza.Galtenix.Revit.Classes
         public DefaultArticleAttributeConfiguration(IExternalAttributeManager externalAttributeManager, IConfigurationAttributeDefinitionManager galtenixAttributeManager, Domain.IItemCache itemCache)
             : base(galtenixAttributeManager, "article", itemCache)
         {
-            this.AddElement("article_id", "galteNix Id", AttributeConfigurationElementDirection.IntegrationToGaltenix);
-            this.AddElement("article_func_no", "galteNix Item no", AttributeConfigurationElementDirection.GaltenixToIntegration);
-            this.AddElement("name", "galteNix Item name", AttributeConfigurationElementDirection.GaltenixToIntegration);
+            this.AddElement("article_id", "galteNix Id", AttributeConfigurationElementDirection.ToGaltenix);
+            this.AddElement("article_func_no", "galteNix Item no", AttributeConfigurationElementDirection.ToExternalApplication);
+            this.AddElement("name", "galteNix Item name", AttributeConfigurationElementDirection.ToExternalApplication);
 
             // Called after the three elements are added so all of them are built and validated.
             this.BuildAndValidateElements(externalAttributeManager);

@@ -15,7 +15,7 @@ namespace Torvoza.Galtenix.Revit.Classes
             Domain.IItemCache itemCache)
             : base(galtenixAttributeManager, OccurrenceAttributeConfigurationBuilder.TYPE, itemCache)
         {
-            this.AddElement("unique_quantity_id", "galtenix_occurrence_id", AttributeConfigurationElementDirection.IntegrationToGaltenix);
+            this.AddElement("unique_quantity_id", "galtenix_occurrence_id", AttributeConfigurationElementDirection.ToGaltenix);
             // Must run after the element is added so it is built and validated against the model
             // attributes.
             this.BuildAndValidateElements(externalAttributeManager);

@@ -15,15 +15,15 @@ namespace Torvoza.Galtenix.Revit.Classes
         public DefaultRoomAttributeConfiguration(IExternalAttributeManager externalAttributeManager, IConfigurationAttributeDefinitionManager galtenixAttributeManager, IItemCache itemCache)
             : base(galtenixAttributeManager, RoomAttributeConfigurationBuilder.TYPE, itemCache)
         {
-            AddElement("room_func_no", "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.IntegrationToGaltenix);
+            AddElement("room_func_no", "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.ToGaltenix);
             AddElement("arcitect_no", "Geographical Room No", AttributeConfigurationElementDirection.Bidirectional);
             AddElement("actual_sqm", "BuiltInParameter.ROOM_AREA", AttributeConfigurationElementDirection.Bidirectional);
             AddElement("treatment_circumference", "BuiltInParameter.ROOM_PERIMETER", AttributeConfigurationElementDirection.Bidirectional);
             AddElement("treatment_height", "GaltenixExtraAttribute.ROOM_HEIGHT", AttributeConfigurationElementDirection.Bidirectional);
-            AddElement("programmed_sqm", "Program Area", AttributeConfigurationElementDirection.GaltenixToIntegration);
-            AddElement("full_room_level_no_and_name", "BuiltInParameter.ROOM_DEPARTMENT", AttributeConfigurationElementDirection.GaltenixToIntegration);
-            AddElement("drawing_name_or_full_name", "BuiltInParameter.ROOM_NAME", AttributeConfigurationElementDirection.GaltenixToIntegration);
-            AddElement("room_note", "BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS", AttributeConfigurationElementDirection.GaltenixToIntegration);
+            AddElement("programmed_sqm", "Program Area", AttributeConfigurationElementDirection.ToExternalApplication);
+            AddElement("full_room_level_no_and_name", "BuiltInParameter.ROOM_DEPARTMENT", AttributeConfigurationElementDirection.ToExternalApplication);
+            AddElement("drawing_name_or_full_name", "BuiltInParameter.ROOM_NAME", AttributeConfigurationElementDirection.ToExternalApplication);
+            AddElement("room_note", "BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS", AttributeConfigurationElementDirection.ToExternalApplication);
             
             var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Domain.Room>();
             var coreValues = mapper.GetExtraPropertyDefinitions<RoomCoreValue>();
@@ -32,7 +32,7 @@ namespace Torvoza.Galtenix.Revit.Classes
             // changes the mapped parameter.
             foreach (DbAttributeDefinition attribute in coreValues)
             {
-                AddElement(attribute.StringId, attribute.Label, AttributeConfigurationElementDirection.GaltenixToIntegration);
+                AddElement(attribute.StringId, attribute.Label, AttributeConfigurationElementDirection.ToExternalApplication);
             }
 
             // Called after the core values are added so they are validated too.

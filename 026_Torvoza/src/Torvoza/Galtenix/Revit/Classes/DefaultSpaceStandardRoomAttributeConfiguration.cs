@@ -19,8 +19,8 @@ namespace Torvoza.Galtenix.Revit.Classes
 
             // Number is sent to the database while name is read from it, so the two directions
             // differ by design.
-            AddElement(mapper.GetProperty(x => x.RoomFunctionNumber).StringId, "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.IntegrationToGaltenix);
-            AddElement(mapper.GetProperty(x => x.Name).StringId, "BuiltInParameter.ROOM_NAME", AttributeConfigurationElementDirection.GaltenixToIntegration);
+            AddElement(mapper.GetProperty(x => x.RoomFunctionNumber).StringId, "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.ToGaltenix);
+            AddElement(mapper.GetProperty(x => x.Name).StringId, "BuiltInParameter.ROOM_NAME", AttributeConfigurationElementDirection.ToExternalApplication);
 
             this.BuildAndValidateElements(externalAttributeManager);
         }

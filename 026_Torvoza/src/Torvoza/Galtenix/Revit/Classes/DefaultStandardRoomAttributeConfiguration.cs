@@ -14,8 +14,8 @@ namespace Torvoza.Galtenix.Revit.Classes
         public DefaultStandardRoomAttributeConfiguration(IExternalAttributeManager externalAttributeManager, IConfigurationAttributeDefinitionManager galtenixAttributeManager, IItemCache itemCache)
             : base(galtenixAttributeManager, StandardRoomAttributeConfigurationBuilder.TYPE, itemCache)
         {
-            AddElement("room_func_no", "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.IntegrationToGaltenix);            
-            AddElement("name", "BuiltInParameter.ROOM_NAME", AttributeConfigurationElementDirection.GaltenixToIntegration);
+            AddElement("room_func_no", "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.ToGaltenix);            
+            AddElement("name", "BuiltInParameter.ROOM_NAME", AttributeConfigurationElementDirection.ToExternalApplication);
             
             // Called last so both added elements are built and validated.
             this.BuildAndValidateElements(externalAttributeManager);

@@ -12,7 +12,7 @@ namespace Torvoza.Galtenix.Revit.Classes
 		/// Maps a system to a discipline by its runtime type. Any other system type, and also null,
 		/// falls through to MaintenanceRoomsDepot.
 		/// </summary>
-		public static Discipline GetSystemType(MEPSystem native)
+		public static Discipline GetSystemType(this MEPSystem native)
 		{
 			if (native is ElectricalSystem)
 			{

@@ -32,7 +32,7 @@ namespace Torvoza.Galtenix.Revit.Classes
         {
             get
             {
-                return RevitElement.AThingOrNull()
+                return RevitElement.AThingOrNothing()
                                    .Take(x => CategoryName + ": " + FamilyName + " - " + x.Name)
                                    .Else(() => string.Empty);
             }
@@ -46,7 +46,7 @@ namespace Torvoza.Galtenix.Revit.Classes
         {
             get
             {
-                return RevitElement.AThingOrNull()
+                return RevitElement.AThingOrNothing()
                                    .Take(x => x.get_Parameter(BuiltInParameter.ELEM_FAMILY_PARAM))
                                    .Take(x => x.AsString())
                                    .Else(() => string.Empty);
@@ -57,7 +57,7 @@ namespace Torvoza.Galtenix.Revit.Classes
         {
             get
             {
-                return RevitElement.AThingOrNull()
+                return RevitElement.AThingOrNothing()
                                    .Take(x => x.Category)
                                    .Take(x => x.Name)
                                    .Else(() => string.Empty);
@@ -68,7 +68,7 @@ namespace Torvoza.Galtenix.Revit.Classes
         {
             get
             {
-                return RevitElement.AThingOrNull()
+                return RevitElement.AThingOrNothing()
                                    .Take(x => x.Category)
                                    .Take(x => x.Parent)
                                    .Take(x => x.Name)
@@ -86,7 +86,7 @@ namespace Torvoza.Galtenix.Revit.Classes
         {
             get
             {
-                return RevitElement.AThingOrNull()
+                return RevitElement.AThingOrNothing()
                                    .Take(x => x.Category)
                                    .Take(x => x.Parent != null)
                                    .Else(() => false);

@@ -25,12 +25,12 @@ namespace Torvoza.Galtenix.Revit.Classes
             // supply a value a space could receive.
             foreach (IAttributeConfigurationElement roomElement in roomElements)
             {
-                if (roomElement.Direction == AttributeConfigurationElementDirection.IntegrationToGaltenix)
+                if (roomElement.Direction == AttributeConfigurationElementDirection.ToGaltenix)
                     continue;
 
                 // Only a single unambiguous space element forms a match; with zero or two or more
                 // candidates the room element is left unmatched.
-                var matchingSpaceElements = spaceElements.Where(se => se.Direction != AttributeConfigurationElementDirection.IntegrationToGaltenix && se.GaltenixAttributeDefinition.Equals(roomElement.GaltenixAttributeDefinition)).ToList();
+                var matchingSpaceElements = spaceElements.Where(se => se.Direction != AttributeConfigurationElementDirection.ToGaltenix && se.GaltenixAttributeDefinition.Equals(roomElement.GaltenixAttributeDefinition)).ToList();
  
                 if (matchingSpaceElements.Count() == 1)
                 {

@@ -38,7 +38,6 @@ using Torvoza.Galtenix.Services.Domain;
 using Action = System.Action;
 using AttributeConfigurationGrouper = Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration.AttributeConfigurationGrouper;
 using Attribute = Torvoza.Galtenix.Classes.Attribute;
-using ExportListItem = Torvoza.Galtenix.Library.ExportListItem;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {

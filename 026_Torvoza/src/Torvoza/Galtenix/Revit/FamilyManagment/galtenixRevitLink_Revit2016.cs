@@ -249,7 +249,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         /// Raised when this view model wants its hosting dialog closed; the dialog subscribes and
         /// does the closing.
         /// </summary>
-        event System.Action ParentDialogCloseRequested;
+        event global::System.Action ParentDialogCloseRequested;
     }
 
     public interface ISharedListCommandsProvider
@@ -410,8 +410,6 @@ namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
     using global::Domain;
 
 
-    using Attribute = global::Domain.Attribute;
-    using ConfigurationConcepts = global::Domain.AggregateFields.ConfigurationConcepts;
     using Desktop.Common.Registry;
 
     using Frontend.WPF.ViewModel;

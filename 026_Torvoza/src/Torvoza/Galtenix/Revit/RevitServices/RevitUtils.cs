@@ -27,6 +27,9 @@ namespace Torvoza.Galtenix.Revit.RevitServices
 {
     using Language = Languages.Language;
     using View = Autodesk.Revit.DB.View;
+    using DI = global::Frontend.Infrastructure.DI;
+    using AttributeDataType = global::Infrastructure.AttributeDataType;
+    using UnitTypes = global::Infrastructure.Units.UnitTypes;
     static class RevitUtils
     {
         /// <summary>

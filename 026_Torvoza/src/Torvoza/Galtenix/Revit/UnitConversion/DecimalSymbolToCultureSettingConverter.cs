@@ -5,7 +5,7 @@ namespace Torvoza.Galtenix.Revit.UnitConversion
 {
   public static class DecimalSymbolToCultureSettingConverter
   {
-    public static CultureInfo GetCultureInfoFor(Document document)
+    public static CultureInfo GetCultureInfoFor(this Document document)
     {
       DecimalSymbol decimalSymbol = document.GetUnits().DecimalSymbol;
 

@@ -9,9 +9,6 @@ using Frontend.Infrastructure;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing
 {
-    public delegate void CreateModelNameSharedParameter();
-    public delegate string GetModelNameValue(ModelNameAttribute modelNameAttribute);
-
     public class ModelNameFilterConstructorCore : IModelNameFilter
     {
         private readonly IAttributeConfiguration config;

@@ -10,6 +10,8 @@ using Infrastructure;
 using Autodesk.Revit.Exceptions;
 using Infrastructure.Units;
 using Utils = Torvoza.Galtenix.Revit.RevitServices.RevitUtils;
+using ArgumentNullException = System.ArgumentNullException;
+using ApplicationException = System.ApplicationException;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing
 {

@@ -52,10 +52,10 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing
         /// </summary>
         protected override bool Save(TSpatialDbItem item)
         {
-            Room room = item as Room;
+            global::Domain.Room room = item as global::Domain.Room;
             if (room != null)
             {
-                return new DbItemPersister<Room>().Save(room);
+                return new DbItemPersister<global::Domain.Room>().Save(room);
             }
             RoomLevel roomLevel = item as RoomLevel;
             if (roomLevel != null)

@@ -14,7 +14,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article
     {
         public FamilySymbolAndTypeNameAttributeDefinition( Document doc )
             : base( "REVIT_FAMILYSYMBOL_FAMILYSYMBOL_AND_TYPE_NAME",
-                Language.GetLang( "LANG_FAMILY_AND_TYPE_DASH" ), Language.GetLang("LANG_IDENTITY"))
+                Language.GetLang( "LANG_FAMILY_AND_TYPE_DASH" ), Language.GetLang("LANG_IDENTITY"), true)
         {
             this.LabelDescription = Language.GetLang( "LANG_CONCATENATION_OF_FAMILY_AND_TYPE_NAME" );
         }

@@ -17,7 +17,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article
     {
         public FamilySymbolAndTypeNameAttributeDefinition2( Document doc )
             : base( "REVIT_FAMILYSYMBOL_FAMILYSYMBOL_AND_TYPE_NAME2",
-                Language.GetLang( "LANG_FAMILY_AND_TYPE" ), Language.GetLang("LANG_IDENTITY"))
+                Language.GetLang( "LANG_FAMILY_AND_TYPE" ), Language.GetLang("LANG_IDENTITY"), true)
         {
             this.LabelDescription = Language.GetLang( "LANG_CONCATENATION_OF_FAMILY_AND_TYPE_NAME_SAME" );
         }

@@ -14,7 +14,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article
     {
 
         public FamilySymbolCategoryNameAttributeDefinition(Document doc) :
-            base("REVIT_FAMILYSYMBOL_CATEGORY_NAME", Language.GetLang("LANG_CATEGORY_NAME"), Language.GetLang("LANG_IDENTITY"))
+            base("REVIT_FAMILYSYMBOL_CATEGORY_NAME", Language.GetLang("LANG_CATEGORY_NAME"), Language.GetLang("LANG_IDENTITY"), true)
         {
             this.LabelDescription = Language.GetLang( "LANG_NAME_OF_CATEGORY_FOR_THE_FAMILY_OF_THE_TYPE" );
         }

@@ -18,7 +18,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article
         internal static string RevitFamilysymbolFamilyName { get => "REVIT_FAMILYSYMBOL_FAMILY_NAME"; }
 
         public FamilySymbolFamilyNameAttributeDefinition(Document doc) :
-            base(RevitFamilysymbolFamilyName, Language.GetLang("LANG_FAMILY_NAME"), Language.GetLang("LANG_IDENTITY"))
+            base(RevitFamilysymbolFamilyName, Language.GetLang("LANG_FAMILY_NAME"), Language.GetLang("LANG_IDENTITY"), true)
         {
             this.LabelDescription = Language.GetLang( "LANG_NAME_OF_THE_FAMILY_FOR_THE_TYPE" );
         }

@@ -17,7 +17,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Material
         public abstract bool UsePaint { get; }
 
         protected MaterialQuantityAttributeDefinition( string stringId, string label)
-            : base(stringId, label, LabelUtils.GetLabelFor( BuiltInParameterGroup.PG_MATERIALS ))
+            : base(stringId, label, LabelUtils.GetLabelFor( BuiltInParameterGroup.PG_MATERIALS ), true)
         {
         }
 

@@ -14,7 +14,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
     {
         public const string ID = "design_option_name_primary";
 
-        public DesignOptionIsPrimaryAttribute() : base(ID, Language.GetLang("LANG_IS_PRIMARY"), Language.GetLang("LANG_DESIGN_OPTION")) { }
+        public DesignOptionIsPrimaryAttribute() : base(ID, Language.GetLang("LANG_IS_PRIMARY"), Language.GetLang("LANG_DESIGN_OPTION"), true) { }
 
         public override Integration.Concepts.ElementValue GetValueFrom(object fromObject, Infrastructure.Syntax.Maybe<IGetElementValueRequestType> getValueAsRequestType)
         {

@@ -14,7 +14,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
     {
         public const string ID = "design_option_name";
 
-        public DesignOptionNameAttribute() : base(ID, Language.GetLang("LANG_NAME"), Language.GetLang("LANG_DESIGN_OPTION")) { }
+        public DesignOptionNameAttribute() : base(ID, Language.GetLang("LANG_NAME"), Language.GetLang("LANG_DESIGN_OPTION"), true) { }
 
         public override Integration.Concepts.ElementValue GetValueFrom(object fromObject, Maybe<IGetElementValueRequestType> getValueAsRequestType)
         {

@@ -13,7 +13,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
     {
         public const string ID = "spatial_element_is_placed";
 
-        public SpatialElementIsPlacedAttribute() : base(ID, Language.GetLang("LANG_IS_PLACED"), Language.GetLang("LANG_DIMENSIONS"))
+        public SpatialElementIsPlacedAttribute() : base(ID, Language.GetLang("LANG_IS_PLACED"), Language.GetLang("LANG_DIMENSIONS"), true)
         {
             this.LabelDescription = Language.GetLang( "LANG_IS_PLACED_DESCRIPTION" );
         }

@@ -5,6 +5,7 @@ using Infrastructure.Extensions;
 
 namespace AddIns.Revit.Import.Instances.ContextSystem.UI.ChooseCategories
 {
+    using Document = Autodesk.Revit.DB.Document;
    
     /// <summary>
     /// Resolves the stored category names against the categories of the given document, falling

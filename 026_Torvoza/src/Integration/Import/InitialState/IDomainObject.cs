@@ -1,4 +1,4 @@
-namespace Infrastructure.Integration.Commands
+namespace Integration.Import.InitialState
 {
     /// <summary>
     /// An item of the model being imported, for which the request providers register requests.
