@@ -81,6 +81,13 @@ namespace Autodesk.Revit.DB {
         public Autodesk.Revit.DB.Mechanical.Space Space { get; set; }
         public MEPModel MEPModel { get; set; }
 
+        // The phase-indexed lookups: the stand-in keeps one room/space per instance, so every phase
+        // answers the same one.
+        public Autodesk.Revit.DB.Architecture.Room get_Room(Phase phase) { return Room; }
+        public Autodesk.Revit.DB.Architecture.Room get_FromRoom(Phase phase) { return FromRoom; }
+        public Autodesk.Revit.DB.Architecture.Room get_ToRoom(Phase phase) { return ToRoom; }
+        public Autodesk.Revit.DB.Mechanical.Space get_Space(Phase phase) { return Space; }
+
         public ICollection<ElementId> GetSubComponentIds() {
             return Document.Elements.OfType<FamilyInstance>().Where(f => f.SuperComponent == this).Select(f => f.Id).ToList();
         }

@@ -76,6 +76,20 @@ namespace Infrastructure.Integration.Commands
                 .Single();
         }
 
+        /// <summary>
+        /// A context holding the same results so far; results reported to the copy stay out of this
+        /// one (CommandExecutionContextProvider commits the copy once its work is done).
+        /// </summary>
+        public CommandExecutionContext Clone()
+        {
+            var copy = new CommandExecutionContext();
+            foreach (var result in previousResults)
+            {
+                copy.previousResults.Add(result);
+            }
+            return copy;
+        }
+
         readonly IList<ICommandResult> previousResults = new List<ICommandResult>();
     }
 }

@@ -20,7 +20,7 @@ namespace Integration.Import.Services
         /// Explicit implementation, so this lookup is reachable only through the IInstancesManager
         /// interface; it returns the native instance wrapped by the container.
         /// </summary>
-        RevitInstance IInstancesManager<RevitInstance>.GetByID(ModelledInstanceId id)
+        RevitInstance IInstancesManager<RevitInstance>.GetById(ModelledInstanceId id)
         {
             return repository.GetByID(id).Native;
         }

@@ -10,26 +10,26 @@ namespace Torvoza.Galtenix.Revit.Classes
     {
 		/// <summary>
 		/// Maps a system to a discipline by its runtime type. Any other system type, and also null,
-		/// falls through to MaintenanceRoomsDepot.
+		/// falls through to Unknown.
 		/// </summary>
 		public static Discipline GetSystemType(this MEPSystem native)
 		{
 			if (native is ElectricalSystem)
 			{
-				return Discipline.Electric;
+				return Discipline.Electrical;
 			}
 
 			if (native is MechanicalSystem)
 			{
-				return Discipline.Mechanic;
+				return Discipline.Mechanical;
 			}
 
             if (native is PipingSystem)
             {
-                return Discipline.Plumbing;
+                return Discipline.Piping;
             }
             
-		    return Discipline.MaintenanceRoomsDepot;
+		    return Discipline.Unknown;
 		}
 	}
 }

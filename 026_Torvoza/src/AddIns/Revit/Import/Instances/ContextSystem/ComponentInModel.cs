@@ -41,7 +41,7 @@ namespace AddIns.Revit.Import.Instances.ContextSystem
         .MaybeWith<IAmInModelComponent>(x => x);
       // Unknown is mapped to an empty Maybe, so callers only ever see a concrete discipline.
       Discipline = Maybe.AThing(system.GetSystemType())
-        .If(x => x != (Discipline)Discipline.Unknown);
+        .If(x => x != Integration.Components.Concepts.Discipline.Unknown);
     }
 
     public int Id { get; private set; }
@@ -92,9 +92,9 @@ namespace AddIns.Revit.Import.Instances.ContextSystem
         mepModel => false;
       var disciplineIndicators = new Dictionary<Discipline, Predicate<MEPModel>>
       {
-        { Discipline.Electrical, electricalIndicator }, 
-        { Discipline.Mechanical, mechanicalIndicator }, 
-        { Discipline.Unknown, unknownIndicator }
+        { Integration.Components.Concepts.Discipline.Electrical, electricalIndicator }, 
+        { Integration.Components.Concepts.Discipline.Mechanical, mechanicalIndicator }, 
+        { Integration.Components.Concepts.Discipline.Unknown, unknownIndicator }
       };
       // Elements that are not family instances, or have no MEP model, get no discipline. Otherwise
       // the first matching key is used; with no match the result is empty, as the predicates never
