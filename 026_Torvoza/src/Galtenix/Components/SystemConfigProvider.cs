@@ -3,7 +3,7 @@ using Integration.Components;
 using Integration.Components.Concepts;
 using Integration.Components.Loading;
 using Torvoza.Galtenix.Revit.Classes;
-using GaltenixPlugin = Torvoza.Galtenix.Revit.GaltenixRevitPlugin.Plugin;
+using GaltenixPlugin = Torvoza.Galtenix.Revit.GaltenixRevitPlugin;
 using IAttributeConfigurationExtended = Integration.Concepts.IAttributeConfigurationExtended;
 
 namespace Galtenix.Components
@@ -47,11 +47,11 @@ namespace Galtenix.Components
 			switch( discipline )
 			{
 				case Discipline.Electrical:
-					return Electrical ?? ( Electrical = GaltenixPlugin.GetCurrentElectricalSystemConfiguration(data) );
+					return Electrical ?? ( Electrical = GaltenixPlugin.Plugin.GetCurrentElectricalSystemConfiguration(data) );
 				case Discipline.Mechanical:
-					return Mechanical ?? ( Mechanical = GaltenixPlugin.GetCurrentMechanicalSystemConfiguration(data) );
+					return Mechanical ?? ( Mechanical = GaltenixPlugin.Plugin.GetCurrentMechanicalSystemConfiguration(data) );
 				case Discipline.Piping:
-					return Piping ?? ( Piping = GaltenixPlugin.GetCurrentPipingSystemConfiguration(data) );
+					return Piping ?? ( Piping = GaltenixPlugin.Plugin.GetCurrentPipingSystemConfiguration(data) );
 				default:
 					throw new System.ArgumentOutOfRangeException( "discipline", discipline, "This MEP discipline is not supported." );
 			}
@@ -63,9 +63,9 @@ namespace Galtenix.Components
 		/// </summary>
 		public IEnumerable<KeyValuePair<Discipline, IAttributeConfigurationExtended>> GetAll()
 		{
-			yield return new KeyValuePair<Discipline, IAttributeConfigurationExtended>( Discipline.Electrical, Electrical ?? ( Electrical = GaltenixPlugin.GetCurrentElectricalSystemConfiguration(data) ) );
-			yield return new KeyValuePair<Discipline, IAttributeConfigurationExtended>( Discipline.Mechanical, Mechanical ?? ( Mechanical = GaltenixPlugin.GetCurrentMechanicalSystemConfiguration(data) ) );
-			yield return new KeyValuePair<Discipline, IAttributeConfigurationExtended>( Discipline.Piping, Piping ?? ( Piping = GaltenixPlugin.GetCurrentPipingSystemConfiguration(data) ) );
+			yield return new KeyValuePair<Discipline, IAttributeConfigurationExtended>( Discipline.Electrical, Electrical ?? ( Electrical = GaltenixPlugin.Plugin.GetCurrentElectricalSystemConfiguration(data) ) );
+			yield return new KeyValuePair<Discipline, IAttributeConfigurationExtended>( Discipline.Mechanical, Mechanical ?? ( Mechanical = GaltenixPlugin.Plugin.GetCurrentMechanicalSystemConfiguration(data) ) );
+			yield return new KeyValuePair<Discipline, IAttributeConfigurationExtended>( Discipline.Piping, Piping ?? ( Piping = GaltenixPlugin.Plugin.GetCurrentPipingSystemConfiguration(data) ) );
 		}
 	}
 }

@@ -253,11 +253,11 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
         /// <summary>
         /// Image sync requires read and write equipment rights of the current user.
         /// </summary>
-        public bool CanSyncImages => ProjectBase.CurrentInstance.CurrentUser.EquipmentRights == PermissionLevel.ReadAndWrite;
+        public bool CanSyncImages => ProjectBase.CurrentInstance.CurrentUser.EquipmentRights == PermissionLevel.ReadWrite;
         /// <summary>
         /// Any linked item state other than Ok shows the warning.
         /// </summary>
-        public bool ShowWarning => linkedItemsState != LinkedItemState.Ok;
+        public bool ShowWarning => linkedItemsState != LinkedItemState.AllHaveImages;
 
 
         #endregion

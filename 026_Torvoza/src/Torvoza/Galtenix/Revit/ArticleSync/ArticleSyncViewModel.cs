@@ -619,7 +619,7 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
         // build the new list
         toBeAdded.Add(new LinkedItemBase<RevitElementType, Domain.Article>
         {
-          GaltenixItem = article, ExternalElement = new RevitElementType(symbol), State = LinkedItemStates.Ok
+          GaltenixItem = article, ExternalElement = new RevitElementType(symbol), State = LinkedItemStates.Linked
         });
         loadedItems.Add(article);
       }
@@ -950,7 +950,7 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
             {
               LinkedArticles.Add(new LinkedItemBase<RevitElementType, Domain.Article>
               {
-                GaltenixItem = article, ExternalElement = new RevitElementType(SelectedFamilySymbol.Element), State = LinkedItemStates.Ok
+                GaltenixItem = article, ExternalElement = new RevitElementType(SelectedFamilySymbol.Element), State = LinkedItemStates.Linked
               });
               FamilySymbols.Remove(SelectedFamilySymbol);
               Articles.Remove(article);

@@ -51,6 +51,15 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing
         }
 
         /// <summary>
+        /// Leaves IsReadOnly at its default (false), as the Definition form does; a parameter the
+        /// model refuses to write still fails when it is set.
+        /// </summary>
+        public RevitExternalAttributeDefinition(BuiltInParameter builtInParameter, BuiltInParameterGroup parameterGroup)
+            : this(builtInParameter, parameterGroup, false)
+        {
+        }
+
+        /// <summary>
         /// This constructor never sets BuiltInParameter, so it keeps the enum default 0. That is
         /// why GetParameterFrom treats 0 like INVALID.
         /// </summary>

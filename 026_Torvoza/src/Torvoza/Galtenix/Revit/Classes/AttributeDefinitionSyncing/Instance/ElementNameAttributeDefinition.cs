@@ -8,6 +8,8 @@ using static Languages.Language;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Instance
 {
+    using GaltenixException = global::Frontend.Infrastructure.GaltenixException;
+
     /// <summary>
     /// Reads and writes the Revit element name directly, so it is writable.
     /// </summary>
