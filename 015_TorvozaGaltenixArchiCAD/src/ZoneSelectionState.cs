@@ -14,6 +14,7 @@ using AddIns.Frontend.WPF;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Torvoza.Galtenix.ArchiCAD.Classes;
+using LinkedItemStates = Integration.Concepts.LinkedItemStates;
 
 namespace Torvoza.Galtenix.ArchiCAD
 {

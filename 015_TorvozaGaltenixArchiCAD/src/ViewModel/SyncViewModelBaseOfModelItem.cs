@@ -21,6 +21,7 @@ using Infrastructure.ORM.Attribute;
 using Infrastructure.Syntax;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
+using Integration.Concepts.Syncing;
 using Integration.Desktop;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 
@@ -92,7 +93,7 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 
         protected abstract IEnumerable<DbAttributeDefinition> GetSearchableAttributes();
         protected abstract IEnumerable<ModelItemFilter> GetAllExternalItemFilters();
-        protected abstract SyncManagerBase<TModelItem, TDbItem> GetSyncManager(IAttributeConfigurationExtended config);
+        protected abstract Integration.Desktop.SyncManagerBase<TModelItem, TDbItem> GetSyncManager(IAttributeConfigurationExtended config);
 
         protected SyncViewModelBase(IAttributeConfigurationExtended currentConfig,
             IExternalAttributeManager attributeManager,
@@ -206,7 +207,7 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
         public bool DeletePictures { get; set; }
 
         public string Result { get; protected set; }
-        protected SyncManagerBase<TModelItem, TDbItem> SyncManager { get; private set; }
+        protected Integration.Desktop.SyncManagerBase<TModelItem, TDbItem> SyncManager { get; private set; }
         protected SyncMatchResult<TModelItem, TDbItem> SyncMatchResult { get; private set; }
 
         protected virtual void ImportZoneImageToRoom(AbstractRoom room, string zoneId)
