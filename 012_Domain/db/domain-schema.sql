@@ -260,6 +260,11 @@ CREATE TABLE equipment_list_type (
     type text
 );
 
+-- The responsibilities an item list takes (EquipmentListTypeMapper), and the sub-occurrences of an
+-- occurrence (OccurrenceMapper's Subs).
+CREATE TABLE equipment_list_type_responsibility_map (equipment_list_type_id integer, responsibility text);
+CREATE TABLE occurrence_subs (parent integer, id integer);
+
 CREATE TABLE excel_export_data_source (
     id serial PRIMARY KEY,
     name text,
@@ -1161,7 +1166,7 @@ CREATE TABLE room (
     drawing_no text,
     user_room_no text,
     drawing_name text,
-    deleted boolean,
+    deleted boolean NOT NULL DEFAULT false,
     rfp_standard_room integer,
     rfp_type integer DEFAULT 0,
     programmed_sqm numeric,
