@@ -1461,6 +1461,14 @@ WITH RECURSIVE t(parent_id, child_id) AS (
     UNION SELECT t.parent_id, c.id FROM t JOIN file_classification c ON c.parent_id = t.child_id)
 SELECT parent_id, child_id FROM t;
 
+-- The path of names from the root of each document classification, joined by '->' (the mappers
+-- replace that separator for display).
+CREATE VIEW file_classification_tree_path_helper AS
+WITH RECURSIVE p(id, full_path) AS (
+    SELECT id, name FROM file_classification WHERE parent_id IS NULL OR parent_id = 0
+    UNION ALL SELECT c.id, p.full_path || '->' || c.name FROM p JOIN file_classification c ON c.parent_id = p.id)
+SELECT id, full_path FROM p;
+
 CREATE VIEW article_children AS
 WITH RECURSIVE t(parent_id, child_id) AS (
     SELECT parent_id, sub_id FROM article_sub_article

@@ -10,7 +10,7 @@ using Ninject.Modules;
 
 namespace Ninject.Extensions.Factory
 {
-    /// <summary>Lets the kernel inject Func&lt;T&gt; (and Func&lt;A.., T&gt;) that resolve T on each call.</summary>
+    /// <summary>Lets the kernel inject Func&lt;T&gt; (and Func&lt;A.., T&gt;) that resolve T on each call, and Lazy&lt;T&gt; that resolves it on first use.</summary>
     public class FuncModule : NinjectModule
     {
         public override void Load() => ((StandardKernel)Kernel).FuncInjection = true;

@@ -119,6 +119,8 @@ namespace Ninject
                 return MakeCollection(request.Service, elementType, ResolveAll(new Request(elementType, request.ParentRequest, request.ParentContext, request.Target, request.Parameters)));
             if (FuncInjection && IsFunc(request.Service))
                 return MakeFunc(request);
+            if (FuncInjection && IsLazy(request.Service))
+                return MakeLazy(request);
             if (IsSelfBindable(request.Service))
                 return Activate(request, new Binding(request.Service) { Implementation = request.Service });
 
@@ -166,6 +168,19 @@ namespace Ninject
         }
 
         static bool IsFunc(Type type) => type.IsGenericType && type.GetGenericTypeDefinition().FullName.StartsWith("System.Func`");
+
+        static bool IsLazy(Type type) => type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Lazy<>);
+
+        /// <summary>A Lazy&lt;T&gt; resolves T on its first use.</summary>
+        object MakeLazy(Request request)
+        {
+            var type = request.Service.GetGenericArguments()[0];
+            var inherited = request.Parameters.Where(p => p.ShouldInherit).ToList();
+            Func<object> create = () => Resolve(new Request(type, null, null, null, inherited), true, out _);
+            var factory = System.Linq.Expressions.Expression.Lambda(
+                System.Linq.Expressions.Expression.Convert(System.Linq.Expressions.Expression.Invoke(System.Linq.Expressions.Expression.Constant(create)), type)).Compile();
+            return Activator.CreateInstance(request.Service, factory);
+        }
 
         /// <summary>A Func&lt;..., T&gt; resolves T on each call; its arguments fill the constructor parameters of their types.</summary>
         object MakeFunc(Request request)
@@ -285,7 +300,7 @@ namespace Ninject
             var type = parameter.ParameterType;
             return ArgumentFor(context, parameter.Name, type) != null || parameter.HasDefaultValue ||
                    Satisfied(new Request(type, context.Request, context, new Target(parameter.Member, parameter.Name, type, parameter), context.Parameters.Where(p => p.ShouldInherit))).Any() ||
-                   CollectionElementType(type) != null || (FuncInjection && IsFunc(type)) || IsSelfBindable(type);
+                   CollectionElementType(type) != null || (FuncInjection && (IsFunc(type) || IsLazy(type))) || IsSelfBindable(type);
         }
 
         static IParameter ArgumentFor(Context context, string name, Type type) =>
