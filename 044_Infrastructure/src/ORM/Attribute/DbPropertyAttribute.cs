@@ -57,9 +57,12 @@ namespace Infrastructure.ORM.Attribute
         if (!GaltenixInfo.DebugBuild())
           return;
         object currentStorageValue = this.GetCurrentStorageValue();
-        // Enum properties are compared with the stored value cast to the enum type.
+        // Enum properties are compared with the stored value cast to the enum type; other stored
+        // values in the property's type (a text attribute bound to an int property holds "1").
         if (property.PropertyType.IsEnum && currentStorageValue != null)
           currentStorageValue = Enum.ToObject(property.PropertyType, currentStorageValue);
+        else if (currentStorageValue != null)
+          currentStorageValue = DataConverter.ChangeType(currentStorageValue, property.PropertyType);
         if (object.Equals(obj, currentStorageValue))
           return;
         bool flag = false;
