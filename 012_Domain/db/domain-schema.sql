@@ -1572,3 +1572,35 @@ BEGIN
     EXECUTE format('ALTER ROLE %I PASSWORD %L', current_user, pw);
     RETURN true;
 END $$ LANGUAGE plpgsql;
+
+-- Item copies (ArticleServices.Copy, CopyArticleSpecificationService): the specification of one item
+-- replaces another's; an item copy is a new row with the same values and specification.
+CREATE FUNCTION copy_article_spec(from_article_id integer, to_article_id integer) RETURNS boolean AS $$
+BEGIN
+    DELETE FROM article_data WHERE article_id = to_article_id;
+    INSERT INTO article_data (article_id, inherited_from, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
+    SELECT to_article_id, inherited_from, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+    FROM article_data WHERE article_id = from_article_id;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+CREATE FUNCTION copy_article(from_article_id integer) RETURNS integer AS $$
+DECLARE new_id integer;
+BEGIN
+    INSERT INTO article (article_permission, no, name, bim_id, price, price_date, price_comment, price_reference, bip, to_be_drawn,
+                         spesification_note, run_no, classification_number, responsibility, budget_group, created_by, nkkn_group, parent_id, tender_id, level_id)
+    SELECT article_permission, no, name, bim_id, price, price_date, price_comment, price_reference, bip, to_be_drawn,
+           spesification_note, run_no, classification_number, responsibility, budget_group, current_user, nkkn_group, parent_id, tender_id, level_id
+    FROM article WHERE article_id = from_article_id
+    RETURNING article_id INTO new_id;
+    PERFORM copy_article_spec(from_article_id, new_id);
+    RETURN new_id;
+END $$ LANGUAGE plpgsql;
+
+-- The items of a level numbered 1, 2, 3... in their present order (ArticleLevelService.RenumberArticles).
+CREATE FUNCTION renumber_articles(level integer) RETURNS boolean AS $$
+    UPDATE article a SET no = n.rn::text
+    FROM (SELECT article_id, row_number() OVER (ORDER BY no, article_id) AS rn FROM article WHERE level_id = level) n
+    WHERE a.article_id = n.article_id;
+    SELECT true $$ LANGUAGE sql;
+

@@ -138,6 +138,28 @@ namespace Galtenix.Tests.Domain
         }
     
 
+        // D9: copying items gives new items with the same values and specification, in the order
+        // asked; a level's items are renumbered 1, 2, 3... in their present order.
+        [Fact]
+        public void Copied_items_keep_their_specification_and_levels_renumber_their_items()
+        {
+            var level = Save(new ArticleLevel { Number = "1", Name = "Furniture" });
+            var chair = Save(new Article { Name = "Chair", ArticleLevelId = level.Id });
+            var desk = Save(new Article { Name = "Desk", ArticleLevelId = level.Id });
+            services.Run($"INSERT INTO article_data (article_id, flag_no, field_no, text_data) VALUES ({chair.Id}, '1', '1', 'Oak')");
+            var items = services.Get<IArticleServices>();
+
+            var copies = items.Copy(new[] { chair.Id }).ToList();
+
+            Assert.Single(copies);
+            Assert.Equal("Chair", services.Scalar($"SELECT name FROM article WHERE article_id = {copies[0]}"));
+            Assert.Equal("Oak", services.Scalar($"SELECT text_data FROM article_data WHERE article_id = {copies[0]}"));
+            Assert.Empty(items.Copy(new int[0]));
+
+            Assert.True(services.Get<ArticleLevelService>().RenumberArticles(level));
+            Assert.Equal("1,2,3", services.Scalar($"SELECT string_agg(no, ',' ORDER BY no) FROM article WHERE level_id = {level.Id}"));
+        }
+
         // D15: a session log to a change list. Start puts the list and the note where the log
         // triggers of this database session read them, and marks the session; a second start
         // fails while one is running; Stop ends it.
