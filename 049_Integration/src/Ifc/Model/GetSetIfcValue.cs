@@ -62,7 +62,7 @@ namespace Integration.Ifc.Model
 
         // With no unit on the value and no unit requested, the raw double is returned with no unit
         // attached.
-        if (getValueAsUnitType != UnitTypes.NoUnits)
+        if (getValueAsUnitType != UnitTypes.Undefined)
         {
           //The ifcValue does not return an Ifc unit...
           //Try to get the default unit for the value...
@@ -90,7 +90,7 @@ namespace Integration.Ifc.Model
       var setValue = value.Value;
       // Conversion is attempted only when the value has a unit, is not null and that unit maps to
       // a model unit category; otherwise the value is stored as given.
-      if (value.UnitType != UnitTypes.NoUnits && value.Value != null && unitsManager.TryGetUnitEnumFromUnit(value.UnitType, out var ifcUnitEnum, out var _))
+      if (value.UnitType != UnitTypes.Undefined && value.Value != null && unitsManager.TryGetUnitEnumFromUnit(value.UnitType, out var ifcUnitEnum, out var _))
       {
         //Try to convert...
         var ifcNamedUnit = ifcObject.ObjectStore.DefaultUnits.GetFor(ifcUnitEnum) as IfcNamedUnit;
@@ -133,7 +133,7 @@ namespace Integration.Ifc.Model
 
       // With no requested unit the number is left as is, only labelled with the matching
       // application unit when one is found.
-      if (requestUnitType == UnitTypes.NoUnits)
+      if (requestUnitType == UnitTypes.Undefined)
       {
         //Get the universal unit type used for the IFC unit...
         if (unitsManager.TryGetUnitTypeForIfcUnit(ifcUnit, out var universalCollectionUnit, out var _))

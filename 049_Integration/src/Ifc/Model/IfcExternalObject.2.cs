@@ -70,7 +70,7 @@ namespace Integration.IFC.Model
         {
             // Values are returned without units, because attributes come back as raw selected
             // values.
-            return new ElementValue(IfcObject.GetAttribute(fromDefinition.StringId), Infrastructure.Units.UnitTypes.None);
+            return new ElementValue(IfcObject.GetAttribute(fromDefinition.StringId), Infrastructure.Units.UnitTypes.Undefined);
         }
 
         public ElementValue GetElementValue(IExternalAttributeDefinition fromDefinition, IGetElementValueRequestType getValueAsRequestType)

@@ -81,7 +81,7 @@ namespace Integration.Ifc.Model
     protected ElementValue GetMultipleElementsValue(string fromDefinitionId, IGetElementValueRequestType getValueAsRequestType)
     {
       var getSetHelper = new GetSetIfcValue(new UnitManager());
-      var unitType = getValueAsRequestType?.RequestUnitType ?? Infrastructure.Units.UnitTypes.NoUnits;
+      var unitType = getValueAsRequestType?.RequestUnitType ?? Infrastructure.Units.UnitTypes.Undefined;
       // A single object skips the filtering below, so its null value is returned as is.
       if (IfcObjects.Count() == 1)
       {

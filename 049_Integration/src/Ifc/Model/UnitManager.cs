@@ -62,7 +62,7 @@ namespace Integration.Ifc.Model
             #endregion Galtenix:m
 
             #region Galtenix:cm
-            set_data_type_as(UnitTypes.Centimetres,
+            set_data_type_as(UnitTypes.CentiMeters,
                 "cm",
                 LengthUnit.Centimeter,
                 "IfcLengthMeasure",
@@ -72,7 +72,7 @@ namespace Integration.Ifc.Model
             #endregion Galtenix:cm
 
             #region Galtenix:mm
-            set_data_type_as(UnitTypes.Millimetres,
+            set_data_type_as(UnitTypes.MilliMeters,
                 "mm",
                 LengthUnit.Millimeter,
                 "IfcLengthMeasure",
@@ -102,7 +102,7 @@ namespace Integration.Ifc.Model
             #endregion Galtenix:inch
 
             #region Galtenix:dm
-            set_data_type_as(UnitTypes.Decimetres,
+            set_data_type_as(UnitTypes.DeciMeters,
                 "dm",
                 LengthUnit.Decimeter,
                 "IfcLengthMeasure",
@@ -131,7 +131,7 @@ namespace Integration.Ifc.Model
             #endregion Galtenix:ft²
             
             #region Galtenix:cm²
-            set_data_type_as(UnitTypes.SquareCentimetres,
+            set_data_type_as(UnitTypes.SquareCentiMeters,
                 "cm²",
                 AreaUnit.SquareCentimeter,
                 "IfcAreaMeasure",
@@ -141,7 +141,7 @@ namespace Integration.Ifc.Model
             #endregion Galtenix:cm²
 
             #region Galtenix:mm²
-            set_data_type_as(UnitTypes.SquareMillimetres,
+            set_data_type_as(UnitTypes.SquareMilliMeters,
                 "mm²",
                 AreaUnit.SquareMillimeter,
                 "IfcAreaMeasure",
@@ -160,7 +160,7 @@ namespace Integration.Ifc.Model
             #endregion Galtenix:in²
 
             #region Galtenix:acre
-            set_data_type_as(UnitTypes.Acre,
+            set_data_type_as(UnitTypes.Acres,
                 "acre",
                 AreaUnit.Acre,
                 "IfcAreaMeasure",
@@ -179,7 +179,7 @@ namespace Integration.Ifc.Model
             #endregion Galtenix:m³
 
             #region Galtenix:dm³
-            set_data_type_as(UnitTypes.CubicDecimetres,
+            set_data_type_as(UnitTypes.CubicDeciMeters,
                 "dm³",
                 VolumeUnit.CubicDecimeter,
                 "IfcVolumeMeasure",
@@ -198,7 +198,7 @@ namespace Integration.Ifc.Model
             #endregion Galtenix:ft³
 
             #region Galtenix:cm³
-            set_data_type_as(UnitTypes.CubicCentimetres,
+            set_data_type_as(UnitTypes.CubicCentiMeters,
                 "cm³",
                 VolumeUnit.CubicCentimeter,
                 "IfcVolumeMeasure",
@@ -208,7 +208,7 @@ namespace Integration.Ifc.Model
             #endregion Galtenix:cm³
 
             #region Galtenix: mm³
-            set_data_type_as(UnitTypes.CubicMillimetres,
+            set_data_type_as(UnitTypes.CubicMilliMeters,
                 "mm³",
                 VolumeUnit.CubicMillimeter,
                 "IfcVolumeMeasure",
@@ -218,7 +218,7 @@ namespace Integration.Ifc.Model
             #endregion Galtenix:mm³
 
             #region Galtenix:l
-            set_data_type_as(UnitTypes.Litres,
+            set_data_type_as(UnitTypes.Liters,
                 "l",
                 VolumeUnit.Liter,
                 "IfcVolumeMeasure",
@@ -228,7 +228,7 @@ namespace Integration.Ifc.Model
 
             #region Galtenix:gallon
             // Lookup goes by this name, so a file naming the unit just "gallon" will not match.
-            set_data_type_as(UnitTypes.UsGallons,
+            set_data_type_as(UnitTypes.GallonsUs,
                 "gallon",
                 VolumeUnit.UsGallon,
                 "IfcVolumeMeasure",
@@ -293,7 +293,7 @@ namespace Integration.Ifc.Model
             var ifcUnit = GetFromIfcUnit(fromIfcUnit, out errorMsg);
             if (ifcUnit == null)
             {
-                galtenixType = UnitTypes.None;
+                galtenixType = UnitTypes.Undefined;
                 return false;
             }
 
