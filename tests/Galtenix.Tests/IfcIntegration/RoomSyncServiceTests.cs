@@ -114,7 +114,7 @@ namespace Galtenix.Tests.IfcIntegration
         }
 
         /// <summary>The syncing user; only the room rights matter to room sync.</summary>
-        private sealed class RoomUser : IUserPermission
+        internal sealed class RoomUser : IUserPermission
         {
             public RoomUser(PermissionLevel roomRights) => RoomRights = roomRights;
             public PermissionLevel RoomRights { get; }
