@@ -8,7 +8,8 @@ namespace Integration.Ifc
     public static class IfcReadWriteExtensionsBasedOnKeys
     {
         /// <summary>
-        /// Resolves a configuration key to a value by trying the key kinds in a fixed order:
+        /// Resolves a configuration key to a value: an attribute named by the key itself first, then
+        /// the key kinds in a fixed order:
         /// built-in attribute, property set, quantity set, then type. Returns null when no kind
         /// matches or the object lacks the named attribute.
         /// </summary>
@@ -16,7 +17,7 @@ namespace Integration.Ifc
         {
             if (ifcObjectDefinition.Attributes.ContainsKey(key))
             {
-                ifcObjectDefinition.GetAttribute(key);
+                return new IfcValue(ifcObjectDefinition.GetAttribute(key));
             }
 
             // A built-in key whose attribute is absent on this object falls through to the later
