@@ -27,7 +27,6 @@ using Frontend.WPF.View;
 using Frontend.WPF.VisualTree;
 using Infrastructure.Extensions;
 using Infrastructure.Helpers;
-using Infrastructure.ORM.Attribute;
 using Languages;
 using Torvoza.Wpf.Controls;
 using Torvoza.Wpf.Converters;

@@ -1,6 +1,5 @@
 using Infrastructure.Extensions;
 using Infrastructure.Helpers;
-using Infrastructure.ORM.Attribute;
 namespace Frontend.Controls.WPF.GridListView
 {
     using System.ComponentModel;

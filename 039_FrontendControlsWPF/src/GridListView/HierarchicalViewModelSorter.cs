@@ -6,7 +6,6 @@ using System.Diagnostics;
 using System.Linq;
 
 using Infrastructure.Helpers;
-using Infrastructure.ORM.Attribute;
 using Infrastructure.Syntax;
 
 using JetBrains.Annotations;

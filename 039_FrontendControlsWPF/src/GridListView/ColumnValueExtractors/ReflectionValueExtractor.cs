@@ -1,5 +1,4 @@
 using Infrastructure.Helpers;
-using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM;
 namespace Frontend.Controls.WPF.GridListView.ColumnValueExtractors
 {
