@@ -126,12 +126,12 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
 			return IsReadOnly;
 		}
 
-		public override bool ValidateChangesBeforeSave(IEnumerable<Frontend.WPF.Property.IProperty> properties)
+		public override bool ValidateChangesBeforeSave(IEnumerable<global::Frontend.WPF.Property.IProperty> properties)
 		{
 			return true;
 		}
 
-		public override void PerformPostSaveActions(IEnumerable<Frontend.WPF.Property.IProperty> properties, bool itemIsNew = false)
+		public override void PerformPostSaveActions(IEnumerable<global::Frontend.WPF.Property.IProperty> properties, bool itemIsNew = false)
 		{
 		}
 

@@ -9,6 +9,7 @@ using Desktop.Rooms.PropertyPane.PropertyChangedActions;
 using Desktop.Systems;
 using Domain;
 using Domain.Services.Rooms;
+using IItemCache = Domain.Services.IItemCache;
 using Frontend.Controls.WPF.Property;
 using Frontend.Infrastructure.Commands;
 using Frontend.Infrastructure.Notification;

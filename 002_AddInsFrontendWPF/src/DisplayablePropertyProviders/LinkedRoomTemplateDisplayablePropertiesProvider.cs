@@ -6,6 +6,7 @@ using Desktop.Common.CompositeAttributes;
 using Desktop.Common.DynGui.GuiElements;
 using Domain;
 using Domain.Services.Rooms;
+using IItemCache = Domain.Services.IItemCache;
 using Frontend.WPF.Icons;
 using Frontend.Controls.WPF.Property;
 using Frontend.Infrastructure.Commands;

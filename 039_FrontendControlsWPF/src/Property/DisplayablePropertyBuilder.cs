@@ -26,7 +26,7 @@ namespace Frontend.Controls.WPF.Property
          Expression<Func<TRelatedItem, string>> displayPropertyLambda)
                 where TRelatedItem : DbParametricItem, new()
         {
-            DbRelationContext<TRelatedItem> context = propertyMapper.GetRelatedMapper(relatedPropertyLambda).Context;
+            IRelatedItemDefinition context = propertyMapper.GetRelatedMapper(relatedPropertyLambda).Context;
             return Build(context, label, group, command, displayPropertyLambda);
         }
 
@@ -69,7 +69,7 @@ namespace Frontend.Controls.WPF.Property
                                                                      Expression<Func<TRelatedItem, string>> displayPropertyLambda)
                 where TRelatedItem : DbParametricItem, new()
         {
-            DbRelationContext<TRelatedItem> context = propertyMapper.GetExtraRelatedMapper<TRelatedItem>(staticValueObject).Context;
+            IRelatedItemDefinition context = propertyMapper.GetExtraRelatedMapper<TRelatedItem>(staticValueObject).Context;
             return Build(context, label, group, command, displayPropertyLambda);
         }
 
