@@ -1,6 +1,7 @@
 using Castle.DynamicProxy;
 using Frontend.WPF.Framework;
 using Infrastructure.DI;
+using Infrastructure.Framework.Commands;
 using Infrastructure.Framework.Configuration;
 using Infrastructure.Framework.Execution;
 using Infrastructure.Framework.Reflection;
