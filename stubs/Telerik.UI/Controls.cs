@@ -12,6 +12,11 @@ namespace Telerik.Windows.Controls
     {
         public object WatermarkContent { get; set; }
     }
+
+    /// <summary>A button; no drop-down is shown.</summary>
+    public class RadDropDownButton : Button
+    {
+    }
 }
 
 namespace Telerik.Windows.Controls
