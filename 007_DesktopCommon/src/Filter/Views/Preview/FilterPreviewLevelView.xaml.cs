@@ -1,0 +1,17 @@
+namespace Desktop.Common.Filter.Views.Preview
+{
+    using System.Windows;
+    using Frontend.WPF.View;
+    using Infrastructure.Notification;
+
+    /// <summary>
+    /// The filter view of its view model.
+    /// </summary>
+    public partial class FilterPreviewLevelView : IView
+    {
+        public FilterPreviewLevelView()
+        {
+            InitializeComponent();
+        }
+    }
+}
