@@ -4,7 +4,6 @@ using Desktop.Common.Classification.Commands;
 using Desktop.Common.Toolbar.Controls;
 using Domain;
 using Frontend.Infrastructure.Notification;
-using Langauge.Lang;
 using Languages;
 
 namespace Desktop.Common.Classification

@@ -439,7 +439,7 @@ namespace Desktop.Common.Files
                                                   )
                 );
 
-            var columnBuilderFactory = Frontend.Infrastructure.DI.Container.Instance.Get<IInjectionFactory<IColumnBuilder<Domain.System>>>();
+            var columnBuilderFactory = Frontend.Infrastructure.DI.Container.Instance.Get<Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<Domain.System>>>();
 
             var innerSelectorViewModelList = new List<IInnerSelectorViewModel<Domain.System>>
             {
@@ -620,7 +620,7 @@ namespace Desktop.Common.Files
                         })
                     .SearchFilter(searchItemsDbFilterFunc);
 
-            var columnBuilderFactory = Frontend.Infrastructure.DI.Container.Instance.Get<IInjectionFactory<IColumnBuilder<Occurrence>>>
+            var columnBuilderFactory = Frontend.Infrastructure.DI.Container.Instance.Get<Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<Occurrence>>>
                 ();
 
             var innerSelectorViewModelList = new List<IInnerSelectorViewModel<Occurrence>>
@@ -1043,7 +1043,7 @@ namespace Desktop.Common.Files
             }
         }
 
-        public IInjectionFactory<IListExporter> ListExporterFactory { get; set; }
+        public Frontend.Infrastructure.IInjectionFactory<IListExporter> ListExporterFactory { get; set; }
 
         private bool CanAddClassification => !readOnlyFile;
 
@@ -1724,7 +1724,7 @@ namespace Desktop.Common.Files
                     })
                     .SearchFilter(searchItemsDbFilterFunc);
 
-            var columnBuilderFactory = Frontend.Infrastructure.DI.Container.Instance.Get<IInjectionFactory<IColumnBuilder<Domain.Room>>>();
+            var columnBuilderFactory = Frontend.Infrastructure.DI.Container.Instance.Get<Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<Domain.Room>>>();
             var innerRoomSelectorViewModelList = new List<IInnerSelectorViewModel<Domain.Room>>
             {
                 new InnerListViewModel<Domain.Room>(itemListParameters, columnBuilderFactory.Create(),
@@ -1798,7 +1798,7 @@ namespace Desktop.Common.Files
                         })
                     .SearchFilter(searchItemsDbFilterFunc);
 
-            var columnBuilderFactory = Frontend.Infrastructure.DI.Container.Instance.Get<IInjectionFactory<IColumnBuilder<RoomTemplate>>>();
+            var columnBuilderFactory = Frontend.Infrastructure.DI.Container.Instance.Get<Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<RoomTemplate>>>();
 
             var innerRoomTemplateSelectorViewModelList = new List<IInnerSelectorViewModel<RoomTemplate>>
             {
@@ -1875,7 +1875,7 @@ namespace Desktop.Common.Files
                         })
                     .SearchFilter(searchItemsDbFilterFunc);
 
-            var columnBuilderFactory = Frontend.Infrastructure.DI.Container.Instance.Get<IInjectionFactory<IColumnBuilder<RoomLevel>>>();
+            var columnBuilderFactory = Frontend.Infrastructure.DI.Container.Instance.Get<Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<RoomLevel>>>();
 
             var innerRoomLevelSelectorViewModelList = new List<IInnerSelectorViewModel<RoomLevel>>
             {

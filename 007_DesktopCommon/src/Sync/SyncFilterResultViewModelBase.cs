@@ -47,7 +47,7 @@ namespace Desktop.Common.Sync
         private SyncMatchResult<TExternalElement, TDbItem> syncResult;
         private readonly bool isOneToManyAllowed;
 
-        public SyncFilterResultViewModelBase(IAttributeConfiguration configuration, IMatcher<TExternalElement,TDbItem> syncManager, IEnumerable<TExternalElement> externalElements, IDbItemBuilder<TDbItem> dbItemBuilder, IList<string> defaultDbItemAttributesIds, IList<string> defaultExternalItemAttributesIds, IExternalAttributeManager manager, string saveLayoutKey, DbFilter dbItemFilter, string externalApplicationName, IInjectionFactory<IColumnBuilder<TDbItem>> galtenixItemsColumnBuilderFactoryFactory, IInjectionFactory<IColumnBuilder> externalOnlyColumnBuilderFactory, bool isOneToManyAllowed = false)
+        public SyncFilterResultViewModelBase(IAttributeConfiguration configuration, IMatcher<TExternalElement,TDbItem> syncManager, IEnumerable<TExternalElement> externalElements, IDbItemBuilder<TDbItem> dbItemBuilder, IList<string> defaultDbItemAttributesIds, IList<string> defaultExternalItemAttributesIds, IExternalAttributeManager manager, string saveLayoutKey, DbFilter dbItemFilter, string externalApplicationName, Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<TDbItem>> galtenixItemsColumnBuilderFactoryFactory, Frontend.Infrastructure.IInjectionFactory<IColumnBuilder> externalOnlyColumnBuilderFactory, bool isOneToManyAllowed = false)
         {
             this.configuration = configuration;
             this.defaultDbItemAttributesIds = defaultDbItemAttributesIds;

@@ -6,6 +6,7 @@ using Infrastructure.ORM;
 using System;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Filter;
+using Infrastructure.Notification;
 using LazyTreeViewItem = Frontend.Controls.WPF.LazyTreeView.LazyTreeViewItem;
 using LazyTreeViewItemFactory = Frontend.Controls.WPF.LazyTreeView.LazyTreeViewItemFactory;
 using Frontend.Controls.WPF.LazyTreeView;

@@ -3,7 +3,7 @@ using Desktop.Common.Firms.Commands;
 using Desktop.Common.Firms.Services;
 using Desktop.Common.Products;
 using Desktop.Common.Property;
-using Desktop.Common.Resources.Language;
+using Language = Languages.Language;
 using Domain;
 using Domain.Services.Products;
 using IProductDisplayablePropertyMapperSettings = Domain.Services.Products.IProductDisplayablePropertyMapperSettings;

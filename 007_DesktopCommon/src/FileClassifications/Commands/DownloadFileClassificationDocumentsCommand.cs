@@ -11,6 +11,7 @@ namespace Desktop.Common.FileClassifications.Commands
     using Domain.Services.Files;
     using Files;
     using Frontend.Infrastructure;
+    using Frontend.Infrastructure.Notification;
     using Infrastructure;
     using Infrastructure.Extensions;
 
