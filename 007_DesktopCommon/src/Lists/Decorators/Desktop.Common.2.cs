@@ -22,26 +22,6 @@ namespace Desktop.Common.Lists.Decorators
 
 namespace Desktop.Common.Navigation
 {
-    public interface IExternalNavigationPane
-    {
-        bool IsVisible { get; }
-        IVisibilityRules VisibilityRules { get; }
-
-    }
-
-    public interface IHideableNavigationTabProvider
-    {
-        IEnumerable<IHideableNavigationTabViewModel> HideableNavigationTabs { get; }
-
-    }
-
-    public interface IHideableNavigationTabViewModel : INavigationTab, Frontend.Controls.WPF.NavigationPane.ISupportPreservedSelection
-    {
-        bool IsVisible { get; }
-        Infrastructure.Notification.WeakEvent<Frontend.WPF.Visibility.ObjectVisibility, INavigationTab> TabVisibilityChanged { get; set; }
-
-    }
-
     /// <summary>
     /// Subscribe and unsubscribe are separate calls that come as a pair.
     /// </summary>
@@ -55,43 +35,10 @@ namespace Desktop.Common.Navigation
         void OnUnsubscribeFromEvents();
     }
 
-    public interface INavigationPaneViewModelProvider
-    {
-        System.Collections.ObjectModel.ReadOnlyObservableCollection<INavigationTab> VisiblePaneViewModels { get; }
-
-    }
-
-    /// <summary>
-    /// Has both Setup and Unload, and IsLoaded reports whether the tab is loaded.
-    /// </summary>
-    public interface INavigationTab : Frontend.Controls.WPF.NavigationPane.ISupportPreservedSelection
-    {
-        bool IsDefault { get; }
-        Type EntityType { get; }
-        bool IsLoaded { get; }
-        bool IsSelected { get; set; }
-        Type RootNodeType { get; }
-        Frontend.WPF.View.IView View { get; }
-        void Focus();
-        void ReloadData();
-        void Unload();
-        void Setup();
-    }
-
     public interface ISearchPaneViewModel : ISupportConditionalFilters
     {
         Frontend.WPF.View.IView View { get; set; }
 
-    }
-
-    public enum IsDefault
-    {
-        /// <summary>
-        /// Yes is 0, so default(IsDefault) and an unset field of this type both read as Yes, not
-        /// No.
-        /// </summary>
-        Yes = 0,
-        No,
     }
 }
 
