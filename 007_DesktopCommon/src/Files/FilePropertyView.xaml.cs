@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Domain;
 using Frontend;
-using Frontend.Infrastructure.Attributes;
-using Frontend.WPF.Behavoiours;
 using Frontend.WPF.View;
 
 namespace Desktop.Common.Files {

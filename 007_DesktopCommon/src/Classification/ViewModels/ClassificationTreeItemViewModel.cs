@@ -1,7 +1,6 @@
 using System;
 using Domain;
 using Frontend.Controls.WPF.TreeView;
-using Frontend.Infrastructure.Logger;
 using Frontend.WPF.View;
 using Infrastructure.Exceptions;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Infrastructure.Data;
-using Infrastructure.Data.Sql;
 
 namespace Desktop.Common.Dialogs.Product
 {

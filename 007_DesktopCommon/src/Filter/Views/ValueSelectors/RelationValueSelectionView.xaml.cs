@@ -1,9 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Desktop.Common.Filter.ViewModels.ValueSelectors;
-using Frontend.Resources.WPF;
 using Frontend.WPF.View;
-using Frontend.WPF.Extensions;
 using Infrastructure.Notification;
 
 namespace Desktop.Common.Filter.Views.ValueSelectors

@@ -3,7 +3,6 @@ using Desktop.Common.Search;
 using Frontend.Infrastructure.Notification;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.Framework.Mapper;
 
 namespace Desktop.Common.Dialogs.EntitySelection.Multiple.Setup.WithoutDropdown
 {

@@ -2,7 +2,6 @@ using Desktop.Common.Dialogs.EntitySelection.Multiple.Selectors;
 using Desktop.Common.Search;
 using Frontend.WPF.Dialogs;
 using Infrastructure.ORM;
-using Infrastructure.ORM.Framework.Mapper;
 using Infrastructure.ORM.Property.Mapper;
 using Frontend.Infrastructure;
 
