@@ -37,9 +37,8 @@ namespace Desktop.Common.Updates
                     return "https://deploy.example/beta/";
                 case BuildConfigNames.Debug:
                     return "http://devbuilds.example/deploy_debug/";
-                case BuildConfigNames.DevCopy:
+                case BuildConfigNames.Dev:
                 case BuildConfigNames.Test:
-                case BuildConfigNames.DevCopy4:
                     return "http://devbuilds.example/deploy_debug/";
                 case BuildConfigNames.Stable:
                     return "https://deploy.example/stable/";

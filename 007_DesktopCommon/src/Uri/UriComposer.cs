@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using Desktop.Common.Commands;
 using Desktop.Common.MainViews;
+using Desktop.Common.Perspective;
 using Domain;
 using Domain.Services.Filter;
 using Frontend.Infrastructure.Notification;

@@ -5,6 +5,8 @@ using Desktop.Common;
 
 namespace Desktop.Common.Uri
 {
+    using Registry = Microsoft.Win32.Registry;
+
     /// <summary>
     /// Registers the "galtenix" link scheme under the current user's classes key, so no elevation
     /// is needed.
