@@ -305,7 +305,7 @@ namespace Vo.Library
 					{
 						RTFuncs.__InternalSend(this.Menu, "Destroy", new __Usual[0]);
 						object nullMenu = null;
-						this.Menu = nullMenu;
+						this.Menu = (Menu)nullMenu;
 					}
 					if (__Usual.ToObject(this.ContextMenu) != null)
 					{
@@ -509,9 +509,9 @@ namespace Vo.Library
 				// New Origin and Size objects are assigned so the setters apply them before the
 				// base Show makes the window visible.
 				object oOrigin = new Point(new __Usual[] { (__Usual)nOriginW, (__Usual)nOriginH });
-				this.Origin = oOrigin;
+				this.Origin = (Point)oOrigin;
 				object oSize = new Dimension(new __Usual[] { (__Usual)nWidth, (__Usual)nHeight });
-				this.Size = oSize;
+				this.Size = (Dimension)oSize;
 			}
 			result = base.Show(new __Usual[] { n, p });
 

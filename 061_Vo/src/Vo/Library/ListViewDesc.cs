@@ -12,6 +12,11 @@ namespace Vo.Library
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class AllListItemDesc : ListItemDesc
     {
+        [ClipperCallingConvention(new string[] { "cName" })]
+        public AllListItemDesc(params __Usual[] uArgs) : base(uArgs)
+        {
+        }
+
         // Methods
         public override bool IncludeItem(int nType)
         {

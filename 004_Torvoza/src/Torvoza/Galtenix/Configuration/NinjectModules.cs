@@ -35,13 +35,13 @@ namespace Torvoza.Galtenix.Configuration
             Bind<IItemPropertyMapperFactory>().ToMethod(GetItemPropertyMapperFactory);
 
             // bind attribute from mapper when article config manager is needed
-            Bind<IConfigurationAttributeDefinitionManager<Article>>()
-                .To<ArticleConfigurationAttributeDefinitionManager>()
+            Bind<IConfigurationAttributeDefinitionManager<Domain.Article>>()
+                .To<Integration.Ifc.Articles.ArticleConfigurationAttributeDefinitionManager>()
                 .InTransientScope();
 
             // bind attribute from mapper when room config manager is needed
-            Bind<IConfigurationAttributeDefinitionManager<Room>>()
-                .To<RoomConfigurationAttributeDefinitionManager>()
+            Bind<IConfigurationAttributeDefinitionManager<Domain.Room>>()
+                .To<Integration.Ifc.Room.RoomConfigurationAttributeDefinitionManager>()
                 .InTransientScope();
 
             // bind sql executer
@@ -94,7 +94,7 @@ namespace Torvoza.Galtenix.Configuration
         {
             // Each user interface resolves to the current project's user at resolution time, so
             // switching projects changes what later resolutions get.
-            Bind<IUser>().ToMethod(c => ProjectBase.CurrentInstance.CurrentUser);
+            Bind<Domain.IUser>().ToMethod(c => ProjectBase.CurrentInstance.CurrentUser);
             Bind<IUserPermission>().ToMethod(c => ProjectBase.CurrentInstance.CurrentUser);
             Bind<IUserResponsibilities>().ToMethod(c => ProjectBase.CurrentInstance.CurrentUser);
             Bind<IUserInfo>().ToMethod(c => ProjectBase.CurrentInstance.CurrentUser);
@@ -126,7 +126,7 @@ namespace Torvoza.Galtenix.Configuration
         {
             // Singleton: the project present at first resolution stays bound even if
             // CurrentInstance changes afterwards.
-            Bind<IProject>().ToMethod(GetProjectBase).InSingletonScope();
+            Bind<Domain.IProject>().ToMethod(GetProjectBase).InSingletonScope();
             Bind<IProjectImages>().ToMethod(GetProjectBase).InSingletonScope();
 
             Bind<ILegacyDialog>().To<LegacyDialog>();
