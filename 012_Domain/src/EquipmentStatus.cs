@@ -8,18 +8,19 @@ namespace Domain
     {
         NotCreated = 0,
         NotSet = NotCreated,
+        None = NotCreated,
         Unique = 1,
         CreatedUnique = Unique,
         Create = Unique,
         Specified = Unique,
-        NotDecided = Unique,
         FromTemplate = 2,
         StandardFromTemplate = FromTemplate,
         Standard = FromTemplate,
         CreatedStandard = FromTemplate,
         NotEvaluated = FromTemplate,
+        Template = FromTemplate,
+        PopulatedOnTemplate = FromTemplate,
         Derived = 3,
-        CreatedDerivedFromStandards = Derived,
-        Unidentified = Derived
+        CreatedDerivedFromStandards = Derived
     }
 }

@@ -7,7 +7,6 @@ using Torvoza.Galtenix.SQL;
 using VulcanRTFuncs;
 using Vulcan;
 using Vulcan.VO;
-using static Vulcan.VOConversions;
 using static VulcanRTFuncs.Functions;
 using Vulcan.Internal;
 using static VulcanRTFuncs.Functions;
@@ -22,6 +21,7 @@ using Infrastructure.Framework.Execution;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class JrxmlReportManager : ReportManager
 {
+	public JrxmlReportManager(params Vulcan.__Usual[] args) : base(args) { }
     [ClipperCallingConvention(new string[]
     {
 

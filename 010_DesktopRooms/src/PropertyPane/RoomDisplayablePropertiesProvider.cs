@@ -23,6 +23,8 @@ using Infrastructure.Property.Model;
 using Infrastructure.Units;
 using Infrastructure.Data;
 using Desktop.Common;
+using IRoomDisplayablePropertyMapperSettings = Domain.Services.Rooms.IRoomDisplayablePropertyMapperSettings;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Desktop.Rooms.PropertyPane
 {

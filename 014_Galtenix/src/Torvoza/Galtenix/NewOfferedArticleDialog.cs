@@ -5,7 +5,7 @@ using Library;
 using Vo.ProjectLibrary;
 using Vulcan.VO;
 using Language;
-using Frontend.Controls.WPF;
+using global::Frontend.Controls.WPF;
 
 /// <summary>
 /// Edits the offered article held by oContainer; the caller reads it back through OfferedArticle
@@ -13,6 +13,7 @@ using Frontend.Controls.WPF;
 /// </summary>
 public class NewOfferedArticleDialog : Vulcan.VO.DialogWindow
 {
+	public NewOfferedArticleDialog(params Vulcan.__Usual[] args) : base(args) { }
 
 	#region Fields....
 	protected Classes.Project oProject;

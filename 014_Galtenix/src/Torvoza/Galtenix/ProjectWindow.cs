@@ -25,17 +25,19 @@ using static VulcanRTFuncs.Functions;
 using static VulcanVOGUIClasses.Functions;
 using Usual = Vulcan.__Usual;
 using Array = Vulcan.__Array;
-using Functions = Library.Functions;
+using Functions = global::Library.Functions;
 using MidafenViewModel = SYVARO.MainWindow.ViewModels.MidafenViewModel;
 using ArticleDocumentExporter = Torvoza.Galtenix.ArticleLibrary.DocumentExporter.ArticleDocumentExporter;
 using ArticleExcelImporterDialog = Torvoza.Galtenix.ProjectLibrary.ExcelArticleImporter.ArticleExcelImporterDialog;
 using ArticleImageExporter = Torvoza.Galtenix.ArticleLibrary.ImageExporter.ArticleImageExporter;
+using Pointer = Vulcan.VO.Pointer;
 
 
 namespace Torvoza.Galtenix
 {
     public partial class ProjectWindow : ShellWindow, IProgressWin, IMainWindowMethods, Library.IEdmExceptionHandler
     {
+    	public ProjectWindow(params Vulcan.__Usual[] args) : base(args) { }
 // FIELD
 
         protected AppControl oOwner;

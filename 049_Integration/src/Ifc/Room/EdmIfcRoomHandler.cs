@@ -21,8 +21,8 @@ namespace Integration.IFC.Room
 
         private IList<IfcSpaceOrRoom> cachedResult;
 
-        protected EdmIfcRoomHandler(IAttributeConfiguration configuration, SyncManager<IExternalRoom, Domain.Room> syncManager,
-            ICanGetIfcObject<IfcSpace> externalRoomsStore) : base(configuration, syncManager)
+        protected EdmIfcRoomHandler(IAttributeConfiguration configuration, Concepts.SyncManager<IExternalRoom, Domain.Room> syncManager,
+            ICanGetIfcObject<IfcSpace> externalRoomsStore) : base(configuration, syncManager, false)
         {
             this.externalRoomsStore = externalRoomsStore;
         }
@@ -34,12 +34,12 @@ namespace Integration.IFC.Room
         public static EdmIfcRoomHandler Create(IAttributeConfiguration config, Func<IIfcObjectStore> getStore)
         {
 
-            var manager = new SyncManager<IExternalRoom, Domain.Room>(config);
+            var manager = new Concepts.SyncManager<IExternalRoom, Domain.Room>(config);
 
             var attributesToLoad =
                 config.Elements.Select(x => x.ExternalAttributeDefinition)
                        .OfType<EdmExternalAttributeDefinition>()
-                       .Select(att => new Configuration.IfcAttributeToLoad()
+                       .Select(att => new IFC.Configuration.IfcAttributeToLoad()
                                           {
                                               Key = att.StringId,
                                               Value = att.GetEdmiSelect()

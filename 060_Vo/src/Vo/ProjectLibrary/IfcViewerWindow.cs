@@ -10,12 +10,14 @@ using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
 using static VulcanRTFuncs.Functions;
+using Color = System.Drawing.Color;
 
 namespace Vo.ProjectLibrary
 {
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class IfcViewerWindow : ChildWinForm
 	{
+		public IfcViewerWindow(params Vulcan.__Usual[] args) : base(args) { }
 		protected Project oProject;
 
 		protected Torvoza.Galtenix.EvrevelViewerForm oViewerForm;

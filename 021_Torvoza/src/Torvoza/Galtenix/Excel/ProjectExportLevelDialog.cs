@@ -8,6 +8,7 @@ using Torvoza.Galtenix.Classes;
 using Vulcan;
 using Vulcan.VO;
 using Action = System.Action;
+using DialogWindow = Vulcan.VO.DialogWindow;
 
 namespace Torvoza.Galtenix.Excel
 {
@@ -15,6 +16,7 @@ namespace Torvoza.Galtenix.Excel
   [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
   public class ProjectExportLevelDialog : DialogWindow
   {
+  	public ProjectExportLevelDialog(params Vulcan.__Usual[] args) : base(args) { }
     #region Attributes
 
     private Project oProject;

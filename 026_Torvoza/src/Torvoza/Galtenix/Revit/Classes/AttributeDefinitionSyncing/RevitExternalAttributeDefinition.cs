@@ -10,6 +10,8 @@ using Infrastructure;
 using Autodesk.Revit.Exceptions;
 using Infrastructure.Units;
 using Utils = Torvoza.Galtenix.Revit.RevitServices.RevitUtils;
+using ArgumentNullException = System.ArgumentNullException;
+using ApplicationException = System.ApplicationException;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing
 {
@@ -46,6 +48,15 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing
         {
             this.BuiltInParameter = builtInParameter;
             this.IsReadOnly = isReadOnly;
+        }
+
+        /// <summary>
+        /// Leaves IsReadOnly at its default (false), as the Definition form does; a parameter the
+        /// model refuses to write still fails when it is set.
+        /// </summary>
+        public RevitExternalAttributeDefinition(BuiltInParameter builtInParameter, BuiltInParameterGroup parameterGroup)
+            : this(builtInParameter, parameterGroup, false)
+        {
         }
 
         /// <summary>
