@@ -127,7 +127,7 @@ namespace Vo.Library
 			return oVOArray;
 		}
 
-		public override void AutoSizeColumn(ListViewColumn oCol)
+		public override unsafe void AutoSizeColumn(ListViewColumn oCol)
 		{
 			// With this width the column fits both its content and its header text.
 			const short LVSCW_AUTOSIZE_USEHEADER = -2;

@@ -478,9 +478,9 @@ namespace Torvoza.Galtenix.Classes
 
         void ClearCache(CacheClearEvent e)
         {
-            // Only events that carry the Minor flag trigger a reload. The test is a flag test, so
-            // combined event types that include Minor also reload.
-            if (e.EventType.HasFlag(CacheClearEventType.Minor)) {
+            // A clear of the named caches (also the full clear, All) reloads the preferences and
+            // window caches; a property-mapper clear alone does not.
+            if (e.EventType.HasFlag(CacheClearEventType.NamedCache)) {
                 Reload();
             }
         }
