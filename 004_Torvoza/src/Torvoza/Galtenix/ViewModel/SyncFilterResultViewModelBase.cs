@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Torvoza.Galtenix.Classes;
-using Torvoza.MVVM;
+using Frontend.Infrastructure.Commands;
 using Torvoza.Wpf.Controls;
 using Torvoza.Galtenix.Classes.Item;
 

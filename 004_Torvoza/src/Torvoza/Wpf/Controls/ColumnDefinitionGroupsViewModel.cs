@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 
-using Torvoza.MVVM;
+using Frontend.Infrastructure.Commands;
+using Frontend.WPF.ViewModel;
 
 namespace Torvoza.Wpf.Controls
 {

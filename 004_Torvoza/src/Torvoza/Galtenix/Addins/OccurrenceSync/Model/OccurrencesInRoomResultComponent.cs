@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.MVVM;
+using Frontend.Infrastructure.Commands;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {
