@@ -20,19 +20,20 @@ namespace Torvoza.Galtenix.ViewModel
             this.attributeDefinitionManager = attributeDefinitionManager;
         }
 
-        public IsReadOnlyOverride IsReadOnly(AttributeDefinition attributeDefinition)
+        public IsReadOnlyOverride IsReadOnly(IAttributeDefinition definition)
         {
+            var attributeDefinition = definition as AttributeDefinition;
             var result = false;
-            // A null definition is never read-only.
+            // A null definition (or one that is no ORM attribute definition) is never read-only.
             if (attributeDefinition != null)
             {
                 // Composite attributes stay editable even when imported; only plain attributes
                 // with an import mapping are locked.
                 result = attributeDefinitionManager.GetImportAttribute(attributeDefinition).HasValue && !attributeDefinition.IsComposite();
             }
-            if (!result) return IsReadOnlyOverride.None;
+            if (!result) return IsReadOnlyOverride.UseAttributeDefinitionValue;
 
-            return IsReadOnlyOverride.ReadOnly;
+            return IsReadOnlyOverride.Yes;
         }
     }
 }
