@@ -194,6 +194,10 @@ namespace Vo.Library
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class TreeItemDesc
 	{
+		/// <summary>The kinds of tree entry the managers hand out: a level (GetLevelValue) and an item (GetItemValue); 3 is the project root.</summary>
+		public const int Level = 1;
+		public const int Item = 2;
+
 		protected int nType;
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { "nType" })]
@@ -217,6 +221,11 @@ namespace Vo.Library
 	public class TreeItemFuncNoDesc : TreeItemDesc
 	{
 		protected string cFuncNo;
+
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "nType" })]
+		public TreeItemFuncNoDesc(params __Usual[] a) : base(a)
+		{
+		}
 
 		public virtual string FuncNo
 		{
