@@ -292,7 +292,7 @@ public class ReportViewWindow : FixedSplitWindow
             if (Functions.IsInstanceOfUsual(oReport, "_EXPORT"))
                 oOptionWindow = new ReportViewExportOptionWindow(this, oProject, oReport, this);
             else
-                oOptionWindow = new PDFOptionWindow(this, oProject, oReport, this, lShowOption);
+                oOptionWindow = new PDFOptionWindow(__Usual.op_Implicit(this), oProject, oReport, __Usual.op_Implicit(this), lShowOption);
 
 
             SetPaneClient(OptionWindow, 2);
@@ -301,7 +301,7 @@ public class ReportViewWindow : FixedSplitWindow
 
         if (Functions.IsInstanceOfUsual(oReport, "PROJECTEXCELEXPORTLEVEL"))
         {
-            var oWizard = new ProjectExportLevelDialog((Window)Usual.ToObject(Owner), oProject, this);
+            var oWizard = new ProjectExportLevelDialog((Window)Usual.ToObject(Owner), oProject, __Usual.op_Implicit(this));
             SetPaneClient(oWizard, 2);
             return;
         }

@@ -47,7 +47,7 @@ public partial class RoomItemListWindow
         // rooms can be created under.
         if (((o.Result == 1) && !Functions.Empty(o.SelectedLevels)) && !Functions.IsInstanceOf(__Usual.ToObject(o.SelectedLevels.__GetElement(0)), "ROOMLEVELTOPITEM")) {
             RoomLevel oRoomLevelTopItem = ((RoomLevel)__Usual.ToObject(o.SelectedLevels.__GetElement(0)));
-            if (!Functions.Empty(oRoomLevelTopItem)) {
+            if (!Functions.Empty(__Usual.op_Implicit(oRoomLevelTopItem))) {
                 IFCRoomWriter oRW = new IFCRoomWriter(this.oProject);
                 __Array aDBRecord = this.GetSelectedDBRecords();
                 uint n;
@@ -74,7 +74,7 @@ public partial class RoomItemListWindow
 
                     IfcSpace oItem = ((IfcSpace)__Usual.ToObject(aDBRecord.__GetElement(((int)(n - 1)))));
                     Room oRoom = Room.Create(oRoomLevelTopItem);
-                    if (Functions.Empty(oRoom)) {
+                    if (Functions.Empty(__Usual.op_Implicit(oRoom))) {
                         // If a room cannot be created, the loop stops; spaces that were already
                         // linked stay linked, and the view is refreshed anyway.
                         break;
@@ -301,7 +301,7 @@ public partial class RoomItemListWindow
 	public virtual void IfcAssignRoomToSpace(params Vulcan.__Usual[] args)
 	{
 		Room oRoom = GetSelectedRoom();
-		if (VulcanRTFuncs.Functions.Empty(oRoom))
+		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom)))
 		{
 			return;
 		}
@@ -399,7 +399,7 @@ public partial class RoomItemListWindow
 		{
 			CurrentRoomCoreChanged();
 			// The view window is checked for emptiness here before updating IFC status.
-			if(!VulcanRTFuncs.Functions.Empty(oRoomViewWindow)) {
+			if(!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoomViewWindow))) {
 				oRoomViewWindow.UpdateIfcStatusForSelectedAndParentLevels();
 			}
 		}	

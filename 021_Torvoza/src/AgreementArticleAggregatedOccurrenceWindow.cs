@@ -143,7 +143,7 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
         if (!Empty(__Usual.op_Implicit(oOccurrence))){                
             offeredArticle = oOccurrence.OfferedArticle;
         }
-        NewAgreementOccurrenceDialog loDialog = new NewAgreementOccurrenceDialog(this, oProject, oAgreement, offeredArticle);
+        NewAgreementOccurrenceDialog loDialog = new NewAgreementOccurrenceDialog(__Usual.op_Implicit(this), oProject, __Usual.op_Implicit(oAgreement), offeredArticle);
         loDialog.Show(3);
         // The list is refreshed only when the dialog reports Result 1.
         if (IsTrue(loDialog.Result == 1)) {

@@ -38,7 +38,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
         var item = (galtenix.OfferedArticle) oItem;
         
         var dlg = new NewAgreementOccurrenceDialog(
-            this, oProject, oAgreement, item);
+            __Usual.op_Implicit(this), oProject, oAgreement, item);
             
         dlg.Show(3);
         if(dlg.Result == DX.IDOK)

@@ -41,7 +41,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 				return;
 			}
 		}
-		oChooseOccDialog = new OfferChooseOccurrencesDialog(this, this.oProject, oItem);
+		oChooseOccDialog = new OfferChooseOccurrencesDialog(__Usual.op_Implicit(this), this.oProject, oItem);
 		oChooseOccDialog.Show(3);
 		// Only a Result of 1 from the dialog adds the chosen occurrences; any other result leaves
 		// the list unchanged.

@@ -301,7 +301,7 @@ public class TenderChooseOccurrencsDialog : ResizableDialog {
 	[ClipperCallingConvention(new string[] { })]
 	public override void SearchRoomAdvanced(params __Usual[] a) {
 		RoomSearchViewWindow oW;
-		oW = new RoomSearchViewWindow(this, oProject);
+		oW = new RoomSearchViewWindow(__Usual.op_Implicit(this), oProject);
 		oW.Show(3);
 		if (oW.Result == 1) {
 			oTender.RoomFilter = oW.SearchBuilderResult;

@@ -22,7 +22,7 @@ public class WelcomeWindowWfpChildWindow : WpfChildWindow
 	private const uint SC_KEYMENU = 0xF100;
 
 	public unsafe WelcomeWindowWfpChildWindow(ProjectWindow oMainWin, System.Windows.Controls.UserControl oUserControl)
-		: base(oMainWin, oUserControl)
+		: base(oMainWin, __Usual.op_Implicit(oUserControl))
 	{
 		// The welcome window keeps its designed placement, so Show skips the per-user position and
 		// size saved in the registry.

@@ -1050,7 +1050,7 @@ public class DynamicTabWindowEditor : FixedSplitWindow
             {
                 oTWDP.AlignGroupsToMaxLabel = true;
             }
-            oPreviewWindow = new DynamicFlagWindow(this, this.oProject, oFlag, oTWDP);
+            oPreviewWindow = new DynamicFlagWindow(__Usual.op_Implicit(this), this.oProject, oFlag, oTWDP);
             this.SetPaneClient(oPreviewWindow, 3);
             oPreviewWindow.Show();
             Functions.Send(oPreviewWindow, new __Symbol("DRAWCONTROLS"));
@@ -1215,7 +1215,7 @@ public class DynamicTabWindowEditor : FixedSplitWindow
 				continue;
 			}
 			string cFieldName = Functions.StrTran(oField.GroupElement.Group.Flag.Label + " - " + oField.FieldGroupName, ":", "");
-			var oDlg = new DynamicGUIDialog(this, 1, Language.Language.GetLang("LANG_FIELD") + ":  " + cFieldName, oDrawer,
+			var oDlg = new DynamicGUIDialog(__Usual.op_Implicit(this), 1, Language.Language.GetLang("LANG_FIELD") + ":  " + cFieldName, __Usual.op_Implicit(oDrawer),
 				__Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL, true);
 			oDlg.ElementAlignment = new __Array(new __Usual[] { 1 });
 			oDlg.Show(3);

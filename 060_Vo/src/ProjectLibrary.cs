@@ -34,16 +34,16 @@ public partial class LogFilterGroupLogData : LogFilterGroup
         {
             // The number field is optional and is placed first when present.
             oDrawer.Add(Language.GetLang("LANG_NO")
-                        , (__Usual)(this.oGENumber = new GUIElementText(new __Usual[0])));
+                        , __Usual.op_Implicit((this.oGENumber = new GUIElementText(new __Usual[0]))));
         }
         oDrawer.Add(Language.GetLang("LANG_OLD_VALUE")
-                    , (__Usual)(this.oGEOldVal = new GUIElementText(new __Usual[0])));
+                    , __Usual.op_Implicit((this.oGEOldVal = new GUIElementText(new __Usual[0]))));
         oDrawer.Add(Language.GetLang("LANG_NEW_VALUE")
-                    , (__Usual)(this.oGENewVal = new GUIElementText(new __Usual[0])));
+                    , __Usual.op_Implicit((this.oGENewVal = new GUIElementText(new __Usual[0]))));
         oDrawer.Add(Language.GetLang("LANG_USERNAME")
-                    , (__Usual)(this.oGEUsername = new GUIElementText(new __Usual[0])));
+                    , __Usual.op_Implicit((this.oGEUsername = new GUIElementText(new __Usual[0]))));
         oDrawer.Add(Language.GetLang("LANG_NOTE")
-                    , (__Usual)(this.oGENote = new GUIElementText(new __Usual[0])));
+                    , __Usual.op_Implicit((this.oGENote = new GUIElementText(new __Usual[0]))));
         oDrawer.Draw((__Usual)oWin, (__Usual)new Vulcan.VO.Point(nX, nY));
         this.aElements = oDrawer.GUIElements;
         this.oBorder = oDrawer.GroupBorder;

@@ -109,7 +109,7 @@ public class SplitWindowWithIfcPane : SplitWinWithDragAndDrop
     }
     private IfcPropertiesListFloatWindow _GetIfcPropertyWindow()
         {
-            var oIfcPropertiesWindow=new IfcPropertiesListFloatWindow(this,this.oProject);
+            var oIfcPropertiesWindow=new IfcPropertiesListFloatWindow(__Usual.op_Implicit(this),this.oProject);
             return oIfcPropertiesWindow;
     }
     public override void NotifyIfcDisconnect()
@@ -206,7 +206,7 @@ public class SplitWindowWithIfcPane : SplitWinWithDragAndDrop
             if (this.lShowIFcViewer==false)
             {
                 // A new viewer is made each time it is shown, and it is disposed when hidden.
-                this.oIfcViewer=new IfcViewerWindow(this,this.oProject);
+                this.oIfcViewer=new IfcViewerWindow(__Usual.op_Implicit(this),this.oProject);
                 this.ShowPane(this.nViewerPane);
                 this.lShowIFcViewer=true;
                 this.SetPaneClient(new __Usual[]{this.oIfcViewer,this.nViewerPane});

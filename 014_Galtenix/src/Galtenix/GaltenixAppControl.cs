@@ -75,7 +75,7 @@ namespace galteNix
 			// it loads can be downloaded.
 			AppDomain.CurrentDomain.AssemblyResolve += CurrentDomain_AssemblyResolve;
 
-			var oProjectWindow = new ProjectWindow(oOwner, this, oProject);
+			var oProjectWindow = new ProjectWindow(oOwner, Vulcan.__Usual.op_Implicit(this), oProject);
 			oShellWindow = oProjectWindow;
 			oProjectWindow.Show((int)SHOW.MAXIMIZED);
 			oProjectWindow.OnOpen();

@@ -53,7 +53,7 @@ namespace galteNix {
 			// An unapproved offer may still get articles, but only after the user confirms in the
 			// yes/no box. Answering no leaves the offer unchanged.
 			if (!((Offer)oItem).Approved && !Library.Functions.YesNoBox(Language.GetLang("LANG_OFFER_NOT_APPROVED"), Language.GetLang("LANG_APPROV_OFFFER"), this)) return;
-			OfferChooseOccurrencesDialog dia=new OfferChooseOccurrencesDialog(this,oProject,oItem);
+			OfferChooseOccurrencesDialog dia=new OfferChooseOccurrencesDialog(__Usual.op_Implicit(this),oProject,oItem);
 			dia.Show(3);
 			if(dia.Result == 1) {
 				__Array aOccurrenceIds = dia.Occurrences;

@@ -199,7 +199,7 @@ namespace ProjectLibrary
         /// the modal, client and static edges, so the welcome screen shows as a borderless panel
         /// inside the main window.
         /// </summary>
-        public unsafe WelcomeWindowWfpChildWindow(ProjectWindow oMainWin, System.Windows.Controls.UserControl oUserControl) : base(oMainWin, oUserControl)
+        public unsafe WelcomeWindowWfpChildWindow(ProjectWindow oMainWin, System.Windows.Controls.UserControl oUserControl) : base(oMainWin, __Usual.op_Implicit(oUserControl))
         {
             // Tells the base window to skip the registry, presumably so it does not restore a
             // saved position or size.

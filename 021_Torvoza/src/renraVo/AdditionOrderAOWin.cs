@@ -32,7 +32,7 @@ namespace renraVo
 					oArtw = oSelOccw.OfferedArticle;
 				}
 
-				NewAdditionOrderOccurrenceDialog oNewOccw = new NewAdditionOrderOccurrenceDialog( this, this.oProject, ao, oArtw );
+				NewAdditionOrderOccurrenceDialog oNewOccw = new NewAdditionOrderOccurrenceDialog( __Usual.op_Implicit(this), this.oProject, ao, oArtw );
 				oNewOccw.Show( 3u );
                 
 				// The list is refreshed only after OK, so a cancelled dialog changes nothing

@@ -24,7 +24,7 @@ namespace renraVo
             this.oView = new ZoneTypeDetailControl();
             this.oView.DataContext = oViewModel;
 #pragma warning disable CS0618
-            this.UserControl = new WpfUserControl(oView, this, -1, new Point(0, 0), new Dimension(100, 100));
+            this.UserControl = new WpfUserControl(oView, __Usual.op_Implicit(this), -1, new Point(0, 0), new Dimension(100, 100));
 #pragma warning restore CS0618
         }
         [ClipperCallingConvention("oE")]

@@ -105,7 +105,7 @@ namespace ProjectLibrary
                 {
                     this.cDialogCaption = Torvoza.Galtenix.Language.Language.GetLang("LANG_PROPERTIES");
                 }
-                oProperties = new DynamicGUIDialog(this, 1, this.cDialogCaption, this.aListViewColumNames, this.aListViewColumType, aLvDefaultValues, true, this.aDialogElementWidths, this.aDialogCharacterWidths);
+                oProperties = new DynamicGUIDialog(__Usual.op_Implicit(this), 1, this.cDialogCaption, this.aListViewColumNames, this.aListViewColumType, aLvDefaultValues, true, this.aDialogElementWidths, this.aDialogCharacterWidths);
                 oProperties.Show(new __Usual[] {
                             3});
                 // The row is written back only when the dialog result is 1; any other result

@@ -39,7 +39,7 @@ namespace Torvoza.Galtenix
 			}
 			else
 			{
-				oOrderChooseOccurrencesDialog = new OrderChooseOccurrencsDialog(this, oProject, oItem);
+				oOrderChooseOccurrencesDialog = new OrderChooseOccurrencsDialog(__Usual.op_Implicit(this), oProject, oItem);
 				oOrderChooseOccurrencesDialog.Show(3);
 				// Occurrences are saved only when the dialog returns 1; any other result leaves
 				// the order unchanged.

@@ -367,7 +367,7 @@ namespace Torvoza.Galtenix
                         }
                         else
                         {
-                            this.oOptionWindow = new PDFOptionWindow(this, this.oProject, oReport, this,
+                            this.oOptionWindow = new PDFOptionWindow(__Usual.op_Implicit(this), this.oProject, oReport, __Usual.op_Implicit(this),
                             this.lShowOption);
                         }
                         this.SetPaneClient(this.OptionWindow, 2);
@@ -377,7 +377,7 @@ namespace Torvoza.Galtenix
                         if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oReport, "PROJECTEXCELEXPORTLEVEL"))
                         {
                             Torvoza.Galtenix.Excel.ProjectExportLevelDialog oExportDialog =
-                            new Torvoza.Galtenix.Excel.ProjectExportLevelDialog(((Window)__Usual.ToObject(this.Owner)), this.oProject, this);
+                            new Torvoza.Galtenix.Excel.ProjectExportLevelDialog(((Window)__Usual.ToObject(this.Owner)), this.oProject, __Usual.op_Implicit(this));
                             this.SetPaneClient(oExportDialog, 2);
                         }
                         else

@@ -95,7 +95,7 @@ public class AbstractLevelItemTreeWindow : LevelItemTreeWinWithDragAndDrop{
 		}
 		// The dialog reopens until it is cancelled or confirmed with a non-empty number.
 		while(true){
-			oDrawerDialog = new NameAndNumberDialog(this,oLI,lSaveToDB,cText);
+			oDrawerDialog = new NameAndNumberDialog(__Usual.op_Implicit(this),oLI,lSaveToDB,cText);
 			oDrawerDialog.Show(3);
 			if((bool)((oDrawerDialog.Result==1)))  {
 				if((bool)((VulcanRTFuncs.Functions.Empty(VulcanRTFuncs.Functions.IVarGet(oLI,"NUMBER")))))  {

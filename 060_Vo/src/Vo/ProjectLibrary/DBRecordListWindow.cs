@@ -36,7 +36,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 			{
 			this.cDialogCaption = Languages.Language.GetLang("LANG_PROPERTIES");
 			}
-		oDialog = new DynamicGUIDialog(this, 1, this.cDialogCaption,this.aListViewColumNames, this.aListViewColumType, aResult, true,  this.aDialogElementWidths,  this.aDialogCharacterWidths  );
+		oDialog = new DynamicGUIDialog(__Usual.op_Implicit(this), 1, this.cDialogCaption,this.aListViewColumNames, this.aListViewColumType, aResult, true,  this.aDialogElementWidths,  this.aDialogCharacterWidths  );
 		if (this.lReadOnly) 
 			{
 			oDialog.SetReadOnly(true);
@@ -212,7 +212,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 				oGUIDrawer.Add(ccColumnName, oGUIContainer.bind( __Usual.op_Implicit(oGE), symTextVariable, VulcanRTFuncs.Functions.String2Symbol( (string) (this.aListViewColumFields[(int)((int)n-1)])) ) );
 				}
 			}
-		oDialog = new DynamicDrawerDBRecordDialog(this,  oGUIDrawer, oGUIContainer, oItem, this.cDialogCaption, Vulcan.__Usual._NIL, this.lGUIElementsDialogAsReadOnly  );
+		oDialog = new DynamicDrawerDBRecordDialog(__Usual.op_Implicit(this),  __Usual.op_Implicit(oGUIDrawer), __Usual.op_Implicit(oGUIContainer), oItem, this.cDialogCaption, Vulcan.__Usual._NIL, this.lGUIElementsDialogAsReadOnly  );
 		oDialog.Show(  );
 		if ( oDialog.Result == 1 )
 			{

@@ -346,7 +346,7 @@ namespace Vo.ProjectLibrary {
 		public override void CopyMultiple(params __Usual[] a) {
 			DynDataCache oData = default(DynDataCache);
 			if(!Functions.Empty(__Usual.op_Implicit(oData = this.GetSelectedObject()))) {
-				DynamicGUIDialog oDialog = new DynamicGUIDialog(this, 1, Languages.Language.GetLang( "LANG_COPY" ), new __Array(new __Usual[] { Languages.Language.GetLang( "LANG_COUNT" ) }), new __Array(new __Usual[] { "I" }), new __Array(new __Usual[] { "1" }));
+				DynamicGUIDialog oDialog = new DynamicGUIDialog(__Usual.op_Implicit(this), 1, Languages.Language.GetLang( "LANG_COPY" ), new __Array(new __Usual[] { Languages.Language.GetLang( "LANG_COUNT" ) }), new __Array(new __Usual[] { "I" }), new __Array(new __Usual[] { "1" }));
 				oDialog.Show(3);
 				if(oDialog.Result == 1) {
 					Int32 nNoCopies = (Int32)oDialog.Values [0];
@@ -760,10 +760,10 @@ namespace Vo.ProjectLibrary {
 				TabWindowDrawerProperties oProps = new TabWindowDrawerProperties();
 				// Only these two cache manager kinds line up groups by their longest label in the
 				// preview.
-				if(Functions.IsInstanceOfUsual(this.oCacheManager, "RFPCACHEMANAGER") || Functions.IsInstanceOfUsual(this.oCacheManager, "ARTICLECACHEMANAGER")) {
+				if(Functions.IsInstanceOfUsual(__Usual.op_Implicit(this.oCacheManager), "RFPCACHEMANAGER") || Functions.IsInstanceOfUsual(__Usual.op_Implicit(this.oCacheManager), "ARTICLECACHEMANAGER")) {
 					oProps.AlignGroupsToMaxLabel = true;
 				}
-				this.oPreviewWindow = new DynamicFlagWindow(this, oProject, oFlag, oProps);
+				this.oPreviewWindow = new DynamicFlagWindow(__Usual.op_Implicit(this), oProject, __Usual.op_Implicit(oFlag), __Usual.op_Implicit(oProps));
 				this.SetPaneClient(this.oPreviewWindow, 3);
 				this.oPreviewWindow.Show();
 				Functions.Send(this.oPreviewWindow, new __Symbol("DRAWCONTROLS"));
@@ -1113,7 +1113,7 @@ namespace Vo.ProjectLibrary {
 					return;
 				}
 				String cField = Functions.StrTran(oField.GroupElement.Group.Flag.Label + " - " + oField.FieldGroupName, ":", "");
-				var oDiag = new DynamicGUIDialog(this, 1, Languages.Language.GetLang("LANG_FIELD") + ":  " + cField, oDrawer, __Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL, true);
+				var oDiag = new DynamicGUIDialog(__Usual.op_Implicit(this), 1, Languages.Language.GetLang("LANG_FIELD") + ":  " + cField, __Usual.op_Implicit(oDrawer), __Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL, true);
 				oDiag.ElementAlignment = new __Array(new __Usual[] { 1 });
 				oDiag.Show(3);
 				if(oDiag.Result == 1) {
@@ -1145,7 +1145,7 @@ namespace Vo.ProjectLibrary {
 				oDragEvent = (TreeViewDragEvent)__Usual.ToObject(oE);
 				if(oDragEvent.IsLeftButton == true && !Functions.Empty(oDragEvent.TreeViewItem)) {
 					DynDataCache oDataCache = default(DynDataCache);
-					oDataCache = (DynDataCache)this.aObjects[(int) (Functions.Val(Functions.Symbol2String(oDragEvent.TreeViewItem.NameSym)) - 1)];
+					oDataCache = (DynDataCache)__Usual.ToObject(this.aObjects[(int) (Functions.Val(Functions.Symbol2String(oDragEvent.TreeViewItem.NameSym)) - 1)]);
 					if(Functions.IsInstanceOfUsual(__Usual.op_Implicit(oDataCache), "FLAGCACHE") || Functions.IsInstanceOfUsual(__Usual.op_Implicit(oDataCache), "GROUPCACHE") || Functions.IsInstanceOfUsual(__Usual.op_Implicit(oDataCache), "GROUPELEMENTCACHE") || Functions.IsInstanceOfUsual(__Usual.op_Implicit(oDataCache), "FIELDCACHE")) {
 						this.oTVItemDrag = oDragEvent.TreeViewItem;
 					}

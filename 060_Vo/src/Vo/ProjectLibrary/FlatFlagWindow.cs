@@ -342,7 +342,7 @@ namespace Vo.ProjectLibrary
 			uint nCacheCount = Functions.ALen(aFlagCaches);
 			for (nCache = 1; nCache <= nCacheCount; nCache++)
 			{
-				FlatFlagSubWindow oFFSW = new FlatFlagSubWindow(this, oProject, aFlagCaches.__GetElement((int)nCache - 1), oProps);
+				FlatFlagSubWindow oFFSW = new FlatFlagSubWindow(this, oProject, aFlagCaches.__GetElement((int)nCache - 1), __Usual.op_Implicit(oProps));
 				// Position is set before the panel is appended, so it equals its one-based index
 				// in aSubWindows, the heading included.
 				oFFSW.Position = (uint)(Functions.ALen(aSubWindows) + 1);

@@ -242,7 +242,7 @@ namespace Vo.ProjectLibrary
                     new Point(oPoint.X, oPoint.Y - this.oSize.Height),
                     this.oSize,
                     (uint)0x00010080,       // WS_TABSTOP | ES_AUTOHSCROLL
-                    this
+                    __Usual.op_Implicit(this)
                 );
 
             // The border is removed so the locked box looks like plain text.

@@ -297,7 +297,7 @@ namespace Vo.ProjectLibrary{
 		
 		
 		public virtual void EnableAccelerators(params __Usual[] p) {
-			this.Accelerator = (__Usual)new _Accelerator((__Usual)(8));
+			this.Accelerator = (global::Vulcan.VO.Accelerator)__Usual.ToObject((__Usual)new _Accelerator((__Usual)(8)));
 		}
 		
 		

@@ -301,7 +301,7 @@ namespace Vo.ProjectLibrary
 
 				{
 
-					oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { __Usual.op_Implicit(oL), new GUIElementFixedText(cLabel), __Usual.op_Implicit(oGE) }) });
+					oDrawer.Add(new __Usual[] { new __Array(new __Usual[] { __Usual.op_Implicit(oL), __Usual.op_Implicit(new GUIElementFixedText(cLabel)), __Usual.op_Implicit(oGE) }) });
 
 				}
 
@@ -487,7 +487,7 @@ namespace Vo.ProjectLibrary
 
 				{
 
-					oDrawer.Add(new __Usual[] { LibFunctions.ArrayMerge(new __Array(new __Usual[] { __Usual.op_Implicit(oL), new GUIElementFixedText(cLabel) }), aGUIElements) });
+					oDrawer.Add(new __Usual[] { LibFunctions.ArrayMerge(new __Array(new __Usual[] { __Usual.op_Implicit(oL), __Usual.op_Implicit(new GUIElementFixedText(cLabel)) }), aGUIElements) });
 
 				}
 

@@ -102,7 +102,7 @@ namespace Vo.ProjectLibrary
             // them. The tab values are therefore the last entries of the dialog result.
             oDrawer = _CreateExportOptionDrawer(symExportMethod) ;
             nCountTabsToPrint = (Int32)oTabControl.TabCount ;
-            oDrawer.Add(new GUIElementFixedText(Languages.Language.GetLang("LANG_CHOOSE_TABS_TO_EXPORT"), __Usual._NIL, __Usual._NIL, true)) ;
+            oDrawer.Add(__Usual.op_Implicit(new GUIElementFixedText(Languages.Language.GetLang("LANG_CHOOSE_TABS_TO_EXPORT"), __Usual._NIL, __Usual._NIL, true))) ;
             for (nCounter = 1; nCounter <= nCountTabsToPrint; nCounter++)
             {
                 dynwinTemp = (Vulcan.VO.Window)__Usual.ToObject(oTabControl.GetTabPage(nCounter)) ;
@@ -128,7 +128,7 @@ namespace Vo.ProjectLibrary
                     }
                 }
             }
-            oDialog = new DynamicGUIDialog(this, 1, Language.GetLang("LANG_EXPORT_OPTIONS"), oDrawer) ;
+            oDialog = new DynamicGUIDialog(this, 1, Language.GetLang("LANG_EXPORT_OPTIONS"), __Usual.op_Implicit(oDrawer)) ;
             oDialog.Show(3) ;
             // Any result other than 1 is treated as cancel, and nothing is exported.
             if (oDialog.Result != 1) 

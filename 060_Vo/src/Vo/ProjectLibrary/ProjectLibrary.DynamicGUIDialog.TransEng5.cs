@@ -247,7 +247,7 @@ namespace Vo.ProjectLibrary
 					{
 						if ( lAutoInsertLabels )
 						{
-							Functions.AAdd(aDataGUIElementsForPanel, new GUIElementFixedText(aLabels[(int)((long)((ulong)n))-1]) );
+							Functions.AAdd(aDataGUIElementsForPanel, __Usual.op_Implicit(new GUIElementFixedText(aLabels[(int)((long)((ulong)n))-1])) );
 						}
 						Functions.AAdd(aDataGUIElementsForPanel, __Usual.op_Implicit(oGuiElem));
 					}

@@ -119,7 +119,7 @@ namespace Vo.ProjectLibrary
                 {
                     cDialogCaption = Languages.Language.GetLang("LANG_PROPERTIES");
                 }
-                Dialog = new DynamicGUIDialog(this, 1, cDialogCaption, aListViewColumNames, aListViewColumType,
+                Dialog = new DynamicGUIDialog(__Usual.op_Implicit(this), 1, cDialogCaption, aListViewColumNames, aListViewColumType,
                     aTempValues, true, aDialogElementWidths, aDialogCharacterWidths);
 
                 Dialog.Show(3);

@@ -72,7 +72,7 @@ public class IntegrityRuleListWindow : ListWindow
         int id = (int)VulcanRTFuncs.Functions.Val((string)selectedItem!.GetText((__Usual)new __Symbol("ID")));
         RuleObject ruleObject = new RuleObject(id, (__Usual)oProject);
         RuleRunWindow ruleRunWindow = null;
-        RuleRunDialog ruleRunDialog = new RuleRunDialog((object)this, __Usual.op_Implicit(ruleObject));
+        RuleRunDialog ruleRunDialog = new RuleRunDialog(__Usual.op_Implicit((object)this), __Usual.op_Implicit(ruleObject));
         // The check only runs when the dialog ended with 1; any other result leaves the project
         // unchecked.
         if (ruleRunDialog!.Result == (__Usual)1)

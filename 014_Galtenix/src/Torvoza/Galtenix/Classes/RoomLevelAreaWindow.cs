@@ -26,7 +26,7 @@ namespace Torvoza.Galtenix.Classes
             // against this view model.
             this.oView.DataContext = this.oViewModel;
             // The -1 and fixed 100x100 size are only the initial host geometry.
-            base.UserControl = new WpfUserControl(this.oView, this, -1, new Point((__Usual)0, (__Usual)0), new Vulcan.VO.Dimension((__Usual)100, (__Usual)100));
+            base.UserControl = new WpfUserControl(__Usual.op_Implicit(this.oView), __Usual.op_Implicit(this), -1, new Point((__Usual)0, (__Usual)0), new Vulcan.VO.Dimension((__Usual)100, (__Usual)100));
         }
 
         public override bool ShowIfcData

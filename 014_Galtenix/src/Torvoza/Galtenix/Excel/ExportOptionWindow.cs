@@ -124,7 +124,7 @@ namespace Torvoza.Galtenix.Excel
 
 	public abstract class DynamicGuiData2ExcelOptionWindow : ExportOptionWindow
 	{
-		public DynamicGuiData2ExcelOptionWindow(Window oOwner, Project oProject, FlagCache oFlagCache, TabWindowDrawerProperties oTabWindowDrawerProperties) : base(oOwner, oProject, oFlagCache, oTabWindowDrawerProperties)
+		public DynamicGuiData2ExcelOptionWindow(Window oOwner, Project oProject, FlagCache oFlagCache, TabWindowDrawerProperties oTabWindowDrawerProperties) : base(oOwner, oProject, __Usual.op_Implicit(oFlagCache), __Usual.op_Implicit(oTabWindowDrawerProperties))
 		{
 		}
 	}

@@ -22,7 +22,7 @@ namespace Torvoza.Galtenix.Actipro
         {
             this.oView = new LogDialogView();
             this.oViewModel = new LogDialogViewModel(oView);
-            this.UserControl = new WpfUserControl(oView, this, -1, new Point(0, 0), new Dimension(100, 100));
+            this.UserControl = new WpfUserControl(oView, __Usual.op_Implicit(this), -1, new Point(0, 0), new Dimension(100, 100));
         }
 
         public override void SetLogRecord(LogRecordNew oLog)

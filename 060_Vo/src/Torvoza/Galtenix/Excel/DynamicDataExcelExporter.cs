@@ -820,7 +820,7 @@ namespace Torvoza.Galtenix.Excel
                         {
                             // Applies only when the value is really a logical true. Any other type
                             // adds nothing.
-                            if( VulcanRTFuncs.Functions.IsLogic( oOption.Value ) &&
+                            if( VulcanRTFuncs.Functions.IsLogic( __Usual.op_Implicit(oOption.Value) ) &&
                                 Convert.ToBoolean( oOption.Value ) )
                             {
                                 VulcanRTFuncs.Functions.AAdd(aConditions, (__Usual)new __Array( new __Usual[] {"AND", "bip IS TRUE"} ) );
@@ -936,7 +936,7 @@ namespace Torvoza.Galtenix.Excel
                             // Unlike the two cases above, this value isn't trimmed before the
                             // wildcard swap.
                             VulcanRTFuncs.Functions.AAdd( aParams, VulcanRTFuncs.Functions.StrTran( new __Usual[] {
-                                        oOption.Value,
+                                        __Usual.op_Implicit(oOption.Value),
                                         "*",
                                         "%"
                                     } ) );
@@ -973,7 +973,7 @@ namespace Torvoza.Galtenix.Excel
                             // cTablePrefix.
                             VulcanRTFuncs.Functions.AAdd(aConditions, (__Usual)new __Array(new __Usual[] { "AND", "room_level_depth(f.id) <= ?" }));
 
-                            VulcanRTFuncs.Functions.AAdd(aParams, oOption.Value);
+                            VulcanRTFuncs.Functions.AAdd(aParams, __Usual.op_Implicit(oOption.Value));
                             break;
                         }
                     default:

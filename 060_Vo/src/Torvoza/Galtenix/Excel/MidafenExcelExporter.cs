@@ -100,7 +100,7 @@ namespace Torvoza.Galtenix.Excel
                 }
                 if (oExportOption.Label == Language.GetLang("LANG_NUMBER"))
                 {
-                    if (!Functions.Empty(oExportOption.Value))
+                    if (!Functions.Empty(__Usual.op_Implicit(oExportOption.Value)))
                     {
                         cWhereClauseSystem = " AND s.system_number ILIKE ? ";
                         cWhereClauseOther = " AND c.component_number ILIKE ? ";
@@ -117,7 +117,7 @@ namespace Torvoza.Galtenix.Excel
                 }
                 else if (oExportOption.Label == Language.GetLang("LANG_LIMIT_TO_CONTRACT"))
                 {
-                    if (!Functions.Empty(oExportOption.Value))
+                    if (!Functions.Empty(__Usual.op_Implicit(oExportOption.Value)))
                     {
                         // Appended with += so it sits after any number filter, in the same order
                         // as its parameters.

@@ -202,7 +202,7 @@ namespace Torvoza.Galtenix.Excel
 
 			foreach (Torvoza.Galtenix.Classes.Excel.ExportOption oOption in oConfig.ExportOptions) {
 				if (oOption.Label == "NoSubArticles") {
-					if (VulcanRTFuncs.Functions.IsLogic(oOption.Value) && System.Convert.ToBoolean(oOption.Value)) {
+					if (VulcanRTFuncs.Functions.IsLogic(Vulcan.__Usual.op_Implicit(oOption.Value)) && System.Convert.ToBoolean(oOption.Value)) {
 						// "!=" yields NULL for a NULL table_name, so the explicit IS NULL keeps
 						// those rows when sub-articles are excluded.
 						cWhere += " AND (po.table_name != 'article_sub_article' OR po.table_name IS NULL)";

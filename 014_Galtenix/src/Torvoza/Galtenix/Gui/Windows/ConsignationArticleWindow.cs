@@ -391,7 +391,7 @@ namespace Torvoza.Galtenix.Gui.Windows
             // The new part starts with id 0 and no article. Its parent is the selected offered
             // article's ID, under the same offer.
             PartOfOfferedArticle oNewPart = new PartOfOfferedArticle(0, oProject, oOfferedArticle.Offer, (Article)null, oOfferedArticle.ID);
-            NewOfferedArticleDialog appltialogOaNew = new NewOfferedArticleDialog(this, oProject, oNewPart);
+            NewOfferedArticleDialog appltialogOaNew = new NewOfferedArticleDialog(__Usual.op_Implicit(this), oProject, oNewPart);
             appltialogOaNew.Show(3);
             // The part is saved only if the dialog returns 1 and the user then confirms. Either
             // refusal discards it unsaved.

@@ -220,7 +220,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
                         oForm.Add(aValues[i - 1, 0], __Usual.op_Implicit((object)oElement));
                     }
 
-                    DynamicGUIDialog oDialog = new DynamicGUIDialog(this.oProject.ShellWindow, 1, Torvoza.Galtenix.Language.Language.GetLang("LANG_IFC_EDIT_OBJECT"), (object)oForm);
+                    DynamicGUIDialog oDialog = new DynamicGUIDialog(this.oProject.ShellWindow, 1, Torvoza.Galtenix.Language.Language.GetLang("LANG_IFC_EDIT_OBJECT"), __Usual.op_Implicit((object)oForm));
 
                     oDialog.Show(3);
                     if ((oDialog.Result == 1)) {
@@ -334,7 +334,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
                         oForm.Add(aValues[i - 1, 0], __Usual.op_Implicit((object)oElement));
                     }
 
-                    DynamicGUIDialog oDialog = new DynamicGUIDialog(__Usual._NIL, 1, Torvoza.Galtenix.Language.Language.GetLang("LANG_IFC_EDIT_OBJECT"), (object)oForm);
+                    DynamicGUIDialog oDialog = new DynamicGUIDialog(__Usual._NIL, 1, Torvoza.Galtenix.Language.Language.GetLang("LANG_IFC_EDIT_OBJECT"), __Usual.op_Implicit((object)oForm));
 
                     oDialog.Show(3);
                     if ((oDialog.Result == 1)) {
