@@ -38,7 +38,7 @@ namespace Vulcan
 				{
 					oWin = System.Windows.Forms.Control.FromHandle((IntPtr)hWnd);
 					hWnd = (IntPtr)VulcanVOWin32APILibrary.Functions.GetParent((void*)hWnd);
-					if (hWnd == (IntPtr)0) {
+					if ((IntPtr)hWnd == IntPtr.Zero) {
 						return true;
 					}
 				}

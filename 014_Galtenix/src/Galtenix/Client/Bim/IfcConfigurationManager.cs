@@ -52,7 +52,7 @@ namespace Galtenix.Client.Bim
 		public void SetConfiguration(IAttributeConfiguration config)
 		{
 			selectedConfiguration = config;
-			configurationBuilder.SetLastUsedConfiguration(config);
+			configurationBuilder.SetLastUsedConfiguration((IAttributeConfigurationPersisted)config);
 		}
 
 		private void LoadAllConfigurations()

@@ -80,7 +80,7 @@ namespace Galtenix.Client.MainViews
             if (moduleType == typeof(PerspectiveModule))
             {
                 view = (IModule) Activator.CreateInstance(moduleType, perspectiveConfiguration,
-                    DI.Container.Instance.Get<IViewsHandler>());
+                    Frontend.Infrastructure.DI.Container.Instance.Get<IViewsHandler>());
             }
             else
             {

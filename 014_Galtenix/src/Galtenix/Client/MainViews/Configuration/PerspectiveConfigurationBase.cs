@@ -17,6 +17,9 @@ namespace Galtenix.Client.MainViews.Configuration
     /// </summary>
     abstract class PerspectiveConfigurationBase : IPerspectiveViewConfiguration
     {
+        /// <summary>The contract name the ribbon tabs of a perspective are exported under.</summary>
+        public const string RibbonTab = nameof(RibbonTab);
+
         private readonly Func<IToolbarConfiguration> createToolbarConfiguration;
 
         protected PerspectiveConfigurationBase(Func<IEnumerable<Layout>> layouts, ModuleType perspectiveType, Func<IToolbarConfiguration> createToolbarConfiguration, IFocusRules focusRules)

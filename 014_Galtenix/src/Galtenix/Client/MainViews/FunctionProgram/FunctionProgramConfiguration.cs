@@ -35,7 +35,7 @@ namespace Galtenix.Client.MainViews.FunctionProgram
             get
             {
                 return userPermission.RoomRights.HasReadPermission() &&
-                       !userPreferences.GetPreference("hide-function-program", false);
+                       !userPreferences.GetPreferenceBool("hide-function-program", false);
             }
         }
 

@@ -12,7 +12,7 @@ namespace Galtenix.Client.MainViews.RoomTemplates
     /// Builds the ribbon tabs for the room template perspective; tab order follows the collection
     /// order.
     /// </summary>
-    [Export(PerspectiveConfigurationBase.ToolbarConfiguration)]
+    [Export(nameof(PerspectiveConfigurationBase.ToolbarConfiguration))]
     internal class RoomTemplatesPerspectiveToolbarConfiguration : IToolbarConfiguration
     {
         private readonly RoomTemplatesTab roomTemplatesTab;

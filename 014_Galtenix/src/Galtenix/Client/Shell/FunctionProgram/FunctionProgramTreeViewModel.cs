@@ -75,7 +75,7 @@ namespace Galtenix.Client.Shell.FunctionProgram
         /// </summary>
         public void Setup()
         {
-            TreeView = new TreeViewWidgetViewModel(new TreeViewWidgetView(), new List<ITreeItemViewModel>());
+            TreeView = new TreeViewWidgetViewModel(new TreeViewWidgetView(), new List<ITreeItemViewModel>(), UseVirtualization.Yes);
         }
 
         private void OnUpdateTreeViewSource()
