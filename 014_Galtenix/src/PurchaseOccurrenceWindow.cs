@@ -42,7 +42,7 @@ public class PurchaseOccurrenceWindow : DBRecordListWindow
 
 	// 2013-02-08 Fehler in Delete und Save bei Objekten, wenn die Berechtigung nicht besteht
 	//                hat die Aktion dennoch ausgefühtr.
-	public override void _Delete(string cExtraWarnMsg)
+	public override unsafe void _Delete(string cExtraWarnMsg)
 	{
 		// Users whose TenderRights exceed 1 may not delete, so this returns before any prompt is
 		// shown.

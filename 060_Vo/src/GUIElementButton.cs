@@ -103,7 +103,7 @@ public class GUIElementButton : GUIElement {
 		}
 	} // Enable
 
-	public override void _MarkElement(MarkType nType) {
+	public override unsafe void _MarkElement(MarkType nType) {
 		// Only search and execute marks are handled here, and only when an edit field exists. All
 		// other marks go to the base class.
 		if ((nType == MarkType.SearchResult || nType == MarkType.ExecuteResult) && !Empty(oSLE)) {

@@ -356,7 +356,7 @@ public partial class _Menu : VO.Menu {
 		RTFuncs.MemFree ((void*) winMenuItemInfo) ;
 	}
 
-	public virtual void ClearMenu(params __Usual[] args) {
+	public virtual unsafe void ClearMenu(params __Usual[] args) {
 		int nMenuItemsCount = Win32.GetMenuItemCount(Handle()) ;
 		if (nMenuItemsCount <= 0) {
 			return;

@@ -388,7 +388,7 @@ public class LogFilterDialog : DialogWindow
 		return result; 
 	}
 
-	public virtual void MoveGroup(uint nFilterGroupIndex,int nDiffY) {
+	public virtual unsafe void MoveGroup(uint nFilterGroupIndex,int nDiffY) {
 		uint n;
 		uint j;
 		// The index is 1-based. An index past the last group only logs a message, so moving after

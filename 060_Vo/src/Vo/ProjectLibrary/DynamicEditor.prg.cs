@@ -400,7 +400,7 @@ namespace Vo.ProjectLibrary {
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void RefreshTreeView(params __Usual[] a) {
+		public override unsafe void RefreshTreeView(params __Usual[] a) {
 			if(Functions.Empty(__Usual.op_Implicit(this.oWindowCache))) {
 				global::Library.Functions.ErrorMsgBox("No cache", "No cache loaded. Check userrights for loading the cache", this);
 			}

@@ -106,7 +106,7 @@ namespace Vo.ProjectLibrary
 		}
 
 		[ClipperCallingConvention(new string[] { "oEvent" })]
-		public override __Usual Dispatch(params __Usual[] a)
+		public override unsafe __Usual Dispatch(params __Usual[] a)
 		{
 			__Usual uEvent = __Usual._NIL;
 			if ((a != null) && (a.Length > 0))

@@ -72,7 +72,7 @@ namespace Vo.ProjectLibrary
             }
         }
 
-        public override void _MarkElement(MarkType nType)
+        public override unsafe void _MarkElement(MarkType nType)
         {
             if (((nType == MarkType.FromHyperlabel) || (nType == MarkType.Inner)) && (!Empty(oSLE)))
             {

@@ -75,7 +75,7 @@ namespace Vo.ProjectLibrary
             return base.Destroy(new __Usual[0]);
         }
         
-        public virtual bool SetDefaultAction(__Symbol symAction)
+        public virtual unsafe bool SetDefaultAction(__Symbol symAction)
         {
             global::Torvoza.Galtenix.Classes.Action oAction;
             string cCaption;

@@ -112,7 +112,7 @@ namespace Vo.ProjectLibrary
             MemFree((void*)pCaption);
         }
 
-        public virtual void ClearMenu(params __Usual[] args)
+        public virtual unsafe void ClearMenu(params __Usual[] args)
         {
             int nCount;
             int nWhile;

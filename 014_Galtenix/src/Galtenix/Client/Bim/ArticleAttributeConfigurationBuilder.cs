@@ -1,6 +1,7 @@
 using Desktop.Common.AttributeConfiguration;
 using Desktop.Common.Registry;
 using Domain;
+using Domain.Services;
 using Infrastructure.ORM.Property.Mapper;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;

@@ -38,7 +38,7 @@ namespace Torvoza.Galtenix.Classes
             return true;
         }
 
-        public override bool FillDataSavingFirst(__Usual oRoom)
+        public override unsafe bool FillDataSavingFirst(__Usual oRoom)
         {
             { // SAVE BEFORE CHANGE CONTENT WHEN DATA HAS BEEN CHANGED
                 // The list index starts at 1, but __GetElement is zero based, so i - 1 is passed.

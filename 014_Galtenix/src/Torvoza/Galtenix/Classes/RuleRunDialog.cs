@@ -17,7 +17,7 @@ public class RuleRunDialog : DialogWindow
     public bool lReverse;
 
     [ClipperCallingConvention(new string[] { "oEvent" })]
-    public override __Usual Dispatch(params __Usual[] __ClippArgs)
+    public override unsafe __Usual Dispatch(params __Usual[] __ClippArgs)
     {
         __Usual oEvent = ((__ClippArgs != null && __ClippArgs.Length != 0) ? __ClippArgs[0] : default(__Usual));
         // Message 273 with wParam 2 is turned into message 16 on the dialog's own handle, and the

@@ -12,7 +12,7 @@ namespace Galtenix.Client.MainViews.RoomTemplates
     /// <summary>
     /// Exported both as a perspective configuration and under the focus rules contract name.
     /// </summary>
-    [Export(typeof(IPerspectiveConfiguration)), Export(nameof(PerspectiveConfigurationBase.FocusRules))]
+    [Export(typeof(IPerspectiveViewConfiguration)), Export(nameof(PerspectiveConfigurationBase.FocusRules))]
     internal class RoomTemplatePerspectiveConfiguration : PerspectiveConfigurationBase
     {
         private readonly IUserPermission userPermission;
