@@ -38,6 +38,8 @@ namespace Vulcan.VO
 		public __Usual DefExt { get; set; }
 		public StandardFileDialog(params __Usual[] args) { Owner = Obj(args, 0); FileName = Arg(args, 1); }
 		public virtual __Usual SetFilter(params __Usual[] args) => __Usual._NIL;
+		/// <summary>The chosen filter (1-based); no dialog is shown here, so the first.</summary>
+		public virtual int FilterIndex { get; set; } = 1;
 		public virtual __Usual SetStyle(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual Show(params __Usual[] args) => false;
 	}

@@ -18,6 +18,9 @@ namespace Vulcan.VO
 	{
 		public __Usual Type { get; }
 		public Pointer(params __Usual[] args) { Type = Arg(args, 0); }
+		/// <summary>The pointer kinds by name: the hourglass (5) and the arrow (6) the windows switch between.</summary>
+		public enum CursorType { WaitCursor = 5, Arrow = 6 }
+		public Pointer(CursorType type) { Type = (int)type; }
 		public unsafe void* Handle(params __Usual[] args) => null;
 		public static implicit operator Pointer(__Usual u) => (Pointer)u.ToObject();
 	}
