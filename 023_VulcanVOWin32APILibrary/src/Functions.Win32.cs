@@ -116,7 +116,7 @@ namespace VulcanVOWin32APILibrary
 	{
 		public const int VK_CONTROL = 17;
 		public const uint TVS_CHECKBOXES = 0x100;
-		public const uint WS_TABSTOP = 0x10000, ES_AUTOHSCROLL = 0x80, ES_RIGHT = 0x2;
+		public const uint WS_TABSTOP = 0x10000, WS_BORDER = 0x800000, ES_AUTOHSCROLL = 0x80, ES_RIGHT = 0x2;
 	}
 }
 

@@ -12,7 +12,11 @@ namespace Vulcan.VO
 		public Menu(params __Usual[] args) { }
 		public virtual ToolBar ToolBar { get; set; }
 		public virtual Accelerator Accelerator { get; set; }
-		public virtual __Usual RegisterItem(params __Usual[] args) => true;
+		readonly Dictionary<int, __Usual> _registered = new Dictionary<int, __Usual>();
+		/// <summary>Keeps the hyper label registered for an item id (HyperLabel(n) reads it back).</summary>
+		public virtual __Usual RegisterItem(params __Usual[] args) { _registered[Int(args, 0)] = Arg(args, 1); return true; }
+		public virtual __Usual UnregisterItem(params __Usual[] args) => _registered.Remove(Int(args, 0));
+		public virtual __Usual HyperLabel(params __Usual[] args) => _registered.TryGetValue(Int(args, 0), out var h) ? h : __Usual._NIL;
 		public virtual __Usual AppendItem(params __Usual[] args) { _items.Add(new[] { Arg(args, 0), Arg(args, 1) }); return true; }
 		public virtual __Usual InsertItem(params __Usual[] args) => AppendItem(args);
 		public virtual __Usual DeleteItem(params __Usual[] args) => true;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Torvoza.Galtenix.Library;
 using Vulcan;
 using Torvoza.Galtenix.Classes;
+using Domain.DynGui;
 
 namespace Torvoza.Galtenix.ProjectLibrary
 {
@@ -36,6 +37,22 @@ namespace Torvoza.Galtenix.ProjectLibrary
             return;
          }
          this.oFilters.Add(oFilter);
+      }
+
+      /// <summary>
+      /// The filters stand one per view type of the selected items: a record is shown when any of
+      /// them shows it.
+      /// </summary>
+      public virtual bool Include(DynDataCache oWC)
+      {
+         foreach (IDynamicCacheFilter oFilter in this.oFilters)
+         {
+            if (oFilter.Include(oWC))
+            {
+               return true;
+            }
+         }
+         return false;
       }
    }
 }
