@@ -106,7 +106,7 @@ namespace Vo.ProjectLibrary
 		}
 
 		[ClipperCallingConvention(new string[] { "oEvent" })]
-		public override __Usual Dispatch(params __Usual[] a)
+		public override unsafe __Usual Dispatch(params __Usual[] a)
 		{
 			__Usual uEvent = __Usual._NIL;
 			if ((a != null) && (a.Length > 0))
@@ -342,7 +342,7 @@ namespace Vo.ProjectLibrary
 			uint nCacheCount = Functions.ALen(aFlagCaches);
 			for (nCache = 1; nCache <= nCacheCount; nCache++)
 			{
-				FlatFlagSubWindow oFFSW = new FlatFlagSubWindow(this, oProject, aFlagCaches.__GetElement((int)nCache - 1), oProps);
+				FlatFlagSubWindow oFFSW = new FlatFlagSubWindow(this, oProject, aFlagCaches.__GetElement((int)nCache - 1), __Usual.op_Implicit(oProps));
 				// Position is set before the panel is appended, so it equals its one-based index
 				// in aSubWindows, the heading included.
 				oFFSW.Position = (uint)(Functions.ALen(aSubWindows) + 1);
