@@ -37,8 +37,8 @@ namespace Desktop.Ifc.Commands
         private readonly IExternalDataSourceRegistry dataSourceRegistry;
         private readonly Func<IfcExternalArticleAttributeManager> getExternalAttributesManager;
         private readonly IMessageBoxService messageBoxService;
-        private readonly IInjectionFactory<IColumnBuilder<Article>> articleColumnBuilderFactory;
-        private readonly IInjectionFactory<IColumnBuilder> externalItemColumnBuilderFactory;
+        private readonly Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<Article>> articleColumnBuilderFactory;
+        private readonly Frontend.Infrastructure.IInjectionFactory<IColumnBuilder> externalItemColumnBuilderFactory;
 
         public ArticleMatchResultCommand(Mediator scope,
             IUserPermission userPermission,
@@ -47,8 +47,8 @@ namespace Desktop.Ifc.Commands
             IExternalDataSourceRegistry dataSourceRegistry,
             Func<IfcExternalArticleAttributeManager> getExternalAttributesManager,
             IMessageBoxService messageBoxService,
-            IInjectionFactory<IColumnBuilder<Article>> articleColumnBuilderFactory,
-            IInjectionFactory<IColumnBuilder> externalItemColumnBuilderFactory) : base(scope)
+            Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<Article>> articleColumnBuilderFactory,
+            Frontend.Infrastructure.IInjectionFactory<IColumnBuilder> externalItemColumnBuilderFactory) : base(scope)
         {
             this.userPermission = userPermission;
             this.executer = executer;

@@ -13,6 +13,7 @@ namespace Desktop.Reports.Commands
   using Infrastructure.Extensions;
 
   using Languages;
+  using IRoomRdsViewFilterManager = Domain.IRoomRdsViewFilterManager;
 
   /// <summary>
   /// Opens a single-choice dropdown of room data view filters and stores the chosen filter, or an

@@ -7,6 +7,7 @@ using Desktop.Common.Notification;
 using Domain;
 using Domain.Services.IntegrityRules;
 using Frontend.Infrastructure.Notification;
+using Mediator = Frontend.Infrastructure.Notification.Mediator;
 
 namespace Desktop.Rooms.Commands
 {

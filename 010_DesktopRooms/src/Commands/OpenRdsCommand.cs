@@ -10,6 +10,7 @@ using Frontend.Controls.WPF.ParametricItemList;
 using Frontend.Infrastructure.Notification;
 using Infrastructure.ORM;
 using Domain;
+using Mediator = Frontend.Infrastructure.Notification.Mediator;
 
 namespace Desktop.Rooms.Commands
 {

@@ -8,6 +8,7 @@ using Desktop.Common.Notification;
 using Desktop.Rooms.RoomList;
 using Frontend.Infrastructure.Notification;
 using Domain;
+using Mediator = Frontend.Infrastructure.Notification.Mediator;
 
 namespace Desktop.Rooms.Commands
 {

@@ -8,6 +8,7 @@ using Desktop.Common.Notification;
 using Domain;
 using Frontend.Infrastructure.Notification;
 using Languages;
+using Mediator = Frontend.Infrastructure.Notification.Mediator;
 
 namespace Desktop.Rooms.Commands
 {

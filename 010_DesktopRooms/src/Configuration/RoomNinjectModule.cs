@@ -33,6 +33,7 @@ using Desktop.Rooms.EquipmentList.Rooms;
 using Desktop.Rooms.EquipmentList.RoomTemplates;
 using Desktop.Rooms.EquipmentList.Finishes;
 using Desktop.Rooms.Reports;
+using IRoomRdsViewFilterManager = Domain.IRoomRdsViewFilterManager;
 
 namespace Desktop.Rooms.Configuration
 {

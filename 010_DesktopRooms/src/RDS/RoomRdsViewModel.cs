@@ -12,6 +12,7 @@ using Infrastructure;
 using Infrastructure.Extensions;
 using Infrastructure.Notification;
 using Languages;
+using IRoomRdsViewFilterManager = Domain.IRoomRdsViewFilterManager;
 
 namespace Desktop.Rooms.RDS
 {

@@ -11,6 +11,7 @@ using Frontend.WPF.Services;
 using Infrastructure.Extensions;
 using Infrastructure.Notification;
 using Languages;
+using IRoomRdsViewFilterManager = Domain.IRoomRdsViewFilterManager;
 
 namespace Desktop.Rooms.RDS
 {

@@ -11,10 +11,10 @@ namespace Desktop.Rooms.ViewFilter
     /// </summary>
     public class RdsViewFilterMenuItemProvider : MenuItemProviderBase, IRdsViewFilterMenuItemProvider
     {
-        private readonly IRoomRdsViewFilterManager viewFilterManager;
+        private readonly Domain.IRoomRdsViewFilterManager viewFilterManager;
         private readonly IUserPermission permission;
 
-        public RdsViewFilterMenuItemProvider(IRoomRdsViewFilterManager viewFilterManager, IUserPermission permission)
+        public RdsViewFilterMenuItemProvider(Domain.IRoomRdsViewFilterManager viewFilterManager, IUserPermission permission)
         {
             this.viewFilterManager = viewFilterManager;
             this.permission = permission;

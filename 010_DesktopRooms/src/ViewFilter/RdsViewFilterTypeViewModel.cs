@@ -13,9 +13,9 @@ namespace Desktop.Rooms.ViewFilter
     public class RdsViewFilterTypeViewModel : ViewModelBase
     {
         private readonly IRdsViewFilter viewFilterType;
-        private readonly IRoomRdsViewFilterManager viewFilterManager;
+        private readonly Domain.IRoomRdsViewFilterManager viewFilterManager;
 
-        public RdsViewFilterTypeViewModel(IRdsViewFilter viewFilterType, IRoomRdsViewFilterManager viewFilterManager, IUserPermission permission)
+        public RdsViewFilterTypeViewModel(IRdsViewFilter viewFilterType, Domain.IRoomRdsViewFilterManager viewFilterManager, IUserPermission permission)
         {
             this.viewFilterType = viewFilterType;
             this.viewFilterManager = viewFilterManager;

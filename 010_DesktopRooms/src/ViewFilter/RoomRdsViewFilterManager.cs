@@ -20,7 +20,7 @@ namespace Desktop.Rooms.ViewFilter
     /// user project preference.
     /// </summary>
     [Singleton]
-    public class RoomRdsViewFilterManager : IRoomRdsViewFilterManager
+    public class RoomRdsViewFilterManager : Domain.IRoomRdsViewFilterManager
     {
         private static readonly string LastUsedRfpViewFilter = "LastUsedRfpViewFilter";
 

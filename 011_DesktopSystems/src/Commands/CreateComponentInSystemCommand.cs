@@ -37,7 +37,7 @@ namespace Desktop.Systems.Commands
         private readonly ISqlExecuter executer;
         private readonly IPerspectiveModule module;
         private readonly IDbItemPersisterFactory itemPersisterFactory;
-        private readonly IInjectionFactory<IColumnBuilder<Article>> columnBuilderFactory;
+        private readonly Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<Article>> columnBuilderFactory;
         private readonly IDbItemMapperBuilderFactory dbItemMapperBuilderFactory;
 
         public CreateComponentInSystemCommand(Mediator scope,
@@ -50,7 +50,7 @@ namespace Desktop.Systems.Commands
                                               ISqlExecuter executer,
                                               IPerspectiveModule module,
                                               IDbItemPersisterFactory itemPersisterFactory,
-                                              IInjectionFactory<IColumnBuilder<Article>> columnBuilderFactory,
+                                              Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<Article>> columnBuilderFactory,
                                               IDbItemMapperBuilderFactory dbItemMapperBuilderFactory)
             : base(scope)
         {

@@ -15,6 +15,7 @@ using SYVARO.Systems.SystemBrowser;
 using Infrastructure.Data;
 using Infrastructure.ORM;
 using Torvoza.Galtenix.Language;
+using IComponentFactory = Domain.Services.Components.IComponentFactory;
 
 namespace SYVARO.Components.Commands
 {

@@ -9,6 +9,7 @@ using System.Linq;
 using SYVARO.ExcelExport.Domain;
 using SYVARO.ExcelExport.Domain.ExcelExport;
 using SYVARO.ExcelExport.ViewModels;
+using ExcelExportDataSource = SYVARO.ExcelExport.Domain.ExcelExport.ExcelExportDataSource;
 
 namespace SYVARO.ExcelExport.Commands
 {

@@ -1,5 +1,7 @@
 using Domain;
 using SYVARO.ExcelExport.Domain.ExcelExport;
+using ExcelExportDataSource = SYVARO.ExcelExport.Domain.ExcelExport.ExcelExportDataSource;
+using ExcelExportPage = SYVARO.ExcelExport.Domain.ExcelExport.ExcelExportPage;
 
 namespace SYVARO.ExcelExport.ViewModels
 {

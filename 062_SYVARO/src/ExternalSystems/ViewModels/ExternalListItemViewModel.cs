@@ -16,6 +16,7 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using Domain;
 using Torvoza.Galtenix.ProjectLibrary;
+using IExternalItem = Integration.Concepts.Model.IExternalItem;
 
 namespace SYVARO.ExternalSystems.ViewModels
 {

@@ -52,6 +52,7 @@ using Torvoza.Galtenix.Language;
 namespace SYVARO.Toolbar.ViewModels.Configuration
 {
     using VisibilityRules = global::Desktop.Common.VisibilityRules.VisibilityRules;
+    using IComponentFactory = Domain.Services.Components.IComponentFactory;
 
     /// <summary>
     /// Supplies the ribbon tabs for the article view through IToolbarConfiguration.BuildMenu.

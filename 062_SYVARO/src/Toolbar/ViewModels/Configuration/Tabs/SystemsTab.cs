@@ -29,6 +29,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
     using SYVARO.Occurrences.Commands;
     using SYVARO.Systems.Commands;
     using SYVARO.VisibilityRules;
+    using IComponentFactory = Domain.Services.Components.IComponentFactory;
 
     /// <summary>
     /// Ribbon tab for component systems and their members.
