@@ -9,6 +9,7 @@ using Domain;
 using Frontend.Infrastructure.Notification;
 using Languages;
 using Mediator = Frontend.Infrastructure.Notification.Mediator;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace Desktop.Rooms.Commands
 {

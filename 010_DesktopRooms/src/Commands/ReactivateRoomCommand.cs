@@ -7,6 +7,7 @@ using Domain.Services.Rooms;
 using Frontend.Infrastructure.Notification;
 using Frontend.WPF.Services;
 using Languages;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace Desktop.Rooms.Commands
 {

@@ -27,6 +27,7 @@ using System.Linq;
 using System.Windows;
 using IArticleLevelSelectionDialogService = Desktop.Common.Dialogs.Articles.IArticleLevelSelectionDialogService;
 using IItemCache = Domain.Services.IItemCache;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace Desktop.Systems.Commands
 {

@@ -13,6 +13,7 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.Syntax;
 using Languages;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace Desktop.Systems.Commands
 {

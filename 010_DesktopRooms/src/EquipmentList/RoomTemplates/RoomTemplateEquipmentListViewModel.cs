@@ -21,6 +21,7 @@ using Frontend.WPF.Services;
 using Infrastructure.Extensions;
 using Infrastructure.ORM.Property.Mapper;
 using Languages;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace Desktop.Rooms.EquipmentList.RoomTemplates {
     /// <summary>

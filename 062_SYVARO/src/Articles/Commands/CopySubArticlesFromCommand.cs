@@ -6,6 +6,7 @@ using Domain.Services;
 using Infrastructure.Extensions;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace SYVARO.Articles.Commands
 {
@@ -45,7 +46,7 @@ namespace SYVARO.Articles.Commands
         {
             return new List<IStaticPermissionCheck>()
             {
-                new StaticRules.HasArticleWritePermission(ProjectBase.CurrentInstance.CurrentUser)
+                new StaticRules.HasAtLeastWriteEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser)
             };
         }
 

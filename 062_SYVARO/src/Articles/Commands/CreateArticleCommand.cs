@@ -10,6 +10,7 @@ using Torvoza.Galtenix.Language;
 using Desktop.Common.Notification;
 using SYVARO.Articles.ViewModels;
 using SYVARO.Mappers;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace SYVARO.Articles.Commands
 {
@@ -135,7 +136,7 @@ namespace SYVARO.Articles.Commands
         {
             return new System.Collections.Generic.List<IStaticPermissionCheck>()
                        {
-                            new StaticRules.HasArticleWritePermission(this.userPermission),
+                            new StaticRules.HasAtLeastWriteEquipmentPermission(this.userPermission),
                        };
         }
     }

@@ -16,6 +16,7 @@ using System.Linq;
 using System.Collections.Generic;
 using Infrastructure.ORM.Attribute;
 using System.Windows.Controls;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace SYVARO.Articles.Commands
 {
@@ -128,7 +129,7 @@ namespace SYVARO.Articles.Commands
         {
             return new System.Collections.Generic.List<IStaticPermissionCheck>()
                        {
-                            new StaticRules.HasArticleWritePermission(ProjectBase.CurrentInstance.CurrentUser),
+                            new StaticRules.HasAtLeastWriteEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser),
                        };
         }
 

@@ -12,6 +12,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
 using SYVARO.Articles.ViewModels;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace SYVARO.Articles.Commands
 {
@@ -83,7 +84,7 @@ namespace SYVARO.Articles.Commands
         {
             return new List<IStaticPermissionCheck>()
                        {
-                            new StaticRules.HasArticleWritePermission(ProjectBase.CurrentInstance.CurrentUser),
+                            new StaticRules.HasAtLeastWriteEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser),
                        };
         }
 

@@ -7,6 +7,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Desktop.Common.Notification;
 using SYVARO.Articles.ViewModels;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace SYVARO.Articles.Commands
 {
@@ -51,7 +52,7 @@ namespace SYVARO.Articles.Commands
         {
             return new List<IStaticPermissionCheck>()
                        {
-                            new StaticRules.HasArticleWritePermission(ProjectBase.CurrentInstance.CurrentUser),
+                            new StaticRules.HasAtLeastWriteEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser),
                        };
         }
 

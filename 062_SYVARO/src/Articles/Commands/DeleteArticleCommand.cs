@@ -11,6 +11,7 @@ using SYVARO.Commands;
 using Frontend.WPF.Dialogs;
 using Article = Domain.Article;
 using IProject = Domain.IProject;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace SYVARO.Articles.Commands
 {
@@ -91,7 +92,7 @@ namespace SYVARO.Articles.Commands
         {
             var checks = new List<IStaticPermissionCheck>()
             {
-                new StaticRules.HasArticleWritePermission(ProjectBase.CurrentInstance.CurrentUser)
+                new StaticRules.HasAtLeastWriteEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser)
             };
             return checks;
         }

@@ -11,6 +11,7 @@ using Desktop.Common.Notification;
 using Infrastructure.ORM.Persistence;
 using SYVARO.Commands;
 using System.Collections.Generic;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace SYVARO.Articles.Commands
 {
@@ -90,7 +91,7 @@ namespace SYVARO.Articles.Commands
         {
             var checks = new List<IStaticPermissionCheck>()
             {
-                new StaticRules.HasArticleWritePermission(userPermission)
+                new StaticRules.HasAtLeastWriteEquipmentPermission(userPermission)
             };
             return checks;
         }

@@ -9,6 +9,7 @@ using Torvoza.Galtenix.Classes;
 using SYVARO.Commands;
 using Frontend.WPF.Dialogs;
 using Article = Domain.Article;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace SYVARO.Articles.Commands
 {
@@ -95,7 +96,7 @@ namespace SYVARO.Articles.Commands
         {
             var checks = new List<IStaticPermissionCheck>()
             {
-                new StaticRules.HasArticleWritePermission(ProjectBase.CurrentInstance.CurrentUser)
+                new StaticRules.HasAtLeastWriteEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser)
             };
             return checks;
         }

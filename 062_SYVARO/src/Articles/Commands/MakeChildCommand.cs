@@ -18,6 +18,7 @@ using Domain.Services;
 using Torvoza.Galtenix.Library;
 using StringExtensions = Frontend.WPF.Dialogs.StringExtensions;
 using Article = Domain.Article;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 
 namespace SYVARO.Articles.Commands
@@ -71,7 +72,7 @@ namespace SYVARO.Articles.Commands
         {
             var checks = new List<IStaticPermissionCheck>()
             {
-                new StaticRules.HasArticleWritePermission(ProjectBase.CurrentInstance.CurrentUser)
+                new StaticRules.HasAtLeastWriteEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser)
             };
             return checks;
         }

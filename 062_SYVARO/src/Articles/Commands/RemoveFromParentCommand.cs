@@ -10,6 +10,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ORM;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace SYVARO.Articles.Commands
 {
@@ -71,7 +72,7 @@ namespace SYVARO.Articles.Commands
         {
             return new List<IStaticPermissionCheck>()
             {
-                new StaticRules.HasArticleWritePermission(ProjectBase.CurrentInstance.CurrentUser)
+                new StaticRules.HasAtLeastWriteEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser)
             };
         }
     }

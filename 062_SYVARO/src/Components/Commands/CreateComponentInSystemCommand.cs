@@ -16,6 +16,7 @@ using Infrastructure.Data;
 using Infrastructure.ORM;
 using Torvoza.Galtenix.Language;
 using IComponentFactory = Domain.Services.Components.IComponentFactory;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace SYVARO.Components.Commands
 {
@@ -95,8 +96,8 @@ namespace SYVARO.Components.Commands
         {
             return new List<IStaticPermissionCheck>
                        {
-                           new StaticRules.HasAtLeastLimitedArticlePermission(currentUser),
-                           new StaticRules.HasSystemWritePermission(currentUser)
+                           new StaticRules.HasAtLeastLimitedEquipmentPermission(currentUser),
+                           new StaticRules.HasAtLeastWriteSystemPermission(currentUser)
                        };
         }
 

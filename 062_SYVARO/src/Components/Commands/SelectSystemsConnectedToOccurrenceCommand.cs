@@ -20,6 +20,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using IUser = Domain.IUser;
 using IProject = Domain.IProject;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace SYVARO.Components.Commands
 {
@@ -118,7 +119,7 @@ namespace SYVARO.Components.Commands
 
         protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions()
         {
-            return new List<IStaticPermissionCheck> { new StaticRules.HasSystemWritePermission(currentUser) };
+            return new List<IStaticPermissionCheck> { new StaticRules.HasAtLeastWriteSystemPermission(currentUser) };
         }
 
         private static void ThrowIfSystemCollectionIsMissing(IEnumerable<Domain.System> systems)

@@ -14,6 +14,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace SYVARO.ExternalSystems.Commands
 {
@@ -120,7 +121,7 @@ namespace SYVARO.ExternalSystems.Commands
             return new List<IStaticPermissionCheck>
             {
                 new StaticRules.HasAdminRole(userPermission),
-                new StaticRules.HasSystemWritePermission(userPermission)
+                new StaticRules.HasAtLeastWriteSystemPermission(userPermission)
             };
         }
     }

@@ -10,6 +10,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using SYVARO.Files.Model;
 using IProject = Domain.IProject;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 
 namespace SYVARO.Files.Commands
@@ -60,7 +61,7 @@ namespace SYVARO.Files.Commands
         /// </summary>
         protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions()
         {
-            return new List<IStaticPermissionCheck> { new StaticRules.HasArticleWritePermission(ProjectBase.CurrentInstance.CurrentUser) };
+            return new List<IStaticPermissionCheck> { new StaticRules.HasAtLeastWriteEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser) };
         }
     }
 }

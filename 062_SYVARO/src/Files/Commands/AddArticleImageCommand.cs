@@ -9,6 +9,7 @@ using SYVARO.Pictures.Models;
 using SYVARO.Pictures.Services;
 using System.Windows;
 using System;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace SYVARO.Files.Commands
 {
@@ -60,7 +61,7 @@ namespace SYVARO.Files.Commands
 
         protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions()
         {
-            return new List<IStaticPermissionCheck> { new StaticRules.HasArticleWritePermission(ProjectBase.CurrentInstance.CurrentUser) };
+            return new List<IStaticPermissionCheck> { new StaticRules.HasAtLeastWriteEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser) };
         }
 
         private void UploadImage(ImageUploader uploader, byte[] imageData, Article article, Action<Article> markAsModified)

@@ -11,6 +11,7 @@ using Torvoza.Galtenix.Language;
 using SYVARO.Files.Model;
 using SYVARO.Files.Services;
 using IProject = Domain.IProject;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace SYVARO.Files.Commands
 {
@@ -72,7 +73,7 @@ namespace SYVARO.Files.Commands
 
         protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions()
         {
-            return new List<IStaticPermissionCheck> { new StaticRules.HasAtLeastLimitedArticlePermission(ProjectBase.CurrentInstance.CurrentUser) };
+            return new List<IStaticPermissionCheck> { new StaticRules.HasAtLeastLimitedEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser) };
         }
 
         private void AddFileToOccurrences(IList<Occurrence> occurrences)

@@ -10,6 +10,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using SYVARO.Files.Model;
 using IProject = Domain.IProject;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace SYVARO.Files.Commands
 {
@@ -55,7 +56,7 @@ namespace SYVARO.Files.Commands
     {
       return new List<IStaticPermissionCheck>
       {
-        new StaticRules.HasArticleWritePermission(ProjectBase.CurrentInstance.CurrentUser)
+        new StaticRules.HasAtLeastWriteEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser)
       };
     }
   }

@@ -7,6 +7,7 @@ using Domain;
 using Infrastructure.Data;
 using Infrastructure.FileService;
 using Torvoza.Galtenix.Language;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace SYVARO.Files.Commands
 {
@@ -61,7 +62,7 @@ namespace SYVARO.Files.Commands
     {
       return new List<IStaticPermissionCheck>
       {
-        new StaticRules.HasSystemWritePermission(user),
+        new StaticRules.HasAtLeastWriteSystemPermission(user),
         new StaticRules.HasAtLeastLimitedRoomPermission(user),
         new StaticRules.HasDefaultEquipmentWritePermission(user)
       };

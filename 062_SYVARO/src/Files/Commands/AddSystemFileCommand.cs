@@ -12,6 +12,7 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
 using SYVARO.Files.Model;
 using IProject = Domain.IProject;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace SYVARO.Files.Commands
 {
@@ -49,7 +50,7 @@ namespace SYVARO.Files.Commands
     {
       return new List<IStaticPermissionCheck>
       {
-        new StaticRules.HasSystemWritePermission(ProjectBase.CurrentInstance.CurrentUser)
+        new StaticRules.HasAtLeastWriteSystemPermission(ProjectBase.CurrentInstance.CurrentUser)
       };
     }
   }

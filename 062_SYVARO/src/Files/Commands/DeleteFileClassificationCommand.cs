@@ -6,6 +6,7 @@ using Domain;
 using Frontend.WPF.Dialogs;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace SYVARO.Files.Commands
 {

@@ -12,6 +12,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
 using SYVARO.Files.ViewModels.Dialog;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace SYVARO.Files.Commands
 {
@@ -55,7 +56,7 @@ namespace SYVARO.Files.Commands
     {
       return new List<IStaticPermissionCheck>
       {
-        new StaticRules.HasArticleWritePermission(ProjectBase.CurrentInstance.CurrentUser)
+        new StaticRules.HasAtLeastWriteEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser)
       };
     }
 

@@ -11,6 +11,7 @@ using Infrastructure.ORM.Attribute;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.ORM;
 using SYVARO.Files.ViewModels.Dialog;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace SYVARO.Files.Commands
 {
@@ -58,7 +59,7 @@ namespace SYVARO.Files.Commands
     {
       return new List<IStaticPermissionCheck>
       {
-        new StaticRules.HasAtLeastLimitedArticlePermission(ProjectBase.CurrentInstance.CurrentUser)
+        new StaticRules.HasAtLeastLimitedEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser)
       };
     }
 

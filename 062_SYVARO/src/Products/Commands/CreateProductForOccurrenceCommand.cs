@@ -10,6 +10,7 @@ using Torvoza.Galtenix.Library;
 using SYVARO.Products.Services;
 using Infrastructure.Data;
 using Frontend.WPF.Dialogs;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace SYVARO.Products.Commands
 {
@@ -103,7 +104,7 @@ namespace SYVARO.Products.Commands
 
         protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions()
         {
-            return new List<IStaticPermissionCheck> { new StaticRules.HasAtLeastLimitedArticlePermission(ProjectBase.CurrentInstance.CurrentUser) };
+            return new List<IStaticPermissionCheck> { new StaticRules.HasAtLeastLimitedEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser) };
         }
 
         /// <summary>

@@ -10,6 +10,7 @@ using Torvoza.Galtenix.Language;
 using Domain;
 using Torvoza.Galtenix.Classes;
 using Frontend.WPF.Dialogs;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace SYVARO.Products.Commands
 {
@@ -74,7 +75,7 @@ namespace SYVARO.Products.Commands
 
         protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions()
         {
-            return new List<IStaticPermissionCheck> { new StaticRules.HasArticleWritePermission(ProjectBase.CurrentInstance.CurrentUser) };
+            return new List<IStaticPermissionCheck> { new StaticRules.HasAtLeastWriteEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser) };
         }
     }
 }
