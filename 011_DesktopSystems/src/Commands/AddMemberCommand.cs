@@ -74,6 +74,9 @@ namespace Desktop.Systems.Commands {
 
         #region Properties
 
+        // The permission checks are in CanExecuteCore.
+        protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions() => EmptyPermissionChecks;
+
         public override string Title {
             get { return Language.GetLang("LANG_ADD_MEMBER"); }
         }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -56,6 +57,9 @@ namespace Desktop.Systems.Commands {
         protected override bool CanExecuteCore(object parameter) {
             return HasValidSelection() && HasSufficientPermissions();
         }
+
+        // The permission checks are in CanExecuteCore.
+        protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions() => EmptyPermissionChecks;
 
         public override string Title {
             get { return Language.GetLang("LANG_CONNECT_TO_SYSTEM"); }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Desktop.Common.Commands;
 using Desktop.Common.Events;
 using Domain;
@@ -57,6 +58,9 @@ namespace Desktop.Systems.Commands
             // CanExecute is re-evaluated whenever it changes.
             this.RefreshCanExecuteWhenSelectionChange<Occurrence>();
         }
+
+        // The permission checks are in CanExecuteCore.
+        protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions() => EmptyPermissionChecks;
 
         public override string Title
         {

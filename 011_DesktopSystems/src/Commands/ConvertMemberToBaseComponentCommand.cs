@@ -39,6 +39,9 @@ namespace Desktop.Systems.Commands
             this.RefreshCanExecuteWhenSelectionChange<Occurrence>();
         }
 
+        // The permission checks are in CanExecuteCore.
+        protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions() => EmptyPermissionChecks;
+
         public override string Title
         {
             get { return Language.GetLang("LANG_CONVERT_TO_SYSTEM_COMPONENT"); }

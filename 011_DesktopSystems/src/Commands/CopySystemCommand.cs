@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Desktop.Common.Commands;
 using Desktop.Common.Dialogs;
@@ -34,6 +35,9 @@ namespace Desktop.Systems.Commands {
             // copied.
             RefreshCanExecuteWhenItemChange<Domain.System>();
         }
+
+        // The permission checks are in CanExecuteCore.
+        protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions() => EmptyPermissionChecks;
 
         public override string Title {
             get { return Language.GetLang("LANG_COPY_SYSTEM"); }

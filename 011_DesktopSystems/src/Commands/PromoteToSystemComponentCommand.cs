@@ -35,6 +35,9 @@ namespace Desktop.Systems.Commands {
         private readonly Lazy<SelectSystemDialogService> dialogService;
         private readonly IUser currentUser;
 
+        // The permission checks are in CanExecuteCore.
+        protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions() => EmptyPermissionChecks;
+
         public override string Title {
             get { return Language.GetLang("LANG_CONVERT_TO_SYSTEM_COMPONENT"); }
         }
