@@ -10,7 +10,7 @@ namespace Desktop.Ifc.Commands
     /// <summary>
     /// Switches the visible IFC viewer to space details and zooms to the top view.
     /// </summary>
-    public class ShowRoomInIfcViewerCommand : Rooms.Ifc.IShowRoomInIfcViewerCommand
+    public class ShowRoomInIfcViewerCommand : Desktop.Rooms.Ifc.IShowRoomInIfcViewerCommand
     {
         private readonly IExternalDataSourceRegistry externalDataSourceRegistry;
 
