@@ -1,6 +1,8 @@
 using Desktop.Common;
 using Desktop.Rooms.ImportRooms.Model;
 using Desktop.Rooms.ImportRooms.View;
+using Domain;
+using Torvoza.Wpf;
 using Frontend.Infrastructure.Commands;
 using Frontend.WPF.ViewModel;
 using Integration.Concepts;
