@@ -8,6 +8,8 @@ using Desktop.Common.Notification;
 using Domain;
 using Frontend.Infrastructure.Notification;
 using Languages;
+using Mediator = Frontend.Infrastructure.Notification.Mediator;
+using StaticRules = Desktop.Common.Commands.StaticRules;
 
 namespace Desktop.Rooms.Commands
 {
