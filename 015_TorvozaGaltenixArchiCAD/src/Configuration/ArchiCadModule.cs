@@ -40,6 +40,7 @@ using Infrastructure;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.Units;
+using Mediator = Frontend.Infrastructure.Notification.Mediator;
 
 namespace Torvoza.Galtenix.ArchiCAD.Configuration
 {

@@ -50,7 +50,7 @@ namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 		{
 			if (!this.loginProvider.EnsureLoggedIn())
 			{
-				throw new Torvoza.Galtenix.AddOns.ArchiCAD.AddOnException("Please login to galteNix in order to be able to open this dialog.");
+				throw new AddOnException("Please login to galteNix in order to be able to open this dialog.");
 			}
 
 			// The favourite name is exposed as a read-only external attribute with the id
@@ -69,7 +69,7 @@ namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 			var dummyConfigElement = new DummyConfigurationElement
 			{
 				GaltenixAttributeDefinition = articleName,
-				Direction = AttributeConfigurationElementDirection.GaltenixToExternal,
+				Direction = AttributeConfigurationElementDirection.ToExternalApplication,
 				ExternalAttributeDefinition = favoriteNameExtAttr
 			};
 			var configElements = new List<AttributeConfigurationElementWithDefaultConversion>

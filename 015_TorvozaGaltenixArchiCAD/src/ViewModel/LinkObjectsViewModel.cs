@@ -45,7 +45,7 @@
         public sealed class LinkObjectsViewModel : LinkViewModelBase<ACObjectItem, Article, ArticleLevel>
         {
             #region Fields
-            private readonly IInjectionFactory<IColumnBuilder<ClassificationEntry>> classificationEntryColumnBuilderFactory;
+            private readonly Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<ClassificationEntry>> classificationEntryColumnBuilderFactory;
             private readonly PlannedArticleStorageProxyFactory articleBuilderFactory;
             private readonly IItemPropertyMapper<Article> mapper;
             private readonly FavoriteService favoriteService;
@@ -69,8 +69,8 @@
                 ICanExecuteInTransaction acTransaction,
                 IAcExternalArticleAttributeManager attributeManager,
                 IModelMethodsProvider<ACObjectItem> modelAgent,
-                IInjectionFactory<IColumnBuilder<ClassificationEntry>> classificationEntryColumnBuilderFactory,
-                IInjectionFactory<IColumnBuilder<Article>> articleColumnBuilderFactory,
+                Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<ClassificationEntry>> classificationEntryColumnBuilderFactory,
+                Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<Article>> articleColumnBuilderFactory,
                 IObjectUnlinkingService unlinkingService,
                 Lazy<IAttributeConfigurationEditViewModelFactory> configEditorViewModelFactory,
                 PlannedArticleStorageProxyFactory articleBuilderFactory,
