@@ -39,6 +39,13 @@ namespace Autodesk.Revit.UI {
         public override int GetHashCode() { return Guid.GetHashCode(); }
     }
 
+    /// <summary>Ids of the host's own panes (a fixed id, so a plug-in pane can be tabbed behind it).</summary>
+    public static class DockablePanes {
+        public static class BuiltInDockablePanes {
+            public static DockablePaneId PropertiesPalette { get; } = new DockablePaneId(new Guid("b1d5b5a0-0000-4000-8000-000000000001"));
+        }
+    }
+
     public enum DockPosition {
         Tabbed,
     }

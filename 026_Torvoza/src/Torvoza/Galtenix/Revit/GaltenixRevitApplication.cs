@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Threading;
+using DI = Frontend.Infrastructure.DI;
 
 namespace Torvoza.Galtenix.Revit
 {

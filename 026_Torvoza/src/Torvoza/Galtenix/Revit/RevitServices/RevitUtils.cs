@@ -878,7 +878,7 @@ namespace Torvoza.Galtenix.Revit.RevitServices
                     var parameterValue = parameter.StorageType == StorageType.String ? parameter.AsString() : parameter.AsValueString();
                     return new ElementValue(parameterValue);
                 }
-                else if (o.RequestUnitType != UnitTypes.NotApplicable && parameter.StorageType == StorageType.Double)
+                else if (o.RequestUnitType != UnitTypes.Undefined && parameter.StorageType == StorageType.Double)
                 {
                     var converter = DI.Container.Instance.Get<IRevitUnitConverter>();
                     var elementValue = converter.GetElementValue(parameter, o.RequestUnitType, document.GetCultureInfoFor(), o.Precision);

@@ -7,6 +7,8 @@ using System.Collections.Generic;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;
+using IExternalItem = Integration.Concepts.Model.IExternalItem;
+using ElementType = Autodesk.Revit.DB.ElementType;
 
 namespace Torvoza.Galtenix.Revit.Updater
 {

@@ -36,9 +36,9 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
 
         public override ElementValue GetValueFrom(object fromObject, Maybe<IGetElementValueRequestType> getValueAsRequestType)
         {
-            UnitTypes unitType = getValueAsRequestType.Take(request => request.RequestUnitType).Else(() => UnitTypes.None);
+            UnitTypes unitType = getValueAsRequestType.Take(request => request.RequestUnitType).Else(() => UnitTypes.Undefined);
 
-            if (unitType == UnitTypes.None)
+            if (unitType == UnitTypes.Undefined)
             {
                 unitType = preferenceManager.GetCurrentAreaUnitType();
             }

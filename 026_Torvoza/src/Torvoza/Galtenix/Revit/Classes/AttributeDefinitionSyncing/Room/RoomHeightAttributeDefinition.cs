@@ -37,11 +37,11 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
 		public override ElementValue GetValueFrom(object fromObject, Maybe<IGetElementValueRequestType> getValueAsRequestType)
 		{
 			// With no unit requested, the user's current length unit is used.
-			var convertValueToUnitType = getValueAsRequestType.Take(request => request.RequestUnitType).Else(() => Infrastructure.Units.UnitTypes.None);
+			var convertValueToUnitType = getValueAsRequestType.Take(request => request.RequestUnitType).Else(() => Infrastructure.Units.UnitTypes.Undefined);
 
 			var precision = getValueAsRequestType.Take(request => request.Precision).Else(() => (int?)null);
 
-			if (convertValueToUnitType == Infrastructure.Units.UnitTypes.None)
+			if (convertValueToUnitType == Infrastructure.Units.UnitTypes.Undefined)
 			{
 				convertValueToUnitType = preferenceManager.GetCurrentLengthUnitType();
 			}

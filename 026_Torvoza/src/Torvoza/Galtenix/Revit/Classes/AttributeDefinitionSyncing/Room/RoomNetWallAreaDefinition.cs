@@ -45,11 +45,11 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
 
         public override ElementValue GetValueFrom(object fromObject, Maybe<IGetElementValueRequestType> getValueAsRequestType)
         {
-            // A request without a unit, or with UnitTypes.None, falls back to the user's current
+            // A request without a unit, or with UnitTypes.Undefined, falls back to the user's current
             // area unit.
-            UnitTypes unitType = getValueAsRequestType.Take(request => request.RequestUnitType).Else(() => UnitTypes.None);
+            UnitTypes unitType = getValueAsRequestType.Take(request => request.RequestUnitType).Else(() => UnitTypes.Undefined);
 
-            if (unitType == UnitTypes.None)
+            if (unitType == UnitTypes.Undefined)
             {
                 unitType = preferenceManager.GetCurrentAreaUnitType();
             }
