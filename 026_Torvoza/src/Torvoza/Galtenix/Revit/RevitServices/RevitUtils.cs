@@ -757,7 +757,7 @@ namespace Torvoza.Galtenix.Revit.RevitServices
             return "";
         }
 
-        public static object GetElementKeyValue(Document document, Element revitItem, IExternalAttributeDefinition attributeKeyDefinition)
+        public static object GetElementKeyValue(this Document document, Element revitItem, IExternalAttributeDefinition attributeKeyDefinition)
         {
             var id = GetElementValue(document, revitItem, attributeKeyDefinition).Value;
             var result = id as string;
@@ -1174,7 +1174,7 @@ namespace Torvoza.Galtenix.Revit.RevitServices
         /// LookupParameter matches by name, and returns the first match when several parameters
         /// share the name.
         /// </summary>
-        public static Parameter GetParameter(Element element, string stingId)
+        public static Parameter GetParameter(this Element element, string stingId)
         {
             return element.LookupParameter(stingId);
         }

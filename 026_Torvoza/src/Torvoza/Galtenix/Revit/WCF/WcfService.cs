@@ -19,8 +19,6 @@ using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article;
 using Torvoza.Galtenix.Revit.RevitServices;
 using Torvoza.Galtenix.Revit.ViewModel;
 using Torvoza.Galtenix.Revit.Wrappers;
-using Torvoza.Galtenix.Settings;
-using ExceptionExtension = Infrastructure.Extensions.ExceptionExtension;
 using Infrastructure.Extensions;
 using Frontend.Infrastructure.DI;
 
