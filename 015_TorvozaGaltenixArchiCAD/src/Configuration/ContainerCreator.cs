@@ -28,7 +28,7 @@ namespace Torvoza.Galtenix.ArchiCAD.Configuration
 	{
 		public static StandardKernel Kernel { get; private set; }
 
-		public IContainerBinding CreateContainer()
+		public IContainer CreateContainer()
 		{
 			// Each call replaces the static Kernel, so code holding the previous kernel keeps
 			// using the old bindings. FuncModule comes from Ninject.Extensions.Factory and

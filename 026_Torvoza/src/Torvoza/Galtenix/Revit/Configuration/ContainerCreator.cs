@@ -21,7 +21,7 @@ namespace Torvoza.Galtenix.Revit.Configuration
 	/// </summary>
 	public class ContainerCreator : ICanCreateContainer
 	{
-		public IContainerBinding CreateContainer()
+		public IContainer CreateContainer()
 		{
 			// Every module is loaded when the kernel is built, so a binding repeated across
 			// modules becomes ambiguous on resolve unless conditions separate them.

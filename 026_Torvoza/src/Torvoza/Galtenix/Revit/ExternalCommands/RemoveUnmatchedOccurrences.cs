@@ -76,7 +76,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             );
 
             //get only articles accessbile to user
-            articles = articles.Where(a => a.UserPermission <= PermissionLevel.Modify);
+            articles = articles.Where(a => a.UserPermission <= PermissionLevel.Modify).ToList();
 
             var revitArticles = externalArticleProvider.GetAll();
             IMatcher<RevitElementType, Article> syncManager = new RevitElementTypeSyncManager(this.configs.ArticleConfiguration);
