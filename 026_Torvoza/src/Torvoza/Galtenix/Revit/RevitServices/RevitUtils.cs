@@ -757,7 +757,7 @@ namespace Torvoza.Galtenix.Revit.RevitServices
             return "";
         }
 
-        public static object GetElementKeyValue(Document document, Element revitItem, IExternalAttributeDefinition attributeKeyDefinition)
+        public static object GetElementKeyValue(this Document document, Element revitItem, IExternalAttributeDefinition attributeKeyDefinition)
         {
             var id = GetElementValue(document, revitItem, attributeKeyDefinition).Value;
             var result = id as string;
@@ -878,7 +878,7 @@ namespace Torvoza.Galtenix.Revit.RevitServices
                     var parameterValue = parameter.StorageType == StorageType.String ? parameter.AsString() : parameter.AsValueString();
                     return new ElementValue(parameterValue);
                 }
-                else if (o.RequestUnitType != UnitTypes.NotApplicable && parameter.StorageType == StorageType.Double)
+                else if (o.RequestUnitType != UnitTypes.Undefined && parameter.StorageType == StorageType.Double)
                 {
                     var converter = DI.Container.Instance.Get<IRevitUnitConverter>();
                     var elementValue = converter.GetElementValue(parameter, o.RequestUnitType, document.GetCultureInfoFor(), o.Precision);
@@ -1174,7 +1174,7 @@ namespace Torvoza.Galtenix.Revit.RevitServices
         /// LookupParameter matches by name, and returns the first match when several parameters
         /// share the name.
         /// </summary>
-        public static Parameter GetParameter(Element element, string stingId)
+        public static Parameter GetParameter(this Element element, string stingId)
         {
             return element.LookupParameter(stingId);
         }
