@@ -15,6 +15,7 @@ namespace Domain
         ReadAndWrite = Write,
         RW = Write,
         Full = Write,
+        Project = Write,
         Limited = 2,
         LimitedWrite = Limited,
         Read = 3,
