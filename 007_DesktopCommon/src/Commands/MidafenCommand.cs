@@ -23,9 +23,9 @@ namespace Desktop.Common.Commands
     /// <summary>
     /// Base of the Midafen module's commands: unlike DesktopCommand, subclasses decide CanExecute
     /// and Execute themselves; the static permission checks only decide whether the command's
-    /// button is shown.
+    /// button is shown. As an IDesktopCommand it goes on the same toolbar buttons.
     /// </summary>
-    public abstract class MidafenCommand : CommandBase, IMidafenCommand
+    public abstract class MidafenCommand : CommandBase, IMidafenCommand, IDesktopCommand
     {
         private readonly Lazy<StaticPermissionChecks> staticPermissionChecks;
 
@@ -39,6 +39,11 @@ namespace Desktop.Common.Commands
         public event PropertyChangedEventHandler PropertyChanged;
 
         public Mediator Scope { get; }
+
+        /// <summary>
+        /// A Midafen command is raised in its module's own scope, not in a perspective's.
+        /// </summary>
+        Frontend.Infrastructure.Notification.Mediator IDesktopCommand.Scope => null;
 
         public abstract string Title { get; }
 

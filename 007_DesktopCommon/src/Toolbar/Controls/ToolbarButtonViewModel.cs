@@ -50,6 +50,15 @@ namespace Desktop.Common.Toolbar.Controls
         }
 
         /// <summary>
+        /// A button of the Midafen module: its command is raised in the module's own scope, and the
+        /// icon is named by its group and key (the key picks the image).
+        /// </summary>
+        public ToolbarButtonViewModel(Desktop.Common.Notification.Mediator scope, MidafenCommand command, string iconGroup = "", string icon = "")
+            : this((Mediator)null, command, icon)
+        {
+        }
+
+        /// <summary>
         /// A button without a command (toggle buttons), shown by the given rules.
         /// </summary>
         protected ToolbarButtonViewModel(Mediator scope, IVisibilityRules rules, CanExecuteThread canExecuteThread)
