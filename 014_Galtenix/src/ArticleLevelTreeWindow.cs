@@ -269,7 +269,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 		// When type objects carry a BIMID attribute, IfcTypeProduct is queried; otherwise
 		// IfcElement.
 		oIfcA = oIfcC.GetAttribute("IfcElementType", "BIMID");
-		if (!VulcanRTFuncs.Functions.Empty(oIfcA))
+		if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oIfcA)))
 		{
 			sClass = "IfcTypeProduct";
 		}

@@ -348,7 +348,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 			// example, a height of 500 gives min(200, 150) = 150, and a height of 900 gives 200.
 			oDim = new Dimension(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(CanvasArea), "Width"), VulcanRTFuncs.Functions.Min(200, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(CanvasArea), "Height") * 30 / 100));
 		}
-		SetPaneClient(oFieldTreeWin, 1);
+		SetPaneClient(__Usual.op_Implicit(oFieldTreeWin), 1);
 		if ( (! VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oLastWin)) ))
 		{
 			SetPaneClient(oLastWin, 2);

@@ -653,7 +653,7 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
         oSqlSelect = new SQLQuery(oProject.Connection,
             "SELECT split_article_occurrences_by_occurrence_id(?)",
             new __Array(new __Usual[] { nOccurrenceId }),
-            (object)null, false);
+            __Usual.op_Implicit((object)null), false);
 
         oSqlSelect.Close();
     }
@@ -665,7 +665,7 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
         oSqlSelect = new SQLQuery(oProject.Connection,
             "SELECT split_article_occurrences(?)",
             new __Array(new __Usual[] { nQuantityId }),
-            (object)null, false);
+            __Usual.op_Implicit((object)null), false);
 
         oSqlSelect.Close();
     }

@@ -58,7 +58,7 @@ public class ExistingEquipmentSelectDialog : Vo.Library.ResizableDialog
         }
 
         // With no query the list keeps its previous items and only the cursor is reset.
-        if (VulcanRTFuncs.Functions.Empty(oQuery))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery)))
         {
             this.oPointer = new Pointer(6);
             result = __Usual._NIL;

@@ -300,7 +300,7 @@ public class ExistingEquipmentView : Vo.ProjectLibrary.ListAndTabWindow, IVulcan
         oCB.Checked = false;
         oQuery = oSM.GetSearch(cSQL, 0, new __Array(new __Usual[] { "article_name", "current_level_1", "registration_no", "status", "room_func_no", "arcitect_no", "article_func_no", "article_model", "manufacture", "supplier" }), cSearch, "article_name", this.oProject, (Vulcan.VO.Window)this, null);
         // With no query the wait cursor set above is not reset here.
-        if (VulcanRTFuncs.Functions.Empty(oQuery))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery)))
         {
             return;
         }

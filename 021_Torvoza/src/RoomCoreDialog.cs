@@ -625,7 +625,7 @@ public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
                 {
                     // The selected rooms are reloaded and the owner is notified before
                     // LoadMultiple, so the dialog and the owner both show the stored values.
-                    VulcanRTFuncs.Functions.ASend(this.aItems, "Load", new Vulcan.__Usual[] {(__Usual)(Vo.Library.SQLQuery)null});
+                    VulcanRTFuncs.Functions.ASend(this.aItems, "Load", new Vulcan.__Usual[] {__Usual.op_Implicit((Vo.Library.SQLQuery)null)});
                     VulcanRTFuncs.Functions.Send(new Vulcan.__Usual[] {this.Owner, new Vulcan.__Symbol("NOTIFY"), new Vulcan.__Symbol("UPDATESELECTED")});
                     this.LoadMultiple(this.aItems);
                 }

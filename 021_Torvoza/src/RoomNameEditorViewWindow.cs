@@ -144,7 +144,7 @@ public class RoomNameEditorViewWindow : FixedSplitWindow, IVulcanDialog
 		return result;
 	}
 
-	public override System.IntPtr GetHandle()
+	public override unsafe System.IntPtr GetHandle()
 	{
 		System.IntPtr result;
 		result = (System.IntPtr) this.Handle();

@@ -37,7 +37,7 @@ public class TdbItemDetailWindow : DBItemDetailWindow
 
             }
             else
-                Library.Functions.DebugOutput("ERROR: empty item", this);
+                Library.Functions.DebugOutput("ERROR: empty item", __Usual.op_Implicit(this));
 
         }
 

@@ -301,7 +301,7 @@ public class TdbMaintenance : DBItem
     {
         bool __funcReturn;
         bool lCloseQuery = false;
-        if (Functions.Empty(oQuery))
+        if (Functions.Empty(__Usual.op_Implicit(oQuery)))
         {
             oQuery = new SQLQuery(oProject.Connection, "SELECT *, tdb_get_maintenance_used(id) AS used_for FROM tdb_maintenance WHERE id = ?", 
                 new __Array {

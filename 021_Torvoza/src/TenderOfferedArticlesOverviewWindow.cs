@@ -108,7 +108,7 @@ public class TenderOfferedArticlesOverviewWindow : Vo.Library.ListWindow
             oSQLConn.Close();
             return false;
         }
-        FillListView((__Usual)oSQLConn, true);
+        FillListView(__Usual.op_Implicit(oSQLConn), true);
         oSQLConn.Close();
         return true;
     }

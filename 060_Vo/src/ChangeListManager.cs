@@ -417,7 +417,7 @@ public class ChangeListManager
     {
         if (!IsInstanceOfUsual(__Usual.op_Implicit(oMenuOrButton), "SAVECHANGELISTSPLITBUTTONCONTROLLER") && !IsInstanceOfUsual(__Usual.op_Implicit(oMenuOrButton), "SAVEDROPDOWNMENU"))
         {
-            DebugOutput("ERROR - unable to add this object to subscription! ", oMenuOrButton);
+            DebugOutput("ERROR - unable to add this object to subscription! ", __Usual.op_Implicit(oMenuOrButton));
         }
         else
         {

@@ -708,7 +708,7 @@ public class DynamicTabWindowEditor : FixedSplitWindow
 		RefreshTreeView();
 		oPointer = new Pointer((int)PointerType.UpArrow);
 		Caption = "Dynamic GUI editor - " + this.oWindowCache.Type;
-		Library.Functions.CenterWin(this);
+		Library.Functions.CenterWin(__Usual.op_Implicit(this));
 	}
 
     [ClipperCallingConvention(new string[] { "oEvent" })]

@@ -37,7 +37,7 @@ namespace renraVo
                     SetPaneClient(new DialogWindow(__Usual.op_Implicit(this), "IDD_DEFDLG", false), 2);
                 else
                 {
-                    SetPaneClient(oQuantityWin, 2);
+                    SetPaneClient(__Usual.op_Implicit(oQuantityWin), 2);
                     // The pane is shown before filling, and the current item is saved before the
                     // new one is loaded.
                     oQuantityWin.FillDataItemSavingFirst(oItem);
@@ -57,7 +57,7 @@ namespace renraVo
             // The selector needs the list type to filter its query, so it is made with the same
             // type as this window.
             oListWindow = new EquipmentTemplateSelectorWindow(this, oProject, oEquipmentListType);
-            SetPaneClient(oListWindow, 1);
+            SetPaneClient(__Usual.op_Implicit(oListWindow), 1);
             oListWindow.Show();
 
             throw new Exception("No longer working code");

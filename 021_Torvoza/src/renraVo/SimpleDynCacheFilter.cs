@@ -94,7 +94,7 @@ public class SimpleDynCacheFilter : DynamicCacheFilter
 		if(!VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "FIELDCACHE") && !VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "GROUPELEMENTCACHE") &&
 			!VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "GROUPCACHE") && !VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "FLAGCACHE"))
 		{
-			Library.Functions.DebugOutput("ERROR: Windowcache object is not fieldcache - not including object", oWC);
+			Library.Functions.DebugOutput("ERROR: Windowcache object is not fieldcache - not including object", __Usual.op_Implicit(oWC));
 			return false;
 		}
 		FieldCache oFC;

@@ -120,7 +120,7 @@ namespace renraVo{
 			
 			if (oQry.Success)
 			{
-				FillListView(oQry);
+				FillListView(__Usual.op_Implicit(oQry));
 			}
 			
 			oQry.Close();

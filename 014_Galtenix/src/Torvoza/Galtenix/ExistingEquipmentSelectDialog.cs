@@ -75,7 +75,7 @@ public class ExistingEquipmentSelectDialog : ResizableDialog
 
 		// No query means nothing to show; the list is left as it was and only the wait cursor is
 		// reset.
-		if (VulcanRTFuncs.Functions.Empty(oQY)){
+		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQY))){
 			oPointer = new Pointer(6);
 			return __Usual._NIL;
 		}

@@ -222,7 +222,7 @@ namespace Torvoza.Galtenix
 			oQY = oSrchMgr.GetSearch(cSelectPart, 0, new __Array(new __Usual[] { "article_name", "current_level_1", "registration_no", "status", "room_func_no", "arcitect_no", "article_func_no", "article_model", "manufacture", "supplier" }), cSearch, "article_name", oProject, this, null);
 
 			// When no query comes back the method returns before the wait cursor is reset.
-			if (VulcanRTFuncs.Functions.Empty(oQY)){
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQY))){
 				return;
 			}
 

@@ -382,7 +382,7 @@ namespace Torvoza.Galtenix
         {
             Pointer = new Pointer(5);
             ConsignationViewWindow aWindow = new ConsignationViewWindow(this, oProject);
-            Functions.CenterWin(aWindow);
+            Functions.CenterWin(__Usual.op_Implicit(aWindow));
             aWindow.Show();
 
             Pointer = new Pointer(6);
@@ -1110,7 +1110,7 @@ namespace Torvoza.Galtenix
                     }
                     // If there is no last-used configuration, or it cannot be found, "BASIC" is
                     // used.
-                    if (Empty(oConfiguration))
+                    if (Empty(__Usual.op_Implicit(oConfiguration)))
                     {
                         //When we don't have a configuration use the default
                         oConfiguration = IfcConfiguration.GetConfiguration(oProject.Connection, "BASIC");
@@ -1122,7 +1122,7 @@ namespace Torvoza.Galtenix
 
                     // If even "BASIC" is missing, the login window is opened so a configuration
                     // can be chosen. Otherwise the viewer model is rebuilt straight away.
-                    if (Empty(oConfiguration))
+                    if (Empty(__Usual.op_Implicit(oConfiguration)))
                     {
                         IfcLogin();
                     }
@@ -1282,7 +1282,7 @@ namespace Torvoza.Galtenix
             {
                 SetPointerHourGlass();
                 oWindow = new RoomViewWindow(this, Project);
-                Functions.CenterWin(oWindow);
+                Functions.CenterWin(__Usual.op_Implicit(oWindow));
                 oWindow.Show();
 
                 lRoomViewIsActive = true;

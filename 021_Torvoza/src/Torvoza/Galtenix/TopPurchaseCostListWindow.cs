@@ -242,7 +242,7 @@ namespace Torvoza.galteNix
             }
             else
             {
-                this.FillListView(new __Usual[] { (__Usual) query });
+                this.FillListView(new __Usual[] { __Usual.op_Implicit(query) });
                 query.Close();
                 result = true;
             }

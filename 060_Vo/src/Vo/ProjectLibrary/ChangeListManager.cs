@@ -438,7 +438,7 @@ namespace Vo.ProjectLibrary
             object oMenuOrButton
         ) {
             if ((!(Functions.IsInstanceOfUsual(__Usual.op_Implicit(oMenuOrButton), "SAVECHANGELISTSPLITBUTTONCONTROLLER") || Functions.IsInstanceOfUsual(__Usual.op_Implicit(oMenuOrButton), "SAVEDROPDOWNMENU")))) {
-                global::Library.Functions.DebugOutput("ERROR - unable to add this object to subscription! ", oMenuOrButton);
+                global::Library.Functions.DebugOutput("ERROR - unable to add this object to subscription! ", __Usual.op_Implicit(oMenuOrButton));
             } else {
                 Functions.AAdd(aSaveControlsToNotify, __Usual.op_Implicit(oMenuOrButton));
                 // A control that subscribes in the middle of a session is brought into the session

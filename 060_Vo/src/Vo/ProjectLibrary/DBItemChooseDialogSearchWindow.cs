@@ -86,7 +86,7 @@ namespace Vo.ProjectLibrary
             Vulcan.__Array aListViewItems = new Vulcan.__Array(new __Usual[] { });
             // A missing query or zero rows clears the list and sets the cursor back to normal, so
             // old results do not stay visible.
-            if (VulcanRTFuncs.Functions.Empty(oQuery) || ((Torvoza.Galtenix.Library.CSQLQuery)oQuery).RowCount == 0)
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQuery)) || ((Torvoza.Galtenix.Library.CSQLQuery)oQuery).RowCount == 0)
             {
                 oListWin.ListView.DeleteAll();
                 oSearchSLE.SetFocus();

@@ -158,7 +158,7 @@ namespace Vo.ProjectLibrary
 						}
 						else
 						{
-							global::Library.Functions.DebugOutput("ERROR: Windowcache object is not valid cache - not including object", oC);
+							global::Library.Functions.DebugOutput("ERROR: Windowcache object is not valid cache - not including object", __Usual.op_Implicit(oC));
 							result = false;
 							return result;
 						}

@@ -686,9 +686,9 @@ namespace Vo.ProjectLibrary {
 			this.Origin = new Point(10, 10);
 			this.Size = new Dimension(this.nX, this.nY);
 			this.Menu = new DynamicEditorMenu(this.oProject, 888);
-			this.ToolBar = Functions.IVarGet(this.Menu, "Toolbar");
+			this.ToolBar = (global::Vulcan.VO.ToolBar)__Usual.ToObject(Functions.IVarGet(this.Menu, "Toolbar"));
 			Functions.__InternalSend(this.ToolBar, "DisableItem", 1086);
-			this.Accelerator = Functions.IVarGet(this.Menu, "Accelerator");
+			this.Accelerator = (global::Vulcan.VO.Accelerator)__Usual.ToObject(Functions.IVarGet(this.Menu, "Accelerator"));
 			// The panes split the width into 2/5 and 3/5 using integer division. Example: 1000
 			// gives 400 and 600. The third pane spans the full width.
 			this.SetPaneSize(new Dimension(this.nX / 5 * 2, this.nY / 2), 1);
@@ -895,7 +895,7 @@ namespace Vo.ProjectLibrary {
 					oDropNewParent.MoveChildBefore(oData, oDrop);
 
 					oMovedDynDataCache = this.oEnableDisableManager.MovedDynDataCache;
-					cSql = new SQLQuery( oProject.Connection, oMovedDynDataCache.UpdateSqlQuery, global::Library.Functions.ToVoArray(oMovedDynDataCache.UpdateSqlQueryParams), (object)null, false );
+					cSql = new SQLQuery( oProject.Connection, oMovedDynDataCache.UpdateSqlQuery, global::Library.Functions.ToVoArray(oMovedDynDataCache.UpdateSqlQueryParams), __Usual.op_Implicit((object)null), false );
 					// When the update fails, the method returns before the tree is refreshed.
 					if(!(cSql.Success)) {
 						cSql.Close();

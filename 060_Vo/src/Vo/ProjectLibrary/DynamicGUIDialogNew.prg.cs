@@ -321,7 +321,7 @@ namespace Vo.ProjectLibrary
 			this.SetFocus();
 		}
 
-		public virtual IntPtr GetHandle()
+		public virtual unsafe IntPtr GetHandle()
 		{
 			return (IntPtr)this.Handle();
 		}

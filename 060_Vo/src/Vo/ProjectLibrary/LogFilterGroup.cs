@@ -103,7 +103,7 @@ namespace Vo.ProjectLibrary
 		
 		public virtual void GetRestriction(Torvoza.Galtenix.Classes.SearchViewWindowResult oRestriction)
 		{
-			Functions.DebugOutput("ERROR - must be overwritten in ", this);
+			Functions.DebugOutput("ERROR - must be overwritten in ", __Usual.op_Implicit(this));
 			
 			return;
 		}

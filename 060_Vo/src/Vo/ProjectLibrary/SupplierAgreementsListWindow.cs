@@ -30,7 +30,7 @@ namespace Vo.ProjectLibrary
 				return false;
 			}
 			oQuery = new Vo.Library.SQLQuery(oProject.Connection, "SELECT tender_no, t.name as tender_name, a.agreement_date as agreement_date, a.no as agreement_no, a.name as agreement_name FROM agreement a JOIN tender t USING (tender_id) WHERE a.supplier_id=?", new __Array(new __Usual[] { (__Usual)oSupplier.ID }), (__Usual)false);
-			FillListView((__Usual)oQuery);
+			FillListView(__Usual.op_Implicit(oQuery));
 			oQuery.Close();
 			return true;
 		}

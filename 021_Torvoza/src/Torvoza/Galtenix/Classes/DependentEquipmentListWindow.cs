@@ -53,7 +53,7 @@ namespace Torvoza.Galtenix.Classes
 
                 if (oQuery.Success)
                 {
-                    FillListView(oQuery);
+                    FillListView(__Usual.op_Implicit(oQuery));
                 }
 
                 // The query is closed whether or not it succeeded. FillListView reads it

@@ -49,7 +49,7 @@ namespace Torvoza.Galtenix.Reports
             SetFocus();
         }
 
-        public override IntPtr GetHandle()
+        public override unsafe IntPtr GetHandle()
         {
             return (IntPtr)Handle();
         }

@@ -34,7 +34,7 @@ namespace Torvoza.Galtenix.Modules.Equipment
 					this.SetPaneClient(new Vulcan.VO.DialogWindow( __Usual.op_Implicit(this), "IDD_DEFDLG", false ), 2);
 				else
 				{
-					this.SetPaneClient(this.oQuantityWin, 2);
+					this.SetPaneClient(__Usual.op_Implicit(this.oQuantityWin), 2);
 					// Pending changes are saved before the pane loads the newly chosen item.
 					this.oQuantityWin.FillDataItemSavingFirst(oItem);
 				}
@@ -61,7 +61,7 @@ namespace Torvoza.Galtenix.Modules.Equipment
 			this.oEquipmentListType = oEquipmentListType;
 			this.oListWindow = new EquipmentTemplateSelectorWindow(this, oProject, oEquipmentListType);
 		
-			this.SetPaneClient(this.oListWindow, 1);
+			this.SetPaneClient(__Usual.op_Implicit(this.oListWindow), 1);
 
 			this.oListWindow.Show();
 
@@ -79,7 +79,7 @@ namespace Torvoza.Galtenix.Modules.Equipment
 				this.oQuantityWin = new StdRoomArticleQuantityWindow(this, oProject, true, oEquipmentListType, true);
 				this.oQuantityWin.ListWindow = (ListWindowCommon)this.oListWindow;
 				this.oQuantityWin.Background = global::Library.Functions.GetSysBrush(15u);
-				this.SetPaneClient(this.oQuantityWin, 2);
+				this.SetPaneClient(__Usual.op_Implicit(this.oQuantityWin), 2);
 				this.oQuantityWin.Show();
 			}
 

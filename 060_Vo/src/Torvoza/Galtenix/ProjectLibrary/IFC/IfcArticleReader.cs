@@ -113,7 +113,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 			// A BIMID configured on IfcElementType is preferred, and the types are read directly.
 			// Only when it is missing are occurrences (IfcElement) read and reduced to one type
 			// per BIMID.
-			if (!Empty(oConfigAttr)) {
+			if (!Empty(__Usual.op_Implicit(oConfigAttr))) {
 				// Do we have the BIMID on type, or articles?
 				bDoType = true;
 
@@ -129,7 +129,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 			else {
 				// Try with IfcElement
 				oConfigAttr = oConfig.GetAttribute("IfcElement", "BIMID");
-				if (Empty(oConfigAttr)) {
+				if (Empty(__Usual.op_Implicit(oConfigAttr))) {
 					// Without a BIMID attribute on either entity nothing can be matched, so the
 					// user is told and null is returned.
 					new ErrorBox(__Usual._NIL, StringMergeArray(Language.GetLang("LANG_MISSING_IFC_CONFIGURATION_ENTRY_UNABLE_TO_CONTINUE"), new __Array("IfcElementType", "BIMID", oConfig.Name))).Show();
@@ -238,9 +238,9 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 			oConfigAttr = oConfig.GetAttribute("IfcElementType", "BIMID");
 			// The same fallback from IfcElementType to IfcElement as in _GetElements decides which
 			// column the clause tests.
-			if (Empty(oConfigAttr))  {
+			if (Empty(__Usual.op_Implicit(oConfigAttr)))  {
 				oConfigAttr = oConfig.GetAttribute("IfcElement", "BIMID");
-				if (Empty(oConfigAttr))  {
+				if (Empty(__Usual.op_Implicit(oConfigAttr)))  {
 					new ErrorBox(__Usual._NIL, StringMergeArray(Language.GetLang("LANG_MISSING_IFC_CONFIGURATION_ENTRY_UNABLE_TO_CONTINUE"), new __Array("IfcElementType or IfcElement", "BIMID", oConfig.Name))).Show();
 					return "";
 				} 

@@ -488,7 +488,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                 // IfcElementType.ArticleNumber attribute. Without that entry, nothing can be
                 // written.
                 oConfigAttr = oConfig.GetAttribute("IfcElementType", "ArticleNumber");
-                if (VulcanRTFuncs.Functions.Empty(((Vulcan.__Usual)(oConfigAttr)))) {
+                if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit((oConfigAttr))))) {
                     new Vulcan.VO.ErrorBox(((Vulcan.__Usual)(Vulcan.__Usual._NIL)), ((Vulcan.__Usual)(global::Library.Functions.StringMergeArray(Torvoza.Galtenix.Language.Language.GetLang("LANG_MISSING_IFC_CONFIGURATION_ENTRY_UNABLE_TO_CONTINUE"), new Vulcan.__Array(new Vulcan.__Usual[] { ((Vulcan.__Usual)("IfcElementType")), ((Vulcan.__Usual)("ArticleNumber")), ((Vulcan.__Usual)(oConfig.Name)) }))))).Show();
                     lRetVal = false;
                 } else if (VulcanRTFuncs.Functions.InStr(oConfigAttr.SelectStatement, ".")) {
