@@ -5,6 +5,7 @@ using Vulcan.VO;
 using Vulcan.Internal;
 using Torvoza.Galtenix.Classes;
 using RT = VulcanRTFuncs.Functions;
+using FabPaintLib = EvmeTro.FabPaintLib;
 #pragma warning disable 219
 
 /// <summary>

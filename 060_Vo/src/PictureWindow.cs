@@ -3,6 +3,7 @@ using Vulcan;
 using Vulcan.VO;
 using VulcanRTFuncs;
 using Language = Torvoza.Galtenix.Language.Language;
+using FabPaintLib = EvmeTro.FabPaintLib;
 
 
 public class PictureWindow : TabDialogPage {

@@ -1,3 +1,4 @@
+using FabPaintLib = EvmeTro.FabPaintLib;
 #pragma warning disable 1591
 
 namespace Vo.ProjectLibrary

@@ -1,5 +1,6 @@
 using FabPaintLibCtrl = EvmeTro.Controls.FabPaintLibCtrl;
 using System.Runtime.InteropServices;
+using FabPaintLib = EvmeTro.FabPaintLib;
 
 namespace Vo.ProjectLibrary
 {

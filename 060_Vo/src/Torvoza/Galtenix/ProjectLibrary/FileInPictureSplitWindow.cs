@@ -3,6 +3,7 @@ using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
 using Functions = VulcanRTFuncs.Functions;
+using FabPaintLib = EvmeTro.FabPaintLib;
 
 namespace Torvoza.Galtenix.ProjectLibrary
 {
