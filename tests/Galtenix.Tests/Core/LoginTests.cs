@@ -63,9 +63,10 @@ namespace Galtenix.Tests.Core
             var connectionString = Environment.GetEnvironmentVariable("GALTENIX_TEST_PG");
             if (string.IsNullOrEmpty(connectionString))
                 throw new InvalidOperationException("GALTENIX_TEST_PG is not set (see .ci/run).");
-            var admin = new NpgsqlConnectionStringBuilder(connectionString);
+            // Own unpooled, unenlisted connections: a pooled one another test left inside a transaction would refuse CREATE DATABASE.
+            var admin = new NpgsqlConnectionStringBuilder(connectionString) { Pooling = false, Enlist = false };
             var database = "core_login_" + Guid.NewGuid().ToString("N");
-            var server = new NpgsqlConnectionStringBuilder(connectionString) { Database = database };
+            var server = new NpgsqlConnectionStringBuilder(connectionString) { Database = database, Pooling = false, Enlist = false };
             Execute(admin.ConnectionString, $"CREATE DATABASE {database}");
             try
             {

@@ -22,7 +22,8 @@ namespace Galtenix.Tests.Infrastructure
             var connectionString = Environment.GetEnvironmentVariable("GALTENIX_TEST_PG");
             if (string.IsNullOrEmpty(connectionString))
                 throw new InvalidOperationException("GALTENIX_TEST_PG is not set (see .ci/run).");
-            Connection = new NpgsqlConnection(connectionString);
+            // A session of its own (no pool): temp tables and search_path of one test never reach another.
+            Connection = new NpgsqlConnection(new NpgsqlConnectionStringBuilder(connectionString) { Pooling = false }.ConnectionString);
             Connection.Open();
             Run($"CREATE SCHEMA {schema}; SET search_path TO {schema};");
             Run(File.ReadAllText(SchemaFile()));
