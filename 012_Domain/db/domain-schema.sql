@@ -1604,3 +1604,12 @@ CREATE FUNCTION renumber_articles(level integer) RETURNS boolean AS $$
     WHERE a.article_id = n.article_id;
     SELECT true $$ LANGUAGE sql;
 
+
+-- The classification entries the user may set, with the user's permission for each (filters ask
+-- for permission <= the level wanted), and one row with a null id per type where the value may be
+-- left unset (UserClassificationEntriesCache, ClassificationEntryFilters): every entry and every
+-- type with write permission, in this plain form.
+CREATE VIEW classification_entry_user_can_set_view AS
+SELECT id, type_id, 1 AS permission FROM classification_entry
+UNION ALL
+SELECT NULL::integer, id, 1 FROM classification_type;

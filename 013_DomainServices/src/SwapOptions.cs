@@ -8,6 +8,11 @@ namespace Domain.Services
         None = 0,
         Any = 1,
         OnlySuggested = 2,
-        SuggestionsOrAny = 3
+        SuggestionsOrAny = 3,
+        // The names the swap menus use: a free choice of item, the suggested items, or both.
+        Specification = Any,
+        Suggestions = OnlySuggested,
+        Both = SuggestionsOrAny,
+        SuggestionsWithAny = SuggestionsOrAny
     }
 }

@@ -92,6 +92,25 @@ namespace Infrastructure
         // A file reference.
         File,
         // An image reference (shown as a picture, not as text).
-        Image
+        Image,
+        // A choice of one or of several values from a list (the plug-in writes them as text).
+        SingleSelect,
+        MultiSelect,
+        // Kinds the Excel export tells apart (052): a unique id, marked-up text, a measured
+        // value, an angle, a set of flags, an image chosen from a list.
+        Guid,
+        Markup,
+        Measurement,
+        Angle,
+        FlagEnum,
+        ListImage,
+        // Other names for the kinds above:
+        Choice = SingleSelect,
+        MultiselectList = MultiSelect,
+        Item = ForeignKey,
+        Memo = Text,
+        List = Array,
+        BlobOrPicture = Binary,
+        SingleFile = File
     }
 }

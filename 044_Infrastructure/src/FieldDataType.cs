@@ -18,6 +18,8 @@ namespace Infrastructure
         Text,
         Color,
         Note,
+        // A button that opens the link last opened in the browser (no stored code).
+        LatestOpenedBrowserLink,
         // Other names the callers use for the same types:
         None = Unknown,
         Bool = Logic,
@@ -54,6 +56,18 @@ namespace Infrastructure
         BrickCalculator = Gui,
         Document = Button,
         BrickCalculatorOld = Button,
-        Separator = ButtonSelect
+        Separator = ButtonSelect,
+        // The names 007's DynGui element view model switches on (060's drawer: "d" fixed text,
+        // "l", "N", "D", "X", "R" combo box or radio buttons, "P" date, "B" button):
+        Scriptelement = Gui,
+        Logicelement = Logic,
+        Numericalelement = Number,
+        ScrollableMultiline = Note,
+        Multilineelement = MultiLineText,
+        MultilineRichTextelement = RichText,
+        Tableelement = ComboBox,
+        DateSingleValue = DateTime,
+        Buttonpush = Button,
+        Colorelement = Color
     }
 }

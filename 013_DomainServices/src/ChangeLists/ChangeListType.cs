@@ -11,6 +11,14 @@ namespace Domain.Services.ChangeLists
         Article = 3,
         OccurrenceData = 4,
         // The name the room sync of the Revit plug-in uses for the room list:
-        Rooms = RoomCore
+        Rooms = RoomCore,
+        SYNC = RoomCore,
+        // The names the desktop handlers use: room edits and their data sheets, item structure
+        // (items, sub-items, products), occurrences placed in rooms and the equipment list's actions.
+        Document = RoomCore,
+        DocumentRds = RDS,
+        Structures = Article,
+        Occurrences = Equipment,
+        PerformedAction = Equipment
     }
 }

@@ -13,6 +13,13 @@ namespace Infrastructure.Data
         Ignored,
         Transient,
         Authorization,
-        Config
+        Config,
+        // Names the plug-in's command handlers read: a cancel is an error deliberately not
+        // reported, an unreachable database a connection error, a raised exception of the
+        // database's own logic a custom error, a violated constraint a handled error.
+        UserCanceled = Ignored,
+        DbUnavailable = ConnectionError,
+        LogicalError = CustomError,
+        ConstraintAssertion = HandledError
     }
 }

@@ -15,6 +15,18 @@ namespace Infrastructure.DynGUI
         Standard = None,
         Changed = Red,
         Derived = Blue,
-        Zone = Yellow
+        Zone = Yellow,
+        // A value taken from a zone (003's RDS field data, as 013's RDSDynamicFieldData marks Zone):
+        Reserved = Zone,
+        // The names the desktop binders paint by: a tab with a changed field gets a red bar,
+        // derived values and data-component dependencies the pale yellow, a manual mark blue.
+        Nothing = None,
+        InvalidMarkType = Changed,
+        DataComponentDependendyMarkType = Yellow,
+        Info = Yellow,
+        Inherited = Yellow,
+        ManualMark = Blue,
+        Marked = Blue,
+        Mandatory = Error
     }
 }

@@ -11,6 +11,9 @@ namespace Infrastructure.SearchColumns
     {
         /// <summary>The attributes a plain text search looks in.</summary>
         IEnumerable<DbAttributeDefinition> GetBasicSearchAttributeDefinition();
+
+        /// <summary>The columns a search over the item type offers.</summary>
+        IEnumerable<IAttributeDescriptor> GetSearchColumnDescriptors();
     }
 
     /// <summary>
