@@ -527,7 +527,8 @@ CREATE TABLE nkkn_group (
 
 CREATE TABLE occurrence_classification (
     classification_type_id integer,
-    occurrence_id integer
+    occurrence_id integer,
+    classification_entry_id integer
 );
 
 CREATE TABLE occurrence_copied_from (
@@ -536,6 +537,7 @@ CREATE TABLE occurrence_copied_from (
 );
 
 CREATE TABLE occurrence_data (
+    occurrence_id integer,
     flag_no text,
     group_no text,
     group_element_no text,
@@ -1613,3 +1615,194 @@ CREATE VIEW classification_entry_user_can_set_view AS
 SELECT id, type_id, 1 AS permission FROM classification_entry
 UNION ALL
 SELECT NULL::integer, id, 1 FROM classification_type;
+
+-- A room marked deleted (RoomDeletionService.MarkRoomAsDeleted): the reason goes into the room's
+-- log.
+CREATE FUNCTION delete_room(deleted_room integer, reason text) RETURNS boolean AS $$
+BEGIN
+    UPDATE room SET deleted = true WHERE id = deleted_room;
+    INSERT INTO log_room_view (room_id, id, source, field, action, time, old_value, new_value, note, username)
+    SELECT deleted_room, COALESCE(max(id), 0) + 1, 'room', 'deleted', 'Deleted', now(), 'false', 'true', reason, current_user
+    FROM log_room_view;
+    RETURN EXISTS (SELECT 1 FROM room WHERE id = deleted_room);
+END $$ LANGUAGE plpgsql;
+
+-- The item lists of one room (room_equipment_type row and occurrences) copied onto another room
+-- (EquipmentListService.Copy and the copy services); a list the target has is replaced.
+CREATE FUNCTION copy_equipment(from_room integer, to_room integer, list integer) RETURNS boolean AS $$
+BEGIN
+    PERFORM delete_equipment(to_room, list);
+    INSERT INTO room_equipment_type (type, standard_room_id, room_id, equipment_list_type_id, created_by)
+    SELECT type, standard_room_id, to_room, list, current_user FROM room_equipment_type
+    WHERE room_id = from_room AND equipment_list_type_id = list;
+    INSERT INTO occurrence (quantity_id, quantity, existing_quantity, comment, classification_number, run_no, occurrence_name,
+                            source, category_id, equipment_list_type_id, project_id, room_id, article_id, product_id,
+                            occurrence_permission, owner, priority, article_sub_category_id, responsibility)
+    SELECT quantity_id, quantity, existing_quantity, comment, classification_number, run_no, occurrence_name,
+           source, category_id, equipment_list_type_id, project_id, to_room, article_id, product_id,
+           occurrence_permission, owner, priority, article_sub_category_id, responsibility
+    FROM occurrence WHERE room_id = from_room AND equipment_list_type_id = list AND parent_occurrence_id IS NULL;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- A room's item list removed with its occurrences (EquipmentListService.Delete).
+CREATE FUNCTION delete_equipment(room integer, list integer) RETURNS boolean AS $$
+BEGIN
+    DELETE FROM occurrence WHERE room_id = room AND equipment_list_type_id = list;
+    DELETE FROM room_equipment_type WHERE room_id = room AND equipment_list_type_id = list;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- An item list of the room's own (type 1, EquipmentListService.CreateUnique); a room that has the
+-- list already keeps it.
+CREATE FUNCTION create_unique_equipment(room integer, list integer) RETURNS boolean AS $$
+BEGIN
+    IF EXISTS (SELECT 1 FROM room_equipment_type WHERE room_id = room AND equipment_list_type_id = list) THEN
+        RETURN false;
+    END IF;
+    INSERT INTO room_equipment_type (type, room_id, equipment_list_type_id, created_by) VALUES (1, room, list, current_user);
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- A room's item list taken from a room template (type 2: the template's items count, the room
+-- holds no occurrences of its own; EquipmentListService.CreateStandard).
+CREATE FUNCTION create_inherited_equipment(room integer, std_room integer, list integer) RETURNS boolean AS $$
+BEGIN
+    PERFORM delete_equipment(room, list);
+    INSERT INTO room_equipment_type (type, standard_room_id, room_id, equipment_list_type_id, created_by)
+    VALUES (2, std_room, room, list, current_user);
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- A room's item list derived from a room template (type 3): the template's items become the
+-- room's occurrences (EquipmentListService.CreateDerived).
+CREATE FUNCTION create_dependent_equipment(room integer, std_room integer, list integer) RETURNS boolean AS $$
+BEGIN
+    PERFORM delete_equipment(room, list);
+    INSERT INTO room_equipment_type (type, standard_room_id, room_id, equipment_list_type_id, created_by)
+    VALUES (3, std_room, room, list, current_user);
+    INSERT INTO occurrence (quantity_id, quantity, comment, source, category_id, equipment_list_type_id, room_id, article_id,
+                            occurrence_permission, owner, priority)
+    SELECT quantity_id, quantity, comment, 'standard_room', category_id, list, room, article_id, occurrence_permission, owner, priority
+    FROM article_std_room_quantity WHERE room_id = std_room AND equipment_list_type_id = list;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- Room copies (RoomService.Copy): each room copied count times onto a level, with its data sheet
+-- values, classifications, measurements and item lists; the number goes with it only when asked;
+-- "mark" marks the originals deleted with the reason. Returns the new ids.
+CREATE FUNCTION copy_rooms(room_ids integer[], new_level integer, mark boolean, reason text, keep_run_no boolean, copies integer)
+RETURNS integer[] AS $$
+DECLARE src integer; new_id integer; n integer; list integer; result integer[] := '{}';
+BEGIN
+    FOREACH src IN ARRAY room_ids LOOP
+        FOR n IN 1..GREATEST(copies, 1) LOOP
+            INSERT INTO room (room_func_no, arcitect_no, name, description, room_note, drawing_no, user_room_no, drawing_name,
+                              rfp_standard_room, rfp_type, programmed_sqm, actual_sqm, treatment_circumference, treatment_height,
+                              level, created, created_by)
+            SELECT CASE WHEN keep_run_no THEN room_func_no END, arcitect_no, name, description, room_note, drawing_no, user_room_no,
+                   drawing_name, rfp_standard_room, rfp_type, programmed_sqm, actual_sqm, treatment_circumference, treatment_height,
+                   new_level, now(), current_user
+            FROM room WHERE id = src
+            RETURNING id INTO new_id;
+            IF new_id IS NULL THEN
+                RAISE EXCEPTION 'Room % does not exist', src;
+            END IF;
+            INSERT INTO rfp_values (id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data, source)
+            SELECT new_id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data, source
+            FROM rfp_values WHERE id = src;
+            INSERT INTO room_classification (classification_type_id, room_id, classification_entry_id, source)
+            SELECT classification_type_id, new_id, classification_entry_id, source FROM room_classification WHERE room_id = src;
+            INSERT INTO room_measurement (room_id, type, value) SELECT new_id, type, value FROM room_measurement WHERE room_id = src;
+            FOR list IN SELECT equipment_list_type_id FROM room_equipment_type WHERE room_id = src LOOP
+                PERFORM copy_equipment(src, new_id, list);
+            END LOOP;
+            result := result || new_id;
+        END LOOP;
+        IF mark THEN
+            PERFORM delete_room(src, reason);
+        END IF;
+    END LOOP;
+    RETURN result;
+END $$ LANGUAGE plpgsql;
+
+-- Whether a room level lies below another (RoomLevelService.IsRoomLevelParentOfOtherRoomLevel).
+CREATE FUNCTION room_level_is_child(parent_level integer, child_level integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+    SELECT EXISTS (SELECT 1 FROM room_function_structure_tree_helper WHERE parent_id = parent_level AND child_id = child_level) $$;
+
+-- The rooms on a level and on its sublevels (RoomLevelService.GetRoomsBelowRoomLevel reads them
+-- as records of one int4 column).
+CREATE FUNCTION get_room_below_level(level_id integer) RETURNS SETOF record LANGUAGE sql STABLE AS $$
+    SELECT id FROM room WHERE NOT deleted AND (level = level_id
+        OR level IN (SELECT child_id FROM room_function_structure_tree_helper WHERE parent_id = level_id)) $$;
+
+-- A copy of a room level with its rooms and sublevels under another level, or at the root of a
+-- project when the target level is null (RoomLevelService.CopyRoomLevelInto*). Returns the new id.
+CREATE FUNCTION copy_room_level(source_level integer, target_level integer, target_project text, source_no text) RETURNS integer AS $$
+DECLARE new_id integer; child record;
+BEGIN
+    INSERT INTO room_function_structure (project_id, no, name, color, parent, gross_area, net_area, gross_net_factor, designed_gross_area)
+    SELECT target_project::integer, source_no, name, color, target_level, gross_area, net_area, gross_net_factor, designed_gross_area
+    FROM room_function_structure WHERE id = source_level
+    RETURNING id INTO new_id;
+    IF new_id IS NULL THEN
+        RAISE EXCEPTION 'Room level % does not exist', source_level;
+    END IF;
+    PERFORM copy_rooms(ARRAY(SELECT id FROM room WHERE level = source_level AND NOT deleted ORDER BY id), new_id, false, '', true, 1);
+    FOR child IN SELECT id, no FROM room_function_structure WHERE parent = source_level ORDER BY id LOOP
+        PERFORM copy_room_level(child.id, new_id, target_project, child.no);
+    END LOOP;
+    RETURN new_id;
+END $$ LANGUAGE plpgsql;
+
+-- A copy of an occurrence in the same room and list with the quantities given, its data and
+-- classifications (CopyOccurrenceService). Returns the new id.
+CREATE FUNCTION copy_occurrence(from_occurrence integer, new_quantity integer, new_existing_quantity integer) RETURNS integer AS $$
+DECLARE new_id integer;
+BEGIN
+    INSERT INTO occurrence (quantity_id, quantity, existing_quantity, comment, classification_number, occurrence_name, to_tender,
+                            source, category_id, parent_occurrence_id, equipment_list_type_id, project_id, room_id, article_id,
+                            product_id, occurrence_permission, owner, priority, article_sub_category_id, responsibility)
+    SELECT quantity_id, new_quantity, new_existing_quantity, comment, classification_number, occurrence_name, to_tender,
+           source, category_id, parent_occurrence_id, equipment_list_type_id, project_id, room_id, article_id,
+           product_id, occurrence_permission, owner, priority, article_sub_category_id, responsibility
+    FROM occurrence WHERE occurrence_id = from_occurrence
+    RETURNING occurrence_id INTO new_id;
+    IF new_id IS NULL THEN
+        RAISE EXCEPTION 'Occurrence % does not exist', from_occurrence;
+    END IF;
+    INSERT INTO occurrence_data (occurrence_id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
+    SELECT new_id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+    FROM occurrence_data WHERE occurrence_id = from_occurrence;
+    INSERT INTO occurrence_classification (classification_type_id, occurrence_id, classification_entry_id)
+    SELECT classification_type_id, new_id, classification_entry_id FROM occurrence_classification WHERE occurrence_id = from_occurrence;
+    INSERT INTO occurrence_copied_from (occurrence_id, from_version_id) VALUES (new_id, from_occurrence);
+    RETURN new_id;
+END $$ LANGUAGE plpgsql;
+
+-- A copy of a system (CopySystemService): its data and classifications, and a copy of its
+-- component occurrence, which leads the new system as its primary member. Returns the new id.
+CREATE FUNCTION copy_system(from_system integer) RETURNS integer AS $$
+DECLARE new_id integer; component integer;
+BEGIN
+    SELECT CASE WHEN base_occurrence_id IS NOT NULL
+                THEN copy_occurrence(base_occurrence_id, o.quantity, o.existing_quantity) END
+    INTO component
+    FROM system s LEFT JOIN occurrence o ON o.occurrence_id = s.base_occurrence_id WHERE s.id = from_system;
+    INSERT INTO system (number, name, base_occurrence_id, description, project_id)
+    SELECT number, name, component, description, project_id FROM system WHERE id = from_system
+    RETURNING id INTO new_id;
+    IF new_id IS NULL THEN
+        RAISE EXCEPTION 'System % does not exist', from_system;
+    END IF;
+    INSERT INTO system_data (system_id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
+    SELECT new_id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+    FROM system_data WHERE system_id = from_system;
+    INSERT INTO system_classification (classification_type_id, system_id, classification_entry_id)
+    SELECT classification_type_id, new_id, classification_entry_id FROM system_classification WHERE system_id = from_system;
+    IF component IS NOT NULL THEN
+        INSERT INTO system_occurrence_map (system_id, occurrence_id) VALUES (new_id, component);
+        INSERT INTO primary_system (system_id, occurrence_id) VALUES (new_id, component);
+    END IF;
+    RETURN new_id;
+END $$ LANGUAGE plpgsql;
