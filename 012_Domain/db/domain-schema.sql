@@ -843,8 +843,9 @@ CREATE TABLE log_project_view (
     username text
 );
 
+-- One row per field value of a room's data sheet (id is the room's id; RDSDataMapper).
 CREATE TABLE rfp_values (
-    id integer PRIMARY KEY,
+    id integer NOT NULL,
     flag_no text,
     group_no text,
     group_element_no text,
@@ -1806,3 +1807,132 @@ BEGIN
     END IF;
     RETURN new_id;
 END $$ LANGUAGE plpgsql;
+
+-- The data sheet status of a room as text (RoomService.ReloadRDSStatus; rfp_type 0-4).
+CREATE FUNCTION room_rfp_type(room_id integer) RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT CASE rfp_type WHEN 1 THEN 'Unique' WHEN 2 THEN 'From template' WHEN 3 THEN 'Derived from template'
+                         WHEN 4 THEN 'Copied' ELSE 'Not Created' END
+    FROM room WHERE id = room_id $$;
+
+-- A room's data sheet taken from a room template (type 2): the template's values count, the
+-- room keeps none of its own (RoomRDSService.CreateStandardRDS).
+CREATE FUNCTION create_inherited_rfp(to_room integer, std_room integer) RETURNS boolean AS $$
+BEGIN
+    DELETE FROM rfp_values WHERE id = to_room;
+    UPDATE room SET rfp_type = 2, rfp_standard_room = std_room WHERE id = to_room;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- A room's data sheet derived from a room template (type 3): the template's values become the
+-- room's own, each remembering the template's value (RoomRDSService.CreateDerivedRDS).
+CREATE FUNCTION create_dependent_rfp(to_room integer, std_room integer) RETURNS boolean AS $$
+BEGIN
+    DELETE FROM rfp_values WHERE id = to_room;
+    INSERT INTO rfp_values (id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data,
+                            source, has_std_data, std_text_data, std_numeric_data, std_logical_data, std_html_data)
+    SELECT to_room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data,
+           'rfp_data_room', true, text_data, numeric_data, logical_data, html_data
+    FROM rfp_std_values WHERE room = std_room;
+    UPDATE room SET rfp_type = 3, rfp_standard_room = std_room WHERE id = to_room;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- A room's data sheet made a copy of another room's: the values are copied and the sheet is the
+-- room's own (RoomRDSService.CopyRDS).
+CREATE FUNCTION create_rfp_same_as_room(to_room integer, from_room integer) RETURNS boolean AS $$
+BEGIN
+    DELETE FROM rfp_values WHERE id = to_room;
+    INSERT INTO rfp_values (id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data, source)
+    SELECT to_room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data, 'rfp_data_room'
+    FROM rfp_values WHERE id = from_room AND (source IS NULL OR source = 'rfp_data_room');
+    UPDATE room SET rfp_type = 1 WHERE id = to_room;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- A copy of a room template (RoomTemplateService.Copy): its data sheet values, items and
+-- classifications. Returns the new id.
+CREATE FUNCTION copy_standard_room(from_template integer) RETURNS integer AS $$
+DECLARE new_id integer;
+BEGIN
+    INSERT INTO standard_room (room_func_no, name, description, room_note, programmed_sqm, template_type, equipment_list_type_id, created, created_by)
+    SELECT room_func_no, name, description, room_note, programmed_sqm, template_type, equipment_list_type_id, now(), NULL
+    FROM standard_room WHERE id = from_template
+    RETURNING id INTO new_id;
+    IF new_id IS NULL THEN
+        RAISE EXCEPTION 'Room template % does not exist', from_template;
+    END IF;
+    INSERT INTO rfp_std_values (room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
+    SELECT new_id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+    FROM rfp_std_values WHERE room = from_template;
+    INSERT INTO article_std_room_quantity (room_id, article_id, quantity_id, category_id, quantity, comment, table_name, occurrence_permission,
+                                           sub_id, equipment_list_type_id, owner, priority)
+    SELECT new_id, article_id, quantity_id, category_id, quantity, comment, table_name, occurrence_permission,
+           sub_id, equipment_list_type_id, owner, priority
+    FROM article_std_room_quantity WHERE room_id = from_template;
+    INSERT INTO standard_room_classification (classification_type_id, standard_room_id, classification_entry_id)
+    SELECT classification_type_id, new_id, classification_entry_id FROM standard_room_classification WHERE standard_room_id = from_template;
+    RETURN new_id;
+END $$ LANGUAGE plpgsql;
+
+-- The sub-items of one item added to another (CopySubsService); subs the target has already, and
+-- the target itself, are left out.
+CREATE FUNCTION copy_subarticle(from_article integer, to_article integer) RETURNS boolean AS $$
+BEGIN
+    INSERT INTO article_sub_article (parent_id, sub_id, category_id, quantity, quantity_calculate)
+    SELECT to_article, s.sub_id, s.category_id, s.quantity, s.quantity_calculate FROM article_sub_article s
+    WHERE s.parent_id = from_article AND s.sub_id <> to_article
+      AND NOT EXISTS (SELECT 1 FROM article_sub_article t WHERE t.parent_id = to_article AND t.sub_id = s.sub_id);
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- A copy of a product under another item, with its form data (ProductService.CopyProductToArticle).
+-- Returns the new id.
+CREATE FUNCTION copy_product_to_article(from_product integer, to_article integer) RETURNS integer AS $$
+DECLARE new_id integer;
+BEGIN
+    INSERT INTO product (no, name, model, fabricate, article_id, supplier_id, manufacturer_id, comment, price, tender_id, currency,
+                         product_permission, alternative_no, responsibility)
+    SELECT no, name, model, fabricate, to_article, supplier_id, manufacturer_id, comment, price, tender_id, currency,
+           product_permission, alternative_no, responsibility
+    FROM product WHERE id = from_product
+    RETURNING id INTO new_id;
+    IF new_id IS NULL THEN
+        RAISE EXCEPTION 'Product % does not exist', from_product;
+    END IF;
+    INSERT INTO product_data (product_id, source, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
+    SELECT new_id, source, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+    FROM product_data WHERE product_id = from_product;
+    RETURN new_id;
+END $$ LANGUAGE plpgsql;
+
+-- The occurrences and template quantities of one item handed to another (TransferOccurrenceService:
+-- "combine items"); both items stay.
+CREATE FUNCTION combine_article(from_article integer, to_article integer) RETURNS boolean AS $$
+BEGIN
+    UPDATE occurrence SET article_id = to_article WHERE article_id = from_article;
+    UPDATE article_std_room_quantity SET article_id = to_article WHERE article_id = from_article;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- The user's permission on a document (the best one among the entities it is linked to; a document
+-- linked to nothing is writable) and how many of those entities the user may not see (permission
+-- 4): the file mappers read both (ArticleFileMapper, OccurrenceFile, ProductFile, SystemFileMapper).
+CREATE FUNCTION get_article_file_user_permission(file integer, OUT max_permission integer, OUT count_hidden integer) LANGUAGE sql STABLE AS $$
+    SELECT COALESCE(min(COALESCE(a.article_permission, 1)), 1)::integer, count(*) FILTER (WHERE a.article_permission >= 4)::integer
+    FROM article_file_map m JOIN article a ON a.article_id = m.article_id WHERE m.fileid = file $$;
+
+CREATE FUNCTION get_occurrence_file_user_permission(file integer, OUT max_permission integer, OUT count_hidden integer) LANGUAGE sql STABLE AS $$
+    SELECT COALESCE(min(COALESCE(o.occurrence_permission, 1)), 1)::integer, count(*) FILTER (WHERE o.occurrence_permission >= 4)::integer
+    FROM occurrence_file_map m JOIN occurrence o ON o.occurrence_id = m.occurrence_id WHERE m.fileid = file $$;
+
+CREATE FUNCTION get_product_file_user_permission(file integer, OUT max_permission integer, OUT count_hidden integer) LANGUAGE sql STABLE AS $$
+    SELECT COALESCE(min(COALESCE(p.product_permission, 1)), 1)::integer, count(*) FILTER (WHERE p.product_permission >= 4)::integer
+    FROM offered_article_file_map m JOIN product p ON p.id = m.offered_article_id WHERE m.fileid = file $$;
+
+CREATE FUNCTION get_system_file_user_permission(file integer, OUT max_permission integer, OUT count_hidden integer) LANGUAGE sql STABLE AS $$
+    SELECT 1, 0 $$;
+
+-- A price in the base currency (ProductMapper): a currency's rate is whole units of the base
+-- currency per unit; no currency, or one without a rate, is the base currency.
+CREATE FUNCTION value_to_base_currency(value numeric, currency_name text) RETURNS numeric LANGUAGE sql STABLE AS $$
+    SELECT value * COALESCE((SELECT rate FROM currency WHERE name = currency_name), 1) $$;

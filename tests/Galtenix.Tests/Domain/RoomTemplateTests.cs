@@ -61,5 +61,23 @@ namespace Galtenix.Tests.Domain
             Assert.True(service.Convert(new[] { template }, back));
             Assert.Null(template.TemplateType);
         }
+
+        // D7: a template copy is a new template with the original's items and data sheet values.
+        [Fact]
+        public void A_template_copy_takes_its_items_and_data_sheet_values()
+        {
+            var template = new RoomTemplate { RoomFunctionNumber = "S1", Name = "Office" };
+            var service = services.Get<IRoomTemplateService>();
+            Assert.True(service.Save(new[] { template }));
+            services.Run($"INSERT INTO article_std_room_quantity (room_id, article_id, quantity) VALUES ({template.Id}, 7, 2); " +
+                         $"INSERT INTO rfp_std_values (room, flag_no, field_no, text_data) VALUES ({template.Id}, '10', '1', 'oak')");
+
+            var copy = service.Copy(template);
+
+            Assert.NotEqual(template.Id, copy.Id);
+            Assert.Equal("Office", copy.Name);
+            Assert.Equal(2, services.Scalar($"SELECT quantity FROM article_std_room_quantity WHERE room_id = {copy.Id} AND article_id = 7"));
+            Assert.Equal("oak", services.Scalar($"SELECT text_data FROM rfp_std_values WHERE room = {copy.Id}"));
+        }
     }
 }

@@ -1,0 +1,187 @@
+using System.Linq;
+using Desktop.Common;
+using Domain;
+using Domain.Services;
+using Domain.Services.EquipmentLists;
+using Domain.Services.Rooms;
+using Domain.Services.Systems;
+using Galtenix.Tests.Infrastructure;
+using Infrastructure.ORM;
+using Infrastructure.ORM.Persistence;
+using Infrastructure.ORM.Property.Mapper;
+using Ninject;
+using Xunit;
+
+namespace Galtenix.Tests.Domain
+{
+    // Jobs D5, D8 and D11: copies of rooms, room levels, item lists and systems through the
+    // services, which run the schema's stored functions. The item list service takes the
+    // project's item cache (process-wide, so these run apart from the other tests).
+    [Collection(ConfigureCollection.Name)]
+    public sealed class DomainCopyTests : System.IDisposable
+    {
+        private readonly DomainServiceKernel services = new DomainServiceKernel();
+
+        public DomainCopyTests()
+        {
+            services.Kernel.Load(new Ninject.Extensions.Factory.FuncModule());
+            // The property mappers the program registers at start (012's registration).
+            new DomainPropertyMapperRegistration().RegisterWithItemPropertyMapperFactory(services.Get<IItemPropertyMapperFactory>());
+            services.Kernel.Bind<IItemCache>().ToMethod(c => new ItemsCache(DbItemMapperFactory.Instance, c.Kernel.Get<IDbItemBuilderFactory>())).InSingletonScope();
+        }
+
+        public void Dispose() => services.Dispose();
+
+        private T Save<T>(T item) where T : DbParametricItem
+        {
+            Assert.True(services.Get<IDbItemPersister<T>>().Save(item));
+            return item;
+        }
+
+        private long Count(string sql) => (long)services.Scalar("SELECT count(*) FROM " + sql);
+
+        private EquipmentListType NewListType()
+        {
+            services.Run("INSERT INTO equipment_list_type (name, position) VALUES ('FF&E', 1)");
+            return services.Get<IDbItemBuilder<EquipmentListType>>().Get().Single();
+        }
+
+        // D8: a room gets an item list of its own once; the list copies onto another room with its
+        // occurrences, replacing the list there, and is deleted with them.
+        [Fact]
+        public void Item_lists_are_created_once_copied_with_their_occurrences_and_deleted_with_them()
+        {
+            var floor = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Floor" });
+            var office = Save(new Room { RoomLevelId = floor.Id, Number = "101", Name = "Office" });
+            var meeting = Save(new Room { RoomLevelId = floor.Id, Number = "102", Name = "Meeting" });
+            var type = NewListType();
+            var lists = services.Get<IEquipmentListService>();
+
+            Assert.True(lists.CreateUnique(new[] { office }, type));
+            Assert.True(lists.CreateUnique(new[] { office }, type));
+            Assert.Equal(1L, Count($"room_equipment_type WHERE room_id = {office.Id} AND type = 1"));
+            services.Run($"INSERT INTO occurrence (room_id, equipment_list_type_id, article_id, quantity) VALUES ({office.Id}, {type.Id}, 7, 2), ({meeting.Id}, {type.Id}, 8, 1)");
+
+            Assert.True(lists.Copy(office, type, new[] { meeting }));
+            Assert.Equal(1L, Count($"occurrence WHERE room_id = {meeting.Id} AND article_id = 7 AND quantity = 2"));
+            Assert.Equal(0L, Count($"occurrence WHERE room_id = {meeting.Id} AND article_id = 8"));
+
+            Assert.True(lists.Delete(new[] { office }, type));
+            Assert.Equal(0L, Count($"occurrence WHERE room_id = {office.Id}"));
+            Assert.Equal(0L, Count($"room_equipment_type WHERE room_id = {office.Id}"));
+            Assert.Equal(1L, Count($"occurrence WHERE room_id = {meeting.Id}"));
+        }
+
+        // D5: rooms copied onto another level take their item lists along and lose their function number;
+        // copying "as a move" marks the originals deleted with the reason in their log. A level
+        // copy takes its sublevels and the rooms not deleted.
+        [Fact]
+        public void Room_and_level_copies_take_their_contents_and_a_marked_copy_retires_the_original()
+        {
+            var building = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var floor = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Floor", ParentId = building.Id });
+            var annex = Save(new RoomLevel { ProjectId = "1", Number = "2", Name = "Annex" });
+            var office = Save(new Room { RoomLevelId = floor.Id, Number = "101", RoomFunctionNumber = "F.101", Name = "Office" });
+            var type = NewListType();
+            Assert.True(services.Get<IEquipmentListService>().CreateUnique(new[] { office }, type));
+            services.Run($"INSERT INTO occurrence (room_id, equipment_list_type_id, article_id, quantity) VALUES ({office.Id}, {type.Id}, 7, 2)");
+            var rooms = services.Get<IRoomService>();
+            var levels = services.Get<IRoomLevelService>();
+
+            var copies = rooms.Copy(new[] { office }, annex, 2).ToList();
+            Assert.Equal(2, copies.Count);
+            Assert.All(copies, c => Assert.Equal(annex.Id, c.RoomLevelId));
+            Assert.All(copies, c => Assert.Null(c.RoomFunctionNumber));
+            Assert.All(copies, c => Assert.Equal("101", c.Number));
+            Assert.Equal(3L, Count($"occurrence WHERE article_id = 7"));
+
+            var moved = rooms.Copy(new[] { office.Id }, annex.Id, true, "Moved to the annex").Single();
+            Assert.NotEqual(office.Id, moved);
+            Assert.True(rooms.Get(office.Id, false).Deleted);
+            Assert.Null(rooms.Get(office.Id));
+            Assert.Equal("Moved to the annex", services.Scalar($"SELECT note FROM log_room_view WHERE room_id = {office.Id}"));
+
+            Assert.True(levels.IsRoomLevelParentOfOtherRoomLevel(building.Id, floor.Id));
+            Assert.False(levels.IsRoomLevelParentOfOtherRoomLevel(floor.Id, building.Id));
+            var buildingCopy = levels.CopyRoomLevelIntoRoomLevel(building, annex);
+            Assert.True(levels.IsRoomLevelParentOfOtherRoomLevel(annex.Id, buildingCopy));
+            Assert.Equal(1L, Count($"room_function_structure WHERE parent = {buildingCopy} AND name = 'Floor'"));
+            Assert.Equal(0L, Count($"room r JOIN room_function_structure l ON l.id = r.level WHERE l.parent = {buildingCopy}"));
+        }
+
+        // D11: a system copy gets a copy of its component, which leads it as its primary member;
+        // the original keeps its own. A system that does not exist gives no copy.
+        [Fact]
+        public void A_system_copy_gets_its_own_component_as_primary_member()
+        {
+            var pump = Save(new global::Domain.System { ProjectId = "1", Name = "Pump loop" });
+            var component = Save(new Occurrence { ProjectId = "1", Quantity = 1 });
+            Assert.True(services.Get<IAddOccurrencesToSystemService>().AddOccurrencesToSystem(pump, new[] { component }));
+            services.Run($"UPDATE system SET base_occurrence_id = {component.Id} WHERE id = {pump.Id}");
+            var copier = new CopySystemService(services.Get<global::Infrastructure.Data.ISqlExecuter>(), services.Get<IProject>());
+
+            var copy = copier.CopySystem(pump);
+
+            Assert.Equal("Pump loop", copy.Name);
+            Assert.NotEqual(pump.Id, copy.Id);
+            Assert.NotNull(copy.SystemComponent);
+            Assert.NotEqual(component.Id, copy.SystemComponent.Id);
+            Assert.Equal(1L, Count($"primary_system WHERE system_id = {copy.Id} AND occurrence_id = {copy.SystemComponent.Id}"));
+            Assert.Equal(1L, Count($"primary_system WHERE system_id = {pump.Id} AND occurrence_id = {component.Id}"));
+        }
+
+        // D6: a data sheet derived from a room template takes the template's values as the room's
+        // own (each remembering the template's); a copy of that sheet is the other room's own; a
+        // sheet taken from the template keeps no values of the room's.
+        [Fact]
+        public void Data_sheets_from_templates_and_copies_take_the_template_or_room_values()
+        {
+            var level = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var office = Save(new Room { RoomLevelId = level.Id, Number = "101", Name = "Office" });
+            var meeting = Save(new Room { RoomLevelId = level.Id, Number = "102", Name = "Meeting" });
+            services.Run("INSERT INTO rfp_std_values (room, flag_no, field_no, text_data) VALUES (9, '10', '1', 'oak'), (9, '10', '2', 'white')");
+            var sheets = services.Get<IRoomRDSService>();
+
+            Assert.True(sheets.CreateDerivedRDS(9, new[] { office }));
+            Assert.Equal(RDSStatus.Derived, office.RdsType);
+            Assert.Equal(2L, Count($"rfp_values WHERE id = {office.Id} AND has_std_data AND std_text_data = text_data"));
+
+            Assert.True(sheets.CopyRDS(office, new[] { meeting }));
+            Assert.Equal(RDSStatus.Unique, meeting.RdsType);
+            Assert.Equal("white", services.Scalar($"SELECT text_data FROM rfp_values WHERE id = {meeting.Id} AND field_no = '2'"));
+
+            Assert.True(sheets.CreateStandardRDS(9, new[] { office }));
+            Assert.Equal(RDSStatus.Standard, office.RdsType);
+            Assert.Equal(9, services.Scalar($"SELECT rfp_standard_room FROM room WHERE id = {office.Id}"));
+            Assert.Equal(0L, Count($"rfp_values WHERE id = {office.Id}"));
+            Assert.Equal(2L, Count($"rfp_values WHERE id = {meeting.Id}"));
+        }
+
+        // D9: an item's sub-items are added to another item, leaving out those it has and the
+        // item itself; a product copied under another item keeps its values; combining items hands
+        // the occurrences of the one to the other.
+        [Fact]
+        public void Item_structure_copies_skip_what_the_target_has_and_combining_moves_occurrences()
+        {
+            var desk = Save(new Article { Name = "Desk" });
+            var table = Save(new Article { Name = "Table" });
+            var leg = Save(new Article { Name = "Leg" });
+            services.Run($"INSERT INTO article_sub_article (parent_id, sub_id, quantity, quantity_calculate) VALUES " +
+                         $"({desk.Id}, {leg.Id}, 4, true), ({desk.Id}, {table.Id}, 1, true), ({table.Id}, {leg.Id}, 3, true)");
+            var product = Save(new Product { ArticleId = desk.Id, Name = "Desk 2000" });
+            services.Run($"INSERT INTO occurrence (room_id, article_id, quantity) VALUES (1, {desk.Id}, 2), (2, {desk.Id}, 1)");
+
+            services.Get<ICopySubsService>().CopySubs(desk, table);
+            Assert.Equal(1L, Count($"article_sub_article WHERE parent_id = {table.Id}"));
+            Assert.Equal(3, services.Scalar($"SELECT quantity FROM article_sub_article WHERE parent_id = {table.Id}"));
+
+            var copy = services.Get<global::Domain.Services.Products.IProductService>().CopyProductToArticle(product.Id, table.Id);
+            Assert.Equal("Desk 2000", copy.Name);
+            Assert.Equal(table.Id, copy.ArticleId);
+
+            Assert.True(services.Get<ITransferOccurrenceService>().TransferOccurrence(new[] { desk }, table));
+            Assert.Equal(2L, Count($"occurrence WHERE article_id = {table.Id}"));
+            Assert.Equal(0L, Count($"occurrence WHERE article_id = {desk.Id}"));
+        }
+    }
+}
