@@ -12,6 +12,11 @@ namespace Infrastructure
         Nightly = 4,
         Dev = 5,
         Test = 6,
-        Debug = 7
+        Debug = 7,
+        // The office builds (ReportException lets only these refuse to continue after an error)
+        // and a build with no configuration symbol (GaltenixInfo.BuildConfig's last branch).
+        Office = 8,
+        OfficeProductionTest = 9,
+        Other = 10
     }
 }
