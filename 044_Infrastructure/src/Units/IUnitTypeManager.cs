@@ -281,6 +281,7 @@ namespace Infrastructure.Units
         Megapascals = MegaPascals,
         Milliamperes = MilliAmperes,
         Millimeters = MilliMeters,
+        Millimeter = MilliMeters,
         Milliseconds = MilliSeconds,
         Millivolts = MilliVolts,
         NanogramsPerPascalSecondSquareMeter = NanoGramsPerPascalSecondSquareMeter,
