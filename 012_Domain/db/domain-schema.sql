@@ -1936,3 +1936,20 @@ CREATE FUNCTION get_system_file_user_permission(file integer, OUT max_permission
 -- currency per unit; no currency, or one without a rate, is the base currency.
 CREATE FUNCTION value_to_base_currency(value numeric, currency_name text) RETURNS numeric LANGUAGE sql STABLE AS $$
     SELECT value * COALESCE((SELECT rate FROM currency WHERE name = currency_name), 1) $$;
+
+-- Tender groups (TenderGroupMapper, TenderGroup.ArticlesFilter): the closure of the parent links,
+-- the full number (numbers from the root joined by ".") and the full number with the name.
+CREATE VIEW article_tender_structure_tree_helper AS
+WITH RECURSIVE t(parent_id, child_id) AS (
+    SELECT parent, level_id FROM article_tender_structure WHERE parent IS NOT NULL
+    UNION SELECT t.parent_id, c.level_id FROM t JOIN article_tender_structure c ON c.parent = t.child_id)
+SELECT parent_id, child_id FROM t;
+
+CREATE FUNCTION tendergroup_no(group_id integer) RETURNS text LANGUAGE sql STABLE AS $$
+    WITH RECURSIVE up(id, parent, no, depth) AS (
+        SELECT g.level_id, g.parent, g.no, 0 FROM article_tender_structure g WHERE g.level_id = group_id
+        UNION ALL SELECT g.level_id, g.parent, g.no, up.depth + 1 FROM up JOIN article_tender_structure g ON g.level_id = up.parent)
+    SELECT string_agg(no, '.' ORDER BY depth DESC) FROM up $$;
+
+CREATE FUNCTION tendergroup_name(group_id integer) RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT tendergroup_no(group_id) || ' ' || COALESCE(name, '') FROM article_tender_structure WHERE level_id = group_id $$;
