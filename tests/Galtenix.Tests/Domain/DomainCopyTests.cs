@@ -183,5 +183,29 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(2L, Count($"occurrence WHERE article_id = {table.Id}"));
             Assert.Equal(0L, Count($"occurrence WHERE article_id = {desk.Id}"));
         }
+
+        // D13: an item document is read with the user's best permission among its items and the
+        // number of its items the user may not see; such a document is read-only.
+        [Fact]
+        public void Item_documents_carry_the_users_permission_and_the_items_hidden_from_the_user()
+        {
+            var desk = Save(new Article { Name = "Desk" });
+            var lamp = Save(new Article { Name = "Lamp" });
+            services.Run($"UPDATE article SET article_permission = 2 WHERE article_id = {desk.Id}; UPDATE article SET article_permission = 4 WHERE article_id = {lamp.Id}");
+            var files = services.Get<global::Domain.Services.Files.IArticleFileService>();
+            Save(files.Create("plan.pdf", "/docs/plan.pdf", new[] { desk, lamp }));
+            Save(files.Create("desk.pdf", "/docs/desk.pdf", new[] { desk }));
+            var mapper = services.Get<IItemPropertyMapperFactory>().Get<ArticleFile>();
+            var load = new[] { mapper.GetProperty(f => f.UserPermission), mapper.GetProperty(f => f.HiddenArticleCount) };
+
+            var plan = files.GetFilesByName("plan.pdf", load).Single();
+            var own = files.GetFilesByName("desk.pdf", load).Single();
+
+            Assert.Equal(PermissionLevel.Limited, plan.UserPermission);
+            Assert.Equal(1, plan.HiddenArticleCount);
+            Assert.Equal(0, own.HiddenArticleCount);
+            Assert.True(plan.CanBeRead(null));
+            Assert.True(plan.IsReadOnly(null));
+        }
     }
 }
