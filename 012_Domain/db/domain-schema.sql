@@ -1757,7 +1757,8 @@ BEGIN
 END $$ LANGUAGE plpgsql;
 
 -- A copy of an occurrence in the same room and list with the quantities given, its data and
--- classifications (CopyOccurrenceService). Returns the new id.
+-- classifications (CopyOccurrenceService). Returns the new id. (occurrence_copied_from names a
+-- version of the source, and this schema keeps no occurrence versions.)
 CREATE FUNCTION copy_occurrence(from_occurrence integer, new_quantity integer, new_existing_quantity integer) RETURNS integer AS $$
 DECLARE new_id integer;
 BEGIN
@@ -1777,7 +1778,6 @@ BEGIN
     FROM occurrence_data WHERE occurrence_id = from_occurrence;
     INSERT INTO occurrence_classification (classification_type_id, occurrence_id, classification_entry_id)
     SELECT classification_type_id, new_id, classification_entry_id FROM occurrence_classification WHERE occurrence_id = from_occurrence;
-    INSERT INTO occurrence_copied_from (occurrence_id, from_version_id) VALUES (new_id, from_occurrence);
     RETURN new_id;
 END $$ LANGUAGE plpgsql;
 
