@@ -1953,3 +1953,30 @@ CREATE FUNCTION tendergroup_no(group_id integer) RETURNS text LANGUAGE sql STABL
 
 CREATE FUNCTION tendergroup_name(group_id integer) RETURNS text LANGUAGE sql STABLE AS $$
     SELECT tendergroup_no(group_id) || ' ' || COALESCE(name, '') FROM article_tender_structure WHERE level_id = group_id $$;
+
+-- The rooms of a project in the room group (zone) of the given type and name (RoomFilters.FilterByGroup).
+CREATE FUNCTION rooms_in_zone(type_name text, zone_name text, project text) RETURNS SETOF integer LANGUAGE sql STABLE AS $$
+    SELECT r.id FROM room r
+    JOIN room_function_structure l ON l.id = r.level
+    JOIN zone_room_map m ON m.room = r.id
+    JOIN zone z ON z.id = m.zone_id
+    JOIN zone_type t ON t.id = z.zone_type_id
+    WHERE t.name = type_name AND z.name = zone_name AND l.project_id::text = project AND NOT r.deleted $$;
+
+-- Per room group of a type, in a project: its rooms and room templates, and the sums of their
+-- programmed net area, programmed gross area (net times the level's gross/net factor) and
+-- designed net area (RoomGroupService.GetRoomGroupAreas).
+CREATE FUNCTION zone_type_sums_by_id(type_id integer, project text)
+RETURNS TABLE (id integer, no_rooms integer, no_std_rooms integer, sum_programmed numeric, sum_programmed_gross numeric, sum_aqtual numeric)
+LANGUAGE sql STABLE AS $$
+    SELECT z.id,
+           (SELECT count(*)::integer FROM zone_room_map m JOIN room r ON r.id = m.room JOIN room_function_structure l ON l.id = r.level
+            WHERE m.zone_id = z.id AND NOT r.deleted AND l.project_id::text = project),
+           (SELECT count(*)::integer FROM zone_std_room_map s WHERE s.zone_id = z.id),
+           COALESCE((SELECT sum(r.programmed_sqm) FROM zone_room_map m JOIN room r ON r.id = m.room JOIN room_function_structure l ON l.id = r.level
+            WHERE m.zone_id = z.id AND NOT r.deleted AND l.project_id::text = project), 0),
+           COALESCE((SELECT sum(r.programmed_sqm * COALESCE(l.gross_net_factor, 1)) FROM zone_room_map m JOIN room r ON r.id = m.room
+            JOIN room_function_structure l ON l.id = r.level WHERE m.zone_id = z.id AND NOT r.deleted AND l.project_id::text = project), 0),
+           COALESCE((SELECT sum(r.actual_sqm) FROM zone_room_map m JOIN room r ON r.id = m.room JOIN room_function_structure l ON l.id = r.level
+            WHERE m.zone_id = z.id AND NOT r.deleted AND l.project_id::text = project), 0)
+    FROM zone z WHERE z.zone_type_id = type_id $$;
