@@ -36,10 +36,10 @@ namespace Torvoza.Galtenix.Classes
             base.Load(oQuery);
             // The article is built from the same row, so the query must contain article_id and
             // that article's columns.
-            oArticle = new Article(global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("article_id")), oProject, oQuery, true);
+            oArticle = new Article(oQuery.FieldGetByName("article_id").FromDBToInt(), oProject, oQuery, true);
             
             // The source is kept so that Save can pass it back to the base save.
-            source = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("source"));
+            source = oQuery.FieldGetByName("source").FromDBToString();
 
             return true;
         }

@@ -16,8 +16,8 @@ namespace Torvoza.Galtenix.Classes
 
             LevelItem oOrder = new Order(
                 oQuery.FieldGetByName("order_id"),
-                global::Library.Functions.FromDBToString(oQuery.FieldGetByName("no")),
-                global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name")),
+                oQuery.FieldGetByName("no").FromDBToString(),
+                oQuery.FieldGetByName("name").FromDBToString(),
                 oQuery.FieldGetByName("agreement_id"),
                 oQuery.FieldGetByName("tender_id"),
                 oProject);

@@ -112,23 +112,23 @@ namespace Torvoza.Galtenix.Classes
 			}
 
 			// Quantities are summed per offered article over the rooms of the order.
-			nQuantity = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("quantity"));
-			nIndividualCount = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("individual_count"));
-			nEquipmentOrdered = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("order_count"));
-			nEquipmentConsignation = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("consignation_count"));
+			nQuantity = oQuery.FieldGetByName("quantity").FromDBToInt();
+			nIndividualCount = oQuery.FieldGetByName("individual_count").FromDBToInt();
+			nEquipmentOrdered = oQuery.FieldGetByName("order_count").FromDBToInt();
+			nEquipmentConsignation = oQuery.FieldGetByName("consignation_count").FromDBToInt();
 
 			// It is not enough to look at counting only, when delivering directly
 			// to consignation. We have to look at the difference between 
 			// ordered and on consignation.
 			if ((nEquipmentOrdered == nEquipmentConsignation) &&
-				global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("received_quantity")) > 0)
+				oQuery.FieldGetByName("received_quantity").FromDBToInt() > 0)
 			{
 				this.StatusIndex = 10;
 			}
 			else
 			{
 				if (
-					global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("received_quantity")) > 0 &&
+					oQuery.FieldGetByName("received_quantity").FromDBToInt() > 0 &&
 					nEquipmentConsignation > 0
 					)
 				{

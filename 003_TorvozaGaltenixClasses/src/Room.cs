@@ -61,36 +61,36 @@ namespace Torvoza.Galtenix.Classes {
 				return false;
 			}
 			// FROM SQL QUERY
-			cName = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name"));
-			cCreatedBy = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("created_by"));
-			cCreated = global::Library.Functions.FormatDateTimeString(((CSQLQuery)oQuery).FieldGetDateTimeByName("created"));
-			cRoomFunctionNumber = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("room_func_no"));
-			nLevel = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("level"));
-			nRFPType = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("rfp_type"));
-			nRFPStandardRoom = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("rfp_standard_room"));
-			cDrawingNumber = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("drawing_no"));
-			cDrawingName = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("drawing_name"));
-			cArcitectNumber = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("arcitect_no"));
-			cUserRoomNumber = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("user_room_no"));
-			nProgrammedSqm = global::Library.Functions.FromDBToFloat(oQuery.FieldGetByName("programmed_sqm"));
-			nGrossNetFactor = global::Library.Functions.FromDBToFloat(oQuery.FieldGetByName("gross_net_factor"));
-			nActualSqm = global::Library.Functions.FromDBToFloat(oQuery.FieldGetByName("actual_sqm"));
-			nTreatmentCircumference = global::Library.Functions.FromDBToFloat(oQuery.FieldGetByName("treatment_circumference"));
-			nTreatmentHeight = global::Library.Functions.FromDBToFloat(oQuery.FieldGetByName("treatment_height"));
-			lMarked = global::Library.Functions.FromDBToLogic(oQuery.FieldGetByName("deleted"));
-			cRFPCreated = global::Library.Functions.FormatDateTimeString((( CSQLQuery)oQuery).FieldGetDateTimeByName("rfp_created"));
-			cRFPCreatedBy = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("rfp_created_by"));
-			cEquipmentCreated = global::Library.Functions.FormatDateTimeString((( CSQLQuery)oQuery).FieldGetDateTimeByName("equipment_created"));
-			cEquipmentCreatedBy = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("equipment_created_by"));
-			cDescription = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("description"));
-			cNote = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("room_note"));
-			lHasAnyEquipmentList = global::Library.Functions.FromDBToLogic(oQuery.FieldGetByName("hasanyequipmentlists"));
-			nRoomSurfaceTreatmentType = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("room_surface_treatment_type"));
-			cRoomSurfaceTreatmentCreated = global::Library.Functions.FormatDateTimeString((( CSQLQuery)oQuery).FieldGetDateTimeByName("room_surface_treatment_created"));
-			cRoomSurfaceTreatmentCreatedBy = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("room_surface_treatment_created_by"));
-			nRoomSurfaceTreatmentStandardRoom = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("room_surface_treatment_standard_room"));
-			cRoomSurfaceTreatmentTypeText = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("room_surface_treatment_type_text"));
-			cRFPTypeText = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("room_rfp_type"));
+			cName = oQuery.FieldGetByName("name").FromDBToString();
+			cCreatedBy = oQuery.FieldGetByName("created_by").FromDBToString();
+			cCreated = ((CSQLQuery)oQuery).FieldGetDateTimeByName("created").FormatDateTimeString();
+			cRoomFunctionNumber = oQuery.FieldGetByName("room_func_no").FromDBToString();
+			nLevel = oQuery.FieldGetByName("level").FromDBToInt();
+			nRFPType = oQuery.FieldGetByName("rfp_type").FromDBToInt();
+			nRFPStandardRoom = oQuery.FieldGetByName("rfp_standard_room").FromDBToInt();
+			cDrawingNumber = oQuery.FieldGetByName("drawing_no").FromDBToString();
+			cDrawingName = oQuery.FieldGetByName("drawing_name").FromDBToString();
+			cArcitectNumber = oQuery.FieldGetByName("arcitect_no").FromDBToString();
+			cUserRoomNumber = oQuery.FieldGetByName("user_room_no").FromDBToString();
+			nProgrammedSqm = oQuery.FieldGetByName("programmed_sqm").FromDBToFloat();
+			nGrossNetFactor = oQuery.FieldGetByName("gross_net_factor").FromDBToFloat();
+			nActualSqm = oQuery.FieldGetByName("actual_sqm").FromDBToFloat();
+			nTreatmentCircumference = oQuery.FieldGetByName("treatment_circumference").FromDBToFloat();
+			nTreatmentHeight = oQuery.FieldGetByName("treatment_height").FromDBToFloat();
+			lMarked = oQuery.FieldGetByName("deleted").FromDBToLogic();
+			cRFPCreated = (( CSQLQuery)oQuery).FieldGetDateTimeByName("rfp_created").FormatDateTimeString();
+			cRFPCreatedBy = oQuery.FieldGetByName("rfp_created_by").FromDBToString();
+			cEquipmentCreated = (( CSQLQuery)oQuery).FieldGetDateTimeByName("equipment_created").FormatDateTimeString();
+			cEquipmentCreatedBy = oQuery.FieldGetByName("equipment_created_by").FromDBToString();
+			cDescription = oQuery.FieldGetByName("description").FromDBToString();
+			cNote = oQuery.FieldGetByName("room_note").FromDBToString();
+			lHasAnyEquipmentList = oQuery.FieldGetByName("hasanyequipmentlists").FromDBToLogic();
+			nRoomSurfaceTreatmentType = oQuery.FieldGetByName("room_surface_treatment_type").FromDBToInt();
+			cRoomSurfaceTreatmentCreated = (( CSQLQuery)oQuery).FieldGetDateTimeByName("room_surface_treatment_created").FormatDateTimeString();
+			cRoomSurfaceTreatmentCreatedBy = oQuery.FieldGetByName("room_surface_treatment_created_by").FromDBToString();
+			nRoomSurfaceTreatmentStandardRoom = oQuery.FieldGetByName("room_surface_treatment_standard_room").FromDBToInt();
+			cRoomSurfaceTreatmentTypeText = oQuery.FieldGetByName("room_surface_treatment_type_text").FromDBToString();
+			cRFPTypeText = oQuery.FieldGetByName("room_rfp_type").FromDBToString();
 			// Loaded data is never flagged as deleted here. The database's deleted column goes to
 			// lMarked instead, which can be undone with Unmark.
 			lDeleted = false;
@@ -430,7 +430,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 				}
 
 				if (oQuery.FieldGetByName("article_id") != __Usual._NIL) {
-					nArticleId = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("article_id"));
+					nArticleId = oQuery.FieldGetByName("article_id").FromDBToInt();
 					// One Article object is shared by every row with the same article id, so the
 					// article is built only once per query.
 					if (oRowHash.ContainsKey((uint)nArticleId)) {
@@ -452,8 +452,8 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 				oReturn.Load(oQuery);
 
 				if(oQuery.FieldGetByName("offered_article_id") != __Usual._NIL) {
-					cOaNo = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("offered_article_no"));
-					cOaName = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("offered_article_name"));
+					cOaNo = oQuery.FieldGetByName("offered_article_no").FromDBToString();
+					cOaName = oQuery.FieldGetByName("offered_article_name").FromDBToString();
 					cOAStatus = Language.GetLang("LANG_ARTICLE_IN_AGREEMENT");
 					if (!VulcanRTFuncs.Functions.Empty(cOaNo) || !VulcanRTFuncs.Functions.Empty(cOaName)) {
 						// The separator is added only when both number and name are present. For
@@ -463,12 +463,12 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 					}
 					oReturn.Status = oReturn.Status.AppendTextWithComma(cOAStatus);
 
-					oOfferedArticle = new OfferedArticle(global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("offered_article_id")), oProject, null, oArticle);
-					oOfferedArticle.ModelNo = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("offered_article_no"));
-					oOfferedArticle.Name = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("offered_article_name"));
-					oOfferedArticle.AlternativeToNo = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("alternative_no"));
-					oOfferedArticle.PartOfArticleNumber = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("part_of_no"));
-					oOfferedArticle.Status = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("oa_status"));
+					oOfferedArticle = new OfferedArticle(oQuery.FieldGetByName("offered_article_id").FromDBToInt(), oProject, null, oArticle);
+					oOfferedArticle.ModelNo = oQuery.FieldGetByName("offered_article_no").FromDBToString();
+					oOfferedArticle.Name = oQuery.FieldGetByName("offered_article_name").FromDBToString();
+					oOfferedArticle.AlternativeToNo = oQuery.FieldGetByName("alternative_no").FromDBToString();
+					oOfferedArticle.PartOfArticleNumber = oQuery.FieldGetByName("part_of_no").FromDBToString();
+					oOfferedArticle.Status = oQuery.FieldGetByName("oa_status").FromDBToString();
 
 					oOfferedArticle.Agreement = new Agreement(oQuery.FieldGetByName("agreement_id"), 0, oQuery.FieldGetByName("tender_id"), "", "", oProject);
 
@@ -569,9 +569,9 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 
 				aZones = new Vulcan.__Array();
 				while (!oQuery.EOF) {
-					aZones.AAdd(	new __Array(global::Library.Functions.FromDBToString(oQuery.FieldGetByName("zone_type")), 
-											global::Library.Functions.FromDBToString(oQuery.FieldGetByName("zone")),
-											global::Library.Functions.FromDBToLogic(oQuery.FieldGetByName("editable")) ));
+					aZones.AAdd(	new __Array(oQuery.FieldGetByName("zone_type").FromDBToString(), 
+											oQuery.FieldGetByName("zone").FromDBToString(),
+											oQuery.FieldGetByName("editable").FromDBToLogic() ));
 					oQuery.Skip();
 				}
 				oQuery.Close();
@@ -799,8 +799,8 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 
 				aSqm = new Vulcan.__Array();
 				while (!oQuery.EOF) {
-					aSqm.AAdd(new __Array(	global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name")),
-										global::Library.Functions.FromDBToFloat(oQuery.FieldGetByName("sqm"))));
+					aSqm.AAdd(new __Array(	oQuery.FieldGetByName("name").FromDBToString(),
+										oQuery.FieldGetByName("sqm").FromDBToFloat()));
 					oQuery.Skip();
 				}
 				oQuery.Close();
@@ -839,8 +839,8 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 
 			// With no log entries, the last change is taken to be the creation.
 			if (!oQuery.EOF) {
-				cChanged = global::Library.Functions.FormatDateTimeString(((CSQLQuery)oQuery).FieldGetDateTimeByName("time"));
-				cChangedBy = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("username"));
+				cChanged = ((CSQLQuery)oQuery).FieldGetDateTimeByName("time").FormatDateTimeString();
+				cChangedBy = oQuery.FieldGetByName("username").FromDBToString();
 			} else {
 				cChanged = cCreated;
 				cChangedBy = cCreatedBy;
@@ -1130,10 +1130,10 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 
 			// With no equipment row for this list type, the earlier values are left as they are.
 			if (oQuery.RowCount != 0) {
-				cEquipmentCreated = global::Library.Functions.FormatDateTimeString(( (CSQLQuery)oQuery).FieldGetDateTimeByName("created"));
-				cEquipmentCreatedBy = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("created_by"));
-				cEquipmentChanged = global::Library.Functions.FormatDateTimeString(((CSQLQuery)oQuery).FieldGetDateTimeByName("modified"));
-				cEquipmentChangedBy = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("modified_by"));
+				cEquipmentCreated = ( (CSQLQuery)oQuery).FieldGetDateTimeByName("created").FormatDateTimeString();
+				cEquipmentCreatedBy = oQuery.FieldGetByName("created_by").FromDBToString();
+				cEquipmentChanged = ((CSQLQuery)oQuery).FieldGetDateTimeByName("modified").FormatDateTimeString();
+				cEquipmentChangedBy = oQuery.FieldGetByName("modified_by").FromDBToString();
 			}
 
 			oQuery.Close();
@@ -1153,8 +1153,8 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 				return;
 			}
 			if (!oQuery.EOF) {
-				cRFPChanged = global::Library.Functions.FormatDateTimeString(( (CSQLQuery)oQuery).FieldGetDateTimeByName("time"));
-				cRFPChangedBy = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("username"));
+				cRFPChanged = ( (CSQLQuery)oQuery).FieldGetDateTimeByName("time").FormatDateTimeString();
+				cRFPChangedBy = oQuery.FieldGetByName("username").FromDBToString();
 			} else {
 				cRFPChanged = cRFPCreated;
 				cRFPChangedBy = cRFPCreatedBy;
@@ -1194,8 +1194,8 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 			}
 			// With no log rows, the creation time and user stand in as the last change.
 			if (oQuery.RowCount > 0) {
-				cRoomSurfaceTreatmentChanged = global::Library.Functions.FormatDateTimeString(( (CSQLQuery)oQuery).FieldGetDateTimeByName("time"));
-				cRoomSurfaceTreatmentChangedBy = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("username"));
+				cRoomSurfaceTreatmentChanged = ( (CSQLQuery)oQuery).FieldGetDateTimeByName("time").FormatDateTimeString();
+				cRoomSurfaceTreatmentChangedBy = oQuery.FieldGetByName("username").FromDBToString();
 			} else {
 				cRoomSurfaceTreatmentChanged = cRoomSurfaceTreatmentCreated;
 				cRoomSurfaceTreatmentChangedBy = cRoomSurfaceTreatmentCreatedBy;
@@ -1224,7 +1224,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 				while (!oQuery.EOF) {
 					// Each entry holds the level name and "no - value". For example, "Building"
 					// and "B1 - Main".
-					aLevelsAboveRoom.AAdd(new __Array(global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name")), global::Library.Functions.FromDBToString(oQuery.FieldGetByName("no")) + " - " + global::Library.Functions.FromDBToString(oQuery.FieldGetByName("value"))));
+					aLevelsAboveRoom.AAdd(new __Array(oQuery.FieldGetByName("name").FromDBToString(), oQuery.FieldGetByName("no").FromDBToString() + " - " + oQuery.FieldGetByName("value").FromDBToString()));
 					oQuery.Skip();
 				}
 				oQuery.Close();
@@ -1322,7 +1322,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 					// Only the room's own images are editable. Standard-room images get a "from
 					// standard room" suffix on the uploader name.
 					if (oQuery.FieldGetByName("room_id") == nID) {
-						cTime = global::Library.Functions.FormatDateTimeString(((CSQLQuery)oQuery).FieldGetDateTimeByName("time"));
+						cTime = ((CSQLQuery)oQuery).FieldGetDateTimeByName("time").FormatDateTimeString();
 						pRoomPicture = new RoomPicture(oProject, 
 							  oQuery.FieldGetIntByName("id"), 
 							  cTime,	// Changed
@@ -1331,7 +1331,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 							  oQuery.FieldGetIntByName("position"));  
 						pRoomPicture.Editable = true;   
 					} else {
-						cTime = global::Library.Functions.FormatDateTimeString(((CSQLQuery)oQuery).FieldGetDateTimeByName("time"));
+						cTime = ((CSQLQuery)oQuery).FieldGetDateTimeByName("time").FormatDateTimeString();
 						pRoomPicture = new StandardRoomPicture(oProject, 
 								  oQuery.FieldGetIntByName("id"), 
 								  cTime,
@@ -1521,7 +1521,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 					oQuery = new SQLQuery(oProject.Connection, "SELECT id, value, name FROM room_measurement_type t LEFT JOIN room_measurement m ON (t.id=m.type AND room_id=?) ORDER BY position,name", new __Array(nID), false);
 					if (oQuery.Success) {
 						while (!oQuery.EOF) {
-							aReturn.AAdd(new Roommeasurement(global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("id")), global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name")), global::Library.Functions.FromDBToFloat(oQuery.FieldGetByName("value")), this));
+							aReturn.AAdd(new Roommeasurement(oQuery.FieldGetByName("id").FromDBToInt(), oQuery.FieldGetByName("name").FromDBToString(), oQuery.FieldGetByName("value").FromDBToFloat(), this));
 							oQuery.Skip();
 						}
 					}
@@ -1970,8 +1970,8 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 			cSystemValue = "";
 			cSystemValueBy = "";
 			if (!oQuery.EOF) {
-				cSystemValue = global::Library.Functions.FormatDateTimeString(((CSQLQuery)oQuery).FieldGetDateTimeByName("time"));
-				cSystemValueBy = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("username"));
+				cSystemValue = ((CSQLQuery)oQuery).FieldGetDateTimeByName("time").FormatDateTimeString();
+				cSystemValueBy = oQuery.FieldGetByName("username").FromDBToString();
 			}
 			cThisValue = RFPChanged;
 			oQuery.Close();

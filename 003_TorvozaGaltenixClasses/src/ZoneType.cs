@@ -2,6 +2,7 @@ using System;
 using Vulcan;
 using Vulcan.Internal;
 using Vo.Library;
+using Library;
 using RT = VulcanRTFuncs.Functions;
 
 namespace Torvoza.Galtenix.Classes
@@ -58,10 +59,10 @@ namespace Torvoza.Galtenix.Classes
 
 		public override bool Load(SQLQuery oQuery)
 		{
-			this.nID = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("id"));
-			this.cName = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name"));
+			this.nID = oQuery.FieldGetByName("id").FromDBToInt();
+			this.cName = oQuery.FieldGetByName("name").FromDBToString();
 			this.cPKEY = this.cName;
-			this.cDescription = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("description"));
+			this.cDescription = oQuery.FieldGetByName("description").FromDBToString();
 			return true;
 		}
 
@@ -80,7 +81,7 @@ namespace Torvoza.Galtenix.Classes
 					oQuery.Close();
 					return false;
 				}
-				this.nID = global::Library.Functions.FromDBToInt(oQuery.FieldGet(1));
+				this.nID = oQuery.FieldGet(1).FromDBToInt();
 				oQuery.Close();
 				this.lNew = false;
 				this.lHasChanged = false;
@@ -133,7 +134,7 @@ namespace Torvoza.Galtenix.Classes
 
 		public override LevelItem Create(SQLQuery oQuery, Project oProject)
 		{
-			var oResult = new ZoneType(0, global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name")), this.oProject);
+			var oResult = new ZoneType(0, oQuery.FieldGetByName("name").FromDBToString(), this.oProject);
 			oResult.IsNew = false;
 			oResult.Load(oQuery);
 			return oResult;

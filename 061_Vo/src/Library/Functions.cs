@@ -280,7 +280,7 @@ namespace Library
 			Mouse.OverrideCursor = null;
 		}
 
-		public static bool FromDBToLogic(__Usual val)
+		public static bool FromDBToLogic(this __Usual val)
 		{
 			unsafe
 			{
@@ -299,7 +299,7 @@ namespace Library
 			}
 		}
 
-		public static string FromDBToString(__Usual val)
+		public static string FromDBToString(this __Usual val)
 		{
 			unsafe
 			{
@@ -364,7 +364,7 @@ namespace Library
 			return cRet;
 		}
 
-		public static double FromDBToDouble(__Usual val)
+		public static double FromDBToDouble(this __Usual val)
 		{
 			// NIL and DBNull both read as 0; any other value is cast to a string before Val parses
 			// it.
@@ -462,7 +462,7 @@ namespace Library
 			return cStr;
 		}
 
-		public static uint FromDBToDword(__Usual val)
+		public static uint FromDBToDword(this __Usual val)
 		{
 			if (val == __Usual._NIL)
 				return 0;
@@ -552,7 +552,7 @@ namespace Library
 			}
 		}
 
-		public static string FromDBToTimestamp(DateTime d)
+		public static string FromDBToTimestamp(this DateTime d)
 		{
 			if (d == DateTime.MinValue)
 				return "";
@@ -692,12 +692,12 @@ namespace Library
 			}
 		}
 
-		public static string FormatDateTimeString(DateTime d)
+		public static string FormatDateTimeString(this DateTime d)
 		{
 			return FormatDateTimeString(d, false);
 		}
 
-		public static string FormatDateTimeString(DateTime d, bool lUseLongTime)
+		public static string FormatDateTimeString(this DateTime d, bool lUseLongTime)
 		{
 			unsafe
 			{
@@ -895,7 +895,7 @@ namespace Library
 			}
 		}
 
-		public static __VOFloat FromDBToFloat(__Usual val)
+		public static __VOFloat FromDBToFloat(this __Usual val)
 		{
 			unsafe
 			{
@@ -923,7 +923,7 @@ namespace Library
 			}
 		}
 
-		public static decimal FromDBToDecimal(__Usual val)
+		public static decimal FromDBToDecimal(this __Usual val)
 		{
 			// Only a decimal value is converted; any other type returns 0.
 			int nRetVal = 0;
@@ -1073,7 +1073,7 @@ namespace Library
 			AResize(a, -1);
 		}
 
-		public static int FromDBToInt(__Usual val)
+		public static int FromDBToInt(this __Usual val)
 		{
 			try
 			{

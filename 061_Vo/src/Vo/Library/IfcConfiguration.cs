@@ -22,7 +22,7 @@ public class IfcConfiguration
         {
             while (!oQuery.EOF)
             {
-                lResultList.Add(new ConfigurationDefinition(FromDBToString(oQuery.FieldGetByName("name")), FromDBToLogic(oQuery.FieldGetByName("built_in"))));
+                lResultList.Add(new ConfigurationDefinition(oQuery.FieldGetByName("name").FromDBToString(), oQuery.FieldGetByName("built_in").FromDBToLogic()));
                 oQuery.Skip(1);
             }
         }
@@ -39,7 +39,7 @@ public class IfcConfiguration
         if (oConfigDefQuery.Success && !oConfigDefQuery.EOF)
         {
             // built_in marks the configuration as a default one, exposed through IsDefault.
-            lDefault = FromDBToLogic(oConfigDefQuery.FieldGetByName("built_in"));
+            lDefault = oConfigDefQuery.FieldGetByName("built_in").FromDBToLogic();
         }
         else
         {
