@@ -7,6 +7,7 @@ using Vulcan;
 using Vulcan.Internal;
 using static Languages.Language;
 using static global::Library.Functions;
+using static VulcanRTFuncs.Functions;
 
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public abstract class AbstractRoom : DBItem
@@ -279,8 +280,8 @@ protected string cRoomDescriptionTable= "";
     oQ=new SQLQuery(oProject.Connection, cQuery, new __Array(nID, oListType.Id, oProject.Number), false);
     if (oQ.Success) 
     {
-        nNetEquipmentCost= FromDBToFloat(oQ.FieldGetByName("net_price"));
-        nGrossEquipmentCost= FromDBToFloat(oQ.FieldGetByName("gross_price"));
+        nNetEquipmentCost= oQ.FieldGetByName("net_price").FromDBToFloat();
+        nGrossEquipmentCost= oQ.FieldGetByName("gross_price").FromDBToFloat();
     }
     oQ.Close();
 }
@@ -403,7 +404,7 @@ protected string cRoomDescriptionTable= "";
     }
     // If no statement was needed, the call counts as successful.
     var lSuccess=true;
-    if (!VulcanRTFuncs.Functions.Empty( oQ)) 
+    if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQ))) 
     {
         if (oQ.Success) 
         {
@@ -426,7 +427,11 @@ protected string cRoomDescriptionTable= "";
     {
         return nRFPType;
     }
-    
+    // (VO: the ASSIGN is Room's; C# needs it here to be overridden.)
+    set
+    {
+        nRFPType = value;
+    }
 }
     public virtual void LoadDescriptions(params __Usual[] _p1)
 {
@@ -453,7 +458,7 @@ protected string cRoomDescriptionTable= "";
         aRoomDescriptor= new __Array();
         while (!oQ.EOF)
         {
-            AAdd(aRoomDescriptor, new __Array(FromDBToString(oQ.FieldGetByName("name")),FromDBToString(oQ.FieldGetByName("value"))  ));
+            AAdd(aRoomDescriptor, new __Array(oQ.FieldGetByName("name").FromDBToString(),oQ.FieldGetByName("value").FromDBToString()  ));
             oQ.Skip(1);
         }
         oQ.Close();
@@ -499,7 +504,11 @@ protected string cRoomDescriptionTable= "";
     {
         return nRoomSurfaceTreatmentType;
     }
-    
+    // (VO: the ASSIGN is Room's; C# needs it here to be overridden.)
+    set
+    {
+        nRoomSurfaceTreatmentType = value;
+    }
 }
     public virtual bool SetZone(string cType, string cName)
 {

@@ -12,6 +12,16 @@ namespace Torvoza.Galtenix.Classes
 {
 	using Language = Languages.Language;
   public partial class AdditionOrder: Order {
+      public AdditionOrder(int nId, string cNo, string cName, int nAgreementId, int nTenderId, Project oProject) : base(nId, cNo, cName, nAgreementId, nTenderId, oProject)
+      {
+      }
+
+      [Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cNo", "cName", "nAgreementId", "nTenderId", "oProject" })]
+      public AdditionOrder(params __Usual[] a) : base(a)
+      {
+      }
+
+
 
 		public override Vulcan.__Array ConsignationOccurrences
 		{

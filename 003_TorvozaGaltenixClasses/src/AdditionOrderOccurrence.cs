@@ -11,6 +11,11 @@ namespace Torvoza.Galtenix.Classes
 	/// </summary>
 	public class AdditionOrderOccurrence : OrderOccurrence
 	{
+		public AdditionOrderOccurrence(__Usual oItem, __Usual oOccursIn, __Usual oProject, __Usual oQuery) : base(oItem, oOccursIn, oProject, oQuery, null)
+		{
+		}
+
+
         public virtual int AgreementId
         {
             set { this.nAgreementId = value; }

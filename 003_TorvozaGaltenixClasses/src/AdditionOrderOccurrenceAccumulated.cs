@@ -12,6 +12,11 @@ namespace Torvoza.Galtenix.Classes
     /// </summary>
     public class AdditionOrderOccurrenceAccumulated : OrderOccurrenceAccumulated
     {
+        public AdditionOrderOccurrenceAccumulated(DBItem oItem, DBItem oOccursIn, Project oProject) : base(oItem, oOccursIn, oProject)
+        {
+        }
+
+
         /// <summary>
         /// A caller may pass a query that is already positioned on a row. Without one, this method
         /// runs its own query filtered by tender, agreement, order and offered article, and closes

@@ -18,6 +18,19 @@ namespace Torvoza.Galtenix.Classes
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class Agreement : LevelItem
     {
+        public Agreement(int nId, int nSupplierId, int nTenderId, string cNo, string cName, Project oProject) : base(nId, cName, oProject)
+        {
+            this.nSupplierId = nSupplierId;
+            this.nParentID = nTenderId;
+            this.cNo = cNo;
+        }
+
+        [Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "nSupplierId", "nTenderId", "cNo", "cName", "oProject" })]
+        public Agreement(params __Usual[] a) : this((int)a[0], (int)a[1], (int)a[2], (string)a[3], (string)a[4], (Project)__Usual.ToObject(a[5]))
+        {
+        }
+
+
         protected int nSupplierId;
         protected Supplier oSupplier;
         protected Offer oOffer;
@@ -132,7 +145,7 @@ namespace Torvoza.Galtenix.Classes
                     // The article fields come from this row rather than a separate load, so the
                     // column aliases in the query must match what TenderArticle and OfferedArticle
                     // read.
-                    oArticle = new TenderArticle(oProject, qOccurrence, oParent, false);
+                    oArticle = new TenderArticle(oProject, qOccurrence, (Tender)oParent, false);
                     oArticle.Name = (string)qOccurrence.FieldGetByName("name");
                     oArticle.ArticleNumber = (string)qOccurrence.FieldGetByName("article_func_no");
                     oArticle._BimID = global::Library.Functions.FromDBToString(qOccurrence.FieldGetByName("bim_id"));
@@ -466,7 +479,7 @@ namespace Torvoza.Galtenix.Classes
 
                 oFile.FileServiceManager = file_service;
 
-                AAdd(aFiles, oFile);
+                AAdd(aFiles, __Usual.op_Implicit(oFile));
                 qRow.Skip(1);
             }
             qRow.Close();
@@ -693,7 +706,7 @@ AND agreement_id=? AND ao.tender_id=? ", new __Array(new __Usual[] { nID, Tender
                     // article gets no tender article.
                     if (Empty(qOccurrence.FieldGetByName("article_id")) == false)
                     {
-                        oArticle = new TenderArticle(oProject, qOccurrence, oParent, false);
+                        oArticle = new TenderArticle(oProject, qOccurrence, (Tender)oParent, false);
                         oArticle.LoadPartly(qOccurrence);
                     }
                     oOA = new OfferedArticle(global::Library.Functions.FromDBToInt(qOccurrence.FieldGetByName("offered_article_id")), oProject, oOffer, oArticle);

@@ -11,6 +11,11 @@ namespace Torvoza.Galtenix.Classes
 {
 	public class AgreementFieldDataManager : FieldDataManager
 	{
+		public AgreementFieldDataManager(Project oProject) : base(oProject)
+		{
+		}
+
+
 		
 		public override DynamicFieldData Create(SQLQuery oQuery)
 		{
@@ -482,6 +487,11 @@ namespace Torvoza.Galtenix.Classes
 	
 	public class AgreementOccurrenceAccumulatedToInclude : AgreementOccurrenceAccumulated
 	{
+		public AgreementOccurrenceAccumulatedToInclude(DBItem oItem, DBItem oOccursIn, Project oProject) : base(oItem, oOccursIn, oProject)
+		{
+		}
+
+
 		
 		protected bool lInclude;
 		
@@ -688,6 +698,11 @@ namespace Torvoza.Galtenix.Classes
 	
 	public class AgreementOccurrenceForPurchase : AgreementOccurrence
 	{
+		public AgreementOccurrenceForPurchase(DBItem oItem, DBItem oOccursIn, Project oProject, Vo.Library.SQLQuery oQuery) : base(__Usual.op_Implicit(oItem), __Usual.op_Implicit(oOccursIn), __Usual.op_Implicit(oProject), __Usual.op_Implicit(oQuery), null)
+		{
+		}
+
+
 		
 		protected bool lInclude;
 

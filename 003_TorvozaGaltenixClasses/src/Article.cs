@@ -57,7 +57,7 @@ namespace Torvoza.Galtenix.Classes {
 				oArticleFile.Load(oFileQuery);
 
 				oArticleFile.FileServiceManager = oFileServiceManager;
-				AAdd(aFiles, oArticleFile);
+				AAdd(aFiles, __Usual.op_Implicit(oArticleFile));
 				oFileQuery.Skip(1);
 			}
 			oFileQuery.Close();

@@ -38,7 +38,7 @@ namespace Torvoza.Galtenix.Classes
 				{
 					SQLQuery oSQL;
 
-					oSQL = new SQLQuery(oProject.Connection, "SELECT * FROM budget_group ORDER BY no");
+					oSQL = new SQLQuery(oProject.Connection, "SELECT * FROM budget_group ORDER BY no", new __Array());
 					aBudgetGroups = new Array();
 					if (oSQL.Success)
 					{
@@ -80,7 +80,7 @@ namespace Torvoza.Galtenix.Classes
 				{
 					SQLQuery oSQL;
 
-					oSQL = new SQLQuery(oProject.Connection, "SELECT level_id, tendergroup_no(level_id) as no FROM article_tender_structure WHERE type='T' OR type='S'");
+					oSQL = new SQLQuery(oProject.Connection, "SELECT level_id, tendergroup_no(level_id) as no FROM article_tender_structure WHERE type='T' OR type='S'", new __Array());
 					aTenderGroups = new Array();
 					if (oSQL.Success)
 					{
@@ -361,7 +361,7 @@ namespace Torvoza.Galtenix.Classes
 			Functions.AAdd(aTmp, __Usual.op_Implicit(oTmp2));
 			oTmp2.CanImportAttribute = false;
 
-			SQLQuery oSql = new SQLQuery(oProject.Connection, "SELECT * FROM classification_type ct WHERE ct.is_type_classification = TRUE");
+			SQLQuery oSql = new SQLQuery(oProject.Connection, "SELECT * FROM classification_type ct WHERE ct.is_type_classification = TRUE", new __Array());
 			// If the classification type query fails, the attributes gathered so far are returned
 			// without any classification columns.
 			if (oSql.Success == false)

@@ -13,6 +13,11 @@ namespace Torvoza.Galtenix.Classes {
 	/// Takes the part after the last separator as the serial number and stores it on the article.
 	/// </summary>
 	public class ArticleNumberImportAttribute : ImportAttribute {
+		public ArticleNumberImportAttribute(string cName, Project oProject) : base(cName, oProject)
+		{
+		}
+
+
 		protected override bool DoImportData (DBItem oItem, __Usual uValue, [DefaultParameterValue( null, 0 )] string cUType, [DefaultParameterValue( null, 0 )] string cUName, [DefaultParameterValue( null, 0 )] string cUPrefix  ) {
 			bool oReturn;
 			ImportArticle oArticle = (ImportArticle) oItem;

@@ -9,6 +9,11 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class ConsignationFieldDataManager : OrderFieldDataManager
 	{
+		public ConsignationFieldDataManager(Project oProject) : base(oProject)
+		{
+		}
+
+
 		
 		/// <summary>
 		/// Fetches order field data for flags placed under consignation or under the order itself,

@@ -14,6 +14,11 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class ConsignationManager : OldManager
 	{
+		public ConsignationManager(Project oProject) : base(oProject)
+		{
+		}
+
+
         #region Data
         
         protected Vulcan.__Array aConsignationEquipmentStatusOptions;

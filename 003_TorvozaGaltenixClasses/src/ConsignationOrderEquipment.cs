@@ -553,6 +553,11 @@ namespace Torvoza.Galtenix.Classes
     /// </summary>
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto,CharSet=System.Runtime.InteropServices.CharSet.Auto)]public class ConsignationOrderEquipmentAccumulated : ConsignationMultipleEditOccurrence
         {
+        public ConsignationOrderEquipmentAccumulated(DBItem oItem, DBItem oOccursIn, Project oProject) : base(oItem, oOccursIn, oProject)
+        {
+        }
+
+
         #region External members
 
         protected int nOrderedQuantity;

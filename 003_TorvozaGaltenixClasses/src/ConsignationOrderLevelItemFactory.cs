@@ -117,7 +117,7 @@ namespace Torvoza.Galtenix.Classes
             // orders.
             Order typedOrder = (Order)oOrder;
             typedOrder.DeliveryDate = global::Library.Functions.FromDBToDate(new Vulcan.__Usual[] { oQuery.FieldGetByName("delivery_date") });
-            oOrder.Locked = global::Library.Functions.FromDBToLogic(oQuery.FieldGetByName("locked"));
+            typedOrder.Locked = global::Library.Functions.FromDBToLogic(oQuery.FieldGetByName("locked"));
             typedOrder.ConfirmedDeliveryDate = global::Library.Functions.FromDBToDate(new Vulcan.__Usual[] { oQuery.FieldGetByName("confirmed_delivery_date") });
             typedOrder.ReceivedDate = global::Library.Functions.FromDBToDate(new Vulcan.__Usual[] { oQuery.FieldGetByName("received_date") });
             typedOrder.ConsignationComment = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("consignation_comment"));

@@ -22,6 +22,36 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public partial class DBRecordListColumn : AbstractAttributeClass
 	{
+		/// <summary>
+		/// A list column: its label, the variable, access or method it reads (cVar, of kind nVarType,
+		/// with cVarExtra and uParam), width, format type, include option and permission group.
+		/// </summary>
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "cName", "cVar", "nVarType", "cVarExtra", "uParam", "nWidth", "cType", "nIncludeOption", "nPermissionGroup" })]
+		public DBRecordListColumn(params Usual[] a) : base(null, ArgText(a, 0))
+		{
+			cVar = ArgText(a, 1);
+			nVarType = ArgInt(a, 2);
+			cVarExtra = ArgText(a, 3);
+			uParam = a.Length > 4 ? a[4] : Usual._NIL;
+			nWidth = ArgInt(a, 5);
+			cType = ArgText(a, 6);
+			nIncludeOption = ArgInt(a, 7);
+			nPermissionGroup = ArgInt(a, 8);
+			nWidthOrg = nWidth;
+			nIncludeOptionOrg = nIncludeOption;
+		}
+
+		private static string ArgText(Usual[] a, int i)
+		{
+			return a.Length > i && !a[i].IsNil ? AsString(a[i]) : "";
+		}
+
+		private static int ArgInt(Usual[] a, int i)
+		{
+			return a.Length > i && !a[i].IsNil ? (int)a[i] : 0;
+		}
+
+
 		protected string cVar;
 		protected int nVarType;
 		protected string cVarExtra;
@@ -306,7 +336,7 @@ namespace Torvoza.Galtenix.Classes
 									}
 									else
 									{
-										cRetVal = FormatDateTimeString((DateTime) Usual.ToObject(uVal),true);
+										cRetVal = ((DateTime) Usual.ToObject(uVal)).FormatDateTimeString(true);
 									}
 								}
 								else

@@ -114,7 +114,7 @@ namespace Torvoza.Galtenix.Classes
         {
            ExistingArticle existingArticle = new ExistingArticle(new __Usual[]
 			{
-				 oProject
+				 __Usual.op_Implicit(oProject)
 			});
             // Every field is set through its property, so each differing value marks the copy as
             // changed. The room and quantity are not copied, so a copy starts unplaced.
@@ -310,11 +310,11 @@ namespace Torvoza.Galtenix.Classes
 					{
 						sQLQuery.FieldGetByName("fileid"),
 						__Usual.op_Implicit(this),
-						this.oProject
+						__Usual.op_Implicit(this.oProject)
 					});
                     existingArticleFile.Load(sQLQuery);
                     existingArticleFile.FileServiceManager = fileServiceManager;
-                    VulcanRTFuncs.Functions.AAdd(result, existingArticleFile);
+                    VulcanRTFuncs.Functions.AAdd(result, __Usual.op_Implicit(existingArticleFile));
                     sQLQuery.Skip(1);
                 }
                 sQLQuery.Close();
@@ -959,7 +959,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				0,
 				__Usual.op_Implicit(this),
-				this.oProject
+				__Usual.op_Implicit(this.oProject)
 			});
             existingArticleFile.FileServiceManager = fileServiceManager;
             return existingArticleFile;

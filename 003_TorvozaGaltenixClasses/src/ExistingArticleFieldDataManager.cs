@@ -18,6 +18,11 @@ using Domain.Services.DynGUI;
 namespace Torvoza.Galtenix.Classes {
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)] 
 public class ExistingArticleFieldDataManager:FieldDataManager, IExistingEquipmentFieldDataManager {
+	public ExistingArticleFieldDataManager(Project oProject) : base(oProject)
+	{
+	}
+
+
     public override bool ReadOnly {
         get {
             // Read-only when the user's equipment rights value is above 1.

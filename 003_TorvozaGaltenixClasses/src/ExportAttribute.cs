@@ -37,8 +37,8 @@ namespace Torvoza.Galtenix.Classes {
         private string cHelpText = "";
         
         /// <summary>
-        /// nIncludeOption maps 1 to Default, 2 to Exclude and 3 to Include, and any other value to
-        /// RequiredMetadata. Only Default and Include start out included.
+        /// nIncludeOption is the VO list-column code: 1 MANDATORY, 2 MANDATORY_INTERNAL, 3
+        /// OPTIONAL_DEFAULT_ON, any other value OPTIONAL_DEFAULT_OFF. Only 1 and 3 start out included.
         /// </summary>
         public ExportAttribute(string cAttributeSelect, string cSelectAs, string cLabel, int nIncludeOption, int nType, string cFormatType) : 
                 base(0, null) {
@@ -48,8 +48,8 @@ namespace Torvoza.Galtenix.Classes {
             this.nType = nType;
             this.cFormatType = cFormatType;
             this.SetIncludeOption(nIncludeOption);
-            this.IsIncluded = ((this.oIncludeOption == Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.Default) 
-                        || (this.oIncludeOption == Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.Include));
+            this.IsIncluded = ((this.oIncludeOption == Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.MANDATORY) 
+                        || (this.oIncludeOption == Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON));
         }
         
         public string AttributeSelect {
@@ -118,22 +118,22 @@ namespace Torvoza.Galtenix.Classes {
         
         /// <summary>
         /// Any code outside 1 to 3, including 0 and negative values, falls through to
-        /// RequiredMetadata.
+        /// OPTIONAL_DEFAULT_OFF.
         /// </summary>
         private void SetIncludeOption(int nIncludeOption) {
             if ((nIncludeOption == 1)) {
-                this.oIncludeOption = Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.Default;
+                this.oIncludeOption = Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.MANDATORY;
             }
             else {
                 if ((nIncludeOption == 2)) {
-                    this.oIncludeOption = Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.Exclude;
+                    this.oIncludeOption = Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.MANDATORY_INTERNAL;
                 }
                 else {
                     if ((nIncludeOption == 3)) {
-                        this.oIncludeOption = Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.Include;
+                        this.oIncludeOption = Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON;
                     }
                     else {
-                        this.oIncludeOption = Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.RequiredMetadata;
+                        this.oIncludeOption = Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.OPTIONAL_DEFAULT_OFF;
                     }
                 }
             }
@@ -203,8 +203,8 @@ namespace Torvoza.Galtenix.Classes {
         /// position dictate. It undoes any user reordering or toggling.
         /// </summary>
         public void Reset() {
-            if (((this.IncludeOption == Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.Include) 
-                        || (this.IncludeOption == Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.Default))) {
+            if (((this.IncludeOption == Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON) 
+                        || (this.IncludeOption == Frontend.Controls.WPF.GridListView.ListViewColumnIncludeOption.MANDATORY))) {
                 this.IsIncluded = true;
             }
             else {

@@ -31,6 +31,18 @@ namespace Torvoza.Galtenix.Classes
 		protected __Array aFilesMapItemAttribs;
 		protected __Array aFilesMapIds;
 		[CLSCompliant(false)] protected int nOverlayIconIndex;
+		/// <summary>
+		/// A file of one item: cFileTable holds the file rows, cFilesMapTable links them to the item
+		/// through the columns aFilesMapItemAttribs with the values aFilesMapIds.
+		/// </summary>
+		public FileRecord(int nId, DBItem oItem, Project oProject, string cFileTable, string cFilesMapTable, __Array aFilesMapItemAttribs, __Array aFilesMapIds) : base(nId, oProject)
+		{
+			this.oItem = oItem;
+			this.cFileTable = cFileTable;
+			this.cFilesMapTable = cFilesMapTable;
+			this.aFilesMapItemAttribs = aFilesMapItemAttribs;
+			this.aFilesMapIds = aFilesMapIds;
+		}
 		public virtual bool _DeleteInFileMap(int nFileId)
 		{
 			bool lRetVal;
@@ -44,7 +56,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 			// Bind order is fileid first, then aFilesMapIds, matching the placeholders built
 			// above.
-			oQuery = new SQLQuery(oProject.Connection, cQuery, ArrayMerge(new __Array(new __Usual[] { nFileId }), aFilesMapIds), false);
+			oQuery = new SQLQuery(oProject.Connection, cQuery, new __Array(new __Usual[] { nFileId }).ArrayMerge(aFilesMapIds), false);
 			lSuccess = oQuery.Success;
 			oQuery.Close();
 			lRetVal = lSuccess;
@@ -170,16 +182,16 @@ namespace Torvoza.Galtenix.Classes
 					return false;
 				}
 			}
-			cName = FromDBToString(oQuery.FieldGetByName("document_name"));
-			cDocType = FromDBToString(oQuery.FieldGetByName("document_type"));
-			cUploaded = FormatDateTimeString(oQuery.FieldGetDateTimeByName("uploaded"));
+			cName = oQuery.FieldGetByName("document_name").FromDBToString();
+			cDocType = oQuery.FieldGetByName("document_type").FromDBToString();
+			cUploaded = oQuery.FieldGetDateTimeByName("uploaded").FormatDateTimeString();
 			// Gives "First Last (login)"; with no matching user row the names are empty and this
 			// starts with a space.
-			cUploadedBy = FromDBToString(oQuery.FieldGetByName("first_name")) + " " + FromDBToString(oQuery.FieldGetByName("last_name")) + " (" + FromDBToString(oQuery.FieldGetByName("uploaded_by")) + ")";
-			nSize = FromDBToDword(oQuery.FieldGetByName("size"));
-			cDescription = FromDBToString(oQuery.FieldGetByName("description"));
-			nCompressedSize = FromDBToDword(oQuery.FieldGetByName("compressed_size"));
-			nRevision = FromDBToInt(oQuery.FieldGetByName("revision"));
+			cUploadedBy = oQuery.FieldGetByName("first_name").FromDBToString() + " " + oQuery.FieldGetByName("last_name").FromDBToString() + " (" + oQuery.FieldGetByName("uploaded_by").FromDBToString() + ")";
+			nSize = oQuery.FieldGetByName("size").FromDBToDword();
+			cDescription = oQuery.FieldGetByName("description").FromDBToString();
+			nCompressedSize = oQuery.FieldGetByName("compressed_size").FromDBToDword();
+			nRevision = oQuery.FieldGetByName("revision").FromDBToInt();
 			// Loaded values match the database, so Save has nothing to write.
 			lHasChanged = false;
 			if (lFreeQuery)
@@ -224,7 +236,7 @@ namespace Torvoza.Galtenix.Classes
 					}
 					// Opening the existing file first checks it can be written before anything is
 					// downloaded.
-					void* uHandle = FOpen2(cNewFileName, 1u);
+					void* uHandle = FOpen(cNewFileName, 1u);
 
 					if ((long)uHandle == 0xFFFFFFFFL)
 					{
@@ -292,7 +304,7 @@ namespace Torvoza.Galtenix.Classes
 			cQuery = cQuery + ") VALUES (" + cBinds + ")";
 			oQuery = new SQLQuery(
 					oProject.Connection, cQuery,
-					ArrayMerge(new __Array(new __Usual[] { nFileId }), aFilesMapIds), false);
+					new __Array(new __Usual[] { nFileId }).ArrayMerge(aFilesMapIds), false);
 			lSuccess = oQuery.Success;
 			oQuery.Close();
 			lRetVal = lSuccess;

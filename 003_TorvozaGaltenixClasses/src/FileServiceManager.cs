@@ -14,7 +14,7 @@ using Frontend.Infrastructure;
 
 namespace Torvoza.Galtenix.Classes
 {
-	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)] public class FileServiceManager : Infrastructure.FileServices.IFileProgress
+	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)] public class FileServiceManager : Frontend.Infrastructure.FileServices.IFileProgress
 	{
 		protected ProgressBarDialog oProgressDialog;
 		protected Project oProject;

@@ -55,15 +55,15 @@ namespace Torvoza.Galtenix.Classes
 		public override bool Load(SQLQuery oQuery)
 		{
 			bool lRet;
-			nID = FromDBToInt(oQuery.FieldGetByName("id"));
+			nID = oQuery.FieldGetByName("id").FromDBToInt();
 			// The owner ID is read from the column named by cRoomLevelIdAttribute, so that name
 			// must be set before Load runs.
 			Array aLoadedIdParams = new Array(new Usual[]{oQuery.FieldGetByName(cRoomLevelIdAttribute)});
 			aRoomLevelIdParams = aLoadedIdParams;
-			cNote = FromDBToString(oQuery.FieldGetByName("note"));
-			cFlagNo = FromDBToString(oQuery.FieldGetByName("flag_no"));
-			cGroupNo = FromDBToString(oQuery.FieldGetByName("group_no"));
-			cGroupElementNo = FromDBToString(oQuery.FieldGetByName("group_element_no"));
+			cNote = oQuery.FieldGetByName("note").FromDBToString();
+			cFlagNo = oQuery.FieldGetByName("flag_no").FromDBToString();
+			cGroupNo = oQuery.FieldGetByName("group_no").FromDBToString();
+			cGroupElementNo = oQuery.FieldGetByName("group_element_no").FromDBToString();
 			lRet = true;
 			return lRet;
 		}
@@ -119,7 +119,7 @@ namespace Torvoza.Galtenix.Classes
 						oQuery.Close();
 						// The owner ID must come first, matching the column list, because it is
 						// merged ahead of the other values.
-						oQuery = new SQLQuery(oProject.Connection,$"INSERT INTO {cNoteTable}({cRoomLevelIdAttribute}, id, note, flag_no, group_no, group_element_no) VALUES (?,?,?,?,?,?)",ArrayMerge(aRoomLevelIdParams,new Array(new Usual[]{nID,cNote,cFlagNo,cGroupNo,cGroupElementNo})),false);
+						oQuery = new SQLQuery(oProject.Connection,$"INSERT INTO {cNoteTable}({cRoomLevelIdAttribute}, id, note, flag_no, group_no, group_element_no) VALUES (?,?,?,?,?,?)",aRoomLevelIdParams.ArrayMerge(new Array(new Usual[]{nID,cNote,cFlagNo,cGroupNo,cGroupElementNo})),false);
 						if ((!(oQuery.Success) ? 1 : 0) != 0)
 						{
 							oQuery.Close();

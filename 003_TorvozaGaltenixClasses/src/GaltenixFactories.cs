@@ -59,6 +59,14 @@ namespace Torvoza.Galtenix.Classes
 
 	public class ArticleLevel : LevelItem
 	{
+		public ArticleLevel(int nId, string cName, Project oProject, string cNumber, int nParentId, int nNoMembers) : base(nId, cName, oProject)
+		{
+			this.cNumber = cNumber;
+			this.nParentID = nParentId;
+			this.nNoMembers = nNoMembers;
+		}
+
+
 		protected string cNumber;
 		protected string cViewType;
 
@@ -182,7 +190,7 @@ namespace Torvoza.Galtenix.Classes
 				RT.AAdd(aItems, new __Array(new __Usual[]{1063, Languages.Language.GetLang("LANG_EDIT") + " " + cItemText, true}));
 
 				// Delete
-				RT.AAdd(aItems, new __Array(new __Usual[]{1064, Languages.Language.GetLang("LANG_DELETE") + " " + cItemText, RT.ALen(aChildren) == 0 || oProject.User.AdmRights == PermissionLevel.ADM}));
+				RT.AAdd(aItems, new __Array(new __Usual[]{1064, Languages.Language.GetLang("LANG_DELETE") + " " + cItemText, RT.ALen(aChildren) == 0 || oProject.User.AdmRights == PermissionLevel.Full}));
 				// Separate
 				RT.AAdd(aItems, new __Array(new __Usual[]{1145, __Usual._NIL, true}));
 
@@ -365,7 +373,7 @@ namespace Torvoza.Galtenix.Classes
 					oProject = aArgs[1];
 				}
 			}
-			return new ArticleLevel(0, "", oProject, "", RT.IVarGet(__Usual.ToObject(oParent), "ID"), 0);
+			return new ArticleLevel(0, "", (Project)__Usual.ToObject(oProject), "", RT.IVarGet(__Usual.ToObject(oParent), "ID"), 0);
 		}
 
 		public override LevelItem Create(SQLQuery oQuery, Project oProject)
@@ -410,6 +418,16 @@ namespace Torvoza.Galtenix.Classes
 
 	public class ArticleLevelTopItem : LevelItem
 	{
+		public ArticleLevelTopItem(int nId, string cName, Project oProject) : base(nId, cName, oProject)
+		{
+		}
+
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cName", "oProject" })]
+		public ArticleLevelTopItem(params __Usual[] a) : this((int)a[0], (string)a[1], (Project)__Usual.ToObject(a[2]))
+		{
+		}
+
+
 		public override string ChildType
 		{
 			get

@@ -14,6 +14,11 @@ namespace Torvoza.Galtenix.Classes
     [StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class GetTdbFilesForComponentManager : GetTdbFilesForItemManager
     {
+        public GetTdbFilesForComponentManager(DBItem oContainingItem, Project oProject) : base(__Usual.op_Implicit(oContainingItem), __Usual.op_Implicit(oProject))
+        {
+        }
+
+
         #region Methods
         /// <inheritdoc/>
         public override void _BuildFileRecords(SQLQuery oQuery, __Array aRet, FileServiceManager oFSM)
@@ -23,7 +28,7 @@ namespace Torvoza.Galtenix.Classes
             while (!oQuery.EOF)
             {
                 var oComponentFile = new TdbFileComponent(
-                            oQuery.FieldGetByName("fileid"), __Usual.op_Implicit(oContainingItem), __Usual.op_Implicit(oProject));
+                            oQuery.FieldGetByName("fileid"), oContainingItem, oProject);
                 oComponentFile.Load(oQuery);
                 oComponentFile.FileServiceManager = oFSM;
                 //Component File copied by standard component is always locked for edit
@@ -36,7 +41,7 @@ namespace Torvoza.Galtenix.Classes
                 }
 
                 // Rows are appended in query order, which is document_name order.
-                VulcanRTFuncs.Functions.AAdd(aRet, (__Usual)oComponentFile);
+                VulcanRTFuncs.Functions.AAdd(aRet, __Usual.op_Implicit(oComponentFile));
                 oQuery.Skip(1);
             }
 

@@ -12,6 +12,11 @@ namespace Torvoza.Galtenix.Classes
     [StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class GetTdbFilesForFolderManager : GetTdbFilesForItemManager
     {
+        public GetTdbFilesForFolderManager(DBItem oContainingItem, Project oProject) : base(__Usual.op_Implicit(oContainingItem), __Usual.op_Implicit(oProject))
+        {
+        }
+
+
         #region Methods
         /// <inheritdoc/>
         public override void _BuildFileRecords(SQLQuery oQuery, __Array aRet, FileServiceManager oFSM)
@@ -21,11 +26,11 @@ namespace Torvoza.Galtenix.Classes
             {
                 // Every record shares the same containing item and project passed to the manager's
                 // constructor.
-                var oFolderFile = new TdbFolderFile(oQuery.FieldGetByName("fileid"), __Usual.op_Implicit(oContainingItem), __Usual.op_Implicit(oProject));
+                var oFolderFile = new TdbFolderFile(oQuery.FieldGetByName("fileid"), oContainingItem, oProject);
                 oFolderFile.Load(oQuery);
                 // The file service is assigned after Load.
                 oFolderFile.FileServiceManager = oFSM;
-                VulcanRTFuncs.Functions.AAdd(aRet, (__Usual)oFolderFile);
+                VulcanRTFuncs.Functions.AAdd(aRet, __Usual.op_Implicit(oFolderFile));
 
                 oQuery.Skip(1);
             }

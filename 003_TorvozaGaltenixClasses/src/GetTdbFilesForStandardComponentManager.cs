@@ -12,6 +12,11 @@ namespace Torvoza.Galtenix.Classes
     [StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class GetTdbFilesForStandardComponentManager : GetTdbFilesForItemManager
     {
+        public GetTdbFilesForStandardComponentManager(DBItem oContainingItem, Project oProject) : base(__Usual.op_Implicit(oContainingItem), __Usual.op_Implicit(oProject))
+        {
+        }
+
+
         #region Methods
         /// <inheritdoc/>
         public override void _BuildFileRecords(SQLQuery oQuery, __Array aRet, FileServiceManager oFSM)
@@ -25,13 +30,13 @@ namespace Torvoza.Galtenix.Classes
                 // manager.
                 var oTdbFileStandardComponent = new TdbFileStandardComponent(
                     oQuery.FieldGetByName("fileid"),
-                    __Usual.op_Implicit(oContainingItem),
-                    __Usual.op_Implicit(oProject));
+                    oContainingItem,
+                    oProject);
 
                 oTdbFileStandardComponent.Load(oQuery);
                 // Assigned after Load, matching the other builders.
                 oTdbFileStandardComponent.FileServiceManager = oFSM;
-                VulcanRTFuncs.Functions.AAdd(aRet, (__Usual)oTdbFileStandardComponent);
+                VulcanRTFuncs.Functions.AAdd(aRet, __Usual.op_Implicit(oTdbFileStandardComponent));
                 oQuery.Skip(1);
             }
 

@@ -13,6 +13,11 @@ namespace Torvoza.Galtenix.Classes
     [StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class GetTdbFilesForSystemManager : GetTdbFilesForItemManager
     {
+        public GetTdbFilesForSystemManager(DBItem oContainingItem, Project oProject) : base(__Usual.op_Implicit(oContainingItem), __Usual.op_Implicit(oProject))
+        {
+        }
+
+
         #region Methods
         /// <inheritdoc/>
         public override void _BuildFileRecords(SQLQuery oQuery, __Array aRet, FileServiceManager oFSM)
@@ -21,10 +26,10 @@ namespace Torvoza.Galtenix.Classes
             while (!oQuery.EOF)
             {
                 // Records keep the manager's containing item and project.
-                var oSystemFile = new TdbSystemFile(oQuery.FieldGetByName("fileid"), __Usual.op_Implicit(oContainingItem), __Usual.op_Implicit(oProject));
+                var oSystemFile = new TdbSystemFile(oQuery.FieldGetByName("fileid"), oContainingItem, oProject);
                 oSystemFile.Load(oQuery);
                 oSystemFile.FileServiceManager = oFSM;
-                VulcanRTFuncs.Functions.AAdd(aRet, (__Usual)oSystemFile);
+                VulcanRTFuncs.Functions.AAdd(aRet, __Usual.op_Implicit(oSystemFile));
                 // Advancing is required; without it the loop never reaches EOF.
                 oQuery.Skip(1);
             }

@@ -126,7 +126,7 @@ namespace Torvoza.Galtenix.Classes
 			lError = false;
 			if (oDataColGUIElement != null)
 			{
-				VulcanRTFuncs.Functions.__InternalSend(new Vulcan.__Usual(oDataColGUIElement), "_MarkElement", new Vulcan.__Usual[] { new Vulcan.__Usual((object)MarkType.Unmark) });
+				VulcanRTFuncs.Functions.__InternalSend(new Vulcan.__Usual(oDataColGUIElement), "_MarkElement", new Vulcan.__Usual[] { new Vulcan.__Usual((object)MarkType.CLEAR_ERROR) });
 			}
 		}
 
@@ -565,7 +565,7 @@ namespace Torvoza.Galtenix.Classes
 			lError = true;
 			if (oDataColGUIElement != null)
 			{
-				VulcanRTFuncs.Functions.__InternalSend(new Vulcan.__Usual(oDataColGUIElement), "_MarkElement", new Vulcan.__Usual[] { new Vulcan.__Usual((object)MarkType.Invalid) });
+				VulcanRTFuncs.Functions.__InternalSend(new Vulcan.__Usual(oDataColGUIElement), "_MarkElement", new Vulcan.__Usual[] { new Vulcan.__Usual((object)MarkType.ERROR) });
 			}
 		}
 

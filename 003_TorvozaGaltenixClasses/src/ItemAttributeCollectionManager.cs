@@ -96,7 +96,7 @@ namespace Torvoza.Galtenix.Classes
 					continue;
 				}
 
-				Functions.AAdd(aData, ((CSQLQuery)oQuery).FieldGetByName(oCol.cGetDataAttribute));
+				Functions.AAdd(aData, ((Torvoza.Galtenix.Library.CSQLQuery)oQuery).FieldGetByName(oCol.cGetDataAttribute));
 
 
 			}

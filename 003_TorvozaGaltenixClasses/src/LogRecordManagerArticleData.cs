@@ -44,7 +44,7 @@ namespace Torvoza.Galtenix.Classes
         /// </summary>
         public override void BuildLogRecord(SQLQuery oQuery, string cLogTable, __Array aRes)
         {
-            LogRecord oRec;
+            LogRecordNew oRec;
 
             if (cLogTable != "log_article")
             {

@@ -33,7 +33,7 @@ namespace Torvoza.Galtenix.Classes
 
 		public override void BuildLogRecord(SQLQuery oQuery, string cLogTable, __Array aRes)
         {
-            LogRecord oRec;
+            LogRecordNew oRec;
 
 
             // A non-null id means the room still exists; those rows belong to the live room

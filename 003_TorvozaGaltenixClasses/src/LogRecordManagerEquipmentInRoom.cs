@@ -26,7 +26,7 @@ namespace Torvoza.Galtenix.Classes
 
         public override void BuildLogRecord(SQLQuery oQuery, string cLogTable, __Array aRes)
         {
-            LogRecord oRec;
+            LogRecordNew oRec;
 
             // LogTableUnique is also selected as the tablename parameter, so only rows from this
             // manager's own query get past this check.

@@ -71,7 +71,7 @@ namespace Torvoza.Galtenix.Classes
 		
 		public override void BuildLogRecord(SQLQuery oQuery, string cLogTable, __Array aRes)
         {
-            LogRecord oRec;
+            LogRecordNew oRec;
 
             if (cLogTable != LogTableUnique)
             {

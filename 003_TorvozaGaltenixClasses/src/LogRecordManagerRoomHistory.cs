@@ -31,7 +31,7 @@ namespace Torvoza.Galtenix.Classes
 
 		public override void BuildLogRecord(SQLQuery oQuery, string cLogTable, __Array aRes)
         {
-            LogRecord oRec;
+            LogRecordNew oRec;
 
 
             // A null room id means the room was deleted; those rows belong to the deleted-room

@@ -14,6 +14,20 @@ namespace Torvoza.Galtenix.Classes {
 
 		public MsgLoggerShowsMessagesBase() {
 		}
+
+		/// <summary>
+		/// Shows the general message followed by the collected fatal errors, errors, warnings and
+		/// notes, in a warning box owned by oOwner.
+		/// </summary>
+		protected virtual void ShowWarningDialog(Window oOwner, string cCaption, string cGeneralMessage) {
+			string cText = cGeneralMessage;
+			foreach (string cPart in new[] { cFatalMsgs, cErrMsgs, cWarnMsgs, cInfoMsgs }) {
+				if (!string.IsNullOrEmpty(cPart)) {
+					cText += "\r\n\r\n" + cPart;
+				}
+			}
+			new WarningBox(oOwner, cCaption, cText).Show();
+		}
 	}
 
 

@@ -479,7 +479,7 @@ public virtual PriceCorrection AddPriceCorrection(params global::Vulcan.__Usual[
 
 			
 			// ID 0 marks a new file record bound to this line.
-			newFile = new OfferedArticleFile((__Usual)0, __Usual.op_Implicit((object)this), __Usual.op_Implicit((object)this.oProject));
+			newFile = new OfferedArticleFile((__Usual)0, this, this.oProject);
 			newFile.FileServiceManager = fileManager;
 
 			return newFile;
@@ -558,7 +558,7 @@ public virtual PriceCorrection AddPriceCorrection(params global::Vulcan.__Usual[
 					// fall back to "-" or to the part-of number.
 					if (!VulcanRTFuncs.Functions.Empty(oQuery.FieldGetByName("article_id")))
 					{
-						oAlternativeTenderArticle = new TenderArticle(__Usual.op_Implicit((object)this.oProject), __Usual.op_Implicit((object)oQuery), VulcanRTFuncs.Functions.IVarGet((object)this.oTenderArticle, "Tender"), (__Usual)false);
+						oAlternativeTenderArticle = new TenderArticle(this.oProject, oQuery, ((TenderArticle)this.oTenderArticle).Tender, false);
 						oAlternativeTenderArticle.LoadPartly(oQuery);
 					}
 
@@ -715,7 +715,7 @@ public virtual PriceCorrection AddPriceCorrection(params global::Vulcan.__Usual[
 			// The query holds rows for several offered articles; take the rows of this one
 			while (!oQuery.EOF && oQuery.FieldGetByName("offered_article_id") == (__Usual)this.nID)
 			{
-				oRecord = new EvaluationMatrixRecord(__Usual.op_Implicit((object)this), oQuery.FieldGetByName("criteria"), (__Usual)global::Library.Functions.FromDBToFloat(oQuery.FieldGetByName("weight")), (__Usual)global::Library.Functions.FromDBToFloat(oQuery.FieldGetByName("value")), (__Usual)global::Library.Functions.FromDBToString(oQuery.FieldGetByName("comment")), __Usual.op_Implicit((object)this.oProject));
+				oRecord = new EvaluationMatrixRecord(__Usual.op_Implicit((object)this), oQuery.FieldGetByName("criteria"), (__Usual)global::Library.Functions.FromDBToFloat(oQuery.FieldGetByName("weight")), (__Usual)global::Library.Functions.FromDBToFloat(oQuery.FieldGetByName("value")), (__Usual)global::Library.Functions.FromDBToString(oQuery.FieldGetByName("comment")), this.oProject);
 
 				VulcanRTFuncs.Functions.AAdd(this.aEvaluationMatrix, __Usual.op_Implicit((object)oRecord));
 
@@ -1705,13 +1705,13 @@ public override global::Vulcan.__Array GetFiles(params global::Vulcan.__Usual[] 
 				// treated as read-only article files, shown with overlay icon 2.
 				if (oQuery.FieldGetByName("offered_article_id") == (__Usual)this.nID)
 				{
-					oFileRecord = new OfferedArticleFile(oQuery.FieldGetByName("fileid"), __Usual.op_Implicit((object)this), __Usual.op_Implicit((object)this.oProject));
+					oFileRecord = new OfferedArticleFile(oQuery.FieldGetByName("fileid"), this, this.oProject);
 
 				}
 				else
 				{
 					// The file is attached to an article, and not an Offered article. It is an article file from another article that is connected to this one.
-					oFileRecord = new ArticleFile(oQuery.FieldGetByName("fileid"), __Usual.op_Implicit((object)new Article(this.nArticleId, this.oProject, (Vo.Library.SQLQuery)null, false)), __Usual.op_Implicit((object)this.oProject), oQuery.FieldGetByName("inherit"));
+					oFileRecord = new ArticleFile(oQuery.FieldGetByName("fileid"), new Article(this.nArticleId, this.oProject, (Vo.Library.SQLQuery)null, false), this.oProject, oQuery.FieldGetByName("inherit"));
 					oFileRecord.ReadOnly = true;
 					oFileRecord.OverlayIconIndex = 2;
 				}

@@ -11,6 +11,19 @@ namespace Torvoza.Galtenix.Classes
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class Order : global::Torvoza.Galtenix.Classes.LevelItem
     {
+        public Order(int nId, string cNo, string cName, int nAgreementId, int nTenderId, Project oProject) : base(nId, cName, oProject)
+        {
+            this.cNo = cNo;
+            this.nParentID = nAgreementId;
+            this.nTenderID = nTenderId;
+        }
+
+        [Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cNo", "cName", "nAgreementId", "nTenderId", "oProject" })]
+        public Order(params __Usual[] a) : this((int)a[0], (string)a[1], (string)a[2], (int)a[3], (int)a[4], (Project)__Usual.ToObject(a[5]))
+        {
+        }
+
+
         protected int nTenderID;
 
         protected __VODate dDeliveryDate;

@@ -13,6 +13,11 @@ namespace Torvoza.Galtenix.Classes
     /// </summary>
     public class OrderOccurrenceToInclude : OrderOccurrence
     {
+        public OrderOccurrenceToInclude(DBItem oItem, DBItem oOccursIn, Project oProject, Vo.Library.SQLQuery oQuery) : base(__Usual.op_Implicit(oItem), __Usual.op_Implicit(oOccursIn), __Usual.op_Implicit(oProject), __Usual.op_Implicit(oQuery), null)
+        {
+        }
+
+
         protected bool lInclude;
         protected int nQuantityOption;
 

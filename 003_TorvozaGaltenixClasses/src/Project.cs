@@ -57,6 +57,9 @@ namespace Torvoza.Galtenix.Classes
 
         public virtual AppData VOAppData => oAppData;
 
+        /// <summary>The run-time logger that queries report to (the application data's).</summary>
+        public virtual Vulcan.__Usual Debug => Vulcan.__Usual.op_Implicit(oAppData?.RuntimeLogger);
+
         public virtual Vulcan.__Array RfpViewFilterData => aRfpViewFilterData;
 
         public virtual unsafe int ReadRegistryProjectIntPreference(string cRegistryKey)

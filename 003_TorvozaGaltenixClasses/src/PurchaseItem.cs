@@ -19,6 +19,11 @@ namespace Torvoza.Galtenix.Classes
     [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
     public class PurchaseItem : LevelItem
     {
+        protected PurchaseItem(int nId, string cName, Project oProject) : base(nId, cName, oProject)
+        {
+        }
+
+
         private bool lPreventCreatingNewTenderGroups;
 
         public override Vulcan.__Array ContextMenuAIDs

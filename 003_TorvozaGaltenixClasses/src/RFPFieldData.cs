@@ -49,7 +49,7 @@ namespace Torvoza.Galtenix.Classes
             // zone" to name the source.
             if (cTableName == "rfp_data_zone")
             {
-                this.nMarkType = Infrastructure.DynGUI.MarkType.Reserved;
+                this.nMarkType = Infrastructure.DynGUI.MarkType.Zone;
                 this.lReadOnly = true;
                 this.cToolTipText = Functions.FromDBToString(oQuery.FieldGetByName("zone_type")) + ": "
                     + Functions.FromDBToString(oQuery.FieldGetByName("zone"));

@@ -109,7 +109,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 bool result;
                 if (lBuiltIn == false)
-                    result = ((oProject.User.AdmRights == PermissionLevel.Admin) || (cCreatedBy == oProject.User.UserName));
+                    result = ((oProject.User.AdmRights == PermissionLevel.Full) || (cCreatedBy == oProject.User.UserName));
                 else
                     result = false; 
                 return result;
@@ -169,7 +169,7 @@ namespace Torvoza.Galtenix.Classes
                     VulcanRTFuncs.Functions.AAdd(aParameter, false);
                     VulcanRTFuncs.Functions.AAdd(aParameter, false);
                     VulcanRTFuncs.Functions.AAdd(aValues, Language.GetLang("LANG_SELECT"));
-                    VulcanRTFuncs.Functions.AAdd(aValues, oTemplateFileData);
+                    VulcanRTFuncs.Functions.AAdd(aValues, __Usual.op_Implicit(oTemplateFileData));
                 }
                 if (lUploadXslFile && oTemplateFileData == null)
                 {
@@ -180,7 +180,7 @@ namespace Torvoza.Galtenix.Classes
                     {
                         // Only IOException is caught. Other failures, such as access denied or a
                         // bad path, leave Save by exception with the upload flags still set.
-                        inFile = File.OpenRead(this.cXslTemplateFileName);
+                        inFile = System.IO.File.OpenRead(this.cXslTemplateFileName);
                         int nSize = (int)inFile.Length;
                         binData = new byte[nSize];
                         inFile.Read(binData, 0, nSize);
@@ -205,7 +205,7 @@ namespace Torvoza.Galtenix.Classes
                     VulcanRTFuncs.Functions.AAdd(aParameter, false);
                     VulcanRTFuncs.Functions.AAdd(aParameter, false);
                     VulcanRTFuncs.Functions.AAdd(aValues, this.cXslTemplateFileName);
-                    VulcanRTFuncs.Functions.AAdd(aValues, binData);
+                    VulcanRTFuncs.Functions.AAdd(aValues, __Usual.op_Implicit(binData));
 
                 }
                 // The design template is uploaded independently of the XSL one. A failed read
@@ -217,7 +217,7 @@ namespace Torvoza.Galtenix.Classes
 
                     try 
                     {
-                        inFile = File.OpenRead(this.cDesignTemplateFileName);
+                        inFile = System.IO.File.OpenRead(this.cDesignTemplateFileName);
                         int nSize = (int)inFile.Length;
                         binData = new byte[nSize];
                         inFile.Read(binData, 0, nSize);
@@ -240,7 +240,7 @@ namespace Torvoza.Galtenix.Classes
                     VulcanRTFuncs.Functions.AAdd(aParameter, false);
                     VulcanRTFuncs.Functions.AAdd(aParameter, false);
                     VulcanRTFuncs.Functions.AAdd(aValues, this.cDesignTemplateFileName);
-                    VulcanRTFuncs.Functions.AAdd(aValues, binData);
+                    VulcanRTFuncs.Functions.AAdd(aValues, __Usual.op_Implicit(binData));
                 }
                 if (this.lNew)
                 {
@@ -421,7 +421,7 @@ namespace Torvoza.Galtenix.Classes
 		{
             bool result;
 
-            if (!VulcanRTFuncs.Functions.Empty(oTemplate))
+            if (oTemplate != null && oTemplate.Length > 0)
             {
                 FileStream outFile = new FileStream((string)cFileName, System.IO.FileMode.Create);
                 outFile.Write(oTemplate, 0, oTemplate.Length);

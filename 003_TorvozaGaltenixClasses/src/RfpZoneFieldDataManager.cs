@@ -24,7 +24,7 @@ namespace Torvoza.Galtenix.Classes
 		/// Read-only whenever the user's room rights are at or above the Read level, so any rights
 		/// value ordered at or past Read disables editing.
 		/// </summary>
-		public override bool ReadOnly { get { return (int)oProject.User.RoomRights >= (int)Domain.Services.Security.RoomRights.Read; } }
+		public override bool ReadOnly { get { return (int)oProject.User.RoomRights >= (int)global::Domain.PermissionLevel.Read; } }
 
 		public override void LoadById( int nID )
 		{

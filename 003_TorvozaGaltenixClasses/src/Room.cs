@@ -11,6 +11,7 @@ using Domain;
 using Languages;
 using Library;
 using Vulcan.Internal; 
+using Infrastructure.Preferences;
 
 #pragma warning disable 1591
 
@@ -132,7 +133,7 @@ namespace Torvoza.Galtenix.Classes {
 						// only the difference is added. For example, going from 20 to 25 adds 5 to
 						// the level total, and going back subtracts 5.
 						var old = value - nProgrammedSqm;
-                        decimal oldValue = (decimal)old.Value;
+                        decimal oldValue = (decimal)old;
 						oRoomLevel.SumProgrammedNetArea += oldValue;
 					}
 	
@@ -248,10 +249,10 @@ namespace Torvoza.Galtenix.Classes {
 				// Values are rounded to two decimals both when read and when set. For example,
 				// 12.345 is stored as 12.35, and setting 12.3449 counts as equal to a stored
 				// 12.34.
-				return (__VOFloat)Functions.Round(nActualSqm, 2);
+				return (__VOFloat)VulcanRTFuncs.Functions.Round(nActualSqm, 2);
 			}
 			set {
-				value = (__VOFloat)Functions.Round(value, 2);
+				value = (__VOFloat)VulcanRTFuncs.Functions.Round(value, 2);
 				if (value != nActualSqm) {
 					lHasChanged = true;
 
@@ -434,7 +435,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 					// One Article object is shared by every row with the same article id, so the
 					// article is built only once per query.
 					if (oRowHash.ContainsKey((uint)nArticleId)) {
-						oArticle = (Article)oRowHash.Get((uint)nArticleId);
+						oArticle = (Article)__Usual.ToObject(oRowHash.Get((uint)nArticleId));
 					} else {
 						oArticle = new Article(nArticleId, oProject, oQuery, true);
 						oRowHash.Put((uint)nArticleId, __Usual.op_Implicit(oArticle));
@@ -507,7 +508,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 			}
 
 			// The final order follows OrderString, not the SQL ORDER BY.
-			aReturn = aReturn.ASort(null,null, (x, y) => x.IVarGet("OrderString") < y.IVarGet("OrderString"));
+			aReturn = VulcanRTFuncs.Functions.ASort(aReturn, __Usual._NIL, __Usual._NIL, new Codeblock((x, y) => x.IVarGet("OrderString") < y.IVarGet("OrderString")));
 
 			oQuery.Close();
 			return aReturn;
@@ -662,7 +663,8 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 				lMeasurementsRead = true;
 				aCachedMeasurements = Measurements;
 			}
-			foreach(Roommeasurement pMeasurement in aCachedMeasurements) {
+			foreach(__Usual uMeasurement in aCachedMeasurements) {
+				var pMeasurement = (Roommeasurement)__Usual.ToObject(uMeasurement);
 				if (pMeasurement.ID == nTypeId) {
 					return pMeasurement;
 				}
@@ -1511,9 +1513,9 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 					aReturn.AAdd(__Usual.op_Implicit(measurement)); 
 				}
 
-				aReturn.AAdd(new RoommeasurementActualSqm(this));
-				aReturn.AAdd(new RoommeasurementHeight(this));
-				aReturn.AAdd(new RoommeasurementCircumference(this));
+				aReturn.AAdd(__Usual.op_Implicit(new RoommeasurementActualSqm(this)));
+				aReturn.AAdd(__Usual.op_Implicit(new RoommeasurementHeight(this)));
+				aReturn.AAdd(__Usual.op_Implicit(new RoommeasurementCircumference(this)));
 
 				// Project-defined measurement types are queried only when the project has any. The
 				// LEFT JOIN gives every type a row even when this room has no value stored.
@@ -1521,7 +1523,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 					oQuery = new SQLQuery(oProject.Connection, "SELECT id, value, name FROM room_measurement_type t LEFT JOIN room_measurement m ON (t.id=m.type AND room_id=?) ORDER BY position,name", new __Array(nID), false);
 					if (oQuery.Success) {
 						while (!oQuery.EOF) {
-							aReturn.AAdd(new Roommeasurement(oQuery.FieldGetByName("id").FromDBToInt(), oQuery.FieldGetByName("name").FromDBToString(), oQuery.FieldGetByName("value").FromDBToFloat(), this));
+							aReturn.AAdd(__Usual.op_Implicit(new Roommeasurement(oQuery.FieldGetByName("id").FromDBToInt(), oQuery.FieldGetByName("name").FromDBToString(), oQuery.FieldGetByName("value").FromDBToFloat(), this)));
 							oQuery.Skip();
 						}
 					}
@@ -1663,7 +1665,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 		}
 
 
-		public virtual int RFPType {
+		public override int RFPType {
 			set {
 				Vo.Library.SQLQuery oQuery;
 
@@ -1695,7 +1697,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 		}
 
 
-		public virtual int RoomSurfaceTreatmentType {
+		public override int RoomSurfaceTreatmentType {
 			set {
 				Vo.Library.SQLQuery oQuery;
 

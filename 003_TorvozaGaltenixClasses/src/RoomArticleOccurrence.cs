@@ -349,7 +349,7 @@ namespace Torvoza.Galtenix.Classes
 			cClassificationNumber = global::Library.Functions.FromDBToString( oQuery.FieldGetByName( "occ_classification_number" ) );
 			// Only users with tender update rights see the stored tender lock. For everyone else,
 			// any row sent to tender counts as locked.
-			if ( this.oProject.User.TenderRights == PermissionLevel.Update )
+			if ( this.oProject.User.TenderRights == PermissionLevel.Modify )
             {
 				lTenderLocked = global::Library.Functions.FromDBToLogic( oQuery.FieldGetByName( "tender_lock" ) );
 			}

@@ -191,18 +191,18 @@ namespace Torvoza.Galtenix.Classes
 
 			if (!oQuery.Success)
 			{
-				((cSQLSelect)oQuery).Close();
+				((Torvoza.Galtenix.Library.CSQLQuery)oQuery).Close();
 				return null;
 			}
 
 			aExtraColData = new __Array(new __Usual[0]);
 
-			while (!((cSQLSelect)oQuery).EOF)
+			while (!((Torvoza.Galtenix.Library.CSQLQuery)oQuery).EOF)
 			{
 
 				Room oRoom;
 
-				oRoom = new Room((int)((cSQLSelect)oQuery).FieldGetByName("id"), oProject, oQuery, true);
+				oRoom = new Room((int)((Torvoza.Galtenix.Library.CSQLQuery)oQuery).FieldGetByName("id"), oProject, oQuery, true);
 
 
 
@@ -212,10 +212,10 @@ namespace Torvoza.Galtenix.Classes
 				Functions.AAdd(aExtraColData, (__Usual)aColData);
 
 
-				((cSQLSelect)oQuery).Skip(1);
+				((Torvoza.Galtenix.Library.CSQLQuery)oQuery).Skip(1);
 			}
 
-			((cSQLSelect)oQuery).Close();
+			((Torvoza.Galtenix.Library.CSQLQuery)oQuery).Close();
 
 			return aRooms;
 		}

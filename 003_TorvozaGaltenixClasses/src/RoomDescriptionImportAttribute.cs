@@ -12,6 +12,12 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class RoomDescriptionImportAttribute : ImportAttribute
 	{
+		public RoomDescriptionImportAttribute(string cName, string cType, Project oProject) : base(cName, oProject)
+		{
+			this.cType = cType;
+		}
+
+
 		protected string cType;
 
 		protected override bool DoImportData(DBItem oItem, __Usual uValue, [Vulcan.Internal.DefaultParameterValue(null, 0)] string cUType, [Vulcan.Internal.DefaultParameterValue(null, 0)] string cUName, [Vulcan.Internal.DefaultParameterValue(null, 0)] string cUPrefix)

@@ -404,7 +404,7 @@ namespace Torvoza.Galtenix.Classes
 					RoomLevelFile oFile = new RoomLevelFile(oQuery.FieldGetIntByName("fileid"), this, this.oProject);
 					oFile.Load(oQuery);
 					oFile.FileServiceManager = manager;
-					Functions.AAdd(aFiles, oFile);
+					Functions.AAdd(aFiles, Vulcan.__Usual.op_Implicit(oFile));
 					oQuery.Skip(1);
 				}
 				oQuery.Close();
@@ -642,7 +642,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			// The cache is static and shared by all instances. It is filled once and kept until
 			// RemoveCachedRoomFunctionStructureNames is called.
-			if (Functions.Empty(RoomLevel.aRoomFunctionStructureNames))
+			if (RoomLevel.aRoomFunctionStructureNames == null || RoomLevel.aRoomFunctionStructureNames.Length == 0)
 			{
 				SQLQuery oQuery = new SQLQuery(oProject.Connection, "SELECT name FROM room_function_structure_name WHERE project_id=? ORDER BY no", new Array(new Usual[]
 				{
@@ -958,7 +958,7 @@ namespace Torvoza.Galtenix.Classes
 			ObservableCollection<string> result;
 			// The collection is rebuilt on every call from the shared static cache, which
 			// GetRoomFunctionStructureNames has just filled.
-			if (Functions.Empty(RoomLevel.GetRoomFunctionStructureNames(oProject)))
+			if (RoomLevel.GetRoomFunctionStructureNames(oProject).Length == 0)
 			{
 				result = new ObservableCollection<string>();
 			}

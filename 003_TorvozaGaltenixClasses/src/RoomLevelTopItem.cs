@@ -166,7 +166,7 @@ namespace Torvoza.Galtenix.Classes
                 oRecord.Load(qS);
                 oRecord.FileServiceManager = oServiceManager;
 
-                VulcanRTFuncs.Functions.AAdd(aFiles, oRecord);
+                VulcanRTFuncs.Functions.AAdd(aFiles, Vulcan.__Usual.op_Implicit(oRecord));
 
                 qS.Skip();
             }
@@ -227,7 +227,7 @@ namespace Torvoza.Galtenix.Classes
         /// </summary>
         public override bool Remove()
         {
-            if(oProject.User.AdmRights==Domain.PermissionLevel.READ_WRITE && 
+            if(oProject.User.AdmRights==Domain.PermissionLevel.ReadWrite && 
                 global::Library.Functions.YesNoBox(Languages.Language.GetLang("LANG_DELETE"), 
                 Languages.Language.GetLang("LANG_DELETE_ALL_LEVELS"), null))
             {

@@ -12,6 +12,20 @@ namespace Torvoza.Galtenix.Classes
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class Roommeasurement : DBRecord
     {
+        /// <summary>
+        /// A measurement of a room: nId is its type (room_measurement_type.id), nValue the stored value;
+        /// a zero value means no row is stored yet, so Save inserts one once a value is given.
+        /// </summary>
+        public Roommeasurement(int nId, string cName, __VOFloat nValue, Room oRoom) : base(nId, oRoom.Project)
+        {
+            this.cName = cName;
+            this.nValue = nValue;
+            this.oRoom = oRoom;
+            this.lNew = nValue == 0;
+            this.lEditable = true;
+        }
+
+
         protected Room oRoom;
         protected Vulcan.__VOFloat nValue;
 
@@ -32,7 +46,7 @@ namespace Torvoza.Galtenix.Classes
 
                 // Rights above 1 or a marked room always block editing; otherwise the record's own
                 // editable flag decides.
-                if (oProject.User.RoomRights > 1 || oRoom.IsMarked)
+                if ((int)oProject.User.RoomRights > 1 || oRoom.IsMarked)
                     lEditable = false;
                 else
                     lEditable = this.lEditable;
@@ -120,6 +134,100 @@ namespace Torvoza.Galtenix.Classes
                     this.nValue = value;
                 }
             }
+        }
+    }
+    /// <summary>The room's programmed area, shown and edited in the measurement list; saved into the room.</summary>
+    public class RoommeasurementProgrammedSqm : Roommeasurement
+    {
+        public RoommeasurementProgrammedSqm(string cName, Room oRoom) : base(0, cName, oRoom.ProgrammedSqm, oRoom)
+        {
+            lNew = false;
+        }
+
+        public override bool Save()
+        {
+            if (lHasChanged)
+            {
+                oRoom.ProgrammedSqm = nValue;
+                lHasChanged = false;
+            }
+            return true;
+        }
+    }
+
+    /// <summary>One named sub-area of the room (room_sqm); saved through the room, which sums the programmed area.</summary>
+    public class RoommeasurementSqm : Roommeasurement
+    {
+        public RoommeasurementSqm(string cName, Room oRoom) : base(0, cName, oRoom.GetSqm(cName), oRoom)
+        {
+            lNew = false;
+        }
+
+        public override bool Save()
+        {
+            if (lHasChanged && !oRoom.SetSqm(cName, nValue))
+            {
+                return false;
+            }
+            lHasChanged = false;
+            return true;
+        }
+    }
+
+    /// <summary>The room's actual area; saved into the room.</summary>
+    public class RoommeasurementActualSqm : Roommeasurement
+    {
+        public RoommeasurementActualSqm(Room oRoom) : base(0, Languages.Language.GetLang("LANG_ACTUAL_SQM_LONG") + ":", oRoom.ActualSqm, oRoom)
+        {
+            lNew = false;
+        }
+
+        public override bool Save()
+        {
+            if (lHasChanged)
+            {
+                oRoom.ActualSqm = nValue;
+                lHasChanged = false;
+            }
+            return true;
+        }
+    }
+
+    /// <summary>The room's surface-treatment height; saved into the room.</summary>
+    public class RoommeasurementHeight : Roommeasurement
+    {
+        public RoommeasurementHeight(Room oRoom) : base(0, Languages.Language.GetLang("LANG_TREATMENT_HEIGHT") + ":", oRoom.TreatmentHeight, oRoom)
+        {
+            lNew = false;
+        }
+
+        public override bool Save()
+        {
+            if (lHasChanged)
+            {
+                oRoom.TreatmentHeight = nValue;
+                lHasChanged = false;
+            }
+            return true;
+        }
+    }
+
+    /// <summary>The room's surface-treatment circumference; saved into the room.</summary>
+    public class RoommeasurementCircumference : Roommeasurement
+    {
+        public RoommeasurementCircumference(Room oRoom) : base(0, Languages.Language.GetLang("LANG_CIRCUMFERENCE") + ":", oRoom.TreatmentCircumference, oRoom)
+        {
+            lNew = false;
+        }
+
+        public override bool Save()
+        {
+            if (lHasChanged)
+            {
+                oRoom.TreatmentCircumference = nValue;
+                lHasChanged = false;
+            }
+            return true;
         }
     }
 }

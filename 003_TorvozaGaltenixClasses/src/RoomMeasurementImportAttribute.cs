@@ -7,6 +7,12 @@ using Library;
 namespace Torvoza.Galtenix.Classes {
 	/// <summary>Class for importing data for specific room measurements.</summary>
 	public class RoomMeasurementImportAttribute : ImportAttribute {
+		public RoomMeasurementImportAttribute(string cName, int nType, Project oProject) : base(cName, oProject)
+		{
+			this.nType = nType;
+		}
+
+
 		protected int nType;
 		protected override bool DoImportData(DBItem oItem, __Usual uValue, string cUType = null, string cUName = null, string cUPrefix = null) {
 			var retVal = false;

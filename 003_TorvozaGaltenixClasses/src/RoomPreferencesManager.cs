@@ -101,6 +101,12 @@ namespace Torvoza.Galtenix.Classes
 			}
 		}
 
+		/// <summary>The project's equipment list type with this id; null when there is none.</summary>
+		public virtual Domain.EquipmentListType EquipmentListTypeByID(int nId)
+		{
+			return EquipmentListTypes.FirstOrDefault(t => t.Id == nId);
+		}
+
 		public virtual __Array RoomDescriptionAttributeNames
 		{
 			get

@@ -265,7 +265,7 @@ namespace Torvoza.Galtenix.Classes
 
 				// Full-access users choose: answering yes saves the report with an empty username,
 				// and any other answer ties it to their own username.
-				if (oProject.User.AdmRights == global::Domain.PermissionLevel.FullAccess)
+				if (oProject.User.AdmRights == global::Domain.PermissionLevel.Full)
 				{
 					TextBox oTextBox = new TextBox(__Usual._NIL, "", Languages.Language.GetLang("LANG_SAVE_REPORT_AS_ADMIN"));
 
@@ -339,7 +339,7 @@ namespace Torvoza.Galtenix.Classes
 			// A report can be edited only by the user named in its username column or by a
 			// full-access administrator. Reports with an empty username are therefore editable
 			// only by administrators.
-			if ((cType == oProject.User.UserName) || (oProject.User.AdmRights == global::Domain.PermissionLevel.FullAccess))
+			if ((cType == oProject.User.UserName) || (oProject.User.AdmRights == global::Domain.PermissionLevel.Full))
 			{
 				lEditable = true;
 			}

@@ -31,7 +31,7 @@ namespace Torvoza.Galtenix.Classes
             cRoomDescriptionTable = "standard_room_description";
             // Lower Right values mean more rights, so editing is allowed only for rights better
             // than Department.
-            lEditable = this.oProject.User.RoomRights < Right.Department;
+            lEditable = this.oProject.User.RoomRights < global::Domain.PermissionLevel.Limited;
         }
 
         public StandardRoom(int nID, Project oProject, bool lLoadAttributes) : base(nID, oProject)
@@ -42,7 +42,7 @@ namespace Torvoza.Galtenix.Classes
             }
             cZoneTable = "zone_std_room_map";
             cRoomDescriptionTable = "standard_room_description";
-            lEditable = this.oProject.User.RoomRights < Right.Department;
+            lEditable = this.oProject.User.RoomRights < global::Domain.PermissionLevel.Limited;
         }
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace Torvoza.Galtenix.Classes
             Load(oQuery);
             cZoneTable = "zone_std_room_map";
             cRoomDescriptionTable = "standard_room_description";
-            lEditable = this.oProject.User.RoomRights < Right.Department;
+            lEditable = this.oProject.User.RoomRights < global::Domain.PermissionLevel.Limited;
         }
 
         public string Description
@@ -149,11 +149,11 @@ namespace Torvoza.Galtenix.Classes
                 // The higher the Right value, the fewer rights the user has; lEditable uses the
                 // same scale. Users above Department level get read-only rows with no status text.
                 // Otherwise a row is locked when its responsibility is not permitted to this user.
-                if (oProject.User.EquipmentRights > Right.Department)
+                if (oProject.User.EquipmentRights > global::Domain.PermissionLevel.Limited)
                 {
                     lOK = false;
                 }
-                else if (!oProject.User.HasResponsibilityPermission(oArticles.FieldGetStringByName("responsibility"), ModifyEquipmentPermission.LimitedChanges))
+                else if (!oProject.User.HasResponsibilityPermission(oArticles.FieldGetStringByName("responsibility"), global::Domain.PermissionLevel.Limited))
                 {
                     lOK = false;
                     cStationaryText = LibFunctions.AppendTextWithComma(cStationaryText, Languages.Language.GetLang("LANG_OTHER_RESPONSIBILITY"));
@@ -747,7 +747,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 return true;
             }
-            else if (this.Project.User.RoomRights >= Right.Department && oProject.User.EquipmentRights >= Right.Department)
+            else if (this.Project.User.RoomRights >= global::Domain.PermissionLevel.Limited && oProject.User.EquipmentRights >= global::Domain.PermissionLevel.Limited)
             {
                 oQuery = new SQLQuery(this.oProject.Connection, "UPDATE standard_room SET room_note=? WHERE id=?", new __Array(new __Usual[] { cNote, nID }), true);
                 lRes = oQuery.Success;

@@ -103,7 +103,7 @@ public class StandardRoomAttributeBuilder : AttributeBuilder
                 + " ON (YYrd" + VulcanRTFuncs.Functions.AsString(oStandardRoomProgrammedLevels.__GetElement(new int[] { (int) nZoneLevel - 1, 1 }))
                 + ".room = r.id AND YYrd" + VulcanRTFuncs.Functions.AsString(oStandardRoomProgrammedLevels.__GetElement(new int[] { (int) nZoneLevel - 1, 1 })) + ".name=?)";
             oAttribInfo = new AllAttribInfo(cLabel, 2, 4, cNameCode, 3, new __Symbol((string) null), __Usual.op_Implicit((object) null), 10, "C", cSelect, cIFieldName, cFrom, true, new __Array(new __Usual[]{cLabel}), null, 2);
-            oAttribInfo.CustomImportAttribute = ((ImportAttribute) new RoomDescriptionImportAttribute(cLabel, cLabel, __Usual.op_Implicit(this.oProject)));
+            oAttribInfo.CustomImportAttribute = ((ImportAttribute) new RoomDescriptionImportAttribute(cLabel, cLabel, this.oProject));
             // A read-only first field makes the description export-only.
             oAttribInfo.CanImportAttribute = !lReadOnly;
             VulcanRTFuncs.Functions.AAdd(aAllAttribInfo, __Usual.op_Implicit(oAttribInfo));

@@ -41,7 +41,7 @@ namespace Torvoza.Galtenix.Classes
             // Values from a zone cannot be edited here; the tooltip names zone type and zone.
             if (cTableName == "rfp_data_zone")
             {
-                this.nMarkType = Infrastructure.DynGUI.MarkType.Reserved;
+                this.nMarkType = Infrastructure.DynGUI.MarkType.Zone;
                 this.lReadOnly = true;
                 this.cToolTipText = Functions.FromDBToString(oQuery.FieldGetByName("zone_type")) + ": "
                     + Functions.FromDBToString(oQuery.FieldGetByName("zone"));

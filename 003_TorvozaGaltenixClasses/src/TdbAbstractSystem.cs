@@ -14,6 +14,11 @@ namespace Torvoza.Galtenix.Classes
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public abstract class TdbAbstractSystem : TdbLevelItem
 	{
+		protected TdbAbstractSystem(int nId, string cName, Project oProject) : base(nId, cName, oProject)
+		{
+		}
+
+
 		protected string cRunNo;
 		protected string cLastChangedQuery;
 		protected __Array aComponents; // TdbComponents

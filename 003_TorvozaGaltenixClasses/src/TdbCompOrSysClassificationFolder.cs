@@ -8,6 +8,11 @@ namespace Torvoza.Galtenix.Classes
 {
     public class TdbCompOrSysClassificationFolder : TdbGroupByFolder
     {
+        public TdbCompOrSysClassificationFolder(int nId, string cName, Project oProject) : base(nId, cName, oProject)
+        {
+        }
+
+
 
 
   

@@ -142,7 +142,7 @@ namespace Torvoza.Galtenix.Classes {
 			} else {
 				oRoom = null;
 			}
-			lEditable = ((oProject.User.TdbRights >= TdbRight.READWRITE)?false:global::Library.Functions.FromDBToLogic(oQuery.FieldGetByName("editable")));
+			lEditable = ((oProject.User.TdbRights >= global::Domain.PermissionLevel.Read)?false:global::Library.Functions.FromDBToLogic(oQuery.FieldGetByName("editable")));
 			cStdName = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("std_name"));
 			cStdManufacturerName = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("std_manufacturer_name"));
 			cStdSupplierName = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("std_supplier_name"));
@@ -771,7 +771,7 @@ namespace Torvoza.Galtenix.Classes {
 						
 						// Connections built from existing rows are marked as not new.
 						oConn.IsNew = false;
-						VulcanRTFuncs.Functions.AAdd(aRelations, oConn);
+						VulcanRTFuncs.Functions.AAdd(aRelations, __Usual.op_Implicit(oConn));
 						oQuery.Skip(1);
 					}
 				}

@@ -3,7 +3,7 @@ using System.Linq;
 using Vulcan;
 using VulcanRTFuncs;
 using Library;
-using Vo = Vo.Library;
+
 using Usual = Vulcan.__Usual;
 using Array = Vulcan.__Array;
 using static VulcanRTFuncs.Functions;
@@ -12,6 +12,11 @@ namespace Torvoza.Galtenix.Classes
 {
     public class TdbComponentClassificationFolder : TdbCompOrSysClassificationFolder
     {
+        public TdbComponentClassificationFolder(int nId, string cName, Project oProject) : base(nId, cName, oProject)
+        {
+        }
+
+
          protected string cClassificationId;
         public virtual string ClassificationId
         {
@@ -152,7 +157,7 @@ namespace Torvoza.Galtenix.Classes
             
             cQuery = cQueryTemp + cQueryConditions + " ORDER BY c.component_number ";
 
-            Vo.SQLQuery currentSQLQuery = new Vo.SQLQuery(oProject.Connection, cQuery, aParams, false);
+            Vo.Library.SQLQuery currentSQLQuery = new Vo.Library.SQLQuery(oProject.Connection, cQuery, aParams, false);
 
 
 

@@ -7,6 +7,21 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public abstract class TdbConnection : DBRecord
 	{
+		/// <summary>A link from oRelating to oRelated with the given role; new until saved.</summary>
+		protected TdbConnection(DBItem oRelated, DBItem oRelating, string cRole, Project oProject) : base(0, oProject)
+		{
+			this.oRelated = oRelated;
+			this.oRelating = oRelating;
+			this.cRole = cRole;
+		}
+
+		/// <summary>A link is made from its two items; there is nothing more to read.</summary>
+		public override bool Load(Vo.Library.SQLQuery oQuery)
+		{
+			return true;
+		}
+
+
 		protected string cRole;
 		protected string cStatus;
 		protected DBItem oRelated;

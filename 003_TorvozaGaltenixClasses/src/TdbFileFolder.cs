@@ -15,6 +15,13 @@ namespace Torvoza.Galtenix.Classes
     using Language = Languages.Language;
     public class TdbFileFolder : TdbFolder
     {
+        public TdbFileFolder(int nId, int nParentId, string cName, bool lIsComponentFolder, Project oProject) : base(nId, cName, oProject)
+        {
+            this.nParentID = nParentId;
+            this.lIsComponentFolder = lIsComponentFolder;
+        }
+
+
 
         
         protected int nPosition;
@@ -233,6 +240,11 @@ namespace Torvoza.Galtenix.Classes
     
     public class TdbFileFolderFactory : LevelItemFactory
     {
+        public TdbFileFolderFactory(Project oProject) : base(oProject)
+        {
+        }
+
+
 
         
         protected bool lGetOnlyComponentFolders;
@@ -246,7 +258,7 @@ namespace Torvoza.Galtenix.Classes
             }
             else
             {
-                TdbManager oTdbManager = oProject.TdbManager;
+                TdbManager oTdbManager = (TdbManager)oProject.TdbManager;
                 TdbFileFolder oItem;
                 
                 
@@ -351,7 +363,7 @@ namespace Torvoza.Galtenix.Classes
 
             // The folder is saved at once; null is returned when the name lookup or the save
             // fails.
-            TdbFileFolder oTdbFileFolder = new TdbFileFolder(0, oTdbParent.ID, cnewName, false, oProject);
+            TdbFileFolder oTdbFileFolder = new TdbFileFolder(0, oTdbParent.ID, cnewName, false, (Project)__Usual.ToObject(oProject));
             oTdbFileFolder.IsNew = true;
 
             if ((oTdbFileFolder.Save()))

@@ -27,6 +27,27 @@ namespace Torvoza.Galtenix.Classes
         protected string cContractNo;
 
         protected string cContractText;
+
+        /// <summary>
+        /// A Midafen document (tdb_file); its links to folders and items are kept by Save. A
+        /// subclass names the map table that links it to one kind of item.
+        /// </summary>
+        public TdbFileRecord(int nId, DBItem oItem, Project oProject) : this(nId, oItem, oProject, null, null)
+        {
+        }
+
+        [Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "oItem", "oProject" })]
+        public TdbFileRecord(params __Usual[] a) : this((int)a[0], (DBItem)__Usual.ToObject(a[1]), (Project)__Usual.ToObject(a[2]))
+        {
+        }
+
+        protected TdbFileRecord(int nId, DBItem oItem, Project oProject, string cFilesMapTable, string cItemAttrib)
+            : base(nId, oItem, oProject, "tdb_file", cFilesMapTable,
+                cItemAttrib == null ? new __Array() : new __Array(cItemAttrib), cItemAttrib == null ? new __Array() : new __Array(oItem.ID))
+        {
+            aFolders = new __Array();
+            aTdbItems = new __Array();
+        }
         public virtual string ContractNo
         {
             get

@@ -14,6 +14,11 @@ namespace Torvoza.Galtenix.Classes
 {
      public class TdbFolder : LevelItem
     {
+         public TdbFolder(int nId, string cName, Project oProject) : base(nId, cName, oProject)
+         {
+         }
+
+
 
         protected bool lIsComponentFolder;
 

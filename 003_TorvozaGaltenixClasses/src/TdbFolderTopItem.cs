@@ -11,6 +11,11 @@ namespace Torvoza.Galtenix.Classes
     using Language = Languages.Language;
     public class TdbFolderTopItem : TdbFolder
     {
+        public TdbFolderTopItem(int nId, string cName, Project oProject) : base(nId, cName, oProject)
+        {
+        }
+
+
 
 
         /// <summary>

@@ -162,13 +162,13 @@ namespace Torvoza.Galtenix.Classes
 				if (oQuery.FieldGetByName("type") == "comp")
 				{
 					oClassificationFolder = new TdbComponentClassificationFolder
-												(oSerial.NextVal, cName, oProject);
+												((int)oSerial.NextVal, cName, oProject);
 					((TdbComponentClassificationFolder)oClassificationFolder).ClassificationId = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("classification"));
 				}
 				else
 				{
 					oClassificationFolder = new TdbSystemClassificationFolder
-												(oSerial.NextVal, cName, oProject);
+												((int)oSerial.NextVal, cName, oProject);
 					((TdbSystemClassificationFolder)oClassificationFolder).ClassificationId = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("classification_id"));
 				}
 

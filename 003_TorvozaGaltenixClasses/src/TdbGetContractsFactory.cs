@@ -92,7 +92,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				TdbGroupByFolder oMetaDataItem;
 
-				oMetaDataItem = new TdbGroupByFolder(oSerial.NextVal, oQuery.FieldGetByName("name"), oProject);
+				oMetaDataItem = new TdbGroupByFolder((int)oSerial.NextVal, oQuery.FieldGetByName("name"), oProject);
 				((TdbGroupByFolder)oMetaDataItem).LimitToContract = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("contract_no"));	//Set to 'ISNULL' if contract_no is NULL - if this is the case, then we have to look for documents where the corresponding NULL-field is empty or NULL
 
 				PostCreate(oMetaDataItem);

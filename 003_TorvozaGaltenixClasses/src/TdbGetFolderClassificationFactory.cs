@@ -42,7 +42,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				TdbGroupByFolder oMetaDataItem;
 
-				oMetaDataItem = new TdbGroupByFolder(oSerial.NextVal, oQuery.FieldGetByName("name"), oProject);
+				oMetaDataItem = new TdbGroupByFolder((int)oSerial.NextVal, oQuery.FieldGetByName("name"), oProject);
 				((TdbGroupByFolder)oMetaDataItem).LimitToFileFolder = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("folder_id"));
 
 				PostCreate(oMetaDataItem);

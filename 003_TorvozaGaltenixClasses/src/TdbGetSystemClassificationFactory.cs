@@ -79,7 +79,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				TdbGroupByFolder oMetaDataItem;
 
-				oMetaDataItem = new TdbGroupByFolder(oSerial.NextVal, oQuery.FieldGetByName("name"), oProject);
+				oMetaDataItem = new TdbGroupByFolder((int)oSerial.NextVal, oQuery.FieldGetByName("name"), oProject);
 				((TdbGroupByFolder)oMetaDataItem).LimitToSystemClassification = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("sys_class_id"));
 
 				PostCreate(oMetaDataItem);

@@ -9,6 +9,11 @@ namespace Torvoza.Galtenix.Classes
 	/// </summary>
 	public class TdbGroupByFolder : TdbFolder
 	{
+		public TdbGroupByFolder(int nId, string cName, Project oProject) : base(nId, cName, oProject)
+		{
+		}
+
+
 		#region Private variables
 		protected TdbGroupByFolderFactory oFactory;
 		protected string cLimitToContract;

@@ -7,6 +7,11 @@ namespace Torvoza.Galtenix.Classes
 	/// </summary>
 	public class TdbGroupByTopFolder : TdbGroupByFolder
 	{
+		public TdbGroupByTopFolder(int nId, string cName, Project oProject) : base(nId, cName, oProject)
+		{
+		}
+
+
 		#region Overridden methods
 		public override Array ContextMenuAIDs
 		{

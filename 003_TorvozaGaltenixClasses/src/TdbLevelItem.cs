@@ -16,6 +16,11 @@ namespace Torvoza.Galtenix.Classes
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public abstract class TdbLevelItem : LevelItem
 	{
+		protected TdbLevelItem(int nId, string cName, Project oProject) : base(nId, cName, oProject)
+		{
+		}
+
+
 		protected string cDescription;
 		protected string cGuid;
 		protected string cNumber;

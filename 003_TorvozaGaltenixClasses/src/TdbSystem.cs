@@ -13,6 +13,16 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)] 
 	public class TdbSystem : TdbAbstractSystem
 	{
+		public TdbSystem(int nId, string cName, Project oProject) : base(nId, cName, oProject)
+		{
+		}
+
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cName", "oProject" })]
+		public TdbSystem(params __Usual[] a) : this((int)a[0], (string)a[1], (Project)__Usual.ToObject(a[2]))
+		{
+		}
+
+
 		protected string		cLocation;						// location
 		protected string		cLocationDescription;			// location description
 		protected int 			nRoomId;						// id number of room

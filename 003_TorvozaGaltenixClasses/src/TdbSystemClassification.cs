@@ -8,6 +8,16 @@ namespace Torvoza.Galtenix.Classes
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public partial class TdbSystemClassification : TdbLevelItem
     {
+        public TdbSystemClassification(int nId, string cName, Project oProject) : base(nId, cName, oProject)
+        {
+        }
+
+        [Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cName", "oProject" })]
+        public TdbSystemClassification(params __Usual[] a) : this((int)a[0], (string)a[1], (Project)__Usual.ToObject(a[2]))
+        {
+        }
+
+
         private const int CONTEXT_MENU_ADD_NEW_SYSTEM_CLASSIFICATION_NO = 1217;
         private const int CONTEXT_MENU_DELETE_NO = 1219;
         private const int CONTEXT_MENU_RENAME_NO = 1235;

@@ -10,6 +10,11 @@ namespace Torvoza.Galtenix.Classes
 	/// </summary>
 	public class TdbSystemClassificationFolder : TdbCompOrSysClassificationFolder
 	{
+		public TdbSystemClassificationFolder(int nId, string cName, Project oProject) : base(nId, cName, oProject)
+		{
+		}
+
+
 		#region Private variables
 		protected int nClassificationId;
 		#endregion
@@ -65,7 +70,7 @@ namespace Torvoza.Galtenix.Classes
 			cLimitToContract = LimitToContract;
 
 			TdbManager oTdbManager;
-			oTdbManager = oProject.TdbManager;
+			oTdbManager = (TdbManager)oProject.TdbManager;
 
 			if (!Functions.Empty(cLimitToContract))
 			{

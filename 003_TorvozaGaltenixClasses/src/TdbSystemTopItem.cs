@@ -7,6 +7,11 @@ namespace Torvoza.Galtenix.Classes
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class TdbSystemTopItem : TdbLevelItem
     {
+        public TdbSystemTopItem(int nId, string cName, Project oProject) : base(nId, cName, oProject)
+        {
+        }
+
+
         private const int CONTEXT_MENU_ADD_NEW_SYSTEM_CLASSIFICATION_NO = 1217;
 
         public override __Array ContextMenuAIDs

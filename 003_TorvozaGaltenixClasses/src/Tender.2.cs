@@ -22,6 +22,18 @@ namespace Torvoza.Galtenix.Classes
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class Tender : LevelItem
     {
+        public Tender(int nId, string cName, int nParentId, Project oProject, string cNo = "") : base(nId, cName, oProject)
+        {
+            this.nParentID = nParentId;
+            this.cNo = cNo;
+        }
+
+        [Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cName", "nParentId", "oProject", "cNo" })]
+        public Tender(params __Usual[] a) : this((int)a[0], (string)a[1], (int)a[2], (Project)__Usual.ToObject(a[3]), a.Length > 4 ? (string)a[4] : "")
+        {
+        }
+
+
         /// <summary>
         /// Rows are {priority, type} pairs. They are filled lazily by the Priorities getter and are
         /// then used as the baseline that the setter compares against.
@@ -902,7 +914,7 @@ namespace Torvoza.Galtenix.Classes
                 oTenderFile = new TenderFile(oQuery.FieldGetByName("fileid"), this, oProject);
                 oTenderFile.Load(oQuery);
                 oTenderFile.FileServiceManager = manager;
-                aFiles.Add(oTenderFile);
+                aFiles.Add(__Usual.op_Implicit(oTenderFile));
                 oQuery.Skip();
             }
             oQuery.Close();

@@ -12,6 +12,17 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class EvaluationMatrixRecord : DBRecord
 	{
+		/// <summary>One criterion of an offered item's evaluation: its weight, the value given and a comment.</summary>
+		public EvaluationMatrixRecord(__Usual oOfferedArticle, string cCriteria, __VOFloat nWeight, __VOFloat nValue, string cComment, Project oProject) : base(0, oProject)
+		{
+			this.oOfferedArticle = (OfferedArticle)__Usual.ToObject(oOfferedArticle);
+			this.cName = cCriteria;
+			this.nWeight = nWeight;
+			this.nValue = nValue;
+			this.cComment = cComment;
+		}
+
+
 		protected __VOFloat nWeight;
 		protected OfferedArticle oOfferedArticle;
 		protected string cComment;

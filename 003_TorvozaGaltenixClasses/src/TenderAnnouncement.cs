@@ -10,6 +10,18 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class TenderAnnouncement : DBItem
 	{
+		public TenderAnnouncement(int nId, int nTenderId, Project oProject, Tender oTender = null) : base(nId, oProject)
+		{
+			this.nTenderId = nTenderId;
+			this.oTender = oTender;
+		}
+
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "nTenderId", "oProject", "oTender" })]
+		public TenderAnnouncement(params __Usual[] a) : this((int)a[0], (int)a[1], (Project)__Usual.ToObject(a[2]), a.Length > 3 ? (Tender)__Usual.ToObject(a[3]) : null)
+		{
+		}
+
+
 		// Fields
 		protected string cAnnouncer;
 		protected string cReference;

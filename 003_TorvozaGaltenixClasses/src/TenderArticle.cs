@@ -14,6 +14,31 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class TenderArticle : Article
 	{
+		/// <summary>
+		/// An item as offered in a tender: read from the given query row (or, without one, from the
+		/// database by its id); lPartly reads only the tender's own values (LoadPartly).
+		/// </summary>
+		public TenderArticle(Project oProject, SQLQuery oQuery, Tender oTender, bool lPartly)
+			: base(Functions.FromDBToInt(oQuery.FieldGetByName("article_id")), oProject)
+		{
+			this.Editable = true;
+			this.oTender = oTender;
+			if (lPartly) this.LoadPartly(oQuery); else this.Load(oQuery);
+		}
+
+		public TenderArticle(Project oProject, int nArticleId, Tender oTender, bool lPartly) : base(nArticleId, oProject)
+		{
+			this.Editable = true;
+			this.oTender = oTender;
+			if (lPartly) this.LoadPartly(null); else this.Load(null);
+		}
+
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "oProject", "uArticle", "oTender", "lPartly" })]
+		public TenderArticle(params __Usual[] a) : this((Project)__Usual.ToObject(a[0]), (int)a[1], (Tender)__Usual.ToObject(a[2]), (bool)a[3])
+		{
+		}
+
+
 		// Fields
 		protected Tender oTender;
 		protected int nLifetime;

@@ -18,6 +18,11 @@ namespace Torvoza.Galtenix.Classes
 	/// </summary>
 	public class TenderGroup : LevelItem
 	{
+		public TenderGroup(int nId, string cName, Project oProject) : base(nId, cName, oProject)
+		{
+		}
+
+
 		private const int TYPE_TENDER_GROUP = 2;
 		private const int TYPE_MAIN_GROUP = 3;
 		private const int TYPE_SUB_GROUP = 4;
@@ -190,7 +195,7 @@ namespace Torvoza.Galtenix.Classes
 				TenderGroupFile oFile = new TenderGroupFile(oQuery.FieldGetByName("fileid"), this, oProject);
 				((FileRecord)oFile).Load(oQuery);
 				oFile.FileServiceManager = lWCF;
-				AAdd(aFiles, oFile);
+				AAdd(aFiles, __Usual.op_Implicit(oFile));
 				oQuery.Skip(1);
 			}
 
@@ -246,7 +251,7 @@ namespace Torvoza.Galtenix.Classes
 				}
 				// Dropping an item onto its current parent changes nothing, so it is rejected
 				// before the base move runs.
-				if (nID == oLevel.nParentID)
+				if (nID == oLevel.ParentID)
 					return false;
 				return base.MoveTo(oLevel);
 			}

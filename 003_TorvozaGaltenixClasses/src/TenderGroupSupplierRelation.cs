@@ -18,6 +18,20 @@ namespace Torvoza.Galtenix.Classes
     /// </summary>
     public class TenderGroupSupplierRelation : DBRecord
     {
+        /// <summary>A supplier's link to a tender group, with the supplier's contact for it; new until saved.</summary>
+        public TenderGroupSupplierRelation(TenderGroup oTenderGroup, Supplier oSupplier, SupplierContact oContact = null) : base(0, oTenderGroup.Project)
+        {
+            this.oTenderGroup = oTenderGroup;
+            this.oSupplier = oSupplier;
+            this.oContact = oContact;
+        }
+
+        [Vulcan.Internal.ClipperCallingConvention(new string[] { "oTenderGroup", "oSupplier", "oContact" })]
+        public TenderGroupSupplierRelation(params __Usual[] a) : this((TenderGroup)__Usual.ToObject(a[0]), (Supplier)__Usual.ToObject(a[1]), a.Length > 2 ? (SupplierContact)__Usual.ToObject(a[2]) : null)
+        {
+        }
+
+
         protected TenderGroup oTenderGroup;
         protected SupplierContact oContact;
         protected Supplier oSupplier;

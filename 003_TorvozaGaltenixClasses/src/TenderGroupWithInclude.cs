@@ -5,6 +5,11 @@ namespace Torvoza.Galtenix.Classes
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class TenderGroupWithInclude : TenderGroup
     {
+        public TenderGroupWithInclude(int nId, string cName, Project oProject) : base(nId, cName, oProject)
+        {
+        }
+
+
         protected bool lInclude;
         public virtual bool Include
         {

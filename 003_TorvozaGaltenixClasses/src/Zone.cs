@@ -324,6 +324,11 @@ namespace Torvoza.Galtenix.Classes
 
 	public partial class ZoneTopItem : LevelItem
 	{
+		public ZoneTopItem(int nId, string cName, Project oProject) : base(nId, cName, oProject)
+		{
+		}
+
+
 
 		private System.DateTime oLastChanged;
 

@@ -11,6 +11,20 @@ namespace Torvoza.Galtenix.Classes{
 	/// together with nSupplierId.
 	/// </summary>
 	public class Offer : LevelItem {
+		/// <summary>The offer of a supplier on a tender; lNew marks one that Save must insert.</summary>
+		public Offer(int nSupplierId, int nTenderId, string cName, Project oProject, bool lNew) : base(nSupplierId, cName, oProject)
+		{
+			this.nSupplierId = nSupplierId;
+			this.nParentID = nTenderId;
+			this.lNew = lNew;
+		}
+
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "nSupplierId", "nTenderId", "cName", "oProject", "lNew" })]
+		public Offer(params __Usual[] a) : this((int)a[0], (int)a[1], (string)a[2], (Project)__Usual.ToObject(a[3]), (bool)a[4])
+		{
+		}
+
+
 		protected Supplier oSupplier;
 		// referenced supplier persion
 		protected int nSupplierId;
@@ -267,7 +281,7 @@ namespace Torvoza.Galtenix.Classes{
 				oFile.Load(oQuery);
 				oFile.FileServiceManager = fsmTmp;
 
-				VulcanRTFuncs.Functions.AAdd(aResult, oFile);
+				VulcanRTFuncs.Functions.AAdd(aResult, __Usual.op_Implicit(oFile));
 				oQuery.Skip(1);
 			}
 			oQuery.Close();

@@ -7,6 +7,11 @@ namespace Torvoza.Galtenix.Classes
 {
 	public partial class TenderOccurrenceForPurchase : TenderOccurrence
 	{
+		public TenderOccurrenceForPurchase(DBItem oItem, DBItem oOccursIn, Project oProject, Vo.Library.SQLQuery oQuery) : base(__Usual.op_Implicit(oItem), __Usual.op_Implicit(oOccursIn), __Usual.op_Implicit(oProject), __Usual.op_Implicit(oQuery), null)
+		{
+		}
+
+
 		protected bool lInclude;
 
 		public new virtual int QuantityId

@@ -8,6 +8,11 @@ namespace Torvoza.Galtenix.Classes
 {
 	public partial class TenderOccurrenceForPurchaseAccumulated : TenderOccurrenceAccumulated
 	{
+		public TenderOccurrenceForPurchaseAccumulated(DBItem oItem, DBItem oOccursIn, Project oProject) : base(oItem, oOccursIn, oProject)
+		{
+		}
+
+
 		protected __Array aRoomOccurrences;
 		protected bool lInclude;
 	

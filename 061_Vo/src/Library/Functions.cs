@@ -183,7 +183,7 @@ namespace Library
 			return cOutPut;
 		}
 
-		public static __Array ToVoArray(System.Collections.IEnumerable aOrg)
+		public static __Array ToVoArray(this System.Collections.IEnumerable aOrg)
 		{
 			unsafe
 			{
@@ -207,7 +207,7 @@ namespace Library
 			}
 		}
 
-		public static object[] ToDotNetArray(__Array aOrg)
+		public static object[] ToDotNetArray(this __Array aOrg)
 		{
 			unsafe
 			{
@@ -636,7 +636,7 @@ namespace Library
 			}
 		}
 
-		public static __Array ArrayMerge(__Array a1, __Array a2)
+		public static __Array ArrayMerge(this __Array a1, __Array a2)
 		{
 			unsafe
 			{
@@ -1103,7 +1103,7 @@ namespace Library
 			return cText;
 		}
 
-		public static string AppendTextWithComma(string cText, string cAppend)
+		public static string AppendTextWithComma(this string cText, string cAppend)
 		{
 			unsafe
 			{
