@@ -4,8 +4,6 @@ using System.Xml;
 using Vulcan;
 using Vulcan.VO;
 using VulcanRTFuncs;
-using EDMIQueryExecInfo = Library.EDMIQueryExecInfo;
-using GenerateLocalViewerModelInfo = Library.GenerateLocalViewerModelInfo;
 
 namespace Vo.Library
 {
