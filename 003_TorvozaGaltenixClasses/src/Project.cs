@@ -57,6 +57,9 @@ namespace Torvoza.Galtenix.Classes
 
         public virtual AppData VOAppData => oAppData;
 
+        /// <summary>The connection to the project's model on the model server (set by the EDM connection manager).</summary>
+        public virtual Vo.Library.EDMIConnection EDM { get; set; }
+
         /// <summary>The run-time logger that queries report to (the application data's).</summary>
         public virtual Vulcan.__Usual Debug => Vulcan.__Usual.op_Implicit(oAppData?.RuntimeLogger);
 

@@ -35,6 +35,13 @@ namespace Torvoza.Galtenix.Classes {
 		protected Vulcan.__VOFloat nGrossNetFactor;
 		protected Vulcan.__Array aCachedMeasurements;
 		protected RoomLevel oRoomLevel;
+		protected IfcSpace oIfcSpace;
+
+		/// <summary>The model's space linked to this room; null when none is.</summary>
+		public virtual IfcSpace IfcSpace {
+			get { return oIfcSpace; }
+			set { oIfcSpace = value; }
+		}
 
 		protected string cDrawingName;
 		protected string cDrawingNumber;

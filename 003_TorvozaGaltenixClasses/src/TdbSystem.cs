@@ -23,6 +23,15 @@ namespace Torvoza.Galtenix.Classes
 		}
 
 
+		protected IfcSystemObject oIfcObject;				// the model's IfcSystem with this system's GUID
+
+		/// <summary>The model's IfcSystem with this system's GUID; null when none is loaded.</summary>
+		public virtual IfcSystemObject IfcObject
+		{
+			get { return oIfcObject; }
+			set { oIfcObject = value; }
+		}
+
 		protected string		cLocation;						// location
 		protected string		cLocationDescription;			// location description
 		protected int 			nRoomId;						// id number of room

@@ -222,7 +222,7 @@ namespace Torvoza.Galtenix.Classes
                         oRoom = (Room)Usual.ToObject(aRooms.__GetElement((int)nRoom - 1));
                         // A room already claimed by an earlier space is not relinked, so a second
                         // space with the same number keeps Room empty.
-                        if (Functions.Empty(oRoom.IfcSpace))
+                        if (oRoom.IfcSpace == null)
                         {
                             oSpace.Room = oRoom;
                             oRoom.IfcSpace = oSpace;
