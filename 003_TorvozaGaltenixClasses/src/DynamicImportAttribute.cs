@@ -100,24 +100,24 @@ namespace Torvoza.Galtenix.Classes
 			}
 			// An enum shown with GUI number 6 is checked as free text with no option list, while
 			// other enums are checked against DataEnum.
-			if (oField.Type == Infrastructure.FieldDataType.ENUM && oField.GuiNumber == 6)
+			if (oField.Type == Infrastructure.FieldDataType.Enum && oField.GuiNumber == 6)
 			{
 				cDataType = "C";
 			}
-			else if (oField.Type == Infrastructure.FieldDataType.ENUM)
+			else if (oField.Type == Infrastructure.FieldDataType.Enum)
 			{
 				cDataType = "S";
 				aEnum = global::Library.Functions.ToVoArray((System.Collections.IEnumerable)(object[]) oField.DataEnum);
 			}
-			else if (oField.Type == Infrastructure.FieldDataType.DATE)
+			else if (oField.Type == Infrastructure.FieldDataType.Date)
 			{
 				cDataType = "D";
 			}
-			else if (oField.Type == Infrastructure.FieldDataType.BOOL)
+			else if (oField.Type == Infrastructure.FieldDataType.Bool)
 			{
 				cDataType = "L";
 			}
-			else if (oField.Type == Infrastructure.FieldDataType.SUBJECT_COUNTER)
+			else if (oField.Type == Infrastructure.FieldDataType.Number)
 			{
 				cDataType = "N";
 			}
@@ -125,7 +125,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				cDataType = "C";
 			}
-			if (oField.Type == Infrastructure.FieldDataType.TEXT_RTF)
+			if (oField.Type == Infrastructure.FieldDataType.RichText)
 			{
 				// Rich text cells are converted to HTML before validation, so validation sees the
 				// converted value. Empty cells skip conversion.
@@ -142,7 +142,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 			else
 			{
-				if (oField.Type == Infrastructure.FieldDataType.SUBJECT_COUNTER)
+				if (oField.Type == Infrastructure.FieldDataType.Number)
 				{
 					// Counters may arrive as text, so text is parsed to a double here. A parse
 					// failure logs and returns false, unlike failed validation.
