@@ -14,6 +14,8 @@ using Functions = VulcanRTFuncs.Functions;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class Explorer_TreeView : Vulcan.VO.TreeView {
+	public Explorer_TreeView(params __Usual[] args) : base(args) { }
+
     #region Field Section
     protected object _oOwner;
     protected Vulcan.VO.TreeViewItem _tvDragItem;

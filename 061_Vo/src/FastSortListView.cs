@@ -17,6 +17,8 @@ using Vulcan;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public partial class FastSortListView : ListView {
+	public FastSortListView(params __Usual[] args) : base(args) { }
+
 
        public ListViewColumn oSortColumn;
 

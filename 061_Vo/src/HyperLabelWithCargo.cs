@@ -10,6 +10,8 @@ using Vulcan.VO;
 [Vulcan.Internal.UserDefinedAttribute()]
 public class HyperLabelWithCargo : Vulcan.VO.HyperLabel
 {
+    public HyperLabelWithCargo(params __Usual[] args) : base(args) { }
+
     protected Vulcan.__Usual oCargo;
 
     public virtual Vulcan.__Usual Cargo

@@ -14,6 +14,8 @@ using SQLQuery = Vo.Library.SQLQuery;
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class ListSelectorDialog : ResizableDialog {
+	public ListSelectorDialog(params __Usual[] args) : base(args) { }
+
     /// <summary>
     /// @type FastSortListView
     /// </summary>

@@ -4,6 +4,8 @@ using VulcanRTFuncs;
 
 public class MyDateTimePicker : DateTimePicker
 {
+	public MyDateTimePicker(params __Usual[] args) : base(args) { }
+
     public override __Usual SelectedDate
     {
         get

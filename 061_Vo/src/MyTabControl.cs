@@ -7,6 +7,8 @@ using VulcanRTFuncs;
 /// </summary>
 public class MyTabControl : TabControl
 {
+	public MyTabControl(params __Usual[] args) : base(args) { }
+
     [Vulcan.Internal.ClipperCallingConvention(new string[] { "symTabName", "cCaption", "xPage", "nImage" })]
     public override __Usual AppendTab(params __Usual[] a) 
     {

@@ -123,6 +123,8 @@ public class NS3420CodeItem {
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class NS3420Window : ResizableDialog {
+	public NS3420Window(params __Usual[] args) : base(args) { }
+
     /// <summary>
     /// @type NS3420Win
     /// </summary>

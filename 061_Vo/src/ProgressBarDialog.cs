@@ -7,6 +7,8 @@ using Vulcan.VO;
 
 public partial class ProgressBarDialog : ProgressDialog, IProgress
 {
+	public ProgressBarDialog(params __Usual[] args) : base(args) { }
+
 	protected Vulcan.VO.ProgressBar oProgressBar;
 
 	/// <summary>

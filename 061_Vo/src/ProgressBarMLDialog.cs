@@ -7,6 +7,8 @@ using Vulcan.VO;
 
 public partial class ProgressBarMLDialog : Vulcan.VO.DialogWindow
 {
+	public ProgressBarMLDialog(params __Usual[] args) : base(args) { }
+
 	protected Vulcan.VO.PushButton oCancelButton;
 
 	protected bool lAborted;

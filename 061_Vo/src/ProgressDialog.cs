@@ -7,6 +7,8 @@ using Vulcan.VO;
 
 public partial class ProgressDialog : Vulcan.VO.ModelessDialog
 {
+	public ProgressDialog(params __Usual[] args) : base(args) { }
+
 	protected Vulcan.VO.FixedText oFT;
 
 	/// <summary>

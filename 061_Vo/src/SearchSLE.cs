@@ -7,6 +7,8 @@ using VulcanRTFuncs;
 /// </summary>
 public class SearchSLE : SingleLineEdit
 {
+	public SearchSLE(params __Usual[] args) : base(args) { }
+
     [Vulcan.Internal.ClipperCallingConvention(new string[] { "oEvent" })]
     public override __Usual Dispatch(params __Usual[] a) 
     {

@@ -11,6 +11,8 @@ using Functions = VulcanRTFuncs.Functions;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class SimpleSearchDialog : Vulcan.VO.DialogWindow {
+    public SimpleSearchDialog(params __Usual[] args) : base(args) { }
+
     #region Field Section
     protected SearchSLE oSLE;
     public string SearchString;

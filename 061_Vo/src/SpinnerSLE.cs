@@ -1,5 +1,7 @@
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class SpinnerSLE : Vulcan.VO.SingleLineEdit {
+    public SpinnerSLE(params Vulcan.__Usual[] args) : base(args) { }
+
     protected _VerticalSpinner oSpn;
     protected Vulcan.__Array aText;
     protected int nOldPosition;

@@ -13,6 +13,8 @@ using Functions = VulcanRTFuncs.Functions;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class TreeDialog : Vulcan.VO.DialogWindow {
+    public TreeDialog(params __Usual[] args) : base(args) { }
+
     #region Field Section
     protected TreeWindow oTreeWindow;
     protected Vulcan.VO.PushButton oOkButton;

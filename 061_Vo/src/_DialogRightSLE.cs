@@ -9,6 +9,8 @@ using Vulcan.VO;
 [Vulcan.Internal.UserDefinedAttribute()]
 public class _DialogRightSLE : rightSLE
 {
+    public _DialogRightSLE(params __Usual[] args) : base(args) { }
+
     [Vulcan.Internal.ClipperCallingConventionAttribute(new System.String[] {"oE"})]
     public override Vulcan.__Usual KeyUp(params Vulcan.__Usual[] args)
     {

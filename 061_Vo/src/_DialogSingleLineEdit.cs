@@ -9,6 +9,8 @@ using Vulcan.VO;
 [Vulcan.Internal.UserDefinedAttribute()]
 public class _DialogSingleLineEdit : Vulcan.VO.SingleLineEdit
 {
+    public _DialogSingleLineEdit(params __Usual[] args) : base(args) { }
+
     [Vulcan.Internal.ClipperCallingConventionAttribute(new System.String[] {"oE"})]
     public override Vulcan.__Usual KeyUp(params Vulcan.__Usual[] args)
     {

@@ -1,5 +1,7 @@
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class _VerticalSpinner : Vulcan.VO.VerticalSpinner {
+    public _VerticalSpinner(params Vulcan.__Usual[] args) : base(args) { }
+
     protected int nOldParam;
     protected bool lIndispatch;
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { "oE" })]

@@ -36,73 +36,6 @@ using Task = System.Threading.Tasks.Task;
 namespace Library;
 
 [StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class EDMIQueryExecInfo
-{
-	public string Username = "";
-
-	public string Groupname = "";
-
-	public string FirstName = "";
-
-	public string LastName = "";
-
-	public string Role = "";
-
-	public string Organization = "";
-
-	public string Email = "";
-}
-
-[StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class GenerateLocalViewerModelInfo
-{
-	public virtual bool NeedsForceRegeneration
-	{
-		get
-		{
-			bool result = this.needsForceRegeneration;
-			return result;
-		}
-		set
-		{
-			this.needsForceRegeneration = value;
-		}
-	}
-
-	public virtual string ViewerPath
-	{
-		get
-		{
-			string result = this.viewerPath;
-			return result;
-		}
-		set
-		{
-			this.viewerPath = value;
-		}
-	}
-
-	public virtual bool NeedsRegeneration
-	{
-		get
-		{
-			bool result = this.needsRegeneration;
-			return result;
-		}
-		set
-		{
-			this.needsRegeneration = value;
-		}
-	}
-
-	private string viewerPath;
-
-	private bool needsRegeneration;
-
-	private bool needsForceRegeneration;
-}
-
-[StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class AllListItemDesc : ListItemDesc
 {
 	/// <summary>
@@ -187,6 +120,8 @@ public class ListItemDesc
 [StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class ListWindow : ListWindowCommon
 {
+	public ListWindow(params __Usual[] args) : base(args) { }
+
 	public override bool DoExport2Excel(ExcelListWriter oWriter, int nHeaderStyle)
 	{
 		bool result;

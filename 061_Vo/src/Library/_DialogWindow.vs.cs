@@ -20,6 +20,8 @@ namespace Library {
 	/// </summary>
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class _DialogWindow : DialogWindow {
+		public _DialogWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected __Array aElems;
 
 		private const int Dialog_Vertical = 1;

@@ -6,6 +6,8 @@ namespace Vo.Library
     /// </summary>
     public class ButtonDialog : Vulcan.VO.DialogWindow
     {
+        public ButtonDialog(params Vulcan.__Usual[] args) : base(args) { }
+
         protected Vulcan.__Array aButtons;
 
         protected string cResult;

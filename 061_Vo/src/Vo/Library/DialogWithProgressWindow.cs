@@ -10,6 +10,8 @@ namespace Vo.Library
 {
 	public abstract partial class DialogWithProgressWindow: DialogWindow
 	{
+		public DialogWithProgressWindow(params __Usual[] args) : base(args) { }
+
 		/// <summary>
 		/// Base dialog whose subclass does the long work in DoActions; the Start/Stop button runs
 		/// it and the Close button stays disabled meanwhile.

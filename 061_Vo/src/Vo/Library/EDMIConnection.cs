@@ -4,6 +4,8 @@ using System.Xml;
 using Vulcan;
 using Vulcan.VO;
 using VulcanRTFuncs;
+using EDMIQueryExecInfo = Library.EDMIQueryExecInfo;
+using GenerateLocalViewerModelInfo = Library.GenerateLocalViewerModelInfo;
 
 namespace Vo.Library
 {
@@ -148,23 +150,23 @@ namespace Vo.Library
       var xmlElement = oDoc.CreateElement(cName);
       if (oValue != null && oValue != DBNull.Value)
       {
-        __Usual uType = Functions.__InternalSend(oValue, "GetType");
+        __Usual uType = Functions.__InternalSend(__Usual.op_Implicit(oValue), "GetType");
         // The type is compared against exact runtime types, so subclasses and boxed types not
         // listed here fall through to FromDBToString.
-        if (uType == (__Usual) typeof (bool))
+        if (uType == __Usual.op_Implicit(typeof(bool)))
         {
           if ((bool) oValue)
             xmlElement.InnerText = "TRUE";
           else
             xmlElement.InnerText = "FALSE";
         }
-        else if (uType == (__Usual) typeof (decimal))
+        else if (uType == __Usual.op_Implicit(typeof(decimal)))
           xmlElement.InnerText = XmlConvert.ToString((decimal) oValue);
-        else if (uType == (__Usual) typeof (int))
+        else if (uType == __Usual.op_Implicit(typeof(int)))
           xmlElement.InnerText = XmlConvert.ToString((int) oValue);
-        else if (uType == (__Usual) typeof (__VOFloat))
+        else if (uType == __Usual.op_Implicit(typeof(__VOFloat)))
           xmlElement.InnerText = XmlConvert.ToString((double) (__VOFloat) oValue);
-        else if (uType == (__Usual) typeof (string[]))
+        else if (uType == __Usual.op_Implicit(typeof(string[])))
         {
           string[] strArray = (string[]) oValue;
           int num1 = strArray.Length;
@@ -173,15 +175,15 @@ namespace Vo.Library
           for (int index = 1; index <= num1; index = checked (index + 1))
             _AddParam((__Usual) strArray[index - 1].Trim(), checked ((uint) index), oDoc, xmlElement);
         }
-        else if (uType == (__Usual) typeof (__Array))
+        else if (uType == __Usual.op_Implicit(typeof(__Array)))
         {
           __Array dbParams = (__Array) oValue;
-          int num = dbParams.Length;
+          int num = (int) dbParams.Length;
           for (int index = 1; index <= num; index = checked (index + 1))
             _AddParam(dbParams.__GetElement(checked (index - 1)), checked ((uint) index), oDoc, xmlElement);
         }
         else
-          xmlElement.InnerText = global::Library.Functions.FromDBToString(oValue);
+          xmlElement.InnerText = global::Library.Functions.FromDBToString(__Usual.op_Implicit(oValue));
       }
       else
         xmlElement.InnerText = string.Empty;
@@ -262,7 +264,7 @@ namespace Vo.Library
           num1 = 0;
         int num2;
         if (num1 != 0)
-          num2 = Functions.__InternalSend(uParam, "GetType") == (__Usual) typeof (decimal) ? 1 : 0;
+          num2 = Functions.__InternalSend(uParam, "GetType") == __Usual.op_Implicit(typeof(decimal)) ? 1 : 0;
         else
           num2 = 0;
         if (num2 != 0)
@@ -277,7 +279,7 @@ namespace Vo.Library
         }
         else
         {
-          if (Functions.UsualType(uParam) == 1U || Functions.__InternalSend(uParam, "GetType") == (__Usual) typeof (long))
+          if (Functions.UsualType(uParam) == 1U || Functions.__InternalSend(uParam, "GetType") == __Usual.op_Implicit(typeof(long)))
           {
             name = "integer-wrapper";
             cValue = global::Library.Functions.FromDBToString(uParam);
@@ -460,7 +462,7 @@ namespace Vo.Library
       _AddParamByName("role", oEDMIQueryExecInfo.Role, oDoc, xmlElement1);
       _AddParamByName("groupname", oEDMIQueryExecInfo.Groupname, oDoc, xmlElement1);
       _AddParamByName("org", oEDMIQueryExecInfo.Organization, oDoc, xmlElement1);
-      _AddParamByName("galtenixVersion", GaltenixInfo.GetVersion(), oDoc, xmlElement1);
+      _AddParamByName("galtenixVersion", Infrastructure.GaltenixInfo.GetVersion(), oDoc, xmlElement1);
       XmlElement xmlElement2 = oDoc.CreateElement("entity_configuration");
       xmlElement1.AppendChild((XmlNode) xmlElement2);
       if (oConfig != null)
@@ -510,7 +512,7 @@ namespace Vo.Library
       // Unlike the builders, this throws rather than returning an empty result. The message
       // includes the connection type to show which setup never assigned a query.
       if (oQuery == null)
-        throw new ApplicationException("oQuery can not be null. Connection type is: " + Functions.AsString((__Usual) nConnectionType));
+        throw new ApplicationException("oQuery can not be null. Connection type is: " + Functions.AsString(__Usual.op_Implicit(nConnectionType)));
       long options = 0;
       if (lOpenWithWriteAccess)
         options = 1024L;
@@ -795,7 +797,7 @@ namespace Vo.Library
       for (int row = 0; row <= checked (rows - 1); row = checked (row + 1))
       {
         type = Functions.AllTrim(((soltaDex.edmiTable) oRes).CellText((long) row, 0L));
-        result = "Row: [" + Functions.PadL((object) Functions.AsString((__Usual) row), 2) + "] ";
+        result = "Row: [" + Functions.PadL(Functions.AsString((__Usual) row), 2) + "] ";
         if (type == "1")
         {
           result += "DBG ";

@@ -10,6 +10,8 @@ namespace Vo.Library
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class Explorer_TreeView : TreeView
     {
+        public Explorer_TreeView(params __Usual[] args) : base(args) { }
+
         private const uint WM_GETDLGCODE = 0x0087;
         private const uint WM_KEYDOWN = 0x0100;
         private const uint WM_KEYUP = 0x0101;

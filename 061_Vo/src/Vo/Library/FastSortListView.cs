@@ -11,6 +11,8 @@ namespace Vo.Library
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public partial class FastSortListView : ListView
 	{
+		public FastSortListView(params __Usual[] args) : base(args) { }
+
 		public ListViewColumn oSortColumn;
 		public bool lDescend;
 

@@ -11,6 +11,8 @@ namespace Vo.Library
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class FixedSplitWindow : SplitWindow, IDisposable
 	{
+		public FixedSplitWindow(params __Usual[] args) : base(args) { }
+
 		private const uint RDW_INVALIDATE = 0x0001u;
 		private const uint RDW_NOERASE = 0x0020u;
 		private const uint RDW_UPDATENOW = 0x0100u;

@@ -11,6 +11,8 @@ namespace Vo.Library
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class ListSelectorDialog : ResizableDialog
 	{
+		public ListSelectorDialog(params __Usual[] args) : base(args) { }
+
 		protected FastSortListView oListView;
 		protected ListViewItem oListViewItem;
 		protected PushButton oOkButton;

@@ -7,6 +7,8 @@ namespace Vo.Library
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class HyperLabelWithCargo : Vulcan.VO.HyperLabel
 	{
+		public HyperLabelWithCargo(params __Usual[] args) : base(args) { }
+
 		protected __Usual oCargo;
 
 		public virtual __Usual Cargo

@@ -11,6 +11,8 @@ namespace Vo.Library
     [StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class ListWindow : ListWindowCommon
     {
+        public ListWindow(params __Usual[] args) : base(args) { }
+
         protected __Array aListViewColumFields = null;
         protected __Array aListViewColumNames = null;
         protected __Array aListViewColumWidth = null;
@@ -87,7 +89,7 @@ namespace Vo.Library
             var oQuery = (SQLQuery)__Usual.ToObject(oQueryIn);
             int i = 0;
             __Usual lClear = a?.Length > 1 ? a[1] : __Usual._NIL;
-            Default(ref lClear, true);
+            VulcanRTFuncs.Functions.Default(ref lClear, true);
             __Usual s = __Usual._NIL;
             // A nil or non-SQLQuery argument leaves the list untouched and returns NIL.
             if (Empty(__Usual.op_Implicit(oQuery)) || !IsInstanceOf(oQuery, "SQLQUERY"))
@@ -196,7 +198,7 @@ namespace Vo.Library
 
                     // j here is one past the last column, since the inner loop has just ended.
                     // With 4 columns every item gets ItemIndex 5.
-                    oListViewItem.ItemIndex = j;
+                    oListViewItem.ItemIndex = (int)j;
                     oListView.AddItem(oListViewItem);
 
                     // The query is advanced here and never rewound, so on return it is at EOF.

@@ -12,6 +12,8 @@ namespace Vo.Library
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public abstract class ListWindowCommon : FixedSplitWindow, IExport2Excel, IExport2Word
 	{
+		public ListWindowCommon(params __Usual[] args) : base(args) { }
+
 		protected FastSortListView oListView;
 		protected string cListHeader;
 		protected FixedText oListHeader;

@@ -5,6 +5,8 @@ namespace Vo.Library
     /// </summary>
     public class MLBoxOK : ResizableDialog
     {
+        public MLBoxOK(params Vulcan.__Usual[] args) : base(args) { }
+
         protected Vulcan.VO.PushButton oOK;
 
         protected Vulcan.VO.MultiLineEdit oML;

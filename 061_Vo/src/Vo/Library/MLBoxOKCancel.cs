@@ -5,6 +5,8 @@ namespace Vo.Library
     /// </summary>
     public class MLBoxOKCancel : MLBoxOK
     {
+        public MLBoxOKCancel(params Vulcan.__Usual[] args) : base(args) { }
+
         protected Vulcan.VO.PushButton oCancel;
 
         public override void OK()

@@ -5,6 +5,8 @@ namespace Vo.Library
     /// </summary>
     public class MLInfoLogBox : MLBoxOK
     {
+        public MLInfoLogBox(params Vulcan.__Usual[] args) : base(args) { }
+
         protected Vulcan.VO.PushButton oSavePB;
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]

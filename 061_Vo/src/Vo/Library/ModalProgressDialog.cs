@@ -7,6 +7,8 @@ namespace Vo.Library
     /// </summary>
     public class ModalProgressDialog : Vulcan.VO.DialogWindow
     {
+        public ModalProgressDialog(params Vulcan.__Usual[] args) : base(args) { }
+
         protected Vulcan.VO.FixedText oDescFT;
 
         protected Vulcan.VO.ProgressBar oProgressBar;

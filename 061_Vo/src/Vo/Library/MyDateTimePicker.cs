@@ -16,6 +16,8 @@ namespace Vo.Library
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class MyDateTimePicker : DateTimePicker
     {
+        public MyDateTimePicker(params Vulcan.__Usual[] args) : base(args) { }
+
         // Properties
         public override __Usual SelectedDate
         {

@@ -16,6 +16,8 @@ namespace Vo.Library
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class MyTabControl : Vulcan.VO.TabControl
     {
+        public MyTabControl(params Vulcan.__Usual[] args) : base(args) { }
+
         // Methods
         [ClipperCallingConvention(new string[] { "symTabName", "cCaption", "xPage", "nImage" })]
         public override __Usual AppendTab(params __Usual[] uArgs)

@@ -8,6 +8,8 @@ namespace Vo.Library
 
     public class NS3420Window : ResizableDialog
     {
+        public NS3420Window(params __Usual[] args) : base(args) { }
+
         protected NS3420Win oForm;
         public string cCode;
         public string cText;

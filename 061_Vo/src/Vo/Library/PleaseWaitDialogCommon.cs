@@ -6,6 +6,8 @@ namespace Vo.Library
     /// </summary>
     public abstract class PleaseWaitDialogCommon : Vulcan.VO.DialogWindow
     {
+        public PleaseWaitDialogCommon(params Vulcan.__Usual[] args) : base(args) { }
+
         protected Vulcan.VO.FixedText oFT;
 
         protected virtual void DrawContent(string cText, bool lMultiLine)

@@ -8,6 +8,8 @@ namespace Vo.Library
 {
 	public partial class ProgressBarDialog: ProgressDialog, IProgress
 	{
+		public ProgressBarDialog(params __Usual[] args) : base(args) { }
+
 		protected ProgressBar oProgressBar;
 
 		/// <summary>

@@ -8,6 +8,8 @@ namespace Vo.Library
 {
 	public partial class ProgressBarMLDialog: DialogWindow
 	{
+		public ProgressBarMLDialog(params __Usual[] args) : base(args) { }
+
 		/// <summary>
 		/// Progress dialog with a bar, a growing text log and a Cancel button; the caller polls
 		/// IsCanceled to stop.

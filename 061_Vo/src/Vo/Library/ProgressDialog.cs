@@ -7,6 +7,8 @@ namespace Vo.Library
 {
 	public partial class ProgressDialog: DialogWindow
 	{
+		public ProgressDialog(params __Usual[] args) : base(args) { }
+
 		/// <summary>
 		/// Shows one line of status text, replaced on each call.
 		/// </summary>

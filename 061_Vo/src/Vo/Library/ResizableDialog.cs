@@ -6,6 +6,8 @@ namespace Vo.Library
     /// </summary>
     public class ResizableDialog : Vulcan.VO.DialogWindow
     {
+        public ResizableDialog(params Vulcan.__Usual[] args) : base(args) { }
+
         private bool lDoSaveWindowSize;
 
         private string cSaveWindowSizeKey;

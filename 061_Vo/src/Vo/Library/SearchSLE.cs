@@ -15,6 +15,8 @@ namespace Vo.Library
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class SearchSLE : SingleLineEdit
     {
+        public SearchSLE(params Vulcan.__Usual[] args) : base(args) { }
+
         // Methods
         [ClipperCallingConvention(new string[] { "oEvent" })]
         public override __Usual Dispatch(params __Usual[] uArgs)

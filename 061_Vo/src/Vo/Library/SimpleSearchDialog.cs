@@ -14,6 +14,8 @@ namespace Vo.Library
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class SimpleSearchDialog : Vulcan.VO.DialogWindow, Desktop.Common.Dialogs.Legacy.IVulcanDialog
     {
+        public SimpleSearchDialog(params __Usual[] args) : base(args) { }
+
         private const uint WM_CLOSE = 0x0010;
         private const uint WM_COMMAND = 0x0111;
         private const int IDCANCEL = 2;

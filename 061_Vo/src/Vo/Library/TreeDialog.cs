@@ -10,6 +10,8 @@ namespace Vo.Library
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class TreeDialog : Vulcan.VO.DialogWindow
 	{
+		public TreeDialog(params __Usual[] args) : base(args) { }
+
 		private const uint TVS_CHECKBOXES = 0x0100;
 
 		protected TreeWindow oTreeWindow;

@@ -5,7 +5,9 @@ namespace Vo.Library
 {
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto,CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 	public partial class TreeWindow : FixedSplitWindow
-	{		
+	{
+		public TreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+		
 		protected global::Vulcan.VO.TreeView oTreeView ;
 
 		protected global::Vulcan.__Usual oManager ;

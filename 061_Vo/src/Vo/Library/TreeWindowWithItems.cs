@@ -8,6 +8,8 @@ namespace Vo.Library
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class TreeWindowWithItems : TreeWindow
 	{
+		public TreeWindowWithItems(params __Usual[] args) : base(args) { }
+
 		/// <summary>
 		/// Tree view style flag that turns on check boxes; when set, the state images below replace
 		/// the default check marks.

@@ -16,6 +16,8 @@ namespace Vo.Library
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class FloatYellowLabelWindow : ResizableDialog
     {
+        public FloatYellowLabelWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         // Fields
         protected MultiLineEdit oMLE;
         protected bool lEditChanged;
@@ -121,6 +123,8 @@ namespace Vo.Library
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class YellowLabelWindow : DialogWindow
     {
+        public YellowLabelWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         // Fields
         protected MultiLineEdit oMLE;
         protected bool lEditChanged;

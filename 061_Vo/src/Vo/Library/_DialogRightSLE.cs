@@ -1,10 +1,13 @@
 using Vulcan;
 using Vulcan.Internal;
+using Vulcan.VO;
 
 namespace Vo.Library
 {
 	public partial class _DialogRightSLE: rightSLE
 	{
+		public _DialogRightSLE(params __Usual[] args) : base(args) { }
+
 		/// <summary>
 		/// Passes each key release to ad along with this control before the normal handling.
 		/// </summary>
@@ -16,7 +19,7 @@ namespace Vo.Library
 			{
 				oE = args[0];
 			}
-			global::Library.Functions.ad(oE, this);
+			global::Library.Functions.ProcLog(oE, __Usual.op_Implicit(this));
 			return base.KeyUp(oE);
 		}
 	}

@@ -6,6 +6,8 @@ namespace Vo.Library
 {
 	public partial class _DialogSingleLineEdit: SingleLineEdit
 	{
+		public _DialogSingleLineEdit(params __Usual[] args) : base(args) { }
+
 		/// <summary>
 		/// Passes each key release to ad along with this control before the normal handling.
 		/// </summary>
@@ -17,7 +19,7 @@ namespace Vo.Library
 			{
 				oE = args[0];
 			}
-			global::Library.Functions.ad(oE, this);
+			global::Library.Functions.ProcLog(oE, __Usual.op_Implicit(this));
 			return base.KeyUp(oE);
 		}
 	}

@@ -7,6 +7,8 @@ namespace Vo.Library
 {
 	public class _DialogWindow : Vulcan.VO.DialogWindow, IVulcanDialog
 	{
+		public _DialogWindow(params __Usual[] args) : base(args) { }
+
 		private const int ES_AUTOHSCROLL = 0x0080;
 		private const int ES_PASSWORD = 0x0020;
 		private const int SS_SUNKEN = 0x1000;
@@ -56,7 +58,7 @@ namespace Vo.Library
 		}
 
 		// Methods 
-		public override IntPtr GetHandle()
+		public override unsafe IntPtr GetHandle()
 		{
 			IntPtr hwnd;
 			hwnd = (IntPtr)this.Handle();

@@ -307,7 +307,7 @@ public class ExcelWrapperVO : Integration.Office.ExcelWrapperBase, Vo.Library.IE
 			{
 				for (int j = 1; j <= nSubLength; j++)
 				{
-					__Usual vuValue = aOriginal[new int[] { (i - 1),(j - 1) }];
+					__Usual vuValue = aOriginal.__GetElement(new int[] { (i - 1),(j - 1) });
 					// NIL cells become null, so Excel receives an empty cell.
 					if (vuValue == __Usual._NIL)
                     {
@@ -339,7 +339,7 @@ public class ExcelWrapperVO : Integration.Office.ExcelWrapperBase, Vo.Library.IE
 			{
 				for (int j = 1; j <= nSubLength; j++)
 				{
-					__Usual vuValue = aOriginal[new int[] { (i - 1),(j - 1) }];
+					__Usual vuValue = aOriginal.__GetElement(new int[] { (i - 1),(j - 1) });
 					if (vuValue == __Usual._NIL)
 					{
 						aReturn[i - 1, j - 1] = null;
