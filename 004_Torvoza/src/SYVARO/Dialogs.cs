@@ -26,6 +26,8 @@ using System.Windows;
 using Domain;
 using Domain.Services.Files;
 using IProject = Domain.IProject;
+using DbFilter = Infrastructure.ORM.DbFilter;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace SYVARO
 {

@@ -5,6 +5,9 @@ using Ninject;
 using Ninject.Modules;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.MVVM.Multithreading;
+using Domain.Services;
+using Frontend.WPF.ClientConfiguration;
+using IProject = Domain.IProject;
 
 namespace Torvoza.Galtenix.Configuration
 {

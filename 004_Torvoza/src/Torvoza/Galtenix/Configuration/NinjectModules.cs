@@ -120,30 +120,6 @@ namespace Torvoza.Galtenix.Configuration
             return ProjectBase.CurrentInstance.ClassificationEntriesCache;
         }
     }
-    public class Midafen2CsLibraryNinjectModule : NinjectModule
-    {
-        public override void Load()
-        {
-            // Singleton: the project present at first resolution stays bound even if
-            // CurrentInstance changes afterwards.
-            Bind<Domain.IProject>().ToMethod(GetProjectBase).InSingletonScope();
-            Bind<IProjectImages>().ToMethod(GetProjectBase).InSingletonScope();
-
-            Bind<ILegacyDialog>().To<LegacyDialog>();
-        }
-
-        private static ProjectBase GetProjectBase(IContext context)
-        {
-            var project = ProjectBase.CurrentInstance;
-            // Fails early with a clear message instead of binding null when no project is open.
-            if (project == null)
-            {
-                throw new System.InvalidOperationException("No current project set");
-            }
-
-            return project;
-        }
-    }
     public class UtilsNinjectModule : NinjectModule
     {
         public override void Load()

@@ -17,6 +17,7 @@ using Frontend.Controls.WPF.Lists;
 using ClassificationType = Domain.ClassificationType;
 using Dialogs = SYVARO.Dialogs;
 using DI = Frontend.Infrastructure.DI;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Torvoza.Galtenix.SYVARO
 {
