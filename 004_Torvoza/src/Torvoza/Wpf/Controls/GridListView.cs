@@ -21,6 +21,7 @@ namespace Torvoza.Wpf.Controls
     using Torvoza.Galtenix.Library;
 
     using Torvoza.MVVM;
+    using DelegateCommand = Frontend.Infrastructure.Commands.DelegateCommand;
     using Torvoza.Wpf.Converters;
     using Torvoza.Wpf;
 

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Torvoza.MVVM;
+using DelegateCommand = Frontend.Infrastructure.Commands.DelegateCommand;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Documents;
 using Telerik.Windows.Documents.FormatProviders;
