@@ -101,6 +101,10 @@ namespace Integration.Concepts
                     case LinkedItemStates.InvalidKeyExternal:
                         return "Invalid ID/KEY";
                     case LinkedItemStates.ExternalKeyParamNotDefined:
+                    case LinkedItemStates.KeyParameterReadOnlyGaltenix:
+                    case LinkedItemStates.MissingKeyParameterGaltenix:
+                    case LinkedItemStates.KeyParameterReadOnlyExternalApplication:
+                    case LinkedItemStates.MissingKeyParameterExternalApplication:
                         return "Missing the key parameter";
                     default:
                         return "NA";
