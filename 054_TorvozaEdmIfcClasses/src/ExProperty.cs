@@ -1,11 +1,12 @@
 using System;
+using Integration.Concepts.Model;
 
 namespace Torvoza.Edm.IfcClasses
 {
     /// <summary>
     /// Property value with an optional unit.
     /// </summary>
-    public class ExProperty
+    public class ExProperty : IExProperty
     {
         public ExProperty(object value, string unitType = null, string unitName = null, string unitPrefix = null)
         {

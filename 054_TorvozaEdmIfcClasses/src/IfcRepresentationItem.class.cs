@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Integration.Concepts.Model;
 
 namespace Torvoza.Edm.IfcClasses
 {
@@ -289,12 +290,12 @@ namespace Torvoza.Edm.IfcClasses
 		/// Дополнительные свойства, загруженные из БД. Не входят в
 		/// состав атрибутов IFC-сущности.
 		/// </summary>
-		private Dictionary<string, ExProperty> properties;
+		private Dictionary<string, IExProperty> properties;
 		
 		/// <summary>
 		/// Возвращает все дополнительные свойства (из нестандартных наборов свойств).
 		/// </summary>
-		public Dictionary<string, ExProperty> AllExProperties
+		public Dictionary<string, IExProperty> AllExProperties
 		{
 			get
 			{
@@ -304,7 +305,7 @@ namespace Torvoza.Edm.IfcClasses
 				
 				// Assigned before the query runs. If the query throws, the empty dictionary stays
 				// cached, and later reads return it without asking the database again.
-				this.properties = new Dictionary<string, ExProperty>();
+				this.properties = new Dictionary<string, IExProperty>();
 				
 				EdmCommand cmd = EdmCommand.CreateCommand(this.ObjectStore.Query);
 				DataTable dt;
@@ -417,10 +418,10 @@ namespace Torvoza.Edm.IfcClasses
 			{
 				// The key is case-sensitive here. "fireRating" does not find "FireRating", and a
 				// group property must be asked for as "Group.Name".
-				ExProperty prop;
+				IExProperty prop;
 				if (this.AllExProperties.TryGetValue(name, out prop))
 				{
-					return prop;
+					return (ExProperty) prop;
 				}
 				else
 				{

@@ -4,6 +4,7 @@ using System.Linq;
 using Integration.Concepts;
 using Integration.Concepts.Model;
 using Torvoza.Edm.IfcClasses;
+using Infrastructure.Extensions;
 
 namespace Integration.IFC.Model
 {

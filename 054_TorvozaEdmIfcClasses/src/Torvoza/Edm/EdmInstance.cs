@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 namespace Torvoza.Edm
 {
     /// <summary>
@@ -62,11 +65,32 @@ namespace Torvoza.Edm
         /// </param>
         public void Load(System.Data.DataRow row)
         {
+            // Every column of the row is kept as an attribute (DBNull as null), so the extra columns a
+            // query selects beside the entity's own can be read by name.
+            this.attributes.Clear();
+            foreach (System.Data.DataColumn column in row.Table.Columns)
+            {
+                var value = row[column];
+                this.attributes[column.ColumnName] = value == DBNull.Value ? null : value;
+            }
             // Loading the values comes first, so if LoadValues throws, IsLoaded stays false.
             this.LoadValues(row);
             this.IsLoaded = true;
         }
 
         #endregion
+
+        private readonly Dictionary<string, object> attributes =
+            new Dictionary<string, object>(StringComparer.InvariantCultureIgnoreCase);
+
+        /// <summary>
+        /// The value of a column of the row the instance was loaded from, matched by name without regard
+        /// to case; null when the row has no such column.
+        /// </summary>
+        public object GetAttribute(string key)
+        {
+            object value;
+            return this.attributes.TryGetValue(key, out value) ? value : null;
+        }
     }
 }
