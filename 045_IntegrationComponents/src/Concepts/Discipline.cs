@@ -8,6 +8,8 @@ namespace Integration.Components.Concepts
         Mechanical = 1,
         Piping = 2,
         Electrical = 3,
-        Unknown = 4
+        Unknown = 4,
+        /// <summary>Communication systems (data, telephone), which the system import leaves out.</summary>
+        Communication = 5
     }
 }

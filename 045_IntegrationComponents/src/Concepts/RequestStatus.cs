@@ -7,6 +7,8 @@ namespace Integration.Components.Concepts
     {
         Unknown = 0,
         Missing = 1,
-        Existing = 2
+        Existing = 2,
+        /// <summary>Present in the model (the name the system import reads for a linked system found there).</summary>
+        Imported = Existing
     }
 }
