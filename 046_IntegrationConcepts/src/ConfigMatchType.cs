@@ -9,6 +9,15 @@ namespace Integration.Concepts
 
         MatchesParent,
 
-        Exact
+        Exact,
+
+        // The names other generations of the configuration selection read for the same matches.
+        NoMatch = None,
+        /// <summary>A one-part (category) identifier matching the parent category of a sub-category.</summary>
+        CategoryOnly = MatchesParent,
+        /// <summary>Category and sub-category both match (or the category of a top-level item).</summary>
+        CategoryAndSubCategory = Exact,
+        ExactMatch = Exact,
+        Specific = Exact
     }
 }

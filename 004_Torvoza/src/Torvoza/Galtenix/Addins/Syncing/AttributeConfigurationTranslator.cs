@@ -6,6 +6,7 @@ using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
 using Integration.Concepts;
 using Integration.Concepts.Syncing;
+using Integration.Concepts.Configurations;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.ORM;
 
@@ -29,7 +30,7 @@ namespace Torvoza.Galtenix.Addins.Syncing
         /// Elements with no attribute, or whose attribute cannot be translated, are dropped instead
         /// of failing the whole configuration.
         /// </summary>
-        public IAttributeConfigurationExtended Translate(IAttributeConfigurationPersisted source)
+        public IAttributeConfigurationExtended Translate(IAttributeConfiguration source)
         {
             var runtimeElements = new List<IAttributeConfigurationElement>();
             foreach (var element in source.Elements)

@@ -23,15 +23,15 @@ namespace Torvoza.Galtenix.Addins.Syncing
             return RegistryKeyPath.Create(REGPATH_CONFIGS).OnFailure(exc => { throw new InvalidOperationException(string.Format("The \"{0}\" is not a valid registry path:\n\n{1}", nameof(REGPATH_CONFIGS), exc)); });
         }
 
-        public IKey GenerateKeyFor(ICategoryConfigurationGroup group)
+        public Registry.IKey GenerateKeyFor(ICategoryConfigurationGroup group)
         {
-            return new Key(GenerateRegistryKeyName(group), true, REGPATH_CONFIGS);
+            return new Registry.Key(GenerateRegistryKeyName(group), true, REGPATH_CONFIGS);
         }
 
-        public IKey GenerateKeyFor(IAttributeConfigurationPersisted attributeConfiguration)
+        public Registry.IKey GenerateKeyFor(IAttributeConfigurationPersisted attributeConfiguration)
         {
             var key = this.BuildStringForConfigurations(new List<IAttributeConfigurationPersisted> { attributeConfiguration });
-            return new Key(key, true, REGPATH_CONFIGS);
+            return new Registry.Key(key, true, REGPATH_CONFIGS);
         }
 
         private String GenerateRegistryKeyName(ICategoryConfigurationGroup group)
