@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Integration.Concepts;
 using Torvoza.Galtenix.Classes.Item;
 
 namespace Torvoza.Galtenix.Classes

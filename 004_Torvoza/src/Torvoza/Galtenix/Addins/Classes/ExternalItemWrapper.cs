@@ -1,4 +1,4 @@
-using Torvoza.Galtenix.Classes;
+using Integration.Concepts.Model;
 
 namespace Torvoza.Galtenix.Addins.Classes
 {
