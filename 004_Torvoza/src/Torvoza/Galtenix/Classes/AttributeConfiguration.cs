@@ -5,6 +5,7 @@ using Npgsql;
 using NpgsqlTypes;
 using System;
 using Torvoza.Galtenix.Classes;
+using Integration.Concepts;
 
 namespace Torvoza.Galtenix.Classes
 {

@@ -3,6 +3,7 @@ using System.Linq;
 using Torvoza.Galtenix.Classes.Item;
 using System;
 using Torvoza.Galtenix.Classes;
+using Integration.Concepts;
 
 namespace Torvoza.Galtenix.Classes
 {

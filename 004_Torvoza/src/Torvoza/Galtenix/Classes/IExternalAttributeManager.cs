@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Integration.Concepts;
 
 namespace Torvoza.Galtenix.Classes {
     public interface IExternalAttributeManager {

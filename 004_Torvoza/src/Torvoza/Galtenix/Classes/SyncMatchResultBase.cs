@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Torvoza.Galtenix.Classes.Item;
+using Integration.Concepts.Model;
 
 namespace Torvoza.Galtenix.Classes
 {

@@ -21,6 +21,7 @@ using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM;
 using Ninject;
 using Domain;
+using Domain.Services;
 
 namespace Torvoza.Galtenix.ViewModel
 {

@@ -7,6 +7,7 @@ using Integration.Concepts;
 using Integration.Concepts.Configurations;
 using Integration.Concepts.Syncing;
 using System;
+using Domain.Services;
 
 namespace Torvoza.Galtenix.ViewModel
 {

@@ -5,6 +5,8 @@ using Torvoza.Galtenix.Classes;
 using Frontend.Infrastructure.Commands;
 using Torvoza.Wpf.Controls;
 using Torvoza.Galtenix.Classes.Item;
+using Integration.Concepts;
+using Integration.Concepts.Model;
 
 namespace Torvoza.Galtenix.ViewModel
 {

@@ -8,6 +8,7 @@ using Infrastructure.Extensions;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
 using Integration.Concepts.Syncing;
+using Domain.Services;
 
 namespace Torvoza.Galtenix.Addins.Classes
 {

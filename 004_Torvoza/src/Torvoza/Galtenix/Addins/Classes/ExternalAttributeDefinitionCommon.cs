@@ -1,4 +1,5 @@
 using System;
+using Integration.Concepts;
 
 namespace Torvoza.Galtenix.Addins.Classes
 {

@@ -1,3 +1,5 @@
+using Integration.Concepts;
+using Integration.Concepts.Model;
 namespace Torvoza.Galtenix.Addins.Classes
 {
     using Torvoza.Galtenix.Classes;

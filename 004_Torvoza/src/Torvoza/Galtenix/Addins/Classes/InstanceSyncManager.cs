@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Torvoza.Galtenix.Classes.Item;
+using Integration.Concepts.Model;
 
 namespace Torvoza.Galtenix.Addins.Classes
 {

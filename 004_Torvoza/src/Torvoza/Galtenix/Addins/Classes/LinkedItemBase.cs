@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using Integration.Concepts;
+using Integration.Concepts.Model;
 
 namespace Torvoza.Galtenix.Addins.Classes
 {

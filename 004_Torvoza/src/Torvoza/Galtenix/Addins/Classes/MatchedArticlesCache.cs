@@ -1,3 +1,4 @@
+using Integration.Concepts.Model;
 namespace Torvoza.Galtenix.Addins.Classes
 {
     using Torvoza.Galtenix.Classes;

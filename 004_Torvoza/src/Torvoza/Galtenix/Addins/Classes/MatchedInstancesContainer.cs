@@ -3,6 +3,7 @@ using System.Linq;
 using JetBrains.Annotations;
 using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Torvoza.Galtenix.Classes.Item;
+using Integration.Concepts.Model;
 
 namespace Torvoza.Galtenix.Addins.Classes
 {

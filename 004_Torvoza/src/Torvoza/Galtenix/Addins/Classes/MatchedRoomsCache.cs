@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
+using Integration.Concepts.Model;
 using Room = Torvoza.Galtenix.Classes.Item.Room;
 
 namespace Torvoza.Galtenix.Addins.Classes {

@@ -4,6 +4,8 @@ using System.Linq;
 using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Torvoza.Galtenix.Classes.Item;
 using System.Windows;
+using Integration.Concepts;
+using Integration.Concepts.Model;
 
 namespace Torvoza.Galtenix.Addins.Classes {
 

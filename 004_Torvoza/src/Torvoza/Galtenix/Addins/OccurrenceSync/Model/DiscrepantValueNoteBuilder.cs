@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Torvoza.Galtenix.Addins.Classes;
+using Integration.Concepts;
+using Integration.Concepts.Model;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {

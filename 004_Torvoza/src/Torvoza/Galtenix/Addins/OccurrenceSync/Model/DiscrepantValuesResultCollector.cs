@@ -1,5 +1,6 @@
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes.Item;
+using Integration.Concepts;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {

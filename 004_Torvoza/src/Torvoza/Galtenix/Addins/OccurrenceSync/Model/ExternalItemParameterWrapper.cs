@@ -1,5 +1,7 @@
 using System;
 using Torvoza.Galtenix.Addins.Classes;
+using Integration.Concepts;
+using Integration.Concepts.Model;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {

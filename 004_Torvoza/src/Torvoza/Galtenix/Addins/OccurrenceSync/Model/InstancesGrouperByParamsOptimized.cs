@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using Integration.Concepts;
+using Integration.Concepts.Model;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {

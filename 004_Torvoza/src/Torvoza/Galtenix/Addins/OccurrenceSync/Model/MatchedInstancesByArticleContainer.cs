@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Integration.Concepts.Model;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {

@@ -4,6 +4,8 @@ using System.Text;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Frontend.Infrastructure.Commands;
+using Integration.Concepts;
+using Integration.Concepts.Model;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {

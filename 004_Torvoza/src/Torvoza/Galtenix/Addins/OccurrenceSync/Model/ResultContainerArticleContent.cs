@@ -6,6 +6,7 @@ using Domain;
 using Infrastructure.Extensions;
 using Integration.Concepts;
 using Integration.Concepts.Model;
+using AddIns;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using Integration.Concepts;
+using Integration.Concepts.Model;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {

@@ -1,6 +1,7 @@
 using System;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes.Item;
+using Integration.Concepts;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {
