@@ -4,6 +4,7 @@ using Torvoza.Galtenix.Classes.Item;
 using Languages;
 using Integration.Concepts;
 using Integration.Concepts.Model;
+using IExternalAttributeDefinition = Integration.Concepts.IExternalAttributeDefinition;
 
 namespace Torvoza.Galtenix.Addins.Classes
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Integration.Concepts.Model;
 using Torvoza.Galtenix.Classes;
+using IExternalItem = Integration.Concepts.Model.IExternalItem;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {
