@@ -2,6 +2,7 @@ using System.Linq;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Integration.Concepts.Model;
+using Integration.Concepts.Configurations;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {

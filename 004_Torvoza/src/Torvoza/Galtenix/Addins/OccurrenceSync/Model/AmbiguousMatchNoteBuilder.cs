@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Integration.Concepts;
 using Integration.Concepts.Model;
+using Integration.Concepts.Configurations;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {

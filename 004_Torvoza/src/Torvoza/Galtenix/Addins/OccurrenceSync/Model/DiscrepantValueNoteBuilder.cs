@@ -4,6 +4,7 @@ using System.Text;
 using Torvoza.Galtenix.Addins.Classes;
 using Integration.Concepts;
 using Integration.Concepts.Model;
+using Integration.Concepts.Configurations;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {

@@ -12,6 +12,6 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
         /// <summary>
         /// The configuration passed in supplies the key attribute used to match articles.
         /// </summary>
-        MatchedArticlesCache<TExternalInstance, TExternalArticle> Build(Classes.IAttributeConfigurationPersisted articleConfig, DbFilter articleDbFilter);
+        MatchedArticlesCache<TExternalInstance, TExternalArticle> Build(Integration.Concepts.Configurations.IAttributeConfigurationPersisted articleConfig, DbFilter articleDbFilter);
     }
 }
