@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;
+using soltaDex.edmiCOM;
 
 namespace Vo.Library
 {
@@ -164,6 +165,80 @@ namespace Vo.Library
 			{
 				cCheckBoxValueField = value;
 			}
+		}
+
+		/// <summary>
+		/// Refills the list from a model-server query result and tries to keep the row position that
+		/// was highlighted before the refill.
+		/// </summary>
+		public virtual void FillFromEdmQuery(QueryResult oQuery)
+		{
+			ListViewItem oListViewItem;
+			uint z;
+			uint aRows;
+			uint y;
+			Vulcan.__Symbol sField;
+			int nSelected = 0;
+
+			// The old selection index is read before DeleteAll, because it is lost once the rows are
+			// cleared.
+			if (oListView.ItemCount > (Vulcan.__Usual)0)
+			{
+				oListViewItem = (ListViewItem)Vulcan.__Usual.ToObject(oListView.GetSelectedItem());
+				if (oListViewItem != Vulcan.__Usual._NIL)
+				{
+					nSelected = (int)(oListViewItem.ItemIndex);
+				}
+				oListView.DeleteAll();
+			}
+			aRows = checked((uint)(oQuery.NumberOfRows));
+			y = (uint)((oListView.ColumnCount));
+			// Result rows are counted from 0 here, while list columns are counted from 1.
+			for (z = 0; z < aRows; z++)
+			{
+				oListViewItem = new ListViewItem();
+				for (uint i = 1; i <= y; i++)
+				{
+					sField = (Vulcan.__Symbol)VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oListView.GetColumn(i)), "NameSym");
+					oListViewItem.SetText(
+							new Vulcan.__Usual[]{
+					            (Vulcan.__Usual)(global::Library.Functions.FromDBToString((Vulcan.__Usual)(oQuery.CellTextByName(z, VulcanRTFuncs.Functions.Symbol2String(sField))))),
+								(Vulcan.__Usual)sField }
+						);
+					// Every column's value is the row number z in the query result, not the cell text,
+					// so GetSelectedValues on this list returns row numbers.
+					oListViewItem.SetValue(
+							new Vulcan.__Usual[]{
+								(Vulcan.__Usual)z,
+								(Vulcan.__Usual)sField }
+						);
+				}
+				// When a tick-box field is set, its cell value turns into the row's initial tick.
+				if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)(cCheckBoxValueField)))
+				{
+					oListViewItem.Checked = (Vulcan.__Usual)(global::Library.Functions.FromDBToLogic((Vulcan.__Usual)(oQuery.CellTextByName(z, cCheckBoxValueField))));
+				}
+
+				oListView.AddItem((Vulcan.__Usual)(oListViewItem));
+			}
+			// Index 0 means nothing was selected before. An old index past the new row count falls
+			// back to the first row, so a shorter result still shows a selection.
+			if (!(nSelected == 0) && ((Vulcan.__Usual)nSelected <= oListView.ItemCount))
+			{
+				oListView.SelectItem(
+						new Vulcan.__Usual[]{
+							(Vulcan.__Usual)nSelected,
+							(Vulcan.__Usual)true }
+					);
+			}
+			else if (oListView.ItemCount > (Vulcan.__Usual)0)
+			{
+				oListViewItem = (ListViewItem)Vulcan.__Usual.ToObject(oListView.GetItemAttributes(1));
+				oListViewItem.Selected = true;
+				oListViewItem.Focused = true;
+				oListView.SetItemAttributes((Vulcan.__Usual)(oListViewItem));
+			}
+			oListView.SetFocus();
 		}
 
 		public virtual void FillListView(SQLQuery oQuery)
