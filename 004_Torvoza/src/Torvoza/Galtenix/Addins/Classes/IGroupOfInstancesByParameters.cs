@@ -2,6 +2,9 @@ using System.Collections.Generic;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Languages;
+using Integration.Concepts;
+using Integration.Concepts.Model;
+using IExternalAttributeDefinition = Integration.Concepts.IExternalAttributeDefinition;
 
 namespace Torvoza.Galtenix.Addins.Classes
 {

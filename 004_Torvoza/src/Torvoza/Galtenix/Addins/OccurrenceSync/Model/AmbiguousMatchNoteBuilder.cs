@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Integration.Concepts;
+using Integration.Concepts.Model;
+using Integration.Concepts.Configurations;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {

@@ -2,6 +2,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Torvoza.Galtenix.Addins.Classes;
+using Integration.Concepts;
+using Integration.Concepts.Model;
+using Integration.Concepts.Configurations;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {
