@@ -61,6 +61,7 @@ namespace Desktop.Common.Configuration
             Bind(typeof(IFilterGroupProvider<>)).ToMethod(CreateFilterGroupProviderByType);
 
             Bind<IMessageBoxService>().To<MessageBoxService>();
+            Bind<Dialogs.ISaveFileDialogService>().To<Dialogs.SaveFileDialogService>();
 
             Bind(typeof(ISyncFilterResultViewModelFactoryT<,>)).To(typeof(SyncFilterResultViewModelFactory<,>));
 

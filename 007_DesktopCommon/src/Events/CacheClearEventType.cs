@@ -14,6 +14,15 @@ namespace Desktop.Common.Events
 
 		// The names the callers in other parts give the same caches.
 		EntityCache = NamedCache,
-		PropertyMapperCache = PropertyMapper
+		PropertyMapperCache = PropertyMapper,
+		// What the readers reload from the named caches (settings, view filters, sites, rooms,
+		// the toolbar's and the current view's data): cleared with them, and by the full clear
+		// that a settings change publishes.
+		SettingChanged = NamedCache,
+		ViewFilters = NamedCache,
+		CurrentView = NamedCache,
+		Site = NamedCache,
+		Room = NamedCache,
+		Toolbar = NamedCache
 	}
 }

@@ -42,3 +42,48 @@ namespace Desktop.Common.Lists
         }
     }
 }
+
+namespace Desktop.Common.Lists
+{
+    /// <summary>
+    /// The desktop's list pane: a parametric item list in a perspective, joined to the
+    /// perspective's scope; its items come from the builder the derived list gives.
+    /// </summary>
+    public abstract class ListViewModelBase<TItem, TVmItem> : ParametricItemListViewModelBase<TItem, TVmItem>
+        where TItem : DbParametricItem, new()
+        where TVmItem : ParametricItemListItemViewModelBase<TItem>
+    {
+        protected ListViewModelBase(
+            Mediator scope,
+            ParametricItemListConfiguration configuration,
+            IProject project,
+            IPerspectiveModule module,
+            IColumnBuilder<TItem> columnBuilder,
+            ITitleGenerationRules titleGenerationRules,
+            IParametricItemViewModelFactory<TItem, TVmItem> viewModelFactory,
+            IListExporter listExporter)
+            : base(configuration, columnBuilder, viewModelFactory, listExporter)
+        {
+            Scope = scope;
+            Project = project;
+            Module = module;
+            TitleGenerationRules = titleGenerationRules;
+        }
+
+        public Mediator Scope { get; }
+
+        protected IProject Project { get; }
+
+        protected IPerspectiveModule Module { get; }
+
+        protected ITitleGenerationRules TitleGenerationRules { get; }
+
+        /// <summary>The builder the list's items are read with.</summary>
+        protected abstract DbItemBuilder<TItem> GetBuilder();
+
+        protected override IItemsProvider<TItem> CreateItemsProvider()
+        {
+            return CreateDbItemsProvider(GetBuilder());
+        }
+    }
+}

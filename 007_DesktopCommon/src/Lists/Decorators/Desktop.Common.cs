@@ -566,7 +566,16 @@ namespace Desktop.Common.Toolbar.Controls
     public enum TabFocusBehavior
     {
         SwitchTabOnFocusChange = 0,
-        SkipSwitchTabOnFocusChange
+        SkipSwitchTabOnFocusChange,
+
+        // The names the callers in other parts give the same behaviours: the zero value, and the
+        // one the client's toolbar tests before it switches tabs (a tab that holds no focus of its
+        // own); keeping the current, fixed or manually chosen tab skips the switch.
+        Default = SwitchTabOnFocusChange,
+        Disabled = SwitchTabOnFocusChange,
+        KeepCurrent = SkipSwitchTabOnFocusChange,
+        Fixed = SkipSwitchTabOnFocusChange,
+        Manual = SkipSwitchTabOnFocusChange
     }
 
     /// <summary>
@@ -598,7 +607,12 @@ namespace Desktop.Common.Toolbar.Controls
         Image = Images,
         View = Views,
         BIM = Bim,
-        Firms = Firm
+        Firms = Firm,
+        // The import/export tabs of the perspectives.
+        ImportExport = Export,
+        Report = Export,
+        Reports = Export,
+        RoomTemplateImportExport = Export
     }
 }
 
