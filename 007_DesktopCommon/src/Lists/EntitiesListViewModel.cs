@@ -17,6 +17,7 @@ using System.Collections.ObjectModel;
 using Infrastructure.Notification;
 using Frontend.WPF.ViewModel;
 using Infrastructure.Extensions;
+using IAttributeDefinition = Infrastructure.ORM.IAttributeDefinition;
 
 namespace Desktop.Common.Lists
 {

@@ -7,7 +7,6 @@ using Frontend.Infrastructure.Commands;
 using Desktop.Common.PaneTitles;
 using Languages;
 using Frontend.Controls.WPF.Lists;
-using Desktop.Common.Lists.Decorators;
 
 namespace Desktop.Common.Lists
 {

@@ -1,11 +1,8 @@
+using Infrastructure.Notification;
 using System.Linq.Expressions;
 using Desktop.Common.FilterConditions;
-using Desktop.Common.Wrappers;
 using Domain;
-using Domain.Filters;
-using Domain.Filters.Conditions;
 using Frontend.Infrastructure;
-using Frontend.Infrastructure.Model.Column;
 using Frontend.Infrastructure.Notification;
 using Infrastructure;
 using Infrastructure.ORM;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using Desktop.Common.Lists;
-using Desktop.Common.Messages.Titles;
 using Desktop.Common.PaneTitles;
 using Domain;
 using Frontend.Controls.WPF.ContextMenu;

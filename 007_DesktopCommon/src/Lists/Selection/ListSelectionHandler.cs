@@ -11,7 +11,7 @@ using Infrastructure.ORM;
 
 namespace Desktop.Common.Lists.Selection
 {
-    public class ListSelectionHandler<TItem, TVmItem> where TItem : DbParametricItem where TVmItem : ParametricItemList.ParametricItemListItemViewModelBase<TItem>
+    public class ListSelectionHandler<TItem, TVmItem> where TItem : DbParametricItem where TVmItem : Frontend.Controls.WPF.ParametricItemList.ParametricItemListItemViewModelBase<TItem>
     {
         public ListSelectionHandler(ICollection<TVmItem> listItems, IMultipleSelectionListView listView, Mediator scope, Type ownerType)
         {
@@ -37,7 +37,7 @@ namespace Desktop.Common.Lists.Selection
         public void OnSelectionChanged(IList objects)
         {
             // Wait cursor only for more than 30 rows.
-            using (new WaitCursor(objects.Count > 30))
+            using (objects.Count > 30 ? new WaitCursor() : null)
             {
                 SelectedItems.Clear();
                 // Every object must be a TVmItem; the cast throws otherwise. Rows with a null Item

@@ -14,10 +14,6 @@ using Frontend.Infrastructure.Notification;
 
 using Infrastructure.ORM;
 using Infrastructure.ORM.Filter;
-using Infrastructure.ORM.Query;
-using Infrastructure.ORM.Query.Generation.Sql;
-using Infrastructure.ORM.Query.Generation.Sql.Logs;
-using Infrastructure.ORM.Query.Sorting;
 using Infrastructure.ORM.Property.Mapper;
 
 namespace Desktop.Common.Logs.LogEntries

@@ -1,0 +1,86 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Desktop.Common.Commands;
+using Desktop.Common.MainViews;
+using Frontend.Controls.WPF.ContextMenu;
+
+namespace Desktop.Common.ContextMenus
+{
+    /// <summary>
+    /// Builds a list's context menu for the selected items, in the order of the calls: commands
+    /// (see CommandMenuItemDescriptor), separators, submenus and entries made by the caller.
+    /// Separators at the start or the end, or next to another, are left out.
+    /// </summary>
+    public class ContextMenuItemsProvider
+    {
+        private readonly IEnumerable selection;
+        private readonly IPerspectiveModule module;
+        private readonly List<IContextMenuItemDescriptor> descriptors = new List<IContextMenuItemDescriptor>();
+
+        public ContextMenuItemsProvider(IEnumerable selection, IPerspectiveModule module)
+        {
+            this.selection = selection;
+            this.module = module;
+        }
+
+        public ContextMenuItemsProvider Add(IDesktopCommand command, Action<ContextMenuItemViewModel> configure = null)
+        {
+            descriptors.Add(new CommandMenuItemDescriptor(command, selection, false, configure));
+            return this;
+        }
+
+        /// <summary>Shown even when the command cannot run now (then disabled).</summary>
+        public ContextMenuItemsProvider AddAlways(IDesktopCommand command, Action<ContextMenuItemViewModel> configure = null)
+        {
+            descriptors.Add(new CommandMenuItemDescriptor(command, selection, true, configure));
+            return this;
+        }
+
+        public ContextMenuItemsProvider AddIf(bool condition, IDesktopCommand command, Action<ContextMenuItemViewModel> configure = null)
+        {
+            return condition ? Add(command, configure) : this;
+        }
+
+        public ContextMenuItemsProvider AddSeparator()
+        {
+            descriptors.Add(new SeparatorMenuItemDescriptor());
+            return this;
+        }
+
+        /// <summary>A submenu built by the caller on a provider for the same selection.</summary>
+        public ContextMenuItemsProvider AddSubMenu(string title, Func<ContextMenuItemsProvider, ContextMenuItemsProvider> build)
+        {
+            descriptors.Add(new SubMenuItemDescriptor(title, build(new ContextMenuItemsProvider(selection, module))));
+            return this;
+        }
+
+        public ContextMenuItemsProvider AddExistingViewModel(ContextMenuItemViewModel viewModel)
+        {
+            descriptors.Add(new ManualCreatedMenuItemDescriptor(viewModel));
+            return this;
+        }
+
+        public IList<ContextMenuItemViewModel> GetMenuItems()
+        {
+            var items = new List<ContextMenuItemViewModel>();
+            foreach (var item in descriptors.Where(d => d.ShouldShow).Select(d => d.CreateMenuItemViewModel()))
+            {
+                if (item.IsSeparator && (items.Count == 0 || items.Last().IsSeparator))
+                {
+                    continue;
+                }
+
+                items.Add(item);
+            }
+
+            if (items.Count > 0 && items.Last().IsSeparator)
+            {
+                items.RemoveAt(items.Count - 1);
+            }
+
+            return items;
+        }
+    }
+}
