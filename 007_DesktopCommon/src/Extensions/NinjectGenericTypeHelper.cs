@@ -10,7 +10,7 @@ namespace Desktop.Common.Extensions
     /// </summary>
     public static class NinjectGenericTypeHelper
     {
-        public static Type GetEntityType(Type listType)
+        public static Type GetEntityType(this Type listType)
         {
             return GetDomainEntityTypeFromGenericTypeArgs(GetFirstBaseTypeWithGenericArgs(listType));
         }

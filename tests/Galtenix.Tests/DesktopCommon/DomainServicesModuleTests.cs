@@ -41,6 +41,7 @@ namespace Galtenix.Tests.DesktopCommon
             // The modules of the client's list that build so far, in its order.
             kernel = new StandardKernel(
                 new LegacyInfrastructureNinjectModule(),
+                new DomainNinjectModule(),
                 new DomainServicesNinjectModule(),
                 new DatabaseNinjectModule(),
                 new IntegrationIfcNinjectModule(),

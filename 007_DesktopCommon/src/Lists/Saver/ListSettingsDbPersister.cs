@@ -24,9 +24,9 @@ namespace Desktop.Common.Lists.Saver
                 Value("key").BindTo(x => x.Key);
                 Value("name").BindTo(x => x.Name);
                 Value("type").BindTo(x => x.Type);
-                Value("columns").BindTo(x => x.Columns).WithAttributeType(new AttributeType(AttributeStorageType.StringList,
+                Value("columns").BindTo(x => x.Columns).WithAttributeType(new AttributeType(AttributeStorageType.Array,
                     AttributeDataType.String));
-                Value("widths").BindTo(x => x.Widths).WithAttributeType(new AttributeType(AttributeStorageType.StringList,
+                Value("widths").BindTo(x => x.Widths).WithAttributeType(new AttributeType(AttributeStorageType.Array,
                     AttributeDataType.Integer));
                 Value("username").BindTo(x => x.Username);
             }
@@ -103,14 +103,14 @@ namespace Desktop.Common.Lists.Saver
             var persister = new DbItemPersisterBase<ListSetting>(DbItemMapperManager.GetInstance<ListSetting>(), executer);
             persister.Save(setting);
 
-            // After saving, the definitions are brought in line with the stored layout. Fixed
-            // columns that were left out become optional.
-            definitions.Where(d => d.IsIncluded == false && d.IncludeOption == ListViewColumnIncludeOption.Fixed).ForEach(d => d.IncludeOption = ListViewColumnIncludeOption.Optional);
+            // After saving, the definitions are brought in line with the stored layout. Columns
+            // shown by default (fixed) that were left out become optional (off by default).
+            definitions.Where(d => d.IsIncluded == false && d.IncludeOption == ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON).ForEach(d => d.IncludeOption = ListViewColumnIncludeOption.OPTIONAL_DEFAULT_OFF);
 
             var columnsToChange = definitions.Where(d => d.IsIncluded).AsList();
-            // Included columns become fixed, and their current position and width become the new
+            // Included columns become fixed (on by default), and their current position and width become the new
             // defaults.
-            columnsToChange.Where(d => d.IncludeOption == ListViewColumnIncludeOption.Optional).ForEach(d => d.IncludeOption = ListViewColumnIncludeOption.Fixed);
+            columnsToChange.Where(d => d.IncludeOption == ListViewColumnIncludeOption.OPTIONAL_DEFAULT_OFF).ForEach(d => d.IncludeOption = ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON);
 
             columnsToChange.ForEach(d => d.DefaultPosition = d.CurrentPosition);
             columnsToChange.ForEach(d => d.DefaultWidth = d.CurrentWidth);
@@ -180,9 +180,9 @@ namespace Desktop.Common.Lists.Saver
                 var defColumn = currentSettings[defColumnIndex];
                 column.CurrentPosition = column.DefaultPosition = defColumnIndex + 1;
                 column.IsIncluded = true;
-                if (column.IncludeOption == ListViewColumnIncludeOption.Optional)
+                if (column.IncludeOption == ListViewColumnIncludeOption.OPTIONAL_DEFAULT_OFF)
                 {
-                    column.IncludeOption = ListViewColumnIncludeOption.Fixed;
+                    column.IncludeOption = ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON;
                 }
                 // A stored width of zero or less keeps the column's existing default width.
                 var width = defColumn.Item2 > 0 ? defColumn.Item2 : column.DefaultWidth;
@@ -190,8 +190,8 @@ namespace Desktop.Common.Lists.Saver
             }
             else
             {
-                if (column.IncludeOption == ListViewColumnIncludeOption.Fixed)
-                    column.IncludeOption = ListViewColumnIncludeOption.Optional;
+                if (column.IncludeOption == ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON)
+                    column.IncludeOption = ListViewColumnIncludeOption.OPTIONAL_DEFAULT_OFF;
             }
         }
 
