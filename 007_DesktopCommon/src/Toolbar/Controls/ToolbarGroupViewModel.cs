@@ -10,7 +10,7 @@ namespace Desktop.Common.Toolbar.Controls
     /// A group of toolbar buttons with a header; hidden when no button can be visible.
     /// ButtonScaleLimit is the number of buttons the ribbon shows large before it scales them down.
     /// </summary>
-    public class ToolbarGroupViewModel : IToolbarGroupViewModel
+    public class ToolbarGroupViewModel : Frontend.WPF.PropertyChanged.PropertyChangedImpl, IToolbarGroupViewModel
     {
         public ToolbarGroupViewModel(IEnumerable<ToolbarButtonViewModel> buttons, int buttonScaleLimit = 0, IVisibilityRules visibilityRules = null)
         {
