@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Domain.ChangeLog;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.Lists;
 using Frontend.Infrastructure;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Frontend.WPF.Dialogs.ValueInput;
 
 namespace Desktop.Common.Dialogs.EntitySelection.Multiple.Setup.WithDropdown
 {
