@@ -65,6 +65,7 @@ using Squirrel;
 
 using Frontend.Infrastructure.DI;
 using Application = System.Windows.Application;
+using EnableThemingInScope = Vulcan.EnableThemingInScope;
 
 namespace Galtenix.Client
 {

@@ -49,7 +49,7 @@ namespace Galtenix.Client
             var registryDisable = Registry.GetValue(@"HKEY_CURRENT_USER\Software\galtenix", "DisableAutoUpdate", string.Empty) as string;
             // When this disables updating, the constructor returns early and rootDir keeps its
             // default of null.
-            Enabled = ShouldAutoUpdate(registryDisable, ref disableReason);
+            Enabled = ShouldAutoUpdate(registryDisable, out disableReason);
 
             if (!Enabled)
             {

@@ -66,7 +66,7 @@ namespace galteNix.Exe
             // is never entered and only cleanup runs.
             try
             {
-                Torvoza.Galtenix.ClientWarmUp.StartProfiling();
+                Desktop.Common.CommonWarmUp.StartProfiling();
                 // The macro compiler is set before any other runtime call that might compile a
                 // macro.
                 VulcanRTFuncs.Functions.SetMacroCompiler(typeof(NoMacroCompiler));

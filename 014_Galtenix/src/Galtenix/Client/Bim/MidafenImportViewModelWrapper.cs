@@ -22,6 +22,8 @@ using Integration.Ifc;
 using Ifc.Base;
 using Languages;
 using Torvoza.Galtenix.Classes;
+using Domain.Services;
+using IProject = Domain.IProject;
 
 namespace Galtenix.Client.Bim
 {

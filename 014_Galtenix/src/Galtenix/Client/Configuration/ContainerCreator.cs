@@ -79,7 +79,7 @@ namespace Galtenix.Client.Configuration
         /// Returns a new binding wrapper each call, but around the same shared kernel, so
         /// singletons are shared across all returned containers.
         /// </summary>
-        public IContainerBinding CreateContainer()
+        public IContainer CreateContainer()
         {
             return ContainerFactory.Create(Kernel);
         }

@@ -11,6 +11,7 @@ using Integration.Concepts.Import.SystemImporter;
 using Integration.Office;
 using Ninject.Modules;
 using Integration.Concepts.Import.Classifications;
+using OccurrenceImportAttributesFactory = Integration.Concepts.Import.OccurrenceImporter.OccurrenceImportAttributesFactory;
 
 namespace Galtenix.Client.Configuration
 {

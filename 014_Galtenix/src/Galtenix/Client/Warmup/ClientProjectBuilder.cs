@@ -6,6 +6,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Services;
 using Torvoza.Galtenix.SQL;
+using cSQLConnection = Torvoza.Galtenix.SQL.cSQLConnection;
 
 namespace Galtenix.Client.Warmup
 {

@@ -10,6 +10,13 @@ using Languages;
 namespace Galtenix.Client.MainViews.RoomTemplates
 {
     /// <summary>
+    /// The group of one equipment list type on the room templates' occurrence tab (plain or finishes list).
+    /// </summary>
+    internal interface IRoomTemplateEquipmentListToolbarGroup : IToolbarGroupViewModel
+    {
+    }
+
+    /// <summary>
     /// Exported as non-shared, so every resolution yields a new group; one is built for each
     /// equipment list type the user may edit.
     /// </summary>

@@ -7,6 +7,13 @@ using Desktop.Rooms.Commands;
 namespace Galtenix.Client.MainViews.Rooms
 {
 	/// <summary>
+	/// The equipment group of one list type on the rooms' equipment tab (plain or finishes list).
+	/// </summary>
+	internal interface IEquipmentListToolbarGroup : IToolbarGroupViewModel
+	{
+	}
+
+	/// <summary>
 	/// Button group for adding equipment to a list type. The add-to-room button comes first,
 	/// followed by create and delete buttons for that list.
 	/// </summary>

@@ -3,6 +3,8 @@ using Domain;
 using Infrastructure.Preferences;
 using Frontend.WPF.ViewModel;
 using Torvoza.Galtenix.Classes;
+using IProject = Domain.IProject;
+using IUser = Domain.IUser;
 
 namespace Galtenix.Client.Shell.Home
 {
