@@ -257,6 +257,12 @@ namespace Vulcan.VO
 		public override __Usual CurrentText { get; set; } = "";
 	}
 
+	/// <summary>VO's extended combo box (items with images); here a plain ComboBox.</summary>
+	public class ComboBoxEx : ComboBox
+	{
+		public ComboBoxEx(params __Usual[] args) : base(args) { }
+	}
+
 	public class TabControl : TextControl
 	{
 		readonly List<object[]> _pages = new List<object[]>();

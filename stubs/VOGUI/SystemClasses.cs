@@ -1,5 +1,6 @@
 // Stand-in for the VO system classes that the GUI code uses (HyperLabel, FieldSpec, DataField, OleAutoObject):
-// they keep their names, captions, descriptions and field types for the code to read back.
+// they keep their names, captions, descriptions and field types for the code to read back. FileSpec looks
+// its file up on the file system.
 using Vulcan;
 
 namespace Vulcan.VO
@@ -18,6 +19,14 @@ namespace Vulcan.VO
 			Caption = Arg(args, 1); Description = Arg(args, 2); HelpContext = Arg(args, 3);
 		}
 		public static implicit operator HyperLabel(__Usual u) => (HyperLabel)u.ToObject();
+	}
+
+	/// <summary>VO's FileSpec: a file by its path; Find tells whether the file is there.</summary>
+	public class FileSpec : VObject
+	{
+		readonly string _path;
+		public FileSpec(params __Usual[] args) { _path = Str(args, 0); }
+		public virtual bool Find() => System.IO.File.Exists(_path);
 	}
 
 	public class FieldSpec : VObject

@@ -179,13 +179,21 @@ namespace VulcanRTFuncs
 		public static __Array ASort(__Array a) => ASort(a, __Usual._NIL, __Usual._NIL, __Usual._NIL);
 		public static __Array ASort(__Array a, __Usual start, __Usual count, __Usual cb)
 		{
+			Codeblock block = cb.IsNil ? null : (Codeblock)cb;
+			return ASort(a, start, count, block == null ? null : (Func<__Usual, __Usual, bool>)((x, y) => (bool)block.Eval(x, y)));
+		}
+		/// <summary>ASort as the Clipper calling convention passes it: array, start, count, code block.</summary>
+		public static __Array ASort(params __Usual[] args)
+			=> ASort((__Array)args[0], args.Length > 1 ? args[1] : __Usual._NIL, args.Length > 2 ? args[2] : __Usual._NIL, args.Length > 3 ? args[3] : __Usual._NIL);
+		/// <summary>ASort with the order given as a function that is true when its first argument comes first.</summary>
+		public static __Array ASort(__Array a, __Usual start, __Usual count, Func<__Usual, __Usual, bool> comesFirst)
+		{
 			if (a == null) return null;
 			int s = start.IsNil ? 1 : (int)start;
 			int n = count.IsNil ? (int)a.Length - s + 1 : Math.Min((int)count, (int)a.Length - s + 1);
 			if (n <= 1) return a;
-			Codeblock block = cb.IsNil ? null : (Codeblock)cb;
-			Comparison<__Usual> cmp = block == null ? (Comparison<__Usual>)((x, y) => x.CompareTo(y))
-				: (x, y) => (bool)block.Eval(x, y) ? -1 : (bool)block.Eval(y, x) ? 1 : 0;
+			Comparison<__Usual> cmp = comesFirst == null ? (Comparison<__Usual>)((x, y) => x.CompareTo(y))
+				: (x, y) => comesFirst(x, y) ? -1 : comesFirst(y, x) ? 1 : 0;
 			// A stable merge of the range, so that equal elements keep their order as in VO.
 			var range = new List<__Usual>();
 			for (int i = 0; i < n; i++) range.Add(a[s - 1 + i]);

@@ -22,6 +22,9 @@ namespace Vulcan
 		public static string SubStr(this string s, long start, long count) => Functions.SubStr(s, start, count);
 		public static string StrTran(this string s, string search, string replace) => Functions.StrTran(s, search, replace);
 		public static string StrTran(this string s, string search, string replace, __Usual start, __Usual count) => Functions.StrTran(s, search, replace, start, count);
+		/// <summary>a.ASort(start, count, (x, y) => x comes first); null start/count are NIL.</summary>
+		public static __Array ASort(this __Array a, object start, object count, System.Func<__Usual, __Usual, bool> comesFirst)
+			=> Functions.ASort(a, new __Usual(start), new __Usual(count), comesFirst);
 		/// <summary>VO's Empty() of any value; a null object is empty.</summary>
 		public static bool Empty(this object o) => o is __Usual u ? u.IsEmpty : new __Usual(o).IsEmpty;
 	}

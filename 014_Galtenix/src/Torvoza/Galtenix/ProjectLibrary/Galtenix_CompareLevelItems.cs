@@ -21,7 +21,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 	/// </summary>
 	public class RoomsInDbNotInModel : IfcCompareLevelItem
 	{
-		public override Vulcan.Array Items
+		public override Vulcan.__Array Items
 		{
 			// A new reader is built on every get, so each read of Items queries the project again
 			// rather than returning a cached array.
@@ -39,7 +39,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 	/// </summary>
 	public class SpacesInModelNotInDb : IfcCompareLevelItem
 	{
-		public override Vulcan.Array Items
+		public override Vulcan.__Array Items
 		{
 			get
 			{
@@ -56,7 +56,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 	/// </summary>
 	public class SpacesInModelWithDupicateNames : IfcCompareLevelItem
 	{
-		public override Vulcan.Array Items
+		public override Vulcan.__Array Items
 		{
 			get
 			{

@@ -26,7 +26,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 			this.Initialize(oOwner, oProject, lMultiple, cWhereCondition, lAllProjects, null);
 		}
 
-		public RoomChooseDialog(Window oOwner, Torvoza.Galtenix.Classes.Project oProject, bool lMultiple, string cWhereCondition, bool lAllProjects, Vulcan.Array aWhereParams)
+		public RoomChooseDialog(Window oOwner, Torvoza.Galtenix.Classes.Project oProject, bool lMultiple, string cWhereCondition, bool lAllProjects, Vulcan.__Array aWhereParams)
 			: base(oOwner, oProject, lMultiple)
 		{
 			this.Initialize(oOwner, oProject, lMultiple, cWhereCondition, lAllProjects, aWhereParams);
@@ -36,7 +36,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 		/// Shared by all three constructors; a missing where condition and missing parameters
 		/// arrive as an empty string and null.
 		/// </summary>
-		private void Initialize(Window oOwner, Project oProject, bool lMultiple, string cWhereCondition, bool lAllProjects, Vulcan.Array aWhereParams)
+		private void Initialize(Window oOwner, Project oProject, bool lMultiple, string cWhereCondition, bool lAllProjects, Vulcan.__Array aWhereParams)
 		{
 			// Deleted rooms are always excluded, either appended with "and" to the caller's
 			// condition or used alone when the condition is empty.
