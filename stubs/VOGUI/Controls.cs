@@ -113,6 +113,8 @@ namespace Vulcan.VO
 	public class rightSLE : SingleLineEdit
 	{
 		public rightSLE(params __Usual[] args) : base(args) { }
+		/// <summary>The Enter key's hook that the program's search edits override; no key reaches it here.</summary>
+		public virtual int ProcessEnter(params __Usual[] args) => 0;
 	}
 
 	public class MultiLineEdit : Edit

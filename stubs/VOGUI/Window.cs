@@ -56,6 +56,13 @@ namespace Vulcan.VO
 		public virtual __Usual Enable(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual Disable(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual SetFocus(params __Usual[] args) => __Usual._NIL;
+		// Members that the program's dialog windows (dialogs, split and data windows hosted by
+		// VulcanDialogService as IVulcanDialog) override.
+		public virtual System.EventHandler<int> DialogClosingEvent { get; set; }
+		public virtual void Focus() => SetFocus();
+		public unsafe virtual System.IntPtr GetHandle() => (System.IntPtr)Handle();
+		public virtual string GetCaption() => Caption;
+		public virtual __Usual EndDialog(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual Update(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual Repaint(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual Invalidate(params __Usual[] args) => __Usual._NIL;
@@ -173,14 +180,10 @@ namespace Vulcan.VO
 		public bool IsModal { get; }
 		public unsafe void* __lpfnOldDlgProc;
 		public DialogWindow(params __Usual[] args) : base(args) { IsModal = Arg(args, 2).ToObject() is bool b && b; }
-		public virtual __Usual EndDialog(params __Usual[] args) { Result = Arg(args, 0); return __Usual._NIL; }
+		public override __Usual EndDialog(params __Usual[] args) { Result = Arg(args, 0); return __Usual._NIL; }
 		public virtual __Usual ExecModal(params __Usual[] args) => __Usual._NIL;
 
-		// Members that the program's dialogs override (IVulcanDialog, progress and tree dialogs).
-		public virtual System.EventHandler<int> DialogClosingEvent { get; set; }
-		public virtual void Focus() => SetFocus();
-		public unsafe virtual System.IntPtr GetHandle() => (System.IntPtr)Handle();
-		public virtual string GetCaption() => Caption;
+		// Members that the program's dialogs override (progress and tree dialogs).
 		public virtual __Array Fields { get; } = new __Array();
 		public virtual __Array Values { get; set; } = new __Array();
 		public virtual __Array Id { get; } = new __Array();
