@@ -30,7 +30,7 @@ public class ReportViewWindow : FixedSplitWindow
     private bool lShowOption;
     private IList<ExcelExportWizard> oExportWizards;
 
-    public override void CreateReportCopy()
+    public virtual void CreateReportCopy()
     {
         Report oReport = (Report)Usual.ToObject(oTreeWindow.GetSelectedItem().Value);
 
@@ -83,13 +83,13 @@ public class ReportViewWindow : FixedSplitWindow
     /// The copy is edited before it is placed in the tree; it is added only if the edit dialog is
     /// confirmed.
     /// </summary>
-    public override void CreateExcelExportCopy()
+    public virtual void CreateExcelExportCopy()
     {
         ExcelExport oExport = (ExcelExport)Usual.ToObject(oTreeWindow.GetSelectedItem().Value);
         EditExcelExport(oExport.CreateCopy());
     }
 
-    public override void EditExcelExport()
+    public virtual void EditExcelExport()
     {
         EditExcelExport((ExcelExport)Usual.ToObject(oTreeWindow.GetSelectedItem().Value));
     }
@@ -155,13 +155,13 @@ public class ReportViewWindow : FixedSplitWindow
         return base.Destroy();
     }
 
-    public override void EditCurrentReport()
+    public virtual void EditCurrentReport()
     {
         Report oReport = (Report)Usual.ToObject(oTreeWindow.GetSelectedItem().Value);
         EditReport(oReport);
     }
 
-    public override void DeleteExcelExport()
+    public virtual void DeleteExcelExport()
     {
         oTreeWindow.DeleteLevelItem();
     }
@@ -234,9 +234,9 @@ public class ReportViewWindow : FixedSplitWindow
         }
     }
 
-    public override bool ShowOption { set { lShowOption = value; } }
+    public virtual bool ShowOption { set { lShowOption = value; } }
 
-    public override ReportViewOptionWindow OptionWindow { get { return oOptionWindow; } }
+    public virtual ReportViewOptionWindow OptionWindow { get { return oOptionWindow; } }
 
     public override void LevelItemChanged(LevelItem oLevelItem)
     {
@@ -389,7 +389,7 @@ public class ReportViewWindow : FixedSplitWindow
         }
     }
 
-    public override void ReloadMidafen2ExcelExports()
+    public virtual void ReloadMidafen2ExcelExports()
     {
         oTreeWindow.ReloadMidafen2ExcelExports();
     }

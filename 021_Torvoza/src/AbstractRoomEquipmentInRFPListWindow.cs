@@ -338,11 +338,11 @@ __Usual uReturn;
 
         #region ClassCode
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override  void _AddToolbar(params __Usual[] args)
+        public virtual  void _AddToolbar(params __Usual[] args)
             
         {
         }
-        public override  void Export2Word()
+        public virtual  void Export2Word()
             
         {
             if (!Functions.Empty((object)oFlatWindow)) 
@@ -357,7 +357,7 @@ __Usual uReturn;
 			Library.Functions.DebugOutput("ERROR - must be overwritten");
 		}
 
-		public override  void Export2Excel()
+		public virtual  void Export2Excel()
             
 		{
             if (!Functions.Empty((object)oFlatWindow)) 
@@ -392,7 +392,7 @@ oEvent = default(__Usual);
 			return result;
 		}
 
-		public override Boolean HasChanged
+		public virtual Boolean HasChanged
             
 		{
 			get
@@ -424,7 +424,7 @@ oEvent = default(__Usual);
         }
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-		public override bool Save(params __Usual[] args)
+		public virtual bool Save(params __Usual[] args)
             
 		{
 			return (!Functions.Empty((object)oFlatWindow)) ? oFlatWindow.Save() : false;

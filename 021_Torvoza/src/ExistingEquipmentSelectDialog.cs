@@ -18,13 +18,13 @@ public class ExistingEquipmentSelectDialog : Vo.Library.ResizableDialog
     protected bool lEnterPressedOnSearch;
 
     [ClipperCallingConvention(new string[] { })]
-    public override void Cancel(params __Usual[] args)
+    public virtual void Cancel(params __Usual[] args)
     {
         this.EndDialog(0);
     }
 
     [ClipperCallingConvention(new string[] { "uControl", "cArticleNo" })]
-    public override __Usual Search(params __Usual[] args)
+    public virtual __Usual Search(params __Usual[] args)
     {
         __Usual uControl = args.Length > 0 ? args[0] : new __Usual();
         __Usual cArticleNo = args.Length > 1 ? args[1] : new __Usual();
@@ -87,7 +87,7 @@ public class ExistingEquipmentSelectDialog : Vo.Library.ResizableDialog
         return result;
     }
 
-    public override Torvoza.Galtenix.Classes.ExistingArticle ExistingArticle
+    public virtual Torvoza.Galtenix.Classes.ExistingArticle ExistingArticle
     {
         get
         {
@@ -96,7 +96,7 @@ public class ExistingEquipmentSelectDialog : Vo.Library.ResizableDialog
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void Ok(params __Usual[] args)
+    public virtual void Ok(params __Usual[] args)
     {
         oExistingArticle = (Torvoza.Galtenix.Classes.ExistingArticle)this.oListWin.GetSelectedDBRecord();
 

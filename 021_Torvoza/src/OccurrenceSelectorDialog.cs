@@ -2,7 +2,7 @@
 public class OccurrenceSelectorDialog : Vo.Library.ListSelectorDialog
 {
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-	public override Vulcan.__Array GetSelectedOccurrence(params Vulcan.__Usual[] a)
+	public virtual Vulcan.__Array GetSelectedOccurrence(params Vulcan.__Usual[] a)
 	{
 		Vulcan.__Array result;
 		Vulcan.VO.ListViewItem navigatableItem = GetSelectedItem;

@@ -22,7 +22,7 @@ public class PurchaseViewWindow : FixedSplitWindow
 	protected bool lDragFirst;
 
 	[ClipperCallingConvention(new string[] { "oWin" })]
-	public override __Usual StartDrag(params __Usual[] a)
+	public virtual __Usual StartDrag(params __Usual[] a)
 	{
 		__Usual oWin = default(__Usual);
 		if (a != null && a.Length > 0)

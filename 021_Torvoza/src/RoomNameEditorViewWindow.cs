@@ -19,7 +19,7 @@ public class RoomNameEditorViewWindow : FixedSplitWindow, IVulcanDialog
 	/// Gives every selected room the name and description chosen in the dialog. Nothing happens
 	/// when no rooms are selected or the dialog result is not 1.
 	/// </summary>
-	public override void EditRoomNames(params __Usual[] a)
+	public virtual void EditRoomNames(params __Usual[] a)
 	{
 		__Array aRooms;
 		__Array aDesc;
@@ -103,7 +103,7 @@ public class RoomNameEditorViewWindow : FixedSplitWindow, IVulcanDialog
 	/// the room list goes to the name list, and previous from the name list goes to the room list.
 	/// A window not in the list leaves focus unchanged.
 	/// </summary>
-	public override __Usual OnTabKey(params __Usual[] a)
+	public virtual __Usual OnTabKey(params __Usual[] a)
 	{
 		__Usual result;
 		__Usual oWin = default(__Usual);
@@ -170,7 +170,7 @@ public class RoomNameEditorViewWindow : FixedSplitWindow, IVulcanDialog
 		return result;
 	}
 
-	public override void RoomNameChanged(RoomNameRecordCommon oName, bool lForce)
+	public virtual void RoomNameChanged(RoomNameRecordCommon oName, bool lForce)
 	{
 		// An empty record is ignored unless lForce is set, in which case the room list is cleared.
 		if (Functions.Empty(__Usual.op_Implicit(oName)) && (lForce==false)) return ;
@@ -193,7 +193,7 @@ public class RoomNameEditorViewWindow : FixedSplitWindow, IVulcanDialog
 		}
 	}
 
-	public override void RefreshDescriptions()
+	public virtual void RefreshDescriptions()
 	{
 		oDescList.RefreshListView();
 	}

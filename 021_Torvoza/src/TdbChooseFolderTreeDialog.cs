@@ -22,7 +22,7 @@ protected __Array aLevels;
 
 
 [ClipperCallingConvention(new string[] { })]
-public override void Add(params __Usual[] u)
+public virtual void Add(params __Usual[] u)
 {
 	oTreeWindow.Add();
 }
@@ -33,7 +33,7 @@ public override __Array SelectedLevels
 }
 
 [ClipperCallingConvention(new string[] { })]
-public override void Ok(params __Usual[] u)
+public virtual void Ok(params __Usual[] u)
 {
 	// The selected leaf levels are copied in before closing, so SelectedLevels stays empty after
 	// Cancel.
@@ -44,7 +44,7 @@ public override void Ok(params __Usual[] u)
 
 
 [ClipperCallingConvention(new string[] { })]
-public override void Cancel(params __Usual[] u)
+public virtual void Cancel(params __Usual[] u)
 {
 	// A result of 0 leaves aLevels as it was.
 	this.EndDialog(0);
@@ -52,7 +52,7 @@ public override void Cancel(params __Usual[] u)
 
 
 [ClipperCallingConvention(new string[] { })]
-public override void Remove(params __Usual[] u)
+public virtual void Remove(params __Usual[] u)
 {
 	((SelectedLevelItemTreeWindow)this.oSelectedTreeWindow).Remove();
 }

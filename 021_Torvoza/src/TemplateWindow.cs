@@ -22,7 +22,7 @@ public abstract class TemplateWindow : FixedSplitWindow
   #region Methods
 
   [ClipperCallingConvention(new string[] { "oArticle", "oWin" })]
-  public override __Usual ArticleMenuOpenArticle(params __Usual[] a)
+  public virtual __Usual ArticleMenuOpenArticle(params __Usual[] a)
   {
     __Usual Retval = default(__Usual), oArticle = default(__Usual), oWin = default(__Usual);
     if (a != null && a.Length > 0)
@@ -51,7 +51,7 @@ public abstract class TemplateWindow : FixedSplitWindow
   }
 
   [ClipperCallingConvention(new string[] { })]
-  public override void OpenDependentRooms(params __Usual[] a)
+  public virtual void OpenDependentRooms(params __Usual[] a)
   {
   }
 
@@ -65,7 +65,7 @@ public abstract class TemplateWindow : FixedSplitWindow
 
   #region Functions
   [ClipperCallingConvention(new string[] { })]
-  public override void Edit(params __Usual[] a)
+  public virtual void Edit(params __Usual[] a)
   {
     StandardRoom oRoom = (StandardRoom)this.oListWindow.GetSelectedDBRecord();
 
@@ -98,13 +98,13 @@ public abstract class TemplateWindow : FixedSplitWindow
   }
 
   [ClipperCallingConvention(new string[] { })]
-  public override void NoteChanged(params __Usual[] a)
+  public virtual void NoteChanged(params __Usual[] a)
   {
     oListWindow.UpdateSelectedItems();
   }
 
   [ClipperCallingConvention(new string[] { "oItem" })]
-  public override __Usual ChangeRoom(params  __Usual[] a)
+  public virtual __Usual ChangeRoom(params  __Usual[] a)
   {
     __Usual Retval = default(__Usual);
     __Usual oItem = default(__Usual);
@@ -115,7 +115,7 @@ public abstract class TemplateWindow : FixedSplitWindow
   }
 
   [ClipperCallingConvention(new string[] { })]
-  public override __Usual EndWindowParent(params  __Usual[] a)
+  public virtual __Usual EndWindowParent(params  __Usual[] a)
   {
     this.EndWindow();
     __Usual Retval = __Usual._NIL;

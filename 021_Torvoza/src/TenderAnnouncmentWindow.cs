@@ -299,7 +299,7 @@ public class TenderChooseOccurrencsDialog : ResizableDialog {
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void SearchRoomAdvanced(params __Usual[] a) {
+	public virtual void SearchRoomAdvanced(params __Usual[] a) {
 		RoomSearchViewWindow oW;
 		oW = new RoomSearchViewWindow(__Usual.op_Implicit(this), oProject);
 		oW.Show(3);
@@ -316,14 +316,14 @@ public class TenderChooseOccurrencsDialog : ResizableDialog {
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override __Usual Cancel(params __Usual[] a) {
+	public virtual __Usual Cancel(params __Usual[] a) {
 		// Result 0 makes the caller skip saving; OK's 1 starts it.
 		EndDialog(0);
 		return __Usual._NIL;
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void ClearSearchRoomAdvanced(params __Usual[] a) {
+	public virtual void ClearSearchRoomAdvanced(params __Usual[] a) {
 		oGEC.SetMethodResult(new __Symbol("SEARCHROOMADVANCED"), "", "");
 		oTender.RoomFilter = null;
 		oArticleWin.Load(oTender, true);
@@ -335,12 +335,12 @@ public class TenderChooseOccurrencsDialog : ResizableDialog {
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override __Usual OK(params __Usual[] a) {
+	public virtual __Usual OK(params __Usual[] a) {
 		EndDialog(1);
 		return __Usual._NIL;
 	}
 
-	public override __Array Occurrences {
+	public virtual __Array Occurrences {
 		// Returns every row the chooser holds, checked or not.
 		get { return oArticleWin.Items; }
 	}

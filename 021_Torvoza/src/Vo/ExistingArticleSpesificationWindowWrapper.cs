@@ -19,14 +19,14 @@ namespace Vo
 		/// <summary>
 		/// Ends with 0 and saves nothing; OK saves first and ends with 1.
 		/// </summary>
-		public override __Usual Cancel(params __Usual[] args)
+		public virtual __Usual Cancel(params __Usual[] args)
 		{
 			EndDialog((__Usual)0);
 			__Usual retVal = __Usual._NIL;
 			return retVal;
 		}
 
-		public override __Usual OK(params __Usual[] args)
+		public virtual __Usual OK(params __Usual[] args)
 		{
 			oWin.Save();
 			EndDialog((__Usual)1);

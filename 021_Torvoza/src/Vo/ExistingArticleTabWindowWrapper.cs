@@ -13,14 +13,14 @@ namespace Vo
 	{
 		protected ExistingArticleTabWindow oWin;
 
-		public override __Usual Cancel(params __Usual[] args)
+		public virtual __Usual Cancel(params __Usual[] args)
 		{
 			EndDialog((__Usual)0);
 			__Usual retVal = __Usual._NIL;
 			return retVal;
 		}
 
-		public override __Usual OK(params __Usual[] args)
+		public virtual __Usual OK(params __Usual[] args)
 		{
 			DbItemTabWindow ablespenn = oWin;
 			// Saves before EndDialog(1), so the dialog result 1 follows a save.
@@ -36,7 +36,7 @@ namespace Vo
 			return retVal;
 		}
 
-		public override bool Save(params __Usual[] args)
+		public virtual bool Save(params __Usual[] args)
 		{
 			// Uses SaveAll on the tab window, which differs from the Save call made by OK.
 			bool retVal = oWin.SaveAll();

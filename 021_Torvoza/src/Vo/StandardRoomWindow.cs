@@ -28,24 +28,24 @@ namespace Vo
 			oStandardRoomTabWindow.ChangeRoom(oRoom);
 		}
 
-		public override __Usual ListViewSelectionChanged(params __Usual[] args)
+		public virtual __Usual ListViewSelectionChanged(params __Usual[] args)
 		{
 			__Usual retVal = __Usual._NIL;
 			return retVal;
 		}
 
 
-		public override void Search(string cSearchText)
+		public virtual void Search(string cSearchText)
 		{
 			oStandardRoomSelector.Search(cSearchText);
 		}
 
-		public override void SetFocusInQuickSearch()
+		public virtual void SetFocusInQuickSearch()
 		{
 			oQuickSearchWindow.SetFocusInQuickSearch();
 		}
 
-		public override void AddStandardRoom()
+		public virtual void AddStandardRoom()
 		{
 			// Creates a room with ID 0 and adds it to the list only after the save succeeds.
 			StandardRoom oRoom = new StandardRoom(0, oProject);
@@ -56,7 +56,7 @@ namespace Vo
             }
 		}
 
-		public override void EditRFP(params __Usual[] args)
+		public virtual void EditRFP(params __Usual[] args)
 		{
             oRoomManager.EditRFP((AbstractRoom)oStandardRoomSelector.GetSelectedDBRecord(), oStandardRoomSelector, false);
 		}
@@ -77,7 +77,7 @@ namespace Vo
 			return retVal;
 		}
 
-		public override void Delete(params __Usual[] args)
+		public virtual void Delete(params __Usual[] args)
 		{
 			oStandardRoomSelector.Delete();
 
@@ -97,16 +97,16 @@ namespace Vo
 			return retVal;
 		}
 
-		public override void EditRFPNewWindow(params __Usual[] args)
+		public virtual void EditRFPNewWindow(params __Usual[] args)
 		{
 			oRoomManager.EditRFP((AbstractRoom)oStandardRoomSelector.GetSelectedDBRecord(), oStandardRoomSelector, true);
 		}
 
-		public override void EditStandardRoom(params __Usual[] args)
+		public virtual void EditStandardRoom(params __Usual[] args)
 		{
 		}
 
-		public override void CopyRoomTemplate()
+		public virtual void CopyRoomTemplate()
 		{
 			oStandardRoomSelector.CopyRoomTemplate();
 		}
@@ -220,12 +220,12 @@ namespace Vo
 			}
 		}
 
-		public override void CurrentRoomCoreChanged2(CurrentRoomCoreChanged o)
+		public virtual void CurrentRoomCoreChanged2(CurrentRoomCoreChanged o)
 		{
 			CurrentRoomCoreChanged();
 		}
 
-		public override void CurrentRoomCoreChanged(params __Usual[] args)
+		public virtual void CurrentRoomCoreChanged(params __Usual[] args)
 		{
 			// Refresh the list entry first, then reload the core data shown in the tabs.
 			oStandardRoomSelector.UpdateSelectedItems();
@@ -233,7 +233,7 @@ namespace Vo
             oStandardRoomTabWindow.ReloadRoomCore();
 		}
 
-		public override void OpenRoomArticleQuantityWindow(EquipmentListType oListType)
+		public virtual void OpenRoomArticleQuantityWindow(EquipmentListType oListType)
 		{
 			StandardRoom aStandardRoom = (StandardRoom)this.oStandardRoomSelector.GetSelectedDBRecord();
 			// Nothing opens without a selection, or when the room has no equipment type for this
@@ -248,7 +248,7 @@ namespace Vo
 
 		}
 
-		public override void PrintReport() 
+		public virtual void PrintReport() 
 		{
 			JrxmlReportManager oReportManager = (JrxmlReportManager)oProject.ReportManager;
 			
@@ -256,24 +256,24 @@ namespace Vo
 			oReportManager.RunReport(1, "");
 		}
 
-		public override void StandardRoomsChanged(params __Usual[] args)
+		public virtual void StandardRoomsChanged(params __Usual[] args)
 		{
             oStandardRoomSelector.RefreshListView();
 
 		}
 
-		public override void ShowRFPLogWindow(params __Usual[] args)
+		public virtual void ShowRFPLogWindow(params __Usual[] args)
 		{
 			oRoomManager.ShowRFPLog((AbstractRoom)oStandardRoomSelector.GetSelectedDBRecord());
     }
 
 
-    public override void ShowRoomLogWindow(params __Usual[] args)
+    public virtual void ShowRoomLogWindow(params __Usual[] args)
       {
         oRoomManager.ShowRoomLog((AbstractRoom)oStandardRoomSelector.GetSelectedDBRecord());
       }
 
-    public override void ShowRoomSurfaceTreatmentLogWindow(params __Usual[] args)
+    public virtual void ShowRoomSurfaceTreatmentLogWindow(params __Usual[] args)
     {
       oRoomManager.ShowRoomSurfaceTreatmentLog((AbstractRoom)oStandardRoomSelector.GetSelectedDBRecord());
     }

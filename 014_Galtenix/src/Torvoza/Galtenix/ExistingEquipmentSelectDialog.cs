@@ -29,7 +29,7 @@ public class ExistingEquipmentSelectDialog : ResizableDialog
 	// METHOD Cancel
 	////////////////////////////////////////////////////////////////////
 
-	public override void Cancel(params __Usual[] args){
+	public virtual void Cancel(params __Usual[] args){
 
 		this.EndDialog(0);
 
@@ -39,7 +39,7 @@ public class ExistingEquipmentSelectDialog : ResizableDialog
 	// METHOD Search
 	////////////////////////////////////////////////////////////////////
 
-	public override __Usual Search(params __Usual[] args){
+	public virtual __Usual Search(params __Usual[] args){
 		__Usual uControl = args.Length>0?args[0]:__Usual._NIL;
 		__Usual cArticleNo = args.Length>1?args[1]:__Usual._NIL;
 
@@ -102,7 +102,7 @@ public class ExistingEquipmentSelectDialog : ResizableDialog
 
 	}
 
-	public override Classes.ExistingArticle ExistingArticle
+	public virtual Classes.ExistingArticle ExistingArticle
 	{
 		get {
 			return this.oExistingArticle;
@@ -114,7 +114,7 @@ public class ExistingEquipmentSelectDialog : ResizableDialog
 	// METHOD Ok
 	////////////////////////////////////////////////////////////////////
 
-	public override void Ok(params __Usual[] args){
+	public virtual void Ok(params __Usual[] args){
 
 		// The selection is read before the Enter check, so the property always reflects the
 		// current list selection.

@@ -25,7 +25,7 @@ namespace Torvoza.Galtenix
 		protected RoomNameOccurrenceListWindow oRoomList;
 /// <summary>EditRoomNames</summary>
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-		public override void EditRoomNames(params __Usual[] _p)
+		public virtual void EditRoomNames(params __Usual[] _p)
 		{
 			RoomNameRecordName oName=null;
 			string cName="";
@@ -87,7 +87,7 @@ namespace Torvoza.Galtenix
 		}
 /// <summary>OnTabKey</summary>
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {"oWin", "lNext"})]
-		public override __Usual OnTabKey(params __Usual[] args)
+		public virtual __Usual OnTabKey(params __Usual[] args)
 		{
 			__Usual oWin = default(__Usual);
 			__Usual lNext = default(__Usual);
@@ -124,7 +124,7 @@ namespace Torvoza.Galtenix
 			return ReturnValue;
 		}
 /// <summary>RoomNameChanged</summary>
-		public override void RoomNameChanged(RoomNameRecordCommon oName, bool lForce)
+		public virtual void RoomNameChanged(RoomNameRecordCommon oName, bool lForce)
 		{
 			// An empty name is ignored unless lForce is set. With lForce set, the room list is
 			// cleared.
@@ -147,7 +147,7 @@ namespace Torvoza.Galtenix
 			}
 		}
 /// <summary>RefreshDescriptions</summary>
-		public override void RefreshDescriptions()
+		public virtual void RefreshDescriptions()
 		{
 			this.oDescList.RefreshListView();
 		}

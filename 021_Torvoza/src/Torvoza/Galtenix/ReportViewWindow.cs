@@ -38,7 +38,7 @@ namespace Torvoza.Galtenix
         /// Duplicates the selected tree item, which must be a Report, as a new database row and
         /// adds it to the tree.
         /// </summary>
-        public override void CreateReportCopy()
+        public virtual void CreateReportCopy()
         {
             Torvoza.Galtenix.Classes.Report oSelReport;
             SQLQuery oQuery;
@@ -101,7 +101,7 @@ namespace Torvoza.Galtenix
             this.oTreeWindow.DeleteLevelItem();
         }
 
-        public override void CreateExcelExportCopy()
+        public virtual void CreateExcelExportCopy()
         {
             Torvoza.Galtenix.Classes.Excel.ExcelExport oSelReport;
             oSelReport = ((Torvoza.Galtenix.Classes.Excel.ExcelExport)__Usual.ToObject(this.oTreeWindow.GetSelectedItem().Value));
@@ -111,7 +111,7 @@ namespace Torvoza.Galtenix
             return;
         }
 
-        public override void EditExcelExport()
+        public virtual void EditExcelExport()
         {
             this.EditExcelExport(((Torvoza.Galtenix.Classes.Excel.ExcelExport)__Usual.ToObject(this.oTreeWindow.GetSelectedItem().Value)));
             return;
@@ -185,7 +185,7 @@ namespace Torvoza.Galtenix
             return R;
         }
 
-        public override void EditCurrentReport()
+        public virtual void EditCurrentReport()
         {
             Torvoza.Galtenix.Classes.Report oReport =
             ((Torvoza.Galtenix.Classes.Report)__Usual.ToObject(this.oTreeWindow.GetSelectedItem().Value));
@@ -193,7 +193,7 @@ namespace Torvoza.Galtenix
             return;
         }
 
-        public override void DeleteExcelExport()
+        public virtual void DeleteExcelExport()
         {
             this.oTreeWindow.DeleteLevelItem();
             return;
@@ -289,12 +289,12 @@ namespace Torvoza.Galtenix
             return;
         }
 
-        public override bool ShowOption { set {
+        public virtual bool ShowOption { set {
             this.lShowOption = value;
         }
         }
 
-        public override ReportViewOptionWindow OptionWindow { get {
+        public virtual ReportViewOptionWindow OptionWindow { get {
             return this.oOptionWindow;
         }
         }
@@ -526,7 +526,7 @@ namespace Torvoza.Galtenix
             return;
         }
 
-        public override void ReloadMidafen2ExcelExports()
+        public virtual void ReloadMidafen2ExcelExports()
         {
             this.oTreeWindow.ReloadMidafen2ExcelExports();
             return;

@@ -32,7 +32,7 @@ namespace Vo.ProjectLibrary
         /// Copies every wrapper item on the active tab into the chosen list. Entries that are empty
         /// or are not LevelItemDBItemWrapper are skipped.
         /// </summary>
-        public override void AddAllItems()
+        public virtual void AddAllItems()
         {
             __Array a = default(__Array);
             // Only the "SEARCH" and "CHOOSE" tabs are handled. On any other tab the array stays
@@ -103,7 +103,7 @@ namespace Vo.ProjectLibrary
         /// Same filtering and duplicate rules as AddAllItems, applied to the selection of the
         /// active tab. The tree tab contributes at most one value.
         /// </summary>
-        public override void AddSelectedItems()
+        public virtual void AddSelectedItems()
         {
             __Array a = default(__Array);
             if (this.oTabControl.SelectedTab == (__Usual) new __Symbol("SEARCH"))
@@ -267,7 +267,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void Cancel(params __Usual[] a)
+        public virtual void Cancel(params __Usual[] a)
         {
             this.EndDialog(0);
         }
@@ -275,7 +275,7 @@ namespace Vo.ProjectLibrary
         /// <summary>
         /// The check after DeleteAll keeps OK enabled only if the list somehow still reports items.
         /// </summary>
-        public override void RemoveAllItems()
+        public virtual void RemoveAllItems()
         {
             this.oChosenList.DeleteAll();
             if (this.oChosenList.ItemCount == 0)
@@ -284,7 +284,7 @@ namespace Vo.ProjectLibrary
             }
         }
 
-        public override DBItem ChoosenItem
+        public virtual DBItem ChoosenItem
         {
             get{
                 DBItem _retval = default(DBItem);
@@ -301,7 +301,7 @@ namespace Vo.ProjectLibrary
                 return _retval;
             }}
 
-        public override __Array ChoosenItems
+        public virtual __Array ChoosenItems
         {
             get{
                 __Array _retval = default(__Array);
@@ -313,7 +313,7 @@ namespace Vo.ProjectLibrary
         /// Deletes from the last selected item back to the first, so the ItemIndex values still to
         /// be used are not shifted by earlier deletions.
         /// </summary>
-        public override void RemoveSelectedItems()
+        public virtual void RemoveSelectedItems()
         {
             __Array aItemsToDelete;
             aItemsToDelete = (__Array) this.oChosenList.GetAllSelectedItems();
@@ -350,7 +350,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { "oListView" })]
-        public override __Usual OnReturnKeyDown(params __Usual[] a)
+        public virtual __Usual OnReturnKeyDown(params __Usual[] a)
         {
             __Usual _retval = default(__Usual);
             this.Remove();
@@ -379,7 +379,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void OK(params __Usual[] a)
+        public virtual void OK(params __Usual[] a)
         {
             this.aItems = new __Array(new __Usual[0]);
             // With no chosen list, the current selection on the active tab is taken. On a tab
@@ -442,7 +442,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void Remove(params __Usual[] a)
+        public virtual void Remove(params __Usual[] a)
         {
             ListViewItem l;
             l = (ListViewItem) __Usual.ToObject(this.oChosenList.GetSelectedItem());
@@ -461,7 +461,7 @@ namespace Vo.ProjectLibrary
         /// and "Add all" is enabled only while the search tab is showing.
         /// </summary>
         [ClipperCallingConvention(new string[] { "oEvent" })]
-        public override __Usual SwitchTab(params __Usual[] a)
+        public virtual __Usual SwitchTab(params __Usual[] a)
         {
             __Usual _retval = default(__Usual);
             if (this.oTabControl.SelectedTab == (__Usual) new __Symbol("SEARCH"))

@@ -42,7 +42,7 @@ namespace Vo.ProjectLibrary
             return r;
         }
 
-        public override bool HasChanged
+        public virtual bool HasChanged
         {
             get
             {
@@ -151,7 +151,7 @@ namespace Vo.ProjectLibrary
             return r;
         }
 
-        public override bool Export2Word()
+        public virtual bool Export2Word()
         {
             bool r = DoExport2Word(null, 0);
             return r;
@@ -173,7 +173,7 @@ namespace Vo.ProjectLibrary
             return r;
         }
 
-        public override bool Export2Excel()
+        public virtual bool Export2Excel()
         {
             bool r = DoExport2Excel(null, 0);
             return r;
@@ -263,7 +263,7 @@ namespace Vo.ProjectLibrary
             return true;
         }
 
-        public override Torvoza.Galtenix.Classes.DBRecord Item
+        public virtual Torvoza.Galtenix.Classes.DBRecord Item
         {
             get
             {
@@ -273,7 +273,7 @@ namespace Vo.ProjectLibrary
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void Reload(params __Usual[] a)
+        public virtual void Reload(params __Usual[] a)
         {
             if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
             {
@@ -286,7 +286,7 @@ namespace Vo.ProjectLibrary
         /// when the container fails to save, and then the change flag stays set.
         /// </summary>
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override bool Save(params __Usual[] a)
+        public virtual bool Save(params __Usual[] a)
         {
             bool lIsNew = false;
             if (lHasChanged && !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
@@ -323,7 +323,7 @@ namespace Vo.ProjectLibrary
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void SetFocusInDefaultControl(params __Usual[] a)
+        public virtual void SetFocusInDefaultControl(params __Usual[] a)
         {
         }
 
@@ -331,7 +331,7 @@ namespace Vo.ProjectLibrary
         /// Switches every child control between editable and read-only. A control owned by a GUI
         /// element is handed to that element; any other control is handled directly by its type.
         /// </summary>
-        public override void SetReadOnly(bool lValue)
+        public virtual void SetReadOnly(bool lValue)
         {
             var a = new ControlMatchBlock();
             lIsReadOnly = lValue;
@@ -415,7 +415,7 @@ namespace Vo.ProjectLibrary
             }
         }
 
-        public override string Title
+        public virtual string Title
         {
             get
             {

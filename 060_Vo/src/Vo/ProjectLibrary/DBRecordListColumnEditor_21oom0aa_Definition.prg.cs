@@ -16,13 +16,13 @@ namespace Vo.ProjectLibrary
         protected bool lHasMandatoryColumns;
 
         [ClipperCallingConvention(new string[] { })]
-        public override void Cancel(params __Usual[] aArgs)
+        public virtual void Cancel(params __Usual[] aArgs)
         {
             EndDialog((__Usual)0);
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void RestoreDefault(params __Usual[] aArgs)
+        public virtual void RestoreDefault(params __Usual[] aArgs)
         {
             DBRecordListColumn oCol;
             __Array aColumns = oListWin.Items;
@@ -37,7 +37,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void Ok(params __Usual[] aArgs)
+        public virtual void Ok(params __Usual[] aArgs)
         {
             DBRecordListColumn oCol;
             bool lShowOneCol;

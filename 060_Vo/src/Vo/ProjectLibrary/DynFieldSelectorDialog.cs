@@ -22,10 +22,10 @@ namespace Vo.ProjectLibrary
 
 		protected __Array aSelectedFields;
 
-		protected abstract override DynamicGUIElemsTreeSelectionWindow CreateSelectionWindow();
+		protected abstract virtual DynamicGUIElemsTreeSelectionWindow CreateSelectionWindow();
 
 		[ClipperCallingConvention(new string[0] {})]
-		public override void Ok(params __Usual[] args)
+		public virtual void Ok(params __Usual[] args)
 		{
 			// Rebuilt on every Ok so that fields picked on an earlier try do not carry over.
 			aSelectedFields = new __Array(new __Usual[0] {});
@@ -39,7 +39,7 @@ namespace Vo.ProjectLibrary
 		}
 
 		[ClipperCallingConvention(new string[0] {})]
-		public override void Cancel(params __Usual[] args)
+		public virtual void Cancel(params __Usual[] args)
 		{
 			this.EndDialog(0);
 		}              
@@ -48,7 +48,7 @@ namespace Vo.ProjectLibrary
 		/// Holds only what the last Ok collected; before any Ok it is whatever the field was left
 		/// as.
 		/// </summary>
-		public override __Array SelectedFields
+		public virtual __Array SelectedFields
 		{
 			get
 			{

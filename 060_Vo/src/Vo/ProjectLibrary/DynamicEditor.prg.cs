@@ -75,14 +75,14 @@ namespace Vo.ProjectLibrary {
 			this.Init();
 		}
 
-		public override Desktop.Common.DynGui.Manager.DynamicCacheManager CacheManager {
+		public virtual Desktop.Common.DynGui.Manager.DynamicCacheManager CacheManager {
 			get {
 				return this.oCacheManager;
 			}
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void Copy(params __Usual[] a) {
+		public virtual void Copy(params __Usual[] a) {
 			this.oCopyFromElement = this.GetSelectedObject ();
 		}
 
@@ -146,7 +146,7 @@ namespace Vo.ProjectLibrary {
 		/// target is C, giving B, A, C. If the next sibling is the last one, the target is null and
 		/// the item goes to the end.
 		/// </summary>
-		public override void _DoMoveSelectedItem(Boolean lUp) {
+		public virtual void _DoMoveSelectedItem(Boolean lUp) {
 			TreeViewItem oTVItemSelected = default(TreeViewItem);
 			DynDataCache oData = default(DynDataCache);
 			TreeViewItem oTVItemNext = default(TreeViewItem);
@@ -189,7 +189,7 @@ namespace Vo.ProjectLibrary {
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void RefreshCurrentItem(params __Usual[] a) {
+		public virtual void RefreshCurrentItem(params __Usual[] a) {
 			this.RefreshTreeViewItem((TreeViewItem)this.oTreeView.GetSelectedItem());
 		}
 
@@ -198,7 +198,7 @@ namespace Vo.ProjectLibrary {
 		/// numeric field (default 100), and a read-only numeric field with two decimals. Only a
 		/// group can take it.
 		/// </summary>
-		public override void AddSurfaceTreatmentGE() {
+		public virtual void AddSurfaceTreatmentGE() {
 			DynDataCache oDataCache = default(DynDataCache);
 			GroupCache oGroup = default(GroupCache);
 			GroupElementCache oGroupEl = default(GroupElementCache);
@@ -256,7 +256,7 @@ namespace Vo.ProjectLibrary {
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void AddYesNoCommentGE(params __Usual[] a) {
+		public virtual void AddYesNoCommentGE(params __Usual[] a) {
 			DynDataCache oDataCache = default(DynDataCache);
 			GroupCache oGroup = default(GroupCache);
 			GroupElementCache oGroupEl = default(GroupElementCache);
@@ -296,7 +296,7 @@ namespace Vo.ProjectLibrary {
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void AddYesNoCountCommentGE(params __Usual[] a) {
+		public virtual void AddYesNoCountCommentGE(params __Usual[] a) {
 			DynDataCache oDataCache = default(DynDataCache);
 			GroupCache oGroup = default(GroupCache);
 			GroupElementCache oGroupEl = default(GroupElementCache);
@@ -343,7 +343,7 @@ namespace Vo.ProjectLibrary {
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void CopyMultiple(params __Usual[] a) {
+		public virtual void CopyMultiple(params __Usual[] a) {
 			DynDataCache oData = default(DynDataCache);
 			if(!Functions.Empty(__Usual.op_Implicit(oData = this.GetSelectedObject()))) {
 				DynamicGUIDialog oDialog = new DynamicGUIDialog(__Usual.op_Implicit(this), 1, Languages.Language.GetLang( "LANG_COPY" ), new __Array(new __Usual[] { Languages.Language.GetLang( "LANG_COUNT" ) }), new __Array(new __Usual[] { "I" }), new __Array(new __Usual[] { "1" }));
@@ -372,7 +372,7 @@ namespace Vo.ProjectLibrary {
 		/// Element of the selected field or element. The root, a tab, a group or no selection give
 		/// null.
 		/// </summary>
-		public override GroupElementCache CurrentElement {
+		public virtual GroupElementCache CurrentElement {
 			get {
 				GroupElementCache oGroup = default(GroupElementCache);
 				FieldCache oField = default(FieldCache);
@@ -400,7 +400,7 @@ namespace Vo.ProjectLibrary {
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override unsafe void RefreshTreeView(params __Usual[] a) {
+		public virtual unsafe void RefreshTreeView(params __Usual[] a) {
 			if(Functions.Empty(__Usual.op_Implicit(this.oWindowCache))) {
 				global::Library.Functions.ErrorMsgBox("No cache", "No cache loaded. Check userrights for loading the cache", this);
 			}
@@ -476,7 +476,7 @@ namespace Vo.ProjectLibrary {
 		/// Tab that the selection belongs to, found by walking up from a group, element or field.
 		/// The root or no selection gives null.
 		/// </summary>
-		public override FlagCache CurrentFlag {
+		public virtual FlagCache CurrentFlag {
 			get {
 				FlagCache oFlag = default(FlagCache);
 				FieldCache oField = default(FieldCache);
@@ -514,7 +514,7 @@ namespace Vo.ProjectLibrary {
 			}
 		}
 
-		protected override void ConfigureNewChild(DynDataCache oChild) {
+		protected virtual void ConfigureNewChild(DynDataCache oChild) {
 			return;
 		}
 
@@ -572,7 +572,7 @@ namespace Vo.ProjectLibrary {
 			return base.MouseDrag(oEvt);
 		}
 
-		public sealed override void DynamicTabEditorAddCacheObject() {
+		public sealed virtual void DynamicTabEditorAddCacheObject() {
 			DynDataCache oNew = default(DynDataCache);
 			DynDataCache oData = default(DynDataCache);
 			uint nScan = default(UInt32);
@@ -594,7 +594,7 @@ namespace Vo.ProjectLibrary {
 		}
 
 		[ClipperCallingConvention(new string[] { "oCon", "wKeyCode" })]
-		public override __Usual OnKey(params __Usual[] a) {
+		public virtual __Usual OnKey(params __Usual[] a) {
 			__Usual oCon = default(__Usual); __Usual wKeyCode = default(__Usual);
 			if (a != null && a.Length > 0) {
 				oCon = a[0];
@@ -618,7 +618,7 @@ namespace Vo.ProjectLibrary {
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void DynamicTabEditorDeleteCacheObject(params __Usual[] a) {
+		public virtual void DynamicTabEditorDeleteCacheObject(params __Usual[] a) {
 			DynDataCache oData = default(DynDataCache);
 			TreeViewItem oTVItemParent = default(TreeViewItem);
 			oData = this.GetSelectedObject ();
@@ -637,7 +637,7 @@ namespace Vo.ProjectLibrary {
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override DynDataCache GetSelectedObject(params __Usual[] a) {
+		public virtual DynDataCache GetSelectedObject(params __Usual[] a) {
 			DynDataCache getselectedobjectRet = default(DynDataCache);
 			TreeViewItem oTVItem = default(TreeViewItem);
 			oTVItem = (TreeViewItem)this.oTreeView.GetSelectedItem();
@@ -753,7 +753,7 @@ namespace Vo.ProjectLibrary {
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void RefreshTab(params __Usual[] a) {
+		public virtual void RefreshTab(params __Usual[] a) {
 			FlagCache oFlag = default(FlagCache);
 			oFlag = this.CurrentFlag;
 			if(!Functions.Empty(__Usual.op_Implicit(oFlag))) {
@@ -916,17 +916,17 @@ namespace Vo.ProjectLibrary {
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void MoveSelectedItemDown(params __Usual[] a) {
+		public virtual void MoveSelectedItemDown(params __Usual[] a) {
 			this._DoMoveSelectedItem(false);
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void MoveSelectedItemUp(params __Usual[] a) {
+		public virtual void MoveSelectedItemUp(params __Usual[] a) {
 			this._DoMoveSelectedItem(true);
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void Paste(params __Usual[] a) {
+		public virtual void Paste(params __Usual[] a) {
 			DynDataCache oDataCache = default(DynDataCache);
 			DynDataCache oDataCacheNew = default(DynDataCache);
 			uint nScan = default(UInt32);
@@ -950,7 +950,7 @@ namespace Vo.ProjectLibrary {
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void TabEditorSaveCache(params __Usual[] a) {
+		public virtual void TabEditorSaveCache(params __Usual[] a) {
 			global::Library.Functions.ShowWaitCursor();
 			this.Save();
 			this.CheckFieldsWithDataEnumChanges();
@@ -963,7 +963,7 @@ namespace Vo.ProjectLibrary {
 		/// Updates the label, value and icon of one item from its object. The order of the parent's
 		/// children is also sorted again. Items for the root or empty items are left unchanged.
 		/// </summary>
-		public override void RefreshTreeViewItem(TreeViewItem oTreeViewItem) {
+		public virtual void RefreshTreeViewItem(TreeViewItem oTreeViewItem) {
 			if(Functions.Empty(oTreeViewItem)) {
 				return;
 			}
@@ -1007,7 +1007,7 @@ namespace Vo.ProjectLibrary {
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void Save(params __Usual[] a) {
+		public virtual void Save(params __Usual[] a) {
 			Functions.Send(this.GetPaneClient(2), new __Symbol("SAVE"));
 		}
 
@@ -1016,7 +1016,7 @@ namespace Vo.ProjectLibrary {
 		/// listed use the dropdown pane. The root shows the welcome pane, with toolbar item 1086
 		/// disabled.
 		/// </summary>
-		public override void SetCurrentWindow(DynDataCache oObj) {
+		public virtual void SetCurrentWindow(DynDataCache oObj) {
 			bool lToolbar = true;
 			if(Functions.IsInstanceOf(oObj, "FLAGCACHE")) {
 				this.oCurrentWindow = this.oFlagWindow;

@@ -90,7 +90,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void SaveCurrentTYpe(params Vulcan.__Usual[] a) {
+        public virtual void SaveCurrentTYpe(params Vulcan.__Usual[] a) {
             // The wait cursor covers only the save of the trees, not notifying the linked window.
             Functions.ShowWaitCursor();
             this.oTrees.SaveCurrentType();
@@ -105,29 +105,29 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void HideNewDelete(params Vulcan.__Usual[] a) {
+        public virtual void HideNewDelete(params Vulcan.__Usual[] a) {
             this.oDetail.HideNewDelete();
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void HideSelect(params Vulcan.__Usual[] a) {
+        public virtual void HideSelect(params Vulcan.__Usual[] a) {
             this.oDetail.HideSelect();
         }
 
-        public override void NotifyOnChangeInFilter(Window oNotifyWindow) {
+        public virtual void NotifyOnChangeInFilter(Window oNotifyWindow) {
             this.oWindowToNotifyOnChangeInFilter = oNotifyWindow;
         }
 
         /// <summary>
         /// Unlike SaveCurrentTYpe, saving under a named type does not notify the linked window.
         /// </summary>
-        public override void SaveUserView(string cType) {
+        public virtual void SaveUserView(string cType) {
             Functions.ShowWaitCursor();
             this.oTrees.SaveType(cType);
             Functions.ShowNormalCursor();
         }
 
-        public override void UserViewTypeChanged(string cToType) {
+        public virtual void UserViewTypeChanged(string cToType) {
             // An empty name skips the unsaved-changes prompt; the detail window uses this after a
             // delete, when the old type no longer exists.
             if (cToType != ""){

@@ -8,7 +8,7 @@ namespace Vo.ProjectLibrary {
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class ExportSplitWindow : Vo.Library.FixedSplitWindow, Vo.Library.IExport2Excel, Vo.Library.IExport2Word
 	{
-		public override bool Export2Excel()
+		public virtual bool Export2Excel()
 		{
 			ExcelWriter oWriter;
 
@@ -90,7 +90,7 @@ namespace Vo.ProjectLibrary {
 			return lReturn;
 		}
 
-		public override bool Export2Word()
+		public virtual bool Export2Word()
 		{
 			WordWriter oWriter;
 

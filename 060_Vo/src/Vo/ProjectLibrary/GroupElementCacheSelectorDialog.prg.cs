@@ -19,7 +19,7 @@ namespace Vo.ProjectLibrary
         /// Rebuilds the list from the sub-window's not-added elements. Each row is {display text,
         /// GroupElementCache}, so GetItemValue returns the cache object and not the text.
         /// </summary>
-        public override void __FillListBox(FlatFlagSubWindow oSubWin)
+        public virtual void __FillListBox(FlatFlagSubWindow oSubWin)
         {
             __Array aNotAddedGroupElementCaches;
             __Array aFillarray;
@@ -50,12 +50,12 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void CancelButton(params __Usual[] paParams)
+        public virtual void CancelButton(params __Usual[] paParams)
         {
             this.EndDialog(0);
         }
 
-        public override __Array GroupElementCaches
+        public virtual __Array GroupElementCaches
         {
             get { return aSelectedGroupElements; }
         }
@@ -115,7 +115,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void OKButton(params __Usual[] paParams)
+        public virtual void OKButton(params __Usual[] paParams)
         {
             int nCount;
             int nItem;
@@ -138,7 +138,7 @@ namespace Vo.ProjectLibrary
             this.EndDialog(1);
         }
 
-        public override FlatFlagSubWindow SelectedSubWin
+        public virtual FlatFlagSubWindow SelectedSubWin
         {
             get { return oSelectedSubWin; }
         }

@@ -18,7 +18,7 @@ namespace Vo.ProjectLibrary
 		
 		/// <inheritdoc />
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-		public override __Usual Cancel( params __Usual[] args )
+		public virtual __Usual Cancel( params __Usual[] args )
 		{
 			// A result of 0 means cancel and 1 means OK; callers tell the two apart by this
 			// result.
@@ -27,7 +27,7 @@ namespace Vo.ProjectLibrary
 		}
 
 		/// <inheritdoc />
-		public override MultiLineEdit MultiLineEdit
+		public virtual MultiLineEdit MultiLineEdit
 		{
 			get
 			{
@@ -38,7 +38,7 @@ namespace Vo.ProjectLibrary
 		
 		/// <inheritdoc />
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-		public override __Usual OK( params __Usual[] args )
+		public virtual __Usual OK( params __Usual[] args )
 		{
 			EndDialog( 1 );
 			return __Usual._NIL;

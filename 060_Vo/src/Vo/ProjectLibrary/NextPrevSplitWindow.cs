@@ -20,7 +20,7 @@ namespace Vo.ProjectLibrary
 		/// Builds the toolbar and drop-downs as in the record-list window, and each drop-down menu
 		/// is also registered by id after it is attached.
 		/// </summary>
-		public override void _DrawNextPrevMenus(int nGroupRight)
+		public virtual void _DrawNextPrevMenus(int nGroupRight)
 		{
 			ListItemsMenu oItem;
 			if (RT.Empty(ToolBar))
@@ -40,7 +40,7 @@ namespace Vo.ProjectLibrary
 			((_Menu)oItem).RegisterItemByAID(1092);
 		}
 
-		public override bool CheckListItemDesc(ListItemDesc oLID)
+		public virtual bool CheckListItemDesc(ListItemDesc oLID)
 		{
 			bool lRet = oLID.IncludeItem(0);
 			return lRet;
@@ -61,7 +61,7 @@ namespace Vo.ProjectLibrary
 		/// Subclasses must override this, because the container calls it to load the selected row's
 		/// id. The base version only prints an error.
 		/// </summary>
-		public override bool FillDataSavingFirst(__Usual xin)
+		public virtual bool FillDataSavingFirst(__Usual xin)
 		{
 			RT.QOut((__Usual)"ERROR: FillDataSavingFirst must be subclassed by all classes inheriting NextPrevSplitWindow");
 			return false;
@@ -70,7 +70,7 @@ namespace Vo.ProjectLibrary
 		/// <summary>
 		/// oContainer must already exist; the toolbar is refreshed after the list link is cleared.
 		/// </summary>
-		public override void DeleteViewWindowPointer(params __Usual[] args)
+		public virtual void DeleteViewWindowPointer(params __Usual[] args)
 		{
 			oContainer.ListWindow = null;
 			DisableEnableToolBarItems();
@@ -79,7 +79,7 @@ namespace Vo.ProjectLibrary
 		/// <summary>
 		/// With no container yet, both buttons are disabled.
 		/// </summary>
-		public override void DisableEnableToolBarItems(params __Usual[] args)
+		public virtual void DisableEnableToolBarItems(params __Usual[] args)
 		{
 			if (oContainer != null)
 			{
@@ -98,18 +98,18 @@ namespace Vo.ProjectLibrary
 		/// <summary>
 		/// Returns the oProject field, which the toolbar and drop-down menus are built with.
 		/// </summary>
-		public override Project Project
+		public virtual Project Project
 		{
 			get { return oProject; }
 		}
 
-		public override void EnableAccelerators(params __Usual[] args)
+		public virtual void EnableAccelerators(params __Usual[] args)
 		{
 			Accelerator = (global::Vulcan.VO.Accelerator)__Usual.ToObject((__Usual)(object)new _Accelerator((__Usual)8));
 		}
 
 		#region Programmer Methods
-		public override ListWindowCommon ListWindow
+		public virtual ListWindowCommon ListWindow
 		{
 			get
 			{

@@ -10,7 +10,7 @@ namespace Vo.ProjectLibrary {
 
 		protected global::Vo.ProjectLibrary.PictureWindow oPictureWin;
 		protected global::Vo.ProjectLibrary.FileRecordListWindow oDocumentWin;
-		public override global::Vo.ProjectLibrary.FileRecordListWindow DocumentWin {
+		public virtual global::Vo.ProjectLibrary.FileRecordListWindow DocumentWin {
 			get {
 				return this.oDocumentWin;
 			}
@@ -27,7 +27,7 @@ namespace Vo.ProjectLibrary {
 			}
 			return Vulcan.__Usual._NIL;
 		}
-		public override global::Vo.ProjectLibrary.PictureWindow PictureWin {
+		public virtual global::Vo.ProjectLibrary.PictureWindow PictureWin {
 			get {
 				return this.oPictureWin;
 			}

@@ -57,7 +57,7 @@ namespace Vo.ProjectLibrary
 		/// is 0. The id column text is converted with Val, so "42" gives 42.
 		/// </summary>
 		[ClipperCallingConvention()]
-        public override int GetSelectedId(params __Usual[] args)
+        public virtual int GetSelectedId(params __Usual[] args)
         {
             // GetSelectedId()
             return VulcanRTFuncs.Functions.Empty((__Usual)oNewItem) ? (!VulcanRTFuncs.Functions.Empty((__Usual)GetSelectedItem) ? (int)VulcanRTFuncs.Functions.Val((string)GetSelectedItem.GetText((__Usual)symIdCol)) : 0) : oNewItem.ID;
@@ -68,7 +68,7 @@ namespace Vo.ProjectLibrary
         /// no item was created.
         /// </summary>
         [ClipperCallingConvention()]
-        public override string GetSelectedName(params __Usual[] args)
+        public virtual string GetSelectedName(params __Usual[] args)
         {
             // GetSelectedName()
             return VulcanRTFuncs.Functions.Empty((__Usual)oNewItem) ? (!VulcanRTFuncs.Functions.Empty((__Usual)GetSelectedItem) ? (string)GetSelectedItem.GetText((__Usual)new __Symbol("NAME")) : "") : oNewItem.Name;
@@ -88,7 +88,7 @@ namespace Vo.ProjectLibrary
         /// Subclasses must supply the creation dialog; this version only writes a debug message.
         /// </summary>
         [ClipperCallingConvention()]
-        public override void New(params __Usual[] args)
+        public virtual void New(params __Usual[] args)
         {
             // New()
             global::Library.Functions.DebugOutput((__Usual)"ERROR: must be overwritten");
@@ -99,7 +99,7 @@ namespace Vo.ProjectLibrary
         /// left as it is.
         /// </summary>
         [ClipperCallingConvention()]
-        public override __Usual Search(params __Usual[] args)
+        public virtual __Usual Search(params __Usual[] args)
         {
             // Search()
             ListViewItem oItem = (ListViewItem)__Usual.ToObject(oListView.Seek(oSearchSLE.TextValue, (__Usual)0, __Usual._NIL, (__Usual)true, (__Usual)true));

@@ -28,7 +28,7 @@ namespace Vo.ProjectLibrary
 		/// Walks every pane of the Width×Height layout, starting at 1, and returns the first window
 		/// whose bounds contain the point, or null when none does.
 		/// </summary>
-		public override Window _GetWindowAtPosition(Point oPoint)
+		public virtual Window _GetWindowAtPosition(Point oPoint)
 		{
 			Window oWindow;
 			uint nWidth = (uint)RT.IVarGet(__Usual.ToObject(Layout), "Width");
@@ -55,7 +55,7 @@ namespace Vo.ProjectLibrary
 		/// Captures the mouse so drag and button-up messages keep coming to this window even while
 		/// the cursor is over child panes or outside.
 		/// </summary>
-		public override unsafe void DoStartDrag(Window oWin, __Array aObjects)
+		public virtual unsafe void DoStartDrag(Window oWin, __Array aObjects)
 		{
 			// Makes the next MouseDrag re-enter the drag image at the cursor before it starts
 			// moving.

@@ -93,7 +93,7 @@ namespace Vo.ProjectLibrary
 		/// The detail tab is selected before the new supplier is loaded so the focus lands on the
 		/// detail page.
 		/// </summary>
-		public override void Add(params __Usual[] args)
+		public virtual void Add(params __Usual[] args)
 		{
 			Supplier oS = new Supplier((__Usual)(object)oProject);
 			if (oDetailWindow.TabControl.SelectedTab != (__Usual)new __Symbol("DETAIL"))
@@ -136,7 +136,7 @@ namespace Vo.ProjectLibrary
 			return false;
 		}
 
-		public override void Remove(params __Usual[] args)
+		public virtual void Remove(params __Usual[] args)
 		{
 			this.oListWindow.Delete();
 			return;
@@ -146,7 +146,7 @@ namespace Vo.ProjectLibrary
 		/// The search text is not used here; the list refresh reads the filter itself. An empty
 		/// result clears the detail window.
 		/// </summary>
-		public override void Search(string cSearch)
+		public virtual void Search(string cSearch)
 		{
 			this.oListWindow.RefreshListView();
 			if (this.oListWindow.ListView.ItemCount > (__Usual)0)

@@ -20,7 +20,7 @@ namespace Torvoza.Galtenix.Desktop
         protected TemplateSelectorWindow oListWindow;
         protected Project oProject;
 
-        public override __Usual ArticleMenuOpenArticle(params __Usual[] args)
+        public virtual __Usual ArticleMenuOpenArticle(params __Usual[] args)
         {
             // Passes up to two arguments to the owner, using NIL for any that are missing.
             Functions.__InternalSend(this.Owner, "ArticleMenuOpenArticle", new __Usual[] { (__Usual)(args.Length > 0 ? args[0] : __Usual._NIL), (__Usual)(args.Length > 1 ? args[1] : __Usual._NIL) });
@@ -39,7 +39,7 @@ namespace Torvoza.Galtenix.Desktop
             }
         }
 
-        public override void OpenDependentRooms(params __Usual[] args)
+        public virtual void OpenDependentRooms(params __Usual[] args)
         {
             // Do nothing
         }
@@ -49,7 +49,7 @@ namespace Torvoza.Galtenix.Desktop
             return (__Usual._NIL);
         }
 
-        public override void Edit(params __Usual[] args)
+        public virtual void Edit(params __Usual[] args)
         {
             StandardRoom newTemplate = (StandardRoom)this.oListWindow.GetSelectedDBRecord();
             // Nothing happens when no record is selected.
@@ -84,12 +84,12 @@ namespace Torvoza.Galtenix.Desktop
             }
         }
 
-        public override void NoteChanged(params __Usual[] args)
+        public virtual void NoteChanged(params __Usual[] args)
         {
             this.oListWindow.UpdateSelectedItems();
         }
 
-        public override __Usual ChangeRoom(params __Usual[] args)
+        public virtual __Usual ChangeRoom(params __Usual[] args)
         {
             // The room argument is read but ignored, because a template window has no room view to
             // update.
@@ -98,7 +98,7 @@ namespace Torvoza.Galtenix.Desktop
             return (__Usual._NIL);
         }
 
-        public override __Usual EndWindowParent(params __Usual[] args)
+        public virtual __Usual EndWindowParent(params __Usual[] args)
         {
             this.EndWindow();
             return (__Usual._NIL);

@@ -84,7 +84,7 @@ namespace Torvoza.Galtenix.Library
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void SearchRoomAdvanced(params Vulcan.__Usual[] a)
+        public virtual void SearchRoomAdvanced(params Vulcan.__Usual[] a)
         {
             RoomSearchViewWindow oR = new RoomSearchViewWindow(__Usual.op_Implicit(this), oProject);
             oR.Show(3);
@@ -103,7 +103,7 @@ namespace Torvoza.Galtenix.Library
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override __Usual Cancel(params Vulcan.__Usual[] a)
+        public virtual __Usual Cancel(params Vulcan.__Usual[] a)
         {
             this.EndDialog(0);
             __Usual retVal = __Usual._NIL;
@@ -111,7 +111,7 @@ namespace Torvoza.Galtenix.Library
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void ClearSearchRoomAdvanced(params Vulcan.__Usual[] a)
+        public virtual void ClearSearchRoomAdvanced(params Vulcan.__Usual[] a)
         {
             oGEC.SetMethodResult((Vulcan.__Symbol)"SEARCHROOMADVANCED", "", "");
             // Clearing the filter reloads the list at once, so the rows go back to showing all
@@ -125,7 +125,7 @@ namespace Torvoza.Galtenix.Library
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override __Usual OK(params Vulcan.__Usual[] a)
+        public virtual __Usual OK(params Vulcan.__Usual[] a)
         {
             this.EndDialog(1);
             __Usual retVal = __Usual._NIL;
@@ -136,7 +136,7 @@ namespace Torvoza.Galtenix.Library
         /// Returns every row of the article window, unchecked ones included; the caller saves each
         /// one and its Include flag decides what counts.
         /// </summary>
-        public override __Array Occurrences
+        public virtual __Array Occurrences
         {
             get
             {

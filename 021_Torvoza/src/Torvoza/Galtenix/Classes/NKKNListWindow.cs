@@ -87,7 +87,7 @@ public class NKKNListWindow : Vo.Library.ListSelectorDialog
 
 
    [ClipperCallingConvention()]   
-	public override void Search ( params __Usual[] a ){
+	public virtual void Search ( params __Usual[] a ){
 
 		 
 
@@ -107,7 +107,7 @@ public class NKKNListWindow : Vo.Library.ListSelectorDialog
 	/// <summary>
 	/// Gives code, name and description of the selected row, or null when nothing is selected.
 	/// </summary>
-	public override __Array SelectedNKKN {  
+	public virtual __Array SelectedNKKN {  
 		get {  
 			
 			__Array aRet;
@@ -135,7 +135,7 @@ public class NKKNListWindow : Vo.Library.ListSelectorDialog
 
 
 
-    public override unsafe void SearchHelp ( String cQuery, __Array aParams ) { 
+    public virtual unsafe void SearchHelp ( String cQuery, __Array aParams ) { 
 	 
 		global::Library.Functions.ShowWaitCursor();
 		
@@ -169,7 +169,7 @@ public class NKKNListWindow : Vo.Library.ListSelectorDialog
 
 
    [ClipperCallingConvention()]   
-	public override void ShowAll ( params __Usual[] a ){
+	public virtual void ShowAll ( params __Usual[] a ){
 
 		 
 
@@ -179,7 +179,7 @@ public class NKKNListWindow : Vo.Library.ListSelectorDialog
 	} //- ShowAll()
 
     [ClipperCallingConvention()]  
-	public override void ShowReference ( params __Usual[] a ){
+	public virtual void ShowReference ( params __Usual[] a ){
 
 		__Usual uSelected;
 		String cCode = "";

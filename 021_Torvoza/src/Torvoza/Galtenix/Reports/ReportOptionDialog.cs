@@ -27,7 +27,7 @@ namespace Torvoza.Galtenix.Reports
 		/// Replaces any existing option panel: the old one is hidden and dropped before a new one
 		/// is built with the same project and report.
 		/// </summary>
-		public override void DrawCache(bool lShowOption)
+		public virtual void DrawCache(bool lShowOption)
         {
             if (!Empty(__Usual.op_Implicit(oOptionWindow)))
             {
@@ -76,13 +76,13 @@ namespace Torvoza.Galtenix.Reports
             }
 			return base.EndDialog(nResult);
 		}
-		public override void SetMethodResult(string symName, string cText, string cValue)
+		public virtual void SetMethodResult(string symName, string cText, string cValue)
         {
             ((ReportOptionWindow)oOptionWindow).SetMethodResult((__Symbol)symName, cText, cValue);
         }
 
         #region Properties
-        public override PDFOptionWindow OptionWindow
+        public virtual PDFOptionWindow OptionWindow
         {
             get { return oOptionWindow; }
         }

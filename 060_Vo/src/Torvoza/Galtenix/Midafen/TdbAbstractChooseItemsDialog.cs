@@ -18,7 +18,7 @@ namespace Torvoza.Galtenix.Midafen
 	protected bool lUseCheckboxes;
 	protected bool lUseMultipleSelect;
 	protected bool lOkSuccess;
-	public override void Cancel(params __Usual[] args) { 
+	public virtual void Cancel(params __Usual[] args) { 
 		this.EndDialog(0);
 		return;
 	}
@@ -26,7 +26,7 @@ namespace Torvoza.Galtenix.Midafen
 	/// Fills the list from DoSearch; focus and the default button move to the list only when there
 	/// are hits, otherwise the search field keeps them.
 	/// </summary>
-	public override void Search(params __Usual[] args) { 
+	public virtual void Search(params __Usual[] args) { 
 		ShowWaitCursor();
 		__Array aItems=DoSearch();
 		oListWin.Items=aItems;
@@ -41,13 +41,13 @@ namespace Torvoza.Galtenix.Midafen
 	/// <summary>
 	/// Base version returns an empty array; subclasses supply the actual query.
 	/// </summary>
-	public override __Array DoSearch(params __Usual[] args) { 
+	public virtual __Array DoSearch(params __Usual[] args) { 
 		__Array aTypes;
 		DebugOutput("ERROR: Must be overwritten");
 		aTypes=new __Array();
 		return aTypes;
 	}
-	public override bool UseCheckBoxes {
+	public virtual bool UseCheckBoxes {
 		set { 
 			lUseCheckboxes=value;
 			if (value)
@@ -61,7 +61,7 @@ namespace Torvoza.Galtenix.Midafen
 	/// Selection source order: checkboxes win over multiple select, which wins over single select.
 	/// A single empty record yields an empty array.
 	/// </summary>
-	public override void Ok(params __Usual[] args) { 
+	public virtual void Ok(params __Usual[] args) { 
 		lOkSuccess=false;
 		if (lUseCheckboxes==true)
 		{
@@ -99,7 +99,7 @@ namespace Torvoza.Galtenix.Midafen
 			return cRet;
 		}
 	}
-	public override bool UseMultipleSelect {
+	public virtual bool UseMultipleSelect {
 		set { 
 			lUseMultipleSelect=value;
 			oListWin.MultipleSelect=lUseMultipleSelect;

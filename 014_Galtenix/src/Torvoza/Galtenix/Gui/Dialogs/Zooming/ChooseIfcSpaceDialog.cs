@@ -32,7 +32,7 @@ namespace Torvoza.Galtenix.Gui.Dialogs.Zooming
 		/// Cancel the dialog
 		/// </summary>
 		/// <param name="a">List of arguments</param>
-		public override void Cancel(params __Usual[] a)
+		public virtual void Cancel(params __Usual[] a)
 		{
 			// A result of 0 means nothing was chosen.
 			EndDialog(0);
@@ -42,7 +42,7 @@ namespace Torvoza.Galtenix.Gui.Dialogs.Zooming
 		/// Confirm the dialog
 		/// </summary>
 		/// <param name="a">List of arguments</param>
-		public override void OK(params __Usual[] a)
+		public virtual void OK(params __Usual[] a)
 		{
 			// The selection is stored before the dialog closes, so SelectedItem still returns it
 			// afterwards.
@@ -68,7 +68,7 @@ namespace Torvoza.Galtenix.Gui.Dialogs.Zooming
 		/// <summary>
 		/// Set the items
 		/// </summary>
-		public override __Array Items
+		public virtual __Array Items
 		{
 			set
 			{
@@ -80,7 +80,7 @@ namespace Torvoza.Galtenix.Gui.Dialogs.Zooming
 		/// <summary>
 		/// Get the selected item
 		/// </summary>
-		public override DBRecord SelectedItem
+		public virtual DBRecord SelectedItem
 		{
 			get
 			{
