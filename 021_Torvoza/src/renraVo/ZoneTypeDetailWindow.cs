@@ -52,7 +52,7 @@ namespace renraVo
         }
 
 
-        public override bool ShowIfcData
+        public virtual bool ShowIfcData
         {
             set
             {
@@ -61,7 +61,7 @@ namespace renraVo
 
         }
 
-        public override void DynamicViewFilterSaved()
+        public virtual void DynamicViewFilterSaved()
         {
           this.oViewModel.NotifyViewFilterSaved();
         }

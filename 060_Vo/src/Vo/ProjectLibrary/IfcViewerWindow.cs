@@ -444,7 +444,7 @@ namespace Vo.ProjectLibrary
 		/// Color.Empty means the default red. The return value counts the GUIDs sent, not the
 		/// objects the viewer matched.
 		/// </summary>
-		public override uint HighlightObjects(__Array aObjects, Color oColor, bool lClearColors)
+		public virtual uint HighlightObjects(__Array aObjects, Color oColor, bool lClearColors)
 		{
 			uint num;
 			if ((IsValid ? 0 : 1) != 0)
@@ -474,7 +474,7 @@ namespace Vo.ProjectLibrary
 			return num;
 		}
 
-		public override void ColorAllObjects(Color oColor)
+		public virtual void ColorAllObjects(Color oColor)
 		{
 			if ((IsValid ? 0 : 1) != 0)
 			{

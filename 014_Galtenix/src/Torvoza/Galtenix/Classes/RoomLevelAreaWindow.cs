@@ -29,7 +29,7 @@ namespace Torvoza.Galtenix.Classes
             base.UserControl = new WpfUserControl(__Usual.op_Implicit(this.oView), __Usual.op_Implicit(this), -1, new Point((__Usual)0, (__Usual)0), new Vulcan.VO.Dimension((__Usual)100, (__Usual)100));
         }
 
-        public override bool ShowIfcData
+        public virtual bool ShowIfcData
         {
             set
             {
@@ -71,7 +71,7 @@ namespace Torvoza.Galtenix.Classes
             return result;
         }
 
-        public override void NotifyShowIfcPropertiesChanged()
+        public virtual void NotifyShowIfcPropertiesChanged()
         {
             this.oViewModel.NotifyShowIfcPropertiesChanged();
         }

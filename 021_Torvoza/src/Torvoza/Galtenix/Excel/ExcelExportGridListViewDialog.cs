@@ -53,7 +53,7 @@ using Vulcan.Internal;
             
         } // ExcelExportGridListViewDialog ( )
 
-        public override string Description {
+        public virtual string Description {
 			get { 
 				string cRet = cDescription;
 				
@@ -64,7 +64,7 @@ using Vulcan.Internal;
 			} // set
 		} // Description
 
-        public override void  ResetIncludedColumns() {
+        public virtual void  ResetIncludedColumns() {
             oViewModel.ResetCommand.Execute(null);
         }
 
@@ -94,7 +94,7 @@ using Vulcan.Internal;
             
         } // QueryClose()
         
-        public override string Header {
+        public virtual string Header {
 			get { 
 				return cHeader;
 			} // get
@@ -117,7 +117,7 @@ using Vulcan.Internal;
         /// <summary>
         /// Get the colum names which are included and sorted
         /// </summary>
-        public override string[] GetIncludedColumns() {
+        public virtual string[] GetIncludedColumns() {
             // list of columns
             string[] aColumns;
 
@@ -140,7 +140,7 @@ using Vulcan.Internal;
         /// <summary>
         /// Restores the included columns, so that the selected columns is included and sorted accordingly
         /// </summary>
-        public override void RestoreIncludedColumns( string[] oColumns ) {
+        public virtual void RestoreIncludedColumns( string[] oColumns ) {
             // i don't like this: but this will not work otherwise, because WPF needs a new object, this will change properties!!!
             // if you have a good and fast way of working with the separate views and sorting you are welcome
             List<IGridAttributeDefinition> newcd = new List<IGridAttributeDefinition>();

@@ -60,7 +60,7 @@ public  override void SubscribeViewerReady(IfcViewerReady oM)
 		oViewerReadyDelegatesToNotify+=oM;	
 	}
 	//===================================================================================
-	public  override void ColorAllObjects(Color oColor)
+	public  virtual void ColorAllObjects(Color oColor)
 	{
 		if ((IsValid ? 1 : 0)==0)
 		{
@@ -387,7 +387,7 @@ public virtual uint HighlightObjects(__Array aObjects)
 
 	}
 	//===================================================================================
-public override uint HighlightObjects(__Array aObjects, Color oColor, bool lClearColors)
+public virtual uint HighlightObjects(__Array aObjects, Color oColor, bool lClearColors)
 	{
 		uint retvalue;
 		int nUpper;
