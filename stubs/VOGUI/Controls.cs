@@ -113,6 +113,8 @@ namespace Vulcan.VO
 	public class rightSLE : SingleLineEdit
 	{
 		public rightSLE(params __Usual[] args) : base(args) { }
+		/// <summary>The Enter key's hook that the program's search edits override; no key reaches it here.</summary>
+		public virtual int ProcessEnter(params __Usual[] args) => 0;
 	}
 
 	public class MultiLineEdit : Edit
@@ -255,6 +257,12 @@ namespace Vulcan.VO
 	{
 		public ComboBox(params __Usual[] args) : base(args) { }
 		public override __Usual CurrentText { get; set; } = "";
+	}
+
+	/// <summary>VO's extended combo box (items with images); here a plain ComboBox.</summary>
+	public class ComboBoxEx : ComboBox
+	{
+		public ComboBoxEx(params __Usual[] args) : base(args) { }
 	}
 
 	public class TabControl : TextControl
