@@ -40,6 +40,9 @@ namespace Frontend.Controls.WPF.Configuration
 
             Bind<IContextMenuItemsProvider>().To<EmptyContextMenuItemsProvider>();
 
+            // Errors of background work (list loading, exports, file transfers) shown to the user.
+            Bind<IErrorPresenter>().To<ErrorPresenter>();
+
             // The attribute pickers' tree (their views take their view models from the container).
             Bind<ITreeItemViewFactory>().To<TreeItemViewFactory>();
             Bind<IViewFirstAttributeTreeWidgetFactory>().To<ViewFirstAttributeTreeWidgetFactory>();

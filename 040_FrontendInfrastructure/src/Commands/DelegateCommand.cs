@@ -31,6 +31,11 @@ namespace Frontend.Infrastructure.Commands
         {
         }
 
+        /// <summary>
+        /// A command that runs the action, whatever its parameter, and can always run.
+        /// </summary>
+        public static DelegateCommand Create(Action execute) => new DelegateCommand(execute);
+
         public override bool CanExecute(object parameter) => canExecute == null || canExecute(parameter);
 
         public override void Execute(object parameter) => execute(parameter);
