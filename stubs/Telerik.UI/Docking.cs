@@ -107,10 +107,26 @@ namespace Telerik.Windows.Controls
         protected virtual void OnStateChange(RadRoutedEventArgs routedEventArgs)
         {
         }
+
+        /// <summary>Called when the pane becomes or stops being its group's selected pane.</summary>
+        protected virtual void OnIsSelectedChanged(bool oldValue, bool newValue)
+        {
+        }
+
+        internal void RaiseIsSelectedChanged(bool newValue) => OnIsSelectedChanged(!newValue, newValue);
     }
 
     public class RadPaneGroup : TabControl
     {
+        protected override void OnSelectionChanged(SelectionChangedEventArgs e)
+        {
+            base.OnSelectionChanged(e);
+            foreach (var pane in e.RemovedItems.OfType<RadPane>())
+                pane.RaiseIsSelectedChanged(false);
+            foreach (var pane in e.AddedItems.OfType<RadPane>())
+                pane.RaiseIsSelectedChanged(true);
+        }
+
         /// <summary>Adds the pane to this group; the position within the group is not kept.</summary>
         public void AddItem(RadPane pane, DockPosition dockPosition)
         {
