@@ -5,7 +5,7 @@ namespace AddIns.Frontend.WPF
 	/// <summary>
 	/// Tells the dialog whether all external attributes may be offered.
 	/// </summary>
-	public enum CanShowAllExternalAttributes { Yes, No }
+	public enum CanShowAllExternalAttributes { Yes, No, YesShowAll = Yes, OnlyLinkAttributes = No }
 
 	public interface IAttributeConfigurationDialogService
 	{

@@ -43,6 +43,17 @@ namespace Frontend.Controls.WPF.Lists {
         INSERT,
         EXPAND,
         COLLAPSE,
-        COPY
+        COPY,
+        FIND,
+
+        // The names the list view models (006, 010, 011, 007, 062) read for the same keys:
+        Delete = DELETE,
+        Insert = INSERT,
+        Copy = COPY,
+        CopyCopy = COPY,
+        Reload = REFRESH,
+        NumpadAdd = EXPAND,
+        NumpadSubtract = COLLAPSE,
+        Find = FIND
     }
 }

@@ -175,6 +175,11 @@ namespace Frontend.Controls.WPF.ParametricItemList
                     if (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl))
                         this.OnKeyCommand.Fire(KeyCommand.COPY);
                     break;
+                // Ctrl+F: the selection dialogs' lists move the focus to their search field.
+                case Key.F:
+                    if (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl))
+                        this.OnKeyCommand.Fire(KeyCommand.FIND);
+                    break;
                 case Key.Left:
                     this.OnKeyCommand.Fire(KeyCommand.COLLAPSE);
                     break;

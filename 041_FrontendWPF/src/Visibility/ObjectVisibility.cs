@@ -9,6 +9,9 @@ namespace Frontend.WPF.Visibility
         /// Invisible corresponds to Visibility.Collapsed, so the element also gives up its layout
         /// space.
         /// </summary>
-        Visible, Invisible, Hidden = Invisible, Collapsed = Invisible
+        Visible, Invisible, Hidden = Invisible, Collapsed = Invisible,
+
+        /// <summary>A host's palette shown (015: = Visible) or unloaded (= Invisible).</summary>
+        Shown = Visible, Unloaded = Invisible
     }
 }
