@@ -1,5 +1,6 @@
 using Desktop.Common.Notification;
 using Desktop.Common.VisibilityRules;
+using IVisibilityRule = Desktop.Common.IVisibilityRule;
 using Frontend.WPF.Visibility;
 using Infrastructure.Notification;
 using System;

@@ -1,5 +1,6 @@
 using Desktop.Common.Notification;
 using Desktop.Common.VisibilityRules;
+using IVisibilityRule = Desktop.Common.IVisibilityRule;
 using SYVARO.Files.ViewModels;
 using Frontend.WPF.Visibility;
 using Infrastructure.Notification;
@@ -29,7 +30,7 @@ namespace SYVARO.VisibilityRules
 
         public WeakEvent<ObjectVisibility> VisibilityRuleChanged { get; set; }
 
-        private void OnPaneShown(Desktop.Common.ViewModels.IPaneContainerViewModel<Frontend.WPF.View.IView> pane)
+        private void OnPaneShown(Desktop.Common.Panes.IPaneContainerViewModel<Frontend.WPF.View.IView> pane)
         {
             // The pane argument is ignored; the file panel's state is queried again instead.
             IsVisible = scope.Views.IsVisible<FilePanelViewModel>();
@@ -38,7 +39,7 @@ namespace SYVARO.VisibilityRules
             VisibilityRuleChanged.Fire(IsVisible ? ObjectVisibility.Visible : ObjectVisibility.Collapsed);
         }
 
-        private void OnPaneHidden(Desktop.Common.ViewModels.IPaneContainerViewModel<Frontend.WPF.View.IView> pane)
+        private void OnPaneHidden(Desktop.Common.Panes.IPaneContainerViewModel<Frontend.WPF.View.IView> pane)
         {
             IsVisible = scope.Views.IsVisible<FilePanelViewModel>();
             VisibilityRuleChanged.Fire(IsVisible ? ObjectVisibility.Visible : ObjectVisibility.Collapsed);

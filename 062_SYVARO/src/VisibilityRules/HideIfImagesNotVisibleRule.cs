@@ -1,5 +1,6 @@
 using Desktop.Common.Notification;
 using Desktop.Common.VisibilityRules;
+using IVisibilityRule = Desktop.Common.IVisibilityRule;
 using Frontend.WPF.Visibility;
 using Infrastructure.Notification;
 using SYVARO.Pictures.ViewModels;
@@ -28,7 +29,7 @@ namespace SYVARO.VisibilityRules
 
         public WeakEvent<ObjectVisibility> VisibilityRuleChanged { get; set; }
 
-        private void OnPaneShown(Desktop.Common.ViewModels.IPaneContainerViewModel<Frontend.WPF.View.IView> pane)
+        private void OnPaneShown(Desktop.Common.Panes.IPaneContainerViewModel<Frontend.WPF.View.IView> pane)
         {
             // Re-queries rather than using the argument, as the shown pane may be any pane.
             IsVisible = scope.Views.IsVisible<PicturesViewModel>();
@@ -36,7 +37,7 @@ namespace SYVARO.VisibilityRules
             VisibilityRuleChanged.Fire(IsVisible ? ObjectVisibility.Visible : ObjectVisibility.Collapsed);
         }
 
-        private void OnPaneHidden(Desktop.Common.ViewModels.IPaneContainerViewModel<Frontend.WPF.View.IView> pane)
+        private void OnPaneHidden(Desktop.Common.Panes.IPaneContainerViewModel<Frontend.WPF.View.IView> pane)
         {
             IsVisible = scope.Views.IsVisible<PicturesViewModel>();
             VisibilityRuleChanged.Fire(IsVisible ? ObjectVisibility.Visible : ObjectVisibility.Collapsed);

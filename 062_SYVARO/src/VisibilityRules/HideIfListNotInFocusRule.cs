@@ -1,5 +1,6 @@
 using Desktop.Common.Notification;
 using Desktop.Common.VisibilityRules;
+using IVisibilityRule = Desktop.Common.IVisibilityRule;
 using Frontend.Controls.WPF.Lists;
 using Frontend.WPF.Visibility;
 using Infrastructure.Notification;

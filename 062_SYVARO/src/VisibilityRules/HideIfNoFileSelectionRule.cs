@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Desktop.Common.Notification;
 using Desktop.Common.VisibilityRules;
+using IVisibilityRule = Desktop.Common.IVisibilityRule;
 using Domain;
 using Frontend.WPF.Visibility;
 using Infrastructure.Notification;

@@ -1,4 +1,5 @@
 using Desktop.Common.VisibilityRules;
+using IVisibilityRule = Desktop.Common.IVisibilityRule;
 using Frontend.WPF.Visibility;
 using Infrastructure.Notification;
 using Torvoza.Galtenix.Classes;

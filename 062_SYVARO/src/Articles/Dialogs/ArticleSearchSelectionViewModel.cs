@@ -6,7 +6,7 @@ using Frontend.WPF.ViewModel;
 using Infrastructure.Notification;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
-using SYVARO.ViewModels.Search;
+using Desktop.Common.Search;
 
 namespace SYVARO.Articles.Dialogs
 {

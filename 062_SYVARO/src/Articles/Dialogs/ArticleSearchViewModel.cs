@@ -16,7 +16,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ORM;
-using SYVARO.ViewModels.Search;
+using Desktop.Common.Search;
 using SYVARO.Views.Search;
 
 namespace SYVARO.Articles.Dialogs

@@ -7,7 +7,7 @@ using Domain;
 using Frontend.Infrastructure.Commands;
 using Frontend.WPF.ViewModel;
 using SYVARO.Articles.Dialogs;
-using SYVARO.ViewModels.Search;
+using Desktop.Common.Search;
 
 namespace SYVARO.Articles.Dialogs
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using Desktop.Common.Commands;
 using Desktop.Common.Notification;
 using Domain;
-using Domain.Services.File;
+using Domain.Services.Files;
 using Infrastructure.Data;
 using Infrastructure.FileService;
 using Torvoza.Galtenix.Classes;

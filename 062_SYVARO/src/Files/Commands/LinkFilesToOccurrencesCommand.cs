@@ -4,7 +4,7 @@ using System.Linq;
 using Desktop.Common.Commands;
 using Desktop.Common.Notification;
 using Domain;
-using Domain.Services.File;
+using Domain.Services.Files;
 using Frontend.WPF.Dialogs;
 using Infrastructure.FileService;
 using Infrastructure.ORM.Attribute;

@@ -7,7 +7,7 @@ using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
 using Desktop.Common.Notification;
 using Domain;
-using Domain.Services.File;
+using Domain.Services.Files;
 using Infrastructure.FileService;
 using Infrastructure.ORM;
 using Torvoza.Galtenix.Classes;

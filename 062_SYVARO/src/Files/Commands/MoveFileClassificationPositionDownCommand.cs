@@ -6,7 +6,7 @@ using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
 using Desktop.Common.Notification;
 using Domain;
-using Domain.Services.File;
+using Domain.Services.Files;
 using Infrastructure.ORM.Persistence;
 using Torvoza.Galtenix.Language;
 

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
 using Domain;
-using Domain.Services.File;
+using Domain.Services.Files;
 using Infrastructure.Data;
 using Infrastructure.Extensions;
 using Infrastructure.FileService;

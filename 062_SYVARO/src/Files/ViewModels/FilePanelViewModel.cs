@@ -8,7 +8,7 @@ using Desktop.Common.PaneTitles;
 using Desktop.Common.Perspective;
 using Desktop.Common.ViewModels;
 using Domain;
-using Domain.Services.File;
+using Domain.Services.Files;
 using Frontend.Controls.WPF.Lists;
 using Frontend.WPF.Multithreading;
 using Frontend.WPF.View;

@@ -4,7 +4,7 @@ using Infrastructure.Data;
 using System;
 using System.Collections.Generic;
 using SYVARO.ViewModels;
-using SYVARO.ViewModels.Search;
+using Desktop.Common.Search;
 
 namespace SYVARO.Finishes.Copy
 {

@@ -10,7 +10,7 @@ using Infrastructure.ORM.Property.Mapper;
 using Torvoza.Galtenix;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
-using SYVARO.ViewModels.Search;
+using Desktop.Common.Search;
 using Frontend.Controls.WPF.ParametricItemList;
 
 namespace SYVARO.Finishes.Copy

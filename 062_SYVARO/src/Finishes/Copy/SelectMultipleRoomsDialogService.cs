@@ -9,7 +9,7 @@ using Torvoza.Galtenix;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
-using SYVARO.ViewModels.Search;
+using Desktop.Common.Search;
 using SYVARO.Views.Search;
 
 namespace SYVARO.Finishes.Copy

@@ -9,7 +9,7 @@ using Infrastructure.ORM.Filter;
 using Infrastructure.ORM.Property.Mapper;
 using Torvoza.Galtenix;
 using Torvoza.Galtenix.ORM;
-using SYVARO.ViewModels.Search;
+using Desktop.Common.Search;
 
 
 namespace SYVARO.Finishes.Copy

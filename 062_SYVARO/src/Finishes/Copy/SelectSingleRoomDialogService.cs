@@ -2,7 +2,7 @@ using Desktop.Common.Dialogs;
 using Frontend.WPF.Dialogs.ViewFirst;
 
 using SYVARO.Views.Search;
-using SYVARO.ViewModels.Search;
+using Desktop.Common.Search;
 
 using Domain;
 

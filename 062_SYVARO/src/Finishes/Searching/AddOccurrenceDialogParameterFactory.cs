@@ -8,7 +8,7 @@ using Infrastructure.ORM.Property.Mapper;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
 using PGK.Extensions;
-using SYVARO.ViewModels.Search;
+using Desktop.Common.Search;
 using static Infrastructure.ORM.DbItemMapperManager;
 
 namespace SYVARO.Finishes.Searching

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using SYVARO.Articles.Dialogs;
 using SYVARO.ViewModels;
-using SYVARO.ViewModels.Search;
+using Desktop.Common.Search;
 
 namespace SYVARO.Finishes.Searching
 {

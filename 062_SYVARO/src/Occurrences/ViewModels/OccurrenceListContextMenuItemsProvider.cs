@@ -4,7 +4,7 @@ using Desktop.Common.Commands;
 using Desktop.Common.ContextMenus;
 using Desktop.Common.Notification;
 using Domain;
-using Domain.Services.File;
+using Domain.Services.Files;
 using Frontend.Controls.WPF.ContextMenu;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;

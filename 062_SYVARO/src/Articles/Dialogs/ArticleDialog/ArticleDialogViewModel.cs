@@ -238,7 +238,7 @@ namespace SYVARO.Articles.Dialogs.ArticleDialog
                                             Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.CurrentUser,
                                             new Torvoza.Galtenix.Classes.FileServicePreferences(Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance),
                                             new Torvoza.Galtenix.Library.SqlExecuter(Torvoza.Galtenix.Library.ErrorHandling.ShowExeption),
-                                            Infrastructure.Framework.Configuration.Configure.Instance.Container.Get<Domain.Services.File.IFileClassificationService>());
+                                            Infrastructure.Framework.Configuration.Configure.Instance.Container.Get<Domain.Services.Files.IFileClassificationService>());
         }
 
         private ImagesTabViewModel CreateImagesTab()

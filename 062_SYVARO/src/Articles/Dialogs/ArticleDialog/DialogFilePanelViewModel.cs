@@ -2,7 +2,7 @@ using System;
 using Desktop.Common.Notification;
 using Desktop.Common.Perspective;
 using Domain;
-using Domain.Services.File;
+using Domain.Services.Files;
 using Frontend.WPF.Multithreading;
 using Infrastructure.Data;
 using Infrastructure.FileService;

@@ -4,7 +4,7 @@ using Desktop.Common.Commands;
 using Desktop.Common.Notification;
 using Desktop.Common.Toolbar.Controls;
 using Domain;
-using Domain.Services.File;
+using Domain.Services.Files;
 using Frontend.WPF.PropertyChanged;
 using Infrastructure.Data;
 using Infrastructure.FileService;

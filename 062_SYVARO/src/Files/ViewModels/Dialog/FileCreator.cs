@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using SYVARO.Files.Model;
 using Domain;
-using Domain.Services.File;
+using Domain.Services.Files;
 
 namespace SYVARO.Files.ViewModels.Dialog
 {

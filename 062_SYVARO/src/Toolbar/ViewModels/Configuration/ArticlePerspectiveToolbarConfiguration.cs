@@ -10,7 +10,7 @@ using Desktop.Common.Toolbar.Controls;
 using Desktop.Common.VisibilityRules;
 using Domain;
 using Domain.Services.Component;
-using Domain.Services.File;
+using Domain.Services.Files;
 using Domain.Services.Systems;
 using Domain.Services;
 using Frontend.WPF.Icons;

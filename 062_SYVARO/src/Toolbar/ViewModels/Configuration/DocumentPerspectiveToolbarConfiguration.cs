@@ -9,7 +9,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
     using Desktop.Common.Toolbar;
     using Desktop.Common.Toolbar.Controls;
     using Domain;
-    using Domain.Services.File;
+    using Domain.Services.Files;
     using Frontend.WPF.Icons;
     using Infrastructure.Data;
     using Infrastructure.FileService;

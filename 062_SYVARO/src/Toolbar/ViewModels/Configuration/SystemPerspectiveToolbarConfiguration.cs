@@ -11,7 +11,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
     using Desktop.Common.Toolbar.Controls;
     using Domain.Services;
     using Domain.Services.Component;
-    using Domain.Services.File;
+    using Domain.Services.Files;
     using Infrastructure.Data;
     using Project = Torvoza.Galtenix.Classes.Project;
     /// <summary>

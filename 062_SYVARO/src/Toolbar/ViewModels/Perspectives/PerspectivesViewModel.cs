@@ -10,7 +10,7 @@ using Desktop.Common.Notification;
 using Domain;
 using Domain.Services;
 using Domain.Services.Component;
-using Domain.Services.File;
+using Domain.Services.Files;
 using Frontend.WPF.ViewModel;
 using Infrastructure.Data;
 using Infrastructure.Framework.Commands;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Domain;
-using Domain.Services.File;
+using Domain.Services.Files;
 using Frontend.WPF.ViewModel;
 using SYVARO.Files.Views.Classifications;
 

@@ -221,9 +221,9 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 		/// Tab-level rules are empty, so whether the tab shows depends only on
 		/// TabFocusBehavior.IsAlwaysVisible; hiding is done per group.
 		/// </summary>
-		protected override IEnumerable<Desktop.Common.VisibilityRules.IVisibilityRule> OnBuildRules()
+		protected override IEnumerable<Desktop.Common.IVisibilityRule> OnBuildRules()
 		{
-			return new List<Desktop.Common.VisibilityRules.IVisibilityRule>();
+			return new List<Desktop.Common.IVisibilityRule>();
 		}
 	}
 }

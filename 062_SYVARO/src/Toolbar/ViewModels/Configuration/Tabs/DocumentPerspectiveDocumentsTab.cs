@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Desktop.Common.Notification;
 using Desktop.Common.Toolbar.Controls;
 using Domain;
-using Domain.Services.File;
+using Domain.Services.Files;
 using Frontend.Infrastructure;
 using Infrastructure.Data;
 using Infrastructure.FileService;
@@ -131,9 +131,9 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 		/// Tab-level rules are empty; visibility is handled by the admin rules on the
 		/// classification group only.
 		/// </summary>
-		protected override IEnumerable<Desktop.Common.VisibilityRules.IVisibilityRule> OnBuildRules()
+		protected override IEnumerable<Desktop.Common.IVisibilityRule> OnBuildRules()
 		{
-			return new List<Desktop.Common.VisibilityRules.IVisibilityRule>();
+			return new List<Desktop.Common.IVisibilityRule>();
 		}
 	}
 }

@@ -1,8 +1,9 @@
 using System.Collections.Generic;
 using Desktop.Common.Toolbar.Controls;
 using Desktop.Common.VisibilityRules;
+using IVisibilityRule = Desktop.Common.IVisibilityRule;
 using Domain;
-using Domain.Services.File;
+using Domain.Services.Files;
 using Frontend.WPF.Icons;
 using Infrastructure.Data;
 using Infrastructure.FileService;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Desktop.Common.Lists.Commands;
 using Desktop.Common.Toolbar.Controls;
 using Desktop.Common.VisibilityRules;
+using IVisibilityRule = Desktop.Common.IVisibilityRule;
 using Frontend.WPF.Icons;
 using Torvoza.Galtenix.Language;
 using SYVARO.VisibilityRules;

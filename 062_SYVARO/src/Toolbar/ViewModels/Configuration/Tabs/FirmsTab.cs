@@ -3,6 +3,7 @@ using Desktop.Common.Notification;
 using Desktop.Common.Property;
 using Desktop.Common.Toolbar.Controls;
 using Desktop.Common.VisibilityRules;
+using IVisibilityRule = Desktop.Common.IVisibilityRule;
 using Frontend.WPF.Icons;
 using Infrastructure.Data;
 using Infrastructure.Framework.Configuration;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Desktop.Common.ChangeList;
 using Desktop.Common.Notification;
 using Desktop.Common.Toolbar.Controls;
-using Domain.Services.ChangeList;
+using Domain.Services.ChangeLists;
 using Torvoza.Galtenix.Language;
 using SYVARO.Articles.Commands;
 using SYVARO.Log.LogEntryList;
@@ -63,9 +63,9 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 			return groups;
 		}
 
-		protected override IEnumerable<Desktop.Common.VisibilityRules.IVisibilityRule> OnBuildRules()
+		protected override IEnumerable<Desktop.Common.IVisibilityRule> OnBuildRules()
 		{
-			return new List<Desktop.Common.VisibilityRules.IVisibilityRule>();
+			return new List<Desktop.Common.IVisibilityRule>();
 		}
 	}
 }

@@ -10,11 +10,12 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
     using Desktop.Common.Notification;
     using Desktop.Common.Toolbar.Controls;
     using Desktop.Common.VisibilityRules;
+    using IVisibilityRule = Desktop.Common.IVisibilityRule;
     using Domain;
     using Domain.Services;
     using Domain.Services.Component;
-    using Domain.Services.File;
-    using Domain.Services.Image;
+    using Domain.Services.Files;
+    using Domain.Services.Images;
     using Domain.Services.Systems;
 
     using Frontend.WPF.Icons;

@@ -4,6 +4,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 
     using Desktop.Common.Toolbar.Controls;
     using Desktop.Common.VisibilityRules;
+    using IVisibilityRule = Desktop.Common.IVisibilityRule;
 
     using Frontend.WPF.Icons;
 

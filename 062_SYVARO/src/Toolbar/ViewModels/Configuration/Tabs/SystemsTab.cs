@@ -9,9 +9,10 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
     using Desktop.Common.Notification;
     using Desktop.Common.Toolbar.Controls;
     using Desktop.Common.VisibilityRules;
+    using IVisibilityRule = Desktop.Common.IVisibilityRule;
     using Domain;
     using Domain.Services.Component;
-    using Domain.Services.File;
+    using Domain.Services.Files;
     using Domain.Services.Systems;
 
     using Frontend.WPF.Icons;

@@ -44,9 +44,9 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         /// The tab adds no rules of its own, so only the rules attached to single buttons and
         /// groups decide what is hidden.
         /// </summary>
-        protected override IEnumerable<Desktop.Common.VisibilityRules.IVisibilityRule> OnBuildRules()
+        protected override IEnumerable<Desktop.Common.IVisibilityRule> OnBuildRules()
         {
-            var result = new List<Desktop.Common.VisibilityRules.IVisibilityRule>();
+            var result = new List<Desktop.Common.IVisibilityRule>();
             return result;
         }
 
