@@ -5,6 +5,7 @@ using Torvoza.Galtenix.Midafen.IfcImport.Model;
 using PGK;
 using PGK.Extensions;
 using Torvoza.MVVM;
+using Frontend.Infrastructure.Commands;
 using System;
 using System.Diagnostics.Contracts;
 using System.Collections;

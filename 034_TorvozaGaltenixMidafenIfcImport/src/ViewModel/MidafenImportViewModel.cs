@@ -13,6 +13,7 @@ using Torvoza.Galtenix.Midafen.IfcImport.Command;
 using Torvoza.Galtenix.Midafen.IfcImport.Model;
 using Torvoza.Edm;
 using Torvoza.MVVM;
+using Frontend.Infrastructure.Commands;
 using TaskDialogInterop;
 using IProgress = global::IProgress;
 

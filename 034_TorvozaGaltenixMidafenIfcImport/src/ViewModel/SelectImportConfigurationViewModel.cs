@@ -1,5 +1,6 @@
 using Torvoza.Galtenix.Midafen.IfcImport.Model;
 using Torvoza.MVVM;
+using Frontend.Infrastructure.Commands;
 using Torvoza.Edm.IfcClasses;
 
 using System.Collections.ObjectModel;

@@ -11,6 +11,7 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Midafen.IfcImport.Model;
 using Torvoza.MVVM;
+using Frontend.Infrastructure.Commands;
 using Torvoza.Edm.IfcClasses;
 
 namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel
