@@ -20,6 +20,7 @@ using Infrastructure.Preferences;
 using Integration.Concepts.ConnectionStatus;
 using Integration.Concepts.ExternalDataSources.Rooms;
 using Integration.Concepts.Model;
+using Frontend.WPF.Services;
 
 namespace Desktop.Ifc.Dialogs
 {
@@ -39,6 +40,32 @@ namespace Desktop.Ifc.Dialogs
         private readonly Integration.Desktop.SyncManager<IExternalRoom, Room> syncManager;
         private readonly Lazy<IOpenIfcConfigurationDialog> openConfigurationDialog;
         private readonly IRoomIfcConfigurationManager configProvider;
+
+        /// <summary>
+        /// Built by ImportRoomsFromIfcCommand once the registry is connected to a model file: the
+        /// model's room handler gives the spaces, their attributes and the matching.
+        /// </summary>
+        public ImportRoomsFromIfcViewModel(IProject project, ISqlConnection sqlConnection, IDbItemPersister<Room> roomPersister, IDbItemPersister<RoomLevel> levelPersister,
+            IDbPreferenceService preferenceService, DbItemBuilder<Room> roomBuilder, DbItemBuilder<RoomLevel> levelBuilder, DbItemBuilder<RoomFunctionStructureName> functionStructureBuilder,
+            IUserPermission userPermission, ISqlExecuter executer, IMessageBoxService messageBoxService, IExternalDataSourceRegistry dataSourceRegistry,
+            Lazy<IOpenIfcConfigurationDialog> openConfigurationDialog, IRoomIfcConfigurationManager configProvider)
+            : base(configProvider.GetConfiguration, project, RoomHandler(dataSourceRegistry).ExternalAttributeManager, levelBuilder, functionStructureBuilder, userPermission)
+        {
+            this.project = project;
+            this.sqlConnection = sqlConnection;
+            this.roomPersister = roomPersister;
+            this.levelPersister = levelPersister;
+            this.preferenceService = preferenceService;
+            this.roomBuilder = roomBuilder;
+            this.dataSourceRegistry = dataSourceRegistry;
+            this.openConfigurationDialog = openConfigurationDialog;
+            this.configProvider = configProvider;
+            ifcHandler = RoomHandler(dataSourceRegistry);
+            syncManager = new Integration.Desktop.SyncManager<IExternalRoom, Room>(AttributeConfiguration, userPermission, executer, messageBoxService, dataSourceRegistry.GetCurrent().Name);
+        }
+
+        private static IExternalObjectHandler<Room, IExternalRoom> RoomHandler(IExternalDataSourceRegistry dataSourceRegistry) =>
+            dataSourceRegistry.GetCurrent().GetObjectHandler<Room, IExternalRoom>();
 
         public override string SpatialItemName => Languages.Language.GetLang("LANG_IFC_SPACES");
 
