@@ -92,8 +92,9 @@ namespace Desktop.Rooms.ImportRooms.Model
                 // makes two groups.
                 return importedRooms.GroupBy(r => new { Number = r.LevelReferences[levelOfNesting].Number, Name = r.LevelReferences[levelOfNesting].Name })
                                                   .Select(groupOfRooms => new GroupOfRoomsByLevel(
+                                                      groupOfRooms.Key.Number,
                                                       groupOfRooms.Select(r => r.LevelReferences[levelOfNesting].Name).FirstOrDefault(name => !string.IsNullOrWhiteSpace(name)) ?? string.Empty,
-                                                      groupOfRooms.Key.Number, groupOfRooms, parentNode));
+                                                      groupOfRooms, parentNode));
             }
         }
     }
