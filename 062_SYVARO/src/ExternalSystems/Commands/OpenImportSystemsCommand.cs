@@ -15,6 +15,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using StaticRules = Desktop.Common.Commands.StaticRules;
+using IProject = Domain.IProject;
 
 namespace SYVARO.ExternalSystems.Commands
 {

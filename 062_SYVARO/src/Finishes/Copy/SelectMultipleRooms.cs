@@ -1,4 +1,6 @@
 using Domain;
+using Frontend.WPF.Dialogs.ViewFirst;
+using Frontend.WPF.Framework.Values;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 

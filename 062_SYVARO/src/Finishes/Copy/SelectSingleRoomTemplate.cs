@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Reflection;
 using Domain;
+using Frontend.WPF.Dialogs.ViewFirst;
 using Frontend.WPF.Framework.Values;
 using Torvoza.Galtenix;
 

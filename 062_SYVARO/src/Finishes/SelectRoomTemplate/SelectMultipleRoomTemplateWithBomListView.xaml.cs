@@ -6,7 +6,7 @@ namespace SYVARO.Finishes.SelectRoomTemplate
     /// <summary>
     /// Interaction logic for SelectMultipleRoomTemplatesWithItemListView.xaml
     /// </summary>
-    public partial class SelectMultipleRoomTemplatesWithItemListView : Window
+    public partial class SelectMultipleRoomTemplatesWithItemListView : System.Windows.Window
     {
         public SelectMultipleRoomTemplatesWithItemListView()
         {

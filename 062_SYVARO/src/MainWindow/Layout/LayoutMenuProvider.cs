@@ -26,6 +26,7 @@ namespace SYVARO.MainWindow.Layout {
 		public bool CanBeVisible => true;
 		public bool IsEnabled { get; }
 		public bool IsForReports { get; }
+		public Infrastructure.Notification.WeakEvent IsEnabledChanged { get; set; } = new Infrastructure.Notification.WeakEvent();
 
 		/// <summary>
 		/// Rebuilt on every read, so it follows perspective changes.

@@ -13,6 +13,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using SYVARO.Commands;
 using TaskDialogInterop;
+using IDeleteComponentService = Domain.Services.Systems.IDeleteComponentService;
 
 namespace SYVARO.Occurrences.Commands
 {

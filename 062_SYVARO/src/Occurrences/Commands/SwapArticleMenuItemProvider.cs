@@ -70,6 +70,8 @@ namespace SYVARO.Occurrences.Commands
             }
         }
 
+        public Infrastructure.Notification.WeakEvent IsEnabledChanged { get; set; } = new Infrastructure.Notification.WeakEvent();
+
         public bool IsForReports
         {
             get

@@ -39,6 +39,9 @@ namespace SYVARO.Systems.Commands
             this.executer = executer;
         }
 
+        // Its checks are in CanExecute; no static ones decide whether its button is shown.
+        protected override System.Collections.Generic.IEnumerable<IStaticPermissionCheck> GetMinimumPermissions() => System.Linq.Enumerable.Empty<IStaticPermissionCheck>();
+
         public override string Title { get { return Language.GetLang("LANG_ADD_MEMBER"); } }
 
         public override bool CanExecute(object parameter)

@@ -33,6 +33,9 @@ namespace SYVARO.Systems.Commands
 	        this.executer = executer;
 	    }
 
+		// Its checks are in CanExecute; no static ones decide whether its button is shown.
+		protected override System.Collections.Generic.IEnumerable<IStaticPermissionCheck> GetMinimumPermissions() => System.Linq.Enumerable.Empty<IStaticPermissionCheck>();
+
 		public override string Title { get { return Torvoza.Galtenix.Language.Language.GetLang("LANG_CONNECT_TO_SYSTEM"); } }
 
 		public override bool CanExecute ( object parameter )

@@ -31,6 +31,9 @@ namespace SYVARO.Systems.Commands
             this.project = project;
         }
         
+        // Its checks are in CanExecute; no static ones decide whether its button is shown.
+        protected override System.Collections.Generic.IEnumerable<IStaticPermissionCheck> GetMinimumPermissions() => System.Linq.Enumerable.Empty<IStaticPermissionCheck>();
+
         public override string Title { get { return Language.GetLang("LANG_COPY_SYSTEM"); } }
         
         public override bool CanExecute(object parameter)

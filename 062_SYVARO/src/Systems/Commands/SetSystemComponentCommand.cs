@@ -34,6 +34,9 @@ namespace SYVARO.Systems.Commands
             this.currentUser = currentUser;
         }
 
+        // Its checks are in CanExecute; no static ones decide whether its button is shown.
+        protected override System.Collections.Generic.IEnumerable<IStaticPermissionCheck> GetMinimumPermissions() => System.Linq.Enumerable.Empty<IStaticPermissionCheck>();
+
         public override string Title
         {
             get { return string.Empty; }

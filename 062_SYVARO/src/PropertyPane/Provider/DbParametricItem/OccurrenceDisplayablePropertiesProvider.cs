@@ -40,7 +40,7 @@ namespace SYVARO.PropertyPane.Provider.DbParametricItem
   using SYVARO.Occurrences.Commands;
   using SYVARO.Products.Commands;
 
-  using StringExtensions = global::StringExtensions;
+  using StringExtensions = Infrastructure.Extensions.StringExtensions;
   using IProject = Domain.IProject;
 
   public class OccurrenceDisplayablePropertiesProvider : DbParametricItemDisplayablePropertiesProvider<Occurrence>
