@@ -46,6 +46,9 @@ namespace Desktop.Rooms.Commands
 
         public override string Title { get; } = Language.GetLang("LANG_COPY_ITEMS_FROM");
 
+        protected override System.Collections.Generic.IEnumerable<Desktop.Common.Commands.IStaticPermissionCheck> GetMinimumPermissions() =>
+            new Desktop.Common.Commands.IStaticPermissionCheck[] { new Desktop.Common.Commands.StaticRules.HasAtLeastLimitedEquipmentPermission(userPermission) };
+
         protected override void ExecuteCore(object parameter)
         {
             var callback = new Action<Room, EquipmentListType>((fromRoom, equipmentListType) =>

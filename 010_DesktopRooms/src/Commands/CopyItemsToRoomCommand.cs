@@ -42,6 +42,9 @@ namespace Desktop.Rooms.Commands
 			this.messageBoxService = messageBoxService;
 		}
 
+		protected override System.Collections.Generic.IEnumerable<Desktop.Common.Commands.IStaticPermissionCheck> GetMinimumPermissions() =>
+		    new Desktop.Common.Commands.IStaticPermissionCheck[] { new Desktop.Common.Commands.StaticRules.HasAtLeastLimitedEquipmentPermission(userPermission) };
+
 		protected override void ExecuteCore(object parameter)
 		{
 			// Only the first selected room is the source; an empty selection throws here.

@@ -36,6 +36,9 @@ namespace Desktop.Rooms.Commands
 			return Scope.For<Room>().Selection.Get().Any(r => !r.Deleted);
 		}
 
+		protected override System.Collections.Generic.IEnumerable<Desktop.Common.Commands.IStaticPermissionCheck> GetMinimumPermissions() =>
+		    new Desktop.Common.Commands.IStaticPermissionCheck[] { new Desktop.Common.Commands.StaticRules.HasAtLeastWriteRoomPermission(userPermission) };
+
 		protected override void ExecuteCore(object parameter)
 		{
 			var roomsToCopy = Scope.For<Room>().Selection.Get().Where(r => !r.Deleted).ToList();

@@ -55,6 +55,9 @@ namespace Desktop.Rooms.Commands
             return FindName() != null;
         }
 
+        protected override System.Collections.Generic.IEnumerable<Desktop.Common.Commands.IStaticPermissionCheck> GetMinimumPermissions() =>
+            new Desktop.Common.Commands.IStaticPermissionCheck[] { new Desktop.Common.Commands.StaticRules.HasAtLeastWriteRoomPermission(userPermission) };
+
         protected override void ExecuteCore(object parameter)
         {
             var newLevel = new RoomLevel

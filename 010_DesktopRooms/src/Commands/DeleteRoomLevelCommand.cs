@@ -56,6 +56,9 @@ namespace Desktop.Rooms.Commands
 			return userPermission.RoomRights.HasWritePermission();
 		}
 
+		protected override System.Collections.Generic.IEnumerable<Desktop.Common.Commands.IStaticPermissionCheck> GetMinimumPermissions() =>
+		    new Desktop.Common.Commands.IStaticPermissionCheck[] { new Desktop.Common.Commands.StaticRules.HasAtLeastWriteRoomPermission(userPermission) };
+
 		protected override void ExecuteCore(object parameter)
 		{
 			RoomLevel level = Scope.For<RoomLevel>().Selection.Get().First();

@@ -66,6 +66,9 @@ namespace Desktop.Rooms.Commands
             return this.Scope.For<Room>().Selection.Get().Any(r => !r.Deleted);
 		}
 
+		protected override System.Collections.Generic.IEnumerable<Desktop.Common.Commands.IStaticPermissionCheck> GetMinimumPermissions() =>
+		    new Desktop.Common.Commands.IStaticPermissionCheck[] { new Desktop.Common.Commands.StaticRules.HasAtLeastWriteRoomPermission(userPermission) };
+
 		protected override void ExecuteCore(object parameter)
 		{
 			string reason;

@@ -49,6 +49,9 @@ namespace Desktop.Rooms.Commands
             return Scope.For<Room>().Selection.Get().Count(r => !r.Deleted) == 1;
         }
 
+        protected override System.Collections.Generic.IEnumerable<Desktop.Common.Commands.IStaticPermissionCheck> GetMinimumPermissions() =>
+            new Desktop.Common.Commands.IStaticPermissionCheck[] { new Desktop.Common.Commands.StaticRules.HasAtLeastWriteRoomPermission(userPermission) };
+
         protected override void ExecuteCore(object parameter)
         {
             // Single throws if the selection holds more than one room, for example one live room

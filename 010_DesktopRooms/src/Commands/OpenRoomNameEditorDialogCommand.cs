@@ -28,6 +28,9 @@ namespace Desktop.Rooms.Commands
             this.userPermission = userPermission;
         }
 
+        protected override System.Collections.Generic.IEnumerable<Desktop.Common.Commands.IStaticPermissionCheck> GetMinimumPermissions() =>
+            new Desktop.Common.Commands.IStaticPermissionCheck[] { new Desktop.Common.Commands.StaticRules.HasAtLeastWriteRoomPermission(userPermission) };
+
         protected override void ExecuteCore(object parameter)
         {
             DialogRequest.ShowRoomNameEditor();

@@ -28,6 +28,7 @@ using Infrastructure.ORM.Filter;
 using Infrastructure.ORM.Property.Mapper;
 using Languages;
 using IItemCache = Domain.Services.IItemCache;
+using IViewFilter = Domain.IViewFilter;
 
 namespace Desktop.Rooms.Dialogs
 {

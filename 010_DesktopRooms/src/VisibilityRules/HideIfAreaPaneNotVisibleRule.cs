@@ -1,6 +1,6 @@
 namespace Desktop.Rooms.VisibilityRules
 {
-    using Common;
+    using Desktop.Common;
     using Desktop.Common.MainViews;
     using Desktop.Common.Panes;
     using Rooms.Area;

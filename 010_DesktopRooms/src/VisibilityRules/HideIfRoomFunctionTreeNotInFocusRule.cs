@@ -1,7 +1,7 @@
 namespace Desktop.Rooms.VisibilityRules
 {
     using System;
-    using Common;
+    using Desktop.Common;
     using Infrastructure.Notification;
     using Desktop.Rooms.Navigation;
     using Frontend.Infrastructure.Notification;

@@ -1,7 +1,7 @@
 namespace Desktop.Rooms.VisibilityRules
 {
     using System;
-    using Common;
+    using Desktop.Common;
     using Infrastructure.Notification;
     using Desktop.Rooms.Area.RoomLevels;
     using Frontend.Infrastructure.Notification;

@@ -44,6 +44,9 @@ namespace Desktop.Rooms.RoomTemplates.Commands
             return Scope.For<RoomTemplate>().Selection.Get().Any();
         }
 
+        protected override System.Collections.Generic.IEnumerable<Desktop.Common.Commands.IStaticPermissionCheck> GetMinimumPermissions() =>
+            new Desktop.Common.Commands.IStaticPermissionCheck[] { new Desktop.Common.Commands.StaticRules.HasAtLeastWriteRoomPermission(userPermission) };
+
         protected override void ExecuteCore(object parameter)
         {
             // Taken before the modal dialog opens, so a selection change during the dialog does

@@ -55,6 +55,9 @@ namespace Desktop.Rooms.RoomTemplates.Commands
             this.templateOccurrenceMapperBuilder = templateOccurrenceMapperBuilder;
         }
 
+        protected override System.Collections.Generic.IEnumerable<Desktop.Common.Commands.IStaticPermissionCheck> GetMinimumPermissions() =>
+            new Desktop.Common.Commands.IStaticPermissionCheck[] { new Desktop.Common.Commands.StaticRules.HasAtLeastLimitedEquipmentPermission(userPermission) };
+
         protected override void ExecuteCore(object parameter)
         {
             var configuration = new SelectEquipmentTemplateDialogConfiguration(this.currentEquipmentListType)

@@ -48,6 +48,9 @@ namespace Desktop.Rooms.RoomTemplates.Commands
             this.templateOccurrenceMapperBuilder = templateOccurrenceMapperBuilder;
         }
 
+        protected override System.Collections.Generic.IEnumerable<Desktop.Common.Commands.IStaticPermissionCheck> GetMinimumPermissions() =>
+            new Desktop.Common.Commands.IStaticPermissionCheck[] { new Desktop.Common.Commands.StaticRules.HasAtLeastLimitedEquipmentPermission(userPermission) };
+
         protected override void ExecuteCore(object parameter)
         {
             // Callback run by the room dialog once a room is picked, so all checks and the copy

@@ -31,6 +31,9 @@ namespace Desktop.Rooms.RoomTemplates.Commands
             return Scope.For<RoomTemplate>().Selection.Get().Any();
         }
 
+        protected override System.Collections.Generic.IEnumerable<Desktop.Common.Commands.IStaticPermissionCheck> GetMinimumPermissions() =>
+            new Desktop.Common.Commands.IStaticPermissionCheck[] { new Desktop.Common.Commands.StaticRules.HasAtLeastWriteRoomPermission(userPermission) };
+
         protected override void ExecuteCore(object parameter)
         {
             var roomTemplates = Scope.For<RoomTemplate>().Selection.Get();

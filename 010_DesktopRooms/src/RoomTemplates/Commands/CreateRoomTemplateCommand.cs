@@ -38,6 +38,9 @@ namespace Desktop.Rooms.RoomTemplates.Commands
 
         public override string Title => Language.GetLang("LANG_NEW_TEMPLATE");
 
+        protected override System.Collections.Generic.IEnumerable<Desktop.Common.Commands.IStaticPermissionCheck> GetMinimumPermissions() =>
+            new Desktop.Common.Commands.IStaticPermissionCheck[] { new Desktop.Common.Commands.StaticRules.HasAtLeastWriteRoomPermission(userPermission) };
+
         /// <summary>
         /// The template is configured before the provider and dialog load it, so they see its
         /// template type and equipment list type.

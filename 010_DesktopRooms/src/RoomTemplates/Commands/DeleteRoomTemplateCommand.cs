@@ -33,6 +33,9 @@ namespace Desktop.Rooms.RoomTemplates.Commands
             return Scope.For<RoomTemplate>().Selection.Get().Any();
         }
 
+        protected override System.Collections.Generic.IEnumerable<Desktop.Common.Commands.IStaticPermissionCheck> GetMinimumPermissions() =>
+            new Desktop.Common.Commands.IStaticPermissionCheck[] { new Desktop.Common.Commands.StaticRules.HasAtLeastWriteRoomPermission(userPermission) };
+
         protected override void ExecuteCore(object parameter)
         {
             // The selection is materialized so the confirmation text and the deletion use the same
