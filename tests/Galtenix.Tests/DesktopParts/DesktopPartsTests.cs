@@ -4,6 +4,10 @@ using System.Collections.ObjectModel;
 using Desktop.Common.Dialogs.EntitySelection.Multiple.Setup.WithoutDropdown;
 using Desktop.Reports.ButtonValues;
 using Desktop.Rooms.PropertyPane.PropertyChangedActions;
+using Desktop.Rooms.RoomTemplates.Commands;
+using Domain;
+using Frontend.Infrastructure.Notification;
+using Galtenix.Tests.IfcIntegration;
 using Frontend.WPF.Property;
 using Infrastructure;
 using Infrastructure.ORM.Attribute;
@@ -16,6 +20,20 @@ namespace Galtenix.Tests.DesktopParts
     // The parts of the desktop jobs that run without a window (WPF types can't be made under Mono).
     public class DesktopPartsTests
     {
+        // D7: deleting room templates is offered only with write rights on rooms, and only for a selection.
+        [Fact]
+        public void Deleting_room_templates_needs_write_rights_on_rooms_and_a_selection()
+        {
+            var scope = new Mediator("RoomTemplates");
+            var writer = new DeleteRoomTemplateCommand(scope, new RoomSyncServiceTests.RoomUser(PermissionLevel.Write), null);
+            var limited = new DeleteRoomTemplateCommand(scope, new RoomSyncServiceTests.RoomUser(PermissionLevel.Limited), null);
+
+            Assert.False(writer.CanExecute(null));
+            scope.For<RoomTemplate>().Selection.Set(new RoomTemplate());
+            Assert.True(writer.CanExecute(null));
+            Assert.False(limited.CanExecute(null));
+        }
+
         // D5: editing a room's gross area in the property pane keeps net area and the gross/net factor consistent.
         [Fact]
         public void Room_gross_area_change_derives_the_factor_or_the_net_area()
