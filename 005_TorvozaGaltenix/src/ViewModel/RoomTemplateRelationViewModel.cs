@@ -1,6 +1,5 @@
 namespace Torvoza.Galtenix.ViewModel {
 	using System.Linq.Expressions;
-	using System.Data.Objects;
 	using Frontend.WPF.ViewModel;
 	using Domain;
 	using Torvoza.Galtenix.View;
