@@ -98,7 +98,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                if (this.Article.UserPermission > UserPermission.Modify)
+                if (this.Article.UserPermission > PermissionLevel.Modify)
                 {
                     return false;
                 }

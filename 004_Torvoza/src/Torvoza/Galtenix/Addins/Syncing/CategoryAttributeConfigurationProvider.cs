@@ -3,7 +3,6 @@ using Infrastructure.Syntax;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
 using Integration.Concepts.Model;
-using AttributeConfigurationPersisted = Integration.Concepts.Configurations.AttributeConfigurationPersisted;
 
 namespace Torvoza.Galtenix.Addins.Syncing
 {

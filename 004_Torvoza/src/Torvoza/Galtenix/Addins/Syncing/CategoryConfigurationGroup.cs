@@ -118,16 +118,16 @@ namespace Torvoza.Galtenix.Addins.Syncing
                     if (string.IsNullOrEmpty(category.PartTwo))
                     {
                         // ParentCategoryName.Equals throws if the item's parent name is null.
-                        if (exteralItem.ParentCategoryName.Equals(category.PartOne) && match <= ConfigMatchType.CategoryOnly)
+                        if (exteralItem.ParentCategoryName.Equals(category.PartOne) && match <= ConfigMatchType.MatchesParent)
                         {
-                            match = ConfigMatchType.CategoryOnly;
+                            match = ConfigMatchType.MatchesParent;
                         }
                     }
                     else
                     {
-                        if (exteralItem.ParentCategoryName.Equals(category.PartOne) && exteralItem.CategoryName.Equals(category.PartTwo) && match <= ConfigMatchType.CategoryAndSubCategory)
+                        if (exteralItem.ParentCategoryName.Equals(category.PartOne) && exteralItem.CategoryName.Equals(category.PartTwo) && match <= ConfigMatchType.Exact)
                         {
-                            match = ConfigMatchType.CategoryAndSubCategory;
+                            match = ConfigMatchType.Exact;
                         }
                     }
                 }
@@ -138,9 +138,9 @@ namespace Torvoza.Galtenix.Addins.Syncing
                 {
                     // For an item without a parent, a category-only entry matching its name counts
                     // as the strongest match type.
-                    if (string.IsNullOrEmpty(category.PartTwo) && category.PartOne.Equals(exteralItem.CategoryName) && match <= ConfigMatchType.CategoryAndSubCategory)
+                    if (string.IsNullOrEmpty(category.PartTwo) && category.PartOne.Equals(exteralItem.CategoryName) && match <= ConfigMatchType.Exact)
                     {
-                        match = ConfigMatchType.CategoryAndSubCategory;
+                        match = ConfigMatchType.Exact;
                     }
                 }
             }

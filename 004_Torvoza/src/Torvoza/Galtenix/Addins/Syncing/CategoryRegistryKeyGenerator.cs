@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Desktop.Common.Registry;
+using static Desktop.Common.Registry.Registry;
 using Infrastructure.Extensions;
 using Infrastructure.Framework.Execution;
 using Integration.Concepts;

@@ -5,7 +5,6 @@ using Integration.Concepts.Configurations;
 using Integration.Concepts.Model;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using AttributeConfigurationPersisted = Integration.Concepts.Configurations.AttributeConfigurationPersisted;
 
 namespace Torvoza.Galtenix.Addins.Syncing
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Integration.Concepts.Configurations;
-using AttributeConfigurationPersisted = Integration.Concepts.Configurations.AttributeConfigurationPersisted;
 
 namespace Torvoza.Galtenix.Addins.Syncing
 {

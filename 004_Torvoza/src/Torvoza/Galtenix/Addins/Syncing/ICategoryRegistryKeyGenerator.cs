@@ -1,7 +1,6 @@
 using Desktop.Common.Registry;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
-using AttributeConfigurationPersisted = Integration.Concepts.Configurations.AttributeConfigurationPersisted;
 
 namespace Torvoza.Galtenix.Addins.Syncing
 {

@@ -1,5 +1,4 @@
 using Integration.Concepts.Configurations;
-using AttributeConfigurationPersisted = Integration.Concepts.Configurations.AttributeConfigurationPersisted;
 
 namespace Torvoza.Galtenix.Addins.Syncing
 {

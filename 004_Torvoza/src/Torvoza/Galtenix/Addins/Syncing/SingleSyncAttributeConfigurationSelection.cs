@@ -54,7 +54,7 @@ namespace Torvoza.Galtenix.Addins.Syncing
         }
 
         /// <summary>
-        /// Returns the first CategoryAndSubCategory match, otherwise the first CategoryOnly match,
+        /// Returns the first Exact (category and sub-category) match, otherwise the first MatchesParent (category only) match,
         /// otherwise null.
         /// </summary>
         public IAttributeConfigurationPersisted GetBestOverrideFor(IHaveCategory item)
@@ -70,14 +70,14 @@ namespace Torvoza.Galtenix.Addins.Syncing
             if (matchResults.Any(match => match.MatchType != ConfigMatchType.None))
             {
                 //category / sub category over rule category
-                if (matchResults.Any(match => match.MatchType == ConfigMatchType.CategoryAndSubCategory))
+                if (matchResults.Any(match => match.MatchType == ConfigMatchType.Exact))
                 {
-                    return matchResults.First(match => match != null && match.MatchType == ConfigMatchType.CategoryAndSubCategory).Config;
+                    return matchResults.First(match => match != null && match.MatchType == ConfigMatchType.Exact).Config;
                 }
 
                 // Would throw if the only matches found had some type other than the two handled
                 // above.
-                return matchResults.First(match => match.MatchType == ConfigMatchType.CategoryOnly).Config;
+                return matchResults.First(match => match.MatchType == ConfigMatchType.MatchesParent).Config;
             }
 
             return null;
