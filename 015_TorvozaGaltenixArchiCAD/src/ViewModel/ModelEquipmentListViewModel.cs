@@ -551,7 +551,7 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
         }
 
         protected override void UpdateAllGaltenix(
-            IEnumerable<EquipmentViewModel> equipment)
+            IEnumerable<Torvoza.Galtenix.ViewModel.EquipmentViewModel> equipment)
         {
             if(equipment == null)
             {

@@ -79,6 +79,14 @@ namespace Galtenix.Components
             return DoGetFromSystem(systemId);
         }
 
+        /// <summary>
+        /// The instances of the system with this id (the form the loading repositories call).
+        /// </summary>
+        public IEnumerable<IModelledInstanceContainer> GetFromSystem(ModelledSystemExtId systemId)
+        {
+            return GetFromSystem(systemId?.Value);
+        }
+
         protected ModelledInstanceContainer Convert(RevitInstance instance, string systemId = null)
         {
             return new ModelledInstanceContainer(

@@ -86,9 +86,9 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
     private readonly object linkedArticlesLock = new object();
     private readonly object symbolsLock = new object();
     private readonly object articlesLock = new object();
-    private readonly IInjectionFactory<IColumnBuilder<ClassificationEntry>> classificationEntryColumnBuilderFactory;
-    private readonly IInjectionFactory<IColumnBuilder<Domain.Article>> articleColumnBuilderFactory;
-    private readonly IInjectionFactory<IColumnBuilder> statusExternalOnlyColumnBuilderFactory;
+    private readonly Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<ClassificationEntry>> classificationEntryColumnBuilderFactory;
+    private readonly Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<Domain.Article>> articleColumnBuilderFactory;
+    private readonly Frontend.Infrastructure.IInjectionFactory<IColumnBuilder> statusExternalOnlyColumnBuilderFactory;
     private readonly Lazy<IAttributeConfigurationEditViewModelFactory> configEditorViewModelFactory;
     private Matcher<RevitElementType, Domain.Article> matcher;
     private IAttributeConfigurationExtended attributeConfigurationForMatching;
@@ -114,9 +114,9 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
     public ArticleSyncViewModel(IRevitCommandData data,
       IDocumentCategoryCache categoryCache,
       IAttributeConfigurationExtended articleAttributeConfigurationForMatching,
-      IInjectionFactory<IColumnBuilder<ClassificationEntry>> classificationEntryColumnBuilderFactory,
-      IInjectionFactory<IColumnBuilder<Domain.Article>> articleColumnBuilderFactory,
-      IInjectionFactory<IColumnBuilder> statusExternalOnlyColumnBuilderFactory,
+      Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<ClassificationEntry>> classificationEntryColumnBuilderFactory,
+      Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<Domain.Article>> articleColumnBuilderFactory,
+      Frontend.Infrastructure.IInjectionFactory<IColumnBuilder> statusExternalOnlyColumnBuilderFactory,
       Lazy<IAttributeConfigurationEditViewModelFactory> configEditorViewModelFactory,
       IUserPreferenceService userPreferenceService,
       IDbItemBuilderFactory itemMapperBuilderFactory,

@@ -1,5 +1,6 @@
 using System.Linq;
 using Integration.Concepts;
+using Integration.Concepts.Configurations;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.CategoryConfiguration;

@@ -10,7 +10,7 @@ namespace Torvoza.Galtenix.Revit.Classes
     /// </summary>
     public class DefaultArticleAttributeConfiguration : DefaultAttributeConfiguration
     {
-        public DefaultArticleAttributeConfiguration(IExternalAttributeManager externalAttributeManager, IConfigurationAttributeDefinitionManager galtenixAttributeManager, Domain.IItemCache itemCache)
+        public DefaultArticleAttributeConfiguration(IExternalAttributeManager externalAttributeManager, IConfigurationAttributeDefinitionManager galtenixAttributeManager, Domain.Services.IItemCache itemCache)
             : base(galtenixAttributeManager, "article", itemCache)
         {
             this.AddElement("article_id", "galteNix Id", AttributeConfigurationElementDirection.ToGaltenix);

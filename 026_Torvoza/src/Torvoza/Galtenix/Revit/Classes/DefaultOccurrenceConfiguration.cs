@@ -12,7 +12,7 @@ namespace Torvoza.Galtenix.Revit.Classes
         public DefaultOccurrenceConfiguration(
             IExternalAttributeManager externalAttributeManager,
             IConfigurationAttributeDefinitionManager galtenixAttributeManager,
-            Domain.IItemCache itemCache)
+            Domain.Services.IItemCache itemCache)
             : base(galtenixAttributeManager, OccurrenceAttributeConfigurationBuilder.TYPE, itemCache)
         {
             this.AddElement("unique_quantity_id", "galtenix_occurrence_id", AttributeConfigurationElementDirection.ToGaltenix);

@@ -1,4 +1,5 @@
 using Domain;
+using Domain.Services;
 using Frontend.Infrastructure;
 using Infrastructure.ORM.Attribute;
 using Integration.Concepts;

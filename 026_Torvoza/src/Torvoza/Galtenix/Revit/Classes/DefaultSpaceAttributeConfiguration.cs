@@ -1,4 +1,5 @@
 using Domain;
+using Domain.Services;
 using Infrastructure.ORM.Attribute;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;

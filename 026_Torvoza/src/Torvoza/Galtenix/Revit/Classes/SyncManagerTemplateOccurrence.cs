@@ -4,6 +4,7 @@ using Domain;
 using Frontend.Infrastructure;
 using Frontend.WPF.Services;
 using Infrastructure.ORM.Persistence;
+using Integration.Concepts;
 using Integration.Concepts.Configurations;
 using Integration.Desktop;
 

@@ -7,6 +7,7 @@ using AddIns.Frontend.WPF.DisplayablePropertyProviders;
 using Desktop.Common;
 using Desktop.Rooms;
 using Domain;
+using Domain.Services;
 using Frontend.Infrastructure.Notification;
 using Infrastructure.Preferences;
 using Frontend.WPF.Services;

@@ -8,6 +8,7 @@ using Ninject;
 using Desktop.Common;
 using Desktop.Rooms;
 using Domain;
+using Domain.Services;
 using Domain.Services.Rooms;
 using Frontend.WPF.Icons;
 using Infrastructure.ORM;

@@ -62,9 +62,9 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         private readonly Func<IAttributeConfiguration, LoadOccurrencesFilter, IStorageAnyOccurrence> getOccurrenceServiceProvider;
         private readonly Func<IAttributeConfiguration, IPlannedOccurrenceStorageInModel> getOccurrenceServiceProviderInModel;
         private readonly Func<ICanGetMergedCondigurationForCategory, bool, IAddonOccurrenceSyncer<RevitInstance>> getOccurrenceSyncer;
-        private readonly IInjectionFactory<IColumnBuilder<ClassificationEntry>> classificationEntryColumnBuilderFactory;
-        private readonly IInjectionFactory<IColumnBuilder<Article>> articleColumnBuilderFactory;
-        private readonly IInjectionFactory<IColumnBuilder> externalOnlyColumnBuilderFactory;
+        private readonly Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<ClassificationEntry>> classificationEntryColumnBuilderFactory;
+        private readonly Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<Article>> articleColumnBuilderFactory;
+        private readonly Frontend.Infrastructure.IInjectionFactory<IColumnBuilder> externalOnlyColumnBuilderFactory;
         private readonly Lazy<IAttributeConfigurationEditViewModelFactory> configEditorViewModelFactory;
         private readonly Lazy<ICategorySelectionRegistryPersister> categorySelectionRegistryPersister;
         private readonly Lazy<IAttributeConfigurationFactory> attributeConfigurationFactory;
@@ -89,11 +89,11 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         /// </summary>
         private readonly IAttributeConfigurationGrouper grouper;
         private readonly Lazy<IFilePersisterServiceFactory> filePersisterServiceFactory;
-        private readonly IInjectionFactory<IItemCategoryAttributeConfigurationProvider> mergedConfigProvider;
-        private readonly IInjectionFactory<ICategoryConfigurationGroupFactory> categoryConfigurationGroupFactory;
-        private readonly IInjectionFactory<IDocumentCategoryCache> categoryCache;
+        private readonly Frontend.Infrastructure.IInjectionFactory<IItemCategoryAttributeConfigurationProvider> mergedConfigProvider;
+        private readonly Frontend.Infrastructure.IInjectionFactory<ICategoryConfigurationGroupFactory> categoryConfigurationGroupFactory;
+        private readonly Frontend.Infrastructure.IInjectionFactory<IDocumentCategoryCache> categoryCache;
         private readonly Frontend.WPF.Services.IMessageBoxService messageBoxService;
-        private readonly Frontend.Infrastructure.Preferences.IUserPreferenceService userPreferenceService;
+        private readonly Infrastructure.Preferences.IUserPreferenceService userPreferenceService;
         private readonly IDbItemBuilderFactory itemMapperBuilderFactory;
 
         private IEnumerable<IAttributeConfigurationPersisted> allInstanceConfigs;
@@ -103,7 +103,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         /// </summary>
         /// <param name="data">Revit context.</param>
         /// <param name="articleAttributeConfiguration">Configuration that should be used for the article sync.</param>
-        protected EquipmentListViewModel(IRevitCommandData data, IAttributeConfigurationExtended articleAttributeConfiguration, IDefaultAttributeConfigurationProvider defaultAttributeConfigurationProvider, IOccurrenceCategoryAttributeConfigurationProvider categoryAttributeConfigurationProvider, IOccurrenceAttributeConfigurationRepository occurrenceAttributeConfigurationRepository, Func<IAttributeConfiguration, LoadOccurrencesFilter, IStorageAnyOccurrence> getOccurrenceServiceProvider, Func<IAttributeConfiguration, IPlannedOccurrenceStorageInModel> getOccurrenceServiceProviderInModel, Func<ICanGetMergedCondigurationForCategory, bool, IAddonOccurrenceSyncer<RevitInstance>> getOccurrenceSyncer, IInjectionFactory<IColumnBuilder<ClassificationEntry>> classificationEntryColumnBuilderFactory, IInjectionFactory<IColumnBuilder<Article>> articleColumnBuilderFactory, IInjectionFactory<IColumnBuilder> externalOnlyColumnBuilderFactory, Lazy<IAttributeConfigurationEditViewModelFactory> configEditorViewModelFactory, Lazy<ICategorySelectionRegistryPersister> categorySelectionRegistryPersister, Lazy<IAttributeConfigurationFactory> attributeConfigurationFactory, IAttributeConfigurationGrouper attributeConfigurationGrouper, Lazy<IFilePersisterServiceFactory> filePersisterServiceFactory, IInjectionFactory<IItemCategoryAttributeConfigurationProvider> mergedConfigProvider, IInjectionFactory<ICategoryConfigurationGroupFactory> categoryConfigurationGroupFactory, IInjectionFactory<IDocumentCategoryCache> categoryCache, Frontend.WPF.Services.IMessageBoxService messageBoxService, Frontend.Infrastructure.Preferences.IUserPreferenceService userPreferenceService, IDbItemBuilderFactory itemMapperBuilderFactory, Func<IAttributeConfigurationExtended, ICanGetMergedCondigurationForCategory, bool, ICanMatchOccurrences<RevitInstance>> buildOccurrenceMatcher, IItemPropertyMapperFactory itemPropertyMapperFactory, IListExporter listExporter)
+        protected EquipmentListViewModel(IRevitCommandData data, IAttributeConfigurationExtended articleAttributeConfiguration, IDefaultAttributeConfigurationProvider defaultAttributeConfigurationProvider, IOccurrenceCategoryAttributeConfigurationProvider categoryAttributeConfigurationProvider, IOccurrenceAttributeConfigurationRepository occurrenceAttributeConfigurationRepository, Func<IAttributeConfiguration, LoadOccurrencesFilter, IStorageAnyOccurrence> getOccurrenceServiceProvider, Func<IAttributeConfiguration, IPlannedOccurrenceStorageInModel> getOccurrenceServiceProviderInModel, Func<ICanGetMergedCondigurationForCategory, bool, IAddonOccurrenceSyncer<RevitInstance>> getOccurrenceSyncer, Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<ClassificationEntry>> classificationEntryColumnBuilderFactory, Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<Article>> articleColumnBuilderFactory, Frontend.Infrastructure.IInjectionFactory<IColumnBuilder> externalOnlyColumnBuilderFactory, Lazy<IAttributeConfigurationEditViewModelFactory> configEditorViewModelFactory, Lazy<ICategorySelectionRegistryPersister> categorySelectionRegistryPersister, Lazy<IAttributeConfigurationFactory> attributeConfigurationFactory, IAttributeConfigurationGrouper attributeConfigurationGrouper, Lazy<IFilePersisterServiceFactory> filePersisterServiceFactory, Frontend.Infrastructure.IInjectionFactory<IItemCategoryAttributeConfigurationProvider> mergedConfigProvider, Frontend.Infrastructure.IInjectionFactory<ICategoryConfigurationGroupFactory> categoryConfigurationGroupFactory, Frontend.Infrastructure.IInjectionFactory<IDocumentCategoryCache> categoryCache, Frontend.WPF.Services.IMessageBoxService messageBoxService, Infrastructure.Preferences.IUserPreferenceService userPreferenceService, IDbItemBuilderFactory itemMapperBuilderFactory, Func<IAttributeConfigurationExtended, ICanGetMergedCondigurationForCategory, bool, ICanMatchOccurrences<RevitInstance>> buildOccurrenceMatcher, IItemPropertyMapperFactory itemPropertyMapperFactory, IListExporter listExporter)
             : base(getOccurrenceServiceProvider)
         {
             this.defaultAttributeConfigurationProvider = defaultAttributeConfigurationProvider;

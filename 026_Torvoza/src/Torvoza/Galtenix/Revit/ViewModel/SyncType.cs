@@ -13,6 +13,7 @@ using Autodesk.Revit.Exceptions;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using Torvoza.Galtenix.Classes;
+using DbFilter = Infrastructure.ORM.DbFilter;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;
 using static Torvoza.Galtenix.Revit.RevitServices.RevitObjectFilter;

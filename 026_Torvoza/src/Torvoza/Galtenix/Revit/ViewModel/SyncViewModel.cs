@@ -20,6 +20,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
     using Desktop.Common.Sync;
 
     using Domain;
+    using DbFilter = Infrastructure.ORM.DbFilter;
 
     using Frontend.Infrastructure.Commands;
     using Frontend.Infrastructure.DI;
@@ -511,7 +512,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         /// <summary>
         /// Gets the RevitFilters.
         /// </summary>
-        public System.Collections.ObjectModel.ObservableCollection<RevitObjectFilter> RevitFilters { get; }
+        public global::System.Collections.ObjectModel.ObservableCollection<RevitObjectFilter> RevitFilters { get; }
 
         /// <summary>
         /// Gets the FilterAttributes.

@@ -2,6 +2,7 @@ using Desktop.Common.AttributeConfiguration;
 using Desktop.Common.Registry;
 using Domain;
 using Integration.Concepts.Configurations;
+using Integration.Concepts;
 using Integration.Concepts.Syncing;
 using Torvoza.Galtenix.Classes;
 

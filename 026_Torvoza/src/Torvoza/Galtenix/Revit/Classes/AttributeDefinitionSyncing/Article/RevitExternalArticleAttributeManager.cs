@@ -175,6 +175,45 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article
         private IList<IExternalAttributeDefinition> allAttributeDefinitions;
 
 
+        /// <summary>
+        /// Read once per manager: the type-name definitions first, then built-in parameters, then
+        /// the shared and project parameters bound to the article categories.
+        /// </summary>
+        public IEnumerable<IExternalAttributeDefinition> GetAllExternalAttributeDefinitions()
+        {
+            if (allAttributeDefinitions != null)
+                return allAttributeDefinitions;
+
+            var result = new List<IExternalAttributeDefinition>
+            {
+                new FamilySymbolNameAttributeDefinition(data.Document),
+                new FamilySymbolFamilyNameAttributeDefinition(data.Document),
+                new FamilySymbolCategoryNameAttributeDefinition(data.Document),
+                new FamilySymbolAndTypeNameAttributeDefinition(data.Document),
+                new FamilySymbolAndTypeNameAttributeDefinition2(data.Document),
+                new RevitExternalAttributeDefinition(BuiltInParameter.OMNICLASS_CODE, BuiltInParameterGroup.PG_IDENTITY_DATA, true),
+                new RevitExternalAttributeDefinition(BuiltInParameter.OMNICLASS_DESCRIPTION, BuiltInParameterGroup.PG_IDENTITY_DATA, true),
+                new RevitExternalAttributeDefinition(BuiltInParameter.ALL_MODEL_COST, BuiltInParameterGroup.PG_IDENTITY_DATA, false),
+                new RevitExternalAttributeDefinition(BuiltInParameter.UNIFORMAT_DESCRIPTION, BuiltInParameterGroup.PG_IDENTITY_DATA, true),
+                new RevitExternalAttributeDefinition(BuiltInParameter.UNIFORMAT_CODE, BuiltInParameterGroup.PG_IDENTITY_DATA, true),
+                new RevitExternalAttributeDefinition(BuiltInParameter.ALL_MODEL_TYPE_COMMENTS, BuiltInParameterGroup.PG_IDENTITY_DATA, false),
+                new RevitExternalAttributeDefinition(BuiltInParameter.ALL_MODEL_URL, BuiltInParameterGroup.PG_IDENTITY_DATA, false),
+                new RevitExternalAttributeDefinition(BuiltInParameter.ALL_MODEL_DESCRIPTION, BuiltInParameterGroup.PG_IDENTITY_DATA, false),
+                new RevitExternalAttributeDefinition(BuiltInParameter.ALL_MODEL_TYPE_MARK, BuiltInParameterGroup.PG_IDENTITY_DATA, false),
+                new RevitExternalAttributeDefinition(BuiltInParameter.ALL_MODEL_MODEL, BuiltInParameterGroup.PG_IDENTITY_DATA, false),
+                new RevitExternalAttributeDefinition(BuiltInParameter.ALL_MODEL_MARK, BuiltInParameterGroup.PG_IDENTITY_DATA, false),
+                new RevitExternalAttributeDefinition(BuiltInParameter.KEYNOTE_PARAM, BuiltInParameterGroup.PG_IDENTITY_DATA, false),
+                new RevitExternalAttributeDefinition(BuiltInParameter.DOOR_FIRE_RATING, BuiltInParameterGroup.PG_IDENTITY_DATA, false),
+                new RevitExternalAttributeDefinition(BuiltInParameter.FAMILY_HEIGHT_PARAM, BuiltInParameterGroup.PG_CONSTRAINTS, true),
+                new RevitExternalAttributeDefinition(BuiltInParameter.FAMILY_WIDTH_PARAM, BuiltInParameterGroup.PG_CONSTRAINTS, true),
+                new RevitExternalAttributeDefinition(BuiltInParameter.FAMILY_THICKNESS_PARAM, BuiltInParameterGroup.PG_CONSTRAINTS, true),
+                new RevitExternalAttributeDefinition(BuiltInParameter.ALL_MODEL_MANUFACTURER, BuiltInParameterGroup.PG_IDENTITY_DATA, false)
+            };
+            result.AddRange(GetDefinitions().Select(definition => new RevitExternalAttributeDefinition(definition)));
+
+            return allAttributeDefinitions = result;
+        }
+
         public void HandleNotFoundExternalAttribute( IAttributeConfigurationElement element )
         {
         }

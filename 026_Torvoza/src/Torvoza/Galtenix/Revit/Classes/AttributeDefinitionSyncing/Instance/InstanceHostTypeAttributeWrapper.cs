@@ -56,5 +56,13 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Instance
             // document.
             return RevitUtils.GetElementValue(fi.Document, hostType, attribute, getValueAsRequestType);
         }
+
+        /// <summary>
+        /// Read-only: the attribute is only read from the model instance.
+        /// </summary>
+        public override bool SetValueTo(object toObject, ElementValue value)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

@@ -58,5 +58,13 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Instance
                              })
                              .Else(() => new ElementValue(null));
         }
+
+        /// <summary>
+        /// Read-only: the attribute is only read from the model instance.
+        /// </summary>
+        public override bool SetValueTo(object toObject, ElementValue value)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

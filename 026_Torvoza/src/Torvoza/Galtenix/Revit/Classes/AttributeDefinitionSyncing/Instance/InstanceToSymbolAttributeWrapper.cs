@@ -30,5 +30,13 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Instance
             // Only a non-FamilyInstance is checked; fi.Symbol is passed on as is.
             return RevitUtils.GetElementValue(fi.Document, fi.Symbol, attribute, getValueAsRequestType);
         }
+
+        /// <summary>
+        /// Read-only: the attribute is only read from the model instance.
+        /// </summary>
+        public override bool SetValueTo(object toObject, ElementValue value)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }
