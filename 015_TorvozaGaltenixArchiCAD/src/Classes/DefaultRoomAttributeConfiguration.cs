@@ -1,4 +1,5 @@
 using Domain;
+using Domain.Services;
 using Integration.Concepts;
 using Integration.Concepts.Configurations;
 using Integration.Concepts.Syncing;

@@ -32,6 +32,7 @@
     using Torvoza.Galtenix.ArchiCAD.Classes;
     using Torvoza.Galtenix.View;
     using Torvoza.Galtenix.Classes;
+    using DbFilter = Infrastructure.ORM.DbFilter;
     using Torvoza.Galtenix.Library;
     using Torvoza.Galtenix.ORM;
     using Torvoza.Galtenix.ViewModel;

@@ -28,6 +28,7 @@ using Integration.Desktop;
 using Languages;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using Torvoza.Galtenix.Classes;
+using DbFilter = Infrastructure.ORM.DbFilter;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ArchiCAD._Services;
 using Torvoza.Galtenix.ORM;

@@ -5,6 +5,7 @@ using System.Windows;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using Torvoza.Galtenix.ArchiCAD._Services;
 using Torvoza.Galtenix.Classes;
+using DbFilter = Infrastructure.ORM.DbFilter;
 using Torvoza.Galtenix.ORM;
 using Infrastructure.Syntax;
 using Desktop.Common.Registry;

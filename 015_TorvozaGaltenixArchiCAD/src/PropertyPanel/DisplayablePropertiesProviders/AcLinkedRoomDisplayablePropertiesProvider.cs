@@ -1,6 +1,7 @@
 using AddIns.Frontend.WPF;
 using AddIns.Frontend.WPF.DisplayablePropertyProviders;
 using Domain;
+using Domain.Services;
 using Domain.Services.Rooms;
 using Frontend.Infrastructure.Notification;
 using Infrastructure.Preferences;
