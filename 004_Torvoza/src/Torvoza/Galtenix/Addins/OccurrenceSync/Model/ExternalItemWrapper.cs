@@ -1,4 +1,4 @@
-
+using Integration.Concepts.Model;
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {
 	public abstract class ExternalItemWrapper
