@@ -206,12 +206,13 @@ namespace Torvoza.Galtenix.ViewModel
 
             var storage = this.getOccurrenceServiceProvider(this.InstanceAttributeConfiguration, this.LoadOccurrencesFilter);
             IEnumerable<IAmPlannedOccurrence> remaining;
-            if (!storage.TryDeleteAll(row.Occurrences.Occurrences.ToList(), out remaining))
+            var deleted = storage.TryDeleteAll(row.Occurrences.Occurrences.ToList(), out remaining);
+            row.Occurrences.SetOccurrences(remaining ?? Enumerable.Empty<IAmPlannedOccurrence>());
+            if (!deleted)
             {
                 MessageBox.Show(Language.GetLang("LANG_COULD_NOT_UPDATE_SOME_OF_THE_OCCURRENCES_IN_GALTENIX"), Language.GetLang("LANG_DELETE_FROM_GALTENIX"), MessageBoxButton.OK, MessageBoxImage.Warning);
             }
 
-            row.Occurrences.SetOccurrences(remaining ?? Enumerable.Empty<IAmPlannedOccurrence>());
             if (!row.HasModelObject && row.Occurrences.NumberOfOccurrences == 0)
             {
                 this.RemoveItemFromEquipmentList(row);
