@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Domain;
+using Desktop.Common.Configuration;
 using Domain.Services;
 using Galtenix.Tests.Infrastructure;
 using Infrastructure.Data;
@@ -17,7 +18,7 @@ namespace Galtenix.Tests.Domain
     /// A PostgreSQL schema holding 044's and 012's schema files, and a kernel that joins the domain
     /// services as the program does: the ORM bindings of 004's OrmNinjectModule (builders through
     /// Domain.Services.DbItemBuilderFactory, mappers through DbItemMapperFactory, DbItemPersisterBase)
-    /// and each service interface IX bound to its class X.
+    /// and the domain services through 007's DomainServicesNinjectModule.
     /// </summary>
     public sealed class DomainServiceKernel : IDisposable
     {
@@ -40,11 +41,8 @@ namespace Galtenix.Tests.Domain
             Kernel.Bind(typeof(IDbItemBuilder<>)).ToMethod(c => c.Kernel.Get<IDbItemBuilderFactory>().Get(c.GenericArguments[0]));
             Kernel.Bind(typeof(IDbItemMapper<>)).ToMethod(c => c.Kernel.Get<IDbItemMapperFactory>().Get(c.GenericArguments[0]));
             Kernel.Bind(typeof(IDbItemPersister<>)).To(typeof(DbItemPersisterBase<>));
-            foreach (var type in typeof(DbItemBuilderFactory).Assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition))
-            {
-                foreach (var service in type.GetInterfaces().Where(i => i.Name == "I" + type.Name))
-                    Kernel.Bind(service).To(type);
-            }
+            // The domain services as the client and the plug-ins load them.
+            Kernel.Load(new DomainServicesNinjectModule());
         }
 
         public StandardKernel Kernel { get; }
