@@ -1980,3 +1980,20 @@ LANGUAGE sql STABLE AS $$
            COALESCE((SELECT sum(r.actual_sqm) FROM zone_room_map m JOIN room r ON r.id = m.room JOIN room_function_structure l ON l.id = r.level
             WHERE m.zone_id = z.id AND NOT r.deleted AND l.project_id::text = project), 0)
     FROM zone z WHERE z.zone_type_id = type_id $$;
+
+-- An occurrence of quantity n split into n occurrences of quantity one (SplitOccurrenceCommand
+-- through ArticleOccurrenceService): the original keeps one and its existing quantity, each copy
+-- has none existing.
+CREATE FUNCTION split_article_occurrences_by_occurrence_id(split_occurrence integer) RETURNS boolean AS $$
+DECLARE total integer; n integer;
+BEGIN
+    SELECT quantity INTO total FROM occurrence WHERE occurrence_id = split_occurrence;
+    IF total IS NULL THEN
+        RAISE EXCEPTION 'Occurrence % does not exist', split_occurrence;
+    END IF;
+    FOR n IN 2..total LOOP
+        PERFORM copy_occurrence(split_occurrence, 1, 0);
+    END LOOP;
+    UPDATE occurrence SET quantity = LEAST(total, 1) WHERE occurrence_id = split_occurrence;
+    RETURN true;
+END $$ LANGUAGE plpgsql;

@@ -207,5 +207,20 @@ namespace Galtenix.Tests.Domain
             Assert.True(plan.CanBeRead(null));
             Assert.True(plan.IsReadOnly(null));
         }
+
+        // D8: splitting an occurrence of quantity three leaves three occurrences of one in the same
+        // room and list; the original keeps its existing quantity.
+        [Fact]
+        public void Splitting_an_occurrence_leaves_one_occurrence_a_unit()
+        {
+            services.Run("INSERT INTO occurrence (room_id, equipment_list_type_id, article_id, quantity, existing_quantity) VALUES (4, 5, 7, 3, 1)");
+            var original = (int)services.Scalar("SELECT occurrence_id FROM occurrence");
+
+            Assert.True(services.Get<IArticleOccurrenceService>().SplitArticleOccurrences(original));
+
+            Assert.Equal(3L, Count("occurrence WHERE room_id = 4 AND equipment_list_type_id = 5 AND article_id = 7 AND quantity = 1"));
+            Assert.Equal(1, services.Scalar($"SELECT existing_quantity FROM occurrence WHERE occurrence_id = {original}"));
+            Assert.Equal(0L, Count($"occurrence WHERE occurrence_id <> {original} AND existing_quantity <> 0"));
+        }
     }
 }
