@@ -1997,3 +1997,9 @@ BEGIN
     UPDATE occurrence SET quantity = LEAST(total, 1) WHERE occurrence_id = split_occurrence;
     RETURN true;
 END $$ LANGUAGE plpgsql;
+
+-- Whether an occurrence is its own (1) or a copy (2; 3 when its source is gone) for the status
+-- column (OccurrencePropertyMapper): a copy is one with an occurrence_copied_from row; with no
+-- occurrence versions kept here a copy's source counts as present.
+CREATE FUNCTION get_occurrence_change_status(occurrence integer) RETURNS integer LANGUAGE sql STABLE AS $$
+    SELECT CASE WHEN EXISTS (SELECT 1 FROM occurrence_copied_from WHERE occurrence_id = occurrence) THEN 2 ELSE 1 END $$;
