@@ -66,7 +66,7 @@ namespace Torvoza.Galtenix.Classes
                         // An empty number, after trimming, reopens the dialog instead of saving.
                         continue;
                     }
-                    oTG = new TenderGroup(0, cName, oProject);
+                    oTG = new TenderGroup(0, cName, (Project)__Usual.ToObject(oProject));
                     // The cast fails if no type argument was passed.
                     oTG.Type = (int) uType;
                     oTG.No = cNo;

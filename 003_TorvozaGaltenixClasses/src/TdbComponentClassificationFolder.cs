@@ -176,7 +176,7 @@ namespace Torvoza.Galtenix.Classes
             {
 
 
-                LevelItem loadedLevelItem =  new TdbComponent((int) currentSQLQuery.FieldGetByName("id"), oProject);
+                DBItem loadedLevelItem =  new TdbComponent((int) currentSQLQuery.FieldGetByName("id"), oProject);
 
 
                 // If one row fails to load, an error box is shown and only the components read so

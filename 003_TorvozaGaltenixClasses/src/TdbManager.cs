@@ -1044,7 +1044,7 @@ namespace Torvoza.Galtenix.Classes
 			Torvoza.Galtenix.Classes.IfcSystemObject oObject = null;
 			if (LoadIfcDataToItems && !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSystem)) && !VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oSystem.Guid))
 			{
-				EDMIConnection oConnection = oProject.EDM;
+				Vo.Library.EDMIConnection oConnection = oProject.EDM;
 				soltaDex.edmiCOM.RemoteQuery oQuery = oConnection.Query;
 				oQuery.OrderBy = "Name";
 				int nChunk = 32768;
@@ -1709,7 +1709,7 @@ namespace Torvoza.Galtenix.Classes
 				}
 				if (oCondition.Length > 0)
 				{
-					EDMIConnection oConnection = oProject.EDM;
+					Vo.Library.EDMIConnection oConnection = oProject.EDM;
 					soltaDex.edmiCOM.RemoteQuery oQuery = oConnection.Query;
 					oQuery.OrderBy = "Name";
 					int nMaxRows = 32768;

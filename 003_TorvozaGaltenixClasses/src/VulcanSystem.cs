@@ -11,10 +11,13 @@ namespace Torvoza.Galtenix.Classes
         {
         }
 
+        /// <summary>
+        /// Reads nothing of its own (VO called the base Load, which DBRecord leaves abstract), so
+        /// loading always succeeds, as Save does.
+        /// </summary>
         public override bool Load(Vo.Library.SQLQuery oQuery)
         {
-            bool lRet;
-            lRet = base.Load(oQuery);
+            bool lRet = true;
             return lRet;
         }
 

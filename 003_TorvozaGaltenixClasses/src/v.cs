@@ -127,7 +127,7 @@ namespace Torvoza.Galtenix.Classes
                 Vo.Library.IfcConfigurationAttribute oConfigAttribute;
                 string cConditions = "";
 
-                if (Functions.Empty(oEdmi))
+                if (oEdmi == null)
                 {
                     result = null;
                      
@@ -135,7 +135,7 @@ namespace Torvoza.Galtenix.Classes
                 }
                 else
                 {
-                    if (Functions.Empty(oEdmi.Query) || Functions.Empty(oEdmi.Configuration))
+                    if (oEdmi.Query == null || oEdmi.Configuration == null)
                     {
                         result = null;
                          

@@ -13,6 +13,9 @@ namespace Services.Domain {
 	using Infrastructure.ORM;
 	using global::Domain.Services.EquipmentLists;
 	using global::Domain;
+	using Occurrence = global::Domain.Occurrence;
+	using Room = global::Domain.Room;
+	using Article = global::Domain.Article;
 
 
 	/// <summary>

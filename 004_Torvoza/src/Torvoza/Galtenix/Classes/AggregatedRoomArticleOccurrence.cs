@@ -21,7 +21,7 @@ namespace Torvoza.Galtenix.Classes
         /// <summary>
         /// Room and article are required. A null occurrence list is treated as empty.
         /// </summary>
-        public AggregatedRoomArticleOccurrence(AbstractRoom room, Article article, IEnumerable<IAmPlannedOccurrence> occurrences)
+        public AggregatedRoomArticleOccurrence(global::Domain.AbstractRoom room, global::Domain.Article article, IEnumerable<IAmPlannedOccurrence> occurrences)
         {
             if (room == null)
             {
@@ -42,9 +42,9 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public AbstractRoom Room { get; private set; }
+        public global::Domain.AbstractRoom Room { get; private set; }
 
-        public Article Article { get; private set; }
+        public global::Domain.Article Article { get; private set; }
 
         public IEnumerable<IAmPlannedOccurrence> Occurrences
         {

@@ -26,7 +26,7 @@ namespace Torvoza.Galtenix.Classes
             return s is string[] ? (string[])s : null;
         }
 
-        public static void TimeExecution(Action a, string message)
+        public static void TimeExecution(System.Action a, string message)
         {
             a.Invoke();
         }

@@ -10,7 +10,7 @@ namespace Torvoza.Galtenix.Classes
 {
     public interface IStorageAnyOccurrence
     {
-        IEnumerable<IAmPlannedOccurrence> FetchFromDb(AbstractRoom abstractRoom);
+        IEnumerable<IAmPlannedOccurrence> FetchFromDb(global::Domain.AbstractRoom abstractRoom);
 
         /// <summary>
         /// The out list holds the occurrences that could not be deleted; it is empty when all were
@@ -21,12 +21,12 @@ namespace Torvoza.Galtenix.Classes
         /// <summary>
         /// Failures come back inside the Result rather than as exceptions.
         /// </summary>
-        Result<IAmPlannedOccurrence> CreateOccurrence(Article article, AbstractRoom abstractRoom, int quantity);
+        Result<IAmPlannedOccurrence> CreateOccurrence(global::Domain.Article article, global::Domain.AbstractRoom abstractRoom, int quantity);
 
         /// <summary>
         /// Copies the occurrence into the room with new planned and existing quantities.
         /// </summary>
-        Result<IAmPlannedOccurrence> Copy(IAmPlannedOccurrence source, AbstractRoom room, int newQuantity, int newExistingQuantity);
+        Result<IAmPlannedOccurrence> Copy(IAmPlannedOccurrence source, global::Domain.AbstractRoom room, int newQuantity, int newExistingQuantity);
 
         /// <summary>
         /// Adjusts the quantity stored in the database and returns the occurrence that results.

@@ -10,6 +10,9 @@ using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
 using Integration.Concepts.AggregateOccurrences;
 using Torvoza.Galtenix.Classes;
+using AbstractRoom = Domain.AbstractRoom;
+using Article = Domain.Article;
+using Room = Domain.Room;
 
 namespace Torvoza.Galtenix.ViewModel
 {

@@ -9,6 +9,8 @@ using Torvoza.Galtenix.Classes;
 namespace Torvoza.Galtenix.Services.Domain
 {
     using Language = Languages.Language;
+    using Occurrence = global::Domain.Occurrence;
+    using Room = global::Domain.Room;
     /// <summary>
     ///     Contains logic on handling occurrence and rooms
     /// </summary>
