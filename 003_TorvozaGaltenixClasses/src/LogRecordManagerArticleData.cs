@@ -63,7 +63,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 // Editing an article log entry needs write permission on the article window.
                 oRec.Editable = oProject.User.HasPermission((int)EnumWindowType.Article, (int)EnumPermissions.Write);
-                Functions.AAdd(aRes, oRec);
+                Functions.AAdd(aRes, __Usual.op_Implicit(oRec));
             }
         }
 

@@ -48,7 +48,7 @@ namespace Torvoza.Galtenix.Classes
             if (oRec.Load(oQuery))
             {
                 oRec.Editable = oProject.User.HasPermission((int)EnumWindowType.Room, (int)EnumPermissions.Write);
-                Functions.AAdd(aRes, oRec);
+                Functions.AAdd(aRes, __Usual.op_Implicit(oRec));
             }
         }
 

@@ -43,7 +43,7 @@ namespace Torvoza.Galtenix.Classes
                 // Editing needs the equipment-list permission on the article window, not room
                 // write permission.
                 oRec.Editable = oProject.User.HasPermission((int)EnumWindowType.Article, (int)EnumPermissions.EquipmentList);
-                Functions.AAdd(aRes, oRec);
+                Functions.AAdd(aRes, __Usual.op_Implicit(oRec));
             }
         }
 

@@ -93,7 +93,7 @@ namespace Torvoza.Galtenix.Classes
                 {
                     oRec.Editable = oProject.User.HasPermission((int)EnumWindowType.ArticleInstance, (int)EnumPermissions.EquipmentList);
                 }
-                Functions.AAdd(aRes, oRec);
+                Functions.AAdd(aRes, __Usual.op_Implicit(oRec));
             }
         }
 
