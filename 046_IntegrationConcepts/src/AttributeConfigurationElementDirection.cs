@@ -9,6 +9,17 @@ namespace Integration.Concepts
 
         ToExternalApplication,
 
-        ToGaltenix
+        ToGaltenix,
+
+        // The names the attribute configuration editor (004) reads for the same directions (stored as the number).
+        /// <summary>The key pair the items are compared (matched) by.</summary>
+        PrimaryKey = Key,
+        UsedForComparing = Key,
+        /// <summary>Written to the model (the modelling tool's parameter).</summary>
+        WriteToModelingTool = ToExternalApplication,
+        Parameter = ToExternalApplication,
+        /// <summary>Written to galteNix.</summary>
+        WriteToGaltenix = ToGaltenix,
+        Galtenix = ToGaltenix
     }
 }
