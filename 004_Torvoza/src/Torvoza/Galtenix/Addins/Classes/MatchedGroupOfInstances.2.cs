@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Integration.Concepts.Model;
+using Integration.Concepts;
+using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 
 namespace Torvoza.Galtenix.Addins.Classes
 {

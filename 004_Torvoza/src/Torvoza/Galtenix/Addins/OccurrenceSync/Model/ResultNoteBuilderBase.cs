@@ -6,6 +6,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {
     using Torvoza.Galtenix.Addins.Classes;
     using Torvoza.Galtenix.Classes.Item;
+    using Integration.Concepts.Configurations;
 
     /// <summary>
     /// Chain of note builders where each one links back to the builder added before it.
