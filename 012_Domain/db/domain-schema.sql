@@ -527,7 +527,8 @@ CREATE TABLE nkkn_group (
 
 CREATE TABLE occurrence_classification (
     classification_type_id integer,
-    occurrence_id integer
+    occurrence_id integer,
+    classification_entry_id integer
 );
 
 CREATE TABLE occurrence_copied_from (
@@ -536,6 +537,7 @@ CREATE TABLE occurrence_copied_from (
 );
 
 CREATE TABLE occurrence_data (
+    occurrence_id integer,
     flag_no text,
     group_no text,
     group_element_no text,
@@ -841,8 +843,9 @@ CREATE TABLE log_project_view (
     username text
 );
 
+-- One row per field value of a room's data sheet (id is the room's id; RDSDataMapper).
 CREATE TABLE rfp_values (
-    id integer PRIMARY KEY,
+    id integer NOT NULL,
     flag_no text,
     group_no text,
     group_element_no text,
@@ -1604,3 +1607,376 @@ CREATE FUNCTION renumber_articles(level integer) RETURNS boolean AS $$
     WHERE a.article_id = n.article_id;
     SELECT true $$ LANGUAGE sql;
 
+
+-- The classification entries the user may set, with the user's permission for each (filters ask
+-- for permission <= the level wanted), and one row with a null id per type where the value may be
+-- left unset (UserClassificationEntriesCache, ClassificationEntryFilters): every entry and every
+-- type with write permission, in this plain form.
+CREATE VIEW classification_entry_user_can_set_view AS
+SELECT id, type_id, 1 AS permission FROM classification_entry
+UNION ALL
+SELECT NULL::integer, id, 1 FROM classification_type;
+
+-- A room marked deleted (RoomDeletionService.MarkRoomAsDeleted): the reason goes into the room's
+-- log.
+CREATE FUNCTION delete_room(deleted_room integer, reason text) RETURNS boolean AS $$
+BEGIN
+    UPDATE room SET deleted = true WHERE id = deleted_room;
+    INSERT INTO log_room_view (room_id, id, source, field, action, time, old_value, new_value, note, username)
+    SELECT deleted_room, COALESCE(max(id), 0) + 1, 'room', 'deleted', 'Deleted', now(), 'false', 'true', reason, current_user
+    FROM log_room_view;
+    RETURN EXISTS (SELECT 1 FROM room WHERE id = deleted_room);
+END $$ LANGUAGE plpgsql;
+
+-- The item lists of one room (room_equipment_type row and occurrences) copied onto another room
+-- (EquipmentListService.Copy and the copy services); a list the target has is replaced.
+CREATE FUNCTION copy_equipment(from_room integer, to_room integer, list integer) RETURNS boolean AS $$
+BEGIN
+    PERFORM delete_equipment(to_room, list);
+    INSERT INTO room_equipment_type (type, standard_room_id, room_id, equipment_list_type_id, created_by)
+    SELECT type, standard_room_id, to_room, list, current_user FROM room_equipment_type
+    WHERE room_id = from_room AND equipment_list_type_id = list;
+    INSERT INTO occurrence (quantity_id, quantity, existing_quantity, comment, classification_number, run_no, occurrence_name,
+                            source, category_id, equipment_list_type_id, project_id, room_id, article_id, product_id,
+                            occurrence_permission, owner, priority, article_sub_category_id, responsibility)
+    SELECT quantity_id, quantity, existing_quantity, comment, classification_number, run_no, occurrence_name,
+           source, category_id, equipment_list_type_id, project_id, to_room, article_id, product_id,
+           occurrence_permission, owner, priority, article_sub_category_id, responsibility
+    FROM occurrence WHERE room_id = from_room AND equipment_list_type_id = list AND parent_occurrence_id IS NULL;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- A room's item list removed with its occurrences (EquipmentListService.Delete).
+CREATE FUNCTION delete_equipment(room integer, list integer) RETURNS boolean AS $$
+BEGIN
+    DELETE FROM occurrence WHERE room_id = room AND equipment_list_type_id = list;
+    DELETE FROM room_equipment_type WHERE room_id = room AND equipment_list_type_id = list;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- An item list of the room's own (type 1, EquipmentListService.CreateUnique); a room that has the
+-- list already keeps it.
+CREATE FUNCTION create_unique_equipment(room integer, list integer) RETURNS boolean AS $$
+BEGIN
+    IF EXISTS (SELECT 1 FROM room_equipment_type WHERE room_id = room AND equipment_list_type_id = list) THEN
+        RETURN false;
+    END IF;
+    INSERT INTO room_equipment_type (type, room_id, equipment_list_type_id, created_by) VALUES (1, room, list, current_user);
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- A room's item list taken from a room template (type 2: the template's items count, the room
+-- holds no occurrences of its own; EquipmentListService.CreateStandard).
+CREATE FUNCTION create_inherited_equipment(room integer, std_room integer, list integer) RETURNS boolean AS $$
+BEGIN
+    PERFORM delete_equipment(room, list);
+    INSERT INTO room_equipment_type (type, standard_room_id, room_id, equipment_list_type_id, created_by)
+    VALUES (2, std_room, room, list, current_user);
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- A room's item list derived from a room template (type 3): the template's items become the
+-- room's occurrences (EquipmentListService.CreateDerived).
+CREATE FUNCTION create_dependent_equipment(room integer, std_room integer, list integer) RETURNS boolean AS $$
+BEGIN
+    PERFORM delete_equipment(room, list);
+    INSERT INTO room_equipment_type (type, standard_room_id, room_id, equipment_list_type_id, created_by)
+    VALUES (3, std_room, room, list, current_user);
+    INSERT INTO occurrence (quantity_id, quantity, comment, source, category_id, equipment_list_type_id, room_id, article_id,
+                            occurrence_permission, owner, priority)
+    SELECT quantity_id, quantity, comment, 'standard_room', category_id, list, room, article_id, occurrence_permission, owner, priority
+    FROM article_std_room_quantity WHERE room_id = std_room AND equipment_list_type_id = list;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- Room copies (RoomService.Copy): each room copied count times onto a level, with its data sheet
+-- values, classifications, measurements and item lists; the number goes with it only when asked;
+-- "mark" marks the originals deleted with the reason. Returns the new ids.
+CREATE FUNCTION copy_rooms(room_ids integer[], new_level integer, mark boolean, reason text, keep_run_no boolean, copies integer)
+RETURNS integer[] AS $$
+DECLARE src integer; new_id integer; n integer; list integer; result integer[] := '{}';
+BEGIN
+    FOREACH src IN ARRAY room_ids LOOP
+        FOR n IN 1..GREATEST(copies, 1) LOOP
+            INSERT INTO room (room_func_no, arcitect_no, name, description, room_note, drawing_no, user_room_no, drawing_name,
+                              rfp_standard_room, rfp_type, programmed_sqm, actual_sqm, treatment_circumference, treatment_height,
+                              level, created, created_by)
+            SELECT CASE WHEN keep_run_no THEN room_func_no END, arcitect_no, name, description, room_note, drawing_no, user_room_no,
+                   drawing_name, rfp_standard_room, rfp_type, programmed_sqm, actual_sqm, treatment_circumference, treatment_height,
+                   new_level, now(), current_user
+            FROM room WHERE id = src
+            RETURNING id INTO new_id;
+            IF new_id IS NULL THEN
+                RAISE EXCEPTION 'Room % does not exist', src;
+            END IF;
+            INSERT INTO rfp_values (id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data, source)
+            SELECT new_id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data, source
+            FROM rfp_values WHERE id = src;
+            INSERT INTO room_classification (classification_type_id, room_id, classification_entry_id, source)
+            SELECT classification_type_id, new_id, classification_entry_id, source FROM room_classification WHERE room_id = src;
+            INSERT INTO room_measurement (room_id, type, value) SELECT new_id, type, value FROM room_measurement WHERE room_id = src;
+            FOR list IN SELECT equipment_list_type_id FROM room_equipment_type WHERE room_id = src LOOP
+                PERFORM copy_equipment(src, new_id, list);
+            END LOOP;
+            result := result || new_id;
+        END LOOP;
+        IF mark THEN
+            PERFORM delete_room(src, reason);
+        END IF;
+    END LOOP;
+    RETURN result;
+END $$ LANGUAGE plpgsql;
+
+-- Whether a room level lies below another (RoomLevelService.IsRoomLevelParentOfOtherRoomLevel).
+CREATE FUNCTION room_level_is_child(parent_level integer, child_level integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+    SELECT EXISTS (SELECT 1 FROM room_function_structure_tree_helper WHERE parent_id = parent_level AND child_id = child_level) $$;
+
+-- The rooms on a level and on its sublevels (RoomLevelService.GetRoomsBelowRoomLevel reads them
+-- as records of one int4 column).
+CREATE FUNCTION get_room_below_level(level_id integer) RETURNS SETOF record LANGUAGE sql STABLE AS $$
+    SELECT id FROM room WHERE NOT deleted AND (level = level_id
+        OR level IN (SELECT child_id FROM room_function_structure_tree_helper WHERE parent_id = level_id)) $$;
+
+-- A copy of a room level with its rooms and sublevels under another level, or at the root of a
+-- project when the target level is null (RoomLevelService.CopyRoomLevelInto*). Returns the new id.
+CREATE FUNCTION copy_room_level(source_level integer, target_level integer, target_project text, source_no text) RETURNS integer AS $$
+DECLARE new_id integer; child record;
+BEGIN
+    INSERT INTO room_function_structure (project_id, no, name, color, parent, gross_area, net_area, gross_net_factor, designed_gross_area)
+    SELECT target_project::integer, source_no, name, color, target_level, gross_area, net_area, gross_net_factor, designed_gross_area
+    FROM room_function_structure WHERE id = source_level
+    RETURNING id INTO new_id;
+    IF new_id IS NULL THEN
+        RAISE EXCEPTION 'Room level % does not exist', source_level;
+    END IF;
+    PERFORM copy_rooms(ARRAY(SELECT id FROM room WHERE level = source_level AND NOT deleted ORDER BY id), new_id, false, '', true, 1);
+    FOR child IN SELECT id, no FROM room_function_structure WHERE parent = source_level ORDER BY id LOOP
+        PERFORM copy_room_level(child.id, new_id, target_project, child.no);
+    END LOOP;
+    RETURN new_id;
+END $$ LANGUAGE plpgsql;
+
+-- A copy of an occurrence in the same room and list with the quantities given, its data and
+-- classifications (CopyOccurrenceService). Returns the new id. (occurrence_copied_from names a
+-- version of the source, and this schema keeps no occurrence versions.)
+CREATE FUNCTION copy_occurrence(from_occurrence integer, new_quantity integer, new_existing_quantity integer) RETURNS integer AS $$
+DECLARE new_id integer;
+BEGIN
+    INSERT INTO occurrence (quantity_id, quantity, existing_quantity, comment, classification_number, occurrence_name, to_tender,
+                            source, category_id, parent_occurrence_id, equipment_list_type_id, project_id, room_id, article_id,
+                            product_id, occurrence_permission, owner, priority, article_sub_category_id, responsibility)
+    SELECT quantity_id, new_quantity, new_existing_quantity, comment, classification_number, occurrence_name, to_tender,
+           source, category_id, parent_occurrence_id, equipment_list_type_id, project_id, room_id, article_id,
+           product_id, occurrence_permission, owner, priority, article_sub_category_id, responsibility
+    FROM occurrence WHERE occurrence_id = from_occurrence
+    RETURNING occurrence_id INTO new_id;
+    IF new_id IS NULL THEN
+        RAISE EXCEPTION 'Occurrence % does not exist', from_occurrence;
+    END IF;
+    INSERT INTO occurrence_data (occurrence_id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
+    SELECT new_id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+    FROM occurrence_data WHERE occurrence_id = from_occurrence;
+    INSERT INTO occurrence_classification (classification_type_id, occurrence_id, classification_entry_id)
+    SELECT classification_type_id, new_id, classification_entry_id FROM occurrence_classification WHERE occurrence_id = from_occurrence;
+    RETURN new_id;
+END $$ LANGUAGE plpgsql;
+
+-- A copy of a system (CopySystemService): its data and classifications, and a copy of its
+-- component occurrence, which leads the new system as its primary member. Returns the new id.
+CREATE FUNCTION copy_system(from_system integer) RETURNS integer AS $$
+DECLARE new_id integer; component integer;
+BEGIN
+    SELECT CASE WHEN base_occurrence_id IS NOT NULL
+                THEN copy_occurrence(base_occurrence_id, o.quantity, o.existing_quantity) END
+    INTO component
+    FROM system s LEFT JOIN occurrence o ON o.occurrence_id = s.base_occurrence_id WHERE s.id = from_system;
+    INSERT INTO system (number, name, base_occurrence_id, description, project_id)
+    SELECT number, name, component, description, project_id FROM system WHERE id = from_system
+    RETURNING id INTO new_id;
+    IF new_id IS NULL THEN
+        RAISE EXCEPTION 'System % does not exist', from_system;
+    END IF;
+    INSERT INTO system_data (system_id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
+    SELECT new_id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+    FROM system_data WHERE system_id = from_system;
+    INSERT INTO system_classification (classification_type_id, system_id, classification_entry_id)
+    SELECT classification_type_id, new_id, classification_entry_id FROM system_classification WHERE system_id = from_system;
+    IF component IS NOT NULL THEN
+        INSERT INTO system_occurrence_map (system_id, occurrence_id) VALUES (new_id, component);
+        INSERT INTO primary_system (system_id, occurrence_id) VALUES (new_id, component);
+    END IF;
+    RETURN new_id;
+END $$ LANGUAGE plpgsql;
+
+-- The data sheet status of a room as text (RoomService.ReloadRDSStatus; rfp_type 0-4).
+CREATE FUNCTION room_rfp_type(room_id integer) RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT CASE rfp_type WHEN 1 THEN 'Unique' WHEN 2 THEN 'From template' WHEN 3 THEN 'Derived from template'
+                         WHEN 4 THEN 'Copied' ELSE 'Not Created' END
+    FROM room WHERE id = room_id $$;
+
+-- A room's data sheet taken from a room template (type 2): the template's values count, the
+-- room keeps none of its own (RoomRDSService.CreateStandardRDS).
+CREATE FUNCTION create_inherited_rfp(to_room integer, std_room integer) RETURNS boolean AS $$
+BEGIN
+    DELETE FROM rfp_values WHERE id = to_room;
+    UPDATE room SET rfp_type = 2, rfp_standard_room = std_room WHERE id = to_room;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- A room's data sheet derived from a room template (type 3): the template's values become the
+-- room's own, each remembering the template's value (RoomRDSService.CreateDerivedRDS).
+CREATE FUNCTION create_dependent_rfp(to_room integer, std_room integer) RETURNS boolean AS $$
+BEGIN
+    DELETE FROM rfp_values WHERE id = to_room;
+    INSERT INTO rfp_values (id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data,
+                            source, has_std_data, std_text_data, std_numeric_data, std_logical_data, std_html_data)
+    SELECT to_room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data,
+           'rfp_data_room', true, text_data, numeric_data, logical_data, html_data
+    FROM rfp_std_values WHERE room = std_room;
+    UPDATE room SET rfp_type = 3, rfp_standard_room = std_room WHERE id = to_room;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- A room's data sheet made a copy of another room's: the values are copied and the sheet is the
+-- room's own (RoomRDSService.CopyRDS).
+CREATE FUNCTION create_rfp_same_as_room(to_room integer, from_room integer) RETURNS boolean AS $$
+BEGIN
+    DELETE FROM rfp_values WHERE id = to_room;
+    INSERT INTO rfp_values (id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data, source)
+    SELECT to_room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data, 'rfp_data_room'
+    FROM rfp_values WHERE id = from_room AND (source IS NULL OR source = 'rfp_data_room');
+    UPDATE room SET rfp_type = 1 WHERE id = to_room;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- A copy of a room template (RoomTemplateService.Copy): its data sheet values, items and
+-- classifications. Returns the new id.
+CREATE FUNCTION copy_standard_room(from_template integer) RETURNS integer AS $$
+DECLARE new_id integer;
+BEGIN
+    INSERT INTO standard_room (room_func_no, name, description, room_note, programmed_sqm, template_type, equipment_list_type_id, created, created_by)
+    SELECT room_func_no, name, description, room_note, programmed_sqm, template_type, equipment_list_type_id, now(), NULL
+    FROM standard_room WHERE id = from_template
+    RETURNING id INTO new_id;
+    IF new_id IS NULL THEN
+        RAISE EXCEPTION 'Room template % does not exist', from_template;
+    END IF;
+    INSERT INTO rfp_std_values (room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
+    SELECT new_id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+    FROM rfp_std_values WHERE room = from_template;
+    INSERT INTO article_std_room_quantity (room_id, article_id, quantity_id, category_id, quantity, comment, table_name, occurrence_permission,
+                                           sub_id, equipment_list_type_id, owner, priority)
+    SELECT new_id, article_id, quantity_id, category_id, quantity, comment, table_name, occurrence_permission,
+           sub_id, equipment_list_type_id, owner, priority
+    FROM article_std_room_quantity WHERE room_id = from_template;
+    INSERT INTO standard_room_classification (classification_type_id, standard_room_id, classification_entry_id)
+    SELECT classification_type_id, new_id, classification_entry_id FROM standard_room_classification WHERE standard_room_id = from_template;
+    RETURN new_id;
+END $$ LANGUAGE plpgsql;
+
+-- The sub-items of one item added to another (CopySubsService); subs the target has already, and
+-- the target itself, are left out.
+CREATE FUNCTION copy_subarticle(from_article integer, to_article integer) RETURNS boolean AS $$
+BEGIN
+    INSERT INTO article_sub_article (parent_id, sub_id, category_id, quantity, quantity_calculate)
+    SELECT to_article, s.sub_id, s.category_id, s.quantity, s.quantity_calculate FROM article_sub_article s
+    WHERE s.parent_id = from_article AND s.sub_id <> to_article
+      AND NOT EXISTS (SELECT 1 FROM article_sub_article t WHERE t.parent_id = to_article AND t.sub_id = s.sub_id);
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- A copy of a product under another item, with its form data (ProductService.CopyProductToArticle).
+-- Returns the new id.
+CREATE FUNCTION copy_product_to_article(from_product integer, to_article integer) RETURNS integer AS $$
+DECLARE new_id integer;
+BEGIN
+    INSERT INTO product (no, name, model, fabricate, article_id, supplier_id, manufacturer_id, comment, price, tender_id, currency,
+                         product_permission, alternative_no, responsibility)
+    SELECT no, name, model, fabricate, to_article, supplier_id, manufacturer_id, comment, price, tender_id, currency,
+           product_permission, alternative_no, responsibility
+    FROM product WHERE id = from_product
+    RETURNING id INTO new_id;
+    IF new_id IS NULL THEN
+        RAISE EXCEPTION 'Product % does not exist', from_product;
+    END IF;
+    INSERT INTO product_data (product_id, source, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
+    SELECT new_id, source, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+    FROM product_data WHERE product_id = from_product;
+    RETURN new_id;
+END $$ LANGUAGE plpgsql;
+
+-- The occurrences and template quantities of one item handed to another (TransferOccurrenceService:
+-- "combine items"); both items stay.
+CREATE FUNCTION combine_article(from_article integer, to_article integer) RETURNS boolean AS $$
+BEGIN
+    UPDATE occurrence SET article_id = to_article WHERE article_id = from_article;
+    UPDATE article_std_room_quantity SET article_id = to_article WHERE article_id = from_article;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- The user's permission on a document (the best one among the entities it is linked to; a document
+-- linked to nothing is writable) and how many of those entities the user may not see (permission
+-- 4): the file mappers read both (ArticleFileMapper, OccurrenceFile, ProductFile, SystemFileMapper).
+CREATE FUNCTION get_article_file_user_permission(file integer, OUT max_permission integer, OUT count_hidden integer) LANGUAGE sql STABLE AS $$
+    SELECT COALESCE(min(COALESCE(a.article_permission, 1)), 1)::integer, count(*) FILTER (WHERE a.article_permission >= 4)::integer
+    FROM article_file_map m JOIN article a ON a.article_id = m.article_id WHERE m.fileid = file $$;
+
+CREATE FUNCTION get_occurrence_file_user_permission(file integer, OUT max_permission integer, OUT count_hidden integer) LANGUAGE sql STABLE AS $$
+    SELECT COALESCE(min(COALESCE(o.occurrence_permission, 1)), 1)::integer, count(*) FILTER (WHERE o.occurrence_permission >= 4)::integer
+    FROM occurrence_file_map m JOIN occurrence o ON o.occurrence_id = m.occurrence_id WHERE m.fileid = file $$;
+
+CREATE FUNCTION get_product_file_user_permission(file integer, OUT max_permission integer, OUT count_hidden integer) LANGUAGE sql STABLE AS $$
+    SELECT COALESCE(min(COALESCE(p.product_permission, 1)), 1)::integer, count(*) FILTER (WHERE p.product_permission >= 4)::integer
+    FROM offered_article_file_map m JOIN product p ON p.id = m.offered_article_id WHERE m.fileid = file $$;
+
+CREATE FUNCTION get_system_file_user_permission(file integer, OUT max_permission integer, OUT count_hidden integer) LANGUAGE sql STABLE AS $$
+    SELECT 1, 0 $$;
+
+-- A price in the base currency (ProductMapper): a currency's rate is whole units of the base
+-- currency per unit; no currency, or one without a rate, is the base currency.
+CREATE FUNCTION value_to_base_currency(value numeric, currency_name text) RETURNS numeric LANGUAGE sql STABLE AS $$
+    SELECT value * COALESCE((SELECT rate FROM currency WHERE name = currency_name), 1) $$;
+
+-- Tender groups (TenderGroupMapper, TenderGroup.ArticlesFilter): the closure of the parent links,
+-- the full number (numbers from the root joined by ".") and the full number with the name.
+CREATE VIEW article_tender_structure_tree_helper AS
+WITH RECURSIVE t(parent_id, child_id) AS (
+    SELECT parent, level_id FROM article_tender_structure WHERE parent IS NOT NULL
+    UNION SELECT t.parent_id, c.level_id FROM t JOIN article_tender_structure c ON c.parent = t.child_id)
+SELECT parent_id, child_id FROM t;
+
+CREATE FUNCTION tendergroup_no(group_id integer) RETURNS text LANGUAGE sql STABLE AS $$
+    WITH RECURSIVE up(id, parent, no, depth) AS (
+        SELECT g.level_id, g.parent, g.no, 0 FROM article_tender_structure g WHERE g.level_id = group_id
+        UNION ALL SELECT g.level_id, g.parent, g.no, up.depth + 1 FROM up JOIN article_tender_structure g ON g.level_id = up.parent)
+    SELECT string_agg(no, '.' ORDER BY depth DESC) FROM up $$;
+
+CREATE FUNCTION tendergroup_name(group_id integer) RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT tendergroup_no(group_id) || ' ' || COALESCE(name, '') FROM article_tender_structure WHERE level_id = group_id $$;
+
+-- The rooms of a project in the room group (zone) of the given type and name (RoomFilters.FilterByGroup).
+CREATE FUNCTION rooms_in_zone(type_name text, zone_name text, project text) RETURNS SETOF integer LANGUAGE sql STABLE AS $$
+    SELECT r.id FROM room r
+    JOIN room_function_structure l ON l.id = r.level
+    JOIN zone_room_map m ON m.room = r.id
+    JOIN zone z ON z.id = m.zone_id
+    JOIN zone_type t ON t.id = z.zone_type_id
+    WHERE t.name = type_name AND z.name = zone_name AND l.project_id::text = project AND NOT r.deleted $$;
+
+-- Per room group of a type, in a project: its rooms and room templates, and the sums of their
+-- programmed net area, programmed gross area (net times the level's gross/net factor) and
+-- designed net area (RoomGroupService.GetRoomGroupAreas).
+CREATE FUNCTION zone_type_sums_by_id(type_id integer, project text)
+RETURNS TABLE (id integer, no_rooms integer, no_std_rooms integer, sum_programmed numeric, sum_programmed_gross numeric, sum_aqtual numeric)
+LANGUAGE sql STABLE AS $$
+    SELECT z.id,
+           (SELECT count(*)::integer FROM zone_room_map m JOIN room r ON r.id = m.room JOIN room_function_structure l ON l.id = r.level
+            WHERE m.zone_id = z.id AND NOT r.deleted AND l.project_id::text = project),
+           (SELECT count(*)::integer FROM zone_std_room_map s WHERE s.zone_id = z.id),
+           COALESCE((SELECT sum(r.programmed_sqm) FROM zone_room_map m JOIN room r ON r.id = m.room JOIN room_function_structure l ON l.id = r.level
+            WHERE m.zone_id = z.id AND NOT r.deleted AND l.project_id::text = project), 0),
+           COALESCE((SELECT sum(r.programmed_sqm * COALESCE(l.gross_net_factor, 1)) FROM zone_room_map m JOIN room r ON r.id = m.room
+            JOIN room_function_structure l ON l.id = r.level WHERE m.zone_id = z.id AND NOT r.deleted AND l.project_id::text = project), 0),
+           COALESCE((SELECT sum(r.actual_sqm) FROM zone_room_map m JOIN room r ON r.id = m.room JOIN room_function_structure l ON l.id = r.level
+            WHERE m.zone_id = z.id AND NOT r.deleted AND l.project_id::text = project), 0)
+    FROM zone z WHERE z.zone_type_id = type_id $$;
