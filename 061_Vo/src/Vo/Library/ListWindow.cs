@@ -124,7 +124,7 @@ namespace Vo.Library
                                 // Prices are shown rounded to whole units with thousands
                                 // separators. 1234567.8 is displayed as roughly " 1,234,568"
                                 // (padded to the picture width).
-                                oListViewItem.SetText(Transform(FromDBToFloat(cVal), "999,999,999"), jSym);
+                                oListViewItem.SetText(Transform(global::Library.Functions.FromDBToFloat(cVal), "999,999,999"), jSym);
                             }
                             else
                             {
@@ -145,17 +145,17 @@ namespace Vo.Library
                         {
                             // Multi-line text is flattened so it fits one list cell. "a\r\nb" is
                             // shown as "a;b".
-                            oListViewItem.SetText(StrTran(FromDBToString(cVal), "\r\n", ";"), jSym);
+                            oListViewItem.SetText(StrTran(global::Library.Functions.FromDBToString(cVal), "\r\n", ";"), jSym);
                         }
                         // The stored value is always the raw field as a string, whatever the
                         // display text is.
-                        oListViewItem.SetValue(FromDBToString(oQuery.FieldGetByName(Symbol2String(jSym))), jSym);
+                        oListViewItem.SetValue(global::Library.Functions.FromDBToString(oQuery.FieldGetByName(Symbol2String(jSym))), jSym);
 
                         if (!Empty(aListViewColumType) && ALen(aListViewColumType) >= j && (aListViewColumType[(int)j - 1] == "N" || aListViewColumType[(int)j - 1] == "Price"))
                         {
                             // For "N" and "Price" columns the sort value is replaced by the
                             // numeric form, so these columns sort by number rather than by text.
-                            oListViewItem.SetValue(FromDBToFloat(oQuery.FieldGetByName(Symbol2String(jSym))), jSym);
+                            oListViewItem.SetValue(global::Library.Functions.FromDBToFloat(oQuery.FieldGetByName(Symbol2String(jSym))), jSym);
                         }
                     }
 
@@ -166,7 +166,7 @@ namespace Vo.Library
                             var jSym = (__Symbol)((ListViewColumn)__Usual.ToObject(oListView.GetColumn(1))).NameSym;
                             // A subclass hook can replace the value of the first column, receiving
                             // the query and the raw first-column field.
-                            oListViewItem.SetValue(Send(this, new __Symbol("GETLISTITEMDESC"), __Usual.op_Implicit(oQuery), FromDBToString(oQuery.FieldGetByName(Symbol2String(jSym)))), jSym);
+                            oListViewItem.SetValue(Send(this, new __Symbol("GETLISTITEMDESC"), __Usual.op_Implicit(oQuery), global::Library.Functions.FromDBToString(oQuery.FieldGetByName(Symbol2String(jSym)))), jSym);
                             if (Empty(oListViewItem.GetText(jSym)))
                             {
                                 oListViewItem.SetText(" ", jSym);
@@ -176,7 +176,7 @@ namespace Vo.Library
 
                     if (!Empty(cCheckBoxValueField))
                     {
-                        oListViewItem.Checked = FromDBToLogic(oQuery.FieldGetByName(cCheckBoxValueField));
+                        oListViewItem.Checked = global::Library.Functions.FromDBToLogic(oQuery.FieldGetByName(cCheckBoxValueField));
                     }
 
                     // The owner's image index is applied first and then overridden by this
