@@ -128,10 +128,10 @@ public class IfcConfiguration
             __Array aSingleConfig;
             for (_I=1; _I<=ALen(aConfig);_I++)
             {
-                aSingleConfig = (__Array)aConfig[(int)_I,2];
+                aSingleConfig = (__Array)aConfig[(int)_I - 1, 1];
                 for (_C=1; _C<=ALen(aSingleConfig);_C++)
                 {
-                    _result.Add((IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aSingleConfig[_C])));
+                    _result.Add((IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aSingleConfig[_C - 1])));
                 }
             }
             Returnx = _result;
@@ -156,10 +156,10 @@ public class IfcConfiguration
         IfcConfigurationAttribute oConfigurationAttribute;
         for (_I=1; _I<=ALen(aConfig);_I++)
         {
-            aSingleConfig = (__Array)aConfig[(int)_I,2];
+            aSingleConfig = (__Array)aConfig[(int)_I - 1, 1];
             for (_C=1; _C<=ALen(aSingleConfig);_C++)
             {
-                oConfigurationAttribute = (IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aSingleConfig[_C]));
+                oConfigurationAttribute = (IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aSingleConfig[_C - 1]));
                 // User-defined attributes are inserted and then flagged as stored; the rest are
                 // updated in place.
                 if (oConfigurationAttribute.IsUserDefined)
@@ -200,10 +200,10 @@ public class IfcConfiguration
         IfcConfiguration oCopy = new IfcConfiguration(cNewName,oConnection);
         for (_I=1; _I<=ALen(aConfig);_I++)
         {
-            aSingleConfig = (__Array)aConfig[(int)_I,2];
+            aSingleConfig = (__Array)aConfig[(int)_I - 1, 1];
             for (_C=1; _C<=ALen(aSingleConfig);_C++)
             {
-                oConfigurationAttribute = (IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aSingleConfig[_C]));
+                oConfigurationAttribute = (IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aSingleConfig[_C - 1]));
                 // The copy shares the same attribute objects as this configuration.
                 oCopy.AddAttribute(oConfigurationAttribute);
                 oConfigurationAttribute.SaveAttribute(cNewName,oConnection);
@@ -227,11 +227,11 @@ public class IfcConfiguration
         uint _A;
         for (_I=1; _I<=ALen(aConfig);_I++)
         {
-            __Usual cObjectType = aConfig[(int)_I,1];
-            __Usual aConfigAttributes = aConfig[(int)_I,2];
+            __Usual cObjectType = aConfig[(int)_I - 1, 0];
+            __Usual aConfigAttributes = aConfig[(int)_I - 1, 1];
             for (_A=1; _A<=ALen((__Array)aConfigAttributes);_A++)
             {
-                IfcConfigurationAttribute oAttribute = (IfcConfigurationAttribute)__Usual.ToObject((__Usual)(((__Array)aConfigAttributes)[_A]));
+                IfcConfigurationAttribute oAttribute = (IfcConfigurationAttribute)__Usual.ToObject((__Usual)(((__Array)aConfigAttributes)[_A - 1]));
                 // Each attribute row is moved to the new type one at a time; on failure cName
                 // keeps the old name while the type row already has the new one.
                 SQLQuery oConfigQuery = new SQLQuery(oConnection, "UPDATE ifc_configuration SET type=? WHERE type=? AND object_name=? AND attribute=?",new __Array(__Usual.op_Implicit(cNewName),__Usual.op_Implicit(cName),cObjectType,__Usual.op_Implicit(oAttribute.AttributeName)),__Usual._NIL,false);
@@ -259,19 +259,19 @@ public class IfcConfiguration
         {
             // aConfig holds one {objectName, attributeArray} pair per object; the attribute joins
             // the pair whose name is equal.
-            if (aConfig[(int)_I,1] == oAttribute.IfcObjectName)
+            if (aConfig[(int)_I - 1, 0] == oAttribute.IfcObjectName)
             {
-                aSingleConfig = (__Array)aConfig[(int)_I,2];
+                aSingleConfig = (__Array)aConfig[(int)_I - 1, 1];
                 for (_A=1; _A<=ALen(aSingleConfig);_A++)
                 {
-                    if (((IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aSingleConfig[_A]))).AttributeName==oAttribute.AttributeName)
+                    if (((IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aSingleConfig[_A - 1]))).AttributeName==oAttribute.AttributeName)
                     {
                         // A duplicate attribute name within the same object is rejected and
                         // nothing is added.
                         return false;
                     }
                 }
-                AAdd((__Array)aConfig[(int)_I,2],__Usual.op_Implicit(oAttribute));
+                AAdd((__Array)aConfig[(int)_I - 1, 1],__Usual.op_Implicit(oAttribute));
                 lObjAlreadyExists = true;
             }
         }
@@ -291,13 +291,13 @@ public class IfcConfiguration
         {
             return null;
         }
-        __Array aSingleConfig = (__Array)aConfig[(int)_AConf,2];
+        __Array aSingleConfig = (__Array)aConfig[(int)_AConf - 1, 1];
         uint _AAtt = AScan((__Usual)aSingleConfig,(__Usual)(Codeblock)new AttributeNameCodeblock(cAttributeName));
         if (_AAtt == 0)
         {
             return null;
         }
-        Returnx = (IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aSingleConfig[_AAtt]));
+        Returnx = (IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aSingleConfig[_AAtt - 1]));
         return Returnx;
     }
     public virtual IfcConfigurationAttribute GetAttributeDefault(string cObjectType, string cAttributeName, string cDefault)
@@ -325,7 +325,7 @@ public class IfcConfiguration
         }
         // Returns the live attribute array of the matching object, or null when the object type is
         // unknown.
-        Returnx = (__Array)aConfig[(int)_AConf,2];
+        Returnx = (__Array)aConfig[(int)_AConf - 1, 1];
         return Returnx;
     }
     public virtual List<string> GetAttributesListByType(string cObjectType)
@@ -338,7 +338,7 @@ public class IfcConfiguration
             uint _I;
             for (_I=1; _I<=ALen(aCfg);_I++)
             {
-                _result.Add((string)aCfg[_I]);
+                _result.Add((string)aCfg[_I - 1]);
             }
         }
         Returnx = _result;
@@ -359,7 +359,7 @@ public class IfcConfiguration
         {
             return false;
         }
-        __Array aSingleConfig = (__Array)aConfig[(int)_AConf,2];
+        __Array aSingleConfig = (__Array)aConfig[(int)_AConf - 1, 1];
         uint _AAtt = AScan((__Usual)aSingleConfig,(__Usual)(Codeblock)new AttributeNameCodeblock(cAttributeName));
         if (_AAtt == 0)
         {
@@ -383,13 +383,13 @@ public class IfcConfiguration
             // Returns an empty string, not null, when the object type is not configured.
             return "";
         }
-        __Array aSingleConfig = (__Array)aConfig[(int)_AConf,2];
+        __Array aSingleConfig = (__Array)aConfig[(int)_AConf - 1, 1];
         uint All = ALen(aSingleConfig);
         uint i;
         string cResult = "";
         for (i=1; i<=All;i++)
         {
-            IfcConfigurationAttribute oAttribute = (IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aSingleConfig[i]));
+            IfcConfigurationAttribute oAttribute = (IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aSingleConfig[i - 1]));
             // Attribute selects are joined with ", ", for example "a, b, c" for three attributes.
             if (i>1)
             {
