@@ -195,6 +195,17 @@ namespace Desktop.Common.Lists
             AddToList(addedItems);
         }
 
+        /// <summary>Adds a row for the item (what the item-added decorators call).</summary>
+        public void AddItem(TItem item)
+        {
+            AddToList(new[] { item });
+        }
+
+        public void ScrollIntoView(TVmItem item)
+        {
+            View.ScrollSelectedIntoView(item);
+        }
+
         /// <summary>Adds rows for the items that the list does not show yet.</summary>
         protected void AddToList(IEnumerable<TItem> items)
         {

@@ -1,25 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-namespace Desktop.Common.Lists.Decorators
-{
-    /// <summary>
-    /// TItem must be a DbParametricItem with a public parameterless constructor, and TVmItem a list
-    /// item view model for that same TItem, so the decorator works with the item and list types of
-    /// the list it decorates.
-    /// </summary>
-    public interface IListItemAddedDecorator<TItem, TVmItem>
-        where TItem : Infrastructure.ORM.DbParametricItem, new()
-        where TVmItem : Frontend.Controls.WPF.ParametricItemList.ParametricItemListItemViewModelBase<TItem>
-    {
-        /// <summary>
-        /// Receives both the list view model and the item that was added, so a decorator can act on
-        /// the item within the list it came from.
-        /// </summary>
-        void ItemAdded(Lists.ListViewModelBase<TItem, TVmItem> listVm, TItem item);
-    }
-}
-
 namespace Desktop.Common.Navigation
 {
     /// <summary>

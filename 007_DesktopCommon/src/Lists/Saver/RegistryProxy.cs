@@ -27,7 +27,7 @@ namespace Desktop.Common.Lists.Saver
             // Settings live at <project key>\listwindows\<tag> under the current user hive.
             string key = projectKey + @"\listwindows\" + tag;
             // Opens the key for writing, or creates it, so the caller always gets a writable key.
-            return Registry.CurrentUser.OpenSubKey(key, true) ?? Registry.CurrentUser.CreateSubKey(key, RegistryKeyPermissionCheck.ReadWriteSubTree);
+            return Microsoft.Win32.Registry.CurrentUser.OpenSubKey(key, true) ?? Microsoft.Win32.Registry.CurrentUser.CreateSubKey(key, RegistryKeyPermissionCheck.ReadWriteSubTree);
         }
     }
 }
