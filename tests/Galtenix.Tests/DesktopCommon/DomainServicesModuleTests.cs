@@ -44,19 +44,16 @@ namespace Galtenix.Tests.DesktopCommon
                 new DomainNinjectModule(),
                 new DomainServicesNinjectModule(),
                 new DatabaseNinjectModule(),
+                new SecurityNinjectModule(),
+                new OrmNinjectModule(),
                 new IntegrationIfcNinjectModule(),
                 new FrontendWpfNinjectModule(),
                 new ControlsNinjectModule());
-            // What the client's project and ORM modules bind (004 OrmNinjectModule: builders and
-            // mappers through their factories).
+            // What the client's own module binds (the executer and the project), and the
+            // preferences that 004's UtilsNinjectModule reads from the open project.
             kernel.Bind<ISqlExecuter>().ToConstant(db.Executer);
             kernel.Bind<IProject>().ToConstant(new Project());
             kernel.Bind<IDbPreferenceService>().ToConstant(new Preferences());
-            kernel.Bind<IDbItemMapperFactory>().ToConstant(DbItemMapperFactory.Instance);
-            kernel.Bind<IItemPropertyMapperFactory>().ToConstant(ItemPropertyMapperFactory.CreateNew());
-            kernel.Bind(typeof(IDbItemBuilder<>)).ToMethod(c => c.Kernel.Get<IDbItemBuilderFactory>().Get(c.GenericArguments[0]));
-            kernel.Bind(typeof(IDbItemMapper<>)).ToMethod(c => c.Kernel.Get<IDbItemMapperFactory>().Get(c.GenericArguments[0]));
-            kernel.Bind(typeof(IDbItemPersister<>)).To(typeof(DbItemPersisterBase<>));
         }
 
         public void Dispose() => db.Dispose();
