@@ -244,6 +244,20 @@ namespace Desktop.Common.Lists.Saver
 			return systemDefaultColumns.OrderBy(c => c.Position).Select(c => new Tuple<string, int>(c.StringId, c.Width)).Take(userPreferences.GetMaxListColumns()).ToList();
 		}
 
+		/// <summary>
+		/// The sort column is kept per user in the registry (ColumnPersisterManager saves and loads
+		/// it there), not in the database defaults; as ListSettingsDbPersister.
+		/// </summary>
+		public void SaveSortColumn(string tag, IGridListViewColumnDefinition definition, System.ComponentModel.ListSortDirection direction)
+		{
+			throw new NotSupportedException();
+		}
+
+		public SortColumn LoadSortColumn(string tag, IList<IGridListViewColumnDefinition> fromDefinitions)
+		{
+			throw new NotSupportedException();
+		}
+
 		public void DeleteColumnsAndWidth(string tag)
 		{
 			var setting = GetSetting(tag, ForceToLoad.No);
