@@ -86,7 +86,7 @@ namespace Galtenix.Client.Shell
 
             // Confirmation is skipped when the user disabled it or when the application closes for
             // an upgrade restart.
-            if (!preferenceService.GetUserPreferenceBool("NoConfirmOnExit") && !ShellViewModel.ClosingApplicationForUpgrade)
+            if (!preferenceService.GetUserPreferenceBool("NoConfirmOnExit", false) && !ShellViewModel.ClosingApplicationForUpgrade)
             {
                 if (!this.messageBoxService.Confirm(Language.GetLang("LANG_LONG_QUIT"), Language.GetLang("LANG_QUIT")))
                 {

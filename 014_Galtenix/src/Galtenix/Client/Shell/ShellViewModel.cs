@@ -6,6 +6,7 @@ using System.ServiceModel;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
+using Desktop.Common.Commands;
 using Desktop.Common.Dialogs;
 using Desktop.Common.MainViews;
 using Desktop.Common.Wcf;

@@ -7,6 +7,7 @@ using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Services;
 using Torvoza.Galtenix.SQL;
 using cSQLConnection = Torvoza.Galtenix.SQL.cSQLConnection;
+using DBUtil = Infrastructure.Data.DBUtil;
 
 namespace Galtenix.Client.Warmup
 {

@@ -6,6 +6,8 @@ using Frontend.WPF.Utils;
 using Frontend.WPF.ViewModel;
 using Torvoza.Galtenix.Classes;
 using RoomLevel = Domain.RoomLevel;
+using IProject = Domain.IProject;
+using renraVo;
 
 namespace Galtenix.Client.Shell.FunctionProgram
 {

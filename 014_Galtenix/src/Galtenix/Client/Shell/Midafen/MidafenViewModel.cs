@@ -4,6 +4,7 @@ namespace Galtenix.Client.Shell.Midafen
     using Frontend.WPF.View;
     using Frontend.WPF.ViewModel;
     using System.Windows.Threading;
+    using CsProjectLibrary;
 
     internal class MidafenViewModel : ViewModelBase
     {

@@ -25,6 +25,7 @@ namespace Galtenix.Client.Shell.Backdoor.ViewModels
     using Integration.Concepts.ConnectionStatus;
     using Frontend.Controls.WPF;
     using Frontend.Infrastructure.Notification;
+    using Frontend.WPF.ClientConfiguration;
     using Frontend.WPF.Dialogs;
     using Frontend.WPF.Services;
     using Frontend.WPF.ViewModel;

@@ -1,0 +1,9 @@
+namespace Galtenix.Client.Shell
+{
+    /// <summary>
+    /// The client's main window.
+    /// </summary>
+    public interface IShellView
+    {
+    }
+}
