@@ -328,6 +328,9 @@ namespace Vulcan.VO
 		public virtual Range Range { get; set; } = new Range(0, 0);
 		public virtual int ThumbPosition { get; set; }
 		public virtual int PageSize { get; set; }
+		/// <summary>How far a click in the shaft (BlockSize) or on an arrow (UnitSize) moves the thumb.</summary>
+		public virtual int BlockSize { get; set; }
+		public virtual int UnitSize { get; set; }
 		public virtual __Usual SetRange(params __Usual[] args) => __Usual._NIL;
 	}
 

@@ -91,6 +91,11 @@ namespace Vulcan.VO
 		public __Usual Add(params __Usual[] args) { _images.Add(Obj(args, 0)); return _images.Count; }
 		public __Usual CreateOverlayImage(params __Usual[] args) => true;
 		public unsafe void* Handle(params __Usual[] args) => null;
+		// The drag image shown while items are dragged between windows: nothing is drawn here.
+		public virtual __Usual DragEnter(__Usual point, object window) => __Usual._NIL;
+		public virtual __Usual DragMove(__Usual point, object window) => __Usual._NIL;
+		public virtual __Usual DragLeave(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual EndDrag(params __Usual[] args) => __Usual._NIL;
 		public static implicit operator ImageList(__Usual u) => (ImageList)u.ToObject();
 	}
 

@@ -56,6 +56,9 @@ namespace Vulcan.VO
 		public virtual __Usual Enable(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual Disable(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual SetFocus(params __Usual[] args) => __Usual._NIL;
+		/// <summary>The image list a drag out of this window shows (its list or tree view's).</summary>
+		protected ImageList oDragImageList;
+		public virtual ImageList DragImageList { get => oDragImageList; set => oDragImageList = value; }
 		// Members that the program's dialog windows (dialogs, split and data windows hosted by
 		// VulcanDialogService as IVulcanDialog) override.
 		public virtual System.EventHandler<int> DialogClosingEvent { get; set; }

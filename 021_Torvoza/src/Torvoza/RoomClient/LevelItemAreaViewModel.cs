@@ -34,9 +34,9 @@ namespace Torvoza.RoomClient
 		protected decimal				nProgrammedGrossNetFactor;
 		protected decimal				nProgrammedNetArea;
 		
-		public abstract virtual string Label { get; }
+		public abstract string Label { get; }
 		
-      	public abstract virtual Torvoza.Galtenix.Classes.LevelItem Level { get; }
+      	public abstract Torvoza.Galtenix.Classes.LevelItem Level { get; }
 
         public LevelItemAreaViewModel(IMainAreaViewModel oMainAreaVM)
         {

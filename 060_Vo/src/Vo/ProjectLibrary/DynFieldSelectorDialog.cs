@@ -22,7 +22,7 @@ namespace Vo.ProjectLibrary
 
 		protected __Array aSelectedFields;
 
-		protected abstract virtual DynamicGUIElemsTreeSelectionWindow CreateSelectionWindow();
+		protected abstract DynamicGUIElemsTreeSelectionWindow CreateSelectionWindow();
 
 		[ClipperCallingConvention(new string[0] {})]
 		public virtual void Ok(params __Usual[] args)

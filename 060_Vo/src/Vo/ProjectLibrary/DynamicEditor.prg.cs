@@ -572,7 +572,7 @@ namespace Vo.ProjectLibrary {
 			return base.MouseDrag(oEvt);
 		}
 
-		public sealed virtual void DynamicTabEditorAddCacheObject() {
+		public void DynamicTabEditorAddCacheObject() {
 			DynDataCache oNew = default(DynDataCache);
 			DynDataCache oData = default(DynDataCache);
 			uint nScan = default(UInt32);

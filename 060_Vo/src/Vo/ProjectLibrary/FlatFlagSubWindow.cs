@@ -1024,16 +1024,16 @@ namespace Vo.ProjectLibrary
         
 
         // position as set on creation; before it is calculated in DynamicFlagManager
-        public override uint Position
+        public override int Position
         {
             get
             {
-                return nPosition;
+                return (int)nPosition;
             }
         
             set
             {
-                nPosition = value;
+                nPosition = (uint)value;
             }
         }
         

@@ -345,7 +345,7 @@ namespace Vo.ProjectLibrary
 				FlatFlagSubWindow oFFSW = new FlatFlagSubWindow(this, oProject, aFlagCaches.__GetElement((int)nCache - 1), __Usual.op_Implicit(oProps));
 				// Position is set before the panel is appended, so it equals its one-based index
 				// in aSubWindows, the heading included.
-				oFFSW.Position = (uint)(Functions.ALen(aSubWindows) + 1);
+				oFFSW.Position = (int)(Functions.ALen(aSubWindows) + 1);
 				
 				oFFSW.DrawOnlyElementsWithData = oProperties.lDrawOnlyData;
 				oFFSW.DrawHeader = oProperties.lDrawSubFlagHeaders;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Vulcan;
+using IProgress = Integration.Concepts.IProgress;
 using Vo.Library;
 using Functions = VulcanRTFuncs.Functions;
 using Torvoza.Galtenix.Language;

@@ -1,5 +1,6 @@
 using System;
 using Vulcan;
+using IProgress = Integration.Concepts.IProgress;
 using VulcanRTFuncs;
 using Vo.Library;
 using Torvoza.Galtenix.Classes;

@@ -1,5 +1,6 @@
 using System;
 using Vulcan;
+using IProgress = Integration.Concepts.IProgress;
 using Vo.Library;
 using Functions = VulcanRTFuncs.Functions;
 using Torvoza.Galtenix.Language;
