@@ -93,7 +93,7 @@ namespace GALTENIX
 			var reg = new FabRegistry(@"Software\\galteNix\\", (void*)0x80000001);		//HKEY_CURRENT_USER	
 
             // if addin installation has been skipped before - ignore
-            if (reg.GetInt("", "archicad-addon-skip-installation") == 1) {
+            if (reg.GetInt("", "archicad-addon-skip-installation", 0) == 1) {
                 return;
             }			
 										 
@@ -148,7 +148,7 @@ namespace GALTENIX
 					}					
 				}
 			} else {
-				confirmed = reg.GetInt("", "archicad-addon-skip-installation") == 0;
+				confirmed = reg.GetInt("", "archicad-addon-skip-installation", 0) == 0;
 			}		
 
 			if (confirmed) {

@@ -136,10 +136,10 @@ namespace Torvoza.Galtenix.Desktop
                 // clamped below.
                 if ((bool)((__Usual)__Usual.ToLogic(oReg.KeyExist(this.cWindowKey))))
                 {
-                    nX = oReg.GetInt(this.cWindowKey, "OriginX");
-                    nY = oReg.GetInt(this.cWindowKey, "OriginY");
-                    nWidth = oReg.GetInt(this.cWindowKey, "Width");
-                    nHeight = oReg.GetInt(this.cWindowKey, "Height");
+                    nX = oReg.GetInt(this.cWindowKey, "OriginX", 0);
+                    nY = oReg.GetInt(this.cWindowKey, "OriginY", 0);
+                    nWidth = oReg.GetInt(this.cWindowKey, "Width", 0);
+                    nHeight = oReg.GetInt(this.cWindowKey, "Height", 0);
                 }
                 else
                 {

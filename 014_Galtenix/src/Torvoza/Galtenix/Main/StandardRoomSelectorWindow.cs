@@ -13,7 +13,7 @@ using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Language;
 using Domain;
 
-[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
+[global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet=global::System.Runtime.InteropServices.CharSet.Auto)]
 public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 
 	/// <summary>
