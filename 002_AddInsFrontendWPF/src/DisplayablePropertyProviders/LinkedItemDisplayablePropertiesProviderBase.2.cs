@@ -57,7 +57,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
 		{
 			// Properties mapped toward the external element are edited on that element, so its own
 			// read-only flag decides; with no external attribute there is nothing to write to.
-			if (TryFindMatchingMappedItem(definition, out var configElement) && configElement.Direction == AttributeConfigurationElementDirection.GaltenixToExternal)
+			if (TryFindMatchingMappedItem(definition, out var configElement) && configElement.Direction == AttributeConfigurationElementDirection.ToExternalApplication)
 			{
 				if (configElement.ExternalAttributeDefinition == null)
 					return true;
@@ -77,7 +77,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
 					// A registered set rule wins over the mapping and over the plain item write.
 					if (overrideSetValues.TryGetValue(definition, out var action))
 						action(definition, Item, value);
-					else if (TryFindMatchingMappedItem(property, out var configElement) && configElement.Direction == AttributeConfigurationElementDirection.GaltenixToExternal)
+					else if (TryFindMatchingMappedItem(property, out var configElement) && configElement.Direction == AttributeConfigurationElementDirection.ToExternalApplication)
 						SetExternalItemValue(new ElementValue(value, configElement.GaltenixAttributeDefinition.AttributeType.UnitType), configElement);
 					else
 						Item.SetValue(definition, value);
@@ -123,7 +123,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
 				// value for mapped attributes, then the item's own value.
 				if (overrideGetValues.TryGetValue(definition, out var action))
 					return action(definition, Item);
-				else if (TryFindMatchingMappedItem(property, out var configElement) && configElement.Direction == AttributeConfigurationElementDirection.GaltenixToExternal)
+				else if (TryFindMatchingMappedItem(property, out var configElement) && configElement.Direction == AttributeConfigurationElementDirection.ToExternalApplication)
 					return configElement.ExternalAttributeDefinition == null
 						       ? null
 						       : ExternalItem

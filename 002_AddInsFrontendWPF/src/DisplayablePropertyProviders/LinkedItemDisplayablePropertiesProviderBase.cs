@@ -217,15 +217,15 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders {
                         // For any other direction customRow stays null, and the matching row is
                         // replaced by null.
                         switch (element.Direction) {
-                            case AttributeConfigurationElementDirection.KeyAttribute: customRow = row.WithCustomContent(syncDirectionIconFactory.CreateKeyIcon()); break;
+                            case AttributeConfigurationElementDirection.Key: customRow = row.WithCustomContent(syncDirectionIconFactory.CreateKeyIcon()); break;
                             case AttributeConfigurationElementDirection.ToGaltenix: customRow = row.WithCustomContent(syncDirectionIconFactory.CreateToGaltenixIcon(element.ExternalAttributeLabel)); break;
-                            case AttributeConfigurationElementDirection.ToExternal: customRow = row.WithCustomContent(syncDirectionIconFactory.CreateToExternalIcon(element.ExternalAttributeLabel)); break;
+                            case AttributeConfigurationElementDirection.ToExternalApplication: customRow = row.WithCustomContent(syncDirectionIconFactory.CreateToExternalIcon(element.ExternalAttributeLabel)); break;
                         }
 
                         // A row is replaced in every group sharing a field id with it, not only
                         // its own group.
                         var rowGroups = res.Groups.Where(group => IsRowInGroup(group, row)).ToList();
-                        if (rowGroups.IsNotEmpty()) {
+                        if (rowGroups.Any()) {
                             foreach (var group in rowGroups) {
                                 ReplaceRowWithCustomRow(group, row, customRow);
                             }
@@ -237,7 +237,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders {
             // Within a group that has at least one icon row, every other row gets a blank spacer
             // so columns line up; groups without icons are left unchanged.
             foreach (var group in res.Groups) {
-                if (group.Rows.Where(row => row is CustomGuiRow).IsNotEmpty()) {
+                if (group.Rows.Any(row => row is CustomGuiRow)) {
                     var rowsToAdd = group.Rows.Where(row => !(row is CustomGuiRow)).AsList();
                     foreach (var row in rowsToAdd) {
                         var emptyRow = row.WithCustomContent(syncDirectionIconFactory.CreateEmptySpaceIconView());

@@ -51,7 +51,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
         {
             // Read-only is decided only by the room rights level compared to ReadAccess.
             // Per-property rules are applied separately in IsPropertyReadOnly.
-            get { return userPermission.RoomRights > AccessLevelRooms.ReadAccess; }
+            get { return userPermission.RoomRights > PermissionLevel.Read; }
         }
 
         public override string Label

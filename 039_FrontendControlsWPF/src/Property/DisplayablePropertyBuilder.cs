@@ -34,10 +34,9 @@ namespace Frontend.Controls.WPF.Property
                                                                     string label, string group, ICommand command,
                                                                     Expression<Func<TRelatedItem, string>> displayPropertyLambda) where TRelatedItem : DbParametricItem
         {
-            // For a property that holds the related item directly, a linear relation context is
-            // built from the mapper's property definition and the property info of the lambda.
-            DbRelationContext<TRelatedItem> context =  new DbRelationLinearContext<TItem, TRelatedItem>(propertyMapper.PropertyDefinition,
-                                                                                                       relatedPropertyLambda.ToPropertyInfo());
+            // For a property that holds the related item directly, the relation context is that of
+            // the mapper's relation bound to the property.
+            IRelatedItemDefinition context = propertyMapper.GetRelatedMapper(relatedPropertyLambda).Context;
             return Build(context, label, group, command, displayPropertyLambda);
         }
 

@@ -105,7 +105,6 @@ namespace Integration.Office.ExcelExport
                         powerQueryType = textType;
                         break;
                     case AttributeDataType.Integer:
-                    case AttributeDataType.YesNo:
                     case AttributeDataType.Choice:
                         // These types are numeric only when stored as Int; otherwise the stored
                         // value is text and is typed as such.

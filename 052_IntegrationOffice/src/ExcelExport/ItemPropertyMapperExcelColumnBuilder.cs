@@ -58,8 +58,8 @@ namespace Integration.Office.ExcelExport
             // GUI attributes; otherwise they have nothing to export.
             if (!((IDbItemMapper)DbItemMapperManager.GetInstance<TItem>()).GetCustomAttributeHandlerTypes().Any(customHandler => customHandler != null && typeof(IDynamicGuiAttributesItemLoader).IsAssignableFrom(customHandler)))
             {
-                // IMPORTANT: remove super columns since they don't have a value getter defined, i.e. they can not be exported.
-                descriptors = descriptors.Where(def => !def.Attribute.IsDynGui() || !(def.Attribute.GetDynGuiFieldDefinition().Type == FieldDataType.SuperColumn)).ToList();    
+                // IMPORTANT: remove super columns (FieldDataType.Gui: no value of their own) since they don't have a value getter defined, i.e. they can not be exported.
+                descriptors = descriptors.Where(def => !def.Attribute.IsDynGui() || !(def.Attribute.GetDynGuiFieldDefinition().Type == FieldDataType.Gui)).ToList();    
             }
 
             // filter out hidden columns (columns without display info)

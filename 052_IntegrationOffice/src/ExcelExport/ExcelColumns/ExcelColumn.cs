@@ -72,7 +72,6 @@ namespace Integration.Office.ExcelExport.ExcelColumns
 
                     // Numeric / float / money
                     case AttributeDataType.Numeric:
-                    case AttributeDataType.Floating:
                     case AttributeDataType.Money:
                     case AttributeDataType.Counter:
                         return "N";
@@ -92,7 +91,6 @@ namespace Integration.Office.ExcelExport.ExcelColumns
                         return "I";
 
                     // not supported
-                    case AttributeDataType.Memo:
                     case AttributeDataType.List:
                     case AttributeDataType.BlobOrPicture:
                     case AttributeDataType.MultiselectList:
@@ -124,8 +122,8 @@ namespace Integration.Office.ExcelExport.ExcelColumns
         }
 
         /// <summary>
-        /// Dates are returned as culture-formatted strings; super columns use their dynamic GUI
-        /// text value.
+        /// Dates are returned as culture-formatted strings; super columns (dynamic GUI fields with no
+        /// value of their own, FieldDataType.Gui) use their dynamic GUI text value.
         /// </summary>
         public object GetValueFromAttribute(DbParametricItem instance)
         {
@@ -141,7 +139,7 @@ namespace Integration.Office.ExcelExport.ExcelColumns
                 }
                 default:
                 {
-                    if (attributeDefinition.IsDynGui() && attributeDefinition.GetDynGuiFieldDefinition().Type == FieldDataType.SuperColumn)
+                    if (attributeDefinition.IsDynGui() && attributeDefinition.GetDynGuiFieldDefinition().Type == FieldDataType.Gui)
                     {
                         var dynGuiData = instance.GetDynGuiData(attributeDefinition);
                         return dynGuiData == null ? string.Empty : dynGuiData.TextValue;
