@@ -47,7 +47,7 @@ namespace Desktop.Ifc
             //Get configuration
             IAttributeConfiguration configuration = configurationManager.GetConfiguration();
 
-            SyncManager<IfcRoom, Room> sync = new SyncManager<IfcRoom, Room>(configuration, userPermission, executer, new MessageBoxService(), "IFC");
+            Integration.Desktop.SyncManager<IfcRoom, Room> sync = new Integration.Desktop.SyncManager<IfcRoom, Room>(configuration, userPermission, executer, new MessageBoxService(), "IFC");
 
             //Create project
             IfcProject project = writer.CreateProject(this.project.Name);

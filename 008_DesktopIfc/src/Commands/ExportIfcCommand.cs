@@ -79,8 +79,8 @@ namespace Desktop.Ifc.Commands
             // A fresh model is created before export so the project is written into an empty file.
             dataSource.NewIfcFile();
 
-            var result = ProgressDialog.Execute(Title,
-                () => exporter.ExportProject(ProgressDialog.Current),
+            var result = Frontend.Controls.WPF.Progress.ProgressDialog.Execute(Title,
+                () => exporter.ExportProject(Frontend.Controls.WPF.Progress.ProgressDialog.Current),
                 new ProgressDialogSettings(false, true, false));
 
             // A cancelled export closes the half-built model instead of saving it.
