@@ -25,6 +25,7 @@ using Integration.Concepts.Configurations;
 using Integration.Concepts.Model;
 using Integration.Concepts.Syncing;
 using Integration.Desktop;
+using IPermissionCheck = Domain.IPermissionCheck;
 using Languages;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using Torvoza.Galtenix.Classes;
