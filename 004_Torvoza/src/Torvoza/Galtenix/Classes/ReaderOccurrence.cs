@@ -34,27 +34,27 @@ namespace Torvoza.Galtenix.Classes
             var attributes = (requiredAttributes as IReadOnlyCollection<AttributeDefinition>) ??
                              (requiredAttributes ?? Enumerable.Empty<AttributeDefinition>()).ToList();
 
-            var roomFilter = DbFilter.For<Occurrence>(x => x.Where(o => o.Room).IsEqualTo(roomId));
+            var roomFilter = Infrastructure.ORM.DbFilter.For<Occurrence>(x => x.Where(o => o.Room).IsEqualTo(roomId));
 
             // Assign filter based on flags
-            DbFilter additionalFilter = null;
+            Infrastructure.ORM.DbFilter additionalFilter = null;
 
             // Flags combine: with both set, the sub-article filter is and-ed onto the
             // to-be-modeled filter, and with only HideSubArticles the first operand is still null.
             if (withFilter.HasFlag(LoadOccurrencesFilter.HideNotToBeModeled))
             {
-                additionalFilter = DbFilter.For<Occurrence>(x => x.Where(o => o.Article.ToBeModeled).IsTrue());
+                additionalFilter = Infrastructure.ORM.DbFilter.For<Occurrence>(x => x.Where(o => o.Article.ToBeModeled).IsTrue());
             }
 
             if (withFilter.HasFlag(LoadOccurrencesFilter.HideSubArticles))
             {
-                additionalFilter = DbFilter.And(additionalFilter, OccurrenceFilters.GetNoSubArticlesFilter());
+                additionalFilter = Infrastructure.ORM.DbFilter.And(additionalFilter, OccurrenceFilters.GetNoSubArticlesFilter());
             }
 
             // Combine filters into applied filter
-            var appliedFilter = DbFilter.And(roomFilter, additionalFilter);
+            var appliedFilter = Infrastructure.ORM.DbFilter.And(roomFilter, additionalFilter);
 
-            // The room filter always applies; DbFilter.And receives a null second operand when no
+            // The room filter always applies; Infrastructure.ORM.DbFilter.And receives a null second operand when no
             // flag is set.
             return readerRoomOccurrence.GetItems(attributes, appliedFilter);
         }
@@ -67,7 +67,7 @@ namespace Torvoza.Galtenix.Classes
             var attributes = (requiredAttributes as IReadOnlyCollection<AttributeDefinition>) ??
                              (requiredAttributes ?? Enumerable.Empty<AttributeDefinition>()).ToList();
 
-            var quantityFilter = DbFilter.For<Occurrence>(f => f.Where(o => o.Id).IsEqualTo(quantityId));
+            var quantityFilter = Infrastructure.ORM.DbFilter.For<Occurrence>(f => f.Where(o => o.Id).IsEqualTo(quantityId));
 
             // At most one occurrence matches an id; an empty result gives Nothing rather than an
             // exception.

@@ -58,13 +58,13 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public IEnumerable<Article> LoadBy(DbFilter filter)
+        public IEnumerable<Article> LoadBy(Infrastructure.ORM.DbFilter filter)
         {
             // An empty responsibility list means no restriction; otherwise only articles whose
             // responsibility is in the list are returned.
             return readerArticle.GetItems(AllRequiredAttributes, responsibilities.Any() ?
-                                                                     DbFilter.And(filter,
-                                                                                  DbFilter.For<Article>(
+                                                                     Infrastructure.ORM.DbFilter.And(filter,
+                                                                                  Infrastructure.ORM.DbFilter.For<Article>(
                                                                                       w =>
                                                                                       w.Where(a => a.Responsibility)
                                                                                        .In(responsibilities)))

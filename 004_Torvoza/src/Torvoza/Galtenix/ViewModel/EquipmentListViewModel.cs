@@ -177,6 +177,12 @@ namespace Torvoza.Galtenix.ViewModel
         /// </summary>
         protected abstract Registry.IKey RegKeyArticleResponsibility { get; }
 
+        /// <summary>
+        /// Where new items are created and the listed items are read, with the attributes the
+        /// list shows.
+        /// </summary>
+        protected abstract StorageArticle PlannedArticleStorage { get; }
+
         public abstract void SelectEquipment(object param);
 
         public abstract void AddToGaltenix(object param);
