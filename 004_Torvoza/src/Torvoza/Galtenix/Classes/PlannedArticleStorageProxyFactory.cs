@@ -17,17 +17,17 @@ namespace Torvoza.Galtenix.Classes
         /// These builders, the mapper and the persister are created once per factory and shared by
         /// every StorageArticle it creates.
         /// </summary>
-        private readonly DbItemMapperBuilder<Article> readerArticle;
-        private readonly DbItemMapperBuilder<ArticleLevel> readerArticleLevel;
-        private readonly IItemPropertyMapper<Article> mapper;
-        private readonly DbItemPersister<Article> writerArticle;
+        private readonly DbItemMapperBuilder<global::Domain.Article> readerArticle;
+        private readonly DbItemMapperBuilder<global::Domain.ArticleLevel> readerArticleLevel;
+        private readonly IItemPropertyMapper<global::Domain.Article> mapper;
+        private readonly DbItemPersister<global::Domain.Article> writerArticle;
 
         public PlannedArticleStorageProxyFactory()
         {
-            readerArticle = new DbItemMapperBuilder<Article>();
-            readerArticleLevel = new DbItemMapperBuilder<ArticleLevel>();
-            mapper = LegacyItemPropertyMapperFactory.Create<Article>();
-            writerArticle = new DbItemPersister<Article>(null);
+            readerArticle = new DbItemMapperBuilder<global::Domain.Article>();
+            readerArticleLevel = new DbItemMapperBuilder<global::Domain.ArticleLevel>();
+            mapper = LegacyItemPropertyMapperFactory.Create<global::Domain.Article>();
+            writerArticle = new DbItemPersister<global::Domain.Article>(null);
         }
 
         public StorageArticle Create(

@@ -9,14 +9,14 @@ namespace Torvoza.Galtenix.Classes
 {
     public class ReaderOccurrence
     {
-        private readonly IDbItemBuilder<Occurrence> readerRoomOccurrence;
+        private readonly IDbItemBuilder<global::Domain.Occurrence> readerRoomOccurrence;
 
-        public ReaderOccurrence(IDbItemBuilder<Occurrence> readerRoomOccurrence)
+        public ReaderOccurrence(IDbItemBuilder<global::Domain.Occurrence> readerRoomOccurrence)
         {
             this.readerRoomOccurrence = readerRoomOccurrence;
         }
 
-        public IEnumerable<Occurrence> FetchByRoom(
+        public IEnumerable<global::Domain.Occurrence> FetchByRoom(
             Room room,
             IEnumerable<AttributeDefinition> requiredAttributes = null,
             LoadOccurrencesFilter withFilter = LoadOccurrencesFilter.None)
@@ -24,7 +24,7 @@ namespace Torvoza.Galtenix.Classes
             return FetchByRoomId(room.Id, requiredAttributes, withFilter);
         }
 
-        public IEnumerable<Occurrence> FetchByRoomId(
+        public IEnumerable<global::Domain.Occurrence> FetchByRoomId(
             int roomId,
             IEnumerable<AttributeDefinition> requiredAttributes = null,
             LoadOccurrencesFilter withFilter = LoadOccurrencesFilter.None)
@@ -34,7 +34,7 @@ namespace Torvoza.Galtenix.Classes
             var attributes = (requiredAttributes as IReadOnlyCollection<AttributeDefinition>) ??
                              (requiredAttributes ?? Enumerable.Empty<AttributeDefinition>()).ToList();
 
-            var roomFilter = Infrastructure.ORM.DbFilter.For<Occurrence>(x => x.Where(o => o.Room).IsEqualTo(roomId));
+            var roomFilter = Infrastructure.ORM.DbFilter.For<global::Domain.Occurrence>(x => x.Where(o => o.Room).IsEqualTo(roomId));
 
             // Assign filter based on flags
             Infrastructure.ORM.DbFilter additionalFilter = null;
@@ -43,7 +43,7 @@ namespace Torvoza.Galtenix.Classes
             // to-be-modeled filter, and with only HideSubArticles the first operand is still null.
             if (withFilter.HasFlag(LoadOccurrencesFilter.HideNotToBeModeled))
             {
-                additionalFilter = Infrastructure.ORM.DbFilter.For<Occurrence>(x => x.Where(o => o.Article.ToBeModeled).IsTrue());
+                additionalFilter = Infrastructure.ORM.DbFilter.For<global::Domain.Occurrence>(x => x.Where(o => o.Article.ToBeModeled).IsTrue());
             }
 
             if (withFilter.HasFlag(LoadOccurrencesFilter.HideSubArticles))
@@ -59,7 +59,7 @@ namespace Torvoza.Galtenix.Classes
             return readerRoomOccurrence.GetItems(attributes, appliedFilter);
         }
 
-        public Maybe<Occurrence> FetchByQuantityId(int quantityId, IEnumerable<AttributeDefinition> requiredAttributes = null)
+        public Maybe<global::Domain.Occurrence> FetchByQuantityId(int quantityId, IEnumerable<AttributeDefinition> requiredAttributes = null)
         {
             // Null becomes an empty set before verification, so the later null fallback never
             // triggers here.
@@ -67,7 +67,7 @@ namespace Torvoza.Galtenix.Classes
             var attributes = (requiredAttributes as IReadOnlyCollection<AttributeDefinition>) ??
                              (requiredAttributes ?? Enumerable.Empty<AttributeDefinition>()).ToList();
 
-            var quantityFilter = Infrastructure.ORM.DbFilter.For<Occurrence>(f => f.Where(o => o.Id).IsEqualTo(quantityId));
+            var quantityFilter = Infrastructure.ORM.DbFilter.For<global::Domain.Occurrence>(f => f.Where(o => o.Id).IsEqualTo(quantityId));
 
             // At most one occurrence matches an id; an empty result gives Nothing rather than an
             // exception.

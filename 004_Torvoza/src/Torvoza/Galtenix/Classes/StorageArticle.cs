@@ -16,10 +16,10 @@ namespace Torvoza.Galtenix.Classes
     using Language = Languages.Language;
     public class StorageArticle
     {
-        private readonly IDbItemBuilder<Article> readerArticle;
-        private readonly IDbItemBuilder<ArticleLevel> readerArticleLevel;
-        private readonly IItemPropertyMapper<Article> mapperArticle;
-        private readonly DbItemPersisterBase<Article> writerArticle;
+        private readonly IDbItemBuilder<global::Domain.Article> readerArticle;
+        private readonly IDbItemBuilder<global::Domain.ArticleLevel> readerArticleLevel;
+        private readonly IItemPropertyMapper<global::Domain.Article> mapperArticle;
+        private readonly DbItemPersisterBase<global::Domain.Article> writerArticle;
         private readonly IAttributeDefinition keyAttribute;
         private readonly IEnumerable<string> responsibilities;
         private readonly IList<AttributeDefinition> attributesToLoad;
@@ -28,10 +28,10 @@ namespace Torvoza.Galtenix.Classes
             IAttributeDefinition keyAttribute,
             IEnumerable<AttributeDefinition> attributesToLoad,
             IEnumerable<string> responsibilities,
-            IDbItemBuilder<Article> readerArticle,
-            IDbItemBuilder<ArticleLevel> readerArticleLevel,
-            IItemPropertyMapper<Article> mapperArticle,
-            DbItemPersisterBase<Article> writerArticle)
+            IDbItemBuilder<global::Domain.Article> readerArticle,
+            IDbItemBuilder<global::Domain.ArticleLevel> readerArticleLevel,
+            IItemPropertyMapper<global::Domain.Article> mapperArticle,
+            DbItemPersisterBase<global::Domain.Article> writerArticle)
         {
             this.readerArticle = readerArticle;
             this.readerArticleLevel = readerArticleLevel;
@@ -58,23 +58,23 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public IEnumerable<Article> LoadBy(Infrastructure.ORM.DbFilter filter)
+        public IEnumerable<global::Domain.Article> LoadBy(Infrastructure.ORM.DbFilter filter)
         {
             // An empty responsibility list means no restriction; otherwise only articles whose
             // responsibility is in the list are returned.
             return readerArticle.GetItems(AllRequiredAttributes, responsibilities.Any() ?
                                                                      Infrastructure.ORM.DbFilter.And(filter,
-                                                                                  Infrastructure.ORM.DbFilter.For<Article>(
+                                                                                  Infrastructure.ORM.DbFilter.For<global::Domain.Article>(
                                                                                       w =>
                                                                                       w.Where(a => a.Responsibility)
                                                                                        .In(responsibilities)))
                                                                      : filter);
         }
 
-        public Result<Article> NewArticle(int selectedLevel,
+        public Result<global::Domain.Article> NewArticle(int selectedLevel,
                                           string selectedResponsibility,
                                           IEnumerable<ClassificationEntry> classificationsToSet,
-                                          Func<Article, Result<Article>> syncWithExternal,
+                                          Func<global::Domain.Article, Result<global::Domain.Article>> syncWithExternal,
                                           Func<string> externalName)
         {
             // An unknown or blank responsibility code leaves Responsibility null instead of
@@ -92,7 +92,7 @@ namespace Torvoza.Galtenix.Classes
             // related properties below act on the stored article.
             if (!writerArticle.Save(article))
             {
-                return Result<Article>.Error(Language.GetLang("LANG_FAILED_TO_SAVE_ITEM"));
+                return Result<global::Domain.Article>.Error(Language.GetLang("LANG_FAILED_TO_SAVE_ITEM"));
             }
 
             if (classificationsToSet == null)
@@ -112,7 +112,7 @@ namespace Torvoza.Galtenix.Classes
                 }
 
                 var classificationPropertyDefinitions = classifications
-                    .Select(classificationEntry => mapperArticle.GetExtraRelatedPropertyDefinition<Article, ClassificationEntry>(classificationEntry.ClassificationType.Id))
+                    .Select(classificationEntry => mapperArticle.GetExtraRelatedPropertyDefinition<global::Domain.Article, ClassificationEntry>(classificationEntry.ClassificationType.Id))
                     .ToList();
 
                 // Current classification values are loaded first so each new entry can be compared
@@ -121,7 +121,7 @@ namespace Torvoza.Galtenix.Classes
 
                 foreach (var classEntry in classifications)
                 {
-                    var propertyDefinition = mapperArticle.GetExtraRelatedPropertyDefinition<Article, ClassificationEntry>(classEntry.ClassificationType.Id);
+                    var propertyDefinition = mapperArticle.GetExtraRelatedPropertyDefinition<global::Domain.Article, ClassificationEntry>(classEntry.ClassificationType.Id);
 
                     // Only a changed item-number-giving classification clears RunNo; setting the
                     // same entry again keeps it.
@@ -136,7 +136,7 @@ namespace Torvoza.Galtenix.Classes
 
                 if (!writerArticle.Save(article))
                 {
-                    return Result<Article>.Error(Language.GetLang("LANG_FAILED_TO_SAVE_ITEM"));
+                    return Result<global::Domain.Article>.Error(Language.GetLang("LANG_FAILED_TO_SAVE_ITEM"));
                 }
             }
 
@@ -148,7 +148,7 @@ namespace Torvoza.Galtenix.Classes
 
             if (!sync.HasValue)
             {
-                return Result<Article>.Error(sync.Exception);
+                return Result<global::Domain.Article>.Error(sync.Exception);
             }
 
             // The synced article replaces the local one; the name fallback applies to what the
@@ -162,11 +162,11 @@ namespace Torvoza.Galtenix.Classes
                 article.Name = externalName();
                 if (!writerArticle.Save(article))
                 {
-                    return Result<Article>.Error(Language.GetLang("LANG_FAILED_TO_SAVE_ITEM"));
+                    return Result<global::Domain.Article>.Error(Language.GetLang("LANG_FAILED_TO_SAVE_ITEM"));
                 }
             }
 
-            return Result<Article>.OK(article);
+            return Result<global::Domain.Article>.OK(article);
         }
     }
 }
