@@ -24,16 +24,6 @@ namespace Frontend.Controls.WPF.GridListView
         /// <summary>
         /// Column is not Visible on default but can be chosen in type settings
         /// </summary>
-        OPTIONAL_DEFAULT_OFF,
-
-        // Names of the export attributes (003 ExportAttribute, 060's exporters) and other lists for the same options:
-        /// <summary>Shown on default, removable (= OPTIONAL_DEFAULT_ON).</summary>
-        Default = OPTIONAL_DEFAULT_ON,
-        /// <summary>Not shown on default, can be added (= OPTIONAL_DEFAULT_OFF).</summary>
-        Exclude = OPTIONAL_DEFAULT_OFF,
-        /// <summary>Always included (= MANDATORY).</summary>
-        Include = MANDATORY,
-        /// <summary>Used internally, never shown (= MANDATORY_INTERNAL).</summary>
-        RequiredMetadata = MANDATORY_INTERNAL
+        OPTIONAL_DEFAULT_OFF
     }
 }

@@ -42,9 +42,9 @@ namespace Galtenix.Tests.Frontend
         [Fact]
         public void Columns_are_included_at_the_end_moved_excluded_and_reset()
         {
-            var number = new Column("Number", ListViewColumnIncludeOption.Include, true, 2);
-            var name = new Column("Name", ListViewColumnIncludeOption.Default, true, 1);
-            var price = new Column("Price", ListViewColumnIncludeOption.Exclude, false, 3);
+            var number = new Column("Number", ListViewColumnIncludeOption.MANDATORY, true, 2);
+            var name = new Column("Name", ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON, true, 1);
+            var price = new Column("Price", ListViewColumnIncludeOption.OPTIONAL_DEFAULT_OFF, false, 3);
             var editor = new GridListViewColumnEditorViewModel(new List<IGridAttributeDefinition> { number, name, price });
 
             Assert.Equal(new[] { "Name", "Number" }, Included(editor));
