@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows.Input;
 using System.Windows.Interop;
-using Infrastructure.Window;
 
 namespace Desktop.Common.Dialogs.Legacy
 {

@@ -9,7 +9,7 @@ namespace Desktop.Common.Dialogs.Legacy
   {
     protected bool IsKeyboardMessage(int wmMessage)
     {
-      return wmMessage == WM.WM_KEYDOWN || wmMessage == WM.WM_SYSKEYDOWN;
+      return wmMessage == NativeMethods.WM_KEYDOWN || wmMessage == NativeMethods.WM_SYSKEYDOWN;
     }
 
     protected IntPtr GetDialogParent(IntPtr childHwnd)
