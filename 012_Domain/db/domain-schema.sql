@@ -299,7 +299,8 @@ CREATE TABLE excel_export (
     shared boolean,
     level integer,
     excel_export_level integer,
-    created_by text
+    created_by text,
+    template_file bytea
 );
 
 CREATE TABLE excel_export_page (

@@ -3,6 +3,7 @@ using Integration.Concepts;
 using Integration.Concepts.Syncing;
 using Torvoza.Galtenix.Classes;
 using Domain;
+using Occurrence = Domain.Occurrence;
 using System.Collections.Generic;
 using Torvoza.Galtenix.Addins;
 using Integration.Desktop;

@@ -15,6 +15,7 @@ using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using LinkedItemStates = Integration.Concepts.LinkedItemStates;
+using Room = Domain.Room;
 
 namespace Torvoza.Galtenix.ArchiCAD
 {

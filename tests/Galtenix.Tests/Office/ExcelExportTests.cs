@@ -41,9 +41,6 @@ namespace Galtenix.Tests.Office
 
         public ExcelExportTests()
         {
-            // 012's ExcelExportMapper and 013's ExcelExportFileService read excel_export.template_file,
-            // which domain-schema.sql doesn't create yet (asked of its owner): added here until it does.
-            services.Run("ALTER TABLE excel_export ADD COLUMN IF NOT EXISTS template_file bytea");
             var mappers = services.Get<IItemPropertyMapperFactory>();
             // The property mappers the program registers at start (012's registration).
             new DomainPropertyMapperRegistration().RegisterWithItemPropertyMapperFactory(mappers);

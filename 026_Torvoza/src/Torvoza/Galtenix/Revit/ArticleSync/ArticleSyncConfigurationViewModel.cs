@@ -3,6 +3,7 @@ using Frontend.Infrastructure.Commands;
 using Frontend.WPF.ViewModel;
 using Torvoza.Galtenix.Classes;
 using System;
+using Action = System.Action;
 
 namespace Torvoza.Galtenix.Revit.ArticleSync
 {
