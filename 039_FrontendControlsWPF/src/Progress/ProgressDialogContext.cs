@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using Infrastructure;
 
 namespace Frontend.Controls.WPF.Progress
 {
@@ -7,7 +8,7 @@ namespace Frontend.Controls.WPF.Progress
 	/// messages and steps to the dialog and learns of a cancel. Reporting after the user cancelled
 	/// throws ProgressDialogCancellationException, which the dialog swallows to end the operation.
 	/// </summary>
-	public class ProgressDialogContext
+	public class ProgressDialogContext : ICancelableProgressNotifier
 	{
 		private readonly BackgroundWorker worker;
 		private readonly DoWorkEventArgs arguments;
@@ -55,6 +56,13 @@ namespace Frontend.Controls.WPF.Progress
 
 			Report(message);
 		}
+
+		/// <summary>
+		/// Counts one step done, for code that reports through ICancelableProgressNotifier (no message).
+		/// </summary>
+		public void Step() => Step(string.Empty);
+
+		public bool IsCanceled => CheckCancellationPending();
 
 		/// <summary>
 		/// Shows the message without moving the bar.
