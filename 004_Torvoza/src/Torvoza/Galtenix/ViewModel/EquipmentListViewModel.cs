@@ -308,25 +308,13 @@ namespace Torvoza.Galtenix.ViewModel
             public enum Types
             {
                 /// <summary>Every row.</summary>
-                All,
-
-                /// <summary>Rows whose planned and modelled quantities differ.</summary>
-                Differences,
-
-                /// <summary>Planned rows with nothing in the model.</summary>
-                NotModelled,
-
-                /// <summary>Modelled rows that galteNix does not plan.</summary>
-                NotPlanned
+                All
             }
 
             public ItemFilter(Types type)
             {
                 this.Type = type;
-                this.Label = type == Types.All ? "All"
-                    : type == Types.Differences ? "Differences"
-                    : type == Types.NotModelled ? "Not in model"
-                    : "Not in galteNix";
+                this.Label = "All";
             }
 
             /// <summary>
@@ -339,20 +327,7 @@ namespace Torvoza.Galtenix.ViewModel
 
             public string Label { get; }
 
-            public bool Show(EquipmentViewModel row)
-            {
-                switch (this.Type)
-                {
-                    case Types.Differences:
-                        return row.DiffGrossModeledCount != 0;
-                    case Types.NotModelled:
-                        return !row.HasModelObject && row.GrossCount > 0;
-                    case Types.NotPlanned:
-                        return row.HasModelObject && row.GrossCount == 0;
-                    default:
-                        return true;
-                }
-            }
+            public bool Show(EquipmentViewModel row) => true;
 
             public override string ToString() => this.Label;
         }
