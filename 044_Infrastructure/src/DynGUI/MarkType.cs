@@ -27,6 +27,14 @@ namespace Infrastructure.DynGUI
         Inherited = Yellow,
         ManualMark = Blue,
         Marked = Blue,
-        Mandatory = Error
+        Mandatory = Error,
+        // The names 060's VO form elements draw by (GUIElement._MarkElement): no mark hides the
+        // asterisk, a changed value gets a red one, an import error (003's ImportAttribute marks
+        // ERROR/CLEAR_ERROR) a red background and its clearing none, a zone value the pale yellow.
+        MaximumAmountFilled = None,
+        WrongValue = Red,
+        ExternalValue = Error,
+        NoExternalValue = ClearError,
+        CalculatedValue = Yellow
     }
 }

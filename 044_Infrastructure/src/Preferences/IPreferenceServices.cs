@@ -22,6 +22,12 @@ namespace Infrastructure.Preferences
         /// <summary>Stores a preference of the user (all projects).</summary>
         void SetUserPreferenceValue(string key, object value);
 
+        /// <summary>Stores a preference of the user (all projects) in the named sub-folder of the user's preferences.</summary>
+        void SetUserPreferenceValue(string subRegFolder, string key, object value);
+
+        /// <summary>Removes a stored preference of the user; a value not stored is ignored.</summary>
+        void DeleteUserProjectPreference(string keyName);
+
         /// <summary>Stores a preference of the user for the current project.</summary>
         void SetUserProjectPreferenceValue(string key, object value);
     }

@@ -138,6 +138,8 @@ namespace Galtenix.Tests.IfcIntegration
             public object GetUserPreference(string key, object defaultValue) => defaultValue;
             public void SetUserPreferenceValue(string key, object value) => throw new NotSupportedException();
             public void SetUserProjectPreferenceValue(string key, object value) => throw new NotSupportedException();
+            public void SetUserPreferenceValue(string subRegFolder, string key, object value) => throw new NotSupportedException();
+            public void DeleteUserProjectPreference(string keyName) => throw new NotSupportedException();
         }
 
         private sealed class MetricUnits : IUnitPreferences

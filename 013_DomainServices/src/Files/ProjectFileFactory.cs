@@ -1,6 +1,7 @@
 using System.Collections.Generic;
+using Infrastructure.Extensions;
 
-namespace Domain.Services.File
+namespace Domain.Services.Files
 {
 	public class ProjectFileFactory : AbstractFileFactory, IProjectFileFactory
 	{

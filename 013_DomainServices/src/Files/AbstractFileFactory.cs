@@ -2,9 +2,9 @@ using System;
 using System.IO;
 using Infrastructure.Extensions;
 
-namespace Domain.Services.File
+namespace Domain.Services.Files
 {
-	public abstract class AbstractFileFactory : IAbstractFileFactory
+	public abstract class AbstractFileFactory
 	{
 		/// <summary>
 		/// Rejects a null or empty name or path, a name without an extension, a path with no

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Domain.Services.File
+namespace Domain.Services.Files
 {
 	public interface ISystemFileFactory
 	{

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 
-namespace Domain.Services.File
+namespace Domain.Services.Files
 {
-	public interface IArticleFileFactory : IAbstractFileFactory
+	public interface IArticleFileFactory
 	{
 		/// <summary>
 		/// Creates a file record linked to the given articles.

@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
+using Infrastructure.Extensions;
 using System.Linq;
 
-namespace Domain.Services.File
+namespace Domain.Services.Files
 {
 	public class ArticleFileFactory : AbstractFileFactory, IArticleFileFactory
 	{
