@@ -11,6 +11,9 @@ namespace Torvoza.Galtenix.Classes {
 		protected string cTablePrefix;
 		protected string cTableAndJoin;
 		protected Vulcan.__Array aJoinParams;
+		/// <summary>The list column's own arguments (DBRecordListColumn's); the subclasses set the query parts.</summary>
+		protected AbstractDynamicDBRecordColumnByMethod(params Vulcan.__Usual[] a) : base(a) {
+		}
 		/// <summary>
 		/// Builds select and join fragments for every included column of the method-based kind;
 		/// other columns are skipped, and an empty array yields empty parts.

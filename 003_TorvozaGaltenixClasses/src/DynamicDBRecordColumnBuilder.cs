@@ -38,11 +38,11 @@ namespace Torvoza.Galtenix.Classes
                                 // each column reads it through the named method.
                                 if(sMethodName == new __Symbol((string)null))
                                 {
-                                    VulcanRTFuncs.Functions.AAdd(colAttributes, new DynamicDBRecordColumn(field, cPrefix, cJoin));
+                                    VulcanRTFuncs.Functions.AAdd(colAttributes, new __Usual((object)new DynamicDBRecordColumn(field, cPrefix, cJoin)));
                                 }
                                 else
                                 {
-                                    VulcanRTFuncs.Functions.AAdd(colAttributes, new DynamicDBRecordColumnByMethod(field, cPrefix, cJoin, sMethodName));
+                                    VulcanRTFuncs.Functions.AAdd(colAttributes, new __Usual((object)new DynamicDBRecordColumnByMethod(field, cPrefix, cJoin, sMethodName)));
                                 }
                             }
                         }

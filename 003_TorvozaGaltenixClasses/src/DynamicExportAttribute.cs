@@ -41,5 +41,18 @@ namespace Torvoza.Galtenix.Classes
 				return this.oField;
 			}
 		}
+
+		/// <summary>
+		/// The field's column of the flattened dynamic-data table (alias d of the exporters'
+		/// combined query), named by the table prefix and the field id, so fields of several
+		/// exporters sharing one export stay apart; type 3 keeps it out of the item query.
+		/// </summary>
+		public DynamicExportAttribute(Domain.DynGui.FieldCache oField, string cTablePrefix)
+			: base("d." + cTablePrefix + oField.No, cTablePrefix + oField.No, oField.LabelWithPostfix, 4, 3, Infrastructure.FieldDataTypeHelper.GetFieldDatabaseValue(oField.Type))
+		{
+			this.oField = oField;
+			this.cAttributeID = oField.No;
+			this.cTablePrefix = cTablePrefix;
+		}
 	}
 }

@@ -30,7 +30,7 @@ namespace Torvoza.Galtenix.Classes
                             // GUI-only fields hold no data and are left out.
                             if(field.IsGui == false)
                             {
-                                VulcanRTFuncs.Functions.AAdd(aAttributes, new DynamicExportAttribute(field, cTablePrefix));
+                                VulcanRTFuncs.Functions.AAdd(aAttributes, new __Usual((object)new DynamicExportAttribute(field, cTablePrefix)));
                             }
                         }
                     }

@@ -217,6 +217,8 @@ namespace Torvoza.Galtenix.Classes
 
         public virtual Domain.DynGui.WindowCache SystemWindowCache => oAppData.SystemWindowCache;
 
+        public virtual Domain.DynGui.WindowCache RoomSurfaceTreatmentWindowCache => oAppData.RoomSurfaceTreatmentWindowCache;
+
         public virtual Vulcan.__Array ArticlePriorities
         {
             get

@@ -192,7 +192,7 @@ public override bool Save()
 	if (this.lNew)
 	{
 		cSQL = "INSERT INTO excel_export_configuration (type, name, description, shared, filter, columns, template_file, template_file_name, sheet_no, data_start_cell, skip_writing_column_headers) values (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?) RETURNING id";
-		arguments = new Vulcan.__Array(new Vulcan.__Usual[] { this.oExportType.ToString(), this.cName, this.cDescription, this.lShared, this.cFilter, __Usual.op_Implicit(this.oIncludedColumns), __Usual.op_Implicit(this.oTemplateFile), this.cTemplateFileName, this.nSheetNumber, this.cDataStartCell, this.lSkipWritingColumnHeaders });
+		arguments = new Vulcan.__Array(new Vulcan.__Usual[] { this.oExportType.ToString(), this.cName, this.cDescription, this.lShared, this.cFilter, Vulcan.__Usual.op_Implicit(this.oIncludedColumns), Vulcan.__Usual.op_Implicit(this.oTemplateFile), this.cTemplateFileName, this.nSheetNumber, this.cDataStartCell, this.lSkipWritingColumnHeaders });
 		// One flag per placeholder, in the same order as arguments and the column list; adding a
 		// column means adding to all three.
 		mandatories = new Vulcan.__Array(new Vulcan.__Usual[] { false, false, true, false, true, false, true, true, true, true, false });
@@ -241,13 +241,13 @@ public override bool Save()
 			// template_file is left out unless a new file was assigned, so an unchanged blob is
 			// not sent again.
 			cSQL = "UPDATE excel_export_configuration SET type=?, name=?, description=?, shared=?, filter=?, columns=?, template_file_name=?, sheet_no=?, data_start_cell=?, skip_writing_column_headers=?";
-			arguments = new Vulcan.__Array(new Vulcan.__Usual[] { this.oExportType.ToString(), this.cName, this.cDescription, this.lShared, this.cFilter, __Usual.op_Implicit(this.oIncludedColumns), this.cTemplateFileName, this.nSheetNumber, this.cDataStartCell, this.lSkipWritingColumnHeaders });
+			arguments = new Vulcan.__Array(new Vulcan.__Usual[] { this.oExportType.ToString(), this.cName, this.cDescription, this.lShared, this.cFilter, Vulcan.__Usual.op_Implicit(this.oIncludedColumns), this.cTemplateFileName, this.nSheetNumber, this.cDataStartCell, this.lSkipWritingColumnHeaders });
 			mandatories = new Vulcan.__Array(new Vulcan.__Usual[] { false, false, true, false, true, false, true, true, true, false });
 
 			if (this.lUploadTemplateFile)
 			{
 					cSQL += ", template_file=?";
-					VulcanRTFuncs.Functions.AAdd(arguments, __Usual.op_Implicit(this.oTemplateFile));
+					VulcanRTFuncs.Functions.AAdd(arguments, Vulcan.__Usual.op_Implicit(this.oTemplateFile));
 					VulcanRTFuncs.Functions.AAdd(mandatories, true);
 			}
 

@@ -12,5 +12,6 @@ namespace Domain.DynGui
         void InvalidateReportWindowCache();
         void InvalidateSystemWindowCache();
         void InvalidateMidafenWindowCache();
+        void InvalidateRoomSurfaceTreatmentWindowCache();
     }
 }

@@ -17,5 +17,6 @@ namespace Domain.DynGui
         WindowCache TenderWindowCache { get; }
         WindowCache ReportWindowCache { get; }
         WindowCache MidafenWindowCache { get; }
+        WindowCache RoomSurfaceTreatmentWindowCache { get; }
     }
 }

@@ -21,5 +21,6 @@ namespace Desktop.Common.DynGui.Manager
         /// </summary>
         WindowCache GetMidafenCache();
         WindowCache GetSystemCache();
+        WindowCache GetRoomSurfaceTreatmentCache();
     }
 }

@@ -79,6 +79,11 @@ namespace Desktop.Common.DynGui.Manager
             return GetCachefor(m => new SystemCacheManager(m));
         }
 
+        public WindowCache GetRoomSurfaceTreatmentCache()
+        {
+            return GetCachefor(m => new RoomSurfaceTreatmentCacheManager(m));
+        }
+
         /// <summary>
         /// Every manager gets the same message box service and executer. Children are sorted before
         /// returning, so callers always get the cache in sorted order.

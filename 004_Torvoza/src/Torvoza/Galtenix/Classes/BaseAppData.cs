@@ -51,6 +51,9 @@ namespace Torvoza.Galtenix.Classes
         bool systemWindowCacheLoaded;
         Domain.DynGui.WindowCache systemWindowCache;
 
+        bool roomSurfaceTreatmentWindowCacheLoaded;
+        Domain.DynGui.WindowCache roomSurfaceTreatmentWindowCache;
+
         public BaseAppData(cSQLConnection connection, string serverName, string databaseName, User user)
         {
             Connection = connection;
@@ -296,6 +299,23 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
+        public Domain.DynGui.WindowCache RoomSurfaceTreatmentWindowCache
+        {
+            get {
+                if (roomSurfaceTreatmentWindowCacheLoaded) {
+                    return roomSurfaceTreatmentWindowCache;
+                }
+                if (this.User.RoomSurfaceTreatmentRights.HasReadPermission() || this.User.IsAdmin) {
+                    BeginBusyIndicator();
+                    roomSurfaceTreatmentWindowCache = windowCacheFactory.GetRoomSurfaceTreatmentCache();
+                    roomSurfaceTreatmentWindowCacheLoaded = true;
+                    EndBusyIndicator();
+                    return roomSurfaceTreatmentWindowCache;
+                }
+                return null;
+            }
+        }
+
         public Domain.DynGui.WindowCache SystemWindowCache
         {
             get {
@@ -457,6 +477,11 @@ namespace Torvoza.Galtenix.Classes
             systemWindowCacheLoaded = false;
         }
 
+        public void InvalidateRoomSurfaceTreatmentWindowCache()
+        {
+            roomSurfaceTreatmentWindowCacheLoaded = false;
+        }
+
         /// <summary>
         /// Invalidates every window cache and reloads the database preferences. It always returns
         /// true here, and overrides may do more.
@@ -470,6 +495,7 @@ namespace Torvoza.Galtenix.Classes
             InvalidateTenderWindowCache();
             InvalidateMidafenWindowCache();
             InvalidateSystemWindowCache();
+            InvalidateRoomSurfaceTreatmentWindowCache();
             
             ReadPreferences();
 
