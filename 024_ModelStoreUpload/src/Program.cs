@@ -191,7 +191,7 @@ namespace ModelStoreUpload
         /// </summary>
         public static void PrintUsage()
         {
-            Console.WriteLine($"ModelServer uploader - galteNix v.{Torvoza.Galtenix.GaltenixInfo.GetFullVersion()}");
+            Console.WriteLine($"ModelServer uploader - galteNix v.{Infrastructure.GaltenixInfo.GetFullVersion()}");
             Console.WriteLine(string.Empty);
 
             Console.WriteLine("Uploads a IFC files to galteNix model store. You have to have write permission to model store to use it.");

@@ -66,6 +66,12 @@ namespace soltaDex
 
         public Model[] Models { get { return ModelsCollection.Cast<Model>().ToArray(); } }
 
+        /// <summary>The models by name (as Server.WorkspacesList gives the workspaces).</summary>
+        public System.Collections.Generic.Dictionary<string, Model> ModelsList
+        {
+            get { return Models.ToDictionary(m => m.Name); }
+        }
+
         /// <summary>
         /// Reads the workspace's row (id and models aggregate) from the server's repository list.
         /// An unknown name leaves LastErrorCode at 19006.
@@ -130,10 +136,12 @@ namespace soltaDex
             LoadModelData();
         }
 
-        public void CreateModel(string ModelName, string Schema, edmiContext.edmiCreatModelOptions Options)
+        /// <summary>Creates the model on the server and returns it from the re-read model list.</summary>
+        public Model CreateModel(string ModelName, string Schema, edmiContext.edmiCreatModelOptions Options)
         {
             new Model(this).CreateModel(ModelName, Schema, (int)Options);
             RefreshModelsData();
+            return (Model)MModelsCollection[ModelName];
         }
 
         public void RenameModel(string OldModelName, string NewModelName)

@@ -284,7 +284,10 @@ namespace soltaDex
 			/// despite the gap after 18.
 			/// </summary>
 			sdaiINDETERMINATE = 21,
-			sdaiENOAGGR = 27
+			sdaiENOAGGR = 27,
+			// The names the model-store upload (EdmSegmentHelper) passes its query arguments by.
+			EDMString = sdaiSTRING,
+			EDMLong = sdaiINTEGER
 		}
 
 

@@ -1,4 +1,5 @@
 using Domain;
+using Infrastructure.Extensions;
 using Torvoza.Galtenix.Classes;
 
 namespace Torvoza.Galtenix.Library
@@ -96,13 +97,13 @@ namespace Torvoza.Galtenix.Library
     {
         public EDMModelStoreConnectionParameters(ProjectBase project) : base(project)
         {
-            // Rights value 3 selects the read user and 1 the write user; any other value leaves
+            // Read rights (3) select the read user and write rights (1) the write user; any other value leaves
             // UserName null, so nothing else is loaded and IsValid is false.
-            if (project.CurrentUser.ModelStoreRights == 3)
+            if (project.CurrentUser.ModelStoreRights == PermissionLevel.Read)
             {
                 UserName = project.GetPreferenceValue("edm_ms_read_username");
             }
-            else if (project.CurrentUser.ModelStoreRights == 1)
+            else if (project.CurrentUser.ModelStoreRights == PermissionLevel.Write)
             {
                 UserName = project.GetPreferenceValue("edm_ms_write_username");
             }

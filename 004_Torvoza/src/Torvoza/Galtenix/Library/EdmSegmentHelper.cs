@@ -3,6 +3,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using soltaDex;
+using Infrastructure.Extensions;
 using Conv = System.Convert;
 
 namespace Torvoza.Galtenix.Library
@@ -18,7 +19,7 @@ namespace Torvoza.Galtenix.Library
             var emdServer = new Server();
             // Port must parse as an integer or Convert.ToInt32 throws.
             emdServer.Connect(parms.HostName, Conv.ToInt32(parms.Port), parms.UserName, parms.GroupName, parms.Password,
-                               soltaDex.edmiContext.edmiDefineServerContextOptions.edmiServerType_File);
+                               soltaDex.edmiContext.edmiDefineServerContextOptions.ORDINARY_SIGN_ON);
 
             Workspace emdWorkspace;
             // The existence check uses SelectWorkSpace but the lookup uses TargetWorkSpace, so the
@@ -46,9 +47,7 @@ namespace Torvoza.Galtenix.Library
             {
                 // create a default model.
                 emdModel = emdWorkspace.CreateModel("Model", parms.SchemaName,
-                                                    soltaDex.edmiContext.edmiCreatModelOptions.edmiSpatialSearchIndex |
-                                                    soltaDex.edmiContext.edmiCreatModelOptions.edmiSpatialTransform |
-                                                    soltaDex.edmiContext.edmiCreatModelOptions.edmiNoVersioning);
+                                                    soltaDex.edmiContext.edmiCreatModelOptions.DEFAULT_CREATE_MODEL_OPTIONS);
             }
             return emdModel;
         }
