@@ -9,5 +9,7 @@ namespace Domain
         string Name { get; }
         string DatabaseName { get; }
         string ServerName { get; }
+        /// <summary>The client the project is built for (shown before the project's name).</summary>
+        string Constructor { get; }
     }
 }

@@ -79,6 +79,7 @@ namespace Galtenix.Tests.Core2
             public string Name => "Test project";
             public string DatabaseName => "postgres";
             public string ServerName => "127.0.0.1";
+            public string Constructor => "Test";
         }
     }
 }

@@ -19,6 +19,7 @@ namespace Galtenix.Tests.DesktopCommon
             public string Name => "Test";
             public string DatabaseName => "testdb";
             public string ServerName => "testserver";
+            public string Constructor => "Test";
         }
 
         [Fact]
