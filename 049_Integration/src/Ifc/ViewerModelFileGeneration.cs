@@ -25,5 +25,13 @@ namespace Integration.Ifc
             Current = new ViewerModelFileGeneration(status, path);
             return Current;
         }
+
+        /// <summary>
+        /// A state without a viewer file (idle, generating...).
+        /// </summary>
+        public static ViewerModelFileGeneration Create(ViewerModelFileGenerationStatus status)
+        {
+            return Create(status, null);
+        }
     }
 }

@@ -47,6 +47,8 @@ namespace Galtenix.Tests.Sync
 
         public string Id { get; }
         public string Label => Id;
+        public string Name => parameters.TryGetValue("Name", out var name) ? (string)name : null;
+        public string Number => parameters.TryGetValue("Number", out var number) ? (string)number : null;
         public bool IsKeyParamDefined => parameters.ContainsKey("Number");
         public bool IsEditable => true;
         public ElementValue GetElementValue(IExternalAttributeDefinition fromDefinition) =>

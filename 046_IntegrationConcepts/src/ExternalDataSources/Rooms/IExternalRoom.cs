@@ -3,9 +3,9 @@ using Integration.Concepts.Model;
 namespace Integration.Concepts.ExternalDataSources.Rooms
 {
     /// <summary>
-    /// A room (space) as the outside model holds it.
+    /// A room (space) as the outside model holds it, with its name and number.
     /// </summary>
-    public interface IExternalRoom : IExternalItem
+    public interface IExternalRoom : ISpatialExternalItem
     {
     }
 }

@@ -4,7 +4,8 @@ using Torvoza.Edm.IfcClasses;
 namespace Integration.IFC.Model
 {
     /// <summary>
-    /// A room wrapper; it adds no behaviour to the base.
+    /// A room wrapper: as for the IFC file's rooms, the LongName of a spatial element is the room
+    /// name and the IFC Name is the room number.
     /// </summary>
     public class IfcSpaceOrRoom : IfcExternalObject, IExternalRoom
     {
@@ -12,5 +13,9 @@ namespace Integration.IFC.Model
             : base(ifcObject)
         {
         }
+
+        public string Name => (IfcObject as IfcSpatialStructureElement)?.LongName;
+
+        public string Number => IfcObject.Name;
     }
 }

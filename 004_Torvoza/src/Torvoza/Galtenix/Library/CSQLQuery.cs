@@ -109,6 +109,32 @@ namespace Torvoza.Galtenix.Library
 			}
 		}
 
+		/// <summary>
+		/// Whether an error is the loss of the database connection rather than a failing statement:
+		/// a SqlDisconnectException, a server reply of the connection-exception class (SQLSTATE 08...),
+		/// or an I/O or socket failure under the provider's exception.
+		/// </summary>
+		public static bool IsLostConnectionException(Exception exception)
+		{
+			var underProvider = false;
+			for (var e = exception; e != null; e = e.InnerException)
+			{
+				if (e is SqlDisconnectException || (e is PostgresException pg && pg.SqlState.StartsWith("08")))
+				{
+					return true;
+				}
+
+				if (underProvider && (e is System.IO.IOException || e is System.Net.Sockets.SocketException))
+				{
+					return true;
+				}
+
+				underProvider |= e is NpgsqlException;
+			}
+
+			return false;
+		}
+
 		private static CSQLQuery Run(ISqlConnection connection, string command, IReadOnlyDictionary<string, object> parameters, CommandType commandType, ExecuteMethod method, ErrorHandling handling)
 		{
 			var query = new CSQLQuery(connection, handling);

@@ -54,7 +54,7 @@ namespace Torvoza.Galtenix.Library
 				return this.CreateSqlError(errorinfo, this.executer);
 			}
 
-			return new SqlError { ErrorCode = ex.ErrorCode.ToString(), ErrorType = SqlErrorType.Config, ErrorMessage = new SqlErrorMessage(ex.Message, null, null) };
+			return new SqlError { ErrorCode = ex.ErrorCode.ToString(), ErrorType = SqlErrorType.Config, ErrorMessage = new Infrastructure.Data.SqlErrorMessage(ex.Message, null, null) };
 		}
 
 		/// <summary>
@@ -65,7 +65,7 @@ namespace Torvoza.Galtenix.Library
 		{
 			if (this.IsTransient(errorInfo.Code))
 			{
-				return new SqlError { ErrorCode = errorInfo.Code, ErrorType = SqlErrorType.Transient, ErrorMessage = new SqlErrorMessage(errorInfo.Message, null, null) };
+				return new SqlError { ErrorCode = errorInfo.Code, ErrorType = SqlErrorType.Transient, ErrorMessage = new Infrastructure.Data.SqlErrorMessage(errorInfo.Message, null, null) };
 			}
 
 			return base.UnknownError(errorInfo);

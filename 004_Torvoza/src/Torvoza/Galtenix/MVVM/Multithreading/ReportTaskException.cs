@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows;
@@ -28,6 +29,12 @@ namespace Torvoza.Galtenix.MVVM.Multithreading
 
 			dispatcher.Invoke(() =>
 							  SendToJira(failedTask));
+		}
+
+		/// <summary>The exceptions a faulted task's aggregate holds, nested aggregates flattened.</summary>
+		public static IEnumerable<Exception> Exceptions(this AggregateException exception)
+		{
+			return exception.Flatten().InnerExceptions;
 		}
 
 		private static bool IsDebugMode()
