@@ -24,6 +24,7 @@ using Infrastructure.ORM.Read;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ORM;
+using ArticleLevel = Domain.ArticleLevel;
 
 namespace Torvoza.Galtenix.ViewModel
 {
