@@ -79,7 +79,7 @@ namespace Torvoza.Galtenix.Classes
         {
             // An unknown or blank responsibility code leaves Responsibility null instead of
             // failing; the code match is case-sensitive.
-            var article = new Article
+            var article = new global::Domain.Article
             {
                 Level = readerArticleLevel.GetItem(selectedLevel),
                 ToBeModeled = true,

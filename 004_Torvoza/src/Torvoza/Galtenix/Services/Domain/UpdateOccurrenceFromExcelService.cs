@@ -18,6 +18,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using IProject = Domain.IProject;
+using Occurrence = Domain.Occurrence;
 
 namespace Torvoza.Galtenix.Services.Domain {
 	/// <summary>
