@@ -111,7 +111,8 @@ namespace Torvoza.Galtenix.Library
 
 		/// <summary>
 		/// Whether an error is the loss of the database connection rather than a failing statement:
-		/// a SqlDisconnectException, a server reply of the connection-exception class (SQLSTATE 08...),
+		/// a SqlDisconnectException, a server reply of the connection-exception class (SQLSTATE 08...) or
+		/// of a server ending the session (57P..., e.g. terminated by an administrator or shutting down),
 		/// or an I/O or socket failure under the provider's exception.
 		/// </summary>
 		public static bool IsLostConnectionException(Exception exception)
@@ -119,7 +120,7 @@ namespace Torvoza.Galtenix.Library
 			var underProvider = false;
 			for (var e = exception; e != null; e = e.InnerException)
 			{
-				if (e is SqlDisconnectException || (e is PostgresException pg && pg.SqlState.StartsWith("08")))
+				if (e is SqlDisconnectException || (e is PostgresException pg && (pg.SqlState.StartsWith("08") || pg.SqlState.StartsWith("57P"))))
 				{
 					return true;
 				}
