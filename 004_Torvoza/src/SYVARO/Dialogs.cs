@@ -28,6 +28,9 @@ using Domain.Services.Files;
 using IProject = Domain.IProject;
 using DbFilter = Infrastructure.ORM.DbFilter;
 using IItemCache = Domain.Services.IItemCache;
+using Article = Domain.Article;
+using ArticleLevel = Domain.ArticleLevel;
+using TenderGroup = Domain.TenderGroup;
 
 namespace SYVARO
 {

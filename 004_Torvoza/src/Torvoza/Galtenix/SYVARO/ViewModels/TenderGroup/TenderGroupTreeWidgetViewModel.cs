@@ -16,7 +16,7 @@ namespace Torvoza.Galtenix.SYVARO.ViewModels.TenderGroup
         private readonly DbItemMapperBuilder<Domain.TenderGroup> builder;
         private readonly Domain.TenderGroupMapper mapper;
 
-        public TenderGroupTreeWidgetViewModel() : base(new TreeViewWidgetView(), new List<ITreeItemViewModel>())
+        public TenderGroupTreeWidgetViewModel() : base(new TreeViewWidgetView(), new List<ITreeItemViewModel>(), Frontend.Controls.WPF.TreeView.UseVirtualization.No)
         {
             this.builder = DbItemMapperBuilder.Create<Domain.TenderGroup>();
             this.mapper = new Domain.TenderGroupMapper();
