@@ -6,6 +6,13 @@ namespace AddIns
 	public enum OccurrenceHost
 	{
 		Room = 0,
-		RoomTemplate = 1
+		RoomTemplate = 1,
+
+		// The names the add-ins' occurrence stores and sync items give the same hosts: a room's
+		// occurrence and a room template's (template) occurrence.
+		Occurrence = Room,
+		Area = Room,
+		OccurrenceTemplate = RoomTemplate,
+		Template = RoomTemplate
 	}
 }

@@ -20,8 +20,9 @@ namespace Torvoza.Galtenix.Addins
 
         public override bool IsEditable
         {
-            // Editability follows the article's own read-only flag, not the user's rights.
-            get { return Item.IsReadOnly == false; }
+            // The domain article's read-only rule for the logged-in user (its permission level and
+            // the specification-flag restriction).
+            get { return Item.IsReadOnly(Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.CurrentUser) == false; }
         }
     }
 }

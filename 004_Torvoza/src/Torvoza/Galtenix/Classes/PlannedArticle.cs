@@ -7,6 +7,7 @@ using Infrastructure.Data;
 using Infrastructure.Syntax;
 using Torvoza.Galtenix.Addins;
 using Infrastructure.ORM;
+using Frontend.Infrastructure;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
 
@@ -18,25 +19,25 @@ namespace Torvoza.Galtenix.Classes
     /// </summary>
     public class PlannedArticle : IAmPlannedArticleInAddOn
     {
-        private readonly Article source;
+        private readonly global::Domain.Article source;
         private readonly IAttributeDefinition keyAttribute;
         private readonly ISqlExecuter sqlExecuter;
-        private readonly ItemPropertyMapper<Article> articlePropertyMapper;
+        private readonly IItemPropertyMapper<global::Domain.Article> articlePropertyMapper;
         /// <summary>
         /// Null means not yet looked up; a Nothing value means looked up and no file was found.
         /// Both states are kept so a missing file is not queried again.
         /// </summary>
         private Maybe<int>? familyFileId;
 
-        private PlannedArticle(Article source, IAttributeDefinition keyAttribute, ISqlExecuter sqlExecuter)
+        private PlannedArticle(global::Domain.Article source, IAttributeDefinition keyAttribute, ISqlExecuter sqlExecuter)
         {
             this.source = source;
             this.keyAttribute = keyAttribute;
             this.sqlExecuter = sqlExecuter;
-            articlePropertyMapper = ItemPropertyMapperFactory.Create<Article>();
+            articlePropertyMapper = LegacyItemPropertyMapperFactory.Create<global::Domain.Article>();
         }
 
-        public Article Source
+        public global::Domain.Article Source
         {
             get { return source; }
         }
@@ -73,7 +74,7 @@ namespace Torvoza.Galtenix.Classes
 
         public bool IsEditable
         {
-            get { return source.IsEditable; }
+            get { return source.UserPermission == PermissionLevel.Write; }
         }
 
         public bool IsToBeDrawn
@@ -151,7 +152,7 @@ namespace Torvoza.Galtenix.Classes
         }
 
         public static PlannedArticle Create(
-            Article source,
+            global::Domain.Article source,
             IAttributeDefinition keyAttribute,
             ISqlExecuter sqlExecuter)
         {

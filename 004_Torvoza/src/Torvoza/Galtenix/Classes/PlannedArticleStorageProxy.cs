@@ -20,10 +20,10 @@ namespace Torvoza.Galtenix.Classes
     /// </summary>
     public class PlannedArticleStorageProxy
     {
-        private readonly IDbItemMapperBuilder<Article> readerArticle;
-        private readonly IDbItemMapperBuilder<ArticleLevel> readerArticleLevel;
-        private readonly IItemPropertyMapper<Article> mapperArticle;
-        private readonly DbItemPersisterBase<Article> writerArticle;
+        private readonly IDbItemMapperBuilder<global::Domain.Article> readerArticle;
+        private readonly IDbItemMapperBuilder<global::Domain.ArticleLevel> readerArticleLevel;
+        private readonly IItemPropertyMapper<global::Domain.Article> mapperArticle;
+        private readonly DbItemPersisterBase<global::Domain.Article> writerArticle;
         private readonly IAttributeDefinition keyAttribute;
         private readonly IEnumerable<string> responsibilities;
         private readonly IList<AttributeDefinition> attributesToLoad;
@@ -33,10 +33,10 @@ namespace Torvoza.Galtenix.Classes
             IAttributeDefinition keyAttribute,
             IEnumerable<AttributeDefinition> attributesToLoad,
             IEnumerable<string> responsibilities,
-            IDbItemMapperBuilder<Article> readerArticle,
-            IDbItemMapperBuilder<ArticleLevel> readerArticleLevel,
-            IItemPropertyMapper<Article> mapperArticle,
-            DbItemPersisterBase<Article> writerArticle,
+            IDbItemMapperBuilder<global::Domain.Article> readerArticle,
+            IDbItemMapperBuilder<global::Domain.ArticleLevel> readerArticleLevel,
+            IItemPropertyMapper<global::Domain.Article> mapperArticle,
+            DbItemPersisterBase<global::Domain.Article> writerArticle,
             ISqlExecuter sqlExecuter)
         {
             this.readerArticle = readerArticle;
@@ -75,15 +75,15 @@ namespace Torvoza.Galtenix.Classes
         /// An empty responsibilities list means no responsibility restriction. Otherwise the
         /// caller's filter is ANDed with a responsibility IN filter.
         /// </summary>
-        public IEnumerable<IAmPlannedArticleInAddOn> LoadBy(DbFilter filter)
+        public IEnumerable<IAmPlannedArticleInAddOn> LoadBy(Infrastructure.ORM.DbFilter filter)
         {
             return
                 readerArticle
                     .GetItems(
                         AllRequiredAttributes,
-                        responsibilities.Any() ? DbFilter.And(
+                        responsibilities.Any() ? Infrastructure.ORM.DbFilter.And(
                             filter,
-                            DbFilter.For<Article>(
+                            Infrastructure.ORM.DbFilter.For<global::Domain.Article>(
                                 w =>
                                     w.Where(a => a.Responsibility).In(responsibilities))) : filter)
                     .Select(x => PlannedArticle.Create(x, keyAttribute, sqlExecuter));
@@ -94,11 +94,11 @@ namespace Torvoza.Galtenix.Classes
         /// externally, then fill an empty name and save. A failure at any step returns an error,
         /// but articles already saved are not removed.
         /// </summary>
-        public Result<IAmPlannedArticleInAddOn> NewArticle(int selectedLevel, string selectedResponsibility, IEnumerable<ClassificationEntry> classificationsToSet, Func<Article, Infrastructure.Syntax.Result<Article>> syncWithExternal, Func<string> externalName)
+        public Result<IAmPlannedArticleInAddOn> NewArticle(int selectedLevel, string selectedResponsibility, IEnumerable<ClassificationEntry> classificationsToSet, Func<global::Domain.Article, Infrastructure.Syntax.Result<global::Domain.Article>> syncWithExternal, Func<string> externalName)
         {
             // Responsibility is matched by exact, case-sensitive code from the project cache. An
             // unknown or blank code leaves it null.
-            var article = new Article
+            var article = new global::Domain.Article
                 {
                     Level = readerArticleLevel.GetItem(selectedLevel),
                     ToBeModeled = true,
@@ -126,7 +126,7 @@ namespace Torvoza.Galtenix.Classes
                 }
 
                 var attributes = classificationEntriesToSet
-                    .Select(classificationEntry => mapperArticle.GetExtraRelatedPropertyDefinition<Article, ClassificationEntry>(classificationEntry.ClassificationType.Id))
+                    .Select(classificationEntry => mapperArticle.GetExtraRelatedPropertyDefinition<global::Domain.Article, ClassificationEntry>(classificationEntry.ClassificationType.Id))
                     .ToList();
 
                 // Loads the current classification values so the comparison below sees stored
@@ -134,7 +134,7 @@ namespace Torvoza.Galtenix.Classes
                 readerArticle.Reload(article, attributes);
                 foreach (var newEntryToSet in classificationEntriesToSet)
                 {
-                    var newEntryTypeToSet = mapperArticle.GetExtraRelatedPropertyDefinition<Article, ClassificationEntry>(newEntryToSet.ClassificationType.Id);
+                    var newEntryTypeToSet = mapperArticle.GetExtraRelatedPropertyDefinition<global::Domain.Article, ClassificationEntry>(newEntryToSet.ClassificationType.Id);
                     // Changing an item-number-giving classification clears RunNo, so a new running
                     // number can be assigned for the new classification.
                     if (!Equals(article.GetValue(newEntryTypeToSet), newEntryToSet))
@@ -180,7 +180,7 @@ namespace Torvoza.Galtenix.Classes
             return Result<IAmPlannedArticleInAddOn>.OK(PlannedArticle.Create(article, keyAttribute, sqlExecuter));
         }
 
-        public IAmPlannedArticleInAddOn WrapArticle(Article article)
+        public IAmPlannedArticleInAddOn WrapArticle(global::Domain.Article article)
         {
             return PlannedArticle.Create(article, keyAttribute, sqlExecuter);
         }

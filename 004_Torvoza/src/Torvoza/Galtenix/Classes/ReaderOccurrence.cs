@@ -17,7 +17,7 @@ namespace Torvoza.Galtenix.Classes
         }
 
         public IEnumerable<global::Domain.Occurrence> FetchByRoom(
-            Room room,
+            global::Domain.Room room,
             IEnumerable<AttributeDefinition> requiredAttributes = null,
             LoadOccurrencesFilter withFilter = LoadOccurrencesFilter.None)
         {

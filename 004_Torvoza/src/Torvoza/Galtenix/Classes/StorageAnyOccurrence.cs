@@ -24,11 +24,11 @@ namespace Torvoza.Galtenix.Classes
             this.storageTemplateOccurrence = storageTemplateOccurrence;
         }
 
-        public IEnumerable<IAmPlannedOccurrence> FetchFromDb(AbstractRoom galtenixItem)
+        public IEnumerable<IAmPlannedOccurrence> FetchFromDb(global::Domain.AbstractRoom galtenixItem)
         {
-            if (galtenixItem is Room)
+            if (galtenixItem is global::Domain.Room)
             {
-                return storageOccurrence.FetchFromDb((Room)galtenixItem);
+                return storageOccurrence.FetchFromDb((global::Domain.Room)galtenixItem);
             }
 
             if (galtenixItem is RoomTemplate)
@@ -37,7 +37,7 @@ namespace Torvoza.Galtenix.Classes
             }
 
             // Any AbstractRoom other than Room or RoomTemplate is rejected.
-            throw new ArgumentException($"Explected to be one of the following types: {string.Join(", ", new[] { nameof(Room), nameof(RoomTemplate) })}", nameof(galtenixItem));
+            throw new ArgumentException($"Explected to be one of the following types: {string.Join(", ", new[] { nameof(global::Domain.Room), nameof(RoomTemplate) })}", nameof(galtenixItem));
         }
 
         public bool TryDeleteAll(IEnumerable<IAmPlannedOccurrence> toBeDeleted, out IEnumerable<IAmPlannedOccurrence> remaining)
@@ -55,11 +55,11 @@ namespace Torvoza.Galtenix.Classes
             return success;
         }
 
-        public Result<IAmPlannedOccurrence> CreateOccurrence(Article article, AbstractRoom abstractRoom, int quantity)
+        public Result<IAmPlannedOccurrence> CreateOccurrence(global::Domain.Article article, global::Domain.AbstractRoom abstractRoom, int quantity)
         {
-            if (abstractRoom is Room)
+            if (abstractRoom is global::Domain.Room)
             {
-                return storageOccurrence.CreateOccurrence(article, (Room)abstractRoom, quantity);
+                return storageOccurrence.CreateOccurrence(article, (global::Domain.Room)abstractRoom, quantity);
             }
 
             if (abstractRoom is RoomTemplate)
@@ -67,14 +67,14 @@ namespace Torvoza.Galtenix.Classes
                 return storageTemplateOccurrence.CreateOccurrence(article, (RoomTemplate)abstractRoom, quantity);
             }
 
-            throw new ArgumentException($"Explected to be one of the following types: {string.Join(", ", new[] { nameof(Room), nameof(RoomTemplate) })}", nameof(abstractRoom));
+            throw new ArgumentException($"Explected to be one of the following types: {string.Join(", ", new[] { nameof(global::Domain.Room), nameof(RoomTemplate) })}", nameof(abstractRoom));
         }
 
-        public Result<IAmPlannedOccurrence> Copy(IAmPlannedOccurrence source, AbstractRoom abstractRoom, int newQuantity, int newExistingQuantity)
+        public Result<IAmPlannedOccurrence> Copy(IAmPlannedOccurrence source, global::Domain.AbstractRoom abstractRoom, int newQuantity, int newExistingQuantity)
         {
-            if (abstractRoom is Room)
+            if (abstractRoom is global::Domain.Room)
             {
-                return storageOccurrence.Copy(source, (Room)abstractRoom, newQuantity, newExistingQuantity);
+                return storageOccurrence.Copy(source, (global::Domain.Room)abstractRoom, newQuantity, newExistingQuantity);
             }
 
             // Only room occurrences can be copied; a template target throws instead of returning
@@ -84,7 +84,7 @@ namespace Torvoza.Galtenix.Classes
                 throw new GaltenixException("Splitting Template Occurrences is not supported.");
             }
 
-            throw new ArgumentException($"Explected to be one of the following types: {string.Join(", ", new[] { nameof(Room), nameof(RoomTemplate) })}", nameof(abstractRoom));
+            throw new ArgumentException($"Explected to be one of the following types: {string.Join(", ", new[] { nameof(global::Domain.Room), nameof(RoomTemplate) })}", nameof(abstractRoom));
         }
 
         public Result<IAmPlannedOccurrence> AdjustDbQuantity(IAmPlannedOccurrence dbItem, int newCount)
@@ -101,7 +101,7 @@ namespace Torvoza.Galtenix.Classes
             }
 
             // The message names room types even though the check here is on Host.
-            throw new ArgumentException($"Explected to be one of the following types: {string.Join(", ", new[] { nameof(Room), nameof(RoomTemplate) })}", nameof(dbItem));
+            throw new ArgumentException($"Explected to be one of the following types: {string.Join(", ", new[] { nameof(global::Domain.Room), nameof(RoomTemplate) })}", nameof(dbItem));
         }
 
         public bool ChangeQuantity(IAmPlannedOccurrence dbItem, int newQuantity, int newExistingQuantity)
@@ -116,7 +116,7 @@ namespace Torvoza.Galtenix.Classes
                 return storageTemplateOccurrence.ChangeQuantity(dbItem, newQuantity, newExistingQuantity);
             }
 
-            throw new ArgumentException($"Explected to be one of the following types: {string.Join(", ", new[] { nameof(Room), nameof(RoomTemplate) })}", nameof(dbItem));
+            throw new ArgumentException($"Explected to be one of the following types: {string.Join(", ", new[] { nameof(global::Domain.Room), nameof(RoomTemplate) })}", nameof(dbItem));
         }
 
         public bool DeleteOccurrence(IAmPlannedOccurrence dbItem)
@@ -131,7 +131,7 @@ namespace Torvoza.Galtenix.Classes
                 return storageTemplateOccurrence.DeleteOccurrence(dbItem);
             }
 
-            throw new ArgumentException($"Explected to be one of the following types: {string.Join(", ", new[] { nameof(Room), nameof(RoomTemplate) })}", nameof(dbItem));
+            throw new ArgumentException($"Explected to be one of the following types: {string.Join(", ", new[] { nameof(global::Domain.Room), nameof(RoomTemplate) })}", nameof(dbItem));
         }
     }
 }

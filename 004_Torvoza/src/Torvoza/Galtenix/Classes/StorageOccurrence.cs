@@ -26,13 +26,13 @@ namespace Torvoza.Galtenix.Classes
     public class StorageOccurrence : IStorageOccurrence, IStorageAnyOccurrence
     {
         private readonly ReaderOccurrence reader;
-        private readonly ICanResolve<IAmPlannedOccurrence, Occurrence> resolver;
+        private readonly ICanResolve<IAmPlannedOccurrence, global::Domain.Occurrence> resolver;
         private readonly ICreateOccurrenceService serviceCreate;
         private readonly IOccurrenceRoomService serviceAddToRoom;
-        private readonly IDbItemBuilder<Occurrence> readerRoomOccurrence;
+        private readonly IDbItemBuilder<global::Domain.Occurrence> readerRoomOccurrence;
         private readonly EquipmentListTypeService serviceEquipmentListType;
-        private readonly IDbItemPersister<Occurrence> persister;
-        private readonly IItemPropertyMapper<Occurrence> mapperRoomOccurrence;
+        private readonly IDbItemPersister<global::Domain.Occurrence> persister;
+        private readonly IItemPropertyMapper<global::Domain.Occurrence> mapperRoomOccurrence;
         private readonly ISqlExecuter sqlExecuter;
         private readonly IUserPermission currentUser;
         private readonly LoadOccurrencesFilter filter;
@@ -40,13 +40,13 @@ namespace Torvoza.Galtenix.Classes
         private List<AttributeDefinition> loadedAttributes;
 
         public StorageOccurrence(ReaderOccurrence readerOccurrence,
-            ICanResolve<IAmPlannedOccurrence, Occurrence> resolver,
+            ICanResolve<IAmPlannedOccurrence, global::Domain.Occurrence> resolver,
             ICreateOccurrenceService serviceCreate,
             IOccurrenceRoomService serviceAddToRoom,
-            IDbItemBuilder<Occurrence> readerRoomOccurrence,
+            IDbItemBuilder<global::Domain.Occurrence> readerRoomOccurrence,
             EquipmentListTypeService serviceEquipmentListType,
-            IItemPropertyMapper<Occurrence> mapperRoomOccurrence,
-            IDbItemPersister<Occurrence> persister,
+            IItemPropertyMapper<global::Domain.Occurrence> mapperRoomOccurrence,
+            IDbItemPersister<global::Domain.Occurrence> persister,
             ISqlExecuter sqlExecuter,
             IUserPermission currentUser,
             LoadOccurrencesFilter filter,
@@ -96,8 +96,8 @@ namespace Torvoza.Galtenix.Classes
         protected AttributeDefinition AttributeDefinitionNumberOfSubArticles
             => this.mapperRoomOccurrence.GetPropertyRecursiveById("article_id_no_sub_articles");
 
-        public IEnumerable<IAmPlannedOccurrence> FetchFromDb(AbstractRoom abstractRoom)
-            => reader.FetchByRoom((Room)abstractRoom, LoadedAttributes, filter).Select(o => Encapsulate(o));
+        public IEnumerable<IAmPlannedOccurrence> FetchFromDb(global::Domain.AbstractRoom abstractRoom)
+            => reader.FetchByRoom((global::Domain.Room)abstractRoom, LoadedAttributes, filter).Select(o => Encapsulate(o));
 
         /// <summary>
         /// Retrieves the occurrence for a given database id
@@ -108,9 +108,9 @@ namespace Torvoza.Galtenix.Classes
         /// <summary>
         /// Creates a new Occurrence
         /// </summary>
-        public Result<IAmPlannedOccurrence> CreateOccurrence(Article article, AbstractRoom abstractRoom, int quantity)
+        public Result<IAmPlannedOccurrence> CreateOccurrence(global::Domain.Article article, global::Domain.AbstractRoom abstractRoom, int quantity)
         {
-            var room = (Room)abstractRoom;
+            var room = (global::Domain.Room)abstractRoom;
             // The occurrence is saved before a list type is chosen, so a later failure in this
             // method returns an error after the row already exists.
             var addedOcc = serviceCreate.AddSaveOccurrence(article.Id, quantity);
@@ -139,7 +139,7 @@ namespace Torvoza.Galtenix.Classes
             return Result.OK(Encapsulate(occ.Value));
         }
 
-        public Result<IAmPlannedOccurrence> Copy(IAmPlannedOccurrence source, AbstractRoom room, int newQuantity, int newExistingQuantity)
+        public Result<IAmPlannedOccurrence> Copy(IAmPlannedOccurrence source, global::Domain.AbstractRoom room, int newQuantity, int newExistingQuantity)
         {
             var item = resolver.Resolve(source);
             int newQuantityId;
@@ -224,7 +224,7 @@ namespace Torvoza.Galtenix.Classes
             // Each input is paired with its resolved domain item, so the caller's own objects can
             // be returned in remaining.
             var items = occrs.Select(x => new { Read = x, Write = resolver.Resolve(x) }).ToList();
-            var toBeRemoved = new List<Occurrence>();
+            var toBeRemoved = new List<global::Domain.Occurrence>();
 
             // Throws only when every item is read-only; with at least one editable item the method
             // goes on.
@@ -349,7 +349,7 @@ namespace Torvoza.Galtenix.Classes
             return success;
         }
 
-        protected IAmPlannedOccurrence Encapsulate(Occurrence occurrence)
+        protected IAmPlannedOccurrence Encapsulate(global::Domain.Occurrence occurrence)
         {
             // A missing count is read as zero, which means the item has no sub-articles.
             var num = (int?)occurrence.GetValue(AttributeDefinitionNumberOfSubArticles);

@@ -113,26 +113,26 @@ namespace Torvoza.Galtenix.Classes
         /// Loads the occurrences of one room template. The room passed in must be a RoomTemplate,
         /// otherwise the cast throws.
         /// </summary>
-        public IEnumerable<IAmPlannedOccurrence> FetchFromDb(AbstractRoom abstractRoom)
+        public IEnumerable<IAmPlannedOccurrence> FetchFromDb(global::Domain.AbstractRoom abstractRoom)
         {
             var roomTemplate = (RoomTemplate)abstractRoom;
-            var filterBase = DbFilter.For<TemplateOccurrence>(x => x.Where(o => o.RoomTemplate).IsEqualTo(roomTemplate.Id));
+            var filterBase = Infrastructure.ORM.DbFilter.For<TemplateOccurrence>(x => x.Where(o => o.RoomTemplate).IsEqualTo(roomTemplate.Id));
 
-            DbFilter filterOption = null;
+            Infrastructure.ORM.DbFilter filterOption = null;
 
             // The optional filters are combined with And. When only HideSubArticles is set,
             // filterOption is still null at the first And, so that call receives a null operand.
             if (this.filter.HasFlag(LoadOccurrencesFilter.HideNotToBeModeled))
             {
-                filterOption = DbFilter.For<TemplateOccurrence>(x => x.Where(o => o.Article.ToBeModeled).IsTrue());
+                filterOption = Infrastructure.ORM.DbFilter.For<TemplateOccurrence>(x => x.Where(o => o.Article.ToBeModeled).IsTrue());
             }
 
             if (this.filter.HasFlag(LoadOccurrencesFilter.HideSubArticles))
             {
-                filterOption = DbFilter.And(filterOption, TemplateOccurrenceFilters.GetNoSubArticlesFilter());
+                filterOption = Infrastructure.ORM.DbFilter.And(filterOption, TemplateOccurrenceFilters.GetNoSubArticlesFilter());
             }
 
-            var filter = DbFilter.And(filterBase, filterOption);
+            var filter = Infrastructure.ORM.DbFilter.And(filterBase, filterOption);
 
             // The Select is deferred, so each enumeration of the result wraps the items again as
             // new containers.
@@ -143,7 +143,7 @@ namespace Torvoza.Galtenix.Classes
         /// Fails without saving anything when the room template has no equipment list that fits the
         /// article's responsibility code.
         /// </summary>
-        public Result<IAmPlannedOccurrence> CreateOccurrence(Article article, AbstractRoom abstractRoom, int quantity)
+        public Result<IAmPlannedOccurrence> CreateOccurrence(global::Domain.Article article, global::Domain.AbstractRoom abstractRoom, int quantity)
         {
             var list = this.serviceEquipmentList.GetBestListToAddTo((RoomTemplate)abstractRoom, article.ResponsibilityCode);
             if (list == null)
