@@ -8,8 +8,6 @@ using Frontend.Controls.WPF.TreeView;
 using Frontend.WPF.ViewModel;
 
 using Infrastructure.Notification;
-using Infrastructure.Tracking;
-using Infrastructure.Types;
 using Infrastructure.ORM;
 
 namespace Desktop.Common.Search
@@ -45,7 +43,7 @@ namespace Desktop.Common.Search
         }
       }
       // Search is enabled only when options.HasSearch is set.
-      Tree = new TreeViewWidgetViewModel(new TreeViewWidgetView(), treeViewItems, UseVirtualization.WhenTrue, options.HasSearch);
+      Tree = new TreeViewWidgetViewModel(new TreeViewWidgetView(), treeViewItems, UseVirtualization.Yes, options.HasSearch);
       Tree.SelectionChanged += OnTreeSelectionChanged;
 
       TEntitySelectionChanged = new WeakEvent<TEntity>();

@@ -28,7 +28,7 @@ namespace Desktop.Common.Classification.ViewModels
 		public ClassificationTreeWidgetViewModel(ISqlExecuter sqlExecuter, IItemCache itemCache,
             IClassificationTreeWidgetBoldManager boldManager, IEnumerable<ClassificationType> classificationTypes = null, 
 			bool hasSearch = true, IClassificationTreeContextMenuItemsProvider contextMenuItemsProvider = null, DbFilter entryRestrictionFilter = null) 
-			: base(new TreeViewWidgetView(), new List<ITreeItemViewModel>(), UseVirtualization.Yes, hasSearch, contextMenuItemsProvider)
+			: base(new TreeViewWidgetView(), new List<ITreeItemViewModel>(), Frontend.Controls.WPF.TreeView.UseVirtualization.Yes, hasSearch, contextMenuItemsProvider)
 		{
 			this.entryRestrictionFilter = entryRestrictionFilter;
 

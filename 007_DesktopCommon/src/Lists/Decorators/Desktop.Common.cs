@@ -814,12 +814,15 @@ namespace Desktop.Common.Search
     }
 
     /// <summary>
-    /// Lazy is first and so 0, which makes it the default loading strategy.
+    /// Lazy is first and so 0, which makes it the default loading strategy. Normal builds every
+    /// node up front; Full and AllTreeItems are the names callers give that same strategy.
     /// </summary>
     public enum TreeLoadingStrategy
     {
         Lazy,
-        Normal
+        Normal,
+        Full = Normal,
+        AllTreeItems = Normal
     }
 }
 
