@@ -9,6 +9,7 @@ using Frontend.Infrastructure.Notification;
 using Infrastructure;
 using Infrastructure.ORM.Property.Mapper;
 using Desktop.Common.Lists.Saver;
+using DI = Frontend.Infrastructure.DI;
 
 namespace Desktop.Common
 {

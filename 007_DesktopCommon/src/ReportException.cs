@@ -81,7 +81,7 @@ namespace Desktop.Common
                     // was the problem.
                     // So we changed to give the outer instead, often just passing on the inner as well if outer is just a wrapper. But that means the stack trace given here
                     // is very misleading.
-                    throw new GaltenixException(reportInfo.OriginalException?.Message ?? reportInfo.ExceptionMessage, reportInfo.OriginalException);
+                    throw new Infrastructure.GaltenixException(reportInfo.OriginalException?.Message ?? reportInfo.ExceptionMessage, reportInfo.OriginalException);
                 }
 
                 // Debug builds never send reports. The developer chooses to continue, exit, or

@@ -4,8 +4,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
-using Desktop.Common.Actions.Classification;
-using Desktop.Common.Attributes;
 using Desktop.Common.Events;
 using Desktop.Common.FilterConditions;
 using Desktop.Common.Lists;
@@ -14,11 +12,9 @@ using Desktop.Common.Occurrences.Providers;
 using Desktop.Common.PaneTitles;
 using Desktop.Common.Perspective;
 using Desktop.Common.Products;
-using Desktop.Common.UIExtensions;
 using Domain;
 using Domain.Services;
 using Domain.Services.Systems;
-using Frontend.Controls.NotifyProperty;
 using Frontend.Controls.WPF;
 using Frontend.Controls.WPF.ContextMenu;
 using Frontend.Controls.WPF.GridListView.Builders;
@@ -26,8 +22,6 @@ using Frontend.Controls.WPF.Lists;
 using Frontend.Controls.WPF.ParametricItemList;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.ViewModel.Mediator;
-using Frontend.WPF.Controls.PopUps.Loading;
 using Infrastructure;
 using Infrastructure.Extensions;
 using Infrastructure.Helpers;
@@ -37,7 +31,6 @@ using Infrastructure.ORM.Property;
 using Integration.Concepts.ExternalDataSources.Articles;
 using Integration.Office;
 using Languages;
-using Scope = Frontend.Controls.WPF.ParametricItemList.Scope;
 
 namespace Desktop.Common.Occurrences
 {

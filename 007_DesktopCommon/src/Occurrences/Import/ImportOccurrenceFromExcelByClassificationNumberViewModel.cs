@@ -28,6 +28,8 @@ using Integration.Concepts.Import.Validators;
 using Integration.Office;
 using Integration.Office.Import;
 using Languages;
+using IImportErrorWithContext = Integration.Concepts.Import.IImportErrorWithContext;
+using ImportErrorWithContext = Integration.Concepts.Import.ImportErrorWithContext;
 
 namespace Desktop.Common.Occurrences.Import
 {

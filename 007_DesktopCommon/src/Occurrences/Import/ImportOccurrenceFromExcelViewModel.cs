@@ -7,15 +7,11 @@ using IItemCache = Domain.Services.IItemCache;
 using Frontend.Controls.WPF.Progress;
 using Frontend.Infrastructure.Notification;
 using Frontend.WPF.Dialogs;
-using Frontend.WPF.Reactive;
-using Infrastructure.Concepts;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Syntax;
-using Integration.Concepts.AbbrMatching;
 using Integration.Concepts.Import;
-using Integration.Concepts.Import.EquipmentImporter;
 using Integration.Concepts.Import.Validators;
 using Integration.Office;
 using Integration.Office.Import;
@@ -23,10 +19,8 @@ using Domain.Services.EquipmentLists;
 using Integration.Concepts.Import.ArticleImporter;
 using Infrastructure.Extensions;
 using Integration.Concepts.Import.OccurrenceImporter;
-using Integration.Office.Import.helpers;
 using Frontend.WPF.Services;
 using Infrastructure.Data;
-using Desktop.Common.Configurators;
 
 namespace Desktop.Common.Occurrences.Import
 {

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Desktop.Common.Commands;
 using Desktop.Common.DynGui.GuiElements;
 using Desktop.Common.Products.Commands;
-using Desktop.Common.Products.Dialogs.ViewModels;
-using Desktop.Common.Products.Dialogs.Visions;
 using Domain;
 using Domain.Services;
 using Frontend.Infrastructure.Notification;
