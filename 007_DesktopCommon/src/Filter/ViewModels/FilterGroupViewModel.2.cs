@@ -5,7 +5,6 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using Desktop.Common;
 using Desktop.Common.Filter.Views;
-using Domain.Services.DbCommand;
 using Domain.Services.Filter;
 using Frontend.WPF.ViewModel;
 using Infrastructure;
@@ -14,7 +13,6 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
 using Torvoza.Galtenix.Language;
-using MessageBoxResult = Frontend.WPF.MessageBoxResult;
 
 namespace Desktop.Common.Filter.ViewModels
 {

@@ -10,7 +10,6 @@ using Infrastructure.ORM.Attribute;
 using System.IO.IsolatedStorage;
 using System.Windows.Media.TextFormatting;
 using Frontend.WPF;
-using Desktop.Common.SaveAsPresets.Presenters;
 using Desktop.Common.Search;
 
 namespace Desktop.Common.Filter.ViewModels

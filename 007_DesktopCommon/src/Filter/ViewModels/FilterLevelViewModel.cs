@@ -11,7 +11,6 @@ using Infrastructure;
 using Infrastructure.Extensions;
 using Infrastructure.Notification;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.Reflection;
 
 namespace Desktop.Common.Filter.ViewModels
 {

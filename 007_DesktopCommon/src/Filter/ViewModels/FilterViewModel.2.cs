@@ -10,8 +10,6 @@ using Frontend.WPF.ViewModel;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property;
 using Infrastructure.ORM.Property.Mapper;
-using Infrastructure.Property.Columns;
-using Infrastructure.Property.Item;
 using System.Windows.Controls;
 
 namespace Desktop.Common.Filter.ViewModels

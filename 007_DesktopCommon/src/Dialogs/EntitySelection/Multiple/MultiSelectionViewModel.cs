@@ -70,7 +70,7 @@ namespace Desktop.Common.Dialogs.EntitySelection.Multiple
         /// Call before showing the view; the selectors are built here, so until then Selectors is
         /// null. When canCallbackOnOk is null, OK stays enabled.
         /// </summary>
-        public void Configure(DialogConfiguration<TEntity> configuration, Action<IEnumerable<TEntity>> callbackOnOk, Func<IEnumerable<TEntity>, bool> canCallbackOnOk = null)
+        public void Configure(Setup.WithoutDropdown.DialogConfiguration<TEntity> configuration, Action<IEnumerable<TEntity>> callbackOnOk, Func<IEnumerable<TEntity>, bool> canCallbackOnOk = null)
         {
             okCallback = callbackOnOk;
             canOkCallback = canCallbackOnOk;

@@ -7,9 +7,6 @@ using Frontend.WPF.Dialogs;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;
 using System.Windows;
-using Frontend.WPF.ValueInput;
-using Frontend.WPF.ValueInput.SingleValueInput;
-using Frontend.WPF.ValueInput.SingleValueInput.SingleValueInputDialogs;
 using Languages;
 
 namespace Desktop.Common.Dialogs.EntitySelection.Multiple.Setup.WithDropdown

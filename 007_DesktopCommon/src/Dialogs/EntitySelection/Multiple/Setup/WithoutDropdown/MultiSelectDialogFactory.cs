@@ -95,8 +95,8 @@ namespace Desktop.Common.Dialogs.EntitySelection.Multiple.Setup.WithoutDropdown
             else if (config.TreeViewModelType != null)
             {
                 var searchBehavior = config.SearchConfiguration == null
-                    ? TreeViewSearchBehavior.NoSearch
-                    : TreeViewSearchBehavior.Simple;
+                    ? TreeViewSearchBehavior.NeverShow
+                    : TreeViewSearchBehavior.ShowOnDemand;
                 // Picks the tree configuration by checking whether the tree view-model type or any
                 // of its base types has DbParametricItem as a generic argument.
                 if (config.TreeViewModelType.GetTypeAndAllBaseTypes()
