@@ -13,7 +13,7 @@ namespace Desktop.Common
             // exist, so a bare extension works.
             IntPtr ptr = NativeMethods.SHGetFileInfo(fileNameOrExtension,
                 (uint) 0x80, ref shinfo, (uint) Marshal.SizeOf(typeof (NativeMethods.SHFILEINFO)),
-                (uint)(NativeMethods.SHGFI.TypeName | NativeMethods.SHGFI.UseFileAttributes));
+                NativeMethods.SHGFI_TYPENAME | NativeMethods.SHGFI_USEFILEATTRIBUTES);
 
             // A zero return means the shell call failed, reported as null rather than an empty
             // name.

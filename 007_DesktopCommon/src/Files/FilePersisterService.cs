@@ -10,6 +10,7 @@ using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;
 using File = Domain.File;
+using GaltenixException = Infrastructure.GaltenixException;
 
 namespace Desktop.Common.Files {
 	/// <summary>

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Media;
-using Desktop.Common.Resources;
-using Desktop.Common.Resources.Files.FileTypes;
 using Domain;
 using Domain.Services.Files;
 using Frontend.WPF.Icons;

@@ -189,7 +189,11 @@ namespace Desktop.Common.Panes
     public enum PaneDockPosition
     {
         Right,
-        BottomOfMainList
+        BottomOfMainList,
+
+        // The client's pane view docks a pane of this position under the main list.
+        LeftOfMainList = BottomOfMainList,
+        Left = BottomOfMainList
     }
 }
 
@@ -575,7 +579,14 @@ namespace Desktop.Common.Toolbar.Controls
         Disabled = SwitchTabOnFocusChange,
         KeepCurrent = SkipSwitchTabOnFocusChange,
         Fixed = SkipSwitchTabOnFocusChange,
-        Manual = SkipSwitchTabOnFocusChange
+        Manual = SkipSwitchTabOnFocusChange,
+        // The client's tabs: the entity tabs (article, occurrences) give None, as the others give
+        // Default; the tabs with menus of their own (BIM, import/export, documents, firms) are
+        // not left when the focus moves to a list.
+        None = SwitchTabOnFocusChange,
+        OwnTab = SkipSwitchTabOnFocusChange,
+        MatchModuleAndSet = SkipSwitchTabOnFocusChange,
+        FocusIfMenuIsEmpty = SkipSwitchTabOnFocusChange
     }
 
     /// <summary>
@@ -612,7 +623,11 @@ namespace Desktop.Common.Toolbar.Controls
         ImportExport = Export,
         Report = Export,
         Reports = Export,
-        RoomTemplateImportExport = Export
+        RoomTemplateImportExport = Export,
+        // The occurrences in rooms and in room templates; the tab of the log and the change list.
+        Equipment = Occurrence,
+        RoomTemplateOccurrences = Occurrence,
+        Log = ChangeList
     }
 }
 

@@ -9,6 +9,8 @@ namespace Desktop.Common.Toolbar.Controls
     /// </summary>
     public class ToolbarDropdownButtonViewModel : ToolbarButtonViewModel
     {
+        private bool isOpen;
+
         public ToolbarDropdownButtonViewModel(string header, string largeIconName, string smallIconName, Mediator mediator, IMenuItemProvider popup,
             bool addArrowToCaption = false, CanExecuteThread threadToExecuteOn = CanExecuteThread.UI)
             : base(mediator, new VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfDropdownButtonCannotBeVisible(popup) }), threadToExecuteOn)
@@ -33,6 +35,19 @@ namespace Desktop.Common.Toolbar.Controls
         public bool IsForReports { get; set; }
 
         public IList<object> MenuItems => Popup?.MenuItems;
+
+        /// <summary>
+        /// Whether the menu is open; the client closes it before it acts on a menu choice.
+        /// </summary>
+        public bool IsOpen
+        {
+            get => isOpen;
+            set
+            {
+                isOpen = value;
+                OnPropertyChanged(nameof(IsOpen));
+            }
+        }
 
         public override bool CanBeVisible => Popup == null || Popup.CanBeVisible;
 
