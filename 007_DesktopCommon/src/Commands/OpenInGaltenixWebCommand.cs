@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using Frontend.Controls.WPF;
+using Frontend.Controls.WPF.RichTextControl;
 using Domain;
 using Domain.Services;
 using Frontend.Infrastructure.Notification;

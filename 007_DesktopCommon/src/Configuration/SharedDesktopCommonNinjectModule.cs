@@ -71,6 +71,7 @@ namespace Desktop.Common.Configuration
 
             Bind<IRegistryProxy>().To<RegistryProxy>();
             Bind<IFileServicePreferences>().To<FileServicePreferences>();
+            Bind<Files.IFilePersisterServiceFactory>().To<Files.FilePersisterServiceFactory>();
 
             Bind<IUriActivationHandler>().To<UriActivationHandler>().InSingletonScope();
             // The delegate resolves on each call, so consumers get the singleton handler only when

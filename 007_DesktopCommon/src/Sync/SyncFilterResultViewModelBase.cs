@@ -16,6 +16,7 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Integration.Concepts;
 using Languages;
+using IAttributeDefinition = Infrastructure.ORM.IAttributeDefinition;
 
 namespace Desktop.Common.Sync
 {
