@@ -176,7 +176,7 @@ namespace Telerik.Windows.Documents.Model
         }
     }
 
-    public enum BorderStyle { None, Single }
+    public enum BorderStyle { None, Single, Nil, Dotted }
 
     public class Border
     {
@@ -371,6 +371,8 @@ namespace Telerik.Windows.Documents.FormatProviders.Html
     /// <summary>Imports HTML into a document and exports it again (the kept HTML body).</summary>
     public class HtmlFormatProvider
     {
+        public IEnumerable<string> SupportedExtensions { get; } = new[] { ".html", ".htm" };
+
         public HtmlExportSettings ExportSettings { get; set; } = new HtmlExportSettings();
         public HtmlImportSettings ImportSettings { get; set; } = new HtmlImportSettings();
 

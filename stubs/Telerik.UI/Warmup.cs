@@ -18,12 +18,6 @@ namespace Telerik.Windows.Data
     }
 }
 
-namespace Telerik.Windows.Documents.FormatProviders.Html
-{
-    public class HtmlDataProvider
-    {
-    }
-}
 
 namespace Telerik.Windows.Documents.Flow.Model
 {

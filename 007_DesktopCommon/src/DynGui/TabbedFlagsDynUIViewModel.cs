@@ -287,6 +287,19 @@ namespace Desktop.Common.DynGui
             }
         }
         
+        /// <summary>
+        /// The flag's columns share the visible width of its tab (star columns need a width to
+        /// share; the scroll viewer would give them any).
+        /// </summary>
+        private static void ScrollViewerParentOnSizeChanged(object sender, SizeChangedEventArgs args)
+        {
+            var scrollViewer = (ScrollViewer) sender;
+            if (args.WidthChanged && scrollViewer.Content is FrameworkElement content)
+            {
+                content.Width = Math.Max(0, args.NewSize.Width - SystemParameters.VerticalScrollBarWidth);
+            }
+        }
+
         private void SelectFirstVisibleDynGuiTab()
         {
             var tab = tabs.FirstOrDefault(t => t.Value.Visibility == Visibility.Visible).Value;

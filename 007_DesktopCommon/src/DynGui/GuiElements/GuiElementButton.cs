@@ -93,7 +93,7 @@ namespace Desktop.Common.DynGui.GuiElements
 
             // Only these types get a clear button. For TextWithButton and TextButton, clearButton
             // stays null and the later code checks for that.
-            if (this.buttonType == ButtonType.Button || this.buttonType == ButtonType.ButtonWithText || this.buttonType == ButtonType.ComboboxWithButton)
+            if (this.buttonType == ButtonType.TextChooseClear || this.buttonType == ButtonType.ReadonlyTextChooseClear || this.buttonType == ButtonType.ComboboxChooseClear)
             {
                 this.ClearCommand = new DelegateCommand(o =>
                     {
@@ -136,7 +136,7 @@ namespace Desktop.Common.DynGui.GuiElements
 
             // A TextButton has no clear button, text box or combobox. The undocked open button is
             // the only child, and its fixed width of 80 keeps it from stretching.
-            if (this.buttonType == ButtonType.TextButton)
+            if (this.buttonType == ButtonType.ButtonOnly)
             {
                 this.openButton.Width = 80;
                 this.openButton.Content = fieldDefinition.GuiText;
@@ -161,16 +161,16 @@ namespace Desktop.Common.DynGui.GuiElements
 
             stackPanel.Children.Add(this.openButton);
 
-            if (this.buttonType == ButtonType.Button || this.buttonType == ButtonType.ButtonWithText
-                || this.buttonType == ButtonType.TextWithButton)
+            if (this.buttonType == ButtonType.TextChooseClear || this.buttonType == ButtonType.ReadonlyTextChooseClear
+                || this.buttonType == ButtonType.ReadonlyTextChoose)
             {
                 this.textBox = new TextBox();
                 this.textBox.SetResourceReference(FrameworkElement.StyleProperty, "TextField");
                 stackPanel.Children.Add(this.textBox);
 
-                // For these two types the text only displays Value. Only ButtonType.Button lets
+                // For these two types the text only displays Value. Only ButtonType.TextChooseClear lets
                 // typing write back.
-                if (this.buttonType == ButtonType.TextWithButton || this.buttonType == ButtonType.ButtonWithText)
+                if (this.buttonType == ButtonType.ReadonlyTextChoose || this.buttonType == ButtonType.ReadonlyTextChooseClear)
                 {
                     this.textBox.IsReadOnly = true;
                     this.textBox.IsTabStop = false;
@@ -182,7 +182,7 @@ namespace Desktop.Common.DynGui.GuiElements
                 }
             }
 
-            if (this.buttonType == ButtonType.ComboboxWithButton)
+            if (this.buttonType == ButtonType.ComboboxChooseClear)
             {
                 this.combobox = new ComboBox { VerticalAlignment = VerticalAlignment.Center };
                 this.combobox.SetResourceReference(FrameworkElement.StyleProperty, "ComboboxField");
@@ -230,7 +230,7 @@ namespace Desktop.Common.DynGui.GuiElements
             get
             {
                 // TextButton keeps its fixed width. Every other type may be resized.
-                return this.buttonType != ButtonType.TextButton;
+                return this.buttonType != ButtonType.ButtonOnly;
             }
         }
 
@@ -249,7 +249,7 @@ namespace Desktop.Common.DynGui.GuiElements
                     {
                         // Clearing the local value lets the styled background apply again, instead
                         // of setting a null brush.
-                        this.textBox.ClearValue(Control.BackgroundProperty);
+                        this.textBox.ClearValue(System.Windows.Controls.Control.BackgroundProperty);
                     }
                     else
                     {
@@ -266,7 +266,7 @@ namespace Desktop.Common.DynGui.GuiElements
         {
             get
             {
-                if (this.buttonType == ButtonType.TextButton)
+                if (this.buttonType == ButtonType.ButtonOnly)
                 {
                     return 90;
                 }
@@ -309,9 +309,9 @@ namespace Desktop.Common.DynGui.GuiElements
                 this.openButton.IsEnabled = !value;
             }
 
-            if (this.buttonType == ButtonType.Button)
+            if (this.buttonType == ButtonType.TextChooseClear)
             {
-                // Only ButtonType.Button has an editable text box. The other text boxes stay
+                // Only ButtonType.TextChooseClear has an editable text box. The other text boxes stay
                 // read-only regardless of this value.
                 this.textBox.IsReadOnly = value;
             }
@@ -319,7 +319,7 @@ namespace Desktop.Common.DynGui.GuiElements
             if (this.combobox != null) 
             {
                 this.combobox.IsEnabled = !value;
-                this.combobox.SetValue(Control.IsTabStopProperty, !value);
+                this.combobox.SetValue(System.Windows.Controls.Control.IsTabStopProperty, !value);
             }
         }
 
@@ -353,7 +353,7 @@ namespace Desktop.Common.DynGui.GuiElements
         /// </param>
         private void AddOption(object value)
         {
-            if (this.buttonType == ButtonType.ComboboxWithButton)
+            if (this.buttonType == ButtonType.ComboboxChooseClear)
             {
                 // DataEnumCollection must implement IList<object>, otherwise the cast below
                 // throws.
@@ -378,9 +378,9 @@ namespace Desktop.Common.DynGui.GuiElements
 
             switch (this.buttonType)
             {
-                case ButtonType.Button:
-                case ButtonType.TextWithButton:
-                case ButtonType.ButtonWithText:
+                case ButtonType.TextChooseClear:
+                case ButtonType.ReadonlyTextChoose:
+                case ButtonType.ReadonlyTextChooseClear:
                     if (this.setTextBoxOnTextChangedListener)
                     {
                         // The handler is detached while the text is written from Value. Otherwise

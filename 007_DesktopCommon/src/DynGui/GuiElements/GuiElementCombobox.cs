@@ -104,7 +104,7 @@ namespace Desktop.Common.DynGui.GuiElements
             control.IsHitTestVisible = !value;
             control.Focusable = !value;
             control.IsReadOnly = value;
-            control.SetValue(IsTabStopProperty, !value);
+            control.SetValue(System.Windows.Controls.Control.IsTabStopProperty, !value);
         }
 
         /// <summary>

@@ -55,7 +55,7 @@ namespace Desktop.Common.DynGui.GuiElements
         protected override void SetReadOnly(bool value)
         {
             datePickerControl.IsEnabled = !value;
-            datePickerControl.SetValue(IsTabStopProperty, !value);
+            datePickerControl.SetValue(System.Windows.Controls.Control.IsTabStopProperty, !value);
         }
     }
 }

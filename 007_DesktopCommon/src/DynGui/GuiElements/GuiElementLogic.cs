@@ -58,7 +58,7 @@ namespace Desktop.Common.DynGui.GuiElements
             control.IsEnabled = !value;
             control.IsHitTestVisible = !value;
             control.Focusable = !value;
-            control.SetValue(IsTabStopProperty, !value);
+            control.SetValue(System.Windows.Controls.Control.IsTabStopProperty, !value);
         }
 
         /// <summary>

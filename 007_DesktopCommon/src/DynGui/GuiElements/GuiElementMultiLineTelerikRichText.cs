@@ -130,7 +130,7 @@ namespace Desktop.Common.DynGui.GuiElements
         protected override void SetReadOnly(bool value)
         {
             control.IsReadOnly = value;
-            control.SetValue(IsTabStopProperty, !value);
+            control.SetValue(System.Windows.Controls.Control.IsTabStopProperty, !value);
         }
 
         private void ControlOnKeyUp(object sender, KeyEventArgs e)

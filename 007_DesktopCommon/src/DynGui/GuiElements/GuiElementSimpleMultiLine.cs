@@ -34,7 +34,7 @@ namespace Desktop.Common.DynGui.GuiElements
 
 			this.control = new RichTextBoxControl() 
 			{
-				Mode = RichTextBoxMode.Simple,
+				Mode = RichTextBoxMode.MultiLine,
 				Language = XmlLanguage.GetLanguage(cultureName),
 			};
 

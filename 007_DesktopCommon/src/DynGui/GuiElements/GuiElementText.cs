@@ -16,7 +16,7 @@ namespace Desktop.Common.DynGui.GuiElements
             var culture = Languages.Language.CultureProvider.GetCulture().TwoLetterISOLanguageName;
             var control = new RichTextBoxControl
             {
-                Mode = RichTextBoxMode.SIMPLIFIED,
+                Mode = RichTextBoxMode.SingleLine,
                 Language = XmlLanguage.GetLanguage(culture)
             };
             this.control = control;
@@ -25,7 +25,7 @@ namespace Desktop.Common.DynGui.GuiElements
 
             this.Control.Focusable = true;
 
-            this.Control.SetResourceReference(StyleProperty, "RichTextBoxControl");
+            this.Control.SetResourceReference(System.Windows.FrameworkElement.StyleProperty, "RichTextBoxControl");
             // The source Value updates on every text change, using the field's own format.
             this.control.SetBinding(
                 RichTextBoxControl.TextProperty,
