@@ -24,6 +24,15 @@ namespace Frontend.Controls.WPF.GridListView
         /// <summary>
         /// Column is not Visible on default but can be chosen in type settings
         /// </summary>
-        OPTIONAL_DEFAULT_OFF
+        OPTIONAL_DEFAULT_OFF,
+
+        // The names the list-layout persisters give the same two states (007's
+        // GridListViewDefaultSetupPersister and ListSettingsDbPersister turn a column left out of
+        // the saved default layout from the first into the second, an included one back): shown
+        // by default / can be chosen.
+        Fixed = OPTIONAL_DEFAULT_ON,
+        FixedNotIncluded = OPTIONAL_DEFAULT_ON,
+        Optional = OPTIONAL_DEFAULT_OFF,
+        IncludedByUser = OPTIONAL_DEFAULT_OFF
     }
 }
