@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Infrastructure.Extensions;
 
 namespace Frontend.Controls.WPF.GridListView
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Infrastructure;
+using Infrastructure.Extensions;
 using Infrastructure.Framework.Configuration;
 using Infrastructure.TypeDiscovery;
 
@@ -44,7 +45,7 @@ namespace Frontend.Controls.WPF.GridListView {
             }
             var p = StatePersisters.OfType<IGridListViewDefaultSetupPersister>().FirstOrDefault();
             if (p != null) {
-                p.Save(key, definitions);
+                p.SaveColumnsAndWidth(key, definitions);
             }
         }
 
@@ -54,7 +55,7 @@ namespace Frontend.Controls.WPF.GridListView {
             }
             var p = StatePersisters.OfType<IGridListViewDefaultSetupPersister>().FirstOrDefault();
             if (p != null) {
-                p.Delete(key);
+                p.DeleteColumnsAndWidth(key);
             }
         }
 
@@ -86,7 +87,7 @@ namespace Frontend.Controls.WPF.GridListView {
                 return false;
             }
             var p = StatePersisters.OfType<IGridListViewDefaultSetupPersister>().FirstOrDefault();
-            return p != null && p.CanLoad(key);
+            return p != null && p.CanDelete(key);
         }
 
         /// <summary>
@@ -106,7 +107,7 @@ namespace Frontend.Controls.WPF.GridListView {
             }
             var p = StatePersisters.OfType<IGridListViewUserSaver>().FirstOrDefault();
             if (p != null) {
-                p.Save(key, columnState);
+                p.SaveColumnsAndWidth(key, columnState);
             }
         }
 
@@ -126,12 +127,47 @@ namespace Frontend.Controls.WPF.GridListView {
 
             var pDefault = statePersisters.OfType<IGridListViewDefaultSetupPersister>().FirstOrDefault();
             if (pDefault != null) {
-                pDefault.Load(key, manager, systemDefaultColumns);
+                // The project's saved default layout, else the system defaults.
+                var defaults = string.IsNullOrEmpty(key) ? new List<IDefaultGridListViewColumnInfo>() : pDefault.Load(key).ToList();
+                if (!defaults.Any() && systemDefaultColumns != null) {
+                    defaults = systemDefaultColumns.OrderBy(d => d.Position).ToList();
+                }
+                ApplyLayout(manager, defaults.Select(d => new RegistryColumnValue(d.StringId, d.Width)).ToList(), true);
             }
 
             var pUser = statePersisters.OfType<IGridListViewUserSaver>().FirstOrDefault();
             if (pUser != null && !string.IsNullOrEmpty(key)) {
-                pUser.Load(key, manager);
+                ApplyLayout(manager, pUser.LoadDefaults(key).ToList(), false);
+            }
+        }
+
+        /// <summary>
+        /// Shows exactly the layout's columns (mandatory ones stay as they are), in its order and
+        /// widths (a width of 0 or less keeps the column's); a default layout sets the defaults
+        /// too. An empty layout changes nothing.
+        /// </summary>
+        private static void ApplyLayout(IGridListViewColumnDefinitionsManager manager, IList<RegistryColumnValue> layout, bool isDefault) {
+            if (!layout.Any()) {
+                return;
+            }
+            foreach (var column in manager.GetCurrentVisibleColumns().Where(c => c.IncludeOption != ListViewColumnIncludeOption.MANDATORY)) {
+                column.IsIncluded = false;
+            }
+            var position = 1;
+            foreach (var entry in layout) {
+                var column = manager.AddColumnColumnById(entry.StringId);
+                if (column == null) {
+                    continue;
+                }
+                column.IsIncluded = true;
+                column.CurrentPosition = position++;
+                if (entry.Width > 0) {
+                    column.CurrentWidth = entry.Width;
+                }
+                if (isDefault) {
+                    column.DefaultPosition = column.CurrentPosition;
+                    column.DefaultWidth = column.CurrentWidth;
+                }
             }
         }
     }

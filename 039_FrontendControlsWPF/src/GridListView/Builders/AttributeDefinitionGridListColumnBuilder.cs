@@ -35,5 +35,20 @@ namespace Frontend.Controls.WPF.GridListView.Builders
 
 			SetDefaultColumn(column, width);
 		}
+
+		/// <summary>
+		/// The column of the property at the path (its id, or "ObjectPath.id" for a related item's
+		/// property) becomes a default column, drawn with the given template when one is given.
+		/// </summary>
+		public override void SetDefaultColumnFromPropertyPath(string path, int? width = null, System.Windows.DataTemplate customTemplate = null)
+		{
+			var column = ColumnDefinitions.FirstOrDefault(d => d.StringId == path || d.ObjectPath + "." + d.StringId == path);
+
+			SetDefaultColumn(column, width);
+			if (customTemplate != null)
+			{
+				column.CustomTemplate = customTemplate;
+			}
+		}
 	}
 }
