@@ -56,7 +56,7 @@ namespace Frontend.WPF.Behaviors
             var text = value.ToString().Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, string.Empty).Trim();
             if (text.Length == 0)
             {
-                return 0;
+                return isInteger ? (object)0 : 0d;
             }
 
             if (isInteger)
