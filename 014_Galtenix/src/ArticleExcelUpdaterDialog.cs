@@ -333,7 +333,7 @@ public partial class ArticleExcelUpdaterDialog : ExcelUpdaterDialog
                 if (oAtt.AssignSymbol == SYMBOL_ARTICLE_NAME 
                     || oAtt.AssignSymbol == SYMBOL_ARTICLE_BIM_ID)
                 {
-                    AAdd(aRestrictedAttribs, oAtt);
+                    AAdd(aRestrictedAttribs, __Usual.op_Implicit(oAtt));
                 }
             }
             aRetAttribs = Library.Functions.ArrayMerge(this.aCustomAttributes, aRestrictedAttribs);
@@ -384,7 +384,7 @@ public partial class ArticleExcelUpdaterDialog : ExcelUpdaterDialog
             string cAttributeFlagNumber = oDynoAttrib.FlagNo;
 
             if (this.oProject.User.ArticleSpecificationFlags.Contains(cAttributeFlagNumber))
-                AAdd(aFilteredAttributes, oDynoAttrib);
+                AAdd(aFilteredAttributes, __Usual.op_Implicit(oDynoAttrib));
         }
 
         aDynDataAttributes = aFilteredAttributes;
@@ -407,7 +407,7 @@ public partial class ArticleExcelUpdaterDialog : ExcelUpdaterDialog
     {
         bool lSkipAttribute = false;
 
-        if (IsInstanceOfUsual(oAttribute, "SIMPLEIMPORTATTRIBUTE"))
+        if (IsInstanceOfUsual(__Usual.op_Implicit(oAttribute), "SIMPLEIMPORTATTRIBUTE"))
         {
             SimpleImportAttribute oSimpleAttrib = (SimpleImportAttribute)oAttribute;
             string cAttributeAssignSymbol = Symbol2String(oSimpleAttrib.AssignSymbol);

@@ -53,7 +53,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 		Article oA;
 		uint i, length;
 		bool bRet = false;
-		if (__Usual.ToObject(oToLevelItem) is ArticleLevel)
+		if (__Usual.ToObject(__Usual.op_Implicit(oToLevelItem)) is ArticleLevel)
 		{
 			nToLevelID = oToLevelItem.ID;
 			if (nToLevelID > 0 && Functions.YesNoBox(Language.GetLang("LANG_MOVE_ARTICLE"), Language.GetLang("LANG_CONFIRM_MOVE_ARTICLE"), this))
@@ -148,7 +148,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 		// work.
 		if (VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(Owner), "LEVELITEMCHANGED"))
 		{
-			VulcanRTFuncs.Functions.Send(new __Usual[]{Owner, new __Symbol("LEVELITEMCHANGED"), oAL, __Usual.op_Implicit((object) null), GetSelectedItem()});
+			VulcanRTFuncs.Functions.Send(new __Usual[]{Owner, new __Symbol("LEVELITEMCHANGED"), __Usual.op_Implicit(oAL), __Usual.op_Implicit((object) null), GetSelectedItem()});
 		}
 	}
 
@@ -166,7 +166,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 			oMenu.AppendItem(new __Usual[]{-1});
 			oMenu.AppendItem(new __Usual[]{1210});
 			oMenu.EnableItem(new __Usual[]{1210});
-			if (__Usual.ToObject(oLI) is ArticleLevel)
+			if (__Usual.ToObject(__Usual.op_Implicit(oLI)) is ArticleLevel)
 			{
 				oMenu.AppendItem(new __Usual[]{1310});
 				oMenu.EnableItem(new __Usual[]{1310});
@@ -183,7 +183,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 				// 1210 is checked while IFC levels are shown, so it marks their visibility state.
 				oMenu.CheckItem(new __Usual[]{1210});
 			}
-			if (__Usual.ToObject(oLI) is ArticleLevel)
+			if (__Usual.ToObject(__Usual.op_Implicit(oLI)) is ArticleLevel)
 			{
 				oMenu.Add(Language.GetLang("LANG_VIEW_FILTER"), new __Symbol("SETVIEWFILTER"), 1, true, 1);
 			}
@@ -233,7 +233,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 			oDrawer.Add(new __Usual[]{Language.GetLang("LANG_VIEW_FILTER"), 
 								oGUICont.bind(new __Usual[]{oGUIelCmbBx, new __Symbol("TEXTVALUE"), new __Symbol("VIEWTYPE")})
 							});
-			oDDR = new DynamicDrawerDBRecordDialog(new __Usual[]{__Usual.op_Implicit(this), oDrawer, oGUICont, GetSelectedLevelItem(), Language.GetLang("LANG_VIEW_FILTER")});
+			oDDR = new DynamicDrawerDBRecordDialog(new __Usual[]{__Usual.op_Implicit(this), oDrawer, __Usual.op_Implicit(oGUICont), GetSelectedLevelItem(), Language.GetLang("LANG_VIEW_FILTER")});
 			// A result of 1 means the dialog was confirmed; only then are listeners told the
 			// filter changed.
 			if (oDDR.Show(3) == 1)

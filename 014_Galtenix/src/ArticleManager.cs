@@ -42,9 +42,9 @@ public class ArticleManager : NewManager {
 	public override Torvoza.Galtenix.Classes.LevelItem BuildLevelTree(params Vulcan.__Usual[] a) {
 		Torvoza.Galtenix.Classes.LevelItem oResult = default(Torvoza.Galtenix.Classes.LevelItem);
 		// The top item has id 0 and an empty name and acts as the root for all levels.
-		Torvoza.Galtenix.Classes.LevelItem oTopItem = (Torvoza.Galtenix.Classes.LevelItem)(new Torvoza.Galtenix.Classes.ArticleLevelTopItem(0, "", ((Vulcan.__Usual)(this.oProject))));
+		Torvoza.Galtenix.Classes.LevelItem oTopItem = (Torvoza.Galtenix.Classes.LevelItem)(new Torvoza.Galtenix.Classes.ArticleLevelTopItem(0, "", (Vulcan.__Usual.op_Implicit((this.oProject)))));
 		// A failed build returns null rather than a partly filled tree.
-		if (!this._BuildLevelTree(((Torvoza.Galtenix.Classes.LevelItemFactory)(new Torvoza.Galtenix.Classes.ArticleLevelItemFactory(((Vulcan.__Usual)(this.oProject)), (Domain.EquipmentListType)null))), new Vulcan.__Array(new Vulcan.__Usual[0]), oTopItem)) {
+		if (!this._BuildLevelTree(((Torvoza.Galtenix.Classes.LevelItemFactory)(new Torvoza.Galtenix.Classes.ArticleLevelItemFactory((Vulcan.__Usual.op_Implicit((this.oProject))), (Domain.EquipmentListType)null))), new Vulcan.__Array(new Vulcan.__Usual[0]), oTopItem)) {
 			oResult = null;
 		}
 		else {
@@ -121,7 +121,7 @@ public class ArticleManager : NewManager {
 	public override void AssignTenderGroupToArticleLevel(int nArticleLevelID) {
 		Vo.Library.SQLQuery oQuery = default(Vo.Library.SQLQuery);
 		int nTenderID = default(int);
-		Vo.ProjectLibrary.TenderGroupTreeDialog oTenderGroupTree = (Vo.ProjectLibrary.TenderGroupTreeDialog)(new Vo.ProjectLibrary.TenderGroupTreeDialog(((Vulcan.__Usual)(this.oProject.ShellWindow)), ((Vulcan.__Usual)(this.oProject))));
+		Vo.ProjectLibrary.TenderGroupTreeDialog oTenderGroupTree = (Vo.ProjectLibrary.TenderGroupTreeDialog)(new Vo.ProjectLibrary.TenderGroupTreeDialog(((Vulcan.__Usual)(this.oProject.ShellWindow)), (Vulcan.__Usual.op_Implicit((this.oProject)))));
 		((Vulcan.VO.DialogWindow)(oTenderGroupTree)).Show(3);
 		// Only a result of 1 from the dialog continues; any other result leaves articles
 		// unchanged.
@@ -130,7 +130,7 @@ public class ArticleManager : NewManager {
 		}
 		Torvoza.Galtenix.Classes.TenderGroup oTenderGroup = oTenderGroupTree.TenderGroup;
 		// Confirming the dialog without selecting a group also changes nothing.
-		if ((VulcanRTFuncs.Functions.Empty(((Vulcan.__Usual)(oTenderGroup))))) {
+		if ((VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit((oTenderGroup)))))) {
 			return;
 		}
 		nTenderID = ((DBRecord)(oTenderGroup)).ID;
@@ -159,7 +159,7 @@ public class ArticleManager : NewManager {
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
 	public override Torvoza.Galtenix.Classes.SearchViewWindowResult GetAdvancedSearch(params Vulcan.__Usual[] a) {
 		Torvoza.Galtenix.Classes.SearchViewWindowResult oResult = default(Torvoza.Galtenix.Classes.SearchViewWindowResult);
-		ArticleSearchViewWindow oSearchWindow = (ArticleSearchViewWindow)(new ArticleSearchViewWindow(this.oProject.ShellWindow, this.oProject, false));
+		ArticleSearchViewWindow oSearchWindow = (ArticleSearchViewWindow)(new ArticleSearchViewWindow(this.oProject.ShellWindow, Vulcan.__Usual.op_Implicit(this.oProject), false));
 		oSearchWindow.Show(new Vulcan.__Usual[] {
 					3});
 		// Only a result of 1 yields search criteria; cancelling gives null.
@@ -354,7 +354,7 @@ public class ArticleManager : NewManager {
 	public override Vulcan.__Usual OpenArticle(Torvoza.Galtenix.Classes.Article oArticle, Vo.Library.ListWindowCommon oListWindow) {
 		// An article that is NIL or has an empty id has no record to open, so false is returned;
 		// otherwise the result is NIL.
-		if ((((Vulcan.__Usual)(oArticle) == Vulcan.__Usual._NIL) || VulcanRTFuncs.Functions.Empty(((Vulcan.__Usual)(((Torvoza.Galtenix.Classes.DBRecord)(oArticle)).ID))))) {
+		if (((Vulcan.__Usual.op_Implicit((oArticle)) == Vulcan.__Usual._NIL) || VulcanRTFuncs.Functions.Empty(((Vulcan.__Usual)(((Torvoza.Galtenix.Classes.DBRecord)(oArticle)).ID))))) {
 			return false;
 		}
 		this.oProject.ShellWindow.Pointer = ((Vulcan.__Usual)(new Vulcan.VO.Pointer(5)));
@@ -365,11 +365,11 @@ public class ArticleManager : NewManager {
 	
 	public override void OpenTenderArticle(Torvoza.Galtenix.Classes.TenderArticle oTenderArticle, Vo.Library.ListWindowCommon oListWindow) {
 		// An empty tender article opens no window.
-		if ((VulcanRTFuncs.Functions.Empty(((Vulcan.__Usual)(oTenderArticle))))) {
+		if ((VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit((oTenderArticle)))))) {
 			return;
 		}
 		this.oProject.ShellWindow.Pointer = ((Vulcan.__Usual)(new Vulcan.VO.Pointer(5)));
-		TenderArticleViewWindow oTenderArticleWindow = (TenderArticleViewWindow)(new TenderArticleViewWindow(((Vulcan.__Usual)(this.oProject.ShellWindow)), ((Vulcan.__Usual)(this.oProject)), ((Vulcan.__Usual)(oTenderArticle))));
+		TenderArticleViewWindow oTenderArticleWindow = (TenderArticleViewWindow)(new TenderArticleViewWindow(((Vulcan.__Usual)(this.oProject.ShellWindow)), (Vulcan.__Usual.op_Implicit((this.oProject))), (Vulcan.__Usual.op_Implicit((oTenderArticle)))));
 		oTenderArticleWindow.ListWindow = oListWindow;
 		((Vo.Library.FixedSplitWindow)(oTenderArticleWindow)).Show(new Vulcan.__Usual[0]);
 		this.oProject.ShellWindow.Pointer = ((Vulcan.__Usual)(new Vulcan.VO.Pointer(6)));
@@ -378,15 +378,15 @@ public class ArticleManager : NewManager {
 	public override void OpenArticleFromOccurrence(Torvoza.Galtenix.Classes.RoomArticleOccurrence oOccurrence, Vo.Library.ListWindowCommon oListWindow) {
 		Vo.Library.SQLQuery oq = default(Vo.Library.SQLQuery);
 		OfferedArticleSpesificationWindow oOfferedWindow = default(OfferedArticleSpesificationWindow);
-		if ((VulcanRTFuncs.Functions.Empty(((Vulcan.__Usual)(oOccurrence))))) {
+		if ((VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit((oOccurrence)))))) {
 			return;
 		}
 		// Returns early only when there is neither an article nor an offered article id.
-		if ((VulcanRTFuncs.Functions.Empty(((Vulcan.__Usual)(((Torvoza.Galtenix.Classes.ArticleOccurrence)(oOccurrence)).Article))) && (oOccurrence.OfferedArticleID == 0))) {
+		if ((VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit((((Torvoza.Galtenix.Classes.ArticleOccurrence)(oOccurrence)).Article)))) && (oOccurrence.OfferedArticleID == 0))) {
 			return;
 		}
 		// An offered article takes precedence over the plain article of the occurrence.
-		if (!(VulcanRTFuncs.Functions.Empty(((Vulcan.__Usual)(oOccurrence.OfferedArticle))))) {
+		if (!(VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit((oOccurrence.OfferedArticle)))))) {
 			Torvoza.Galtenix.Classes.OfferedArticle oOffered = oOccurrence.OfferedArticle;
 			// The offered article's fields are overwritten with the values recorded on its
 			// agreement row before it is shown.
@@ -408,7 +408,7 @@ public class ArticleManager : NewManager {
 				oOffered.Status = (Library.Functions.FromDBToString(oq.FieldGetByName("oa_status")));
 				oOffered.ManufacturerName = (Library.Functions.FromDBToString(oq.FieldGetByName("manufacturer_name")));
 				((CSQLQuery)(oq)).Close();
-				oOfferedWindow = (OfferedArticleSpesificationWindow)(new OfferedArticleSpesificationWindow(((Vulcan.__Usual)(this.oProject.ShellWindow)), ((Vulcan.__Usual)(this.oProject)), ((Vulcan.__Usual)(oListWindow)), new Vulcan.__Symbol("NOPRICE")));
+				oOfferedWindow = (OfferedArticleSpesificationWindow)(new OfferedArticleSpesificationWindow(((Vulcan.__Usual)(this.oProject.ShellWindow)), (Vulcan.__Usual.op_Implicit((this.oProject))), ((Vulcan.__Usual)(oListWindow)), new Vulcan.__Symbol("NOPRICE")));
 				// The offered details are shown read-only and with the NOPRICE symbol.
 				oOfferedWindow.SetReadOnly(true);
 				oOfferedWindow.Load(((Torvoza.Galtenix.Classes.DBItem)(oOffered)), false, true);
@@ -422,11 +422,11 @@ public class ArticleManager : NewManager {
 	
 	public override void OpenTenderArticleSpesification(Torvoza.Galtenix.Classes.TenderArticle oTenderArticle, Vo.Library.ListWindowCommon oListWindow) {
 		// An empty tender article opens no window.
-		if ((VulcanRTFuncs.Functions.Empty(((Vulcan.__Usual)(oTenderArticle))))) {
+		if ((VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit((oTenderArticle)))))) {
 			return;
 		}
 		this.oProject.ShellWindow.Pointer = ((Vulcan.__Usual)(new Vulcan.VO.Pointer(5)));
-		TenderArticleSpesificationWindow oTenderArticleSpesification = (TenderArticleSpesificationWindow)(new TenderArticleSpesificationWindow(((Vulcan.__Usual)(this.oProject.ShellWindow)), ((Vulcan.__Usual)(this.oProject))));
+		TenderArticleSpesificationWindow oTenderArticleSpesification = (TenderArticleSpesificationWindow)(new TenderArticleSpesificationWindow(((Vulcan.__Usual)(this.oProject.ShellWindow)), (Vulcan.__Usual.op_Implicit((this.oProject)))));
 		((Vo.ProjectLibrary.NextPrevSplitWindow)(oTenderArticleSpesification)).ListWindow = oListWindow;
 		// The window is given its list window before loading so it can step through that list.
 		oTenderArticleSpesification.Load(((Torvoza.Galtenix.Classes.DBItem)(oTenderArticle)), false, true);
@@ -436,10 +436,10 @@ public class ArticleManager : NewManager {
 	
 	public override void ShowArticleLog(Torvoza.Galtenix.Classes.Article oArticle) {
 		// A NIL article opens no log window.
-		if (((Vulcan.__Usual)(oArticle) == Vulcan.__Usual._NIL)) {
+		if ((Vulcan.__Usual.op_Implicit((oArticle)) == Vulcan.__Usual._NIL)) {
 			return;
 		}
-		Vo.ProjectLibrary.LogViewWindowItem oLogView = (Vo.ProjectLibrary.LogViewWindowItem)(new Vo.ProjectLibrary.LogViewWindowItem(((Vulcan.__Usual)(this.oProject.ShellWindow)), ((Vulcan.__Usual)(this.oProject)), ((Vulcan.__Usual)("ENUM_LOG_VIEW_TYPE_ARTICLE")), ((Vulcan.__Usual)(oArticle))));
+		Vo.ProjectLibrary.LogViewWindowItem oLogView = (Vo.ProjectLibrary.LogViewWindowItem)(new Vo.ProjectLibrary.LogViewWindowItem(((Vulcan.__Usual)(this.oProject.ShellWindow)), (Vulcan.__Usual.op_Implicit((this.oProject))), ((Vulcan.__Usual)("ENUM_LOG_VIEW_TYPE_ARTICLE")), (Vulcan.__Usual.op_Implicit((oArticle)))));
 		((Vo.Library.FixedSplitWindow)(oLogView)).Show(new Vulcan.__Usual[0]);
 	}
 	

@@ -31,7 +31,7 @@ public abstract class ArticleOccurrenceListWindow : Vo.ProjectLibrary.AbstractDB
             Torvoza.Galtenix.Classes.AbstractRoomArticleOccurrence oOccurrence = (Torvoza.Galtenix.Classes.AbstractRoomArticleOccurrence)(this.GetSelectedDBRecord());
 
             // Item 1076 is usable only when a selected occurrence exists and carries a ListType.
-            if (((VulcanRTFuncs.Functions.Empty(oOccurrence))) || ((VulcanRTFuncs.Functions.Empty(oOccurrence)) || (VulcanRTFuncs.Functions.Empty(oOccurrence.ListType))))
+            if (((VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oOccurrence)))) || ((VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oOccurrence))) || (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oOccurrence.ListType)))))
             {
                 oMenu.DisableItem((__Usual)1076);
             }
@@ -52,7 +52,7 @@ public abstract class ArticleOccurrenceListWindow : Vo.ProjectLibrary.AbstractDB
         {
             // Anything that is not an Article is cast as IfcElementType; the other field is
             // cleared so exactly one source is set before the list reloads.
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual((__Usual)value, "ARTICLE"))
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(value), "ARTICLE"))
             {
                 this.oArticle = (Torvoza.Galtenix.Classes.Article)value;
                 this.oIfcElementType = null;
@@ -76,7 +76,7 @@ public abstract class ArticleOccurrenceListWindow : Vo.ProjectLibrary.AbstractDB
 
         Torvoza.Galtenix.Classes.RoomArticleOccurrence oOccurrence = (Torvoza.Galtenix.Classes.RoomArticleOccurrence)__Usual.ToObject(oItem);
 
-        if ((VulcanRTFuncs.Functions.IsInstanceOfUsual((__Usual)oOccurrence.OccursIn, "ABSTRACTROOM")))
+        if ((VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oOccurrence.OccursIn), "ABSTRACTROOM")))
         {
             var oRoom = (Torvoza.Galtenix.Classes.AbstractRoom)oOccurrence.OccursIn;
             // Style 1 marks a stored room (ID above 0), style 0 one without a database ID.
@@ -84,7 +84,7 @@ public abstract class ArticleOccurrenceListWindow : Vo.ProjectLibrary.AbstractDB
 
             int nIndex = 0;
             // Index 0 is passed when the occurrence has no ListType.
-            if (!VulcanRTFuncs.Functions.Empty(oOccurrence.ListType))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oOccurrence.ListType)))
                 nIndex = oRoom.EquipmentTypeFor(oOccurrence.ListType);
             ret = new Torvoza.Galtenix.Classes.RoomlistItemDesc(oRoom, oRoom.RoomFunctionNumber, oRoom.RFPType, nIndex, oRoom.RoomSurfaceTreatmentType, nOriginStyle, true);
         }   // If IsInstanceOfUsual( oOccurrence:oOccursIn, #ABSTRACTROOM )
@@ -127,11 +127,11 @@ public abstract class ArticleOccurrenceListWindow : Vo.ProjectLibrary.AbstractDB
         Torvoza.Galtenix.Classes.AbstractRoomArticleOccurrence oOccurrence = (Torvoza.Galtenix.Classes.AbstractRoomArticleOccurrence)(this.GetSelectedDBRecord());
 
         // Without a selected occurrence, or with an empty Room, the result stays null.
-        if (!VulcanRTFuncs.Functions.Empty(oOccurrence))
+        if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oOccurrence)))
         {
             Torvoza.Galtenix.Classes.AbstractRoom oRoom = (Torvoza.Galtenix.Classes.AbstractRoom)oOccurrence.Room;
 
-            if (!VulcanRTFuncs.Functions.Empty(oRoom))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom)))
             {
                 // Returning the cached room keeps the same object for repeated calls on the same
                 // selection.

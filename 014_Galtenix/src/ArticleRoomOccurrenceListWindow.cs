@@ -117,7 +117,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 				lUnableToMove = true;
 				continue;
 			}
-			RT.AAdd(aFixed, (__Usual)oRAO);
+			RT.AAdd(aFixed, __Usual.op_Implicit(oRAO));
 		}
 
 		if (lUnableToMove)
@@ -168,7 +168,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 
 		// Icons 1 to 3 here match the image list built in BuildIFCListView: 1 and 2 are stock
 		// icons and 3 is the IFC icon. An index of 99 has no image, so the row shows none.
-		if (RT.IsInstanceOfUsual((__Usual)oItem, "IFCROOMARTICLEOCCURRENCE"))
+		if (RT.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "IFCROOMARTICLEOCCURRENCE"))
 		{
 			IfcRoomArticleOccurrence oIO = (IfcRoomArticleOccurrence)oItem;
 
@@ -282,7 +282,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 					continue;
 				}
 			}
-			RT.AAdd(aResult, (__Usual)oThisOccurrence);
+			RT.AAdd(aResult, __Usual.op_Implicit(oThisOccurrence));
 			RT.AAdd(aExtraColData, (__Usual)_FillExtraDataForRow(oQuery));
 
 			oQuery.Skip(1);
@@ -513,7 +513,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 			oAO = (AbstractRoomArticleOccurrence)__Usual.ToObject(aSR.__GetElement(i));
 			// A non-editable row is still allowed when it is a RoomArticleOccurrence whose
 			// occurrence data is editable. Any other non-editable row stops the edit.
-			if (oAO == null || (!oAO.Editable && RT.IsInstanceOfUsual((__Usual)oAO, "ROOMARTICLEOCCURRENCE") && !((RoomArticleOccurrence)oAO).IsOccurrenceDataEditable))
+			if (oAO == null || (!oAO.Editable && RT.IsInstanceOfUsual(__Usual.op_Implicit(oAO), "ROOMARTICLEOCCURRENCE") && !((RoomArticleOccurrence)oAO).IsOccurrenceDataEditable))
 			{
 				Library.Functions.InformationBox(Lang.GetLang("LANG_CHANGE_OCCURRENCE"), // "Endre forekomst"
 					Lang.GetLang("LANG_OCCURRENCE_NOT_EDITABLE"), this); // "Kan ikke endre lagret forekomst av utstyr"

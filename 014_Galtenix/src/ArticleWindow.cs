@@ -83,7 +83,7 @@ public class ArticleWindow : DynamicTabWindow
     [ClipperCallingConventionAttribute(new string[] { })]
     public override void CopyFrom(params __Usual[] uParams)
     {
-        if (Empty(oArticle))
+        if (Empty(__Usual.op_Implicit(oArticle)))
         {
             return;
         }
@@ -93,7 +93,7 @@ public class ArticleWindow : DynamicTabWindow
         if (articleChooseDialog.Result == (__Usual)1)
         {
             Article article = (Article)articleChooseDialog.ChoosenItem;
-            if (!Empty(article))
+            if (!Empty(__Usual.op_Implicit(article)))
             {
                 Save();
                 oArticle.CopySpecFrom(((DBRecord)article).ID);
@@ -111,7 +111,7 @@ public class ArticleWindow : DynamicTabWindow
     [ClipperCallingConventionAttribute(new string[] { })]
     public override void CopyTo(params __Usual[] uParams)
     {
-        if (Empty(oArticle))
+        if (Empty(__Usual.op_Implicit(oArticle)))
         {
             return;
         }
@@ -183,7 +183,7 @@ public class ArticleWindow : DynamicTabWindow
             ArticleOccurrence articleOccurrence = (ArticleOccurrence)__Usual.ToObject(xin);
             dBItem = articleOccurrence.Article;
         }
-        if(Empty(dBItem))
+        if(Empty(__Usual.op_Implicit(dBItem)))
         {
             Functions.ErrorMsgBox("", "DynamicTabWindow:FillDataSavingFirst() - Unable to fill item: " + AsString(xin), this);
             return false;
@@ -223,20 +223,20 @@ public class ArticleWindow : DynamicTabWindow
     /// </summary>
     public override bool Load(DBItem oItem, bool lSavingFirst, bool lForceReload)
     {
-        if (IsInstanceOfUsual((__Usual)oItem, "ARTICLE"))
+        if (IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ARTICLE"))
         {
             this.oArticle = (Article)oItem;
         }
         else
         {
-            if (!IsInstanceOfUsual((__Usual)oItem, "OFFEREDARTICLE"))
+            if (!IsInstanceOfUsual(__Usual.op_Implicit(oItem), "OFFEREDARTICLE"))
             {
-                if (!Empty((__Usual)oItem))
+                if (!Empty(__Usual.op_Implicit(oItem)))
                 {
                     Functions.DebugOutput(new __Usual[]
                     {
                         "ERROR: trying to load with unknown object: ",
-                        AsString((__Usual)oItem)
+                        AsString(__Usual.op_Implicit(oItem))
                     });
                     return false;
                 }
@@ -246,7 +246,7 @@ public class ArticleWindow : DynamicTabWindow
             {
                 OfferedArticle offeredArticle = (OfferedArticle)oItem;
 
-                if (Empty(offeredArticle.TenderArticle))
+                if (Empty(__Usual.op_Implicit(offeredArticle.TenderArticle)))
                 {
                     Functions.DebugOutput(new __Usual[]
                     {
@@ -256,7 +256,7 @@ public class ArticleWindow : DynamicTabWindow
                 }
                 TenderArticle tenderArticle = offeredArticle.TenderArticle;
 
-                if (Empty(tenderArticle.PlannedArticle))
+                if (Empty(__Usual.op_Implicit(tenderArticle.PlannedArticle)))
                 {
                     Functions.DebugOutput(new __Usual[]
                     {
@@ -513,7 +513,7 @@ public class ArticleWindow : DynamicTabWindow
 
     public override void PrintCustomReport(JrxmlReportInfo oReport)
     {
-        if (Empty(oArticle))
+        if (Empty(__Usual.op_Implicit(oArticle)))
         {
             return;
         }
@@ -623,7 +623,7 @@ public class ArticleWindow : DynamicTabWindow
                 {
                     this.ListWindow,
                     new __Symbol("_UPDATEITEM"),
-                    this.oArticle,
+                    __Usual.op_Implicit(this.oArticle),
                     new __Symbol("UPDATE")
                 });
             }

@@ -75,7 +75,7 @@ public class ChangeEvaluationMatrixDialog : TableEditorDialog
 
         if (cSQLQuery.Success)
         {
-            oDialog = new ListSelectorDialog(this, oProject);
+            oDialog = new ListSelectorDialog(Vulcan.__Usual.op_Implicit(this), oProject);
 #pragma warning restore 219
             // The two ID columns have zero width so they stay hidden but can still be read back
             // from the selected item.
@@ -133,7 +133,7 @@ public class ChangeEvaluationMatrixDialog : TableEditorDialog
             cSQLQuery.Close();
             return;
         }
-        oDialog = new ListSelectorDialog(this, oProject, 300, 400);
+        oDialog = new ListSelectorDialog(Vulcan.__Usual.op_Implicit(this), oProject, 300, 400);
 #pragma warning restore 219
         oDialog.Caption = Language.GetLang("LANG_REPORT_TENDER_ARTICLES");
         oDialog.CheckBoxes = true;

@@ -28,7 +28,7 @@ public class ConsignationEquipmentWindow : PurchaseOccurrenceInRoomWindow
         // Only the received quantity of an already received item can be edited; nothing happens
         // with no selection or an item that is not received.
         Torvoza.Galtenix.Classes.ConsignationOrderEquipment oConsignationOrderEquipment = (Torvoza.Galtenix.Classes.ConsignationOrderEquipment)(object)this.GetSelectedDBRecord();
-        if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oConsignationOrderEquipment) && oConsignationOrderEquipment.Received)
+        if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oConsignationOrderEquipment)) && oConsignationOrderEquipment.Received)
         {
             // One numeric field ("N") prefilled with the current quantity; the inner array {7, 0}
             // is passed per field alongside it.
@@ -146,7 +146,7 @@ public class ConsignationEquipmentWindow : PurchaseOccurrenceInRoomWindow
             // Individ, and 1203 keeps the state set above.
             oConsignationOrderEquipment = (Torvoza.Galtenix.Classes.ConsignationOrderEquipment)(object)this.GetSelectedDBRecord();            
             if (oConsignationOrderEquipment.Received 
-                && VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oConsignationOrderEquipment.Individ))
+                && VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oConsignationOrderEquipment.Individ)))
             {
                 oM.EnableItem(new Vulcan.__Usual[] { (Vulcan.__Usual)3001 });
             }
@@ -192,11 +192,11 @@ public class ConsignationEquipmentWindow : PurchaseOccurrenceInRoomWindow
 
         oOE = (Torvoza.Galtenix.Classes.ConsignationOrderEquipment)(object)this.GetSelectedDBRecord();
 
-        if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oOE))
+        if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oOE)))
         {
             // Moving an item that has an Individ asks for confirmation first; answering no leaves
             // everything unchanged.
-            if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oOE.Individ))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oOE.Individ)))
             {
                 if (!Library.Functions.YesNoBox(Language.GetLang("LANG_WARNING"), Language.GetLang("LANG_PLACEMENT_INDIVIDUAL"),
                     (Vulcan.VO.Window)this))
@@ -215,7 +215,7 @@ public class ConsignationEquipmentWindow : PurchaseOccurrenceInRoomWindow
             if (oRCD.Result == (Vulcan.__Usual)1)
             {
                 oRoom = (Torvoza.Galtenix.Classes.Room)(object)oRCD.ChoosenItem;
-                if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oRoom))
+                if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom)))
                 {
                     if (Library.Functions.YesNoBox("", Language.GetLang("LANG_CONFIRM_MOVE_ROOM_OCCURRENCE")
                         + oRoom.RoomFunctionNumber + "\r\n" + "\r\n" + Language.GetLang("LANG_CONFIRM_CONTINUE"), (Vulcan.VO.Window)this))
@@ -223,7 +223,7 @@ public class ConsignationEquipmentWindow : PurchaseOccurrenceInRoomWindow
                         // Occurrences of an addition order live in a separate table; the room is
                         // written directly there, bypassing the record object, so Refresh is
                         // needed to show it.
-                        if (VulcanRTFuncs.Functions.IsInstanceOfUsual((Vulcan.__Usual)oOE.Order, "ADDITIONORDER"))
+                        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oOE.Order), "ADDITIONORDER"))
                         {
                             cOccTable = "addition_order_occurrence";
                         }

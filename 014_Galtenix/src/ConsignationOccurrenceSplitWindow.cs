@@ -32,7 +32,7 @@ public class ConsignationOccurrenceSplitWindow : PurchaseOccurrenceSplitWindow
         // Order must be set before base.Load, since loading asks the occurrence window for rows
         // and it returns none without an order.
         ConsignationEquipmentWindow oCEW = (ConsignationEquipmentWindow)(object)this.oOccurrenceWin;
-        oCEW.Order = (Vulcan.__Usual)oLI;
+        oCEW.Order = __Usual.op_Implicit(oLI);
         fRes = base.Load(oLI, lForceReload);
 
         return fRes;

@@ -16,7 +16,7 @@ public class ConsignationOrderListWindow : LevelItemListWindow
 
             // Addition orders get image 2 and every other item gets image 1. This keeps the two
             // visually distinct in the list.
-            if (Functions.IsInstanceOfUsual(oItem, "ADDITIONORDER"))
+            if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ADDITIONORDER"))
             {
                 nReturn = 2;
             }

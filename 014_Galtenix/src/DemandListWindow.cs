@@ -22,7 +22,7 @@ public class LifeTimeCostListWindow : DBRecordListWindow
         oDialogDrawer = new DynamicGUIDrawer();
         oContainer = new GUIElementDBItemContainer();
         // With no article, nothing is built and the existing columns and items are left unchanged.
-        if( Functions.Empty(oOfferedArticle) ) {
+        if( Functions.Empty(__Usual.op_Implicit(oOfferedArticle)) ) {
             new ErrorBox( __Usual._NIL, "LifetimeCostListWindow:BuildListView - empty offered article. Aborting filling." ).Show();
         } else {
         
@@ -203,16 +203,16 @@ public class LifeTimeCostListWindow : DBRecordListWindow
     {
         // A null record falls back to the current selection. If nothing is selected, no dialog
         // opens and the empty value is returned.
-        if( Functions.Empty( oItem ) )
+        if( Functions.Empty( __Usual.op_Implicit(oItem) ) )
             oItem = this.GetSelectedDBRecord();
         DBRecord result;
-        if( !Functions.Empty( oItem ) ) {
+        if( !Functions.Empty( __Usual.op_Implicit(oItem) ) ) {
             DynamicDrawerDBRecordDialog myDialog = new DynamicDrawerDBRecordDialog( this, oDialogDrawer, oContainer, oItem, Torvoza.Galtenix.Language.Language.GetLang( "LANG_LIFETIME_COST" ) );
             myDialog.Show();
             if( myDialog.Result == 1 ) {
                 // The owner is notified before the base list row is updated, so the article prices
                 // are already recomputed when the row refreshes.
-                Notify( new __Symbol("UPDATE"), oItem );
+                Notify( new __Symbol("UPDATE"), __Usual.op_Implicit(oItem) );
                 base._UpdateItem( oItem, new __Symbol("UPDATE") );
             }
         }

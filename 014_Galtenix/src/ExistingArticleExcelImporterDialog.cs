@@ -126,7 +126,7 @@ public class ExistingArticleExcelImporterDialog : ExcelUpdaterDialog
 
             for (i = 1; i <= VulcanRTFuncs.Functions.ALen(aEAImported); i++)
             {
-                oViewWindow.AddNoFocus((ExistingArticle)aEAImported[i]);
+                oViewWindow.AddNoFocus((ExistingArticle)__Usual.ToObject(aEAImported[i]));
             }
         }
     }
@@ -154,7 +154,7 @@ public class ExistingArticleExcelImporterDialog : ExcelUpdaterDialog
         // counts as empty only when every mapped column is empty.
         for (i = 1; i <= VulcanRTFuncs.Functions.ALen(aAttribs); i++)
         {
-            oAttrib = (ImportAttribute)aAttribs[i];
+            oAttrib = (ImportAttribute)__Usual.ToObject(aAttribs[i]);
             oAttrib.ImportData(oEA, aRowData);
 
             if (!VulcanRTFuncs.Functions.Empty(aRowData[oAttrib.DataColInRow]))
@@ -179,7 +179,7 @@ public class ExistingArticleExcelImporterDialog : ExcelUpdaterDialog
             }
             else
             {
-                aEAImported.Add(oEA);
+                aEAImported.Add(__Usual.op_Implicit(oEA));
                 // Only rows that were saved are counted as affected.
                 oLogger.IncreaseAffectedRows(1);
                 retval = true;

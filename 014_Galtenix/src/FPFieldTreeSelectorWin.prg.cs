@@ -17,7 +17,7 @@ public class FPFieldTreeSelectorWin : Vo.ProjectLibrary.LevelItemTreeWindow
     {
         // Only container levels can act as a filter; any other item is ignored and the bold
         // marking is left unchanged.
-        if (Functions.IsInstanceOfUsual(oLI, "GUICACHECONTAINERLEVEL"))
+        if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLI), "GUICACHECONTAINERLEVEL"))
         {
             if (!Functions.Empty(__Usual.op_Implicit(oTopWindow)))
             {
@@ -119,7 +119,7 @@ public class FPFieldTreeSelectorWin : Vo.ProjectLibrary.LevelItemTreeWindow
 
             oSelectedItem = GetSelectedLevelItem();
 
-            if (Functions.IsInstanceOfUsual(oSelectedItem, "GUICACHECONTAINERLEVEL"))
+            if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oSelectedItem), "GUICACHECONTAINERLEVEL"))
             {
                 oCLI = (GUICacheContainerLevel)(object)oSelectedItem;
                 
@@ -159,7 +159,7 @@ public class FPFieldTreeSelectorWin : Vo.ProjectLibrary.LevelItemTreeWindow
             }
             
             // Note and picture switches are only offered on group element levels.
-            if (Functions.IsInstanceOfUsual(oSelectedItem, "GROUPELEMENTCACHECONTAINERLEVEL"))
+            if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oSelectedItem), "GROUPELEMENTCACHECONTAINERLEVEL"))
             {
                 oPopMenu.AppendItem(1225);
                 ((Vulcan.VO.Menu)oPopMenu).EnableItem(1225);

@@ -45,7 +45,7 @@ public class NewStandardRoomArticleQuantityDialog : NewArticleQuantityDialog
     public override bool Load(DBRecord oItem, bool lForceReload)
     {
         // A NIL record gives false before the base dialog loads anything.
-        if ((Usual)oItem == Usual._NIL)
+        if (__Usual.op_Implicit(oItem) == Usual._NIL)
             return false;
 
         bool lRetVal = base.Load(oItem, lForceReload);

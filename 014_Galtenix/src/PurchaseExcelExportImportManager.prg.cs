@@ -397,7 +397,7 @@ public partial class SupplierTenderContactsListWindow : Vo.Library.ListWindow
 		// returns false only for a null tender.
 		if (((CSQLQuery)oSQLQuery).Success)
 		{
-			FillListView(oSQLQuery);
+			FillListView(__Usual.op_Implicit(oSQLQuery));
 		}
 
 		((CSQLQuery)oSQLQuery).Close();

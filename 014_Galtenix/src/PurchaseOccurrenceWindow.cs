@@ -103,7 +103,7 @@ public class PurchaseOccurrenceWindow : DBRecordListWindow
 				// Position runs 1..count; ApplicationExec lets the dialog paint before the loop
 				// starts.
 				this.Pointer = new Vulcan.VO.Pointer(5);
-				Vo.Library.ProgressBarDialog oProgress = new Vo.Library.ProgressBarDialog(this);
+				Vo.Library.ProgressBarDialog oProgress = new Vo.Library.ProgressBarDialog(__Usual.op_Implicit(this));
 				oProgress.Range      = new Range(0, nRecordCount);
 				oProgress.Caption    = Language.Language.GetLang("LANG_DELETING");
 				oProgress.Show(3);

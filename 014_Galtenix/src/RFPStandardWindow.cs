@@ -20,7 +20,7 @@ public class RFPStandardWindow : RoomDynamicTabWindow
 	[ClipperCallingConvention(new string[0])]
 	public virtual void CopyRFPFrom(params Usual[] a)
 	{
-		if (!Functions.Empty(oRoom))
+		if (!Functions.Empty(__Usual.op_Implicit(oRoom)))
 		{
 			// After copying, the room is reloaded with lSavingFirst false and lForceReload true,
 			// so the copied data replaces the form without its edits being saved first.
@@ -33,7 +33,7 @@ public class RFPStandardWindow : RoomDynamicTabWindow
 	[ClipperCallingConvention(new string[0])]
 	public virtual void CopyRFPFromUnique(params Usual[] a)
 	{
-		if (!Functions.Empty(oRoom))
+		if (!Functions.Empty(__Usual.op_Implicit(oRoom)))
 		{
 			oRoomManager.CopyRFPFromUnique(oRoom);
 			oRoom.GetLastChangedRFP();
@@ -74,7 +74,7 @@ public class RFPStandardWindow : RoomDynamicTabWindow
 
 	public virtual void CopyPartOfRFPFrom()
 	{
-		if (!Functions.Empty(oRoom))
+		if (!Functions.Empty(__Usual.op_Implicit(oRoom)))
 		{
 			oRoomManager.CopyPartOfRFPFromStdRoom((StandardRoom)(object)oRoom);
 			oRoom.GetLastChangedRFP();
@@ -163,7 +163,7 @@ public class RFPStandardWindow : RoomDynamicTabWindow
 		ContextMenu lContextMenu = new ContextMenu(new Usual[4]
 		{
 			new Array(),
-			oProject,
+			__Usual.op_Implicit(oProject),
 			2,
 			2
 		});

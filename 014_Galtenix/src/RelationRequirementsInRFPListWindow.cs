@@ -59,8 +59,8 @@ public class RelationRequirementsInRFPListWindow : TabDialogPage
         base.Load(oFieldDataManager, false);
         // Nothing is listed until the controls are drawn and the manager holds an item. True is
         // still returned in that case.
-        if (this.lControlsDrawn && !VulcanRTFuncs.Functions.Empty(oFieldDataManager) &&
-            !VulcanRTFuncs.Functions.Empty(oFieldDataManager.Item))
+        if (this.lControlsDrawn && !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oFieldDataManager)) &&
+            !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oFieldDataManager.Item)))
         {
             DBItem oItem = oFieldDataManager.Item;
             // The item is assumed to be a Room.

@@ -206,15 +206,15 @@ public class ReportViewWindow : FixedSplitWindow
             {
                 // The parent key is "PDFCUSTOM" followed by the parent ID, or just "PDFCUSTOM"
                 // with no parent; for parent ID 12 it is "PDFCUSTOM12".
-                oReport.ParentStrId = "PDFCUSTOM" + (Functions.Empty(oReport.Parent) ? "" : Functions.AsString(oReport.ParentID));
+                oReport.ParentStrId = "PDFCUSTOM" + (Functions.Empty(__Usual.op_Implicit(oReport.Parent)) ? "" : Functions.AsString(oReport.ParentID));
                 oReport.TreeImageIndex = 4;
 
                 // Remove from old parent
-                if (!Functions.Empty(oOldParent) && oOldParent != oReport.Parent)
+                if (!Functions.Empty(__Usual.op_Implicit(oOldParent)) && oOldParent != oReport.Parent)
                     oOldParent.RemoveChild(oReport);
 
                 // Add to new parent
-                if (!Functions.Empty(oReport.Parent) && oOldParent != oReport.Parent)
+                if (!Functions.Empty(__Usual.op_Implicit(oReport.Parent)) && oOldParent != oReport.Parent)
                     oReport.Parent.AppendChild(oReport);
 
                 if (isNew)           
@@ -256,14 +256,14 @@ public class ReportViewWindow : FixedSplitWindow
     {
         var oParent = this;
 
-        if (Functions.IsInstanceOfUsual(oReport, "MIDAFEN2EXCELEXPORT"))
+        if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oReport), "MIDAFEN2EXCELEXPORT"))
         {
             var oWizard = new MIDAFEN2ExportWizard((Window)Usual.ToObject(Owner), (MIDAFEN2ExcelExport)oReport, oProject.User, oProject, this);
             SetPaneClient(oWizard, 2);
             return;
         }
 
-        if (Functions.IsInstanceOfUsual(oReport, "EXCELEXPORT"))
+        if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oReport), "EXCELEXPORT"))
         {
             Pointer = new Pointer(5);
             // Only one configurable export wizard is kept at a time; the old ones are destroyed
@@ -280,7 +280,7 @@ public class ReportViewWindow : FixedSplitWindow
         }
 
 
-        if (Functions.IsInstanceOfUsual(oReport, "REPORT"))
+        if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oReport), "REPORT"))
         {
             // The previous option window is destroyed before a new one is created, so only one
             // exists and OptionWindow always returns the one in the pane.
@@ -289,24 +289,24 @@ public class ReportViewWindow : FixedSplitWindow
                 ((dynamic)oOptionWindow).Destroy();
                 oOptionWindow = null;
             }
-            if (Functions.IsInstanceOfUsual(oReport, "_EXPORT"))
+            if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oReport), "_EXPORT"))
                 oOptionWindow = new ReportViewExportOptionWindow(this, oProject, oReport, this);
             else
-                oOptionWindow = new PDFOptionWindow(__Usual.op_Implicit(this), oProject, oReport, __Usual.op_Implicit(this), lShowOption);
+                oOptionWindow = new PDFOptionWindow(__Usual.op_Implicit(this), __Usual.op_Implicit(oProject), __Usual.op_Implicit(oReport), __Usual.op_Implicit(this), lShowOption);
 
 
             SetPaneClient(OptionWindow, 2);
             return;
         }
 
-        if (Functions.IsInstanceOfUsual(oReport, "PROJECTEXCELEXPORTLEVEL"))
+        if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oReport), "PROJECTEXCELEXPORTLEVEL"))
         {
-            var oWizard = new ProjectExportLevelDialog((Window)Usual.ToObject(Owner), oProject, __Usual.op_Implicit(this));
+            var oWizard = new ProjectExportLevelDialog((Window)Usual.ToObject(Owner), __Usual.op_Implicit(oProject), __Usual.op_Implicit(this));
             SetPaneClient(oWizard, 2);
             return;
         }
 
-        if (Functions.IsInstanceOfUsual(oReport, "REPORTLEVEL"))
+        if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oReport), "REPORTLEVEL"))
         {
             oReportLevelWindow.Heading = ((dynamic)oReport).Name;
             oReportLevelWindow.Description = ((dynamic)oReport).Description;

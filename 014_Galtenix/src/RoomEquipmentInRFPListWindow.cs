@@ -195,7 +195,7 @@ public class RoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
     {
         bool result;
         // An empty room loads nothing and reports false.
-        if (!VulcanRTFuncs.Functions.Empty(oRoom))
+        if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom)))
         {
             if (this.lShowIfc)
             {

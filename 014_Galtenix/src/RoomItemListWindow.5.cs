@@ -193,7 +193,7 @@ public partial class RoomItemListWindow
 				{
 					_UpdateItem(oSpace, new Vulcan.__Symbol("REMOVE"));
 				}
-				else if (!VulcanRTFuncs.Functions.Empty(oSpace.Room))
+				else if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSpace.Room)))
 				{
 					oSpace.Room.IfcSpace = null;
 					_UpdateItem(oSpace.Room, new Vulcan.__Symbol("UPDATE"));
@@ -279,13 +279,13 @@ public partial class RoomItemListWindow
 
 		// Hämta valt objekt från listan med alla i den
 		DBRecord oDBRecord = GetSelectedDBRecord();
-		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oDBRecord, "ROOM"))
+		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oDBRecord), "ROOM"))
 		{
 			Room oRoom = (Room)oDBRecord;
 			// A selected room row maps to its linked space, which can be empty.
 			oRetval = oRoom.IfcSpace;
 		}
-		else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oDBRecord, "IFCSPACE"))
+		else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oDBRecord), "IFCSPACE"))
 		{
 			oRetval = (IfcSpace)oDBRecord;
 		}
@@ -382,7 +382,7 @@ public partial class RoomItemListWindow
 	public virtual void IfcEditObject(params Vulcan.__Usual[] args)
 	{
 		IfcSpace oIfcSpace = GetSelectedIfcSpace();
-		if(!VulcanRTFuncs.Functions.Empty(oIfcSpace))
+		if(!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oIfcSpace)))
 		{
 			IFCWriter oWriter = new IFCWriter(oProject);
 			oWriter.EditIfcObject(oIfcSpace);

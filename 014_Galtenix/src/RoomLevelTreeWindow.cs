@@ -67,26 +67,26 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
         // ALen counts from 1 while the array indexer counts from 0, hence i - 1.
         for (i = 1; i <= VulcanRTFuncs.Functions.ALen(aObjects); i = i + 1)
         {
-            oLib = (DBRecord)aObjects[i - 1];
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oLib, "ROOM"))
+            oLib = (DBRecord)__Usual.ToObject(aObjects[i - 1]);
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLib), "ROOM"))
             {
                 oRoom = (Room)oLib;
                 // With lOnlyWithoutSpace set, only rooms without a space are returned and spaces
                 // are skipped entirely. Otherwise every room is returned plus the room linked to
                 // each space, so a room selected together with its own space appears twice.
-                if (!lOnlyWithoutSpace || VulcanRTFuncs.Functions.Empty(oRoom.IfcSpace))
+                if (!lOnlyWithoutSpace || VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom.IfcSpace)))
                 {
-                    VulcanRTFuncs.Functions.AAdd(aRooms, oLib);
+                    VulcanRTFuncs.Functions.AAdd(aRooms, __Usual.op_Implicit(oLib));
                 }
             }
             else
             {
-                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oLib, "IFCSPACE"))
+                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLib), "IFCSPACE"))
                 {
                     oIfcSpace = (IfcSpace)oLib;
-                    if (!lOnlyWithoutSpace && !VulcanRTFuncs.Functions.Empty(oIfcSpace.Room))
+                    if (!lOnlyWithoutSpace && !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oIfcSpace.Room)))
                     {
-                        VulcanRTFuncs.Functions.AAdd(aRooms, oIfcSpace.Room);
+                        VulcanRTFuncs.Functions.AAdd(aRooms, __Usual.op_Implicit(oIfcSpace.Room));
                     }
                 }
             }
@@ -115,10 +115,10 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
             oItem = this.GetSelectedLevelItem();
             // Toolbar command 1306 is enabled only for a room level or the top item, and disabled
             // for containers and every other item.
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ROOMLEVEL") || VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ROOMLEVELTOPITEM") || VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ROOMLEVEL") || VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ROOMLEVELTOPITEM") || VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
             {
 
-                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
                 {
                     VulcanRTFuncs.Functions.__InternalSend(this.ToolBar, "DisableItem", 1306, oMenu);
                 }
@@ -210,9 +210,9 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
             for (i = 1; i <= VulcanRTFuncs.Functions.ALen(aRooms); i = i + 1)
             {
 
-                oRoom = (Room)aRooms[i - 1];
+                oRoom = (Room)__Usual.ToObject(aRooms[i - 1]);
                 // Empty entries are skipped.
-                if (!VulcanRTFuncs.Functions.Empty(oRoom))
+                if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom)))
                 {
                     oRoomManager.CopyRoom(oRoom.ID, nLevelID, (bool)aValues[0], (string)aValues[1]);
                 }
@@ -231,35 +231,35 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
         IfcSpatialStructureElementContainer oContainer = null;
 
         oItem = this.GetSelectedLevelItem();
-        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
         {
             oContainer = (IfcSpatialStructureElementContainer)oItem;
             // A container node holds model elements; its first child decides which type of level
             // is added.
-            oItem = (LevelItem)oContainer.ChildElements[0];
+            oItem = (LevelItem)__Usual.ToObject(oContainer.ChildElements[0]);
         }
 
         // Each type adds the one below it: project to site, site to building, building to storey.
         // A storey or any other item adds nothing, and room levels use the base behaviour.
-        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "IFCPROJECT"))
+        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "IFCPROJECT"))
         {
             this.IfcAddLevel(oContainer, (IfcSpatialStructureElement)oItem, "IFCSITE");
         }
         else
         {
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "IFCSITE"))
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "IFCSITE"))
             {
                 this.IfcAddLevel(oContainer, (IfcSpatialStructureElement)oItem, "IFCBUILDING");
             }
             else
             {
-                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "IFCBUILDING"))
+                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "IFCBUILDING"))
                 {
                     this.IfcAddLevel(oContainer, (IfcSpatialStructureElement)oItem, "IFCBUILDINGSTOREY");
                 }
                 else
                 {
-                    if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ABSTRACTROOMLEVEL"))
+                    if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ABSTRACTROOMLEVEL"))
                     {
                         base.AddLevel();
                     }
@@ -302,7 +302,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
         oIfcRoomWriter = new IFCRoomWriter(this.oProject);
 
         //Create progress bar
-        oProgressBarDialog = new ProgressBarDialog(this);
+        oProgressBarDialog = new ProgressBarDialog(__Usual.op_Implicit(this));
         // Range 0 to count with Position set to i, so the bar fills on the last space. Example: 4
         // spaces give positions 1 to 4 on a range of 0 to 4.
         oProgressBarDialog.Range = new Range(0, iCount);
@@ -312,14 +312,14 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
         for (i = 1; i <= iCount; i = i + 1)
         {
 
-            oSpace = (IfcSpace)aSpaces[i - 1];
+            oSpace = (IfcSpace)__Usual.ToObject(aSpaces[i - 1]);
 
             oProgressBarDialog.AppendProgress(oSpace.Name);
             oProgressBarDialog.Position = i;
 
             // Create room
             oRoom = Room.Create(oLevel);
-            if (VulcanRTFuncs.Functions.Empty(oRoom))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom)))
             {
                 // Stops at the first room that can't be created; rooms already created and linked
                 // stay. The progress dialog is closed on every exit.
@@ -368,10 +368,10 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
         if (oDlg.Result == IDOK && aLen == 1)
         {
 
-            oRLItem = (AbstractRoomLevel)aValues[0];
+            oRLItem = (AbstractRoomLevel)__Usual.ToObject(aValues[0]);
 
             // The chosen room level must not contain rooms
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oRLItem, "ROOMLEVEL"))
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oRLItem), "ROOMLEVEL"))
             {
                 // The query returns the target's ID only when no room row points at it, so no row
                 // (EOF) means the target already holds rooms. The top item skips this check.
@@ -416,7 +416,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
         //check that there is no room function with the same number at the new location
         while (true)
         {
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oRLItem, "RoomLevelTopItem"))
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oRLItem), "RoomLevelTopItem"))
             {
 
                 // Top-level rows have a NULL parent, so clashes there are found by project number
@@ -503,7 +503,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
             //else move
 
             //set the olevel's parentid to the returned level's id
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oRLItem, "RoomLevelTopItem"))
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oRLItem), "RoomLevelTopItem"))
             {
 
                 // ParentID 0 places the level at the top of the target project.
@@ -568,20 +568,20 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
             if (VulcanRTFuncs.Functions.IsInstanceOfUsual(aObjects[i - 1], "ROOM") && !lOnlyModelObjects)
             {
 
-                oRoom = (Room)aObjects[i - 1];
-                if (!VulcanRTFuncs.Functions.Empty(oRoom.IfcSpace))
+                oRoom = (Room)__Usual.ToObject(aObjects[i - 1]);
+                if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom.IfcSpace)))
                 {
-                    VulcanRTFuncs.Functions.AAdd(aSpaces, oRoom.IfcSpace);
+                    VulcanRTFuncs.Functions.AAdd(aSpaces, __Usual.op_Implicit(oRoom.IfcSpace));
                 }
             }
             else
             {
                 if (VulcanRTFuncs.Functions.IsInstanceOfUsual(aObjects[i - 1], "IFCSPACE"))
                 {
-                    oSpace = (IfcSpace)aObjects[i - 1];
-                    if (!lOnlyModelObjects || VulcanRTFuncs.Functions.Empty(oSpace.Room))
+                    oSpace = (IfcSpace)__Usual.ToObject(aObjects[i - 1]);
+                    if (!lOnlyModelObjects || VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSpace.Room)))
                     {
-                        VulcanRTFuncs.Functions.AAdd(aSpaces, oSpace);
+                        VulcanRTFuncs.Functions.AAdd(aSpaces, __Usual.op_Implicit(oSpace));
                     }
                 }
             }
@@ -674,7 +674,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
 
         bool lMoved = false;
 
-        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oToLevelItem, "ROOMLEVEL"))
+        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oToLevelItem), "ROOMLEVEL"))
         {
             oRoomLevel = (RoomLevel)oToLevelItem;
             // Levels with ID 0 or less and an empty selection fall through and return false.
@@ -695,11 +695,11 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
         }
         else
         {
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oToLevelItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oToLevelItem), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
             {
                 IfcSpatialStructureElementContainer oIfcSSECContainer = (IfcSpatialStructureElementContainer)oToLevelItem;
                 // The container's first child element is the target of the move.
-                return this._MoveSelectedItemsToSpatialStructure(aObjects, (IfcSpatialStructureElement)oIfcSSECContainer.ChildElements[0]);
+                return this._MoveSelectedItemsToSpatialStructure(aObjects, (IfcSpatialStructureElement)__Usual.ToObject(oIfcSSECContainer.ChildElements[0]));
             }
         }
 
@@ -749,8 +749,8 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
                 iCount = VulcanRTFuncs.Functions.ALen(aRooms);
                 for (i = 1; i <= iCount; i = i + 1)
                 {
-                    oRoom = (Room)aRooms[i - 1];
-                    if (!VulcanRTFuncs.Functions.Empty(oRoom))
+                    oRoom = (Room)__Usual.ToObject(aRooms[i - 1]);
+                    if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom)))
                     {
                         // A move goes straight to MoveRoom, without the MarkRoomDialog that a copy
                         // shows.
@@ -811,7 +811,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
 
             for (i = 1; i <= VulcanRTFuncs.Functions.ALen(aIfcProjects); i = i + 1)
             {
-                this.AddTopItemWithChilds((LevelItem)aIfcProjects[i - 1]);
+                this.AddTopItemWithChilds((LevelItem)__Usual.ToObject(aIfcProjects[i - 1]));
             }
         }
 
@@ -819,7 +819,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
         {
             if (VulcanRTFuncs.Functions.IsInstanceOfUsual(aRoomLevels[i - 1], "ROOMLEVEL"))
             {
-                oLevel = (RoomLevel)aRoomLevels[i - 1];
+                oLevel = (RoomLevel)__Usual.ToObject(aRoomLevels[i - 1]);
                 // Cleared first so a level whose zone has gone loses its link; passing an empty
                 // zone array unlinks every room level. A level matches a zone when its FullNo
                 // equals the zone name; if several match, the last one is kept.
@@ -827,7 +827,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
 
                 for (j = 1; j <= aZonesLen; j = j + 1)
                 {
-                    oZone = (IfcZone)aZones[j - 1];
+                    oZone = (IfcZone)__Usual.ToObject(aZones[j - 1]);
                     if (oLevel.FullNo == oZone.Name)
                     {
                         oLevel.IfcObject = oZone;
@@ -866,10 +866,10 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
         IfcSpatialStructureElementContainer oContainer = null;
 
         oItem = this.GetSelectedLevelItem();
-        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
         {
             oContainer = (IfcSpatialStructureElementContainer)oItem;
-            oItem = (LevelItem)oContainer.ChildElements[0];
+            oItem = (LevelItem)__Usual.ToObject(oContainer.ChildElements[0]);
         }
 
         // Passes the selected element's own class name, so unlike AddLevel the new element has the
@@ -906,13 +906,13 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
         LevelItem oItem;
         oItem = this.GetSelectedLevelItem();
 
-        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
         {
             this.IfcDeleteObject();
         }
         else
         {
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ROOMLEVEL"))
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ROOMLEVEL"))
             {
                 // Deleting a room level requires RoomRights of 1; other item types are not
                 // deleted.
@@ -984,11 +984,11 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     public override void FixEquipment()
     {
         LevelItem oItem = this.GetSelectedLevelItem();
-        if (VulcanRTFuncs.Functions.Empty(oItem))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
         {
             return;
         }
-        else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+        else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
         {
             this.Pointer = new Vulcan.VO.Pointer(PointerHourGlass);
             IfcSpatialStructureElementContainer oIfcSSEC = (IfcSpatialStructureElementContainer)oItem;
@@ -998,7 +998,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
                 // Update the equipment containment
                 for (int i = 1; i <= VulcanRTFuncs.Functions.ALen(oIfcSSEC.ChildElements); i++)
                 {
-                    IfcSpatialStructureElement oIfcSpatialStructureElement = (IfcSpatialStructureElement)oIfcSSEC.ChildElements[i - 1];
+                    IfcSpatialStructureElement oIfcSpatialStructureElement = (IfcSpatialStructureElement)__Usual.ToObject(oIfcSSEC.ChildElements[i - 1]);
                     // One procedure call per element in the container, each followed by Success().
                     oProject.EDM.ExecuteQuerySimpleWithSession("galtenix", "fix_equipment_containment", new Array(new __Usual[] { oIfcSpatialStructureElement.ID }), false);
                     oProject.EDM.Success();
@@ -1065,13 +1065,13 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
         // IfcObject
         oNew = oParent.CreateChild(cType, cName, cInfo);
 
-        if (!VulcanRTFuncs.Functions.Empty(oNew))
+        if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oNew)))
         {
             // A container with the same label is reused, so elements with equal labels share one
             // tree node. Only a new label gets a container, numbered from nContainerCounter and
             // placed under the selected container.
             oNewContainer = oContainer.FindChildContainer(oNew.Label);
-            if (VulcanRTFuncs.Functions.Empty(oNewContainer))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oNewContainer)))
             {
                 oNewContainer = new IfcSpatialStructureElementContainer(nContainerCounter++, oContainer.GetChildClassName(), oNew.Label, this.oProject);
                 // The parent StrId is set before AddLevelItem, so the node lands under the
@@ -1102,11 +1102,11 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     {
         IfcSpatialStructureElementContainer oContainer = this.GetSelectedElementContainer();
 
-        if (VulcanRTFuncs.Functions.Empty(oContainer))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oContainer)))
         {
             return;
         }
-        IfcSpatialStructureElement oIfcElement = (IfcSpatialStructureElement)oContainer.ChildElements[0];
+        IfcSpatialStructureElement oIfcElement = (IfcSpatialStructureElement)__Usual.ToObject(oContainer.ChildElements[0]);
         if (Library.Functions.YesNoBox(Language.GetLang("LANG_DELETE"), Language.GetLang("LANG_CONFIRM_DELETE") + " " + oIfcElement.Name, this) == false)
         {
             return;
@@ -1121,7 +1121,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
             // Always index 0, because each successful delete removes that element from
             // ChildElements. The first failed delete ends the loop and leaves that element, the
             // rest, and the container node in place.
-            oIfcElement = (IfcSpatialStructureElement)oContainer.ChildElements[0];
+            oIfcElement = (IfcSpatialStructureElement)__Usual.ToObject(oContainer.ChildElements[0]);
 
             //Delete the object from ifc model
             if (oIfcW.DeleteIfcObject(oIfcElement))
@@ -1172,7 +1172,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
         // update corresponding level item
         oItem = this.GetSelectedLevelItem();
 
-        if (!VulcanRTFuncs.Functions.Empty(oItem) && VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+        if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)) && VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
         {
 
             oContainer = (IfcSpatialStructureElementContainer)oItem;
@@ -1207,7 +1207,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
         Array aRoomLevels = new __Array(new __Usual[0]);
 
         oItem = this.GetSelectedLevelItem();
-        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ABSTRACTROOMLEVEL") == false)
+        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ABSTRACTROOMLEVEL") == false)
         {
             Library.Functions.DebugOutput("ERROR: Not a room level - not adding");
             return;
@@ -1223,7 +1223,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
             oRLevel = (AbstractRoomLevel)oItem;
 
             // If we are selecting the room library we want to sync the whole project
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ROOMLEVELTOPITEM"))
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ROOMLEVELTOPITEM"))
             {
                 // For the top item the whole project is synced and every level's icon is
                 // refreshed.
@@ -1233,7 +1233,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
             else
             {
                 // Setup level list
-                VulcanRTFuncs.Functions.AAdd(aRoomLevels, oRLevel);
+                VulcanRTFuncs.Functions.AAdd(aRoomLevels, __Usual.op_Implicit(oRLevel));
 
                 // Get parent levels
                 oItem = oItem.Parent;
@@ -1241,10 +1241,10 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
                 // The walk stops at the first ancestor that isn't a ROOMLEVEL, so the top item is
                 // left out. UpdateIfcStatusForSelectedAndParentLevels walks ABSTRACTROOMLEVEL
                 // instead.
-                while (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ROOMLEVEL"))
+                while (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ROOMLEVEL"))
                 {
 
-                    VulcanRTFuncs.Functions.AAdd(aRoomLevels, oItem);
+                    VulcanRTFuncs.Functions.AAdd(aRoomLevels, __Usual.op_Implicit(oItem));
                     oItem = oItem.Parent;
                 }
 
@@ -1307,7 +1307,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
             }
             if (this.lShowIfcLevels)
             {
-                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
                 {
                     oMenu.AppendItem(1188);
                     oMenu.EnableItem(1188);
@@ -1315,7 +1315,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
                 }
                 else
                 {
-                    if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ABSTRACTROOMLEVEL"))
+                    if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ABSTRACTROOMLEVEL"))
                     {
                         oMenu.AppendItem(1306);
                         oMenu.EnableItem(1306);
@@ -1362,7 +1362,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
             nFuncNoAutoLevel = Library.Functions.FromDBToInt(((IUserPreferenceService)this.oProject.AppData).GetPreferenceValue("func_no_room_level_depth"));
             lChild = false;
 
-            aLevels = new __Array(new __Usual[] { oLevel });
+            aLevels = new __Array(new __Usual[] { __Usual.op_Implicit(oLevel) });
             oLevel.RecursiveGetChildrenLevelsOfType(aLevels, new __Symbol("ROOMLEVEL"));
 
             iLen = (int)VulcanRTFuncs.Functions.ALen(aLevels);
@@ -1398,7 +1398,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
                 for (i = 1; i <= iLen; i = i + 1)
                 {
                     VulcanRTFuncs.Functions.__InternalSend(aLevels[i - 1], "Load", (Usual)(object)null);
-                    this.UpdateLevelItem((LevelItem)aLevels[i - 1]);
+                    this.UpdateLevelItem((LevelItem)__Usual.ToObject(aLevels[i - 1]));
                 }
             }
         }
@@ -1412,7 +1412,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     public override void EditInline(params Usual[] a)
     {
         LevelItem oItem = (LevelItem)this.GetSelectedLevelItem();
-        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
         {
             this.IfcEditObject();
         }
@@ -1488,7 +1488,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
         LevelItem oSelectedItem = this.GetSelectedLevelItem();
 
         // Check selected nodes parents for type AbstractRoomLevel
-        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oSelectedItem, "ABSTRACTROOMLEVEL") == false)
+        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oSelectedItem), "ABSTRACTROOMLEVEL") == false)
         {
             return;
         }
@@ -1497,20 +1497,20 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
             AbstractRoomLevel oRLevel;
             Array aRoomLevels = new __Array(new __Usual[0]);
             oRLevel = (AbstractRoomLevel)oSelectedItem;
-            if (VulcanRTFuncs.Functions.Empty(oRLevel))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRLevel)))
             {
                 return;
             }
 
-            VulcanRTFuncs.Functions.AAdd(aRoomLevels, oRLevel);
+            VulcanRTFuncs.Functions.AAdd(aRoomLevels, __Usual.op_Implicit(oRLevel));
 
             // Get parent levels
             oSelectedItem = oRLevel.Parent;
 
             // ABSTRACTROOMLEVEL includes the top item, unlike the walk in IfcSync.
-            while (VulcanRTFuncs.Functions.IsInstanceOfUsual(oSelectedItem, "ABSTRACTROOMLEVEL"))
+            while (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oSelectedItem), "ABSTRACTROOMLEVEL"))
             {
-                VulcanRTFuncs.Functions.AAdd(aRoomLevels, oSelectedItem);
+                VulcanRTFuncs.Functions.AAdd(aRoomLevels, __Usual.op_Implicit(oSelectedItem));
                 oSelectedItem = oSelectedItem.Parent;
             }
 

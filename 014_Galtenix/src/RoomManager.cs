@@ -83,7 +83,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         else
         {
             Torvoza.Galtenix.Classes.AbstractRoom fromRoom = this.GetRoomToCopyEquipmentFrom(oListType);
-            if (VulcanRTFuncs.Functions.Empty(fromRoom))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(fromRoom)))
             {
                 result = false;
             }
@@ -237,7 +237,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         __Array aRooms;
         // Exactly one of oFromRoom and oToRoom is given by the two public entry points. The
         // missing side is asked for through a dialog.
-        if (VulcanRTFuncs.Functions.Empty(oToRoom))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oToRoom)))
         {
             aRooms = this.GetRoomsToCopyRFPTo(false);
             if (VulcanRTFuncs.Functions.Empty(aRooms))
@@ -247,12 +247,12 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         }
         else
         {
-            aRooms = new __Array(new __Usual[] { oToRoom });
+            aRooms = new __Array(new __Usual[] { __Usual.op_Implicit(oToRoom) });
         }
-        if (VulcanRTFuncs.Functions.Empty(oFromRoom))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oFromRoom)))
         {
             oFromRoom = this.GetRoomToCopyRFPFrom();
-            if (VulcanRTFuncs.Functions.Empty(oFromRoom))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oFromRoom)))
             {
                 return false;
             }
@@ -349,7 +349,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         bool result;
         Torvoza.Galtenix.Classes.Room roomToCopyRFPFrom = this.GetRoomToCopyRFPFrom();
         // A cancelled source choice still returns true, with nothing copied.
-        if (!VulcanRTFuncs.Functions.Empty(roomToCopyRFPFrom))
+        if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(roomToCopyRFPFrom)))
         {
             if (!Library.Functions.YesNoBox(Lang.GetLang("LANG_WARNING"), Lang.GetLang("LANG_CONFIRM_RFP_COPY"), oProject.ShellWindow))
             {
@@ -469,7 +469,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
             if (dialog.Result == 1)
             {
                 Torvoza.Galtenix.Classes.Room item = (Torvoza.Galtenix.Classes.Room)dialog.ChoosenItem;
-                if (!VulcanRTFuncs.Functions.Empty(item))
+                if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(item)))
                 {
                     oRoom.CopyRoomSurfaceTreatmentFrom(item.ID);
                 }
@@ -579,7 +579,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
             {
                 if ((oProject.User.EquipmentRights < 3) && Library.Functions.YesNoBox(Lang.GetLang("LANG_EQUIPMENT"), Lang.GetLang("LANG_EQUIPMENT_NOT_CREATED_FOR_ROOM_CREATE"), oProject.ShellWindow))
                 {
-                    this.CreateUniqueEquipment(oRoom, oProject.ShellWindow, oListType);
+                    this.CreateUniqueEquipment(__Usual.op_Implicit(oRoom), oProject.ShellWindow, oListType);
                     VulcanRTFuncs.Functions.Send(new __Usual[] { oProject.ShellWindow, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED") });
                 }
                 else
@@ -617,7 +617,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
                         // the same room keeps its state.
                         if (!window.Room.ID.Equals(oRoom.ID))
                         {
-                            window.FillDataSavingFirst(oRoom);
+                            window.FillDataSavingFirst(__Usual.op_Implicit(oRoom));
                             window.ListWindow = oListWindow;
                         }
                         // The early return skips the pointer reset below. The wait pointer was not
@@ -691,7 +691,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
             {
                 if (Library.Functions.YesNoBox(Lang.GetLang("LANG_RFP"), Lang.GetLang("LANG_RFP_NOT_CREATED_FOR_ROOM_CREATE"), oProject.ShellWindow))
                 {
-                    this.CreateUniqueRFP(oRoom, oProject.ShellWindow);
+                    this.CreateUniqueRFP(__Usual.op_Implicit(oRoom), oProject.ShellWindow);
                     VulcanRTFuncs.Functions.Send(new __Usual[] { oProject.ShellWindow, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED") });
                 }
                 else
@@ -812,12 +812,12 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
                 {
                     if (oItemIsStandardRoom)
                     {
-                        window = new StandardRoomSurfaceTreatmentWindow(new __Usual[] { oProject.ShellWindow, oProject });
+                        window = new StandardRoomSurfaceTreatmentWindow(new __Usual[] { oProject.ShellWindow, __Usual.op_Implicit(oProject) });
                         window.ListWindow = oListWindow;
                     }
                     else
                     {
-                        window = new RoomSurfaceTreatmentWindow(new __Usual[] { oProject.ShellWindow, oProject });
+                        window = new RoomSurfaceTreatmentWindow(new __Usual[] { oProject.ShellWindow, __Usual.op_Implicit(oProject) });
                         window.ListWindow = oListWindow;
                     }
                     // A failed load destroys the new window.
@@ -1028,7 +1028,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         else
         {
             Torvoza.Galtenix.Classes.Room room = this.GetRoomToCopyRFPFrom();
-            if (VulcanRTFuncs.Functions.Empty(room))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(room)))
             {
                 result = false;
             }
@@ -1432,7 +1432,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
     [ClipperCallingConvention(new string[] { })]
     public override Torvoza.Galtenix.Classes.SearchViewWindowResult GetAdvancedSearch(params __Usual[] aArgs)
     {
-        RoomSearchViewWindow window = new RoomSearchViewWindow(new __Usual[] { oProject.ShellWindow, oProject });
+        RoomSearchViewWindow window = new RoomSearchViewWindow(new __Usual[] { oProject.ShellWindow, __Usual.op_Implicit(oProject) });
         window.Show(3);
         return ((window.Result == 1) ? window.SearchBuilderResult : null);
     }
@@ -1541,14 +1541,14 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
 
     public override __Array GetZones(string cType)
     {
-        Torvoza.Galtenix.Classes.ZoneFactory factory = new Torvoza.Galtenix.Classes.ZoneFactory(new __Usual[] { this.oProject });
+        Torvoza.Galtenix.Classes.ZoneFactory factory = new Torvoza.Galtenix.Classes.ZoneFactory(new __Usual[] { __Usual.op_Implicit(this.oProject) });
         __Array array = new __Array(new __Usual[0]);
         Vo.Library.SQLQuery query = new Vo.Library.SQLQuery(base.oProject.Connection, "SELECT * FROM zone WHERE zone_type=? ORDER BY name", new __Array(new __Usual[] { cType }), false);
         // One Zone is built per row, in name order, and Skip moves to the next row.
         while (!query.EOF)
         {
             Torvoza.Galtenix.Classes.Zone zone = (Torvoza.Galtenix.Classes.Zone)factory.Create(query, base.oProject);
-            VulcanRTFuncs.Functions.AAdd(array, zone);
+            VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(zone));
             query.Skip(1);
         }
         query.Close();
@@ -1563,14 +1563,14 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
     [ClipperCallingConvention(new string[] { })]
     public override __Array GetZoneTypes(params __Usual[] aArgs)
     {
-        Torvoza.Galtenix.Classes.ZoneTypeFactory factory = new Torvoza.Galtenix.Classes.ZoneTypeFactory(new __Usual[] { this.oProject });
+        Torvoza.Galtenix.Classes.ZoneTypeFactory factory = new Torvoza.Galtenix.Classes.ZoneTypeFactory(new __Usual[] { __Usual.op_Implicit(this.oProject) });
         __Array array = new __Array(new __Usual[0]);
         // The factory supplies its own query text, and no parameters are bound.
         Vo.Library.SQLQuery query = new Vo.Library.SQLQuery(base.oProject.Connection, factory.Query, null, false);
         while (!query.EOF)
         {
             Torvoza.Galtenix.Classes.ZoneType voItem = (Torvoza.Galtenix.Classes.ZoneType)factory.Create(query, base.oProject);
-            VulcanRTFuncs.Functions.AAdd(array, voItem);
+            VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(voItem));
             query.Skip(1);
         }
         query.Close();
@@ -1586,7 +1586,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         // project's filters therefore leaves oLastUsedRfpViewFilter unset.
         if (!VulcanRTFuncs.Functions.Empty(cViewFilterName) && (VulcanRTFuncs.Functions.AScan(new __Usual[] { oProject.RfpViewFilterNames, new ViewFilterNameCodeblock(cViewFilterName) }) != 0))
         {
-            this.oLastUsedRfpViewFilter = new RfpViewFilter(new __Usual[] { oProject });
+            this.oLastUsedRfpViewFilter = new RfpViewFilter(new __Usual[] { __Usual.op_Implicit(oProject) });
             this.oLastUsedRfpViewFilter.SetViewType(cViewFilterName);
         }
     }
@@ -1598,7 +1598,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         // leave oDefaultRfpView unchanged.
         if (query.Success && (query.RowCount == 1))
         {
-            this.oDefaultRfpView = new RfpViewFilter(new __Usual[] { oProject });
+            this.oDefaultRfpView = new RfpViewFilter(new __Usual[] { __Usual.op_Implicit(oProject) });
             this.oDefaultRfpView.SetViewType((string)query.FieldGet(1));
         }
         query.Close();
@@ -1698,11 +1698,11 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
             // type ID as a suffix.
             if (VulcanRTFuncs.Functions.IsInstanceOf(oRoom, "STANDARDROOM"))
             {
-                new LogViewWindowItem(new __Usual[] { oProject.ShellWindow, oProject, "ENUM_LOG_VIEW_TYPE_STANDARD_ROOM", oRoom, "ENUM_LOG_VIEW_SUB_TYPE_EQUIPMENT" + oListType.Id }).Show(new __Usual[0]);
+                new LogViewWindowItem(new __Usual[] { oProject.ShellWindow, __Usual.op_Implicit(oProject), "ENUM_LOG_VIEW_TYPE_STANDARD_ROOM", __Usual.op_Implicit(oRoom), "ENUM_LOG_VIEW_SUB_TYPE_EQUIPMENT" + oListType.Id }).Show(new __Usual[0]);
             }
             else
             {
-                new LogViewWindowItem(new __Usual[] { oProject.ShellWindow, oProject, "ENUM_LOG_VIEW_TYPE_ROOM", oRoom, "ENUM_LOG_VIEW_SUB_TYPE_EQUIPMENT" + oListType.Id }).Show(new __Usual[0]);
+                new LogViewWindowItem(new __Usual[] { oProject.ShellWindow, __Usual.op_Implicit(oProject), "ENUM_LOG_VIEW_TYPE_ROOM", __Usual.op_Implicit(oRoom), "ENUM_LOG_VIEW_SUB_TYPE_EQUIPMENT" + oListType.Id }).Show(new __Usual[0]);
             }
         }
     }
@@ -1727,11 +1727,11 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         {
             if (VulcanRTFuncs.Functions.IsInstanceOf(oRoom, "STANDARDROOM"))
             {
-                new LogViewWindowItem(new __Usual[] { oProject.ShellWindow, oProject, "ENUM_LOG_VIEW_TYPE_STANDARD_ROOM", oRoom, "ENUM_LOG_VIEW_SUB_TYPE_RFP" }).Show(new __Usual[0]);
+                new LogViewWindowItem(new __Usual[] { oProject.ShellWindow, __Usual.op_Implicit(oProject), "ENUM_LOG_VIEW_TYPE_STANDARD_ROOM", __Usual.op_Implicit(oRoom), "ENUM_LOG_VIEW_SUB_TYPE_RFP" }).Show(new __Usual[0]);
             }
             else
             {
-                new LogViewWindowItem(new __Usual[] { oProject.ShellWindow, oProject, "ENUM_LOG_VIEW_TYPE_ROOM", oRoom, "ENUM_LOG_VIEW_SUB_TYPE_RFP" }).Show(new __Usual[0]);
+                new LogViewWindowItem(new __Usual[] { oProject.ShellWindow, __Usual.op_Implicit(oProject), "ENUM_LOG_VIEW_TYPE_ROOM", __Usual.op_Implicit(oRoom), "ENUM_LOG_VIEW_SUB_TYPE_RFP" }).Show(new __Usual[0]);
             }
         }
     }
@@ -1742,11 +1742,11 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         {
             if (VulcanRTFuncs.Functions.IsInstanceOf(oRoom, "STANDARDROOM"))
             {
-                new LogViewWindowItem(new __Usual[] { oProject.ShellWindow, oProject, "ENUM_LOG_VIEW_TYPE_STANDARD_ROOM", oRoom }).Show(new __Usual[0]);
+                new LogViewWindowItem(new __Usual[] { oProject.ShellWindow, __Usual.op_Implicit(oProject), "ENUM_LOG_VIEW_TYPE_STANDARD_ROOM", __Usual.op_Implicit(oRoom) }).Show(new __Usual[0]);
             }
             else
             {
-                new LogViewWindowItem(new __Usual[] { oProject.ShellWindow, oProject, "ENUM_LOG_VIEW_TYPE_ROOM", oRoom }).Show(new __Usual[0]);
+                new LogViewWindowItem(new __Usual[] { oProject.ShellWindow, __Usual.op_Implicit(oProject), "ENUM_LOG_VIEW_TYPE_ROOM", __Usual.op_Implicit(oRoom) }).Show(new __Usual[0]);
             }
         }
     }
@@ -1757,11 +1757,11 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         {
             if (VulcanRTFuncs.Functions.IsInstanceOf(oRoom, "STANDARDROOM"))
             {
-                new LogViewWindowItem(new __Usual[] { oProject.ShellWindow, oProject, "ENUM_LOG_VIEW_TYPE_STANDARD_ROOM", oRoom, "ENUM_LOG_VIEW_SUB_TYPE_RST" }).Show(new __Usual[0]);
+                new LogViewWindowItem(new __Usual[] { oProject.ShellWindow, __Usual.op_Implicit(oProject), "ENUM_LOG_VIEW_TYPE_STANDARD_ROOM", __Usual.op_Implicit(oRoom), "ENUM_LOG_VIEW_SUB_TYPE_RST" }).Show(new __Usual[0]);
             }
             else
             {
-                new LogViewWindowItem(new __Usual[] { oProject.ShellWindow, oProject, "ENUM_LOG_VIEW_TYPE_ROOM", oRoom, "ENUM_LOG_VIEW_SUB_TYPE_RST" }).Show(new __Usual[0]);
+                new LogViewWindowItem(new __Usual[] { oProject.ShellWindow, __Usual.op_Implicit(oProject), "ENUM_LOG_VIEW_TYPE_ROOM", __Usual.op_Implicit(oRoom), "ENUM_LOG_VIEW_SUB_TYPE_RST" }).Show(new __Usual[0]);
             }
         }
     }

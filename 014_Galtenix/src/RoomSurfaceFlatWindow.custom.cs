@@ -185,7 +185,7 @@ public partial class RoomSurfaceFlatWindow
             Boolean lEditable = false;
 
             // Only Room carries IsMarked; other room kinds count as not marked here.
-            if (Functions.IsInstanceOfUsual(oRoom, "ROOM"))
+            if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oRoom), "ROOM"))
             {
                 lEditable = ((Room)oRoom).IsMarked;
             };

@@ -37,7 +37,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
     standardRoom = (StandardRoom) ((DBRecordListWindowCommon) this.oStdRoomListWindow).GetSelectedDBRecord(new Vulcan.__Usual[0]);
     // Opens the quantity window only when a standard room is selected and it has an equipment type
     // above zero for the requested list type. Otherwise the call does nothing.
-    if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual) standardRoom) && standardRoom.EquipmentTypeFor(oListType) > 0) {
+    if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(standardRoom)) && standardRoom.EquipmentTypeFor(oListType) > 0) {
       roomManager.OpenRoomArticleQuantityWindow((AbstractRoom) standardRoom, (ListWindowCommon) this.oStdRoomListWindow, oListType, false);
     }
   }
@@ -236,7 +236,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
     if (flag2) {
       // Search results are not loaded through the base class. The room list loads them directly
       // and oItem is cleared, so the window does not hold the search result as its current item.
-      if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual) searchViewWindowResult)) {
+      if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(searchViewWindowResult))) {
         flag = base.Load(new Vulcan.__Usual[] {_oItem, _lForceReload});
       } else {
         // The second argument must be a logical value here, because it is cast straight to bool

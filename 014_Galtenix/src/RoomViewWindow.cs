@@ -66,7 +66,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
             // o is set only for rooms and level items. For a spatial container, the child elements
             // and their IFC objects go out as two parallel arrays. An empty selection sends null
             // for both.
-            if(Functions.IsInstanceOfUsual((o),"IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+            if(Functions.IsInstanceOfUsual((__Usual.op_Implicit(o)),"IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
             {
                 IfcSpatialStructureElementContainer oCont=(IfcSpatialStructureElementContainer)o;
                 Array aChildren = new Array(new Usual[] { });
@@ -75,13 +75,13 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 		        // element 0.
 		        for(int nI=1; nI<=checked((int)Functions.ALen(oCont.ChildElements));nI++)
 		        {
-			        Functions.AAdd((aChildren),(((IfcObject)(IfcSpatialStructureElement)oCont.ChildElements[checked((int)(unchecked((nI)-(1))))]).IfcObject));
+			        Functions.AAdd((aChildren),(((IfcObject)(IfcSpatialStructureElement)__Usual.ToObject(oCont.ChildElements[checked((int)(unchecked((nI)-(1))))])).IfcObject));
 		        }
                 SelectedObjectsChanged(oCont.ChildElements, aChildren, this, Color.Empty);
             }
             else
             {
-                SelectedObjectsChanged((Functions.Empty((o))?null:new Array(new Usual[] {(o)})), (Functions.Empty((oIfcObject))?null:new Array(new Usual[] {(oIfcObject)})), this, Color.Empty);
+                SelectedObjectsChanged((Functions.Empty((__Usual.op_Implicit(o)))?null:new Array(new Usual[] {(__Usual.op_Implicit(o))})), (Functions.Empty((oIfcObject))?null:new Array(new Usual[] {(oIfcObject)})), this, Color.Empty);
             }
         }
 	}
@@ -132,10 +132,10 @@ public class RoomViewWindow : SplitWindowWithIfcPane
             int nLenSpaces=aIfcSpaces.Count;
             for(int nI=1;nI<=nLenSpaces;nI++)
             {
-                IfcSpace oSpace=(IfcSpace)(aIfcSpaces[checked((int)(unchecked((nI)-(1))))]);
-                if(!Functions.Empty((oSpace.Room)))
+                IfcSpace oSpace=(IfcSpace)__Usual.ToObject((aIfcSpaces[checked((int)(unchecked((nI)-(1))))]));
+                if(!Functions.Empty((__Usual.op_Implicit(oSpace.Room))))
                 {
-                    aSpaces.Add((oSpace));
+                    aSpaces.Add((__Usual.op_Implicit(oSpace)));
                 }
             }
         }
@@ -185,7 +185,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 
         IfcEquipmentCheckResultWindow oWindow;
 
-        ModalProgressDialog oProgress=new ModalProgressDialog(this,Language.GetLang("LANG_PLEASE_WAIT"));
+        ModalProgressDialog oProgress=new ModalProgressDialog(__Usual.op_Implicit(this),Language.GetLang("LANG_PLEASE_WAIT"));
         oProgress.Show(3);
         oProgress.ReportProgress(0,"Querying...");
 
@@ -203,7 +203,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
             aObjects=new Array(new Usual[] { });
             this.GetSpacesForIfcObject((IfcObject)oLevelItem.IfcObject,aObjects);
         }
-        else if(Functions.IsInstanceOfUsual((oLevelItem),"ROOMLEVELTOPITEM"))
+        else if(Functions.IsInstanceOfUsual((__Usual.op_Implicit(oLevelItem)),"ROOMLEVELTOPITEM"))
         {
             Array aObjectsPerProject=oRoomTreeTab.RoomLevelTreeWindow.IfcProjects;
             uint nLenProjects=Functions.ALen(aObjectsPerProject);
@@ -231,14 +231,14 @@ public class RoomViewWindow : SplitWindowWithIfcPane
             
             if(Functions.IsInstanceOfUsual(aObjects[checked((int)(unchecked((nO)-(1))))],"IFCSPACE"))
             {
-                Room oRoom=((IfcSpace)(aObjects[checked((int)(unchecked((nO)-(1))))])).Room;
-                if(!Functions.Empty((oRoom)))
+                Room oRoom=((IfcSpace)__Usual.ToObject((aObjects[checked((int)(unchecked((nO)-(1))))]))).Room;
+                if(!Functions.Empty((__Usual.op_Implicit(oRoom))))
                     aIfcObjects=Library.Functions.ArrayMerge((aIfcObjects),(oIfcRoomReader.CheckEquipment(oRoom)));
 			}
 			else if(Functions.IsInstanceOfUsual(aObjects[checked((int)(unchecked((nO)-(1))))],"ROOM"))
             {
-                Room oRoom= (Room)(aObjects[checked((int)(unchecked((nO)-(1))))]);
-                if(!Functions.Empty((oRoom.IfcSpace)))
+                Room oRoom= (Room)__Usual.ToObject((aObjects[checked((int)(unchecked((nO)-(1))))]));
+                if(!Functions.Empty((__Usual.op_Implicit(oRoom.IfcSpace))))
                     aIfcObjects=Library.Functions.ArrayMerge((aIfcObjects),(oIfcRoomReader.CheckEquipment(oRoom)));
             }
         }
@@ -280,7 +280,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
             this.oRoomTreeTab.ClearSearchLevel(false);
 
             this.oRoomViewTabWindow.QueryClose() ;
-            this.oRoomViewTabWindow.Load(new Usual[]{(oLI),(true)}) ;
+            this.oRoomViewTabWindow.Load(new Usual[]{(__Usual.op_Implicit(oLI)),(true)}) ;
 
 			// Checked again after Load. Focus, selection and status reset run only while both
 			// parts are still present.
@@ -288,14 +288,14 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 			{
 				this.oRoomTreeTab.SetFocus() ;
 
-				if(Functions.IsInstanceOfUsual((oLI),"IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+				if(Functions.IsInstanceOfUsual((__Usual.op_Implicit(oLI)),"IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
 				{
 					IfcSpatialStructureElementContainer oSpc=(IfcSpatialStructureElementContainer)(oLI);
 					Array aObjects=new Array(new Usual[] { });
 					for(int nI=1; nI<=checked((int)Functions.ALen(oSpc.ChildElements));nI++)
 					{
-						IfcSpatialStructureElement oChild=(IfcSpatialStructureElement)(oSpc.ChildElements[checked((int)(unchecked((nI)-(1))))]);
-						if(!Functions.Empty((oChild)))
+						IfcSpatialStructureElement oChild=(IfcSpatialStructureElement)__Usual.ToObject((oSpc.ChildElements[checked((int)(unchecked((nI)-(1))))]));
+						if(!Functions.Empty((__Usual.op_Implicit(oChild))))
                         {
 							Functions.AAdd((aObjects),(((IfcObject)oChild).IfcObject));
 						}
@@ -308,12 +308,12 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 					// Color.Empty.
 					System.Drawing.Color oCol=System.Drawing.Color.Empty;
 
-					if(Functions.IsInstanceOfUsual((oLI),"ROOMLEVEL"))
+					if(Functions.IsInstanceOfUsual((__Usual.op_Implicit(oLI)),"ROOMLEVEL"))
 					{
 						oCol=((RoomLevel)(oLI)).GetSystemDrawingColor();
 					}
 
-					this.SelectedObjectsChanged(new Array(new Usual[]{(oLI)}),(Functions.Empty((oLI.IfcObject))?(null):(new Array(new Usual[]{(oLI.IfcObject)}) )),this,oCol);
+					this.SelectedObjectsChanged(new Array(new Usual[]{(__Usual.op_Implicit(oLI))}),(Functions.Empty((oLI.IfcObject))?(null):(new Array(new Usual[]{(oLI.IfcObject)}) )),this,oCol);
 				}
 
 				if (!Functions.Empty(this.StatusBar))
@@ -340,9 +340,9 @@ public class RoomViewWindow : SplitWindowWithIfcPane
             if (this.aObjectsSelected.Length == 1)
             {
                 DBItem oSelectedItem = ((DBItem)(aObjectsSelected[0]));
-                if (Functions.IsInstanceOfUsual((oSelectedItem),"ROOM")
-                    || Functions.IsInstanceOfUsual((oSelectedItem),"ROOMLEVEL")
-                    || Functions.IsInstanceOfUsual((oSelectedItem),"ROOMLEVELTOPITEM")
+                if (Functions.IsInstanceOfUsual((__Usual.op_Implicit(oSelectedItem)),"ROOM")
+                    || Functions.IsInstanceOfUsual((__Usual.op_Implicit(oSelectedItem)),"ROOMLEVEL")
+                    || Functions.IsInstanceOfUsual((__Usual.op_Implicit(oSelectedItem)),"ROOMLEVELTOPITEM")
                    )
                     return true;
                 else
@@ -356,7 +356,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 	{
 		this.oRoomViewTabWindow.QueryClose() ;
 		this.oRoomTreeTab.AddSearchLevel(oRes) ;
-		this.oRoomViewTabWindow.Load(new Usual[]{(oRes),(true)}) ;
+		this.oRoomViewTabWindow.Load(new Usual[]{(__Usual.op_Implicit(oRes)),(true)}) ;
 		this.oRoomViewTabWindow.SetFocus() ;
 	}
 
@@ -394,7 +394,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 		{
 			for (int nI=1;nI<=checked((int)Functions.ALen(aIfcArticles));nI++)
 			{
-				IfcRoomArticleOccurrence oArticle=((IfcRoomArticleOccurrence)(aIfcArticles[checked((int)(unchecked((nI)-(1))))]));
+				IfcRoomArticleOccurrence oArticle=((IfcRoomArticleOccurrence)__Usual.ToObject((aIfcArticles[checked((int)(unchecked((nI)-(1))))])));
 				for(int nJ=1;nJ<=checked((int)Functions.ALen(oArticle.IfcElements));nJ++)
 				{
 					Functions.AAdd((aElements),(oArticle.IfcElements[checked((int)(unchecked((nJ)-(1))))]));
@@ -413,7 +413,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 		if(Library.Functions.YesNoWarningBox(Language.GetLang("LANG_REMOVE_ROOM_FROM_ZONE"),Language.GetLang("LANG_REMOVE_ROOM_FROM_ZONE")+"?",this))
         {
             oZone.RemoveRoom(oStdRoom);
-			this.oRoomViewTabWindow.Load(new Usual[]{(oZone),(true)}) ;
+			this.oRoomViewTabWindow.Load(new Usual[]{(__Usual.op_Implicit(oZone)),(true)}) ;
 		}
 	}
     public override void SelectedObjectsChanged(Array aObjectsSelected, Array aIfcObjectsSelected, object oSource, System.Drawing.Color oSelectionColor)
@@ -438,7 +438,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
                 if (Functions.ALen(aObjectsSelected) != 0)
                 {
                     Usual oSelected = __Usual._NIL;
-                    oSelected = ((DBItem)(aObjectsSelected[0]));
+                    oSelected = ((DBItem)__Usual.ToObject((aObjectsSelected[0])));
                     if (Functions.IsInstanceOfUsual(oSelected, "IFCPROJECT")
                         || Functions.IsInstanceOfUsual(oSelected, "IFCSITE")
                         || Functions.IsInstanceOfUsual(oSelected, "IFCBUILDING")
@@ -514,7 +514,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 
                 if (nPos > 0)
                 {
-                    IfcSpace oFoundSpace=(IfcSpace)(aSpaces[checked((int)(unchecked((nPos)-(1))))]);
+                    IfcSpace oFoundSpace=(IfcSpace)__Usual.ToObject((aSpaces[checked((int)(unchecked((nPos)-(1))))]));
                     // Highlight returns false when the list does not show the space itself. The
                     // space's room is tried next.
                     if(!this.oRoomViewTabWindow.RoomListWindow.Highlight(oFoundSpace))
@@ -600,7 +600,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 		{
 			if(Functions.IsInstanceOfUsual(aRoomsOrSpaces[checked((int)(unchecked((nI)-(1))))],"ROOM") ) 
 			{
-				Room oCurRoom=((Room)(aRoomsOrSpaces[checked((int)(unchecked((nI)-(1))))])) ;
+				Room oCurRoom=((Room)__Usual.ToObject((aRoomsOrSpaces[checked((int)(unchecked((nI)-(1))))]))) ;
 				if(oCurRoom.IsMarked)
 				{
 					continue;
@@ -766,9 +766,9 @@ public class RoomViewWindow : SplitWindowWithIfcPane
             if (this.aObjectsSelected.Length == 1)
             {
                 DBItem oSelectedItem = ((DBItem)(aObjectsSelected[0]));
-                if (Functions.IsInstanceOfUsual((oSelectedItem), "ROOM")
-                    || Functions.IsInstanceOfUsual((oSelectedItem), "ROOMLEVEL")
-                    || Functions.IsInstanceOfUsual((oSelectedItem), "ROOMLEVELTOPITEM")
+                if (Functions.IsInstanceOfUsual((__Usual.op_Implicit(oSelectedItem)), "ROOM")
+                    || Functions.IsInstanceOfUsual((__Usual.op_Implicit(oSelectedItem)), "ROOMLEVEL")
+                    || Functions.IsInstanceOfUsual((__Usual.op_Implicit(oSelectedItem)), "ROOMLEVELTOPITEM")
                    )
                     this.UploadImageFromIfcViewer(oSelectedItem);
             }
@@ -783,11 +783,11 @@ public class RoomViewWindow : SplitWindowWithIfcPane
         string sFilename="";
 
         // A top item has no ID of its own, so the project number is used as the image key.
-        if (Functions.IsInstanceOfUsual((oSelectedItem), "ROOM"))
+        if (Functions.IsInstanceOfUsual((__Usual.op_Implicit(oSelectedItem)), "ROOM"))
             nId = ((Room)oSelectedItem).ID;
-        else if (Functions.IsInstanceOfUsual((oSelectedItem), "ROOMLEVEL"))
+        else if (Functions.IsInstanceOfUsual((__Usual.op_Implicit(oSelectedItem)), "ROOMLEVEL"))
             nId = ((RoomLevel)oSelectedItem).ID;
-        else if (Functions.IsInstanceOfUsual((oSelectedItem), "ROOMLEVELTOPITEM"))
+        else if (Functions.IsInstanceOfUsual((__Usual.op_Implicit(oSelectedItem)), "ROOMLEVELTOPITEM"))
             nId = ((RoomLevelTopItem)oSelectedItem).Project.Number;
         else
         {

@@ -34,7 +34,7 @@ public partial class StandardRoomSurfaceFlatWindow : SurfaceTreatmentFlatWindow
         // Button flags must be set before base.Load draws the rows.
         if (!base.Load(oItem, lSavingFirst)) { return false; };
         // An empty room after loading ends the load as failed.
-        if (Functions.Empty(oRoom)) { return false; };
+        if (Functions.Empty(__Usual.op_Implicit(oRoom))) { return false; };
         Caption = Language.GetLang("LANG_ROOM_SURFACE_TREATMENT") + " - " + oRoom.RoomFunctionNumber;
         UpdateInfo(oRoom);
         
@@ -61,7 +61,7 @@ public partial class StandardRoomSurfaceFlatWindow : SurfaceTreatmentFlatWindow
     {
         // The progress dialog stays up during the save, since saving a standard room updates
         // dependent data.
-        ProgressDialog oPD = new ProgressDialog(this, 300, 100);
+        ProgressDialog oPD = new ProgressDialog(__Usual.op_Implicit(this), 300, 100);
         oPD.AppendProgress(Language.GetLang("LANG_WAIT_WHILE_UPDATETIN_STD_RST"));
         oPD.Pointer = new Pointer(5);
         oPD.Show(3);

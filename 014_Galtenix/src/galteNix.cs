@@ -12,7 +12,7 @@ public class ArticleFlagRightsWindow : ListWindow {
         // checked, the user's existing rows in the map are left as they are.
         if (checkedCount != 0u) {
             Vulcan.__Usual[] countArgs = new Vulcan.__Usual[5];
-            countArgs[0] = (Vulcan.__Usual)oProject.Connection;
+            countArgs[0] = Vulcan.__Usual.op_Implicit(oProject.Connection);
             countArgs[1] = (Vulcan.__Usual)"SELECT count(*) FROM user_article_flag_map WHERE username=?";
             Vulcan.__Usual[] countParams = new Vulcan.__Usual[1];
             countParams[0] = (Vulcan.__Usual)oUser.UserName;
@@ -27,7 +27,7 @@ public class ArticleFlagRightsWindow : ListWindow {
             // shows there is nothing to remove.
             if (existingCount != 0u) {
                 Vulcan.__Usual[] deleteArgs = new Vulcan.__Usual[5];
-                deleteArgs[0] = (Vulcan.__Usual)oProject.Connection;
+                deleteArgs[0] = Vulcan.__Usual.op_Implicit(oProject.Connection);
                 deleteArgs[1] = (Vulcan.__Usual)"DELETE FROM user_article_flag_map WHERE username = ?";
                 Vulcan.__Usual[] deleteParams = new Vulcan.__Usual[1];
                 deleteParams[0] = (Vulcan.__Usual)oUser.UserName;
@@ -46,7 +46,7 @@ public class ArticleFlagRightsWindow : ListWindow {
             for (uint index = 1u; index <= checkedCount; index++) {
                 item = (Vulcan.VO.ListViewItem)Vulcan.__Usual.ToObject(checkedItems.__GetElement((int)index - 1));
                 Vulcan.__Usual[] insertArgs = new Vulcan.__Usual[5];
-                insertArgs[0] = (Vulcan.__Usual)oProject.Connection;
+                insertArgs[0] = Vulcan.__Usual.op_Implicit(oProject.Connection);
                 // There is no column list, so the parameter order must match the table's column
                 // order: username first, then the flag number.
                 insertArgs[1] = (Vulcan.__Usual)"INSERT INTO user_article_flag_map VALUES (?,?)";
@@ -76,7 +76,7 @@ public class ProjectRightsWindow : ListWindow {
         // checked, the user's existing rows in the map are left as they are.
         if (checkedCount != 0u) {
             Vulcan.__Usual[] countArgs = new Vulcan.__Usual[5];
-            countArgs[0] = (Vulcan.__Usual)oProject.Connection;
+            countArgs[0] = Vulcan.__Usual.op_Implicit(oProject.Connection);
             countArgs[1] = (Vulcan.__Usual)"SELECT count(*) FROM user_project_map WHERE username = ?";
             Vulcan.__Usual[] countParams = new Vulcan.__Usual[1];
             countParams[0] = (Vulcan.__Usual)oUser.UserName;
@@ -91,7 +91,7 @@ public class ProjectRightsWindow : ListWindow {
             // shows there is nothing to remove.
             if (existingCount != 0u) {
                 Vulcan.__Usual[] deleteArgs = new Vulcan.__Usual[5];
-                deleteArgs[0] = (Vulcan.__Usual)oProject.Connection;
+                deleteArgs[0] = Vulcan.__Usual.op_Implicit(oProject.Connection);
                 deleteArgs[1] = (Vulcan.__Usual)"DELETE FROM user_project_map WHERE username = ?";
                 Vulcan.__Usual[] deleteParams = new Vulcan.__Usual[1];
                 deleteParams[0] = (Vulcan.__Usual)oUser.UserName;
@@ -108,7 +108,7 @@ public class ProjectRightsWindow : ListWindow {
             for (uint index = 1u; index <= checkedCount; index++) {
                 item = (Vulcan.VO.ListViewItem)Vulcan.__Usual.ToObject(checkedItems.__GetElement((int)index - 1));
                 Vulcan.__Usual[] insertArgs = new Vulcan.__Usual[5];
-                insertArgs[0] = (Vulcan.__Usual)oProject.Connection;
+                insertArgs[0] = Vulcan.__Usual.op_Implicit(oProject.Connection);
                 // There is no column list, so the parameter order must match the table's column
                 // order: username first, then the project ID.
                 insertArgs[1] = (Vulcan.__Usual)"INSERT INTO user_project_map VALUES (?,?)";
@@ -198,7 +198,7 @@ public class TdbContractRights : ListWindow {
         // even when no item is checked, so an empty check list removes every contract row for the
         // user.
         Vulcan.__Usual[] countArgs = new Vulcan.__Usual[5];
-        countArgs[0] = (Vulcan.__Usual)oProject.Connection;
+        countArgs[0] = Vulcan.__Usual.op_Implicit(oProject.Connection);
         countArgs[1] = (Vulcan.__Usual)"SELECT count(*) FROM tdb_contract_user_map WHERE username = ?";
         Vulcan.__Usual[] countParams = new Vulcan.__Usual[1];
         countParams[0] = (Vulcan.__Usual)oUser.UserName;
@@ -213,7 +213,7 @@ public class TdbContractRights : ListWindow {
         // is nothing to remove.
         if (existingCount != 0u) {
             Vulcan.__Usual[] deleteArgs = new Vulcan.__Usual[5];
-            deleteArgs[0] = (Vulcan.__Usual)oProject.Connection;
+            deleteArgs[0] = Vulcan.__Usual.op_Implicit(oProject.Connection);
             deleteArgs[1] = (Vulcan.__Usual)"DELETE FROM tdb_contract_user_map WHERE username = ?";
             Vulcan.__Usual[] deleteParams = new Vulcan.__Usual[1];
             deleteParams[0] = (Vulcan.__Usual)oUser.UserName;
@@ -229,7 +229,7 @@ public class TdbContractRights : ListWindow {
             for (uint index = 1u; index <= checkedCount; index++) {
                 item = (Vulcan.VO.ListViewItem)Vulcan.__Usual.ToObject(checkedItems.__GetElement((int)index - 1));
                 Vulcan.__Usual[] insertArgs = new Vulcan.__Usual[5];
-                insertArgs[0] = (Vulcan.__Usual)oProject.Connection;
+                insertArgs[0] = Vulcan.__Usual.op_Implicit(oProject.Connection);
                 // The columns are named here, so the parameter order follows this list rather than
                 // the table's own column order.
                 insertArgs[1] = (Vulcan.__Usual)"INSERT INTO tdb_contract_user_map(project_id, contract_no, username) VALUES (?,?,?)";

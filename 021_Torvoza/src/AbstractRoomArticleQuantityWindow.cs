@@ -95,7 +95,7 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
         // Any unsaved edits are saved or discarded before splitting, because the splits run
         // straight against the database and FillData below rebuilds the list. If the user cancels,
         // the split still goes ahead.
-        FillDataSavingFirst(oItem);
+        FillDataSavingFirst(__Usual.op_Implicit(oItem));
 
         int nCount = (int)VulcanRTFuncs.Functions.ALen(records);
         for (int i = 1; i <= nCount; i++)
@@ -378,7 +378,7 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
     public virtual void _CopyFromRoom(params __Usual[] a)
     {
         // The list is rebuilt and a change message is sent only when the copy reports success.
-        if (oRoomManager.CopyEquipmentFrom(new __Array(new __Usual[] { oItem }), this, oListType))
+        if (oRoomManager.CopyEquipmentFrom(new __Array(new __Usual[] { __Usual.op_Implicit(oItem) }), this, oListType))
         {
             this.FillData(oItem);
             Messenger.GlobalMessenger.Publish(new CurrentRoomCoreChanged((AbstractRoom)oItem));

@@ -49,11 +49,11 @@ using Languages;
 
 			oArticleOccurrence = (AbstractRoomArticleOccurrence)oListWindow.GetSelectedDBRecord();
 
-			if (!Functions.Empty((object)oArticleOccurrence))
+			if (!Functions.Empty(__Usual.op_Implicit((object)oArticleOccurrence)))
 			{
 				// Only plain room occurrences open through their occurrence; every other subtype
 				// opens its article directly.
-				if (Functions.IsInstanceOfUsual(oArticleOccurrence, "ROOMARTICLEOCCURRENCE"))
+				if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oArticleOccurrence), "ROOMARTICLEOCCURRENCE"))
 				{
 					oArticleManager.OpenArticleFromOccurrence((RoomArticleOccurrence)oArticleOccurrence, oListWindow);
 				}
@@ -165,14 +165,14 @@ oMenu = default(__Usual);
 			oArticleOccurrence = (ArticleOccurrence)oListWindow.GetSelectedDBRecord();
 			// With nothing selected, both items are disabled and the method stops before reading
 			// the selected record's fields.
-			if (Functions.Empty((object)oArticleOccurrence))        
+			if (Functions.Empty(__Usual.op_Implicit((object)oArticleOccurrence)))        
 			{
 				Functions.__InternalSend(oMenu, "DisableItem", new __Usual[] { (__Usual)1387 });
 				Functions.__InternalSend(oMenu, "DisableItem", new __Usual[] { (__Usual)1069 });
 				return __Usual.op_Implicit((object)null);
 			}
 			
-			if (Functions.Empty((object)oArticleOccurrence.ListType))
+			if (Functions.Empty(__Usual.op_Implicit((object)oArticleOccurrence.ListType)))
 			{
 				Functions.__InternalSend(oMenu, "DisableItem", new __Usual[] { (__Usual)1387 });
 			}
@@ -180,7 +180,7 @@ oMenu = default(__Usual);
 			{
 				Functions.__InternalSend(oMenu, "EnableItem", new __Usual[] { (__Usual)1387 });
 			}
-			if (Functions.Empty((object)oArticleOccurrence.Article))
+			if (Functions.Empty(__Usual.op_Implicit((object)oArticleOccurrence.Article)))
 			{
 				Functions.__InternalSend(oMenu, "DisableItem", new __Usual[] { (__Usual)1069 });
 			}
@@ -204,7 +204,7 @@ oMenu = default(__Usual);
 			// IFC occurrences get their icon from how many of the quantity are drawn, not from the
 			// stored status icon: index 2 when some are drawn but the quantity is zero, 1 when
 			// drawn and quantity differ, 3 when they match.
-			if (Functions.IsInstanceOfUsual(oItem, "IFCROOMARTICLEOCCURRENCE"))
+			if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "IFCROOMARTICLEOCCURRENCE"))
             {
                 var value = (IfcRoomArticleOccurrence)oItem;
                 if (value.NoDrawn > 0)
@@ -248,7 +248,7 @@ oMenu = default(__Usual);
 			oArticleOccurrence = (ArticleOccurrence)oListWindow.GetSelectedDBRecord();
 			// The equipment list window needs a list type, so the method does nothing without a
 			// selection or with no list type.
-			if (Functions.Empty((object)oArticleOccurrence) || Functions.Empty((object)oArticleOccurrence.ListType))
+			if (Functions.Empty(__Usual.op_Implicit((object)oArticleOccurrence)) || Functions.Empty(__Usual.op_Implicit((object)oArticleOccurrence.ListType)))
             {
                 return;
             }
@@ -303,7 +303,7 @@ __Usual uReturn;
 			// The base class is called without forcing a reload. The room list itself is always
 			// reloaded when the controls are drawn and the manager has an item.
 			base.Load(oFieldDataManager, false);
-			if (lControlsDrawn && !Functions.Empty((object)oFieldDataManager) && !Functions.Empty((object)oFieldDataManager.Item))
+			if (lControlsDrawn && !Functions.Empty(__Usual.op_Implicit((object)oFieldDataManager)) && !Functions.Empty(__Usual.op_Implicit((object)oFieldDataManager.Item)))
 			{
 				LoadFromItem((AbstractRoom)oFieldDataManager.Item, true);
 				return true;

@@ -53,7 +53,7 @@ public class AbstractTdbListWindow : DynDbRecordListWindow
 			{
 				DBRecord oNew;
 				oNew = oRecordToCopyFrom.Copy();
-				if ((!Empty(oNew) ? oNew.Save() : false))
+				if ((!Empty(__Usual.op_Implicit(oNew)) ? oNew.Save() : false))
 				{
 					Add(oNew);
 					// New systems also go into the view window's level items when a view window is
@@ -86,7 +86,7 @@ public class AbstractTdbListWindow : DynDbRecordListWindow
 	{
 		var nIndex = 0;
 		TdbComponent oTdbComponent;
-		if (IsInstanceOfUsual(oItem, "TDBCOMPONENT"))
+		if (IsInstanceOfUsual(__Usual.op_Implicit(oItem), "TDBCOMPONENT"))
 		{
 			oTdbComponent = (TdbComponent) oItem;
 			if (oTdbComponent.IsStandard)
@@ -124,7 +124,7 @@ public class AbstractTdbListWindow : DynDbRecordListWindow
 			return __Usual._NIL;
 		}
 		// An emptied list still notifies the owner and passes the empty selection.
-		if ((!Empty(oItem) ? (object) oItem != (object) oLastChangedItem : false) || oListView.ItemCount == 0)
+		if ((!Empty(__Usual.op_Implicit(oItem)) ? (object) oItem != (object) oLastChangedItem : false) || oListView.ItemCount == 0)
 		{
 			oLastChangedItem = oItem;
 			if (IsMethod(__Usual.ToObject(Owner), "LISTSELECTIONCHANGED"))

@@ -66,7 +66,7 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
         if (IsTrue(oDialog.Result == 1) ){
             __Array aOccurrences = oDialog.Occurrences;
             uint dwLen = ALen(aOccurrences);
-            Vo.Library.ProgressBarDialog oProgress = new Vo.Library.ProgressBarDialog(this);
+            Vo.Library.ProgressBarDialog oProgress = new Vo.Library.ProgressBarDialog(__Usual.op_Implicit(this));
             // The range is 0..dwLen and Position is set to i after each save. With 4 occurrences
             // the bar reads 1/4, 2/4, 3/4 and then 4/4.
             oProgress.Range = new Range(0,dwLen);
@@ -143,7 +143,7 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
         if (!Empty(__Usual.op_Implicit(oOccurrence))){                
             offeredArticle = oOccurrence.OfferedArticle;
         }
-        NewAgreementOccurrenceDialog loDialog = new NewAgreementOccurrenceDialog(__Usual.op_Implicit(this), oProject, __Usual.op_Implicit(oAgreement), offeredArticle);
+        NewAgreementOccurrenceDialog loDialog = new NewAgreementOccurrenceDialog(__Usual.op_Implicit(this), oProject, __Usual.op_Implicit(oAgreement), __Usual.op_Implicit(offeredArticle));
         loDialog.Show(3);
         // The list is refreshed only when the dialog reports Result 1.
         if (IsTrue(loDialog.Result == 1)) {

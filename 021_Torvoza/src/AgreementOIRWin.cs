@@ -38,7 +38,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
         var item = (galtenix.OfferedArticle) oItem;
         
         var dlg = new NewAgreementOccurrenceDialog(
-            __Usual.op_Implicit(this), oProject, oAgreement, item);
+            __Usual.op_Implicit(this), oProject, __Usual.op_Implicit(oAgreement), __Usual.op_Implicit(item));
             
         dlg.Show(3);
         if(dlg.Result == DX.IDOK)
@@ -76,7 +76,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
         // Only agreement placements are expected here; with nothing selected the method returns
         // before the room dialog opens.
         var oRecord = (galtenix.AgreementOccurrence)this.GetSelectedDBRecord();
-        if(Functions.Empty(oRecord)) return;
+        if(Functions.Empty(__Usual.op_Implicit(oRecord))) return;
         // Only rooms with at least one room_equipment_type row can be chosen as the new room.
         var oDialog = new RoomChooseDialog(this.oParent, this.oProject, false, "r.id IN (SELECT room_id FROM room_equipment_type)", false);
         oDialog.Caption = Languages.Language.GetLang("LANG_CHOOSE_ROOM_FOR_NEW_PLACEMENT");
@@ -88,7 +88,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
         if(oDialog.Result == DX.IDOK)
         {
            var oRoom = (galtenix.Room)oDialog.ChoosenItem;
-           if(!Functions.Empty(oRoom))
+           if(!Functions.Empty(__Usual.op_Implicit(oRoom)))
            {
                 if(Library.Functions.YesNoBox("", 
                     Languages.Language.GetLang("LANG_CONFIRM_MOVE_ROOM_OCCURRENCE") + oRoom.RoomFunctionNumber + "\r\n" + 
@@ -151,7 +151,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
         if(!Functions.IsInstanceOf(oItem, "OFFEREDARTICLE"))
         {
             Functions.QOut("AgreementArticleAggregatedOccurrenceWindow:GetOccurrenceObjectsFromItem() item is not a OfferedArticle");
-            Functions.QOut( oItem );      
+            Functions.QOut( __Usual.op_Implicit(oItem) );      
             return new __Array(new __Usual[0]); 
         }
 
@@ -220,7 +220,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
             {
                 var oTmp = (galtenix.PurchaseOccurrence)this.GetSelectedDBRecord();
                 // Renaming an alternative is offered only for placements that have a list type.
-                if(Functions.Empty(oTmp.ListType))
+                if(Functions.Empty(__Usual.op_Implicit(oTmp.ListType)))
                 {
                     oMenu.DisableItem(PMRENAMEALT);
                 }
@@ -260,7 +260,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
                 if(Functions.IsInstanceOf(oMenu, "AGREEMENTOIRALTERNATIVEMENU"))            
                 {
                     var oOccurrence = (galtenix.AgreementOccurrence)this.GetSelectedDBRecord();            
-                    if(!Functions.Empty(oOccurrence))
+                    if(!Functions.Empty(__Usual.op_Implicit(oOccurrence)))
                     {
                         var oMenuPf = (AgreementOIRAlternativeMenu) oMenu;
                         Library.Functions.ShowWaitCursor();
@@ -292,7 +292,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
 
         Vo.ProjectLibrary.DynamicGUIDialog oODITW = null;
         var oOccurrence = (galtenix.AgreementOccurrence)this.GetSelectedDBRecord();
-        if(Functions.Empty(oOccurrence))
+        if(Functions.Empty(__Usual.op_Implicit(oOccurrence)))
         {
             return null;
         }

@@ -51,7 +51,7 @@ using Language = Languages.Language;
 					if (oPrg.IsCanceled) {
 						break;
 					}
-					var file = (Torvoza.Galtenix.Classes.FileRecord)files[(int)ii];
+					var file = (Torvoza.Galtenix.Classes.FileRecord)__Usual.ToObject(files[(int)ii]);
 
 					oPrg.AppendProgress(file.Name);
 					if (file.SaveAS(folder + "\\" + Infrastructure.FileSystemHelper.GetValidFileName(article.ArticleNumber + "-" + file.Name)) == false) {

@@ -99,7 +99,7 @@ public class ArticleDocumentImporterDialog : ArticleImporterDialog, IVulcanDialo
 			}
 
 			for (nA = 1; nA <= aArticles.Length; nA++) {
-				oArticle = (Article)(Vulcan.__Usual)aArticles[nA];
+				oArticle = (Article)__Usual.ToObject((Vulcan.__Usual)aArticles[nA]);
 
 				FileRecord oFileObject;
 				var aOldFiles = oArticle.GetFiles();
@@ -120,14 +120,14 @@ public class ArticleDocumentImporterDialog : ArticleImporterDialog, IVulcanDialo
 				// A file with the same name (compared by StrEquals) is replaced in place rather
 				// than added a second time.
 				for (int iOld = 1; iOld <= aOldFiles.Length; iOld++) {
-					if (Library.Functions.StrEquals(((FileRecord)aOldFiles[iOld]).Name, Path.GetFileName(cFilePath))) {
+					if (Library.Functions.StrEquals(((FileRecord)__Usual.ToObject(aOldFiles[iOld])).Name, Path.GetFileName(cFilePath))) {
 						iOldFile = iOld;
 						break;
 					}
 				}
 
 				if (iOldFile > 0) {
-					oFileObject = (FileRecord)aOldFiles[iOldFile];
+					oFileObject = (FileRecord)__Usual.ToObject(aOldFiles[iOldFile]);
 					if (oFileObject.ReplaceFile(cFilePath, false) == false) {
 						oMsg.LogErrNoRow("Error occurred, file not uploaded: " + cFilePath);
 						continue;

@@ -51,7 +51,7 @@ using Language = Languages.Language;
 					if (oPrg.IsCanceled) {
 						break;
 					}
-					var image = (ArticlePicture)images[(int)ii];
+					var image = (ArticlePicture)__Usual.ToObject(images[(int)ii]);
 
                     FabPaintLib oPic = image.GetImage();
                     // Every image is saved as JPEG whatever its source format. The position keeps

@@ -105,7 +105,7 @@ using Language = Languages.Language;
 				// One article number can map to several articles, and the image is added to each
 				// of them.
 				for (nA = 1; nA <= aArticles.Length; nA++) {
-					oArticle = (Article)(Vulcan.__Usual)aArticles[nA];
+					oArticle = (Article)__Usual.ToObject((Vulcan.__Usual)aArticles[nA]);
 
 					if (deleteExisting) {
 

@@ -88,12 +88,12 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 		SubArticleQuantityWindow oNew;
 		ArticleOccurrence oOccOfItem;
 
-		if (! Empty(oItem))
+		if (! Empty(__Usual.op_Implicit(oItem)))
 		{
 			oOccOfItem = (ArticleOccurrence)oItemsListWindow.GetSelectedDBRecord();
-			if (! Empty(oOccOfItem))
+			if (! Empty(__Usual.op_Implicit(oOccOfItem)))
 			{
-				if (! Empty(oOccOfItem.Article))
+				if (! Empty(__Usual.op_Implicit(oOccOfItem.Article)))
 				{
 					oNew = new SubArticleQuantityWindow(this.Owner, oProject, oListType);
 					oNew.ListWindow = oItemsListWindow;
@@ -215,7 +215,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 		oDlg = new ArticleChooseDialog(this, oProject, false, null, oListType, false);
 		oDlg.Show(3);
 		oSelItem = oDlg.ChoosenItem;
-		if (oDlg.Result == IDOK && ! Empty(oSelItem))
+		if (oDlg.Result == IDOK && ! Empty(__Usual.op_Implicit(oSelItem)))
 		{
 			DoSwitchArticleWith((Article)oSelItem);
 		}
@@ -255,17 +255,17 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 	{
 		ArticleOccurrence oRAOcc;
 
-		if (Empty(oItem))
+		if (Empty(__Usual.op_Implicit(oItem)))
 		{
 			return;
 		}
 
 		oRAOcc = (ArticleOccurrence)oItemsListWindow.GetSelectedDBRecord();
-		if (! Empty(oRAOcc))
+		if (! Empty(__Usual.op_Implicit(oRAOcc)))
 		{
 			// Room occurrences are opened through the occurrence; all others open their article
 			// directly.
-			if (IsInstanceOfUsual(oRAOcc, "ROOMARTICLEOCCURRENCE"))
+			if (IsInstanceOfUsual(__Usual.op_Implicit(oRAOcc), "ROOMARTICLEOCCURRENCE"))
 			{
 				oArticleManager.OpenArticleFromOccurrence((RoomArticleOccurrence)oRAOcc, oItemsListWindow);
 			}
@@ -396,7 +396,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 		ArticleOccurrence oOccurrence;
 		Array aChoosen;
 		
-		if (Empty(oItem))
+		if (Empty(__Usual.op_Implicit(oItem)))
 		{
 			return;
 		}
@@ -420,11 +420,11 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 			{
 				// The owner of the new occurrence decides how it is created: an article or a room.
 				// Any other item type throws.
-				if (IsInstanceOfUsual(oItem, "ARTICLE"))
+				if (IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ARTICLE"))
 				{
 					oOccurrence = ((Article)oItem).CreateOccurrence(oSelectedArticle, (Article)oItem, oListType);
 				}
-				else if (IsInstanceOfUsual(oItem, "ABSTRACTROOM"))
+				else if (IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ABSTRACTROOM"))
 				{
 					oOccurrence = ((AbstractRoom)oItem).CreateOccurrence(oSelectedArticle, oItem, oListType);
 				}
@@ -485,7 +485,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 		ArticleOccurrence oOcc;
 		Array aOccurrences;
 
-		if (Empty(oItem))
+		if (Empty(__Usual.op_Implicit(oItem)))
 		{
 			return;
 		}
@@ -673,7 +673,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 		bool lSuccess;
 
 		result = false;
-		if (Empty(oItem))
+		if (Empty(__Usual.op_Implicit(oItem)))
 		{
 			return result;
 		}
@@ -770,7 +770,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 		Array aOccurrences;
 		Occurrence oOccurrence;
 
-		if (Empty(oItem))
+		if (Empty(__Usual.op_Implicit(oItem)))
 		{
 			return;
 		}

@@ -34,7 +34,7 @@ public class ArticleReportSearchViewWindowStarter
     {
         // The project comes from the field set in Start, so Start must assign it before showing
         // the dialog.
-        oDialog = new ArticleReportSearchViewWindow(new Vulcan.__Usual[] { oParentPointer, oProject });
+        oDialog = new ArticleReportSearchViewWindow(new Vulcan.__Usual[] { oParentPointer, Vulcan.__Usual.op_Implicit(oProject) });
         return oDialog;
     }
 

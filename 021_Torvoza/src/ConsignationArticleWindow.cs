@@ -23,7 +23,7 @@ public class ConsignationArticleWindow : PurchaseArticleOccurrenceWindow
 		// The list holds ConsignationOrderEquipmentAccumulated rows, not offered articles. An
 		// offered article is swapped for the row that holds that same object. The match is by
 		// reference, not by ID.
-		if (Functions.IsInstanceOfUsual((__Usual)(oItem), "OFFEREDARTICLE"))
+		if (Functions.IsInstanceOfUsual(__Usual.op_Implicit((oItem)), "OFFEREDARTICLE"))
 		{
 			// Vulcan arrays are 1-based, so the element index is wArticlePos-1.
 			for(wArticlePos=1; wArticlePos<=Functions.ALen(aItems); wArticlePos++)
@@ -78,7 +78,7 @@ public class ConsignationArticleWindow : PurchaseArticleOccurrenceWindow
 		__Array aParameters;
 		SQLQuery oRec;
 		oEquipment=(ConsignationOrderEquipmentAccumulated)this.GetSelectedDBRecord();
-		if (!Functions.Empty((__Usual)(oEquipment)))
+		if (!Functions.Empty(__Usual.op_Implicit((oEquipment))))
 		{
 			oOfferedArticle=oEquipment.OfferedArticle;
 			oConnection=oProject.Connection;
@@ -108,7 +108,7 @@ public class ConsignationArticleWindow : PurchaseArticleOccurrenceWindow
 		OfferedArticle oOfferedArticle;
 		ConsignationOrderEquipmentAccumulated oEquipment;
 		oEquipment=(ConsignationOrderEquipmentAccumulated)this.GetSelectedDBRecord();
-		if (!Functions.Empty((__Usual)(oEquipment)))
+		if (!Functions.Empty(__Usual.op_Implicit((oEquipment))))
 		{
 			oOfferedArticle=oEquipment.OfferedArticle;
 			if (Library.Functions.YesNoBox(Language.GetLang("LANG_INDIVIDUAL"), Language.GetLang("LANG_GENERATE_INDIVIDUAL"), this) == true)
@@ -158,10 +158,10 @@ public class ConsignationArticleWindow : PurchaseArticleOccurrenceWindow
 		// The description shows the tender article number and carries the offered article rather
 		// than the row.
 		oEquipment=(ConsignationOrderEquipmentAccumulated)__Usual.ToObject(oItem);
-		if (!Functions.Empty((__Usual)(oEquipment)))
+		if (!Functions.Empty(__Usual.op_Implicit((oEquipment))))
 		{
 			oArticle=oEquipment.OfferedArticle;
-			RetVal=(__Usual)(new DBRecordListItemDesc((__Usual)(oArticle.TenderArticleNumber), (__Usual)(oArticle)));
+			RetVal=(__Usual)(new DBRecordListItemDesc((__Usual)(oArticle.TenderArticleNumber), __Usual.op_Implicit((oArticle))));
 		}
 		else
 			RetVal=(__Usual)(new DBRecordListItemDesc(cDefaultName, oItem));
@@ -171,7 +171,7 @@ public class ConsignationArticleWindow : PurchaseArticleOccurrenceWindow
 	{
 		bool RetVal;
 		// An empty item counts as success and leaves the window unchanged.
-		if (Functions.Empty((__Usual)(oItem)))
+		if (Functions.Empty(__Usual.op_Implicit((oItem))))
 		{
 			RetVal=true;
 			return RetVal;
@@ -281,7 +281,7 @@ public class ConsignationArticleWindow : PurchaseArticleOccurrenceWindow
 		NewOfferedArticleDialog oDialog;
 		PartOfOfferedArticle oPartOfOfferedArticle;
 		oEquipment=(ConsignationOrderEquipmentAccumulated)this.GetSelectedDBRecord();
-		if (Functions.Empty((__Usual)(oEquipment)))
+		if (Functions.Empty(__Usual.op_Implicit((oEquipment))))
 			return ;
 		oArticle=oEquipment.OfferedArticle;
 		// An article that is already a sub-component cannot get sub-components of its own.
@@ -293,7 +293,7 @@ public class ConsignationArticleWindow : PurchaseArticleOccurrenceWindow
 		// The new sub-component starts with ID 0 and no Article. It is linked to the selected
 		// article through its ID and shares that article's offer.
 		oPartOfOfferedArticle=new PartOfOfferedArticle(0, oProject, oArticle.Offer, (Article)null, oArticle.ID);
-		oDialog=new NewOfferedArticleDialog(__Usual.op_Implicit((this)), (__Usual)(oProject), (__Usual)(oPartOfOfferedArticle));
+		oDialog=new NewOfferedArticleDialog(__Usual.op_Implicit((this)), (__Usual)(oProject), __Usual.op_Implicit((oPartOfOfferedArticle)));
 		oDialog.Show(3);
 		// A result of 1 means the dialog was accepted. Nothing is saved unless the user also
 		// confirms the warning.
@@ -390,7 +390,7 @@ public class ConsignationArticleWindow : PurchaseArticleOccurrenceWindow
 		OfferedArticle oOfferedArticle;
 		ConsignationOrderEquipmentAccumulated oEquipment;
 		oEquipment=(ConsignationOrderEquipmentAccumulated)this.GetSelectedDBRecord();
-		if (!Functions.Empty((__Usual)(oEquipment)))
+		if (!Functions.Empty(__Usual.op_Implicit((oEquipment))))
 		{
 			oOfferedArticle=oEquipment.OfferedArticle;
 			if (Library.Functions.YesNoBox(Language.GetLang("LANG_INDIVIDUAL"), Language.GetLang("LANG_REMOVE_INDIVIDUAL"), this) == true)

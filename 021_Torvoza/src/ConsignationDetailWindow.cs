@@ -22,7 +22,7 @@ using System.Runtime.InteropServices;
 			bool functionReturnValue;
 			Torvoza.Galtenix.Classes.Order oOrder;
 			bool lOldHasChanged = lHasChanged;
-			if (Functions.Empty(oItem))
+			if (Functions.Empty(__Usual.op_Implicit(oItem)))
 			{
 				functionReturnValue = true;
 				return functionReturnValue;

@@ -90,7 +90,7 @@ public class ConsignationEquipmentDetailDialog : MultipleDBItemDetailDialog
         bool lStatusSet = false;
         ConsignationOrderEquipment oConsigOrdEquip;
         // An empty item loads nothing and reports failure.
-        if (VulcanRTFuncs.Functions.Empty(oItem))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
         {
             a = false;
         }
@@ -110,7 +110,7 @@ public class ConsignationEquipmentDetailDialog : MultipleDBItemDetailDialog
             lRes = base.Load(oItem, lForceReload);
             // Runs after base.Load so the "not individual" text overwrites the bound alternative
             // id and serial number; the fields are disabled so that text is not edited.
-            if (VulcanRTFuncs.Functions.Empty(oConsigOrdEquip.Individ))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oConsigOrdEquip.Individ)))
             {
                 this.oGE1.Control.Disable();
                 this.oGE2.Control.Disable();

@@ -316,7 +316,7 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
         for (int i = 1; i <= num; i = checked(i + 1))
         {
             ConsignationOrderEquipment consignationOrderEquipment = (ConsignationOrderEquipment)__Usual.ToObject(equipmentWithFilter.__GetElement(i - 1));
-            if (VulcanRTFuncs.Functions.Empty(consignationOrderEquipment.Individ))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(consignationOrderEquipment.Individ)))
             {
                 continue;
             }
@@ -395,16 +395,16 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
         oCommentAttribute.IsMandatory = false;
         // This order sets the order in which attributes are listed and processed for each row.
         __Array array = new __Array();
-        VulcanRTFuncs.Functions.AAdd(array, oIndividualIdAttribute);
-        VulcanRTFuncs.Functions.AAdd(array, oIndividualNumberAttribute);
-        VulcanRTFuncs.Functions.AAdd(array, oArticleNameAttribute);
-        VulcanRTFuncs.Functions.AAdd(array, oModelNameAttribute);
-        VulcanRTFuncs.Functions.AAdd(array, oFabricateAttribute);
-        VulcanRTFuncs.Functions.AAdd(array, oRegistrationNumberAttribute);
-        VulcanRTFuncs.Functions.AAdd(array, oSerialNumberAttribute);
-        VulcanRTFuncs.Functions.AAdd(array, oBarcodeAttribute);
-        VulcanRTFuncs.Functions.AAdd(array, oStatusAttribute);
-        VulcanRTFuncs.Functions.AAdd(array, oCommentAttribute);
+        VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oIndividualIdAttribute));
+        VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oIndividualNumberAttribute));
+        VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oArticleNameAttribute));
+        VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oModelNameAttribute));
+        VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oFabricateAttribute));
+        VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oRegistrationNumberAttribute));
+        VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oSerialNumberAttribute));
+        VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oBarcodeAttribute));
+        VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oStatusAttribute));
+        VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oCommentAttribute));
         __Array result = array;
         return result;
     }

@@ -75,12 +75,12 @@ public class ConsignationViewWindow : ConsignationOrderListWindow
         oItem = this.GetSelectedDBRecord();
         // Nothing is loaded when no record is selected, so the detail view keeps showing the
         // previous order.
-        if (!VulcanRTFuncs.Functions.Empty(oItem))
+        if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
         {
             // Lets the detail tabs finish with the previous order before the newly selected one is
             // loaded into them.
             this.oTabWindow.QueryClose();
-            this.oTabWindow.Load(oItem, false);
+            this.oTabWindow.Load(__Usual.op_Implicit(oItem), false);
         }
         // Restored on every path, including when no record is selected.
         Library.Functions.ShowNormalCursor();
@@ -207,7 +207,7 @@ public class ConsignationViewWindow : ConsignationOrderListWindow
     {
         Order oItem;
         oItem = (Order)this.GetSelectedDBRecord();
-        if (VulcanRTFuncs.Functions.Empty(oItem))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
         {
             Library.Functions.InformationBox(Languages.Language.GetLang("LANG_LOG"), Languages.Language.GetLang("LANG_MUST_CHOOSE_ORDER"), (Window)this);
         }

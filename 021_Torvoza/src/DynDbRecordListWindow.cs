@@ -54,7 +54,7 @@ public class DynDbRecordListWindow : DBRecordListWindow2
 			for (nI = 1; nI <= nLen; nI += 1)
 			{
 				oCol = (DBRecordListColumn) __Usual.ToObject(aColumns[(int) nI - 1]);
-				AAdd(aOrgColumns, oCol.Clone());
+				AAdd(aOrgColumns, __Usual.op_Implicit(oCol.Clone()));
 			}
 		}
 		aNewColumns = new __Array();
@@ -66,7 +66,7 @@ public class DynDbRecordListWindow : DBRecordListWindow2
 			// duplicate the dynamic columns.
 			if (Left(Upper(AsString(oCol.NameSym)), 10) != "GETDYNDATA")
 			{
-				AAdd(aNewColumns, oCol);
+				AAdd(aNewColumns, __Usual.op_Implicit(oCol));
 			}
 		}
 		aColumns = aNewColumns;

@@ -158,7 +158,7 @@ public class ExistingEquipmentDetailDialog : Vo.ProjectLibrary.MultipleDBItemDet
 				((Vulcan.VO.Control) this.oGERoom.ClearButton).Enable();
 			}
 		}
-		if (!VulcanRTFuncs.Functions.Empty((__Usual) this.oArticle))
+		if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oArticle)))
 		{
 			// Reloads the article so the permission check below uses its current Responsibility.
 			this.oArticle.Load((Vo.Library.SQLQuery) null);
@@ -167,8 +167,8 @@ public class ExistingEquipmentDetailDialog : Vo.ProjectLibrary.MultipleDBItemDet
 		// spec changes. With no article there is nothing to restrict, so both are allowed. These
 		// checks run after the mode-specific enabling above, so they can only disable buttons,
 		// never enable them.
-		bool lCanEdit = !VulcanRTFuncs.Functions.Empty((__Usual) this.oArticle) ? this.oProject.User.HasResponsibilityPermission(this.oArticle.Responsibility, 2) : true;
-		bool lCanEditSpec = !VulcanRTFuncs.Functions.Empty((__Usual) this.oArticle) ? this.oProject.User.HasResponsibilityPermission(this.oArticle.Responsibility, 1) : true;
+		bool lCanEdit = !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oArticle)) ? this.oProject.User.HasResponsibilityPermission(this.oArticle.Responsibility, 2) : true;
+		bool lCanEditSpec = !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oArticle)) ? this.oProject.User.HasResponsibilityPermission(this.oArticle.Responsibility, 1) : true;
 		if (!lCanEdit)
 		{
 			((Vulcan.VO.Control) this.oGEArticle.SelectButton).Disable();
@@ -232,7 +232,7 @@ public class ExistingEquipmentDetailDialog : Vo.ProjectLibrary.MultipleDBItemDet
 				}
 				this.lHasChanged = true;
 			}
-			if (!VulcanRTFuncs.Functions.Empty((__Usual) value))
+			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(value)))
 			{
 				// For example, article number "A12" and name "Chair" are shown as "A12 - Chair".
 				lcArticle = value.ArticleNumber + " - " + value.Name;
@@ -340,11 +340,11 @@ public class ExistingEquipmentDetailDialog : Vo.ProjectLibrary.MultipleDBItemDet
 		if (base.Load(oItem, lForceReload))
 		{
 			eq = (ExistingArticle) oItem;
-			if (!VulcanRTFuncs.Functions.Empty((__Usual) eq))
+			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(eq)))
 			{
 				// aItems has to hold the loaded item before Article is assigned, because the
 				// Article setter writes the article into every element of aItems.
-				this.aItems = new __Array(new __Usual[] { (__Usual) eq });
+				this.aItems = new __Array(new __Usual[] { __Usual.op_Implicit(eq) });
 				this.Article = eq.Article;
 				this.Room = eq.Room;
 				this.LoadExistingArticleSpecStatus(false);
@@ -382,7 +382,7 @@ public class ExistingEquipmentDetailDialog : Vo.ProjectLibrary.MultipleDBItemDet
 			if (VulcanRTFuncs.Functions.IsInstanceOfUsual((__Usual) this.oItem, "EXISTINGARTICLE"))
 			{
 				eq = (ExistingArticle) this.oItem;
-				if (!VulcanRTFuncs.Functions.Empty((__Usual) eq.Article))
+				if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(eq.Article)))
 				{
 					// Right after a new article is chosen or cleared, the stored spec changes
 					// belong to the previous article, so they are shown as not changed instead.
@@ -417,7 +417,7 @@ public class ExistingEquipmentDetailDialog : Vo.ProjectLibrary.MultipleDBItemDet
 			// Every assignment marks the dialog as changed, even one that clears the room. Load
 			// resets the flag afterwards.
 			this.lHasChanged = true;
-			if (!VulcanRTFuncs.Functions.Empty((__Usual) value))
+			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(value)))
 			{
 				// For example, function number "1.02" and name "Office" are shown as "1.02 -
 				// Office".

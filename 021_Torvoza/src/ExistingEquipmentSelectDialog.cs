@@ -66,8 +66,8 @@ public class ExistingEquipmentSelectDialog : Vo.Library.ResizableDialog
         }
         while (!oQuery.EOF)
         {
-            oSel = new Torvoza.Galtenix.Classes.ExistingArticle(this.oProject, __Usual._NIL, oQuery);
-            VulcanRTFuncs.Functions.AAdd(oItems, oSel);
+            oSel = new Torvoza.Galtenix.Classes.ExistingArticle(__Usual.op_Implicit(this.oProject), __Usual._NIL, __Usual.op_Implicit(oQuery));
+            VulcanRTFuncs.Functions.AAdd(oItems, __Usual.op_Implicit(oSel));
             oQuery.Skip(1);
         }
         oQuery.Close();
@@ -104,7 +104,7 @@ public class ExistingEquipmentSelectDialog : Vo.Library.ResizableDialog
         {
             this.lEnterPressedOnSearch = false;
         }
-        else if (VulcanRTFuncs.Functions.Empty(oExistingArticle))
+        else if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oExistingArticle)))
         {
             // With nothing selected the user may abort; answering no leaves the dialog open.
             if (Library.Functions.YesNoBox(Language.GetLang("LANG_WARNING"), Language.GetLang("LANG_NO_ITEMS_SELECTED_DO_YOU_WANT_TO_ABORT"), this))

@@ -62,7 +62,7 @@ public class ExistingEquipmentView : Vo.ProjectLibrary.ListAndTabWindow, IVulcan
         Torvoza.Galtenix.Classes.ExistingArticle oEA = (Torvoza.Galtenix.Classes.ExistingArticle)oItem;
 
         // Index 1 marks items with at least one image; any other item, or an empty one, gets 99.
-        if ((!VulcanRTFuncs.Functions.Empty(oEA)) && oEA.ImageCount > 0)
+        if ((!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oEA))) && oEA.ImageCount > 0)
         {
             result = 1;
         }
@@ -306,8 +306,8 @@ public class ExistingEquipmentView : Vo.ProjectLibrary.ListAndTabWindow, IVulcan
         }
         while (!oQuery.EOF)
         {
-            oMyArt = new Torvoza.Galtenix.Classes.ExistingArticle(this.oProject, __Usual._NIL, oQuery);
-            VulcanRTFuncs.Functions.AAdd(oItems, oMyArt);
+            oMyArt = new Torvoza.Galtenix.Classes.ExistingArticle(this.oProject, __Usual._NIL, __Usual.op_Implicit(oQuery));
+            VulcanRTFuncs.Functions.AAdd(oItems, __Usual.op_Implicit(oMyArt));
             oQuery.Skip(1);
         }
         oQuery.Close();

@@ -222,7 +222,7 @@ public partial class ArticleExcelImporterDialog : ExcelImporterWithLevelsDialog,
 		// The NOT_SAVEABLE symbol marks a column that is read for linking only; SkipAttribute
 		// relies on this exact name.
 		oImportAttribute = new SimpleImportAttribute(Languages.Language.GetLang("LANG_PARENT_ARTICLE_NUMBER"), new __Symbol("NOT_SAVEABLE_PARENT_ARTICLE_NUMBER"), "C", this.oProject) { IsMandatory = false };
-		AAdd(aAttribs, oImportAttribute);
+		AAdd(aAttribs, __Usual.op_Implicit(oImportAttribute));
 		this.oParentArticleNumberAttribute = oImportAttribute;
 
 		nLen = (int)ALen(aAttribs);
@@ -308,7 +308,7 @@ public partial class ArticleExcelImporterDialog : ExcelImporterWithLevelsDialog,
 		SimpleImportAttribute oSimpleImportAttribute;
 		string cAssignVariableName = "";
 
-		if(IsInstanceOfUsual(oAttribute, "SIMPLEIMPORTATTRIBUTE"))
+		if(IsInstanceOfUsual(__Usual.op_Implicit(oAttribute), "SIMPLEIMPORTATTRIBUTE"))
 		{
 			oSimpleImportAttribute = (SimpleImportAttribute) oAttribute;
 			cAssignVariableName = Symbol2String(oSimpleImportAttribute.AssignSymbol);
@@ -365,7 +365,7 @@ public class ArticleImportAttribute : SimpleImportAttribute
 
 		// Stores the loaded article object, not the number, in the field named by the assign
 		// symbol.
-		IVarPut(oItem, (string) symAssign, oArticle);
+		IVarPut(oItem, (string) symAssign, __Usual.op_Implicit(oArticle));
 
 		lRetVal = true;
 		return lRetVal;

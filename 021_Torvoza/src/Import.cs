@@ -228,7 +228,7 @@ public class ArticleQuantitySwitchSubMenu:DynamicMenu
         }
 
         oHLWC = new Vo.Library.HyperLabelWithCargo(VulcanRTFuncs.Functions.String2Symbol("SwitchArticleWith"), cPrettifiedArticleLabel, Vulcan.__Usual._NIL, cPrettifiedArticleLabel);
-        oHLWC.Cargo = oArticle;
+        oHLWC.Cargo = Vulcan.__Usual.op_Implicit(oArticle);
 
         // IDs increase by one per item and are never reset in this class, so they stay unique
         // across calls to Recreate.
@@ -278,7 +278,7 @@ public class ArticleQuantityMenuExistingEquipment:_Menu
             // "ACME/X1", or just "X1".
             cContents = oEA.Manufacture + ((string)(VulcanRTFuncs.Functions.Empty(oEA.Manufacture)||VulcanRTFuncs.Functions.Empty(oEA.Model)? "" : "/")) + oEA.Model;
             oHLWC = new Vo.Library.HyperLabelWithCargo(new Vulcan.__Symbol("OPENEXISTINGARTICLE"), oEA.Name + ((string)(VulcanRTFuncs.Functions.Empty(cContents)? "" : " (" + cContents + ")")) + "[" + oEA.RegistrationNo + "]", Vulcan.__Usual._NIL, oEA.Name);
-            oHLWC.Cargo = oEA;
+            oHLWC.Cargo = Vulcan.__Usual.op_Implicit(oEA);
             
             
             oAction = new GaltenixClasses.Action(this.nMenuIDCount, 132, 0, "", 3, 3, oHLWC);

@@ -90,7 +90,7 @@ public virtual void PB_Ok(params __Usual[] args) {
             // The saved rule is rebuilt from the current control values, not taken from the
             // preview rule. Val turns the severity text into a number, so a non-numeric entry
             // becomes zero.
-            oRule = new RuleObject(__Usual._NIL, oProject, __Usual.op_Implicit(oRFPField), __Usual.op_Implicit(oArticleField), oDCF_operator.TextValue, Val(oDCCB_severity.TextValue), oDCCB_countdown.Value);
+            oRule = new RuleObject(__Usual._NIL, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oRFPField), __Usual.op_Implicit(oArticleField), oDCF_operator.TextValue, Val(oDCCB_severity.TextValue), oDCCB_countdown.Value);
             oRule.Save();
             // The notify window is optional. It is sent RULECHANGED only when it has that method,
             // and it is told only after Save has run.
@@ -198,7 +198,7 @@ public virtual void ArticleFieldChoosen(params __Usual[] args) {
                     oDCCB_countdown.Checked = true;
                     // This rule only fills the two preview texts. Its severity of 3 is never
                     // saved, because PB_Ok builds a new rule from the severity the user picks.
-                    oRule = new RuleObject(__Usual._NIL, oProject, __Usual.op_Implicit(oRFPField), __Usual.op_Implicit(oArticleField), "", 3, true);
+                    oRule = new RuleObject(__Usual._NIL, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oRFPField), __Usual.op_Implicit(oArticleField), "", 3, true);
                     oDCML_text.TextValue = oRule.Evaluate();
                     oDCML_text_revert.TextValue = oRule.EvaluateRevert();
                     oDCCB_severity.Enable();
@@ -208,13 +208,13 @@ public virtual void ArticleFieldChoosen(params __Usual[] args) {
                     oDCCB_countdown.Enable();
                     oDCCB_countdown.Checked = true;
                     oDCCB_severity.Enable();
-                    oRule = new RuleObject(__Usual._NIL, oProject, __Usual.op_Implicit(oRFPField), __Usual.op_Implicit(oArticleField), "", 3, true);
+                    oRule = new RuleObject(__Usual._NIL, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oRFPField), __Usual.op_Implicit(oArticleField), "", 3, true);
                     oDCML_text.TextValue = oRule.Evaluate();
                     oDCML_text_revert.TextValue = oRule.EvaluateRevert();
                 } else if (oRFPField.Type == FieldDataType.Date) {
                     // Date against date always has countdown off and no operator, so the preview
                     // is built with an empty operator and the checkbox stays disabled.
-                    oRule = new RuleObject(__Usual._NIL, oProject, __Usual.op_Implicit(oRFPField), __Usual.op_Implicit(oArticleField), "", 3, false);
+                    oRule = new RuleObject(__Usual._NIL, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oRFPField), __Usual.op_Implicit(oArticleField), "", 3, false);
                     oDCML_text.TextValue = oRule.Evaluate();
                     oDCML_text_revert.TextValue = oRule.EvaluateRevert();
                     oDCCB_severity.Enable();
@@ -241,7 +241,7 @@ public override __Usual ButtonClick(params __Usual[] args) {
                 // disabled and the preview is rebuilt as a countdown rule.
                 if (VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(xCE), "Control")), "Value") == true) {
                     oDCF_operator.Disable();
-                    oRule = new RuleObject(__Usual._NIL, oProject, __Usual.op_Implicit(oRFPField), __Usual.op_Implicit(oArticleField), "", 3, true);
+                    oRule = new RuleObject(__Usual._NIL, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oRFPField), __Usual.op_Implicit(oArticleField), "", 3, true);
                     oDCML_text.TextValue = oRule.Evaluate();
                     oDCML_text_revert.TextValue = oRule.EvaluateRevert();
                     oDCCB_severity.Enable();
@@ -255,7 +255,7 @@ public override __Usual ButtonClick(params __Usual[] args) {
                 } else {
                     // Unchecking countdown for a date pairing shows the non-countdown rule
                     // straight away, so no operator has to be picked.
-                    oRule = new RuleObject(__Usual._NIL, oProject, __Usual.op_Implicit(oRFPField), __Usual.op_Implicit(oArticleField), "", 3, false);
+                    oRule = new RuleObject(__Usual._NIL, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oRFPField), __Usual.op_Implicit(oArticleField), "", 3, false);
                     oDCML_text.TextValue = oRule.Evaluate();
                     oDCML_text_revert.TextValue = oRule.EvaluateRevert();
                     oDCCB_severity.Enable();
@@ -287,7 +287,7 @@ public override __Usual ListBoxSelect(params __Usual[] args) {
                 oDCCB_countdown.Disable();
                 // The operator comes from the event's control rather than oDCF_operator.TextValue.
                 // The preview severity of 3 is not used when saving.
-                oRule = new RuleObject(__Usual._NIL, oProject, __Usual.op_Implicit(oRFPField), __Usual.op_Implicit(oArticleField), VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(xCE), "Control")), "Value"), 3, false);
+                oRule = new RuleObject(__Usual._NIL, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oRFPField), __Usual.op_Implicit(oArticleField), VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(xCE), "Control")), "Value"), 3, false);
                 oDCML_text.TextValue = oRule.Evaluate();
                 oDCML_text_revert.TextValue = oRule.EvaluateRevert();
                 oDCCB_severity.Enable();

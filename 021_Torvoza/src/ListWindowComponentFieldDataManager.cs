@@ -23,9 +23,9 @@ public class ListWindowComponentFieldDataManager : ListWindowFieldDataManager
 	public override __Usual Get(string cFieldId, DBItem oForItem)
 	{
 		TdbComponent oComp;
-		if (!IsInstanceOfUsual(oForItem, "TDBCOMPONENT"))
+		if (!IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oForItem), "TDBCOMPONENT"))
 		{
-			Library.Functions.DebugOutput("Error: Trying to get data for non component", oForItem);
+			Library.Functions.DebugOutput("Error: Trying to get data for non component", Vulcan.__Usual.op_Implicit(oForItem));
 			return "";
 		}
 		oComp = (TdbComponent) oForItem;

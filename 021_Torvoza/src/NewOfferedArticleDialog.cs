@@ -39,7 +39,7 @@ public class NewOfferedArticleDialog : Vulcan.VO.DialogWindow
         {
             oArticle = (galtenix.Article)oDialog.ChoosenItem;
             
-            if(!Functions.Empty(oArticle))
+            if(!Functions.Empty(__Usual.op_Implicit(oArticle)))
             {
                 oOfferedArticle = (galtenix.OfferedArticle)oContainer.Item;
                 // Both the article ID and a fresh tender article built from it are set, so the two

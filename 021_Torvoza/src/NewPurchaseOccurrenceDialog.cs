@@ -77,7 +77,7 @@ public class NewPurchaseOccurrenceDialog : VO.DialogWindow
 
             // A confirmed result with no chosen room leaves the previous room and its function
             // number unchanged.
-            if (!VulcanRTFuncs.Functions.Empty((oChoosen)))
+            if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit(oChoosen))))
             {
                 // The room ID and the displayed function number are set together so the edit field
                 // always matches the room that gets saved.
@@ -104,7 +104,7 @@ public class NewPurchaseOccurrenceDialog : VO.DialogWindow
         {
             OfferedArticle oNewOA = win.ChoosenOfferedArticle;
 
-            if (!VulcanRTFuncs.Functions.Empty((oNewOA)))
+            if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit(oNewOA))))
             {
                 // Setting the container item is what ValidateData checks, so an article only
                 // counts as chosen once it is stored here.
@@ -147,7 +147,7 @@ public class NewPurchaseOccurrenceDialog : VO.DialogWindow
         // dialog returns 1.
         OfferedArticle oNewOA = new OfferedArticle(0, oProject, Offer, null);
 
-        NewOfferedArticleDialog win = new NewOfferedArticleDialog(this, oProject, oNewOA);
+        NewOfferedArticleDialog win = new NewOfferedArticleDialog(this, Vulcan.__Usual.op_Implicit(oProject), Vulcan.__Usual.op_Implicit(oNewOA));
         win.Show(3);
 
         if (win.Result == 1)
@@ -184,7 +184,7 @@ public class NewPurchaseOccurrenceDialog : VO.DialogWindow
             Functions.InformationBox(Language.GetLang("LANG_ERROR"), Language.GetLang("LANG_YOU_MUST_CHOOSE_A_ROOM"), this);
             return false;
         }
-        else if (VulcanRTFuncs.Functions.Empty(oOAContainer.Item))
+        else if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oOAContainer.Item)))
         {
             Functions.InformationBox(Language.GetLang("LANG_ERROR"), Language.GetLang("LANG_YOU_MUST_CHOOSE_AN_OFFERED_ARTICLE_OR_NEW"), this);
             return false;

@@ -141,7 +141,7 @@ public class OfferedArticleEvaluationMatrixWindow : DBItemDetailWindow
 
 		// With no offered article, or too few rights, the pane is made read-only and the controls
 		// keep their previous values.
-		if (Empty(oOfferedArticle) || this.oProject.User.TenderRights > UserTenderRights.Collaborator)
+		if (Empty(__Usual.op_Implicit(oOfferedArticle)) || this.oProject.User.TenderRights > UserTenderRights.Collaborator)
 		{
 			this.SetReadOnly(true);
 			return false;
@@ -189,7 +189,7 @@ public class OfferedArticleEvaluationMatrixWindow : DBItemDetailWindow
 	public override bool Save(params __Usual[] a)
 	{
 
-		if (Empty(this.oOfferedArticle))
+		if (Empty(__Usual.op_Implicit(this.oOfferedArticle)))
 		{
 			return true;
 		}

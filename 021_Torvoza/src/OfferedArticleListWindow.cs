@@ -49,7 +49,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 		{
 			aOccurrences = (__Array) oChooseOccDialog.Occurrences;
 			uint lTo = RTFuncs.ALen(aOccurrences);
-			ProgressBarDialog oDialog = new ProgressBarDialog(this);
+			ProgressBarDialog oDialog = new ProgressBarDialog(__Usual.op_Implicit(this));
 			// The range runs from 0 to the number of occurrences, so Position i marks i articles
 			// saved, e.g. 3 of 5.
 			oDialog.Range = new Vulcan.VO.Range(0, lTo);
@@ -79,7 +79,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 	{
 		// When the list is embedded in a dialog, opening an item does nothing, so no detail window
 		// is started.
-		if (RTFuncs.Empty(oItem) || this.lUseInDialog)
+		if (RTFuncs.Empty(__Usual.op_Implicit(oItem)) || this.lUseInDialog)
 		{
 		}
 		else
@@ -91,7 +91,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 	public override void AddAlternativeOfferedArticle(params __Usual[] a)
 	{
 		DBItem oItem = (DBItem) this.GetSelectedDBRecord();
-		if (RTFuncs.Empty(oItem))
+		if (RTFuncs.Empty(__Usual.op_Implicit(oItem)))
 		{
 			
 		}
@@ -203,7 +203,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 	public override void OpenOfferedArticleSpesification(params __Usual[] a)
 	{
 		OfferedArticle oArticle = (OfferedArticle) this.GetSelectedDBRecord();
-		if (RTFuncs.Empty(oArticle))
+		if (RTFuncs.Empty(__Usual.op_Implicit(oArticle)))
 			return;
 		(new OfferedArticleSpesificationWindowStarter()).Start(oProject, oArticle, this, true, false, string.Empty);
 	}
@@ -352,14 +352,14 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 	public override void OpenTenderArticle(params __Usual[] a)
 	{
 		OfferedArticle oArticle = (OfferedArticle) this.GetSelectedDBRecord();
-		if (RTFuncs.Empty(oArticle))
+		if (RTFuncs.Empty(__Usual.op_Implicit(oArticle)))
 			return;
 		(new TenderArticleViewWindowStarter()).Start(this.oProject, (DBItem) oArticle.TenderArticle, (ListWindowCommon) this);
 	}
 	public override Torvoza.Galtenix.Classes.DBRecord Properties(Torvoza.Galtenix.Classes.DBRecord oItem)
 	{
 		// With no item passed, the selected row is used, and it is also what gets returned.
-		if (RTFuncs.Empty(oItem))
+		if (RTFuncs.Empty(__Usual.op_Implicit(oItem)))
 		{
 			oItem = this.GetSelectedDBRecord();
 		}

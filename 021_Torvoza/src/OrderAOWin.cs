@@ -104,7 +104,7 @@ public class OrderAOWin : PurchaseArticleOccurrenceWindow
         OrderOccurrenceAccumulated oOccurrenceAccumulated;
         Torvoza.Galtenix.Classes.DBRecord oDBRecordSelected = GetSelectedDBRecord();
         // Nothing is opened when no line is selected.
-        if (VulcanRTFuncs.Functions.Empty((object)oDBRecordSelected))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oDBRecordSelected)))
             return;
 
         oOccurrenceAccumulated = (OrderOccurrenceAccumulated)oDBRecordSelected;
@@ -230,7 +230,7 @@ public class OrderAOWin : PurchaseArticleOccurrenceWindow
     {
         OrderOccurrenceAccumulated oOccurrenceAccumulated;
         Torvoza.Galtenix.Classes.DBRecord oDBRecordSelected = GetSelectedDBRecord();
-        if (VulcanRTFuncs.Functions.Empty((object)oDBRecordSelected))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oDBRecordSelected)))
             return;
 
         oOccurrenceAccumulated = (OrderOccurrenceAccumulated)oDBRecordSelected;

@@ -165,48 +165,48 @@ public class ProductExcelUpdaterDialog : Vo.ProjectLibrary.ExcelUpdaterDialog, D
         // handlers through SetMandatoryAttributeStatus.
         oAttrib = new Torvoza.Galtenix.Classes.SimpleImportAttribute(PRODUCT_ID, (new Vulcan.__Symbol("ID")), "IP", oProject);
         oAttrib.IsMandatory = false;
-        VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, oAttrib);
+        VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, Vulcan.__Usual.op_Implicit(oAttrib));
         oProductIdAttribute = oAttrib;
 
         oAttrib = new Torvoza.Galtenix.Classes.SimpleImportAttribute(Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLE_NO"), (new Vulcan.__Symbol("ARTICLE_NUMBER")), "C", this.oProject);
         oAttrib.IsMandatory = false;
-        VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, oAttrib);
+        VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, Vulcan.__Usual.op_Implicit(oAttrib));
         this.oArticleNumberAttribute = oAttrib;
 
         oAttrib = new Torvoza.Galtenix.Classes.SimpleImportAttribute(Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLE_NAME"), (new Vulcan.__Symbol("ARTICLE_NAME")), "C", this.oProject);
         oAttrib.IsMandatory = false;
-        VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, oAttrib);
+        VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, Vulcan.__Usual.op_Implicit(oAttrib));
         this.oArticleNameAttribute = oAttrib;
         
         oAttrib = new Torvoza.Galtenix.Classes.SimpleImportAttribute(Torvoza.Galtenix.Language.Language.GetLang("LANG_BIM_ID"), (new Vulcan.__Symbol("ARTICLE_BIMID")), "C", this.oProject);
         oAttrib.IsMandatory = false;
-        VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, oAttrib);
+        VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, Vulcan.__Usual.op_Implicit(oAttrib));
         this.oArticleBIMIDAttribute = oAttrib;
         
         //  Product attributes
         oAttrib = new Torvoza.Galtenix.Classes.SimpleImportAttribute(Torvoza.Galtenix.Language.Language.GetLang("LANG_NUMBER"), (new Vulcan.__Symbol("NUMBER")), "C", this.oProject);
         oAttrib.IsMandatory = false;
-        VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, oAttrib);
+        VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, Vulcan.__Usual.op_Implicit(oAttrib));
         this.oProductNumberAttribute = oAttrib;
 
         oAttrib = new Torvoza.Galtenix.Classes.SimpleImportAttribute(Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"), (new Vulcan.__Symbol("NAME")), "C", this.oProject);
         oAttrib.IsMandatory = false;
-        VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, oAttrib);
+        VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, Vulcan.__Usual.op_Implicit(oAttrib));
         this.oProductNameAttribute = oAttrib;
 
         oAttrib = new Torvoza.Galtenix.Classes.SimpleImportAttribute(Torvoza.Galtenix.Language.Language.GetLang("LANG_MODEL"), (new Vulcan.__Symbol("MODEL")), "C", this.oProject);
         oAttrib.IsMandatory = false;
-        VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, oAttrib);
+        VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, Vulcan.__Usual.op_Implicit(oAttrib));
         this.oProductModelAttribute = oAttrib;
 
         oAttrib = new Torvoza.Galtenix.Classes.SimpleImportAttribute(Torvoza.Galtenix.Language.Language.GetLang("LANG_MANUFACTURE"), (new Vulcan.__Symbol("MAKE")), "C", this.oProject);
         oAttrib.IsMandatory = false;
-        VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, oAttrib);
+        VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, Vulcan.__Usual.op_Implicit(oAttrib));
         this.oProductMakeAttribute = oAttrib;
 
         oAttrib = new Torvoza.Galtenix.Classes.SimpleImportAttribute(Torvoza.Galtenix.Language.Language.GetLang("LANG_COMMENT"), (new Vulcan.__Symbol("COMMENT")), "C", this.oProject);
         oAttrib.IsMandatory = false;
-        VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, oAttrib);
+        VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, Vulcan.__Usual.op_Implicit(oAttrib));
         this.oProductCommentAttribute = oAttrib;
 
         // The price and currency attributes exist only for users allowed to see prices. Otherwise
@@ -215,24 +215,24 @@ public class ProductExcelUpdaterDialog : Vo.ProjectLibrary.ExcelUpdaterDialog, D
         {
             oAttrib = new Torvoza.Galtenix.Classes.SimpleImportAttribute(Torvoza.Galtenix.Language.Language.GetLang("LANG_PRICE"), (new Vulcan.__Symbol("PRICE")), "N", this.oProject);
             oAttrib.IsMandatory = false;
-            VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, oAttrib);
+            VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, Vulcan.__Usual.op_Implicit(oAttrib));
             this.oProductUnitPriceAttribute = oAttrib;
             
             // Currency is a selection-type attribute limited to the project's known currencies.
             oAttrib = new Torvoza.Galtenix.Classes.SimpleImportAttribute(Torvoza.Galtenix.Language.Language.GetLang("LANG_CURRENCY"), (new Vulcan.__Symbol("CURRENCY")), "S", this.oProject, this.oProject.VOAppData.Currencies);
             oAttrib.IsMandatory = false;
-            VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, oAttrib);
+            VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, Vulcan.__Usual.op_Implicit(oAttrib));
             this.oProductCurrencyAttribute = oAttrib;
         }
 
         oAttrib = new Torvoza.Galtenix.Classes.SimpleImportAttribute(Torvoza.Galtenix.Language.Language.GetLang("LANG_MANUFACTURER"), (new Vulcan.__Symbol("MANUFACTURER")), "C", this.oProject);
         oAttrib.IsMandatory = false;
-        VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, oAttrib);
+        VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, Vulcan.__Usual.op_Implicit(oAttrib));
         this.oManufacturerAttribute = oAttrib;
 
         oAttrib = new Torvoza.Galtenix.Classes.SimpleImportAttribute(Torvoza.Galtenix.Language.Language.GetLang("LANG_SUPPLIER"), (new Vulcan.__Symbol("SUPPLIER")), "C", this.oProject);
         oAttrib.IsMandatory = false;
-        VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, oAttrib);
+        VulcanRTFuncs.Functions.AAdd((Vulcan.__Array) aRes, Vulcan.__Usual.op_Implicit(oAttrib));
         this.oSupplierAttribute = oAttrib;
         
         // The window cache, field manager and dynamic data name are set here, right after the
@@ -370,7 +370,7 @@ public class ProductExcelUpdaterDialog : Vo.ProjectLibrary.ExcelUpdaterDialog, D
         
         for (x = 1; x <= nCols; x += 1)
         {
-            oCurrAttrib = ((Torvoza.Galtenix.Classes.ImportAttribute)(aAttributes[(int) (x - 1)]));
+            oCurrAttrib = ((Torvoza.Galtenix.Classes.ImportAttribute)Vulcan.__Usual.ToObject((aAttributes[(int) (x - 1)])));
             // The identifier columns were already added once above this loop. Skipping them here
             // keeps them from being added a second time. It also keeps the product ID column out
             // of an import and the article columns out of an update.
@@ -552,7 +552,7 @@ public class ProductExcelUpdaterDialog : Vo.ProjectLibrary.ExcelUpdaterDialog, D
         uint nCols = VulcanRTFuncs.Functions.ALen(aAttributes);
         for (uint x = 1; x <= nCols; x += 1)
         {
-            var oCurrAttrib = (Torvoza.Galtenix.Classes.ImportAttribute)(aAttributes[(int) (x - 1)]);
+            var oCurrAttrib = (Torvoza.Galtenix.Classes.ImportAttribute)Vulcan.__Usual.ToObject((aAttributes[(int) (x - 1)]));
             if(this.SkipImportAttribute(oCurrAttrib))
             {
                 continue;
@@ -560,7 +560,7 @@ public class ProductExcelUpdaterDialog : Vo.ProjectLibrary.ExcelUpdaterDialog, D
 
             // Dynamic attributes are keyed by their string id. Simple attributes are keyed by
             // their symbol name, for example "PRICE" or "SUPPLIER".
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oCurrAttrib, "DYNAMICIMPORTATTRIBUTE"))
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oCurrAttrib), "DYNAMICIMPORTATTRIBUTE"))
             {
                 var oDynCurrAttrib = (Torvoza.Galtenix.Classes.DynamicImportAttribute) (oCurrAttrib);
                 mapColumns.Add(oDynCurrAttrib.AttributeStringId, oCurrAttrib.DataCol);
@@ -665,13 +665,13 @@ public class ProductExcelUpdaterDialog : Vo.ProjectLibrary.ExcelUpdaterDialog, D
         uint nCols = VulcanRTFuncs.Functions.ALen(aAttributes);
         for (uint x = 1; x <= nCols; x += 1)
         {
-            var oCurrAttrib = (Torvoza.Galtenix.Classes.ImportAttribute)(aAttributes[(int) (x - 1)]);
+            var oCurrAttrib = (Torvoza.Galtenix.Classes.ImportAttribute)Vulcan.__Usual.ToObject((aAttributes[(int) (x - 1)]));
             if(this.SkipImportAttribute(oCurrAttrib))
             {
                 continue;
             }
 
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oCurrAttrib, "DYNAMICIMPORTATTRIBUTE"))
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oCurrAttrib), "DYNAMICIMPORTATTRIBUTE"))
             {
                 var oDynCurrAttrib = (Torvoza.Galtenix.Classes.DynamicImportAttribute) (oCurrAttrib);
                 mapColumns.Add(oDynCurrAttrib.AttributeStringId, oCurrAttrib.DataCol);

@@ -69,7 +69,7 @@ public partial class ProjectWindow : ShellWindow, IProgressWin
 		__Usual[] args = new __Usual[]
 		{
 			this,
-			this.oProject,
+			__Usual.op_Implicit(this.oProject),
 		};
 		// Only the handle of the new window is returned; it is cast to int.
 		return (int)(IntPtr)new StandardRoomWindow(args).Handle();
@@ -160,7 +160,7 @@ public partial class ProjectWindow : ShellWindow, IProgressWin
 		ChildAppWindow childAppWindow2 = new SupplierViewWindow(new __Usual[]
 		{
 			this,
-			this.Project
+			__Usual.op_Implicit(this.Project)
 		});
 		childAppWindow2.Show();
 		this.lSupplierViewIsActive = true;
@@ -289,7 +289,7 @@ public partial class ProjectWindow : ShellWindow, IProgressWin
 		new TdbUserViewAdminWindow(new __Usual[]
 		{
 			this,
-			this.oProject
+			__Usual.op_Implicit(this.oProject)
 		}).Show();
 	}
 public virtual bool ArticleViewIsActive
@@ -372,7 +372,7 @@ public virtual bool ArticleViewIsActive
 		__Usual[] args = new __Usual[]
 		{
 			this,
-			this.oProject,
+			__Usual.op_Implicit(this.oProject),
 		};
 		return (int)(IntPtr)new RoomViewWindow(args).Handle();
 
@@ -633,7 +633,7 @@ public virtual bool SupplierViewIsActive
 		ChildAppWindow childAppWindow2 = new PurchaseViewWindow(new __Usual[]
 		{
 			this,
-			this.Project
+			__Usual.op_Implicit(this.Project)
 		});
 		// The purchase window opens at a fixed 950 by 600 size.
 		childAppWindow2.Size = new Dimension(950, 600);
@@ -678,7 +678,7 @@ public virtual bool SupplierViewIsActive
 		ReportViewWindow reportViewWindow = new ReportViewWindow(new __Usual[]
 		{
 			this,
-			this.Project
+			__Usual.op_Implicit(this.Project)
 		});
 		Library.Functions.CenterWin(new __Usual[]
 		{
@@ -698,7 +698,7 @@ public virtual bool SupplierViewIsActive
 		ChildAppWindow childAppWindow = new RFPTemplateWindow(new __Usual[]
 		{
 			this,
-			this.oProject
+			__Usual.op_Implicit(this.oProject)
 		});
 		childAppWindow.Show();
 		this.SetPointerArrow();
@@ -735,7 +735,7 @@ public virtual bool SupplierViewIsActive
 			RoomViewWindow roomViewWindow = new RoomViewWindow(new __Usual[]
 			{
 				this,
-				this.Project
+				__Usual.op_Implicit(this.Project)
 			});
 			Library.Functions.CenterWin(new __Usual[]
 			{
@@ -768,7 +768,7 @@ public virtual bool SupplierViewIsActive
 		ChildAppWindow childAppWindow2 = new StandardRoomWindow(new __Usual[]
 		{
 			this,
-			this.oProject
+			__Usual.op_Implicit(this.oProject)
 		});
 		Library.Functions.CenterWin(new __Usual[]
 		{
@@ -817,7 +817,7 @@ public virtual bool SupplierViewIsActive
 		new TdbTypeViewAdminWindow(new __Usual[]
 		{
 			this,
-			this.oProject
+			__Usual.op_Implicit(this.oProject)
 		}).Show();
 	}
 	public virtual void OpenMIDAFEN(params __Usual[] a)

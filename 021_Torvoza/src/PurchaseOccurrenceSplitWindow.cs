@@ -16,7 +16,7 @@ public class PurchaseOccurrenceSplitWindow : PurchaseExportSplitWindow
             // This does nothing until the occurrence pane exists.
             if (!VulcanRTFuncs.Functions.Empty(oOccurrenceWin))
             {
-                if (VulcanRTFuncs.Functions.Empty(oO))
+                if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oO)))
                 {
                     // An empty occurrence clears the occurrence pane with a forced reload.
                     oOccurrenceWin.Load(null, true);
@@ -24,7 +24,7 @@ public class PurchaseOccurrenceSplitWindow : PurchaseExportSplitWindow
                 else
                 {
                     DBItem oItem2 = oO.Item;
-                    if (VulcanRTFuncs.Functions.Empty(oItem2))
+                    if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oItem2)))
                     {
                         // If the occurrence has no item, the pane keeps showing what it showed
                         // before.
@@ -79,7 +79,7 @@ public class PurchaseOccurrenceSplitWindow : PurchaseExportSplitWindow
     public override Boolean Load(LevelItem oLI, Boolean lForceReload)
     {
         // If this item is the same as the previous item and it should not be reloaded, return true
-        if (!VulcanRTFuncs.Functions.Empty(oItem))
+        if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oItem)))
         {
             if (!lForceReload)
             {

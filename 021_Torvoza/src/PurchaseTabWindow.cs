@@ -115,7 +115,7 @@ public class PurchaseTabWindow : DbItemTabWindow
         }
 
         // The argument is cast before the empty check, so it has to be a DBItem or nil.
-        this.oItem = (DBItem)oItem;
+        this.oItem = (DBItem)Vulcan.__Usual.ToObject(oItem);
         if (VulcanRTFuncs.Functions.Empty(this.oItem))
         {
             return false;
@@ -175,7 +175,7 @@ public class PurchaseTabWindow : DbItemTabWindow
             // If this is a levelitem, update the tab-header
             if (VulcanRTFuncs.Functions.IsInstanceOf(oItem, "LEVELITEM"))
             {
-                LevelItem oLI = (LevelItem) oItem;
+                LevelItem oLI = (LevelItem)Vulcan.__Usual.ToObject(oItem);
                 oHeading.TextValue = oLI.TypeText + ": " + oLI.Label;
             }
         }

@@ -140,7 +140,7 @@ public class RFPWindow : RoomDynamicTabWindow
         }
         else
         {
-            throw new ApplicationException("ERROR: Wrong class: " + AsString(oItem));
+            throw new ApplicationException("ERROR: Wrong class: " + AsString(__Usual.op_Implicit(oItem)));
         }
 
         oRoom = (Torvoza.Galtenix.Classes.Room)this.oRoom;
@@ -277,7 +277,7 @@ public class RFPWindow : RoomDynamicTabWindow
 
     public virtual void CreateRFPSameAsRoom()
     {
-        if (oRoomManager.CreateRFPSameAsRoom(new __Array(new __Usual[] { oRoom }), this))
+        if (oRoomManager.CreateRFPSameAsRoom(new __Array(new __Usual[] { __Usual.op_Implicit(oRoom) }), this))
         {
             Load(oRoom, false, true);
         }
@@ -543,7 +543,7 @@ public class RFPWindow : RoomDynamicTabWindow
 
     public virtual void MarkRoom(params __Usual[] args)
     {
-        oRoomManager.MarkRooms(new __Array(new __Usual[] { oRoom }));
+        oRoomManager.MarkRooms(new __Array(new __Usual[] { __Usual.op_Implicit(oRoom) }));
         this.EndWindow();
     }
 
@@ -616,7 +616,7 @@ public class RFPWindow : RoomDynamicTabWindow
     {
         // Without an info window or a room there is nothing to update, so this returns without
         // error.
-        if (Empty(oInfoWindow) || Empty(this.oRoom))
+        if (Empty(oInfoWindow) || Empty(__Usual.op_Implicit(this.oRoom)))
         {
             // silent fail
             return;

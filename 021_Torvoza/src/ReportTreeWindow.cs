@@ -467,7 +467,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
             // the loop, so deletions inside the loop do not shift it.
             for (i = 1; (i <= aChildren.Length); i++)
             {
-                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(aChildren[i - 1], "MIDAFEN2EXCELEXPORT"))
+                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(aChildren[i - 1]), "MIDAFEN2EXCELEXPORT"))
                 {
                     this.DeleteLevelItem2(aChildren[i - 1]);
                 }

@@ -29,7 +29,7 @@ public class RfpReportSearchViewWindowStarter
     {
         // Relies on Start having stored the project first, because BuildWindow is invoked from
         // inside ShowDialog.
-        oDialog = new RfpReportSearchViewWindow(new Vulcan.__Usual[] { oParentPointer, oProject });
+        oDialog = new RfpReportSearchViewWindow(new Vulcan.__Usual[] { oParentPointer, Vulcan.__Usual.op_Implicit(oProject) });
         return oDialog;
     }
 

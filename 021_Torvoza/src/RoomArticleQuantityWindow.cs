@@ -23,16 +23,16 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 		ExistingArticleTabWindowWrapper tabWindow;
 		ExistingArticle existingArticle;
 		RoomArticleOccurrence occurrence = (RoomArticleOccurrence)(object)((Vo.ProjectLibrary.DBRecordListWindowCommon)oItemsListWindow).GetSelectedDBRecord(new __Usual[0]);
-		if (VulcanRTFuncs.Functions.Empty(occurrence))
+		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(occurrence)))
 		{
 			return;
 		}
 		bool incomplete;
 		// An occurrence without a room or article cannot be linked to an existing article, so this
 		// only writes debug output and does nothing further.
-		if (!VulcanRTFuncs.Functions.Empty(((AbstractRoomArticleOccurrence)occurrence).Room))
+		if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(((AbstractRoomArticleOccurrence)occurrence).Room)))
 		{
-			incomplete = VulcanRTFuncs.Functions.Empty(((ArticleOccurrence)occurrence).Article);
+			incomplete = VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(((ArticleOccurrence)occurrence).Article));
 		}
 		else
 		{
@@ -54,7 +54,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 		__Usual[] windowArgs = new __Usual[4];
 		windowArgs[0] = oProject.ShellWindow;
 		windowArgs[1] = oProject;
-		windowArgs[2] = existingArticle;
+		windowArgs[2] = __Usual.op_Implicit(existingArticle);
 		windowArgs[3] = (__Usual)true;
 		tabWindow = new ExistingArticleTabWindowWrapper(windowArgs);
 		Library.Functions.ShowNormalCursor();
@@ -63,7 +63,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 		if (((DialogWindow)tabWindow).Result == (__Usual)1)
 		{
 			Library.Functions.ShowWaitCursor();
-			FillDataSavingFirst(oItem);
+			FillDataSavingFirst(__Usual.op_Implicit(oItem));
 			Library.Functions.ShowNormalCursor();
 		}
 	}
@@ -71,7 +71,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 	private void DrawToolbar(Project oProject, _Menu oMenu)
 	{
 		__Usual[] toolbarArgs = new __Usual[2];
-		toolbarArgs[0] = oProject;
+		toolbarArgs[0] = __Usual.op_Implicit(oProject);
 		toolbarArgs[1] = (__Usual)2;
 		_ToolbarWithIcons toolbar = new _ToolbarWithIcons(toolbarArgs);
 		VulcanRTFuncs.Functions.IVarPut(__Usual.ToObject(((Window)this).Menu), "Toolbar", toolbar);
@@ -97,7 +97,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 			copyButton = toolbar.AppendItemParams(new __Symbol("NA"), Language.GetLang("LANG_COPY") + "...", "", (ResourceID)new Resource_IDT_COPY(new __Usual[0]), 2, 3, 0, oMenu);
 			__Usual[] menuArgs = new __Usual[4];
 			menuArgs[0] = (__Usual)new __Array(new __Usual[0]);
-			menuArgs[1] = oProject;
+			menuArgs[1] = __Usual.op_Implicit(oProject);
 			menuArgs[2] = (__Usual)3;
 			menuArgs[3] = (__Usual)2;
 			copyMenu = new Vo.ProjectLibrary.ContextMenu(menuArgs);
@@ -224,7 +224,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 	[ClipperCallingConvention(new string[] { })]
 	public override void CopyTo(params __Usual[] args)
 	{
-		if (VulcanRTFuncs.Functions.Empty(oItem))
+		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
 		{
 			return;
 		}
@@ -281,9 +281,9 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 		{
 			ExistingArticle existingArticle = dialog.ExistingArticle;
 			bool invalid;
-			if (!VulcanRTFuncs.Functions.Empty(existingArticle))
+			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(existingArticle)))
 			{
-				invalid = VulcanRTFuncs.Functions.Empty(existingArticle.Article);
+				invalid = VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(existingArticle.Article));
 			}
 			else
 			{
@@ -297,7 +297,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 			{
 				// An existing article already in another room is taken from it, so the user
 				// confirms before it is reassigned.
-				if (!VulcanRTFuncs.Functions.Empty(existingArticle.Room))
+				if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(existingArticle.Room)))
 				{
 					string title = Language.GetLang("LANG_CONFIRM_CHANGE");
 					string text = Language.GetLang("LANG_CONFIRM_CHANGE_ARTICLE_FOR_EXISTING_ARTICLE");
@@ -325,7 +325,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 				{
 					return;
 				}
-				FillDataSavingFirst(oItem);
+				FillDataSavingFirst(__Usual.op_Implicit(oItem));
 			}
 		}
 	}
@@ -333,20 +333,20 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 	[ClipperCallingConvention(new string[] { })]
 	public virtual void AssignExistingEquipmentToOccurrence(params __Usual[] args)
 	{
-		if (VulcanRTFuncs.Functions.Empty(oItem))
+		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
 		{
 			return;
 		}
 		RoomArticleOccurrence occurrence = (RoomArticleOccurrence)(object)((Vo.ProjectLibrary.DBRecordListWindowCommon)oItemsListWindow).GetSelectedDBRecord(new __Usual[0]);
-		if (VulcanRTFuncs.Functions.Empty(occurrence))
+		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(occurrence)))
 		{
 			return;
 		}
 		__Usual[] dialogArgs = new __Usual[4];
 		dialogArgs[0] = __Usual.op_Implicit(this);
 		dialogArgs[1] = oProject;
-		dialogArgs[2] = ((ArticleOccurrence)occurrence).Article;
-		dialogArgs[3] = ((AbstractRoomArticleOccurrence)occurrence).Room;
+		dialogArgs[2] = __Usual.op_Implicit(((ArticleOccurrence)occurrence).Article);
+		dialogArgs[3] = __Usual.op_Implicit(((AbstractRoomArticleOccurrence)occurrence).Room);
 		ExistingEquipmentSelectDialog dialog = new ExistingEquipmentSelectDialog(dialogArgs);
 		dialog.Show(new __Usual[]
 		{
@@ -355,12 +355,12 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 		if (((DialogWindow)dialog).Result == (__Usual)1)
 		{
 			ExistingArticle existingArticle = dialog.ExistingArticle;
-			if (VulcanRTFuncs.Functions.Empty(existingArticle))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(existingArticle)))
 			{
 				return;
 			}
 			bool articleDiffers;
-			if (!VulcanRTFuncs.Functions.Empty(existingArticle.Article))
+			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(existingArticle.Article)))
 			{
 				// Article and room mismatches are confirmed separately; declining either leaves
 				// the existing article unchanged.
@@ -383,7 +383,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 				}
 			}
 			bool roomDiffers;
-			if (!VulcanRTFuncs.Functions.Empty(existingArticle.Room))
+			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(existingArticle.Room)))
 			{
 				roomDiffers = ((AbstractRoom)existingArticle.Room).RoomFunctionNumber != ((AbstractRoomArticleOccurrence)occurrence).Room.RoomFunctionNumber;
 			}
@@ -408,7 +408,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 			existingArticle.Article = ((ArticleOccurrence)occurrence).Article;
 			existingArticle.AssignRoom(((DBRecord)((AbstractRoomArticleOccurrence)occurrence).Room).ID, ((Occurrence)occurrence).ID);
 			existingArticle.Save();
-			FillDataSavingFirst(oItem);
+			FillDataSavingFirst(__Usual.op_Implicit(oItem));
 		}
 	}
 
@@ -488,7 +488,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 			{
 				return true;
 			}
-			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(roomDesc.Room, "ROOM"))
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(roomDesc.Room), "ROOM"))
 			{
 				room = roomDesc.Room;
 				return room.EquipmentTypeFor(oListType) > 0;
@@ -514,7 +514,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 			sendArgs[0] = this.Owner;
 			sendArgs[1] = (__Usual)new __Symbol("NOTIFY");
 			sendArgs[2] = (__Usual)new __Symbol("CURRENTROOMCORECHANGED");
-			sendArgs[3] = oItem;
+			sendArgs[3] = __Usual.op_Implicit(oItem);
 			VulcanRTFuncs.Functions.Send(sendArgs);
 		}
 		bool result = base.Save(new __Usual[0]);
@@ -527,7 +527,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 		RoomArticleOccurrence occurrence = (RoomArticleOccurrence)(object)((Vo.ProjectLibrary.DBRecordListWindowCommon)oItemsListWindow).GetSelectedDBRecord(new __Usual[0]);
 		// Highlighting needs a loaded room and a selected row with an article, since the CAD
 		// lookup is by room id and article id.
-		if (!VulcanRTFuncs.Functions.Empty(oItem) && !VulcanRTFuncs.Functions.Empty(occurrence) && !VulcanRTFuncs.Functions.Empty(((ArticleOccurrence)occurrence).Article))
+		if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)) && !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(occurrence)) && !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(((ArticleOccurrence)occurrence).Article)))
 		{
 			oRevitLink.SelectOccurrenceByRoomAndArticle(((DBRecord)oItem).ID, ((DBRecord)((ArticleOccurrence)occurrence).Article).ID);
 		}
@@ -535,14 +535,14 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 
 	public override bool PermissionsForSwitchArticle(RoomArticleOccurrence oAO, AbstractRoom oRoom)
 	{
-		if (VulcanRTFuncs.Functions.Empty(oAO))
+		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oAO)))
 		{
 			return false;
 		}
 		// Swapping requires level 2 permission on the article's responsibility and a room type
 		// other than 2; sub-articles also need CanSwapArticleOnSub.
 		bool hasPermission;
-		if (!VulcanRTFuncs.Functions.Empty(((ArticleOccurrence)oAO).Article))
+		if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(((ArticleOccurrence)oAO).Article)))
 		{
 			hasPermission = Project.User.HasResponsibilityPermission(((ArticleOccurrence)oAO).Article.Responsibility, 2);
 		}
@@ -573,7 +573,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 		base.DoMenuInit(oMenu);
 		selected = (RoomArticleOccurrence)(object)((Vo.ProjectLibrary.DBRecordListWindowCommon)oItemsListWindow).GetSelectedDBRecord(new __Usual[0]);
 		bool hasPermission;
-		if (!VulcanRTFuncs.Functions.Empty(selected) && !VulcanRTFuncs.Functions.Empty(((ArticleOccurrence)selected).Article))
+		if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(selected)) && !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(((ArticleOccurrence)selected).Article)))
 		{
 			hasPermission = Project.User.HasResponsibilityPermission(((ArticleOccurrence)selected).Article.Responsibility, 2);
 		}
@@ -585,7 +585,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 		int index, count;
 		RoomArticleOccurrence record;
 		bool canMove, onlySubArticles;
-		if (!VulcanRTFuncs.Functions.Empty(oItem))
+		if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
 		{
 			// The switch submenu is rebuilt only when swapping is allowed, so an unpermitted
 			// selection keeps the previous entries.
@@ -600,12 +600,12 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 			}
 			if (VulcanRTFuncs.Functions.IsInstanceOf(oMenu, "ARTICLEQUANTITYMENU"))
 			{
-				if (!VulcanRTFuncs.Functions.Empty(selected) && selected.IsOccurrenceDataEditable)
+				if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(selected)) && selected.IsOccurrenceDataEditable)
 				{
 					((Vulcan.VO.Menu)oMenu).EnableItem((__Usual)1079);
 				}
 				oMenu.EnableSubMenu(Language.GetLang("LANG_SWITCH_ARTICLE"), PermissionsForSwitchArticle(selected, room));
-				if (!VulcanRTFuncs.Functions.Empty(selected) && !VulcanRTFuncs.Functions.Empty(((ArticleOccurrence)selected).Article))
+				if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(selected)) && !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(((ArticleOccurrence)selected).Article)))
 				{
 					oMenu.EnableSubMenu(Language.GetLang("LANG_EXISTING_EQUIPMENT"), true);
 				}
@@ -623,7 +623,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 				{
 					((Vulcan.VO.Menu)oMenu).DisableItem((__Usual)1381);
 				}
-				if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRevitLink)) && oRevitLink.CadInstanceIsRunning() && !VulcanRTFuncs.Functions.Empty(selected) && !VulcanRTFuncs.Functions.Empty(((ArticleOccurrence)selected).Article))
+				if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRevitLink)) && oRevitLink.CadInstanceIsRunning() && !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(selected)) && !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(((ArticleOccurrence)selected).Article)))
 				{
 					((Vulcan.VO.Menu)oMenu).EnableItem((__Usual)1385);
 				}
@@ -665,7 +665,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 			}
 			else if (VulcanRTFuncs.Functions.IsInstanceOf(oMenu, "ARTICLEQUANTITYMENUEXISTINGEQUIPMENT"))
 			{
-				if (!VulcanRTFuncs.Functions.Empty(selected))
+				if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(selected)))
 				{
 					oMenu.EnableSubMenu(Language.GetLang("LANG_REGISTER_NEW"), hasPermission);
 					oMenu.EnableSubMenu(Language.GetLang("LANG_ASSIGN_TO_EXISTING"), hasPermission);
@@ -700,13 +700,13 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 		{
 			occurrence = (RoomArticleOccurrence)(object)__Usual.ToObject(xItem);
 			oListType = ((Occurrence)occurrence).ListType;
-			result = base.FillDataSavingFirst(((AbstractRoomArticleOccurrence)occurrence).Room);
+			result = base.FillDataSavingFirst(__Usual.op_Implicit(((AbstractRoomArticleOccurrence)occurrence).Room));
 		}
 		else if (VulcanRTFuncs.Functions.IsInstanceOf(__Usual.ToObject(xItem), "PURCHASEOCCURRENCE"))
 		{
 			PurchaseOccurrence purchaseOccurrence = (PurchaseOccurrence)(object)__Usual.ToObject(xItem);
 			oListType = ((Occurrence)(object)purchaseOccurrence).ListType;
-			result = base.FillDataSavingFirst(purchaseOccurrence.Room);
+			result = base.FillDataSavingFirst(__Usual.op_Implicit(purchaseOccurrence.Room));
 		}
 		else
 		{
@@ -771,7 +771,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 
 	public override void PrintReport()
 	{
-		if (VulcanRTFuncs.Functions.Empty(oItem))
+		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
 		{
 			return;
 		}
@@ -817,7 +817,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 			(__Usual)3
 		});
 		Room targetRoom = (Room)(object)dialog.ChoosenItem;
-		if (VulcanRTFuncs.Functions.Empty(targetRoom))
+		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(targetRoom)))
 		{
 			return;
 		}
@@ -841,7 +841,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 				blocked = true;
 				continue;
 			}
-			VulcanRTFuncs.Functions.AAdd(movableRecords, occurrence);
+			VulcanRTFuncs.Functions.AAdd(movableRecords, __Usual.op_Implicit(occurrence));
 		}
 		if (blocked)
 		{

@@ -345,7 +345,7 @@ public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
                     // When the description text changed and the new text is found in the list,
                     // that entry is swapped for the old text, and the old text is shown again.
                     // FindItem results of zero or less leave the list untouched.
-                    if (!(VulcanRTFuncs.Functions.Empty(oRoom))&&string.Compare(sOldDescription, sNewDescription, false)!=0)
+                    if (!(VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom)))&&string.Compare(sOldDescription, sNewDescription, false)!=0)
                     {
                         iIndex = (int)((Vulcan.VO.BaseListBox)this.oDCF_description).FindItem(new Vulcan.__Usual[] {sNewDescription});
                         if (iIndex>0)
@@ -391,12 +391,12 @@ public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
             Vulcan.VO.ResizeEvent oResizeEvent1 = (Vulcan.VO.ResizeEvent)__Usual.ToObject(oResizeEvent);
             // The view is scrolled to the top before the base resize and the helper is updated
             // after it. Both steps are skipped until _DrawControls has created the helper.
-            if (!(VulcanRTFuncs.Functions.Empty(this.oScrollBarHelper)))
+            if (!(VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oScrollBarHelper))))
             {
                 this.oScrollBarHelper.ScrollToTop();
             }
             base.Resize(new Vulcan.__Usual[] {oResizeEvent1});
-            if (!(VulcanRTFuncs.Functions.Empty(this.oScrollBarHelper)))
+            if (!(VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oScrollBarHelper))))
             {
                 this.oScrollBarHelper.HandleReSizeEvent(oResizeEvent1);
             }
@@ -667,7 +667,7 @@ public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
             {
                 return true;
             }
-            if (VulcanRTFuncs.Functions.Empty(oItem))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
             {
                 return base.Load(oItem, lForce);
             }

@@ -105,7 +105,7 @@ public partial class RoomDynamicTabWindow : DynamicTabWindow
     public override void PrintReport(JrxmlReportInfo oReport)
     {
         // Reports need a room; without one nothing is printed.
-        if (VulcanRTFuncs.Functions.Empty(this.oRoom))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oRoom)))
         {
             return;
         }

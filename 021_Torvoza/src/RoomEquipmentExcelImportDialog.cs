@@ -301,7 +301,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog, Deskto
                 // With no room given, the update goes through the occurrence service instead of
                 // the room's own occurrence list. ApplicationException and ArgumentException from
                 // that path become a row error, so the import goes on with the next row.
-                if (RuntimeFunctions.Empty(oRoom))
+                if (RuntimeFunctions.Empty(Vulcan.__Usual.op_Implicit(oRoom)))
                 {
                     try
                     {
@@ -320,7 +320,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog, Deskto
                 }
 
                 oOccurrence = FindRoomOccurrence(oRoom, nOccurrenceId);
-                if (RuntimeFunctions.Empty(oOccurrence))
+                if (RuntimeFunctions.Empty(Vulcan.__Usual.op_Implicit(oOccurrence)))
                 {
                     this.oLogger.LogErr(string.Format(Language.GetLang("LANG_UNABLE_TO_FIND_OCCURRENCE_TO_UPDATE"), RuntimeFunctions.AsString(nOccurrenceId)));
                     return true;
@@ -343,7 +343,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog, Deskto
             // An occurrence is created only when the row did not resolve to an existing one. In
             // import-and-update mode, a row whose quantity ID matches nothing is stopped by the
             // error above and does not get here.
-            if (lImport && RuntimeFunctions.Empty(oOccurrence))
+            if (lImport && RuntimeFunctions.Empty(Vulcan.__Usual.op_Implicit(oOccurrence)))
             {
                 if (RuntimeFunctions.Empty(sArticleIdentification))
                 {
@@ -445,7 +445,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog, Deskto
             // This is captured before the occurrence is created below, so the counters and the
             // save path can tell inserts from updates.
             bool lNewOccurrence;
-            if (RuntimeFunctions.Empty(oOccurrence))
+            if (RuntimeFunctions.Empty(Vulcan.__Usual.op_Implicit(oOccurrence)))
             {
                 lNewOccurrence = true;
             }
@@ -454,7 +454,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog, Deskto
                 lNewOccurrence = false;
             }
 
-            if (RuntimeFunctions.Empty(oOccurrence))
+            if (RuntimeFunctions.Empty(Vulcan.__Usual.op_Implicit(oOccurrence)))
             {
                 if (lImport)
                 {
@@ -475,7 +475,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog, Deskto
                 return true;
             }
 
-            if (lOccurrenceAttributes && !RuntimeFunctions.Empty(oOccurrence))
+            if (lOccurrenceAttributes && !RuntimeFunctions.Empty(Vulcan.__Usual.op_Implicit(oOccurrence)))
             {
                 // The field data manager must point at this occurrence before attribute import and
                 // SaveOptimized. For a new occurrence it is initialised again after the first
@@ -640,46 +640,46 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog, Deskto
         // match the OPTION_ strings, because the mandatory status is set by name.
         oAttribute = new SimpleImportAttribute(OCCURRENCE_ID, new Vulcan.__Symbol("OCCURRENCEID"), "IP", oProject);
         oAttribute.IsMandatory = false;
-        RuntimeFunctions.AAdd(aAttribs, oAttribute);
+        RuntimeFunctions.AAdd(aAttribs, Vulcan.__Usual.op_Implicit(oAttribute));
         oOccurrenceIdAttribute = oAttribute;
 
         oAttribute = new SimpleImportAttribute(Language.GetLang("LANG_ROOM_FUNC_NO"), new Vulcan.__Symbol("ROOMFUNCTIONNUMBER"), "C", oProject);
         oAttribute.IsMandatory = false;
-        RuntimeFunctions.AAdd(aAttribs, oAttribute);
+        RuntimeFunctions.AAdd(aAttribs, Vulcan.__Usual.op_Implicit(oAttribute));
         oRoomFunctionNumberAttribute = oAttribute;
 
         oAttribute = new SimpleImportAttribute(Language.GetLang("LANG_ACTUAL_ROOMNUMBER_SHORT"), new Vulcan.__Symbol("ARCITECTNUMBER"), "C", oProject);
         oAttribute.IsMandatory = false;
-        RuntimeFunctions.AAdd(aAttribs, oAttribute);
+        RuntimeFunctions.AAdd(aAttribs, Vulcan.__Usual.op_Implicit(oAttribute));
         oRoomActualNumberAttribute = oAttribute;
 
         oAttribute = new SimpleImportAttribute(Language.GetLang("LANG_USERROOMNO"), new Vulcan.__Symbol("USERROOMNUMBER"), "C", oProject);
         oAttribute.IsMandatory = false;
-        RuntimeFunctions.AAdd(aAttribs, oAttribute);
+        RuntimeFunctions.AAdd(aAttribs, Vulcan.__Usual.op_Implicit(oAttribute));
         oRoomUserNumberAttribute = oAttribute;
 
         oAttribute = new SimpleImportAttribute(Language.GetLang("LANG_ARTICLE_NO"), new Vulcan.__Symbol("ARTICLENUMBER"), "C", oProject);
         oAttribute.IsMandatory = false;
-        RuntimeFunctions.AAdd(aAttribs, oAttribute);
+        RuntimeFunctions.AAdd(aAttribs, Vulcan.__Usual.op_Implicit(oAttribute));
         oArticleNumberAttribute = oAttribute;
 
         oAttribute = new SimpleImportAttribute(Language.GetLang("LANG_ARTICLE_NAME"), new Vulcan.__Symbol("NAME"), "C", oProject);
         oAttribute.IsMandatory = false;
-        RuntimeFunctions.AAdd(aAttribs, oAttribute);
+        RuntimeFunctions.AAdd(aAttribs, Vulcan.__Usual.op_Implicit(oAttribute));
         oArticleNameAttribute = oAttribute;
 
         oAttribute = new SimpleImportAttribute(Language.GetLang("LANG_BIM_ID"), new Vulcan.__Symbol("_BIMID"), "C", oProject);
         oAttribute.IsMandatory = false;
-        RuntimeFunctions.AAdd(aAttribs, oAttribute);
+        RuntimeFunctions.AAdd(aAttribs, Vulcan.__Usual.op_Implicit(oAttribute));
         oArticleBIMIDAttribute = oAttribute;
 
         oAttribute = new SimpleImportAttribute(Language.GetLang("LANG_QUANTITY"), new Vulcan.__Symbol("QUANTITY"), "IP", oProject);
         oAttribute.IsMandatory = false;
-        RuntimeFunctions.AAdd(aAttribs, oAttribute);
+        RuntimeFunctions.AAdd(aAttribs, Vulcan.__Usual.op_Implicit(oAttribute));
 
         oAttribute = new SimpleImportAttribute(Language.GetLang("LANG_EXSITING_QUANTITY"), new Vulcan.__Symbol("EXISTINGQUANTITY"), "IP", oProject);
         oAttribute.IsMandatory = false;
-        RuntimeFunctions.AAdd(aAttribs, oAttribute);
+        RuntimeFunctions.AAdd(aAttribs, Vulcan.__Usual.op_Implicit(oAttribute));
 
         // Priority
         Vulcan.__Array aArticlePrioritySymbols = RuntimeFunctions.AEvalA(
@@ -687,7 +687,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog, Deskto
             new PriorityBlock());
         oAttribute = new SimpleImportAttribute(Language.GetLang("LANG_PRIORITY"), new Vulcan.__Symbol("PRIORITY"), "S", oProject, aArticlePrioritySymbols);
         oAttribute.IsMandatory = false;
-        RuntimeFunctions.AAdd(aAttribs, oAttribute);
+        RuntimeFunctions.AAdd(aAttribs, Vulcan.__Usual.op_Implicit(oAttribute));
 
         // The Owner column accepts only the owner names, which are taken from element 1 of each
         // owner entry.
@@ -696,20 +696,20 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog, Deskto
             new OwnerBlock());
         oAttribute = new SimpleImportAttribute(Language.GetLang("LANG_OWNER"), new Vulcan.__Symbol("OWNER"), "S", oProject, aArticleOwnerNames);
         oAttribute.IsMandatory = false;
-        RuntimeFunctions.AAdd(aAttribs, oAttribute);
+        RuntimeFunctions.AAdd(aAttribs, Vulcan.__Usual.op_Implicit(oAttribute));
 
         oAttribute = new SimpleImportAttribute(Language.GetLang("LANG_COMMENT"), new Vulcan.__Symbol("COMMENT"), "C", oProject);
         oAttribute.IsMandatory = false;
-        RuntimeFunctions.AAdd(aAttribs, oAttribute);
+        RuntimeFunctions.AAdd(aAttribs, Vulcan.__Usual.op_Implicit(oAttribute));
 
         oAttribute = new SimpleImportAttribute(Language.GetLang("LANG_EQUIPMENT_LIST"), new Vulcan.__Symbol("EQUIPMENTLIST"), "C", oProject);
         oAttribute.IsMandatory = true;
-        RuntimeFunctions.AAdd(aAttribs, oAttribute);
+        RuntimeFunctions.AAdd(aAttribs, Vulcan.__Usual.op_Implicit(oAttribute));
         oEquipmentListAttribute = oAttribute;
 
         oAttribute = new SimpleImportAttribute(Language.GetLang("LANG_EQUIPMENT_CATEGORY"), new Vulcan.__Symbol("EQUIPMENTLISTCATEGORY"), "C", oProject);
         oAttribute.IsMandatory = false;
-        RuntimeFunctions.AAdd(aAttribs, oAttribute);
+        RuntimeFunctions.AAdd(aAttribs, Vulcan.__Usual.op_Implicit(oAttribute));
         oEquipmentListCategoryAttribute = oAttribute;
 
         var aClassifications = System.Linq.Enumerable.ToList(oProject.Cache.Items<global::Domain.ClassificationType>());
@@ -723,7 +723,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog, Deskto
                 string sClassificationName = string.Format("{0}{1}{2}", "OCCURRENCE_CLASSIFICATION_", oClassificationType.Id, "_CLASSIFICATION_ENTRY_ID_CODE");
                 oAttribute = new SimpleImportAttribute(oClassificationType.Name, (Vulcan.__Symbol)sClassificationName, "C", oProject);
                 oAttribute.IsMandatory = false;
-                RuntimeFunctions.AAdd(aAttribs, oAttribute);
+                RuntimeFunctions.AAdd(aAttribs, Vulcan.__Usual.op_Implicit(oAttribute));
             }
         }
 

@@ -440,7 +440,7 @@ public class RoomExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
                     if ((oAttrib.AssignSymbol==new __Symbol("NOTE"))) 
                     { 
                         oNoteAttribute=oAttrib; 
-                        AAdd(paNewTableAttributes,oAttrib); 
+                        AAdd(paNewTableAttributes,__Usual.op_Implicit(oAttrib)); 
                         break ; 
                      } 
                 } 
@@ -452,7 +452,7 @@ public class RoomExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
          // template.
          SimpleImportAttribute oRdsAttribute=new SimpleImportAttribute(Language.GetLang("LANG_RFP_STATUS"),new __Symbol("FOO"),"C",oProject);
         oRdsAttribute.IsMandatory=false; 
-        AAdd(paAttribs,oRdsAttribute); 
+        AAdd(paAttribs,__Usual.op_Implicit(oRdsAttribute)); 
         oTemplateRdsAttribute=oRdsAttribute; 
         if (((bool)(lHasAtLeastLimitedEquipmentRights))) 
         { 
@@ -486,7 +486,7 @@ public class RoomExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
     { 
         oFuncNoAttribute=new CustomImportAttribute(Language.GetLang("LANG_ROOM_FUNC_NO"),oProject);
         oFuncNoAttribute.IsMandatory=true; 
-        aCustomAttributes=new __Array(new __Usual[] { oFuncNoAttribute });
+        aCustomAttributes=new __Array(new __Usual[] { __Usual.op_Implicit(oFuncNoAttribute) });
 } 
     #region Dialog
     public override void AddExtraSettings(DynamicGUIDrawer oDrawer) 

@@ -139,7 +139,7 @@ public partial class RoomImageImporterDialog : RoomImporterDialog, IVulcanDialog
 	}
 	
 	//Method GetHandle
-	public override IntPtr GetHandle()
+	public override unsafe IntPtr GetHandle()
 	{
 		IntPtr result = (IntPtr)this.Handle();
 		return result;

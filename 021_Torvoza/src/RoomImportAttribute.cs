@@ -50,7 +50,7 @@ public class RoomImportAttribute:SimpleImportAttribute
         // An empty room cell is skipped and counts as success.
         if (!VulcanRTFuncs.Functions.Empty(cRoomNo))
         {
-            if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "EXISTINGARTICLE"))
+            if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oItem), "EXISTINGARTICLE"))
             {
                 Library.Functions.DebugOutput("ERROR - item is not existing article", oItem);
                 return false;
@@ -66,7 +66,7 @@ public class RoomImportAttribute:SimpleImportAttribute
             // Without an article there is nothing to match. The error is logged only if the
             // article cell itself was empty. A filled cell that did not resolve is taken to be
             // reported by the article column.
-            if (VulcanRTFuncs.Functions.Empty(oArticle))
+            if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oArticle)))
             {
                 // DataColInRow is 1-based, while the row array index is 0-based.
                 if (VulcanRTFuncs.Functions.Empty(this.CurrentDataRow.__GetElement(((ImportAttribute)this.oArticleAttrib).DataColInRow - 1)))

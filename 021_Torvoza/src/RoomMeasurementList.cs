@@ -58,7 +58,7 @@ public class RoomMeasurementList : Vo.ProjectLibrary.DBRecordListWindow
 
 		// Only an existing, editable measurement starts inline editing, so a double click on a
 		// locked row does nothing.
-		if ((!Functions.Empty(oRoomMeasurement))&&(oRoomMeasurement.Editable))
+		if ((!Functions.Empty(__Usual.op_Implicit(oRoomMeasurement)))&&(oRoomMeasurement.Editable))
 		{
 			oListView.EditItemLabel(this.GetSelectedItem().ItemIndex);
 		}

@@ -24,7 +24,7 @@ public class RoomNameListEditorWindowName : RoomNameListEditorWindowCommon
     public override void Add(DBRecord oRecord)
     {
         RoomNameRecordName roomNameRecordName;
-        if (Functions.Empty((Usual)oRecord))
+        if (Functions.Empty(__Usual.op_Implicit(oRecord)))
         {
             Array array = _GetName("", "");
             if (!Functions.Empty((Usual)array) && !Functions.Empty(array.__GetElement(0)))
@@ -205,7 +205,7 @@ public class RoomNameRecordCommon : DBRecord
             // Skip.
             Room room = new Room((int)oQuery.FieldGetByName("id"), oProject, oQuery, true);
             room.ProjectName = Library.Functions.FromDBToString(oQuery.FieldGetByName("project_name"));
-            Functions.AAdd(array, room);
+            Functions.AAdd(array, __Usual.op_Implicit(room));
             oQuery.Skip(1);
         }
         

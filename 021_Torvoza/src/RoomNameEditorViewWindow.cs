@@ -46,7 +46,7 @@ public class RoomNameEditorViewWindow : FixedSplitWindow, IVulcanDialog
 			cDescr = oDialog.SelectedDescription;
 			for (i = 1u; i<=l; i++)
 			{
-				oRoom = (Room) aRooms[i-1];
+				oRoom = (Room)__Usual.ToObject(aRooms[i-1]);
 				oRoom.Name = cName;
 				oRoom.Description = cDescr;
 				// Stops at the first room that fails to save. Rooms before it keep the new values

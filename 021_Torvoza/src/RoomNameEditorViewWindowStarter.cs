@@ -17,7 +17,7 @@ public class RoomNameEditorViewWindowStarter
 		RoomNameEditorViewWindow oDialog;
 		oDialog = new RoomNameEditorViewWindow(
 														(__Usual) oParentPointer,
-														(__Usual) oProject
+														__Usual.op_Implicit(oProject)
 														);
 		result = oDialog;
 		return result;

@@ -26,7 +26,7 @@ public class RoomNameListEditorWindowDesc : RoomNameListEditorWindowCommon
 			return;
 		}
 		RoomNameRecordDesc oDescRec;
-		if (Functions.Empty((__Usual) oRecord))
+		if (Functions.Empty(__Usual.op_Implicit(oRecord)))
 		{
 			__Array aNameDesc;
 			aNameDesc = _GetName("","");

@@ -80,7 +80,7 @@ public class RoomDocumentImporterDialog : RoomImporterDialog, IVulcanDialog
         base.Initialize( Language.GetLang( "LANG_DELETE_EXISTING_DOCUMENTS" ), Language.GetLang( "LANG_DESCRIPTION" ) );
     }
 
-    public override System.IntPtr GetHandle()
+    public override unsafe System.IntPtr GetHandle()
     {
         System.IntPtr handle = (System.IntPtr)Handle();
         return handle;

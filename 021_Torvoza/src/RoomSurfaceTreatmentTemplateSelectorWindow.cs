@@ -17,7 +17,7 @@ public class RoomSurfaceTreatmentTemplateSelectorWindow : TemplateSelectorWindow
   {
     // Copying needs both a selected template and full surface-treatment rights; otherwise it
     // silently does nothing.
-    if (!Functions.Empty(this.oSelectedStandardRoom) && this.oProject.User.RoomSurfaceTreatmentRights == PermissionLevel.All)
+    if (!Functions.Empty(__Usual.op_Implicit(this.oSelectedStandardRoom)) && this.oProject.User.RoomSurfaceTreatmentRights == PermissionLevel.All)
     {
       base.CopyTemplate(this.oSelectedStandardRoom.ID, this.oSelectedStandardRoom.Name);
     }

@@ -49,7 +49,7 @@ public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 
 				if (oRoom.IsMarked == false)
 				{
-					Functions.AAdd(aTabList, oRoom);
+					Functions.AAdd(aTabList, __Usual.op_Implicit(oRoom));
 				}
 			}
 
@@ -169,7 +169,7 @@ public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 		{
 			if (oSelection != __Usual._NIL)
 			{
-				this.Load((DBItem)__Usual.ToObject(oSelection), false);
+				this.Load(__Usual.op_Implicit((DBItem)__Usual.ToObject(oSelection)), false);
 			}
 		}
 		else

@@ -368,14 +368,14 @@ public class RoomTemplateExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
                     else if (oAttribute.AssignSymbol == new Symbol("NOTE"))
                     {
                         this.oNoteAttribute = oAttribute;
-                        VulcanRTFuncs.Functions.AAdd(aNewOptions, oAttribute);
+                        VulcanRTFuncs.Functions.AAdd(aNewOptions, __Usual.op_Implicit(oAttribute));
                     }
                 }
             }
             aOptions = aNewOptions;
             // These two identifier attributes always come first in the merged list, ahead of the
             // selectable options.
-            this.aCustomAttributes = new Array(this.oRoomCodeAttribute, this.oRoomNameAttribute);
+            this.aCustomAttributes = new Array(__Usual.op_Implicit(this.oRoomCodeAttribute), __Usual.op_Implicit(this.oRoomNameAttribute));
         }
         else
         {

@@ -17,7 +17,7 @@ public partial class RoomYellowNoteWindow : YellowLabelWindow
         get
         {
             // No room means no change, so Save and QueryClose do nothing before a room is loaded.
-            return !VulcanRTFuncs.Functions.Empty(oRoom) && !Library.Functions.StrEquals((string)this.oMLE.TextValue, oRoom.Note);
+            return !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom)) && !Library.Functions.StrEquals((string)this.oMLE.TextValue, oRoom.Note);
         }
     }
     
@@ -52,7 +52,7 @@ public partial class RoomYellowNoteWindow : YellowLabelWindow
     {
         
         // An empty room clears the text but keeps the previous oRoom reference.
-        if (VulcanRTFuncs.Functions.Empty(oRoom))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom)))
         {
             this.oMLE.TextValue = "";
             return false;

@@ -45,7 +45,7 @@ public class SaveChangeListButtonDrawer
         }
         this.oSaveButtonController = new SaveChangeListSplitButtonController(new __Usual[]
         {
-            oProject,
+            __Usual.op_Implicit(oProject),
             "LastSaveUsingChangeListArticleQuantity",
             forceLogToChangeList,
             hasFullAccess,

@@ -17,17 +17,17 @@ public override void AddLevelItem(LevelItem oLevelItem)
 		return; //verhindert Mehrfachauswahl
 
 	LevelItem oCurrentItem = oLevelItem; //aktuelle Struktur
-	__Array aVorfahren = new __Array(new __Usual[] { oCurrentItem });
+	__Array aVorfahren = new __Array(new __Usual[] { __Usual.op_Implicit(oCurrentItem) });
 
 	// Walks upward until the root or the first ancestor already shown; that ancestor stops the
 	// walk and is not added again.
-	while (!Functions.Empty(oCurrentItem.Parent))
+	while (!Functions.Empty(__Usual.op_Implicit(oCurrentItem.Parent)))
 	{
 		oCurrentItem = oCurrentItem.Parent; //die naechsthoehere Struktur wird oCurrentItem zugewiesen
 		if (!Functions.Empty(oTreeView.GetItemAttributes(Functions.String2Symbol(oCurrentItem.StrId))))
 			break;
 
-		Functions.AAdd(aVorfahren, oCurrentItem); //Reihenfolge muss umgekehrt werden
+		Functions.AAdd(aVorfahren, __Usual.op_Implicit(oCurrentItem)); //Reihenfolge muss umgekehrt werden
 	}
 
 	// The array runs from the item up to the highest missing ancestor, so it is added backwards to
@@ -65,7 +65,7 @@ public override void RemoveLevelItem(LevelItem oLI)
 	oTreeView.DeleteItem(Functions.String2Symbol(oLI.StrId));
 
 	//Hierarchie wird hinaufgestiegen; sind keine Kinder mehr vorhanden, werden die uebergeordneten Elemente auch entfernt.
-	if (!Functions.Empty(oLI.Parent) && oLI.Parent.StrId != "TopItem")
+	if (!Functions.Empty(__Usual.op_Implicit(oLI.Parent)) && oLI.Parent.StrId != "TopItem")
 	{
 		TreeViewItem oParentTvi = (TreeViewItem)__Usual.ToObject(oTreeView.GetItemAttributes(Functions.String2Symbol(oLI.Parent.StrId)));
 

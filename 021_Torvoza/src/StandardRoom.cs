@@ -21,7 +21,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow
 
         // Copying needs a selected template and Write rights on rooms; otherwise the method
         // returns false without showing anything.
-        if (!VulcanRTFuncs.Functions.Empty(oSelectedStandardRoom) && oProject.User.RoomRights == Domain.PermissionLevel.Write)
+        if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSelectedStandardRoom)) && oProject.User.RoomRights == Domain.PermissionLevel.Write)
         {
             // Users whose equipment rights are above Read are refused before the dialog opens, and
             // the message names the selected template.
@@ -189,7 +189,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow
         base.RefreshListView();
 
         // With no selected template there is nothing to reselect.
-        if (VulcanRTFuncs.Functions.Empty(oSelectedStandardRoom))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSelectedStandardRoom)))
             return;
 
         for (var ix = 1; ix <= aItems.Count; ix++)
@@ -356,9 +356,9 @@ public class StandardRoomTabWindow : ChildAppWindow
 
         // The new room is passed on only to the current tab page, and only if that page has a
         // ChangeRoom method.
-        if (!VulcanRTFuncs.Functions.Empty(oRoom) && !VulcanRTFuncs.Functions.Empty(oTB) && VulcanRTFuncs.Functions.IsMethod(Vulcan.__Usual.ToObject(((TabControl)oTB).CurrentPage), "CHANGEROOM"))
+        if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom)) && !VulcanRTFuncs.Functions.Empty(oTB) && VulcanRTFuncs.Functions.IsMethod(Vulcan.__Usual.ToObject(((TabControl)oTB).CurrentPage), "CHANGEROOM"))
         {
-            VulcanRTFuncs.Functions.Send(((TabControl)oTB).CurrentPage, new Vulcan.__Symbol("CHANGEROOM"), oRoom);
+            VulcanRTFuncs.Functions.Send(((TabControl)oTB).CurrentPage, new Vulcan.__Symbol("CHANGEROOM"), __Usual.op_Implicit(oRoom));
         }
 
     }

@@ -167,7 +167,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
     }
     public override void FillData(DBItem oItem)
     {
-        if (Functions.Empty(oItem))
+        if (Functions.Empty(__Usual.op_Implicit(oItem)))
             return;
 
         base.FillData(oItem);
@@ -246,7 +246,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 
     public override void PrintReport()
     {
-        if (Functions.Empty(oItem))
+        if (Functions.Empty(__Usual.op_Implicit(oItem)))
             return;
 
         StandardRoom oRoom = (StandardRoom)oItem;

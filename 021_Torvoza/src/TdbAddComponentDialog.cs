@@ -113,7 +113,7 @@ public class TdbAddComponentDialog : TdbAbstractChooseTypeAndStandardCompDialog
         {
             TdbSystemLevelItemFactory oFactory;
             oFactory = (TdbSystemLevelItemFactory)(oSystem.Factory);
-            if (Functions.Empty((__Usual)oFactory))
+            if (Functions.Empty(__Usual.op_Implicit(oFactory)))
             {
                 Library.Functions.DebugOutput((__Usual)"ERROR: Empty factory - unable to add component");
                 aSelected = new __Array();
@@ -135,10 +135,10 @@ public class TdbAddComponentDialog : TdbAbstractChooseTypeAndStandardCompDialog
                     {
                         oClass = (TdbComponentClassificationRecord)__Usual.ToObject(aSelected[checked((int)i - 1)]);
                         oComp = oFactory.CreateChildComponent(oSystem, oProject, ((TdbAbstractClassificationRecord)oClass), oClass.NameSuggestion);
-                        if (!(Functions.Empty((__Usual)oComp)))
+                        if (!(Functions.Empty(__Usual.op_Implicit(oComp))))
                         {
                             ((TdbAbstractSystem)oSystem).AddComponent(oComp);
-                            Functions.AAdd(aVal, (__Usual)oComp);
+                            Functions.AAdd(aVal, __Usual.op_Implicit(oComp));
                         }
                     }
                 }
@@ -149,7 +149,7 @@ public class TdbAddComponentDialog : TdbAbstractChooseTypeAndStandardCompDialog
                     // component of that type is added.
                     oClass = oSelectedClassification;
                     oComp = oFactory.CreateChildComponent(oSystem, oProject, ((TdbAbstractClassificationRecord)oClass), oClass.NameSuggestion);
-                    if (!(Functions.Empty((__Usual)oComp)))
+                    if (!(Functions.Empty(__Usual.op_Implicit(oComp))))
                     {
                         ((TdbAbstractSystem)oSystem).AddComponent(oComp);
                         if (!(Functions.Empty((__Usual)aSelected)))
@@ -157,7 +157,7 @@ public class TdbAddComponentDialog : TdbAbstractChooseTypeAndStandardCompDialog
                             oStdComp = (TdbStandardComponent)__Usual.ToObject(aSelected[0]);
                             oComp.MakeStandard(oStdComp, true);
                         }
-                        Functions.AAdd(aVal, (__Usual)oComp);
+                        Functions.AAdd(aVal, __Usual.op_Implicit(oComp));
                     }
                 }
                 aSelected = aVal;
@@ -176,7 +176,7 @@ public class TdbAddComponentDialog : TdbAbstractChooseTypeAndStandardCompDialog
             oNextPrevPB.TextValue = Languages.Language.GetLang("LANG_PREVIOUS");
             // With no type selected, the recursive call switches straight back to the type view.
             oSelectedClassification = (TdbComponentClassificationRecord)oListWin.GetSelectedDBRecord();
-            if (Functions.Empty((__Usual)oSelectedClassification))
+            if (Functions.Empty(__Usual.op_Implicit(oSelectedClassification)))
             {
                 NextPrev();
                 return;

@@ -46,7 +46,7 @@ public class TdbChooseComponentListWin : AbstractTdbListWindowWithBoldSystems
         if (oDBRecord.Editable)
         {
             // A record absent from aItems gives position 0, and the call then reports false.
-            nPos = Functions.AScan(aItems, (__Usual)oDBRecord);
+            nPos = Functions.AScan(aItems, __Usual.op_Implicit(oDBRecord));
             Functions.ADel(aItems, nPos);
             Functions.ASize(aItems, checked(Functions.ALen(aItems) - 1));
             _UpdateItem(oDBRecord, new __Symbol("REMOVE"));

@@ -65,7 +65,7 @@ using Torvoza.Galtenix.Midafen;
 			TdbStandardComponent functionReturnValue;
 			// Wraps the single item in a one-element array so the same code handles one item and
 			// many.
-			functionReturnValue = ChooseStandardComponentForItems(new __Array(new __Usual[]{oItem}));
+			functionReturnValue = ChooseStandardComponentForItems(new __Array(new __Usual[]{__Usual.op_Implicit(oItem)}));
 			return functionReturnValue;
 		}
 
@@ -76,9 +76,9 @@ using Torvoza.Galtenix.Midafen;
 		public virtual bool _IsValid(DBRecord oItem)
 		{
 			bool functionReturnValue;
-			if (! Functions.IsInstanceOfUsual(oItem, "TDBABSTRACTCOMPONENT") && ! Functions.IsInstanceOfUsual(oItem, "TDBSYSTEM"))
+			if (! Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "TDBABSTRACTCOMPONENT") && ! Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "TDBSYSTEM"))
 			{
-				Library.Functions.DebugOutput("ERROR oItem is not TdbAbstractComponent or TdbSystem: ", oItem);
+				Library.Functions.DebugOutput("ERROR oItem is not TdbAbstractComponent or TdbSystem: ", __Usual.op_Implicit(oItem));
 				functionReturnValue = false;
 				return functionReturnValue;
 			}
@@ -104,7 +104,7 @@ using Torvoza.Galtenix.Midafen;
 				oItem.MakeUnique(true);
 			}
 			Library.Functions.ShowNormalCursor();
-			if (! Functions.Empty(oContainer))
+			if (! Functions.Empty(__Usual.op_Implicit(oContainer)))
 			{
 				bool lOldHasChanged;
 				// The flag is saved before the reloads and restored after them, so it ends with
@@ -146,13 +146,13 @@ using Torvoza.Galtenix.Midafen;
 		{
 			RoomChooseDialog oSearchWin;
 			TdbComponent oComponent;
-			if (Functions.IsInstanceOfUsual(oItem, "TDBCOMPONENT"))
+			if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "TDBCOMPONENT"))
 			{
 				oComponent = (TdbComponent) oItem;
 			}
 			else
 			{
-				Library.Functions.DebugOutput("ERROR: choosing room for non component: ", oItem);
+				Library.Functions.DebugOutput("ERROR: choosing room for non component: ", __Usual.op_Implicit(oItem));
 				return;
 			}
 			
@@ -163,7 +163,7 @@ using Torvoza.Galtenix.Midafen;
 			{
 				Room oRoom;
 				oRoom = (Room) oSearchWin.ChoosenItem;
-				if (! Functions.Empty(oRoom))
+				if (! Functions.Empty(__Usual.op_Implicit(oRoom)))
 				{
 					// Loaded before it is assigned so the room's fields are filled before the
 					// container and tooltip read them.
@@ -264,7 +264,7 @@ using Torvoza.Galtenix.Midafen;
                 }
 			}
 			Library.Functions.ShowNormalCursor();
-			if (! Functions.Empty(oContainer))
+			if (! Functions.Empty(__Usual.op_Implicit(oContainer)))
 			{
 				bool lOldHasChanged;
 				lOldHasChanged = GetHasChanged();
@@ -326,14 +326,14 @@ using Torvoza.Galtenix.Midafen;
             TdbChooseComponentTypeDialog oDlg;
             TdbComponent oComponent;
 
-            if (Functions.IsInstanceOfUsual(oItem, "TDBCOMPONENT"))
+            if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "TDBCOMPONENT"))
             {
 
                 oComponent = (TdbComponent) oItem; 
 
             }
             else {
-                Library.Functions.DebugOutput("ERROR: choosing type for non component: ", oItem);
+                Library.Functions.DebugOutput("ERROR: choosing type for non component: ", __Usual.op_Implicit(oItem));
                 functionReturnValue = null;
                 return functionReturnValue;
             }
@@ -371,13 +371,13 @@ using Torvoza.Galtenix.Midafen;
 		public virtual void ClearChooseRoom(DBRecord oItem, GUIElementButton oGERoom)
 		{
 			TdbComponent oComponent;
-			if (Functions.IsInstanceOfUsual(oItem, "TDBCOMPONENT"))
+			if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "TDBCOMPONENT"))
 			{
 				oComponent = (TdbComponent) oItem;
 			}
 			else
 			{
-				Library.Functions.DebugOutput("ERROR: clearing room for non component: ", oItem);
+				Library.Functions.DebugOutput("ERROR: clearing room for non component: ", __Usual.op_Implicit(oItem));
 				return;
 			}
 			
@@ -398,7 +398,7 @@ using Torvoza.Galtenix.Midafen;
 
 		public virtual void ClearChooseStandardComponent(DBRecord oItem)
 		{
-			ClearChooseStandardComponentForItems(new __Array(new __Usual[]{oItem}));
+			ClearChooseStandardComponentForItems(new __Array(new __Usual[]{__Usual.op_Implicit(oItem)}));
 		}
 
 		public virtual void ClearChooseSupplier(DBRecord oItem)

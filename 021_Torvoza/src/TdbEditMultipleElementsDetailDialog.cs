@@ -309,7 +309,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 						cNotes = cNotes + oComp.Number + " - " + oComp.Name + "\r\n";
 						continue;
 					}
-					aComps.AAdd(oComp);
+					aComps.AAdd(__Usual.op_Implicit(oComp));
 				}
 				else if( aItems[i-1].IsInstanceOfUsual("TDBSYSTEM"))
 				{
@@ -319,12 +319,12 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 						cNotes = cNotes + oSys.Number + " - " + oSys.Name + "\r\n";
 						continue;
 					}
-					aSystems.AAdd(oSys);
+					aSystems.AAdd(__Usual.op_Implicit(oSys));
 				}
 			}
 			if (cNotes.Len() != 0)
 			{
-				var oBox = new MLBoxOK(this, Language.GetLang("LANG_UNABLE_TO_EDIT_THE_FOLLOWING"), cNotes);
+				var oBox = new MLBoxOK(__Usual.op_Implicit(this), Language.GetLang("LANG_UNABLE_TO_EDIT_THE_FOLLOWING"), cNotes);
 				((Edit)oBox.MLControl).ReadOnly = true;
 				((Control)oBox.OKControl).SetFocus();
 				oBox.Show(3);
@@ -337,7 +337,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 			nCount = aSystems.Len();
 			for (i = 1; i <= nCount; i++)
 			{
-				oSys = aSystems[i-1];
+				oSys = (global::Torvoza.Galtenix.Classes.TdbSystem)__Usual.ToObject(aSystems[i-1]);
 				// Each field is applied only when its tick box is set. An unticked field leaves
 				// every item's own value as it is.
 				if (oGERoomLogic.Value)
@@ -359,7 +359,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 			nCount = aComps.Len();
 			for (i = 1; i <= nCount; i++)
 			{
-				oComp = aComps[i - 1];
+				oComp = (global::Torvoza.Galtenix.Classes.TdbComponent)__Usual.ToObject(aComps[i - 1]);
 				// Classification is written to components only; systems receive room, manufacturer
 				// and supplier but never a classification.
 				if (oGETypeLogic.Value)
@@ -422,7 +422,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 				{
 					TdbComponent oComp = aItems[i-1];
 					if (oComp.Editable)
-						aComps.AAdd(oComp);
+						aComps.AAdd(__Usual.op_Implicit(oComp));
 				}
 			}
 

@@ -20,7 +20,7 @@ public class TdbExtraDynamicFlagWindow: DynamicFlagWindow
         this.MarkElements = false;
         // Only a TDBCOMPONENT item can set MarkElements; any other or empty item leaves it false,
         // so marking never carries over from a previous load.
-        if (!Functions.Empty(oFieldDataManager) && Functions.IsInstanceOfUsual(oFieldDataManager.Item, "TDBCOMPONENT"))
+        if (!Functions.Empty(__Usual.op_Implicit(oFieldDataManager)) && Functions.IsInstanceOfUsual(__Usual.op_Implicit(oFieldDataManager.Item), "TDBCOMPONENT"))
         {
 
             Torvoza.Galtenix.Classes.TdbComponent oComp = (Torvoza.Galtenix.Classes.TdbComponent)oFieldDataManager.Item;

@@ -209,7 +209,7 @@ public class TdbFilePropertiesDialog : Vo.Library.ResizableDialog
 		Torvoza.Galtenix.Classes.DBRecord oTdbItem;
 
 		// Without a grouping folder, suggestions are skipped silently.
-		if (!VulcanRTFuncs.Functions.Empty(oGBFolder))
+		if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oGBFolder)))
 		{
 			aSuggestions = oGBFolder.GetSuggestionForTdbItems();
 

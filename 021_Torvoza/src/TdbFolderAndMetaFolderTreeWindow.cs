@@ -25,10 +25,10 @@ public class TdbFolderAndMetaFolderTreeWindow : TdbFolderTreeWindow
 		bool lValue = base._AddLevelItem(oLevelItem);
 		// Only group-by folders with a factory get a dummy child, so the tree shows an expand
 		// marker and builds the real children on first expand.
-		if (lValue && IsInstanceOfUsual(oLevelItem, "TDBGROUPBYFOLDER"))
+		if (lValue && IsInstanceOfUsual(__Usual.op_Implicit(oLevelItem), "TDBGROUPBYFOLDER"))
 		{
 			TdbGroupByFolder oGroupByItem = (TdbGroupByFolder)oLevelItem;
-			if (!Empty(oGroupByItem.Factory))
+			if (!Empty(__Usual.op_Implicit(oGroupByItem.Factory)))
 			{
 				this.CreateDummyItem(oGroupByItem);
 			}
@@ -105,16 +105,16 @@ public class TdbFolderAndMetaFolderTreeWindow : TdbFolderTreeWindow
 	public override LevelItemFactory GetFactoryForExpandingItem(LevelItem oParentLevelItem)
 	{
 		LevelItemFactory RETVAL;
-		if (!IsInstanceOfUsual(oParentLevelItem, "TDBGROUPBYFOLDER"))
+		if (!IsInstanceOfUsual(__Usual.op_Implicit(oParentLevelItem), "TDBGROUPBYFOLDER"))
 		{
-			DebugOutput("ERROR: unknown parent level item", AsString(oParentLevelItem));
+			DebugOutput("ERROR: unknown parent level item", AsString(__Usual.op_Implicit(oParentLevelItem)));
 			RETVAL = null;
 		}
 		else
 		{
 			TdbGroupByFolderFactory oNewLevelFactory;
 			TdbGroupByFolder oParent_IN = (TdbGroupByFolder)oParentLevelItem;
-			if (Empty(oParent_IN.Factory))
+			if (Empty(__Usual.op_Implicit(oParent_IN.Factory)))
 			{
 				DebugOutput("ERROR: no more factories - at bottom?");
 				RETVAL = null;
@@ -150,12 +150,12 @@ public class TdbFolderAndMetaFolderTreeWindow : TdbFolderTreeWindow
 			if (Empty(oTreeViewItem) || (oTreeViewItem.Value == this.oTopLevelItem))
 				return __Usual._NIL;
 			LevelItem oLevelItem = (LevelItem)__Usual.ToObject(oTreeViewItem.Value);
-			if (IsInstanceOfUsual(oLevelItem, "TDBFOLDER"))
+			if (IsInstanceOfUsual(__Usual.op_Implicit(oLevelItem), "TDBFOLDER"))
 			{
 				TdbFolder oFolder = (TdbFolder)oLevelItem;
 				if (ALen(oFolder.Children) > 0)
 					return __Usual._NIL;
-				if (IsInstanceOfUsual(oFolder, "TDBFILEFOLDER") && !Empty(((TdbFileFolder)oFolder).GetFiles()))
+				if (IsInstanceOfUsual(__Usual.op_Implicit(oFolder), "TDBFILEFOLDER") && !Empty(((TdbFileFolder)oFolder).GetFiles()))
 					return __Usual._NIL;
 			}
 		}
@@ -220,7 +220,7 @@ public class TdbFolderAndMetaFolderTreeWindow : TdbFolderTreeWindow
 		TdbFolder fld;
 		fld = (TdbFolder)__Usual.ToObject(IVarGet(__Usual.ToObject(this.oTreeView.GetSelectedItem()), "Value"));
 		// Downloads only start from the top item or from a file folder.
-		if (IsInstanceOfUsual(fld, "TDBFOLDERTOPITEM") || IsInstanceOfUsual(fld, "TDBFILEFOLDER"))
+		if (IsInstanceOfUsual(__Usual.op_Implicit(fld), "TDBFOLDERTOPITEM") || IsInstanceOfUsual(__Usual.op_Implicit(fld), "TDBFILEFOLDER"))
 		{
 			string sPath = "";
 			string sTitle = "";
@@ -308,7 +308,7 @@ public class TdbFolderAndMetaFolderTreeWindow : TdbFolderTreeWindow
 		TdbGroupByFolderFactory oGroupByFactory;
 		LevelItem oLevelItem = this.GetSelectedLevelItem();
 		TreeViewItem oTSelected = this.GetSelectedItem();
-		if (IsInstanceOfUsual(oLevelItem, "TDBGROUPBYFOLDER") && !Empty(oTSelected))
+		if (IsInstanceOfUsual(__Usual.op_Implicit(oLevelItem), "TDBGROUPBYFOLDER") && !Empty(oTSelected))
 		{
 			oGroupByItem = (TdbGroupByFolder)oLevelItem;
 			TreeViewItem oTChild = (TreeViewItem)__Usual.ToObject(oTSelected.FirstChild);

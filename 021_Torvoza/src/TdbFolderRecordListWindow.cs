@@ -22,9 +22,9 @@ public class TdbFolderRecordListWindow : DBRecordListWindow
 	/// </summary>
 	public override void DoOpen(DBRecord oItem)
 	{
-		if (Empty(oItem))
+		if (Empty(__Usual.op_Implicit(oItem)))
 			oItem = this.GetSelectedDBRecord();
-		if (IsInstanceOfUsual(oItem, "TDBFOLDER"))
+		if (IsInstanceOfUsual(__Usual.op_Implicit(oItem), "TDBFOLDER"))
 		{
 			TdbFolder oFolderItem = (TdbFolder)oItem;
 			this.oViewWindow.SelectLevelItem(oFolderItem);
@@ -41,7 +41,7 @@ public class TdbFolderRecordListWindow : DBRecordListWindow
 	public override int GetImageIndex(DBRecord oItem)
 	{
 		int RETVAL;
-		if (IsInstanceOfUsual(oItem, "TDBFOLDER"))
+		if (IsInstanceOfUsual(__Usual.op_Implicit(oItem), "TDBFOLDER"))
 		{
 			TdbFolder oFolder = (TdbFolder)oItem;
 			// TreeImageIndex is one-based and the list's image index is zero-based, so for example
@@ -61,7 +61,7 @@ public class TdbFolderRecordListWindow : DBRecordListWindow
 		bool RETVAL;
 		// Loading the same folder again is skipped unless a reload is forced. A null folder gives
 		// an empty list.
-		if (!Empty(this.oItem) && this.oItem == oItem && !lForceReload)
+		if (!Empty(__Usual.op_Implicit(this.oItem)) && this.oItem == oItem && !lForceReload)
 		{
 			RETVAL = true;
 		}
@@ -69,7 +69,7 @@ public class TdbFolderRecordListWindow : DBRecordListWindow
 		{
 			ShowWaitCursor();
 			this.oItem = (TdbFolder)oItem;
-			if (Empty(oItem))
+			if (Empty(__Usual.op_Implicit(oItem)))
 			{
 				this.aItems = new __Array(new __Usual[0]);
 			}

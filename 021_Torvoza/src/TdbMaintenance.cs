@@ -466,7 +466,7 @@ public class TdbMaintenance : DBItem
                 {
                     oTdbSystem = oTdbManager.CreateSystem(oQuery);
                     // An empty result from CreateSystem ends the system list early.
-                    if (Functions.Empty(oTdbSystem))
+                    if (Functions.Empty(__Usual.op_Implicit(oTdbSystem)))
                     {
                         break;
                     }

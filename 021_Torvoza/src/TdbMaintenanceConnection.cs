@@ -51,14 +51,14 @@ public partial class TdbMaintenanceConnection : DBRecord
         SQLQuery oQuery;
         string cTableName = "";
         string cColumnName = "";
-        if (Functions.IsInstanceOfUsual(oItem, "TDBSYSTEM"))
+        if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "TDBSYSTEM"))
         {
             cTableName = "tdb_maintenance_system";
             cColumnName = "system_id";
         }
         else
         {
-            if (Functions.IsInstanceOfUsual(oItem, "TDBCOMPONENT"))
+            if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "TDBCOMPONENT"))
             {
                 cTableName = "tdb_maintenance_component";
                 cColumnName = "component_id";
@@ -66,7 +66,7 @@ public partial class TdbMaintenanceConnection : DBRecord
             else
             {
                 // Items that are neither a system nor a component are never saved.
-                Library.Functions.DebugOutput("ERROR - empty item or not system or component", oItem);
+                Library.Functions.DebugOutput("ERROR - empty item or not system or component", __Usual.op_Implicit(oItem));
                 return false;
             }
         }

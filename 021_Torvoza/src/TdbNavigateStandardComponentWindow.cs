@@ -51,7 +51,7 @@ public class TdbNavigateStandardComponentWindow : DBRecordListWindow
 			oFolder = new TdbComponentClassificationFolder(0, oSQ.FieldGetByName("name"), oProject);
 			oFolder.ClassificationId = Library.Functions.FromDBToString(oSQ.FieldGetByName("classification"));
 
-			Functions.AAdd(aClassificationFolders, oFolder);
+			Functions.AAdd(aClassificationFolders, __Usual.op_Implicit(oFolder));
 
 			oSQ.Skip(1);
 		}
@@ -91,7 +91,7 @@ public class TdbNavigateStandardComponentWindow : DBRecordListWindow
 		oDBRec = this.GetSelectedDBRecord();
 		oTdbManager = (TdbManager)oProject.TdbManager;
 
-		if (Functions.IsInstanceOfUsual(oDBRec, "TDBCOMPONENTCLASSIFICATIONFOLDER"))
+		if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oDBRec), "TDBCOMPONENTCLASSIFICATIONFOLDER"))
 		{
 			oCcFolder = (TdbComponentClassificationFolder)oDBRec;
 			// The wait cursor stays until the list is assigned; an exception in the lookup would

@@ -9,7 +9,7 @@ public class TdbStandardComponentTabWindow : TdbTabWindow
     {
 
         // An empty item clears the heading rather than keeping the previous item's name.
-        if (!Functions.Empty(oItem))
+        if (!Functions.Empty(__Usual.op_Implicit(oItem)))
         {
 
             TdbStandardComponent oComponent = (TdbStandardComponent)oItem;

@@ -66,7 +66,7 @@ public class TdbSystemDetailWindow : TdbItemDetailWindow
 
             Room oRoom = (Room)oDialog.ChoosenItem;
 
-            if (!Functions.Empty(oRoom))
+            if (!Functions.Empty(__Usual.op_Implicit(oRoom)))
             {
 
                 // Loads the room before assigning it so its function and architect numbers are
@@ -111,7 +111,7 @@ public class TdbSystemDetailWindow : TdbItemDetailWindow
 
         // Contracts are refilled only for a new item or a forced reload, and only when the
         // contract control exists.
-        if (!Functions.Empty(oGEContract) && !Functions.Empty(oGEContract.Control) && Functions.IsInstanceOfUsual(oItem, "TDBSYSTEM") && (this.oItem != oItem || lForceReload))
+        if (!Functions.Empty(oGEContract) && !Functions.Empty(oGEContract.Control) && Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "TDBSYSTEM") && (this.oItem != oItem || lForceReload))
         {
 
             //Fill the list

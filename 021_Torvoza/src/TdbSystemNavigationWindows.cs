@@ -158,7 +158,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 		// use the current level item as parent of the new system level item
 
 		oLevelItem = (LevelItem)__Usual.ToObject(oSystemTreeWindow.GetSelectedValue());
-		if (RT.Empty(oLevelItem))
+		if (RT.Empty(__Usual.op_Implicit(oLevelItem)))
 		{
 			LibFunctions.DebugOutput("ERROR: empty levelitem - not adding system");
 			return;
@@ -175,8 +175,8 @@ public class TdbSystemNavigationWindows : DialogWindow
 		oLIF = oLevelItem.Factory;
 		// The new child is appended and added to the tree only if the factory returned one; an
 		// empty result adds nothing.
-		oSystem = (TdbSystem)__Usual.ToObject(oLIF.CreateChild(oLevelItem, oProject, 2));
-		if (RT.Empty(oSystem))
+		oSystem = (TdbSystem)__Usual.ToObject(oLIF.CreateChild(__Usual.op_Implicit(oLevelItem), __Usual.op_Implicit(oProject), 2));
+		if (RT.Empty(__Usual.op_Implicit(oSystem)))
 		{
 			return;
 		}
@@ -193,7 +193,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 
 	public virtual void LevelItemChanged(LevelItem oLI, TreeViewItem oOldTVI, TreeViewItem oNewTVI)
 	{
-		RT.Send(Owner, new __Symbol("LEVELITEMCHANGED"), oLI, oOldTVI, oNewTVI);
+		RT.Send(Owner, new __Symbol("LEVELITEMCHANGED"), __Usual.op_Implicit(oLI), oOldTVI, oNewTVI);
 	}
 
 	[ClipperCallingConvention(new string[] { "oMouseEvent", "aObjects" })]
@@ -263,13 +263,13 @@ public class TdbSystemNavigationWindows : DialogWindow
 			}
 
 			// search level items can't be moved
-			if (RT.IsInstanceOfUsual(oObj, "SEARCHLEVELITEM"))
+			if (RT.IsInstanceOfUsual(__Usual.op_Implicit(oObj), "SEARCHLEVELITEM"))
 			{
 				return __Usual._NIL;
 			}
 
 			// do not allow move within itself or move on child
-			if (RT.IsInstanceOfUsual(oObj, "LEVELITEM"))
+			if (RT.IsInstanceOfUsual(__Usual.op_Implicit(oObj), "LEVELITEM"))
 			{
 				TdbLevelItem oObjLI = (TdbLevelItem)oObj;
 				// Dropping onto the current parent would change nothing, and dropping onto one of
@@ -285,16 +285,16 @@ public class TdbSystemNavigationWindows : DialogWindow
 			}
 
 			// not allow systems to be within another systems
-			if (RT.IsInstanceOfUsual(oObj, "TDBSYSTEM"))
+			if (RT.IsInstanceOfUsual(__Usual.op_Implicit(oObj), "TDBSYSTEM"))
 			{
-				if (RT.IsInstanceOfUsual(oLI, "TDBSYSTEM"))
+				if (RT.IsInstanceOfUsual(__Usual.op_Implicit(oLI), "TDBSYSTEM"))
 				{
 					return __Usual._NIL;
 				}
 			}
 
 			// Only allow system classifications for systems - not to dbobjects
-			if (RT.IsInstanceOfUsual(oLI, "TDBSYSTEMCLASSIFICATION"))
+			if (RT.IsInstanceOfUsual(__Usual.op_Implicit(oLI), "TDBSYSTEMCLASSIFICATION"))
 			{
 				TdbSystemClassification oSC = (TdbSystemClassification)oLI;
 				// A classification that already has children that are not systems cannot also take
@@ -493,7 +493,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 			else if (cFirstClass == new __Symbol("TDBSYSTEMCLASSIFICATION"))
 			{
 				TdbSystemClassification oSC = (TdbSystemClassification)__Usual.ToObject(oTVI.Value);
-				if (!RT.IsInstanceOfUsual(oSC.FirstChild, "TDBSYSTEM"))
+				if (!RT.IsInstanceOfUsual(__Usual.op_Implicit(oSC.FirstChild), "TDBSYSTEM"))
 				{
 					Win32.SetCursor(Win32.LoadCursor(null, (__Psz)(void*)IDC_ARROW));
 					return __Usual._NIL;
@@ -547,7 +547,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 
 	public virtual bool SelectLevelItem(LevelItem oLevelItem)
 	{
-		if (RT.Empty(oLevelItem))
+		if (RT.Empty(__Usual.op_Implicit(oLevelItem)))
 		{
 			LibFunctions.DebugOutput("ERROR: empty list item. Not selecting");
 			return false;
@@ -557,7 +557,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 		// A folder already shown in the folder tab is selected there without switching. Otherwise
 		// the system tree is used, and if another tab is open the user must agree to switch first;
 		// saying no selects nothing.
-		if (oTC.CurrentPage == oFolderTreeWindow && RT.IsInstanceOfUsual(oLevelItem, "TDBFOLDER"))
+		if (oTC.CurrentPage == oFolderTreeWindow && RT.IsInstanceOfUsual(__Usual.op_Implicit(oLevelItem), "TDBFOLDER"))
 		{
 		}
 		else if (oTC.CurrentPage != oSystemTreeWindow)
@@ -588,7 +588,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 
 	public virtual bool SelectStandardComponent(TdbStandardComponent oStdComp)
 	{
-		if (RT.Empty(oStdComp))
+		if (RT.Empty(__Usual.op_Implicit(oStdComp)))
 		{
 			LibFunctions.DebugOutput("ERROR: Empty component - not selecting");
 			return false;

@@ -37,7 +37,7 @@ public class TdbSystemRelationListWindow : TdbRelationListWindow
 		{
 			// Accepts only systems, skips the loaded system itself so it cannot relate to itself,
 			// and adds nothing while no system is loaded.
-			if (((IsInstanceOfUsual(aItems[(int) nI - 1], "TDBSYSTEM") ? aItems[(int) nI - 1] != oItem : false) ? !Empty(oItem) : false))
+			if (((IsInstanceOfUsual(aItems[(int) nI - 1], "TDBSYSTEM") ? aItems[(int) nI - 1] != oItem : false) ? !Empty(__Usual.op_Implicit(oItem)) : false))
 			{
 				oConn = new TdbSystemConnection(aItems[(int) nI - 1], oItem, cRole, oProject);
 				if (oConn.Save())
@@ -61,7 +61,7 @@ public class TdbSystemRelationListWindow : TdbRelationListWindow
 		nLen = ALen(a);
 		for (nI = 1; nI <= nLen; nI += 1)
 		{
-			if ((IsInstanceOfUsual(a[(int) nI - 1], "TDBSYSTEM") ? !Empty(oItem) : false))
+			if ((IsInstanceOfUsual(a[(int) nI - 1], "TDBSYSTEM") ? !Empty(__Usual.op_Implicit(oItem)) : false))
 			{
 				AAdd(aToAdd, a[(int) nI - 1]);
 			}
@@ -107,7 +107,7 @@ public class TdbSystemRelationListWindow : TdbRelationListWindow
 		TdbSystem oSys = default;
 		TdbConnection oConn;
 		oRec = GetSelectedDBRecord();
-		if (IsInstanceOfUsual(oRec, "TDBSYSTEMCONNECTION"))
+		if (IsInstanceOfUsual(__Usual.op_Implicit(oRec), "TDBSYSTEMCONNECTION"))
 		{
 			oConn = (TdbConnection) oRec;
 			// Goes to the other end of the connection, whichever side the loaded system is on.
@@ -122,7 +122,7 @@ public class TdbSystemRelationListWindow : TdbRelationListWindow
 		}
 		// The message appears only when a system was found but the view window could not select
 		// it.
-		if ((!Empty(oSys) ? !oTdbViewWindow.SelectLevelItem(oSys) : false))
+		if ((!Empty(__Usual.op_Implicit(oSys)) ? !oTdbViewWindow.SelectLevelItem(oSys) : false))
 		{
 			Library.Functions.InformationBox(Language.GetLang("LANG_UNABLE_TO_FIND_ELEMENT"), Language.GetLang("LANG_UNABLE_TO_GO_TO_SYSTEM"), this);
 		}
@@ -134,11 +134,11 @@ public class TdbSystemRelationListWindow : TdbRelationListWindow
 		TdbSystem oSys;
 		oSys = (TdbSystem) oItem;
 		// The same system is not reloaded unless lForceReload is set.
-		if (((!Empty(this.oItem) ? (object) this.oItem == (object) oSys : false) ? !lForceReload : false))
+		if (((!Empty(__Usual.op_Implicit(this.oItem)) ? (object) this.oItem == (object) oSys : false) ? !lForceReload : false))
 		{
 			return true;
 		}
-		if (Empty(oItem))
+		if (Empty(__Usual.op_Implicit(oItem)))
 		{
 			aItems = new __Array();
 		}

@@ -14,7 +14,7 @@ public class TdbSystemTabWindow : TdbTabWindow
     public override void LoadHeading(DBItem oItem)
     {
 
-        if (!Functions.Empty(oItem))
+        if (!Functions.Empty(__Usual.op_Implicit(oItem)))
         {
 
             TdbSystem oSystem = (TdbSystem)oItem;

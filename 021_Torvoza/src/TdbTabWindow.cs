@@ -244,7 +244,7 @@ using Functions = VulcanRTFuncs.Functions;
         {
             Torvoza.Galtenix.Classes.DBItem oItem = this.oItem;
 
-            if (Functions.Empty(oItem))
+            if (Functions.Empty(__Usual.op_Implicit(oItem)))
                 return;
 
             // The wait cursor covers the log window's start and is reset right after Start

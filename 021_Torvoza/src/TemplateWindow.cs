@@ -69,7 +69,7 @@ public abstract class TemplateWindow : FixedSplitWindow
   {
     StandardRoom oRoom = (StandardRoom)this.oListWindow.GetSelectedDBRecord();
 
-    if (!Functions.Empty(oRoom))
+    if (!Functions.Empty(__Usual.op_Implicit(oRoom)))
     {
       // Element 6 is true, element 7 is left NIL, and element 8 gives field widths of 30 and 200.
       __Usual[] sParams = new __Usual[] { __Usual.op_Implicit(this), 1, Language.GetLang("LANG_EDIT"), __Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL };

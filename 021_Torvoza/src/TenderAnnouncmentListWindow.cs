@@ -18,7 +18,7 @@ public class TenderAnnouncmentListWindow : Vo.ProjectLibrary.DBRecordListWindow
 	{
 		Torvoza.Galtenix.Classes.TenderAnnouncement oAnnouncement;
 
-		oAnnouncement = new Torvoza.Galtenix.Classes.TenderAnnouncement((__Usual)0, (__Usual)oTender.ID, (__Usual)oProject, (__Usual)oTender);
+		oAnnouncement = new Torvoza.Galtenix.Classes.TenderAnnouncement((__Usual)0, (__Usual)oTender.ID, (__Usual)oProject, __Usual.op_Implicit(oTender));
 
 		oAnnouncement = (Torvoza.Galtenix.Classes.TenderAnnouncement)Properties(oAnnouncement);
 		if (oAnnouncement != null)

@@ -47,7 +47,7 @@ public class TenderAOWin : PurchaseArticleOccurrenceWindow {
 			aO = oD.Occurrences;
 			//START PROGRESSBAR
 			dwMainReq = VulcanRTFuncs.Functions.ALen(aO);
-			pB = new ProgressBarDialog(this);
+			pB = new ProgressBarDialog(__Usual.op_Implicit(this));
 			// The range starts at 0 and the position is set to the 1-based index, so the bar
 			// reaches its end after the last item.
 			pB.Range = new Range(0, dwMainReq);
@@ -301,7 +301,7 @@ public class TenderChooseOccurrencsDialog : ResizableDialog {
 	[ClipperCallingConvention(new string[] { })]
 	public virtual void SearchRoomAdvanced(params __Usual[] a) {
 		RoomSearchViewWindow oW;
-		oW = new RoomSearchViewWindow(__Usual.op_Implicit(this), oProject);
+		oW = new RoomSearchViewWindow(__Usual.op_Implicit(this), __Usual.op_Implicit(oProject));
 		oW.Show(3);
 		if (oW.Result == 1) {
 			oTender.RoomFilter = oW.SearchBuilderResult;

@@ -47,15 +47,15 @@ public class TenderArticleSpesificationWindow : DynamicTabWindow, IVulcanDialog
 	{
 		TenderArticle oTenderArticle = null;
 
-		if (IsInstanceOfUsual(oItem, "TENDERARTICLE"))
+		if (IsInstanceOfUsual(__Usual.op_Implicit(oItem), "TENDERARTICLE"))
 		{
 			oTenderArticle = (TenderArticle)oItem;
 		}
-		else if (IsInstanceOfUsual(oItem, "OFFEREDARTICLE"))
+		else if (IsInstanceOfUsual(__Usual.op_Implicit(oItem), "OFFEREDARTICLE"))
 		{
 			OfferedArticle oOfferedArticle = (OfferedArticle)oItem;
 
-			if (Empty(oOfferedArticle.TenderArticle))
+			if (Empty(__Usual.op_Implicit(oOfferedArticle.TenderArticle)))
 			{
 				Functions.DebugOutput("Error: Loading with offered article, but this does not have an tender article");
 				return false;
@@ -65,9 +65,9 @@ public class TenderArticleSpesificationWindow : DynamicTabWindow, IVulcanDialog
 				oTenderArticle = oOfferedArticle.TenderArticle;
 			}
 		}
-		else if (!Empty(oItem))
+		else if (!Empty(__Usual.op_Implicit(oItem)))
 		{
-			Functions.DebugOutput("ERROR: Trying to load an unknown object:", AsString(oItem));
+			Functions.DebugOutput("ERROR: Trying to load an unknown object:", AsString(__Usual.op_Implicit(oItem)));
 			return false;
 		}
 		bool area = base.Load(oTenderArticle, lSavingFirst, lForceReload);

@@ -12,7 +12,7 @@ public class TenderGroupAOWin : PurchaseArticleOccurrenceWindow
     public override void _UpdateItem(Torvoza.Galtenix.Classes.DBRecord oItem, Vulcan.__Symbol sAction)
     {
         //Do not allow to add the same article to the same level again
-        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ARTICLE"))
+        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ARTICLE"))
         {
             bool lFound = false;
             Torvoza.Galtenix.Classes.TenderGroupOccurrenceAccumulated oAE = null;
@@ -22,7 +22,7 @@ public class TenderGroupAOWin : PurchaseArticleOccurrenceWindow
                 oAE = (Torvoza.Galtenix.Classes.TenderGroupOccurrenceAccumulated)Vulcan.__Usual.ToObject(this.aItems.__GetElement((int)i - 1));
                 // Matching is by reference, so only the same Article instance that a row holds is
                 // found.
-                if (!VulcanRTFuncs.Functions.Empty(oAE) && (object)oAE.Article == (object)oItem)
+                if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oAE)) && (object)oAE.Article == (object)oItem)
                 {
                     lFound = true;
                 }
@@ -48,13 +48,13 @@ public class TenderGroupAOWin : PurchaseArticleOccurrenceWindow
         // The article is opened first; the offered article is opened only when no article is set.
         Torvoza.Galtenix.Classes.TenderGroupOccurrenceAccumulated oTGOA = (Torvoza.Galtenix.Classes.TenderGroupOccurrenceAccumulated)oItem;
 
-        if (!VulcanRTFuncs.Functions.Empty(oTGOA))
+        if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oTGOA)))
         {
-            if (!VulcanRTFuncs.Functions.Empty(oTGOA.Article))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oTGOA.Article)))
             {
                 this.oManager.OpenArticle(oTGOA.Article, this);
             }
-            else if (!VulcanRTFuncs.Functions.Empty(oTGOA.OfferedArticle))
+            else if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oTGOA.OfferedArticle)))
             {
                 Torvoza.Galtenix.Classes.OfferedArticle oOA = oTGOA.OfferedArticle;
 
@@ -190,22 +190,22 @@ public class TenderGroupAOWin : PurchaseArticleOccurrenceWindow
         Torvoza.Galtenix.Classes.TenderGroupOccurrenceAccumulated oTGOA = (Torvoza.Galtenix.Classes.TenderGroupOccurrenceAccumulated)Vulcan.__Usual.ToObject(oItem);
 
         // This tests Item while DoOpen uses Article, so which property is set decides the branch.
-        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oTGOA.Item, "ARTICLE"))
+        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oTGOA.Item), "ARTICLE"))
         {
             Torvoza.Galtenix.Classes.Article oArticle = (Torvoza.Galtenix.Classes.Article)oTGOA.Item;
 
             result = new Torvoza.Galtenix.Classes.DBRecordListItemDesc(new __Usual[] {
     				   oArticle.ArticleNumber,
-    				   oArticle
+    				   __Usual.op_Implicit(oArticle)
     			   });
         }
-        else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oTGOA.OfferedArticle, "OFFEREDARTICLE"))
+        else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oTGOA.OfferedArticle), "OFFEREDARTICLE"))
         {
             Torvoza.Galtenix.Classes.OfferedArticle oArticle = (Torvoza.Galtenix.Classes.OfferedArticle)oTGOA.OfferedArticle;
 
-            result = new Vo.Library.ListItemDesc(new __Usual[] {
+            result = __Usual.op_Implicit(new Vo.Library.ListItemDesc(new __Usual[] {
     				   oArticle.ArticleNumber
-    			   });
+    			   }));
         }
         else
         {

@@ -10,7 +10,7 @@ public class TenderGroupOccurrenceSplitWindow : PurchaseOccurrenceSplitWindow
         {
             // A missing or foreign occurrence clears the occurrence window rather than keeping the
             // previous contents.
-            if (VulcanRTFuncs.Functions.Empty(oO) || !VulcanRTFuncs.Functions.IsInstanceOfUsual(oO, "TENDERGROUPOCCURRENCEACCUMULATED"))
+            if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oO)) || !VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oO), "TENDERGROUPOCCURRENCEACCUMULATED"))
             {
                 this.oOccurrenceWin.Load(null, true);
             }
@@ -20,11 +20,11 @@ public class TenderGroupOccurrenceSplitWindow : PurchaseOccurrenceSplitWindow
 
                 oAO = (Torvoza.Galtenix.Classes.TenderGroupOccurrenceAccumulated)oO;
 
-                if (!VulcanRTFuncs.Functions.Empty(oAO.Article))
+                if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oAO.Article)))
                 {
                     this.oOccurrenceWin.Load(oAO.Article, false);
                 }
-                else if (!VulcanRTFuncs.Functions.Empty(oAO.OfferedArticle))
+                else if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oAO.OfferedArticle)))
                 {
                     this.oOccurrenceWin.Load(oAO.OfferedArticle, false);
                 }

@@ -25,7 +25,7 @@ public class TenderMainAOWin : TenderAOWin
         uint nItemCount;
         bool lFound;
         lFound = false;
-        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ARTICLE"))
+        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ARTICLE"))
         {
             nItemCount = VulcanRTFuncs.Functions.ALen(aItems);
             for (uint nCounter = 1u; nCounter <= nItemCount; nCounter++)
@@ -58,9 +58,9 @@ public class TenderMainAOWin : TenderAOWin
     /// selected.
     /// </summary>
     public override void DoOpen(DBRecord oItem) {
-        if (VulcanRTFuncs.Functions.Empty(oItem))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
             oItem = GetSelectedDBRecord();
-        if (VulcanRTFuncs.Functions.Empty(oItem))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
             return;
 
         TenderOccurrenceAccumulated oAdItem;
@@ -77,7 +77,7 @@ public class TenderMainAOWin : TenderAOWin
         ArticleManager oArticleManager;
         oArticleManager = (ArticleManager)oProject.ArticleManager;
         oItem = GetSelectedDBRecord();
-        if (VulcanRTFuncs.Functions.Empty(oItem))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
             return;
 
         oAdItem = (TenderOccurrenceAccumulated)oItem;
@@ -90,7 +90,7 @@ public class TenderMainAOWin : TenderAOWin
         TenderOccurrenceAccumulated oAdItem;
 
         oAdItem = (TenderOccurrenceAccumulated)GetSelectedDBRecord();
-        if (VulcanRTFuncs.Functions.Empty(oAdItem))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oAdItem)))
             return;
         
         // The final true argument is passed unchanged to the specification window starter.

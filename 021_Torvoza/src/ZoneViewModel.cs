@@ -97,7 +97,7 @@ public class ZoneViewModel : Torvoza.RoomClient.LevelItemAreaViewModel
         Torvoza.Galtenix.Classes.Room oRoom = new Torvoza.Galtenix.Classes.Room(0, null, null, false);
         oRoom.RoomFunctionNumber = cRoomFunctionNumber;
         // The new room goes only into this editor's list, not into the zone itself.
-        this.aRooms.Add(oRoom);
+        this.aRooms.Add(Vulcan.__Usual.op_Implicit(oRoom));
     }
     
     public sealed override void Save()

@@ -43,7 +43,7 @@ public class ChangeListManager
         bool lBeginLogToChangeList;
         // While a session-wide log is active, a per-transaction begin does nothing and reports
         // success, so the edit runs under the session's temp table without its own transaction.
-        if (!Empty(oSessionLogToChangeList) && !lSessionWide)
+        if (!Empty(__Usual.op_Implicit(oSessionLogToChangeList)) && !lSessionWide)
         {
             lBeginLogToChangeList = true;
         }
@@ -58,7 +58,7 @@ public class ChangeListManager
             {
                 oChangeListToUse = GetChangeListToUse(oOwnerWindow);
             }
-            if (Empty(oChangeListToUse))
+            if (Empty(__Usual.op_Implicit(oChangeListToUse)))
             {
                 lBeginLogToChangeList = false;
             }
@@ -205,7 +205,7 @@ public class ChangeListManager
 
         // Mirrors begin: while a session is active, a per-transaction commit does nothing, so the
         // session's table and state stay in place.
-        if (!Empty(oSessionLogToChangeList) && !lSessionWide)
+        if (!Empty(__Usual.op_Implicit(oSessionLogToChangeList)) && !lSessionWide)
         {
             lCommitLogToChangeList = true;
         }
@@ -223,7 +223,7 @@ public class ChangeListManager
                 SQLResult.Close();
                 // With no session object, a transaction was opened in begin and is committed here.
                 // Otherwise this is the session end, and only the session state is cleared.
-                if (Empty(oSessionLogToChangeList))
+                if (Empty(__Usual.op_Implicit(oSessionLogToChangeList)))
                 {
                     oProject.Connection.Commit();
                     oProject.Connection.EndTransaction();
@@ -268,7 +268,7 @@ public class ChangeListManager
         {
             // A per-transaction rollback while a session is active does nothing and leaves the
             // caption as it is.
-            if (Empty(oSessionLogToChangeList))
+            if (Empty(__Usual.op_Implicit(oSessionLogToChangeList)))
             {
                 // The rollback and end-transaction calls run as arguments, so both execute before
                 // the message is written.
@@ -332,7 +332,7 @@ public class ChangeListManager
     public virtual Changelist GetChangeListToUse(Window oOwnerWin)
     {
         Changelist oChangeListToUse;
-        ChooseChangeListDialog oDialog = new ChooseChangeListDialog(oOwnerWin, oProject);
+        ChooseChangeListDialog oDialog = new ChooseChangeListDialog(oOwnerWin, __Usual.op_Implicit(oProject));
         // The dialog is shown with mode 3. A Result of 1 comes only from Ok, which needs a
         // selected change list.
         oDialog.Show(3);
@@ -402,7 +402,7 @@ public class ChangeListManager
                     }
                     else
                     {
-                        AAdd(aChangeListsToReturn, new __Array(new __Usual[] { oChangeList.Name, oChangeList }));
+                        AAdd(aChangeListsToReturn, new __Array(new __Usual[] { oChangeList.Name, __Usual.op_Implicit(oChangeList) }));
                     }
                     SQLResult.Skip(1);
                 }
@@ -462,7 +462,7 @@ public class ChangeListManager
         get
         {
             bool lSessionLoggingUsingChangeList;
-            if (Empty(oSessionLogToChangeList))
+            if (Empty(__Usual.op_Implicit(oSessionLogToChangeList)))
             {
                 lSessionLoggingUsingChangeList = false;
             }
@@ -479,7 +479,7 @@ public class ChangeListManager
         get
         {
             bool lSessionLoggingUsingLogNote;
-            if (Empty(oSessionLogToChangeList))
+            if (Empty(__Usual.op_Implicit(oSessionLogToChangeList)))
             {
                 lSessionLoggingUsingLogNote = false;
             }

@@ -30,12 +30,12 @@ public partial class ChooseChangeListDialog : DialogWindow
 
         oComboBox.FillUsing(aChangeLists);
         // Select argument change list or the first change list.
-        if (Empty(oChangeListToSelect) && ALen(aChangeLists) > 0)
+        if (Empty(__Usual.op_Implicit(oChangeListToSelect)) && ALen(aChangeLists) > 0)
         {
             // Element {0,1} is the Changelist object of the first pair.
             oChangeListToSelect = (Changelist)__Usual.ToObject(aChangeLists.__GetElement(new int[] { 0, 1 }));
         }
-        if (!Empty(oChangeListToSelect))
+        if (!Empty(__Usual.op_Implicit(oChangeListToSelect)))
         {
             // Selecting by text, then reading Value, takes the object from the combo box itself
             // rather than the argument.
@@ -93,7 +93,7 @@ public partial class ChooseChangeListDialog : DialogWindow
     [ClipperCallingConvention(new string[] { })]
     public virtual void _UpdateButtons(params __Usual[] uParams)
     {
-        if (!Empty(oSelectedChangeList))
+        if (!Empty(__Usual.op_Implicit(oSelectedChangeList)))
         {
             oOKPB.Enable();
             oDelPB.Enable();
@@ -172,7 +172,7 @@ public partial class ChooseChangeListDialog : DialogWindow
     public virtual void Ok(params __Usual[] uParams)
     {
 
-        if (Empty(oSelectedChangeList))
+        if (Empty(__Usual.op_Implicit(oSelectedChangeList)))
         {
             DebugOutput("ERROR - empty selected - should not happend...");
         }

@@ -51,7 +51,7 @@ public class ContextMenu : _Menu {
 			oHyperLabel = oHyperLabelWithCargo;
 		}
 		oAction = new Action(new __Usual[] { nAID, 133, 0, "", nPermission, nGroupPermission, oHyperLabel });
-		oMenu.AppendItem(new __Usual[] { oAction });
+		oMenu.AppendItem(new __Usual[] { __Usual.op_Implicit(oAction) });
 		if (lEnableItem){
 			this.EnableItem(new __Usual[] { nAID });
 		}

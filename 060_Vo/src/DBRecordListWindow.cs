@@ -284,7 +284,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
                     // A named checkbox field the record cannot access leaves the check state
                     // untouched and only prints a message.
                     VulcanRTFuncs.Functions.QOut((Vulcan.__Usual)("No access " + VulcanRTFuncs.Functions.AsString(this.cCheckBoxValueField) + " in " +
-                    VulcanRTFuncs.Functions.AsString(oItem)));
+                    VulcanRTFuncs.Functions.AsString(Vulcan.__Usual.op_Implicit(oItem))));
                 }
             }
             else
@@ -300,10 +300,10 @@ public class DBRecordListWindow : DBRecordListWindowCommon
             (Vulcan.VO.ListViewColumn)Vulcan.__Usual.ToObject(((Vulcan.VO.ListView)this.oListView).GetColumn((Vulcan.__Usual)1));
             // The record object itself is stored as the value of the first column, keyed by that
             // column's name symbol. This lets selection code get back to the record.
-            oLVI.SetValue(oItem, oCol.NameSym);
+            oLVI.SetValue(Vulcan.__Usual.op_Implicit(oItem), oCol.NameSym);
             if (VulcanRTFuncs.Functions.IsMethod(this, "GETLISTITEMDESC"))
             {
-                oLVI.SetValue(this.GetListItemDesc(oItem, oItem.Name),
+                oLVI.SetValue(this.GetListItemDesc(Vulcan.__Usual.op_Implicit(oItem), oItem.Name),
                 new Vulcan.__Symbol("ITEM"));
             }
         }
@@ -402,7 +402,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
             Vulcan.__Usual aParams = Vulcan.__Usual._NIL;
             // Returns an empty string while the list view does not exist yet or the record is
             // empty, so building a row never touches a missing object.
-            if (VulcanRTFuncs.Functions.Empty(this.oListView) || VulcanRTFuncs.Functions.Empty(oItem))
+            if (VulcanRTFuncs.Functions.Empty(this.oListView) || VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oItem)))
             {
                 uResult =
                 (Vulcan.__Usual)"";
@@ -442,7 +442,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
                 }
                 // For kind 2 the linked record can be empty, and a spec of any other kind leaves
                 // oObj unset. In both cases the column shows an empty string.
-                if (VulcanRTFuncs.Functions.Empty(oObj))
+                if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oObj)))
                 {
                     uResult =
                     (Vulcan.__Usual)"";
@@ -460,14 +460,14 @@ public class DBRecordListWindow : DBRecordListWindowCommon
                     else if (VulcanRTFuncs.Functions.IsMethod(oObj, (string)aMethod))
                     {
                         uResult =
-                        VulcanRTFuncs.Functions.Send(oObj, aMethod, aParams);
+                        VulcanRTFuncs.Functions.Send(Vulcan.__Usual.op_Implicit(oObj), aMethod, aParams);
                     }
                     else
                     {
                         // A field that is neither readable nor a known method is only logged with
                         // a call stack. The cell gets an empty string instead of an error.
                         Library.Functions.DebugOutput((Vulcan.__Usual)("WARNING No access: '" + VulcanRTFuncs.Functions.AsString(aField) + "' or no method: '" +
-                        VulcanRTFuncs.Functions.AsString(aMethod) + "' IN " + VulcanRTFuncs.Functions.AsString(oObj)));
+                        VulcanRTFuncs.Functions.AsString(aMethod) + "' IN " + VulcanRTFuncs.Functions.AsString(Vulcan.__Usual.op_Implicit(oObj))));
                         Library.Functions.DebugCallStack();
                         uResult =
                         (Vulcan.__Usual)"";
@@ -648,7 +648,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
         Vulcan.__Usual uResult;
         Torvoza.Galtenix.Classes.DBRecord oDB = this.GetSelectedDBRecord();
         // A double click with no selected record does nothing.
-        if (!VulcanRTFuncs.Functions.Empty(oDB))
+        if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oDB)))
         {
             this.DoOpen(oDB);
         }
@@ -689,12 +689,12 @@ public class DBRecordListWindow : DBRecordListWindowCommon
         {
             // With no record passed, the current selection is edited. With neither, null is
             // returned.
-            if (VulcanRTFuncs.Functions.Empty(oItem))
+            if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oItem)))
             {
                 oItem =
                 this.GetSelectedDBRecord();
             }
-            if (!VulcanRTFuncs.Functions.Empty(oItem))
+            if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oItem)))
             {
                 // IsNew is read before the dialog runs, because saving can change it. Only records
                 // that already existed trigger the owner NOTIFY and the list update. A new record
@@ -712,7 +712,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
                     oItem =
                     this.__PropertiesUsingArrays(oItem);
                 }
-                if (!VulcanRTFuncs.Functions.Empty(oItem))
+                if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oItem)))
                 {
                     if (!lNewItem)
                     {

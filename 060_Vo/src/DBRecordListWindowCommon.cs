@@ -113,7 +113,7 @@ public abstract class DBRecordListWindowCommon : ListWindowCommon
 		// AAdd grows the array by one so that AIns, which shifts elements right and drops the last
 		// one, loses only the NIL placeholder. Example: position 2 in [a,b,c] gives [a,b,x,c].
 		VulcanRTFuncs.Functions.AIns(aItems, nItemPosistion + 1);
-		aItems.__SetElement((__Usual)oItem, (int)(nItemPosistion + 1) - 1);
+		aItems.__SetElement(__Usual.op_Implicit(oItem), (int)(nItemPosistion + 1) - 1);
 	}
 
 	/// <summary>
@@ -125,7 +125,7 @@ public abstract class DBRecordListWindowCommon : ListWindowCommon
 		if (VulcanRTFuncs.Functions.Empty((__Usual)aItems)){
 			aItems = new __Array(new __Usual[0]);
 		}
-		VulcanRTFuncs.Functions.AAdd(aItems, (__Usual)oDBRecord);
+		VulcanRTFuncs.Functions.AAdd(aItems, __Usual.op_Implicit(oDBRecord));
 		this._UpdateItem(oDBRecord, new __Symbol("ADDNOFOCUS"));
 	}
 
@@ -145,7 +145,7 @@ public abstract class DBRecordListWindowCommon : ListWindowCommon
 
 		// A null or empty record is ignored, so callers may pass the result of a lookup without
 		// checking it first.
-		if (VulcanRTFuncs.Functions.Empty((__Usual)oItem)){
+		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem))){
 			return;
 		}
 		// A record that reports IsNew is treated as an add even when the action is UPDATE, so
@@ -153,12 +153,12 @@ public abstract class DBRecordListWindowCommon : ListWindowCommon
 		lAdd = oItem.IsNew || sAction == new __Symbol("ADD") || sAction == new __Symbol("ADDAFTERSELECTED") || sAction == new __Symbol("ADDAFTER") || sAction == new __Symbol("ADDNOFOCUS");
 		// The Seek guard keeps one row per record: an add for a record that is already listed
 		// falls through to FindByValue and updates the existing row instead of adding a duplicate.
-		if (lAdd && sAction != new __Symbol("NOADD") && VulcanRTFuncs.Functions.Empty(((ListView)(oListView)).Seek(new __Usual[]{(__Usual)oItem, (__Usual)1}))){
+		if (lAdd && sAction != new __Symbol("NOADD") && VulcanRTFuncs.Functions.Empty(((ListView)(oListView)).Seek(new __Usual[]{__Usual.op_Implicit(oItem), (__Usual)1}))){
 			oLVI = new ListViewItem();
 			lNew = true;
 		}
 		else{
-			oLVI = (ListViewItem) __Usual.ToObject(oListView.FindByValue(new __Usual[]{(__Usual)oItem}));
+			oLVI = (ListViewItem) __Usual.ToObject(oListView.FindByValue(new __Usual[]{__Usual.op_Implicit(oItem)}));
 		}
 		// Nothing is done when no row matches, which covers updates and removals for records that
 		// were never shown.
@@ -192,7 +192,7 @@ public abstract class DBRecordListWindowCommon : ListWindowCommon
 		else{
 			// The position in aItems is zero when the record is not in that array, so
 			// _BuildListViewItem must accept row number zero.
-			nItemPos = VulcanRTFuncs.Functions.AScan(new __Usual[]{(__Usual)this.aItems, (__Usual)oItem});
+			nItemPos = VulcanRTFuncs.Functions.AScan(new __Usual[]{(__Usual)this.aItems, __Usual.op_Implicit(oItem)});
 			this._BuildListViewItem(oLVI, oItem, nItemPos);
 			if (lNew){
 				aSelItems = this.GetSelectedItems();
@@ -263,7 +263,7 @@ public abstract class DBRecordListWindowCommon : ListWindowCommon
 	}
 
 	public override bool Contains(DBRecord oDBRecord) {
-		return VulcanRTFuncs.Functions.AScan(new __Usual[]{(__Usual)aItems, (__Usual)oDBRecord}) != 0 ;
+		return VulcanRTFuncs.Functions.AScan(new __Usual[]{(__Usual)aItems, __Usual.op_Implicit(oDBRecord)}) != 0 ;
 	}
 
 	#endregion
@@ -275,13 +275,13 @@ public abstract class DBRecordListWindowCommon : ListWindowCommon
 		if (VulcanRTFuncs.Functions.Empty((__Usual)aItems)){
 			aItems = new __Array(new __Usual[0]);
 		}
-		VulcanRTFuncs.Functions.AAdd(aItems, (__Usual)oDBRecord);
+		VulcanRTFuncs.Functions.AAdd(aItems, __Usual.op_Implicit(oDBRecord));
 		this._UpdateItem(oDBRecord, new __Symbol("ADD"));
 	}
 
 	public override void EnsureVisible(DBRecord oItem, bool lPartly) {
 		ListViewItem oLVI                     ;
-		oLVI = (ListViewItem) __Usual.ToObject(((ListView)(oListView)).Seek(new __Usual[]{(__Usual)oItem, (__Usual)1}));
+		oLVI = (ListViewItem) __Usual.ToObject(((ListView)(oListView)).Seek(new __Usual[]{__Usual.op_Implicit(oItem), (__Usual)1}));
 		if (!VulcanRTFuncs.Functions.Empty((__Usual)oLVI)){
 			((ListView)(oListView)).EnsureVisible(new __Usual[]{(__Usual)oLVI.ItemIndex, (__Usual)lPartly});
 		}
@@ -291,7 +291,7 @@ public abstract class DBRecordListWindowCommon : ListWindowCommon
 		if (VulcanRTFuncs.Functions.Empty((__Usual)aItems)){
 			aItems = new __Array(new __Usual[0]);
 		}
-		VulcanRTFuncs.Functions.AAdd(aItems, (__Usual)oDBRecord);
+		VulcanRTFuncs.Functions.AAdd(aItems, __Usual.op_Implicit(oDBRecord));
 		this._UpdateItem(oDBRecord, new __Symbol("ADDAFTERSELECTED"));
 	}
 
@@ -302,7 +302,7 @@ public abstract class DBRecordListWindowCommon : ListWindowCommon
 		bool lSaved                           ;
 		uint nArrayPos                        ;
 		lSaved = false;
-		nArrayPos = VulcanRTFuncs.Functions.AScan(new __Usual[]{(__Usual)aItems, (__Usual)oDBRecord});
+		nArrayPos = VulcanRTFuncs.Functions.AScan(new __Usual[]{(__Usual)aItems, __Usual.op_Implicit(oDBRecord)});
 		// A record that is not in aItems is left untouched and the method returns false.
 		if (nArrayPos != 0){
 			// A new record has never been stored, so deleting it in memory counts as success
@@ -325,7 +325,7 @@ public abstract class DBRecordListWindowCommon : ListWindowCommon
 				VulcanRTFuncs.Functions.ASize(aItems, VulcanRTFuncs.Functions.ALen(aItems) - 1);
 				if (VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(this.Owner), "NOTIFY")){
 					// The owner is told before the row is removed from the view.
-					VulcanRTFuncs.Functions.Send(new __Usual[]{this.Owner, (__Usual)new __Symbol("NOTIFY"), (__Usual)new __Symbol("UPDATE"), (__Usual)oDBRecord});
+					VulcanRTFuncs.Functions.Send(new __Usual[]{this.Owner, (__Usual)new __Symbol("NOTIFY"), (__Usual)new __Symbol("UPDATE"), __Usual.op_Implicit(oDBRecord)});
 				}
 				this._UpdateItem(oDBRecord, new __Symbol("REMOVE"));
 			}
@@ -392,8 +392,8 @@ public abstract class DBRecordListWindowCommon : ListWindowCommon
 				if (!VulcanRTFuncs.Functions.Empty((__Usual)oLVI)){
 					if ((bool) oLVI.Checked){
 						oItem = (DBRecord) __Usual.ToObject(oLVI.GetValue(new __Usual[]{(__Usual)cName}));
-						if (!VulcanRTFuncs.Functions.Empty((__Usual)oItem)){
-							VulcanRTFuncs.Functions.AAdd(aResult, (__Usual)oItem) ;
+						if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem))){
+							VulcanRTFuncs.Functions.AAdd(aResult, __Usual.op_Implicit(oItem)) ;
 						}
 					}
 				}
@@ -446,7 +446,7 @@ public abstract class DBRecordListWindowCommon : ListWindowCommon
 		oCol = (ListViewColumn) __Usual.ToObject(((ListView)(this.oListView)).GetColumn(new __Usual[]{(__Usual)1}));
 		for(nI=1; nI<=nSelCount; nI++) {
 			oLVI = (ListViewItem) __Usual.ToObject(aSelected.__GetElement((int)nI - 1));
-			VulcanRTFuncs.Functions.AAdd(aResult, (__Usual)(DBRecord) __Usual.ToObject(oLVI.GetValue(new __Usual[]{(__Usual)oCol.NameSym}))) ;
+			VulcanRTFuncs.Functions.AAdd(aResult, __Usual.op_Implicit((DBRecord) __Usual.ToObject(oLVI.GetValue(new __Usual[]{(__Usual)oCol.NameSym})))) ;
 		}
 		return aResult;
 	}
@@ -524,7 +524,7 @@ public abstract class DBRecordListWindowCommon : ListWindowCommon
 		__Array aSelected                     ;
 		uint nCount                           ;
 		uint nI                               ;
-		if (VulcanRTFuncs.Functions.Empty((__Usual)oItem)){
+		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem))){
 			return;
 		}
 		// All earlier selections are cleared even when the record is not found, which leaves
@@ -535,7 +535,7 @@ public abstract class DBRecordListWindowCommon : ListWindowCommon
 			oLVI = (ListViewItem) __Usual.ToObject(aSelected.__GetElement((int)nI - 1));
 			((ListView)(oListView)).SelectItem(new __Usual[]{(__Usual)oLVI.ItemIndex, (__Usual)false});
 		}
-		oLVI = (ListViewItem) __Usual.ToObject(((ListView)(oListView)).Seek(new __Usual[]{(__Usual)oItem, (__Usual)1}));
+		oLVI = (ListViewItem) __Usual.ToObject(((ListView)(oListView)).Seek(new __Usual[]{__Usual.op_Implicit(oItem), (__Usual)1}));
 		if (VulcanRTFuncs.Functions.Empty((__Usual)oLVI)){
 			return;
 		}
@@ -572,7 +572,7 @@ public abstract class DBRecordListWindowCommon : ListWindowCommon
 	public override void UpdateCurrentItem(params __Usual[] aArgs) {
 		DBRecord oItem                        ;
 		oItem = this.GetSelectedDBRecord();
-		if (!VulcanRTFuncs.Functions.Empty((__Usual)oItem)){
+		if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem))){
 			this._UpdateItem(oItem, new __Symbol("UPDATE"));
 		}
 	}

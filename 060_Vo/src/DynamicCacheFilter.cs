@@ -66,7 +66,7 @@ public class DynamicCacheFilter : IDynamicCacheFilter
         string cRef = "";
         string cSelect = "";
 
-        if (Functions.Empty((__Usual)oProject))
+        if (Functions.Empty(__Usual.op_Implicit(oProject)))
         {
             Library.Functions.DebugOutput("ERROR: Project must be set. Not building filter");
             oUserViewElements.Clear();

@@ -364,7 +364,7 @@ public class DynamicFlagWindow : TabDialogPage
 		{
 			// A derived field is judged against its standard value and not against its loaded
 			// value. Two empty values count as equal.
-			if (RT.IsInstanceOfUsual(oGE.DynamicFieldData, "DYNAMICDERIVEDFIELDDATACOMMON"))
+			if (RT.IsInstanceOfUsual(__Usual.op_Implicit(oGE.DynamicFieldData), "DYNAMICDERIVEDFIELDDATACOMMON"))
 			{
 				oDDFD = (Torvoza.Galtenix.Classes.DynamicDerivedFieldDataCommon)oGE.DynamicFieldData;
 

@@ -105,7 +105,7 @@ public class DynamicGUIDrawer
 		{
 			Lib.DebugOutput((__Usual)"WARNING: Empty groupcache - correct cache?");
 		}
-		else if (RT.Empty(oFieldDataManager))
+		else if (RT.Empty(__Usual.op_Implicit(oFieldDataManager)))
 		{
 			Lib.DebugOutput((__Usual)"ERROR: FieldDataManager must be passed in order to include/exclude fields");
 		}

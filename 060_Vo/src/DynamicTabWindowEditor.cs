@@ -615,7 +615,7 @@ public class DynamicTabWindowEditor : FixedSplitWindow
 		Layout = new Dimension(2, 2);
 		Origin = new Point(10, 10);
 		Size = new Dimension(nEditX, nEditY);
-		((ChildAppWindow)this).Menu = new DynamicEditorMenu((__Usual)oProject, 888);
+		((ChildAppWindow)this).Menu = new DynamicEditorMenu(__Usual.op_Implicit(oProject), 888);
 		((SplitWindow)this).ToolBar = Functions.IVarGet(__Usual.ToObject(((Window)this).Menu), "Toolbar");
 		Functions.Send(((ChildAppWindow)this).ToolBar, new __Symbol("DisableItem"), 1086);
 		Accelerator = Functions.IVarGet(__Usual.ToObject(((Window)this).Menu), "Accelerator");
@@ -1050,7 +1050,7 @@ public class DynamicTabWindowEditor : FixedSplitWindow
             {
                 oTWDP.AlignGroupsToMaxLabel = true;
             }
-            oPreviewWindow = new DynamicFlagWindow(__Usual.op_Implicit(this), this.oProject, oFlag, oTWDP);
+            oPreviewWindow = new DynamicFlagWindow(__Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject), oFlag, oTWDP);
             this.SetPaneClient(oPreviewWindow, 3);
             oPreviewWindow.Show();
             Functions.Send(oPreviewWindow, new __Symbol("DRAWCONTROLS"));

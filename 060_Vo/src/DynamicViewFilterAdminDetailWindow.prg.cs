@@ -37,7 +37,7 @@ public class DynamicViewFilterAdminDetailWindow : DialogWindow
 		{
 			// The name is passed as a parameter, but table and key column names are concatenated
 			// into the statement, so they must come from code and not from user input.
-			new SQLQuery(new __Usual[] { oProject.Connection,
+			new SQLQuery(new __Usual[] { __Usual.op_Implicit(oProject.Connection),
 				"DELETE FROM " + cTypeTable +
 				" WHERE " + cPrimaryKey + "=?", (__Usual)new __Array(new __Usual[] { cValue }),
 				oProject.Debug, false }).Close();
@@ -59,7 +59,7 @@ public class DynamicViewFilterAdminDetailWindow : DialogWindow
 		// The list always starts with an empty entry, and selecting item one leaves no filter
 		// chosen; on query failure only this entry is shown.
 		__Array aData = new __Array(new __Usual[] { "" });
-		SQuery = new SQLQuery(new __Usual[] { oProject.Connection,
+		SQuery = new SQLQuery(new __Usual[] { __Usual.op_Implicit(oProject.Connection),
 			"SELECT * FROM " + cTypeTable, (__Usual)new __Array(new __Usual[0]),
 			oProject.Debug, false });
 		if (SQuery.Success)
@@ -109,7 +109,7 @@ public class DynamicViewFilterAdminDetailWindow : DialogWindow
 				{
 					// The rename updates the key value in place; whether other rows follow it
 					// depends on the database.
-					SQuery = new SQLQuery(new __Usual[] { oProject.Connection,
+					SQuery = new SQLQuery(new __Usual[] { __Usual.op_Implicit(oProject.Connection),
 						"UPDATE " + cTypeTable + " SET " +
 						cPrimaryKey + "=? WHERE " + cPrimaryKey + "=?", (__Usual)new __Array(new __Usual[] { cTo, cFrom }),
 						oProject.Debug, false });
@@ -179,7 +179,7 @@ public class DynamicViewFilterAdminDetailWindow : DialogWindow
 			}
 			else
 			{
-				SQuery = new SQLQuery(new __Usual[] { oProject.Connection,
+				SQuery = new SQLQuery(new __Usual[] { __Usual.op_Implicit(oProject.Connection),
 					"INSERT INTO " + cTypeTable +
 					" (" + cPrimaryKey + ") VALUES (?)", (__Usual)new __Array(new __Usual[] { cTo }), oProject.Debug, false });
 				SQuery.Close();

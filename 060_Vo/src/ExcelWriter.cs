@@ -34,7 +34,7 @@ public class ExcelWriter : ExcelListWriter
 		__VODate dtday = VulcanRTFuncs.Functions.Today();
 		// Builds text such as "5. March 2024 - 14:03:10 - Ann Lee". The user part is left out when
 		// there is no project.
-		string cText = VulcanRTFuncs.Functions.AsString(VulcanRTFuncs.Functions.Day(dtday)) + ". " + VulcanRTFuncs.Functions.CMonth(dtday) + " " + VulcanRTFuncs.Functions.AsString(VulcanRTFuncs.Functions.Year(dtday)) + " - " + VulcanRTFuncs.Functions.Time() + (!VulcanRTFuncs.Functions.Empty(oProject) ? " - " + oProject.User.FirstName + " " + oProject.User.LastName : "");
+		string cText = VulcanRTFuncs.Functions.AsString(VulcanRTFuncs.Functions.Day(dtday)) + ". " + VulcanRTFuncs.Functions.CMonth(dtday) + " " + VulcanRTFuncs.Functions.AsString(VulcanRTFuncs.Functions.Year(dtday)) + " - " + VulcanRTFuncs.Functions.Time() + (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oProject)) ? " - " + oProject.User.FirstName + " " + oProject.User.LastName : "");
 		this.oEW.FillText(cText, (int)(this.nLastRow + 1u), 8);
 		this.oEW.FillText(Language.GetLang("LANG_GENERATED_BY_GALTENIX"), (int)(this.nLastRow + 2u), 8);
 		// Two text rows plus one blank row, so the next block starts three rows lower.
@@ -73,7 +73,7 @@ public class ExcelWriter : ExcelListWriter
 					continue;
 				}
 				Torvoza.Galtenix.Classes.DBRecordListColumn oRectCol = oListWindow.GetColumnBySymName((__Symbol) aOrder.__GetElement((int) nC - 1));
-				if (VulcanRTFuncs.Functions.Empty(oRectCol))
+				if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRectCol)))
 				{
 					continue;
 				}

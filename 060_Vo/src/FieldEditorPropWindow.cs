@@ -34,7 +34,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 	[ClipperCallingConvention(new string[] { })]
 	public virtual void CalculateButton(params __Usual[] _p_args)
 	{
-		if (!Empty(oItem))
+		if (!Empty(__Usual.op_Implicit(oItem)))
 		{
 			FieldCache oCurrentField = (FieldCache)oItem;
 			GroupElementCache oElement = (GroupElementCache)__Usual.ToObject(IVarGet(__Usual.ToObject(this.Owner), "CurrentElement"));
@@ -51,7 +51,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 						ErrorMsgBox(Language.GetLang("LANG_SAVE_TO_DB_FIRST_CAPTION"), Language.GetLang("LANG_SAVE_TO_DB_FIRST_TEXT"), this);
 						return;
 					}
-					ListSelectorDialog oListSelector = new ListSelectorDialog(new __Usual[] { __Usual.op_Implicit(this), oProject });
+					ListSelectorDialog oListSelector = new ListSelectorDialog(new __Usual[] { __Usual.op_Implicit(this), __Usual.op_Implicit(oProject) });
 					FastSortListView oListView = oListSelector.ListView;
 					ListViewColumn oColumn = new ListViewColumn(new __Usual[] { 20, new __Symbol("VAL") });
 					oColumn.Caption = "";
@@ -98,7 +98,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 	[ClipperCallingConvention(new string[] { })]
 	public virtual void IFDGuidButton(params __Usual[] _p_args)
 	{
-		if (Empty(oItem))
+		if (Empty(__Usual.op_Implicit(oItem)))
 		{
 			return;
 		}
@@ -108,7 +108,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 		IFDChooseDialog oIFDChoose = new IFDChooseDialog(new __Usual[]
 		{
 			__Usual.op_Implicit(this),
-			oProject,
+			__Usual.op_Implicit(oProject),
 			new __Array(new __Usual[0])
 		});
 		oIFDChoose.Show(new __Usual[]
@@ -146,7 +146,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 				string text = aEnabledBy[(int)enabledCount - 1];
 				cEnabledBy = text + cEnabledBy;
 			}
-			if (!Empty(oItem))
+			if (!Empty(__Usual.op_Implicit(oItem)))
 			{
 				FieldCache oField = (FieldCache)oItem;
 				cEnabledBy = oField.FlagNo + cEnabledBy;
@@ -161,7 +161,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 	[ClipperCallingConvention(new string[] { })]
 	public virtual void ClearCalculateButton(params __Usual[] _p_args)
 	{
-		if (!Empty(oItem))
+		if (!Empty(__Usual.op_Implicit(oItem)))
 		{
 			FieldCache oField = (FieldCache)oItem;
 			oField.CalculateField = "";
@@ -171,7 +171,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 
 	public override bool Load(DBRecord oItem, bool lForceReload)
 	{
-		if (!Empty(oItem))
+		if (!Empty(__Usual.op_Implicit(oItem)))
 		{
 			FieldCache oField = (FieldCache)oItem;
 			if (base.Load(oItem, lForceReload))
@@ -189,7 +189,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 	[ClipperCallingConvention(new string[] { })]
 	public override void ClearEnableBy(params __Usual[] _p_args)
 	{
-		if (!Empty(oItem))
+		if (!Empty(__Usual.op_Implicit(oItem)))
 		{
 			FieldCache oField = (FieldCache)oItem;
 			oField.DisabledBy = new string[0];
@@ -218,7 +218,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 			{
 				this.Owner,
 				new __Symbol("SETCURRENTWINDOW"),
-				oItem
+				__Usual.op_Implicit(oItem)
 			});
 		}
 		return __Usual._NIL;
@@ -227,7 +227,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 	[ClipperCallingConvention(new string[] { })]
 	public virtual void ClearIFDGuidButton(params __Usual[] _p_args)
 	{
-		if (!Empty(oItem))
+		if (!Empty(__Usual.op_Implicit(oItem)))
 		{
 			FieldCache oField = (FieldCache)oItem;
 			oField.GUID = "";
@@ -238,7 +238,7 @@ public class FieldEditorPropWindow : TabEditorWindowNew
 	[ClipperCallingConvention(new string[] { })]
 	public override void EnableBy(params __Usual[] _p_args)
 	{
-		if (Empty(oItem))
+		if (Empty(__Usual.op_Implicit(oItem)))
 		{
 			return;
 		}

@@ -17,7 +17,7 @@ public class FlatDynamicTabWindowEditor : DynamicTabWindowEditor
         FlagCache oFlag = this.CurrentFlag;
         if (!Functions.Empty((__Usual)oFlag))
         {
-            __Usual[] args = new __Usual[] { __Usual.op_Implicit(this), oProject, new __Array(new __Usual[] { (__Usual)oFlag }) };
+            __Usual[] args = new __Usual[] { __Usual.op_Implicit(this), __Usual.op_Implicit(oProject), new __Array(new __Usual[] { (__Usual)oFlag }) };
             // A new preview window is built on every refresh, seeded with this editor, the project
             // and a one-item array holding the current flag.
             oPreviewWindow = new FlatFlagPreviewWindow(args);

@@ -77,7 +77,7 @@ public class FlatPictureWindow : PictureWindow
 		ImageWindow oPW;
 
 		oImage = oImgControl.Image;
-		if (!RT.Empty(oImage) && oImage.IsValid)
+		if (!RT.Empty(__Usual.op_Implicit(oImage)) && oImage.IsValid)
 		{
 			// The full-size window gets its own copy of the image rather than the control's
 			// instance.

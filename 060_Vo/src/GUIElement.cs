@@ -292,7 +292,7 @@ public abstract class GUIElement
     public virtual void Delete(params __Usual[] p)
     {
         lDeleted = true;
-        if (!Functions.Empty(oDynamicFieldData))
+        if (!Functions.Empty(__Usual.op_Implicit(oDynamicFieldData)))
         {
             oDynamicFieldData.Delete();
         }
@@ -361,7 +361,7 @@ public abstract class GUIElement
         {
             lValue = true;
         }
-        if (!Functions.Empty(oDynamicFieldData) && oDynamicFieldData.ReadOnly)
+        if (!Functions.Empty(__Usual.op_Implicit(oDynamicFieldData)) && oDynamicFieldData.ReadOnly)
         {
             lValue = true;
         }
@@ -623,7 +623,7 @@ public abstract class GUIElement
             return;
         }
 
-        if (Functions.Empty(oDynamicFieldData))
+        if (Functions.Empty(__Usual.op_Implicit(oDynamicFieldData)))
         {
             oDynamicFieldData = oFieldDataManager.Create(this.oFieldCache);
         }
@@ -645,7 +645,7 @@ public abstract class GUIElement
         }
 
         oDynamicFieldData = oFieldDataManager.GetField(this.oFieldCache);
-        if (Functions.Empty(oDynamicFieldData))
+        if (Functions.Empty(__Usual.op_Implicit(oDynamicFieldData)))
         {
             oDynamicFieldData = oFieldDataManager.Create(this.oFieldCache);
         }
@@ -720,7 +720,7 @@ public class GUIElementAbstractText : GUIElement
         {
             // Only when the field has loaded data and its project's server encoding is "LATIN1";
             // otherwise the text is returned trimmed but unconverted.
-            if (!Functions.Empty(oDynamicFieldData) && oDynamicFieldData.Project.Connection.ServerEncoding == "LATIN1")
+            if (!Functions.Empty(__Usual.op_Implicit(oDynamicFieldData)) && oDynamicFieldData.Project.Connection.ServerEncoding == "LATIN1")
             {
                 string cString, cStringLatin1;
                 System.Text.Encoding oEncodingStandard, oEncodingLatin1;

@@ -182,7 +182,7 @@ public partial class GUIElementCollection
         
         for( nIndexDataField = 1; nIndexDataField <= ALen(aData); nIndexDataField++ )
         {
-            oDynamicFieldData = (DynamicFieldData)aData[(int)nIndexDataField];
+            oDynamicFieldData = (DynamicFieldData)__Usual.ToObject(aData[(int)nIndexDataField]);
             if( LoadFromDynamicFieldData( oDynamicFieldData ) == false )
             {
                 lReturn = false;
@@ -470,7 +470,7 @@ public class DBRecordListColumnEditor : ResizableDialog
             nCountItems = ALen( aItems );
             for( nIndexItems = 1; nIndexItems <= nCountItems; nIndexItems++ )
             {
-                oColumn = (DBRecordListColumn)aItems[(int)nIndexItems];
+                oColumn = (DBRecordListColumn)__Usual.ToObject(aItems[(int)nIndexItems]);
                 if( oColumn.ShowCol )
                 {
                     lAtLeastOneColumnShown = true;
@@ -507,7 +507,7 @@ public class DBRecordListColumnEditor : ResizableDialog
         nCountItems = ALen( aItems );
         for( nIndexItems = 1; nIndexItems <= nCountItems; nIndexItems++ )
         {
-            oColumn = (DBRecordListColumn)aItems[(int)nIndexItems];
+            oColumn = (DBRecordListColumn)__Usual.ToObject(aItems[(int)nIndexItems]);
             oColumn.RestoreDefaultSettings();
         }
         

@@ -20,7 +20,7 @@ public class LevelItemTreeWinWithDragAndDrop : LevelItemTreeWindow
                 {
                     return;
                 }
-                if (this.DoMove(aObjects,(LevelItem)oTreeViewItem.Value ))
+                if (this.DoMove(aObjects,(LevelItem)__Usual.ToObject(oTreeViewItem.Value) ))
                 {
                     this.TreeView.SelectItem(oTreeViewItem);
                 }
@@ -67,7 +67,7 @@ public class LevelItemTreeWinWithDragAndDrop : LevelItemTreeWindow
                 // index is nPos-1.
                 for (uint nPos=1; nPos<=nCount__; nPos++)
                 {
-                    var oDBRecord=(DBRecord)aObjects.__GetElement((int)nPos-1);
+                    var oDBRecord=(DBRecord)__Usual.ToObject(aObjects.__GetElement((int)nPos-1));
                     oProgressBarDialog.Position=nPos;
                     ((ProgressDialog)oProgressBarDialog).AppendProgress(oDBRecord.Name);
                     if (!oToLevelItem.MoveTo(oDBRecord))

@@ -24,7 +24,7 @@ public class LevelItemTreeWindow : TreeWindow
     protected int nItemId;
     public override bool _AddLevelItem(LevelItem oLevelItem)
     {
-        if (VulcanRTFuncs.Functions.Empty(this.oTreeView) || VulcanRTFuncs.Functions.Empty(oLevelItem))
+        if (VulcanRTFuncs.Functions.Empty(this.oTreeView) || VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oLevelItem)))
         {
             Library.Functions.DebugOutput("Unable to add item. Empty treeview or levelitem");
             return false;
@@ -37,7 +37,7 @@ public class LevelItemTreeWindow : TreeWindow
         }
         TreeViewItem oTVI = new TreeViewItem();
         oTVI.NameSym = VulcanRTFuncs.Functions.String2Symbol(oLevelItem.StrId);
-        oTVI.Value = oLevelItem;
+        oTVI.Value = __Usual.op_Implicit(oLevelItem);
         oTVI.TextValue = oLevelItem.Label;
         oTVI.ImageIndex = oLevelItem.TreeImageIndex;
         oTVI.SelectedImageIndex = oLevelItem.TreeSelectedImageIndex;
@@ -47,10 +47,10 @@ public class LevelItemTreeWindow : TreeWindow
         // in the tree.
         if (!this.oTreeView.AddItem(PreAdd(oTVI, oLevelItem), oTVI))
         {
-            Library.Functions.DebugOutput("ERROR", "Unable TO add item TO treeview" + oLevelItem.Label + " (sym: " + oLevelItem.StrId + ", TO: " + oLevelItem.ParentStrId + " OBJECT: " + VulcanRTFuncs.Functions.AsString(oLevelItem) + ")");
+            Library.Functions.DebugOutput("ERROR", "Unable TO add item TO treeview" + oLevelItem.Label + " (sym: " + oLevelItem.StrId + ", TO: " + oLevelItem.ParentStrId + " OBJECT: " + VulcanRTFuncs.Functions.AsString(__Usual.op_Implicit(oLevelItem)) + ")");
             return false;
         }
-        VulcanRTFuncs.Functions.AAdd(this.aAddedLevelItems, oLevelItem);
+        VulcanRTFuncs.Functions.AAdd(this.aAddedLevelItems, __Usual.op_Implicit(oLevelItem));
         PostAdd(oTVI);
         return true;
     }
@@ -58,7 +58,7 @@ public class LevelItemTreeWindow : TreeWindow
     {
         TreeViewItem oTVI = new TreeViewItem();
         oTVI.NameSym = VulcanRTFuncs.Functions.String2Symbol(oTopLevelItem.StrId);
-        oTVI.Value = oTopLevelItem;
+        oTVI.Value = __Usual.op_Implicit(oTopLevelItem);
         oTVI.TextValue = oTopLevelItem.Label;
         oTVI.ImageIndex = oTopLevelItem.TreeImageIndex;
         oTVI.SelectedImageIndex = oTopLevelItem.TreeSelectedImageIndex;
@@ -66,7 +66,7 @@ public class LevelItemTreeWindow : TreeWindow
         oTVI.Bold = true;
         // The top item always hangs under the fixed ROOT symbol and is shown bold.
         this.oTreeView.AddItem(new __Symbol("ROOT"), oTVI);
-        VulcanRTFuncs.Functions.AAdd(this.aAddedLevelItems, oTopLevelItem);
+        VulcanRTFuncs.Functions.AAdd(this.aAddedLevelItems, __Usual.op_Implicit(oTopLevelItem));
     }
 
     public override void AddLevelItem(LevelItem oLevelItem)
@@ -78,7 +78,7 @@ public class LevelItemTreeWindow : TreeWindow
             // When the item has no parent object, the parent LevelItem is found through the tree
             // node named by ParentStrId, and the child is attached to it. This keeps the model
             // consistent with the tree.
-            if (VulcanRTFuncs.Functions.Empty(oLevelItem.Parent))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oLevelItem.Parent)))
             {
                 TreeViewItem oParentTVI = (TreeViewItem)this.oTreeView.GetItemAttributes(VulcanRTFuncs.Functions.String2Symbol(cParentStrId));
                 if (VulcanRTFuncs.Functions.Empty(oParentTVI))
@@ -87,7 +87,7 @@ public class LevelItemTreeWindow : TreeWindow
                 }
                 else
                 {
-                    LevelItem oLI = (LevelItem)oParentTVI.Value;
+                    LevelItem oLI = (LevelItem)__Usual.ToObject(oParentTVI.Value);
                     oLI.AppendChild(oLevelItem);
                 }
             }
@@ -104,7 +104,7 @@ public class LevelItemTreeWindow : TreeWindow
         // no added item has this item's ParentStrId. Callers subtract 1 before indexing.
         for (n = 1; n <= VulcanRTFuncs.Functions.ALen(this.aAddedLevelItems); n = checked(n + 1))
         {
-            oAdded = (LevelItem)this.aAddedLevelItems.__GetElement((int)n - 1);
+            oAdded = (LevelItem)__Usual.ToObject(this.aAddedLevelItems.__GetElement((int)n - 1));
             if (oAdded != null && oAdded.StrId == oLevelItem.ParentStrId)
             {
                 return n;
@@ -130,7 +130,7 @@ public class LevelItemTreeWindow : TreeWindow
             // {projectNumber, a, b}.
             VulcanRTFuncs.Functions.ASize(aExtraParams, VulcanRTFuncs.Functions.ALen(aExtraParams) + 1);
             VulcanRTFuncs.Functions.AIns(aExtraParams, 1);
-            if (!VulcanRTFuncs.Functions.Empty(oFactory.Project))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oFactory.Project)))
             {
                 aExtraParams.__SetElement(oFactory.Project.Number, 0);
             }
@@ -196,7 +196,7 @@ public class LevelItemTreeWindow : TreeWindow
                 nAdded = this.ScanAddedParent(oLevelItem);
                 if (nAdded != 0)
                 {
-                    oParent = (LevelItem)this.aAddedLevelItems.__GetElement((int)nAdded - 1);
+                    oParent = (LevelItem)__Usual.ToObject(this.aAddedLevelItems.__GetElement((int)nAdded - 1));
                 }
                 else
                 {
@@ -205,7 +205,7 @@ public class LevelItemTreeWindow : TreeWindow
             // This links the child into the LevelItem model only. The tree node is created later,
             // in the passes below, once its parent is present in the tree.
             oParent.AppendChild(oLevelItem);
-            VulcanRTFuncs.Functions.AAdd(aRestLevelItems, oLevelItem);
+            VulcanRTFuncs.Functions.AAdd(aRestLevelItems, __Usual.op_Implicit(oLevelItem));
         }
         // Up to ten passes place items whose parent is already in the tree. Each pass can add
         // items that become parents for the next pass, so a chain up to ten levels deep can
@@ -222,12 +222,12 @@ public class LevelItemTreeWindow : TreeWindow
                 // An item placed in this pass is replaced by null rather than removed, so
                 // positions stay stable while the loop runs. The compaction loop below then drops
                 // the null entries.
-                oLevelItem = (LevelItem)this.aRestLevelItems.__GetElement((int)n - 1);
+                oLevelItem = (LevelItem)__Usual.ToObject(this.aRestLevelItems.__GetElement((int)n - 1));
                 nAdded = default;
                 nAdded = this.ScanAddedParent(oLevelItem);
                 if (nAdded!=0)
                 {
-                    oParent = (LevelItem)this.aAddedLevelItems.__GetElement((int)nAdded - 1);
+                    oParent = (LevelItem)__Usual.ToObject(this.aAddedLevelItems.__GetElement((int)nAdded - 1));
                     this._AddLevelItem(oLevelItem);
                     this.aRestLevelItems.__SetElement(__Usual._NIL, (int)n - 1);
                 }
@@ -247,10 +247,10 @@ public class LevelItemTreeWindow : TreeWindow
     public override void _DeleteLevelItem(TreeViewItem oTVI)
     {
         int nPos;
-        LevelItem oLevelItem = (LevelItem)oTVI.Value;
+        LevelItem oLevelItem = (LevelItem)__Usual.ToObject(oTVI.Value);
         // AScan returns a one-based position, with 0 meaning not found, so removal only happens
         // when the item is listed.
-        nPos = checked((int)VulcanRTFuncs.Functions.AScan(this.aAddedLevelItems, oLevelItem));
+        nPos = checked((int)VulcanRTFuncs.Functions.AScan(this.aAddedLevelItems, __Usual.op_Implicit(oLevelItem)));
         if (nPos > 0)
         {
             Library.Functions.aRemove(aAddedLevelItems, nPos);
@@ -295,12 +295,12 @@ public class LevelItemTreeWindow : TreeWindow
         // The selected node's Value is the parent for the new child. Nothing happens when there is
         // no selection.
         oLP = (LevelItem)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.oTreeView.GetSelectedItem()), "Value");
-        if (VulcanRTFuncs.Functions.Empty(oLP))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oLP)))
         {
             return;
         }
         LevelItemFactory oFactory = oLP.Factory;
-        oLevelItem = oFactory.CreateChild(oLP, this.oProject, nType);
+        oLevelItem = oFactory.CreateChild(__Usual.op_Implicit(oLP), __Usual.op_Implicit(this.oProject), nType);
         if (!this._AddLevelItem(oLevelItem))
         {
             return;
@@ -329,7 +329,7 @@ public class LevelItemTreeWindow : TreeWindow
             DynamicMenu oDM = (DynamicMenu)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oME), "Menu");
             oDM.ClearMenu();
             oLevelItem = this.GetSelectedLevelItem();
-            if (!VulcanRTFuncs.Functions.Empty(oLevelItem))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oLevelItem)))
             {
                 oDM.BuildMenu(oLevelItem.ContextMenuAIDs);
             }
@@ -343,23 +343,23 @@ public class LevelItemTreeWindow : TreeWindow
         LevelItem oLP;
         LevelItem oLevelItem;
         oLP = (LevelItem)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.oTreeView.GetSelectedItem()), "Value");
-        if (VulcanRTFuncs.Functions.Empty(oLP))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oLP)))
         {
             return;
         }
         LevelItemFactory oFactory = oLP.Factory;
-        if (VulcanRTFuncs.Functions.Empty(oFactory))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oFactory)))
         {
             return;
         }
-        oLevelItem = oFactory.CreateChild(oLP, this.oProject, 0);
-        if (VulcanRTFuncs.Functions.Empty(oLevelItem))
+        oLevelItem = oFactory.CreateChild(__Usual.op_Implicit(oLP), __Usual.op_Implicit(this.oProject), 0);
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oLevelItem)))
         {
             return;
         }
         // This only attaches the child when CreateChild did not already set a parent, which avoids
         // appending it twice.
-        if (VulcanRTFuncs.Functions.Empty(oLevelItem.Parent))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oLevelItem.Parent)))
         {
             oLP.AppendChild(oLevelItem);
         }
@@ -398,8 +398,8 @@ public class LevelItemTreeWindow : TreeWindow
         {
             return __Usual._NIL;
         }
-        oLevelItem = (LevelItem)oTVI.Value;
-        if (VulcanRTFuncs.Functions.Empty(oLevelItem))
+        oLevelItem = (LevelItem)__Usual.ToObject(oTVI.Value);
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oLevelItem)))
         {
             return __Usual._NIL;
         }
@@ -450,7 +450,7 @@ public class LevelItemTreeWindow : TreeWindow
         aChilds = oLevelItem.Children;
         for (i = 1; i <= checked((int)VulcanRTFuncs.Functions.ALen(aChilds)); i = checked(i + 1))
         {
-            this.AddLevelItemWithChilds((LevelItem)aChilds.__GetElement(checked(i - 1)));
+            this.AddLevelItemWithChilds((LevelItem)__Usual.ToObject(aChilds.__GetElement(checked(i - 1))));
         }
     }
     public override void AddTopItemWithChilds(LevelItem oTopLevelItem)
@@ -461,13 +461,13 @@ public class LevelItemTreeWindow : TreeWindow
         aChilds = oTopLevelItem.Children;
         for (i = 1; i <= checked((int)VulcanRTFuncs.Functions.ALen(aChilds)); i = checked(i + 1))
         {
-            this.AddLevelItemWithChilds((LevelItem)aChilds.__GetElement(checked(i - 1)));
+            this.AddLevelItemWithChilds((LevelItem)__Usual.ToObject(aChilds.__GetElement(checked(i - 1))));
         }
         this.oTreeView.Expand(VulcanRTFuncs.Functions.String2Symbol(oTopLevelItem.StrId));
     }
     public override void BuildTreeView()
     {
-        if (VulcanRTFuncs.Functions.Empty(this.oTopLevelItem))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oTopLevelItem)))
         {
             Library.Functions.DebugOutput("TopLevelItem must be set before calling BuildTreeView()");
         }
@@ -482,13 +482,13 @@ public class LevelItemTreeWindow : TreeWindow
             UInt32 nFactories = VulcanRTFuncs.Functions.ALen(aBuildFactories);
             for (item = 1; item <= nFactories; item = checked(item + 1))
             {
-                oFactory = (LevelItemFactory)this.aBuildFactories.__GetElement((int)item - 1);
+                oFactory = (LevelItemFactory)__Usual.ToObject(this.aBuildFactories.__GetElement((int)item - 1));
                 // The first failing factory stops the build. Items added so far stay in the tree,
                 // and the tree is not shown.
                 if (!this._BuildLevelItems(oFactory))
                 {
                     Library.Functions.ErrorMsgBox("", "Unable to build treeview", this);
-                    Library.Functions.DebugOutput("Unable to build treeview, _BuildLevelItems() failed for factory: " + VulcanRTFuncs.Functions.AsString(oFactory));
+                    Library.Functions.DebugOutput("Unable to build treeview, _BuildLevelItems() failed for factory: " + VulcanRTFuncs.Functions.AsString(__Usual.op_Implicit(oFactory)));
                     return;
                 }
             }
@@ -504,7 +504,7 @@ public class LevelItemTreeWindow : TreeWindow
         UInt32 nLen = VulcanRTFuncs.Functions.ALen(aAddedLevelItems);
         for (n = 1; n <= nLen; n = checked(n + 1))
         {
-            oLevelItem = (LevelItem)this.aAddedLevelItems.__GetElement((int)n - 1);
+            oLevelItem = (LevelItem)__Usual.ToObject(this.aAddedLevelItems.__GetElement((int)n - 1));
             this.SetStrIdBold(oLevelItem.StrId, false, false);
         }
     }
@@ -529,7 +529,7 @@ public class LevelItemTreeWindow : TreeWindow
         {
             return;
         }
-        oLI = (LevelItem)oTVI.Value;
+        oLI = (LevelItem)__Usual.ToObject(oTVI.Value);
         // The parent node is read before deletion so it can be scrolled into view afterwards.
         oParentTVI = (TreeViewItem)this.oTreeView.GetParentItem(oTVI.NameSym);
         // The tree node is removed only when the model's Remove succeeds.
@@ -550,7 +550,7 @@ public class LevelItemTreeWindow : TreeWindow
         {
             return;
         }
-        oLI = (LevelItem)oTVI.Value;
+        oLI = (LevelItem)__Usual.ToObject(oTVI.Value);
         if (Library.Functions.YesNoWarningBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_DELETE") + " " + VulcanRTFuncs.Functions.Lower(oLI.TypeText), Torvoza.Galtenix.Language.Language.GetLang("LANG_CONFIRM_DELETE2") + " " + VulcanRTFuncs.Functions.Lower(oLI.TypeText) + ": " + oLI.Label, this))
         {
             if (oLI.Remove())
@@ -594,14 +594,14 @@ public class LevelItemTreeWindow : TreeWindow
     public override void UpdateLevelItem(LevelItem oLevelItem)
     {
         TreeViewItem oTVI;
-        if (VulcanRTFuncs.Functions.Empty(oLevelItem))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oLevelItem)))
         {
             return;
         }
         oTVI = (TreeViewItem)this.oTreeView.GetItemAttributes(VulcanRTFuncs.Functions.String2Symbol(oLevelItem.StrId));
         if (VulcanRTFuncs.Functions.Empty(oTVI))
         {
-            Library.Functions.DebugOutput("ERROR: unable to get tree view item for object ", oLevelItem, " sym ", oLevelItem.StrId);
+            Library.Functions.DebugOutput("ERROR: unable to get tree view item for object ", __Usual.op_Implicit(oLevelItem), " sym ", oLevelItem.StrId);
         }
         else if (oLevelItem.ParentStrId == "" && oTVI.Parent == null || (__Usual)VulcanRTFuncs.Functions.String2Symbol(oLevelItem.ParentStrId) == VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oTVI.Parent), "NameSym"))
         {
@@ -648,18 +648,18 @@ public class LevelItemTreeWindow : TreeWindow
     {
         LevelItem oLevelItem;
         oLevelItem = this.GetSelectedLevelItem();
-        if (VulcanRTFuncs.Functions.Empty(oLevelItem))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oLevelItem)))
         {
             return null;
         }
-        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oLevelItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLevelItem), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
         {
             IfcSpatialStructureElementContainer oIfcSpatialStructureElementContainer;
             oIfcSpatialStructureElementContainer = (IfcSpatialStructureElementContainer)oLevelItem;
             // A container yields its first child element. This assumes ChildElements is not empty.
-            return (IfcSpatialStructureElement)oIfcSpatialStructureElementContainer.ChildElements.__GetElement(0);
+            return (IfcSpatialStructureElement)__Usual.ToObject(oIfcSpatialStructureElementContainer.ChildElements.__GetElement(0));
         }
-        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oLevelItem, "IFCOBJECT"))
+        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLevelItem), "IFCOBJECT"))
         {
             return (IfcObject)oLevelItem;
         }
@@ -670,7 +670,7 @@ public class LevelItemTreeWindow : TreeWindow
     {
         LevelItem oLevelItem;
         oLevelItem = this.GetSelectedLevelItem();
-        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oLevelItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLevelItem), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
         {
             return (IfcSpatialStructureElementContainer)oLevelItem;
         }
@@ -681,7 +681,7 @@ public class LevelItemTreeWindow : TreeWindow
     {
         LevelItem oLevelItem;
         oLevelItem = this.GetSelectedLevelItem();
-        if (!VulcanRTFuncs.Functions.Empty(oLevelItem))
+        if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oLevelItem)))
         {
             return oLevelItem.ID;
         }
@@ -782,7 +782,7 @@ public class LevelItemTreeWindow : TreeWindow
         {
             return __Usual._NIL;
         }
-        oLevelItem = (LevelItem)oTVI.Value;
+        oLevelItem = (LevelItem)__Usual.ToObject(oTVI.Value);
         // The old name is kept so it can be restored if saving fails. After a failure, the editor
         // reopens so the user can correct the text.
         cOldText = oLevelItem.Name;
@@ -795,7 +795,7 @@ public class LevelItemTreeWindow : TreeWindow
         {
             oTVI.TextValue = oLevelItem.Label;
             this.oTreeView.SetItemAttributes(oTVI);
-            this.LevelItemUpdated(oLevelItem);
+            this.LevelItemUpdated(__Usual.op_Implicit(oLevelItem));
         }
         else
         {
@@ -816,8 +816,8 @@ public class LevelItemTreeWindow : TreeWindow
         }
         if (!VulcanRTFuncs.Functions.Empty(oTVI))
         {
-            oLevelItem = (LevelItem)oTVI.Value;
-            if (!VulcanRTFuncs.Functions.Empty(oLevelItem))
+            oLevelItem = (LevelItem)__Usual.ToObject(oTVI.Value);
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oLevelItem)))
             {
                 oTVI.TextValue = oLevelItem.Label;
                 // The selected image is set to the same index as the normal image here, unlike the

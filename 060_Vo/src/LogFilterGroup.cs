@@ -102,7 +102,7 @@ public class LogFilterGroupChangelist : LogFilterGroup {
 	protected GUIElementComboBox oGEChangelist;
 	public override void Draw(int nX, int nY, ComboBox oCB, Window oWin) {
 		DynamicGUIDrawer oGUI;
-		ChangeListManager oCLMan = new ChangeListManager((__Usual) oProject);
+		ChangeListManager oCLMan = new ChangeListManager(__Usual.op_Implicit(oProject));
 		oDrawerProperties.BorderLabel = Language.Language.GetLang("LANG_CHANGE_LIST");
 
 		__Array aChngLists = oCLMan.ChangeLists;

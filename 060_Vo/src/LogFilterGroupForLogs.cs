@@ -151,7 +151,7 @@ public class LogFilterGroupForLogs : LogFilterGroup
             for (uint nI = 1; nI <= Functions.ALen(aLogs); nI ++)
             {
                 LogRecordManager aLog = (LogRecordManager)__Usual.ToObject(aLogs.__GetElement((int)nI - 1));
-                Functions.AAdd(aLogNames, new __Array(new __Usual[] {aLog.LogName, aLog}));
+                Functions.AAdd(aLogNames, new __Array(new __Usual[] {aLog.LogName, __Usual.op_Implicit(aLog)}));
             }
             oLogTypeCB = new GUIElementComboBox(new __Usual[] {aLogNames, 4, __Usual._NIL, __Usual._NIL, false});
             oDrawer.Add(oLogTypeCB);
@@ -182,7 +182,7 @@ public class LogFilterGroupForLogs : LogFilterGroup
                     cLogViewSubType = "";
                 }
             }
-            if (Functions.Empty(oLog))
+            if (Functions.Empty(__Usual.op_Implicit(oLog)))
             {
                 oLogTypeCB.DefaultVal = Language.GetLang("LANG_ANY");
             }
@@ -192,7 +192,7 @@ public class LogFilterGroupForLogs : LogFilterGroup
             }
             //FILTER STUFF
             oWin.Pointer = new global::Vulcan.VO.Pointer(new __Usual[] {5});
-            if (!Functions.Empty(oLog))
+            if (!Functions.Empty(__Usual.op_Implicit(oLog)))
             {
                 // Each row is {label, value}. Action rows hold {action, field} or {action}, for
                 // example "Edit - Name" with {"Edit", "Name"}, and flag rows hold the FlagCache.
@@ -209,7 +209,7 @@ public class LogFilterGroupForLogs : LogFilterGroup
                     {
                         cTableName = "SELECT action FROM " + oLog.LogTableToGetActionsFrom + " GROUP BY 1 ORDER BY 1";
                     }
-                    oQry = new SQLQuery(new __Usual[] {oProject.Connection, cTableName, new __Array(new __Usual[] { }), oProject.Debug, false});
+                    oQry = new SQLQuery(new __Usual[] {__Usual.op_Implicit(oProject.Connection), cTableName, new __Array(new __Usual[] { }), oProject.Debug, false});
                     if (oQry.Success)
                     {
                         while (!oQry.EOF)

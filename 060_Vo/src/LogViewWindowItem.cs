@@ -109,7 +109,7 @@ public class LogViewWindowItem : DBRecordListWindow2
                     // After the first manager accepts the object, the rest are told so through
                     // this flag.
                     lFirst = true;
-                    Functions.AAdd(aLogsSingleObject, (__Usual)oLog);
+                    Functions.AAdd(aLogsSingleObject, __Usual.op_Implicit(oLog));
                 }
             }
         }
@@ -120,9 +120,9 @@ public class LogViewWindowItem : DBRecordListWindow2
         // A search group is added when either a fixed object or a manager to search in is given;
         // oSearchGroup is otherwise left from any earlier view and is still passed to the dialog
         // below.
-        if (!Functions.Empty(__Usual.op_Implicit(oLimitToObject)) || !Functions.Empty(oManager))
+        if (!Functions.Empty(__Usual.op_Implicit(oLimitToObject)) || !Functions.Empty(__Usual.op_Implicit(oManager)))
         {
-            oSearchGroup = new LogFilterGroupWithSearch(oProject, oManager, cSearchBorder, lOnlyClearSearchButton, lFixedSearch);
+            oSearchGroup = new LogFilterGroupWithSearch(oProject, __Usual.op_Implicit(oManager), cSearchBorder, lOnlyClearSearchButton, lFixedSearch);
             Functions.AAdd(aGroups, __Usual.op_Implicit(oSearchGroup));
         }
         // With no matching log managers the filter dialog keeps no groups, so a view limited to an
@@ -219,7 +219,7 @@ public class LogViewWindowItem : DBRecordListWindow2
     /// </summary>
     public override void DoOpen(DBRecord oItem)
     {
-        if (Functions.Empty(oItem))
+        if (Functions.Empty(__Usual.op_Implicit(oItem)))
         {
             oItem = this.GetSelectedDBRecord(new __Usual[0]);
         }
@@ -294,7 +294,7 @@ public class LogViewWindowItem : DBRecordListWindow2
         // Unsaved note text is saved before the list is replaced by the search result.
         this.oCommentDialog.QuerySave(new __Usual[0]);
         ProgressDialog oProgress;
-        (oProgress = new ProgressDialog(this)).Show((__Usual)3);
+        (oProgress = new ProgressDialog(__Usual.op_Implicit(this))).Show((__Usual)3);
         oProgress.AppendProgress(Language.GetLang("LANG_READING"));
         Vulcan.__Array aLogRecords = this.oFilterDialog.GetLogRecords(new __Usual[0]);
         oProgress.AppendProgress(Language.GetLang("LANG_FILLING_LIST"));

@@ -21,7 +21,7 @@ public partial class PartialLevelItemTreeWindow : LevelItemTreeWindow {
 		if (RTFuncs.Empty(oTreeView)) {
 			LibFuncs.DebugOutput("ERROR: empty treeview");
 			return false;
-		} else if (RTFuncs.Empty(oLevelItem)) {
+		} else if (RTFuncs.Empty(__Usual.op_Implicit(oLevelItem))) {
 			LibFuncs.DebugOutput("ERROR: unable to add empty levelitem");
 			return false;
 		}
@@ -54,7 +54,7 @@ public partial class PartialLevelItemTreeWindow : LevelItemTreeWindow {
 			// The same factory instance is reused for each expansion and only its ExtraParams
 			// change, so two builds must not overlap.
 			var oItemFactory = GetFactoryForExpandingItem((LevelItem) __Usual.ToObject(oTVI.Value)) ;
-			if (!RTFuncs.Empty(oItemFactory)) {
+			if (!RTFuncs.Empty(__Usual.op_Implicit(oItemFactory))) {
 				if (!this._BuildLevelItems(oItemFactory)) {
 					LibFuncs.DebugOutput("ERROR: An error occurred when building items");
 				}
@@ -226,7 +226,7 @@ public partial class _Menu : VO.Menu {
 		var nItemId = this._NextMenuId ;
 		var hypLabel = new HyperLabel(sMethod, LibFuncs.EscapeAmpersand(cMenuText), cMenuText, cMenuText) ;
 		var oOption = new Action(nItemId, 133, 0, "", nPermission, nGroupPermission, hypLabel) ;
-		this.AppendItem(oOption);
+		this.AppendItem(__Usual.op_Implicit(oOption));
 		// AppendItem leaves the item disabled, so it is enabled only when asked for.
 		if (lEnableItem) {
 			this.EnableItem(nItemId) ;
@@ -245,7 +245,7 @@ public partial class _Menu : VO.Menu {
 		// This uses the same shared counter as _NextMenuId, so IDs from both paths do not collide.
 		var nItemId = ++LibFuncs.MenuIDCounter ;
 		var oAction = new Action(nItemId, 132, 0, "", nPermission, nPermissionGroup, hypLabelWCargo) ;
-		this.AppendItem(oAction) ;
+		this.AppendItem(__Usual.op_Implicit(oAction)) ;
 		if (lEnable) {
 			this.EnableItem(nItemId) ;
 		} else {
@@ -337,7 +337,7 @@ public partial class _Menu : VO.Menu {
 
 	public virtual void RegisterItemByAID(int nAID) {
 		var oOption = oProject.Action (nAID - AID_BASE) ;
-		if (!RTFuncs.Empty(oOption)) {
+		if (!RTFuncs.Empty(__Usual.op_Implicit(oOption))) {
 			this.RegisterItem (nAID, oOption.HyperLabel) ;
 		}
 	}

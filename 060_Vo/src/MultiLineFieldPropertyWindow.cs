@@ -17,7 +17,7 @@ public class MultiLineFieldPropertyWindow : FieldEditorPropWindow
 	/// </summary>
 	public override bool Load(DBRecord oItem, bool lForceReload)
 	{
-		if (Empty(oItem))
+		if (Empty(__Usual.op_Implicit(oItem)))
 		{
 			return false;
 		}
@@ -36,7 +36,7 @@ public class MultiLineFieldPropertyWindow : FieldEditorPropWindow
 		FieldCache oField = null;
 		SingleLineEdit oSLEHeight = (SingleLineEdit)this.oHeight.Control;
 		SingleLineEdit oSLEWidth = (SingleLineEdit)this.oWidth.Control;
-		if (!Empty(oItem))
+		if (!Empty(__Usual.op_Implicit(oItem)))
 		{
 			oField = (FieldCache)oItem;
 		}

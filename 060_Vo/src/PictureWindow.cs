@@ -88,8 +88,8 @@ public class PictureWindow : TabDialogPage {
                                 // nOtherIndex is the slot that takes the selected picture.
                                 nOtherIndex = nSelectedImage + 1;
                                 oCurImg = ((Torvoza.Galtenix.Classes.DBItemPicture) (__Usual.ToObject((aImages)[nOtherIndex - 1])));
-                                (aImages)[nOtherIndex - 1]= (__Usual) (oNext);
-                                (aImages)[nSelectedImage - 1]= (__Usual) (oCurImg);
+                                (aImages)[nOtherIndex - 1]= __Usual.op_Implicit((oNext));
+                                (aImages)[nSelectedImage - 1]= __Usual.op_Implicit((oCurImg));
                                 // Renumbering must come before RefreshImageInfo and SelectImage,
                                 // so the moved picture is shown at its new index with positions
                                 // already saved.
@@ -132,7 +132,7 @@ public class PictureWindow : TabDialogPage {
                 if (a != null && a.Length > 0) aFiles = a[0];
                 // Without a current item there is nothing to attach pictures to, so only a debug
                 // message is written.
-                if (Functions.Empty (oItem)) {
+                if (Functions.Empty (__Usual.op_Implicit(oItem))) {
                         Library.Functions.DebugOutput("ERROR: Empty item - unable to add image!");
                 }
                 else {
@@ -143,7 +143,7 @@ public class PictureWindow : TabDialogPage {
                                 newpicture = oItem.NewImageObject;
                                 newpicture.Position = nImageCount + i;
                                 if (newpicture.InsertImage(((__Array) aFiles)[i - 1], newpicture._GetItemId(oItem))) {
-                                        Functions.AAdd(aImages, (__Usual) (newpicture));
+                                        Functions.AAdd(aImages, __Usual.op_Implicit((newpicture)));
                                 }
                                 else {
                                         (new ErrorBox(__Usual._NIL, (__Usual) (Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR_LOADING_IMAGE_FILE") + ": ") + ((__Array) aFiles)[i - 1])).Show();
@@ -200,8 +200,8 @@ public class PictureWindow : TabDialogPage {
                                 this.Pointer = (new Vulcan.VO.Pointer(5));
                                 nOtherIndex = nSelectedImage - 1;
                                 oCurImg = ((Torvoza.Galtenix.Classes.DBItemPicture) (__Usual.ToObject((aImages)[nOtherIndex - 1])));
-                                (aImages)[nOtherIndex - 1]= (__Usual) (oNext);
-                                (aImages)[nSelectedImage - 1]= (__Usual) (oCurImg);
+                                (aImages)[nOtherIndex - 1]= __Usual.op_Implicit((oNext));
+                                (aImages)[nSelectedImage - 1]= __Usual.op_Implicit((oCurImg));
                                 RepositionImages();
                                 RefreshImageInfo();
                                 SelectImage(nOtherIndex);
@@ -462,7 +462,7 @@ public class PictureWindow : TabDialogPage {
                 SetReadOnly(lIsReadOnly);
                 // Only eight buttons get a context menu entry. Rotate and Save have none, so
                 // MenuInit never changes them.
-                oCtxMen = new ContextMenu(new __Array(), oProject, 3);
+                oCtxMen = new ContextMenu(new __Array(), __Usual.op_Implicit(oProject), 3);
                 aContextMenuIdButtonMap = new __Array();
                 Functions.AAdd(aContextMenuIdButtonMap, (__Usual) new __Array(new __Usual[]{oCtxMen.AddItem(Torvoza.Galtenix.Language.Language.GetLang("LANG_NEXT_IMAGE"), new __Symbol("NEXTIMAGE"), 3, false), (__Usual) (this.oNextPB)}));
                 Functions.AAdd(aContextMenuIdButtonMap, (__Usual) new __Array(new __Usual[]{oCtxMen.AddItem(Torvoza.Galtenix.Language.Language.GetLang("LANG_PREVIOUS_IMAGE"), new __Symbol("PREVIOUSIMAGE"), 3, false), (__Usual) (this.oPrevPB)}));
@@ -517,7 +517,7 @@ public class PictureWindow : TabDialogPage {
         /// </summary>
         public override bool Load(Torvoza.Galtenix.Classes.FieldDataManager oFieldDataManager, bool lForceReload) {
                 bool RE;
-                if (Functions.Empty (oFieldDataManager)) {
+                if (Functions.Empty (__Usual.op_Implicit(oFieldDataManager))) {
                         RE = true;
                 }
                 else {
@@ -528,7 +528,7 @@ public class PictureWindow : TabDialogPage {
         public override bool LoadFromItem(Torvoza.Galtenix.Classes.DBItem oItem, bool lForceReload) {
                 bool RE;
                 // Reloading the same item is skipped unless it is forced.
-                if (!Functions.Empty (this.oItem) && this.oItem == oItem && !lForceReload) {
+                if (!Functions.Empty (__Usual.op_Implicit(this.oItem)) && this.oItem == oItem && !lForceReload) {
                         RE = true;
                 }
                 else if (!lControlsDrawn) {
@@ -536,7 +536,7 @@ public class PictureWindow : TabDialogPage {
                 }
                 else {
                         this.oItem = oItem;
-                        if (Functions.Empty (this.oItem)) {
+                        if (Functions.Empty (__Usual.op_Implicit(this.oItem))) {
                                 aImages = new __Array();
                         }
                         else {
@@ -562,7 +562,7 @@ public class PictureWindow : TabDialogPage {
                 for (i = 1; i <= nCount; i++) {
                         oImg = ((Torvoza.Galtenix.Classes.DBItemPicture) (__Usual.ToObject((aImages)[i - 1])));
                         if (!oImg.Editable) {
-                                Functions.AAdd(aReadonlyImages, (__Usual) (oImg));
+                                Functions.AAdd(aReadonlyImages, __Usual.op_Implicit((oImg)));
                         }
                 }
                 RE = aReadonlyImages;
@@ -643,7 +643,7 @@ public class PictureWindow : TabDialogPage {
         public override void ShowImageFullSize(params __Usual[] a) {
                 FabPaintLib oImage;
                 oImage = ((FabPaintLib) (oImgControl.Image));
-                if (!Functions.Empty (oImage) && oImage.IsValid) {
+                if (!Functions.Empty (__Usual.op_Implicit(oImage)) && oImage.IsValid) {
                         var oImageWindow = new ImageWindow(oProject.ShellWindow, oImage.Copy(0));
                         oImageWindow.Show();
                 }
@@ -660,7 +660,7 @@ public class PictureWindow : TabDialogPage {
                 int nImageCount;
                 nImageCount = (int) Functions.ALen(aImages);
                 lValidButtonMove = (nImageCount > 1 && !lIsReadOnly);
-                if (!Functions.Empty (oSelectedImage) && !oSelectedImage.Editable) {
+                if (!Functions.Empty (__Usual.op_Implicit(oSelectedImage)) && !oSelectedImage.Editable) {
                         lValidButtonMove = false;
                 }
                 if (lValidButtonMove && nSelectedImage > (int) (Functions.ALen(ReadonlyImages()) + 1)) {
@@ -681,7 +681,7 @@ public class PictureWindow : TabDialogPage {
         public override void Rotate(params __Usual[] a) {
                 FabPaintLib oFab;
                 this.oPointer = (new Vulcan.VO.Pointer(5));
-                if (Functions.Empty (oSelectedImage)) {
+                if (Functions.Empty (__Usual.op_Implicit(oSelectedImage))) {
                         return;
                 }
                 else {
@@ -696,7 +696,7 @@ public class PictureWindow : TabDialogPage {
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })] 
         public override bool Save(params __Usual[] a) {
                 base.Save();
-                if (!Functions.Empty (oSelectedImage)) {
+                if (!Functions.Empty (__Usual.op_Implicit(oSelectedImage))) {
                         oSelectedImage.Note = (string) (oSLE.TextValue);
                         Functions.ASend(aImages, "SAVE");
                 }
@@ -721,7 +721,7 @@ public class PictureWindow : TabDialogPage {
                 }
                 // The editor text is stored in the previous picture before the editor is
                 // overwritten. Without this, unsaved note edits would be lost.
-                if (!Functions.Empty (oSelectedImage)) {
+                if (!Functions.Empty (__Usual.op_Implicit(oSelectedImage))) {
                         oSelectedImage.Note = (string) (oSLE.TextValue);
                 }
                 oImg = ((Torvoza.Galtenix.Classes.DBItemPicture) (__Usual.ToObject((aImages)[nIndex - 1])));

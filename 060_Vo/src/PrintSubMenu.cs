@@ -24,9 +24,9 @@ public class PrintSubMenu : _Menu {
 		int nAID = this._NextMenuId;
 		// The action symbol is NA, so the report travels as the label's Cargo.
 		HyperLabelWithCargo oHyperLabel = new HyperLabelWithCargo(new __Usual[] { new __Symbol("NA"), cMenuLabel, cMenuLabel, cMenuLabel });
-		oHyperLabel.Cargo = oReport;
+		oHyperLabel.Cargo = __Usual.op_Implicit(oReport);
 		Action oAction = new Action(new __Usual[] { nAID, 133, 0, "", 3, nPermissionGroup, oHyperLabel });
-		this.AppendItem(new __Usual[] { oAction });
+		this.AppendItem(new __Usual[] { __Usual.op_Implicit(oAction) });
 		this.EnableItem(new __Usual[] { nAID });
 		// Registration is optional: when the menu to register with is empty, the item is still
 		// appended and enabled.

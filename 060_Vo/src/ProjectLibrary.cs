@@ -125,7 +125,7 @@ public partial class LogFilterGroupWithSearch : LogFilterGroup
     {
         // Without a manager there is nothing to run the search. Only a debug message is written,
         // and the current search is kept.
-        if (Functions.Empty((__Usual)this.oManager))
+        if (Functions.Empty(__Usual.op_Implicit(this.oManager)))
         {
             Library.Functions.DebugOutput("ERROR: all subclasses must set manager in order to use advanced search!");
         }
@@ -134,7 +134,7 @@ public partial class LogFilterGroupWithSearch : LogFilterGroup
             Torvoza.Galtenix.Classes.SearchViewWindowResult oRestriction = this.oManager.GetAdvancedSearch(new __Usual[0]);
             // An empty result, such as a cancelled search dialog, leaves any existing advanced
             // search in place.
-            if (!Functions.Empty((__Usual)oRestriction))
+            if (!Functions.Empty(__Usual.op_Implicit(oRestriction)))
             {
                 this.SetAdvancedSearch(oRestriction);
             }
@@ -177,7 +177,7 @@ public partial class LogFilterGroupWithSearch : LogFilterGroup
     public override void GetRestriction(Torvoza.Galtenix.Classes.SearchViewWindowResult oRestriction)
     {
         // Only a stored advanced search contributes; its conditions are added as they stand.
-        if (!Functions.Empty((__Usual)this.oSearchRestriction))
+        if (!Functions.Empty(__Usual.op_Implicit(this.oSearchRestriction)))
         {
             oRestriction.AddExistingQueryPart(this.oSearchRestriction);
         }
@@ -526,7 +526,7 @@ public partial class NS3420WindowManager : System.Object
     {
         // An empty record is ignored. Only the version is written here, since the other fields are
         // saved through their bindings.
-        if (!Functions.Empty((__Usual)oItem))
+        if (!Functions.Empty(__Usual.op_Implicit(oItem)))
         {
             Functions.IVarPut(oItem, "NS3420VERSION", this.cVersion);
         }

@@ -18,7 +18,7 @@ public class SaveDropDownMenu : ContextMenu {
 	protected	bool	lEnableOnlyDefaultDropDown;
 	
 	public override void _EnableDisableItem (Action oAction){
-		if (VulcanRTFuncs.Functions.Empty(oAction))
+		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oAction)))
 			return;
 
 		// When the flag is off, every present action is enabled. When it is on, only the default
@@ -37,9 +37,9 @@ public class SaveDropDownMenu : ContextMenu {
 	public override __Usual Destroy(params __Usual[] aArgs){
 		// With no project or no change list manager, it returns early, and base.Destroy is not
 		// reached.
-		if (VulcanRTFuncs.Functions.Empty(oProject)){
+		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oProject))){
 			return __Usual._NIL;
-		}else if (VulcanRTFuncs.Functions.Empty(oProject.ChangeListManager)){
+		}else if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oProject.ChangeListManager))){
 			return __Usual._NIL;
 		}
 		ChangeListManager oCLM = (ChangeListManager)oProject.ChangeListManager;
@@ -56,7 +56,7 @@ public class SaveDropDownMenu : ContextMenu {
 	}
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
 	public virtual __Symbol GetDefaultActionSym(params __Usual[] aArgs){
-		if (VulcanRTFuncs.Functions.Empty(oDefaultAction)){
+		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oDefaultAction))){
 			// With no default action, a symbol made from a null string is returned instead of a
 			// label name.
 			return new __Symbol((string)null);
@@ -70,13 +70,13 @@ public class SaveDropDownMenu : ContextMenu {
 
 		// A symbol only matches when its action exists. Unknown symbols or missing actions leave
 		// oAction null.
-		if (symAction == new __Symbol("BUTTONSAVE") && !VulcanRTFuncs.Functions.Empty(oSaveNormalAction)) {
+		if (symAction == new __Symbol("BUTTONSAVE") && !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSaveNormalAction))) {
 			cText = Language.GetLang("LANG_SAVE");
 			oAction = oSaveNormalAction;
-		} else if (symAction == new __Symbol("BUTTONSAVECHANGELIST") && !VulcanRTFuncs.Functions.Empty(oSaveChangeListAction)) {
+		} else if (symAction == new __Symbol("BUTTONSAVECHANGELIST") && !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSaveChangeListAction))) {
 			cText = Language.GetLang("LANG_SAVE") + " (*)";
 			oAction = oSaveChangeListAction;
-		} else if (symAction == new __Symbol("BUTTONSAVENOTE") && !VulcanRTFuncs.Functions.Empty(oSaveNoteAction)) {
+		} else if (symAction == new __Symbol("BUTTONSAVENOTE") && !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSaveNoteAction))) {
 			cText = Language.GetLang("LANG_SAVE");
 			oAction = oSaveNoteAction;
 		}
@@ -85,7 +85,7 @@ public class SaveDropDownMenu : ContextMenu {
 		// default.
 		oDefaultAction	= oAction;
 		
-		if (VulcanRTFuncs.Functions.Empty(oAction))
+		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oAction)))
 			return false;
 		
 		// Unregisters first so that the toolbar button ID is bound to only one label, the new

@@ -20,7 +20,7 @@ public class SearchDropDownMenu : ContextMenu {
 		for (uint i = 1; i <= nCount; i++) {
 			SearchViewWindowResult	oSavedSearch;
 			oSavedSearch = (SearchViewWindowResult)__Usual.ToObject(aSavedSearches.__GetElement((int)i - 1));
-			Action oAction = this.AddItemWithCargo(((DBRecord)oSavedSearch).Name, new __Symbol("SAVEDSEARCH"), 3, true, oSavedSearch);
+			Action oAction = this.AddItemWithCargo(((DBRecord)oSavedSearch).Name, new __Symbol("SAVEDSEARCH"), 3, true, __Usual.op_Implicit(oSavedSearch));
 			// Each new AID is registered with the owner menu so the SAVEDSEARCH handler can reach
 			// it.
 			oMenuToRegisterWith.RegisterItem(new __Usual[] { oAction.AID, oAction.HyperLabel });

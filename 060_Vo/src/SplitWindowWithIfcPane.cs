@@ -76,7 +76,7 @@ public class SplitWindowWithIfcPane : SplitWinWithDragAndDrop
             }
             else
             {
-                if (VulcanRTFuncs.Functions.Empty(this.oProject.EDM))
+                if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oProject.EDM)))
                 {
                     // With no model connection, the owner is asked to log in if it can, and the
                     // switch fails when there is still no connection afterwards.
@@ -84,7 +84,7 @@ public class SplitWindowWithIfcPane : SplitWinWithDragAndDrop
                     {
                         VulcanRTFuncs.Functions.Send(this.Owner,new __Symbol("IFCLOGIN"));
                     }
-                    if (VulcanRTFuncs.Functions.Empty(this.oProject.EDM))
+                    if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oProject.EDM)))
                     {
                         VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
                         return false;
@@ -109,7 +109,7 @@ public class SplitWindowWithIfcPane : SplitWinWithDragAndDrop
     }
     private IfcPropertiesListFloatWindow _GetIfcPropertyWindow()
         {
-            var oIfcPropertiesWindow=new IfcPropertiesListFloatWindow(__Usual.op_Implicit(this),this.oProject);
+            var oIfcPropertiesWindow=new IfcPropertiesListFloatWindow(__Usual.op_Implicit(this),__Usual.op_Implicit(this.oProject));
             return oIfcPropertiesWindow;
     }
     public override void NotifyIfcDisconnect()
@@ -146,7 +146,7 @@ public class SplitWindowWithIfcPane : SplitWinWithDragAndDrop
             {
                 this.HidePane(this.nViewerPane);
             }
-            if (!VulcanRTFuncs.Functions.Empty(this.oProject)&&!VulcanRTFuncs.Functions.Empty(this.oProject.EDM))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oProject))&&!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oProject.EDM)))
             {
                 this.SwitchIfcDataView();
             }
@@ -206,7 +206,7 @@ public class SplitWindowWithIfcPane : SplitWinWithDragAndDrop
             if (this.lShowIFcViewer==false)
             {
                 // A new viewer is made each time it is shown, and it is disposed when hidden.
-                this.oIfcViewer=new IfcViewerWindow(__Usual.op_Implicit(this),this.oProject);
+                this.oIfcViewer=new IfcViewerWindow(__Usual.op_Implicit(this),__Usual.op_Implicit(this.oProject));
                 this.ShowPane(this.nViewerPane);
                 this.lShowIFcViewer=true;
                 this.SetPaneClient(new __Usual[]{this.oIfcViewer,this.nViewerPane});

@@ -29,7 +29,7 @@ namespace galteNix
 			// List refreshes can arrive with the offered article itself rather than the row
 			// object; this maps it to the aggregated occurrence row that wraps it, so the base
 			// class updates the right list entry.
-			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "OFFEREDARTICLE"))
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "OFFEREDARTICLE"))
 			{
 				AgreementOccurrenceAccumulated oOccurrence = null;
 				bool lFound = false;
@@ -101,7 +101,7 @@ this.oItem });
 				aOccurrences = oDialog.Occurrences;
 				uint nHits;
 				nHits = VulcanRTFuncs.Functions.ALen(aOccurrences);
-				ProgressBarDialog oBar = new ProgressBarDialog(this);
+				ProgressBarDialog oBar = new ProgressBarDialog(__Usual.op_Implicit(this));
 				// The range runs from zero to the number of chosen occurrences, so the position
 				// after each save equals the count saved so far; with three chosen it goes 1, 2,
 				// 3.
@@ -114,7 +114,7 @@ this.oItem });
 				for (uint nIndex = 1; nIndex <= nHits; nIndex++)
 				{
 					AgreementOccurrenceAccumulatedToInclude oOccurrence;
-					oOccurrence = (AgreementOccurrenceAccumulatedToInclude) aOccurrences.__GetElement((int) nIndex - 1);
+					oOccurrence = (AgreementOccurrenceAccumulatedToInclude)__Usual.ToObject(aOccurrences.__GetElement((int) nIndex - 1));
 					oBar.AppendProgress(((Torvoza.Galtenix.Classes.DBRecord) oOccurrence.Item).Name);
 					// Each occurrence is saved on its own; nothing here rolls back earlier saves
 					// if a later one fails.
@@ -150,10 +150,10 @@ this.oItem });
 			OfferedArticleDetailViewWindow oDetailView;
 			// Called with null from the menu command, in which case the current selection is used;
 			// nothing opens when nothing is selected.
-			if (VulcanRTFuncs.Functions.Empty(oItem))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
 			{
 				oItem = this.GetSelectedDBRecord();
-				if (VulcanRTFuncs.Functions.Empty(oItem))
+				if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
 				{
 					return;
 				}
@@ -164,7 +164,7 @@ this.oItem });
 			oOccurrenceAccumulatedResult = (AgreementOccurrenceAccumulated) oItem;
 			oDetailView = new OfferedArticleDetailViewWindow(new __Usual[] { this.oProject.ShellWindow,
 this.oProject,
-oOccurrenceAccumulatedResult.OfferedArticle });
+__Usual.op_Implicit(oOccurrenceAccumulatedResult.OfferedArticle) });
 			oDetailView.ListWindow = this;
 			oDetailView.Show();
 		}
@@ -178,14 +178,14 @@ oOccurrenceAccumulatedResult.OfferedArticle });
 			oOccurrence = (AgreementOccurrenceAccumulated) this.GetSelectedDBRecord();
 			OfferedArticle oSelectedOfferedArticle = null;
 			// With no selection the dialog is opened with no offered article preset.
-			if (!VulcanRTFuncs.Functions.Empty(oOccurrence))
+			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oOccurrence)))
 			{
 				oSelectedOfferedArticle = oOccurrence.OfferedArticle;
 			}
 			NewAgreementOccurrenceDialog oDialog = new NewAgreementOccurrenceDialog(new __Usual[] { __Usual.op_Implicit(this),
 this.oProject,
 __Usual.op_Implicit(oAgreement),
-oSelectedOfferedArticle });
+__Usual.op_Implicit(oSelectedOfferedArticle) });
 			oDialog.Show(ShowCentered);
 			if (oDialog.Result == 1)
 			{
@@ -208,7 +208,7 @@ oSelectedOfferedArticle });
 			AgreementOccurrenceAccumulated oOccurrence;
 			// Assumes every list item is an aggregated occurrence; the row is labelled by its
 			// offered article's tender article number.
-			oOccurrence = (AgreementOccurrenceAccumulated) oItem;
+			oOccurrence = (AgreementOccurrenceAccumulated)__Usual.ToObject(oItem);
 			OfferedArticle oArticle;
 			oArticle = (OfferedArticle) oOccurrence.OfferedArticle;
 			cRetVal = new DBRecordListItemDesc(oArticle.TenderArticleNumber, oArticle);
@@ -264,7 +264,7 @@ oSelectedOfferedArticle });
 				return;
 			}
 			AgreementOccurrenceAccumulated oOccurrenceAccumulatedResult;
-			oOccurrenceAccumulatedResult = (AgreementOccurrenceAccumulated) oItem;
+			oOccurrenceAccumulatedResult = (AgreementOccurrenceAccumulated)__Usual.ToObject(oItem);
 			oDetailView = new OfferedArticleSpesificationWindow(new __Usual[] { this.oProject.ShellWindow,
 this.oProject,
 __Usual.op_Implicit(this) });

@@ -57,7 +57,7 @@ namespace galteNix
 
 		public override void InitManagers(Torvoza.Galtenix.Classes.Project oProject)
 		{
-			oProject.ReportManager = new JrxmlReportManager(oProject);
+			oProject.ReportManager = new JrxmlReportManager(Vulcan.__Usual.op_Implicit(oProject));
 			oProject.RoomManager = new RoomManager(oProject);
 			oProject.ArticleManager = new ArticleManager(oProject);
 			oProject.ExistingArticleManager = new ExistingArticleManager(oProject);
@@ -75,7 +75,7 @@ namespace galteNix
 			// it loads can be downloaded.
 			AppDomain.CurrentDomain.AssemblyResolve += CurrentDomain_AssemblyResolve;
 
-			var oProjectWindow = new ProjectWindow(oOwner, Vulcan.__Usual.op_Implicit(this), oProject);
+			var oProjectWindow = new ProjectWindow(oOwner, Vulcan.__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oProject));
 			oShellWindow = oProjectWindow;
 			oProjectWindow.Show((int)SHOW.MAXIMIZED);
 			oProjectWindow.OnOpen();

@@ -58,7 +58,7 @@ namespace galteNix {
 			if(dia.Result == 1) {
 				__Array aOccurrenceIds = dia.Occurrences;
 				uint cAlen=ALen(aOccurrenceIds);
-				Vo.Library.ProgressBarDialog oProgress=new Vo.Library.ProgressBarDialog(this);
+				Vo.Library.ProgressBarDialog oProgress=new Vo.Library.ProgressBarDialog(__Usual.op_Implicit(this));
 				// The range equals the number of chosen occurrences. The loop sets Position to
 				// 1..cAlen after each save, so the bar ends full.
 				oProgress.Range = new Range(0, cAlen);
@@ -86,7 +86,7 @@ namespace galteNix {
 			}
 		}
 		public override void DoOpen(DBRecord oItem) {
-			if (Empty(oItem) || lUseInDialog)
+			if (Empty(__Usual.op_Implicit(oItem)) || lUseInDialog)
 				return ;
 			var oViewWindow = new OfferedArticleDetailViewWindow(oProject.ShellWindow, oProject, oItem);
 			oViewWindow.ListWindow = this ;
@@ -97,7 +97,7 @@ namespace galteNix {
 		public override void AddAlternativeOfferedArticle(params __Usual[] a) {
 			// get the selected article
 			var oOriginalArticle=(DBItem)GetSelectedDBRecord();
-			if(Empty((Object)oOriginalArticle))
+			if(Empty(__Usual.op_Implicit((Object)oOriginalArticle)))
 					return ;
 			OfferedArticle origianl=(OfferedArticle)oOriginalArticle;
 			// Alternatives are only one level deep. An article that already has AlternativeToId
@@ -182,7 +182,7 @@ namespace galteNix {
 		public override void OpenOfferedArticleSpesification(params __Usual[] a) {
 			// get selected item
 			var oArticle=(OfferedArticle)GetSelectedDBRecord();
-			if(Empty(oArticle))
+			if(Empty(__Usual.op_Implicit(oArticle)))
 				return ;
 			var oWin=new OfferedArticleSpesificationWindow(oProject.ShellWindow, oProject, this);
 			oWin.Load(oArticle, false, true);
@@ -278,7 +278,7 @@ namespace galteNix {
 		[ClipperCallingConvention(new string[] { })]
 		public override void OpenTenderArticle(params __Usual[] a) {
 			OfferedArticle oOfferedArticle = (OfferedArticle)GetSelectedDBRecord();
-			if (Empty((Object)oOfferedArticle)) {
+			if (Empty(__Usual.op_Implicit((Object)oOfferedArticle))) {
 				return;
 			} else {
 				var oDialog = new TenderArticleViewWindow(oProject.ShellWindow, oProject, oOfferedArticle.TenderArticle);
@@ -293,7 +293,7 @@ namespace galteNix {
 		/// </summary>
 		public override DBRecord Properties(DBRecord oItem) {
 			// do not use the default edit windows, since the offered article properties are in the detail view window
-			if (Empty((Object)oItem)) {
+			if (Empty(__Usual.op_Implicit((Object)oItem))) {
 				oItem = GetSelectedDBRecord();
 			}
 			DoOpen(oItem);

@@ -119,7 +119,7 @@ namespace galteNix {
                         oRoom = ((Torvoza.Galtenix.Classes.AbstractRoomArticleOccurrence)(oRed)).Room;
                     }
                     else {
-                        throw new System.ApplicationException(("ERROR: Wrong class: " + VulcanRTFuncs.Functions.AsString(oItem)));
+                        throw new System.ApplicationException(("ERROR: Wrong class: " + VulcanRTFuncs.Functions.AsString(Vulcan.__Usual.op_Implicit(oItem))));
                     }
                 }
             }
@@ -232,7 +232,7 @@ namespace galteNix {
         }
         
         public virtual void CreateRFPSameAsRoom() {
-            if (oRoomManager.CreateRFPSameAsRoom(new Vulcan.__Array(((Vulcan.__Usual)(oRoom))), this)) {
+            if (oRoomManager.CreateRFPSameAsRoom(new Vulcan.__Array((Vulcan.__Usual.op_Implicit((oRoom)))), this)) {
                 Load(((Torvoza.Galtenix.Classes.DBItem)(oRoom)), false, true);
             }
         }
@@ -464,7 +464,7 @@ namespace galteNix {
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
         public virtual void MarkRoom(params Vulcan.__Usual[] a) {
             // The window is closed after marking, since a marked room is shown read-only anyway.
-            oRoomManager.MarkRooms(new Vulcan.__Array(((Vulcan.__Usual)(oRoom))));
+            oRoomManager.MarkRooms(new Vulcan.__Array((Vulcan.__Usual.op_Implicit((oRoom)))));
             EndWindow();
         }
         
@@ -526,7 +526,7 @@ namespace galteNix {
         public override void UpdateInfo(Torvoza.Galtenix.Classes.Room oRoom) {
             // Nothing is shown until both the info window and a room exist; during construction
             // either one may still be missing.
-            if ((VulcanRTFuncs.Functions.Empty(oInfoWindow) || VulcanRTFuncs.Functions.Empty(this.oRoom))) {
+            if ((VulcanRTFuncs.Functions.Empty(oInfoWindow) || VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(this.oRoom)))) {
                 return;
             }
             oInfoWindow.CreatedBy = oRoom.RFPCreatedBy;

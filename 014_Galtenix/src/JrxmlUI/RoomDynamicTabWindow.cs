@@ -136,7 +136,7 @@ namespace JrxmlUI
 		public override void PrintReport(JrxmlReportInfo oReport)
 		{
 			// Without a room there is no room number to pass, so nothing is printed.
-			if (Functions.Empty(oRoom))
+			if (Functions.Empty(__Usual.op_Implicit(oRoom)))
 			{
 				return;
 			}

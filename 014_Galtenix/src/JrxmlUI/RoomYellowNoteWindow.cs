@@ -17,7 +17,7 @@ namespace JrxmlUI
 			{
 				// With no room loaded nothing counts as changed, so Save and QueryClose do
 				// nothing.
-				bool result = ((!Functions.Empty(oRoom)) && (!Library.Functions.StrEquals((string)oMLE.TextValue, oRoom.Note)));
+				bool result = ((!Functions.Empty(__Usual.op_Implicit(oRoom))) && (!Library.Functions.StrEquals((string)oMLE.TextValue, oRoom.Note)));
 				return result;
 			}
 		}
@@ -44,7 +44,7 @@ namespace JrxmlUI
 		public override bool Load(AbstractRoom oRoom, bool lForceReload)
 		{
 			bool result;
-			if (Functions.Empty(oRoom))
+			if (Functions.Empty(__Usual.op_Implicit(oRoom)))
 			{
 				oMLE.TextValue = "";
 				result = false;

@@ -37,7 +37,7 @@ namespace ProjectLibrary
 
         public virtual bool CanGoNext(object o)
         {
-            int hasContainer = VulcanRTFuncs.Functions.Empty(oContainer) ? 0 : 1;
+            int hasContainer = VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oContainer)) ? 0 : 1;
 
             return hasContainer != 0 && this.oContainer.CanGoNext();
         }
@@ -109,7 +109,7 @@ namespace ProjectLibrary
         {
             this.Size = new Dimension(650, 485);
 
-            FillDataSavingFirst((__Usual)oRoom);
+            FillDataSavingFirst(__Usual.op_Implicit(oRoom));
             this.SetListWindow(oListWindow);
             Library.Functions.CenterWin(this);
             oViewModel.GoNextCommand.RaiseCanExecuteChanged();
@@ -179,7 +179,7 @@ namespace ProjectLibrary
 
         public virtual bool CanGoPrev(object o)
         {
-            int hasContainer = VulcanRTFuncs.Functions.Empty(oContainer) ? 0 : 1;
+            int hasContainer = VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oContainer)) ? 0 : 1;
 
             return hasContainer != 0 && this.oContainer.CanGoPrev();
         }
@@ -199,7 +199,7 @@ namespace ProjectLibrary
                 {
                     return true;
                 }
-                else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(roomDesc.Room, "ROOM"))
+                else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(roomDesc.Room), "ROOM"))
                 {
                     Room room = roomDesc.Room;
 
@@ -236,7 +236,7 @@ namespace ProjectLibrary
             {
                 IfcSpace ifcSpace = (IfcSpace)__Usual.ToObject(xin);
 
-                if (VulcanRTFuncs.Functions.Empty(ifcSpace.Room)==false)
+                if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(ifcSpace.Room))==false)
                 {
                     room = ifcSpace.Room;
                     nRoomId = (int) ifcSpace.Room.ID;
@@ -245,7 +245,7 @@ namespace ProjectLibrary
 
             oViewModel.Load(nRoomId);
 
-            if (VulcanRTFuncs.Functions.Empty(room)==false)
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(room))==false)
             {
                 if (VulcanRTFuncs.Functions.IsInstanceOf(room, "ROOM"))
                 {

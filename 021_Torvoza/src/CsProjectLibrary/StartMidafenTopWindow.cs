@@ -19,7 +19,7 @@ namespace CsProjectLibrary
         /// </summary>
         public virtual unsafe IntPtr Start(IntPtr ptrOwner)
         {
-            oWindow = new TdbViewWindow((IntPtr)ptrOwner.ToPointer(), (Torvoza.Galtenix.Classes.Project)ProjectBase.CurrentInstance);
+            oWindow = new TdbViewWindow((IntPtr)ptrOwner.ToPointer(), Vulcan.__Usual.op_Implicit((Torvoza.Galtenix.Classes.Project)ProjectBase.CurrentInstance));
             oWindow.Show();
             // The handle passes through int, so it is cut to 32 bits in a 64-bit process.
             IntPtr result = new IntPtr((int)(IntPtr)oWindow.Handle());

@@ -61,9 +61,9 @@ namespace CsProjectLibrary
 			// A selected system remembers itself and its parent; any other selected item is
 			// remembered as the parent to reselect, so nothing is lost when the tree is cleared
 			// below.
-			if (!VulcanRTFuncs.Functions.Empty(oLevelItem))
+			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oLevelItem)))
 			{
-				if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oLevelItem, "TDBSYSTEM"))
+				if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLevelItem), "TDBSYSTEM"))
 				{
 					cCode = oLevelItem.StrId;
 					cParentCode = oLevelItem.ParentStrId;
@@ -86,7 +86,7 @@ namespace CsProjectLibrary
 				((LevelItemFactory)oTopLevelItemFactory).ExtraParams = new Array(new Usual[] { this.cFilter });
 				cTemp += " - " + Language.GetLang("LANG_FILTER") + ": " + cText;
 			}
-			this.aBuildFactories = new Array(new Usual[] { oTopLevelItemFactory });
+			this.aBuildFactories = new Array(new Usual[] { __Usual.op_Implicit(oTopLevelItemFactory) });
 			this.oTopLevelItem = new TdbSystemTopItem(0, cTemp, oProject);
 			this.BuildTreeView();
 			VulcanRTFuncs.Functions.__InternalSend(oTdbViewWindow.StatusBar, "setmessage", new Usual[] { " ", 3 });
@@ -222,7 +222,7 @@ namespace CsProjectLibrary
 				((LevelItemFactory)oTopLevelItemFactory).ExtraParams = new Array(new Usual[] { this.cFilter });
 				cTemp += " - " + Language.GetLang("LANG_FILTER") + ": " + this.cFilter;
 			}
-			this.aBuildFactories = new Array(new Usual[] { oTopLevelItemFactory });
+			this.aBuildFactories = new Array(new Usual[] { __Usual.op_Implicit(oTopLevelItemFactory) });
 			this.oTopLevelItem = new TdbSystemTopItem(0, cTemp, oProject);
 			this.BuildTreeView();
 			VulcanRTFuncs.Functions.__InternalSend(oTdbViewWindow.StatusBar, "setmessage", new Usual[] { " ", 3 });
@@ -275,7 +275,7 @@ namespace CsProjectLibrary
 					var oDragItem = (DBItem)Usual.ToObject(oDragEvent.TreeViewItem.Value);
 					// With rights of 2 or more, only systems may be dragged; anything else gets
 					// the no-entry cursor and no drag starts.
-					if (((int)oProject.User.TdbRights >= 2) && (!VulcanRTFuncs.Functions.IsInstanceOfUsual(oDragItem, "TDBSYSTEM")))
+					if (((int)oProject.User.TdbRights >= 2) && (!VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oDragItem), "TDBSYSTEM")))
 					{
 						// 32648 = IDC_NO
 						VulcanVOWin32APILibrary.Functions.SetCursor(VulcanVOWin32APILibrary.Functions.LoadCursor(null, (Vulcan.__Psz)(void*)32648));
@@ -284,7 +284,7 @@ namespace CsProjectLibrary
 					}
 					else
 					{
-						var oDragEM = (Window)Usual.ToObject(oTdbViewWindow.StartDrag(this, new Array(new Usual[] { oDragItem })));
+						var oDragEM = (Window)Usual.ToObject(oTdbViewWindow.StartDrag(this, new Array(new Usual[] { __Usual.op_Implicit(oDragItem) })));
 						if (!VulcanRTFuncs.Functions.Empty(oDragEM))
 						{
 							// 32648 = IDC_NO

@@ -25,11 +25,11 @@ namespace CsProjectLibrary
 		{
 			// Code
 			Torvoza.Galtenix.Classes.TdbLevelItem oLevelItem = (Torvoza.Galtenix.Classes.TdbLevelItem)Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(Usual.ToObject(this.oTreeView.GetSelectedItem()), "Value"));
-			if (!VulcanRTFuncs.Functions.Empty(oLevelItem))
+			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oLevelItem)))
 			{
 				Torvoza.Galtenix.Classes.LevelItemFactory oFac = oLevelItem.Factory;
 				Torvoza.Galtenix.Classes.TdbLevelItem oNewChild = (Torvoza.Galtenix.Classes.TdbLevelItem)oFac.CreateChild(oLevelItem, this.oProject, nType);
-				if (!VulcanRTFuncs.Functions.Empty(oNewChild))
+				if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oNewChild)))
 				{
 					oLevelItem.AppendChild(oNewChild);
 					AddLevelItem(oNewChild);
@@ -45,7 +45,7 @@ namespace CsProjectLibrary
 
             // Code
             oSystem = (Torvoza.Galtenix.Classes.TdbSystem)Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(Usual.ToObject(oTreeView.GetSelectedItem()), "Value"));
-            if (!VulcanRTFuncs.Functions.Empty(oSystem))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSystem)))
             {
                 // The selected value is cast to a system without a type check, so this expects a
                 // system to be selected.

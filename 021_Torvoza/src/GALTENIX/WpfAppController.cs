@@ -58,7 +58,7 @@ namespace GALTENIX
 
         public override void InitManagers(Torvoza.Galtenix.Classes.Project oProject)
         {			
-            oProject.ReportManager = new JrxmlReportManager(oProject);
+            oProject.ReportManager = new JrxmlReportManager(__Usual.op_Implicit(oProject));
             oProject.RoomManager = new RoomManager(oProject);
             oProject.ArticleManager = new ArticleManager(oProject);
             oProject.ExistingArticleManager = new ExistingArticleManager(oProject);

@@ -397,12 +397,12 @@ namespace galteNix2
 		/// </summary>
 		public override void AddGroupElementsFromLevelItem(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
 		{
-			if (!Functions.IsInstanceOfUsual((__Usual)oLevelItem, "GROUPELEMENTCACHECONTAINERLEVEL"))
+			if (!Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLevelItem), "GROUPELEMENTCACHECONTAINERLEVEL"))
 			{
 				Library.Functions.DebugOutput(new __Usual[]
 				{
 					(__Usual)"ERROR - unable to add group element from object other than GroupElementCacheContainerLevel! Got:",
-					(__Usual)oLevelItem
+					__Usual.op_Implicit(oLevelItem)
 				});
 				return;
 			}
@@ -461,7 +461,7 @@ namespace galteNix2
 			Functions.__InternalSend(this.ToolBar, "EnableItem", new __Usual[]{(__Usual)this.nRemoveFieldMenuId});
 			// Only group elements open the editor. For other nodes, the note and picture buttons
 			// are disabled and released.
-			if (Functions.IsInstanceOfUsual((__Usual)oLevelItem, "GROUPELEMENTCACHECONTAINERLEVEL"))
+			if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLevelItem), "GROUPELEMENTCACHECONTAINERLEVEL"))
 			{
 				GroupElementCacheContainerLevel oGELevel = (GroupElementCacheContainerLevel)oLevelItem;
 				this.EditGroupElementCacheLevel(oGELevel);
@@ -483,12 +483,12 @@ namespace galteNix2
 		public override unsafe bool Load(Torvoza.Galtenix.Classes.DBItem oItem, bool lForceReload)
 		{
 			bool result;
-			if (!Functions.IsInstanceOfUsual((__Usual)oItem, "ABSTRACTROOMLEVEL"))
+			if (!Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ABSTRACTROOMLEVEL"))
 			{
 				Library.Functions.DebugOutput(new __Usual[]
 				{
 					(__Usual)"ERROR - unknown item to load function program with",
-					(__Usual)oItem
+					__Usual.op_Implicit(oItem)
 				});
 				result = false;
 			}
@@ -511,13 +511,13 @@ namespace galteNix2
 				this.oCurrentItem = (Torvoza.Galtenix.Classes.LevelItem)oItem;
 				Torvoza.Galtenix.Classes.FieldDataManager oFM;
 				// A room uses room-level field data. The project top item uses project-level data.
-				if (Functions.IsInstanceOfUsual((__Usual)oItem, "ROOMLEVEL"))
+				if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ROOMLEVEL"))
 				{
 					oFM = new Torvoza.Galtenix.Classes.RoomLevelFieldDataManager(this.oProject);
 				}
 				else
 				{
-					if (Functions.IsInstanceOfUsual((__Usual)oItem, "ROOMLEVELTOPITEM"))
+					if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ROOMLEVELTOPITEM"))
 					{
 						oFM = new Torvoza.Galtenix.Classes.ProjectFieldDataManager(this.oProject);
 					}
@@ -526,7 +526,7 @@ namespace galteNix2
 						Library.Functions.DebugOutput(new __Usual[]
 						{
 							(__Usual)"ERROR: Unknown item in load - aborting load",
-							(__Usual)oItem
+							__Usual.op_Implicit(oItem)
 						});
 						// Returning here leaves the wait cursor on and the window locked.
 						result = false;
@@ -539,7 +539,7 @@ namespace galteNix2
 				OnlyWithDataFilter oFilter = new OnlyWithDataFilter(new __Usual[]
 				{
 					(__Usual)this.oProject,
-					(__Usual)oFM
+					__Usual.op_Implicit(oFM)
 				});
 				GUICacheContainerLevel oLI = this._BuildLevelItemTreeFromCache(this.oProject.FunctionProgramWindowCache, oFilter, (Torvoza.Galtenix.Classes.AbstractRoomLevel)oItem);
 				this.oFieldTreeWin.ReBuildTree(oLI);

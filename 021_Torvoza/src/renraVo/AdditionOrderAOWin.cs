@@ -27,12 +27,12 @@ namespace renraVo
 				OfferedArticle oArtw = default( OfferedArticle );
 				// When a row is selected, its offered article is passed on as the dialog's
 				// default; otherwise the default value stays.
-				if( !VulcanRTFuncs.Functions.Empty( oSelOccw ) ) 
+				if( !VulcanRTFuncs.Functions.Empty( __Usual.op_Implicit(oSelOccw) ) ) 
                 {
 					oArtw = oSelOccw.OfferedArticle;
 				}
 
-				NewAdditionOrderOccurrenceDialog oNewOccw = new NewAdditionOrderOccurrenceDialog( __Usual.op_Implicit(this), this.oProject, ao, oArtw );
+				NewAdditionOrderOccurrenceDialog oNewOccw = new NewAdditionOrderOccurrenceDialog( __Usual.op_Implicit(this), this.oProject, __Usual.op_Implicit(ao), __Usual.op_Implicit(oArtw) );
 				oNewOccw.Show( 3u );
                 
 				// The list is refreshed only after OK, so a cancelled dialog changes nothing

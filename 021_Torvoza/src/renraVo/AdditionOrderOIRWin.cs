@@ -22,7 +22,7 @@ namespace renraVo
 			}
 			OfferedArticle oArt = (OfferedArticle) this.oItem;
 
-			NewAdditionOrderOccurrenceDialog oNewOccw = new NewAdditionOrderOccurrenceDialog( __Usual.op_Implicit(this), (__Usual) this.oProject, (__Usual) this.oOrder, (__Usual) oArt );
+			NewAdditionOrderOccurrenceDialog oNewOccw = new NewAdditionOrderOccurrenceDialog( __Usual.op_Implicit(this), (__Usual) this.oProject, (__Usual) this.oOrder, __Usual.op_Implicit(oArt) );
 			oNewOccw.Show( 3u );
 			if( oNewOccw.Result == (__Usual) ResultValues.OK )
 			{

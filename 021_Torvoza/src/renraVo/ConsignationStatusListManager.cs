@@ -116,7 +116,7 @@ namespace renraVo
                         // Removing from consignation means clearing RECEIVED and saving; each
                         // record is saved and refreshed one at a time.
                         VulcanRTFuncs.Functions.IVarPut(oConEQP,"RECEIVED", false);
-					    VulcanRTFuncs.Functions.Send( oConEQP, (__Symbol) "SAVE" );
+					    VulcanRTFuncs.Functions.Send( __Usual.op_Implicit(oConEQP), (__Symbol) "SAVE" );
 
 					    this.oListWin._UpdateItem( (DBRecord) oConEQP, (__Symbol) "UPDATE" );
 				    }

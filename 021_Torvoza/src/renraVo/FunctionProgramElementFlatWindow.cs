@@ -172,11 +172,11 @@ namespace renraVo
 
             FieldDataManagerWithGroupElementLimit oData;
             //sets buttons to be right titles and then loads with data
-            if (IsInstanceOfUsual(oItem, "ROOMLEVEL"))
+            if (IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ROOMLEVEL"))
             {
                 oData = new RoomLevelFieldDataManager(this.oProject);
             }
-            else if (IsInstanceOfUsual(oItem, "ROOMLEVELTOPITEM"))
+            else if (IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ROOMLEVELTOPITEM"))
             {
                 oData = new ProjectFieldDataManager(this.oProject);
             }

@@ -90,13 +90,13 @@ public class FunctionProgramWindow : FlatFlagWindow
 	{
 		RoomLevel oRoomLevel;
 		var cName = "";
-		if(VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ROOMLEVEL"))
+		if(VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ROOMLEVEL"))
 		{
 			oRoomLevel = (RoomLevel)oItem;
 			cName = oRoomLevel.FullNo + " - " + oRoomLevel.Name;
 			oFieldDataManager = new RoomLevelFieldDataManager(oProject);
 		}
-		else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ROOMLEVELTOPITEM"))
+		else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ROOMLEVELTOPITEM"))
 		{
 			cName = oItem.Name;
 			oFieldDataManager = new ProjectFieldDataManager(oProject);

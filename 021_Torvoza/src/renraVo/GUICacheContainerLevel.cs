@@ -69,7 +69,7 @@ public class GUICacheContainerLevel : LevelItem
 			{
 				return null;
 			}
-			var cs = new SimpleDynCacheFilter(oProject, "");
+			var cs = new SimpleDynCacheFilter(__Usual.op_Implicit(oProject), "");
 			cs.Add(oGUICache);
 			return cs;
 		}

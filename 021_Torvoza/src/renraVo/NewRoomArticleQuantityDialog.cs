@@ -131,7 +131,7 @@ namespace renraVo
 			lMaxHeightInAllDrawers = (int)lTotalBounding.Height; 
 			if(aDrawForItems.Length == 1)
 			{
-				RoomArticleOccurrence lOccurrence = (RoomArticleOccurrence)aDrawForItems[0];
+				RoomArticleOccurrence lOccurrence = (RoomArticleOccurrence)__Usual.ToObject(aDrawForItems[0]);
 				if(lOccurrence.StatusIndex >= (int)OccurrenceStatus.Tender)
 				{
 					// The notice is placed 45 below the static fields. The bounding box is
@@ -299,7 +299,7 @@ namespace renraVo
 			List<ArticleOccurrenceFieldDataManager> lProperyManagers = new List<ArticleOccurrenceFieldDataManager>();
 			for(uint i=1; i<=lCount; i = checked(i + 1))
 			{
-				RoomArticleOccurrence lItem = (RoomArticleOccurrence)(aItems[(int)(i-1)]); 
+				RoomArticleOccurrence lItem = (RoomArticleOccurrence)__Usual.ToObject((aItems[(int)(i-1)])); 
 				lProperyManagers.Add(lItem.OccurrenceFieldDataManager);
 			}
 			// The managers of all items are loaded in one batch before each item is saved.
@@ -307,7 +307,7 @@ namespace renraVo
 			ArticleOccurrenceFieldDataManager.LoadMultipleManagers(lProperyManagers, oProject);
 			for(uint i=1; i<=lCount; i = checked(i + 1))
 			{
-				this.AfterSaveToItem((DBRecord)(aItems[(int)(i-1)])); 
+				this.AfterSaveToItem((DBRecord)__Usual.ToObject((aItems[(int)(i-1)]))); 
 			}
 		}
 

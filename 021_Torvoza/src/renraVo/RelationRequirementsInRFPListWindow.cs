@@ -28,7 +28,7 @@ namespace renraVo
             {
                 base.DrawControls();
 
-                this.oListWindow = new DBRecordListWindow2(new Vulcan.__Usual[] { __Usual.op_Implicit(this), oProject });
+                this.oListWindow = new DBRecordListWindow2(new Vulcan.__Usual[] { __Usual.op_Implicit(this), __Usual.op_Implicit(oProject) });
 
                 DBRecordListWindowProperties oProps = new DBRecordListWindowProperties();
                 // Saved column layouts are keyed by this class's name, so this list keeps its own
@@ -78,8 +78,8 @@ namespace renraVo
 
             // jos ikkunaa ei ole viel채 alustettu
             if ((!lControlsDrawn) ||
-                (VulcanRTFuncs.Functions.Empty(oFieldDataManager)) ||
-                (VulcanRTFuncs.Functions.Empty(oFieldDataManager.Item)))
+                (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oFieldDataManager))) ||
+                (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oFieldDataManager.Item))))
             {
                 // A missing window or item counts as success, and the list keeps its current
                 // items.

@@ -134,7 +134,7 @@ namespace renraVo
           public virtual void ShowRFPLogWindow(params __Usual[] a)
           {
             // With no current item there is nothing to show a log for.
-            if (VulcanRTFuncs.Functions.Empty(oCurrentItem)) return;
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oCurrentItem))) return;
             LogViewWindowItem oLogView = new LogViewWindowItem(Library.Functions.GetWpfMainWindowHandler(), oProject, "ENUM_LOG_VIEW_TYPE_ZONE", oCurrentItem);
             oLogView.Show();
           }

@@ -85,7 +85,7 @@ namespace renraVo {
                 if (!Empty(nRoomID) && !Empty(nArticleID))
                 {
                     // Hämta avdelningsbeställningar för rummet och artikeln, tänk socket articles.
-                    Vo.Library.SQLQuery oListTypeQuery = new Vo.Library.SQLQuery(oProject.Connection, "SELECT equipment_list_type_id FROM article_occurence('room', ?) WHERE article_id = ? GROUP BY equipment_list_type_id", new __Array(new __Usual[] { nRoomID, nArticleID }), null, false);
+                    Vo.Library.SQLQuery oListTypeQuery = new Vo.Library.SQLQuery(oProject.Connection, "SELECT equipment_list_type_id FROM article_occurence('room', ?) WHERE article_id = ? GROUP BY equipment_list_type_id", new __Array(new __Usual[] { nRoomID, nArticleID }), __Usual._NIL, false);
 
                     // Only the first window is opened with the flag false; every later one passes
                     // true, and this is the same value OpenRoomArticleQuantityWindow passes for a
@@ -149,7 +149,7 @@ namespace renraVo {
                 oProgressBarDialog.AppendProgress(AsString(oRunRuleIterationQuery.RowCount) + " " + Languages.Language.GetLang("LANG_ERRORS_FOUND"));
                 // The false argument is passed on each node, so every node's results go into the
                 // one list.
-                this.FillListView(oRunRuleIterationQuery, false);
+                this.FillListView(__Usual.op_Implicit(oRunRuleIterationQuery), false);
                 ApplicationExec(1);
 
                 // Cancel is checked after the current node's results are shown, so that node is
@@ -195,7 +195,7 @@ namespace renraVo {
                 return;
             }
 
-            this.FillListView(oRunRuleIterationQuery);
+            this.FillListView(__Usual.op_Implicit(oRunRuleIterationQuery));
             oRunRuleIterationQuery.Close();
             this.Show();
             Library.Functions.ShowNormalCursor();
@@ -296,7 +296,7 @@ namespace renraVo {
         private void CreateEditEquipmentSubMenuForEquipmentListsNew(RuleRunWindowMenu oMenu, List<EquipmentListType> equipmentListsForRoom)
         {
             // Append menu item
-            oMenu.AppendItem(new RuleRunWindowSubContextMenu(oProject, 2, equipmentListsForRoom), 3, Languages.Language.GetLang("LANG_EQUIPMENT_LISTS"));
+            oMenu.AppendItem(new RuleRunWindowSubContextMenu(__Usual.op_Implicit(oProject), 2, equipmentListsForRoom), 3, Languages.Language.GetLang("LANG_EQUIPMENT_LISTS"));
             // Enabled by caption, so this text must match the one given to AppendItem just above.
             oMenu.EnableSubMenu(Languages.Language.GetLang("LANG_EQUIPMENT_LISTS"), true);
 

@@ -27,7 +27,7 @@ namespace renraVo
                 // Each listed zone is also attached as a child of the zone type.
                 oZoneType.AppendChild(oZone);
                 HyperLabelWithCargo oHLabel = new HyperLabelWithCargo(new __Symbol("ZONE"), oZone.Name,  __Usual._NIL, oZone.Name);
-                oHLabel.Cargo = oZone;
+                oHLabel.Cargo = __Usual.op_Implicit(oZone);
                 // The shared counter hands out a unique ID to every menu item, so the item can be
                 // enabled by ID.
                 int nMenuID = ++Library.Functions.MenuIDCounter;

@@ -73,7 +73,7 @@ namespace renraVo
         {
             get
             {
-                if (Empty(oSelectedZoneType))
+                if (Empty(Vulcan.__Usual.op_Implicit(oSelectedZoneType)))
                     return false;
 
                 if (oSelectedZoneType.HasChanged)

@@ -16,7 +16,7 @@ namespace ProjectLibrary
 		public override bool _BuildLevelItems(LevelItemFactory oFactory)
 		{
 			// Only an IFD factory can supply levels here; any other factory reports failure.
-			if (!IsInstanceOfUsual(oFactory, "IFDLEVELITEMFACTORY"))
+			if (!IsInstanceOfUsual(__Usual.op_Implicit(oFactory), "IFDLEVELITEMFACTORY"))
 			{
 				return (false);
 			}
@@ -36,7 +36,7 @@ namespace ProjectLibrary
 		/// </summary>
 		public override LevelItemFactory GetFactoryForExpandingItem(LevelItem oParentLevelItem)
 		{
-			if (IsInstanceOfUsual(oParentLevelItem, "IFDLEVELITEM"))
+			if (IsInstanceOfUsual(__Usual.op_Implicit(oParentLevelItem), "IFDLEVELITEM"))
 			{
 				IFDLevelItem oIFDLevelItem = (IFDLevelItem) oParentLevelItem;
 				IFDLevelItemFactory oLevelItemIFDFactory = (IFDLevelItemFactory) oItemFactory;

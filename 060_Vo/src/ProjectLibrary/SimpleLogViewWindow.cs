@@ -37,7 +37,7 @@ namespace ProjectLibrary
             // The cast happens before the empty check, so an empty item still reaches base.Load
             // and clears the list.
             oLogItem = (DBItem) oItem;
-            if (!Empty(oItem))
+            if (!Empty(__Usual.op_Implicit(oItem)))
             {
                 oLogItem.GetLastChanged();
             }
@@ -46,7 +46,7 @@ namespace ProjectLibrary
             {
                 return false;
             }
-            if (Empty(oItem))
+            if (Empty(__Usual.op_Implicit(oItem)))
             {
                 ((DBRecordListWindowCommon) oLogWin).Items = new __Array(new __Usual[0]);
                 return true;

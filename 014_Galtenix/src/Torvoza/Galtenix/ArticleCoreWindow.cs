@@ -240,7 +240,7 @@ namespace Torvoza.Galtenix
             ((Vulcan.VO.ListViewColumn)u_Column).Width = ((Vulcan.__Usual)15);
             this.oDCF_placement.AddColumn((Vulcan.VO.ListViewColumn)u_Column);
             // Columns are added before this check, so an empty list still shows its headers.
-            if (VulcanRTFuncs.Functions.Empty(oArticle))
+            if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oArticle)))
             {
                 VulcanRTFuncs.Functions.QOut("Error: ArticleCoreWindow:FillPlacement() empty article");
                 return;

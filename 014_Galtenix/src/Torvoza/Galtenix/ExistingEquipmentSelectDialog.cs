@@ -82,8 +82,8 @@ public class ExistingEquipmentSelectDialog : ResizableDialog
 
 		while (!(oQY.EOF))
 		{
-			oDBU = new Classes.ExistingArticle(oProject, __Usual._NIL, oQY);
-			VulcanRTFuncs.Functions.AAdd(aItems, oDBU);
+			oDBU = new Classes.ExistingArticle(__Usual.op_Implicit(oProject), __Usual._NIL, __Usual.op_Implicit(oQY));
+			VulcanRTFuncs.Functions.AAdd(aItems, __Usual.op_Implicit(oDBU));
 			oQY.Skip(1);
 		}
 		oQY.Close();
@@ -127,7 +127,7 @@ public class ExistingEquipmentSelectDialog : ResizableDialog
 		
 		// Confirming with nothing selected asks whether to abort; answering no keeps the dialog
 		// open.
-		if (VulcanRTFuncs.Functions.Empty(oExistingArticle))
+		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oExistingArticle)))
 		{
 			if (global::Library.Functions.YesNoBox(Language.Language.GetLang("LANG_WARNING"), Language.Language.GetLang("LANG_NO_ITEMS_SELECTED_DO_YOU_WANT_TO_ABORT"), this))
 			{

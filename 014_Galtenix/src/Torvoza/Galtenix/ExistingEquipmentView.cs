@@ -41,7 +41,7 @@ namespace Torvoza.Galtenix
 		////////////////////////////////////////////////////////////////////
 		public override int GetImageIndex(Classes.DBRecord oItem) {
 			var oExistingArticle = (Classes.ExistingArticle)oItem;
-			if (!VulcanRTFuncs.Functions.Empty(oExistingArticle)) {
+			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oExistingArticle))) {
 				// Image index 1 marks items that have at least one image; 99 is returned for all
 				// others, including an empty record.
 				if (oExistingArticle.ImageCount > 0) {
@@ -228,8 +228,8 @@ namespace Torvoza.Galtenix
 
 			while (!(oQY.EOF))
 			{
-				oDBU = new Classes.ExistingArticle(oProject, __Usual._NIL, oQY);
-				VulcanRTFuncs.Functions.AAdd(aItems, oDBU);
+				oDBU = new Classes.ExistingArticle(oProject, __Usual._NIL, __Usual.op_Implicit(oQY));
+				VulcanRTFuncs.Functions.AAdd(aItems, __Usual.op_Implicit(oDBU));
 				oQY.Skip(1);
 			}
 			oQY.Close();

@@ -38,7 +38,7 @@ public class NewOfferedArticleDialog : Vulcan.VO.DialogWindow
 		{
 			Classes.OfferedArticle oOfferedArticle;
 			Classes.Article oArticle = (Classes.Article)oChooseDialog.ChoosenItem;
-			if (!VulcanRTFuncs.Functions.Empty(oArticle))
+			if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oArticle)))
 			{
 				oOfferedArticle=(Classes.OfferedArticle)this.oContainer.Item;
 				oOfferedArticle.ArticleID = oArticle.ID;

@@ -58,13 +58,13 @@ public class NewPurchaseOccurrenceDialog : Vulcan.VO.DialogWindow
     {
 		// Choosing is limited to articles of this.Offer, so a subclass must provide Offer before
 		// this runs.
-		OfferedArticleChooseDialog oChooseDialog = new OfferedArticleChooseDialog(this, this.oProject, this.Offer);
+		OfferedArticleChooseDialog oChooseDialog = new OfferedArticleChooseDialog(this, Vulcan.__Usual.op_Implicit(this.oProject), Vulcan.__Usual.op_Implicit(this.Offer));
 		oChooseDialog.Show(3);
 		if (oChooseDialog.Result == 1)
 		{
 			Classes.OfferedArticle oNewOfferedArticle = oChooseDialog.ChoosenOfferedArticle;
 			// An empty choice keeps the previously held offered article.
-			if (!VulcanRTFuncs.Functions.Empty(oNewOfferedArticle))
+			if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oNewOfferedArticle)))
 			{
 				this.oOAContainer.Item = oNewOfferedArticle;
 			}
@@ -97,7 +97,7 @@ public class NewPurchaseOccurrenceDialog : Vulcan.VO.DialogWindow
 		// ID 0 marks an offered article not yet stored; it is adopted only when the dialog ends
 		// with 1.
 		oOfferedArticle = new Classes.OfferedArticle(0, this.oProject, this.Offer, null);
-		NewOfferedArticleDialog oNew = new NewOfferedArticleDialog(this, this.oProject, oOfferedArticle);
+		NewOfferedArticleDialog oNew = new NewOfferedArticleDialog(this, Vulcan.__Usual.op_Implicit(this.oProject), Vulcan.__Usual.op_Implicit(oOfferedArticle));
 		oNew.Show(3);
 		if (oNew.Result == 1)
 		{

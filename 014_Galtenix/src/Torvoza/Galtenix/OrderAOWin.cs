@@ -39,7 +39,7 @@ namespace Torvoza.Galtenix
 			}
 			else
 			{
-				oOrderChooseOccurrencesDialog = new OrderChooseOccurrencsDialog(__Usual.op_Implicit(this), oProject, oItem);
+				oOrderChooseOccurrencesDialog = new OrderChooseOccurrencsDialog(__Usual.op_Implicit(this), oProject, __Usual.op_Implicit(oItem));
 				oOrderChooseOccurrencesDialog.Show(3);
 				// Occurrences are saved only when the dialog returns 1; any other result leaves
 				// the order unchanged.
@@ -47,7 +47,7 @@ namespace Torvoza.Galtenix
 				{
 					aOccurrences = (oOrderChooseOccurrencesDialog.Occurrences);
 					nLength = VulcanRTFuncs.Functions.ALen(aOccurrences);
-					oProgress = new ProgressBarDialog(this);
+					oProgress = new ProgressBarDialog(__Usual.op_Implicit(this));
 					// The range runs from 0 to the number of chosen occurrences and Position is
 					// set to the count saved so far; with three occurrences it ends at 3 of 3. An
 					// empty choice gives a 0 to 0 range and the loop does not run.
@@ -116,7 +116,7 @@ namespace Torvoza.Galtenix
 			OfferedArticleSpesificationWindow oOfferedArticleSpesificationWindow = null;
 			oDBRecord = GetSelectedDBRecord();
 			// With no row selected nothing opens and no message is shown.
-			if (VulcanRTFuncs.Functions.Empty(oDBRecord))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oDBRecord)))
 			{
 			}
 			else
@@ -344,7 +344,7 @@ namespace Torvoza.Galtenix
 			OrderOccurrenceAccumulated oOrderOccurrence = null;
 			OfferedArticleDetailViewWindow oOfferedArticleWindow = null;
 			oDBRecord = GetSelectedDBRecord();
-			if (VulcanRTFuncs.Functions.Empty(oDBRecord))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oDBRecord)))
 			{
 			}
 			else

@@ -298,11 +298,11 @@ namespace Torvoza.Galtenix
             // When there is no EDM connection, a file dialog is shown first. If the user cancels,
             // only the pointer is reset. If a file is opened, the import window is still not shown
             // on this call, because the else-if branch is skipped.
-            if (Empty(oProject.EDM) && !OpenIfcFile())
+            if (Empty(__Usual.op_Implicit(oProject.EDM)) && !OpenIfcFile())
             {
                 Pointer = new Pointer(6);
             }
-            else if (!Empty(oProject.EDM))
+            else if (!Empty(__Usual.op_Implicit(oProject.EDM)))
             {
                 MidafenImportViewModel aVM = new MidafenImportViewModel(oProject, oProject.EDM.Query);
                 Midafen.IfcImport.View.MidafenImportView aView = new Midafen.IfcImport.View.MidafenImportView() {DataContext = aVM};
@@ -335,7 +335,7 @@ namespace Torvoza.Galtenix
             oRegistry.WriteInt("", "ShellHeight", (int) IVarGet(Size, "Height"));
             oRegistry.WriteInt("", "ShellWidth", (int) IVarGet(Size, "Width"));
 
-            if (!Empty(oProject.EDM))
+            if (!Empty(__Usual.op_Implicit(oProject.EDM)))
             {
                 try
                 {
@@ -562,10 +562,10 @@ namespace Torvoza.Galtenix
         {
             // When no EDM is connected, the login window is opened first. The rule checker opens
             // only if a connection exists afterwards.
-            if (Empty(oProject.EDM))
+            if (Empty(__Usual.op_Implicit(oProject.EDM)))
                 IfcLogin();
 
-            if (!Empty(oProject.EDM))
+            if (!Empty(__Usual.op_Implicit(oProject.EDM)))
             {
                 IfcRuleCheckerWindow aChecker = new IfcRuleCheckerWindow(this, oProject);
                 Functions.CenterWin(aChecker);
@@ -587,7 +587,7 @@ namespace Torvoza.Galtenix
         }
 
         public virtual bool IfcView 
-            => !Empty(oProject.EDM); 
+            => !Empty(__Usual.op_Implicit(oProject.EDM)); 
 
         public override void Notify(__Symbol sMethod, Usual oObject)
         {
@@ -761,7 +761,7 @@ namespace Torvoza.Galtenix
             if (IsInstanceOfUsual(IVarGet(oMenuEvent, "Menu"), "IFCMENU"))
             {
                 oMenu = (_Menu) IVarGet(oMenuEvent, "Menu");
-                if (!Empty(oProject.EDM))
+                if (!Empty(__Usual.op_Implicit(oProject.EDM)))
                 {
                     // A read-only EDM connection keeps items 1209 and 1322 enabled but disables
                     // 1319. With no connection, all three are disabled.
@@ -1047,7 +1047,7 @@ namespace Torvoza.Galtenix
                 try
                 {
                     // An existing EDM connection is closed before a new local model is created.
-                    if (!Empty(oProject.EDM))
+                    if (!Empty(__Usual.op_Implicit(oProject.EDM)))
                         IfcDisconnect();
 
                     Array gFileNames;
@@ -1336,7 +1336,7 @@ namespace Torvoza.Galtenix
             string cInfo = "";
             cInfo = oProject.User.UserName + "@" + ((ProjectBase) oProject).AppData.ServerName + "/" + ((ProjectBase) oProject).AppData.DatabaseName;
 
-            if (!Empty(oProject.EDM))
+            if (!Empty(__Usual.op_Implicit(oProject.EDM)))
             {
                 cInfo += "  IFC: " + oProject.EDM.ConnectionString;
             }
@@ -1347,7 +1347,7 @@ namespace Torvoza.Galtenix
             {
                 Send(StatusBar, new __Symbol("SETTEXT"), cInfo, new __Symbol("LOGININFO"));
             }
-            if (!Empty(oProject.EDM) && !Empty(StatusBar))
+            if (!Empty(__Usual.op_Implicit(oProject.EDM)) && !Empty(StatusBar))
             {
                 var aStatus = oProject.EDM.ViewerModelFileGenerationStatus;
                 // PermanentText is cleared for final states (ready or error), so the transient
@@ -1436,7 +1436,7 @@ namespace Torvoza.Galtenix
 
         public virtual void OpenMIDAFEN(params Usual[] aArgs)
         {
-            new TdbViewWindow(this, oProject).Show();
+            new TdbViewWindow(this, __Usual.op_Implicit(oProject)).Show();
         }
 
         public virtual void OpenNewMidafenFFE(params Usual[] aArgs)
@@ -1534,7 +1534,7 @@ namespace Torvoza.Galtenix
         {
             // When the database connection has already dropped, the window closes without asking.
             // A null connection still goes through the exit confirmation.
-            if (!Empty(oProject.Connection) && !oProject.Connection.Connected)
+            if (!Empty(__Usual.op_Implicit(oProject.Connection)) && !oProject.Connection.Connected)
                 return true;
             else
             {
@@ -1561,7 +1561,7 @@ namespace Torvoza.Galtenix
             SaveAsDialog aSaveAsDialog;
             string lFileName = "";
 
-            if (Empty(oProject.EDM))
+            if (Empty(__Usual.op_Implicit(oProject.EDM)))
                 return;
 
             var aEdmManager = ProjectLibrary.EDMConnectionManager.CreateWithExistingProjectConnection(oProject);

@@ -32,7 +32,7 @@ public class PurchaseArticleOccurrenceWindow : PurchaseOccurrenceWindow
 		if (VulcanRTFuncs.Functions.IsMethod(this.Owner, "AGGREGATEDOCCURRENCECHANGED"))
 		{
 			oSelectedItem = this.GetSelectedDBRecord();
-			if (!VulcanRTFuncs.Functions.Empty(oSelectedItem) && oSelectedItem != this.oLastChangedItem)
+			if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oSelectedItem)) && oSelectedItem != this.oLastChangedItem)
 			{
 				// Remembered before the send, so a selection event raised while the owner reacts
 				// sees the same record and returns early.

@@ -20,7 +20,7 @@ public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow
     public virtual void OpenRoomArticleQuantityWindow(params Vulcan.__Usual[] a)
     {
 		PurchaseOccurrence oOcc = (PurchaseOccurrence)this.GetSelectedDBRecord();
-		if (!VulcanRTFuncs.Functions.Empty(oOcc) && !VulcanRTFuncs.Functions.Empty(oOcc.Room))
+		if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oOcc)) && !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oOcc.Room)))
 		{
 			// The room is loaded before the quantity window opens, so the window shows its current
 			// data.
@@ -35,7 +35,7 @@ public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow
 		Vulcan.__Array aOccurrences;
 		// Anything that is not a ROOM is cast to OfferedArticle; other item types fail on the
 		// cast.
-		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ROOM"))
+		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ROOM"))
 		{
 			Room oRoom=(Room)oItem;
 			aOccurrences = oRoom.Occurrences;
@@ -107,7 +107,7 @@ public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow
     {
 		PurchaseRoomSummaryOccurrenceWindow oWin;
 		Occurrence oOccurrence = (Occurrence)this.GetSelectedDBRecord();
-		if (!VulcanRTFuncs.Functions.Empty(oOccurrence))
+		if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oOccurrence)))
 		{
 			this.Pointer = new Vulcan.VO.Pointer(5);
 			oWin = new PurchaseRoomSummaryOccurrenceWindow(this.oProject.ShellWindow, this.oProject);

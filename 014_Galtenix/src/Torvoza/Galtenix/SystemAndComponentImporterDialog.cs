@@ -126,68 +126,68 @@ namespace Torvoza.Galtenix
             // The classification number is the only mandatory column; ImportRow uses it to choose
             // between the system and the component map.
             oAttrib.IsMandatory = true;
-            Functions.AAdd(aAttribs, oAttrib);
+            Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
             // ImportRow compares attributes by reference, so each field kept here must be the same
             // object that is added to aAttribs.
             oNumberAttribute = oAttrib;
 
             oAttrib = new Classes.SimpleImportAttribute(Language.Language.GetLang("LANG_NAME"), new __Symbol("NAME"), "C", oProject);
             oAttrib.IsMandatory = false;
-            Functions.AAdd(aAttribs, oAttrib);
+            Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
 
             oAttrib = new Classes.SimpleImportAttribute(Language.Language.GetLang("LANG_RESPONSIBILITY"), new __Symbol("RESPONSIBILITY"), "C", oProject);
             oAttrib.IsMandatory = false;
-            Functions.AAdd(aAttribs, oAttrib);
+            Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
             oResponsibilityAttribute = oAttrib;
 
             oAttrib = new Classes.SimpleImportAttribute(Language.Language.GetLang("LANG_CONTRACT"), new __Symbol("CONTRACTNO"), "C", oProject);
             oAttrib.IsMandatory = false;
-            Functions.AAdd(aAttribs, oAttrib);
+            Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
             oContractNumberAttribute = oAttrib;
 
             oAttrib = new Classes.SimpleImportAttribute(Language.Language.GetLang("LANG_STATUS"), new __Symbol("STATUS"), "C", oProject);
             oAttrib.IsMandatory = false;
-            Functions.AAdd(aAttribs, oAttrib);
+            Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
             oStatusAttribute = oAttrib;
 
             oAttrib = new Classes.SimpleImportAttribute(Language.Language.GetLang("LANG_QUANTITY"), new __Symbol("QUANTITY"), "I", oProject);
             oAttrib.IsMandatory = false;
-            Functions.AAdd(aAttribs, oAttrib);
+            Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
             oQuantityAttribute = oAttrib;
 
             oAttrib = new Classes.SimpleImportAttribute(Language.Language.GetLang("LANG_UNIT"), new __Symbol("QUANTITYUNIT"), "C", oProject);
             oAttrib.IsMandatory = false;
-            Functions.AAdd(aAttribs, oAttrib);
+            Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
             oQuantityUnitAttribute = oAttrib;
 
             oAttrib = new Classes.SimpleImportAttribute(Language.Language.GetLang("LANG_LOCATION"), new __Symbol("LOCATIONDESCRIPTION"), "C", oProject);
             oAttrib.IsMandatory = false;
-            Functions.AAdd(aAttribs, oAttrib);
+            Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
             oLocationAttribute = oAttrib;
 
             oAttrib = new Classes.SimpleImportAttribute(Language.Language.GetLang("LANG_DESCRIPTION"), new __Symbol("DESCRIPTION"), "C", oProject);
             oAttrib.IsMandatory = false;
-            Functions.AAdd(aAttribs, oAttrib);
+            Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
 
 
             oAttrib = new Classes.SimpleImportAttribute(Language.Language.GetLang("LANG_ALTERNATIVE_TRADE_NO"), new __Symbol("TYPE"), "C", oProject, cNullVal);
             oAttrib.IsMandatory = false;
-            Functions.AAdd(aAttribs, oAttrib);
+            Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
             oAlternativeNumberAttribute = oAttrib;
 
             oAttrib = new Classes.SimpleImportAttribute(Language.Language.GetLang("LANG_PRODUCT_NAME"), new __Symbol("OWNER"), "C", oProject, cNullSym);
             oAttrib.IsMandatory = false;
-            Functions.AAdd(aAttribs, oAttrib);
+            Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
             oProductNameAttribute = oAttrib;
 
             oAttrib = new Classes.SimpleImportAttribute(Language.Language.GetLang("LANG_MANUFACTURER"), new __Symbol("MANUFACTURERNAME"), "C", oProject);
             oAttrib.IsMandatory = false;
-            Functions.AAdd(aAttribs, oAttrib);
+            Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
             oManufacturerAttribute = oAttrib;
 
             oAttrib = new Classes.SimpleImportAttribute(Language.Language.GetLang("LANG_SUPPLIER"), new __Symbol("SUPPLIERNAME"), "C", oProject);
             oAttrib.IsMandatory = false;
-            Functions.AAdd(aAttribs, oAttrib);
+            Functions.AAdd(aAttribs, __Usual.op_Implicit(oAttrib));
             oSupplierAttribute = oAttrib;
 
 
@@ -352,7 +352,7 @@ namespace Torvoza.Galtenix
                     //number has already been handled.
                     continue;
                 }
-                else if (Functions.IsInstanceOfUsual(oAttribute, "DYNAMICIMPORTATTRIBUTE"))
+                else if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oAttribute), "DYNAMICIMPORTATTRIBUTE"))
                 {
                     //with dynamic attributes we do not know if it is a system or a component so we need to check.
 

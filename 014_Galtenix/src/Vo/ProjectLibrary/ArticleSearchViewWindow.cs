@@ -25,14 +25,14 @@ namespace Vo.ProjectLibrary
 		{
 			ArticleManager oManager = (ArticleManager) oProject.@ArticleManager;
 			aSearchFields = new __Array(new __Usual[0]);
-			VulcanRTFuncs.Functions.AAdd(aSearchFields, (__Usual) new Torvoza.Galtenix.Classes.SearchSeparatorAttribute(new __Usual[0]));
+			VulcanRTFuncs.Functions.AAdd(aSearchFields, __Usual.op_Implicit(new Torvoza.Galtenix.Classes.SearchSeparatorAttribute(new __Usual[0])));
 			// The purchase data filter is switched on only while the attribute list is read and
 			// then reset, so other users of the manager see it off.
 			oManager.@FilterPurchaseData = lShowPurchaseData;
 			__Array aArticleAttribs = oManager.@SearchAttribs();
 			oManager.@FilterPurchaseData = false;
 			global::Library.Functions.AAppend(aSearchFields, aArticleAttribs);
-			VulcanRTFuncs.Functions.AAdd(aSearchFields, (__Usual) new Torvoza.Galtenix.Classes.SearchSeparatorAttribute(new __Usual[0]));
+			VulcanRTFuncs.Functions.AAdd(aSearchFields, __Usual.op_Implicit(new Torvoza.Galtenix.Classes.SearchSeparatorAttribute(new __Usual[0])));
 			VulcanRTFuncs.Functions.AAdd(aSearchFields, (__Usual) new Torvoza.Galtenix.Classes.ArticleSpecSearchAttribute(new __Usual[2]
 			{
 				(__Usual) oProject,

@@ -96,7 +96,7 @@ namespace galteNix.VO
             {
                 // An offered article is shown through its owning tender article, so both kinds of
                 // input land in the same view.
-                RetVal = oTabWindow.Load(((Torvoza.Galtenix.Classes.OfferedArticle) Vulcan.__Usual.ToObject(xin)).TenderArticle, false);
+                RetVal = oTabWindow.Load(__Usual.op_Implicit(((Torvoza.Galtenix.Classes.OfferedArticle) Vulcan.__Usual.ToObject(xin)).TenderArticle), false);
             }
             else
             {

@@ -31,7 +31,7 @@ namespace Torvoza.Galtenix
 			SupplierContact oContact;
 			SupplierContact oTenderContact;
 			var lLoaded = base.Load(oItem,lForceReload);
-			if (!Empty((@__Usual)( oItem )))
+			if (!Empty(__Usual.op_Implicit(( oItem ))))
 			{
 				oOffer = ( Offer )oItem;
 				aContacts = oOffer.Supplier.Contacts;
@@ -45,7 +45,7 @@ namespace Torvoza.Galtenix
 					oContact = ( SupplierContact )__Usual.ToObject( aContacts.__GetElement( i - 1 ) );
 					// Swapping in the offer's own TenderContact instance keeps its loaded state
 					// when its ID matches a supplier contact.
-					if ((!Empty((@__Usual)( oTenderContact ))) && ((oContact).ID == (oTenderContact).ID))
+					if ((!Empty(__Usual.op_Implicit(( oTenderContact )))) && ((oContact).ID == (oTenderContact).ID))
 					{
 						oContact = oTenderContact ;
 					}
@@ -57,7 +57,7 @@ namespace Torvoza.Galtenix
 				{
 					oCombo = ( ComboBox )oContactList.Control;
 					((ListBox)(oCombo)).FillUsing( oContacts2 );
-					if (!Empty((@__Usual)( oTenderContact )))
+					if (!Empty(__Usual.op_Implicit(( oTenderContact ))))
 					{
 						oCombo.Value = (oTenderContact).ID;
 					}
@@ -95,7 +95,7 @@ namespace Torvoza.Galtenix
 			oOffer = ( Offer )oItem;
 			// Only changed offers are written back, and Save always casts the control to ComboBox
 			// here.
-			if ((!Empty((@__Usual)( oOffer ))) && ( lHasChanged ))
+			if ((!Empty(__Usual.op_Implicit(( oOffer )))) && ( lHasChanged ))
 			{
 				oCombo = ( ComboBox )oContactList.Control;
 				if (!Empty((@__Usual)( oCombo.Value )))

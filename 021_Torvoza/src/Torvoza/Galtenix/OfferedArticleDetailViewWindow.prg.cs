@@ -96,7 +96,7 @@ namespace Torvoza.Galtenix
 					oDetailWindow.Save();
 					// After saving, a missing model number or price needs a confirmation before
 					// the window closes.
-					if ((!Empty((@__Usual)( oOA )))&&((Empty( oOA.ModelNo ))||(Empty( oOA.Price ))))
+					if ((!Empty(__Usual.op_Implicit(( oOA ))))&&((Empty( oOA.ModelNo ))||(Empty( oOA.Price ))))
 					{
 						if (!YesNoBox( GetLang( "LANG_CONFIRM" ), GetLang( "LANG_MISSING_NO_OR_PRICE" ), this ))
 						{
@@ -185,7 +185,7 @@ namespace Torvoza.Galtenix
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{  })]
 		public override void Paste(params @__Usual[] ptrArgs)
 		{
-			if (!Empty((@__Usual)( oCopyItem )))
+			if (!Empty(__Usual.op_Implicit(( oCopyItem ))))
 			{
 				oDetailWindow.Paste(oCopyItem);
 			}

@@ -37,13 +37,13 @@ namespace Torvoza.Galtenix
 		public override void Paste(OfferedArticle oOA)
 		{
 			GUIElementDBItemContainer oDBContainer = (GUIElementDBItemContainer)oContainer;
-			oDBContainer.ReLoadPropertyFromItem((@__Usual)( oOA ),(@__Usual)new __Symbol("MODELNO"));
-			oDBContainer.ReLoadPropertyFromItem((@__Usual)( oOA ),(@__Usual)new __Symbol("NAME"));
-			oDBContainer.ReLoadPropertyFromItem((@__Usual)( oOA ),(@__Usual)new __Symbol("MODELNAME"));
-			oDBContainer.ReLoadPropertyFromItem((@__Usual)( oOA ),(@__Usual)new __Symbol("FABRICATE"));
-			oDBContainer.ReLoadPropertyFromItem((@__Usual)( oOA ),(@__Usual)new __Symbol("COMMENT"));
-			oDBContainer.ReLoadPropertyFromItem((@__Usual)( oOA ),(@__Usual)new __Symbol("PRICE"));
-			oDBContainer.ReLoadPropertyFromItem((@__Usual)( oOA ),(@__Usual)new __Symbol("CURRENCY"));
+			oDBContainer.ReLoadPropertyFromItem(__Usual.op_Implicit(( oOA )),(@__Usual)new __Symbol("MODELNO"));
+			oDBContainer.ReLoadPropertyFromItem(__Usual.op_Implicit(( oOA )),(@__Usual)new __Symbol("NAME"));
+			oDBContainer.ReLoadPropertyFromItem(__Usual.op_Implicit(( oOA )),(@__Usual)new __Symbol("MODELNAME"));
+			oDBContainer.ReLoadPropertyFromItem(__Usual.op_Implicit(( oOA )),(@__Usual)new __Symbol("FABRICATE"));
+			oDBContainer.ReLoadPropertyFromItem(__Usual.op_Implicit(( oOA )),(@__Usual)new __Symbol("COMMENT"));
+			oDBContainer.ReLoadPropertyFromItem(__Usual.op_Implicit(( oOA )),(@__Usual)new __Symbol("PRICE"));
+			oDBContainer.ReLoadPropertyFromItem(__Usual.op_Implicit(( oOA )),(@__Usual)new __Symbol("CURRENCY"));
 		}
 
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{ "oRE" })]

@@ -256,16 +256,16 @@ namespace Torvoza.Galtenix
                     // ParentStrId is "PDFCUSTOM" followed by the parent id. For example, parent id
                     // 12 gives "PDFCUSTOM12", and no parent gives just "PDFCUSTOM".
                     oReport.ParentStrId = "PDFCUSTOM" +
-                    (!VulcanRTFuncs.Functions.Empty(oReport.Parent) ? VulcanRTFuncs.Functions.AsString(oReport.ParentID) : "");
+                    (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oReport.Parent)) ? VulcanRTFuncs.Functions.AsString(oReport.ParentID) : "");
                     oReport.TreeImageIndex = 4;
                     // The report is detached from its old parent and attached to its new one only
                     // when the parent actually changed. This avoids removing and re-adding it
                     // under the same node.
-                    if (!VulcanRTFuncs.Functions.Empty(oOldParent) && oOldParent != oReport.Parent)
+                    if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oOldParent)) && oOldParent != oReport.Parent)
                     {
                         oOldParent.RemoveChild(oReport);
                     }
-                    if (!VulcanRTFuncs.Functions.Empty(oReport.Parent) && oOldParent != oReport.Parent)
+                    if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oReport.Parent)) && oOldParent != oReport.Parent)
                     {
                         oReport.Parent.AppendChild(oReport);
                     }
@@ -323,7 +323,7 @@ namespace Torvoza.Galtenix
             // The order of these checks matters. A Report is also a ReportLevel (see the cast in
             // CreateReportCopy), so the general REPORTLEVEL test has to come last.
             // MIDAFEN2EXCELEXPORT is tested before EXCELEXPORT so it gets its own wizard.
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oReport, "MIDAFEN2EXCELEXPORT"))
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oReport), "MIDAFEN2EXCELEXPORT"))
             {
                 Torvoza.Galtenix.Excel.MIDAFEN2ExportWizard oMidafenExcelExportWizard =
                 new Torvoza.Galtenix.Excel.MIDAFEN2ExportWizard(((Window)__Usual.ToObject(this.Owner)),
@@ -332,7 +332,7 @@ namespace Torvoza.Galtenix
             }
             else
             {
-                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oReport, "EXCELEXPORT"))
+                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oReport), "EXCELEXPORT"))
                 {
                     global::Library.Functions.ShowWaitCursor();
                     // Only one export wizard is kept alive at a time. Any earlier wizard is
@@ -349,7 +349,7 @@ namespace Torvoza.Galtenix
                 }
                 else
                 {
-                    if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oReport, "REPORT"))
+                    if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oReport), "REPORT"))
                     {
                         // The previous option window is destroyed before it is replaced, so at
                         // most one exists. OptionWindow then returns the new one.
@@ -360,29 +360,29 @@ namespace Torvoza.Galtenix
                         }
                         // Reports matching _EXPORT get the export option window. All other reports
                         // get the PDF option window, which honours ShowOption.
-                        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oReport, "_EXPORT"))
+                        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oReport), "_EXPORT"))
                         {
                             this.oOptionWindow = new ReportViewExportOptionWindow(this, this.oProject,
                             oReport, this);
                         }
                         else
                         {
-                            this.oOptionWindow = new PDFOptionWindow(__Usual.op_Implicit(this), this.oProject, oReport, __Usual.op_Implicit(this),
+                            this.oOptionWindow = new PDFOptionWindow(__Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject), __Usual.op_Implicit(oReport), __Usual.op_Implicit(this),
                             this.lShowOption);
                         }
                         this.SetPaneClient(this.OptionWindow, 2);
                     }
                     else
                     {
-                        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oReport, "PROJECTEXCELEXPORTLEVEL"))
+                        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oReport), "PROJECTEXCELEXPORTLEVEL"))
                         {
                             Torvoza.Galtenix.Excel.ProjectExportLevelDialog oExportDialog =
-                            new Torvoza.Galtenix.Excel.ProjectExportLevelDialog(((Window)__Usual.ToObject(this.Owner)), this.oProject, __Usual.op_Implicit(this));
+                            new Torvoza.Galtenix.Excel.ProjectExportLevelDialog(((Window)__Usual.ToObject(this.Owner)), __Usual.op_Implicit(this.oProject), __Usual.op_Implicit(this));
                             this.SetPaneClient(oExportDialog, 2);
                         }
                         else
                         {
-                            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oReport, "REPORTLEVEL"))
+                            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oReport), "REPORTLEVEL"))
                             {
                                 // The shared level window is reused; only its heading and
                                 // description are changed.

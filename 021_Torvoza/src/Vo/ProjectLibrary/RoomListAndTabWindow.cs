@@ -80,7 +80,7 @@ namespace Vo.ProjectLibrary {
             base.Add(oDBRecord);
             // Every record reaches the base list, but only DBITEM instances are passed on to the
             // tab window. oTabWindow is used here without an empty check, unlike in QueryClose.
-            if ((VulcanRTFuncs.Functions.IsInstanceOfUsual(oDBRecord, "DBITEM") == true)) {
+            if ((VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oDBRecord), "DBITEM") == true)) {
                 Torvoza.Galtenix.Classes.DBItem oItem = ((Torvoza.Galtenix.Classes.DBItem)(oDBRecord));
                 this.oTabWindow.NewItemAdded(oItem);
             }

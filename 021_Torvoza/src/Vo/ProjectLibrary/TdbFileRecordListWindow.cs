@@ -78,8 +78,8 @@ namespace Vo.ProjectLibrary
 		public override void DoOpen(DBRecord oItem)
 		{
 			// Opening a folder navigates the owner to it instead of opening it as a file.
-			if (IsInstanceOfUsual(oItem, "TDBFOLDER"))
-				__InternalSend(Owner, "SelectLevelItem", new __Usual[] { oItem });
+			if (IsInstanceOfUsual(__Usual.op_Implicit(oItem), "TDBFOLDER"))
+				__InternalSend(Owner, "SelectLevelItem", new __Usual[] { __Usual.op_Implicit(oItem) });
 			
 			else
 				base.DoOpen(oItem);
@@ -92,15 +92,15 @@ namespace Vo.ProjectLibrary
 		{
 			DBRecord uReturn;
 			// A null argument falls back to the currently selected record.
-			if (Empty(oItem))
+			if (Empty(__Usual.op_Implicit(oItem)))
 				oItem = (DBRecord)(GetSelectedDBRecord());  
 			
-			if (Empty(oItem))
+			if (Empty(__Usual.op_Implicit(oItem)))
 				{
 				uReturn = null;
 				}
 			
-			else if (IsInstanceOfUsual(oItem,"TDBFOLDER"))
+			else if (IsInstanceOfUsual(__Usual.op_Implicit(oItem),"TDBFOLDER"))
 				{
 				uReturn = null;
 				
@@ -109,10 +109,10 @@ namespace Vo.ProjectLibrary
 				{
 				FileRecord oFile = (FileRecord)(oItem);
 			
-				if (!IsInstanceOfUsual(oFile, "TDBFILERECORD"))
+				if (!IsInstanceOfUsual(__Usual.op_Implicit(oFile), "TDBFILERECORD"))
 					{
 				
-					DebugOutput(new __Usual[] { "ERROR: File is not of type TdbFileRecord",oFile});
+					DebugOutput(new __Usual[] { "ERROR: File is not of type TdbFileRecord",__Usual.op_Implicit(oFile)});
 					uReturn = null;
 				
 					}
@@ -132,7 +132,7 @@ namespace Vo.ProjectLibrary
 						
 						TdbFilePropertiesDialog oDialog = new TdbFilePropertiesDialog(new __Usual[] {__Usual.op_Implicit(this) ,
 								oProject ,
-								oFileCopy,
+								__Usual.op_Implicit(oFileCopy),
 								false});			
 					
 						if (IsInstanceOfUsual(this.oItem, "TDBGROUPBYFOLDER"))
@@ -287,7 +287,7 @@ namespace Vo.ProjectLibrary
 						
 					TdbFilePropertiesDialog oDialog = new TdbFilePropertiesDialog(new __Usual[] { oProject.ShellWindow,
 							oProject,
-							oFile,
+							__Usual.op_Implicit(oFile),
 							false});			
 				
 					if (IsInstanceOf(oItem, "TDBFOLDER"))

@@ -32,7 +32,7 @@ namespace Vo.ProjectLibrary
 	
 						TdbFolder oFolder = (TdbFolder)(__Usual.ToObject(aAll.__GetElement((int)i - 1)));
 						if (!oFolder.HasChildren &&	!IsInstanceOf (oFolder, "TDBFOLDERTOPITEM"))
-							AAdd(aReturn, oFolder);
+							AAdd(aReturn, __Usual.op_Implicit(oFolder));
 					}
 				
 				uReturn = aReturn;

@@ -58,7 +58,7 @@ namespace Vo.ProjectLibrary
         public override DBRecord Properties(DBRecord oItem)
         {
             TenderOccurrence oTenderOccurrence = (TenderOccurrence)GetSelectedDBRecord();
-            if (VulcanRTFuncs.Functions.Empty(oTenderOccurrence))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oTenderOccurrence)))
                 return null;
 
             if (oTenderOccurrence.TenderArticle.Tender.Locked)
@@ -125,7 +125,7 @@ namespace Vo.ProjectLibrary
             if (!VulcanRTFuncs.Functions.IsInstanceOf(oItem, "TENDERARTICLE"))
             {
                 VulcanRTFuncs.Functions.QOut("TenderGroupOIRWin:GetOccurrenceObjectsFromItem() item is not a tenderarticle");
-                VulcanRTFuncs.Functions.QOut(oItem);
+                VulcanRTFuncs.Functions.QOut(__Usual.op_Implicit(oItem));
                 return new __Array(new __Usual[0]);
             }
 
@@ -151,7 +151,7 @@ namespace Vo.ProjectLibrary
                 // must be defined
                 PurchaseOccurrence occurrence = (PurchaseOccurrence)GetSelectedDBRecord();
                 // Item 1076 is enabled only when the selected purchase occurrence has a list type.
-                if (VulcanRTFuncs.Functions.Empty(occurrence.ListType))
+                if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(occurrence.ListType)))
                 {
                     oMenu.DisableItem(1076);
                 }
@@ -170,7 +170,7 @@ namespace Vo.ProjectLibrary
             }
 
             TenderArticle oArt = (TenderArticle)oItem;
-            if (VulcanRTFuncs.Functions.Empty(oArt))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oArt)))
             {
                 return __Usual._NIL;
             }

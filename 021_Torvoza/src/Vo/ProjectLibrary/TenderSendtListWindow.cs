@@ -177,7 +177,7 @@ namespace Vo.ProjectLibrary
                 return;
 
             // The supplier id is stored as a string in the list and converted with Val.
-            Supplier oSupplier = new Supplier(oProject, VulcanRTFuncs.Functions.Val((string)oItem.GetValue(new __Symbol("SUPPLIER_ID"))));
+            Supplier oSupplier = new Supplier(__Usual.op_Implicit(oProject), VulcanRTFuncs.Functions.Val((string)oItem.GetValue(new __Symbol("SUPPLIER_ID"))));
             var oWin = new SimpleSupplierDialog(this, oProject, oSupplier, true);
             oWin.Load(oSupplier, true);
             oWin.Show();
@@ -209,7 +209,7 @@ namespace Vo.ProjectLibrary
 
                 if (oQuery.Success)
                 {
-                    this.FillListView(oQuery);
+                    this.FillListView(__Usual.op_Implicit(oQuery));
                     lDone = true;
                 }
                 oQuery.Close();

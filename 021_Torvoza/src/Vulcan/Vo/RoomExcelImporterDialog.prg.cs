@@ -124,7 +124,7 @@ namespace Vulcan.Vo
                     {
                         continue;
                     }
-                    if (lSaveBeforeDynamic && VulcanRTFuncs.Functions.IsInstanceOfUsual(oAttribute, "DYNAMICIMPORTATTRIBUTE"))
+                    if (lSaveBeforeDynamic && VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oAttribute), "DYNAMICIMPORTATTRIBUTE"))
                     {
                         lSaveBeforeDynamic = false;
                         // Any save or attribute failure aborts the whole import, not just the row.
@@ -288,7 +288,7 @@ namespace Vulcan.Vo
             // applied in CheckTemplateRdsAttribute, not written onto a room property.
             SimpleImportAttribute oStatusAttribute = new SimpleImportAttribute(Languages.Language.GetLang("LANG_RFP_STATUS"), new __Symbol("FOO"), "C", this.oProject);
             oStatusAttribute.IsMandatory = false;
-            VulcanRTFuncs.Functions.AAdd(aAttribs, oStatusAttribute);
+            VulcanRTFuncs.Functions.AAdd(aAttribs, __Usual.op_Implicit(oStatusAttribute));
             this.oTemplateRdsAttribute = oStatusAttribute;
 
             // One equipment-template column is added per equipment list type, and only for users

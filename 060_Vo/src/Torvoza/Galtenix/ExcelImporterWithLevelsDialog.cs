@@ -55,8 +55,8 @@ namespace Torvoza.Galtenix
 					oLevelNameAttrib.IsMandatory = true;
 				}
 
-				aLevelAttribs.Add(oLevelNoAttrib);
-				aLevelAttribs.Add(oLevelNameAttrib);
+				aLevelAttribs.Add(__Usual.op_Implicit(oLevelNoAttrib));
+				aLevelAttribs.Add(__Usual.op_Implicit(oLevelNameAttrib));
 
 				aCustomAttributes.Add(oLevelNoAttrib);
 				aCustomAttributes.Add(oLevelNameAttrib);
@@ -126,7 +126,7 @@ namespace Torvoza.Galtenix
 
 				nVOIndex++;
 
-				oAttrib = (ImportAttribute)aLevelAttribs[i - 1];
+				oAttrib = (ImportAttribute)__Usual.ToObject(aLevelAttribs[i - 1]);
 				// A level whose number column is not chosen ends the walk, and so do all deeper
 				// levels.
 				if (!oAttrib.IncludeInImport)
@@ -134,7 +134,7 @@ namespace Torvoza.Galtenix
 
 				cNo = global::Library.Functions.FromExcelToString(aRowData[oAttrib.DataColInRow - 1]);
 
-				oAttrib = (ImportAttribute)aLevelAttribs[(i + 1) - 1];
+				oAttrib = (ImportAttribute)__Usual.ToObject(aLevelAttribs[(i + 1) - 1]);
 
 				if (!oAttrib.IncludeInImport)   // Level Name not added - then just use empty name
 					cName = "";
@@ -150,8 +150,8 @@ namespace Torvoza.Galtenix
 						oLevel = oTopLevel;
 					else
 					{
-						oLevel = (LevelItem)aCurrentLevels[nVOIndex - 2];
-						if (Functions.Empty(oLevel))
+						oLevel = (LevelItem)__Usual.ToObject(aCurrentLevels[nVOIndex - 2]);
+						if (Functions.Empty(__Usual.op_Implicit(oLevel)))
 						{
 							oLogger.LogErr("Unable to find all parent levels - aborting");
 							return false;
@@ -167,7 +167,7 @@ namespace Torvoza.Galtenix
 							);
 
 					if (nPos > 0)
-						oLevel = (LevelItem)oLevel.Children[nPos - 1];
+						oLevel = (LevelItem)__Usual.ToObject(oLevel.Children[nPos - 1]);
 					else
 					{
 						// Only add if no items exists on it, otherwise faults may arise without notice
@@ -183,7 +183,7 @@ namespace Torvoza.Galtenix
 						// The new child is saved before it is appended, so a failed save leaves
 						// the parent's children unchanged.
 						oNewLevel = (LevelItem)oLevelFactory.CreateChild(oLevel, oProject, 0);
-						if (Functions.Empty(oNewLevel))
+						if (Functions.Empty(__Usual.op_Implicit(oNewLevel)))
 						{
 							oLogger.LogErr("Unable to create level - aborting");
 							return false;
@@ -198,7 +198,7 @@ namespace Torvoza.Galtenix
 						oLevel = oNewLevel;
 					}
 
-					aCurrentLevels[nVOIndex - 1] = oLevel;
+					aCurrentLevels[nVOIndex - 1] = __Usual.op_Implicit(oLevel);
 
 					oCurrentLevel = oLevel;
 					oLastValidLevel = oLevel;
@@ -255,10 +255,10 @@ namespace Torvoza.Galtenix
 			// allowed.
 			for (i = 1; i <= nLen; i++)
 			{
-				oAttrib = (ImportAttribute)aLevelAttribs[i - 1];
+				oAttrib = (ImportAttribute)__Usual.ToObject(aLevelAttribs[i - 1]);
 
 				if (!oAttrib.IncludeInImport)
-					aAttribsToCheck.Add(oAttrib);
+					aAttribsToCheck.Add(__Usual.op_Implicit(oAttrib));
 				else
 				{
 					if (!Functions.Empty(aAttribsToCheck))
@@ -266,7 +266,7 @@ namespace Torvoza.Galtenix
 						nLenCheck = aAttribsToCheck.Length;
 						for (j = 1; j <= nLenCheck; j++)
 						{
-							oAttrib = (ImportAttribute)aAttribsToCheck[j - 1];
+							oAttrib = (ImportAttribute)__Usual.ToObject(aAttribsToCheck[j - 1]);
 							oAttrib.MarkError();
 						}
 

@@ -242,7 +242,7 @@ namespace Vo.ProjectLibrary
 				// owner.
 				if (   Functions.IsMethod(__Usual.ToObject(this.Owner), "NOTIFY") && !Functions.Empty((__Usual)((DBRecord)oItem).ID)  )
 				{
-					Functions.Send(this.Owner, (__Usual)new __Symbol("NOTIFY"), (__Usual)sNotifyMethod, oItem);
+					Functions.Send(this.Owner, (__Usual)new __Symbol("NOTIFY"), (__Usual)sNotifyMethod, __Usual.op_Implicit(oItem));
 				}
 			}
 			else

@@ -36,9 +36,9 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow2{
 	/// </summary>
 	public override __Usual _GetDBRecordVal(DBRecord oItem,DBRecordListColumn oColIn,uint nRowNo){
 		AbstractDBRecordListWindow self = this;
-		if((bool)(VulcanRTFuncs.Functions.Empty((object)oColIn))) {
+		if((bool)(VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oColIn)))) {
 			return "";
-		} else if ((bool)(VulcanRTFuncs.Functions.IsInstanceOfUsual((object)oColIn,"DBRECORDLISTCOLUMNEXTRA"))){
+		} else if ((bool)(VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit((object)oColIn),"DBRECORDLISTCOLUMNEXTRA"))){
 			return ((__Usual)((self._GetExtraColumnValue(((DBRecordListColumnExtra)oColIn),nRowNo))));
 		} else {
 			return base._GetDBRecordVal(oItem,oColIn,nRowNo);
@@ -151,9 +151,9 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow2{
 	/// </summary>
 	public override System.Object _GetDBRecordValFromReflection(DBRecord oItem,DBRecordListColumn oCol,uint nRowNo){
 		AbstractDBRecordListWindow self = this;
-		if((bool)(VulcanRTFuncs.Functions.Empty((object)oCol))) {
+		if((bool)(VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oCol)))) {
 			return "";
-		} else if ((bool)(VulcanRTFuncs.Functions.IsInstanceOfUsual((object)oCol,"DBRECORDLISTCOLUMNEXTRA"))){
+		} else if ((bool)(VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit((object)oCol),"DBRECORDLISTCOLUMNEXTRA"))){
 			return ((self._GetExtraColumnValue(((DBRecordListColumnExtra)oCol),nRowNo)));
 		} else {
 			return base._GetDBRecordValFromReflection(oItem,oCol,nRowNo);
@@ -174,7 +174,7 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow2{
 			if((bool)(VulcanRTFuncs.Functions.IsInstanceOfUsual(aColumns.__GetElement((int)i-1),"DBRECORDLISTCOLUMNEXTRA"))) {
 				DBRecordListColumnExtra oCol = ((DBRecordListColumnExtra)__Usual.ToObject(aColumns.__GetElement((int)i-1)));
 				if((bool)((oCol.ShowCol))) {
-					VulcanRTFuncs.Functions.AAdd(aExtraCols,((object)(oCol)));
+					VulcanRTFuncs.Functions.AAdd(aExtraCols,(__Usual.op_Implicit((object)(oCol))));
 					oCol.DataColIndex = nExtraColIdx;
 					nExtraColIdx+=1;
 				}
@@ -200,7 +200,7 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow2{
 		count = VulcanRTFuncs.Functions.ALen(aColumns);
 		for (i=1;i<=count;i+=1) {
 			oCol = ((DBRecordListColumn)__Usual.ToObject(aColumns.__GetElement((int)i-1)));
-			if((bool)(((oCol.ShowCol)&&((VulcanRTFuncs.Functions.IsInstanceOfUsual((object)oCol,"DBRECORDLISTCOLUMNEXTRA"))))))  {
+			if((bool)(((oCol.ShowCol)&&((VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit((object)oCol),"DBRECORDLISTCOLUMNEXTRA"))))))  {
 				VulcanRTFuncs.Functions.AAdd(aBefore,(__Usual)oCol.NameSym);
 			}
 		}
@@ -222,7 +222,7 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow2{
 			count = VulcanRTFuncs.Functions.ALen(aColumns);
 			for (i=1;i<=count;i+=1) {
 				oCol = ((DBRecordListColumn)__Usual.ToObject(aColumns.__GetElement((int)i-1)));
-				if((bool)(((oCol.ShowCol)&&((VulcanRTFuncs.Functions.IsInstanceOfUsual((object)oCol,"DBRECORDLISTCOLUMNEXTRA"))))))  {
+				if((bool)(((oCol.ShowCol)&&((VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit((object)oCol),"DBRECORDLISTCOLUMNEXTRA"))))))  {
 					VulcanRTFuncs.Functions.AAdd(aAfter,(__Usual)oCol.NameSym);
 				}
 			}

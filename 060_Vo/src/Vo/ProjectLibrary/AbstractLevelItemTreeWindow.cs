@@ -39,12 +39,12 @@ public class AbstractLevelItemTreeWindow : LevelItemTreeWinWithDragAndDrop{
 		LevelItemFactory oLIF = ((LevelItemFactory)__Usual.ToObject(aBuildFactories.__GetElement(0)));
 		LevelItem oSelectedLevelItem = ((LevelItem)GetSelectedLevelItem());
 		// Levels can only be added under a selected level that has a child type.
-		if((bool)(VulcanRTFuncs.Functions.Empty((object)oSelectedLevelItem) || VulcanRTFuncs.Functions.Empty(oSelectedLevelItem.ChildType)))  {
+		if((bool)(VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oSelectedLevelItem)) || VulcanRTFuncs.Functions.Empty(oSelectedLevelItem.ChildType)))  {
 			return;
 		}
-		if((bool)(!VulcanRTFuncs.Functions.Empty((object)oSelectedLevelItem))){
+		if((bool)(!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oSelectedLevelItem)))){
 			// The child is added to the tree only when the properties dialog confirms it.
-			oLI = oLIF.CreateChild(oSelectedLevelItem,oProject,0);
+			oLI = oLIF.CreateChild(__Usual.op_Implicit(oSelectedLevelItem),__Usual.op_Implicit(oProject),0);
 			if((bool)((Properties(oLI,true))))  {
 				AddLevelItem(oLI);
 			}
@@ -73,13 +73,13 @@ public class AbstractLevelItemTreeWindow : LevelItemTreeWinWithDragAndDrop{
 		DynamicDrawerDBRecordDialog oDrawerDialog;
 		string cText = "";
 		TreeViewItem oTVI;
-		if((bool)(VulcanRTFuncs.Functions.Empty((object)oLI)))  {
+		if((bool)(VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oLI))))  {
 			oTVI = ((TreeViewItem)__Usual.ToObject(oTreeView.GetSelectedItem()));
 			if((bool)(((VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oTVI)))||((oTVI.Value==oTopLevelItem)))))  {
 				return false;
 			}
 			oLI = ((LevelItem)GetSelectedLevelItem());
-			if((bool)(VulcanRTFuncs.Functions.Empty((object)oLI)))  {
+			if((bool)(VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oLI))))  {
 				return false;
 			}
 		}
@@ -95,7 +95,7 @@ public class AbstractLevelItemTreeWindow : LevelItemTreeWinWithDragAndDrop{
 		}
 		// The dialog reopens until it is cancelled or confirmed with a non-empty number.
 		while(true){
-			oDrawerDialog = new NameAndNumberDialog(__Usual.op_Implicit(this),oLI,lSaveToDB,cText);
+			oDrawerDialog = new NameAndNumberDialog(__Usual.op_Implicit(this),__Usual.op_Implicit(oLI),lSaveToDB,cText);
 			oDrawerDialog.Show(3);
 			if((bool)((oDrawerDialog.Result==1)))  {
 				if((bool)((VulcanRTFuncs.Functions.Empty(VulcanRTFuncs.Functions.IVarGet(oLI,"NUMBER")))))  {
@@ -104,9 +104,9 @@ public class AbstractLevelItemTreeWindow : LevelItemTreeWinWithDragAndDrop{
 				else {
 					// An empty DBRecord after OK means saving failed, so the dialog is shown
 					// again.
-					if((bool)(!VulcanRTFuncs.Functions.Empty((object)oDrawerDialog.DBRecord)))  {
+					if((bool)(!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oDrawerDialog.DBRecord))))  {
 						UpdateTreeViewItem(null);
-						LevelItemUpdated(oLI);
+						LevelItemUpdated(__Usual.op_Implicit(oLI));
 						return true;
 					}
 				}

@@ -16,6 +16,7 @@ using Torvoza.Galtenix.ViewModel;
 using Frontend.WPF.Services;
 namespace Vo.ProjectLibrary
 {
+    using LoginViewModel = Torvoza.Galtenix.ViewModel.LoginViewModel;
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class AppControl
     {

@@ -14,7 +14,7 @@ namespace Vo.ProjectLibrary
         {
             FieldCache oFC;
 
-            if (VulcanRTFuncs.Functions.Empty((__Usual)oItem))
+            if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oItem)))
             {
                 return false;
             }

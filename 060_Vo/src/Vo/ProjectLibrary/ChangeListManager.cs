@@ -59,7 +59,7 @@ namespace Vo.ProjectLibrary
 
             // A per-save begin while a session is active does nothing and reports success, so the
             // session's temp table and caption stay in place.
-            if (!Functions.Empty(oSessionLogToChangeList) && !lSessionWide) {
+            if (!Functions.Empty(__Usual.op_Implicit(oSessionLogToChangeList)) && !lSessionWide) {
                 lReturn = true;
                 return lReturn;
             }
@@ -73,7 +73,7 @@ namespace Vo.ProjectLibrary
             }
 
             // The user cancelled the dialog; nothing has changed yet, so there is nothing to undo.
-            if (Functions.Empty(oChangeList)) {
+            if (Functions.Empty(__Usual.op_Implicit(oChangeList))) {
                 //abort
                 lReturn = false;
                 return lReturn;
@@ -145,7 +145,7 @@ namespace Vo.ProjectLibrary
                         if (!oChangelist.Load(oQuery)) {
                             break;
                         }
-                        Functions.AAdd(aAll, new __Array(oChangelist.Name, oChangelist));
+                        Functions.AAdd(aAll, new __Array(oChangelist.Name, __Usual.op_Implicit(oChangelist)));
                         oQuery.Skip(1);
                     }
                     aReturn = aAll;
@@ -157,7 +157,7 @@ namespace Vo.ProjectLibrary
         public virtual bool SessionLoggingUsingChangeList {
             get {
                 bool lReturn;
-                if (Functions.Empty(oSessionLogToChangeList)) {
+                if (Functions.Empty(__Usual.op_Implicit(oSessionLogToChangeList))) {
                     lReturn = false;
                 } else {
                     lReturn = this.lSessionChangeList;
@@ -175,7 +175,7 @@ namespace Vo.ProjectLibrary
         ) {
             bool lReturn;
 
-            if (!Functions.Empty(oSessionLogToChangeList) && !lSessionWide) {
+            if (!Functions.Empty(__Usual.op_Implicit(oSessionLogToChangeList)) && !lSessionWide) {
                 lReturn = true;
                 return lReturn;
             }
@@ -190,7 +190,7 @@ namespace Vo.ProjectLibrary
                 oQuery.Close();
                 // A transaction is committed only when no session is active; ending a session
                 // clears the state and commits nothing.
-                if (Functions.Empty(oSessionLogToChangeList)) {
+                if (Functions.Empty(__Usual.op_Implicit(oSessionLogToChangeList))) {
                     oProject.Connection.Commit();
                     oProject.Connection.EndTransaction();
                 } else {
@@ -269,7 +269,7 @@ namespace Vo.ProjectLibrary
             if (lSessionWide) {
                 oSessionLogToChangeList = null;
                 lSessionChangeList = false;
-            } else if(Functions.Empty(oSessionLogToChangeList)) {
+            } else if(Functions.Empty(__Usual.op_Implicit(oSessionLogToChangeList))) {
                 global::Library.Functions.DebugOutput("ERROR occured - try to roolback", oProject.Connection.Rollback(), oProject.Connection.EndTransaction());
             }else {
                 lReturn = false;
@@ -336,7 +336,7 @@ namespace Vo.ProjectLibrary
             Changelist oReturn;
             ChooseChangeListDialog oChangeListDialog;
 
-            oChangeListDialog = new ChooseChangeListDialog(oOwnerWin, oProject);
+            oChangeListDialog = new ChooseChangeListDialog(oOwnerWin, __Usual.op_Implicit(oProject));
             oChangeListDialog.Show(3);
             // Result 1 is set by the dialog's Ok; anything else counts as a cancel.
             if (oChangeListDialog.Result == 1) {
@@ -425,7 +425,7 @@ namespace Vo.ProjectLibrary
         public virtual bool SessionLoggingUsingLogNote {
             get {
                 bool lReturn;
-                if (Functions.Empty(oSessionLogToChangeList)) {
+                if (Functions.Empty(__Usual.op_Implicit(oSessionLogToChangeList))) {
                     lReturn = false;
                 } else {
                     lReturn = !this.lSessionChangeList;

@@ -40,10 +40,10 @@ namespace Vo.ProjectLibrary
             __Array aChangelists = oChangeListManager.ChangeLists;
 
             oChangeListCombo.FillUsing(aChangelists);
-            if (Functions.Empty(oChangeListToSelect) && Functions.ALen(aChangelists) != 0) {
+            if (Functions.Empty(__Usual.op_Implicit(oChangeListToSelect)) && Functions.ALen(aChangelists) != 0) {
                 oChangeListToSelect = (Changelist) __Usual.ToObject(aChangelists.__GetElement(new int[] { 0, 1 }));
             }
-            if (!Functions.Empty(oChangeListToSelect)) {
+            if (!Functions.Empty(__Usual.op_Implicit(oChangeListToSelect))) {
                 oChangeListCombo.TextValue = oChangeListToSelect.Name;
                 // The selection is read back from the combo box, so it is the loaded instance
                 // rather than the argument passed in.
@@ -108,7 +108,7 @@ namespace Vo.ProjectLibrary
         public virtual void _UpdateButtons(
             params __Usual[] args
         ) {
-            if (!Functions.Empty(oSelectedChangeList)) {
+            if (!Functions.Empty(__Usual.op_Implicit(oSelectedChangeList))) {
                 oOKPB.Enable();
                 // The Delete button may be absent from the form, so it is checked before use.
                 if (!Functions.Empty(oDelPB)) {
@@ -178,7 +178,7 @@ namespace Vo.ProjectLibrary
         public virtual void Ok(
             params __Usual[] args
         ) {
-            if (Functions.Empty(oSelectedChangeList)) {
+            if (Functions.Empty(__Usual.op_Implicit(oSelectedChangeList))) {
                 global::Library.Functions.DebugOutput("ERROR - empty selected - should not happend...");
                 return;
             }

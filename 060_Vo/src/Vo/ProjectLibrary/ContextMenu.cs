@@ -95,7 +95,7 @@ namespace Vo.ProjectLibrary
             // item.
             oAction = new Action(new __Usual[] { (__Usual)nNewAID, (__Usual)133, (__Usual)0, (__Usual)"", (__Usual)nPermission, (__Usual)nGroupPermission, (__Usual)oHyperLabel });
 
-            oMenu.AppendItem((__Usual)oAction);
+            oMenu.AppendItem(__Usual.op_Implicit(oAction));
             if (lEnableItem)
             {
                 // The item was appended to oMenu, yet enabling is called on this instance.

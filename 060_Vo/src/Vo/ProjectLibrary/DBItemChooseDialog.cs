@@ -56,11 +56,11 @@ namespace Vo.ProjectLibrary
             for (int c = 1; c <= count; c += 1)
             {
                 LevelItem l = (LevelItem) __Usual.ToObject(a.__GetElement(c - 1));
-                if (Functions.Empty(l))
+                if (Functions.Empty(__Usual.op_Implicit(l)))
                 {
                     continue;
                 }
-                if (!Functions.IsInstanceOfUsual(l, "LEVELITEMDBITEMWRAPPER"))
+                if (!Functions.IsInstanceOfUsual(__Usual.op_Implicit(l), "LEVELITEMDBITEMWRAPPER"))
                 {
                     continue;
                 }
@@ -88,7 +88,7 @@ namespace Vo.ProjectLibrary
                     continue;
                 }
                 ListViewItem lvi = new ListViewItem();
-                lvi.SetValue(l, (__Usual) new __Symbol("VALUE"));
+                lvi.SetValue(__Usual.op_Implicit(l), (__Usual) new __Symbol("VALUE"));
                 lvi.SetText(l.Label, (__Usual) new __Symbol("VALUE"));
                 this.oChosenList.AddItem(lvi);
             }
@@ -127,11 +127,11 @@ namespace Vo.ProjectLibrary
             for (int c = (int) Functions.ALen(a); c >= 1; c -= 1)
             {
                 LevelItem l = (LevelItem) __Usual.ToObject(a.__GetElement(c - 1));
-                if (Functions.Empty(l))
+                if (Functions.Empty(__Usual.op_Implicit(l)))
                 {
                     continue;
                 }
-                if (!Functions.IsInstanceOfUsual(l, "LEVELITEMDBITEMWRAPPER"))
+                if (!Functions.IsInstanceOfUsual(__Usual.op_Implicit(l), "LEVELITEMDBITEMWRAPPER"))
                 {
                     continue;
                 }
@@ -155,7 +155,7 @@ namespace Vo.ProjectLibrary
                     continue;
                 }
                 ListViewItem lvi = new ListViewItem();
-                lvi.SetValue(l, (__Usual) new __Symbol("VALUE"));
+                lvi.SetValue(__Usual.op_Implicit(l), (__Usual) new __Symbol("VALUE"));
                 lvi.SetText(l.Label, (__Usual) new __Symbol("VALUE"));
                 this.oChosenList.AddItem(lvi);
             }
@@ -225,7 +225,7 @@ namespace Vo.ProjectLibrary
         /// </summary>
         public override unsafe void Add(LevelItem oLevelItem)
         {
-            if (!Functions.IsInstanceOfUsual(oLevelItem, "LEVELITEMDBITEMWRAPPER"))
+            if (!Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLevelItem), "LEVELITEMDBITEMWRAPPER"))
             {
                 return;
             }
@@ -236,7 +236,7 @@ namespace Vo.ProjectLibrary
             {
                 o = (LevelItemDBItemWrapper) oLevelItem;
                 this.aItems = new __Array(new __Usual[]
-                {o.DBItem});
+                {__Usual.op_Implicit(o.DBItem)});
                 this.EndDialog(1);
                 return;
             }
@@ -257,7 +257,7 @@ namespace Vo.ProjectLibrary
             }
             ListViewItem t;
             t = new ListViewItem();
-            t.SetValue(oLevelItem, (__Usual) new __Symbol("VALUE"));
+            t.SetValue(__Usual.op_Implicit(oLevelItem), (__Usual) new __Symbol("VALUE"));
             t.SetText(oLevelItem.Label, (__Usual) new __Symbol("VALUE"));
             // Column width -2 asks the list view to size column 0 to fit its header as well as its
             // content. This runs before the item is added, so the new label is not yet counted.
@@ -390,13 +390,13 @@ namespace Vo.ProjectLibrary
                 {
                     DBItemChooseDialogSearchListWindow o;
                     o = this.oSearchWindow.ListWindow;
-                    if (Functions.IsInstanceOfUsual(o.GetSelectedDBRecord(), "LEVELITEMDBITEMWRAPPER"))
+                    if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(o.GetSelectedDBRecord()), "LEVELITEMDBITEMWRAPPER"))
                     {
                         LevelItemDBItemWrapper n;
                         // GetSelectedDBRecord is called a second time here. The cast assumes it
                         // returns the same wrapper it returned for the check above.
                         n = (LevelItemDBItemWrapper) o.GetSelectedDBRecord();
-                        Functions.AAdd(this.aItems, n.DBItem);
+                        Functions.AAdd(this.aItems, __Usual.op_Implicit(n.DBItem));
                     }
                     else
                     {
@@ -414,7 +414,7 @@ namespace Vo.ProjectLibrary
                         {
                             LevelItemDBItemWrapper m;
                             m = (LevelItemDBItemWrapper) __Usual.ToObject(l.Value);
-                            Functions.AAdd(this.aItems, m.DBItem);
+                            Functions.AAdd(this.aItems, __Usual.op_Implicit(m.DBItem));
                         }
                         else
                         {
@@ -435,7 +435,7 @@ namespace Vo.ProjectLibrary
                     l = (ListViewItem) __Usual.ToObject(this.oChosenList.GetItemAttributes(c));
                     LevelItemDBItemWrapper o;
                     o = (LevelItemDBItemWrapper) __Usual.ToObject(l.GetValue((__Usual) new __Symbol("VALUE")));
-                    Functions.AAdd(this.aItems, o.DBItem);
+                    Functions.AAdd(this.aItems, __Usual.op_Implicit(o.DBItem));
                 }
             }
             this.EndDialog(1);

@@ -101,7 +101,7 @@ namespace Vo.ProjectLibrary
                 while (!((Torvoza.Galtenix.Library.CSQLQuery)oQuery).EOF)
                 {
                     Torvoza.Galtenix.Classes.DBItem item = oItemFactory.Create(oQuery, oProject);
-                    VulcanRTFuncs.Functions.AAdd(aListViewItems, item);
+                    VulcanRTFuncs.Functions.AAdd(aListViewItems, __Usual.op_Implicit(item));
                     ((Torvoza.Galtenix.Library.CSQLQuery)oQuery).Skip(1);
                 }
                 

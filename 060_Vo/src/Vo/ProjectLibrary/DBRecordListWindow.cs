@@ -85,7 +85,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 		__Symbol symMethod;
 		Vulcan.__Usual uParameter;
 
-		 if ( (VulcanRTFuncs.Functions.Empty( this.oListView )) || (VulcanRTFuncs.Functions.Empty( oItem ))  )
+		 if ( (VulcanRTFuncs.Functions.Empty( this.oListView )) || (VulcanRTFuncs.Functions.Empty( __Usual.op_Implicit(oItem) ))  )
 			{
 			uRet1 = "";
 			}
@@ -126,7 +126,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 				}
 			// An unknown array mode, or a sub-record access that returned nothing, leaves od empty
 			// and shows an empty string instead of failing.
-			if ( VulcanRTFuncs.Functions.Empty( od )  )
+			if ( VulcanRTFuncs.Functions.Empty( __Usual.op_Implicit(od) )  )
 				{
 				uRet1 = "";
 				}
@@ -142,10 +142,10 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 				else
 					{ // We have to call a method
 					if ( VulcanRTFuncs.Functions.IsMethod( od, symMethod )  )
-						udRet = VulcanRTFuncs.Functions.Send(od, symMethod, uParameter);
+						udRet = VulcanRTFuncs.Functions.Send(__Usual.op_Implicit(od), symMethod, uParameter);
 					else
 						{
-						global::Library.Functions.DebugOutput("WARNING No access: '" + VulcanRTFuncs.Functions.AsString( sName) + "' or no method: '" + VulcanRTFuncs.Functions.AsString( symMethod ) + "' IN " +  VulcanRTFuncs.Functions.AsString(od) );
+						global::Library.Functions.DebugOutput("WARNING No access: '" + VulcanRTFuncs.Functions.AsString( sName) + "' or no method: '" + VulcanRTFuncs.Functions.AsString( symMethod ) + "' IN " +  VulcanRTFuncs.Functions.AsString(__Usual.op_Implicit(od)) );
 						global::Library.Functions.DebugCallStack(); // Debug Output
 						// A missing access or method yields an empty cell and a debug trace rather
 						// than an exception, so one bad column does not stop the list from being
@@ -212,7 +212,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 				oGUIDrawer.Add(ccColumnName, oGUIContainer.bind( __Usual.op_Implicit(oGE), symTextVariable, VulcanRTFuncs.Functions.String2Symbol( (string) (this.aListViewColumFields[(int)((int)n-1)])) ) );
 				}
 			}
-		oDialog = new DynamicDrawerDBRecordDialog(__Usual.op_Implicit(this),  __Usual.op_Implicit(oGUIDrawer), __Usual.op_Implicit(oGUIContainer), oItem, this.cDialogCaption, Vulcan.__Usual._NIL, this.lGUIElementsDialogAsReadOnly  );
+		oDialog = new DynamicDrawerDBRecordDialog(__Usual.op_Implicit(this),  __Usual.op_Implicit(oGUIDrawer), __Usual.op_Implicit(oGUIContainer), __Usual.op_Implicit(oItem), this.cDialogCaption, Vulcan.__Usual._NIL, this.lGUIElementsDialogAsReadOnly  );
 		oDialog.Show(  );
 		if ( oDialog.Result == 1 )
 			{
@@ -321,7 +321,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 				}
 			else
 				{
-				VulcanRTFuncs.Functions.QOut("No access " + VulcanRTFuncs.Functions.AsString(this.cCheckBoxValueField) + " in " +  VulcanRTFuncs.Functions.AsString(oItem));
+				VulcanRTFuncs.Functions.QOut("No access " + VulcanRTFuncs.Functions.AsString(this.cCheckBoxValueField) + " in " +  VulcanRTFuncs.Functions.AsString(__Usual.op_Implicit(oItem)));
 				}
 			}
 		else
@@ -333,10 +333,10 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 		oColumn = (ListViewColumn) Vulcan.__Usual.ToObject(this.oListView.GetColumn(1));
 		// The first column also carries the record object itself, so sorting and selection can get
 		// back from a row to its DBRecord.
-		oLVI.SetValue(oItem, oColumn.NameSym );  // Will be needed e.g. for sorting.
+		oLVI.SetValue(__Usual.op_Implicit(oItem), oColumn.NameSym );  // Will be needed e.g. for sorting.
 		if (VulcanRTFuncs.Functions.IsMethod(this, "GETLISTITEMDESC"))
 			{
-			oLVI.SetValue(this.GetListItemDesc(oItem, oItem.Name), new __Symbol("ITEM") );
+			oLVI.SetValue(this.GetListItemDesc(__Usual.op_Implicit(oItem), oItem.Name), new __Symbol("ITEM") );
 			}
 	}
 [Vulcan.Internal.ClipperCallingConvention()]
@@ -481,7 +481,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 	{
 		DBRecord tRecord;
 		tRecord = this.GetSelectedDBRecord();
-		if ((!VulcanRTFuncs.Functions.Empty( tRecord ))) DoOpen( tRecord );
+		if ((!VulcanRTFuncs.Functions.Empty( __Usual.op_Implicit(tRecord) ))) DoOpen( tRecord );
 		return Vulcan.__Usual._NIL;
 	}
 	public virtual Vulcan.__Array ListViewColumFields
@@ -547,8 +547,8 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 	}
 	public override DBRecord Properties(DBRecord oItem)
 	{
-		if (VulcanRTFuncs.Functions.Empty( oItem ))	oItem = this.GetSelectedDBRecord(  );
-		if ( !VulcanRTFuncs.Functions.Empty( oItem )  )
+		if (VulcanRTFuncs.Functions.Empty( __Usual.op_Implicit(oItem) ))	oItem = this.GetSelectedDBRecord(  );
+		if ( !VulcanRTFuncs.Functions.Empty( __Usual.op_Implicit(oItem) )  )
 			{
 			// IsNew is read before the dialog runs, because saving inside the dialog can change
 			// it.
@@ -563,14 +563,14 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 				{
 				oItem = this.__PropertiesUsingArrays(oItem);
 				}
-			if (!VulcanRTFuncs.Functions.Empty( oItem  ))
+			if (!VulcanRTFuncs.Functions.Empty( __Usual.op_Implicit(oItem)  ))
 				{
 				// Only existing records send an UPDATE notice to the owner and refresh their row.
 				if ( !lAdd )
 					{
 					if ( VulcanRTFuncs.Functions.IsMethod(Vulcan.__Usual.ToObject(this.Owner), "NOTIFY" )  )
 						{
-						VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("UPDATE"), oItem);
+						VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("UPDATE"), __Usual.op_Implicit(oItem));
 						}
 					this._UpdateItem( oItem, new __Symbol("UPDATE") );
 					}

@@ -61,7 +61,7 @@ namespace Vo.ProjectLibrary
 
             // The record is added to aItems before _UpdateItem so that AScan there finds its row
             // number.
-            VulcanRTFuncs.Functions.AAdd(this.aItems, ((Vulcan.__Usual)(oDBRecord)));
+            VulcanRTFuncs.Functions.AAdd(this.aItems, (Vulcan.__Usual.op_Implicit((oDBRecord))));
             _UpdateItem(oDBRecord, new Vulcan.__Symbol("ADDAFTERSELECTED"));
         }
         
@@ -132,7 +132,7 @@ namespace Vo.ProjectLibrary
             uint nRowNo;
             bool lFoundViaVO;
             lFoundViaVO = false;
-            if (VulcanRTFuncs.Functions.Empty(oItem))
+            if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oItem)))
             {
                 return;
             }
@@ -202,7 +202,7 @@ namespace Vo.ProjectLibrary
                 {
                     // The row number passed to the builder is the record's 1-based position in
                     // aItems, or 0 if it is not in aItems.
-                    nRowNo = VulcanRTFuncs.Functions.AScan(this.aItems, ((Vulcan.__Usual)(oItem)));
+                    nRowNo = VulcanRTFuncs.Functions.AScan(this.aItems, (Vulcan.__Usual.op_Implicit((oItem))));
                     this._BuildListViewItem(oLVI, oItem, nRowNo);
                     if (lFoundViaVO)
                     {
@@ -331,7 +331,7 @@ namespace Vo.ProjectLibrary
             for (; (n <= nLen); n = (n + 1))
             {
                 Torvoza.Galtenix.Classes.DBRecord oItem = ((Torvoza.Galtenix.Classes.DBRecord)(Vulcan.__Usual.ToObject(VulcanRTFuncs.Functions.__InternalSend(aSelected.__GetElement(unchecked(((int)(n))) - 1), "GetValue", new Vulcan.__Usual[] { oCol.NameSym }))));
-                VulcanRTFuncs.Functions.AAdd(aReturn, ((Vulcan.__Usual)(oItem)));
+                VulcanRTFuncs.Functions.AAdd(aReturn, (Vulcan.__Usual.op_Implicit((oItem))));
             }
 
             return aReturn;
@@ -357,7 +357,7 @@ namespace Vo.ProjectLibrary
             // the record in the freed slot (0-based index nItemPosistion).
             VulcanRTFuncs.Functions.AAdd(this.aItems, __Usual._NIL);
             VulcanRTFuncs.Functions.AIns(this.aItems, (nItemPosistion + 1));
-            this.aItems.__SetElement(((Vulcan.__Usual)(oItem)), unchecked(((int)(nItemPosistion + 1))) - 1);
+            this.aItems.__SetElement((Vulcan.__Usual.op_Implicit((oItem))), unchecked(((int)(nItemPosistion + 1))) - 1);
         }
         
         public override void Add(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
@@ -368,7 +368,7 @@ namespace Vo.ProjectLibrary
                 });
             }
 
-            VulcanRTFuncs.Functions.AAdd(this.aItems, ((Vulcan.__Usual)(oDBRecord)));
+            VulcanRTFuncs.Functions.AAdd(this.aItems, (Vulcan.__Usual.op_Implicit((oDBRecord))));
             this._UpdateItem(oDBRecord, new Vulcan.__Symbol("ADD"));
         }
         
@@ -401,9 +401,9 @@ namespace Vo.ProjectLibrary
                         if (oLVI.Checked)
                         {
                             Torvoza.Galtenix.Classes.DBRecord oItem = ((Torvoza.Galtenix.Classes.DBRecord)(Vulcan.__Usual.ToObject(oLVI.GetValue(sCol))));
-                            if (!VulcanRTFuncs.Functions.Empty(oItem))
+                            if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oItem)))
                             {
-                                VulcanRTFuncs.Functions.AAdd(aTmp, ((Vulcan.__Usual)(oItem)));
+                                VulcanRTFuncs.Functions.AAdd(aTmp, (Vulcan.__Usual.op_Implicit((oItem))));
                             }
                         }
                     }
@@ -418,7 +418,7 @@ namespace Vo.ProjectLibrary
         /// </summary>
         public override bool Contains(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
         {
-            return VulcanRTFuncs.Functions.AScan(this.aItems, ((Vulcan.__Usual)(oDBRecord))) != 0;
+            return VulcanRTFuncs.Functions.AScan(this.aItems, (Vulcan.__Usual.op_Implicit((oDBRecord)))) != 0;
         }
         
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oItem", "cDefaultName" })]
@@ -446,7 +446,7 @@ namespace Vo.ProjectLibrary
                 });
             }
 
-            VulcanRTFuncs.Functions.AAdd(this.aItems, ((Vulcan.__Usual)(oDBRecord)));
+            VulcanRTFuncs.Functions.AAdd(this.aItems, (Vulcan.__Usual.op_Implicit((oDBRecord))));
             this._UpdateItem(oDBRecord, new Vulcan.__Symbol("ADDNOFOCUS"));
         }
         public override bool ContainsByTypeAndID(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
@@ -603,7 +603,7 @@ namespace Vo.ProjectLibrary
         {
             bool l = false;
             uint n;
-            n = VulcanRTFuncs.Functions.AScan(this.aItems, ((Vulcan.__Usual)(oDBRecord)));
+            n = VulcanRTFuncs.Functions.AScan(this.aItems, (Vulcan.__Usual.op_Implicit((oDBRecord))));
             if ((n != 0) == true)
             {
                 if (oDBRecord.IsNew)
@@ -629,7 +629,7 @@ namespace Vo.ProjectLibrary
                     // The owner is notified with UPDATE before the row is removed from the view.
                     if (VulcanRTFuncs.Functions.IsMethod(Vulcan.__Usual.ToObject(this.Owner), "NOTIFY"))
                     {
-                        VulcanRTFuncs.Functions.Send(this.Owner, new Vulcan.__Symbol("NOTIFY"), new Vulcan.__Symbol("UPDATE"), ((Vulcan.__Usual)(oDBRecord)));
+                        VulcanRTFuncs.Functions.Send(this.Owner, new Vulcan.__Symbol("NOTIFY"), new Vulcan.__Symbol("UPDATE"), (Vulcan.__Usual.op_Implicit((oDBRecord))));
                     }
 
                     this._UpdateItem(oDBRecord, new Vulcan.__Symbol("REMOVE"));
@@ -641,7 +641,7 @@ namespace Vo.ProjectLibrary
         
         public override void SelectDbRecord(Torvoza.Galtenix.Classes.DBRecord oItem)
         {
-            if (VulcanRTFuncs.Functions.Empty(oItem))
+            if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oItem)))
             {
                 return;
             }
@@ -692,7 +692,7 @@ namespace Vo.ProjectLibrary
         public override void UpdateCurrentItem(params Vulcan.__Usual[] a)
         {
             Torvoza.Galtenix.Classes.DBRecord oDBRecord = this.GetSelectedDBRecord();
-            if (VulcanRTFuncs.Functions.Empty(oDBRecord) == false)
+            if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oDBRecord)) == false)
             {
                 this._UpdateItem(oDBRecord, new Vulcan.__Symbol("UPDATE"));
             }

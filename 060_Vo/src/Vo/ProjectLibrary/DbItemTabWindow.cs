@@ -147,7 +147,7 @@ namespace Vo.ProjectLibrary
 					lForceReload = args[1];
 			}
 
-			base.oItem = (DBItem) oItem;
+			base.oItem = (DBItem)__Usual.ToObject(oItem);
 			if (!Functions.Empty(oTabControl)) {
 				if (Functions.IsInstanceOfUsual(oTabControl.CurrentPage, "DYNAMICFLAGWINDOW")) {
 					if (Functions.Empty(oFieldDataManager)) {
@@ -156,7 +156,7 @@ namespace Vo.ProjectLibrary
 						// The field data manager is only given the item again when it changed or a
 						// reload is forced.
 						if (oFieldDataManager.Item != base.oItem || (bool)lForceReload) {
-							oFieldDataManager.Item = (DBItem) oItem;
+							oFieldDataManager.Item = (DBItem)__Usual.ToObject(oItem);
 						}
 						if ((!((DynamicFlagWindow)oTabControl.CurrentPage).Load(oFieldDataManager, lForceReload))) {
 							return false;
@@ -167,7 +167,7 @@ namespace Vo.ProjectLibrary
 						return false;
 					}
 				} else if (Functions.IsInstanceOfUsual(oTabControl.CurrentPage, "FLATFLAGWINDOW")) {
-					if ((!((FlatFlagWindow)oTabControl.CurrentPage).LoadWithForced((DBItem) oItem, lForceReload))) {
+					if ((!((FlatFlagWindow)oTabControl.CurrentPage).LoadWithForced((DBItem)__Usual.ToObject(oItem), lForceReload))) {
 						return false;
 					}
 				} else if (!Functions.Empty(oTabControl.CurrentPage) && Functions.IsMethod(oTabControl.CurrentPage, "LOADFROMITEM")) {

@@ -64,7 +64,7 @@ namespace Vo.ProjectLibrary
 			string cKey = "";
 			string cSQLStmnt = "";
 
-			if (VulcanRTFuncs.Functions.Empty(oProject))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oProject)))
 			{
 				global::Library.Functions.DebugOutput("ERROR: Project must be set. Not building filter");
 				oUserViewElements.Clear();

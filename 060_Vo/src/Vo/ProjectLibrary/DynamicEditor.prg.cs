@@ -716,14 +716,14 @@ namespace Vo.ProjectLibrary {
 			}
 			cSql.Close();
 			VulcanVOGUIClasses.Functions.ApplicationExec(1);
-			this.olFieldWindow = new LogicalFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, oProject));
-			this.osdFieldWindow = new DescFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, oProject));
-			this.oNFieldWindow = new NumericFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, oProject), aDataEnumValue);
-			this.oDFieldWindow = new MultiLineFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, oProject));
-			this.oCFieldWindow = new TextFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, oProject));
-			this.oRFieldWindow = new RadioFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, oProject));
-			this.oBFieldWindow = new ButtonFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, oProject)); 
-			this.oPFieldWindow = new DateFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, oProject));
+			this.olFieldWindow = new LogicalFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, __Usual.op_Implicit(oProject)));
+			this.osdFieldWindow = new DescFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, __Usual.op_Implicit(oProject)));
+			this.oNFieldWindow = new NumericFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, __Usual.op_Implicit(oProject)), aDataEnumValue);
+			this.oDFieldWindow = new MultiLineFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, __Usual.op_Implicit(oProject)));
+			this.oCFieldWindow = new TextFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, __Usual.op_Implicit(oProject)));
+			this.oRFieldWindow = new RadioFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, __Usual.op_Implicit(oProject)));
+			this.oBFieldWindow = new ButtonFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, __Usual.op_Implicit(oProject))); 
+			this.oPFieldWindow = new DateFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, __Usual.op_Implicit(oProject)));
 			VulcanVOGUIClasses.Functions.ApplicationExec(1);
 			this.oTreeView = new Explorer_TreeView(this, 234, new Point(), new Dimension());
 			this.oTreeView.SetStyle(32);
@@ -763,7 +763,7 @@ namespace Vo.ProjectLibrary {
 				if(Functions.IsInstanceOfUsual(__Usual.op_Implicit(this.oCacheManager), "RFPCACHEMANAGER") || Functions.IsInstanceOfUsual(__Usual.op_Implicit(this.oCacheManager), "ARTICLECACHEMANAGER")) {
 					oProps.AlignGroupsToMaxLabel = true;
 				}
-				this.oPreviewWindow = new DynamicFlagWindow(__Usual.op_Implicit(this), oProject, __Usual.op_Implicit(oFlag), __Usual.op_Implicit(oProps));
+				this.oPreviewWindow = new DynamicFlagWindow(__Usual.op_Implicit(this), __Usual.op_Implicit(oProject), __Usual.op_Implicit(oFlag), __Usual.op_Implicit(oProps));
 				this.SetPaneClient(this.oPreviewWindow, 3);
 				this.oPreviewWindow.Show();
 				Functions.Send(this.oPreviewWindow, new __Symbol("DRAWCONTROLS"));

@@ -78,7 +78,7 @@ namespace Vo.ProjectLibrary
                         new __Usual[] { this.Owner, (__Usual)new __Symbol("NOTIFY"), (__Usual)new __Symbol("EDITED") });
                 }
                 bool flag3;
-                if (Empty(this.oFDM))
+                if (Empty(__Usual.op_Implicit(this.oFDM)))
                 {
                     flag3 = false;
                 }
@@ -88,7 +88,7 @@ namespace Vo.ProjectLibrary
                 }
                 if (((flag3 ? this.oFDM.MarkElements : false) ? !Empty(Vulcan.__Usual.op_Implicit(oGE)) : false))
                 {
-                    if (IsInstanceOfUsual((__Usual)oGE.DynamicFieldData, "DYNAMICDERIVEDFIELDDATACOMMON"))
+                    if (IsInstanceOfUsual(__Usual.op_Implicit(oGE.DynamicFieldData), "DYNAMICDERIVEDFIELDDATACOMMON"))
                     {
                         objectToTestObj = (DynamicDerivedFieldDataCommon)oGE.DynamicFieldData;
                         // Derived fields count as unchanged when the value equals StdValue or both
@@ -317,8 +317,8 @@ namespace Vo.ProjectLibrary
         public override unsafe
             bool Load(FieldDataManager oFieldDataManager, bool lForceReload)
         {
-            if ((Empty(this.oLoadedItem) ||
-                Empty(oFieldDataManager) ||
+            if ((Empty(__Usual.op_Implicit(this.oLoadedItem)) ||
+                Empty(__Usual.op_Implicit(oFieldDataManager)) ||
                 (this.oLoadedItem != oFieldDataManager.Item)) ||
                 lForceReload)
             {
@@ -326,7 +326,7 @@ namespace Vo.ProjectLibrary
                 {
                     return true;
                 }
-                if (Empty(oFieldDataManager))
+                if (Empty(__Usual.op_Implicit(oFieldDataManager)))
                 {
                     return false;
                 }
@@ -594,7 +594,7 @@ namespace Vo.ProjectLibrary
             if (this.lHasChanged)
             {
                 bool flag;
-                if (Empty(this.oFDM.Item))
+                if (Empty(__Usual.op_Implicit(this.oFDM.Item)))
                 {
                     flag = false;
                 }
@@ -709,7 +709,7 @@ namespace Vo.ProjectLibrary
             {
                 flag = true;
             }
-            else if (Empty(this.oFDM))
+            else if (Empty(__Usual.op_Implicit(this.oFDM)))
             {
                 global::Library.Functions.ErrorMsgBox("Save document", "DynamicFlagWindow:Save() - unable to save using empty field data manager.", (Window)this);
                 flag = false;

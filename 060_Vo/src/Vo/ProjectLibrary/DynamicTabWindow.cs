@@ -101,7 +101,7 @@ namespace Vo.ProjectLibrary
 
 			oTabDialog.EndDialog(1);
 
-			oTabDialog = new DynamicTabDialog(__Usual.op_Implicit(this), oProject);
+			oTabDialog = new DynamicTabDialog(__Usual.op_Implicit(this), __Usual.op_Implicit(oProject));
 			DrawDynamicTabDialog();
 			// Reloads without asking to save first, so pending edits are not prompted for during a
 			// redraw.

@@ -53,8 +53,8 @@ namespace Vo.ProjectLibrary
                     oLNo.IsMandatory = true;
                     oLName.IsMandatory = true;
                 }
-                AAdd(aLevelAttribs, oLNo);
-                AAdd(aLevelAttribs, oLName);
+                AAdd(aLevelAttribs, __Usual.op_Implicit(oLNo));
+                AAdd(aLevelAttribs, __Usual.op_Implicit(oLName));
                 AAdd(aCustomAttributes, oLNo);
                 AAdd(aCustomAttributes, oLName);
             }
@@ -115,12 +115,12 @@ namespace Vo.ProjectLibrary
             {
                 // Level attributes sit in No/Name pairs, so the No attribute of a level is at an
                 // even offset and its Name attribute is the next entry.
-                ImportAttribute oImportAttribHlcNo = aLevelAttribs[i - 1];
+                ImportAttribute oImportAttribHlcNo = (global::Torvoza.Galtenix.Classes.ImportAttribute)__Usual.ToObject(aLevelAttribs[i - 1]);
                 // Stop at the first skipped level
                 if (!oImportAttribHlcNo.IncludeInImport) break;
                 nLevel++;
                 //Peek next attrib in list which should match the current level (could be NG but NOT part of import)
-                ImportAttribute oImportAttribHlcName = aLevelAttribs[i + 1 - 1];
+                ImportAttribute oImportAttribHlcName = (global::Torvoza.Galtenix.Classes.ImportAttribute)__Usual.ToObject(aLevelAttribs[i + 1 - 1]);
                 cNo = FromExcelToString(aRowData[oImportAttribHlcNo.DataColInRow - 1]);
                 cName = oImportAttribHlcName.IncludeInImport ? FromExcelToString(aRowData[oImportAttribHlcName.DataColInRow - 1]) : "";
                 // Process HLC?
@@ -135,8 +135,8 @@ namespace Vo.ProjectLibrary
                     {
                         // aCurrentLevels is indexed by level, so the parent of level n is the
                         // level found or created for level n-1, possibly on an earlier row.
-                        oParentLevel = (LevelItem)aCurrentLevels[nLevel - 1 - 1];
-                        if (Empty(oParentLevel))
+                        oParentLevel = (LevelItem)__Usual.ToObject(aCurrentLevels[nLevel - 1 - 1]);
+                        if (Empty(__Usual.op_Implicit(oParentLevel)))
                         {
                             oLogger.LogErr("Unable to find all parent levels - aborting");
                             return false;
@@ -148,7 +148,7 @@ namespace Vo.ProjectLibrary
                     if (nChild > 0)
                     {
                         // Current level found as child of parent
-                        oLevel = (LevelItem)oParentLevel.Children[nChild - 1];
+                        oLevel = (LevelItem)__Usual.ToObject(oParentLevel.Children[nChild - 1]);
                     }
                     else
                     {
@@ -163,7 +163,7 @@ namespace Vo.ProjectLibrary
                             return true;
                         }
                         oLevel = (LevelItem)oLevelFactory.CreateChild(oParentLevel, oProject, 0);
-                        if (Empty(oLevel))
+                        if (Empty(__Usual.op_Implicit(oLevel)))
                         {
                             oLogger.LogErr("Unable to create level - aborting");
                             return false;
@@ -182,7 +182,7 @@ namespace Vo.ProjectLibrary
                         // duplicate.
                         oParentLevel.AppendChild(oLevel);
                     }
-                    aCurrentLevels[nLevel - 1] = oLevel;
+                    aCurrentLevels[nLevel - 1] = __Usual.op_Implicit(oLevel);
                     oCurrentLevel = oLevel;
                     oLastValidLevel = oLevel;
                 }
@@ -208,13 +208,13 @@ namespace Vo.ProjectLibrary
             uint nLen = ALen(aLevelAttribs);
             for (uint i = 1; i <= nLen; i++)
             {
-                ImportAttribute oAttrib = aLevelAttribs[i - 1];
+                ImportAttribute oAttrib = (global::Torvoza.Galtenix.Classes.ImportAttribute)__Usual.ToObject(aLevelAttribs[i - 1]);
                 // Excluded attributes are collected until an included one follows, at which point
                 // they form a gap and are all marked as errors. Excluded attributes at the end are
                 // allowed.
                 if (!oAttrib.IncludeInImport)
                 {
-                    AAdd(aTemp, oAttrib);
+                    AAdd(aTemp, __Usual.op_Implicit(oAttrib));
                 }
                 // Skipped attributes followed by an included one - mark errors
                 else if (!Empty(aTemp))
@@ -222,7 +222,7 @@ namespace Vo.ProjectLibrary
                     uint nTempLen = ALen(aTemp);
                     for (uint j = 1; j <= nTempLen; j++)
                     {
-                        oAttrib = aTemp[j - 1];
+                        oAttrib = (global::Torvoza.Galtenix.Classes.ImportAttribute)__Usual.ToObject(aTemp[j - 1]);
                         oAttrib.MarkError();
                     }
                     ok = false;

@@ -31,7 +31,7 @@ namespace Vo.ProjectLibrary
 
 		public override bool Load(FieldDataManager oFieldDataManager, bool lForceReload)
 		{
-			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oFieldDataManager, "FIELDDATAMANAGER"))
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oFieldDataManager), "FIELDDATAMANAGER"))
 			{
 				// oListWin only exists after DrawControls, so loading before then is skipped and
 				// reported as success.
@@ -41,7 +41,7 @@ namespace Vo.ProjectLibrary
 				return oListWin.Load(realParentItem, lForceReload);
 			}
 			else{
-				global::Library.Functions.DebugOutput("ERROR: Not a field data manager! " + VulcanRTFuncs.Functions.AsString(oFieldDataManager));
+				global::Library.Functions.DebugOutput("ERROR: Not a field data manager! " + VulcanRTFuncs.Functions.AsString(Vulcan.__Usual.op_Implicit(oFieldDataManager)));
 				return false;
 			}
 		}

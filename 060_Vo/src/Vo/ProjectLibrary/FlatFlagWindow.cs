@@ -82,7 +82,7 @@ namespace Vo.ProjectLibrary
 		public override bool LoadWithForced(Torvoza.Galtenix.Classes.DBItem oItem, bool lForceReload){
 			// Returns early only when the same item is already loaded and no reload is forced;
 			// otherwise Load runs without first asking to save.
-			if(( !Functions.Empty(oFieldDataManager) )&&( !Functions.Empty(oFieldDataManager.Item) )&&( oFieldDataManager.Item == oItem)&&( !lForceReload)){
+			if(( !Functions.Empty(__Usual.op_Implicit(oFieldDataManager)) )&&( !Functions.Empty(__Usual.op_Implicit(oFieldDataManager.Item)) )&&( oFieldDataManager.Item == oItem)&&( !lForceReload)){
 				return true;
 			}
 			return this.Load(oItem, false);
@@ -330,7 +330,7 @@ namespace Vo.ProjectLibrary
 				oHSW.Origin = new Point(10, nCanvasHeight);
 
 				// Add selectable tabs to heading context menu
-				oHSW.ContextMenu = new ContextMenu(aSubWinContextMenuAIDS, oProject, 2, 3);
+				oHSW.ContextMenu = new ContextMenu(aSubWinContextMenuAIDS, __Usual.op_Implicit(oProject), 2, 3);
 				Functions.Send(new __Usual[] { oHSW.ContextMenu, new __Symbol("ADDITEM"), Languages.Language.GetLang("LANG_EXPORT_TO_WORD"), new __Symbol("EXPORTALL2WORD"), 3, true });
 				Functions.Send(new __Usual[] { oHSW.ContextMenu, new __Symbol("ADDITEM"), Languages.Language.GetLang("LANG_EXPORT_TO_EXCEL"), new __Symbol("EXPORTALL2EXCEL"), 3, true });
 
@@ -342,7 +342,7 @@ namespace Vo.ProjectLibrary
 			uint nCacheCount = Functions.ALen(aFlagCaches);
 			for (nCache = 1; nCache <= nCacheCount; nCache++)
 			{
-				FlatFlagSubWindow oFFSW = new FlatFlagSubWindow(this, oProject, aFlagCaches.__GetElement((int)nCache - 1), __Usual.op_Implicit(oProps));
+				FlatFlagSubWindow oFFSW = new FlatFlagSubWindow(this, __Usual.op_Implicit(oProject), aFlagCaches.__GetElement((int)nCache - 1), __Usual.op_Implicit(oProps));
 				// Position is set before the panel is appended, so it equals its one-based index
 				// in aSubWindows, the heading included.
 				oFFSW.Position = (int)(Functions.ALen(aSubWindows) + 1);
@@ -403,7 +403,7 @@ namespace Vo.ProjectLibrary
 					oFFSW.ContextMenu = __Usual._NIL;
 				}
 
-				oFFSW.ContextMenu = new ContextMenu(aSubWinContextMenuAIDS, oProject, 2, 3);
+				oFFSW.ContextMenu = new ContextMenu(aSubWinContextMenuAIDS, __Usual.op_Implicit(oProject), 2, 3);
 				
 				// The separator is added only when the ID array has more than one entry, keeping
 				// it apart from the export items.
@@ -614,7 +614,7 @@ namespace Vo.ProjectLibrary
 			if ((lSavingFirst) && (!_QuerySave()))
 				return false;
 
-			if (Functions.Empty(oFieldDataManager))
+			if (Functions.Empty(__Usual.op_Implicit(oFieldDataManager)))
 			{
 				global::Library.Functions.DebugOutput("ERROR: Empty field data manager - aborting load");
 				return false;

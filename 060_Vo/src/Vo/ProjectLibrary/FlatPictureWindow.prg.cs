@@ -48,7 +48,7 @@ namespace Vo.ProjectLibrary
             // Only a valid image opens a full-size window. The window gets a copy, so closing it
             // leaves the panel's image alone.
             oTempImage = oImgControl.Image;
-            if (!VulcanRTFuncs.Functions.Empty((__Usual)oTempImage) && oTempImage.IsValid)
+            if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oTempImage)) && oTempImage.IsValid)
             {
                 oImage = new ImageWindow(oProject.ShellWindow, oTempImage.Copy(0));
                 oImage.Caption = this.Caption + " [" + Languages.Language.GetLang("LANG_PICTURE") + " " + VulcanRTFuncs.Functions.AsString(nSelectedImage) + "]";

@@ -403,7 +403,7 @@ namespace Vo.ProjectLibrary
         public virtual void Delete(params __Usual[] a)
         {
             lDeleted = true;
-            if (!Rt.Empty(oDynamicFieldData))
+            if (!Rt.Empty(__Usual.op_Implicit(oDynamicFieldData)))
             {
                 oDynamicFieldData.Delete();
             }
@@ -501,7 +501,7 @@ namespace Vo.ProjectLibrary
             {
                 return;
             }
-            if (Rt.Empty(oDynamicFieldData))
+            if (Rt.Empty(__Usual.op_Implicit(oDynamicFieldData)))
             {
                 oDynamicFieldData = oFieldDataManager.Create(oFieldCache);
             }
@@ -522,7 +522,7 @@ namespace Vo.ProjectLibrary
                 return;
             }
             DynamicFieldData oFD = oFieldDataManager.GetFieldVulcan(oFieldCache);
-            if (Rt.Empty(oFD))
+            if (Rt.Empty(__Usual.op_Implicit(oFD)))
             {
                 oFD = oFieldDataManager.Create(oFieldCache);
             }
@@ -624,7 +624,7 @@ namespace Vo.ProjectLibrary
             {
                 lValue = lIsAlwaysReadOnly;
             }
-            if (!Rt.Empty(oDynamicFieldData))
+            if (!Rt.Empty(__Usual.op_Implicit(oDynamicFieldData)))
             {
                 if (oDynamicFieldData.ReadOnly)
                 {
@@ -714,7 +714,7 @@ namespace Vo.ProjectLibrary
                 // Conversion only runs once the element is bound to field data, because the server
                 // encoding is read from that data's project connection; unbound elements return
                 // the trimmed raw text.
-                if (!Rt.Empty(oDynamicFieldData) &&
+                if (!Rt.Empty(__Usual.op_Implicit(oDynamicFieldData)) &&
                     ((ProjectBase)oDynamicFieldData.Project).Connection.ServerEncoding == "LATIN1")
                 {
                     string cText = (string)oCon.TextValue;

@@ -48,7 +48,7 @@ namespace Vo.ProjectLibrary
 		{
 			// Nothing is written when there is no record. The false result also stops Save from
 			// calling the record's own Save.
-			if (RTFunctions.Empty((__Usual)oItem))
+			if (RTFunctions.Empty(__Usual.op_Implicit(oItem)))
 			{
 				global::Library.Functions.DebugOutput((__Usual)"ERROR: Empty Self:Item. Returning without saving");
 				return false;
@@ -81,7 +81,7 @@ namespace Vo.ProjectLibrary
 				// The method bindings are written after the field bindings. If a setter and a
 				// field binding touch the same data, the setter's value is the one left on the
 				// record.
-				RTFunctions.Send(new __Usual[] { (__Usual)oItem, methodSymbol, methodParam, controlValue });
+				RTFunctions.Send(new __Usual[] { __Usual.op_Implicit(oItem), methodSymbol, methodParam, controlValue });
 			}
 
 			return true;
@@ -261,7 +261,7 @@ namespace Vo.ProjectLibrary
 				string controlProperty = (string)GetElement(aBindings, n, 1);
 				// With no record, every bound control is set to an empty string rather than left
 				// holding the previous record's value.
-				__Usual value = RTFunctions.Empty((__Usual)oItem)
+				__Usual value = RTFunctions.Empty(__Usual.op_Implicit(oItem))
 					? (__Usual)""
 					: RTFunctions.IVarGet(oItem, (string)GetElement(aBindings, n, 2));
 				RTFunctions.IVarPut(control, controlProperty, value);
@@ -272,7 +272,7 @@ namespace Vo.ProjectLibrary
 			{
 				object control = GetControl(aOnlyReadBindings, n);
 				string controlProperty = (string)GetElement(aOnlyReadBindings, n, 1);
-				__Usual value = RTFunctions.Empty((__Usual)oItem)
+				__Usual value = RTFunctions.Empty(__Usual.op_Implicit(oItem))
 					? (__Usual)""
 					: RTFunctions.IVarGet(oItem, (string)GetElement(aOnlyReadBindings, n, 2));
 				RTFunctions.IVarPut(control, controlProperty, value);
@@ -284,7 +284,7 @@ namespace Vo.ProjectLibrary
 				object control = GetControl(aMethodBindings, n);
 				string controlProperty = (string)GetElement(aMethodBindings, n, 1);
 				__Usual value;
-				if (RTFunctions.Empty((__Usual)oItem))
+				if (RTFunctions.Empty(__Usual.op_Implicit(oItem)))
 				{
 					value = (__Usual)"";
 				}
@@ -293,7 +293,7 @@ namespace Vo.ProjectLibrary
 					// The getter name is "get" plus the stored method base, called with the stored
 					// param, so a base of "Enter" reads getEnter(uParam).
 					__Usual methodSymbol = (__Usual)RTFunctions.String2Symbol((string)((__Usual)"get" + GetElement(aMethodBindings, n, 2)));
-					value = RTFunctions.Send(new __Usual[] { (__Usual)oItem, methodSymbol, GetElement(aMethodBindings, n, 3) });
+					value = RTFunctions.Send(new __Usual[] { __Usual.op_Implicit(oItem), methodSymbol, GetElement(aMethodBindings, n, 3) });
 				}
 				RTFunctions.IVarPut(control, controlProperty, value);
 			}
@@ -304,14 +304,14 @@ namespace Vo.ProjectLibrary
 				object control = GetControl(aMethodReadOnlyBindings, n);
 				string controlProperty = (string)GetElement(aMethodReadOnlyBindings, n, 1);
 				__Usual value;
-				if (RTFunctions.Empty((__Usual)oItem))
+				if (RTFunctions.Empty(__Usual.op_Implicit(oItem)))
 				{
 					value = (__Usual)"";
 				}
 				else
 				{
 					__Usual methodSymbol = (__Usual)RTFunctions.String2Symbol((string)((__Usual)"get" + GetElement(aMethodReadOnlyBindings, n, 2)));
-					value = RTFunctions.Send(new __Usual[] { (__Usual)oItem, methodSymbol, GetElement(aMethodReadOnlyBindings, n, 3) });
+					value = RTFunctions.Send(new __Usual[] { __Usual.op_Implicit(oItem), methodSymbol, GetElement(aMethodReadOnlyBindings, n, 3) });
 				}
 				RTFunctions.IVarPut(control, controlProperty, value);
 			}
@@ -319,7 +319,7 @@ namespace Vo.ProjectLibrary
 
 		public virtual void ReLoadProperty(__Symbol sItemProperty)
 		{
-			ReLoadPropertyFromItem((__Usual)oItem, (__Usual)sItemProperty);
+			ReLoadPropertyFromItem(__Usual.op_Implicit(oItem), (__Usual)sItemProperty);
 		}
 
 		[ClipperCallingConvention(new string[] { "oItem", "sItemProperty" })]

@@ -54,14 +54,14 @@ namespace Vo.ProjectLibrary
             cSubtitle = "";
 
             oItem = oFieldDataManager.Item;
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual((__Usual)oItem, "ROOMLEVEL"))
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oItem), "ROOMLEVEL"))
             {
                 oRoomLevel = (RoomLevel)oItem;
                 // For a RoomLevel the subtitle is "FullNo - Name". For a top item it is the name
                 // only. Any other item gets an empty subtitle.
                 cSubtitle = oRoomLevel.FullNo + " - " + ((DBRecord)oRoomLevel).Name;
             }
-            else if (VulcanRTFuncs.Functions.IsInstanceOfUsual((__Usual)oItem, "ROOMLEVELTOPITEM"))
+            else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oItem), "ROOMLEVELTOPITEM"))
             {
                 cSubtitle = ((DBRecord)oItem).Name;
             }

@@ -51,7 +51,7 @@ namespace Vo.ProjectLibrary
             // One root factory is shared by all levels; GetFactoryForExpandingItem repoints its
             // parent before each expansion.
             oItemFactory = oRootFactory;
-            aBuildFactories = new __Array(new __Usual[] { oItemFactory });
+            aBuildFactories = new __Array(new __Usual[] { __Usual.op_Implicit(oItemFactory) });
             oRootFactory.ParentLevelItem = oLvlItem;
 
             // Wenn es schon Inhalte gibt, löschen. Siehe SWA dieselbe Thematik.

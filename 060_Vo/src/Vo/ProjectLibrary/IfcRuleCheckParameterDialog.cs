@@ -195,7 +195,7 @@ namespace Vo.ProjectLibrary
             if (!Empty(__Usual.op_Implicit(oResult)))
             {
         
-                Usual oElement =new IfcRoot((int)Val((string)oResult.oObject), "", oProject );
+                Usual oElement =__Usual.op_Implicit(new IfcRoot((int)Val((string)oResult.oObject), "", oProject ));
                 IVarPut(Usual.ToObject(oElement), "Guid", oResult.cObjectGUID);
                 oPropertyWin.FillByIfcObject((IfcRoot)Usual.ToObject(oElement));
             }

@@ -35,7 +35,7 @@ namespace Vo.ProjectLibrary
 			{
 				// A new dialog is built on each selection and put in pane 2, taking the place of
 				// the previous one there.
-				oParameterWindow = new IfcRuleCheckParameterDialog(__Usual.op_Implicit(this), oProject, oTreeItem.Value, __Usual.op_Implicit(oResultWin));
+				oParameterWindow = new IfcRuleCheckParameterDialog(__Usual.op_Implicit(this), __Usual.op_Implicit(oProject), oTreeItem.Value, __Usual.op_Implicit(oResultWin));
 				SetPaneClient(oParameterWindow, 2);
 				oParameterWindow.Show();
 			}

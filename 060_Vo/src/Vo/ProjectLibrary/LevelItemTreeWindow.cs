@@ -38,7 +38,7 @@ namespace Vo.ProjectLibrary
         public override bool _AddLevelItem(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
         {
             bool result;
-            if (Empty(oTreeView) || Empty(oLevelItem))
+            if (Empty(oTreeView) || Empty(__Usual.op_Implicit(oLevelItem)))
             {
                 Functions.DebugOutput("Unable to add item. Empty treeview or levelitem");
                 result = false;
@@ -54,7 +54,7 @@ namespace Vo.ProjectLibrary
                 }
                 TreeViewItem oTVI = new TreeViewItem();
                 oTVI.NameSym = String2Symbol(oLevelItem.StrId);
-                oTVI.Value = oLevelItem;
+                oTVI.Value = __Usual.op_Implicit(oLevelItem);
                 oTVI.TextValue = oLevelItem.Label;
                 oTVI.ImageIndex = oLevelItem.TreeImageIndex;
                 oTVI.SelectedImageIndex = oLevelItem.TreeSelectedImageIndex;
@@ -65,13 +65,13 @@ namespace Vo.ProjectLibrary
                 (oTreeView.AddItem(PreAdd(oTVI, oLevelItem), oTVI)) == false
                 )
                 {
-                    Functions.DebugOutput("ERROR", "Unable TO add item TO treeview" + oLevelItem.Label + " (sym: " + oLevelItem.StrId + ", TO: " + oLevelItem.ParentStrId + " OBJECT: " + AsString(oLevelItem) + ")");
+                    Functions.DebugOutput("ERROR", "Unable TO add item TO treeview" + oLevelItem.Label + " (sym: " + oLevelItem.StrId + ", TO: " + oLevelItem.ParentStrId + " OBJECT: " + AsString(__Usual.op_Implicit(oLevelItem)) + ")");
                     result = false;
                     return result;
                 }
                 // aAddedLevelItems is the registry that parent lookups and ClearAllBold scan, so
                 // only items that actually reached the tree are recorded.
-                AAdd(aAddedLevelItems, oLevelItem);
+                AAdd(aAddedLevelItems, __Usual.op_Implicit(oLevelItem));
                 PostAdd(oTVI);
                 result = true;
             }
@@ -81,10 +81,10 @@ namespace Vo.ProjectLibrary
         public override void _DeleteLevelItem(Vulcan.VO.TreeViewItem oTVI)
         {
             int nPos;
-            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)(oTVI.Value);
+            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((oTVI.Value));
             // AScan returns a 1-based position, or 0 when the item is not in the registry. When it
             // returns 0, the node is still deleted from the tree.
-            nPos = (int) AScan(aAddedLevelItems, oLevelItem);
+            nPos = (int) AScan(aAddedLevelItems, __Usual.op_Implicit(oLevelItem));
             if (nPos > 0)
             {
                 Functions.ARemove(aAddedLevelItems, nPos);
@@ -95,12 +95,12 @@ namespace Vo.ProjectLibrary
 
         public override void Add(int nType)
         {
-            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)(IVarGet(__Usual.ToObject(oTreeView.GetSelectedItem()), "Value"));
-            if (Empty(oLevelItem))
+            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((IVarGet(__Usual.ToObject(oTreeView.GetSelectedItem()), "Value")));
+            if (Empty(__Usual.op_Implicit(oLevelItem)))
             {
                 return;
             }
-            Torvoza.Galtenix.Classes.LevelItem oNewLevelItem = oLevelItem.Factory.CreateChild(oLevelItem, oProject, nType);
+            Torvoza.Galtenix.Classes.LevelItem oNewLevelItem = oLevelItem.Factory.CreateChild(__Usual.op_Implicit(oLevelItem), __Usual.op_Implicit(oProject), nType);
             if (_AddLevelItem(oNewLevelItem))
             {
                 oLevelItem.AppendChild(oNewLevelItem);
@@ -116,7 +116,7 @@ namespace Vo.ProjectLibrary
         {
             TreeViewItem oTVI = new TreeViewItem();
             oTVI.NameSym = String2Symbol(oTopLevelItem.StrId);
-            oTVI.Value = oTopLevelItem;
+            oTVI.Value = __Usual.op_Implicit(oTopLevelItem);
             oTVI.TextValue = oTopLevelItem.Label;
             oTVI.ImageIndex = oTopLevelItem.TreeImageIndex;
             oTVI.SelectedImageIndex = oTopLevelItem.TreeSelectedImageIndex;
@@ -125,7 +125,7 @@ namespace Vo.ProjectLibrary
             // The top item hangs under the ROOT symbol and is shown in bold. Its add result is not
             // checked, and it is always recorded in aAddedLevelItems.
             oTreeView.AddItem(new __Symbol("ROOT"), oTVI);
-            AAdd(aAddedLevelItems, oTopLevelItem);
+            AAdd(aAddedLevelItems, __Usual.op_Implicit(oTopLevelItem));
             return;
         }
 
@@ -178,7 +178,7 @@ namespace Vo.ProjectLibrary
             {
                 ASize(aParams, ALen(aParams) + 1);
                 AIns(aParams, 1);
-                if ((Empty(oFactory.Project)) == true)
+                if ((Empty(__Usual.op_Implicit(oFactory.Project))) == true)
                 {
                     aParams.__SetElement(((ProjectBase)(oProject)).Number, 0);
                 }
@@ -249,7 +249,7 @@ namespace Vo.ProjectLibrary
                     if (nIdx != 0)
                     {
                         // yes
-                        oParentItem = (Torvoza.Galtenix.Classes.LevelItem)(aAddedLevelItems.__GetElement((int)nIdx - 1));
+                        oParentItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((aAddedLevelItems.__GetElement((int)nIdx - 1)));
                     }
                 }
                 if (oParentItem != null)
@@ -257,7 +257,7 @@ namespace Vo.ProjectLibrary
                     oParentItem.AppendChild(oLevelItem);
                 }
                 // Pool for levelitems without parent(s)
-                AAdd(aRestLevelItems, oLevelItem);
+                AAdd(aRestLevelItems, __Usual.op_Implicit(oLevelItem));
             }
             // Try to build parent structure (max. 10 iterations)
             uint nLen2 = 1;
@@ -273,7 +273,7 @@ namespace Vo.ProjectLibrary
                 // parent waits for the next pass.
                 for (uint i = 1; i <= nLen; i++)
                 {
-                    Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)(aRestLevelItems.__GetElement((int)i - 1));
+                    Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((aRestLevelItems.__GetElement((int)i - 1)));
                     if (AScan(aAddedLevelItems, new ParentStrIdCodeblock(oLevelItem)) != 0)
                     {
                         _AddLevelItem(oLevelItem); // this will find the parent
@@ -300,22 +300,22 @@ namespace Vo.ProjectLibrary
 
         public override void AddInline(  params Vulcan.__Usual[] a)
         {
-            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)(IVarGet(__Usual.ToObject(oTreeView.GetSelectedItem()), "Value"));
-            if (Empty(oLevelItem))
+            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((IVarGet(__Usual.ToObject(oTreeView.GetSelectedItem()), "Value")));
+            if (Empty(__Usual.op_Implicit(oLevelItem)))
             {
                 return;
             }
             Torvoza.Galtenix.Classes.LevelItemFactory oFactory = oLevelItem.Factory;
-            if (Empty(oFactory))
+            if (Empty(__Usual.op_Implicit(oFactory)))
             {
                 return;
             }
-            Torvoza.Galtenix.Classes.LevelItem oLINew = oFactory.CreateChild(oLevelItem, oProject, 0);
-            if (Empty(oLINew))
+            Torvoza.Galtenix.Classes.LevelItem oLINew = oFactory.CreateChild(__Usual.op_Implicit(oLevelItem), __Usual.op_Implicit(oProject), 0);
+            if (Empty(__Usual.op_Implicit(oLINew)))
             {
                 return;
             }
-            if (Empty(oLINew.Parent))
+            if (Empty(__Usual.op_Implicit(oLINew.Parent)))
             {
                 oLevelItem.AppendChild(oLINew);
             }
@@ -347,12 +347,12 @@ namespace Vo.ProjectLibrary
                 cParent = oLevelItem.ParentStrId;
                 // A parent set by the caller is kept as it is. Otherwise the item is linked to the
                 // data object of the tree node named by ParentStrId.
-                if (Empty(oLevelItem.Parent))
+                if (Empty(__Usual.op_Implicit(oLevelItem.Parent)))
                 {
                     oTVI = (TreeViewItem)(oTreeView.GetItemAttributes(String2Symbol(cParent)));
                     if (!(Empty(oTVI)))
                     {
-                        Torvoza.Galtenix.Classes.LevelItem oPrevParent = (Torvoza.Galtenix.Classes.LevelItem)(oTVI.Value);
+                        Torvoza.Galtenix.Classes.LevelItem oPrevParent = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((oTVI.Value));
                         oPrevParent.AppendChild(oLevelItem);
                     }
                     else
@@ -381,7 +381,7 @@ namespace Vo.ProjectLibrary
             // turn.
             for (int i = 1; i <= ALen(oLevelItem.Children); i++)
             {
-                AddLevelItemWithChilds((Torvoza.Galtenix.Classes.LevelItem)(oLevelItem.Children.__GetElement(i - 1)));
+                AddLevelItemWithChilds((Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((oLevelItem.Children.__GetElement(i - 1))));
             }
             return;
         }
@@ -395,7 +395,7 @@ namespace Vo.ProjectLibrary
             _AddTopItem(oTopLevelItem);
             for (int i = 1; i <= ALen(oTopLevelItem.Children); i++)
             {
-                AddLevelItemWithChilds((Torvoza.Galtenix.Classes.LevelItem)(oTopLevelItem.Children.__GetElement(i - 1)));
+                AddLevelItemWithChilds((Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((oTopLevelItem.Children.__GetElement(i - 1))));
             }
             oTreeView.Expand(String2Symbol(oTopLevelItem.StrId));
             return;
@@ -407,7 +407,7 @@ namespace Vo.ProjectLibrary
         /// </summary>
         public override void BuildTreeView()
         {
-            if (Empty(oTopLevelItem))
+            if (Empty(__Usual.op_Implicit(oTopLevelItem)))
             {
                 Functions.DebugOutput("TopLevelItem must be set before calling BuildTreeView()");
                 return;
@@ -417,11 +417,11 @@ namespace Vo.ProjectLibrary
             uint nLen = ALen(aBuildFactories);
             for (uint i = 1; i <= nLen; i++)
             {
-                oFactory = (Torvoza.Galtenix.Classes.LevelItemFactory)(aBuildFactories.__GetElement((int)i - 1));
+                oFactory = (Torvoza.Galtenix.Classes.LevelItemFactory)__Usual.ToObject((aBuildFactories.__GetElement((int)i - 1)));
                 if (!(_BuildLevelItems(oFactory)))
                 {
                     Functions.ErrorMsgBox("", "Unable to build treeview", this);
-                    Functions.DebugOutput("Unable to build treeview, _BuildLevelItems() failed for factory: " + AsString(oFactory));
+                    Functions.DebugOutput("Unable to build treeview, _BuildLevelItems() failed for factory: " + AsString(__Usual.op_Implicit(oFactory)));
                     return;
                 }
             }
@@ -445,7 +445,7 @@ namespace Vo.ProjectLibrary
             uint nLen = ALen(aAddedLevelItems);
             for (uint i = 1; i <= nLen; i++)
             {
-                Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)(aAddedLevelItems.__GetElement((int)i - 1));
+                Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((aAddedLevelItems.__GetElement((int)i - 1)));
                 SetStrIdBold(oLevelItem.StrId, false, false);
             }
             return;
@@ -472,7 +472,7 @@ namespace Vo.ProjectLibrary
                 return;
             }
             TreeViewItem oTVIParent;
-            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)(oTVI.Value);
+            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((oTVI.Value));
             oTVIParent = (TreeViewItem)(oTreeView.GetParentItem(oTVI.NameSym));
             // The node is removed only when Remove on the data object reports success. The parent
             // node is read before the deletion because the node itself goes away.
@@ -493,7 +493,7 @@ namespace Vo.ProjectLibrary
                 return;
             }
             TreeViewItem oTVIParent;
-            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)(oTVI.Value);
+            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((oTVI.Value));
             oTVIParent = (TreeViewItem)(oTreeView.GetParentItem(oTVI.NameSym));
             if ((Functions.YesNoWarningBox(Languages.Language.GetLang("LANG_DELETE") + " " + Lower(oLevelItem.TypeText), 
 	Languages.Language.GetLang("LANG_CONFIRM_DELETE2") + " " + Lower(oLevelItem.TypeText) + ": " + oLevelItem.Label, this)) == true)
@@ -563,8 +563,8 @@ namespace Vo.ProjectLibrary
             }
             if (!(Empty(oTVI)))
             {
-                Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)(oTVI.Value);
-                if (!(Empty(oLevelItem)))
+                Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((oTVI.Value));
+                if (!(Empty(__Usual.op_Implicit(oLevelItem))))
                 {
                     oTVI.TextValue = oLevelItem.Label;
                     // Both image indexes are set from TreeImageIndex here, unlike UpdateLevelItem,
@@ -581,7 +581,7 @@ namespace Vo.ProjectLibrary
         {
             int nID; 
             Torvoza.Galtenix.Classes.LevelItem oLevelItem = GetSelectedLevelItem();
-            if (!(Empty(oLevelItem)))
+            if (!(Empty(__Usual.op_Implicit(oLevelItem))))
             {
                 nID = oLevelItem.ID;
             }
@@ -602,7 +602,7 @@ namespace Vo.ProjectLibrary
             }
             else
             {
-                Torvoza.Galtenix.Classes.LevelItem oLevelItem = (LevelItem)(GetSelectedItem()).Value;
+                Torvoza.Galtenix.Classes.LevelItem oLevelItem = (LevelItem)__Usual.ToObject((GetSelectedItem()).Value);
                 __functionResult = (oLevelItem );
             }
             return __functionResult;
@@ -647,7 +647,7 @@ namespace Vo.ProjectLibrary
                 oM = (DynamicMenu)(IVarGet(__Usual.ToObject(oME), "Menu"));
                 oM.ClearMenu();
                 Torvoza.Galtenix.Classes.LevelItem oLevelItem = GetSelectedLevelItem();
-                if (!(Empty(oLevelItem)))
+                if (!(Empty(__Usual.op_Implicit(oLevelItem))))
                 {
                     oM.BuildMenu(oLevelItem.ContextMenuAIDs);
                 }
@@ -723,7 +723,7 @@ namespace Vo.ProjectLibrary
                     __functionResult = __Usual._NIL;
                     return __functionResult;
                 }
-                Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)(oTVI.Value);
+                Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((oTVI.Value));
                 string cOldName = oLevelItem.Name;
                 // An empty edit text leaves the name unchanged but still saves. If the save fails,
                 // the old name is restored and editing reopens, so the user can correct the text.
@@ -736,7 +736,7 @@ namespace Vo.ProjectLibrary
                     // ok, update tree
                     oTVI.TextValue = oLevelItem.Label;
                     oTreeView.SetItemAttributes(oTVI);
-                    this.LevelItemUpdated(oLevelItem);
+                    this.LevelItemUpdated(__Usual.op_Implicit(oLevelItem));
                 }
                 else
                 {
@@ -788,8 +788,8 @@ namespace Vo.ProjectLibrary
                 __functionResult = __Usual._NIL;
                 return __functionResult;
             }
-            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (LevelItem)(oTVI.Value);
-            if (Empty(oLevelItem))
+            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (LevelItem)__Usual.ToObject((oTVI.Value));
+            if (Empty(__Usual.op_Implicit(oLevelItem)))
             {
                 __functionResult = __Usual._NIL;
                 return __functionResult;
@@ -832,14 +832,14 @@ namespace Vo.ProjectLibrary
 
         public override void UpdateLevelItem(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
         {
-            if (Empty(oLevelItem))
+            if (Empty(__Usual.op_Implicit(oLevelItem)))
             {
                 return;
             }
             TreeViewItem oTVI = (TreeViewItem)(oTreeView.GetItemAttributes(String2Symbol(oLevelItem.StrId)));
             if (Empty(oTVI))
             {
-                Functions.DebugOutput("ERROR: unable to get tree view item for object ", oLevelItem, " sym ", oLevelItem.StrId);
+                Functions.DebugOutput("ERROR: unable to get tree view item for object ", __Usual.op_Implicit(oLevelItem), " sym ", oLevelItem.StrId);
                 return;
             }
             // get ID of parentsymbol from parent item

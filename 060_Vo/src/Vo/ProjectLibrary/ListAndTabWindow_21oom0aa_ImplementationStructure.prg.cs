@@ -35,7 +35,7 @@ namespace Vo.ProjectLibrary
         {
             SetEditSingleView(true);
             base.Add(oDBRecord);
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual((__Usual)oDBRecord, "DBITEM"))
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oDBRecord), "DBITEM"))
             {
                 DBItem oDBItem;
                 oDBItem = (DBItem)oDBRecord;
@@ -92,7 +92,7 @@ namespace Vo.ProjectLibrary
                 if (oListView.ItemCount == (__Usual)0)
                 {
                     SetEditSingleView(true);
-                    oTabWindow.Load((__Usual)(DBRecord)null, (__Usual)true);
+                    oTabWindow.Load(__Usual.op_Implicit((DBRecord)null), (__Usual)true);
                 }
             }
         }
@@ -126,7 +126,7 @@ namespace Vo.ProjectLibrary
                 SetEditSingleView(true);
                 if (oItem != null || Empty)
                 {
-                    oTabWindow.Load((__Usual)oItem, (__Usual)false);
+                    oTabWindow.Load(__Usual.op_Implicit(oItem), (__Usual)false);
                 }
 
                 global::Library.Functions.ShowNormalCursor();

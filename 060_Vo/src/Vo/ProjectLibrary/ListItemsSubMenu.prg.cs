@@ -61,7 +61,7 @@ namespace Vo.ProjectLibrary
                 // Every item sends LISTWINDOWNEXTITEM and uses the item name as both caption and
                 // description.
                 Torvoza.Galtenix.Classes.Action oAction = new Torvoza.Galtenix.Classes.Action(nAID, 132, 0, "", nPermission, nPermissionGroup, new Vulcan.VO.HyperLabel(new __Symbol("LISTWINDOWNEXTITEM"), oItemDesc.Name, __Usual._NIL, oItemDesc.Name)) ;
-                AppendItem(oAction) ;
+                AppendItem(__Usual.op_Implicit(oAction)) ;
                 AAdd(aItemIDs, nAID) ;
             }
         }

@@ -33,7 +33,7 @@ namespace Vo.ProjectLibrary
 			}
 			set
 			{
-				oChangeListCB.Value = value;
+				oChangeListCB.Value = Vulcan.__Usual.op_Implicit(value);
 			}
 		}
 
@@ -99,7 +99,7 @@ namespace Vo.ProjectLibrary
 					// saved.
 					if (oLogRecord.Editable)
 					{
-						RT.AAdd(aRecords, oLogRecord);
+						RT.AAdd(aRecords, Vulcan.__Usual.op_Implicit(oLogRecord));
 					}
 				}
 				aLogRecords = aRecords;

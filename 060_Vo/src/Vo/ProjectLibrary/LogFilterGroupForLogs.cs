@@ -159,7 +159,7 @@ namespace Vo.ProjectLibrary
                 for (i = 1; i <= n; i++)
                 {
                     oLog = (LogRecordManager)Vulcan.__Usual.ToObject(aLogs.__GetElement((int)i - 1));
-                    AAdd(aVals, new Vulcan.__Array(new Vulcan.__Usual[] { oLog.LogName, oLog }));
+                    AAdd(aVals, new Vulcan.__Array(new Vulcan.__Usual[] { oLog.LogName, Vulcan.__Usual.op_Implicit(oLog) }));
                 }
 
                 oLogTypeCB = new GUIElementComboBox(aVals, 4, Vulcan.__Usual._NIL, Vulcan.__Usual._NIL, false);
@@ -194,18 +194,18 @@ namespace Vo.ProjectLibrary
                     cLogViewSubType = "";
                 }
 
-                if (Empty((object)oLogRecord))
+                if (Empty(Vulcan.__Usual.op_Implicit((object)oLogRecord)))
                 {
                     oLogTypeCB.DefaultVal = Language.GetLang("LANG_ANY");
                 }
                 else
                 {
-                    oLogTypeCB.DefaultVal = oLogRecord;
+                    oLogTypeCB.DefaultVal = Vulcan.__Usual.op_Implicit(oLogRecord);
                 }
 
                 ShowWaitCursor();
 
-                if (!Empty((object)oLogRecord))
+                if (!Empty(Vulcan.__Usual.op_Implicit((object)oLogRecord)))
                 {
                     // Each entry after "Any" is {text, value}. The value is {action}, {action,
                     // field} or a FlagCache. The filter properties tell the kinds apart by array

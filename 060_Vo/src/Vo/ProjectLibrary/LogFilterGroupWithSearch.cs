@@ -47,14 +47,14 @@ namespace Vo.ProjectLibrary
 		public virtual void AdvancedSearch(Window oOwner)
 		{
 			SearchViewWindowResult advancedSearch;
-			if (Functions.Empty(this.oManager))
+			if (Functions.Empty(__Usual.op_Implicit(this.oManager)))
 			{
 				global::Library.Functions.DebugOutput(new __Usual[] { "ERROR: all subclasses must set manager in order to use advanced search!" });
 			}
 			else
 			{
 				advancedSearch = this.oManager.GetAdvancedSearch(new __Usual[0]);
-				if (!Functions.Empty(advancedSearch))
+				if (!Functions.Empty(__Usual.op_Implicit(advancedSearch)))
 				{
 					this.SetAdvancedSearch(advancedSearch);
 				}
@@ -95,7 +95,7 @@ namespace Vo.ProjectLibrary
 
 		public override void GetRestriction(SearchViewWindowResult oRestriction)
 		{
-			if (!Functions.Empty(this.oSearchRestriction))
+			if (!Functions.Empty(__Usual.op_Implicit(this.oSearchRestriction)))
 			{
 				oRestriction.AddExistingQueryPart(this.oSearchRestriction);
 			}

@@ -41,7 +41,7 @@ namespace Vo.ProjectLibrary
 			RT.AAdd(aCreateSearch, new LogRecordManagerArticleData(oProject));
 			_BuildLogFilterDialog(aCreateSearch, oLimitToArticle, "", true, false, oProject.ArticleManager,
 				Language.GetLang("LANG_SEARCH_ARTICLES"), false, false);
-			ContextMenu oContextMenu = new ContextMenu(new __Array(new __Usual[] { 1320 }), oProject, 888, 888);
+			ContextMenu oContextMenu = new ContextMenu(new __Array(new __Usual[] { 1320 }), __Usual.op_Implicit(oProject), 888, 888);
 			oContextMenu.AddItem(Language.GetLang("LANG_REVERT_TO_OLD_VALUE"), new __Symbol("RESTOREOLDVALUE"), 888, true);
 			oListView.ContextMenu = oContextMenu;
 		}
@@ -52,7 +52,7 @@ namespace Vo.ProjectLibrary
 			_AddLogColumns(false);
 			Caption = Language.GetLang("LANG_LOG") + " - " + Language.GetLang("LANG_PURCHASE");
 			_BuildLogFilterDialog(new __Array(new __Usual[] { new LogRecordManagerSimplePurchaseOccurrence(oProject) }), oLimitToObject, "", false, false, null, "", true, true);
-			oListView.ContextMenu = new ContextMenu(new __Array(new __Usual[0]), oProject, 888, 888);
+			oListView.ContextMenu = new ContextMenu(new __Array(new __Usual[0]), __Usual.op_Implicit(oProject), 888, 888);
 		}
 
 		public virtual bool WindowClosed
@@ -91,7 +91,7 @@ namespace Vo.ProjectLibrary
 			AddSimpleColumnCON(Language.GetLang("LANG_ACTION"), new __Symbol("ACTION"), 15);
 			_AddLogColumns(lUseChangeList);
 			_BuildLogFilterDialog(aLogs, oLimitToObject, cLogViewSubType, lUseChangeList, true, null, "", true, false);
-			oListView.ContextMenu = new ContextMenu(new __Array(new __Usual[0]), oProject, 888, 888);
+			oListView.ContextMenu = new ContextMenu(new __Array(new __Usual[0]), __Usual.op_Implicit(oProject), 888, 888);
 		}
 
 		/// <summary>
@@ -139,7 +139,7 @@ namespace Vo.ProjectLibrary
 					if (oLog.LimitToObject(oLimitToObject, oLoadWithSearch, lLogManagerLimited))
 					{
 						lLogManagerLimited = true;
-						RT.AAdd(aLogsLimited, oLog);
+						RT.AAdd(aLogsLimited, __Usual.op_Implicit(oLog));
 					}
 				}
 			}
@@ -148,7 +148,7 @@ namespace Vo.ProjectLibrary
 				aLogsLimited = aLogs;
 			}
 
-			if (!RT.Empty(__Usual.op_Implicit(oLimitToObject)) || !RT.Empty(oManager))
+			if (!RT.Empty(__Usual.op_Implicit(oLimitToObject)) || !RT.Empty(__Usual.op_Implicit(oManager)))
 			{
 				oSearchGroup = new LogFilterGroupWithSearch(oProject, oManager, cSearchBorder, lOnlyClearSearchButton, lFixedSearch);
 				RT.AAdd(aFilterGroups, __Usual.op_Implicit(oSearchGroup));
@@ -158,13 +158,13 @@ namespace Vo.ProjectLibrary
 			// including the search group built above.
 			if (RT.ALen(aLogsLimited) > 0)
 			{
-				oFilterGroupForLogs = new LogFilterGroupForLogs(oProject, aLogsLimited, cLogViewSubType);
+				oFilterGroupForLogs = new LogFilterGroupForLogs(__Usual.op_Implicit(oProject), aLogsLimited, cLogViewSubType);
 				RT.AAdd(aFilterGroups, __Usual.op_Implicit(oFilterGroupForLogs));
-				RT.AAdd(aFilterGroups, new LogFilterGroupDate(oProject));
+				RT.AAdd(aFilterGroups, new LogFilterGroupDate(__Usual.op_Implicit(oProject)));
 
 				if (lUseChangeList)
 				{
-					RT.AAdd(aFilterGroups, new LogFilterGroupChangelist(oProject));
+					RT.AAdd(aFilterGroups, new LogFilterGroupChangelist(__Usual.op_Implicit(oProject)));
 				}
 
 				LogFilterGroupLogData logFilterGroupLogData = new LogFilterGroupLogData(oProject);
@@ -384,7 +384,7 @@ namespace Vo.ProjectLibrary
 
 					// When the article has no field data and the logged old value is empty, the
 					// field already matches the old state, so nothing is created or saved.
-					if (RT.Empty(oFieldData))
+					if (RT.Empty(__Usual.op_Implicit(oFieldData)))
 					{
 						if (RT.Empty(__Usual.op_Implicit(oRevertData.OldData)))
 						{
@@ -410,7 +410,7 @@ namespace Vo.ProjectLibrary
 					}
 
 					// set field data to old data
-					oFieldData.Value = oRevertData.OldData;
+					oFieldData.Value = __Usual.op_Implicit(oRevertData.OldData);
 
 					// save the data
 					SaveResult saveResult = oAFieldManager.SaveOptimized();
@@ -487,7 +487,7 @@ namespace Vo.ProjectLibrary
 			_BuildLogFilterDialog(aCreateSearches, oLimitToRoom, cLogViewSubType, true, false, oProject.RoomManager,
 				Language.GetLang("LANG_SEARCH_ROOMS"), false, false);
 
-			oListView.ContextMenu = new ContextMenu(new __Array(new __Usual[] { 1320 }), oProject, 888, 888);
+			oListView.ContextMenu = new ContextMenu(new __Array(new __Usual[] { 1320 }), __Usual.op_Implicit(oProject), 888, 888);
 		}
 
 		/// <summary>
@@ -499,7 +499,7 @@ namespace Vo.ProjectLibrary
 
 		public override void DoOpen(DBRecord oItem)
 		{
-			if (RT.Empty(oItem))
+			if (RT.Empty(__Usual.op_Implicit(oItem)))
 			{
 				oItem = GetSelectedDBRecord();
 			}
@@ -530,7 +530,7 @@ namespace Vo.ProjectLibrary
 			SetFocus();
 		}
 
-		public virtual IntPtr GetHandle()
+		public virtual unsafe IntPtr GetHandle()
 		{
 			return (IntPtr)Handle();
 		}

@@ -359,7 +359,7 @@ namespace Vo.ProjectLibrary{
 			lv4.SetItemAttributes(pars3);
 			// FILLDATASAVINGFIRST is sent by name, so the window only needs to answer that
 			// message. The cursor is restored on every path.
-			VulcanRTFuncs.Functions.Send(this.oWin,(__Usual)new __Symbol("FILLDATASAVINGFIRST"),dbr);
+			VulcanRTFuncs.Functions.Send(this.oWin,(__Usual)new __Symbol("FILLDATASAVINGFIRST"),__Usual.op_Implicit(dbr));
 			global::Library.Functions.ShowNormalCursor();
 		}
 	}
@@ -414,7 +414,7 @@ namespace Vo.ProjectLibrary{
 			__Usual[] pars2 = new __Usual[1];
 			pars2[0] = lvi;
 			lv3.SetItemAttributes(pars2);
-			VulcanRTFuncs.Functions.Send(this.oWin,(__Usual)new __Symbol("FILLDATASAVINGFIRST"),dbr);
+			VulcanRTFuncs.Functions.Send(this.oWin,(__Usual)new __Symbol("FILLDATASAVINGFIRST"),__Usual.op_Implicit(dbr));
 			global::Library.Functions.ShowNormalCursor();
 		}
 	}

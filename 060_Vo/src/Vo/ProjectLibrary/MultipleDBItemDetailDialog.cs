@@ -722,7 +722,7 @@ namespace Vo.ProjectLibrary
 
 					{
 
-						uValue = Send(oItem, String2Symbol((string)((__Usual)"get" + aGUIElementBindings.__GetElement(new int[] { (int)i - 1, 3 }))), aGUIElementBindings.__GetElement(new int[] { (int)i - 1, 4 }));
+						uValue = Send(__Usual.op_Implicit(oItem), String2Symbol((string)((__Usual)"get" + aGUIElementBindings.__GetElement(new int[] { (int)i - 1, 3 }))), aGUIElementBindings.__GetElement(new int[] { (int)i - 1, 4 }));
 
 					}
 
@@ -822,7 +822,7 @@ namespace Vo.ProjectLibrary
 
 							oItem = (DBItem)__Usual.ToObject(aItems.__GetElement((int)j - 1));
 
-							uOriginalValue = Send(oItem, String2Symbol((string)((__Usual)"get" + aElements.__GetElement(new int[] { (int)i - 1, 3 }))), aElements.__GetElement(new int[] { (int)i - 1, 4 }));
+							uOriginalValue = Send(__Usual.op_Implicit(oItem), String2Symbol((string)((__Usual)"get" + aElements.__GetElement(new int[] { (int)i - 1, 3 }))), aElements.__GetElement(new int[] { (int)i - 1, 4 }));
 
 							if (!(uValue == uOriginalValue))
 
@@ -1029,7 +1029,7 @@ namespace Vo.ProjectLibrary
 
 				lWithCheckBoxes = false;
 
-				this._DrawControlsOnLoad(new __Array(new __Usual[] { oItem }));
+				this._DrawControlsOnLoad(new __Array(new __Usual[] { __Usual.op_Implicit(oItem) }));
 
 			}
 
@@ -1242,7 +1242,7 @@ namespace Vo.ProjectLibrary
 
 										// Method bindings call "set" plus the base name, passing
 										// the stored parameter and then the value.
-										Send(oItem, String2Symbol((string)((__Usual)"set" + aGUIElementBindings.__GetElement(new int[] { (int)i - 1, 3 }))), aGUIElementBindings.__GetElement(new int[] { (int)i - 1, 4 }), uVal);
+										Send(__Usual.op_Implicit(oItem), String2Symbol((string)((__Usual)"set" + aGUIElementBindings.__GetElement(new int[] { (int)i - 1, 3 }))), aGUIElementBindings.__GetElement(new int[] { (int)i - 1, 4 }), uVal);
 
 									}
 
@@ -1282,7 +1282,7 @@ namespace Vo.ProjectLibrary
 
 						{
 
-							Send(Owner, new __Symbol("NOTIFY"), new __Symbol("SAVE"), oItem);
+							Send(Owner, new __Symbol("NOTIFY"), new __Symbol("SAVE"), __Usual.op_Implicit(oItem));
 
 						}
 

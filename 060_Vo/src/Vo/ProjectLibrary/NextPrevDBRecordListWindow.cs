@@ -28,7 +28,7 @@ namespace Vo.ProjectLibrary
 				_DropDownToolBar oToolBar = new _DropDownToolBar((__Usual)(object)oProject, (__Usual)888);
 				((_ToolBar)oToolBar).AppendItem((__Usual)1092);
 				((_ToolBar)oToolBar).AppendItem((__Usual)1091);
-				ToolBar = (__Usual)(object)oToolBar;
+				ToolBar = (global::Vulcan.VO.ToolBar)__Usual.ToObject((__Usual)(object)oToolBar);
 			}
 			oItem = new ListItemsMenu((__Usual)(object)oProject, (__Usual)nGroupRight);
 			oItem.SubMenu.NextItems = false;
@@ -94,7 +94,7 @@ namespace Vo.ProjectLibrary
 
 		public virtual void EnableAccelerators(params __Usual[] args)
 		{
-			Accelerator = (__Usual)(object)new _Accelerator((__Usual)8);
+			Accelerator = (global::Vulcan.VO.Accelerator)__Usual.ToObject((__Usual)(object)new _Accelerator((__Usual)8));
 		}
 
 		#region Programmer Methods

@@ -184,14 +184,14 @@ namespace Vo.ProjectLibrary
                     }
                     else if (IsMethod(dynwinTemp, "LOADFROMITEM")) 
                     {
-                        if (!Send(dynwinTemp, new __Symbol("LOADFROMITEM"), oItem, false)) 
+                        if (!Send(dynwinTemp, new __Symbol("LOADFROMITEM"), __Usual.op_Implicit(oItem), false)) 
                         {
                             continue ;
                         }
                     }
                     else if (IsMethod(dynwinTemp, "LOAD")) 
                     {
-                        if (!Send(dynwinTemp, new __Symbol("LOAD"), oItem, false)) 
+                        if (!Send(dynwinTemp, new __Symbol("LOAD"), __Usual.op_Implicit(oItem), false)) 
                         {
                             continue ;
                         }

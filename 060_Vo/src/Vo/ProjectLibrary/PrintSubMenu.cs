@@ -24,9 +24,9 @@ namespace Vo.ProjectLibrary
             int nId;
             nId = this._NextMenuId;
             oHyperLabel = new global::Vo.Library.HyperLabelWithCargo(new __Symbol("NA"), cLabel, cLabel, cLabel);
-            oHyperLabel.Cargo = oReport;
+            oHyperLabel.Cargo = __Usual.op_Implicit(oReport);
             oAction = new global::Torvoza.Galtenix.Classes.Action(nId, 133, 0, "", 3, this.nPermissionGroup, oHyperLabel);
-            this.AppendItem(oAction);
+            this.AppendItem(__Usual.op_Implicit(oAction));
             this.EnableItem(nId);
             // Registering with a second menu is optional; an empty menu argument skips it.
             if (!global::VulcanRTFuncs.Functions.Empty(oMenuToRegister))

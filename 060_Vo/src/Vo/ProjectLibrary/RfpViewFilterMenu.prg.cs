@@ -57,7 +57,7 @@ namespace Vo.ProjectLibrary
                 // window's view type.
                 oHl.Cargo = IVarGet(oFilter, "Name");
                 oAction = new Torvoza.Galtenix.Classes.Action(nId, 132, 0, "", 3, 2, oHl);
-                AppendItem(oAction);
+                AppendItem(__Usual.op_Implicit(oAction));
                 EnableItem(nId);
             
                 // With no cache filter on the window, no item is checked.

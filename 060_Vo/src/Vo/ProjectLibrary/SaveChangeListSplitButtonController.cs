@@ -30,7 +30,7 @@ namespace Vo.ProjectLibrary
 
             // The objects of the session change list cares about are done when
             // the button is destroyed.
-            if (VulcanRTFuncs.Functions.Empty((__Usual)oProject))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oProject)))
             {
                 return;
             }

@@ -32,7 +32,7 @@ namespace Vo.ProjectLibrary
         /// </summary>
         public override void _EnableDisableItem(global::Torvoza.Galtenix.Classes.Action oAction)
         {
-            if (global::VulcanRTFuncs.Functions.Empty(oAction))
+            if (global::VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oAction)))
             {
                 return;
             }
@@ -60,11 +60,11 @@ namespace Vo.ProjectLibrary
         {
             // Without a project or change list manager this returns before base.Destroy, so the
             // base teardown is not run in that case.
-            if (global::VulcanRTFuncs.Functions.Empty(this.oProject))
+            if (global::VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oProject)))
             {
                 return __Usual._NIL;
             }
-            if (global::VulcanRTFuncs.Functions.Empty(this.oProject.ChangeListManager))
+            if (global::VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oProject.ChangeListManager)))
             {
                 return __Usual._NIL;
             }
@@ -83,19 +83,19 @@ namespace Vo.ProjectLibrary
             cCaption = "";
             // An action is chosen only if its symbol matches and the matching action exists; any
             // other case leaves oAction null.
-            if (symAction == new __Symbol("BUTTONSAVE") && !global::VulcanRTFuncs.Functions.Empty(this.oSaveNormalAction))
+            if (symAction == new __Symbol("BUTTONSAVE") && !global::VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oSaveNormalAction)))
             {
                 cCaption = global::Languages.Language.GetLang("LANG_SAVE");
                 oAction = this.oSaveNormalAction;
             }
-            else if (symAction == new __Symbol("BUTTONSAVECHANGELIST") && !global::VulcanRTFuncs.Functions.Empty(this.oSaveChangeListAction))
+            else if (symAction == new __Symbol("BUTTONSAVECHANGELIST") && !global::VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oSaveChangeListAction)))
             {
                 // The change list save differs from the plain save only by the "(*)" suffix, e.g.
                 // "Save (*)".
                 cCaption = global::Languages.Language.GetLang("LANG_SAVE") + " " + "(*)";
                 oAction = this.oSaveChangeListAction;
             }
-            else if (symAction == new __Symbol("BUTTONSAVENOTE") && !global::VulcanRTFuncs.Functions.Empty(this.oSaveNoteAction))
+            else if (symAction == new __Symbol("BUTTONSAVENOTE") && !global::VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oSaveNoteAction)))
             {
                 cCaption = global::Languages.Language.GetLang("LANG_SAVE");
                 oAction = this.oSaveNoteAction;
@@ -103,7 +103,7 @@ namespace Vo.ProjectLibrary
             // The default is overwritten even when no action matched, so an unknown symbol clears
             // the current default and returns false.
             this.oDefaultAction = oAction;
-            if (global::VulcanRTFuncs.Functions.Empty(oAction))
+            if (global::VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oAction)))
             {
                 return false;
             }
@@ -165,7 +165,7 @@ namespace Vo.ProjectLibrary
         {
             // With no default action this returns a symbol built from null, not the default's
             // name.
-            if (global::VulcanRTFuncs.Functions.Empty(this.oDefaultAction))
+            if (global::VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oDefaultAction)))
             {
                 return new __Symbol((string) null);
             }

@@ -39,7 +39,7 @@ namespace Vo.ProjectLibrary
                 oSearch = (global::Torvoza.Galtenix.Classes.SearchViewWindowResult) __Usual.ToObject(aSearches.__GetElement(checked((int)nItem - 1)));
                 // Each saved search becomes an item carrying the search object as cargo, labelled
                 // with its record name.
-                oAction = ((global::Vo.ProjectLibrary.ContextMenu) this).AddItemWithCargo(((global::Torvoza.Galtenix.Classes.DBRecord)oSearch).Name, new __Symbol("SAVEDSEARCH"), 3, true, oSearch);
+                oAction = ((global::Vo.ProjectLibrary.ContextMenu) this).AddItemWithCargo(((global::Torvoza.Galtenix.Classes.DBRecord)oSearch).Name, new __Symbol("SAVEDSEARCH"), 3, true, __Usual.op_Implicit(oSearch));
                 // Each item is registered with the companion menu and its id kept, so the next
                 // build can delete it.
                 this.oMenuToRegisterWith.RegisterItem(oAction.AID, oAction.HyperLabel);

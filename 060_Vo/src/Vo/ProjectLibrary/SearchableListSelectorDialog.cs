@@ -60,7 +60,7 @@ namespace Vo.ProjectLibrary
         public virtual int GetSelectedId(params __Usual[] args)
         {
             // GetSelectedId()
-            return VulcanRTFuncs.Functions.Empty((__Usual)oNewItem) ? (!VulcanRTFuncs.Functions.Empty((__Usual)GetSelectedItem) ? (int)VulcanRTFuncs.Functions.Val((string)GetSelectedItem.GetText((__Usual)symIdCol)) : 0) : oNewItem.ID;
+            return VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oNewItem)) ? (!VulcanRTFuncs.Functions.Empty((__Usual)GetSelectedItem) ? (int)VulcanRTFuncs.Functions.Val((string)GetSelectedItem.GetText((__Usual)symIdCol)) : 0) : oNewItem.ID;
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace Vo.ProjectLibrary
         public virtual string GetSelectedName(params __Usual[] args)
         {
             // GetSelectedName()
-            return VulcanRTFuncs.Functions.Empty((__Usual)oNewItem) ? (!VulcanRTFuncs.Functions.Empty((__Usual)GetSelectedItem) ? (string)GetSelectedItem.GetText((__Usual)new __Symbol("NAME")) : "") : oNewItem.Name;
+            return VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oNewItem)) ? (!VulcanRTFuncs.Functions.Empty((__Usual)GetSelectedItem) ? (string)GetSelectedItem.GetText((__Usual)new __Symbol("NAME")) : "") : oNewItem.Name;
         }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace Vo.ProjectLibrary
         public override __Array GetSelectedValues(__Symbol sField)
         {
             // GetSelectedValues(sField)
-            return VulcanRTFuncs.Functions.Empty((__Usual)oNewItem) ? base.GetSelectedValues(sField) : (sField == symIdCol ? new __Array(new __Usual[] { (__Usual)AsString((__Usual)oNewItem.ID) }) : (sField == new __Symbol("NAME") ? new __Array(new __Usual[] { (__Usual)oNewItem.Name }) : base.GetSelectedValues(sField)));
+            return VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oNewItem)) ? base.GetSelectedValues(sField) : (sField == symIdCol ? new __Array(new __Usual[] { (__Usual)AsString((__Usual)oNewItem.ID) }) : (sField == new __Symbol("NAME") ? new __Array(new __Usual[] { (__Usual)oNewItem.Name }) : base.GetSelectedValues(sField)));
         }
 
         /// <summary>

@@ -20,8 +20,8 @@ namespace Vo.ProjectLibrary
         public override void New(params __Usual[] args)
         {
             // New()
-            Torvoza.Galtenix.Classes.Supplier oItem = new Torvoza.Galtenix.Classes.Supplier((__Usual)oProject);
-            SimpleSupplierDialog oDialog = new SimpleSupplierDialog(Owner, (__Usual)oProject, (__Usual)oItem, (__Usual)true);
+            Torvoza.Galtenix.Classes.Supplier oItem = new Torvoza.Galtenix.Classes.Supplier(__Usual.op_Implicit(oProject));
+            SimpleSupplierDialog oDialog = new SimpleSupplierDialog(Owner, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oItem), (__Usual)true);
             oDialog.Caption = (__Usual)Languages.Language.GetLang("LANG_NEW");
             oDialog.Load(oItem, true);
             oDialog.Show((__Usual)3);

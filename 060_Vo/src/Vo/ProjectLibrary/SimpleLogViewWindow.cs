@@ -36,7 +36,7 @@ public class SimpleLogViewWindow : DBItemDetailWindow
 		string cWhereClause = "";
 
 		DBItem oItem2 = (DBItem)oItem;
-		if (!VulcanRTFuncs.Functions.Empty(oItem))
+		if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
 		{
 			oItem2.GetLastChanged(new __Usual[0]);
 		}
@@ -47,7 +47,7 @@ public class SimpleLogViewWindow : DBItemDetailWindow
 		}
 
 		// With no record the list is cleared and no query runs.
-		if (VulcanRTFuncs.Functions.Empty(oItem))
+		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
 		{
 			oLogWin.Items = new __Array(new __Usual[0]);
 			return true;

@@ -133,7 +133,7 @@ namespace Vo.ProjectLibrary
                 oDropDownButton.Show();
 
                 // Create the context menu of dropdown button
-                oContextMenu = new ContextMenu(new __Array(new __Usual[0]), oProject, 888, 888);
+                oContextMenu = new ContextMenu(new __Array(new __Usual[0]), __Usual.op_Implicit(oProject), 888, 888);
                 for (i = 1; i <= dCurrentOption; i += 1)
                 {
                     oContextMenu.AddItem((string)aButtonOptions.__GetElement(new int[] { i - 1, 1 }), (__Symbol)aButtonOptions.__GetElement(new int[] { i - 1, 0 }), 888, true);

@@ -25,7 +25,7 @@ namespace Vo.ProjectLibrary
 		{
 			Vo.Library.SQLQuery oQuery;
 
-			if (VulcanRTFuncs.Functions.Empty((__Usual)oSupplier))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSupplier)))
 			{
 				return false;
 			}

@@ -32,7 +32,7 @@ namespace Vo.ProjectLibrary
 				return;
 			}
 			oNewItem = (Torvoza.Galtenix.Classes.SupplierContact)(object)Properties(oNewItem);
-			if (!VulcanRTFuncs.Functions.Empty((__Usual)oNewItem))
+			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oNewItem)))
 			{
 				base.Add(oNewItem);
 			}
@@ -67,7 +67,7 @@ namespace Vo.ProjectLibrary
         /// </summary>
         public override bool Load(Torvoza.Galtenix.Classes.Supplier oSupplier, bool lForceReload)
 		{
-			if (VulcanRTFuncs.Functions.Empty((__Usual)oSupplier))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSupplier)))
 			{
 				return false;
 			}

@@ -38,7 +38,7 @@ namespace Vo.ProjectLibrary
             oItem = (Torvoza.Galtenix.Classes.Supplier)__Usual.ToObject(uItem);
             // With no supplier, the tabs are disabled and made read-only and the heading is
             // cleared.
-            if (VulcanRTFuncs.Functions.Empty((__Usual)oItem))
+            if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
             {
                 oTabControl.Disable();
                 SetReadOnly(true);

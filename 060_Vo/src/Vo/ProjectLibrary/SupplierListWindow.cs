@@ -33,7 +33,7 @@ namespace Vo.ProjectLibrary
                 // When the list becomes empty after a delete, the owner is told to load a null
                 // supplier so that the detail view is cleared.
                 if (Empty)
-                    VulcanRTFuncs.Functions.Send(Owner, (__Usual)new __Symbol("LOAD"), (__Usual)(Torvoza.Galtenix.Classes.Supplier)null);
+                    VulcanRTFuncs.Functions.Send(Owner, (__Usual)new __Symbol("LOAD"), __Usual.op_Implicit((Torvoza.Galtenix.Classes.Supplier)null));
             }
         }
 
@@ -74,8 +74,8 @@ namespace Vo.ProjectLibrary
                 Torvoza.Galtenix.Classes.Supplier oSupplier = (Torvoza.Galtenix.Classes.Supplier)(object)GetSelectedDBRecord();
                 // A null supplier is sent only when the list is empty, so a selection change that
                 // leaves nothing selected does not clear the details.
-                if (!VulcanRTFuncs.Functions.Empty((__Usual)oSupplier) || Empty)
-                    VulcanRTFuncs.Functions.Send(Owner, (__Usual)new __Symbol("LOAD"), (__Usual)oSupplier);
+                if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSupplier)) || Empty)
+                    VulcanRTFuncs.Functions.Send(Owner, (__Usual)new __Symbol("LOAD"), __Usual.op_Implicit(oSupplier));
             }
             result = __Usual._NIL;
             return result;

@@ -28,7 +28,7 @@ namespace Vo.ProjectLibrary
                 global::Library.Functions.InformationBox(Languages.Language.GetLang("LANG_CONTACT"), Languages.Language.GetLang("LANG_SAVE_SUPPLIER_FIRST"), (Window)this);
                 return;
             }
-            TenderGroupTreeDialog oTreeDialog = new SupplierTenderGroupTreeDialog(__Usual.op_Implicit(this), (__Usual)oProject);
+            TenderGroupTreeDialog oTreeDialog = new SupplierTenderGroupTreeDialog(__Usual.op_Implicit(this), __Usual.op_Implicit(oProject));
             oTreeDialog.Checkboxes(true);
             oTreeDialog.Show((__Usual)3);
             __Array aLevels = oTreeDialog.SelectedLevels;
@@ -39,7 +39,7 @@ namespace Vo.ProjectLibrary
                 for (uint i = 1U; i <= upb1; i++)
                 {
                     Torvoza.Galtenix.Classes.TenderGroup oLevel = (Torvoza.Galtenix.Classes.TenderGroup)__Usual.ToObject(aLevels.__GetElement((int)i - 1));
-                    if (!VulcanRTFuncs.Functions.Empty((__Usual)oLevel))
+                    if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oLevel)))
                     {
                         Torvoza.Galtenix.Classes.TenderGroupSupplierRelation oRelation;
 
@@ -51,7 +51,7 @@ namespace Vo.ProjectLibrary
                             for (uint j = 1U; j <= ALen(oLevel.Children); j++)
                                 if (IsInstanceOf(__Usual.ToObject(oLevel.Children.__GetElement((int)j - 1)), "TENDERGROUP"))
                                 {
-                                    oRelation = new Torvoza.Galtenix.Classes.TenderGroupSupplierRelation(oLevel.Children.__GetElement((int)j - 1), (__Usual)oSupplier);
+                                    oRelation = new Torvoza.Galtenix.Classes.TenderGroupSupplierRelation(oLevel.Children.__GetElement((int)j - 1), __Usual.op_Implicit(oSupplier));
                                     // A contact person is set only when the supplier has contacts.
                                     if (ALen(oSupplier.Contacts) != 0U)
                                         SetContactPerson(oRelation);
@@ -62,7 +62,7 @@ namespace Vo.ProjectLibrary
                         }
                         else if (oLevel.Type == 2)
                         {
-                            oRelation = new Torvoza.Galtenix.Classes.TenderGroupSupplierRelation((__Usual)oLevel, (__Usual)oSupplier);
+                            oRelation = new Torvoza.Galtenix.Classes.TenderGroupSupplierRelation(__Usual.op_Implicit(oLevel), __Usual.op_Implicit(oSupplier));
                             if (ALen(oSupplier.Contacts) != 0U)
                                 SetContactPerson(oRelation);
                             if (oRelation.Save())
@@ -108,7 +108,7 @@ namespace Vo.ProjectLibrary
 
             // A null relation deletes the current selection through base.Delete and always reports
             // true.
-            if (!VulcanRTFuncs.Functions.Empty((__Usual)oRelation))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRelation)))
             {
                 result = base.Remove(oRelation);
                 return result;

@@ -33,7 +33,7 @@ namespace Vo.ProjectLibrary
 		{
 			if (oProject.User.TenderRights > Domain.PermissionLevel.ReadOnly)
 			{
-				var oTGSR = (TenderGroupSupplierRelation)__Usual.ToObject(this.GetSelectedDBRecord());
+				var oTGSR = (TenderGroupSupplierRelation)__Usual.ToObject(__Usual.op_Implicit(this.GetSelectedDBRecord()));
 				if (oTGSR != null)
 				{
 					SetContactPerson(oTGSR);

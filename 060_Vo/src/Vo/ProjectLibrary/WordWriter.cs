@@ -44,7 +44,7 @@ namespace Vo.ProjectLibrary
         bool lSomethingWritten = false;
         // Without a word wrapper nothing can be written, so the user is told and the method
         // returns before any output.
-        if (VulcanRTFuncs.Functions.Empty((__Usual)oWW))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oWW)))
         {
             new ErrorBox(new __Usual[] {__Usual._NIL, ((__Usual)"Unable to write to word - empty writer")}).Show(new __Usual[0]);
             return;

@@ -69,7 +69,7 @@ namespace Vo.ProjectLibrary
             nAID = ++global::Library.Functions.MenuIDCounter;
 
             oAction = new Action(new __Usual[] { (__Usual)nAID, (__Usual)132, (__Usual)0, (__Usual)"", (__Usual)nPermission, (__Usual)nPermissionGroup, (__Usual)oHyperLabel });
-            this.AppendItem((__Usual)oAction);
+            this.AppendItem(__Usual.op_Implicit(oAction));
             if (lEnable)
             {
                 this.EnableItem((__Usual)nAID);
@@ -173,7 +173,7 @@ namespace Vo.ProjectLibrary
             oHyperLabel = new HyperLabel(new __Usual[] { (__Usual)sMethod, (__Usual)global::Library.Functions.EscapeAmpersand(cMenuText), (__Usual)cMenuText, (__Usual)cMenuText });
             oAction = new Action(new __Usual[] { (__Usual)nNewAID, (__Usual)133, (__Usual)0, (__Usual)"", (__Usual)nPermission, (__Usual)nGroupPermission, (__Usual)oHyperLabel });
 
-            this.AppendItem((__Usual)oAction);
+            this.AppendItem(__Usual.op_Implicit(oAction));
             if (lEnableItem)
             {
                 this.EnableItem((__Usual)nNewAID);
@@ -363,7 +363,7 @@ namespace Vo.ProjectLibrary
 
             // Unknown action IDs are ignored rather than registered.
             oAction = oProject.Action(nAID - 1024);
-            if (!Empty((__Usual)oAction))
+            if (!Empty(__Usual.op_Implicit(oAction)))
             {
                 this.RegisterItem((__Usual)nAID, (__Usual)oAction.HyperLabel);
             }

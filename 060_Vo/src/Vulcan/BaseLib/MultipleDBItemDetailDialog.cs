@@ -223,7 +223,7 @@ namespace Vulcan.BaseLib
                 // Drawing through Load is single-record mode, so checkboxes are turned off before
                 // the controls are created.
                 lWithCheckBoxes = false;
-                this._DrawControlsOnLoad(new __Array(new __Usual[] { oItem }));
+                this._DrawControlsOnLoad(new __Array(new __Usual[] { __Usual.op_Implicit(oItem) }));
             }
             return base.Load(oItem, lForceReload);
         }
@@ -425,7 +425,7 @@ namespace Vulcan.BaseLib
                 __Array aBinding = (__Array)aGUIElementBindings.__GetElement(cnt);
                 if (RT.ALen(aBinding) == 5)  //Has overriding get-method
                 {
-                    uResult = RT.Send(o, RT.String2Symbol((string)("get" + aBinding.__GetElement(3))), aBinding.__GetElement(4));
+                    uResult = RT.Send(__Usual.op_Implicit(o), RT.String2Symbol((string)("get" + aBinding.__GetElement(3))), aBinding.__GetElement(4));
                 }
                 else
                 {
@@ -476,7 +476,7 @@ namespace Vulcan.BaseLib
                     for (cnt2 = 1; cnt2 < m; cnt2++) //Since the first items already has the correct setting
                     {
                         o = (DBItem)__Usual.ToObject(aItems.__GetElement(cnt2));
-                        uResult = RT.Send(o, RT.String2Symbol((string)("get" + aEntry.__GetElement(3))), aEntry.__GetElement(4));
+                        uResult = RT.Send(__Usual.op_Implicit(o), RT.String2Symbol((string)("get" + aEntry.__GetElement(3))), aEntry.__GetElement(4));
                         if (!(uValue == uResult))
                         {
                             lDiffers = true;
@@ -662,7 +662,7 @@ namespace Vulcan.BaseLib
                                     // Use of override set-property method
                                     if (RT.ALen(aBinding) == 5)
                                     {
-                                        RT.Send(o, RT.String2Symbol((string)("set" + aBinding.__GetElement(3))), aBinding.__GetElement(4), uResult);
+                                        RT.Send(__Usual.op_Implicit(o), RT.String2Symbol((string)("set" + aBinding.__GetElement(3))), aBinding.__GetElement(4), uResult);
                                     }
                                     else
                                     {

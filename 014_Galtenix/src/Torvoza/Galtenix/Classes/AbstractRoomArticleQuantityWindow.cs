@@ -217,12 +217,12 @@ namespace Torvoza.Galtenix.Classes
         [ClipperCallingConvention(new string[] { })]
         public virtual void _CopyFromRoom(params __Usual [] args)
         {
-            if (oRoomManager.CopyEquipmentFrom(new __Array(new __Usual[] { oItem }), this, oListType))
+            if (oRoomManager.CopyEquipmentFrom(new __Array(new __Usual[] { __Usual.op_Implicit(oItem) }), this, oListType))
             {
                 FillData(oItem);
                 // The shell is told that the room's core data changed so other open views can
                 // refresh; this happens only when the copy succeeded.
-                VulcanRTFuncs.Functions.Send(new __Usual[] { oProject.ShellWindow, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED"), oItem });
+                VulcanRTFuncs.Functions.Send(new __Usual[] { oProject.ShellWindow, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED"), __Usual.op_Implicit(oItem) });
             }
         }
 
@@ -447,7 +447,7 @@ namespace Torvoza.Galtenix.Classes
             // Unsaved edits are offered for saving before the split, because the split runs
             // straight in the database and the FillData afterwards reloads the list, so in-memory
             // changes would otherwise be lost.
-            FillDataSavingFirst(oItem);
+            FillDataSavingFirst(__Usual.op_Implicit(oItem));
             AbstractRoomArticleOccurrence oR;
             for (int i = 1; i <= oObjects.ALen(); i++)
             {

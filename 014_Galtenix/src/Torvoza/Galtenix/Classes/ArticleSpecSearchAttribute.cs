@@ -35,7 +35,7 @@ namespace Torvoza.Galtenix.Classes
 			ArticleSpecFieldTreeSelectorDialog oDialog = new ArticleSpecFieldTreeSelectorDialog(new __Usual[2]
 			{
 				(__Usual) oOwnerWin,
-				(__Usual) oProject
+				__Usual.op_Implicit(oProject)
 			});
 			oDialog.Show(new __Usual[] { (__Usual) 3 });
 			// Returns null when the dialog is cancelled or no field is picked.
@@ -43,7 +43,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				oRetAttrib = new ArticleSpecSearchAttribute(new __Usual[2]
 				{
-					(__Usual) oProject,
+					__Usual.op_Implicit(oProject),
 					(__Usual) ""
 				})
 				{

@@ -12,13 +12,13 @@ namespace Torvoza.Galtenix.Classes
         public override bool IncludeItem(int nType)
         {
             bool result;
-            if (!Functions.IsInstanceOfUsual((__Usual)base.oItem, "EXISTINGARTICLE"))
+            if (!Functions.IsInstanceOfUsual(__Usual.op_Implicit(base.oItem), "EXISTINGARTICLE"))
                 result = false;
             else
             {
                 ExistingArticle oExistingArticle = (ExistingArticle)base.oItem;
                 // An existing article with no linked article is hidden whatever nType is.
-                if ((bool)((__Usual)__Usual.ToLogic(Functions.Empty((__Usual)oExistingArticle.Article))))
+                if ((bool)((__Usual)__Usual.ToLogic(Functions.Empty(__Usual.op_Implicit(oExistingArticle.Article)))))
                     result = false;
                 else
                     result = true;

@@ -19,7 +19,7 @@ public class IntegrityRuleListWindow : ListWindow
     public override void Add(params __Usual[] a)
     {
         Pointer = new Pointer(5);
-        new ArticleRFPRuleEditWindow(Owner, (__Usual)oProject).Show();
+        new ArticleRFPRuleEditWindow(Owner, __Usual.op_Implicit(oProject)).Show();
         Pointer = new Pointer(6);
     }
 
@@ -70,14 +70,14 @@ public class IntegrityRuleListWindow : ListWindow
         }
         // The rule id is read back from the list's ID column, so that column must hold the row id.
         int id = (int)VulcanRTFuncs.Functions.Val((string)selectedItem!.GetText((__Usual)new __Symbol("ID")));
-        RuleObject ruleObject = new RuleObject(id, (__Usual)oProject);
+        RuleObject ruleObject = new RuleObject(id, __Usual.op_Implicit(oProject));
         RuleRunWindow ruleRunWindow = null;
         RuleRunDialog ruleRunDialog = new RuleRunDialog(__Usual.op_Implicit((object)this), __Usual.op_Implicit(ruleObject));
         // The check only runs when the dialog ended with 1; any other result leaves the project
         // unchecked.
         if (ruleRunDialog!.Result == (__Usual)1)
         {
-            ruleRunWindow = new RuleRunWindow(Owner, (__Usual)oProject);
+            ruleRunWindow = new RuleRunWindow(Owner, __Usual.op_Implicit(oProject));
             ((RuleRunWindow)ruleRunWindow!).CheckProject(id, ruleRunDialog!.lReverse);
         }
     }

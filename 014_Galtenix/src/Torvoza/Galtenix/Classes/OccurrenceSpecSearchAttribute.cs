@@ -49,7 +49,7 @@ namespace Torvoza.Galtenix.Classes
 			OccurenceSpecFieldTreeSelectorDialog oDialog = new OccurenceSpecFieldTreeSelectorDialog(new __Usual[2]
 			{
 				(__Usual) oOwnerWin,
-				(__Usual) oProject
+				__Usual.op_Implicit(oProject)
 			});
 			oDialog.Show(new __Usual[] { (__Usual) 3 });
 			if (oDialog.@Result == 1 && !(VulcanRTFuncs.Functions.Empty((__Usual) oDialog.SelectedFieldCache)))
@@ -58,7 +58,7 @@ namespace Torvoza.Galtenix.Classes
 				// searches the same relation.
 				oRetAttrib = new OccurrenceSpecSearchAttribute(new __Usual[4]
 				{
-					(__Usual) oProject,
+					__Usual.op_Implicit(oProject),
 					(__Usual) "",
 					(__Usual) cTargetColumn,
 					(__Usual) cVersionColumn

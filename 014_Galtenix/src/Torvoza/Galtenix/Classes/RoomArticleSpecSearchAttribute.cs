@@ -41,14 +41,14 @@ namespace Torvoza.Galtenix.Classes
 			ArticleSpecFieldTreeSelectorDialog oDialog = new ArticleSpecFieldTreeSelectorDialog(new __Usual[2]
 			{
 				(__Usual) oOwnerWin,
-				(__Usual) oProject
+				__Usual.op_Implicit(oProject)
 			});
 			oDialog.Show(new __Usual[] { (__Usual) 3 });
 			if (oDialog.@Result == 1 && !(VulcanRTFuncs.Functions.Empty((__Usual) oDialog.SelectedFieldCache)))
 			{
 				oRetAttrib = new RoomArticleSpecSearchAttribute(new __Usual[2]
 				{
-					(__Usual) oProject,
+					__Usual.op_Implicit(oProject),
 					(__Usual) ""
 				})
 				{

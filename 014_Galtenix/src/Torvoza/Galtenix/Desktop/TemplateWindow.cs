@@ -53,7 +53,7 @@ namespace Torvoza.Galtenix.Desktop
         {
             StandardRoom newTemplate = (StandardRoom)this.oListWindow.GetSelectedDBRecord();
             // Nothing happens when no record is selected.
-            if ((bool)((__Usual)__Usual.ToLogic(!Functions.Empty((__Usual)newTemplate)))) 
+            if ((bool)((__Usual)__Usual.ToLogic(!Functions.Empty(__Usual.op_Implicit(newTemplate))))) 
             {
                 // Display dialog
                 __Usual[] pars = new __Usual[9];

@@ -600,7 +600,7 @@ namespace Torvoza.Galtenix.Excel {
             // The Edit/Delete menu items are bound by symbol to the EditExport and DeleteExport
             // methods.
             oEditDeleteController = new Vo.ProjectLibrary.SplitButtonController(new Vulcan.__Usual[] {
-                    (Vulcan.__Usual)oProject,
+                    __Usual.op_Implicit(oProject),
                     (Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[] {
                             (Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[] {
                                     (Vulcan.__Usual)new Vulcan.__Symbol("EDITEXPORT"), 
@@ -622,7 +622,7 @@ namespace Torvoza.Galtenix.Excel {
             // A single New entry bound to NewExport. Both controllers start shown;
             // SetExportConfiguration chooses which one stays.
             oNewController = new Vo.ProjectLibrary.SplitButtonController(new Vulcan.__Usual[] {
-                    (Vulcan.__Usual)oProject,
+                    __Usual.op_Implicit(oProject),
                     (Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[] {
                             (Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[] {
                                     (Vulcan.__Usual)new Vulcan.__Symbol("NEWEXPORT"), 

@@ -36,7 +36,7 @@ namespace Torvoza.Galtenix.Excel
 			if (lArticleExcelSearchViewWindow.Result == 1)
 			{
 				SearchViewWindowResult lSearchViewWindowResult = lArticleExcelSearchViewWindow.SearchBuilderResult;
-				if (!Functions.Empty(lSearchViewWindowResult))
+				if (!Functions.Empty(__Usual.op_Implicit(lSearchViewWindowResult)))
 				{
 					string lWherePart2 = lSearchViewWindowResult.WherePartAsText;
 					// An unnamed saved search is shown with the LANG_SET label instead, but its
@@ -54,7 +54,7 @@ namespace Torvoza.Galtenix.Excel
 			if (lRfpExcelSearchViewWindow.Result == 1)
 			{
 				SearchViewWindowResult lSearchViewWindowResult = lRfpExcelSearchViewWindow.SearchBuilderResult;
-				if (!Functions.Empty(lSearchViewWindowResult))
+				if (!Functions.Empty(__Usual.op_Implicit(lSearchViewWindowResult)))
 				{
 					string lWherePart2 = lSearchViewWindowResult.WherePartAsText;
 					SetMethodResult(new Symbol("CHOOSERFPSPESEFICATION"), !Functions.Empty(lSearchViewWindowResult.Name) ? lSearchViewWindowResult.Name : Language.Language.GetLang("LANG_SET"), lWherePart2);
@@ -74,7 +74,7 @@ namespace Torvoza.Galtenix.Excel
 				if (lRoomSurfaceTreatmentExcelSearchViewWindow.Result == 1)
 				{
 					SearchViewWindowResult lSearchViewWindowResult = lRoomSurfaceTreatmentExcelSearchViewWindow.SearchBuilderResult;
-					if (!Functions.Empty(lSearchViewWindowResult))
+					if (!Functions.Empty(__Usual.op_Implicit(lSearchViewWindowResult)))
 					{
 						string lWherePart2 = lSearchViewWindowResult.WherePartAsText;
 						SetMethodResult(new Symbol("CHOOSEROOMSURFACETREATMENTSPESEFICATION"), !Functions.Empty(lSearchViewWindowResult.Name) ? lSearchViewWindowResult.Name : Language.Language.GetLang("LANG_SET"), lWherePart2);
@@ -124,7 +124,7 @@ namespace Torvoza.Galtenix.Excel
 
 	public abstract class DynamicGuiData2ExcelOptionWindow : ExportOptionWindow
 	{
-		public DynamicGuiData2ExcelOptionWindow(Window oOwner, Project oProject, FlagCache oFlagCache, TabWindowDrawerProperties oTabWindowDrawerProperties) : base(oOwner, oProject, __Usual.op_Implicit(oFlagCache), __Usual.op_Implicit(oTabWindowDrawerProperties))
+		public DynamicGuiData2ExcelOptionWindow(Window oOwner, Project oProject, FlagCache oFlagCache, TabWindowDrawerProperties oTabWindowDrawerProperties) : base(oOwner, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oFlagCache), __Usual.op_Implicit(oTabWindowDrawerProperties))
 		{
 		}
 	}

@@ -82,7 +82,7 @@ namespace Torvoza.Galtenix.Importer
 
                 for (var j = 1; j <= aRec.ALen(); j++)
                 {
-                    Article oArticle = (Article)aRec[j - 1];
+                    Article oArticle = (Article)__Usual.ToObject(aRec[j - 1]);
 
                     // Read before any deletion. The same-name search below uses this list.
                     var existingFiles = oArticle.GetFiles();
@@ -93,7 +93,7 @@ namespace Torvoza.Galtenix.Importer
                         for (var nFile = 1; nFile <= existingFiles.ALen(); nFile++)
                         {
                             // Slet alle eksisterende filer
-                            FileRecord oFile4 = (FileRecord)existingFiles[nFile - 1];
+                            FileRecord oFile4 = (FileRecord)__Usual.ToObject(existingFiles[nFile - 1]);
                             
                             oFile4.Delete();
                             
@@ -119,7 +119,7 @@ namespace Torvoza.Galtenix.Importer
                     // duplicate attachment.
                     if (nFoundFile > 0)
                     {
-                        oFile3 = (FileRecord)existingFiles[nFoundFile - 1];
+                        oFile3 = (FileRecord)__Usual.ToObject(existingFiles[nFoundFile - 1]);
                         if (oFile3.ReplaceFile(cFilePath) == false)
                         {
                             oLogger.LogErrNoRow("Error occurred, file not uploaded: " + cFilePath);

@@ -100,7 +100,7 @@ namespace Torvoza.Galtenix.Importer
                 // of them.
                 for (var j = 1; j <= aRec.ALen(); j++)
                 {
-                    Article oArticle = (Article)aRec[j - 1];
+                    Article oArticle = (Article)__Usual.ToObject(aRec[j - 1]);
 
 
                     // Existing images are cleared only on the first file that reaches this

@@ -70,7 +70,7 @@ namespace Torvoza.Galtenix.Library
                     if (oProgressBar.IsCanceled)
                         break;
 
-                    FileRecord oStdFile = (FileRecord)files[i-1];
+                    FileRecord oStdFile = (FileRecord)__Usual.ToObject(files[i-1]);
 
                     oProgressBar.AppendProgress(oStdFile.Name);
 

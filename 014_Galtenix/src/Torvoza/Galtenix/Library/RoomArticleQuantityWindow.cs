@@ -29,7 +29,7 @@ namespace Torvoza.Galtenix.Library
 		public override void CopyTo(params __Usual[] a)
 		{
 
-			if (Functions.Empty((__Usual) oItem))
+			if (Functions.Empty(__Usual.op_Implicit(oItem)))
 			{
 				return;
 			}
@@ -87,7 +87,7 @@ namespace Torvoza.Galtenix.Library
 			if (oEquipmentSelectDialog.Result == 1)
 			{
 				oExistingEquipmentArticle = oEquipmentSelectDialog.ExistingArticle;
-				if (Functions.Empty((__Usual) oExistingEquipmentArticle) || Functions.Empty((__Usual) oExistingEquipmentArticle.Article))
+				if (Functions.Empty(__Usual.op_Implicit(oExistingEquipmentArticle)) || Functions.Empty(__Usual.op_Implicit(oExistingEquipmentArticle.Article)))
 				{
 					global::Library.Functions.InformationBox(Language.Language.GetLang("You selection was not valid"), Language.Language.GetLang("LANG_SELECT_EXISTING_EQUIPMENT_ATTACHED_TO_PLANNED_ARTICLE"), (Vulcan.VO.Window) this);
 				}
@@ -95,7 +95,7 @@ namespace Torvoza.Galtenix.Library
 				{
 					// Confirmation is asked only when the existing equipment is already linked to
 					// a room, because it is about to be moved to this room.
-					if (!Functions.Empty((__Usual) oExistingEquipmentArticle.Room))
+					if (!Functions.Empty(__Usual.op_Implicit(oExistingEquipmentArticle.Room)))
 					{
 						if (!global::Library.Functions.YesNoBox(Language.Language.GetLang("LANG_CONFIRM_CHANGE"), global::Library.Functions.StringMergeArray(Language.Language.GetLang("LANG_CONFIRM_CHANGE_ARTICLE_FOR_EXISTING_ARTICLE"), new __Array(new __Usual[] {oExistingEquipmentArticle.Room.RoomFunctionNumber, ((Torvoza.Galtenix.Classes.Room) oItem).RoomFunctionNumber})), (Vulcan.VO.Window) this))
 						{
@@ -121,7 +121,7 @@ namespace Torvoza.Galtenix.Library
 					{
 						return;
 					}
-					FillDataSavingFirst(oItem);
+					FillDataSavingFirst(__Usual.op_Implicit(oItem));
 				}
 			}
 		}
@@ -132,12 +132,12 @@ namespace Torvoza.Galtenix.Library
 			ExistingEquipmentSelectDialog oEquipmentSelectDialog;
 			ExistingArticle oExistingEquipmentArticle;
 
-			if (Functions.Empty((__Usual) oItem))
+			if (Functions.Empty(__Usual.op_Implicit(oItem)))
 			{
 				return;
 			}
 			oRoomOccurrenceQuantityOld = (Torvoza.Galtenix.Classes.RoomArticleOccurrence) (oItemsListWindow.GetSelectedDBRecord());
-			if (Functions.Empty((__Usual) oRoomOccurrenceQuantityOld))
+			if (Functions.Empty(__Usual.op_Implicit(oRoomOccurrenceQuantityOld)))
 			{
 				return;
 			}
@@ -147,20 +147,20 @@ namespace Torvoza.Galtenix.Library
 			if (oEquipmentSelectDialog.Result == 1)
 			{
 				oExistingEquipmentArticle = oEquipmentSelectDialog.ExistingArticle;
-				if (Functions.Empty((__Usual) oExistingEquipmentArticle))
+				if (Functions.Empty(__Usual.op_Implicit(oExistingEquipmentArticle)))
 				{
 					return;
 				}
 				// Each confirmation covers one kind of change, first the article and then the
 				// room. Both are skipped when the existing item has no article or room yet.
-				if (!Functions.Empty((__Usual) oExistingEquipmentArticle.Article) && oExistingEquipmentArticle.Article.ArticleNumber != oRoomOccurrenceQuantityOld.Article.ArticleNumber)
+				if (!Functions.Empty(__Usual.op_Implicit(oExistingEquipmentArticle.Article)) && oExistingEquipmentArticle.Article.ArticleNumber != oRoomOccurrenceQuantityOld.Article.ArticleNumber)
 				{
 					if (!global::Library.Functions.YesNoBox(Language.Language.GetLang("LANG_CONFIRM_CHANGE"), global::Library.Functions.StringMergeArray(Language.Language.GetLang("LANG_CONFIRM_CHANGE_ROOM_FOR_EXISTING_ARTICLE"), new __Array(new __Usual[] {oExistingEquipmentArticle.Article.ArticleNumber, oRoomOccurrenceQuantityOld.Article.ArticleNumber})), (Vulcan.VO.Window) this))
 					{
 						return;
 					}
 				}
-				if (!Functions.Empty((__Usual) oExistingEquipmentArticle.Room) && oExistingEquipmentArticle.Room.RoomFunctionNumber != oRoomOccurrenceQuantityOld.Room.RoomFunctionNumber)
+				if (!Functions.Empty(__Usual.op_Implicit(oExistingEquipmentArticle.Room)) && oExistingEquipmentArticle.Room.RoomFunctionNumber != oRoomOccurrenceQuantityOld.Room.RoomFunctionNumber)
 				{
 					if (!global::Library.Functions.YesNoBox(Language.Language.GetLang("LANG_CONFIRM_CHANGE"), global::Library.Functions.StringMergeArray(Language.Language.GetLang("LANG_CONFIRM_CHANGE_ARTICLE_FOR_EXISTING_ARTICLE"), new __Array(new __Usual[] {oExistingEquipmentArticle.Room.RoomFunctionNumber, oRoomOccurrenceQuantityOld.Room.RoomFunctionNumber})), (Vulcan.VO.Window) this))
 					{
@@ -172,7 +172,7 @@ namespace Torvoza.Galtenix.Library
 				oExistingEquipmentArticle.Article = oRoomOccurrenceQuantityOld.Article;
 				oExistingEquipmentArticle.AssignRoom(oRoomOccurrenceQuantityOld.Room.ID, oRoomOccurrenceQuantityOld.ID);
 				oExistingEquipmentArticle.Save();
-				FillDataSavingFirst(oItem);
+				FillDataSavingFirst(__Usual.op_Implicit(oItem));
 			}
 		}
 
@@ -187,12 +187,12 @@ namespace Torvoza.Galtenix.Library
 			ExistingArticle oExistingEquipmentArticle;
 
 			RoomArticleOccurrence oOccurrence = (RoomArticleOccurrence)(oItemsListWindow.GetSelectedDBRecord());
-			if (Functions.Empty(oOccurrence))
+			if (Functions.Empty(__Usual.op_Implicit(oOccurrence)))
 			{
 			}
 			else
 			{
-				if (Functions.Empty(oOccurrence.Room) || Functions.Empty(oOccurrence.Article))
+				if (Functions.Empty(__Usual.op_Implicit(oOccurrence.Room)) || Functions.Empty(__Usual.op_Implicit(oOccurrence.Article)))
 				{
                     global::Library.Functions.DebugOutput("ERROR: room or article empty - unable to assign existing quanitty");
 				}
@@ -214,7 +214,7 @@ namespace Torvoza.Galtenix.Library
 						//We want to save in the event that the user has registered new information and
 						//has not saved the existing equipment information.
 						Pointer = new Vulcan.VO.Pointer(Pointer.CursorType.WaitCursor);
-						FillDataSavingFirst(oItem);
+						FillDataSavingFirst(__Usual.op_Implicit(oItem));
 						Pointer = new Vulcan.VO.Pointer(Pointer.CursorType.Arrow);
 					}
 				}
@@ -406,7 +406,7 @@ namespace Torvoza.Galtenix.Library
 		public virtual void ShowInRevit(params __Usual[] a)
 		{
 			RoomArticleOccurrence roomOccurence = (RoomArticleOccurrence)(oItemsListWindow.GetSelectedDBRecord());
-			if (!Functions.Empty((__Usual) oItem) && !Functions.Empty((__Usual) roomOccurence) && !Functions.Empty((__Usual) roomOccurence.Article))
+			if (!Functions.Empty(__Usual.op_Implicit(oItem)) && !Functions.Empty(__Usual.op_Implicit(roomOccurence)) && !Functions.Empty(__Usual.op_Implicit(roomOccurence.Article)))
 			{
 				oRevitLink.SelectOccurrenceByQuantityId(oItem.ID,
 					roomOccurence.Article.ID,
@@ -476,7 +476,7 @@ namespace Torvoza.Galtenix.Library
 				{
 					return true;
 				}
-				if (Functions.IsInstanceOfUsual((__Usual) oLID2.Room, "ROOM"))
+				if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLID2.Room), "ROOM"))
 				{
 					Torvoza.Galtenix.Classes.Room oRoom = oLID2.Room;
 					// A room qualifies only if its equipment type for this list is above
@@ -491,13 +491,13 @@ namespace Torvoza.Galtenix.Library
 		
 		public override bool PermissionsForSwitchArticle(RoomArticleOccurrence oAO, AbstractRoom oRoom)
 		{
-			if (Functions.Empty(oAO))
+			if (Functions.Empty(__Usual.op_Implicit(oAO)))
 			{
 				return false;
 			}
 			else
 			{
-				bool hasPermission = !Functions.Empty(oAO.Article) && Project.User.HasResponsibilityPermission(oAO.Article.Responsibility, User.ResponsibilityPermission.Permission_edit);
+				bool hasPermission = !Functions.Empty(__Usual.op_Implicit(oAO.Article)) && Project.User.HasResponsibilityPermission(oAO.Article.Responsibility, User.ResponsibilityPermission.Permission_edit);
 
 				if (hasPermission && oRoom.EquipmentTypeFor(oListType) != EquipmentRoomEquipmentType.TECHNICAL_EQUIPMENT)
 				{
@@ -521,11 +521,11 @@ namespace Torvoza.Galtenix.Library
 			base.DoMenuInit(oMenu);
 
 			Torvoza.Galtenix.Classes.RoomArticleOccurrence oAO = (Torvoza.Galtenix.Classes.RoomArticleOccurrence) (oItemsListWindow.GetSelectedDBRecord());
-			bool Permissions = 		(!Functions.Empty((__Usual) oAO)) &&
-					(!Functions.Empty((__Usual) oAO.Article) 
+			bool Permissions = 		(!Functions.Empty(__Usual.op_Implicit(oAO))) &&
+					(!Functions.Empty(__Usual.op_Implicit(oAO.Article)) 
 					&& Project.User.HasResponsibilityPermission(oAO.Article.Responsibility, User.ResponsibilityPermission.Permission_edit));
 			
-			if (!Functions.Empty(oItem))
+			if (!Functions.Empty(__Usual.op_Implicit(oItem)))
 			{
 				if (Functions.IsInstanceOf((__Usual) oMenu, "ARTICLEQUANTITYSWITCHSUBMENU"))
 				{
@@ -544,14 +544,14 @@ namespace Torvoza.Galtenix.Library
 				if (Functions.IsInstanceOf((__Usual) oMenu, "ARTICLEQUANTITYMENU"))
 				{
 					
-					if (!Functions.Empty(oAO) && oAO.IsOccurrenceDataEditable == true)
+					if (!Functions.Empty(__Usual.op_Implicit(oAO)) && oAO.IsOccurrenceDataEditable == true)
 					{
 						oMenu.EnableItem(Id.MENU_QUANTITY_FILL);
 					}
 					
 					oMenu.EnableSubMenu(Language.Language.GetLang("LANG_SWITCH_ARTICLE"), PermissionsForSwitchArticle(oAO, oRoom));
 					
-					if (!Functions.Empty(oAO) && !Functions.Empty(oAO.Article))
+					if (!Functions.Empty(__Usual.op_Implicit(oAO)) && !Functions.Empty(__Usual.op_Implicit(oAO.Article)))
 					{
 						oMenu.EnableSubMenu(Language.Language.GetLang("LANG_EXISTING_EQUIPMENT"), true);
 					}
@@ -574,7 +574,7 @@ namespace Torvoza.Galtenix.Library
 
 					// CAD selection needs a link that reports a single running CAD instance, plus
 					// a selected occurrence with an article.
-					if (!Functions.Empty(__Usual.op_Implicit(oRevitLink)) && oRevitLink.SingleCadInstanceIsRunning() && !Functions.Empty(oAO) && !Functions.Empty(oAO.Article))
+					if (!Functions.Empty(__Usual.op_Implicit(oRevitLink)) && oRevitLink.SingleCadInstanceIsRunning() && !Functions.Empty(__Usual.op_Implicit(oAO)) && !Functions.Empty(__Usual.op_Implicit(oAO.Article)))
 					{
 						oMenu.EnableItem(Id.MENU_SELECT_IN_CAD);
 					}
@@ -614,7 +614,7 @@ namespace Torvoza.Galtenix.Library
 				}
 				else if (Functions.IsInstanceOf((__Usual) oMenu, "ARTICLEQUANTITYMENUEXISTINGEQUIPMENT"))
 				{
-					if (!Functions.Empty(oAO))
+					if (!Functions.Empty(__Usual.op_Implicit(oAO)))
 					{
 						oMenu.EnableSubMenu(Language.Language.GetLang("LANG_REGISTER_NEW"), Permissions);
 						oMenu.EnableSubMenu(Language.Language.GetLang("LANG_ASSIGN_TO_EXISTING"), Permissions);
@@ -649,9 +649,9 @@ namespace Torvoza.Galtenix.Library
 			else if (Functions.IsInstanceOf((__Usual.ToObject(xItem)), "IFCSPACE"))
 			{
 				Torvoza.Galtenix.Classes.IfcSpace oIfcSpace = (Torvoza.Galtenix.Classes.IfcSpace) (__Usual.ToObject(xItem));
-				if (!Functions.Empty((__Usual) oIfcSpace.Room))
+				if (!Functions.Empty(__Usual.op_Implicit(oIfcSpace.Room)))
 				{
-					return base.FillDataSavingFirst(oIfcSpace.Room);
+					return base.FillDataSavingFirst(__Usual.op_Implicit(oIfcSpace.Room));
 				}
 			}
 			else if (Functions.IsInstanceOf((__Usual.ToObject(xItem)), "ROOMARTICLEOCCURRENCE"))
@@ -659,19 +659,19 @@ namespace Torvoza.Galtenix.Library
 				Torvoza.Galtenix.Classes.RoomArticleOccurrence oOccurrence = (Torvoza.Galtenix.Classes.RoomArticleOccurrence) (__Usual.ToObject(xItem));
 
 				oListType = oOccurrence.ListType;
-				return base.FillDataSavingFirst(oOccurrence.Room);
+				return base.FillDataSavingFirst(__Usual.op_Implicit(oOccurrence.Room));
 			}
 			else if (Functions.IsInstanceOf((__Usual.ToObject(xItem)), "PURCHASEOCCURRENCE"))
 			{
 				Torvoza.Galtenix.Classes.PurchaseOccurrence oOccurrence = (Torvoza.Galtenix.Classes.PurchaseOccurrence) (__Usual.ToObject(xItem));
 
 				oListType = oOccurrence.ListType;
-				return base.FillDataSavingFirst(oOccurrence.Room);
+				return base.FillDataSavingFirst(__Usual.op_Implicit(oOccurrence.Room));
 			}
 			else if (Functions.IsInstanceOf((__Usual.ToObject(xItem)), "IFCEQUIPMENTCHECKRESULT"))
 			{
 				Torvoza.Galtenix.Classes.Room oRoom = (Torvoza.Galtenix.Classes.Room) (__Usual.ToObject(Functions.IVarGet((__Usual.ToObject(xItem)), "oRoom")));
-				if (!Functions.Empty((__Usual) oRoom) && !Functions.Empty(oRoom.ID))
+				if (!Functions.Empty(__Usual.op_Implicit(oRoom)) && !Functions.Empty(oRoom.ID))
 				{
 					return base.FillDataSavingFirst(Functions.IVarGet((__Usual.ToObject(xItem)), "oRoom"));
 				}
@@ -727,7 +727,7 @@ namespace Torvoza.Galtenix.Library
 
 		public override void PrintReport()
 		{
-			if (Functions.Empty(oItem))
+			if (Functions.Empty(__Usual.op_Implicit(oItem)))
 			{
 				return;
 			}
@@ -797,7 +797,7 @@ namespace Torvoza.Galtenix.Library
 				}
 				else
 				{
-					Functions.AAdd(occurrancesToMove, oQuantity);
+					Functions.AAdd(occurrancesToMove, __Usual.op_Implicit(oQuantity));
 				}
 			}
 			if (hasForbidden)

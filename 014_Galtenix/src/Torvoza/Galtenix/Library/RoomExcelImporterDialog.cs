@@ -111,7 +111,7 @@ namespace Torvoza.Galtenix.Library
 			// CheckTemplateRdsAttribute reads it straight from its column.
 			SimpleImportAttribute attributeRdsTemplate = new SimpleImportAttribute(Language.Language.GetLang("LANG_RFP_STATUS"), new __Symbol("FOO"), "C", oProject);
 			attributeRdsTemplate.IsMandatory = false;
-			VulcanRTFuncs.Functions.AAdd(aImportAttribs, attributeRdsTemplate);
+			VulcanRTFuncs.Functions.AAdd(aImportAttribs, __Usual.op_Implicit(attributeRdsTemplate));
 			oTemplateRdsAttribute = attributeRdsTemplate;
 
 			IList<EquipmentListType> equipmentListTypes = oProject.RoomPreferencesManager.EquipmentListTypes;
@@ -190,7 +190,7 @@ namespace Torvoza.Galtenix.Library
 			}
 
 			LevelItem level = oCurrentLevel;
-			if (VulcanRTFuncs.Functions.Empty(level) || VulcanRTFuncs.Functions.Empty(level.ID))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(level)) || VulcanRTFuncs.Functions.Empty(level.ID))
 			{
 				((MsgLoggerBase)oLogger).LogErr(Torvoza.Galtenix.Language.Language.GetLang("LANG_LEVEL_NOT_FOUND"));
 				// A row whose level is missing is logged but still returns true, so the import
@@ -266,7 +266,7 @@ namespace Torvoza.Galtenix.Library
 							// The room is saved once, before the first dynamic attribute, so its
 							// fields have a stored room to attach to. lCreateField stops a second
 							// save within the same room.
-							if ((lCreateField) && (VulcanRTFuncs.Functions.IsInstanceOfUsual(oAttrib, "DYNAMICIMPORTATTRIBUTE")))
+							if ((lCreateField) && (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oAttrib), "DYNAMICIMPORTATTRIBUTE")))
 							{
 								lCreateField = false;
 								if (!(oRoom.Save()))

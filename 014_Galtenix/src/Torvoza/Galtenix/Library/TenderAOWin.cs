@@ -34,7 +34,7 @@ namespace Torvoza.Galtenix.Library
             {
                 __Array aA = oD.Occurrences;
                 uint index, anz = VulcanRTFuncs.Functions.ALen(aA);
-                ProgressBarDialog oPBD = new ProgressBarDialog(this);
+                ProgressBarDialog oPBD = new ProgressBarDialog(__Usual.op_Implicit(this));
                 // The range runs from 0 to the number of occurrences, so each saved item moves the
                 // bar one step; with 5 items the bar reaches 5 of 5.
                 oPBD.Range = new Vulcan.VO.Range(0, anz);

@@ -23,11 +23,11 @@ namespace Torvoza.Galtenix.Library
         {
             // The new announcement starts with ID 0 and takes the current tender's ID, so Load
             // must have set oTender first.
-            TenderAnnouncement oA = new TenderAnnouncement(new __Usual[] { 0, oTender.ID, oProject, oTender });
+            TenderAnnouncement oA = new TenderAnnouncement(new __Usual[] { 0, oTender.ID, oProject, __Usual.op_Implicit(oTender) });
             oA = (TenderAnnouncement)Properties(oA);
             // Properties returns an empty value when the user cancels, and then nothing is added
             // to the list.
-            if (!VulcanRTFuncs.Functions.Empty(oA))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oA)))
                 base.Add(oA);
 
         }
@@ -57,12 +57,12 @@ namespace Torvoza.Galtenix.Library
         public override bool Load(Torvoza.Galtenix.Classes.Tender oItem, bool lForceReload)
         {
             // Reloading the same tender is skipped unless lForceReload is set.
-            if (!VulcanRTFuncs.Functions.Empty(oTender) && !lForceReload && oTender == oItem)
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oTender)) && !lForceReload && oTender == oItem)
                 return true;
 
             // An empty tender leaves the current tender and items as they are, but the list is
             // still redrawn.
-            if (!VulcanRTFuncs.Functions.Empty(oItem))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
             {
                 oTender = (Tender)oItem;
                 aItems = oTender.Announcements;

@@ -60,7 +60,7 @@ namespace Torvoza.Galtenix.Library
 
         public override bool Load(Torvoza.Galtenix.Classes.DBItem oItem, bool lForceReload)
         {
-            if (!VulcanRTFuncs.Functions.Empty(this.oItem) && !lForceReload && this.oItem == oItem)
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oItem)) && !lForceReload && this.oItem == oItem)
                 return true;
 
             // The pointer is switched for the length of the reload and switched back afterwards.

@@ -86,7 +86,7 @@ namespace Torvoza.Galtenix.Library
         [ClipperCallingConventionAttribute(new string[] { })]
         public virtual void SearchRoomAdvanced(params Vulcan.__Usual[] a)
         {
-            RoomSearchViewWindow oR = new RoomSearchViewWindow(__Usual.op_Implicit(this), oProject);
+            RoomSearchViewWindow oR = new RoomSearchViewWindow(__Usual.op_Implicit(this), __Usual.op_Implicit(oProject));
             oR.Show(3);
             if (oR.Result == (__Usual)1)
             {

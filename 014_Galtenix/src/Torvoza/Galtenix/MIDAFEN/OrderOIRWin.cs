@@ -103,7 +103,7 @@ namespace Torvoza.Galtenix.Midafen {
 			// an empty array.
 			if (!VulcanRTFuncs.Functions.IsInstanceOf(oItem, "OFFEREDARTICLE")) {
 				VulcanRTFuncs.Functions.QOut("TenderGroupOIRWin:GetOccurrenceObjectsFromItem() item is not a tenderarticle");
-				VulcanRTFuncs.Functions.QOut(oItem);
+				VulcanRTFuncs.Functions.QOut(__Usual.op_Implicit(oItem));
 				return new __Array(new __Usual[0]);
 			}
 
@@ -143,7 +143,7 @@ namespace Torvoza.Galtenix.Midafen {
 						PurchaseOccurrence oPurchaseOccurrence;
 						oPurchaseOccurrence = (PurchaseOccurrence)GetSelectedDBRecord();
 
-						if (VulcanRTFuncs.Functions.Empty(oPurchaseOccurrence.ListType)) {
+						if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oPurchaseOccurrence.ListType))) {
 							oMenu.DisableItem(IDM_TENDERMAINWIN_SET_PROCUREMENT);
 						} else {
 							oMenu.EnableItem(IDM_TENDERMAINWIN_SET_PROCUREMENT);

@@ -25,7 +25,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 
 		// Copying needs a selected template and room rights of exactly 1; any other rights value
 		// leaves the method without a dialog.
-		if (!VulcanRTFuncs.Functions.Empty((object)this.oSelectedStandardRoom) && this.oProject.User.RoomRights == 1) {
+		if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)this.oSelectedStandardRoom)) && this.oProject.User.RoomRights == 1) {
 			// Equipment rights above 2 block the copy with a message naming the template.
 			if (this.oProject.User.EquipmentRights > 2) {
 				System.Windows.MessageBox.Show(string.Format(Language.GetLang("LANG_UNABLE_TO_COPY_ROOM_TEMPLATE_EQUIPMENT_LIST"), this.oSelectedStandardRoom.Name), Language.GetLang("LANG_COPY_ROOM_TEMPLATE"), System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand);
@@ -124,7 +124,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 		base.RefreshListView();
 		// The base refresh reloads aItems; the loop below restores the previous selection by
 		// matching ID. With no prior selection nothing is selected.
-		if (VulcanRTFuncs.Functions.Empty(this.oSelectedStandardRoom)) {
+		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oSelectedStandardRoom))) {
 			return;
 		}
 
@@ -295,7 +295,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 			StandardRoom oRoom = (StandardRoom)oItem;
 			// Image index 0 is for items that are not templates, 1 for a template without a note,
 			// 2 for one with a note.
-			return (VulcanRTFuncs.Functions.Empty((object)oRoom.Note)) ? 1 : 2;
+			return (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oRoom.Note))) ? 1 : 2;
 		}
 	}
 

@@ -32,8 +32,8 @@ public class StandardRoomTabWindow : ChildAppWindow {
 
 		// Only a tab page that has a ChangeRoom method is told about the new room; other pages
 		// keep their old one.
-		if (!VulcanRTFuncs.Functions.Empty(oRoom) && !VulcanRTFuncs.Functions.Empty(oTB) && VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(oTB.CurrentPage), "CHANGEROOM")) {
-			VulcanRTFuncs.Functions.Send(new __Usual[] {oTB.CurrentPage, new __Symbol("CHANGEROOM"), oRoom});
+		if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom)) && !VulcanRTFuncs.Functions.Empty(oTB) && VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(oTB.CurrentPage), "CHANGEROOM")) {
+			VulcanRTFuncs.Functions.Send(new __Usual[] {oTB.CurrentPage, new __Symbol("CHANGEROOM"), __Usual.op_Implicit(oRoom)});
 		}
 	}
 

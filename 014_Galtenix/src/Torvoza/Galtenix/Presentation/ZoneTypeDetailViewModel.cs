@@ -86,7 +86,7 @@ namespace Torvoza.Galtenix.Presentation
         {
             get
             {
-                if (Functions.Empty(this.oSelectedZoneType))
+                if (Functions.Empty(__Usual.op_Implicit(this.oSelectedZoneType)))
                 {
                     return false;
                 }
@@ -613,7 +613,7 @@ namespace Torvoza.Galtenix.Presentation
                 oQuery.Skip(1);
             }
             // Model areas are loaded only when the project has an EDM.
-            if (!Functions.Empty(oProject.EDM))
+            if (!Functions.Empty(__Usual.op_Implicit(oProject.EDM)))
             {
                 this.LoadBimAreas(oZoneType);
             }

@@ -48,7 +48,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 					oRoom.ProjectName = Functions.FromDBToString(oQuery.FieldGetByName("project_name"));
 
 					VulcanRTFuncs.Functions.AAdd(aExtraColData, (__Usual)(GetExtraDataFor(oRoom, oQuery)));
-					VulcanRTFuncs.Functions.AAdd(lItems, oRoom);
+					VulcanRTFuncs.Functions.AAdd(lItems, __Usual.op_Implicit(oRoom));
 				}
 
 				oQuery.Skip(1);

@@ -306,7 +306,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 
 			oAttributeToAdd = new SimpleImportAttribute(GetLang("LANG_CODE"), new __Symbol("ROOMFUNCTIONNUMBER"), "CP", oProject);
 			oAttributeToAdd.IsMandatory = false;
-			VulcanRTFuncs.Functions.AAdd(lAttribs, oAttributeToAdd);
+			VulcanRTFuncs.Functions.AAdd(lAttribs, __Usual.op_Implicit(oAttributeToAdd));
 
 			// These references let ImportRow find the identifier columns and SkipImportAttribute
 			// leave them out.
@@ -315,7 +315,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 			oAttributeToAdd = new SimpleImportAttribute(GetLang("LANG_STANDARDROOMNAME"), new __Symbol("NAME"), "C", oProject);
 			oAttributeToAdd.IsMandatory = false;
 
-			VulcanRTFuncs.Functions.AAdd(lAttribs, oAttributeToAdd);
+			VulcanRTFuncs.Functions.AAdd(lAttribs, __Usual.op_Implicit(oAttributeToAdd));
 
 			oRoomNameAttribute = oAttributeToAdd;
 

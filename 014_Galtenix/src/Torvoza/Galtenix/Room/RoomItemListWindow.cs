@@ -109,7 +109,7 @@ namespace Torvoza.Galtenix.Room
                             return result!;
                         oLastChangedItem = oRoom;
                         Pointer = new Pointer(5);
-                        oTabWindow.Load(oRoom!, false);
+                        oTabWindow.Load(__Usual.op_Implicit(oRoom)!, false);
                         Pointer = new Pointer(6);
                     }
                 }//if
@@ -278,7 +278,7 @@ namespace Torvoza.Galtenix.Room
                 if (((HyperLabel)oEvent.IVarGet("HyperLabel")).IVarGet("NameSym") == ClassName.Zone)
                 {
                     HyperLabelWithCargo oHyperLabelWithCargo = (HyperLabelWithCargo)oEvent.IVarGet("HyperLabel")!;
-                    Zone oZone = (Zone)oHyperLabelWithCargo.Cargo!;
+                    Zone oZone = (Zone)__Usual.ToObject(oHyperLabelWithCargo.Cargo!);
                     AddRoomToZone(GetSelectedRooms(), oZone!);
                 }//if
                 else if (oEvent.IVarGet("HyperLabel").IsInstanceOf(ClassName.HyperLabelWithCargo) && ((HyperLabelWithCargo)oEvent.IVarGet("HyperLabel")).IVarGet("Cargo").IsInstanceOf("JRxmlReportInfo"))
@@ -304,7 +304,7 @@ namespace Torvoza.Galtenix.Room
                 else if (((HyperLabel)oEvent.IVarGet("HyperLabel")).IVarGet("NameSym") == ClassName.SavedSearch)
                 {
                     HyperLabelWithCargo oHyperLabelWithCargo = (HyperLabelWithCargo)oEvent.IVarGet("HyperLabel")!;
-                    _SearchAdvanced((SearchViewWindowResult)oHyperLabelWithCargo.Cargo!);
+                    _SearchAdvanced((SearchViewWindowResult)__Usual.ToObject(oHyperLabelWithCargo.Cargo!));
                 }//if
             }//if
             // Every menu command, handled above or not, is also passed to the base class.

@@ -59,7 +59,7 @@ namespace Torvoza.Galtenix.Classes
                     Room oRoom = new Room((int)oQuery.FieldGetByName("id"), oProject, oQuery, true);
                     oRoom.ProjectName = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("project_name"));
                     VulcanRTFuncs.Functions.AAdd(aExtraColData, GetExtraDataFor(oRoom, oQuery));
-                    VulcanRTFuncs.Functions.AAdd(aItemsLocal, oRoom);
+                    VulcanRTFuncs.Functions.AAdd(aItemsLocal, __Usual.op_Implicit(oRoom));
                 }
                 // Skip must run for rejected rows too, or the loop never reaches EOF.
                 oQuery.Skip(1);

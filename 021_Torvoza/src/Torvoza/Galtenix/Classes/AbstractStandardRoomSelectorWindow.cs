@@ -77,7 +77,7 @@ namespace Torvoza.Galtenix.Classes
 
             oItem = this.GetSelectedDBRecord();
 
-            if (!VulcanRTFuncs.Functions.Empty(oItem))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
             {
                 // Stored before notifying the owner, so the owner can read the selection while
                 // handling ChangeRoom.
@@ -87,7 +87,7 @@ namespace Torvoza.Galtenix.Classes
                 // the stored selection.
                 if (VulcanRTFuncs.Functions.IsMethod(Vulcan.__Usual.ToObject(Owner), "CHANGEROOM"))
                 {
-                    VulcanRTFuncs.Functions.__InternalSend(Owner, "ChangeRoom", new Vulcan.__Usual[] { oSelectedStandardRoom });
+                    VulcanRTFuncs.Functions.__InternalSend(Owner, "ChangeRoom", new Vulcan.__Usual[] { __Usual.op_Implicit(oSelectedStandardRoom) });
                 }
             }
             else
@@ -149,15 +149,15 @@ namespace Torvoza.Galtenix.Classes
             // The optional select, join and left-join parts are added in that order. Their
             // parameters are appended in the same order, because placeholders are bound by
             // position.
-            cSelectedPart = "SELECT * " + (VulcanRTFuncs.Functions.Empty(oQParts) ? "" : oQParts.SelectPart) + " FROM standard_room r";
+            cSelectedPart = "SELECT * " + (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQParts)) ? "" : oQParts.SelectPart) + " FROM standard_room r";
 
-            if (!VulcanRTFuncs.Functions.Empty(oQParts))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQParts)))
             {
                 cSelectedPart += oQParts.FromPart;
                 global::Library.Functions.AAppend(aParams, oQParts.FromParams);
             }
 
-            if (!VulcanRTFuncs.Functions.Empty(oQParts))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oQParts)))
             {
                 cSelectedPart += oQParts.LeftFromPart;
                 global::Library.Functions.AAppend(aParams, oQParts.LeftFromParams);
@@ -173,7 +173,7 @@ namespace Torvoza.Galtenix.Classes
                 VulcanRTFuncs.Functions.AAdd(aParams, TemplateType);
             }
 
-            if (!VulcanRTFuncs.Functions.Empty(oZone))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oZone)))
             {
                 // A template is kept only if zone_std_room_map links it to this zone's type and
                 // label.

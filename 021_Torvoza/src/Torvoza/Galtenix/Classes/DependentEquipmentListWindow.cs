@@ -27,7 +27,7 @@ namespace Torvoza.Galtenix.Classes
         public override void ChangeRoom(StandardRoom oRoom)
         {
             // An empty room leaves the current list untouched rather than clearing it.
-            if (!VulcanRTFuncs.Functions.Empty(oRoom))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom)))
             {
                 cSQLConnection oConnection = oProject.Connection;
                 string cQuery =

@@ -52,8 +52,8 @@ public class ExistingArticleManager : OldManager
 			
 			// Each item is built from the current row of the open query, so it must be built
 			// before Skip moves the cursor.
-			global::Torvoza.Galtenix.Classes.ExistingArticle oEA = new global::Torvoza.Galtenix.Classes.ExistingArticle(oProject, __Usual._NIL, oQuery);
-			VulcanRTFuncs.Functions.AAdd( aReturn, oEA );
+			global::Torvoza.Galtenix.Classes.ExistingArticle oEA = new global::Torvoza.Galtenix.Classes.ExistingArticle(__Usual.op_Implicit(oProject), __Usual._NIL, __Usual.op_Implicit(oQuery));
+			VulcanRTFuncs.Functions.AAdd( aReturn, __Usual.op_Implicit(oEA) );
 			
 			oQuery.Skip(1);
 		 } 
@@ -97,7 +97,7 @@ public class ExistingArticleManager : OldManager
 			return;
 		}
 		
-		new Vo.ProjectLibrary.LogViewWindowItem( new __Usual[] { global::Library.Functions.GetWpfMainWindowHandler (), oProject, "ENUM_LOG_VIEW_TYPE_EXISTING_EQUIPMENT", oEA }).Show( );
+		new Vo.ProjectLibrary.LogViewWindowItem( new __Usual[] { global::Library.Functions.GetWpfMainWindowHandler (), __Usual.op_Implicit(oProject), "ENUM_LOG_VIEW_TYPE_EXISTING_EQUIPMENT", __Usual.op_Implicit(oEA) }).Show( );
 		
 	}
 

@@ -715,7 +715,7 @@ namespace Torvoza.Galtenix.Classes
 
             oAttribute.IsMandatory = false;
 
-            aAllAttributes.AAdd(oAttribute);
+            aAllAttributes.AAdd(__Usual.op_Implicit(oAttribute));
 
             oQuantityIdAttribute = oAttribute;
 
@@ -723,7 +723,7 @@ namespace Torvoza.Galtenix.Classes
 
             oAttribute.IsMandatory = false;
 
-            aAllAttributes.AAdd(oAttribute);
+            aAllAttributes.AAdd(__Usual.op_Implicit(oAttribute));
 
             oRoomCodeAttribute = oAttribute;
 
@@ -731,7 +731,7 @@ namespace Torvoza.Galtenix.Classes
 
             oAttribute.IsMandatory = false;
 
-            aAllAttributes.AAdd(oAttribute);
+            aAllAttributes.AAdd(__Usual.op_Implicit(oAttribute));
 
             oRoomNameAttribute = oAttribute;
 
@@ -739,7 +739,7 @@ namespace Torvoza.Galtenix.Classes
 
             oAttribute.IsMandatory = false;
 
-            aAllAttributes.AAdd(oAttribute);
+            aAllAttributes.AAdd(__Usual.op_Implicit(oAttribute));
 
             oArticleNumberAttribute = oAttribute;
 
@@ -747,7 +747,7 @@ namespace Torvoza.Galtenix.Classes
 
             oAttribute.IsMandatory = false;
 
-            aAllAttributes.AAdd(oAttribute);
+            aAllAttributes.AAdd(__Usual.op_Implicit(oAttribute));
 
             oArticleNameAttribute = oAttribute;
 
@@ -755,7 +755,7 @@ namespace Torvoza.Galtenix.Classes
 
             oAttribute.IsMandatory = false;
 
-            aAllAttributes.AAdd(oAttribute);
+            aAllAttributes.AAdd(__Usual.op_Implicit(oAttribute));
 
             oArticleBIMIDAttribute = oAttribute;
 
@@ -763,7 +763,7 @@ namespace Torvoza.Galtenix.Classes
 
             oAttribute.IsMandatory = false;
 
-            aAllAttributes.AAdd(oAttribute);
+            aAllAttributes.AAdd(__Usual.op_Implicit(oAttribute));
 
             oArticleQuantityAttribute = oAttribute;
 
@@ -775,7 +775,7 @@ namespace Torvoza.Galtenix.Classes
 
             oAttribute.IsMandatory = false;
 
-            aAllAttributes.AAdd(oAttribute);
+            aAllAttributes.AAdd(__Usual.op_Implicit(oAttribute));
 
             oOccurrencePriorityAttribute = oAttribute;
 
@@ -787,13 +787,13 @@ namespace Torvoza.Galtenix.Classes
 
             oAttribute.IsMandatory = false;
 
-            aAllAttributes.AAdd(oAttribute);
+            aAllAttributes.AAdd(__Usual.op_Implicit(oAttribute));
 
             oAttribute = new SimpleImportAttribute(Language.GetLang("LANG_COMMENT"), new __Symbol("COMMENT"), "C", oProject);
 
             oAttribute.IsMandatory = false;
 
-            aAllAttributes.AAdd(oAttribute);
+            aAllAttributes.AAdd(__Usual.op_Implicit(oAttribute));
 
             oAttribute = new SimpleImportAttribute(Language.GetLang("LANG_EQUIPMENT_LIST"), new __Symbol("COMMENT"), "C", oProject);
 
@@ -801,7 +801,7 @@ namespace Torvoza.Galtenix.Classes
             // selected initially.
             oAttribute.IsMandatory = true;
 
-            aAllAttributes.AAdd(oAttribute);
+            aAllAttributes.AAdd(__Usual.op_Implicit(oAttribute));
 
             oEquipmentListAttribute = oAttribute;
 
@@ -809,7 +809,7 @@ namespace Torvoza.Galtenix.Classes
 
             oAttribute.IsMandatory = false;
 
-            aAllAttributes.AAdd(oAttribute);
+            aAllAttributes.AAdd(__Usual.op_Implicit(oAttribute));
 
             oEquipmentListCategoryAttribute = oAttribute;
 
@@ -1056,12 +1056,12 @@ namespace Torvoza.Galtenix.Classes
                     {
                         if (oOccurrence.ID == nQuantityId)
                         {
-                            aResult.AAdd(oOccurrence);
+                            aResult.AAdd(__Usual.op_Implicit(oOccurrence));
                         }
                     }
                     else
                     {
-                        aResult.AAdd(oOccurrence);
+                        aResult.AAdd(__Usual.op_Implicit(oOccurrence));
                     }
                 }
             }

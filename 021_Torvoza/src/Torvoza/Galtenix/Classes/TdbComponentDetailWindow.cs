@@ -118,7 +118,7 @@ namespace Torvoza.Galtenix.Classes
             // The contract list is refilled only for a new item or a forced reload.
             if (!VulcanRTFuncs.Functions.Empty(this.oGEContract))
             {
-                if (!VulcanRTFuncs.Functions.Empty(this.oGEContract.Control) && VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "TDBCOMPONENT") &&
+                if (!VulcanRTFuncs.Functions.Empty(this.oGEContract.Control) && VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oItem), "TDBCOMPONENT") &&
                     ((object)this.oItem != (object)oItem || lForceReload))
                 {
                     TdbComponent oNewItem = (TdbComponent)oItem;
@@ -157,7 +157,7 @@ namespace Torvoza.Galtenix.Classes
                     this.oGETypeUnique.EnableDisableChildren();
                     this.lHasChanged = lHasChanged;
                 }
-                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "TDBCOMPONENT"))
+                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oItem), "TDBCOMPONENT"))
                 {
                     TdbComponent oComponentItem = (TdbComponent)oItem;
                     // Product fields are editable only for unique components, and then only when

@@ -26,7 +26,7 @@ namespace Torvoza.Galtenix.Excel
 		/// <summary>
 		/// Initializes the Excel export wizard
 		/// </summary>
-		public DynamicGuiData2ExcelWizard(Window oOwner, Project oProject, ReportViewWindow oReportWindow) : base(oOwner, oProject, Vulcan.__Usual.op_Implicit(oReportWindow))
+		public DynamicGuiData2ExcelWizard(Window oOwner, Project oProject, ReportViewWindow oReportWindow) : base(oOwner, Vulcan.__Usual.op_Implicit(oProject), Vulcan.__Usual.op_Implicit(oReportWindow))
 		{
 		}
 

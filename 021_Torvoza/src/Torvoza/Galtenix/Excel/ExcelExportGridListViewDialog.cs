@@ -49,7 +49,7 @@ using Vulcan.Internal;
             oView.DataContext = oViewModel;
            
 		    // Init sub controls
-            UserControl = new WpfUserControl ( oView, __Usual.op_Implicit(this), -1 , new Point( 0 , 0 ), new Dimension ( 100 , 100 ));
+            UserControl = new WpfUserControl ( __Usual.op_Implicit(oView), __Usual.op_Implicit(this), -1 , new Point( 0 , 0 ), new Dimension ( 100 , 100 ));
             
         } // ExcelExportGridListViewDialog ( )
 

@@ -52,7 +52,7 @@ namespace Torvoza.Galtenix.GUI
 		{
 			// With no room loaded there is nothing to copy into, so the copy and reload are
 			// skipped.
-			if (!VulcanRTFuncs.Functions.Empty(oRoom))
+			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom)))
 			{
 				oRoomManager.CopyRFPFromStd(oRoom);
 				// Refreshes the last-changed data after the copy, before Load forces a reload that
@@ -65,7 +65,7 @@ namespace Torvoza.Galtenix.GUI
 		[ClipperCallingConvention(new string[] { })]
 		virtual public void CopyRFPFromUnique(params __Usual[] a)
 		{
-			if (!VulcanRTFuncs.Functions.Empty(oRoom))
+			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom)))
 			{
 				oRoomManager.CopyRFPFromUnique(oRoom);
 				oRoom.GetLastChangedRFP();
@@ -108,7 +108,7 @@ namespace Torvoza.Galtenix.GUI
 
 		virtual public void CopyPartOfRFPFrom()
 		{
-			if (!VulcanRTFuncs.Functions.Empty(oRoom))
+			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom)))
 			{
 				oRoomManager.CopyPartOfRFPFromStdRoom((StandardRoom)oRoom);
 				oRoom.GetLastChangedRFP();

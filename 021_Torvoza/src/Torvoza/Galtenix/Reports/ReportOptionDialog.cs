@@ -35,7 +35,7 @@ namespace Torvoza.Galtenix.Reports
                 oOptionWindow = null;
             }
 
-            oOptionWindow = new PDFOptionWindow(__Usual.op_Implicit(this), oProject, oReport, null, lShowOption);
+            oOptionWindow = new PDFOptionWindow(__Usual.op_Implicit(this), __Usual.op_Implicit(oProject), __Usual.op_Implicit(oReport), null, lShowOption);
 
             // Lets the panel close this dialog itself once generation finishes.
             oOptionWindow.DialogToCloseAfterGenerate = this;

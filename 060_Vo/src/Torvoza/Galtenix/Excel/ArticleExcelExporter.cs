@@ -194,9 +194,9 @@ namespace Torvoza.Galtenix.Excel
                 // The select name and attribute name are crossed over on purpose: the number
                 // expression is stored under the "name" alias and the name under the "no" alias,
                 // and LEVEL_COLUMNS follows that pairing.
-                this.aItemAttributes.AAdd(new ExportAttribute(cNoSelectName, cIdAttributeName, oResult.FieldGetStringByName("name") + " (" + Language.GetLang("LANG_NO") + ")", 3, 1, "C"));
-                this.aItemAttributes.AAdd(new ExportAttribute(cNameAttributeName, cNoAttributeName, oResult.FieldGetStringByName("name") + " (" + Language.GetLang("LANG_NAME") + ")", 3, 1, "C"));
-                this.aItemAttributes.AAdd(new ExportAttribute("sa" + nOriginalLevelIdx.AsString() + ".level_id", "sa" + nOriginalLevelIdx.AsString() + "level_id", "", 2, 1, "C"));
+                this.aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute(cNoSelectName, cIdAttributeName, oResult.FieldGetStringByName("name") + " (" + Language.GetLang("LANG_NO") + ")", 3, 1, "C")));
+                this.aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute(cNameAttributeName, cNoAttributeName, oResult.FieldGetStringByName("name") + " (" + Language.GetLang("LANG_NAME") + ")", 3, 1, "C")));
+                this.aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("sa" + nOriginalLevelIdx.AsString() + ".level_id", "sa" + nOriginalLevelIdx.AsString() + "level_id", "", 2, 1, "C")));
 
                 //
                 // Adding the parent article number for each level
@@ -204,7 +204,7 @@ namespace Torvoza.Galtenix.Excel
                 cSubunitColumn = "CASE WHEN article.parent_id IS NOT NULL THEN (SELECT article_pa.article_func_no FROM article article_pa WHERE article_pa.article_id = article.parent_id) ELSE '' END";
                 // The same parent number attribute is added once for every level, so it appears as
                 // many times as there are levels.
-                this.aItemAttributes.AAdd(new ExportAttribute(cSubunitColumn, "parent_article_number", Language.GetLang("LANG_PARENT_ARTICLE_NUMBER"), 4, 3, "C"));
+                this.aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute(cSubunitColumn, "parent_article_number", Language.GetLang("LANG_PARENT_ARTICLE_NUMBER"), 4, 3, "C")));
 
                 cJoinExpression    += "article.level_id=sa" + nOriginalLevelIdx.AsString() + ".level_id";
                 this.aLevels.AAdd("sa" + nOriginalLevelIdx.AsString() + ".level_id");
@@ -248,7 +248,7 @@ namespace Torvoza.Galtenix.Excel
             {
                 for(idx = 1; idx <= aExportAttributes.ALen(); idx++)
                 {
-                    cAttributeSelectName = ((ExportAttribute)aExportAttributes[idx-1]).SelectName;
+                    cAttributeSelectName = ((ExportAttribute)__Usual.ToObject(aExportAttributes[idx-1])).SelectName;
                     
                     // AScan returns a 1-based position, where 0 means no match.
                     if(aIgnoredAttributes.AScan(cName => cName == cAttributeSelectName) > 0)

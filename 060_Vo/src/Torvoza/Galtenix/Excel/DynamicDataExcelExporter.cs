@@ -623,7 +623,7 @@ namespace Torvoza.Galtenix.Excel
                 ExportAttribute oAttribute;
                 oAttribute = oDictionary[cChoice];
 
-                if( VulcanRTFuncs.Functions.IsInstanceOfUsual( oAttribute, "DYNAMICEXPORTATTRIBUTE" ) )
+                if( VulcanRTFuncs.Functions.IsInstanceOfUsual( __Usual.op_Implicit(oAttribute), "DYNAMICEXPORTATTRIBUTE" ) )
                 {
                     oConfig.CreateExportColumnDynGUI((DynamicExportAttribute)oAttribute);
                 }
@@ -724,7 +724,7 @@ namespace Torvoza.Galtenix.Excel
 
                 cQuery += ( lCommaNeeded ? ", " : "" ) + oAttribute.SelectAs;
 
-                if( !VulcanRTFuncs.Functions.IsInstanceOfUsual( oAttribute, "EXPORTATTRIBUTEEXTRA" ) )
+                if( !VulcanRTFuncs.Functions.IsInstanceOfUsual( __Usual.op_Implicit(oAttribute), "EXPORTATTRIBUTEEXTRA" ) )
                 {
                     continue;
                 }

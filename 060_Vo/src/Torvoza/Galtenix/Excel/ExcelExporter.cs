@@ -297,7 +297,7 @@ public abstract class ExcelExporter
 		{
 			var exportColumn = exportColumns[nI];
 			// Dynamic-data columns get extra header formatting at their 1-based sheet column.
-			if (VulcanRTFuncs.Functions.IsInstanceOfUsual((object)exportColumn, "EXPORTCOLUMNDYNGUI"))
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit((object)exportColumn), "EXPORTCOLUMNDYNGUI"))
 			{
 				this.oExcel.FormatDynDataHeader(nI + 1);
 			}
@@ -383,7 +383,7 @@ public abstract class ExcelExporter
 			{
 				cModuleName = this.cItemColumnModuleName;
 			}
-			if (VulcanRTFuncs.Functions.IsInstanceOfUsual((object)tmpExportAttribute, "DYNAMICEXPORTATTRIBUTE"))
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit((object)tmpExportAttribute), "DYNAMICEXPORTATTRIBUTE"))
 			{
 				oConfig.CreateExportColumnDynGUI((DynamicExportAttribute) tmpExportAttribute);
 			}
@@ -416,7 +416,7 @@ public abstract class ExcelExporter
 			cDate = this.cTitle + " - " + this.oProject.Name;
 			dLastImport = VulcanRTFuncs.Functions.Today();
 			cDateTime = VulcanRTFuncs.Functions.AsString((__Usual)VulcanRTFuncs.Functions.Day(dLastImport)) + ". " + VulcanRTFuncs.Functions.CMonth(dLastImport) + " " + VulcanRTFuncs.Functions.AsString((__Usual)VulcanRTFuncs.Functions.Year(dLastImport)) + " - " + VulcanRTFuncs.Functions.Time() + (
-				!VulcanRTFuncs.Functions.Empty((object)this.oProject) ? " - " + this.oProject.User.FirstName + " " + this.oProject.User.LastName : "");
+				!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit((object)this.oProject)) ? " - " + this.oProject.User.FirstName + " " + this.oProject.User.LastName : "");
 			this.oExcel.FillText(cDate, 2, 14, true);
 			this.oExcel.FillText(cDateTime, 3, 8);
 			this.oExcel.FillText(this.cHeader, 4, 8);

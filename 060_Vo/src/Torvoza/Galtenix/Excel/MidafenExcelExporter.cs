@@ -293,48 +293,48 @@ namespace Torvoza.Galtenix.Excel
             aItemAttributes = new __Array(new __Usual[] { });
             // Rows without a location, such as classification header rows, show 'xxxx' in the
             // building column.
-            Functions.AAdd(aItemAttributes, new ExportAttribute("coalesce(location, 'xxxx')::text", "", Language.GetLang("LANG_BUILDING"), 4, 1, "C"));
-            Functions.AAdd(aItemAttributes, new ExportAttribute("sys_class", "", Language.GetLang("LANG_SYSTEM_CLASSIFICATION"), 1, 1, "C"));
-            Functions.AAdd(aItemAttributes, new ExportAttribute("sys_runno", "", Language.GetLang("LANG_MIDAFEN_SYSTEM_RUN_NO"), 4, 1, "C"));
-            Functions.AAdd(aItemAttributes, new ExportAttribute("classification", "", Language.GetLang("LANG_TFM_TYPE"), 4, 1, "C"));
-            Functions.AAdd(aItemAttributes, new ExportAttribute("comp_runno", "", Language.GetLang("LANG_MIDAFEN_COMPONENT_RUN_NO"), 4, 1, "C"));
+            Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("coalesce(location, 'xxxx')::text", "", Language.GetLang("LANG_BUILDING"), 4, 1, "C")));
+            Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("sys_class", "", Language.GetLang("LANG_SYSTEM_CLASSIFICATION"), 1, 1, "C")));
+            Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("sys_runno", "", Language.GetLang("LANG_MIDAFEN_SYSTEM_RUN_NO"), 4, 1, "C")));
+            Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("classification", "", Language.GetLang("LANG_TFM_TYPE"), 4, 1, "C")));
+            Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("comp_runno", "", Language.GetLang("LANG_MIDAFEN_COMPONENT_RUN_NO"), 4, 1, "C")));
             if (lEnableManTypeUnique)
             {
-                Functions.AAdd(aItemAttributes, new ExportAttribute("typeUnique", "", Language.GetLang("LANG_TYPE_UNIQUE"), 4, 1, "C"));
+                Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("typeUnique", "", Language.GetLang("LANG_TYPE_UNIQUE"), 4, 1, "C")));
             }
-            Functions.AAdd(aItemAttributes, new ExportAttribute("tfm_no", "", Language.GetLang("LANG_MIDAFEN_CLASSIFICATION_NUMBER"), 1, 1, "C"));
-            Functions.AAdd(aItemAttributes, new ExportAttribute("item_name", "", Language.GetLang("LANG_NAME"), 3, 1, "C"));
-            Functions.AAdd(aItemAttributes, new ExportAttribute("description", "", Language.GetLang("LANG_DESCRIPTION"), 3, 1, "C"));
-            Functions.AAdd(aItemAttributes, new ExportAttribute("location_description", "", Language.GetLang("LANG_LOCATION"), 3, 1, "C"));
-            Functions.AAdd(aItemAttributes, new ExportAttribute("quantity", "", Language.GetLang("LANG_QUANTITY"), 3, 1, "N"));
-            Functions.AAdd(aItemAttributes, new ExportAttribute("quantity_unit", "", Language.GetLang("LANG_UNIT"), 3, 1, "C"));
+            Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("tfm_no", "", Language.GetLang("LANG_MIDAFEN_CLASSIFICATION_NUMBER"), 1, 1, "C")));
+            Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("item_name", "", Language.GetLang("LANG_NAME"), 3, 1, "C")));
+            Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("description", "", Language.GetLang("LANG_DESCRIPTION"), 3, 1, "C")));
+            Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("location_description", "", Language.GetLang("LANG_LOCATION"), 3, 1, "C")));
+            Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("quantity", "", Language.GetLang("LANG_QUANTITY"), 3, 1, "N")));
+            Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("quantity_unit", "", Language.GetLang("LANG_UNIT"), 3, 1, "C")));
             // The second argument names the underlying column, while the expression re-applies the
             // text-forcing apostrophe on output.
-            Functions.AAdd(aItemAttributes, new ExportAttribute("E'\\''||room_func_no", "room_func_no", Language.GetLang("LANG_ROOM_FUNC_NO"), 3, 1, "C"));
-            Functions.AAdd(aItemAttributes, new ExportAttribute("E'\\''||room_architect_number", "room_architect_number", Language.GetLang("LANG_ACTUAL_ROOMNUMBER_SHORT"), 3, 1, "C"));
-            Functions.AAdd(aItemAttributes, new ExportAttribute("E'\\''||room_user_room_no", "room_user_room_no", Language.GetLang("LANG_USERROOMNO"), 3, 1, "C"));
+            Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("E'\\''||room_func_no", "room_func_no", Language.GetLang("LANG_ROOM_FUNC_NO"), 3, 1, "C")));
+            Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("E'\\''||room_architect_number", "room_architect_number", Language.GetLang("LANG_ACTUAL_ROOMNUMBER_SHORT"), 3, 1, "C")));
+            Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("E'\\''||room_user_room_no", "room_user_room_no", Language.GetLang("LANG_USERROOMNO"), 3, 1, "C")));
             if (lEnableResponsibility)
             {
-                Functions.AAdd(aItemAttributes, new ExportAttribute("responsibility ", "", Language.GetLang("LANG_RESPONSIBILITY"), 4, 1, "C"));
+                Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("responsibility ", "", Language.GetLang("LANG_RESPONSIBILITY"), 4, 1, "C")));
             }
-            Functions.AAdd(aItemAttributes, new ExportAttribute("contract_no", "", Language.GetLang("LANG_CONTRACT"), 3, 1, "C"));
-            Functions.AAdd(aItemAttributes, new ExportAttribute("contract_name", "", Language.GetLang("LANG_CONTRACT") + " - " + Functions.Lower(Language.GetLang("LANG_NAME")), 3, 1, "C"));
-            Functions.AAdd(aItemAttributes, new ExportAttribute("ns3420_code", "", Language.GetLang("LANG_MIDAFEN_NS3420") + " - " + Language.GetLang("LANG_CODE"), 3, 1, "C"));
-            Functions.AAdd(aItemAttributes, new ExportAttribute("ns3420_text", "", Language.GetLang("LANG_MIDAFEN_NS3420") + " - " + Language.GetLang("LANG_NS_TEXT"), 3, 1, "C"));
-            Functions.AAdd(aItemAttributes, new ExportAttribute("status", "", Language.GetLang("LANG_STATUS"), 4, 1, "C"));
-            Functions.AAdd(aItemAttributes, new ExportAttribute("standard_comp_name", "", Language.GetLang("LANG_STANDARD_COMPONENT"), 3, 1, "C"));
-            Functions.AAdd(aItemAttributes, new ExportAttribute("project_id", "", Language.GetLang("LANG_PROJECT"), 4, 1, "C"));
+            Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("contract_no", "", Language.GetLang("LANG_CONTRACT"), 3, 1, "C")));
+            Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("contract_name", "", Language.GetLang("LANG_CONTRACT") + " - " + Functions.Lower(Language.GetLang("LANG_NAME")), 3, 1, "C")));
+            Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("ns3420_code", "", Language.GetLang("LANG_MIDAFEN_NS3420") + " - " + Language.GetLang("LANG_CODE"), 3, 1, "C")));
+            Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("ns3420_text", "", Language.GetLang("LANG_MIDAFEN_NS3420") + " - " + Language.GetLang("LANG_NS_TEXT"), 3, 1, "C")));
+            Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("status", "", Language.GetLang("LANG_STATUS"), 4, 1, "C")));
+            Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("standard_comp_name", "", Language.GetLang("LANG_STANDARD_COMPONENT"), 3, 1, "C")));
+            Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("project_id", "", Language.GetLang("LANG_PROJECT"), 4, 1, "C")));
             // Only valid when EnableDV is set, because only then does the item table contain these
             // columns.
             if (lIncludeMetadata)
             {
-                Functions.AAdd(aItemAttributes, new ExportAttribute("product_name", "", Language.GetLang("LANG_PRODUCT_NAME"), 3, 1, "C"));
-                Functions.AAdd(aItemAttributes, new ExportAttribute("alternative_no", "", Language.GetLang("LANG_ALTERNATIVE_TRADE_NO"), 3, 1, "C"));
-                Functions.AAdd(aItemAttributes, new ExportAttribute("manufacturer_name", "", Language.GetLang("LANG_MANUFACTURER"), 3, 1, "C"));
-                Functions.AAdd(aItemAttributes, new ExportAttribute("supplier_name", "", Language.GetLang("LANG_SUPPLIER"), 3, 1, "C"));
-                Functions.AAdd(aItemAttributes, new ExportAttribute("manufacturer_org_no", "", Language.GetLang("LANG_MANUFACTURER") + "/" + Language.GetLang("LANG_ORGANIZATIONNO"), 4, 1, "C"));
-                Functions.AAdd(aItemAttributes, new ExportAttribute("supplier_org_no", "", Language.GetLang("LANG_SUPPLIER") + "/" + Language.GetLang("LANG_ORGANIZATIONNO"), 4, 1, "C"));
-                Functions.AAdd(aItemAttributes, new ExportAttribute("no_documents", "", Language.GetLang("LANG_NUMBER_OF_DOCUMENTS"), 4, 1, "C"));
+                Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("product_name", "", Language.GetLang("LANG_PRODUCT_NAME"), 3, 1, "C")));
+                Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("alternative_no", "", Language.GetLang("LANG_ALTERNATIVE_TRADE_NO"), 3, 1, "C")));
+                Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("manufacturer_name", "", Language.GetLang("LANG_MANUFACTURER"), 3, 1, "C")));
+                Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("supplier_name", "", Language.GetLang("LANG_SUPPLIER"), 3, 1, "C")));
+                Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("manufacturer_org_no", "", Language.GetLang("LANG_MANUFACTURER") + "/" + Language.GetLang("LANG_ORGANIZATIONNO"), 4, 1, "C")));
+                Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("supplier_org_no", "", Language.GetLang("LANG_SUPPLIER") + "/" + Language.GetLang("LANG_ORGANIZATIONNO"), 4, 1, "C")));
+                Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("no_documents", "", Language.GetLang("LANG_NUMBER_OF_DOCUMENTS"), 4, 1, "C")));
             }
         }
     }

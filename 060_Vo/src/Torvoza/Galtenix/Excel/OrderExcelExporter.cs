@@ -143,8 +143,8 @@ namespace Torvoza.Galtenix.Excel
 					cJoinExpression     += " OR ";
 				}
                 
-                this.aItemAttributes.AAdd(new ExportAttribute(cNoAttributeName, cIdAttributeName, Language.GetLang("LANG_TENDER_GROUP") + "(" + idx.AsString() + ")", 4, 1, "C"));
-                this.aItemAttributes.AAdd(new ExportAttribute("sa" + idx.AsString() + ".level_id", "sa" + idx.AsString() + "level_id", "", 2, 1, "C"));
+                this.aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute(cNoAttributeName, cIdAttributeName, Language.GetLang("LANG_TENDER_GROUP") + "(" + idx.AsString() + ")", 4, 1, "C")));
+                this.aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("sa" + idx.AsString() + ".level_id", "sa" + idx.AsString() + "level_id", "", 2, 1, "C")));
                 // A tender matches when its structure id equals the level id at any depth, and the
                 // terms are joined with OR, for example "tender.tender_structure_id=sa1.level_id
                 // OR tender.tender_structure_id=sa2.level_id".
@@ -174,23 +174,23 @@ namespace Torvoza.Galtenix.Excel
 			
 			// The leading quote marks the number as text for the spreadsheet, so values such as
 			// "007" keep their leading zeros.
-			this.aItemAttributes.AAdd(new ExportAttribute("E'\\''||tender.tender_no",              "tender_no",       Language.GetLang("LANG_TENDER_NO"),       4, 3, "C"));
-			this.aItemAttributes.AAdd(new ExportAttribute("tender.name",                           "tender_name",     Language.GetLang("LANG_TENDER"),          4, 3, "C"));
-			this.aItemAttributes.AAdd(new ExportAttribute("E'\\''||agreement.no",                  "agreement_no",    Language.GetLang("LANG_AGREEMENT_NO"),    4, 3, "C"));
-			this.aItemAttributes.AAdd(new ExportAttribute("agreement.name",                        "agreement_name",  Language.GetLang("LANG_AGREEMENT"),       4, 3, "C"));
-			this.aItemAttributes.AAdd(new ExportAttribute("E'\\''||tender_order.no",               "order_no",        Language.GetLang("LANG_ORDER_NO"),        1, 3, "C"));
-			this.aItemAttributes.AAdd(new ExportAttribute("tender_order.name",                     "order_name",      Language.GetLang("LANG_NAME"),    		   3, 3, "C"));
+			this.aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("E'\\''||tender.tender_no",              "tender_no",       Language.GetLang("LANG_TENDER_NO"),       4, 3, "C")));
+			this.aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("tender.name",                           "tender_name",     Language.GetLang("LANG_TENDER"),          4, 3, "C")));
+			this.aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("E'\\''||agreement.no",                  "agreement_no",    Language.GetLang("LANG_AGREEMENT_NO"),    4, 3, "C")));
+			this.aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("agreement.name",                        "agreement_name",  Language.GetLang("LANG_AGREEMENT"),       4, 3, "C")));
+			this.aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("E'\\''||tender_order.no",               "order_no",        Language.GetLang("LANG_ORDER_NO"),        1, 3, "C")));
+			this.aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("tender_order.name",                     "order_name",      Language.GetLang("LANG_NAME"),    		   3, 3, "C")));
 
 			// locked is written out in the user's language, and NULL gives an empty cell.
 			cQueryName = "CASE WHEN tender_order.locked=TRUE THEN '"+Language.GetLang("LANG_YES")+"' WHEN tender_order.locked=FALSE THEN '"+Language.GetLang("LANG_ANSWER_NO")+"' ELSE '' END" ;
-			this.aItemAttributes.AAdd(new ExportAttribute(cQueryName,                               "locked",          Language.GetLang("LANG_LOCKED"), 			  4, 3, "C"));
+			this.aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute(cQueryName,                               "locked",          Language.GetLang("LANG_LOCKED"), 			  4, 3, "C")));
 			
-			this.aItemAttributes.AAdd(new ExportAttribute("tender_order.delivery_date",            "",                Language.GetLang("LANG_DELIVERYDATE"),    4, 3, "C"));
-			this.aItemAttributes.AAdd(new ExportAttribute("tender_order.confirmed_delivery_date",  "",                Language.GetLang("LANG_CONFIRMED_DELIVERYDATE"),    4, 3, "C"));
-			this.aItemAttributes.AAdd(new ExportAttribute("tender_order.received_date",            "",                Language.GetLang("LANG_RECEIVED_DATE"),      4, 3, "C"));
-			this.aItemAttributes.AAdd(new ExportAttribute("tender_order.consignation_comment",     "",                Language.GetLang("LANG_CONSIGNATION") + " " + VulcanRTFuncs.Functions.Lower(Language.GetLang("LANG_COMMENT")) ,    4, 3, "C"));
-			this.aItemAttributes.AAdd(new ExportAttribute("tender_order.supplier_comment",         "",                Language.GetLang("LANG_SUPPLIER") + " " + VulcanRTFuncs.Functions.Lower(Language.GetLang("LANG_COMMENT")),    4, 3, "C"));
-			this.aItemAttributes.AAdd(new ExportAttribute("supplier.name",						 "",				Language.GetLang("LANG_SUPPLIER"),     4, 3, "C"));
+			this.aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("tender_order.delivery_date",            "",                Language.GetLang("LANG_DELIVERYDATE"),    4, 3, "C")));
+			this.aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("tender_order.confirmed_delivery_date",  "",                Language.GetLang("LANG_CONFIRMED_DELIVERYDATE"),    4, 3, "C")));
+			this.aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("tender_order.received_date",            "",                Language.GetLang("LANG_RECEIVED_DATE"),      4, 3, "C")));
+			this.aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("tender_order.consignation_comment",     "",                Language.GetLang("LANG_CONSIGNATION") + " " + VulcanRTFuncs.Functions.Lower(Language.GetLang("LANG_COMMENT")) ,    4, 3, "C")));
+			this.aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("tender_order.supplier_comment",         "",                Language.GetLang("LANG_SUPPLIER") + " " + VulcanRTFuncs.Functions.Lower(Language.GetLang("LANG_COMMENT")),    4, 3, "C")));
+			this.aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("supplier.name",						 "",				Language.GetLang("LANG_SUPPLIER"),     4, 3, "C")));
 
 			oResult = new SQLQuery(this.oProject.Connection, "SELECT * FROM consignation_order_status_type;", null);
             
@@ -210,7 +210,7 @@ namespace Torvoza.Galtenix.Excel
            				".tender_id AND tender_order.agreement_id = " + cStructureAttribute + ".agreement_id" +
            				" AND tender_order.order_id = " + cStructureAttribute + ".order_id" +
            				" AND " + cStructureAttribute + ".type = '" + oResult.FieldGetStringByName("type").Replace("'", "''") + "') ";
-           		this.aItemAttributes.AAdd(new ExportAttribute(cStructureAttribute + ".status", cStructureAttribute, oResult.FieldGetStringByName("type"), 4, 3, "C"));
+           		this.aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute(cStructureAttribute + ".status", cStructureAttribute, oResult.FieldGetStringByName("type"), 4, 3, "C")));
            		oResult.Skip(1);
            	}
             

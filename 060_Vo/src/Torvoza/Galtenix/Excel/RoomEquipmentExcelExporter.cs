@@ -37,67 +37,67 @@ namespace Torvoza.Galtenix.Excel
 
 			// "occurrence_id" is the alias for po.id and the name the default column list refers
 			// to.
-			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("po.id", "occurrence_id", Languages.Language.GetLang("LANG_OCCURRENCE_ID"), 3, 3, "N"));
+			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("po.id", "occurrence_id", Languages.Language.GetLang("LANG_OCCURRENCE_ID"), 3, 3, "N")));
 
-			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("po.gross_quantity", "", Languages.Language.GetLang("LANG_QUANTITY_GROSS"), 3, 3, "N"));
-			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("po.net_quantity", "", Languages.Language.GetLang("LANG_QUANTITY_NET"), 3, 3, "N"));
+			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("po.gross_quantity", "", Languages.Language.GetLang("LANG_QUANTITY_GROSS"), 3, 3, "N")));
+			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("po.net_quantity", "", Languages.Language.GetLang("LANG_QUANTITY_NET"), 3, 3, "N")));
 
-			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("po.planned_priority", "", Languages.Language.GetLang("LANG_PRIORITY"), 3, 3, "C"));
+			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("po.planned_priority", "", Languages.Language.GetLang("LANG_PRIORITY"), 3, 3, "C")));
 
-			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("elt.name", "equipment_list_name", Languages.Language.GetLang("LANG_EQUIPMENT_LIST"), 4, 3, "C"));
-			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("elc.name", "equipment_list_category_name", Languages.Language.GetLang("LANG_EQUIPMENT_CATEGORY"), 4, 3, "C"));
+			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("elt.name", "equipment_list_name", Languages.Language.GetLang("LANG_EQUIPMENT_LIST"), 4, 3, "C")));
+			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("elc.name", "equipment_list_category_name", Languages.Language.GetLang("LANG_EQUIPMENT_CATEGORY"), 4, 3, "C")));
 			// Both std_derived and article_room_quantity show as "derived"; any other table_name
 			// gives an empty status.
-			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("CASE WHEN po.table_name = 'article_std_room_quantity' THEN '" + Languages.Language.GetLang("LANG_STANDARD") + "' " +
+			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("CASE WHEN po.table_name = 'article_std_room_quantity' THEN '" + Languages.Language.GetLang("LANG_STANDARD") + "' " +
 			                                                                "WHEN po.table_name = 'article_sub_article' THEN '" + Languages.Language.GetLang("LANG_SUB_ARTICLE") + "' " +
 			                                                                "WHEN po.table_name = 'std_derived' THEN '" + Languages.Language.GetLang("LANG_DERIVED") + "' " +
 			                                                                "WHEN po.table_name = 'article_room_quantity' THEN '" + Languages.Language.GetLang("LANG_DERIVED") + "' " +
-			                                                                "ELSE '' END", "status", Languages.Language.GetLang("LANG_STATUS"), 4, 3, "C"));
+			                                                                "ELSE '' END", "status", Languages.Language.GetLang("LANG_STATUS"), 4, 3, "C")));
 
 			if (((int)this.oProject.User.ConsignationRights < (int)Project.AccessRights.Read || (int)this.oProject.User.TenderRights < (int)Project.AccessRights.Read)) {
-				VulcanRTFuncs.Functions.AAdd(	this.aItemAttributes, new ExportAttribute("po.tender_quantity", "", Languages.Language.GetLang("LANG_QUANTITY") + " - " + Languages.Language.GetLang("LANG_TENDER"), 4, 3, "N"));
-				VulcanRTFuncs.Functions.AAdd(	this.aItemAttributes, new ExportAttribute("po.tender_quantity_option", "", Languages.Language.GetLang("LANG_QUANTITY") + " - " + Languages.Language.GetLang("LANG_TENDER") + " - " + Languages.Language.GetLang("LANG_OPTION"), 4, 3, "N"));
-				VulcanRTFuncs.Functions.AAdd(	this.aItemAttributes, new ExportAttribute("po.agreement_quantity", "", Languages.Language.GetLang("LANG_QUANTITY") + " - " + Languages.Language.GetLang("LANG_AGREEMENT"), 4, 3, "N"));
-				VulcanRTFuncs.Functions.AAdd(	this.aItemAttributes, new ExportAttribute("po.agreement_quantity_option", "", Languages.Language.GetLang("LANG_QUANTITY") + " - " + Languages.Language.GetLang("LANG_AGREEMENT") + " - " + Languages.Language.GetLang("LANG_OPTION"), 4, 3, "N"));
-				VulcanRTFuncs.Functions.AAdd(	this.aItemAttributes, new ExportAttribute("po.ordered_quantity", "", Languages.Language.GetLang("LANG_QUANTITY") + " - " + Languages.Language.GetLang("LANG_ORDER"), 4, 3, "N"));
-				VulcanRTFuncs.Functions.AAdd(	this.aItemAttributes, new ExportAttribute("po.addition_order_quantity", "", Languages.Language.GetLang("LANG_QUANTITY") + " - " + Languages.Language.GetLang("LANG_ADDTION_ORDER"), 4, 3, "N"));
-				VulcanRTFuncs.Functions.AAdd(	this.aItemAttributes, new ExportAttribute("po.received_quantity", "", Languages.Language.GetLang("LANG_QUANTITY") + " - " + Languages.Language.GetLang("LANG_CONSIGNATION"), 4, 3, "N"));
+				VulcanRTFuncs.Functions.AAdd(	this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("po.tender_quantity", "", Languages.Language.GetLang("LANG_QUANTITY") + " - " + Languages.Language.GetLang("LANG_TENDER"), 4, 3, "N")));
+				VulcanRTFuncs.Functions.AAdd(	this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("po.tender_quantity_option", "", Languages.Language.GetLang("LANG_QUANTITY") + " - " + Languages.Language.GetLang("LANG_TENDER") + " - " + Languages.Language.GetLang("LANG_OPTION"), 4, 3, "N")));
+				VulcanRTFuncs.Functions.AAdd(	this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("po.agreement_quantity", "", Languages.Language.GetLang("LANG_QUANTITY") + " - " + Languages.Language.GetLang("LANG_AGREEMENT"), 4, 3, "N")));
+				VulcanRTFuncs.Functions.AAdd(	this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("po.agreement_quantity_option", "", Languages.Language.GetLang("LANG_QUANTITY") + " - " + Languages.Language.GetLang("LANG_AGREEMENT") + " - " + Languages.Language.GetLang("LANG_OPTION"), 4, 3, "N")));
+				VulcanRTFuncs.Functions.AAdd(	this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("po.ordered_quantity", "", Languages.Language.GetLang("LANG_QUANTITY") + " - " + Languages.Language.GetLang("LANG_ORDER"), 4, 3, "N")));
+				VulcanRTFuncs.Functions.AAdd(	this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("po.addition_order_quantity", "", Languages.Language.GetLang("LANG_QUANTITY") + " - " + Languages.Language.GetLang("LANG_ADDTION_ORDER"), 4, 3, "N")));
+				VulcanRTFuncs.Functions.AAdd(	this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("po.received_quantity", "", Languages.Language.GetLang("LANG_QUANTITY") + " - " + Languages.Language.GetLang("LANG_CONSIGNATION"), 4, 3, "N")));
 			}
 
-			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("po.owner", "", Languages.Language.GetLang("LANG_OWNER"), 3, 3, "C"));
-			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("po.planned_comment", "", Languages.Language.GetLang("LANG_COMMENT"), 3, 3, "C"));
+			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("po.owner", "", Languages.Language.GetLang("LANG_OWNER"), 3, 3, "C")));
+			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("po.planned_comment", "", Languages.Language.GetLang("LANG_COMMENT"), 3, 3, "C")));
 
 			// The SQL literal E'\'' is one apostrophe. It is prefixed to the main article number
 			// so the spreadsheet keeps the value as text.
-			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("E'\\''||sub_parent.article_func_no", "main_article_no", Languages.Language.GetLang("LANG_SUB_ARTICLE_FOR"), 4, 3, "C"));
+			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("E'\\''||sub_parent.article_func_no", "main_article_no", Languages.Language.GetLang("LANG_SUB_ARTICLE_FOR"), 4, 3, "C")));
 			// Any existing-equipment spec row for the same quantity, room and article counts as
 			// yes.
 			cSql = "CASE WHEN ea_spec.no_ea_spec_changes > 0 THEN '" + Languages.Language.GetLang("LANG_YES") + "'" +
 				" ELSE '" + Languages.Language.GetLang("LANG_ANSWER_NO") + "' END";
-			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute(cSql, "ea_spec_changes", Languages.Language.GetLang("LANG_EXISTING_ARTICLE_WITH_DIFFERENT_SPEC"), 4, 3, "C"));
+			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute(cSql, "ea_spec_changes", Languages.Language.GetLang("LANG_EXISTING_ARTICLE_WITH_DIFFERENT_SPEC"), 4, 3, "C")));
 
 			// The last change is the later of the current version's start (version_end =
 			// 'infinity') and the newest log entry for the occurrence. PostgreSQL greatest ignores
 			// NULL, so either source alone is enough.
 			cSql = "(SELECT greatest((SELECT max(version_start) " +
 				"FROM occurrence_version ov WHERE ov.occurrence_id = po.id AND ov.version_end = 'infinity'), (SELECT max(time) FROM log_occurrence_data ov WHERE ov.occurrence_id = po.id)))";
-			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute(cSql, "last_changed", Languages.Language.GetLang("LANG_LAST_CHANGED"), 4, 3, "DT"));
+			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute(cSql, "last_changed", Languages.Language.GetLang("LANG_LAST_CHANGED"), 4, 3, "DT")));
 
 			if ((int)this.oProject.User.ConsignationRights < (int)Project.AccessRights.Read || (int)this.oProject.User.TenderRights < (int)Project.AccessRights.Read) {
-				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("aa.article_no", "supplier_article_no", Languages.Language.GetLang("LANG_OFFERED_ARTICLE") + " - " + Languages.Language.GetLang("LANG_SUPPLIER_ARTICLE_NO_LONG"), 4, 3, "C"));
-				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("aa.article_name", "", Languages.Language.GetLang("LANG_OFFERED_ARTICLE") + " - " + Languages.Language.GetLang("LANG_SUPPLIERS_MODEL_NAME"), 4, 3, "C"));
-				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("aa.article_model", "", Languages.Language.GetLang("LANG_OFFERED_ARTICLE") + " - " + Languages.Language.GetLang("LANG_MODEL"), 4, 3, "C"));
-				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("aa.fabricate", "", Languages.Language.GetLang("LANG_OFFERED_ARTICLE") + " - " + Languages.Language.GetLang("LANG_MANUFACTURE"), 4, 3, "C"));
-				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("aa.manufacturer_name", "", Languages.Language.GetLang("LANG_OFFERED_ARTICLE") + " - " + Languages.Language.GetLang("LANG_MANUFACTURER"), 4, 3, "C"));
-				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("aa.comment", "", Languages.Language.GetLang("LANG_OFFERED_ARTICLE") + " - " + Languages.Language.GetLang("LANG_COMMENT"), 4, 3, "C"));
-				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("aa.alternative_no", "", Languages.Language.GetLang("LANG_ALTERNATIVE_TO_NO"), 4, 3, "C"));
-				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("aa.oa_status", "", Languages.Language.GetLang("LANG_ARTICLE_SPEC_STATUS"), 4, 3, "C"));
-				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("aa.agreement_no", "", Languages.Language.GetLang("LANG_AGREEMENT_NO"), 4, 3, "C"));
-				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("aa.agreement_name", "", Languages.Language.GetLang("LANG_AGREEMENT_NAME"), 4, 3, "C"));
-				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("aa.supplier_name", "", Languages.Language.GetLang("LANG_SUPPLIER"), 4, 3, "C"));
+				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("aa.article_no", "supplier_article_no", Languages.Language.GetLang("LANG_OFFERED_ARTICLE") + " - " + Languages.Language.GetLang("LANG_SUPPLIER_ARTICLE_NO_LONG"), 4, 3, "C")));
+				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("aa.article_name", "", Languages.Language.GetLang("LANG_OFFERED_ARTICLE") + " - " + Languages.Language.GetLang("LANG_SUPPLIERS_MODEL_NAME"), 4, 3, "C")));
+				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("aa.article_model", "", Languages.Language.GetLang("LANG_OFFERED_ARTICLE") + " - " + Languages.Language.GetLang("LANG_MODEL"), 4, 3, "C")));
+				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("aa.fabricate", "", Languages.Language.GetLang("LANG_OFFERED_ARTICLE") + " - " + Languages.Language.GetLang("LANG_MANUFACTURE"), 4, 3, "C")));
+				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("aa.manufacturer_name", "", Languages.Language.GetLang("LANG_OFFERED_ARTICLE") + " - " + Languages.Language.GetLang("LANG_MANUFACTURER"), 4, 3, "C")));
+				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("aa.comment", "", Languages.Language.GetLang("LANG_OFFERED_ARTICLE") + " - " + Languages.Language.GetLang("LANG_COMMENT"), 4, 3, "C")));
+				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("aa.alternative_no", "", Languages.Language.GetLang("LANG_ALTERNATIVE_TO_NO"), 4, 3, "C")));
+				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("aa.oa_status", "", Languages.Language.GetLang("LANG_ARTICLE_SPEC_STATUS"), 4, 3, "C")));
+				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("aa.agreement_no", "", Languages.Language.GetLang("LANG_AGREEMENT_NO"), 4, 3, "C")));
+				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("aa.agreement_name", "", Languages.Language.GetLang("LANG_AGREEMENT_NAME"), 4, 3, "C")));
+				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("aa.supplier_name", "", Languages.Language.GetLang("LANG_SUPPLIER"), 4, 3, "C")));
 
-				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("tender_order.no", "order_no", Languages.Language.GetLang("LANG_ORDER_NO"), 4, 3, "C"));
-				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("tender_order.name", "order_name", Languages.Language.GetLang("LANG_ORDER_NAME"), 4, 3, "C"));
+				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("tender_order.no", "order_no", Languages.Language.GetLang("LANG_ORDER_NO"), 4, 3, "C")));
+				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("tender_order.name", "order_name", Languages.Language.GetLang("LANG_ORDER_NAME"), 4, 3, "C")));
 
 				if ((int)this.oProject.User.TenderRights < (int)Project.AccessRights.Read) {
 					// Composite article number, first non-null wins. For a part of another offer:
@@ -105,16 +105,16 @@ namespace Torvoza.Galtenix.Excel
 					// "101.2/X5" or "101/-". Otherwise "article no.alternative", then the plain
 					// article no, then "-".
 					string cArticleFuncNo = "COALESCE(part_of_a.article_func_no||COALESCE('.'||part_of_oa.alternative_no,'')||'/'||COALESCE(oa_full.article_no,'-'),article.article_func_no||'.'||oa_full.alternative_no,article.article_func_no,'-')";
-					VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute(cArticleFuncNo, "article_func_no", Languages.Language.GetLang("LANG_ARTICLE_NO"), 1, 3, "C"));
+					VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute(cArticleFuncNo, "article_func_no", Languages.Language.GetLang("LANG_ARTICLE_NO"), 1, 3, "C")));
 
 					// The sort keys are replaced so rows sort by the same composite number that is
 					// exported, not by the bare article_func_no.
 					this.aOrderKeys = new Vulcan.__Array(new Vulcan.__Usual[] { "r.room_func_no", cArticleFuncNo, "po.quantity_id", "occ.occurrence_id" });
-					VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute("oa_full.price", "agreed_price", Languages.Language.GetLang("LANG_AGREED") + " " + VulcanRTFuncs.Functions.Lower(Languages.Language.GetLang("LANG_PRICE")), 4, 3, "Price"));
+					VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("oa_full.price", "agreed_price", Languages.Language.GetLang("LANG_AGREED") + " " + VulcanRTFuncs.Functions.Lower(Languages.Language.GetLang("LANG_PRICE")), 4, 3, "Price")));
 					// A scalar subquery; more than one consignation row per occurrence makes the
 					// whole statement fail.
 					cSql = "(SELECT concat(status) FROM consignation_equipment ce WHERE ce.occurrence_id = po.occurrence_id)";
-					VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, new ExportAttribute(cSql, "delivery_status", Languages.Language.GetLang("LANG_CONSIGNATION_STATUS"), 4, 3, "C"));
+					VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute(cSql, "delivery_status", Languages.Language.GetLang("LANG_CONSIGNATION_STATUS"), 4, 3, "C")));
 				}
 			}
 		}

@@ -22,30 +22,30 @@ namespace Torvoza.Galtenix.Excel
 
 			aItemAttributes = new __Array(new __Usual[0]);
 	
-			VulcanRTFuncs.Functions.AAdd(aItemAttributes, new ExportAttribute("ao.quantity_id", "", Languages.Language.GetLang("LANG_OCCURRENCE_ID"), 3, 3, "N" ) );
-			VulcanRTFuncs.Functions.AAdd(aItemAttributes, new ExportAttribute("ao.gross", "", Languages.Language.GetLang("LANG_QUANTITY_GROSS"), 3, 3, "N" ) );
-			VulcanRTFuncs.Functions.AAdd(aItemAttributes, new ExportAttribute("ao.net", "", Languages.Language.GetLang("LANG_QUANTITY_NET"), 3, 3, "N" ) );
-			VulcanRTFuncs.Functions.AAdd(aItemAttributes, new ExportAttribute("ao.priority", "", Languages.Language.GetLang("LANG_PRIORITY"), 3, 3, "C") );
-			VulcanRTFuncs.Functions.AAdd(aItemAttributes, new ExportAttribute("elt.name", "equipment_list_name", Languages.Language.GetLang("LANG_EQUIPMENT_LIST"), 4, 3, "C"));
-			VulcanRTFuncs.Functions.AAdd(aItemAttributes, new ExportAttribute("elc.name", "equipment_list_category_name", Languages.Language.GetLang("LANG_EQUIPMENT_CATEGORY"), 4, 3, "C") );
+			VulcanRTFuncs.Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("ao.quantity_id", "", Languages.Language.GetLang("LANG_OCCURRENCE_ID"), 3, 3, "N" )) );
+			VulcanRTFuncs.Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("ao.gross", "", Languages.Language.GetLang("LANG_QUANTITY_GROSS"), 3, 3, "N" )) );
+			VulcanRTFuncs.Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("ao.net", "", Languages.Language.GetLang("LANG_QUANTITY_NET"), 3, 3, "N" )) );
+			VulcanRTFuncs.Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("ao.priority", "", Languages.Language.GetLang("LANG_PRIORITY"), 3, 3, "C")) );
+			VulcanRTFuncs.Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("elt.name", "equipment_list_name", Languages.Language.GetLang("LANG_EQUIPMENT_LIST"), 4, 3, "C")));
+			VulcanRTFuncs.Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("elc.name", "equipment_list_category_name", Languages.Language.GetLang("LANG_EQUIPMENT_CATEGORY"), 4, 3, "C")) );
 			// Translated labels go inside SQL string literals, so each single quote is doubled to
 			// keep the statement valid whatever the language text holds.
-			VulcanRTFuncs.Functions.AAdd(aItemAttributes, new ExportAttribute("CASE WHEN ao.table_name = 'article_std_room_quantity' THEN '" + Languages.Language.GetLang("LANG_STANDARD").Replace("'", "''") + "' WHEN ao.table_name = 'article_sub_article' THEN '" + Languages.Language.GetLang("LANG_SUB_ARTICLE").Replace("'", "''") + "' ELSE '' END", "status", Languages.Language.GetLang("LANG_STATUS"), 4, 3, "C") );
-			VulcanRTFuncs.Functions.AAdd(aItemAttributes, new ExportAttribute("ao.owner", "", Languages.Language.GetLang("LANG_OWNER"), 3, 3, "C" ) );			
-			VulcanRTFuncs.Functions.AAdd(aItemAttributes, new ExportAttribute("ao.comment", "", Languages.Language.GetLang("LANG_COMMENT"), 3, 3, "C" ) );			
+			VulcanRTFuncs.Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("CASE WHEN ao.table_name = 'article_std_room_quantity' THEN '" + Languages.Language.GetLang("LANG_STANDARD").Replace("'", "''") + "' WHEN ao.table_name = 'article_sub_article' THEN '" + Languages.Language.GetLang("LANG_SUB_ARTICLE").Replace("'", "''") + "' ELSE '' END", "status", Languages.Language.GetLang("LANG_STATUS"), 4, 3, "C")) );
+			VulcanRTFuncs.Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("ao.owner", "", Languages.Language.GetLang("LANG_OWNER"), 3, 3, "C" )) );			
+			VulcanRTFuncs.Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("ao.comment", "", Languages.Language.GetLang("LANG_COMMENT"), 3, 3, "C" )) );			
 			// The escaped string literal prefixes a quote character to the parent article number,
 			// so the spreadsheet keeps it as text rather than reading it as a number.
-			VulcanRTFuncs.Functions.AAdd(aItemAttributes, new ExportAttribute("E'\\''||sub_parent.article_func_no", "main_article_no", Languages.Language.GetLang("LANG_SUB_ARTICLE_FOR"), 4, 3, "C" ) );			
+			VulcanRTFuncs.Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute("E'\\''||sub_parent.article_func_no", "main_article_no", Languages.Language.GetLang("LANG_SUB_ARTICLE_FOR"), 4, 3, "C" )) );			
 			// Yes when the subquery aliased ea_spec found at least one existing-equipment spec
 			// change for this room, article and quantity; the LEFT JOIN leaves the count null
 			// otherwise, which falls to the ELSE branch.
 			cOrderToAffected = "CASE WHEN ea_spec.no_ea_spec_changes > 0 THEN '" + Languages.Language.GetLang("LANG_YES").Replace("'", "''") + "' ELSE '" + Languages.Language.GetLang("LANG_ANSWER_NO").Replace("'", "''") + "' END";
-			VulcanRTFuncs.Functions.AAdd(aItemAttributes, new ExportAttribute(cOrderToAffected, "ea_spec_changes", Languages.Language.GetLang("LANG_EXISTING_ARTICLE_WITH_DIFFERENT_SPEC"), 4, 3, "C") );
+			VulcanRTFuncs.Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute(cOrderToAffected, "ea_spec_changes", Languages.Language.GetLang("LANG_EXISTING_ARTICLE_WITH_DIFFERENT_SPEC"), 4, 3, "C")) );
 
 			// Only version rows still open (version_end of infinity) count, and max picks the
 			// latest start among them; the result is null when no open version exists.
 			cOrderToAffected = "(SELECT max(version_start) FROM article_std_room_quantity_version v WHERE v.room_id = ao.room_id AND v.article_id = ao.article_id AND v.quantity_id = ao.quantity_id AND v.version_end = 'infinity')";
-			VulcanRTFuncs.Functions.AAdd(aItemAttributes, new ExportAttribute(cOrderToAffected, "last_changed", Languages.Language.GetLang("LANG_LAST_CHANGED"), 4, 3, "DT" ) );
+			VulcanRTFuncs.Functions.AAdd(aItemAttributes, __Usual.op_Implicit(new ExportAttribute(cOrderToAffected, "last_changed", Languages.Language.GetLang("LANG_LAST_CHANGED"), 4, 3, "DT" )) );
 		}
 
 		protected sealed override bool CreateCombinedTempTable(ExportConfiguration oConfig, string cRoomTmpTable, string cRoomDynFlatTable, string cArticleTmpTable, string cArticleDynFlatTable, string cOccurrenceDynFlatTable, string cTmpDataToExcelTable)

@@ -104,8 +104,8 @@ public class TenderExcelExporter : DynamicDataExcelExporter
 					// conditions are joined with OR.
 					cQueryWhere += " OR ";
 				}
-				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, (object)new ExportAttribute(cSelect, cAttributeName, Languages.Language.GetLang("LANG_TENDER_GROUP") + "(" + VulcanRTFuncs.Functions.AsString((__Usual) nLevel) + ")", 3, 1, "C"));
-				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, (object)new ExportAttribute("sa" + VulcanRTFuncs.Functions.AsString((__Usual) nLevel) + ".level_id", "sa" + VulcanRTFuncs.Functions.AsString((__Usual) nLevel) + "level_id", "", 2, 1, "C"));
+				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit((object)new ExportAttribute(cSelect, cAttributeName, Languages.Language.GetLang("LANG_TENDER_GROUP") + "(" + VulcanRTFuncs.Functions.AsString((__Usual) nLevel) + ")", 3, 1, "C")));
+				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit((object)new ExportAttribute("sa" + VulcanRTFuncs.Functions.AsString((__Usual) nLevel) + ".level_id", "sa" + VulcanRTFuncs.Functions.AsString((__Usual) nLevel) + "level_id", "", 2, 1, "C")));
 				cQueryWhere += "tender.tender_structure_id=sa" + VulcanRTFuncs.Functions.AsString((__Usual) nLevel) + ".level_id";
 				VulcanRTFuncs.Functions.AAdd(this.aLevels, (__Usual)("sa" + VulcanRTFuncs.Functions.AsString((__Usual) nLevel) + ".level_id"));
 				// Only one result row is read; this Skip has no effect on the level count.
@@ -126,15 +126,15 @@ public class TenderExcelExporter : DynamicDataExcelExporter
 			}
 			// The leading quote makes Excel keep the tender number as text, so leading zeros
 			// survive.
-			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, (object)new ExportAttribute("E'\\''||tender.tender_no", "tender_no", Languages.Language.GetLang("LANG_TENDER_NO"), 1, 3, "C"));
-			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, (object)new ExportAttribute("tender.name", "name", Languages.Language.GetLang("LANG_NAME"), 3, 3, "C"));
+			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit((object)new ExportAttribute("E'\\''||tender.tender_no", "tender_no", Languages.Language.GetLang("LANG_TENDER_NO"), 1, 3, "C")));
+			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit((object)new ExportAttribute("tender.name", "name", Languages.Language.GetLang("LANG_NAME"), 3, 3, "C")));
 			// Localized yes/no strings are put straight into SQL, so single quotes are doubled to
 			// keep the literal intact.
 			cSelect = "CASE WHEN tender.locked=TRUE THEN '" + Languages.Language.GetLang("LANG_YES").Replace("'", "''") + "' WHEN tender.locked=FALSE THEN '" + Languages.Language.GetLang("LANG_ANSWER_NO").Replace("'", "''") + "' ELSE '' END";
-			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, (object)new ExportAttribute(cSelect, "locked", Languages.Language.GetLang("LANG_LOCKED"), 4, 3, "C"));
-			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, (object)new ExportAttribute("tender.note", "", Languages.Language.GetLang("LANG_NOTE"), 4, 3, "C"));
-			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, (object)new ExportAttribute("tender.progress_comment", "", Languages.Language.GetLang("LANG_PROGRESS"), 4, 3, "C"));
-			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, (object)new ExportAttribute("tender.conclusion", "", Languages.Language.GetLang("LANG_CONCLUSION"), 4, 3, "C"));
+			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit((object)new ExportAttribute(cSelect, "locked", Languages.Language.GetLang("LANG_LOCKED"), 4, 3, "C")));
+			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit((object)new ExportAttribute("tender.note", "", Languages.Language.GetLang("LANG_NOTE"), 4, 3, "C")));
+			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit((object)new ExportAttribute("tender.progress_comment", "", Languages.Language.GetLang("LANG_PROGRESS"), 4, 3, "C")));
+			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit((object)new ExportAttribute("tender.conclusion", "", Languages.Language.GetLang("LANG_CONCLUSION"), 4, 3, "C")));
 		}
 	}
 }

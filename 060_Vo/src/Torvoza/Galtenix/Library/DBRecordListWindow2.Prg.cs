@@ -130,7 +130,7 @@ namespace Torvoza.Galtenix.Library
 			else
 			{
 				oColumn = (Vulcan.VO.ListViewColumn)__Usual.ToObject(oListView.GetColumn(1));
-				oLVI.SetValue((object)oItem, oColumn.NameSym); // Save the DB-record directly on the first column
+				oLVI.SetValue(__Usual.op_Implicit((object)oItem), oColumn.NameSym); // Save the DB-record directly on the first column
 			}
 		}
 
@@ -350,7 +350,7 @@ namespace Torvoza.Galtenix.Library
 			}
 			else if (oCol.VarType == DBR_PARAM_TYPE_METHOD)
 			{
-				uValue = RT.Send((object)oItem, oCol.Var, oCol.uParam);
+				uValue = RT.Send(__Usual.op_Implicit((object)oItem), oCol.Var, oCol.uParam);
 			}
 			else
 			{
@@ -422,7 +422,7 @@ namespace Torvoza.Galtenix.Library
 
 		public virtual void AddAccessColumn(string cName, __Symbol sAccess, __Symbol sVar, int nWidth, string cType, int nIncludeOption)
 		{
-			RT.AAdd(aColumns, new DBRecordListColumn(cName, RT.Symbol2String(sVar), DBR_PARAM_TYPE_VAR_PARENT, RT.Symbol2String(sAccess), (object)null, nWidth, cType, nIncludeOption));
+			RT.AAdd(aColumns, new DBRecordListColumn(cName, RT.Symbol2String(sVar), DBR_PARAM_TYPE_VAR_PARENT, RT.Symbol2String(sAccess), __Usual.op_Implicit((object)null), nWidth, cType, nIncludeOption));
 		}
 
 		/// <summary>
@@ -431,7 +431,7 @@ namespace Torvoza.Galtenix.Library
 		public override void AddColumn(DBRecordListColumn oColumn)
 		{
 			if (oProject.User.HasPermission(oColumn.PermissionGroup, DBR_PERMISSION_READ))
-				RT.AAdd(aColumns, oColumn);
+				RT.AAdd(aColumns, __Usual.op_Implicit(oColumn));
 		}
 
 		public virtual void AddColumns(__Array aColumns)
@@ -457,7 +457,7 @@ namespace Torvoza.Galtenix.Library
 
 		public virtual void AddMethodColumn(string cName, __Symbol sMethod, __Usual uParam, int nWidth, string cType, int nIncludeOption)
 		{
-			RT.AAdd(aColumns, new DBRecordListColumn(cName, RT.Symbol2String(sMethod), DBR_PARAM_TYPE_METHOD, "", uParam, nWidth, cType, nIncludeOption));
+			RT.AAdd(aColumns, __Usual.op_Implicit(new DBRecordListColumn(cName, RT.Symbol2String(sMethod), DBR_PARAM_TYPE_METHOD, "", uParam, nWidth, cType, nIncludeOption)));
 		}
 
 		/// <summary>
@@ -514,7 +514,7 @@ namespace Torvoza.Galtenix.Library
 
 		public virtual void AddSimpleColumn(string cName, __Symbol sVar, int nWidth, string cType, int nIncludeOption)
 		{
-			RT.AAdd(aColumns, new DBRecordListColumn(cName, RT.Symbol2String(sVar), DBR_PARAM_TYPE_VAR, "", (object)null, nWidth, cType, nIncludeOption));
+			RT.AAdd(aColumns, new DBRecordListColumn(cName, RT.Symbol2String(sVar), DBR_PARAM_TYPE_VAR, "", __Usual.op_Implicit((object)null), nWidth, cType, nIncludeOption));
 		}
 
 		public virtual void AddSimpleColumnCON(string cName, __Symbol sVar, int nWidth)
@@ -524,7 +524,7 @@ namespace Torvoza.Galtenix.Library
 
 		public virtual void AddReflectionColumn(string cName, string sMethodName, int nWidth, string cType, int nIncludeOption)
 		{
-			RT.AAdd(aColumns, new DBRecordListColumn(cName, sMethodName, DBR_PARAM_TYPE_REFLECTION, "", (object)null, nWidth, cType, nIncludeOption));
+			RT.AAdd(aColumns, new DBRecordListColumn(cName, sMethodName, DBR_PARAM_TYPE_REFLECTION, "", __Usual.op_Implicit((object)null), nWidth, cType, nIncludeOption));
 		}
 
 		public virtual void AddSimpleReflectionColumn(string cName, string sMethodName, int nWidth)
@@ -561,7 +561,7 @@ namespace Torvoza.Galtenix.Library
 					if (oListViewItem == null)
 						return new __Array(new __Usual[0]);
 					oDbRecord = GetDBRecord(oListViewItem);
-					oListItemDesc = (ListItemDesc)__Usual.ToObject(GetListItemDesc(oDbRecord, oDbRecord.Name));
+					oListItemDesc = (ListItemDesc)__Usual.ToObject(GetListItemDesc(__Usual.op_Implicit(oDbRecord), oDbRecord.Name));
 					if (oListItemDesc == null)
 						return new __Array(new __Usual[0]);
 					oListItemDesc.Index = n + nIndex;
@@ -577,7 +577,7 @@ namespace Torvoza.Galtenix.Library
 					if (oListViewItem == null)
 						return new __Array(new __Usual[0]);
 					oDbRecord = GetDBRecord(oListViewItem);
-					oListItemDesc = (ListItemDesc)__Usual.ToObject(GetListItemDesc(oDbRecord, oDbRecord.Name));
+					oListItemDesc = (ListItemDesc)__Usual.ToObject(GetListItemDesc(__Usual.op_Implicit(oDbRecord), oDbRecord.Name));
 					if (oListItemDesc == null)
 						return new __Array(new __Usual[0]);
 					oListItemDesc.Index = n;
@@ -735,7 +735,7 @@ namespace Torvoza.Galtenix.Library
 			{
 				oListView.ContextMenu = new ContextMenu(
 					new __Array(new __Usual[] { MNU_LIST2_DETAILED_VIEW, MNU_LIST2_LARGE_ICONS, MNU_LIST2_SMALL_ICONS }),
-					oProject, oProperties.nPermissionGroup, 888);
+					__Usual.op_Implicit(oProject), oProperties.nPermissionGroup, 888);
 			}
 		}
 

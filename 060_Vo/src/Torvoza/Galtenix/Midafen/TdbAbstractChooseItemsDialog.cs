@@ -75,7 +75,7 @@ namespace Torvoza.Galtenix.Midafen
 		else
 		{
 			DBRecord oRecord=oListWin.GetSelectedDBRecord();
-			aSelected=!Empty(oRecord)?new __Array(new __Usual[] { oRecord }):new __Array();
+			aSelected=!Empty(__Usual.op_Implicit(oRecord))?new __Array(new __Usual[] { __Usual.op_Implicit(oRecord) }):new __Array();
 		}
 		if (ALen(aSelected)!=0)
 		{

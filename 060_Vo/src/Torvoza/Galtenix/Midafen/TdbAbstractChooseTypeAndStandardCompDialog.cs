@@ -59,7 +59,7 @@ namespace Torvoza.Galtenix.Midafen
 				aRet=aResult;
 				return aRet;
 			}
-			AAdd(aResult,oStandardComponent);
+			AAdd(aResult,__Usual.op_Implicit(oStandardComponent));
 			SQL.Skip(1);
 		}
 		aRet=aResult;
@@ -76,7 +76,7 @@ namespace Torvoza.Galtenix.Midafen
 		oListwin=(TdbChooseTypeAndStandardCompListWindow)oListWin;
 		oListwin.BuildTypeSuggestionListView();
 		__Array aResult=new __Array();
-		if (Empty(oSystem))
+		if (Empty(__Usual.op_Implicit(oSystem)))
 		{
 			DebugOutput("WARNING: Empty system: Not showing suggestions");
 			aRet=new __Array();
@@ -91,7 +91,7 @@ namespace Torvoza.Galtenix.Midafen
 				oSuggestion=new TdbSystemComponentClassificationSuggestion((int)SQL.FieldGetByName("system_classification"),oProject);
 				// The Load result is not checked, so every row is added.
 				oSuggestion.Load(SQL);
-				AAdd(aResult,oSuggestion);
+				AAdd(aResult,__Usual.op_Implicit(oSuggestion));
 				SQL.Skip(1);
 			}
 		}
@@ -128,7 +128,7 @@ namespace Torvoza.Galtenix.Midafen
 				oClassificationType=new TdbComponentClassificationRecord(1,oProject);
 				if (oClassificationType.Load(SQL))
 				{
-					AAdd(aResult,oClassificationType);
+					AAdd(aResult,__Usual.op_Implicit(oClassificationType));
 				}
 				SQL.Skip(1);
 			}

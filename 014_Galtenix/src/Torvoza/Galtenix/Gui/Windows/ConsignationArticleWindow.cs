@@ -24,7 +24,7 @@ namespace Torvoza.Galtenix.Gui.Windows
             // Status changes can report an OfferedArticle rather than the list row. The matching
             // accumulated row is looked up here so the base class updates the row that is actually
             // shown in the list.
-            if (Functions.IsInstanceOfUsual(oItem, "OFFEREDARTICLE"))      // Only to be run upon the condition that its an instance of OfferedArticle
+            if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "OFFEREDARTICLE"))      // Only to be run upon the condition that its an instance of OfferedArticle
             {
                 ConsignationOrderEquipmentAccumulated ofl = null;
                 bool lSuccess = false;
@@ -91,7 +91,7 @@ namespace Torvoza.Galtenix.Gui.Windows
             DBRecord result;
 
             // When nothing is selected, the method returns null and no query is run.
-            if (!Functions.Empty(oEquipment))
+            if (!Functions.Empty(__Usual.op_Implicit(oEquipment)))
             {
                 oOfferedArticle = oEquipment.OfferedArticle;
 
@@ -135,7 +135,7 @@ namespace Torvoza.Galtenix.Gui.Windows
             OfferedArticle oOfferedArticle;
             ConsignationOrderEquipmentAccumulated oEquipment = (ConsignationOrderEquipmentAccumulated)GetSelectedDBRecord();
 
-            if (!Functions.Empty(oEquipment))
+            if (!Functions.Empty(__Usual.op_Implicit(oEquipment)))
             {
                 oOfferedArticle = oEquipment.OfferedArticle;
                 // Individuals are created only after the user confirms. They are created under the
@@ -227,7 +227,7 @@ namespace Torvoza.Galtenix.Gui.Windows
             ConsignationOrderEquipmentAccumulated oEquipment = (ConsignationOrderEquipmentAccumulated)__Usual.ToObject(oEnum);
 
             // If an recipt generated article is selected, modify the name to read the generated articles name
-            if (!Functions.Empty(oEquipment))
+            if (!Functions.Empty(__Usual.op_Implicit(oEquipment)))
             {
                 OfferedArticle oOfferedArticle = oEquipment.OfferedArticle;               
                 result = new DBRecordListItemDesc(oOfferedArticle.TenderArticleNumber, oOfferedArticle);
@@ -249,7 +249,7 @@ namespace Torvoza.Galtenix.Gui.Windows
             bool result;
 
             // Check if same window
-            if (Functions.Empty(oItem))
+            if (Functions.Empty(__Usual.op_Implicit(oItem)))
             {
                 result = true;
             }
@@ -257,7 +257,7 @@ namespace Torvoza.Galtenix.Gui.Windows
             {
                 // The same order is not reloaded unless lForceReload is set. NewPartOf forces a
                 // reload because it adds new rows to the order.
-                if (!Functions.Empty(this.oItem) && !lForceReload && this.oItem == oItem)
+                if (!Functions.Empty(__Usual.op_Implicit(this.oItem)) && !lForceReload && this.oItem == oItem)
                 {
                     result = true;
                 }
@@ -376,7 +376,7 @@ namespace Torvoza.Galtenix.Gui.Windows
         public virtual void NewPartOf(params __Usual[] args)
         {
             ConsignationOrderEquipmentAccumulated oEquipment = (ConsignationOrderEquipmentAccumulated)GetSelectedDBRecord();
-            if (Functions.Empty(oEquipment))
+            if (Functions.Empty(__Usual.op_Implicit(oEquipment)))
             {
                 return;
             }
@@ -391,7 +391,7 @@ namespace Torvoza.Galtenix.Gui.Windows
             // The new part starts with id 0 and no article. Its parent is the selected offered
             // article's ID, under the same offer.
             PartOfOfferedArticle oNewPart = new PartOfOfferedArticle(0, oProject, oOfferedArticle.Offer, (Article)null, oOfferedArticle.ID);
-            NewOfferedArticleDialog appltialogOaNew = new NewOfferedArticleDialog(__Usual.op_Implicit(this), oProject, oNewPart);
+            NewOfferedArticleDialog appltialogOaNew = new NewOfferedArticleDialog(__Usual.op_Implicit(this), oProject, __Usual.op_Implicit(oNewPart));
             appltialogOaNew.Show(3);
             // The part is saved only if the dialog returns 1 and the user then confirms. Either
             // refusal discards it unsaved.
@@ -494,7 +494,7 @@ namespace Torvoza.Galtenix.Gui.Windows
         {
             ConsignationOrderEquipmentAccumulated oEquipment = (ConsignationOrderEquipmentAccumulated)GetSelectedDBRecord();
 
-            if (!Functions.Empty(oEquipment))
+            if (!Functions.Empty(__Usual.op_Implicit(oEquipment)))
             {
                 OfferedArticle oOfferedArticle = oEquipment.OfferedArticle;
                 if (global::Library.Functions.YesNoBox(Language.Language.GetLang("LANG_INDIVIDUAL"), Language.Language.GetLang("LANG_REMOVE_INDIVIDUAL"), this))

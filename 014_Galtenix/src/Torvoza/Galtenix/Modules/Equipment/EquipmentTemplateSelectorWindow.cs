@@ -103,7 +103,7 @@ namespace Torvoza.Galtenix.Modules.Equipment
 
 		public virtual void CopyEquipmentTemplate()
 		{
-            if (!Empty(oSelectedStandardRoom) && oProject.User.EquipmentRights == 1)
+            if (!Empty(__Usual.op_Implicit(oSelectedStandardRoom)) && oProject.User.EquipmentRights == 1)
 			    CopyTemplate(oSelectedStandardRoom.ID, oSelectedStandardRoom.Name);
 		}
 
@@ -192,16 +192,16 @@ namespace Torvoza.Galtenix.Modules.Equipment
 			// their text, before the WHERE parameters.
 			oQueryPartsResult = _BuildQueryParts((QueryPartsResult)oAdvancedSearchRes);
 	
-			cQuery = String.Concat("SELECT * ", (Empty(oQueryPartsResult) ? "" : oQueryPartsResult.SelectPart), 
+			cQuery = String.Concat("SELECT * ", (Empty(__Usual.op_Implicit(oQueryPartsResult)) ? "" : oQueryPartsResult.SelectPart), 
 								   		 " FROM standard_room r ");
 			
-			if (!Empty(oQueryPartsResult))
+			if (!Empty(__Usual.op_Implicit(oQueryPartsResult)))
 			{
 				cQuery = String.Concat(cQuery, oQueryPartsResult.FromPart);		
 				global::Library.Functions.AAppend(aParams, oQueryPartsResult.FromParams);
 			}
 
-			if (!Empty(oQueryPartsResult))
+			if (!Empty(__Usual.op_Implicit(oQueryPartsResult)))
 			{	
 				cQuery = String.Concat(cQuery, oQueryPartsResult.LeftFromPart);	
 				global::Library.Functions.AAppend(aParams, oQueryPartsResult.LeftFromParams);

@@ -308,17 +308,17 @@ namespace Torvoza.Galtenix.VO.Dialogs
             // makes the chosen one mandatory.
             SimpleImportAttribute oAttribute = new SimpleImportAttribute(Language.Language.GetLang("LANG_ROOM_FUNC_NO"), new __Symbol("ROOMFUNCTIONNUMBER"), "C", oProject);
             oAttribute.IsMandatory = false;
-            aResult.AAdd(oAttribute);
+            aResult.AAdd(__Usual.op_Implicit(oAttribute));
             oRoomFunctionNumberAttribute = oAttribute;
 
             oAttribute = new SimpleImportAttribute(Language.Language.GetLang("LANG_ACTUAL_ROOMNUMBER_SHORT"), new __Symbol("ARCITECTNUMBER"), "C", oProject);
             oAttribute.IsMandatory = false;
-            aResult.AAdd(oAttribute);
+            aResult.AAdd(__Usual.op_Implicit(oAttribute));
             oRoomActualNumberAttribute = oAttribute;
 
             oAttribute = new SimpleImportAttribute(Language.Language.GetLang("LANG_USERROOMNO"), new __Symbol("USERROOMNUMBER"), "C", oProject);
             oAttribute.IsMandatory = false;
-            aResult.AAdd(oAttribute);
+            aResult.AAdd(__Usual.op_Implicit(oAttribute));
             oRoomUserNumberAttribute = oAttribute;
 
             // The base class reads these when importing dynamic room surface treatment fields.

@@ -22,7 +22,7 @@ namespace Galtenix.General.Windows.List
 			// Acts only when a record is selected and it has a room; the room is loaded before the
 			// quantity window opens so that window receives a loaded room.
 			PurchaseOccurrence haveOccurrence = (PurchaseOccurrence) GetSelectedDBRecord( );
-			if ( !VulcanRTFuncs.Functions.Empty( haveOccurrence ) && !VulcanRTFuncs.Functions.Empty( haveOccurrence.Room ) )
+			if ( !VulcanRTFuncs.Functions.Empty( __Usual.op_Implicit(haveOccurrence) ) && !VulcanRTFuncs.Functions.Empty( __Usual.op_Implicit(haveOccurrence.Room) ) )
 			{
 				haveOccurrence.Room.Load( null );
 				RoomManager oRoomManager = (RoomManager) ( oProject.RoomManager );
@@ -36,7 +36,7 @@ namespace Galtenix.General.Windows.List
 		/// </summary>
 		public override __Array GetOccurrenceObjectsFromItem( DBItem oItem )
 		{
-			if ( VulcanRTFuncs.Functions.IsInstanceOfUsual( oItem, "ROOM" ) )
+			if ( VulcanRTFuncs.Functions.IsInstanceOfUsual( __Usual.op_Implicit(oItem), "ROOM" ) )
 			{
 				Room oRoom = (Room) oItem;
 				return ( oRoom.Occurrences );
@@ -102,7 +102,7 @@ namespace Galtenix.General.Windows.List
 		public virtual void ShowLog( params __Usual[] a )
 		{
 			PurchaseOccurrence oOccurrence = (PurchaseOccurrence) GetSelectedDBRecord( );
-			if ( VulcanRTFuncs.Functions.Empty( oOccurrence ) )
+			if ( VulcanRTFuncs.Functions.Empty( __Usual.op_Implicit(oOccurrence) ) )
 			{
 				return ;
 			} 
@@ -114,7 +114,7 @@ namespace Galtenix.General.Windows.List
 		public virtual void OpenPurchaseSummaryOccurrenceWindow( params __Usual[] a )
 		{
 			Occurrence oOccurrence = (Occurrence) GetSelectedDBRecord( );
-			if ( !VulcanRTFuncs.Functions.Empty( oOccurrence ) )
+			if ( !VulcanRTFuncs.Functions.Empty( __Usual.op_Implicit(oOccurrence) ) )
 			{
 				Library.Functions.ShowWaitCursor( );
                 new PurchaseRoomSummaryOccurrenceWindowStarter().Start(oProject, oOccurrence);

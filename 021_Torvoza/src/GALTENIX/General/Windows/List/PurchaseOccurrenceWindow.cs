@@ -27,7 +27,7 @@ namespace Galtenix.General.Windows.List
 		{
 			__Usual oListViewKeyEvent = ( a != null && a.Length > 0 ) ? a[ 0 ] : default( __Usual );
 
-            if (VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oListViewKeyEvent), "KeyCode") == 116 && !VulcanRTFuncs.Functions.Empty(oItem))
+            if (VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oListViewKeyEvent), "KeyCode") == 116 && !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
 			{
 				Refresh( );
 				return ( __Usual._NIL );
@@ -81,7 +81,7 @@ namespace Galtenix.General.Windows.List
                 if (Library.Functions.YesNoBox(Languages.Language.GetLang("LANG_DELETE"), (VulcanRTFuncs.Functions.Empty(cExtraWarnMsg) ? "" : cExtraWarnMsg + "\r\n" + "\r\n") + Languages.Language.GetLang("LANG_CONFIRM_DELETE_MARKED_ELEMENTS"), this))
 				{
 					Library.Functions.ShowWaitCursor( );
-					ProgressBarDialog w = new ProgressBarDialog( this );
+					ProgressBarDialog w = new ProgressBarDialog( __Usual.op_Implicit(this) );
 					// The progress range runs from 0 to the count, and the position is set to the
 					// 1-based index, so deleting 3 records ends at 3 of 3.
 					w.Range = new Range( 0, uiCount );
@@ -125,12 +125,12 @@ namespace Galtenix.General.Windows.List
 
 		public override int GetImageIndex( DBRecord oItem )
 		{
-			return ( ( !VulcanRTFuncs.Functions.Empty( oItem ) && VulcanRTFuncs.Functions.IsAccess( oItem, "STATUSICONINDEX" ) ) ? (int) VulcanRTFuncs.Functions.IVarGet( oItem, "STATUSICONINDEX" ) : 0 );
+			return ( ( !VulcanRTFuncs.Functions.Empty( __Usual.op_Implicit(oItem) ) && VulcanRTFuncs.Functions.IsAccess( oItem, "STATUSICONINDEX" ) ) ? (int) VulcanRTFuncs.Functions.IVarGet( oItem, "STATUSICONINDEX" ) : 0 );
 		}
 
 		public override int GetOverlayImageIndex( DBRecord oItem )
 		{
-			return ( ( !VulcanRTFuncs.Functions.Empty( oItem ) && VulcanRTFuncs.Functions.IsAccess( oItem, "OVERLAYICONINDEX" ) ) ? (int) VulcanRTFuncs.Functions.IVarGet( oItem, "OVERLAYICONINDEX" ) : 0 );
+			return ( ( !VulcanRTFuncs.Functions.Empty( __Usual.op_Implicit(oItem) ) && VulcanRTFuncs.Functions.IsAccess( oItem, "OVERLAYICONINDEX" ) ) ? (int) VulcanRTFuncs.Functions.IVarGet( oItem, "OVERLAYICONINDEX" ) : 0 );
 		}
 
 		/// <summary>
@@ -139,7 +139,7 @@ namespace Galtenix.General.Windows.List
 		/// </summary>
 		public override bool Load( DBItem oItem, bool lForceReload )
 		{
-			if ( !VulcanRTFuncs.Functions.Empty( this.oItem ) && this.oItem == oItem && !lForceReload )
+			if ( !VulcanRTFuncs.Functions.Empty( __Usual.op_Implicit(this.oItem) ) && this.oItem == oItem && !lForceReload )
 			{
 				return ( true );
 			}
@@ -165,7 +165,7 @@ namespace Galtenix.General.Windows.List
 			int iItemIndex = 0;
 			
             Library.Functions.ShowWaitCursor();
-			if ( !VulcanRTFuncs.Functions.Empty( oItem ) )
+			if ( !VulcanRTFuncs.Functions.Empty( __Usual.op_Implicit(oItem) ) )
 			{
 				oListViewItem = GetSelectedItem( );
 				if ( !VulcanRTFuncs.Functions.Empty( oListViewItem ) )
@@ -191,7 +191,7 @@ namespace Galtenix.General.Windows.List
         public override void ReloadSelectedItem( params __Usual[] a )
 		{
 			DBRecord oAggregateItem = GetSelectedDBRecord( );
-			if ( VulcanRTFuncs.Functions.Empty( oAggregateItem ) )
+			if ( VulcanRTFuncs.Functions.Empty( __Usual.op_Implicit(oAggregateItem) ) )
 			{
                 return ;
 			}

@@ -140,7 +140,7 @@ namespace Torvoza.Galtenix.Desktop.Articles
                 // spacing exactly as stored.
                 if (oAllArticles.ContainsKey(cValue))
                 {
-                    VulcanRTFuncs.Functions.AAdd(oAllArticles[cValue], oArticle);
+                    VulcanRTFuncs.Functions.AAdd(oAllArticles[cValue], __Usual.op_Implicit(oArticle));
                 }
                 else
                 {

@@ -175,7 +175,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 
         public virtual void EditIfcObjects(__Array aObjects) {
             if ((!((VulcanRTFuncs.Functions.Empty(aObjects))))) {
-                IfcReader oReader = new IfcRoomReader(this.oProject);
+                IfcReader oReader = new IfcRoomReader(__Usual.op_Implicit(this.oProject));
                 Torvoza.Galtenix.Classes.IfcRoot oObject = (Torvoza.Galtenix.Classes.IfcRoot)__Usual.ToObject(aObjects[0]);
                 __Array aValues = oReader.GetAttributeValues(oObject.ID);
 
@@ -290,7 +290,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
         }
 
         public virtual bool DeleteIfcObject(Torvoza.Galtenix.Classes.IfcRoot oObject) {
-            if ((VulcanRTFuncs.Functions.Empty(oObject))) {
+            if ((VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oObject)))) {
                 global::Library.Functions.DebugOutput(new __Usual("ERROR - empty object. Unable to delete"));
                 return false;
             }
@@ -301,8 +301,8 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
         }
 
         public virtual void EditIfcObject(Torvoza.Galtenix.Classes.IfcRoot oObject) {
-            if ((!((VulcanRTFuncs.Functions.Empty(oObject))))) {
-                IfcReader oReader = new IfcRoomReader(this.oProject);
+            if ((!((VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oObject)))))) {
+                IfcReader oReader = new IfcRoomReader(__Usual.op_Implicit(this.oProject));
                 __Array aValues = oReader.GetAttributeValues(oObject.ID);
                 int i;
                 int nCount = (int)VulcanRTFuncs.Functions.ALen(aValues);

@@ -46,15 +46,15 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 			// The VO arrays are walked with a 1-based counter, so every element access subtracts
 			// one.
 			for (j = 1; j<=(int)lLen;j++) {
-				IfcElementType oTmp = (IfcElementType)aTypes[(int)j-1];
+				IfcElementType oTmp = (IfcElementType)__Usual.ToObject(aTypes[(int)j-1]);
 				cBIMID = (string)oTmp.GetProperty(new __Symbol("BIMID"));
 				// Several types can share one BIMID, so each key collects all of its types instead
 				// of keeping only the first.
 				if (dict.ContainsKey(cBIMID)) {
-					dict[cBIMID].Add( (__Usual)oTmp);	
+					dict[cBIMID].Add( __Usual.op_Implicit(oTmp));	
 				}
 				else
-				    dict.Add(cBIMID, new __Array((__Usual)oTmp));
+				    dict.Add(cBIMID, new __Array(__Usual.op_Implicit(oTmp)));
 			}
 
 			// We only "filter" articles with an BIMID...
@@ -62,7 +62,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 			// describing articles that should always be removed...
 			nArticles = aArticles.Length;
 			for (i = 1; i <= (int)nArticles; i++) {
-				oArticle = (Article)aArticles[(int)i-1];
+				oArticle = (Article)__Usual.ToObject(aArticles[(int)i-1]);
 				__Array aRes = new __Array();
 				if (dict.ContainsKey(oArticle.BimID)){
 					aRes = dict[oArticle.BimID];
@@ -71,7 +71,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 					for (j = 1; j <= (int)lLen; j++) {
 						// Each matched type points back to its article, so a type can later be
 						// tested for having no article.
-						IVarPut(__Usual.ToObject(aRes[(int)j-1]), "Article", oArticle);
+						IVarPut(__Usual.ToObject(aRes[(int)j-1]), "Article", __Usual.op_Implicit(oArticle));
 					}
 				}
 				// Every article gets its IfcElementTypes replaced. An article with no matching
@@ -159,7 +159,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 						continue;
 					oElement = new IfcElementType(edmiTable.RowInstanceId(i), "", oProject);
 					oElement.LoadFromEDM(edmiTable, (uint)i);
-					aElements.Add(oElement);
+					aElements.Add(__Usual.op_Implicit(oElement));
 				}
 				return aElements;
 			}
@@ -190,18 +190,18 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 
 			// For a type, no database occurrences are read. The result then holds only what the
 			// model shows.
-			if (IsInstanceOfUsual(oArticleToGetOccurrencesFor, "IFCELEMENTTYPE")) {
+			if (IsInstanceOfUsual(__Usual.op_Implicit(oArticleToGetOccurrencesFor), "IFCELEMENTTYPE")) {
 				// Hmm - the user are now getters on an IfcType, based on tag or family info
 				// NOT YET SUPPORTED!
 				// Check for changes in DB is NOT YET supported
 				aDbArticleOccurrences = new __Array();
 			}
-			else if (IsInstanceOfUsual(oArticleToGetOccurrencesFor, "ARTICLE")) { 
+			else if (IsInstanceOfUsual(__Usual.op_Implicit(oArticleToGetOccurrencesFor), "ARTICLE")) { 
 				Article oArticle = (Article) oArticleToGetOccurrencesFor;
 				aDbArticleOccurrences = _GetDbIfcEquipmentInRoom(null, oArticle, false, true);
 			}
 			else {
-				DebugOutput("ERROR - unknown type to get occurrences for: ", oArticleToGetOccurrencesFor);
+				DebugOutput("ERROR - unknown type to get occurrences for: ", __Usual.op_Implicit(oArticleToGetOccurrencesFor));
 				return new __Array();
 			}
 
@@ -248,7 +248,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 			if (!Empty(aArticles)) {
 				j = aArticles.Length;
 				for (i = 1; i <= (int)j; i++) {
-					oArticle = (Article)aArticles[(int)i-1];
+					oArticle = (Article)__Usual.ToObject(aArticles[(int)i-1]);
 					if (sb.Length > 0)
 						sb.Append(" OR ");
 					// Each article adds "(column ='id')" joined by OR. Single quotes are doubled
@@ -277,7 +277,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 			// placeholders appended below.
 			_aParams = new __Array();
 			for (i = 1; i<=(int)j; i++ ) {
-				oElement = (IfcElementType)aElements[(int)i-1];
+				oElement = (IfcElementType)__Usual.ToObject(aElements[(int)i-1]);
 				// Elements without a BIMID add neither a placeholder nor a parameter. If none have
 				// one, _cWhere is empty and the return value is false.
 				if (!Empty(oElement.GetProperty(new __Symbol("BIMID"))))  {
@@ -319,18 +319,18 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 		{
 			__Array aEquipmentIfcModel, aDbArticleOccurrences;
 
-			if (IsInstanceOfUsual(oRoomToGetOccurrencesFor, "IFCSPACE")) {
+			if (IsInstanceOfUsual(__Usual.op_Implicit(oRoomToGetOccurrencesFor), "IFCSPACE")) {
 				// Hmm - the user are now getters on an IfcType, based on tag or family info
 				// NOT YET SUPPORTED!
 				// Check for changes in DB is NOT YET supported
 				aDbArticleOccurrences = new __Array();
 			}
-			else if (IsInstanceOfUsual(oRoomToGetOccurrencesFor, "ROOM")) { 
+			else if (IsInstanceOfUsual(__Usual.op_Implicit(oRoomToGetOccurrencesFor), "ROOM")) { 
 				Room oRoom = (Room)oRoomToGetOccurrencesFor;
 				aDbArticleOccurrences = _GetDbIfcEquipmentInRoom(oRoom, null, false, false);
 			}
 			else {
-				DebugOutput("ERROR - unknown type to get occurrences for: ", oRoomToGetOccurrencesFor);
+				DebugOutput("ERROR - unknown type to get occurrences for: ", __Usual.op_Implicit(oRoomToGetOccurrencesFor));
 				return new __Array();
 			}
 
@@ -374,7 +374,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 			while (oQuery.EOF == false) {
 				// Get the articles, without any children NOR parent!
 				oArticle = new Article(FromDBToInt(oQuery.FieldGetByName("article_id")), oProject, oQuery, true);				
-				aArticles.Add(oArticle);			
+				aArticles.Add(__Usual.op_Implicit(oArticle));			
 				oQuery.Skip(1);
 			}
 			
@@ -425,7 +425,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 				// The E'' literal treats backslash as an escape. Backslashes are doubled first, so
 				// the escapes added for quotes are not doubled again. For example, a'b\ becomes
 				// a\'b\\.
-				sb.Append("COALESCE(bim_id,article_func_no) = E'").Append(((IfcElementType)aArticles[i-1])._BIMID.Replace("\\", "\\\\").Replace("'", "\\'")).Append("' ");
+				sb.Append("COALESCE(bim_id,article_func_no) = E'").Append(((IfcElementType)__Usual.ToObject(aArticles[i-1]))._BIMID.Replace("\\", "\\\\").Replace("'", "\\'")).Append("' ");
 			}
 			sb.Append(") ");
 			
@@ -468,7 +468,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 			}
 
 			// We try to import it...
-			if (Empty(oConnection))
+			if (Empty(__Usual.op_Implicit(oConnection)))
 				return null;
 			
 			try {
@@ -506,7 +506,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 				
 				// Let the user select all elements to connect...
 				ListSelectorDialog oDlg = new ListSelectorDialog(oWin, 
-				                                                 oProject);
+				                                                 __Usual.op_Implicit(oProject));
 				oDlg.ListViewColumFields = new __Array("Name", "Description");
 				oDlg.ListViewColumNames = new __Array(Language.GetLang("LANG_NO"), Language.GetLang("LANG_NAME"));
 				oDlg.ListViewColumWidth = new __Array(10, 20);
@@ -635,7 +635,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 						// We reload the element - it knows "all" new information now...
 						oElement.Load(null);
 						
-						aImportedArticles.Add(oElement);		
+						aImportedArticles.Add(__Usual.op_Implicit(oElement));		
 					}
 				}
 				

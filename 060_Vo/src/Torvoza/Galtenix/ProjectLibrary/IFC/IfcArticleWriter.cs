@@ -52,8 +52,8 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
             bool lRetVal;
             // Both the connection and its query object must be present before anything is written
             // to the model server.
-            if (VulcanRTFuncs.Functions.Empty(((Vulcan.__Usual)(oEDMIConnection))) || 
-                    VulcanRTFuncs.Functions.Empty(((Vulcan.__Usual)(oEDMIConnection.Query)))) {
+            if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit((oEDMIConnection)))) || 
+                    VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit((oEDMIConnection.Query))))) {
                 new Vulcan.VO.ErrorBox(((Vulcan.__Usual)(Vulcan.__Usual._NIL)), ((Vulcan.__Usual)("Not connected to EDM"))).Show();
                 lRetVal = false;
             } else if (VulcanRTFuncs.Functions.Empty(((Vulcan.__Usual)(aArticleLevels))) && 
@@ -182,7 +182,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
             // For a level, the articles are loaded from the database. Any aArticles passed in is
             // replaced, so the specification loop below covers exactly the rows the level filter
             // selects.
-            if (!VulcanRTFuncs.Functions.Empty(((Vulcan.__Usual)(oArticleLevel)))) {
+            if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit((oArticleLevel))))) {
                 if (VulcanRTFuncs.Functions.SLen(cWhereClause) != 0) {
                     cWhereClause += " AND ";
                 }
@@ -205,7 +205,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                 }
                 while (!oQuery.EOF) {
                     Torvoza.Galtenix.Classes.Article oArticle = new Torvoza.Galtenix.Classes.Article((int)(oQuery.FieldGetByName("article_id")), oProject, oQuery, true);
-                    VulcanRTFuncs.Functions.AAdd(aArticles, ((Vulcan.__Usual)(oArticle)));
+                    VulcanRTFuncs.Functions.AAdd(aArticles, (Vulcan.__Usual.op_Implicit((oArticle))));
                     oQuery.Skip(1);
                 }
                 oQuery.Close();
@@ -278,7 +278,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
             catch (Torvoza.Galtenix.Library.EdmException e) {
                 global::Library.Functions.ErrorMsgBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), e.Message);
             }
-            if (VulcanRTFuncs.Functions.Empty(((Vulcan.__Usual)(oConnection)))) {
+            if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit((oConnection))))) {
                 lRetVal = false;
             } else {
                 try {
@@ -331,11 +331,11 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
             Vulcan.__Array aLevels;
             EDMTempConnectionManager oTempConnection = new EDMTempConnectionManager(oProject);
             // An empty level returns false before any temporary model is opened.
-            if (VulcanRTFuncs.Functions.Empty(((Vulcan.__Usual)(oArticleLevel)))) {
+            if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit((oArticleLevel))))) {
                 lRetVal = false;
             } else {
                 aLevels = new Vulcan.__Array(new Vulcan.__Usual[0]);
-                VulcanRTFuncs.Functions.AAdd(aLevels, ((Vulcan.__Usual)(oArticleLevel)));
+                VulcanRTFuncs.Functions.AAdd(aLevels, (Vulcan.__Usual.op_Implicit((oArticleLevel))));
                 // The given level stays first in aLevels, and its child levels are appended after
                 // it.
                 oArticleLevel.RecursiveGetChildrenLevelsOfType(aLevels, new Vulcan.__Symbol("ARTICLELEVEL"));
@@ -348,7 +348,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                 catch (Torvoza.Galtenix.Library.EdmException e) {
                     global::Library.Functions.ErrorMsgBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), e.Message);
                 }
-                if (VulcanRTFuncs.Functions.Empty(((Vulcan.__Usual)(oConnection)))) {
+                if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit((oConnection))))) {
                     lRetVal = false;
                 } else {
                     try {
@@ -404,7 +404,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                 lRetVal = false;
             } else {
                 while (!oQuery.EOF) {
-                    VulcanRTFuncs.Functions.AAdd(aArticles, ((Vulcan.__Usual)(new Torvoza.Galtenix.Classes.Article((int)(oQuery.FieldGetByName("article_id")), oProject, oQuery, true))));
+                    VulcanRTFuncs.Functions.AAdd(aArticles, (Vulcan.__Usual.op_Implicit((new Torvoza.Galtenix.Classes.Article((int)(oQuery.FieldGetByName("article_id")), oProject, oQuery, true)))));
                     oQuery.Skip(1);
                 }
                 oQuery.Close();
@@ -427,11 +427,11 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
             bool lRetVal;
             Vulcan.__Array aLevels;
             // An empty level returns false, and nothing is synced.
-            if (VulcanRTFuncs.Functions.Empty(((Vulcan.__Usual)(oArticleLevel)))) {
+            if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit((oArticleLevel))))) {
                 return false;
             }
             aLevels = new Vulcan.__Array(new Vulcan.__Usual[0]);
-            VulcanRTFuncs.Functions.AAdd(aLevels, ((Vulcan.__Usual)(oArticleLevel)));
+            VulcanRTFuncs.Functions.AAdd(aLevels, (Vulcan.__Usual.op_Implicit((oArticleLevel))));
             oArticleLevel.RecursiveGetChildrenLevelsOfType(aLevels, new Vulcan.__Symbol("ARTICLELEVEL"));
             lRetVal = _DoIfcSync(aLevels, null, oProject.EDM, true, true);
             return lRetVal;
@@ -477,10 +477,10 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
             bool lRetVal;
             Vo.Library.IfcConfigurationAttribute oConfigAttr;
             Vo.Library.IfcConfiguration oConfig = oConnection.Configuration;
-            if (VulcanRTFuncs.Functions.Empty(((Vulcan.__Usual)(oElementType)))) {
+            if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit((oElementType))))) {
                 global::Library.Functions.DebugOutput(((Vulcan.__Usual)("ERROR: unable to sync - empty element type")));
                 lRetVal = false;
-            } else if (VulcanRTFuncs.Functions.Empty(((Vulcan.__Usual)(oArticle)))) {
+            } else if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit((oArticle))))) {
                 global::Library.Functions.DebugOutput(((Vulcan.__Usual)("ERROR: Unable to sync - empty article")));
                 lRetVal = false;
             } else {
@@ -500,9 +500,9 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                     // state rather than on stale in-memory data.
                     oArticle.Load(null);
                     if (VulcanRTFuncs.Functions.Empty(((Vulcan.__Usual)(oArticle.IfcElementTypes)))) {
-                        oArticle.IfcElementTypes = new Vulcan.__Array(new Vulcan.__Usual[] { ((Vulcan.__Usual)(oElementType)) });
+                        oArticle.IfcElementTypes = new Vulcan.__Array(new Vulcan.__Usual[] { (Vulcan.__Usual.op_Implicit((oElementType))) });
                     } else {
-                        VulcanRTFuncs.Functions.AAdd(oArticle.IfcElementTypes, ((Vulcan.__Usual)(oElementType)));
+                        VulcanRTFuncs.Functions.AAdd(oArticle.IfcElementTypes, (Vulcan.__Usual.op_Implicit((oElementType))));
                     }
                     oElementType.Article = oArticle;
                     // The element type is saved before the article, and lNewArticle switches the
@@ -513,7 +513,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                     oArticle.Load(null);
                     // Syncs only this article, without to-be-drawn filtering or progress. The
                     // result of the whole link operation is the result of this sync.
-                    lRetVal = _IfcSyncArticles(new Vulcan.__Array(new Vulcan.__Usual[] { ((Vulcan.__Usual)(oArticle)) }), null, false, null);
+                    lRetVal = _IfcSyncArticles(new Vulcan.__Array(new Vulcan.__Usual[] { (Vulcan.__Usual.op_Implicit((oArticle))) }), null, false, null);
                 }
             }
             return lRetVal;

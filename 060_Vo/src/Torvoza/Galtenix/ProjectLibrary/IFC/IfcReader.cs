@@ -355,7 +355,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                 oDbArticle.Editable = false;
                 oDbArticle.HasChanged = false;
 
-                aResult.AAdd(oDbArticle);
+                aResult.AAdd(__Usual.op_Implicit(oDbArticle));
                 if (lLoadSpacesToRooms)
                 {
                     aArticleRooms.AAdd(__Usual.op_Implicit(oRoom));
@@ -369,7 +369,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
             // The spaces are assigned in one batch for all rooms found, rather than per row.
             if (lLoadSpacesToRooms && !aArticleRooms.Empty())
             {
-                IfcRoomReader oReader = new IfcRoomReader(oProject);
+                IfcRoomReader oReader = new IfcRoomReader(__Usual.op_Implicit(oProject));
                 oReader.ReadAndAssignSpacesToRooms(aArticleRooms, false);
             }
 
@@ -444,7 +444,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
             // query can be built.
             if (nSpaceID == 0 && aTypes.Empty())
             {
-                Functions.DebugOutput("ERROR - unable to get instance id for objects. room:", oForRoom, "article:", oForArticle);
+                Functions.DebugOutput("ERROR - unable to get instance id for objects. room:", __Usual.op_Implicit(oForRoom), "article:", __Usual.op_Implicit(oForArticle));
                 return new __Array();
             }
 
@@ -619,7 +619,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                 {
                     oDbArticle = (IfcRoomArticleOccurrence)aIndexTable[cExtBuiltInType];
 
-                    oDbArticle.IfcElements.AAdd(oIfcElement);
+                    oDbArticle.IfcElements.AAdd(__Usual.op_Implicit(oIfcElement));
                 }
                 else
                 {
@@ -697,7 +697,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                         aIndexTable.Add(cExtBuiltInType, oDbArticle);
                     }
 
-                    aReturn.AAdd(oDbArticle);
+                    aReturn.AAdd(__Usual.op_Implicit(oDbArticle));
                 }
             }
 
@@ -895,7 +895,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                 if (!found)
                 {
                     // Add the occurrence
-                    aResut.AAdd(oModelArticle);
+                    aResut.AAdd(__Usual.op_Implicit(oModelArticle));
 
                     // Only articles that have no database ID but do have a BIM ID need to be
                     // looked up.

@@ -60,7 +60,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                     // Each Room is built from the current row of the open query. It therefore has
                     // to be read before Skip moves on.
                     oRoom = new Torvoza.Galtenix.Classes.Room(((int)(qRooms.FieldGetByName("id"))), this.oProject, qRooms, true);
-                    aRooms.Add(oRoom);
+                    aRooms.Add(__Usual.op_Implicit(oRoom));
                     qRooms.Skip(1);
                 }
                 qRooms.Close();
@@ -162,7 +162,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                     // space with a given number is merged.
                     if ((cRoomFuncNo == cPreviousSpaceRoomFuncNo))
                     {
-                        aOnlySpaces.Add(oSpace);
+                        aOnlySpaces.Add(__Usual.op_Implicit(oSpace));
                         nSpaceCounter = (nSpaceCounter + 1);
                         continue;
                     }
@@ -172,7 +172,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                     // case does not match.
                     if ((oRoom.RoomFunctionNumber == cRoomFuncNo))
                     {
-                        aMergedRecords.Add(oRoom);
+                        aMergedRecords.Add(__Usual.op_Implicit(oRoom));
                         oRoom.IfcSpace = oSpace;
                         oSpace.Room = oRoom;
                         nRoomCounter = (nRoomCounter + 1);
@@ -180,7 +180,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                     }
                     else if ((String.Compare(oRoom.RoomFunctionNumber, cRoomFuncNo) < 0))
                     {
-                        aOnlyRooms.Add(oRoom);
+                        aOnlyRooms.Add(__Usual.op_Implicit(oRoom));
                         // The previous-number memory is cleared when a room is skipped. Otherwise
                         // the next room could never see a space with the number just compared,
                         // because that space would be treated as a duplicate.
@@ -189,7 +189,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                     }
                     else if ((String.Compare(oRoom.RoomFunctionNumber, cRoomFuncNo) > 0))
                     {
-                        aOnlySpaces.Add(oSpace);
+                        aOnlySpaces.Add(__Usual.op_Implicit(oSpace));
                         nSpaceCounter = (nSpaceCounter + 1);
                     }
                     else
@@ -314,7 +314,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                                     (int)VulcanRTFuncs.Functions.Val(qrResult.CellTextByName((long)r, "parent")), this.oProject);
                         oSpace.ParentID = (int)VulcanRTFuncs.Functions.Val(qrResult.CellTextByName((long)r, "parentID"));
                         oSpace.LoadFromEDM(qrResult, r);
-                        aSpaces.Add(oSpace);
+                        aSpaces.Add(__Usual.op_Implicit(oSpace));
                     }
 
                     return aSpaces;
@@ -418,7 +418,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                                 (int)VulcanRTFuncs.Functions.Val(qrResult.CellTextByName((long)r, "parent")), this.oProject);
                     oSpace.ParentID = (int)VulcanRTFuncs.Functions.Val(qrResult.CellTextByName((long)r, "parentID"));
                     oSpace.LoadFromEDM(qrResult, r);
-                    aResult.Add(oSpace);
+                    aResult.Add(__Usual.op_Implicit(oSpace));
                 }
 
                 return aResult;
@@ -550,7 +550,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                                 qrSpaces.RowInstanceId(((int)(nCounter))), 
                                 (int)VulcanRTFuncs.Functions.Val(qrSpaces.CellTextByName((long)nCounter, "parentID")), this.oProject);
                     oSpace.LoadFromEDM(qrSpaces, nCounter);
-                    aSpaces.Add(oSpace);
+                    aSpaces.Add(__Usual.op_Implicit(oSpace));
 
                 }
 
@@ -629,7 +629,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                                 (int)VulcanRTFuncs.Functions.Val(qrResult.CellTextByName((long)i, "parent")), 
                                 qrResult.CellTextByName((long)i, "Name"), qrResult.CellTextByName((long)i, "Description"), oProject);
                     oZone.ObjectType = qrResult.CellTextByName((long)i, "ObjectType");
-                    aZones.Add(oZone);
+                    aZones.Add(__Usual.op_Implicit(oZone));
                 }
 
                 return aZones;
@@ -704,7 +704,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                                 qrResult.RowInstanceId(i), 
                                 qrResult.CellTextByName((long)i, "Name"), oProject);
                     oClassification.ItemReference = ((__Usual)(qrResult.CellTextByName((long)i, "ItemReference")));
-                    aClassifications.Add(oClassification);
+                    aClassifications.Add(__Usual.op_Implicit(oClassification));
                 }
 
                 return aClassifications;
@@ -819,12 +819,12 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                     if (((cRoomFuncNo == cPreviousCheck) 
                                 && !VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit((object)oPreviousSpace))))
                     {
-                        aOnlySpaces.Add(oPreviousSpace);
+                        aOnlySpaces.Add(__Usual.op_Implicit(oPreviousSpace));
                         lHelpLastOne = true;
                     }
                     else if (lHelpLastOne)
                     {
-                        aOnlySpaces.Add(oPreviousSpace);
+                        aOnlySpaces.Add(__Usual.op_Implicit(oPreviousSpace));
                         lHelpLastOne = false;
                     }
 
@@ -835,7 +835,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                 // A run that reaches the end of the list adds its last space here.
                 if (lHelpLastOne)
                 {
-                    aOnlySpaces.Add(oPreviousSpace);
+                    aOnlySpaces.Add(__Usual.op_Implicit(oPreviousSpace));
                 }
 
                 Vulcan.__Array aDummyRooms = this._GetRoomsForSpaces(aOnlySpaces);
@@ -905,7 +905,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                         nContainerCounter = (nContainerCounter + 1);
                         oNewProject = new Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer(
                                     nNewContainerNo, "IfcProject", oIfcProject.Label, this.oProject);
-                        aContainer.Add(oNewProject);
+                        aContainer.Add(__Usual.op_Implicit(oNewProject));
                     }
                     else
                     {
@@ -1097,7 +1097,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                             cLog = cLog + (object)oStdRoom.RoomFunctionNumber + ": " + "\r\n" + cDynGuiData + "\r\n" + "\r\n";
                         }
 
-                        aStdRoomIDs.Add(oStdRoom);
+                        aStdRoomIDs.Add(__Usual.op_Implicit(oStdRoom));
                     }
 
                     if ((VulcanRTFuncs.Functions.Empty((__Usual)cLog) == false))

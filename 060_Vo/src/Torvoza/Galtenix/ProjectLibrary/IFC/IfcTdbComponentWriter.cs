@@ -31,7 +31,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 
         private Boolean _DoIfcSync(__Array aComponents, EDMIConnection oEDMIConnection, IProgress oProgress, __Usual lSyncProject)
         {
-            if (Functions.Empty(oEDMIConnection) || Functions.Empty(oEDMIConnection.Query))
+            if (Functions.Empty(__Usual.op_Implicit(oEDMIConnection)) || Functions.Empty(__Usual.op_Implicit(oEDMIConnection.Query)))
             {
                 new Vulcan.VO.ErrorBox(__Usual._NIL, "Not connected to EDM").Show();
                 return false;
@@ -115,7 +115,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                     Functions.AAdd(aGuids, oGuids[j]);
                 }
 
-                if (!Functions.Empty(oProgress))
+                if (!Functions.Empty(__Usual.op_Implicit(oProgress)))
                 {
                     oProgress.AdvanceAndProgress(Language.Language.GetLang("LANG_SPESIFICATION"));
                 }

@@ -52,7 +52,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 			for (int nCount = 1; nCount <= Functions.ALen(aSystems); nCount++)
 			{
 				TdbSystem oItem = (TdbSystem)__Usual.ToObject(aSystems[nCount - 1]);
-				if (Functions.Empty(oProgress) == false)
+				if (Functions.Empty(__Usual.op_Implicit(oProgress)) == false)
 				{
 					oProgress.AdvanceAndProgress(Language.Language.GetLang("LANG_SPESIFICATION"));
 				}
@@ -92,7 +92,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 
 		private bool _DoIfcSync(__Array aSystems, EDMIConnection oEDMIConnection, IProgress oProgress, bool lSyncProject)
 		{
-			if (Functions.Empty(oEDMIConnection) || Functions.Empty(oEDMIConnection.Query))
+			if (Functions.Empty(__Usual.op_Implicit(oEDMIConnection)) || Functions.Empty(__Usual.op_Implicit(oEDMIConnection.Query)))
 			{
 				new ErrorBox(__Usual._NIL, "Not connected to EDM").Show();
 				return false;

@@ -88,7 +88,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 					TdbSystem oItem = (TdbSystem)__Usual.ToObject(aMidafenItems[nIndex - 1]);
 					if (oItem.IfcObject != null)
 					{
-						aSystems.AAdd(oItem);
+						aSystems.AAdd(__Usual.op_Implicit(oItem));
 					}
 				}
 				else if (Functions.IsInstanceOfUsual(aMidafenItems[nIndex - 1], "TDBCOMPONENT") == true)
@@ -115,7 +115,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 					// If the container component has NOT been added as a seperate component, and HAS been a container for a system, add it
 					if (nComponentIndex == 0 && oComponent.IfcObjects != null && oComponent.IfcObjects.Count > 0)
 					{
-						aComponents.AAdd(oComponent);
+						aComponents.AAdd(__Usual.op_Implicit(oComponent));
 					}
 				}
 			}

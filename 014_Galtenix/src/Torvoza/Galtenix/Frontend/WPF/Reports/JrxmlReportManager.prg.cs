@@ -103,7 +103,7 @@ namespace Torvoza.Galtenix.Frontend.WPF.Reports {
 			oReport.Load (oSQL2);
 			var oOptionsDialog = new ReportOptionDialog (new Vulcan.__Usual[] {
 				Vulcan.__Usual.op_Implicit (this.oProject.ShellWindow),
-				((Vulcan.__Usual)this.oProject),
+				(__Usual.op_Implicit(this.oProject)),
 				Vulcan.__Usual.op_Implicit (oReport)
 				});
 			((Vo.Library.SQLQuery)oSQL2).Close ();
@@ -187,7 +187,7 @@ namespace Torvoza.Galtenix.Frontend.WPF.Reports {
 		oReport.Load (oSQL2);
 		var oOptionsDialog = new ReportOptionDialog (new Vulcan.__Usual[] {
 			Vulcan.__Usual.op_Implicit (this.oProject.ShellWindow),
-			((Vulcan.__Usual)this.oProject),
+			(__Usual.op_Implicit(this.oProject)),
 			Vulcan.__Usual.op_Implicit (oReport)
 			});
 		((Vo.Library.SQLQuery)oSQL2).Close ();	

@@ -47,7 +47,7 @@ namespace Torvoza.Galtenix.Gui.Dialogs.Zooming
 			// The selection is stored before the dialog closes, so SelectedItem still returns it
 			// afterwards.
 			oSelected = oList.GetSelectedDBRecord();
-			if (!VulcanRTFuncs.Functions.Empty(oSelected))
+			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSelected)))
 			{
 				EndDialog(1);
 				return;

@@ -17,11 +17,11 @@ namespace Torvoza.Galtenix.Gui.ListWindow.Combines_Galtenix
 		{
 			// A selected record that is not an IfcEquipmentCheckResult makes this cast throw.
 			var oItem = (ProjectLibrary.IFC.IfcEquipmentCheckResult)GetSelectedDBRecord();
-			if (VulcanRTFuncs.Functions.Empty(oItem))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
 				return;
 
 			// Check results without an article open nothing.
-			if (!VulcanRTFuncs.Functions.Empty(oItem.oArticle))
+			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem.oArticle)))
 			{
 				oProject.ArticleManager.OpenArticle(oItem.oArticle, null);
 			}

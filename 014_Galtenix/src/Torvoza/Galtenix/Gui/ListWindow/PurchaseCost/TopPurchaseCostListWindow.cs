@@ -388,7 +388,7 @@ namespace Torvoza.Galtenix.Gui.ListWindow.PurchaseCost
 			}
 
 			// Fill list view
-			FillListView(oQuery);
+			FillListView(__Usual.op_Implicit(oQuery));
 			// Closed only after FillListView has read all rows.
 			oQuery.Close();
 			return true;

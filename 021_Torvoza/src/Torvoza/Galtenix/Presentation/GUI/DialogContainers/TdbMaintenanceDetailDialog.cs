@@ -190,7 +190,7 @@ namespace Torvoza.Galtenix.Presentation.GUI.DialogContainers
         /// </summary>
         public override bool Load(Torvoza.Galtenix.Classes.DBRecord oItem, bool lFR) {
             bool result, oBaseReturn;
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual((object)oItem, "TDBMAINTENANCE")) {
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit((object)oItem), "TDBMAINTENANCE")) {
                 TdbMaintenance oObject = (TdbMaintenance)oItem;
                 
                 // Switching the interval editor writes an empty value into the old editor, which
@@ -200,8 +200,8 @@ namespace Torvoza.Galtenix.Presentation.GUI.DialogContainers
                 _SetIntervalType(oObject.IntervalType);
                 lHasChanged = testHasChanged;
 
-            } else if (!VulcanRTFuncs.Functions.Empty((object)oItem)) {
-                global::Library.Functions.DebugOutput((__Usual)"WARNING - not of type TdbMaintenance!", (__Usual)oItem);
+            } else if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oItem))) {
+                global::Library.Functions.DebugOutput((__Usual)"WARNING - not of type TdbMaintenance!", __Usual.op_Implicit(oItem));
                 result = false;
                 return result;
             }

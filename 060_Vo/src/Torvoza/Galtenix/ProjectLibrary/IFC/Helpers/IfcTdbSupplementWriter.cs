@@ -42,7 +42,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC.Helpers
             __Array aSystemIds = new __Array();
             __Array aComponentIds = new __Array();
 
-            if (Functions.Empty(oProject.EDM) || Functions.Empty(oProject.EDM.Query))
+            if (Functions.Empty(__Usual.op_Implicit(oProject.EDM)) || Functions.Empty(__Usual.op_Implicit(oProject.EDM.Query)))
             {
                 new Vulcan.VO.ErrorBox(__Usual._NIL, "Not connected to EDM").Show();
                 result = false;
