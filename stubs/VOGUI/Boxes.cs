@@ -55,6 +55,8 @@ namespace Vulcan.VO
 	{
 		public __Usual Result { get; private set; }
 		public StandardFolderDialog(params __Usual[] args) { }
+		/// <summary>The folder chosen: none, as no dialog is shown here.</summary>
+		public virtual __Usual FolderName { get; set; } = "";
 		public virtual __Usual DialogCallBack(params __Usual[] args) => 0;
 		public virtual __Usual Show(params __Usual[] args) => false;
 	}

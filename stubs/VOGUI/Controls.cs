@@ -28,7 +28,7 @@ namespace Vulcan.VO
 		public virtual FieldSpec FieldSpec { get; set; }
 		public virtual Font Font { get; set; }
 		/// <summary>The font the control draws with (its own, as no window gives one here).</summary>
-		public virtual Font ControlFont => Font;
+		public virtual Font ControlFont { get => Font; set => Font = value; }
 		/// <summary>Whether the user changed the value since it was last set by the program.</summary>
 		public virtual bool ValueChanged { get; set; }
 		public virtual __Usual Background { get; set; }
@@ -121,6 +121,7 @@ namespace Vulcan.VO
 	{
 		public MultiLineEdit(params __Usual[] args) : base(args) { }
 		public virtual __Usual ScrollVertical(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual SelectNone(params __Usual[] args) => __Usual._NIL;
 		public virtual int LineCount => string.IsNullOrEmpty((string)TextValue) ? 0 : ((string)TextValue).Split('\n').Length;
 		/// <summary>Line n (1-based) of the text, at most nMax characters; "" past the last line.</summary>
 		public virtual __Usual GetLine(params __Usual[] args)

@@ -27,6 +27,13 @@ namespace Vulcan.VO
 		public virtual object Control { get; set; }
 		public virtual __Symbol NameSym => Control is Control c ? c.NameSym : default(__Symbol);
 	}
+	/// <summary>A control's notification (WM_NOTIFY) that the window passes on to ControlNotify.</summary>
+	public class ControlNotifyEvent : ControlEvent
+	{
+		public ControlNotifyEvent(params __Usual[] args) : base(args) { }
+		public virtual __Usual NotifyCode { get; set; }
+		public static implicit operator ControlNotifyEvent(__Usual u) => (ControlNotifyEvent)u.ToObject();
+	}
 	public class MouseEvent : Event
 	{
 		public MouseEvent(params __Usual[] args) : base(args) { }

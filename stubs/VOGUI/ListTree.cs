@@ -62,6 +62,13 @@ namespace Vulcan.VO
 		/// <summary>The view the list shows (#ICONVIEW, #REPORTVIEW, #LISTVIEW, #SMALLICONVIEW, #TILEVIEW): kept for CurrentView.</summary>
 		public virtual __Usual ViewAs(params __Usual[] args) { if (Obj(args, 0) is __Symbol s) CurrentView = s; return true; }
 		public virtual __Symbol CurrentView { get; private set; } = new __Symbol("ICONVIEW");
+		readonly Dictionary<int, __Usual> _groups = new Dictionary<int, __Usual>();
+		readonly Dictionary<int, int> _itemGroups = new Dictionary<int, int>();
+		/// <summary>The list's groups (id -> caption) and the group of each item (by 1-based item index).</summary>
+		public virtual __Usual AddGroup(params __Usual[] args) { _groups[Int(args, 0)] = Arg(args, 1); return true; }
+		public virtual __Usual RemoveAllGroups(params __Usual[] args) { _groups.Clear(); _itemGroups.Clear(); return true; }
+		public virtual __Usual SetItemGroupId(params __Usual[] args) { if (!_groups.ContainsKey(Int(args, 1))) return false; _itemGroups[Int(args, 0)] = Int(args, 1); return true; }
+		public virtual __Usual GetItemGroupId(params __Usual[] args) => _itemGroups.TryGetValue(Int(args, 0), out var g) ? (__Usual)g : (__Usual)(-1);
 		public virtual bool CheckBoxes { get; set; }
 		public virtual int ItemCount => _items.Count;
 		public virtual int ColumnCount => _columns.Count;

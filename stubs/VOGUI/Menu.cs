@@ -27,7 +27,17 @@ namespace Vulcan.VO
 		public virtual __Usual UncheckItem(params __Usual[] args) { _checked.Remove(Int(args, 0)); return true; }
 		public virtual bool IsItemEnabled(params __Usual[] args) => !_disabled.Contains(Int(args, 0));
 		public virtual bool IsItemChecked(params __Usual[] args) => _checked.Contains(Int(args, 0));
-		public virtual __Usual GetAutoUpdate(params __Usual[] args) => -1;
+		/// <summary>No Win32 menu handle is made here.</summary>
+		protected unsafe void* hMenu => null;
+		int _autoUpdate = -1;
+		readonly List<Menu> _children = new List<Menu>();
+		/// <summary>The position of the submenu that lists the open windows.</summary>
+		public virtual __Usual SetAutoUpdate(params __Usual[] args) { _autoUpdate = Int(args, 0); return __Usual._NIL; }
+		public virtual __Usual GetAutoUpdate(params __Usual[] args) => _autoUpdate;
+		/// <summary>The menu a submenu hangs in, and the submenus of a menu.</summary>
+		public virtual Menu Parent { get; private set; }
+		public virtual __Usual SetParent(params __Usual[] args) { Parent = Obj(args, 0) as Menu; return __Usual._NIL; }
+		public virtual __Usual AddChild(params __Usual[] args) { if (Obj(args, 0) is Menu m) _children.Add(m); return __Usual._NIL; }
 		public virtual __Usual ShowAsPopup(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual GetSubMenu(params __Usual[] args) => __Usual._NIL;
 		public unsafe virtual void* Handle(params __Usual[] args) => null;

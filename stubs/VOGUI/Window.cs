@@ -86,6 +86,8 @@ namespace Vulcan.VO
 		public virtual __Usual ButtonClick(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual ButtonDoubleClick(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual ControlNotify(params __Usual[] args) => __Usual._NIL;
+		/// <summary>Whether files may be dropped on the window (no shell drag-and-drop here).</summary>
+		public virtual __Usual EnableDragDropClient(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual ControlFocusChange(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual DateTimeSelectionChanged(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual Drop(params __Usual[] args) => __Usual._NIL;

@@ -21,11 +21,19 @@ namespace galteNix
 	{
 		protected Vulcan.VO.ShellWindow oShellWindow;
 		protected Frontend.Resources.WPF.GaltenixApp oWpfApp;
+		protected Vulcan.__Usual oOwner;
 
-		public override void RevitRegistration()
+		// VO's Init(oApp): the application object owns the shell window; the login, which the base
+		// runs on creation, builds its projects with the client's project builder.
+		public GaltenixAppControl(App oApp) : base(new Galtenix.Client.Warmup.ClientProjectBuilder())
+		{
+			oOwner = Vulcan.__Usual.op_Implicit(oApp);
+		}
+
+		public virtual void RevitRegistration()
 		{
 			string sPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\\\RevitPluginInstaller.dll";
-			if (!File.Exists(sPath))
+			if (!System.IO.File.Exists(sPath))
 				return;
 			
 			try
@@ -81,7 +89,7 @@ namespace galteNix
 			oProjectWindow.OnOpen();
 		}
 
-		public override Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
+		public virtual Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
 		{
 			Assembly oResult = null;
 
@@ -116,7 +124,7 @@ namespace galteNix
 				string sFile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + sDll;
 				// A missing file is only reported; LoadFile below still runs and its failure is
 				// shown by the catch.
-				if (!File.Exists(sFile))
+				if (!System.IO.File.Exists(sFile))
 					Library.Functions.ErrorMsgBox(args.Name, "File does not exist: " + sFile, null);
 
 				try
@@ -132,9 +140,9 @@ namespace galteNix
 			return oResult;
 		}
 
-		public override void ArhciCADRegistration ()
+		public virtual unsafe void ArhciCADRegistration ()
 		{
-			var registry = new Vo.Library.FabRegistry("Software\\\\galteNix\\\\", Base.HKEY_CURRENT_USER);
+			var registry = new Vo.Library.FabRegistry("Software\\\\galteNix\\\\", (void*)0x80000001);
 			// A stored 1 means the user chose to remember "No", so no prompt is shown.
 			if (registry.GetInt("", "archicad-addon-skip-installation", 0) == 1)
 				return;
@@ -185,6 +193,14 @@ namespace galteNix
 				oInstaller.Register();
 			}
 		}
+	}
+
+	// The show states this file passes to VO's Window.Show: the Win32 show commands (a dialog is modal
+	// by itself and is shown in the normal state; the shell window opens maximized).
+	internal enum SHOW
+	{
+		MODAL = 1,
+		MAXIMIZED = 3
 	}
 
 	public class FileGroupDownloader

@@ -7,7 +7,7 @@ using static Vo.GALTENIX_VO_extInLib1;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Language;
 using Vo.Library;
-using static Vo.Library.Functions;
+using static Library.Functions;
 using Pointer = Vulcan.VO.Pointer;
 
 namespace Torvoza.Galtenix

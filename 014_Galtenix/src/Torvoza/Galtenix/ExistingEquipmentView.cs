@@ -10,7 +10,7 @@ using static VulcanVOGUIClasses.Functions;
 using static Vo.GALTENIX_VO_extInLib2;
 using static Vo.GALTENIX_VO_extInLib1;
 using static VulcanVOWin32APILibrary.Functions;
-using static Vo.Library.Functions;
+using static Library.Functions;
 using Pointer = Vulcan.VO.Pointer;
 
 namespace Torvoza.Galtenix

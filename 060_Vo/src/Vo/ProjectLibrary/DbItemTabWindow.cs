@@ -8,6 +8,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using System.Windows.Forms;
 using Vo;
+using Functions = VulcanRTFuncs.Functions;
 
 #region DEFINEs
 

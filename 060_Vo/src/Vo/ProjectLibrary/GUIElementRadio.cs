@@ -3,7 +3,7 @@ using System.Linq;
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
-using static Vo.Library.Functions;
+using static Library.Functions;
 using static Languages.Language;
 using Functions = VulcanRTFuncs.Functions;
 using VO = Vulcan.VO;

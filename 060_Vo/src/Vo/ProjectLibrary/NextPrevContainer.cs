@@ -114,6 +114,15 @@ namespace Vo.ProjectLibrary
 			oWin = oOwner;
 		}
 
+		/// <summary>
+		/// The owning window passes on its controls' notifications: the list's selection may have
+		/// moved, so the position and the toolbar are read again from the list (as when the list is set).
+		/// </summary>
+		public virtual void ControlNotify(ControlNotifyEvent oEvent)
+		{
+			ListWindow = oListWindow;
+		}
+
 		public virtual void GoPrev()
 		{
 			nListIndex = FindNextItemIndex(false);
