@@ -400,7 +400,7 @@ public class RoomTemplateExcelImporterDialog : ExcelUpdaterDialog, Desktop.Commo
 
         while (!oQuery.EOF)
         {
-            oRoom = new StandardRoom(FromDBToInt(oQuery.FieldGetByName("id")), oProject);
+            oRoom = new StandardRoom(global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("id")), oProject);
             cFuncNo = oRoom.RoomFunctionNumber;
             cKey = cFuncNo;
 

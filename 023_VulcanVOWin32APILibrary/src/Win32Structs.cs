@@ -25,5 +25,6 @@ namespace Vulcan.VO
 	[StructLayout(LayoutKind.Sequential)] public struct _winMENUITEMINFO { public uint cbSize, fMask, fType, fState, wID; public System.IntPtr hSubMenu, hbmpChecked, hbmpUnchecked, dwItemData, dwTypeData; public uint cch; public System.IntPtr hbmpItem; }
 	[StructLayout(LayoutKind.Sequential)] public struct _winEXCEPINFO { public ushort wCode; }
 	[StructLayout(LayoutKind.Sequential)] public struct _WINBITMAPINFOHEADER { public uint biSize; public int biWidth, biHeight; public ushort biPlanes, biBitCount; public uint biCompression, biSizeImage; public int biXPelsPerMeter, biYPelsPerMeter; public uint biClrUsed, biClrImportant; }
+	[StructLayout(LayoutKind.Sequential)] public struct _WINSYSTEMTIME { public ushort wYear, wMonth, wDayOfWeek, wDay, wHour, wMinute, wSecond, wMilliseconds; }
 	[StructLayout(LayoutKind.Sequential)] public struct _WINBITMAPINFO { public _WINBITMAPINFOHEADER bmiHeader; public uint bmiColors; }
 }

@@ -107,6 +107,8 @@ namespace Vulcan.VO
 		public virtual __Usual UpdateFromSpinner(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual FillUsing(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual RunMethodOwner(params __Usual[] args) => __Usual._NIL;
+		/// <summary>The edit's display template from a picture and a value type (picture, type, template): the picture is kept.</summary>
+		public virtual __Usual CreateFormattedString(params __Usual[] args) { Picture = Arg(args, 0); return __Usual._NIL; }
 	}
 
 	/// <summary>The right-aligned single line edit (numbers).</summary>

@@ -131,7 +131,7 @@ namespace Vo.ProjectLibrary
 			return __Usual._NIL;
 		}
 
-		 public 		override		void 			FillData(DBItem oItem)
+		 public 		virtual		void 			FillData(DBItem oItem)
 		{
 			return;
 		}

@@ -26,9 +26,9 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow2{
 	
 	}
 	
-	public abstract override string _BuildQuery(LevelItem oLevel,__Array aOnlyThisItems,SearchViewWindowResult oAdvancedSearchRes,__Array aParamsOut);
+	public abstract string _BuildQuery(LevelItem oLevel,__Array aOnlyThisItems,SearchViewWindowResult oAdvancedSearchRes,__Array aParamsOut);
 	
-	public abstract override int GetItemIndexByQueryResult(SQLQuery oQuery);
+	public abstract int GetItemIndexByQueryResult(SQLQuery oQuery);
 	
 	/// <summary>
 	/// Extra columns read from the cached aExtraColData rows instead of the record; all other
@@ -63,7 +63,7 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow2{
 	/// Collects the joins and select list needed by every visible extra column that has a select
 	/// attribute.
 	/// </summary>
-	public override QueryPartsResult _BuildQueryParts(QueryPartsResult oExistingQueryPartsToAdd){
+	public virtual QueryPartsResult _BuildQueryParts(QueryPartsResult oExistingQueryPartsToAdd){
 		QueryPartsResult res;
 		uint i;
 		__Array aExtraDummyParams;
@@ -123,7 +123,7 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow2{
 	/// Values are added in aExtraCols order, skipping hidden columns, which matches the
 	/// DataColIndex numbering set in BuildListView.
 	/// </summary>
-	public override __Array _FillExtraDataForRow(SQLQuery oQuery){
+	public virtual __Array _FillExtraDataForRow(SQLQuery oQuery){
 		__Array res;
 		uint i;
 		uint nExtraColsCount = VulcanRTFuncs.Functions.ALen(aExtraCols);

@@ -69,7 +69,7 @@ public class AbstractLevelItemTreeWindow : LevelItemTreeWinWithDragAndDrop{
 	/// <summary>
 	/// With no level given, the selected tree item is edited; the top level item cannot be edited.
 	/// </summary>
-	public override bool Properties(LevelItem oLI,bool lSaveToDB){
+	public virtual bool Properties(LevelItem oLI,bool lSaveToDB){
 		DynamicDrawerDBRecordDialog oDrawerDialog;
 		string cText = "";
 		TreeViewItem oTVI;

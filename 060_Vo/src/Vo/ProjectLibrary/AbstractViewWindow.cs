@@ -26,7 +26,7 @@ namespace Vo.ProjectLibrary
 		protected __Symbol sWindowInFocus;
 
 
-		public override void _AddSearchLevel(Vo.Library.TreeWindow oTreeWindow, string cSearch)
+		public virtual void _AddSearchLevel(Vo.Library.TreeWindow oTreeWindow, string cSearch)
 		{
 			if (!RT.Empty(oTreeWindow) && !RT.Empty(oTreeWindow.TreeView))
 			{
@@ -95,7 +95,7 @@ namespace Vo.ProjectLibrary
 		}
 
 
-		public override void _SearchAdvanced(Torvoza.Galtenix.Classes.SearchViewWindowResult oRes)
+		public virtual void _SearchAdvanced(Torvoza.Galtenix.Classes.SearchViewWindowResult oRes)
 		{
 			LibraryFunctions.DebugOutput("ERROR: Must be overwritten");
 		}

@@ -32,7 +32,7 @@ namespace Vo.ProjectLibrary
         /// Refills the combo box from the database. With no item to select, it falls back to the
         /// first list, whose object is at element [0,1] of the {name, object} pair.
         /// </summary>
-        public override void _LoadChangeLists(
+        public virtual void _LoadChangeLists(
             Changelist oChangeListToSelect
         ) {
             Vulcan.VO.ComboBox oChangeListCombo = (Vulcan.VO.ComboBox) oChangeListGE.Control;

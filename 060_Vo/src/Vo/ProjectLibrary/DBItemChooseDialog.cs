@@ -223,7 +223,7 @@ namespace Vo.ProjectLibrary
         /// Entry point for opening an item from the tree or the search list. Non-wrapper items are
         /// ignored.
         /// </summary>
-        public override unsafe void Add(LevelItem oLevelItem)
+        public virtual unsafe void Add(LevelItem oLevelItem)
         {
             if (!Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLevelItem), "LEVELITEMDBITEMWRAPPER"))
             {

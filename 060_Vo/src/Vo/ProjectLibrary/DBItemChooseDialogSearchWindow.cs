@@ -43,7 +43,7 @@ namespace Vo.ProjectLibrary
         /// Forwards the chosen record to the choose dialog as a LevelItem and returns focus to the
         /// search box so the user can search again.
         /// </summary>
-        public override void Add(Torvoza.Galtenix.Classes.DBRecord oItem)
+        public virtual void Add(Torvoza.Galtenix.Classes.DBRecord oItem)
         {
             oChooseDialog.Add((Torvoza.Galtenix.Classes.LevelItem)oItem);
             oSearchSLE.SetFocus();
@@ -81,7 +81,7 @@ namespace Vo.ProjectLibrary
 
 
         /// <param name="oQuery">Vo.Library.SQLQuery</param>
-        public override void Refresh(Vo.Library.SQLQuery oQuery)
+        public virtual void Refresh(Vo.Library.SQLQuery oQuery)
         {
             Vulcan.__Array aListViewItems = new Vulcan.__Array(new __Usual[] { });
             // A missing query or zero rows clears the list and sets the cursor back to normal, so

@@ -17,7 +17,7 @@ namespace Vo.ProjectLibrary
     {
         protected DBItemChooseDialog oChooseDialog;
 
-        public override void Add()
+        public virtual void Add()
         {
             // The selected value is cast to LevelItem, so each node's value must hold one.
             oChooseDialog.Add((Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject(GetSelectedValue()));

@@ -97,7 +97,7 @@ namespace Vo.ProjectLibrary
         /// Loading the record already shown does nothing unless lForceReload is set. The change
         /// flag is cleared only when a container exists to take the item.
         /// </summary>
-        public override bool Load(Torvoza.Galtenix.Classes.DBRecord oItem, bool lForceReload)
+        public virtual bool Load(Torvoza.Galtenix.Classes.DBRecord oItem, bool lForceReload)
         {
             bool r;
             if (this.oItem == oItem && !lForceReload)
@@ -184,7 +184,7 @@ namespace Vo.ProjectLibrary
         /// passed in, the caller owns it and the output is not shown, so several windows can write
         /// into one document.
         /// </summary>
-        public override bool DoExport2Excel(Vo.Library.ExcelListWriter oWriter, int nHeaderStyle)
+        public virtual bool DoExport2Excel(Vo.Library.ExcelListWriter oWriter, int nHeaderStyle)
         {
             bool lStop = true;
             if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oWriter)))
@@ -239,7 +239,7 @@ namespace Vo.ProjectLibrary
         /// Same ownership rule as the Excel export: only a writer created here is shown. Word
         /// errors are not caught in this method.
         /// </summary>
-        public override bool DoExport2Word(Vo.Library.WordListWriter oWriter, int nHeaderStyle)
+        public virtual bool DoExport2Word(Vo.Library.WordListWriter oWriter, int nHeaderStyle)
         {
             bool lStop = true;
             if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oWriter)))

@@ -17,7 +17,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 	protected Vulcan.__Array aListViewColumWidth;
 	protected Vulcan.__Array aListViewColumType;
 	protected bool lReadOnly = false;
-	public override DBRecord __PropertiesUsingArrays(DBRecord oItem)
+	public virtual DBRecord __PropertiesUsingArrays(DBRecord oItem)
 	{
 		DBRecord uRet1 = null;
 		DynamicGUIDialog oDialog;
@@ -77,7 +77,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 			this.AddAfterSelected(oNewItem);
 			}
 	}
-	public override Vulcan.__Usual GetDBRecordVal(DBRecord oItem, uint nColId)
+	public virtual Vulcan.__Usual GetDBRecordVal(DBRecord oItem, uint nColId)
 	{
 		Vulcan.__Usual uRet1 = Vulcan.__Usual._NIL;
 		__Symbol sName;
@@ -158,7 +158,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 			}
 		return uRet1;
 	}
-	public override DBRecord __PropertiesUsingGUIElements(DBRecord oItem)
+	public virtual DBRecord __PropertiesUsingGUIElements(DBRecord oItem)
 	{
 		DBRecord uRet1;
 		string ccColumnName = "";
@@ -545,7 +545,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 			 Delete(  );
 			}
 	}
-	public override DBRecord Properties(DBRecord oItem)
+	public virtual DBRecord Properties(DBRecord oItem)
 	{
 		if (VulcanRTFuncs.Functions.Empty( __Usual.op_Implicit(oItem) ))	oItem = this.GetSelectedDBRecord(  );
 		if ( !VulcanRTFuncs.Functions.Empty( __Usual.op_Implicit(oItem) )  )
@@ -579,7 +579,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 			}
 		return null;
 	}
-	public override bool ReadOnly
+	public virtual bool ReadOnly
 		{
 		get
 			{

@@ -104,11 +104,11 @@ namespace Vo.ProjectLibrary
                 // float. Numeric columns therefore sort by value and not as text.
                 if (oColumn.Type == "I")
                 {
-                    oLVI.SetValue(FromDBToInt(oVal), oColumn.NameSym);
+                    oLVI.SetValue(global::Library.Functions.FromDBToInt(oVal), oColumn.NameSym);
                 }
                 else if (oColumn.Type == "N" || oColumn.Type == "Price")
                 {
-                    oLVI.SetValue(FromDBToFloat(oVal), oColumn.NameSym);
+                    oLVI.SetValue(global::Library.Functions.FromDBToFloat(oVal), oColumn.NameSym);
                 }
                 else
                 {
@@ -154,7 +154,7 @@ namespace Vo.ProjectLibrary
         /// Returns the column value according to VarType. Reflection columns are not handled here
         /// and fall through to the empty-string case.
         /// </summary>
-        public override __Usual _GetDBRecordVal(DBRecord oItem, DBRecordListColumn oCol, uint nRowNo)
+        public virtual __Usual _GetDBRecordVal(DBRecord oItem, DBRecordListColumn oCol, uint nRowNo)
         {
             __Usual uVal;
 
@@ -243,7 +243,7 @@ namespace Vo.ProjectLibrary
             aOrderAsString = oReg.GetStringArray(cRegKey, "order", new __Array());
 
             sCurrentSort = String2Symbol(oReg.GetString(cRegKey, "sort", ""));
-            lCurrentSortDescending = FromDBToLogic(oReg.GetInt(cRegKey, "sort_descending", 0));
+            lCurrentSortDescending = global::Library.Functions.FromDBToLogic(oReg.GetInt(cRegKey, "sort_descending", 0));
 
 
             // A missing column list leaves the defaults untouched. The sort read just above is
@@ -470,7 +470,7 @@ namespace Vo.ProjectLibrary
                 nIncludeOption)));
         }
 
-        public override object _GetDBRecordValFromReflection(DBRecord oItem, DBRecordListColumn oCol, uint nRowNo)
+        public virtual object _GetDBRecordValFromReflection(DBRecord oItem, DBRecordListColumn oCol, uint nRowNo)
         {
             System.Type t;
             System.Reflection.MethodInfo method;
@@ -535,7 +535,7 @@ namespace Vo.ProjectLibrary
                 nIncludeOption)));
         }
 
-        public override void AddColumn(DBRecordListColumn oColumn)
+        public virtual void AddColumn(DBRecordListColumn oColumn)
         {
             if (oProject.User.HasPermission(oColumn.PermissionGroup, ACCESS_READ))
             {
@@ -1101,7 +1101,7 @@ namespace Vo.ProjectLibrary
 
         #region Properties
 
-        public override bool ReadOnly
+        public virtual bool ReadOnly
         {
             set 
             {

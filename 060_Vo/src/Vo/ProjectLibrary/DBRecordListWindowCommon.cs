@@ -42,7 +42,7 @@ namespace Vo.ProjectLibrary
         
         public abstract override bool DoExport2Excel(Vo.Library.ExcelListWriter oWriter, int nHeaderStyle);
         
-        public override void _BuildListViewItem(Vulcan.VO.ListViewItem oLVI, Torvoza.Galtenix.Classes.DBRecord oItem, uint nRowNo)
+        public virtual void _BuildListViewItem(Vulcan.VO.ListViewItem oLVI, Torvoza.Galtenix.Classes.DBRecord oItem, uint nRowNo)
         {
             global::Library.Functions.DebugOutput("ERROR: must be overwritten", VulcanRTFuncs.Functions.ClassName(this));
         }
@@ -51,7 +51,7 @@ namespace Vo.ProjectLibrary
         /// The record is appended to aItems, but the row is placed after the last selected row.
         /// Because of this the view order and the aItems order can differ.
         /// </summary>
-        public override void AddAfterSelected(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
+        public virtual void AddAfterSelected(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
         {
             if (VulcanRTFuncs.Functions.Empty(aItems))
             {
@@ -121,7 +121,7 @@ namespace Vo.ProjectLibrary
         /// unless the action is NOADD. An existing row is deleted when the record is deleted or the
         /// action is REMOVE, unless the action is NOREMOVE; otherwise it is rebuilt in place.
         /// </summary>
-        public override void _UpdateItem(Torvoza.Galtenix.Classes.DBRecord oItem, Vulcan.__Symbol sAction)
+        public virtual void _UpdateItem(Torvoza.Galtenix.Classes.DBRecord oItem, Vulcan.__Symbol sAction)
         {
             Vulcan.VO.ListViewItem oLVI = null;
             uint n = 0;
@@ -311,7 +311,7 @@ namespace Vo.ProjectLibrary
         /// selected row is read from the value stored under the first column's name.
         /// </summary>
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override Vulcan.__Array GetSelectedDBRecords(params Vulcan.__Usual[] a)
+        public virtual Vulcan.__Array GetSelectedDBRecords(params Vulcan.__Usual[] a)
         {
             if ((oListView.ColumnCount == 0))
             {
@@ -341,7 +341,7 @@ namespace Vo.ProjectLibrary
         /// Inserts oItem after the 1-based position nItemPosistion, both in the view and in aItems.
         /// For example, a position of 2 puts the record at slot 3.
         /// </summary>
-        public override void AddAfter(Torvoza.Galtenix.Classes.DBRecord oItem, uint nItemPosistion)
+        public virtual void AddAfter(Torvoza.Galtenix.Classes.DBRecord oItem, uint nItemPosistion)
         {
             this.nTmpAddAfter = nItemPosistion;
             if (VulcanRTFuncs.Functions.Empty(this.aItems))
@@ -360,7 +360,7 @@ namespace Vo.ProjectLibrary
             this.aItems.__SetElement((Vulcan.__Usual.op_Implicit((oItem))), unchecked(((int)(nItemPosistion + 1))) - 1);
         }
         
-        public override void Add(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
+        public virtual void Add(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
         {
             if (VulcanRTFuncs.Functions.Empty(this.aItems))
             {
@@ -376,7 +376,7 @@ namespace Vo.ProjectLibrary
         /// Records of checked rows, in view order. The result is empty when checkboxes are off or
         /// there are no columns. Rows without a record are skipped.
         /// </summary>
-        public override Vulcan.__Array ItemsChecked
+        public virtual Vulcan.__Array ItemsChecked
         {
             get
             {
@@ -416,7 +416,7 @@ namespace Vo.ProjectLibrary
         /// Matches by object identity through AScan. ContainsByTypeAndID matches an equal class and
         /// ID instead.
         /// </summary>
-        public override bool Contains(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
+        public virtual bool Contains(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
         {
             return VulcanRTFuncs.Functions.AScan(this.aItems, (Vulcan.__Usual.op_Implicit((oDBRecord)))) != 0;
         }
@@ -438,7 +438,7 @@ namespace Vo.ProjectLibrary
 
             return ((Vulcan.__Usual)(new Torvoza.Galtenix.Classes.DBRecordListItemDesc(cDefaultName, oItem)));
         }
-        public override void AddNoFocus(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
+        public virtual void AddNoFocus(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
         {
             if (VulcanRTFuncs.Functions.Empty(this.aItems))
             {
@@ -449,7 +449,7 @@ namespace Vo.ProjectLibrary
             VulcanRTFuncs.Functions.AAdd(this.aItems, (Vulcan.__Usual.op_Implicit((oDBRecord))));
             this._UpdateItem(oDBRecord, new Vulcan.__Symbol("ADDNOFOCUS"));
         }
-        public override bool ContainsByTypeAndID(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
+        public virtual bool ContainsByTypeAndID(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
         {
             MatchContext oContext = new MatchContext();
             oContext.oDBRecord = oDBRecord;
@@ -461,7 +461,7 @@ namespace Vo.ProjectLibrary
         /// Every row keeps its DBRecord as the value of column 1; null is returned when there are
         /// no columns or no row.
         /// </summary>
-        public override Torvoza.Galtenix.Classes.DBRecord GetDBRecord(Vulcan.VO.ListViewItem oLVI)
+        public virtual Torvoza.Galtenix.Classes.DBRecord GetDBRecord(Vulcan.VO.ListViewItem oLVI)
         {
             if ((oListView.ColumnCount <= 0))
             {
@@ -478,12 +478,12 @@ namespace Vo.ProjectLibrary
             return oItem;
         }
         
-        public override int GetOverlayImageIndex(Torvoza.Galtenix.Classes.DBRecord oItem)
+        public virtual int GetOverlayImageIndex(Torvoza.Galtenix.Classes.DBRecord oItem)
         {
             int n = 0;
             return n;
         }
-        public override bool DefaultCheckBoxValue
+        public virtual bool DefaultCheckBoxValue
         {
             set
             {
@@ -491,7 +491,7 @@ namespace Vo.ProjectLibrary
             }
         }
 
-        public override void DoOpen(Torvoza.Galtenix.Classes.DBRecord oItem)
+        public virtual void DoOpen(Torvoza.Galtenix.Classes.DBRecord oItem)
         {
         }
         /// <summary>
@@ -520,7 +520,7 @@ namespace Vo.ProjectLibrary
             return __Usual._NIL;
         }
         
-        public override void EnsureVisible(Torvoza.Galtenix.Classes.DBRecord oItem, bool lPartly)
+        public virtual void EnsureVisible(Torvoza.Galtenix.Classes.DBRecord oItem, bool lPartly)
         {
             Vulcan.VO.ListViewItem oLV2 = ((Vulcan.VO.ListViewItem)(Vulcan.__Usual.ToObject(this.oListView.Seek(oItem, 1))));
             if (!VulcanRTFuncs.Functions.Empty(oLV2))
@@ -529,21 +529,21 @@ namespace Vo.ProjectLibrary
             }
         }
         
-        public override int GetImageIndex(Torvoza.Galtenix.Classes.DBRecord oItem)
+        public virtual int GetImageIndex(Torvoza.Galtenix.Classes.DBRecord oItem)
         {
             int n = 0;
             return n;
         }
         
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override Torvoza.Galtenix.Classes.DBRecord GetSelectedDBRecord(params Vulcan.__Usual[] a)
+        public virtual Torvoza.Galtenix.Classes.DBRecord GetSelectedDBRecord(params Vulcan.__Usual[] a)
         {
             Vulcan.VO.ListViewItem oLV = ((Vulcan.VO.ListViewItem)(Vulcan.__Usual.ToObject(oListView.GetSelectedItem())));
             return GetDBRecord(oLV);
         }
         
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override int GetSelectedId(params Vulcan.__Usual[] a)
+        public virtual int GetSelectedId(params Vulcan.__Usual[] a)
         {
             int n = 0;
             return n;
@@ -552,7 +552,7 @@ namespace Vo.ProjectLibrary
         /// <summary>
         /// Assigning Items rebuilds the whole list view from the new array.
         /// </summary>
-        public override Vulcan.__Array Items
+        public virtual Vulcan.__Array Items
         {
             get
             {
@@ -570,7 +570,7 @@ namespace Vo.ProjectLibrary
         /// then sorts once at the end. PreAdd lets subclasses adjust each row before it is added.
         /// </summary>
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void RefreshListView(params Vulcan.__Usual[] a)
+        public virtual void RefreshListView(params Vulcan.__Usual[] a)
         {
             uint n;
             uint nLen;
@@ -591,7 +591,7 @@ namespace Vo.ProjectLibrary
             this.oListView.DoSort();
         }
 
-        public override void PreAdd(Vulcan.VO.ListViewItem oLVI, Torvoza.Galtenix.Classes.DBRecord oItem)
+        public virtual void PreAdd(Vulcan.VO.ListViewItem oLVI, Torvoza.Galtenix.Classes.DBRecord oItem)
         {
         }
 
@@ -599,7 +599,7 @@ namespace Vo.ProjectLibrary
         /// A new record is only marked deleted. A stored record must also save successfully, or it
         /// stays in both the list and aItems and false is returned.
         /// </summary>
-        public override bool Remove(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
+        public virtual bool Remove(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
         {
             bool l = false;
             uint n;
@@ -639,7 +639,7 @@ namespace Vo.ProjectLibrary
             return l;
         }
         
-        public override void SelectDbRecord(Torvoza.Galtenix.Classes.DBRecord oItem)
+        public virtual void SelectDbRecord(Torvoza.Galtenix.Classes.DBRecord oItem)
         {
             if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oItem)))
             {
@@ -673,7 +673,7 @@ namespace Vo.ProjectLibrary
         }
         
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override unsafe void UpdateAllItems(params Vulcan.__Usual[] a)
+        public virtual unsafe void UpdateAllItems(params Vulcan.__Usual[] a)
         {
             Vulcan.__Array aItems = this.aItems;
             uint i;
@@ -689,7 +689,7 @@ namespace Vo.ProjectLibrary
         }
         
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void UpdateCurrentItem(params Vulcan.__Usual[] a)
+        public virtual void UpdateCurrentItem(params Vulcan.__Usual[] a)
         {
             Torvoza.Galtenix.Classes.DBRecord oDBRecord = this.GetSelectedDBRecord();
             if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oDBRecord)) == false)
@@ -703,7 +703,7 @@ namespace Vo.ProjectLibrary
         /// as the loop bound.
         /// </summary>
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void UpdateSelectedItems(params Vulcan.__Usual[] a)
+        public virtual void UpdateSelectedItems(params Vulcan.__Usual[] a)
         {
             Vulcan.__Array aSelItems = this.GetSelectedDBRecords();
             uint i;

@@ -1,5 +1,6 @@
 namespace Vo.ProjectLibrary
 {
+    using MarkType = Infrastructure.DynGUI.MarkType;
     using global::Library;
     using global::Infrastructure.DynGUI;
     using global::Integration.Office;

@@ -13,6 +13,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.ProjectLibrary;
 
 
+using MarkType = Infrastructure.DynGUI.MarkType;
 namespace Vo.ProjectLibrary
 {
     /// <summary>
@@ -452,7 +453,7 @@ namespace Vo.ProjectLibrary
         /// This stops at the first page that fails to load: once lLoadTabs is false, later pages
         /// are not loaded. The result is true only if all pages loaded.
         /// </summary>
-        public override bool Load(Torvoza.Galtenix.Classes.FieldDataManager oFieldDataManager, bool lForceReload)
+        public virtual bool Load(Torvoza.Galtenix.Classes.FieldDataManager oFieldDataManager, bool lForceReload)
         {
             bool lLoadTabs = true;
             this.oFieldDataManager = oFieldDataManager;

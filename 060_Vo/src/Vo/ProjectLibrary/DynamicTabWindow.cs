@@ -170,7 +170,7 @@ namespace Vo.ProjectLibrary
 			return Load((oItem), true, true);
 		}
 
-		public override bool Load(Torvoza.Galtenix.Classes.DBItem oItem, bool lSavingFirst, bool lForceReload)
+		public virtual bool Load(Torvoza.Galtenix.Classes.DBItem oItem, bool lSavingFirst, bool lForceReload)
 		{
 			if (lSavingFirst)
 			{

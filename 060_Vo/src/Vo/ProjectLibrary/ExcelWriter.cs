@@ -23,7 +23,7 @@ namespace Vo.ProjectLibrary {
 		/// Writes a date, time and user line plus the generated-by line once per writer, then
 		/// leaves one blank row, moving nLastRow by 3.
 		/// </summary>
-		public override void FillGeneratedInfo(Torvoza.Galtenix.Classes.Project oProject)
+		public virtual void FillGeneratedInfo(Torvoza.Galtenix.Classes.Project oProject)
 		{
 			string cString = "";
 
@@ -48,7 +48,7 @@ namespace Vo.ProjectLibrary {
 			this.lGeneratedInfoFilled = true;
 		}
 
-		public override void WriteListWindow2(DBRecordListWindow2 oListWindow)
+		public virtual void WriteListWindow2(DBRecordListWindow2 oListWindow)
 		{
 			uint _i, _j, _l, _n;
 
@@ -133,7 +133,7 @@ namespace Vo.ProjectLibrary {
 			#endregion
 		}
 
-		public override void WriteGUIElements(__Array aGUIElements, string cCaption, Torvoza.Galtenix.Classes.Project oProject)
+		public virtual void WriteGUIElements(__Array aGUIElements, string cCaption, Torvoza.Galtenix.Classes.Project oProject)
 		{
 			__Array aData = null;
 

@@ -31,7 +31,7 @@ namespace Vo.ProjectLibrary {
 		/// Writes the window caption, then each pane in index order from 1 to height times width,
 		/// e.g. 2 by 3 gives 6 panes.
 		/// </summary>
-		public override bool DoExport2Excel(Vo.Library.ExcelListWriter oWriter, int nHeaderStyle)
+		public virtual bool DoExport2Excel(Vo.Library.ExcelListWriter oWriter, int nHeaderStyle)
 		{
 			oWriter.AppendHeader((string) this.Caption, nHeaderStyle);
 
@@ -59,7 +59,7 @@ namespace Vo.ProjectLibrary {
 			return lReturn;
 		}
 
-		public override bool DoExport2Word(Vo.Library.WordListWriter oWriter, int nHeaderStyle)
+		public virtual bool DoExport2Word(Vo.Library.WordListWriter oWriter, int nHeaderStyle)
 		{
 			oWriter.AppendHeader((string) this.Caption, nHeaderStyle);
 

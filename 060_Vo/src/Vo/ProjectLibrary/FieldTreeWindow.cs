@@ -19,7 +19,7 @@ namespace Vo.ProjectLibrary
         /// the same leaf under a shared node named by the field's label. Does nothing for an empty
         /// group element.
         /// </summary>
-        public override void _BuildGroupElement(GroupElementCache oGEC)
+        public virtual void _BuildGroupElement(GroupElementCache oGEC)
         {
             Vulcan.VO.TreeViewItem oTreeViewItem, oTreeViewItem2;
             __Symbol symItemName, symFlagItem, symWGItem;
@@ -94,7 +94,7 @@ namespace Vo.ProjectLibrary
         /// Rebuilds the whole tree from the window cache, skipping flags the dynamic filter
         /// rejects, and stops at once if the root could not be built.
         /// </summary>
-        public override void BuildTreeView()
+        public virtual void BuildTreeView()
         {
             IList<FlagCache> aFlags;
             __Symbol symParent = new __Symbol("NULL");
@@ -120,7 +120,7 @@ namespace Vo.ProjectLibrary
             this.oTreeView.Expand(symParent);
         }
 
-        public override bool SkipGuiFields
+        public virtual bool SkipGuiFields
         {
             set
             {
@@ -132,7 +132,7 @@ namespace Vo.ProjectLibrary
         /// Adds a bold node for the flag, then its group elements in group order, each element
         /// first passed through the dynamic filter when one is set.
         /// </summary>
-        public override void _BuildFlag(FlagCache oFC, __Symbol symParentItem)
+        public virtual void _BuildFlag(FlagCache oFC, __Symbol symParentItem)
         {
             Vulcan.VO.TreeViewItem oTreeViewItem;
 
@@ -164,7 +164,7 @@ namespace Vo.ProjectLibrary
         /// Clears the tree and adds the root, plus the BYNAME node in by-type mode. Returns false
         /// with an error box when there is no cache, so callers must stop building.
         /// </summary>
-        public override bool _BuildRoot(__Symbol symName)
+        public virtual bool _BuildRoot(__Symbol symName)
         {
             Vulcan.VO.TreeViewItem oTreeViewItem;
             __Symbol symParent = new __Symbol("ROOT");
@@ -211,7 +211,7 @@ namespace Vo.ProjectLibrary
         /// <summary>
         /// Only GUI fields are ever excluded, and only while lSkipGuiFields is set.
         /// </summary>
-        public override bool IncludeThisField(FieldCache oFiC)
+        public virtual bool IncludeThisField(FieldCache oFiC)
         {
             if (this.lSkipGuiFields && oFiC.IsGui)
             {
@@ -233,7 +233,7 @@ namespace Vo.ProjectLibrary
             this.lSkipGuiFields = true;
         }
 
-        public override bool NotifySelectionChanged
+        public virtual bool NotifySelectionChanged
         {
             set
             {

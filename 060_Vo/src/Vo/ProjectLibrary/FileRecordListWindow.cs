@@ -346,7 +346,7 @@ namespace Vo.ProjectLibrary
             return iImage;
         }
 
-        public override bool Load(DBItem oItem, bool lForceReload)
+        public virtual bool Load(DBItem oItem, bool lForceReload)
         {
             bool lOk = LoadFromItem(oItem, lForceReload);
             return lOk;
@@ -358,7 +358,7 @@ namespace Vo.ProjectLibrary
             _DoSaveAs(GetSelectedDBRecords());
         }
 
-        public override bool LoadFromItem(DBItem oItem, bool lForceReload)
+        public virtual bool LoadFromItem(DBItem oItem, bool lForceReload)
         {
             // If the same item is already loaded and no reload is forced, the list is not
             // refreshed or re-read.
@@ -496,7 +496,7 @@ namespace Vo.ProjectLibrary
             return __Usual._NIL;
         }
 
-        public override void OpenFile(DBRecord oItem = null)
+        public virtual void OpenFile(DBRecord oItem = null)
         {
             FileRecord oFile;
 

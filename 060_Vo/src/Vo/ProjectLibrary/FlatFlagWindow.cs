@@ -79,7 +79,7 @@ namespace Vo.ProjectLibrary
 			}
 		}
 
-		public override bool LoadWithForced(Torvoza.Galtenix.Classes.DBItem oItem, bool lForceReload){
+		public virtual bool LoadWithForced(Torvoza.Galtenix.Classes.DBItem oItem, bool lForceReload){
 			// Returns early only when the same item is already loaded and no reload is forced;
 			// otherwise Load runs without first asking to save.
 			if(( !Functions.Empty(__Usual.op_Implicit(oFieldDataManager)) )&&( !Functions.Empty(__Usual.op_Implicit(oFieldDataManager.Item)) )&&( oFieldDataManager.Item == oItem)&&( !lForceReload)){
@@ -603,7 +603,7 @@ namespace Vo.ProjectLibrary
 			return lResult1 && lResult2;
 		}
 		
-		public override unsafe bool Load(Torvoza.Galtenix.Classes.DBItem oItem, bool lSavingFirst)
+		public virtual unsafe bool Load(Torvoza.Galtenix.Classes.DBItem oItem, bool lSavingFirst)
 		{
 			bool lReturn = true;
 			bool lDataResult;

@@ -1,5 +1,6 @@
 namespace Vo.ProjectLibrary
 {
+    using MarkType = Infrastructure.DynGUI.MarkType;
     using Vulcan;
     using Vulcan.VO;
     using Domain.DynGui;

@@ -8,6 +8,7 @@ using VulcanVOWin32APILibrary;
 using static VulcanRTFuncs.Functions;
 using static Library.Functions;
 
+using MarkType = Infrastructure.DynGUI.MarkType;
 namespace Vo.ProjectLibrary
 {
     public class GUIElementButton : GUIElement

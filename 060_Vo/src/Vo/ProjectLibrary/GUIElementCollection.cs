@@ -47,6 +47,71 @@ namespace Vo.ProjectLibrary {
 			return lReturn;
 		}
 
+		/// <summary>
+		/// Loads one field's data into the element drawn for that field (same flag, group, group
+		/// element and field); false when no element of the collection shows it.
+		/// </summary>
+		public virtual bool LoadFromDynamicFieldData(DynamicFieldData oData) {
+			bool lFound = false;
+			foreach (var row in oGUIElements) {
+				foreach (var elem in row) {
+					if (IsInstanceOf(elem, "GUIELEMENTFIXEDTEXT") || Empty(__Usual.op_Implicit(elem.FieldCache)))
+						continue;
+					if (elem.FieldNo == oData.FieldNo && elem.GroupElementNo == oData.GroupElementNo
+						&& elem.GroupNo == oData.GroupNo && elem.FlagNo == oData.FlagNo) {
+						elem.Load(oData);
+						lFound = true;
+					}
+				}
+			}
+			return lFound;
+		}
+
+		/// <summary>The element that owns a control (the one an event came from); null if none does.</summary>
+		public virtual GUIElement GetGUIElementFromControl(Vulcan.VO.Control oControl) {
+			foreach (var row in oGUIElements) {
+				foreach (var elem in row) {
+					if (elem.ContainsControl(oControl))
+						return elem;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Gives the focus to the first element of a row (1-based) that takes input: not a fixed
+		/// text, enabled and not read only. False when the row has none (or does not exist).
+		/// </summary>
+		public virtual bool SetRowFocus(uint nRow) {
+			if (nRow < 1 || nRow > oGUIElements.Count)
+				return false;
+			foreach (var elem in oGUIElements[(int)nRow - 1]) {
+				if (!IsInstanceOf(elem, "GUIELEMENTFIXEDTEXT") && elem.Enabled && !elem.IsReadOnly) {
+					elem.SetFocus();
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Hangs an element under the check box of a row (1-based) that enables and disables it:
+		/// the rule names that check box by field, group element and group number (field first).
+		/// False when the row holds no such check box.
+		/// </summary>
+		private bool _AddElementToLogic(uint nRow, GUIElement oElement, string[] aDisabledBy) {
+			if (nRow < 1 || nRow > oGUIElements.Count || aDisabledBy == null || aDisabledBy.Length < 3)
+				return false;
+			foreach (var elem in oGUIElements[(int)nRow - 1]) {
+				if (elem is GUIElementLogical oLogical && elem != oElement && elem.FieldNo == aDisabledBy[0]
+					&& elem.GroupElementNo == aDisabledBy[1] && elem.GroupNo == aDisabledBy[2]) {
+					oLogical.AddChild((object)oElement);
+					return true;
+				}
+			}
+			return false;
+		}
+
 		#endregion
 
 

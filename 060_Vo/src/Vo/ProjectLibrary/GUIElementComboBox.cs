@@ -21,6 +21,15 @@ namespace Vo.ProjectLibrary
     /// then a read only edit control is shown instead of the combobox.
     /// 
     /// </summary>
+    /// <summary>The dynamic GUI's combo box kinds (the VO defines listed above).</summary>
+    internal static class _GUIDefine
+    {
+        internal const int DB_COMBOBOX = 4;
+        internal const int DB_LISTBOX = 5;
+        internal const int DB_COMBONUMERIC = 6;
+        internal const int DB_COMBOBOX_DROPDOWN = 7;
+    }
+
     public class GUIElementComboBox : GUIElement
     {
         /// <summary>

@@ -7,6 +7,7 @@ using Integration;
 using Infrastructure.DynGUI;
 using static VulcanRTFuncs.Functions;
 
+using MarkType = Infrastructure.DynGUI.MarkType;
 namespace Vo.ProjectLibrary
 {
     public partial class GUIElementFixedText : GUIElementAbstractText

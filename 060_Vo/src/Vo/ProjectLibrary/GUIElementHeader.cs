@@ -7,6 +7,16 @@ namespace Vo.ProjectLibrary
 {
     public class GUIElementHeader : GUIElementFixedText
     {
+        /// <summary>
+        /// A heading already measured in its font (the dynamic drawer's group label drawn as a
+        /// heading): the size and the font are the label's own.
+        /// </summary>
+        public GUIElementHeader(String cText, Dimension oSize, Font oFont)
+            : base((__Usual)cText, __Usual.op_Implicit(oSize), (__Usual)false, (__Usual)false, __Usual.op_Implicit(oFont))
+        {
+            this.nMinTextHeight = 10;
+        }
+
         public GUIElementHeader(String cText, GUIElementHeaderStyle nStyle) : base((__Usual)cText) 
         {
             // Keeps a one-line header at least 10 high.

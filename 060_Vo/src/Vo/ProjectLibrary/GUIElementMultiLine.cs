@@ -1,5 +1,6 @@
 #pragma warning disable 1591
 
+using MarkType = Infrastructure.DynGUI.MarkType;
 namespace Vo.ProjectLibrary
 {
 	using System.Runtime.InteropServices;

@@ -28,6 +28,7 @@ namespace Vo.ProjectLibrary
 		/// TYPE_RADIO=1, TYPE_INLINE=2, TYPE_GROUPLABEL_INLINE = 3.
 		/// </summary>
 		protected int nType;
+		protected const int TYPE_RADIO = 1, TYPE_INLINE = 2, TYPE_GROUPLABEL_INLINE = 3;
 		
 		/// <summary>
 		/// Die Liste der Radio Buttons.

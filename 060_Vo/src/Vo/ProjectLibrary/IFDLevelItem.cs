@@ -70,7 +70,7 @@ namespace Vo.ProjectLibrary
         /// <summary>
         /// Joins all definitions with ", " in the same way as Label; empty when there are none.
         /// </summary>
-        public override string Description
+        public virtual string Description
         {
             get
             {

@@ -26,7 +26,7 @@ namespace Vo.ProjectLibrary
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override __Array GetLevels(params __Usual[] uParams)
+        public virtual __Array GetLevels(params __Usual[] uParams)
         {
             // Without a parent item there is nothing to expand, so an empty array is returned.
             if (oParentLevelItem == null)
@@ -57,7 +57,7 @@ namespace Vo.ProjectLibrary
         /// Set before each GetLevels call, because one factory instance serves every level of the
         /// tree.
         /// </summary>
-        public override IFDLevelItem ParentLevelItem
+        public virtual IFDLevelItem ParentLevelItem
         {
             set
             {

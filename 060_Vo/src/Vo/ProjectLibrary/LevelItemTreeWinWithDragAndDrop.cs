@@ -48,7 +48,7 @@ namespace Vo.ProjectLibrary
 		}
 
 
-		public override bool DoMove(__Array aObjects, Torvoza.Galtenix.Classes.LevelItem oToLevelItem)
+		public virtual bool DoMove(__Array aObjects, Torvoza.Galtenix.Classes.LevelItem oToLevelItem)
 		{
 			bool lReturn = false;
 			Vo.Library.ProgressBarDialog oProgressDialog;

@@ -35,7 +35,7 @@ namespace Vo.ProjectLibrary
         private const uint VK_INSERT = 45;
         private const int VK_SHIFT = 16;
 
-        public override bool _AddLevelItem(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
+        public virtual bool _AddLevelItem(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
         {
             bool result;
             if (Empty(oTreeView) || Empty(__Usual.op_Implicit(oLevelItem)))
@@ -78,7 +78,7 @@ namespace Vo.ProjectLibrary
             return  result;
         }
 
-        public override void _DeleteLevelItem(Vulcan.VO.TreeViewItem oTVI)
+        public virtual void _DeleteLevelItem(Vulcan.VO.TreeViewItem oTVI)
         {
             int nPos;
             Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((oTVI.Value));
@@ -93,7 +93,7 @@ namespace Vo.ProjectLibrary
             return;
         }
 
-        public override void Add(int nType)
+        public virtual void Add(int nType)
         {
             Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((IVarGet(__Usual.ToObject(oTreeView.GetSelectedItem()), "Value")));
             if (Empty(__Usual.op_Implicit(oLevelItem)))
@@ -112,7 +112,7 @@ namespace Vo.ProjectLibrary
             return;
         }
 
-        public override void _AddTopItem(Torvoza.Galtenix.Classes.LevelItem oTopLevelItem)
+        public virtual void _AddTopItem(Torvoza.Galtenix.Classes.LevelItem oTopLevelItem)
         {
             TreeViewItem oTVI = new TreeViewItem();
             oTVI.NameSym = String2Symbol(oTopLevelItem.StrId);
@@ -133,7 +133,7 @@ namespace Vo.ProjectLibrary
         /// Walks the subtree depth-first and collects parents before their children. With
         /// lOnlyCheced set, the children of an unticked node are still visited.
         /// </summary>
-        public override void _GetLevelItems(Vulcan.VO.TreeViewItem oTVIParent, Vulcan.__Array aRes, bool lOnlyCheced)
+        public virtual void _GetLevelItems(Vulcan.VO.TreeViewItem oTVIParent, Vulcan.__Array aRes, bool lOnlyCheced)
         {
             if (Empty(oTVIParent))
             {
@@ -165,7 +165,7 @@ namespace Vo.ProjectLibrary
         /// result set or already in the tree are attached first, and the rest are retried in
         /// passes.
         /// </summary>
-        public override bool _BuildLevelItems(Torvoza.Galtenix.Classes.LevelItemFactory oFactory /*factory class*/)
+        public virtual bool _BuildLevelItems(Torvoza.Galtenix.Classes.LevelItemFactory oFactory /*factory class*/)
         {
             Torvoza.Galtenix.Classes.LevelItem oParentItem = null;
             bool result;
@@ -298,7 +298,7 @@ namespace Vo.ProjectLibrary
             return result;
         }
 
-        public override void AddInline(  params Vulcan.__Usual[] a)
+        public virtual void AddInline(  params Vulcan.__Usual[] a)
         {
             Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((IVarGet(__Usual.ToObject(oTreeView.GetSelectedItem()), "Value")));
             if (Empty(__Usual.op_Implicit(oLevelItem)))
@@ -325,20 +325,20 @@ namespace Vo.ProjectLibrary
             return;
         }
 
-        public override void SetStrIdBold(string cStrId, bool lSetBold, bool lRecursiveParents)
+        public virtual void SetStrIdBold(string cStrId, bool lSetBold, bool lRecursiveParents)
         {
             TreeViewItem oTVI = (TreeViewItem)(oTreeView.GetItemAttributes(String2Symbol(cStrId)));
             SetTVIBold(oTVI, lSetBold, lRecursiveParents);
             return;
         }
 
-        public override void AddLevelItem(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
+        public virtual void AddLevelItem(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
         {
             AddLevelItem(oLevelItem, true);
             return;
         }
 
-        public override void AddLevelItem(Torvoza.Galtenix.Classes.LevelItem oLevelItem, bool lSelectItem)
+        public virtual void AddLevelItem(Torvoza.Galtenix.Classes.LevelItem oLevelItem, bool lSelectItem)
         {
             TreeViewItem oTVI;
             string cParent = "";
@@ -373,7 +373,7 @@ namespace Vo.ProjectLibrary
             return;
         }
 
-        public override void AddLevelItemWithChilds(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
+        public virtual void AddLevelItemWithChilds(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
         {
             _AddLevelItem(oLevelItem);
             // Children are added after their parent so that each child's PreAdd finds the parent
@@ -386,11 +386,11 @@ namespace Vo.ProjectLibrary
             return;
         }
 
-        public override void LevelItemChanged(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
+        public virtual void LevelItemChanged(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
         {
         }
 
-        public override void AddTopItemWithChilds(Torvoza.Galtenix.Classes.LevelItem oTopLevelItem)
+        public virtual void AddTopItemWithChilds(Torvoza.Galtenix.Classes.LevelItem oTopLevelItem)
         {
             _AddTopItem(oTopLevelItem);
             for (int i = 1; i <= ALen(oTopLevelItem.Children); i++)
@@ -405,7 +405,7 @@ namespace Vo.ProjectLibrary
         /// oTopLevelItem must be set first. Factories run in aBuildFactories order, so a later
         /// factory can attach items to nodes created by an earlier one.
         /// </summary>
-        public override void BuildTreeView()
+        public virtual void BuildTreeView()
         {
             if (Empty(__Usual.op_Implicit(oTopLevelItem)))
             {
@@ -430,7 +430,7 @@ namespace Vo.ProjectLibrary
             return;
         }
 
-        public override void DeleteLevelItem2(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
+        public virtual void DeleteLevelItem2(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
         {
             TreeViewItem oTVI = (TreeViewItem)(oTreeView.GetItemAttributes(String2Symbol(oLevelItem.StrId)));
             if (!(Empty(oTVI)))
@@ -440,7 +440,7 @@ namespace Vo.ProjectLibrary
             return;
         }
 
-        public override void ClearAllBold(params Vulcan.__Usual[] a)
+        public virtual void ClearAllBold(params Vulcan.__Usual[] a)
         {
             uint nLen = ALen(aAddedLevelItems);
             for (uint i = 1; i <= nLen; i++)
@@ -455,7 +455,7 @@ namespace Vo.ProjectLibrary
         /// Clears the registries and the top item together, because the parent lookups rely on
         /// aAddedLevelItems matching the nodes in the tree.
         /// </summary>
-        public override void ClearTreeView(params Vulcan.__Usual[] a)
+        public virtual void ClearTreeView(params Vulcan.__Usual[] a)
         {
             oTreeView.DeleteAll();
             aAddedLevelItems = new __Array();
@@ -484,7 +484,7 @@ namespace Vo.ProjectLibrary
             return;
         }
 
-        public override void DeleteLevelItem()
+        public virtual void DeleteLevelItem()
         {
             TreeViewItem oTVI = (TreeViewItem)(oTreeView.GetSelectedItem());
             // The top item cannot be deleted. A confirmation box is shown before Remove.
@@ -511,7 +511,7 @@ namespace Vo.ProjectLibrary
             return;
         }
 
-        public override void EditInline(params Vulcan.__Usual[] a)
+        public virtual void EditInline(params Vulcan.__Usual[] a)
         {
             TreeViewItem oTVI = (TreeViewItem)(oTreeView.GetSelectedItem());
             if ((!(Empty(oTVI))) && (oTVI.Value != oTopLevelItem))
@@ -525,7 +525,7 @@ namespace Vo.ProjectLibrary
             return;
         }
 
-        public override Vulcan.__Array GetLevelItems(params Vulcan.__Usual[] a)
+        public virtual Vulcan.__Array GetLevelItems(params Vulcan.__Usual[] a)
         {
             Vulcan.__Array __functionResult;
             Vulcan.__Array aRes;
@@ -536,7 +536,7 @@ namespace Vo.ProjectLibrary
             return __functionResult;
         }
 
-        public override Vulcan.__Array GetLevelItemsChecked(params Vulcan.__Usual[] a)
+        public virtual Vulcan.__Array GetLevelItemsChecked(params Vulcan.__Usual[] a)
         {
             Vulcan.__Array __functionResult;
             Vulcan.__Array aRes;
@@ -555,7 +555,7 @@ namespace Vo.ProjectLibrary
             return __functionResult;
         }
 
-        public override void UpdateTreeViewItem( TreeViewItem oTVI)
+        public virtual void UpdateTreeViewItem( TreeViewItem oTVI)
         {
             if (Empty(oTVI))
             {
@@ -592,7 +592,7 @@ namespace Vo.ProjectLibrary
             return nID;
         }
 
-        public override Torvoza.Galtenix.Classes.LevelItem GetSelectedLevelItem(params Vulcan.__Usual[] a)
+        public virtual Torvoza.Galtenix.Classes.LevelItem GetSelectedLevelItem(params Vulcan.__Usual[] a)
         {
             Torvoza.Galtenix.Classes.LevelItem __functionResult;
             // A node whose Value is not a LEVELITEM yields null rather than a failed cast.
@@ -608,7 +608,7 @@ namespace Vo.ProjectLibrary
             return __functionResult;
         }
 
-        public override void StartTreeEditMode(params Vulcan.__Usual[] a)
+        public virtual void StartTreeEditMode(params Vulcan.__Usual[] a)
         {
             // Edit mode turns on label editing in the tree style as well as the key handling in
             // OnKey. Both are needed before a rename is possible.
@@ -617,7 +617,7 @@ namespace Vo.ProjectLibrary
             return;
         }
 
-        public override void LevelItemUpdated(params Vulcan.__Usual[] a)
+        public virtual void LevelItemUpdated(params Vulcan.__Usual[] a)
         {
             var oLevelItem = default(Vulcan.__Usual);
             if (a != null && a.Length >= 1) {
@@ -690,7 +690,7 @@ namespace Vo.ProjectLibrary
             return __functionResult;
         }
 
-        public override void PostAdd(Vulcan.VO.TreeViewItem oTVI)
+        public virtual void PostAdd(Vulcan.VO.TreeViewItem oTVI)
         {
         }
 
@@ -748,14 +748,14 @@ namespace Vo.ProjectLibrary
             return __functionResult;
         }
 
-        public override Vulcan.__Symbol PreAdd(Vulcan.VO.TreeViewItem oTVI, Torvoza.Galtenix.Classes.LevelItem oLevelItem)
+        public virtual Vulcan.__Symbol PreAdd(Vulcan.VO.TreeViewItem oTVI, Torvoza.Galtenix.Classes.LevelItem oLevelItem)
         {
             // The node's parent symbol comes from ParentStrId, so an empty ParentStrId gives a
             // symbol that matches no ordinary node.
             return String2Symbol(oLevelItem.ParentStrId);
         }
 
-        public override void SetTVIBold(Vulcan.VO.TreeViewItem oTVI, bool lSetBold, bool lRecursiveParents)
+        public virtual void SetTVIBold(Vulcan.VO.TreeViewItem oTVI, bool lSetBold, bool lRecursiveParents)
         {
             if (Empty(oTVI))
             {
@@ -830,7 +830,7 @@ namespace Vo.ProjectLibrary
             return __functionResult;
         }
 
-        public override void UpdateLevelItem(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
+        public virtual void UpdateLevelItem(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
         {
             if (Empty(__Usual.op_Implicit(oLevelItem)))
             {

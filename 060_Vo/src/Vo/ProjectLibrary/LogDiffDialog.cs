@@ -26,7 +26,7 @@ namespace Vo.ProjectLibrary
 			this.UserControl = new WpfUserControl(oView, this, -1, new Point(0, 0), new Dimension(100, 100));
 		}
 
-		public override void SetLogRecord(Torvoza.Galtenix.Classes.LogRecordNew oLog)
+		public virtual void SetLogRecord(Torvoza.Galtenix.Classes.LogRecordNew oLog)
 		{
 			oViewModel.SetLogRecord(oLog);
 		}

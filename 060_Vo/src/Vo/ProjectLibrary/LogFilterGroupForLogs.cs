@@ -231,11 +231,11 @@ namespace Vo.ProjectLibrary
                         {
                             while (!oSQL.EOF)
                             {
-                                cAction = FromDBToString(oSQL.FieldGetByName("action"));
+                                cAction = global::Library.Functions.FromDBToString(oSQL.FieldGetByName("action"));
 
                                 if (oLogRecord.LogHasFieldAttribute)
                                 {
-                                    cField = FromDBToString(oSQL.FieldGetByName("field"));
+                                    cField = global::Library.Functions.FromDBToString(oSQL.FieldGetByName("field"));
                                     // The text reads "action - field" only when the field is not
                                     // empty. For example, "UPDATE" with "price" shows "UPDATE -
                                     // price", and "UPDATE" with an empty field shows "UPDATE".

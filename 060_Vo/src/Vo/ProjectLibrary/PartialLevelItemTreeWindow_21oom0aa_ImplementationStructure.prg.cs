@@ -41,7 +41,7 @@ namespace Vo.ProjectLibrary
             return base._AddLevelItem(oLevelItem);
         }
 
-        public override void CreateDummyItem(LevelItem oParentLevel)
+        public virtual void CreateDummyItem(LevelItem oParentLevel)
         {
             DummyLevelItem oNewChild;
             // The placeholder id is "DUMMY_CHILD_" plus the parent's string id, e.g. parent "L12"
@@ -97,7 +97,7 @@ namespace Vo.ProjectLibrary
             }
         }
 
-        public override LevelItemFactory GetFactoryForExpandingItem(LevelItem oParentLevelItem)
+        public virtual LevelItemFactory GetFactoryForExpandingItem(LevelItem oParentLevelItem)
         {
             // One factory serves every branch; only its extra parameter, the parent's ID, changes
             // per call, so it must be read before the next expansion.

@@ -20,7 +20,7 @@ namespace Vo.ProjectLibrary {
 			lControlsDrawn = true;
 		}
 
-		public override bool LoadFromItem(global::Torvoza.Galtenix.Classes.DBItem oItem, bool lForceReload) {
+		public virtual bool LoadFromItem(global::Torvoza.Galtenix.Classes.DBItem oItem, bool lForceReload) {
 			if (!lControlsDrawn) {
 				// Controls are drawn on the first load, since both windows need them.
 				this.DrawControls();

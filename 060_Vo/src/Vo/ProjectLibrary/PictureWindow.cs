@@ -964,7 +964,7 @@ namespace Vo.ProjectLibrary
         /// <summary>
         /// Loads the pictures of oItem and selects the first one. It returns true in every case.
         /// </summary>
-        public override bool LoadFromItem(Torvoza.Galtenix.Classes.DBItem oItem, bool lForceReload)
+        public virtual bool LoadFromItem(Torvoza.Galtenix.Classes.DBItem oItem, bool lForceReload)
         {
             bool lResult;
 

@@ -15,7 +15,7 @@ namespace Vo.ProjectLibrary
         /// Each report gets the next free menu id and carries itself as the label cargo, so the
         /// handler can recover the report from the chosen item.
         /// </summary>
-        public override void RegisterReport(global::Torvoza.Galtenix.Classes.JrxmlReportInfo oReport, global::Vo.ProjectLibrary._Menu oMenuToRegister)
+        public virtual void RegisterReport(global::Torvoza.Galtenix.Classes.JrxmlReportInfo oReport, global::Vo.ProjectLibrary._Menu oMenuToRegister)
         {
             string cLabel = "";
             cLabel = oReport.MenuLabel;
@@ -38,7 +38,7 @@ namespace Vo.ProjectLibrary
         /// <summary>
         /// An empty or missing list returns before any separator is added.
         /// </summary>
-        public override void AddCustomReports(global::System.Collections.Generic.IList<global::Torvoza.Galtenix.Classes.JrxmlReportInfo> aCustomReports, global::Vo.ProjectLibrary._Menu oMenuToRegister)
+        public virtual void AddCustomReports(global::System.Collections.Generic.IList<global::Torvoza.Galtenix.Classes.JrxmlReportInfo> aCustomReports, global::Vo.ProjectLibrary._Menu oMenuToRegister)
         {
             if (global::VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object) aCustomReports)))
             {
@@ -68,7 +68,7 @@ namespace Vo.ProjectLibrary
             }
         }
 
-        public override void AddReports(global::System.Collections.Generic.IList<global::Torvoza.Galtenix.Classes.JrxmlReportInfo> aReports, global::Vo.ProjectLibrary._Menu oMenuToRegister)
+        public virtual void AddReports(global::System.Collections.Generic.IList<global::Torvoza.Galtenix.Classes.JrxmlReportInfo> aReports, global::Vo.ProjectLibrary._Menu oMenuToRegister)
         {
             uint nCount;
             uint nIndex;

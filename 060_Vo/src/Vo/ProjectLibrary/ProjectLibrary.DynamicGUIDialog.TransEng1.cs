@@ -19,7 +19,7 @@ namespace Vo.ProjectLibrary
 
 	public partial class DynamicGUIDialog
 	{
-		public override Array ElementAlignment
+		public virtual Array ElementAlignment
 		{
 			set
 			{

@@ -18,7 +18,7 @@ namespace Vo.ProjectLibrary
 	public partial class DynamicGUIDialog
 	{
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-		public override Vulcan.__Usual CancelButton(params Vulcan.__Usual[] a)
+		public virtual Vulcan.__Usual CancelButton(params Vulcan.__Usual[] a)
 		{
 			// Closes the dialog with result 0, leaving Values as it was.
 			Vulcan.__Usual result = Vulcan.__Usual._NIL;

@@ -17,7 +17,7 @@ namespace Vo.ProjectLibrary
 
 	public partial class DynamicGUIDialog
 	{
-		public override DrawerProperties DrawerProperties
+		public virtual DrawerProperties DrawerProperties
 		{
 			set
 			{

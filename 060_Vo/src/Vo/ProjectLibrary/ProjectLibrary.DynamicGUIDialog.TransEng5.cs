@@ -26,7 +26,7 @@ namespace Vo.ProjectLibrary
 		/// have equal length; defaults, widths and character widths may be shorter or empty but
 		/// never longer. On any mismatch it prints an error and returns null.
 		/// </summary>
-		public override DynamicGUIDrawer _GetDrawerFromArraySpec(int nDialogType, Array aLabels, Array aTypes, Array aDefault, Array aWidths, Array aCharacterWidths)
+		public virtual DynamicGUIDrawer _GetDrawerFromArraySpec(int nDialogType, Array aLabels, Array aTypes, Array aDefault, Array aWidths, Array aCharacterWidths)
 		{
 			Vulcan.VO.Dimension oElementDimension = null;
 			GUIElement oGuiElem = null;

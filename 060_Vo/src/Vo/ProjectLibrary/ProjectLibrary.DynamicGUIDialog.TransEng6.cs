@@ -19,7 +19,7 @@ namespace Vo.ProjectLibrary
 	public partial class DynamicGUIDialog
 	{
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-		public override void DrawControls(params Vulcan.__Usual[] a)
+		public virtual void DrawControls(params Vulcan.__Usual[] a)
 		{
 			int nGuiElementX = 15;
 			if (Functions.Empty(__Usual.op_Implicit((object)oDrawer)))

@@ -21,7 +21,7 @@ namespace Vo.ProjectLibrary
 	public partial class DynamicGUIDialog
 	{
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-		public override Vulcan.__Usual OKButton(params Vulcan.__Usual[] a)
+		public virtual Vulcan.__Usual OKButton(params Vulcan.__Usual[] a)
 		{
 			Vulcan.__Usual result = Vulcan.__Usual._NIL;
 			uint MaxGUIElementX;

@@ -17,7 +17,7 @@ namespace Vo.ProjectLibrary
 
 	public partial class DynamicGUIDialog
 	{
-		public override void SetReadOnly(bool l)
+		public virtual void SetReadOnly(bool l)
 		{
 			// Takes effect only when DrawControls runs, which applies it to each element and
 			// disables OK.

@@ -18,7 +18,7 @@ namespace Vo.ProjectLibrary
 		protected GUIElement oFieldType;
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void ClearEnableBy(params __Usual[] args)
+		public virtual void ClearEnableBy(params __Usual[] args)
 		{
 			if (oItem != null)
 			{
@@ -52,7 +52,7 @@ namespace Vo.ProjectLibrary
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void EnableBy(params __Usual[] args)
+		public virtual void EnableBy(params __Usual[] args)
 		{
 			FieldCache oFieldCache;
 			EnableByWindow oSelectDepotWindow;
@@ -98,7 +98,7 @@ namespace Vo.ProjectLibrary
 			}
 		}
 
-		public override void SetEnableByText(string[] cEnableFlag)
+		public virtual void SetEnableByText(string[] cEnableFlag)
 		{
 			int i;
 			string cEditText = "";
@@ -360,7 +360,7 @@ namespace Vo.ProjectLibrary
 
 		protected ScrollBarHelper oScrollBarHelper;
 
-		public override void Fill(Torvoza.Galtenix.Classes.DBRecord oObj)
+		public virtual void Fill(Torvoza.Galtenix.Classes.DBRecord oObj)
 		{
 			Load(oObj, true);
 		}
@@ -463,7 +463,7 @@ namespace Vo.ProjectLibrary
 			this.oCache = oCache;
 		}
 
-		public override DynDataCache Cache
+		public virtual DynDataCache Cache
 		{
 			get
 			{
@@ -471,7 +471,7 @@ namespace Vo.ProjectLibrary
 			}
 		}
 
-		public override FieldCache FieldCache
+		public virtual FieldCache FieldCache
 		{
 			get
 			{
@@ -498,7 +498,7 @@ namespace Vo.ProjectLibrary
 			return true;
 		}
 
-		public override __Usual NoIVarGet(__Symbol sSym)
+		public virtual __Usual NoIVarGet(__Symbol sSym)
 		{
 			// implement type mapping
 			if (oCache.GetType() == typeof(FieldCache) && RT.Symbol2String(sSym) == "TYPE")
@@ -508,7 +508,7 @@ namespace Vo.ProjectLibrary
 			return RT.IVarGet(oCache, (string)sSym);
 		}
 
-		public override __Usual NoIVarPut(__Symbol sSym, __Usual uValue)
+		public virtual __Usual NoIVarPut(__Symbol sSym, __Usual uValue)
 		{
 			// implement type mapping
 			if (oCache.GetType() == typeof(FieldCache) && RT.Symbol2String(sSym) == "TYPE")
@@ -589,7 +589,7 @@ namespace Vo.ProjectLibrary
 			}
 		}
 
-		public override __Usual FocusSelectStyle
+		public virtual __Usual FocusSelectStyle
 		{
 			set
 			{

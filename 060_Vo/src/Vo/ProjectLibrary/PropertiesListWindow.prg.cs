@@ -88,7 +88,7 @@ namespace Vo.ProjectLibrary
         #region "Support Methods for General Program Use"
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override __Usual Properties(params __Usual[] args)
+        public virtual __Usual Properties(params __Usual[] args)
         {
             ListViewItem Selected = this.GetSelectedItem();
             DynamicGUIDialog Dialog;

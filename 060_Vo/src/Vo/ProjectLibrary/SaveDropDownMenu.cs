@@ -30,7 +30,7 @@ namespace Vo.ProjectLibrary
         /// With lEnableOnlyDefaultDropDown set, only the current default action stays clickable;
         /// otherwise all given actions are enabled. An empty action is ignored.
         /// </summary>
-        public override void _EnableDisableItem(global::Torvoza.Galtenix.Classes.Action oAction)
+        public virtual void _EnableDisableItem(global::Torvoza.Galtenix.Classes.Action oAction)
         {
             if (global::VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oAction)))
             {

@@ -172,7 +172,7 @@ namespace Vo.ProjectLibrary
 		/// The selection is always cached, even when the property pane is hidden, so it can refill
 		/// the pane when it is shown again.
 		/// </summary>
-		public override void SelectedObjectsChanged(__Array aObjectsSelected, __Array aIfcObjectsSelected, object oSource, Color oSelectionColor)
+		public virtual void SelectedObjectsChanged(__Array aObjectsSelected, __Array aIfcObjectsSelected, object oSource, Color oSelectionColor)
 		{
 			this.aObjectsSelected = aObjectsSelected;
 			this.aIfcSelectedObjects = aIfcObjectsSelected;

@@ -21,7 +21,7 @@ namespace Vo.ProjectLibrary
 		/// Returns false without querying when no supplier is given. The query is closed once the
 		/// list has been filled.
 		/// </summary>
-		public override bool Load(Torvoza.Galtenix.Classes.Supplier oSupplier, bool lForceReload)
+		public virtual bool Load(Torvoza.Galtenix.Classes.Supplier oSupplier, bool lForceReload)
 		{
 			Vo.Library.SQLQuery oQuery;
 

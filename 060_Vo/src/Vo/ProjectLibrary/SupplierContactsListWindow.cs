@@ -65,7 +65,7 @@ namespace Vo.ProjectLibrary
         /// The list shows the supplier's own Contacts collection. The supplier is stored so that
         /// later Add calls can reach it.
         /// </summary>
-        public override bool Load(Torvoza.Galtenix.Classes.Supplier oSupplier, bool lForceReload)
+        public virtual bool Load(Torvoza.Galtenix.Classes.Supplier oSupplier, bool lForceReload)
 		{
 			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSupplier)))
 			{

@@ -30,7 +30,7 @@ namespace Vo.ProjectLibrary
         /// <summary>
         /// The supplier must be stored before RefreshListView, because subclasses query by it.
         /// </summary>
-        public override bool Load(Torvoza.Galtenix.Classes.Supplier oSupplier, bool lForceReload)
+        public virtual bool Load(Torvoza.Galtenix.Classes.Supplier oSupplier, bool lForceReload)
 		{
 			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSupplier)))
 			{

@@ -84,7 +84,7 @@ namespace Vo.ProjectLibrary
             base.RefreshListView();
         }
 
-        public override bool Load(Torvoza.Galtenix.Classes.Supplier oSupplier, bool lForceReload)
+        public virtual bool Load(Torvoza.Galtenix.Classes.Supplier oSupplier, bool lForceReload)
         {
             bool result;
 

@@ -45,7 +45,7 @@ namespace Vo.ProjectLibrary
 			return;
 		}
 
-		public override void SetContactPerson(TenderGroupSupplierRelation oTGSR)
+		public virtual void SetContactPerson(TenderGroupSupplierRelation oTGSR)
 		{
 			DynamicGUIDialog oDGU;
 			DynamicGUIDrawer oDGD = new DynamicGUIDrawer();

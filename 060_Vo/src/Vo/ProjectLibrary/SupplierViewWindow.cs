@@ -117,7 +117,7 @@ namespace Vo.ProjectLibrary
 			return (string)this.Caption;
 		}
 
-		public override void AddSupplier(Supplier oS)
+		public virtual void AddSupplier(Supplier oS)
 		{
 			this.oListWindow.Add(oS);
 		}
@@ -126,7 +126,7 @@ namespace Vo.ProjectLibrary
 		/// Pending changes in the detail window are saved before the new item is loaded; without a
 		/// detail window nothing is loaded and false is returned.
 		/// </summary>
-		public override bool Load(DBItem oItem)
+		public virtual bool Load(DBItem oItem)
 		{
 			if (oDetailWindow != null)
 			{
@@ -162,7 +162,7 @@ namespace Vo.ProjectLibrary
 		/// <summary>
 		/// New suppliers are added to the list, existing ones are updated in place.
 		/// </summary>
-		public override void SupplierChanged(Supplier oSupplier)
+		public virtual void SupplierChanged(Supplier oSupplier)
 		{
 			if (oSupplier.IsNew)
 			{

@@ -37,12 +37,12 @@ namespace Vo.ProjectLibrary
 			return base.Destroy();
 		}
 
-		public override bool DoExport2Word(WordListWriter oWriter, int nHeaderStyle)
+		public virtual bool DoExport2Word(WordListWriter oWriter, int nHeaderStyle)
 		{
 			return true;
 		}
 
-		public override bool DoExport2Excel(ExcelListWriter oWriter, int nHeaderStyle)
+		public virtual bool DoExport2Excel(ExcelListWriter oWriter, int nHeaderStyle)
 		{
 			return true;
 		}
@@ -70,7 +70,7 @@ namespace Vo.ProjectLibrary
 		/// The default page loads nothing and reports failure, so subclasses with fields must
 		/// override this.
 		/// </summary>
-		public override bool Load(Torvoza.Galtenix.Classes.FieldDataManager oFieldDataManager, bool lForceReload)
+		public virtual bool Load(Torvoza.Galtenix.Classes.FieldDataManager oFieldDataManager, bool lForceReload)
 		{
 			return false;
 		}

@@ -22,7 +22,7 @@ namespace Vo.ProjectLibrary {
 				this.EndDialog((Vulcan.__Usual)1);
 			}
 		}
-		public override void LevelItemChanged(global::Torvoza.Galtenix.Classes.LevelItem oLVI, Vulcan.VO.TreeViewItem oOldTVI, Vulcan.VO.TreeViewItem oNewTVI) {
+		public virtual void LevelItemChanged(global::Torvoza.Galtenix.Classes.LevelItem oLVI, Vulcan.VO.TreeViewItem oOldTVI, Vulcan.VO.TreeViewItem oNewTVI) {
 			if ((bool)oTreeWindow.TreeView.HasStyle(global::VulcanVOWin32APILibrary.Constants.TVS_CHECKBOXES)) {
 			} else {
 				if (VulcanRTFuncs.Functions.IsInstanceOf((object)oLVI, "TENDERGROUP")) {
@@ -42,7 +42,7 @@ namespace Vo.ProjectLibrary {
 				oOkButton.Disable();
 			}
 		}
-		public override global::Torvoza.Galtenix.Classes.TenderGroup TenderGroup {
+		public virtual global::Torvoza.Galtenix.Classes.TenderGroup TenderGroup {
 			get {
 				return this.oTGI;
 			}

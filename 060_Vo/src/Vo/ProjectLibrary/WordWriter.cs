@@ -28,7 +28,7 @@ namespace Vo.ProjectLibrary
     /// field in that row. In table mode, fields in a row are tab-separated and each group's rows
     /// are converted to a Word table before the next group heading starts.
     /// </summary>
-    public override void WriteGUIElements(Vulcan.__Array aGUIElements, string cCaption, global::Torvoza.Galtenix.Classes.Project oProject)
+    public virtual void WriteGUIElements(Vulcan.__Array aGUIElements, string cCaption, global::Torvoza.Galtenix.Classes.Project oProject)
     {
         
         uint i;

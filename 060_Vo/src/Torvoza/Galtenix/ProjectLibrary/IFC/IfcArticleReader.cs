@@ -373,7 +373,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 			
 			while (oQuery.EOF == false) {
 				// Get the articles, without any children NOR parent!
-				oArticle = new Article(FromDBToInt(oQuery.FieldGetByName("article_id")), oProject, oQuery, true);				
+				oArticle = new Article(global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("article_id")), oProject, oQuery, true);				
 				aArticles.Add(__Usual.op_Implicit(oArticle));			
 				oQuery.Skip(1);
 			}
@@ -542,7 +542,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 						continue;
 					
 					// This query gets a result table with the correct names, in the right order, but with only the configured values shown
-					String cParams = oConnection.BuildXMLParamsSimple(new __Array(FromDBToInt(oTypes.RowInstanceId(i))), true);
+					String cParams = oConnection.BuildXMLParamsSimple(new __Array(global::Library.Functions.FromDBToInt(oTypes.RowInstanceId(i))), true);
 					oGaltenixQuery = oConnection.ExecuteQueryXmlParam("galteNix", "GetGaltenixArticleFromIfcFurnitureType",
 					                                                cParams, false);
 				
@@ -618,7 +618,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 
 						// V11 - non async
 						QueryResult nerQuery = oConnection.ExecuteQuerySimple("galteNix", "GetPropertiesFromIfcTypeObjectAsGaltenixSpec", 
-						                                    new __Array(FromDBToInt(oTypes.RowInstanceId(i))), false);
+						                                    new __Array(global::Library.Functions.FromDBToInt(oTypes.RowInstanceId(i))), false);
 						
 						// Write the data
 						ArticleFieldDataManager oFdm = null;
