@@ -164,7 +164,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
 	/// </summary>
 	public override void DoOpen(DBRecord oItem)
 	{
-		if (this.oProject.User.TenderRights == 1)
+		if ((int)this.oProject.User.TenderRights == 1)
 		{
 			this.Properties(oItem);
 		}

@@ -36,7 +36,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 	{
 		// Deletion goes ahead only when EquipmentRights is exactly 1; any other value returns
 		// silently with no message.
-		if (oProject.User.EquipmentRights == 1)
+		if ((int)oProject.User.EquipmentRights == 1)
 		{
 			base.DeleteLevel();
 		}

@@ -286,7 +286,7 @@ public class ArticleManager : NewManager {
 	public override void MoveArticle(int nArticleID, int nLevelID) {
 		// Nothing happens unless both ids are positive and the user's equipment rights equal 1; no
 		// result is returned either way.
-		if ((((nArticleID > 0) && (nLevelID > 0)) && (this.oProject.User.EquipmentRights == 1))) {
+		if ((((nArticleID > 0) && (nLevelID > 0)) && ((int)this.oProject.User.EquipmentRights == 1))) {
 			// Clearing no drops the article's number on its old level so it does not carry over to
 			// the new one.
 			Vo.Library.SQLQuery oQuery = (Vo.Library.SQLQuery)(new Vo.Library.SQLQuery(((Torvoza.Galtenix.Classes.ProjectBase)(this.oProject)).Connection, "UPDATE article SET level_id=?, no=NULL WHERE article_id=?", new Vulcan.__Array(new Vulcan.__Usual[] {

@@ -860,7 +860,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 						"occ.classification_number as occ_classification_number";
 		// The tender lock column and its join are added under the same rights check, so they must
 		// stay paired or the SQL breaks.
-		if (oProject.User.TenderRights < 4)
+		if ((int)oProject.User.TenderRights < 4)
 		{
 			cSelectPart += ", tender.locked as tender_lock";
 		}
@@ -873,7 +873,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 						"LEFT JOIN occurrence occ ON (occ.occurrence_id = ps.id) " +
 						"LEFT JOIN article sub_parent ON (ps.sub_article_parent_id = sub_parent.article_id) " +
 						"LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.article_id) ";
-		if (oProject.User.TenderRights < 4)
+		if ((int)oProject.User.TenderRights < 4)
 		{
 			cFromPart += "LEFT JOIN tender ON ps.tender_id=tender.tender_id ";
 		}

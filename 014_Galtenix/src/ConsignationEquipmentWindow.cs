@@ -114,7 +114,7 @@ public class ConsignationEquipmentWindow : PurchaseOccurrenceInRoomWindow
         // 3003 needs only a selection.
         if (nLen != 0)
         {            
-            if (oProject.User.ConsignationRights == 1)
+            if ((int)oProject.User.ConsignationRights == 1)
             {                
                 oM.EnableItem(new Vulcan.__Usual[] { (Vulcan.__Usual)3002 });
 

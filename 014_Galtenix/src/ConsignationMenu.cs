@@ -18,7 +18,7 @@ public class ConsignationMenu : Vo.ProjectLibrary.ContextMenu
     {        
         uint i;
         // Users with ConsignationRights above 1 get no status items, only an empty map.
-        if (oProject.User.ConsignationRights > 1)
+        if ((int)oProject.User.ConsignationRights > 1)
         {
             oHM = new Vo.Library.HashMap(new Vulcan.__Usual[] { (Vulcan.__Usual)1 });            
         }

@@ -21,7 +21,7 @@ public class ConsignationOccurrenceTopWindow : DialogWindow
     public override void EditAll(params __Usual[] a)
     {
         // Rights above 1 count as limited, so the dialog is never opened for them.
-        if (oProject.User.ConsignationRights > 1)
+        if ((int)oProject.User.ConsignationRights > 1)
         {
             return;
         }

@@ -62,7 +62,7 @@ public class ConsignationStatusListManager
 
     public virtual bool Open(bool lForceMultipleEdit)
     {
-        if (oProject.User.ConsignationRights > 1)
+        if ((int)oProject.User.ConsignationRights > 1)
         {
             return false;
         }
@@ -101,7 +101,7 @@ public class ConsignationStatusListManager
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
     public virtual bool RemoveFromConsignation(params __Usual[] a)
     {
-        if (!(oProject.User.ConsignationRights > 1))
+        if (!((int)oProject.User.ConsignationRights > 1))
         {
             DBItem oRecord;
             __Array aSelected = oListWin.GetSelectedDBRecords();
@@ -139,7 +139,7 @@ public class ConsignationStatusListManager
             wKeyCode = a[0];
         }
         uint i;
-        if (oProject.User.ConsignationRights > 1)
+        if ((int)oProject.User.ConsignationRights > 1)
         {
             return false;
         }
@@ -159,7 +159,7 @@ public class ConsignationStatusListManager
     public virtual bool SetStatus(string cStatus)
     {
         DBItem oRecord;
-        if (oProject.User.ConsignationRights > 1)
+        if ((int)oProject.User.ConsignationRights > 1)
         {
             return false;
         }

@@ -124,7 +124,7 @@ public class FPFieldTreeSelectorWin : Vo.ProjectLibrary.LevelItemTreeWindow
                 oCLI = (GUICacheContainerLevel)(object)oSelectedItem;
                 
                 // Users with room rights above 2 never get the add dynamic field entry.
-                if (!(oProject.User.RoomRights > 2))
+                if (!((int)oProject.User.RoomRights > 2))
                 {
                     // The add menu is built for the selected level when it still has possible
                     // children; a leaf level falls back to its parent so a sibling can be added

@@ -550,7 +550,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 	public virtual void RemoveSelectedElement(params __Usual[] a)
 	{
 		//void FunctionProgramTopWindow:RemoveSelectedElement()
-		if ( oProject.User.RoomRights > 2 )
+		if ( (int)oProject.User.RoomRights > 2 )
 		{
 			return ;
 		}

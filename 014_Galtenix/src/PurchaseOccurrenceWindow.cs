@@ -46,7 +46,7 @@ public class PurchaseOccurrenceWindow : DBRecordListWindow
 	{
 		// Users whose TenderRights exceed 1 may not delete, so this returns before any prompt is
 		// shown.
-		if (oProject.User.TenderRights > 1)
+		if ((int)oProject.User.TenderRights > 1)
 			return;
 
 		Vulcan.__Array aRecords    = this.GetSelectedDBRecords();

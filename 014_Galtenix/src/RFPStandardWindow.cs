@@ -99,7 +99,7 @@ public class RFPStandardWindow : RoomDynamicTabWindow
 	{
 		// The equipment tab is added only with equipment rights below 4 and the
 		// show-equipment-in-rfp preference set, and before the base draws its tabs.
-		if (oProject.User.EquipmentRights < 4 && ((ProjectBase)oProject).AppData.GetPreferenceValueAsLogic("show-equipment-in-rfp"))
+		if ((int)oProject.User.EquipmentRights < 4 && ((ProjectBase)oProject).AppData.GetPreferenceValueAsLogic("show-equipment-in-rfp"))
 		{
 			oTabDialog.AppendTab(new StandardRoomEquipmentInRFPListWindow(oTabDialog, oProject, false), Language.GetLang("LANG_EQUIPMENT"));
 		}
@@ -282,7 +282,7 @@ public class RFPStandardWindow : RoomDynamicTabWindow
 		SaveNote();
 		oNoteWindow.Load(oRoom, false);
 		// Room rights above 2 make the window read-only and hide the save button.
-		if (Project.User.RoomRights > 2)
+		if ((int)Project.User.RoomRights > 2)
 		{
 			SetReadOnly(true);
 			oTabDialog.HideSaveButton();

@@ -82,18 +82,18 @@ public class ReportTreeWindow : LevelItemTreeWindow
         cWhere = "";
         
         // Create where statement caluse
-        if (oUser.RoomRights < 4){
+        if ((int)oUser.RoomRights < 4){
             cWhere = cWhere + "module = 'room'";  
             lFirstRight = true;
         }
-        if (oUser.EquipmentRights < 4){
+        if ((int)oUser.EquipmentRights < 4){
             // lFirstRight is set once any term exists, so " OR " goes only between terms and never
             // leads.
             if (lFirstRight) cWhere = cWhere + " OR ";
             cWhere = cWhere + "module = 'equipment'";   
             lFirstRight = true;
         }
-        if (oUser.RoomSurfaceTreatmentRights < 4)
+        if ((int)oUser.RoomSurfaceTreatmentRights < 4)
         {
             if (lFirstRight)
                 cWhere = cWhere + " OR ";  
@@ -101,27 +101,27 @@ public class ReportTreeWindow : LevelItemTreeWindow
             lFirstRight = true;
         }
 
-        if (oUser.TenderRights < 4){
+        if ((int)oUser.TenderRights < 4){
             if (lFirstRight) cWhere = cWhere + " OR ";   
             cWhere = cWhere + "module = 'purchase'";  
             lFirstRight = true;
         }
-        if (oUser.TdbRights < 4){
+        if ((int)oUser.TdbRights < 4){
             if (lFirstRight) cWhere = cWhere + " OR ";   
             cWhere = cWhere + "module = 'tdb'";  
             lFirstRight = true;
         }
-        if (oUser.ConsignationRights < 4){
+        if ((int)oUser.ConsignationRights < 4){
             if (lFirstRight)  cWhere = cWhere + " OR ";   
             cWhere = cWhere + "module = 'consignation'";  
             lFirstRight = true;
         }
-        if (oUser.ConditionRights < 4){
+        if ((int)oUser.ConditionRights < 4){
             if (lFirstRight)  cWhere = cWhere + " OR ";   
             cWhere = cWhere + "module = 'condition'";  
             lFirstRight = true;
         }
-        if (oUser.ItsRights < 4){
+        if ((int)oUser.ItsRights < 4){
             if (lFirstRight) cWhere = cWhere + " OR ";   
             cWhere = cWhere + "module = 'its'";  
             lFirstRight = true;
@@ -225,14 +225,14 @@ public class ReportTreeWindow : LevelItemTreeWindow
 
         oProjectExcelExportLevel.TreeImageIndex = 5;
 
-        if (oUser.RoomRights < 4)
+        if ((int)oUser.RoomRights < 4)
         {
             oExcelExport.AppendChild(new ExcelExport(oProject, Language.GetLang("LANG_ROOM_AND_RFP"), ExportType.TYPE_ROOM)); 
             oExcelExport.AppendChild( new ExcelExport(oProject, Language.GetLang("LANG_STANDARD_ROOM"), ExportType.TYPE_MODEL_ROOM));
             oExcelExport.AppendChild(new ExcelExport(oProject, Language.GetLang("LANG_FUNCTIONS"), ExportType.TYPE_FUNCTION));
         }
 
-        if (oUser.EquipmentRights < 4)
+        if ((int)oUser.EquipmentRights < 4)
         {
             oExcelExport.AppendChild(new ExcelExport(oProject, Language.GetLang("LANG_ARTICLES"), ExportType.TYPE_ARTICLE));
             oExcelExport.AppendChild(new ExcelExport(oProject, Language.GetLang("LANG_EQUIPMENT_IN_ROOM"), ExportType.TYPE_EQUIPMENT));
@@ -241,12 +241,12 @@ public class ReportTreeWindow : LevelItemTreeWindow
             oExcelExport.AppendChild(new ExcelExport(oProject, Language.GetLang("LANG_EXISTING_EQUIPMENT"), ExportType.TYPE_PROJECT_EQUIPMENT));
         }
 
-        if (oUser.RoomSurfaceTreatmentRights< 4)
+        if ((int)oUser.RoomSurfaceTreatmentRights< 4)
         {
             oExcelExport.AppendChild(new ExcelExport(oProject, Language.GetLang("LANG_ROOM_SURFACE_TREATMENT"), ExportType.TYPE_ROOM_SURFACE_TREATMENTS));
         }
 
-        if (oUser.TenderRights < 4)
+        if ((int)oUser.TenderRights < 4)
         {
             oExcelExport.AppendChild(new ExcelExport(oProject,Language.GetLang("LANG_TENDER"),ExportType.TYPE_TENDER));
             oExcelExport.AppendChild(new ExcelExport(oProject,Language.GetLang("LANG_OFFER"),ExportType.TYPE_OFFER));
@@ -255,7 +255,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
 
         }
 
-        if (oUser.TdbRights < 4)
+        if ((int)oUser.TdbRights < 4)
         {
             oExcelExport.AppendChild(new ExcelExport(oProject,Language.GetLang("LANG_MIDAFEN"),ExportType.TYPE_MIDAFEN));
         }
@@ -271,7 +271,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
         cWhere = "";
 
         lFirstRight = false;
-        if (oUser.RoomRights < 4)
+        if ((int)oUser.RoomRights < 4)
         {
             // Room rights cover three export types, joined with OR inside this one term.
             cWhere = cWhere
@@ -280,7 +280,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
                 + "type = '" + ExportType.TYPE_FUNCTION.ToString() + "'";  
             lFirstRight = true;
         }
-        if (oUser.EquipmentRights < 4)
+        if ((int)oUser.EquipmentRights < 4)
         {
             if (lFirstRight) cWhere = cWhere + " OR ";
             cWhere = cWhere + "type = '" + ExportType.TYPE_ARTICLE.ToString() + "' OR "
@@ -290,7 +290,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
                                              + "type = '" + ExportType.TYPE_PROJECT_EQUIPMENT.ToString() + "'"; 
             lFirstRight = true;
         }
-        if (oUser.RoomSurfaceTreatmentRights < 4)
+        if ((int)oUser.RoomSurfaceTreatmentRights < 4)
         {
             if (lFirstRight)
                 cWhere = cWhere + " OR ";
@@ -299,13 +299,13 @@ public class ReportTreeWindow : LevelItemTreeWindow
             lFirstRight = true;
         }
 
-        if (oUser.TenderRights < 4){
+        if ((int)oUser.TenderRights < 4){
             if (lFirstRight) cWhere = cWhere + " OR ";   
             cWhere = cWhere + "type = '" + ExportType.TYPE_TENDER.ToString() + "'" ;
 
             lFirstRight = true;
         }
-        if (oUser.TdbRights < 4){
+        if ((int)oUser.TdbRights < 4){
             if (lFirstRight) cWhere = cWhere + " OR ";   
             cWhere = cWhere + "type = '" + ExportType.TYPE_MIDAFEN.ToString() + "'";
 
@@ -313,7 +313,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
         }
         // For saved configurations, consignation rights unlock the agreement, offer and order
         // types. The tender term above adds only the tender type.
-        if (oUser.ConsignationRights < 4){
+        if ((int)oUser.ConsignationRights < 4){
             if (lFirstRight) cWhere = cWhere + " OR ";   
             cWhere = cWhere + "type = '" + ExportType.TYPE_AGREEMENT.ToString() + "' OR "
                                              + "type = '" + ExportType.TYPE_OFFER.ToString() + "' OR "
@@ -444,7 +444,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
         cWhere = "";
         // An AdmRights value of exactly 1 sees every SYVARO export. Any other value sees only
         // shared ones and its own.
-        if (oProject.User.AdmRights != 1)
+        if ((int)oProject.User.AdmRights != 1)
         {
             cWhere = "WHERE shared IS TRUE OR created_by = current_user ";
         }

@@ -492,7 +492,7 @@ public class RoomCoreDialog : RoomMulipleDBItemDetailDialog
     public override void CheckRoomStatus(Room oRoom)
     {
         // Rights above 1 or a marked room make the whole tab read-only.
-        if (oProject.User.RoomRights > 1)
+        if ((int)oProject.User.RoomRights > 1)
         {
             this.SetReadOnly(true);
         }
@@ -723,7 +723,7 @@ public class RoomCoreDialog : RoomMulipleDBItemDetailDialog
     public override unsafe void LoadMultiple(__Array aItems)
     {
         base.LoadMultiple(aItems);
-        if (oProject.User.RoomRights > 1)
+        if ((int)oProject.User.RoomRights > 1)
         {
             this.SetReadOnly(true);
         }

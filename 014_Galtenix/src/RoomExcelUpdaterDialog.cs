@@ -124,9 +124,9 @@ public class RoomExcelUpdaterDialog : ExcelUpdaterDialog
         __Array oCustomAttrib = oRoomManager.ImportAttribs();
         // Room rights of 2 count as limited: of the room attributes only NOTE is offered.
         // Equipment rights of 2 or less allow the item list template columns.
-        lHasLimitedRoomRights = oProject.User.RoomRights == 2;
+        lHasLimitedRoomRights = (int)oProject.User.RoomRights == 2;
         lHasAtLeastLimitedEquipmentRights =
-                        oProject.User.EquipmentRights <= 2;
+                        (int)oProject.User.EquipmentRights <= 2;
 
         if (lHasLimitedRoomRights)
         {

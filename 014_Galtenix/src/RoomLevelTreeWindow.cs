@@ -719,7 +719,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
         Room oRoom;
         int nLevelID = oLevel.ID;
 
-        if (this.oProject.User.AdmRights == 1)
+        if ((int)this.oProject.User.AdmRights == 1)
         {
             uint i;
             uint iCount;
@@ -887,7 +887,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     public override void DeleteAllLevels(params Usual[] a)
     {
         // Requires AdmRights of 1, and the tree is rebuilt only when Remove succeeds.
-        if (this.oProject.User.AdmRights == 1)
+        if ((int)this.oProject.User.AdmRights == 1)
         {
             if (this.oTopLevelItem.Remove())
             {
@@ -916,7 +916,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
             {
                 // Deleting a room level requires RoomRights of 1; other item types are not
                 // deleted.
-                if (this.oProject.User.RoomRights == 1)
+                if ((int)this.oProject.User.RoomRights == 1)
                 {
                     base.DeleteLevelItem();
                 }

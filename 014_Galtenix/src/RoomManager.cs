@@ -20,7 +20,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
     {
         this.cReportSavedType = "Room";
         // The RFP view filters are loaded only when RoomRights is below 4.
-        if (this.oProject.User.RoomRights < 4)
+        if ((int)this.oProject.User.RoomRights < 4)
         {
             this.LoadRfpViewFilter();
             this.LoadLastUsedRfpViewFilter();
@@ -428,9 +428,9 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
     {
         bool result;
         // Copying needs positive IDs and RoomRights equal to 1.
-        if ((nRoomID > 0) && ((nLevelID > 0) && (base.oProject.User.RoomRights == 1)))
+        if ((nRoomID > 0) && ((nLevelID > 0) && ((int)base.oProject.User.RoomRights == 1)))
         {
-            if (base.oProject.User.EquipmentRights > 2)
+            if ((int)base.oProject.User.EquipmentRights > 2)
             {
                 Torvoza.Galtenix.Classes.Room room = new Torvoza.Galtenix.Classes.Room(nRoomID, this.oProject, null, true);
                 // This box only informs the user. The copy_room call below still runs afterwards.
@@ -567,7 +567,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         {
             result = null;
         }
-        else if (oProject.User.EquipmentRights == 4)
+        else if ((int)oProject.User.EquipmentRights == 4)
         {
             result = null;
         }
@@ -577,7 +577,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
             // EquipmentRights below 3. Otherwise nothing opens.
             if (oRoom.EquipmentTypeFor(oListType) == 0)
             {
-                if ((oProject.User.EquipmentRights < 3) && Library.Functions.YesNoBox(Lang.GetLang("LANG_EQUIPMENT"), Lang.GetLang("LANG_EQUIPMENT_NOT_CREATED_FOR_ROOM_CREATE"), oProject.ShellWindow))
+                if (((int)oProject.User.EquipmentRights < 3) && Library.Functions.YesNoBox(Lang.GetLang("LANG_EQUIPMENT"), Lang.GetLang("LANG_EQUIPMENT_NOT_CREATED_FOR_ROOM_CREATE"), oProject.ShellWindow))
                 {
                     this.CreateUniqueEquipment(__Usual.op_Implicit(oRoom), oProject.ShellWindow, oListType);
                     VulcanRTFuncs.Functions.Send(new __Usual[] { oProject.ShellWindow, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED") });
@@ -657,7 +657,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
     {
         DynamicTabWindow window = null;
         // RoomRights equal to 4 blocks editing the specification.
-        if ((oRoom == null) || (this.oProject.User.RoomRights == 4))
+        if ((oRoom == null) || ((int)this.oProject.User.RoomRights == 4))
         {
             return;
         }
@@ -687,7 +687,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         // Otherwise the method returns.
         if (oRoom.RFPType == 0)
         {
-            if (this.oProject.User.RoomRights < 3)
+            if ((int)this.oProject.User.RoomRights < 3)
             {
                 if (Library.Functions.YesNoBox(Lang.GetLang("LANG_RFP"), Lang.GetLang("LANG_RFP_NOT_CREATED_FOR_ROOM_CREATE"), oProject.ShellWindow))
                 {
@@ -778,7 +778,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
     public override void EditRoomSurfaceTreatment(Torvoza.Galtenix.Classes.AbstractRoom oRoom, ListWindowCommon oListWindow, bool lNewWindow)
     {
         SurfaceTreatmentWindow window = null;
-        if ((oRoom != null) && (this.oProject.User.RoomSurfaceTreatmentRights != 4))
+        if ((oRoom != null) && ((int)this.oProject.User.RoomSurfaceTreatmentRights != 4))
         {
             if (oRoom.RoomSurfaceTreatmentType == 0)
             {
@@ -1608,7 +1608,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
     {
         // Requests that fail the ID or rights check are ignored silently, and no result is
         // reported.
-        if ((nRoomID > 0) && (nLevelID > 0) && (oProject.User.AdmRights == 1))
+        if ((nRoomID > 0) && (nLevelID > 0) && ((int)oProject.User.AdmRights == 1))
         {
             // Clearing "no" along with the level move leaves the room with no number inside its
             // new level.
@@ -1772,7 +1772,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         {
             // Reactivation needs RoomRights of 1 or lower. Otherwise nothing happens and the user
             // sees no message.
-            if (oProject.User.RoomRights > 1)
+            if ((int)oProject.User.RoomRights > 1)
             {
                 return;
             }

@@ -48,7 +48,7 @@ public partial class RoomSurfaceFlatWindow
         // Read-only if room is standard room, user rights are insufficient,
         // rst is marked or history is shown
         if (oRoom.RoomSurfaceTreatmentType == RoomSurfaceTreatmentType.STANDARD ||
-            oProject.User.RoomSurfaceTreatmentRights > 2 ||
+            (int)oProject.User.RoomSurfaceTreatmentRights > 2 ||
             oRoom.IsMarked || lHistoryRoomSurfaceTreatment)
         {
             // Button flags must be set before base.Load, which draws the rows with them.
@@ -74,7 +74,7 @@ public partial class RoomSurfaceFlatWindow
         // Hide remove buttons of rows that hold no own data
         if (oRoom.RoomSurfaceTreatmentType == RoomSurfaceTreatmentType.APPROVED &&
             !lHistoryRoomSurfaceTreatment &&
-            oProject.User.RoomSurfaceTreatmentRights <= 2 &&
+            (int)oProject.User.RoomSurfaceTreatmentRights <= 2 &&
             !oRoom.IsMarked)
         {
             // Runs only when the room is editable and approved, so the rows can hold data
@@ -118,7 +118,7 @@ public partial class RoomSurfaceFlatWindow
         // Read-only if room is standard room, user rights are insufficient,
         // rst is marked or history is shown
         if (oRoom.RoomSurfaceTreatmentType == RoomSurfaceTreatmentType.STANDARD ||
-            oProject.User.RoomSurfaceTreatmentRights > 2 ||
+            (int)oProject.User.RoomSurfaceTreatmentRights > 2 ||
             oRoom.IsMarked || lHistoryRoomSurfaceTreatment)
         {
             // The same condition as the button flags above, so buttons and menu items stay
@@ -193,7 +193,7 @@ public partial class RoomSurfaceFlatWindow
             // Must match the read-only rule in Load so the menu never re-enables items that Load
             // disabled.
             if (oRoom.RoomSurfaceTreatmentType == RoomSurfaceTreatmentType.STANDARD ||
-                oProject.User.RoomSurfaceTreatmentRights > 2 ||
+                (int)oProject.User.RoomSurfaceTreatmentRights > 2 ||
                 lEditable || lHistoryRoomSurfaceTreatment)
             {
                 ((MenuEvent)__Usual.ToObject(oME)).Menu.DisableItem(1175);

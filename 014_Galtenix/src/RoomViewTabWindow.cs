@@ -80,13 +80,13 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
     }
     // Extra tabs are only built when RoomRights is below 4. With a higher value only the room list
     // remains and it is selected.
-    if (this.oProject.User.RoomRights < 4) {
+    if ((int)this.oProject.User.RoomRights < 4) {
       FunctionProgramTopWindow functionProgramTopWindow = new FunctionProgramTopWindow(__Usual.op_Implicit(this), (Vulcan.__Usual) this.oProject);
       this.oTabControl.AppendTab((Vulcan.__Usual) new Vulcan.__Symbol("FUNCTIONPROGRAM"), (Vulcan.__Usual) Language.GetLang("LANG_FUNCTION_PROGRAM"), __Usual.op_Implicit(functionProgramTopWindow), (Vulcan.__Usual) 0);
       PictureAndDocumentsTabPage pictureAndDocumentsTabPage = new PictureAndDocumentsTabPage(__Usual.op_Implicit(this), (Vulcan.__Usual) this.oProject);
       // A RoomRights value of exactly 3 gets the pictures and documents page in read-only mode,
       // while values 0 to 2 can edit it.
-      if (this.oProject.User.RoomRights > 2) {
+      if ((int)this.oProject.User.RoomRights > 2) {
         pictureAndDocumentsTabPage.SetReadOnly(true);
       }
       this.oTabControl.AppendTab((Vulcan.__Usual) new Vulcan.__Symbol("ROOMLEVELPICTUREANDDOCUMENT"), (Vulcan.__Usual) Language.GetLang("LANG_PICTURES_AND_DOCUMENTS"), (Vulcan.__Usual) pictureAndDocumentsTabPage, (Vulcan.__Usual) 0);
@@ -104,7 +104,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
     if (!this._NeedToChangeLayout("zone")) {
       return;
     }
-    if (this.oProject.User.RoomRights < 4) {
+    if ((int)this.oProject.User.RoomRights < 4) {
       RfpZoneDataTopWindow rfpZoneDataTopWindow = new RfpZoneDataTopWindow(__Usual.op_Implicit(this), (Vulcan.__Usual) this.oProject);
       // The standard room selector is stored because EditRFP, EditRFPNewWindow,
       // EditRoomSurfaceTreatment, RemoveStandardRoomFromGroup and OpenRoomArticleQuantityWindow

@@ -20,7 +20,7 @@ public partial class StandardRoomSurfaceFlatWindow : SurfaceTreatmentFlatWindow
 
         // Rights below 3 may edit; the same threshold is used again after loading for read-only
         // and menu state.
-        if (oProject.User.RoomSurfaceTreatmentRights < 3)
+        if ((int)oProject.User.RoomSurfaceTreatmentRights < 3)
         {
             oProperties.lDrawRemoveButton = true;
             oProperties.lDrawSubAddDynamicFieldButton = true;
@@ -39,7 +39,7 @@ public partial class StandardRoomSurfaceFlatWindow : SurfaceTreatmentFlatWindow
         UpdateInfo(oRoom);
         
 
-        if (oProject.User.RoomSurfaceTreatmentRights < 3)
+        if ((int)oProject.User.RoomSurfaceTreatmentRights < 3)
         {
             SetReadOnly(false);
             oOwnerMenu.EnableItem(1172);

@@ -24,7 +24,7 @@ public class AbstractTdbListWindow : DynDbRecordListWindow
 			return;
 		}
 		// Users with rights above 2 leave without copying. Everyone else must confirm first.
-		if (((int) oProject.User.TdbRights > 2 ? true : !Library.Functions.YesNoBox(Language.GetLang("LANG_CONFIRM_CONTINUE"), Language.GetLang("LANG_CONFIRM_COPY_ELEMENTS"), this)))
+		if (((int)oProject.User.TdbRights > 2 ? true : !Library.Functions.YesNoBox(Language.GetLang("LANG_CONFIRM_CONTINUE"), Language.GetLang("LANG_CONFIRM_COPY_ELEMENTS"), this)))
 		{
 			return;
 		}

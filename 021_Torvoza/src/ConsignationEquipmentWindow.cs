@@ -119,7 +119,7 @@ public class ConsignationEquipmentWindow : PurchaseOccurrenceInRoomWindow
             // needs a selection.
             if (aselLength != (uint) 0)
             {
-                if ((int) oProject.User.ConsignationRights == 1)
+                if ((int)oProject.User.ConsignationRights == 1)
                 {
                     oMenu.EnableItem((__Usual) 3002);
                     oMenu.EnableItem((__Usual) 1203);

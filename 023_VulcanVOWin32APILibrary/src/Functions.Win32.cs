@@ -117,6 +117,9 @@ namespace VulcanVOWin32APILibrary
 		public const int VK_CONTROL = 17;
 		public const uint TVS_CHECKBOXES = 0x100;
 		public const uint WS_TABSTOP = 0x10000, WS_BORDER = 0x800000, ES_AUTOHSCROLL = 0x80, ES_RIGHT = 0x2;
+		public const uint WS_CLIPSIBLINGS = 0x04000000, WS_EX_TRANSPARENT = 0x20;
+		public const uint WM_VSCROLL = 0x115, WM_MOUSEWHEEL = 0x20A, MK_SHIFT = 0x4;
+		public const uint SB_LINEUP = 0, SB_LINEDOWN = 1, SB_PAGEUP = 2, SB_PAGEDOWN = 3;
 	}
 }
 

@@ -173,7 +173,18 @@ namespace Vulcan.VO
 	public class RadioButtonGroup : GroupBox
 	{
 		public RadioButtonGroup(params __Usual[] args) : base(args) { }
-		public virtual __Usual FillUsing(params __Usual[] args) => __Usual._NIL;
+		readonly List<__Usual> _buttons = new List<__Usual>();
+		/// <summary>Takes the group's buttons from an array of {button, value} pairs (or of buttons).</summary>
+		public virtual __Usual FillUsing(params __Usual[] args)
+		{
+			_buttons.Clear();
+			if (Obj(args, 0) is __Array a)
+				for (int i = 0; i < (int)a.Length; i++)
+					_buttons.Add(a.__GetElement(i).ToObject() is __Array p ? p.__GetElement(0) : a.__GetElement(i));
+			return __Usual._NIL;
+		}
+		/// <summary>The group's n-th button (1-based); NIL past the last.</summary>
+		public virtual __Usual Button(params __Usual[] args) { int n = Int(args, 0); return n >= 1 && n <= _buttons.Count ? _buttons[n - 1] : __Usual._NIL; }
 	}
 
 	public class FixedText : TextControl

@@ -75,7 +75,7 @@ namespace galteNix
 			DynamicGUIDialog winDlg;
 			winDlg = new DynamicGUIDialog(this, 1, Language.GetLang("LANG_EDIT"), winDrawer);
 			// Users with tender rights above 1 may only view the values.
-			if (this.oProject.User.TenderRights > 1)
+			if ((int)this.oProject.User.TenderRights > 1)
 			{
 				winDlg.SetReadOnly(true);
 			}

@@ -37,7 +37,7 @@ namespace galteNix {
         public override void DrawDynamicTabDialog(params Vulcan.__Usual[] a) {
             // The equipment tab appears only for equipment rights of 3 or lower and when the
             // preference is on. These tabs are appended before the base tabs.
-            if ((oProject.User.EquipmentRights <= 3)
+            if (((int)oProject.User.EquipmentRights <= 3)
                         && oProject.AppData.GetPreferenceValueAsLogic("show-equipment-in-rfp")) {
                 // Equipment 
                 oTabDialog.AppendTab(new RoomEquipmentInRFPListWindow(oTabDialog, oProject, false), Torvoza.Galtenix.Language.Language.GetLang("LANG_EQUIPMENT"));
@@ -172,7 +172,7 @@ namespace galteNix {
             // and for any past-date view. In all of these the save button and menu item 1053 are
             // turned off together.
             if ((((Room.RFPType == Torvoza.Galtenix.Classes.RFP.RFPType.READONLY)
-                        || (this.Project.User.RoomRights > 2)
+                        || ((int)this.Project.User.RoomRights > 2)
                         || _throwAway.IsMarked)
                         || lDateIsSet)) {
                 oTabDialog.HideSaveButton();
@@ -347,7 +347,7 @@ namespace galteNix {
             wOD.Title = Torvoza.Galtenix.Language.Language.GetLang("LANG_DERIVED_VALUES");
             // The dialog is editable only for room rights of 2 or lower, the same limit that Load
             // uses for editing.
-            var overwrittenDataViewModel = new Torvoza.Galtenix.ViewModel.OverwrittenData.OverwrittenDataViewModel(Infrastructure.Utils.ObjectArrayToList<Torvoza.Galtenix.Classes.DynamicDerivedFieldData>((object[])Library.Functions.ToDotNetArray(aOD)), oProject.RFPWindowCache, false, (oProject.User.RoomRights <= 2));
+            var overwrittenDataViewModel = new Torvoza.Galtenix.ViewModel.OverwrittenData.OverwrittenDataViewModel(Infrastructure.Utils.ObjectArrayToList<Torvoza.Galtenix.Classes.DynamicDerivedFieldData>((object[])Library.Functions.ToDotNetArray(aOD)), oProject.RFPWindowCache, false, ((int)oProject.User.RoomRights <= 2));
             Frontend.WPF.Dialogs.DialogHelper.ShowModalDialog(wOD, overwrittenDataViewModel);
             oRoom.GetLastChangedRFP();
             Load(((Torvoza.Galtenix.Classes.DBItem)(oRoom)), true, true);

@@ -108,7 +108,7 @@ namespace JrxmlUI
 					{
 						// Choosing the active filter again clears it, but only for users with
 						// administrator rights 1; others just reapply it.
-						if ((!Functions.Empty(oDynamicCacheFilter)) && (__Usual)oDynamicCacheFilter.ViewType == hyperLabelWithCargo.Cargo && oProject.User.AdmRights == 1)
+						if ((!Functions.Empty(oDynamicCacheFilter)) && (__Usual)oDynamicCacheFilter.ViewType == hyperLabelWithCargo.Cargo && (int)oProject.User.AdmRights == 1)
 						{
 							DynamicCacheFilter = null;
 							// The room manager remembers the last filter so later room windows can

@@ -13,7 +13,7 @@ namespace JrxmlUI
 		{
 			if (lValue)
 			{
-				if (oProject.User.RoomRights <= 2)
+				if ((int)oProject.User.RoomRights <= 2)
 				{
 					return;
 				}

@@ -34,13 +34,13 @@ namespace ProjectLibrary
             oCommands.Add(new WelcomeWindowCommand(Language.GetLang("LANG_ROOM_VIEW"), new DelegateCommand(OpenRoomWindow)));
 
             // One rights check covers both the standard room list and the function program.
-            if (oProject.User.RoomRights <= 3)
+            if ((int)oProject.User.RoomRights <= 3)
             {
                 oCommands.Add(new WelcomeWindowCommand(Language.GetLang("LANG_OPEN_STANDARD_ROOM_LIST"), new DelegateCommand(OpenStandardRoomWindow)));
                 oCommands.Add(new WelcomeWindowCommand(Language.GetLang("LANG_FUNCTION_PROGRAM"), new DelegateCommand(OpenFunctionProgram)));
             }
 
-            if (oProject.User.EquipmentRights <= 3)
+            if ((int)oProject.User.EquipmentRights <= 3)
             {
                 oCommands.Add(new WelcomeWindowCommand(Language.GetLang("LANG_ARITCLEWINDOW"), new DelegateCommand(OpenArticleWindow)));
             }
@@ -50,12 +50,12 @@ namespace ProjectLibrary
                 oCommands.Add(new WelcomeWindowCommand(Language.GetLang("LANG_SYSTEMS"), new DelegateCommand(OpenSystemsWindow)));
             }
 
-            if (oProject.User.TenderRights <= 3)
+            if ((int)oProject.User.TenderRights <= 3)
             {
                 oCommands.Add(new WelcomeWindowCommand(Torvoza.Galtenix.Language.Language.GetLang("LANG_PURCHASE"), new DelegateCommand(OpenPurchaseWindow)));
             }
 
-            if (oProject.User.TdbRights <= 3)
+            if ((int)oProject.User.TdbRights <= 3)
             {
                 oCommands.Add(new WelcomeWindowCommand(Language.GetLang("LANG_MIDAFEN_SHORT"), new DelegateCommand(OpenTdbWindow)));
             }

@@ -49,14 +49,14 @@ namespace renraVo
 
 			// Rights of 4 or more get no extra tabs here, only the room list. Values 3 and below
 			// see the pages, and 3 sees pictures and documents read-only.
-			if (oProject.User.RoomRights < 4)
+			if ((int)oProject.User.RoomRights < 4)
 			{
 				FunctionProgramTopWindow oFunctionProgramTopWindow = new FunctionProgramTopWindow(new IntPtr(0), oProject);
 				oTabControl.AppendTab(new __Symbol("FUNCTIONPROGRAM"), Languages.Language.GetLang("LANG_FUNCTION_PROGRAM"), oFunctionProgramTopWindow, 0);
 				PictureAndDocumentsTabPage oDocSheet = new PictureAndDocumentsTabPage(this, oProject);
 				// A RoomRights value of exactly 3 opens the documents page read-only; 0 to 2 may
 				// edit it.
-				if(oProject.User.RoomRights > 2)
+				if((int)oProject.User.RoomRights > 2)
 				{
 					oDocSheet.SetReadOnly(true);
 				}
@@ -115,7 +115,7 @@ namespace renraVo
 			// As in the room level layout, rights of 4 or more show only the room list.
 			// oStdRoomListWindow is created only in this branch, and the standard room methods
 			// below read its selected record.
-			if (oProject.User.RoomRights < 4)
+			if ((int)oProject.User.RoomRights < 4)
 			{
 				RfpZoneDataTopWindow oRfpZoneDataTopWindow = new RfpZoneDataTopWindow(this, oProject);
 				oStdRoomListWindow = new StandardRoomSelectorWindow(this, oProject, true);

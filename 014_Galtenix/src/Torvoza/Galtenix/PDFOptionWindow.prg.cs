@@ -433,7 +433,7 @@ namespace Torvoza.Galtenix
             cExternalWhere = "";
             // Users whose surface treatment rights value is above 3 get no search window, and the
             // method result is left unchanged.
-            if (oProject.User.RoomSurfaceTreatmentRights > 3)
+            if ((int)oProject.User.RoomSurfaceTreatmentRights > 3)
             {
                 return ;
             }

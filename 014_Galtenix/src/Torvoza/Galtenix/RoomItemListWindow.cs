@@ -25,7 +25,7 @@ namespace Torvoza.Galtenix
 				{
                 oMenu.AppendItem(new Vo.ProjectLibrary.RFPCreationMenu(oProject, 2), 3, Torvoza.Galtenix.Language.Language.GetLang("LANG_RFP"));
 
-                if (oProject.User.EquipmentRights < 4) // equipment menu
+                if ((int)oProject.User.EquipmentRights < 4) // equipment menu
                     {
                     foreach (EquipmentListType oEquipmentListType in oProject.RoomPreferencesManager.EquipmentListTypes)
                         {
@@ -109,7 +109,7 @@ namespace Torvoza.Galtenix
 				// and the room and space flags below.
 				if (SelectedCount > 0)
 					{
-                    if (oProject.User.IfcRights == 1)
+                    if ((int)oProject.User.IfcRights == 1)
                         {
                         oMenu.AppendItem(1306);
                         oMenu.EnableItem(1306);
@@ -119,9 +119,9 @@ namespace Torvoza.Galtenix
 					// room items - navigate to
                     if (IfcSpaceSelected && !RoomSelected)
                         {
-                        if (oProject.User.IfcRights == 1)
+                        if ((int)oProject.User.IfcRights == 1)
                             {
-                            if (oProject.User.RoomRights == 1)
+                            if ((int)oProject.User.RoomRights == 1)
                                 {
                                 oMenu.AppendItem(1313);
                                 oMenu.EnableItem(1313);
@@ -140,7 +140,7 @@ namespace Torvoza.Galtenix
                         }
                     if (RoomSelected && !IfcSpaceSelected)
 					    {
-                        if (oProject.User.IfcRights == 1)
+                        if ((int)oProject.User.IfcRights == 1)
                             {
                             // Always true inside this branch, so 1315 is appended whenever model
                             // rights are 1; it is enabled only when the model allows geometry
@@ -168,7 +168,7 @@ namespace Torvoza.Galtenix
                         oMenu.EnableItem(1188);
                         }
 
-                    if (IfcSpaceSelected && (oProject.User.IfcRights == 1))
+                    if (IfcSpaceSelected && ((int)oProject.User.IfcRights == 1))
                         {
                         if (SelectedCount == 1)
                             {
@@ -258,7 +258,7 @@ namespace Torvoza.Galtenix
 				{
                 oMenu.AppendItem(1050);
                 oMenu.AppendItem(1051);
-                if (oProject.User.RoomRights == 1)
+                if ((int)oProject.User.RoomRights == 1)
                     {
                     oMenu.AppendItem(1048);
                     }

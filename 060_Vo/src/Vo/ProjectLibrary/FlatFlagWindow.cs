@@ -3,6 +3,7 @@ using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
 using VulcanRTFuncs;
+using Constants = VulcanVOWin32APILibrary.Constants;
 
 namespace Vo.ProjectLibrary
 {

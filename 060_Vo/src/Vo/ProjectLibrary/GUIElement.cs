@@ -14,7 +14,7 @@ namespace Vo.ProjectLibrary
         #region Members
         private const uint WM_MOUSEMOVE = 0x0200;
         private const uint SWP_NOSIZE_NOMOVE = 0x0003;
-        private const uint WS_TABSTOP = 0x00010000;
+        protected const uint WS_TABSTOP = 0x00010000;
         private const uint TTM_SETDELAYTIME = 0x0403;
         private const uint TTDT_AUTOPOP = 2;
 

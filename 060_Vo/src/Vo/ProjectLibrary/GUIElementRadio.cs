@@ -7,6 +7,7 @@ using static Library.Functions;
 using static Languages.Language;
 using Functions = VulcanRTFuncs.Functions;
 using VO = Vulcan.VO;
+using static VulcanVOWin32APILibrary.Constants;
 
 namespace Vo.ProjectLibrary
 {

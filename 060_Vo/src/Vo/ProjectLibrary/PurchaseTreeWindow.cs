@@ -279,7 +279,7 @@ namespace Vo.ProjectLibrary
 			TreeViewItem oParentTVI;
 			LevelItem oCurrentLevelItem;
 			// A TenderRights value above 1 makes deleting do nothing here.
-			if ((int) oProject.User.TenderRights > 1)
+			if ((int)oProject.User.TenderRights > 1)
 			{
 				return;
 			}

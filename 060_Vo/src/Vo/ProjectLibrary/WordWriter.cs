@@ -4,6 +4,7 @@ using Vulcan;
 using Vulcan.VO;	using Vo.Library;
 using static VulcanRTFuncs.Functions;
 using s = System;
+using WordWrapper = Vo.Library.WordWrapper;
 
 
 namespace Vo.ProjectLibrary

@@ -22,37 +22,37 @@ namespace Vo.ProjectLibrary
 			bool lRetVal = false;
 			if (nPermissionGroup == 1)        //Root Group
 			{
-				if (oProject.User.AdmRights <= nPermission)
+				if ((int)oProject.User.AdmRights <= nPermission)
 					lRetVal = true;
 			}
 			else if (nPermissionGroup == 2)    //Room-Group
 			{
-				if (oProject.User.RoomRights <= nPermission)
+				if ((int)oProject.User.RoomRights <= nPermission)
 					lRetVal = true;
 			}
 			else if (nPermissionGroup == 5)     //Room-With-Treatment Group
 			{
-				if (oProject.User.RoomSurfaceTreatmentRights <= nPermission)
+				if ((int)oProject.User.RoomSurfaceTreatmentRights <= nPermission)
 					lRetVal = true;
 			}
 			else if (nPermissionGroup == 3)    //Equipment-Group
 			{
-				if (oProject.User.EquipmentRights <= nPermission)
+				if ((int)oProject.User.EquipmentRights <= nPermission)
 					lRetVal = true;
 			}
 			else if (nPermissionGroup == 4)    //Tender-Group
 			{
-				if (oProject.User.TenderRights <= nPermission)
+				if ((int)oProject.User.TenderRights <= nPermission)
 					lRetVal = true;
 			}
 			else if (nPermissionGroup == 6)    //TDB
 			{
-				if (oProject.User.TdbRights <= nPermission)
+				if ((int)oProject.User.TdbRights <= nPermission)
 					lRetVal = true;
 			}
 			else if (nPermissionGroup == 7)    //Consignation
 			{
-				if (oProject.User.ConsignationRights <= nPermission)
+				if ((int)oProject.User.ConsignationRights <= nPermission)
 					lRetVal = true;
 			}
 			else if (nPermissionGroup == 888) //Extra InternalMenu

@@ -67,7 +67,7 @@ namespace Torvoza.Galtenix.Excel
 		{
 			// Surface-treatment searches are offered only at a rights level of 3 or lower; above
 			// that this call does nothing.
-			if (oProject.User.RoomSurfaceTreatmentRights <= 3)
+			if ((int)oProject.User.RoomSurfaceTreatmentRights <= 3)
 			{
 				RoomSurfaceTreatmentExcelSearchViewWindow lRoomSurfaceTreatmentExcelSearchViewWindow = new RoomSurfaceTreatmentExcelSearchViewWindow(this, oProject);
 				lRoomSurfaceTreatmentExcelSearchViewWindow.Show(3);

@@ -19,7 +19,7 @@ namespace Torvoza.Galtenix.Library
 			Room room = (Torvoza.Galtenix.Classes.Room) oItem;
 			// New quantities are refused for technical-equipment rooms and for users whose
 			// EquipmentRights is above 2. FillData disables the same menu items.
-			if (room.EquipmentTypeFor(oListType) == EquipmentRoomEquipmentType.TECHNICAL_EQUIPMENT || oProject.User.EquipmentRights > 2)
+			if (room.EquipmentTypeFor(oListType) == EquipmentRoomEquipmentType.TECHNICAL_EQUIPMENT || (int)oProject.User.EquipmentRights > 2)
 			{
 				return;
 			}
@@ -343,14 +343,14 @@ namespace Torvoza.Galtenix.Library
 			}
 			
 			
-			if(oProject.User.EquipmentRights > 2)
+			if((int)oProject.User.EquipmentRights > 2)
 			{
 				oBD.HideSaveButton();
 			}
 			
 			// Technical equipment and EquipmentRights above 2 both lock editing, and external-use
 			// rooms only lose the copy items.
-			if (oRoom.EquipmentTypeFor(oListType) == EquipmentRoomEquipmentType.TECHNICAL_EQUIPMENT || oProject.User.EquipmentRights > 2)
+			if (oRoom.EquipmentTypeFor(oListType) == EquipmentRoomEquipmentType.TECHNICAL_EQUIPMENT || (int)oProject.User.EquipmentRights > 2)
 			{
 				oMenu.DisableItem(Id.MENU_NEW_RECODE);
 				oMenu.DisableItem(Id.MENU_DEL_RECODE);

@@ -42,7 +42,7 @@ namespace Torvoza.Galtenix.Library
         {
             // Only users whose TenderRights equal 1 can open an announcement; for everyone else a
             // double click does nothing.
-            if (oProject.User.TenderRights == 1)
+            if ((int)oProject.User.TenderRights == 1)
                 Properties(oItem);
         }
 

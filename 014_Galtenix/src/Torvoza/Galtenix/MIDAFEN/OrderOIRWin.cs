@@ -71,7 +71,7 @@ namespace Torvoza.Galtenix.Midafen {
 		public override void Delete(params __Usual[] a) {
 			// Only users with TenderRights equal to 1 may delete. Others get no message and
 			// nothing happens.
-			if (oProject.User.TenderRights == 1) {
+			if ((int)oProject.User.TenderRights == 1) {
 				if (oOrder.Locked) {
 					global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_ORDER_IS_LOCKED"), Language.Language.GetLang("LANG_ORDER_IS_LOCKED_DESC"), this);
 				} else {
@@ -83,7 +83,7 @@ namespace Torvoza.Galtenix.Midafen {
 		public override void DoOpen(DBRecord oItem) {
 			// Users with TenderRights above 1 cannot open the edit dialog. Zero, one and negative
 			// values can.
-			if (!(oProject.User.TenderRights > 1)) {
+			if (!((int)oProject.User.TenderRights > 1)) {
 				Properties(oItem);
 			}
 		}

@@ -25,9 +25,9 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 
 		// Copying needs a selected template and room rights of exactly 1; any other rights value
 		// leaves the method without a dialog.
-		if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)this.oSelectedStandardRoom)) && this.oProject.User.RoomRights == 1) {
+		if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)this.oSelectedStandardRoom)) && (int)this.oProject.User.RoomRights == 1) {
 			// Equipment rights above 2 block the copy with a message naming the template.
-			if (this.oProject.User.EquipmentRights > 2) {
+			if ((int)this.oProject.User.EquipmentRights > 2) {
 				System.Windows.MessageBox.Show(string.Format(Language.GetLang("LANG_UNABLE_TO_COPY_ROOM_TEMPLATE_EQUIPMENT_LIST"), this.oSelectedStandardRoom.Name), Language.GetLang("LANG_COPY_ROOM_TEMPLATE"), System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand);
 				return false;
 			}
@@ -144,7 +144,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 	public override void Delete(params __Usual[] a) {
 		// Deleting needs room rights of exactly 1. If the owner can remove a template from a
 		// group, that replaces the base delete.
-		if (this.oProject.User.RoomRights == 1) {
+		if ((int)this.oProject.User.RoomRights == 1) {
 			if (VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(this.Owner), "REMOVESTANDARDROOMFROMGROUP")) {
 				VulcanRTFuncs.Functions.__InternalSend(this.Owner, "RemoveStandardRoomFromGroup", new __Usual[] {(StandardRoom) this.GetSelectedDBRecord()});
 			} else {

@@ -132,7 +132,7 @@ namespace Torvoza.Galtenix.Presentation
         {
             get
             {
-                return (oProject.User.AdmRights > 1 ? Visibility.Hidden : Visibility.Visible);
+                return ((int)oProject.User.AdmRights > 1 ? Visibility.Hidden : Visibility.Visible);
             }
         }
 
@@ -148,7 +148,7 @@ namespace Torvoza.Galtenix.Presentation
             {
                 // Editing is allowed only for room rights of 1 or less. This also decides whether
                 // the classification and colour columns get editors.
-                bool flag = this.oProject.User.RoomRights <= 1;
+                bool flag = (int)this.oProject.User.RoomRights <= 1;
                 return flag;
             }
         }

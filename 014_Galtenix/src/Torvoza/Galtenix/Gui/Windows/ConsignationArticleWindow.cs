@@ -209,7 +209,7 @@ namespace Torvoza.Galtenix.Gui.Windows
             oListView.ContextMenu = oMenu;
             // Consignation rights above 1 make the window read-only. Only rights equal to 1 enable
             // the editing commands in MenuInit.
-            lReadOnly = this.oProject.User.ConsignationRights > 1;
+            lReadOnly = (int)this.oProject.User.ConsignationRights > 1;
            
         }
 
@@ -337,7 +337,7 @@ namespace Torvoza.Galtenix.Gui.Windows
             }          
             // Status commands require a non-empty selection and consignation rights equal to 1.
             if((Functions.ALen(GetSelectedDBRecords()) != 0) && 
-                oProject.User.ConsignationRights == 1)
+                (int)oProject.User.ConsignationRights == 1)
             {                
                 oMenu.EnableItem(3002);
                 oMenu.EnableItem(3003);

@@ -31,7 +31,7 @@ namespace Torvoza.Galtenix.Modules.Equipment
 			// enough.
 			if(oEquipmentListType.Responsibilities.Count == 0)
 			{
-				lHasLimitedPermission = this.oProject.User.EquipmentRights <= 2;
+				lHasLimitedPermission = (int)this.oProject.User.EquipmentRights <= 2;
 			}
 			else
 			{
@@ -97,13 +97,13 @@ namespace Torvoza.Galtenix.Modules.Equipment
 		public override void Delete( params __Usual[] a)
 		{
             // Only rights level 1 may delete; for any other level the call does nothing.
-            if (oProject.User.EquipmentRights == 1)
+            if ((int)oProject.User.EquipmentRights == 1)
 			    base.Delete();
 		}
 
 		public virtual void CopyEquipmentTemplate()
 		{
-            if (!Empty(__Usual.op_Implicit(oSelectedStandardRoom)) && oProject.User.EquipmentRights == 1)
+            if (!Empty(__Usual.op_Implicit(oSelectedStandardRoom)) && (int)oProject.User.EquipmentRights == 1)
 			    CopyTemplate(oSelectedStandardRoom.ID, oSelectedStandardRoom.Name);
 		}
 

@@ -64,7 +64,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 			lCanWrite = !oProject.EDM.ReadOnly;
 			// Reading from the model into the database requires full room rights, which is
 			// RoomRights 1.
-			lUpdateFromModel = oProject.User.RoomRights == 1;
+			lUpdateFromModel = (int)oProject.User.RoomRights == 1;
 
 			guiDrawer = new DynamicGUIDrawer();
 			if (lCanWrite)
@@ -106,7 +106,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 				elmCOBie.DefaultVal = oRegistry.GetInt("", "room-sync-cobie", 0) > 0;
 
 				// The equipment option appears only for users whose equipment rights are below 4.
-				if (oProject.User.EquipmentRights < 4)
+				if ((int)oProject.User.EquipmentRights < 4)
 				{
 					elmEquipment = new GUIElementLogical();
 					guiDrawer.Add(Language.GetLang("LANG_EQUIPMENT"), __Usual.op_Implicit((object)elmEquipment));
@@ -467,7 +467,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 			IfcRoomReader oIfcReader;
 			bool lOnlyCreateNewSpaces, lOnlyUpdateExistingSpaces;
 			bool lCanWrite = !oProject.EDM.ReadOnly;
-			bool lAllRoomRights = oProject.User.RoomRights == 1;
+			bool lAllRoomRights = (int)oProject.User.RoomRights == 1;
 
 			// Standard rooms must exist in the model before rooms can link to them. When this
 			// method is called directly rather than through _DoIfcSync, they are pushed here
@@ -530,7 +530,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 			lOnlyUpdateExistingSpaces = !lCreateNewSpaces && lUpdateRoomCore;
 			// Read-back is allowed only for users with full room rights, even if the caller asked
 			// for it.
-			lReadFromModelToDb = lReadFromModelToDb && oProject.User.RoomRights == 1;
+			lReadFromModelToDb = lReadFromModelToDb && (int)oProject.User.RoomRights == 1;
 
 			nRooms = RtFunc.ALen(aRooms);
 			if (nRooms == 0)

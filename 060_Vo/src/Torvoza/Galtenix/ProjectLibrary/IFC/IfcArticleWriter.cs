@@ -276,7 +276,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                 global::Library.Functions.ErrorMsgBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), e.Message);
             }
             catch (Torvoza.Galtenix.Library.EdmException e) {
-                global::Library.Functions.ErrorMsgBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), e.Message);
+                global::Library.Functions.ErrorMsgBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), e.Message, null);
             }
             if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit((oConnection))))) {
                 lRetVal = false;
@@ -296,7 +296,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                     global::Library.Functions.ErrorMsgBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), e.Message);
                 }
                 catch (Torvoza.Galtenix.Library.EdmException e) {
-                    global::Library.Functions.ErrorMsgBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), e.Message);
+                    global::Library.Functions.ErrorMsgBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), e.Message, null);
                 } finally {
                     // Close errors are shown but not rethrown, so they cannot replace the result
                     // of the export.
@@ -307,7 +307,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                         global::Library.Functions.ErrorMsgBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), e.Message);
                     }
                     catch (Torvoza.Galtenix.Library.EdmException e) {
-                        global::Library.Functions.ErrorMsgBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), e.Message);
+                        global::Library.Functions.ErrorMsgBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), e.Message, null);
                     }
                 }
                 lRetVal = false;
@@ -346,7 +346,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                     global::Library.Functions.ErrorMsgBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), e.Message);
                 }
                 catch (Torvoza.Galtenix.Library.EdmException e) {
-                    global::Library.Functions.ErrorMsgBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), e.Message);
+                    global::Library.Functions.ErrorMsgBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), e.Message, null);
                 }
                 if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit((oConnection))))) {
                     lRetVal = false;
@@ -364,7 +364,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                         global::Library.Functions.ErrorMsgBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), e.Message);
                     }
                     catch (Torvoza.Galtenix.Library.EdmException e) {
-                        global::Library.Functions.ErrorMsgBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), e.Message);
+                        global::Library.Functions.ErrorMsgBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), e.Message, null);
                     } finally {
                         try {
                             oTempConnection.CloseTemporaryModel();
@@ -373,7 +373,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                             global::Library.Functions.ErrorMsgBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), e.Message);
                         }
                         catch (Torvoza.Galtenix.Library.EdmException e) {
-                            global::Library.Functions.ErrorMsgBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), e.Message);
+                            global::Library.Functions.ErrorMsgBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), e.Message, null);
                         }
                     }
                     lRetVal = false;
