@@ -6,6 +6,7 @@ using Vo.ProjectLibrary;
 using Vo;
 using Vo.Library;
 using Domain;
+using Offer = Torvoza.Galtenix.Classes.Offer;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 

@@ -1,6 +1,8 @@
 using System;
 using Desktop.Common.Dialogs.Legacy;
 using Domain;
+using AbstractRoom = Torvoza.Galtenix.Classes.AbstractRoom;
+using Article = Torvoza.Galtenix.Classes.Article;
 using Frontend.Infrastructure.Notification;
 using Languages;
 using Torvoza.Galtenix.Classes;

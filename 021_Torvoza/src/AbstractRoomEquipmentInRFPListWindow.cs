@@ -6,6 +6,7 @@ using Vulcan.VO;
 using System;
 using Vo.ProjectLibrary;
 using Domain;
+using AbstractRoom = Torvoza.Galtenix.Classes.AbstractRoom;
 using Languages;
 
 	public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage

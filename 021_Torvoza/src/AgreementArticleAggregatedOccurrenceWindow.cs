@@ -15,6 +15,7 @@ using VulcanRTFuncs;
 using static VulcanRTFuncs.Functions;
 using Torvoza.Galtenix.Classes;
 using Domain;
+using Agreement = Torvoza.Galtenix.Classes.Agreement;
 using Library;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]

@@ -14,6 +14,7 @@ using static VulcanRTFuncs.Functions;
 using Torvoza.Galtenix.Classes;
 using Domain;
 
+using Agreement = Torvoza.Galtenix.Classes.Agreement;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class AgreementArticleSplitWindow : PurchaseOccurrenceSplitWindow
 

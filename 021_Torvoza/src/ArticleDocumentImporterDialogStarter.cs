@@ -23,7 +23,7 @@ public class ArticleDocumentImporterDialogStarter
 	public virtual void Start(Project oProject) {
 		this.oProject = oProject;
 		if (VulcanRTFuncs.Functions.Empty(VulcanRTFuncs.Functions.IVarGet(oProject.RoomManager, "LevelNames")))
-			Library.Functions.InformationBox(Language.GetLang("LANG_NO_LEVELS_DEFINED"), Language.GetLang("LANG_NO_LEVELS_DEFINED_TEXT"));
+			Library.Functions.InformationBox(Language.GetLang("LANG_NO_LEVELS_DEFINED"), Language.GetLang("LANG_NO_LEVELS_DEFINED_TEXT"), null);
 		else
 			VulcanDialogService.ShowDialog(BuildWindow);
 	}

@@ -9,6 +9,7 @@ using Vulcan.VO;
 using Desktop.Articles;
 using Desktop.Articles.ArticleDialog;
 using Domain;
+using Article = Torvoza.Galtenix.Classes.Article;
 using Domain.DynGui;
 using Domain.Services;
 using Domain.Services.ViewFilters;

@@ -1,4 +1,6 @@
 using Domain;
+using Article = Torvoza.Galtenix.Classes.Article;
+using Order = Torvoza.Galtenix.Classes.Order;
 using Torvoza.Galtenix.Classes;
 using Vulcan;
 using Vulcan.Internal;

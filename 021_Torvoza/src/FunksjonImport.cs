@@ -389,7 +389,7 @@ public class ExistingArticleExcelImporterDialogStarter
 		// defines no levels.
 		if(Empty(IVarGet(oProject.RoomManager, "LevelNames")))
 		{
-			Library.Functions.InformationBox(Languages.Language.GetLang("LANG_NO_LEVELS_DEFINED"), Languages.Language.GetLang("LANG_NO_LEVELS_DEFINED_TEXT"));
+			Library.Functions.InformationBox(Languages.Language.GetLang("LANG_NO_LEVELS_DEFINED"), Languages.Language.GetLang("LANG_NO_LEVELS_DEFINED_TEXT"), null);
 			return;
 		}
 		VulcanDialogService.ShowDialog(this.BuildWindow);

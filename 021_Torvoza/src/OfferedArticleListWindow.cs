@@ -10,6 +10,8 @@ using Library;
 using VulcanRTFuncs;
 using Languages;
 using Domain;
+using Offer = Torvoza.Galtenix.Classes.Offer;
+using Tender = Torvoza.Galtenix.Classes.Tender;
 using Vo.Library;
 using RTFuncs = VulcanRTFuncs.Functions;
 

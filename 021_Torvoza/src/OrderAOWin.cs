@@ -12,6 +12,7 @@ using Vo.ProjectLibrary;
 using Library;
 using Domain;
 
+using Order = Torvoza.Galtenix.Classes.Order;
 public class OrderAOWin : PurchaseArticleOccurrenceWindow
 {
     [ClipperCallingConvention(new string[] { })]

@@ -9,6 +9,7 @@ using Library;
 using Languages;
 using Domain;
 
+using Order = Torvoza.Galtenix.Classes.Order;
 /// <summary>
 /// Lists the order's grouped occurrences with tick boxes; ticking an article writes its Include
 /// flag back to the order's item.

@@ -6,6 +6,7 @@ using Vo.Library;
 using Vo.ProjectLibrary;
 using Vulcan;
 using Domain;
+using AbstractRoom = Torvoza.Galtenix.Classes.AbstractRoom;
 using Domain.Services.DynGUI;
 using Desktop.Common.OverwrittenData.Views;
 using Desktop.Common.OverwrittenData.ViewModels;

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Domain;
+using Report = Torvoza.Galtenix.Classes.Report;
+using ReportLevel = Torvoza.Galtenix.Classes.ReportLevel;
 using Languages;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Excel;

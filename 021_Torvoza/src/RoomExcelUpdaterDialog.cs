@@ -11,6 +11,7 @@ using Library;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix;
 using Domain;
+using Room = Torvoza.Galtenix.Classes.Room;
 using Desktop.Common.Dialogs.Legacy;
 using Languages;
 

@@ -39,7 +39,7 @@ public class RoomDocumentImporterDialogStarter
         this.oProject = oProject;
         if (Empty( IVarGet( oProject.RoomManager, "LevelNames" ) ))
         {
-            InformationBox( Language.GetLang( "LANG_NO_LEVELS_DEFINED" ), Language.GetLang( "LANG_NO_LEVELS_DEFINED_TEXT" ) );
+            InformationBox( Language.GetLang( "LANG_NO_LEVELS_DEFINED" ), Language.GetLang( "LANG_NO_LEVELS_DEFINED_TEXT" ) , null);
             return;
         }
         VulcanDialogService.ShowDialog(BuildWindow);

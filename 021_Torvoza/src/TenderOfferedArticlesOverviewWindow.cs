@@ -6,6 +6,7 @@ using Vulcan.Internal;
 using Vulcan.Runtime;
 using Torvoza.Galtenix.SQL;
 using Domain;
+using Tender = Torvoza.Galtenix.Classes.Tender;
 using Vo.Library;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;

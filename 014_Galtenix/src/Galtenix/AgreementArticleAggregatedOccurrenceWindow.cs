@@ -12,6 +12,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Domain;
 
+using Agreement = Torvoza.Galtenix.Classes.Agreement;
 namespace galteNix
 {
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]

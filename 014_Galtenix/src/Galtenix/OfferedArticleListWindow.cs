@@ -12,6 +12,9 @@ using Library;
 using Torvoza.Galtenix.Language;
 using VulcanVOGUIClasses;
 using Domain;
+using Offer = Torvoza.Galtenix.Classes.Offer;
+using Tender = Torvoza.Galtenix.Classes.Tender;
+using TenderGroup = Torvoza.Galtenix.Classes.TenderGroup;
 namespace galteNix {
 	/// <summary>This window provides the browse utility for the offered articles</summary>
 	public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow {

@@ -5,6 +5,7 @@ using Vo.Library;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
 using Domain;
+using AbstractRoom = Torvoza.Galtenix.Classes.AbstractRoom;
 using Domain.Services;
 using VulcanRTFuncs;
 using Languages;

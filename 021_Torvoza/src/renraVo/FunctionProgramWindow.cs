@@ -7,6 +7,7 @@ using Functions = VulcanRTFuncs.Functions;
 using Vulcan.Internal;
 using Library;
 using Domain;
+using RoomLevel = Torvoza.Galtenix.Classes.RoomLevel;
 using System.Windows.Forms;
 using Vo.ProjectLibrary;
 using Vo.Library;

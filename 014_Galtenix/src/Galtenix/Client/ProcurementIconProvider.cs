@@ -9,27 +9,27 @@ namespace Galtenix.Client
     public class ProcurementIconProvider : IProcurementIconProvider
     {
         /// <summary>
-        /// None has no icon and returns null; all icons are 16 pixels; an unlisted stage throws.
+        /// NotInProcurement has no icon and returns null; all icons are 16 pixels; an unlisted stage throws.
         /// </summary>
         public ImageSource GetIcon(ProcurementStage stage)
         {
             switch (stage)
             {
-                case ProcurementStage.None:
+                case ProcurementStage.NotInProcurement:
                     return null;
                 case ProcurementStage.Tender:
                     return VOIcons.GetIcon("IDT_TENDER", 16).ToImageSource();
                 case ProcurementStage.Offer:
                     return VOIcons.GetIcon("IDT_OFFER", 16).ToImageSource();
-                case ProcurementStage.Contract:
+                case ProcurementStage.Agreement:
                     return VOIcons.GetIcon("IDT_AGREEMENT", 16).ToImageSource();
                 case ProcurementStage.Order:
                     return VOIcons.GetIcon("IDT_ORDER", 16).ToImageSource();
-                case ProcurementStage.AdditionalOrder:
+                case ProcurementStage.AdditionOrder:
                     return VOIcons.GetIcon("IDT_ADDORDER", 16).ToImageSource();
-                case ProcurementStage.DontDeliver:
+                case ProcurementStage.ConsingationError:
                     return VOIcons.GetIcon("IDT_PACKAGE_ERROR", 16).ToImageSource();
-                case ProcurementStage.Delivered:
+                case ProcurementStage.ConsingationComplete:
                     return VOIcons.GetIcon("IDT_PACKAGE", 16).ToImageSource();
                 default:
                     throw new ArgumentOutOfRangeException();

@@ -13,6 +13,7 @@ using Torvoza.Galtenix;
 using Vo.ProjectLibrary;
 using Domain;
 
+using Order = Torvoza.Galtenix.Classes.Order;
 namespace Torvoza.Galtenix
 {
 	/// <summary>

@@ -7,6 +7,8 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Forms;
 using Domain;
+using AbstractRoom = Torvoza.Galtenix.Classes.AbstractRoom;
+using Article = Torvoza.Galtenix.Classes.Article;
 using Domain.DynGui;
 using Infrastructure.ORM.Property.Mapper;
 using Torvoza.Galtenix.AddOns.ArchiCAD;
@@ -1200,7 +1202,7 @@ namespace Torvoza.Galtenix
             {
                 Functions.InformationBox(
                     Language.Language.GetLang("LANG_NO_LEVELS_DEFINED"),
-                    Language.Language.GetLang("LANG_NO_LEVELS_DEFINED_TEXT"));
+                    Language.Language.GetLang("LANG_NO_LEVELS_DEFINED_TEXT"), null);
             }
             else
                 new RoomExcelImporterDialog(this, oProject).Show(3);
@@ -1652,7 +1654,7 @@ namespace Torvoza.Galtenix
 
                 if (!Empty(ResultMessage))
                 {
-                    Functions.InformationBox("Plugin uninstallation", ResultMessage);
+                    Functions.InformationBox("Plugin uninstallation", ResultMessage, null);
                 }
             }
             catch (Exception excp)

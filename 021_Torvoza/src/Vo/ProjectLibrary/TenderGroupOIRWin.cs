@@ -4,6 +4,7 @@ using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.SQL;
 using Domain;
+using Room = Torvoza.Galtenix.Classes.Room;
 using Languages;
 using VulcanRTFuncs;
 

@@ -5,6 +5,8 @@ using System.Windows.Forms;
 using Vulcan;
 using Vulcan.Internal;
 using Domain;
+using Room = Torvoza.Galtenix.Classes.Room;
+using Tender = Torvoza.Galtenix.Classes.Tender;
 using Languages;
 using Library;
 using Vo.ProjectLibrary;

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Vulcan;
 using Vulcan.Internal;
 using Domain;
+using Tender = Torvoza.Galtenix.Classes.Tender;
 using Languages;
 using Vo.Library;
 using Torvoza.Galtenix.SQL;

@@ -1,4 +1,5 @@
 using System.Linq;
+using Frontend.Resources.WPF.ResourceDictionaryVault;
 using Desktop.Common;
 using Desktop.Common.ModuleRegistration;
 using Galtenix.Client.WCF;

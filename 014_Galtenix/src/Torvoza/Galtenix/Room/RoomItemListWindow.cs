@@ -11,6 +11,7 @@ using Vo;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Domain;
+using RoomLevel = Torvoza.Galtenix.Classes.RoomLevel;
 using Infrastructure.Preferences;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.ProjectLibrary.IFC;

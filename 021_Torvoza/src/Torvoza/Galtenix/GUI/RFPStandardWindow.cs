@@ -5,6 +5,7 @@ using Vulcan.Internal;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Domain;
+using AbstractRoom = Torvoza.Galtenix.Classes.AbstractRoom;
 using Torvoza.Galtenix.Classes;
 using Frontend.Infrastructure.Notification;
 namespace Torvoza.Galtenix.GUI

@@ -10,6 +10,8 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Domain;
 
+using Article = Torvoza.Galtenix.Classes.Article;
+using Order = Torvoza.Galtenix.Classes.Order;
 namespace Torvoza.Galtenix.Gui.Windows
 {
     // Consignation statuses are menu commands as specified in: ConsignationStatusListManager
