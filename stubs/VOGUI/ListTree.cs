@@ -155,6 +155,31 @@ namespace Vulcan.VO
 		public virtual void RemoveSort() { }
 		public virtual __Usual SortRule(params __Usual[] args) => 0;
 		public virtual __Usual GetAllItems(params __Usual[] args) => new __Array(_items.ConvertAll(i => new __Usual((object)i)).ToArray());
+		public virtual __Usual GetAllSelectedItems(params __Usual[] args) => new __Array(_items.FindAll(i => i.Selected).ConvertAll(i => new __Usual((object)i)).ToArray());
+		/// <summary>
+		/// The first item, after item nStart (0: from the top), whose first column holds the text (seek
+		/// type 0; lPartial: starts with it, case ignored) or the value (type 1) sought; lWrap goes on
+		/// from the top. NIL when none does.
+		/// </summary>
+		public virtual __Usual Seek(params __Usual[] args)
+		{
+			if (_columns.Count == 0 || _items.Count == 0) return __Usual._NIL;
+			__Symbol col = _columns[0].NameSym;
+			bool byValue = Int(args, 1) == 1, wrap = !IsNil(args, 3) && (bool)Arg(args, 3), partial = !IsNil(args, 4) && (bool)Arg(args, 4);
+			int start = Int(args, 2);
+			string text = byValue ? null : Str(args, 0);
+			for (int k = 0; k < _items.Count; k++)
+			{
+				int i = start + k;
+				if (i >= _items.Count) { if (!wrap) break; i -= _items.Count; }
+				ListViewItem it = _items[i];
+				bool hit = byValue ? Equals(it.GetValue(col).ToObject(), Obj(args, 0))
+					: partial ? ((string)it.GetText(col) ?? "").StartsWith(text, System.StringComparison.OrdinalIgnoreCase)
+					: string.Equals((string)it.GetText(col), text, System.StringComparison.OrdinalIgnoreCase);
+				if (hit) return new __Usual((object)it);
+			}
+			return __Usual._NIL;
+		}
 	}
 
 	public class TreeViewItem : VObject

@@ -15,6 +15,21 @@ namespace Vo.ProjectLibrary
         private bool lSkipGuiFields;
 
         /// <summary>
+        /// VO's Init, lost in the decompiled copies, from its callers: the tree of the fields of a
+        /// window cache (the article, occurrence, room, Midafen ... caches), optionally also grouped
+        /// by field label (lBuildByType) and narrowed by a cache filter. The subclasses fill it.
+        /// </summary>
+        public FieldTreeWindow(Vulcan.VO.Window oOwner, Torvoza.Galtenix.Classes.Project oProject, Vulcan.VO.Point oPoint, Vulcan.VO.Dimension oDimension,
+            WindowCache oCache, __Usual lBuildByType = default(__Usual), DynamicCacheFilter oDynamicCacheFilter = null)
+            : base(__Usual.op_Implicit(oOwner), __Usual.op_Implicit(oPoint), __Usual.op_Implicit(oDimension))
+        {
+            this.oProject = oProject;
+            this.oCache = oCache;
+            this.lBuildByType = VulcanRTFuncs.Functions.IsNil(lBuildByType) ? (__Usual)false : lBuildByType;
+            this.oDynamicCacheFilter = oDynamicCacheFilter;
+        }
+
+        /// <summary>
         /// Adds one leaf per included field under its flag's node, and in by-type mode also files
         /// the same leaf under a shared node named by the field's label. Does nothing for an empty
         /// group element.
