@@ -46,7 +46,7 @@ public class PurchaseOccurrenceWindow : DBRecordListWindow
 	{
 		// Users whose TenderRights exceed 1 may not delete, so this returns before any prompt is
 		// shown.
-		if (oProject.User.TenderRights > 1)
+		if ((int)oProject.User.TenderRights > 1)
 			return;
 
 		Vulcan.__Array aRecords    = this.GetSelectedDBRecords();
@@ -103,7 +103,7 @@ public class PurchaseOccurrenceWindow : DBRecordListWindow
 				// Position runs 1..count; ApplicationExec lets the dialog paint before the loop
 				// starts.
 				this.Pointer = new Vulcan.VO.Pointer(5);
-				Vo.Library.ProgressBarDialog oProgress = new Vo.Library.ProgressBarDialog(this);
+				Vo.Library.ProgressBarDialog oProgress = new Vo.Library.ProgressBarDialog(__Usual.op_Implicit(this));
 				oProgress.Range      = new Range(0, nRecordCount);
 				oProgress.Caption    = Language.Language.GetLang("LANG_DELETING");
 				oProgress.Show(3);

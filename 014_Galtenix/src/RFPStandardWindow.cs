@@ -20,7 +20,7 @@ public class RFPStandardWindow : RoomDynamicTabWindow
 	[ClipperCallingConvention(new string[0])]
 	public virtual void CopyRFPFrom(params Usual[] a)
 	{
-		if (!Functions.Empty(oRoom))
+		if (!Functions.Empty(__Usual.op_Implicit(oRoom)))
 		{
 			// After copying, the room is reloaded with lSavingFirst false and lForceReload true,
 			// so the copied data replaces the form without its edits being saved first.
@@ -33,7 +33,7 @@ public class RFPStandardWindow : RoomDynamicTabWindow
 	[ClipperCallingConvention(new string[0])]
 	public virtual void CopyRFPFromUnique(params Usual[] a)
 	{
-		if (!Functions.Empty(oRoom))
+		if (!Functions.Empty(__Usual.op_Implicit(oRoom)))
 		{
 			oRoomManager.CopyRFPFromUnique(oRoom);
 			oRoom.GetLastChangedRFP();
@@ -74,7 +74,7 @@ public class RFPStandardWindow : RoomDynamicTabWindow
 
 	public virtual void CopyPartOfRFPFrom()
 	{
-		if (!Functions.Empty(oRoom))
+		if (!Functions.Empty(__Usual.op_Implicit(oRoom)))
 		{
 			oRoomManager.CopyPartOfRFPFromStdRoom((StandardRoom)(object)oRoom);
 			oRoom.GetLastChangedRFP();
@@ -99,7 +99,7 @@ public class RFPStandardWindow : RoomDynamicTabWindow
 	{
 		// The equipment tab is added only with equipment rights below 4 and the
 		// show-equipment-in-rfp preference set, and before the base draws its tabs.
-		if (oProject.User.EquipmentRights < 4 && ((ProjectBase)oProject).AppData.GetPreferenceValueAsLogic("show-equipment-in-rfp"))
+		if ((int)oProject.User.EquipmentRights < 4 && ((ProjectBase)oProject).AppData.GetPreferenceValueAsLogic("show-equipment-in-rfp"))
 		{
 			oTabDialog.AppendTab(new StandardRoomEquipmentInRFPListWindow(oTabDialog, oProject, false), Language.GetLang("LANG_EQUIPMENT"));
 		}
@@ -163,7 +163,7 @@ public class RFPStandardWindow : RoomDynamicTabWindow
 		ContextMenu lContextMenu = new ContextMenu(new Usual[4]
 		{
 			new Array(),
-			oProject,
+			__Usual.op_Implicit(oProject),
 			2,
 			2
 		});
@@ -282,7 +282,7 @@ public class RFPStandardWindow : RoomDynamicTabWindow
 		SaveNote();
 		oNoteWindow.Load(oRoom, false);
 		// Room rights above 2 make the window read-only and hide the save button.
-		if (Project.User.RoomRights > 2)
+		if ((int)Project.User.RoomRights > 2)
 		{
 			SetReadOnly(true);
 			oTabDialog.HideSaveButton();

@@ -7,6 +7,7 @@ using Functions = VulcanRTFuncs.Functions;
 using Vulcan.Internal;
 using Library;
 using Domain;
+using RoomLevel = Torvoza.Galtenix.Classes.RoomLevel;
 using System.Windows.Forms;
 using Vo.ProjectLibrary;
 using Vo.Library;
@@ -90,13 +91,13 @@ public class FunctionProgramWindow : FlatFlagWindow
 	{
 		RoomLevel oRoomLevel;
 		var cName = "";
-		if(VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ROOMLEVEL"))
+		if(VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ROOMLEVEL"))
 		{
 			oRoomLevel = (RoomLevel)oItem;
 			cName = oRoomLevel.FullNo + " - " + oRoomLevel.Name;
 			oFieldDataManager = new RoomLevelFieldDataManager(oProject);
 		}
-		else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ROOMLEVELTOPITEM"))
+		else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ROOMLEVELTOPITEM"))
 		{
 			cName = oItem.Name;
 			oFieldDataManager = new ProjectFieldDataManager(oProject);

@@ -41,12 +41,12 @@ namespace Vo.ProjectLibrary
             return base._AddLevelItem(oLevelItem);
         }
 
-        public override void CreateDummyItem(LevelItem oParentLevel)
+        public virtual void CreateDummyItem(LevelItem oParentLevel)
         {
             DummyLevelItem oNewChild;
             // The placeholder id is "DUMMY_CHILD_" plus the parent's string id, e.g. parent "L12"
             // gives "DUMMY_CHILD_L12".
-            oNewChild = new DummyLevelItem((__Usual)(-1), (__Usual)("DUMMY_CHILD_" + oParentLevel.StrId), (__Usual)oProject);
+            oNewChild = new DummyLevelItem((__Usual)(-1), (__Usual)("DUMMY_CHILD_" + oParentLevel.StrId), __Usual.op_Implicit(oProject));
             oParentLevel.AppendChild(oNewChild);
             // ParentStrId must be set before _AddLevelItem, which finds the parent tree item by
             // it.
@@ -97,7 +97,7 @@ namespace Vo.ProjectLibrary
             }
         }
 
-        public override LevelItemFactory GetFactoryForExpandingItem(LevelItem oParentLevelItem)
+        public virtual LevelItemFactory GetFactoryForExpandingItem(LevelItem oParentLevelItem)
         {
             // One factory serves every branch; only its extra parameter, the parent's ID, changes
             // per call, so it must be read before the next expansion.

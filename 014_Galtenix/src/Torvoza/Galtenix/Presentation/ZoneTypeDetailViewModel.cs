@@ -86,7 +86,7 @@ namespace Torvoza.Galtenix.Presentation
         {
             get
             {
-                if (Functions.Empty(this.oSelectedZoneType))
+                if (Functions.Empty(__Usual.op_Implicit(this.oSelectedZoneType)))
                 {
                     return false;
                 }
@@ -132,7 +132,7 @@ namespace Torvoza.Galtenix.Presentation
         {
             get
             {
-                return (oProject.User.AdmRights > 1 ? Visibility.Hidden : Visibility.Visible);
+                return ((int)oProject.User.AdmRights > 1 ? Visibility.Hidden : Visibility.Visible);
             }
         }
 
@@ -148,7 +148,7 @@ namespace Torvoza.Galtenix.Presentation
             {
                 // Editing is allowed only for room rights of 1 or less. This also decides whether
                 // the classification and colour columns get editors.
-                bool flag = this.oProject.User.RoomRights <= 1;
+                bool flag = (int)this.oProject.User.RoomRights <= 1;
                 return flag;
             }
         }
@@ -613,7 +613,7 @@ namespace Torvoza.Galtenix.Presentation
                 oQuery.Skip(1);
             }
             // Model areas are loaded only when the project has an EDM.
-            if (!Functions.Empty(oProject.EDM))
+            if (!Functions.Empty(__Usual.op_Implicit(oProject.EDM)))
             {
                 this.LoadBimAreas(oZoneType);
             }
