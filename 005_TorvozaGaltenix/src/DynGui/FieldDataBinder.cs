@@ -13,9 +13,7 @@ using Desktop.Common.DynGui.GuiElements;
 
 using Domain;
 using Domain.DynGui;
-using Domain.Library;
 
-using Infrastructure.Library;
 
 using Torvoza.Galtenix.Classes;
 

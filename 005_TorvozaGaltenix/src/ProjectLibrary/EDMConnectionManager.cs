@@ -17,7 +17,6 @@ namespace Torvoza.Galtenix.ProjectLibrary
     using System.IO;
     using System.Security.AccessControl;
     using Infrastructure.Preferences;
-    using Infrastructure.FileSystem;
     using System.Text.RegularExpressions;
     using MessageBox = System.Windows.MessageBox;
     using System.Data;

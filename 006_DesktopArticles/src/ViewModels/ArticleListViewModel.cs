@@ -14,7 +14,6 @@ using Desktop.Common.MainViews;
 using Desktop.Common.Perspective;
 using Desktop.Common.Products;
 using Desktop.Common.PaneTitles;
-using Desktop.Common.Services;
 using Domain;
 using Domain.Services.Filter;
 using Frontend.Controls.WPF.ContextMenu;

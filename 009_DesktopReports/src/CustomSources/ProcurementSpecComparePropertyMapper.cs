@@ -1,6 +1,5 @@
 using Infrastructure.ORM.Property.Mapper;
 using Languages;
-using ModelExtensions = Domain.Extensions.ModelExtensions;
 using Article = Domain.Article;
 using Firm = Domain.Firm;
 using Product = Domain.Product;

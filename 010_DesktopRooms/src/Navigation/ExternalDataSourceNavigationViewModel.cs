@@ -7,7 +7,6 @@ using Desktop.Common;
 using Desktop.Common.MainViews;
 using Desktop.Common.Navigation;
 using Desktop.Common.Panes;
-using Desktop.Common.Classification.Views;
 using Domain;
 using Frontend.Controls.WPF.NavigationPane;
 using Frontend.Controls.WPF.TreeView;

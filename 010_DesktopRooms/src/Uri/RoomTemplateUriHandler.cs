@@ -22,10 +22,8 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Filter;
 
 using Languages;
-using Infrastructure.Resources.Icons;
 using Infrastructure.Extensions;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.Navigation;
 
 namespace Desktop.Rooms.Uri
 {

@@ -18,11 +18,9 @@ using Infrastructure;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Filter;
 
-using Infrastructure.Resources.Icons;
 using Infrastructure.Extensions;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
-using Infrastructure.Navigation;
 using Languages;
 
 namespace Desktop.Rooms.Uri

@@ -15,7 +15,6 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Syntax;
-using Expression = Frontend.Resources.WPF.Icons.Expression;
 using Torvoza.Galtenix.Language;
 
 namespace Desktop.Systems.Commands

@@ -11,7 +11,6 @@ using Domain;
 using Infrastructure.Extensions;
 using Ninject;
 using Ninject.Modules;
-using Providers = Desktop.Common.Providers;
 
 namespace Desktop.Systems.Configuration
 {

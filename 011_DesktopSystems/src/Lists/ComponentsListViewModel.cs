@@ -201,7 +201,7 @@ namespace Desktop.Systems.Lists
             Notify(() => ContextMenuItems);
         }
 
-        protected override ComponentViewModel CreateViewModelFor(Occurrence item)
+        protected ComponentViewModel CreateViewModelFor(Occurrence item)
         {
             // A single row built this way has no members, memberships or systems; members are
             // loaded only on expansion.
@@ -294,24 +294,24 @@ namespace Desktop.Systems.Lists
 
             switch (command)
             {
-                case KeyCommand.Delete:
+                case Frontend.Controls.WPF.Lists.KeyCommand.Delete:
                     commandToExecute = commandFactory.Create<DeleteOccurrenceCommand>();
                     break;
-                case KeyCommand.CopyCopy:
+                case Frontend.Controls.WPF.Lists.KeyCommand.CopyCopy:
                     commandToExecute = commandFactory.Create<CopyOccurrenceCommand>();
                     break;
-                case KeyCommand.Reload:
+                case Frontend.Controls.WPF.Lists.KeyCommand.Reload:
                     ReloadAll();
                     break;
-                case KeyCommand.Insert:
+                case Frontend.Controls.WPF.Lists.KeyCommand.Insert:
                     commandToExecute = commandFactory.Create<CreateComponentCommand>();
                     break;
-                case KeyCommand.NumpadSubtract:
+                case Frontend.Controls.WPF.Lists.KeyCommand.NumpadSubtract:
                     // This only affects rows in the last reported selection. Nothing happens if no
                     // selection has been reported yet.
                     currentSelection?.ForEach(c => c.IsExpanded = false);
                     break;
-                case KeyCommand.NumpadAdd:
+                case Frontend.Controls.WPF.Lists.KeyCommand.NumpadAdd:
                     currentSelection?.ForEach(c => c.IsExpanded = true);
                     break;
             }

@@ -23,7 +23,6 @@ using Integration.Concepts;
 using Integration.Concepts.ConnectionStatus;
 using Integration.Concepts.ExternalDataSources.Systems;
 using Infrastructure.ORM.Property.Mapper;
-using Desktop.Common.Log;
 using System.Windows.Threading;
 using System.Windows.Controls;
 using Infrastructure.ORM.Filter;

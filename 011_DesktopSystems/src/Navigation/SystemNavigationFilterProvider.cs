@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Desktop.Common.Navigation;
 using Desktop.Common.Search;
-using Frontend.WPF.Extensions;
 
 namespace Desktop.Systems.Navigation
 {

@@ -18,7 +18,6 @@ using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
-using Infrastructure.ORM.Relation;
 using Infrastructure.Property.Model;
 using Languages;
 

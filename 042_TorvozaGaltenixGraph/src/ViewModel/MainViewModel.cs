@@ -12,7 +12,6 @@ using System.Windows.Threading;
 using System.Xml;
 using Frontend.Controls.WPF.ContextMenu;
 using Frontend.Infrastructure.Commands;
-using Frontend.Infrastructure.Enums;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.ViewModel;
 using Microsoft.Win32;

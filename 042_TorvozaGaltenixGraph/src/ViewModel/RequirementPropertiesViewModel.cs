@@ -1,4 +1,4 @@
-using System.Collections.Generic;using System.Collections.ObjectModel;using System.ComponentModel;using System.Text;using Frontend.WPF.ExtendedControl;using Frontend.WPF.ViewModel;using Torvoza.Galtenix.Classes;using Torvoza.Galtenix.Graph.Model;
+using System.Collections.Generic;using System.Collections.ObjectModel;using System.ComponentModel;using System.Text;using Frontend.WPF.ViewModel;using Torvoza.Galtenix.Classes;using Torvoza.Galtenix.Graph.Model;
 
 
 namespace Torvoza.Galtenix.Graph.ViewModel

@@ -23,7 +23,6 @@ using Frontend.WPF.Services;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.EntityIdTypes;
 
 namespace Desktop.Rooms.EquipmentList.Rooms
 {
