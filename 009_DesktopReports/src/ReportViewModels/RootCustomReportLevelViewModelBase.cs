@@ -34,7 +34,7 @@ namespace Desktop.Reports.ReportViewModels
             // level, report or export sits directly under this root.
             return parametricItem is ReportLevelBase level && level.ParentId == 0
                 || parametricItem is Report report && report.ParentId == 0
-                || parametricItem is ExcelExport export && export.ExcelExportLevelId == 0;
+                || parametricItem is Domain.ExcelExport export && export.ExcelExportLevelId == 0;
         }
 
         /// <summary>
