@@ -44,7 +44,7 @@ namespace Desktop.Rooms.RoomTemplates.Commands
             return Scope.For<RoomTemplate>().Selection.Get().Any();
         }
 
-        protected override System.Collections.Generic.IEnumerable<Desktop.Common.Commands.IStaticPermissionCheck> GetMinimumPermissions() =>
+        protected override IEnumerable<Desktop.Common.Commands.IStaticPermissionCheck> GetMinimumPermissions() =>
             new Desktop.Common.Commands.IStaticPermissionCheck[] { new Desktop.Common.Commands.StaticRules.HasAtLeastWriteRoomPermission(userPermission) };
 
         protected override void ExecuteCore(object parameter)

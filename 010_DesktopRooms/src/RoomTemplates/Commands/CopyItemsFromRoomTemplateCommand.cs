@@ -1,6 +1,7 @@
 namespace Desktop.Rooms.RoomTemplates.Commands
 {
     using System;
+    using System.Collections.Generic;
     using System.Linq;
 
     using Desktop.Common.Commands;
@@ -55,7 +56,7 @@ namespace Desktop.Rooms.RoomTemplates.Commands
             this.templateOccurrenceMapperBuilder = templateOccurrenceMapperBuilder;
         }
 
-        protected override System.Collections.Generic.IEnumerable<Desktop.Common.Commands.IStaticPermissionCheck> GetMinimumPermissions() =>
+        protected override IEnumerable<Desktop.Common.Commands.IStaticPermissionCheck> GetMinimumPermissions() =>
             new Desktop.Common.Commands.IStaticPermissionCheck[] { new Desktop.Common.Commands.StaticRules.HasAtLeastLimitedEquipmentPermission(userPermission) };
 
         protected override void ExecuteCore(object parameter)
