@@ -210,7 +210,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
         /// Returns measurement objects from active database
         /// </summary>
         /// <returns></returns>
-        public static List<GaltenixAttributeViewModel> GetMeasurements(Infrastructure.Data.cSQLConnection connection)
+        public static List<GaltenixAttributeViewModel> GetMeasurements(Torvoza.Galtenix.SQL.cSQLConnection connection)
         {
             // Returns an empty list when the query fails. The connection parameter is not passed
             // to the query.

@@ -7,13 +7,13 @@ using System.Collections.Generic;
 using System.Windows.Data;
 using System.Linq;
 using System;
+using Action = System.Action;
 using System.Collections;
 using System.Windows.Input;
 using System.Windows.Controls;
 
 namespace Torvoza.Galtenix.ViewModel.OverwrittenData
 {
-    using Language = Torvoza.Galtenix.Language.Language;
     public class ArticleHeader : IHeaderLabels
     {
         public string InheritedValue
