@@ -64,7 +64,9 @@ namespace Desktop.Ifc
         public enum HighlightOccurrenceOption
         {
             RoomOccursIn,
-            Item
+            Item,
+            // The name the article handler gives the room mode.
+            Room = RoomOccursIn
         }
 
         /// <summary>

@@ -22,6 +22,7 @@ using Integration.Ifc;
 using Integration.Ifc.Model;
 using ControlType = Infrastructure.Property.Model.ControlType;
 using IExProperty = global::Ifc.Base.IExProperty;
+using IfcProperty = Desktop.Common.Property.Providers.IfcProperty;
 using Frontend.WPF.Services;
 
 
@@ -111,7 +112,7 @@ namespace Desktop.Ifc
                 {
                     v = elementVal.Value;
 
-                    if (elementVal.UnitType != UnitTypes.None)
+                    if (elementVal.UnitType != UnitTypes.Undefined)
                     {
                         // Fallback label is the unit enum's name when the unit manager cannot map
                         // it.
@@ -144,11 +145,11 @@ namespace Desktop.Ifc
                 // the empty-string default, is a text field.
                 if (v is double)
                 {
-                    controlType = ControlType.DoubleField;
+                    controlType = ControlType.Number;
                 }
                 else
                 {
-                    controlType = ControlType.TextField;
+                    controlType = ControlType.Text;
                 }
 
                 p.ControlType = controlType;
@@ -237,7 +238,7 @@ namespace Desktop.Ifc
         /// </summary>
         private object Convert(IfcUnitEnum unitEnum, ElementValue elementVal, IEnumerable<UnitManager.UnitInfo> infos , object rawValue, ref string unitLabel)
         {
-            UnitTypes convertTo = UnitTypes.None;
+            UnitTypes convertTo = UnitTypes.Undefined;
             switch (unitEnum)
             {
                 case IfcUnitEnum.AREAUNIT:
@@ -251,7 +252,7 @@ namespace Desktop.Ifc
                     break;
             }
 
-            if (convertTo != UnitTypes.None)
+            if (convertTo != UnitTypes.Undefined)
             {
                 if ( elementVal.Value is double value)
                 {
@@ -293,8 +294,10 @@ namespace Desktop.Ifc
         {
             public UnknownRequestType()
             {
-                RequestDataType = AttributeDataType.Unknown;
-                RequestUnitType = UnitTypes.None;
+                // No data type is asked for (AttributeDataType has no "unknown"; the IFC objects read
+                // only the unit of a request).
+                RequestDataType = default(AttributeDataType);
+                RequestUnitType = UnitTypes.Undefined;
                 // Asks for values rounded to two decimals with no requested type or unit.
                 Precision = 2;
             }

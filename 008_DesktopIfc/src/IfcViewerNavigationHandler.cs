@@ -69,7 +69,7 @@ namespace Desktop.Ifc
 					break;
 				case ViewType.Spaces:
 					SetViewPoint(ViewPoints.Perspective);
-					viewer.ShowOnlyInstancesOfClasses("IfcSpace");
+					viewer.ShowOnlyInstancesOfClasses(new[] { "IfcSpace" });
 					viewer.ColorAllObjects(TransparentColor);
 					break;
 				case ViewType.Systems:
@@ -98,7 +98,7 @@ namespace Desktop.Ifc
 
                     // Coverings are hidden after the filter so a plan view is not covered by them
                     // even when the filter lists them.
-                    viewer.HideInstancesOfClasses("IfcCovering");
+                    viewer.HideInstancesOfClasses(new[] { "IfcCovering" });
 					break;
 				default:
 					throw new ArgumentOutOfRangeException("type", type, null);
@@ -202,11 +202,11 @@ namespace Desktop.Ifc
 		{
 			if (SpacesHidden)
 			{
-				viewer.ShowInstancesOfClasses("IfcSpace");
+				viewer.ShowInstancesOfClasses(new[] { "IfcSpace" });
 			}
 			else
 			{
-				viewer.HideInstancesOfClasses("IfcSpace");
+				viewer.HideInstancesOfClasses(new[] { "IfcSpace" });
 			}
 			SpacesHidden = !SpacesHidden;
 		}

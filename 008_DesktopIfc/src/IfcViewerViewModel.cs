@@ -12,6 +12,9 @@ using Languages;
 
 namespace Desktop.Ifc
 {
+	// Inside the namespace: 061's global enum of the same name would capture it otherwise.
+	using ViewerModelFileGenerationStatus = Integration.Ifc.ViewerModelFileGenerationStatus;
+
 	[CLSCompliant(false)]
 	public class IfcViewerViewModel : BasePaneViewModel<IfcViewerView>
 	{
@@ -119,21 +122,21 @@ namespace Desktop.Ifc
 		{
 			switch (status.Status)
 			{
-				case ViewerModelFileGenerationStatus.ModelInvalid:
+				case ViewerModelFileGenerationStatus.Invalid:
 					ConnectionStatusMessage = Language.GetLang("LANG_INVALID_3D_VIEWER_MODEL");
 					break;
-				case ViewerModelFileGenerationStatus.CheckingModel:
+				case ViewerModelFileGenerationStatus.Checking:
 					ConnectionStatusMessage = Language.GetLang("LANG_CHECKING_3D_MODEL");
 					break;
-				case ViewerModelFileGenerationStatus.GeneratingModel:
+				case ViewerModelFileGenerationStatus.Generating:
 					// The loaded model is closed before a new one is generated.
 					Viewer.CloseOmxModel();
 					ConnectionStatusMessage = Language.GetLang("LANG_GENERATING_3D_VIEWER_MODEL");
 					break;
-				case ViewerModelFileGenerationStatus.DownloadingIfcModel:
+				case ViewerModelFileGenerationStatus.Downloading:
 					ConnectionStatusMessage = Language.GetLang("LANG_DOWNLOADING_3D_DATA");
 					break;
-				case ViewerModelFileGenerationStatus.ModelAvaiable:
+				case ViewerModelFileGenerationStatus.Valid:
 					ConnectionStatusMessage = Language.GetLang("LANG_3D_LOADING");
 					// A reported available model whose file is missing or unnamed is shown as
 					// invalid rather than loaded.

@@ -24,7 +24,10 @@ namespace Integration.IfcViewer
         public enum NavigationType
         {
             Animate,
-            Teleport
+            Teleport,
+            // The style 008's navigation handler sets when the viewer is ready (orbit with the
+            // right mouse button): the engine's own navigation type, so no transition is set.
+            RightMouseOrbit
         }
 
         private const string DeveloperName = "Torvoza AS";

@@ -26,6 +26,9 @@ namespace Evrevel.Enterprise.Manager
 		SuccessWithExceptions,
 
 		/// <summary>Same as Success.</summary>
-		resOK = Success
+		resOK = Success,
+
+		/// <summary>Same as Success (the name the client's viewer file generation compares with).</summary>
+		EVREVEL_RESULT_OK = Success
 	}
 }

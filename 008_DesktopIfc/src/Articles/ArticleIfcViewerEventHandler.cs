@@ -99,7 +99,7 @@ namespace Desktop.Ifc.Articles
             // Refocusing the article type re-runs the article highlight for the current selection;
             // other types are ignored.
             new SimpleTypeSwitch().Case<Article>(() => this.OnArticleSelectionChanged(this.Scope.For<Article>().Selection.Get()))
-                 .CaseDefault()
+                 .CaseDefault(() => { })
                  .Switch(obj, nameof(this.FocusType));
         }
 

@@ -40,7 +40,7 @@ namespace Desktop.Ifc.AttributeConfigurations
             var configurationElement = CreateConfigurationElement(galtenixAttribute.Attribute, configId);
             configurationElement.ExternalSystemSupportsAttributeCreation = externalAttributeManager.SupportsAttributeCreation;
             // New properties only exist on the model side, so the mapping is export only.
-            configurationElement.Direction = AttributeConfigurationElementDirection.Export;
+            configurationElement.Direction = AttributeConfigurationElementDirection.ToExternalApplication;
             configurationElement.ExternalAttributeDefinition = externalAttribute;
 
             return configurationElement;

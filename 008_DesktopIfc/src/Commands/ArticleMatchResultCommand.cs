@@ -79,7 +79,7 @@ namespace Desktop.Ifc.Commands
             var objectHandler = dataSource.GetObjectHandler<Article, IExternalArticle>();
             var externalItems = objectHandler.GetExternalItems();
             var configuration = objectHandler.AttributeConfiguration;
-            var matchManager = new SyncManager<IExternalArticle, Article>(configuration, userPermission, executer, messageBoxService, dataSource.Name);
+            var matchManager = new Integration.Desktop.SyncManager<IExternalArticle, Article>(configuration, userPermission, executer, messageBoxService, dataSource.Name);
             // The first list holds the article columns and the second the model attribute keys
             // shown by default; keys go through IfcConfigKey.ToKey so they match the configured
             // attribute keys.

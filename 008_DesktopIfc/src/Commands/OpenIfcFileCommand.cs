@@ -86,7 +86,7 @@ namespace Desktop.Ifc.Commands
 
             // The stored array is newest first. Reversing it before building the stack puts the
             // newest entry on top. A missing or non-array preference gives an empty list.
-            var previousLastUsed = new Stack<string>((preferenceService.GetPreference("last-used-ifc-file", new string[0]) as string[] ?? new string[0]).Reverse());
+            var previousLastUsed = new Stack<string>(Enumerable.Reverse(preferenceService.GetPreference("last-used-ifc-file", new string[0]) as string[] ?? new string[0]));
 
             // Example: stored [a, b, c] and b is opened. The stack is rebuilt as [a, c], then b is
             // pushed, so [b, a, c] is saved.

@@ -4,8 +4,12 @@ using Domain;
 using Frontend.Infrastructure.Notification;
 using Integration.Concepts.ConnectionStatus;
 using Integration.Concepts.ExternalDataSources.Articles;
+using Integration.Concepts.Model;
 using Integration.Desktop;
+using Infrastructure.Data;
+using Frontend.WPF.Services;
 using Languages;
+using GaltenixException = Frontend.Infrastructure.GaltenixException;
 
 namespace Desktop.Ifc.Commands
 {
@@ -15,10 +19,17 @@ namespace Desktop.Ifc.Commands
     public class SynchronizeArticleWithIfcCommand : Common.Commands.DesktopCommand
     {
         private readonly IExternalDataSourceRegistry externalDataSource;
+        private readonly IUserPermission userPermission;
+        private readonly ISqlExecuter executer;
+        private readonly IMessageBoxService messageBoxService;
 
-        public SynchronizeArticleWithIfcCommand(Mediator scope, IExternalDataSourceRegistry externalDataSource) : base(scope)
+        public SynchronizeArticleWithIfcCommand(Mediator scope, IExternalDataSourceRegistry externalDataSource, IUserPermission userPermission,
+            ISqlExecuter executer, IMessageBoxService messageBoxService) : base(scope)
         {
             this.externalDataSource = externalDataSource;
+            this.userPermission = userPermission;
+            this.executer = executer;
+            this.messageBoxService = messageBoxService;
             RefreshCanExecuteWhenSelectionChange<Article>();
             RefreshCanExecuteWhenItemChange<Article>();
         }
@@ -36,6 +47,35 @@ namespace Desktop.Ifc.Commands
 
             // The comparison relies on the ordering of the PermissionLevel enum.
             return selected.UserPermission <= Domain.PermissionLevel.Write;
+        }
+
+        /// <summary>
+        /// Writes the selected articles' data to the model objects they are linked to (the
+        /// configuration's attributes), then announces the changed model objects; articles
+        /// without a link in the model are left alone.
+        /// </summary>
+        protected override void ExecuteCore(object parameter)
+        {
+            var articles = Scope.For<Article>().Selection.Get();
+            var dataSource = externalDataSource.GetCurrent();
+            if (!externalDataSource.IsConnected || dataSource == null || articles == null || !articles.Any())
+                return;
+
+            var handler = dataSource.GetObjectHandler<Article, IExternalArticle>();
+            var syncManager = new SyncManager<IExternalArticle, Article>(handler.AttributeConfiguration, userPermission, executer, messageBoxService, dataSource.Name);
+            var linked = handler.GetMatchResult(articles).Linked;
+            try
+            {
+                // A link holds either one model object or, one to many, several.
+                foreach (var link in linked)
+                    syncManager.SyncItemData(link.GaltenixItem, link.ExternalElement, link.ExternalElements, false, false, false);
+            }
+            catch (GaltenixException e)
+            {
+                messageBoxService.Error(e.Message);
+            }
+
+            Scope.For<IExternalItem>().Edit.FireAfter(linked.SelectMany(l => l.AllExternalItems).Cast<IExternalItem>());
         }
 
         protected override IEnumerable<Common.Commands.IStaticPermissionCheck> GetMinimumPermissions() => EmptyPermissionChecks;

@@ -1,3 +1,4 @@
+using Desktop.Common;
 using Desktop.Common.ModuleRegistration;
 using Desktop.Common.Navigation;
 using System;
@@ -23,15 +24,15 @@ namespace Desktop.Ifc.Configuration
     {
         public override void Load()
         {
-            // Occurrence and Articles perspectives share the article handler, while Rooms gets its
+            // The occurrence (FF&E) and Articles perspectives share the article handler, while Rooms gets its
             // own; a perspective with no binding here gets no handler from this module.
-            Bind<BaseIfcViewerEventHandler>().To<ArticleIfcViewerEventHandler>().WhenInPerspective(ModuleType.Occurrence);
+            Bind<BaseIfcViewerEventHandler>().To<ArticleIfcViewerEventHandler>().WhenInPerspective(ModuleType.Ffe);
             Bind<BaseIfcViewerEventHandler>().To<ArticleIfcViewerEventHandler>().WhenInPerspective(ModuleType.Articles);
             Bind<BaseIfcViewerEventHandler>().To<RoomIfcViewerEventHandler>().WhenInPerspective(ModuleType.Rooms);
 
             // Only Occurrence and Articles get a hideable tab provider, and each gets a different
             // one.
-            Bind<IHideableNavigationTabProvider>().To<ArticleHideableNavigationTabProvider>().WhenInPerspective(ModuleType.Occurrence);
+            Bind<IHideableNavigationTabProvider>().To<ArticleHideableNavigationTabProvider>().WhenInPerspective(ModuleType.Ffe);
             Bind<IHideableNavigationTabProvider>().To<SystemHideableNavigationTabProvider>().WhenInPerspective(ModuleType.Articles);
 
             Bind<IShowRoomInIfcViewerCommand>().To<ShowRoomInIfcViewerCommand>();

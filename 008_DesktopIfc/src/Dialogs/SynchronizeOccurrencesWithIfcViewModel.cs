@@ -17,6 +17,7 @@ using Infrastructure.Preferences;
 using Integration.Concepts.Syncing;
 using Integration.Concepts;
 using Infrastructure.Data;
+using GaltenixException = Frontend.Infrastructure.GaltenixException;
 
 namespace Desktop.Ifc.Dialogs
 {
@@ -95,7 +96,7 @@ namespace Desktop.Ifc.Dialogs
                     Step();
                     // Passes UpdateGaltenix as the direction and sets no attribute subset, so the
                     // handler configuration decides which attributes sync.
-                    syncManager.SyncItemData(match.GaltenixItem, null, match.ExternalElements, UpdateGaltenix, respectChangedSince: false, overrideCurrentValues: false, collector: null, attributesToSync: null);
+                    syncManager.SyncItemData(match.GaltenixItem, null, match.ExternalElements, UpdateGaltenix, false, false, null, null);
                 }
             }
             catch (GaltenixException e)

@@ -94,7 +94,7 @@ namespace Desktop.Ifc.Rooms
 				.Case<IExternalSpatialStructure>(() => OnSpatialStructureSelectionChanged(Scope.For<IExternalSpatialStructure>().Selection.Get()))
 				.Case<IOccurrenceMatchResult>(() => OnOccurrenceMatchResultSelectionChanged(Scope.For<IOccurrenceMatchResult>().Selection.Get()))
 				.Case<Desktop.Rooms.Area.RoomLevels.ExternalRoomCollection>(() => OnExternalRoomCollectionSelected(Scope.For<Desktop.Rooms.Area.RoomLevels.ExternalRoomCollection>().Selection.Get()))
-				.CaseDefault()
+				.CaseDefault(() => { })
 				.Switch(obj);
 		}
 
@@ -380,13 +380,13 @@ namespace Desktop.Ifc.Rooms
 			// view. Other types leave the view unchanged.
 			if (ifcStructures is IfcProject || ifcStructures is IfcSite || ifcStructures is IfcBuilding)
 			{
-				NavigationHandler.SetViewType(IfcViewerNavigationHandler.ViewType.All, globalId);
+				NavigationHandler.SetViewType(IfcViewerNavigationHandler.ViewType.All, new[] { globalId });
 				return;
 			}
 
 			if (ifcStructures is IfcBuildingStorey)
 			{
-				NavigationHandler.SetViewType(IfcViewerNavigationHandler.ViewType.Storey, globalId);
+				NavigationHandler.SetViewType(IfcViewerNavigationHandler.ViewType.Storey, new[] { globalId });
 			}
 		}
 
