@@ -1,6 +1,7 @@
 using System.Windows.Media;
 using Domain;
 using Torvoza.Galtenix.Classes;
+using Occurrence = Domain.Occurrence;
 
 namespace SYVARO.Finishes
 {

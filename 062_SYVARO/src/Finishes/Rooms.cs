@@ -9,6 +9,7 @@ using Infrastructure.ORM.Persistence;
 using Infrastructure.ORM.Property.Mapper;
 using Torvoza.Galtenix.ORM;
 using SYVARO.Finishes.Copy;
+using Infrastructure.Extensions;
 
 namespace SYVARO.Finishes
 {

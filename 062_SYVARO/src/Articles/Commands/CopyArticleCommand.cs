@@ -9,6 +9,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
+using Article = Domain.Article;
 
 namespace SYVARO.Articles.Commands
 {

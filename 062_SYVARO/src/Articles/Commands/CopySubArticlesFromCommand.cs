@@ -7,6 +7,7 @@ using Infrastructure.Extensions;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using StaticRules = Desktop.Common.Commands.StaticRules;
+using Article = Domain.Article;
 
 namespace SYVARO.Articles.Commands
 {

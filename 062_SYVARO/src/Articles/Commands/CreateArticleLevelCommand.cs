@@ -17,6 +17,7 @@ using System.Collections.Generic;
 using Infrastructure.ORM.Attribute;
 using System.Windows.Controls;
 using StaticRules = Desktop.Common.Commands.StaticRules;
+using ArticleLevel = Domain.ArticleLevel;
 
 namespace SYVARO.Articles.Commands
 {

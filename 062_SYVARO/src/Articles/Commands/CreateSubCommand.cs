@@ -8,6 +8,7 @@ using Torvoza.Galtenix.Language;
 using Desktop.Common.Notification;
 using SYVARO.Articles.ViewModels;
 using StaticRules = Desktop.Common.Commands.StaticRules;
+using Article = Domain.Article;
 
 namespace SYVARO.Articles.Commands
 {

@@ -12,6 +12,7 @@ using Infrastructure.ORM.Persistence;
 using SYVARO.Commands;
 using System.Collections.Generic;
 using StaticRules = Desktop.Common.Commands.StaticRules;
+using ArticleLevel = Domain.ArticleLevel;
 
 namespace SYVARO.Articles.Commands
 {

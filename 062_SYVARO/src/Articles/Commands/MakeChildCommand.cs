@@ -16,6 +16,7 @@ using Torvoza.Galtenix.Language;
 using Domain;
 using Domain.Services;
 using Torvoza.Galtenix.Library;
+using Infrastructure.Extensions;
 using StringExtensions = Infrastructure.Extensions.StringExtensions;
 using Article = Domain.Article;
 using StaticRules = Desktop.Common.Commands.StaticRules;

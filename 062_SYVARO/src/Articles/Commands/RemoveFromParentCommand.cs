@@ -11,6 +11,7 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ORM;
 using StaticRules = Desktop.Common.Commands.StaticRules;
+using Article = Domain.Article;
 
 namespace SYVARO.Articles.Commands
 {

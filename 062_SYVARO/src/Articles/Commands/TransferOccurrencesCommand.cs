@@ -8,6 +8,7 @@ using Domain;
 using Domain.Services;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
+using Article = Domain.Article;
 
 namespace SYVARO.Articles.Commands
 {

@@ -7,6 +7,8 @@ using Infrastructure.Notification;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Desktop.Common.Search;
+using Article = Domain.Article;
+using ArticleLevel = Domain.ArticleLevel;
 
 namespace SYVARO.Articles.Dialogs
 {

@@ -18,6 +18,8 @@ using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ORM;
 using Desktop.Common.Search;
 using SYVARO.Views.Search;
+using Article = Domain.Article;
+using ArticleLevel = Domain.ArticleLevel;
 
 namespace SYVARO.Articles.Dialogs
 {

@@ -13,6 +13,8 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ORM;
 using ArticleMapper = Domain.ArticleMapper;
+using Article = Domain.Article;
+using ArticleLevel = Domain.ArticleLevel;
 
 namespace SYVARO.Articles.Dialogs
 {

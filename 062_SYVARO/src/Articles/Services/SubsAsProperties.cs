@@ -9,6 +9,8 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ORM;
 using SYVARO.Articles.Commands;
+using Article = Domain.Article;
+using ArticleLevel = Domain.ArticleLevel;
 
 namespace SYVARO.Articles.Services
 {

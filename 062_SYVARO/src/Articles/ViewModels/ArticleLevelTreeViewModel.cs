@@ -19,6 +19,7 @@ namespace SYVARO.Articles.ViewModels
 
     using SYVARO.Articles.Commands;
     using SYVARO.Articles.Views;
+    using ArticleLevel = Domain.ArticleLevel;
 
     public class ArticleLevelTreeViewModel : BaseNavigationPaneViewModel<ProjectBase, ArticleLevel, ArticleLevelTreeView>
     {

@@ -29,6 +29,8 @@ using Integration.Concepts.ExternalDataSources.Articles;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using IProject = Domain.IProject;
+using ArticleLevel = Domain.ArticleLevel;
+using Occurrence = Domain.Occurrence;
 
 namespace SYVARO.Articles.ViewModels
 {

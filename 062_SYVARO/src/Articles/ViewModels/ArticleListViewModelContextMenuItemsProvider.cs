@@ -19,6 +19,7 @@ using SYVARO.Products.Commands;
 using SYVARO.Specification.ViewModels;
 using Language = Torvoza.Galtenix.Language.Language;
 using IProject = Domain.IProject;
+using Article = Domain.Article;
 
 namespace SYVARO.Articles.ViewModels
 {

@@ -21,6 +21,7 @@ using SYVARO.Articles.ViewModels.Rows;
 using SYVARO.Articles.ViewModels.Sorting;
 using Desktop.Common.Lists;
 using Desktop.Common.Notification;
+using Article = Domain.Article;
 
 namespace SYVARO.Articles.ViewModels
 {

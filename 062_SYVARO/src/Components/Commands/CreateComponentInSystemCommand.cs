@@ -15,6 +15,7 @@ using SYVARO.Systems.SystemBrowser;
 using Infrastructure.Data;
 using Infrastructure.ORM;
 using Torvoza.Galtenix.Language;
+using Infrastructure.Extensions;
 using IComponentFactory = Domain.Services.Components.IComponentFactory;
 using StaticRules = Desktop.Common.Commands.StaticRules;
 

@@ -21,6 +21,7 @@ using Torvoza.Galtenix.Library;
 using IUser = Domain.IUser;
 using IProject = Domain.IProject;
 using StaticRules = Desktop.Common.Commands.StaticRules;
+using Occurrence = Domain.Occurrence;
 
 namespace SYVARO.Components.Commands
 {

@@ -6,6 +6,7 @@ using Domain;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ProjectLibrary.IFC;
+using Article = Domain.Article;
 
 namespace SYVARO.ExternalSystems.Commands
 {

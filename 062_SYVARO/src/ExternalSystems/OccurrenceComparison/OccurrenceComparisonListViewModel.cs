@@ -21,6 +21,8 @@ using Desktop.Common.Lists;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Language;
+using Article = Domain.Article;
+using Room = Domain.Room;
 
 namespace SYVARO.ExternalSystems.OccurrenceComparison
 {

@@ -11,6 +11,7 @@ using Torvoza.Galtenix.Language;
 using SYVARO.Files.Model;
 using IProject = Domain.IProject;
 using StaticRules = Desktop.Common.Commands.StaticRules;
+using Article = Domain.Article;
 
 
 namespace SYVARO.Files.Commands

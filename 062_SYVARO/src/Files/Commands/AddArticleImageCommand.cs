@@ -10,6 +10,7 @@ using SYVARO.Pictures.Services;
 using System.Windows;
 using System;
 using StaticRules = Desktop.Common.Commands.StaticRules;
+using Article = Domain.Article;
 
 namespace SYVARO.Files.Commands
 {

@@ -12,6 +12,7 @@ using SYVARO.Files.Model;
 using SYVARO.Files.Services;
 using IProject = Domain.IProject;
 using StaticRules = Desktop.Common.Commands.StaticRules;
+using Occurrence = Domain.Occurrence;
 
 namespace SYVARO.Files.Commands
 {

@@ -13,6 +13,7 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
 using SYVARO.Files.ViewModels.Dialog;
 using StaticRules = Desktop.Common.Commands.StaticRules;
+using Article = Domain.Article;
 
 namespace SYVARO.Files.Commands
 {

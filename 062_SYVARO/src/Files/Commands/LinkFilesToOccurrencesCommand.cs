@@ -12,6 +12,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.ORM;
 using SYVARO.Files.ViewModels.Dialog;
 using StaticRules = Desktop.Common.Commands.StaticRules;
+using Occurrence = Domain.Occurrence;
 
 namespace SYVARO.Files.Commands
 {

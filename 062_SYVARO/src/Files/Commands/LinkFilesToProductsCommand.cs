@@ -15,6 +15,7 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
 using SYVARO.Files.ViewModels.Dialog;
 using Attribute = Infrastructure.ORM.Attribute.AttributeDefinition;
+using ProjectFile = Domain.ProjectFile;
 
 
 namespace SYVARO.Files.Commands

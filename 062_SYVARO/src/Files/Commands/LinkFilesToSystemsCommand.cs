@@ -16,6 +16,7 @@ using Torvoza.Galtenix.ORM;
 using SYVARO.Files.ViewModels.Dialog;
 using Attribute = Infrastructure.ORM.Attribute.AttributeDefinition;
 using IUser = Domain.IUser;
+using ProjectFile = Domain.ProjectFile;
 
 
 namespace SYVARO.Files.Commands

@@ -11,6 +11,7 @@ using Torvoza.Galtenix.Language;
 using SYVARO.Files.Model;
 using SYVARO.Files.Services;
 using SYVARO.Files.ViewModels.Dialog;
+using Infrastructure.Extensions;
 
 namespace SYVARO.Files.Commands {
     /// <summary>

@@ -10,6 +10,7 @@ namespace SYVARO.Finishes.Copy
     using System.Collections.Generic;
     using System.Reflection;
     using System.Windows;
+    using AbstractRoom = Domain.AbstractRoom;
 
     /// <summary>
     /// Dialog element configured by binding. When the user picks rooms, it calls the method named

@@ -12,6 +12,7 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
 using Desktop.Common.Search;
 using Frontend.Controls.WPF.ParametricItemList;
+using Infrastructure.Extensions;
 
 namespace SYVARO.Finishes.Copy
 {

@@ -11,6 +11,7 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using Desktop.Common.Search;
 using SYVARO.Views.Search;
+using Room = Domain.Room;
 
 namespace SYVARO.Finishes.Copy
 {

@@ -7,6 +7,7 @@ using Frontend.WPF.Framework.Values;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
+using AbstractRoom = Domain.AbstractRoom;
 
 namespace SYVARO.Finishes.Copy
 {

@@ -10,6 +10,7 @@ using Infrastructure.ORM.Property.Mapper;
 using Torvoza.Galtenix;
 using Torvoza.Galtenix.ORM;
 using Desktop.Common.Search;
+using Infrastructure.Extensions;
 
 
 namespace SYVARO.Finishes.Copy

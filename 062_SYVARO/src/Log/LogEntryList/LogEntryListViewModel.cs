@@ -32,6 +32,7 @@ namespace SYVARO.Log.LogEntryList
     using Occurrence = Domain.Occurrence;
     using System = Domain.System;
     using IProject = Domain.IProject;
+    using Article = Domain.Article;
 
     #endregion
 

@@ -11,6 +11,7 @@ using System.Linq;
 using SYVARO.Occurrences.ViewModels;
 using SYVARO.Rooms.Dialog;
 using IProject = Domain.IProject;
+using Room = Domain.Room;
 
 namespace SYVARO.Occurrences.Commands
 {

@@ -13,7 +13,9 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using SYVARO.Commands;
 using TaskDialogInterop;
+using Infrastructure.Extensions;
 using IDeleteComponentService = Domain.Services.Systems.IDeleteComponentService;
+using Occurrence = Domain.Occurrence;
 
 namespace SYVARO.Occurrences.Commands
 {

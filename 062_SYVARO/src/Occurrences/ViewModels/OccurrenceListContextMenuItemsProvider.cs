@@ -20,6 +20,7 @@ using Domain.Services.Systems;
 using SYVARO.Products.Commands;
 using SYVARO.Files.Commands;
 using IProject = Domain.IProject;
+using Occurrence = Domain.Occurrence;
 
 namespace SYVARO.Occurrences.ViewModels
 {

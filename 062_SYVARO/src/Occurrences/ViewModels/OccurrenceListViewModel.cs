@@ -26,6 +26,9 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using IProject = Domain.IProject;
+using Article = Domain.Article;
+using ArticleLevel = Domain.ArticleLevel;
+using Occurrence = Domain.Occurrence;
 
 namespace SYVARO.Occurrences.ViewModels
 {

@@ -16,6 +16,7 @@ using System.Windows;
 using Frontend.Controls.WPF.ContextMenu;
 using SYVARO.Mappers;
 using Language = Torvoza.Galtenix.Language.Language;
+using Article = Domain.Article;
 
 namespace SYVARO.Occurrences.ViewModels
 {

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Windows;
 using Frontend.Infrastructure.FileSystem;
+using Infrastructure.Extensions;
 
 namespace SYVARO.Pictures.Services
 {

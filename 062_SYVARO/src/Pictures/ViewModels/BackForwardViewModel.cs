@@ -8,6 +8,7 @@ using Infrastructure.Notification;
 using SYVARO.Pictures.Models;
 using Language = Torvoza.Galtenix.Language.Language;
 using SYVARO.Pictures.Views;
+using Infrastructure.Extensions;
 
 namespace SYVARO.Pictures.ViewModels
 {

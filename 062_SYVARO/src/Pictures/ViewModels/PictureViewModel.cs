@@ -9,6 +9,7 @@ using SYVARO.Pictures.Services;
 using SYVARO.Pictures.Views;
 using Desktop.Common.Notification;
 using Frontend.WPF.Icons;
+using Infrastructure.Extensions;
 
 namespace SYVARO.Pictures.ViewModels
 {

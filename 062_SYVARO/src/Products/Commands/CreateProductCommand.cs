@@ -22,6 +22,8 @@ using SYVARO.PropertyPane.Provider.DbParametricItem;
 using Infrastructure.ORM.Property.Mapper;
 using System.Windows;
 using Infrastructure.Data;
+using Infrastructure.Extensions;
+using Article = Domain.Article;
 
 namespace SYVARO.Products.Commands
 {

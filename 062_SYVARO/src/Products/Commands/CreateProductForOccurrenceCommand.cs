@@ -10,7 +10,10 @@ using Torvoza.Galtenix.Library;
 using SYVARO.Products.Services;
 using Infrastructure.Data;
 using Frontend.WPF.Dialogs;
+using Infrastructure.Extensions;
 using StaticRules = Desktop.Common.Commands.StaticRules;
+using Article = Domain.Article;
+using Occurrence = Domain.Occurrence;
 
 namespace SYVARO.Products.Commands
 {

@@ -4,6 +4,7 @@ using Desktop.Common.Notification;
 using Domain;
 using Infrastructure.ORM.Attribute;
 using Torvoza.Galtenix.Language;
+using Infrastructure.Extensions;
 
 namespace SYVARO.Products.Services
 {

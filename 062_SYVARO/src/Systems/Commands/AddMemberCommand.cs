@@ -23,6 +23,7 @@ using Infrastructure.ORM.Property.Mapper;
 using Torvoza.Galtenix.Language;
 
 using SYVARO.Systems.SelectComponent;
+using Infrastructure.Extensions;
 
 namespace SYVARO.Systems.Commands
 {

@@ -16,7 +16,9 @@ using Infrastructure.ORM.Attribute;
 using Infrastructure.Data;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Classes;
+using Infrastructure.Extensions;
 using IUser = Domain.IUser;
+using Occurrence = Domain.Occurrence;
 
 namespace SYVARO.Systems.Commands
 {

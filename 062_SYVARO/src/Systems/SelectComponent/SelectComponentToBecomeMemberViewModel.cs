@@ -11,6 +11,7 @@ namespace SYVARO.Systems.SelectComponent
     using Torvoza.Galtenix.Language;
 
     using SYVARO.Systems.SystemBrowser;
+    using Infrastructure.Extensions;
 
     /// <summary>
     /// The select component membership view model.

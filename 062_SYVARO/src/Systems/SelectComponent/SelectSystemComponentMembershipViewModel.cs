@@ -14,6 +14,7 @@ namespace SYVARO.Systems.SelectComponent
     using Torvoza.Galtenix.Language;
 
     using SYVARO.Systems.SystemBrowser;
+    using Infrastructure.Extensions;
 
     using Array = System.Array;
 

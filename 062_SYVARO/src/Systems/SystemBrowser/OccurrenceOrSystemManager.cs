@@ -5,6 +5,7 @@ using Infrastructure;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Filter;
+using Infrastructure.Extensions;
 
 namespace SYVARO.Systems.SystemBrowser
 {

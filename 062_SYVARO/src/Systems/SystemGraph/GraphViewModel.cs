@@ -19,6 +19,7 @@ namespace SYVARO.Systems.SystemGraph
     using MindFusion.Diagramming.Wpf.Layout;
 
     using Torvoza.Galtenix.Language;
+    using Infrastructure.Extensions;
 
     /// <summary>
     /// Draws a diagram of a selected system or placed item with its related systems and their

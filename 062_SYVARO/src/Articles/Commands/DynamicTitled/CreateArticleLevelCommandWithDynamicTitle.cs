@@ -5,6 +5,8 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ViewModel;
 using System.Linq;
 using Desktop.Common.Notification;
+using Infrastructure.Extensions;
+using ArticleLevel = Domain.ArticleLevel;
 namespace SYVARO.Articles.Commands.DynamicTitled
 {
     /// <summary>

@@ -3,6 +3,7 @@ using Domain.Services;
 using Torvoza.Galtenix.Language;
 using Desktop.Common.Notification;
 using System.Linq;
+using Infrastructure.Extensions;
 
 namespace SYVARO.Articles.Commands.DynamicTitled
 {

@@ -48,6 +48,8 @@ using Torvoza.Galtenix.ORM;
 using File = Domain.File;
 using IUser = Domain.IUser;
 using IProject = Domain.IProject;
+using Article = Domain.Article;
+using Occurrence = Domain.Occurrence;
 
 namespace SYVARO.Files.ViewModels.Dialog
 {

@@ -19,6 +19,7 @@ using SYVARO.Commands.Articles;
 using SYVARO.Managers;
 using SYVARO.Products.Services;
 using DbParametricItemDisplayablePropertiesProvider = Frontend.Controls.WPF.Property.DbParametricItemDisplayablePropertiesProvider<Domain.Article>;
+using Article = Domain.Article;
 
 namespace SYVARO.PropertyPane.Provider.DbParametricItem
 {

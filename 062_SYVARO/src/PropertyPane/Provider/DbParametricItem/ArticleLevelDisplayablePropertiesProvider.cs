@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SYVARO.Commands.Articles;
 using DbParametricItemDisplayablePropertiesProvider = Frontend.Controls.WPF.Property.DbParametricItemDisplayablePropertiesProvider<Domain.ArticleLevel>;
+using ArticleLevel = Domain.ArticleLevel;
 
 namespace SYVARO.PropertyPane.Provider.DbParametricItem
 {

@@ -39,9 +39,11 @@ namespace SYVARO.PropertyPane.Provider.DbParametricItem
   using SYVARO.Managers;
   using SYVARO.Occurrences.Commands;
   using SYVARO.Products.Commands;
+  using Infrastructure.Extensions;
 
   using StringExtensions = Infrastructure.Extensions.StringExtensions;
   using IProject = Domain.IProject;
+  using Occurrence = Domain.Occurrence;
 
   public class OccurrenceDisplayablePropertiesProvider : DbParametricItemDisplayablePropertiesProvider<Occurrence>
   {

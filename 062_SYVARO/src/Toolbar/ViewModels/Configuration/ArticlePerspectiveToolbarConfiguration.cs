@@ -53,6 +53,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
 {
     using VisibilityRules = global::Desktop.Common.VisibilityRules.VisibilityRules;
     using IComponentFactory = Domain.Services.Components.IComponentFactory;
+    using IUser = Domain.IUser;
 
     /// <summary>
     /// Supplies the ribbon tabs for the article view through IToolbarConfiguration.BuildMenu.

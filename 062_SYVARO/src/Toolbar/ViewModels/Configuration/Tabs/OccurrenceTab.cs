@@ -34,6 +34,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
     using VisibilityRules;
     using IUser = Domain.IUser;
     using IProject = Domain.IProject;
+    using Occurrence = Domain.Occurrence;
 
     /// <summary>
     /// Ribbon tab for placed equipment items. Buttons are built fresh on each OnBuildGroups call,

@@ -11,6 +11,7 @@ using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Filter;
 using Infrastructure.ORM.Property.Mapper;
 using Torvoza.Galtenix.ORM;
+using Infrastructure.Extensions;
 
 namespace SYVARO.Components.Dialogs.SelectArticleAndSystem.Articles.SuggestionList {
     /// <summary>
