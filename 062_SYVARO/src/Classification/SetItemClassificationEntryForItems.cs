@@ -4,6 +4,7 @@ using Domain;
 using Infrastructure.ORM.Property.Mapper;
 using System.Collections.Generic;
 using System.Linq;
+using Messenger = Frontend.Infrastructure.Notification.Messenger;
 
 namespace SYVARO.Classification
 {
@@ -46,7 +47,7 @@ namespace SYVARO.Classification
             }
 
             // The refresh event is published even when some saves failed.
-            Messenger.Instance.Publish(new RefreshArticlesEvent());
+            Messenger.GlobalMessenger.Publish(new RefreshArticlesEvent());
             return saveSuccess;
         }
         

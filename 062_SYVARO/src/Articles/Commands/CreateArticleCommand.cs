@@ -113,7 +113,7 @@ namespace SYVARO.Articles.Commands
             // The dialog edits editArticle in place, so its values are what gets saved below.
             viewmodel.Load(new NewArticleDialogDataProvider(this.Scope, editArticle) { Title = dialogTitle }, articlePropertyValidator);
 
-            var dialogResult = new Midafen2WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(dialog, viewmodel);
+            var dialogResult = new WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(dialog, viewmodel);
 
             if (!dialogResult) 
             {

@@ -102,7 +102,7 @@ namespace SYVARO.Articles.Commands
                 new SimpleDialogDataProvider<ArticleLevel>(editLevel, new ArticleLevelDisplayablePropertiesProvider(Scope, editLevel), DialogProperties, new SqlExecuter()) { Title = $"{Language.GetLang("LANG_NEW")} {originalLevelGroupName.Name}" },
                 new PropertyValidator<ArticleLevel>(ValidateRules));
 
-            var dialogResult = new Midafen2WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(dialog, viewmodel);
+            var dialogResult = new WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(dialog, viewmodel);
 
             if (!dialogResult)
             {

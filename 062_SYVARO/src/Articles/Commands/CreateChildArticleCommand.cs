@@ -63,7 +63,7 @@ namespace SYVARO.Articles.Commands
             var articlePropertyValidator = new Articles.Dialogs.AddItem.ArticlePropertyDialogValidator(ItemPropertyMapperFactory.Create<Article>(), DbItemMapperManager.GetInstance<Article>());
             viewmodel.Load(new NewArticleDialogDataProvider(this.Scope, parent) { Title = Language.GetLang("LANG_NEW_CHILD_ARTICLE") }, articlePropertyValidator);
 
-            var dialogResult = new Midafen2WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(dialog, viewmodel);
+            var dialogResult = new WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(dialog, viewmodel);
 
             if (!dialogResult)
             {

@@ -76,7 +76,7 @@ namespace SYVARO.Articles.Commands
                 : string.Format(Language.GetLang("LANG_CONFIRM_DELETE_ARTICLES"), selection.Count);
 
             // If the user declines, nothing is deleted.
-            if(!new Frontend.WPF.Dialogs.Midafen2WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(confirmMessage))
+            if(!new Frontend.WPF.Dialogs.WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(confirmMessage))
             {
                 return;
             }

@@ -66,7 +66,7 @@ namespace SYVARO.Articles.Commands
 
 
             var confirmMessage = String.Format(Language.GetLang("LANG_CONFIRM_DELETE_ARTICLE_LEVEL"), level.NumberAndName);
-            if(!new Frontend.WPF.Dialogs.Midafen2WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(confirmMessage))
+            if(!new Frontend.WPF.Dialogs.WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(confirmMessage))
             {
                 return;
             }

@@ -10,6 +10,7 @@ using SYVARO.Commands;
 using Frontend.WPF.Dialogs;
 using Article = Domain.Article;
 using StaticRules = Desktop.Common.Commands.StaticRules;
+using Languages;
 
 namespace SYVARO.Articles.Commands
 {
@@ -78,7 +79,7 @@ namespace SYVARO.Articles.Commands
                 ? string.Format(Language.GetLang("LANG_CONFIRM_DELETE_SUB_ARTICLE"), selection.First().Sub.NumberAndName)
                 : string.Format(Language.GetLang("LANG_CONFIRM_DELETE_SUB_ARTICLES"), selection.Count);
 
-            if(!new Frontend.WPF.Dialogs.Midafen2WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(confirmMessage))
+            if(!new Frontend.WPF.Dialogs.WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(confirmMessage))
             {
                 return;
             }

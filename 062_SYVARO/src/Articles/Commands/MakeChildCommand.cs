@@ -103,7 +103,7 @@ namespace SYVARO.Articles.Commands
             // article_sub_article.
             if (sqlExecuter.ExecuteQuery("SELECT COUNT(*) AS Count FROM article_sub_article where parent_id IN ({0})".FormatWith(string.Join(",", articles.Select(a => a.Id)))).FieldGetIntByName("Count") > 0)
             {
-                if(new Frontend.WPF.Dialogs.Midafen2WpfUtilWrapper(Scope.Views.DialogOwner).AskFor(Language.GetLang("LANG_COPY_SUBS_FROM_PARENT"), Title))
+                if(new Frontend.WPF.Dialogs.WpfUtilWrapper(Scope.Views.DialogOwner).AskFor(Language.GetLang("LANG_COPY_SUBS_FROM_PARENT"), Title))
                 {
                     var service = new CopySubsService(new SqlExecuter());
                     // Sub-items are copied only if the user agrees. The re-parenting itself has

@@ -12,6 +12,7 @@ using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ORM;
 using StaticRules = Desktop.Common.Commands.StaticRules;
 using Article = Domain.Article;
+using Messenger = Frontend.Infrastructure.Notification.Messenger;
 
 namespace SYVARO.Articles.Commands
 {
@@ -63,7 +64,7 @@ namespace SYVARO.Articles.Commands
                 new[] { mapper.GetRelatedMapper<Article, Article>(x => x.Parent).GetDbProperty<Article, int>(x => x.Id) });
 
             // Other article views rebuild their trees from this event after the hierarchy change.
-            Messenger.Instance.Publish(new RefreshArticlesEvent());
+            Messenger.GlobalMessenger.Publish(new RefreshArticlesEvent());
 
             // The selection is set again so the detached articles stay selected after the refresh.
             this.Scope.For<Article>().Selection.Set(articles);

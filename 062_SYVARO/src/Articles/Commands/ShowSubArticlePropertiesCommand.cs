@@ -73,7 +73,7 @@ namespace SYVARO.Articles.Commands
             PropertyDialogViewModel vm = (PropertyDialogViewModel)dialog.DataContext;
             vm.Load(new SubArticlePropertyDialogDataProvider(subArticles));
 
-            Midafen2WpfUtilWrapper util = new Midafen2WpfUtilWrapper(this.Scope.Views.DialogOwner);
+            WpfUtilWrapper util = new WpfUtilWrapper(this.Scope.Views.DialogOwner);
             // True only when the user confirms; cancelling skips both the save and the Edit event.
             bool result = util.ShowDialog(dialog, vm);
 

@@ -9,6 +9,7 @@ using Domain.Services;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Article = Domain.Article;
+using Messenger = Frontend.Infrastructure.Notification.Messenger;
 
 namespace SYVARO.Articles.Commands
 {
@@ -64,7 +65,7 @@ namespace SYVARO.Articles.Commands
             transferOccurrenceService.TransferOccurrence(this.Scope.For<Article>().Selection.Get().ToList(), article);
             // Occurrence views reload after the transfer because the occurrences now belong to the
             // picked article.
-            Messenger.Instance.Publish(new RefreshOccurrencesEvent(true));
+            Messenger.GlobalMessenger.Publish(new RefreshOccurrencesEvent(true));
         }
     }
 }

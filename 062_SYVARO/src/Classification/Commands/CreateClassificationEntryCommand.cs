@@ -77,7 +77,7 @@ namespace SYVARO.Classification.Commands
             // Code and name must be non-empty before the dialog can be confirmed.
             dataContext.Load(dataProvider, new PropertyValidator<Domain.ClassificationEntry>(ValidateRules));
 
-            if (!new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner).ShowDialog(dialog, dataContext))
+            if (!new WpfUtilWrapper(Scope.Views.DialogOwner).ShowDialog(dialog, dataContext))
             {
                 return;
             }

@@ -43,7 +43,7 @@ namespace SYVARO.Classification.Commands
         {
             // With several entries selected, only the first is deleted.
             Domain.ClassificationEntry entry = Scope.For<Domain.ClassificationEntry>().Selection.Get().First();
-            if (!new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(string.Format(Language.GetLang("LANG_CONFIRM_DELETE_CLASSIFICATION"), entry.CodeAndName)))
+            if (!new WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(string.Format(Language.GetLang("LANG_CONFIRM_DELETE_CLASSIFICATION"), entry.CodeAndName)))
             {
                 return;
             }

@@ -120,7 +120,7 @@ namespace SYVARO.Components.Commands
                                                                            Language.GetLang("LANG_CREATE_COMPONENT_IN_SYSTEM").FormatWith(system.NumberAndName),
                                                                            suggestionProvider.GenerateParametersFor(system));
 
-            var dialogUtil = new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner);
+            var dialogUtil = new WpfUtilWrapper(Scope.Views.DialogOwner);
             // A cancelled dialog returns before anything is created or saved.
             if (!dialogUtil.ShowDialog(selectAndCreateModel.View, selectAndCreateModel)) return;
 
@@ -149,7 +149,7 @@ namespace SYVARO.Components.Commands
                                                                            suggestionProvider.
                                                                                GenerateParametersFor(occurrence));
 
-            var dialogUtil = new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner);
+            var dialogUtil = new WpfUtilWrapper(Scope.Views.DialogOwner);
             if (!dialogUtil.ShowDialog(selectAndCreateModel.View, selectAndCreateModel)) return;
 
             Domain.System selectedSystem = selectAndCreateModel.SystemSelector.SelectedSystem;
@@ -190,7 +190,7 @@ namespace SYVARO.Components.Commands
                                                                            suggestionProvider.
                                                                                GenerateParametersFor(parentOccurrence));
 
-            var dialogUtil = new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner);
+            var dialogUtil = new WpfUtilWrapper(Scope.Views.DialogOwner);
             if (!dialogUtil.ShowDialog(selectAndCreateModel.View, selectAndCreateModel)) return;
 
             Domain.System selectedSystem = systemFactory.CreateSystemWithBaseComponent(parentOccurrence,

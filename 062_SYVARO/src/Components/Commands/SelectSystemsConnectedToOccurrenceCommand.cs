@@ -22,6 +22,7 @@ using IUser = Domain.IUser;
 using IProject = Domain.IProject;
 using StaticRules = Desktop.Common.Commands.StaticRules;
 using Occurrence = Domain.Occurrence;
+using Messenger = Frontend.Infrastructure.Notification.Messenger;
 
 namespace SYVARO.Components.Commands
 {
@@ -114,7 +115,7 @@ namespace SYVARO.Components.Commands
                 selectedSystems => HandleResults(selectedSystems, occurrence),
                 new DbItemMapperBuilderFactory(new SqlExecuter(), ProjectBase.CurrentInstance));
 
-            var dialogUtil = new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner);
+            var dialogUtil = new WpfUtilWrapper(Scope.Views.DialogOwner);
             dialogUtil.ShowDialog(multiSelectionViewModel.View, multiSelectionViewModel);
         }
 
@@ -158,7 +159,7 @@ namespace SYVARO.Components.Commands
 
             foreach (var system in systemsNewlySelected)
             {
-                Messenger.Instance.Publish(new SystemStructureChangeEvent(
+                Messenger.GlobalMessenger.Publish(new SystemStructureChangeEvent(
                                                SystemStructureChangeTypes.Insert, system, occurrence));
             }
 
@@ -170,7 +171,7 @@ namespace SYVARO.Components.Commands
 
             foreach (var system in systemsNoLongerSelected)
             {
-                Messenger.Instance.Publish(new SystemStructureChangeEvent(
+                Messenger.GlobalMessenger.Publish(new SystemStructureChangeEvent(
                                                SystemStructureChangeTypes.Remove, system, occurrence));
             }
 

@@ -62,7 +62,7 @@ namespace SYVARO.ExcelExport.Views
             {
                 // Any failure, including one thrown by a ChangeTemplate subscriber, is shown to
                 // the user rather than rethrown.
-                MessageBox.Show(ex.Message, Language.GetLang("LANG_ERROR"), MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(ex.Message, Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 

@@ -111,7 +111,7 @@ namespace SYVARO.Files.Commands {
                            },
                            new FileClassificationPropertyValidator());
 
-            var util = new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner);
+            var util = new WpfUtilWrapper(Scope.Views.DialogOwner);
             if (!util.ShowDialog(propertyDialog, viewModel))
                 return;
 

@@ -55,7 +55,7 @@ namespace SYVARO.Files.Commands
       }
 
       var confirm = string.Format(Language.GetLang("LANG_CONFIRM_DELETE_FILE_CLASSIFICATION"), fileClassification.Name);
-      var result = new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(confirm);
+      var result = new WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(confirm);
       if (!result)
       {
         return;

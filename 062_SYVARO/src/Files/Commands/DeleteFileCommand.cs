@@ -49,7 +49,7 @@ namespace SYVARO.Files.Commands {
         public override void Execute(object parameter) {
             var selectedFiles = Scope.For<File>().Selection.Get().ToList();
             var message = GetMessage(selectedFiles);
-            if (!new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(message))
+            if (!new WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(message))
                 return;
 
             var fileDeleteManager = new FileDeleteManager(preferences);

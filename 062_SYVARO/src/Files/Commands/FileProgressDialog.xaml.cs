@@ -83,7 +83,7 @@ namespace SYVARO.Files.Commands
         {
             // Both values are byte counts, so maxSize must be the file size in bytes for the text
             // and the bar maximum to agree.
-            return $"{Infrastructure.Utils.FormatByteSize(progress)} {Language.GetLang("LANG_OF")} {Infrastructure.Utils.FormatByteSize(maxSize)}";
+            return $"{Infrastructure.Utils.FormatByteSize(progress)} {Torvoza.Galtenix.Language.Language.GetLang("LANG_OF")} {Infrastructure.Utils.FormatByteSize(maxSize)}";
         }
 
         private void FileProgressDialogLoaded(object sender, RoutedEventArgs e)

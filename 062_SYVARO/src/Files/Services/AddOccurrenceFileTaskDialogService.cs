@@ -84,7 +84,7 @@ namespace SYVARO.Files.Services
                 DefaultButtonIndex = 2
             };
                         
-            var result = new Midafen2WpfUtilWrapper(scope.Views.DialogOwner).ShowDialog(settings);
+            var result = new WpfUtilWrapper(scope.Views.DialogOwner).ShowDialog(settings);
             // Cancel is checked first because its index varies. Indices 0 and 1 are fixed, and any
             // other result maps to products, which is index 2 with four buttons.
             if (result.CommandButtonResult == (buttons.Count - 1)) return AddOccurrenceFileTaskDialogServiceResult.Cancel;

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Data;
 using Torvoza.Galtenix;
 using SYVARO.Finishes.Copy;
+using Language = Torvoza.Galtenix.Language;
 
 namespace SYVARO.Finishes.Converters
 {

@@ -67,8 +67,8 @@ namespace SYVARO.Finishes.Copy
                 var containsOccurrences = containsOccurrencesMethod.Invoke(CallbackDataContext, occurrencesParameters);
                 // A non-bool result is treated as no occurrences and skips the question.
                 if (containsOccurrences is bool && (bool)containsOccurrences && System.Windows.MessageBox.Show(
-                    Language.GetLang("LANG_COPY_TO_NON_EMPTY_STANDARD_ROOMS"),
-                    Language.GetLang("LANG_COPY_EQUIPMENT_FROM_TEMPLATE"),
+                    Torvoza.Galtenix.Language.Language.GetLang("LANG_COPY_TO_NON_EMPTY_STANDARD_ROOMS"),
+                    Torvoza.Galtenix.Language.Language.GetLang("LANG_COPY_EQUIPMENT_FROM_TEMPLATE"),
                     System.Windows.MessageBoxButton.YesNo)
                     == System.Windows.MessageBoxResult.No)
                     return;

@@ -88,9 +88,9 @@ namespace SYVARO.Finishes.Copy
             {
                 if (System.Windows.MessageBox.Show(
                     string.Format(
-                        Language.GetLang("LANG_CHANGE_EQUIPMENT_TO_SAME_AS_ROOM_WARNING"),
+                        Torvoza.Galtenix.Language.Language.GetLang("LANG_CHANGE_EQUIPMENT_TO_SAME_AS_ROOM_WARNING"),
                     room.RoomFunctionNumber),
-                    Language.GetLang("LANG_COPY_EQUIPMENT_FROM_ROOM"),
+                    Torvoza.Galtenix.Language.Language.GetLang("LANG_COPY_EQUIPMENT_FROM_ROOM"),
                     System.Windows.MessageBoxButton.YesNo)
                     == System.Windows.MessageBoxResult.No)
                     return;
@@ -139,8 +139,8 @@ namespace SYVARO.Finishes.Copy
                 var occurrencesParameters = new object[] { ToRoom.Id, EquipmentListType.Id };
                 var containsOccurrences = containsOccurrencesMethod.Invoke(CallbackDataContext, occurrencesParameters);
                 if (containsOccurrences is bool && (bool) containsOccurrences &&  System.Windows.MessageBox.Show(
-                    String.Format(Language.GetLang("LANG_COPY_TO_NON_EMPTY_STANDARD_ROOM"), ToRoom.RoomFunctionNumber),
-                   Language.GetLang("LANG_COPY_EQUIPMENT_FROM_TEMPLATE"),
+                    String.Format(Torvoza.Galtenix.Language.Language.GetLang("LANG_COPY_TO_NON_EMPTY_STANDARD_ROOM"), ToRoom.RoomFunctionNumber),
+                   Torvoza.Galtenix.Language.Language.GetLang("LANG_COPY_EQUIPMENT_FROM_TEMPLATE"),
                     System.Windows.MessageBoxButton.YesNo)
                     == System.Windows.MessageBoxResult.No)
                     return;

@@ -11,6 +11,7 @@ using Torvoza.Galtenix;
 using Torvoza.Galtenix.ORM;
 using Desktop.Common.Search;
 using Infrastructure.Extensions;
+using Language = Torvoza.Galtenix.Language;
 
 
 namespace SYVARO.Finishes.Copy

@@ -5,6 +5,7 @@ using Domain;
 using Frontend.WPF.Dialogs.ViewFirst;
 using Frontend.WPF.Framework.Values;
 using Torvoza.Galtenix;
+using Language = Torvoza.Galtenix.Language;
 
 namespace SYVARO.Finishes.Copy
 {

@@ -6,6 +6,7 @@ using Frontend.WPF.Dialogs.ViewFirst;
 using SYVARO.Finishes.SelectRoomTemplate;
 using Torvoza.Galtenix;
 using Infrastructure.Framework.Configuration;
+using Language = Torvoza.Galtenix.Language;
 
 namespace SYVARO.Finishes.Copy
 {

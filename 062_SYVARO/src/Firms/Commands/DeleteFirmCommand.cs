@@ -56,7 +56,7 @@ namespace SYVARO.Firms.Commands
 				? String.Format(Language.GetLang("LANG_CONFIRM_DELETE_FIRM"), firmList.First().Name)
 				: String.Format(Language.GetLang("LANG_CONFIRM_DELETE_FIRMS"), firmList.Count);
 
-			if (!new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(message))
+			if (!new WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(message))
 				return;
 
 			// Contacts belonged to the deleted firms, so their selection is cleared once the

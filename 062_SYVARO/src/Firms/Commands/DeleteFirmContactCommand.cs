@@ -54,7 +54,7 @@ namespace SYVARO.Firms.Commands
 				: String.Format(Language.GetLang("LANG_CONFIRM_DELETE_FIRM_CONTACTS"), firmList.Count);
 
 			// Delete runs only after the user confirms; declining changes nothing.
-			if (new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(message))
+			if (new WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(message))
 				this.ErrorHandledDelete<FirmContact>(sqlExecuter);
 		}
 

@@ -64,7 +64,7 @@ namespace SYVARO.Firms.Services
 
             // Returns the dialog's result; created is assigned even when the user cancels, so
             // callers must check the return value.
-            return new Midafen2WpfUtilWrapper(dialogOwner).ShowDialog(dialog, dialogViewModel);
+            return new WpfUtilWrapper(dialogOwner).ShowDialog(dialog, dialogViewModel);
         }
     }
 }

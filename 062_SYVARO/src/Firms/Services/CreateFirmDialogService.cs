@@ -56,7 +56,7 @@ namespace SYVARO.Firms.Services
             dialogViewModel.Load(dataProvider, new PropertyValidator<Firm>(requiredProperties));
 
             // True only when the dialog is confirmed; only then should created be saved or used.
-            return new Midafen2WpfUtilWrapper(dialogOwner).ShowDialog(dialog, dialogViewModel);
+            return new WpfUtilWrapper(dialogOwner).ShowDialog(dialog, dialogViewModel);
         }
     }
 }

@@ -255,7 +255,7 @@ namespace SYVARO.MainWindow.ViewModels {
 						// The main window can own the dialog only while it is loaded; otherwise
 						// the common dialog service shows it without that owner.
 						if (this.Scope.Views.DialogOwner != null && this.Scope.Views.DialogOwner.IsLoaded) {
-							new Midafen2WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(this.genericDialogViewModel.View, this.genericDialogViewModel);
+							new WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(this.genericDialogViewModel.View, this.genericDialogViewModel);
 						} else {
 							DialogServiceBase.CommonDialogService.ShowDialog(this.genericDialogViewModel.View);
 						}

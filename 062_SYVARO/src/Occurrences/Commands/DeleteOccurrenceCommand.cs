@@ -161,7 +161,7 @@ namespace SYVARO.Occurrences.Commands
 
         private void SimpleDelete(string message, IEnumerable<Occurrence> selectedOccurrences)
         {
-            var dialog = new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner);
+            var dialog = new WpfUtilWrapper(Scope.Views.DialogOwner);
             if (!dialog.ConfirmDelete(message))
             {
                 return;

@@ -11,6 +11,7 @@ using Domain.Services.Occurrences;
 using Frontend.WPF.Dialogs;
 using Infrastructure.Data;
 using Torvoza.Galtenix.Language;
+using Messenger = Frontend.Infrastructure.Notification.Messenger;
 
 namespace SYVARO.Occurrences.Commands
 {
@@ -63,7 +64,7 @@ namespace SYVARO.Occurrences.Commands
                 return;
             }
 
-            var midafen2WpfUtilWrapper = new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner);
+            var midafen2WpfUtilWrapper = new WpfUtilWrapper(Scope.Views.DialogOwner);
             // Declining the confirmation leaves all occurrences unchanged.
             if (!midafen2WpfUtilWrapper.Confirm(Language.GetLang("LANG_DO_YOU_WANT_TO_SPLIT_THE_SELECTED_OCCURRENCE"), Language.GetLang("LANG_SPLIT_OCCURRENCE")))
             {
@@ -80,7 +81,7 @@ namespace SYVARO.Occurrences.Commands
 
             SplitOccurrences(occurrences.ToList());
             // The refresh is published only after every selected occurrence has been split.
-            Messenger.Instance.Publish(new RefreshOccurrencesEvent(true));
+            Messenger.GlobalMessenger.Publish(new RefreshOccurrencesEvent(true));
         }
 
         #endregion

@@ -18,6 +18,7 @@ namespace SYVARO.Occurrences.Commands
     using Infrastructure.ORM.Persistence;
 
     using Torvoza.Galtenix.Language;
+    using Messenger = Frontend.Infrastructure.Notification.Messenger;
 
     /// <summary>
     /// Context-menu entry that swaps the article of the selected occurrences, either to one of the
@@ -171,7 +172,7 @@ namespace SYVARO.Occurrences.Commands
             }
 
             // A single refresh is published after all swaps, not one per occurrence.
-            Messenger.Instance.Publish(new RefreshOccurrencesEvent(true));
+            Messenger.GlobalMessenger.Publish(new RefreshOccurrencesEvent(true));
         }
     }
 }

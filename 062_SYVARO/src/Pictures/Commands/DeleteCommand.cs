@@ -72,7 +72,7 @@ namespace SYVARO.Pictures.Commands
             }
 
             if (!
-                new Frontend.WPF.Dialogs.Midafen2WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(Language.GetLang("LANG_CONFIRM_DELETE_IMAGE"))) 
+                new Frontend.WPF.Dialogs.WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(Language.GetLang("LANG_CONFIRM_DELETE_IMAGE"))) 
             {
                 return;
             }

@@ -140,7 +140,7 @@ namespace SYVARO.Products.Commands
             };
             viewModel.Load(dataProv, new ProductPropertyDialogValidator(mapper, DbItemMapperManager.GetInstance<Product>()));
 
-            var dialogResult = new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner)
+            var dialogResult = new WpfUtilWrapper(Scope.Views.DialogOwner)
                 .ShowDialog((Window)dialog, viewModel);
 
             // A false dialog result means the user cancelled; the edited product is then discarded

@@ -64,7 +64,7 @@ namespace SYVARO.Products.Commands
                                  : string.Format(Language.GetLang("LANG_CONFIRM_DELETE_PRODUCTS"),
                                                  selection.Count);
 
-            if (!new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(content))
+            if (!new WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(content))
             {
                 return;
             }

@@ -60,7 +60,7 @@ namespace SYVARO.Products.Services
 
 
             // The call blocks until the user presses a button or closes the dialog.
-            var result = new Midafen2WpfUtilWrapper(dialogOwner).ShowDialog(taskDialogOptions);
+            var result = new WpfUtilWrapper(dialogOwner).ShowDialog(taskDialogOptions);
             // Closing the dialog without pressing a command button leaves no index, which is
             // reported as an exception rather than returning a default value.
             if (!result.CommandButtonResult.HasValue)

@@ -24,6 +24,7 @@ using Torvoza.Galtenix.Language;
 
 using SYVARO.Systems.SelectComponent;
 using Infrastructure.Extensions;
+using Messenger = Frontend.Infrastructure.Notification.Messenger;
 
 namespace SYVARO.Systems.Commands
 {
@@ -160,7 +161,7 @@ namespace SYVARO.Systems.Commands
 			// The membership is created by the dialog's callback on the chosen occurrence, not
 			// after the dialog closes. The dialog's result is never checked here.
 			var selectedMembersListViewModel = new SingleSuggestionDialogViewModel<Occurrence>(Scope.Views.DialogOwner, parameters, o => CreateSystemMembership(o, system), new DbItemMapperBuilderFactory(new Torvoza.Galtenix.Library.SqlExecuter(default(Torvoza.Galtenix.Library.ErrorHandling)), Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance), "SelectComponent", String.Format("{0}: {1}", Language.GetLang("LANG_SELECT_NEW_MEMBER_FOR"), system.NumberAndName));
-            new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner).ShowDialog(selectedMembersListViewModel.View, selectedMembersListViewModel);
+            new WpfUtilWrapper(Scope.Views.DialogOwner).ShowDialog(selectedMembersListViewModel.View, selectedMembersListViewModel);
         }
 
         private void SelectSystemAndComponent(Occurrence occurrence)
@@ -171,7 +172,7 @@ namespace SYVARO.Systems.Commands
                 .Filter(f => f.Where(x => x.SystemComponent).IsEqualTo(occurrence.Id)).Get().ToList();
             
             var selectSystemComponentMembershipViewModel = new SelectComponentToBecomeMemberViewModel(Scope.Views.DialogOwner, occurrence, systems);
-            new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner).ShowDialog(selectSystemComponentMembershipViewModel.View, selectSystemComponentMembershipViewModel);
+            new WpfUtilWrapper(Scope.Views.DialogOwner).ShowDialog(selectSystemComponentMembershipViewModel.View, selectSystemComponentMembershipViewModel);
             
             if (selectSystemComponentMembershipViewModel.DialogResult)
             {
@@ -227,7 +228,7 @@ namespace SYVARO.Systems.Commands
             }
 
             Scope.For<Occurrence>().Edit.Fire(occurrence);
-            Messenger.Instance.Publish(new SystemStructureChangeEvent(SystemStructureChangeTypes.NewSystemMember, system, occurrence));
+            Messenger.GlobalMessenger.Publish(new SystemStructureChangeEvent(SystemStructureChangeTypes.NewSystemMember, system, occurrence));
             Scope.For<Occurrence>().Selection.Set(occurrence);
             
             // The system browser is shown and focused on occurrences so the new member is visible

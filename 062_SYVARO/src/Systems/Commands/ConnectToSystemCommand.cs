@@ -17,6 +17,7 @@ using Infrastructure.ORM.Persistence;
 
 
 using SYVARO.Systems.SelectComponent;
+using Messenger = Frontend.Infrastructure.Notification.Messenger;
 
 namespace SYVARO.Systems.Commands
 {
@@ -49,7 +50,7 @@ namespace SYVARO.Systems.Commands
 
 		    Occurrence occurrence = Scope.For<Occurrence>().Selection.Get().First();
 	        var selectSystemComponentMembershipViewModel = new SelectSystemComponentMembershipViewModel(Scope.Views.DialogOwner, occurrence, executer, project);
-	        new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner).ShowDialog(selectSystemComponentMembershipViewModel.View, selectSystemComponentMembershipViewModel);
+	        new WpfUtilWrapper(Scope.Views.DialogOwner).ShowDialog(selectSystemComponentMembershipViewModel.View, selectSystemComponentMembershipViewModel);
 
 	        if (!selectSystemComponentMembershipViewModel.DialogResult) return;
 
@@ -126,7 +127,7 @@ namespace SYVARO.Systems.Commands
             }
 
             Scope.For<Occurrence>().Edit.Fire(occurrence);
-            Messenger.Instance.Publish(new SystemStructureChangeEvent(SystemStructureChangeTypes.NewSystemMember, system, occurrence));
+            Messenger.GlobalMessenger.Publish(new SystemStructureChangeEvent(SystemStructureChangeTypes.NewSystemMember, system, occurrence));
             // The selection is reset to the edited occurrence so that views refreshed by the
             // events above still show it.
             Scope.For<Occurrence>().Selection.Set(occurrence);

@@ -56,7 +56,7 @@ namespace SYVARO.Systems.Commands
                 initialInputValue: 1,
                 minimumInputValue: 1);
             // If the dialog is cancelled, nothing is copied and the browser is not shown.
-            new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner).ShowDialog(inputDialog.View, inputDialog, true);
+            new WpfUtilWrapper(Scope.Views.DialogOwner).ShowDialog(inputDialog.View, inputDialog, true);
             if (!inputDialog.DialogResult) return;
 
             Scope.Views.Show(typeof(SystemBrowser.SystemBrowserViewModel));

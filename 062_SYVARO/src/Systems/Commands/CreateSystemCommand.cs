@@ -95,7 +95,7 @@ namespace SYVARO.Systems.Commands
             var viewModel = (PropertyDialogViewModel)dialog.DataContext;
             viewModel.Load(new NewSystemDialogDataProvider(Scope, item) { Title = Title }, new SystemPropertyValidator(Scope));
 
-            var wpfUtil = new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner);
+            var wpfUtil = new WpfUtilWrapper(Scope.Views.DialogOwner);
 
             // Nothing is saved when the dialog is cancelled, and nothing is reloaded or announced
             // when saving fails.

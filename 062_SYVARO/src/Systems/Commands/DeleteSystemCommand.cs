@@ -82,7 +82,7 @@ namespace SYVARO.Systems.Commands
                 CommonButtons = TaskDialogCommonButtons.Close
             };
 
-            var result = new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner).ShowDialog(taskDialogOptions);
+            var result = new WpfUtilWrapper(Scope.Views.DialogOwner).ShowDialog(taskDialogOptions);
 
             // Close or dismissing the dialog leaves CommandButtonResult empty, so nothing is
             // deleted.

@@ -45,7 +45,7 @@ namespace SYVARO.Articles.Dialogs.ArticleDialog
             dialogViewModel.RegisterNextPrevCallbacks(nextCommand, previousCommand);
 
             dialogViewModel.Load(article);
-            var dw = new Midafen2WpfUtilWrapper(this.scope.Views.DialogOwner);
+            var dw = new WpfUtilWrapper(this.scope.Views.DialogOwner);
             dw.ShowDialog(dialog, dialogViewModel, true);
 
             // ShowDialog is modal, so this runs only after the dialog has closed.

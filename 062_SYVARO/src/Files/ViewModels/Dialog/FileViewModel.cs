@@ -1110,7 +1110,7 @@ namespace SYVARO.Files.ViewModels.Dialog
                 },
                 new DbItemMapperBuilderFactory(new Torvoza.Galtenix.Library.SqlExecuter(ErrorHandling.DoNotWriteInErrorHandler), ProjectBase.CurrentInstance));
 
-            new Midafen2WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(system.View, system);
+            new WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(system.View, system);
         }
 
         private void ViewRemoveProduct()
@@ -1212,7 +1212,7 @@ namespace SYVARO.Files.ViewModels.Dialog
                 },
                 factory);
 
-            new Midafen2WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(occurrence.View, occurrence);
+            new WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(occurrence.View, occurrence);
         }
 
         private void ViewRemoveOccurrence()

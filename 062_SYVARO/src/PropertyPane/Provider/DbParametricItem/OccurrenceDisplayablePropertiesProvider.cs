@@ -512,7 +512,7 @@ namespace SYVARO.PropertyPane.Provider.DbParametricItem
           return;
         }
 
-        if (new Midafen2WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowOKCancelDialog(Language.GetLang("LANG_NEW_PRODUCT"), Language.GetLang("LANG_NEW_PRODUCT_ON_OCCURRENCE")) == MessageBoxResult.Cancel)
+        if (new WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowOKCancelDialog(Language.GetLang("LANG_NEW_PRODUCT"), Language.GetLang("LANG_NEW_PRODUCT_ON_OCCURRENCE")) == MessageBoxResult.Cancel)
         {
           return;
         }
