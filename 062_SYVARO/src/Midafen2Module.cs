@@ -19,6 +19,7 @@ using SYVARO.Specification.ViewModels;
 using SYVARO.Systems.SystemBrowser;
 using SYVARO.Systems.SystemGraph;
 using SYVARO.Systems.ViewModels;
+using IfcViewerViewModel = Desktop.Ifc.IfcViewerViewModel;
 
 namespace SYVARO
 {

@@ -11,6 +11,7 @@ using SYVARO.Navigation;
 using SYVARO.Occurrences.ViewModels;
 using SYVARO.Products.ViewModels;
 using SYVARO.Systems.SystemBrowser;
+using IfcViewerViewModel = Desktop.Ifc.IfcViewerViewModel;
 
 namespace SYVARO.MainWindow {
     /// <summary>

@@ -5,6 +5,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using System.Collections.Generic;
 using SYVARO.ExternalSystems.ViewModels;
+using IfcViewerViewModel = Desktop.Ifc.IfcViewerViewModel;
 
 namespace SYVARO.ExternalSystems.Commands
 {

@@ -5,6 +5,7 @@ using Integration.Concepts;
 using Torvoza.Galtenix.Language;
 using System.Collections.Generic;
 using SYVARO.ExternalSystems.ViewModels;
+using IfcViewerViewModel = Desktop.Ifc.IfcViewerViewModel;
 
 namespace SYVARO.ExternalSystems.Commands
 {

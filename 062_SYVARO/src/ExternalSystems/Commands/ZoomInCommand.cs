@@ -4,6 +4,7 @@ using Desktop.Common.Notification;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using SYVARO.ExternalSystems.ViewModels;
+using IfcViewerViewModel = Desktop.Ifc.IfcViewerViewModel;
 
 namespace SYVARO.ExternalSystems.Commands
 {

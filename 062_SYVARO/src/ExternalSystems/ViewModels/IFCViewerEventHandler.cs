@@ -24,6 +24,7 @@ using Torvoza.Edm;
 using Torvoza.Edm.IfcClasses;
 using SYVARO.ExternalSystems.OccurrenceComparison;
 using RoomMatchResult = Integration.Concepts.ExternalDataSources.MatchResult.ResultTypes.IOccurrenceMatchResult;
+using IfcViewerNavigationHandler = Desktop.Ifc.IfcViewerNavigationHandler;
 
 namespace SYVARO.ExternalSystems.ViewModels
 {

@@ -48,6 +48,7 @@ using SYVARO.Toolbar.ViewModels.Controls;
 using SYVARO.VisibilityRules;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
+using IfcViewerViewModel = Desktop.Ifc.IfcViewerViewModel;
 
 namespace SYVARO.Toolbar.ViewModels.Configuration
 {

@@ -12,6 +12,7 @@ using SYVARO.ExternalSystems.Commands;
 using SYVARO.ExternalSystems.OccurrenceComparison;
 using SYVARO.ExternalSystems.ViewModels;
 using SYVARO.VisibilityRules;
+using IfcViewerViewModel = Desktop.Ifc.IfcViewerViewModel;
 
 namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 {
