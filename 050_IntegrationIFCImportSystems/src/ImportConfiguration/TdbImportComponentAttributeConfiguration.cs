@@ -256,7 +256,11 @@ namespace Integration.IFCImport.Systems.ImportConfiguration
 		{
 			Unknown,
 			Instance,
-			Type
+			Type,
+			// The names the attribute configuration editor reads (instance filter: occurrence attributes,
+			// type filter: item attributes).
+			FILTER_INSTANCE = Instance,
+			FILTER_TYPE = Type
 		}
 
 		public override bool IsEditable

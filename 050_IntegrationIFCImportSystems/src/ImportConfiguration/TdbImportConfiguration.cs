@@ -137,7 +137,7 @@ namespace Integration.IFCImport.Systems.ImportConfiguration
         /// Lookup order is type class name first, then instance class name; forInstance must not be
         /// null when forType is null or no type match exists.
         /// </summary>
-        public TdbImportComponentConfiguration GetComponentConfiguration(IfcTypeObject forType, Ifc.Base.IfcClasses.IfcObject forInstance)
+        public TdbImportComponentConfiguration GetComponentConfiguration(IfcTypeObject forType, global::Ifc.Base.IfcClasses.IfcObject forInstance)
         {
             TdbImportComponentConfiguration componentConfig = null;
             if (forType != null)

@@ -61,7 +61,7 @@ namespace Integration.IFCImport.Systems.Model
 		/// </summary>
 		private void EnsureArticleFunctionExists(IImportArticlePersisterLogger logger)
 		{
-			if (articleLevel != null)
+			if (this.articleLevel != null)
 			{
 				return;
 			}

@@ -1,10 +1,11 @@
+using Ifc.Base.IfcClasses;
+
 namespace Integration.IFCImport.Systems.Model
 {
     using System;
     using System.Collections.Generic;
     using System.Linq;
 
-    using Ifc.Base.IfcClasses;
 
     using Domain;
     using Domain.Services;

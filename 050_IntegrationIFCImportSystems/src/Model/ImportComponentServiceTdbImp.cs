@@ -1,9 +1,10 @@
+using Ifc.Base.IfcClasses;
+
 namespace Integration.IFCImport.Systems.Model
 {
     using System.Collections.Generic;
     using System.Linq;
 
-    using Ifc.Base.IfcClasses;
 
     using Torvoza.Galtenix.Classes;
 

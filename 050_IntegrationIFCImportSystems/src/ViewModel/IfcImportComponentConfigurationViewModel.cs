@@ -163,7 +163,7 @@ namespace Integration.IFCImport.Systems.ViewModel
 		private void OnIfcClassesListChanged(System.Collections.Generic.IList<IfcImportClassViewModel> sender)
 		{
 			// Example: classes "A" and "B" become "A;B", shown and stored alike, then saved.
-			IfcClassesJoined = IfcImportConfiguration.IfcClasses = sender.Join(';');
+			IfcClassesJoined = IfcImportConfiguration.IfcClasses = string.Join(";", sender);
 			Save();
 		}
 	}

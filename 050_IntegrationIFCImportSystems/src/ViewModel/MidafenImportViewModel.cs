@@ -77,7 +77,7 @@ namespace Integration.IFCImport.Systems.ViewModel
         }
 
         /// <summary>Raised when the import has finished and the window should close.</summary>
-        public event Action RequestCloseAction;
+        public event System.Action RequestCloseAction;
 
         public ClassificationType SystemClassificationType { get; }
 
