@@ -4,7 +4,6 @@ using Domain;
 using Frontend.Infrastructure.Notification;
 using Integration.Concepts.ConnectionStatus;
 using Integration.Concepts.ExternalDataSources.Articles;
-using Integration.Concepts.Model;
 using Integration.Desktop;
 using Infrastructure.Data;
 using Frontend.WPF.Services;
@@ -50,9 +49,12 @@ namespace Desktop.Ifc.Commands
         }
 
         /// <summary>
-        /// Writes the selected articles' data to the model objects they are linked to (the
-        /// configuration's attributes), then announces the changed model objects; articles
-        /// without a link in the model are left alone.
+        /// Brings the selected items in step with the model objects they are linked to, in the
+        /// directions the configuration gives each attribute: the items take the model's values and
+        /// are saved (the command asks for write rights on the item), and the model takes the
+        /// items' values where its objects can be written (049 groups the model objects of one item
+        /// read-only). Items without a link in the model are left alone; the changed items are
+        /// announced, as the room sync does.
         /// </summary>
         protected override void ExecuteCore(object parameter)
         {
@@ -68,14 +70,14 @@ namespace Desktop.Ifc.Commands
             {
                 // A link holds either one model object or, one to many, several.
                 foreach (var link in linked)
-                    syncManager.SyncItemData(link.GaltenixItem, link.ExternalElement, link.ExternalElements, false, false, false);
+                    syncManager.SyncItemData(link.GaltenixItem, link.ExternalElement, link.ExternalElements, true, false, false);
             }
             catch (GaltenixException e)
             {
                 messageBoxService.Error(e.Message);
             }
 
-            Scope.For<IExternalItem>().Edit.FireAfter(linked.SelectMany(l => l.AllExternalItems).Cast<IExternalItem>());
+            Scope.For<Article>().Edit.FireAfter(linked.Select(l => l.GaltenixItem));
         }
 
         protected override IEnumerable<Common.Commands.IStaticPermissionCheck> GetMinimumPermissions() => EmptyPermissionChecks;

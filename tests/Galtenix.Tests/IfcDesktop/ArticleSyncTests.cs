@@ -5,6 +5,12 @@ using Desktop.Ifc.Commands;
 using Domain;
 using Frontend.Infrastructure.Notification;
 using Galtenix.Tests.IfcIntegration;
+using Galtenix.Tests.Ifc;
+using Galtenix.Tests.Domain;
+using Infrastructure.Data;
+using Infrastructure.ORM.Persistence;
+using Integration.Ifc;
+using Integration.Ifc.Articles;
 using Infrastructure.Notification;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
@@ -18,99 +24,90 @@ using Xunit;
 
 namespace Galtenix.Tests.IfcDesktop
 {
-    // D30: "synchronize with the model" on the article perspective writes the selected articles' data
-    // (the configuration's attributes towards the model) to the model objects they are linked to.
-    public class ArticleSyncTests
+    // D30: "synchronize with the model" on the article perspective brings the selected items in step with
+    // the model objects they are linked to: a small IFC model (the Ifc tests' table store) read by 049's
+    // item handler as the registry hands it out, the items saved in PostgreSQL.
+    public class ArticleSyncTests : IDisposable
     {
-        private static AttributeConfigurationElement Element(AttributeConfigurationElementDirection direction, string parameter, IAttributeDefinition attribute, string id)
+        private readonly DomainServiceKernel domain = new DomainServiceKernel();
+        private readonly DbItemMapper<Article> mapper = (DbItemMapper<Article>)DbItemMapperManager.GetInstance<Article>();
+
+        public void Dispose() => domain.Dispose();
+
+        private AttributeConfigurationElement Element(AttributeConfigurationElementDirection direction, string key, System.Linq.Expressions.Expression<Func<Article, object>> property)
         {
-            var element = new AttributeConfigurationElement { Direction = direction, ExternalAttributeDefinition = new ExternalAttributeDefinitionCommon(parameter, parameter, "Data") };
-            element.SetGaltenixAttributeDefinition(attribute, parameter, null, id);
+            var element = new AttributeConfigurationElement { Direction = direction, ExternalAttributeDefinition = new ExternalAttributeDefinitionCommon(key, key, "Attributes") };
+            var definition = mapper.GetProperty(property);
+            element.SetGaltenixAttributeDefinition(definition, key, null, definition.StringId);
             return element;
         }
 
-        [Fact]
-        public void Article_sync_writes_the_selected_articles_to_their_linked_model_objects_only()
+        private Article Stored(string bimId, string name)
         {
-            var mapper = new ArticleMapper();
-            var number = (DbAttributeDefinition)mapper.GetProperty(x => x.Number);
-            var name = (DbAttributeDefinition)mapper.GetProperty(x => x.Name);
+            var article = new Article { BimId = bimId, Name = name };
+            Assert.True(domain.Get<IDbItemPersister<Article>>().Save(article));
+            return article;
+        }
+
+        [Fact]
+        public void Article_sync_gives_the_selected_linked_items_the_models_values()
+        {
             var configuration = new RuntimeAttributeConfiguration("Items", new[]
             {
-                Element(AttributeConfigurationElementDirection.Key, "Article no", number, "number"),
-                Element(AttributeConfigurationElementDirection.ToExternalApplication, "Description", name, "name"),
+                Element(AttributeConfigurationElementDirection.Key, IfcConfigKey.ToKey("Tag"), x => x.BimId),
+                Element(AttributeConfigurationElementDirection.ToGaltenix, IfcConfigKey.ToKey("Description"), x => x.Name),
             });
-            // Items as the article list loads them (the two attributes read from the database).
-            Article Loaded(int id, string no, string text)
-            {
-                var article = new Article { Id = id, UserPermission = PermissionLevel.Write };
-                article.LoadValue(number, no);
-                article.LoadValue(name, text);
-                article.IsNew = false;
-                return article;
-            }
-            var chairType = new ModelArticle("t1", "A-1");
-            var tableType = new ModelArticle("t2", "A-2");
+            // Two chairs and a table in the model, keyed by their tag.
+            var model = new TableStore();
+            Furniture(model, 1, "A-1", "Visitor chair"); Furniture(model, 2, "A-1", "Visitor chair"); Furniture(model, 3, "A-2", "Desk");
             var user = new RoomSyncServiceTests.RoomUser(PermissionLevel.Write);
-            var registry = new Registry(new ArticleHandler(configuration, user, chairType, tableType));
+            var handler = new IfcArticleHandler(new Failures(), new ElementBased(configuration), user, domain.Get<ISqlExecuter>(), new IfcCreateArticleGroups(), null, () => model);
             var scope = new Mediator("Articles");
-            var command = new SynchronizeArticleWithIfcCommand(scope, registry, user, null, null);
+            var command = new SynchronizeArticleWithIfcCommand(scope, new Registry(handler), user, domain.Get<ISqlExecuter>(), null);
 
-            var chair = Loaded(5, "A-1", "Chair");
-            var lamp = Loaded(7, "A-9", "Lamp");
+            var chair = Stored("A-1", "Chair");
+            var table = Stored("A-2", "Table");
+            var lamp = Stored("A-9", "Lamp");
             Assert.False(command.CanExecute(null));
             scope.For<Article>().Selection.Set(new List<Article> { chair, lamp });
             Assert.True(command.CanExecute(null));
 
             command.Execute(null);
 
-            // The chair's type gets its name; the table was not selected, the lamp has no model object.
-            Assert.Equal("Chair", chairType.Value("Description"));
-            Assert.Null(tableType.Value("Description"));
-            Assert.Equal("A-1", chairType.Value("Article no"));
+            // The chair takes its objects' description; the table (not selected) and the lamp (not modelled) keep theirs.
+            Assert.Equal("Visitor chair", Name(chair));
+            Assert.Equal("Table", Name(table));
+            Assert.Equal("Lamp", Name(lamp));
         }
 
-        // Test input: an item type in the model (its parameters by name).
-        private class ModelArticle : IExternalArticle
+        private object Name(Article article) => domain.Scalar($"SELECT name FROM article WHERE article_id = {article.Id}");
+
+        private static void Furniture(TableStore model, long id, string tag, string description)
         {
-            private readonly Dictionary<string, object> parameters;
-            public ModelArticle(string id, string number) { Id = id; parameters = new Dictionary<string, object> { ["Article no"] = number, ["Description"] = null }; }
-            public string Id { get; }
-            public string Label => Id;
-            public bool IsKeyParamDefined => true;
-            public bool IsEditable => true;
-            public ElementValue GetElementValue(IExternalAttributeDefinition fromDefinition) => new ElementValue(parameters.TryGetValue(fromDefinition.StringId, out var v) ? v : null);
-            public ElementValue GetElementValue(IExternalAttributeDefinition fromDefinition, IGetElementValueRequestType getValueAsRequestType) => GetElementValue(fromDefinition);
-            public bool ElementHasParam(IExternalAttributeDefinition definition) => parameters.ContainsKey(definition.StringId);
-            public bool SetElementValue(ElementValue value, IExternalAttributeDefinition toDefinition, bool skipMissingParam = true, bool skipReadOnlyParam = true)
-            {
-                parameters[toDefinition.StringId] = value.Value;
-                return true;
-            }
-            public bool CommitChanges(bool skipMissingAttributes = true, bool skipReadOnlyAttributes = true) => true;
-            public object Value(string parameter) => parameters[parameter];
+            // Every attribute column of the class, as the store's rows hold them.
+            var values = new Dictionary<string, object> { ["GlobalId"] = "furniture" + id, ["Name"] = "Furniture", ["Tag"] = tag, ["Description"] = description };
+            model.Add(id, "IfcFurnishingElement", typeof(global::Ifc.Base.IfcClasses.IfcFurnishingElement).GetProperties().Where(p => p.DeclaringType != typeof(global::Ifc.Base.Instance))
+                .Select(p => (p.Name, values.TryGetValue(p.Name, out var value) ? value : null)).ToArray());
         }
 
-        // Test input: the model's item handler; it pairs items and types with the program's matcher.
-        private class ArticleHandler : IExternalObjectHandler<Article, IExternalArticle>
+        private sealed class Failures : IExternalDataSourceExceptionHandler
         {
-            private readonly IUserPermission user;
-            private readonly IExternalArticle[] types;
-            public ArticleHandler(IAttributeConfiguration configuration, IUserPermission user, params IExternalArticle[] types) { AttributeConfiguration = configuration; this.user = user; this.types = types; }
-            public IAttributeConfiguration AttributeConfiguration { get; }
-            public IExternalAttributeManager ExternalAttributeManager => null;
-            public void OnDataSourceChanged() { }
-            public SyncMatchResult<IExternalArticle, Article> GetMatchResult(IEnumerable<Article> items) => GetMatchResult(items, types);
-            public SyncMatchResult<IExternalArticle, Article> GetMatchResult(IEnumerable<Article> items, IEnumerable<IExternalArticle> externalItems) =>
-                new Integration.Desktop.SyncManager<IExternalArticle, Article>(AttributeConfiguration, user, null, null).Match(items, externalItems);
-            public IEnumerable<IExternalArticle> GetExternalItems() => types;
+            public bool HandleException(Exception exception) => throw exception;
+        }
+
+        // Test input: the item configuration, reading items from the elements (not from their types).
+        private sealed class ElementBased : IHaveArticleConfiguration
+        {
+            public ElementBased(IAttributeConfiguration configuration) => Configuration = configuration;
+            public bool IsTypeBased => false;
+            public IAttributeConfiguration Configuration { get; }
         }
 
         // Test input: a connected model file as the registry hands it out.
         private class Registry : IExternalDataSourceRegistry, IExternalDataSource
         {
-            private readonly ArticleHandler handler;
-            public Registry(ArticleHandler handler) { this.handler = handler; }
+            private readonly IfcArticleHandler handler;
+            public Registry(IfcArticleHandler handler) { this.handler = handler; }
             public WeakEvent ConnectionChanged { get; set; } = new WeakEvent();
             WeakEvent<IExternalDataSource> IExternalDataSource.ConnectionChanged { get; set; }
             public bool IsConnected => true;
