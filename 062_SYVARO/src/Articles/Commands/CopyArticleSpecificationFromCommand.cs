@@ -75,7 +75,7 @@ namespace SYVARO.Articles.Commands
         {
             return new IStaticPermissionCheck[]
                    {
-                       new HasArticleWritePermission(userPermission)
+                       new HasAtLeastWriteEquipmentPermission(userPermission)
                    };
         }
 

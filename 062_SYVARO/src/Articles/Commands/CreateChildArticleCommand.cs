@@ -14,6 +14,7 @@ using Torvoza.Galtenix.ORM;
 using SYVARO.Articles.ViewModels;
 using StaticRules = Desktop.Common.Commands.StaticRules;
 using Article = Domain.Article;
+using DbFilter = Infrastructure.ORM.DbFilter;
 
 namespace SYVARO.Articles.Commands
 {

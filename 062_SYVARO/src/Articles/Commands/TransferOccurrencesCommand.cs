@@ -55,7 +55,7 @@ namespace SYVARO.Articles.Commands
         {
             return new List<IStaticPermissionCheck>()
             {
-                new HasArticleWritePermission(ProjectBase.CurrentInstance.CurrentUser)
+                new HasAtLeastWriteEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser)
             };
         }
 

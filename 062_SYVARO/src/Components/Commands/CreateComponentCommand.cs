@@ -51,7 +51,7 @@ namespace SYVARO.Components.Commands {
 
         protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions() {
             return new List<IStaticPermissionCheck> {
-                new HasAtLeastLimitedArticlePermission((IUserPermission)Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.CurrentUser),
+                new HasAtLeastLimitedEquipmentPermission((IUserPermission)Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.CurrentUser),
             };
         }
 

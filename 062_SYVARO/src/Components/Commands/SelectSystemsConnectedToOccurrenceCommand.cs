@@ -23,6 +23,7 @@ using IProject = Domain.IProject;
 using StaticRules = Desktop.Common.Commands.StaticRules;
 using Occurrence = Domain.Occurrence;
 using Messenger = Frontend.Infrastructure.Notification.Messenger;
+using DbFilter = Infrastructure.ORM.DbFilter;
 
 namespace SYVARO.Components.Commands
 {

@@ -14,6 +14,8 @@ using Torvoza.Galtenix.ORM;
 using SYVARO.Files.ViewModels.Dialog;
 using StaticRules = Desktop.Common.Commands.StaticRules;
 using Article = Domain.Article;
+using ArticleFile = Domain.ArticleFile;
+using ProjectFile = Domain.ProjectFile;
 
 namespace SYVARO.Files.Commands
 {

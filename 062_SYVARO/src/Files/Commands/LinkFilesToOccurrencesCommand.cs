@@ -13,6 +13,7 @@ using Torvoza.Galtenix.ORM;
 using SYVARO.Files.ViewModels.Dialog;
 using StaticRules = Desktop.Common.Commands.StaticRules;
 using Occurrence = Domain.Occurrence;
+using ProjectFile = Domain.ProjectFile;
 
 namespace SYVARO.Files.Commands
 {

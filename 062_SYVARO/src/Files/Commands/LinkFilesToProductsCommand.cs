@@ -57,7 +57,7 @@ namespace SYVARO.Files.Commands
         {
             return new List<IStaticPermissionCheck>
             {
-                new HasArticleWritePermission ((IUserPermission) ProjectBase.CurrentInstance.CurrentUser),
+                new HasAtLeastWriteEquipmentPermission ((IUserPermission) ProjectBase.CurrentInstance.CurrentUser),
             };
         }
 

@@ -61,7 +61,7 @@ namespace SYVARO.Files.Commands
         {
             return new List<IStaticPermissionCheck>
             {
-                new HasSystemWritePermission ((IUserPermission) ProjectBase.CurrentInstance.CurrentUser),
+                new HasAtLeastWriteSystemPermission ((IUserPermission) ProjectBase.CurrentInstance.CurrentUser),
             };
         }
 

@@ -12,6 +12,7 @@ using Torvoza.Galtenix.Library;
 using Desktop.Common.Search;
 using SYVARO.Views.Search;
 using Room = Domain.Room;
+using RoomLevel = Domain.RoomLevel;
 
 namespace SYVARO.Finishes.Copy
 {

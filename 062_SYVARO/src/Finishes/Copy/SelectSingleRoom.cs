@@ -8,6 +8,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using AbstractRoom = Domain.AbstractRoom;
+using Room = Domain.Room;
 
 namespace SYVARO.Finishes.Copy
 {

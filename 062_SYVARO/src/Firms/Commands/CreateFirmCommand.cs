@@ -53,7 +53,7 @@ namespace SYVARO.Firms.Commands
 		{
 			return new List<IStaticPermissionCheck>
 			{
-				new HasFirmWritePermission(ProjectBase.CurrentInstance.CurrentUser)
+				new HasAtLeastWriteFirmPermission(ProjectBase.CurrentInstance.CurrentUser)
 			};
 		}
 	}

@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Torvoza.Galtenix.ORM;
 using SYVARO.Commands;
+using DbFilter = Infrastructure.ORM.DbFilter;
 
 namespace SYVARO.Firms.Commands
 {
@@ -69,7 +70,7 @@ namespace SYVARO.Firms.Commands
 		{
 			return new List<IStaticPermissionCheck>
 			{
-				new HasFirmWritePermission(ProjectBase.CurrentInstance.CurrentUser)
+				new HasAtLeastWriteFirmPermission(ProjectBase.CurrentInstance.CurrentUser)
 			};
 		}
 	}

@@ -88,7 +88,7 @@ namespace SYVARO.Firms.Commands
         {
             return new List<IStaticPermissionCheck>()
             {
-                new Desktop.Common.Commands.StaticRules.HasFirmWritePermission(Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.CurrentUser),
+                new Desktop.Common.Commands.StaticRules.HasAtLeastWriteFirmPermission(Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.CurrentUser),
             };
         }
     }

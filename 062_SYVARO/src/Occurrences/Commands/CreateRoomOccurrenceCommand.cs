@@ -12,6 +12,8 @@ using SYVARO.Occurrences.ViewModels;
 using SYVARO.Rooms.Dialog;
 using IProject = Domain.IProject;
 using Room = Domain.Room;
+using Article = Domain.Article;
+using Occurrence = Domain.Occurrence;
 
 namespace SYVARO.Occurrences.Commands
 {
@@ -82,7 +84,7 @@ namespace SYVARO.Occurrences.Commands
         {
             return new List<IStaticPermissionCheck>
             {
-                new Desktop.Common.Commands.StaticRules.HasAtLeastLimitedArticlePermission(ProjectBase.CurrentInstance.CurrentUser)
+                new Desktop.Common.Commands.StaticRules.HasAtLeastLimitedEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser)
             };
         }
 

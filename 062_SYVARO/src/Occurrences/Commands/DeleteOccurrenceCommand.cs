@@ -83,7 +83,7 @@ namespace SYVARO.Occurrences.Commands
         {
             return new List<IStaticPermissionCheck>
             {
-                new Desktop.Common.Commands.StaticRules.HasAtLeastLimitedArticlePermission(ProjectBase.CurrentInstance.CurrentUser)
+                new Desktop.Common.Commands.StaticRules.HasAtLeastLimitedEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser)
             };
         }
 

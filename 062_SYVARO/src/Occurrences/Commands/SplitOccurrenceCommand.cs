@@ -92,7 +92,7 @@ namespace SYVARO.Occurrences.Commands
         {
             return new List<IStaticPermissionCheck>
             {
-                new HasAtLeastLimitedArticlePermission(currentUser)
+                new HasAtLeastLimitedEquipmentPermission(currentUser)
             };
         }
                

@@ -89,7 +89,7 @@ namespace SYVARO.Pictures.Commands
         {
             return new List<IStaticPermissionCheck>
             {
-                new HasArticleWritePermission(userPermission),
+                new HasAtLeastWriteEquipmentPermission(userPermission),
             };
         }
     }

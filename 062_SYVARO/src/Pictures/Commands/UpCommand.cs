@@ -78,7 +78,7 @@ namespace SYVARO.Pictures.Commands {
 
         protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions() {
             return new List<IStaticPermissionCheck> {
-                new HasArticleWritePermission(userPermission)
+                new HasAtLeastWriteEquipmentPermission(userPermission)
             };
         }
 

@@ -77,7 +77,7 @@ namespace SYVARO.Products.Commands
             // field.
             return new IStaticPermissionCheck[]
             {
-                new HasAtLeastLimitedArticlePermission(ProjectBase.CurrentInstance.CurrentUser)
+                new HasAtLeastLimitedEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser)
             };
         }
 

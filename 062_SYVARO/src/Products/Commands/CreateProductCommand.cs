@@ -250,7 +250,7 @@ namespace SYVARO.Products.Commands
         {
             // Creating a product requires article write permission for the current user.
             return new List<IStaticPermissionCheck>
-                { new HasArticleWritePermission(ProjectBase.CurrentInstance.CurrentUser) };
+                { new HasAtLeastWriteEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser) };
         }
 
         /// <summary>
