@@ -8,6 +8,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using StaticRules = Desktop.Common.Commands.StaticRules;
 using Article = Domain.Article;
+using PermissionSet = Domain.PermissionLevel;
 
 namespace SYVARO.Articles.Commands
 {

@@ -11,6 +11,7 @@ using Desktop.Common.Notification;
 using SYVARO.Articles.ViewModels;
 using SYVARO.Mappers;
 using StaticRules = Desktop.Common.Commands.StaticRules;
+using PermissionSet = Domain.PermissionLevel;
 
 namespace SYVARO.Articles.Commands
 {

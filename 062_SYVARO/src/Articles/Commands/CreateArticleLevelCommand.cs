@@ -18,6 +18,7 @@ using Infrastructure.ORM.Attribute;
 using System.Windows.Controls;
 using StaticRules = Desktop.Common.Commands.StaticRules;
 using ArticleLevel = Domain.ArticleLevel;
+using PermissionSet = Domain.PermissionLevel;
 
 namespace SYVARO.Articles.Commands
 {

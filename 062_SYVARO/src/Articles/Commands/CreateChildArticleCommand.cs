@@ -15,6 +15,7 @@ using SYVARO.Articles.ViewModels;
 using StaticRules = Desktop.Common.Commands.StaticRules;
 using Article = Domain.Article;
 using DbFilter = Infrastructure.ORM.DbFilter;
+using PermissionSet = Domain.PermissionLevel;
 
 namespace SYVARO.Articles.Commands
 {

@@ -9,6 +9,7 @@ using Desktop.Common.Notification;
 using SYVARO.Articles.ViewModels;
 using StaticRules = Desktop.Common.Commands.StaticRules;
 using Article = Domain.Article;
+using PermissionSet = Domain.PermissionLevel;
 
 namespace SYVARO.Articles.Commands
 {

@@ -13,6 +13,7 @@ using Torvoza.Galtenix.ORM;
 using StaticRules = Desktop.Common.Commands.StaticRules;
 using Article = Domain.Article;
 using Messenger = Frontend.Infrastructure.Notification.Messenger;
+using PermissionSet = Domain.PermissionLevel;
 
 namespace SYVARO.Articles.Commands
 {

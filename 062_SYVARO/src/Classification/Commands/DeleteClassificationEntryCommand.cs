@@ -48,7 +48,7 @@ namespace SYVARO.Classification.Commands
                 return;
             }
 
-            Scope.For<Domain.ClassificationEntry>().Delete.Execute(new[] { entry }, c => new DbItemPersister<Domain.ClassificationEntry>(null).Delete(entry));
+            Scope.For<Domain.ClassificationEntry>().Delete.Execute(new[] { entry }, c => new Domain.DbItemPersister<Domain.ClassificationEntry>(null).Delete(entry));
         }
 
         protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions()

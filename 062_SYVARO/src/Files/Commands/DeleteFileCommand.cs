@@ -80,7 +80,7 @@ namespace SYVARO.Files.Commands {
                     Scope.For<File>().Selection.Clear();
                 }
                 catch (Exception e) {
-                    new ErrorPresenter().PresentError(Language.GetLang("LANG_DELETE"),
+                    new ErrorPresenter(new Frontend.WPF.Utils.UiThreadMarshaller()).PresentError(Language.GetLang("LANG_DELETE"),
                                                       string.Format(Language.GetLang("LANG_ERROR_DELETING_FILE"),
                                                                     file.Name), e.Message);
                 }

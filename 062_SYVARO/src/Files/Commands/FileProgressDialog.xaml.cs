@@ -41,7 +41,7 @@ namespace SYVARO.Files.Commands
             // through the dispatcher.
             Dispatcher.Invoke(() =>
             {
-                new ErrorPresenter().PresentError(Title, message, details);
+                new ErrorPresenter(new Frontend.WPF.Utils.UiThreadMarshaller()).PresentError(Title, message, details);
                 Close();
             });
         }

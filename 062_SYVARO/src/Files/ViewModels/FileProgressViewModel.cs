@@ -41,11 +41,11 @@ namespace SYVARO.Files.ViewModels {
     }
 
     public void ReportError(string message, string details) {
-      new ErrorPresenter().PresentError(Language.GetLang("LANG_ERROR"), message, details);
+      new ErrorPresenter(new Frontend.WPF.Utils.UiThreadMarshaller()).PresentError(Language.GetLang("LANG_ERROR"), message, details);
     }
 
     public void ReportError(string message) {
-      new ErrorPresenter().PresentError(Language.GetLang("LANG_ERROR"), message, string.Empty);
+      new ErrorPresenter(new Frontend.WPF.Utils.UiThreadMarshaller()).PresentError(Language.GetLang("LANG_ERROR"), message, string.Empty);
     }
 
     public void ProgressChanged(int progress) {
