@@ -9,7 +9,7 @@ namespace SYVARO.Providers
     public class ProcurementIconProvider : IProcurementIconProvider
     {
         /// <summary>
-        /// Gives a 16-pixel icon per procurement stage. NotDefined has no icon and returns null, so
+        /// Gives a 16-pixel icon per procurement stage. NotInProcurement has no icon and returns null, so
         /// callers must handle null. A stage value not listed here throws, so a new stage needs a
         /// case added.
         /// </summary>
@@ -17,7 +17,7 @@ namespace SYVARO.Providers
         {
             switch (stage)
             {
-                case ProcurementStage.NotDefined:
+                case ProcurementStage.NotInProcurement:
                     return null;
                 case ProcurementStage.Tender: 
                     return VOIcons.GetIcon("IDT_TENDER", 16).ToImageSource();
@@ -27,11 +27,11 @@ namespace SYVARO.Providers
                     return VOIcons.GetIcon("IDT_AGREEMENT", 16).ToImageSource();
                 case ProcurementStage.Order: 
                     return VOIcons.GetIcon("IDT_ORDER", 16).ToImageSource();
-                case ProcurementStage.Supplement: 
+                case ProcurementStage.AdditionOrder: 
                     return VOIcons.GetIcon("IDT_ADDORDER", 16).ToImageSource();
-                case ProcurementStage.DeliveryError: 
+                case ProcurementStage.ConsingationError: 
                     return VOIcons.GetIcon("IDT_PACKAGE_ERROR", 16).ToImageSource();
-                case ProcurementStage.Delivery: 
+                case ProcurementStage.ConsingationComplete: 
                     return VOIcons.GetIcon("IDT_PACKAGE", 16).ToImageSource();
                 default:
                     throw new ArgumentOutOfRangeException();
