@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Media;
 using Domain;
 using Torvoza.Galtenix.Classes;
+using Action = System.Action;
 
 namespace SYVARO.Finishes
 {

@@ -14,7 +14,7 @@ namespace SYVARO.Finishes
     /// Base row model for occurrences. The text colour depends on the new, deleted and changed
     /// flags, so each of their setters also raises TextColor.
     /// </summary>
-    public abstract class OccurrenceViewModel : ParametricItemListItemViewModelBase<AbstractOccurrence>, IOccurrenceViewModel, IDragableItem
+    public abstract class OccurrenceViewModel : ParametricItemListItemViewModelBase<AbstractOccurrence>, IOccurrenceViewModel, IDraggableItem
     {
         protected static readonly Brush Red = new SolidColorBrush(Color.FromRgb(170, 0, 0));
 

@@ -26,7 +26,7 @@ namespace SYVARO.Finishes
     /// deletedOccurrences, each occurrence's own HasChanges flag and the note, until PerformSave
     /// writes it.
     /// </summary>
-    public class ViewModel : ViewModelBase, INeedDbAttributeDefinitions, IDropableCollection
+    public class ViewModel : ViewModelBase, INeedDbAttributeDefinitions, IDroppableCollection
     {
         private readonly List<IOccurrenceViewModel> addedOccurrences;
         private readonly ICategoryGroups categoryGroups;

@@ -34,7 +34,7 @@ using Occurrence = Domain.Occurrence;
 
 namespace SYVARO.Articles.ViewModels
 {
-    public class ArticleListViewModel : ExternalListViewModel<Domain.Article, ArticleListItemViewModel, IExternalArticle>, IDragableCollection, IDragable
+    public class ArticleListViewModel : ExternalListViewModel<Domain.Article, ArticleListItemViewModel, IExternalArticle>, IDraggableCollection, IDraggable
     {
         private readonly ArticleListViewModelContextMenuItemsProvider contextMenuItemsProvider;
         private readonly IAsyncHelper asyncHelper;

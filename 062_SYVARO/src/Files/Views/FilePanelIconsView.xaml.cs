@@ -10,6 +10,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
 using SYVARO.Files.Model;
+using Action = System.Action;
 
 namespace SYVARO.Files.Views
 {
