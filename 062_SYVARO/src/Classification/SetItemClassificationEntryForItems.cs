@@ -29,7 +29,7 @@ namespace SYVARO.Classification
                 return false;
             }
 
-            var mapper = ItemPropertyMapperFactory.Create<Article>();
+            var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Article>();
             // The property is resolved by classification type, so an article can hold one entry
             // per type.
             var classLevelDef = mapper.GetExtraRelatedPropertyDefinition<ClassificationEntry>(newClassificationEntry.ClassificationType.Id);

@@ -71,7 +71,7 @@ namespace SYVARO.Finishes
             // Only concrete Occurrence items are kept; other AbstractOccurrence kinds are left out
             // of the panel and the map.
             var nonTemplateOccurrences = occurrences.OfType<Occurrence>().Select(x => new OccurrenceDisplayablePropertiesProvider(x)).ToList();
-            var propertyMapper = ItemPropertyMapperFactory.Create<Occurrence>();
+            var propertyMapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>();
             var map = nonTemplateOccurrences.Select(x => new KeyValuePair<IDisplayablePropertiesProvider, IList<AttributeDefinition>>(x, x.GetAttributesForPropertyPane(propertyMapper))).ToDictionary(x => x.Key, x => x.Value);
 
             // Keep only attributes that every occurrence in the selection carries, so the panel
@@ -82,7 +82,7 @@ namespace SYVARO.Finishes
                 .Distinct()
                 .ToList();
 
-            var occurrencePropertyMapper = ItemPropertyMapperFactory.Create<Occurrence>();
+            var occurrencePropertyMapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>();
 
             var propertyDefinitions = new List<IDisplayablePropertyDefinition>
             {

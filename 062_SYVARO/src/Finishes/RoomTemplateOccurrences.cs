@@ -75,7 +75,7 @@ namespace SYVARO.Finishes
         /// </summary>
         public IDisplayablePropertiesGroupCollection PropertiesGroupCollection(IEnumerable<AbstractOccurrence> occurrences)
         {
-            var mapper = ItemPropertyMapperFactory.Create<TemplateOccurrence>();
+            var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<TemplateOccurrence>();
             return DisplayablePropertiesGroupCollection.CreateFromDefinitions(new List<IDisplayablePropertyDefinition>
             {
                 mapper.GetProperty(x => x.Quantity),

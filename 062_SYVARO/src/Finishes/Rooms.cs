@@ -20,7 +20,7 @@ namespace SYVARO.Finishes
             // The status attribute id depends on the list, e.g. list 7 gives "equipment_status_7";
             // First throws if the room has no such property.
             var roomStatusProperty =
-            ItemPropertyMapperFactory.Create<Room>().GetAllDbProperties().First(
+            Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Room>().GetAllDbProperties().First(
                 p => p.StringId == @"equipment_status_{0}".FormatWith(equipmentListId));
 
             return new DbItemMapperBuilder<Room>().

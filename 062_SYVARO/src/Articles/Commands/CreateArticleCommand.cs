@@ -108,7 +108,7 @@ namespace SYVARO.Articles.Commands
             // Starts with the first responsibility the current user may write; First throws if the
             // user has none.
             Article editArticle = new Article() { Level = selectedLevel, Responsibility = settings.WritableResponsibilitiesForCurrentUser.First() };
-            var mapper = ItemPropertyMapperFactory.Create<Article>();
+            var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Article>();
             var articlePropertyValidator = new Articles.Dialogs.AddItem.ArticlePropertyDialogValidator(mapper, DbItemMapperManager.GetInstance<Article>());
 
             // The dialog edits editArticle in place, so its values are what gets saved below.

@@ -62,7 +62,7 @@ namespace SYVARO.Articles.Commands
             PropertyDialog dialog = new PropertyDialog();
             var viewmodel = (PropertyDialogViewModel)dialog.DataContext;
 
-            var articlePropertyValidator = new Articles.Dialogs.AddItem.ArticlePropertyDialogValidator(ItemPropertyMapperFactory.Create<Article>(), DbItemMapperManager.GetInstance<Article>());
+            var articlePropertyValidator = new Articles.Dialogs.AddItem.ArticlePropertyDialogValidator(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Article>(), DbItemMapperManager.GetInstance<Article>());
             viewmodel.Load(new NewArticleDialogDataProvider(this.Scope, parent) { Title = Language.GetLang("LANG_NEW_CHILD_ARTICLE") }, articlePropertyValidator);
 
             var dialogResult = new WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(dialog, viewmodel);

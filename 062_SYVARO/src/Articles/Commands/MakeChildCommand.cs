@@ -82,7 +82,7 @@ namespace SYVARO.Articles.Commands
 
         private void MakeChildOf(Article target)
         {
-            var mapper = ItemPropertyMapperFactory.Create<Article>();
+            var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Article>();
             var builder = new DbItemMapperBuilder<Article>();
             // Only the target's level id is reloaded, because the UPDATE below needs
             // target.Level.Id.

@@ -26,7 +26,7 @@ namespace SYVARO.Articles.Commands
             // Name property.
             get
             {
-                var mapper = ItemPropertyMapperFactory.Create<Article>();
+                var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Article>();
 
                 DisplayablePropertiesGroup baseGroup = new DisplayablePropertiesGroup(mapper.GetProperty(x => x.Name).Category);
                 baseGroup.AddRow(mapper.GetProperty(x => x.Name));

@@ -48,7 +48,7 @@ namespace SYVARO.Articles.Commands
 
         public override void Execute(object parameter)
         {
-            var mapper = ItemPropertyMapperFactory.Create<Article>();
+            var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Article>();
             var article = new DbItemMapperBuilder<Article>();
 
             var articles = this.Scope.For<Article>().Selection.Get().ToList();

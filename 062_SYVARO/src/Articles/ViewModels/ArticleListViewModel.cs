@@ -69,7 +69,7 @@ namespace SYVARO.Articles.ViewModels
             var sortDescriptions = new SortDescriptionCollection();
             // The default sort is by article number ascending, using the mapper's string id for
             // that property.
-            sortDescriptions.Add(new SortDescription(ItemPropertyMapperFactory.Create<Domain.Article>().GetProperty<Domain.Article, string>(x => x.Number).StringId, ListSortDirection.Ascending));
+            sortDescriptions.Add(new SortDescription(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Domain.Article>().GetProperty<Domain.Article, string>(x => x.Number).StringId, ListSortDirection.Ascending));
             SortDescription = sortDescriptions;
 
             CanClosePane = false;

@@ -41,7 +41,7 @@ namespace SYVARO.Articles.ViewModels
         {
             // A new factory, and with it a new service and mapper, is built on every menu request
             // rather than shared.
-            var componentFactory = new ComponentFactory(new PrimarySystemService(ItemPropertyMapperFactory.Create<Occurrence>(), this.executer, this.project));
+            var componentFactory = new ComponentFactory(new PrimarySystemService(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>(), this.executer, this.project));
 
             // Entries keep this order in the menu, and the open entry is shown bold.
             return new ContextMenuItemsProvider(selection)

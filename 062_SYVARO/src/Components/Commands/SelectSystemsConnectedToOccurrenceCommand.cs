@@ -62,7 +62,7 @@ namespace SYVARO.Components.Commands
             var occurrence = Scope.For<Occurrence>().Selection.Get().First();
             // Systems the occurrence roots are always excluded from the choices, even when a
             // search term is given.
-            var systemsFilter = DbFilter.NotIn(ItemPropertyMapperFactory.Create<Domain.System>().GetDbProperty(x => x.Id),
+            var systemsFilter = DbFilter.NotIn(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Domain.System>().GetDbProperty(x => x.Id),
                                                occurrence.RootInSystems.Select(s => s.Id));
 
             // An empty search term shows every system that is not excluded. Otherwise the name or

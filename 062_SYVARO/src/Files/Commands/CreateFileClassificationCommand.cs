@@ -136,7 +136,7 @@ namespace SYVARO.Files.Commands {
         /// </summary>
         public class FileClassificationPropertyValidator : IPropertyValidator {
             public bool Validate(IEnumerable<PropertyViewModel> properties) {
-                var mapper = ItemPropertyMapperFactory.Create<FileClassification>();
+                var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<FileClassification>();
                 var nameProperty = mapper.GetProperty(x => x.Name);
 
                 return !string.IsNullOrEmpty((string) properties.First(d => d.Definition.Equals(nameProperty)).Value);
@@ -156,7 +156,7 @@ namespace SYVARO.Files.Commands {
 
             public override IDisplayablePropertiesGroupCollection PropertiesGroupCollection {
                 get {
-                    var mapper = ItemPropertyMapperFactory.Create<FileClassification>();
+                    var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<FileClassification>();
                     var textGroup = new DisplayablePropertiesGroup(mapper.GetProperty(x => x.Name).Category);
 
                     textGroup.AddRow(mapper.GetProperty(x => x.Name));

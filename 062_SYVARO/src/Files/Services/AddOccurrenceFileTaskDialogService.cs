@@ -29,7 +29,7 @@ namespace SYVARO.Files.Services
 
         public AddOccurrenceFileTaskDialogServiceResult ShowDialog(Mediator scope, IList<Occurrence> occurrences)
         {
-            var itemMapper = ItemPropertyMapperFactory.Create<Occurrence>();
+            var itemMapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>();
             // Article and product Ids are loaded onto the occurrences before the button texts read
             // occurrence.Article and occurrence.Product.
             var attributeDefinitionItemMapper = new List<AttributeDefinition>

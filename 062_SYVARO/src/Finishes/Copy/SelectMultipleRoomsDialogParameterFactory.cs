@@ -38,7 +38,7 @@ namespace SYVARO.Finishes.Copy
 
         private TreeListSelectionDialogParameters<RoomLevel, Room> GetRoomParams(int equipmentListTypeId)
         {
-            var roomMapper = ItemPropertyMapperFactory.Create<Room>();
+            var roomMapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Room>();
             var allPropertyAttributeNames = roomMapper.GetAllDbProperties();
             // The status column is looked up by the string id built from the list type, e.g. id 3
             // gives "equipment_status_code_3"; First throws if the room mapper has no such

@@ -40,7 +40,7 @@ namespace SYVARO.Finishes.Copy
         /// </summary>
         private TreeListSelectionDialogParameters<RoomLevel, Room> GetRoomParams(int equipmentListTypeId)
         {
-            var listTypeStatusDef = ItemPropertyMapperFactory.Create<Room>()
+            var listTypeStatusDef = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Room>()
                 .GetAllDbProperties()
                 .First(d => d.StringId.Equals(string.Format("equipment_status_code_{0}", equipmentListTypeId)));
 
@@ -70,9 +70,9 @@ namespace SYVARO.Finishes.Copy
                 {
                     // The term goes into the ILIKE pattern as given, so any % or _ the user types
                     // also acts as a wildcard.
-                    var dbFilter = new DbFilter(new DbFilterAttribute(ItemPropertyMapperFactory.Create<Room>().GetDbProperty(x => x.RoomFunctionNumber), "ILIKE", "%" + searchTerm + "%"))
-                        .Or(new DbFilter(new DbFilterAttribute(ItemPropertyMapperFactory.Create<Room>().GetDbProperty(x => x.Name), "ILIKE", "%" + searchTerm + "%")))
-                        .Or(new DbFilterAttribute(ItemPropertyMapperFactory.Create<Room>().GetDbProperty(x => x.Number), "ILIKE", "%" + searchTerm + "%"))
+                    var dbFilter = new DbFilter(new DbFilterAttribute(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Room>().GetDbProperty(x => x.RoomFunctionNumber), "ILIKE", "%" + searchTerm + "%"))
+                        .Or(new DbFilter(new DbFilterAttribute(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Room>().GetDbProperty(x => x.Name), "ILIKE", "%" + searchTerm + "%")))
+                        .Or(new DbFilterAttribute(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Room>().GetDbProperty(x => x.Number), "ILIKE", "%" + searchTerm + "%"))
                         .And(new DbFilter(new DbFilterAttribute(listTypeStatusDef, "=", EquipmentStatus.Unchecked))
                             .Or(new DbFilter(new DbFilterAttribute(listTypeStatusDef, "=", EquipmentStatus.InProgress)))
                             .Or(new DbFilter(new DbFilterAttribute(listTypeStatusDef, "=", EquipmentStatus.Checked)))

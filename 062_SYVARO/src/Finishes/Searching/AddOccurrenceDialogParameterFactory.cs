@@ -118,9 +118,9 @@ namespace SYVARO.Finishes.Searching
 				}
 
 				return
-					new DbFilter( new DbFilterAttribute( ItemPropertyMapperFactory.Create<Article>().GetDbProperty( x => x.Name ), "ILIKE", "%" + searchTerm + "%"  ) ).Or(
-						new DbFilterAttribute( ItemPropertyMapperFactory.Create<Article>().GetDbProperty( x => x.Number ), "ILIKE", "%" + searchTerm + "%"  ) ).Or(
-							new DbFilterAttribute( ItemPropertyMapperFactory.Create<Article>().GetDbProperty( x => x.BimId ), "ILIKE", "%" + searchTerm + "%"  ) ).And(
+					new DbFilter( new DbFilterAttribute( Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Article>().GetDbProperty( x => x.Name ), "ILIKE", "%" + searchTerm + "%"  ) ).Or(
+						new DbFilterAttribute( Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Article>().GetDbProperty( x => x.Number ), "ILIKE", "%" + searchTerm + "%"  ) ).Or(
+							new DbFilterAttribute( Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Article>().GetDbProperty( x => x.BimId ), "ILIKE", "%" + searchTerm + "%"  ) ).And(
 				articleLeavesFilter );
 			};
 

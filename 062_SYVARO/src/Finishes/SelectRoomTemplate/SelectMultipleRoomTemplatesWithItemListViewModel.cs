@@ -39,7 +39,7 @@ namespace SYVARO.Finishes.SelectRoomTemplate
 			SelectedItemsSelection.CollectionChanged += (s, args) => { Refresh(); };
 
 			ColumnDefinitions = new ItemPropertyMapperGridListColumnBuilder<RoomTemplate>(
-				ItemPropertyMapperFactory.Create<RoomTemplate>())
+				Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<RoomTemplate>())
 				.SetDefaultColumn(x => x.RoomFunctionNumber)
 				.SetDefaultColumn(x => x.Name)
 				.GetColumnDefinitions( GetType().FullName );

@@ -24,7 +24,7 @@ namespace SYVARO.Finishes.SelectRoomTemplate
 			this.equipmentListTypeId = equipmentListTypeId;
 
 			ColumnDefinitions = new ItemPropertyMapperGridListColumnBuilder<RoomTemplate>(
-				ItemPropertyMapperFactory.Create<RoomTemplate>())
+				Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<RoomTemplate>())
 				.SetDefaultColumn( x => x.RoomFunctionNumber )
 				.SetDefaultColumn( x => x.Name )
 				.GetColumnDefinitions( GetType().FullName );

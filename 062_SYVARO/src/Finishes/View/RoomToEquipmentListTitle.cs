@@ -38,7 +38,7 @@ namespace SYVARO.Finishes.View
             // id, e.g. id 3 gives "equipment_status_3"; First throws if that attribute is not
             // mapped.
             var dbAttr =
-                ItemPropertyMapperFactory.Create<Room>()
+                Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Room>()
                     .GetAllDbProperties()
                     .First(
                         x =>

@@ -40,7 +40,7 @@ namespace SYVARO.Firms.ViewModels
             this.sqlExecuter = sqlExecuter;
             this.user = user;
 
-            var mapper = ItemPropertyMapperFactory.Create<FirmContact>();
+            var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<FirmContact>();
 
             // Subscribing to company selection is what drives loading; each handler is removed
             // again in OnUnsubscribeFromEvents.

@@ -43,7 +43,7 @@ namespace SYVARO.Firms.ViewModels
             // Companies are sorted by name in ascending order.
             SortDescription = new SortDescriptionCollection()
             {
-                new SortDescription(ItemPropertyMapperFactory.Create<Firm>().GetProperty(x => x.Name).StringId, ListSortDirection.Ascending),
+                new SortDescription(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Firm>().GetProperty(x => x.Name).StringId, ListSortDirection.Ascending),
             };
 
             // The pane cannot be closed by the user.

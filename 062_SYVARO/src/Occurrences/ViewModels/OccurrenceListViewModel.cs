@@ -57,7 +57,7 @@ namespace SYVARO.Occurrences.ViewModels
             this.contextMenuItemsProvider = contextMenuItemsProvider;
             this.executer = executer;
             this.project = project;
-            var occurrenceMapper = ItemPropertyMapperFactory.Create<Occurrence>();
+            var occurrenceMapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>();
 
             SubscribeToSelectionChanges();
             SubscribeToParentEntityChanges();
@@ -142,7 +142,7 @@ namespace SYVARO.Occurrences.ViewModels
 
             // The status text column is looked up by a substring of its id. First throws if no
             // property id contains it.
-            var statusTextColumn = ItemPropertyMapperFactory.Create<Occurrence>().GetAllProperties().First(x => x.StringId.Contains("status_text"));
+            var statusTextColumn = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>().GetAllProperties().First(x => x.StringId.Contains("status_text"));
 
             // The procurement icon column is added in every perspective; the remaining default
             // columns depend on the perspective.

@@ -37,7 +37,7 @@ namespace SYVARO.Occurrences.ViewModels
         public TemplateOccurrenceListViewModel(Mediator scope, ParametricItemListConfiguration configuration)
             : base(scope, configuration, ProjectBase.CurrentInstance, new SqlExecuter(ErrorHandling.MidafenUserMessage))
         {
-            ItemPropertyMapper<TemplateOccurrence> itemPropertyMapper = ItemPropertyMapperFactory.Create<TemplateOccurrence>();
+            ItemPropertyMapper<TemplateOccurrence> itemPropertyMapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<TemplateOccurrence>();
 
             // Registered before Initialize so selection changes fired during initialisation are
             // already handled; removed again in OnUnsubscribeFromEvents.

@@ -62,7 +62,7 @@ namespace SYVARO.Products.Commands
         {
             get
             {
-                var mapper = ItemPropertyMapperFactory.Create<Product>();
+                var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Product>();
                 var dGroup = new DisplayablePropertiesGroup(mapper.GetProperty(x => x.Name).Category);
                 dGroup.AddRow(mapper.GetProperty(x => x.Number));
                 dGroup.AddRow(mapper.GetProperty(x => x.Name));
@@ -133,7 +133,7 @@ namespace SYVARO.Products.Commands
             // The new product is linked to the article before the dialog is shown, so the editors
             // and validator see it.
             var product = new Product { Article = selectedArticle };
-            var mapper = ItemPropertyMapperFactory.Create<Product>();
+            var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Product>();
             var dataProv = new NewProductDialogDataProvider(product, Scope)
             {
                 Title = title

@@ -60,7 +60,7 @@ namespace SYVARO.Products.ViewModels
 			perspectiveType = getCurrentPerspective();
 
 			var sort = new SortDescriptionCollection();
-			sort.Add(new SortDescription(ItemPropertyMapperFactory.Create<Product>().GetProperty(p => p.Number).StringId,
+			sort.Add(new SortDescription(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Product>().GetProperty(p => p.Number).StringId,
 				ListSortDirection.Ascending));
 			SortDescription = sort;
 			Initialize();

@@ -27,7 +27,7 @@ namespace SYVARO.Products.ViewModels
 		{
 			SelectionEventHandler.Add<Firm>(OnFirmSelected);
 
-			var properties = ItemPropertyMapperFactory.Create<Occurrence>();
+			var properties = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>();
 			var sort = new SortDescriptionCollection();
 			// Sorted by the room function number of each occurrence's room.
 			sort.Add(new SortDescription(properties.GetRelatedMapper(x => x.Room).GetProperty(y => y.RoomFunctionNumber).StringId, ListSortDirection.Ascending));

@@ -113,7 +113,7 @@ namespace SYVARO.Systems.Commands
         private void SelectComponent(Domain.System system)
         {
             var parameters = new ItemListParameters<Occurrence>()
-                .SortBy(ItemPropertyMapperFactory.Create<Occurrence>().GetRelatedMapper(x => x.Article).GetProperty(x => x.Number))
+                .SortBy(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>().GetRelatedMapper(x => x.Article).GetProperty(x => x.Number))
                 .DefaultColumns(cb =>
                 {
                     cb.SetDefaultColumn(o => o.ClassificationNumber);
@@ -123,7 +123,7 @@ namespace SYVARO.Systems.Commands
                 })
                 .SearchFilter(searchText =>
                 {
-                    var occurrenceMapper = ItemPropertyMapperFactory.Create<Occurrence>();
+                    var occurrenceMapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>();
                     var articleMapper = occurrenceMapper.GetRelatedMapper(x => x.Article);
                     // Only occurrences whose article permission is below ReadMore are offered.
                     var prescribedEquipment = DbFilter.For<Occurrence>(

@@ -73,7 +73,7 @@ namespace SYVARO.Systems.Commands
             // If focus is on ClassificationPane we can set parent classification directly
             if (Scope.Focus.GetFocusedPaneViewModelType() == typeof(ClassificationPaneViewModel))
             {
-                var mapper = ItemPropertyMapperFactory.Create<Domain.System>();
+                var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Domain.System>();
                 // Only the first entry matching all three classification flags is used;
                 // HasValidSelection checks only the first selected entry, so another entry can
                 // pass there yet be skipped here.
@@ -169,7 +169,7 @@ namespace SYVARO.Systems.Commands
             /// </summary>
             public bool Validate(IEnumerable<PropertyViewModel> properties)
             {
-                var mapper = ItemPropertyMapperFactory.Create<Domain.System>();
+                var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Domain.System>();
                 
                 return !string.IsNullOrEmpty((string)properties.First(d => 
                     d.Definition == mapper.GetProperty(x => x.Name)).Value);
@@ -189,7 +189,7 @@ namespace SYVARO.Systems.Commands
             {
                 get
                 {
-                    var mapper = ItemPropertyMapperFactory.Create<Domain.System>();
+                    var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Domain.System>();
                     var idAndNameGroup = new DisplayablePropertiesGroup(mapper.GetProperty(x => x.Name).Category);
                     idAndNameGroup.AddRow(mapper.GetProperty(x => x.Name));
                     idAndNameGroup.AddRow(mapper.GetProperty(x => x.Description));

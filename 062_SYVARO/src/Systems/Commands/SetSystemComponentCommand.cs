@@ -58,7 +58,7 @@ namespace SYVARO.Systems.Commands
             var parameterButton = (GuiElementButton)parameter;
 
             var parameters = new ItemListParameters<Occurrence>()
-                .SortBy(ItemPropertyMapperFactory.Create<Occurrence>().GetRelatedMapper(x => x.Article).GetProperty(x => x.Number))
+                .SortBy(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>().GetRelatedMapper(x => x.Article).GetProperty(x => x.Number))
                 .DefaultColumns(cb =>
                 {
                     cb.SetDefaultColumn(o => o.Article, a => a.Number);
@@ -68,7 +68,7 @@ namespace SYVARO.Systems.Commands
                 })
                 .SearchFilter(searchText =>
                 {
-                    var occurrenceMapper = ItemPropertyMapperFactory.Create<Occurrence>();
+                    var occurrenceMapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>();
                     var articleMapper = occurrenceMapper.GetRelatedMapper(x => x.Article);
                     // Without search text, the list shows every occurrence that is not already a
                     // member of the system, excluding the current component if there is one.

@@ -279,7 +279,7 @@ namespace SYVARO.Systems.SelectComponent
         {
             var itemListParameters = new ItemListParameters<Occurrence>()
                 .SortBy(
-                    ItemPropertyMapperFactory.Create<Occurrence>()
+                    Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>()
                         .GetRelatedMapper(x => x.Article)
                         .GetProperty(x => x.Number))
                 .DefaultColumns(
@@ -293,7 +293,7 @@ namespace SYVARO.Systems.SelectComponent
                 .SearchFilter(
                     searchText =>
                         {
-                            var occurrenceMapper = ItemPropertyMapperFactory.Create<Occurrence>();
+                            var occurrenceMapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>();
 
                             // The component the dialog is for is left out of the search, so it
                             // cannot be picked as a member of itself.

@@ -303,7 +303,7 @@ namespace SYVARO.Systems.SelectComponent
         {
             var itemListParameters = new ItemListParameters<Occurrence>()
                     .SortBy(
-                        ItemPropertyMapperFactory.Create<Occurrence>()
+                        Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>()
                             .GetRelatedMapper(x => x.Article)
                             .GetProperty(x => x.Number))
                     .DefaultColumns(
@@ -317,7 +317,7 @@ namespace SYVARO.Systems.SelectComponent
                     .SearchFilter(
                         searchText =>
                             {
-                                var occurrenceMapper = ItemPropertyMapperFactory.Create<Occurrence>();
+                                var occurrenceMapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>();
 
                                 // The occurrence the dialog was opened for is left out of the
                                 // search, so it cannot be chosen as its own pick. This

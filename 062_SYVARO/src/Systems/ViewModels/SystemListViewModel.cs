@@ -39,7 +39,7 @@ namespace SYVARO.Systems.ViewModels
             : base(scope, externalDataSourceRegistry, configuration)
         {
             // Default sort is by system number, ascending.
-            this.SortDescription = new SortDescriptionCollection { new SortDescription(ItemPropertyMapperFactory.Create<System>().GetProperty(x => x.Number).StringId, ListSortDirection.Ascending) };
+            this.SortDescription = new SortDescriptionCollection { new SortDescription(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<System>().GetProperty(x => x.Number).StringId, ListSortDirection.Ascending) };
 
             this.SelectionEventHandler.Add<ClassificationEntry>(this.OnClassificationEntrySelected);
             this.SelectionEventHandler.Add<ArticleLevel>(this.LoadSystemsByArticleLevel);

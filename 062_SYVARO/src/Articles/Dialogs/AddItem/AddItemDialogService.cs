@@ -49,7 +49,7 @@ namespace SYVARO.Articles.Dialogs.AddItem
                                      Responsibility = writableResponsibilities.First()
                                  };
 
-            var mapper = ItemPropertyMapperFactory.Create<Article>();
+            var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Article>();
             dataContext.Load(new NewArticlePropertyDialogDataProvider(scope, newArticle), new ArticlePropertyDialogValidator(mapper, DbItemMapperManager.GetInstance<Article>()));
             
             // Nothing is saved if the dialog is cancelled. The callback runs only after a

@@ -46,7 +46,7 @@ namespace SYVARO.Articles.Dialogs.AddItem
             get
             {
                 var provider = new ArticleDisplayablePropertiesProvider(scope, newArticle);
-                var mapper = ItemPropertyMapperFactory.Create<Article>();
+                var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Article>();
                 var list = new List<IDisplayablePropertyDefinition>
                     {
                         mapper.GetProperty(x => x.Name),

@@ -30,7 +30,7 @@ namespace SYVARO.Articles.Dialogs.ArticleDialog
         {
             get
             {
-                var mapper = ItemPropertyMapperFactory.Create<Article>();
+                var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Article>();
                 return provider.GetDisplayablePropertiesGroupCollection(mapper);
             }
         }

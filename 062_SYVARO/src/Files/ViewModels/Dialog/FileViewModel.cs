@@ -181,7 +181,7 @@ namespace SYVARO.Files.ViewModels.Dialog
             Classifications = new FileClassificationsListViewModel(new FileClassificationsListView());
             Classifications.SelectionChanged += Refresh;
 
-            var sdb = new ItemPropertyMapperGridListColumnBuilder<Domain.System>(ItemPropertyMapperFactory.Create<Domain.System>());
+            var sdb = new ItemPropertyMapperGridListColumnBuilder<Domain.System>(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Domain.System>());
             sdb.SetDefaultColumn(x => x.Number);
             sdb.SetDefaultColumn(x => x.Name);
             this.user = ProjectBase.CurrentInstance.CurrentUser;
@@ -194,19 +194,19 @@ namespace SYVARO.Files.ViewModels.Dialog
             Systems = new EntitiesListViewModel<Domain.System>(new EntitiesListView(), sdb.GetColumnDefinitions());
             Systems.SelectionChanged += (x) => { Refresh(); };
 
-            var adb = new ItemPropertyMapperGridListColumnBuilder<Article>(ItemPropertyMapperFactory.Create<Article>());
+            var adb = new ItemPropertyMapperGridListColumnBuilder<Article>(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Article>());
             adb.SetDefaultColumn(x => x.Number);
             adb.SetDefaultColumn(x => x.Name);
             Articles = new EntitiesListViewModel<Article>(new EntitiesListView(), adb.GetColumnDefinitions());
             Articles.SelectionChanged += (x) => { Refresh(); };
 
-            var pdb = new ItemPropertyMapperGridListColumnBuilder<Product>(ItemPropertyMapperFactory.Create<Product>());
+            var pdb = new ItemPropertyMapperGridListColumnBuilder<Product>(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Product>());
             pdb.SetDefaultColumn(x => x.Number);
             pdb.SetDefaultColumn(x => x.Name);
             Products = new EntitiesListViewModel<Product>(new EntitiesListView(), pdb.GetColumnDefinitions());
             Products.SelectionChanged += (x) => { Refresh(); };
 
-            var odb =new ItemPropertyMapperGridListColumnBuilder<Occurrence>(ItemPropertyMapperFactory.Create<Occurrence>());
+            var odb =new ItemPropertyMapperGridListColumnBuilder<Occurrence>(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>());
             odb.SetDefaultColumn(x => x.Article, y => y.Number);
             odb.SetDefaultColumn(x => x.Article, y => y.Name);
             odb.SetDefaultColumn(x => x.ClassificationNumber);

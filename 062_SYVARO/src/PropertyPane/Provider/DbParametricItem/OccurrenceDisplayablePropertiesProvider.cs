@@ -107,7 +107,7 @@ namespace SYVARO.PropertyPane.Provider.DbParametricItem
     {
       get
       {
-        var mapper = (OccurrencePropertyMapper)ItemPropertyMapperFactory.Create<Occurrence>();
+        var mapper = (OccurrencePropertyMapper)Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>();
         var crby = mapper.CreatedByProperty;
         var crdate = mapper.CreatedProperty;
         var upby = mapper.UpdatedByProperty;
@@ -169,7 +169,7 @@ namespace SYVARO.PropertyPane.Provider.DbParametricItem
     /// <inheritdoc />
     public override IList<IDisplayablePropertyDefinition> GetDisplayablePropertyDefinitions()
     {
-      var itemMapper = ItemPropertyMapperFactory.Create<Occurrence>();
+      var itemMapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>();
       var mapper = (OccurrencePropertyMapper)itemMapper;
       // Passing true adds every group no matter the kind, so the full set of definitions is
       // listed. For that reason DescideType is not needed here.
@@ -222,7 +222,7 @@ namespace SYVARO.PropertyPane.Provider.DbParametricItem
       }
 
 
-      var mapper = (OccurrencePropertyMapper)ItemPropertyMapperFactory.Create<Occurrence>();
+      var mapper = (OccurrencePropertyMapper)Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>();
 
       if (definition.Equals(mapper.GetProperty(x => x.Comment)))
       {
@@ -429,7 +429,7 @@ namespace SYVARO.PropertyPane.Provider.DbParametricItem
     /// </summary>
     private void DescideType()
     {
-      var occMapper = (OccurrencePropertyMapper)ItemPropertyMapperFactory.Create<Occurrence>();
+      var occMapper = (OccurrencePropertyMapper)Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>();
       // Prefers the article number, then the product number and name, else empty.
       var articleName = this.Item.Article != null ? this.Item.Article.Number : this.Item.Product != null ? this.Item.Product.NumberAndName : string.Empty;
       var roomName = this.Item.Room != null ? this.Item.Room.RoomFunctionNumber : string.Empty;

@@ -38,7 +38,7 @@ namespace SYVARO.PropertyPane.Provider.DbParametricItem {
         public override bool IsReadOnly => Item.IsReadOnly;
 
         public override IList<IDisplayablePropertyDefinition> GetDisplayablePropertyDefinitions() {
-            var mapper = ItemPropertyMapperFactory.Create<Product>();
+            var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Product>();
             var properties = GetDisplayablePropertiesGroupCollection().Definitions.ToList();
             // The article's base properties come after the product's own; AddRangeUnique keeps a
             // property that is already listed from appearing twice.

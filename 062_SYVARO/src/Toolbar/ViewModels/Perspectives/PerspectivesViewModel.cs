@@ -86,7 +86,7 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
                 // system toolbars; both are created only when the user's equipment rights admit
                 // the article workspace.
                 ComponentFactory componentFactory = new ComponentFactory(new PrimarySystemService(
-                        ItemPropertyMapperFactory.Create<Occurrence>(),
+                        Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>(),
                         executer,
                         project));
 

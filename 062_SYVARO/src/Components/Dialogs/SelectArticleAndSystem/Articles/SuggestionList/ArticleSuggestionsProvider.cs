@@ -35,7 +35,7 @@ namespace SYVARO.Components.Dialogs.SelectArticleAndSystem.Articles.SuggestionLi
             ThrowIfSystemIsNull(system);
 
             return new ItemListParameters<Article>()
-                   .SortBy(ItemPropertyMapperFactory.Create<Article>().GetProperty(x => x.Number))
+                   .SortBy(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Article>().GetProperty(x => x.Number))
                    .DefaultColumns(cb => {
                        cb.SetDefaultColumn(o => o.ClassificationNumber);
                        cb.SetDefaultColumn(o => o.Number);
@@ -49,7 +49,7 @@ namespace SYVARO.Components.Dialogs.SelectArticleAndSystem.Articles.SuggestionLi
             ThrowIfOccurrenceIsNull(occurrence);
 
             return new ItemListParameters<Article>()
-                   .SortBy(ItemPropertyMapperFactory.Create<Article>().GetProperty(x => x.Number))
+                   .SortBy(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Article>().GetProperty(x => x.Number))
                    .DefaultColumns(cb => {
                        cb.SetDefaultColumn(o => o.ClassificationNumber);
                        cb.SetDefaultColumn(o => o.Number);
@@ -64,7 +64,7 @@ namespace SYVARO.Components.Dialogs.SelectArticleAndSystem.Articles.SuggestionLi
         /// case-insensitively through ILIKE; for example "abc" becomes "%abc%" on each column.
         /// </summary>
         private static DbFilter TextSearchFilter(string searchText) {
-            var mapper = ItemPropertyMapperFactory.Create<Article>();
+            var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Article>();
 
             return new DbFilter(new DbFilterAttribute(mapper.GetDbProperty(x => x.ClassificationNumber), "ILIKE", "%{0}%".FormatWith(searchText)))
                 .Or(new DbFilter(new DbFilterAttribute(mapper.GetDbProperty(x => x.Number), "ILIKE", "%{0}%".FormatWith(searchText))))
