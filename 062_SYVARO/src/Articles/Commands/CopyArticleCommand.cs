@@ -9,6 +9,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
+using Article = Domain.Article;
 
 namespace SYVARO.Articles.Commands
 {
@@ -74,7 +75,7 @@ namespace SYVARO.Articles.Commands
         {
             return new List<IStaticPermissionCheck>()
             {
-                new HasArticleWritePermission(ProjectBase.CurrentInstance.CurrentUser)
+                new HasAtLeastWriteEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser)
             };
         }
     }

@@ -17,6 +17,8 @@ using System.Collections.Generic;
 using Infrastructure.ORM.Attribute;
 using System.Windows.Controls;
 using StaticRules = Desktop.Common.Commands.StaticRules;
+using ArticleLevel = Domain.ArticleLevel;
+using PermissionSet = Domain.PermissionLevel;
 
 namespace SYVARO.Articles.Commands
 {
@@ -101,7 +103,7 @@ namespace SYVARO.Articles.Commands
                 new SimpleDialogDataProvider<ArticleLevel>(editLevel, new ArticleLevelDisplayablePropertiesProvider(Scope, editLevel), DialogProperties, new SqlExecuter()) { Title = $"{Language.GetLang("LANG_NEW")} {originalLevelGroupName.Name}" },
                 new PropertyValidator<ArticleLevel>(ValidateRules));
 
-            var dialogResult = new Midafen2WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(dialog, viewmodel);
+            var dialogResult = new WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(dialog, viewmodel);
 
             if (!dialogResult)
             {

@@ -8,6 +8,8 @@ using Domain;
 using Domain.Services;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
+using Article = Domain.Article;
+using Messenger = Frontend.Infrastructure.Notification.Messenger;
 
 namespace SYVARO.Articles.Commands
 {
@@ -53,7 +55,7 @@ namespace SYVARO.Articles.Commands
         {
             return new List<IStaticPermissionCheck>()
             {
-                new HasArticleWritePermission(ProjectBase.CurrentInstance.CurrentUser)
+                new HasAtLeastWriteEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser)
             };
         }
 
@@ -63,7 +65,7 @@ namespace SYVARO.Articles.Commands
             transferOccurrenceService.TransferOccurrence(this.Scope.For<Article>().Selection.Get().ToList(), article);
             // Occurrence views reload after the transfer because the occurrences now belong to the
             // picked article.
-            Messenger.Instance.Publish(new RefreshOccurrencesEvent(true));
+            Messenger.GlobalMessenger.Publish(new RefreshOccurrencesEvent(true));
         }
     }
 }

@@ -12,6 +12,8 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.ORM;
 using SYVARO.Files.ViewModels.Dialog;
 using StaticRules = Desktop.Common.Commands.StaticRules;
+using Occurrence = Domain.Occurrence;
+using ProjectFile = Domain.ProjectFile;
 
 namespace SYVARO.Files.Commands
 {

@@ -16,6 +16,7 @@ using Torvoza.Galtenix.ORM;
 using SYVARO.Files.ViewModels.Dialog;
 using Attribute = Infrastructure.ORM.Attribute.AttributeDefinition;
 using IUser = Domain.IUser;
+using ProjectFile = Domain.ProjectFile;
 
 
 namespace SYVARO.Files.Commands
@@ -60,7 +61,7 @@ namespace SYVARO.Files.Commands
         {
             return new List<IStaticPermissionCheck>
             {
-                new HasSystemWritePermission ((IUserPermission) ProjectBase.CurrentInstance.CurrentUser),
+                new HasAtLeastWriteSystemPermission ((IUserPermission) ProjectBase.CurrentInstance.CurrentUser),
             };
         }
 
