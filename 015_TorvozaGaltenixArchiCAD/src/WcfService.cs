@@ -14,6 +14,9 @@ using Infrastructure.ORM.Attribute;
 using Desktop.Rooms;
 using Torvoza.Galtenix.Addins;
 using Torvoza.Galtenix.Classes;
+using Action = System.Action;
+using Article = Domain.Article;
+using Room = Domain.Room;
 using Desktop.Articles;
 using Integration.Concepts;
 

@@ -4,6 +4,8 @@ using System.Linq;
 using AddIns;
 using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Torvoza.Galtenix.Classes;
+using AbstractRoom = Domain.AbstractRoom;
+using Room = Domain.Room;
 using Domain;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;

@@ -19,6 +19,7 @@ using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Torvoza.Galtenix.Addins.OccurrenceSync.View;
 using Torvoza.Galtenix.Addins.Repositories;
 using Torvoza.Galtenix.Classes;
+using Occurrence = Domain.Occurrence;
 using Torvoza.Galtenix.Library;
 using Integration.Concepts.Syncing;
 using Torvoza.Galtenix.Services.Domain;

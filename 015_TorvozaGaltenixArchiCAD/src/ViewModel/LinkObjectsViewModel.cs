@@ -32,6 +32,8 @@
     using Torvoza.Galtenix.ArchiCAD.Classes;
     using Torvoza.Galtenix.View;
     using Torvoza.Galtenix.Classes;
+    using Article = Domain.Article;
+    using ArticleLevel = Domain.ArticleLevel;
     using DbFilter = Infrastructure.ORM.DbFilter;
     using Torvoza.Galtenix.Library;
     using Torvoza.Galtenix.ORM;

@@ -29,6 +29,7 @@ using IPermissionCheck = Domain.IPermissionCheck;
 using Languages;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using Torvoza.Galtenix.Classes;
+using Action = System.Action;
 using DbFilter = Infrastructure.ORM.DbFilter;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ArchiCAD._Services;

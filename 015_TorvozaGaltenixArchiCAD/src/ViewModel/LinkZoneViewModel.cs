@@ -5,6 +5,8 @@ using System.Windows;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using Torvoza.Galtenix.ArchiCAD._Services;
 using Torvoza.Galtenix.Classes;
+using Room = Domain.Room;
+using RoomLevel = Domain.RoomLevel;
 using DbFilter = Infrastructure.ORM.DbFilter;
 using Torvoza.Galtenix.ORM;
 using Infrastructure.Syntax;

@@ -44,6 +44,8 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
     using Torvoza.Galtenix.ArchiCAD.Native.Methods;
     using Torvoza.Galtenix.ArchiCAD.Repositories;
     using Torvoza.Galtenix.Classes;
+    using Article = Domain.Article;
+    using Room = Domain.Room;
     using Torvoza.Galtenix.ORM;
     using Torvoza.Galtenix.View;
     using Torvoza.Galtenix.ViewModel;

@@ -14,6 +14,7 @@ using Integration.Desktop;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using Torvoza.Galtenix.Classes;
+using Article = Domain.Article;
 using Torvoza.Galtenix.ORM;
 using System;
 using System.Collections.Generic;

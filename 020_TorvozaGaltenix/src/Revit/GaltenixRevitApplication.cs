@@ -12,6 +12,7 @@ namespace Torvoza.Galtenix.Revit
 
     using Infrastructure;
     using Infrastructure.Helpers;
+    using DI = Frontend.Infrastructure.DI;
 
     internal sealed class GaltenixRevitApplication : IGaltenixClientApplication
     {

@@ -294,6 +294,7 @@ namespace Autodesk.Revit.DB.Mechanical {
         public double AreaperPerson { get; set; }
         public OccupancyUnit OccupancyUnit { get; set; }
         public bool Occupiable { get; set; } = true;
+        public double ActualPowerLoad { get; set; }
     }
 
     public partial class MechanicalSystem {

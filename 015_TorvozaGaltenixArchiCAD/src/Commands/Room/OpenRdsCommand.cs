@@ -12,6 +12,7 @@ using Infrastructure.Extensions;
 using Integration.Concepts;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using Torvoza.Galtenix.Classes;
+using AbstractRoom = Domain.AbstractRoom;
 using Domain.DynGui;
 using Desktop.Common.Uri;
 

@@ -36,6 +36,9 @@ using Ninject.Modules;
 using Torvoza.Galtenix.Addins.OccurrenceSync;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Classes;
+using IExternalItem = Integration.Concepts.Model.IExternalItem;
+using IProject = Domain.IProject;
+using Occurrence = Domain.Occurrence;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.MVVM.Multithreading;
 using Torvoza.Galtenix.Revit.Classes;
@@ -359,7 +362,6 @@ namespace Torvoza.Galtenix.Revit.Configuration
                 .InScope(c => Scenarios.ActiveDocumentScope);
             Bind<IShowArticlePropertyDialog>().To<ShowArticlePropertyDialog>();
             Bind<ILinkedItemDisplayablePropertiesProviders>().To<LinkedItemDisplayablePropertiesProviders>();
-            Bind<IOccurrenceSettingsProvider>().To<OccurrenceSettingsProvider>();
 
             // Only resolvable while an OccurrenceImageUploader is somewhere in the resolution
             // chain. Elsewhere IImageUploadService has no binding here.

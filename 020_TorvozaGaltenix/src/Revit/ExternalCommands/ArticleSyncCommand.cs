@@ -16,6 +16,8 @@ using Infrastructure.ORM;
 using Integration.Concepts;
 using Integration.Concepts.Model;
 using Torvoza.Galtenix.Classes;
+using IExternalItem = Integration.Concepts.Model.IExternalItem;
+using Article = Domain.Article;
 using Torvoza.Galtenix.Revit.ArticleSync;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article;

@@ -25,6 +25,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands {
     using Domain;
     using Domain.Services;
     using Domain.Services.EquipmentLists;
+    using DI = Frontend.Infrastructure.DI;
 
     /// <summary>
     /// Opens the planned-equipment entry for the first selected family instance in the desktop

@@ -39,6 +39,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands {
     using Frontend.Controls.WPF.GridListView.Builders;
     using Language;
     using Integration.Concepts.AggregateOccurrence;
+    using DI = Frontend.Infrastructure.DI;
 
     /// <summary>
     /// Opens the model equipment list that matches placed instances against planned occurrences.

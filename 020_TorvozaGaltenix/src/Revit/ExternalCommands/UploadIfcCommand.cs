@@ -13,6 +13,7 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Revit.Classes;
 using Infrastructure;
 using Torvoza.Galtenix.Classes;
+using Article = Domain.Article;
 using Torvoza.Galtenix.Revit.Views;
 using Torvoza.Galtenix.Revit.Wrappers;
 using Frontend.WPF.Dialogs;

@@ -25,6 +25,7 @@ using FilteredElementCollector = Autodesk.Revit.DB.FilteredElementCollector;
 using ElementParameterFilter = Autodesk.Revit.DB.ElementParameterFilter;
 using ParameterValueProvider = Autodesk.Revit.DB.ParameterValueProvider;
 using Infrastructure.Extensions;
+using GaltenixException = Infrastructure.GaltenixException;
 
 
 namespace Galtenix.Components

@@ -32,6 +32,9 @@ using IProject = Domain.IProject;
 namespace Torvoza.Galtenix.ViewModel
 {
     using Language = Languages.Language;
+    using Room = Domain.Room;
+    using RoomLevel = Domain.RoomLevel;
+    using DbFilter = Infrastructure.ORM.DbFilter;
     public abstract class LinkRoomViewModelBase : LinkViewModelBase
     {
         private readonly ISqlExecuter sqlExecuter;

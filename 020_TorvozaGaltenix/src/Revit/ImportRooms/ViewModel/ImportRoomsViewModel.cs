@@ -17,6 +17,7 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Classes;
+using RoomLevel = Domain.RoomLevel;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
 using Torvoza.Galtenix.Revit.Classes;

@@ -14,7 +14,7 @@ namespace Torvoza.Galtenix.Revit.Systems.Domain
         public DefaultMechanicalSystemConfiguration(IAttributeConfigurationBuilderWrite builder,
             IExternalAttributeManager externalAttributeManager,
             IConfigurationAttributeDefinitionManager galtenixAttributeManager, string configType,
-            global::Domain.IItemCache itemCache)
+            global::Domain.Services.IItemCache itemCache)
             : base(galtenixAttributeManager, configType, itemCache)
         {
             // The id only flows from galtenix into Revit, so Revit never overwrites it.

@@ -21,6 +21,7 @@ using Integration.Concepts;
 using Integration.Concepts.Configurations;
 using Languages;
 using Torvoza.Galtenix.Classes;
+using ElementType = Autodesk.Revit.DB.ElementType;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.ProjectInformation;

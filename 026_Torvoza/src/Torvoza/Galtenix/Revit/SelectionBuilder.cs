@@ -17,6 +17,8 @@ using Integration.Concepts.Model;
 using Infrastructure;
 using Infrastructure.ORM;
 using Infrastructure.Syntax;
+using Article = Domain.Article;
+using Occurrence = Domain.Occurrence;
 
 namespace Torvoza.Galtenix.Revit
 {

@@ -21,6 +21,7 @@ using Ninject.Modules;
 using Ninject.Parameters;
 using Torvoza.Galtenix.Revit;
 using Torvoza.Galtenix.Classes;
+using Occurrence = Domain.Occurrence;
 using ILinkedSystemsProvider = AddIns.Revit.Import.Instances.ContextSystem.ILinkedSystemsProvider;
 
 namespace AddIns.Revit.Import.Instances

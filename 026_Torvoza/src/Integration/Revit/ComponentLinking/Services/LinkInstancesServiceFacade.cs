@@ -12,6 +12,8 @@ using Integration.Components.Concepts;
 using Integration.Components.Loading;
 using Integration.Components.Loading.Planned;
 using Torvoza.Galtenix.Classes;
+using Article = Domain.Article;
+using Occurrence = Domain.Occurrence;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
@@ -211,7 +213,7 @@ namespace Integration.Revit.ComponentLinking.Services
         {
             // A separate executer that throws on error, used for persisting, while loading uses
             // the injected one.
-            var executer = new SqlExecuter(ErrorHandling.ThrowException);
+            var executer = new SqlExecuter(ErrorHandling.Throw);
 
             var mergedConfigCreator = Frontend.Infrastructure.DI.Container.Instance.Get<MergedOccurrenceConfigurationSelectorFactory>();
             var configSelector = mergedConfigCreator.Create();

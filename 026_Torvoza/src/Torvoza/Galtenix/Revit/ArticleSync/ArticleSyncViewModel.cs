@@ -45,6 +45,8 @@ using Languages;
 using Ninject;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Classes;
+using Action = System.Action;
+using ArticleFile = Domain.ArticleFile;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ORM;
 using Torvoza.Galtenix.Revit.Classes;

@@ -21,6 +21,7 @@ using Ninject.Extensions.Factory;
 using Ninject.Modules;
 using Integration.Components;
 using Integration.Components.Configuration;
+using Container = Frontend.Infrastructure.DI.Container;
 
 
 

@@ -28,6 +28,8 @@ using Integration.Concepts.Model;
 using Torvoza.Galtenix.Addins.OccurrenceSync;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Classes;
+using IProject = Domain.IProject;
+using Occurrence = Domain.Occurrence;
 using Torvoza.Galtenix.MVVM.Multithreading;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
@@ -108,7 +110,6 @@ namespace Torvoza.Galtenix.Revit.Configuration
 			Bind<IShowArticlePropertyDialog>().To<ShowArticlePropertyDialog>();
 
 			Bind<ILinkedItemDisplayablePropertiesProviders>().To<LinkedItemDisplayablePropertiesProviders>();
-			Bind<IOccurrenceSettingsProvider>().To<OccurrenceSettingsProvider>();
 			// Bound only when OccurrenceImageUploader is somewhere in the request chain; other
 			// requests for IImageUploadService get no match from this binding.
 			Bind<IImageUploadService>().ToMethod(CreateImageUploadService)

@@ -33,6 +33,11 @@ namespace Torvoza.Galtenix.Revit.Configuration
 	using AddIns.Revit.Import.Instances.ContextItem;
 
 	using Torvoza.Galtenix.Classes;
+	using Article = Domain.Article;
+	using IExternalItem = Integration.Concepts.Model.IExternalItem;
+	using IUser = Domain.IUser;
+	using Occurrence = Domain.Occurrence;
+	using Room = Domain.Room;
 	using Torvoza.Galtenix.Library;
 	using Torvoza.Galtenix.ORM;
 	using Torvoza.Galtenix.Revit.Classes;

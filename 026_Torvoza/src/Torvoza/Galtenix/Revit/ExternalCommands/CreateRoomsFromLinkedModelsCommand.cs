@@ -9,6 +9,7 @@ using Autodesk.Revit.UI;
 using Infrastructure.Extensions;
 using Languages;
 using Torvoza.Galtenix.Classes;
+using Room = Autodesk.Revit.DB.Architecture.Room;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room;

@@ -9,6 +9,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;
 using OpenEquipment = Torvoza.Galtenix.Revit.ExternalCommands.OpenEquipment;
+using DI = Frontend.Infrastructure.DI;
 
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands

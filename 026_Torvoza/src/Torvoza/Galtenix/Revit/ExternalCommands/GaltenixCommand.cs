@@ -9,6 +9,7 @@ using Languages;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;
+using DI = Frontend.Infrastructure.DI;
 
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands

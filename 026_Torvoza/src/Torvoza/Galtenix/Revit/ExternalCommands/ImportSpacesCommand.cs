@@ -13,6 +13,7 @@ using Infrastructure.ORM.Filter;
 using Integration.Concepts;
 using Languages;
 using Torvoza.Galtenix.Classes;
+using RoomLevel = Domain.RoomLevel;
 using Torvoza.Galtenix.ORM;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Space;

@@ -15,6 +15,7 @@ using Integration.Components.Concepts;
 using Languages;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Revit.Classes;
+using DI = Frontend.Infrastructure.DI;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {

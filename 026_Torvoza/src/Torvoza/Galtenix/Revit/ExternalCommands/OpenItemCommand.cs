@@ -8,6 +8,7 @@ using Infrastructure.ORM;
 using Integration.Concepts;
 using Languages;
 using Torvoza.Galtenix.Classes;
+using Article = Domain.Article;
 using Torvoza.Galtenix.ORM;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;

@@ -29,6 +29,7 @@ using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Torvoza.Galtenix.Addins.Repositories;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Classes;
+using Occurrence = Domain.Occurrence;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ORM;
 using Torvoza.Galtenix.Revit.Classes;

@@ -495,7 +495,16 @@ namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
         /// 65535 sets all sixteen low bits, so it covers every flag defined up to 512 and also any
         /// later flag up to 32768 without being edited.
         /// </summary>
-        ShowAllAvailableConfigs = 65535
+        ShowAllAvailableConfigs = 65535,
+        /// <summary>
+        /// The names some callers use for the same options: a room template is a standard room,
+        /// a unique room is a project room.
+        /// </summary>
+        ShowRoomTemplateAttributeConfigs = ShowStandardRoomAttributeConfigs,
+        ShowSpaceTemplateAttributeConfigs = ShowStandardSpaceAttributeConfigs,
+        ShowUniqueRoomAttributeConfigs = ShowRoomAttributeConfigs,
+        Rooms = ShowRoomAttributeConfigs,
+        Spaces = ShowSpaceAttributeConfigs
     }
 }
 namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration.CategorySelection

@@ -14,6 +14,8 @@ using Integration.Concepts.Model;
 using Integration.Desktop;
 using Languages;
 using Torvoza.Galtenix.Classes;
+using Room = Domain.Room;
+using RoomLevel = Domain.RoomLevel;
 using Torvoza.Galtenix.ORM;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;

@@ -1186,7 +1186,7 @@ namespace Torvoza.Galtenix.Revit.RevitServices
         /// </summary>
         internal static IEnumerable<T> GetRevitElements<T>(RevitObjectFilter.RevitObjectFilterType selectionType,
             IRevitCommandData data,
-            Selection selection) where T : SpatialElement
+            Selection selection = null) where T : SpatialElement
         {
             IList<T> revitElements = null;
             ElementFilter filter;

@@ -1,6 +1,9 @@
 using System;
 using Languages;
 using Torvoza.Galtenix.Classes;
+using AttributeConfigurationElementDirection = Integration.Concepts.AttributeConfigurationElementDirection;
+using Room = Domain.Room;
+using RoomLevel = Domain.RoomLevel;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.RevitServices;

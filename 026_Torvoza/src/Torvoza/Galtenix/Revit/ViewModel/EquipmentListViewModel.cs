@@ -30,6 +30,7 @@ using Torvoza.Galtenix.Addins.OccurrenceSync;
 using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Classes;
+using Article = Domain.Article;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ORM;
 using Torvoza.Galtenix.Revit.ArticleSync;

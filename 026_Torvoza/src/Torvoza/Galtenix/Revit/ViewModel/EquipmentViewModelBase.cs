@@ -12,6 +12,8 @@ using Integration.Concepts;
 using Integration.Concepts.AggregateOccurrences;
 using Languages;
 using Torvoza.Galtenix.Classes;
+using AbstractRoom = Domain.AbstractRoom;
+using Article = Domain.Article;
 using Torvoza.Galtenix.Revit.FamilyManagment;
 using Torvoza.Galtenix.ViewModel;
 

@@ -30,6 +30,7 @@ using AddIns;
 using Torvoza.Galtenix.Addins;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Classes;
+using AbstractRoom = Domain.AbstractRoom;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.RevitServices;

@@ -9,6 +9,7 @@ using Autodesk.Revit.UI;
 using AddIns;
 using Torvoza.Galtenix.Addins;
 using Torvoza.Galtenix.Classes;
+using Action = System.Action;
 using Torvoza.Galtenix.Revit;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;

@@ -2,6 +2,10 @@ using System;
 using System.Linq;
 using Infrastructure.ORM;
 using Torvoza.Galtenix.Classes;
+using AbstractRoom = Domain.AbstractRoom;
+using IExternalItem = Integration.Concepts.Model.IExternalItem;
+using RoomLevel = Domain.RoomLevel;
+using Room = Domain.Room;
 using Torvoza.Galtenix.Library;
 using Frontend.WPF.Dialogs;
 using Autodesk.Revit.DB;
@@ -37,6 +41,8 @@ using AddIns.Frontend.WPF;
 using Desktop.Common.AttributeConfiguration;
 using Integration.Concepts.Syncing;
 using Integration.Desktop;
+using static Torvoza.Galtenix.Revit.GaltenixRevitPlugin;
+using DI = Frontend.Infrastructure.DI;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
@@ -59,7 +65,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             IInjectionFactory<IColumnBuilder<Room>> roomColumnBuilderFactory,
             IInjectionFactory<IColumnBuilder<RoomTemplate>> roomTemplateColumnBuilderFactory)
             : base(
-                new SqlExecuter(ErrorHandling.ThrowException),
+                new SqlExecuter(ErrorHandling.Throw),
                 ProjectBase.CurrentInstance,
                 roomColumnBuilderFactory,
                 roomTemplateColumnBuilderFactory,
@@ -413,7 +419,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         {
             IAttributeConfigurationExtended config = null;
             var dbItemBuilderFactory = new DbItemBuilderFactory(
-                new SqlExecuter(ErrorHandling.ThrowException), 
+                new SqlExecuter(ErrorHandling.Throw), 
                 this.Project, 
                 DbItemMapperFactory.Instance);
 
@@ -671,7 +677,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             var syncManager = new RevitSpatialElementSyncManager<TDbItem>(config);
             var externalItem = new RevitSpatialElement(revitRoom);
             var mapper = new DbItemBuilderFactory(
-                new SqlExecuter(ErrorHandling.ThrowException),
+                new SqlExecuter(ErrorHandling.Throw),
                 this.Project,
                 DbItemMapperFactory.Instance).Get<TDbItem>();
 
@@ -866,7 +872,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                     this.StandardroomAttributeConfiguration.AllGaltenixDbAttributes.ToList());
 
                 var roomTemplateBuilder = new DbItemBuilderFactory(
-                    new SqlExecuter(ErrorHandling.ThrowException),
+                    new SqlExecuter(ErrorHandling.Throw),
                     this.Project,
                     DbItemMapperFactory.Instance).Get<RoomTemplate>();
 

@@ -8,6 +8,8 @@ using Torvoza.Galtenix.Addins.OccurrenceSync;
 using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Classes;
+using AbstractRoom = Domain.AbstractRoom;
+using Article = Domain.Article;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;

@@ -7,6 +7,8 @@ using Torvoza.Galtenix.Revit.Helpers;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.WCF;
 using Torvoza.Galtenix.Classes;
+using AbstractRoom = Domain.AbstractRoom;
+using Action = System.Action;
 using Torvoza.Galtenix.ViewModel;
 using Integration.Concepts;
 using System;

@@ -16,6 +16,7 @@ using Torvoza.Galtenix.Addins.OccurrenceSync;
 using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Classes;
+using Article = Domain.Article;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;
 using static Torvoza.Galtenix.Revit.RevitServices.RevitObjectFilter;

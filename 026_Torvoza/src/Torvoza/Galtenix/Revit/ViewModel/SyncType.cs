@@ -13,6 +13,7 @@ using Autodesk.Revit.Exceptions;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using Torvoza.Galtenix.Classes;
+using AbstractRoom = Domain.AbstractRoom;
 using DbFilter = Infrastructure.ORM.DbFilter;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.RevitServices;
@@ -35,6 +36,7 @@ using Integration.Concepts.Syncing;
 using Integration.Desktop;
 using Desktop.Common.Images.Services;
 using Desktop.Common.Registry;
+using File = System.IO.File;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {

@@ -42,6 +42,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
     using Torvoza.Galtenix.Addins.Syncing;
     using Torvoza.Galtenix.Classes;
+    using Action = System.Action;
+    using AttributeConfigurationElementDirection = Integration.Concepts.AttributeConfigurationElementDirection;
+    using Room = Domain.Room;
+    using RoomLevel = Domain.RoomLevel;
     using Torvoza.Galtenix.Revit.Classes;
     using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
     using Torvoza.Galtenix.Revit.RevitServices;

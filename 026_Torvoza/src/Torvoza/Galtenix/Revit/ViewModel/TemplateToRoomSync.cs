@@ -20,6 +20,7 @@ using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room;
 using Torvoza.Galtenix.Revit.RevitServices;
 using static Torvoza.Galtenix.Revit.RevitServices.RevitObjectFilter;
 using Desktop.Common.Registry;
+using Room = Autodesk.Revit.DB.Architecture.Room;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {

@@ -13,6 +13,7 @@ using Infrastructure.ORM.Attribute;
 using Infrastructure.Syntax;
 using Integration.Concepts;
 using Torvoza.Galtenix.Classes;
+using Article = Domain.Article;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article;

@@ -40,6 +40,7 @@ using Torvoza.Galtenix.Revit.RevitServices;
 using Torvoza.Galtenix.Revit.ViewModel;
 using Torvoza.Galtenix.Revit.Views;
 using Torvoza.Galtenix.Services.Domain;
+using DI = Frontend.Infrastructure.DI;
 
 namespace AddIns.Revit.Import.Instances.ContextSystem {
 

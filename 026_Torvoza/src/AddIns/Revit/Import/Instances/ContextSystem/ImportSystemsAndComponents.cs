@@ -34,6 +34,7 @@ using Ninject;
 using Ninject.Parameters;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Classes;
+using Action = System.Action;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article;

@@ -9,6 +9,7 @@ using Frontend.WPF.Dialogs;
 using Infrastructure.ORM.Property.Mapper;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ExternalCommands;
+using DI = Frontend.Infrastructure.DI;
 
 namespace AddIns.Revit.Import.Instances.ContextSystem {
 

@@ -8,6 +8,7 @@ using Integration.Desktop;
 using Domain;
 using Frontend.Infrastructure;
 using Torvoza.Galtenix.Classes;
+using RoomLevel = Domain.RoomLevel;
 using Domain.Services;
 using Infrastructure.ORM;
 

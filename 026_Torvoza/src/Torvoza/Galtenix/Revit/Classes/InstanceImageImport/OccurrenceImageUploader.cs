@@ -5,6 +5,7 @@ using Domain.Services.Images;
 using Integration.Concepts.Model;
 using System.IO;
 using System.Linq;
+using File = System.IO.File;
 
 namespace Torvoza.Galtenix.Revit.Classes.InstanceImageImport
 {

@@ -33,6 +33,7 @@ using Integration.Components.Concepts;
 using Integration.Desktop;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Classes;
+using Action = System.Action;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.ExternalCommands;
@@ -50,6 +51,7 @@ using AddIns.Revit.Import.Instances.ContextSystem.UI.ChooseCategories;
 using Torvoza.Galtenix.View;
 using Systems = Torvoza.Galtenix.Revit.Systems;
 using Languages;
+using DI = Frontend.Infrastructure.DI;
 
 
 namespace Torvoza.Galtenix.Revit.Systems.ViewModel

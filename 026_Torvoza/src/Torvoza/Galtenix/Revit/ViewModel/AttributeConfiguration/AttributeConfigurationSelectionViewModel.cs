@@ -24,6 +24,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using DI = Frontend.Infrastructure.DI;
 
 namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
 {

@@ -58,8 +58,8 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Space
 
         public override ElementValue GetValueFrom(object fromObject, Maybe<IGetElementValueRequestType> getValueAsRequestType)
         {
-            // Without a request, the value is returned in metric units.
-            UnitTypes requestedUnitType = getValueAsRequestType.Take(request => request.RequestUnitType).Else(() => UnitTypes.Metric);
+            // Without a request, the value is returned in square metres.
+            UnitTypes requestedUnitType = getValueAsRequestType.Take(request => request.RequestUnitType).Else(() => UnitTypes.SquareMeters);
 
             ElementValue areaPerPersonValue = unitConverter.ConvertValue(((Autodesk.Revit.DB.Mechanical.Space)fromObject).AreaperPerson, requestedUnitType);
             return areaPerPersonValue;
@@ -84,6 +84,11 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Space
     /// </summary>
     class MEPSpaceIsOccupiableAttribute : AbstractCustomAttributeDefinition
     {
+        public MEPSpaceIsOccupiableAttribute()
+           : base("Occupiable", Autodesk.Revit.DB.LabelUtils.GetLabelFor(BuiltInParameter.ROOM_OCCUPIABLE), Autodesk.Revit.DB.LabelUtils.GetLabelFor(BuiltInParameterGroup.PG_ANALYSIS_RESULTS), false)
+        {
+        }
+
         public override ElementValue GetValueFrom(object fromObject, Maybe<IGetElementValueRequestType> getValueAsRequestType)
         {
             return new ElementValue(((Autodesk.Revit.DB.Mechanical.Space)fromObject).Occupiable);
