@@ -17,7 +17,7 @@ namespace Torvoza.Galtenix.ArchiCAD.Classes
             ObjectAttributeConfigurationBuilder.Type, itemCache)
         {
             // The library part name is the key that links a model object to its planned record.
-            AddElement("bim_id", "__LIBPART_NAME__");
+            AddElement("bim_id", "__LIBPART_NAME__", AttributeConfigurationElementDirection.Key);
             BuildAndValidateElements(externalAttributeManager);
         }
     }

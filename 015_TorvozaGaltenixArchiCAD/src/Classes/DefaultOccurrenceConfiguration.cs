@@ -17,7 +17,7 @@ namespace Torvoza.Galtenix.ArchiCAD.Classes
             "ac-occurrence", itemCache)
         {
             // Zone user data carries the value that ties a placed item to its planned occurrence.
-            AddElement("unique_quantity_id", "__ZONE_USERDATA__");
+            AddElement("unique_quantity_id", "__ZONE_USERDATA__", AttributeConfigurationElementDirection.Key);
             BuildAndValidateElements(externalAttributeManager);
         }
     }

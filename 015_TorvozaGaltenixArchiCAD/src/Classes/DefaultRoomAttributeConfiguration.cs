@@ -17,15 +17,15 @@ namespace Torvoza.Galtenix.ArchiCAD.Classes
             RoomAttributeConfigurationBuilder.Type, itemCache)
         {
             // Zone user data holds the room id that pairs a zone with its database room.
-            AddElement("id", "__ZONE_USERDATA__");
+            AddElement("id", "__ZONE_USERDATA__", AttributeConfigurationElementDirection.Key);
             // aka Nominelt areal - net area
-            AddElement("actual_sqm", "ROOM_AREA", AttributeConfigurationElementDirection.ExternalToCsGaltenix);
+            AddElement("actual_sqm", "ROOM_AREA", AttributeConfigurationElementDirection.ToGaltenix);
             // Measured and numbered values flow only from the model to the database; the room name
             // flows only the other way.
-            AddElement("arcitect_no", "ROOM_NUMBER", AttributeConfigurationElementDirection.ExternalToCsGaltenix);
-            AddElement("treatment_circumference", "ROOM_PERIM", AttributeConfigurationElementDirection.ExternalToCsGaltenix);
-            AddElement("treatment_height", "ROOM_HEIGHT", AttributeConfigurationElementDirection.ExternalToCsGaltenix);
-            AddElement("drawing_name_or_full_name", "ROOM_NAME", AttributeConfigurationElementDirection.CsGaltenixToExternal);
+            AddElement("arcitect_no", "ROOM_NUMBER", AttributeConfigurationElementDirection.ToGaltenix);
+            AddElement("treatment_circumference", "ROOM_PERIM", AttributeConfigurationElementDirection.ToGaltenix);
+            AddElement("treatment_height", "ROOM_HEIGHT", AttributeConfigurationElementDirection.ToGaltenix);
+            AddElement("drawing_name_or_full_name", "ROOM_NAME", AttributeConfigurationElementDirection.ToExternalApplication);
 
             BuildAndValidateElements(externalAttributeManager);
         }

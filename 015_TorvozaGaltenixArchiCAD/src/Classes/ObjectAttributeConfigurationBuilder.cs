@@ -32,9 +32,9 @@ namespace Torvoza.Galtenix.ArchiCAD.Classes
             IConfigurationAttributeDefinitionManager dbAttributeManager)
             : base(
                 type: Type,
-                dbAttributeManager: dbAttributeManager,
-                registryKey: Registry.Key.ArticleConfiguration.WithPrefix("archicad-addon-"),
-                currentUserPermission: project.CurrentUser,
+                galtenixAttributeManager: dbAttributeManager,
+                lastUsedUserAvailableConfigRegKey: Registry.Key.ArticleConfiguration.WithPrefix("archicad-addon-"),
+                currentUser: project.CurrentUser,
                 cache: project.Cache)
         {
             this.project = project;

@@ -30,9 +30,9 @@ namespace Torvoza.Galtenix.ArchiCAD.Classes
         private OccurrenceConfigurationBuilder(ProjectBase project)
             : base(
                 type: Type,
-                dbAttributeManager: new OccurrenceConfigurationAttributeDefinitionManager(),
-                registryKey: Registry.Key.OccurrenceConfiguration.WithPrefix("archicad-addon-"),
-                currentUserPermission: project.CurrentUser,
+                galtenixAttributeManager: new OccurrenceConfigurationAttributeDefinitionManager(),
+                lastUsedUserAvailableConfigRegKey: Registry.Key.OccurrenceConfiguration.WithPrefix("archicad-addon-"),
+                currentUser: project.CurrentUser,
                 cache: project.Cache)
         {
             this.project = project;

@@ -30,9 +30,9 @@ namespace Torvoza.Galtenix.ArchiCAD.Classes
         private RoomAttributeConfigurationBuilder(ProjectBase project)
             : base(
                 type: Type,
-                dbAttributeManager: new RoomConfigurationAttributeDefinitionManager(),
-                registryKey: Registry.Key.RoomConfiguration.WithPrefix("archicad-addon-"),
-                currentUserPermission: project.CurrentUser,
+                galtenixAttributeManager: new RoomConfigurationAttributeDefinitionManager(),
+                lastUsedUserAvailableConfigRegKey: Registry.Key.RoomConfiguration.WithPrefix("archicad-addon-"),
+                currentUser: project.CurrentUser,
                 cache: project.Cache)
         {
             this.project = project;

@@ -174,7 +174,7 @@ namespace Torvoza.Galtenix.ArchiCAD.Dialogs
             var defaultItemFavoriteConfig = new DummyConfigurationElement()
             {
                 GaltenixAttributeDefinition = this.propertyMapperFactory.Get<Article>().GetProperty<string>(x => x.Number),
-                Direction = AttributeConfigurationElementDirection.GaltenixToEXternal,
+                Direction = AttributeConfigurationElementDirection.ToExternalApplication,
                 ExternalAttributeDefinition = favoriteNameDefinition
             };
 

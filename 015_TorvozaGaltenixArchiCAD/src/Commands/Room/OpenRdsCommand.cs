@@ -63,7 +63,7 @@ namespace Torvoza.Galtenix.ArchiCAD.Commands.Room
                     throw new GaltenixException("Connection to a database should be etablished before trying to see RDS in galteNix from ArchiCAD.");
                 }
 
-                if (ProjectBase.CurrentInstance.CurrentUser.RoomRights > EPermissionRights.PERM_READ)
+                if (ProjectBase.CurrentInstance.CurrentUser.RoomRights > PermissionLevel.Read)
                 {
                     throw new GaltenixException("You don't have a necessary permission to see room information.");
                 }

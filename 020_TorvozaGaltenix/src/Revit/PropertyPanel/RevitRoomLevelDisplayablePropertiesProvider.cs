@@ -96,7 +96,7 @@ namespace Torvoza.Galtenix.Revit.PropertyPanel
             // The database item is persisted only with write permission and when no element syncs
             // from the database to Revit. Short-circuiting skips the persist after a failed sync.
             if(this.userPermission.RoomRights.HasWritePermission())
-                if(!this.Config.Elements.Any(x=>x.Direction == AttributeConfigurationElementDirection.GaltenixToRevit))
+                if(!this.Config.Elements.Any(x=>x.Direction == AttributeConfigurationElementDirection.ToExternalApplication))
                     success = success && this.persister.Save(this.Item);
             return success;
         }

@@ -75,7 +75,7 @@ namespace Torvoza.Galtenix.Revit.PropertyPanel
             // Persisting needs write permission and no element with direction GaltenixToRevit. The
             // && skips the save when syncing failed.
             if(this.userPermission.RoomRights.HasWritePermission())
-                if(!this.Config.Elements.Any(x=>x.Direction == AttributeConfigurationElementDirection.GaltenixToRevit))
+                if(!this.Config.Elements.Any(x=>x.Direction == AttributeConfigurationElementDirection.ToExternalApplication))
                     success = success && this.persister.Save(this.Item);
             return success;
         }

@@ -18,10 +18,10 @@ namespace Torvoza.Galtenix.Revit.Systems.Domain
             : base(galtenixAttributeManager, configType, itemCache)
         {
             // The id only flows from galtenix into Revit, so Revit never overwrites it.
-            AddElement("id", "galteNix System Id", AttributeConfigurationElementDirection.GaltenixToRevit);
-            AddElement("name", "BuiltInParameter.RBS_ELEC_CIRCUIT_NAME");
-            AddElement("description", "BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS");
-            AddElement("guid", "IfcGuid");
+            AddElement("id", "galteNix System Id", AttributeConfigurationElementDirection.ToExternalApplication);
+            AddElement("name", "BuiltInParameter.RBS_ELEC_CIRCUIT_NAME", AttributeConfigurationElementDirection.Key);
+            AddElement("description", "BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS", AttributeConfigurationElementDirection.ToExternalApplication);
+            AddElement("guid", "IfcGuid", AttributeConfigurationElementDirection.ToGaltenix);
 
             // Runs after every AddElement so the whole default set is checked against what the
             // manager reports.

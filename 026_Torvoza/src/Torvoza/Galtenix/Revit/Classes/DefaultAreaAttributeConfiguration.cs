@@ -22,7 +22,7 @@ namespace Torvoza.Galtenix.Revit.Classes
 
             AddElement(mapper.GetProperty(x => x.FullNumber).StringId, "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.ToGaltenix);
             AddElement(mapper.GetProperty(x => x.Name).StringId, "BuiltInParameter.ROOM_NAME", AttributeConfigurationElementDirection.ToExternalApplication);
-            AddElement(mapper.GetProperty(x => x.DesignedGrossArea).StringId, "BuiltInParameter.ROOM_AREA", AttributeConfigurationElementDirection.Bidirectional);
+            AddElement(mapper.GetProperty(x => x.DesignedGrossArea).StringId, "BuiltInParameter.ROOM_AREA", AttributeConfigurationElementDirection.ToGaltenix);
 
             // Runs after all AddElement calls so every added element is built and checked against
             // the model attributes.

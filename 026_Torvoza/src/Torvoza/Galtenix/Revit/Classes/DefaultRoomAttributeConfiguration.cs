@@ -17,10 +17,10 @@ namespace Torvoza.Galtenix.Revit.Classes
             : base(galtenixAttributeManager, RoomAttributeConfigurationBuilder.TYPE, itemCache)
         {
             AddElement("room_func_no", "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.ToGaltenix);
-            AddElement("arcitect_no", "Geographical Room No", AttributeConfigurationElementDirection.Bidirectional);
-            AddElement("actual_sqm", "BuiltInParameter.ROOM_AREA", AttributeConfigurationElementDirection.Bidirectional);
-            AddElement("treatment_circumference", "BuiltInParameter.ROOM_PERIMETER", AttributeConfigurationElementDirection.Bidirectional);
-            AddElement("treatment_height", "GaltenixExtraAttribute.ROOM_HEIGHT", AttributeConfigurationElementDirection.Bidirectional);
+            AddElement("arcitect_no", "Geographical Room No", AttributeConfigurationElementDirection.ToGaltenix);
+            AddElement("actual_sqm", "BuiltInParameter.ROOM_AREA", AttributeConfigurationElementDirection.ToGaltenix);
+            AddElement("treatment_circumference", "BuiltInParameter.ROOM_PERIMETER", AttributeConfigurationElementDirection.ToGaltenix);
+            AddElement("treatment_height", "GaltenixExtraAttribute.ROOM_HEIGHT", AttributeConfigurationElementDirection.ToGaltenix);
             AddElement("programmed_sqm", "Program Area", AttributeConfigurationElementDirection.ToExternalApplication);
             AddElement("full_room_level_no_and_name", "BuiltInParameter.ROOM_DEPARTMENT", AttributeConfigurationElementDirection.ToExternalApplication);
             AddElement("drawing_name_or_full_name", "BuiltInParameter.ROOM_NAME", AttributeConfigurationElementDirection.ToExternalApplication);

@@ -16,7 +16,7 @@ namespace Torvoza.Galtenix.Revit.Classes
             : base(galtenixAttributeManager, SpaceAttributeConfigurationBuilder.TYPE, itemCache)
         {
             // Number uses the room mapper's property id and syncs in both directions.
-            AddElement(new RoomMapper().GetProperty(x => x.Number).StringId, "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.Bidirectional);
+            AddElement(new RoomMapper().GetProperty(x => x.Number).StringId, "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.ToGaltenix);
 
             this.BuildAndValidateElements(externalAttributeManager);
         }

@@ -178,7 +178,7 @@ namespace Torvoza.Galtenix.Revit.Updater
             // the database would reject.
             List <IAttributeConfigurationElement> excludedElements = updatedElement.Config.Elements.Where(x =>
             {
-                if (x.Direction == AttributeConfigurationElementDirection.FromGaltenix)
+                if (x.Direction == AttributeConfigurationElementDirection.ToExternalApplication)
                 {
                     if (x.GaltenixImportAttribute != null)
                     {
