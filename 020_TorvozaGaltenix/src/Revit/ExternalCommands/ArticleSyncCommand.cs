@@ -31,6 +31,7 @@ using Torvoza.Galtenix.ViewModel;
 using Torvoza.Galtenix.Addins.Syncing;
 using Frontend.WPF.Dialogs;
 using Torvoza.Galtenix.Language;
+using Container = Frontend.Infrastructure.DI.Container;
 
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
@@ -48,9 +49,9 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
         protected override Result Execute(IRevitCommandData data, ExternalCommandData commandData)
         {
             // The comparison relies on lower enum values meaning higher rights. Any level
-            // numerically above ReadAndQuery is refused, and it returns Succeeded so Revit shows
+            // numerically above Read is refused, and it returns Succeeded so Revit shows
             // no error.
-            if ((int)ProjectBase.CurrentInstance.CurrentUser.EquipmentRights > (int)Domain.PermissionLevel.ReadAndQuery)
+            if ((int)ProjectBase.CurrentInstance.CurrentUser.EquipmentRights > (int)Domain.PermissionLevel.Read)
             {
                 TaskDialog.Show(Language.Language.GetLang("LANG_INSUFICIENT_PERMISSION"), Language.Language.GetLang("LANG_YOU_DO_NOT_HAVE_PERMISSION_TO_ACCESS_THIS_FUNCTION"));
                 return Result.Succeeded;
@@ -84,7 +85,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             var documentCategoryCache = Container.Instance.Get<IDocumentCategoryCache>();
             var updateColumnBuilderFactory = Container.Instance.Get<IInjectionFactory<IColumnBuilder>>();
             var attributeConfigurationEditViewModelFactory =
-                Infrastructure.DI.Container.Instance.Get<System.Lazy<IAttributeConfigurationEditViewModelFactory>>();
+                Container.Instance.Get<System.Lazy<IAttributeConfigurationEditViewModelFactory>>();
             try
             {
                 using (var vm = new ArticleSyncViewModel(data,

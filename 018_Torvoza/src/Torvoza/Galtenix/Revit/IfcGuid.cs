@@ -10,7 +10,7 @@ namespace Torvoza.Galtenix.Revit
         /// </summary>
         public static string ToIfcGuid(this Element element)
         {
-            return Galtenix.IfcGuid.RevitElementUniqueIdToIfcGuid(element.UniqueId);
+            return global::Infrastructure.Integration.IfcGuid.RevitElementUniqueIdToIfcGuid(element.UniqueId);
         }
     }
 }

@@ -9,6 +9,7 @@ using Torvoza.Galtenix.Library;
 using Desktop.Common;
 using Infrastructure.Integration;
 using Languages;
+using static Torvoza.Galtenix.Revit.GaltenixRevitPlugin;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {
@@ -47,9 +48,11 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                 // to the generic report.
                 switch (sqlErrorMessage.ErrorType)
                 {
-                    case SqlErrorType.UniqueConstraintViolation:
-                    case SqlErrorType.ConstraintWasBroken:
-                    case SqlErrorType.UsedByOtherObject:
+                    // A duplicate key, a broken check and a row still used elsewhere all come
+                    // back as a handled error; an exception raised by the database's own logic
+                    // as a custom error.
+                    case SqlErrorType.HandledError:
+                    case SqlErrorType.CustomError:
                         var messagePresenter = new ErrorMessagePresenter();
                         messagePresenter.ShowErrorMessage(string.Empty, sqlErrorMessage.ErrorMessage);
                         return;

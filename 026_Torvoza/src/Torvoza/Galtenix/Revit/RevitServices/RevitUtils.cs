@@ -747,7 +747,7 @@ namespace Torvoza.Galtenix.Revit.RevitServices
         /// <summary>
         /// With no key definition, it returns an empty string.
         /// </summary>
-        public static string GetElementKeyValueAsString(Document document, Element revitItem, IExternalAttributeDefinition attributeKeyDefinition)
+        public static string GetElementKeyValueAsString(this Document document, Element revitItem, IExternalAttributeDefinition attributeKeyDefinition)
         {
             if (attributeKeyDefinition != null)
             {
@@ -1158,14 +1158,14 @@ namespace Torvoza.Galtenix.Revit.RevitServices
             }
         }
 
-        public static IEnumerable<Element> GetSelectedObjects(UIDocument uidoc)
+        public static IEnumerable<Element> GetSelectedObjects(this UIDocument uidoc)
         {
             var selection = uidoc.Selection.GetElementIds();
             // Ids that no longer resolve give null entries. They are not filtered out.
             return selection.Select(id => uidoc.Document.GetElement(id));
         }
 
-        public static void SetSelectedElements(UIDocument uidoc, ICollection<Element> elements)
+        public static void SetSelectedElements(this UIDocument uidoc, ICollection<Element> elements)
         {
             uidoc.Selection.SetElementIds(elements.Select(elem => elem.Id).ToList());
         }

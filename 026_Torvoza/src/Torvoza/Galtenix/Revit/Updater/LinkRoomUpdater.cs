@@ -313,7 +313,8 @@ namespace Torvoza.Galtenix.Revit.Updater
             // Either the one element or all related elements are synced, never both.
             syncManager.SyncItemData(updatedElement.Item,
               updatedElement.UpdateAllRelatedElements ? null : updatedElement.SpatialElement,
-              updatedElement.UpdateAllRelatedElements ? updatedElement.SpatialElements : null);
+              updatedElement.UpdateAllRelatedElements ? updatedElement.SpatialElements : null,
+              updateGaltenix: true, newGaltenixItem: false, newExternalItem: false);
             t.Commit();
           }
         }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Infrastructure.ORM;
 using Torvoza.Galtenix.Classes;
+using AttributeConfigurationElementDirection = Integration.Concepts.AttributeConfigurationElementDirection;
 using AbstractRoom = Domain.AbstractRoom;
 using IExternalItem = Integration.Concepts.Model.IExternalItem;
 using RoomLevel = Domain.RoomLevel;
@@ -386,11 +387,13 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                         item,
                         null,
                         placedRooms,
-                        updateGaltenixData: true,
-                        updateExternalData: false,
-                        addGaltenixLinkInformation: false,
-                        resultCollector: null,
-                        whiteList: null);
+                        updateGaltenix: true,
+                        newGaltenixItem: false,
+                        newExternalItem: false,
+                        resultBuilder: null,
+                        // Only what is read from the placed areas is synced: nothing is written
+                        // back to them, and no link information is added.
+                        elementsToSync: config.Elements.Where(e => e.Direction == AttributeConfigurationElementDirection.ToGaltenix));
                 }
             }
             else
@@ -726,11 +729,13 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                         item,
                         null,
                         placedRooms,
-                        updateGaltenixData: true,
-                        updateExternalData: false,
-                        addGaltenixLinkInformation: false,
-                        resultCollector: null,
-                        whiteList: null);
+                        updateGaltenix: true,
+                        newGaltenixItem: false,
+                        newExternalItem: false,
+                        resultBuilder: null,
+                        // Only what is read from the placed areas is synced: nothing is written
+                        // back to them, and no link information is added.
+                        elementsToSync: config.Elements.Where(e => e.Direction == AttributeConfigurationElementDirection.ToGaltenix));
                 }
             }
             else

@@ -1,10 +1,11 @@
-using Torvoza.Galtenix.Addins.Classes;
+using Desktop.Common.AttributeConfiguration;
+using Desktop.Common.Registry;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Classes.Registry;
 
 using Domain;
 
 using Integration.Concepts;
+using Integration.Concepts.Configurations;
 using Integration.Concepts.Syncing;
 
 namespace Torvoza.Galtenix.Revit.Systems.Domain
@@ -21,13 +22,23 @@ namespace Torvoza.Galtenix.Revit.Systems.Domain
     /// <summary>
     /// Builds from the current project and its current user, so one must be open when this runs.
     /// </summary>
-    public PipingSystemConfigurationBuilder(IConfigurationAttributeDefinitionManager galtenixAttributeManager) : base(CONFIG_TYPE, ProjectBase.CurrentInstance, galtenixAttributeManager, REGISTRY_KEY, ProjectBase.CurrentInstance.CurrentUser) { }
+    public PipingSystemConfigurationBuilder(IConfigurationAttributeDefinitionManager galtenixAttributeManager) : base(CONFIG_TYPE, galtenixAttributeManager, REGISTRY_KEY, ProjectBase.CurrentInstance.CurrentUser, ProjectBase.CurrentInstance.Cache) { }
+
+    /// <summary>
+    /// Read and write access differ only in the interface the caller is given, as for the
+    /// mechanical and electrical builders.
+    /// </summary>
+    public static IAttributeConfigurationBuilderRead GetBuilderRead(IConfigurationAttributeDefinitionManager galtenixAttributeManager)
+      => new PipingSystemConfigurationBuilder(galtenixAttributeManager);
+
+    public static IAttributeConfigurationBuilderWrite GetBuilderWrite(IConfigurationAttributeDefinitionManager galtenixAttributeManager)
+      => new PipingSystemConfigurationBuilder(galtenixAttributeManager);
 
     /// <summary>
     /// Reuses the mechanical default mapping, with CONFIG_TYPE passed through so the config type
     /// stays "piping_system".
     /// </summary>
     protected override IAttributeConfigurationPersisted GetPreBuiltConfigurationInstance(IExternalAttributeManager manager)
-      => new DefaultMechanicalSystemConfiguration(this, manager, GaltenixAttributeManager, CONFIG_TYPE);
+      => new DefaultMechanicalSystemConfiguration(this, manager, GaltenixAttributeManager, CONFIG_TYPE, ProjectBase.CurrentInstance.Cache);
   }
 }

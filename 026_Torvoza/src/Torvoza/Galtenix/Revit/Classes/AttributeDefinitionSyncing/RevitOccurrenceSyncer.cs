@@ -86,7 +86,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing
                     // Only groups of type GroupOfInstancesContainer contribute; other group types
                     // are skipped here.
                     var allExternalItems = matchedOccurrence.GroupsOfExternalItems.OfType<GroupOfInstancesContainer<TExternalInstance, IAmPlannedOccurrence>>().SelectMany(s => s.AllInstances);
-                    var ifcGuids = allExternalItems.Select(i => IfcGuid.RevitElementUniqueIdToIfcGuid(i.Id));
+                    var ifcGuids = allExternalItems.Select(i => global::Infrastructure.Integration.IfcGuid.RevitElementUniqueIdToIfcGuid(i.Id));
                     persister.StoreInDb(occurrence.Id, ifcGuids);
                 }
             }
