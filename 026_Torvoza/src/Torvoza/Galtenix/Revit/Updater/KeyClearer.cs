@@ -74,7 +74,7 @@ namespace Torvoza.Galtenix.Revit.Updater
                         }
 
                         // Check if any active types of the family(Currently placed in the model) has the same key value
-                        IEnumerable<FamilySymbol> symbols = commandData.Document.GetElementTypes(element.Category).OfType<FamilySymbol>();
+                        IEnumerable<FamilySymbol> symbols = RevitUtils.GetElementTypes(commandData.Document, new[] { element.Category }).OfType<FamilySymbol>();
                         IExternalAttributeDefinition keyAtt = GaltenixRevitPlugin.Plugin.GetCurrentArticleAttributeConfiguration(new RevitCommandDataWrapper(commandData)).ExternalAttributeKeyDefinition;
 
                         var newKey = commandData.Document.GetElementKeyValueAsString(element, keyAtt);

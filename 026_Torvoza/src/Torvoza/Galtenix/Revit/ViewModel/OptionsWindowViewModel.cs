@@ -112,12 +112,8 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
         public System.Windows.Media.ImageSource Image
         {
-            get
-            {
-                var rm = new ResourceManager("Torvoza.Galtenix.Resources.Images", Assembly.GetAssembly(typeof(Resources.Images)));
-                var img = (Bitmap)rm.GetObject("galtenix_pos");
-                return img.ToImageSource();
-            }
+            // The logo lives in the Core assembly's image resources, which ResourceMethods reads.
+            get { return Torvoza.Galtenix.Resources.ResourceMethods.GetGaltenixLogo(); }
         }
 
         public void Save(Document doc)
