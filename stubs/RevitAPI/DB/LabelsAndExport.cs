@@ -1,6 +1,7 @@
 // Stand-in for Autodesk's RevitAPI (Revit is a host program that can't be had here): labels,
 // design options, MEP connectors, view duplication and image export. There is no renderer:
-// exporting an image fails the way the host does when it cannot export.
+// exporting an image fails the way the host does when it cannot export. Links keep the path of the
+// model they load (external resource references).
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -52,6 +53,43 @@ namespace Autodesk.Revit.DB {
 
     public class RevitLinkType : ElementType {
         public RevitLinkType(Document document) : base(document) { }
+
+        // The linked model this type loads (set by whoever creates the link).
+        public ExternalResourceReference Reference { get; set; }
+
+        public IDictionary<ExternalResourceType, ExternalResourceReference> GetExternalResourceReferences() {
+            var references = new Dictionary<ExternalResourceType, ExternalResourceReference>();
+            if (Reference != null)
+                references[ExternalResourceTypes.BuiltInExternalResourceTypes.RevitLink] = Reference;
+            return references;
+        }
+    }
+
+    public class ExternalResourceType {
+        public ExternalResourceType(string name) { Name = name; }
+        public string Name { get; private set; }
+    }
+
+    public static class ExternalResourceTypes {
+        public static class BuiltInExternalResourceTypes {
+            public static readonly ExternalResourceType RevitLink = new ExternalResourceType("RevitLink");
+        }
+    }
+
+    public class ExternalResourceReference {
+        public ExternalResourceReference(string inSessionPath) { InSessionPath = inSessionPath; }
+        public string InSessionPath { get; private set; }
+    }
+
+    public static class ExternalResourceUtils {
+        // The elements of the document that reference an external resource of the given type.
+        public static ISet<ElementId> GetAllExternalResourceReferences(Document document, ExternalResourceType resourceType) {
+            var ids = new HashSet<ElementId>();
+            foreach (var link in document.Elements.OfType<RevitLinkType>())
+                if (link.GetExternalResourceReferences().ContainsKey(resourceType))
+                    ids.Add(link.Id);
+            return ids;
+        }
     }
 
     public enum ViewDuplicateOption {
