@@ -10,6 +10,8 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 {
     public abstract partial class GenericListViewModel<TListItemViewModel, TView> : ViewModelBase<TView> where TView : IListView
     {
+        private List<TListItemViewModel> selectedItems;
+
         /// <summary>
         /// Subscribes to the view's selection event here, so the view must exist when the base
         /// constructor runs.

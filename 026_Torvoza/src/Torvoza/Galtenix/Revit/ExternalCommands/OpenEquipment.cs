@@ -39,7 +39,6 @@ using Torvoza.Galtenix.Revit.Wrappers;
 using Torvoza.Galtenix.Services.Domain;
 using Action = System.Action;
 using AttributeConfigurationGrouper = Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration.AttributeConfigurationGrouper;
-using Attribute = Torvoza.Galtenix.Classes.Attribute;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {
