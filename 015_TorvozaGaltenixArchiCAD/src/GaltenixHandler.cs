@@ -236,7 +236,7 @@ namespace Torvoza.Galtenix.ArchiCAD
 				var roomConfig = RoomConfigProvider.GetCurrentConfig();
 				// The configuration is validated before zones are read, because reading them needs
 				// its external key definition.
-				roomConfig.ThrowIfConfigNotValid();
+				ConfigurationValidator.ThrowIfConfigNotValid(roomConfig);
 				var rooms = callbackHandler.GetZones(GetZoneOption.AllInProject, roomConfig.ExternalAttributeKeyDefinition);
 				var matcher = new ACSyncManager<AcZoneItem, Room>(roomConfig);
 
@@ -278,18 +278,18 @@ namespace Torvoza.Galtenix.ArchiCAD
 					throw new AddOnException("Please, connect to galteNix database to see linked zones.");
 				}
 
-				// Rights are compared by enum order; any value above ExtUserEquipmentEditPlanned
+				// Rights are compared by enum order; any value above Limited (editing the planned equipment)
 				// is refused.
-				if (ProjectBase.CurrentInstance.CurrentUser.EquipmentRights > EquipmentRights.ExtUserEquipmentEditPlanned)
+				if (ProjectBase.CurrentInstance.CurrentUser.EquipmentRights > PermissionLevel.Limited)
 				{
 					throw new GaltenixException("You don't have a necessary permission to use this feature.");
 				}
 
 				var articleConfig = ArticleConfigProvider.GetCurrentConfig();
 
-				articleConfig.ThrowIfConfigNotValid();
+				ConfigurationValidator.ThrowIfConfigNotValid(articleConfig);
 
-				var objectsToExport = callbackHandler.GetModelItems(GetObjectsOption.AllInProject, articleConfig.ExternalAttributeKeyDefinition);
+				var objectsToExport = ((IModelMethodsProvider<ACObjectItem>)callbackHandler).GetModelItems(GetObjectsOption.AllInProject, articleConfig.ExternalAttributeKeyDefinition);
 
 				var matcher = new ACSyncManager<ACObjectItem, Article>(articleConfig);
 
@@ -437,7 +437,7 @@ namespace Torvoza.Galtenix.ArchiCAD
 
 				// Users above the edit-planned equipment right get "not linked" instead of an
 				// error, so a selection query never raises a permission message.
-				if (ProjectBase.CurrentInstance.CurrentUser.EquipmentRights > EquipmentRights.ExtUserEquipmentEditPlanned)
+				if (ProjectBase.CurrentInstance.CurrentUser.EquipmentRights > PermissionLevel.Limited)
 				{
 					return new DotNetDispatcher<bool, LinkedObjectInfo>.ResultContainer(false);
 				}
@@ -731,19 +731,19 @@ namespace Torvoza.Galtenix.ArchiCAD
 					}
 					if (keyChar == 0x03) // "CTRL+C"
 					{
-						Clipboard.SetText(textBox.Selection.Text);
+						System.Windows.Clipboard.SetText(textBox.Selection.Text);
 						return true;
 					}
 					// Paste runs only when the clipboard holds text; otherwise the chord falls
 					// through and the method returns false.
-					if (keyChar == 0x16 && Clipboard.ContainsText()) // "CTRL+V"
+					if (keyChar == 0x16 && System.Windows.Clipboard.ContainsText()) // "CTRL+V"
 					{
-						textBox.Selection.Text = Clipboard.GetText();
+						textBox.Selection.Text = System.Windows.Clipboard.GetText();
 						return true;
 					}
 					if (keyChar == 0x18) // "CTRL+X"
 					{
-						Clipboard.SetText(textBox.Selection.Text);
+						System.Windows.Clipboard.SetText(textBox.Selection.Text);
 						textBox.Selection.Text = string.Empty;
 						return true;
 					}
