@@ -18,6 +18,9 @@ using Integration.Concepts;
 using Integration.Concepts.Syncing;
 using Integration.Desktop;
 using Torvoza.Galtenix.Classes;
+using RoomLevel = Domain.RoomLevel;
+using Action = System.Action;
+using Room = Domain.Room;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.ExternalCommands;
@@ -310,7 +313,8 @@ namespace Torvoza.Galtenix.Revit.Updater
             // Either the one element or all related elements are synced, never both.
             syncManager.SyncItemData(updatedElement.Item,
               updatedElement.UpdateAllRelatedElements ? null : updatedElement.SpatialElement,
-              updatedElement.UpdateAllRelatedElements ? updatedElement.SpatialElements : null);
+              updatedElement.UpdateAllRelatedElements ? updatedElement.SpatialElements : null,
+              updateGaltenix: true, newGaltenixItem: false, newExternalItem: false);
             t.Commit();
           }
         }

@@ -2,6 +2,11 @@ using System;
 using System.Linq;
 using Infrastructure.ORM;
 using Torvoza.Galtenix.Classes;
+using AttributeConfigurationElementDirection = Integration.Concepts.AttributeConfigurationElementDirection;
+using AbstractRoom = Domain.AbstractRoom;
+using IExternalItem = Integration.Concepts.Model.IExternalItem;
+using RoomLevel = Domain.RoomLevel;
+using Room = Domain.Room;
 using Torvoza.Galtenix.Library;
 using Frontend.WPF.Dialogs;
 using Autodesk.Revit.DB;
@@ -37,6 +42,8 @@ using AddIns.Frontend.WPF;
 using Desktop.Common.AttributeConfiguration;
 using Integration.Concepts.Syncing;
 using Integration.Desktop;
+using static Torvoza.Galtenix.Revit.GaltenixRevitPlugin;
+using DI = Frontend.Infrastructure.DI;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
@@ -59,7 +66,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             IInjectionFactory<IColumnBuilder<Room>> roomColumnBuilderFactory,
             IInjectionFactory<IColumnBuilder<RoomTemplate>> roomTemplateColumnBuilderFactory)
             : base(
-                new SqlExecuter(ErrorHandling.ThrowException),
+                new SqlExecuter(ErrorHandling.Throw),
                 ProjectBase.CurrentInstance,
                 roomColumnBuilderFactory,
                 roomTemplateColumnBuilderFactory,
@@ -380,11 +387,13 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                         item,
                         null,
                         placedRooms,
-                        updateGaltenixData: true,
-                        updateExternalData: false,
-                        addGaltenixLinkInformation: false,
-                        resultCollector: null,
-                        whiteList: null);
+                        updateGaltenix: true,
+                        newGaltenixItem: false,
+                        newExternalItem: false,
+                        resultBuilder: null,
+                        // Only what is read from the placed areas is synced: nothing is written
+                        // back to them, and no link information is added.
+                        elementsToSync: config.Elements.Where(e => e.Direction == AttributeConfigurationElementDirection.ToGaltenix));
                 }
             }
             else
@@ -413,7 +422,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         {
             IAttributeConfigurationExtended config = null;
             var dbItemBuilderFactory = new DbItemBuilderFactory(
-                new SqlExecuter(ErrorHandling.ThrowException), 
+                new SqlExecuter(ErrorHandling.Throw), 
                 this.Project, 
                 DbItemMapperFactory.Instance);
 
@@ -671,7 +680,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             var syncManager = new RevitSpatialElementSyncManager<TDbItem>(config);
             var externalItem = new RevitSpatialElement(revitRoom);
             var mapper = new DbItemBuilderFactory(
-                new SqlExecuter(ErrorHandling.ThrowException),
+                new SqlExecuter(ErrorHandling.Throw),
                 this.Project,
                 DbItemMapperFactory.Instance).Get<TDbItem>();
 
@@ -720,11 +729,13 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                         item,
                         null,
                         placedRooms,
-                        updateGaltenixData: true,
-                        updateExternalData: false,
-                        addGaltenixLinkInformation: false,
-                        resultCollector: null,
-                        whiteList: null);
+                        updateGaltenix: true,
+                        newGaltenixItem: false,
+                        newExternalItem: false,
+                        resultBuilder: null,
+                        // Only what is read from the placed areas is synced: nothing is written
+                        // back to them, and no link information is added.
+                        elementsToSync: config.Elements.Where(e => e.Direction == AttributeConfigurationElementDirection.ToGaltenix));
                 }
             }
             else
@@ -866,7 +877,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                     this.StandardroomAttributeConfiguration.AllGaltenixDbAttributes.ToList());
 
                 var roomTemplateBuilder = new DbItemBuilderFactory(
-                    new SqlExecuter(ErrorHandling.ThrowException),
+                    new SqlExecuter(ErrorHandling.Throw),
                     this.Project,
                     DbItemMapperFactory.Instance).Get<RoomTemplate>();
 
