@@ -83,6 +83,8 @@ namespace Galtenix.Tests.IfcDesktop
             public object GetUserPreference(string key, object defaultValue) => GetPreference(key, defaultValue);
             public void SetUserPreferenceValue(string key, object value) => this[key] = value;
             public void SetUserProjectPreferenceValue(string key, object value) => this[key] = value;
+            public void SetUserPreferenceValue(string subRegFolder, string key, object value) => this[subRegFolder + "\\" + key] = value;
+            public void DeleteUserProjectPreference(string keyName) => Remove(keyName);
         }
 
         private sealed class Registry : IExternalDataSourceRegistry
