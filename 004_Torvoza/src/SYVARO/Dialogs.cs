@@ -31,6 +31,7 @@ using IItemCache = Domain.Services.IItemCache;
 using Article = Domain.Article;
 using ArticleLevel = Domain.ArticleLevel;
 using TenderGroup = Domain.TenderGroup;
+using DI = Frontend.Infrastructure.DI;
 
 namespace SYVARO
 {

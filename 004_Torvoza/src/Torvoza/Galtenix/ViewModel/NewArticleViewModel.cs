@@ -104,7 +104,7 @@ namespace Torvoza.Galtenix.ViewModel
 
             SetItemNumberGivingClassificationCommand = new DelegateCommand(o =>
             {
-                SYVARO.Dialogs.ClassificationSingle(
+                global::SYVARO.Dialogs.ClassificationSingle(
                     ((DialogService)DialogService.CommonDialogService).FindOwnerWindow(this),
                     this.ItemNumberGivingClassificationType,
                     (Action<Domain.ClassificationEntry>)(res => this.UserSelectedItemNumberGivingClassification = res),
@@ -128,7 +128,7 @@ namespace Torvoza.Galtenix.ViewModel
 
             SetSystemNumberGivingClassificationCommand = new DelegateCommand(o =>
             {
-                SYVARO.Dialogs.ClassificationSingle(
+                global::SYVARO.Dialogs.ClassificationSingle(
                     ((DialogService)DialogService.CommonDialogService).FindOwnerWindow(this),
                     this.SystemNumberGivingClassificationType,
                     (Action<Domain.ClassificationEntry>)(res => this.UserSelectedSystemNumberGivingClassification = res),
