@@ -6,6 +6,7 @@ using Infrastructure.Property.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IViewFilter = Infrastructure.DynGUI.IViewFilter;
 
 namespace SYVARO.Managers
 {
@@ -21,7 +22,7 @@ namespace SYVARO.Managers
         public IList<ArticleViewFilterElement> FilterElements { get; private set; }
         public string Name { get; set; }
 
-        public bool IncludeElement(IDynGUIElement cache)
+        public bool IncludeElement(IDynGuiElement cache)
         {
             if (cache == null)
             {
@@ -83,7 +84,7 @@ namespace SYVARO.Managers
             var relProxy = (RelatedDbAttributeDefinitionProxy)property;
 
             if (!(relProxy.RelatedObjectDefinition is Infrastructure.ORM.Relations.SingleInverseRelatedItemDefinition<Occurrence, OccurrenceData>)) return null;
-            return ((Infrastructure.ORM.Relations.SingleInverseRelatedItemDefinition<Occurrence, OccurrenceData>)relProxy.RelatedObjectDefinition).StaticValues;
+            return ((Infrastructure.ORM.Relations.SingleInverseRelatedItemDefinition<Occurrence, OccurrenceData>)relProxy.RelatedObjectDefinition).StaticValues.Select(v => Tuple.Create(v.Item1, v.Item2)).ToList();
         }
     }
 }

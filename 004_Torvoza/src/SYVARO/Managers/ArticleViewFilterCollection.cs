@@ -33,7 +33,7 @@ namespace SYVARO.Managers
             Name = GenerateName();
         }
 
-        public bool IncludeElement(IDynGUIElement cache)
+        public bool IncludeElement(IDynGuiElement cache)
         {
             if (cache == null)
             {
