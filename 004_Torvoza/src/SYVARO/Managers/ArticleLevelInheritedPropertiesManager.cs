@@ -8,6 +8,8 @@ namespace SYVARO.Managers {
     using Torvoza.Galtenix.ORM;
     using Desktop.Common.Notification;
     using Torvoza.Galtenix.Classes;
+    using Article = Domain.Article;
+    using ArticleLevel = Domain.ArticleLevel;
 
     public class ArticleLevelInheritedPropertiesManager {
         #region ======================= Instance
@@ -238,7 +240,7 @@ namespace SYVARO.Managers {
                 new DbItemMapperBuilder<ArticleLevel>()
                     .WithRuntimeAttribute(((ArticleLevelMapper)DbItemMapperManager.GetInstance<ArticleLevel>()).GetSubCategoriesAttributeDefinition())
                     .Including(x => x.ViewFilterType)
-                    .GetAll()
+                    .Get()
                 ).ToList();
             this.articleLevelsLoaded = true;
         }
