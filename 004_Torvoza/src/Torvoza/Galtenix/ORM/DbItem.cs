@@ -67,9 +67,9 @@ namespace Torvoza.Galtenix.ORM
             {
             	var definition = attr.Definition as DbValueAttributeDefinition;
 
-                // Read-only fields are not written, except ID and Object fields, which still go
+                // Read-only fields are not written, except ID and foreign-key ID fields, which still go
                 // into the insert.
-                if (((AttributeDefinition)attr.Definition).IsReadOnly && ((AttributeDefinition)attr.Definition).AttributeType.DataType != AttributeDataType.ID && ((AttributeDefinition)attr.Definition).AttributeType.DataType != AttributeDataType.Object)
+                if (((AttributeDefinition)attr.Definition).IsReadOnly && ((AttributeDefinition)attr.Definition).AttributeType.DataType != AttributeDataType.ID && ((AttributeDefinition)attr.Definition).AttributeType.DataType != AttributeDataType.ForeignKeyId)
                 {
                     // Do not save!
                     continue;

@@ -529,19 +529,17 @@ namespace Torvoza.Galtenix.ORM
 
 		private string EmptyValueFor(DbAttributeDefinition attribute)
 		{
-			// This is the SQL literal treated as empty for sorting. For Double, Decimal and
-			// DateTime it is NULL, so NULLIF leaves those values unchanged. Any other storage type
+			// This is the SQL literal treated as empty for sorting. For Decimal (which holds the
+			// doubles too) and DateTime it is NULL, so NULLIF leaves those values unchanged. Any other storage type
 			// throws.
 			switch (attribute.AttributeType.StorageType)
 			{
 				case AttributeStorageType.String:
 					return "''";
-				case AttributeStorageType.Int32:
-				case AttributeStorageType.Int64:
+				case AttributeStorageType.Int:
 					return "0";
 				case AttributeStorageType.Bool:
 					return "FALSE";
-				case AttributeStorageType.Double:
 				case AttributeStorageType.Decimal:
 				case AttributeStorageType.DateTime:
 					return "NULL";
