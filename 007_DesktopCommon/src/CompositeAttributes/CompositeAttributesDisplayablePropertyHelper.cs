@@ -22,8 +22,8 @@ namespace Desktop.Common.CompositeAttributes
                     StringComparer.OrdinalIgnoreCase.Equals(compositeAttribute.TargetType,
                         NameToTypeMapping.GetNameForType(type)))
                 .OrderBy(compositeAttribute => compositeAttribute.Position).ToList();
-            var compositeAttributeIdsToShow = compositeAttributes.Where(c => c.ShowInPane)
-                .Select(c => "composite_" + c.Id).ToHashSet(StringComparer.Ordinal);
+            var compositeAttributeIdsToShow = new System.Collections.Generic.HashSet<string>(compositeAttributes.Where(c => c.ShowInPane)
+                .Select(c => "composite_" + c.Id), StringComparer.Ordinal);
             foreach (var compositeAttribute in mapper.GetAllProperties()
                 .Where(c =>
                     c.IsComposite() && compositeAttributeIdsToShow.Contains(c.StringId)))

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using Domain.ImageValidation;
 using Infrastructure.Data;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
@@ -16,7 +15,6 @@ using Desktop.Common.Commands.StaticRules;
 using Desktop.Common.Images.Services;
 using Domain;
 using Frontend.Infrastructure;
-using Frontend.Infrastructure.Validation;
 using Languages;
 
 namespace Desktop.Common.Images.Commands
@@ -96,7 +94,7 @@ namespace Desktop.Common.Images.Commands
 			// Checked right after the uploads return, so the report is only accurate if
 			// UploadNewImage runs its callback before returning.
 			if (remainingFiles.Any())
-				messageBoxService.Show(Language.GetLang("LANG_IMAGE_UPLOAD_FAILED").FormatWith(string.Join(Environment.NewLine, remainingFiles)), Language.GetLang("LANG_ERROR"), icon: MessageBoxImage.Error);
+				messageBoxService.Stop(Language.GetLang("LANG_IMAGE_UPLOAD_FAILED").FormatWith(string.Join(Environment.NewLine, remainingFiles)), Language.GetLang("LANG_ERROR"));
 		}
 
 		protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions()
@@ -121,7 +119,7 @@ namespace Desktop.Common.Images.Commands
 				// only that one file is named.
 				foreach (var file in oversizedFiles)
 				{
-					messageBoxService.Show(Language.GetLang("LANG_IMAGE_FILE_TOO_BIG").FormatWith(file), Language.GetLang("LANG_ERROR"), icon: MessageBoxImage.Error);
+					messageBoxService.Stop(Language.GetLang("LANG_IMAGE_FILE_TOO_BIG").FormatWith(file), Language.GetLang("LANG_ERROR"));
 					return;
 				}
 

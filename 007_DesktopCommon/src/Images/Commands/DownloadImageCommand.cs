@@ -5,6 +5,7 @@ using System.IO;
 using Desktop.Common.Commands;
 using Desktop.Common.Images.Services;
 using Domain;
+using File = System.IO.File;
 using Languages;
 
 namespace Desktop.Common.Images.Commands

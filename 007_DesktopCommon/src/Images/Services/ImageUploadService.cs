@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Domain;
+using File = System.IO.File;
 using Domain.Services.Images;
 using Frontend.Infrastructure.Images;
 using Infrastructure.Preferences;
@@ -38,7 +39,7 @@ namespace Desktop.Common.Images.Services
 			{
 				// The size preference falls back to 800 when unset; the returned flag says a
 				// separate shrunk file was written and must be removed afterwards.
-				delete = ImageDownsizer.DownSizeAndSave(filename, userPreferences.GetPreference(Registry.Registry.Key.ExportImageSize.RegistryKey, 800), ref newFilename, true);
+				delete = ImageDownsizer.DownSizeAndSave(filename, Convert.ToInt32(userPreferences.GetPreference(Registry.Registry.Key.ExportImageSize.RegistryKey, 800)), out newFilename, true);
 				// Reads the shrunk copy, not the source file, so the stored bytes are the
 				// downsized ones.
 				data = File.ReadAllBytes(newFilename);

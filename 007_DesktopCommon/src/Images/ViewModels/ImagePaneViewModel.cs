@@ -238,7 +238,7 @@ namespace Desktop.Common.Images.ViewModels
                     // caught below as FileNotFoundException.
                     foreach (var file in obj.Files.Where(file => { return new System.IO.FileInfo(file).Length > FilesizeThreshold;}))
                     {
-                        messageBoxService.Show(Language.GetLang("LANG_IMAGE_FILE_TOO_BIG").FormatWith(file), Language.GetLang("LANG_ERROR"), style: MessageBoxImage.Error);
+                        messageBoxService.Stop(Language.GetLang("LANG_IMAGE_FILE_TOO_BIG").FormatWith(file), Language.GetLang("LANG_ERROR"));
                         obj.CancelEvent = true;
                         // Only the first oversized file is reported; one oversized file cancels
                         // the whole drop.
@@ -251,14 +251,14 @@ namespace Desktop.Common.Images.ViewModels
                     // file size.
                     if(obj.StreamLenght > FilesizeThreshold)
                     {
-                        messageBoxService.Show(Language.GetLang("LANG_FILE_TOO_BIG"), Language.GetLang("LANG_ERROR"), style: MessageBoxImage.Error);
+                        messageBoxService.Stop(Language.GetLang("LANG_FILE_TOO_BIG"), Language.GetLang("LANG_ERROR"));
                         obj.CancelEvent = true;
                     }
                 }
             }
             catch (System.IO.FileNotFoundException)
             {
-                messageBoxService.Show(Language.GetLang("LANG_FILE_NOT_FOUND"), Language.GetLang("LANG_ERROR"), style: MessageBoxImage.Error);
+                messageBoxService.Stop(Language.GetLang("LANG_FILE_NOT_FOUND"), Language.GetLang("LANG_ERROR"));
                 obj.CancelEvent = true;
             }
         }
