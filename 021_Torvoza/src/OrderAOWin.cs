@@ -12,6 +12,7 @@ using Vo.ProjectLibrary;
 using Library;
 using Domain;
 
+using Order = Torvoza.Galtenix.Classes.Order;
 public class OrderAOWin : PurchaseArticleOccurrenceWindow
 {
     [ClipperCallingConvention(new string[] { })]
@@ -104,7 +105,7 @@ public class OrderAOWin : PurchaseArticleOccurrenceWindow
         OrderOccurrenceAccumulated oOccurrenceAccumulated;
         Torvoza.Galtenix.Classes.DBRecord oDBRecordSelected = GetSelectedDBRecord();
         // Nothing is opened when no line is selected.
-        if (VulcanRTFuncs.Functions.Empty((object)oDBRecordSelected))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oDBRecordSelected)))
             return;
 
         oOccurrenceAccumulated = (OrderOccurrenceAccumulated)oDBRecordSelected;
@@ -230,7 +231,7 @@ public class OrderAOWin : PurchaseArticleOccurrenceWindow
     {
         OrderOccurrenceAccumulated oOccurrenceAccumulated;
         Torvoza.Galtenix.Classes.DBRecord oDBRecordSelected = GetSelectedDBRecord();
-        if (VulcanRTFuncs.Functions.Empty((object)oDBRecordSelected))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oDBRecordSelected)))
             return;
 
         oOccurrenceAccumulated = (OrderOccurrenceAccumulated)oDBRecordSelected;

@@ -6,6 +6,7 @@ using Vo.Library;
 using Vo.ProjectLibrary;
 using Vulcan;
 using Domain;
+using AbstractRoom = Torvoza.Galtenix.Classes.AbstractRoom;
 using Domain.Services.DynGUI;
 using Desktop.Common.OverwrittenData.Views;
 using Desktop.Common.OverwrittenData.ViewModels;
@@ -140,7 +141,7 @@ public class RFPWindow : RoomDynamicTabWindow
         }
         else
         {
-            throw new ApplicationException("ERROR: Wrong class: " + AsString(oItem));
+            throw new ApplicationException("ERROR: Wrong class: " + AsString(__Usual.op_Implicit(oItem)));
         }
 
         oRoom = (Torvoza.Galtenix.Classes.Room)this.oRoom;
@@ -277,7 +278,7 @@ public class RFPWindow : RoomDynamicTabWindow
 
     public virtual void CreateRFPSameAsRoom()
     {
-        if (oRoomManager.CreateRFPSameAsRoom(new __Array(new __Usual[] { oRoom }), this))
+        if (oRoomManager.CreateRFPSameAsRoom(new __Array(new __Usual[] { __Usual.op_Implicit(oRoom) }), this))
         {
             Load(oRoom, false, true);
         }
@@ -543,7 +544,7 @@ public class RFPWindow : RoomDynamicTabWindow
 
     public virtual void MarkRoom(params __Usual[] args)
     {
-        oRoomManager.MarkRooms(new __Array(new __Usual[] { oRoom }));
+        oRoomManager.MarkRooms(new __Array(new __Usual[] { __Usual.op_Implicit(oRoom) }));
         this.EndWindow();
     }
 
@@ -616,7 +617,7 @@ public class RFPWindow : RoomDynamicTabWindow
     {
         // Without an info window or a room there is nothing to update, so this returns without
         // error.
-        if (Empty(oInfoWindow) || Empty(this.oRoom))
+        if (Empty(oInfoWindow) || Empty(__Usual.op_Implicit(this.oRoom)))
         {
             // silent fail
             return;

@@ -28,7 +28,7 @@ namespace Vulcan.VO
 		public virtual FieldSpec FieldSpec { get; set; }
 		public virtual Font Font { get; set; }
 		/// <summary>The font the control draws with (its own, as no window gives one here).</summary>
-		public virtual Font ControlFont => Font;
+		public virtual Font ControlFont { get => Font; set => Font = value; }
 		/// <summary>Whether the user changed the value since it was last set by the program.</summary>
 		public virtual bool ValueChanged { get; set; }
 		public virtual __Usual Background { get; set; }
@@ -107,6 +107,8 @@ namespace Vulcan.VO
 		public virtual __Usual UpdateFromSpinner(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual FillUsing(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual RunMethodOwner(params __Usual[] args) => __Usual._NIL;
+		/// <summary>The edit's display template from a picture and a value type (picture, type, template): the picture is kept.</summary>
+		public virtual __Usual CreateFormattedString(params __Usual[] args) { Picture = Arg(args, 0); return __Usual._NIL; }
 	}
 
 	/// <summary>The right-aligned single line edit (numbers).</summary>
@@ -121,6 +123,7 @@ namespace Vulcan.VO
 	{
 		public MultiLineEdit(params __Usual[] args) : base(args) { }
 		public virtual __Usual ScrollVertical(params __Usual[] args) => __Usual._NIL;
+		public virtual __Usual SelectNone(params __Usual[] args) => __Usual._NIL;
 		public virtual int LineCount => string.IsNullOrEmpty((string)TextValue) ? 0 : ((string)TextValue).Split('\n').Length;
 		/// <summary>Line n (1-based) of the text, at most nMax characters; "" past the last line.</summary>
 		public virtual __Usual GetLine(params __Usual[] args)
@@ -170,7 +173,18 @@ namespace Vulcan.VO
 	public class RadioButtonGroup : GroupBox
 	{
 		public RadioButtonGroup(params __Usual[] args) : base(args) { }
-		public virtual __Usual FillUsing(params __Usual[] args) => __Usual._NIL;
+		readonly List<__Usual> _buttons = new List<__Usual>();
+		/// <summary>Takes the group's buttons from an array of {button, value} pairs (or of buttons).</summary>
+		public virtual __Usual FillUsing(params __Usual[] args)
+		{
+			_buttons.Clear();
+			if (Obj(args, 0) is __Array a)
+				for (int i = 0; i < (int)a.Length; i++)
+					_buttons.Add(a.__GetElement(i).ToObject() is __Array p ? p.__GetElement(0) : a.__GetElement(i));
+			return __Usual._NIL;
+		}
+		/// <summary>The group's n-th button (1-based); NIL past the last.</summary>
+		public virtual __Usual Button(params __Usual[] args) { int n = Int(args, 0); return n >= 1 && n <= _buttons.Count ? _buttons[n - 1] : __Usual._NIL; }
 	}
 
 	public class FixedText : TextControl

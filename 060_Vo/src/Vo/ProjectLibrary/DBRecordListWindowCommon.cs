@@ -42,7 +42,7 @@ namespace Vo.ProjectLibrary
         
         public abstract override bool DoExport2Excel(Vo.Library.ExcelListWriter oWriter, int nHeaderStyle);
         
-        public override void _BuildListViewItem(Vulcan.VO.ListViewItem oLVI, Torvoza.Galtenix.Classes.DBRecord oItem, uint nRowNo)
+        public virtual void _BuildListViewItem(Vulcan.VO.ListViewItem oLVI, Torvoza.Galtenix.Classes.DBRecord oItem, uint nRowNo)
         {
             global::Library.Functions.DebugOutput("ERROR: must be overwritten", VulcanRTFuncs.Functions.ClassName(this));
         }
@@ -51,7 +51,7 @@ namespace Vo.ProjectLibrary
         /// The record is appended to aItems, but the row is placed after the last selected row.
         /// Because of this the view order and the aItems order can differ.
         /// </summary>
-        public override void AddAfterSelected(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
+        public virtual void AddAfterSelected(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
         {
             if (VulcanRTFuncs.Functions.Empty(aItems))
             {
@@ -61,7 +61,7 @@ namespace Vo.ProjectLibrary
 
             // The record is added to aItems before _UpdateItem so that AScan there finds its row
             // number.
-            VulcanRTFuncs.Functions.AAdd(this.aItems, ((Vulcan.__Usual)(oDBRecord)));
+            VulcanRTFuncs.Functions.AAdd(this.aItems, (Vulcan.__Usual.op_Implicit((oDBRecord))));
             _UpdateItem(oDBRecord, new Vulcan.__Symbol("ADDAFTERSELECTED"));
         }
         
@@ -121,7 +121,7 @@ namespace Vo.ProjectLibrary
         /// unless the action is NOADD. An existing row is deleted when the record is deleted or the
         /// action is REMOVE, unless the action is NOREMOVE; otherwise it is rebuilt in place.
         /// </summary>
-        public override void _UpdateItem(Torvoza.Galtenix.Classes.DBRecord oItem, Vulcan.__Symbol sAction)
+        public virtual void _UpdateItem(Torvoza.Galtenix.Classes.DBRecord oItem, Vulcan.__Symbol sAction)
         {
             Vulcan.VO.ListViewItem oLVI = null;
             uint n = 0;
@@ -132,7 +132,7 @@ namespace Vo.ProjectLibrary
             uint nRowNo;
             bool lFoundViaVO;
             lFoundViaVO = false;
-            if (VulcanRTFuncs.Functions.Empty(oItem))
+            if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oItem)))
             {
                 return;
             }
@@ -202,7 +202,7 @@ namespace Vo.ProjectLibrary
                 {
                     // The row number passed to the builder is the record's 1-based position in
                     // aItems, or 0 if it is not in aItems.
-                    nRowNo = VulcanRTFuncs.Functions.AScan(this.aItems, ((Vulcan.__Usual)(oItem)));
+                    nRowNo = VulcanRTFuncs.Functions.AScan(this.aItems, (Vulcan.__Usual.op_Implicit((oItem))));
                     this._BuildListViewItem(oLVI, oItem, nRowNo);
                     if (lFoundViaVO)
                     {
@@ -311,7 +311,7 @@ namespace Vo.ProjectLibrary
         /// selected row is read from the value stored under the first column's name.
         /// </summary>
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override Vulcan.__Array GetSelectedDBRecords(params Vulcan.__Usual[] a)
+        public virtual Vulcan.__Array GetSelectedDBRecords(params Vulcan.__Usual[] a)
         {
             if ((oListView.ColumnCount == 0))
             {
@@ -331,7 +331,7 @@ namespace Vo.ProjectLibrary
             for (; (n <= nLen); n = (n + 1))
             {
                 Torvoza.Galtenix.Classes.DBRecord oItem = ((Torvoza.Galtenix.Classes.DBRecord)(Vulcan.__Usual.ToObject(VulcanRTFuncs.Functions.__InternalSend(aSelected.__GetElement(unchecked(((int)(n))) - 1), "GetValue", new Vulcan.__Usual[] { oCol.NameSym }))));
-                VulcanRTFuncs.Functions.AAdd(aReturn, ((Vulcan.__Usual)(oItem)));
+                VulcanRTFuncs.Functions.AAdd(aReturn, (Vulcan.__Usual.op_Implicit((oItem))));
             }
 
             return aReturn;
@@ -341,7 +341,7 @@ namespace Vo.ProjectLibrary
         /// Inserts oItem after the 1-based position nItemPosistion, both in the view and in aItems.
         /// For example, a position of 2 puts the record at slot 3.
         /// </summary>
-        public override void AddAfter(Torvoza.Galtenix.Classes.DBRecord oItem, uint nItemPosistion)
+        public virtual void AddAfter(Torvoza.Galtenix.Classes.DBRecord oItem, uint nItemPosistion)
         {
             this.nTmpAddAfter = nItemPosistion;
             if (VulcanRTFuncs.Functions.Empty(this.aItems))
@@ -357,10 +357,10 @@ namespace Vo.ProjectLibrary
             // the record in the freed slot (0-based index nItemPosistion).
             VulcanRTFuncs.Functions.AAdd(this.aItems, __Usual._NIL);
             VulcanRTFuncs.Functions.AIns(this.aItems, (nItemPosistion + 1));
-            this.aItems.__SetElement(((Vulcan.__Usual)(oItem)), unchecked(((int)(nItemPosistion + 1))) - 1);
+            this.aItems.__SetElement((Vulcan.__Usual.op_Implicit((oItem))), unchecked(((int)(nItemPosistion + 1))) - 1);
         }
         
-        public override void Add(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
+        public virtual void Add(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
         {
             if (VulcanRTFuncs.Functions.Empty(this.aItems))
             {
@@ -368,7 +368,7 @@ namespace Vo.ProjectLibrary
                 });
             }
 
-            VulcanRTFuncs.Functions.AAdd(this.aItems, ((Vulcan.__Usual)(oDBRecord)));
+            VulcanRTFuncs.Functions.AAdd(this.aItems, (Vulcan.__Usual.op_Implicit((oDBRecord))));
             this._UpdateItem(oDBRecord, new Vulcan.__Symbol("ADD"));
         }
         
@@ -376,7 +376,7 @@ namespace Vo.ProjectLibrary
         /// Records of checked rows, in view order. The result is empty when checkboxes are off or
         /// there are no columns. Rows without a record are skipped.
         /// </summary>
-        public override Vulcan.__Array ItemsChecked
+        public virtual Vulcan.__Array ItemsChecked
         {
             get
             {
@@ -401,9 +401,9 @@ namespace Vo.ProjectLibrary
                         if (oLVI.Checked)
                         {
                             Torvoza.Galtenix.Classes.DBRecord oItem = ((Torvoza.Galtenix.Classes.DBRecord)(Vulcan.__Usual.ToObject(oLVI.GetValue(sCol))));
-                            if (!VulcanRTFuncs.Functions.Empty(oItem))
+                            if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oItem)))
                             {
-                                VulcanRTFuncs.Functions.AAdd(aTmp, ((Vulcan.__Usual)(oItem)));
+                                VulcanRTFuncs.Functions.AAdd(aTmp, (Vulcan.__Usual.op_Implicit((oItem))));
                             }
                         }
                     }
@@ -416,9 +416,9 @@ namespace Vo.ProjectLibrary
         /// Matches by object identity through AScan. ContainsByTypeAndID matches an equal class and
         /// ID instead.
         /// </summary>
-        public override bool Contains(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
+        public virtual bool Contains(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
         {
-            return VulcanRTFuncs.Functions.AScan(this.aItems, ((Vulcan.__Usual)(oDBRecord))) != 0;
+            return VulcanRTFuncs.Functions.AScan(this.aItems, (Vulcan.__Usual.op_Implicit((oDBRecord)))) != 0;
         }
         
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oItem", "cDefaultName" })]
@@ -438,7 +438,7 @@ namespace Vo.ProjectLibrary
 
             return ((Vulcan.__Usual)(new Torvoza.Galtenix.Classes.DBRecordListItemDesc(cDefaultName, oItem)));
         }
-        public override void AddNoFocus(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
+        public virtual void AddNoFocus(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
         {
             if (VulcanRTFuncs.Functions.Empty(this.aItems))
             {
@@ -446,10 +446,10 @@ namespace Vo.ProjectLibrary
                 });
             }
 
-            VulcanRTFuncs.Functions.AAdd(this.aItems, ((Vulcan.__Usual)(oDBRecord)));
+            VulcanRTFuncs.Functions.AAdd(this.aItems, (Vulcan.__Usual.op_Implicit((oDBRecord))));
             this._UpdateItem(oDBRecord, new Vulcan.__Symbol("ADDNOFOCUS"));
         }
-        public override bool ContainsByTypeAndID(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
+        public virtual bool ContainsByTypeAndID(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
         {
             MatchContext oContext = new MatchContext();
             oContext.oDBRecord = oDBRecord;
@@ -461,7 +461,7 @@ namespace Vo.ProjectLibrary
         /// Every row keeps its DBRecord as the value of column 1; null is returned when there are
         /// no columns or no row.
         /// </summary>
-        public override Torvoza.Galtenix.Classes.DBRecord GetDBRecord(Vulcan.VO.ListViewItem oLVI)
+        public virtual Torvoza.Galtenix.Classes.DBRecord GetDBRecord(Vulcan.VO.ListViewItem oLVI)
         {
             if ((oListView.ColumnCount <= 0))
             {
@@ -478,12 +478,12 @@ namespace Vo.ProjectLibrary
             return oItem;
         }
         
-        public override int GetOverlayImageIndex(Torvoza.Galtenix.Classes.DBRecord oItem)
+        public virtual int GetOverlayImageIndex(Torvoza.Galtenix.Classes.DBRecord oItem)
         {
             int n = 0;
             return n;
         }
-        public override bool DefaultCheckBoxValue
+        public virtual bool DefaultCheckBoxValue
         {
             set
             {
@@ -491,7 +491,7 @@ namespace Vo.ProjectLibrary
             }
         }
 
-        public override void DoOpen(Torvoza.Galtenix.Classes.DBRecord oItem)
+        public virtual void DoOpen(Torvoza.Galtenix.Classes.DBRecord oItem)
         {
         }
         /// <summary>
@@ -520,7 +520,7 @@ namespace Vo.ProjectLibrary
             return __Usual._NIL;
         }
         
-        public override void EnsureVisible(Torvoza.Galtenix.Classes.DBRecord oItem, bool lPartly)
+        public virtual void EnsureVisible(Torvoza.Galtenix.Classes.DBRecord oItem, bool lPartly)
         {
             Vulcan.VO.ListViewItem oLV2 = ((Vulcan.VO.ListViewItem)(Vulcan.__Usual.ToObject(this.oListView.Seek(oItem, 1))));
             if (!VulcanRTFuncs.Functions.Empty(oLV2))
@@ -529,21 +529,21 @@ namespace Vo.ProjectLibrary
             }
         }
         
-        public override int GetImageIndex(Torvoza.Galtenix.Classes.DBRecord oItem)
+        public virtual int GetImageIndex(Torvoza.Galtenix.Classes.DBRecord oItem)
         {
             int n = 0;
             return n;
         }
         
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override Torvoza.Galtenix.Classes.DBRecord GetSelectedDBRecord(params Vulcan.__Usual[] a)
+        public virtual Torvoza.Galtenix.Classes.DBRecord GetSelectedDBRecord(params Vulcan.__Usual[] a)
         {
             Vulcan.VO.ListViewItem oLV = ((Vulcan.VO.ListViewItem)(Vulcan.__Usual.ToObject(oListView.GetSelectedItem())));
             return GetDBRecord(oLV);
         }
         
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override int GetSelectedId(params Vulcan.__Usual[] a)
+        public virtual int GetSelectedId(params Vulcan.__Usual[] a)
         {
             int n = 0;
             return n;
@@ -552,7 +552,7 @@ namespace Vo.ProjectLibrary
         /// <summary>
         /// Assigning Items rebuilds the whole list view from the new array.
         /// </summary>
-        public override Vulcan.__Array Items
+        public virtual Vulcan.__Array Items
         {
             get
             {
@@ -570,7 +570,7 @@ namespace Vo.ProjectLibrary
         /// then sorts once at the end. PreAdd lets subclasses adjust each row before it is added.
         /// </summary>
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void RefreshListView(params Vulcan.__Usual[] a)
+        public virtual void RefreshListView(params Vulcan.__Usual[] a)
         {
             uint n;
             uint nLen;
@@ -591,7 +591,7 @@ namespace Vo.ProjectLibrary
             this.oListView.DoSort();
         }
 
-        public override void PreAdd(Vulcan.VO.ListViewItem oLVI, Torvoza.Galtenix.Classes.DBRecord oItem)
+        public virtual void PreAdd(Vulcan.VO.ListViewItem oLVI, Torvoza.Galtenix.Classes.DBRecord oItem)
         {
         }
 
@@ -599,11 +599,11 @@ namespace Vo.ProjectLibrary
         /// A new record is only marked deleted. A stored record must also save successfully, or it
         /// stays in both the list and aItems and false is returned.
         /// </summary>
-        public override bool Remove(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
+        public virtual bool Remove(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
         {
             bool l = false;
             uint n;
-            n = VulcanRTFuncs.Functions.AScan(this.aItems, ((Vulcan.__Usual)(oDBRecord)));
+            n = VulcanRTFuncs.Functions.AScan(this.aItems, (Vulcan.__Usual.op_Implicit((oDBRecord))));
             if ((n != 0) == true)
             {
                 if (oDBRecord.IsNew)
@@ -629,7 +629,7 @@ namespace Vo.ProjectLibrary
                     // The owner is notified with UPDATE before the row is removed from the view.
                     if (VulcanRTFuncs.Functions.IsMethod(Vulcan.__Usual.ToObject(this.Owner), "NOTIFY"))
                     {
-                        VulcanRTFuncs.Functions.Send(this.Owner, new Vulcan.__Symbol("NOTIFY"), new Vulcan.__Symbol("UPDATE"), ((Vulcan.__Usual)(oDBRecord)));
+                        VulcanRTFuncs.Functions.Send(this.Owner, new Vulcan.__Symbol("NOTIFY"), new Vulcan.__Symbol("UPDATE"), (Vulcan.__Usual.op_Implicit((oDBRecord))));
                     }
 
                     this._UpdateItem(oDBRecord, new Vulcan.__Symbol("REMOVE"));
@@ -639,9 +639,9 @@ namespace Vo.ProjectLibrary
             return l;
         }
         
-        public override void SelectDbRecord(Torvoza.Galtenix.Classes.DBRecord oItem)
+        public virtual void SelectDbRecord(Torvoza.Galtenix.Classes.DBRecord oItem)
         {
-            if (VulcanRTFuncs.Functions.Empty(oItem))
+            if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oItem)))
             {
                 return;
             }
@@ -673,7 +673,7 @@ namespace Vo.ProjectLibrary
         }
         
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override unsafe void UpdateAllItems(params Vulcan.__Usual[] a)
+        public virtual unsafe void UpdateAllItems(params Vulcan.__Usual[] a)
         {
             Vulcan.__Array aItems = this.aItems;
             uint i;
@@ -689,10 +689,10 @@ namespace Vo.ProjectLibrary
         }
         
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void UpdateCurrentItem(params Vulcan.__Usual[] a)
+        public virtual void UpdateCurrentItem(params Vulcan.__Usual[] a)
         {
             Torvoza.Galtenix.Classes.DBRecord oDBRecord = this.GetSelectedDBRecord();
-            if (VulcanRTFuncs.Functions.Empty(oDBRecord) == false)
+            if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oDBRecord)) == false)
             {
                 this._UpdateItem(oDBRecord, new Vulcan.__Symbol("UPDATE"));
             }
@@ -703,7 +703,7 @@ namespace Vo.ProjectLibrary
         /// as the loop bound.
         /// </summary>
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void UpdateSelectedItems(params Vulcan.__Usual[] a)
+        public virtual void UpdateSelectedItems(params Vulcan.__Usual[] a)
         {
             Vulcan.__Array aSelItems = this.GetSelectedDBRecords();
             uint i;

@@ -1,5 +1,6 @@
 namespace Vo.ProjectLibrary
 {
+    using MarkType = Infrastructure.DynGUI.MarkType;
     using Vulcan;
     using Vulcan.VO;
     using Domain.DynGui;
@@ -13,7 +14,7 @@ namespace Vo.ProjectLibrary
         #region Members
         private const uint WM_MOUSEMOVE = 0x0200;
         private const uint SWP_NOSIZE_NOMOVE = 0x0003;
-        private const uint WS_TABSTOP = 0x00010000;
+        protected const uint WS_TABSTOP = 0x00010000;
         private const uint TTM_SETDELAYTIME = 0x0403;
         private const uint TTDT_AUTOPOP = 2;
 
@@ -403,7 +404,7 @@ namespace Vo.ProjectLibrary
         public virtual void Delete(params __Usual[] a)
         {
             lDeleted = true;
-            if (!Rt.Empty(oDynamicFieldData))
+            if (!Rt.Empty(__Usual.op_Implicit(oDynamicFieldData)))
             {
                 oDynamicFieldData.Delete();
             }
@@ -501,7 +502,7 @@ namespace Vo.ProjectLibrary
             {
                 return;
             }
-            if (Rt.Empty(oDynamicFieldData))
+            if (Rt.Empty(__Usual.op_Implicit(oDynamicFieldData)))
             {
                 oDynamicFieldData = oFieldDataManager.Create(oFieldCache);
             }
@@ -522,7 +523,7 @@ namespace Vo.ProjectLibrary
                 return;
             }
             DynamicFieldData oFD = oFieldDataManager.GetFieldVulcan(oFieldCache);
-            if (Rt.Empty(oFD))
+            if (Rt.Empty(__Usual.op_Implicit(oFD)))
             {
                 oFD = oFieldDataManager.Create(oFieldCache);
             }
@@ -624,7 +625,7 @@ namespace Vo.ProjectLibrary
             {
                 lValue = lIsAlwaysReadOnly;
             }
-            if (!Rt.Empty(oDynamicFieldData))
+            if (!Rt.Empty(__Usual.op_Implicit(oDynamicFieldData)))
             {
                 if (oDynamicFieldData.ReadOnly)
                 {
@@ -714,7 +715,7 @@ namespace Vo.ProjectLibrary
                 // Conversion only runs once the element is bound to field data, because the server
                 // encoding is read from that data's project connection; unbound elements return
                 // the trimmed raw text.
-                if (!Rt.Empty(oDynamicFieldData) &&
+                if (!Rt.Empty(__Usual.op_Implicit(oDynamicFieldData)) &&
                     ((ProjectBase)oDynamicFieldData.Project).Connection.ServerEncoding == "LATIN1")
                 {
                     string cText = (string)oCon.TextValue;

@@ -4,6 +4,7 @@ using Vulcan;
 using Vulcan.VO;	using Vo.Library;
 using static VulcanRTFuncs.Functions;
 using s = System;
+using WordWrapper = Vo.Library.WordWrapper;
 
 
 namespace Vo.ProjectLibrary
@@ -28,7 +29,7 @@ namespace Vo.ProjectLibrary
     /// field in that row. In table mode, fields in a row are tab-separated and each group's rows
     /// are converted to a Word table before the next group heading starts.
     /// </summary>
-    public override void WriteGUIElements(Vulcan.__Array aGUIElements, string cCaption, global::Torvoza.Galtenix.Classes.Project oProject)
+    public virtual void WriteGUIElements(Vulcan.__Array aGUIElements, string cCaption, global::Torvoza.Galtenix.Classes.Project oProject)
     {
         
         uint i;
@@ -44,7 +45,7 @@ namespace Vo.ProjectLibrary
         bool lSomethingWritten = false;
         // Without a word wrapper nothing can be written, so the user is told and the method
         // returns before any output.
-        if (VulcanRTFuncs.Functions.Empty((__Usual)oWW))
+        if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oWW)))
         {
             new ErrorBox(new __Usual[] {__Usual._NIL, ((__Usual)"Unable to write to word - empty writer")}).Show(new __Usual[0]);
             return;

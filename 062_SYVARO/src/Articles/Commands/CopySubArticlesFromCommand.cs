@@ -7,6 +7,8 @@ using Infrastructure.Extensions;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using StaticRules = Desktop.Common.Commands.StaticRules;
+using Article = Domain.Article;
+using PermissionSet = Domain.PermissionLevel;
 
 namespace SYVARO.Articles.Commands
 {

@@ -11,6 +11,7 @@ using Desktop.Common.Notification;
 using SYVARO.Articles.ViewModels;
 using SYVARO.Mappers;
 using StaticRules = Desktop.Common.Commands.StaticRules;
+using PermissionSet = Domain.PermissionLevel;
 
 namespace SYVARO.Articles.Commands
 {
@@ -107,13 +108,13 @@ namespace SYVARO.Articles.Commands
             // Starts with the first responsibility the current user may write; First throws if the
             // user has none.
             Article editArticle = new Article() { Level = selectedLevel, Responsibility = settings.WritableResponsibilitiesForCurrentUser.First() };
-            var mapper = ItemPropertyMapperFactory.Create<Article>();
+            var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Article>();
             var articlePropertyValidator = new Articles.Dialogs.AddItem.ArticlePropertyDialogValidator(mapper, DbItemMapperManager.GetInstance<Article>());
 
             // The dialog edits editArticle in place, so its values are what gets saved below.
             viewmodel.Load(new NewArticleDialogDataProvider(this.Scope, editArticle) { Title = dialogTitle }, articlePropertyValidator);
 
-            var dialogResult = new Midafen2WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(dialog, viewmodel);
+            var dialogResult = new WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(dialog, viewmodel);
 
             if (!dialogResult) 
             {

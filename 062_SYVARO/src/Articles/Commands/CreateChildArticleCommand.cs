@@ -13,6 +13,9 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
 using SYVARO.Articles.ViewModels;
 using StaticRules = Desktop.Common.Commands.StaticRules;
+using Article = Domain.Article;
+using DbFilter = Infrastructure.ORM.DbFilter;
+using PermissionSet = Domain.PermissionLevel;
 
 namespace SYVARO.Articles.Commands
 {
@@ -59,10 +62,10 @@ namespace SYVARO.Articles.Commands
             PropertyDialog dialog = new PropertyDialog();
             var viewmodel = (PropertyDialogViewModel)dialog.DataContext;
 
-            var articlePropertyValidator = new Articles.Dialogs.AddItem.ArticlePropertyDialogValidator(ItemPropertyMapperFactory.Create<Article>(), DbItemMapperManager.GetInstance<Article>());
+            var articlePropertyValidator = new Articles.Dialogs.AddItem.ArticlePropertyDialogValidator(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Article>(), DbItemMapperManager.GetInstance<Article>());
             viewmodel.Load(new NewArticleDialogDataProvider(this.Scope, parent) { Title = Language.GetLang("LANG_NEW_CHILD_ARTICLE") }, articlePropertyValidator);
 
-            var dialogResult = new Midafen2WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(dialog, viewmodel);
+            var dialogResult = new WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(dialog, viewmodel);
 
             if (!dialogResult)
             {

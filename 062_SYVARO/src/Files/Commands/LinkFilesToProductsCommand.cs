@@ -15,6 +15,7 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
 using SYVARO.Files.ViewModels.Dialog;
 using Attribute = Infrastructure.ORM.Attribute.AttributeDefinition;
+using ProjectFile = Domain.ProjectFile;
 
 
 namespace SYVARO.Files.Commands
@@ -56,7 +57,7 @@ namespace SYVARO.Files.Commands
         {
             return new List<IStaticPermissionCheck>
             {
-                new HasArticleWritePermission ((IUserPermission) ProjectBase.CurrentInstance.CurrentUser),
+                new HasAtLeastWriteEquipmentPermission ((IUserPermission) ProjectBase.CurrentInstance.CurrentUser),
             };
         }
 

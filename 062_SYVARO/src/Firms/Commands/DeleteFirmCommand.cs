@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Torvoza.Galtenix.ORM;
 using SYVARO.Commands;
+using DbFilter = Infrastructure.ORM.DbFilter;
 
 namespace SYVARO.Firms.Commands
 {
@@ -56,7 +57,7 @@ namespace SYVARO.Firms.Commands
 				? String.Format(Language.GetLang("LANG_CONFIRM_DELETE_FIRM"), firmList.First().Name)
 				: String.Format(Language.GetLang("LANG_CONFIRM_DELETE_FIRMS"), firmList.Count);
 
-			if (!new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(message))
+			if (!new WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(message))
 				return;
 
 			// Contacts belonged to the deleted firms, so their selection is cleared once the
@@ -69,7 +70,7 @@ namespace SYVARO.Firms.Commands
 		{
 			return new List<IStaticPermissionCheck>
 			{
-				new HasFirmWritePermission(ProjectBase.CurrentInstance.CurrentUser)
+				new HasAtLeastWriteFirmPermission(ProjectBase.CurrentInstance.CurrentUser)
 			};
 		}
 	}

@@ -13,7 +13,9 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using SYVARO.Commands;
 using TaskDialogInterop;
+using Infrastructure.Extensions;
 using IDeleteComponentService = Domain.Services.Systems.IDeleteComponentService;
+using Occurrence = Domain.Occurrence;
 
 namespace SYVARO.Occurrences.Commands
 {
@@ -81,7 +83,7 @@ namespace SYVARO.Occurrences.Commands
         {
             return new List<IStaticPermissionCheck>
             {
-                new Desktop.Common.Commands.StaticRules.HasAtLeastLimitedArticlePermission(ProjectBase.CurrentInstance.CurrentUser)
+                new Desktop.Common.Commands.StaticRules.HasAtLeastLimitedEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser)
             };
         }
 
@@ -159,7 +161,7 @@ namespace SYVARO.Occurrences.Commands
 
         private void SimpleDelete(string message, IEnumerable<Occurrence> selectedOccurrences)
         {
-            var dialog = new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner);
+            var dialog = new WpfUtilWrapper(Scope.Views.DialogOwner);
             if (!dialog.ConfirmDelete(message))
             {
                 return;

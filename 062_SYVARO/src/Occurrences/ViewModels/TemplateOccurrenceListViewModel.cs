@@ -16,6 +16,7 @@ using System.Windows;
 using Frontend.Controls.WPF.ContextMenu;
 using SYVARO.Mappers;
 using Language = Torvoza.Galtenix.Language.Language;
+using Article = Domain.Article;
 
 namespace SYVARO.Occurrences.ViewModels
 {
@@ -36,7 +37,7 @@ namespace SYVARO.Occurrences.ViewModels
         public TemplateOccurrenceListViewModel(Mediator scope, ParametricItemListConfiguration configuration)
             : base(scope, configuration, ProjectBase.CurrentInstance, new SqlExecuter(ErrorHandling.MidafenUserMessage))
         {
-            ItemPropertyMapper<TemplateOccurrence> itemPropertyMapper = ItemPropertyMapperFactory.Create<TemplateOccurrence>();
+            ItemPropertyMapper<TemplateOccurrence> itemPropertyMapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<TemplateOccurrence>();
 
             // Registered before Initialize so selection changes fired during initialisation are
             // already handled; removed again in OnUnsubscribeFromEvents.

@@ -22,6 +22,8 @@ using SYVARO.PropertyPane.Provider.DbParametricItem;
 using Infrastructure.ORM.Property.Mapper;
 using System.Windows;
 using Infrastructure.Data;
+using Infrastructure.Extensions;
+using Article = Domain.Article;
 
 namespace SYVARO.Products.Commands
 {
@@ -60,7 +62,7 @@ namespace SYVARO.Products.Commands
         {
             get
             {
-                var mapper = ItemPropertyMapperFactory.Create<Product>();
+                var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Product>();
                 var dGroup = new DisplayablePropertiesGroup(mapper.GetProperty(x => x.Name).Category);
                 dGroup.AddRow(mapper.GetProperty(x => x.Number));
                 dGroup.AddRow(mapper.GetProperty(x => x.Name));
@@ -131,14 +133,14 @@ namespace SYVARO.Products.Commands
             // The new product is linked to the article before the dialog is shown, so the editors
             // and validator see it.
             var product = new Product { Article = selectedArticle };
-            var mapper = ItemPropertyMapperFactory.Create<Product>();
+            var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Product>();
             var dataProv = new NewProductDialogDataProvider(product, Scope)
             {
                 Title = title
             };
             viewModel.Load(dataProv, new ProductPropertyDialogValidator(mapper, DbItemMapperManager.GetInstance<Product>()));
 
-            var dialogResult = new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner)
+            var dialogResult = new WpfUtilWrapper(Scope.Views.DialogOwner)
                 .ShowDialog((Window)dialog, viewModel);
 
             // A false dialog result means the user cancelled; the edited product is then discarded
@@ -248,7 +250,7 @@ namespace SYVARO.Products.Commands
         {
             // Creating a product requires article write permission for the current user.
             return new List<IStaticPermissionCheck>
-                { new HasArticleWritePermission(ProjectBase.CurrentInstance.CurrentUser) };
+                { new HasAtLeastWriteEquipmentPermission(ProjectBase.CurrentInstance.CurrentUser) };
         }
 
         /// <summary>
