@@ -183,7 +183,7 @@ namespace Desktop.Common.Products
             displayablePropertiesGroup.AddRow(propertyMapper.GetProperty(x => x.ModelNumber));
             displayablePropertiesGroup.AddRow(propertyMapper.GetProperty(x => x.Make));
             var commentAttribute = propertyMapper.GetProperty(x => x.Comment);
-            commentAttribute.OverrideControlType(ControlType.Textarea);
+            commentAttribute.OverrideControlType(ControlType.TextArea);
             displayablePropertiesGroup.AddRow(commentAttribute);
             var inProcurementAttribute = propertyMapper.GetProperty(x => x.InProcurement);
             displayablePropertiesGroup.AddRow(inProcurementAttribute);
@@ -318,7 +318,7 @@ namespace Desktop.Common.Products
             // alone.
             if (this.responsibilityDropdownAttribute is IRefreshValueOptions attributeDefinition)
             {
-                attributeDefinition.RefreshValueOptions(product);
+                attributeDefinition.RefreshValueOptions(new[] { product });
             }
         }
 
@@ -336,7 +336,7 @@ namespace Desktop.Common.Products
 
             if (def is IRefreshValueOptions attributeDefinition)
             {
-                attributeDefinition.RefreshValueOptions(product);
+                attributeDefinition.RefreshValueOptions(new[] { product });
             }
         }
 

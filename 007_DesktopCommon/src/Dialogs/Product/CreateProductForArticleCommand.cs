@@ -9,7 +9,6 @@ using Desktop.Common.Products;
 using Desktop.Common.Products.Commands;
 using Domain;
 using Frontend.Infrastructure.Notification;
-using Infrastructure.Base.Service;
 using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;

@@ -60,7 +60,7 @@ namespace Desktop.Common.Dialogs.Product
       // Users with read-write access to the article and at least one writable responsibility get
       // their first responsibility preset, and the checkbox is then locked so it cannot be
       // cleared.
-      if (product.Article.UserPermission >= UserPermission.ReadWrite && productPropertyMapper.ProductMapperSettings.WritableResponsibilitiesForCurrentUser.Any())
+      if (product.Article.UserPermission.HasAtLeast(PermissionLevel.ReadWrite) && productPropertyMapper.ProductMapperSettings.WritableResponsibilitiesForCurrentUser.Any())
       {
         product.Responsibility = productPropertyMapper.ProductMapperSettings.WritableResponsibilitiesForCurrentUser.First();
         isCheckboxReadOnly = true;
@@ -83,7 +83,7 @@ namespace Desktop.Common.Dialogs.Product
         productGroup.AddRow(productPropertyMapper.GetProperty(x => x.ModelNumber));
         productGroup.AddRow(productPropertyMapper.GetProperty(x => x.Make));
         var commentAttribute = productPropertyMapper.GetProperty(x => x.Comment);
-        commentAttribute.OverrideControlType(ControlType.Multiline);
+        commentAttribute.OverrideControlType(ControlType.MultiLineText);
         productGroup.AddRow(commentAttribute);
         // Price and currency appear only for users allowed to see prices; currency is shown in the
         // same row as price as a combo box of the configured currencies.

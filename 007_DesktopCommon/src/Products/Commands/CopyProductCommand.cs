@@ -1,3 +1,5 @@
+using Domain;
+
 namespace Desktop.Common.Products.Commands
 {
     #region using directives
@@ -7,7 +9,6 @@ namespace Desktop.Common.Products.Commands
     using Desktop.Common.Commands;
     using Desktop.Common.Commands.StaticRules;
     using Desktop.Common.Events;
-    using Domain;
     using Domain.Services.Products;
     using Frontend.Infrastructure.Notification;
     using Frontend.WPF.Dialogs;
