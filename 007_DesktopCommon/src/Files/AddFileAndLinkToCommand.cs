@@ -7,7 +7,6 @@ using Domain.Services.Files;
 using Frontend.Infrastructure.Notification;
 using Languages;
 using File = System.IO.File;
-using FileOnDisk = Frontend.Infrastructure.FileServices.File;
 
 namespace Desktop.Common.Files
 {

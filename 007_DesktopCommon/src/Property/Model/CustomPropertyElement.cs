@@ -2,7 +2,6 @@ using Frontend.Infrastructure.Notification;
 using Infrastructure.DynGUI;
 using Infrastructure.Extensions;
 using Infrastructure.Property.Model;
-using Infrastructure.Validation;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
@@ -30,7 +29,7 @@ namespace Desktop.Common.Property.Model
                     // Extra fields hide their own label, so the row shows only the first
                     // definition's label.
                     Fields.AddRangeUnique(
-                        definitionsList.Skip(1).Select(d => new PropertyField(d) { LabelShow = System.Windows.Visibility.Hidden, Label = d.Label}));
+                        definitionsList.Skip(1).Select(d => new PropertyField(d) { LabelShow = 0, Label = d.Label}));
                 }
             }
         }

@@ -1,7 +1,6 @@
 using Infrastructure.DynGUI;
 using Infrastructure.Extensions;
 using Infrastructure.Property.Model;
-using Infrastructure.Validation;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -36,7 +35,7 @@ namespace Desktop.Common.Property.Model
                     // Later fields hide their label. AddRangeUnique may also drop fields that
                     // count as duplicates.
                     Fields.AddRangeUnique(
-                        definitionsList.Skip(1).Select(d => new PropertyField(d) { LabelShow = System.Windows.Visibility.Hidden, Label = d.Label }));
+                        definitionsList.Skip(1).Select(d => new PropertyField(d) { LabelShow = 0, Label = d.Label }));
                 }
             }
         }
