@@ -99,11 +99,11 @@ namespace Desktop.Common.AttributeConfiguration
             {
                 switch (Element.Direction)
                 {
-                    case AttributeConfigurationElementDirection.Comparison:
+                    case AttributeConfigurationElementDirection.Key:
                         return "==";
-                    case AttributeConfigurationElementDirection.Export:
+                    case AttributeConfigurationElementDirection.ToExternalApplication:
                         return "-->";
-                    case AttributeConfigurationElementDirection.Import:
+                    case AttributeConfigurationElementDirection.ToGaltenix:
                         return "<--";
                     default:
                         // Any direction value without an arrow falls back to the localised "not
@@ -131,11 +131,11 @@ namespace Desktop.Common.AttributeConfiguration
             {
                 switch (Element.Direction)
                 {
-                    case AttributeConfigurationElementDirection.Comparison:
+                    case AttributeConfigurationElementDirection.Key:
                         return Languages.Language.GetLang("LANG_KEY_ATTRIBUTE_USED_FOR_COMPARING");
-                    case AttributeConfigurationElementDirection.Export:
+                    case AttributeConfigurationElementDirection.ToExternalApplication:
                         return Languages.Language.GetLang("LANG_WRITE_DATA_TO_MODEL");
-                    case AttributeConfigurationElementDirection.Import:
+                    case AttributeConfigurationElementDirection.ToGaltenix:
                         return Languages.Language.GetLang("LANG_WRITE_DATA_TO_GALTENIX");
                     default:
                         return Languages.Language.GetLang("LANG_NOT_AVAILABLE");
