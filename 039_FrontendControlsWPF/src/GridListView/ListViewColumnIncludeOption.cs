@@ -33,6 +33,13 @@ namespace Frontend.Controls.WPF.GridListView
         Fixed = OPTIONAL_DEFAULT_ON,
         FixedNotIncluded = OPTIONAL_DEFAULT_ON,
         Optional = OPTIONAL_DEFAULT_OFF,
-        IncludedByUser = OPTIONAL_DEFAULT_OFF
+        IncludedByUser = OPTIONAL_DEFAULT_OFF,
+        // 007's sync lists give it to every external attribute column, both the defaults and the
+        // extras offered in the picker; only OPTIONAL_DEFAULT_OFF columns may be absent from the
+        // default collection (ColumnManager), which the extras are.
+        UserEditable = OPTIONAL_DEFAULT_OFF,
+        // 007's log list sets it on two of its default columns, which otherwise take
+        // OPTIONAL_DEFAULT_ON: of the other options only MANDATORY keeps a column visible.
+        VisibleAndExcelExportable = MANDATORY
     }
 }

@@ -152,6 +152,11 @@
               base.AddIconFor(columnAttribute, func, setAsDefault);
           }
   
+          public void AddIconFor(string attributeStringId, Func<bool, string> func)
+          {
+              AddIconFor<bool>(attributeStringId, func, true);
+          }
+
           public void AddIconFor<TValueType>(string attributeStringId, string label, Func<TItem, TValueType> lambdaFunction, Func<TValueType, string> func, bool setAsDefault)
           {
               var columnAttribute = new FunctionAttributeDefinition<TItem, TValueType>(attributeStringId, label.ToFormattableOrEmpty(), lambdaFunction, Enumerable.Empty<AttributeDefinition>());

@@ -48,6 +48,11 @@ namespace Frontend.Controls.WPF.GridListView.Builders {
         void AddIconFor<TValueType>(string attributeStringId, string label, Func<TItem, TValueType> lambdaFunction, Func<TValueType, ImageSource> func, bool setAsDefault);
         void AddIconFor<TValueType>(string attributeStringId, string label, Func<TItem, TValueType> lambdaFunction, Func<TValueType, string> func, bool setAsDefault);
         void AddIconFor<TValueType>(string attributeStringId, Func<TValueType, string> func, bool setAsDefault);
+        /// <summary>
+        /// An icon column for a yes/no attribute (has documents, images, a note...), among the
+        /// default columns: the form the lists' SetInitialDefaultColumns call.
+        /// </summary>
+        void AddIconFor(string attributeStringId, Func<bool, string> func);
 
         /// <summary>
         /// Declares a default column reached through a related item. For example, a first lambda
