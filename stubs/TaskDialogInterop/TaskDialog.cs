@@ -26,6 +26,7 @@ namespace TaskDialogInterop
         public TaskDialogCommonButtons CommonButtons;
         public VistaTaskDialogIcon MainIcon;
         public int? DefaultButtonIndex;
+        public string VerificationText;
     }
 
     public class TaskDialogResult

@@ -40,6 +40,10 @@ namespace Frontend.Controls.WPF.GridListView
         UserEditable = OPTIONAL_DEFAULT_OFF,
         // 007's log list sets it on two of its default columns, which otherwise take
         // OPTIONAL_DEFAULT_ON: of the other options only MANDATORY keeps a column visible.
-        VisibleAndExcelExportable = MANDATORY
+        VisibleAndExcelExportable = MANDATORY,
+        // 011's components list: its expand-and-icon column "may be excluded only explicitly" (by
+        // the user), its system label column "is always excluded" (kept for internal use).
+        ExplicitExclude = OPTIONAL_DEFAULT_ON,
+        AlwaysExclude = MANDATORY_INTERNAL
     }
 }
