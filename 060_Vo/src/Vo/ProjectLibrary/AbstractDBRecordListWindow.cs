@@ -210,7 +210,7 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow2{
 			ShowExtraCols(true);
 			lExtraColsHidden = true;
 		}
-		oDLE = new DBRecordListColumnEditor(this,oProject,aColumns);
+		oDLE = new DBRecordListColumnEditor(this,__Usual.op_Implicit(oProject),aColumns);
 		oDLE.Show(3);
 		if((bool)(((oDLE.Result==1))||((oDLE.Result==2)))) {
 			if((bool)((oDLE.Result==2))) {

@@ -15,6 +15,8 @@ using Torvoza.Galtenix.Classes;
 /// <seealso cref="LevelItemTreeWinWithDragAndDrop"/>
 /// </summary>
 public class AbstractLevelItemTreeWindow : LevelItemTreeWinWithDragAndDrop{
+	public AbstractLevelItemTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	
 	protected bool lShowIfcLevels;
 	

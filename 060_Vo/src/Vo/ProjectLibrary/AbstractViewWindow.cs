@@ -18,6 +18,8 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class AbstractViewWindow : SplitWinWithDragAndDrop
 	{
+		public AbstractViewWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		private const uint WM_SETFOCUS = 0x0007;
 
 		protected Torvoza.Galtenix.Classes.Project oProject;

@@ -16,7 +16,6 @@ using Torvoza.Galtenix.ViewModel;
 using Frontend.WPF.Services;
 namespace Vo.ProjectLibrary
 {
-    using LoginViewModel = Torvoza.Galtenix.ViewModel.LoginViewModel;
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class AppControl
     {
@@ -179,7 +178,7 @@ namespace Vo.ProjectLibrary
         public virtual void Login()
         {
             MessageBoxService oMessageBoxService = new MessageBoxService();
-            LoginViewModel loginViewModel = new LoginViewModel("", this.oProjectBuilder, oMessageBoxService);
+            Torvoza.Galtenix.ViewModel.LoginViewModel loginViewModel = new Torvoza.Galtenix.ViewModel.LoginViewModel("", this.oProjectBuilder, oMessageBoxService);
             LoginWindow loginWindow = new LoginWindow();
             // Auto-login skips the dialog and, further down, the language prompt, so no question
             // is shown for an unattended start.

@@ -12,6 +12,8 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class AppPrefsDialog : DynamicGUIDialog
 	{
+		public AppPrefsDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 		private const long HKEY_CURRENT_USER = 0x80000001L;
 
 		protected Project oProject;

@@ -12,6 +12,8 @@ namespace Vo.ProjectLibrary
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class ArticleMenu : _Menu
     {
+        public ArticleMenu(params Vulcan.__Usual[] args) : base(args) { }
+
         private __Array aEquipmentTypeItems;
         
         // Properties 

@@ -10,6 +10,8 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class ButtonFieldPropertyWindow : FieldEditorPropWindow
     {
+        public ButtonFieldPropertyWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         public override bool Load(DBRecord oItem, bool lForceReload)
         {
             FieldCache oFC;

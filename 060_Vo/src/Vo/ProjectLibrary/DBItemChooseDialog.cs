@@ -14,6 +14,8 @@ namespace Vo.ProjectLibrary
     /// </summary>
     public abstract class DBItemChooseDialog : ResizableDialog
     {
+        public DBItemChooseDialog(params Vulcan.__Usual[] args) : base(args) { }
+
         protected Project oProject;
         protected FastSortListView oChosenList;
         protected MyTabControl oTabControl;

@@ -4,6 +4,8 @@ namespace Vo.ProjectLibrary
 
     public class DBItemChooseDialogSearchListWindow : DBRecordListWindow2
     {
+        public DBItemChooseDialogSearchListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected DBItemChooseDialogSearchWindow oWin;
 
         /// <summary>

@@ -19,6 +19,8 @@ namespace Vo.ProjectLibrary
     /// </summary>
     public class DBItemChooseDialogSearchWindow : DialogWindow
     {
+        public DBItemChooseDialogSearchWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
         protected Torvoza.Galtenix.Classes.Project oProject;
         protected DBItemChooseDialog oChooseDialog;

@@ -15,6 +15,8 @@ namespace Vo.ProjectLibrary
     /// </summary>
     public class DBItemChooseTreeWindow : PartialLevelItemTreeWindow
     {
+        public DBItemChooseTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected DBItemChooseDialog oChooseDialog;
 
         public virtual void Add()

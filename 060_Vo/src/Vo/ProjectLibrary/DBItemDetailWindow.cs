@@ -9,6 +9,8 @@ namespace Vo.ProjectLibrary
     /// </summary>
     public class DBItemDetailWindow : Vo.Library.ResizableDialog, Vo.Library.IExport2Excel, Vo.Library.IExport2Word
     {
+        public DBItemDetailWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected Torvoza.Galtenix.Classes.Project oProject;
         protected Torvoza.Galtenix.Classes.DBRecord oItem;
         protected string cTitle;

@@ -9,6 +9,8 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class DBItemTabInListWindow : DbItemTabWindow
     {
+        public DBItemTabInListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected ListAndTabWindow oListWindow;
         protected bool lUserCanEdit;
 

@@ -11,6 +11,8 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class DBRecordListColumnEditor : ResizableDialog
     {
+        public DBRecordListColumnEditor(params Vulcan.__Usual[] args) : base(args) { }
+
         protected DBRecordListColumnEditorListWin oListWin;
         protected Project oProject;
         protected bool lHasMandatoryColumns;

@@ -12,6 +12,8 @@ using DBRecord = Torvoza.Galtenix.Classes.DBRecord;
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class DBRecordListWindow : DBRecordListWindowCommon
 	{
+	public DBRecordListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected Vulcan.__Array aListViewColumFields;
 	protected Vulcan.__Array aListViewColumNames;
 	protected Vulcan.__Array aListViewColumWidth;

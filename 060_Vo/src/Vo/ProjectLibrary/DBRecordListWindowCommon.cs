@@ -21,6 +21,8 @@ namespace Vo.ProjectLibrary
     
     public abstract class DBRecordListWindowCommon : ListWindowCommon
     {
+        public DBRecordListWindowCommon(params Vulcan.__Usual[] args) : base(args) { }
+
         
         protected Torvoza.Galtenix.Classes.Project oProject;
         
@@ -522,7 +524,7 @@ namespace Vo.ProjectLibrary
         
         public virtual void EnsureVisible(Torvoza.Galtenix.Classes.DBRecord oItem, bool lPartly)
         {
-            Vulcan.VO.ListViewItem oLV2 = ((Vulcan.VO.ListViewItem)(Vulcan.__Usual.ToObject(this.oListView.Seek(oItem, 1))));
+            Vulcan.VO.ListViewItem oLV2 = ((Vulcan.VO.ListViewItem)(Vulcan.__Usual.ToObject(this.oListView.Seek(Vulcan.__Usual.op_Implicit(oItem), 1))));
             if (!VulcanRTFuncs.Functions.Empty(oLV2))
             {
                 this.oListView.EnsureVisible(oLV2.ItemIndex, lPartly);
@@ -659,7 +661,7 @@ namespace Vo.ProjectLibrary
                 this.oListView.SelectItem(oLVI.ItemIndex, false);
             }
 
-            oLVI = ((Vulcan.VO.ListViewItem)(Vulcan.__Usual.ToObject(this.oListView.Seek(oItem, 1))));
+            oLVI = ((Vulcan.VO.ListViewItem)(Vulcan.__Usual.ToObject(this.oListView.Seek(Vulcan.__Usual.op_Implicit(oItem), 1))));
             if (VulcanRTFuncs.Functions.Empty(oLVI))
             {
                 return;

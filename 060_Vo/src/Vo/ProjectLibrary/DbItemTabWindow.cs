@@ -20,7 +20,7 @@ namespace Vo.ProjectLibrary
 	/// Tab window for one DBItem; forwards load, save, read-only and drop calls to its tab pages,
 	/// to the current page or to every page.
 	/// </summary>
-	public class DbItemTabWindow : global::Vo.Library.OfficeExportDynDataDialog
+	public class DbItemTabWindow : global::Vo.ProjectLibrary.OfficeExportDynDataDialog
 	{
 		public DbItemTabWindow(params Vulcan.__Usual[] args) : base(args) { }
 		protected Vulcan.VO.FixedText	oHeading;
@@ -152,7 +152,7 @@ namespace Vo.ProjectLibrary
 			if (!Functions.Empty(oTabControl)) {
 				if (Functions.IsInstanceOfUsual(oTabControl.CurrentPage, "DYNAMICFLAGWINDOW")) {
 					if (Functions.Empty(oFieldDataManager)) {
-						global::Library.Functions.ErrorMsgBox("", Functions.AsString(this) + " Load() FieldDataManager not set. Must be set at Init()", this);
+						global::Library.Functions.ErrorMsgBox("", Functions.AsString(__Usual.op_Implicit(this)) + " Load() FieldDataManager not set. Must be set at Init()", this);
 					} else {
 						// The field data manager is only given the item again when it changed or a
 						// reload is forced.

@@ -10,6 +10,8 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class DescFieldPropertyWindow : FieldEditorPropWindow
     {
+        public DescFieldPropertyWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         public override bool Load(DBRecord oItem, bool lForceReload)
         {
             FieldCache oFC;

@@ -15,6 +15,8 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public abstract class DynFieldSelectorDialog : ResizableDialog
 	{
+		public DynFieldSelectorDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 						  
 		protected Project oProject;
 

@@ -697,9 +697,9 @@ namespace Vo.ProjectLibrary {
 			global::Library.Functions.ShowWaitCursor();
 			VulcanVOGUIClasses.Functions.ApplicationExec(1);
 			this.oFlagWindow = new FlagEditorPropWindow(this, oProject, oCacheManager.UsePlacement);
-			this.oGroupWindow = new GroupEditorPropWindow(this, oProject);
+			this.oGroupWindow = new GroupEditorPropWindow(this, __Usual.op_Implicit(oProject));
 			this.oGroupElementWindow = new GroupElementEditorPropWindow(this, oProject);
-			this.oWelcomeWindow = new TabEditorWindowNew(this, oProject);
+			this.oWelcomeWindow = new TabEditorWindowNew(this, __Usual.op_Implicit(oProject));
 			VulcanVOGUIClasses.Functions.ApplicationExec(1);
 			__Array aDataEnumValue = new __Array();
 			// The blank first entry with id 0 lets a numeric field have no data type. The other
@@ -717,12 +717,12 @@ namespace Vo.ProjectLibrary {
 			cSql.Close();
 			VulcanVOGUIClasses.Functions.ApplicationExec(1);
 			this.olFieldWindow = new LogicalFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, __Usual.op_Implicit(oProject)));
-			this.osdFieldWindow = new DescFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, __Usual.op_Implicit(oProject)));
-			this.oNFieldWindow = new NumericFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, __Usual.op_Implicit(oProject)), aDataEnumValue);
-			this.oDFieldWindow = new MultiLineFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, __Usual.op_Implicit(oProject)));
+			this.osdFieldWindow = new DescFieldPropertyWindow(this, __Usual.op_Implicit(oProject), __Usual.op_Implicit(new FieldPropDrawer(__Usual._NIL, __Usual.op_Implicit(oProject))));
+			this.oNFieldWindow = new NumericFieldPropertyWindow(this, __Usual.op_Implicit(oProject), __Usual.op_Implicit(new FieldPropDrawer(__Usual._NIL, __Usual.op_Implicit(oProject))), aDataEnumValue);
+			this.oDFieldWindow = new MultiLineFieldPropertyWindow(this, __Usual.op_Implicit(oProject), __Usual.op_Implicit(new FieldPropDrawer(__Usual._NIL, __Usual.op_Implicit(oProject))));
 			this.oCFieldWindow = new TextFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, __Usual.op_Implicit(oProject)));
-			this.oRFieldWindow = new RadioFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, __Usual.op_Implicit(oProject)));
-			this.oBFieldWindow = new ButtonFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, __Usual.op_Implicit(oProject))); 
+			this.oRFieldWindow = new RadioFieldPropertyWindow(this, __Usual.op_Implicit(oProject), __Usual.op_Implicit(new FieldPropDrawer(__Usual._NIL, __Usual.op_Implicit(oProject))));
+			this.oBFieldWindow = new ButtonFieldPropertyWindow(this, __Usual.op_Implicit(oProject), __Usual.op_Implicit(new FieldPropDrawer(__Usual._NIL, __Usual.op_Implicit(oProject)))); 
 			this.oPFieldWindow = new DateFieldPropertyWindow(this, oProject, new FieldPropDrawer(__Usual._NIL, __Usual.op_Implicit(oProject)));
 			VulcanVOGUIClasses.Functions.ApplicationExec(1);
 			this.oTreeView = new Explorer_TreeView(this, 234, new Point(), new Dimension());

@@ -15,6 +15,8 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class DynamicFieldTreeSelectorDialog : ResizableDialog
 	{
+		public DynamicFieldTreeSelectorDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected FieldTreeWindow oFieldTreeWindow;
 		protected FieldCache oSelectedFieldCache;
 		protected OKCancelButtonDrawer oButtonDrawer;

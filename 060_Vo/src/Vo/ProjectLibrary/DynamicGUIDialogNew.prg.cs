@@ -7,6 +7,8 @@ namespace Vo.ProjectLibrary
 {
 	public class DynamicGUIDialogNew : Vo.Library.ResizableDialog, IVulcanDialog, IVulcanDialogThatDrawControls
 	{
+		public DynamicGUIDialogNew(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected __Array aGUIElements;
 		protected __Array aValues;
 		protected __Array aElementAlignment;

@@ -10,6 +10,8 @@ namespace Vo.ProjectLibrary
 {
 	public class DynamicGUIElemsTreeSelectionWindow : DialogWindow
 	{
+		public DynamicGUIElemsTreeSelectionWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected FieldTreeWindow oFieldTree;
 		protected SelectedAttributeTreeWindow oSelectedTree;
 		protected Project oProject;

@@ -16,6 +16,8 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class DynSearchSplitWindow : FixedSplitWindow
 	{
+		public DynSearchSplitWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected galtenix.Project oProject;
 		protected FieldTreeWindow oFieldTreeWindow;
 		protected AbstractSearchViewWindow oSearchWindow;

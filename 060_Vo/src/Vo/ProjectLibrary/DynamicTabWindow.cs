@@ -9,6 +9,8 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class DynamicTabWindow : NextPrevSplitWindow
 	{
+		public DynamicTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected DynamicTabDialog oTabDialog;
 		protected bool lEdited;
 		protected bool lIsReadOnly;

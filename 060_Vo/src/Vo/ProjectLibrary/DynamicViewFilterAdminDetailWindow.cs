@@ -12,6 +12,7 @@ namespace Vo.ProjectLibrary
     using Desktop.Common.Dialogs.Legacy;
     using Languages;
     using Library;
+    using Functions = global::Library.Functions;
     using Torvoza.Galtenix.Classes;
     using Torvoza.Galtenix.ProjectLibrary;
     using Vulcan;
@@ -27,6 +28,8 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class DynamicViewFilterAdminDetailWindow : DialogWindow
     {
+        public DynamicViewFilterAdminDetailWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         #region Protected Properties
         protected ComboBox oViewsCB;
         protected Project oProject;

@@ -9,6 +9,7 @@ namespace Vo.ProjectLibrary
     using Vulcan.VO;
     using System;
     using Vo.Library;
+    using Functions = global::Library.Functions;
     using Torvoza.Galtenix.Classes;
     using Library;
     using Languages;
@@ -18,6 +19,8 @@ namespace Vo.ProjectLibrary
     [global::System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class DynamicViewFilterAdminWindow : FixedSplitWindow, IVulcanDialog
     {
+        public DynamicViewFilterAdminWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         #region Protected Properties
         protected DynamicViewFilterSelectionWindow oTrees;
         protected DynamicViewFilterAdminDetailWindow oDetail;

@@ -14,6 +14,8 @@ namespace Vo.ProjectLibrary
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public partial class EquipmentCreationMenu : DynamicMenu
     {
+        public EquipmentCreationMenu(params Vulcan.__Usual[] args) : base(args) { }
+
         protected Domain.EquipmentListType oListType;
         
         protected __Array aRooms;

@@ -8,6 +8,8 @@ namespace Vo.ProjectLibrary {
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class ExportSplitWindow : Vo.Library.FixedSplitWindow, Vo.Library.IExport2Excel, Vo.Library.IExport2Word
 	{
+		public ExportSplitWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		public virtual bool Export2Excel()
 		{
 			ExcelWriter oWriter;

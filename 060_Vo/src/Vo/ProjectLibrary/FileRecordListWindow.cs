@@ -10,6 +10,8 @@ namespace Vo.ProjectLibrary
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class FileRecordListWindow : DBRecordListWindow
     {
+        public FileRecordListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         private const uint OFN_SHOWHELP = 0x10u;
         private const uint OFN_ALLOWMULTISELECT = 0x200u;
         private const uint OFN_ENABLESIZING = 0x800000u;

@@ -8,6 +8,8 @@ namespace Vo.ProjectLibrary
 {
 	public class FileRecordTabPage : TabDialogPage
 	{
+		public FileRecordTabPage(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected FileRecordListWindow oListWin;
 		protected Project oProject;
 
@@ -20,7 +22,7 @@ namespace Vo.ProjectLibrary
 			// constructor takes it.
 			oProject = oFile.GetContainingProject();
 
-			oListWin = new FileRecordListWindow(this, iTabPageNumber, oFile, oProject);
+			oListWin = new FileRecordListWindow(this, iTabPageNumber, oFile, Vulcan.__Usual.op_Implicit(oProject));
 			oListWin.Type = "TABPAGEWINDOW";
 			oListWin.Caption = "File Record List";
 			oListWin.lAllowMove = true;

@@ -55,7 +55,7 @@ namespace Vo.ProjectLibrary
 
             string cName = "";
             cName = oFlagCache.Name;
-            Dimension oSz = Library.Functions.GetDisplayTextSize(cName, oFont);
+            Dimension oSz = global::Library.Functions.GetDisplayTextSize(cName, oFont);
 
             // scroll up
             VulcanVOWin32APILibrary.Functions.ScrollWindow(this.Handle(), 0, oSz.Height, null, null);
@@ -422,7 +422,7 @@ namespace Vo.ProjectLibrary
                 }
                 else
                 {
-                    Library.Functions.DebugOutput("ERROR: Unable to delete new element - not found");
+                    global::Library.Functions.DebugOutput("ERROR: Unable to delete new element - not found");
                 }
             }
 
@@ -510,7 +510,7 @@ namespace Vo.ProjectLibrary
                     if (lAutoSaveOnRemoveElement &&
                         oFlatWin.HasChanged)
                     {
-                        if (!Library.Functions.YesNoWarningBox(Languages.Language.GetLang("LANG_CONFIRM_SAVE"),
+                        if (!global::Library.Functions.YesNoWarningBox(Languages.Language.GetLang("LANG_CONFIRM_SAVE"),
                             Languages.Language.GetLang("LANG_CONFIRM_DELETE_GROUP_ELEMENT_ROW_SAVE_FIRST") +
                             oGEC.FullName + "\r\n" + Languages.Language.GetLang("LANG_CONFIRM_DELETE_GROUP_ELEMENT_ROW"), this))
                         {
@@ -524,7 +524,7 @@ namespace Vo.ProjectLibrary
                     }
                     else
                     {
-                        if (!Library.Functions.YesNoWarningBox(Languages.Language.GetLang("LANG_CONFIRM_DELETE_GROUP_ELEMENT_ROW_CAPTION"),
+                        if (!global::Library.Functions.YesNoWarningBox(Languages.Language.GetLang("LANG_CONFIRM_DELETE_GROUP_ELEMENT_ROW_CAPTION"),
                             Languages.Language.GetLang("LANG_CONFIRM_DELETE") + " " + oGEC.FullName + "\r\n" +
                             Languages.Language.GetLang("LANG_CONFIRM_DELETE_GROUP_ELEMENT_ROW"), this))
                         {
@@ -703,7 +703,7 @@ namespace Vo.ProjectLibrary
             // the row of row has not been found...
             if (Empty(nFoundRow))
             {
-                Library.Functions.DebugOutput("ERROR - unable to find row which changed height! - skipping resizing");
+                global::Library.Functions.DebugOutput("ERROR - unable to find row which changed height! - skipping resizing");
                 return;
             }
 
@@ -963,7 +963,7 @@ namespace Vo.ProjectLibrary
                 // refused and the flag keeps its old value.
                 if (Empty(nXOffetOfExpandedGUIElements) && value)
                 {
-                    Library.Functions.DebugOutput("ERROR - this can only be set when nXOffetOfExpandedGUIElements is > 0");
+                    global::Library.Functions.DebugOutput("ERROR - this can only be set when nXOffetOfExpandedGUIElements is > 0");
                 }
                 else
                 {

@@ -9,7 +9,9 @@ namespace Vo.ProjectLibrary
 {
 	/// <exclude/>
 	public class FlatFlagWindow : ChildAppWindow
-	{		
+	{
+		public FlatFlagWindow(params Vulcan.__Usual[] args) : base(args) { }
+		
 		// Info: To ease navigation, user defined methods can be searched
 		// via the keyword "region" or "endregion".
 		// This is only a visual guide without any influence on the execution!

@@ -11,6 +11,8 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class FlatPictureWindow : PictureWindow
     {
+        public FlatPictureWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected Vulcan.VO.Dimension oDrawSize;
         protected int nPosition;
 
@@ -50,7 +52,7 @@ namespace Vo.ProjectLibrary
             oTempImage = oImgControl.Image;
             if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oTempImage)) && oTempImage.IsValid)
             {
-                oImage = new ImageWindow(oProject.ShellWindow, oTempImage.Copy(0));
+                oImage = new ImageWindow(oProject.ShellWindow, Vulcan.__Usual.op_Implicit(oTempImage.Copy(0)));
                 oImage.Caption = this.Caption + " [" + Languages.Language.GetLang("LANG_PICTURE") + " " + VulcanRTFuncs.Functions.AsString(nSelectedImage) + "]";
                 oImage.Show();
             }

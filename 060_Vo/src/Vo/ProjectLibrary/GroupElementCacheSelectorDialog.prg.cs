@@ -10,6 +10,8 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class GroupElementCacheSelectorDialog : Vo.Library.ResizableDialog
     {
+        public GroupElementCacheSelectorDialog(params Vulcan.__Usual[] args) : base(args) { }
+
         protected Vulcan.VO.ListBox oListBox;
         protected __Array aSelectedGroupElements;
         protected FlatFlagSubWindow oSelectedSubWin;

@@ -4,6 +4,8 @@ namespace Vo.ProjectLibrary
 {
     public partial class IFDChooseDialog : DBItemChooseDialog
     {
+        public IFDChooseDialog(params Vulcan.__Usual[] args) : base(args) { }
+
         protected Vo.Library.IFDWebServiceWrapper oIFDWrapper;
         protected Vulcan.VO.ComboBox oLangCB;
 

@@ -5,6 +5,8 @@ namespace Vo.ProjectLibrary
 {
     public partial class IFDChooseTreeWindow : DBItemChooseTreeWindow
     {
+        public IFDChooseTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected string cCurrentTopGUID;
         protected Vo.Library.IFDWebServiceWrapper oIFDWrapper;
 

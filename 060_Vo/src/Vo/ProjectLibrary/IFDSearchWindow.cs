@@ -4,6 +4,8 @@ namespace Vo.ProjectLibrary
 {
     public partial class IFDSearchWindow : DBItemChooseDialogSearchWindow
     {
+        public IFDSearchWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected Vo.Library.IFDWebServiceWrapper oIFDWrapper;
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]

@@ -152,6 +152,8 @@ namespace Vo.ProjectLibrary
     }
     public class IfcRuleResultWindow : DBRecordListWindow2
     {
+        public IfcRuleResultWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected IfcPropertiesListFloatWindow oPropertyWin;
         /// <summary>
         /// Maps a result's severity to a list image; any severity text not listed here gets 99.
@@ -381,6 +383,8 @@ namespace Vo.ProjectLibrary
 
     public class IFDChooseClassificationRootWindow : DialogWindow
     {
+        public IFDChooseClassificationRootWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected ComboBox oRootsCB;
         protected IFDChooseTreeWindow oOwnerTreeWindow;
         public virtual Torvoza.Galtenix.Ifd.IfdConcept CurrentRootConcept => Empty(oRootsCB) || Empty(oRootsCB.Value) ? null : (Torvoza.Galtenix.Ifd.IfdConcept)Usual.ToObject(oRootsCB.Value);

@@ -11,6 +11,8 @@ namespace Vo.ProjectLibrary
 	/// and parameter windows.
 	public class IfcRuleCheckerWindow : FixedSplitWindow
 	{
+		public IfcRuleCheckerWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected Project oProject;
 		protected IfcRuleCheckParameterDialog oParameterWindow;
 		protected IfcRuleResultWindow oResultWin;

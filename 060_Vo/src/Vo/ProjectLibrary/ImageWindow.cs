@@ -10,6 +10,8 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class ImageWindow : Vo.Library.FixedSplitWindow
 	{
+		public ImageWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected FabPaintLib oImg;
 		protected FabPaintLibCtrl oC;
 	}

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using global::Torvoza.Galtenix.Library;
 using global::Torvoza.Galtenix.Classes;
 using Vo.Library;
+using Functions = VulcanRTFuncs.Functions;
 
 #region DEFINEs
 
@@ -17,6 +18,8 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class LevelItemListWindow : DBRecordListWindow
 	{
+		public LevelItemListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected LevelItemFactory	oFactory;
 
 		public override void RefreshListView(params __Usual[] args)

@@ -15,6 +15,8 @@ namespace Vo.ProjectLibrary
 {
 	public class LevelItemTreeWinWithDragAndDrop : LevelItemTreeWindow
 	{
+		public LevelItemTreeWinWithDragAndDrop(params Vulcan.__Usual[] args) : base(args) { }
+
 		private const int SHOW_CENTERED = 3;
 
 		public virtual void DoMouseButtonUp(MouseEvent oMouseEvent, __Array aObjects, int nOffset)

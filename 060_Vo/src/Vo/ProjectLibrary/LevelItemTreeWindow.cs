@@ -13,6 +13,8 @@ namespace Vo.ProjectLibrary
 {
     public class LevelItemTreeWindow : Vo.Library.TreeWindow
     {
+        public LevelItemTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected Torvoza.Galtenix.Classes.Project oProject;
         protected __Array aBuildFactories;
         protected Torvoza.Galtenix.Classes.LevelItem oTopLevelItem;

@@ -10,6 +10,8 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class ListAndTabWindow : DBRecordListWindow2
     {
+        public ListAndTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected OneBandSearchSLE oSLE;
         protected DBItemTabInListWindow oTabWindow;
         protected bool lUserCanDeleteFromList;

@@ -13,6 +13,8 @@ namespace Vo.ProjectLibrary
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class ListItemsSubMenu : _Menu
     {
+        public ListItemsSubMenu(params Vulcan.__Usual[] args) : base(args) { }
+
         
         protected __Array aItemIDs;
         

@@ -12,6 +12,8 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class LogCommentDialogNew : DialogWindow
 	{
+		public LogCommentDialogNew(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected MultiLineEdit oCommentMLE;
 		protected ComboBox oChangeListCB;
 		protected FixedText oChangeListDesc;

@@ -12,6 +12,8 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class LogViewWindowItem : DBRecordListWindow2, Desktop.Common.Dialogs.Legacy.IVulcanDialog
 	{
+		public LogViewWindowItem(params Vulcan.__Usual[] args) : base(args) { }
+
 		private const int ShowCentered = 3;
 
 		protected LogCommentDialogNew oCommentDialog;
@@ -160,11 +162,11 @@ namespace Vo.ProjectLibrary
 			{
 				oFilterGroupForLogs = new LogFilterGroupForLogs(__Usual.op_Implicit(oProject), aLogsLimited, cLogViewSubType);
 				RT.AAdd(aFilterGroups, __Usual.op_Implicit(oFilterGroupForLogs));
-				RT.AAdd(aFilterGroups, new LogFilterGroupDate(__Usual.op_Implicit(oProject)));
+				RT.AAdd(aFilterGroups, __Usual.op_Implicit(new LogFilterGroupDate(__Usual.op_Implicit(oProject))));
 
 				if (lUseChangeList)
 				{
-					RT.AAdd(aFilterGroups, new LogFilterGroupChangelist(__Usual.op_Implicit(oProject)));
+					RT.AAdd(aFilterGroups, __Usual.op_Implicit(new LogFilterGroupChangelist(__Usual.op_Implicit(oProject))));
 				}
 
 				LogFilterGroupLogData logFilterGroupLogData = new LogFilterGroupLogData(oProject);

@@ -31,7 +31,7 @@ namespace Vo.ProjectLibrary
 		/// </summary>
 		public virtual Desktop.Common.Dialogs.Legacy.IVulcanDialog BuildWindow(IntPtr oParentPointer, System.Collections.Generic.IEnumerable<object> oDialogParams)
 		{
-			Desktop.Common.Dialogs.Legacy.IVulcanDialog oLogWindow = new LogViewWindowItem((__Usual)oParentPointer, oProject, oLogType, oEntity);
+			Desktop.Common.Dialogs.Legacy.IVulcanDialog oLogWindow = new LogViewWindowItem((__Usual)oParentPointer, __Usual.op_Implicit(oProject), oLogType, __Usual.op_Implicit(oEntity));
 
 			return oLogWindow;
 		}

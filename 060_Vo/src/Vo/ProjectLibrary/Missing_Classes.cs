@@ -16,6 +16,8 @@ namespace Vo.ProjectLibrary{
 	/// right tree holds those stored for the type in cViewTable.
 	/// </summary>
 	public class DynamicViewFilterSelectionWindow : DynamicGUIElemsTreeSelectionWindow{
+		public DynamicViewFilterSelectionWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected DynamicCacheFilter oFilter;
 		private IViewFilterManager oViewFilterManager;
 		protected string cViewTable;
@@ -219,6 +221,8 @@ namespace Vo.ProjectLibrary{
 		}
 	}
 	public class DataWindowDynamicNextPrevContainer : DataWindow{
+		public DataWindowDynamicNextPrevContainer(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected NextPrevContainer oContainer;
 		protected Project oProject;
 		

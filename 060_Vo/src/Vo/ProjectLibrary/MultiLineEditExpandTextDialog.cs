@@ -10,6 +10,8 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class MultiLineEditExpandTextDialog : Vo.Library.ResizableDialog
 	{
+		public MultiLineEditExpandTextDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected ExpandTextDialigMLE oMLE;
 		
 		protected PushButton oCancelPB;

@@ -33,6 +33,8 @@ namespace Vo.ProjectLibrary
 	public abstract class MultipleDBItemDetailDialog : DBItemDetailWindow
 
 	{
+		public MultipleDBItemDetailDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 
 		/// <summary>
 		/// One record per window, or several edited together. Save writes every checked field into

@@ -11,6 +11,8 @@ namespace Vo.ProjectLibrary
     /// </summary>
     public class NS3420TabPage : TabDialogPage
     {
+        public NS3420TabPage(params Vulcan.__Usual[] args) : base(args) { }
+
         protected Torvoza.Galtenix.Classes.Project oProject;
         protected GUIElementDBItemContainer oContainer;
         protected NS3420WindowManager oManager;

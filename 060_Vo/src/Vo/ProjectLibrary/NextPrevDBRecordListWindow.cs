@@ -13,6 +13,8 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class NextPrevDBRecordListWindow : DBRecordListWindow
 	{
+		public NextPrevDBRecordListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected NextPrevContainer oContainer;
 
 		/// <summary>

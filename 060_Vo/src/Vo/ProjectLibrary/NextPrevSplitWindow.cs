@@ -13,6 +13,8 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class NextPrevSplitWindow : FixedSplitWindow
 	{
+		public NextPrevSplitWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected NextPrevContainer oContainer;
 		protected Project oProject;
 

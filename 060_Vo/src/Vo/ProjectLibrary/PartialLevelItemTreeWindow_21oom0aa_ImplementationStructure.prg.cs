@@ -14,6 +14,8 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class PartialLevelItemTreeWindow : LevelItemTreeWindow
     {
+        public PartialLevelItemTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected bool lCreateChildrenOnSelect;
         protected LevelItemFactory oItemFactory;
 

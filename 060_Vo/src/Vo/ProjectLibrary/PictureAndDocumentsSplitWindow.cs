@@ -7,6 +7,8 @@ namespace Vo.ProjectLibrary {
 	/// Fixed split view with the project's pictures on one side and its documents on the other.
 	/// </summary>
 	public class PictureAndDocumentsSplitWindow : Vo.Library.FixedSplitWindow {
+		public PictureAndDocumentsSplitWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
 		protected global::Vo.ProjectLibrary.PictureWindow oPictureWin;
 		protected global::Vo.ProjectLibrary.FileRecordListWindow oDocumentWin;

@@ -12,6 +12,8 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class FieldEditorPropWindow : TabEditorWindowNew
 	{
+		public FieldEditorPropWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected GUIElement oEnableBy;
 		protected GUIElement oWidth;
 		protected GUIElement oHeight;
@@ -145,6 +147,8 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class GroupEditorPropWindow : TabEditorWindowNew
 	{
+		public GroupEditorPropWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		private GUIElementNumeric oColumnPositionElem;
 
 		[ClipperCallingConvention(new string[] { })]
@@ -162,6 +166,8 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class MultiLineFieldPropertyWindow : FieldEditorPropWindow
 	{
+		public MultiLineFieldPropertyWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		public override bool Load(Torvoza.Galtenix.Classes.DBRecord oItem, bool lForceReload)
 		{
 			FieldCache oFieldCache;
@@ -183,6 +189,8 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class NumericFieldPropertyWindow : FieldEditorPropWindow
 	{
+		public NumericFieldPropertyWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected GUIElementText oElem;
 
 		[ClipperCallingConvention(new string[] { })]
@@ -206,6 +214,8 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class RadioFieldPropertyWindow : FieldEditorPropWindow
 	{
+		public RadioFieldPropertyWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected GUIElementMultiLine oDCElems;
 
 		public override bool Load(Torvoza.Galtenix.Classes.DBRecord oItem, bool lForceReload)
@@ -356,6 +366,8 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class TabEditorWindowNew : DBItemDetailWindow
 	{
+		public TabEditorWindowNew(params Vulcan.__Usual[] args) : base(args) { }
+
 		private const uint WM_MOUSEWHEEL = 0x020A;
 
 		protected ScrollBarHelper oScrollBarHelper;
@@ -601,6 +613,8 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class ExpandTextDialigMLE : MultiLineEdit
 	{
+		public ExpandTextDialigMLE(params Vulcan.__Usual[] args) : base(args) { }
+
 		private const uint WM_GETDLGCODE = 0x0087;
 		private const uint WM_CHAR = 0x0102;
 		private const uint VK_TAB = 0x09;

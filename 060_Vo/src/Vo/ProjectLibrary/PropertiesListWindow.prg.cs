@@ -66,6 +66,8 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class PropertiesListWindow : Vo.Library.ListWindow
     {
+        public PropertiesListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected string cDialogCaption;
         protected __Array aDialogElementWidths;
         protected __Array aDialogCharacterWidths;

@@ -14,6 +14,8 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class PurchaseTreeWindow : LevelItemTreeWindow
 	{
+		public PurchaseTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		// Fields
 		protected __Usual lDragFirst;
 		

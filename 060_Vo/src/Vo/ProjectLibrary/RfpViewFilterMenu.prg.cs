@@ -14,6 +14,8 @@ namespace Vo.ProjectLibrary
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class RfpViewFilterMenu : _Menu
     {
+        public RfpViewFilterMenu(params Vulcan.__Usual[] args) : base(args) { }
+
         protected __Array aIds;
         
         /// <summary>Rebuild the menu with data from the project.</summary>

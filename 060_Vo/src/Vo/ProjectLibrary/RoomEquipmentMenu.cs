@@ -12,6 +12,8 @@ namespace Vo.ProjectLibrary {
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class RoomEquipmentMenu : _Menu
 	{
+		public RoomEquipmentMenu(params Vulcan.__Usual[] args) : base(args) { }
+
 		// Fields
 		protected System.Collections.Generic.IDictionary<Domain.EquipmentListType, int> aIds;
 		// Methods

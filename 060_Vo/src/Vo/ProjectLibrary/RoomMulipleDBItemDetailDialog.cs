@@ -20,6 +20,8 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class RoomMulipleDBItemDetailDialog : MultipleDBItemDetailDialog
 	{
+		public RoomMulipleDBItemDetailDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 		[ClipperCallingConvention(new string[] { })]
 		public override bool Save(params __Usual[] a)
 		{

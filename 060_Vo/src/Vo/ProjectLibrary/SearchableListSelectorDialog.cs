@@ -16,6 +16,8 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class SearchableListSelectorDialog : Vo.Library.ListSelectorDialog
 	{
+		public SearchableListSelectorDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 
 		protected Vo.Library.SearchSLE oSearchSLE;
 

@@ -16,6 +16,8 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class SelectSupplierDialog : SearchableListSelectorDialog
 	{
+		public SelectSupplierDialog(params Vulcan.__Usual[] args) : base(args) { }
+
         [ClipperCallingConvention()]
         public override void New(params __Usual[] args)
         {

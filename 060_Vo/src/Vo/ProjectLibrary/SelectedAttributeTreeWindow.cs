@@ -12,6 +12,8 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class SelectedAttributeTreeWindow : TreeWindow
 	{
+		public SelectedAttributeTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         public override void BuildTreeView(string cRootName)
 		{
 			// The root item's NameSym is set to NULL below, and the double-click handler uses that

@@ -9,6 +9,8 @@ using Vo.Library;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class SimpleLogViewWindow : DBItemDetailWindow
 {
+	public SimpleLogViewWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected DBRecordListWindow2 oLogWin;
 	protected __Symbol sNoAccess = new __Symbol("NO");
 

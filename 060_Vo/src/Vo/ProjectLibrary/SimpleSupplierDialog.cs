@@ -12,6 +12,8 @@ namespace Vo.ProjectLibrary
 {
 	public partial class SimpleSupplierDialog : DBItemDetailWindow
 	{
+		public SimpleSupplierDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 
 		protected Vulcan.VO.Control oFirstControl;
 		#region METHODS

@@ -15,6 +15,8 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class SplitWindowWithIfcPane : SplitWinWithDragAndDrop
 	{
+		public SplitWindowWithIfcPane(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected Torvoza.Galtenix.Classes.Project oProject;
 
 		protected bool lShowIfcDataView;

@@ -10,6 +10,8 @@ namespace Vo.ProjectLibrary {
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class StandardRoomMenu : _Menu
 	{
+		public StandardRoomMenu(params Vulcan.__Usual[] args) : base(args) { }
+
 		// Properties
 		#region Properties
 		public virtual _Menu StdRoomMenu

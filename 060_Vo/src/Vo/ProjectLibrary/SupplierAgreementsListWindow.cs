@@ -12,6 +12,8 @@ namespace Vo.ProjectLibrary
 {
 	public class SupplierAgreementsListWindow : Vo.Library.ListWindow
 	{
+		public SupplierAgreementsListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
 		protected Torvoza.Galtenix.Classes.Project oProject;
 

@@ -12,6 +12,8 @@ namespace Vo.ProjectLibrary
 {
 	public class SupplierContactsListWindow : DBRecordListWindow
 	{
+		public SupplierContactsListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
 		protected Torvoza.Galtenix.Classes.Supplier oSupplier;
 

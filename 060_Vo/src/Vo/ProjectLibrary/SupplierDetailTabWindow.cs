@@ -16,6 +16,8 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class SupplierDetailTabWindow : DbItemTabWindow
 	{
+		public SupplierDetailTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
 		private const int T_NONE = 1;
 

@@ -12,6 +12,8 @@ namespace Vo.ProjectLibrary
 {
 	public class SupplierDetailWindow : SimpleSupplierDialog
 	{
+		public SupplierDetailWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         [ClipperCallingConvention("oFCE")]
         public override __Usual FocusChange(params __Usual[] args)
         {

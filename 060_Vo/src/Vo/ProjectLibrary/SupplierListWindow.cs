@@ -12,6 +12,8 @@ namespace Vo.ProjectLibrary
 {
 	public class SupplierListWindow : DBRecordListWindow
 	{
+		public SupplierListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
 		/// <summary>
 		/// Rights value compared against in Delete; deletion runs only when either right is below

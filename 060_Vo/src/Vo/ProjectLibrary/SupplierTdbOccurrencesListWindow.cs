@@ -16,6 +16,8 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class SupplierTdbOccurrencesListWindow : DBRecordListWindow
 	{
+		public SupplierTdbOccurrencesListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
 		protected Torvoza.Galtenix.Classes.Supplier oSupplier;
 

@@ -12,6 +12,8 @@ namespace Vo.ProjectLibrary
 {
 	public class SupplierTdbStandardComponentOccurrencesListWindow : SupplierTdbOccurrencesListWindow
 	{
+		public SupplierTdbStandardComponentOccurrencesListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         [ClipperCallingConvention()]
         public override void RefreshListView(params __Usual[] args)
         {

@@ -14,6 +14,8 @@ namespace Vo.ProjectLibrary
 {
 	public class SupplierTenderGroupListWindow : SupplierTenderGroupRelationListWndow
 	{
+		public SupplierTenderGroupListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
 		protected Torvoza.Galtenix.Classes.Supplier oSupplier;
 

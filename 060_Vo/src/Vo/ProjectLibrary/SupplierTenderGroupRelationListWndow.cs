@@ -7,6 +7,8 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class SupplierTenderGroupRelationListWndow : DBRecordListWindow
 	{
+		public SupplierTenderGroupRelationListWndow(params Vulcan.__Usual[] args) : base(args) { }
+
 		/// <summary>
 		/// Deleting a link needs tender rights above read-only; otherwise the call does nothing and
 		/// gives no message.

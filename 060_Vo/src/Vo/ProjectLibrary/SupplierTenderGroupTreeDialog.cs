@@ -9,6 +9,8 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class SupplierTenderGroupTreeDialog : TenderGroupTreeDialog
 	{
+		public SupplierTenderGroupTreeDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 		/// <summary>
 		/// Only tender groups of type 2 make the OK button usable, and only then is oTGI set.
 		/// </summary>

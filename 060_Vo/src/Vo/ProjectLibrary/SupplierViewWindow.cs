@@ -49,6 +49,8 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class SupplierViewWindow : Vo.Library.FixedSplitWindow, IVulcanDialog
 	{
+		public SupplierViewWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected SupplierListWindow oListWindow;
 		protected SupplierDetailTabWindow oDetailWindow;
 		public OneBandSearchSLE oSLE;

@@ -7,6 +7,8 @@ namespace Vo.ProjectLibrary {
 	/// Tree dialog that accepts only a final tender group: a group of type 4 or 2 with no children.
 	/// </summary>
 	public class TenderGroupTreeDialog : Vo.Library.TreeDialog {
+		public TenderGroupTreeDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 
 		protected global::Torvoza.Galtenix.Classes.TenderGroup oTGI;
 

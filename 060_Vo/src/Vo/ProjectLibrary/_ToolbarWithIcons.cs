@@ -11,6 +11,8 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class _ToolbarWithIcons : _DropDownToolBar
 	{
+		public _ToolbarWithIcons(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected ImageList oImageList;
 
 		/// <summary>

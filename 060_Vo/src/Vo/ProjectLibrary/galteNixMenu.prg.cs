@@ -13,6 +13,8 @@ namespace Vo.ProjectLibrary
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class galteNixMenu : _Menu
     {
+        public galteNixMenu(params Vulcan.__Usual[] args) : base(args) { }
+
         private Boolean IsAnyRevitProductsInstalled() 
         {
             // Path to RevitPluginInstaller.dll library of the Frontend-project of galtenix

@@ -6,7 +6,9 @@ using Vulcan.VO;
 namespace Torvoza.Galtenix.Access
 {	// window members
     public class TenderGroupTreeWindow : PurchaseTreeWindow
-    {		
+    {
+        public TenderGroupTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+		
         private const int VK_SHIFT = 0x10;
 
         #region Event Handlers

@@ -15,6 +15,8 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class AbstractCoreWindow : DataWindowDynamicNextPrevContainer
 	{
+		public AbstractCoreWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected DBItem oItem;
 		protected string cCaptionText;
 		protected __Symbol sNotifyMethod;

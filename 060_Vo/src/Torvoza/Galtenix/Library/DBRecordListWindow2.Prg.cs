@@ -12,6 +12,8 @@ namespace Torvoza.Galtenix.Library
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class DBRecordListWindow2 : DBRecordListWindowCommon
 	{
+		public DBRecordListWindow2(params Vulcan.__Usual[] args) : base(args) { }
+
 		private const int DBR_PARAM_TYPE_VAR = 0;
 		private const int DBR_PARAM_TYPE_METHOD = 1;
 		private const int DBR_PARAM_TYPE_VAR_PARENT = 2;
@@ -422,7 +424,7 @@ namespace Torvoza.Galtenix.Library
 
 		public virtual void AddAccessColumn(string cName, __Symbol sAccess, __Symbol sVar, int nWidth, string cType, int nIncludeOption)
 		{
-			RT.AAdd(aColumns, new DBRecordListColumn(cName, RT.Symbol2String(sVar), DBR_PARAM_TYPE_VAR_PARENT, RT.Symbol2String(sAccess), __Usual.op_Implicit((object)null), nWidth, cType, nIncludeOption));
+			RT.AAdd(aColumns, __Usual.op_Implicit(new DBRecordListColumn(cName, RT.Symbol2String(sVar), DBR_PARAM_TYPE_VAR_PARENT, RT.Symbol2String(sAccess), __Usual.op_Implicit((object)null), nWidth, cType, nIncludeOption)));
 		}
 
 		/// <summary>
@@ -514,7 +516,7 @@ namespace Torvoza.Galtenix.Library
 
 		public virtual void AddSimpleColumn(string cName, __Symbol sVar, int nWidth, string cType, int nIncludeOption)
 		{
-			RT.AAdd(aColumns, new DBRecordListColumn(cName, RT.Symbol2String(sVar), DBR_PARAM_TYPE_VAR, "", __Usual.op_Implicit((object)null), nWidth, cType, nIncludeOption));
+			RT.AAdd(aColumns, __Usual.op_Implicit(new DBRecordListColumn(cName, RT.Symbol2String(sVar), DBR_PARAM_TYPE_VAR, "", __Usual.op_Implicit((object)null), nWidth, cType, nIncludeOption)));
 		}
 
 		public virtual void AddSimpleColumnCON(string cName, __Symbol sVar, int nWidth)
@@ -524,7 +526,7 @@ namespace Torvoza.Galtenix.Library
 
 		public virtual void AddReflectionColumn(string cName, string sMethodName, int nWidth, string cType, int nIncludeOption)
 		{
-			RT.AAdd(aColumns, new DBRecordListColumn(cName, sMethodName, DBR_PARAM_TYPE_REFLECTION, "", __Usual.op_Implicit((object)null), nWidth, cType, nIncludeOption));
+			RT.AAdd(aColumns, __Usual.op_Implicit(new DBRecordListColumn(cName, sMethodName, DBR_PARAM_TYPE_REFLECTION, "", __Usual.op_Implicit((object)null), nWidth, cType, nIncludeOption)));
 		}
 
 		public virtual void AddSimpleReflectionColumn(string cName, string sMethodName, int nWidth)

@@ -11,6 +11,8 @@ namespace Torvoza.Galtenix.Midafen
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class TdbAbstractChooseItemsDialog : ResizableDialog
 	{
+		public TdbAbstractChooseItemsDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected Project oProject;
 	protected DBRecordListWindow2 oListWin;
 	protected PushButton oSearchPB;

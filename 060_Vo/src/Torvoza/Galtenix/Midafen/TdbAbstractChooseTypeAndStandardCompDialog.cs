@@ -12,6 +12,8 @@ namespace Torvoza.Galtenix.Midafen
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class TdbAbstractChooseTypeAndStandardCompDialog : TdbAbstractChooseItemsDialog
 	{
+		public TdbAbstractChooseTypeAndStandardCompDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected FixedText oTopHeader;
 	protected FixedText oSubHeader;
 	protected FixedText oListDesc;

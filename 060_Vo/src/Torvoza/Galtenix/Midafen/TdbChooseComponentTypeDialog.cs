@@ -6,6 +6,8 @@ namespace Torvoza.Galtenix.Midafen
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class TdbChooseComponentTypeDialog : TdbAbstractChooseTypeAndStandardCompDialog
 	{
+		public TdbChooseComponentTypeDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 	/// <summary>
 	/// Search in this dialog finds component types only; suggestions come from the chosen system.
 	/// </summary>

@@ -14,6 +14,8 @@ namespace Torvoza.Galtenix.Midafen
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class TdbChooseTypeAndStandardCompListWindow : DBRecordListWindow2
 	{
+		public TdbChooseTypeAndStandardCompListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected int nListSelectionState;
 	protected Window oSubscriberWin;
 	protected bool lStdCompListView;

@@ -12,6 +12,8 @@ namespace Torvoza.Galtenix.Midafen
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class TdbComponentDialogSearch:SingleLineEdit
 	{
+		public TdbComponentDialogSearch(params Vulcan.__Usual[] args) : base(args) { }
+
 	public override __Usual FocusChange(params __Usual[] pArgs) {
 		__Usual oFCE = pArgs!=null && pArgs.Length>0 ? pArgs[0] : default(__Usual);
 

@@ -21,6 +21,8 @@ namespace Torvoza.Galtenix.ProjectLibrary
     /// </summary>
     public abstract class AbstractDBRecordListWindow : DBRecordListWindow2
     {
+        public AbstractDBRecordListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected IfcViewerWindow oIfcViewer;
 
         protected bool lShowIfcDataView;

@@ -10,6 +10,8 @@ namespace Torvoza.Galtenix.ProjectLibrary
 	/// </summary>
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)] 	public class DynSearchViewWindow : ResizableDialog
 	{
+		public DynSearchViewWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected DynSearchSplitWindow oSplitWin;
 		public override SearchViewWindowResult SearchBuilderResult
 		{

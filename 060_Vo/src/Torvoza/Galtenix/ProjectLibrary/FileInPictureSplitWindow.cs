@@ -9,6 +9,8 @@ namespace Torvoza.Galtenix.ProjectLibrary
 {
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)] 	public class FileInPictureSplitWindow : FileRecordListWindow
 	{
+		public FileInPictureSplitWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected PictureWindow oPictureWindow;
 		public override __Usual Drop(params __Usual[] args)
 		{
