@@ -9,6 +9,8 @@ using Library;
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class AgreementSupplierWindow : AbstractSupplierWindow
 {
+	public AgreementSupplierWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	/// <summary>
 	/// Shows the offer's tender contact, then loads the supplier through the base class.
 	/// </summary>

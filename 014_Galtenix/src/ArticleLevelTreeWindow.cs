@@ -17,6 +17,8 @@ using Torvoza.Galtenix.ProjectLibrary.IFC;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
 {
+	public ArticleLevelTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected AbstractViewWindow oViewWindow;
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[]{})]

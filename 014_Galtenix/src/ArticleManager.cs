@@ -18,7 +18,7 @@ public class ArticleManager : NewManager {
 	}
 	
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { "cId" })]
-	public override bool DeleteLevelFromDB(params Vulcan.__Usual[] a) {
+	public virtual bool DeleteLevelFromDB(params Vulcan.__Usual[] a) {
 		bool lResult = default(bool);
 		Vulcan.__Usual cId = default(Vulcan.__Usual);
 		if (a != null && a.Length > 0) {
@@ -39,7 +39,7 @@ public class ArticleManager : NewManager {
 	}
 	
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override Torvoza.Galtenix.Classes.LevelItem BuildLevelTree(params Vulcan.__Usual[] a) {
+	public virtual Torvoza.Galtenix.Classes.LevelItem BuildLevelTree(params Vulcan.__Usual[] a) {
 		Torvoza.Galtenix.Classes.LevelItem oResult = default(Torvoza.Galtenix.Classes.LevelItem);
 		// The top item has id 0 and an empty name and acts as the root for all levels.
 		Torvoza.Galtenix.Classes.LevelItem oTopItem = (Torvoza.Galtenix.Classes.LevelItem)(new Torvoza.Galtenix.Classes.ArticleLevelTopItem(0, "", (Vulcan.__Usual.op_Implicit((this.oProject)))));
@@ -53,14 +53,14 @@ public class ArticleManager : NewManager {
 		return oResult;
 	}
 	
-	public override ArticleViewFilterManager ArticleViewFilterManager {
+	public virtual ArticleViewFilterManager ArticleViewFilterManager {
 		get {
 			ArticleViewFilterManager oResult = oArticleViewFilterManager;
 			return oResult;
 		}
 	}
 	
-	public override int AddLevelToDB(string cParentItem, string cName, string cNumber) {
+	public virtual int AddLevelToDB(string cParentItem, string cName, string cNumber) {
 		// A parent that does not parse to a nonzero number is stored as an empty string, which
 		// makes the new level a top-level entry.
 		if ((VulcanRTFuncs.Functions.Val(cParentItem) == 0)) {
@@ -96,7 +96,7 @@ public class ArticleManager : NewManager {
 		return nResult;
 	}
 	
-	public override Vulcan.__Array BudgetGroups {
+	public virtual Vulcan.__Array BudgetGroups {
 		get {
 			// Budget groups come from the article attribute builder given to the base constructor.
 			Vulcan.__Array aResult = ((Torvoza.Galtenix.Classes.ArticleAttributeBuilder)(object)(this.oAttributeBuilder)).BudgetGroups;
@@ -118,7 +118,7 @@ public class ArticleManager : NewManager {
 		return true;
 	}
 	
-	public override void AssignTenderGroupToArticleLevel(int nArticleLevelID) {
+	public virtual void AssignTenderGroupToArticleLevel(int nArticleLevelID) {
 		Vo.Library.SQLQuery oQuery = default(Vo.Library.SQLQuery);
 		int nTenderID = default(int);
 		Vo.ProjectLibrary.TenderGroupTreeDialog oTenderGroupTree = (Vo.ProjectLibrary.TenderGroupTreeDialog)(new Vo.ProjectLibrary.TenderGroupTreeDialog(((Vulcan.__Usual)(this.oProject.ShellWindow)), (Vulcan.__Usual.op_Implicit((this.oProject)))));
@@ -144,7 +144,7 @@ public class ArticleManager : NewManager {
 		((Vulcan.VO.DialogWindow)(oTenderGroupTree)).Destroy(new Vulcan.__Usual[0]);
 	}
 	
-	public override bool FilterPurchaseData {
+	public virtual bool FilterPurchaseData {
 		get {
 			// The flag lives on the attribute builder, so setting it here changes that builder's
 			// state.
@@ -257,7 +257,7 @@ public class ArticleManager : NewManager {
 		return cResult;
 	}
 	
-	public override Vulcan.__Array LevelNames {
+	public virtual Vulcan.__Array LevelNames {
 		get {
 			Vulcan.__Array aResult = default(Vulcan.__Array);
 			Vo.Library.SQLQuery oQuery = default(Vo.Library.SQLQuery);
@@ -283,7 +283,7 @@ public class ArticleManager : NewManager {
 		}
 	}
 	
-	public override void MoveArticle(int nArticleID, int nLevelID) {
+	public virtual void MoveArticle(int nArticleID, int nLevelID) {
 		// Nothing happens unless both ids are positive and the user's equipment rights equal 1; no
 		// result is returned either way.
 		if ((((nArticleID > 0) && (nLevelID > 0)) && ((int)this.oProject.User.EquipmentRights == 1))) {
@@ -296,7 +296,7 @@ public class ArticleManager : NewManager {
 		}
 	}
 	
-	public override Torvoza.Galtenix.Classes.Article NewArticle(int nLevelID, Vo.Library.ListWindowCommon ListWin) {
+	public virtual Torvoza.Galtenix.Classes.Article NewArticle(int nLevelID, Vo.Library.ListWindowCommon ListWin) {
 		Torvoza.Galtenix.Classes.Article oResult = default(Torvoza.Galtenix.Classes.Article);
 		// Zero means no level was chosen; no article is created.
 		if ((nLevelID == 0)) {
@@ -324,7 +324,7 @@ public class ArticleManager : NewManager {
 		return oResult;
 	}
 	
-	public override Vulcan.__Array OfferedArticleStatuses {
+	public virtual Vulcan.__Array OfferedArticleStatuses {
 		get {
 			Vulcan.__Array aResult = default(Vulcan.__Array);
 			// The flag is set before the query runs, so a failed read is not retried and later
@@ -351,7 +351,7 @@ public class ArticleManager : NewManager {
 		}
 	}
 	
-	public override Vulcan.__Usual OpenArticle(Torvoza.Galtenix.Classes.Article oArticle, Vo.Library.ListWindowCommon oListWindow) {
+	public virtual Vulcan.__Usual OpenArticle(Torvoza.Galtenix.Classes.Article oArticle, Vo.Library.ListWindowCommon oListWindow) {
 		// An article that is NIL or has an empty id has no record to open, so false is returned;
 		// otherwise the result is NIL.
 		if (((Vulcan.__Usual.op_Implicit((oArticle)) == Vulcan.__Usual._NIL) || VulcanRTFuncs.Functions.Empty(((Vulcan.__Usual)(((Torvoza.Galtenix.Classes.DBRecord)(oArticle)).ID))))) {
@@ -363,7 +363,7 @@ public class ArticleManager : NewManager {
 		return Vulcan.__Usual._NIL;
 	}
 	
-	public override void OpenTenderArticle(Torvoza.Galtenix.Classes.TenderArticle oTenderArticle, Vo.Library.ListWindowCommon oListWindow) {
+	public virtual void OpenTenderArticle(Torvoza.Galtenix.Classes.TenderArticle oTenderArticle, Vo.Library.ListWindowCommon oListWindow) {
 		// An empty tender article opens no window.
 		if ((VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit((oTenderArticle)))))) {
 			return;
@@ -375,7 +375,7 @@ public class ArticleManager : NewManager {
 		this.oProject.ShellWindow.Pointer = ((Vulcan.__Usual)(new Vulcan.VO.Pointer(6)));
 	}
 	
-	public override void OpenArticleFromOccurrence(Torvoza.Galtenix.Classes.RoomArticleOccurrence oOccurrence, Vo.Library.ListWindowCommon oListWindow) {
+	public virtual void OpenArticleFromOccurrence(Torvoza.Galtenix.Classes.RoomArticleOccurrence oOccurrence, Vo.Library.ListWindowCommon oListWindow) {
 		Vo.Library.SQLQuery oq = default(Vo.Library.SQLQuery);
 		OfferedArticleSpesificationWindow oOfferedWindow = default(OfferedArticleSpesificationWindow);
 		if ((VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit((oOccurrence)))))) {
@@ -420,7 +420,7 @@ public class ArticleManager : NewManager {
 		}
 	}
 	
-	public override void OpenTenderArticleSpesification(Torvoza.Galtenix.Classes.TenderArticle oTenderArticle, Vo.Library.ListWindowCommon oListWindow) {
+	public virtual void OpenTenderArticleSpesification(Torvoza.Galtenix.Classes.TenderArticle oTenderArticle, Vo.Library.ListWindowCommon oListWindow) {
 		// An empty tender article opens no window.
 		if ((VulcanRTFuncs.Functions.Empty((Vulcan.__Usual.op_Implicit((oTenderArticle)))))) {
 			return;
@@ -434,7 +434,7 @@ public class ArticleManager : NewManager {
 		this.oProject.ShellWindow.Pointer = ((Vulcan.__Usual)(new Vulcan.VO.Pointer(6)));
 	}
 	
-	public override void ShowArticleLog(Torvoza.Galtenix.Classes.Article oArticle) {
+	public virtual void ShowArticleLog(Torvoza.Galtenix.Classes.Article oArticle) {
 		// A NIL article opens no log window.
 		if ((Vulcan.__Usual.op_Implicit((oArticle)) == Vulcan.__Usual._NIL)) {
 			return;
@@ -443,7 +443,7 @@ public class ArticleManager : NewManager {
 		((Vo.Library.FixedSplitWindow)(oLogView)).Show(new Vulcan.__Usual[0]);
 	}
 	
-	public override bool UpdateLevelInDB(string cParentItem, string cName, string cNumber) {
+	public virtual bool UpdateLevelInDB(string cParentItem, string cName, string cNumber) {
 		bool lResult = default(bool);
 		Vo.Library.SQLQuery oq = (Vo.Library.SQLQuery)(new Vo.Library.SQLQuery(((Torvoza.Galtenix.Classes.ProjectBase)(this.oProject)).Connection, "UPDATE article_func_structure SET no = ?, name = ?, view_type=? WHERE level_id = ?", new Vulcan.__Array(new Vulcan.__Usual[] {
 						cNumber,

@@ -1,5 +1,7 @@
 public partial class ArticleNS3420TabPage : NS3420TabPage
 {
+	public ArticleNS3420TabPage(params Vulcan.__Usual[] args) : base(args) { }
+
     protected ArticleCoreWindow oArticleWin;
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]

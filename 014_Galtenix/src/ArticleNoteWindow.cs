@@ -1,5 +1,7 @@
 public partial class ArticleNoteWindow : YellowLabelWindow
 {
+	public ArticleNoteWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     protected Torvoza.Galtenix.Classes.Article oArticle;
 
     public override Torvoza.Galtenix.Classes.Article Article

@@ -18,6 +18,8 @@ using static VulcanRTFuncs.Functions;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class ArticleWindow : DynamicTabWindow
 {
+	public ArticleWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     protected Article oArticle; // the article this window belongs to
     protected ArticleCoreWindow oCoreWindow;
     protected ArticleNoteWindow oNoteWindow;

@@ -10,6 +10,8 @@ using Vo.ProjectLibrary;
 
 public class ConsignationDetailWindow : DBItemDetailWindow
 {
+	public ConsignationDetailWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     protected GUIElementDBItemContainer oEquipmentStatusContainer;
 
     public override bool Load(DBRecord oItem, bool lForceReload)

@@ -17,7 +17,9 @@ using Torvoza.Galtenix.UserFuncs;
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class ConsignationEquipmentSearchWindow : ConsignationEquipmentWindow
-{    // Methods
+{
+	public ConsignationEquipmentSearchWindow(params Vulcan.__Usual[] args) : base(args) { }
+    // Methods
     protected ConsignationEquipmentSearchOptionWindow oOptionWindow;
     
     [ClipperCallingConvention(new string[] { "oControl", "lNext" })]

@@ -10,7 +10,9 @@ using Vulcan.VO;
 
 [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 public class ConsignationMenu : Vo.ProjectLibrary.ContextMenu
-{        
+{
+	public ConsignationMenu(params Vulcan.__Usual[] args) : base(args) { }
+        
     protected Vo.Library.HashMap oHM;
     
     [Vulcan.Internal.ClipperCallingConvention(new string[] {})]

@@ -13,6 +13,8 @@ using VulcanVOSystemClasses;
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class ConsignationOccurrenceTopWindow : DialogWindow
 {
+	public ConsignationOccurrenceTopWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
     protected Torvoza.Galtenix.Classes.Project oProject = null;
     protected ConsignationArticleWindow oArticleWin = null;

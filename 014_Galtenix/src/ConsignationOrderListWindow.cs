@@ -9,6 +9,8 @@ using Vo.ProjectLibrary;
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class ConsignationOrderListWindow : LevelItemListWindow
 {
+	public ConsignationOrderListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	// Methods
 	public override int GetImageIndex(DBRecord oItem)
 	{

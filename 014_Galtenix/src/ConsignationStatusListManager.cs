@@ -73,7 +73,7 @@ public class ConsignationStatusListManager
         {
             return false;
         }
-        oDialog = new ConsignationEquipmentDetailDialog(oListWin, oProject);
+        oDialog = new ConsignationEquipmentDetailDialog(oListWin, __Usual.op_Implicit(oProject));
         // A single record opens in single-record mode unless the caller forces multiple edit; two
         // or more records always use multiple edit.
         if ((nCount == 1u) && (!(lForceMultipleEdit)))

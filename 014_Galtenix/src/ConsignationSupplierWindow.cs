@@ -7,7 +7,9 @@ using Vo.ProjectLibrary;
 
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class ConsignationSupplierWindow : AbstractSupplierWindow
-{	
+{
+	public ConsignationSupplierWindow(params Vulcan.__Usual[] args) : base(args) { }
+	
 	/// <summary>
 	/// The item must be an Order. Any other record fails at the cast. Supplier details come from
 	/// its agreement, and the contact comes from the agreement's offer.

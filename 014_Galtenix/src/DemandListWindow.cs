@@ -13,6 +13,8 @@ using Torvoza.Galtenix.Language;
 
 public class LifeTimeCostListWindow : DBRecordListWindow
 {
+	public LifeTimeCostListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
     protected OfferedArticle oOfferedArticle;
     protected DynamicGUIDrawer oDialogDrawer;

@@ -9,11 +9,13 @@ using Torvoza.Galtenix.Language;
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class FPFieldTreeSelectorWin : Vo.ProjectLibrary.LevelItemTreeWindow 
 {
+	public FPFieldTreeSelectorWin(params Vulcan.__Usual[] args) : base(args) { }
+
     private const uint HKEY_CURRENT_USER = 0x80000001;
 
     protected FunctionProgramTopWindow oTopWindow;
     protected bool lTreeExpanded;
-    public override void _SetFilter(LevelItem oLI)
+    public virtual void _SetFilter(LevelItem oLI)
     {
         // Only container levels can act as a filter; any other item is ignored and the bold
         // marking is left unchanged.
@@ -91,7 +93,7 @@ public class FPFieldTreeSelectorWin : Vo.ProjectLibrary.LevelItemTreeWindow
     }
 
     [ClipperCallingConvention(new string[]{})]
-    public override void RemoveSelectedElement(params __Usual[] arguments)
+    public virtual void RemoveSelectedElement(params __Usual[] arguments)
     {
         oTopWindow.RemoveSelectedElement();
 
@@ -184,7 +186,7 @@ public class FPFieldTreeSelectorWin : Vo.ProjectLibrary.LevelItemTreeWindow
             oPopMenu.SetDefault(checked((uint)oPopMenu.Add(Language.GetLang("LANG_SHOW_ALL_DATA_BELOW_THIS_LEVEL"), new __Symbol("SETFILTERONCURRENTLEVELITEM"),3, true, 2)));
             oPopMenu.Add(Language.GetLang("LANG_SHOW_ALL_DATA"), new __Symbol("CLEARFILTER"),3, true, 2);
             
-            Vo.ProjectLibrary._Menu oPopUpMenu2 = new Vo.ProjectLibrary._Menu(oProject, 2);
+            Vo.ProjectLibrary._Menu oPopUpMenu2 = new Vo.ProjectLibrary._Menu(__Usual.op_Implicit(oProject), 2);
             oPopUpMenu2.Add(Language.GetLang("LANG_SHOW_TREE_PANE_LEFT"), new __Symbol("SHOWLEFT"),3, true, 2);
             oPopUpMenu2.Add(Language.GetLang("LANG_SHOW_TREE_PANE_ABOVE"), new __Symbol("SHOWABOVE"),3, true, 2);
             oPopUpMenu2.Add(Language.GetLang("LANG_SHOW_EXPANDED_TREE"), new __Symbol("SWITCHEXPANDTREE"),3, true, 2);
@@ -198,7 +200,7 @@ public class FPFieldTreeSelectorWin : Vo.ProjectLibrary.LevelItemTreeWindow
     }
 
     [ClipperCallingConvention(new string[]{})]
-    public override void ClearFilter(params __Usual[] arguments)
+    public virtual void ClearFilter(params __Usual[] arguments)
     {
         // Filtering on the top level shows all data again.
         _SetFilter(oTopLevelItem);
@@ -206,12 +208,12 @@ public class FPFieldTreeSelectorWin : Vo.ProjectLibrary.LevelItemTreeWindow
     }
 
     [ClipperCallingConvention(new string[]{})]
-    public override bool DoExpandTree(params __Usual[] arguments)
+    public virtual bool DoExpandTree(params __Usual[] arguments)
     {
         bool retval;
 
         // Without a top level there is nothing to expand, and false is returned.
-        if (Functions.Empty(oTopLevelItem))
+        if (Functions.Empty(__Usual.op_Implicit(oTopLevelItem)))
         {
             Library.Functions.DebugOutput(new __Usual[]{"ERROR - unable to expand item. TopLevelItem not assigned"});
             retval = false;
@@ -253,7 +255,7 @@ public class FPFieldTreeSelectorWin : Vo.ProjectLibrary.LevelItemTreeWindow
         return retval;
     }
 
-    public override GUICacheContainerLevel GetLevelItemFromWindowCache(Domain.DynGui.DynDataCache oWC)
+    public virtual GUICacheContainerLevel GetLevelItemFromWindowCache(Domain.DynGui.DynDataCache oWC)
     {
         GUICacheContainerLevel retval;
         TreeViewItem oItem;
@@ -312,7 +314,7 @@ public class FPFieldTreeSelectorWin : Vo.ProjectLibrary.LevelItemTreeWindow
         return retval;
     }
 
-    public override void ReBuildTree(LevelItem oTopLevel)
+    public virtual void ReBuildTree(LevelItem oTopLevel)
     {
 
         // The tree is emptied and refilled from the new top level, then expanded again to match
@@ -354,7 +356,7 @@ public class FPFieldTreeSelectorWin : Vo.ProjectLibrary.LevelItemTreeWindow
         return lOK;
     }
 
-    public override bool TreeIsExpanded
+    public virtual bool TreeIsExpanded
     {
         get
         {
@@ -363,14 +365,14 @@ public class FPFieldTreeSelectorWin : Vo.ProjectLibrary.LevelItemTreeWindow
     }
 
     [ClipperCallingConvention(new string[]{})]
-    public override void SetFilterOnCurrentLevelItem(params __Usual[] arguments)
+    public virtual void SetFilterOnCurrentLevelItem(params __Usual[] arguments)
     {
         _SetFilter(GetSelectedLevelItem());
 
     }
 
     [ClipperCallingConvention(new string[]{})]
-    public override unsafe bool SwhichExpandTree(params __Usual[] arguments)
+    public virtual unsafe bool SwhichExpandTree(params __Usual[] arguments)
     {
         bool retval;
         string cRegStr = "";

@@ -19,6 +19,8 @@ using Usual = Vulcan.__Usual;
 /// </summary>
 public abstract class FileImportDialog : DialogWithProgressWindow
 {
+	public FileImportDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected Project oProject;
 	protected GUIElementButton oGEFolderButton;
 	protected GUIElementLogical oGEIncludeSubDirs;

@@ -26,7 +26,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 		else
 		{
 			lToolbarAdded = true;
-			_Menu oMenu = new _Menu(oProject, 888);
+			_Menu oMenu = new _Menu(__Usual.op_Implicit(oProject), 888);
 			Menu = __Usual.op_Implicit((object)oMenu);
 			_ToolbarWithIcons oToolBar = new _ToolbarWithIcons(oProject, 2);
 			oToolBar.AppendItemAID(1223, new Resource_IDT_DOCUMENT_ADD(), (_Menu)null);
@@ -53,7 +53,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 				((Vulcan.VO.ToolBar)(_ToolbarWithIcons)oToolBar).ClickItem(__Usual.op_Implicit(nShowTreeExpandedMenuId));
 			}
 			ToolBar = __Usual.op_Implicit((object)oToolBar);
-			_Menu oSubMenu = new _Menu(oProject, 2);
+			_Menu oSubMenu = new _Menu(__Usual.op_Implicit(oProject), 2);
 			// The add drop-down menu is kept in a field because Load sets the tree it builds its
 			// entries from.
 			__Usual u32 = __Usual.op_Implicit((object)(oAddFieldDropDownMenu = new FPAddItemDynMenu(oProject, 2, oMenu)));
@@ -377,7 +377,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 		}
 	}
 
-	public override void AddGroupElementsFromLevelItem(LevelItem oLevelItem)
+	public virtual void AddGroupElementsFromLevelItem(LevelItem oLevelItem)
 	{
 		//void FunctionProgramTopWindow:AddGroupElementsFromLevelItem(LevelItem oLevelItem)
 		if ( ! VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit((object)oLevelItem), "GROUPELEMENTCACHECONTAINERLEVEL") )
@@ -422,7 +422,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 		oManager.RunReport(oReport.ReportID, oReport.ExtraOption);
 	}
 
-	public override void LevelItemChanged(LevelItem oLevelItem)
+	public virtual void LevelItemChanged(LevelItem oLevelItem)
 	{
 		//void FunctionProgramTopWindow:LevelItemChanged(LevelItem oLevelItem)
 		oPreviosLoadedLI = null;
@@ -449,7 +449,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 		oFieldTreeWin.SetFocus();
 	}
 
-	public override unsafe bool Load(DBItem oItem, bool lForceReload)
+	public virtual unsafe bool Load(DBItem oItem, bool lForceReload)
 	{
 		//LOGIC bool FunctionProgramTopWindow:Load(DBItem oItem, Logic lForceReload)
 		if ( ! VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit((object)oItem), "ABSTRACTROOMLEVEL") )

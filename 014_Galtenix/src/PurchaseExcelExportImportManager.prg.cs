@@ -379,9 +379,11 @@ public class PurchaseExcelExportImportManager
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public partial class SupplierTenderContactsListWindow : Vo.Library.ListWindow
 {
+	public SupplierTenderContactsListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected Project oProject;
 
-	public override bool Load(Tender oTender, bool lForceReload)
+	public virtual bool Load(Tender oTender, bool lForceReload)
 	{
 		SQLQuery oSQLQuery;
 		if (oTender == null)

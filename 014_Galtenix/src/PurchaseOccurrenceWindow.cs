@@ -11,6 +11,8 @@ using Language = Torvoza.Galtenix.Language;
 /// </summary>
 public class PurchaseOccurrenceWindow : DBRecordListWindow
 {
+	public PurchaseOccurrenceWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected DBItem				oItem;
 
 	[ClipperCallingConvention(new string[]{"oListViewKeyEvent"})]

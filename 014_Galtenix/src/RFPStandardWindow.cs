@@ -197,11 +197,11 @@ public class RFPStandardWindow : RoomDynamicTabWindow
 			int nEquipmentButton = lToolbar.AppendItemParams(new Symbol("EQUIPMENTINROOMBUTTON"), Language.GetLang("LANG_EQUIPMENT_IN_ROOM"), "", new Resource_IDT_CUBES_YELLOW(), 2, 2, 0, oMenu);
 			RoomEquipmentMenu lModificationMenu = new RoomEquipmentMenu(oProject, 2);
 			lModificationMenu.Rebuild(this, oMenu);
-			lContextMenu = new ContextMenu(lModificationMenu, oProject, 2, 3);
+			lContextMenu = new ContextMenu(lModificationMenu, __Usual.op_Implicit(oProject), 2, 3);
 			((_DropDownToolBar)lToolbar).EnableButtonDropDown(nEquipmentButton, lContextMenu, true);
 		}
 		((_DropDownToolBar)lToolbar).EnablePrintDropDown(1090, oMenu, lJrxmlReportInfo, JrxmlReportInfo.GetCustomRDSTemplateReports(this.oProject), true);
-		lContextMenu = new ContextMenu(new RfpViewFilterMenu(oProject, 2), oProject, 2, 3);
+		lContextMenu = new ContextMenu(new RfpViewFilterMenu(oProject, 2), __Usual.op_Implicit(oProject), 2, 3);
 		((_DropDownToolBar)lToolbar).EnableButtonDropDown(nViewButton, lContextMenu, true);
 		_DrawNextPrevMenus(2);
 	}

@@ -19,6 +19,8 @@ using Torvoza.Galtenix.Classes;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class ReportTreeWindow : LevelItemTreeWindow
 {
+	public ReportTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     protected ReportViewWindow oReportViewWindow;
     protected ReportLevel oCustomPDFLevel;
     ProjectExcelExportLevel oProjectExcelExportLevel;

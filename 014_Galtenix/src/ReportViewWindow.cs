@@ -21,6 +21,8 @@ using DialogWindow = Vulcan.VO.DialogWindow;
 
 public class ReportViewWindow : FixedSplitWindow
 {
+	public ReportViewWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     private Project oProject;
     private ImageList oImages;
     private ReportTreeWindow oTreeWindow;
@@ -74,7 +76,7 @@ public class ReportViewWindow : FixedSplitWindow
         }
     }
 
-    public override void DeleteReport(Report oReport)
+    public virtual void DeleteReport(Report oReport)
     {
         oTreeWindow.DeleteLevelItem();
     }
@@ -166,7 +168,7 @@ public class ReportViewWindow : FixedSplitWindow
         oTreeWindow.DeleteLevelItem();
     }
 
-    public override void LevelItemUpdated(LevelItem oLevelItem)
+    public virtual void LevelItemUpdated(LevelItem oLevelItem)
     {
         SelectReport((ReportLevel)oLevelItem);
     }
@@ -175,7 +177,7 @@ public class ReportViewWindow : FixedSplitWindow
     /// Reports follow the same rule as exports: a new one is edited directly, an existing one only
     /// after the user agrees.
     /// </summary>
-    public override void EditReport(Report oReport)
+    public virtual void EditReport(Report oReport)
     {
         bool isNew = oReport.IsNew;
         LevelItem oOldParent = null;
@@ -238,7 +240,7 @@ public class ReportViewWindow : FixedSplitWindow
 
     public virtual ReportViewOptionWindow OptionWindow { get { return oOptionWindow; } }
 
-    public override void LevelItemChanged(LevelItem oLevelItem)
+    public virtual void LevelItemChanged(LevelItem oLevelItem)
     {
         var oReport = (ReportLevel)oLevelItem;
         Pointer = new Pointer(5);
@@ -252,7 +254,7 @@ public class ReportViewWindow : FixedSplitWindow
     /// The type tests run in a fixed order and each branch returns, so an object matching several
     /// names takes the first branch that matches; anything unmatched only writes a debug message.
     /// </summary>
-    public override void SelectReport(ReportLevel oReport)
+    public virtual void SelectReport(ReportLevel oReport)
     {
         var oParent = this;
 

@@ -9,6 +9,8 @@ using RT = VulcanRTFuncs.Functions;
 
 public class RoomCoreDialog : RoomMulipleDBItemDetailDialog
 {
+	public RoomCoreDialog(params Vulcan.__Usual[] args) : base(args) { }
+
     protected GUIElement
         oGERoomName,
         oGEDescription,

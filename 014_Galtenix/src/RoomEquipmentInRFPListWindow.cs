@@ -166,7 +166,7 @@ public class RoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
     }
 
     /// <param name="oIfcArticle"></param>
-    public override void ChangeSelectionToArticle(IfcRoot oIfcArticle)
+    public virtual void ChangeSelectionToArticle(IfcRoot oIfcArticle)
     {
         // Only IfcRoomArticleOccurrence items are checked. The loop does not stop at the first
         // match, so every occurrence that holds an element with the given GUID gets selected. An
@@ -232,7 +232,7 @@ public class RoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
     }
 
     /// <param name="oRoom"></param>
-    public override bool LoadIfc(AbstractRoom oRoom)
+    public virtual bool LoadIfc(AbstractRoom oRoom)
     {
         bool result;
         // The reader's result replaces the list items as a whole, and true is always returned.

@@ -261,9 +261,9 @@ public partial class RoomItemListWindow
 			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(aItems.__GetElement((int)i - 1), "ROOM"))
 			{
 				Room oRoom = (Room)Vulcan.__Usual.ToObject(aItems.__GetElement((int)i - 1));
-				if (!VulcanRTFuncs.Functions.Empty(oRoom.IfcSpace))
+				if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom.IfcSpace)))
 				{
-					VulcanRTFuncs.Functions.AAdd(aSpaces, oRoom.IfcSpace);
+					VulcanRTFuncs.Functions.AAdd(aSpaces, __Usual.op_Implicit(oRoom.IfcSpace));
 				}
 			}
 			else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(aItems.__GetElement((int)i - 1), "IFCSPACE"))
@@ -309,7 +309,7 @@ public partial class RoomItemListWindow
 			return;
 		}
 		// Avbryt om valt rum redan har en koppling mot ett fysiskt rum
-		if(!VulcanRTFuncs.Functions.Empty(oRoom.IfcSpace))
+		if(!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom.IfcSpace)))
 		{
 			return;
 		}
@@ -355,7 +355,7 @@ public partial class RoomItemListWindow
 			oRoom = (Room)Vulcan.__Usual.ToObject(aSelectedRooms.__GetElement((int)nStart - 1));
 			// Rooms without a linked space are skipped. Results from all rooms are merged into one
 			// list, and the result window is shown even when that list is empty.
-			if(!VulcanRTFuncs.Functions.Empty(oRoom.IfcSpace)){
+			if(!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom.IfcSpace))){
 				aEquipment = Library.Functions.ArrayMerge(aEquipment, oReader.CheckEquipment(oRoom));
 			}
 			nStart = nStart + 1;
@@ -470,7 +470,7 @@ public partial class RoomItemListWindow
                 Room oRoom = (Room)__Usual.ToObject(oRecord);
                 if (oRoom.IfcSpace != null)
                 {
-                    Rt.AAdd(aResult, oRoom.IfcSpace);
+                    Rt.AAdd(aResult, __Usual.op_Implicit(oRoom.IfcSpace));
                 }
             }
             else if (Rt.IsInstanceOfUsual(oRecord, "IFCSPACE"))

@@ -24,6 +24,8 @@ using Usual = Vulcan.__Usual;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
 {
+	public RoomLevelTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     private const int IDOK = 1;
 
     private const int PointerHourGlass = 5;

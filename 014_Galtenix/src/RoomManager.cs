@@ -31,7 +31,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         SYVARO.Finishes.ShowItemDetailsCommand.VulcanWindowSource = this;
     }
 
-    public override bool AddRoomDrawingName(string cDrawingName, string cName, string cDescription)
+    public virtual bool AddRoomDrawingName(string cDrawingName, string cName, string cDescription)
     {
         Vo.Library.SQLQuery query = new Vo.Library.SQLQuery(base.oProject.Connection, "INSERT INTO room_drawing_name(name, description, drawing_name) VALUES (?,?,?)", new __Array(new __Usual[] { cName, cDescription, cDrawingName }), true);
         bool result = query.Success;
@@ -40,7 +40,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override Torvoza.Galtenix.Classes.LevelItem BuildLevelTree(params __Usual[] aArgs)
+    public virtual Torvoza.Galtenix.Classes.LevelItem BuildLevelTree(params __Usual[] aArgs)
     {
         Torvoza.Galtenix.Classes.LevelItem result;
         Torvoza.Galtenix.Classes.LevelItem item = new Torvoza.Galtenix.Classes.RoomLevelTopItem(0, "", this.oProject);
@@ -57,7 +57,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override Torvoza.Galtenix.Classes.LevelItem BuildLevelTreeSimple(params __Usual[] aArgs)
+    public virtual Torvoza.Galtenix.Classes.LevelItem BuildLevelTreeSimple(params __Usual[] aArgs)
     {
         Torvoza.Galtenix.Classes.LevelItem result;
         Torvoza.Galtenix.Classes.LevelItem item = new Torvoza.Galtenix.Classes.RoomLevelTopItem(0, "", oProject);
@@ -73,7 +73,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return result;
     }
 
-    public override bool CopyEquipmentFrom(__Array aRooms, Vulcan.VO.Window oWin, EquipmentListType oListType)
+    public virtual bool CopyEquipmentFrom(__Array aRooms, Vulcan.VO.Window oWin, EquipmentListType oListType)
     {
         bool result;
         if (VulcanRTFuncs.Functions.Empty(aRooms))
@@ -129,12 +129,12 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return result;
     }
 
-    public override bool CopyPartOfRFPFrom(Torvoza.Galtenix.Classes.Room oToRoom)
+    public virtual bool CopyPartOfRFPFrom(Torvoza.Galtenix.Classes.Room oToRoom)
     {
         return this._CopyPartOfRFP(null, oToRoom);
     }
 
-    public override bool CopyPartOfRFPFromStdRoom(Torvoza.Galtenix.Classes.StandardRoom oToRoom)
+    public virtual bool CopyPartOfRFPFromStdRoom(Torvoza.Galtenix.Classes.StandardRoom oToRoom)
     {
         bool result;
         RFPDynFieldSelectorDialog dialog = new RFPDynFieldSelectorDialog(oProject.ShellWindow, oProject);
@@ -214,7 +214,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return result;
     }
 
-    public override bool CopyPartOfRFPTo(Torvoza.Galtenix.Classes.Room oFromRoom)
+    public virtual bool CopyPartOfRFPTo(Torvoza.Galtenix.Classes.Room oFromRoom)
     {
         return this._CopyPartOfRFP(oFromRoom, null);
     }
@@ -344,7 +344,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return true;
     }
 
-    public override bool CopyRFPFromUnique(Torvoza.Galtenix.Classes.AbstractRoom oToRoom)
+    public virtual bool CopyRFPFromUnique(Torvoza.Galtenix.Classes.AbstractRoom oToRoom)
     {
         bool result;
         Torvoza.Galtenix.Classes.Room roomToCopyRFPFrom = this.GetRoomToCopyRFPFrom();
@@ -369,7 +369,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return result;
     }
 
-    public override bool CopyRFPFromStd(Torvoza.Galtenix.Classes.AbstractRoom oToRoom)
+    public virtual bool CopyRFPFromStd(Torvoza.Galtenix.Classes.AbstractRoom oToRoom)
     {
         bool result;
         // The wait pointer is set before the selector opens, so every exit path below has to
@@ -395,7 +395,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return result;
     }
 
-    public override bool CopyRFPTo(Torvoza.Galtenix.Classes.Room oFromRoom)
+    public virtual bool CopyRFPTo(Torvoza.Galtenix.Classes.Room oFromRoom)
     {
         bool result;
         __Array roomsToCopyRFPTo = this.GetRoomsToCopyRFPTo(true);
@@ -424,7 +424,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return result;
     }
 
-    public override bool CopyRoom(int nRoomID, int nLevelID, bool lMark, string cText)
+    public virtual bool CopyRoom(int nRoomID, int nLevelID, bool lMark, string cText)
     {
         bool result;
         // Copying needs positive IDs and RoomRights equal to 1.
@@ -452,7 +452,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return result;
     }
 
-    public override bool CopyRoomSurfaceTreatmentFrom(Torvoza.Galtenix.Classes.AbstractRoom oRoom)
+    public virtual bool CopyRoomSurfaceTreatmentFrom(Torvoza.Galtenix.Classes.AbstractRoom oRoom)
     {
         oProject.ShellWindow.Pointer = new Vulcan.VO.Pointer(nPointerWait);
         // For a ROOM target, the source is picked from rooms whose surface treatment type is '1'
@@ -501,7 +501,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return true;
     }
 
-    public override FinishesWindowMode GetFinishesWindowMode(Torvoza.Galtenix.Classes.AbstractRoom oRoom)
+    public virtual FinishesWindowMode GetFinishesWindowMode(Torvoza.Galtenix.Classes.AbstractRoom oRoom)
     {
         FinishesWindowMode result;
         if (VulcanRTFuncs.Functions.IsInstanceOf(oRoom, "STANDARDROOM"))
@@ -524,7 +524,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return result;
     }
 
-    public override ICanSelectOccurrence OpenFinishesWindow(Torvoza.Galtenix.Classes.AbstractRoom oRoom, ListWindowCommon oListWindow, EquipmentListType oListType, bool lNewWindow)
+    public virtual ICanSelectOccurrence OpenFinishesWindow(Torvoza.Galtenix.Classes.AbstractRoom oRoom, ListWindowCommon oListWindow, EquipmentListType oListType, bool lNewWindow)
     {
         FinishesWindow window = null;
         FinishesWindowMode mode = this.GetFinishesWindowMode(oRoom);
@@ -559,7 +559,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return window;
     }
 
-    public override ICanSelectOccurrence OpenRoomArticleQuantityWindow(Torvoza.Galtenix.Classes.AbstractRoom oRoom, ListWindowCommon oListWindow, EquipmentListType oListType, bool lNewWindow)
+    public virtual ICanSelectOccurrence OpenRoomArticleQuantityWindow(Torvoza.Galtenix.Classes.AbstractRoom oRoom, ListWindowCommon oListWindow, EquipmentListType oListType, bool lNewWindow)
     {
         AbstractRoomArticleQuantityWindow window = null;
         ICanSelectOccurrence result;
@@ -644,7 +644,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return result;
     }
 
-    public override ICanSelectOccurrence OpenRoomArticleQuantityWindowFromSYVARO(int nRoomId, int nEquipmentListTypeId)
+    public virtual ICanSelectOccurrence OpenRoomArticleQuantityWindowFromSYVARO(int nRoomId, int nEquipmentListTypeId)
     {
         Torvoza.Galtenix.Classes.AbstractRoom oRoom = new Torvoza.Galtenix.Classes.Room(nRoomId, this.oProject);
         // The room is loaded here because the SYVARO caller passes only IDs.
@@ -653,7 +653,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return this.OpenRoomArticleQuantityWindow(oRoom, null, oListType, false);
     }
 
-    public override void EditRFP(Torvoza.Galtenix.Classes.AbstractRoom oRoom, ListWindowCommon oListWindow, bool lNewWindow)
+    public virtual void EditRFP(Torvoza.Galtenix.Classes.AbstractRoom oRoom, ListWindowCommon oListWindow, bool lNewWindow)
     {
         DynamicTabWindow window = null;
         // RoomRights equal to 4 blocks editing the specification.
@@ -775,7 +775,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         oProject.ShellWindow.Pointer = new Vulcan.VO.Pointer(nPointerArrow);
     }
 
-    public override void EditRoomSurfaceTreatment(Torvoza.Galtenix.Classes.AbstractRoom oRoom, ListWindowCommon oListWindow, bool lNewWindow)
+    public virtual void EditRoomSurfaceTreatment(Torvoza.Galtenix.Classes.AbstractRoom oRoom, ListWindowCommon oListWindow, bool lNewWindow)
     {
         SurfaceTreatmentWindow window = null;
         if ((oRoom != null) && ((int)this.oProject.User.RoomSurfaceTreatmentRights != 4))
@@ -836,7 +836,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         }
     }
 
-    public override bool CopyRoomSurfaceTreatmentTo(Torvoza.Galtenix.Classes.AbstractRoom oRoom)
+    public virtual bool CopyRoomSurfaceTreatmentTo(Torvoza.Galtenix.Classes.AbstractRoom oRoom)
     {
         oProject.ShellWindow.Pointer = new Vulcan.VO.Pointer(nPointerWait);
         // Several rooms can be chosen, including rooms whose surface treatment type is '0'. This
@@ -860,7 +860,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return true;
     }
 
-    public override bool CreateCopiedRoomSurfaceTreatment(__Usual uRoom, Vulcan.VO.Window oWin)
+    public virtual bool CreateCopiedRoomSurfaceTreatment(__Usual uRoom, Vulcan.VO.Window oWin)
     {
         bool result;
         __Array array = this.RoomInputArray(uRoom);
@@ -893,7 +893,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return result;
     }
 
-    public override bool CreateDerivedEquipment(__Usual uRoom, EquipmentListType oListType)
+    public virtual bool CreateDerivedEquipment(__Usual uRoom, EquipmentListType oListType)
     {
         __Array array = this.RoomInputArray(uRoom);
         bool lReplace = false;
@@ -938,7 +938,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return true;
     }
 
-    public override bool CreateDerivedRFP(__Usual uRoom, Vulcan.VO.Window oWin)
+    public virtual bool CreateDerivedRFP(__Usual uRoom, Vulcan.VO.Window oWin)
     {
         __Array array = this.RoomInputArray(uRoom);
         bool lReplace = false;
@@ -978,7 +978,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return true;
     }
 
-    public override bool CreateDerivedRoomSurfaceTreatment(__Usual uRoom, Vulcan.VO.Window oWin)
+    public virtual bool CreateDerivedRoomSurfaceTreatment(__Usual uRoom, Vulcan.VO.Window oWin)
     {
         __Array array = this.RoomInputArray(uRoom);
         bool lReplace = false;
@@ -1018,7 +1018,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return true;
     }
 
-    public override bool CreateRFPSameAsRoom(__Array aRooms, Vulcan.VO.Window oWin)
+    public virtual bool CreateRFPSameAsRoom(__Array aRooms, Vulcan.VO.Window oWin)
     {
         bool result;
         if (VulcanRTFuncs.Functions.Empty(aRooms))
@@ -1082,7 +1082,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return result;
     }
 
-    public override bool CreateStandardAll(__Usual uRooms)
+    public virtual bool CreateStandardAll(__Usual uRooms)
     {
         bool result;
         __Array array = this.RoomInputArray(uRooms);
@@ -1107,7 +1107,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return result;
     }
 
-    public override bool CreateStandardEquipment(__Usual uRoom, EquipmentListType oListType)
+    public virtual bool CreateStandardEquipment(__Usual uRoom, EquipmentListType oListType)
     {
         __Array array = this.RoomInputArray(uRoom);
         bool lReplace = false;
@@ -1148,7 +1148,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return true;
     }
 
-    public override bool CreateStandardRFP(__Usual uRoom, Vulcan.VO.Window oWin)
+    public virtual bool CreateStandardRFP(__Usual uRoom, Vulcan.VO.Window oWin)
     {
         __Array array = this.RoomInputArray(uRoom);
         bool lReplace = false;
@@ -1188,7 +1188,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return true;
     }
 
-    public override bool CreateStandardRoomSurfaceTreatment(__Usual uRoom, Vulcan.VO.Window oWin)
+    public virtual bool CreateStandardRoomSurfaceTreatment(__Usual uRoom, Vulcan.VO.Window oWin)
     {
         __Array array = this.RoomInputArray(uRoom);
         bool lReplace = false;
@@ -1228,7 +1228,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return true;
     }
 
-    public override bool CreateUniqueEquipment(__Usual uRoom, Vulcan.VO.Window oWin, EquipmentListType oListType)
+    public virtual bool CreateUniqueEquipment(__Usual uRoom, Vulcan.VO.Window oWin, EquipmentListType oListType)
     {
         __Array array = this.RoomInputArray(uRoom);
         bool lReplace = false;
@@ -1255,7 +1255,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return lSuccess;
     }
 
-    public override bool CreateUniqueRFP(__Usual uRoom, Vulcan.VO.Window oWin)
+    public virtual bool CreateUniqueRFP(__Usual uRoom, Vulcan.VO.Window oWin)
     {
         __Array array = this.RoomInputArray(uRoom);
         bool lReplace = false;
@@ -1278,7 +1278,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return true;
     }
 
-    public override bool CreateUniqueRoomSurfaceTreatment(__Usual uRoom, Vulcan.VO.Window oWin)
+    public virtual bool CreateUniqueRoomSurfaceTreatment(__Usual uRoom, Vulcan.VO.Window oWin)
     {
         __Array array = this.RoomInputArray(uRoom);
         bool lReplace = false;
@@ -1301,7 +1301,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return true;
     }
 
-    public override bool DeleteEquipment(__Usual uRoom, EquipmentListType oListType)
+    public virtual bool DeleteEquipment(__Usual uRoom, EquipmentListType oListType)
     {
         bool result;
         __Array array = this.RoomInputArray(uRoom);
@@ -1327,7 +1327,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return result;
     }
 
-    public override bool DeleteRFP(__Usual uRoom)
+    public virtual bool DeleteRFP(__Usual uRoom)
     {
         bool result;
         __Array array = this.RoomInputArray(uRoom);
@@ -1355,7 +1355,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return result;
     }
 
-    public override bool DeleteRoom(Torvoza.Galtenix.Classes.Room oRoom)
+    public virtual bool DeleteRoom(Torvoza.Galtenix.Classes.Room oRoom)
     {
         bool result;
         if (oRoom == null)
@@ -1379,7 +1379,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return result;
     }
 
-    public override bool DeleteRoomSurfaceTreatment(__Usual uRoom)
+    public virtual bool DeleteRoomSurfaceTreatment(__Usual uRoom)
     {
         bool result;
         __Array array = this.RoomInputArray(uRoom);
@@ -1413,7 +1413,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return result;
     }
 
-    public override string GeneratedDrawingName(string cRoomName, string cRoomDescription)
+    public virtual string GeneratedDrawingName(string cRoomName, string cRoomDescription)
     {
         string empty = "";
         // SQL "= NULL" never matches, so an empty description is looked up with IS NULL instead.
@@ -1539,7 +1539,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return ((dialog.Result == 1) ? choosenItems : null);
     }
 
-    public override __Array GetZones(string cType)
+    public virtual __Array GetZones(string cType)
     {
         Torvoza.Galtenix.Classes.ZoneFactory factory = new Torvoza.Galtenix.Classes.ZoneFactory(new __Usual[] { __Usual.op_Implicit(this.oProject) });
         __Array array = new __Array(new __Usual[0]);
@@ -1555,13 +1555,13 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return array;
     }
 
-    public override Torvoza.Galtenix.Classes.ZoneTopItem GetZoneTopItem(bool lUseCachedVersionIfPossible)
+    public virtual Torvoza.Galtenix.Classes.ZoneTopItem GetZoneTopItem(bool lUseCachedVersionIfPossible)
     {
         return oProject.RoomPreferencesManager.GetZoneTopItem(lUseCachedVersionIfPossible);
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override __Array GetZoneTypes(params __Usual[] aArgs)
+    public virtual __Array GetZoneTypes(params __Usual[] aArgs)
     {
         Torvoza.Galtenix.Classes.ZoneTypeFactory factory = new Torvoza.Galtenix.Classes.ZoneTypeFactory(new __Usual[] { __Usual.op_Implicit(this.oProject) });
         __Array array = new __Array(new __Usual[0]);
@@ -1577,7 +1577,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return array;
     }
 
-    public override void LoadLastUsedRfpViewFilter()
+    public virtual void LoadLastUsedRfpViewFilter()
     {
         string cViewFilterName = oProject.ReadRegistryProjectPreference("LastUsedRfpViewFilter");
         // The filter names must be loaded before the AScan below reads RfpViewFilterNames.
@@ -1591,7 +1591,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         }
     }
 
-    public override void LoadRfpViewFilter()
+    public virtual void LoadRfpViewFilter()
     {
         Vo.Library.SQLQuery query = new Vo.Library.SQLQuery(base.oProject.Connection, "SELECT type FROM rfp_view_type WHERE default_type is true", null, false);
         // A default is set only when exactly one row is marked default. Zero or several such rows
@@ -1604,7 +1604,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         query.Close();
     }
 
-    public override void MoveRoom(int nRoomID, int nLevelID)
+    public virtual void MoveRoom(int nRoomID, int nLevelID)
     {
         // Requests that fail the ID or rights check are ignored silently, and no result is
         // reported.
@@ -1617,7 +1617,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         }
     }
 
-    public override __Array RoomInputArray(__Usual uRoom)
+    public virtual __Array RoomInputArray(__Usual uRoom)
     {
         __Array array = null;
         // An array is passed through as it is. A single ROOM object is wrapped in a one-element
@@ -1634,9 +1634,9 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return array;
     }
 
-    public override int SelectStandardRoom()
+    public virtual int SelectStandardRoom()
     {
-        StandardRoomSelectorDialog dialog = new StandardRoomSelectorDialog(oProject.ShellWindow, oProject, false, true, null, false, false);
+        StandardRoomSelectorDialog dialog = new StandardRoomSelectorDialog(oProject.ShellWindow, __Usual.op_Implicit(oProject), false, true, null, false, false);
         dialog.ListView.Show(new __Usual[0]);
         dialog.Show(3);
         // The selected row's ID column is converted with Val. A Result of 0 yields 0, and callers
@@ -1645,11 +1645,11 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return nStandardRoomID;
     }
 
-    public override int SelectStandardRoomEquipmentTemplate(EquipmentListType oListType)
+    public virtual int SelectStandardRoomEquipmentTemplate(EquipmentListType oListType)
     {
         int nStandardRoomID;
         List<EquipmentListType> list = new List<EquipmentListType> { oListType };
-        StandardRoomSelectorDialog dialog = new StandardRoomSelectorDialog(base.oProject.ShellWindow, base.oProject, true, true, list, false, false);
+        StandardRoomSelectorDialog dialog = new StandardRoomSelectorDialog(base.oProject.ShellWindow, __Usual.op_Implicit(base.oProject), true, true, __Usual.op_Implicit(list), false, false);
         dialog.ListView.Show(new __Usual[0]);
         dialog.Show(3);
         if (dialog.Result != 0)
@@ -1666,31 +1666,31 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override int SelectStandardRoomRFPTemplate(params __Usual[] aArgs)
+    public virtual int SelectStandardRoomRFPTemplate(params __Usual[] aArgs)
     {
-        StandardRoomSelectorDialog dialog = new StandardRoomSelectorDialog(oProject.ShellWindow, oProject, true, true, null, true, false);
+        StandardRoomSelectorDialog dialog = new StandardRoomSelectorDialog(oProject.ShellWindow, __Usual.op_Implicit(oProject), true, true, null, true, false);
         dialog.ListView.Show(new __Usual[0]);
         dialog.Show(3);
         return ((dialog.Result == 0) ? 0 : ((int)VulcanRTFuncs.Functions.Val((string)dialog.GetSelectedItem.GetText(new __Usual[] { new __Symbol("ID") }))));
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override int SelectStandardRoomSurfaceTreatmentTemplate(params __Usual[] aArgs)
+    public virtual int SelectStandardRoomSurfaceTreatmentTemplate(params __Usual[] aArgs)
     {
-        StandardRoomSelectorDialog dialog = new StandardRoomSelectorDialog(oProject.ShellWindow, oProject, true, true, null, false, true);
+        StandardRoomSelectorDialog dialog = new StandardRoomSelectorDialog(oProject.ShellWindow, __Usual.op_Implicit(oProject), true, true, null, false, true);
         dialog.ListView.Show(new __Usual[0]);
         dialog.Show(3);
         return ((dialog.Result == 0) ? 0 : ((int)VulcanRTFuncs.Functions.Val((string)dialog.GetSelectedItem.GetText(new __Usual[] { new __Symbol("ID") }))));
     }
 
-    public override void ShowItemDetails(int nItemId)
+    public virtual void ShowItemDetails(int nItemId)
     {
         // Opens the article with a null list window.
         Torvoza.Galtenix.Classes.Article art = new Torvoza.Galtenix.Classes.Article(nItemId, base.oProject);
         ((ArticleManager)base.oProject.ArticleManager).OpenArticle(art, null);
     }
 
-    public override void ShowQuantityLog(Torvoza.Galtenix.Classes.AbstractRoom oRoom, EquipmentListType oListType)
+    public virtual void ShowQuantityLog(Torvoza.Galtenix.Classes.AbstractRoom oRoom, EquipmentListType oListType)
     {
         if ((oRoom != null) && (oListType != null))
         {
@@ -1707,21 +1707,21 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         }
     }
 
-    public override void ShowQuantityRoomLog(int nRoomID, int oListTypeId)
+    public virtual void ShowQuantityRoomLog(int nRoomID, int oListTypeId)
     {
         Torvoza.Galtenix.Classes.Room oRoom = new Torvoza.Galtenix.Classes.Room(nRoomID, oProject);
         EquipmentListType oListType = base.oProject.RoomPreferencesManager.EquipmentListTypeByID(oListTypeId);
         this.ShowQuantityLog(oRoom, oListType);
     }
 
-    public override void ShowQuantityStandardRoomLog(int nRoomID, int oListTypeId)
+    public virtual void ShowQuantityStandardRoomLog(int nRoomID, int oListTypeId)
     {
         Torvoza.Galtenix.Classes.StandardRoom oRoom = new Torvoza.Galtenix.Classes.StandardRoom(nRoomID, oProject);
         EquipmentListType oListType = base.oProject.RoomPreferencesManager.EquipmentListTypeByID(oListTypeId);
         this.ShowQuantityLog(oRoom, oListType);
     }
 
-    public override void ShowRFPLog(Torvoza.Galtenix.Classes.AbstractRoom oRoom)
+    public virtual void ShowRFPLog(Torvoza.Galtenix.Classes.AbstractRoom oRoom)
     {
         if (oRoom != null)
         {
@@ -1736,7 +1736,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         }
     }
 
-    public override void ShowRoomLog(Torvoza.Galtenix.Classes.AbstractRoom oRoom)
+    public virtual void ShowRoomLog(Torvoza.Galtenix.Classes.AbstractRoom oRoom)
     {
         if (oRoom != null)
         {
@@ -1751,7 +1751,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         }
     }
 
-    public override void ShowRoomSurfaceTreatmentLog(Torvoza.Galtenix.Classes.AbstractRoom oRoom)
+    public virtual void ShowRoomSurfaceTreatmentLog(Torvoza.Galtenix.Classes.AbstractRoom oRoom)
     {
         if (oRoom != null)
         {
@@ -1766,7 +1766,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         }
     }
 
-    public override void UnmarkRooms(__Array aRooms)
+    public virtual void UnmarkRooms(__Array aRooms)
     {
         if (!VulcanRTFuncs.Functions.Empty(aRooms))
         {
@@ -1809,7 +1809,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
     }
 
     // Properties
-    public override RfpViewFilter CurrentRfpViewFilter
+    public virtual RfpViewFilter CurrentRfpViewFilter
     {
         get
         {
@@ -1819,7 +1819,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         }
     }
 
-    public override RfpViewFilter DefaultRfpViewFilter
+    public virtual RfpViewFilter DefaultRfpViewFilter
     {
         get
         {
@@ -1827,7 +1827,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         }
     }
 
-    public override RfpViewFilter LastUsedRfpViewFilter
+    public virtual RfpViewFilter LastUsedRfpViewFilter
     {
         get
         {
@@ -1859,7 +1859,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         }
     }
 
-    public override __Array LevelNames
+    public virtual __Array LevelNames
     {
         get
         {

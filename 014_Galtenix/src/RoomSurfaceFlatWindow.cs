@@ -11,6 +11,8 @@ using Torvoza.Galtenix.Classes;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public partial class RoomSurfaceFlatWindow : SurfaceTreatmentFlatWindow
 {
+	public RoomSurfaceFlatWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     public DateTimePicker oDateTimePicker = null;
     /// <summary>
     /// Past date to load; an empty date or today's date shows the current data, any other date

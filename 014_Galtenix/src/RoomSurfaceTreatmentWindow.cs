@@ -11,4 +11,6 @@ using Torvoza.Galtenix.Classes;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public partial class RoomSurfaceTreatmentWindow : SurfaceTreatmentWindow
 {
+	public RoomSurfaceTreatmentWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 }

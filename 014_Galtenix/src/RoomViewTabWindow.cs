@@ -10,6 +10,8 @@ using Vulcan.VO;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
+	public RoomViewTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+
   protected RoomViewWindow oViewWindow;
   protected string cCurrentLayout;
   protected RoomItemListWindow oRoomListWindow;

@@ -15,6 +15,8 @@ using Color = System.Drawing.Color;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto,CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 public class RoomViewWindow : SplitWindowWithIfcPane
 {
+	public RoomViewWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected RoomItemListWindow oListWindow;
 	protected RoomManager oRoomManager;
 
@@ -438,7 +440,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
                 if (Functions.ALen(aObjectsSelected) != 0)
                 {
                     Usual oSelected = __Usual._NIL;
-                    oSelected = ((DBItem)__Usual.ToObject((aObjectsSelected[0])));
+                    oSelected = (__Usual.op_Implicit((DBItem)__Usual.ToObject((aObjectsSelected[0]))));
                     if (Functions.IsInstanceOfUsual(oSelected, "IFCPROJECT")
                         || Functions.IsInstanceOfUsual(oSelected, "IFCSITE")
                         || Functions.IsInstanceOfUsual(oSelected, "IFCBUILDING")

@@ -12,6 +12,8 @@ using Array = Vulcan.__Array;
 using usual = Vulcan.__Usual;
 
 public class StandardRoomSelectorDialog : ListSelectorDialog {
+	public StandardRoomSelectorDialog(params Vulcan.__Usual[] args) : base(args) { }
+
     private int EQUIPMENT_TEMPLATE_BASE;
     protected VO.RadioButtonGroup oRB;
     protected Project oProject;

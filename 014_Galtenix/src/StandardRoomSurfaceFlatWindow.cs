@@ -14,6 +14,8 @@ using Torvoza.Galtenix.Language;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public partial class StandardRoomSurfaceFlatWindow : SurfaceTreatmentFlatWindow
 {
+	public StandardRoomSurfaceFlatWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     public override Boolean Load(DBItem oItem, Boolean lSavingFirst)
     {
         oRoom = (AbstractRoom)oItem;

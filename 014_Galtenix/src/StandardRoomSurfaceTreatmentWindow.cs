@@ -11,4 +11,6 @@ using Torvoza.Galtenix.Language;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public partial class StandardRoomSurfaceTreatmentWindow : SurfaceTreatmentWindow
 {
+	public StandardRoomSurfaceTreatmentWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 }

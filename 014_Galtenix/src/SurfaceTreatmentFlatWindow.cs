@@ -10,6 +10,8 @@ using Torvoza.Galtenix.Classes;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public partial class SurfaceTreatmentFlatWindow : FlatFlagWindow
 {
+	public SurfaceTreatmentFlatWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     /// <summary>
     /// The room currently shown; set by the subclasses' Load before base.Load.
     /// </summary>

@@ -1,5 +1,7 @@
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class ArticleFlagRightsWindow : ListWindow {
+	public ArticleFlagRightsWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     protected global::Domain.User oUser;
     protected Torvoza.Galtenix.Classes.Project oProject;
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
@@ -64,6 +66,8 @@ public class ArticleFlagRightsWindow : ListWindow {
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class ProjectRightsWindow : ListWindow {
+	public ProjectRightsWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     protected global::Domain.User oUser;
     protected Torvoza.Galtenix.Classes.Project oProject;
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
@@ -186,6 +190,8 @@ public class RFPFlagRightsWindow : RfpFlagSelectorWindow {
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class TdbContractRights : ListWindow {
+	public TdbContractRights(params Vulcan.__Usual[] args) : base(args) { }
+
     protected global::Domain.User oUser;
     protected Torvoza.Galtenix.Classes.Project oProject;
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
@@ -248,6 +254,8 @@ public class TdbContractRights : ListWindow {
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class UserAdminWindow : ListWindow {
+	public UserAdminWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     public Vulcan.__Usual oProject;
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
     public override void Add(params Vulcan.__Usual[] a) {

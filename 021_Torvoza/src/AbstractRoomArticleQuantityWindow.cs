@@ -624,7 +624,7 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
     }
 
     public AbstractRoomArticleQuantityWindow(IntPtr oOwner, Project oProject, bool lUseButtonWindow, Dimension oDim, EquipmentListType oListType)
-        : base((__Usual)oOwner, oProject, lUseButtonWindow, oDim, oListType)
+        : base((__Usual)oOwner, __Usual.op_Implicit(oProject), lUseButtonWindow, oDim, __Usual.op_Implicit(oListType))
     {
         // oListType is assigned here even though it is passed to the base, because the caption and
         // every later equipment call depend on it.

@@ -30,19 +30,19 @@ using Languages;
 
         #region ClassCode
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override  void AddSpecialColumn(params __Usual[] args)
+        public virtual  void AddSpecialColumn(params __Usual[] args)
             
         {
         }
 
-        public override __Usual DoGetListItemDesc(ArticleOccurrence oAO,string cDefaultName)
+        public virtual __Usual DoGetListItemDesc(ArticleOccurrence oAO,string cDefaultName)
             
         {
             return new RoomArticleOccurrenceListItemDesc(oAO);
         }
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-		public override  void ArticleMenuOpenArticle(params __Usual[] args)
+		public virtual  void ArticleMenuOpenArticle(params __Usual[] args)
 		{
 			AbstractRoomArticleOccurrence oArticleOccurrence;
 			ArticleManager oArticleManager;
@@ -86,7 +86,7 @@ using Languages;
 			// equipment list and 1069 to the article.
 			oListWindow.ListView.ContextMenu = new Vo.ProjectLibrary.ContextMenu(
 					(__Usual)new __Array(new __Usual[] { (__Usual)1069, (__Usual)1387, (__Usual)1320 }),
-					oProject, (__Usual)3, (__Usual)3);
+					__Usual.op_Implicit(oProject), (__Usual)3, (__Usual)3);
 			__Array cArticleColumns;
 			cArticleColumns = new __Array(new __Usual[]{(__Usual)new __Symbol("ARTICLENUMBER"),(__Usual)new __Symbol("NAME")});
 
@@ -148,7 +148,7 @@ using Languages;
 		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { "oMenu" })]
-		public override  __Usual DoMenuInit(params __Usual[] args)
+		public virtual  __Usual DoMenuInit(params __Usual[] args)
 		{
 
 
@@ -193,12 +193,12 @@ oMenu = default(__Usual);
 		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-		public override  void EditOccurrence(params __Usual[] args)
+		public virtual  void EditOccurrence(params __Usual[] args)
 		{
             ArticleMenuOpenArticle();
 		}
 
-		public override Int32 GetImageIndex(DBRecord oItem)
+		public virtual Int32 GetImageIndex(DBRecord oItem)
             
 		{
 
@@ -242,7 +242,7 @@ oMenu = default(__Usual);
 		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-		public override  void OpenEquipmentList(params __Usual[] args)
+		public virtual  void OpenEquipmentList(params __Usual[] args)
 		{
             ArticleOccurrence oArticleOccurrence;
 			RoomManager oRoomManager;
@@ -257,7 +257,7 @@ oMenu = default(__Usual);
 			oRoomManager.OpenRoomArticleQuantityWindow(oRoom, (ListWindowCommon)null, oArticleOccurrence.ListType, false);
 		}
 
-		public override Boolean LoadFromItem(AbstractRoom oRoom,Boolean lForceReload)
+		public virtual Boolean LoadFromItem(AbstractRoom oRoom,Boolean lForceReload)
             
 		{
 			this.oRoom = oRoom;
@@ -320,6 +320,8 @@ __Usual uReturn;
 
 	public class DynFlatTabPageWrapper : FixedSplitWindow
 	{
+		public DynFlatTabPageWrapper(params Vulcan.__Usual[] args) : base(args) { }
+
 
 
 
@@ -352,7 +354,7 @@ __Usual uReturn;
 			}
         }
 
-		public override void PrintReport(JrxmlReportInfo oReport)
+		public virtual void PrintReport(JrxmlReportInfo oReport)
             
 		{
 			Library.Functions.DebugOutput("ERROR - must be overwritten");

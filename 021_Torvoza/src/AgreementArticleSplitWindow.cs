@@ -19,6 +19,8 @@ using Agreement = Torvoza.Galtenix.Classes.Agreement;
 public class AgreementArticleSplitWindow : PurchaseOccurrenceSplitWindow
 
 {
+	public AgreementArticleSplitWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     override public bool Load(LevelItem oLI,bool lForceReload)
     {
         bool RetVal;

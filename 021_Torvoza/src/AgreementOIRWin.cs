@@ -10,6 +10,8 @@ using Domain;
 /// </summary>
 public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
 {
+	public AgreementOIRWin(params Vulcan.__Usual[] args) : base(args) { }
+
     private const int PMRENAMEALT = 1076;
     private const int PMMARK = 1206;
     private const int PMMARKALL = 1151;

@@ -22,6 +22,8 @@ using Usual = Vulcan.__Usual;
 
 public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 {
+	public ArticleQuantityWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	private const int VK_CONTROL = 17;
 	private const uint VK_F5 = 116;
 	private const uint VK_DELETE = 46;
@@ -98,7 +100,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 			{
 				if (! Empty(__Usual.op_Implicit(oOccOfItem.Article)))
 				{
-					oNew = new SubArticleQuantityWindow(this.Owner, oProject, oListType);
+					oNew = new SubArticleQuantityWindow(this.Owner, oProject, __Usual.op_Implicit(oListType));
 					oNew.ListWindow = oItemsListWindow;
 					oNew.FillData(oOccOfItem.Article);
 					oNew.Show();

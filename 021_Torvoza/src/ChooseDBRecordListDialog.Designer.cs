@@ -7,6 +7,8 @@ using Torvoza.Galtenix.Library;
 
 	public class ChooseDBRecordListDialog : DialogWindow
 	{
+		public ChooseDBRecordListDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected Project oProject;
 		protected DBRecordListWindow oListWin;
 		protected OKCancelButtonDrawer oBD;

@@ -14,6 +14,8 @@ using Torvoza.Galtenix.Classes;
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class ConsignationEquipmentDetailDialog : MultipleDBItemDetailDialog
 {
+        public ConsignationEquipmentDetailDialog(params Vulcan.__Usual[] args) : base(args) { }
+
     protected GUIElement oGE1;
 
     protected GUIElement oGE2;

@@ -12,6 +12,8 @@ using Vulcan.Internal;
 /// </summary>
 public class ConsignationEquipmentWindow : PurchaseOccurrenceInRoomWindow
 {
+	public ConsignationEquipmentWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     protected ConsignationStatusListManager oStatusManager = null;
 #pragma warning disable 169
     /// <summary>

@@ -13,7 +13,7 @@ public class ConsignationMenu : Vo.ProjectLibrary.ContextMenu
     protected HashMap oHM = null;
 
     [ClipperCallingConvention(new string[] { })]
-    public override void AddStatusMenus(params __Usual[] a)
+    public virtual void AddStatusMenus(params __Usual[] a)
     {
         Torvoza.Galtenix.Classes.ConsignationManager oMgr;
         __Array aMenus;
@@ -58,7 +58,7 @@ public class ConsignationMenu : Vo.ProjectLibrary.ContextMenu
         }
     }
 
-    public override HashMap StatusMenuIdMap
+    public virtual HashMap StatusMenuIdMap
     {
         get
         {

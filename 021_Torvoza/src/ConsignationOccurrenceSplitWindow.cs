@@ -6,6 +6,8 @@ using Vulcan.Internal;
 
 public class ConsignationOccurrenceSplitWindow : PurchaseOccurrenceSplitWindow
 {
+	public ConsignationOccurrenceSplitWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
     [ClipperCallingConvention(new string[] { "oFocusChangeEvent" })]
     public override __Usual FocusChange(params __Usual[] a)

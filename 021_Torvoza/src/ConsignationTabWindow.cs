@@ -8,6 +8,8 @@ using Torvoza.Galtenix.Classes;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class ConsignationTabWindow : PurchaseTabWindow
 {
+	public ConsignationTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	#region Load und Notify
 
 	/// <summary>

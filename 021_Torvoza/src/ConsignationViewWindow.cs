@@ -24,6 +24,8 @@ using SendKeys = System.Windows.Forms.SendKeys;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class ConsignationViewWindow : ConsignationOrderListWindow
 {
+	public ConsignationViewWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     /// <summary>
     /// Predefined registry root handle for HKEY_CURRENT_USER, passed to FabRegistry as a raw
     /// pointer.

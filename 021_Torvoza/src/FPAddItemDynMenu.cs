@@ -13,7 +13,7 @@ public partial class FPAddItemDynMenu : Vo.ProjectLibrary.DynamicMenu
     /// </summary>
     protected GUICacheContainerLevel oParentLI = default(GUICacheContainerLevel);
     protected _Menu oMenuToRegisterWith = default(_Menu);
-    public override GUICacheContainerLevel BuildAddMenuForItem { set { oParentLI = value; return; } }
+    public virtual GUICacheContainerLevel BuildAddMenuForItem { set { oParentLI = value; return; } }
     /// <summary>
     /// Groups with no hidden children become ADDFIELD items carrying their level as cargo; groups
     /// that still have hidden children become nested submenus built the same way.
@@ -36,7 +36,7 @@ public partial class FPAddItemDynMenu : Vo.ProjectLibrary.DynamicMenu
                     nNextMenuId = _NextMenuId;
                     HyperLabelWithCargo oHL = new HyperLabelWithCargo(new __Symbol("ADDFIELD"), oCLI.Label, oCLI.Label, oCLI.Label);
                     oHL.Cargo = (__Usual)oCLI;
-                    AppendItem(new Torvoza.Galtenix.Classes.Action(nNextMenuId, 133, 0, "", 3, 2, (__Usual)oHL));
+                    AppendItem(__Usual.op_Implicit(new Torvoza.Galtenix.Classes.Action(nNextMenuId, 133, 0, "", 3, 2, (__Usual)oHL)));
                     EnableItem(nNextMenuId);
                     // Items are registered with the outer menu only when one was supplied, so its
                     // command handling can find them.
@@ -49,7 +49,7 @@ public partial class FPAddItemDynMenu : Vo.ProjectLibrary.DynamicMenu
                 {
                     // The submenu shares this menu's registration target, so items at any depth
                     // route back to the same owner.
-                    FPAddItemDynMenu cli = new FPAddItemDynMenu((__Usual)oProject,2,(__Usual)oMenuToRegisterWith);
+                    FPAddItemDynMenu cli = new FPAddItemDynMenu(__Usual.op_Implicit(oProject),2,(__Usual)oMenuToRegisterWith);
                     cli.BuildAddMenuForItem = oCLI;
                     AppendItem(__Usual.op_Implicit(cli), 3, oCLI.Label);
                     EnableSubMenu(oCLI.Label,true);

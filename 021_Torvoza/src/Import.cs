@@ -136,6 +136,8 @@ public class UpdateChecker
 /// </summary>
 public class ArticleQuantitySwitchSubMenu:DynamicMenu
 {
+	public ArticleQuantitySwitchSubMenu(params Vulcan.__Usual[] args) : base(args) { }
+
     protected int nMenuIDCount;
     /// <summary>
     /// The query has three branches. For a room sub-article with a subcategory, it takes articles
@@ -143,7 +145,7 @@ public class ArticleQuantitySwitchSubMenu:DynamicMenu
     /// and the original article. Otherwise it takes the direct parents and children of the base
     /// article.
     /// </summary>
-    public override void Recreate(ArticleOccurrence oAO)
+    public virtual void Recreate(ArticleOccurrence oAO)
     {
         Article oBaseArticle = oAO.Article;
         string cWhere = "";
@@ -216,7 +218,7 @@ public class ArticleQuantitySwitchSubMenu:DynamicMenu
     /// The label is "number - name" plus " - BimID" when that is set. The article travels as cargo
     /// so the handler knows the target.
     /// </summary>
-    public override void AppendSwitchArticleItem(Article oArticle)
+    public virtual void AppendSwitchArticleItem(Article oArticle)
     {
         GaltenixClasses.Action oAction;
         Vo.Library.HyperLabelWithCargo oHLWC;
@@ -236,13 +238,15 @@ public class ArticleQuantitySwitchSubMenu:DynamicMenu
 
         oAction = new GaltenixClasses.Action(this.nMenuIDCount, 132, 0, "", 3, this.nPermissionGroup, oHLWC);
 
-        this.AppendItem(oAction);
+        this.AppendItem(Vulcan.__Usual.op_Implicit(oAction));
 
         this.EnableItem(this.nMenuIDCount);
     } // AppendSwitchArticleItem
 } // ArticleQuantitySwitchSubMenu
 public class ArticleQuantityMenuExistingEquipment:_Menu
 {
+	public ArticleQuantityMenuExistingEquipment(params Vulcan.__Usual[] args) : base(args) { }
+
     
     protected Vulcan.__Array aIds;
     
@@ -251,7 +255,7 @@ public class ArticleQuantityMenuExistingEquipment:_Menu
     /// Replaces the previously added entries with one entry per existing article in a. An empty
     /// array yields a single placeholder entry.
     /// </summary>
-    public override void RebuildFromArray(Vulcan.__Array a)
+    public virtual void RebuildFromArray(Vulcan.__Array a)
     {
         uint n, nLimit;
         ExistingArticle oEA;
@@ -283,7 +287,7 @@ public class ArticleQuantityMenuExistingEquipment:_Menu
             
             oAction = new GaltenixClasses.Action(this.nMenuIDCount, 132, 0, "", 3, 3, oHLWC);
             
-            this.AppendItem(oAction);
+            this.AppendItem(Vulcan.__Usual.op_Implicit(oAction));
             
             this.EnableItem(this.nMenuIDCount);
             VulcanRTFuncs.Functions.AAdd(this.aIds, this.nMenuIDCount);

@@ -16,6 +16,8 @@ using Infrastructure;
 
 [StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class IntegretyRuleEditWindow : DataWindow {
+	public IntegretyRuleEditWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
     protected GroupBox oDCGB_RFP;
 

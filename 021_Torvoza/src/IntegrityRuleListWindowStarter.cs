@@ -15,7 +15,7 @@ public class IntegrityRuleListWindowStarter {
 	/// </summary>
 	public virtual IVulcanDialog BuildWindow(IntPtr oParentPointer, IEnumerable<object> oDialogParams) {
 		IVulcanDialog retVal = null;
-		retVal = (IVulcanDialog)new IntegrityRuleListWindow(oParentPointer, oProject);
+		retVal = (IVulcanDialog)new IntegrityRuleListWindow(oParentPointer, __Usual.op_Implicit(oProject));
 		return retVal;
 	}
 	public virtual void Start(Project oProject) {

@@ -12,6 +12,8 @@ using VO = global::Vulcan.VO;
 /// </summary>
 public class NotImplementedWindow : DBItemDetailWindow
 {
+	public NotImplementedWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     #region Load
 
             /// <summary>

@@ -1,6 +1,8 @@
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class OccurrenceSelectorDialog : Vo.Library.ListSelectorDialog
 {
+	public OccurrenceSelectorDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
 	public virtual Vulcan.__Array GetSelectedOccurrence(params Vulcan.__Usual[] a)
 	{

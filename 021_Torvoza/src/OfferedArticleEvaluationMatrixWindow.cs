@@ -15,6 +15,8 @@ using static VulcanRTFuncs.Functions;
 /// </summary>
 public class OfferedArticleEvaluationMatrixWindow : DBItemDetailWindow
 {
+	public OfferedArticleEvaluationMatrixWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected __Array aControls;
 	protected __Array aRecords;
 	protected __VOFloat nSum;

@@ -10,6 +10,8 @@ using RTFuncs = VulcanRTFuncs.Functions;
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class OfferedArticleSpesificationDetailWindow : OfferedArticleDetailBaseWindow
 {
+	public OfferedArticleSpesificationDetailWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	[ClipperCallingConvention(new string[] { "oRE" })]
 	public override __Usual Resize(params __Usual[] a)
 	{

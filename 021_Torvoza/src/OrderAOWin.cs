@@ -211,7 +211,7 @@ public class OrderAOWin : PurchaseArticleOccurrenceWindow
         if (!VulcanRTFuncs.Functions.Empty(oME))
         {
             _Menu oMenu = (_Menu)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oME), "Menu"));
-            if (!VulcanRTFuncs.Functions.Empty((object)(__Usual)oMenu))
+            if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)(__Usual)oMenu)))
             {
                 oMenu.EnableItem(1205);
                 oMenu.EnableItem(1206);

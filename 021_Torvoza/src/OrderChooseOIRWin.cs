@@ -12,6 +12,8 @@ using Vo.Library;
 /// Include flag.
 /// </summary>
 public class OrderChooseOIRWin : PurchaseOccurrenceInRoomWindow {
+	public OrderChooseOIRWin(params Vulcan.__Usual[] args) : base(args) { }
+
 
     public override void Delete(params Vulcan.__Usual[] a)
     {

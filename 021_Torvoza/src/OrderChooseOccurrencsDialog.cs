@@ -30,7 +30,7 @@ public class OrderChooseOccurrencsDialog : DialogWindow
     /// <summary>
     /// A null occurrence is passed on as is, so the room list shows nothing.
     /// </summary>
-    public override void AggregatedOccurrenceChanged(Occurrence oO)
+    public virtual void AggregatedOccurrenceChanged(Occurrence oO)
     {
         if (!((this.oOccurrenceWin)).Empty())
         {

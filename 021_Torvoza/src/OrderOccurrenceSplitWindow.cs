@@ -8,6 +8,8 @@ using Library;
 using Languages;
 
 public class OrderOccurrenceSplitWindow : PurchaseOccurrenceSplitWindow {
+	public OrderOccurrenceSplitWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
     /// <summary>
     /// The order must be set on the room window before base.Load, so the room list loads with this

@@ -222,13 +222,13 @@ public partial class ProjectWindow : ShellWindow, IProgressWin
 		return result;
 	}
 
-	public override void OpenRoomEquipmentWindow(Room oRoom, EquipmentListType oListType)
+	public virtual void OpenRoomEquipmentWindow(Room oRoom, EquipmentListType oListType)
 	{
 		RoomManager roomManager = (RoomManager)this.oProject.RoomManager;
 		roomManager.OpenRoomArticleQuantityWindow(oRoom, null, oListType, false);
 	}
 
-	public override void OpenRoomEquipmentWindow(Room oRoom, EquipmentListType oListType, Article oArticle)
+	public virtual void OpenRoomEquipmentWindow(Room oRoom, EquipmentListType oListType, Article oArticle)
 	{
 		RoomManager roomManager = (RoomManager)this.oProject.RoomManager;
 		ICanSelectOccurrence canSelectOccurrence = roomManager.OpenRoomArticleQuantityWindow(oRoom, null, oListType, false);
@@ -239,7 +239,7 @@ public partial class ProjectWindow : ShellWindow, IProgressWin
 		canSelectOccurrence.SelectOccurrences(oArticle);
 	}
 
-	public override void OpenRoomEquipmentWindow(Room oRoom, EquipmentListType oListType, int nArticleId, int nQuantiyId)
+	public virtual void OpenRoomEquipmentWindow(Room oRoom, EquipmentListType oListType, int nArticleId, int nQuantiyId)
 	{
 		RoomManager roomManager = (RoomManager)this.oProject.RoomManager;
 		ICanSelectOccurrence canSelectOccurrence = roomManager.OpenRoomArticleQuantityWindow(oRoom, null, oListType, false);
@@ -299,7 +299,7 @@ public virtual bool ArticleViewIsActive
 			this.lArticleViewIsActive = value;
 		}
 	}
-	public override void DeleteNextPrevWindowReference(ListWindowCommon oListWindow)
+	public virtual void DeleteNextPrevWindowReference(ListWindowCommon oListWindow)
 	{
 		if (oListWindow == null)
 		{
@@ -510,7 +510,7 @@ public virtual bool ArticleViewIsActive
 	}
 	
 
-	public override void Notify(__Symbol sMethod, __Usual oObject)
+	public virtual void Notify(__Symbol sMethod, __Usual oObject)
 	{
 		Functions.Default(ref oObject, __Usual.op_Implicit((object)null));
 		if (!this.lStopNotify)
@@ -804,7 +804,7 @@ public virtual bool SupplierViewIsActive
 		});
 	}
 
-	public override void OpenRFPWindow(AbstractRoom oRoom)
+	public virtual void OpenRFPWindow(AbstractRoom oRoom)
 	{
 		RoomManager roomManager = (RoomManager)this.oProject.RoomManager;
 		roomManager.EditRFP(oRoom, null, false);
@@ -880,7 +880,7 @@ public virtual bool SupplierViewIsActive
 		RoomViewWindow roomViewWindow = this.OpenRoomViewWindow();
 		roomViewWindow.ShowFunctionProgram();
 	}
-	public override void OpenFunctionProgram(AbstractRoomLevel oRoomLevel)
+	public virtual void OpenFunctionProgram(AbstractRoomLevel oRoomLevel)
 	{
 		RoomViewWindow roomViewWindow = this.OpenRoomViewWindow();
 		roomViewWindow.ShowFunctionProgram(oRoomLevel);
@@ -906,7 +906,7 @@ public virtual bool SupplierViewIsActive
 		});
 	}
 
-	public override void OpenArticleWindow(Article oArticle)
+	public virtual void OpenArticleWindow(Article oArticle)
 	{
 		ArticleManager articleManager = (ArticleManager)this.oProject.ArticleManager;
 		articleManager.OpenArticle(oArticle, null);

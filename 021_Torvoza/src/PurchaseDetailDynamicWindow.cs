@@ -12,6 +12,8 @@ using VO = global::Vulcan.VO;
 /// </summary>
 public class PurchaseDetailDynamicWindow : DBItemDetailWindow
 {
+	public PurchaseDetailDynamicWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     #region Load
 
             /// <summary>

@@ -12,6 +12,8 @@ using Languages;
 /// </summary>
 public class PurchaseExportSplitWindow  : FixedSplitWindow, IExport2Excel, IExport2Word
 {
+	public PurchaseExportSplitWindow(params Vulcan.__Usual[] args) : base(args) { }
+
                     #region IExport2Excel Members
 
     public virtual bool Export2Excel()

@@ -9,9 +9,11 @@ using VO = global::Vulcan.VO;
 
 public class PurchaseOccurrenceSplitWindow : PurchaseExportSplitWindow
 {
+	public PurchaseOccurrenceSplitWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     #region Public - functional methods
 
-          public override void AggregatedOccurrenceChanged(Occurrence oO)
+          public virtual void AggregatedOccurrenceChanged(Occurrence oO)
         {
             // This does nothing until the occurrence pane exists.
             if (!VulcanRTFuncs.Functions.Empty(oOccurrenceWin))
@@ -76,7 +78,7 @@ public class PurchaseOccurrenceSplitWindow : PurchaseExportSplitWindow
     /// <summary>
     /// Load a levelitem into the treewindow and the listwindow
     /// </summary>
-    public override Boolean Load(LevelItem oLI, Boolean lForceReload)
+    public virtual Boolean Load(LevelItem oLI, Boolean lForceReload)
     {
         // If this item is the same as the previous item and it should not be reloaded, return true
         if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oItem)))

@@ -15,6 +15,8 @@ using VO = global::Vulcan.VO;
 /// </summary>
 public class PurchaseTabWindow : DbItemTabWindow
 {
+	public PurchaseTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     #region Window handling
 
                     /// <summary>

@@ -7,6 +7,8 @@ using Vo.ProjectLibrary;
 
 public class PurchaseViewWindow : FixedSplitWindow
 {
+	public PurchaseViewWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected Torvoza.Galtenix.Classes.Project oProject;
 	protected Vo.ProjectLibrary.PurchaseTreeWindow oPurchaseTreeWindow;
 	protected TenderGroupTabWindow oTenderGroupTabWindow;
@@ -45,7 +47,7 @@ public class PurchaseViewWindow : FixedSplitWindow
 		}
 	}
 
-	public override void LevelItemChanged(Torvoza.Galtenix.Classes.LevelItem oLI, TreeViewItem oOldTVI, TreeViewItem oNewTVI)
+	public virtual void LevelItemChanged(Torvoza.Galtenix.Classes.LevelItem oLI, TreeViewItem oOldTVI, TreeViewItem oNewTVI)
 	{
 		Library.Functions.ShowWaitCursor();
 

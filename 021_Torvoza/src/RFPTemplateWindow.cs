@@ -11,6 +11,8 @@ using Languages;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class RFPTemplateWindow : TemplateWindow
 {
+	public RFPTemplateWindow(params Vulcan.__Usual[] args) : base(args) { }
+
   #region Attributes
 
   protected RFPStandardWindow oRFPWin;

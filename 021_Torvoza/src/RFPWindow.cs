@@ -305,7 +305,7 @@ public class RFPWindow : RoomDynamicTabWindow
 
     public RFPWindow(__Usual oOwner, Torvoza.Galtenix.Classes.Project oProject) : base(oOwner, oProject, true, true)
     {
-        Menu = new _Menu(oProject, (__Usual)TYPE_TABLE);
+        Menu = new _Menu(__Usual.op_Implicit(oProject), (__Usual)TYPE_TABLE);
         DrawToolbar(oProject, (_Menu)__Usual.ToObject(Menu));
 
         DrawDynamicTabDialog();
@@ -338,7 +338,7 @@ public class RFPWindow : RoomDynamicTabWindow
         oTB.AppendItemAID(MENU_OPEN_YELLOW_NOTE, new Resource_IDT_DOCUMENT_NOTE_16(), oMenu);
 
         // Copy button
-        Vo.ProjectLibrary.ContextMenu oCopyMenu = new Vo.ProjectLibrary.ContextMenu((__Usual)new __Array(new __Usual[0]), oProject, (__Usual)TYPE_TABLE, (__Usual)MENU_TYPE_CONTEXT);
+        Vo.ProjectLibrary.ContextMenu oCopyMenu = new Vo.ProjectLibrary.ContextMenu((__Usual)new __Array(new __Usual[0]), __Usual.op_Implicit(oProject), (__Usual)TYPE_TABLE, (__Usual)MENU_TYPE_CONTEXT);
         oCopyMenu.AddAIDAndRegister(MENU_COPY_PART_OF_RFP_FROM_SAME_OCCURRENCE_TYPE, oMenu);
         nCopyPartOfRFPFromMenuId = oCopyMenu.AddItemAndRegister(Languages.Language.GetLang("LANG_COPY_PART_OF_RFP_FROM"), new __Symbol("COPYPARTOFRFPFROM"), TYPE_TABLE, true, oMenu);
         oCopyMenu.AddAIDAndRegister(MENU_COPY_PART_OF_RFP_FROM, oMenu);
@@ -371,7 +371,7 @@ public class RFPWindow : RoomDynamicTabWindow
         oTB.EnablePrintDropDown(MENU_PRINT, oMenu, aReportTemplates, JrxmlReportInfo.GetCustomRDSReports(this.oProject), true);
 
         // Filter button
-        oTB.EnableButtonDropDown(nViewOptionsButtonId, new Vo.ProjectLibrary.ContextMenu(new RfpViewFilterMenu(oProject, (__Usual)TYPE_TABLE), oProject, (__Usual)TYPE_TABLE, (__Usual)MENU_TYPE_SUBMENU), true);
+        oTB.EnableButtonDropDown(nViewOptionsButtonId, new Vo.ProjectLibrary.ContextMenu(new RfpViewFilterMenu(oProject, (__Usual)TYPE_TABLE), __Usual.op_Implicit(oProject), (__Usual)TYPE_TABLE, (__Usual)MENU_TYPE_SUBMENU), true);
 
         // The equipment button is added only when list types exist; with more than one it gets a
         // dropdown menu listing each type.
@@ -382,7 +382,7 @@ public class RFPWindow : RoomDynamicTabWindow
                 nOpenEquipmentId = oTB.AppendItemParams(new __Symbol("EQUIPMENTINROOMBUTTON"), Languages.Language.GetLang("LANG_EQUIPMENT_IN_ROOM"), "", new Resource_IDT_CUBES_YELLOW(), TYPE_TABLE, MENU_TYPE_CONTEXT, 0, oMenu);
                 this.oEqCM = new RoomEquipmentMenu(oProject, (__Usual)TYPE_TABLE);
                 oEqCM.Rebuild(this, oMenu);
-                oTB.EnableButtonDropDown(nOpenEquipmentId, new Vo.ProjectLibrary.ContextMenu(this.oEqCM, oProject, (__Usual)TYPE_TABLE, (__Usual)MENU_TYPE_SUBMENU), true);
+                oTB.EnableButtonDropDown(nOpenEquipmentId, new Vo.ProjectLibrary.ContextMenu(this.oEqCM, __Usual.op_Implicit(oProject), (__Usual)TYPE_TABLE, (__Usual)MENU_TYPE_SUBMENU), true);
             }
             else
             {

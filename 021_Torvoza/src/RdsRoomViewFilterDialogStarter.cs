@@ -20,7 +20,7 @@ public class RdsRoomViewFilterDialogStarter
         
     {
         Desktop.Common.Dialogs.Legacy.IVulcanDialog oDialog;
-        oDialog = new RfpViewAdminWindow(oParentPointer, oProject);
+        oDialog = new RfpViewAdminWindow(oParentPointer, __Usual.op_Implicit(oProject));
         return oDialog;
         
     }

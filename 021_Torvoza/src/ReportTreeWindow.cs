@@ -17,7 +17,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
     protected ReportLevel oCustomPDFLevel = null;
     private ProjectExcelExportLevel oProjectExcelExportLevel = null;
 
-    public override void BuildReportTreeView()
+    public virtual void BuildReportTreeView()
     {
         ReportLevel oReportLevel;
         int nScan;
@@ -163,7 +163,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
             else
             {
                 // An empty Parent yields the bare "PDFCUSTOM" id, the StrId of the custom root.
-                oReport.ParentStrId = "PDFCUSTOM" + (VulcanRTFuncs.Functions.Empty(oReport.Parent) ? "" : VulcanRTFuncs.Functions.AsString(oReport.ParentID));
+                oReport.ParentStrId = "PDFCUSTOM" + (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oReport.Parent)) ? "" : VulcanRTFuncs.Functions.AsString(oReport.ParentID));
                 nScan = (int)VulcanRTFuncs.Functions.AScan(aCustomLevels, new CustomLevelMatch(oReport));
                 if ((nScan > 0))
                 {
@@ -394,7 +394,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
         }
     }
 
-    public override ReportLevel CustomPDFLevel
+    public virtual ReportLevel CustomPDFLevel
     {
         get
         {
@@ -456,7 +456,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
     /// Replaces only the SYVARO exports under the project Excel level and leaves the
     /// configuration-based ExcelExport children in place.
     /// </summary>
-    public override void ReloadMidafen2ExcelExports()
+    public virtual void ReloadMidafen2ExcelExports()
     {
         LevelItem[] aChildren;
         int i;

@@ -13,6 +13,8 @@ using Torvoza.Galtenix.ProjectLibrary;
 [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=CharSet.Auto)]
 public partial class RfpViewAdminWindow : DynamicViewFilterAdminWindow
 {
+	public RfpViewAdminWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     
     /// <summary>
     /// The filters are reloaded only when the base class allows the close; a refused close returns

@@ -11,6 +11,8 @@ using static VulcanRTFuncs.Functions;
 
 public class RfpViewFilterSelectionWindow : DialogWindow
 {
+	public RfpViewFilterSelectionWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     private RFPFieldTreeWindow oTreeWindow;
     private ComboBox oComboBox;
     public override __Usual ListBoxSelect(params __Usual[] p)

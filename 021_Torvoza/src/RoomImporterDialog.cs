@@ -42,7 +42,7 @@ public abstract class RoomImporterDialog : FileImportDialog
     /// Rebuilds oAllRooms from scratch on each call, so it reflects the option selected at the time
     /// of the call; if the query fails the map stays empty.
     /// </summary>
-    protected override void LoadRoomsMaps()
+    protected virtual void LoadRoomsMaps()
     {
         SQLQuery qRooms;
         Room oRoom;
@@ -103,7 +103,7 @@ public abstract class RoomImporterDialog : FileImportDialog
         qRooms.Close();
     }
 
-    protected sealed override void Initialize(string cDeleteExistingLabel, string cCommentLabel)
+    protected sealed virtual void Initialize(string cDeleteExistingLabel, string cCommentLabel)
     {
         DynamicGUIDrawer oDrawer;
         DrawerProperties oDP;

@@ -12,6 +12,8 @@ using Torvoza.Galtenix.Classes;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class RoomMeasurementList : Vo.ProjectLibrary.DBRecordListWindow
 {
+	public RoomMeasurementList(params Vulcan.__Usual[] args) : base(args) { }
+
 	private const uint WM_SETTEXT = 0x000C;
 
 	protected bool lClosing;

@@ -133,7 +133,7 @@ public class RoomNameRecordCommon : DBRecord
 
     protected string cDrawingName;
     
-    public override int NoOccurrences
+    public virtual int NoOccurrences
     {
         get
         {
@@ -166,7 +166,7 @@ public class RoomNameRecordCommon : DBRecord
     /// table. An empty cDesc matches any description. A failed query yields an empty array and no
     /// error.
     /// </summary>
-    public override Array _getOccurrences(string cName, string cDesc)
+    public virtual Array _getOccurrences(string cName, string cDesc)
     {
         string cSQL = "";
         Array result;
@@ -214,7 +214,7 @@ public class RoomNameRecordCommon : DBRecord
         return result;
     }
     
-    public override string Val
+    public virtual string Val
     {
         get
         {
@@ -235,7 +235,7 @@ public class RoomNameRecordCommon : DBRecord
         }
     }
     
-    public override string DrawingName
+    public virtual string DrawingName
     {
         get
         {
@@ -258,7 +258,7 @@ public class RoomNameRecordCommon : DBRecord
     /// Subclasses supply the name or name/description filter. This base version only logs and
     /// returns an empty array.
     /// </summary>
-    public override Array Occurrences
+    public virtual Array Occurrences
     {
         get
         {
@@ -387,7 +387,7 @@ public class RoomNameRecordName : RoomNameRecordCommon
 
     protected int nNoSimular;
     
-    public override int NoDescs
+    public virtual int NoDescs
     {
         get
         {
@@ -402,7 +402,7 @@ public class RoomNameRecordName : RoomNameRecordCommon
         }
     }
     
-    public override int NoSimular
+    public virtual int NoSimular
     {
         get
         {
@@ -510,6 +510,8 @@ public class RoomNameRecordName : RoomNameRecordCommon
 
 public class SelectRoomNameDialog : DynamicGUIDialog
 {
+	public SelectRoomNameDialog(params Vulcan.__Usual[] args) : base(args) { }
+
     protected GUIElementComboBox oGEDescription;
 
     protected GUIElementComboBox oGERoomName;
@@ -598,7 +600,7 @@ public abstract class FileImportDialog : DialogWithProgressWindow
     /// substring with InStr against the upper-cased extension including the dot, such as ".PDF". An
     /// empty string accepts every file.
     /// </summary>
-    public override void _GetFiles(string cPath, bool lFollowSubDirs, string cFileExtentions, Array aFilesRes)
+    public virtual void _GetFiles(string cPath, bool lFollowSubDirs, string cFileExtentions, Array aFilesRes)
     {
         Array array;
         uint num;
@@ -641,7 +643,7 @@ public abstract class FileImportDialog : DialogWithProgressWindow
         }
     }
     
-    public override void ChooseFolder(params Usual[] a)
+    public virtual void ChooseFolder(params Usual[] a)
     {
         StandardFolderDialog folderDialog = new StandardFolderDialog(__Usual.op_Implicit(this), "");
         if (!folderDialog.Show())

@@ -36,7 +36,7 @@ public class RoomNameEditorViewWindow : FixedSplitWindow, IVulcanDialog
 		if (l == 0u) return ;
 		oDialog = new SelectRoomNameDialog(
 														this,
-														oProject,
+														__Usual.op_Implicit(oProject),
 														aRooms
 														);
 		oDialog.Show(3);

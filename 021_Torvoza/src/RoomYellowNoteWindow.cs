@@ -12,7 +12,7 @@ using Vo.Library;
 public partial class RoomYellowNoteWindow : YellowLabelWindow
 {
     
-    public override   bool  HasChanged
+    public virtual   bool  HasChanged
     {
         get
         {
@@ -47,7 +47,7 @@ public partial class RoomYellowNoteWindow : YellowLabelWindow
     
     #pragma warning disable 1591
     protected Torvoza.Galtenix.Classes.AbstractRoom oRoom;
-        public override  bool  Load (Torvoza.Galtenix.Classes.AbstractRoom  oRoom, bool lForceReload) 
+        public virtual  bool  Load (Torvoza.Galtenix.Classes.AbstractRoom  oRoom, bool lForceReload) 
         
     {
         

@@ -5,6 +5,8 @@ using Vulcan;
 
 public class SelectMaintenanceDialog : SearchableListSelectorDialog
 {
+	public SelectMaintenanceDialog(params Vulcan.__Usual[] args) : base(args) { }
+
     private const int OkButton = 1;
     private const int ShowCentered = 3;
 

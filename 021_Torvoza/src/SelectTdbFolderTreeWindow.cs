@@ -8,6 +8,8 @@ using Torvoza.Galtenix.Classes;
 
 public class SelectTdbFolderTreeWindow : TdbFolderTreeWindow
 {
+	public SelectTdbFolderTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 public SelectedLevelItemTreeWindow oSelectedWindow = null;
 
 /// <summary>

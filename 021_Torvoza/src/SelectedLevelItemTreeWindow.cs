@@ -7,6 +7,8 @@ using Torvoza.Galtenix.Classes;
 
 public class SelectedLevelItemTreeWindow : LevelItemTreeWindow
 {
+	public SelectedLevelItemTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 protected bool lReadOnly = false;
 
 
@@ -42,7 +44,7 @@ public override void AddLevelItem(LevelItem oLevelItem)
 /// <summary>
 /// Collects only leaf values, depth first, following each first child and then the siblings.
 /// </summary>
-public override void GetChildren(TreeViewItem oTreeViewItem, __Array a)
+public virtual void GetChildren(TreeViewItem oTreeViewItem, __Array a)
 {
 	if (Functions.Empty(oTreeViewItem))
 		return;
@@ -56,7 +58,7 @@ public override void GetChildren(TreeViewItem oTreeViewItem, __Array a)
 		GetChildren((TreeViewItem)__Usual.ToObject(oTreeViewItem.NextSibling), a);
 }
 
-public override void RemoveLevelItem(LevelItem oLI)
+public virtual void RemoveLevelItem(LevelItem oLI)
 {
 	// An item without a parent is never removed.
 	if (oLI.Parent == null)
@@ -74,7 +76,7 @@ public override void RemoveLevelItem(LevelItem oLI)
 	}
 }
 
-public override __Array SelectedLevels
+public virtual __Array SelectedLevels
 {
 	get
 	{
@@ -103,7 +105,7 @@ public override __Usual TreeViewMouseButtonDoubleClick(params __Usual[] uArg)
 }
 
 [ClipperCallingConvention(new string[] { })]
-public override void Remove(params __Usual[] uArg)
+public virtual void Remove(params __Usual[] uArg)
 {
 	if (!Functions.Empty(oTreeView.GetSelectedItem()) && !lReadOnly)
 		RemoveLevelItem((LevelItem)__Usual.ToObject(Functions.IVarGet(__Usual.ToObject(oTreeView.GetSelectedItem()), "Value")));

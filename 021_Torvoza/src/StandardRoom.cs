@@ -343,7 +343,7 @@ public class StandardRoomTabWindow : ChildAppWindow
     protected StandardRoom oRoom;
 
 
-    public override void ChangeRoom(StandardRoom oRoom)
+    public virtual void ChangeRoom(StandardRoom oRoom)
     {
         this.oRoom = oRoom;
 
@@ -363,7 +363,7 @@ public class StandardRoomTabWindow : ChildAppWindow
 
     }
 
-    public override void GenerateStatusBarInfo(SQLQuery oQuery, ListWindowCommon oCaller)
+    public virtual void GenerateStatusBarInfo(SQLQuery oQuery, ListWindowCommon oCaller)
     {
         // Shows the number of rows returned by the query in the status bar, e.g. 12 rows gives
         // "12" followed by the rooms label.
@@ -449,6 +449,8 @@ public class StandardRoomTabWindow : ChildAppWindow
     CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class StandardRoomToolBar : Vo.ProjectLibrary._ToolbarWithIcons
 {
+	public StandardRoomToolBar(params Vulcan.__Usual[] args) : base(args) { }
+
     /// <summary>
     /// <para>Type: Object</para>
     /// <para>Type ref: CLASS StandardRoomMenu</para>
@@ -479,7 +481,7 @@ public class StandardRoomToolBar : Vo.ProjectLibrary._ToolbarWithIcons
                 foreach (Domain.EquipmentListType eqType in oProject.RoomPreferencesManager.EquipmentListTypes)
                 {
                     // Populate menu
-                    var oArticleListItem = menu.AddItemWithCargo(eqType.Name + "\tCTRL + " + nCounter, new Vulcan.__Symbol("OPENEQUIPMENTLIST"), 3, true, eqType);
+                    var oArticleListItem = menu.AddItemWithCargo(eqType.Name + "\tCTRL + " + nCounter, new Vulcan.__Symbol("OPENEQUIPMENTLIST"), 3, true, __Usual.op_Implicit(eqType));
 
                     //Register menu item for each type
                     oMenu.RegisterItem(oArticleListItem.AID, oArticleListItem.HyperLabel);

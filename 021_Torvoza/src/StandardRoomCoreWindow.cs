@@ -15,6 +15,8 @@ using NET = Torvoza.Galtenix;
 /// </summary>
 public class StandardRoomCoreWindow : Vo.ProjectLibrary.DBItemDetailWindow
 {
+	public StandardRoomCoreWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
     public override void ChangeRoom(Torvoza.Galtenix.Classes.StandardRoom oRoom)
     {

@@ -10,7 +10,7 @@ public class StartPurchaseViewWindow
 
     public static unsafe IntPtr Start(IntPtr ptrOwner)
     {
-        oWin = new PurchaseViewWindow((IntPtr)ptrOwner.ToPointer(), Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance);
+        oWin = new PurchaseViewWindow((IntPtr)ptrOwner.ToPointer(), Vulcan.__Usual.op_Implicit(Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance));
         oWin.Show();
         // The handle is narrowed to int, so it is returned as a 32-bit value.
         IntPtr ptrWinHandle = new IntPtr((int)(System.IntPtr)oWin.Handle());

@@ -79,7 +79,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 
         List<EquipmentListType> elConstraint = new List<EquipmentListType>();
         elConstraint.Add(oListType);
-        StandardRoomSelectorDialog oDialog = new StandardRoomSelectorDialog(oProject.ShellWindow, oProject, true, true, elConstraint, false, false);
+        StandardRoomSelectorDialog oDialog = new StandardRoomSelectorDialog(oProject.ShellWindow, oProject, true, true, __Usual.op_Implicit(elConstraint), false, false);
         oDialog.Show(3);
 
         if (oDialog.Result == 1)
@@ -102,7 +102,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 
         List<EquipmentListType> elConstraint = new List<EquipmentListType>();
         elConstraint.Add(oListType);
-        StandardRoomSelectorDialog oDialog = new StandardRoomSelectorDialog(oProject.ShellWindow, oProject, true, true, elConstraint, false, false);
+        StandardRoomSelectorDialog oDialog = new StandardRoomSelectorDialog(oProject.ShellWindow, oProject, true, true, __Usual.op_Implicit(elConstraint), false, false);
         oDialog.Show(3);
 
         if (oDialog.Result == 1)
@@ -135,7 +135,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
         if (allowCopyArticles)
         {
             int nDropDown = oToolbar.AppendItemParams(new Vulcan.__Symbol("NA"), $"{Languages.Language.GetLang("LANG_COPY")}...", "", new Resource_IDT_COPY(), 2, 3, 0, oMenu);
-            Vo.ProjectLibrary.ContextMenu oContextMenu = new Vo.ProjectLibrary.ContextMenu(new Vulcan.__Array(), oProject, 3, 2);
+            Vo.ProjectLibrary.ContextMenu oContextMenu = new Vo.ProjectLibrary.ContextMenu(new Vulcan.__Array(), __Usual.op_Implicit(oProject), 3, 2);
             oContextMenu.AddAIDAndRegister(1098 /*ID_COPYFROM*/, oMenu);
             oContextMenu.AddAIDAndRegister(1213 /*ID_COPYTO*/, oMenu);
             oContextMenu.AddAIDAndRegister(1212 /*ID_COPYALLTO*/, oMenu);

@@ -10,6 +10,8 @@ using Functions = VulcanRTFuncs.Functions;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class SubArticleQuantityWindow : ArticleQuantityWindow
 {
+	public SubArticleQuantityWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	private const int ARTICLEQUANTITYMENU_NEWOCCURRENCE = 1056;
 	private const int ARTICLEMENU_SWITCHARTICLE = 1069;
 	private const int ARTICLEQUANTITYMENU_NEW = 1077;
@@ -251,7 +253,7 @@ public class SubArticleQuantityWindow : ArticleQuantityWindow
 		CopyDropDownMenuId = oToolbar.AppendItemParams(new __Symbol("NA"), Language.GetLang("LANG_COPY") + "...", "", new Resource_IDT_COPY(), 2, 3, 0, oMenu);
 		if (CopyDropDownMenuId != 0)
 		{
-			Vo.ProjectLibrary.ContextMenu oCopyDropDown = new Vo.ProjectLibrary.ContextMenu(new __Array(new __Usual[0]), oProject, 3, 2);
+			Vo.ProjectLibrary.ContextMenu oCopyDropDown = new Vo.ProjectLibrary.ContextMenu(new __Array(new __Usual[0]), __Usual.op_Implicit(oProject), 3, 2);
 			oCopyDropDown.AddAIDAndRegister(ARTICLEQUANTITYMENU_COPYTO, oMenu);
 			oCopyDropDown.AddAIDAndRegister(ARTICLEQUANTITYMENU_COPYFROM, oMenu);
 			oToolbar.EnableButtonDropDown(CopyDropDownMenuId, oCopyDropDown, true);

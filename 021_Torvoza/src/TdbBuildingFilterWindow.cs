@@ -10,6 +10,8 @@ using VulcanRTFuncs;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbBuildingFilterWindow : DialogWindow
 {
+	public TdbBuildingFilterWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected TdbSystemTreeWindow oTreeWindow;
 	protected Vo.ProjectLibrary.SearchSingleLineEdit oSLE;
 

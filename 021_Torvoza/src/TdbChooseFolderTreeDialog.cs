@@ -8,6 +8,8 @@ using Torvoza.Galtenix.Classes;
 
 public class TdbChooseFolderTreeDialog : ResizableDialog
 {
+	public TdbChooseFolderTreeDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 
 protected PushButton oOKButton;
 

@@ -16,6 +16,8 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbChooseStandardComponentListWin : DBRecordListWindow
 {
+	public TdbChooseStandardComponentListWin(params Vulcan.__Usual[] args) : base(args) { }
+
     [ClipperCallingConvention(new string[] { "oFCE" })]
     public override __Usual FocusChange(params __Usual[] args)
     {

@@ -7,6 +7,8 @@ using Torvoza.Galtenix.Library;
 
 	public class TdbComponentRelationListWindow : TdbRelationListWindow
 	{
+		public TdbComponentRelationListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	public virtual void _AddRelations(Vulcan.__Array aItems)
 	{
 	TdbConnection oTdbConnection = default;

@@ -1,6 +1,8 @@
 using Torvoza.Galtenix.Classes;
 
 public class TdbDataWindow : Vo.ProjectLibrary.FlatFlagWindow {
+	public TdbDataWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     public override Vo.ProjectLibrary.DynamicCacheFilter DynamicCacheFilter {
         get { return oDynamicCacheFilter; }
     }

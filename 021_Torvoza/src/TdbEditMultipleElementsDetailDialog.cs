@@ -15,6 +15,8 @@ using Infrastructure.DynGUI;
 /// </summary>
 public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 {
+	public TdbEditMultipleElementsDetailDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected TdbComponentChooseManager oChooseManager;
 	protected TdbViewWindow oTdbViewWindow;
 	protected GUIElementCollection oElemCollection;

@@ -3,6 +3,8 @@ using Vulcan.VO;
 
 public class TdbFilePropertiesDialog : Vo.Library.ResizableDialog
 {
+	public TdbFilePropertiesDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 	private const uint OFN_SHOWHELP = 0x00000010;
 	private const uint OFN_ALLOWMULTISELECT = 0x00000200;
 	private const uint OFN_ENABLESIZING = 0x00800000;
@@ -166,7 +168,7 @@ public class TdbFilePropertiesDialog : Vo.Library.ResizableDialog
 		TdbChooseFolderTreeDialog oChooseFolderWindow;
 
 		oChooseFolderWindow = new TdbChooseFolderTreeDialog(this,
-															oProject,
+															__Usual.op_Implicit(oProject),
 															lGetOnlyComponentFolders,
 															oFolderTree.SelectedLevels);
 

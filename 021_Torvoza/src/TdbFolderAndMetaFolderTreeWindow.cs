@@ -13,6 +13,8 @@ using static Languages.Language;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbFolderAndMetaFolderTreeWindow : TdbFolderTreeWindow
 {
+	public TdbFolderAndMetaFolderTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected TdbGroupByFolder oOutFolder;
 	protected TdbGroupByFolder oInFolder;
 	protected Serial oSerial;

@@ -11,6 +11,8 @@ using static Languages.Language;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbFolderRecordListWindow : DBRecordListWindow
 {
+	public TdbFolderRecordListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected TdbViewWindow oViewWindow;
 	protected TdbFolder oItem;
 

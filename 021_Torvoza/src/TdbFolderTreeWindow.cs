@@ -11,6 +11,8 @@ using Torvoza.Galtenix.Classes;
 /// </summary>
 public class TdbFolderTreeWindow : PartialLevelItemTreeWindow
 {
+	public TdbFolderTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
 [ClipperCallingConvention(new string[] { })]
 public override void Edit(params __Usual[] uArg)

@@ -4,6 +4,8 @@ using VulcanRTFuncs;
 
 public class TdbItemDetailWindow : DBItemDetailWindow
 {
+	public TdbItemDetailWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     public override __Usual QueryClose(params __Usual[] a)
     {
 

@@ -38,7 +38,7 @@ public class TdbMaintenance : DBItem
     /// the total really differs.
     /// </summary>
     [ClipperCallingConvention(new string[] { })]
-    public override void _UpdateDuration(params __Usual[] a)
+    public virtual void _UpdateDuration(params __Usual[] a)
     {
         // Example: 2 hours and 15 minutes give 135. checked makes a huge hour count throw
         // OverflowException instead of wrapping.
@@ -53,7 +53,7 @@ public class TdbMaintenance : DBItem
     /// <summary>
     /// Read back padded to two digits, so 5 shows as "05".
     /// </summary>
-    public override string DurationMinutes
+    public virtual string DurationMinutes
     {
         get
         {
@@ -75,14 +75,14 @@ public class TdbMaintenance : DBItem
     /// Save so the parts match the stored total.
     /// </summary>
     [ClipperCallingConvention(new string[] { })]
-    public override void _UpdateHoursAndMinutes(params __Usual[] a)
+    public virtual void _UpdateHoursAndMinutes(params __Usual[] a)
     {
         nDurationHours = (int)(nDuration / 60);
         nDurationMinutes = (int)(nDuration % 60);
         return;
     }
     
-    public override string InternalControlType
+    public virtual string InternalControlType
     {
         get
         {
@@ -99,7 +99,7 @@ public class TdbMaintenance : DBItem
         }
     }
     
-    public override string ResponsibleStaff
+    public virtual string ResponsibleStaff
     {
         get
         {
@@ -120,7 +120,7 @@ public class TdbMaintenance : DBItem
     /// Setting a new value also registers it with the manager's list of action types, before the
     /// record is saved.
     /// </summary>
-    public override string MaintenanceIntervalAction
+    public virtual string MaintenanceIntervalAction
     {
         get
         {
@@ -165,7 +165,7 @@ public class TdbMaintenance : DBItem
         return __funcReturn;
     }
     
-    public override int Cost
+    public virtual int Cost
     {
         get
         {
@@ -182,7 +182,7 @@ public class TdbMaintenance : DBItem
         }
     }
     
-    public override int DurationHours
+    public virtual int DurationHours
     {
         get
         {
@@ -197,7 +197,7 @@ public class TdbMaintenance : DBItem
         }
     }
     
-    public override int MaintenanceInterval
+    public virtual int MaintenanceInterval
     {
         get
         {
@@ -217,7 +217,7 @@ public class TdbMaintenance : DBItem
     /// <summary>
     /// Shown as hours:minutes, e.g. 2 hours 5 minutes gives "2:05". Hours are not padded.
     /// </summary>
-    public override string DurationText
+    public virtual string DurationText
     {
         get
         {
@@ -227,7 +227,7 @@ public class TdbMaintenance : DBItem
         }
     }
     
-    public override string IntervalTypeText
+    public virtual string IntervalTypeText
     {
         get
         {
@@ -259,7 +259,7 @@ public class TdbMaintenance : DBItem
         }
     }
     
-    public override string MaintenanceIntervalAsText
+    public virtual string MaintenanceIntervalAsText
     {
         get
         {
@@ -275,7 +275,7 @@ public class TdbMaintenance : DBItem
         }
     }
     
-    public override string IntervalType
+    public virtual string IntervalType
     {
         get
         {
@@ -337,7 +337,7 @@ public class TdbMaintenance : DBItem
         return __funcReturn;
     }
     
-    public override string MaintenanceDescription
+    public virtual string MaintenanceDescription
     {
         get
         {
@@ -354,7 +354,7 @@ public class TdbMaintenance : DBItem
         }
     }
     
-    public override int MaintenanceIntervalHours
+    public virtual int MaintenanceIntervalHours
     {
         get
         {
@@ -374,7 +374,7 @@ public class TdbMaintenance : DBItem
     /// <summary>
     /// The hours interval only shows for type "h"; any other type gives an empty string.
     /// </summary>
-    public override string MaintenanceIntervalHoursText
+    public virtual string MaintenanceIntervalHoursText
     {
         get
         {
@@ -394,7 +394,7 @@ public class TdbMaintenance : DBItem
     /// <summary>
     /// The calendar interval only shows for type "c".
     /// </summary>
-    public override string MaintenanceIntervalText
+    public virtual string MaintenanceIntervalText
     {
         get
         {
@@ -491,7 +491,7 @@ public class TdbMaintenance : DBItem
     /// Clears cUsedFor first, so a failed query leaves it empty rather than stale.
     /// </summary>
     [ClipperCallingConvention(new string[] { })]
-    public override void ReloadUsedFor(params __Usual[] a)
+    public virtual void ReloadUsedFor(params __Usual[] a)
     {
         cUsedFor = "";
         SQLQuery oQuery = new SQLQuery(this.oProject.Connection, "SELECT tdb_get_maintenance_used(?) ORDER BY 1", new __Array {
@@ -621,7 +621,7 @@ public class TdbMaintenance : DBItem
         return __funcReturn;
     }
     
-    public override string UsedFor
+    public virtual string UsedFor
     {
         get
         {

@@ -23,7 +23,7 @@ public partial class TdbMaintenanceConnection : DBRecord
         return __funcReturn;
     }
     
-    public override DBItem Item
+    public virtual DBItem Item
     {
         get
         {
@@ -32,7 +32,7 @@ public partial class TdbMaintenanceConnection : DBRecord
         }
     }
     
-    public override TdbMaintenance Maintenance
+    public virtual TdbMaintenance Maintenance
     {
         get
         {

@@ -11,6 +11,8 @@ using Torvoza.Galtenix.Classes;
 /// </summary>
 public class TdbMaintenanceOccurrenceInSysCompListWindow : Vo.ProjectLibrary.DBRecordListWindow
 {
+	public TdbMaintenanceOccurrenceInSysCompListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     protected DBItem oItem;
 	public override void AddMenuCommand()
 	{

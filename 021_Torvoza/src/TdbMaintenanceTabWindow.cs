@@ -8,6 +8,8 @@ using Torvoza.Galtenix.Classes;
 /// </summary>
 public class TdbMaintenanceTabWindow : DBItemTabInListWindow
 {
+	public TdbMaintenanceTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     protected TdbMaintenanceDetailDialog oDetailWin;
     [ClipperCallingConvention(new string[] { "sEvent", "oItem" })]
     public override __Usual Notify(params __Usual[] a)

@@ -13,6 +13,8 @@ using Desktop.Common.Dialogs.Legacy;
 /// </summary>
 public class TdbMaintenanceView : ListAndTabWindow, IVulcanDialog
 {
+	public TdbMaintenanceView(params Vulcan.__Usual[] args) : base(args) { }
+
     private EventHandler<int> eDialogClosingEvent;
     public override void _FillListView(string cSearchQuery, bool lLimitToProject)
     {

@@ -6,6 +6,8 @@ using Torvoza.Galtenix.Classes;
 
 public class TdbMultipleElementsTabWindow : TdbTabWindow
 {
+	public TdbMultipleElementsTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     protected bool lFirstShow;
     protected TdbEditMultipleElementsDetailDialog oDetailWin;
 

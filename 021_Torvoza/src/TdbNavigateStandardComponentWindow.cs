@@ -12,6 +12,8 @@ using VulcanRTFuncs;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbNavigateStandardComponentWindow : DBRecordListWindow
 {
+	public TdbNavigateStandardComponentWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected TdbSearchStandardComponentWindow oSearchWin;
 	protected TdbViewWindow oViewWindow;
 

@@ -3,6 +3,8 @@ using Vulcan;
 
 public class TdbNewStandardComponentDetailDialog : TdbStandardComponentDetailWindow
 {
+	public TdbNewStandardComponentDetailDialog(params Vulcan.__Usual[] args) : base(args) { }
+
     /// <summary>
     /// Clears lHasChanged first so the close does not ask to save the discarded edits.
     /// </summary>

@@ -8,6 +8,8 @@ using Torvoza.Galtenix.Library;
 
 	public class TdbRelationListWindow : DbItemTabListWindow
 	{
+		public TdbRelationListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected TdbViewWindow oTdbViewWindow;
 		protected bool lIsReadOnly;
 

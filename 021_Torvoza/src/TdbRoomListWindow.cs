@@ -7,6 +7,8 @@ using Torvoza.Galtenix.Classes;
 
 public class TdbRoomListWindow : NextPrevDBRecordListWindow
 {
+	public TdbRoomListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
 protected Font ptrFontBold;
 

@@ -3,6 +3,8 @@
 /// </summary>
 public class TdbScopeSearchCB : Vulcan.VO.ComboBox
 {
+	public TdbScopeSearchCB(params Vulcan.__Usual[] args) : base(args) { }
+
     [Vulcan.Internal.ClipperCallingConvention(new string[] { "oFCE" })]
     public override Vulcan.__Usual FocusChange(params Vulcan.__Usual[] a)
     {

@@ -10,6 +10,8 @@ using VulcanRTFuncs;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbSearchStandardComponentWindow : DialogWindow
 {
+	public TdbSearchStandardComponentWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected Vo.ProjectLibrary.GUIElementText oSearchQueryGE;
 	protected Vo.ProjectLibrary.GUIElementNumeric oMaxRowsGE;
 

@@ -10,6 +10,8 @@ using LibraryFunctions = Library.Functions;
 /// </summary>
 public class TdbStandardComponentClassificationListWindow : DBRecordListWindow
 {
+	public TdbStandardComponentClassificationListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     private const int OkButton = 1;
     private const int ShowCentered = 3;
 

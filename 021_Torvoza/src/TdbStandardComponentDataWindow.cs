@@ -1,6 +1,8 @@
 using Torvoza.Galtenix.Classes;
 
 public class TdbStandardComponentDataWindow : TdbDataWindow {
+	public TdbStandardComponentDataWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     public override bool Load(DBItem oItem, bool lSavingFirst) {
         if (!(oItem is TdbStandardComponent)) {
             if (oItem != null) {

@@ -4,6 +4,8 @@ using Vulcan;
 
 public class TdbStandardComponentDetailWindow : TdbItemDetailWindow
 {
+	public TdbStandardComponentDetailWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     protected GUIElementButton oGESupplier;
     protected GUIElementButton oGEManufacturer;
     protected TdbComponentChooseManager oChooseManager;

@@ -5,6 +5,8 @@ using Torvoza.Galtenix.Classes;
 
 public class TdbStandardComponentTabWindow : TdbTabWindow
 {
+	public TdbStandardComponentTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     public override void LoadHeading(DBItem oItem)
     {
 

@@ -1,6 +1,8 @@
 using Torvoza.Galtenix.Classes;
 
 public class TdbSystemDataWindow : TdbDataWindow {
+	public TdbSystemDataWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     public override bool Load(DBItem oItem, bool lSavingFirst) {
         // Items that are not systems are refused; null is refused without logging.
         if (!(oItem is TdbSystem)) {

@@ -7,6 +7,8 @@ using System.Runtime.CompilerServices;
 
 public class TdbSystemDetailWindow : TdbItemDetailWindow
 {
+	public TdbSystemDetailWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     protected GUIElementText oGeSystemNumber;
     protected GUIElementText oGERoomName;
     protected GUIElementButton oGESupplier;

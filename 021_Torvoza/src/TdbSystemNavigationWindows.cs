@@ -12,6 +12,8 @@ using LibFunctions = Library.Functions;
 [StructLayout (LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class TdbSystemNavigationWindows : DialogWindow
 {
+	public TdbSystemNavigationWindows(params Vulcan.__Usual[] args) : base(args) { }
+
 	private const int IDC_ARROW = 32512;
 	private const int IDC_NO = 32648;
 
@@ -175,7 +177,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 		oLIF = oLevelItem.Factory;
 		// The new child is appended and added to the tree only if the factory returned one; an
 		// empty result adds nothing.
-		oSystem = (TdbSystem)__Usual.ToObject(oLIF.CreateChild(__Usual.op_Implicit(oLevelItem), __Usual.op_Implicit(oProject), 2));
+		oSystem = (TdbSystem)__Usual.ToObject(__Usual.op_Implicit(oLIF.CreateChild(__Usual.op_Implicit(oLevelItem), __Usual.op_Implicit(oProject), 2)));
 		if (RT.Empty(__Usual.op_Implicit(oSystem)))
 		{
 			return;

@@ -13,6 +13,8 @@ using static VulcanVOSystemClasses.Functions;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbSystemRelationListWindow : TdbRelationListWindow
 {
+	public TdbSystemRelationListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	/// <summary>
 	/// Does nothing when the window is read-only, no items are given or no connection role is
 	/// chosen. Only connections that save are added to the list.

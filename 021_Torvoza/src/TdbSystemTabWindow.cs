@@ -5,6 +5,8 @@ using VulcanRTFuncs;
 
 public class TdbSystemTabWindow : TdbTabWindow
 {
+	public TdbSystemTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     protected TdbSystemDetailWindow oDetailWin;
 
     /// <summary>

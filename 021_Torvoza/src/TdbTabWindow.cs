@@ -10,6 +10,8 @@ using Functions = VulcanRTFuncs.Functions;
 	public class TdbTabWindow
 	:DbItemTabWindow
 	{
+		public TdbTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected TdbViewWindow oTdbViewWindow;
         protected PushButton oSaveButton;
         protected PushButton oLogButton;

@@ -15,7 +15,7 @@ public class TemplateItemListImportAttribute : SimpleImportAttribute
 		this.oListType = oListType;
 	}
 
-	public override EquipmentListType EquipmentListType
+	public virtual EquipmentListType EquipmentListType
 	{
 		get
 		{

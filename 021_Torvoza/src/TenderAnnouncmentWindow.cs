@@ -257,7 +257,7 @@ public class TenderChooseOccurrencsDialog : ResizableDialog {
 	protected GUIElementComboBox oGEOwner;
 	protected GUIElementCollection oGEC;
 
-	public override void AggregatedOccurrenceChanged(Torvoza.Galtenix.Classes.Occurrence oO) {
+	public virtual void AggregatedOccurrenceChanged(Torvoza.Galtenix.Classes.Occurrence oO) {
 		if (oOccurrenceWin != null) {
 			oOccurrenceWin.Load(oO, false);
 		}

@@ -7,6 +7,8 @@ using static VulcanRTFuncs.Functions;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class TenderArticleDetailWindow : DBItemDetailWindow
 {
+	public TenderArticleDetailWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	/// <summary>
 	/// Does nothing when no item is loaded.
 	/// </summary>

@@ -12,6 +12,8 @@ using static VulcanRTFuncs.Functions;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class TenderArticleOfferedArticlesEvaluationWindow : PurchaseExportSplitWindow
 {
+	public TenderArticleOfferedArticlesEvaluationWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected TenderOfferedArticleListWindow oOfferedArticleWindow;
 	protected DBItemDetailWindow oEvaluationWindow;
 	protected Project oProject;
@@ -22,7 +24,7 @@ public class TenderArticleOfferedArticlesEvaluationWindow : PurchaseExportSplitW
 	/// Saves the pending evaluation for the previous selection before loading the new one, so edits
 	/// are not lost when the selection changes.
 	/// </summary>
-	public override void AggregatedOccurrenceChanged(OfferedArticle oNew)
+	public virtual void AggregatedOccurrenceChanged(OfferedArticle oNew)
 	{
 		Functions.ShowWaitCursor();
 
@@ -85,12 +87,12 @@ public class TenderArticleOfferedArticlesEvaluationWindow : PurchaseExportSplitW
 		return base_Notify;
 	}
 
-	public override bool Load(DBItem oItem, bool lForceReload)
+	public virtual bool Load(DBItem oItem, bool lForceReload)
 	{
 		// The list must be loaded before the pane is created, because the first selected record is
 		// read from it afterwards.
 		oOfferedArticleWindow.Load(oItem, true);
-		oEvaluationWindow = new OfferedArticleEvaluationMatrixWindow(this, oProject, oItem);
+		oEvaluationWindow = new OfferedArticleEvaluationMatrixWindow(this, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oItem));
 
 		this.SetPaneClient(oEvaluationWindow, 2);
 		oEvaluationWindow.Show();

@@ -20,7 +20,7 @@ public class TenderArticleSpecificationWindowStarter
 	{
 		IVulcanDialog oDialog;
 
-		var oWin = new TenderArticleSpesificationWindow(oParentPointer, this.oProject);
+		var oWin = new TenderArticleSpesificationWindow(oParentPointer, Vulcan.__Usual.op_Implicit(this.oProject));
 
 		oWin.ListWindow = this.oListWindow;
 		oWin.Load(this.oItem, false, true);

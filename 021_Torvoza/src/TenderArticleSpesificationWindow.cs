@@ -14,6 +14,8 @@ using static VulcanRTFuncs.Functions;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class TenderArticleSpesificationWindow : DynamicTabWindow, IVulcanDialog
 {
+	public TenderArticleSpesificationWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
 	/// <summary>
 	/// Raised from Destroy before the base teardown, so the dialog service learns about the close

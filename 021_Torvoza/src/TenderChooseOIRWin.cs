@@ -78,7 +78,7 @@ public class TenderChooseOIRWin : TenderOIRWin
         return aOccurrences;
     }
 
-    public TenderChooseOIRWin(__Usual oOwner, __Usual oProject, EquipmentListType oListType) : base(oOwner, oProject, oListType)
+    public TenderChooseOIRWin(__Usual oOwner, __Usual oProject, EquipmentListType oListType) : base(oOwner, oProject, __Usual.op_Implicit(oListType))
     {
         // The checkbox column is bound to the Include field, which ListViewItemChanged keeps in
         // sync.

@@ -3,6 +3,8 @@
 /// </summary>
 public class TenderGroupAdminTreeWindow : Vo.ProjectLibrary.PurchaseTreeWindow
 {
+	public TenderGroupAdminTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     protected Domain.User oUser;
 
     public override void PostAdd(Vulcan.VO.TreeViewItem oTVI)

@@ -4,6 +4,8 @@
 /// </summary>
 public class TenderGroupOccurrenceSplitWindow : PurchaseOccurrenceSplitWindow
 {
+	public TenderGroupOccurrenceSplitWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     public override void AggregatedOccurrenceChanged(Torvoza.Galtenix.Classes.Occurrence oO)
     {
         if (!VulcanRTFuncs.Functions.Empty(this.oOccurrenceWin))

@@ -162,7 +162,7 @@ public class TenderMainAOWin : TenderAOWin
             {
                 // Picking the subgroup already active clears the filter, so the menu entry
                 // toggles.
-                if ((__Usual)oTender.SubGroupFilter == oLink.Cargo)
+                if (__Usual.op_Implicit(oTender.SubGroupFilter) == oLink.Cargo)
                 {
                     oTender.SubGroupFilter = null;
                 }

@@ -15,6 +15,8 @@ using System.Windows.Forms.Integration;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class TenderOfferedArticlesOptionOverviewWindow : Vulcan.VO.DialogWindow
 {
+	public TenderOfferedArticlesOptionOverviewWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     #region Instance variables
     protected TenderOfferedArticlesOverviewWindow oListWin;
     public Vulcan.VO.RadioButtonGroup oRBG;

@@ -17,6 +17,8 @@ using System.Windows.Forms.Integration;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class TenderOfferedArticlesOverviewWindow : Vo.Library.ListWindow
 {
+	public TenderOfferedArticlesOverviewWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
     #region Protected Instance variables
     protected Tender oTender;
@@ -25,7 +27,7 @@ public class TenderOfferedArticlesOverviewWindow : Vo.Library.ListWindow
     #endregion
 
     [ClipperCallingConvention(new string[] { })]
-    public override void Reload(params Vulcan.__Usual[] a)
+    public virtual void Reload(params Vulcan.__Usual[] a)
     {
         this.Load(oTender, true);
     }
@@ -34,7 +36,7 @@ public class TenderOfferedArticlesOverviewWindow : Vo.Library.ListWindow
     /// Columns come from the database: the first query lists them, and the second reads the rows
     /// using a column definition list built from that result.
     /// </summary>
-    public override Boolean Load(DBItem oItem, Boolean lForceReload)
+    public virtual Boolean Load(DBItem oItem, Boolean lForceReload)
     {
         Vo.Library.SQLQuery oSQLConn;
         string cNewOption;
@@ -95,7 +97,7 @@ public class TenderOfferedArticlesOverviewWindow : Vo.Library.ListWindow
 
         _cSQLStat = @"SELECT * FROM get_flat_offered_articles_for_tender(?,?) " + cExtraInfo;
         __Array aArgs = new Vulcan.__Array(new __Usual[] { oTender.ID, cNewOption });
-        if (!VulcanRTFuncs.Functions.Empty(oTender.SubGroupFilter))
+        if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oTender.SubGroupFilter)))
         {
             // The subgroup ID is bound to the placeholder added here, after the two function
             // arguments.

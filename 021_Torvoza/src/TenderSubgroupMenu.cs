@@ -11,7 +11,7 @@ using Torvoza.Galtenix.Library;
 		public TenderSubgroupMenu(params Vulcan.__Usual[] args) : base(args) { }
 		protected Vulcan.__Array aIds;
 		protected int nMenuIDCount;
-	public override void RebuildFromArray(Tender oTender)
+	public virtual void RebuildFromArray(Tender oTender)
 	{
 		int nSeq;
 		// Removes the items added by the previous rebuild; aIds holds their menu IDs, so a rebuild

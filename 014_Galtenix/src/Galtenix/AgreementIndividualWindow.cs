@@ -14,6 +14,8 @@ namespace galteNix
 	/// </summary>
 	public class AgreementIndividualWindow : IndividualWindow
 	{
+		public AgreementIndividualWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		#region Delete
 		[ClipperCallingConvention(new string[] { })]
 		public override void Delete(params Usual[] a)

@@ -10,6 +10,8 @@ namespace galteNix
 	/// </summary>
 	public class IndividualSplitWindow : PurchaseOccurrenceSplitWindow
 	{
+		public IndividualSplitWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		#region Load
 		public override bool Load(LevelItem oLI, bool lForceReload)
 		{

@@ -17,6 +17,8 @@ namespace galteNix
 	/// </summary>
 	public class IndividualWindow : PurchaseOccurrenceInRoomWindow
 	{
+		public IndividualWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		private const int IDM_PROPERTIES = 1151;
 		private const int IDM_RELOCATE = 1153;
 

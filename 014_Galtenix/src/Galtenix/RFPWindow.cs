@@ -269,7 +269,7 @@ namespace galteNix {
             oTB.AppendItemAID(1040, new Resource_IDT_LOG(), oMenu);
             oTB.AppendItemAID(1125, new Resource_IDT_DOCUMENT_NOTE_16(), oMenu);
             
-            oCM = new Vo.ProjectLibrary.ContextMenu(new Vulcan.__Array(), oProject, 2, 2);
+            oCM = new Vo.ProjectLibrary.ContextMenu(new Vulcan.__Array(), Vulcan.__Usual.op_Implicit(oProject), 2, 2);
             oCM.AddAIDAndRegister(1131, oMenu);
             // Copy from RFP:
             nCopyPartOfRFPFromMenuId = oCM.AddItemAndRegister(Torvoza.Galtenix.Language.Language.GetLang("LANG_COPY_PART_OF_RFP_FROM"), new Vulcan.__Symbol("COPYPARTOFRFPFROM"), 2, true, oMenu);
@@ -298,7 +298,7 @@ namespace galteNix {
             
             oTB.EnablePrintDropDown(1090, oMenu, lrii, Torvoza.Galtenix.Classes.JrxmlReportInfo.GetCustomRDSReports(this.oProject), true);
             
-            oCM = new Vo.ProjectLibrary.ContextMenu(new Vulcan.__Array(((Vulcan.__Usual)(new Vo.ProjectLibrary.RfpViewFilterMenu(oProject, 2)))), oProject, 2, 3);
+            oCM = new Vo.ProjectLibrary.ContextMenu(new Vulcan.__Array(((Vulcan.__Usual)(new Vo.ProjectLibrary.RfpViewFilterMenu(oProject, 2)))), Vulcan.__Usual.op_Implicit(oProject), 2, 3);
             oTB.EnableButtonDropDown(nViewOptionsId, oCM, true);
             
             // The equipment button is added only when at least one list type exists. It gets a
@@ -309,7 +309,7 @@ namespace galteNix {
                     // Drop down meny på knappen:;
                     this.oEqCM = new Vo.ProjectLibrary.RoomEquipmentMenu(oProject, 2);
                     oEqCM.Rebuild(this, oMenu);
-                    oCM = new Vo.ProjectLibrary.ContextMenu(new Vulcan.__Array(((Vulcan.__Usual)(oEqCM))), oProject, 2, 3);
+                    oCM = new Vo.ProjectLibrary.ContextMenu(new Vulcan.__Array(((Vulcan.__Usual)(oEqCM))), Vulcan.__Usual.op_Implicit(oProject), 2, 3);
                     oTB.EnableButtonDropDown(this.nOpenEquipmentId, oCM, true);
                 }
                 else {

@@ -15,6 +15,8 @@ namespace JrxmlUI
 	/// </summary>
 	public class RFPViewFilterAdminDetailWindow : DynamicViewFilterAdminDetailWindow
 	{
+		public RFPViewFilterAdminDetailWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		public override void Edit(params __Usual[] @params)
 		{
 			string text = "";

@@ -5,6 +5,8 @@ namespace JrxmlUI
 {
 	public class ReportLevelWindow : DialogWindow
 	{
+		public ReportLevelWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected FixedText oHeading;
 
 		protected Project oProject;

@@ -15,6 +15,8 @@ namespace JrxmlUI
 	/// </summary>
 	public class RoomDynamicTabWindow : DynamicTabWindow
 	{
+		public RoomDynamicTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected AbstractRoom oRoom;
 
 		protected RoomManager oRoomManager;

@@ -9,9 +9,11 @@ namespace JrxmlUI
 {
 	public class RoomYellowNoteWindow : YellowLabelWindow
 	{
+		public RoomYellowNoteWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected AbstractRoom oRoom;
 
-		public override bool HasChanged
+		public virtual bool HasChanged
 		{
 			get
 			{
@@ -41,7 +43,7 @@ namespace JrxmlUI
 			return result;
 		}
 
-		public override bool Load(AbstractRoom oRoom, bool lForceReload)
+		public virtual bool Load(AbstractRoom oRoom, bool lForceReload)
 		{
 			bool result;
 			if (Functions.Empty(__Usual.op_Implicit(oRoom)))

@@ -120,7 +120,7 @@ namespace ProjectLibrary
         /// DBRECORDLISTWINDOW2 is tested first, so a window matching both names gets the DBRecord2
         /// container.
         /// </summary>
-        public override void SetListWindow(ListWindowCommon oWin)
+        public virtual void SetListWindow(ListWindowCommon oWin)
         {
             if (VulcanRTFuncs.Functions.IsInstanceOf(oWin, "DBRECORDLISTWINDOW2"))
             {
@@ -165,7 +165,7 @@ namespace ProjectLibrary
             oViewModel.GoPrevCommand.RaiseCanExecuteChanged();
         }
 
-        public override void SelectOccurrences(Article oArticle)
+        public virtual void SelectOccurrences(Article oArticle)
         {
             this.oViewModel.SelectOccurrences(oArticle.ID);
         }

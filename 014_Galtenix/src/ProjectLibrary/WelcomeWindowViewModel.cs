@@ -183,6 +183,8 @@ namespace ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class WelcomeWindowWfpChildWindow : WpfChildWindow
     {
+        public WelcomeWindowWfpChildWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         private const int GWL_STYLE = -16;
         private const int GWL_EXSTYLE = -20;
         private const int WS_CAPTION = 0x00C00000;

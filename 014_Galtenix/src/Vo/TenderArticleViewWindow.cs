@@ -12,6 +12,8 @@ namespace Vo
 [System.Runtime.InteropServices.StructLayoutAttribute(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
 public class TenderArticleViewWindow : Vo.ProjectLibrary.NextPrevSplitWindow
 {
+	public TenderArticleViewWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
 
     protected PurchaseTabWindow oTabWindow;

@@ -7,6 +7,8 @@ namespace Vulcan
 	//Custom for WPF apps! Need to hack messages to WPF-windows so tabs etc. work as in WinForms!
 	public class VOWinFormApp_WpfHack : VOWinFormApp
 	{
+		public VOWinFormApp_WpfHack(params Vulcan.__Usual[] args) : base(args) { }
+
 
 		/// <summary>
 		/// Before dispatch

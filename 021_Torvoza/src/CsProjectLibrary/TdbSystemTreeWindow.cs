@@ -19,6 +19,8 @@ namespace CsProjectLibrary
 	/// </summary>
 	public class TdbSystemTreeWindow : TdbTreeWindow
 	{
+		public TdbSystemTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected string cFilter;
 
 		/// <summary>
@@ -284,7 +286,7 @@ namespace CsProjectLibrary
 					}
 					else
 					{
-						var oDragEM = (Window)Usual.ToObject(oTdbViewWindow.StartDrag(this, new Array(new Usual[] { __Usual.op_Implicit(oDragItem) })));
+						var oDragEM = (Window)Usual.ToObject(oTdbViewWindow.StartDrag(__Usual.op_Implicit(this), new Array(new Usual[] { __Usual.op_Implicit(oDragItem) })));
 						if (!VulcanRTFuncs.Functions.Empty(oDragEM))
 						{
 							// 32648 = IDC_NO

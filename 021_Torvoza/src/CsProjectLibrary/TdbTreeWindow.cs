@@ -14,6 +14,8 @@ namespace CsProjectLibrary
 	/// </summary>
 	public class TdbTreeWindow : PartialLevelItemTreeWindow 
 	{
+		public TdbTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		// Fields
 		protected TdbViewWindow oTdbViewWindow;
 

@@ -245,6 +245,8 @@ public class FileGroupDownloader
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)] 
 public class RuleRunWindowDialog : DialogWindow
 {
+	public RuleRunWindowDialog(params Vulcan.__Usual[] args) : base(args) { }
+
     private RuleRunWindow oRuleRunWin;
 
     public virtual void CheckProject(int nRuleId, bool lReverse)

@@ -47,7 +47,7 @@ namespace Vo
         }
 
         public AgreementChooseOIRWin( __Usual oOwner, __Usual oProject, Domain.EquipmentListType oListType )
-        : base(oOwner, oProject, oListType)
+        : base(oOwner, oProject, __Usual.op_Implicit(oListType))
         {
             cCheckBoxValueField = "Include";
             oListView.SetExStyle( 512U, true );

@@ -19,6 +19,8 @@ namespace Vo
 	/// </summary>
 	public class AgreementChooseOccurrencesDialog : DialogWindow 
     {
+		public AgreementChooseOccurrencesDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 		
 
         protected Project oProject;
@@ -33,7 +35,7 @@ namespace Vo
 		/// <summary>
 		/// Does nothing if the room window is not there yet.
 		/// </summary>
-		public override void AggregatedOccurrenceChanged(Occurrence oO)
+		public virtual void AggregatedOccurrenceChanged(Occurrence oO)
 		{
 			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oOccurrenceWin)))
 			{

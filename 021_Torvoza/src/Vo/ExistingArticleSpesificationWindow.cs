@@ -13,6 +13,8 @@ namespace Vo
 	/// </summary>
 	public class ExistingArticleSpesificationWindow : DynamicTabWindow
 	{
+		public ExistingArticleSpesificationWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected ExistingEquipmentDetailDialog oExistingEquipmentDetailDialog;
 
 		public override __Usual Close(params __Usual[] args)

@@ -12,6 +12,8 @@ namespace Vo
 {
 	public class ExistingArticleSpesificationWindowWrapper : ResizableDialog
 	{
+		public ExistingArticleSpesificationWindowWrapper(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected ExistingArticleSpesificationWindow oWin;
 
 		#region Virtual methods
@@ -36,7 +38,7 @@ namespace Vo
 
 		#endregion       
 
-		public override bool Load(Torvoza.Galtenix.Classes.DBItem oItem, bool lSavingFirst, bool lForceReload)
+		public virtual bool Load(Torvoza.Galtenix.Classes.DBItem oItem, bool lSavingFirst, bool lForceReload)
 		{
 			ExistingArticle aArticle = (ExistingArticle)oItem;
 

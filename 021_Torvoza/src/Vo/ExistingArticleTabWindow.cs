@@ -13,6 +13,8 @@ namespace Vo
 	/// </summary>
 	public class ExistingArticleTabWindow : DBItemTabInListWindow 
 	{
+		public ExistingArticleTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected ExistingEquipmentDetailDialog oDetailWin;
 		protected PictureAndDocumentsTabPage oPicWin;
 

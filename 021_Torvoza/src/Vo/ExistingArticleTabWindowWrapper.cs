@@ -11,6 +11,8 @@ namespace Vo
 {
 	public class ExistingArticleTabWindowWrapper : ResizableDialog
 	{
+		public ExistingArticleTabWindowWrapper(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected ExistingArticleTabWindow oWin;
 
 		public virtual __Usual Cancel(params __Usual[] args)

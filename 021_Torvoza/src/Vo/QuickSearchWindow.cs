@@ -11,6 +11,8 @@ namespace Vo
 {
 	public class QuickSearchWindow : DialogWindow
 	{
+		public QuickSearchWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		/// <summary>
 		/// SearchSingleLineEdit object
 		/// </summary>

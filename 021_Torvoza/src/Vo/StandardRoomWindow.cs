@@ -18,13 +18,15 @@ namespace Vo
 	/// </summary>
 	public class StandardRoomWindow : FixedSplitWindow
 	{
+		public StandardRoomWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected Project oProject;
         protected RoomManager oRoomManager;
 		protected StandardRoomSelectorWindow oStandardRoomSelector;
 		protected StandardRoomTabWindow oStandardRoomTabWindow;
 		private QuickSearchWindow oQuickSearchWindow;
 
-		public override void ChangeRoom(Torvoza.Galtenix.Classes.StandardRoom oRoom)
+		public virtual void ChangeRoom(Torvoza.Galtenix.Classes.StandardRoom oRoom)
 		{
 			oStandardRoomTabWindow.ChangeRoom(oRoom);
 		}

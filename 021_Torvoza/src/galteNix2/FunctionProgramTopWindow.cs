@@ -12,6 +12,8 @@ namespace galteNix2
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class FunctionProgramTopWindow : galteNix2.DynFlatTabPageWrapper
 	{
+		public FunctionProgramTopWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected FPFieldTreeSelectorWin oFieldTreeWin;
 	
 		protected FunctionProgramElementFlatWindow oEditWin;

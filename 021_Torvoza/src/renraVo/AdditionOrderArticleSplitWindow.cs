@@ -6,6 +6,8 @@ namespace renraVo
 
 	public class AdditionOrderArticleSplitWindow : OrderOccurrenceSplitWindow
 	{
+		public AdditionOrderArticleSplitWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	
 		/// <summary>
 		/// The occurrence window's Order must be set before base.Load, so the window already knows

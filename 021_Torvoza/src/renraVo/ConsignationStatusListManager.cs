@@ -69,7 +69,7 @@ namespace renraVo
 			if( nLen == 0u )
 				return false;
             
-			ConsignationEquipmentDetailDialog oWin=new ConsignationEquipmentDetailDialog(this.oListWin,this.oProject);
+			ConsignationEquipmentDetailDialog oWin=new ConsignationEquipmentDetailDialog(this.oListWin,__Usual.op_Implicit(this.oProject));
 
 			// A single selection opens the full record for editing; LoadMultiple is used for
 			// several records or when a multiple edit is forced.

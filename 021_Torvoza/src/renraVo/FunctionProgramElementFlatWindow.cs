@@ -12,6 +12,8 @@ namespace renraVo
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class FunctionProgramElementFlatWindow : FlatFlagWindow
     {
+        public FunctionProgramElementFlatWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
         protected int nPrevHeight;
 

@@ -13,6 +13,8 @@ namespace renraVo
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class FunctionProgramInfoWindow : Vulcan.VO.DialogWindow
     {
+        public FunctionProgramInfoWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected Vulcan.VO.FixedText oInfoText;
 
         /// <summary>

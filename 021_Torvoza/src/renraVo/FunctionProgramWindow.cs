@@ -30,6 +30,8 @@ namespace renraVo
 public class FunctionProgramWindow : FlatFlagWindow
 
 {
+	public FunctionProgramWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected FunctionProgramTopWindow oTopWindow;
 
 	/// <summary>
@@ -136,7 +138,7 @@ public class FunctionProgramWindow : FlatFlagWindow
 	/// </summary>
 	public override bool RemoveGroupElement(GroupElementCache oGEC)
 	{
-		if(Functions.Empty(oGEC))
+		if(Functions.Empty(__Usual.op_Implicit(oGEC)))
 		{
 			return false;
 		}

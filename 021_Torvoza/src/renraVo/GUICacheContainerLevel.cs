@@ -36,18 +36,18 @@ public class GUICacheContainerLevel : LevelItem
 	/// <summary>
 	/// The parent is set here, even though the child is not added to the tree.
 	/// </summary>
-	public override LevelItem AppendChildNotAdded(LevelItem oItem)
+	public virtual LevelItem AppendChildNotAdded(LevelItem oItem)
 	{
-		Functions.AAdd(aNotAddedChildren, oItem);
+		Functions.AAdd(aNotAddedChildren, __Usual.op_Implicit(oItem));
 		oItem.Parent = this;
 		return oItem;
 	}
 
-	public override bool RemoveChildNotAdded(LevelItem oItem)
+	public virtual bool RemoveChildNotAdded(LevelItem oItem)
 	{
 		// AScan returns a 1-based position, or 0 when the item is not found. ADel leaves an empty
 		// last slot, which ASize then cuts off.
-		var i = Functions.AScan(aNotAddedChildren, oItem);
+		var i = Functions.AScan(aNotAddedChildren, __Usual.op_Implicit(oItem));
 		if(i != 0)
 		{
 			Functions.ADel(aNotAddedChildren, (uint)i);
@@ -61,11 +61,11 @@ public class GUICacheContainerLevel : LevelItem
 	/// Builds a filter that lets through only this level's cache, or returns null when there is no
 	/// cache.
 	/// </summary>
-	public override SimpleDynCacheFilter CacheFilter
+	public virtual SimpleDynCacheFilter CacheFilter
 	{
 		get
 		{
-			if(Functions.Empty(oGUICache))
+			if(Functions.Empty(__Usual.op_Implicit(oGUICache)))
 			{
 				return null;
 			}
@@ -98,7 +98,7 @@ public class GUICacheContainerLevel : LevelItem
 		return lOK;
 	}
 
-	public override __Array ChildrenNotAdded
+	public virtual __Array ChildrenNotAdded
 	{
 		get
 		{
@@ -106,7 +106,7 @@ public class GUICacheContainerLevel : LevelItem
 		}
 	}
 
-	public override DynDataCache GUICache
+	public virtual DynDataCache GUICache
 	{
 		get
 		{

@@ -72,7 +72,7 @@ public class GroupElementCacheContainerLevel : GUICacheContainerLevel
 	/// The note is created the first time it is read. After that, Save stores it only when it has
 	/// changed.
 	/// </summary>
-	public override FunctionProgramElementNote Note
+	public virtual FunctionProgramElementNote Note
 	{
 		set
 		{
@@ -80,7 +80,7 @@ public class GroupElementCacheContainerLevel : GUICacheContainerLevel
 		}
 		get
 		{
-			if(Functions.Empty(oNote))
+			if(Functions.Empty(__Usual.op_Implicit(oNote)))
 			{
 				oNote = oRoomLevelItem.NewFunctionProgramElementNote(GroupElementCache);
 			}
@@ -114,7 +114,7 @@ public class GroupElementCacheContainerLevel : GUICacheContainerLevel
 	public override bool Save()
 	{
 		var lOK = true;
-		if(!Functions.Empty(oNote))
+		if(!Functions.Empty(__Usual.op_Implicit(oNote)))
 		{
 			if(oNote.HasChanged)
 			{
@@ -145,7 +145,7 @@ public class GroupElementCacheContainerLevel : GUICacheContainerLevel
 		{
 			// Shows the note icon only when a note has been loaded and its text is not empty.
 			// Reading Note here would create the note, so the field is used instead.
-			if(!Functions.Empty(oNote) && !Functions.Empty(oNote.Note))
+			if(!Functions.Empty(__Usual.op_Implicit(oNote)) && !Functions.Empty(oNote.Note))
 			{
 				return 4; //Note Icon
 			}

@@ -20,6 +20,8 @@ namespace renraVo
     [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
     public class NewRoomArticleQuantityDialog : NewArticleQuantityDialog
     {
+        public NewRoomArticleQuantityDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected GUIElementNumeric oEQ;
 		protected GUIElement oQuantity;
 		protected GUIElement oPriority;
@@ -84,7 +86,7 @@ namespace renraVo
 			DynamicGUIDrawer lDrawer = new DynamicGUIDrawer(); 
 
 			WindowCache lCache = oProject.VOAppData.ArticleInstanceWindowCache; 
-			if(!Functions.Empty(lCache))
+			if(!Functions.Empty(__Usual.op_Implicit(lCache)))
 			{
                 IList<FlagCache> lFlags = lCache.Flags;
                 foreach (FlagCache lFlag in lFlags)
@@ -208,7 +210,7 @@ namespace renraVo
             {
                 // The helper is created only at the end of _DrawControlsOnLoad. Events that arrive
                 // earlier are passed straight to the base.
-                if (!(Functions.Empty(oScrollBarHelper)))
+                if (!(Functions.Empty(__Usual.op_Implicit(oScrollBarHelper))))
                 {
                     this.oScrollBarHelper.HandleMouseScrollEvent(lEvent);
                 }
@@ -320,7 +322,7 @@ namespace renraVo
             }
             ResizeEvent lEvent = (ResizeEvent)__Usual.ToObject(lE);
             base.Resize(lEvent); 
-            if (!(Functions.Empty(this.oScrollBarHelper)))
+            if (!(Functions.Empty(__Usual.op_Implicit(this.oScrollBarHelper))))
             {
                 this.oScrollBarHelper.HandleReSizeEvent(lEvent);
             }
@@ -335,7 +337,7 @@ namespace renraVo
                 lE = aE[0];
             }
 			ScrollEvent lEvent = (ScrollEvent)__Usual.ToObject(lE);
-			if (!(Functions.Empty(this.oScrollBarHelper)))
+			if (!(Functions.Empty(__Usual.op_Implicit(this.oScrollBarHelper))))
 			{
 				this.oScrollBarHelper.HandleVerticalScrollEvent(lEvent);
 			}
@@ -349,7 +351,7 @@ namespace renraVo
                 lE = aE[0];
             }
 			ScrollEvent lEvent = (ScrollEvent)__Usual.ToObject(lE);
-			if (!(Functions.Empty(this.oScrollBarHelper)))
+			if (!(Functions.Empty(__Usual.op_Implicit(this.oScrollBarHelper))))
 			{
 				this.oScrollBarHelper.HandleHorizontalScrollEvent(lEvent);
 			}

@@ -14,6 +14,8 @@ namespace renraVo
 	/// </summary>
 	public class NewStandardRoomArticleQuantityDialog : NewArticleQuantityDialog
 	{
+		public NewStandardRoomArticleQuantityDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 		/// <summary>
 		/// These hide the base class fields, so the base class never sees the combo boxes created
 		/// here.

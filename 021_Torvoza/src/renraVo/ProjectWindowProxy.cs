@@ -35,7 +35,7 @@ namespace renraVo {
         /// <summary>
         /// Always reports false, so callers see that no IFC file was opened.
         /// </summary>
-        public override bool OpenIfcFile() {
+        public virtual bool OpenIfcFile() {
             bool _temp;
             _temp = false;
             return _temp;
@@ -50,7 +50,7 @@ namespace renraVo {
         public override void RefreshSettings() {
         }
         
-        public override void OnEdmConnectionDown(string s) {
+        public virtual void OnEdmConnectionDown(string s) {
         }
         
         /// <summary>

@@ -13,6 +13,8 @@ namespace renraVo
         /// </summary>
         public class RfpZoneDataTopWindow : DynFlatTabPageWrapper
         {
+            public RfpZoneDataTopWindow(params Vulcan.__Usual[] args) : base(args) { }
+
           protected SaveDropDownMenu oSaveDDMenu;
 
           [ClipperCallingConvention]
@@ -21,7 +23,7 @@ namespace renraVo
             // Load calls this on every load, so the flag keeps the toolbar from being built twice.
             if (lToolbarAdded) return;
             lToolbarAdded = true;
-            Vo.ProjectLibrary._Menu oMenu = new Vo.ProjectLibrary._Menu(oProject,888);
+            Vo.ProjectLibrary._Menu oMenu = new Vo.ProjectLibrary._Menu(__Usual.op_Implicit(oProject),888);
             Menu = oMenu;
             // Lower rights values mean more rights, so EDIT and anything below it counts as admin.
             bool lAdmin = (int)oProject.User.RoomRights <= (int)UserRoomRights.EDIT;
@@ -104,7 +106,7 @@ namespace renraVo
           }
 
 
-          public override bool Load(
+          public virtual bool Load(
                         DBItem oItem,
                         bool lForceReload)
           {

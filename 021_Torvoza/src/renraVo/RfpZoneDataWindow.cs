@@ -8,6 +8,8 @@ namespace renraVo
 {
     public class RfpZoneDataWindow : FlatFlagWindow
     {
+        public RfpZoneDataWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         public override bool Load(DBItem oItem, bool lSavingFirst)
         {
           if (!base.Load(oItem, lSavingFirst))

@@ -100,7 +100,7 @@ namespace renraVo
             Torvoza.Galtenix.Classes.StandardRoom oStdRoom = (Torvoza.Galtenix.Classes.StandardRoom)(object)oStdRoomListWindow.GetSelectedDBRecord(new __Usual[] {});
             // Nothing opens when no standard room is selected, or when the room has no equipment
             // type above 0 for the requested list type.
-            if (!Functions.Empty(oStdRoom))
+            if (!Functions.Empty(__Usual.op_Implicit(oStdRoom)))
 			{
                 if (oStdRoom.EquipmentTypeFor(oListType) > 0)
                 oRoomManager.OpenRoomArticleQuantityWindow((Torvoza.Galtenix.Classes.AbstractRoom)oStdRoom, oStdRoomListWindow, oListType, false);
@@ -117,7 +117,7 @@ namespace renraVo
 			// below read its selected record.
 			if ((int)oProject.User.RoomRights < 4)
 			{
-				RfpZoneDataTopWindow oRfpZoneDataTopWindow = new RfpZoneDataTopWindow(this, oProject);
+				RfpZoneDataTopWindow oRfpZoneDataTopWindow = new RfpZoneDataTopWindow(__Usual.op_Implicit(this), oProject);
 				oStdRoomListWindow = new StandardRoomSelectorWindow(this, oProject, true);
 				oTabControl.AppendTab(new __Symbol("STANDARDROOMLIST"), Languages.Language.GetLang("LANG_STANDARD_ROOMS"), oStdRoomListWindow, 0);
 				oTabControl.AppendTab(new __Symbol("RFPZONEDATA"), Languages.Language.GetLang("LANG_RFP"), oRfpZoneDataTopWindow, 0);
@@ -247,7 +247,7 @@ namespace renraVo
 				{
 					// Search results go straight to the room list. The base Load is used for every
 					// other item.
-					if(Functions.Empty(oSearchResult))     
+					if(Functions.Empty(__Usual.op_Implicit(oSearchResult)))     
                         lResult = base.Load(oItem, lForceReload);
 					else
 					{

@@ -72,7 +72,7 @@ namespace renraVo {
         /// Opens one quantity window for each equipment list type in which the article occurs in
         /// the room. Both IDs must be non-zero.
         /// </summary>
-        public override void EditEquipmentInRoom(params __Usual[] args)
+        public virtual void EditEquipmentInRoom(params __Usual[] args)
         {
             RoomManager oRoomManager = (RoomManager)oProject.RoomManager;
 
@@ -114,7 +114,7 @@ namespace renraVo {
         /// Runs a rule on every top-level function structure node of the project, one query per
         /// node. lReverse chooses over-programmed instead of under-programmed rooms.
         /// </summary>
-        public override void CheckProject(int nRuleId, bool lReverse) {
+        public virtual void CheckProject(int nRuleId, bool lReverse) {
             Library.Functions.ShowWaitCursor();
 
             Caption = Languages.Language.GetLang("LANG_RESULT_FOR") + " " + Languages.Language.GetLang("LANG_SMALL_RULE") + " " +
@@ -171,7 +171,7 @@ namespace renraVo {
             Library.Functions.ShowNormalCursor();
         }
 
-        public override __Usual ShowDialog(params __Usual[] args)
+        public virtual __Usual ShowDialog(params __Usual[] args)
         {
             __Usual result = __Usual._NIL;
 
@@ -182,7 +182,7 @@ namespace renraVo {
         /// Checks all rules for one room and shows the window. cRoomFuncNo is used only in the
         /// caption.
         /// </summary>
-        public override void CheckRoom(int nRoomId, string cRoomFuncNo) {
+        public virtual void CheckRoom(int nRoomId, string cRoomFuncNo) {
             Library.Functions.ShowWaitCursor();
 
             this.Caption = Languages.Language.GetLang("LANG_RESULT_FOR") + " " + Languages.Language.GetLang("LANG_SMALL_RULE") + ": " + Languages.Language.GetLang("LANG_ROOM") + " " + cRoomFuncNo;
@@ -201,7 +201,7 @@ namespace renraVo {
             Library.Functions.ShowNormalCursor();
         }
 
-        public override void EditArticle(params __Usual[] args)
+        public virtual void EditArticle(params __Usual[] args)
         {
             ListViewItem oSelectedItem = (ListViewItem)GetSelectedItem(); // VO ListViewItem
             int nArticleID;
@@ -217,7 +217,7 @@ namespace renraVo {
             }
         }
 
-        public override void EditRFP(params __Usual[] args)
+        public virtual void EditRFP(params __Usual[] args)
         {
             ListViewItem oSelectedItem = (ListViewItem)GetSelectedItem();
             int nRoomID;
@@ -348,7 +348,7 @@ namespace renraVo {
             _equipmentListsForRoom = equipmentListsForRoom;
         }
 
-        public override List<EquipmentListType> EquipmentListsForRoom
+        public virtual List<EquipmentListType> EquipmentListsForRoom
         {
             get
             {

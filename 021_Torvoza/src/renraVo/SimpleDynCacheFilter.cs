@@ -57,7 +57,7 @@ public class SimpleDynCacheFilter : DynamicCacheFilter
 			{
 				aGroups = new __Array(new __Usual[0]);
 			}
-			Functions.AAdd(aGroups, oWC);
+			Functions.AAdd(aGroups, __Usual.op_Implicit(oWC));
 		}
 		else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "GROUPELEMENTCACHE"))
 		{
@@ -65,7 +65,7 @@ public class SimpleDynCacheFilter : DynamicCacheFilter
 			{
 				aElements = new __Array(new __Usual[0]);
 			}
-			Functions.AAdd(aElements, oWC);
+			Functions.AAdd(aElements, __Usual.op_Implicit(oWC));
 		}
 		else
 		{
@@ -129,7 +129,7 @@ public class SimpleDynCacheFilter : DynamicCacheFilter
 			oFlag = (FlagCache)oWC;
 		}
 		// The object is excluded only when none of its flag, group or element was added.
-		if((Functions.Empty(oFlag) || Functions.AScan(aFlags, oFlag) == 0) && (Functions.Empty(oGroup) || Functions.AScan(aGroups, oGroup) == 0) && (Functions.Empty(oGEC) || Functions.AScan(aElements, oGEC) == 0))
+		if((Functions.Empty(__Usual.op_Implicit(oFlag)) || Functions.AScan(aFlags, oFlag) == 0) && (Functions.Empty(__Usual.op_Implicit(oGroup)) || Functions.AScan(aGroups, __Usual.op_Implicit(oGroup)) == 0) && (Functions.Empty(__Usual.op_Implicit(oGEC)) || Functions.AScan(aElements, __Usual.op_Implicit(oGEC)) == 0))
 		{
 			return false;
 		}

@@ -6,6 +6,8 @@ namespace renraVo
 {
 	public class SubArticleQuantityDialog : DynamicArticleQuantityDialog
 	{
+		public SubArticleQuantityDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 		public override void FillData(ArticleOccurrence oAO)
 		{
 			SubArticleOccurrence oSAO = (SubArticleOccurrence)oAO;

@@ -40,7 +40,7 @@ namespace renraVo{
 		
 		protected string cIdAttr;
 		
-		protected abstract override void InitializeSettings(Torvoza.Galtenix.Classes.DBItem oItem);
+		protected abstract void InitializeSettings(Torvoza.Galtenix.Classes.DBItem oItem);
 		
 		/// <summary>
 		/// Overrides ModelessDialog

@@ -62,7 +62,7 @@ public class YellowNoteTabPage : TabDialogPage
 	/// DrawControls must run first. Otherwise there is no field to fill, and the method returns
 	/// false.
 	/// </summary>
-	public override bool LoadFromItem(GroupElementCacheContainerLevel oGroupElementCacheLevel)
+	public virtual bool LoadFromItem(GroupElementCacheContainerLevel oGroupElementCacheLevel)
 	{
 		if(Functions.Empty(oNoteGE))
 		{
@@ -95,7 +95,7 @@ public class YellowNoteTabPage : TabDialogPage
 		{
 			return false;
 		}
-		VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("UPDATETREELEVELITEM"), oGroupElementCacheLevel);
+		VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("UPDATETREELEVELITEM"), __Usual.op_Implicit(oGroupElementCacheLevel));
 		return true;
 	}
 }

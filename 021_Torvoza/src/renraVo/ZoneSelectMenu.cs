@@ -39,7 +39,7 @@ namespace renraVo
                                         1,
                                         2,
                                         oHLabel);
-                AppendItem(oAction);
+                AppendItem(__Usual.op_Implicit(oAction));
                 EnableItem(nMenuID);
             }
         }

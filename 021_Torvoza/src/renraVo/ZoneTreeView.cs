@@ -17,7 +17,7 @@ namespace renraVo
       }
 
       [ClipperCallingConvention("oTreeView", "oFocusChangeEvent")]
-      public override __Usual TreeViewFocusChanged( params __Usual[] a)
+      public virtual __Usual TreeViewFocusChanged( params __Usual[] a)
       {
         // The focus event is the second argument; if it is missing, it stays empty and nothing
         // happens.
@@ -29,7 +29,7 @@ namespace renraVo
           // selected level item tagged as coming from the tree.
           if (!VulcanRTFuncs.Functions.Empty(this.Owner) &&
               VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(this.Owner), "CHILDGOTFOCUS"))
-            VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("CHILDGOTFOCUS"), new __Symbol("TREE"), GetSelectedLevelItem());
+            VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("CHILDGOTFOCUS"), new __Symbol("TREE"), __Usual.op_Implicit(GetSelectedLevelItem()));
         }
         return __Usual._NIL;
       }

@@ -277,7 +277,7 @@ namespace renraVo
             } // i
         } // HandleSelectedLevelItemsChanged
 
-        public override bool Load(LevelItem oItem)
+        public virtual bool Load(LevelItem oItem)
         {
             // The cast assumes the item handed in is a ZoneType. The selection is set before the
             // refresh because the new summary row reads SelectedZoneType in its constructor.

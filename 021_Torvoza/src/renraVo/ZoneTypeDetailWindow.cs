@@ -79,7 +79,7 @@ namespace renraVo
       /// <summary>
       /// Loading goes through the view model, and lForceReload is not used.
       /// </summary>
-      public override bool Load(LevelItem oObject, bool lForceReload)
+      public virtual bool Load(LevelItem oObject, bool lForceReload)
         {
           bool blnSuccess = this.oViewModel.Load(oObject);
           return blnSuccess;

@@ -8,6 +8,8 @@ namespace renraVo
 {
     public class ZoneTypeSelectMenu : DynamicMenu
     {
+        public ZoneTypeSelectMenu(params Vulcan.__Usual[] args) : base(args) { }
+
         public RoomItemListWindow oRoomListWindow;
         /// <summary>
         /// Builds one submenu per zone type, and each submenu lists the zones of that type.
@@ -21,7 +23,7 @@ namespace renraVo
                 ZoneType oZoneType = (ZoneType)__Usual.ToObject(aZoneTypes.__GetElement((int)j - 1));
                 // The room list window and zone type have to be set on the submenu before it
                 // builds its items.
-                ZoneSelectMenu oZoneMenu = new ZoneSelectMenu(oProject,2);
+                ZoneSelectMenu oZoneMenu = new ZoneSelectMenu(__Usual.op_Implicit(oProject),2);
                 oZoneMenu.oRoomListWindow = oRoomListWindow;
                 oZoneMenu.oZoneType = oZoneType;
                 AppendItem(

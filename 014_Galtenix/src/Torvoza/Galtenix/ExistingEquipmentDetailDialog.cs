@@ -11,6 +11,8 @@ namespace Torvoza.Galtenix
 
 	public class ExistingEquipmentDetailDialog : Vo.ProjectLibrary.MultipleDBItemDetailDialog
 	{
+		public ExistingEquipmentDetailDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected Vo.ProjectLibrary.GUIElementButton oGERoom;
 		protected Vo.ProjectLibrary.GUIElementButton oGEArticle;
 		protected Vo.ProjectLibrary.GUIElementButton oGEArticleSpec;

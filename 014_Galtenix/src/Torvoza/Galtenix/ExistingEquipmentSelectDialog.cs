@@ -18,6 +18,8 @@ namespace Torvoza.Galtenix
 
 public class ExistingEquipmentSelectDialog : ResizableDialog
 {
+	public ExistingEquipmentSelectDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected Torvoza.Galtenix.Classes.ExistingArticle oExistingArticle;
 	protected ExistingEquipmentSelectDialogListWin oListWin;
 	protected Vo.Library.SearchSLE oSearchSLE;

@@ -21,6 +21,8 @@ namespace Torvoza.Galtenix
 
 	public class ExistingEquipmentView : ListAndTabWindow
 	{
+		public ExistingEquipmentView(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected ExistingArticleManager oManager;
 		protected Vulcan.VO.CheckBox oCB;
 		protected __Usual lAllowClose;

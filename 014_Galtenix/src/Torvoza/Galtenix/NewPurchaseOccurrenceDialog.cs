@@ -129,7 +129,7 @@ public class NewPurchaseOccurrenceDialog : Vulcan.VO.DialogWindow
 					Language.Language.GetLang("LANG_YOU_MUST_CHOOSE_A_ROOM"), (Vulcan.VO.Window)this);
 			return false;
 		}
-		if (VulcanRTFuncs.Functions.Empty(this.oOAContainer.Item))
+		if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(this.oOAContainer.Item)))
 		{
 			Functions.InformationBox(Language.Language.GetLang("LANG_ERROR"), Language.Language.GetLang("LANG_YOU_MUST_CHOOSE_AN_OFFERED_ARTICLE_OR_NEW"),
 					(Vulcan.VO.Window)this);

@@ -123,13 +123,13 @@ namespace Torvoza.Galtenix
 			else
 			{
 				oOrderOccurrenceAccumulated = (OrderOccurrenceAccumulated)(oDBRecord);
-				oOfferedArticleSpesificationWindow = new OfferedArticleSpesificationWindow(oProject.ShellWindow, oProject, this);
+				oOfferedArticleSpesificationWindow = new OfferedArticleSpesificationWindow(oProject.ShellWindow, oProject, __Usual.op_Implicit(this));
 				oOfferedArticleSpesificationWindow.Load(oOrderOccurrenceAccumulated.OfferedArticle, false, true);
 				oOfferedArticleSpesificationWindow.Show();
 			}
 		}
 
-		public OrderAOWin(__Usual oOwner, __Usual oProject, EquipmentListType oListType) : base(oOwner, oProject, __Usual._NIL, __Usual._NIL, oListType)
+		public OrderAOWin(__Usual oOwner, __Usual oProject, EquipmentListType oListType) : base(oOwner, oProject, __Usual._NIL, __Usual._NIL, __Usual.op_Implicit(oListType))
 		{
 			// The field, name, width and type arrays are parallel, with eleven entries each in the
 			// same column order. "Quantity" is given as a plain field name, while every other
@@ -351,7 +351,7 @@ namespace Torvoza.Galtenix
 			else
 			{
 				oOrderOccurrence = (OrderOccurrenceAccumulated)(oDBRecord);
-				oOfferedArticleWindow = new OfferedArticleDetailViewWindow(oProject.ShellWindow, oProject, oOrderOccurrence.OfferedArticle);
+				oOfferedArticleWindow = new OfferedArticleDetailViewWindow(oProject.ShellWindow, oProject, __Usual.op_Implicit(oOrderOccurrence.OfferedArticle));
 				oOfferedArticleWindow.ListWindow = this;
 				oOfferedArticleWindow.Show();
 			}

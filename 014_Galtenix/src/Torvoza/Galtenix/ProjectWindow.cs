@@ -383,7 +383,7 @@ namespace Torvoza.Galtenix
         public virtual void OpenConsignationWindow(params Usual[] aArgs)
         {
             Pointer = new Pointer(5);
-            ConsignationViewWindow aWindow = new ConsignationViewWindow(this, oProject);
+            ConsignationViewWindow aWindow = new ConsignationViewWindow(this, __Usual.op_Implicit(oProject));
             Functions.CenterWin(__Usual.op_Implicit(aWindow));
             aWindow.Show();
 
@@ -415,7 +415,7 @@ namespace Torvoza.Galtenix
             ArticleDocumentExporter.DownloadFiles(oProject);
         }
 
-        public override void DeleteNextPrevWindowReference(ListWindowCommon oListWindow)
+        public virtual void DeleteNextPrevWindowReference(ListWindowCommon oListWindow)
         {
             if (Empty(oListWindow))
                 return;
@@ -591,7 +591,7 @@ namespace Torvoza.Galtenix
         public virtual bool IfcView 
             => !Empty(__Usual.op_Implicit(oProject.EDM)); 
 
-        public override void Notify(__Symbol sMethod, Usual oObject)
+        public virtual void Notify(__Symbol sMethod, Usual oObject)
         {
             Array gChild;
 
@@ -644,7 +644,7 @@ namespace Torvoza.Galtenix
 
         public virtual int GetRoomsViewModel(params Usual[] aArgs)
         {
-            int hViewModel = (int) new RoomViewWindow(this, oProject).Handle();
+            int hViewModel = (int) new RoomViewWindow(this, __Usual.op_Implicit(oProject)).Handle();
 
             return hViewModel;
         }
@@ -668,14 +668,14 @@ namespace Torvoza.Galtenix
 
         public virtual void OpenRoomNameEditorWin(params Usual[] aArgs)
         {
-            var window = new RoomNameEditorViewWindow(this, oProject);
+            var window = new RoomNameEditorViewWindow(this, __Usual.op_Implicit(oProject));
             window.Show();
         }
 
         public virtual ExistingEquipmentView OpenExistingEquipmentWindow(params Usual[] aArgs)
         {
             ExistingEquipmentView result;
-            ExistingEquipmentView window = new ExistingEquipmentView(this, Project);
+            ExistingEquipmentView window = new ExistingEquipmentView(this, __Usual.op_Implicit(Project));
             window.Show();
             result = window;
             return result;
@@ -683,7 +683,7 @@ namespace Torvoza.Galtenix
 
         public virtual void OpenIntegretyRuleWindow(params Usual[] aArgs)
         {
-            new IntegrityRuleListWindow(this, Project).Show();
+            new IntegrityRuleListWindow(this, __Usual.op_Implicit(Project)).Show();
         }
 
         public virtual void OpenReleaseNotes(params Usual[] aArgs)
@@ -983,7 +983,7 @@ namespace Torvoza.Galtenix
                 cacheManager.InvalidateCache(oProject.VOAppData);
             }
 
-            new RfpViewAdminWindow(this, oProject).Show();
+            new RfpViewAdminWindow(this, __Usual.op_Implicit(oProject)).Show();
         }
 
         public virtual void OpenFPDynamicWindowEditor(params Usual[] aArgs)
@@ -1172,7 +1172,7 @@ namespace Torvoza.Galtenix
             else
             {
                 SetPointerHourGlass();
-                oWindow = new PurchaseViewWindow(this, Project) {Size = new Dimension(950, 600)};
+                oWindow = new PurchaseViewWindow(this, __Usual.op_Implicit(Project)) {Size = new Dimension(950, 600)};
                 oWindow.Show();
 
                 lPurchaseViewIsActive = true;
@@ -1247,7 +1247,7 @@ namespace Torvoza.Galtenix
         {
             SetPointerHourGlass();
 
-            ChildAppWindow oChild = new RoomSurfaceTreatmentTemplateWindow(this, oProject);
+            ChildAppWindow oChild = new RoomSurfaceTreatmentTemplateWindow(this, __Usual.op_Implicit(oProject));
             oChild.Show();
 
             SetPointerArrow();
@@ -1283,7 +1283,7 @@ namespace Torvoza.Galtenix
             else
             {
                 SetPointerHourGlass();
-                oWindow = new RoomViewWindow(this, Project);
+                oWindow = new RoomViewWindow(this, __Usual.op_Implicit(Project));
                 Functions.CenterWin(__Usual.op_Implicit(oWindow));
                 oWindow.Show();
 
@@ -1750,7 +1750,7 @@ namespace Torvoza.Galtenix
             aViewWindow.ShowFunctionProgram();
         }
 
-        public override void OpenFunctionProgram(AbstractRoomLevel oRoomLevel)
+        public virtual void OpenFunctionProgram(AbstractRoomLevel oRoomLevel)
         {
             RoomViewWindow aViewWindow = OpenRoomViewWindow();
             aViewWindow.ShowFunctionProgram(oRoomLevel);

@@ -5,6 +5,8 @@ using Vo.ProjectLibrary;
 
 public class PurchaseArticleOccurrenceWindow : PurchaseOccurrenceWindow
 {
+	public PurchaseArticleOccurrenceWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
 	#region Fields....
 	protected Classes.DBRecord oLastChangedItem;

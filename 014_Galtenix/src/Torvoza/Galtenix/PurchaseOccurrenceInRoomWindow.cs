@@ -12,6 +12,8 @@ using Vulcan;
 /// </summary>
 public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow  
 {
+	public PurchaseOccurrenceInRoomWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
 	#region Fields....
 	protected PurchaseArticleOccurrenceWindow oArticleWin;

@@ -19,6 +19,8 @@ namespace Torvoza.Galtenix
 	
 	public class RoomNameEditorViewWindow : VOL.FixedSplitWindow
 	{
+		public RoomNameEditorViewWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected Torvoza.Galtenix.Classes.Project oProject;
 		protected RoomNameListEditorWindowName oNameList;
 		protected RoomNameListEditorWindowDesc oDescList;

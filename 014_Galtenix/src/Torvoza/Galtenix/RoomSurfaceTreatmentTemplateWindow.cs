@@ -13,6 +13,8 @@ namespace Torvoza.Galtenix
     /// </summary>
     public class RoomSurfaceTreatmentTemplateWindow : TemplateWindow
     {
+        public RoomSurfaceTreatmentTemplateWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected StandardRoomSurfaceTreatmentWindow oRSTWin;
         protected DependentRoomSurfaceTreatmentListWindow oDependentListWindow;
 

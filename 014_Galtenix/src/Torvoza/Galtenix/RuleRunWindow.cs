@@ -16,6 +16,8 @@ namespace Torvoza.Galtenix
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class RuleRunWindow : Vo.Library.ListWindow
     {
+        public RuleRunWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected Torvoza.Galtenix.Classes.Project oProject;
         protected int nEditEquipmentAID;
 
@@ -68,7 +70,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void EditEquipmentInRoom(params __Usual[] args)
+        public virtual void EditEquipmentInRoom(params __Usual[] args)
         {
             RoomManager oRoomWindow = (RoomManager)oProject.RoomManager;
             ListViewItem oCurrentItem = this.GetSelectedItem();
@@ -104,7 +106,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void CheckProject(int nRuleId, bool lReverse)
+        public virtual void CheckProject(int nRuleId, bool lReverse)
         {
             // The busy pointer is set before the long check and restored only at the end of a
             // normal run, so the early return on a failed query leaves it busy.
@@ -167,12 +169,12 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override __Usual ShowDialog(params __Usual[] args)
+        public virtual __Usual ShowDialog(params __Usual[] args)
         {
             return __Usual._NIL;
         }
 
-        public override void CheckRoom(int nRoomId, string cRoomFuncNo)
+        public virtual void CheckRoom(int nRoomId, string cRoomFuncNo)
         {
             this.Pointer = (__Usual)(object)new Pointer((__Usual)5);
             this.Caption = (__Usual)(Language.Language.GetLang("LANG_RESULT_FOR") + " " +
@@ -201,7 +203,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void EditArticle(params __Usual[] args)
+        public virtual void EditArticle(params __Usual[] args)
         {
             ArticleManager oAO = new ArticleManager(oProject);
             ListViewItem oCurrentItem = this.GetSelectedItem();
@@ -217,7 +219,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void EditRFP(params __Usual[] args)
+        public virtual void EditRFP(params __Usual[] args)
         {
             RoomManager oRO = (RoomManager)oProject.RoomManager;
             ListViewItem oCurrentItem = this.GetSelectedItem();
@@ -338,7 +340,7 @@ namespace Torvoza.Galtenix
             _equipmentListsForRoom = equipmentListsForRoom;
         }
 
-        public override List<EquipmentListType> EquipmentListsForRoom
+        public virtual List<EquipmentListType> EquipmentListsForRoom
         {
             get
             {

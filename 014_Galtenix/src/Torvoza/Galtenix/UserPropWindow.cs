@@ -12,6 +12,8 @@ namespace Torvoza.Galtenix {
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 public class UserPropWindow : ResizableDialog
 {
+	public UserPropWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 public User oUser;
 public Project oProject;
 protected __Array aWin;

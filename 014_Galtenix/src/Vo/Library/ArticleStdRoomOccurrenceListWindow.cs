@@ -14,9 +14,11 @@ using Domain = Torvoza.Galtenix.Classes.Domain;
 namespace Vo.Library {
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class ArticleStdRoomOccurrenceListWindow : ListWindow {
+		public ArticleStdRoomOccurrenceListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected Project oProject;
 		
-		public override void FillListViewFromID(int nArticleID) {
+		public virtual void FillListViewFromID(int nArticleID) {
 			// An empty (zero) article ID skips the query, leaving the list as it was.
 			if (!Functions.Empty((Usual) (nArticleID)))
 			{
@@ -34,7 +36,7 @@ namespace Vo.Library {
 		}
 		
 		[ClipperCallingConvention(Vulcan.CallingConvention.Clipper)]
-		public override void OpenRoomArticleQuantityWindow(params Usual[] a) {
+		public virtual void OpenRoomArticleQuantityWindow(params Usual[] a) {
 			Vulcan.VO.ListViewItem oItem = this.GetSelectedItem();
 			if (Functions.Empty(oItem)) return;
 			// The query aliases room_id as id, so the ID column holds the standard room ID.

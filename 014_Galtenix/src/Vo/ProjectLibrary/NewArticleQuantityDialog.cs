@@ -9,6 +9,8 @@ namespace Vo.ProjectLibrary
 {
 	public abstract class NewArticleQuantityDialog : MultipleDBItemDetailDialog
 	{
+		public NewArticleQuantityDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 		// Methods
 
 		[ClipperCallingConvention]

@@ -14,6 +14,8 @@ namespace WindowsLib.ProjectWindows
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class SurfaceTreatmentStatusWindow : TabDialogPage
 	{
+		public SurfaceTreatmentStatusWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		public InfoWindowDrawer oInfoWindow;
 		[ClipperCallingConvention(new string[] { })]
 		public override void DrawControls(params __Usual[] _)
@@ -36,6 +38,8 @@ namespace WindowsLib.ProjectWindows
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class SurfaceTreatmentWindow : NextPrevSplitWindow
 	{
+		public SurfaceTreatmentWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected AbstractRoom oRoom;
 		protected RoomManager oRoomManager;
 		protected SurfaceTreatmentFlatWindow oFlatWindow;
@@ -157,7 +161,7 @@ namespace WindowsLib.ProjectWindows
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class IfcCompareLevelItem : IfcInfoLevelItem
 	{
-		public override __Array Items
+		public virtual __Array Items
 		{
 			get
 			{

@@ -13,11 +13,13 @@ namespace Pri.GalteNix
     [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
     public class RoomTreeTab : DialogWindow
     {
+        public RoomTreeTab(params Vulcan.__Usual[] args) : base(args) { }
+
         protected MyTabControl oTabControl;
         protected RoomViewWindow oViewWindow;
         protected RoomLevelTreeWindow oRoomLevelTreeWindow;
         protected ZoneTreeView oZoneTreeView;
-        public override void AddSearchLevel(Torvoza.Galtenix.Classes.SearchViewWindowResult oRes)
+        public virtual void AddSearchLevel(Torvoza.Galtenix.Classes.SearchViewWindowResult oRes)
         {
             LevelItemTreeWindow oTree;
             TreeViewItem searchItem;
@@ -172,7 +174,7 @@ namespace Pri.GalteNix
             return base.TabSelectionChanging(oControlNotifyEvent);
         }
 
-        public override void LevelItemChanged(Class oLI)
+        public virtual void LevelItemChanged(Class oLI)
         {
             oViewWindow.LevelItemChanged(oLI);
         }

@@ -11,6 +11,8 @@ namespace Torvoza.galteNix
     /// </summary>
     public class AgreementPurchaseCostListWindow : TopPurchaseCostListWindow
     {
+        public AgreementPurchaseCostListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         [ClipperCallingConvention(new string[] { })]
         public override void BuildListView(params __Usual[] a)
         {

@@ -38,7 +38,7 @@ namespace Torvoza.Galtenix
 		{
 			// Only a type of exactly "NoPrice" passes the NOPRICE symbol; any other value,
 			// including empty, passes a null symbol.
-			OfferedArticleSpesificationWindow offeredArticleSpesificationWindow = new OfferedArticleSpesificationWindow(oParentPointer, this.oProject, this.oListWindow, ((!(string.IsNullOrEmpty(cType)) && (cType.Equals("NoPrice"))) ? new __Symbol("NOPRICE") : new __Symbol((string)null)));
+			OfferedArticleSpesificationWindow offeredArticleSpesificationWindow = new OfferedArticleSpesificationWindow(oParentPointer, __Usual.op_Implicit(this.oProject), this.oListWindow, ((!(string.IsNullOrEmpty(cType)) && (cType.Equals("NoPrice"))) ? new __Symbol("NOPRICE") : new __Symbol((string)null)));
 			offeredArticleSpesificationWindow.Load(this.oItem, false, this.lForceReload);
 			if (this.lSetReadOnly)
 			{
@@ -65,6 +65,8 @@ namespace Torvoza.Galtenix
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public partial class OfferedArticleSpesificationWindow : DynamicTabWindow, IVulcanDialog
 	{
+		public OfferedArticleSpesificationWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected OfferedArticleDetailBaseWindow oDetailWindow;
 		private System.EventHandler<int> eDialogClosingEvent;
 
@@ -237,6 +239,8 @@ namespace Torvoza.Galtenix
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class PartOfOfferedArticleListWindow : DBRecordListWindow
 	{
+		public PartOfOfferedArticleListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected OfferedArticle oParentArticle;
 
 		[ClipperCallingConvention(new string[] { })]
@@ -306,6 +310,8 @@ namespace Torvoza.Galtenix
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class PriceCorrectionListWindow : DBRecordListWindow
 	{
+		public PriceCorrectionListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected OfferedArticle oOfferedArticle;
 
 		[ClipperCallingConvention(new string[] { })]

@@ -13,6 +13,8 @@ namespace Torvoza.Galtenix
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class OfferDetailWindow : Vo.ProjectLibrary.DBItemDetailWindow
 	{
+		public OfferDetailWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		
 		
 		protected GUIElementComboBox oContactList

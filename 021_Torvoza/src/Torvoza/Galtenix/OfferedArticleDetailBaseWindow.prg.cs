@@ -14,6 +14,8 @@ namespace Torvoza.Galtenix
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class OfferedArticleDetailBaseWindow : Vo.ProjectLibrary.DBItemDetailWindow
 	{
+		public OfferedArticleDetailBaseWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		
 		
 		protected GUIElement oAlternativeTo

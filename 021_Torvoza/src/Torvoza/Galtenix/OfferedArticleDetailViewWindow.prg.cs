@@ -19,6 +19,8 @@ namespace Torvoza.Galtenix
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class OfferedArticleDetailViewWindow : NextPrevSplitWindow, IVulcanDialog
 	{
+		public OfferedArticleDetailViewWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		
 		
 		protected OfferedArticleDetailWindow oDetailWindow

@@ -39,7 +39,7 @@ namespace Torvoza.Galtenix
 		{
 			IVulcanDialog RetVal;
 			OfferedArticleDetailViewWindow oWindow;
-			oWindow = new  OfferedArticleDetailViewWindow( oParentPointer, oProject, oItem );
+			oWindow = new  OfferedArticleDetailViewWindow( oParentPointer, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oItem) );
 			oWindow.ListWindow = oListWindow;
 			RetVal = oWindow;
 			return RetVal;

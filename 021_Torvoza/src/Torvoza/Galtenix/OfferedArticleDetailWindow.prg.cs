@@ -17,6 +17,8 @@ namespace Torvoza.Galtenix
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class OfferedArticleDetailWindow : OfferedArticleDetailBaseWindow
 	{
+		public OfferedArticleDetailWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{  })]
 		public virtual void Cancel(params @__Usual[] ptrArgs)

@@ -96,7 +96,7 @@ namespace Torvoza.Galtenix
             return;
         }
 
-        public override void DeleteReport(Torvoza.Galtenix.Classes.Report oReport)
+        public virtual void DeleteReport(Torvoza.Galtenix.Classes.Report oReport)
         {
             this.oTreeWindow.DeleteLevelItem();
         }
@@ -199,7 +199,7 @@ namespace Torvoza.Galtenix
             return;
         }
 
-        public override void LevelItemUpdated(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
+        public virtual void LevelItemUpdated(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
         {
             this.SelectReport(((ReportLevel)oLevelItem));
             return;
@@ -210,7 +210,7 @@ namespace Torvoza.Galtenix
         /// one goes straight to the dialog. If the dialog is cancelled, nothing in the tree
         /// changes.
         /// </summary>
-        public override void EditReport(Torvoza.Galtenix.Classes.Report oReport)
+        public virtual void EditReport(Torvoza.Galtenix.Classes.Report oReport)
         {
             bool lIsNew = (bool)oReport.IsNew;
             // Stays empty for new reports; only the existing-report branch fills it.
@@ -299,7 +299,7 @@ namespace Torvoza.Galtenix
         }
         }
 
-        public override void LevelItemChanged(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
+        public virtual void LevelItemChanged(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
         {
             Torvoza.Galtenix.Classes.ReportLevel oReport;
             oReport = ((ReportLevel)oLevelItem);
@@ -318,7 +318,7 @@ namespace Torvoza.Galtenix
         /// Builds the pane shown beside the tree for the selected item and places it in pane 2. The
         /// kind of pane depends on the item's class.
         /// </summary>
-        public override void SelectReport(Torvoza.Galtenix.Classes.ReportLevel oReport)
+        public virtual void SelectReport(Torvoza.Galtenix.Classes.ReportLevel oReport)
         {
             // The order of these checks matters. A Report is also a ReportLevel (see the cast in
             // CreateReportCopy), so the general REPORTLEVEL test has to come last.

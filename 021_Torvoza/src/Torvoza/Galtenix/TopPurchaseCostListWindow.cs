@@ -43,7 +43,7 @@ namespace Torvoza.galteNix
         /// owner costs are shown.
         /// </summary>
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void _AddCommonAgreementCosts(params __Usual[] a)
+        public virtual void _AddCommonAgreementCosts(params __Usual[] a)
         {
             string cAgreementBudget = "";
             string cAgreementBudgetOption = "";
@@ -123,7 +123,7 @@ namespace Torvoza.galteNix
         /// Needs aliases oo, oata, oa, aoo and oa2 in the FROM clause.
         /// </summary>
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void _AddCommonOrderCosts(params __Usual[] a)
+        public virtual void _AddCommonOrderCosts(params __Usual[] a)
         {
             string cOrderBudget = "";
             string cOrderValue = "";
@@ -167,7 +167,7 @@ namespace Torvoza.galteNix
         /// Does nothing when the value is unchanged; otherwise it rebuilds and reloads at once. The
         /// other Show* toggles follow the same pattern.
         /// </summary>
-        public override void ShowManuallyBudgetCosts(bool lIn)
+        public virtual void ShowManuallyBudgetCosts(bool lIn)
         {
             if (((lIn == this.lShowManuallBudgetCosts) ? 1 : 0) != 0)
             {
@@ -181,7 +181,7 @@ namespace Torvoza.galteNix
             }
         }
 
-        public override void _AddPriceColumn(string cQuerySelect, string cQueryGet, string cName)
+        public virtual void _AddPriceColumn(string cQuerySelect, string cQueryGet, string cName)
         {
             // cQueryGet becomes both the SQL alias and the field the list reads, so it must be
             // unique within one build.
@@ -201,7 +201,7 @@ namespace Torvoza.galteNix
             Functions.AAdd(this.aListViewColumType, (__Usual) "Price");
         }
 
-        public override void ShowOptionCosts(bool lIn)
+        public virtual void ShowOptionCosts(bool lIn)
         {
             if (((lIn == this.lShowOptionCosts) ? 1 : 0) != 0)
             {
@@ -215,7 +215,7 @@ namespace Torvoza.galteNix
             }
         }
 
-        public override bool Load(Torvoza.Galtenix.Classes.DBItem oItem, bool lForceReload)
+        public virtual bool Load(Torvoza.Galtenix.Classes.DBItem oItem, bool lForceReload)
         {
             bool result;
             if (this.lLayoutChanged)
@@ -249,7 +249,7 @@ namespace Torvoza.galteNix
             return result;
         }
 
-        public override void ShowBalanceCosts(bool lIn)
+        public virtual void ShowBalanceCosts(bool lIn)
         {
             if (((lIn == this.lShowBalanceCosts) ? 1 : 0) != 0)
             {
@@ -263,7 +263,7 @@ namespace Torvoza.galteNix
             }
         }
 
-        public override void ShowOwnerCosts(bool lIn)
+        public virtual void ShowOwnerCosts(bool lIn)
         {
             if (((lIn == this.lShowOwnerCosts) ? 1 : 0) != 0)
             {

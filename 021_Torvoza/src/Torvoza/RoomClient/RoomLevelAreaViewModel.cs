@@ -377,7 +377,7 @@ namespace Torvoza.RoomClient
       }
     }
 
-    public override bool Load(LevelItem oItem)
+    public virtual bool Load(LevelItem oItem)
     {
       this.oLoadedRoomLevel = (AbstractRoomLevel) oItem;
       this.RefreshListView((object) null);

@@ -13,6 +13,8 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class AgreementCostSumWindow : DBItemDetailWindow
 	{
+		public AgreementCostSumWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected GUIElement oValueBuy;
         protected GUIElement oValueOption;
         protected GUIElement oValueSum;

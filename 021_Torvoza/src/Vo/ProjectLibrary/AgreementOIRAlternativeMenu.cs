@@ -17,11 +17,13 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class AgreementOIRAlternativeMenu : _Menu
 	{
+		public AgreementOIRAlternativeMenu(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected __Array				aIds;
 		protected int					nMenuIDCount;
 
 
-        public override void RebuildFromArray(OfferedArticle oOfferedArticle)
+        public virtual void RebuildFromArray(OfferedArticle oOfferedArticle)
 		{
 			// Earlier alternatives are deleted first, otherwise entries from the previous article
 			// would remain.

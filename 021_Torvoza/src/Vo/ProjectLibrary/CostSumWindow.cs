@@ -14,6 +14,8 @@ namespace Vo.ProjectLibrary
 {
 	public class CostSumWindow : DBItemDetailWindow
 	{
+		public CostSumWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected GUIElement	oValueBuy;
 		protected GUIElement	oValueOption;
 		protected GUIElement	oValueSum;

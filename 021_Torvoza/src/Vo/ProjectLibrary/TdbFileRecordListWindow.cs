@@ -15,6 +15,8 @@ namespace Vo.ProjectLibrary
 {
 	public class TdbFileRecordListWindow : FileRecordListWindow
 	{
+		public TdbFileRecordListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		
 		/// <summary>
 		/// Turns the argument into an array of paths; an empty argument opens a file dialog first,

@@ -14,6 +14,8 @@ namespace Vo.ProjectLibrary
 	// Tree, that displays all selected LevelItems
 	public class TdbSelectedFolderTreeWindow : SelectedLevelItemTreeWindow
 	{
+		public TdbSelectedFolderTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
 		/// <summary>
 		/// Only leaf folders that are not top items are returned, since files can only be uploaded

@@ -14,7 +14,7 @@ namespace Vo.ProjectLibrary
         /// <summary>
         /// Fills one row per planned priority and owner, and queries again on every call.
         /// </summary>
-        public override bool Load(Torvoza.Galtenix.Classes.TenderGroup oItem, bool lForce)
+        public virtual bool Load(Torvoza.Galtenix.Classes.TenderGroup oItem, bool lForce)
         {
             bool r;
             Vo.Library.SQLQuery oSQL;
@@ -62,7 +62,7 @@ namespace Vo.ProjectLibrary
     {
         protected Torvoza.Galtenix.Classes.Project oProject;
 
-        public override bool Load(Torvoza.Galtenix.Classes.TenderGroup oItem, bool lForce)
+        public virtual bool Load(Torvoza.Galtenix.Classes.TenderGroup oItem, bool lForce)
         {
             bool r;
             Vo.Library.SQLQuery oSQL;

@@ -13,6 +13,8 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class TenderGroupSupplierListWindowNew : Vo.ProjectLibrary.SupplierTenderGroupRelationListWndow
 	{
+		public TenderGroupSupplierListWindowNew(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected Torvoza.Galtenix.Classes.TenderGroup oTenderGroup;
 
         /// <summary>

@@ -14,6 +14,8 @@ namespace Vo.ProjectLibrary
     /// </summary>
     public class TenderGroupValueDetailWindow : Vo.ProjectLibrary.DBItemDetailWindow
     {
+        public TenderGroupValueDetailWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected Vo.ProjectLibrary.GUIElementNumeric oGUIElementBudget;
         protected Vo.ProjectLibrary.GUIElementNumeric oGUIElementBudgetOption;
         protected Vo.ProjectLibrary.GUIElementNumeric oGUIElementBudgetSum;

@@ -22,6 +22,8 @@ namespace Vo.ProjectLibrary
     /// </summary>
     public class TenderOIRWin : PurchaseOccurrenceInRoomWindow
     {
+        public TenderOIRWin(params Vulcan.__Usual[] args) : base(args) { }
+
         protected int nSwapBuyOptionValuesMenuId;
 
         /// <summary>

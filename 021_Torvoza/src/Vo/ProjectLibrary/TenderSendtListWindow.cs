@@ -22,11 +22,13 @@ namespace Vo.ProjectLibrary
     /// </summary>
     public class TenderSendtListWindow : ListWindow
     {
+        public TenderSendtListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected Project oProject;
         protected Tender oTender;
 
         [ClipperCallingConvention(new string[] { })]
-        public override void Add(params __Usual[] a)
+        public virtual void Add(params __Usual[] a)
         {
             var oSelector = new SelectSupplierDialog(this, oProject);
             oSelector.CheckBoxes = true;
@@ -78,7 +80,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void EditSendt(params __Usual[] a)
+        public virtual void EditSendt(params __Usual[] a)
         {
             if (oProject.User.TenderRights != PermissionLevel.Write)
                 return;
@@ -129,13 +131,13 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void AddMenuCommand(params __Usual[] a)
+        public virtual void AddMenuCommand(params __Usual[] a)
         {
             this.Add(new __Usual[0]);
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override __Usual Delete(params __Usual[] a)
+        public virtual __Usual Delete(params __Usual[] a)
         {
             Vulcan.VO.ListViewItem oItem = GetSelectedItem();
 
@@ -171,7 +173,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void Properties(params __Usual[] a)
+        public virtual void Properties(params __Usual[] a)
         {
             Vulcan.VO.ListViewItem oItem = GetSelectedItem();
             if (VulcanRTFuncs.Functions.Empty(oItem))
@@ -184,7 +186,7 @@ namespace Vo.ProjectLibrary
             oWin.Show();
         }
 
-        public override int GetImageIndex(SQLQuery oQuery)
+        public virtual int GetImageIndex(SQLQuery oQuery)
         {
             // Image 2 marks an offer approved by both sides, otherwise image 1.
             if (Library.Functions.FromDBToLogic(oQuery.FieldGetByName("approved")))
@@ -193,7 +195,7 @@ namespace Vo.ProjectLibrary
             return 1;
         }
 
-        public override bool Load(Tender oTender, bool lForeceReload)
+        public virtual bool Load(Tender oTender, bool lForeceReload)
         {
             // The tender is kept even when empty, so later Add and Edit use it; false means
             // nothing was loaded.
@@ -219,7 +221,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void PropertiesMenuCommand(params __Usual[] a)
+        public virtual void PropertiesMenuCommand(params __Usual[] a)
         {
             this.Properties();
         }

@@ -11,6 +11,8 @@ namespace Vulcan.Vo
     [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
     public class ReportViewExportOptionWindow : ReportViewOptionWindow
     {
+        public ReportViewExportOptionWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         [ClipperCallingConvention(new string[] { })]
         public override void Choose(params __Usual[] a)
         {

@@ -11,6 +11,8 @@ namespace Vulcan.Vo
     [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
     public class ZoneSelectorDialogWithCheckboxes : ListSelectorDialog
     {
+        public ZoneSelectorDialogWithCheckboxes(params Vulcan.__Usual[] args) : base(args) { }
+
         protected ComboBox oType;
         protected Project oProject;
         protected string cDefaultType;

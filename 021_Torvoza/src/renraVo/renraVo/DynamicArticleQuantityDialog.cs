@@ -15,7 +15,7 @@ namespace renraVo.renraVo
         protected ArticleOccurrence oArticleOccurrence;
         protected Project oProject;
 
-        public override void FillData(ArticleOccurrence oAO)
+        public virtual void FillData(ArticleOccurrence oAO)
         {
             oProject = oAO.Item.Project;
             oArticleOccurrence = oAO;

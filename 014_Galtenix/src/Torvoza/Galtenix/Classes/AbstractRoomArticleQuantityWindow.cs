@@ -421,7 +421,7 @@ namespace Torvoza.Galtenix.Classes
         /// oSum once the base constructor has run.
         /// </summary>
         public AbstractRoomArticleQuantityWindow(__Usual oOwner, __Usual oProject, __Usual lUseButtonWindow, __Usual oDim, Domain.EquipmentListType oListType) :
-            base(oOwner, oProject, lUseButtonWindow, oDim, oListType)
+            base(oOwner, oProject, lUseButtonWindow, oDim, __Usual.op_Implicit(oListType))
         {
             oRoomManager = (RoomManager)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oProject), "RoomManager"));
             this.oListType = oListType;

@@ -8,13 +8,15 @@ namespace Torvoza.Galtenix.Classes
 {
 	public class DynamicArticleQuantityDialog : Vo.Library._DialogWindow
 	{
+		public DynamicArticleQuantityDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 		// Fields
 		protected ArticleOccurrence oArticleOccurrence;
 		
 		protected Project oProject;
 		
 		// Methods
-		public override void FillData(ArticleOccurrence oAO)
+		public virtual void FillData(ArticleOccurrence oAO)
 		{
 			// The project is taken from the occurrence's item before anything else reads it.
 			oProject = oAO.@Item.@Project;

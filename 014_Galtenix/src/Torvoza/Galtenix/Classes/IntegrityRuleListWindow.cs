@@ -13,10 +13,12 @@ namespace Torvoza.Galtenix.Classes;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class IntegrityRuleListWindow : ListWindow
 {
+	public IntegrityRuleListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     protected Project oProject;
 
     [ClipperCallingConvention(new string[] { })]
-    public override void Add(params __Usual[] a)
+    public virtual void Add(params __Usual[] a)
     {
         Pointer = new Pointer(5);
         new ArticleRFPRuleEditWindow(Owner, __Usual.op_Implicit(oProject)).Show();
@@ -24,7 +26,7 @@ public class IntegrityRuleListWindow : ListWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void RefreshListView(params __Usual[] a)
+    public virtual void RefreshListView(params __Usual[] a)
     {
         Pointer = new Pointer(5);
         cSQLConnection connection = oProject!.Connection;
@@ -60,7 +62,7 @@ public class IntegrityRuleListWindow : ListWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void Properties(params __Usual[] a)
+    public virtual void Properties(params __Usual[] a)
     {
         ListViewItem selectedItem = GetSelectedItem();
         // With nothing selected the method returns before any dialog opens.
@@ -83,7 +85,7 @@ public class IntegrityRuleListWindow : ListWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void Remove(params __Usual[] a)
+    public virtual void Remove(params __Usual[] a)
     {
         Pointer = new Pointer(5);
         ListViewItem selectedItem = GetSelectedItem();
@@ -106,7 +108,7 @@ public class IntegrityRuleListWindow : ListWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void RuleChanged(params __Usual[] a)
+    public virtual void RuleChanged(params __Usual[] a)
     {
         // Any rule change reloads the whole list.
         RefreshListView();

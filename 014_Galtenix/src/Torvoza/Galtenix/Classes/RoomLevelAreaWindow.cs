@@ -37,7 +37,7 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public override bool Load(LevelItem oObject, bool lForceReload)
+        public virtual bool Load(LevelItem oObject, bool lForceReload)
         {
             // lForceReload is ignored; every call reloads through the view model.
             bool flag = this.oViewModel.Load(oObject);

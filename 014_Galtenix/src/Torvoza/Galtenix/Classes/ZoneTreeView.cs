@@ -16,6 +16,8 @@ namespace Torvoza.Galtenix.Classes;
 /// </summary>
 public class ZoneTreeView : LevelItemTreeWindow
 {
+	public ZoneTreeView(params Vulcan.__Usual[] args) : base(args) { }
+
     protected Boolean lShowIfcLevels;
 
     /// <summary>
@@ -26,7 +28,7 @@ public class ZoneTreeView : LevelItemTreeWindow
     /// <param name="aIfcZones">Array of ifc zones</param>
     /// <param name="aIfcClassifications">Array of ifc classification references</param>
     /// <returns>Returns the array of unassigned ifcitems</returns>
-    public override Array _UpdateIfcStatusForLevels(Array aZones, Array aIfcZones, Array aIfcClassifications)
+    public virtual Array _UpdateIfcStatusForLevels(Array aZones, Array aIfcZones, Array aIfcClassifications)
     {
         // Clear every level item's ifc link first, so a zone that no longer matches does not keep
         // a stale link from an earlier run.
@@ -106,7 +108,7 @@ public class ZoneTreeView : LevelItemTreeWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void HideIFCLevels(params Usual[] a)
+    public virtual void HideIFCLevels(params Usual[] a)
     {
         // Running the sync with empty arrays clears all links and refreshes each item before the
         // extra tree node is removed.
@@ -134,7 +136,7 @@ public class ZoneTreeView : LevelItemTreeWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void ShowIFCLevels(params Usual[] a)
+    public virtual void ShowIFCLevels(params Usual[] a)
     {
         // Needs a loaded model (EDM) and does nothing if the levels are already shown, which
         // prevents adding the node twice.
@@ -168,7 +170,7 @@ public class ZoneTreeView : LevelItemTreeWindow
     }
 
     [ClipperCallingConvention(new string[] { "oTreeView", "oFocusChangeEvent" })]
-    public override Usual TreeViewFocusChanged(params Usual[] a)
+    public virtual Usual TreeViewFocusChanged(params Usual[] a)
     {
         var  oUTreeview      = a is { Length: > 0 } ? a[0] : Usual._NIL;
         var  oFocusChangeEvent = a is { Length: > 1 } ? a[1] : Usual._NIL;
@@ -182,7 +184,7 @@ public class ZoneTreeView : LevelItemTreeWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override Array UpdateIfcStatusForLevels(params Usual[] a)
+    public virtual Array UpdateIfcStatusForLevels(params Usual[] a)
     {
         var oIfcRooms        = new Torvoza.Galtenix.ProjectLibrary.IFC.IfcRoomReader(Usual.op_Implicit((Object)oProject));
         // Functional zones are left out of matching and are never returned as unmatched.

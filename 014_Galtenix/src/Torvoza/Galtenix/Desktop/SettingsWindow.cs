@@ -8,6 +8,8 @@ namespace Torvoza.Galtenix.Desktop
 {
     public class SettingsWindow : WpfChildWindow
     {
+        public SettingsWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected ProjectWindow oWin;
 
         /// <summary>

@@ -16,7 +16,9 @@ namespace Torvoza.Galtenix.Desktop
     /// here.
     /// </summary>
     public abstract class TemplateWindow : FixedSplitWindow
-    {        
+    {
+        public TemplateWindow(params Vulcan.__Usual[] args) : base(args) { }
+        
         protected TemplateSelectorWindow oListWindow;
         protected Project oProject;
 

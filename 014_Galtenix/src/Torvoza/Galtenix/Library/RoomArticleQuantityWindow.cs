@@ -82,7 +82,7 @@ namespace Torvoza.Galtenix.Library
 			ExistingEquipmentSelectDialog oEquipmentSelectDialog;
 			ExistingArticle oExistingEquipmentArticle;
 
-			oEquipmentSelectDialog = new ExistingEquipmentSelectDialog(this, oProject);
+			oEquipmentSelectDialog = new ExistingEquipmentSelectDialog(__Usual.op_Implicit(this), oProject);
 			oEquipmentSelectDialog.Show((int) WindowShowState.MODAL);
 			if (oEquipmentSelectDialog.Result == 1)
 			{
@@ -142,7 +142,7 @@ namespace Torvoza.Galtenix.Library
 				return;
 			}
 
-			oEquipmentSelectDialog = new ExistingEquipmentSelectDialog(this, oProject, oRoomOccurrenceQuantityOld.Article, oRoomOccurrenceQuantityOld.Room);
+			oEquipmentSelectDialog = new ExistingEquipmentSelectDialog(__Usual.op_Implicit(this), oProject, __Usual.op_Implicit(oRoomOccurrenceQuantityOld.Article), __Usual.op_Implicit(oRoomOccurrenceQuantityOld.Room));
 			oEquipmentSelectDialog.Show((int) WindowShowState.MODAL);
 			if (oEquipmentSelectDialog.Result == 1)
 			{
@@ -266,7 +266,7 @@ namespace Torvoza.Galtenix.Library
 					0,
 					oMenu);
 
-				Vo.ProjectLibrary.ContextMenu copyContextMenu = new Vo.ProjectLibrary.ContextMenu(new __Array(), oProject, 3, 2);
+				Vo.ProjectLibrary.ContextMenu copyContextMenu = new Vo.ProjectLibrary.ContextMenu(new __Array(), __Usual.op_Implicit(oProject), 3, 2);
 				copyContextMenu.AddAIDAndRegister(Vo.Id.TIP_COPY_FROM, oMenu);
 				copyContextMenu.AddAIDAndRegister(Vo.Id.TIP_COPY_TO, oMenu);
 				oToolbar.EnableButtonDropDown(copyButtonIndex, (_Menu)copyContextMenu, true);

@@ -27,7 +27,7 @@ namespace Torvoza.Galtenix.Library
         public virtual void AddMenuCommand(params Vulcan.__Usual[] a)
         {
             Tender oT = (Tender)oItem;
-            TenderChooseOccurrencsDialog oD = new TenderChooseOccurrencsDialog(this, oProject, oT);
+            TenderChooseOccurrencsDialog oD = new TenderChooseOccurrencsDialog(__Usual.op_Implicit(this), oProject, __Usual.op_Implicit(oT));
             // The dialog is modal, so Result is read only after it has closed; 1 means OK.
             oD.Show(3);
             if (oD.Result == (__Usual)1)
@@ -75,7 +75,7 @@ namespace Torvoza.Galtenix.Library
         #region Constructors
 
         public TenderAOWin(__Usual oOwner, __Usual oProject,Domain.EquipmentListType oListType)
-            : base(oOwner, oProject, __Usual._NIL, __Usual._NIL, oListType)
+            : base(oOwner, oProject, __Usual._NIL, __Usual._NIL, __Usual.op_Implicit(oListType))
         {
             {
                 // Nested entries read a property of the occurrence's ITEM; plain strings are

@@ -15,6 +15,8 @@ namespace Torvoza.Galtenix.Library
     /// </summary>
     public class TenderAnnouncmentListWindow : Vo.ProjectLibrary.DBRecordListWindow
     {
+        public TenderAnnouncmentListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         #region Protected Members
 
         protected Tender oTender;

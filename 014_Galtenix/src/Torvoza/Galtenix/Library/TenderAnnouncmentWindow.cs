@@ -19,6 +19,8 @@ namespace Torvoza.Galtenix.Library
     /// </summary>
     public class TenderAnnouncmentWindow : Vo.ProjectLibrary.ExportSplitWindow
     {
+        public TenderAnnouncmentWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
         protected TenderAnnouncmentListWindow oAnnouncments;
         protected TenderSendtListWindow oSentTo;

@@ -80,7 +80,7 @@ namespace Torvoza.Galtenix.Library
         #region Constructors
 
         public TenderChooseAOWin(__Usual oOwner, __Usual oProject, Domain.EquipmentListType oListType)
-            : base(oOwner, oProject, __Usual._NIL, __Usual._NIL, oListType)
+            : base(oOwner, oProject, __Usual._NIL, __Usual._NIL, __Usual.op_Implicit(oListType))
         {
             aListViewColumFields = new __Array(new __Usual[] { new __Array(new __Usual[] { ((__Usual)2), ((__Usual)(Vulcan.__Symbol)"ITEM"), ((__Usual)"ArticleNumber") }), new __Array(new __Usual[] { ((__Usual)2), ((__Usual)(Vulcan.__Symbol)"ITEM"), ((__Usual)"Name") }), new __Array(new __Usual[] { ((__Usual)2), ((__Usual)(Vulcan.__Symbol)"ITEM"), ((__Usual)"_BimId") }), new __Array(new __Usual[] { ((__Usual)2), ((__Usual)(Vulcan.__Symbol)"ITEM"), ((__Usual)"Price") }), new __Array(new __Usual[] { ((__Usual)2), ((__Usual)(Vulcan.__Symbol)"ITEM"), ((__Usual)"BudgetGroup") }), new __Array(new __Usual[] { ((__Usual)2), ((__Usual)(Vulcan.__Symbol)"ITEM"), ((__Usual)"Responsibility") }), ((__Usual)"Quantity"), ((__Usual)"QuantityOption") });
             aListViewColumNames = new __Array(new __Usual[] { ((__Usual)(Language.Language.GetLang("LANG_ARTICLE_NO") + ":")), ((__Usual)(Language.Language.GetLang("LANG_NAME") + ":")), ((__Usual)(Language.Language.GetLang("LANG_BIM_ID") + ":")), ((__Usual)(Language.Language.GetLang("LANG_BUDGET_PRICE") + ":")), ((__Usual)(Language.Language.GetLang("LANG_BUDGETGROUP") + ":")), ((__Usual)(Language.Language.GetLang("LANG_RESPONSIBILITY") + ":")), ((__Usual)(Language.Language.GetLang("LANG_QUANTITY") + ":")), ((__Usual)(Language.Language.GetLang("LANG_OPTION") + ":")) });

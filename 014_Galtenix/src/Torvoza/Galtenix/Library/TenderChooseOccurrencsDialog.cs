@@ -21,6 +21,8 @@ namespace Torvoza.Galtenix.Library
     /// </summary>
     public class TenderChooseOccurrencsDialog : Vo.Library.ResizableDialog
     {
+        public TenderChooseOccurrencsDialog(params Vulcan.__Usual[] args) : base(args) { }
+
         #region Protected Members
 
         protected Project oProject;
@@ -41,7 +43,7 @@ namespace Torvoza.Galtenix.Library
         /// <summary>
         /// A null occurrence clears the detail window when no article row is left to select.
         /// </summary>
-        public override void AggregatedOccurrenceChanged(Occurrence oO)
+        public virtual void AggregatedOccurrenceChanged(Occurrence oO)
         {
             if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oOccurrenceWin)))
                 oOccurrenceWin.Load(oO, false);

@@ -9,6 +9,8 @@ namespace Torvoza.Galtenix.Midafen {
 	/// refused while the order is locked.
 	/// </summary>
 	public class OrderOIRWin : PurchaseOccurrenceInRoomWindow {
+		public OrderOIRWin(params Vulcan.__Usual[] args) : base(args) { }
+
 
 		private const int IDM_TENDERMAINWIN_SET_PROCUREMENT = 1076;
 		private const int IDM_VOMENU_DELETE = 1151;

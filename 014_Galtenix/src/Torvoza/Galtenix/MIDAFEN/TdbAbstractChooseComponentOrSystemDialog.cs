@@ -32,7 +32,7 @@ namespace Torvoza.Galtenix.Midafen {
 
 			// The width left after the 90-pixel button space is split 40/60 between number and
 			// name. For example, with nWidth 590 the fields are 200 and 300 wide.
-			oSearchNumberSLE = new TdbComponentDialogSearch(this, -1, new Vulcan.VO.Point(nLeftPos, nTopPos), new Vulcan.VO.Dimension((nWidth - fButtonWidth) * 0.4, 20), 65664);
+			oSearchNumberSLE = new TdbComponentDialogSearch(__Usual.op_Implicit(this), -1, new Vulcan.VO.Point(nLeftPos, nTopPos), new Vulcan.VO.Dimension((nWidth - fButtonWidth) * 0.4, 20), 65664);
 			oSearchNumberSLE.Show();
 
 			nLeftPos += (int)(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oSearchNumberSLE.Size), "Width") + 5);
@@ -44,7 +44,7 @@ namespace Torvoza.Galtenix.Midafen {
 
 			nLeftPos += (int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oNameFT.Size), "Width");
 
-			oSearchNameSLE = new TdbComponentDialogSearch(this, -1, new Vulcan.VO.Point(nLeftPos, nTopPos), new Vulcan.VO.Dimension((nWidth - fButtonWidth) * 0.6, 20), 65664, new __Symbol("SEARCH"));
+			oSearchNameSLE = new TdbComponentDialogSearch(__Usual.op_Implicit(this), -1, new Vulcan.VO.Point(nLeftPos, nTopPos), new Vulcan.VO.Dimension((nWidth - fButtonWidth) * 0.6, 20), 65664, new __Symbol("SEARCH"));
 			oSearchNameSLE.Show();
 			oSearchNameSLE.OwnerAlignment = 1152u;
 

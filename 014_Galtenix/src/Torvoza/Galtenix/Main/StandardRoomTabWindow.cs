@@ -11,6 +11,8 @@ using Torvoza.Galtenix.Classes;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 public class StandardRoomTabWindow : ChildAppWindow {
+	public StandardRoomTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected Project oProject;
 	protected MyTabControl oTB;
 	protected StandardRoomCoreWindow oRoomCore;
@@ -23,7 +25,7 @@ public class StandardRoomTabWindow : ChildAppWindow {
 	/// Clears the NOROOMS status field before the current tab gets the new room, so a count from an
 	/// earlier list is not left showing.
 	/// </summary>
-	public override void ChangeRoom(StandardRoom oRoom) {
+	public virtual void ChangeRoom(StandardRoom oRoom) {
 		this.oRoom = oRoom;	
 
 		if (!VulcanRTFuncs.Functions.Empty(this.Owner) && !VulcanRTFuncs.Functions.Empty(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.Owner), "StatusBar"))) {
@@ -37,7 +39,7 @@ public class StandardRoomTabWindow : ChildAppWindow {
 		}
 	}
 
-	public override void GenerateStatusBarInfo(SQLQuery oQuery, ListWindowCommon oCaller) {
+	public virtual void GenerateStatusBarInfo(SQLQuery oQuery, ListWindowCommon oCaller) {
 		// Writes the query's row count, e.g. "12 " plus the rooms text, into the NOROOMS field.
 		// The owner must have a StatusBar, because unlike ChangeRoom there is no empty check.
 		VulcanRTFuncs.Functions.__InternalSend(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.Owner), "StatusBar"), "SetText", new __Usual[] {VulcanRTFuncs.Functions.AsString(oQuery.RowCount) + " " + Language.GetLang("LANG_ROOMS"), new __Symbol("NOROOMS")});

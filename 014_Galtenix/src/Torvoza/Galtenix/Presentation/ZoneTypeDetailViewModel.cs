@@ -70,7 +70,7 @@ namespace Torvoza.Galtenix.Presentation
             this.oColumnDefinitions.Load();
         }
 
-        public override string[] ClassificationTypes => new string[] {
+        public virtual string[] ClassificationTypes => new string[] {
                 "Space Category (BOMA)",
                 "Space Category (Owner)",
                 "Space Occupant Organization Billing ID",
@@ -82,7 +82,7 @@ namespace Torvoza.Galtenix.Presentation
         /// With no zone type selected, this reports no change. Otherwise a change on the zone type
         /// or on any zone row counts; the zone type row itself is skipped by the type check.
         /// </summary>
-        public override bool HasChanged
+        public virtual bool HasChanged
         {
             get
             {
@@ -113,7 +113,7 @@ namespace Torvoza.Galtenix.Presentation
         /// The two keys keep separate stored column layouts for the grid with and without the IFC
         /// columns.
         /// </summary>
-        public override string Key => this.lShowIfcColumns ? "ZoneTypeDetailWindow_With_Ifc" : "ZoneTypeDetailWindow";
+        public virtual string Key => this.lShowIfcColumns ? "ZoneTypeDetailWindow_With_Ifc" : "ZoneTypeDetailWindow";
 
         private bool CanEditZoneType(object oParam)
         {
@@ -121,14 +121,14 @@ namespace Torvoza.Galtenix.Presentation
             return flag;
         }
 
-        public override DelegateCommand BuildLevelItemVMsCommand => this.oBuildLevelItemVMsCommand;
+        public virtual DelegateCommand BuildLevelItemVMsCommand => this.oBuildLevelItemVMsCommand;
 
-        public override GridListViewColumnDefinitionsManager ColumnDefinitions => this.oColumnDefinitions;
+        public virtual GridListViewColumnDefinitionsManager ColumnDefinitions => this.oColumnDefinitions;
 
         /// <summary>
         /// Users with administration rights above 1 do not see the edit button.
         /// </summary>
-        public override Visibility EditButtonVisibility
+        public virtual Visibility EditButtonVisibility
         {
             get
             {
@@ -136,13 +136,13 @@ namespace Torvoza.Galtenix.Presentation
             }
         }
 
-        public override DelegateCommand EditRfpElementsCommand => this.oEditRfpElementsCommand;
+        public virtual DelegateCommand EditRfpElementsCommand => this.oEditRfpElementsCommand;
 
         private void RefreshListViewFromCommand(object oParam)
         {
             this.RefreshListView(this.oSelectedZoneType);
         }
-        public override bool IsNotReadOnly
+        public virtual bool IsNotReadOnly
         {
             get
             {
@@ -153,7 +153,7 @@ namespace Torvoza.Galtenix.Presentation
             }
         }
 
-        public override bool IsReadOnly
+        public virtual bool IsReadOnly
         {
             get
             {
@@ -161,7 +161,7 @@ namespace Torvoza.Galtenix.Presentation
                 return flag;
             }
         }
-        public override List<LevelItemAreaViewModel> LevelItemVMs => this.oAllZoneVMs;
+        public virtual List<LevelItemAreaViewModel> LevelItemVMs => this.oAllZoneVMs;
 
         /// <summary>
         /// Columns 1 to 9 are always present. Columns 10 to 12, for IFC space count, model area and
@@ -287,17 +287,17 @@ namespace Torvoza.Galtenix.Presentation
             return manager;
         }
 
-        public override DelegateCommand SaveCommand => this.oSaveCommand;
+        public virtual DelegateCommand SaveCommand => this.oSaveCommand;
 
         /// <summary>
         /// Left empty on purpose: a zone colour change is handled by ZonePropertyChanged, which
         /// saves the zone and re-highlights it.
         /// </summary>
-        public override void HandleLevelItemColorChanged(LevelItemAreaViewModel oLevelItemVM)
+        public virtual void HandleLevelItemColorChanged(LevelItemAreaViewModel oLevelItemVM)
         {
         }
 
-        public override ZoneType SelectedZoneType
+        public virtual ZoneType SelectedZoneType
         {
             get
             {
@@ -340,7 +340,7 @@ namespace Torvoza.Galtenix.Presentation
         /// The current column layout is saved under the old Key before the flag flips. The rebuilt
         /// collection then loads the layout stored under the new Key.
         /// </summary>
-        public override bool ShowIfcColumns
+        public virtual bool ShowIfcColumns
         {
             set
             {
@@ -360,7 +360,7 @@ namespace Torvoza.Galtenix.Presentation
         /// Detaches the zone change handler from every zone row. Without this, zones from a
         /// previous load would keep raising LevelItemVMs notifications and saving colours.
         /// </summary>
-        public override void CleanUpViewModels()
+        public virtual void CleanUpViewModels()
         {
             if (Functions.Empty(__Usual.op_Implicit(oAllZoneVMs)))
             {
@@ -380,7 +380,7 @@ namespace Torvoza.Galtenix.Presentation
         /// <summary>
         /// Viewer colours are reset first, so only the current selection stays highlighted.
         /// </summary>
-        public override void HandleSelectedLevelItemsChanged()
+        public virtual void HandleSelectedLevelItemsChanged()
         {
             int index;
             bool lShowIfcPropertyWindow = false;
@@ -431,7 +431,7 @@ namespace Torvoza.Galtenix.Presentation
             }
         }
 
-        public override bool Load(LevelItem oItem)
+        public virtual bool Load(LevelItem oItem)
         {
             // The cast throws if the item passed in is not a ZoneType.
             this.SelectedZoneType = (ZoneType)oItem;
@@ -439,7 +439,7 @@ namespace Torvoza.Galtenix.Presentation
             return true;
         }
 
-        public override void NotifyViewFilterSaved()
+        public virtual void NotifyViewFilterSaved()
         {
             this.OnPropertyChanged("SelectedZoneType");
         }
@@ -448,7 +448,7 @@ namespace Torvoza.Galtenix.Presentation
         /// Turning IFC data off also switches off the viewer and the property window. Turning it
         /// back on does not restore them.
         /// </summary>
-        public override void ShowIfcData(bool lShow)
+        public virtual void ShowIfcData(bool lShow)
         {
             ShowIfcColumns = lShow;
             if (!lShow)

@@ -16,6 +16,8 @@ namespace Torvoza.Galtenix.ProjectLibrary
 	/// </summary>
 	public class MarkRoomDialog : Vo.ProjectLibrary.DynamicGUIDialog
 	{
+		public MarkRoomDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 		/// <summary>
 		/// Hides the base class oGE so this dialog can treat it as the checkbox element.
 		/// </summary>

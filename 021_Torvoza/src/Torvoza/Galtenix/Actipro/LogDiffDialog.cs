@@ -25,7 +25,7 @@ namespace Torvoza.Galtenix.Actipro
             this.UserControl = new WpfUserControl(oView, __Usual.op_Implicit(this), -1, new Point(0, 0), new Dimension(100, 100));
         }
 
-        public override void SetLogRecord(LogRecordNew oLog)
+        public virtual void SetLogRecord(LogRecordNew oLog)
         {
             oViewModel.SetLogRecord(oLog);
         }

@@ -11,6 +11,8 @@ namespace Torvoza.Galtenix.Classes
     /// </summary>
     public class DbItemTabListWindow : DBRecordListWindow
     {
+        public DbItemTabListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected DBItem oItem = null;
 
         public override bool Load(DBRecord oItem, bool lForceReload)

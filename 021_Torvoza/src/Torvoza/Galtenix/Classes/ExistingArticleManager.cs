@@ -22,7 +22,7 @@ public class ExistingArticleManager : OldManager
 	protected __Usual aLevels;
 
     [ClipperCallingConvention()]    
-	public override __Array GetAll ( params __Usual[] a ){
+	public virtual __Array GetAll ( params __Usual[] a ){
 		 
 		__Array aResults;
 		__Array aReturn = new __Array ();
@@ -68,7 +68,7 @@ public class ExistingArticleManager : OldManager
 	}
 
     [ClipperCallingConvention()]    
-	public override int GetNoItems ( params __Usual[] a ){
+	public virtual int GetNoItems ( params __Usual[] a ){
 		 
 		 
 		int nNo;
@@ -89,7 +89,7 @@ public class ExistingArticleManager : OldManager
 
 	}
 
-	public override void ShowLog ( Torvoza.Galtenix.Classes.ExistingArticle oEA ){
+	public virtual void ShowLog ( Torvoza.Galtenix.Classes.ExistingArticle oEA ){
 		 
 
 		 
@@ -105,7 +105,7 @@ public class ExistingArticleManager : OldManager
 	/// Loaded once per manager and cached. The array is assigned before the query runs, so after a
 	/// failed load the next call finds it non-empty and will not retry.
 	/// </summary>
-	public override __Array Levels { 
+	public virtual __Array Levels { 
 		get { 
 			if ( VulcanRTFuncs.Functions.Empty ( aLevels ) ){ 
 				aLevels = new __Array ( new __Usual [0] ); 
@@ -130,7 +130,7 @@ public class ExistingArticleManager : OldManager
 		} 
 	}
 
-	public override __Array Status { 
+	public virtual __Array Status { 
 		get { 
 			if ( VulcanRTFuncs.Functions.Empty ( aStatus ) ){ 
 				aStatus = new __Array ( new __Usual [0] ); 

@@ -21,6 +21,8 @@ namespace Torvoza.Galtenix.Classes
 /// </summary>
 public class NKKNListWindow : Vo.Library.ListSelectorDialog
 {
+	public NKKNListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected SingleLineEdit oSLE ; 
 	protected FixedText oDesc ; 
 	protected global::Torvoza.Galtenix.Classes.Project oProject ; 

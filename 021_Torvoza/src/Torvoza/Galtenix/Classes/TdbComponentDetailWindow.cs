@@ -7,6 +7,8 @@ namespace Torvoza.Galtenix.Classes
 {
     public class TdbComponentDetailWindow : TdbItemDetailWindow
     {
+        public TdbComponentDetailWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected GUIElementLogical oGETypeUnique = null;
         protected GUIElementText oGEProductName = null;
         protected GUIElementText oGEAlternativeNumber = null;

@@ -8,6 +8,8 @@ namespace Torvoza.Galtenix.Classes
     using Language = Languages.Language;
     public class TdbComponentTabWindow : TdbTabWindow
     {
+        public TdbComponentTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected bool lFirstShow = true;
 
         /// <summary>

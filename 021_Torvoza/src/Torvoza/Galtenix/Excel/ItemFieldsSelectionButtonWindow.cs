@@ -15,6 +15,8 @@ namespace Torvoza.Galtenix.Excel
 	/// </summary>
 	public class ItemFieldsSelectionButtonWindow : DialogWindow
 	{
+		public ItemFieldsSelectionButtonWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected Torvoza.Galtenix.Classes.Project oProject;
 		protected ItemFieldsSelectionWindow oSelectionWin;
 

@@ -13,6 +13,8 @@ namespace Torvoza.Galtenix.Excel
 {
 	public class ItemFieldsSelectionWindow : DBRecordListWindow
 	{
+		public ItemFieldsSelectionWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected string cHeader;
 		protected __Array aExcelExporters; //Array of ExcelExporters
 		protected ExcelExportWizard oExcelExportWizard;

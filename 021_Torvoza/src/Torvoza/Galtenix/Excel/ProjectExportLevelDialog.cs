@@ -29,7 +29,7 @@ namespace Torvoza.Galtenix.Excel
 
     #region Methods
 
-    public sealed override void ShowConfigWindow()
+    public sealed virtual void ShowConfigWindow()
     {
       // The WPF Excel-export configuration dialog opens modally with a fixed size of 800 by 600;
       // -1 is passed through to the view model unchanged.
@@ -43,7 +43,7 @@ namespace Torvoza.Galtenix.Excel
       new WpfUtilWrapper().ShowDialog(excelExportDialogView, viewModel);
     }
 
-    public override void ExcelExportDialogClosed(object oParam)
+    public virtual void ExcelExportDialogClosed(object oParam)
     {
       // Requires oReportWindow to be set before the dialog closes.
       this.oReportWindow.ReloadMidafen2ExcelExports();

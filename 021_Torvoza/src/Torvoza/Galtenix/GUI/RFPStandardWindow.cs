@@ -100,7 +100,7 @@ namespace Torvoza.Galtenix.GUI
 		{
 			// The menu must exist before DrawToolbar, which attaches the toolbar to it and
 			// registers its buttons against it.
-			Menu = new _Menu(oProject, 2);
+			Menu = new _Menu(__Usual.op_Implicit(oProject), 2);
 			DrawToolbar(oProject, (_Menu)__Usual.ToObject(Menu), nReportType, lShowEquipmentButton);
 			oFieldDataManager = new StdRFPFieldDataManager(oProject);
 			DrawDynamicTabDialog();
@@ -160,7 +160,7 @@ namespace Torvoza.Galtenix.GUI
 			int nButtonView = oToolbar.AppendItemParams("NA", Languages.Language.GetLang("LANG_VIEW_OPTIONS"), "", new Resource_IDT_ROW(), 3, 2, 0, oMenu);
 			oToolbar.AppendItemAID(1040, new Resource_IDT_LOG(), oMenu);
 			oToolbar.AppendItemAID(1125, new Resource_IDT_DOCUMENT_NOTE_16(), oMenu);
-			ContextMenu oContextMenu = new ContextMenu(new __Array(), oProject, 2, 2);
+			ContextMenu oContextMenu = new ContextMenu(new __Array(), __Usual.op_Implicit(oProject), 2, 2);
 			oContextMenu.AddAIDAndRegister(1131, oMenu);
 			oContextMenu.AddItemAndRegister(Languages.Language.GetLang("LANG_COPY_PART_OF_RFP_FROM"), "COPYPARTOFRFPFROM", 2, true, oMenu);
 			oContextMenu.AddSeperator();
@@ -190,11 +190,11 @@ namespace Torvoza.Galtenix.GUI
 				int nEquipmentInRoomButton = oToolbar.AppendItemParams("EQUIPMENTINROOMBUTTON", Languages.Language.GetLang("LANG_EQUIPMENT_IN_ROOM"), "", new Resource_IDT_CUBES_YELLOW(), 2, 2, 0, oMenu);
 				RoomEquipmentMenu oEquipmentInRoomMenu = new RoomEquipmentMenu(oProject, 2);
 				oEquipmentInRoomMenu.Rebuild(this, oMenu);
-				oContextMenu = new ContextMenu(oEquipmentInRoomMenu, oProject, 2, 3);
+				oContextMenu = new ContextMenu(oEquipmentInRoomMenu, __Usual.op_Implicit(oProject), 2, 3);
 				((_DropDownToolBar)(oToolbar)).EnableButtonDropDown(nEquipmentInRoomButton, oContextMenu, true);
 			}
 			((_DropDownToolBar)(oToolbar)).EnablePrintDropDown(1090, oMenu, lOptions, JrxmlReportInfo.GetCustomRDSTemplateReports(oProject), true);
-			oContextMenu = new ContextMenu(new RfpViewFilterMenu(oProject, 2), oProject, 2, 3);
+			oContextMenu = new ContextMenu(new RfpViewFilterMenu(oProject, 2), __Usual.op_Implicit(oProject), 2, 3);
 			((_DropDownToolBar)(oToolbar)).EnableButtonDropDown(nButtonView, oContextMenu, true);
 			_DrawNextPrevMenus(2);
 		}

@@ -11,6 +11,8 @@ namespace Torvoza.Galtenix.Reports
 {
     public class ReportOptionDialog : ResizableDialog, IVulcanDialog
     {
+        public ReportOptionDialog(params Vulcan.__Usual[] args) : base(args) { }
+
         protected PDFOptionWindow oOptionWindow = null;
         protected Project oProject = null;
         protected Report oReport = null;
@@ -35,7 +37,7 @@ namespace Torvoza.Galtenix.Reports
                 oOptionWindow = null;
             }
 
-            oOptionWindow = new PDFOptionWindow(__Usual.op_Implicit(this), __Usual.op_Implicit(oProject), __Usual.op_Implicit(oReport), null, lShowOption);
+            oOptionWindow = new PDFOptionWindow(__Usual.op_Implicit(this), __Usual.op_Implicit(oProject), __Usual.op_Implicit(oReport), __Usual._NIL, lShowOption);
 
             // Lets the panel close this dialog itself once generation finishes.
             oOptionWindow.DialogToCloseAfterGenerate = this;

@@ -33,7 +33,7 @@ namespace Torvoza.Galtenix.Reports
         {
 			// A new dialog is created on every call, so the field always refers to the most
 			// recently built window.
-			oDialog = new ReportOptionDialog(oParentPointer, oProject, oReport);
+			oDialog = new ReportOptionDialog(oParentPointer, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oReport));
 
             oDialog.Size = new Dimension(700, 650);
 			// The preset result is applied only when a method result type was given; an empty

@@ -756,7 +756,7 @@ namespace Torvoza.Galtenix.SubClasses
             // comes back only after the dialog has been closed.
             global::Library.Functions.ShowWaitCursor();
 
-            Vo.ProjectLibrary.TenderGroupTreeDialog dialog = new Vo.ProjectLibrary.TenderGroupTreeDialog(this, oProject);
+            Vo.ProjectLibrary.TenderGroupTreeDialog dialog = new Vo.ProjectLibrary.TenderGroupTreeDialog(Vulcan.__Usual.op_Implicit(this), oProject);
             dialog.Checkboxes(true);
 
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable we want to have the window open modal!

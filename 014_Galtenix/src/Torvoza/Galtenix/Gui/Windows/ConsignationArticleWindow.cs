@@ -117,7 +117,7 @@ namespace Torvoza.Galtenix.Gui.Windows
                 {
                     oOfferedArticle.Load(oSQLQuery);
 
-                    OfferedArticleSpesificationWindow oWindow = new OfferedArticleSpesificationWindow(oProject.ShellWindow, oProject, this);
+                    OfferedArticleSpesificationWindow oWindow = new OfferedArticleSpesificationWindow(oProject.ShellWindow, oProject, __Usual.op_Implicit(this));
 
                     oWindow.Load(oOfferedArticle, false, false);
                     oWindow.Show();
@@ -152,7 +152,7 @@ namespace Torvoza.Galtenix.Gui.Windows
 
         //---------------------------------------------------------------------------
         public ConsignationArticleWindow(__Usual oOwner, __Usual oProject, EquipmentListType oListType)
-            : base(oOwner, oProject, __Usual._NIL, __Usual._NIL, oListType)
+            : base(oOwner, oProject, __Usual._NIL, __Usual._NIL, __Usual.op_Implicit(oListType))
         {
             // Plain strings at the end of this array are quantity, status and follow-up fields
             // that are read directly. The entries of the form [2, #ITEM, field] are read through

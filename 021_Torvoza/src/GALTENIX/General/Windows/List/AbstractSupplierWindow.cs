@@ -12,6 +12,8 @@ namespace Galtenix.General.Windows.List
 	[StructLayout( LayoutKind.Auto, CharSet = CharSet.Auto )]
 	public class AbstractSupplierWindow : DBItemDetailWindow
 	{
+		public AbstractSupplierWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected GUIElementDBItemContainer oContactContainer;
 
 		/// <summary>

@@ -25,7 +25,7 @@ namespace Galtenix.General.Windows.List
         /// </summary>
         public virtual IVulcanDialog BuildWindow(IntPtr oParentPointer, IEnumerable<object> oDialogParams)
         {
-            var win = new PurchaseRoomSummaryOccurrenceWindow(oParentPointer, oProject);
+            var win = new PurchaseRoomSummaryOccurrenceWindow(oParentPointer, __Usual.op_Implicit(oProject));
 
             win.Size = new Dimension(920, 400);
             // Loads the room the occurrence occurs in, so the window's Load override receives a
@@ -48,6 +48,8 @@ namespace Galtenix.General.Windows.List
     [StructLayout( LayoutKind.Auto, CharSet = CharSet.Auto )]
     public class PurchaseRoomSummaryOccurrenceWindow : PurchaseOccurrenceInRoomWindow, IVulcanDialog
 	{
+        public PurchaseRoomSummaryOccurrenceWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         private System.EventHandler<int> eDialogClosingEvent;
 
         public override EventHandler<int> DialogClosingEvent

@@ -13,6 +13,8 @@ namespace Torvoza.Galtenix.Gui.Dialogs.Zooming
 	/// </summary>
 	public class ChooseIfcSpaceDialog : Vo.Library.ResizableDialog
 	{
+		public ChooseIfcSpaceDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 		/// <summary>
 		/// The ifc properties list window
 		/// </summary>

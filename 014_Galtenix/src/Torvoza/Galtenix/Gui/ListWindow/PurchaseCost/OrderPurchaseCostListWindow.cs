@@ -11,6 +11,8 @@ namespace Torvoza.Galtenix.Gui.ListWindow.PurchaseCost
     public class OrderPurchaseCostListWindow
         : TopPurchaseCostListWindow
     {
+        public OrderPurchaseCostListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         public override void BuildListView(params __Usual[] a)
         {
             // Delete all columns

@@ -10,6 +10,8 @@ namespace Torvoza.Galtenix.Gui.ListWindow.PurchaseCost
     /// </summary>
     public class TenderPurchaseCostListWindow : TopPurchaseCostListWindow
     {
+        public TenderPurchaseCostListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         public override void BuildListView(params __Usual[] a)
         {
             // Suffixes that tell the buy, option and sum variants of the same cost apart in the

@@ -12,6 +12,8 @@ namespace Torvoza.Galtenix.Gui.ListWindow.PurchaseCost
 	/// </summary>
 	public abstract class TopPurchaseCostListWindow : Vo.Library.ListWindow
 	{
+		public TopPurchaseCostListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		/// <summary>
 		/// The project
 		/// </summary>
@@ -61,7 +63,7 @@ namespace Torvoza.Galtenix.Gui.ListWindow.PurchaseCost
 		/// Add all common agreement costs to the list view
 		/// </summary>
 		/// <param name="a">List of arguments</param>
-		public override void _AddCommonAgreementCosts(params __Usual[] a)
+		public virtual void _AddCommonAgreementCosts(params __Usual[] a)
 		{
 			// These names are reused: the same expressions feed the value, option, sum and balance
 			// columns, so all of them must use the same quantity terms.
@@ -224,7 +226,7 @@ namespace Torvoza.Galtenix.Gui.ListWindow.PurchaseCost
 		/// Add all common order costs to the list view
 		/// </summary>
 		/// <param name="a">List of arguments</param>
-		public override void _AddCommonOrderCosts(params __Usual[] a)
+		public virtual void _AddCommonOrderCosts(params __Usual[] a)
 		{
 			// The order quantities (oo) serve as the base for both the order budget and the order
 			// value, so the two stay comparable.
@@ -288,7 +290,7 @@ namespace Torvoza.Galtenix.Gui.ListWindow.PurchaseCost
 		/// Show the manual budget costs value
 		/// </summary>
 		/// <param name="lIn">The new state</param>
-		public override void ShowManuallyBudgetCosts(bool lIn)
+		public virtual void ShowManuallyBudgetCosts(bool lIn)
 		{
 			// Reloading only on a real change avoids rebuilding the query when the checkbox is set
 			// to its current state.
@@ -311,7 +313,7 @@ namespace Torvoza.Galtenix.Gui.ListWindow.PurchaseCost
 		/// <param name="cQuerySelect">The Select part of the query</param>
 		/// <param name="cQueryGet">The GET part of the query</param>
 		/// <param name="cName">The name of the column</param>
-		public override void _AddPriceColumn(string cQuerySelect, string cQueryGet, string cName)
+		public virtual void _AddPriceColumn(string cQuerySelect, string cQueryGet, string cName)
 		{
 			// Append query part for selection
 			cGetCostsQuery += ", " + cQuerySelect + " AS " + cQueryGet;
@@ -343,7 +345,7 @@ namespace Torvoza.Galtenix.Gui.ListWindow.PurchaseCost
 		/// Show the option costs value
 		/// </summary>
 		/// <param name="lIn">The new state</param>
-		public override void ShowOptionCosts(bool lIn)
+		public virtual void ShowOptionCosts(bool lIn)
 		{
 			// Same pattern as the other toggles: store the flag, mark the layout as changed,
 			// reload.
@@ -364,7 +366,7 @@ namespace Torvoza.Galtenix.Gui.ListWindow.PurchaseCost
 		/// <param name="oItem">The clicked item</param>
 		/// <param name="lForceReload">The reload flag</param>
 		/// <returns>True on successful loaded list, else False</returns>
-		public override bool Load(DBItem oItem, bool lForceReload)
+		public virtual bool Load(DBItem oItem, bool lForceReload)
 		{
 			// Check for changes in layout and build listview
 			if (lLayoutChanged)
@@ -398,7 +400,7 @@ namespace Torvoza.Galtenix.Gui.ListWindow.PurchaseCost
 		/// Show the balance costs value
 		/// </summary>
 		/// <param name="lIn">The new state</param>
-		public override void ShowBalanceCosts(bool lIn)
+		public virtual void ShowBalanceCosts(bool lIn)
 		{
 			// A change of flag makes the next Load rebuild the layout through lLayoutChanged.
 			if (lIn != lShowBalanceCosts)
@@ -416,7 +418,7 @@ namespace Torvoza.Galtenix.Gui.ListWindow.PurchaseCost
 		/// Show the owner costs value
 		/// </summary>
 		/// <param name="lIn">The new state</param>
-		public override void ShowOwnerCosts(bool lIn)
+		public virtual void ShowOwnerCosts(bool lIn)
 		{
 			// Switching owners on or off changes the FROM, GROUP BY and ORDER BY parts, so a full
 			// rebuild is needed.

@@ -11,6 +11,8 @@ namespace Torvoza.Galtenix.Gui.ListWindow.PurchaseCost
 	/// </summary>
 	public class TopPurchaseCostOptionWindow : Vulcan.VO.DialogWindow
 	{
+		public TopPurchaseCostOptionWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		/// <summary>
 		/// The list view
 		/// </summary>

@@ -19,6 +19,8 @@ namespace Torvoza.Galtenix.Presentation.GUI.DialogContainers
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class TdbMaintenanceDetailDialog : MultipleDBItemDetailDialog
     {
+        public TdbMaintenanceDetailDialog(params Vulcan.__Usual[] args) : base(args) { }
+
         # region defines
         protected GUIElement oGEName;
         protected GUIElementNumeric oGEHour;
