@@ -29,10 +29,12 @@ using Integration.Concepts.ExternalDataSources.Articles;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using IProject = Domain.IProject;
+using ArticleLevel = Domain.ArticleLevel;
+using Occurrence = Domain.Occurrence;
 
 namespace SYVARO.Articles.ViewModels
 {
-    public class ArticleListViewModel : ExternalListViewModel<Domain.Article, ArticleListItemViewModel, IExternalArticle>, IDragableCollection, IDragable
+    public class ArticleListViewModel : ExternalListViewModel<Domain.Article, ArticleListItemViewModel, IExternalArticle>, IDraggableCollection, IDraggable
     {
         private readonly ArticleListViewModelContextMenuItemsProvider contextMenuItemsProvider;
         private readonly IAsyncHelper asyncHelper;
@@ -67,7 +69,7 @@ namespace SYVARO.Articles.ViewModels
             var sortDescriptions = new SortDescriptionCollection();
             // The default sort is by article number ascending, using the mapper's string id for
             // that property.
-            sortDescriptions.Add(new SortDescription(ItemPropertyMapperFactory.Create<Domain.Article>().GetProperty<Domain.Article, string>(x => x.Number).StringId, ListSortDirection.Ascending));
+            sortDescriptions.Add(new SortDescription(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Domain.Article>().GetProperty<Domain.Article, string>(x => x.Number).StringId, ListSortDirection.Ascending));
             SortDescription = sortDescriptions;
 
             CanClosePane = false;

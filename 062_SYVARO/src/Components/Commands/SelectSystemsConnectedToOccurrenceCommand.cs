@@ -21,6 +21,9 @@ using Torvoza.Galtenix.Library;
 using IUser = Domain.IUser;
 using IProject = Domain.IProject;
 using StaticRules = Desktop.Common.Commands.StaticRules;
+using Occurrence = Domain.Occurrence;
+using Messenger = Frontend.Infrastructure.Notification.Messenger;
+using DbFilter = Infrastructure.ORM.DbFilter;
 
 namespace SYVARO.Components.Commands
 {
@@ -59,7 +62,7 @@ namespace SYVARO.Components.Commands
             var occurrence = Scope.For<Occurrence>().Selection.Get().First();
             // Systems the occurrence roots are always excluded from the choices, even when a
             // search term is given.
-            var systemsFilter = DbFilter.NotIn(ItemPropertyMapperFactory.Create<Domain.System>().GetDbProperty(x => x.Id),
+            var systemsFilter = DbFilter.NotIn(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Domain.System>().GetDbProperty(x => x.Id),
                                                occurrence.RootInSystems.Select(s => s.Id));
 
             // An empty search term shows every system that is not excluded. Otherwise the name or
@@ -113,7 +116,7 @@ namespace SYVARO.Components.Commands
                 selectedSystems => HandleResults(selectedSystems, occurrence),
                 new DbItemMapperBuilderFactory(new SqlExecuter(), ProjectBase.CurrentInstance));
 
-            var dialogUtil = new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner);
+            var dialogUtil = new WpfUtilWrapper(Scope.Views.DialogOwner);
             dialogUtil.ShowDialog(multiSelectionViewModel.View, multiSelectionViewModel);
         }
 
@@ -157,7 +160,7 @@ namespace SYVARO.Components.Commands
 
             foreach (var system in systemsNewlySelected)
             {
-                Messenger.Instance.Publish(new SystemStructureChangeEvent(
+                Messenger.GlobalMessenger.Publish(new SystemStructureChangeEvent(
                                                SystemStructureChangeTypes.Insert, system, occurrence));
             }
 
@@ -169,7 +172,7 @@ namespace SYVARO.Components.Commands
 
             foreach (var system in systemsNoLongerSelected)
             {
-                Messenger.Instance.Publish(new SystemStructureChangeEvent(
+                Messenger.GlobalMessenger.Publish(new SystemStructureChangeEvent(
                                                SystemStructureChangeTypes.Remove, system, occurrence));
             }
 

@@ -49,7 +49,7 @@ namespace SYVARO.Files.Commands {
         public override void Execute(object parameter) {
             var selectedFiles = Scope.For<File>().Selection.Get().ToList();
             var message = GetMessage(selectedFiles);
-            if (!new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(message))
+            if (!new WpfUtilWrapper(Scope.Views.DialogOwner).ConfirmDelete(message))
                 return;
 
             var fileDeleteManager = new FileDeleteManager(preferences);
@@ -80,7 +80,7 @@ namespace SYVARO.Files.Commands {
                     Scope.For<File>().Selection.Clear();
                 }
                 catch (Exception e) {
-                    new ErrorPresenter().PresentError(Language.GetLang("LANG_DELETE"),
+                    new ErrorPresenter(new Frontend.WPF.Utils.UiThreadMarshaller()).PresentError(Language.GetLang("LANG_DELETE"),
                                                       string.Format(Language.GetLang("LANG_ERROR_DELETING_FILE"),
                                                                     file.Name), e.Message);
                 }

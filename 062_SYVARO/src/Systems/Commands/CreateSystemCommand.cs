@@ -73,7 +73,7 @@ namespace SYVARO.Systems.Commands
             // If focus is on ClassificationPane we can set parent classification directly
             if (Scope.Focus.GetFocusedPaneViewModelType() == typeof(ClassificationPaneViewModel))
             {
-                var mapper = ItemPropertyMapperFactory.Create<Domain.System>();
+                var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Domain.System>();
                 // Only the first entry matching all three classification flags is used;
                 // HasValidSelection checks only the first selected entry, so another entry can
                 // pass there yet be skipped here.
@@ -95,7 +95,7 @@ namespace SYVARO.Systems.Commands
             var viewModel = (PropertyDialogViewModel)dialog.DataContext;
             viewModel.Load(new NewSystemDialogDataProvider(Scope, item) { Title = Title }, new SystemPropertyValidator(Scope));
 
-            var wpfUtil = new Midafen2WpfUtilWrapper(Scope.Views.DialogOwner);
+            var wpfUtil = new WpfUtilWrapper(Scope.Views.DialogOwner);
 
             // Nothing is saved when the dialog is cancelled, and nothing is reloaded or announced
             // when saving fails.
@@ -169,7 +169,7 @@ namespace SYVARO.Systems.Commands
             /// </summary>
             public bool Validate(IEnumerable<PropertyViewModel> properties)
             {
-                var mapper = ItemPropertyMapperFactory.Create<Domain.System>();
+                var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Domain.System>();
                 
                 return !string.IsNullOrEmpty((string)properties.First(d => 
                     d.Definition == mapper.GetProperty(x => x.Name)).Value);
@@ -189,7 +189,7 @@ namespace SYVARO.Systems.Commands
             {
                 get
                 {
-                    var mapper = ItemPropertyMapperFactory.Create<Domain.System>();
+                    var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Domain.System>();
                     var idAndNameGroup = new DisplayablePropertiesGroup(mapper.GetProperty(x => x.Name).Category);
                     idAndNameGroup.AddRow(mapper.GetProperty(x => x.Name));
                     idAndNameGroup.AddRow(mapper.GetProperty(x => x.Description));

@@ -39,9 +39,11 @@ namespace SYVARO.PropertyPane.Provider.DbParametricItem
   using SYVARO.Managers;
   using SYVARO.Occurrences.Commands;
   using SYVARO.Products.Commands;
+  using Infrastructure.Extensions;
 
   using StringExtensions = Infrastructure.Extensions.StringExtensions;
   using IProject = Domain.IProject;
+  using Occurrence = Domain.Occurrence;
 
   public class OccurrenceDisplayablePropertiesProvider : DbParametricItemDisplayablePropertiesProvider<Occurrence>
   {
@@ -105,7 +107,7 @@ namespace SYVARO.PropertyPane.Provider.DbParametricItem
     {
       get
       {
-        var mapper = (OccurrencePropertyMapper)ItemPropertyMapperFactory.Create<Occurrence>();
+        var mapper = (OccurrencePropertyMapper)Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>();
         var crby = mapper.CreatedByProperty;
         var crdate = mapper.CreatedProperty;
         var upby = mapper.UpdatedByProperty;
@@ -167,7 +169,7 @@ namespace SYVARO.PropertyPane.Provider.DbParametricItem
     /// <inheritdoc />
     public override IList<IDisplayablePropertyDefinition> GetDisplayablePropertyDefinitions()
     {
-      var itemMapper = ItemPropertyMapperFactory.Create<Occurrence>();
+      var itemMapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>();
       var mapper = (OccurrencePropertyMapper)itemMapper;
       // Passing true adds every group no matter the kind, so the full set of definitions is
       // listed. For that reason DescideType is not needed here.
@@ -220,7 +222,7 @@ namespace SYVARO.PropertyPane.Provider.DbParametricItem
       }
 
 
-      var mapper = (OccurrencePropertyMapper)ItemPropertyMapperFactory.Create<Occurrence>();
+      var mapper = (OccurrencePropertyMapper)Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>();
 
       if (definition.Equals(mapper.GetProperty(x => x.Comment)))
       {
@@ -427,7 +429,7 @@ namespace SYVARO.PropertyPane.Provider.DbParametricItem
     /// </summary>
     private void DescideType()
     {
-      var occMapper = (OccurrencePropertyMapper)ItemPropertyMapperFactory.Create<Occurrence>();
+      var occMapper = (OccurrencePropertyMapper)Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>();
       // Prefers the article number, then the product number and name, else empty.
       var articleName = this.Item.Article != null ? this.Item.Article.Number : this.Item.Product != null ? this.Item.Product.NumberAndName : string.Empty;
       var roomName = this.Item.Room != null ? this.Item.Room.RoomFunctionNumber : string.Empty;
@@ -510,7 +512,7 @@ namespace SYVARO.PropertyPane.Provider.DbParametricItem
           return;
         }
 
-        if (new Midafen2WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowOKCancelDialog(Language.GetLang("LANG_NEW_PRODUCT"), Language.GetLang("LANG_NEW_PRODUCT_ON_OCCURRENCE")) == MessageBoxResult.Cancel)
+        if (new WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowOKCancelDialog(Language.GetLang("LANG_NEW_PRODUCT"), Language.GetLang("LANG_NEW_PRODUCT_ON_OCCURRENCE")) == MessageBoxResult.Cancel)
         {
           return;
         }
