@@ -97,6 +97,8 @@ namespace Vulcan.VO
 	public class SingleLineEdit : Edit
 	{
 		public SingleLineEdit(params __Usual[] args) : base(args) { }
+		/// <summary>What gaining the focus selects in the edit (VO's focus-select style).</summary>
+		protected int wFocusSel;
 		// Members that the program's spinner edit overrides.
 		public virtual __Usual Spinner { get; set; }
 		public virtual __Usual IsWrapping { get; set; }
@@ -190,6 +192,8 @@ namespace Vulcan.VO
 	public class FixedText : TextControl
 	{
 		public FixedText(params __Usual[] args) : base(args) { }
+		/// <summary>Whether the text is drawn by the control itself (VO's internal flag; nothing is drawn here).</summary>
+		protected bool lUseDrawText;
 		public virtual __Usual SetDrawStyle(params __Usual[] args) => __Usual._NIL;
 	}
 

@@ -21,6 +21,10 @@ public class ExistingArticleManager : OldManager
 	protected __Usual aStatus;
 	protected __Usual aLevels;
 
+	public ExistingArticleManager(Project oProject) : base(oProject)
+	{
+	}
+
     [ClipperCallingConvention()]    
 	public virtual __Array GetAll ( params __Usual[] a ){
 		 
