@@ -464,7 +464,7 @@ namespace Vo.ProjectLibrary
 			{
 				// An empty selection is reported as an empty string so that HasChanged and stored
 				// values compare as text.
-				var result = !Functions.Empty(oCon.Value) ? Functions.AsString(oCon.Value) : (__Usual) "";
+				var result = !Functions.Empty(oCon.Value) ? (__Usual)Functions.AsString(oCon.Value) : (__Usual) "";
 				return result;
 			}
 		}

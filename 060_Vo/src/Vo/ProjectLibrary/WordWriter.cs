@@ -4,7 +4,6 @@ using Vulcan;
 using Vulcan.VO;	using Vo.Library;
 using static VulcanRTFuncs.Functions;
 using s = System;
-using WordWrapper = Vo.Library.WordWrapper;
 
 
 namespace Vo.ProjectLibrary
@@ -16,6 +15,7 @@ namespace Vo.ProjectLibrary
     using Languages;
     using Library;
     using VulcanRTFuncs;
+    using WordWrapper = Vo.Library.WordWrapper;
     
 
     public class WordWriter : WordListWriter
