@@ -5,7 +5,7 @@ using Ifc.IfcEngine;
 
 namespace Galtenix.Client.Bim
 {
-	public class IfcExceptionHandler : IIfcExceptionHandler
+	public class IfcExceptionHandler : IIfcExceptionHandler, Integration.Concepts.ExternalDataSources.IExternalDataSourceExceptionHandler
 	{
 		private readonly IMessageBoxService messageBoxService;
 

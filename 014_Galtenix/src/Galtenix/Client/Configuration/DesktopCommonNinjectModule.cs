@@ -52,7 +52,7 @@ namespace Galtenix.Client.Configuration
 
             // Conditional binding: classes marked NeedsDialogParameters receive the dialog
             // perspective module instead of the perspective module resolved from context.
-            Bind<IPerspectiveModule>().ToMethod(context => DI.Container.Instance.Get<DialogPerspectiveModule>()).WhenClassHas<NeedsDialogParametersAttribute>();
+            Bind<IPerspectiveModule>().ToMethod(context => Frontend.Infrastructure.DI.Container.Instance.Get<DialogPerspectiveModule>()).WhenClassHas<NeedsDialogParametersAttribute>();
 
             // One instance per perspective, so filter view models and filter state are not shared
             // between perspectives.

@@ -87,8 +87,7 @@ namespace Galtenix.Client.Configuration
             Bind<IRoomGroupRdsFieldDataManager>().ToConstructor(context => new RfpZoneFieldDataManager((Project)ProjectBase.CurrentInstance));
             Bind<IArticleFieldDataManager>().ToMethod(context => new ArticleFieldDataManager((Project)ProjectBase.CurrentInstance));
             Bind<IProductFieldDataManager>().ToMethod(context => new ProductFieldDataManager((Project)ProjectBase.CurrentInstance));
-            // Unlike its neighbours this one takes ProjectBase without the cast to Project.
-            Bind<IExistingEquipmentFieldDataManager>().ToMethod(context => new ExistingArticleFieldDataManager(ProjectBase.CurrentInstance));
+            Bind<IExistingEquipmentFieldDataManager>().ToMethod(context => new ExistingArticleFieldDataManager((Project)ProjectBase.CurrentInstance));
             Bind<IRoomRdsFieldHistoryDataManager>().ToConstructor(context => new RFPFieldHistoryDataManager((Project)ProjectBase.CurrentInstance));
 
             Bind<IImageUploadServiceResolver>().To<ImageUploadServiceResolver>().InSingletonScope();
@@ -101,9 +100,9 @@ namespace Galtenix.Client.Configuration
             Bind<IViewsMenuProvider>().ToMethod(CreateViewsMenuProvider);
 
             // The system navigation and filter providers apply only inside the system perspective.
-            Bind<INavigationFilterProvider>().To<SystemNavigationFilterProvider>().WhenInPerspective(ModuleType.system);
-            Bind<INavigationPaneViewModelProvider>().To<SystemNavigationPaneViewModelProvider>().WhenInPerspective(ModuleType.system);
-            Bind<IPerspectiveFilterGroupProvider>().To<SystemPerspectiveArticleFilterGroupProvider>().WhenInPerspective(ModuleType.system);
+            Bind<INavigationFilterProvider>().To<SystemNavigationFilterProvider>().WhenInPerspective(ModuleType.Systems);
+            Bind<INavigationPaneViewModelProvider>().To<SystemNavigationPaneViewModelProvider>().WhenInPerspective(ModuleType.Systems);
+            Bind<IPerspectiveFilterGroupProvider>().To<SystemPerspectiveArticleFilterGroupProvider>().WhenInPerspective(ModuleType.Systems);
             Bind<IPerspectiveNinjectHelper>().To<PerspectiveNinjectHelper>();
 
             Bind<IIfcFileOperations>().To<IfcFileOperations>();
@@ -213,7 +212,7 @@ namespace Galtenix.Client.Configuration
             var perspective = context.Kernel.Get<IPerspectiveNinjectHelper>().GetPerspectiveFromContext(context);
             // Only the article list inside the article perspective is made non-closable; the same
             // view model in another perspective, or any other list, can be closed.
-            return context.GetOuterMostParentRequestService() != typeof(ArticleListViewModel) || perspective != ModuleType.article;
+            return context.GetOuterMostParentRequestService() != typeof(ArticleListViewModel) || perspective != ModuleType.Articles;
         }
         
         private static IViewsMenuProvider CreateViewsMenuProvider(IContext context)
@@ -258,7 +257,7 @@ namespace Galtenix.Client.Configuration
         {
             // The container is queried each time the returned delegate runs, so layouts added or
             // changed after binding are still seen.
-            return () => DI.Container.Instance.Get<LayoutHandler>().Layouts.Where(layout => layout.ForPerspective == perspectiveType);
+            return () => Frontend.Infrastructure.DI.Container.Instance.Get<LayoutHandler>().Layouts.Where(layout => layout.ForPerspective == perspectiveType);
         }
 
         private static Mediator GetOrCreateMediator(IContext context) => DialogStatus.GetDialogMediator() ?? MediatorFactory.GetOrCreateMediator(context);
@@ -281,25 +280,25 @@ namespace Galtenix.Client.Configuration
         {
             // Each perspective configuration receives a delegate filtered to its own ModuleType; a
             // new perspective needs its own line here or it gets no layout list.
-            Bind<Func<IEnumerable<Layout>>>().ToMethod(c => GetLayoutsForPerspective(ModuleType.system)).WhenInjectedExactlyInto<MainViews.Systems.SystemPerspectiveConfiguration>();
-            Bind<Func<IEnumerable<Layout>>>().ToMethod(c => GetLayoutsForPerspective(ModuleType.article)).WhenInjectedExactlyInto<MainViews.Articles.ArticlePerspectiveConfiguration>();
-            Bind<Func<IEnumerable<Layout>>>().ToMethod(c => GetLayoutsForPerspective(ModuleType.document)).WhenInjectedExactlyInto<MainViews.Documents.DocumentPerspectiveConfiguration>();
-            Bind<Func<IEnumerable<Layout>>>().ToMethod(c => GetLayoutsForPerspective(ModuleType.firm)).WhenInjectedExactlyInto<MainViews.Firms.FirmsPerspectiveConfiguration>();
-            Bind<Func<IEnumerable<Layout>>>().ToMethod(c => GetLayoutsForPerspective(ModuleType.roomTemplate)).WhenInjectedExactlyInto<MainViews.RoomTemplates.RoomTemplatePerspectiveConfiguration>();
-            Bind<Func<IEnumerable<Layout>>>().ToMethod(c => GetLayoutsForPerspective(ModuleType.room)).WhenInjectedExactlyInto<MainViews.Rooms.RoomPerspectiveConfiguration>();
+            Bind<Func<IEnumerable<Layout>>>().ToMethod(c => GetLayoutsForPerspective(ModuleType.Systems)).WhenInjectedExactlyInto<MainViews.Systems.SystemPerspectiveConfiguration>();
+            Bind<Func<IEnumerable<Layout>>>().ToMethod(c => GetLayoutsForPerspective(ModuleType.Articles)).WhenInjectedExactlyInto<MainViews.Articles.ArticlePerspectiveConfiguration>();
+            Bind<Func<IEnumerable<Layout>>>().ToMethod(c => GetLayoutsForPerspective(ModuleType.Docs)).WhenInjectedExactlyInto<MainViews.Documents.DocumentPerspectiveConfiguration>();
+            Bind<Func<IEnumerable<Layout>>>().ToMethod(c => GetLayoutsForPerspective(ModuleType.Company)).WhenInjectedExactlyInto<MainViews.Firms.FirmsPerspectiveConfiguration>();
+            Bind<Func<IEnumerable<Layout>>>().ToMethod(c => GetLayoutsForPerspective(ModuleType.RoomTemplates)).WhenInjectedExactlyInto<MainViews.RoomTemplates.RoomTemplatePerspectiveConfiguration>();
+            Bind<Func<IEnumerable<Layout>>>().ToMethod(c => GetLayoutsForPerspective(ModuleType.Rooms)).WhenInjectedExactlyInto<MainViews.Rooms.RoomPerspectiveConfiguration>();
         }
 
         private ISqlExecuter GetSqlExecuter(IContext context)
         {
             // Writes under any ImportPersister<> ancestor, or under the Excel occurrence import
-            // view model, get strict error handling; every other request gets
-            // ErrorHandling.ErrorWindow. The open generic type matches a persister for any item
-            // type.
+            // view model, get strict error handling (errors are thrown to the import); every other
+            // request gets the error window (UI). The open generic type matches a persister for any
+            // item type.
             return context.HasAncestorOfType(typeof(ImportPersister<>))
-                ? new SqlExecuter(ErrorHandling.Strict) 
+                ? new SqlExecuter(Torvoza.Galtenix.Library.ErrorHandling.Throw) 
                     : context.HasAncestorOfType<Desktop.Common.Occurrences.Import.ImportOccurrenceFromExcelByClassificationNumberViewModel>()
-                        ? new SqlExecuter(ErrorHandling.Strict)
-                        : new SqlExecuter(ErrorHandling.ErrorWindow);
+                        ? new SqlExecuter(Torvoza.Galtenix.Library.ErrorHandling.Throw)
+                        : new SqlExecuter(Torvoza.Galtenix.Library.ErrorHandling.UI);
         }
     }
 }
