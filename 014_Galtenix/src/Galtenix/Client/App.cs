@@ -66,6 +66,9 @@ using Squirrel;
 using Frontend.Infrastructure.DI;
 using Application = System.Windows.Application;
 using EnableThemingInScope = Vulcan.EnableThemingInScope;
+using Desktop.Common.GaltenixLog;
+using IProject = Domain.IProject;
+using Mediator = Frontend.Infrastructure.Notification.Mediator;
 
 namespace Galtenix.Client
 {
@@ -404,7 +407,7 @@ namespace Galtenix.Client
                                         container.Get<IDbItemBuilderFactory>(),
                                         container.Get<Func<IPerspectiveModule>>(),
                                         container.Get<Func<FileViewModelFactory>>(),
-                                        container.Get<IInjectionFactory<IDialogHelper>>());
+                                        container.Get<Frontend.Infrastructure.IInjectionFactory<IDialogHelper>>());
             EventListener = container.Get<GlobalEventListener>();
         }
 
