@@ -25,7 +25,7 @@ public class ExistingEquipmentSelectDialog : ResizableDialog
 	protected Vo.Library.SearchSLE oSearchSLE;
 	protected Project oProject;
 	protected Torvoza.Galtenix.Classes.Article oArticle;
-	protected Room oRoom;
+	protected global::Torvoza.Galtenix.Classes.Room oRoom;
 	protected bool lEnterPressedOnSearch;
 	////////////////////////////////////////////////////////////////////
 	// METHOD Cancel

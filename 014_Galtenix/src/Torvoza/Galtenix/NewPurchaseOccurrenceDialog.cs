@@ -44,7 +44,7 @@ public class NewPurchaseOccurrenceDialog : Vulcan.VO.DialogWindow
 
 		if (oChooseDialog.Result == 1)
 		{
-			Room oRoom = (Room)oChooseDialog.ChoosenItem;
+			global::Torvoza.Galtenix.Classes.Room oRoom = (global::Torvoza.Galtenix.Classes.Room)oChooseDialog.ChoosenItem;
 			if (!VulcanRTFuncs.Functions.Empty(oRoom))
 			{
 				this.nRoomId = oRoom.ID;

@@ -225,13 +225,13 @@ namespace Torvoza.Galtenix
             ArticleImageExporter.DownloadFiles(oProject);
         }
 
-        public override void OpenRoomEquipmentWindow(Room oRoom, EquipmentListType oListType)
+        public override void OpenRoomEquipmentWindow(global::Torvoza.Galtenix.Classes.Room oRoom, EquipmentListType oListType)
         {
             RoomManager aRoomManager = (RoomManager) oProject.RoomManager;
             aRoomManager.OpenRoomArticleQuantityWindow(oRoom, null, oListType, false);
         }
 
-        public override void OpenRoomEquipmentWindow(Room oRoom, EquipmentListType oListType, Article oArticle)
+        public override void OpenRoomEquipmentWindow(global::Torvoza.Galtenix.Classes.Room oRoom, EquipmentListType oListType, Article oArticle)
         {
             var aRoomManager = (RoomManager) oProject.RoomManager;
             ICanSelectOccurrence aRoomEquipmentWindow = aRoomManager.OpenRoomArticleQuantityWindow(oRoom, null, oListType, false);
@@ -239,7 +239,7 @@ namespace Torvoza.Galtenix
             aRoomEquipmentWindow.SelectOccurrences(oArticle);
         }
 
-        public override void OpenRoomEquipmentWindow(Room oRoom, EquipmentListType oListType, int nArticleId, int nQuantiyId)
+        public override void OpenRoomEquipmentWindow(global::Torvoza.Galtenix.Classes.Room oRoom, EquipmentListType oListType, int nArticleId, int nQuantiyId)
         {
             var aRoomManager = (RoomManager) oProject.RoomManager;
             ICanSelectOccurrence aRoomEquipmentWindow = aRoomManager.OpenRoomArticleQuantityWindow(oRoom, null, oListType, false);

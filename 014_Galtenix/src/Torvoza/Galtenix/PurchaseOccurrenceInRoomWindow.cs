@@ -39,7 +39,7 @@ public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow
 		// cast.
 		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ROOM"))
 		{
-			Room oRoom=(Room)oItem;
+			global::Torvoza.Galtenix.Classes.Room oRoom=(global::Torvoza.Galtenix.Classes.Room)oItem;
 			aOccurrences = oRoom.Occurrences;
 		}
 		else

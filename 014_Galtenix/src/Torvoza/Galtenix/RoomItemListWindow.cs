@@ -57,7 +57,7 @@ namespace Torvoza.Galtenix
 						{
                         // A single room gets the entry only if its requirement type, surface
                         // treatment type or the equipment type of some list type is 0.
-                        Room room = (Room)Vulcan.__Usual.ToObject(selecetdRooms.__GetElement(0));
+                        global::Torvoza.Galtenix.Classes.Room room = (global::Torvoza.Galtenix.Classes.Room)Vulcan.__Usual.ToObject(selecetdRooms.__GetElement(0));
                         if ((room.RFPType == 0) || (room.RoomSurfaceTreatmentType == 0))
 							{
 							bUngroupRooms = true;

@@ -16,7 +16,7 @@ namespace Torvoza.Galtenix.Library
 
 		public override void ArticleQuantityMenuNewQuantity(params __Usual[] a)
 		{
-			Room room = (Torvoza.Galtenix.Classes.Room) oItem;
+			global::Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room) oItem;
 			// New quantities are refused for technical-equipment rooms and for users whose
 			// EquipmentRights is above 2. FillData disables the same menu items.
 			if (room.EquipmentTypeFor(oListType) == EquipmentRoomEquipmentType.TECHNICAL_EQUIPMENT || (int)oProject.User.EquipmentRights > 2)
@@ -319,7 +319,7 @@ namespace Torvoza.Galtenix.Library
 		public override void  FillData(Torvoza.Galtenix.Classes.DBItem oItem)
 		{
 			base.FillData(oItem);
-			Room oRoom;
+			global::Torvoza.Galtenix.Classes.Room oRoom;
 			oRoom = (Torvoza.Galtenix.Classes.Room) oItem;
 
 			// The architect number is added in parentheses only when it is present. Example: "List
@@ -731,7 +731,7 @@ namespace Torvoza.Galtenix.Library
 			{
 				return;
 			}
-			Room oRoom = (Room)oItem;
+			global::Torvoza.Galtenix.Classes.Room oRoom = (global::Torvoza.Galtenix.Classes.Room)oItem;
 			JrxmlReportManager manager = (JrxmlReportManager)oProject.ReportManager;
 			manager.RunReport(ReportType.UtstyrsRapport, "&room-number=" + oRoom.RoomFunctionNumber);
 		}
@@ -770,7 +770,7 @@ namespace Torvoza.Galtenix.Library
 			__Array conditionParameters = new __Array(new __Usual[] {oFirstOccurrence.Room.ID, ListType.Id});
 			RoomChooseDialog dlg = new RoomChooseDialog(this, oProject, false, condition, false, conditionParameters);
 			dlg.Show((int) WindowShowState.MODAL);
-			Room targetRoom = (Room) dlg.ChoosenItem;
+			global::Torvoza.Galtenix.Classes.Room targetRoom = (global::Torvoza.Galtenix.Classes.Room) dlg.ChoosenItem;
 			
 			if (Functions.Empty(targetRoom))
 			{

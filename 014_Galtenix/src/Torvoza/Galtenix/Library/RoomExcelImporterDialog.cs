@@ -136,7 +136,7 @@ namespace Torvoza.Galtenix.Library
 			return result;
 		}
 
-		private void CheckTemplateItemListAttributes(Room oRoom, __Array aRowData, MsgLoggerShowsMessagesBase oLogger)
+		private void CheckTemplateItemListAttributes(global::Torvoza.Galtenix.Classes.Room oRoom, __Array aRowData, MsgLoggerShowsMessagesBase oLogger)
 		{
 			foreach (TemplateItemListImportAttribute oAttribute in this.oTemplateItemListAttributes)
 			{
@@ -147,7 +147,7 @@ namespace Torvoza.Galtenix.Library
 			}
 		}
 
-		private void CheckTemplateRdsAttribute(Room oRoom, __Array aRowData, MsgLoggerShowsMessagesBase oLogger)
+		private void CheckTemplateRdsAttribute(global::Torvoza.Galtenix.Classes.Room oRoom, __Array aRowData, MsgLoggerShowsMessagesBase oLogger)
 		{
 			string value = "";
 			value = global::Library.Functions.FromExcelToString(aRowData.__GetElement(oTemplateRdsAttribute.DataColInRow - 1));
@@ -178,7 +178,7 @@ namespace Torvoza.Galtenix.Library
 
 		public override bool ImportRow(__Array aRowData, __Array aAttribs)
 		{
-			Room oRoom = null;
+			global::Torvoza.Galtenix.Classes.Room oRoom = null;
 			bool result = false;
 			bool lSuccessImportingAttribute = false;
 
@@ -339,7 +339,7 @@ namespace Torvoza.Galtenix.Library
 			return result;
 		}
 
-		private void CheckTemplateItemListAttribute(TemplateItemListImportAttribute oAttribute, Room oRoom, __Array aRowData, MsgLoggerShowsMessagesBase oLogger)
+		private void CheckTemplateItemListAttribute(TemplateItemListImportAttribute oAttribute, global::Torvoza.Galtenix.Classes.Room oRoom, __Array aRowData, MsgLoggerShowsMessagesBase oLogger)
 		{
 			string value = "";
 			value = global::Library.Functions.FromExcelToString(aRowData.__GetElement(oAttribute.DataColInRow - 1));

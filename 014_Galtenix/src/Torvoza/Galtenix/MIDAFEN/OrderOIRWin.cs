@@ -40,8 +40,8 @@ namespace Torvoza.Galtenix.Midafen {
 					oRoomChooseDialog.Show(3);
 					this.Pointer = new Vulcan.VO.Pointer(5);
 					if (oRoomChooseDialog.Result == 1) {
-						Room oRoom;
-						oRoom = (Room)oRoomChooseDialog.ChoosenItem;
+						global::Torvoza.Galtenix.Classes.Room oRoom;
+						oRoom = (global::Torvoza.Galtenix.Classes.Room)oRoomChooseDialog.ChoosenItem;
 						if (oRoom != null) {
 							if (global::Library.Functions.YesNoBox("", Language.Language.GetLang("LANG_CONFIRM_MOVE_ROOM_OCCURRENCE") + oRoom.RoomFunctionNumber + "\r\n" + "\r\n" + Language.Language.GetLang("LANG_CONFIRM_CONTINUE"), this)) {
 								// The move only changes RoomId and saves. The list is refreshed

@@ -39,8 +39,8 @@ namespace Torvoza.Galtenix.Actipro
 					global::Library.Functions.ShowWaitCursor();
 					if (oSelectWindow.Result == __Usual.op_Implicit(VulcanVOGUIClasses.Globals.IDOK))
 					{
-						Room oRoom;
-						oRoom = (Room)oSelectWindow.ChoosenItem;
+						global::Torvoza.Galtenix.Classes.Room oRoom;
+						oRoom = (global::Torvoza.Galtenix.Classes.Room)oSelectWindow.ChoosenItem;
 						if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom)))
 						{
 							// The confirmation names the target room by its function number;

@@ -22,7 +22,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 		{
 			__Array aSpaces = null;
 			IfcSpace ifcSpace = null;
-			Room room = null;
+			global::Torvoza.Galtenix.Classes.Room room = null;
 			IFCRoomWriter ifcWriter = null;
 			string sTag = "";
 			uint i = 0;
@@ -135,7 +135,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 				(", " + search_in + " AS link_key FROM room r, room_function_structure f WHERE deleted = FALSE AND r.level=f.id AND f.project_id=?");
 				string key;
 
-				Dictionary<string, Room> Rooms = new Dictionary<string, Room>();
+				Dictionary<string, global::Torvoza.Galtenix.Classes.Room> Rooms = new Dictionary<string, global::Torvoza.Galtenix.Classes.Room>();
 				HashSet<string> RoomBad = new HashSet<string>();
 
 				bar.AdvanceAndProgress(
@@ -154,7 +154,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 
 				while (!sqlAvail.EOF)
 				{
-					room = new Room((int)sqlAvail.FieldGetByName("id"), oProject, sqlAvail, true);
+					room = new global::Torvoza.Galtenix.Classes.Room((int)sqlAvail.FieldGetByName("id"), oProject, sqlAvail, true);
 					// The key is upper-cased so matching against the space value, also
 					// upper-cased, ignores case; room field values that differ only in case
 					// collide as duplicates.

@@ -35,7 +35,7 @@ namespace Torvoza.Galtenix.VO.Dialogs
 
         string cSelectedRoomIDOption = "";
 
-        Dictionary<string, Room> oAllRooms;
+        Dictionary<string, global::Torvoza.Galtenix.Classes.Room> oAllRooms;
         Dictionary<string, Torvoza.Galtenix.Classes.Room> oDuplicateRooms;
 
         public FinishesForRoomExcelImporterDialog(Window oOwner, Project oProject)
@@ -114,7 +114,7 @@ namespace Torvoza.Galtenix.VO.Dialogs
                 return true;
             }
 
-            Room oRoom = null;
+            global::Torvoza.Galtenix.Classes.Room oRoom = null;
             // A missing or deleted room, or finishes that come from a template, are logged and
             // skipped the same way.
             if (oAllRooms.ContainsKey(cId))
@@ -367,8 +367,8 @@ namespace Torvoza.Galtenix.VO.Dialogs
             // Each room number is stored once in oAllRooms under its first room. Any later room
             // with the same number is also recorded in oDuplicateRooms, so ImportRow refuses that
             // number for all of those rooms.
-            oAllRooms = new Dictionary<string, Room>();
-            oDuplicateRooms = new Dictionary<string, Room>();
+            oAllRooms = new Dictionary<string, global::Torvoza.Galtenix.Classes.Room>();
+            oDuplicateRooms = new Dictionary<string, global::Torvoza.Galtenix.Classes.Room>();
             if (cSelectedRoomIDOption == OPTION_ROOM_ACTUAL_NUMBER)
             {
                 lIndexColumnArchitectNumber = true;
@@ -434,7 +434,7 @@ namespace Torvoza.Galtenix.VO.Dialogs
 
             while (oQ.EOF == false)
             {
-                Room oRoom = new Room((int)oQ.FieldGetByName("id"), oProject, oQ, true);
+                global::Torvoza.Galtenix.Classes.Room oRoom = new global::Torvoza.Galtenix.Classes.Room((int)oQ.FieldGetByName("id"), oProject, oQ, true);
                 // Deleted rooms are loaded as well, so ImportRow can report them through IsMarked
                 // instead of as not found.
                 oRoom.Load(oQ);
