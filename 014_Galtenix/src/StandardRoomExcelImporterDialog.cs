@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Torvoza.Galtenix.Classes;
-using Library = Vo.Library;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using Vo.ProjectLibrary;
@@ -93,15 +92,15 @@ public class StandardRoomExcelImporterDialog : ExcelUpdaterDialog
 		bool lDataChanged = false;
 		if (cSelectedRoomIDOption == OPTION_ROOM_CODE)
 		{
-			cRoomKey = Library.Functions.FromExcelToString(aRowData.__GetElement(((ImportAttribute)oRoomCodeAttribute).DataColInRow - 1));
+			cRoomKey = global::Library.Functions.FromExcelToString(aRowData.__GetElement(((ImportAttribute)oRoomCodeAttribute).DataColInRow - 1));
 		}
 		else if (cSelectedRoomIDOption == OPTION_ROOM_NAME)
 		{
-			cRoomKey = Library.Functions.FromExcelToString(aRowData.__GetElement(((ImportAttribute)oRoomNameAttribute).DataColInRow - 1));
+			cRoomKey = global::Library.Functions.FromExcelToString(aRowData.__GetElement(((ImportAttribute)oRoomNameAttribute).DataColInRow - 1));
 		}
 		if (((ImportAttribute)oRoomNameAttribute).IncludeInImport)
 		{
-			cStdRoomName = Library.Functions.FromExcelToString(aRowData.__GetElement(((ImportAttribute)oRoomNameAttribute).DataColInRow - 1));
+			cStdRoomName = global::Library.Functions.FromExcelToString(aRowData.__GetElement(((ImportAttribute)oRoomNameAttribute).DataColInRow - 1));
 		}
 		if (cSelectedImportOption == OPTION_IMPORT_AND_UPDATE)
 		{
@@ -180,7 +179,7 @@ public class StandardRoomExcelImporterDialog : ExcelUpdaterDialog
 		}
 		if (((ImportAttribute)oRoomCodeAttribute).IncludeInImport)
 		{
-			cFunctionNo = Library.Functions.FromExcelToString(aRowData.__GetElement(((ImportAttribute)oRoomCodeAttribute).DataColInRow - 1));
+			cFunctionNo = global::Library.Functions.FromExcelToString(aRowData.__GetElement(((ImportAttribute)oRoomCodeAttribute).DataColInRow - 1));
 			bool lSkipCode;
 			// An empty code is skipped whenever new rooms are allowed. In update-only mode an
 			// empty code is still assigned, which clears it. Updates never check for code clashes,
@@ -324,7 +323,7 @@ public class StandardRoomExcelImporterDialog : ExcelUpdaterDialog
 		if (((MsgLoggerBase)oLogger).AffectedRows > 0 && IncludeDynamicAttributeInImport())
 		{
 			string cmdTxt = "INSERT INTO rfp_data_std_room(flag_no, group_no, group_element_no, field_no, logical_data, room) SELECT DISTINCT f1.flag_no, f1.group_no, f1.group_element_no, f1.field_no, true, d2.room FROM rfp_field f1, rfp_field f2, rfp_data_std_room d2 WHERE f1.type='l' AND f1.flag_no=f2.flag_no AND trim(f2.disabled_by[3])=f1.group_no and trim(f2.disabled_by[2]) = f1.group_element_no and trim(f2.disabled_by[1]) = f1.field_no AND d2.flag_no=f2.flag_no and d2.group_no=f2.group_no AND d2.group_element_no=f2.group_element_no AND d2.field_no=f2.field_no AND NOT EXISTS (select * from rfp_data_std_room d1 WHERE d1.flag_no=f1.flag_no and d1.group_no=f1.group_no AND d1.group_element_no=f1.group_element_no AND d1.field_no=f1.field_no AND d1.room=d2.room)";
-			Library.SQLQuery sQLQuery = new Library.SQLQuery(((ProjectBase)oProject).Connection, cmdTxt, (__Array)null);
+			Vo.Library.SQLQuery sQLQuery = new Vo.Library.SQLQuery(((ProjectBase)oProject).Connection, cmdTxt, (__Array)null);
 			lSuccess = sQLQuery.Success;
 			((CSQLQuery)sQLQuery).Close();
 		}
@@ -410,7 +409,7 @@ public class StandardRoomExcelImporterDialog : ExcelUpdaterDialog
 		oWindowCache = oProject.RFPWindowCache;
 		oFieldDataManager = new StdRFPFieldDataManager(oProject);
 		cDynDataName = Language.GetLang("LANG_RFP");
-		return Library.Functions.ArrayMerge(aCustomAttributes, aImportAttribs);
+		return global::Library.Functions.ArrayMerge(aCustomAttributes, aImportAttribs);
 	}
 
 	private void SelectedRoomOptionChanged(string cSelectedOption)
@@ -502,7 +501,7 @@ public class StandardRoomExcelImporterDialog : ExcelUpdaterDialog
 			lByCode = true;
 		}
 		sQL = "SELECT * FROM standard_room s ORDER BY room_func_no";
-		Library.SQLQuery sQLQuery = new Library.SQLQuery(((ProjectBase)oProject).Connection, sQL, null, false);
+		Vo.Library.SQLQuery sQLQuery = new Vo.Library.SQLQuery(((ProjectBase)oProject).Connection, sQL, null, false);
 		// On query failure the maps stay empty. ImportRow then sees no rooms and no duplicates.
 		if (!sQLQuery.Success)
 		{
@@ -511,7 +510,7 @@ public class StandardRoomExcelImporterDialog : ExcelUpdaterDialog
 		}
 		while (!((CSQLQuery)sQLQuery).EOF)
 		{
-			StandardRoom standardRoom = new StandardRoom(Library.Functions.FromDBToInt(sQLQuery.FieldGetByName("id")), oProject);
+			StandardRoom standardRoom = new StandardRoom(global::Library.Functions.FromDBToInt(sQLQuery.FieldGetByName("id")), oProject);
 			string roomFunctionNumber = ((AbstractRoom)standardRoom).RoomFunctionNumber;
 			string cKey = "";
 			if (lByCode)
@@ -546,7 +545,7 @@ public class StandardRoomExcelImporterDialog : ExcelUpdaterDialog
 	{
 		// nextval hands out a fresh id. Each new room adds 1, so after three imports nCurrentId is
 		// the starting value + 3.
-		Library.SQLQuery sQLQuery = new Library.SQLQuery(((ProjectBase)oProject).Connection, "SELECT nextval(?)", new __Array(new __Usual[] { cSequenceName }));
+		Vo.Library.SQLQuery sQLQuery = new Vo.Library.SQLQuery(((ProjectBase)oProject).Connection, "SELECT nextval(?)", new __Array(new __Usual[] { cSequenceName }));
 		if (!sQLQuery.Success)
 		{
 			((CSQLQuery)sQLQuery).Close();
@@ -561,7 +560,7 @@ public class StandardRoomExcelImporterDialog : ExcelUpdaterDialog
 	{
 		// setval stores the next unused id, so the next nextval returns one past it and the last
 		// handed-out value is skipped.
-		Library.SQLQuery sQLQuery = new Library.SQLQuery(((ProjectBase)oProject).Connection, "SELECT setval(?,?)", new __Array(new __Usual[] { cSequenceName, nCurrentId }));
+		Vo.Library.SQLQuery sQLQuery = new Vo.Library.SQLQuery(((ProjectBase)oProject).Connection, "SELECT setval(?,?)", new __Array(new __Usual[] { cSequenceName, nCurrentId }));
 		if (!sQLQuery.Success)
 		{
 			((CSQLQuery)sQLQuery).Close();

@@ -6,7 +6,6 @@ using Torvoza.Galtenix.Classes;
 using Domain;
 using Torvoza.Galtenix.Library;
 using Vo.Library;
-using Library = Torvoza.Galtenix.Library;
 using Language = Torvoza.Galtenix.Language;
 using Array = Vulcan.__Array;
 using usual = Vulcan.__Usual;
@@ -122,7 +121,7 @@ public class StandardRoomSelectorDialog : ListSelectorDialog {
             // Every equipment button shares control id 456; they are told apart only by their
             // values, EQUIPMENT_TEMPLATE_BASE plus the list index.
             for (int iEquipmentListTypeIndex = 0; iEquipmentListTypeIndex <= oEquipmentListTypes.Count - 1; iEquipmentListTypeIndex++) {
-                aButtonRow.Add(new Array(new VO.RadioButton(__Usual.op_Implicit(this), 456, new VO.Point(15, nListViewHeight + iRowCount + 10), new VO.Dimension(200, 20), Library.Functions.EscapeAmpersand(oEquipmentListTypes[iEquipmentListTypeIndex].Name) + " " + Language.Language.GetLang("LANG_TEMPLATES").ToLower(), WS.WS_CLIPSIBLINGS),
+                aButtonRow.Add(new Array(new VO.RadioButton(__Usual.op_Implicit(this), 456, new VO.Point(15, nListViewHeight + iRowCount + 10), new VO.Dimension(200, 20), global::Library.Functions.EscapeAmpersand(oEquipmentListTypes[iEquipmentListTypeIndex].Name) + " " + Language.Language.GetLang("LANG_TEMPLATES").ToLower(), WS.WS_CLIPSIBLINGS),
                                          EQUIPMENT_TEMPLATE_BASE + iEquipmentListTypeIndex));
                 iRowCount -= 20;
             }

@@ -5,7 +5,6 @@ using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.SQL;
-using Library = Torvoza.Galtenix.Library;
 using GaltenixClasses = Torvoza.Galtenix.Classes;
 
 /// <summary>
@@ -45,14 +44,14 @@ public class RoomImportAttribute:SimpleImportAttribute
     {
         string cRoomNo = "";
 
-        cRoomNo = Library.Functions.FromExcelToString(uValue);
+        cRoomNo = global::Library.Functions.FromExcelToString(uValue);
 
         // An empty room cell is skipped and counts as success.
         if (!VulcanRTFuncs.Functions.Empty(cRoomNo))
         {
             if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oItem), "EXISTINGARTICLE"))
             {
-                Library.Functions.DebugOutput("ERROR - item is not existing article", oItem);
+                global::Library.Functions.DebugOutput("ERROR - item is not existing article", oItem);
                 return false;
             }
 
@@ -102,19 +101,19 @@ public class RoomImportAttribute:SimpleImportAttribute
             {
                 if (qArticleSearch.RowCount > 1)
                 {
-                    this.oLogger.LogWarning(((string)Languages.Language.GetLang("LANG_COL")) + ": " + this.cDataCol + " " + ((string)Library.Functions.StringMergeArray(Languages.Language.GetLang("LANG_MULTIPLE_OPTIONS_FOR_EXISTING_QUANTITY_OCCURRENCE_CHOSE_RANDOM"), new Vulcan.__Array(oArticle.ArticleNumber, cRoomNo))));
+                    this.oLogger.LogWarning(((string)Languages.Language.GetLang("LANG_COL")) + ": " + this.cDataCol + " " + ((string)global::Library.Functions.StringMergeArray(Languages.Language.GetLang("LANG_MULTIPLE_OPTIONS_FOR_EXISTING_QUANTITY_OCCURRENCE_CHOSE_RANDOM"), new Vulcan.__Array(oArticle.ArticleNumber, cRoomNo))));
                 }
                 else
                 {
-                    this.oLogger.LogErrCol(this, (string)Library.Functions.StringMergeArray(Languages.Language.GetLang("LANG_UNABLE_TO_FIND_OCCURRENCE"), new Vulcan.__Array(oArticle.ArticleNumber, cRoomNo)));
+                    this.oLogger.LogErrCol(this, (string)global::Library.Functions.StringMergeArray(Languages.Language.GetLang("LANG_UNABLE_TO_FIND_OCCURRENCE"), new Vulcan.__Array(oArticle.ArticleNumber, cRoomNo)));
                     return true;
                 }
             }
 
             // A negative net quantity still gets assigned, with a warning only.
-            if (Library.Functions.FromDBToInt(qArticleSearch.FieldGetByName("net")) < 0)
+            if (global::Library.Functions.FromDBToInt(qArticleSearch.FieldGetByName("net")) < 0)
             {
-                this.oLogger.LogWarning(((string)Languages.Language.GetLang("LANG_COL")) + ": " + this.cDataCol + " " + ((string)Library.Functions.StringMergeArray(Languages.Language.GetLang("LANG_NEGATIVE_NET_QUANTITY_IN_OCCURRENCE"), new Vulcan.__Array(oArticle.ArticleNumber, cRoomNo))));
+                this.oLogger.LogWarning(((string)Languages.Language.GetLang("LANG_COL")) + ": " + this.cDataCol + " " + ((string)global::Library.Functions.StringMergeArray(Languages.Language.GetLang("LANG_NEGATIVE_NET_QUANTITY_IN_OCCURRENCE"), new Vulcan.__Array(oArticle.ArticleNumber, cRoomNo))));
             }
 
             oExistingArticle.AssignRoom(oRoom.ID, (int)qArticleSearch.FieldGetByName("quantity_id"));

@@ -5,7 +5,6 @@ using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
 using Vo.Library;
 using Vo.ProjectLibrary;
-using Domain = Torvoza.Galtenix.Domain;
 using Ninject;
 using SYVARO.Configuration;
 using SYVARO.Finishes;

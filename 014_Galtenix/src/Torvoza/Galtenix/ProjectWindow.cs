@@ -29,9 +29,6 @@ using Usual = Vulcan.__Usual;
 using Array = Vulcan.__Array;
 using Functions = global::Library.Functions;
 using MidafenViewModel = SYVARO.MainWindow.ViewModels.MidafenViewModel;
-using ArticleDocumentExporter = Torvoza.Galtenix.ArticleLibrary.DocumentExporter.ArticleDocumentExporter;
-using ArticleExcelImporterDialog = Torvoza.Galtenix.ProjectLibrary.ExcelArticleImporter.ArticleExcelImporterDialog;
-using ArticleImageExporter = Torvoza.Galtenix.ArticleLibrary.ImageExporter.ArticleImageExporter;
 using Pointer = Vulcan.VO.Pointer;
 
 

@@ -7,7 +7,6 @@ using System.Diagnostics.CodeAnalysis;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Vo.Library;
-using Domain = Torvoza.Galtenix.Classes.Domain;
 
 #pragma warning disable 1591
 
