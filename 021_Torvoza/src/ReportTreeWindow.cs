@@ -65,45 +65,45 @@ public class ReportTreeWindow : LevelItemTreeWindow
         string sqlFilter = "";
         Boolean firstAdded = false;
 
-        // Builds an OR list of module conditions from the user's rights, one term per module whose
-        // rights are below View. If only room and tdb qualify, the result is "WHERE (module =
+        // Builds an OR list of module conditions from the user's rights, one term per module the user
+        // may see (rights below None, 4, as the VO windows test "< 4"). If only room and tdb qualify, the result is "WHERE (module =
         // 'room' OR module = 'tdb')".
-        if (oUser.RoomRights < PermissionLevel.View)
+        if (oUser.RoomRights < PermissionLevel.None)
         {
             sqlFilter += "module = 'room'";
             firstAdded = true;
         }
-        if (oUser.EquipmentRights < PermissionLevel.View)
+        if (oUser.EquipmentRights < PermissionLevel.None)
         {
             if (firstAdded) sqlFilter += " OR ";
             sqlFilter += "module = 'equipment'";
             firstAdded = true;
         }
-        if (oUser.TenderRights < PermissionLevel.View)
+        if (oUser.TenderRights < PermissionLevel.None)
         {
             if (firstAdded) sqlFilter += " OR ";
             sqlFilter += "module = 'purchase'";
             firstAdded = true;
         }
-        if (oUser.TdbRights < PermissionLevel.View)
+        if (oUser.TdbRights < PermissionLevel.None)
         {
             if (firstAdded) sqlFilter += " OR ";
             sqlFilter += "module = 'tdb'";
             firstAdded = true;
         }
-        if (oUser.ConsignationRights < PermissionLevel.View)
+        if (oUser.ConsignationRights < PermissionLevel.None)
         {
             if (firstAdded) sqlFilter += " OR ";
             sqlFilter += "module = 'consignation'";
             firstAdded = true;
         }
-        if (oUser.ConditionRights < PermissionLevel.View)
+        if (oUser.ConditionRights < PermissionLevel.None)
         {
             if (firstAdded) sqlFilter += " OR ";
             sqlFilter += "module = 'condition'";
             firstAdded = true;
         }
-        if (oUser.ItsRights < PermissionLevel.View)
+        if (oUser.ItsRights < PermissionLevel.None)
         {
             if (firstAdded) sqlFilter += " OR ";
             sqlFilter += "module = 'its'";
@@ -218,13 +218,13 @@ public class ReportTreeWindow : LevelItemTreeWindow
 
         // Static Excel exports are offered per module, under the same rights condition as the
         // report filter above.
-        if ((oUser.RoomRights < PermissionLevel.View))
+        if ((oUser.RoomRights < PermissionLevel.None))
         {
             oLvl.AppendChild(new ExcelExport(oProject, Language.GetLang("LANG_ROOM_AND_RFP"), ExportType.RoomRFP));
             oLvl.AppendChild(new ExcelExport(oProject, Language.GetLang("LANG_STANDARD_ROOM"), ExportType.RoomComplete));
             oLvl.AppendChild(new ExcelExport(oProject, Language.GetLang("LANG_FUNCTIONS"), ExportType.Function));
         }
-        if ((oUser.EquipmentRights < PermissionLevel.View))
+        if ((oUser.EquipmentRights < PermissionLevel.None))
         {
             oLvl.AppendChild(new ExcelExport(oProject, Language.GetLang("LANG_ARTICLES"), ExportType.Article));
             oLvl.AppendChild(new ExcelExport(oProject, Language.GetLang("LANG_EQUIPMENT_IN_ROOM"), ExportType.EquipmentInRoom));
@@ -232,14 +232,14 @@ public class ReportTreeWindow : LevelItemTreeWindow
             oLvl.AppendChild(new ExcelExport(oProject, Language.GetLang("LANG_EQUIPMENT_IN_ITEM_TEMPLATE"), ExportType.EquipmentInItemTemplate));
             oLvl.AppendChild(new ExcelExport(oProject, Language.GetLang("LANG_EXISTING_EQUIPMENT"), ExportType.PhysicalInEquipmentStructure));
         }
-        if ((oUser.TenderRights < PermissionLevel.View))
+        if ((oUser.TenderRights < PermissionLevel.None))
         {
             oLvl.AppendChild(new ExcelExport(oProject, Language.GetLang("LANG_TENDER"), ExportType.Tender));
             oLvl.AppendChild(new ExcelExport(oProject, Language.GetLang("LANG_OFFER"), ExportType.Offer));
             oLvl.AppendChild(new ExcelExport(oProject, Language.GetLang("LANG_AGREEMENT"), ExportType.Purchase));
             oLvl.AppendChild(new ExcelExport(oProject, Language.GetLang("LANG_ORDER"), ExportType.Order));
         }
-        if ((oUser.TdbRights < PermissionLevel.View))
+        if ((oUser.TdbRights < PermissionLevel.None))
         {
             oLvl.AppendChild(new ExcelExport(oProject, Language.GetLang("LANG_MIDAFEN"), ExportType.Tda));
         }
@@ -254,7 +254,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
         firstAdded = false;
         // Same scheme as sqlFilter, but by export type. With no qualifying rights the result is
         // "WHERE FALSE" before the sharing clause is appended.
-        if (oUser.RoomRights < PermissionLevel.View)
+        if (oUser.RoomRights < PermissionLevel.None)
         {
             sqlFilterEx = sqlFilterEx +
                           "type = '" + ExportType.RoomRFP.ToString() + "' OR type = '" +
@@ -262,7 +262,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
                           "'";
             firstAdded = true;
         }
-        if (oUser.EquipmentRights < PermissionLevel.View)
+        if (oUser.EquipmentRights < PermissionLevel.None)
         {
             if (firstAdded) sqlFilterEx = sqlFilterEx + " OR ";
             sqlFilterEx = sqlFilterEx + "type = '" + ExportType.Article.ToString() + "' OR type = '" +
@@ -272,19 +272,19 @@ public class ReportTreeWindow : LevelItemTreeWindow
                           ExportType.PhysicalInEquipmentStructure.ToString() + "'";
             firstAdded = true;
         }
-        if (oUser.TenderRights < PermissionLevel.View)
+        if (oUser.TenderRights < PermissionLevel.None)
         {
             if (firstAdded) sqlFilterEx = sqlFilterEx + " OR ";
             sqlFilterEx = sqlFilterEx + "type = '" + ExportType.Tender.ToString() + "'";
             firstAdded = true;
         }
-        if (oUser.TdbRights < PermissionLevel.View)
+        if (oUser.TdbRights < PermissionLevel.None)
         {
             if (firstAdded) sqlFilterEx = sqlFilterEx + " OR ";
             sqlFilterEx = sqlFilterEx + "type = '" + ExportType.Tda.ToString() + "'";
             firstAdded = true;
         }
-        if (oUser.ConsignationRights < PermissionLevel.View)
+        if (oUser.ConsignationRights < PermissionLevel.None)
         {
             if (firstAdded) sqlFilterEx = sqlFilterEx + " OR ";
             sqlFilterEx = sqlFilterEx + "type = '" + ExportType.Purchase.ToString() + "' OR type = '" +
