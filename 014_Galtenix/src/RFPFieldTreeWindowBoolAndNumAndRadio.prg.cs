@@ -26,7 +26,7 @@ public class RFPFieldTreeWindowBoolAndNumAndRadio : FieldTreeWindow
 		{
 			result = false;
 		}
-		else if (oFiC.Type != FieldDataType.Radio && oFiC.Type != FieldDataType.Bool && oFiC.Type != FieldDataType.Num)
+		else if (oFiC.Type != FieldDataType.Radio && oFiC.Type != FieldDataType.Bool && oFiC.Type != FieldDataType.Number)
 		{
 			result = false;
 		}

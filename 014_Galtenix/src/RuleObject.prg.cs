@@ -157,9 +157,9 @@ using Torvoza.Galtenix.Language;
 			        Torvoza.Galtenix.Language.Language.GetLang("LANG_YES");
 		}
 	}
-	else if (this.oArticleField.Type == FieldDataType.Num)
+	else if (this.oArticleField.Type == FieldDataType.Number)
 	{
-		if (this.oRFPField.Type == FieldDataType.Num)
+		if (this.oRFPField.Type == FieldDataType.Number)
 		{
 			cText = Torvoza.Galtenix.Language.Language.GetLang("LANG_RULE_EVALUATE3") + "\r\n" + this.oArticleField.FieldGroupName + "\r\n" +
 			        Torvoza.Galtenix.Language.Language.GetLang("LANG_RULE_EVALUATE6") + " " +
@@ -229,9 +229,9 @@ using Torvoza.Galtenix.Language;
 			        Torvoza.Galtenix.Language.Language.GetLang("LANG_ANSWER_NO");
 		}
 	}
-	else if (this.oArticleField.Type == FieldDataType.Num)
+	else if (this.oArticleField.Type == FieldDataType.Number)
 	{
-		if (this.oRFPField.Type == FieldDataType.Num)
+		if (this.oRFPField.Type == FieldDataType.Number)
 		{
 			cText = Torvoza.Galtenix.Language.Language.GetLang("LANG_RULE_EVALUATE3") + "\r\n" + this.oArticleField.FieldGroupName + "\r\n" +
 			        Torvoza.Galtenix.Language.Language.GetLang("LANG_RULE_EVALUATE22") + " " +

@@ -191,8 +191,8 @@ public virtual void ArticleFieldChoosen(params __Usual[] args) {
             // user pick between an operator and countdown. A date on either side forces countdown
             // on and shows the rule texts at once. Numeric/numeric needs an operator. Any other
             // pairing leaves everything disabled, so OK can never be reached.
-            if (oArticleField.Type == FieldDataType.Logical) {
-                if (oRFPField.Type == FieldDataType.Logical) {
+            if (oArticleField.Type == FieldDataType.Logic) {
+                if (oRFPField.Type == FieldDataType.Logic) {
                     oDCCB_countdown.Enable();
                     oDCF_operator.Enable();
                 } else if (oRFPField.Type == FieldDataType.Date) {
@@ -206,7 +206,7 @@ public virtual void ArticleFieldChoosen(params __Usual[] args) {
                     oDCCB_severity.Enable();
                 }
             } else if (oArticleField.Type == FieldDataType.Date) {
-                if (oRFPField.Type == FieldDataType.Logical) {
+                if (oRFPField.Type == FieldDataType.Logic) {
                     oDCCB_countdown.Enable();
                     oDCCB_countdown.Checked = true;
                     oDCCB_severity.Enable();
@@ -247,7 +247,7 @@ public override __Usual ButtonClick(params __Usual[] args) {
                     oDCML_text.TextValue = oRule.Evaluate();
                     oDCML_text_revert.TextValue = oRule.EvaluateRevert();
                     oDCCB_severity.Enable();
-                } else if (oArticleField.Type == FieldDataType.Logical) {
+                } else if (oArticleField.Type == FieldDataType.Logic) {
                     oDCF_operator.Enable();
                     oDCML_text.TextValue = "";
                     oDCML_text_revert.TextValue = "";

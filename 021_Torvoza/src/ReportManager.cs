@@ -43,7 +43,7 @@ public abstract class ReportManager {
                     ContentToDraw = "";
                     // A logical that is true gives "TRUE"; the reading side compares
                     // case-insensitively against the boolean true string, so the round trip holds.
-                    if (oFieldCache.Type==Infrastructure.FieldDataType.Logical && Functions.IsLogic(oGuiEle.Value) && (bool)oGuiEle.Value == lChecked) ContentToDraw = "TRUE";
+                    if (oFieldCache.Type==Infrastructure.FieldDataType.Logic && Functions.IsLogic(oGuiEle.Value) && (bool)oGuiEle.Value == lChecked) ContentToDraw = "TRUE";
                     else if (oFieldCache.Type==Infrastructure.FieldDataType.Date) ContentToDraw = Functions.AllTrim(Functions.DToS((__VODate)oGuiEle.Value));
                     else if (oFieldCache.Type==Infrastructure.FieldDataType.MemoArray && Functions.Empty(oGuiEle.Value)==false && ((__Usual)Functions.__InternalSend(oGuiEle.Value, "GetType")) == (__Usual.op_Implicit(typeof(string[])))) ContentToDraw = StringHelper.StringArrayToString((string[])__Usual.ToObject(oGuiEle.Value));
                         else ContentToDraw = Functions.AsString(oGuiEle.Value);
@@ -80,7 +80,7 @@ public abstract class ReportManager {
                 var oFieldCache = oGuiEle.FieldCache;
                 if (Functions.Empty(oGuiEle.Value)==false && oGuiEle.Enabled) {
                     ContentToDraw = "";
-                    if (oFieldCache.Type==Infrastructure.FieldDataType.Logical && Functions.IsLogic(oGuiEle.Value) && (bool)oGuiEle.Value == lChecked) ContentToDraw = "TRUE";
+                    if (oFieldCache.Type==Infrastructure.FieldDataType.Logic && Functions.IsLogic(oGuiEle.Value) && (bool)oGuiEle.Value == lChecked) ContentToDraw = "TRUE";
                     else if (oFieldCache.Type==Infrastructure.FieldDataType.Date) ContentToDraw = Functions.AllTrim(Functions.DToS((__VODate)oGuiEle.Value));
                     else if (oFieldCache.Type==Infrastructure.FieldDataType.MemoArray && Functions.Empty(oGuiEle.Value)==false && ((__Usual)Functions.__InternalSend(oGuiEle.Value, "GetType")) == (__Usual.op_Implicit(typeof(string[])))) ContentToDraw = StringHelper.StringArrayToString((string[])__Usual.ToObject(oGuiEle.Value));
                         else ContentToDraw = Functions.AsString(oGuiEle.Value);
@@ -294,7 +294,7 @@ public abstract class ReportManager {
                         continue;
                     }
                     // Any text other than "true" in any case sets a logical to false.
-                    if (oFieldCache.Type==Infrastructure.FieldDataType.Logical) oEle.Value = (string.Compare((string)cFieldValue.ToLower(), bool.TrueString, true)==0);
+                    if (oFieldCache.Type==Infrastructure.FieldDataType.Logic) oEle.Value = (string.Compare((string)cFieldValue.ToLower(), bool.TrueString, true)==0);
                     else if (oFieldCache.Type==Infrastructure.FieldDataType.Date) oEle.Value = Functions.SToD(cFieldValue);
                     else if (oFieldCache.Type==Infrastructure.FieldDataType.Numeric) oEle.Value = Functions.Val(cFieldValue);
                     else if (oFieldCache.Type==Infrastructure.FieldDataType.MemoArray && cFieldValue.StartsWith("{") && cFieldValue.EndsWith("}")) oEle.Value = StringHelper.StringToStringArray(cFieldValue);
@@ -353,7 +353,7 @@ public abstract class ReportManager {
                     // makes this lookup fail.
                     j = j + 1;
                     cFieldValue = cOptions[j - 1];
-                    if (oFieldCache.Type == Infrastructure.FieldDataType.Logical)
+                    if (oFieldCache.Type == Infrastructure.FieldDataType.Logic)
                         oEle.Value = (string.Compare(cFieldValue.ToLower(), bool.TrueString, true) == 0);
                     else if (oFieldCache.Type == Infrastructure.FieldDataType.Date)
                         oEle.Value = Functions.SToD(cFieldValue);

@@ -151,7 +151,7 @@ namespace Torvoza.Galtenix
 			// together with the front page, no-selection and flat-xml rows in one call below.
 			oComboBox = new GUIElementLogical();
 			oComboBox.OwnerAlignment = 4224u;
-			oFieldCacheLand = new FieldCache((GroupElementCache)null, "", "", FieldDataType.Logical, 0, false, "", (object[])null, new string[0], 0, false, "", false, false, "", 0, 0, "field", "", "", 0, 0, 0, "", 0);
+			oFieldCacheLand = new FieldCache((GroupElementCache)null, "", "", FieldDataType.Logic, 0, false, "", (object[])null, new string[0], 0, false, "", false, false, "", 0, 0, "field", "", "", 0, 0, 0, "", 0);
 			oFieldCacheLand.Label = "landscape";
 			oComboBox.FieldCache = oFieldCacheLand;
 
@@ -160,7 +160,7 @@ namespace Torvoza.Galtenix
 			oFrontpageText.OwnerAlignment = 4224u;
 			oFrontpageCB = new GUIElementLogical();
 			oFrontpageCB.OwnerAlignment = 4224u;
-			oFieldCacheFrontpage = new FieldCache((GroupElementCache)null, "", "", FieldDataType.Logical, 0, false, "", (object[])null, new string[0], 0, false, "", false, false, "", 0, 0, "field", "", "", 0, 0, 0, "", 0);
+			oFieldCacheFrontpage = new FieldCache((GroupElementCache)null, "", "", FieldDataType.Logic, 0, false, "", (object[])null, new string[0], 0, false, "", false, false, "", 0, 0, "field", "", "", 0, 0, 0, "", 0);
 			oFieldCacheFrontpage.Label = "frontpage";
 			oFrontpageCB.FieldCache = oFieldCacheFrontpage;
 
@@ -169,7 +169,7 @@ namespace Torvoza.Galtenix
 			oNoSelText.OwnerAlignment = 4224u;
 			oNoSelCB = new GUIElementLogical();
 			oNoSelCB.OwnerAlignment = 4224u;
-			oFieldCacheNoselection = new FieldCache((GroupElementCache)null, "", "", FieldDataType.Logical, 0, false, "", (object[])null, new string[0], 0, false, "", false, false, "", 0, 0, "field", "", "", 0, 0, 0, "", 0);
+			oFieldCacheNoselection = new FieldCache((GroupElementCache)null, "", "", FieldDataType.Logic, 0, false, "", (object[])null, new string[0], 0, false, "", false, false, "", 0, 0, "field", "", "", 0, 0, 0, "", 0);
 			oFieldCacheNoselection.Label = "no-selection";
 			oNoSelCB.FieldCache = oFieldCacheNoselection;
 
@@ -179,7 +179,7 @@ namespace Torvoza.Galtenix
 			oFlagText.OwnerAlignment = 4224u;
 			oFlagCB = new GUIElementLogical();
 			oFlagCB.OwnerAlignment = 4224u;
-			oFieldCacheFlag = new FieldCache((GroupElementCache)null, "", "", FieldDataType.Logical, 0, false, "", (object[])null, new string[0], 0, false, "", false, false, "", 0, 0, "field", "", "", 0, 0, 0, "", 0);
+			oFieldCacheFlag = new FieldCache((GroupElementCache)null, "", "", FieldDataType.Logic, 0, false, "", (object[])null, new string[0], 0, false, "", false, false, "", 0, 0, "field", "", "", 0, 0, 0, "", 0);
 			oFieldCacheFlag.Label = "flat-xml";
 			oFlagCB.FieldCache = oFieldCacheFlag;
 

@@ -137,7 +137,7 @@ namespace Torvoza.Galtenix.Classes
                             Language.GetLang("LANG_RULE_EVALUATE6")+" "+ this.cOperator+"\r\n"+ this.oRFPField.FieldGroupName;
                     }
                 }
-                else if (this.oRFPField.Type == FieldDataType.Logical)
+                else if (this.oRFPField.Type == FieldDataType.Logic)
                 {
                     // A logical RFP field is described as that field answered with the translated
                     // yes.
@@ -146,7 +146,7 @@ namespace Torvoza.Galtenix.Classes
                         Language.GetLang("LANG_RULE_EVALUATE9")+"\r\n"+ this.oRFPField.FieldGroupName+": "+Language.GetLang("LANG_YES");
                 }
             }
-            else if (this.oArticleField.Type == FieldDataType.Logical)
+            else if (this.oArticleField.Type == FieldDataType.Logic)
             {
                 if (this.oRFPField.Type == FieldDataType.Char)
                 {
@@ -158,7 +158,7 @@ namespace Torvoza.Galtenix.Classes
                             Language.GetLang("LANG_RULE_EVALUATE2")+"\r\n"+ this.oRFPField.FieldGroupName;
                     }
                 }
-                else if (this.oRFPField.Type == FieldDataType.Logical)
+                else if (this.oRFPField.Type == FieldDataType.Logic)
                 {
                     cReturn = Language.GetLang("LANG_RULE_EVALUATE5")+"\r\n"+ this.oArticleField.FieldGroupName+":"+Language.GetLang("LANG_YES") +"\r\n" +
                         Language.GetLang("LANG_RULE_EVALUATE9")+"\r\n"+ this.oRFPField.FieldGroupName+": "+Language.GetLang("LANG_YES");
@@ -207,14 +207,14 @@ namespace Torvoza.Galtenix.Classes
                             Language.GetLang("LANG_RULE_EVALUATE22")+" "+ this.cOperator+"\r\n"+ this.oRFPField.FieldGroupName;
                     }
                 }
-                else if (this.oRFPField.Type == FieldDataType.Logical)
+                else if (this.oRFPField.Type == FieldDataType.Logic)
                 {
                     cReturn = Language.GetLang("LANG_RULE_EVALUATE23")+"\r\n"+ this.oArticleField.FieldGroupName+
                         Language.GetLang("LANG_RULE_EVALUATE10")+"\r\n" +
                         Language.GetLang("LANG_RULE_EVALUATE9")+"\r\n"+ this.oRFPField.FieldGroupName+": "+Language.GetLang("LANG_ANSWER_NO");
                 }
             }
-            else if (this.oArticleField.Type == FieldDataType.Logical)
+            else if (this.oArticleField.Type == FieldDataType.Logic)
             {
                 if (this.oRFPField.Type == FieldDataType.Char)
                 {
@@ -224,7 +224,7 @@ namespace Torvoza.Galtenix.Classes
                             Language.GetLang("LANG_RULE_EVALUATE21")+"\r\n"+ this.oRFPField.FieldGroupName;
                     }
                 }
-                else if (this.oRFPField.Type == FieldDataType.Logical)
+                else if (this.oRFPField.Type == FieldDataType.Logic)
                 {
                     cReturn = Language.GetLang("LANG_RULE_EVALUATE23")+"\r\n"+ this.oArticleField.FieldGroupName+Language.GetLang("LANG_YES") +"\r\n" +
                         Language.GetLang("LANG_RULE_EVALUATE9")+"\r\n"+ this.oRFPField.FieldGroupName+": "+Language.GetLang("LANG_ANSWER_NO");
