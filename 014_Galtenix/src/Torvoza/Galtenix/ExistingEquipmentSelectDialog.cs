@@ -18,12 +18,14 @@ namespace Torvoza.Galtenix
 
 public class ExistingEquipmentSelectDialog : ResizableDialog
 {
+	public ExistingEquipmentSelectDialog(params Vulcan.__Usual[] args) : base(args) { }
+
 	protected Torvoza.Galtenix.Classes.ExistingArticle oExistingArticle;
 	protected ExistingEquipmentSelectDialogListWin oListWin;
 	protected Vo.Library.SearchSLE oSearchSLE;
 	protected Project oProject;
 	protected Torvoza.Galtenix.Classes.Article oArticle;
-	protected Room oRoom;
+	protected global::Torvoza.Galtenix.Classes.Room oRoom;
 	protected bool lEnterPressedOnSearch;
 	////////////////////////////////////////////////////////////////////
 	// METHOD Cancel

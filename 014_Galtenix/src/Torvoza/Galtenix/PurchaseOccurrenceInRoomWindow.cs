@@ -12,6 +12,8 @@ using Vulcan;
 /// </summary>
 public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow  
 {
+	public PurchaseOccurrenceInRoomWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 
 	#region Fields....
 	protected PurchaseArticleOccurrenceWindow oArticleWin;
@@ -37,7 +39,7 @@ public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow
 		// cast.
 		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ROOM"))
 		{
-			Room oRoom=(Room)oItem;
+			global::Torvoza.Galtenix.Classes.Room oRoom=(global::Torvoza.Galtenix.Classes.Room)oItem;
 			aOccurrences = oRoom.Occurrences;
 		}
 		else

@@ -16,7 +16,7 @@ namespace Torvoza.Galtenix.Library
 
 		public override void ArticleQuantityMenuNewQuantity(params __Usual[] a)
 		{
-			Room room = (Torvoza.Galtenix.Classes.Room) oItem;
+			global::Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room) oItem;
 			// New quantities are refused for technical-equipment rooms and for users whose
 			// EquipmentRights is above 2. FillData disables the same menu items.
 			if (room.EquipmentTypeFor(oListType) == EquipmentRoomEquipmentType.TECHNICAL_EQUIPMENT || (int)oProject.User.EquipmentRights > 2)
@@ -82,7 +82,7 @@ namespace Torvoza.Galtenix.Library
 			ExistingEquipmentSelectDialog oEquipmentSelectDialog;
 			ExistingArticle oExistingEquipmentArticle;
 
-			oEquipmentSelectDialog = new ExistingEquipmentSelectDialog(this, oProject);
+			oEquipmentSelectDialog = new ExistingEquipmentSelectDialog(__Usual.op_Implicit(this), oProject);
 			oEquipmentSelectDialog.Show((int) WindowShowState.MODAL);
 			if (oEquipmentSelectDialog.Result == 1)
 			{
@@ -142,7 +142,7 @@ namespace Torvoza.Galtenix.Library
 				return;
 			}
 
-			oEquipmentSelectDialog = new ExistingEquipmentSelectDialog(this, oProject, oRoomOccurrenceQuantityOld.Article, oRoomOccurrenceQuantityOld.Room);
+			oEquipmentSelectDialog = new ExistingEquipmentSelectDialog(__Usual.op_Implicit(this), oProject, __Usual.op_Implicit(oRoomOccurrenceQuantityOld.Article), __Usual.op_Implicit(oRoomOccurrenceQuantityOld.Room));
 			oEquipmentSelectDialog.Show((int) WindowShowState.MODAL);
 			if (oEquipmentSelectDialog.Result == 1)
 			{
@@ -266,7 +266,7 @@ namespace Torvoza.Galtenix.Library
 					0,
 					oMenu);
 
-				Vo.ProjectLibrary.ContextMenu copyContextMenu = new Vo.ProjectLibrary.ContextMenu(new __Array(), oProject, 3, 2);
+				Vo.ProjectLibrary.ContextMenu copyContextMenu = new Vo.ProjectLibrary.ContextMenu(new __Array(), __Usual.op_Implicit(oProject), 3, 2);
 				copyContextMenu.AddAIDAndRegister(Vo.Id.TIP_COPY_FROM, oMenu);
 				copyContextMenu.AddAIDAndRegister(Vo.Id.TIP_COPY_TO, oMenu);
 				oToolbar.EnableButtonDropDown(copyButtonIndex, (_Menu)copyContextMenu, true);
@@ -319,7 +319,7 @@ namespace Torvoza.Galtenix.Library
 		public override void  FillData(Torvoza.Galtenix.Classes.DBItem oItem)
 		{
 			base.FillData(oItem);
-			Room oRoom;
+			global::Torvoza.Galtenix.Classes.Room oRoom;
 			oRoom = (Torvoza.Galtenix.Classes.Room) oItem;
 
 			// The architect number is added in parentheses only when it is present. Example: "List
@@ -731,7 +731,7 @@ namespace Torvoza.Galtenix.Library
 			{
 				return;
 			}
-			Room oRoom = (Room)oItem;
+			global::Torvoza.Galtenix.Classes.Room oRoom = (global::Torvoza.Galtenix.Classes.Room)oItem;
 			JrxmlReportManager manager = (JrxmlReportManager)oProject.ReportManager;
 			manager.RunReport(ReportType.UtstyrsRapport, "&room-number=" + oRoom.RoomFunctionNumber);
 		}
@@ -770,7 +770,7 @@ namespace Torvoza.Galtenix.Library
 			__Array conditionParameters = new __Array(new __Usual[] {oFirstOccurrence.Room.ID, ListType.Id});
 			RoomChooseDialog dlg = new RoomChooseDialog(this, oProject, false, condition, false, conditionParameters);
 			dlg.Show((int) WindowShowState.MODAL);
-			Room targetRoom = (Room) dlg.ChoosenItem;
+			global::Torvoza.Galtenix.Classes.Room targetRoom = (global::Torvoza.Galtenix.Classes.Room) dlg.ChoosenItem;
 			
 			if (Functions.Empty(targetRoom))
 			{
