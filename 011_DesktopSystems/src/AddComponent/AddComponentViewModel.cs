@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using Desktop.Common.Dialogs.SelectArticleAndSystem.Systems;
 using Domain;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.Lists;
@@ -15,7 +14,6 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
 using Languages;
-using PickerRules = Desktop.Common.Dialogs.SelectArticleAndSystem.Systems.SystemPickerRules;
 
 namespace Desktop.Systems.AddComponent
 {
@@ -28,7 +26,7 @@ namespace Desktop.Systems.AddComponent
     {
         private readonly Lazy<IDbItemBuilderFactory> builderFactory;
         private readonly IItemPropertyMapper<Article> articleMapper;
-        private readonly PickerRules rule;
+        private readonly SystemPickerRules rule;
         private string searchText;
 
         public AddComponentViewModel(
@@ -48,14 +46,14 @@ namespace Desktop.Systems.AddComponent
             if (system != null)
             {
                 BaseOccurrence = system.SystemComponent;
-                rule = PickerRules.OnlySelect;
+                rule = SystemPickerRules.OnlySelect;
                 systems = new List<Domain.System> { system };
             }
             else
             {
                 BaseOccurrence = scope.For<Occurrence>().Selection.Get().IgnoreNulls().FirstOrDefault();
                 systems = BaseOccurrence?.RootInSystems ?? new List<Domain.System>();
-                rule = systems.Any() ? PickerRules.SelectAndCreate : PickerRules.OnlyCreate;
+                rule = systems.Any() ? SystemPickerRules.SelectAndCreate : SystemPickerRules.OnlyCreate;
             }
             SystemSelector = new SystemSelectorViewModel(rule, systems);
             SystemSelector.IsValidChanged += IsSystemChooserValidChanged;
@@ -131,9 +129,9 @@ namespace Desktop.Systems.AddComponent
             var hasSelectedSystem = SystemSelector.SelectedSystem != null;
             switch (rule)
             {
-                case PickerRules.OnlyCreate:
+                case SystemPickerRules.OnlyCreate:
                     return hasNewSystemName;
-                case PickerRules.OnlySelect:
+                case SystemPickerRules.OnlySelect:
                     return hasSelectedSystem;
                 default:
                     return SystemSelector.CreateNewSystem ? hasNewSystemName : hasSelectedSystem;

@@ -70,9 +70,9 @@ namespace Desktop.Systems.SelectComponent
                     cb =>
                    {
                        cb.SetDefaultColumn(o => o.ClassificationNumber);
-                       cb.SetDefaultColumn<Article>(o => o.Article, a => a.Number);
-                       cb.SetDefaultColumn<Article>(o => o.Article, a => a.Name);
-                       cb.SetDefaultColumn<Article>(o => o.Article, a => a.BimId);
+                       cb.SetDefaultColumn(o => o.Article, a => a.Number);
+                       cb.SetDefaultColumn(o => o.Article, a => a.Name);
+                       cb.SetDefaultColumn(o => o.Article, a => a.BimId);
                    });
 
             SystemComponentList = new PreloadedItemsListViewModel<Occurrence>(
@@ -91,7 +91,7 @@ namespace Desktop.Systems.SelectComponent
             // Only the first selected row drives the system picker; with several rows selected the
             // rest are ignored for rule and system list.
             SystemComponentList.SelectionChanged += list => OnOccurrenceSelectionChanged(list.FirstOrDefault());
-            SystemComponentList.OnDoubleClickEvent += items => OkCommand.Execute();
+            SystemComponentList.OnDoubleClickEvent += items => OkCommand.Execute(null);
 
             Notify(() => DialogTitle);
 
