@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Domain;
+using Report = Torvoza.Galtenix.Classes.Report;
+using ReportLevel = Torvoza.Galtenix.Classes.ReportLevel;
 using Languages;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Excel;
@@ -467,7 +469,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
             // the loop, so deletions inside the loop do not shift it.
             for (i = 1; (i <= aChildren.Length); i++)
             {
-                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(aChildren[i - 1], "MIDAFEN2EXCELEXPORT"))
+                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(aChildren[i - 1]), "MIDAFEN2EXCELEXPORT"))
                 {
                     this.DeleteLevelItem2(aChildren[i - 1]);
                 }

@@ -39,7 +39,7 @@ public class RoomDocumentImporterDialogStarter
         this.oProject = oProject;
         if (Empty( IVarGet( oProject.RoomManager, "LevelNames" ) ))
         {
-            InformationBox( Language.GetLang( "LANG_NO_LEVELS_DEFINED" ), Language.GetLang( "LANG_NO_LEVELS_DEFINED_TEXT" ) );
+            InformationBox( Language.GetLang( "LANG_NO_LEVELS_DEFINED" ), Language.GetLang( "LANG_NO_LEVELS_DEFINED_TEXT" ) , null);
             return;
         }
         VulcanDialogService.ShowDialog(BuildWindow);
@@ -80,7 +80,7 @@ public class RoomDocumentImporterDialog : RoomImporterDialog, IVulcanDialog
         base.Initialize( Language.GetLang( "LANG_DELETE_EXISTING_DOCUMENTS" ), Language.GetLang( "LANG_DESCRIPTION" ) );
     }
 
-    public override System.IntPtr GetHandle()
+    public override unsafe System.IntPtr GetHandle()
     {
         System.IntPtr handle = (System.IntPtr)Handle();
         return handle;

@@ -4,6 +4,7 @@ using Domain;
 using Infrastructure.ORM.Property.Mapper;
 using System.Collections.Generic;
 using System.Linq;
+using Messenger = Frontend.Infrastructure.Notification.Messenger;
 
 namespace SYVARO.Classification
 {
@@ -28,7 +29,7 @@ namespace SYVARO.Classification
                 return false;
             }
 
-            var mapper = ItemPropertyMapperFactory.Create<Article>();
+            var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Article>();
             // The property is resolved by classification type, so an article can hold one entry
             // per type.
             var classLevelDef = mapper.GetExtraRelatedPropertyDefinition<ClassificationEntry>(newClassificationEntry.ClassificationType.Id);
@@ -46,7 +47,7 @@ namespace SYVARO.Classification
             }
 
             // The refresh event is published even when some saves failed.
-            Messenger.Instance.Publish(new RefreshArticlesEvent());
+            Messenger.GlobalMessenger.Publish(new RefreshArticlesEvent());
             return saveSuccess;
         }
         

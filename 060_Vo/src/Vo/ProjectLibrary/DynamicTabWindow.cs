@@ -101,7 +101,7 @@ namespace Vo.ProjectLibrary
 
 			oTabDialog.EndDialog(1);
 
-			oTabDialog = new DynamicTabDialog(__Usual.op_Implicit(this), oProject);
+			oTabDialog = new DynamicTabDialog(__Usual.op_Implicit(this), __Usual.op_Implicit(oProject));
 			DrawDynamicTabDialog();
 			// Reloads without asking to save first, so pending edits are not prompted for during a
 			// redraw.
@@ -170,7 +170,7 @@ namespace Vo.ProjectLibrary
 			return Load((oItem), true, true);
 		}
 
-		public override bool Load(Torvoza.Galtenix.Classes.DBItem oItem, bool lSavingFirst, bool lForceReload)
+		public virtual bool Load(Torvoza.Galtenix.Classes.DBItem oItem, bool lSavingFirst, bool lForceReload)
 		{
 			if (lSavingFirst)
 			{

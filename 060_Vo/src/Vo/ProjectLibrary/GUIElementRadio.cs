@@ -3,10 +3,11 @@ using System.Linq;
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
-using static Vo.Library.Functions;
+using static Library.Functions;
 using static Languages.Language;
 using Functions = VulcanRTFuncs.Functions;
 using VO = Vulcan.VO;
+using static VulcanVOWin32APILibrary.Constants;
 
 namespace Vo.ProjectLibrary
 {
@@ -28,6 +29,7 @@ namespace Vo.ProjectLibrary
 		/// TYPE_RADIO=1, TYPE_INLINE=2, TYPE_GROUPLABEL_INLINE = 3.
 		/// </summary>
 		protected int nType;
+		protected const int TYPE_RADIO = 1, TYPE_INLINE = 2, TYPE_GROUPLABEL_INLINE = 3;
 		
 		/// <summary>
 		/// Die Liste der Radio Buttons.

@@ -35,10 +35,10 @@ namespace Vo.ProjectLibrary
         private const uint VK_INSERT = 45;
         private const int VK_SHIFT = 16;
 
-        public override bool _AddLevelItem(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
+        public virtual bool _AddLevelItem(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
         {
             bool result;
-            if (Empty(oTreeView) || Empty(oLevelItem))
+            if (Empty(oTreeView) || Empty(__Usual.op_Implicit(oLevelItem)))
             {
                 Functions.DebugOutput("Unable to add item. Empty treeview or levelitem");
                 result = false;
@@ -54,7 +54,7 @@ namespace Vo.ProjectLibrary
                 }
                 TreeViewItem oTVI = new TreeViewItem();
                 oTVI.NameSym = String2Symbol(oLevelItem.StrId);
-                oTVI.Value = oLevelItem;
+                oTVI.Value = __Usual.op_Implicit(oLevelItem);
                 oTVI.TextValue = oLevelItem.Label;
                 oTVI.ImageIndex = oLevelItem.TreeImageIndex;
                 oTVI.SelectedImageIndex = oLevelItem.TreeSelectedImageIndex;
@@ -65,26 +65,26 @@ namespace Vo.ProjectLibrary
                 (oTreeView.AddItem(PreAdd(oTVI, oLevelItem), oTVI)) == false
                 )
                 {
-                    Functions.DebugOutput("ERROR", "Unable TO add item TO treeview" + oLevelItem.Label + " (sym: " + oLevelItem.StrId + ", TO: " + oLevelItem.ParentStrId + " OBJECT: " + AsString(oLevelItem) + ")");
+                    Functions.DebugOutput("ERROR", "Unable TO add item TO treeview" + oLevelItem.Label + " (sym: " + oLevelItem.StrId + ", TO: " + oLevelItem.ParentStrId + " OBJECT: " + AsString(__Usual.op_Implicit(oLevelItem)) + ")");
                     result = false;
                     return result;
                 }
                 // aAddedLevelItems is the registry that parent lookups and ClearAllBold scan, so
                 // only items that actually reached the tree are recorded.
-                AAdd(aAddedLevelItems, oLevelItem);
+                AAdd(aAddedLevelItems, __Usual.op_Implicit(oLevelItem));
                 PostAdd(oTVI);
                 result = true;
             }
             return  result;
         }
 
-        public override void _DeleteLevelItem(Vulcan.VO.TreeViewItem oTVI)
+        public virtual void _DeleteLevelItem(Vulcan.VO.TreeViewItem oTVI)
         {
             int nPos;
-            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)(oTVI.Value);
+            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((oTVI.Value));
             // AScan returns a 1-based position, or 0 when the item is not in the registry. When it
             // returns 0, the node is still deleted from the tree.
-            nPos = (int) AScan(aAddedLevelItems, oLevelItem);
+            nPos = (int) AScan(aAddedLevelItems, __Usual.op_Implicit(oLevelItem));
             if (nPos > 0)
             {
                 Functions.ARemove(aAddedLevelItems, nPos);
@@ -93,14 +93,14 @@ namespace Vo.ProjectLibrary
             return;
         }
 
-        public override void Add(int nType)
+        public virtual void Add(int nType)
         {
-            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)(IVarGet(__Usual.ToObject(oTreeView.GetSelectedItem()), "Value"));
-            if (Empty(oLevelItem))
+            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((IVarGet(__Usual.ToObject(oTreeView.GetSelectedItem()), "Value")));
+            if (Empty(__Usual.op_Implicit(oLevelItem)))
             {
                 return;
             }
-            Torvoza.Galtenix.Classes.LevelItem oNewLevelItem = oLevelItem.Factory.CreateChild(oLevelItem, oProject, nType);
+            Torvoza.Galtenix.Classes.LevelItem oNewLevelItem = oLevelItem.Factory.CreateChild(__Usual.op_Implicit(oLevelItem), __Usual.op_Implicit(oProject), nType);
             if (_AddLevelItem(oNewLevelItem))
             {
                 oLevelItem.AppendChild(oNewLevelItem);
@@ -112,11 +112,11 @@ namespace Vo.ProjectLibrary
             return;
         }
 
-        public override void _AddTopItem(Torvoza.Galtenix.Classes.LevelItem oTopLevelItem)
+        public virtual void _AddTopItem(Torvoza.Galtenix.Classes.LevelItem oTopLevelItem)
         {
             TreeViewItem oTVI = new TreeViewItem();
             oTVI.NameSym = String2Symbol(oTopLevelItem.StrId);
-            oTVI.Value = oTopLevelItem;
+            oTVI.Value = __Usual.op_Implicit(oTopLevelItem);
             oTVI.TextValue = oTopLevelItem.Label;
             oTVI.ImageIndex = oTopLevelItem.TreeImageIndex;
             oTVI.SelectedImageIndex = oTopLevelItem.TreeSelectedImageIndex;
@@ -125,7 +125,7 @@ namespace Vo.ProjectLibrary
             // The top item hangs under the ROOT symbol and is shown in bold. Its add result is not
             // checked, and it is always recorded in aAddedLevelItems.
             oTreeView.AddItem(new __Symbol("ROOT"), oTVI);
-            AAdd(aAddedLevelItems, oTopLevelItem);
+            AAdd(aAddedLevelItems, __Usual.op_Implicit(oTopLevelItem));
             return;
         }
 
@@ -133,7 +133,7 @@ namespace Vo.ProjectLibrary
         /// Walks the subtree depth-first and collects parents before their children. With
         /// lOnlyCheced set, the children of an unticked node are still visited.
         /// </summary>
-        public override void _GetLevelItems(Vulcan.VO.TreeViewItem oTVIParent, Vulcan.__Array aRes, bool lOnlyCheced)
+        public virtual void _GetLevelItems(Vulcan.VO.TreeViewItem oTVIParent, Vulcan.__Array aRes, bool lOnlyCheced)
         {
             if (Empty(oTVIParent))
             {
@@ -165,7 +165,7 @@ namespace Vo.ProjectLibrary
         /// result set or already in the tree are attached first, and the rest are retried in
         /// passes.
         /// </summary>
-        public override bool _BuildLevelItems(Torvoza.Galtenix.Classes.LevelItemFactory oFactory /*factory class*/)
+        public virtual bool _BuildLevelItems(Torvoza.Galtenix.Classes.LevelItemFactory oFactory /*factory class*/)
         {
             Torvoza.Galtenix.Classes.LevelItem oParentItem = null;
             bool result;
@@ -178,7 +178,7 @@ namespace Vo.ProjectLibrary
             {
                 ASize(aParams, ALen(aParams) + 1);
                 AIns(aParams, 1);
-                if ((Empty(oFactory.Project)) == true)
+                if ((Empty(__Usual.op_Implicit(oFactory.Project))) == true)
                 {
                     aParams.__SetElement(((ProjectBase)(oProject)).Number, 0);
                 }
@@ -249,7 +249,7 @@ namespace Vo.ProjectLibrary
                     if (nIdx != 0)
                     {
                         // yes
-                        oParentItem = (Torvoza.Galtenix.Classes.LevelItem)(aAddedLevelItems.__GetElement((int)nIdx - 1));
+                        oParentItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((aAddedLevelItems.__GetElement((int)nIdx - 1)));
                     }
                 }
                 if (oParentItem != null)
@@ -257,7 +257,7 @@ namespace Vo.ProjectLibrary
                     oParentItem.AppendChild(oLevelItem);
                 }
                 // Pool for levelitems without parent(s)
-                AAdd(aRestLevelItems, oLevelItem);
+                AAdd(aRestLevelItems, __Usual.op_Implicit(oLevelItem));
             }
             // Try to build parent structure (max. 10 iterations)
             uint nLen2 = 1;
@@ -273,7 +273,7 @@ namespace Vo.ProjectLibrary
                 // parent waits for the next pass.
                 for (uint i = 1; i <= nLen; i++)
                 {
-                    Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)(aRestLevelItems.__GetElement((int)i - 1));
+                    Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((aRestLevelItems.__GetElement((int)i - 1)));
                     if (AScan(aAddedLevelItems, new ParentStrIdCodeblock(oLevelItem)) != 0)
                     {
                         _AddLevelItem(oLevelItem); // this will find the parent
@@ -298,24 +298,24 @@ namespace Vo.ProjectLibrary
             return result;
         }
 
-        public override void AddInline(  params Vulcan.__Usual[] a)
+        public virtual void AddInline(  params Vulcan.__Usual[] a)
         {
-            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)(IVarGet(__Usual.ToObject(oTreeView.GetSelectedItem()), "Value"));
-            if (Empty(oLevelItem))
+            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((IVarGet(__Usual.ToObject(oTreeView.GetSelectedItem()), "Value")));
+            if (Empty(__Usual.op_Implicit(oLevelItem)))
             {
                 return;
             }
             Torvoza.Galtenix.Classes.LevelItemFactory oFactory = oLevelItem.Factory;
-            if (Empty(oFactory))
+            if (Empty(__Usual.op_Implicit(oFactory)))
             {
                 return;
             }
-            Torvoza.Galtenix.Classes.LevelItem oLINew = oFactory.CreateChild(oLevelItem, oProject, 0);
-            if (Empty(oLINew))
+            Torvoza.Galtenix.Classes.LevelItem oLINew = oFactory.CreateChild(__Usual.op_Implicit(oLevelItem), __Usual.op_Implicit(oProject), 0);
+            if (Empty(__Usual.op_Implicit(oLINew)))
             {
                 return;
             }
-            if (Empty(oLINew.Parent))
+            if (Empty(__Usual.op_Implicit(oLINew.Parent)))
             {
                 oLevelItem.AppendChild(oLINew);
             }
@@ -325,20 +325,20 @@ namespace Vo.ProjectLibrary
             return;
         }
 
-        public override void SetStrIdBold(string cStrId, bool lSetBold, bool lRecursiveParents)
+        public virtual void SetStrIdBold(string cStrId, bool lSetBold, bool lRecursiveParents)
         {
             TreeViewItem oTVI = (TreeViewItem)(oTreeView.GetItemAttributes(String2Symbol(cStrId)));
             SetTVIBold(oTVI, lSetBold, lRecursiveParents);
             return;
         }
 
-        public override void AddLevelItem(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
+        public virtual void AddLevelItem(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
         {
             AddLevelItem(oLevelItem, true);
             return;
         }
 
-        public override void AddLevelItem(Torvoza.Galtenix.Classes.LevelItem oLevelItem, bool lSelectItem)
+        public virtual void AddLevelItem(Torvoza.Galtenix.Classes.LevelItem oLevelItem, bool lSelectItem)
         {
             TreeViewItem oTVI;
             string cParent = "";
@@ -347,12 +347,12 @@ namespace Vo.ProjectLibrary
                 cParent = oLevelItem.ParentStrId;
                 // A parent set by the caller is kept as it is. Otherwise the item is linked to the
                 // data object of the tree node named by ParentStrId.
-                if (Empty(oLevelItem.Parent))
+                if (Empty(__Usual.op_Implicit(oLevelItem.Parent)))
                 {
                     oTVI = (TreeViewItem)(oTreeView.GetItemAttributes(String2Symbol(cParent)));
                     if (!(Empty(oTVI)))
                     {
-                        Torvoza.Galtenix.Classes.LevelItem oPrevParent = (Torvoza.Galtenix.Classes.LevelItem)(oTVI.Value);
+                        Torvoza.Galtenix.Classes.LevelItem oPrevParent = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((oTVI.Value));
                         oPrevParent.AppendChild(oLevelItem);
                     }
                     else
@@ -373,7 +373,7 @@ namespace Vo.ProjectLibrary
             return;
         }
 
-        public override void AddLevelItemWithChilds(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
+        public virtual void AddLevelItemWithChilds(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
         {
             _AddLevelItem(oLevelItem);
             // Children are added after their parent so that each child's PreAdd finds the parent
@@ -381,21 +381,21 @@ namespace Vo.ProjectLibrary
             // turn.
             for (int i = 1; i <= ALen(oLevelItem.Children); i++)
             {
-                AddLevelItemWithChilds((Torvoza.Galtenix.Classes.LevelItem)(oLevelItem.Children.__GetElement(i - 1)));
+                AddLevelItemWithChilds((Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((oLevelItem.Children.__GetElement(i - 1))));
             }
             return;
         }
 
-        public override void LevelItemChanged(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
+        public virtual void LevelItemChanged(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
         {
         }
 
-        public override void AddTopItemWithChilds(Torvoza.Galtenix.Classes.LevelItem oTopLevelItem)
+        public virtual void AddTopItemWithChilds(Torvoza.Galtenix.Classes.LevelItem oTopLevelItem)
         {
             _AddTopItem(oTopLevelItem);
             for (int i = 1; i <= ALen(oTopLevelItem.Children); i++)
             {
-                AddLevelItemWithChilds((Torvoza.Galtenix.Classes.LevelItem)(oTopLevelItem.Children.__GetElement(i - 1)));
+                AddLevelItemWithChilds((Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((oTopLevelItem.Children.__GetElement(i - 1))));
             }
             oTreeView.Expand(String2Symbol(oTopLevelItem.StrId));
             return;
@@ -405,9 +405,9 @@ namespace Vo.ProjectLibrary
         /// oTopLevelItem must be set first. Factories run in aBuildFactories order, so a later
         /// factory can attach items to nodes created by an earlier one.
         /// </summary>
-        public override void BuildTreeView()
+        public virtual void BuildTreeView()
         {
-            if (Empty(oTopLevelItem))
+            if (Empty(__Usual.op_Implicit(oTopLevelItem)))
             {
                 Functions.DebugOutput("TopLevelItem must be set before calling BuildTreeView()");
                 return;
@@ -417,11 +417,11 @@ namespace Vo.ProjectLibrary
             uint nLen = ALen(aBuildFactories);
             for (uint i = 1; i <= nLen; i++)
             {
-                oFactory = (Torvoza.Galtenix.Classes.LevelItemFactory)(aBuildFactories.__GetElement((int)i - 1));
+                oFactory = (Torvoza.Galtenix.Classes.LevelItemFactory)__Usual.ToObject((aBuildFactories.__GetElement((int)i - 1)));
                 if (!(_BuildLevelItems(oFactory)))
                 {
                     Functions.ErrorMsgBox("", "Unable to build treeview", this);
-                    Functions.DebugOutput("Unable to build treeview, _BuildLevelItems() failed for factory: " + AsString(oFactory));
+                    Functions.DebugOutput("Unable to build treeview, _BuildLevelItems() failed for factory: " + AsString(__Usual.op_Implicit(oFactory)));
                     return;
                 }
             }
@@ -430,7 +430,7 @@ namespace Vo.ProjectLibrary
             return;
         }
 
-        public override void DeleteLevelItem2(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
+        public virtual void DeleteLevelItem2(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
         {
             TreeViewItem oTVI = (TreeViewItem)(oTreeView.GetItemAttributes(String2Symbol(oLevelItem.StrId)));
             if (!(Empty(oTVI)))
@@ -440,12 +440,12 @@ namespace Vo.ProjectLibrary
             return;
         }
 
-        public override void ClearAllBold(params Vulcan.__Usual[] a)
+        public virtual void ClearAllBold(params Vulcan.__Usual[] a)
         {
             uint nLen = ALen(aAddedLevelItems);
             for (uint i = 1; i <= nLen; i++)
             {
-                Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)(aAddedLevelItems.__GetElement((int)i - 1));
+                Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((aAddedLevelItems.__GetElement((int)i - 1)));
                 SetStrIdBold(oLevelItem.StrId, false, false);
             }
             return;
@@ -455,7 +455,7 @@ namespace Vo.ProjectLibrary
         /// Clears the registries and the top item together, because the parent lookups rely on
         /// aAddedLevelItems matching the nodes in the tree.
         /// </summary>
-        public override void ClearTreeView(params Vulcan.__Usual[] a)
+        public virtual void ClearTreeView(params Vulcan.__Usual[] a)
         {
             oTreeView.DeleteAll();
             aAddedLevelItems = new __Array();
@@ -472,7 +472,7 @@ namespace Vo.ProjectLibrary
                 return;
             }
             TreeViewItem oTVIParent;
-            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)(oTVI.Value);
+            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((oTVI.Value));
             oTVIParent = (TreeViewItem)(oTreeView.GetParentItem(oTVI.NameSym));
             // The node is removed only when Remove on the data object reports success. The parent
             // node is read before the deletion because the node itself goes away.
@@ -484,7 +484,7 @@ namespace Vo.ProjectLibrary
             return;
         }
 
-        public override void DeleteLevelItem()
+        public virtual void DeleteLevelItem()
         {
             TreeViewItem oTVI = (TreeViewItem)(oTreeView.GetSelectedItem());
             // The top item cannot be deleted. A confirmation box is shown before Remove.
@@ -493,7 +493,7 @@ namespace Vo.ProjectLibrary
                 return;
             }
             TreeViewItem oTVIParent;
-            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)(oTVI.Value);
+            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((oTVI.Value));
             oTVIParent = (TreeViewItem)(oTreeView.GetParentItem(oTVI.NameSym));
             if ((Functions.YesNoWarningBox(Languages.Language.GetLang("LANG_DELETE") + " " + Lower(oLevelItem.TypeText), 
 	Languages.Language.GetLang("LANG_CONFIRM_DELETE2") + " " + Lower(oLevelItem.TypeText) + ": " + oLevelItem.Label, this)) == true)
@@ -511,7 +511,7 @@ namespace Vo.ProjectLibrary
             return;
         }
 
-        public override void EditInline(params Vulcan.__Usual[] a)
+        public virtual void EditInline(params Vulcan.__Usual[] a)
         {
             TreeViewItem oTVI = (TreeViewItem)(oTreeView.GetSelectedItem());
             if ((!(Empty(oTVI))) && (oTVI.Value != oTopLevelItem))
@@ -525,7 +525,7 @@ namespace Vo.ProjectLibrary
             return;
         }
 
-        public override Vulcan.__Array GetLevelItems(params Vulcan.__Usual[] a)
+        public virtual Vulcan.__Array GetLevelItems(params Vulcan.__Usual[] a)
         {
             Vulcan.__Array __functionResult;
             Vulcan.__Array aRes;
@@ -536,7 +536,7 @@ namespace Vo.ProjectLibrary
             return __functionResult;
         }
 
-        public override Vulcan.__Array GetLevelItemsChecked(params Vulcan.__Usual[] a)
+        public virtual Vulcan.__Array GetLevelItemsChecked(params Vulcan.__Usual[] a)
         {
             Vulcan.__Array __functionResult;
             Vulcan.__Array aRes;
@@ -555,7 +555,7 @@ namespace Vo.ProjectLibrary
             return __functionResult;
         }
 
-        public override void UpdateTreeViewItem( TreeViewItem oTVI)
+        public virtual void UpdateTreeViewItem( TreeViewItem oTVI)
         {
             if (Empty(oTVI))
             {
@@ -563,8 +563,8 @@ namespace Vo.ProjectLibrary
             }
             if (!(Empty(oTVI)))
             {
-                Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)(oTVI.Value);
-                if (!(Empty(oLevelItem)))
+                Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((oTVI.Value));
+                if (!(Empty(__Usual.op_Implicit(oLevelItem))))
                 {
                     oTVI.TextValue = oLevelItem.Label;
                     // Both image indexes are set from TreeImageIndex here, unlike UpdateLevelItem,
@@ -581,7 +581,7 @@ namespace Vo.ProjectLibrary
         {
             int nID; 
             Torvoza.Galtenix.Classes.LevelItem oLevelItem = GetSelectedLevelItem();
-            if (!(Empty(oLevelItem)))
+            if (!(Empty(__Usual.op_Implicit(oLevelItem))))
             {
                 nID = oLevelItem.ID;
             }
@@ -592,7 +592,7 @@ namespace Vo.ProjectLibrary
             return nID;
         }
 
-        public override Torvoza.Galtenix.Classes.LevelItem GetSelectedLevelItem(params Vulcan.__Usual[] a)
+        public virtual Torvoza.Galtenix.Classes.LevelItem GetSelectedLevelItem(params Vulcan.__Usual[] a)
         {
             Torvoza.Galtenix.Classes.LevelItem __functionResult;
             // A node whose Value is not a LEVELITEM yields null rather than a failed cast.
@@ -602,13 +602,13 @@ namespace Vo.ProjectLibrary
             }
             else
             {
-                Torvoza.Galtenix.Classes.LevelItem oLevelItem = (LevelItem)(GetSelectedItem()).Value;
+                Torvoza.Galtenix.Classes.LevelItem oLevelItem = (LevelItem)__Usual.ToObject((GetSelectedItem()).Value);
                 __functionResult = (oLevelItem );
             }
             return __functionResult;
         }
 
-        public override void StartTreeEditMode(params Vulcan.__Usual[] a)
+        public virtual void StartTreeEditMode(params Vulcan.__Usual[] a)
         {
             // Edit mode turns on label editing in the tree style as well as the key handling in
             // OnKey. Both are needed before a rename is possible.
@@ -617,7 +617,7 @@ namespace Vo.ProjectLibrary
             return;
         }
 
-        public override void LevelItemUpdated(params Vulcan.__Usual[] a)
+        public virtual void LevelItemUpdated(params Vulcan.__Usual[] a)
         {
             var oLevelItem = default(Vulcan.__Usual);
             if (a != null && a.Length >= 1) {
@@ -647,7 +647,7 @@ namespace Vo.ProjectLibrary
                 oM = (DynamicMenu)(IVarGet(__Usual.ToObject(oME), "Menu"));
                 oM.ClearMenu();
                 Torvoza.Galtenix.Classes.LevelItem oLevelItem = GetSelectedLevelItem();
-                if (!(Empty(oLevelItem)))
+                if (!(Empty(__Usual.op_Implicit(oLevelItem))))
                 {
                     oM.BuildMenu(oLevelItem.ContextMenuAIDs);
                 }
@@ -690,7 +690,7 @@ namespace Vo.ProjectLibrary
             return __functionResult;
         }
 
-        public override void PostAdd(Vulcan.VO.TreeViewItem oTVI)
+        public virtual void PostAdd(Vulcan.VO.TreeViewItem oTVI)
         {
         }
 
@@ -723,7 +723,7 @@ namespace Vo.ProjectLibrary
                     __functionResult = __Usual._NIL;
                     return __functionResult;
                 }
-                Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)(oTVI.Value);
+                Torvoza.Galtenix.Classes.LevelItem oLevelItem = (Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject((oTVI.Value));
                 string cOldName = oLevelItem.Name;
                 // An empty edit text leaves the name unchanged but still saves. If the save fails,
                 // the old name is restored and editing reopens, so the user can correct the text.
@@ -736,7 +736,7 @@ namespace Vo.ProjectLibrary
                     // ok, update tree
                     oTVI.TextValue = oLevelItem.Label;
                     oTreeView.SetItemAttributes(oTVI);
-                    this.LevelItemUpdated(oLevelItem);
+                    this.LevelItemUpdated(__Usual.op_Implicit(oLevelItem));
                 }
                 else
                 {
@@ -748,14 +748,14 @@ namespace Vo.ProjectLibrary
             return __functionResult;
         }
 
-        public override Vulcan.__Symbol PreAdd(Vulcan.VO.TreeViewItem oTVI, Torvoza.Galtenix.Classes.LevelItem oLevelItem)
+        public virtual Vulcan.__Symbol PreAdd(Vulcan.VO.TreeViewItem oTVI, Torvoza.Galtenix.Classes.LevelItem oLevelItem)
         {
             // The node's parent symbol comes from ParentStrId, so an empty ParentStrId gives a
             // symbol that matches no ordinary node.
             return String2Symbol(oLevelItem.ParentStrId);
         }
 
-        public override void SetTVIBold(Vulcan.VO.TreeViewItem oTVI, bool lSetBold, bool lRecursiveParents)
+        public virtual void SetTVIBold(Vulcan.VO.TreeViewItem oTVI, bool lSetBold, bool lRecursiveParents)
         {
             if (Empty(oTVI))
             {
@@ -788,8 +788,8 @@ namespace Vo.ProjectLibrary
                 __functionResult = __Usual._NIL;
                 return __functionResult;
             }
-            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (LevelItem)(oTVI.Value);
-            if (Empty(oLevelItem))
+            Torvoza.Galtenix.Classes.LevelItem oLevelItem = (LevelItem)__Usual.ToObject((oTVI.Value));
+            if (Empty(__Usual.op_Implicit(oLevelItem)))
             {
                 __functionResult = __Usual._NIL;
                 return __functionResult;
@@ -830,16 +830,16 @@ namespace Vo.ProjectLibrary
             return __functionResult;
         }
 
-        public override void UpdateLevelItem(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
+        public virtual void UpdateLevelItem(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
         {
-            if (Empty(oLevelItem))
+            if (Empty(__Usual.op_Implicit(oLevelItem)))
             {
                 return;
             }
             TreeViewItem oTVI = (TreeViewItem)(oTreeView.GetItemAttributes(String2Symbol(oLevelItem.StrId)));
             if (Empty(oTVI))
             {
-                Functions.DebugOutput("ERROR: unable to get tree view item for object ", oLevelItem, " sym ", oLevelItem.StrId);
+                Functions.DebugOutput("ERROR: unable to get tree view item for object ", __Usual.op_Implicit(oLevelItem), " sym ", oLevelItem.StrId);
                 return;
             }
             // get ID of parentsymbol from parent item

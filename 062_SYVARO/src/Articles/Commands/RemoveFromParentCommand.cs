@@ -11,6 +11,9 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ORM;
 using StaticRules = Desktop.Common.Commands.StaticRules;
+using Article = Domain.Article;
+using Messenger = Frontend.Infrastructure.Notification.Messenger;
+using PermissionSet = Domain.PermissionLevel;
 
 namespace SYVARO.Articles.Commands
 {
@@ -45,7 +48,7 @@ namespace SYVARO.Articles.Commands
 
         public override void Execute(object parameter)
         {
-            var mapper = ItemPropertyMapperFactory.Create<Article>();
+            var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Article>();
             var article = new DbItemMapperBuilder<Article>();
 
             var articles = this.Scope.For<Article>().Selection.Get().ToList();
@@ -62,7 +65,7 @@ namespace SYVARO.Articles.Commands
                 new[] { mapper.GetRelatedMapper<Article, Article>(x => x.Parent).GetDbProperty<Article, int>(x => x.Id) });
 
             // Other article views rebuild their trees from this event after the hierarchy change.
-            Messenger.Instance.Publish(new RefreshArticlesEvent());
+            Messenger.GlobalMessenger.Publish(new RefreshArticlesEvent());
 
             // The selection is set again so the detached articles stay selected after the refresh.
             this.Scope.For<Article>().Selection.Set(articles);

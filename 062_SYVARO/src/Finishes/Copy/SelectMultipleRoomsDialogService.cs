@@ -11,6 +11,8 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using Desktop.Common.Search;
 using SYVARO.Views.Search;
+using Room = Domain.Room;
+using RoomLevel = Domain.RoomLevel;
 
 namespace SYVARO.Finishes.Copy
 {

@@ -48,6 +48,8 @@ using Torvoza.Galtenix.ORM;
 using File = Domain.File;
 using IUser = Domain.IUser;
 using IProject = Domain.IProject;
+using Article = Domain.Article;
+using Occurrence = Domain.Occurrence;
 
 namespace SYVARO.Files.ViewModels.Dialog
 {
@@ -179,7 +181,7 @@ namespace SYVARO.Files.ViewModels.Dialog
             Classifications = new FileClassificationsListViewModel(new FileClassificationsListView());
             Classifications.SelectionChanged += Refresh;
 
-            var sdb = new ItemPropertyMapperGridListColumnBuilder<Domain.System>(ItemPropertyMapperFactory.Create<Domain.System>());
+            var sdb = new ItemPropertyMapperGridListColumnBuilder<Domain.System>(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Domain.System>());
             sdb.SetDefaultColumn(x => x.Number);
             sdb.SetDefaultColumn(x => x.Name);
             this.user = ProjectBase.CurrentInstance.CurrentUser;
@@ -192,19 +194,19 @@ namespace SYVARO.Files.ViewModels.Dialog
             Systems = new EntitiesListViewModel<Domain.System>(new EntitiesListView(), sdb.GetColumnDefinitions());
             Systems.SelectionChanged += (x) => { Refresh(); };
 
-            var adb = new ItemPropertyMapperGridListColumnBuilder<Article>(ItemPropertyMapperFactory.Create<Article>());
+            var adb = new ItemPropertyMapperGridListColumnBuilder<Article>(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Article>());
             adb.SetDefaultColumn(x => x.Number);
             adb.SetDefaultColumn(x => x.Name);
             Articles = new EntitiesListViewModel<Article>(new EntitiesListView(), adb.GetColumnDefinitions());
             Articles.SelectionChanged += (x) => { Refresh(); };
 
-            var pdb = new ItemPropertyMapperGridListColumnBuilder<Product>(ItemPropertyMapperFactory.Create<Product>());
+            var pdb = new ItemPropertyMapperGridListColumnBuilder<Product>(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Product>());
             pdb.SetDefaultColumn(x => x.Number);
             pdb.SetDefaultColumn(x => x.Name);
             Products = new EntitiesListViewModel<Product>(new EntitiesListView(), pdb.GetColumnDefinitions());
             Products.SelectionChanged += (x) => { Refresh(); };
 
-            var odb =new ItemPropertyMapperGridListColumnBuilder<Occurrence>(ItemPropertyMapperFactory.Create<Occurrence>());
+            var odb =new ItemPropertyMapperGridListColumnBuilder<Occurrence>(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>());
             odb.SetDefaultColumn(x => x.Article, y => y.Number);
             odb.SetDefaultColumn(x => x.Article, y => y.Name);
             odb.SetDefaultColumn(x => x.ClassificationNumber);
@@ -1108,7 +1110,7 @@ namespace SYVARO.Files.ViewModels.Dialog
                 },
                 new DbItemMapperBuilderFactory(new Torvoza.Galtenix.Library.SqlExecuter(ErrorHandling.DoNotWriteInErrorHandler), ProjectBase.CurrentInstance));
 
-            new Midafen2WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(system.View, system);
+            new WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(system.View, system);
         }
 
         private void ViewRemoveProduct()
@@ -1210,7 +1212,7 @@ namespace SYVARO.Files.ViewModels.Dialog
                 },
                 factory);
 
-            new Midafen2WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(occurrence.View, occurrence);
+            new WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(occurrence.View, occurrence);
         }
 
         private void ViewRemoveOccurrence()

@@ -48,11 +48,13 @@ using SYVARO.Toolbar.ViewModels.Controls;
 using SYVARO.VisibilityRules;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
+using IfcViewerViewModel = Desktop.Ifc.IfcViewerViewModel;
 
 namespace SYVARO.Toolbar.ViewModels.Configuration
 {
     using VisibilityRules = global::Desktop.Common.VisibilityRules.VisibilityRules;
     using IComponentFactory = Domain.Services.Components.IComponentFactory;
+    using IUser = Domain.IUser;
 
     /// <summary>
     /// Supplies the ribbon tabs for the article view through IToolbarConfiguration.BuildMenu.

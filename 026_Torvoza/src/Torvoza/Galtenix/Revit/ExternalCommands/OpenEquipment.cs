@@ -28,6 +28,8 @@ using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Torvoza.Galtenix.Addins.Repositories;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Classes;
+using Article = Domain.Article;
+using Occurrence = Domain.Occurrence;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
@@ -37,7 +39,6 @@ using Torvoza.Galtenix.Revit.Wrappers;
 using Torvoza.Galtenix.Services.Domain;
 using Action = System.Action;
 using AttributeConfigurationGrouper = Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration.AttributeConfigurationGrouper;
-using Attribute = Torvoza.Galtenix.Classes.Attribute;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {
