@@ -45,7 +45,7 @@ namespace Desktop.Rooms.Occurrences {
 			// The selection is copied once so the checks below and the shared provider see the
 			// same items.
 			var occurrences = selection.ToList();
-			var contextMenuProvider = new Common.ContextMenus.ContextMenuItemsProvider(occurrences, perspectiveModule);
+			var contextMenuProvider = new Desktop.Common.ContextMenus.ContextMenuItemsProvider(occurrences, perspectiveModule);
 			contextMenuProvider.Add(cmdFactory.Create<OpenArticleForOccurrenceCommand>(), vm => vm.IsBold = true);
 			// The product entry shows only when the selection is not empty and every occurrence
 			// has a product id above zero. One missing id hides it for the whole selection.

@@ -1,3 +1,4 @@
+using Desktop.Common.FilterConditions;
 using Frontend.Infrastructure;
 using Infrastructure.Notification;
 using Infrastructure.ORM;

@@ -31,7 +31,7 @@ namespace Desktop.Rooms.TemplateOccurrences
       var deleteOccurrenceItem = cmdFactory.Create<DeleteTemplateOccurrenceCommand>();
 
       // The qualified name picks the shared provider, not this class of the same name.
-      return new Common.ContextMenus.ContextMenuItemsProvider(selection, perspectiveModule)
+      return new Desktop.Common.ContextMenus.ContextMenuItemsProvider(selection, perspectiveModule)
         .Add(openArticleItem, vm => vm.IsBold = true)
         .Add(gotoItemBoundOccurrenceItem)
         .AddSeparator()
