@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Desktop.Common;
 using Desktop.Common.CommonDialogs;
 using Desktop.Common.Search;
+using Desktop.Rooms.RoomSearchDialog;
 using Domain;
 using Domain.Services.EquipmentLists;
 using Frontend.Controls.WPF.GridListView;
