@@ -114,7 +114,7 @@ namespace SYVARO.Finishes
             }
         }
 
-        public override bool IsReadOnly
+        public bool IsReadOnly
         {
             get
             {
