@@ -62,6 +62,13 @@ namespace Vulcan.VO
 		/// <summary>The view the list shows (#ICONVIEW, #REPORTVIEW, #LISTVIEW, #SMALLICONVIEW, #TILEVIEW): kept for CurrentView.</summary>
 		public virtual __Usual ViewAs(params __Usual[] args) { if (Obj(args, 0) is __Symbol s) CurrentView = s; return true; }
 		public virtual __Symbol CurrentView { get; private set; } = new __Symbol("ICONVIEW");
+		readonly Dictionary<int, __Usual> _groups = new Dictionary<int, __Usual>();
+		readonly Dictionary<int, int> _itemGroups = new Dictionary<int, int>();
+		/// <summary>The list's groups (id -> caption) and the group of each item (by 1-based item index).</summary>
+		public virtual __Usual AddGroup(params __Usual[] args) { _groups[Int(args, 0)] = Arg(args, 1); return true; }
+		public virtual __Usual RemoveAllGroups(params __Usual[] args) { _groups.Clear(); _itemGroups.Clear(); return true; }
+		public virtual __Usual SetItemGroupId(params __Usual[] args) { if (!_groups.ContainsKey(Int(args, 1))) return false; _itemGroups[Int(args, 0)] = Int(args, 1); return true; }
+		public virtual __Usual GetItemGroupId(params __Usual[] args) => _itemGroups.TryGetValue(Int(args, 0), out var g) ? (__Usual)g : (__Usual)(-1);
 		public virtual bool CheckBoxes { get; set; }
 		public virtual int ItemCount => _items.Count;
 		public virtual int ColumnCount => _columns.Count;
@@ -148,6 +155,31 @@ namespace Vulcan.VO
 		public virtual void RemoveSort() { }
 		public virtual __Usual SortRule(params __Usual[] args) => 0;
 		public virtual __Usual GetAllItems(params __Usual[] args) => new __Array(_items.ConvertAll(i => new __Usual((object)i)).ToArray());
+		public virtual __Usual GetAllSelectedItems(params __Usual[] args) => new __Array(_items.FindAll(i => i.Selected).ConvertAll(i => new __Usual((object)i)).ToArray());
+		/// <summary>
+		/// The first item, after item nStart (0: from the top), whose first column holds the text (seek
+		/// type 0; lPartial: starts with it, case ignored) or the value (type 1) sought; lWrap goes on
+		/// from the top. NIL when none does.
+		/// </summary>
+		public virtual __Usual Seek(params __Usual[] args)
+		{
+			if (_columns.Count == 0 || _items.Count == 0) return __Usual._NIL;
+			__Symbol col = _columns[0].NameSym;
+			bool byValue = Int(args, 1) == 1, wrap = !IsNil(args, 3) && (bool)Arg(args, 3), partial = !IsNil(args, 4) && (bool)Arg(args, 4);
+			int start = Int(args, 2);
+			string text = byValue ? null : Str(args, 0);
+			for (int k = 0; k < _items.Count; k++)
+			{
+				int i = start + k;
+				if (i >= _items.Count) { if (!wrap) break; i -= _items.Count; }
+				ListViewItem it = _items[i];
+				bool hit = byValue ? Equals(it.GetValue(col).ToObject(), Obj(args, 0))
+					: partial ? ((string)it.GetText(col) ?? "").StartsWith(text, System.StringComparison.OrdinalIgnoreCase)
+					: string.Equals((string)it.GetText(col), text, System.StringComparison.OrdinalIgnoreCase);
+				if (hit) return new __Usual((object)it);
+			}
+			return __Usual._NIL;
+		}
 	}
 
 	public class TreeViewItem : VObject

@@ -32,7 +32,7 @@ namespace Vo.ProjectLibrary
 				return;
 			}
 			oNewItem = (Torvoza.Galtenix.Classes.SupplierContact)(object)Properties(oNewItem);
-			if (!VulcanRTFuncs.Functions.Empty((__Usual)oNewItem))
+			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oNewItem)))
 			{
 				base.Add(oNewItem);
 			}
@@ -65,9 +65,9 @@ namespace Vo.ProjectLibrary
         /// The list shows the supplier's own Contacts collection. The supplier is stored so that
         /// later Add calls can reach it.
         /// </summary>
-        public override bool Load(Torvoza.Galtenix.Classes.Supplier oSupplier, bool lForceReload)
+        public virtual bool Load(Torvoza.Galtenix.Classes.Supplier oSupplier, bool lForceReload)
 		{
-			if (VulcanRTFuncs.Functions.Empty((__Usual)oSupplier))
+			if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSupplier)))
 			{
 				return false;
 			}

@@ -71,7 +71,7 @@ namespace Torvoza.Galtenix.Midafen {
 		public override void Delete(params __Usual[] a) {
 			// Only users with TenderRights equal to 1 may delete. Others get no message and
 			// nothing happens.
-			if (oProject.User.TenderRights == 1) {
+			if ((int)oProject.User.TenderRights == 1) {
 				if (oOrder.Locked) {
 					global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_ORDER_IS_LOCKED"), Language.Language.GetLang("LANG_ORDER_IS_LOCKED_DESC"), this);
 				} else {
@@ -83,7 +83,7 @@ namespace Torvoza.Galtenix.Midafen {
 		public override void DoOpen(DBRecord oItem) {
 			// Users with TenderRights above 1 cannot open the edit dialog. Zero, one and negative
 			// values can.
-			if (!(oProject.User.TenderRights > 1)) {
+			if (!((int)oProject.User.TenderRights > 1)) {
 				Properties(oItem);
 			}
 		}
@@ -103,7 +103,7 @@ namespace Torvoza.Galtenix.Midafen {
 			// an empty array.
 			if (!VulcanRTFuncs.Functions.IsInstanceOf(oItem, "OFFEREDARTICLE")) {
 				VulcanRTFuncs.Functions.QOut("TenderGroupOIRWin:GetOccurrenceObjectsFromItem() item is not a tenderarticle");
-				VulcanRTFuncs.Functions.QOut(oItem);
+				VulcanRTFuncs.Functions.QOut(__Usual.op_Implicit(oItem));
 				return new __Array(new __Usual[0]);
 			}
 
@@ -143,7 +143,7 @@ namespace Torvoza.Galtenix.Midafen {
 						PurchaseOccurrence oPurchaseOccurrence;
 						oPurchaseOccurrence = (PurchaseOccurrence)GetSelectedDBRecord();
 
-						if (VulcanRTFuncs.Functions.Empty(oPurchaseOccurrence.ListType)) {
+						if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oPurchaseOccurrence.ListType))) {
 							oMenu.DisableItem(IDM_TENDERMAINWIN_SET_PROCUREMENT);
 						} else {
 							oMenu.EnableItem(IDM_TENDERMAINWIN_SET_PROCUREMENT);

@@ -1,6 +1,9 @@
 using System;
 using Languages;
 using Torvoza.Galtenix.Classes;
+using AttributeConfigurationElementDirection = Integration.Concepts.AttributeConfigurationElementDirection;
+using Room = Domain.Room;
+using RoomLevel = Domain.RoomLevel;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.RevitServices;
@@ -175,7 +178,7 @@ namespace Torvoza.Galtenix.Revit.Updater
             // the database would reject.
             List <IAttributeConfigurationElement> excludedElements = updatedElement.Config.Elements.Where(x =>
             {
-                if (x.Direction == AttributeConfigurationElementDirection.FromGaltenix)
+                if (x.Direction == AttributeConfigurationElementDirection.ToExternalApplication)
                 {
                     if (x.GaltenixImportAttribute != null)
                     {
