@@ -193,7 +193,7 @@ namespace SYVARO.Articles.ViewModels
             OnArticleLevelSelected(Scope.For<ArticleLevel>().Selection.Get());
         }
 
-        protected override void SetInitialDefaultColumns(ItemPropertyMapperGridListColumnBuilder<Domain.Article> columnBuilder)
+        protected override void SetInitialDefaultColumns(Frontend.Controls.WPF.GridListView.Builders.IColumnBuilder<Domain.Article> columnBuilder)
         {
             columnBuilder.SetDefaultColumn(x => x.Number, 100);
             columnBuilder.SetDefaultColumn(x => x.Name, 200);

@@ -148,7 +148,7 @@ namespace SYVARO.Articles.ViewModels
             openSubArticle.OpenItem(selection.First().Sub);
         }
 
-        protected override void SetInitialDefaultColumns(ItemPropertyMapperGridListColumnBuilder<SubArticle> columnBuilder)
+        protected override void SetInitialDefaultColumns(Frontend.Controls.WPF.GridListView.Builders.IColumnBuilder<SubArticle> columnBuilder)
         {
             var numberTemplate = (DataTemplate)Application.Current.TryFindResource("SubArticleHierarchicalSubNumberTemplate");
 

@@ -183,7 +183,7 @@ namespace SYVARO.ExternalSystems.OccurrenceComparison
             SelectExternalInstances(vms);
         }
 
-        protected override void SetInitialDefaultColumns(ItemPropertyMapperGridListColumnBuilder<Room> columnBuilder)
+        protected override void SetInitialDefaultColumns(Frontend.Controls.WPF.GridListView.Builders.IColumnBuilder<Room> columnBuilder)
         {
             columnBuilder.SetDefaultColumn(x => x.RoomFunctionNumber, 130);
             columnBuilder.SetDefaultColumn(x => x.Number, 130);

@@ -90,7 +90,7 @@ namespace SYVARO.Firms.ViewModels
             SelectionEventHandler.RemoveAllHandlersFor<FirmContact>();
         }
 
-        protected override void SetInitialDefaultColumns(Frontend.Controls.WPF.GridListView.Builders.ItemPropertyMapperGridListColumnBuilder<FirmContact> columnBuilder)
+        protected override void SetInitialDefaultColumns(Frontend.Controls.WPF.GridListView.Builders.IColumnBuilder<FirmContact> columnBuilder)
         {
             columnBuilder.SetDefaultColumn(x => x.FirstName);
             columnBuilder.SetDefaultColumn(x => x.LastName);

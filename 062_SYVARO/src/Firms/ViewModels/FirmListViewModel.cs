@@ -78,7 +78,7 @@ namespace SYVARO.Firms.ViewModels
             SelectionEventHandler.RemoveAllHandlersFor<Firm>();
         }
 
-        protected override void SetInitialDefaultColumns(Frontend.Controls.WPF.GridListView.Builders.ItemPropertyMapperGridListColumnBuilder<Firm> columnBuilder)
+        protected override void SetInitialDefaultColumns(Frontend.Controls.WPF.GridListView.Builders.IColumnBuilder<Firm> columnBuilder)
         {
             columnBuilder.SetDefaultColumn(x => x.Name);
             columnBuilder.SetDefaultColumn(x => x.OfficeAddress);

@@ -135,7 +135,7 @@ namespace SYVARO.Occurrences.ViewModels
             return new OccurrenceMapperBuilder(DbItemMapperManager.GetInstance<Occurrence>(), executer, this.project);
         }
 
-        protected override void SetInitialDefaultColumns(Frontend.Controls.WPF.GridListView.Builders.ItemPropertyMapperGridListColumnBuilder<Occurrence> columnBuilder)
+        protected override void SetInitialDefaultColumns(Frontend.Controls.WPF.GridListView.Builders.IColumnBuilder<Occurrence> columnBuilder)
         {
             var perspectiveManager = Configure.Instance.Container.Get<IPerspectiveManager>();
             var currentActivity = perspectiveManager.CurrentPerspective;

@@ -102,7 +102,7 @@ namespace SYVARO.Occurrences.ViewModels
             SelectionEventHandler.RemoveAllHandlersFor<Article>();
         }
 
-        protected override void SetInitialDefaultColumns(ItemPropertyMapperGridListColumnBuilder<TemplateOccurrence> columnBuilder)
+        protected override void SetInitialDefaultColumns(Frontend.Controls.WPF.GridListView.Builders.IColumnBuilder<TemplateOccurrence> columnBuilder)
         {
             columnBuilder.SetDefaultColumn(x => x.RoomTemplate, y => y.RoomFunctionNumber);
 

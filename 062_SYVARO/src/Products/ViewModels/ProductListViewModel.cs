@@ -130,7 +130,7 @@ namespace SYVARO.Products.ViewModels
 			SelectionEventHandler.FocusChangedWithNoSelectionChange -= PopulateListByType;
 		}
 
-		protected override void SetInitialDefaultColumns(ItemPropertyMapperGridListColumnBuilder<Product> columnBuilder)
+		protected override void SetInitialDefaultColumns(Frontend.Controls.WPF.GridListView.Builders.IColumnBuilder<Product> columnBuilder)
 		{
 			columnBuilder.SetDefaultColumn(p => p.Number);
 			columnBuilder.SetDefaultColumn(p => p.Name);

@@ -56,7 +56,7 @@ namespace SYVARO.Products.ViewModels
 			SelectionEventHandler.RemoveAllHandlersFor<Firm>();
 		}
 
-		protected override void SetInitialDefaultColumns(ItemPropertyMapperGridListColumnBuilder<Occurrence> columnBuilder)
+		protected override void SetInitialDefaultColumns(Frontend.Controls.WPF.GridListView.Builders.IColumnBuilder<Occurrence> columnBuilder)
 		{
 			columnBuilder.SetDefaultColumn(x => x.Room, y => y.RoomFunctionNumber);
 			columnBuilder.SetDefaultColumn(x => x.Room, y => y.Number);

@@ -69,7 +69,7 @@ namespace SYVARO.Systems.ViewModels
             this.SelectionEventHandler.FocusChangedWithNoSelectionChange.RemoveHandler(this.PopulateListByType);
         }
 
-        protected override void SetInitialDefaultColumns(Frontend.Controls.WPF.GridListView.Builders.ItemPropertyMapperGridListColumnBuilder<System> columnBuilder)
+        protected override void SetInitialDefaultColumns(Frontend.Controls.WPF.GridListView.Builders.IColumnBuilder<System> columnBuilder)
         {
             columnBuilder.SetDefaultColumn<string>(x => x.Number);
             columnBuilder.SetDefaultColumn<string>(x => x.Name);
