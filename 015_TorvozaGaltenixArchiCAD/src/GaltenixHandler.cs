@@ -50,6 +50,7 @@ using Torvoza.Galtenix.ORM;
 using Ninject;
 using Ninject.Parameters;
 using DI = Frontend.Infrastructure.DI.Container;
+using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
 
 namespace Torvoza.Galtenix.ArchiCAD
 {

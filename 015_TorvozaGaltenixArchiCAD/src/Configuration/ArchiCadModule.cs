@@ -46,6 +46,8 @@ using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.Units;
 using Mediator = Frontend.Infrastructure.Notification.Mediator;
+using IAppSettings = Frontend.WPF.ClientConfiguration.IAppSettings;
+using IItemCache = Domain.Services.IItemCache;
 
 namespace Torvoza.Galtenix.ArchiCAD.Configuration
 {

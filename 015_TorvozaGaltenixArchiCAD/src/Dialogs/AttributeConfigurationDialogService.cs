@@ -20,6 +20,7 @@ using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.ArchiCAD.ViewModel;
 using System.Windows;
 using Frontend.WPF;
+using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
 
 namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 {

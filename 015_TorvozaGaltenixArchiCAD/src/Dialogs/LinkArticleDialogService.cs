@@ -62,7 +62,7 @@ namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 		{
 			if (!this.loginProvider.EnsureLoggedIn())
 			{
-				throw new Torvoza.Galtenix.AddOns.ArchiCAD.AddOnException("Please login to galteNix in order to be able to link selected object(s).");
+				throw new Torvoza.Galtenix.ArchiCAD.AddOnException("Please login to galteNix in order to be able to link selected object(s).");
 			}
 
 			if (ProjectBase.CurrentInstance.CurrentUser.EquipmentRights > EquipmentRights.empty)
@@ -85,19 +85,19 @@ namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 			}
 			else
 			{
-				objectItems = this.callbackHandler.Value.GetModelItems(GetObjectsOption.Selected, config.KeyAttributeDefinition.ExternalAttributeDefinition).ToList();
+				objectItems = ((IModelMethodsProvider<ACObjectItem>)this.callbackHandler.Value).GetModelItems(GetObjectsOption.Selected, config.KeyAttributeDefinition.ExternalAttributeDefinition).ToList();
 
 				// An empty selection throws instead of opening an empty dialog.
 				if (!objectItems.Any())
 				{
-					throw new Torvoza.Galtenix.AddOns.ArchiCAD.AddOnException("There are no objects selected.");
+					throw new Torvoza.Galtenix.ArchiCAD.AddOnException("There are no objects selected.");
 				}
 
 				// One non-editable object blocks the whole batch. The message changes wording for
 				// one object or many.
 				if (objectItems.Any(o => !o.IsEditable))
 				{
-					throw new Torvoza.Galtenix.AddOns.ArchiCAD.AddOnException(objectItems.Count == 1 ? "Selected object can not be linked/unlinked. Make sure that it is not reserved or protected from writing." : "Selected objects can not be linked/unlinked. Make sure that none of them are reserved or protected from writing.");
+					throw new Torvoza.Galtenix.ArchiCAD.AddOnException(objectItems.Count == 1 ? "Selected object can not be linked/unlinked. Make sure that it is not reserved or protected from writing." : "Selected objects can not be linked/unlinked. Make sure that none of them are reserved or protected from writing.");
 				}
 
 				var keyExtAttr = config.KeyAttributeDefinition.ExternalAttributeDefinition;
@@ -109,7 +109,7 @@ namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 				{
 					// Placeholders: {0} adds the plural "s", {1} adds " in some of them" for
 					// several objects, {2} is the key label. With one object both are empty.
-					throw new Torvoza.Galtenix.AddOns.ArchiCAD.AddOnException("Selected object{0} can not be linked. The key parameter \"{2}\" is missing{1}.".FormatWith(objectItems.Count == 1 ? string.Empty : "s", objectItems.Count == 1 ? string.Empty : " in some of them", config.KeyAttributeDefinition.ExternalAttributeDefinition.Label));
+					throw new Torvoza.Galtenix.ArchiCAD.AddOnException("Selected object{0} can not be linked. The key parameter \"{2}\" is missing{1}.".FormatWith(objectItems.Count == 1 ? string.Empty : "s", objectItems.Count == 1 ? string.Empty : " in some of them", config.KeyAttributeDefinition.ExternalAttributeDefinition.Label));
 				}
 			}
 

@@ -62,7 +62,7 @@ namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 		{
 			if (!this.loginProvider.EnsureLoggedIn())
 			{
-				throw new Torvoza.Galtenix.AddOns.ArchiCAD.AddOnException("Please, login to galteNix if you want to perform synchronization.");
+				throw new Torvoza.Galtenix.ArchiCAD.AddOnException("Please, login to galteNix if you want to perform synchronization.");
 			}
 
 			var config = this.roomConfigProvider.GetCurrentConfig();
@@ -84,7 +84,7 @@ namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 				// message.
 				if (zones.Length != 1)
 				{
-					throw new Torvoza.Galtenix.AddOns.ArchiCAD.AddOnException(!zones.Any() ? "There is no zone selected." : "There is more than one zone selected. Linking \"one-to-many\" is not allowed for zones.");
+					throw new Torvoza.Galtenix.ArchiCAD.AddOnException(!zones.Any() ? "There is no zone selected." : "There is more than one zone selected. Linking \"one-to-many\" is not allowed for zones.");
 				}
 
 				zoneItem = zones.First();
@@ -95,7 +95,7 @@ namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 				// definition. Unlike articles, the zone is still passed on in that case.
 				if (!zoneItem.IsKeyParamDefined && !this.ifcAttributeDefinitionParser.Value.IsIFCAttributeDefinition(keyExtAttr.StringId) && !this.ifcPropertyDefinitionParser.Value.IsIFCPropertyDefinition(keyExtAttr.StringId))
 				{
-					throw new Torvoza.Galtenix.AddOns.ArchiCAD.AddOnException("Selected zone can not be linked/unlinked. The key parameter \"" + keyExtAttr.Label + "\" is missing.");
+					throw new Torvoza.Galtenix.ArchiCAD.AddOnException("Selected zone can not be linked/unlinked. The key parameter \"" + keyExtAttr.Label + "\" is missing.");
 				}
 			}
 

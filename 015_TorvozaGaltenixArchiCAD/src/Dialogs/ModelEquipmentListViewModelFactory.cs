@@ -22,6 +22,9 @@ using Torvoza.Galtenix.ArchiCAD.Native.Methods;
 using Torvoza.Galtenix.ArchiCAD.ViewModel;
 using Torvoza.Galtenix.Addins;
 using Torvoza.Galtenix.Classes;
+using Article = Domain.Article;
+using AttributeConfigurationElementDirection = Integration.Concepts.AttributeConfigurationElementDirection;
+using Occurrence = Domain.Occurrence;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ORM;
 using Torvoza.Galtenix.Services.Domain;
@@ -35,6 +38,7 @@ using Integration.Concepts.Syncing;
 using Frontend.WPF;
 using AddIns.Frontend.WPF.Panel;
 using System.Windows.Controls;
+using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
 
 
 namespace Torvoza.Galtenix.ArchiCAD.Dialogs

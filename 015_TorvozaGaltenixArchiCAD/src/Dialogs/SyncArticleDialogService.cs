@@ -14,7 +14,10 @@ using Infrastructure.Extensions;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using Frontend.Infrastructure;
 using Torvoza.Galtenix.Classes;
+using Article = Domain.Article;
 using AddIns.Frontend.WPF.Panel;
+using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
+using ConfigurationValidator = Torvoza.Galtenix.AddOns.ArchiCAD.ConfigurationValidator;
 
 namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 {
@@ -53,7 +56,7 @@ namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 		{
 			if (!this.loginProvider.EnsureLoggedIn())
 			{
-				throw new Torvoza.Galtenix.AddOns.ArchiCAD.AddOnException("Please, login to galteNix if you want to perform synchronization.");
+				throw new Torvoza.Galtenix.ArchiCAD.AddOnException("Please, login to galteNix if you want to perform synchronization.");
 			}
 
 			if (ProjectBase.CurrentInstance.CurrentUser.EquipmentRights > EquipmentRights.empty)

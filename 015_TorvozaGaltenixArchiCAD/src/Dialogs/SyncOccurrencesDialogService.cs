@@ -26,6 +26,7 @@ using Torvoza.Galtenix.Services.Domain;
 using Desktop.Common.AttributeConfiguration;
 using Domain.Services.EquipmentLists;
 using Infrastructure.ORM.Property.Mapper;
+using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
 
 namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 {
@@ -88,8 +89,8 @@ namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 
 			// This executor is shared by the reader, the list services, the storage and the
 			// persister, so all of them report SQL errors through the same
-			// ErrorHandling.ShowDialog path.
-			var sqlExecutor = new SqlExecuter(ErrorHandling.ShowDialog);
+			// ErrorHandling.UI path (the error is shown in a dialog).
+			var sqlExecutor = new SqlExecuter(ErrorHandling.UI);
 			var factory = new DbItemBuilderFactory(sqlExecutor, ProjectBase.CurrentInstance, DbItemMapperFactory.Instance);
 			var readerOccurrence = factory.Get<Occurrence>();
 			var reader = new ReaderOccurrence(readerOccurrence);

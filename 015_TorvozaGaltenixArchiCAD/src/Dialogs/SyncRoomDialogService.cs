@@ -20,6 +20,7 @@ using Torvoza.Galtenix.ArchiCAD.Views;
 using System;
 using System.Linq;
 using System.Windows;
+using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
 
 namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 {

@@ -16,8 +16,10 @@ using Languages;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.ORM;
+using Torvoza.Galtenix.ORM.Persistence;
 using Desktop.Rooms.ImportRooms.ViewModel;
 using Integration.Concepts.AggregateOccurrences;
+using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
 
 
 namespace Torvoza.Galtenix.ArchiCAD.ViewModel

@@ -177,7 +177,7 @@
             protected override Article GetLinkedItem(ACObjectItem externalItem)
             {
                 var dbItemBuilder = new DbItemBuilderFactory(
-                    new SqlExecuter(ErrorHandling.ThrowException),
+                    new SqlExecuter(ErrorHandling.Throw),
                     ProjectBase.CurrentInstance,
                     DbItemMapperFactory.Instance).Get<Article>();
 

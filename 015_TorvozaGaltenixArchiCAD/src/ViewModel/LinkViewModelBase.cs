@@ -34,8 +34,10 @@ using DbFilter = Infrastructure.ORM.DbFilter;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ArchiCAD._Services;
 using Torvoza.Galtenix.ORM;
+using Torvoza.Galtenix.ORM.Persistence;
 using Torvoza.Galtenix.ViewModel;
 using AddIns.Frontend.WPF;
+using DbItemBuilderFactory = Domain.Services.DbItemBuilderFactory;
 
 namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 {

@@ -35,7 +35,7 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 
 		private RoomConfigurationAttributeDefinitionManager configAttributeManager;
 
-		public LinkZoneViewModel(Frontend.Infrastructure.Notification.Mediator scope, IArchiCADContextProxy acContext, ICanExecuteInTransaction acTransaction, IAcExternalRoomAttributeManager attributeManager, Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<Room>> columnBuilderFactory, IZoneUnlinkingService unlinkingService, Lazy<Desktop.Common.AttributeConfiguration.IAttributeConfigurationEditViewModelFactory> configEditorViewModelFactory, IModelMethodsProvider<AcZoneItem> modelAgent) : base(scope, acContext, acTransaction, attributeManager, columnBuilderFactory, unlinkingService, configEditorViewModelFactory, modelAgent)
+		public LinkZoneViewModel(Frontend.Infrastructure.Notification.Mediator scope, IArchiCADContextProxy acContext, ICanExecuteInTransaction acTransaction, IAcExternalRoomAttributeManager attributeManager, Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<Room>> columnBuilderFactory, IZoneUnlinkingService unlinkingService, Lazy<Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory> configEditorViewModelFactory, IModelMethodsProvider<AcZoneItem> modelAgent) : base(scope, acContext, acTransaction, attributeManager, columnBuilderFactory, unlinkingService, configEditorViewModelFactory, modelAgent)
 		{
 			SearcheableAttributes = Torvoza.Galtenix.ViewModel.GetRoomFilterTextAttributes.BuildSearcheableAttributes().ToList();
 		}

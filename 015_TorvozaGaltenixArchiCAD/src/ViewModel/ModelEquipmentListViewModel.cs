@@ -44,6 +44,8 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
     using Torvoza.Galtenix.ArchiCAD.Native.Methods;
     using Torvoza.Galtenix.ArchiCAD.Repositories;
     using Torvoza.Galtenix.Classes;
+    using ArticleLevel = Domain.ArticleLevel;
+    using DbFilter = Infrastructure.ORM.DbFilter;
     using Article = Domain.Article;
     using Room = Domain.Room;
     using Torvoza.Galtenix.ORM;
@@ -58,6 +60,8 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
     using System.Windows;
     using System.Windows.Data;
     using System.Windows.Input;
+    using Container = Frontend.Infrastructure.DI.Container;
+    using GaltenixException = Infrastructure.GaltenixException;
 
     public class ModelEquipmentListViewModel : EquipmentListViewModel
     {

@@ -21,6 +21,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using ModelItemFilter = Torvoza.Galtenix.ArchiCAD.Classes.ModelItemFilter;
+using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
 
 namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 {

@@ -16,6 +16,7 @@ using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.ORM;
+using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
 
 namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 {

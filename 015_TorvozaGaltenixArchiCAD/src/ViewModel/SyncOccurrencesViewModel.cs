@@ -23,6 +23,7 @@ using Torvoza.Galtenix.View;
 using Desktop.Common.AttributeConfiguration;
 using Desktop.Common.Registry;
 using Infrastructure.ORM.Attribute;
+using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
 
 namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 {

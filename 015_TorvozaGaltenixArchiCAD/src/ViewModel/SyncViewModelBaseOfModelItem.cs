@@ -24,6 +24,7 @@ using Integration.Concepts.Configurations;
 using Integration.Concepts.Syncing;
 using Integration.Desktop;
 using Torvoza.Galtenix.ArchiCAD.Classes;
+using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
 
 namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 {

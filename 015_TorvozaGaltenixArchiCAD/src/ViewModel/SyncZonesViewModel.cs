@@ -25,6 +25,7 @@ using Torvoza.Galtenix.ArchiCAD.Classes;
 using Torvoza.Galtenix.ORM;
 using AttributeDefinition = Infrastructure.ORM.Attribute.AttributeDefinition;
 using ProjectBase = Torvoza.Galtenix.Classes.ProjectBase;
+using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
 
 namespace Torvoza.Galtenix.ArchiCAD.ViewModel {
     /// <summary>

@@ -39,6 +39,7 @@ using Torvoza.Galtenix.Revit.Wrappers;
 using Torvoza.Galtenix.Services.Domain;
 using Action = System.Action;
 using AttributeConfigurationGrouper = Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration.AttributeConfigurationGrouper;
+using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {

@@ -31,6 +31,7 @@ using Integration.Concepts.AggregateOccurrences;
 using Integration.Concepts.Configurations;
 using Integration.Concepts.Syncing;
 using Model = Torvoza.Galtenix.Classes;
+using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
 
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands

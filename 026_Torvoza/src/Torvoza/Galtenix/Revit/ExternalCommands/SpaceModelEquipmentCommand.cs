@@ -38,6 +38,7 @@ using Torvoza.Galtenix.Revit.RevitServices;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;
 using Torvoza.Galtenix.Revit.Wrappers;
 using Torvoza.Galtenix.Services.Domain;
+using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {

@@ -165,7 +165,7 @@ namespace Torvoza.Galtenix.Revit.ImportRooms
                 Frontend.Infrastructure.DI.Container.Instance.Get<Addins.Syncing.ICategorySelectionRegistryPersister>(),
                 Frontend.Infrastructure.DI.Container.Instance.Get<Integration.Concepts.Configurations.IAttributeConfigurationFactory>(),
                 ProjectBase.CurrentInstance.CurrentUser, 
-                Frontend.Infrastructure.DI.Container.Instance.Get<Lazy<Desktop.Common.AttributeConfiguration.IAttributeConfigurationEditViewModelFactory>>(),
+                Frontend.Infrastructure.DI.Container.Instance.Get<Lazy<Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory>>(),
                 ProjectBase.CurrentInstance.Cache);
             
             Frontend.WPF.Dialogs.DialogServiceBase.CommonDialogService.ShowDialog<Views.AttributeConfigurationSelectionWindow>(this, attributeSelectionViewModel);

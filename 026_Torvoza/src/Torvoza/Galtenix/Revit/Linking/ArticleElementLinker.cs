@@ -37,6 +37,7 @@ using Torvoza.Galtenix.Revit.ViewModel;
 using Torvoza.Galtenix.Revit.Views;
 using Torvoza.Galtenix.Revit.Wrappers;
 using ArticleAttributeConfigurationBuilder = Torvoza.Galtenix.Revit.Classes.ArticleAttributeConfigurationBuilder;
+using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
 
 #endregion
 

@@ -65,7 +65,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 Container.Instance.Get<ICategorySelectionRegistryPersister>(), 
                 Container.Instance.Get<IAttributeConfigurationFactory>(),
                 ProjectBase.CurrentInstance.CurrentUser,
-                Container.Instance.Get<System.Lazy<Desktop.Common.AttributeConfiguration.IAttributeConfigurationEditViewModelFactory>>(),
+                Container.Instance.Get<System.Lazy<Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory>>(),
                 ProjectBase.CurrentInstance.Cache);
 
             Frontend.WPF.Dialogs.DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, viewModel);

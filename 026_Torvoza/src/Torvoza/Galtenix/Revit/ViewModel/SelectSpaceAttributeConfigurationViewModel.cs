@@ -67,7 +67,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 Container.Instance.Get<ICategorySelectionRegistryPersister>(),
                 Container.Instance.Get<IAttributeConfigurationFactory>(),
                 ProjectBase.CurrentInstance.CurrentUser,
-                Container.Instance.Get<Lazy<Desktop.Common.AttributeConfiguration.IAttributeConfigurationEditViewModelFactory>>(),
+                Container.Instance.Get<Lazy<Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory>>(),
                 ProjectBase.CurrentInstance.Cache);
             // Blocks until the selection window closes; the configuration is read only after that.
             Frontend.WPF.Dialogs.DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, attributeConfigurationSelectionVM);

@@ -28,6 +28,7 @@ using Domain;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Preferences;
+using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {

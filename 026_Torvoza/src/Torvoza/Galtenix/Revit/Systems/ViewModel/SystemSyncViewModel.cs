@@ -52,6 +52,7 @@ using Torvoza.Galtenix.View;
 using Systems = Torvoza.Galtenix.Revit.Systems;
 using Languages;
 using DI = Frontend.Infrastructure.DI;
+using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
 
 
 namespace Torvoza.Galtenix.Revit.Systems.ViewModel

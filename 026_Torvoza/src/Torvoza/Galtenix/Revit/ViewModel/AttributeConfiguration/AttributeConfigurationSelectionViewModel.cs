@@ -25,6 +25,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using DI = Frontend.Infrastructure.DI;
+using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
 
 namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
 {
