@@ -34,6 +34,8 @@ using Ninject;
 using Ninject.Parameters;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Classes;
+using Article = Domain.Article;
+using Occurrence = Domain.Occurrence;
 using Action = System.Action;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Revit.Classes;
@@ -48,6 +50,7 @@ using Torvoza.Galtenix.Revit.ViewModel;
 using Torvoza.Galtenix.Revit.Views;
 using Torvoza.Galtenix.Revit.Wrappers;
 using Torvoza.Galtenix.Services.Domain;
+using Parameter = Ninject.Parameters.Parameter;
 
 namespace AddIns.Revit.Import.Instances.ContextSystem
 {
