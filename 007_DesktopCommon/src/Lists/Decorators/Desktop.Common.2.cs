@@ -45,24 +45,4 @@ namespace Desktop.Common.Occurrences.ExternalComparison.Rows
     }
 }
 
-namespace Desktop.Common.Sync
-{
-    public interface ISyncFilterResultViewModelFactory
-    {
-        /// <summary>
-        /// The extra type parameters let a single factory serve any pair of external element and
-        /// database item. isOneToManyAllowed defaults to false. TDbItem needs a public
-        /// parameterless constructor.
-        /// </summary>
-        SyncFilterResultViewModelBase<TExternalElement, TDbItem> CreateViewModel<TExternalElement, TDbItem>(Integration.Concepts.IMatcher<TExternalElement, TDbItem> matcher, Infrastructure.ORM.IDbItemBuilder<TDbItem> dbItemBuilder, Integration.Concepts.IAttributeConfiguration attributeConfiguration, IEnumerable<TExternalElement> externalElements, IList<string> defaultDbItemAttributeIds, IList<string> defaultExternalAttributeIds, string saveLayoutKey, Infrastructure.ORM.DbFilter itemFilter, string externalApplicationName, Frontend.Infrastructure.IInjectionFactory<Frontend.Controls.WPF.GridListView.Builders.IColumnBuilder<TDbItem>> dbItemColumnBuilderFactory, Integration.Concepts.IExternalAttributeManager externalAttributeManager, bool isOneToManyAllowed = false) where TExternalElement : class, Integration.Concepts.Model.IExternalItem where TDbItem : Infrastructure.ORM.DbParametricItem, new();
-    }
-    /// <summary>
-    /// A variant of the factory with the element and item types fixed by its type parameters, so
-    /// CreateViewModel takes no matcher builder or column builder factory.
-    /// </summary>
-    public interface ISyncFilterResultViewModelFactoryT<TExternalElement, TDbItem> where TExternalElement : class, Integration.Concepts.Model.IExternalItem where TDbItem : Infrastructure.ORM.DbParametricItem, new()
-    {
-        SyncFilterResultViewModelBase<TExternalElement, TDbItem> CreateViewModel(Integration.Concepts.IAttributeConfiguration attributeConfiguration, IEnumerable<TExternalElement> externalElements, IList<string> defaultDbItemAttributeIds, IList<string> defaultExternalAttributeIds, string saveLayoutKey, Infrastructure.ORM.DbFilter itemFilter, string externalApplicationName, Integration.Concepts.IMatcher<TExternalElement, TDbItem> matcher, Integration.Concepts.IExternalAttributeManager externalAttributeManager, bool isOneToManyAllowed = false);
-    }
-}
 
