@@ -6,6 +6,8 @@ using Torvoza.Galtenix.Classes;
 using System.Collections.ObjectModel;
 using Ifc.Base.IfcClasses;
 using Integration.Ifc;
+using Infrastructure.ORM.Attribute;
+using Infrastructure.Extensions;
 
 namespace Integration.IFCImport.Systems.ImportConfiguration
 {

@@ -297,9 +297,9 @@ namespace Integration.IFCImport.Systems.ImportConfiguration
                 {
                     new DbSerialAttributeDefinition("id"),
                     new DbValueAttributeDefinition("Configuration".NonTranslated(),
-                        "configuration", true, false, AttributeDataType.Integer),
+                        "configuration", true, false, new AttributeType(AttributeDataType.Integer)),
                     new DbValueAttributeDefinition("IfcClasses".NonTranslated(),
-                        "ifc_classes", false, true, AttributeDataType.String)
+                        "ifc_classes", false, true, new AttributeType(AttributeDataType.String))
                 };
             }
 

@@ -24,8 +24,8 @@ namespace Integration.IFCImport.Systems.ImportConfiguration
             return new List<DbAttributeDefinition>()
             {
                 new DbSerialAttributeDefinition("id"),
-                new DbValueAttributeDefinition("Navn".NonTranslated(), "name", false, false, AttributeDataType.String),
-                new DbValueAttributeDefinition("Domene".NonTranslated(), "domain", false, false, AttributeDataType.String),
+                new DbValueAttributeDefinition("Navn".NonTranslated(), "name", false, false, new AttributeType(AttributeDataType.String)),
+                new DbValueAttributeDefinition("Domene".NonTranslated(), "domain", false, false, new AttributeType(AttributeDataType.String)),
             };
         }
     }
