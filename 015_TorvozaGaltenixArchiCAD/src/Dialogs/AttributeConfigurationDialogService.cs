@@ -21,6 +21,8 @@ using Torvoza.Galtenix.ArchiCAD.ViewModel;
 using System.Windows;
 using Frontend.WPF;
 using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
+using AttributeConfigurationEditWindow = Torvoza.Galtenix.View.AttributeConfigurationEditWindow;
+using AttributeConfigurationEditViewModel = Torvoza.Galtenix.ViewModel.AttributeConfigurationEditViewModel;
 
 namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 {

@@ -20,6 +20,7 @@ using Torvoza.Galtenix.ORM.Persistence;
 using Desktop.Rooms.ImportRooms.ViewModel;
 using Integration.Concepts.AggregateOccurrences;
 using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
+using AttributeConfigurationEditWindow = Torvoza.Galtenix.View.AttributeConfigurationEditWindow;
 
 
 namespace Torvoza.Galtenix.ArchiCAD.ViewModel

@@ -38,6 +38,7 @@ using Torvoza.Galtenix.ORM.Persistence;
 using Torvoza.Galtenix.ViewModel;
 using AddIns.Frontend.WPF;
 using DbItemBuilderFactory = Domain.Services.DbItemBuilderFactory;
+using AttributeConfigurationEditWindow = Torvoza.Galtenix.View.AttributeConfigurationEditWindow;
 
 namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 {

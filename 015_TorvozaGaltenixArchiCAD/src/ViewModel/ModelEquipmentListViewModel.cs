@@ -62,6 +62,8 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
     using System.Windows.Input;
     using Container = Frontend.Infrastructure.DI.Container;
     using GaltenixException = Infrastructure.GaltenixException;
+    using AttributeConfigurationEditWindow = Torvoza.Galtenix.View.AttributeConfigurationEditWindow;
+    using AttributeConfigurationEditViewModel = Torvoza.Galtenix.ViewModel.AttributeConfigurationEditViewModel;
 
     public class ModelEquipmentListViewModel : EquipmentListViewModel
     {
