@@ -111,7 +111,8 @@ CREATE TABLE article_image (
     time timestamp,
     username text,
     note text,
-    position integer
+    position integer,
+    image bytea
 );
 
 CREATE TABLE article_level_classification (
@@ -590,7 +591,8 @@ CREATE TABLE occurrence_image (
     time timestamp,
     username text,
     note text,
-    position integer
+    position integer,
+    image bytea
 );
 
 CREATE TABLE log_occurrence_view (
@@ -774,7 +776,8 @@ CREATE TABLE offered_article_image (
     time timestamp,
     username text,
     note text,
-    position integer
+    position integer,
+    image bytea
 );
 
 CREATE TABLE project (
@@ -827,7 +830,8 @@ CREATE TABLE function_program_project_image (
     time timestamp,
     username text,
     note text,
-    position integer
+    position integer,
+    image bytea
 );
 
 CREATE TABLE log_project_view (
@@ -1116,7 +1120,8 @@ CREATE TABLE function_program_function_structure_image (
     time timestamp,
     username text,
     note text,
-    position integer
+    position integer,
+    image bytea
 );
 
 CREATE TABLE log_room_function_structure_view (
