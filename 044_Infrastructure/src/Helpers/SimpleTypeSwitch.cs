@@ -26,6 +26,11 @@ namespace Infrastructure.Helpers
             return this;
         }
 
+        /// <summary>
+        /// An empty default case: a type no case names changes nothing.
+        /// </summary>
+        public SimpleTypeSwitch CaseDefault() => CaseDefault(() => { });
+
         public SimpleTypeSwitch CaseDefaultFail()
         {
             defaultCase = null;
