@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Text;
 using AnotherJiraRestClient.JiraModel;
 
@@ -19,7 +18,7 @@ namespace Torvoza.Galtenix.Bugreporter
 		/// </summary>
 		public BasicIssue ReportException(Exception exception, Exception innerException, string productInfo, string extraInfo, string description, string server, string database, string email, string fullName)
 		{
-			var details = innerException != null && innerException != exception ? GetExceptionReport(innerException) : null;
+			var details = innerException != null && innerException != exception ? Desktop.Common.Dialogs.Bugreporter.GetExceptionReport(innerException) : null;
 			var issue = this.FileIssue(GetSummary(innerException ?? exception), BuildDescription(exception, details, productInfo, extraInfo, description, server, database, email, fullName));
 			return issue == null ? null : new BasicIssue { key = issue.key };
 		}
@@ -31,46 +30,6 @@ namespace Torvoza.Galtenix.Bugreporter
 		public Jira.RemoteIssue ReportException(Exception exception, string details, string productInfo, string extraInfo, string server, string database, string email, string fullName)
 		{
 			return this.FileIssue(GetSummary(exception), BuildDescription(exception, details, productInfo, extraInfo, null, server, database, email, fullName));
-		}
-
-		/// <summary>
-		/// The report of an exception: type, message and stack trace of each exception in its chain
-		/// (inner exceptions, and every exception an AggregateException holds).
-		/// </summary>
-		public static string GetExceptionReport(Exception exception)
-		{
-			var report = new StringBuilder();
-			var pending = new Stack<Exception>();
-			pending.Push(exception);
-			while (pending.Count > 0)
-			{
-				var current = pending.Pop();
-				if (current == null)
-				{
-					continue;
-				}
-
-				if (report.Length > 0)
-				{
-					report.AppendLine("---- Inner exception ----");
-				}
-
-				report.AppendLine(current.GetType().FullName + ": " + current.Message);
-				report.AppendLine(current.StackTrace);
-				if (current is AggregateException aggregate)
-				{
-					for (var i = aggregate.InnerExceptions.Count - 1; i >= 0; i--)
-					{
-						pending.Push(aggregate.InnerExceptions[i]);
-					}
-				}
-				else
-				{
-					pending.Push(current.InnerException);
-				}
-			}
-
-			return report.ToString();
 		}
 
 		private static string GetSummary(Exception exception)
@@ -97,7 +56,7 @@ namespace Torvoza.Galtenix.Bugreporter
 				}
 			}
 
-			text.AppendLine().Append(GetExceptionReport(exception));
+			text.AppendLine().Append(Desktop.Common.Dialogs.Bugreporter.GetExceptionReport(exception));
 			return text.ToString();
 		}
 
