@@ -19,6 +19,9 @@ namespace Domain
         Limited = 2,
         LimitedWrite = Limited,
         Read = 3,
+        // The dialogs' default level (the classification pick: ILegacyDialog's default, the twin providers pass Read).
+        Standard = Read,
+        Normal = Read,
         ReadOnly = Read,
         ReadPermission = Read,
         Use = Read,

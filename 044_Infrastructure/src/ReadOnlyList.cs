@@ -70,3 +70,12 @@ namespace Infrastructure
         }
     }
 }
+
+namespace System.Collections.Generic
+{
+    /// <summary>The mutable counterpart of ReadOnlyList.Empty: a new empty list on each call (callers may fill it).</summary>
+    public static class List
+    {
+        public static List<T> Empty<T>() => new List<T>();
+    }
+}

@@ -68,6 +68,9 @@ namespace Infrastructure
             return MD5(password + username);
         }
 
+        /// <summary>The size in the nearest unit (the older callers' name of FileSystemHelper.FormatByteSize).</summary>
+        public static string FormatByteSize(double fileSize) => FileSystemHelper.FormatByteSize(fileSize);
+
         #region ConvertTo
 
         public static TType ConvertTo<TType>(object value)

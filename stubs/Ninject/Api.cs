@@ -114,6 +114,24 @@ namespace Ninject.Activation
         ICollection<IParameter> Parameters { get; }
         Type[] GenericArguments { get; }
     }
+
+    public static class ContextExtensions
+    {
+        /// <summary>Whether a class of this type (an open generic type matches any of its constructions) receives this
+        /// request or one of the requests above it: the classes being built down to the one asking.</summary>
+        public static bool HasAncestorOfType(this IContext context, Type type)
+        {
+            for (var request = context.Request; request != null; request = request.ParentRequest)
+            {
+                var receiver = request.Target?.Member.ReflectedType;
+                if (receiver != null && (receiver == type || type.IsGenericTypeDefinition && receiver.IsGenericType && receiver.GetGenericTypeDefinition() == type))
+                    return true;
+            }
+            return false;
+        }
+
+        public static bool HasAncestorOfType<T>(this IContext context) => context.HasAncestorOfType(typeof(T));
+    }
 }
 
 namespace Ninject.Planning.Targets

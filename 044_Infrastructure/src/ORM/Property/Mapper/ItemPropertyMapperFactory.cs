@@ -18,6 +18,32 @@ namespace Infrastructure.ORM.Property.Mapper
 			return new ItemPropertyMapperFactory();
 		}
 
+		private static readonly Lazy<IItemPropertyMapperFactory> INSTANCE = new Lazy<IItemPropertyMapperFactory>( CreateNew );
+
+		/// <summary>
+		/// The factory the whole program shares (the mappers are registered on it at start); 040's
+		/// LegacyItemPropertyMapperFactory names the same instance.
+		/// </summary>
+		[EditorBrowsable( EditorBrowsableState.Never )]
+		public static IItemPropertyMapperFactory Instance => INSTANCE.Value;
+
+		[EditorBrowsable( EditorBrowsableState.Never )]
+		public static IItemPropertyMapper<TItem> Create<TItem>() where TItem : DbParametricItem
+		{
+			return Instance.Get<TItem>();
+		}
+
+		[EditorBrowsable( EditorBrowsableState.Never )]
+		public static IItemPropertyMapper Create( Type type )
+		{
+			return Instance.Get( type );
+		}
+
+		public static void ResetCache()
+		{
+			Instance.ClearCache();
+		}
+
 		private ItemPropertyMapperFactory()
 		{
 		}
