@@ -1047,17 +1047,24 @@ CREATE TABLE rfp_zone_view (
     group_element_no text
 );
 
+-- A room's (and a room template's) group in a group type: the newer code writes the ids, the VO
+-- code and the room mapper's group columns write and read the names (zone_type, zone); the trigger
+-- below fills whichever half a writer left out.
 CREATE TABLE zone_room_map (
     room integer,
     zone_type_id integer,
     source text,
-    zone_id integer
+    zone_id integer,
+    zone_type text,
+    zone text
 );
 
 CREATE TABLE zone_std_room_map (
     room integer,
     zone_type_id integer,
-    zone_id integer
+    zone_id integer,
+    zone_type text,
+    zone text
 );
 
 CREATE TABLE zone_type (
@@ -1140,7 +1147,7 @@ CREATE TABLE log_room_function_structure_view (
 
 CREATE TABLE room_function_structure (
     id serial PRIMARY KEY,
-    project_id integer,
+    project_id text,
     no text,
     name text,
     color text,
@@ -1749,7 +1756,7 @@ CREATE FUNCTION copy_room_level(source_level integer, target_level integer, targ
 DECLARE new_id integer; child record;
 BEGIN
     INSERT INTO room_function_structure (project_id, no, name, color, parent, gross_area, net_area, gross_net_factor, designed_gross_area)
-    SELECT target_project::integer, source_no, name, color, target_level, gross_area, net_area, gross_net_factor, designed_gross_area
+    SELECT target_project, source_no, name, color, target_level, gross_area, net_area, gross_net_factor, designed_gross_area
     FROM room_function_structure WHERE id = source_level
     RETURNING id INTO new_id;
     IF new_id IS NULL THEN
@@ -2009,3 +2016,26 @@ END $$ LANGUAGE plpgsql;
 -- occurrence versions kept here a copy's source counts as present.
 CREATE FUNCTION get_occurrence_change_status(occurrence integer) RETURNS integer LANGUAGE sql STABLE AS $$
     SELECT CASE WHEN EXISTS (SELECT 1 FROM occurrence_copied_from WHERE occurrence_id = occurrence) THEN 2 ELSE 1 END $$;
+
+CREATE FUNCTION zone_map_fill_names_and_ids() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    IF NEW.zone_type_id IS NULL THEN
+        SELECT id INTO NEW.zone_type_id FROM zone_type WHERE name = NEW.zone_type;
+    END IF;
+    IF NEW.zone_id IS NULL THEN
+        SELECT id INTO NEW.zone_id FROM zone WHERE name = NEW.zone AND zone_type_id = NEW.zone_type_id;
+    END IF;
+    SELECT name INTO NEW.zone_type FROM zone_type WHERE id = NEW.zone_type_id;
+    SELECT name INTO NEW.zone FROM zone WHERE id = NEW.zone_id;
+    RETURN NEW;
+END $$;
+CREATE TRIGGER zone_room_map_names_and_ids BEFORE INSERT OR UPDATE ON zone_room_map FOR EACH ROW EXECUTE PROCEDURE zone_map_fill_names_and_ids();
+CREATE TRIGGER zone_std_room_map_names_and_ids BEFORE INSERT OR UPDATE ON zone_std_room_map FOR EACH ROW EXECUTE PROCEDURE zone_map_fill_names_and_ids();
+
+-- The groups of each room (RoomFilters.FilterByRoomGroupType): its own, and its template's when its
+-- data sheet comes from the template (rfp_type 2 or 3), as the room mapper's group columns join them.
+CREATE VIEW zone_room_map_view AS
+    SELECT m.room AS id, m.zone_type_id, m.zone_id, 'u'::text AS source FROM zone_room_map m
+    UNION ALL
+    SELECT r.id, m.zone_type_id, m.zone_id, 't' FROM zone_std_room_map m JOIN room r ON r.rfp_standard_room = m.room
+    WHERE r.rfp_type IN (2, 3);

@@ -33,7 +33,7 @@ namespace Domain
 
             this.Value(ProjectIdPropertyId).BindTo(x => x.ProjectId)
                 .WithLabelConstant("LANG_PROJECT_ID")
-                .WithAttributeType(new AttributeType(AttributeStorageType.Integer, AttributeDataType.Integer))
+                .WithAttributeType(new AttributeType(AttributeStorageType.Text, AttributeDataType.Text))
                 .NotNullable();
 
             this.Value(NumberPropertyId).BindTo(x => x.Number)

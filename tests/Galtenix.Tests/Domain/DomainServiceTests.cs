@@ -246,6 +246,27 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(new[] { false, false, true }, shown.Select(i => i.IsReadOnly));
         }
 
+        // D5 room groups (the room list's group type filter): a room is in a group type through a
+        // group of its own, or through its template's when its data sheet comes from the template;
+        // a template group written by name (as the VO windows write it) counts like one written by id.
+        [Fact]
+        public void A_group_types_rooms_are_grouped_themselves_or_through_their_data_sheets_template()
+        {
+            var level = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var office = Save(new Room { RoomLevelId = level.Id, Number = "101", Name = "Office" });
+            var store = Save(new Room { RoomLevelId = level.Id, Number = "102", Name = "Store" });
+            var hall = Save(new Room { RoomLevelId = level.Id, Number = "103", Name = "Hall" });
+            var fire = Save(new RoomGroupType { Name = "Fire zones" });
+            var zone = Save(new RoomGroup { Name = "A", GroupType = fire });
+            services.Run($"INSERT INTO zone_room_map (room, zone_type_id, zone_id, source) VALUES ({office.Id}, {fire.Id}, {zone.Id}, 'u');" +
+                "INSERT INTO zone_std_room_map (room, zone_type, zone) VALUES (7, 'Fire zones', 'A');" +
+                $"UPDATE room SET rfp_type = 2, rfp_standard_room = 7 WHERE id = {store.Id}; UPDATE room SET rfp_type = 1, rfp_standard_room = 7 WHERE id = {hall.Id};");
+
+            var rooms = services.Get<IDbItemBuilder<Room>>().Filter(RoomFilters.FilterByRoomGroupType("1", fire.Id)).Get();
+
+            Assert.Equal(new[] { "Office", "Store" }, rooms.Select(r => r.Name).OrderBy(n => n));
+        }
+
         // D11 system browser: the system components under an item level are the occurrences that
         // lead a system and whose item is on that level or one below it.
         [Fact]
