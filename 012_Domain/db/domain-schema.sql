@@ -931,7 +931,7 @@ CREATE TABLE article_responsibility (
 );
 
 CREATE TABLE article_responsibility_file (
-    responsibility integer,
+    responsibility text,
     fileid serial PRIMARY KEY,
     document_name text,
     document_type text,
@@ -2039,3 +2039,7 @@ CREATE VIEW zone_room_map_view AS
     UNION ALL
     SELECT r.id, m.zone_type_id, m.zone_id, 't' FROM zone_std_room_map m JOIN room r ON r.rfp_standard_room = m.room
     WHERE r.rfp_type IN (2, 3);
+
+-- The responsibility a responsibility document belongs to (ResponsibilityFileFilters): the file row
+-- holds it (ResponsibilityFileMapper), by code like every responsibility key.
+CREATE VIEW article_responsibility_file_map AS SELECT fileid, responsibility FROM article_responsibility_file;

@@ -45,10 +45,11 @@ namespace Domain
     {
         public ResponsibilityFileMapper() : base("article_responsibility_file")
         {
-            // Loaded always, since both permission checks read Responsibility.Code.
+            // Loaded always, since both permission checks read Responsibility.Code. The key is the
+            // responsibility's text code, as the item levels' responsibility key is typed.
             BelongsTo<Responsibility>("responsibility")
                 .BindAlwaysTo(x => x.Responsibility)
-                .ForeignKeyType(AttributeStorageType.None);
+                .ForeignKeyType(new AttributeType(AttributeDataType.String));
             HasMany(x => x.Classifications).Through("article_responsibility_file_classification_map").ParentKey("fileid").ChildKey("classification_id");
         }
     }

@@ -208,6 +208,27 @@ namespace Galtenix.Tests.Domain
             Assert.True(plan.IsReadOnly(null));
         }
 
+        // D13: a responsibility's documents are those stored for it, not another responsibility's.
+        [Fact]
+        public void A_responsibilitys_documents_are_the_ones_stored_for_it()
+        {
+            var user = new User("postgres", 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, true, false, new System.Security.SecureString(),
+                new UserDataReader(services.Get<global::Infrastructure.Data.ISqlExecuter>()), null);
+            services.Kernel.Bind<IUserPermission>().ToConstant(user);
+            services.Kernel.Bind<IUserResponsibilities>().ToConstant(user);
+            services.Run("INSERT INTO article_responsibility (responsibility, name) VALUES ('EL', 'Electrical'), ('HV', 'Heating')");
+            var responsibilities = services.Get<IDbItemBuilder<Responsibility>>().Get().OrderBy(r => r.Code).ToList();
+            var files = services.Get<global::Domain.Services.Files.IResponsibilityFileService>();
+            Save(files.Create("wiring.pdf", "/docs/wiring.pdf", new[] { responsibilities[0] }));
+            Save(files.Create("boiler.pdf", "/docs/boiler.pdf", new[] { responsibilities[1] }));
+            var mapper = services.Get<IItemPropertyMapperFactory>().Get<ResponsibilityFile>();
+
+            var electrical = files.GetFilesFor(responsibilities[0], new[] { mapper.GetProperty(f => f.Name) }).ToList();
+
+            Assert.Equal(new[] { "wiring.pdf" }, electrical.Select(f => f.Name));
+            Assert.Equal("EL", electrical[0].Responsibility.Code);
+        }
+
         // D8: splitting an occurrence of quantity three leaves three occurrences of one in the same
         // room and list; the original keeps its existing quantity.
         [Fact]
