@@ -2043,3 +2043,17 @@ CREATE VIEW zone_room_map_view AS
 -- The responsibility a responsibility document belongs to (ResponsibilityFileFilters): the file row
 -- holds it (ResponsibilityFileMapper), by code like every responsibility key.
 CREATE VIEW article_responsibility_file_map AS SELECT fileid, responsibility FROM article_responsibility_file;
+
+-- Per room level, its own areas and the sums over the rooms (not deleted) on it and on the levels
+-- below it: count, programmed and designed net area, programmed gross area (each room's net times
+-- its level's gross/net factor), and the designed gross area of the levels below (SummaryReports'
+-- home view figures, RoomLevelPropertyMapper's area sum columns).
+CREATE VIEW level_sqm_sum AS
+SELECT l.id, l.project_id, l.no, l.name, l.parent, l.gross_area, l.designed_gross_area,
+       (SELECT count(*)::integer FROM room r WHERE NOT r.deleted AND r.level IN (SELECT l.id UNION SELECT child_id FROM room_function_structure_tree_helper WHERE parent_id = l.id)) AS no_rooms,
+       (SELECT COALESCE(sum(r.programmed_sqm), 0) FROM room r WHERE NOT r.deleted AND r.level IN (SELECT l.id UNION SELECT child_id FROM room_function_structure_tree_helper WHERE parent_id = l.id)) AS sum_programmed,
+       (SELECT COALESCE(sum(r.actual_sqm), 0) FROM room r WHERE NOT r.deleted AND r.level IN (SELECT l.id UNION SELECT child_id FROM room_function_structure_tree_helper WHERE parent_id = l.id)) AS sum_aqtual,
+       (SELECT COALESCE(sum(r.programmed_sqm * COALESCE(rl.gross_net_factor, 1)), 0) FROM room r JOIN room_function_structure rl ON rl.id = r.level
+        WHERE NOT r.deleted AND r.level IN (SELECT l.id UNION SELECT child_id FROM room_function_structure_tree_helper WHERE parent_id = l.id)) AS sum_room_programmed_gross_area,
+       (SELECT COALESCE(sum(d.designed_gross_area), 0) FROM room_function_structure d JOIN room_function_structure_tree_helper t ON t.child_id = d.id WHERE t.parent_id = l.id) AS sum_designed_gross_area
+FROM room_function_structure l;

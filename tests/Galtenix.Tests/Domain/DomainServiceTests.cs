@@ -267,6 +267,29 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(new[] { "Office", "Store" }, rooms.Select(r => r.Name).OrderBy(n => n));
         }
 
+        // D4 home view: the project's room levels as a tree, each with the count and the programmed
+        // and designed net area of the rooms (not deleted) on it and on the levels below it.
+        [Fact]
+        public void The_home_views_area_tree_sums_the_rooms_of_each_level_and_the_levels_below()
+        {
+            var building = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var floor = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Floor", ParentId = building.Id });
+            Save(new RoomLevel { ProjectId = "2", Number = "1", Name = "Elsewhere" });
+            var hall = Save(new Room { RoomLevelId = building.Id, Number = "001", Name = "Hall" });
+            var office = Save(new Room { RoomLevelId = floor.Id, Number = "101", Name = "Office" });
+            var store = Save(new Room { RoomLevelId = floor.Id, Number = "102", Name = "Store" });
+            services.Run($"UPDATE room SET programmed_sqm = 5, actual_sqm = 6 WHERE id = {hall.Id}; UPDATE room SET programmed_sqm = 20, actual_sqm = 18 WHERE id = {office.Id};" +
+                $"UPDATE room SET programmed_sqm = 100, deleted = true WHERE id = {store.Id};");
+            services.Kernel.Bind<IUserPermission>().ToConstant(new User("postgres", 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, true, false, new System.Security.SecureString(),
+                new UserDataReader(services.Get<global::Infrastructure.Data.ISqlExecuter>()), null));
+
+            var root = services.Get<global::Domain.Services.Reports.ISummaryReports>().AreaByFunction().Single();
+
+            Assert.Equal(("Building", 2, 25m, 24m), (root.Name, root.NumberOfRooms, root.ProgrammedSumOfArea, root.ActualSumOfArea));
+            var child = root.Children.Single();
+            Assert.Equal(("Floor", 1, 20m, 18m), (child.Name, child.NumberOfRooms, child.ProgrammedSumOfArea, child.ActualSumOfArea));
+        }
+
         // D11 system browser: the system components under an item level are the occurrences that
         // lead a system and whose item is on that level or one below it.
         [Fact]
