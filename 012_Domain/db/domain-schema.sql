@@ -1152,10 +1152,10 @@ CREATE TABLE room_function_structure (
     name text,
     color text,
     parent integer,
-    gross_area double precision,
-    net_area double precision,
+    gross_area numeric,
+    net_area numeric,
     gross_net_factor numeric,
-    designed_gross_area double precision
+    designed_gross_area numeric
 );
 
 CREATE TABLE log_room_view (
@@ -2057,3 +2057,8 @@ SELECT l.id, l.project_id, l.no, l.name, l.parent, l.gross_area, l.designed_gros
         WHERE NOT r.deleted AND r.level IN (SELECT l.id UNION SELECT child_id FROM room_function_structure_tree_helper WHERE parent_id = l.id)) AS sum_room_programmed_gross_area,
        (SELECT COALESCE(sum(d.designed_gross_area), 0) FROM room_function_structure d JOIN room_function_structure_tree_helper t ON t.child_id = d.id WHERE t.parent_id = l.id) AS sum_designed_gross_area
 FROM room_function_structure l;
+
+-- The names the counting queries give the item table (SummaryReports' item count, ClassificationEntryMapper's
+-- system count) and the sub-item rows (ArticlePropertyMapper's sub-item columns, the sub-item tree builders).
+CREATE VIEW article_table AS SELECT * FROM article;
+CREATE VIEW article_subs AS SELECT * FROM article_sub_article;

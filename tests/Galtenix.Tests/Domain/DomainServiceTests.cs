@@ -268,7 +268,8 @@ namespace Galtenix.Tests.Domain
         }
 
         // D4 home view: the project's room levels as a tree, each with the count and the programmed
-        // and designed net area of the rooms (not deleted) on it and on the levels below it.
+        // and designed net area of the rooms (not deleted) on it and on the levels below it; the
+        // project's figures count the same rooms and the items.
         [Fact]
         public void The_home_views_area_tree_sums_the_rooms_of_each_level_and_the_levels_below()
         {
@@ -283,11 +284,18 @@ namespace Galtenix.Tests.Domain
             services.Kernel.Bind<IUserPermission>().ToConstant(new User("postgres", 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, true, false, new System.Security.SecureString(),
                 new UserDataReader(services.Get<global::Infrastructure.Data.ISqlExecuter>()), null));
 
-            var root = services.Get<global::Domain.Services.Reports.ISummaryReports>().AreaByFunction().Single();
+            Save(new Article { Name = "Chair" });
+            var reports = services.Get<global::Domain.Services.Reports.ISummaryReports>();
+
+            var root = reports.AreaByFunction().Single();
+            var figures = reports.ProjectSummaryValues().ToDictionary(f => f.Key, f => f.Value);
 
             Assert.Equal(("Building", 2, 25m, 24m), (root.Name, root.NumberOfRooms, root.ProgrammedSumOfArea, root.ActualSumOfArea));
             var child = root.Children.Single();
             Assert.Equal(("Floor", 1, 20m, 18m), (child.Name, child.NumberOfRooms, child.ProgrammedSumOfArea, child.ActualSumOfArea));
+            Assert.Equal(2m, figures["LANG_WEB_SUMMARY_ROOM_COUNT"]);
+            Assert.Equal(25m, figures["LANG_PROGRAMMED_AREAS_COLON_NET_AREA"]);
+            Assert.Equal(1m, figures["LANG_WEB_SUMMARY_ARTICLE_COUNT"]);
         }
 
         // D11 system browser: the system components under an item level are the occurrences that
