@@ -10,6 +10,8 @@ namespace Domain
         NotSet = NotCreated,
         None = NotCreated,
         Unique = 1,
+        // 004's OccurrenceServiceCommonLogic after create_unique_equipment (EquipmentListTypeService loads Create there).
+        CONNECTED = Unique,
         CreatedUnique = Unique,
         Create = Unique,
         Specified = Unique,
@@ -20,7 +22,13 @@ namespace Domain
         NotEvaluated = FromTemplate,
         Template = FromTemplate,
         PopulatedOnTemplate = FromTemplate,
+        // The template's list, not the room's own: 010 RoomEquipmentListViewModel's notice "item list from
+        // template", 062's finishes view model's read-only test (010's copy compares with Standard).
+        Locked = FromTemplate,
+        NotInRoom = FromTemplate,
         Derived = 3,
-        CreatedDerivedFromStandards = Derived
+        CreatedDerivedFromStandards = Derived,
+        // With PopulatedOnTemplate, the two lists a room takes from a template (004 SyncInstancesMethod).
+        PopulatedOnSingleRoom = Derived
     }
 }

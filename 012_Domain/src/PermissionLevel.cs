@@ -16,8 +16,28 @@ namespace Domain
         RW = Write,
         Full = Write,
         Project = Write,
+        // Write under the names other copies of the same checks give it (the twin code compares
+        // with 1 or Write/ReadWrite): 021 RoomManager/RoomItemListWindow/RoomDynamicTabWindow/
+        // TenderAnnouncmentListWindow/RoomSurfaceTreatmentTemplateSelectorWindow against 014's, 020's
+        // ImportRooms/ArticleSync against 010/018/019/026's, 004's ArticleTypeCacheManager against
+        // 003/007's, 062's AddOccurrenceDialogParameterFactory against 010's.
+        ReadWriteInsert = Write,
+        ManagerPermission = Write,
+        UserAdminXtra = Write,
+        FullAccess = Write,
+        All = Write,
+        change = Write,
+        ReadAndAdd = Write,
+        Active = Write,
+        Enabled = Write,
+        Add = Write,
         Limited = 2,
         LimitedWrite = Limited,
+        // 014's RoomManager/RoomItemListWindow compare the same rights with 2; 021's excel updater
+        // keeps it as "has limited room rights".
+        ReadWriteUpdate = Limited,
+        SecretaryPermission = Limited,
+        RestrictedWrite = Limited,
         Read = 3,
         // The dialogs' default level (the classification pick: ILegacyDialog's default, the twin providers pass Read).
         Standard = Read,
@@ -25,6 +45,9 @@ namespace Domain
         ReadOnly = Read,
         ReadPermission = Read,
         Use = Read,
+        // The bound below which writing is allowed (007 FileViewModel's link filter; 062's copy
+        // compares with Read).
+        WriteAccess = Read,
         None = 4,
         Undefined = None,
         NoAccess = None,
