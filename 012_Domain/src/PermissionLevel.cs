@@ -31,6 +31,14 @@ namespace Domain
         Active = Write,
         Enabled = Write,
         Add = Write,
+        // The same class's or its siblings' own write check: CopyFirmCommand's minimum permission is
+        // HasFirmWritePermission; the existing equipment commands require write equipment rights;
+        // 062's create-component commands compare SystemRights with Write; 062's older room level
+        // pane is read-only above 1.
+        WITH_FIRM = Write,
+        ReadUpdateDelete = Write,
+        CanWrite = Write,
+        ReadAndWriteButNotModifying = Write,
         Limited = 2,
         LimitedWrite = Limited,
         // 014's RoomManager/RoomItemListWindow compare the same rights with 2; 021's excel updater
@@ -38,6 +46,8 @@ namespace Domain
         ReadWriteUpdate = Limited,
         SecretaryPermission = Limited,
         RestrictedWrite = Limited,
+        // 004's occurrence sync refuses to create occurrences above it, as Occurrence.IsReadOnly is above LimitedWrite.
+        LimitedWriting = Limited,
         Read = 3,
         // The dialogs' default level (the classification pick: ILegacyDialog's default, the twin providers pass Read).
         Standard = Read,
