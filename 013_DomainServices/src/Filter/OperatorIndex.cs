@@ -48,6 +48,11 @@ namespace Domain.Services.Filter
         /// Filter More Than.
         /// </summary>
         MoreThan = 3,
+        /// <summary>
+        /// The names 007's filter view models give Equals and MoreThan.
+        /// </summary>
+        Equal = Equals,
+        Greater = MoreThan,
 
         /// <summary>
         /// Filter Contains.
