@@ -18,6 +18,17 @@ namespace Domain
         /// Consignation ends either in error or completed.
         /// </summary>
         ConsingationError = 6,
-        ConsingationComplete = 7
+        ConsingationComplete = 7,
+        // The names 062's occurrence list gives the stages it draws with the same icons as 014's
+        // ProcurementIconProvider (IDT_TENDER ... IDT_PACKAGE); NotDecided is the start its property
+        // pane compares against.
+        NotDecided = NotInProcurement,
+        OfferTender = Tender,
+        OfferRequest = Offer,
+        OfferAgreement = Agreement,
+        OfferOrderMain = Order,
+        OfferOrderSide = AdditionOrder,
+        DeliveryDifference = ConsingationError,
+        Procurement = ConsingationComplete
     }
 }

@@ -6,6 +6,14 @@ namespace Domain.DynGui
     public enum ElementType
     {
         InstanceOnly = 0,
-        TypeOnly      = 1
+        TypeOnly      = 1,
+        // The names the item form editors are opened with (014 ProjectWindow, 060's dialog starters:
+        // the instance/occurrence cache with the one, the type/standard item cache with the other) and
+        // the cache manager's "I"/"T" column.
+        Instance = InstanceOnly,
+        Occurrence = InstanceOnly,
+        Input = InstanceOnly,
+        Type = TypeOnly,
+        StandardArticle = TypeOnly
     }
 }
