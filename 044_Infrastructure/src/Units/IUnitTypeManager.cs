@@ -41,6 +41,13 @@ namespace Infrastructure.Units
     {
         Undefined = 0,
         NotDefined = Undefined,
+        // No unit, as older copies of the same code name it (018/020's wall area and room height
+        // definitions and RevitUtils where 026's compare with Undefined; 004's builders' fallback).
+        None = Undefined,
+        NONE = Undefined,
+        NoUnit = Undefined,
+        NoUnitType = Undefined,
+        Unknown = Undefined,
         Meters = 1,
         CentiMeters = 2,
         MilliMeters = 3,
