@@ -27,6 +27,11 @@ namespace Infrastructure
         Bool = Boolean,
         Numeric = Decimal,
         Double = Decimal,
+        // The neutral-value switches of 010's area rows (ProjectRowViewModel: String, Bit, Number,
+        // Boolean; its twin RoomGroupTypeRowViewModel: String, Integer, Float, Boolean).
+        Bit = Int,
+        Number = Decimal,
+        Float = Decimal,
         // Names that say where a value comes from, not how it is kept: the kind then follows the
         // attribute's data type (see AttributeType).
         FromDataType = 100,
@@ -50,6 +55,7 @@ namespace Infrastructure
         Simple = FromDataType,
         Scalar = FromDataType,
         DB_COLUMN = FromDataType,
+        Value = FromDataType,
         None = FromDataType
     }
 }
