@@ -31,6 +31,7 @@ namespace Domain
         Active = Write,
         Enabled = Write,
         Add = Write,
+        Level4 = Write, // 007 DeleteOccurrenceCommand's system component check; 062's copy compares with ReadWrite
         // The same class's or its siblings' own write check: CopyFirmCommand's minimum permission is
         // HasFirmWritePermission; the existing equipment commands require write equipment rights;
         // 062's create-component commands compare SystemRights with Write; 062's older room level
