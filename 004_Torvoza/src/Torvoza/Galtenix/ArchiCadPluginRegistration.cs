@@ -1,4 +1,4 @@
-namespace Torvoza.Galtenix
+namespace Torvoza.Galtenix.AddOns.ArchiCAD
 {
   using System;
   using System.Collections.Generic;
@@ -8,10 +8,11 @@ namespace Torvoza.Galtenix
   using System.Linq;
   using System.Security.Cryptography;
   using System.Windows;
+  using Infrastructure.Extensions;
   using Microsoft.Win32;
   using Torvoza.Galtenix.Language;
 
-  public partial class ArchiCadPluginRegistration
+  public partial class Installer
   {
     #region Fields and Constants
 
@@ -67,7 +68,7 @@ namespace Torvoza.Galtenix
       return (Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\GRAPHISOFT") != null);
     }
 
-    public static ArchiCadPluginRegistration GetInstance()
+    public static Installer GetInstance()
     {
       var grafisoftRegistrationKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\GRAPHISOFT");
 
@@ -76,7 +77,7 @@ namespace Torvoza.Galtenix
         return null;
       }
 
-      return new ArchiCadPluginRegistration(grafisoftRegistrationKey);
+      return new Installer(grafisoftRegistrationKey);
     }
 
     public static List<string> GetInstanceNames()

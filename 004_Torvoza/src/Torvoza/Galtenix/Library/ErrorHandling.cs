@@ -9,6 +9,16 @@ namespace Torvoza.Galtenix.Library
         Handle,
         Throw,
         // The standard handling runs (as UI).
-        LetItRun = UI
+        LetItRun = UI,
+        // Older names of the same modes: the executer's default is UI (the error shown to the user).
+        Default = UI,
+        ErrorMessage = UI,
+        ShowError = UI,
+        DisplayError = UI,
+        MESSAGEBOX = UI,
+        SHOW_ERROR_DIALOG = UI,
+        SHOW_MESSAGE_IF_ERROR = UI,
+        ThrowError = Throw,
+        ThrowExceptions = Throw
     }
 }

@@ -15,7 +15,7 @@ namespace Torvoza.Galtenix.Classes.Item
         public int ReadListSize()
         {
             // When the registry has no page size stored, the list size falls back to 100.
-            return registryProvider.ReadInt(Registry.Key.DefaultListPageSize, DEFAULT_PAGE_SIZE);
+            return registryProvider.ReadInt(Desktop.Common.Registry.Registry.Key.DefaultListPageSize, DEFAULT_PAGE_SIZE);
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Torvoza.Galtenix.AddOns.ArchiCAD.installer_parts.registry
       // throws on it.
       var productInstance = productKey.OpenSubKey(acInstanceName);
       var value = (string)productInstance.OpenSubKey("Add-On Manager")?.GetValue("Actual Path");
-      return value?.AThing() ?? Maybe<string>.Nothing;
+      return Maybe.AThingOrNull(value);
     }
   }
 }

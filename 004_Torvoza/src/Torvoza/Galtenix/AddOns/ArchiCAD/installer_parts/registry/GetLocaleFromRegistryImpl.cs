@@ -36,7 +36,7 @@ namespace Torvoza.Galtenix.AddOns.ArchiCAD.installer_parts.registry
       // Case-insensitive, so "english" and "English" both parse. Numeric strings also parse, even
       // when no member has that number.
       var parsable = Enum.TryParse(regValue, true, out locale);
-      return parsable ? locale.AThing() : Maybe<Localization.Locale>.Nothing;
+      return parsable ? Maybe.AThing(locale) : Maybe<Localization.Locale>.Nothing;
     }
   }
 }
