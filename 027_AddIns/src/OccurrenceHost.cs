@@ -13,6 +13,13 @@ namespace AddIns
 		Occurrence = Room,
 		Area = Room,
 		OccurrenceTemplate = RoomTemplate,
-		Template = RoomTemplate
+		Template = RoomTemplate,
+		// The names the add-ins' occurrence sync gives the same hosts: an occurrence on site is a
+		// room's, one in a template a room template's.
+		OnSite = Room,
+		IsInTemplate = RoomTemplate,
+		TEMPLATE_OCCURRENCE = RoomTemplate,
+		// The occurrence matcher: an occurrence in no template (a room's).
+		NONE = Room
 	}
 }

@@ -20,6 +20,8 @@ namespace Integration.Concepts
         Parameter = ToExternalApplication,
         /// <summary>Written to galteNix.</summary>
         WriteToGaltenix = ToGaltenix,
-        Galtenix = ToGaltenix
+        Galtenix = ToGaltenix,
+        ToGalteNix = ToGaltenix,
+        GaltenixToModel = ToExternalApplication
     }
 }

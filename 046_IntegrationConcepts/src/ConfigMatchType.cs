@@ -18,6 +18,10 @@ namespace Integration.Concepts
         /// <summary>Category and sub-category both match (or the category of a top-level item).</summary>
         CategoryAndSubCategory = Exact,
         ExactMatch = Exact,
-        Specific = Exact
+        Specific = Exact,
+        // The add-ins' occurrence sync: a configuration for the element's own category path, or one
+        // of a parent category.
+        Complete = Exact,
+        Partial = MatchesParent
     }
 }

@@ -62,6 +62,11 @@ namespace Integration.Concepts
         LinkingCreation,
 
         /// <summary>A pair shown for information (just linked by the user).</summary>
-        Info
+        Info,
+
+        // The add-ins' occurrence sync list: an instance matched to a planned occurrence, one the
+        // model holds and galteNix does not plan.
+        MatchedLinked = Matched,
+        OnlyInModel = OnlyExternal
     }
 }

@@ -9,6 +9,7 @@ namespace Services.Domain
     using Torvoza.Galtenix.Classes;
     using System.Collections.Generic;
     using System.Linq;
+    using Room = global::Domain.Room;
 
     public class OccurrenceServiceCommonLogic
     {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Integration.Concepts;
 using Integration.Concepts.Model;
+using Integration.Concepts.Syncing;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using AddIns;
 using Integration.Concepts.Model;
+using Infrastructure.Extensions;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {

@@ -8,6 +8,8 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using IExternalItem = Integration.Concepts.Model.IExternalItem;
+    using DbFilter = Infrastructure.ORM.DbFilter;
 
     /// <summary>
     /// Represents rooms, which are matching based on configured criteria.

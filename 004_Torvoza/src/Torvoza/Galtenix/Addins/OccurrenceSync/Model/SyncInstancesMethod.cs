@@ -9,6 +9,11 @@ using Integration.Concepts;
 using Integration.Concepts.Model;
 using Torvoza.Galtenix.Addins.OccurrenceSync.Model.SyncInstancesMethod;
 using Torvoza.Galtenix.Classes;
+using IExternalItem = Integration.Concepts.Model.IExternalItem;
+using AbstractRoom = Domain.AbstractRoom;
+using Article = Domain.Article;
+using Room = Domain.Room;
+using AttributeConfigurationElementDirection = Integration.Concepts.AttributeConfigurationElementDirection;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {
@@ -67,7 +72,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
         /// <param name="matchResult">The set of matched instances and occurrences to synchronize.</param>
         /// <param name="occurrenceManager">Creates, splits, deletes and updates the quantity of occurrences.</param>
         /// <returns>The result container with the results of operation.</returns>
-        public SyncResultContainer Synchronize(SyncOptions options,
+        public SyncInstancesMethod.SyncResultContainer Synchronize(SyncOptions options,
             IEnumerable<MatchedInstancesInRoomContainer<TExternalInstance, TExternalArticle, TExternalRoom>> matchResult,
             SyncOccurrencesHelper<TExternalInstance> occurrenceManager)
         {
@@ -457,7 +462,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
                 totalResultContainer.NestedRoomResults.Add(roomResult);
             } //End of each room
 
-            var result = new SyncResultContainer {Changes = syncChanges, ResultNotes = totalResultContainer};
+            var result = new SyncInstancesMethod.SyncResultContainer {Changes = syncChanges, ResultNotes = totalResultContainer};
             return result;
         }
 
@@ -594,7 +599,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
             var listIdList = listTypeIds as IList<int> ?? listTypeIds.ToList();
 
             // Permission levels above LimitedWriting are treated as too low to create occurrences.
-            if (articleInDb.UserPermission > PermissionLevel.LimitedWriting)
+            if (articleInDb.UserPermission > PermissionLevel.LimitedWrite)
             {
                 syncResult.AddSingleItemResult(new GeneralErrorResultContainer(
                     "You don't have enough permissions to create the occurrence.", true)
@@ -812,7 +817,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
                     .If(room => occurrence.ListType != null)
                     .Take(room => room.GetRoomEquipmentStatus((int) occurrence.ListType))
                     .Take(roomList => roomList is
-                        EquipmentStatus.PopulatedOnSingleRoom or
+                        EquipmentStatus.Unique or
                         EquipmentStatus.PopulatedOnTemplate)
                     .Else(() => false);
 

@@ -8,6 +8,9 @@ using Integration.Concepts;
 using Integration.Concepts.Model;
 using Torvoza.Galtenix.Addins.OccurrenceSync.Model.SyncInstancesMethod;
 using Torvoza.Galtenix.Classes;
+using AbstractRoom = Domain.AbstractRoom;
+using Article = Domain.Article;
+using IExternalItem = Integration.Concepts.Model.IExternalItem;
 
 // ReSharper disable once CheckNamespace
 

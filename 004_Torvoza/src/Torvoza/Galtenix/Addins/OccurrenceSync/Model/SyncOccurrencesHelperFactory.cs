@@ -5,6 +5,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
     using Integration.Concepts.Model;
     using Infrastructure.ORM.Attribute;
     using System.Collections.Generic;
+    using IExternalItem = Integration.Concepts.Model.IExternalItem;
 
     /// <summary>
     /// Represents a factory for <see cref="SyncOccurrencesHelper{TExternalInstance}"/> instances

@@ -51,7 +51,13 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
         Completed,
         DiscrepantValues,
         AmbiguousMatch,
-        GeneralError
+        GeneralError,
+        // Named by the room results' default filter (hidden there); no result is given it.
+        NoGaltenixArticlesFound,
+        // The names the Revit plug-in's result filter gives the three categories.
+        Discrepancies = DiscrepantValues,
+        Ambiguity = AmbiguousMatch,
+        Errors = GeneralError
     }
 
     public enum ResultSeverity

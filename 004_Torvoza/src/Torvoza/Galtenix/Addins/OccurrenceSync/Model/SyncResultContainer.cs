@@ -6,6 +6,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 {
     using Torvoza.Galtenix.Addins.Classes;
     using Torvoza.Galtenix.Classes.Item;
+    using Infrastructure.Extensions;
 
     public class SyncResultContainer
     {

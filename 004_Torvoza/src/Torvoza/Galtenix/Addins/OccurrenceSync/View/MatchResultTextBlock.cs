@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using Languages;
+using Infrastructure.Extensions;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.View
 {

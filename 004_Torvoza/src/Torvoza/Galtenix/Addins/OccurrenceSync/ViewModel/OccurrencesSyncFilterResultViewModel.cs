@@ -748,7 +748,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.ViewModel
                 GroupName =
                     (groupNamePrefix ?? string.Empty) + (string.IsNullOrEmpty(groupNamePrefix) ? string.Empty : ": ") +
                     attributeDefinition.GroupLabel,
-                IncludeOption = isDefault ? ListViewColumnIncludeOption.AlwaysAdd : ListViewColumnIncludeOption.Add,
+                IncludeOption = isDefault ? ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON : ListViewColumnIncludeOption.OPTIONAL_DEFAULT_OFF,
                 DefaultWidth = adjustedWidth == null ? 100 : adjustedWidth.GetValueOrDefault()
             };
         }

@@ -24,6 +24,10 @@ using Frontend.Infrastructure;
 using Frontend.Infrastructure.Commands;
 using Frontend.WPF;
 using Frontend.WPF.Utils;
+using IExternalItem = Integration.Concepts.Model.IExternalItem;
+using DbFilter = Infrastructure.ORM.DbFilter;
+using Action = System.Action;
+using Room = Domain.Room;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.ViewModel
 {
@@ -598,7 +602,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.ViewModel
 
             WpfUtil.DoEvents();
 
-            SyncInstancesMethod.SyncResultContainer resultContainer = null;
+            Model.SyncInstancesMethod.SyncResultContainer resultContainer = null;
 
             // Snapshot of the current options passed to the sync method. The single selected
             // instance configuration also serves as the all-categories configuration.
@@ -656,7 +660,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.ViewModel
             }
 
             // 3. Process result
-            SyncInstancesMethod.SyncChanges changes = resultContainer.Changes;
+            Model.SyncInstancesMethod.SyncChanges changes = resultContainer.Changes;
 
             StringBuilder detailsBuilder = new StringBuilder();
             string separator = " ";
