@@ -15,6 +15,7 @@ namespace SYVARO.ViewModels.ArticleLevel
         public ArticleLevelTreeWidgetViewModel(bool hasSearch = true) : base(
             new TreeViewWidgetView(),
             new List<ITreeItemViewModel>(),
+            Frontend.Controls.WPF.TreeView.UseVirtualization.No,
             hasSearch: hasSearch)
         {
             builder = Torvoza.Galtenix.ORM.DbItemMapperBuilder.Create<Domain.ArticleLevel>();
@@ -36,7 +37,7 @@ namespace SYVARO.ViewModels.ArticleLevel
 
             var trees = new List<ITreeItemViewModel>();
 
-            var mapper = Infrastructure.ORM.Property.Mapper.ItemPropertyMapperFactory.Create<Domain.ArticleLevel>();
+            var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Domain.ArticleLevel>();
 
             IList<Domain.ArticleLevel> items = builder.WithRuntimeAttribute(this.mapper.GetChildArticleLevelCount()).GetItems(new List<Infrastructure.ORM.Attribute.AttributeDefinition>() {
                     mapper.GetDbProperty(al => al.Number)
