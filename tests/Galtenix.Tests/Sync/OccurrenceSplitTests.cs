@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using AddIns;
+using Infrastructure.ORM;
+using Infrastructure.Syntax;
+using Integration.Concepts.Model;
+using Torvoza.Galtenix.Addins;
+using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
+using Torvoza.Galtenix.Classes;
+using Xunit;
+using IExternalItem = Integration.Concepts.Model.IExternalItem;
+
+namespace Galtenix.Tests.Sync
+{
+    // Jobs A4/R8 (sync model instances with planned occurrences): one planned occurrence matched to
+    // several groups of instances is split into one occurrence per group (SyncOccurrencesHelper, as
+    // SyncInstancesMethod calls it), and an occurrence's quantity follows the instance count.
+    public class OccurrenceSplitTests
+    {
+        private sealed class Occurrence : IAmPlannedOccurrence
+        {
+            public Occurrence(int quantity, int existing = 0, OccurrenceHost host = OccurrenceHost.Room, bool editable = true, int realExisting = 0)
+            {
+                GrossQuantity = quantity;
+                PlannedExistingQuantity = existing;
+                Host = host;
+                IsEditable = editable;
+                RealExistingQuantity = realExisting;
+            }
+
+            public int? QuantityId => null;
+            public int GrossQuantity { get; }
+            public int? ArticleId => 1;
+            public int? ListType => null;
+            public string Comment => null;
+            public string Priority => null;
+            public bool IsEditable { get; }
+            public IEnumerable<Tuple<string, string>> InstanceAttributeValues => Enumerable.Empty<Tuple<string, string>>();
+            public OccurrenceHost Host { get; }
+            public int PlannedExistingQuantity { get; }
+            public int RealExistingQuantity { get; }
+            public bool HasSubArticles => false;
+            public object GetValue(IAttributeDefinition attributeDefinition) => null;
+        }
+
+        /// <summary>The database and model sides as the helper uses them: what it copies, sets and links.</summary>
+        private sealed class Storage : IStorageAnyOccurrence, IPlannedOccurrenceStorageInModel
+        {
+            public readonly List<Tuple<int, int>> Copies = new List<Tuple<int, int>>();
+            public readonly Dictionary<IAmPlannedOccurrence, Tuple<int, int>> Quantities = new Dictionary<IAmPlannedOccurrence, Tuple<int, int>>();
+            public readonly List<Tuple<IAmPlannedOccurrence, IExternalItem>> Links = new List<Tuple<IAmPlannedOccurrence, IExternalItem>>();
+
+            public Result<IAmPlannedOccurrence> Copy(IAmPlannedOccurrence source, global::Domain.AbstractRoom room, int newQuantity, int newExistingQuantity)
+            {
+                Copies.Add(Tuple.Create(newQuantity, newExistingQuantity));
+                return Result.OK<IAmPlannedOccurrence>(new Occurrence(newQuantity));
+            }
+
+            public bool ChangeQuantity(IAmPlannedOccurrence target, int newQuantity, int newExistingQuantity)
+            {
+                Quantities[target] = Tuple.Create(newQuantity, newExistingQuantity);
+                return true;
+            }
+
+            public bool Link(IAmPlannedOccurrence occurrence, IExternalItem instance)
+            {
+                Links.Add(Tuple.Create(occurrence, instance));
+                return true;
+            }
+
+            public void Unlink(IAmPlannedOccurrence occurrence, IExternalItem instance) { }
+            public IEnumerable<IAmPlannedOccurrence> FetchFromDb(global::Domain.AbstractRoom abstractRoom) => throw new NotSupportedException();
+            public bool TryDeleteAll(IEnumerable<IAmPlannedOccurrence> toBeDeleted, out IEnumerable<IAmPlannedOccurrence> remaining) => throw new NotSupportedException();
+            public Result<IAmPlannedOccurrence> CreateOccurrence(global::Domain.Article article, global::Domain.AbstractRoom abstractRoom, int quantity) => throw new NotSupportedException();
+            public Result<IAmPlannedOccurrence> AdjustDbQuantity(IAmPlannedOccurrence occurrence, int newCount) => throw new NotSupportedException();
+            public bool DeleteOccurrence(IAmPlannedOccurrence dbItem) => throw new NotSupportedException();
+        }
+
+        private static GroupOfInstancesContainer<ModelElement, IAmPlannedOccurrence> Group(int count, IAmPlannedOccurrence linkedTo = null)
+        {
+            var instances = Enumerable.Range(0, count).Select(i => new ModelElement("i" + i, "D" + i)).ToList();
+            return new GroupOfInstancesContainer<ModelElement, IAmPlannedOccurrence>(instances,
+                linkedTo == null ? null : instances.ToDictionary(i => i, i => linkedTo));
+        }
+
+        [Fact]
+        public void An_occurrence_matched_to_two_groups_is_split_and_keeps_the_rest_of_its_quantity()
+        {
+            var storage = new Storage();
+            var planned = new Occurrence(quantity: 5, existing: 2);
+            var linkedGroup = Group(2, planned);
+            var match = new MatchedGroupOfInstances<ModelElement, IAmPlannedOccurrence>(planned, new[] { Group(1), linkedGroup });
+
+            var result = new SyncOccurrencesHelper<ModelElement>(storage, storage).Split(match, null).ToList();
+
+            // The larger group gets a copy with its own count; its linked instances follow it.
+            Assert.Equal(2, storage.Copies.Single().Item1);
+            Assert.Equal(2, storage.Links.Count);
+            Assert.All(storage.Links, link => Assert.NotSame(planned, link.Item1));
+            // The original keeps the rest: 5 - 2 planned, and of the 2 existing on site the one not handed on.
+            Assert.Equal(Tuple.Create(3, 1), storage.Quantities[planned]);
+            Assert.Equal(2, result.Count);
+            Assert.Same(planned, result.Last().GaltenixItem);
+
+            // A template's occurrence has no existing equipment to share.
+            var inTemplate = new Occurrence(quantity: 5, existing: 2, host: OccurrenceHost.RoomTemplate);
+            new SyncOccurrencesHelper<ModelElement>(storage, storage).Split(
+                new MatchedGroupOfInstances<ModelElement, IAmPlannedOccurrence>(inTemplate, new[] { Group(1), Group(2) }), null).ToList();
+            Assert.Equal(Tuple.Create(3, 0), storage.Quantities[inTemplate]);
+        }
+
+        [Fact]
+        public void Occurrences_that_cannot_be_split_are_refused_and_quantities_follow_the_instance_count()
+        {
+            var storage = new Storage();
+            var helper = new SyncOccurrencesHelper<ModelElement>(storage, storage);
+            Func<IAmPlannedOccurrence, int[], MatchedGroupOfInstances<ModelElement, IAmPlannedOccurrence>> match = (occurrence, groups) =>
+                new MatchedGroupOfInstances<ModelElement, IAmPlannedOccurrence>(occurrence, groups.Select(count => Group(count)));
+
+            Assert.Throws<ApplicationException>(() => helper.Split(match(new Occurrence(5, realExisting: 1), new[] { 1, 1 }), null).ToList());
+            Assert.Throws<ApplicationException>(() => helper.Split(match(new Occurrence(1), new[] { 1, 1 }), null).ToList());
+            Assert.Throws<ApplicationException>(() => helper.Split(match(new Occurrence(5, editable: false), new[] { 1, 1 }), null).ToList());
+            Assert.Empty(storage.Copies);
+
+            var tooFew = new Occurrence(2);
+            Assert.True(helper.UpdateQuantity(match(tooFew, new[] { 3, 1 })));
+            Assert.Equal(4, storage.Quantities[tooFew].Item1);
+            var tooMany = new Occurrence(6);
+            Assert.True(helper.UpdateQuantity(match(tooMany, new[] { 2 })));
+            Assert.Equal(2, storage.Quantities[tooMany].Item1);
+        }
+    }
+}
