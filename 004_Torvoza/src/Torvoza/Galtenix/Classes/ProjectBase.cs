@@ -21,7 +21,7 @@ namespace Torvoza.Galtenix.Classes
     using System;
     using System.Windows.Media;
 
-    public class ProjectBase : Domain.IProject, IProjectImages
+    public class ProjectBase : Domain.IProject, IProjectImages, Integration.Concepts.IIfcConnectionStatus
     {
         /// <summary>
         /// The process-wide current project. Builders created lazily below bind to this instance,

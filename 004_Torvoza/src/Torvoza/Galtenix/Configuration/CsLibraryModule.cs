@@ -3,6 +3,7 @@ using Ninject.Modules;
 using Frontend.Controls.WPF.ParametricItemList;
 using Frontend.WPF.Multithreading;
 using Frontend.WPF.Utils;
+using Frontend.WPF.ClientConfiguration;
 using Infrastructure.FileService;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Caches;
@@ -50,7 +51,7 @@ namespace Torvoza.Galtenix.Configuration
 		{
 			return new ParametricItemListConfiguration
 					   {
-						   DefaultPageSize = new Classes.Item.DefaultPageSizeReader(new Classes.Registry.RegistryProvider()).ReadListSize()
+						   DefaultPageSize = new Classes.Item.DefaultPageSizeReader(new Desktop.Common.Registry.RegistryProvider(ProjectBase.CurrentInstance)).ReadListSize()
 					   };
 		}
 	}

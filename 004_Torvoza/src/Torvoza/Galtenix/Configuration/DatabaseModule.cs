@@ -4,6 +4,7 @@ using Infrastructure.Data;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ORM;
+using cSQLConnection = Torvoza.Galtenix.SQL.cSQLConnection;
 
 namespace Torvoza.Galtenix.Configuration
 {

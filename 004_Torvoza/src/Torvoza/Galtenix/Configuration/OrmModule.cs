@@ -8,6 +8,7 @@ using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ORM;
 using Torvoza.Galtenix.SYVARO.MapperSettings;
 using Infrastructure.Data;
+using Domain.Services;
 
 namespace Torvoza.Galtenix.Configuration
 {
@@ -35,7 +36,7 @@ namespace Torvoza.Galtenix.Configuration
 		static IItemPropertyMapperFactory GetItemPropertyMapperFactory(Ninject.Activation.IContext context)
 		{
 			// Always the same shared factory instance.
-			return ItemPropertyMapperFactory.Instance;
+			return Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Instance;
 		}
 
         private static ISqlExecuterWithParams GetSqlExecuter()

@@ -2,6 +2,7 @@ using Ninject;
 using Ninject.Modules;
 using Torvoza.Galtenix.Classes;
 using Domain;
+using IUser = Domain.IUser;
 
 namespace Torvoza.Galtenix.Configuration
 {
