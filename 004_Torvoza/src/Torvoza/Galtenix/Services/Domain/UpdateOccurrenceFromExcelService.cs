@@ -40,7 +40,7 @@ namespace Torvoza.Galtenix.Services.Domain {
 		/// Binds to the current project and its cache; the second constructor lets these be
 		/// supplied explicitly.
 		/// </summary>
-		public UpdateOccurrenceFromExcelService(OccurrencePermissionService permissionService) : this(permissionService, new SqlExecuter(ErrorHandling.UI), Infrastructure.ORM.Property.Mapper.ItemPropertyMapperFactory.Instance, ProjectBase.CurrentInstance, ProjectBase.CurrentInstance.Cache) { }
+		public UpdateOccurrenceFromExcelService(OccurrencePermissionService permissionService) : this(permissionService, new SqlExecuter(ErrorHandling.UI), Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Instance, ProjectBase.CurrentInstance, ProjectBase.CurrentInstance.Cache) { }
         public UpdateOccurrenceFromExcelService(OccurrencePermissionService permissionService, Infrastructure.Data.ISqlExecuter executer, IItemPropertyMapperFactory mapperFactory, IProject project, IItemCache itemCache)
 		{
 			this.permissionService = permissionService;
@@ -140,7 +140,7 @@ namespace Torvoza.Galtenix.Services.Domain {
 				{
 					var quantityDef = mapper.GetPropertyRecursiveById("quantity");
 
-					if (permissionService.IsPropertyReadOnly(occurrence, quantityDef))
+					if (permissionService.IsPropertyReadOnly(occurrence, quantityDef, ProjectBase.CurrentInstance.CurrentUser))
 					{
 						return new OccurrenceServiceResult(kvp.CellId, "'" + quantityDef.Label + "' " + Language.Language.GetLang("LANG_CAN_NOT_UPDATE_PROPERTY"));
 					}
@@ -163,7 +163,7 @@ namespace Torvoza.Galtenix.Services.Domain {
 
 					var excistingQuantityDef = mapper.GetPropertyRecursiveById("existing_quantity");
 
-					if (permissionService.IsPropertyReadOnly(occurrence, excistingQuantityDef))
+					if (permissionService.IsPropertyReadOnly(occurrence, excistingQuantityDef, ProjectBase.CurrentInstance.CurrentUser))
 					{
 						return new OccurrenceServiceResult(kvp.CellId, "'" + excistingQuantityDef.Label + "' " + Language.Language.GetLang("LANG_CAN_NOT_UPDATE_PROPERTY"));
 					}
@@ -182,7 +182,7 @@ namespace Torvoza.Galtenix.Services.Domain {
 				{
 					var priorityDef = mapper.GetPropertyRecursiveById("priority");
 
-					if (permissionService.IsPropertyReadOnly(occurrence, priorityDef))
+					if (permissionService.IsPropertyReadOnly(occurrence, priorityDef, ProjectBase.CurrentInstance.CurrentUser))
 					{
 						return new OccurrenceServiceResult(kvp.CellId, "'" + priorityDef.Label + "' " + Language.Language.GetLang("LANG_CAN_NOT_UPDATE_PROPERTY"));
 					}
@@ -218,7 +218,7 @@ namespace Torvoza.Galtenix.Services.Domain {
 				{
 					var ownerDef = mapper.GetPropertyRecursiveById("owner");
 
-					if (permissionService.IsPropertyReadOnly(occurrence, ownerDef))
+					if (permissionService.IsPropertyReadOnly(occurrence, ownerDef, ProjectBase.CurrentInstance.CurrentUser))
 					{
 						return new OccurrenceServiceResult(kvp.CellId, "'" + ownerDef.Label + "' " + Language.Language.GetLang("LANG_CAN_NOT_UPDATE_PROPERTY"));
 					}
@@ -252,7 +252,7 @@ namespace Torvoza.Galtenix.Services.Domain {
 
 					var commentDef = mapper.GetPropertyRecursiveById("comment");
 
-					if (permissionService.IsPropertyReadOnly(occurrence, commentDef))
+					if (permissionService.IsPropertyReadOnly(occurrence, commentDef, ProjectBase.CurrentInstance.CurrentUser))
 					{
 						return new OccurrenceServiceResult(kvp.CellId, "'" + commentDef.Label + "' " + Language.Language.GetLang("LANG_CAN_NOT_UPDATE_PROPERTY"));
 					}
@@ -392,7 +392,7 @@ namespace Torvoza.Galtenix.Services.Domain {
 				throw new ArgumentException("Cell: " + data.CellId + " Property is not a dynamic property");
 			}
 
-			if (permissionService.IsPropertyReadOnly(occurrence, property))
+			if (permissionService.IsPropertyReadOnly(occurrence, property, ProjectBase.CurrentInstance.CurrentUser))
 			{
 				return new OccurrenceServiceResult(data.CellId, "'" + property.Label + "' " + Language.Language.GetLang("LANG_CAN_NOT_UPDATE_PROPERTY"));
 			}
