@@ -111,6 +111,9 @@ namespace Infrastructure
         Memo = Text,
         List = Array,
         BlobOrPicture = Binary,
-        SingleFile = File
+        SingleFile = File,
+        // 004's attribute validator: real and decimal numbers.
+        REAL_NUMBER = Numeric,
+        DECIMAL_NUMBER = Numeric
     }
 }

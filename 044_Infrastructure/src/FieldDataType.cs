@@ -68,6 +68,23 @@ namespace Infrastructure
         Tableelement = ComboBox,
         DateSingleValue = DateTime,
         Buttonpush = Button,
-        Colorelement = Color
+        Colorelement = Color,
+        // The kinds 007's PropertyField makes of a displayable property: a combo box with a
+        // command button, radio buttons, a list box and a password box are kinds of their own;
+        // the others are the types above ("TimeSpan" carries the "{digits,precision}" picture of
+        // the numeric element).
+        ComboBoxWithCommandButton = LatestOpenedBrowserLink + 1,
+        RadioButtons,
+        ListBox,
+        Password,
+        TextBox = Text,
+        DatePicker = DateTime,
+        MultilineTextbox = MultiLineText,
+        TimeSpan = Number,
+        RichTextBox = RichText,
+        // 004's DynGui attribute handler and Excel update: HTML text, a button, a fixed label.
+        HTML = RichText,
+        BUTTON = Button,
+        CdLabel = Gui
     }
 }

@@ -9,6 +9,13 @@ namespace Infrastructure.DynGUI
         ReadonlyTextChooseClear,
         ReadonlyTextChoose,
         ButtonOnly,
-        ComboboxChooseClear
+        ComboboxChooseClear,
+        // The names 007's PropertyField gives: a plain button captioned by GuiText (a browse-file
+        // button), a combo box with its command button, and a find field without and with a
+        // list of choices.
+        Normal = ButtonOnly,
+        ComboBoxWithCommandButton = ComboboxChooseClear,
+        Find = ReadonlyTextChooseClear,
+        FindWithList = ComboboxChooseClear
     }
 }

@@ -78,7 +78,24 @@ namespace Infrastructure.Property.Model
         Choice = ComboBox,
         ListControl = ComboBox,
         Checkbox = Logic,
-        BadCheckbox = Logic
+        BadCheckbox = Logic,
+        // The controls 007's PropertyField draws: a combo box with a command button, radio
+        // buttons (side by side or one below the other), a list box, a password box and a
+        // property link are controls of their own; the others are the controls above
+        // ("TimeSpan" is the numeric field with its digits and precision).
+        ComboBoxWithButton = LazyComboBox + 1,
+        RadioButtons,
+        RadioButtonsVertical,
+        Listbox,
+        Password,
+        PropertyLink,
+        CheckBox = Logic,
+        BrowseFileButton = File,
+        Date = DateTime,
+        DisplayOnly = Label,
+        MultilineTextbox = MultiLineText,
+        RichtextBox = RichText,
+        TimeSpan = Number
     }
 
     /// <summary>When an edited value is written back.</summary>
@@ -86,6 +103,7 @@ namespace Infrastructure.Property.Model
     {
         PropertyChanged,
         LostFocus,
-        IgnoreValueUpdate
+        IgnoreValueUpdate,
+        OnLostFocus = LostFocus
     }
 }
