@@ -58,6 +58,8 @@ namespace Desktop.Common.Configuration
             // every grid type.
             Bind(typeof(IColumnFilterManager<>)).ToMethod<IColumnFilterManager>(CreateFilterManagerFor);
             Bind(typeof(IFilterConditionProvider<>)).To(typeof(FilterConditionProvider<>));
+            Bind<IColumnFilterViewModelFactory>().To<ColumnFilterViewModelFactory>();
+            Bind<IFilterConditionDbFilterFactory>().To<FilterConditionDbFilterFactory>();
             Bind(typeof(IFilterGroupProvider<>)).ToMethod(CreateFilterGroupProviderByType);
 
             Bind<IMessageBoxService>().To<MessageBoxService>();

@@ -83,7 +83,9 @@ namespace Desktop.Common.DynGui
 
                     case FieldDataType.Tableelement:
                         // A GuiNumber above 3 gives a combobox. 3 or below gives radio buttons.
-                        if (field.GuiNumber > 3)
+                        // A property pane's combo box is always one (its radio buttons are a
+                        // field type of their own).
+                        if (field.GuiNumber > 3 || field is PropertyField)
                         {
                             dataElement = new GuiElementCombobox((IComboBoxFieldDefinition)field);
                         }

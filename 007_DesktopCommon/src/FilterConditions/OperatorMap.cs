@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using Domain.Services.FilterConditions;
 using Frontend.Controls.WPF.GridListView.ColumnFilters;
 
@@ -11,28 +13,10 @@ namespace Desktop.Common.FilterConditions
     {
         static OperatorMap()
         {
-            // Only operators listed here can reach the grid; a lookup of any other operator throws
-            // KeyNotFoundException, including in ColumnFilterViewModelFactory.GetOperators.
-            Map = new Dictionary<FilterConditionOperator, ColumnFilterConditionOperator>
-            {
-                { FilterConditionOperator.Equal, ColumnFilterConditionOperator.Equal },
-                { FilterConditionOperator.GreaterOrEqualThan, ColumnFilterConditionOperator.GreaterOrEqualThan },
-                { FilterConditionOperator.LessThan, ColumnFilterConditionOperator.LessThan },
-                { FilterConditionOperator.GreaterThan, ColumnFilterConditionOperator.GreaterThan },
-                { FilterConditionOperator.LessOrEqualThan, ColumnFilterConditionOperator.LessOrEqualThan },
-                { FilterConditionOperator.NotEquals, ColumnFilterConditionOperator.NotEquals },
-                { FilterConditionOperator.Contains, ColumnFilterConditionOperator.Contains },
-                { FilterConditionOperator.DoesNotContain, ColumnFilterConditionOperator.DoesNotContain },
-                { FilterConditionOperator.ContainsWords, ColumnFilterConditionOperator.ContainsWords },
-                { FilterConditionOperator.DoesNotContainWords, ColumnFilterConditionOperator.DoesNotContainWords },
-                { FilterConditionOperator.StartsWith, ColumnFilterConditionOperator.StartsWith },
-                { FilterConditionOperator.DoesNotStartWith, ColumnFilterConditionOperator.DoesNotStartWith },
-                { FilterConditionOperator.EndsWith, ColumnFilterConditionOperator.EndsWith },
-                { FilterConditionOperator.DoesNotEndWith, ColumnFilterConditionOperator.DoesNotEndWith },
-                { FilterConditionOperator.After, ColumnFilterConditionOperator.After },
-                { FilterConditionOperator.Before, ColumnFilterConditionOperator.Before },
-                { FilterConditionOperator.OnOrAfter, ColumnFilterConditionOperator.OnOrAfter }
-            };
+            // The domain's and the grid's operators carry the same names (None to After): each
+            // maps to the grid's operator of its name.
+            Map = Enum.GetValues(typeof(FilterConditionOperator)).Cast<FilterConditionOperator>().ToDictionary(
+                o => o, o => (ColumnFilterConditionOperator)Enum.Parse(typeof(ColumnFilterConditionOperator), o.ToString()));
         }
 
         /// <summary>
