@@ -10,6 +10,11 @@ namespace Desktop.Common.Events
 		None,
 
 		// The name callers in other parts give the same behaviour.
-		ChangeMainSelection = SetGlobalSelection
+		ChangeMainSelection = SetGlobalSelection,
+
+		// Articles opened from an occurrence list: the dialog moves through the list's articles
+		// and leaves the main selection as it is.
+		ChangeDialogSelectedItemWhenChangingDialogSource = None,
+		Partial = None
 	}
 }

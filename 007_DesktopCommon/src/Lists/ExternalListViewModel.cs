@@ -8,7 +8,6 @@ using Desktop.Common.PaneTitles;
 using Domain;
 using Frontend.Controls.WPF;
 using Frontend.Controls.WPF.Footer;
-using Frontend.Controls.WPF.Footer.Builders;
 using Frontend.Controls.WPF.GridListView;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.Lists;
@@ -242,7 +241,7 @@ namespace Desktop.Common.Lists
                     i.ExternalItem = linkedItem.ExternalElements != null
                         ? linkedItem.ExternalElements.FirstOrDefault()
                         : linkedItem.ExternalElement;
-                    i.Refresh();
+                    i.Refresh(i.Item);
                 }
             }
 
@@ -511,9 +510,9 @@ namespace Desktop.Common.Lists
                 (
                 "LinkStatusIcon",
                 Language.GetLang("LANG_MATCH"),
-                ListViewColumnDataFormat.Image,
+                ListViewColumnDataFormat.ImageAsString,
                 40,
-                ListViewColumnIncludeOption.Never)
+                ListViewColumnIncludeOption.MANDATORY)
             {
                 GroupName = "BIM",
                 IsIncluded = true,

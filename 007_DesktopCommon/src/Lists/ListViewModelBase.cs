@@ -87,8 +87,15 @@ namespace Desktop.Common.Lists
             Selection = new ListSelectionHandler<TItem, TVmItem>(Items, View, scope, GetType());
             SelectionEventHandler = new SelectionEventHandler(scope, GetType(), new[] { typeof(TItem) });
             View.SelectionChanged += SelectionChanged;
+            View.DoubleClick += OnDoubleClick;
             KeyCommand += HandleKeyCommand;
         }
+
+        /// <summary>
+        /// Decides whether an item added through the scope belongs in the list (and adds it);
+        /// without one every added item is added.
+        /// </summary>
+        public Decorators.IListItemAddedDecorator<TItem, TVmItem> ItemAddedDecorator { get; set; }
 
         /// <summary>The pane's name, and the first part of its title.</summary>
         public abstract string PaneName { get; }
@@ -192,7 +199,16 @@ namespace Desktop.Common.Lists
         public virtual void OnAdded(IList<TItem> addedItems)
         {
             GetBuilder().Reload(addedItems, GetAttributeDefinitions(), null);
-            AddToList(addedItems);
+            if (ItemAddedDecorator == null)
+            {
+                AddToList(addedItems);
+                return;
+            }
+
+            foreach (var item in addedItems)
+            {
+                ItemAddedDecorator.ItemAdded(this, item);
+            }
         }
 
         /// <summary>Adds a row for the item (what the item-added decorators call).</summary>
@@ -246,6 +262,11 @@ namespace Desktop.Common.Lists
         protected virtual void SelectionChanged(IList items)
         {
             Selection.OnSelectionChanged(items);
+        }
+
+        /// <summary>A double click on a row; the derived lists open what the row shows.</summary>
+        protected virtual void OnDoubleClick()
+        {
         }
 
         /// <summary>Refresh reloads the list; the derived lists handle the other keys.</summary>

@@ -8,7 +8,20 @@ namespace Desktop.Common.DialogServices.DialogConfigurations
 		All,
 		Templates,
 		RDSTemplates,
-		EquipmentTemplates
+		EquipmentTemplates,
+		// No kind chosen yet; the templates without an equipment list (standard and RDS).
+		None,
+		OnlyRoom,
 
+		// The names callers in other parts give the same kinds: standard templates (no template
+		// type), RDS templates (type "R"), equipment templates (type "E"), rooms and equipment
+		// lists together.
+		StandardRoom = Templates,
+		Standard = Templates,
+		RdsTemplate = RDSTemplates,
+		Unique = RDSTemplates,
+		EquipmentTemplate = EquipmentTemplates,
+		Room = EquipmentTemplates,
+		RoomAndEquipmentlist = All
 	}
 }
