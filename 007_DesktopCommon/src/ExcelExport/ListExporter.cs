@@ -8,6 +8,7 @@ using Frontend.Controls.WPF.GridListView;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.Lists;
 using Infrastructure.Helpers;
+using ReflectionHelper = Infrastructure.Helpers.ReflectionHelper;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property;
@@ -42,8 +43,8 @@ public class ListExporter : IListExporter
           // Image columns are dropped before sorting, so the export order follows the on-screen
           // position of the remaining included columns only.
           var exportAttributes = columnDefinitions.Where(d => d.IsIncluded &&
-             d.DataFormat != ListViewColumnDataFormat.UnboundImage &&
-             d.DataFormat != ListViewColumnDataFormat.EmbeddedImage).OrderBy(d => d.CurrentPosition).ToArray();
+             d.DataFormat != ListViewColumnDataFormat.ImageAsString &&
+             d.DataFormat != ListViewColumnDataFormat.ImageSource).OrderBy(d => d.CurrentPosition).ToArray();
 
          // Only attribute-bound columns can be re-queried from the database; other included
          // columns are left out of this export.
@@ -52,7 +53,7 @@ public class ListExporter : IListExporter
 
          // Disposing the wrapper ends the using block even when an error was shown, so Excel is
          // only left open after ShowExcel succeeds.
-         using (IExcelWrapper2 excelWrapper = new ExcelWrapperBase { AllowUserControl = true })
+         using (var excelWrapper = new ExcelWrapperBase { AllowUserControl = true })
             try
             {
                excelWrapper.StartExcel();
@@ -89,8 +90,8 @@ public class ListExporter : IListExporter
         {
 
           var exportAttributes = columnDefinitions.Where(d => d.IsIncluded && 
-             d.DataFormat != ListViewColumnDataFormat.UnboundImage &&
-             d.DataFormat != ListViewColumnDataFormat.EmbeddedImage).OrderBy(d => d.CurrentPosition).ToArray();
+             d.DataFormat != ListViewColumnDataFormat.ImageAsString &&
+             d.DataFormat != ListViewColumnDataFormat.ImageSource).OrderBy(d => d.CurrentPosition).ToArray();
          // One row per loaded object and one column per exported column; an empty list still
          // exports the header row.
          var data = new object[objects.Count, exportAttributes.Length];
@@ -115,6 +116,7 @@ public class ListExporter : IListExporter
                   formats[i] = @"N";
                   break;
                case ListViewColumnDataFormat.Text:
+               case ListViewColumnDataFormat.EditableText:
                   formats[i] = @"L";
                   break;
                case ListViewColumnDataFormat.Date:
@@ -123,18 +125,15 @@ public class ListExporter : IListExporter
                case ListViewColumnDataFormat.DateTime:
                   formats[i] = @"DT";
                   break;
-               case ListViewColumnDataFormat.Colour:
-               case ListViewColumnDataFormat.TransparentColor:
+               case ListViewColumnDataFormat.Color:
+               case ListViewColumnDataFormat.EditableColor:
                   formats[i] = @"Color";
                   break;
                // Image formats are filtered out above, so this branch is not reached from this
                // method.
-               case ListViewColumnDataFormat.UnboundImage:
-               case ListViewColumnDataFormat.EmbeddedImage:
+               case ListViewColumnDataFormat.ImageAsString:
+               case ListViewColumnDataFormat.ImageSource:
                   formats[i] = @"Image";
-                  break;
-               case ListViewColumnDataFormat.Composite:
-                  formats[i] = "c";
                   break;
                case ListViewColumnDataFormat.Currency:
                   formats[i] = "Price";
@@ -157,7 +156,7 @@ public class ListExporter : IListExporter
             newRowIndex++;
          }
 
-         ExcelWrapperBase.ExportToExcel(labels, data, title, formats);
+         Integration.Excel.ExcelWrapperBase.ExportToExcel(labels, data, title, formats);
 
       }
    }
