@@ -20,7 +20,7 @@ namespace Desktop.Common.Files
 		private readonly Lazy<IGenericFileService> genericFileService;
 		private readonly Func<OpenFileDialogCommand> openFileDialogCommandFactory;
 
-		public AddFileAndLinkToCommand(Mediator scope, IUserPermission userPermission, Lazy<IGenericFileService> genericFileService, Lazy<Infrastructure.IFileService> fileService,
+		public AddFileAndLinkToCommand(Mediator scope, IUserPermission userPermission, Lazy<IGenericFileService> genericFileService, Lazy<IFileService> fileService,
 			Func<OpenFileDialogCommand> openFileDialogCommandFactory)
 			: base(scope, genericFileService, fileService, FileSelectionMode.Single)
 		{

@@ -7,7 +7,6 @@ using Domain;
 using Domain.Services.Files;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Notification;
-using Frontend.Infrastructure.Notification.Focus;
 using Infrastructure.Extensions;
 using Languages;
 

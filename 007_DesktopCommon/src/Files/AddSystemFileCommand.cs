@@ -19,7 +19,7 @@ namespace Desktop.Common.Files
 	{
 		private readonly IUserPermission userPermission;
 
-		public AddSystemFileCommand(Mediator scope, IUserPermission userPermission, Lazy<IGenericFileService> genericFileService, Lazy<Infrastructure.IFileService> fileService)
+		public AddSystemFileCommand(Mediator scope, IUserPermission userPermission, Lazy<IGenericFileService> genericFileService, Lazy<IFileService> fileService)
 			: base(scope, genericFileService, fileService, FileSelectionMode.Multi)
 		{
 			this.userPermission = userPermission;

@@ -6,7 +6,6 @@ namespace Desktop.Common.Files
     using System.Collections.ObjectModel;
     using System.IO;
     using System.Linq;
-    using Domain.Services.GenericFiles;
     using Frontend.Controls.WPF.ContextMenu;
     using Frontend.Infrastructure.Notification;
     using Frontend.WPF.DragAndDrop;

@@ -8,7 +8,6 @@ namespace Desktop.Common.Files
     using System.IO;
     using System.Linq;
     using System.Windows;
-    using Domain.Services.GenericFiles;
     using Frontend.Controls.WPF.ContextMenu;
     using System.Linq.Expressions;
     using Languages;

@@ -30,6 +30,7 @@ using Frontend.Infrastructure;
 using Frontend.Infrastructure.Commands;
 using Frontend.Infrastructure.DI;
 using Frontend.Infrastructure.Notification;
+using Infrastructure.Notification;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF.Multithreading;
 using Frontend.WPF.Utils;

@@ -1,6 +1,5 @@
 using System;
 using Desktop.Common.CommonDialogs;
-using Desktop.Common.Files.Import;
 using Desktop.Common.MainViews;
 using Domain;
 using Domain.Services;

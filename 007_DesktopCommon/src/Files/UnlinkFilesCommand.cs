@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
-using Desktop.Common.Controls.Messaging;
 using Domain;
 using Frontend.Infrastructure.Notification;
 using Frontend.WPF.Services;

@@ -552,7 +552,9 @@ namespace Desktop.Common.Toolbar.Controls
         MainThread = UI,
         InUI = UI,
         SynchronousExecution = UI,
-        Async = Background
+        Async = Background,
+        // The button answers with the result last worked out when the command's can-execute changed.
+        AfterCanExecuteUpdated = Background
     }
 
     public interface IMenuItemProvider
