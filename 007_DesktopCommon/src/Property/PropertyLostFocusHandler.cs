@@ -1,4 +1,5 @@
 using Frontend.Controls.WPF.Property;
+using Frontend.WPF.Property;
 using Infrastructure.ORM.Attribute;
 using System.Collections.Generic;
 using System.Linq;

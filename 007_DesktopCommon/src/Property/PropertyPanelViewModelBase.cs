@@ -1,4 +1,3 @@
-using Frontend.WPF.Command;
 using System;
 using Desktop.Common.Panes;
 using Frontend.Controls.WPF.Property;

@@ -52,7 +52,7 @@ namespace Desktop.Common.Specification.ViewModels
                 }
 
                 // Any article whose permission is above Write makes the whole selection read-only.
-                return articles.Any(a => a.UserPermission > UserPermission.Write);
+                return articles.Any(a => a.UserPermission > PermissionLevel.Write);
             }
         }
 

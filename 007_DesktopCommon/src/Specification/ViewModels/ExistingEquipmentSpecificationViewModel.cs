@@ -60,7 +60,7 @@ namespace Desktop.Common.Specification.ViewModels
 
                 // Equipment whose article is still null is skipped by the lifted comparison and so
                 // does not make the view read-only.
-                return existingEquipment.Any(a => a.Article?.UserPermission <= UserPermission.ReadOnly);
+                return existingEquipment.Any(a => a.Article?.UserPermission >= PermissionLevel.ReadOnly);
             }
         }
 

@@ -1,7 +1,6 @@
 using Domain;
 using Desktop.Common.Managers;
 using Infrastructure.Extensions;
-using Frontend.Infrastructure.Notification.Scope;
 using Languages;
 using Frontend.WPF.Services;
 using Infrastructure.Data;
@@ -45,7 +44,7 @@ namespace Desktop.Common.Specification.ViewModels
         /// <summary>
         /// Read-only with no products, or when any product's permission value is above View.
         /// </summary>
-        public override bool IsReadOnly => products.Empty() || products.Any(a => a.ProductUserPermission > UserPermission.View);
+        public override bool IsReadOnly => products.Empty() || products.Any(a => a.ProductUserPermission > PermissionLevel.Read);
 
         /// <summary>
         /// Up to two products show number and name, more show numbers only; the text is cut to 40

@@ -104,6 +104,7 @@ namespace Infrastructure.Property.Model
         PropertyChanged,
         LostFocus,
         IgnoreValueUpdate,
-        OnLostFocus = LostFocus
+        OnLostFocus = LostFocus,
+        LoseFocus = LostFocus
     }
 }
