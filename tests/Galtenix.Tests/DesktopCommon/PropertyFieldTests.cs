@@ -1,0 +1,61 @@
+using System.Linq;
+using Desktop.Common.Property.Model;
+using Domain.DynGui;
+using Frontend.Controls.WPF.Property;
+using Infrastructure;
+using Infrastructure.DynGUI;
+using Infrastructure.ORM;
+using Infrastructure.ORM.Attribute;
+using Infrastructure.Property.Model;
+using Xunit;
+
+namespace Galtenix.Tests.DesktopCommon
+{
+    /// <summary>
+    /// The property pane (D5, D9: a provider's groups of attribute rows) is drawn by the DynGui
+    /// engine through ElementGroupBuilder, which turns each attribute into a PropertyField.
+    /// </summary>
+    public class PropertyFieldTests
+    {
+        [Fact]
+        public void AProvidersRowsBecomeFieldsOfTheKindTheEngineDrawsForTheirDataType()
+        {
+            var group = new DisplayablePropertiesGroup("Room");
+            group.AddRow(Attribute("area", AttributeDataType.Area), Attribute("count", AttributeDataType.Integer));
+            group.AddRow(Attribute("name", AttributeDataType.Text));
+            group.AddRow(Attribute("checked", AttributeDataType.Logic));
+            group.AddRow(Attribute("delivered", AttributeDataType.Date));
+            group.AddRow(Attribute("note", AttributeDataType.Text).OverrideControlType(ControlType.MultiLineText));
+
+            // ElementGroupBuilder makes a PropertyElement of each row (its custom-row check loads
+            // WPF's UserControl, which Mono lacks).
+            var elements = group.Rows.Select(row => (IElementDefinition)new PropertyElement(row.Fields)).ToList();
+
+            // One element a row; the row's first attribute names it, the later ones hide their label.
+            Assert.Equal(5, elements.Count);
+            var numbers = elements[0].Fields;
+            Assert.Equal("area", elements[0].Label);
+            Assert.Equal(new[] { FieldDataType.Number, FieldDataType.Number }, numbers.Select(f => f.Type).ToArray());
+            Assert.Equal(0, numbers[1].LabelShow);
+            Assert.Equal("count", numbers[1].Label);
+
+            // The numeric element reads digits and decimals from the field's picture.
+            var area = NumericElementDefaultRules.GetDefaults(numbers[0]);
+            Assert.Equal(7, area.NumberOfDigits);
+            Assert.Equal(2, area.Decimals);
+            Assert.Equal(0, NumericElementDefaultRules.GetDefaults(numbers[1]).Decimals);
+
+            Assert.Equal(FieldDataType.Text, elements[1].Fields.Single().Type);
+            Assert.Equal(FieldDataType.Logic, elements[2].Fields.Single().Type);
+            Assert.Equal(FieldDataType.DateTime, elements[3].Fields.Single().Type);
+            var note = elements[4].Fields.Single();
+            Assert.Equal(FieldDataType.MultiLineText, note.Type);
+            Assert.Equal(3, note.Height);
+        }
+
+        private static DbValueAttributeDefinition Attribute(string column, AttributeDataType dataType)
+        {
+            return new DbValueAttributeDefinition($"{column}", column, false, false, new AttributeType(dataType));
+        }
+    }
+}
