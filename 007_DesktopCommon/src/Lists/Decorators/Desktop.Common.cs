@@ -613,6 +613,8 @@ namespace Desktop.Common.Toolbar.Controls
 
         // The names the callers in other parts give the same tabs.
         Articles = Article,
+        // The article perspective's main tab (014's other ArticleTab copy gives it as Articles).
+        Module = Article,
         Occurrences = Occurrence,
         Occurences = Occurrence,
         Systems = System,
