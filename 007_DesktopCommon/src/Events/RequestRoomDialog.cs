@@ -12,20 +12,20 @@ namespace Desktop.Common.Events
     public sealed class RequestRoomDialog<TRoom> where TRoom : AbstractRoom, new()
     {
         public RequestRoomDialog(TRoom room, IEnumerable<TRoom> rooms, RoomDialogTabType defaultTab = default(RoomDialogTabType), int tabTypeId = 0,
-            IEnumerable<Occurrence> occurrences = null)
+            IEnumerable<AbstractOccurrence> occurrences = null)
         {
             Room = room;
             Rooms = rooms ?? Enumerable.Empty<TRoom>();
             DefaultTab = defaultTab;
             TabTypeId = tabTypeId;
-            Occurrences = occurrences ?? Enumerable.Empty<Occurrence>();
+            Occurrences = occurrences ?? Enumerable.Empty<AbstractOccurrence>();
         }
 
         public TRoom Room { get; }
         public IEnumerable<TRoom> Rooms { get; }
         public RoomDialogTabType DefaultTab { get; }
         public int TabTypeId { get; }
-        public IEnumerable<Occurrence> Occurrences { get; }
+        public IEnumerable<AbstractOccurrence> Occurrences { get; }
     }
 
     /// <summary>

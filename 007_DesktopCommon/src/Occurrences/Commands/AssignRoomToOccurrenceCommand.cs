@@ -5,6 +5,7 @@ using Desktop.Common.DynGui.GuiElements;
 using Desktop.Common.Events;
 using Domain;
 using Frontend.Infrastructure.Notification;
+using static Frontend.Infrastructure.Notification.Messenger;
 using Infrastructure.ORM;
 using Infrastructure.Syntax;
 using Languages;

@@ -105,7 +105,7 @@ namespace Desktop.Common.Occurrences.Commands
 
         private bool HasSufficientPermissions()
         {
-            bool hasEquipmentWritePermission = new HasEquipmentWritePermission(user: currentUser).HasPermission;
+            bool hasEquipmentWritePermission = new HasAtLeastWriteEquipmentPermission(user: currentUser).HasPermission;
 
             // Every selected occurrence must be editable by the current user; this runs after
             // HasValidSelection, so the selection contains no null entries here.

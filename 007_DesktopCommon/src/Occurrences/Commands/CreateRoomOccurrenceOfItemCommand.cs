@@ -85,7 +85,7 @@ namespace Desktop.Common.Occurrences.Commands
         {
             return new List<IStaticPermissionCheck>
             {
-                new StaticRules.HasAtLeastLimitedEquipmentPermission(userPermission)
+                new Desktop.Common.Commands.StaticRules.HasAtLeastLimitedEquipmentPermission(userPermission)
             };
         }
  

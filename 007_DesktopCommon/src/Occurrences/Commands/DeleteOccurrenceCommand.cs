@@ -202,9 +202,9 @@ namespace Desktop.Common.Occurrences.Commands
         {
             var selectedOccurrences = this.Scope.For<Occurrence>().Selection.Get();
             var hasRightToDeleteOccurrences = selectedOccurrences.All(occurrence => !occurrence.IsReadOnly(this.currentUser));
-            // System components may be deleted only by users whose system rights are Level4; other
+            // System components may be deleted only by users whose system rights are full (Write); other
             // occurrences need only not be read-only for the user.
-            var hasSystemRightsOrNotSystemComponents = !selectedOccurrences.Any(occurrence => occurrence.IsSystemComponent) || this.currentUser.SystemRights == PermissionLevel.Level4;
+            var hasSystemRightsOrNotSystemComponents = !selectedOccurrences.Any(occurrence => occurrence.IsSystemComponent) || this.currentUser.SystemRights == PermissionLevel.Write;
 
             return hasRightToDeleteOccurrences && hasSystemRightsOrNotSystemComponents;
         }

@@ -5,6 +5,7 @@ using Desktop.Common.Commands;
 using Desktop.Common.Events;
 using Domain;
 using Frontend.Infrastructure.Notification;
+using static Frontend.Infrastructure.Notification.Messenger;
 using Languages;
 
 namespace Desktop.Common.Occurrences.Commands

@@ -4,6 +4,7 @@ using Desktop.Common.Commands;
 using Desktop.Common.Events;
 using Domain;
 using Frontend.Infrastructure.Notification;
+using static Frontend.Infrastructure.Notification.Messenger;
 using Infrastructure.ORM;
 using Languages;
 

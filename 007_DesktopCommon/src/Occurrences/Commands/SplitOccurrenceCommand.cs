@@ -7,6 +7,7 @@ using Desktop.Common.Events;
 using Domain;
 using Domain.Services;
 using Frontend.Infrastructure.Notification;
+using static Frontend.Infrastructure.Notification.Messenger;
 using Frontend.WPF.Dialogs;
 using Infrastructure.Extensions;
 using Infrastructure.Syntax;
@@ -127,7 +128,7 @@ namespace Desktop.Common.Occurrences.Commands
         {
             // Needs both write permission on equipment and that no selected item is read-only for
             // this user.
-            return Scope.For<Domain.Occurrence>().Selection.Get().All(occurrence => occurrence.IsReadOnly(currentUser) == false) && new Desktop.Common.Commands.StaticRules.HasEquipmentWritePermission(currentUser).HasPermission;
+            return Scope.For<Domain.Occurrence>().Selection.Get().All(occurrence => occurrence.IsReadOnly(currentUser) == false) && new Desktop.Common.Commands.StaticRules.HasAtLeastWriteEquipmentPermission(currentUser).HasPermission;
         }
     }
 }
