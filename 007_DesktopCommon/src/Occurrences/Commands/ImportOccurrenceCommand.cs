@@ -44,8 +44,7 @@ namespace Desktop.Common.Occurrences.Commands
 			viewModel.Initialize();
 
             // Modal, so the command does not return until the import dialog is closed.
-            dialogHelper.ShowModal(view: importWindow,
-	                                viewModel: viewModel);
+            dialogHelper.ShowModal(importWindow, viewModel);
 		}
 
         protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions() 

@@ -72,7 +72,7 @@ namespace Desktop.Common.Occurrences.Import
             // by the base factory.
             if (group is OccurrenceConnectionsImportAttributesGroup)
             {
-                return new OccurrenceConnectionsGroupViewModel(context: this, importAttributesGroup: (OccurrenceConnectionsImportAttributesGroup)group);
+                return new OccurrenceConnectionsGroupViewModel(importContext: this, connectionsGroup: (OccurrenceConnectionsImportAttributesGroup)group);
             }
 
             return base.CreateGroupViewModel(group);
