@@ -100,10 +100,10 @@ namespace Desktop.Common.Files
 			// show the command.
 			return new IStaticPermissionCheck[]
 			{
-				new StaticRules.HasOneOfPermission(
-					new StaticRules.HasAtLeastWriteSystemPermission(this.userPermission),
-					new StaticRules.HasAtLeastLimitedRoomPermission(this.userPermission),
-					new StaticRules.HasAtLeastLimitedEquipmentPermission(this.userPermission))
+				new Desktop.Common.Commands.StaticRules.HasOneOfPermission(
+					new Desktop.Common.Commands.StaticRules.HasAtLeastWriteSystemPermission(this.userPermission),
+					new Desktop.Common.Commands.StaticRules.HasAtLeastLimitedRoomPermission(this.userPermission),
+					new Desktop.Common.Commands.StaticRules.HasAtLeastLimitedEquipmentPermission(this.userPermission))
 			};
 		}
 

@@ -73,7 +73,7 @@ namespace Desktop.Common.Files
 			selectionEventHandler = new SelectionEventHandler(scope, GetType(),
 				new List<Type> { typeof(File) });
 			// The layout choice defaults to icons when the preference has never been stored.
-			var shown = preferenceService.GetPreference("DocumentLayoutListShown", false);
+			var shown = Convert.ToBoolean(preferenceService.GetPreference("DocumentLayoutListShown", false));
 			isListShown = shown;
 		}
 

@@ -97,7 +97,7 @@ namespace Desktop.Common.Files
 		{
 			// Example: progress 1048576 of 2097152 shows the formatted sizes with the "of" word
 			// between them.
-			return string.Format("{0} {2} {1}", FileSystemHelper.FormatByteSize(progress), FileSystemHelper.FormatByteSize(maxSize), Language.GetLang("LANG_OF"));
+			return string.Format("{0} {2} {1}", FileSystemHelper.FormatByteSize(progress), FileSystemHelper.FormatByteSize(maxSize), Languages.Language.GetLang("LANG_OF"));
 		}
 
 		private void FileProgressDialogLoaded(object sender, RoutedEventArgs e)

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Desktop.Common.Commands;
 using Desktop.Common.Toolbar.Controls;
@@ -21,7 +22,7 @@ namespace Desktop.Common.Files
 		{
 			this.switchAction = switchAction;
 			// Starts from the saved layout preference, off (icons) when none is stored.
-			this.IsShowingList = preferenceService.GetPreference("DocumentLayoutListShown", false);
+			this.IsShowingList = Convert.ToBoolean(preferenceService.GetPreference("DocumentLayoutListShown", false));
 			// Title is set once; later switches update only the toolbar button through Owner.
 			this.Title = this.DetermineCurrentTitle();
 		}

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Desktop.Common.Commands;
 using Desktop.Common.MainViews;
@@ -23,7 +24,7 @@ namespace Desktop.Common.Files
 			this.module = module;
 			// Shares the DocumentLayoutListShown preference with SwitchBetweenListAndIconsCommand,
 			// defaulting to icons.
-			this.IsShowingList = preferenceService.GetPreference("DocumentLayoutListShown", false);
+			this.IsShowingList = Convert.ToBoolean(preferenceService.GetPreference("DocumentLayoutListShown", false));
 			this.Title = this.DetermineCurrentTitle();
 		}
 

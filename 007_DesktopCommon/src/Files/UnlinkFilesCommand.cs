@@ -27,7 +27,7 @@ namespace Desktop.Common.Files {
 			RefreshCanExecuteWhenSelectionChange<FileWithContext>();
 		}
 
-		public override string Title => Language.GetLang(StringId.LANG_UNLINK_FROM_FILES);
+		public override string Title => Language.GetLang("LANG_UNLINK_FROM_FILES");
 
 		protected override bool CanExecuteCore(object parameter)
 		{
@@ -79,8 +79,8 @@ namespace Desktop.Common.Files {
 		private bool AskUnlinkFiles(IList<FileWithContext> filesWithContext)
 		{
 			var question = filesWithContext.Count == 1
-				? Language.GetLang(StringId.LANG_CONFIRM_UNLINK_FILE).FormatWith(filesWithContext.First().File.Name)
-				: Language.GetLang(StringId.LANG_CONFIRM_UNLINK_FILES).FormatWith(filesWithContext.Count);
+				? Language.GetLang("LANG_CONFIRM_UNLINK_FILE").FormatWith(filesWithContext.First().File.Name)
+				: Language.GetLang("LANG_CONFIRM_UNLINK_FILES").FormatWith(filesWithContext.Count);
 
 			return messageBoxService.Confirm(question, string.Empty);
 		}

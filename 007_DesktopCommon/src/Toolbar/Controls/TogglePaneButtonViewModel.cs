@@ -27,12 +27,6 @@ namespace Desktop.Common.Toolbar.Controls
             Update();
         }
 
-        public new string Icon
-        {
-            get { return base.Icon; }
-            set { base.Icon = value; RefreshImages(); }
-        }
-
         public override bool CanExecute(object parameter)
         {
             return true;

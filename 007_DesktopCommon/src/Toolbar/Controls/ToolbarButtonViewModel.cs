@@ -26,6 +26,7 @@ namespace Desktop.Common.Toolbar.Controls
         private bool useLargeIcon;
         private string overlay;
         private bool lastCanExecute;
+        private string icon;
 
         public ToolbarButtonViewModel(Mediator scope, IDesktopCommand command, string icon = "", string overlay = "", CanExecuteThread canExecuteThread = CanExecuteThread.UI)
             : this(scope, new VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfStaticPermissionCheckFailsRule(command) }), canExecuteThread)
@@ -103,7 +104,11 @@ namespace Desktop.Common.Toolbar.Controls
             set { useLargeIcon = value; OnPropertyChanged(nameof(UseLargeIcon)); }
         }
 
-        public virtual string Icon { get; protected set; }
+        public virtual string Icon
+        {
+            get { return icon; }
+            set { icon = value; RefreshImages(); }
+        }
 
         public string Overlay
         {
