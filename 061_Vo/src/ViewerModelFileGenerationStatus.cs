@@ -7,5 +7,8 @@ public enum ViewerModelFileGenerationStatus : int {
     Generating = 2,
     Downloading = 3,
     Valid = 4,
+    // The names the IFC viewer window reads for the same two states.
+    FormatInvalid = Invalid,
+    Success = Valid,
 }
 public delegate void ViewerModelFileGenerationCallback(ViewerModelFileGenerationStatus nType);

@@ -290,7 +290,14 @@ namespace Vulcan.VO
 		public TabControl(params __Usual[] args) : base(args) { }
 		public virtual __Usual SelectedTabPage { get; set; }
 		public virtual int TabCount => _pages.Count;
-		public virtual __Usual AppendTab(params __Usual[] args) { _pages.Add(new[] { Obj(args, 0), Obj(args, 1), Obj(args, 2) }); if (SelectedTabPage.ToObject() == null) SelectedTabPage = Arg(args, 2); return true; }
+		/// <summary>Keeps the page (symbol, caption, page; aPages holds {symbol, page} as VO's does); the first becomes the selected one.</summary>
+		public virtual __Usual AppendTab(params __Usual[] args)
+		{
+			_pages.Add(new[] { Obj(args, 0), Obj(args, 1), Obj(args, 2) });
+			aPages.Add(new __Array(Arg(args, 0), Arg(args, 2)));
+			if (SelectedTabPage.ToObject() == null) SelectedTabPage = Arg(args, 2);
+			return true;
+		}
 		__Usual _selectedTab;
 		/// <summary>Makes the page of the given symbol the selected one (SelectedTab, CurrentPage).</summary>
 		public virtual __Usual SelectTab(params __Usual[] args)
@@ -317,6 +324,8 @@ namespace Vulcan.VO
 			return __Usual._NIL;
 		}
 		public virtual __Usual DeleteTab(params __Usual[] args) => true;
+		/// <summary>The symbol of the page at the (0-based) position of the tab strip.</summary>
+		public virtual __Symbol __GetSymbolFromIndex(int nIndex) => GetTabPageSymName(nIndex + 1);
 		public virtual void SelectAll() { }
 		public virtual __Symbol GetTabPageSymName(int nPage) => _pages.Count >= nPage && nPage > 0 && _pages[nPage - 1][0] is __Symbol s ? s : default(__Symbol);
 	}

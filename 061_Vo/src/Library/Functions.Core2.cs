@@ -64,5 +64,32 @@ namespace Library
 			}
 			DebugOutput(sb.ToString());
 		}
+
+		/// <summary>
+		/// The extent of cText drawn in oFont (its face, point size and style; the VO default dialog
+		/// font, Microsoft Sans Serif 8, for what the font leaves unset), as GDI measures it.
+		/// </summary>
+		public static Vulcan.VO.Dimension GetDisplayTextSize(string cText, Vulcan.VO.Font oFont)
+		{
+			string cFace = VulcanRTFuncs.Functions.IsString(oFont.FaceName) ? (string)oFont.FaceName : "Microsoft Sans Serif";
+			float nPoints = VulcanRTFuncs.Functions.IsNumeric(oFont.PointSize) && (int)oFont.PointSize > 0 ? (float)oFont.PointSize : 8f;
+			var eStyle = (oFont.Bold ? System.Drawing.FontStyle.Bold : 0) | (oFont.Italic ? System.Drawing.FontStyle.Italic : 0)
+				| (oFont.Underline ? System.Drawing.FontStyle.Underline : 0);
+			using (var oGdiFont = new System.Drawing.Font(cFace, nPoints, eStyle))
+			{
+				System.Drawing.Size oSize = System.Windows.Forms.TextRenderer.MeasureText(cText ?? "", oGdiFont);
+				return new Vulcan.VO.Dimension(oSize.Width, oSize.Height);
+			}
+		}
+
+		/// <summary>
+		/// A button image: the icon of resource number nId in the program's resource library (as
+		/// VOIcons.GetIcon loads one by name), nSize pixels square.
+		/// </summary>
+		public static Vulcan.VO.Icon GetIcon(uint nId, int nSize)
+		{
+			var oResource = new Vulcan.VO.ResourceID((__Usual)(int)nId, (__Usual)System.Runtime.InteropServices.Marshal.GetHINSTANCE(typeof(global::Resources.Functions).Module));
+			return new Vulcan.VO.Icon((__Usual)(object)oResource, __Usual._NIL, (__Usual)nSize, (__Usual)nSize);
+		}
 	}
 }

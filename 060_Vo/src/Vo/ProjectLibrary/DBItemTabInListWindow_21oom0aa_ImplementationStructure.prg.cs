@@ -51,7 +51,7 @@ namespace Vo.ProjectLibrary
             return lReturnValue;
         }
 
-        public override void NewItemAdded(DBItem oItem)
+        public virtual void NewItemAdded(DBItem oItem)
         {
             // A new item is always edited on the detail tab, force-reloaded and given focus in the
             // default control.

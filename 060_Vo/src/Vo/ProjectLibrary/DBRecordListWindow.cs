@@ -43,7 +43,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 			{
 			oDialog.SetReadOnly(true);
 			}
-		oDialog.Show( DialogExStyle.Modal   );
+		oDialog.Show( 1 );
 		// Values are written back and the record saved only when the dialog returns 1; any other
 		// result leaves the record unchanged and returns null.
 		if (oDialog.Result == 1)
@@ -401,7 +401,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 		if (oDBLen == 0) return;
 
 		_Dialog = new _DialogWindow(this, 1, Languages.Language.GetLang("LANG_COPY_MULTIPLE"), new __Array( new  Vulcan.__Usual[]{ Languages.Language.GetLang("LANG_COUNT") }), new __Array( new  Vulcan.__Usual[]{ "S" }), new __Array( new  Vulcan.__Usual[]{ "1" }));
-		_Dialog.Show( DialogExStyle.Modal   );
+		_Dialog.Show( 1 );
 		if (_Dialog.Result == 1)
 			{
 			// The count is typed as text; a text that Val reads as zero gives zero copies.

@@ -17,6 +17,7 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class DBRecordListWindow2 : DBRecordListWindowCommon
     { 
+        public DBRecordListWindow2(params Vulcan.__Usual[] args) : base(args) { }
 	    #region Fields
 
 	    protected Vulcan.__Array aColumns;

@@ -31,14 +31,14 @@ namespace Vo.ProjectLibrary
 		/// <summary>
 		/// Always refuses drops.
 		/// </summary>
-		public override bool AcceptDropObjects(__Array a)
+		public virtual bool AcceptDropObjects(__Array a)
 		{
 			bool r = false;
 
 			return r;
 		}
 
-		public override void DropObjects(__Array aObjects)
+		public virtual void DropObjects(__Array aObjects)
 		{
 			if (Functions.IsMethod(oTabControl.CurrentPage, "DROPOBJECTS"))
 				Functions.Send(oTabControl.CurrentPage, "DROPOBJECTS", aObjects);
@@ -48,7 +48,7 @@ namespace Vo.ProjectLibrary
 		/// <summary>
 		/// Casts the inherited oItem, so it holds a DBItem or null.
 		/// </summary>
-		public override DBItem Item
+		public virtual DBItem Item
 		{
 			get
 			{
@@ -61,7 +61,7 @@ namespace Vo.ProjectLibrary
 			// The context menu is destroyed and its reference cleared before the base window is
 			// destroyed.
 			Functions.__InternalSend(ContextMenu, "Destroy");
-			ContextMenu = null;
+			ContextMenu = __Usual._NIL;
 			return base.Destroy();
 		}
 
@@ -75,7 +75,7 @@ namespace Vo.ProjectLibrary
 
 			global::Library.Functions.ShowWaitCursor();
 			base.TabSelect(nTabID);
-			Load(oItem, false);
+			Load(__Usual.op_Implicit(oItem), false);
 			oTabControl.SelectTab(oTabControl.SelectedTab);
 			global::Library.Functions.ShowNormalCursor();
 
@@ -87,7 +87,7 @@ namespace Vo.ProjectLibrary
 		/// Read-once flag: returns true once after QueryClose met a changed page, then resets, so a
 		/// second read gives false.
 		/// </summary>
-		public override bool LastQueryCloseDialogFired
+		public virtual bool LastQueryCloseDialogFired
 		{
 			get
 			{
@@ -138,7 +138,7 @@ namespace Vo.ProjectLibrary
 		/// Only the current page is loaded. The first type check that matches wins, so the order of
 		/// the checks decides which load call a page receives.
 		/// </summary>
-		public override bool Load(params __Usual[] args)
+		public virtual bool Load(params __Usual[] args)
 		{
 			__Usual oItem = default, lForceReload = default;
 
@@ -151,7 +151,7 @@ namespace Vo.ProjectLibrary
 			base.oItem = (DBItem)__Usual.ToObject(oItem);
 			if (!Functions.Empty(oTabControl)) {
 				if (Functions.IsInstanceOfUsual(oTabControl.CurrentPage, "DYNAMICFLAGWINDOW")) {
-					if (Functions.Empty(oFieldDataManager)) {
+					if (Functions.Empty(__Usual.op_Implicit(oFieldDataManager))) {
 						global::Library.Functions.ErrorMsgBox("", Functions.AsString(__Usual.op_Implicit(this)) + " Load() FieldDataManager not set. Must be set at Init()", this);
 					} else {
 						// The field data manager is only given the item again when it changed or a
@@ -184,7 +184,7 @@ namespace Vo.ProjectLibrary
 			return true;
 		}
 
-		public override bool Save(params __Usual[] args)
+		public virtual bool Save(params __Usual[] args)
 		{
 			if (!Functions.Empty(oTabControl) && !Functions.Empty(oTabControl.CurrentPage) && Functions.IsMethod(oTabControl.CurrentPage, "SAVE")) {
 				if ((!(bool)Functions.__InternalSend(oTabControl.CurrentPage, "Save"))) {
@@ -197,7 +197,7 @@ namespace Vo.ProjectLibrary
 		/// Saves every page even after one fails; the result is true only when all SAVE calls
 		/// returned true.
 		/// </summary>
-		public override bool SaveAll(params __Usual[] args)
+		public virtual bool SaveAll(params __Usual[] args)
 		{
 			bool r;
 			int i;
@@ -214,7 +214,7 @@ namespace Vo.ProjectLibrary
 			return r;
 		}
 
-		public override void SelectNextTab(bool lNext)
+		public virtual unsafe void SelectNextTab(bool lNext)
 		{
 			global::Library.Functions.ShowWaitCursor();
 			// The current tab comes from the native control as a 0-based index. Stepping wraps
@@ -233,13 +233,13 @@ namespace Vo.ProjectLibrary
 				nTab = Math.Max((int) oTabControl.TabCount - 1, 0);
 			}
 			oTabControl.SelectTab(oTabControl.__GetSymbolFromIndex(nTab));
-			Load(oItem, false);
+			Load(__Usual.op_Implicit(oItem), false);
 			global::Library.Functions.ShowNormalCursor();
 
 			return;
 		}
 
-		public override void SetReadOnly(bool lValue)
+		public virtual void SetReadOnly(bool lValue)
 		{
 			if (!Functions.Empty(oTabControl)) {
 				for (int i = 1; i <= oTabControl.TabCount; i++) {
@@ -252,7 +252,7 @@ namespace Vo.ProjectLibrary
 			return;
 		}
 
-		public override __Usual StartDrag(params __Usual[] args)
+		public virtual __Usual StartDrag(params __Usual[] args)
 		{
 			__Usual r, oWin = default;
 
@@ -269,7 +269,7 @@ namespace Vo.ProjectLibrary
 			return r;
 		}
 
-		public override Vo.Library.MyTabControl	TabControl
+		public virtual Vo.Library.MyTabControl	TabControl
 		{
 			get { return oTabControl; }
 		}

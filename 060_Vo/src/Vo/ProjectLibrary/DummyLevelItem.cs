@@ -4,6 +4,7 @@ namespace Vo.ProjectLibrary
 {
 	public class DummyLevelItem : Torvoza.Galtenix.Classes.LevelItem
 	{
+		public DummyLevelItem(int nId, string cName, Torvoza.Galtenix.Classes.Project oProject) : base(nId, cName, oProject) { }
 		// This is a dummy LevelItem that is used to temporarily create a new Child's
 		// FileRecordListWindow until the Child has been saved.
 		public override string ParentStrId

@@ -264,7 +264,7 @@ namespace Vo.ProjectLibrary
             ControlFocusChangeEvent event2 = (ControlFocusChangeEvent)__Usual.ToObject(oControlFocusChangeEvent);
             if (event2.GotFocus)
             {
-                control2 = event2.Control;
+                control2 = (Control)event2.Control;
                 objectToTestObj = this.oGUIElementCollection.GetGUIElementFromControl(control2);
                 bool flag2;
                 if (Empty(Vulcan.__Usual.op_Implicit(objectToTestObj)))

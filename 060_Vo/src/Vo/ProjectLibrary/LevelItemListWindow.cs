@@ -26,7 +26,7 @@ namespace Vo.ProjectLibrary
 		{
 			SQLQuery oSQLQuery;
 			// Without a factory the existing rows are kept.
-			if (Functions.Empty(oFactory))
+			if (Functions.Empty(__Usual.op_Implicit(oFactory)))
 				return;
 
 			oSQLQuery = new SQLQuery(((ProjectBase)oProject).Connection, oFactory.Query, oFactory.ExtraParams, false);
@@ -39,7 +39,7 @@ namespace Vo.ProjectLibrary
 			// leaves the list as it was.
 			aItems = new Vulcan.__Array();
 			while (!oSQLQuery.EOF) {
-				Functions.AAdd(aItems, oFactory.Create(oSQLQuery, oProject));
+				Functions.AAdd(aItems, __Usual.op_Implicit(oFactory.Create(oSQLQuery, oProject)));
 				oSQLQuery.Skip(1);
 			}
 

@@ -18,9 +18,7 @@ namespace Vo.ProjectLibrary
 
 		protected uint dwLastMessage;
 
-		public OneBandSearchSLE()
-		{
-		}
+		public OneBandSearchSLE(params __Usual[] args) : base(args) { }
 
 		[ClipperCallingConvention(new string[] { })]
 		public override int ProcessEnter(params __Usual[] a)

@@ -48,7 +48,7 @@ namespace Vo.ProjectLibrary
             DummyLevelItem oNewChild;
             // The placeholder id is "DUMMY_CHILD_" plus the parent's string id, e.g. parent "L12"
             // gives "DUMMY_CHILD_L12".
-            oNewChild = new DummyLevelItem((__Usual)(-1), (__Usual)("DUMMY_CHILD_" + oParentLevel.StrId), __Usual.op_Implicit(oProject));
+            oNewChild = new DummyLevelItem(-1, "DUMMY_CHILD_" + oParentLevel.StrId, oProject);
             oParentLevel.AppendChild(oNewChild);
             // ParentStrId must be set before _AddLevelItem, which finds the parent tree item by
             // it.

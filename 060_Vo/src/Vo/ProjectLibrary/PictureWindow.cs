@@ -6,7 +6,6 @@ using Vulcan.VO;
 using System;
 using Torvoza.Galtenix.Classes;
 using Languages;
-using CsProjectLibrary;
 using EvmeTro;
 using EvmeTro_Control;
 using ProjectLibrary;

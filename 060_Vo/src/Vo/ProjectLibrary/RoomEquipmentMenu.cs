@@ -73,7 +73,7 @@ namespace Vo.ProjectLibrary {
 					Domain.EquipmentListType item = enumerator2.Current;
 					// The id is read before AppendItem so the same value can be stored in aIds and
 					// used for EnableItem.
-					nId = ((_Menu) this)._NextMenuId;
+					nId = this._NextMenuId;
 					string EquipmentName = item.Name;	
 					objHyperLabel = new Vo.Library.HyperLabelWithCargo(new __Usual[] {(__Usual) (new __Symbol("EQUIPMENTINROOM")), 
 					(__Usual) EquipmentName, 

@@ -13,6 +13,7 @@ namespace Vo.ProjectLibrary
 {
 	public partial class SearchLevelItem : Torvoza.Galtenix.Classes.LevelItem
 	{
+		public SearchLevelItem(int nId, string cName, Torvoza.Galtenix.Classes.Project oProject) : base(nId, cName, oProject) { }
 
 		/// <summary>
 		/// The search node is built in memory and is never loaded from a query; Load always reports

@@ -10,9 +10,7 @@ namespace Vo.ProjectLibrary
 {
 	public class SearchSingleLineEdit : rightSLE
 	{
-		public SearchSingleLineEdit()
-		{
-		}
+		public SearchSingleLineEdit(params __Usual[] args) : base(args) { }
 
 		/// <summary>
 		/// Forwards the current text to the owner's SEARCH method, if it has one.

@@ -140,7 +140,7 @@ namespace Vo.ProjectLibrary
 		/// A null selection becomes an empty array, which clears the property pane. The viewer is
 		/// passed as the source.
 		/// </summary>
-		public override void IfcViewerSelectionChanged(IfcViewerSelectionChangedObject oSelected)
+		public virtual void IfcViewerSelectionChanged(IfcViewerSelectionChangedObject oSelected)
 		{
 			SplitWindowWithIfcPane splitWindowWithIfcPane = this;
 			__Array empty = new __Array(new __Usual[0]);

@@ -13,6 +13,14 @@ namespace Vo.Library
 	{
 		public FastSortListView(params __Usual[] args) : base(args) { }
 
+		/// <summary>
+		/// The row whose first column holds uValue (a list window keeps each row's record there); NIL when none.
+		/// </summary>
+		public virtual __Usual FindByValue(object oValue)
+		{
+			return this.Seek(new __Usual(oValue), 1);
+		}
+
 		public ListViewColumn oSortColumn;
 		public bool lDescend;
 

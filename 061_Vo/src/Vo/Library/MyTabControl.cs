@@ -60,6 +60,14 @@ namespace Vo.Library
             return (__Symbol) this.aPages.__GetElement(new int[] { nIndex - 1, 0 });
         }
 
+        /// <summary>
+        /// Sets the caption of the tab at nTab, counted from 0 in the order the tabs were appended.
+        /// </summary>
+        public virtual void ChangeTabCaption(string cCaption, int nTab)
+        {
+            this.SetCaption(this.GetTabPageSymName(nTab + 1), cCaption);
+        }
+
         public override void SelectAll()
         {
             uint tabNumber = 1;
