@@ -341,6 +341,9 @@ namespace Vulcan.VO
 		public virtual __Usual UnPressItem(params __Usual[] args) => true;
 		public virtual __Usual AddTipText(params __Usual[] args) => true;
 		public virtual __Usual ChangeTipText(params __Usual[] args) => true;
+		readonly Dictionary<uint, string> _buttonTexts = new Dictionary<uint, string>();
+		/// <summary>Keeps the caption given to a button (by its id).</summary>
+		public virtual void SetButtonText(uint nButtonID, string cText) { _buttonTexts[nButtonID] = cText; }
 	}
 
 	public class StatusBar : Control

@@ -12,6 +12,9 @@ namespace Vulcan.VO
 		internal readonly List<Control> _controls = new List<Control>();
 		public virtual __Usual Owner { get; set; }
 		public Window(params __Usual[] args) { Owner = Arg(args, 0); }
+		/// <summary>Set while the window is being destroyed (VO's protected lInDestroy).</summary>
+		protected bool lInDestroy;
+		public override __Usual Destroy(params __Usual[] args) { lInDestroy = true; return base.Destroy(args); }
 
 		public virtual string Caption { get; set; } = "";
 		public virtual Point Origin { get; set; } = new Point(0, 0);
@@ -21,6 +24,11 @@ namespace Vulcan.VO
 		public virtual HyperLabel HyperLabel { get; set; }
 		public virtual Font Font { get; set; }
 		public virtual Pointer Pointer { get; set; }
+		/// <summary>The mouse pointer the window shows (VO's protected oPointer).</summary>
+		protected Pointer oPointer;
+		/// <summary>Redraws the window, or the part of it in the bounding box: nothing is drawn here.</summary>
+		public virtual void RePaint() { }
+		public virtual void RepaintBoundingBox(BoundingBox oBoundingBox) { }
 		public virtual Menu Menu { get; set; }
 		public virtual __Usual ContextMenu { get; set; }
 		public virtual Icon Icon { get; set; }
@@ -151,6 +159,8 @@ namespace Vulcan.VO
 	public class ChildAppWindow : AppWindow
 	{
 		public ChildAppWindow(params __Usual[] args) : base(args) { }
+		/// <summary>The inner window VO shows the child's client area in (VO's protected oImp); none here.</summary>
+		protected Window oImp;
 	}
 
 	public class TopAppWindow : AppWindow
@@ -174,7 +184,12 @@ namespace Vulcan.VO
 		public SplitWindow(params __Usual[] args) : base(args) { }
 		public virtual __Usual SetPaneClient(params __Usual[] args) { _panes[Int(args, 1)] = Obj(args, 0); return __Usual._NIL; }
 		public virtual __Usual GetPaneClient(params __Usual[] args) => _panes.TryGetValue(Int(args, 0), out var o) ? new __Usual(o) : __Usual._NIL;
-		public virtual __Usual SetPaneSize(params __Usual[] args) => __Usual._NIL;
+		readonly Dictionary<int, Dimension> _paneSizes = new Dictionary<int, Dimension>();
+		/// <summary>The split view control that holds the panes (VO's protected oSplitView).</summary>
+		protected object oSplitView = new object();
+		/// <summary>Keeps the size given to a pane (SetPaneSize(dimension, pane)); GetPaneSize(pane) gives it back.</summary>
+		public virtual __Usual SetPaneSize(params __Usual[] args) { if (Obj(args, 0) is Dimension d) _paneSizes[Int(args, 1)] = d; return __Usual._NIL; }
+		public virtual __Usual GetPaneSize(params __Usual[] args) => new __Usual((object)(_paneSizes.TryGetValue(Int(args, 0), out var d) ? d : new Dimension(0, 0)));
 		public virtual __Usual HidePane(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual ShowPane(params __Usual[] args) => __Usual._NIL;
 	}
@@ -218,5 +233,7 @@ namespace Vulcan.VO
 	public class DataWindow : ChildAppWindow
 	{
 		public DataWindow(params __Usual[] args) : base(args) { }
+		/// <summary>Whether the window's data was edited since it was loaded or saved (VO's protected lChanged).</summary>
+		protected bool lChanged;
 	}
 }

@@ -47,7 +47,7 @@ namespace Vo.ProjectLibrary
 					oRoot = new TreeViewItem();
 					oRoot.Bold = true;
 					oRoot.NameSym = new __Symbol("SEARCH");
-					oRoot.Value = new SearchLevelItem(0, "Search", oProject);
+					oRoot.Value = __Usual.op_Implicit(new SearchLevelItem(0, "Search", oProject));
 					oRoot.TextValue = Languages.Language.GetLang("LANG_SEARCH") + (!RT.Empty((__Usual)cSearch) ? " - '" + cSearch + "'" : "");
 					oRoot.StateImageIndex = 3;
 

@@ -28,7 +28,7 @@ namespace Vo.ProjectLibrary
                 new ArticleDynamicTabWindowEditor(oParentPointer, oProject,
                     new ArticleTypeCacheManager(oProject.User, new MessageBoxService()),
                     oProject.VOAppData.ArticleTypeWindowCache,
-                    ElementType.StandardArticle);
+                    ElementType.TypeOnly);
             global::Library.Functions.ShowNormalCursor();
             return oNewDialog;
         }

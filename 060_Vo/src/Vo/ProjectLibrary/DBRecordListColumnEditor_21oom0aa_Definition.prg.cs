@@ -11,7 +11,35 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class DBRecordListColumnEditor : ResizableDialog
     {
-        public DBRecordListColumnEditor(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// (oOwner, oProject, aColumns): the list window's columns, each row checked while the
+        /// column is shown, with OK (1), Cancel (0) and Default (2) closing the dialog.
+        /// </summary>
+        public DBRecordListColumnEditor(params Vulcan.__Usual[] args) : base(args.Length > 0 ? args[0] : __Usual._NIL)
+        {
+            __Array aColumns = args.Length > 2 ? (__Array)args[2] : new __Array();
+            oProject = args.Length > 1 ? (Project)__Usual.ToObject(args[1]) : null;
+            Caption = Language.GetLang("LANG_COLUMNS");
+            Size = new __Usual((object)new Dimension(320, 420));
+            // Columns that are always shown (not editable) keep the list from ever being empty.
+            foreach (__Usual uCol in aColumns)
+            {
+                DBRecordListColumn oCol = (DBRecordListColumn)__Usual.ToObject(uCol);
+                if (oCol.ShowCol && !oCol.CanBeEdited)
+                {
+                    lHasMandatoryColumns = true;
+                }
+            }
+            oListWin = new DBRecordListColumnEditorListWin(this, aColumns);
+            int nX = 10;
+            foreach (string[] aButton in new[] { new[] { "OK", "LANG_OK" }, new[] { "CANCEL", "LANG_CANCEL" }, new[] { "RESTOREDEFAULT", "LANG_DEFAULT" } })
+            {
+                var oButton = new PushButton(this, -1, new Point(nX, 10), new Dimension(90, 24));
+                oButton.HyperLabel = new HyperLabel(new __Symbol(aButton[0]), Language.GetLang(aButton[1]), "", "");
+                oButton.Show();
+                nX += 100;
+            }
+        }
 
         protected DBRecordListColumnEditorListWin oListWin;
         protected Project oProject;

@@ -438,7 +438,7 @@ namespace Vo.ProjectLibrary
                 }
             }
 
-            return ((Vulcan.__Usual)(new Torvoza.Galtenix.Classes.DBRecordListItemDesc(cDefaultName, oItem)));
+            return Vulcan.__Usual.op_Implicit(new Torvoza.Galtenix.Classes.DBRecordListItemDesc(cDefaultName, Vulcan.__Usual.op_Implicit(oItem)));
         }
         public virtual void AddNoFocus(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
         {

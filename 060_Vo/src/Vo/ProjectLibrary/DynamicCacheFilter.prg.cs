@@ -173,6 +173,26 @@ namespace Vo.ProjectLibrary
 			return result;
 		}
 
+		/// <summary>
+		/// A group is shown only when its flag is included and at least one of its child elements is; a
+		/// group with no children is never shown.
+		/// </summary>
+		private bool IncludeGroup(GroupCache oGroup)
+		{
+			if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oGroup)) || !IncludeFlag(oGroup.Flag))
+			{
+				return false;
+			}
+			foreach (DynDataCache oChild in oGroup.Children)
+			{
+				if (Include(oChild))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
 		private bool IncludeFlag(FlagCache oFlag)
 		{
 			bool result;

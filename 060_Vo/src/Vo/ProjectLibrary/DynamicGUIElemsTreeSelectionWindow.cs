@@ -182,11 +182,11 @@ namespace Vo.ProjectLibrary
 					{
 						cLabel = Language.GetLang("LANG_FIELDTYPES_N");
 					}
-					else if (oField.Type == FieldDataType.String || oField.Type == FieldDataType.MultilineString)
+					else if (oField.Type == FieldDataType.String || oField.Type == FieldDataType.MultiLineText)
 					{
 						cLabel = Language.GetLang("LANG_FIELDTYPES_C");
 					}
-					else if (oField.Type == FieldDataType.Combo)
+					else if (oField.Type == FieldDataType.ComboBox)
 					{
 						cLabel = Language.GetLang("LANG_FIELDTYPES_R");
 					}
@@ -221,7 +221,7 @@ namespace Vo.ProjectLibrary
 				{
 					cColFormat = "N";
 				}
-				else if (oField.Type == FieldDataType.String || oField.Type == FieldDataType.MultilineString || oField.Type == FieldDataType.Combo)
+				else if (oField.Type == FieldDataType.String || oField.Type == FieldDataType.MultiLineText || oField.Type == FieldDataType.ComboBox)
 				{
 					cColFormat = "C";
 				}

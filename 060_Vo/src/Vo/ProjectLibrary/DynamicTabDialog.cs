@@ -298,11 +298,11 @@ namespace Vo.ProjectLibrary
 
             if (oTWDP.DrawTabs)
             {
-                this.oTabControl = new _TabControl(__Usual.op_Implicit((object)this), (__Usual)1, __Usual.op_Implicit((object)oTabFlagPoint), __Usual.op_Implicit((object)oTabFlagDim), (__Usual)512);
+                this.oTabControl = new Vo.Library.MyTabControl(__Usual.op_Implicit((object)this), (__Usual)1, __Usual.op_Implicit((object)oTabFlagPoint), __Usual.op_Implicit((object)oTabFlagDim), (__Usual)512);
             }
             else
             {
-                this.oTabControl = new _TabControl(__Usual.op_Implicit((object)this), (__Usual)1, __Usual.op_Implicit((object)oTabFlagPoint), __Usual.op_Implicit((object)oTabFlagDim), (__Usual)1792);
+                this.oTabControl = new Vo.Library.MyTabControl(__Usual.op_Implicit((object)this), (__Usual)1, __Usual.op_Implicit((object)oTabFlagPoint), __Usual.op_Implicit((object)oTabFlagDim), (__Usual)1792);
                 // When tabs are not to be drawn, the tab headers are shrunk to 1 pixel high so the
                 // pages fill the control.
                 VulcanVOWin32APILibrary.Functions.TabCtrl_SetItemSize(((Vulcan.VO.Control)oTabControl).Handle(), (ushort)0, (ushort)1);
@@ -473,7 +473,7 @@ namespace Vo.ProjectLibrary
                 for (uint iTab = 1; iTab <= iRecSet; iTab++)
                 {
                     MarkTabAsMarked(cFlagNumbers[iTab - 1], oFieldDataManager.HasAnyWithMarkType(cFlagNumbers[iTab - 1],
-                        new __Array(new __Usual[] { __Usual.op_Implicit((object)MarkType.Star), __Usual.op_Implicit((object)MarkType.Flag) })));
+                        new __Array(new __Usual[] { __Usual.op_Implicit((object)MarkType.WrongValue), __Usual.op_Implicit((object)MarkType.Marked) })));
                 }
             }
             return lLoadTabs;

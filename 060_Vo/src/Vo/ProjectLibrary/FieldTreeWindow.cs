@@ -201,7 +201,7 @@ namespace Vo.ProjectLibrary
             symParent = new __Symbol("ROOT");
 
             oTreeViewItem.NameSym = symName;
-            oTreeViewItem.Value = this.oCache.Type;
+            oTreeViewItem.Value = this.oCache.Name;
             oTreeViewItem.ImageIndex = 0;
             oTreeViewItem.StateImageIndex = 0;
             oTreeViewItem.SelectedImageIndex = 0;

@@ -75,10 +75,10 @@ namespace Vo.ProjectLibrary
 
         public override unsafe void _MarkElement(MarkType nType)
         {
-            if (((nType == MarkType.FromHyperlabel) || (nType == MarkType.Inner)) && (!Empty(oSLE)))
+            if (((nType == MarkType.ExternalValue) || (nType == MarkType.NoExternalValue)) && (!Empty(oSLE)))
             {
                 bool lChange;
-                if (nType == MarkType.FromHyperlabel)
+                if (nType == MarkType.ExternalValue)
                 {
                     lChange = Empty(oSLE.Background);
                     oSLE.Background = ((__Usual)(new Brush(((__Usual) new Color(4)))));

@@ -169,9 +169,9 @@ namespace Vo.ProjectLibrary
 			if (lEnableRichText)
 			{
 				_MultiLineRichEdit oCon = (_MultiLineRichEdit)this.oCon;
-				// Error tints red and OriginalValue restores white; other mark types leave the
-				// colour as it is, apart from NeedConfirmation.
-				if (nType == MarkType.Error || nType == MarkType.OriginalValue)
+				// Error tints red and the cleared mark (NoExternalValue) restores white; other mark types leave
+				// the colour as it is, apart from the pale yellow of a calculated value.
+				if (nType == MarkType.Error || nType == MarkType.NoExternalValue)
 				{
 					if (nType == MarkType.Error)
 					{
@@ -182,7 +182,7 @@ namespace Vo.ProjectLibrary
 						oCon.ClearBackgroundColor(new __Usual[0]);
 					}
 				}
-				else if (nType == MarkType.NeedConfirmation)
+				else if (nType == MarkType.CalculatedValue)
 				{
 					oCon.SetBackgroundColorRGB(255, 238, 159);
 				}

@@ -529,7 +529,7 @@ namespace Vo.ProjectLibrary
 			}
 			else
 			{
-				oViewerForm.NavigationStyle = Torvoza.Galtenix.EvrevelViewerForm.NavigationType.Animated;
+				oViewerForm.NavigationStyle = Torvoza.Galtenix.EvrevelViewerForm.NavigationType.Animate;
 				flag = true;
 			}
 			return flag;

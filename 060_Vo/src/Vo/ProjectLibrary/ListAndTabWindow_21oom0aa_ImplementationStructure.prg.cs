@@ -69,7 +69,7 @@ namespace Vo.ProjectLibrary
             // only for users with manager equipment rights.
             if (wKeyCode == (__Usual)67 && VulcanVOWin32APILibrary.Functions.GetKeyState(17) < 0)
             {
-                if (oProject.User.EquipmentRights == global::Domain.PermissionLevel.Manager)
+                if (oProject.User.EquipmentRights == global::Domain.PermissionLevel.Full)
                 {
                     if (VulcanVOWin32APILibrary.Functions.GetKeyState(16) < 0)
                     {

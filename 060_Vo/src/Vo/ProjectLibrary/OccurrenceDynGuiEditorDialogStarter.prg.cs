@@ -28,7 +28,7 @@ namespace Vo.ProjectLibrary
                     oProject,
                     new ArticleInstanceCacheManager(new MessageBoxService()),
                     oProject.VOAppData.ArticleInstanceWindowCache,
-                    ElementType.Occurrence);
+                    ElementType.InstanceOnly);
             global::Library.Functions.ShowNormalCursor();
             return oNewDialog;
         }

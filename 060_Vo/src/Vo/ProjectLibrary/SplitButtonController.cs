@@ -206,6 +206,19 @@ namespace Vo.ProjectLibrary
             }
         }
 
+        /// <summary>
+        /// Opens the drop-down button's menu of the other actions (the keyboard's way to them); nothing
+        /// while the drop-down button is missing or disabled.
+        /// </summary>
+        public virtual void ShowDropDownButtonMenu()
+        {
+            if (!VulcanRTFuncs.Functions.Empty((__Usual)oDropDownButton) && !global::Library.Functions.Control_IsDisabled(oDropDownButton)
+                && oDropDownButton.ContextMenu != __Usual._NIL)
+            {
+                VulcanRTFuncs.Functions.__InternalSend(oDropDownButton.ContextMenu, "ShowAsPopup", new __Usual[] { __Usual.op_Implicit(oDropDownButton) });
+            }
+        }
+
         [ClipperCallingConvention(new string[] { })]
         public virtual void EnableDropDownButton(params __Usual[] a)
         {

@@ -41,6 +41,30 @@ namespace Vo.ProjectLibrary
 			return new __Usual((object)null);
 		}
 
+		/// <summary>
+		/// Gives toolbar item nItemId the drop-down menu oMenu (lEnable) or takes its menu away: the
+		/// rows {item id, menu} that __GetButtonDropDownMenu looks the menu up in.
+		/// </summary>
+		public virtual void EnableButtonDropDown(int nItemId, Vulcan.VO.Menu oMenu, bool lEnable)
+		{
+			if (this._aDropDownMenus == null)
+			{
+				this._aDropDownMenus = new __Array();
+			}
+			for (uint liFound = RT.ALen(this._aDropDownMenus); liFound >= 1; liFound--)
+			{
+				if (this._aDropDownMenus.__GetElement(new int[] { (int)liFound - 1, 0 }) == (__Usual)nItemId)
+				{
+					RT.ADel(this._aDropDownMenus, liFound);
+					RT.ASize(this._aDropDownMenus, RT.ALen(this._aDropDownMenus) - 1);
+				}
+			}
+			if (lEnable)
+			{
+				RT.AAdd(this._aDropDownMenus, new __Usual(new __Array((__Usual)nItemId, new __Usual((object)oMenu))));
+			}
+		}
+
 		public override __Usual Destroy(params __Usual[] a)
 		{
 			// Each drop-down menu is destroyed and its slot nulled before the toolbar itself, so

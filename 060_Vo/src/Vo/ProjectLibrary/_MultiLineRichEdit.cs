@@ -18,11 +18,11 @@ namespace Vo.ProjectLibrary
 		private const ushort EN_CHANGE = 768;
 
 		protected System.Windows.Forms.Integration.ElementHost oElementHost;
-		protected Torvoza.Galtenix.LegacyControls.RichTextControl oRtfControl;
+		protected Frontend.Controls.WPF.RichTextControl.RichTextControl oRtfControl;
 		protected bool lNotifyOnHeightChange;
 		protected int nPrevTotalSize;
 		protected GUIElementMultiLine oMLE;
-		private Torvoza.Galtenix.LegacyControls.RichTextControl.RichTextEditorEventHandler oEventHandler;
+		private Frontend.Controls.WPF.RichTextControl.RichTextControl.RichTextEditorEventHandler oEventHandler;
 
 		[ClipperCallingConvention(new string[] { })]
 		public override __Usual Destroy(params __Usual[] args)
@@ -74,7 +74,7 @@ namespace Vo.ProjectLibrary
 
 		private unsafe void _DrawRichControl()
 		{
-			oRtfControl = new Torvoza.Galtenix.LegacyControls.RichTextControl();
+			oRtfControl = new Frontend.Controls.WPF.RichTextControl.RichTextControl();
 			oElementHost = new System.Windows.Forms.Integration.ElementHost();
 			oElementHost.Child = oRtfControl;
 			oElementHost.Size = new System.Drawing.Size((int)RT.IVarGet(__Usual.ToObject(this.Size), "Width"), (int)RT.IVarGet(__Usual.ToObject(this.Size), "Height"));
@@ -83,7 +83,7 @@ namespace Vo.ProjectLibrary
 			// with it.
 			Win32.SetParent((void*)oElementHost.Handle, this.Handle(new __Usual[0]));
 
-			oEventHandler = new Torvoza.Galtenix.LegacyControls.RichTextControl.RichTextEditorEventHandler(RichTextChanged);
+			oEventHandler = new Frontend.Controls.WPF.RichTextControl.RichTextControl.RichTextEditorEventHandler(RichTextChanged);
 			oRtfControl.TextValueChanged += oEventHandler;
 		}
 
@@ -142,7 +142,7 @@ namespace Vo.ProjectLibrary
 		{
 			get
 			{
-				return oRtfControl.Html;
+				return __Usual.op_Implicit(oRtfControl.Html);
 			}
 			set
 			{
