@@ -4,6 +4,7 @@ using FabPaintLib = EvmeTro.FabPaintLib;
 
 namespace Vo.ProjectLibrary {
 	public class FabImageControl : EvmeTro.Controls.FabPaintLibCtrl {
+		public FabImageControl(params Vulcan.__Usual[] args) : base(args) { }
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { "oE" })]
 		public override Vulcan.__Usual MouseButtonDoubleClick(params Vulcan.__Usual[] a) {
