@@ -87,13 +87,13 @@ namespace Torvoza.Galtenix.Excel
             cDataQuery                          = BuildItemDataQuery(oConfig);
             cWhereClause                        = BuildItemWhereClause(oConfig, aItemTableQueryParams);
 
-            nLen = this.aItemTableQueryParams.ALen();
+            nLen = (int)this.aItemTableQueryParams.ALen();
 
             for(idx = 1; idx <= nLen; idx++)
             {
                 // Only string parameters are checked, and the two placeholder markers are swapped
                 // for fixed values, "all-only-room" and 1, before the query runs.
-                if(this.aItemTableQueryParams[idx-1].IsString())
+                if(this.aItemTableQueryParams[idx-1].IsString)
                 {
                     if(this.aItemTableQueryParams[idx-1] == "article-occurence-type")
                     {

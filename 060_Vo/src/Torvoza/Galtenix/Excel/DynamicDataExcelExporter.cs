@@ -604,7 +604,7 @@ namespace Torvoza.Galtenix.Excel
         /// Columns are created in the order of IncludedColumns. Names not in the dictionary are
         /// skipped.
         /// </summary>
-        public sealed override void CreateExportColumns(ExportConfiguration oConfig, Dictionary<string, ExportAttribute> oDictionary)
+        public virtual void CreateExportColumns(ExportConfiguration oConfig, Dictionary<string, ExportAttribute> oDictionary)
         {
             int i;
             int nLimitFor1;
@@ -711,7 +711,7 @@ namespace Torvoza.Galtenix.Excel
 
                 lCommaNeeded = cQuery.Length != 0;
 
-                if( oAttribute.IncludeOption == ListViewColumnIncludeOption.Include )
+                if( oAttribute.IncludeOption == ListViewColumnIncludeOption.MANDATORY_INTERNAL )
                 {
                     cQuery += ( lCommaNeeded ? ", " : "" ) + oAttribute.SelectAs;
                     continue;

@@ -263,7 +263,7 @@ public abstract class ExcelExporter
 			for (nI = 1; nI <= this.aItemAttributes.Count; nI++)
 			{
 				exportAttributeItem = (ExportAttribute) __Usual.ToObject(this.aItemAttributes.__GetElement(nI - 1));
-				if (exportAttributeItem.IncludeOption == ListViewColumnIncludeOption.Hidden)
+				if (exportAttributeItem.IncludeOption == ListViewColumnIncludeOption.MANDATORY_INTERNAL)
 				{
 					continue;
 				}
@@ -339,7 +339,7 @@ public abstract class ExcelExporter
 		{
 			exportAttribute = (ExportAttribute) __Usual.ToObject(aExportAttributes.__GetElement(nI - 1));
 			// Hidden attributes keep their state and are never switched on by the defaults.
-			if (exportAttribute.IncludeOption == ListViewColumnIncludeOption.Hidden)
+			if (exportAttribute.IncludeOption == ListViewColumnIncludeOption.MANDATORY_INTERNAL)
 			{
 				continue;
 			}
@@ -351,14 +351,14 @@ public abstract class ExcelExporter
 				exportAttribute.DefaultPosition = nPosition + 1;
 				if (!exportAttribute.IsIncluded)
 				{
-					exportAttribute.IncludeOption = ListViewColumnIncludeOption.Included;
+					exportAttribute.IncludeOption = ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON;
 					exportAttribute.IsIncluded = true;
 				}
 			}
 			else if (exportAttribute.IsIncluded)
 			{
 				exportAttribute.DefaultPosition = 0;
-				exportAttribute.IncludeOption = ListViewColumnIncludeOption.NotIncluded;
+				exportAttribute.IncludeOption = ListViewColumnIncludeOption.OPTIONAL_DEFAULT_OFF;
 				exportAttribute.IsIncluded = false;
 			}
 		}

@@ -54,7 +54,7 @@ namespace Torvoza.Galtenix.Excel
 			                                                                "WHEN po.table_name = 'article_room_quantity' THEN '" + Languages.Language.GetLang("LANG_DERIVED") + "' " +
 			                                                                "ELSE '' END", "status", Languages.Language.GetLang("LANG_STATUS"), 4, 3, "C")));
 
-			if (((int)this.oProject.User.ConsignationRights < (int)Project.AccessRights.Read || (int)this.oProject.User.TenderRights < (int)Project.AccessRights.Read)) {
+			if (((int)this.oProject.User.ConsignationRights < (int)global::Domain.PermissionLevel.Read || (int)this.oProject.User.TenderRights < (int)global::Domain.PermissionLevel.Read)) {
 				VulcanRTFuncs.Functions.AAdd(	this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("po.tender_quantity", "", Languages.Language.GetLang("LANG_QUANTITY") + " - " + Languages.Language.GetLang("LANG_TENDER"), 4, 3, "N")));
 				VulcanRTFuncs.Functions.AAdd(	this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("po.tender_quantity_option", "", Languages.Language.GetLang("LANG_QUANTITY") + " - " + Languages.Language.GetLang("LANG_TENDER") + " - " + Languages.Language.GetLang("LANG_OPTION"), 4, 3, "N")));
 				VulcanRTFuncs.Functions.AAdd(	this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("po.agreement_quantity", "", Languages.Language.GetLang("LANG_QUANTITY") + " - " + Languages.Language.GetLang("LANG_AGREEMENT"), 4, 3, "N")));
@@ -83,7 +83,7 @@ namespace Torvoza.Galtenix.Excel
 				"FROM occurrence_version ov WHERE ov.occurrence_id = po.id AND ov.version_end = 'infinity'), (SELECT max(time) FROM log_occurrence_data ov WHERE ov.occurrence_id = po.id)))";
 			VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute(cSql, "last_changed", Languages.Language.GetLang("LANG_LAST_CHANGED"), 4, 3, "DT")));
 
-			if ((int)this.oProject.User.ConsignationRights < (int)Project.AccessRights.Read || (int)this.oProject.User.TenderRights < (int)Project.AccessRights.Read) {
+			if ((int)this.oProject.User.ConsignationRights < (int)global::Domain.PermissionLevel.Read || (int)this.oProject.User.TenderRights < (int)global::Domain.PermissionLevel.Read) {
 				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("aa.article_no", "supplier_article_no", Languages.Language.GetLang("LANG_OFFERED_ARTICLE") + " - " + Languages.Language.GetLang("LANG_SUPPLIER_ARTICLE_NO_LONG"), 4, 3, "C")));
 				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("aa.article_name", "", Languages.Language.GetLang("LANG_OFFERED_ARTICLE") + " - " + Languages.Language.GetLang("LANG_SUPPLIERS_MODEL_NAME"), 4, 3, "C")));
 				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("aa.article_model", "", Languages.Language.GetLang("LANG_OFFERED_ARTICLE") + " - " + Languages.Language.GetLang("LANG_MODEL"), 4, 3, "C")));
@@ -99,7 +99,7 @@ namespace Torvoza.Galtenix.Excel
 				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("tender_order.no", "order_no", Languages.Language.GetLang("LANG_ORDER_NO"), 4, 3, "C")));
 				VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("tender_order.name", "order_name", Languages.Language.GetLang("LANG_ORDER_NAME"), 4, 3, "C")));
 
-				if ((int)this.oProject.User.TenderRights < (int)Project.AccessRights.Read) {
+				if ((int)this.oProject.User.TenderRights < (int)global::Domain.PermissionLevel.Read) {
 					// Composite article number, first non-null wins. For a part of another offer:
 					// parent no, ".alternative" if any, "/", offered article no or "-", e.g.
 					// "101.2/X5" or "101/-". Otherwise "article no.alternative", then the plain
@@ -140,9 +140,9 @@ namespace Torvoza.Galtenix.Excel
 			cSql += " LEFT JOIN occurrence occ ON (po.id = occ.occurrence_id)";
 			cSql += " LEFT JOIN equipment_list_category elc ON (elc.id = occ.category_id)";
 
-			if ((int)this.oProject.User.ConsignationRights < (int)Project.AccessRights.Read || (int)this.oProject.User.TenderRights < (int)Project.AccessRights.Read) {
+			if ((int)this.oProject.User.ConsignationRights < (int)global::Domain.PermissionLevel.Read || (int)this.oProject.User.TenderRights < (int)global::Domain.PermissionLevel.Read) {
 				cSql += " LEFT JOIN tender_order tender_order USING (order_id)";
-				if ((int)this.oProject.User.TenderRights < (int)Project.AccessRights.Read) {
+				if ((int)this.oProject.User.TenderRights < (int)global::Domain.PermissionLevel.Read) {
 					cSql += " LEFT JOIN offered_article oa_full ON (aa.offered_article_id=oa_full.offered_article_id) ";
 				}
 			}

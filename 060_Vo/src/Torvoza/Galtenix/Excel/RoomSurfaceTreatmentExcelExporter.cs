@@ -25,8 +25,8 @@ namespace Torvoza.Galtenix.Excel
             // text.
             cDynRestriction = " AND id IN (SELECT id FROM room WHERE room_surface_treatment_type > '0')";
             cDynDataGroupName = "";
-            cItemColumnModuleName = Language.Language.GetLang(LanguageKeys.LANG_ROOM);
-            cTitle = Language.Language.GetLang(LanguageKeys.LANG_ROOM) + " / " + Language.Language.GetLang(LanguageKeys.LANG_ROOM_SURFACE_TREATMENT);
+            cItemColumnModuleName = Language.Language.GetLang("LANG_ROOM");
+            cTitle = Language.Language.GetLang("LANG_ROOM") + " / " + Language.Language.GetLang("LANG_ROOM_SURFACE_TREATMENT");
             // Rows are ordered by room function number.
             aOrderKeys = new __Array(new __Usual[] { "room_func_no" });
             oExporterType = ExporterType.RoomSurfaceTreatment;

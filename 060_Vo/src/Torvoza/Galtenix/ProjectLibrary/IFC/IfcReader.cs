@@ -17,6 +17,8 @@ using Domain.DynGui;
 namespace Torvoza.Galtenix.ProjectLibrary.IFC
 {
     using Language = Torvoza.Galtenix.Language.Language;
+    using Room = Torvoza.Galtenix.Classes.Room;
+    using Article = Torvoza.Galtenix.Classes.Article;
     /// <summary>Base class for the IFC readers</summary>
     public class IfcReader
     {
