@@ -67,7 +67,7 @@ namespace Library
 
 		/// <summary>
 		/// The extent of cText drawn in oFont (its face, point size and style; the VO default dialog
-		/// font, Microsoft Sans Serif 8, for what the font leaves unset), as GDI measures it.
+		/// font, Microsoft Sans Serif 8, for what the font leaves unset), as GDI+ measures it.
 		/// </summary>
 		public static Vulcan.VO.Dimension GetDisplayTextSize(string cText, Vulcan.VO.Font oFont)
 		{
@@ -76,9 +76,11 @@ namespace Library
 			var eStyle = (oFont.Bold ? System.Drawing.FontStyle.Bold : 0) | (oFont.Italic ? System.Drawing.FontStyle.Italic : 0)
 				| (oFont.Underline ? System.Drawing.FontStyle.Underline : 0);
 			using (var oGdiFont = new System.Drawing.Font(cFace, nPoints, eStyle))
+			using (var oBitmap = new System.Drawing.Bitmap(1, 1))
+			using (var oGraphics = System.Drawing.Graphics.FromImage(oBitmap))
 			{
-				System.Drawing.Size oSize = System.Windows.Forms.TextRenderer.MeasureText(cText ?? "", oGdiFont);
-				return new Vulcan.VO.Dimension(oSize.Width, oSize.Height);
+				System.Drawing.SizeF oSize = oGraphics.MeasureString(cText ?? "", oGdiFont);
+				return new Vulcan.VO.Dimension((int)System.Math.Ceiling(oSize.Width), (int)System.Math.Ceiling(oSize.Height));
 			}
 		}
 
@@ -89,7 +91,7 @@ namespace Library
 		public static Vulcan.VO.Icon GetIcon(uint nId, int nSize)
 		{
 			var oResource = new Vulcan.VO.ResourceID((__Usual)(int)nId, (__Usual)System.Runtime.InteropServices.Marshal.GetHINSTANCE(typeof(global::Resources.Functions).Module));
-			return new Vulcan.VO.Icon((__Usual)(object)oResource, __Usual._NIL, (__Usual)nSize, (__Usual)nSize);
+			return new Vulcan.VO.Icon(new __Usual((object)oResource), __Usual._NIL, (__Usual)nSize, (__Usual)nSize);
 		}
 	}
 }
