@@ -906,7 +906,7 @@ public class DynamicTabWindowEditor : FixedSplitWindow
 		oPos.X = (int)((__Usual)oPos.X - Functions.IVarGet(__Usual.ToObject(oTreeView.Origin), "X"));
 		oPos.Y = (int)((__Usual)oPos.Y - Functions.IVarGet(__Usual.ToObject(oTreeView.Origin), "Y"));
 		oTarget = (TreeViewItem)__Usual.ToObject(oTreeView.GetItemAtPosition(oPos));
-		if (((oTarget == null)==false) && (DragImageList != (__Usual)(object)null))
+		if (((oTarget == null)==false) && (DragImageList != new __Usual((object)null)))
 		{
 			Functions.Send(this.DragImageList, new __Symbol("DragLeave"));
 			oTreeView.SelectItem(oTarget, new __Symbol("DROPHIGHLIGHT"));

@@ -101,9 +101,9 @@ public class GroupElementCacheSelectorDialog : ResizableDialog
 		{
 			oControlEvent = a[0];
 		}
-		if (oControlEvent == (__Usual)(object)null)
+		if (oControlEvent == new __Usual((object)null))
 		{
-			uControl = (__Usual)(object)null;
+			uControl = new __Usual((object)null);
 		}
 		else
 		{
@@ -132,9 +132,9 @@ public class GroupElementCacheSelectorDialog : ResizableDialog
 		{
 			oControlEvent = a[0];
 		}
-		if (oControlEvent == (__Usual)(object)null)
+		if (oControlEvent == new __Usual((object)null))
 		{
-			uControl = (__Usual)(object)null;
+			uControl = new __Usual((object)null);
 		}
 		else
 		{

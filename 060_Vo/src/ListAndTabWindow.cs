@@ -27,11 +27,11 @@ public class ListAndTabWindow : DBRecordListWindow {
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
 	public virtual void _AddSearchBanner(params Vulcan.__Usual[] a) {
 		oSLE = new OneBandSearchSLE(
-			(Vulcan.__Usual)(object)this,
+			new Vulcan.__Usual((object)this),
 			ToolBar,
 			(Vulcan.__Usual)(-1),
-			(Vulcan.__Usual)(object)new Vulcan.VO.Point((Vulcan.__Usual)255, (Vulcan.__Usual)4),
-			(Vulcan.__Usual)(object)new Vulcan.VO.Dimension((Vulcan.__Usual)60, (Vulcan.__Usual)40));
+			new Vulcan.__Usual((object)new Vulcan.VO.Point((Vulcan.__Usual)255, (Vulcan.__Usual)4)),
+			new Vulcan.__Usual((object)new Vulcan.VO.Dimension((Vulcan.__Usual)60, (Vulcan.__Usual)40)));
 		// The style calls remove the border and the Enter-key handling from the search field so it
 		// fits inside the toolbar band.
 		oSLE.SetStyle((Vulcan.__Usual)WS_BORDER, (Vulcan.__Usual)false);
@@ -41,7 +41,7 @@ public class ListAndTabWindow : DBRecordListWindow {
 
 		VulcanRTFuncs.Functions.__InternalSend(ToolBar, "AddBand", new Vulcan.__Usual[] {
 			(Vulcan.__Usual)new Vulcan.__Symbol("SEARCHBAND"),
-			(Vulcan.__Usual)(object)oSLE,
+			new Vulcan.__Usual((object)oSLE),
 			(Vulcan.__Usual)(-1),
 			(Vulcan.__Usual)180,
 			(Vulcan.__Usual)20,
@@ -76,7 +76,7 @@ public class ListAndTabWindow : DBRecordListWindow {
 		// pane when it receives the new item.
 		SetEditSingleView(true);
 		base.Add(oDBRecord);
-		if (VulcanRTFuncs.Functions.IsInstanceOfUsual((Vulcan.__Usual)(object)oDBRecord, "DBITEM")) {
+		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new Vulcan.__Usual((object)oDBRecord), "DBITEM")) {
 			Torvoza.Galtenix.Classes.DBItem oItem = (Torvoza.Galtenix.Classes.DBItem)(object)oDBRecord;
 			oTabWindow.NewItemAdded(oItem);
 		}
@@ -91,7 +91,7 @@ public class ListAndTabWindow : DBRecordListWindow {
 			// explicitly.
 			if (oListView.ItemCount == (Vulcan.__Usual)0) {
 				SetEditSingleView(true);  //Auf Einzelansiecht schalten, falls ganz zu Anfang eine Löschung kommt
-				oTabWindow.Load((Vulcan.__Usual)(object)null, (Vulcan.__Usual)true);  //das Ganze leeren
+				oTabWindow.Load(new Vulcan.__Usual((object)null), (Vulcan.__Usual)true);  //das Ganze leeren
 			}
 		}
 	}
@@ -174,19 +174,19 @@ public class ListAndTabWindow : DBRecordListWindow {
 			return result;
 		}
 
-		if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)(object)oDBItem) &&
+		if (!VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual((object)oDBItem)) &&
 			(object)oDBItem != (object)oLastChangedItem &&
 			(SelectedCount == 1 || !lUserCanEdit)) {
 
 			oLastChangedItem = oDBItem;
 			// Pointer 5 is shown while the load runs, and pointer 6 is restored when it finishes.
-			Pointer = (Vulcan.__Usual)(object)new Vulcan.VO.Pointer((Vulcan.__Usual)5);
+			Pointer = new Vulcan.__Usual((object)new Vulcan.VO.Pointer((Vulcan.__Usual)5));
 			SetEditSingleView(true);
 
-			if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)(object)oDBItem)) {
-				oTabWindow.Load((Vulcan.__Usual)(object)oDBItem, (Vulcan.__Usual)false);
+			if (!VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual((object)oDBItem))) {
+				oTabWindow.Load(new Vulcan.__Usual((object)oDBItem), (Vulcan.__Usual)false);
 			}
-			Pointer = (Vulcan.__Usual)(object)new Vulcan.VO.Pointer((Vulcan.__Usual)6);
+			Pointer = new Vulcan.__Usual((object)new Vulcan.VO.Pointer((Vulcan.__Usual)6));
 		}
 
 		return result;
@@ -238,9 +238,9 @@ public class ListAndTabWindow : DBRecordListWindow {
 		}
 		lSingleEditMode = lToSingleView;
 		if (lToSingleView) {
-			SetPaneClient((Vulcan.__Usual)(object)oTabWindow, (Vulcan.__Usual)2);
+			SetPaneClient(new Vulcan.__Usual((object)oTabWindow), (Vulcan.__Usual)2);
 		} else if (lEnableMultipleEdit) {
-			SetPaneClient((Vulcan.__Usual)(object)oMultiEditDialog, (Vulcan.__Usual)2);
+			SetPaneClient(new Vulcan.__Usual((object)oMultiEditDialog), (Vulcan.__Usual)2);
 		}
 	}
 }

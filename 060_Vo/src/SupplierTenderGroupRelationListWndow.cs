@@ -28,7 +28,7 @@ public class SupplierTenderGroupRelationListWndow : DBRecordListWindow
         if (oProject.User.TenderRights == 1)
         {
             oRelation = (Torvoza.Galtenix.Classes.TenderGroupSupplierRelation)(object)GetSelectedDBRecord(new __Usual[0]);
-            if (!Functions.Empty((__Usual)(object)oRelation))
+            if (!Functions.Empty(new __Usual((object)oRelation)))
             {
                 SetContactPerson(oRelation);
                 oRelation.Save();
@@ -54,15 +54,15 @@ public class SupplierTenderGroupRelationListWndow : DBRecordListWindow
         // The first combo entry is an empty text with a null value, so the user can clear the
         // contact.
         aContacts = Functions.AEvalA(oTGSR.Supplier.Contacts, new Codeblocks.bq());
-        aContacts = Library.Functions.ArrayMerge(new __Array(new __Usual[1] { (__Usual)new __Array(new __Usual[2] { (__Usual)"", (__Usual)(object)null }) }), aContacts);
+        aContacts = Library.Functions.ArrayMerge(new __Array(new __Usual[1] { (__Usual)new __Array(new __Usual[2] { (__Usual)"", new __Usual((object)null) }) }), aContacts);
         oComboBox = new GUIElementComboBox(new __Usual[1] { (__Usual)aContacts });
-        oDrawer.Add(new __Usual[2] { (__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_CONTACT_PERSON"), (__Usual)(object)oComboBox });
+        oDrawer.Add(new __Usual[2] { (__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_CONTACT_PERSON"), new __Usual((object)oComboBox) });
         oDialog = new DynamicGUIDialog(new __Usual[9]
         {
-            (__Usual)(object)this,
+            new __Usual((object)this),
             (__Usual)1,
             (__Usual)((Torvoza.Galtenix.Classes.DBRecord)oTGSR.TenderGroup).Name,
-            (__Usual)(object)oDrawer,
+            new __Usual((object)oDrawer),
             __Usual._NIL,
             __Usual._NIL,
             (__Usual)true,

@@ -16,7 +16,7 @@ public class SupplierViewWindow : FixedSplitWindow
     [ClipperCallingConvention(new string[] { })]
     public override void Add(params __Usual[] _p)
     {
-        Torvoza.Galtenix.Classes.Supplier oSupplier = new Torvoza.Galtenix.Classes.Supplier(new __Usual[1] { (__Usual)(object)oProject });
+        Torvoza.Galtenix.Classes.Supplier oSupplier = new Torvoza.Galtenix.Classes.Supplier(new __Usual[1] { new __Usual((object)oProject) });
         // New suppliers are edited on the DETAIL tab, so it is selected before loading.
         if (oDetailWindow.TabControl.SelectedTab != (__Usual)new __Symbol("DETAIL"))
         {
@@ -46,10 +46,10 @@ public class SupplierViewWindow : FixedSplitWindow
     public override bool Load([In] Torvoza.Galtenix.Classes.DBItem oItem)
     {
         // Without a detail window nothing is saved or loaded and the result is false.
-        if (!Functions.Empty((__Usual)(object)oDetailWindow))
+        if (!Functions.Empty(new __Usual((object)oDetailWindow)))
         {
             oDetailWindow.Save(new __Usual[0]);
-            return oDetailWindow.Load(new __Usual[2] { (__Usual)(object)oItem, (__Usual)false });
+            return oDetailWindow.Load(new __Usual[2] { new __Usual((object)oItem), (__Usual)false });
         }
         return false;
     }
@@ -74,7 +74,7 @@ public class SupplierViewWindow : FixedSplitWindow
         else
         {
             // No hits clears the detail pane by loading null.
-            oDetailWindow.Load(new __Usual[2] { (__Usual)(object)null, (__Usual)true });
+            oDetailWindow.Load(new __Usual[2] { new __Usual((object)null), (__Usual)true });
         }
     }
     [ClipperCallingConvention(new string[] { })]

@@ -42,7 +42,7 @@ public class _DropDownToolBar : _ToolBar
                 }
             }
         }
-        return (__Usual)(object)null;
+        return new __Usual((object)null);
     }
     [ClipperCallingConvention(new string[] { })]
     public override __Usual Destroy(params __Usual[] _p)
@@ -58,14 +58,14 @@ public class _DropDownToolBar : _ToolBar
             }
             Functions.__InternalSend(_aDropDownMenus.__GetElement(new int[2] { nIndex - 1, 1 }), "Destroy", new __Usual[0]);
             // The slot is nulled so the lookup above cannot hand out a destroyed menu.
-            _aDropDownMenus.__SetElement((__Usual)(object)null, new int[2] { nIndex - 1, 1 });
+            _aDropDownMenus.__SetElement(new __Usual((object)null), new int[2] { nIndex - 1, 1 });
         }
         return base.Destroy(new __Usual[0]);
     }
     public override void EnablePrintDropDown([In] int nToolbarAIDToAddDropDown, [In] _Menu oMenuToRegister, [In] IList<Torvoza.Galtenix.Classes.JrxmlReportInfo> aReports, [Vulcan.Internal.DefaultParameterValue(null, 0)] IList<Torvoza.Galtenix.Classes.JrxmlReportInfo> aCustomReports, [Vulcan.Internal.DefaultParameterValue(true, 0)] bool lAddExports)
     {
         // Permission group 888 is always allowed by _PermissionAddItem.
-        PrintSubMenu oPrintSubMenu = new PrintSubMenu(new __Usual[2] { (__Usual)(object)oProject, (__Usual)888 });
+        PrintSubMenu oPrintSubMenu = new PrintSubMenu(new __Usual[2] { new __Usual((object)oProject), (__Usual)888 });
         oPrintSubMenu.AddCustomReports(aCustomReports, oMenuToRegister);
         oPrintSubMenu.AddReports(aReports, oMenuToRegister);
         if (lAddExports)
@@ -78,7 +78,7 @@ public class _DropDownToolBar : _ToolBar
     }
     public virtual void EnablePrintDropDownMenu([In] int nToolbarAIDToAddDropDown, [In] PrintSubMenu oPrintSubMenu)
     {
-        ContextMenu con = new ContextMenu(new __Usual[4] { (__Usual)(object)oPrintSubMenu, (__Usual)(object)oProject, (__Usual)888, (__Usual)888 });
+        ContextMenu con = new ContextMenu(new __Usual[4] { new __Usual((object)oPrintSubMenu), new __Usual((object)oProject), (__Usual)888, (__Usual)888 });
         EnableButtonDropDown(nToolbarAIDToAddDropDown, (_Menu)con, true);
     }
 }

@@ -49,15 +49,15 @@ public class _ToolBar : Vulcan.VO.ToolBar
             {
                 // Action ids start at 1024; for example id 1030 looks up project action 6.
                 action = oProject.Action((int)(xNewItem - (__Usual)1024));
-                if (Functions.Empty((__Usual)(object)action))
+                if (Functions.Empty(new __Usual((object)action)))
                 {
                     // A missing action is logged and the item is skipped, returning false.
-                    Functions.__InternalSend(oProject.Debug, "LogMsg", new __Usual[2] { (__Usual)(object)this, (__Usual)"ERROR: _ToolBar:AppendItem(), oAction is empty" });
+                    Functions.__InternalSend(oProject.Debug, "LogMsg", new __Usual[2] { new __Usual((object)this), (__Usual)"ERROR: _ToolBar:AppendItem(), oAction is empty" });
                     return (__Usual)flag;
                 }
                 if (_PermissionAddItem(action.PermissionGroup, action.Permission))
                 {
-                    flag = (bool)base.AppendItem(new __Usual[8] { (__Usual)action.BID, (__Usual)action.AID, (__Usual)(object)oProject.Bitmap, (__Usual)action.BPOS, (__Usual)Library.Functions.EscapeAmpersand(Functions.AsString(action.HyperLabel.HelpContext)), __Usual._NIL, __Usual._NIL, (__Usual)16u });
+                    flag = (bool)base.AppendItem(new __Usual[8] { (__Usual)action.BID, (__Usual)action.AID, new __Usual((object)oProject.Bitmap), (__Usual)action.BPOS, (__Usual)Library.Functions.EscapeAmpersand(Functions.AsString(action.HyperLabel.HelpContext)), __Usual._NIL, __Usual._NIL, (__Usual)16u });
                     base.AddTipText(new __Usual[3] { (__Usual)action.BID, (__Usual)action.AID, (__Usual)action.TipText });
                 }
             }
@@ -67,7 +67,7 @@ public class _ToolBar : Vulcan.VO.ToolBar
             action = (Torvoza.Galtenix.Classes.Action)(object)__Usual.ToObject(xNewItem);
             if (_PermissionAddItem(action.PermissionGroup, action.Permission))
             {
-                flag = (bool)base.AppendItem(new __Usual[8] { (__Usual)action.BID, (__Usual)action.AID, (__Usual)(object)oProject.Bitmap, (__Usual)action.BPOS, (__Usual)Library.Functions.EscapeAmpersand(Functions.AsString(action.HyperLabel.HelpContext)), __Usual._NIL, __Usual._NIL, (__Usual)16u });
+                flag = (bool)base.AppendItem(new __Usual[8] { (__Usual)action.BID, (__Usual)action.AID, new __Usual((object)oProject.Bitmap), (__Usual)action.BPOS, (__Usual)Library.Functions.EscapeAmpersand(Functions.AsString(action.HyperLabel.HelpContext)), __Usual._NIL, __Usual._NIL, (__Usual)16u });
                 base.AddTipText(new __Usual[3] { (__Usual)action.BID, (__Usual)action.AID, (__Usual)action.TipText });
             }
         }
@@ -136,8 +136,8 @@ public class _ToolBar : Vulcan.VO.ToolBar
         int NextMenuId = _NextMenuId;
         HyperLabel label = new HyperLabel(new __Usual[4] { (__Usual)sMethod, (__Usual)cText, (__Usual)cText, (__Usual)cText });
         // The button index is offset by 132 from the bitmap index, e.g. bitmap 3 gives 135.
-        Torvoza.Galtenix.Classes.Action action = new Torvoza.Galtenix.Classes.Action(new __Usual[7] { (__Usual)NextMenuId, (__Usual)checked(132 + nBitmapIndex), (__Usual)nBitmapIndex, (__Usual)cToolTipText, (__Usual)nPermission, (__Usual)nPermissionGroup, (__Usual)(object)label });
-        if ((bool)AppendItem(new __Usual[1] { (__Usual)(object)action }))
+        Torvoza.Galtenix.Classes.Action action = new Torvoza.Galtenix.Classes.Action(new __Usual[7] { (__Usual)NextMenuId, (__Usual)checked(132 + nBitmapIndex), (__Usual)nBitmapIndex, (__Usual)cToolTipText, (__Usual)nPermission, (__Usual)nPermissionGroup, new __Usual((object)label) });
+        if ((bool)AppendItem(new __Usual[1] { new __Usual((object)action) }))
         {
             return NextMenuId;
         }

@@ -36,7 +36,7 @@ public class _ToolbarWithIcons : _DropDownToolBar
         }
         // The icon is added before appending, so a failed append still leaves the image in the
         // list.
-        int nImageIndex = (int)oImageList.Add(new __Usual[1] { (__Usual)(object)new Vulcan.VO.Icon(new __Usual[4] { (__Usual)(object)oIconResource, __Usual._NIL, (__Usual)16, (__Usual)16 }) });
+        int nImageIndex = (int)oImageList.Add(new __Usual[1] { new __Usual((object)new Vulcan.VO.Icon(new __Usual[4] { (__Usual)(object)oIconResource, __Usual._NIL, (__Usual)16, (__Usual)16 })) });
         // The image index is passed as the button id so each button shows its own icon.
         if (!(bool)AppendItem(new __Usual[8] { (__Usual)nImageIndex, (__Usual)nMenuItemID, __Usual._NIL, __Usual._NIL, (__Usual)cToolbarText, __Usual._NIL, __Usual._NIL, (__Usual)16u }))
         {
@@ -44,10 +44,10 @@ public class _ToolbarWithIcons : _DropDownToolBar
         }
         AddTipText(new __Usual[3] { (__Usual)nImageIndex, (__Usual)nMenuItemID, (__Usual)cToolTipText });
         // A null menu means the button has no matching menu entry.
-        if (!Functions.Empty((__Usual)(object)oMenuToRegisterWith))
+        if (!Functions.Empty(new __Usual((object)oMenuToRegisterWith)))
         {
             HyperLabel label = new HyperLabel(new __Usual[4] { (__Usual)symAction, (__Usual)cToolbarText, (__Usual)cToolbarText, (__Usual)"" });
-            oMenuToRegisterWith.RegisterItem(new __Usual[2] { (__Usual)nMenuItemID, (__Usual)(object)label });
+            oMenuToRegisterWith.RegisterItem(new __Usual[2] { (__Usual)nMenuItemID, new __Usual((object)label) });
         }
         return nMenuItemID;
     }

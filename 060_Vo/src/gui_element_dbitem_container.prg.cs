@@ -22,7 +22,7 @@ public class GUIElementDBItemContainer
     {
         int i, n;
 
-        if (VulcanRTFuncs.Functions.Empty((__Usual)(object)self_Item()))
+        if (VulcanRTFuncs.Functions.Empty(new __Usual((object)self_Item())))
         {
             Library.Functions.DebugOutput((__Usual)"ERROR: Empty Self:Item. Returning without saving");
             return (false);
@@ -47,7 +47,7 @@ public class GUIElementDBItemContainer
             // Calls "set" + method base with uParam first and the control value second. For a base
             // of "Name", this sends setName(uParam, value).
             VulcanRTFuncs.Functions.Send(new __Usual[] {
-                (__Usual)(object)oItem,
+                new __Usual((object)oItem),
                 (__Usual)VulcanRTFuncs.Functions.String2Symbol((string)((__Usual)"set" + Element(aMethodBindings, i, 3))),
                 Element(aMethodBindings, i, 4),
                 VulcanRTFuncs.Functions.IVarGet(Control(aMethodBindings, i), (string)Element(aMethodBindings, i, 2)) });
@@ -132,7 +132,7 @@ public class GUIElementDBItemContainer
 
     public virtual void ReLoadProperty(__Symbol sItemProperty)
     {
-        this.ReLoadPropertyFromItem((__Usual)(object)this.oItem, (__Usual)sItemProperty);
+        this.ReLoadPropertyFromItem(new __Usual((object)this.oItem), (__Usual)sItemProperty);
     }
 
     /// <summary>
@@ -265,7 +265,7 @@ public class GUIElementDBItemContainer
         n = (int)VulcanRTFuncs.Functions.ALen(this.aBindings);
         for (i = 1; i <= n; i++)
         {
-            if (VulcanRTFuncs.Functions.Empty((__Usual)(object)this.oItem))
+            if (VulcanRTFuncs.Functions.Empty(new __Usual((object)this.oItem)))
             {
                 VulcanRTFuncs.Functions.IVarPut(Control(this.aBindings, i), (string)Element(aBindings, i, 2), (__Usual)"");
             }
@@ -278,7 +278,7 @@ public class GUIElementDBItemContainer
         n = (int)VulcanRTFuncs.Functions.ALen(this.aOnlyReadBindings);
         for (i = 1; i <= n; i++)
         {
-            if (VulcanRTFuncs.Functions.Empty((__Usual)(object)this.oItem))
+            if (VulcanRTFuncs.Functions.Empty(new __Usual((object)this.oItem)))
             {
                 VulcanRTFuncs.Functions.IVarPut(Control(this.aOnlyReadBindings, i), (string)Element(aOnlyReadBindings, i, 2), (__Usual)"");
             }
@@ -291,7 +291,7 @@ public class GUIElementDBItemContainer
         n = (int)VulcanRTFuncs.Functions.ALen(aMethodBindings);
         for (i = 1; i <= n; i++)
         {
-            if (VulcanRTFuncs.Functions.Empty((__Usual)(object)this.oItem))
+            if (VulcanRTFuncs.Functions.Empty(new __Usual((object)this.oItem)))
             {
                 VulcanRTFuncs.Functions.IVarPut(Control(this.aMethodBindings, i), (string)Element(aMethodBindings, i, 2), (__Usual)"");
             }
@@ -300,7 +300,7 @@ public class GUIElementDBItemContainer
                 // Calls "get" + method base with uParam as its only argument, so a getter must
                 // accept that argument even when it is NIL.
                 VulcanRTFuncs.Functions.IVarPut(Control(this.aMethodBindings, i), (string)Element(aMethodBindings, i, 2), VulcanRTFuncs.Functions.Send(new __Usual[] {
-                    (__Usual)(object)this.oItem,
+                    new __Usual((object)this.oItem),
                     (__Usual)VulcanRTFuncs.Functions.String2Symbol((string)((__Usual)"get" + Element(this.aMethodBindings, i, 3))),
                     Element(this.aMethodBindings, i, 4) }));
             }
@@ -309,14 +309,14 @@ public class GUIElementDBItemContainer
         n = (int)VulcanRTFuncs.Functions.ALen(aMethodReadOnlyBindings);
         for (i = 1; i <= n; i++)
         {
-            if (VulcanRTFuncs.Functions.Empty((__Usual)(object)this.oItem))
+            if (VulcanRTFuncs.Functions.Empty(new __Usual((object)this.oItem)))
             {
                 VulcanRTFuncs.Functions.IVarPut(Control(this.aMethodReadOnlyBindings, i), (string)Element(aMethodReadOnlyBindings, i, 2), (__Usual)"");
             }
             else
             {
                 VulcanRTFuncs.Functions.IVarPut(Control(this.aMethodReadOnlyBindings, i), (string)Element(aMethodReadOnlyBindings, i, 2), VulcanRTFuncs.Functions.Send(new __Usual[] {
-                    (__Usual)(object)this.oItem,
+                    new __Usual((object)this.oItem),
                     (__Usual)VulcanRTFuncs.Functions.String2Symbol((string)((__Usual)"get" + Element(this.aMethodReadOnlyBindings, i, 3))),
                     Element(this.aMethodReadOnlyBindings, i, 4) }));
             }

@@ -45,7 +45,7 @@ public class FabRegistry {
 		string[] aRet = (string[])oTmpKey.GetValue(cEntry, aDefaultStrings);
 		// Neither a missing value nor a NIL default causes an error here; both give an empty
 		// array.
-		if (VulcanRTFuncs.Functions.Empty((__Usual)(object)aRet)) {
+		if (VulcanRTFuncs.Functions.Empty(new __Usual((object)aRet))) {
 			RetVal = new __Array(new __Usual[0]);
 		} else {
 			RetVal = Library.Functions.StringArray2VoArray(aRet);
@@ -65,9 +65,9 @@ public class FabRegistry {
 		// An empty section means the base key. Any other section is created when missing, so even
 		// a read leaves an empty subkey behind.
 		if (!VulcanRTFuncs.Functions.Empty(cSection)) {
-			oTmpKey = (__Usual)(object)oKey.OpenSubKey((string)cSection, true);
-			if (oTmpKey == (__Usual)(object)null) {
-				oTmpKey = (__Usual)(object)oKey.CreateSubKey((string)cSection);
+			oTmpKey = new __Usual((object)oKey.OpenSubKey((string)cSection, true));
+			if (oTmpKey == new __Usual((object)null)) {
+				oTmpKey = new __Usual((object)oKey.CreateSubKey((string)cSection));
 			}
 			RetVal = (RegistryKey)__Usual.ToObject(oTmpKey);
 		} else {
@@ -99,7 +99,7 @@ public class FabRegistry {
 			VulcanRTFuncs.Functions.AAdd(aRet, (__Usual)new __Array(new __Usual[] {
 				(__Usual)aNames[i - 1],
 				(__Usual)oTmpKey.GetValue(aNames[i - 1]),
-				(__Usual)(object)oTmpKey.GetValueKind(aNames[i - 1])
+				new __Usual((object)oTmpKey.GetValueKind(aNames[i - 1]))
 			}));
 		}
 		RetVal = aRet;

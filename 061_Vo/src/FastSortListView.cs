@@ -42,7 +42,7 @@ public partial class FastSortListView : ListView {
 			// point.
 			if (VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oFocusChangeEvent), "gotFocus")) {
 				o = (ListView)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oFocusChangeEvent), "Window"));
-				if (!VulcanRTFuncs.Functions.Empty((__Usual)(object)o)) {
+				if (!VulcanRTFuncs.Functions.Empty(new __Usual((object)o))) {
 					if (__Usual.__InexactEquals(o.GetSelectedItem(), __Usual._NIL)) {
 						__Array aItems = (__Array)o.GetAllItems();
 						bool lFocused = false;
@@ -57,9 +57,9 @@ public partial class FastSortListView : ListView {
 						if (!lFocused) {
 							o.SelectItem((__Usual)1, (__Usual)true);
 							oLVI = (ListViewItem)__Usual.ToObject(o.GetSelectedItem());
-							if ((__Usual)(object)oLVI != __Usual._NIL) {
+							if (new __Usual((object)oLVI) != __Usual._NIL) {
 								oLVI.Focused = (__Usual)true;
-								o.SetItemAttributes((__Usual)(object)oLVI);
+								o.SetItemAttributes(new __Usual((object)oLVI));
 							}
 						}
 					}
@@ -68,7 +68,7 @@ public partial class FastSortListView : ListView {
 			// The owner is told before the base class handles the event, and only if it has
 			// LISTVIEWFOCUSCHANGED.
 			if (VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(this.Owner), "LISTVIEWFOCUSCHANGED")) {
-				VulcanRTFuncs.Functions.Send(this.Owner, (__Usual)new __Symbol("LISTVIEWFOCUSCHANGED"), (__Usual)(object)this, oFocusChangeEvent);
+				VulcanRTFuncs.Functions.Send(this.Owner, (__Usual)new __Symbol("LISTVIEWFOCUSCHANGED"), new __Usual((object)this), oFocusChangeEvent);
 			}
 			RetVal = base.FocusChange(oFocusChangeEvent);
 			return RetVal;
@@ -78,9 +78,9 @@ public partial class FastSortListView : ListView {
 			set {
 				// A context menu that is being replaced is destroyed first. Setting null leaves
 				// the old menu in place and only clears the reference.
-				if (value != (__Usual)(object)null && this.ContextMenu != (__Usual)(object)null) {
+				if (value != new __Usual((object)null) && this.ContextMenu != new __Usual((object)null)) {
 					VulcanRTFuncs.Functions.__InternalSend(this.ContextMenu, "Destroy", new __Usual[0]);
-					this.ContextMenu = (__Usual)(object)null;
+					this.ContextMenu = new __Usual((object)null);
 				}
 				base.ContextMenu = value;
 			}
@@ -91,7 +91,7 @@ public partial class FastSortListView : ListView {
 			ListViewColumn oLVColumn;
 			for (uint i = 1; !((__Usual)i > ColumnCount); i++) {
 				oLVColumn = (ListViewColumn)__Usual.ToObject(this.GetColumn((__Usual)i));
-				if (!VulcanRTFuncs.Functions.Empty((__Usual)(object)oLVColumn)) {
+				if (!VulcanRTFuncs.Functions.Empty(new __Usual((object)oLVColumn))) {
 					this.AutoSizeColumn(oLVColumn);
 				}
 			}
@@ -100,7 +100,7 @@ public partial class FastSortListView : ListView {
 		public override unsafe void AutoSizeColumn(ListViewColumn oCol) {
 			// -2 sizes the column to the wider of its contents and its header text.
 			const short LVSCW_AUTOSIZE_USEHEADER = -2;
-			if (VulcanRTFuncs.Functions.Empty((__Usual)(object)oCol)) {
+			if (VulcanRTFuncs.Functions.Empty(new __Usual((object)oCol))) {
 				return;
 			}
 			// The column index from the symbol is 1-based and the native call needs 0-based; a
@@ -128,33 +128,33 @@ public partial class FastSortListView : ListView {
 			// as its default button. Returning 1 skips the base handler.
 			if (VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oEvent), "Message") == (__Usual)WM_GETDLGCODE) {
 				if (VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oEvent), "wParam") == (__Usual)VK_RETURN && VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(this.Owner), "ONRETURNKEYDOWN")) {
-					VulcanRTFuncs.Functions.Send(this.Owner, (__Usual)new __Symbol("ONRETURNKEYDOWN"), (__Usual)(object)this);
+					VulcanRTFuncs.Functions.Send(this.Owner, (__Usual)new __Symbol("ONRETURNKEYDOWN"), new __Usual((object)this));
 					return (__Usual)1;
 				}
 			}
 
 			if (VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oEvent), "Message") == (__Usual)WM_KEYDOWN) {
 				if (VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oEvent), "wParam") == (__Usual)VK_RETURN && VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(this.Owner), "ONRETURNKEYDOWN")) {
-					VulcanRTFuncs.Functions.Send(this.Owner, (__Usual)new __Symbol("ONRETURNKEYDOWN"), (__Usual)(object)this);
+					VulcanRTFuncs.Functions.Send(this.Owner, (__Usual)new __Symbol("ONRETURNKEYDOWN"), new __Usual((object)this));
 					return (__Usual)1;
 				}
 				if (VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(this.Owner), "ONKEYDOWN")) {
-					VulcanRTFuncs.Functions.Send(this.Owner, (__Usual)new __Symbol("ONKEYDOWN"), (__Usual)(object)this, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oEvent), "wParam"));
+					VulcanRTFuncs.Functions.Send(this.Owner, (__Usual)new __Symbol("ONKEYDOWN"), new __Usual((object)this), VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oEvent), "wParam"));
 				}
 			} else if (VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oEvent), "Message") == (__Usual)WM_KEYUP) {
 				if (VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oEvent), "wParam") == (__Usual)VK_RETURN && VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(this.Owner), "ONRETURNKEY")) {
-					VulcanRTFuncs.Functions.Send(this.Owner, (__Usual)new __Symbol("ONRETURNKEY"), (__Usual)(object)this);
+					VulcanRTFuncs.Functions.Send(this.Owner, (__Usual)new __Symbol("ONRETURNKEY"), new __Usual((object)this));
 					return (__Usual)1;
 				}
 				// Shift+F1 or the Apps key opens the context menu at the control, instead of being
 				// passed to the owner as ONKEY.
 				if ((VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oEvent), "wPARAM") == (__Usual)VK_F1 && VulcanVOWin32APILibrary.Functions.GetKeyState(VK_SHIFT) < 0) || VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oEvent), "wParam") == (__Usual)VK_APPS) {
-					if (this.ContextMenu != (__Usual)(object)null) {
-						VulcanRTFuncs.Functions.__InternalSend(this.ContextMenu, "ShowAsPopup", new __Usual[] { (__Usual)(object)this });
+					if (this.ContextMenu != new __Usual((object)null)) {
+						VulcanRTFuncs.Functions.__InternalSend(this.ContextMenu, "ShowAsPopup", new __Usual[] { new __Usual((object)this) });
 					}
 				} else {
 					if (VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(this.Owner), "ONKEY")) {
-						VulcanRTFuncs.Functions.Send(this.Owner, (__Usual)new __Symbol("ONKEY"), (__Usual)(object)this, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oEvent), "wParam"));
+						VulcanRTFuncs.Functions.Send(this.Owner, (__Usual)new __Symbol("ONKEY"), new __Usual((object)this), VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oEvent), "wParam"));
 					}
 				}
 			}
@@ -172,7 +172,7 @@ public partial class FastSortListView : ListView {
 			oLVI = (ListViewItem)__Usual.ToObject(this.GetNextItem((__Usual)0u, __Usual._NIL, __Usual._NIL, __Usual._NIL, (__Usual)false));
 			while (oLVI != null) {
 				if (oLVI.Checked == (__Usual)lChecked) {
-					VulcanRTFuncs.Functions.AAdd(aItems, (__Usual)(object)oLVI);
+					VulcanRTFuncs.Functions.AAdd(aItems, new __Usual((object)oLVI));
 				}
 				uint dwPos = (uint)oLVI.ItemIndex;
 				oLVI = (ListViewItem)__Usual.ToObject(this.GetNextItem((__Usual)0u, __Usual._NIL, __Usual._NIL, __Usual._NIL, (__Usual)false, (__Usual)dwPos));
@@ -188,7 +188,7 @@ public partial class FastSortListView : ListView {
 			ListViewItem oLVI;
 			oLVI = (ListViewItem)__Usual.ToObject(this.GetNextItem((__Usual)0u, __Usual._NIL, __Usual._NIL, __Usual._NIL, (__Usual)true));
 			while (oLVI != null) {
-				VulcanRTFuncs.Functions.AAdd(aItems, (__Usual)(object)oLVI);
+				VulcanRTFuncs.Functions.AAdd(aItems, new __Usual((object)oLVI));
 				uint dwPos = (uint)oLVI.ItemIndex;
 				oLVI = (ListViewItem)__Usual.ToObject(this.GetNextItem((__Usual)0u, __Usual._NIL, __Usual._NIL, __Usual._NIL, (__Usual)true, (__Usual)dwPos));
 			}
@@ -202,9 +202,9 @@ public partial class FastSortListView : ListView {
 
 			// The context menu is destroyed before the base Destroy, while the control still
 			// exists.
-			if (this.ContextMenu != (__Usual)(object)null) {
+			if (this.ContextMenu != new __Usual((object)null)) {
 				VulcanRTFuncs.Functions.__InternalSend(this.ContextMenu, "Destroy", new __Usual[0]);
-				this.ContextMenu = (__Usual)(object)null;
+				this.ContextMenu = new __Usual((object)null);
 			}
 
 			RetVal = base.Destroy();
@@ -256,7 +256,7 @@ public partial class FastSortListView : ListView {
 		}
 
 	    public override void RemoveSort() {
-			if (!VulcanRTFuncs.Functions.Empty((__Usual)(object)this.oSortColumn)) {
+			if (!VulcanRTFuncs.Functions.Empty(new __Usual((object)this.oSortColumn))) {
 				uint dwSortColumn = __GetColumnIndexFromSymbol((__Symbol)oSortColumn.NameSym);
 				if (dwSortColumn != 0) {
 					// 0xF0FF clears the sort-arrow bits (0x0600) in the header's format flags and
@@ -330,8 +330,8 @@ public partial class FastSortListView : ListView {
 			}
 			// Only two System.DateTime values use CompareTo; if just one side is a DateTime, both
 			// fall through to the generic < and > comparison below.
-			if (VulcanRTFuncs.Functions.__InternalSend(xVal1, "GetType", new __Usual[0]) == (__Usual)(object)typeof(System.DateTime)
-				&& VulcanRTFuncs.Functions.__InternalSend(xVal2, "GetType", new __Usual[0]) == (__Usual)(object)typeof(System.DateTime)) {
+			if (VulcanRTFuncs.Functions.__InternalSend(xVal1, "GetType", new __Usual[0]) == new __Usual((object)typeof(System.DateTime))
+				&& VulcanRTFuncs.Functions.__InternalSend(xVal2, "GetType", new __Usual[0]) == new __Usual((object)typeof(System.DateTime))) {
 				System.DateTime datetime1 = (System.DateTime)__Usual.ToObject(xVal1);
 				System.DateTime datetime2 = (System.DateTime)__Usual.ToObject(xVal2);
 				if (lDescend) {

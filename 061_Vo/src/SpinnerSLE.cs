@@ -103,7 +103,7 @@ public class SpinnerSLE : Vulcan.VO.SingleLineEdit {
             Vulcan.__Usual[] sendArgs = new Vulcan.__Usual[3];
             sendArgs[0] = this.Owner;
             sendArgs[1] = (Vulcan.__Usual)VulcanRTFuncs.Functions.String2Symbol("OnSpinnerChanged");
-            sendArgs[2] = (Vulcan.__Usual)(object)this;
+            sendArgs[2] = new Vulcan.__Usual((object)this);
             VulcanRTFuncs.Functions.Send(sendArgs);
         }
         return Vulcan.__Usual._NIL;
@@ -122,9 +122,9 @@ public class SpinnerSLE : Vulcan.VO.SingleLineEdit {
         // Date spinners ignore x and y and always use 0 to 1000, with 500 as the rest point for
         // stepping.
         if (lDateSpinner) {
-            oSpn.Range = (Vulcan.__Usual)(object)new Vulcan.VO.Range(new Vulcan.__Usual[] { (Vulcan.__Usual)0, (Vulcan.__Usual)1000 });
+            oSpn.Range = new Vulcan.__Usual((object)new Vulcan.VO.Range(new Vulcan.__Usual[] { (Vulcan.__Usual)0, (Vulcan.__Usual)1000 }));
         } else {
-            oSpn.Range = (Vulcan.__Usual)(object)new Vulcan.VO.Range(new Vulcan.__Usual[] { x, y });
+            oSpn.Range = new Vulcan.__Usual((object)new Vulcan.VO.Range(new Vulcan.__Usual[] { x, y }));
         }
         return Vulcan.__Usual._NIL;
     }
@@ -135,7 +135,7 @@ public class SpinnerSLE : Vulcan.VO.SingleLineEdit {
     }
     public override Vulcan.__Usual Spinner {
         get {
-            return (Vulcan.__Usual)(object)oSpn;
+            return new Vulcan.__Usual((object)oSpn);
         }
     }
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { "nPos" })]
@@ -146,7 +146,7 @@ public class SpinnerSLE : Vulcan.VO.SingleLineEdit {
         }
         VulcanRTFuncs.Functions.Default(ref nPos, (Vulcan.__Usual)0);
         if (lInDisPatch) {
-            return (Vulcan.__Usual)(object)this;
+            return new Vulcan.__Usual((object)this);
         }
         // A jump straight between the two range ends counts as wrapping, for example going from
         // 1000 to 0 on the default range.
@@ -177,7 +177,7 @@ public class SpinnerSLE : Vulcan.VO.SingleLineEdit {
             RunMethodOwner(new Vulcan.__Usual[0]);
         }
         nOldPosition = (int)nPos;
-        return (Vulcan.__Usual)(object)this;
+        return new Vulcan.__Usual((object)this);
     }
     public override Vulcan.__Usual Value {
         set {
@@ -186,7 +186,7 @@ public class SpinnerSLE : Vulcan.VO.SingleLineEdit {
                 // here ever clears lDateSpinner.
                 lDateSpinner = true;
                 SetRange(new Vulcan.__Usual[0]);
-                if (this.FieldSpec == (Vulcan.__Usual)(object)null) {
+                if (this.FieldSpec == new Vulcan.__Usual((object)null)) {
                     Picture = (Vulcan.__Usual)"@D";
                 }
                 base.Value = value;
@@ -203,7 +203,7 @@ public class SpinnerSLE : Vulcan.VO.SingleLineEdit {
                 }
                 base.TextValue = aText.__GetElement((int)Position - 1);
             } else {
-                if (this.FieldSpec == (Vulcan.__Usual)(object)null) {
+                if (this.FieldSpec == new Vulcan.__Usual((object)null)) {
                     Picture = (Vulcan.__Usual)"9999";
                 }
                 base.Value = value;

@@ -12,7 +12,7 @@ public class _VerticalSpinner : Vulcan.VO.VerticalSpinner {
         }
         if (VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oE), "Message") == (Vulcan.__Usual)1127u && !lIndispatch) {
             if (VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oE), "lParam") > (Vulcan.__Usual)0) {
-                if (this.Client != (Vulcan.__Usual)(object)null) {
+                if (this.Client != new Vulcan.__Usual((object)null)) {
                     if (VulcanRTFuncs.Functions.IsMethod(Vulcan.__Usual.ToObject(this.Client), "UPDATEFROMSPINNER")) {
                         // The flag blocks re-entry while the client handles the new position,
                         // since the client may set Position and raise this message again.

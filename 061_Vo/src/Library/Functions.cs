@@ -1502,7 +1502,7 @@ namespace Library
 				// The window is first centred on the screen, so it keeps that position when there
 				// is no owner and the function returns false.
 				VulcanRTFuncs.Functions.IVarPut(__Usual.ToObject(oWin), "Origin", new Vulcan.VO.Point(((SW - w) / 2), ((SH - h) / 2)));
-				if (owner == (__Usual)(object)null)
+				if (owner == new __Usual((object)null))
 				{
 					return false;
 				}

@@ -67,11 +67,11 @@ namespace Vo.ProjectLibrary {
 
 				// Check if file can be loaded as an image
 
-				FabPaintLib oFabPaint = new FabPaintLib(VulcanRTFuncs.Functions.__InternalSend(oDragEvent, "FILENAME", nFile), (Vulcan.__Usual)(object)this);
+				FabPaintLib oFabPaint = new FabPaintLib(VulcanRTFuncs.Functions.__InternalSend(oDragEvent, "FILENAME", nFile), new Vulcan.__Usual((object)this));
 
 				// A file counts as an image only if the paint library builds a valid object for
 				// it; anything else goes to the documents.
-				if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)(object)oFabPaint) && oFabPaint.IsValid) {
+				if (!VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual((object)oFabPaint)) && oFabPaint.IsValid) {
 
 					VulcanRTFuncs.Functions.AAdd(aImages, VulcanRTFuncs.Functions.__InternalSend(oDragEvent, "FILENAME", nFile));
 

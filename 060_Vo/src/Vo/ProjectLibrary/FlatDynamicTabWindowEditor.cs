@@ -28,14 +28,14 @@ namespace Vo.ProjectLibrary {
             // The preview is built only when a flag is selected; with no flag (Empty is true) the
             // tab is left as it is and the current preview is not replaced.
             Domain.DynGui.FlagCache oActualFlagCache = base.CurrentFlag;
-            if( ! VulcanRTFuncs.Functions.Empty( (__Usual)(object)oActualFlagCache ) ){
+            if( ! VulcanRTFuncs.Functions.Empty( new __Usual((object)oActualFlagCache) ) ){
                 // The flag is passed wrapped in a one-element array, so the preview shows exactly
                 // this one flag.
-                FlatFlagPreviewWindow oFlatPreviewWindow = new FlatFlagPreviewWindow((__Usual)(object)this, (__Usual)(object)oProject, (__Usual)new __Array(new __Usual[] { (__Usual)(object)oActualFlagCache }));
+                FlatFlagPreviewWindow oFlatPreviewWindow = new FlatFlagPreviewWindow(new __Usual((object)this), new __Usual((object)oProject), (__Usual)new __Array(new __Usual[] { new __Usual((object)oActualFlagCache) }));
                 oPreviewWindow = oFlatPreviewWindow;
                 // The window is placed in pane 3 before Show and DrawControls, so it is drawn
                 // inside the pane rather than on its own.
-                SetPaneClient((__Usual)(object)oPreviewWindow, (__Usual)3);
+                SetPaneClient(new __Usual((object)oPreviewWindow), (__Usual)3);
                 oPreviewWindow.Show();
                 oFlatPreviewWindow.DrawControls(0);
             }

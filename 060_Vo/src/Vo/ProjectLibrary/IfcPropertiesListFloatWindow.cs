@@ -27,11 +27,11 @@ namespace Vo.ProjectLibrary
 		{
 			Vulcan.VO.DialogWindow d;
 			Vulcan.VO.ListViewColumn lv;
-			d = new Vulcan.VO.DialogWindow((__Usual)(object)this, (__Usual)"IDD_DEFDLG", (__Usual)false);
-			oListView = new Vulcan.VO.ListView((__Usual)(object)d, (__Usual)(-1), (__Usual)(object)new Vulcan.VO.Point(),
-				(__Usual)(object)new Vulcan.VO.Dimension(
+			d = new Vulcan.VO.DialogWindow(new __Usual((object)this), (__Usual)"IDD_DEFDLG", (__Usual)false);
+			oListView = new Vulcan.VO.ListView(new __Usual((object)d), (__Usual)(-1), new __Usual((object)new Vulcan.VO.Point()),
+				new __Usual((object)new Vulcan.VO.Dimension(
 					VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(d.CanvasArea), "Width"),
-					VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(d.CanvasArea), "Height")));
+					VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(d.CanvasArea), "Height"))));
 			// This alignment value makes the list follow the dialog's size.
 			oListView.OwnerAlignment = (__Usual)10;
 			oListView.SetStyle((__Usual)0x00800000u, (__Usual)false);
@@ -39,11 +39,11 @@ namespace Vo.ProjectLibrary
 			lv = new Vulcan.VO.ListViewColumn((__Usual)10);
 			lv.NameSym = (__Usual)new __Symbol("NAME");
 			lv.Caption = (__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME");
-			oListView.AddColumn((__Usual)(object)lv);
+			oListView.AddColumn(new __Usual((object)lv));
 			lv = new Vulcan.VO.ListViewColumn((__Usual)18);
 			lv.NameSym = (__Usual)new __Symbol("VALUE");
 			lv.Caption = (__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_VALUE");
-			oListView.AddColumn((__Usual)(object)lv);
+			oListView.AddColumn(new __Usual((object)lv));
 			oListView.ViewAs((__Usual)new __Symbol("REPORTVIEW"));
 			oListView.Show();
 			return d;
@@ -60,7 +60,7 @@ namespace Vo.ProjectLibrary
 			int nI, nI2;
 			IfcRoot oObject = null;
 			__Usual oControl = VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oBEvent), "Control");
-			if (oControl == (__Usual)(object)oPBZoom)
+			if (oControl == new __Usual((object)oPBZoom))
 			{
 				if (VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(Owner), "ZOOMIFCVIEWERTOINSTANCE"))
 				{
@@ -78,18 +78,18 @@ namespace Vo.ProjectLibrary
 						{
 							oObject = (IfcRoot)__Usual.ToObject(aObjects.__GetElement(nI - 1));
 						}
-						if (!VulcanRTFuncs.Functions.Empty((__Usual)(object)oObject))
+						if (!VulcanRTFuncs.Functions.Empty(new __Usual((object)oObject)))
 						{
 							VulcanRTFuncs.Functions.__InternalSend(Owner, "ZoomIfcViewerToInstance", new __Usual[] { (__Usual)oObject.GUID });
 						}
 					}
 				}
 			}
-			if (oControl == (__Usual)(object)oPBNext || oControl == (__Usual)(object)oPBPrev)
+			if (oControl == new __Usual((object)oPBNext) || oControl == new __Usual((object)oPBPrev))
 			{
 				nI = (int)VulcanRTFuncs.Functions.AScan((__Usual)aIds, (__Usual)cCurrID);
 				nI2 = (int)VulcanRTFuncs.Functions.ALen(aIds);
-				if (oControl == (__Usual)(object)oPBNext)
+				if (oControl == new __Usual((object)oPBNext))
 				{
 					// Next wraps from the last ID back to the first; when cCurrID is not in aIds,
 					// AScan returns 0, so Next goes to the first entry.
@@ -99,7 +99,7 @@ namespace Vo.ProjectLibrary
 						nI = 1;
 					}
 				}
-				else if (oControl == (__Usual)(object)oPBPrev)
+				else if (oControl == new __Usual((object)oPBPrev))
 				{
 					// Prev wraps from the first ID to the last; when cCurrID is not found, 0
 					// becomes -1 and then the last entry.
@@ -133,7 +133,7 @@ namespace Vo.ProjectLibrary
 			Vulcan.VO.ListView oLV;
 			string cGroup = "";
 			oConn = oProject.EDM;
-			this.Pointer = (__Usual)(object)new Vulcan.VO.Pointer((__Usual)5);
+			this.Pointer = new __Usual((object)new Vulcan.VO.Pointer((__Usual)5));
 			if (!VulcanRTFuncs.Functions.Empty((__Usual)aIds))
 			{
 				// An ID outside the navigation list means a single object is being shown, so the
@@ -168,7 +168,7 @@ namespace Vo.ProjectLibrary
 			// On a failed query or no rows, the list stays empty and only the pointer is restored.
 			if (!oConn.Success() || oTable.NumberOfRows == 0)
 			{
-				this.Pointer = (__Usual)(object)new Vulcan.VO.Pointer((__Usual)6);
+				this.Pointer = new __Usual((object)new Vulcan.VO.Pointer((__Usual)6));
 				return;
 			}
 			j = 1;
@@ -193,18 +193,18 @@ namespace Vo.ProjectLibrary
 					oLVI.SetText((__Usual)oTable.CellTextByName(i, "Value_"), (__Usual)new __Symbol("VALUE"));
 					oLVI.SetText((__Usual)oTable.CellTextByName(i, "Descr"), (__Usual)new __Symbol("DESCRIPTION"));
 					oLVI.SetText((__Usual)oTable.CellTextByName(i, "Unit"), (__Usual)new __Symbol("UNIT"));
-					oLV.AddItem((__Usual)(object)oLVI);
+					oLV.AddItem(new __Usual((object)oLVI));
 					// The item just added is the last one, so ItemCount is its position. j was
 					// already advanced past the current group, so j - 1 is that group's ID.
 					oLV.SetItemGroupId(oLV.ItemCount, (__Usual)(j - 1));
 				}
 			}
-			this.Pointer = (__Usual)(object)new Vulcan.VO.Pointer((__Usual)6);
+			this.Pointer = new __Usual((object)new Vulcan.VO.Pointer((__Usual)6));
 		}
 
 		public virtual void FillByIfcObject(IfcRoot oIfcRoot)
 		{
-			this.FillByIfcObjects(new __Array(new __Usual[] { (__Usual)(object)oIfcRoot }));
+			this.FillByIfcObjects(new __Array(new __Usual[] { new __Usual((object)oIfcRoot) }));
 		}
 
 		public virtual void FillByIfcObjects(__Array aObjects)
@@ -229,7 +229,7 @@ namespace Vo.ProjectLibrary
 				}
 				else
 				{
-					global::Library.Functions.DebugOutput((__Usual)"Object had no ID or GUID", (__Usual)(object)x);
+					global::Library.Functions.DebugOutput((__Usual)"Object had no ID or GUID", new __Usual((object)x));
 				}
 			}
 			zS1 = VulcanRTFuncs.Functions.ALen(y);
@@ -273,7 +273,7 @@ namespace Vo.ProjectLibrary
 			{
 				oCNE = a[0];
 			}
-			this.Pointer = (__Usual)(object)new Vulcan.VO.Pointer((__Usual)5);
+			this.Pointer = new __Usual((object)new Vulcan.VO.Pointer((__Usual)5));
 			// The base handler runs first, so SelectedTab already names the new tab when _Fill
 			// picks its query.
 			base.TabSelect(oCNE);
@@ -281,7 +281,7 @@ namespace Vo.ProjectLibrary
 			__Symbol nTab;
 			nTab = (__Symbol)oTab.SelectedTab;
 			oTab.SelectTab((__Usual)nTab);
-			this.Pointer = (__Usual)(object)new Vulcan.VO.Pointer((__Usual)6);
+			this.Pointer = new __Usual((object)new Vulcan.VO.Pointer((__Usual)6));
 			return __Usual._NIL;
 		}
 	}

@@ -101,7 +101,7 @@ namespace Vo.ProjectLibrary
 				// nFound advances even for rejected rows, so each pass asks for the item after the
 				// last one examined.
 				nFound = oLID.Index;
-				if ((bool)RT.Send(new __Usual[] { oWin, (__Usual)new __Symbol("CHECKLISTITEMDESC"), (__Usual)(object)oLID }))
+				if ((bool)RT.Send(new __Usual[] { oWin, (__Usual)new __Symbol("CHECKLISTITEMDESC"), new __Usual((object)oLID) }))
 					return nFound;
 			}
 		}
@@ -196,11 +196,11 @@ namespace Vo.ProjectLibrary
 			{
 				oCurrent.Selected = (__Usual)false;
 				oCurrent.Focused = (__Usual)false;
-				oListView.SetItemAttributes((__Usual)(object)oCurrent);
+				oListView.SetItemAttributes(new __Usual((object)oCurrent));
 			}
 			oLI.Selected = (__Usual)true;
 			oLI.Focused = (__Usual)true;
-			oListView.SetItemAttributes((__Usual)(object)oLI);
+			oListView.SetItemAttributes(new __Usual((object)oLI));
 			// Select the current item
 			global::Library.Functions.ShowNormalCursor();
 		}

@@ -27,18 +27,18 @@ namespace Vo.ProjectLibrary
 			ListItemsMenu oItem;
 			if (RT.Empty(ToolBar))
 			{
-				_DropDownToolBar oToolBar = new _DropDownToolBar((__Usual)(object)oProject, (__Usual)888);
+				_DropDownToolBar oToolBar = new _DropDownToolBar(new __Usual((object)oProject), (__Usual)888);
 				((_ToolBar)oToolBar).AppendItem((__Usual)1092);
 				((_ToolBar)oToolBar).AppendItem((__Usual)1091);
-				ToolBar = (global::Vulcan.VO.ToolBar)__Usual.ToObject((__Usual)(object)oToolBar);
+				ToolBar = (global::Vulcan.VO.ToolBar)__Usual.ToObject(new __Usual((object)oToolBar));
 			}
-			oItem = new ListItemsMenu((__Usual)(object)oProject, (__Usual)nGroupRight);
+			oItem = new ListItemsMenu(new __Usual((object)oProject), (__Usual)nGroupRight);
 			oItem.SubMenu.NextItems = false;
-			RT.__InternalSend(ToolBar, "EnableButtonDropDown", new __Usual[] { (__Usual)1092, (__Usual)(object)oItem, (__Usual)false });
+			RT.__InternalSend(ToolBar, "EnableButtonDropDown", new __Usual[] { (__Usual)1092, new __Usual((object)oItem), (__Usual)false });
 			((_Menu)oItem).RegisterItemByAID(1092);
-			oItem = new ListItemsMenu((__Usual)(object)oProject, (__Usual)nGroupRight);
+			oItem = new ListItemsMenu(new __Usual((object)oProject), (__Usual)nGroupRight);
 			oItem.SubMenu.NextItems = true;
-			RT.__InternalSend(ToolBar, "EnableButtonDropDown", new __Usual[] { (__Usual)1091, (__Usual)(object)oItem, (__Usual)false });
+			RT.__InternalSend(ToolBar, "EnableButtonDropDown", new __Usual[] { (__Usual)1091, new __Usual((object)oItem), (__Usual)false });
 			((_Menu)oItem).RegisterItemByAID(1092);
 		}
 
@@ -107,7 +107,7 @@ namespace Vo.ProjectLibrary
 
 		public virtual void EnableAccelerators(params __Usual[] args)
 		{
-			Accelerator = (global::Vulcan.VO.Accelerator)__Usual.ToObject((__Usual)(object)new _Accelerator((__Usual)8));
+			Accelerator = (global::Vulcan.VO.Accelerator)__Usual.ToObject(new __Usual((object)new _Accelerator((__Usual)8)));
 		}
 
 		#region Programmer Methods
@@ -126,11 +126,11 @@ namespace Vo.ProjectLibrary
 				// DBRECORDLISTWINDOW2 before DBRECORDLISTWINDOW. Setting a value always replaces
 				// the container and its stored index.
 				if (RT.IsInstanceOf(value, "DBRECORDLISTWINDOW2"))
-					oContainer = new DBRecord2NextPrevContainer((__Usual)(object)this);
+					oContainer = new DBRecord2NextPrevContainer(new __Usual((object)this));
 				else if (RT.IsInstanceOf(value, "DBRECORDLISTWINDOW"))
-					oContainer = new DBRecordNextPrevContainer((__Usual)(object)this);
+					oContainer = new DBRecordNextPrevContainer(new __Usual((object)this));
 				else
-					oContainer = new NextPrevContainer((__Usual)(object)this);
+					oContainer = new NextPrevContainer(new __Usual((object)this));
 				oContainer.ListWindow = value;
 			}
 		}

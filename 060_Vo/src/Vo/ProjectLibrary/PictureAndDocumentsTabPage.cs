@@ -33,7 +33,7 @@ namespace Vo.ProjectLibrary {
 		}
 		public override bool Load(global::Torvoza.Galtenix.Classes.FieldDataManager oFieldDataManager, bool lForceReload) {
 			// Anything but a FIELDDATAMANAGER fails the load without touching the windows.
-			if (!VulcanRTFuncs.Functions.IsInstanceOfUsual((Vulcan.__Usual)(object)oFieldDataManager, "FIELDDATAMANAGER")) {
+			if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(new Vulcan.__Usual((object)oFieldDataManager), "FIELDDATAMANAGER")) {
 				return false;
 			}
 			global::Torvoza.Galtenix.Classes.DBItem oItem = oFieldDataManager.Item;

@@ -54,12 +54,12 @@ namespace Vo.ProjectLibrary
 			// Each contact becomes a pair of its name and the contact itself, the shape the combo
 			// box expects.
 			__Array aContacts = VulcanRTFuncs.Functions.AEvalA(oTGSR.Supplier.Contacts, new ContactItemBlock());
-			__Array aEmpty = new __Array(new __Usual[] { (__Usual)"", (__Usual)(object)null });
+			__Array aEmpty = new __Array(new __Usual[] { (__Usual)"", new __Usual((object)null) });
 			// A blank entry goes first so the user can clear the contact person.
 			aContacts = global::Library.Functions.ArrayMerge(new __Array(new __Usual[] { (__Usual)aEmpty }), aContacts);
 			GUIElementComboBox gCP = new GUIElementComboBox((__Usual)aContacts);
-			oDGD.Add((__Usual)Languages.Language.GetLang("LANG_CONTACT_PERSON"), (__Usual)(object)gCP);
-			oDGU = new DynamicGUIDialog((__Usual)(object)this, (__Usual)1, (__Usual)oTGSR.TenderGroup.Name, (__Usual)(object)oDGD, __Usual._NIL, __Usual._NIL, (__Usual)true, (__Usual)(__Array)null, (__Usual)(__Array)null);
+			oDGD.Add((__Usual)Languages.Language.GetLang("LANG_CONTACT_PERSON"), new __Usual((object)gCP));
+			oDGU = new DynamicGUIDialog(new __Usual((object)this), (__Usual)1, (__Usual)oTGSR.TenderGroup.Name, new __Usual((object)oDGD), __Usual._NIL, __Usual._NIL, (__Usual)true, (__Usual)(__Array)null, (__Usual)(__Array)null);
 			oDGU.Show();
 			// The contact is only changed when the dialog returns 1; any other result leaves it as
 			// it was.

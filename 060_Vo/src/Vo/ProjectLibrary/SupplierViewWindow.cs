@@ -41,7 +41,7 @@ namespace Vo.ProjectLibrary
 
 		public virtual IVulcanDialog BuildWindow(IntPtr oParentPointer, IEnumerable<object> oDialogParams)
 		{
-			var oWindow = new SupplierViewWindow((__Usual)oParentPointer, (__Usual)(object)this.oProject);
+			var oWindow = new SupplierViewWindow((__Usual)oParentPointer, new __Usual((object)this.oProject));
 			return oWindow;
 		}
 	}
@@ -97,7 +97,7 @@ namespace Vo.ProjectLibrary
 		/// </summary>
 		public virtual void Add(params __Usual[] args)
 		{
-			Supplier oS = new Supplier((__Usual)(object)oProject);
+			Supplier oS = new Supplier(new __Usual((object)oProject));
 			if (oDetailWindow.TabControl.SelectedTab != (__Usual)new __Symbol("DETAIL"))
 			{
 				oDetailWindow.TabControl.SelectTab((__Usual)new __Symbol("DETAIL"));
@@ -133,7 +133,7 @@ namespace Vo.ProjectLibrary
 			if (oDetailWindow != null)
 			{
 				oDetailWindow.Save();
-				return oDetailWindow.Load((__Usual)(object)oItem, (__Usual)false);
+				return oDetailWindow.Load(new __Usual((object)oItem), (__Usual)false);
 			}
 			return false;
 		}
@@ -157,7 +157,7 @@ namespace Vo.ProjectLibrary
 			}
 			else
 			{
-				this.oDetailWindow.Load((__Usual)(object)null, (__Usual)true);
+				this.oDetailWindow.Load(new __Usual((object)null), (__Usual)true);
 			}
 		}
 

@@ -15,7 +15,7 @@ namespace Vo.ProjectLibrary {
 			base.TreeViewSelectionChanged(oTVE);
 			Vulcan.VO.TreeViewItem oTVINew = null;
 			(oTVINew) = (global::Vulcan.VO.TreeViewItem)(Vulcan.__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oTVE), "NewTreeViewItem")));
-			if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)(object)oTVINew)) {
+			if (VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual((object)oTVINew))) {
 				return Vulcan.__Usual._NIL;
 			}
 			// Only forwarded when the new item has an empty Value, the owner has LEVELITEMCHANGED,

@@ -42,7 +42,7 @@ namespace Vo.Library
 				// Only when nothing is selected: if no item is focused either, the first item is
 				// selected and focused, so keyboard users have a current row as soon as the list
 				// gets focus.
-				if (!RT.Empty((__Usual)(object)oListView))
+				if (!RT.Empty(new __Usual((object)oListView)))
 				{
 					// If no item is selected
 					if (__Usual.__InexactEquals(oListView.GetSelectedItem(new __Usual[0]), __Usual._NIL))
@@ -66,10 +66,10 @@ namespace Vo.Library
 						{
 							oListView.SelectItem(new __Usual[] { (__Usual)1, (__Usual)true });
 							ListViewItem oSelectedItem = (ListViewItem)__Usual.ToObject(oListView.GetSelectedItem(new __Usual[0]));
-							if ((__Usual)(object)oSelectedItem != __Usual._NIL)
+							if (new __Usual((object)oSelectedItem) != __Usual._NIL)
 							{
 								oSelectedItem.Focused = (__Usual)true;
-								oListView.SetItemAttributes(new __Usual[] { (__Usual)(object)oSelectedItem });
+								oListView.SetItemAttributes(new __Usual[] { new __Usual((object)oSelectedItem) });
 							}
 						}
 					}
@@ -80,7 +80,7 @@ namespace Vo.Library
 			{
 				// The owner is told about every focus change, gained or lost, before the base
 				// class handles it.
-				RT.Send(new __Usual[] { this.Owner, (__Usual)new __Symbol("LISTVIEWFOCUSCHANGED"), (__Usual)(object)this, oFocusChangeEvent });
+				RT.Send(new __Usual[] { this.Owner, (__Usual)new __Symbol("LISTVIEWFOCUSCHANGED"), new __Usual((object)this), oFocusChangeEvent });
 			}
 
 			__Usual uResult = base.FocusChange(new __Usual[] { oFocusChangeEvent });
@@ -93,10 +93,10 @@ namespace Vo.Library
 			{
 				// The old menu is destroyed before a new one is assigned so it is not left behind;
 				// assigning null goes straight to the base.
-				if (value != (__Usual)(object)null && this.ContextMenu != (__Usual)(object)null)
+				if (value != new __Usual((object)null) && this.ContextMenu != new __Usual((object)null))
 				{
 					RT.__InternalSend(this.ContextMenu, "Destroy", new __Usual[0]);
-					this.ContextMenu = (__Usual)(object)null;
+					this.ContextMenu = new __Usual((object)null);
 				}
 				base.ContextMenu = value;
 			}
@@ -109,7 +109,7 @@ namespace Vo.Library
 			for (uint nColumn = 1; !((__Usual)nColumn > ColumnCount); nColumn++)
 			{
 				ListViewColumn oLVColumn = (ListViewColumn)__Usual.ToObject(this.GetColumn(new __Usual[] { (__Usual)nColumn }));
-				if (!RT.Empty((__Usual)(object)oLVColumn))
+				if (!RT.Empty(new __Usual((object)oLVColumn)))
 				{
 					AutoSizeColumn(oLVColumn);
 				}
@@ -126,7 +126,7 @@ namespace Vo.Library
 			while (oLVItem != null)
 			{
 				// add the selected item to the VO Array
-				RT.AAdd(oVOArray, (__Usual)(object)oLVItem);
+				RT.AAdd(oVOArray, new __Usual((object)oLVItem));
 
 				// next selected item must have an index greater than this one
 				uint cItemIndex = (uint)oLVItem.ItemIndex;
@@ -142,7 +142,7 @@ namespace Vo.Library
 			// With this width the column fits both its content and its header text.
 			const short LVSCW_AUTOSIZE_USEHEADER = -2;
 
-			if (RT.Empty((__Usual)(object)oCol))
+			if (RT.Empty(new __Usual((object)oCol)))
 			{
 				return;
 			}
@@ -169,7 +169,7 @@ namespace Vo.Library
 				// the base Dispatch.
 				if (RT.IVarGet(oEventObject, "wParam") == (__Usual)13u && RT.IsMethod(__Usual.ToObject(this.Owner), "ONRETURNKEYDOWN"))
 				{
-					RT.Send(new __Usual[] { this.Owner, (__Usual)new __Symbol("ONRETURNKEYDOWN"), (__Usual)(object)this });
+					RT.Send(new __Usual[] { this.Owner, (__Usual)new __Symbol("ONRETURNKEYDOWN"), new __Usual((object)this) });
 					return (__Usual)1;
 				}
 			}
@@ -179,12 +179,12 @@ namespace Vo.Library
 			{
 				if (RT.IVarGet(oEventObject, "wParam") == (__Usual)13u && RT.IsMethod(__Usual.ToObject(this.Owner), "ONRETURNKEYDOWN"))
 				{
-					RT.Send(new __Usual[] { this.Owner, (__Usual)new __Symbol("ONRETURNKEYDOWN"), (__Usual)(object)this });
+					RT.Send(new __Usual[] { this.Owner, (__Usual)new __Symbol("ONRETURNKEYDOWN"), new __Usual((object)this) });
 					return (__Usual)1;
 				}
 				if (RT.IsMethod(__Usual.ToObject(this.Owner), "ONKEYDOWN"))
 				{
-					RT.Send(new __Usual[] { this.Owner, (__Usual)new __Symbol("ONKEYDOWN"), (__Usual)(object)this, RT.IVarGet(oEventObject, "wParam") });
+					RT.Send(new __Usual[] { this.Owner, (__Usual)new __Symbol("ONKEYDOWN"), new __Usual((object)this), RT.IVarGet(oEventObject, "wParam") });
 				}
 			}
 			// WM_KEYUP
@@ -192,21 +192,21 @@ namespace Vo.Library
 			{
 				if (RT.IVarGet(oEventObject, "wParam") == (__Usual)13u && RT.IsMethod(__Usual.ToObject(this.Owner), "ONRETURNKEY"))
 				{
-					RT.Send(new __Usual[] { this.Owner, (__Usual)new __Symbol("ONRETURNKEY"), (__Usual)(object)this });
+					RT.Send(new __Usual[] { this.Owner, (__Usual)new __Symbol("ONRETURNKEY"), new __Usual((object)this) });
 					return (__Usual)1;
 				}
 
 				// Shift+F10 or the context menu key
 				if ((RT.IVarGet(oEventObject, "wPARAM") == (__Usual)112u && Win32.GetKeyState(16) < 0) || RT.IVarGet(oEventObject, "wParam") == (__Usual)93u)
 				{
-					if (this.ContextMenu != (__Usual)(object)null)
+					if (this.ContextMenu != new __Usual((object)null))
 					{
-						RT.__InternalSend(this.ContextMenu, "ShowAsPopup", new __Usual[] { (__Usual)(object)this });
+						RT.__InternalSend(this.ContextMenu, "ShowAsPopup", new __Usual[] { new __Usual((object)this) });
 					}
 				}
 				else if (RT.IsMethod(__Usual.ToObject(this.Owner), "ONKEY"))
 				{
-					RT.Send(new __Usual[] { this.Owner, (__Usual)new __Symbol("ONKEY"), (__Usual)(object)this, RT.IVarGet(oEventObject, "wParam") });
+					RT.Send(new __Usual[] { this.Owner, (__Usual)new __Symbol("ONKEY"), new __Usual((object)this), RT.IVarGet(oEventObject, "wParam") });
 				}
 			}
 
@@ -226,7 +226,7 @@ namespace Vo.Library
 				if (oLVItem.Checked == (__Usual)lChecked)
 				{
 					// add the item to the VO Array
-					RT.AAdd(oVOArray, (__Usual)(object)oLVItem);
+					RT.AAdd(oVOArray, new __Usual((object)oLVItem));
 				}
 
 				// next item must have an index greater than this one
@@ -244,10 +244,10 @@ namespace Vo.Library
 			// Failures while destroying the menu are ignored so that the base Destroy always runs.
 			try
 			{
-				if (this.ContextMenu != (__Usual)(object)null)
+				if (this.ContextMenu != new __Usual((object)null))
 				{
 					RT.__InternalSend(this.ContextMenu, "Destroy", new __Usual[0]);
-					this.ContextMenu = (__Usual)(object)null;
+					this.ContextMenu = new __Usual((object)null);
 				}
 			}
 			catch
@@ -403,14 +403,14 @@ namespace Vo.Library
 				xVal2 = (__Usual)RT.DToS((__VODate)xVal2);
 			}
 
-			if (RT.__InternalSend(xVal1, "GetType", new __Usual[0]) == (__Usual)(object)typeof(DateTime))
+			if (RT.__InternalSend(xVal1, "GetType", new __Usual[0]) == new __Usual((object)typeof(DateTime)))
 			{
 				DateTime dateTime1 = (DateTime)__Usual.ToObject(xVal1);
 				// The "u" format writes year first with fixed-width fields, so these strings also
 				// sort chronologically as text.
 				xVal1 = (__Usual)dateTime1.ToString("u");
 			}
-			if (RT.__InternalSend(xVal2, "GetType", new __Usual[0]) == (__Usual)(object)typeof(DateTime))
+			if (RT.__InternalSend(xVal2, "GetType", new __Usual[0]) == new __Usual((object)typeof(DateTime)))
 			{
 				DateTime dateTime2 = (DateTime)__Usual.ToObject(xVal2);
 				xVal2 = (__Usual)dateTime2.ToString("u");
@@ -451,7 +451,7 @@ namespace Vo.Library
 		// Resets lDescend to false so that clicking the column a second time shows the correct sort direction
 		public override void RemoveSort()
 		{
-			if (!RT.Empty((__Usual)(object)oSortColumn))
+			if (!RT.Empty(new __Usual((object)oSortColumn)))
 			{
 				uint dwSortColumn = __GetColumnIndexFromSymbol((__Symbol)oSortColumn.NameSym);
 				if (dwSortColumn != 0u)

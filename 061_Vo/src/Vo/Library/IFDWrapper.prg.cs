@@ -25,7 +25,7 @@ namespace Vo.Library
 			aChildren = new __Array(new __Usual[0]);
 			foreach (IfdConceptInRelationship oChild in oChildren)
 			{
-				VulcanRTFuncs.Functions.AAdd(aChildren, (__Usual)(object)oChild);
+				VulcanRTFuncs.Functions.AAdd(aChildren, new __Usual((object)oChild));
 			}
 			result = aChildren;
 			return result;
@@ -123,7 +123,7 @@ namespace Vo.Library
 			aSubjects = new __Array(new __Usual[0]);
 			foreach (IfdConcept iSubject in oSubjects)
 			{
-				VulcanRTFuncs.Functions.AAdd(aSubjects, (__Usual)(object)iSubject);
+				VulcanRTFuncs.Functions.AAdd(aSubjects, new __Usual((object)iSubject));
 			}
 			result = aSubjects;
 			return result;

@@ -93,7 +93,7 @@ namespace Vo.Library
             string cFallbackQuery = "";
             // An empty prefix adds no dot, so the select stands alone.
             cQuery = cPrefixQuery + (Functions.Empty((Vulcan.__Usual)cPrefixQuery) ? "" : ".") + this.cSelect;
-            if (!Functions.Empty((Vulcan.__Usual)(object)oFallbackAttribute))
+            if (!Functions.Empty(new Vulcan.__Usual((object)oFallbackAttribute)))
             {
                 // Only the fallback's select is used, never its prefix, so it must be a complete
                 // expression by itself.
@@ -199,7 +199,7 @@ namespace Vo.Library
             {
                 return false;
             }
-            SQLQuery cursur = new SQLQuery(oConnection, "UPDATE ifc_configuration SET attribute_type=?, edm_select=?, update_db=?, data_type=? WHERE type=? AND object_name=? AND attribute=?", new Vulcan.__Array(new Vulcan.__Usual[] { cType, cSelect, lUpdate, cDataType, cConfigName, cObjectName, this.cAttribute }), (Vulcan.__Usual)(object)null, (Vulcan.__Usual)false);
+            SQLQuery cursur = new SQLQuery(oConnection, "UPDATE ifc_configuration SET attribute_type=?, edm_select=?, update_db=?, data_type=? WHERE type=? AND object_name=? AND attribute=?", new Vulcan.__Array(new Vulcan.__Usual[] { cType, cSelect, lUpdate, cDataType, cConfigName, cObjectName, this.cAttribute }), new Vulcan.__Usual((object)null), (Vulcan.__Usual)false);
             if (!cursur.Success)
             {
                 return false;
@@ -217,7 +217,7 @@ namespace Vo.Library
             {
                 return false;
             }
-            SQLQuery cursur = new SQLQuery(oConnection, "INSERT INTO ifc_configuration (type, object_name, attribute_type, attribute, edm_select, update_db, data_type) VALUES (?, ?, ?, ?, ?, ?, ?)", new Vulcan.__Array(new Vulcan.__Usual[] { cConfigName, cObjectName, this.cType, this.cAttribute, this.cSelect, this.lUpdate, this.cDataType }), (Vulcan.__Usual)(object)null, (Vulcan.__Usual)false);
+            SQLQuery cursur = new SQLQuery(oConnection, "INSERT INTO ifc_configuration (type, object_name, attribute_type, attribute, edm_select, update_db, data_type) VALUES (?, ?, ?, ?, ?, ?, ?)", new Vulcan.__Array(new Vulcan.__Usual[] { cConfigName, cObjectName, this.cType, this.cAttribute, this.cSelect, this.lUpdate, this.cDataType }), new Vulcan.__Usual((object)null), (Vulcan.__Usual)false);
             if (!cursur.Success)
             {
                 return false;

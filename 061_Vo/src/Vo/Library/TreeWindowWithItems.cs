@@ -28,12 +28,12 @@ namespace Vo.Library
 			{
 				// The state image list must be assigned before the base class builds the tree, so
 				// items added during the build can use indexes into it.
-				ImageList oIL = new ImageList(new __Usual[] { (__Usual)3, (__Usual)(object)new Dimension(new __Usual[] { (__Usual)16, (__Usual)16 }), __Usual._NIL, (__Usual)33 });
-				oIL.Add(new __Usual[] { (__Usual)(object)new Icon(new __Usual[] { (__Usual)(object)new Resource_IDT_X(new __Usual[0]) }) });
-				oIL.Add(new __Usual[] { (__Usual)(object)new Icon(new __Usual[] { (__Usual)(object)new Resource_IDT_UNCHECKD(new __Usual[0]) }) });
-				oIL.Add(new __Usual[] { (__Usual)(object)new Icon(new __Usual[] { (__Usual)(object)new Resource_IDT_CHECKD(new __Usual[0]) }) });
-				oIL.Add(new __Usual[] { (__Usual)(object)new Icon(new __Usual[] { (__Usual)(object)new Resource_IDT_FOLDER(new __Usual[0]) }) });
-				oTreeView.StateImageList = (__Usual)(object)oIL;
+				ImageList oIL = new ImageList(new __Usual[] { (__Usual)3, new __Usual((object)new Dimension(new __Usual[] { (__Usual)16, (__Usual)16 })), __Usual._NIL, (__Usual)33 });
+				oIL.Add(new __Usual[] { new __Usual((object)new Icon(new __Usual[] { (__Usual)(object)new Resource_IDT_X(new __Usual[0]) })) });
+				oIL.Add(new __Usual[] { new __Usual((object)new Icon(new __Usual[] { (__Usual)(object)new Resource_IDT_UNCHECKD(new __Usual[0]) })) });
+				oIL.Add(new __Usual[] { new __Usual((object)new Icon(new __Usual[] { (__Usual)(object)new Resource_IDT_CHECKD(new __Usual[0]) })) });
+				oIL.Add(new __Usual[] { new __Usual((object)new Icon(new __Usual[] { (__Usual)(object)new Resource_IDT_FOLDER(new __Usual[0]) })) });
+				oTreeView.StateImageList = new __Usual((object)oIL);
 			}
 
 			base.BuildTreeView(cRootName);
@@ -64,7 +64,7 @@ namespace Vo.Library
 					// state.
 					oTI.StateImageIndex = (__Usual)1;
 				}
-				oTreeView.AddItem(new __Usual[] { oTVI.NameSym, (__Usual)(object)oTI });
+				oTreeView.AddItem(new __Usual[] { oTVI.NameSym, new __Usual((object)oTI) });
 				// Without this step the loop would never reach the end of the result.
 				RT.__InternalSend(Manager, "Skip", new __Usual[] { (__Usual)1 });
 			}
@@ -73,7 +73,7 @@ namespace Vo.Library
 			RT.__InternalSend(Manager, "EndGet", new __Usual[0]);
 
 			// The parent is refreshed once after all children are added, not once per item.
-			oTreeView.SetItemAttributes(new __Usual[] { (__Usual)(object)oTVI });
+			oTreeView.SetItemAttributes(new __Usual[] { new __Usual((object)oTVI) });
 		}
 
 		public virtual bool DisableLevelSelectionChanged
@@ -85,10 +85,10 @@ namespace Vo.Library
 		public override __Usual TreeViewMouseButtonDoubleClick(params __Usual[] args)
 		{
 			TreeViewItem oTI = (TreeViewItem)__Usual.ToObject(oTreeView.GetSelectedItem(new __Usual[0]));
-			if (!RT.Empty((__Usual)(object)oTI))
+			if (!RT.Empty(new __Usual((object)oTI)))
 			{
 				TreeItemDesc oTID = (TreeItemDesc)__Usual.ToObject(oTI.Value);
-				if (!RT.Empty((__Usual)(object)oTID))
+				if (!RT.Empty(new __Usual((object)oTID)))
 				{
 					if (oTID.Type == TreeItemDesc.Item)
 					{
@@ -99,12 +99,12 @@ namespace Vo.Library
 							if (oTI.StateImageIndex == (__Usual)1)
 							{
 								oTI.StateImageIndex = (__Usual)2;
-								oTreeView.SetItemAttributes(new __Usual[] { (__Usual)(object)oTI });
+								oTreeView.SetItemAttributes(new __Usual[] { new __Usual((object)oTI) });
 							}
 							else if (oTI.StateImageIndex == (__Usual)2)
 							{
 								oTI.StateImageIndex = (__Usual)1;
-								oTreeView.SetItemAttributes(new __Usual[] { (__Usual)(object)oTI });
+								oTreeView.SetItemAttributes(new __Usual[] { new __Usual((object)oTI) });
 							}
 						}
 						else
@@ -135,7 +135,7 @@ namespace Vo.Library
 			if ((bool)RT.IVarGet(__Usual.ToObject(oEvent), "PointOnItemStateImage"))
 			{
 				TreeViewItem oTI = (TreeViewItem)__Usual.ToObject(RT.IVarGet(__Usual.ToObject(oEvent), "TreeViewItem"));
-				if (!RT.Empty((__Usual)(object)oTI))
+				if (!RT.Empty(new __Usual((object)oTI)))
 				{
 					// A node without a TreeItemDesc value is reported and the event is consumed,
 					// so the base handler does not see it.
@@ -152,7 +152,7 @@ namespace Vo.Library
 						if (oTI.StateImageIndex == (__Usual)1)
 						{
 							oTI.StateImageIndex = (__Usual)1;
-							oTreeView.SetItemAttributes(new __Usual[] { (__Usual)(object)oTI });
+							oTreeView.SetItemAttributes(new __Usual[] { new __Usual((object)oTI) });
 							// Clicks on an item's state image return here and never reach the base
 							// handler.
 							return __Usual._NIL;
@@ -160,7 +160,7 @@ namespace Vo.Library
 						else if (oTI.StateImageIndex == (__Usual)2)
 						{
 							oTI.StateImageIndex = (__Usual)3;
-							oTreeView.SetItemAttributes(new __Usual[] { (__Usual)(object)oTI });
+							oTreeView.SetItemAttributes(new __Usual[] { new __Usual((object)oTI) });
 							return __Usual._NIL;
 						}
 						else
@@ -171,7 +171,7 @@ namespace Vo.Library
 					else if (oTID.Type == TreeItemDesc.Level)
 					{
 						oTI.StateImageIndex = (__Usual)5;
-						oTreeView.SetItemAttributes(new __Usual[] { (__Usual)(object)oTI });
+						oTreeView.SetItemAttributes(new __Usual[] { new __Usual((object)oTI) });
 					}
 				}
 			}
@@ -195,7 +195,7 @@ namespace Vo.Library
 			{
 				TreeViewItem oTI = (TreeViewItem)__Usual.ToObject(RT.IVarGet(__Usual.ToObject(oEvent), "NewTreeViewItem"));
 
-				if (!RT.Empty((__Usual)(object)oTI))
+				if (!RT.Empty(new __Usual((object)oTI)))
 				{
 					if (!RT.IsObject(oTI.Value) || !RT.IsInstanceOf(__Usual.ToObject(oTI.Value), "TREEITEMDESC"))
 					{

@@ -398,7 +398,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 			for (nRow = 1; nRow<=(int)nCol; nRow++) {
 				// Types that no article claimed are appended after the articles. The returned
 				// array therefore mixes Article and IfcElementType objects.
-				if (IVarGet(__Usual.ToObject(aElements[(int)nRow-1]), "Article") == (__Usual)(object)null){
+				if (IVarGet(__Usual.ToObject(aElements[(int)nRow-1]), "Article") == new __Usual((object)null)){
 					aValidArticles.Add( aElements[(int)nRow-1]);
 				}
 			}
