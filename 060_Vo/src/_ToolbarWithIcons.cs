@@ -36,7 +36,7 @@ public class _ToolbarWithIcons : _DropDownToolBar
         }
         // The icon is added before appending, so a failed append still leaves the image in the
         // list.
-        int nImageIndex = (int)oImageList.Add(new __Usual[1] { new __Usual((object)new Vulcan.VO.Icon(new __Usual[4] { (__Usual)(object)oIconResource, __Usual._NIL, (__Usual)16, (__Usual)16 })) });
+        int nImageIndex = (int)oImageList.Add(new __Usual[1] { new __Usual((object)new Vulcan.VO.Icon(new __Usual[4] { new __Usual((object)oIconResource), __Usual._NIL, (__Usual)16, (__Usual)16 })) });
         // The image index is passed as the button id so each button shows its own icon.
         if (!(bool)AppendItem(new __Usual[8] { (__Usual)nImageIndex, (__Usual)nMenuItemID, __Usual._NIL, __Usual._NIL, (__Usual)cToolbarText, __Usual._NIL, __Usual._NIL, (__Usual)16u }))
         {

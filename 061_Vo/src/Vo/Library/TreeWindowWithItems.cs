@@ -29,10 +29,10 @@ namespace Vo.Library
 				// The state image list must be assigned before the base class builds the tree, so
 				// items added during the build can use indexes into it.
 				ImageList oIL = new ImageList(new __Usual[] { (__Usual)3, new __Usual((object)new Dimension(new __Usual[] { (__Usual)16, (__Usual)16 })), __Usual._NIL, (__Usual)33 });
-				oIL.Add(new __Usual[] { new __Usual((object)new Icon(new __Usual[] { (__Usual)(object)new Resource_IDT_X(new __Usual[0]) })) });
-				oIL.Add(new __Usual[] { new __Usual((object)new Icon(new __Usual[] { (__Usual)(object)new Resource_IDT_UNCHECKD(new __Usual[0]) })) });
-				oIL.Add(new __Usual[] { new __Usual((object)new Icon(new __Usual[] { (__Usual)(object)new Resource_IDT_CHECKD(new __Usual[0]) })) });
-				oIL.Add(new __Usual[] { new __Usual((object)new Icon(new __Usual[] { (__Usual)(object)new Resource_IDT_FOLDER(new __Usual[0]) })) });
+				oIL.Add(new __Usual[] { new __Usual((object)new Icon(new __Usual[] { new __Usual((object)new Resource_IDT_X(new __Usual[0])) })) });
+				oIL.Add(new __Usual[] { new __Usual((object)new Icon(new __Usual[] { new __Usual((object)new Resource_IDT_UNCHECKD(new __Usual[0])) })) });
+				oIL.Add(new __Usual[] { new __Usual((object)new Icon(new __Usual[] { new __Usual((object)new Resource_IDT_CHECKD(new __Usual[0])) })) });
+				oIL.Add(new __Usual[] { new __Usual((object)new Icon(new __Usual[] { new __Usual((object)new Resource_IDT_FOLDER(new __Usual[0])) })) });
 				oTreeView.StateImageList = new __Usual((object)oIL);
 			}
 
