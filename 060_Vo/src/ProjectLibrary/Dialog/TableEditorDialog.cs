@@ -26,7 +26,7 @@ namespace ProjectLibrary.Dialog
         protected string cOrderField;
         protected string cIdAttr;
 
-        protected abstract override void InitializeSettings(DBItem oItem);
+        protected abstract void InitializeSettings(DBItem oItem);
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
         public virtual void Add(params __Usual[] args)
