@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Integration.Concepts;
 using Integration.Concepts.Configurations;
 using Integration.Concepts.ExternalDataSources.Articles;
 using Integration.Ifc.Articles;
@@ -52,7 +53,7 @@ namespace Galtenix.Client.Bim
 		{
 			// The choice is stored as last used, so the next load selects it again.
 			selectedConfiguration = articleConfiguration;
-			configurationBuilder.SetLastUsedConfiguration(articleConfiguration.Configuration);
+			configurationBuilder.SetLastUsedConfiguration((IAttributeConfigurationPersisted)articleConfiguration.Configuration);
 		}
 
 		private void LoadAllConfigurations()

@@ -15,6 +15,8 @@ using Integration.Ifc.Occurrences;
 using Integration.Ifc.Room;
 using Integration.Ifc.Systems;
 using Languages;
+using Torvoza.Galtenix.View;
+using Torvoza.Galtenix.ViewModel;
 
 namespace Galtenix.Client.Bim
 {

@@ -6,6 +6,7 @@ using Desktop.Common.Files;
 using Desktop.Common.Toolbar;
 using Desktop.Common.Toolbar.Controls;
 using Domain;
+using Domain.Services;
 using Frontend.Infrastructure.Notification;
 
 using Languages;
@@ -15,8 +16,8 @@ using Resources;
 namespace Galtenix.Client.MainViews.Articles
 {
     /// <summary>
-    /// Main article tab, registered as TabType.Module and placed first by the toolbar
-    /// configuration.
+    /// Main article tab, registered as TabType.Article (the tab the focus rules name for articles)
+    /// and placed first by the toolbar configuration.
     /// </summary>
     internal class ArticleTab : ToolbarTabViewModel
     {
@@ -29,7 +30,7 @@ namespace Galtenix.Client.MainViews.Articles
 
         #region Constructors        
         public ArticleTab(Mediator scope, IUser currentUser, IItemCache itemsCache, ICommandFactory cmdFactory)
-            : base(TabType.Module, TabFocusBehavior.None)
+            : base(TabType.Article, TabFocusBehavior.None)
         {
             this.scope = scope;
             this.currentUser = currentUser;

@@ -1,3 +1,4 @@
+using Desktop.Common;
 using System;
 using System.Collections.Generic;
 using Desktop.Common.Commands;
@@ -7,7 +8,6 @@ using Galtenix.Client.MainViews.Articles;
 using Frontend.Infrastructure.Notification;
 using Languages;
 using Integration.Concepts.ConnectionStatus;
-using static Galtenix.Client.MainViews.Common.Tabs.ImportTabProvider;
 
 namespace Galtenix.Client.MainViews.Rooms
 {
@@ -27,7 +27,7 @@ namespace Galtenix.Client.MainViews.Rooms
                          IExternalDataSourceRegistry externalDataSourceRegistry,
                          Lazy<LastOpenedIfcFilesProvider> lastOpenedIfcFiles,
                          RoomIfcConfigurationsMenuItemProvider roomConfigurationsMenuItemProvider)
-            : base(TabType.Bim, TabFocusBehavior.PrioritizeOverRibbonGroups)
+            : base(TabType.Bim, TabFocusBehavior.MatchModuleAndSet)
         {
             this.scope = scope;
             this.cmdFactory = cmdFactory;

@@ -1,3 +1,4 @@
+using Desktop.Common;
 using System.Collections.Generic;
 using Desktop.Common.Toolbar.Controls;
 using Frontend.Infrastructure.Notification;
@@ -10,8 +11,8 @@ using Desktop.Rooms.Reports;
 namespace Galtenix.Client.MainViews.Rooms
 {
     /// <summary>
-    /// Import/export tab for rooms. It is registered under TabType.RoomsAutomation and takes focus
-    /// priority over ribbon groups.
+    /// Import/export tab for rooms. It is registered under TabType.ImportExport and, like the BIM tab,
+    /// is not left when the focus moves to a list.
     /// </summary>
     internal class RoomsImportExportTab : ToolbarTabViewModel
     {
@@ -24,7 +25,7 @@ namespace Galtenix.Client.MainViews.Rooms
                                  ICommandFactory cmdFactory,
                                  IPerspectiveModule module,
                                  IRoomReportMenuItemProvider reportMenuItemProvider)
-            : base(TabType.RoomsAutomation, TabFocusBehavior.PrioritizeOverRibbonGroups)
+            : base(TabType.ImportExport, TabFocusBehavior.MatchModuleAndSet)
         {
             this.scope = scope;
             this.cmdFactory = cmdFactory;

@@ -1,3 +1,4 @@
+using Desktop.Common;
 using System.Collections.Generic;
 using Desktop.Common.Toolbar.Controls;
 using Desktop.Rooms.ViewFilter;

@@ -9,7 +9,6 @@ using Desktop.Common.Toolbar;
 using Desktop.Common.Toolbar.Controls;
 using Desktop.Common.VisibilityRules;
 using Desktop.Ifc.AttributeConfigurations;
-using static Desktop.Common.Commands.CommandList;
 
 using Galtenix.Client.MainViews.Articles;
 
@@ -22,7 +21,7 @@ using static Languages.Language;
 namespace Galtenix.Client.MainViews.Systems
 {
     /// <summary>
-    /// Import and export tab of the systems perspective, built with the SystemList tab type.
+    /// Import and export tab of the systems perspective, built with the import/export tab type.
     /// </summary>
     internal class SystemImportExportTab : ToolbarTabViewModel
     {
@@ -35,7 +34,7 @@ namespace Galtenix.Client.MainViews.Systems
             ISystemReportMenuItemsProvider reportMenuItemProvider,
             ICommandFactory cmdFactory, 
             IPerspectiveModule module)
-            : base(TabType.SystemList, TabFocusBehavior.DefaultForModule)
+            : base(TabType.ImportExport, TabFocusBehavior.MatchModuleAndSet)
         {
             this.scope = scope;
             
@@ -74,7 +73,7 @@ namespace Galtenix.Client.MainViews.Systems
             IExternalDataSourceRegistry externalDataSourceRegistry,
             System.Lazy<LastOpenedIfcFilesProvider> lastOpenedIfcFiles,
             SystemIfcConfigurationsMenuItemProvider systemConfigurationsMenuItemProvider)
-            : base(TabType.Bim, TabFocusBehavior.DefaultForModule)
+            : base(TabType.Bim, TabFocusBehavior.MatchModuleAndSet)
         {
             this.scope = scope;
             this.cmdFactory = cmdFactory;

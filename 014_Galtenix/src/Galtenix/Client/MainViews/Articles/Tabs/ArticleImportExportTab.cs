@@ -1,3 +1,4 @@
+using Desktop.Common;
 using System.Collections.Generic;
 using Desktop.Articles.Reports;
 using Desktop.Common.Commands;
