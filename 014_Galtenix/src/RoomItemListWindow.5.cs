@@ -22,7 +22,6 @@ using AbstractRoom = Torvoza.Galtenix.Classes.AbstractRoom;
 using Room = Torvoza.Galtenix.Classes.Room;
 using RoomLevel = Torvoza.Galtenix.Classes.RoomLevel;
 using Ninject;
-using Ninject.Injection;
 using Torvoza.Galtenix.MIDAFEN;
 using System.IO;
 using TaskDialogInterop;

@@ -1586,7 +1586,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         // project's filters therefore leaves oLastUsedRfpViewFilter unset.
         if (!VulcanRTFuncs.Functions.Empty(cViewFilterName) && (VulcanRTFuncs.Functions.AScan(new __Usual[] { oProject.RfpViewFilterNames, new ViewFilterNameCodeblock(cViewFilterName) }) != 0))
         {
-            this.oLastUsedRfpViewFilter = new RfpViewFilter(new __Usual[] { __Usual.op_Implicit(oProject) });
+            this.oLastUsedRfpViewFilter = new RfpViewFilter(oProject);
             this.oLastUsedRfpViewFilter.SetViewType(cViewFilterName);
         }
     }
@@ -1598,7 +1598,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         // leave oDefaultRfpView unchanged.
         if (query.Success && (query.RowCount == 1))
         {
-            this.oDefaultRfpView = new RfpViewFilter(new __Usual[] { __Usual.op_Implicit(oProject) });
+            this.oDefaultRfpView = new RfpViewFilter(oProject);
             this.oDefaultRfpView.SetViewType((string)query.FieldGet(1));
         }
         query.Close();

@@ -633,7 +633,7 @@ namespace Torvoza.Galtenix
         public virtual void OpenSystemDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
-            ChildAppWindow aWindow = new FlatDynamicTabWindowEditor(this, oProject, new DynGui.Manager.SystemCacheManager());
+            ChildAppWindow aWindow = new FlatDynamicTabWindowEditor(this, oProject, new Desktop.Common.DynGui.Manager.SystemCacheManager(new Frontend.WPF.Services.MessageBoxService()));
             aWindow.Show();
 
             SetPointerArrow();
@@ -739,7 +739,7 @@ namespace Torvoza.Galtenix
         {
             SetPointerHourGlass();
 
-            DynamicTabWindowEditor aWindow = new ArticleDynamicTabWindowEditor(this, oProject, new DynGui.Manager.ArticleInstanceCacheManager(Language.Language.GetLang("LANG_ARTICLE_OCCURRENCE")), oProject.VOAppData.ArticleInstanceWindowCache, ElementType.Instance);
+            DynamicTabWindowEditor aWindow = new ArticleDynamicTabWindowEditor(this, oProject, new Desktop.Common.DynGui.Manager.ArticleInstanceCacheManager(new Frontend.WPF.Services.MessageBoxService()), oProject.VOAppData.ArticleInstanceWindowCache, ElementType.Instance);
             Functions.CenterWin(aWindow);
             aWindow.Show();
 
@@ -853,7 +853,7 @@ namespace Torvoza.Galtenix
         {
             SetPointerHourGlass();
 
-            DynamicTabWindowEditor aWindow = new ArticleDynamicTabWindowEditor(this, oProject, new DynGui.Manager.ArticleTypeCacheManager(oProject.User),oProject.VOAppData.ArticleTypeWindowCache, ElementType.Type);
+            DynamicTabWindowEditor aWindow = new ArticleDynamicTabWindowEditor(this, oProject, new Desktop.Common.DynGui.Manager.ArticleTypeCacheManager(oProject.User, new Frontend.WPF.Services.MessageBoxService()),oProject.VOAppData.ArticleTypeWindowCache, ElementType.Type);
             Functions.CenterWin(aWindow);
             aWindow.Show();
 
@@ -924,7 +924,7 @@ namespace Torvoza.Galtenix
         public virtual void OpenReportDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
-            DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new DynGui.Manager.ReportCacheManager());
+            DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new Desktop.Common.DynGui.Manager.ReportCacheManager(new Frontend.WPF.Services.MessageBoxService()));
             aWindow.Show();
 
             SetPointerArrow();
@@ -960,7 +960,7 @@ namespace Torvoza.Galtenix
 
         public virtual void OpenRFPViewFilterWindow(params Usual[] aArgs)
         {
-            var cacheManager = new DynGui.Manager.RdsCacheManager();
+            var cacheManager = new Desktop.Common.DynGui.Manager.RdsCacheManager(new Frontend.WPF.Services.MessageBoxService());
             var windowCache = oProject.RFPWindowCache;
             // Unsaved dynamic-GUI changes are offered for saving. The cache is then invalidated
             // whichever answer the user gives, so the admin window reads fresh data.
@@ -986,7 +986,7 @@ namespace Torvoza.Galtenix
         public virtual void OpenFPDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
-            ChildAppWindow aWindow = new FlatDynamicTabWindowEditor(this, oProject, new DynGui.Manager.FunctionProgramCacheManager());
+            ChildAppWindow aWindow = new FlatDynamicTabWindowEditor(this, oProject, new Desktop.Common.DynGui.Manager.FunctionProgramCacheManager(new Frontend.WPF.Services.MessageBoxService()));
             aWindow.Show();
 
             SetPointerArrow();
@@ -1180,7 +1180,7 @@ namespace Torvoza.Galtenix
         public virtual void OpenRFPDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
-            DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new DynGui.Manager.RdsCacheManager());
+            DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new Desktop.Common.DynGui.Manager.RdsCacheManager(new Frontend.WPF.Services.MessageBoxService()));
             aWindow.Show();
 
             SetPointerArrow();
@@ -1294,7 +1294,7 @@ namespace Torvoza.Galtenix
         public virtual void OpenRSTDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
-            DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new DynGui.Manager.FinishesCacheManager());
+            DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new Desktop.Common.DynGui.Manager.RoomSurfaceTreatmentCacheManager(new Frontend.WPF.Services.MessageBoxService()));
             aWindow.Show();
 
             SetPointerArrow();
@@ -1427,7 +1427,7 @@ namespace Torvoza.Galtenix
         public virtual void OpenTenderDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
-            DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new DynGui.Manager.PurchaseAndConsignationCacheManager());
+            DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new Desktop.Common.DynGui.Manager.PurchaseAndConsignationCacheManager(new Frontend.WPF.Services.MessageBoxService()));
             aWindow.Show();
 
             SetPointerArrow();
@@ -1493,7 +1493,7 @@ namespace Torvoza.Galtenix
         public virtual void OpenMidafenDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
-            ChildAppWindow oWindow = new FlatDynamicTabWindowEditor(this, oProject, new DynGui.Manager.MidafenCacheManager());
+            ChildAppWindow oWindow = new FlatDynamicTabWindowEditor(this, oProject, new Desktop.Common.DynGui.Manager.MidafenCacheManager(new Frontend.WPF.Services.MessageBoxService()));
             oWindow.Show();
 
             SetPointerArrow();
