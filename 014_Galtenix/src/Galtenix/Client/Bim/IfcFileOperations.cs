@@ -15,6 +15,8 @@ using Target = Evrevel.Enterprise.Manager.Target;
 
 namespace Galtenix.Client.Bim
 {
+	using ViewerModelFileGenerationStatus = Integration.Ifc.ViewerModelFileGenerationStatus;
+
 	public class IfcFileOperations : IIfcFileOperations
 	{
 		/// <summary>

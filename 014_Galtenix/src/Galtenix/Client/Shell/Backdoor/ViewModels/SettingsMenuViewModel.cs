@@ -25,6 +25,7 @@ namespace Galtenix.Client.Shell.Backdoor.ViewModels
     using Integration.Concepts.ConnectionStatus;
     using Frontend.Controls.WPF;
     using Frontend.Infrastructure.Notification;
+    using static Frontend.Infrastructure.Notification.Messenger;
     using Frontend.WPF.ClientConfiguration;
     using Frontend.WPF.Dialogs;
     using Frontend.WPF.Services;
@@ -458,7 +459,7 @@ namespace Galtenix.Client.Shell.Backdoor.ViewModels
             {
                 // This is a three-state value. A null result means no stored preference, which is
                 // separate from an explicit false.
-                bool? currentValue = this.userPreferenceService.GetPreferenceNullableBool("SendReportByEmail");
+                bool? currentValue = this.userPreferenceService.GetPreferenceNullableBool("SendReportByEmail", null);
                 return currentValue;
             };
         }
