@@ -48,7 +48,7 @@ namespace GALTENIX
                 oApp = new Vulcan.VO.App();
         }
 
-        public override Torvoza.Galtenix.Classes.Project Project
+        public virtual Torvoza.Galtenix.Classes.Project Project
         {
             get
             {
@@ -84,7 +84,7 @@ namespace GALTENIX
             VulcanRTFuncs.Functions.SetExact(true);
         }
         
-        public override unsafe void ArhciCADRegistration()
+        public virtual unsafe void ArhciCADRegistration()
         {
             bool ds = true;
 			
@@ -247,7 +247,7 @@ public class RuleRunWindowDialog : DialogWindow
 {
 	public RuleRunWindowDialog(params Vulcan.__Usual[] args) : base(args) { }
 
-    private RuleRunWindow oRuleRunWin;
+    private Torvoza.Galtenix.RuleRunWindow oRuleRunWin;
 
     public virtual void CheckProject(int nRuleId, bool lReverse)
     {

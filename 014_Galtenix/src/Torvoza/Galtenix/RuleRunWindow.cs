@@ -9,7 +9,6 @@ using Domain;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Rt = VulcanRTFuncs.Functions;
-using Gui = VulcanVOGUIClasses.Functions;
 
 namespace Torvoza.Galtenix
 {
@@ -127,7 +126,7 @@ namespace Torvoza.Galtenix
             oPBDlg.Show((__Usual)3);
             // ApplicationExec with 1 lets pending window messages run, so the dialog paints and
             // the cancel button can be clicked while the loop runs.
-            Gui.ApplicationExec((__Usual)1);
+            VulcanVOGUIClasses.Functions.ApplicationExec((__Usual)1);
             while (!oLevelSql.EOF)
             {
                 // The first field of the level row is its id, passed with the rule id and the
@@ -148,7 +147,7 @@ namespace Torvoza.Galtenix
                 // rather than replacing each other.
                 this.FillListView((__Usual)(object)oCheckSql, (__Usual)false);
 
-                Gui.ApplicationExec((__Usual)1);
+                VulcanVOGUIClasses.Functions.ApplicationExec((__Usual)1);
 
                 // Cancel is checked after the current level's rows have been added, so they stay
                 // shown and only later levels are skipped.
@@ -328,6 +327,16 @@ namespace Torvoza.Galtenix
         }
     }
 
+
+    /// <summary>
+    /// The context menu of the rule check results: RuleRunWindow.MenuInit rebuilds its items from
+    /// the selected row (room data sheet, item, equipment in the room).
+    /// </summary>
+    [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+    public class RuleRunWindowMenu : Vo.ProjectLibrary.ContextMenu
+    {
+        public RuleRunWindowMenu(params __Usual[] args) : base(args) { }
+    }
 
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class RuleRunWindowSubContextMenu : Vo.ProjectLibrary.ContextMenu
