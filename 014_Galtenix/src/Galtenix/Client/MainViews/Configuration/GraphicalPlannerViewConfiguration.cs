@@ -37,7 +37,7 @@ namespace Galtenix.Client.MainViews.Configuration
         /// The preference defaults to false, so the module stays hidden until it is set; room read
         /// rights are also needed.
         /// </summary>
-        public bool AvailableToCurrentUser => userPreferences.GetPreference("enable-graphical-function-planner", false)
+        public bool AvailableToCurrentUser => userPreferences.GetPreferenceBool("enable-graphical-function-planner", false)
                                               && userPermission.RoomRights.HasReadPermission();
 
         public bool HasSidebarButton => true;
