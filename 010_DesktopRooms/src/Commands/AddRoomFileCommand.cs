@@ -37,6 +37,9 @@ namespace Desktop.Rooms.Commands
 			AddFilesToRooms(Scope.For<Room>().Selection.Get());
 		}
 
+		protected override System.Collections.Generic.IEnumerable<Desktop.Common.Commands.IStaticPermissionCheck> GetMinimumPermissions() =>
+			new Desktop.Common.Commands.IStaticPermissionCheck[] { new Desktop.Common.Commands.StaticRules.HasAtLeastWriteRoomPermission(userPermission) };
+
 		private void AddFilesToRooms(System.Collections.Generic.IEnumerable<Domain.Room> rooms)
 		{
 			AddFilesToSelection(rooms);

@@ -18,7 +18,7 @@ namespace Desktop.Rooms.Commands
         private readonly IUserPermission userPermission;
 
         public AddRoomLevelFileCommand(Mediator scope, IUserPermission userPermission, System.Lazy<IGenericFileService> genericFileService, System.Lazy<IFileService> fileService)
-            : base(scope, genericFileService, fileService, FileSelectionMode.ExistingOnly)
+            : base(scope, genericFileService, fileService, FileSelectionMode.Single)
         {
             this.userPermission = userPermission;
             // Re-checks CanExecute whenever the room-level selection changes, so the command

@@ -145,7 +145,7 @@ namespace Desktop.Systems.Commands
             var mapperBuilderFactory = new DbItemMapperBuilderFactory(sqlExecuter, project);
 
             var systemSelectionDialog =
-                new Common.Dialogs.EntitySelection.Single.SingleSuggestionDialogViewModel<Domain.System>(getMainWindow(),
+                new Desktop.Common.Dialogs.EntitySelection.Single.SingleSuggestionDialogViewModel<Domain.System>(getMainWindow(),
                     showMdsSystemParameters, systemSelectedCallback, columnBuilder, mapperBuilderFactory, "SelectComponent", Language.GetLang("LANG_SELECT_SYSTEM"))
                 {
                     View =

@@ -119,8 +119,8 @@ namespace Desktop.Systems.Commands
         {
             return new List<IStaticPermissionCheck>
             {
-                new Common.Commands.StaticRules.HasAtLeastLimitedEquipmentPermission(this.currentUser),
-                new Common.Commands.StaticRules.HasAtLeastWriteSystemPermission(this.currentUser),
+                new Desktop.Common.Commands.StaticRules.HasAtLeastLimitedEquipmentPermission(this.currentUser),
+                new Desktop.Common.Commands.StaticRules.HasAtLeastWriteSystemPermission(this.currentUser),
             };
         }
 
@@ -138,7 +138,7 @@ namespace Desktop.Systems.Commands
 
             var articleAndSystemDialog = new SelectArticleAndSystemViewModel(
                 this.getMainWindow.Invoke(),
-                SystemPickerRules.LockedSystems,
+                SystemPickerRules.OnlySelect,
                 new List<Domain.System> { selectedSystem },
                 Language.GetLang("LANG_CREATE_COMPONENT_IN_SYSTEM").FormatWith(selectedSystem.NumberAndName),
                 this.suggestionProvider.GenerateParametersFor(selectedSystem),
@@ -167,7 +167,7 @@ namespace Desktop.Systems.Commands
             var selectedOccurrence = this.Scope.For<Occurrence>().Selection.Get().First();
             var articleAndSystemDialog = new SelectArticleAndSystemViewModel(
                 this.getMainWindow.Invoke(),
-                SystemPickerRules.AvailableSystems,
+                SystemPickerRules.SelectAndCreate,
                 selectedOccurrence.RootInSystems,
                 Language.GetLang("LANG_CREATE_COMPONENT_IN_SYSTEM_FOR_COMPONENT").FormatWith(selectedOccurrence.Label),
                 this.suggestionProvider.GenerateParametersFor(selectedOccurrence),
@@ -218,7 +218,7 @@ namespace Desktop.Systems.Commands
             var selectedOccurrence = this.Scope.For<Occurrence>().Selection.Get().First();
             var articleAndSystemDialog = new SelectArticleAndSystemViewModel(
                 this.getMainWindow.Invoke(),
-                SystemPickerRules.NoSystems,
+                SystemPickerRules.OnlyCreate,
                 null,
                 Language.GetLang("LANG_CREATE_COMPONENT_IN_SYSTEM_FOR_COMPONENT").FormatWith(selectedOccurrence.Label),
                 this.suggestionProvider.GenerateParametersFor(selectedOccurrence),

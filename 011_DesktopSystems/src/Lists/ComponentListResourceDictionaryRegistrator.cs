@@ -17,7 +17,7 @@ namespace Desktop.Systems.Lists
             {
                 new ResourceDictionary
                 {
-                    Source = new Uri("pack://application:,,,/Desktop.Systems;component/Lists/SystemDataTemplates.xaml", UriKind.Absolute)
+                    Source = new System.Uri("pack://application:,,,/Desktop.Systems;component/Lists/SystemDataTemplates.xaml", UriKind.Absolute)
                 }
             };
         }

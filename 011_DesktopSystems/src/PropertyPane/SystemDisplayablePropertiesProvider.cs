@@ -77,7 +77,7 @@ namespace Desktop.Systems.PropertyPane
 
             // This changes the shared property mapper, so Description also shows as a textbox in
             // any other user of the same mapper.
-            propertyMapper.GetProperty(x => x.Description).OverrideControlType(ControlType.Textbox);
+            propertyMapper.GetProperty(x => x.Description).OverrideControlType(ControlType.Text);
 
             foreach (var classificationType in itemCache.Items<ClassificationType>().Where(x => x.IsSystemClassification))
             {

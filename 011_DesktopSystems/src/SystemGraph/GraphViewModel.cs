@@ -75,7 +75,7 @@ namespace Desktop.Systems.SystemGraph
             set
             {
                 this.View.diagram.ZoomFactor = value;
-                this.OnPropertyChanged();
+                this.OnPropertyChanged(nameof(ZoomFactor));
             }
         }
 
@@ -114,7 +114,7 @@ namespace Desktop.Systems.SystemGraph
 
         protected override ITitleBuilder CreateTitleController()
         {
-            return new PaneNameSelectionAndSearchTitleBuilder(this.PaneName, SupportsMultiSelection.False, this.titleGenerationRules);
+            return new PaneNameSelectionAndSearchTitleBuilder(this.PaneName, SupportsMultiSelection.No, this.titleGenerationRules);
         }
 
         private void LoadSystem(IList<Domain.System> obj)

@@ -23,7 +23,7 @@ namespace Desktop.Rooms.RoomTemplates.Commands
             IUserPermission userPermission,
             Lazy<IGenericFileService> genericFileService,
             Lazy<IFileService> fileService)
-            : base(scope, genericFileService, fileService, FileSelectionMode.SingleFile)
+            : base(scope, genericFileService, fileService, FileSelectionMode.Single)
         {
             this.userPermission = userPermission;
             // Re-evaluates CanExecute whenever the RoomTemplate selection changes, so the button
@@ -55,7 +55,7 @@ namespace Desktop.Rooms.RoomTemplates.Commands
 
         /// <summary>
         /// Exactly one file can be chosen, because the base is built with
-        /// FileSelectionMode.SingleFile.
+        /// FileSelectionMode.Single.
         /// </summary>
         private void AddFilesToRoomTemplates(IEnumerable<RoomTemplate> roomTemplates) => AddFilesToSelection(roomTemplates);
     }
