@@ -1,0 +1,67 @@
+using System.ComponentModel;
+using System.Linq;
+using Desktop.Common;
+using Desktop.Systems.Lists;
+using Domain;
+using Domain.Services;
+using Domain.Services.Systems;
+using Galtenix.Tests.Domain;
+using Infrastructure.ORM;
+using Infrastructure.ORM.Attribute;
+using Infrastructure.ORM.Persistence;
+using Ninject;
+using Xunit;
+
+namespace Galtenix.Tests.DesktopParts
+{
+    public class SystemComponentsListTests
+    {
+        // D11 components list: the list under an item level reads the system components there, the
+        // systems they lead and those systems' members, the way ComponentsListViewModel loads it.
+        [Fact]
+        public void The_components_list_reads_components_their_systems_and_members()
+        {
+            using (var services = new DomainServiceKernel())
+            {
+                services.Kernel.Bind<IItemCache>().ToMethod(c => new ItemsCache(DbItemMapperFactory.Instance, c.Kernel.Get<IDbItemBuilderFactory>())).InSingletonScope();
+                T Save<T>(T item) where T : DbParametricItem
+                {
+                    Assert.True(services.Get<IDbItemPersister<T>>().Save(item));
+                    return item;
+                }
+
+                var pumps = Save(new ArticleLevel { Number = "1", Name = "Pumps" });
+                var pipes = Save(new ArticleLevel { Number = "2", Name = "Pipes" });
+                var pump = Save(new Article { Name = "Pump", ArticleLevelId = pumps.Id });
+                var pipe = Save(new Article { Name = "Pipe", ArticleLevelId = pipes.Id });
+                var component = Save(new Occurrence { ProjectId = "1", ArticleId = pump.Id, Quantity = 1 });
+                Save(new Occurrence { ProjectId = "1", ArticleId = pump.Id, Quantity = 2 });
+                var member = Save(new Occurrence { ProjectId = "1", ArticleId = pipe.Id, Quantity = 4 });
+                var otherMember = Save(new Occurrence { ProjectId = "1", ArticleId = pipe.Id, Quantity = 5 });
+                services.Run($"INSERT INTO system (name, project_id, base_occurrence_id) VALUES ('Heating', '1', {component.Id});" +
+                             $"INSERT INTO system_occurrence_map (system_id, occurrence_id) SELECT id, {member.Id} FROM system;" +
+                             $"INSERT INTO system_occurrence_map (system_id, occurrence_id) SELECT id, {otherMember.Id} FROM system;");
+
+                var provider = services.Get<ComponentsListDataProvider>();
+                var filters = services.Get<IComponentListDbFilters>();
+                var noAttributes = Enumerable.Empty<DbAttributeDefinition>();
+
+                var components = provider.GetSystemComponents(filters.GetFilterFor(new[] { pumps }), DbFilter.Empty, noAttributes).ToList();
+                Assert.Equal(new[] { component.Id }, components.Select(o => o.Id));
+
+                var systems = provider.GetSystems(components).ToList();
+                Assert.Equal(new[] { "Heating" }, systems.Select(s => s.Name));
+
+                var memberships = provider.GetMemberships(systems, null).ToList();
+                var members = provider.GetSystemMembers(memberships, noAttributes, null, new SortDescriptionCollection());
+                Assert.Equal(new[] { member.Id, otherMember.Id }, members.Select(o => o.Id).OrderBy(id => id));
+
+                // a member filter narrows the memberships; no components lead no systems and no members
+                var onlyFour = DbFilter.For<Occurrence>(f => f.Where(o => o.Id).IsEqualTo(member.Id));
+                Assert.Single(provider.GetMemberships(systems, onlyFour));
+                Assert.Empty(provider.GetSystems(Enumerable.Empty<Occurrence>()));
+                Assert.Empty(provider.GetMemberships(Enumerable.Empty<global::Domain.System>(), null));
+            }
+        }
+    }
+}
