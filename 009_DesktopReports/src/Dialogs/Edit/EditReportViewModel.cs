@@ -283,7 +283,7 @@ namespace Desktop.Reports.Dialogs.Edit
                     reportId = fileToCopy.ReportTopCopyFromId;
                 }
                 var rtfFile = reportService.GetDesignTemplateFile(reportId);
-                File.WriteAllBytes(saveFileDialogResult.FileName, rtfFile);
+                System.IO.File.WriteAllBytes(saveFileDialogResult.FileName, rtfFile);
             }
         }
 
@@ -305,7 +305,7 @@ namespace Desktop.Reports.Dialogs.Edit
                     reportId = fileToCopy.ReportTopCopyFromId;
                 }
                 var xslFile = reportService.GetXslTemplateFile(reportId);
-                File.WriteAllBytes(result.FileName, xslFile);
+                System.IO.File.WriteAllBytes(result.FileName, xslFile);
             }
         }
 

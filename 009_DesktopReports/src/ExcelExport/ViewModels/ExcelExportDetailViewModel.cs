@@ -531,7 +531,7 @@ namespace Desktop.Reports.ExcelExport.ViewModels
             {
                 // The workbook is opened read-only, and Excel is quit before the pages are saved,
                 // so the template is never changed here.
-                excelWrapper.SetFilePathToOpen(file, keepReadOnly: true);
+                excelWrapper.SetFilePathToOpen(file, true);
                 excelWrapper.StartExcel();
                 sheets = excelWrapper.SheetNames;
                 excelWrapper.Quit();
