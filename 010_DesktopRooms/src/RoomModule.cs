@@ -4,6 +4,7 @@ using Desktop.Common;
 using Desktop.Rooms.RoomList;
 using Infrastructure.Modules;
 using Infrastructure.ORM.Property.Mapper;
+using Infrastructure.Extensions;
 using PGK.Extensions;
 
 namespace Desktop.Rooms

@@ -147,8 +147,8 @@ namespace Desktop.Rooms.Commands
 		{
 			return new Dictionary<IDisplayablePropertyDefinition, Func<PropertyViewModel, bool>>
 				{
-					{mapper.GetProperty(x => x.Number), (model) => !string.IsNullOrEmpty(model.Value)},
-					{mapper.GetProperty(x => x.Name), (model) => !string.IsNullOrEmpty(model.Value)}
+					{mapper.GetProperty(x => x.Number), (model) => !string.IsNullOrEmpty((string)model.Value)},
+					{mapper.GetProperty(x => x.Name), (model) => !string.IsNullOrEmpty((string)model.Value)}
 				};
 		}
 	}

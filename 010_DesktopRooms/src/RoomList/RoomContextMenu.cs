@@ -39,8 +39,8 @@ namespace Desktop.Rooms.RoomList
             // The IFC viewer entry is added only when it can execute, and it then takes the bold
             // default. Otherwise the plain open command is bold, so exactly one entry is bold.
             var builder = new ContextMenuItemsProvider(selection, module)
-                .AddIf(roomInIfcViewer.CanExecute(), roomInIfcViewer, vm => vm.IsBold = roomInIfcViewer.CanExecute())
-                .Add(cmdFactory.Create<OpenRoomInRoomListCommand>(), vm => vm.IsBold = !roomInIfcViewer.CanExecute())
+                .AddIf(roomInIfcViewer.CanExecute(null), roomInIfcViewer, vm => vm.IsBold = roomInIfcViewer.CanExecute(null))
+                .Add(cmdFactory.Create<OpenRoomInRoomListCommand>(), vm => vm.IsBold = !roomInIfcViewer.CanExecute(null))
                 .AddSeparator()
                 .AddSubMenu(Language.GetLang("LANG_RFP"), provider => provider
                                                                             .Add(cmdFactory.Create<OpenRdsForRoomInRoomListCommand>(), vm => vm.IsBold = true)

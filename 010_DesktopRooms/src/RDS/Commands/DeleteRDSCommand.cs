@@ -40,7 +40,7 @@ namespace Desktop.Rooms.RDS.Commands
         {
             // Enabled when at least one selected room is not deleted and has a data sheet; an
             // empty selection disables the command.
-            return Scope.For<Room>().Selection.Get().Any(r => !r.Deleted && r.RdsType != RDSStatus.NoRDS);
+            return Scope.For<Room>().Selection.Get().Any(r => !r.Deleted && r.RdsType != RDSStatus.NoRds);
         }
 
         protected override void ExecuteCore(object parameter)
@@ -54,7 +54,7 @@ namespace Desktop.Rooms.RDS.Commands
             
             // Unlike CanExecuteCore this filter does not exclude deleted rooms, so the delete can
             // also reach deleted rooms that have a data sheet.
-            var roomsWithRds = Scope.For<Room>().Selection.Get().Where(i => i.RdsType != RDSStatus.NoRDS);
+            var roomsWithRds = Scope.For<Room>().Selection.Get().Where(i => i.RdsType != RDSStatus.NoRds);
 
             // The deletion runs through the room edit scope so room edit listeners are notified of
             // the affected rooms.
