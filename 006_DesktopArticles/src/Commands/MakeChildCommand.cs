@@ -52,7 +52,7 @@ namespace Desktop.Articles.Commands
 
             // Only enabled when every selected item has write level or better and none already has
             // a parent.
-            return selection.All(a => a.UserPermission <= EPermissionLevel.Write) &&
+            return selection.All(a => a.UserPermission <= PermissionLevel.Write) &&
                    !selection.Any(article =>
                        DbItemMapperManager.GetInstance<Article>().GetRelation<Article>(x => x.Parent)
                            .HasRelatedObjectFor(article));

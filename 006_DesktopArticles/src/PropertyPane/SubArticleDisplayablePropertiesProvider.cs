@@ -28,7 +28,7 @@ namespace Desktop.Articles.PropertyPane
         /// Read-only depends on the item and the current user's permission, so it can differ
         /// between users.
         /// </summary>
-        public override bool IsReadOnly => Item.IsReadOnly(user);
+        public override bool IsReadOnly => ((IPermissionCheck)Item).IsReadOnly(user);
 
         /// <summary>
         /// The label comes from the language table and has no arguments to fill in.

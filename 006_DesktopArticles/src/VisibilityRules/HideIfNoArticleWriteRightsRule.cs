@@ -16,7 +16,7 @@ namespace Desktop.Articles.VisibilityRules
         {
             VisibilityRuleChanged = new WeakEvent<ObjectVisibility>();
             // Visible when the equipment rights are Read or lower, and hidden above Read.
-            IsVisible = user.DefaultEquipmentRights <= RightLevel.Read;
+            IsVisible = user.DefaultEquipmentRights <= PermissionLevel.Read;
         }
 
         public bool IsVisible { get; }
