@@ -20,12 +20,25 @@ namespace MindFusion.Diagramming.Wpf
         Move = 256, Rotate = 512, All = 1023
     }
 
+    public enum LinkTextStyle { Center, Follow, Rotate, OverLongestSegment }
+
     public enum LinkShape { Polyline, Bezier, Cascading }
 
     public enum Behavior { Modify, DrawShapes, DrawLinks, LinkShapes, Custom, DoNothing }
 
     public class DiagramItemCollection<T> : List<T> where T : DiagramItem
     {
+        private readonly Diagram owner;
+
+        public DiagramItemCollection(Diagram owner = null) { this.owner = owner; }
+
+        // An item added to a diagram's nodes or links knows that list, for its z-order.
+        public new void Add(T item)
+        {
+            base.Add(item);
+            if (owner != null) item.zOrderList = this as System.Collections.IList;
+        }
+
     }
 
     public class Selection
@@ -43,8 +56,14 @@ namespace MindFusion.Diagramming.Wpf
     {
         private static readonly Dictionary<string, Type> itemClasses = new Dictionary<string, Type>();
 
-        public DiagramItemCollection<DiagramNode> Nodes { get; } = new DiagramItemCollection<DiagramNode>();
-        public DiagramItemCollection<DiagramLink> Links { get; } = new DiagramItemCollection<DiagramLink>();
+        public Diagram()
+        {
+            Nodes = new DiagramItemCollection<DiagramNode>(this);
+            Links = new DiagramItemCollection<DiagramLink>(this);
+        }
+
+        public DiagramItemCollection<DiagramNode> Nodes { get; }
+        public DiagramItemCollection<DiagramLink> Links { get; }
         public IEnumerable<DiagramItem> Items => Nodes.Cast<DiagramItem>().Concat(Links);
         public Selection Selection { get; } = new Selection();
         public DiagramItem ActiveItem { get; set; }
@@ -186,6 +205,24 @@ namespace MindFusion.Diagramming.Wpf
         public AdjustmentHandles EnabledHandles { get; set; }
         public double FontSize { get; set; }
         public FontWeight FontWeight { get; set; }
+        public Brush TextBrush { get; set; }
+
+        // The z-order is the item's place in its diagram's node or link list (last is on top).
+        internal System.Collections.IList zOrderList;
+
+        public void ZTop() => MoveInZOrder(int.MaxValue);
+        public void ZBottom() => MoveInZOrder(int.MinValue);
+        public void ZLevelUp() => MoveInZOrder(1);
+        public void ZLevelDown() => MoveInZOrder(-1);
+
+        private void MoveInZOrder(int by)
+        {
+            var index = zOrderList?.IndexOf(this) ?? -1;
+            if (index < 0) return;
+            var target = by == int.MaxValue ? zOrderList.Count - 1 : by == int.MinValue ? 0 : Math.Max(0, Math.Min(zOrderList.Count - 1, index + by));
+            zOrderList.RemoveAt(index);
+            zOrderList.Insert(target, this);
+        }
 
         protected internal virtual DiagramItemProperties CreateProperties() => new DiagramItemProperties();
         protected internal virtual void SaveProperties(DiagramItemProperties props) { }
@@ -202,6 +239,7 @@ namespace MindFusion.Diagramming.Wpf
         public DiagramNode(DiagramNode prototype) : base(prototype) { Bounds = prototype.Bounds; }
 
         public Rect Bounds { get; set; }
+        public Size Size => Bounds.Size;
 
         public void Resize(double width, double height) => Bounds = new Rect(Bounds.X, Bounds.Y, width, height);
         public AnchorPattern AnchorPattern { get; set; }
@@ -224,7 +262,7 @@ namespace MindFusion.Diagramming.Wpf
 
         public Shape Shape { get; set; } = Shapes.Rectangle;
         public TextAlignment TextAlignment { get; set; }
-        public VerticalAlignment TextVerticalAlignment { get; set; }
+        public AlignmentY TextVerticalAlignment { get; set; }
     }
 
     public class DiagramLink : DiagramItem
@@ -233,12 +271,14 @@ namespace MindFusion.Diagramming.Wpf
         public DiagramLink(Diagram diagram) { }
         public DiagramLink(DiagramLink prototype) : base(prototype) { Origin = prototype.Origin; Destination = prototype.Destination; Shape = prototype.Shape; }
         public DiagramLink(Diagram diagram, DiagramNode origin, DiagramNode destination) { Origin = origin; Destination = destination; }
+        public DiagramLink(DiagramLink prototype, DiagramNode origin, DiagramNode destination) : this(prototype) { Origin = origin; Destination = destination; }
 
         public DiagramNode Origin { get; set; }
         public DiagramNode Destination { get; set; }
         public LinkShape Shape { get; set; }
         public bool Dynamic { get; set; }
         public bool AutoRoute { get; set; }
+        public LinkTextStyle TextStyle { get; set; }
     }
 
     // Creates items and adds them to the diagram.

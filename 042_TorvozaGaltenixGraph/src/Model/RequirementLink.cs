@@ -16,13 +16,13 @@ namespace Torvoza.Galtenix.Graph.Model
     /// </summary>
     internal class RequirementLink : DiagramLink
     {
-        public RequirementLink(Diagram d)
+        public RequirementLink(MindFusion.Diagramming.Wpf.Diagram d)
             : base(d)
         {
             SetDefaults();
         }
 
-        public RequirementLink(Diagram d, NodeBase fromNode, NodeBase toNode)
+        public RequirementLink(MindFusion.Diagramming.Wpf.Diagram d, NodeBase fromNode, NodeBase toNode)
             : base(d, fromNode, toNode)
         {
             SetDefaults();

@@ -16,7 +16,7 @@ namespace Torvoza.Galtenix.Graph.Model
         public TextNode()
             : base()
         {
-            this.Text = "[" + Language.GetLang("LANG_NEW_TEXT") + "]";
+            this.Text = "[" + Languages.Language.GetLang("LANG_NEW_TEXT") + "]";
             this.Brush = System.Windows.Media.Brushes.White;
             this.Stroke = System.Windows.Media.Brushes.Transparent;
             this.TextBrush = System.Windows.Media.Brushes.Black;
