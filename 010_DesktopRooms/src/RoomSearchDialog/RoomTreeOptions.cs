@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using Desktop.Common.Search;
 using Domain;
 using Domain.Services.EquipmentLists;
 using Infrastructure.Data;
@@ -34,6 +36,20 @@ namespace Desktop.Rooms.RoomSearchDialog
             this.roomBuilder = roomBuilder;
             this.roomLevelBuilder = roomLevelBuilder;
             this.roomToIgnore = roomToIgnore;
+        }
+
+        /// <summary>
+        /// The room tree of SelectRoomDialog, its rooms narrowed to those that hold this equipment
+        /// list (as CreateCopiedEquipmentCommand narrows its source rooms), less the room to ignore.
+        /// The search dialogs rebuild it whenever another equipment list type is picked.
+        /// </summary>
+        public TreeListSelectionDialogParameters<RoomLevel, Room> UpdateTreeOptions()
+        {
+            var filter = new DbFilter("((SELECT Count(equipment_list_type_id) FROM room_equipment_type WHERE room_equipment_type.room_id = room.id AND equipment_list_type_id=:equipmentListType) > 0)",
+                new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("equipmentListType", equipmentListType.Id) });
+            if (roomToIgnore.HasValue)
+                filter = filter.And(DbFilter.For<Room>(w => w.Where(r => r.Id).NotIn(new[] { roomToIgnore.Value.Id })));
+            return SelectRoomDialog.GetRoomParams(executer, project, filter);
         }
     }
 }

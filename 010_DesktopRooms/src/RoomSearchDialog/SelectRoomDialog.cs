@@ -43,7 +43,7 @@ namespace Desktop.Rooms.RoomSearchDialog
             dialogHelper.ShowModal(roomDialog.View, roomDialog);
         }
 
-        private static TreeListSelectionDialogParameters<RoomLevel, Room> GetRoomParams(ISqlExecuter sqlExecuter, IProject project, DbFilter optionalRoomFilter)
+        internal static TreeListSelectionDialogParameters<RoomLevel, Room> GetRoomParams(ISqlExecuter sqlExecuter, IProject project, DbFilter optionalRoomFilter)
         {
             var roomParam = new TreeListSelectionDialogParameters<RoomLevel, Room>(sqlExecuter, project);
             // Levels with a null ParentId are roots; levels are shown as "number - name" and
