@@ -2,9 +2,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Desktop.Rooms.Commands;
 using Desktop.Rooms.RoomDialog;
+using Desktop.Rooms.RoomSearchDialog;
 using Domain;
 using Galtenix.Tests.Domain;
+using Infrastructure.Data;
 using Infrastructure.ORM;
+using Infrastructure.Syntax;
 using Xunit;
 
 namespace Galtenix.Tests.DesktopParts
@@ -69,6 +72,27 @@ namespace Galtenix.Tests.DesktopParts
                 Assert.True(cache.DoesRoomHaveGivenEquipmentList(10, 1));
                 cache.Clear();
                 Assert.False(cache.DoesRoomHaveGivenEquipmentList(10, 1));
+            }
+        }
+
+        // D8 copying items from or to rooms: the room dialog's tree offers, on each level, the rooms
+        // that hold the chosen equipment list, less the room the copy starts from.
+        [Fact]
+        public void The_room_tree_for_an_equipment_list_offers_the_rooms_holding_it_less_the_room_to_ignore()
+        {
+            using (var kernel = new DomainServiceKernel())
+            {
+                kernel.Run("INSERT INTO room (id, name, level) VALUES (10, 'Office', 1), (20, 'Lab', 1), (30, 'Store', 1), (40, 'Hall', 2);" +
+                           "INSERT INTO room_equipment_type (type, room_id, equipment_list_type_id) VALUES (1, 10, 1), (1, 20, 2), (1, 30, 1), (1, 40, 1);");
+                var ffe = new EquipmentListType { Id = 1 };
+                var ground = new RoomLevel { Id = 1 };
+                var store = new Room { Id = 30 };
+
+                var all = new RoomTreeOptions(ffe, kernel.Get<ISqlExecuter>(), kernel.Get<IProject>(), null, null, Maybe<Room>.Nothing).UpdateTreeOptions();
+                Assert.Equal(new[] { 10, 30 }, all.LeavesFilterFunc(ground).Select(r => r.Id).OrderBy(id => id));
+
+                var withoutStore = new RoomTreeOptions(ffe, kernel.Get<ISqlExecuter>(), kernel.Get<IProject>(), null, null, store).UpdateTreeOptions();
+                Assert.Equal(new[] { 10 }, withoutStore.LeavesFilterFunc(ground).Select(r => r.Id));
             }
         }
     }
