@@ -26,7 +26,7 @@ namespace Desktop.Rooms.RoomDialog
         
         public override void Save()
         {
-            InternalViewModel.Save();
+            InternalViewModel.Save(null);
         }
 
         public override bool HasChanges()
