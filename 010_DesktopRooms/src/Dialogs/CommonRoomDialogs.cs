@@ -25,6 +25,7 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.AvailabilityRules;
 using Infrastructure.ORM.Filter;
+using Infrastructure.ORM.Property;
 using Infrastructure.ORM.Property.Mapper;
 using Languages;
 using IItemCache = Domain.Services.IItemCache;
