@@ -91,10 +91,10 @@ namespace Desktop.Ifc.Commands
                                 new List<string> { IfcConfigKey.ToKey("GlobalId"), IfcConfigKey.ToKey("Name"), IfcConfigKey.ToKey("Description") },
                                 getExternalAttributesManager.Invoke(),
                                 "IfcArticleMatchResult",
-                                externalLinkedApplicationName: matchManager.ExternalLinkedApplicationName,
-                                articleColumnBuilderFactory: articleColumnBuilderFactory,
-                                externalItemColumnBuilderFactory: externalItemColumnBuilderFactory,
-                                showMatchedPropertyContainingIdenticalValue: true);
+                                null,
+                                matchManager.ExternalLinkedApplicationName,
+                                articleColumnBuilderFactory,
+                                externalItemColumnBuilderFactory);
 
             var window = new SyncFilterResultWindow(OwnerType.MainWindow)
             {

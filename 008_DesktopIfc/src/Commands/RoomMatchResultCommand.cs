@@ -94,11 +94,10 @@ namespace Desktop.Ifc.Commands
                                                                                            IfcConfigKey.ToKey("Description") },
                                                                                    getExternalAttributesManager(),
                                                                                    "IfcSystemSyvaro",
-                                                                                   dbFilter: null,
-                                                                                   externalLinkedApplicationName: manager.ExternalLinkedApplicationName,
+                                                                                   null,
+                                                                                   manager.ExternalLinkedApplicationName,
                                                                                    roomColumnBuilderFactory,
-                                                                                   externalItemColumnBuilderFactory,
-                                                                                   hidden: false);
+                                                                                   externalItemColumnBuilderFactory);
 
             // The window is owned by the main application and bound directly to the view model;
             // this call blocks until it closes.

@@ -92,11 +92,10 @@ namespace Desktop.Ifc.Commands
                                                                                                   IfcConfigKey.ToKey("Description") },
                                                                                               getExternalAttributeManager(),
                                                                                               "IfcSystemSyvaro",
-                                                                                              dbFilter: null,
-                                                                                              externalLinkedApplicationName: manager.ExternalLinkedApplicationName,
+                                                                                              null,
+                                                                                              manager.ExternalLinkedApplicationName,
                                                                                               systemColumnBuilderFactory,
-                                                                                              externalItemColumnBuilderFactory,
-                                                                                              hidden: false);
+                                                                                              externalItemColumnBuilderFactory);
 
             // The window is owned by the main application; this call blocks until it closes.
             var window = new SyncFilterResultWindow(OwnerType.MainApplication) { DataContext = viewModel };
