@@ -82,7 +82,7 @@ namespace Integration.IFCImport.Systems.ImportConfiguration
 					}
 					else if (!string.IsNullOrEmpty(TdbAttribute))
 					{
-						foreach (ImportAttribute attrib in project.TdbManager.ImportAttributesList)
+						foreach (ImportAttribute attrib in ((OldManager)project.TdbManager).ImportAttributesList)
 						{
 							// Names match case-insensitively; the first match in the project list
 							// is taken.

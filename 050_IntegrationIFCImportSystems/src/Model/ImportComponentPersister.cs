@@ -11,6 +11,7 @@ namespace Integration.IFCImport.Systems.Model
     using Domain.Services;
     using Domain.Services.Systems;
 
+    using Infrastructure.Extensions;
     using Infrastructure.ORM;
     using Infrastructure.ORM.Attribute;
     using Infrastructure.ORM.Property.Mapper;

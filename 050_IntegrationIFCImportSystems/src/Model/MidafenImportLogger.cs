@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using Domain;
 using Torvoza.Galtenix.Classes;
+using Article = Domain.Article;
+using ArticleLevel = Domain.ArticleLevel;
 
 namespace Integration.IFCImport.Systems.Model
 {

@@ -44,7 +44,7 @@ namespace Integration.IFCImport.Systems.ViewModel
 			this.itemPropertyMapperFactory = itemPropertyMapperFactory;
 			// Instance mappings read attributes of Occurrence, type mappings those of Article; any
 			// other type value is rejected by the switch below.
-			itemPropertyMapper = tdbIfcImportComponentConfiguration.TypeEnum == ConfigurationAttributeType.FILTER_INSTANCE
+			itemPropertyMapper = tdbIfcImportComponentConfiguration.TypeEnum == ConfigurationAttributeType.Instance
 				? itemPropertyMapperFactory.Get<Occurrence>()
 				: itemPropertyMapperFactory.Get<Article>();
 			this.searchColumnDefinitionBuilder = searchColumnDefinitionBuilder;
@@ -53,8 +53,8 @@ namespace Integration.IFCImport.Systems.ViewModel
 
 			switch (tdbIfcImportComponentConfiguration.TypeEnum)
 			{
-				case ConfigurationAttributeType.FILTER_INSTANCE: galtenixAttributeType = typeof(Occurrence); break;
-				case ConfigurationAttributeType.FILTER_TYPE: galtenixAttributeType = typeof(Article); break;
+				case ConfigurationAttributeType.Instance: galtenixAttributeType = typeof(Occurrence); break;
+				case ConfigurationAttributeType.Type: galtenixAttributeType = typeof(Article); break;
 				// Only instance and type filters are handled, so any other configuration type
 				// fails construction rather than editing the wrong entity.
 				default: throw new System.ComponentModel.InvalidEnumArgumentException();

@@ -24,6 +24,7 @@ using Torvoza.Galtenix.Resources;
 using System.Windows;
 using System.Windows.Data;
 using IUser = Domain.IUser;
+using IfcElement = Ifc.Base.IfcClasses.IfcElement;
 
 namespace Integration.IFCImport.Systems.ViewModel
 {

@@ -895,7 +895,7 @@ namespace Integration.IFCImport.Systems.ViewModel
     private ObservableCollection<MidafenPropertyOption> GetMidafenPropertyOptions()
     {
       ObservableCollection<MidafenPropertyOption> midafenPropertyOptions = new ObservableCollection<MidafenPropertyOption>();
-      foreach (ImportAttribute importAttribute in project.TdbManager.ImportAttributesList)
+      foreach (ImportAttribute importAttribute in ((OldManager)project.TdbManager).ImportAttributesList)
       {
         midafenPropertyOptions.Add(new MidafenPropertyOption(importAttribute));
       }
