@@ -3,6 +3,7 @@ using Domain;
 using Ifc.Base.IfcClasses;
 using Integration.IFCImport.Systems.ImportConfiguration;
 using Integration.IFCImport.Systems.Model;
+using Infrastructure.Extensions;
 
 namespace Integration.IFCImport.Systems.ClassificationSuggestions
 {
@@ -15,7 +16,7 @@ namespace Integration.IFCImport.Systems.ClassificationSuggestions
         {
             ClassificationCodes = new string[] { classificationCode };
         }
-        public ClassificationSuggestion(string[] classificationCodes)
+        public ClassificationSuggestion(params string[] classificationCodes)
         {
             ClassificationCodes = classificationCodes;
         }

@@ -15,9 +15,14 @@ using Integration.IFCImport.Systems.ViewModel;
 using System.Windows.Threading;
 using Torvoza.Galtenix.Classes;
 using IProject = Domain.IProject;
+using Infrastructure.Extensions;
 
 namespace Integration.IFCImport.Systems.Command
 {
+    using Article = Domain.Article;
+    using ArticleLevel = Domain.ArticleLevel;
+    using ProgressDialog = Frontend.Controls.WPF.Progress.ProgressDialog;
+
     /// <summary>
     /// Imports every included, classified system in a single database transaction, committing only
     /// if the logger recorded no errors.
@@ -109,7 +114,7 @@ namespace Integration.IFCImport.Systems.Command
             catch (Exception ex)
             {
                 var exeptionWrapper = new ApplicationException("Fatal error importing from IFC to MIDAFEN", ex);
-                Action a = () => { throw exeptionWrapper; };
+                System.Action a = () => { throw exeptionWrapper; };
                 Dispatcher.CurrentDispatcher.BeginInvoke(a);
                 return;
             }

@@ -62,7 +62,7 @@ namespace Integration.IFCImport.Systems.ImportConfiguration
             }
         }
 
-        public IList<TdbImportComponentConfiguration> ComponentConfigurations
+        public ObservableCollection<TdbImportComponentConfiguration> ComponentConfigurations
         {
             get
             {

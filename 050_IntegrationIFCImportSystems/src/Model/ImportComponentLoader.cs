@@ -12,6 +12,7 @@ using Infrastructure.Data;
 using Infrastructure.ORM.Property.Mapper;
 using Integration.IFCImport.Systems.ViewModel;
 using Torvoza.Galtenix.Library;
+using Infrastructure.Extensions;
 
 namespace Integration.IFCImport.Systems.Model
 {

@@ -22,7 +22,7 @@ namespace Integration.IFCImport.Systems.Model
         {
             // Both casts assume the classification came from this layer; passing a domain-layer
             // ImportComponentClassification throws InvalidCastException.
-            return new ImportComponentTdbImp(new TdbSystemLevelItemFactory().CreateChildComponent(tdbSystem, project, ((ImportComponentClassificationTdbImp)classification).Source, name), project.TdbManager);
+            return new ImportComponentTdbImp(new TdbSystemLevelItemFactory().CreateChildComponent(tdbSystem, project, ((ImportComponentClassificationTdbImp)classification).Source, name), (TdbManager)project.TdbManager);
         }
 
 
@@ -99,7 +99,7 @@ namespace Integration.IFCImport.Systems.Model
             }
 
             // Any result other than Error, including partial outcomes, counts as success.
-            return ImportConfiguration.FieldManager.SaveOptimized() !=  SaveResult.Error;
+            return ImportConfiguration.FieldManager.SaveOptimized() !=  SaveResult.SAVE_FAILURE;
         }
     }
 

@@ -11,6 +11,7 @@ using Integration.IFCImport.Systems.DialogService;
 using Integration.IFCImport.Systems.ImportConfiguration;
 using Integration.IFCImport.Systems.ViewModel;
 using Languages;
+using Infrastructure.Extensions;
 
 namespace Integration.IFCImport.Systems.Model
 {

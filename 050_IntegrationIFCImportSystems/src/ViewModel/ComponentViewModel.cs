@@ -15,6 +15,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using Domain;
 using Languages;
+using Infrastructure.Extensions;
 
 namespace Integration.IFCImport.Systems.ViewModel
 {
@@ -109,7 +110,7 @@ namespace Integration.IFCImport.Systems.ViewModel
             ArticleSuggestions.Clear();
             if (forClassification != null)
             {
-                var articles = classificationCacheManger.GetArticlesForClassification(forClassification.Classification, Domain.ClassificationEntryFilters.IncludeIndirectMatches);
+                var articles = classificationCacheManger.GetArticlesForClassification(forClassification.Classification, Domain.ClassificationEntryFilters.IncludeIndirectMatches.None);
                 ArticleSuggestions.AddRangeUnique(articles.Select(a => new ImportArticle(a)));
             }
             UpdateNewArticleSuggestion();
@@ -639,7 +640,7 @@ namespace Integration.IFCImport.Systems.ViewModel
                 }
             }
             // Taken from the first instance only. This throws if there are no instances.
-            this.instanceGlobalIDProperty = ImportInstances[0].GetInstanceProperty("GlobalId".ToKey(), importConfig);
+            this.instanceGlobalIDProperty = ImportInstances[0].GetInstanceProperty(IfcConfigKey.ToKey("GlobalId"), importConfig);
 
             cachedProperties = cachedPropertyDict.Values.ToList();
             cachedPropertiesHasInstanceInfo = getInstanceProperties;

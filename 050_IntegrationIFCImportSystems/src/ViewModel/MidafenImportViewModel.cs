@@ -18,6 +18,7 @@ using Integration.Ifc;
 using Languages;
 using Torvoza.Galtenix.Classes;
 using Container = Frontend.Infrastructure.DI.Container;
+using IfcElement = Ifc.Base.IfcClasses.IfcElement;
 
 namespace Integration.IFCImport.Systems.ViewModel
 {

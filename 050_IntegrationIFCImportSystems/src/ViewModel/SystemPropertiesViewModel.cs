@@ -8,6 +8,7 @@ using Integration.IFCImport.Systems.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
 using Ifc.Base.IfcClasses;
+using Infrastructure.Extensions;
 
 namespace Integration.IFCImport.Systems.ViewModel
 {

@@ -14,8 +14,10 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media;
+using Infrastructure.Extensions;
 
 namespace Integration.IFCImport.Systems.ViewModel {
+    using ProgressDialog = Frontend.Controls.WPF.Progress.ProgressDialog;
 
     public class SystemViewModel : PreviewElementViewModel {
 
@@ -52,7 +54,7 @@ namespace Integration.IFCImport.Systems.ViewModel {
             // relation gets an empty component list.
             IEnumerable<IfcObject> ifcObjectsInSystem = ifcSystem.IsGroupedBy != null ? (IEnumerable<IfcObject>)ifcSystem.IsGroupedBy.RelatedObjects.OfType<IfcElement>() : new List<IfcObject>();
 
-            IList<ComponentViewModel> importComponents = builder.BuildComponentsFromIfcObjects(ifcObjectsInSystem, this.configuration, this);
+            IList<ComponentViewModel> importComponents = builder.BuildComponentsFromIfcObjects(ifcObjectsInSystem, this.configuration, this, null);
             this.importComponents = new ObservableCollection<ComponentViewModel>();
             this.importComponents.AddRangeUnique(importComponents);
 
@@ -228,7 +230,7 @@ namespace Integration.IFCImport.Systems.ViewModel {
             }
         }
 
-        public IList<ComponentViewModel> ImportComponents {
+        public ObservableCollection<ComponentViewModel> ImportComponents {
             get {
                 return importComponents;
             }
@@ -368,7 +370,7 @@ namespace Integration.IFCImport.Systems.ViewModel {
                 this.importComponents.Remove(vm);
             }
 
-            foreach (var vm in builder.BuildComponentsFromIfcObjects(elementInstances, updatedSystems.Configuration, updatedSystems)) {
+            foreach (var vm in builder.BuildComponentsFromIfcObjects(elementInstances, updatedSystems.Configuration, updatedSystems, null)) {
                 this.importComponents.Add(vm);
             }
 

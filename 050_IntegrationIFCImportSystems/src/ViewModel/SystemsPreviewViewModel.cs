@@ -15,6 +15,7 @@ using Integration.IFCImport.Systems.DialogService;
 using Integration.IFCImport.Systems.ImportConfiguration;
 using Integration.IFCImport.Systems.Model;
 using Languages;
+using Infrastructure.Extensions;
 
 namespace Integration.IFCImport.Systems.ViewModel
 {
@@ -295,7 +296,7 @@ namespace Integration.IFCImport.Systems.ViewModel
 			if (componentVM.IsAlreadyImported)
 				return;
 
-			var mainMenuItem = new ContextMenuItemViewModel(string.Format("{0}...", Language.GetLang("LANG_GROUPING")));
+			var mainMenuItem = new ContextMenuItemViewModel(string.Format("{0}...", Language.GetLang("LANG_GROUPING")), null);
 			mainMenuItem.SubMenuItems = new ObservableCollection<ContextMenuItemViewModel>();
 			items.Add(mainMenuItem);
 
@@ -352,7 +353,7 @@ namespace Integration.IFCImport.Systems.ViewModel
 			menuItem.Parameter = componentVM;
 			items.Add(menuItem);
 			
-			mainMenuItem = new ContextMenuItemViewModel(Language.GetLang("LANG_MOVE_TO_SYSTEM"));
+			mainMenuItem = new ContextMenuItemViewModel(Language.GetLang("LANG_MOVE_TO_SYSTEM"), null);
 			mainMenuItem.SubMenuItems = new ObservableCollection<ContextMenuItemViewModel>();
 			items.Add(mainMenuItem);
 
@@ -376,7 +377,7 @@ namespace Integration.IFCImport.Systems.ViewModel
 			if (systemVM.IsAlreadyImported)
 				return;
 
-			var mainMenuItem = new ContextMenuItemViewModel(Language.GetLang("LANG_MOVE_TO_SYSTEM"));
+			var mainMenuItem = new ContextMenuItemViewModel(Language.GetLang("LANG_MOVE_TO_SYSTEM"), null);
 			mainMenuItem.SubMenuItems = new ObservableCollection<ContextMenuItemViewModel>();
 			items.Add(mainMenuItem);
 			

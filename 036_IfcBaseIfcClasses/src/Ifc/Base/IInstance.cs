@@ -381,6 +381,9 @@ namespace Ifc.Base.IfcClasses
         CABLETRAYSEGMENT,
         CABLETRUNKINGSEGMENT,
         CONDUITSEGMENT,
+        // Names 050's classification suggestions read (added, as in IfcEnums.cs, before USERDEFINED).
+        CABLETROUGHSEGMENT,
+        LADDERSEGMENT,
         USERDEFINED,
         NOTDEFINED,
     } // enum IfcCableCarrierSegmentTypeEnum
@@ -562,6 +565,9 @@ namespace Ifc.Base.IfcClasses
         /// <summary>Coating wrapped around elements such as pipes to provide flexibility in installation, protect from corrosion, etc.</summary>
         SLEEVING,
         WRAPPING,
+        // Names 050's classification suggestions read (added, as in IfcEnums.cs, before USERDEFINED).
+        SIDING,
+        MOLDING,
         USERDEFINED,
         NOTDEFINED,
     } // enum IfcCoveringTypeEnum
