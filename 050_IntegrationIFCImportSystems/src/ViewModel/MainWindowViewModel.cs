@@ -1,6 +1,7 @@
 using Frontend.Infrastructure.Commands;
 using Frontend.WPF.ViewModel;
 using Frontend.Infrastructure;
+using Integration.IFCImport.Systems.View;
 
 namespace Integration.IFCImport.Systems.ViewModel
 {
