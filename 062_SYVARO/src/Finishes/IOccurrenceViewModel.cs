@@ -18,7 +18,7 @@ namespace SYVARO.Finishes
         bool IsNew { get; set; }
         bool IsReadOnly { get; }
         string Status { get; }
-        int QuantityId { get; }
+        int? QuantityId { get; }
         int ArticleId { get; }
         OccurrenceViewModel Parent { get; set; }
         EquipmentListCategoryGroup Category { get; set; }

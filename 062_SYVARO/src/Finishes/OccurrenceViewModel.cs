@@ -37,7 +37,7 @@ namespace SYVARO.Finishes
             this.Category = categoryGroup;
         }
 
-        public int QuantityId
+        public int? QuantityId
         {
             get
             {

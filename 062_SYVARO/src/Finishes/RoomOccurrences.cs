@@ -110,9 +110,9 @@ namespace SYVARO.Finishes
                 (from d in
                      propertyDefinitions.OfType<DbAttributeDefinition>()
                          .Union(
-                             propertyDefinitions.OfType<IHasDependantDbAttributeDefinitions>()
+                             propertyDefinitions.OfType<Infrastructure.ORM.Attribute.IHasDependentDbAttributeDefinitions>()
                                  .SelectMany(
-                                     d => d.DependantDefinitions))
+                                     d => d.DependentDefinitions))
                  where nonTemplateOccurrences.Any(i => !i.HasAttribute(d))
                  select d).ToList();
 

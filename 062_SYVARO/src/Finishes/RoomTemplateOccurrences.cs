@@ -105,7 +105,7 @@ namespace SYVARO.Finishes
             // entry has not loaded yet.
             var attributeDefinitions = propertyDefinitionsList
                 .OfType<DbAttributeDefinition>()
-                .Union(propertyDefinitionsList.OfType<IHasDependantDbAttributeDefinitions>().SelectMany(d => d.DependantDefinitions))
+                .Union(propertyDefinitionsList.OfType<Infrastructure.ORM.Attribute.IHasDependentDbAttributeDefinitions>().SelectMany(d => d.DependentDefinitions))
                 .Where(d => templateOccurrences.Any(i => !i.HasAttribute(d)))
                 .ToList();
 

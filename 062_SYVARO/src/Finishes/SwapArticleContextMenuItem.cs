@@ -5,6 +5,7 @@ using Frontend.WPF.Framework.Interaction;
 using Infrastructure.Framework.Configuration;
 using System.Linq;
 using System.Windows.Controls;
+using Frontend.Infrastructure.Commands;
 
 namespace SYVARO.Finishes
 {

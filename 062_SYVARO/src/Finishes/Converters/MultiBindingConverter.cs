@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Data;
 using System.Collections.ObjectModel;
 using Domain;
+using Infrastructure.Extensions;
 
 namespace SYVARO.Finishes.Converters
 {

@@ -73,7 +73,7 @@ namespace SYVARO.Finishes.Copy
                 // asked.
                 if (containsOccurrences is bool && (bool)containsOccurrences)
                 {
-                    if (MessageBox.Show(string.Format(Language.Language.GetLang("LANG_COPY_TO_NON_EMPTY_STANDARD_ROOM"), this.ToRoom.RoomFunctionNumber), Language.Language.GetLang("LANG_COPY_EQUIPMENT_FROM_TEMPLATE"), MessageBoxButton.YesNo) == MessageBoxResult.No)
+                    if (MessageBox.Show(string.Format(Torvoza.Galtenix.Language.Language.GetLang("LANG_COPY_TO_NON_EMPTY_STANDARD_ROOM"), this.ToRoom.RoomFunctionNumber), Torvoza.Galtenix.Language.Language.GetLang("LANG_COPY_EQUIPMENT_FROM_TEMPLATE"), MessageBoxButton.YesNo) == MessageBoxResult.No)
                         return;
                 }
 

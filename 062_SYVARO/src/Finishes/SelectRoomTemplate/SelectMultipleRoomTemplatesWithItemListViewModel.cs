@@ -8,6 +8,7 @@ using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Infrastructure.Commands;
 using Frontend.WPF.ViewModel;
 using Infrastructure.ORM.Property.Mapper;
+using Infrastructure.Extensions;
 
 namespace SYVARO.Finishes.SelectRoomTemplate
 {

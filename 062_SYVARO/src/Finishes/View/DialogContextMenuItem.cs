@@ -2,6 +2,7 @@ using Frontend.Controls.WPF.GridListView;
 using Frontend.WPF.Dialogs.ViewFirst;
 using Frontend.WPF.Framework.Interaction;
 using Frontend.WPF.Framework.Values;
+using Frontend.Infrastructure.Commands;
 
 namespace SYVARO.Finishes.View
 {

@@ -8,6 +8,7 @@ using Infrastructure.Framework.Configuration;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
+using Infrastructure.Extensions;
 
 namespace SYVARO.Finishes.View
 {
