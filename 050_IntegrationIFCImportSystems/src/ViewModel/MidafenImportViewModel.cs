@@ -145,7 +145,8 @@ namespace Integration.IFCImport.Systems.ViewModel
         /// <summary>
         /// A new command on every read, holding the systems as they are listed at that moment.
         /// The component persister works on the system classification cache this dialog shares
-        /// with the systems manager; its services come from the client's container.
+        /// with the systems manager and creates new items classified by this dialog's component
+        /// and system classification types; its services come from the client's container.
         /// </summary>
         public System.Windows.Input.ICommand ImportSystemsCommand
         {
@@ -155,7 +156,7 @@ namespace Integration.IFCImport.Systems.ViewModel
                 var componentPersister = new ImportComponentPersister(
                     container.Get<Domain.Services.ICreateOccurrenceService>(),
                     container.Get<Domain.Services.IOccurrenceIfcGuidPersister>(),
-                    container.Get<IImportArticlePersister>(),
+                    new ImportArticlePersister(ComponentClassificationType, SystemClassificationType),
                     container.Get<Domain.Services.Systems.IPrimarySystemService>(),
                     systemClassificationCache,
                     container.Get<Infrastructure.ORM.Property.Mapper.IItemPropertyMapperFactory>(),
