@@ -28,5 +28,10 @@ namespace AddIns.Frontend.WPF
 		/// The linked type of the selected instance; null when the selection has no type.
 		/// </summary>
 		public ILinkedItem<IExternalItem, IParametricItem> ElementType { get; }
+
+		/// <summary>
+		/// True when the selected element has a database item (an element only in the model has none).
+		/// </summary>
+		public bool IsLinked => Item?.GaltenixItem != null;
 	}
 }

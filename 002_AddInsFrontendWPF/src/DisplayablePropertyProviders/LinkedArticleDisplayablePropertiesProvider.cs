@@ -159,7 +159,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
 			if (userPermission.CanSeePrice)
 			{
 				var priceDateDefinition = mapper.GetProperty(x => x.PriceDate);
-				priceDateDefinition.OverrideControlType(ControlType.Date);
+				priceDateDefinition.OverrideControlType(ControlType.DateTime);
 				// The date is shown in the current culture's short pattern; if no current format
 				// info exists, null is passed as the format.
 				priceDateDefinition.OverrideStringFormat(DateTimeFormatInfo.CurrentInfo?.ShortDatePattern);
@@ -187,7 +187,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
 			if (userPermission.TenderRights.HasReadPermission())
 			{
 				this.tenderGroupProperty = DisplayablePropertyBuilder.GetCommandAttribute(x => x.TenderGroup, mapper, Language.GetLang("LANG_TENDER_GROUP"), String.Empty,
-					new SetTenderGroupOnArticleCommand(scope, legacyDialog), selector: x => x.CodeAndName);
+					new SetTenderGroupOnArticleCommand(scope, legacyDialog), x => x.CodeAndName);
 				connectionsGroup.AddRow(tenderGroupProperty);
 			}
 			connectionsGroup.AddRow(mapper.GetProperty(x => x.NkknGroup));
@@ -214,7 +214,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
 			var noteDisplayableProperty = new DisplayableAttributeDefinitionProxy(noteProperty)
 			{
 				Label = String.Empty,
-				ControlType = ControlType.MultiLine1Col
+				ControlType = ControlType.MultiLineText
 			};
 			noteGroup.AddRow(noteDisplayableProperty);
 			displayableProperties.AddGroup(noteGroup);
@@ -229,7 +229,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
 					var classificationProperty =
 						DisplayablePropertyBuilder.GetCommandAttribute<ClassificationEntry>(classificationType, mapper, classificationType.Name,
 							classificationType.IsNumberGiving ? Language.GetLang("LANG_CODING") : Language.GetLang("LANG_CLASSIFICATION"),
-							new DelegateCommand(guiElement => SetClassification(classificationType, guiElement)), selector: classification => classification.DisplayValue);
+							new DelegateCommand(guiElement => SetClassification(classificationType, guiElement)), classification => classification.DisplayValue);
 					categorizationProperties.AddRow(classificationProperty);
 
 					// Run number and classification number are added after each number-giving,
@@ -389,7 +389,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
 			var filter = level == null ? null : ArticleFilters.ArticlesForArticleLevelFilter(new[] { level }).And(ArticleFilters.ArticleCanAddToRoomFilter);
 			// Results are ordered by the article function number, ascending.
 			var orderBy = new OrderByCollection { new OrderByDescription("article_func_no", OrderByDirection.Ascending) };
-			return ItemBuilder.GetItems(attributeDefs, filter, orderBy: orderBy);
+			return ItemBuilder.GetItems(attributeDefs, filter, sortDescriptions: orderBy);
 		}
 	}
 }

@@ -253,7 +253,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
             generalMarksGroup.AddRow(mapper.GetProperty(x => x.Owner));
             generalMarksGroup.AddRow(mapper.GetProperty(x => x.Priority));
             generalMarksGroup.AddRow(GetProductAttribute(mapper));
-            generalMarksGroup.AddRow(mapper.GetProperty(x => x.Comment).OverrideControlType(ControlType.Description).OverrideLabelConstant(lang => lang.LANG_COMMENT));
+            generalMarksGroup.AddRow(mapper.GetProperty(x => x.Comment).OverrideLabelConstant("LANG_COMMENT").OverrideControlType(ControlType.MultiLineText));
             result.AddGroup(generalMarksGroup);
 
             // Relations group
@@ -263,7 +263,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
             // instance later.
             this.responsibilityDropdownAttribute = mapper.GetProperty(x => x.Responsibility);
 
-            this.responsibilityCheckboxAttribute = new CustomGetSetAttributeDefinition<Occurrence>(Language.Get("LANG_RESPONSIBILITY"), Language.Get("LANG_CONNECTIONS"), "has_unique_responsibility", AttributeType.TypeBool);
+            this.responsibilityCheckboxAttribute = new CustomGetSetAttributeDefinition<Occurrence>(Language.Get("LANG_RESPONSIBILITY"), Language.Get("LANG_CONNECTIONS"), "has_unique_responsibility", new AttributeType(AttributeDataType.Logic));
             OverrideGetValue(this.responsibilityCheckboxAttribute, (definition, occurrence) => occurrence.Responsibility != null);
             OverrideSetValue(this.responsibilityCheckboxAttribute, (definition, occurrence, value) =>
             {
@@ -289,7 +289,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
             {
                 occurrence.Responsibility = (Responsibility)value;
             });
-            responsibilityCheckboxAttribute.OverrideHelpTextConstant(l => l.LANG_OCCURRENCE_RESPONSIBILITY_TOOLTIP);
+            responsibilityCheckboxAttribute.OverrideHelpTextConstant("LANG_OCCURRENCE_RESPONSIBILITY_TOOLTIP");
             // The dropdown is enabled or disabled by the checkbox value, so it can only be edited
             // while the occurrence holds its own responsibility.
             responsibilityDropdownAttribute.OverrideEnabledDisabledById(responsibilityCheckboxAttribute.StringId);
@@ -339,7 +339,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
 
                     foreach (var classificationType in mapper.Settings.ClassificationTypes)
                     {
-                        classificationGroup.AddRow(DisplayablePropertyBuilder.GetCommandAttribute(classificationType, mapper,
+                        classificationGroup.AddRow(DisplayablePropertyBuilder.GetCommandAttribute<ClassificationEntry>(classificationType, mapper,
                             classificationType.Name,
                             classificationType.IsNumberGiving ? Language.GetLang("LANG_CODING") : Language.GetLang("LANG_CLASSIFICATION"),
                             cmdFactory.Create<SetSystemClassificationCommand>(x => { x.ClassificationType = classificationType; }), x => x.CodeAndName));
@@ -418,7 +418,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
                 return;
             }
 
-            attribute.RefreshValueOptions(occurrence);
+            attribute.RefreshValueOptions(new[] { occurrence });
         }
 
         private void OnUpdateClassificationStatus(Occurrence occurrence, AttributeDefinition def, object value)
@@ -440,7 +440,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
                 return;
             }
 
-            attribute.RefreshValueOptions(occurrence);
+            attribute.RefreshValueOptions(new[] { occurrence });
         }
 
         private bool ValidateClassificationValue(DbRelationOptionsAttributeDefinition<Occurrence, ClassificationEntry> def, object value)

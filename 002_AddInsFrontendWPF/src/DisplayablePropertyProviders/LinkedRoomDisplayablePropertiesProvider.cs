@@ -218,13 +218,13 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
             AttributeDefinition attributeDefinition1 = roomPropertyMapper.GetProperty(x => x.Name);
             // When editing names is disabled the user can only pick an existing name; otherwise
             // free text is also allowed.
-            attributeDefinition1.OverrideControlType(disableEditRoomNames ? ControlType.ComboBox : ControlType.EditableComboBox);
+            attributeDefinition1.OverrideControlType(disableEditRoomNames ? ControlType.ComboBox : ControlType.ComboBoxEditable);
             // do not run LINQ-query again; simply read the collection from preloaded settings
             attributeDefinition1.OverrideValueChoices(roomDisplayablePropertyMapperSettings.RoomNames.Select(i => i.Name).Cast<object>().ToList());
             group1.AddRow(attributeDefinition1);
 
             DisplayableAttributeDefinitionProxy definitionProxy = mapper.GetProperty(x => x.Description).AsProxy();
-            definitionProxy.ControlType = disableEditRoomNameDescriptions ? ControlType.ComboBox : ControlType.EditableComboBox;
+            definitionProxy.ControlType = disableEditRoomNameDescriptions ? ControlType.ComboBox : ControlType.ComboBoxEditable;
             // Starts with no choices; UpdateDescriptionOnNameChange fills description choices from
             // the stored descriptions when a name is chosen.
             definitionProxy.ValueChoices = new List<object>();
@@ -271,7 +271,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
                 ((ItemPropertyMapper<Room>)roomPropertyMapper2).GetProperty(x => x.Note))
                 {
                     Label = string.Empty,
-                    ControlType = ControlType.Memo
+                    ControlType = ControlType.MultiLineText
                 };
             group2.AddRow(definitionProxy4);
             allGroups.AddGroup(group2);
@@ -494,7 +494,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
             // statuses can depend on the current one.
             if (def is IRefreshValueOptions)
             {
-                ((IRefreshValueOptions)def).RefreshValueOptions(room);
+                ((IRefreshValueOptions)def).RefreshValueOptions(new[] { room });
             }
         }
 

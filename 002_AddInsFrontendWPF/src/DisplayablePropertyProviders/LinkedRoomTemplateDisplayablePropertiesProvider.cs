@@ -132,12 +132,12 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
             attributeGroup.AddRow(roomMapper.GetProperty(i => i.RoomFunctionNumber));
             attributeGroup.AddRow(roomMapper.GetProperty(i => i.Name));
             var desc = roomMapper.GetProperty(i => i.Description);
-            desc.OverrideControlType(ControlType.TextBox);
+            desc.OverrideControlType(ControlType.Text);
             attributeGroup.AddRow(desc);
             // Kept in a field so IsPropertyReadOnly can recognise the note row; until the
             // properties are built it is null and no definition matches it.
             noteAttribute = roomMapper.GetProperty(i => i.Note);
-            noteAttribute.OverrideControlType(ControlType.RichTextBox);
+            noteAttribute.OverrideControlType(ControlType.RichText);
             attributeGroup.AddRow(noteAttribute);
             attributeGroup.AddRow(roomMapper.GetProperty(i => i.ProgramArea));
 
@@ -159,7 +159,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
                     // A proxy is edited so the control type, choices and label set below apply to
                     // this row only.
                     var roomGroupAttributeDefinition = roomMapper.GetExtraRelatedPropertyDefinition<RoomGroup>(roomGroupType.Id).AsProxy();
-                    roomGroupAttributeDefinition.ControlType = ControlType.FixedValueList;
+                    roomGroupAttributeDefinition.ControlType = ControlType.ComboBox;
                     // The list is built once when the panel is built; room groups added later do
                     // not show until it is rebuilt.
                     roomGroupAttributeDefinition.ValueChoices = (System.Collections.Generic.IList<object>)roomPropertyMapperSettings.GetRoomGroupsForRoomGroupType(roomGroupType).ToList<object>();
