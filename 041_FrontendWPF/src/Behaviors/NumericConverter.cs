@@ -1,18 +1,33 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Data;
 
 namespace Frontend.WPF.Behaviors
 {
     /// <summary>
-    /// Converts between a number and the text of a masked TextBox (TextBoxMaskBehavior). With the
-    /// TextBox as converter parameter its value type decides what the typed text becomes (the
-    /// bound Value may be an object); else the binding's target type does. Group separators are
-    /// dropped; text that is no number gives null, empty text 0.
+    /// Turns a bound number into text for the masked TextBox, and the typed text back into a
+    /// number. With the TextBox as converter parameter its mask's value type (TextBoxMaskBehavior)
+    /// is the number's type: the bound value may be an object there.
     /// </summary>
     public class NumericConverter : IValueConverter
     {
+        // Числовые типы
+        public static readonly HashSet<Type> NumericTypes =
+            new HashSet<Type>() { typeof(Byte), typeof(Decimal), typeof(double),
+                typeof(Int16), typeof(Int32), typeof(Int64), typeof(SByte),
+                typeof(float), typeof(UInt16), typeof(UInt32), typeof(UInt64) };
+
+        // Целочисленные типы
+        public static readonly HashSet<Type> IntTypes =
+            new HashSet<Type>() { typeof(Byte), typeof(Int16), typeof(Int32), typeof(Int64), typeof(SByte),
+                typeof(UInt16), typeof(UInt32), typeof(UInt64) };
+
+        /// <summary>
+        /// Uses ToString with the current culture and no format. Grouping comes from the mask.
+        /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             if (value == null)
@@ -20,7 +35,12 @@ namespace Frontend.WPF.Behaviors
                 return null;
             }
 
-            return targetType == typeof(string) ? System.Convert.ToString(value, CultureInfo.CurrentCulture) : value;
+            // Запрашивается не строка, отдаём пришедшее значение
+            if (targetType.UnderlyingSystemType != typeof(string))
+            {
+                return value;
+            }
+            return value.ToString();
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
@@ -30,43 +50,67 @@ namespace Frontend.WPF.Behaviors
                 return null;
             }
 
-            var type = Nullable.GetUnderlyingType(targetType) ?? targetType;
             var textBox = parameter as TextBox;
-            if (textBox != null)
+            if (textBox != null && TextBoxMaskBehavior.GetValueType(textBox) != TextBoxMaskBehavior.ValueTypes.NoNumeric)
             {
-                switch (TextBoxMaskBehavior.GetValueType(textBox))
-                {
-                    case TextBoxMaskBehavior.ValueTypes.Integer:
-                        type = typeof(int);
-                        break;
-                    case TextBoxMaskBehavior.ValueTypes.Double:
-                        type = typeof(double);
-                        break;
-                    default:
-                        return value;
-                }
+                targetType = TextBoxMaskBehavior.GetValueType(textBox) == TextBoxMaskBehavior.ValueTypes.Integer ? typeof(int) : typeof(double);
             }
 
-            var isInteger = type == typeof(int) || type == typeof(long) || type == typeof(short) || type == typeof(byte);
-            if (!isInteger && type != typeof(double) && type != typeof(decimal) && type != typeof(float))
+            // Не подходящий тип, отдаём пришедшее значение
+            if (!NumericTypes.Contains(targetType.UnderlyingSystemType))
             {
+                // Nullable targets such as int? are not in the set, so their text is returned
+                // unchanged.
                 return value;
             }
 
-            var text = value.ToString().Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, string.Empty).Trim();
-            if (text.Length == 0)
-            {
-                return isInteger ? (object)0 : 0d;
-            }
+            // Убираем разделители групп
+            string numericString = value.ToString().Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, string.Empty);
 
-            if (isInteger)
-            {
-                int integer;
-                return int.TryParse(text, NumberStyles.Integer, CultureInfo.CurrentCulture, out integer) ? (object)integer : null;
-            }
+            // Empty text binds as a boxed int 0, whatever the numeric target.
+            if (string.IsNullOrEmpty(numericString))
+                return 0;
+            
+            object result;       
 
-            double number;
-            return double.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out number) ? (object)number : null;
+            // Every integer target, including Int64 and UInt64, is parsed as int. Text outside the
+            // int range gives null.
+            if (IntTypes.Contains(targetType.UnderlyingSystemType))
+            {
+                // --- Целочисленные типы ---
+
+                int res;
+                try
+                {
+                    // Пытаемся преобразовать пришедший текст
+                    res = int.Parse(numericString);
+                    result = res;
+                }
+                catch
+                {
+                    // Невозможно преобразовать
+                    result = null;
+                }
+            }
+            else
+            {
+                // --- Дробные типы ---
+
+                double res;
+                try
+                {
+                    // Пытаемся преобразовать пришедший текст
+                    res =double.Parse(numericString);
+                    result = res;
+                }
+                catch
+                {
+                    // Невозможно преобразовать
+                    result = null;
+                }
+            }
+            // Null when the text could not be parsed.
+            return result;
         }
     }
 }

@@ -106,6 +106,7 @@ namespace Torvoza.Galtenix.Revit.Configuration
 			Bind<ILinkInstanceCommand>().To<LinkInstanceCommand>();
 			Bind<ILinkedItemAttributeConfigurationProvider>().To<RevitLinkedItemAttributeConfigurationProvider>();
 			Bind<IExternalSelectionProvider>().To<RevitSelectionProvider>();
+			Bind<IExternalSelectionFactory>().To<ExternalSelectionFactory>();
 			Bind<IDocumentCategoryCache>().To<DocumentCategoryCache>().InScope(ActiveDocumentScope);
 			Bind<IShowArticlePropertyDialog>().To<ShowArticlePropertyDialog>();
 
