@@ -9,6 +9,8 @@ using Frontend.Infrastructure.FileServices;
 using Frontend.WPF.Services;
 using Infrastructure;
 using Infrastructure.Extensions;
+using Infrastructure.ORM;
+using Infrastructure.ORM.Attribute;
 
 namespace Torvoza.Galtenix.Revit.FamilyManagment
 {
@@ -108,13 +110,20 @@ namespace Torvoza.Galtenix.Revit.FamilyManagment
 
         private ArticleFile GetFamilyFile(Article article)
         {
-            return articleFileService.GetFilesFor(article, Enumerable.Empty<Infrastructure.ORM.Attribute.AttributeDefinition>())
-                .FirstOrDefault(file => FamilyFileTypes.Contains((file.Type ?? file.Name.GetExtensionWithoutPunctuation())?.ToLowerInvariant()));
+            return articleFileService.GetFilesFor(article, FileAttributes())
+                .FirstOrDefault(file => FamilyFileTypes.Contains(file.Type?.ToLowerInvariant()));
         }
 
         private IList<ArticleFile> GetFilesByName(string fileName)
         {
-            return articleFileService.GetFilesByName(fileName, Enumerable.Empty<Infrastructure.ORM.Attribute.AttributeDefinition>()).ToList();
+            return articleFileService.GetFilesByName(fileName, FileAttributes()).ToList();
+        }
+
+        // What a download needs of a document: its name, type and transferred size.
+        private static IEnumerable<AttributeDefinition> FileAttributes()
+        {
+            var mapper = DbItemMapperManager.GetInstance<ArticleFile>();
+            return new AttributeDefinition[] { mapper.GetProperty(x => x.Name), mapper.GetProperty(x => x.Type), mapper.GetProperty(x => x.CompressedSize) };
         }
 
         private bool Upload(ArticleFile file, string filePath, IFileProgress fileProgress)
