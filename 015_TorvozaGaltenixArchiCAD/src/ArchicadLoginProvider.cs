@@ -13,6 +13,7 @@ using Infrastructure.Modules;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.TypeDiscovery;
 using Languages;
+using Torvoza.Galtenix.ArchiCAD.Classes;
 using Torvoza.Galtenix.ArchiCAD.Configuration;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Services;

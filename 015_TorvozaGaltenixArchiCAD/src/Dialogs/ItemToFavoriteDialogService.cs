@@ -72,10 +72,9 @@ namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 				Direction = AttributeConfigurationElementDirection.ToExternalApplication,
 				ExternalAttributeDefinition = favoriteNameExtAttr
 			};
-			var configElements = new List<AttributeConfigurationElementWithDefaultConversion>
-				{
-					new AttributeConfigurationElementWithDefaultConversion(dummyConfigElement)
-				};
+			// The number goes over as it is (text to text): the element itself, no converting
+			// wrapper (AttributeConfigurationElementWithDefaultConversion is held nowhere).
+			var configElements = new List<IAttributeConfigurationElement> { dummyConfigElement };
 
 			var runtimeConfiguration = new RuntimeAttributeConfiguration("Default Items <-> Favorites", configElements);
 

@@ -21,6 +21,7 @@ using System;
 using System.Linq;
 using System.Windows;
 using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
+using DI = Frontend.Infrastructure.DI;
 
 namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 {

@@ -496,7 +496,7 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
                                                            // newly linked selection.
                                                            var linkedItem = new LinkedItemBase<IExternalItem, IParametricItem>
                                                            {
-                                                               State = LinkedItemStates.LinkedDbItem,
+                                                               State = LinkedItemStates.Linked,
                                                                GaltenixItem = galtenixItem,
                                                                ExternalElement = ExternalItems.First()
                                                            };
@@ -565,7 +565,7 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
             var customElements = allElements.Except(systemElements).ToList();
             systemElements = systemElements
                 .Select(x => new ExternalSelection(new LinkedItemBase<IExternalItem, IParametricItem> {
-                    State = LinkedItemStates.LinkedExternalObject,
+                    State = LinkedItemStates.NotLinked,
                     GaltenixItem = null,
                     ExternalElement = x.Item.ExternalElement
                 }))

@@ -25,6 +25,7 @@ using Integration.Concepts.Syncing;
 using Integration.Desktop;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
+using AttributeConfigurationEditWindow = Torvoza.Galtenix.View.AttributeConfigurationEditWindow;
 
 namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 {

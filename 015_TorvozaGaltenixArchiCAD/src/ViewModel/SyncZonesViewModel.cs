@@ -162,7 +162,7 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel {
         private ImageSource GetZoneImage(string zoneId) {
             // Falls back to 1080 pixels when no export size preference is stored; the calculator
             // then derives the thumbnail size for this zone from it.
-            var pixelExportSize = userPreferences.Value.GetPreference(Desktop.Common.Registry.Registry.Key.ExportImageSize.RegistryKey, 1080);
+            var pixelExportSize = System.Convert.ToInt32(userPreferences.Value.GetPreference(Desktop.Common.Registry.Registry.Key.ExportImageSize.RegistryKey, 1080));
             var size = thumbnailSizeCalculator.GetThumbnailSizeForRoom(zoneId, pixelExportSize);
             return roomThumbnailGenerator.GenerateThumbnailForRoom(zoneId, size);
         }
