@@ -40,6 +40,14 @@ namespace Frontend.Controls.WPF.GridListView
         }
 
         /// <summary>
+        /// A binding column with the default inclusion (ColumnDefaultValues.IncludeOption).
+        /// </summary>
+        public GridListColumnDefinition(string displayMemberPath, string headerLabel, ListViewColumnDataFormat dataFormat, int width)
+            : this(displayMemberPath, headerLabel, dataFormat, width, ColumnDefaultValues.IncludeOption)
+        {
+        }
+
+        /// <summary>
         /// Method-based column. The empty binding path means StringId falls back to stringId, and
         /// it never reaches MethodParameter.
         /// </summary>

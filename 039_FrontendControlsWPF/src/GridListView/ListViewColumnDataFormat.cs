@@ -9,5 +9,12 @@ namespace Frontend.Controls.WPF.GridListView
         Normal = Text,
         String = Text,
         // A point in time that the Excel export writes as a date (the log's time column).
-        ExcelDate = DateTime }
+        ExcelDate = DateTime,
+        // Counts (rooms, spaces, occurrences in the database and the model, status codes) and
+        // decimal values (areas and their sums) under the names other lists give them.
+        Int = Integer,
+        Number = Integer,
+        AbsoluteNumber = Integer,
+        Decimal = Numeric,
+        Area = Numeric }
 }

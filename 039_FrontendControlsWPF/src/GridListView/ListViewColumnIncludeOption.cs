@@ -44,6 +44,8 @@ namespace Frontend.Controls.WPF.GridListView
         // 011's components list: its expand-and-icon column "may be excluded only explicitly" (by
         // the user), its system label column "is always excluded" (kept for internal use).
         ExplicitExclude = OPTIONAL_DEFAULT_ON,
-        AlwaysExclude = MANDATORY_INTERNAL
+        AlwaysExclude = MANDATORY_INTERNAL,
+        // The inclusion new columns get (ColumnDefaultValues.IncludeOption; 010's rule result list).
+        Default = OPTIONAL_DEFAULT_ON
     }
 }
