@@ -9,6 +9,9 @@ using Frontend.Controls.WPF.Property;
 using Frontend.Infrastructure.Notification;
 using Frontend.WPF.View;
 using Frontend.WPF.ViewModel;
+using Infrastructure.ORM;
+using Integration.Concepts;
+using Integration.Concepts.Model;
 
 namespace AddIns.Frontend.WPF.PropertyPanel
 {
@@ -26,6 +29,7 @@ namespace AddIns.Frontend.WPF.PropertyPanel
         private readonly IDynElementGroupBuilder groupBuilder;
         private bool suspendUpdate;
         private bool loaded;
+        private IList<ILinkedItem<IExternalItem, IParametricItem>> linkedItems = new List<ILinkedItem<IExternalItem, IParametricItem>>();
 
         public event Action OnSelectionHandled;
 
@@ -95,7 +99,7 @@ namespace AddIns.Frontend.WPF.PropertyPanel
 
         private void Update(IList<ExternalSelection> selection)
         {
-            var linkedItems = selection.Where(x => x.IsLinked).Select(x => x.Item).ToList();
+            linkedItems = selection.Where(x => x.IsLinked).Select(x => x.Item).ToList();
             var first = linkedItems.FirstOrDefault();
             if (first == null)
             {
@@ -113,8 +117,9 @@ namespace AddIns.Frontend.WPF.PropertyPanel
                 };
                 foreach (var button in provider.Buttons.OfType<ToolbarButtonViewModel>())
                     propertyVM.Buttons.Add(button);
-                propertyVM.Saved += args => saver.OnSaveRequested(linkedItems, args);
-                propertyVM.Added += args => saver.OnAdded(linkedItems, args);
+                // The panel's events hold their handlers weakly: methods of this view model, not closures.
+                propertyVM.Saved += OnSaved;
+                propertyVM.Added += OnAdded;
                 propertyVM.Reset += saver.OnReset;
                 propertyVM.LoadItem(new List<IDisplayablePropertiesProvider> { provider });
                 PropertyVM = propertyVM;
@@ -122,6 +127,16 @@ namespace AddIns.Frontend.WPF.PropertyPanel
             Notify(nameof(PropertyVM));
             Notify(nameof(View));
             OnSelectionHandled?.Invoke();
+        }
+
+        private void OnSaved(PropertyControlViewModelSaveEventArgs args)
+        {
+            saver.OnSaveRequested(linkedItems, args);
+        }
+
+        private void OnAdded(PropertyControlViewModelSaveEventArgs args)
+        {
+            saver.OnAdded(linkedItems, args);
         }
     }
 }
