@@ -39,6 +39,12 @@ namespace Torvoza.Galtenix.Classes
 			set { aProjects = value; }
 		}
 
+		/// <summary>
+		/// Where the NS3420 code database lies: the "NS3420Path" preference the log-in settings write
+		/// (AppControl), empty when none is set.
+		/// </summary>
+		public virtual string NS3420Path => global::Infrastructure.Preferences.UserPreferenceServiceExtensions.GetPreferenceValue(this, "NS3420Path");
+
 		/// <summary>The language of the database (the "language" preference).</summary>
 		public virtual string cDBLang => Language;
 

@@ -5,6 +5,15 @@ public class DBRecordListItemDesc : global::Vo.Library.AllListItemDesc
 {
 	protected DBRecord? oItem;
 
+	/// <summary>
+	/// VO's Init(cName, oItem): the list item's name, and the record it stands for.
+	/// </summary>
+	[Vulcan.Internal.ClipperCallingConvention(new string[] { "cName", "oItem" })]
+	public DBRecordListItemDesc(params Vulcan.__Usual[] uArgs) : base(uArgs)
+	{
+		oItem = uArgs != null && uArgs.Length > 1 ? (DBRecord)Vulcan.__Usual.ToObject(uArgs[1]) : null;
+	}
+
 public virtual DBRecord? Item
 {
 	get

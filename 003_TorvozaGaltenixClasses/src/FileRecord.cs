@@ -574,6 +574,31 @@ namespace Torvoza.Galtenix.Classes
 			lRetVal = true;
 			return lRetVal;
 		}
+		/// <summary>
+		/// Downloads the file to its temporary copy (kept if already there) and opens it with the
+		/// program the system associates with it. False when the download fails or is cancelled
+		/// (FileOperationFailed then says so) or when nothing opens the file (the list windows then
+		/// offer Save As).
+		/// </summary>
+		public virtual bool OpenFile()
+		{
+			string cTmpFile = _DownloadFile(false);
+			lFileOperationFailed = Empty(cTmpFile);
+			if (lFileOperationFailed)
+			{
+				return false;
+			}
+			try
+			{
+				System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(cTmpFile) { UseShellExecute = true });
+				return true;
+			}
+			catch (System.ComponentModel.Win32Exception)
+			{
+				return false;
+			}
+		}
+
 		public virtual bool SaveToFolder(string cFolder)
 		{
 			bool RetVal;

@@ -57,6 +57,40 @@ namespace Torvoza.Galtenix.Classes {
 		private IList<string> guidsInDb = null;
 		private Vulcan.__Array ifcObjectsMatched = null;
 
+		/// <summary>
+		/// The GUIDs of the IFC instances this component was imported from, and the model's elements
+		/// with those GUIDs: read once, on first use, through the TdbManager (nothing while it loads
+		/// no IFC data).
+		/// </summary>
+		public virtual IList<string> IfcGuids
+		{
+			get
+			{
+				_LoadIfcData();
+				return guidsInDb;
+			}
+		}
+
+		public virtual Vulcan.__Array IfcObjects
+		{
+			get
+			{
+				_LoadIfcData();
+				return ifcObjectsMatched;
+			}
+		}
+
+		private void _LoadIfcData()
+		{
+			if (guidsInDb != null)
+			{
+				return;
+			}
+			guidsInDb = new List<string>();
+			ifcObjectsMatched = new Vulcan.__Array(new Vulcan.__Usual[0]);
+			((TdbManager)oProject.TdbManager).GetIfcDataForComponent(this, guidsInDb, ifcObjectsMatched);
+		}
+
 		// ------------------------------------- 
 		// -- Properties 
 		// ------------------------------------- 

@@ -68,6 +68,9 @@ namespace Infrastructure
             return MD5(password + username);
         }
 
+        /// <summary>The size of a folder and its subfolders in bytes (the older callers' name of FileSystemHelper.GetDirectorySize).</summary>
+        public static double GetDirectorySize(string directory) => FileSystemHelper.GetDirectorySize(directory);
+
         /// <summary>The size in the nearest unit (the older callers' name of FileSystemHelper.FormatByteSize).</summary>
         public static string FormatByteSize(double fileSize) => FileSystemHelper.FormatByteSize(fileSize);
 

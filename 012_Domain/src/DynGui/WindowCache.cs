@@ -81,6 +81,14 @@ namespace Domain.DynGui
             return GetGroupElement(flagNo, groupNo, groupElementNo)?.Fields.FirstOrDefault(f => f.FieldNo == fieldNo);
         }
 
+        /// <summary>
+        /// The field with this GUID (its IFD concept, which the IFC reader matches properties by); null if none has it.
+        /// </summary>
+        public FieldCache GetFieldByGuid(string guid)
+        {
+            return flags.SelectMany(f => f.Groups).SelectMany(g => g.GroupElements).SelectMany(e => e.Fields).FirstOrDefault(f => f.Guid == guid);
+        }
+
         public void RemoveDeletedFlags()
         {
             flags.RemoveAll(f => f.IsDeleted);
