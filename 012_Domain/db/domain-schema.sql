@@ -582,7 +582,9 @@ CREATE TABLE occurrence_file_relations (
 
 CREATE TABLE occurrence_guid (
     ifc_guid text,
-    occurrence_id integer
+    occurrence_id integer,
+    -- One occurrence per IFC GUID: OccurrenceIfcGuidPersister upserts on this constraint.
+    CONSTRAINT occurrence_guid_ifc_guid_key UNIQUE (ifc_guid)
 );
 
 CREATE TABLE occurrence_image (
@@ -1793,6 +1795,10 @@ BEGIN
     SELECT classification_type_id, new_id, classification_entry_id FROM occurrence_classification WHERE occurrence_id = from_occurrence;
     RETURN new_id;
 END $$ LANGUAGE plpgsql;
+
+-- The add-ins' occurrence stores (StorageOccurrence.Copy, the split of A4/R8) name the same copy so.
+CREATE FUNCTION copy_article_occurrence_by_occurrence_id(from_occurrence integer, new_quantity integer, new_existing_quantity integer) RETURNS integer
+LANGUAGE sql AS $$ SELECT copy_occurrence(from_occurrence, new_quantity, new_existing_quantity) $$;
 
 -- A copy of a system (CopySystemService): its data and classifications, and a copy of its
 -- component occurrence, which leads the new system as its primary member. Returns the new id.

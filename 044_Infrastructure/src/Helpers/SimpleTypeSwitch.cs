@@ -117,6 +117,13 @@ namespace Infrastructure.Helpers
                 throw new ArgumentNullException(nameof(value));
             return SimpleTypeSwitchMatching.Find(cases, value.GetType(), behavior, defaultCase)(value);
         }
+
+        public TResult Switch(TBase value, string caller)
+        {
+            if (value == null)
+                throw new ArgumentNullException(nameof(value));
+            return SimpleTypeSwitchMatching.Find(cases, value.GetType(), SimpleTypeSwitchMatchBehavior.Normal, defaultCase, caller)(value);
+        }
     }
 
     internal static class SimpleTypeSwitchMatching

@@ -298,6 +298,21 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(1m, figures["LANG_WEB_SUMMARY_ARTICLE_COUNT"]);
         }
 
+        // D30/D32 (IFC sync and import): storing an occurrence's IFC GUIDs replaces the ones it had, and a
+        // GUID another occurrence held moves to the one it is stored for (one occurrence per GUID).
+        [Fact]
+        public void Stored_ifc_guids_replace_an_occurrences_guids_and_a_guid_moves_to_its_new_occurrence()
+        {
+            var guids = services.Get<IOccurrenceIfcGuidPersister>();
+
+            guids.StoreInDb(1, new[] { "2O2Fr$t4X7Zf8NOew3FLOH", "0a" });
+            guids.StoreInDb(2, new[] { "0a" });
+            guids.StoreInDb(1, new[] { "2O2Fr$t4X7Zf8NOew3FLOH", "1b" });
+
+            Assert.Equal("1:1b,1:2O2Fr$t4X7Zf8NOew3FLOH,2:0a",
+                services.Scalar("SELECT string_agg(occurrence_id || ':' || ifc_guid, ',' ORDER BY occurrence_id, ifc_guid) FROM occurrence_guid"));
+        }
+
         // D11 system browser: the system components under an item level are the occurrences that
         // lead a system and whose item is on that level or one below it.
         [Fact]
