@@ -27,8 +27,6 @@ namespace Domain
         Locked = FromTemplate,
         NotInRoom = FromTemplate,
         Derived = 3,
-        CreatedDerivedFromStandards = Derived,
-        // With PopulatedOnTemplate, the two lists a room takes from a template (004 SyncInstancesMethod).
-        PopulatedOnSingleRoom = Derived
+        CreatedDerivedFromStandards = Derived
     }
 }

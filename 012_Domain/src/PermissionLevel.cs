@@ -31,7 +31,6 @@ namespace Domain
         Active = Write,
         Enabled = Write,
         Add = Write,
-        Level4 = Write, // 007 DeleteOccurrenceCommand's system component check; 062's copy compares with ReadWrite
         // The same class's or its siblings' own write check: CopyFirmCommand's minimum permission is
         // HasFirmWritePermission; the existing equipment commands require write equipment rights;
         // 062's create-component commands compare SystemRights with Write; 062's older room level
@@ -47,8 +46,6 @@ namespace Domain
         ReadWriteUpdate = Limited,
         SecretaryPermission = Limited,
         RestrictedWrite = Limited,
-        // 004's occurrence sync refuses to create occurrences above it, as Occurrence.IsReadOnly is above LimitedWrite.
-        LimitedWriting = Limited,
         Read = 3,
         // The dialogs' default level (the classification pick: ILegacyDialog's default, the twin providers pass Read).
         Standard = Read,

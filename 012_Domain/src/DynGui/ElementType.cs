@@ -7,13 +7,11 @@ namespace Domain.DynGui
     {
         InstanceOnly = 0,
         TypeOnly      = 1,
-        // The names the item form editors are opened with (014 ProjectWindow, 060's dialog starters:
-        // the instance/occurrence cache with the one, the type/standard item cache with the other) and
+        // The names the item form editors are opened with (014 ProjectWindow:
+        // the instance cache with the one, the type cache with the other) and
         // the cache manager's "I"/"T" column.
         Instance = InstanceOnly,
-        Occurrence = InstanceOnly,
         Input = InstanceOnly,
-        Type = TypeOnly,
-        StandardArticle = TypeOnly
+        Type = TypeOnly
     }
 }

@@ -35,15 +35,6 @@ namespace Infrastructure.DynGUI
         WrongValue = Red,
         ExternalValue = Error,
         NoExternalValue = ClearError,
-        CalculatedValue = Yellow,
-        // The same branches under the names 060's multi-line and button elements give them: the red
-        // background and its clearing, the pale yellow; and the two marks that put a star beside an
-        // element, which DynamicTabDialog looks for to star a tab (a changed value sends FLAGMARKED).
-        FromHyperlabel = Error,
-        OriginalValue = ClearError,
-        Inner = ClearError,
-        NeedConfirmation = Yellow,
-        Flag = Changed,
-        Star = Derived
+        CalculatedValue = Yellow
     }
 }
