@@ -57,10 +57,10 @@ namespace Torvoza.Galtenix.Services.Domain.Validators
                 case AttributeDataType.BOOLEAN:
                     return booleanValidator.Validate(attribute, data.Value);
 
+                // Real and decimal numbers (one type, REAL_NUMBER = DECIMAL_NUMBER) share decimal
+                // conversion, so a double beyond the decimal range throws OverflowException instead
+                // of failing validation.
                 case AttributeDataType.REAL_NUMBER:
-                // Real and decimal numbers share decimal conversion, so a double beyond the
-                // decimal range throws OverflowException instead of failing validation.
-                case AttributeDataType.DECIMAL_NUMBER:
                     return numberValidator.Validate(attribute, data.Value);
 
                 case AttributeDataType.TEXT:
