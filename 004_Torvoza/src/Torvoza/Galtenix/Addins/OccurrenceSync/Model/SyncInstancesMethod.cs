@@ -599,7 +599,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
             var listIdList = listTypeIds as IList<int> ?? listTypeIds.ToList();
 
             // Permission levels above LimitedWriting are treated as too low to create occurrences.
-            if (articleInDb.UserPermission > PermissionLevel.LimitedWrite)
+            if (articleInDb.UserPermission > PermissionLevel.LimitedWriting)
             {
                 syncResult.AddSingleItemResult(new GeneralErrorResultContainer(
                     "You don't have enough permissions to create the occurrence.", true)
@@ -817,7 +817,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
                     .If(room => occurrence.ListType != null)
                     .Take(room => room.GetRoomEquipmentStatus((int) occurrence.ListType))
                     .Take(roomList => roomList is
-                        EquipmentStatus.Unique or
+                        EquipmentStatus.PopulatedOnSingleRoom or
                         EquipmentStatus.PopulatedOnTemplate)
                     .Else(() => false);
 
