@@ -997,6 +997,8 @@ namespace Desktop.Common.MainViews
         StayOnTop = Overlap,
         OverlapsRibbon = Overlap,
         IgnoreRibbon = Push,
+        // The Midafen view's auto-hidden sidebar expands beside the view (not over it).
+        AlwaysExpand = Push,
     }
 
     /// <summary>
