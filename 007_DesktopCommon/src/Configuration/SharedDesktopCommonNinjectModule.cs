@@ -64,6 +64,7 @@ namespace Desktop.Common.Configuration
 
             Bind<IMessageBoxService>().To<MessageBoxService>();
             Bind<Dialogs.ISaveFileDialogService>().To<Dialogs.SaveFileDialogService>();
+            Bind<Dialogs.ISimpleDialogService>().To<Dialogs.SimpleDialogService>();
 
             Bind(typeof(ISyncFilterResultViewModelFactoryT<,>)).To(typeof(SyncFilterResultViewModelFactory<,>));
 
