@@ -111,7 +111,7 @@ namespace Vo.ProjectLibrary
 				// Tab pages are 1-based here, while __GetSymbolFromIndex takes a 0-based index,
 				// hence i - 1.
 				for (int i = 1; i <= oTabControl.TabCount; i++) {
-					Vulcan.VO.Window o = (Vulcan.VO.Window)(object)oTabControl.GetTabPage(i);
+					Vulcan.VO.Window o = (Vulcan.VO.Window)__Usual.ToObject(oTabControl.GetTabPage(i));
 		
 					if (!Functions.Empty(o)) {
 						if (Functions.IsAccess(o, "HASCHANGED")) {
