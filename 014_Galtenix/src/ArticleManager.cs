@@ -306,7 +306,7 @@ public class ArticleManager : NewManager {
 		this.oProject.ShellWindow.Pointer = ((Vulcan.__Usual)(new Vulcan.VO.Pointer(5)));
 		Torvoza.Galtenix.Classes.Article oArticle = ((Torvoza.Galtenix.Classes.Article)(new Torvoza.Galtenix.Classes.Article(0, this.oProject, (Vo.Library.SQLQuery)null, false)));
 		oArticle.ArticleFuncLevel = nLevelID;
-		Tuple<string, string>[] aTemp = this.oProject.User.WritableResponsibilities;
+		Tuple<string, string>[] aTemp = this.oProject.User.WritableResponsibilitiesWithNamesForArticles;
 		// The first writable responsibility of the user becomes the default; a user with none gets
 		// an empty string.
 		oArticle.Responsibility = ((aTemp.Length > 0) ? aTemp[0].Item1 : string.Empty);

@@ -1541,7 +1541,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
 
     public virtual __Array GetZones(string cType)
     {
-        Torvoza.Galtenix.Classes.ZoneFactory factory = new Torvoza.Galtenix.Classes.ZoneFactory(new __Usual[] { __Usual.op_Implicit(this.oProject) });
+        Torvoza.Galtenix.Classes.ZoneFactory factory = new Torvoza.Galtenix.Classes.ZoneFactory(this.oProject);
         __Array array = new __Array(new __Usual[0]);
         Vo.Library.SQLQuery query = new Vo.Library.SQLQuery(base.oProject.Connection, "SELECT * FROM zone WHERE zone_type=? ORDER BY name", new __Array(new __Usual[] { cType }), false);
         // One Zone is built per row, in name order, and Skip moves to the next row.
@@ -1563,7 +1563,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
     [ClipperCallingConvention(new string[] { })]
     public virtual __Array GetZoneTypes(params __Usual[] aArgs)
     {
-        Torvoza.Galtenix.Classes.ZoneTypeFactory factory = new Torvoza.Galtenix.Classes.ZoneTypeFactory(new __Usual[] { __Usual.op_Implicit(this.oProject) });
+        Torvoza.Galtenix.Classes.ZoneTypeFactory factory = new Torvoza.Galtenix.Classes.ZoneTypeFactory(this.oProject);
         __Array array = new __Array(new __Usual[0]);
         // The factory supplies its own query text, and no parameters are bound.
         Vo.Library.SQLQuery query = new Vo.Library.SQLQuery(base.oProject.Connection, factory.Query, null, false);
@@ -1815,7 +1815,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         {
             // The last used filter wins whenever it is set; otherwise the default filter is
             // returned, which may itself be null.
-            return (VulcanRTFuncs.Functions.Empty(LastUsedRfpViewFilter) ? DefaultRfpViewFilter : LastUsedRfpViewFilter);
+            return (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(LastUsedRfpViewFilter)) ? DefaultRfpViewFilter : LastUsedRfpViewFilter);
         }
     }
 

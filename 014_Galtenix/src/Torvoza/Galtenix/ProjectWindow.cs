@@ -222,13 +222,13 @@ namespace Torvoza.Galtenix
             ArticleImageExporter.DownloadFiles(oProject);
         }
 
-        public override void OpenRoomEquipmentWindow(global::Torvoza.Galtenix.Classes.Room oRoom, EquipmentListType oListType)
+        public virtual void OpenRoomEquipmentWindow(global::Torvoza.Galtenix.Classes.Room oRoom, EquipmentListType oListType)
         {
             RoomManager aRoomManager = (RoomManager) oProject.RoomManager;
             aRoomManager.OpenRoomArticleQuantityWindow(oRoom, null, oListType, false);
         }
 
-        public override void OpenRoomEquipmentWindow(global::Torvoza.Galtenix.Classes.Room oRoom, EquipmentListType oListType, Article oArticle)
+        public virtual void OpenRoomEquipmentWindow(global::Torvoza.Galtenix.Classes.Room oRoom, EquipmentListType oListType, Article oArticle)
         {
             var aRoomManager = (RoomManager) oProject.RoomManager;
             ICanSelectOccurrence aRoomEquipmentWindow = aRoomManager.OpenRoomArticleQuantityWindow(oRoom, null, oListType, false);
@@ -236,7 +236,7 @@ namespace Torvoza.Galtenix
             aRoomEquipmentWindow.SelectOccurrences(oArticle);
         }
 
-        public override void OpenRoomEquipmentWindow(global::Torvoza.Galtenix.Classes.Room oRoom, EquipmentListType oListType, int nArticleId, int nQuantiyId)
+        public virtual void OpenRoomEquipmentWindow(global::Torvoza.Galtenix.Classes.Room oRoom, EquipmentListType oListType, int nArticleId, int nQuantiyId)
         {
             var aRoomManager = (RoomManager) oProject.RoomManager;
             ICanSelectOccurrence aRoomEquipmentWindow = aRoomManager.OpenRoomArticleQuantityWindow(oRoom, null, oListType, false);
@@ -1469,7 +1469,7 @@ namespace Torvoza.Galtenix
             OpenExcelConfigWindow(-1, null);
         }
 
-        public virtual void OpenExcelConfigWindow(int nExportId, Action oCloseAction)
+        public virtual void OpenExcelConfigWindow(int nExportId, System.Action oCloseAction)
         {
             var view = new SYVARO.ExcelExport.Views.ExcelExportDialogView();
             var viewModel = new SYVARO.ExcelExport.ViewModels.ExcelExportDialogViewModel(view, nExportId);
