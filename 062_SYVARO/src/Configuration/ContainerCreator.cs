@@ -28,8 +28,8 @@ namespace SYVARO.Configuration
                                         new Midafen2CsLibraryModule(),
                                         new Midafen2Module(),
                                         new CsLibraryModule(),
-                                        new FrontendConfiguration(),
-                                        new FrontendCommonConfiguration(),
+                                        new Frontend.WPF.Configuration.FrontendWpfNinjectModule(),
+                                        new SharedDesktopCommonNinjectModule(),
                                         new IfcModule()
                                         );
         }
