@@ -78,7 +78,7 @@ public class ArticleFieldData:DynamicDerivedFieldData {
         VulcanRTFuncs.Functions.AAdd(aParams, GroupNo);
         VulcanRTFuncs.Functions.AAdd(aParams, GroupElementNo);
         VulcanRTFuncs.Functions.AAdd(aParams, FieldNo);
-        SQLQuery oQuery = new SQLQuery(this.oProject.Connection, "select delete_overwritten_article_data(?,?,?,?,?)", aParams, (__Usual)(object)null, false);
+        SQLQuery oQuery = new SQLQuery(this.oProject.Connection, "select delete_overwritten_article_data(?,?,?,?,?)", aParams, new __Usual((object)null), false);
         oQuery.Close();
     }
 }

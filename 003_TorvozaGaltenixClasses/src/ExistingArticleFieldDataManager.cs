@@ -31,7 +31,7 @@ public class ExistingArticleFieldDataManager:FieldDataManager, IExistingEquipmen
         }
     }
     public override void LoadById(int nID) {
-        this.Item = new ExistingArticle(new __Usual[]{(__Usual)(object)oProject, (__Usual)nID, (__Usual)(object)null});
+        this.Item = new ExistingArticle(new __Usual[]{new __Usual((object)oProject), (__Usual)nID, new __Usual((object)null)});
     }
     public override DynamicFieldData Create(SQLQuery oQuery) {
         DynamicFieldData retVal  = _Append(new ExistingArticleFieldData(oQuery, oProject, oItem));

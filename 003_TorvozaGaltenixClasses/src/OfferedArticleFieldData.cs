@@ -288,7 +288,7 @@ namespace Torvoza.Galtenix.Classes
 		
 		public override bool Load(SQLQuery oQuery)
 		{
-			if (VulcanRTFuncs.Functions.Empty( (__Usual)(object)oQuery ))
+			if (VulcanRTFuncs.Functions.Empty( new __Usual((object)oQuery) ))
 			{
 				return false;
 			}

@@ -30,7 +30,7 @@ namespace Torvoza.Galtenix.Classes
 		public override bool HasChanged { get
 		{
 			// Unsaved extra field data counts as a change even when the base row is unchanged.
-			return  !base.HasChanged ? ( !VulcanRTFuncs.Functions.Empty( (__Usual)(object)OccurrenceFieldDataManager ) ? this.OccurrenceFieldDataManager.HasAnyFieldDataChanged() : false ) : true ;}
+			return  !base.HasChanged ? ( !VulcanRTFuncs.Functions.Empty( new __Usual((object)OccurrenceFieldDataManager) ) ? this.OccurrenceFieldDataManager.HasAnyFieldDataChanged() : false ) : true ;}
 		set
 		{
 			base.HasChanged = value;
@@ -42,7 +42,7 @@ namespace Torvoza.Galtenix.Classes
 			// A sub-article number gets four spaces of indent for each "#" in OrderString, so
 			// nesting depth shows as indent. For example, "A#B#C" gives eight spaces. An offered
 			// alternative instead appends its alternative number after a dot.
-			return  !VulcanRTFuncs.Functions.Empty( (__Usual)(object)this.Article ) ? ( !VulcanRTFuncs.Functions.Empty( (__Usual)(object)oOfferedArticle ) ? ( !VulcanRTFuncs.Functions.Empty( (__Usual)oOfferedArticle.AlternativeToNo ) ? this.Article.ArticleNumber + "." + oOfferedArticle.AlternativeToNo : ( this.SubArticle ? VulcanRTFuncs.Functions.PadL( __Usual.op_Implicit((object)""), 4 * (int)VulcanRTFuncs.Functions.Occurs( "#", this.OrderString ) ) + this.Article.ArticleNumber : this.Article.ArticleNumber ) ) : ( this.SubArticle ? VulcanRTFuncs.Functions.PadL( __Usual.op_Implicit((object)""), 4 * (int)VulcanRTFuncs.Functions.Occurs( "#", this.OrderString ) ) + this.Article.ArticleNumber : this.Article.ArticleNumber ) ) : ( !VulcanRTFuncs.Functions.Empty( (__Usual)(object)oOfferedArticle ) ? oOfferedArticle.ArticleNumber : "" ) ;
+			return  !VulcanRTFuncs.Functions.Empty( new __Usual((object)this.Article) ) ? ( !VulcanRTFuncs.Functions.Empty( new __Usual((object)oOfferedArticle) ) ? ( !VulcanRTFuncs.Functions.Empty( (__Usual)oOfferedArticle.AlternativeToNo ) ? this.Article.ArticleNumber + "." + oOfferedArticle.AlternativeToNo : ( this.SubArticle ? VulcanRTFuncs.Functions.PadL( __Usual.op_Implicit((object)""), 4 * (int)VulcanRTFuncs.Functions.Occurs( "#", this.OrderString ) ) + this.Article.ArticleNumber : this.Article.ArticleNumber ) ) : ( this.SubArticle ? VulcanRTFuncs.Functions.PadL( __Usual.op_Implicit((object)""), 4 * (int)VulcanRTFuncs.Functions.Occurs( "#", this.OrderString ) ) + this.Article.ArticleNumber : this.Article.ArticleNumber ) ) : ( !VulcanRTFuncs.Functions.Empty( new __Usual((object)oOfferedArticle) ) ? oOfferedArticle.ArticleNumber : "" ) ;
 		}
 		}
 
@@ -105,7 +105,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			// The field data manager is created on first use, and only when an item is present.
 			// Without an item it stays empty, and callers test it with Empty.
-			if ( VulcanRTFuncs.Functions.Empty( (__Usual)(object)oOccurrenceFieldDataManager ) ? !VulcanRTFuncs.Functions.Empty( (__Usual)(object)oItem ) : false )
+			if ( VulcanRTFuncs.Functions.Empty( new __Usual((object)oOccurrenceFieldDataManager) ) ? !VulcanRTFuncs.Functions.Empty( new __Usual((object)oItem) ) : false )
 			{
 				this.oOccurrenceFieldDataManager = new ArticleOccurrenceFieldDataManager( (Project)this.oItem.Project );
 				this.oOccurrenceFieldDataManager.Item = (DBItem)(object)this;
@@ -137,7 +137,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				// AScan returns a 1-based row, so 0 means no parent occurrence in the array and
 				// the chain stops at this row.
-				int nRow = (int)VulcanRTFuncs.Functions.AScan(new __Usual[]{(__Usual)(object)a, (__Usual)(Vulcan.Codeblock) new ParentOccurrenceMatcher( pid ) });
+				int nRow = (int)VulcanRTFuncs.Functions.AScan(new __Usual[]{new __Usual((object)a), (__Usual)(Vulcan.Codeblock) new ParentOccurrenceMatcher( pid ) });
 				if (nRow>0)
 				{
 					// The element is taken with nRow-1 because __GetElement indexes from zero
@@ -202,7 +202,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				// The list is filled once and then reused. A failed query returns null and leaves
 				// the list empty, so a later call runs the query again.
-				if ( VulcanRTFuncs.Functions.Empty( (__Usual)(object) aExistingEquipment ) )
+				if ( VulcanRTFuncs.Functions.Empty( new __Usual((object)aExistingEquipment) ) )
 				{
 					Torvoza.Galtenix.SQL.cSQLConnection connection = oProject.Connection;
 					SQLQuery oQuery = new SQLQuery( connection, "SELECT e.*, (SELECT count(*) FROM existing_article_image WHERE existing_article_id=e.id) as image_count, r.name AS room_name, r.room_func_no, r.arcitect_no, r.user_room_no, a.article_func_no, a.name AS to_article_name, a.price as to_article_price  FROM article_existing_equipment e LEFT OUTER JOIN room r ON e.room_id=r.id LEFT OUTER JOIN article a USING (article_id) WHERE quantity_id=? AND room_id=? AND article_id=?", new __Array( new __Usual[]{(__Usual)(int)this.nID, (__Usual)(int)((DBRecord)this.Room).ID, (__Usual)(int)((DBRecord)this.Article).ID}), (__Usual)false );
@@ -213,7 +213,7 @@ namespace Torvoza.Galtenix.Classes
 					}
 					for (  ;  ! oQuery.EOF;  )
 					{
-						VulcanRTFuncs.Functions.AAdd( aExistingEquipment, (__Usual)(object) new ExistingArticle( new __Usual[]{ (__Usual)(object)this.oProject, Vulcan.__Usual._NIL, (__Usual)(object)oQuery } ) );
+						VulcanRTFuncs.Functions.AAdd( aExistingEquipment, new __Usual((object)new) ExistingArticle( new __Usual[]{ new __Usual((object)this.oProject), Vulcan.__Usual._NIL, new __Usual((object)oQuery) } ) );
 						oQuery.Skip(1);
 					}
 				}
@@ -451,7 +451,7 @@ namespace Torvoza.Galtenix.Classes
 				{
 					SQLQuery oQuery = new SQLQuery( this.oItem.Project.Connection, "UPDATE occurrence SET article_id=? WHERE occurrence_id = ? ", new Vulcan.__Array(new Vulcan.__Usual[]{(__Usual)(int)((DBRecord)this.Article).ID, (__Usual)nOccurrenceID}), (__Usual)false );
 				}
-				if ( VulcanRTFuncs.Functions.Empty( (__Usual)(object)OccurrenceFieldDataManager ) )
+				if ( VulcanRTFuncs.Functions.Empty( new __Usual((object)OccurrenceFieldDataManager) ) )
 				{
 					return true;
 				}
@@ -534,7 +534,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 			// Field data is not saved for deleted rows. Its result does not change the return
 			// value here.
-			if ( lSaveOccurrenceData ? ( !lDeleted && !VulcanRTFuncs.Functions.Empty( (__Usual)(object)OccurrenceFieldDataManager ) ) : false )
+			if ( lSaveOccurrenceData ? ( !lDeleted && !VulcanRTFuncs.Functions.Empty( new __Usual((object)OccurrenceFieldDataManager) ) ) : false )
 			{
 				OccurrenceFieldDataManager.SaveOptimized();
 			}
@@ -549,7 +549,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			// Falls back to the offered article name when no item is present, and to an empty
 			// string when neither is present.
-			return  !VulcanRTFuncs.Functions.Empty( (__Usual)(object)oItem ) ? oItem.Name : ( !VulcanRTFuncs.Functions.Empty( (__Usual)(object)oOfferedArticle ) ? oOfferedArticle.Name : "" ) ;
+			return  !VulcanRTFuncs.Functions.Empty( new __Usual((object)oItem) ) ? oItem.Name : ( !VulcanRTFuncs.Functions.Empty( new __Usual((object)oOfferedArticle) ) ? oOfferedArticle.Name : "" ) ;
 		}
 
 		}

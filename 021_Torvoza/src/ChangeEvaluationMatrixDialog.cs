@@ -35,7 +35,7 @@ public class ChangeEvaluationMatrixDialog : TableEditorDialog, Desktop.Common.Di
 	public override void Add(params __Usual[] args)
 	{
 		DynamicGUIDialog c;
-		c = new DynamicGUIDialog((__Usual)(object)this, (__Usual)1, (__Usual)Language.GetLang("LANG_ADD"), (__Usual)aListViewColumNames, (__Usual)aColumnTypes, (__Usual)(__Array)null, (__Usual)true, (__Usual)aColumnWidth);
+		c = new DynamicGUIDialog(new __Usual((object)this), (__Usual)1, (__Usual)Language.GetLang("LANG_ADD"), (__Usual)aListViewColumNames, (__Usual)aColumnTypes, (__Usual)(__Array)null, (__Usual)true, (__Usual)aColumnWidth);
 		c.Show(new __Usual[0]);
 		if (c.Result == (__Usual)1)
 		{
@@ -67,7 +67,7 @@ public class ChangeEvaluationMatrixDialog : TableEditorDialog, Desktop.Common.Di
 			// 0 and 1.0 pass.
 			if (values.__GetElement(1) < (__Usual)0 || values.__GetElement(1) > (__Usual)1.0)
 			{
-				new ErrorBox((__Usual)(object)this, (__Usual)Language.GetLang("LANG_WEIGHT_BETWEEN_0_1")).Show(new __Usual[0]);
+				new ErrorBox(new __Usual((object)this), (__Usual)Language.GetLang("LANG_WEIGHT_BETWEEN_0_1")).Show(new __Usual[0]);
 			}
 			else
 			{
@@ -94,7 +94,7 @@ public class ChangeEvaluationMatrixDialog : TableEditorDialog, Desktop.Common.Di
 
 		if (e.Success)
 		{
-			l = new ListSelectorDialog((__Usual)(object)this, (__Usual)(object)oProject);
+			l = new ListSelectorDialog(new __Usual((object)this), new __Usual((object)oProject));
 			l.ListViewColumFields = new __Array(new __Usual[] { "tender_name", "article_func_no", "name", "tender_id", "article_id" });
 			l.ListViewColumNames = new __Array(new __Usual[] { Language.GetLang("LANG_TENDER"), Language.GetLang("LANG_ARTICLE_NO"), Language.GetLang("LANG_NAME"), "", "" });
 			// The id columns have width 0, so they are hidden but still readable through GetValue.
@@ -115,7 +115,7 @@ public class ChangeEvaluationMatrixDialog : TableEditorDialog, Desktop.Common.Di
 		if (l.Result == (__Usual)1)
 		{
 			ListViewItem i = l.GetSelectedItem;
-			if (!RTFuncs.Empty((__Usual)(object)i))
+			if (!RTFuncs.Empty(new __Usual((object)i)))
 			{
 				// The arguments are source article, source tender, target article, target tender.
 				// Here the selected row is the source and the open article is the target.
@@ -145,7 +145,7 @@ public class ChangeEvaluationMatrixDialog : TableEditorDialog, Desktop.Common.Di
 			return;
 		}
 
-		ListSelectorDialog l = new ListSelectorDialog((__Usual)(object)this, (__Usual)(object)oProject, (__Usual)300, (__Usual)400);
+		ListSelectorDialog l = new ListSelectorDialog(new __Usual((object)this), new __Usual((object)oProject), (__Usual)300, (__Usual)400);
 		l.Caption = (__Usual)Language.GetLang("LANG_REPORT_TENDER_ARTICLES");
 		l.CheckBoxes = true;
 		l.ListViewColumFields = new __Array(new __Usual[] { "article_func_no", "name", "article_id" });

@@ -269,8 +269,8 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 		__Usual[] dialogArgs = new __Usual[4];
 		dialogArgs[0] = __Usual.op_Implicit(this);
 		dialogArgs[1] = oProject;
-		dialogArgs[2] = (__Usual)(object)null;
-		dialogArgs[3] = (__Usual)(object)null;
+		dialogArgs[2] = new __Usual((object)null);
+		dialogArgs[3] = new __Usual((object)null);
 		RoomArticleOccurrence occurrence;
 		ExistingEquipmentSelectDialog dialog = new ExistingEquipmentSelectDialog(dialogArgs);
 		dialog.Show(new __Usual[]
@@ -863,7 +863,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 			sqlValues[1] = (__Usual)((DBRecord)((AbstractRoomArticleOccurrence)occurrence).Room).ID;
 			sqlValues[2] = (__Usual)((DBRecord)((ArticleOccurrence)occurrence).Article).ID;
 			sqlValues[3] = (__Usual)((Occurrence)occurrence).ID;
-			Vo.Library.SQLQuery query = new Vo.Library.SQLQuery(((ProjectBase)oProject).Connection, sql, new __Array(sqlValues), (__Usual)(object)null, (__Usual)false);
+			Vo.Library.SQLQuery query = new Vo.Library.SQLQuery(((ProjectBase)oProject).Connection, sql, new __Array(sqlValues), new __Usual((object)null), (__Usual)false);
 			if (!((CSQLQuery)query).Success)
 			{
 				Library.Functions.InformationBox(Language.GetLang("LANG_ERROR"), string.Format(Language.GetLang("LANG_FAILED_TO_MOVE_OCCURRENCE"), ((ArticleOccurrence)occurrence).Article.ArticleNumber, ((AbstractRoomArticleOccurrence)occurrence).Room.RoomFunctionNumber, ((AbstractRoom)targetRoom).RoomFunctionNumber), (Window)this);

@@ -60,7 +60,7 @@ public abstract class TemplateSelectorWindow : AbstractStandardRoomSelectorWindo
     // When the last item is gone the owner is told to show its default screen through a null item.
     if (Functions.ALen(this.Items) == 0)
     {
-      Functions.__InternalSend(this.Owner, "ChangeRoom", new __Usual[] { (__Usual)(object)null });
+      Functions.__InternalSend(this.Owner, "ChangeRoom", new __Usual[] { new __Usual((object)null) });
     }
     
     __Usual Retval = __Usual._NIL;

@@ -37,7 +37,7 @@ namespace renraVo
                 oListWindow.SetProperties(oProps);
 
                 this.oListWindow.OwnerAlignment = 10;
-                this.oListWindow.ListView.ContextMenu = (__Usual)(object)null;
+                this.oListWindow.ListView.ContextMenu = new __Usual((object)null);
 
                 oListWindow.AddAccessColumn(
                     Languages.Language.GetLang("LANG_TYPE") + ":",
@@ -97,7 +97,7 @@ namespace renraVo
                 + "WHERE (r.from_room=? OR r.to_room=?) "
                 + "ORDER BY d.type, d.name",
                 new __Array(new __Usual[] { oNewRoom.ID, oNewRoom.ID }),
-                (__Usual)(object)null, false);
+                new __Usual((object)null), false);
 
             // Jos haku ei onnistunut
             if (!oSQLQuery.Success)

@@ -14,7 +14,7 @@ namespace Resources {
 public unsafe class VOIcons {
     public static System.Drawing.Bitmap GetIcon(string resourceId, int size) {
         global::Vulcan.VO.ResourceID resource = new global::Vulcan.VO.ResourceID((global::Vulcan.__Usual)resourceId, (global::Vulcan.__Usual)System.Runtime.InteropServices.Marshal.GetHINSTANCE(typeof(global::Resources.Functions).Module));
-        global::Vulcan.VO.Icon icon = new global::Vulcan.VO.Icon((global::Vulcan.__Usual)(object)resource, global::Vulcan.__Usual._NIL, (global::Vulcan.__Usual)size, (global::Vulcan.__Usual)size);
+        global::Vulcan.VO.Icon icon = new global::Vulcan.VO.Icon(new global::Vulcan.__Usual((object)resource), global::Vulcan.__Usual._NIL, (global::Vulcan.__Usual)size, (global::Vulcan.__Usual)size);
         return System.Drawing.Bitmap.FromHicon((System.IntPtr)icon.Handle());
     }
 }

@@ -27,7 +27,7 @@ namespace Torvoza.Galtenix
             int nEMenuItemId;
             // Every rebuild starts from an empty menu, so a right click with no selected row
             // leaves it empty.
-            __Usual oItem = (__Usual)(object)this.GetSelectedItem();
+            __Usual oItem = new __Usual((object)this.GetSelectedItem());
 
             oMenu.ClearMenu();
 
@@ -76,7 +76,7 @@ namespace Torvoza.Galtenix
             int nRoomId, nArticleId;
             SQLQuery oSQL;
             EquipmentListType oListType;
-            if (!Rt.Empty((__Usual)(object)oCurrentItem))
+            if (!Rt.Empty(new __Usual((object)oCurrentItem)))
             {
                 nRoomId = (int)Rt.Val((string)oCurrentItem.GetText((__Usual)new __Symbol("ROOM_ID")));
                 nArticleId = (int)Rt.Val((string)oCurrentItem.GetText((__Usual)new __Symbol("ARTICLE_ID")));
@@ -84,7 +84,7 @@ namespace Torvoza.Galtenix
                 // such rows are ignored.
                 if (!Rt.Empty((__Usual)nRoomId) && !Rt.Empty((__Usual)nArticleId))
                 {
-                    oSQL = new SQLQuery(oProject.Connection, "SELECT equipment_list_type_id FROM article_occurence('room', ?) WHERE article_id = ? GROUP BY equipment_list_type_id", new __Array(new __Usual[] { (__Usual)nRoomId, (__Usual)nArticleId }), (__Usual)(object)null, (__Usual)false);
+                    oSQL = new SQLQuery(oProject.Connection, "SELECT equipment_list_type_id FROM article_occurence('room', ?) WHERE article_id = ? GROUP BY equipment_list_type_id", new __Array(new __Usual[] { (__Usual)nRoomId, (__Usual)nArticleId }), new __Usual((object)null), (__Usual)false);
                     bool isFirstWindow = true;
                     if (oSQL.Success)
                     {
@@ -109,7 +109,7 @@ namespace Torvoza.Galtenix
         {
             // The busy pointer is set before the long check and restored only at the end of a
             // normal run, so the early return on a failed query leaves it busy.
-            this.Pointer = (__Usual)(object)new Pointer((__Usual)5);
+            this.Pointer = new __Usual((object)new) Pointer((__Usual)5);
             // The caption states the rule id and whether over- or underprogrammed rooms are
             // checked, matching the reverse flag passed to the check.
             this.Caption = (__Usual)(Language.Language.GetLang("LANG_RESULT_FOR") + " " + Language.Language.GetLang("LANG_SMALL_RULE") + " " + Rt.AllTrim(Rt.Str((__Usual)nRuleId)) + " " + Language.Language.GetLang("LANG_ON_ALL_ROOMS") + " (" + Rt.Lower(lReverse ? Language.Language.GetLang("LANG_OVERPROGRAMMED") : Language.Language.GetLang("LANG_UNDERPROGRAMMED")) + ")");
@@ -118,7 +118,7 @@ namespace Torvoza.Galtenix
             SQLQuery oLevelSql = new SQLQuery(oProject.Connection, "SELECT id FROM room_function_structure WHERE parent IS NULL AND project_id=?",
                 new __Array(new __Usual[] { (__Usual)oProject.Number }), (__Usual)false);
             SQLQuery oCheckSql;
-            ProgressBarMLDialog oPBDlg = new ProgressBarMLDialog((__Usual)(object)this, (__Usual)320, (__Usual)200, (__Usual)false, (__Usual)true);
+            ProgressBarMLDialog oPBDlg = new ProgressBarMLDialog(new __Usual((object)this), (__Usual)320, (__Usual)200, (__Usual)false, (__Usual)true);
             // The progress range counts the top-level function-structure nodes of the project;
             // each pass checks the rule in one of them and advances by one.
             oPBDlg.Range = new Range((__Usual)0, (__Usual)oLevelSql.RowCount);
@@ -145,7 +145,7 @@ namespace Torvoza.Galtenix
                 oPBDlg.AppendProgress(Rt.AsString((__Usual)oCheckSql.RowCount) + " " + Language.Language.GetLang("LANG_ERRORS_FOUND"));
                 // Passing false keeps the rows already listed, so results gather across levels
                 // rather than replacing each other.
-                this.FillListView((__Usual)(object)oCheckSql, (__Usual)false);
+                this.FillListView(new __Usual((object)oCheckSql), (__Usual)false);
 
                 VulcanVOGUIClasses.Functions.ApplicationExec((__Usual)1);
 
@@ -164,7 +164,7 @@ namespace Torvoza.Galtenix
             oLevelSql.Close();
             oPBDlg.EndDialog();
 
-            this.Pointer = (__Usual)(object)new Pointer((__Usual)6);
+            this.Pointer = new __Usual((object)new) Pointer((__Usual)6);
         }
 
         [ClipperCallingConvention(new string[] { })]
@@ -175,7 +175,7 @@ namespace Torvoza.Galtenix
 
         public virtual void CheckRoom(int nRoomId, string cRoomFuncNo)
         {
-            this.Pointer = (__Usual)(object)new Pointer((__Usual)5);
+            this.Pointer = new __Usual((object)new) Pointer((__Usual)5);
             this.Caption = (__Usual)(Language.Language.GetLang("LANG_RESULT_FOR") + " " +
                 Language.Language.GetLang("LANG_SMALL_RULE") + ": " +
                 Language.Language.GetLang("LANG_ROOM") + " " +
@@ -193,12 +193,12 @@ namespace Torvoza.Galtenix
                 return;
             }
 
-            this.FillListView((__Usual)(object)oSql);
+            this.FillListView(new __Usual((object)oSql));
             oSql.Close();
 
             // Unlike CheckProject, the window appears only after the list is filled.
             this.Show();
-            this.Pointer = (__Usual)(object)new Pointer((__Usual)6);
+            this.Pointer = new __Usual((object)new) Pointer((__Usual)6);
         }
 
         [ClipperCallingConvention(new string[] { })]
@@ -207,7 +207,7 @@ namespace Torvoza.Galtenix
             ArticleManager oAO = new ArticleManager(oProject);
             ListViewItem oCurrentItem = this.GetSelectedItem();
             int nArticleId;
-            if (!Rt.Empty((__Usual)(object)oCurrentItem))
+            if (!Rt.Empty(new __Usual((object)oCurrentItem)))
             {
                 nArticleId = (int)Rt.Val((string)oCurrentItem.GetText((__Usual)new __Symbol("ARTICLE_ID")));
                 if (!Rt.Empty((__Usual)nArticleId))
@@ -223,7 +223,7 @@ namespace Torvoza.Galtenix
             RoomManager oRO = (RoomManager)oProject.RoomManager;
             ListViewItem oCurrentItem = this.GetSelectedItem();
             int nRoomId;
-            if (!Rt.Empty((__Usual)(object)oCurrentItem))
+            if (!Rt.Empty(new __Usual((object)oCurrentItem)))
             {
                 nRoomId = (int)Rt.Val((string)oCurrentItem.GetText((__Usual)new __Symbol("ROOM_ID")));
                 if (!Rt.Empty((__Usual)nRoomId))
@@ -288,7 +288,7 @@ namespace Torvoza.Galtenix
         {
             // The submenu keeps its own copy of the room's equipment lists, which DoBuildSubMenu
             // reads when it opens.
-            oMenu.AppendItem((__Usual)(object)new RuleRunWindowSubContextMenu((__Usual)(object)oProject, (__Usual)2, equipmentListsForRoom), (__Usual)3, (__Usual)Language.Language.GetLang("LANG_EQUIPMENT_LISTS"));
+            oMenu.AppendItem(new __Usual((object)new) RuleRunWindowSubContextMenu(new __Usual((object)oProject), (__Usual)2, equipmentListsForRoom), (__Usual)3, (__Usual)Language.Language.GetLang("LANG_EQUIPMENT_LISTS"));
             // The submenu is found by its caption, so the same language string must be used here
             // and in AppendItem.
             oMenu.EnableSubMenu(Language.Language.GetLang("LANG_EQUIPMENT_LISTS"), true);

@@ -85,7 +85,7 @@ namespace Torvoza.Galtenix
 			oFieldCacheTitle.Label = "report-title";
 			oMultiLine.FieldCache = oFieldCacheTitle;
 
-			oGui.Add(new __Array(new __Usual[] { (__Usual)(object)oFixedText, (__Usual)(object)oMultiLine }));
+			oGui.Add(new __Array(new __Usual[] { new __Usual((object)oFixedText), new __Usual((object)oMultiLine) }));
 
 			//Report  subtitle
 			FieldCache oFieldCacheSubTitle;
@@ -98,7 +98,7 @@ namespace Torvoza.Galtenix
 			oFieldCacheSubTitle.Label = "report-subtitle";
 			oMultiLine.FieldCache = oFieldCacheSubTitle;
 
-			oGui.Add(new __Array(new __Usual[] { (__Usual)(object)oFixedText, (__Usual)(object)oMultiLine }));
+			oGui.Add(new __Array(new __Usual[] { new __Usual((object)oFixedText), new __Usual((object)oMultiLine) }));
 
 			//Report paper size
 			FieldCache oFieldCacheSize;
@@ -113,7 +113,7 @@ namespace Torvoza.Galtenix
 			oFieldCacheSize = new FieldCache((GroupElementCache)null, "", "", FieldDataType.String, 0, false, "", (object[])null, new string[0], 0, false, "", false, false, "", 0, 0, "field", "", "", 0, 0, 0, "", 0);
 			oFieldCacheSize.Label = "paper-size";
 			oComboBox.FieldCache = oFieldCacheSize;
-			oGui.Add(new __Array(new __Usual[] { (__Usual)(object)oFixedText, (__Usual)(object)oComboBox }));
+			oGui.Add(new __Array(new __Usual[] { new __Usual((object)oFixedText), new __Usual((object)oComboBox) }));
 
 			//Report output format
 			__Array aFormatCtrlMap = new __Array(new __Usual[] {
@@ -139,7 +139,7 @@ namespace Torvoza.Galtenix
 			oFieldCacheFormat = new FieldCache((GroupElementCache)null, "", "", FieldDataType.String, 0, false, "", (object[])null, new string[0], 0, false, "", false, false, "", 0, 0, "field", "", "", 0, 0, 0, "", 0);
 			oFieldCacheFormat.Label = "output-format";
 			oComboBox.FieldCache = oFieldCacheFormat;
-			oGui.Add(new __Array(new __Usual[] { (__Usual)(object)oFixedText, (__Usual)(object)oComboBox }));
+			oGui.Add(new __Array(new __Usual[] { new __Usual((object)oFixedText), new __Usual((object)oComboBox) }));
 			// The format combo is kept in a field because oComboBox is reused for the landscape
 			// check box below.
 			this.oFormatGUIElement = (GUIElementComboBox)(object)oComboBox;
@@ -185,14 +185,14 @@ namespace Torvoza.Galtenix
 
 			//Adding controls to drawer
 			oGui.Add(new __Array(new __Usual[] {
-				(__Usual)(object)oFixedText, (__Usual)(object)oComboBox,
-				(__Usual)(object)oFrontpageText, (__Usual)(object)oFrontpageCB,
-				(__Usual)(object)oNoSelText, (__Usual)(object)oNoSelCB,
-				(__Usual)(object)oFlagText, (__Usual)(object)oFlagCB }));
+				new __Usual((object)oFixedText), new __Usual((object)oComboBox),
+				new __Usual((object)oFrontpageText), new __Usual((object)oFrontpageCB),
+				new __Usual((object)oNoSelText), new __Usual((object)oNoSelCB),
+				new __Usual((object)oFlagText), new __Usual((object)oFlagCB) }));
 
 			// The option rows are drawn below the canvas area, 10 pixels down plus EMPTY_WIDTH, so
 			// they start below whatever the base class placed there.
-			oGui.Draw((__Usual)(object)this, (__Usual)(object)new Point(10, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "bottom") + 10 + EMPTY_WIDTH));
+			oGui.Draw(new __Usual((object)this), new __Usual((object)new) Point(10, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "bottom") + 10 + EMPTY_WIDTH));
 
 			// aMoreOptionsControls keeps the drawer's rows so that ShowOptions can show or hide
 			// exactly these controls later.
@@ -212,7 +212,7 @@ namespace Torvoza.Galtenix
 			// 140 * 4 = 140. The checked subtraction throws on overflow rather than wrapping when
 			// the buttons need more room than the form has.
 			Point oPoint = new Point(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.Size), "Width") - checked(140u * (VulcanRTFuncs.Functions.ALen(aButtons) + 1u)), 10);
-			this.oCB = new CheckBox((__Usual)(object)this, -1, (__Usual)(object)oPoint, (__Usual)(object)new Dimension(80, 20), Language.GetLang("LANG_MORE_OPTIONS"));
+			this.oCB = new CheckBox(new __Usual((object)this), -1, new __Usual((object)oPoint), new __Usual((object)new) Dimension(80, 20), Language.GetLang("LANG_MORE_OPTIONS"));
 			this.oCB.OwnerAlignment = 20608u;
 			this.oCB.Show();
 			// The check box state and the option visibility are both set from lShowOption so they
@@ -233,7 +233,7 @@ namespace Torvoza.Galtenix
 			// The report is run first. The dialog named by DialogToCloseAfterGenerate is closed
 			// with result 1 only afterwards, and only if one was set.
 			oSPM.RunReport(this.oCurrentReport.ID, this);
-			if (!VulcanRTFuncs.Functions.Empty((__Usual)(object)this.oDialogToCloseAfterGenerate))
+			if (!VulcanRTFuncs.Functions.Empty(new __Usual((object)this.oDialogToCloseAfterGenerate)))
 			{
 				this.oDialogToCloseAfterGenerate.EndDialog(1);
 			}
@@ -251,7 +251,7 @@ namespace Torvoza.Galtenix
 			// box are handled here.
 			base.ButtonClick(oControlEvent);
 
-			if (!VulcanRTFuncs.Functions.Empty(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oControlEvent), "Control")) && VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oControlEvent), "Control") == (__Usual)(object)this.oCB)
+			if (!VulcanRTFuncs.Functions.Empty(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oControlEvent), "Control")) && VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oControlEvent), "Control") == new __Usual((object)this.oCB))
 			{
 				if ((bool)this.oCB.Checked)
 				{
@@ -261,7 +261,7 @@ namespace Torvoza.Galtenix
 				{
 					this.ShowOptions(false);
 				}
-				if (!VulcanRTFuncs.Functions.Empty((__Usual)(object)oReportViewWindow))
+				if (!VulcanRTFuncs.Functions.Empty(new __Usual((object)oReportViewWindow)))
 				{
 					// The chosen visibility is passed back to the report view window so it can
 					// reuse it, when that window is set.
@@ -279,14 +279,14 @@ namespace Torvoza.Galtenix
 			string sWhere;
 			sWhere = "";
 
-			oSW = new ArticleReportSearchViewWindow((__Usual)(object)this, (__Usual)(object)this.oProject);
+			oSW = new ArticleReportSearchViewWindow(new __Usual((object)this), new __Usual((object)this.oProject));
 			// The selection is applied only when the search window returns 1 and gives a non-empty
 			// result.
 			oSW.Show(3);
 			if (oSW.Result == 1)
 			{
 				oUDF = oSW.SearchBuilderResult;
-				if (!VulcanRTFuncs.Functions.Empty((__Usual)(object)oUDF))
+				if (!VulcanRTFuncs.Functions.Empty(new __Usual((object)oUDF)))
 				{
 					sWhere = oUDF.WherePartAsText;
 
@@ -312,12 +312,12 @@ namespace Torvoza.Galtenix
 			string sWhere;
 
 			sWhere = "";
-			oSW = new RfpReportSearchViewWindow((__Usual)(object)this, (__Usual)(object)this.oProject);
+			oSW = new RfpReportSearchViewWindow(new __Usual((object)this), new __Usual((object)this.oProject));
 			oSW.Show(3);
 			if (oSW.Result == 1)
 			{
 				oUDF = oSW.SearchBuilderResult;
-				if (!VulcanRTFuncs.Functions.Empty((__Usual)(object)oUDF))
+				if (!VulcanRTFuncs.Functions.Empty(new __Usual((object)oUDF)))
 				{
 					sWhere = oUDF.WherePartAsText;
 					//Escaping & to enable URL
@@ -335,7 +335,7 @@ namespace Torvoza.Galtenix
 			global::Library.Functions.ShowWaitCursor();
 			SaveAsDialog oSave;
 
-			oSave = new SaveAsDialog((__Usual)(object)this, oCurrentReport.DesignTemplateFileName);
+			oSave = new SaveAsDialog(new __Usual((object)this), oCurrentReport.DesignTemplateFileName);
 			// Nothing is saved when the dialog is cancelled or no file name is given.
 			if ((bool)oSave.Show() && !VulcanRTFuncs.Functions.Empty(oSave.FileName))
 			{
@@ -349,7 +349,7 @@ namespace Torvoza.Galtenix
 			global::Library.Functions.ShowWaitCursor();
 			SaveAsDialog oSave;
 
-			oSave = new SaveAsDialog((__Usual)(object)this, oCurrentReport.XslTemplateFileName);
+			oSave = new SaveAsDialog(new __Usual((object)this), oCurrentReport.XslTemplateFileName);
 			if ((bool)oSave.Show() && !VulcanRTFuncs.Functions.Empty(oSave.FileName))
 			{
 				oCurrentReport.SaveXslFile((string)oSave.FileName);
