@@ -10,7 +10,7 @@ namespace Frontend.Infrastructure {
         /// The instance is built on first access. Lazy's default mode is thread-safe, so concurrent
         /// first calls share one instance.
         /// </summary>
-        private static readonly Lazy<IItemPropertyMapperFactory> INSTANCE = new Lazy<IItemPropertyMapperFactory>(() => ItemPropertyMapperFactory.CreateNew());
+        private static readonly Lazy<IItemPropertyMapperFactory> INSTANCE = new Lazy<IItemPropertyMapperFactory>(() => ItemPropertyMapperFactory.Instance);
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static IItemPropertyMapperFactory Instance => INSTANCE.Value;
