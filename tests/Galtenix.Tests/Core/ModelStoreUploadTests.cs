@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using Xunit;
 
@@ -10,13 +11,22 @@ namespace Galtenix.Tests.Core
     /// </summary>
     public class ModelStoreUploadTests
     {
+        // The tool runs as the program it is, in its own process (Main names ProjectBase, whose WPF image
+        // field Mono can't load: in the test process that failed type load would stay for later tests).
         private static int Run(string[] args, out string errors)
         {
-            var old = Console.Error;
-            var sw = new StringWriter();
-            Console.SetError(sw);
-            try { return ModelStoreUpload.Program.Main(args); }
-            finally { Console.SetError(old); errors = sw.ToString(); }
+            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ModelStoreUpload.exe");
+            var quoted = string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\""));
+            var mono = Type.GetType("Mono.Runtime") != null;
+            var start = new ProcessStartInfo(mono ? "mono" : exe, mono ? "\"" + exe + "\" " + quoted : quoted)
+                { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true };
+            using (var process = Process.Start(start))
+            {
+                _ = process.StandardOutput.ReadToEndAsync();
+                errors = process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                return process.ExitCode;
+            }
         }
 
         [Fact]
