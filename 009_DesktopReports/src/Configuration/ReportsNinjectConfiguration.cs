@@ -1,3 +1,4 @@
+using Desktop.Common.ExcelExport;
 using Desktop.Common.Reports;
 using Desktop.Reports.Commands;
 using Desktop.Reports.Commands.ContextMenuItemsCommands;

@@ -148,6 +148,19 @@ namespace Desktop.Systems.Lists
         /// Skips the reload when the focused type equals the last loaded type. Types that have no
         /// case leave the list unchanged.
         /// </summary>
+        /// <summary>
+        /// After each match, the connected model's systems that match no stored system are shown
+        /// as unmatched rows (the model object only), once each.
+        /// </summary>
+        private void AddUnmatchedExternalSystems(SyncMatchResult<IExternalSystem, Domain.System> result)
+        {
+            var shown = Items.Where(row => row.ExternalItem != null).Select(row => row.ExternalItem).ToList();
+            foreach (var externalSystem in result.AllOnlyExternalApplication.Where(system => !shown.Contains(system)))
+            {
+                Items.Add(new ExternalListItemViewModel<Domain.System, IExternalSystem>(externalSystem) { ExternalObjectHandler = Handler.Value });
+            }
+        }
+
         private void PopulateListByType(Type type)
         {
             if (currentlyDisplayedType == type)
