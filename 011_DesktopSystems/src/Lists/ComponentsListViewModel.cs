@@ -166,7 +166,6 @@ namespace Desktop.Systems.Lists
                 CurrentWidth = 100,
                 DefaultPosition = 1,
                 CurrentPosition = 1,
-                DataFormat = ListViewColumnDataFormat.ExpandAndIcon,
                 IncludeOption = ListViewColumnIncludeOption.ExplicitExclude,
             });
 
