@@ -213,7 +213,7 @@ namespace Torvoza.Galtenix.Classes
 					}
 					for (  ;  ! oQuery.EOF;  )
 					{
-						VulcanRTFuncs.Functions.AAdd( aExistingEquipment, new __Usual((object)new) ExistingArticle( new __Usual[]{ new __Usual((object)this.oProject), Vulcan.__Usual._NIL, new __Usual((object)oQuery) } ) );
+						VulcanRTFuncs.Functions.AAdd( aExistingEquipment, new __Usual((object)new ExistingArticle( new __Usual[]{ new __Usual((object)this.oProject), Vulcan.__Usual._NIL, new __Usual((object)oQuery) } )) );
 						oQuery.Skip(1);
 					}
 				}

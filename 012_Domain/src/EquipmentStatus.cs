@@ -27,6 +27,8 @@ namespace Domain
         Locked = FromTemplate,
         NotInRoom = FromTemplate,
         Derived = 3,
-        CreatedDerivedFromStandards = Derived
+        CreatedDerivedFromStandards = Derived,
+        // With PopulatedOnTemplate, the two lists a room takes from a template (004 SyncInstancesMethod).
+        PopulatedOnSingleRoom = Derived
     }
 }

@@ -46,6 +46,8 @@ namespace Domain
         ReadWriteUpdate = Limited,
         SecretaryPermission = Limited,
         RestrictedWrite = Limited,
+        // 004's occurrence sync refuses to create occurrences above it, as Occurrence.IsReadOnly is above LimitedWrite.
+        LimitedWriting = Limited,
         Read = 3,
         // The dialogs' default level (the classification pick: ILegacyDialog's default, the twin providers pass Read).
         Standard = Read,

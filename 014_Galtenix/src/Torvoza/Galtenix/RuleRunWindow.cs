@@ -109,7 +109,7 @@ namespace Torvoza.Galtenix
         {
             // The busy pointer is set before the long check and restored only at the end of a
             // normal run, so the early return on a failed query leaves it busy.
-            this.Pointer = new __Usual((object)new) Pointer((__Usual)5);
+            this.Pointer = new __Usual((object)new Pointer((__Usual)5));
             // The caption states the rule id and whether over- or underprogrammed rooms are
             // checked, matching the reverse flag passed to the check.
             this.Caption = (__Usual)(Language.Language.GetLang("LANG_RESULT_FOR") + " " + Language.Language.GetLang("LANG_SMALL_RULE") + " " + Rt.AllTrim(Rt.Str((__Usual)nRuleId)) + " " + Language.Language.GetLang("LANG_ON_ALL_ROOMS") + " (" + Rt.Lower(lReverse ? Language.Language.GetLang("LANG_OVERPROGRAMMED") : Language.Language.GetLang("LANG_UNDERPROGRAMMED")) + ")");
@@ -164,7 +164,7 @@ namespace Torvoza.Galtenix
             oLevelSql.Close();
             oPBDlg.EndDialog();
 
-            this.Pointer = new __Usual((object)new) Pointer((__Usual)6);
+            this.Pointer = new __Usual((object)new Pointer((__Usual)6));
         }
 
         [ClipperCallingConvention(new string[] { })]
@@ -175,7 +175,7 @@ namespace Torvoza.Galtenix
 
         public virtual void CheckRoom(int nRoomId, string cRoomFuncNo)
         {
-            this.Pointer = new __Usual((object)new) Pointer((__Usual)5);
+            this.Pointer = new __Usual((object)new Pointer((__Usual)5));
             this.Caption = (__Usual)(Language.Language.GetLang("LANG_RESULT_FOR") + " " +
                 Language.Language.GetLang("LANG_SMALL_RULE") + ": " +
                 Language.Language.GetLang("LANG_ROOM") + " " +
@@ -198,7 +198,7 @@ namespace Torvoza.Galtenix
 
             // Unlike CheckProject, the window appears only after the list is filled.
             this.Show();
-            this.Pointer = new __Usual((object)new) Pointer((__Usual)6);
+            this.Pointer = new __Usual((object)new Pointer((__Usual)6));
         }
 
         [ClipperCallingConvention(new string[] { })]
@@ -288,7 +288,7 @@ namespace Torvoza.Galtenix
         {
             // The submenu keeps its own copy of the room's equipment lists, which DoBuildSubMenu
             // reads when it opens.
-            oMenu.AppendItem(new __Usual((object)new) RuleRunWindowSubContextMenu(new __Usual((object)oProject), (__Usual)2, equipmentListsForRoom), (__Usual)3, (__Usual)Language.Language.GetLang("LANG_EQUIPMENT_LISTS"));
+            oMenu.AppendItem(new __Usual((object)new RuleRunWindowSubContextMenu(new __Usual((object)oProject), (__Usual)2, equipmentListsForRoom)), (__Usual)3, (__Usual)Language.Language.GetLang("LANG_EQUIPMENT_LISTS"));
             // The submenu is found by its caption, so the same language string must be used here
             // and in AppendItem.
             oMenu.EnableSubMenu(Language.Language.GetLang("LANG_EQUIPMENT_LISTS"), true);

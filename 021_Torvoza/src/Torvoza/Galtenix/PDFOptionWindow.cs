@@ -192,7 +192,7 @@ namespace Torvoza.Galtenix
 
 			// The option rows are drawn below the canvas area, 10 pixels down plus EMPTY_WIDTH, so
 			// they start below whatever the base class placed there.
-			oGui.Draw(new __Usual((object)this), new __Usual((object)new) Point(10, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "bottom") + 10 + EMPTY_WIDTH));
+			oGui.Draw(new __Usual((object)this), new __Usual((object)new Point(10, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "bottom") + 10 + EMPTY_WIDTH)));
 
 			// aMoreOptionsControls keeps the drawer's rows so that ShowOptions can show or hide
 			// exactly these controls later.
@@ -212,7 +212,7 @@ namespace Torvoza.Galtenix
 			// 140 * 4 = 140. The checked subtraction throws on overflow rather than wrapping when
 			// the buttons need more room than the form has.
 			Point oPoint = new Point(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.Size), "Width") - checked(140u * (VulcanRTFuncs.Functions.ALen(aButtons) + 1u)), 10);
-			this.oCB = new CheckBox(new __Usual((object)this), -1, new __Usual((object)oPoint), new __Usual((object)new) Dimension(80, 20), Language.GetLang("LANG_MORE_OPTIONS"));
+			this.oCB = new CheckBox(new __Usual((object)this), -1, new __Usual((object)oPoint), new __Usual((object)new Dimension(80, 20)), Language.GetLang("LANG_MORE_OPTIONS"));
 			this.oCB.OwnerAlignment = 20608u;
 			this.oCB.Show();
 			// The check box state and the option visibility are both set from lShowOption so they

@@ -1,0 +1,60 @@
+using System.Linq;
+using Domain;
+using Domain.Services;
+using Domain.Services.Systems;
+using Galtenix.Tests.Domain;
+using Galtenix.Tests.Ifc;
+using Ifc.Base.IfcClasses;
+using Infrastructure.ORM;
+using Infrastructure.ORM.Persistence;
+using Infrastructure.ORM.Property.Mapper;
+using Integration.IFCImport.Systems.Model;
+using Xunit;
+
+namespace Galtenix.Tests.IfcDesktop
+{
+    // D32: importing a component of a model system stores it as one occurrence of the chosen item that
+    // counts all its model instances, and links the instances' GUIDs to it - through the component
+    // persister as the import dialog builds it, the project in PostgreSQL.
+    public class SystemsImportTests : System.IDisposable
+    {
+        private readonly DomainServiceKernel domain = new DomainServiceKernel();
+
+        public void Dispose() => domain.Dispose();
+
+        [Fact]
+        public void An_imported_component_is_one_occurrence_of_the_chosen_item_holding_its_instances_guids()
+        {
+            var model = new TableStore();
+            Terminal(model, 1, "2O2Fr$t4X7Zf8NOew3FLOH"); Terminal(model, 2, "1hKqBf2Nz0Yv9xQw3FLOIa");
+            var article = new Article { Name = "Outlet" };
+            Assert.True(domain.Get<IDbItemPersister<Article>>().Save(article));
+
+            var occurrences = new CreateOccurrenceService(domain.Get<IProject>(), new NoDefaults(), domain.Get<IDbItemPersister<Occurrence>>(), key => null);
+            var persister = new ImportComponentPersister(occurrences, domain.Get<IOccurrenceIfcGuidPersister>(), null,
+                domain.Get<IPrimarySystemService>(), null, domain.Get<IItemPropertyMapperFactory>(), domain.Get<IDbItemBuilderFactory>());
+            var component = persister.ImportComponent(new ImportArticle(article), null, model.GetAllWithSubtypes<IfcObject>().ToList(), null, null, new MidafenImportLogger());
+
+            Assert.NotNull(component);
+            var id = component.Occurrence.Id;
+            Assert.Equal(article.Id, domain.Scalar($"SELECT article_id FROM occurrence WHERE occurrence_id = {id}"));
+            Assert.Equal(2, domain.Scalar($"SELECT quantity FROM occurrence WHERE occurrence_id = {id}"));
+            Assert.Equal("1hKqBf2Nz0Yv9xQw3FLOIa,2O2Fr$t4X7Zf8NOew3FLOH",
+                domain.Scalar($"SELECT string_agg(ifc_guid, ',' ORDER BY ifc_guid) FROM occurrence_guid WHERE occurrence_id = {id}"));
+        }
+
+        private static void Terminal(TableStore model, long id, string guid)
+        {
+            // Every attribute column of the class, as the store's rows hold them.
+            model.Add(id, "IfcFlowTerminal", typeof(IfcFlowTerminal).GetProperties().Where(p => p.DeclaringType != typeof(global::Ifc.Base.Instance))
+                .Select(p => (p.Name, p.Name == "GlobalId" ? guid : p.Name == "Name" ? "Outlet" : (object)null)).ToArray());
+        }
+
+        // Test input: a project without default priority and owner for new occurrences.
+        private sealed class NoDefaults : IOccurrenceSettingsProvider
+        {
+            public OccurrencePriority GetPriority() => null;
+            public OccurrenceOwner GetOwner() => null;
+        }
+    }
+}
