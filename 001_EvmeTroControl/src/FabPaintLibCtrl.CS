@@ -18,6 +18,7 @@ public class FabPaintLibCtrl
    protected bool lTrackSelection;
    protected Vulcan.VO.Pointer oPointer;
    protected bool lForceRedraw;
+   public FabPaintLibCtrl(params Vulcan.__Usual[] args) : base(args) { }
    protected virtual unsafe void __ValidateScrolling(bool lHorz) {
       if (lHorz) {
          if (liHorzPos < 0) {
