@@ -113,7 +113,15 @@ namespace Telerik.Windows.Controls
         {
         }
 
-        internal void RaiseIsSelectedChanged(bool newValue) => OnIsSelectedChanged(!newValue, newValue);
+        /// <summary>Raised when the pane becomes its group's selected pane.</summary>
+        public event EventHandler Activated;
+
+        internal void RaiseIsSelectedChanged(bool newValue)
+        {
+            OnIsSelectedChanged(!newValue, newValue);
+            if (newValue)
+                Activated?.Invoke(this, EventArgs.Empty);
+        }
     }
 
     public class RadPaneGroup : TabControl

@@ -1,6 +1,7 @@
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
+using Frontend.WPF.Behaviors;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Wpf;
 
