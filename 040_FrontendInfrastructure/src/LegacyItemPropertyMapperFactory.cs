@@ -7,34 +7,18 @@ namespace Frontend.Infrastructure {
     public static class LegacyItemPropertyMapperFactory
     {
         /// <summary>
-        /// The instance is built on first access. Lazy's default mode is thread-safe, so concurrent
-        /// first calls share one instance.
+        /// Infrastructure's shared factory (ItemPropertyMapperFactory.Instance, built on first access).
         /// </summary>
-        private static readonly Lazy<IItemPropertyMapperFactory> INSTANCE = new Lazy<IItemPropertyMapperFactory>(() => ItemPropertyMapperFactory.Instance);
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public static IItemPropertyMapperFactory Instance => ItemPropertyMapperFactory.Instance;
+
+        public static void ResetCache() => ItemPropertyMapperFactory.ResetCache();
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public static IItemPropertyMapperFactory Instance => INSTANCE.Value;
-
-        /// <summary>
-        /// This builds the instance if it does not exist yet. It clears the cache only when the
-        /// instance is the concrete ItemPropertyMapperFactory and does nothing otherwise.
-        /// </summary>
-        public static void ResetCache()
-        {
-            (Instance as ItemPropertyMapperFactory)?.ClearCache();
-        }
-
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        public static IItemPropertyMapper<TItem> Create<TItem>() where TItem : DbParametricItem
-        {
-            return Instance.Get<TItem>();
-        }
+        public static IItemPropertyMapper<TItem> Create<TItem>() where TItem : DbParametricItem => ItemPropertyMapperFactory.Create<TItem>();
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         [System.Obsolete("Very hard to test - resolve interface and use that instead. ")]
-        public static IItemPropertyMapper Create(Type type)
-        {
-            return Instance.Get(type);
-        }
+        public static IItemPropertyMapper Create(Type type) => ItemPropertyMapperFactory.Create(type);
     }
 }

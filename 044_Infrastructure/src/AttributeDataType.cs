@@ -113,7 +113,6 @@ namespace Infrastructure
         BlobOrPicture = Binary,
         SingleFile = File,
         // 004's attribute validator: real and decimal numbers.
-        REAL_NUMBER = Numeric,
-        DECIMAL_NUMBER = Numeric
+        REAL_NUMBER = Numeric
     }
 }

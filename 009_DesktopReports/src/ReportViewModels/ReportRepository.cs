@@ -64,8 +64,7 @@ namespace Desktop.Reports.ReportViewModels
         /// The project's own (not built-in) reports under the parent level.
         /// </summary>
         public IEnumerable<Report> GetPdfProjectReports(int parentId) =>
-            builderFactory.Get<Report>().GetItems(DbFilter.For<Report>(w => w.Where(r => r.ParentId).IsEqualTo(parentId)))
-                .Where(r => !r.BuiltIn).AsList();
+            GetPdfReportsByParentId(parentId).Where(r => !r.BuiltIn).AsList();
 
         public IEnumerable<Report> GetPdfReportsByParentId(int parentId) =>
             builderFactory.Get<Report>().GetItems(DbFilter.For<Report>(w => w.Where(r => r.ParentId).IsEqualTo(parentId)));

@@ -57,7 +57,7 @@ namespace Torvoza.Galtenix.Services.Domain.Validators
                 case AttributeDataType.BOOLEAN:
                     return booleanValidator.Validate(attribute, data.Value);
 
-                // Real and decimal numbers (one type, REAL_NUMBER = DECIMAL_NUMBER) share decimal
+                // Real and decimal numbers (one type) share decimal
                 // conversion, so a double beyond the decimal range throws OverflowException instead
                 // of failing validation.
                 case AttributeDataType.REAL_NUMBER:
