@@ -14,6 +14,18 @@ namespace Torvoza.Galtenix.Classes {
     [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
     public class ExportAttribute : DBRecord, Frontend.Controls.WPF.GridListView.IGridAttributeDefinition {
         
+        /// <summary>
+        /// The include option and column type codes under the names the agreement exporter gives them; its twin,
+        /// the order exporter, passes the same columns as numbers: the exporter's own number 1 (mandatory, one of
+        /// its DEFAULT_INCLUDED_COLUMNS), the hidden level id 2, the other columns 4 (optional, hidden); the
+        /// tender group columns type 1, the others type 3 (selected under their alias).
+        /// </summary>
+        public const int eat_text = 1;
+        public const int eat_int = 2;
+        public const int eat_chars = 4;
+        public const int EAF_EXACT = 1;
+        public const int EAF_PREFIX = 3;
+
         protected int nType;
         
         private int nCurrentPosition;

@@ -56,6 +56,9 @@ namespace Infrastructure
         Scalar = FromDataType,
         DB_COLUMN = FromDataType,
         Value = FromDataType,
+        // A single-value column (004 specification/function-program keys typed Number, 009's Midafen
+        // key typed String): the kind follows the data type.
+        Single = FromDataType,
         None = FromDataType
     }
 }
