@@ -32,14 +32,19 @@ namespace Infrastructure
         Bit = Int,
         Number = Decimal,
         Float = Decimal,
+        // Names read only by filters whose SQL takes a text column (012 Article/OccurrencePropertyMapper's
+        // sub-item columns: STRING_AGG; 013 Member/SystemComponentSuggestionsService's search: ILIKE):
+        // as FromDataType they matched no attribute (a type's StorageType is never FromDataType).
+        Physical = Text,
+        Database = Text,
+        Simple = Text,
+        DB_COLUMN = Text,
         // Names that say where a value comes from, not how it is kept: the kind then follows the
         // attribute's data type (see AttributeType).
         FromDataType = 100,
         Standard = FromDataType,
         Default = FromDataType,
         Persistent = FromDataType,
-        Physical = FromDataType,
-        Database = FromDataType,
         Column = FromDataType,
         Domain = FromDataType,
         System = FromDataType,
@@ -52,9 +57,7 @@ namespace Infrastructure
         Returning = FromDataType,
         Volatile = FromDataType,
         Static = FromDataType,
-        Simple = FromDataType,
         Scalar = FromDataType,
-        DB_COLUMN = FromDataType,
         Value = FromDataType,
         // A single-value column (004 specification/function-program keys typed Number, 009's Midafen
         // key typed String): the kind follows the data type.
