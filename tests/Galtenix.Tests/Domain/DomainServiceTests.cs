@@ -2,6 +2,7 @@ using System.Linq;
 using Domain;
 using Domain.Services;
 using Domain.Services.ChangeLists;
+using Domain.Services.ExcelExports;
 using Domain.Services.ExistingEquipments;
 using Domain.Services.Images;
 using Domain.Services.Rooms;
@@ -331,6 +332,39 @@ namespace Galtenix.Tests.Domain
 
             Assert.Equal(new[] { component.Id }, occurrences.Filter(furniture.SystemComponentsFilter).Get().Select(o => o.Id));
             Assert.Equal(new[] { lampComponent.Id }, occurrences.Filter(lamps.SystemComponentsFilter).Get().Select(o => o.Id));
+        }
+
+        // D22's rules: a user may run an export when he may read every data source's type (rooms
+        // need room rights, occurrences room and equipment rights; a type without a rule counts for
+        // nothing, so an export of only such types is refused); the author, an administrator, or
+        // anyone while the export is new may edit it.
+        [Fact]
+        public void Running_an_export_needs_read_rights_on_its_sources_and_editing_it_authorship_or_admin()
+        {
+            var reader = new UserDataReader(services.Get<global::Infrastructure.Data.ISqlExecuter>());
+            User NewUser(string name, int adm, int room, int equipment) =>
+                new User(name, adm, room, equipment, 1, 1, 1, 1, 1, 1, 1, 1, true, false, new System.Security.SecureString(), reader, null);
+            ExcelExport Export(string author, params string[] types) => new ExcelExport
+            {
+                IsNew = false,
+                CreatedBy = new GaltenixUser { Username = author },
+                Pages = new[] { new ExcelExportPage { DataSources = types.Select(t => new ExcelExportDataSource { TargetTypeName = t }).ToList() } }
+            };
+            var permissions = new ExportPermissionService();
+            var planner = NewUser("planner", 3, 1, 4);
+            var admin = NewUser("admin", 1, 1, 1);
+
+            Assert.True(permissions.CanUserRunTypesInExport(Export("planner", "Room", "RoomLevel"), planner));
+            Assert.False(permissions.CanUserRunTypesInExport(Export("planner", "Room", "Occurrence"), planner));
+            Assert.True(permissions.CanUserRunTypesInExport(Export("admin", "Occurrence"), admin));
+            Assert.False(permissions.CanUserRunTypesInExport(Export("admin", "NoSuchType"), admin));
+
+            var adminsExport = Export("admin", "Room");
+            Assert.False(permissions.CanEditExport(adminsExport, planner, planner));
+            Assert.True(permissions.CanEditExport(Export("planner", "Room"), planner, planner));
+            Assert.True(permissions.CanEditExport(Export("planner", "Room"), admin, admin));
+            adminsExport.IsNew = true;
+            Assert.True(permissions.CanEditExport(adminsExport, planner, planner));
         }
 
         private sealed class SessionState : IChangeListServiceState
