@@ -243,5 +243,20 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(1, services.Scalar($"SELECT existing_quantity FROM occurrence WHERE occurrence_id = {original}"));
             Assert.Equal(0L, Count($"occurrence WHERE occurrence_id <> {original} AND existing_quantity <> 0"));
         }
+
+        // D7: an item added to a room template goes to the most specific item list taking its
+        // responsibility (fewest responsibilities, then position), else to the first list that
+        // takes any.
+        [Fact]
+        public void An_item_goes_to_the_most_specific_list_taking_its_responsibility()
+        {
+            services.Run("INSERT INTO equipment_list_type (id, name, position) VALUES (1, 'General', 1), (2, 'Technical', 2), (3, 'Electrical', 3);" +
+                         "INSERT INTO equipment_list_type_responsibility_map VALUES (2, 'EL'), (2, 'HV'), (3, 'EL')");
+            var lists = services.Get<EquipmentListTypeService>();
+
+            Assert.Equal("Electrical", lists.GetBestListToAddTo(new RoomTemplate(), "EL").Name);
+            Assert.Equal("Technical", lists.GetBestListToAddTo(new RoomTemplate(), "HV").Name);
+            Assert.Equal("General", lists.GetBestListToAddTo(new RoomTemplate(), "VVS").Name);
+        }
     }
 }
