@@ -258,5 +258,24 @@ namespace Galtenix.Tests.Domain
             Assert.Equal("Technical", lists.GetBestListToAddTo(new RoomTemplate(), "HV").Name);
             Assert.Equal("General", lists.GetBestListToAddTo(new RoomTemplate(), "VVS").Name);
         }
+
+        // D9: an item's sub-item categories are those of the nearest item level up its chain that
+        // names any (a parent's are not merged in); for several items, the categories all share.
+        [Fact]
+        public void Sub_item_categories_come_from_the_nearest_level_naming_them_and_are_shared_by_all_items()
+        {
+            var furniture = Save(new ArticleLevel { Number = "1", Name = "Furniture" });
+            var chairs = Save(new ArticleLevel { Number = "1", Name = "Chairs", ParentId = furniture.Id });
+            var lamps = Save(new ArticleLevel { Number = "2", Name = "Lamps" });
+            var stools = Save(new ArticleLevel { Number = "2", Name = "Stools", ParentId = furniture.Id });
+            services.Run("INSERT INTO article_sub_category (id, name) VALUES (1, 'Legs'), (2, 'Cushions'), (3, 'Bulbs');" +
+                         $"INSERT INTO article_func_structure_article_sub_category_map VALUES ({furniture.Id}, 1), ({furniture.Id}, 2), ({lamps.Id}, 2), ({lamps.Id}, 3), ({stools.Id}, 1)");
+            var chair = new Article { ArticleLevelId = chairs.Id };
+            var categories = services.Get<global::Domain.Services.ViewFilters.SubArticleCategoryService>();
+
+            Assert.Equal(new[] { "Cushions", "Legs" }, categories.GetSubArticleCategories(chair).Select(c => c.Name).OrderBy(n => n));
+            Assert.Equal(new[] { "Legs" }, categories.GetSubArticleCategories(new Article { ArticleLevelId = stools.Id }).Select(c => c.Name));
+            Assert.Equal(new[] { "Cushions" }, categories.GetSubArticleCategories(new[] { chair, new Article { ArticleLevelId = lamps.Id } }).Select(c => c.Name));
+        }
     }
 }
