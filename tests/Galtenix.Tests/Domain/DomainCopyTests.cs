@@ -277,5 +277,22 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(new[] { "Legs" }, categories.GetSubArticleCategories(new Article { ArticleLevelId = stools.Id }).Select(c => c.Name));
             Assert.Equal(new[] { "Cushions" }, categories.GetSubArticleCategories(new[] { chair, new Article { ArticleLevelId = lamps.Id } }).Select(c => c.Name));
         }
+
+        // D8 copying items to rooms: a copy whose targets include the source room is refused with
+        // a reason; no item list or no target room is an argument error.
+        [Fact]
+        public void Items_are_not_copied_onto_their_own_room()
+        {
+            var office = new Room { Id = 4 };
+            var meeting = new Room { Id = 5 };
+            var copier = services.Get<ICopyItemsToServiceRoomService>();
+
+            Assert.True(copier.CanCopyItems(office, new[] { meeting }, 1, out var reason));
+            Assert.Null(reason);
+            Assert.False(copier.CanCopyItems(office, new[] { meeting, office }, 1, out reason));
+            Assert.Equal(global::Languages.Language.GetLang("LANG_CANT_COPY_TO_ITSELF"), reason);
+            Assert.Throws<System.ArgumentException>(() => copier.CanCopyItems(office, new[] { meeting }, 0, out reason));
+            Assert.Throws<System.ArgumentException>(() => copier.CanCopyItems(office, new Room[0], 1, out reason));
+        }
     }
 }
