@@ -871,6 +871,14 @@ CREATE TABLE rfp_values (
     zone_type text
 );
 
+-- A room's own values under the name the data-sheet editor and the VO room classes use (013
+-- RoomRdsFieldDataManager.Revert, RoomRDSService.UpdateEnableDisableBy, 003 RFPFieldData, Room): the
+-- rfp_values rows that are the room's own; a plain view, so rows are written and deleted through it.
+CREATE VIEW rfp_data_room AS
+    SELECT id AS room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data,
+           has_std_data, std_text_data, std_numeric_data, std_logical_data, std_html_data
+    FROM rfp_values WHERE source IS NULL OR source = 'rfp_data_room';
+
 CREATE TABLE rfp_view (
     type text,
     flag_no text,
