@@ -1325,6 +1325,9 @@ CREATE TABLE rfp_std_values (
     html_data text
 );
 
+-- A room template's values under the name 021's VO template importers write them (rfp_data_std_room).
+CREATE VIEW rfp_data_std_room AS SELECT * FROM rfp_std_values;
+
 CREATE TABLE article_sub_category (
     id serial PRIMARY KEY,
     name text,
