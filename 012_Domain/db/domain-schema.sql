@@ -1879,6 +1879,25 @@ BEGIN
     RETURN true;
 END $$ LANGUAGE plpgsql;
 
+-- One data-sheet field copied onto another sheet (013 RoomRDSService.CopyRDSParts; 014/021 RoomManager): 'U'
+-- between rooms' own values, 'S' between room templates (the callers' follow-up rows go to rfp_data_room and
+-- rfp_data_std_room alike); the target's value is replaced, or removed when the source has none.
+CREATE FUNCTION copy_rfp_field(from_id integer, to_id integer, kind text, flag text, grp text, element text, field text) RETURNS boolean AS $$
+BEGIN
+    IF kind = 'S' THEN
+        DELETE FROM rfp_std_values WHERE room = to_id AND (flag_no, group_no, group_element_no, field_no) = (flag, grp, element, field);
+        INSERT INTO rfp_std_values (room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
+        SELECT to_id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+        FROM rfp_std_values WHERE room = from_id AND (flag_no, group_no, group_element_no, field_no) = (flag, grp, element, field);
+    ELSE
+        DELETE FROM rfp_data_room WHERE room = to_id AND (flag_no, group_no, group_element_no, field_no) = (flag, grp, element, field);
+        INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
+        SELECT to_id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+        FROM rfp_data_room WHERE room = from_id AND (flag_no, group_no, group_element_no, field_no) = (flag, grp, element, field);
+    END IF;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
 -- A copy of a room template (RoomTemplateService.Copy): its data sheet values, items and
 -- classifications. Returns the new id.
 CREATE FUNCTION copy_standard_room(from_template integer) RETURNS integer AS $$

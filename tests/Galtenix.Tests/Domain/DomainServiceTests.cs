@@ -203,6 +203,28 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(0L, services.Scalar($"SELECT count(*) FROM rfp_values WHERE id = {room.Id}"));
         }
 
+        // D6 copying chosen data-sheet fields to other rooms: the chosen field's value replaces the
+        // target's (its other fields stay), the target owns its sheet then, and the logical field the
+        // copied field names in disabled_by gets its row there.
+        [Fact]
+        public void Chosen_data_sheet_fields_are_copied_onto_other_rooms()
+        {
+            var level = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var office = Save(new Room { RoomLevelId = level.Id, Number = "101", Name = "Office" });
+            var meeting = Save(new Room { RoomLevelId = level.Id, Number = "102", Name = "Meeting" });
+            services.Run("INSERT INTO rfp_field (flag_no, group_no, group_element_no, field_no, type, disabled_by) VALUES ('1', '1', '1', '9', 'l', NULL), ('1', '1', '2', '1', 'c', ARRAY['9', '1', '1']), ('1', '1', '2', '2', 'c', NULL);" +
+                         $"UPDATE room SET rfp_type = 1 WHERE id IN ({office.Id}, {meeting.Id});" +
+                         $"INSERT INTO rfp_values (id, flag_no, group_no, group_element_no, field_no, text_data) VALUES ({office.Id}, '1', '1', '2', '1', 'oak'), ({office.Id}, '1', '1', '2', '2', 'red'), ({meeting.Id}, '1', '1', '2', '1', 'pine'), ({meeting.Id}, '1', '1', '2', '2', 'blue')");
+            string Value(Room room, string field) => (string)services.Scalar($"SELECT text_data FROM rfp_values WHERE id = {room.Id} AND field_no = '{field}' AND group_element_no = '2'");
+
+            Assert.True(services.Get<IRoomRDSService>().CopyRDSParts(office, new[] { new RDSData { FlagNo = "1", GroupNo = "1", GroupElementNo = "2", FieldNo = "1" } }, new[] { meeting }));
+
+            Assert.Equal("oak", Value(meeting, "1"));
+            Assert.Equal("blue", Value(meeting, "2"));
+            Assert.Equal(true, services.Scalar($"SELECT logical_data FROM rfp_values WHERE id = {meeting.Id} AND field_no = '9'"));
+            Assert.Equal(RDSStatus.Unique, meeting.RdsType);
+        }
+
         // D10: the existing equipment reused for an occurrence is the equipment registered for
         // the same item, room and quantity row; an occurrence without a quantity row has none.
         [Fact]
