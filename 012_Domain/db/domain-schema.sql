@@ -2084,6 +2084,17 @@ CREATE VIEW article_responsibility_file_map AS SELECT fileid, responsibility FRO
 -- below it: count, programmed and designed net area, programmed gross area (each room's net times
 -- its level's gross/net factor), and the designed gross area of the levels below (SummaryReports'
 -- home view figures, RoomLevelPropertyMapper's area sum columns).
+-- A room level's designed gross area as the level lists sum it (012 RoomLevelPropertyMapper, "sum gross area"): a
+-- level with sublevels takes the sum of theirs (its own value is editable only on a leaf: 021 RoomLevelAreaViewModel
+-- .IsDesignedGrossAreaEnabled), a leaf its own.
+CREATE FUNCTION compute_designed_gross_area(level_id integer) RETURNS numeric LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    IF EXISTS (SELECT 1 FROM room_function_structure WHERE parent = level_id) THEN
+        RETURN (SELECT sum(compute_designed_gross_area(id)) FROM room_function_structure WHERE parent = level_id);
+    END IF;
+    RETURN (SELECT designed_gross_area FROM room_function_structure WHERE id = level_id);
+END $$;
+
 CREATE VIEW level_sqm_sum AS
 SELECT l.id, l.project_id, l.no, l.name, l.parent, l.gross_area, l.designed_gross_area,
        (SELECT count(*)::integer FROM room r WHERE NOT r.deleted AND r.level IN (SELECT l.id UNION SELECT child_id FROM room_function_structure_tree_helper WHERE parent_id = l.id)) AS no_rooms,
