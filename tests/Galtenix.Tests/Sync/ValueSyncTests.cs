@@ -87,15 +87,22 @@ namespace Galtenix.Tests.Sync
             return element;
         }
 
-        private RoomSyncManager Manager(bool mayWrite = true) => new RoomSyncManager(
+        private RoomSyncManager Manager(bool mayWrite = true, bool readOnlyModelKey = false) => new RoomSyncManager(
             new RuntimeAttributeConfiguration("Rooms", new[]
             {
-                Element(AttributeConfigurationElementDirection.Key, "Number", x => x.Number, "number"),
+                Key(readOnlyModelKey),
                 Element(AttributeConfigurationElementDirection.ToGaltenix, "Name", x => x.Name, "name"),
                 Element(AttributeConfigurationElementDirection.ToExternalApplication, "Area", x => x.Area, "area"),
             }),
             new DbItemPersisterBase<SyncRoom>(mapper, db.Executer),
             mayWrite);
+
+        private AttributeConfigurationElement Key(bool readOnlyInModel)
+        {
+            var key = Element(AttributeConfigurationElementDirection.Key, "Number", x => x.Number, "number");
+            ((ExternalAttributeDefinitionCommon)key.ExternalAttributeDefinition).IsReadOnly = readOnlyInModel;
+            return key;
+        }
 
         private SyncRoom Stored(string number, string name, decimal area)
         {
@@ -164,6 +171,51 @@ namespace Galtenix.Tests.Sync
 
             Assert.Throws<InvalidOperationException>(() => Manager().SyncItemData(hall, parts[0], parts, true, false, false));
             Assert.Throws<InvalidOperationException>(() => Manager().SyncItemData(hall, parts[0], true, true, true));
+        }
+
+        [Fact]
+        public void Unlinking_empties_what_went_to_the_model_and_the_plans_model_values_only_when_asked()
+        {
+            ModelElement Space() => new ModelElement("s1", new Dictionary<string, object> { ["Number"] = "A1", ["Name"] = "Open office", ["Area"] = 12.5m });
+            var office = Stored("A1", "Open office", 12.5m);
+
+            // The model loses its key and what the plan gave it; the plan is untouched.
+            var space = Space();
+            Manager().Unlink(office, space, false);
+            Assert.Null(space.Value("Number"));
+            Assert.Null(space.Value("Area"));
+            Assert.Equal("Open office", space.Value("Name"));
+            Assert.Equal("Open office", Column("name", office.Id));
+
+            // Asked to, the plan loses what came from the model, but keeps its key while the model's is writable.
+            Manager().Unlink(office, Space(), true);
+            Assert.Equal(DBNull.Value, Column("name", office.Id));
+            Assert.Equal("A1", Column("number", office.Id));
+            Assert.Equal(12.5m, Column("area", office.Id));
+
+            // A key the model can't clear is cleared in the plan instead - only by a user who may write.
+            space = Space();
+            Assert.Throws<global::Frontend.Infrastructure.GaltenixException>(() => Manager(mayWrite: false, readOnlyModelKey: true).Unlink(office, space, false));
+            Assert.Equal("A1", Column("number", office.Id));
+            space = Space();
+            Manager(readOnlyModelKey: true).Unlink(office, space, false);
+            Assert.Equal("A1", space.Value("Number"));
+            Assert.Equal(DBNull.Value, Column("number", office.Id));
+        }
+
+        [Fact]
+        public void A_model_number_beyond_ten_digits_is_refused_before_it_reaches_the_plan()
+        {
+            var hall = Stored("H1", "Hall", 40m);
+            var space = new ModelElement("h1", new Dictionary<string, object> { ["Number"] = "H1", ["Name"] = "Hall", ["Area"] = 10000000000m });
+            var area = Element(AttributeConfigurationElementDirection.ToGaltenix, "Area", x => x.Area, "area");
+
+            Assert.Throws<global::Frontend.Infrastructure.GaltenixException>(() => Manager().SyncItemData(hall, space, null, true, false, false, null, new[] { area }));
+            Assert.Equal(40m, Column("area", hall.Id));
+
+            space = new ModelElement("h1", new Dictionary<string, object> { ["Number"] = "H1", ["Name"] = "Hall", ["Area"] = 9999999999m });
+            Assert.True(Manager().SyncItemData(hall, space, null, true, false, false, null, new[] { area }));
+            Assert.Equal(9999999999m, Column("area", hall.Id));
         }
     }
 }

@@ -8,7 +8,7 @@ namespace Torvoza.Edm
     /// <summary>
     /// Process-wide cache of model objects keyed by instance id, so each id maps to one object.
     /// </summary>
-    public class IfcObjectStore
+    public class IfcObjectStore : IIfcObjectStore
     {
         private static IfcObjectStore objectStore;
 
@@ -84,6 +84,35 @@ namespace Torvoza.Edm
             return result;
         }
 
+        /// <summary>The contract's form: only the given attributes are selected, no subtypes.</summary>
+        IList<TInstanceType> IIfcObjectStore.GetAll<TInstanceType>(string attributes, string condition)
+        {
+            // As GetAll<TInstanceType>(): the CLR class name is the model class, each row fills that class.
+            DataTable table = EdmCommand.CreateCommand(Query).SelectInstances(typeof(TInstanceType).Name, attributes ?? string.Empty, condition, false);
+            var result = new List<TInstanceType>();
+            foreach (DataRow row in table.Rows)
+            {
+                var instance = Get<TInstanceType>(row.Field<Int32>("InstanceId"), false);
+                instance.Load(row);
+                result.Add(instance);
+            }
+            return result;
+        }
+
+        /// <summary>The contract's form, with an attribute list; without a type the CLR class name is used.</summary>
+        IList<TInstanceType> IIfcObjectStore.GetAllWithSubtypes<TInstanceType>(string type, string attributes, string condition)
+        {
+            DataTable table = EdmCommand.CreateCommand(Query).SelectInstances(type ?? typeof(TInstanceType).Name, attributes ?? string.Empty, condition, true);
+            var result = new List<TInstanceType>();
+            foreach (DataRow row in table.Rows)
+            {
+                var instance = (TInstanceType)Get(row.Field<Int32>("InstanceId"), row.Field<string>("Type"), false);
+                instance.Load(row);
+                result.Add(instance);
+            }
+            return result;
+        }
+
         public IList<TInstanceType> GetAllWithSubtypes<TInstanceType>(string type = null, string condition = null)
             where TInstanceType : IEdmInstance
         {
@@ -140,7 +169,7 @@ namespace Torvoza.Edm
             return Get<TInstanceType>((IEdmInstance)instance);
         }
 
-        internal TInstanceType Get<TInstanceType>(EdmUnknown instance)
+        public TInstanceType Get<TInstanceType>(EdmUnknown instance)
             where TInstanceType : IEdmInstance
         {
             // Resolves the real type from the server. Throws if the instance has a different type
@@ -172,7 +201,7 @@ namespace Torvoza.Edm
             return obj;
         }
 
-        internal IEdmInstance Get(int instanceId, string type, bool load)
+        public IEdmInstance Get(int instanceId, string type, bool load)
         {
             IEdmInstance obj;
             if (instances.ContainsKey(instanceId))
