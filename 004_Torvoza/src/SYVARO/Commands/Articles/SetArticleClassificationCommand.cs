@@ -39,7 +39,9 @@ namespace SYVARO.Commands.Articles
         {
             // The callback runs once the dialog delivers a choice; the parameter is captured so
             // the result reaches the button that started it.
-            Dialogs.ClassificationSingle(Scope.Views.DialogOwner, classificationType, (classification => {
+            // The legacy dialog service hands the dialog the project's services (the static form
+            // needs them all).
+            Frontend.Infrastructure.DI.Container.Instance.Get<Desktop.Common.ILegacyDialog>().ClassificationSingle(classificationType, (classification => {
                 this.AssignClassification(parameter, classification);
             }));
         }
