@@ -4,7 +4,9 @@ using System.Linq;
 using AddIns;
 using Infrastructure.ORM;
 using Infrastructure.Syntax;
+using Integration.Concepts;
 using Integration.Concepts.Model;
+using Torvoza.Galtenix.Addins.OccurrenceSync;
 using Torvoza.Galtenix.Addins;
 using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Torvoza.Galtenix.Classes;
@@ -129,6 +131,96 @@ namespace Galtenix.Tests.Sync
             var tooMany = new Occurrence(6);
             Assert.True(helper.UpdateQuantity(match(tooMany, new[] { 2 })));
             Assert.Equal(2, storage.Quantities[tooMany].Item1);
+        }
+
+        /// <summary>A model instance of a category, as the add-ins' instances are.</summary>
+        private sealed class Door : ModelElement, IHaveCategory
+        {
+            public Door(string id) : base(id, id) { }
+            public string Type => "Door";
+            public bool IsCategorySubCategory => false;
+            public string CategoryName => "Doors";
+            public string ParentCategoryName => null;
+            public int CategoryId => 1;
+        }
+
+        /// <summary>The model side as the sync method drives it: what it deletes and places.</summary>
+        private sealed class Model : IModelInstancesMethodsProvider<Door, ModelElement, ModelElement>, IAddonOccurrenceSyncer<Door>
+        {
+            public readonly List<Door> Deleted = new List<Door>();
+            public readonly List<int> Placed = new List<int>();
+            public readonly List<IAmPlannedOccurrence> Synced = new List<IAmPlannedOccurrence>();
+
+            public bool DeleteExternalInstance(Door instance)
+            {
+                Deleted.Add(instance);
+                return true;
+            }
+
+            public bool AddExternalInstance(ModelElement room, ModelElement article, int count, out IEnumerable<Door> added, out string error)
+            {
+                Placed.Add(count);
+                added = Enumerable.Range(0, count).Select(i => new Door("new" + Placed.Count + "." + i)).ToList();
+                error = null;
+                return true;
+            }
+
+            public void SyncOccurrences(IMatchedGroupOfInstances<Door, IAmPlannedOccurrence> matchedOccurrence, ResultContainerArticleContent syncArticleResult) => Synced.Add(matchedOccurrence.GaltenixItem);
+            public IAttributeConfiguration GetAttributeConfigurationForSyncing(Door instance) => throw new NotSupportedException();
+        }
+
+        private static GroupOfInstancesContainer<Door, IAmPlannedOccurrence> Doors(string prefix, int count, IAmPlannedOccurrence linkedTo = null, int linked = 0)
+        {
+            var doors = Enumerable.Range(0, count).Select(i => new Door(prefix + i)).ToList();
+            return new GroupOfInstancesContainer<Door, IAmPlannedOccurrence>(doors, doors.Take(linked).ToDictionary(d => d, d => linkedTo));
+        }
+
+        // R8/A4 in the model's direction: the model is brought to the plan - surplus instances go
+        // (unlinked ones first), missing ones are placed, instances of no planned occurrence or item
+        // are deleted, and what is left is linked and synced.
+        [Fact]
+        public void Updating_the_model_removes_surplus_places_what_is_missing_and_links_the_rest()
+        {
+            var storage = new Storage();
+            var model = new Model();
+            var twoPlanned = new Occurrence(2);
+            var threePlanned = new Occurrence(3);
+            var notModelled = new Occurrence(1);
+            var surplusGroup = Doors("s", 3, twoPlanned, linked: 1);
+            var shortGroup = Doors("t", 1);
+            var modelOnly = Doors("m", 2);
+            var content = new MatchedArticleInstancesContainer<Door, ModelElement>(
+                new LinkedItemBase<ModelElement, global::Domain.Article> { GaltenixItem = new global::Domain.Article(), ExternalElement = new ModelElement("type", "D-1") },
+                new IMatchedGroupOfInstances<Door, IAmPlannedOccurrence>[]
+                {
+                    new MatchedGroupOfInstances<Door, IAmPlannedOccurrence>(twoPlanned, new[] { surplusGroup }),
+                    new MatchedGroupOfInstances<Door, IAmPlannedOccurrence>(threePlanned, new[] { shortGroup }),
+                    new MatchedGroupOfInstances<Door, IAmPlannedOccurrence>(new[] { modelOnly }),
+                })
+            {
+                UnmatchedOccurrences = new[] { notModelled },
+                UnmatchedInstances = new[] { new Door("u") },
+            };
+            var room = new MatchedInstancesByArticleContainer<Door, ModelElement>(new[] { content })
+            {
+                InstancesOfUnmatchedArticles = new[] { new Door("x") }.GroupBy(d => (IEnumerable<ModelElement>)new[] { new ModelElement("other", "W-1") }),
+            };
+            var options = new SyncOptions { UpdateQuantityModel = true, SynchronizeNotLinked = true, LinkMatchedInstances = true };
+
+            var result = new SyncInstancesMethod<Door, ModelElement, ModelElement>(model, model, storage).Synchronize(options,
+                new[] { new MatchedInstancesInRoomContainer<Door, ModelElement, ModelElement>(
+                    new LinkedItemBase<ModelElement, global::Domain.AbstractRoom> { GaltenixItem = new global::Domain.Room(), ExternalElement = new ModelElement("r", "1.01") }, room) },
+                new SyncOccurrencesHelper<Door>(storage, storage));
+
+            // The linked instance stays; one unlinked one of the surplus goes, with the model-only ones and strays.
+            Assert.Equal(new[] { "m0", "m1", "s1", "u", "x" }, model.Deleted.Select(d => d.Id).OrderBy(id => id));
+            Assert.Equal(new[] { 2, 1 }, model.Placed);
+            Assert.Equal(3, result.Changes.CreatedInstancesCount);
+            Assert.Equal(5, result.Changes.DeletedInstancesCount);
+            // Each occurrence keeps its planned count of instances, the not yet linked ones get linked.
+            Assert.Equal(new[] { twoPlanned, threePlanned, notModelled }, model.Synced);
+            Assert.Equal(1 + 3 + 1, storage.Links.Count);
+            Assert.DoesNotContain(storage.Links, link => link.Item2.Id == "s0");
         }
     }
 }
