@@ -17,13 +17,15 @@ namespace Galtenix.Tests.Sync
 {
     // Jobs A4/R8 (sync model instances with planned occurrences): one planned occurrence matched to
     // several groups of instances is split into one occurrence per group (SyncOccurrencesHelper, as
-    // SyncInstancesMethod calls it), and an occurrence's quantity follows the instance count.
+    // SyncInstancesMethod calls it), an occurrence's quantity follows the instance count, and
+    // SyncInstancesMethod's run over a room's matches in either direction.
     public class OccurrenceSplitTests
     {
         private sealed class Occurrence : IAmPlannedOccurrence
         {
-            public Occurrence(int quantity, int existing = 0, OccurrenceHost host = OccurrenceHost.Room, bool editable = true, int realExisting = 0)
+            public Occurrence(int quantity, int existing = 0, OccurrenceHost host = OccurrenceHost.Room, bool editable = true, int realExisting = 0, int? listType = null)
             {
+                ListType = listType;
                 GrossQuantity = quantity;
                 PlannedExistingQuantity = existing;
                 Host = host;
@@ -34,7 +36,7 @@ namespace Galtenix.Tests.Sync
             public int? QuantityId => null;
             public int GrossQuantity { get; }
             public int? ArticleId => 1;
-            public int? ListType => null;
+            public int? ListType { get; }
             public string Comment => null;
             public string Priority => null;
             public bool IsEditable { get; }
@@ -76,7 +78,12 @@ namespace Galtenix.Tests.Sync
             public bool TryDeleteAll(IEnumerable<IAmPlannedOccurrence> toBeDeleted, out IEnumerable<IAmPlannedOccurrence> remaining) => throw new NotSupportedException();
             public Result<IAmPlannedOccurrence> CreateOccurrence(global::Domain.Article article, global::Domain.AbstractRoom abstractRoom, int quantity) => throw new NotSupportedException();
             public Result<IAmPlannedOccurrence> AdjustDbQuantity(IAmPlannedOccurrence occurrence, int newCount) => throw new NotSupportedException();
-            public bool DeleteOccurrence(IAmPlannedOccurrence dbItem) => throw new NotSupportedException();
+            public readonly List<IAmPlannedOccurrence> Deleted = new List<IAmPlannedOccurrence>();
+            public bool DeleteOccurrence(IAmPlannedOccurrence dbItem)
+            {
+                Deleted.Add(dbItem);
+                return true;
+            }
         }
 
         private static GroupOfInstancesContainer<ModelElement, IAmPlannedOccurrence> Group(int count, IAmPlannedOccurrence linkedTo = null)
@@ -221,6 +228,51 @@ namespace Galtenix.Tests.Sync
             Assert.Equal(new[] { twoPlanned, threePlanned, notModelled }, model.Synced);
             Assert.Equal(1 + 3 + 1, storage.Links.Count);
             Assert.DoesNotContain(storage.Links, link => link.Item2.Id == "s0");
+        }
+
+        // R8/A4 in the plan's direction: occurrences take the instance counts where they may (on an
+        // equipment list, editable), an ambiguous match or one without a list is left alone, and
+        // occurrences no instance matched are deleted where they may be.
+        [Fact]
+        public void Updating_the_plan_follows_the_instance_counts_where_the_occurrence_allows_it()
+        {
+            var storage = new Storage();
+            var model = new Model();
+            var counted = new Occurrence(2, listType: 5);
+            var locked = new Occurrence(4, listType: 5, editable: false);
+            var onNoList = new Occurrence(1);
+            var ambiguous = new Occurrence(1, listType: 5);
+            var gone = new Occurrence(1, listType: 5);
+            var goneLocked = new Occurrence(1, listType: 5, editable: false);
+            var content = new MatchedArticleInstancesContainer<Door, ModelElement>(
+                new LinkedItemBase<ModelElement, global::Domain.Article> { GaltenixItem = new global::Domain.Article(), ExternalElement = new ModelElement("type", "D-1") },
+                new IMatchedGroupOfInstances<Door, IAmPlannedOccurrence>[]
+                {
+                    new MatchedGroupOfInstances<Door, IAmPlannedOccurrence>(counted, new[] { Doors("c", 3) }),
+                    new MatchedGroupOfInstances<Door, IAmPlannedOccurrence>(locked, new[] { Doors("l", 1) }),
+                    new MatchedGroupOfInstances<Door, IAmPlannedOccurrence>(onNoList, new[] { Doors("n", 2) }),
+                    new MatchedGroupOfInstances<Door, IAmPlannedOccurrence>(ambiguous, new[] { Doors("a", 2) }, withAmbiguity: true),
+                })
+            {
+                UnmatchedOccurrences = new[] { gone, goneLocked },
+            };
+            var options = new SyncOptions { UpdateQuantityGaltenix = true, SynchronizeNotLinked = true, LinkMatchedInstances = true };
+
+            var result = new SyncInstancesMethod<Door, ModelElement, ModelElement>(model, model, storage).Synchronize(options,
+                new[] { new MatchedInstancesInRoomContainer<Door, ModelElement, ModelElement>(
+                    new LinkedItemBase<ModelElement, global::Domain.AbstractRoom> { GaltenixItem = new global::Domain.RoomTemplate(), ExternalElement = new ModelElement("r", "T-1") },
+                    new MatchedInstancesByArticleContainer<Door, ModelElement>(new[] { content })) },
+                new SyncOccurrencesHelper<Door>(storage, storage));
+
+            Assert.Equal(3, storage.Quantities[counted].Item1);
+            Assert.Single(storage.Quantities);
+            Assert.Equal(new[] { counted, locked }, model.Synced);
+            Assert.Equal(new[] { "c0", "c1", "c2", "l0" }, storage.Links.Select(link => link.Item2.Id));
+            Assert.Equal(new IAmPlannedOccurrence[] { gone }, storage.Deleted);
+            Assert.Equal(1, result.Changes.QuantityChangedCount);
+            Assert.Equal(1, result.Changes.DeletedOccurrencesCount);
+            Assert.Empty(model.Deleted);
+            Assert.Empty(model.Placed);
         }
     }
 }
