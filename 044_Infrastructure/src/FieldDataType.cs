@@ -85,6 +85,34 @@ namespace Infrastructure
         // 004's DynGui attribute handler and Excel update: HTML text, a button, a fixed label.
         HTML = RichText,
         BUTTON = Button,
-        CdLabel = Gui
+        CdLabel = Gui,
+        // 004's DynGui validator and occurrence Excel update name the stored types so: a combo box
+        // ("R"), date ("P"), multi-line, text, rich text, number, yes/no; a graphic is a picture
+        // (no value of its own); a group is a group header.
+        COMBO_BOX = ComboBox,
+        DATE = DateTime,
+        GRAPHIC = Gui,
+        MULTITEXT = MultiLineText,
+        TEXT = Text,
+        RICH_TEXT = RichText,
+        NUMBER = Number,
+        BOOLEAN = Logic,
+        CdGroup = Gui,
+        CdDropDown = ComboBox,
+        CdNVarchar = Text,
+        CdLongText = MultiLineText,
+        CdHtmlText = RichText,
+        CdFloat = Number,
+        CdBool = Logic,
+        // 060's VO DynGui editor opens each field kind's property window by the stored code:
+        // yes/no dropdown "l" (LogicalFieldPropertyWindow), description "d", multi-line "D", text
+        // "C" (TextFieldPropertyWindow), radio buttons "R", button "B", date "P".
+        Dropdown = Logic,
+        Description = Gui,
+        HeavyText = MultiLineText,
+        Comment = Text,
+        DropdownRadio = ComboBox,
+        Attachement = Button,
+        Calender = DateTime
     }
 }

@@ -2,11 +2,12 @@ using IPaneViewModel = Desktop.Common.Panes.IPaneViewModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Desktop.Common.Notification;
-using Desktop.Common.ViewModels;
+using Desktop.Common.MainViews;
+using Desktop.Common.Panes;
 using Frontend.Controls.WPF.NavigationPane;
 using Frontend.Controls.WPF.TreeView;
 using Frontend.WPF.View;
+using Frontend.Infrastructure.Notification;
 using Infrastructure;
 using Infrastructure.Notification;
 using Infrastructure.Syntax;
@@ -17,13 +18,15 @@ namespace Desktop.Common.Navigation
     /// Base for tree-based navigation subpanes that keeps the tree selection and the app-wide
     /// selection for TRootNode and TItem in step, in both directions.
     /// </summary>
-    public abstract class BaseNavigationPaneViewModel<TRootNode, TItem, TView> : BasePaneViewModel<TView>, ISupportPreservedSelection, IPaneViewModel
+    public abstract class BaseNavigationTabViewModel<TRootNode, TItem, TView> : BasePaneViewModel<TView>, INavigationTab, IPaneViewModel
         where TView : IView
+        where TRootNode : class
+        where TItem : class
     {
         private TreeViewWidgetViewModel tree;
 
-        protected BaseNavigationPaneViewModel(TView view, Mediator scope, TRootNode rootNode)
-            : base(view, scope)
+        protected BaseNavigationTabViewModel(TView view, Mediator scope, TRootNode rootNode, IPerspectiveModule currentPerspective)
+            : base(view, scope, currentPerspective)
         {
             RootNode = rootNode;
         }
@@ -84,13 +87,17 @@ namespace Desktop.Common.Navigation
 
         public bool IsLoaded { get; private set; }
 
+        public Type RootNodeType => typeof(TRootNode);
+
+        IView INavigationTab.View => View;
+
         public bool IsSelected { get; set; }
 
         protected TRootNode RootNode { get; }
 
         protected SelectionPreserver<TRootNode, TItem> SelectionPreserver { get; set; }
 
-        public void Focus()
+        public virtual void Focus()
         {
             // A global root selection focuses TRootNode, otherwise focus goes to TItem.
             Scope.Focus.Set(GetType(), IsRootGloballySelected() ? typeof(TRootNode) : typeof(TItem));
@@ -191,7 +198,7 @@ namespace Desktop.Common.Navigation
             // placeholder.
             if (globalRootNodeSelection.Any())
             {
-                TreeView.Selection = new List<RootModel> { new RootModel() };
+                TreeView.Selection = new List<RootModel> { RootModel.Instance };
             }
             else if (globalItemSelection.Any())
             {
@@ -220,7 +227,7 @@ namespace Desktop.Common.Navigation
             SubscribeToTreeSelectionChanged();
         }
 
-        private bool IsRootGloballySelected()
+        protected bool IsRootGloballySelected()
         {
             return Scope.For<TRootNode>().Selection.Get().Any();
         }
@@ -295,7 +302,7 @@ namespace Desktop.Common.Navigation
             }
             else if (newSelection.Any())
             {
-                TreeView.Selection = new List<RootModel> { new RootModel() };
+                TreeView.Selection = new List<RootModel> { RootModel.Instance };
             }
         }
 

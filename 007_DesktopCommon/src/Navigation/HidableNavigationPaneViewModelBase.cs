@@ -1,23 +1,26 @@
 using IPaneViewModel = Desktop.Common.Panes.IPaneViewModel;
-using Desktop.Common.Notification;
+using Desktop.Common.MainViews;
 using Desktop.Common.VisibilityRules;
+using Frontend.Infrastructure.Notification;
 using Frontend.WPF.View;
 using Frontend.WPF.Visibility;
 using Infrastructure.Notification;
 
 namespace Desktop.Common.Navigation
 {
-    public abstract class HidableNavigationPaneViewModelBase<TRootNode, TItem, TView> : BaseNavigationPaneViewModel<TRootNode, TItem, TView>, IHidableNavigationPaneViewModel
+    public abstract class HideableNavigationTabViewModelBase<TRootNode, TItem, TView> : BaseNavigationTabViewModel<TRootNode, TItem, TView>, IHideableNavigationTabViewModel
         where TView : IView
+        where TRootNode : class
+        where TItem : class
     {
         private bool isVisible;
         private IVisibilityRules visibilityRules;
 
-        protected HidableNavigationPaneViewModelBase(TView view, Mediator scope, TRootNode rootNode, IVisibilityRules visibilityRules)
-            : base(view, scope, rootNode)
+        protected HideableNavigationTabViewModelBase(TView view, Mediator scope, TRootNode rootNode, IPerspectiveModule currentPerspective, IVisibilityRules visibilityRules)
+            : base(view, scope, rootNode, currentPerspective)
         {
             // Created before VisibilityRules is set, because a visibility change fires this event.
-            PaneVisibilityChanged = new WeakEvent<ObjectVisibility, IPaneViewModel>();
+            TabVisibilityChanged = new WeakEvent<ObjectVisibility, INavigationTab>();
             VisibilityRules = visibilityRules;
             // Without rules the pane is visible; with rules their current state wins.
             IsVisible = true;
@@ -46,7 +49,7 @@ namespace Desktop.Common.Navigation
             }
         }
 
-        public WeakEvent<ObjectVisibility, IPaneViewModel> PaneVisibilityChanged { get; set; }
+        public WeakEvent<ObjectVisibility, INavigationTab> TabVisibilityChanged { get; set; }
 
         public IVisibilityRules VisibilityRules
         {
@@ -83,7 +86,7 @@ namespace Desktop.Common.Navigation
             IsVisible = visibility == ObjectVisibility.Visible;
             // Fired even when IsVisible did not change, so listeners may get repeated
             // notifications.
-            PaneVisibilityChanged.Fire(visibility, this);
+            TabVisibilityChanged.Fire(visibility, this);
         }
     }
 }

@@ -116,6 +116,12 @@ namespace Desktop.Common.Toolbar.Controls
             set { overlay = value; RefreshImages(); }
         }
 
+        /// <summary>
+        /// Where the overlay sits on the icon: IconManager composes a common image with its overlay
+        /// at the bottom right, the one placement it draws.
+        /// </summary>
+        public OverlayIconPlacement OverlayPlacement { get; set; } = OverlayIconPlacement.BottomRight;
+
         public ImageSource LargeIcon => GetImage();
         public ImageSource SmallIcon => GetImage();
         public ImageSource SmallImage => GetImage();

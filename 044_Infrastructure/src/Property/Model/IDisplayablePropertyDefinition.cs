@@ -95,7 +95,12 @@ namespace Infrastructure.Property.Model
         DisplayOnly = Label,
         MultilineTextbox = MultiLineText,
         RichtextBox = RichText,
-        TimeSpan = Number
+        TimeSpan = Number,
+        // 006/010's providers: a plain text box, a memo (multi-line note), a rich text box/editor.
+        TextBox = Text,
+        Memo = MultiLineText,
+        RichTextBox = RichText,
+        RichTextEditor = RichText
     }
 
     /// <summary>When an edited value is written back.</summary>
@@ -105,6 +110,9 @@ namespace Infrastructure.Property.Model
         LostFocus,
         IgnoreValueUpdate,
         OnLostFocus = LostFocus,
-        LoseFocus = LostFocus
+        LoseFocus = LostFocus,
+        // An unset proxy's value (0); a dropdown that writes when it loses focus.
+        Default = PropertyChanged,
+        DropdownLostFocus = LostFocus
     }
 }
