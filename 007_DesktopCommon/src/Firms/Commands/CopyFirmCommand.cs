@@ -38,7 +38,7 @@ namespace Desktop.Common.Firms.Commands
         {
             return new List<IStaticPermissionCheck>()
             {
-                new StaticRules.HasFirmWritePermission(userPermission)
+                new Desktop.Common.Commands.StaticRules.HasAtLeastWriteFirmPermission(userPermission)
             };
         }
 

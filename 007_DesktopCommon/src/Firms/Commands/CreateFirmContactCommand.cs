@@ -78,7 +78,7 @@ namespace Desktop.Common.Firms.Commands
         {
             return new System.Collections.Generic.List<IStaticPermissionCheck>
             {
-                new HasFirmWritePermission(this.user),
+                new HasAtLeastWriteFirmPermission(this.user),
             };
         }
     }

@@ -93,7 +93,7 @@ namespace Desktop.Common.Firms.Commands
         {
             return new System.Collections.Generic.List<IStaticPermissionCheck>
             {
-                new HasFirmWritePermission(this.userPermission),
+                new HasAtLeastWriteFirmPermission(this.userPermission),
             };
         }
     }

@@ -46,7 +46,7 @@ namespace Desktop.Common.Firms.Commands
             // This requires at least write permission on firms.
             return new List<IStaticPermissionCheck>()
             {
-                new StaticRules.HasAtLeastWriteFirmPermission(userPermission)
+                new Desktop.Common.Commands.StaticRules.HasAtLeastWriteFirmPermission(userPermission)
             };
         }
 

@@ -46,7 +46,7 @@ namespace Desktop.Common.Firms.Commands
         {
             return new List<IStaticPermissionCheck>
             {
-                new HasFirmWritePermission(this.userPermission),
+                new HasAtLeastWriteFirmPermission(this.userPermission),
             };
         }
     }

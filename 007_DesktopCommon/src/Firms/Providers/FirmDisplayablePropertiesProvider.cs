@@ -4,7 +4,6 @@ using Domain;
 using Frontend.Controls.WPF.Property;
 using Frontend.Infrastructure.Notification;
 using Frontend.WPF.Icons;
-using Frontend.WPF.UiLogic.Control;
 using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;

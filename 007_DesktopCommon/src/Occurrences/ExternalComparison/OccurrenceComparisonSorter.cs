@@ -38,7 +38,7 @@ namespace Desktop.Common.Occurrences.ExternalComparison
 
             // Status icon columns, and columns with no method name, sort by the row's status code
             // instead of invoking a method by name.
-            if (this.def.DataFormat == ListViewColumnDataFormat.StatusIcon || this.def.MethodName == null)
+            if (this.def.DataFormat == ListViewColumnDataFormat.ImageSource || this.def.MethodName == null)
             {
                 xValue = xRow.StatusCode;
                 yValue = yRow.StatusCode;

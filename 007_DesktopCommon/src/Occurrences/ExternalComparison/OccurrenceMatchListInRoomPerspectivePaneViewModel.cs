@@ -64,7 +64,7 @@ namespace Desktop.Common.Occurrences.ExternalComparison {
 
 		protected override void SetupColumns() {
 			// The icon column is set before the mapper columns and pinned to DefaultPosition 1.
-			articleColumnBuilder.SetDefaultColumn( new GridListColumnDefinition( "Icon", string.Empty, ListViewColumnDataFormat.Icon, 35, ListViewColumnIncludeOption.ComparisonResult ) { GroupName = "BIM", IsIncluded = true, DefaultPosition = 1 } );
+			articleColumnBuilder.SetDefaultColumn( new GridListColumnDefinition( "Icon", string.Empty, ListViewColumnDataFormat.ImageSource, 35, ListViewColumnIncludeOption.ComparisonResult ) { GroupName = "BIM", IsIncluded = true, DefaultPosition = 1 } );
 
 			var mapper = ItemPropertyMapperFactory.Get<Article>();
 

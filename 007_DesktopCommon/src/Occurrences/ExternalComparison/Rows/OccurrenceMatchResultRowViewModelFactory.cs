@@ -41,86 +41,86 @@ namespace Desktop.Common.Occurrences.ExternalComparison.Rows
             allOccurrenceMatchStatuses = new Dictionary<Tuple<OccurrenceMatchResultType, bool>, OccurrenceMatchStatus>
             {
                 {
-                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.ValidModelAndGaltenixQuantityMatch, true),
+                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.LinkedRoomAndQuantityMatch, true),
                     new OccurrenceMatchStatus(1,
                                               Language.GetLang("LANG_OK"),
                                               IconManager.GetCommonImage("CheckCircle", string.Empty))
                 },
                 {
-                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.ValidModelAndGaltenixQuantityMatch, false),
+                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.LinkedRoomAndQuantityMatch, false),
                     new OccurrenceMatchStatus(1,
                                               Language.GetLang("LANG_OK"),
                                               IconManager.GetCommonImage("CheckCircle", string.Empty))
                 },
                 {
-                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.QuantityMismatch, true),
+                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.LinkedRoomAndQuantityMismatch, true),
                     new OccurrenceMatchStatus(2,
                                                Language.GetLang("LANG_OCCURRENCE_MATCH_STATUS_QUANTITY_MISMATCH") + " "
                                                + Language.GetLang("LANG_THE_ITEM_IS_MARKED_WITH_TO_BE_MODELLED"),
                                               IconManager.GetCommonImage("ReportProblemTriangle", string.Empty))
                 },
                 {
-                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.QuantityMismatch, false),
+                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.LinkedRoomAndQuantityMismatch, false),
                     new OccurrenceMatchStatus(2,
                                               Language.GetLang("LANG_SEVERITY_WRONG_NOT_TO_BE_MODELED"),
                                               IconManager.GetCommonImage("ReportProblemTriangle", string.Empty))
                 },
                 {
-                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.ModelOnly, false),
+                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.OnlyModelInstances, false),
                     new OccurrenceMatchStatus(3,
                                                Language.GetLang("LANG_OCCURRENCE_MATCH_STATUS_MODEL_ONLY") + " "
                                                + Language.GetLang("LANG_THE_ITEM_IS_NOT_MARKED_WITH_TO_BE_MODELLED"),
                                               IconManager.GetCommonImage("ReportProblemTriangle", string.Empty))
                 },
                 {
-                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.UnidentifiableRoomMatch, true),
+                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.OnlyModelInstancesWithoutMatchingRoom, true),
                     new OccurrenceMatchStatus(4,
                                                Language.GetLang("LANG_OCCURRENCE_MATCH_STATUS_MODEL_ONLY_UNIDENTIFIABLE_ROOM") + " " + Language.GetLang("LANG_THE_ITEM_IS_MARKED_WITH_TO_BE_MODELLED"),
                                               IconManager.GetCommonImage("ReportProblemTriangle", string.Empty))
                 },
                 {
-                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.GaltenixOnly, true),
+                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.OnlyGaltenixOccurrences, true),
                     new OccurrenceMatchStatus(5,
                                               Language.GetLang("LANG_OCCURRENCE_MATCH_STATUS_GALTENIX_ONLY") + " "
                                               + Language.GetLang("LANG_THE_ITEM_IS_MARKED_WITH_TO_BE_MODELLED"),
                                               IconManager.GetCommonImage("Remove", string.Empty))
                 },
                 {
-                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.ModelOnly, true),
+                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.OnlyModelInstances, true),
                     new OccurrenceMatchStatus(6,
                                               Language.GetLang("LANG_OCCURRENCE_MATCH_STATUS_MODEL_ONLY") + " "
                                               + Language.GetLang("LANG_THE_ITEM_IS_MARKED_WITH_TO_BE_MODELLED"),
                                               IconManager.GetCommonImage("Remove", string.Empty))
                 },
                 {
-                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.UnidentifiableArticleMatch, false),
+                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.OnlyModelInstancesWithoutMatchingArticle, false),
                     new OccurrenceMatchStatus(7,
                                               Language.GetLang("LANG_OCCURRENCE_MATCH_STATUS_MODEL_ONLY_UNIDENTIFIABLE_ARTICLE"),
                                               IconManager.GetCommonImage("Remove", string.Empty))
                 },
                 {
-                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.NonRoomMatch, true),
+                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.NonRoomOccurrence, true),
                     new OccurrenceMatchStatus(8,
                                               Language.GetLang("LANG_OCCURRENCE_MATCH_STATUS_NON_ROOM_MATCH") + " "
                                               + Language.GetLang("LANG_THE_ITEM_IS_MARKED_WITH_TO_BE_MODELLED"),
                                               IconManager.GetCommonImage("Remove", string.Empty))
                 },
                 {
-                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.UnidentifiableRoomMatch, false),
+                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.OnlyModelInstancesWithoutMatchingRoom, false),
                     new OccurrenceMatchStatus(9,
                                               Language.GetLang("LANG_OCCURRENCE_MATCH_STATUS_MODEL_ONLY_UNIDENTIFIABLE_ROOM") + " "
                                               + Language.GetLang("LANG_THE_ITEM_IS_NOT_MARKED_WITH_TO_BE_MODELLED"),
                                               IconManager.GetCommonImage("Remove", string.Empty))
                 },
                 {
-                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.NonRoomMatch, false),
+                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.NonRoomOccurrence, false),
                     new OccurrenceMatchStatus(10,
                                               Language.GetLang("LANG_OCCURRENCE_MATCH_STATUS_NON_ROOM_MATCH") + " "
                                               + Language.GetLang("LANG_THE_ITEM_IS_NOT_MARKED_WITH_TO_BE_MODELLED"),
                                               null)
                 },
                 {
-                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.GaltenixOnly, false),
+                    new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.OnlyGaltenixOccurrences, false),
                     new OccurrenceMatchStatus(11,
                                               Language.GetLang("LANG_OCCURRENCE_MATCH_STATUS_GALTENIX_ONLY") + " "
                                               + Language.GetLang("LANG_THE_ITEM_IS_NOT_MARKED_WITH_TO_BE_MODELLED"),
@@ -160,7 +160,7 @@ namespace Desktop.Common.Occurrences.ExternalComparison.Rows
         /// </summary>
         public ExternalOccurrencesOnlyRowViewModel CreateForPerspective(IInstanceGroupedForType instanceGroup, ModuleType perspectiveType)
         {
-            var statusKey = new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.ModelOnly, false);
+            var statusKey = new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.OnlyModelInstances, false);
 
             OccurrenceMatchStatus status = allOccurrenceMatchStatuses[statusKey];
 
@@ -175,7 +175,7 @@ namespace Desktop.Common.Occurrences.ExternalComparison.Rows
         {
             // occurrence.Article is dereferenced directly, so every occurrence passed in must have
             // an article.
-            var statusKey = new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.GaltenixOnly, occurrence.Article.ToBeModeled);
+            var statusKey = new Tuple<OccurrenceMatchResultType, bool>(OccurrenceMatchResultType.OnlyGaltenixOccurrences, occurrence.Article.ToBeModeled);
 
             OccurrenceMatchStatus status = allOccurrenceMatchStatuses[statusKey];
 

@@ -43,7 +43,7 @@ namespace Desktop.Common.Occurrences.ExternalComparison.Rows.RowImplementations
                               ExternalArticle = instanceGroup.Article,
                               ExternalRoom = instanceGroup.ContainedIn,
                               ExternalInstances = instanceGroup.Instances,
-                              OccurrenceMatchResultType = OccurrenceMatchResultType.ModelOnly
+                              OccurrenceMatchResultType = OccurrenceMatchResultType.OnlyModelInstances
                           };
 
             // The configuration is chosen to go with the perspective: article attributes for

@@ -34,7 +34,7 @@ namespace Desktop.Common.Occurrences.ExternalComparison.Rows.RowImplementations
                               PlannedArticle = occurrence.Article,
                               PlannedRoom = occurrence.Room,
                               Occurrences = new List<Occurrence> { occurrence },
-                              OccurrenceMatchResultType = OccurrenceMatchResultType.GaltenixOnly
+                              OccurrenceMatchResultType = OccurrenceMatchResultType.OnlyGaltenixOccurrences
                           };
 
             // In the Articles perspective the item column shows the room, in the Rooms perspective
