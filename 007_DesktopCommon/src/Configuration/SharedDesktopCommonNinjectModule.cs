@@ -67,6 +67,9 @@ namespace Desktop.Common.Configuration
             Bind<Dialogs.ISimpleDialogService>().To<Dialogs.SimpleDialogService>();
 
             Bind(typeof(ISyncFilterResultViewModelFactoryT<,>)).To(typeof(SyncFilterResultViewModelFactory<,>));
+            // The occurrence comparison panes' rows (nothing bound them).
+            Bind<Occurrences.ExternalComparison.Rows.IOccurrenceMatchResultRowViewModelProvider>().To<Occurrences.ExternalComparison.Rows.OccurrenceMatchResultRowViewModelProvider>();
+            Bind<Occurrences.ExternalComparison.Rows.IOccurrenceMatchResultRowViewModelFactory>().To<Occurrences.ExternalComparison.Rows.OccurrenceMatchResultRowViewModelFactory>();
 
             // Resolving IContext hands back the context of the requesting parent, letting
             // factories inspect who asked.

@@ -64,7 +64,7 @@ namespace Desktop.Common.Occurrences.ExternalComparison {
 
 		protected override void SetupColumns() {
 			// The icon column is set before the mapper columns and pinned to DefaultPosition 1.
-			articleColumnBuilder.SetDefaultColumn( new GridListColumnDefinition( "Icon", string.Empty, ListViewColumnDataFormat.ImageSource, 35, ListViewColumnIncludeOption.ComparisonResult ) { GroupName = "BIM", IsIncluded = true, DefaultPosition = 1 } );
+			articleColumnBuilder.SetDefaultColumn( new GridListColumnDefinition( "Icon", string.Empty, ListViewColumnDataFormat.ImageSource, 35, ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON ) { GroupName = "BIM", IsIncluded = true, DefaultPosition = 1 } );
 
 			var mapper = ItemPropertyMapperFactory.Get<Article>();
 
@@ -73,10 +73,10 @@ namespace Desktop.Common.Occurrences.ExternalComparison {
 			articleColumnBuilder.SetDefaultColumn( mapper.GetProperty( article => article.Name ), 140 );
 
 			var columns = new List<GridListColumnDefinition> {
-				new GridListColumnDefinition( "CountInDb", Language.GetLang( "LANG_OCCURRENCE_COMPARISON_COLUMN_HEADERS_IN_DATABASE" ), ListViewColumnDataFormat.AbsoluteNumber, 100, ListViewColumnIncludeOption.ComparisonResult ) { GroupName = "BIM", IsIncluded = true },
-				new GridListColumnDefinition( "CountInModel", Language.GetLang( "LANG_OCCURRENCE_COMPARISON_COLUMN_HEADERS_IN_MODEL" ), ListViewColumnDataFormat.AbsoluteNumber, 100, ListViewColumnIncludeOption.ComparisonResult ) { GroupName = "BIM", IsIncluded = true },
-				new GridListColumnDefinition( "StatusCode", Language.GetLang( "LANG_OCCURRENCE_COMPARISON_COLUMN_HEADERS_CODE" ), ListViewColumnDataFormat.AbsoluteNumber, 40, ListViewColumnIncludeOption.ComparisonResult ) { GroupName = "BIM", IsIncluded = true },
-				new GridListColumnDefinition( "StatusMessage", Language.GetLang( "LANG_OCCURRENCE_COMPARISON_COLUMN_HEADERS_STATUS" ), ListViewColumnDataFormat.String, 350, ListViewColumnIncludeOption.ComparisonResult ) { GroupName = "BIM", IsIncluded = true }
+				new GridListColumnDefinition( "CountInDb", Language.GetLang( "LANG_OCCURRENCE_COMPARISON_COLUMN_HEADERS_IN_DATABASE" ), ListViewColumnDataFormat.AbsoluteNumber, 100, ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON ) { GroupName = "BIM", IsIncluded = true },
+				new GridListColumnDefinition( "CountInModel", Language.GetLang( "LANG_OCCURRENCE_COMPARISON_COLUMN_HEADERS_IN_MODEL" ), ListViewColumnDataFormat.AbsoluteNumber, 100, ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON ) { GroupName = "BIM", IsIncluded = true },
+				new GridListColumnDefinition( "StatusCode", Language.GetLang( "LANG_OCCURRENCE_COMPARISON_COLUMN_HEADERS_CODE" ), ListViewColumnDataFormat.AbsoluteNumber, 40, ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON ) { GroupName = "BIM", IsIncluded = true },
+				new GridListColumnDefinition( "StatusMessage", Language.GetLang( "LANG_OCCURRENCE_COMPARISON_COLUMN_HEADERS_STATUS" ), ListViewColumnDataFormat.String, 350, ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON ) { GroupName = "BIM", IsIncluded = true }
 			};
 
 			articleColumnBuilder.SetDefaultColumns( columns );
