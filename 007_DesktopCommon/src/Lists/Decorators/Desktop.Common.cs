@@ -252,7 +252,9 @@ namespace Desktop.Common.Perspective
         ConsignationModule = Consignation,
         GraphicalPlannerModule = GraphicalFunctionPlanner,
         HelpModule = HelpAbout,
-        HomeModule = Home
+        HomeModule = Home,
+        // The Revit plug-in's one perspective, its property panel (026 RevitPerspectiveModule).
+        PropertyPanel = RevitPlugin
     }
 }
 
