@@ -26,7 +26,7 @@ namespace Desktop.Common.Articles
             bool hasSearch = true):
             base(new TreeViewWidgetView(),
             new List<ITreeItemViewModel>(),
-            UseVirtualization.No,
+            Frontend.Controls.WPF.TreeView.UseVirtualization.No,
             hasSearch:hasSearch)
         {
             this.builder = builder;
@@ -54,7 +54,7 @@ namespace Desktop.Common.Articles
                     {
                         articleLevelMapper.GetDbProperty(al => al.Number)
                     }, 
-                    new DbFilter("true"), orderByCollection: new OrderByCollection { new OrderByDescription("no", OrderByDirection.Ascending) });
+                    new DbFilter("true"), sortDescriptions: new OrderByCollection { new OrderByDescription("no", OrderByDirection.Ascending) });
             // Roots keep the order of the query. Children are sorted again by Number for each
             // parent.
             foreach (var rootLevel in fetch.Where(i => i.ParentId == null))
