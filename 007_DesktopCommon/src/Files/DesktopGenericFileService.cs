@@ -245,9 +245,7 @@ namespace Desktop.Common.Files
             // Only responsibility files carry extra info, their responsibility code and name;
             // other files get an empty string, and so does a responsibility file with no
             // responsibility.
-            return SimpleTypeSwitch.For(file, string.Empty)
-                .Case<ResponsibilityFile>(rFile => rFile.Responsibility?.CodeAndName)
-                .Switch("GetExtraInfo");
+            return (file as ResponsibilityFile)?.Responsibility?.CodeAndName ?? string.Empty;
         }
 
         private static IDictionary<Type, ImageSource> LoadOverlayIcons(IIconHelper iconHelper)

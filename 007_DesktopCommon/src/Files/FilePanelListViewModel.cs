@@ -200,7 +200,7 @@ namespace Desktop.Common.Files
             columnBuilder.SetDefaultColumn<string>(x => x.Name, 120);
             columnBuilder.SetDefaultColumn<string>(x => x.Type);
             columnBuilder.SetDefaultColumn<string>(x => x.Description);
-            columnBuilder.SetDefaultColumn<int>(x => x.Size, displayTemplate: fileSizeTemplate);
+            columnBuilder.SetDefaultColumn<int>(x => x.Size, null, fileSizeTemplate);
             columnBuilder.SetDefaultColumn<Domain.GaltenixUser, string>(x => x.CreatedBy, y => y.Username, 120);
             columnBuilder.SetDefaultColumn<Domain.GaltenixUser, string>(x => x.UpdatedBy, y => y.Username, 120);
         }
