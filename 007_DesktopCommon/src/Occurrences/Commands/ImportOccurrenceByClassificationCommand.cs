@@ -58,8 +58,7 @@ namespace Desktop.Common.Occurrences.Commands
 			var viewModel = this.importOccurrenceFromExcelViewModel.Create();
 			viewModel.Initialize();
 
-            dialogHelper.ShowModal(view: importWindow,
-	                                viewModel: viewModel);
+            dialogHelper.ShowModal(importWindow, viewModel);
 		}
 
         protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions() 

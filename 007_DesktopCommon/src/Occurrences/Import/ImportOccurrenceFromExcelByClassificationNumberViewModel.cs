@@ -154,7 +154,7 @@ namespace Desktop.Common.Occurrences.Import
             if (parseResult.IsComponent && !parseResult.SystemExists)
             {
                 var error = new ImportErrorWithContext(new ImportDataContext(dataRow), new ValueValidationError(number, Language.GetLang("LANG_SYSTEM_DOES_NOT_EXIST")));
-                return new ImportResult<Occurrence>(Enumerable.Empty<Occurrence>(), error);
+                return new ImportResult<Occurrence>(Enumerable.Empty<Occurrence>(), new[] { error });
             }
                
             // Duplicate rule. A component row is rejected if its component already exists, and a
@@ -163,7 +163,7 @@ namespace Desktop.Common.Occurrences.Import
             if ((parseResult.IsComponent && parseResult.ComponentExists) || (parseResult.IsSystem && parseResult.SystemExists))
             {
                 var error = new ImportErrorWithContext(new ImportDataContext(dataRow), new ValueValidationError(number, Language.GetLang("LANG_ALREADY_IMPORTED")));
-                return new ImportResult<Occurrence>(Enumerable.Empty<Occurrence>(), error);
+                return new ImportResult<Occurrence>(Enumerable.Empty<Occurrence>(), new[] { error });
             }
 
             // The per-row validator built from the classification replaces the itemToSaveValidator
@@ -375,11 +375,11 @@ namespace Desktop.Common.Occurrences.Import
         {
             switch (parseResultInvalidReason)
             {
-                case InvalidReason.TranslationNotAvailable:
+                case InvalidReason.NoClassificationEntryInDatabase:
                     return Language.Get("LANG_INVALID_CLASSIFICATION_PART_NOT_AVAILABLE", classification);
-                case InvalidReason.MissingPrefix:
+                case InvalidReason.ClassificationNotPossibleInDatabase:
                     return Language.Get("LANG_INVALID_CLASSIFICATION_NOT_CONFIGURED", classification);
-                case InvalidReason.NotTfmNumber:
+                case InvalidReason.NotTfmClassification:
                     return Language.Get("LANG_INVALID_CLASSIFICATION_NOT_TFM", classification);
                 default:
                     return string.Empty.ToFormattableOrEmpty();
