@@ -39,7 +39,7 @@ namespace Desktop.Common.Dialogs.GroupElementPicker
                     // The key is built from the parents' numbers; each display name falls back to
                     // No when Label is null or empty.
                     includedGroupElements.Add(new IncludedGroupElement(
-                                                  new GroupElementKey(groupElement.Parent.Parent.FlagNo, groupElement.Parent.GroupNo, groupElement.GroupElementNo),
+                                                  new GroupElementKey(groupElement.Group.Flag.FlagNo, groupElement.Group.GroupNo, groupElement.GroupElementNo),
                                                   groupElement,
                                                   string.IsNullOrEmpty(groupElement.Label) ? groupElement.No : groupElement.Label,
                                                   groupElement.HelpText,

@@ -15,5 +15,7 @@ namespace Desktop.Common.Dialogs.GroupElementPicker
 		IElementDefinition GroupElement { get; }
 		string StringId { get; }
 		string GroupLabel { get; }
+		// The picker's included list sorts on it.
+		string No { get; }
 	}
 }
