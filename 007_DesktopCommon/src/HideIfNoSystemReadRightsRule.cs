@@ -16,7 +16,7 @@ namespace Desktop.Common
             VisibilityRuleChanged = new WeakEvent<ObjectVisibility>();
             // Relies on the SystemRights enum ordering, where values below DenyAccess grant some
             // access.
-            IsVisible = user.SystemRights < SystemRights.DenyAccess;
+            IsVisible = user.SystemRights < PermissionLevel.NoAccess;
         }
 
         public bool IsVisible { get; }

@@ -72,7 +72,7 @@ namespace Desktop.Common.LazyTreeViews
 
         protected override DbFilter GetChildFilterFor(ClassificationEntry item)
         {
-            return new DbFilterBuilder<ClassificationEntry>().Where<int>(ce => ce.Parent.Id).IsEqualTo(item.Id).GetFilter();
+            return new DbFilterBuilder<ClassificationEntry>().Where<ClassificationEntry>(ce => ce.Parent).IsEqualTo(item.Id).GetFilter();
         }
 
         protected override ILazyTreeViewItem CreateTreeViewItemFor(ClassificationEntry item, ILazyTreeViewItem parent)
