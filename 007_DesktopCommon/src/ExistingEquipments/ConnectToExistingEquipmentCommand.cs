@@ -134,7 +134,7 @@ namespace Desktop.Common.ExistingEquipments
 			// Selected items can arrive without their room loaded; the item is reloaded by id with
 			// the room included so the room check below does not reject an item whose room was
 			// simply not fetched.
-			if (occurrence.IsNotNull() && occurrence.Room.IsNull())
+			if (occurrence != null && occurrence.Room == null)
 			{
 				var id = occurrence.Id;
 				occurrence = new OccurrenceMapperBuilder(DbItemMapperManager.GetInstance<Occurrence>(), executer, project).Filter(f => f.Where(x => x.Id).IsEqualTo(id)).Including(i => i.Room).
