@@ -5,6 +5,8 @@ using System.Linq;
 using Desktop.Common.Commands;
 using Desktop.Common.MainViews;
 using Frontend.Controls.WPF.ContextMenu;
+using Frontend.Infrastructure.Commands;
+using Frontend.Infrastructure.Notification;
 
 namespace Desktop.Common.ContextMenus
 {
@@ -55,6 +57,40 @@ namespace Desktop.Common.ContextMenus
             descriptors.Add(new SubMenuItemDescriptor(title, build(new ContextMenuItemsProvider(selection, module))));
             return this;
         }
+
+        /// <summary>A submenu holding the entries of a provider the caller built (010's equipment list submenus).</summary>
+        public ContextMenuItemsProvider AddSubMenu(string title, ContextMenuItemsProvider subMenu)
+        {
+            descriptors.Add(new SubMenuItemDescriptor(title, subMenu));
+            return this;
+        }
+
+        /// <summary>
+        /// The "show or hide" entry of a pane: checked while TPane is shown in the perspective; it
+        /// hides the pane then, else shows it with the focus on its TEntity items.
+        /// </summary>
+        public ContextMenuItemsProvider AddShowHidePaneEntry<TPane, TEntity>(string title, Mediator scope)
+        {
+            var entry = new ContextMenuItemViewModel(title, new DelegateCommand(() =>
+            {
+                var shownPane = module.Views.GetIfShown(typeof(TPane));
+                if (shownPane != null)
+                {
+                    module.Views.Hide(shownPane);
+                    return;
+                }
+
+                module.Views.Show(typeof(TPane));
+                scope.Focus.Set(typeof(TPane), typeof(TEntity));
+            }))
+            {
+                IsChecked = module.Views.IsVisible(typeof(TPane))
+            };
+            return AddExistingViewModel(entry);
+        }
+
+        /// <summary>The caption a provider used as a submenu shows.</summary>
+        public string Title { get; set; }
 
         public ContextMenuItemsProvider AddExistingViewModel(ContextMenuItemViewModel viewModel)
         {
