@@ -44,7 +44,7 @@ public class FileClassificationsViewModel : BasePaneViewModel<FileClassification
             // subscription would run VmSelected twice per selection change.
             if (this.treeView == null)
             {
-                this.treeView = new TreeViewWidgetViewModel(new TreeViewWidgetView(), new List<ITreeItemViewModel>());
+                this.treeView = new TreeViewWidgetViewModel(new TreeViewWidgetView(), new List<ITreeItemViewModel>(), UseVirtualization.No);
 
                 // Initialize SelectionChanged Event
                 this.treeView.SelectionChanged = this.treeView.SelectionChanged + this.VmSelected;

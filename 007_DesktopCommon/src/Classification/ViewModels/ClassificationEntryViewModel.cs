@@ -197,7 +197,7 @@ namespace Desktop.Common.Classification.ViewModels
 			if (entry != null)
 			{
 				var builder = mapperBuilderFactory.Get<Article>();
-				if (builder.GetItems(builder.GetDefaultAttributeDefinitions(), ClassificationEntryFilters.GetArticlesFilter(entry))
+				if (builder.GetItems(builder.GetDefaultAttributeDefinitions(), ClassificationEntryFilters.GetArticlesFilter(entry, ClassificationEntryFilters.IncludeIndirectMatches.None))
 					.Any(x => articles.Contains(x)))
 				{
 					Refresh();
