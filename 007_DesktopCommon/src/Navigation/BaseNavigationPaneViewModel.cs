@@ -255,25 +255,52 @@ namespace Desktop.Common.Navigation
             var globalSelectedObjects = selectedObjects.ToList();
             if (!globalSelectedObjects.Any())
             {
-                Scope.For<TRootNode>().Selection.Clear();
-                Scope.For<TItem>().Selection.Clear();
+                OnSelectionCleared();
                 OnClearSelectionInTree();
+                return;
             }
-            else if (globalSelectedObjects.OfType<TItem>().Any())
-            {
-                Scope.For<TRootNode>().Selection.Clear();
-                Scope.For<TItem>().Selection.Set(globalSelectedObjects.OfType<TItem>().ToList());
-                Scope.Focus.Set(GetType(), typeof(TItem));
-            }
-            else if (globalSelectedObjects.OfType<RootModel>().Any() || globalSelectedObjects.OfType<TRootNode>().Any())
-            {
-                SetRootNodeSelection(globalSelectedObjects);
-            }
-            else
+
+            // Items win over anything else selected with them; otherwise the first object's type
+            // decides.
+            var selectedType = globalSelectedObjects.OfType<TItem>().Any() ? typeof(TItem) : globalSelectedObjects.First().GetType();
+            if (!HandleSelectionFor(selectedType, globalSelectedObjects))
             {
                 Scope.For<TItem>().Selection.Clear();
                 Scope.For<TRootNode>().Selection.Clear();
             }
+        }
+
+        /// <summary>
+        /// Hands a tree selection of the given type to the scope: items become the item selection,
+        /// the root (or a TRootNode) the root selection. False for a type this tab doesn't know, so
+        /// a derived tab can handle its own kinds.
+        /// </summary>
+        protected virtual bool HandleSelectionFor(Type type, IEnumerable<object> selection)
+        {
+            if (type == typeof(TItem))
+            {
+                Scope.For<TRootNode>().Selection.Clear();
+                Scope.For<TItem>().Selection.Set(selection.OfType<TItem>().ToList());
+                Scope.Focus.Set(GetType(), typeof(TItem));
+                return true;
+            }
+
+            if (type == typeof(RootModel) || typeof(TRootNode).IsAssignableFrom(type))
+            {
+                SetRootNodeSelection(selection);
+                return true;
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// The tree's selection was cleared: so are the scope's root and item selections.
+        /// </summary>
+        protected virtual void OnSelectionCleared()
+        {
+            Scope.For<TRootNode>().Selection.Clear();
+            Scope.For<TItem>().Selection.Clear();
         }
 
         private void SubscribeToGlobalEvents()
