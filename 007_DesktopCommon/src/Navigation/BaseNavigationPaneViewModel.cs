@@ -2,11 +2,12 @@ using IPaneViewModel = Desktop.Common.Panes.IPaneViewModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Desktop.Common.Notification;
-using Desktop.Common.ViewModels;
+using Desktop.Common.MainViews;
+using Desktop.Common.Panes;
 using Frontend.Controls.WPF.NavigationPane;
 using Frontend.Controls.WPF.TreeView;
 using Frontend.WPF.View;
+using Frontend.Infrastructure.Notification;
 using Infrastructure;
 using Infrastructure.Notification;
 using Infrastructure.Syntax;
@@ -17,13 +18,15 @@ namespace Desktop.Common.Navigation
     /// Base for tree-based navigation subpanes that keeps the tree selection and the app-wide
     /// selection for TRootNode and TItem in step, in both directions.
     /// </summary>
-    public abstract class BaseNavigationPaneViewModel<TRootNode, TItem, TView> : BasePaneViewModel<TView>, ISupportPreservedSelection, IPaneViewModel
+    public abstract class BaseNavigationTabViewModel<TRootNode, TItem, TView> : BasePaneViewModel<TView>, INavigationTab, IPaneViewModel
         where TView : IView
+        where TRootNode : class
+        where TItem : class
     {
         private TreeViewWidgetViewModel tree;
 
-        protected BaseNavigationPaneViewModel(TView view, Mediator scope, TRootNode rootNode)
-            : base(view, scope)
+        protected BaseNavigationTabViewModel(TView view, Mediator scope, TRootNode rootNode, IPerspectiveModule currentPerspective)
+            : base(view, scope, currentPerspective)
         {
             RootNode = rootNode;
         }
@@ -84,13 +87,17 @@ namespace Desktop.Common.Navigation
 
         public bool IsLoaded { get; private set; }
 
+        public Type RootNodeType => typeof(TRootNode);
+
+        IView INavigationTab.View => View;
+
         public bool IsSelected { get; set; }
 
         protected TRootNode RootNode { get; }
 
         protected SelectionPreserver<TRootNode, TItem> SelectionPreserver { get; set; }
 
-        public void Focus()
+        public virtual void Focus()
         {
             // A global root selection focuses TRootNode, otherwise focus goes to TItem.
             Scope.Focus.Set(GetType(), IsRootGloballySelected() ? typeof(TRootNode) : typeof(TItem));
@@ -191,7 +198,7 @@ namespace Desktop.Common.Navigation
             // placeholder.
             if (globalRootNodeSelection.Any())
             {
-                TreeView.Selection = new List<RootModel> { new RootModel() };
+                TreeView.Selection = new List<RootModel> { RootModel.Instance };
             }
             else if (globalItemSelection.Any())
             {
@@ -220,7 +227,7 @@ namespace Desktop.Common.Navigation
             SubscribeToTreeSelectionChanged();
         }
 
-        private bool IsRootGloballySelected()
+        protected bool IsRootGloballySelected()
         {
             return Scope.For<TRootNode>().Selection.Get().Any();
         }
@@ -248,25 +255,52 @@ namespace Desktop.Common.Navigation
             var globalSelectedObjects = selectedObjects.ToList();
             if (!globalSelectedObjects.Any())
             {
-                Scope.For<TRootNode>().Selection.Clear();
-                Scope.For<TItem>().Selection.Clear();
+                OnSelectionCleared();
                 OnClearSelectionInTree();
+                return;
             }
-            else if (globalSelectedObjects.OfType<TItem>().Any())
-            {
-                Scope.For<TRootNode>().Selection.Clear();
-                Scope.For<TItem>().Selection.Set(globalSelectedObjects.OfType<TItem>().ToList());
-                Scope.Focus.Set(GetType(), typeof(TItem));
-            }
-            else if (globalSelectedObjects.OfType<RootModel>().Any() || globalSelectedObjects.OfType<TRootNode>().Any())
-            {
-                SetRootNodeSelection(globalSelectedObjects);
-            }
-            else
+
+            // Items win over anything else selected with them; otherwise the first object's type
+            // decides.
+            var selectedType = globalSelectedObjects.OfType<TItem>().Any() ? typeof(TItem) : globalSelectedObjects.First().GetType();
+            if (!HandleSelectionFor(selectedType, globalSelectedObjects))
             {
                 Scope.For<TItem>().Selection.Clear();
                 Scope.For<TRootNode>().Selection.Clear();
             }
+        }
+
+        /// <summary>
+        /// Hands a tree selection of the given type to the scope: items become the item selection,
+        /// the root (or a TRootNode) the root selection. False for a type this tab doesn't know, so
+        /// a derived tab can handle its own kinds.
+        /// </summary>
+        protected virtual bool HandleSelectionFor(Type type, IEnumerable<object> selection)
+        {
+            if (type == typeof(TItem))
+            {
+                Scope.For<TRootNode>().Selection.Clear();
+                Scope.For<TItem>().Selection.Set(selection.OfType<TItem>().ToList());
+                Scope.Focus.Set(GetType(), typeof(TItem));
+                return true;
+            }
+
+            if (type == typeof(RootModel) || typeof(TRootNode).IsAssignableFrom(type))
+            {
+                SetRootNodeSelection(selection);
+                return true;
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// The tree's selection was cleared: so are the scope's root and item selections.
+        /// </summary>
+        protected virtual void OnSelectionCleared()
+        {
+            Scope.For<TRootNode>().Selection.Clear();
+            Scope.For<TItem>().Selection.Clear();
         }
 
         private void SubscribeToGlobalEvents()
@@ -295,7 +329,7 @@ namespace Desktop.Common.Navigation
             }
             else if (newSelection.Any())
             {
-                TreeView.Selection = new List<RootModel> { new RootModel() };
+                TreeView.Selection = new List<RootModel> { RootModel.Instance };
             }
         }
 
