@@ -692,6 +692,12 @@ namespace Vo.ProjectLibrary
             return __Usual._NIL;
         }
 
+        /// <summary>A labelled row of one element (the VO callers pass the element as a usual).</summary>
+        public virtual __Usual Add(string cLabel, GUIElement oElement)
+        {
+            return Add((__Usual)cLabel, __Usual.op_Implicit(oElement));
+        }
+
         public virtual __Array GUIElements
         {
             get

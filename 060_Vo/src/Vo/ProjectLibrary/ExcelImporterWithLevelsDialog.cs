@@ -40,7 +40,7 @@ namespace Vo.ProjectLibrary
         /// the NO and NAME properties of level 2, NO and NAME properties of level 3, and NO and NAME properties of level 4.
         /// </summary>
         /// <param name="aLevelNames">Array with names of levels for each level atribute to be added</param>
-        public override void _AddLevelAttribs(__Array aLevelNames)
+        public virtual void _AddLevelAttribs(__Array aLevelNames)
         {
             aLevelAttribs = new __Array();
             for (uint i = 1; i <= ALen(aLevelNames); i++)
@@ -55,8 +55,8 @@ namespace Vo.ProjectLibrary
                 }
                 AAdd(aLevelAttribs, __Usual.op_Implicit(oLNo));
                 AAdd(aLevelAttribs, __Usual.op_Implicit(oLName));
-                AAdd(aCustomAttributes, oLNo);
-                AAdd(aCustomAttributes, oLName);
+                AAdd(aCustomAttributes, __Usual.op_Implicit(oLNo));
+                AAdd(aCustomAttributes, __Usual.op_Implicit(oLName));
             }
             // One slot per level, holding the level last resolved at that depth so following rows
             // can use it as a parent.
@@ -68,7 +68,7 @@ namespace Vo.ProjectLibrary
         /// </summary>
         /// <param name="cSequenceName">Name of seqence used for id autoincrement</param>
         /// <returns>true is successfull, false in case of errors</returns>
-        public override bool _ReadCurrentId(string cSequenceName)
+        public virtual bool _ReadCurrentId(string cSequenceName)
         {
             var oSQLQuery = new SQLQuery(oProject.Connection, "SELECT nextval(?)", new __Array(cSequenceName));
             if (!oSQLQuery.Success)
@@ -88,7 +88,7 @@ namespace Vo.ProjectLibrary
         /// </summary>
         /// <param name="cSequenceName">Name of seqence used for id autoincrement</param>
         /// <returns>true is successfull, false in case of errors</returns>
-        public override bool _SetCurrentId(string cSequenceName)
+        public virtual bool _SetCurrentId(string cSequenceName)
         {
             // setval writes nCurrentId back so that ids handed out locally during the import are
             // not issued again by the sequence.
@@ -106,7 +106,7 @@ namespace Vo.ProjectLibrary
         /// Read all levels from row
         /// </summary>
         /// <param name="aRowData">Excel row</param>
-        public override bool _ReadLevels(__Array aRowData)
+        public virtual bool _ReadLevels(__Array aRowData)
         {
             string cNo = ""; string cName;
             uint nLen = ALen(aLevelAttribs);
@@ -162,7 +162,7 @@ namespace Vo.ProjectLibrary
                             oCurrentLevel = null;
                             return true;
                         }
-                        oLevel = (LevelItem)oLevelFactory.CreateChild(oParentLevel, oProject, 0);
+                        oLevel = (LevelItem)oLevelFactory.CreateChild(__Usual.op_Implicit(oParentLevel), __Usual.op_Implicit(oProject), 0);
                         if (Empty(__Usual.op_Implicit(oLevel)))
                         {
                             oLogger.LogErr("Unable to create level - aborting");
