@@ -1,6 +1,8 @@
 using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
+using Vo.Library;
+using Vo.ProjectLibrary;
 using static VulcanRTFuncs.Functions;
 
 namespace ProjectLibrary.Dialog
@@ -123,7 +125,7 @@ namespace ProjectLibrary.Dialog
                     }
                 }
 
-                oItem.ItemIndex = w;
+                oItem.ItemIndex = (int)w;
                 oListView.AddItem(oItem);
 
                 oQuery.Skip(1);
@@ -229,7 +231,7 @@ namespace ProjectLibrary.Dialog
             // rows.
             if (oSQLQuery.Success)
             {
-                this.FillListView(oSQLQuery);
+                this.FillListView(__Usual.op_Implicit(oSQLQuery));
             }
 
             oSQLQuery.Close();

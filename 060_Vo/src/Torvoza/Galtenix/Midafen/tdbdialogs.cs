@@ -10,7 +10,7 @@ namespace Torvoza.Galtenix.Midafen
 	{
 		public static FieldCache ShowSelectFieldCacheDialog(Torvoza.Galtenix.Classes.Project oProject)
 		{
-			Vo.ProjectLibrary.TdbFieldTreeSelectorDialog oSelectFieldDialog = new Vo.ProjectLibrary.TdbFieldTreeSelectorDialog(new __Usual(oProject.ShellWindow), new __Usual(oProject), new __Usual((object)null), "component", "");
+			Vo.ProjectLibrary.TdbFieldTreeSelectorDialog oSelectFieldDialog = new Vo.ProjectLibrary.TdbFieldTreeSelectorDialog(oProject.ShellWindow, oProject, null, "component", "");
 
 			// Result 1 means OK; Cancel leaves SelectedFieldCache null, so null is returned either
 			// way.
