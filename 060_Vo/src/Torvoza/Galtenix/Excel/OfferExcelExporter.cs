@@ -224,21 +224,21 @@ namespace Torvoza.Galtenix.Excel
                         cJoinOnClause += " OR ";
                     }
 
-                    aItemAttributes.AAdd(new ExportAttribute(cAttrName, cAttrFormula,
+                    aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute(cAttrName, cAttrFormula,
                                                  Languages.Language.GetLang("LANG_TENDER_GROUP")
                                                  + "(" + i.AsString() + ")",
                                                  (int)DG.Field,
-                                                 (int)VO.AlwaysVisible, "C"));
+                                                 (int)VO.AlwaysVisible, "C")));
 
                     // This hidden calculated column carries the level_id for each depth alongside
                     // the visible "no - name" column. aLevels collects the same expressions in
                     // depth order.
-                    aItemAttributes.AAdd(new ExportAttribute("sa" +
+                    aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("sa" +
                                                      i.AsString() + ".level_id",
                                                      "sa" + i.AsString() + "level_id",
                                                      "",
                                                      (int)DG.Calc,
-                                                     (int)VO.AlwaysVisible, "C"));
+                                                     (int)VO.AlwaysVisible, "C")));
 
                     cJoinOnClause += "tender.tender_structure_id=sa" + i.AsString() + ".level_id";
                     aLevels.AAdd("sa" + i.AsString() + ".level_id");
@@ -272,65 +272,65 @@ namespace Torvoza.Galtenix.Excel
                 // The leading quote character is placed in front of the number. This is presumably
                 // so the spreadsheet keeps the value as text rather than converting it to a
                 // number.
-                aItemAttributes.AAdd(new ExportAttribute("E'\\''||tender.tender_no", "tender_no",
+                aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("E'\\''||tender.tender_no", "tender_no",
                                              Languages.Language.GetLang("LANG_TENDER_NO"),
                                              (int)DG.Custom,
-                                             (int)VO.NeverVisible, "C"));
+                                             (int)VO.NeverVisible, "C")));
 
-                aItemAttributes.AAdd(new ExportAttribute("tender.name", "tender_name",
+                aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("tender.name", "tender_name",
                                              Languages.Language.GetLang("LANG_TENDER"),
                                              (int)DG.Default,
-                                             (int)VO.NeverVisible, "C"));
+                                             (int)VO.NeverVisible, "C")));
 
-                aItemAttributes.AAdd(new ExportAttribute("E'\\''||offer.no", "offer_no",
+                aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("E'\\''||offer.no", "offer_no",
                                              Languages.Language.GetLang("LANG_NO"),
                                              (int)DG.Custom,
-                                             (int)VO.NeverVisible, "C"));
+                                             (int)VO.NeverVisible, "C")));
 
-                aItemAttributes.AAdd(new ExportAttribute("supplier.name", "offer_name",
+                aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("supplier.name", "offer_name",
                                              Languages.Language.GetLang("LANG_SUPPLIER"),
                                              (int)DG.Custom,
-                                             (int)VO.NeverVisible, "C"));
+                                             (int)VO.NeverVisible, "C")));
 
-                aItemAttributes.AAdd(new ExportAttribute("offer.recived", "",
+                aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("offer.recived", "",
                                              Languages.Language.GetLang("LANG_RECEIVED"),
                                              (int)DG.Default,
-                                             (int)VO.NeverVisible, "C"));
+                                             (int)VO.NeverVisible, "C")));
 
-                aItemAttributes.AAdd(new ExportAttribute("offer.opening_sum", "",
+                aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("offer.opening_sum", "",
                                              Languages.Language.GetLang("LANG_OPENING_SUM"),
                                              (int)DG.Field,
-                                             (int)VO.NeverVisible, "Price"));
+                                             (int)VO.NeverVisible, "Price")));
 
-                aItemAttributes.AAdd(new ExportAttribute("offer.opening_comment", "",
+                aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("offer.opening_comment", "",
                                              Languages.Language.GetLang("LANG_COMMENT"),
                                              (int)DG.Field,
-                                             (int)VO.NeverVisible, "C"));
+                                             (int)VO.NeverVisible, "C")));
 
-                aItemAttributes.AAdd(new ExportAttribute("offer.offer_approved", "",
+                aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("offer.offer_approved", "",
                                              Languages.Language.GetLang("LANG_APPROVED_OFFER"),
                                              (int)DG.Field,
-                                             (int)VO.NeverVisible, "C"));
+                                             (int)VO.NeverVisible, "C")));
 
-                aItemAttributes.AAdd(new ExportAttribute("offer.offer_approved_comment", "",
+                aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("offer.offer_approved_comment", "",
                                              Languages.Language.GetLang("LANG_APPROVED_OFFER") + " " + Languages.Language.GetLang("LANG_COMMENT").Lower(),
                                              (int)DG.Field,
-                                             (int)VO.NeverVisible, "C"));
+                                             (int)VO.NeverVisible, "C")));
 
-                aItemAttributes.AAdd(new ExportAttribute("offer.supplier_approved", "",
+                aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("offer.supplier_approved", "",
                                              Languages.Language.GetLang("LANG_APPROVED_SUPPLIER"),
                                              (int)DG.Field,
-                                             (int)VO.NeverVisible, "C"));
+                                             (int)VO.NeverVisible, "C")));
 
-                aItemAttributes.AAdd(new ExportAttribute("offer.supplier_approved_comment", "",
+                aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("offer.supplier_approved_comment", "",
                                              Languages.Language.GetLang("LANG_APPROVED_SUPPLIER") + " " + Languages.Language.GetLang("LANG_COMMENT").Lower(),
                                              (int)DG.Field,
-                                             (int)VO.NeverVisible, "C"));
+                                             (int)VO.NeverVisible, "C")));
 
-                aItemAttributes.AAdd(new ExportAttribute("offer.evaluation", "",
+                aItemAttributes.AAdd(__Usual.op_Implicit(new ExportAttribute("offer.evaluation", "",
                                              Languages.Language.GetLang("LANG_EVALUATION"),
                                              (int)DG.Field,
-                                             (int)VO.NeverVisible, "C"));
+                                             (int)VO.NeverVisible, "C")));
 
             }
 
