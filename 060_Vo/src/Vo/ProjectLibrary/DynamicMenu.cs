@@ -8,6 +8,7 @@ namespace Vo.ProjectLibrary
     public class DynamicMenu : global::Vo.ProjectLibrary._Menu
     {
     	public DynamicMenu(params Vulcan.__Usual[] args) : base(args) { }
+        public DynamicMenu(Torvoza.Galtenix.Classes.Project oProject, int nPermissionGroup) : base(oProject, nPermissionGroup) { }
         
         /// <summary>
         /// Each element of aAIDs is either a plain action id or an array of { id, caption, enabled

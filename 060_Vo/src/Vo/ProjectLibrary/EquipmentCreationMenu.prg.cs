@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using Vulcan.VO;
 using Vulcan.Internal;
@@ -15,6 +16,34 @@ namespace Vo.ProjectLibrary
     public partial class EquipmentCreationMenu : DynamicMenu
     {
         public EquipmentCreationMenu(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init as the room lists create it: the open/create/delete entries of one equipment
+        /// list type for the selected rooms.
+        /// </summary>
+        public EquipmentCreationMenu(Torvoza.Galtenix.Classes.Project oProject, int nPermissionGroup, Domain.EquipmentListType oListType, __Array aRooms)
+            : base(oProject, nPermissionGroup)
+        {
+            this.oListType = oListType;
+            this.aRooms = aRooms;
+            this.BuildMenu(null);
+        }
+
+        /// <summary>
+        /// The list type's 1-based place among the project's equipment list types: CTRL with that
+        /// digit opens its list (the room list windows' key handling).
+        /// </summary>
+        public virtual int GetListTypeIndex()
+        {
+            IList<Domain.EquipmentListType> aListTypes = oProject.RoomPreferencesManager.EquipmentListTypes;
+            for (int i = 0; i < aListTypes.Count; i++)
+            {
+                if (aListTypes[i].Id == oListType.Id)
+                {
+                    return i + 1;
+                }
+            }
+            return 0;
+        }
 
         protected Domain.EquipmentListType oListType;
         

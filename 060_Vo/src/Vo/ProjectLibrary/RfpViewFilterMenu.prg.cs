@@ -15,6 +15,7 @@ namespace Vo.ProjectLibrary
     public class RfpViewFilterMenu : _Menu
     {
         public RfpViewFilterMenu(params Vulcan.__Usual[] args) : base(args) { }
+        public RfpViewFilterMenu(Torvoza.Galtenix.Classes.Project oProject, int nPermissionGroup) : base(oProject, nPermissionGroup) { }
 
         protected __Array aIds;
         

@@ -13,6 +13,7 @@ namespace Vo.ProjectLibrary {
 	public class RoomEquipmentMenu : _Menu
 	{
 		public RoomEquipmentMenu(params Vulcan.__Usual[] args) : base(args) { }
+		public RoomEquipmentMenu(Torvoza.Galtenix.Classes.Project oProject, int nPermissionGroup) : base(oProject, nPermissionGroup) { }
 
 		// Fields
 		protected System.Collections.Generic.IDictionary<Domain.EquipmentListType, int> aIds;

@@ -15,6 +15,12 @@ namespace Vo.ProjectLibrary
     public class _Menu : Vulcan.VO.Menu
     {
     	public _Menu(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>VO's Init(oProject, nPermissionGroup), as the program's menus are created.</summary>
+        public _Menu(Project oProject, int nPermissionGroup) : base()
+        {
+            this.oProject = oProject;
+            this.nPermissionGroup = nPermissionGroup;
+        }
         protected Project oProject;
         protected int nPermissionGroup;
 
