@@ -540,7 +540,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 					// Advances past the steps this level would have used, so the range computed in
 					// _DoIfcSync still lines up. If oProgress is null, the method falls through
 					// and runs the sync with an empty room list.
-					oProgress.Position = oProgress.Position + (lReadFromModelToDb ? 1u : 0u) + (lRfp || lEquipment ? 1u : 0u) + (lUpdateRoomCore || lCreateNewSpaces ? 1u : 0u);
+					oProgress.Position = oProgress.Position + (lReadFromModelToDb ? 1 : 0) + (lRfp || lEquipment ? 1 : 0) + (lUpdateRoomCore || lCreateNewSpaces ? 1 : 0);
 					return true;
 				}
 			}

@@ -99,7 +99,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 			
 			RemoteQuery oEdmQuery = oConnection.Query;
 			IfcConfigurationAttribute oConfigAttr;
-			IfcConfiguration oConfig = oConnection.Configuration;
+			var oConfig = oConnection.Configuration;
 			int i;
 			string cCols = "";
 			QueryResult edmiTable;
@@ -175,7 +175,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 						dIfcElementTypes.Add(cTmp,  (IfcElementType)oElement);
 					}
 				}
-				return ToVoArray(dIfcElementTypes.Values);
+				return global::Library.Functions.ToVoArray(dIfcElementTypes.Values);
 			}
 		}
 		
@@ -232,7 +232,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 			uint i, j;
 			Article oArticle;
 			IfcConfigurationAttribute oConfigAttr;
-			IfcConfiguration oConfig = oConnection.Configuration;
+			var oConfig = oConnection.Configuration;
 			StringBuilder sb = new StringBuilder();
 
 			oConfigAttr = oConfig.GetAttribute("IfcElementType", "BIMID");
@@ -574,7 +574,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 						                            oGaltenixQuery.CellTextByName(0, "name"));
 						
 						// The position is i+1, so the last row reaches the end of the range.
-						oDlgProgress.Position = (uint)(i + 1);
+						oDlgProgress.Position = i + 1;
 						
 						// Update the values
 						oElement.Name = oGaltenixQuery.CellTextByName(0, "name");

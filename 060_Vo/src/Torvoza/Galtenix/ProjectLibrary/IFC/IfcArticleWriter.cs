@@ -397,7 +397,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
             // One "?" is generated per id. For example, two ids give "(a.article_id=?  OR
             // a.article_id=?)", filled from aIds in order.
             string cQStr = ("SELECT a.*, n.name as nkkn_name, n.description as nkkn_description, tendergroup_name(a.tender_id) as tender_level_name, (select count(*) > 0 from article_file_map file where file.article_id = a.article_id) as has_docs, (SELECT count(*) FROM article_image img WHERE img.article_id=a.article_id) as image_count " + " FROM article a LEFT JOIN nkkn_group n ON a.nkkn_group=n.code " + " WHERE " + " (a.article_id=? ") + (VulcanRTFuncs.Functions.Replicate(" OR a.article_id=?", (uint)(aIds.Length - 1))) + ") ORDER BY a.article_func_no";
-            Vo.Library.SQLQuery oQuery = Vo.Library.SQLQuery.ExecuteQuery(oProject.Connection, cQStr, aIds);
+            Vo.Library.SQLQuery oQuery = Vo.Library.SQLQuery.ExecuteQuery(oProject.Connection, cQStr, aIds, false);
             Vulcan.__Array aArticles = new Vulcan.__Array(new Vulcan.__Usual[0]);
             if (!oQuery.Success) {
                 oQuery.Close();

@@ -423,7 +423,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
             }
             else if (oForArticle is IfcElementType)
             {
-                aTypes = new __Array(oForArticle);
+                aTypes = new __Array(new __Usual[] { __Usual.op_Implicit(oForArticle) });
                 cBimIDForArticle = ((IfcElementType)oForArticle)._BIMID;
             }
             else if (oForRoom is Room)
@@ -459,7 +459,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
             RemoteQuery oQuery = oConn.Query;
 
             // Loads the column naming configuration for the model
-            IfcConfiguration oIfcConfig = oConn.Configuration;
+            var oIfcConfig = oConn.Configuration;
             var oSpaceConfigRoomFuncNo = oIfcConfig.GetAttribute("IfcSpace", "RoomFunctionNumber");
             var oSpaceConfigName = oIfcConfig.GetAttributeDefault("IfcSpace", "Name", "Name");
             var oTypeConfigBimID = oIfcConfig.GetAttribute("IfcElementType", "BimID");
@@ -686,7 +686,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                     // Model occurrences carry no planned quantity. This is what produces the
                     // severity 1 result in _DoCheckEquipment.
                     oDbArticle.Quantity = 0;
-                    oDbArticle.IfcElements = new __Array(oIfcElement);
+                    oDbArticle.IfcElements = new __Array(new __Usual[] { __Usual.op_Implicit(oIfcElement) });
 
                     oDbArticle.Project = oProject;
                     oDbArticle.Editable = false;
@@ -792,8 +792,8 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                     // ADel shifts the following elements and leaves an empty slot at the end, so
                     // the array is then shrunk by one. This keeps the deletion loop below from
                     // reading that empty slot.
-                    aDynDataToDelete.ADel(nAt);
-                    aDynDataToDelete.ASize((int)aDynDataToDelete.ALen() - 1);
+                    aDynDataToDelete.ADel((uint)nAt);
+                    aDynDataToDelete.ASize(aDynDataToDelete.ALen() - 1);
                 }
 
                 DynamicImportAttribute oImpAtt = new DynamicImportAttribute(oFC, oFM, oProject);

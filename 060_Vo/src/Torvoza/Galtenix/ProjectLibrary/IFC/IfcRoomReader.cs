@@ -1073,7 +1073,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                         }
 
                         oDialog.AppendProgress(qrSpaces.CellTextByName((long)nCounter, "Name") + " - " + qrSpaces.CellTextByName((long)nCounter, "Description"));
-                        oDialog.Position = (uint)(nCounter + 1);
+                        oDialog.Position = nCounter + 1;
 
                         oStdRoom.RoomFunctionNumber = cFuncNo;
                         oStdRoom.Name = qrSpaces.CellTextByName((long)nCounter, "Description");

@@ -25,7 +25,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
         public virtual int GetProgressSteps(__Array aComponents)
         {
             int nResult = 1;
-            nResult += aComponents.Length;
+            nResult += (int)aComponents.Length;
             return nResult;
         }
 

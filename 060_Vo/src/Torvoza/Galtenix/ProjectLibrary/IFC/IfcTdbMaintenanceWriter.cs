@@ -18,7 +18,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
         {
             get
             {
-                var result = Language.Language.GetLang(LanguageKeys.LANG_EXPORTING_MAINTENANCE_ROUTINES);
+                var result = Language.Language.GetLang("LANG_EXPORTING_MAINTENANCE_ROUTINES");
                 return result;
             }
         }
@@ -44,9 +44,9 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
     m.maintenance_description AS description,
     COALESCE(m.responsible_staff, text '') as work_method, " +
     String.Format(@"CASE m.interval_type WHEN '{0}' THEN '{1}' WHEN '{2}' THEN '{3}' WHEN '{4}' THEN '{5}' ELSE text '' END AS task_type ",
-        "a", _QuoteSqlText(Language.Language.GetLang(LanguageKeys.LANG_TDB_MAINTENANCE_INTERVAL_TYPE_ACTION)),
-        "h", _QuoteSqlText(Language.Language.GetLang(LanguageKeys.LANG_TDB_MAINTENANCE_INTERVAL_TYPE_HOURS)),
-        "c", _QuoteSqlText(Language.Language.GetLang(LanguageKeys.LANG_TDB_MAINTENANCE_INTERVAL_TYPE_CALENDER))) +
+        "a", _QuoteSqlText(Language.Language.GetLang("LANG_TDB_MAINTENANCE_INTERVAL_TYPE_ACTION")),
+        "h", _QuoteSqlText(Language.Language.GetLang("LANG_TDB_MAINTENANCE_INTERVAL_TYPE_HOURS")),
+        "c", _QuoteSqlText(Language.Language.GetLang("LANG_TDB_MAINTENANCE_INTERVAL_TYPE_CALENDER"))) +
     "FROM tdb_maintenance m " +
     "WHERE m.id IN (";
 

@@ -75,7 +75,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 			int nSteps = 1;
 
 			// Systems
-			nSteps += aSystems.Length;
+			nSteps += (int)aSystems.Length;
 
 			return nSteps;
 		}
