@@ -23,7 +23,7 @@ namespace Vo.ProjectLibrary
 
 			// Hosts the WPF log view inside the dialog; the 100×100 size is only the size it
 			// starts with.
-			this.UserControl = new WpfUserControl(oView, this, -1, new Point(0, 0), new Dimension(100, 100));
+			this.UserControl = new WpfUserControl(__Usual.op_Implicit(oView), __Usual.op_Implicit(this), -1, new Point(0, 0), new Dimension(100, 100));
 		}
 
 		public virtual void SetLogRecord(Torvoza.Galtenix.Classes.LogRecordNew oLog)

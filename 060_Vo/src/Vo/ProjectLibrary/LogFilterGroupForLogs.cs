@@ -17,7 +17,13 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class LogFilterGroupForLogs : LogFilterGroup
     {
-    	public LogFilterGroupForLogs(params Vulcan.__Usual[] args) : base(args) { }
+    	/// <summary>VO's Init(oProject, aLogs, cLogViewSubType): the log managers to filter on and the
+    	/// sub type to preselect.</summary>
+    	public LogFilterGroupForLogs(params Vulcan.__Usual[] args) : base(args)
+    	{
+    		this.aLogs = args.Length > 1 && IsArray(args[1]) ? (Vulcan.__Array)args[1] : new Vulcan.__Array();
+    		this.cLogViewSubType = args.Length > 2 && IsString(args[2]) ? (string)args[2] : "";
+    	}
         /// <summary>
         /// The LogRecordManager objects this panel can filter on.
         /// </summary>

@@ -39,7 +39,7 @@ namespace Vo.ProjectLibrary
 			}
 		}
 
-		public LogFilterGroupLogData()
+		public LogFilterGroupLogData(Torvoza.Galtenix.Classes.Project oProject) : base(__Usual.op_Implicit(oProject))
 		{
 		}
 

@@ -36,8 +36,15 @@ namespace Vo.ProjectLibrary
 			}
 		}
 
-		public LogFilterGroupWithSearch()
+		/// <summary>VO's Init, as the log window creates the group: the search of the manager's items,
+		/// shown under the border label.</summary>
+		public LogFilterGroupWithSearch(Torvoza.Galtenix.Classes.Project oProject, Manager oManager, string cBorderLabel, bool lOnlyAddClearButton, bool lFixedSearch)
+			: base(__Usual.op_Implicit(oProject))
 		{
+			this.oManager = oManager;
+			this.cBorderLabel = cBorderLabel;
+			this.lOnlyAddClearButton = lOnlyAddClearButton;
+			this.lFixedSearch = lFixedSearch;
 		}
 
 		/// <summary>

@@ -40,7 +40,7 @@ namespace Vo.ProjectLibrary
 			_AddLogColumns(true);
 
 			__Array aCreateSearch = new __Array(new __Usual[0]);
-			RT.AAdd(aCreateSearch, new LogRecordManagerArticleData(oProject));
+			RT.AAdd(aCreateSearch, __Usual.op_Implicit(new LogRecordManagerArticleData(oProject)));
 			_BuildLogFilterDialog(aCreateSearch, oLimitToArticle, "", true, false, oProject.ArticleManager,
 				Language.GetLang("LANG_SEARCH_ARTICLES"), false, false);
 			ContextMenu oContextMenu = new ContextMenu(new __Array(new __Usual[] { 1320 }), __Usual.op_Implicit(oProject), 888, 888);
@@ -240,28 +240,28 @@ namespace Vo.ProjectLibrary
 				{
 					cCaption = Language.GetLang("LANG_PURCHASE");
 
-					RT.AAdd(aLogs, new LogRecordManagerSimpleTenderGroup(oProject));
-					RT.AAdd(aLogs, new LogRecordManagerSimpleTender(oProject));
-					RT.AAdd(aLogs, new LogRecordManagerSimpleOffer(oProject));
-					RT.AAdd(aLogs, new LogRecordManagerSimpleAgreement(oProject));
-					RT.AAdd(aLogs, new LogRecordManagerSimpleOrder(oProject));
-					RT.AAdd(aLogs, new LogRecordManagerSimpleSupplier(oProject));
+					RT.AAdd(aLogs, __Usual.op_Implicit(new LogRecordManagerSimpleTenderGroup(oProject)));
+					RT.AAdd(aLogs, __Usual.op_Implicit(new LogRecordManagerSimpleTender(oProject)));
+					RT.AAdd(aLogs, __Usual.op_Implicit(new LogRecordManagerSimpleOffer(oProject)));
+					RT.AAdd(aLogs, __Usual.op_Implicit(new LogRecordManagerSimpleAgreement(oProject)));
+					RT.AAdd(aLogs, __Usual.op_Implicit(new LogRecordManagerSimpleOrder(oProject)));
+					RT.AAdd(aLogs, __Usual.op_Implicit(new LogRecordManagerSimpleSupplier(oProject)));
 				}
 				else if (cType == "ENUM_LOG_VIEW_TYPE_STANDARD_ROOM")
 				{
 					lUseChangeList = true;
 					cCaption = Language.GetLang("LANG_STANDARD_ROOM");
 
-					RT.AAdd(aLogs, new LogRecordManagerSimpleStdRoomCoreLogs(oProject));
-					RT.AAdd(aLogs, new LogRecordManagerSimpleStdRoomRFPLogs(oProject));
+					RT.AAdd(aLogs, __Usual.op_Implicit(new LogRecordManagerSimpleStdRoomCoreLogs(oProject)));
+					RT.AAdd(aLogs, __Usual.op_Implicit(new LogRecordManagerSimpleStdRoomRFPLogs(oProject)));
 
 					// Equipment logs are added only when the user's equipment rights are below
 					// Denied, with one manager per equipment list type.
-					if (oProject.User.EquipmentRights < AccessRights.Denied)
+					if (oProject.User.EquipmentRights < Domain.PermissionLevel.None)
 					{
 						foreach (Domain.EquipmentListType oEquipmentListType in oProject.RoomPreferencesManager.EquipmentListTypes)
 						{
-							RT.AAdd(aLogs, new LogRecordManagerSimpleStdRoomEquipmentLogs(oProject, oEquipmentListType));
+							RT.AAdd(aLogs, __Usual.op_Implicit(new LogRecordManagerSimpleStdRoomEquipmentLogs(oProject, oEquipmentListType)));
 						}
 					}
 				}
@@ -269,33 +269,33 @@ namespace Vo.ProjectLibrary
 				{
 					cCaption = Language.GetLang("LANG_ZONES");
 
-					RT.AAdd(aLogs, new ZoneLog(oProject));
+					RT.AAdd(aLogs, __Usual.op_Implicit(new ZoneLog(oProject)));
 					lUseChangeList = true;
 				}
 				else if (cType == "ENUM_LOG_VIEW_TYPE_FUNCTION_PROGRAM")
 				{
 					cCaption = Language.GetLang("LANG_FUNCTION_PROGRAM");
 
-					RT.AAdd(aLogs, new LogRecordManagerSimpleFunctionProgramLogs(oProject));
-					RT.AAdd(aLogs, new LogRecordManagerSimpleFunctionProgramLogProject(oProject));
-					RT.AAdd(aLogs, new LogRecordManagerSimpleFunctionProgramLogRoomLevel(oProject));
+					RT.AAdd(aLogs, __Usual.op_Implicit(new LogRecordManagerSimpleFunctionProgramLogs(oProject)));
+					RT.AAdd(aLogs, __Usual.op_Implicit(new LogRecordManagerSimpleFunctionProgramLogProject(oProject)));
+					RT.AAdd(aLogs, __Usual.op_Implicit(new LogRecordManagerSimpleFunctionProgramLogRoomLevel(oProject)));
 				}
 				else if (cType == "ENUM_LOG_VIEW_TYPE_MIDAFEN")
 				{
 					cCaption = Language.GetLang("LANG_MIDAFEN");
 
-					RT.AAdd(aLogs, new LogRecordManagerTdbSystemAndComponent(oProject));
-					RT.AAdd(aLogs, new LogRecordManagerSimpleTdbSystem(oProject));
-					RT.AAdd(aLogs, new LogRecordManagerSimpleTdbComponent(oProject));
-					RT.AAdd(aLogs, new LogRecordManagerSimpleTdbStandardComponent(oProject));
-					RT.AAdd(aLogs, new LogRecordManagerSimpleTdbMaintenance(oProject));
-					RT.AAdd(aLogs, new LogRecordManagerSimpleSupplier(oProject));
+					RT.AAdd(aLogs, __Usual.op_Implicit(new LogRecordManagerTdbSystemAndComponent(oProject)));
+					RT.AAdd(aLogs, __Usual.op_Implicit(new LogRecordManagerSimpleTdbSystem(oProject)));
+					RT.AAdd(aLogs, __Usual.op_Implicit(new LogRecordManagerSimpleTdbComponent(oProject)));
+					RT.AAdd(aLogs, __Usual.op_Implicit(new LogRecordManagerSimpleTdbStandardComponent(oProject)));
+					RT.AAdd(aLogs, __Usual.op_Implicit(new LogRecordManagerSimpleTdbMaintenance(oProject)));
+					RT.AAdd(aLogs, __Usual.op_Implicit(new LogRecordManagerSimpleSupplier(oProject)));
 				}
 				else if (cType == "ENUM_LOG_VIEW_TYPE_EXISTING_EQUIPMENT")
 				{
 					cCaption = Language.GetLang("LANG_EXISTING_EQUIPMENT");
 
-					RT.AAdd(aLogs, new LogRecordManagerSimpleExistingEquipment(oProject));
+					RT.AAdd(aLogs, __Usual.op_Implicit(new LogRecordManagerSimpleExistingEquipment(oProject)));
 				}
 				else
 				{
@@ -470,19 +470,19 @@ namespace Vo.ProjectLibrary
 			_AddLogColumns(true);
 
 			__Array aCreateSearches = new __Array(new __Usual[0]);
-			RT.AAdd(aCreateSearches, new LogRecordManagerRoomHistoryAndDeletedRoomHistory(oProject));
+			RT.AAdd(aCreateSearches, __Usual.op_Implicit(new LogRecordManagerRoomHistoryAndDeletedRoomHistory(oProject)));
 			// RFP logs are added only when room rights are below Denied. Room history is always
 			// included.
-			if (oProject.User.RoomRights < AccessRights.Denied)
+			if (oProject.User.RoomRights < Domain.PermissionLevel.None)
 			{
-				RT.AAdd(aCreateSearches, new LogRecordManagerRoomRFP(oProject));
+				RT.AAdd(aCreateSearches, __Usual.op_Implicit(new LogRecordManagerRoomRFP(oProject)));
 			}
 
-			if (oProject.User.EquipmentRights < AccessRights.Denied)
+			if (oProject.User.EquipmentRights < Domain.PermissionLevel.None)
 			{
 				foreach (Domain.EquipmentListType oEquipmentListType in oProject.RoomPreferencesManager.EquipmentListTypes)
 				{
-					RT.AAdd(aCreateSearches, new LogRecordManagerEquipmentAndInstance(oProject, oEquipmentListType));
+					RT.AAdd(aCreateSearches, __Usual.op_Implicit(new LogRecordManagerEquipmentAndInstance(oProject, oEquipmentListType)));
 				}
 			}
 
@@ -613,7 +613,7 @@ namespace Vo.ProjectLibrary
 			aLogRecords = oFilterDialog.GetLogRecords();
 			progressDialog.AppendProgress(Language.GetLang("LANG_FILLING_LIST"));
 			Items = aLogRecords;
-			if (!RT.Empty(oStatusBar))
+			if (StatusBar != null)
 			{
 				RT.__InternalSend(StatusBar, "SetMessage", RT.AsString(RT.ALen(aLogRecords)) + " " + Language.GetLang("LANG_ENTRIES")); // "hits"
 			}
