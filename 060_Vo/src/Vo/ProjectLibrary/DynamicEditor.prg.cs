@@ -705,7 +705,7 @@ namespace Vo.ProjectLibrary {
 			// The blank first entry with id 0 lets a numeric field have no data type. The other
 			// entries come from data_type in id order.
 			Functions.AAdd(aDataEnumValue, new __Array(new __Usual[] { "", 0 }));
-			CSQLQuery cSql = new SQLQuery( oProject.Connection, "SELECT * FROM data_type WHERE symbol IS NOT NULL ORDER BY id" );
+			CSQLQuery cSql = new SQLQuery( oProject.Connection, "SELECT * FROM data_type WHERE symbol IS NOT NULL ORDER BY id", null );
 			if(cSql.Success) {
 				while(!cSql.EOF) {
 					aDataEnumValue.Add(new __Array(new __Usual[] {
@@ -747,7 +747,7 @@ namespace Vo.ProjectLibrary {
 			this.oWelcomeWindow.Show();
 			this.RefreshTreeView();
 			this.oPointer = new Pointer(6);
-			this.Caption = "Dynamic GUI editor - " + oWindowCache.Type;
+			this.Caption = "Dynamic GUI editor - " + oWindowCache.Name;
 			global::Library.Functions.CenterWin(this);
 			return;
 		}
