@@ -19,8 +19,6 @@ namespace Vo.ProjectLibrary
 		{
 			this.lUsePlacement = lUsePlacement;
 		}
-
-		public virtual bool UsePlacement => lUsePlacement;
 	}
 
 	/// <summary>The group element's properties.</summary>
