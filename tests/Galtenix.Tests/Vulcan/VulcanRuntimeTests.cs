@@ -117,6 +117,14 @@ namespace Galtenix.Tests.Vulcan
 			Assert.Equal(5, (int)((__Usual)2 + 3));
 			Assert.Equal("ab", (string)((__Usual)"a" + "b"));
 			Assert.Throws<Error>(() => (string)n);
+			// Any object passes as a usual through its constructor (the form the program uses for
+			// objects): a boxed usual is unwrapped, numbers and strings keep their type, other
+			// objects come back as themselves.
+			Assert.Equal("C", RT.ValType(new __Usual((object)(__Usual)"Hall")));
+			Assert.Equal("N", RT.ValType(new __Usual((object)7)));
+			var oSample = new Sample();
+			Assert.Same(oSample, __Usual.op_Implicit(oSample).ToObject());
+			Assert.True(new __Usual((object)null).IsNil);
 
 			var d = new __VODate(2024, 2, 28);
 			__Usual ud = d;
