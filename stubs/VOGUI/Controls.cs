@@ -256,10 +256,10 @@ namespace Vulcan.VO
 		{
 			_items.Clear();
 			if (Obj(args, 0) is __Array a)
-				for (int i = 1; i <= (int)a.Length; i++)
+				for (int i = 0; i < (int)a.Length; i++)
 				{
 					var e = a[i];
-					if (e.ToObject() is __Array pair) _items.Add(new[] { pair[1], pair[(int)pair.Length >= 2 ? 2 : 1] });
+					if (e.ToObject() is __Array pair) _items.Add(new[] { pair[0], pair[(int)pair.Length >= 2 ? 1 : 0] });
 					else _items.Add(new[] { e, e });
 				}
 			return __Usual._NIL;

@@ -61,6 +61,8 @@ namespace Vulcan
 		public object __ArrayElement(int index) => _items[index]._value;
 
 		public void Add(__Usual u) => _items.Add(u);
+		/// <summary>Any object is a usual in the language (a usual argument keeps the usual form).</summary>
+		public void Add(object o) => _items.Add(new __Usual(o));
 		public void Insert(int index, __Usual u) => _items.Insert(index, u);
 		public void RemoveAt(int index) => _items.RemoveAt(index);
 		public void Resize(int newLength)

@@ -39,6 +39,8 @@ namespace VulcanRTFuncs
 		#region NIL, Empty and types
 
 		public static bool Empty(__Usual u) => u.IsEmpty;
+		/// <summary>Any object is a usual in the language: an object argument is taken as one (a usual argument keeps the usual form).</summary>
+		public static bool Empty(object o) => new __Usual(o).IsEmpty;
 		public static bool IsNil(__Usual u) => u.IsNil;
 		public static bool IsString(__Usual u) => u.IsString;
 		public static bool IsNumeric(__Usual u) => u.IsNumeric;
@@ -102,6 +104,7 @@ namespace VulcanRTFuncs
 			a.Add(u);
 			return u;
 		}
+		public static __Usual AAdd(__Array a, object o) => AAdd(a, new __Usual(o));
 		public static __Array ASize(__Array a, uint n)
 		{
 			a.Resize((int)n);
