@@ -125,6 +125,11 @@ namespace Galtenix.Tests.Vulcan
 			var oSample = new Sample();
 			Assert.Same(oSample, __Usual.op_Implicit(oSample).ToObject());
 			Assert.True(new __Usual((object)null).IsNil);
+			var aObjects = new __Array();
+			RT.AAdd(aObjects, oSample);
+			Assert.Same(oSample, aObjects[0].ToObject());
+			Assert.False(RT.Empty(oSample));
+			Assert.True(RT.Empty((object)null));
 
 			var d = new __VODate(2024, 2, 28);
 			__Usual ud = d;
