@@ -158,7 +158,7 @@ namespace Vo.ProjectLibrary
 			SQLQuery oSQLQuery = new SQLQuery(oConnection, strQuery, new __Array(new __Usual[] { (__Usual) (oTender.ID), (__Usual) (oTender.ID) }));
 			if (oSQLQuery.Success)
 			{
-				SelectSupplierSendtTenderDialog oSelectSupplierSendtTenderDialog = new SelectSupplierSendtTenderDialog(__Usual.op_Implicit(this), __Usual.op_Implicit(oProject));
+				SelectSupplierDialog oSelectSupplierSendtTenderDialog = new SelectSupplierDialog(__Usual.op_Implicit(this), __Usual.op_Implicit(oProject));
 				oSelectSupplierSendtTenderDialog.CheckBoxes = true;
 				oSelectSupplierSendtTenderDialog.FillListView(oSQLQuery);
 				oSelectSupplierSendtTenderDialog.Show((__Usual) 3);
