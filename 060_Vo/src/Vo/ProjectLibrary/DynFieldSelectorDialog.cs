@@ -17,6 +17,20 @@ namespace Vo.ProjectLibrary
 	{
 		public DynFieldSelectorDialog(params Vulcan.__Usual[] args) : base(args) { }
 
+		/// <summary>
+		/// VO's Init as the subclasses call it: the subclass's selection window (CreateSelectionWindow)
+		/// above the OK/Cancel buttons (Ok, Cancel).
+		/// </summary>
+		public DynFieldSelectorDialog(Window oOwner, Project oProject) : base(__Usual.op_Implicit(oOwner), __Usual._NIL, true)
+		{
+			this.oProject = oProject;
+			this.Size = new Dimension(720, 480);
+			this.oFieldDialog = this.CreateSelectionWindow();
+			this.oFieldDialog.Origin = new Point(0, 40);
+			this.oFieldDialog.Show();
+			new OKCancelButtonDrawer(this);
+		}
+
 						  
 		protected Project oProject;
 
