@@ -34,8 +34,8 @@ namespace Galtenix.Client.MainViews.RoomTemplates
             : base(new[]
             {
                 new ToolbarButtonViewModel(scope, createOccurrenceCommand,
-                    largeImageResourceName: "OccurrenceInRoomTemplateIcon", smallImageResourceName: "AddIcon",
-                    threadToExecuteOn: CanExecuteThread.UiThread)
+                    icon: "OccurrenceInRoomTemplateIcon", overlay: "AddIcon",
+                    canExecuteThread: CanExecuteThread.UiThread)
                 {
                     UseLargeIcon = true,
                     ToolTipConstant = "LANG_TOOLTIP_CREATE_TEMPLATE_OCCURRENCE"

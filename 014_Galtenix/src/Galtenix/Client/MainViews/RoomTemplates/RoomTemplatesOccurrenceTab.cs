@@ -47,35 +47,34 @@ namespace Galtenix.Client.MainViews.RoomTemplates
             {
                 new ToolbarButtonViewModel(
                     scope, cmdFactory.Create<OpenArticleForTemplateOccurrenceCommand>(),
-                    largeImageResourceName: "ArticleIcon",
-                    smallImageResourceName: "",
-                    threadToExecuteOn: CanExecuteThread.UiThread)
+                    icon: "ArticleIcon",
+                    canExecuteThread: CanExecuteThread.UiThread)
                 {
                     UseLargeIcon = true,
                     ToolTipConstant = "LANG_TOOLTIP_OPEN_ITEM"
                 },
                 new ToolbarButtonViewModel(
                     scope, cmdFactory.Create<GotoItemFromTemplateOccurrenceCommand>(),
-                    largeImageResourceName: "ArticleIcon",
-                    smallImageResourceName: "GotoIcon",
-                    threadToExecuteOn: CanExecuteThread.UiThread)
+                    icon: "ArticleIcon",
+                    overlay: "GotoIcon",
+                    canExecuteThread: CanExecuteThread.UiThread)
                 {
                     UseLargeIcon = false,
                     ToolTipConstant = "LANG_TOOLTIP_GOTO_ITEM"
                 },
                 new ToolbarButtonViewModel(
                     scope, cmdFactory.Create<DeleteTemplateOccurrenceCommand>(),
-                    largeImageResourceName: "OccurrenceInRoomTemplateIcon",
-                    smallImageResourceName: "RemovePermanentlyIcon",
-                    threadToExecuteOn: CanExecuteThread.UiThread)
+                    icon: "OccurrenceInRoomTemplateIcon",
+                    overlay: "RemovePermanentlyIcon",
+                    canExecuteThread: CanExecuteThread.UiThread)
                 {
                     UseLargeIcon = false,
                     ToolTipConstant = "LANG_TOOLTIP_DELETE_OCCURRENCE"
                 },
                 new ToggleRefreshableIconToolbarButtonViewModel(
                     scope, cmdFactory.Create<ToggleShowHideSubArticlesCommand>(),
-                    largeImageResourceName: "SubItemIcon", smallImageResourceName: "SubItemIcon",
-                    threadToExecuteOn: CanExecuteThread.UiThread)
+                    pressedIcon: "SubItemIcon", unpressedIcon: "SubItemIcon",
+                    canExecuteThread: CanExecuteThread.UiThread)
                 {
                     UseLargeIcon = false,
                     ToolTipConstant = "LANG_TOOLTIP_SHOW_HIDE_SUB_ARTICLES"

@@ -76,18 +76,17 @@ namespace Galtenix.Client.MainViews.RoomTemplates
             {
                 new ToolbarButtonViewModel(
                     scope, cmdFactory.Create<OpenRoomCommand<Room, TemplateUsageListViewModel>>(),
-                    largeImageResourceName: "RoomIcon",
-                    smallImageResourceName: "",
-                    threadToExecuteOn: CanExecuteThread.UiThread)
+                    icon: "RoomIcon",
+                    canExecuteThread: CanExecuteThread.UiThread)
                 {
                     UseLargeIcon = true,
                     ToolTipConstant = "LANG_TOOLTIP_OPEN_ROOM"
                 },
                 new ToolbarButtonViewModel(
                     scope, cmdFactory.Create<GotoRoomFromRoomTemplateCommand>(),
-                    largeImageResourceName: "RoomIcon",
-                    smallImageResourceName: "GotoIcon",
-                    threadToExecuteOn: CanExecuteThread.UiThread)
+                    icon: "RoomIcon",
+                    overlay: "GotoIcon",
+                    canExecuteThread: CanExecuteThread.UiThread)
                 {
                     UseLargeIcon = true,
                     ToolTipConstant = "LANG_TOOLTIP_GOTO_ROOM"
@@ -108,9 +107,8 @@ namespace Galtenix.Client.MainViews.RoomTemplates
             {
                 new ToolbarButtonViewModel(
                     scope, cmdFactory.Create<ShowLogCommand>(),
-                    largeImageResourceName: "LogIcon",
-                    smallImageResourceName: "",
-                    threadToExecuteOn: CanExecuteThread.UiThread)
+                    icon: "LogIcon",
+                    canExecuteThread: CanExecuteThread.UiThread)
                 {
                     UseLargeIcon = true,
                     ToolTipConstant = "LANG_TOOLTIP_SHOW_LOG"
@@ -133,9 +131,8 @@ namespace Galtenix.Client.MainViews.RoomTemplates
                 new ToolbarButtonViewModel(
                     scope,
                     cmdFactory.Create<OpenRoomCommand<RoomTemplate, RoomTemplateListViewModel>>(),
-                    largeImageResourceName: "RoomTemplateIcon",
-                    smallImageResourceName: "",
-                    threadToExecuteOn: CanExecuteThread.UiThread)
+                    icon: "RoomTemplateIcon",
+                    canExecuteThread: CanExecuteThread.UiThread)
                 {
                     UseLargeIcon = true,
                     ToolTipConstant = "LANG_TOOLTIP_OPEN_ROOM_TEMPLATE"
@@ -143,60 +140,60 @@ namespace Galtenix.Client.MainViews.RoomTemplates
                 new ToolbarButtonViewModel(
                     scope,
                     cmdFactory.Create<CreateRoomTemplateCommand>(),
-                    largeImageResourceName: "RoomTemplateIcon",
-                    smallImageResourceName: "AddIcon",
-                    threadToExecuteOn: CanExecuteThread.UiThread)
+                    icon: "RoomTemplateIcon",
+                    overlay: "AddIcon",
+                    canExecuteThread: CanExecuteThread.UiThread)
                 {
                     UseLargeIcon = true,
                     ToolTipConstant = "LANG_TOOLTIP_NEW_ROOM_TEMPLATE"
                 },
                 new ToolbarButtonViewModel(
                     scope, cmdFactory.Create<DeleteRoomTemplateCommand>(),
-                    largeImageResourceName: "RoomTemplateIcon",
-                    smallImageResourceName: "RemovePermanentlyIcon", 
-                    threadToExecuteOn: CanExecuteThread.UiThread)
+                    icon: "RoomTemplateIcon",
+                    overlay: "RemovePermanentlyIcon", 
+                    canExecuteThread: CanExecuteThread.UiThread)
                 {
                     UseLargeIcon = true,
                     ToolTipConstant = "LANG_TOOLTIP_DELETE_ROOM_TEMPLATE"
                 },
                 new ToolbarButtonViewModel(scope, cmdFactory.Create<CopyRoomTemplateCommand>(),
-                    largeImageResourceName: "RoomTemplateIcon",
-                    smallImageResourceName: "CopyIcon",
-                    threadToExecuteOn: CanExecuteThread.UiThread)
+                    icon: "RoomTemplateIcon",
+                    overlay: "CopyIcon",
+                    canExecuteThread: CanExecuteThread.UiThread)
                 {
                     UseLargeIcon = true,
                     ToolTipConstant = "LANG_TOOLTIP_COPY_ROOM_TEMPLATE"
                 },
                 new ToolbarButtonViewModel(scope, cmdFactory.Create<ConvertRoomTemplateCommand>(),
-                    largeImageResourceName: "RoomTemplateIcon",
-                    smallImageResourceName: "SwapIcon",
-                    threadToExecuteOn: CanExecuteThread.UiThread)
+                    icon: "RoomTemplateIcon",
+                    overlay: "SwapIcon",
+                    canExecuteThread: CanExecuteThread.UiThread)
                 {
                     UseLargeIcon = true
                 },
                 new ToolbarButtonViewModel(
                     scope,
                     cmdFactory.Create<AddImageForEntityCommand<RoomTemplate>>(),
-                    largeImageResourceName: "ImageIcon",
-                    smallImageResourceName: "AddIcon",
-                    threadToExecuteOn: CanExecuteThread.UiThread)
+                    icon: "ImageIcon",
+                    overlay: "AddIcon",
+                    canExecuteThread: CanExecuteThread.UiThread)
                 {
                     UseLargeIcon = false,
                     ToolTipConstant = "LANG_TOOLTIP_IMAGE_ADD_IMAGE_TO_ROOM_TEMPLATE"
                 },
                 new ToolbarButtonViewModel(
                        scope, cmdFactory.Create<AddRoomTemplateFileCommand>(),
-                       largeImageResourceName: "DocumentIcon",
-                       smallImageResourceName: "AddIcon",
-                       threadToExecuteOn: CanExecuteThread.UiThread) 
+                       icon: "DocumentIcon",
+                       overlay: "AddIcon",
+                       canExecuteThread: CanExecuteThread.UiThread) 
                     {
                         UseLargeIcon = false
                     },
                 new ToolbarButtonViewModel(
                     scope, cmdFactory.Create<LinkFilesToRoomTemplatesCommand>(),
-                       largeImageResourceName: "DocumentIcon",
-                       smallImageResourceName: "LinkIcon",
-                       threadToExecuteOn: CanExecuteThread.UiThread)
+                       icon: "DocumentIcon",
+                       overlay: "LinkIcon",
+                       canExecuteThread: CanExecuteThread.UiThread)
                 {
                     UseLargeIcon = false
                 }
