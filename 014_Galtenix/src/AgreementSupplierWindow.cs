@@ -5,6 +5,7 @@ using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;
 using Library;
+using AbstractSupplierWindow = Galtenix.General.Windows.List.AbstractSupplierWindow;
 
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class AgreementSupplierWindow : AbstractSupplierWindow

@@ -22,7 +22,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 	protected AbstractViewWindow oViewWindow;
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[]{})]
-	public override void AssignTenderGroup(params __Usual[] a)
+	public virtual void AssignTenderGroup(params __Usual[] a)
 	{
 		ArticleManager oAM = ((ArticleManager) (object)oProject.ArticleManager);
 		// An ID of 0 means no level is selected, so nothing is assigned.
@@ -96,7 +96,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[]{})]
-	public override void IfcExport(params __Usual[] a)
+	public virtual void IfcExport(params __Usual[] a)
 	{
 		SaveAsDialog oSAD;
 		IfcArticleWriter oIfcWr;
@@ -127,7 +127,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 		}
 	}
 
-	public override void PrintReport()
+	public virtual void PrintReport()
 	{
 		JrxmlReportManager oRepMan = ((JrxmlReportManager) (object)oProject.ReportManager);
 		oRepMan.RunReportShowDialog(9);
@@ -209,7 +209,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[]{})]
-	public override void SetViewFilter(params __Usual[] a)
+	public virtual void SetViewFilter(params __Usual[] a)
 	{
 		// The list starts with an empty entry, so the combo box lets the user clear the filter.
 		__Array sArr = new __Array(new __Usual[]{""});
@@ -306,7 +306,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[]{"oTreeView", "oFocusChangeEvent"})]
-	public override __Usual TreeViewFocusChanged(params __Usual[] a)
+	public virtual __Usual TreeViewFocusChanged(params __Usual[] a)
 	{
 		__Usual uTreeView = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
 		__Usual uChanged = a != null && a.Length > 1 ? a[1] : __Usual._NIL;
@@ -339,7 +339,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 		return base.TreeViewSelectionChanged(new __Usual[]{uSelectionEvent});
 	}
 
-	public override AbstractViewWindow ViewWindow
+	public virtual AbstractViewWindow ViewWindow
 	{
 		set { oViewWindow = value; }
 	}

@@ -1,3 +1,5 @@
+using ArticleCoreWindow = Torvoza.Galtenix.ArticleCoreWindow;
+using NS3420TabPage = Vo.ProjectLibrary.NS3420TabPage;
 public partial class ArticleNS3420TabPage : NS3420TabPage
 {
 	public ArticleNS3420TabPage(params Vulcan.__Usual[] args) : base(args) { }

@@ -1,10 +1,11 @@
+using YellowLabelWindow = Vo.Library.YellowLabelWindow;
 public partial class ArticleNoteWindow : YellowLabelWindow
 {
 	public ArticleNoteWindow(params Vulcan.__Usual[] args) : base(args) { }
 
     protected Torvoza.Galtenix.Classes.Article oArticle;
 
-    public override Torvoza.Galtenix.Classes.Article Article
+    public virtual Torvoza.Galtenix.Classes.Article Article
     {
         set
         {

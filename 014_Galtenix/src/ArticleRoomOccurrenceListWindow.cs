@@ -293,7 +293,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 		return aResult;
 	}
 
-	public override void RefreshListViewWith(Article oArticle)
+	public virtual void RefreshListViewWith(Article oArticle)
 	{
 		int nNetSum;
 		int nGrossSum;
@@ -629,7 +629,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 		}
 	}
 
-	public override void DoSwitchArticleWith(Article oArticle)
+	public virtual void DoSwitchArticleWith(Article oArticle)
 	{
 		__Array aSR;
 		AbstractRoomArticleOccurrence oAO;

@@ -14,6 +14,9 @@ using System.Windows.Forms;
 using Vulcan.Internal;
 using System.Runtime.InteropServices;
 using static VulcanRTFuncs.Functions;
+using ArticleCoreWindow = Torvoza.Galtenix.ArticleCoreWindow;
+using DynamicTabWindow = Vo.ProjectLibrary.DynamicTabWindow;
+using ListItemDesc = Vo.Library.ListItemDesc;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class ArticleWindow : DynamicTabWindow
@@ -27,7 +30,7 @@ public class ArticleWindow : DynamicTabWindow
     protected bool lDrawn = false;
 
     [ClipperCallingConventionAttribute(new string[] { })]
-    public override void ArticleMenuShowArticleLogWindow(params __Usual[] uArgs)
+    public virtual void ArticleMenuShowArticleLogWindow(params __Usual[] uArgs)
     {
         oArticleManager.ShowArticleLog(oArticle);
     }
@@ -41,7 +44,7 @@ public class ArticleWindow : DynamicTabWindow
     /// Saves first so the overwritten-value editor works on stored data; if the user cancels the
     /// save nothing is shown.
     /// </summary>
-    public override void EditOverwrittenData()
+    public virtual void EditOverwrittenData()
     {
         if (!_QuerySave())
         {
@@ -72,7 +75,7 @@ public class ArticleWindow : DynamicTabWindow
         Load(oArticle, true, true);
     }
 
-    public override void PrintReport()
+    public virtual void PrintReport()
     {
         JrxmlReportManager jRxmlReportManager = (JrxmlReportManager)oProject.ReportManager;
         jRxmlReportManager.RunReport(8, "&pictures=true&article-number=" + oArticle.ArticleNumber);
@@ -83,7 +86,7 @@ public class ArticleWindow : DynamicTabWindow
     /// first so its unsaved edits are not mixed with the copied data.
     /// </summary>
     [ClipperCallingConventionAttribute(new string[] { })]
-    public override void CopyFrom(params __Usual[] uParams)
+    public virtual void CopyFrom(params __Usual[] uParams)
     {
         if (Empty(__Usual.op_Implicit(oArticle)))
         {
@@ -111,7 +114,7 @@ public class ArticleWindow : DynamicTabWindow
     /// Unsaved edits in this window are not saved before copying.
     /// </summary>
     [ClipperCallingConventionAttribute(new string[] { })]
-    public override void CopyTo(params __Usual[] uParams)
+    public virtual void CopyTo(params __Usual[] uParams)
     {
         if (Empty(__Usual.op_Implicit(oArticle)))
         {
@@ -154,7 +157,7 @@ public class ArticleWindow : DynamicTabWindow
     }
 
     [ClipperCallingConventionAttribute(new string[] { })]
-    public override void Edited(params __Usual[] uArgs)
+    public virtual void Edited(params __Usual[] uArgs)
     {
         Notify((__Usual)new __Symbol("EDITED"));
     }
@@ -474,7 +477,7 @@ public class ArticleWindow : DynamicTabWindow
     /// item 1125; closing reverses both.
     /// </summary>
     [ClipperCallingConventionAttribute(new string[] { })]
-    public override __Usual OpenYellowNote(params __Usual[] uParams)
+    public virtual __Usual OpenYellowNote(params __Usual[] uParams)
     {
 
         if (this.oNoteWindow == null)
@@ -513,7 +516,7 @@ public class ArticleWindow : DynamicTabWindow
         return uRetValue;
     }
 
-    public override void PrintCustomReport(JrxmlReportInfo oReport)
+    public virtual void PrintCustomReport(JrxmlReportInfo oReport)
     {
         if (Empty(__Usual.op_Implicit(oArticle)))
         {

@@ -5,6 +5,7 @@ using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Classes;
 using Vo.Library;
 using Vo.ProjectLibrary;
+using TableEditorDialog = renraVo.TableEditorDialog;
 
 public class ChangeEvaluationMatrixDialog : TableEditorDialog
 {
@@ -63,7 +64,7 @@ public class ChangeEvaluationMatrixDialog : TableEditorDialog
         }
     }
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void Copy(params Vulcan.__Usual[] a)
+    public virtual void Copy(params Vulcan.__Usual[] a)
     {
 #pragma warning disable 219
         ListSelectorDialog oDialog;
@@ -106,7 +107,7 @@ public class ChangeEvaluationMatrixDialog : TableEditorDialog
         }
     }
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void CopyStandard(params Vulcan.__Usual[] a)
+    public virtual void CopyStandard(params Vulcan.__Usual[] a)
     {
 #pragma warning disable 219
         SQLQuery cResult;
@@ -120,7 +121,7 @@ public class ChangeEvaluationMatrixDialog : TableEditorDialog
         cResult.Close();
     }
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void CopyTo(params Vulcan.__Usual[] a)
+    public virtual void CopyTo(params Vulcan.__Usual[] a)
     {
 #pragma warning disable 219
         ListSelectorDialog oDialog;

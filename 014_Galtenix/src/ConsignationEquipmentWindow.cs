@@ -7,6 +7,7 @@ using Vo.ProjectLibrary;
 using Vulcan;
 using Infrastructure.Data; 
 using Infrastructure.Preferences;
+using PurchaseOccurrenceInRoomWindow = Torvoza.Galtenix.PurchaseOccurrenceInRoomWindow;
 
 
 [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
@@ -23,7 +24,7 @@ public class ConsignationEquipmentWindow : PurchaseOccurrenceInRoomWindow
     /// </summary>
     public Vulcan.__Usual Order;
     [Vulcan.Internal.ClipperCallingConvention(new string[] {})]
-    public override void ChangeQuantity(params Vulcan.__Usual[] a)
+    public virtual void ChangeQuantity(params Vulcan.__Usual[] a)
     {
         // Only the received quantity of an already received item can be edited; nothing happens
         // with no selection or an item that is not received.
@@ -170,7 +171,7 @@ public class ConsignationEquipmentWindow : PurchaseOccurrenceInRoomWindow
         return Vulcan.__Usual._NIL;
     }
     [Vulcan.Internal.ClipperCallingConvention(new string[] {})]
-    public override void RemoveFromConsignation(params Vulcan.__Usual[] a)
+    public virtual void RemoveFromConsignation(params Vulcan.__Usual[] a)
     {
         // Also reached through Delete, so deleting a row only removes it from consignation through
         // the status manager.
@@ -180,7 +181,7 @@ public class ConsignationEquipmentWindow : PurchaseOccurrenceInRoomWindow
         }
     }
     [Vulcan.Internal.ClipperCallingConvention(new string[] {})]
-    public override void ChangeRoomPlacement(params Vulcan.__Usual[] a)
+    public virtual void ChangeRoomPlacement(params Vulcan.__Usual[] a)
     {        
         RoomChooseDialog oRCD;
         Torvoza.Galtenix.Classes.Room oRoom;
@@ -246,7 +247,7 @@ public class ConsignationEquipmentWindow : PurchaseOccurrenceInRoomWindow
     /// <summary>
     /// Opening an item, whether by menu or by DoOpen, is handed to the status manager.
     /// </summary>
-    public override void DoOpenMenuCommand()
+    public virtual void DoOpenMenuCommand()
     {
         if (oStatusManager.Open(false))
         {
@@ -284,7 +285,7 @@ public class ConsignationEquipmentWindow : PurchaseOccurrenceInRoomWindow
         }
     }
     [Vulcan.Internal.ClipperCallingConvention(new string[] {})]
-    public override void PrintLabel(params Vulcan.__Usual[] a)
+    public virtual void PrintLabel(params Vulcan.__Usual[] a)
     {
         Vulcan.__Array aSelectedOccurrences = this.GetSelectedDBRecords();
         int nCount = (int) VulcanRTFuncs.Functions.ALen(aSelectedOccurrences);
@@ -299,7 +300,7 @@ public class ConsignationEquipmentWindow : PurchaseOccurrenceInRoomWindow
         VulcanRTFuncs.Functions.__InternalSend(oCM, "printLabels", new Vulcan.__Usual[] { (Vulcan.__Usual)aSelectedOccurrences, __Usual.op_Implicit(this) });
     }
     [Vulcan.Internal.ClipperCallingConvention(new string[] {})]
-    public override void SetColumns(params Vulcan.__Usual[] a)
+    public virtual void SetColumns(params Vulcan.__Usual[] a)
     {
         string cCustomAltIdDoc = "";
 
@@ -390,7 +391,7 @@ public class ConsignationEquipmentWindow : PurchaseOccurrenceInRoomWindow
         }
     }
 
-    public override void SetStatus(string cStatus)
+    public virtual void SetStatus(string cStatus)
     {
         if (oStatusManager.SetStatus(cStatus))
             UpdateAggregated();

@@ -4,6 +4,7 @@ using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Vo.ProjectLibrary;
+using AbstractSupplierWindow = Galtenix.General.Windows.List.AbstractSupplierWindow;
 
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class ConsignationSupplierWindow : AbstractSupplierWindow

@@ -9,6 +9,7 @@ using Domain;
 using Offer = Torvoza.Galtenix.Classes.Offer;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
+using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
 
 
 public class LifeTimeCostListWindow : DBRecordListWindow
@@ -88,7 +89,7 @@ public class LifeTimeCostListWindow : DBRecordListWindow
         Properties( oItem );
     }
 
-    [Vulcan.Internal.ClipperCallingConvention(new string[] { })] public override void DeleteAll(params __Usual[] a)
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { })] public virtual void DeleteAll(params __Usual[] a)
     {
         if( !Functions.Empty( aItems ) ) {
             if( Library.Functions.YesNoBox( "", Torvoza.Galtenix.Language.Language.GetLang("LANG_CONFIRM_DELETE_LIFETIME_COST"), this ) ) {
@@ -102,7 +103,7 @@ public class LifeTimeCostListWindow : DBRecordListWindow
     }
 
 
-    [Vulcan.Internal.ClipperCallingConvention(new string[] { })] public override void GenerateLifetimeCosts(params __Usual[] a)
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { })] public virtual void GenerateLifetimeCosts(params __Usual[] a)
     {
         // Generation is refused while rows exist, so the user must delete all costs first to avoid
         // duplicate years.
@@ -166,7 +167,7 @@ public class LifeTimeCostListWindow : DBRecordListWindow
         }
     } 
     
-    public override bool Load(OfferedArticle oItem)
+    public virtual bool Load(OfferedArticle oItem)
     {
         bool result;
         // The article is set before building, because BuildListView reads it and shows an error
@@ -194,7 +195,7 @@ public class LifeTimeCostListWindow : DBRecordListWindow
         return result;
     }
 
-    [Vulcan.Internal.ClipperCallingConvention(new string[] { })] public override DBRecord MenuCommandProperties(params __Usual[] a)
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { })] public virtual DBRecord MenuCommandProperties(params __Usual[] a)
     {
         DBRecord oItem = this.Properties(null);
         DBRecord result;

@@ -5,6 +5,7 @@ using Vulcan.VO;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
+using GUICacheContainerLevel = renraVo.GUICacheContainerLevel;
 
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class FPFieldTreeSelectorWin : Vo.ProjectLibrary.LevelItemTreeWindow 
@@ -35,7 +36,7 @@ public class FPFieldTreeSelectorWin : Vo.ProjectLibrary.LevelItemTreeWindow
         return ;
     }
 
-    public override bool AddLevelItemAndParents(GUICacheContainerLevel oCLI)
+    public virtual bool AddLevelItemAndParents(GUICacheContainerLevel oCLI)
     {
         bool lOK = false;
 
@@ -326,7 +327,7 @@ public class FPFieldTreeSelectorWin : Vo.ProjectLibrary.LevelItemTreeWindow
         DoExpandTree();
     }
 
-    public override bool RemoveLevelItemAndParents(GUICacheContainerLevel oCLI)
+    public virtual bool RemoveLevelItemAndParents(GUICacheContainerLevel oCLI)
     {
         bool lOK = false;
 

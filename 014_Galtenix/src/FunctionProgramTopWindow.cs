@@ -12,6 +12,11 @@ using VulcanVOWin32APILibrary;
 using Vo.ProjectLibrary;
 using Vo.Library;
 using Domain.DynGui;
+using FunctionProgramElementFlatWindow = renraVo.FunctionProgramElementFlatWindow;
+using FunctionProgramInfoWindow = renraVo.FunctionProgramInfoWindow;
+using FunctionProgramWindow = renraVo.FunctionProgramWindow;
+using GUICacheContainerLevel = renraVo.GUICacheContainerLevel;
+using GroupElementCacheContainerLevel = renraVo.GroupElementCacheContainerLevel;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class FunctionProgramTopWindow : DynFlatTabPageWrapper
@@ -68,7 +73,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 		}
 	}
 
-	public override GUICacheContainerLevel _BuildLevelItemTreeFromCache(WindowCache oCache, DynamicCacheFilter oDynamicCacheFilter, AbstractRoomLevel oRoomLevelItem)
+	public virtual GUICacheContainerLevel _BuildLevelItemTreeFromCache(WindowCache oCache, DynamicCacheFilter oDynamicCacheFilter, AbstractRoomLevel oRoomLevelItem)
 	{
 		GUICacheContainerLevel result;
 		string cGEFullNo = "";
@@ -394,7 +399,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 		}
 	}
 
-	public override void EditGroupElementCacheLevel(GroupElementCacheContainerLevel oCL)
+	public virtual void EditGroupElementCacheLevel(GroupElementCacheContainerLevel oCL)
 	{
 		//void FunctionProgramTopWindow:EditGroupElementCacheLevel(GroupElementCacheContainerLevel oCL)
 		oFieldTreeWin.ClearAllBold();
@@ -746,7 +751,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 		}
 	}
 
-	public override void SetFilterFromLevelItem(GUICacheContainerLevel oCLI)
+	public virtual void SetFilterFromLevelItem(GUICacheContainerLevel oCLI)
 	{
 		//void FunctionProgramTopWindow:SetFilterFromLevelItem(GUICacheContainerLevel oCLI)
 		Pointer = __Usual.op_Implicit(new Pointer(5));

@@ -44,7 +44,7 @@ public class PurchaseOccurrenceWindow : DBRecordListWindow
 
 	// 2013-02-08 Fehler in Delete und Save bei Objekten, wenn die Berechtigung nicht besteht
 	//                hat die Aktion dennoch ausgefühtr.
-	public override unsafe void _Delete(string cExtraWarnMsg)
+	public virtual unsafe void _Delete(string cExtraWarnMsg)
 	{
 		// Users whose TenderRights exceed 1 may not delete, so this returns before any prompt is
 		// shown.
@@ -138,7 +138,7 @@ public class PurchaseOccurrenceWindow : DBRecordListWindow
 		_Delete("");
 	}
 
-	public override Torvoza.Galtenix.Classes.DBItem Item
+	public virtual Torvoza.Galtenix.Classes.DBItem Item
 	{
 		get
 		{
@@ -159,7 +159,7 @@ public class PurchaseOccurrenceWindow : DBRecordListWindow
 		return oItem != null && VulcanRTFuncs.Functions.IsAccess(oItem, "OVERLAYICONINDEX") ? (int)VulcanRTFuncs.Functions.IVarGet(oItem, "OVERLAYICONINDEX") : 0;
 	}
 
-	public override bool Load(DBItem oItem, bool lForceReload)
+	public virtual bool Load(DBItem oItem, bool lForceReload)
 	{
 		bool lResult = true;
 		// Skips reloading when the same item is already loaded, unless forced; either way it
@@ -183,7 +183,7 @@ public class PurchaseOccurrenceWindow : DBRecordListWindow
 	}
 
 	[ClipperCallingConvention(new string[]{})]
-	public override void Refresh(params Vulcan.__Usual[] a)
+	public virtual void Refresh(params Vulcan.__Usual[] a)
 	{
 		int		   currentItemIndex = 0;
 		this.Pointer = new Vulcan.VO.Pointer(5);
@@ -209,7 +209,7 @@ public class PurchaseOccurrenceWindow : DBRecordListWindow
 	}
 
 	[ClipperCallingConvention(new string[]{})]
-	public override void ReloadSelectedItem(params Vulcan.__Usual[] a)
+	public virtual void ReloadSelectedItem(params Vulcan.__Usual[] a)
 	{
 		DBRecord oRecord = this.GetSelectedDBRecord();
 		if (oRecord == null)

@@ -4,6 +4,7 @@ using Vulcan.VO;
 using Vulcan.Internal;
 using Torvoza.Galtenix.Classes;
 using Language = Torvoza.Galtenix.Language;
+using PurchaseOccurrenceInRoomWindow = Torvoza.Galtenix.PurchaseOccurrenceInRoomWindow;
 
 /// <summary>
 /// Room summary variant: entries cannot be deleted and the title carries the room numbers.

@@ -302,7 +302,7 @@ public class RFPStandardWindow : RoomDynamicTabWindow
 		return true;
 	}
 
-	public override void UpdateInfo(StandardRoom oRoom)
+	public virtual void UpdateInfo(StandardRoom oRoom)
 	{
 		oInfoWindow.Created = ((DBItem)oRoom).Created;
 		oInfoWindow.CreatedBy = ((DBItem)oRoom).CreatedBy;

@@ -18,6 +18,7 @@ using Vo.ProjectLibrary;
 using Usual = Vulcan.__Usual;
 using Array = Vulcan.__Array;
 using DialogWindow = Vulcan.VO.DialogWindow;
+using ReportViewOptionWindow = Vulcan.Vo.ReportViewOptionWindow;
 
 public class ReportViewWindow : FixedSplitWindow
 {

@@ -480,7 +480,7 @@ public partial class RoomItemListWindow
         return aResult;
     }
 
-    public override bool ShowIfcData
+    public virtual bool ShowIfcData
     {
         set
         {

@@ -20,7 +20,7 @@ public partial class RoomSurfaceFlatWindow
         _AddPictureWindow(oPictWin);
     }
 
-    public override bool Load(DBItem oItem, bool lSavingFirst)
+    public virtual bool Load(DBItem oItem, bool lSavingFirst)
     {
         RoomSurfaceFlatWindow oFW;
         Room oRoom;
@@ -176,7 +176,7 @@ public partial class RoomSurfaceFlatWindow
     }
 
     [ClipperCallingConvention(new string[] { "oME" })]
-    public override __Usual MenuInit(params __Usual[] a)
+    public virtual __Usual MenuInit(params __Usual[] a)
     {
         __Usual oME = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
 

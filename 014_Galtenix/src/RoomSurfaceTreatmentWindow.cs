@@ -4,6 +4,7 @@ using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Classes;
+using SurfaceTreatmentWindow = WindowsLib.ProjectWindows.SurfaceTreatmentWindow;
 
 /// <summary>
 /// The RoomSurfaceTreatmentWindow class.

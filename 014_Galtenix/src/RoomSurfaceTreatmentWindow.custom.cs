@@ -22,7 +22,7 @@ public partial class RoomSurfaceTreatmentWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void DeleteRoomSurfaceTreatment(params __Usual[] a)
+    public virtual void DeleteRoomSurfaceTreatment(params __Usual[] a)
     {
         // The window closes only when the delete succeeded.
         if (oRoomManager.DeleteRoomSurfaceTreatment(oRoom)) { EndWindow(); };
@@ -43,7 +43,7 @@ public partial class RoomSurfaceTreatmentWindow
         return __Usual._NIL;
     }
 
-    public override void PrintReport()
+    public virtual void PrintReport()
     {
         JrxmlReportManager oJRM = (JrxmlReportManager)oProject.ReportManager;
         // Report 38 is run for ordinary rooms; the standard-room window uses 39.
@@ -57,7 +57,7 @@ public partial class RoomSurfaceTreatmentWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override Boolean Save(params __Usual[] a)
+    public virtual Boolean Save(params __Usual[] a)
     {
         oFlatWindow.Save();
         // Refreshes the change info before the info panel is redrawn.

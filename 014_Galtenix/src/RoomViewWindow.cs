@@ -11,6 +11,7 @@ using Array = Vulcan.__Array;
 using Usual = Vulcan.__Usual;
 using Functions = VulcanRTFuncs.Functions;
 using Color = System.Drawing.Color;
+using RoomTreeTab = Pri.GalteNix.RoomTreeTab;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto,CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 public class RoomViewWindow : SplitWindowWithIfcPane

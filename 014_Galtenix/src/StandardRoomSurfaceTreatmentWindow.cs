@@ -4,6 +4,7 @@ using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
+using SurfaceTreatmentWindow = WindowsLib.ProjectWindows.SurfaceTreatmentWindow;
 
 /// <summary>
 /// The StandardRoomSurfaceTreatmentWindow class.

@@ -23,7 +23,7 @@ public partial class StandardRoomSurfaceTreatmentWindow
         return __Usual._NIL;
     }
 
-    public override void PrintReport()
+    public virtual void PrintReport()
     {
         JrxmlReportManager oJRM = (JrxmlReportManager)oProject.ReportManager;
         // Nothing is printed when no room is loaded.
@@ -32,7 +32,7 @@ public partial class StandardRoomSurfaceTreatmentWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override Boolean Save(params __Usual[] a)
+    public virtual Boolean Save(params __Usual[] a)
     {
         // Unlike the ordinary room window, it does no reload here; the flat window's Save reloads
         // itself.

@@ -1,6 +1,7 @@
 #pragma warning disable 219, 162
 
 using System;
+using TdbComponentTabWindow = Torvoza.Galtenix.Classes.TdbComponentTabWindow;
 
 public class TdbViewWindow : Vo.ProjectLibrary.SplitWindowWithIfcPane
 	{
@@ -45,7 +46,7 @@ public TdbViewWindow(params Vulcan.__Usual[] args) : base(args) {}
 /// One-shot flag: reading it returns true at most once per set and clears it, so a single set is
 /// never seen by two readers.
 /// </summary>
-public override System.Boolean FakeDragEvent
+public virtual System.Boolean FakeDragEvent
 {
 	get
 	{
@@ -65,7 +66,7 @@ public override System.Boolean FakeDragEvent
 } 
 
 
-public override System.Boolean IsStandardComponentView {
+public virtual System.Boolean IsStandardComponentView {
 	get {
 		System.Boolean Result=default;
 		Result = this.lStandardComponentListSelected;
@@ -77,7 +78,7 @@ public override System.Boolean IsStandardComponentView {
 /// Only accepted while the system tree tab is active. In any other tab the list is given an empty
 /// array, so components and systems never show in the standard-component or file views.
 /// </summary>
-public override Vulcan.__Array ListItems {
+public virtual Vulcan.__Array ListItems {
 	set {
 		// The pointer is switched to 5 before filling and back to 6 after.
 		this.Pointer = Vulcan.__Usual.op_Implicit((System.Object)new Vulcan.VO.Pointer((Vulcan.__Usual)5)) ;
@@ -95,7 +96,7 @@ public override Vulcan.__Array ListItems {
 /// <summary>
 /// Same guard as ListItems, but for the standard-component tab.
 /// </summary>
-public override Vulcan.__Array StdListItems {
+public virtual Vulcan.__Array StdListItems {
 	set {
 		this.Pointer = Vulcan.__Usual.op_Implicit((System.Object)new Vulcan.VO.Pointer((Vulcan.__Usual)5)) ;
 		if (!this.lStandardComponentListSelected)
@@ -116,7 +117,7 @@ public override Vulcan.__Array StdListItems {
 /// and when leaving the standard-component tab, so every call creates a new toolbar and new search
 /// and view-filter bands.
 /// </summary>
-public override void _AddTdbCompSysToolbar ( Vo.ProjectLibrary._Menu oMenu, System.Boolean lShowIfcButtons ) {
+public virtual void _AddTdbCompSysToolbar ( Vo.ProjectLibrary._Menu oMenu, System.Boolean lShowIfcButtons ) {
 	Vo.Library.SQLQuery oQuery=default;
 	Vo.ProjectLibrary._ToolbarWithIcons oToolbar=default;
 	Torvoza.Galtenix.Classes.TdbManager oTdbMan=default;
@@ -199,7 +200,7 @@ public override void _AddTdbCompSysToolbar ( Vo.ProjectLibrary._Menu oMenu, Syst
 /// Delete only applies to the standard-component list. In the other tabs it does nothing.
 /// </summary>
 [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-public override void Delete ( params Vulcan.__Usual[] args ) {
+public virtual void Delete ( params Vulcan.__Usual[] args ) {
 	if (!this.lStandardComponentListSelected)
 	{
 		return ;
@@ -209,23 +210,23 @@ public override void Delete ( params Vulcan.__Usual[] args ) {
 }
 
 [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-public override void MoveSystemsToOtherProject ( params Vulcan.__Usual[] args ) {
+public virtual void MoveSystemsToOtherProject ( params Vulcan.__Usual[] args ) {
 	this.DoMoveSystemToAnotherProject(true) ;
 }
 
 [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-public override void ReconnectIfc ( params Vulcan.__Usual[] args ) {
+public virtual void ReconnectIfc ( params Vulcan.__Usual[] args ) {
 	// Toggles the link: connects when the data view is off and disconnects when it is on.
 	this.ConnectAndShowIfcData(!this.ShowIfcDataView) ;
 }
 
 [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-public override void GetSystemsFromOtherProject ( params Vulcan.__Usual[] args ) {
+public virtual void GetSystemsFromOtherProject ( params Vulcan.__Usual[] args ) {
 	this.DoMoveSystemToAnotherProject(false) ;
 }
 
 [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-public override void AddComponent ( params Vulcan.__Usual[] args ) {
+public virtual void AddComponent ( params Vulcan.__Usual[] args ) {
 	this._AddComponent((Torvoza.Galtenix.Classes.TdbAbstractSystem)null );
 }
 
@@ -233,7 +234,7 @@ public override void AddComponent ( params Vulcan.__Usual[] args ) {
 /// With no system given, the system is taken from the list selection. A selected component means
 /// its owning system. Any other record, or no selection, ends the method without a dialog.
 /// </summary>
-public override void _AddComponent ( Torvoza.Galtenix.Classes.TdbAbstractSystem oSystem ) {
+public virtual void _AddComponent ( Torvoza.Galtenix.Classes.TdbAbstractSystem oSystem ) {
 	TdbAddComponentDialog oDialog=default;
 	Torvoza.Galtenix.Classes.DBRecord oSelected=default;
 	Torvoza.Galtenix.Classes.TdbComponent oComponent=default;
@@ -288,12 +289,12 @@ public override void _AddComponent ( Torvoza.Galtenix.Classes.TdbAbstractSystem 
 	return ;
 }
 
-public override void AddLevelItem ( Torvoza.Galtenix.Classes.TdbLevelItem oLevelItem ) {
+public virtual void AddLevelItem ( Torvoza.Galtenix.Classes.TdbLevelItem oLevelItem ) {
 	this.oNavWindow.AddLevelItem(oLevelItem ) ;
 }
 
 [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-public override void AddStandardComponent ( params Vulcan.__Usual[] args ) {
+public virtual void AddStandardComponent ( params Vulcan.__Usual[] args ) {
 	if (!this.lStandardComponentListSelected)
 	{
 		return ;
@@ -303,7 +304,7 @@ public override void AddStandardComponent ( params Vulcan.__Usual[] args ) {
 }
 
 [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-public override void AddSystem ( params Vulcan.__Usual[] args ) {
+public virtual void AddSystem ( params Vulcan.__Usual[] args ) {
 	this.oNavWindow.AddSystem() ;
 }
 
@@ -523,7 +524,7 @@ private void DoMoveSystemToAnotherProject ( System.Boolean lFromCurrent ) {
 }
 
 [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-public override void ChooseDefaultContractNo ( params Vulcan.__Usual[] args ) {
+public virtual void ChooseDefaultContractNo ( params Vulcan.__Usual[] args ) {
 	Torvoza.Galtenix.Classes.TdbManager oTdbMan = (Torvoza.Galtenix.Classes.TdbManager)(System.Object)this.oProject.TdbManager;
 	Vo.ProjectLibrary.DynamicGUIDialog oDialog=default;
 	System.String cContractNo = "";
@@ -589,7 +590,7 @@ public override void ChooseDefaultContractNo ( params Vulcan.__Usual[] args ) {
 /// systems when lIncludeComponents is false. The system filter set by TREEFILTERCHANGED applies to
 /// both queries.
 /// </summary>
-public override void FillListFromClassification ( Torvoza.Galtenix.Classes.TdbSystemClassification oClassification, System.Boolean lIncludeComponents, System.Boolean lRecursive ) {
+public virtual void FillListFromClassification ( Torvoza.Galtenix.Classes.TdbSystemClassification oClassification, System.Boolean lIncludeComponents, System.Boolean lRecursive ) {
 	Vulcan.__Array aSystems = new Vulcan.__Array(new Vulcan.__Usual[0]);
 	Vulcan.__Array aItems = new Vulcan.__Array(new Vulcan.__Usual[0]);
 	Vulcan.__Array aComponents = new Vulcan.__Array(new Vulcan.__Usual[0]);
@@ -661,7 +662,7 @@ public override void FillListFromClassification ( Torvoza.Galtenix.Classes.TdbSy
 /// Works out from the selected tree item which pane contents to show and whether adding systems
 /// (1240) and components (1230) is allowed. Both start disabled for every new selection.
 /// </summary>
-public override void LevelItemChanged ( Torvoza.Galtenix.Classes.LevelItem oLI, Vulcan.VO.TreeViewItem oOldTVI, Vulcan.VO.TreeViewItem oNewTVI ) {
+public virtual void LevelItemChanged ( Torvoza.Galtenix.Classes.LevelItem oLI, Vulcan.VO.TreeViewItem oOldTVI, Vulcan.VO.TreeViewItem oNewTVI ) {
 	Torvoza.Galtenix.Classes.TdbSystemClassification oClassification=default;
 	Torvoza.Galtenix.Classes.TdbSystem oSystem=default;
 	Vulcan.__Array aItems=default;
@@ -756,7 +757,7 @@ public override void LevelItemChanged ( Torvoza.Galtenix.Classes.LevelItem oLI, 
 /// tree tab. Focus moves to the results, or back to the search box when nothing was found so the
 /// user can retype.
 /// </summary>
-public override void Search ( System.String cSearch ) {
+public virtual void Search ( System.String cSearch ) {
 	Vulcan.__Array aObjs=default;
 	Torvoza.Galtenix.Classes.TdbManager oTdbMan=default;
 	if (!this.lSystemTreeSelected)
@@ -780,7 +781,7 @@ public override void Search ( System.String cSearch ) {
 }
 
 [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-public override void SearchAdvanced ( params Vulcan.__Usual[] args ) {
+public virtual void SearchAdvanced ( params Vulcan.__Usual[] args ) {
 	this._SearchAdvanced((Torvoza.Galtenix.Classes.SearchViewWindowResult)null) ;
 }
 
@@ -788,7 +789,7 @@ public override void SearchAdvanced ( params Vulcan.__Usual[] args ) {
 /// With no result given, the advanced search dialog is shown. A saved search from the menu passes
 /// its result directly and skips the dialog. Nothing changes if the dialog is cancelled.
 /// </summary>
-public override void _SearchAdvanced ( Torvoza.Galtenix.Classes.SearchViewWindowResult oRes ) {
+public virtual void _SearchAdvanced ( Torvoza.Galtenix.Classes.SearchViewWindowResult oRes ) {
 	TdbSearchAdvancedViewWindow oSearchWin=default;
 	Torvoza.Galtenix.Classes.TdbManager oTdbMan=default;
 	Vulcan.__Array aObjs=default;
@@ -822,7 +823,7 @@ public override void _SearchAdvanced ( Torvoza.Galtenix.Classes.SearchViewWindow
 /// <summary>
 /// Both viewer actions need the data view and the viewer shown at once. Otherwise they do nothing.
 /// </summary>
-public override void ZoomOut() {
+public virtual void ZoomOut() {
 	if (this.lShowIfcDataView && this.lShowIFcViewer)
 	{
 		this.oIfcViewer.SetView("Home") ;
@@ -830,7 +831,7 @@ public override void ZoomOut() {
 	return ;
 }
 
-public override void ZoomSelectedItem () {
+public virtual void ZoomSelectedItem () {
 	if (this.lShowIfcDataView && this.lShowIFcViewer)
 	{
 		this.oIfcViewer.ZoomIfcObjectsFromTop(this.aIfcObjectsToHighlight) ;
@@ -869,7 +870,7 @@ public override Vulcan.__Usual ListBoxSelect(params Vulcan.__Usual[] args )
 } 
 
 [Vulcan.Internal.ClipperCallingConvention(new string[] { "oControl", "wKeyCode" })]
-public override Vulcan.__Usual OnKey(params Vulcan.__Usual[] args )
+public virtual Vulcan.__Usual OnKey(params Vulcan.__Usual[] args )
 {
 	Vulcan.__Usual Result      =default;
 	Vulcan.__Usual oControl    =(args != null && args.Length>0)?args[0]:default;
@@ -889,7 +890,7 @@ public override Vulcan.__Usual OnKey(params Vulcan.__Usual[] args )
 /// first, before it is hidden or reloaded. Any other record type keeps the current tab and reloads
 /// it.
 /// </summary>
-public override void ListSelectionChanged ( Torvoza.Galtenix.Classes.DBRecord oItem ) {
+public virtual void ListSelectionChanged ( Torvoza.Galtenix.Classes.DBRecord oItem ) {
 	System.Object oOld    =default;
 	oOld = VulcanVOGUIClasses.Functions.GetFocusedObject();
 	this.oTabWindow.QueryClose() ;
@@ -964,7 +965,7 @@ public override void ListSelectionChanged ( Torvoza.Galtenix.Classes.DBRecord oI
 /// Multi-selection is only handled in the system tree tab. Only components and systems count, and
 /// the multi-element tab is used only when more than one of them is selected.
 /// </summary>
-public override void ListSelectionChangedMultiple ( Vulcan.__Array aItems ) {
+public virtual void ListSelectionChangedMultiple ( Vulcan.__Array aItems ) {
 	UInt32 nCount=default;
 	UInt32 nForTo=default;
 	
@@ -1309,7 +1310,7 @@ public override unsafe Vulcan.__Usual Notify(params Vulcan.__Usual[] args )
 } 
 
 [Vulcan.Internal.ClipperCallingConvention(new string[] { "oControl", "lNext" })]
-public override Vulcan.__Usual OnTabKey(params Vulcan.__Usual[] args )
+public virtual Vulcan.__Usual OnTabKey(params Vulcan.__Usual[] args )
 {
 	Vulcan.__Usual Result      =default;
 	Vulcan.__Usual oControl    =(args != null && args.Length>0)?args[0]:default;
@@ -1348,7 +1349,7 @@ public override Vulcan.__Usual QueryClose(params Vulcan.__Usual[] args )
 } 
 
 [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-public override bool Save ( params Vulcan.__Usual[] args ) {
+public virtual bool Save ( params Vulcan.__Usual[] args ) {
 	Boolean Result=default;
 	// Saving goes through the current detail tab. Without a tab, false is returned.
 	if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit((System.Object)this.oTabWindow)))
@@ -1362,14 +1363,14 @@ public override bool Save ( params Vulcan.__Usual[] args ) {
 	return Result;
 }
 
-public override bool SelectLevelItem ( Torvoza.Galtenix.Classes.LevelItem oLevelItem ) {
+public virtual bool SelectLevelItem ( Torvoza.Galtenix.Classes.LevelItem oLevelItem ) {
 	Boolean Result=default;
 	Result = this.oNavWindow.SelectLevelItem(oLevelItem);
 	
 	return Result;
 }
 
-public override bool SelectStandardComponent ( Torvoza.Galtenix.Classes.TdbStandardComponent oStdComp ) {
+public virtual bool SelectStandardComponent ( Torvoza.Galtenix.Classes.TdbStandardComponent oStdComp ) {
 	Boolean Result=default;
 	// The list shows only the requested standard component, and only if the tree could select it.
 	if (this.oNavWindow.SelectStandardComponent(oStdComp))
@@ -1399,7 +1400,7 @@ public override void NotifyIfcDisconnect (  ) {
 }
 
 [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-public override void OpenTdbMaintenanceWindow ( params Vulcan.__Usual[] args ) {
+public virtual void OpenTdbMaintenanceWindow ( params Vulcan.__Usual[] args ) {
 	TdbMaintenanceView oMaintWin=default;
 	Torvoza.Galtenix.Classes.TdbManager oTM       =(Torvoza.Galtenix.Classes.TdbManager)(System.Object)this.oProject.TdbManager;
 	// When running as the standalone executable, the maintenance window is owned by the app object
@@ -1417,7 +1418,7 @@ public override void OpenTdbMaintenanceWindow ( params Vulcan.__Usual[] args ) {
 	return ;
 }
 
-public override void RemoveLevelItem ( Torvoza.Galtenix.Classes.DBItem oItem ) {
+public virtual void RemoveLevelItem ( Torvoza.Galtenix.Classes.DBItem oItem ) {
 	if (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit((System.Object)oItem), "TDBSYSTEM" ))
 	{
 		this.oNavWindow.DeleteLevelItem((Torvoza.Galtenix.Classes.TdbLevelItem)(System.Object)oItem ) ;
@@ -1433,7 +1434,7 @@ public override void RemoveLevelItem ( Torvoza.Galtenix.Classes.DBItem oItem ) {
 }
 
 [Vulcan.Internal.ClipperCallingConvention(new string[] { "oWin", "aObjects" })]
-public override Vulcan.__Usual StartDrag(params Vulcan.__Usual[] args )
+public virtual Vulcan.__Usual StartDrag(params Vulcan.__Usual[] args )
 {
 	Vulcan.__Usual Result      =default;
 	Vulcan.__Usual oWin        =(args != null && args.Length>0)?args[0]:default;

@@ -1,3 +1,4 @@
+using ListWindow = Vo.Library.ListWindow;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class ArticleFlagRightsWindow : ListWindow {
 	public ArticleFlagRightsWindow(params Vulcan.__Usual[] args) : base(args) { }

@@ -780,7 +780,7 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
         oListView.SmallImageList = oL;
     }
 
-    public override void PrintReport(JrxmlReportInfo oReport)
+    public virtual void PrintReport(JrxmlReportInfo oReport)
     {
         if (oItem == null)
         {

@@ -1,3 +1,4 @@
+using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
 /// <summary>
 /// List of accumulated purchase occurrences per article, with a context menu to generate or remove
 /// the tracked units of the selected article.
@@ -14,7 +15,7 @@ public override void Delete(params Vulcan.__Usual[] __clipParams) {
 }
 
 [Vulcan.Internal.ClipperCallingConvention(new System.String[] { })]
-public override void GenerateIndividuals(params Vulcan.__Usual[] __clipParams) {
+public virtual void GenerateIndividuals(params Vulcan.__Usual[] __clipParams) {
 unchecked {
 Torvoza.Galtenix.Classes.OfferedArticle oa;
 Torvoza.Galtenix.Classes.PurchaseOccurrenceAccumulated poa;
@@ -108,7 +109,7 @@ return RetVal;
 }
 
 [Vulcan.Internal.ClipperCallingConvention(new System.String[] { })]
-public override void RemoveIndividuals(params Vulcan.__Usual[] __clipParams) {
+public virtual void RemoveIndividuals(params Vulcan.__Usual[] __clipParams) {
 unchecked {
 Torvoza.Galtenix.Classes.OfferedArticle oa;
 Torvoza.Galtenix.Classes.PurchaseOccurrenceAccumulated poa;

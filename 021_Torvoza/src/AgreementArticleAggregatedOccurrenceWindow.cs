@@ -17,6 +17,7 @@ using Torvoza.Galtenix.Classes;
 using Domain;
 using Agreement = Torvoza.Galtenix.Classes.Agreement;
 using Library;
+using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurrenceWindow
@@ -57,7 +58,7 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void AddMenuCommand(params __Usual[] a)
+    public virtual void AddMenuCommand(params __Usual[] a)
     {
         AgreementChooseOccurrencesDialog oDialog = new AgreementChooseOccurrencesDialog(this, oProject, oItem);
         // The following steps rely on oDialog.Result having been set by the dialog, so they run
@@ -134,7 +135,7 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void AddOccurrence(params __Usual[] a)
+    public virtual void AddOccurrence(params __Usual[] a)
     {
         Agreement oAgreement = (Agreement)(object)oItem;
         AgreementOccurrenceAccumulated oOccurrence = (AgreementOccurrenceAccumulated)(object)GetSelectedDBRecord();
@@ -154,14 +155,14 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void DoOpenMenuCommand(params __Usual[] a)
+    public virtual void DoOpenMenuCommand(params __Usual[] a)
     {
         DoOpen(null);
         return  ;
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void OpenOfferedArticleSpesification(params __Usual[] a)
+    public virtual void OpenOfferedArticleSpesification(params __Usual[] a)
     {
         AgreementOccurrenceAccumulated oOccurrence;
         DBRecord oSelectedItem;
@@ -270,7 +271,7 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
         return RetVal;
     }
 
-    public override void PrintReport()
+    public virtual void PrintReport()
     {
         JrxmlReportManager reportManager = (JrxmlReportManager)(object)oProject.ReportManager;
         // The report is filtered to the ID of the current agreement.

@@ -3,6 +3,7 @@ using VulcanRTFuncs;
 using galtenix = Torvoza.Galtenix.Classes;
 using Vo.ProjectLibrary;
 using Domain;
+using PurchaseOccurrenceInRoomWindow = Torvoza.Galtenix.PurchaseOccurrenceInRoomWindow;
 
 /// <summary>
 /// Window listing one agreement's placements of an offered article per room; every edit path is
@@ -24,7 +25,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
     /// </summary>
     protected galtenix.Agreement oAgreement;
 
-    public override void AddOccurrence(params __Usual[] args)
+    public virtual void AddOccurrence(params __Usual[] args)
     {
         // Lock check comes before any dialog opens, so a locked agreement gets no new placement at
         // all.
@@ -55,7 +56,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
         }          
     }
 
-    public override galtenix.Agreement Agreement // WRITE ONLY
+    public virtual galtenix.Agreement Agreement // WRITE ONLY
     {
         set
         {
@@ -65,7 +66,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
     }
 
 
-    public override void ChangeRoomPlacement(params __Usual[] args)            
+    public virtual void ChangeRoomPlacement(params __Usual[] args)            
     {
 
         if(oAgreement.Locked)      
@@ -111,13 +112,13 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
 
 
 
-    public override void DoOpenMenuCommand(params __Usual[] args)
+    public virtual void DoOpenMenuCommand(params __Usual[] args)
     {    
         // Passing null makes Properties work on the selected record rather than a given one.
         this.DoOpen((galtenix.DBRecord)null);    
     }
 
-    public override void PropertiesMenuCommand(params __Usual[] args)
+    public virtual void PropertiesMenuCommand(params __Usual[] args)
     {    
         this.Properties((galtenix.DBRecord)null);    
     }

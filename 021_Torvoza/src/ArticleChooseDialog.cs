@@ -34,7 +34,7 @@ public class ArticleChooseDialog : Vo.ProjectLibrary.DBItemChooseDialog
 		return ;
 	}
 
-	public override void Refresh(Vo.Library.SQLQuery oQuery)
+	public virtual void Refresh(Vo.Library.SQLQuery oQuery)
 	{
 		oSearchWindow.Refresh(oQuery);
 		return ;

@@ -19,6 +19,7 @@ using static VulcanRTFuncs.Functions;
 using static VulcanVOWin32APILibrary.Functions;
 using Array = Vulcan.__Array;
 using Usual = Vulcan.__Usual;
+using OccurrenceListWindow = eGaltenix.OccurrenceListWindow;
 
 public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 {
@@ -44,17 +45,17 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 	protected OccurrenceListWindow oItemsListWindow;
 	protected SaveChangeListButtonDrawer oBD;
 	protected ArticleManager oArticleManager;
-	public abstract override void CopyFrom(params Usual[] kParam);
+	public abstract void CopyFrom(params Usual[] kParam);
 
-	public abstract override void CopyTo(params Usual[] kParam);
+	public abstract void CopyTo(params Usual[] kParam);
 
-	public abstract override void DoMenuInit(_Menu oMenu);
+	public abstract void DoMenuInit(_Menu oMenu);
 
-	public abstract override bool EditOccurrence(params Usual[] kParam);
+	public abstract bool EditOccurrence(params Usual[] kParam);
 
-	public abstract override Array GetOccurrenceObjectsFromItem(DBItem oItem, FieldQueryParts oExtra);
+	public abstract Array GetOccurrenceObjectsFromItem(DBItem oItem, FieldQueryParts oExtra);
 
-	public override void ArticleMenuNewChildArticle(params Usual[] kParam)
+	public virtual void ArticleMenuNewChildArticle(params Usual[] kParam)
 	{
 		Article oArtOfItem;
 		Article oNewArt;
@@ -80,7 +81,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 		return;
 	}
 
-	public override void ButtonSave(params Usual[] kParam)
+	public virtual void ButtonSave(params Usual[] kParam)
 	{
 		// The save kind is recorded before saving, so Save reads the matching change-list or note
 		// option.
@@ -88,7 +89,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 		Save();
 	}
 
-	public override void OpenSubArticleQuantityWindow()
+	public virtual void OpenSubArticleQuantityWindow()
 	{
 		SubArticleQuantityWindow oNew;
 		ArticleOccurrence oOccOfItem;
@@ -110,21 +111,21 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 		return;
 	}
 
-	public override void ButtonSaveChangeList(params Usual[] kParam)
+	public virtual void ButtonSaveChangeList(params Usual[] kParam)
 	{
 		oBD.SaveButtonController.SaveMethodCalled(new __Symbol("BUTTONSAVECHANGELIST"));
 		Save();
 		return ;
 	}
 
-	public override void ButtonSaveNote(params Usual[] kParam)
+	public virtual void ButtonSaveNote(params Usual[] kParam)
 	{
 		oBD.SaveButtonController.SaveMethodCalled(new __Symbol("BUTTONSAVENOTE"));
 		Save();
 		return ;
 	}
 
-	public override bool DeleteSelectedOccurrence(params Usual[] kParam)
+	public virtual bool DeleteSelectedOccurrence(params Usual[] kParam)
 	{
 		bool result;
 		Occurrence oOcc;
@@ -157,7 +158,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 		return result;
 	}
 
-	public override unsafe void FillData(DBItem oItem)
+	public virtual unsafe void FillData(DBItem oItem)
 	{
 		FieldQueryParts oExtra;
 
@@ -188,13 +189,13 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 		return;
 	}
 
-	public override void ShowDropDownButtonMenu(params Usual[] kParam)
+	public virtual void ShowDropDownButtonMenu(params Usual[] kParam)
 	{
 		oBD.SaveButtonController.ShowDropDownButtonMenu();
 		return;
 	}
 
-	public override void DoSwitchArticleWith(Article oArticle)
+	public virtual void DoSwitchArticleWith(Article oArticle)
 	{
 		ArticleOccurrence oOcc;
 
@@ -207,12 +208,12 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 
 	}
 
-	public override void PrintReport()
+	public virtual void PrintReport()
 	{
 		return;
 	}
 
-	public override void SwitchArticle(params Usual[] kParam)
+	public virtual void SwitchArticle(params Usual[] kParam)
 	{
 		DBItem oSelItem;
 		ArticleChooseDialog oDlg;
@@ -228,7 +229,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 
 	}
 
-	public override EquipmentListType ListType
+	public virtual EquipmentListType ListType
 	{
 		get
 		{
@@ -236,7 +237,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 		}
 	}
 
-	public override void Export2Excel()
+	public virtual void Export2Excel()
 	{
 		oItemsListWindow.Export2Excel();
 		return;
@@ -256,7 +257,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 
 	}
 
-	public override void ArticleMenuOpenArticle(params Usual[] kParam)
+	public virtual void ArticleMenuOpenArticle(params Usual[] kParam)
 	{
 		ArticleOccurrence oRAOcc;
 
@@ -285,14 +286,14 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 
 	}
 
-	public override void Export2Word()
+	public virtual void Export2Word()
 	{
 		oItemsListWindow.Export2Word();
 		return;
 
 	}
 
-	public override Usual OnKey(params Usual[] kParam)
+	public virtual Usual OnKey(params Usual[] kParam)
 	{
 		Usual oCon = kParam != null && kParam.Length > 0 ? kParam[0] : default(Usual);
 		Usual wKeyCode = kParam != null && kParam.Length > 1 ? kParam[1] : default(Usual);
@@ -353,26 +354,26 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 		return Usual._NIL;
 	}
 
-	public override void _Resize(params Usual[] kParam)
+	public virtual void _Resize(params Usual[] kParam)
 	{
 		return;
 	}
 
-	public override void ArticleQuantityMenuDeleteAll(params Usual[] kParam)
+	public virtual void ArticleQuantityMenuDeleteAll(params Usual[] kParam)
 	{
 		DeleteAll();
 		return;
 
 	}
 
-	public override void ArticleQuantityMenuDeleteQuantity(params Usual[] kParam)
+	public virtual void ArticleQuantityMenuDeleteQuantity(params Usual[] kParam)
 	{
 		DeleteSelectedOccurrence();
 		return;
 
 	}
 
-	public override Usual OnReturnKeyDown(params Usual[] kParam)
+	public virtual Usual OnReturnKeyDown(params Usual[] kParam)
 	{
 		Usual oCon = kParam != null && kParam.Length > 0 ? kParam[0] : default(Usual);
 
@@ -394,7 +395,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 
 	}
 
-	public override void ArticleQuantityMenuNewQuantity(params Usual[] kParam)
+	public virtual void ArticleQuantityMenuNewQuantity(params Usual[] kParam)
 	{
 		ArticleChooseDialog oDlg;
 		Article oSelectedArticle;
@@ -447,19 +448,19 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 
 	}
 
-	public override void ArticleQuantityMenuUndeleteQuantity(params Usual[] kParam)
+	public virtual void ArticleQuantityMenuUndeleteQuantity(params Usual[] kParam)
 	{
 		UndeleteSelectedQuantity();
 		return;
 
 	}
 
-	public override void LogMenuShowQuantityLogWindow(params Usual[] kParam)
+	public virtual void LogMenuShowQuantityLogWindow(params Usual[] kParam)
 	{
 		return;
 	}
 
-	public override Usual SendCloseWindow(params Usual[] kParam)
+	public virtual Usual SendCloseWindow(params Usual[] kParam)
 	{
 		// An owner that handles SENDCLOSEWINDOW closes the window itself; otherwise the window
 		// ends on its own.
@@ -476,7 +477,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 
 	}
 
-	public override Usual CheckRights(params Usual[] kParam)
+	public virtual Usual CheckRights(params Usual[] kParam)
 	{
 		Usual oArticle = kParam != null && kParam.Length > 0 ? kParam[0] : default(Usual);
 
@@ -485,7 +486,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 
 	}
 
-	public override void DeleteAll(params Usual[] kParam)
+	public virtual void DeleteAll(params Usual[] kParam)
 	{
 		ArticleOccurrence oOcc;
 		Array aOccurrences;
@@ -620,7 +621,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 
 	}
 
-	public override Array OccurrenceObjects
+	public virtual Array OccurrenceObjects
 	{
 		get
 		{
@@ -663,7 +664,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 
 	}
 
-	public override bool Save(params Usual[] kParam)
+	public virtual bool Save(params Usual[] kParam)
 	{
 		bool result;	
 		ChangeListManager oCLM = null;
@@ -770,7 +771,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 
 	}
 	
-	public override void UndeleteSelectedQuantity(params Usual[] kParam)
+	public virtual void UndeleteSelectedQuantity(params Usual[] kParam)
 	{
 		Array aOccurrences;
 		Occurrence oOccurrence;

@@ -132,7 +132,7 @@ public class ConsignationEquipmentSearchWindow : ConsignationEquipmentWindow, IV
 	/// Replaces the list contents with the result of the filter. Focus moves to the list only when
 	/// there are hits; with no hits it stays where it was.
 	/// </summary>
-	public override void Search(ConsignationEquipmentFilter oFilter)
+	public virtual void Search(ConsignationEquipmentFilter oFilter)
 	{
 		ConsignationManager oMgr = (ConsignationManager)oProject.ConsignationManager;
 		aItems = oMgr.GetEquipmentWithFilter(oFilter);

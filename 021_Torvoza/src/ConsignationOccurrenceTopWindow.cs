@@ -4,6 +4,7 @@ using Vulcan.VO;
 using VulcanRTFuncs;
 using Vulcan;
 using Vulcan.Internal;
+using ConsignationArticleWindow = Torvoza.Galtenix.Gui.Windows.ConsignationArticleWindow;
 
 public class ConsignationOccurrenceTopWindow : Vulcan.VO.DialogWindow
 {

@@ -7,6 +7,7 @@ using static VulcanRTFuncs.Functions;
 using static VulcanRTFuncs.Functions.DateTimeHelpers;
 using VulcanBrowseCursors = Vulcan.VOGUIClasses.BrowseCursors;
 using Frontend.Infrastructure.Notification;
+using AbstractDependentListWindow = Torvoza.Galtenix.ProjectLibrary.AbstractDependentListWindow;
 
 /// <summary>
 /// Lists the rooms whose room programme follows the chosen template room, and lets the user open or
@@ -38,7 +39,7 @@ public class DependentRFPListWindow : AbstractDependentListWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override __Usual DeleteRFPs(__Usual[] a)
+    public virtual __Usual DeleteRFPs(__Usual[] a)
     {
         __Usual RetVal;
         __Array Rooms = base.GetSelectedRooms(new __Usual[0]);
@@ -93,7 +94,7 @@ public class DependentRFPListWindow : AbstractDependentListWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override __Usual OpenRFP(__Usual[] a)
+    public virtual __Usual OpenRFP(__Usual[] a)
     {
         __Usual RetVal;
         base.EditRFP(new __Usual[0]);

@@ -28,7 +28,7 @@ public class DynDbRecordListWindow : DBRecordListWindow2
 		base.RefreshListView();
 		return;
 	}
-	public override void UpdateItem(DBItem oItem)
+	public virtual void UpdateItem(DBItem oItem)
 	{
 		// Rebuilds for this item only while dynamic columns exist.
 		if (!Empty(aDynFieldColums))
@@ -82,11 +82,11 @@ public class DynDbRecordListWindow : DBRecordListWindow2
 		base.BuildListView();
 		return;
 	}
-	public override void BuildListWindowFieldDataManager(DBRecord oItem)
+	public virtual void BuildListWindowFieldDataManager(DBRecord oItem)
 	{
 		Library.Functions.DebugOutput("WARNING must be overwritten to soute the items in the list");
 	}
-	public override void SetDynamicFieldCacheFilter(DynamicCacheFilter oFilter)
+	public virtual void SetDynamicFieldCacheFilter(DynamicCacheFilter oFilter)
 	{
 		// The columns are cleared first. With no cache or filter, the window is left with no
 		// dynamic columns and is not rebuilt.
@@ -125,7 +125,7 @@ public class DynDbRecordListWindow : DBRecordListWindow2
 		RefreshListView();
 		return;
 	}
-	public override WindowCache WindowCache
+	public virtual WindowCache WindowCache
 	{
 		set
 		{

@@ -125,7 +125,7 @@ public class ExistingEquipmentSelectDialog : Vo.Library.ResizableDialog
 public class ExistingEquipmentSelectDialogListWin : Vo.ProjectLibrary.DBRecordListWindow2
 {
     [ClipperCallingConvention(new string[] { })]
-    public override __Usual OK(params __Usual[] args)
+    public virtual __Usual OK(params __Usual[] args)
     {
         VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("OK"));
         return __Usual._NIL;

@@ -5,6 +5,7 @@ using Vulcan.VO;
 using Vo.ProjectLibrary;
 using Desktop.Common.Dialogs.Legacy;
 using Languages;
+using ExistingArticleManager = Torvoza.Galtenix.Classes.ExistingArticleManager;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class ExistingEquipmentViewStarter

@@ -5,6 +5,7 @@ using VulcanRTFuncs;
 using Vo.ProjectLibrary;
 using Vulcan.Internal;
 using Vo.Library;
+using GUICacheContainerLevel = renraVo.GUICacheContainerLevel;
 
 public partial class FPAddItemDynMenu : Vo.ProjectLibrary.DynamicMenu
 {

@@ -31,7 +31,7 @@ public class OfferedArticleEvaluationMatrixWindow : DBItemDetailWindow
 	/// weights 0.6 and 0.4 give 3.2. The result is kept in nSum.
 	/// </summary>
 	[ClipperCallingConvention(new string[] { })]
-	public override void CalculateSum(params __Usual[] a)
+	public virtual void CalculateSum(params __Usual[] a)
 	{
 		__VOFloat nSumL;
 		int nRecs, i;
@@ -61,7 +61,7 @@ public class OfferedArticleEvaluationMatrixWindow : DBItemDetailWindow
 	/// aRecords. Load relies on this order when it refills the controls.
 	/// </summary>
 	[ClipperCallingConvention(new string[] { })]
-	public override BoundingBox DrawEvaluationTable(params __Usual[] a)
+	public virtual BoundingBox DrawEvaluationTable(params __Usual[] a)
 	{
 		BoundingBox aoRect;
 		DynamicGUIDrawer oGUID;

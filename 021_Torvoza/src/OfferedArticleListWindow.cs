@@ -14,6 +14,7 @@ using Offer = Torvoza.Galtenix.Classes.Offer;
 using Tender = Torvoza.Galtenix.Classes.Tender;
 using Vo.Library;
 using RTFuncs = VulcanRTFuncs.Functions;
+using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
 
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
@@ -26,7 +27,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 	private const int BoxResultYes = 6;
 	protected bool lUseInDialog = false;
 	[ClipperCallingConvention(new string[] { })]
-	public override void AddMenuCommand(params __Usual[] a)
+	public virtual void AddMenuCommand(params __Usual[] a)
 	{
 		Offer oOffer;
 		OfferChooseOccurrencesDialog oChooseOccDialog;
@@ -90,7 +91,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 		}
 	}
 	[ClipperCallingConvention(new string[] { })]
-	public override void AddAlternativeOfferedArticle(params __Usual[] a)
+	public virtual void AddAlternativeOfferedArticle(params __Usual[] a)
 	{
 		DBItem oItem = (DBItem) this.GetSelectedDBRecord();
 		if (RTFuncs.Empty(__Usual.op_Implicit(oItem)))
@@ -173,7 +174,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 		return __Usual._NIL;
 	}
 	[ClipperCallingConvention(new string[] { "cFileName" })]
-	public override void ImportOfferedArticlesFromExcel(params __Usual[] a)
+	public virtual void ImportOfferedArticlesFromExcel(params __Usual[] a)
 	{
 		__Usual cFileName = __Usual._NIL;
 		if (a != null && a.Length > 0)
@@ -197,12 +198,12 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 		this.Refresh();
 	}
 	[ClipperCallingConvention(new string[] { })]
-	public override void DoOpenMenuCommand(params __Usual[] a)
+	public virtual void DoOpenMenuCommand(params __Usual[] a)
 	{
 		this.DoOpen(this.GetSelectedDBRecord());
 	}
 	[ClipperCallingConvention(new string[] { })]
-	public override void OpenOfferedArticleSpesification(params __Usual[] a)
+	public virtual void OpenOfferedArticleSpesification(params __Usual[] a)
 	{
 		OfferedArticle oArticle = (OfferedArticle) this.GetSelectedDBRecord();
 		if (RTFuncs.Empty(__Usual.op_Implicit(oArticle)))
@@ -351,7 +352,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 		return iv_Return;
 	}
 	[ClipperCallingConvention(new string[] { })]
-	public override void OpenTenderArticle(params __Usual[] a)
+	public virtual void OpenTenderArticle(params __Usual[] a)
 	{
 		OfferedArticle oArticle = (OfferedArticle) this.GetSelectedDBRecord();
 		if (RTFuncs.Empty(__Usual.op_Implicit(oArticle)))

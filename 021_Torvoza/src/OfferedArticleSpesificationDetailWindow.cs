@@ -6,6 +6,7 @@ using Torvoza.Galtenix.Classes;
 using VulcanRTFuncs;
 using Infrastructure;
 using RTFuncs = VulcanRTFuncs.Functions;
+using OfferedArticleDetailBaseWindow = Torvoza.Galtenix.OfferedArticleDetailBaseWindow;
 
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class OfferedArticleSpesificationDetailWindow : OfferedArticleDetailBaseWindow

@@ -13,10 +13,11 @@ using Library;
 using Domain;
 
 using Order = Torvoza.Galtenix.Classes.Order;
+using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
 public class OrderAOWin : PurchaseArticleOccurrenceWindow
 {
     [ClipperCallingConvention(new string[] { })]
-    public override void AddMenuCommand(params __Usual[] a)
+    public virtual void AddMenuCommand(params __Usual[] a)
     {
         Order oOrder = (Order)oItem;
         // Adding is refused while the order is locked. Delete applies the same check, so a locked
@@ -93,14 +94,14 @@ public class OrderAOWin : PurchaseArticleOccurrenceWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void DoOpenMenuCommand(params __Usual[] a)
+    public virtual void DoOpenMenuCommand(params __Usual[] a)
     {
         // Passes null because DoOpen ignores its argument and acts on the current selection.
         DoOpen(null);
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void OpenOfferedArticleSpesification(params __Usual[] a)
+    public virtual void OpenOfferedArticleSpesification(params __Usual[] a)
     {
         OrderOccurrenceAccumulated oOccurrenceAccumulated;
         Torvoza.Galtenix.Classes.DBRecord oDBRecordSelected = GetSelectedDBRecord();
@@ -227,7 +228,7 @@ public class OrderAOWin : PurchaseArticleOccurrenceWindow
         return __Usual._NIL;
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void OpenOfferedArticle(params __Usual[] a)
+    public virtual void OpenOfferedArticle(params __Usual[] a)
     {
         OrderOccurrenceAccumulated oOccurrenceAccumulated;
         Torvoza.Galtenix.Classes.DBRecord oDBRecordSelected = GetSelectedDBRecord();
@@ -239,7 +240,7 @@ public class OrderAOWin : PurchaseArticleOccurrenceWindow
         oStarter.Start(oProject, oOccurrenceAccumulated.OfferedArticle, (ListWindowCommon)this);
     }
 
-    public override void PrintReport() {
+    public virtual void PrintReport() {
         JrxmlReportManager report = (JrxmlReportManager)oProject.ReportManager;
         // The report parameters limit the output to this order, using its ID.
         report.RunReport( 49, "&order-occurrence=true" +

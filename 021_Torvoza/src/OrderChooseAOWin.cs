@@ -10,6 +10,7 @@ using Languages;
 using Domain;
 
 using Order = Torvoza.Galtenix.Classes.Order;
+using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
 /// <summary>
 /// Lists the order's grouped occurrences with tick boxes; ticking an article writes its Include
 /// flag back to the order's item.

@@ -6,6 +6,7 @@ using Frontend.Controls.WPF;
 using Torvoza.Galtenix.Classes;
 using Library;
 using Vo.Library;
+using PurchaseOccurrenceInRoomWindow = Torvoza.Galtenix.PurchaseOccurrenceInRoomWindow;
 
 /// <summary>
 /// Shows the rooms of the chosen article, and its tick boxes write straight to each occurrence's

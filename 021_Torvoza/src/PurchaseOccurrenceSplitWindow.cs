@@ -5,6 +5,8 @@ using Torvoza.Galtenix.Classes;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Languages;
+using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
+using PurchaseOccurrenceInRoomWindow = Torvoza.Galtenix.PurchaseOccurrenceInRoomWindow;
 using VO = global::Vulcan.VO;
 
 public class PurchaseOccurrenceSplitWindow : PurchaseExportSplitWindow

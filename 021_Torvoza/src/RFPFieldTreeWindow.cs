@@ -27,7 +27,7 @@ public class RFPFieldTreeWindow : FieldTreeWindow
 
         lEnableHorizontalDrag = false;
     }
-    public override void SetRfpViewFilter(string cViewFilterName)
+    public virtual void SetRfpViewFilter(string cViewFilterName)
     {
         // An empty name clears the filter and rebuilds, but execution continues into the lookup
         // below.

@@ -7,6 +7,7 @@ using Vulcan.Internal;
 using Vulcan.VO;
 using VulcanRTFuncs;
 using Languages;
+using TemplateWindow = Torvoza.Galtenix.Desktop.TemplateWindow;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class RFPTemplateWindow : TemplateWindow

@@ -613,7 +613,7 @@ public class RFPWindow : RoomDynamicTabWindow
         oRoomManager.ShowRoomLog(oRoom);
     }
 
-    public override void UpdateInfo(Torvoza.Galtenix.Classes.Room oRoom)
+    public virtual void UpdateInfo(Torvoza.Galtenix.Classes.Room oRoom)
     {
         // Without an info window or a room there is nothing to update, so this returns without
         // error.

@@ -9,6 +9,7 @@ using Torvoza.Galtenix.Classes.Excel;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Vulcan;
+using ProjectExcelExportLevel = Torvoza.Galtenix.Excel.ProjectExcelExportLevel;
 
 #pragma warning disable 169
 public class ReportTreeWindow : LevelItemTreeWindow

@@ -497,7 +497,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 		return false;
 	}
 
-	public override __Usual DoGetListItemDesc(ArticleOccurrence oAO, string cDefaultName)
+	public virtual __Usual DoGetListItemDesc(ArticleOccurrence oAO, string cDefaultName)
 	{
 		__Usual listItemDesc = new RoomArticleOccurrenceListItemDesc(oAO);
 		return listItemDesc;
@@ -533,7 +533,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 		}
 	}
 
-	public override bool PermissionsForSwitchArticle(RoomArticleOccurrence oAO, AbstractRoom oRoom)
+	public virtual bool PermissionsForSwitchArticle(RoomArticleOccurrence oAO, AbstractRoom oRoom)
 	{
 		if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oAO)))
 		{
@@ -719,7 +719,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 		return result;
 	}
 
-	public override int GetImageIndex(DBRecord oItem)
+	public virtual int GetImageIndex(DBRecord oItem)
 	{
 		int imageIndex;
 		RoomArticleOccurrence occurrence = (RoomArticleOccurrence)(object)oItem;

@@ -486,7 +486,7 @@ public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
             uResult = base.HorizontalScroll(new Vulcan.__Usual[] {oScrollEvent});
             return uResult;
         }
-        public override void CheckRoomStatus(Room oRoom)
+        public virtual void CheckRoomStatus(Room oRoom)
         {
             // Room rights above 1 make the dialog read-only; otherwise a marked room is read-only
             // too.
@@ -729,7 +729,7 @@ public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
                 VulcanVOWin32APILibrary.Functions.PostMessage(((Vulcan.VO.Control)this.oDCF_description).Handle(new Vulcan.__Usual[0]), 322u, 0u, -1);
             }
         }
-        public override void UpdateDescription(Room oRoom, string cName, bool lAddTemporaryDescriptions)
+        public virtual void UpdateDescription(Room oRoom, string cName, bool lAddTemporaryDescriptions)
         {
             // The list is rebuilt only when the name differs from the one it was last built for.
             // Load clears cCurrentNameForDescription first, so a forced load always refills it.
@@ -764,7 +764,7 @@ public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
     {
         this.oGERoomName.SetFocus(new Vulcan.__Usual[0]);
     }
-    public override void UpdateDrawingName(Room oRoom)
+    public virtual void UpdateDrawingName(Room oRoom)
     {
         bool lTemporaryDrawingNameFeatureIsDisabled = true;
         string sGeneratedDrawingName = "";

@@ -103,7 +103,7 @@ public abstract class RoomImporterDialog : FileImportDialog
         qRooms.Close();
     }
 
-    protected sealed virtual void Initialize(string cDeleteExistingLabel, string cCommentLabel)
+    protected void Initialize(string cDeleteExistingLabel, string cCommentLabel)
     {
         DynamicGUIDrawer oDrawer;
         DrawerProperties oDP;

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using Vulcan;
 using RT = VulcanRTFuncs.Functions;
 using Win32 = VulcanVOWin32APILibrary.Functions;
+using CurrentRoomCoreChanged = Vo.ProjectLibrary.CurrentRoomCoreChanged;
+using RoomListAndTabWindow = Vo.ProjectLibrary.RoomListAndTabWindow;
 
 public partial class RoomItemListWindow : RoomListAndTabWindow
 {
@@ -191,7 +193,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         return base.MenuCommand(oEvent);
     }
 
-    public override void _EnableDisableMenu(Vo.ProjectLibrary._Menu oMenu)
+    public virtual void _EnableDisableMenu(Vo.ProjectLibrary._Menu oMenu)
     {
         bool lMarked = false, lNotMarked = false;
         Torvoza.Galtenix.Classes.Room oRoom = GetSelectedRoom();
@@ -338,7 +340,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         }
     }
 
-    public override void CurrentRoomCoreChanged()
+    public virtual void CurrentRoomCoreChanged()
     {
         UpdateSelectedItems();
         if (lShowRoomCore)
@@ -357,7 +359,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     /// Type 1 enables only 1039. Types 2, 3 and 4 add 1035 plus 1037, 1036 or nothing. Zero and any
     /// other value enable 1035 to 1037 but not 1039.
     /// </summary>
-    public override void EnableRFPMenuSection(Vo.ProjectLibrary._Menu oMenu, int nRFPType)
+    public virtual void EnableRFPMenuSection(Vo.ProjectLibrary._Menu oMenu, int nRFPType)
     {
         if (nRFPType == 1)
         {
@@ -522,7 +524,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     /// <summary>
     /// Same pattern as EnableRFPMenuSection, for finishes item IDs.
     /// </summary>
-    public override void EnableFinishesMenuSelection(Vo.ProjectLibrary._Menu oMenu, int nFinishesType)
+    public virtual void EnableFinishesMenuSelection(Vo.ProjectLibrary._Menu oMenu, int nFinishesType)
     {
         if (nFinishesType == 1)
         {
@@ -554,7 +556,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         }
     }
 
-    public override void _DoBuildMenu(Vo.ProjectLibrary.DynamicMenu oMenu)
+    public virtual void _DoBuildMenu(Vo.ProjectLibrary.DynamicMenu oMenu)
     {
         ZoneTypeSelectMenu oZoneTypeMenu;
         bool lSelectedRooms = !RT.Empty((__Usual)GetSelectedRooms());
@@ -675,7 +677,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
             oMenu.SetDefault(1027u);
     }
 
-    public override void AddRoomToZone(__Array aRooms, Torvoza.Galtenix.Classes.Zone oZone)
+    public virtual void AddRoomToZone(__Array aRooms, Torvoza.Galtenix.Classes.Zone oZone)
     {
         string cMsg = "", cFilter = "", cExistingRooms = "";
         uint nRloc, nCount;
@@ -976,12 +978,12 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
             CurrentRoomCoreChanged();
     }
 
-    public override void CurrentRoomCoreChanged2(CurrentRoomCoreChanged o)
+    public virtual void CurrentRoomCoreChanged2(CurrentRoomCoreChanged o)
     {
         CurrentRoomCoreChanged();
     }
 
-    public override void OpenRoomArticleQuantityWindowCommon(Domain.EquipmentListType oListType, bool lNewWindow)
+    public virtual void OpenRoomArticleQuantityWindowCommon(Domain.EquipmentListType oListType, bool lNewWindow)
     {
         bool response = true;
         if (RT.Empty(ToUsual(oListType)) || RT.Empty(ToUsual(GetSelectedRoom())))
@@ -1141,7 +1143,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
             CurrentRoomCoreChanged();
     }
 
-    public override bool Load(Torvoza.Galtenix.Classes.DBRecord oObject, bool lForceReload)
+    public virtual bool Load(Torvoza.Galtenix.Classes.DBRecord oObject, bool lForceReload)
     {
         string cQuery = "";
         Torvoza.Galtenix.Classes.LevelItem oLevel;
@@ -1238,7 +1240,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
             CurrentRoomCoreChanged();
     }
 
-    public override void DoPrintReport(Torvoza.Galtenix.Classes.JrxmlReportInfo oReport)
+    public virtual void DoPrintReport(Torvoza.Galtenix.Classes.JrxmlReportInfo oReport)
     {
         string cParams = oReport.ExtraOption;
         JrxmlReportManager oReportManager;
@@ -1330,7 +1332,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         return aRooms;
     }
 
-    public override bool Highlight(Torvoza.Galtenix.Classes.DBItem oItem)
+    public virtual bool Highlight(Torvoza.Galtenix.Classes.DBItem oItem)
     {
         bool lRetval;
         Vulcan.VO.ListViewItem oListViewItem;
@@ -1535,18 +1537,18 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         }
     }
 
-    public override void OpenRoomArticleQuantityWindow(Domain.EquipmentListType oListType)
+    public virtual void OpenRoomArticleQuantityWindow(Domain.EquipmentListType oListType)
     {
         OpenRoomArticleQuantityWindowCommon(oListType, false);
     }
 
-    public override void OpenRoomArticleQuantityWindowNewWindow(Domain.EquipmentListType oListType)
+    public virtual void OpenRoomArticleQuantityWindowNewWindow(Domain.EquipmentListType oListType)
     {
         OpenRoomArticleQuantityWindowCommon(oListType, true);
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void OpenYellowNote(params __Usual[] a)
+    public virtual void OpenYellowNote(params __Usual[] a)
     {
         _SwitchRoomCoreTab(new __Symbol("NOTE"), new __Array(new __Usual[] { ToUsual(GetSelectedRoom()) }));
     }
@@ -1572,7 +1574,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void RemoveRoomFromZone(params __Usual[] a)
+    public virtual void RemoveRoomFromZone(params __Usual[] a)
     {
         __Array aRooms;
         Torvoza.Galtenix.Classes.Zone oZone;
@@ -1589,7 +1591,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         }
     }
 
-    public override void Search(string cSearch)
+    public virtual void Search(string cSearch)
     {
         Torvoza.Galtenix.Classes.SearchViewWindowResult oSVWResult;
         string cSearchOrg = "";
@@ -1611,12 +1613,12 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void SearchAdvanced(params __Usual[] a)
+    public virtual void SearchAdvanced(params __Usual[] a)
     {
         _SearchAdvanced((Torvoza.Galtenix.Classes.SearchViewWindowResult)null);
     }
 
-    public override void _SearchAdvanced(Torvoza.Galtenix.Classes.SearchViewWindowResult oRes)
+    public virtual void _SearchAdvanced(Torvoza.Galtenix.Classes.SearchViewWindowResult oRes)
     {
         if (RT.Empty(ToUsual(oRes)))
         {
@@ -1630,31 +1632,31 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void ShowRoomInArchiCAD(params __Usual[] a)
+    public virtual void ShowRoomInArchiCAD(params __Usual[] a)
     {
         oArchiCadLink.SelectRoomById(GetSelectedRoom().ID);
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void ShowInRevit(params __Usual[] a)
+    public virtual void ShowInRevit(params __Usual[] a)
     {
         oRevitLink.SelectRoomById(GetSelectedRoom().ID);
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void ShowRFPLogWindow(params __Usual[] a)
+    public virtual void ShowRFPLogWindow(params __Usual[] a)
     {
         oManager.ShowRFPLog(GetSelectedRoom());
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void ShowRoomLogWindow(params __Usual[] a)
+    public virtual void ShowRoomLogWindow(params __Usual[] a)
     {
         oManager.ShowRoomLog(GetSelectedRoom());
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void UnmarkRoom(params __Usual[] a)
+    public virtual void UnmarkRoom(params __Usual[] a)
     {
         oManager.UnmarkRooms(GetSelectedRooms());
         CurrentRoomCoreChanged();

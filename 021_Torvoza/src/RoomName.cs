@@ -566,7 +566,7 @@ public class SelectRoomNameDialog : DynamicGUIDialog
         return result;
     }
     
-    public override string SelectedDescription
+    public virtual string SelectedDescription
     {
         get
         {
@@ -576,7 +576,7 @@ public class SelectRoomNameDialog : DynamicGUIDialog
         }
     }
     
-    public override string SelectedName
+    public virtual string SelectedName
     {
         get
         {

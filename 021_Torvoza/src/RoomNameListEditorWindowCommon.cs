@@ -18,7 +18,7 @@ public class RoomNameListEditorWindowCommon : DBRecordListWindow2
 	/// descriptions. If the new value already exists, the user is asked whether to merge the entry
 	/// into the existing one.
 	/// </summary>
-	public override void _DoEdit(bool lName)
+	public virtual void _DoEdit(bool lName)
 	{
 		RoomNameRecordCommon oNameRec;
 		RoomNameRecordCommon oTestRec;
@@ -183,7 +183,7 @@ public class RoomNameListEditorWindowCommon : DBRecordListWindow2
 	/// {name, drawing name}, both trimmed. The title reads Edit when cOrgName is non-empty and Add
 	/// otherwise.
 	/// </summary>
-	public override __Array _GetName(string cOrgName, string cDrawingName)
+	public virtual __Array _GetName(string cOrgName, string cDrawingName)
 	{
 		__Array result;
 		ErrorBox oBox;
@@ -249,7 +249,7 @@ new __Array(250,250));
 	/// Returns the first loaded item whose Val equals cName exactly, or null if there is none. The
 	/// comparison is case-sensitive.
 	/// </summary>
-	public override RoomNameRecordCommon GetNameRecord(string cName)
+	public virtual RoomNameRecordCommon GetNameRecord(string cName)
 	{
 		RoomNameRecordCommon result;
 		uint i;
@@ -327,7 +327,7 @@ new __Array(250,250));
 		return result;
 	}
 
-	public override void Refresh(params __Usual[] a)
+	public virtual void Refresh(params __Usual[] a)
 	{
 		RefreshListView();
 	}

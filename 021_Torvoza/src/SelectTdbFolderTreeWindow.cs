@@ -16,7 +16,7 @@ public SelectedLevelItemTreeWindow oSelectedWindow = null;
 /// Adds the highlighted folder to the selection, subject to the same leaf-only rule as a double
 /// click.
 /// </summary>
-public override void Add()
+public virtual void Add()
 {
 	if (!Functions.Empty(oTreeView.GetSelectedItem()))
 	{
@@ -35,7 +35,7 @@ public override __Usual OnKey(params __Usual[] uArg)
 }
 
 
-public override void SelectLevelItem(LevelItem oLI)
+public virtual void SelectLevelItem(LevelItem oLI)
 {
 	// Only leaf folders can be picked; their missing parents are added by the selection window.
 	if (oLI.HasChildren)

@@ -458,7 +458,7 @@ public class StandardRoomToolBar : Vo.ProjectLibrary._ToolbarWithIcons
     private Vo.ProjectLibrary._Menu oMenu;
 
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public override void Populate(params Vulcan.__Usual[] a)
+    public virtual void Populate(params Vulcan.__Usual[] a)
     {
         AppendItemAID(1065, new Resource_IDT_ADD(), oMenu);
         AppendItemAID(1043, new Resource_IDT_X(), oMenu);

@@ -18,7 +18,7 @@ public class StandardRoomCoreWindow : Vo.ProjectLibrary.DBItemDetailWindow
 	public StandardRoomCoreWindow(params Vulcan.__Usual[] args) : base(args) { }
 
 
-    public override void ChangeRoom(Torvoza.Galtenix.Classes.StandardRoom oRoom)
+    public virtual void ChangeRoom(Torvoza.Galtenix.Classes.StandardRoom oRoom)
     {
         if (this.lHasChanged)
         {

@@ -24,7 +24,7 @@ public class TdbAbstractChooseComponentOrSystemDialog : TdbAbstractChooseItemsDi
     /// Lays out a number label and field, then a name label and field, in one row 25 pixels above
     /// the bottom of the canvas; the 90 pixels reserved are split 40/60 between the two fields.
     /// </summary>
-    public override void _DrawSearchFields(int nWidth)
+    public virtual void _DrawSearchFields(int nWidth)
     {
         FixedText oFixedText;
         int nY = (int)(Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height") - 25);
@@ -47,7 +47,7 @@ public class TdbAbstractChooseComponentOrSystemDialog : TdbAbstractChooseItemsDi
         oSearchNumberSLE.SetFocus();
     }
 
-    public override __Array DefaultItems
+    public virtual __Array DefaultItems
     {
         set
         {
@@ -62,7 +62,7 @@ public class TdbAbstractChooseComponentOrSystemDialog : TdbAbstractChooseItemsDi
         }
     }
 
-    public override bool SearchOnlyEditable
+    public virtual bool SearchOnlyEditable
     {
         set
         {

@@ -166,7 +166,7 @@ public class TdbAddComponentDialog : TdbAbstractChooseTypeAndStandardCompDialog
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void NextPrev(params __Usual[] args)
+    public virtual void NextPrev(params __Usual[] args)
     {
         if (lChooseTypeView)
         {

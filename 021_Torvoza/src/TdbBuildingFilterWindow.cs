@@ -3,6 +3,7 @@ using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
 using VulcanRTFuncs;
+using TdbSystemTreeWindow = CsProjectLibrary.TdbSystemTreeWindow;
 
 /// <summary>
 /// Dialog that filters the building tree in oTreeWindow by the text typed into oSLE.

@@ -4,7 +4,7 @@ public class TdbComponentDataWindow : TdbDataWindow {
 	public TdbComponentDataWindow(params Vulcan.__Usual[] args) : base(args) { }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override bool _QuerySave(params Vulcan.__Usual[] aArgs) {
+    public virtual bool _QuerySave(params Vulcan.__Usual[] aArgs) {
         if (oFieldDataManager == null || oFieldDataManager.Item == null) {
             return true;
         }

@@ -233,7 +233,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 	/// <summary>
 	/// Chooses standard component.
 	/// </summary>
-	public override void ChooseStandardComponent(__Usual[] args=null)
+	public virtual void ChooseStandardComponent(__Usual[] args=null)
 	{
 		TdbStandardComponent oStandardComponent;
 		bool lPrev;
@@ -408,7 +408,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 	/// <summary>
 	/// Gets _ editable comps.
 	/// </summary>
-	public override __Array _EditableComps
+	public virtual __Array _EditableComps
 	{
 		get
 		{
@@ -480,7 +480,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 	/// <summary>
 	/// Clears the choose room.
 	/// </summary>
-	public override void ClearChooseRoom(__Usual[] args=null)
+	public virtual void ClearChooseRoom(__Usual[] args=null)
 	{
 		// Choices are made on the dummy component and not on a real item. The container is pointed
 		// at the dummy without loading it, and the result is copied into fields that Save applies.
@@ -492,7 +492,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 	/// <summary>
 	/// Chooses the manufacturer.
 	/// </summary>
-	public override void ChooseManufacturer(__Usual[] args=null)
+	public virtual void ChooseManufacturer(__Usual[] args=null)
 	{
 		oChooseManager.ChooseManufacturer(oDummyComp);
 		// The chosen id and name are read back from the dummy, so whatever the choose manager left
@@ -504,7 +504,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 	/// <summary>
 	/// Chooses the room.
 	/// </summary>
-	public override void ChooseRoom(__Usual[] args=null)
+	public virtual void ChooseRoom(__Usual[] args=null)
 	{
 		oContainer.ItemNoLoad = oDummyComp;
 		oChooseManager.ChooseRoom(oDummyComp, oGERoom);
@@ -514,7 +514,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 	/// <summary>
 	/// Chooses the supplier.
 	/// </summary>
-	public override void ChooseSupplier(__Usual[] args=null)
+	public virtual void ChooseSupplier(__Usual[] args=null)
 	{
 		oChooseManager.ChooseSupplier(oDummyComp);
 		nSupplierId = oDummyComp.SupplierId;
@@ -524,7 +524,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 	/// <summary>
 	/// Clears the choose manufacturer.
 	/// </summary>
-	public override void ClearChooseManufacturer(__Usual[] args=null)
+	public virtual void ClearChooseManufacturer(__Usual[] args=null)
 	{
 		oChooseManager.ClearChooseManufacturer(oDummyComp);
 		nManufacturerId = oDummyComp.ManufacturerId;
@@ -534,7 +534,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 	/// <summary>
 	/// Chooses the type.
 	/// </summary>
-	public override void ChooseType(__Usual[] args=null)
+	public virtual void ChooseType(__Usual[] args=null)
 	{
 		uint i, nTotal;
 
@@ -570,7 +570,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 	/// <summary>
 	/// Clears the choose standard component.
 	/// </summary>
-	public override void ClearChooseStandardComponent(__Usual[] args=null)
+	public virtual void ClearChooseStandardComponent(__Usual[] args=null)
 	{
 		bool lPrev;
 
@@ -596,7 +596,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 	/// <summary>
 	/// Clears the choose supplier.
 	/// </summary>
-	public override void ClearChooseSupplier(__Usual[] args=null)
+	public virtual void ClearChooseSupplier(__Usual[] args=null)
 	{
 		oChooseManager.ClearChooseSupplier(oDummyComp);
 		nSupplierId = oDummyComp.SupplierId;

@@ -1,5 +1,6 @@
 using Vulcan;
 using Vulcan.VO;
+using TdbSelectedFolderTreeWindow = Vo.ProjectLibrary.TdbSelectedFolderTreeWindow;
 
 public class TdbFilePropertiesDialog : Vo.Library.ResizableDialog
 {

@@ -45,7 +45,7 @@ public class TdbFolderAndMetaFolderTreeWindow : TdbFolderTreeWindow
 	/// folder. They are chained in array order, so { 1, 2, 3 } gives contracts, then systems under
 	/// each, then types. The caption is the level names joined by " / ".
 	/// </summary>
-	public override void _AddViews(TdbGroupByFolder oAddToFolder, __Array aFactories, Serial oSerial, bool lLimitToOnlyDocumentedFolders)
+	public virtual void _AddViews(TdbGroupByFolder oAddToFolder, __Array aFactories, Serial oSerial, bool lLimitToOnlyDocumentedFolders)
 	{
 		TdbGroupByFolderFactory oFirstLevelFactory = null, oNewLevelFactory = null;
 		string sText = "";

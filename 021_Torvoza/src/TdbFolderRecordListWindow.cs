@@ -58,7 +58,7 @@ public class TdbFolderRecordListWindow : DBRecordListWindow
 		return RETVAL;
 	} // GetImageIndex [method]
 
-	public override bool Load(DBItem oItem, bool lForceReload)
+	public virtual bool Load(DBItem oItem, bool lForceReload)
 	{
 		bool RETVAL;
 		// Loading the same folder again is skipped unless a reload is forced. A null folder gives

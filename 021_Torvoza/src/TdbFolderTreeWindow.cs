@@ -15,7 +15,7 @@ public class TdbFolderTreeWindow : PartialLevelItemTreeWindow
 
 
 [ClipperCallingConvention(new string[] { })]
-public override void Edit(params __Usual[] uArg)
+public virtual void Edit(params __Usual[] uArg)
 {
 	if (Functions.Empty(GetSelectedLevelItem()))
 		return;

@@ -14,7 +14,7 @@ public class TdbMaintenanceOccurrenceInSysCompListWindow : Vo.ProjectLibrary.DBR
 	public TdbMaintenanceOccurrenceInSysCompListWindow(params Vulcan.__Usual[] args) : base(args) { }
 
     protected DBItem oItem;
-	public override void AddMenuCommand()
+	public virtual void AddMenuCommand()
 	{
         // Without an item there is nothing to link a routine to, so adding stops here and only
         // logs.
@@ -63,7 +63,7 @@ public class TdbMaintenanceOccurrenceInSysCompListWindow : Vo.ProjectLibrary.DBR
         }
 	}
 	[ClipperCallingConvention(new string[] { })]
-	public override void OpenMenuCommand(params __Usual[] a)
+	public virtual void OpenMenuCommand(params __Usual[] a)
 	{
 		DBRecord oItem = this.GetSelectedDBRecord(new __Usual[0]);
 		// Only connection rows open a routine view; any other selection is ignored.
@@ -100,7 +100,7 @@ public class TdbMaintenanceOccurrenceInSysCompListWindow : Vo.ProjectLibrary.DBR
         oWin.LoadMaintenance(oMC.Maintenance);
         oWin.Show(new __Usual[0]);
 	}
-	public override bool Load(DBItem oItem, bool lSavingFirst)
+	public virtual bool Load(DBItem oItem, bool lSavingFirst)
 	{
         // The item is stored even when empty, so later calls to AddMenuCommand and MenuInit see
         // that state.

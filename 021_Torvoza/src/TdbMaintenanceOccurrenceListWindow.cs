@@ -128,7 +128,7 @@ public class TdbMaintenanceOccurrenceListWindow : AbstractTdbListWindowWithBoldS
         oMenu.EnableItem(new __Usual[] { 1296 });
         return base.MenuInit(new __Usual[] { oMenuInitEvent });
 	}
-	public override bool Load(DBItem oItem, bool lSavingFirst)
+	public virtual bool Load(DBItem oItem, bool lSavingFirst)
 	{
 		if(VulcanRTFuncs.Functions.Empty(new __Usual(oItem))) {
 			this.Items = new __Array(new __Usual[0]);

@@ -2,6 +2,7 @@ using Vulcan;
 using Vulcan.Internal;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
+using TdbMaintenanceDetailDialog = Torvoza.Galtenix.Presentation.GUI.DialogContainers.TdbMaintenanceDetailDialog;
 
 /// <summary>
 /// Tab window that passes changes to a maintenance routine on to the list window.

@@ -18,7 +18,7 @@ public class TdbNavigateStandardComponentWindow : DBRecordListWindow
 	protected TdbViewWindow oViewWindow;
 
 	[ClipperCallingConvention(new string[] { })]
-	public override bool LoadClassificationsInUse(params __Usual[] args)
+	public virtual bool LoadClassificationsInUse(params __Usual[] args)
 	{
 		string cQuery;
 		__Array aClassificationFolders;
@@ -108,7 +108,7 @@ public class TdbNavigateStandardComponentWindow : DBRecordListWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void Search(params __Usual[] args)
+	public virtual void Search(params __Usual[] args)
 	{
 		__Array aResult;
 
@@ -126,7 +126,7 @@ public class TdbNavigateStandardComponentWindow : DBRecordListWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void ShowAll(params __Usual[] args)
+	public virtual void ShowAll(params __Usual[] args)
 	{
 		__Array aResult;
 		TdbManager oTdbManager = (TdbManager)oProject.TdbManager;

@@ -35,14 +35,14 @@ public override bool FillDataSavingFirst(__Usual xIN)
 }
 
 
-public override void Load(Room oRoom)
+public virtual void Load(Room oRoom)
 {
 	// The list holds exactly the systems and components the manager returns for this room.
 	TdbManager oTdbManager = oProject.TdbManager;
 	this.Items = oTdbManager.GetSystemAndComponentsForRoom(oRoom);
 }
 
-public override void SetReadOnly(bool lValue)
+public virtual void SetReadOnly(bool lValue)
 {
 	//overwrite
 }

@@ -17,7 +17,7 @@ public class TdbStandardComponentClassificationListWindow : DBRecordListWindow
 
     protected TdbStandardComponent oStdComp;
 
-    public override void AddMenuCommand(params __Usual[] arguments)
+    public virtual void AddMenuCommand(params __Usual[] arguments)
     {
         TdbComponentClassificationRecord oClassification;
         if (oStdComp == null || oStdComp.IsDeleted)
@@ -54,7 +54,7 @@ public class TdbStandardComponentClassificationListWindow : DBRecordListWindow
         }
     }
 
-    public override bool Load(DBItem oItem, bool lSavingFirst)
+    public virtual bool Load(DBItem oItem, bool lSavingFirst)
     {
         // A null item clears the list instead of failing, so the window can show "nothing
         // selected".

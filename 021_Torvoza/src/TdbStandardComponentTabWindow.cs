@@ -23,7 +23,7 @@ public class TdbStandardComponentTabWindow : TdbTabWindow
 
     }
 
-    public override void NewStandardComponentAdded(DBItem oItem)
+    public virtual void NewStandardComponentAdded(DBItem oItem)
     {
 
         // Switches to the detail tab first, because the next lines cast the selected page to the

@@ -8,6 +8,7 @@ using Torvoza.Galtenix.Classes;
 using RT = VulcanRTFuncs.Functions;
 using Win32 = VulcanVOWin32APILibrary.Functions;
 using LibFunctions = Library.Functions;
+using TdbSystemTreeWindow = CsProjectLibrary.TdbSystemTreeWindow;
 
 [StructLayout (LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class TdbSystemNavigationWindows : DialogWindow

@@ -102,7 +102,7 @@ public class TdbTypeFilter : DynamicCacheFilter
     /// hash key.
     /// </summary>
     [ClipperCallingConvention(new string[] { "cQuery", "cAttribute" })]
-    public override void __BuildClassificationTypeMap(params __Usual[] args)
+    public virtual void __BuildClassificationTypeMap(params __Usual[] args)
     {
         __Usual cQuery = default;
         __Usual cAttribute = default;
@@ -180,7 +180,7 @@ public class TdbTypeFilter : DynamicCacheFilter
         return RetVal;
     }
 
-    public override bool UserViewTypeChanged
+    public virtual bool UserViewTypeChanged
     {
         set
         {

@@ -8,6 +8,7 @@ using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
 using Languages;
 using System.Windows;
+using TemplateWindow = Torvoza.Galtenix.Desktop.TemplateWindow;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public abstract class TemplateSelectorWindow : AbstractStandardRoomSelectorWindow

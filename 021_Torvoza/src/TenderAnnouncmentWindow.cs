@@ -6,12 +6,14 @@ using Vo.ProjectLibrary;
 using Vulcan.VO;
 using Vulcan;
 using Vulcan.Internal;
+using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
+using TenderAnnouncmentListWindow = Torvoza.Galtenix.Library.TenderAnnouncmentListWindow;
 
 public class TenderAnnouncmentWindow : ExportSplitWindow {
 	protected TenderAnnouncmentListWindow oAnnouncments;
 	protected TenderSendtListWindow oSentTo;
 
-	public override bool Load(Torvoza.Galtenix.Classes.Tender oItem, bool lForceReload) {
+	public virtual bool Load(Torvoza.Galtenix.Classes.Tender oItem, bool lForceReload) {
 		bool lRet = true;
 		if (oAnnouncments != null) {
 			lRet = oAnnouncments.Load(oItem, false);
@@ -25,7 +27,7 @@ public class TenderAnnouncmentWindow : ExportSplitWindow {
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override bool Save(params __Usual[] a) {
+	public virtual bool Save(params __Usual[] a) {
 		bool lRet = true;
 		return lRet;
 	}
@@ -33,7 +35,7 @@ public class TenderAnnouncmentWindow : ExportSplitWindow {
 
 public class TenderAOWin : PurchaseArticleOccurrenceWindow {
 	[ClipperCallingConvention(new string[] { })]
-	public override void AddMenuCommand(params __Usual[] a) {
+	public virtual void AddMenuCommand(params __Usual[] a) {
 		TenderChooseOccurrencsDialog oD;
 		__Array aO;
 		Torvoza.Galtenix.Classes.TenderOccurrenceForPurchaseAccumulated oO;

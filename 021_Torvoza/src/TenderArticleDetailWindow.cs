@@ -13,7 +13,7 @@ public class TenderArticleDetailWindow : DBItemDetailWindow
 	/// Does nothing when no item is loaded.
 	/// </summary>
 	[ClipperCallingConvention(new string[] { })]
-	public override void ChangeEvaluationMatrix(params __Usual[] a)
+	public virtual void ChangeEvaluationMatrix(params __Usual[] a)
 	{
 		if (!Empty(this.oItem))
 		{

@@ -5,6 +5,7 @@ using Desktop.Common.Extensions;
 using Torvoza.Galtenix.Classes;
 using Functions = Library.Functions;
 using static VulcanRTFuncs.Functions;
+using TenderOfferedArticleListWindow = Vo.TenderOfferedArticleListWindow;
 
 /// <summary>
 /// Split window with the offered-article list and the evaluation pane for the selected article.

@@ -84,7 +84,7 @@ public class TenderArticleSpesificationWindow : DynamicTabWindow, IVulcanDialog
 
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void OpenPlannedArticle(params __Usual[] a)
+	public virtual void OpenPlannedArticle(params __Usual[] a)
 	{
 		ArticleManager oArtMan = (ArticleManager)oProject.ArticleManager;
 		// The item shown in the tab dialog is taken to be a TenderArticle.
@@ -94,7 +94,7 @@ public class TenderArticleSpesificationWindow : DynamicTabWindow, IVulcanDialog
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void OpenTenderArticle(params __Usual[] a)
+	public virtual void OpenTenderArticle(params __Usual[] a)
 	{
 		ArticleManager oArtMan = (ArticleManager)oProject.ArticleManager;
 		TenderArticle oTenderArticle = (TenderArticle)this.oTabDialog.FieldDataManager.Item;

@@ -1,4 +1,5 @@
 using Vulcan;
+using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
 
 /// <summary>
 /// Article list for a tender group; rows are accumulated occurrences holding either an article or
@@ -71,7 +72,7 @@ public class TenderGroupAOWin : PurchaseArticleOccurrenceWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void ArticleMenuOpenArticle(params Vulcan.__Usual[] a)
+    public virtual void ArticleMenuOpenArticle(params Vulcan.__Usual[] a)
     {
         this.DoOpen(this.GetSelectedDBRecord());
     }

@@ -108,7 +108,7 @@ public class TdbStandardComponentOccurrenceListWindow : TdbChooseComponentListWi
         }
     }
 
-    public override bool Load(DBItem oItem, bool lSavingFirst)
+    public virtual bool Load(DBItem oItem, bool lSavingFirst)
     {
         if (oItem == null)
         {

@@ -2,6 +2,7 @@ using Vulcan;
 using Vulcan.VO;
 using RT = VulcanRTFuncs.Functions;
 using Win32 = VulcanVOWin32APILibrary.Functions;
+using ProjectWindow = Torvoza.Galtenix.ProjectWindow;
 
 public class WelcomeWindowWfpChildWindow : WpfChildWindow
 {

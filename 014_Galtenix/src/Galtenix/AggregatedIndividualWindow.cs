@@ -7,6 +7,7 @@ using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Language;
 using Usual = Vulcan.__Usual;
 using Array = Vulcan.__Array;
+using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
 
 namespace galteNix
 {
@@ -30,7 +31,7 @@ namespace galteNix
 		#endregion
 		#region GenerateIndividuals
 		[ClipperCallingConvention(new string[] { })]
-		public override void GenerateIndividuals(params Usual[] a)
+		public virtual void GenerateIndividuals(params Usual[] a)
 		{
 			OfferedArticle oOA;
 			{
@@ -106,7 +107,7 @@ namespace galteNix
 		#endregion
 		#region RemoveIndividuals
 		[ClipperCallingConvention(new string[] { })]
-		public override void RemoveIndividuals(params Usual[] a)
+		public virtual void RemoveIndividuals(params Usual[] a)
 		{
 			OfferedArticle oOA;
 			{

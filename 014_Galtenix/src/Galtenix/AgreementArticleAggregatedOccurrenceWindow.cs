@@ -13,6 +13,7 @@ using Torvoza.Galtenix.Language;
 using Domain;
 
 using Agreement = Torvoza.Galtenix.Classes.Agreement;
+using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
 namespace galteNix
 {
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
@@ -87,7 +88,7 @@ namespace galteNix
 		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-		public override void AddMenuCommand(params __Usual[] args)
+		public virtual void AddMenuCommand(params __Usual[] args)
 		{
 			AgreementChooseOccurrencesDialog oDialog = new AgreementChooseOccurrencesDialog(new __Usual[] { __Usual.op_Implicit(this),
 this.oProject,
@@ -171,7 +172,7 @@ __Usual.op_Implicit(oOccurrenceAccumulatedResult.OfferedArticle) });
 		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-		public override void AddOccurrence(params __Usual[] args)
+		public virtual void AddOccurrence(params __Usual[] args)
 		{
 			Agreement oAgreement;
 			oAgreement = (Agreement) oItem;
@@ -195,7 +196,7 @@ __Usual.op_Implicit(oSelectedOfferedArticle) });
 		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-		public override void DoOpenMenuCommand(params __Usual[] args)
+		public virtual void DoOpenMenuCommand(params __Usual[] args)
 		{
 			this.DoOpen(null);
 		}
@@ -255,7 +256,7 @@ __Usual.op_Implicit(oSelectedOfferedArticle) });
 		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-		public override void OpenOfferedArticleSpesification(params __Usual[] args)
+		public virtual void OpenOfferedArticleSpesification(params __Usual[] args)
 		{
 			OfferedArticleSpesificationWindow oDetailView;
 			__Usual oItem;
@@ -273,7 +274,7 @@ __Usual.op_Implicit(this) });
 			oDetailView.Show();
 		}
 
-		public override void PrintReport()
+		public virtual void PrintReport()
 		{
 			JrxmlReportManager oJR;
 			oJR = (JrxmlReportManager) oProject.ReportManager;

@@ -8,6 +8,7 @@ using Torvoza.Galtenix.Language;
 using Infrastructure.Preferences;
 using Usual = Vulcan.__Usual;
 using Array = Vulcan.__Array;
+using PurchaseOccurrenceInRoomWindow = Torvoza.Galtenix.PurchaseOccurrenceInRoomWindow;
 
 namespace galteNix
 {
@@ -164,7 +165,7 @@ namespace galteNix
 		/// <summary>
 		/// Setter only; the split window sets it before each load.
 		/// </summary>
-		public override LevelItem LevelItem
+		public virtual LevelItem LevelItem
 		{
 			set {
 				this.oLevelItem = value;
@@ -173,7 +174,7 @@ namespace galteNix
 		#endregion
 		#region RemoveIndividuals
 		[ClipperCallingConvention(new string[] { })]
-		public override void RemoveIndividuals(params Usual[] a)
+		public virtual void RemoveIndividuals(params Usual[] a)
 		{
 			if (this.oItem != null)
 			{

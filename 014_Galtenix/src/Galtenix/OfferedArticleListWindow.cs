@@ -15,6 +15,7 @@ using Domain;
 using Offer = Torvoza.Galtenix.Classes.Offer;
 using Tender = Torvoza.Galtenix.Classes.Tender;
 using TenderGroup = Torvoza.Galtenix.Classes.TenderGroup;
+using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
 namespace galteNix {
 	/// <summary>This window provides the browse utility for the offered articles</summary>
 	public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow {
@@ -52,7 +53,7 @@ namespace galteNix {
 		protected  bool lUseInDialog;
 		/// <exclude />
 		[ClipperCallingConvention(new string[] { })]
-		public override void AddMenuCommand(params __Usual[] a) {
+		public virtual void AddMenuCommand(params __Usual[] a) {
 			// An unapproved offer may still get articles, but only after the user confirms in the
 			// yes/no box. Answering no leaves the offer unchanged.
 			if (!((Offer)oItem).Approved && !Library.Functions.YesNoBox(Language.GetLang("LANG_OFFER_NOT_APPROVED"), Language.GetLang("LANG_APPROV_OFFFER"), this)) return;
@@ -97,7 +98,7 @@ namespace galteNix {
 		}
 		/// <exclude />
 		[ClipperCallingConvention(new string[] { })]
-		public override void AddAlternativeOfferedArticle(params __Usual[] a) {
+		public virtual void AddAlternativeOfferedArticle(params __Usual[] a) {
 			// get the selected article
 			var oOriginalArticle=(DBItem)GetSelectedDBRecord();
 			if(Empty(__Usual.op_Implicit((Object)oOriginalArticle)))
@@ -156,7 +157,7 @@ namespace galteNix {
 
 		/// <exclude />
 		[ClipperCallingConvention(new string[] { "cFileName" })]
-		public override void ImportOfferedArticlesFromExcel(params __Usual[] a) {
+		public virtual void ImportOfferedArticlesFromExcel(params __Usual[] a) {
 
 			__Usual cFileName = default(__Usual);
 			if (a != null && a.Length > 0) {
@@ -176,13 +177,13 @@ namespace galteNix {
 		}
 		/// <exclude />
 		[ClipperCallingConvention(new string[] { })]
-		public override void DoOpenMenuCommand(params __Usual[] a) {
+		public virtual void DoOpenMenuCommand(params __Usual[] a) {
 			DoOpen(GetSelectedDBRecord());
 		}
 
 		/// <exclude />
 		[ClipperCallingConvention(new string[] { })]
-		public override void OpenOfferedArticleSpesification(params __Usual[] a) {
+		public virtual void OpenOfferedArticleSpesification(params __Usual[] a) {
 			// get selected item
 			var oArticle=(OfferedArticle)GetSelectedDBRecord();
 			if(Empty(__Usual.op_Implicit(oArticle)))
@@ -279,7 +280,7 @@ namespace galteNix {
 
 		/// <exclude />
 		[ClipperCallingConvention(new string[] { })]
-		public override void OpenTenderArticle(params __Usual[] a) {
+		public virtual void OpenTenderArticle(params __Usual[] a) {
 			OfferedArticle oOfferedArticle = (OfferedArticle)GetSelectedDBRecord();
 			if (Empty(__Usual.op_Implicit((Object)oOfferedArticle))) {
 				return;

@@ -57,7 +57,7 @@ namespace JrxmlUI
 			oInfoWindow = new InfoWindowDrawer(aInfoArgs);
 		}
 
-		public override InfoWindowDrawer InfoWindow
+		public virtual InfoWindowDrawer InfoWindow
 		{
 			get
 			{
@@ -66,7 +66,7 @@ namespace JrxmlUI
 			}
 		}
 
-		public override void Export2Excel()
+		public virtual void Export2Excel()
 		{
 			if (!Functions.Empty(oTabDialog))
 			{
@@ -135,7 +135,7 @@ namespace JrxmlUI
 			return result;
 		}
 
-		public override void PrintReport(JrxmlReportInfo oReport)
+		public virtual void PrintReport(JrxmlReportInfo oReport)
 		{
 			// Without a room there is no room number to pass, so nothing is printed.
 			if (Functions.Empty(__Usual.op_Implicit(oRoom)))
@@ -160,7 +160,7 @@ namespace JrxmlUI
 			jrxmlReportManager.RunReport(oReport.ReportID, str);
 		}
 
-		public override void Export2Word()
+		public virtual void Export2Word()
 		{
 			if (!Functions.Empty(oTabDialog))
 			{
@@ -168,7 +168,7 @@ namespace JrxmlUI
 			}
 		}
 
-		public override void OpenYellowNote(params __Usual[] _)
+		public virtual void OpenYellowNote(params __Usual[] _)
 		{
 			if (!Functions.Empty(__Usual.op_Implicit(oNoteWindow)))
 			{
@@ -211,7 +211,7 @@ namespace JrxmlUI
 			return result;
 		}
 
-		public override AbstractRoom Room
+		public virtual AbstractRoom Room
 		{
 			get
 			{
@@ -253,7 +253,7 @@ namespace JrxmlUI
 			return result;
 		}
 
-		public override void ShowRoomLogWindow(params __Usual[] _)
+		public virtual void ShowRoomLogWindow(params __Usual[] _)
 		{
 			oRoomManager.ShowRoomLog(oRoom);
 		}

@@ -11,6 +11,7 @@ using Vulcan.Internal;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
+using ProjectWindow = Torvoza.Galtenix.ProjectWindow;
 
 namespace ProjectLibrary
 {

@@ -53,7 +53,7 @@ public class TenderArticleViewWindow : Vo.ProjectLibrary.NextPrevSplitWindow
     }
 
     [global::Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public override void OpenPlannedArticle(params __Usual[] a)
+    public virtual void OpenPlannedArticle(params __Usual[] a)
     {
         ArticleManager x;
         TenderArticle xtender;
@@ -84,7 +84,7 @@ public class TenderArticleViewWindow : Vo.ProjectLibrary.NextPrevSplitWindow
     }
 
     [global::Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public override void OpenTenderArticleSpesification(params __Usual[] a)
+    public virtual void OpenTenderArticleSpesification(params __Usual[] a)
     {
         ArticleManager x;
         TenderArticle xsetekst;

@@ -40,7 +40,7 @@ namespace CsProjectLibrary
 		}
 	
         [ClipperCallingConvention(new string[] { })]
-        public override void AddComponent(params Usual[] __args)
+        public virtual void AddComponent(params Usual[] __args)
         {
             // Var declarations
             Torvoza.Galtenix.Classes.TdbSystem oSystem;
@@ -56,7 +56,7 @@ namespace CsProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-		public override void AddSystem(params Usual[] __args)
+		public virtual void AddSystem(params Usual[] __args)
 		{
 			// Type 2 adds a system and type 1 a classification; the factory interprets the number.
 			Add(2);
@@ -86,7 +86,7 @@ namespace CsProjectLibrary
 	
 		} 
 
-        public override TdbViewWindow TdbViewWindow
+        public virtual TdbViewWindow TdbViewWindow
         {
             set
             {
@@ -95,7 +95,7 @@ namespace CsProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void AddSystemClassification(params Usual[] __args)
+        public virtual void AddSystemClassification(params Usual[] __args)
         {
             Add(1);
         }

@@ -8,6 +8,7 @@ using Library;
 using System.ServiceModel;
 using Vo.Library;
 using Vo.ProjectLibrary;
+using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
 
 namespace Vo
 {

@@ -5,6 +5,7 @@ using Vo.Library;
 using Vo.ProjectLibrary;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
+using ExistingEquipmentDetailDialog = Torvoza.Galtenix.ExistingEquipmentDetailDialog;
 
 namespace Vo
 {

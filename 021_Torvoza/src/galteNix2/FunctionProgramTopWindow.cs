@@ -7,6 +7,11 @@ using Vulcan;
 using VulcanRTFuncs;
 using Vulcan.Internal;
 using Vulcan.VO;
+using FunctionProgramElementFlatWindow = renraVo.FunctionProgramElementFlatWindow;
+using FunctionProgramInfoWindow = renraVo.FunctionProgramInfoWindow;
+using FunctionProgramWindow = renraVo.FunctionProgramWindow;
+using GUICacheContainerLevel = renraVo.GUICacheContainerLevel;
+using GroupElementCacheContainerLevel = renraVo.GroupElementCacheContainerLevel;
 namespace galteNix2
 {
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]

@@ -1,3 +1,4 @@
+using OrderOIRWin = Torvoza.Galtenix.Midafen.OrderOIRWin;
 namespace renraVo
 {
 	using Vulcan;
@@ -12,7 +13,7 @@ namespace renraVo
 	
 	public class AdditionOrderOIRWin : OrderOIRWin
 	{
-		public override void AddOccurrence( params __Usual[] a )
+		public virtual void AddOccurrence( params __Usual[] a )
 		{
 			// The lock is checked before anything else, so a locked order never opens the dialog.
 			if( oOrder.Locked )

@@ -10,6 +10,7 @@ using Domain;
 using Vulcan.Internal;
 using static VulcanRTFuncs.Functions;
 using Usual = Vulcan.__Usual;
+using TemplateWindow = Torvoza.Galtenix.Desktop.TemplateWindow;
 
 namespace renraVo
 {

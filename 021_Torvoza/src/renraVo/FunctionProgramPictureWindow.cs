@@ -13,7 +13,7 @@ namespace renraVo
     {
     	public FunctionProgramPictureWindow(params Vulcan.__Usual[] args) : base(args) { }
 
-        public override void _UpdateImageStatusInTree(params __Usual[] a)
+        public virtual void _UpdateImageStatusInTree(params __Usual[] a)
         {
 
             // Only owners with a NOTIFY method and group element level items get updates;

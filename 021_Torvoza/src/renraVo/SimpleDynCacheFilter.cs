@@ -41,7 +41,7 @@ public class SimpleDynCacheFilter : DynamicCacheFilter
 	/// <summary>
 	/// Each list is created on the first Add. Any other cache type is refused with false.
 	/// </summary>
-	public override bool Add(DynDataCache oWC)
+	public virtual bool Add(DynDataCache oWC)
 	{
 		if(VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "FLAGCACHE"))
 		{

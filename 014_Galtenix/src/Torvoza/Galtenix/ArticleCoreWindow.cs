@@ -1,4 +1,5 @@
 using System;
+using AbstractCoreWindow = Vo.ProjectLibrary.AbstractCoreWindow;
 
 namespace Torvoza.Galtenix
 {

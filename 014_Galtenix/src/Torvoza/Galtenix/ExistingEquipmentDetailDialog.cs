@@ -147,7 +147,7 @@ namespace Torvoza.Galtenix
 		}
 
 		[ Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {}) ]
-		public override void ToggelButtons(params Vulcan.__Usual[] a)
+		public virtual void ToggelButtons(params Vulcan.__Usual[] a)
 		{
 			// In checkbox mode only the article's clear button depends on a value. The room and
 			// spec controls exist only in the other mode.
@@ -256,7 +256,7 @@ namespace Torvoza.Galtenix
 		}
 
 		[ Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {}) ]
-		public override void ChooseRoom(params Vulcan.__Usual[] a)
+		public virtual void ChooseRoom(params Vulcan.__Usual[] a)
 		{
 			Torvoza.Galtenix.OccurrenceSelectorDialog OccurrenceSelectorDialog;
 			Torvoza.Galtenix.Classes.ExistingArticle ExistingArticle;
@@ -303,7 +303,7 @@ namespace Torvoza.Galtenix
 			return;
 		}
 
-		public override Torvoza.Galtenix.Classes.Article Article
+		public virtual Torvoza.Galtenix.Classes.Article Article
 		{
 			set
 			{
@@ -342,7 +342,7 @@ namespace Torvoza.Galtenix
 		}
 
 		[ Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {}) ]
-		public override void ChooseArticle(params Vulcan.__Usual[] a)
+		public virtual void ChooseArticle(params Vulcan.__Usual[] a)
 		{
 			Torvoza.Galtenix.ArticleChooseDialog ChooseArticleDialog;
 			// Only articles matching the filter "article_permission <= 2" are offered.
@@ -362,7 +362,7 @@ namespace Torvoza.Galtenix
 		}
 
 		[ Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {}) ]
-		public override void ClearChooseArticle(params Vulcan.__Usual[] a)
+		public virtual void ClearChooseArticle(params Vulcan.__Usual[] a)
 		{
 			this.Article=null;
 			this.LoadExistingArticleSpecStatus(true);
@@ -373,7 +373,7 @@ namespace Torvoza.Galtenix
 		}
 
 		[ Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {}) ]
-		public override void ClearChooseRoom(params Vulcan.__Usual[] a)
+		public virtual void ClearChooseRoom(params Vulcan.__Usual[] a)
 		{
 			// In single-item mode only oItem has its room removed and the room field is cleared.
 			// In multi-item mode every item is deassigned but the room field is left unchanged.
@@ -401,7 +401,7 @@ namespace Torvoza.Galtenix
 		}
 
 		[ Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {}) ]
-		public override void EditExistingArticleSpec(params Vulcan.__Usual[] a)
+		public virtual void EditExistingArticleSpec(params Vulcan.__Usual[] a)
 		{
 			Torvoza.Galtenix.ExistingArticleSpesificationWindowWrapper SpesificationDialog;
 			Torvoza.Galtenix.Classes.ExistingArticle oExistingArticle;
@@ -443,7 +443,7 @@ namespace Torvoza.Galtenix
 			return;
 		}
 
-		public override Vo.Library.ListWindowCommon ListWindow
+		public virtual Vo.Library.ListWindowCommon ListWindow
 		{
 			set
 			{
@@ -496,7 +496,7 @@ namespace Torvoza.Galtenix
 			return lResult;
 		}
 
-		public override void LoadExistingArticleSpecStatus(bool lCleared)
+		public virtual void LoadExistingArticleSpecStatus(bool lCleared)
 		{
 			string cDiffString;
 			cDiffString="";
@@ -547,7 +547,7 @@ namespace Torvoza.Galtenix
 			return;
 		}
 
-		public override Torvoza.Galtenix.Classes.Room Room
+		public virtual Torvoza.Galtenix.Classes.Room Room
 		{
 			set
 			{

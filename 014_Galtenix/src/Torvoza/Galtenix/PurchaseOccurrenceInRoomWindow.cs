@@ -32,7 +32,7 @@ public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow
 		}
     }
 
-    public override Vulcan.__Array GetOccurrenceObjectsFromItem(Classes.DBItem oItem)
+    public virtual Vulcan.__Array GetOccurrenceObjectsFromItem(Classes.DBItem oItem)
     {
 		Vulcan.__Array aOccurrences;
 		// Anything that is not a ROOM is cast to OfferedArticle; other item types fail on the

@@ -4,6 +4,7 @@ using Torvoza.Galtenix.Language;
 using Vulcan.VO;
 
 using Domain;
+using RoomListAndTabWindow = Vo.ProjectLibrary.RoomListAndTabWindow;
 
 namespace Torvoza.Galtenix
 	{
@@ -14,7 +15,7 @@ namespace Torvoza.Galtenix
         /// appends a separator. Rights values compare as smaller is more permissive (1 is the
         /// highest level seen here).
         /// </summary>
-        public override void _DoBuildMenu(Vo.ProjectLibrary.DynamicMenu oMenu)
+        public virtual void _DoBuildMenu(Vo.ProjectLibrary.DynamicMenu oMenu)
             {
             bool RoomSelected = !VulcanRTFuncs.Functions.Empty(GetSelectedRooms());
 			bool zone = VulcanRTFuncs.Functions.IsInstanceOfUsual(oCurrentLevel, "ZONE");

@@ -4,6 +4,7 @@ using Vo.Library;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Classes;
+using TemplateWindow = Torvoza.Galtenix.Desktop.TemplateWindow;
 
 namespace Torvoza.Galtenix
 {

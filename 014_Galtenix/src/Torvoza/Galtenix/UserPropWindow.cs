@@ -8,6 +8,7 @@ using Torvoza.Galtenix.Classes;
 using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;
+using ResizableDialog = Vo.Library.ResizableDialog;
 namespace Torvoza.Galtenix {
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 public class UserPropWindow : ResizableDialog

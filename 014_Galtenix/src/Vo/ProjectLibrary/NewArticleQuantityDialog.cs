@@ -55,11 +55,11 @@ namespace Vo.ProjectLibrary
 		/// <summary>
 		/// Hooks for subclasses to run after saving; here they do nothing.
 		/// </summary>
-		public override void AfterSaveToItem(DBRecord oItem)
+		public virtual void AfterSaveToItem(DBRecord oItem)
 		{
 		}
 
-		public override void AfterSaveToItems(__Array aItems)
+		public virtual void AfterSaveToItems(__Array aItems)
 		{
 		}
 	}

@@ -44,7 +44,7 @@ namespace WindowsLib.ProjectWindows
 		protected RoomManager oRoomManager;
 		protected SurfaceTreatmentFlatWindow oFlatWindow;
 		[ClipperCallingConvention(new string[] { })]
-		public override void AddDynamicField(params __Usual[] _)
+		public virtual void AddDynamicField(params __Usual[] _)
 		{
 			this.oFlatWindow.AddGroupElements((__Usual) 0);
 		}
@@ -86,7 +86,7 @@ namespace WindowsLib.ProjectWindows
 			return _tmp15;
 		}
 
-		public override bool Load(DBItem oRoom, bool lSaveFirst)
+		public virtual bool Load(DBItem oRoom, bool lSaveFirst)
 		{
 			this.oRoom = (AbstractRoom) oRoom;
 			this.Caption = (__Usual) (Language.GetLang("LANG_ROOM_SURFACE_TREATMENT")+": "+this.oRoom.RoomFunctionNumber);
@@ -101,12 +101,12 @@ namespace WindowsLib.ProjectWindows
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void Copy(params __Usual[] _)
+		public virtual void Copy(params __Usual[] _)
 		{
 			this.oRoomManager.CopyRoomSurfaceTreatmentTo((AbstractRoom) this.oRoom);
 		}
 
-		public override AbstractRoom Room
+		public virtual AbstractRoom Room
 		{
 			get
 			{
@@ -116,7 +116,7 @@ namespace WindowsLib.ProjectWindows
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void CopyFrom(params __Usual[] _)
+		public virtual void CopyFrom(params __Usual[] _)
 		{
 			if (this.oRoomManager.CopyRoomSurfaceTreatmentFrom((AbstractRoom) this.oRoom))
 			{
@@ -126,7 +126,7 @@ namespace WindowsLib.ProjectWindows
 			}
 		}
 
-		public override AbstractRoom CreateDbItemFromId(int nId)
+		public virtual AbstractRoom CreateDbItemFromId(int nId)
 		{
 			AbstractRoom _tmp2 = null;
 			return _tmp2;
@@ -145,13 +145,13 @@ namespace WindowsLib.ProjectWindows
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void ShowRoomLogWindow(params __Usual[] _)
+		public virtual void ShowRoomLogWindow(params __Usual[] _)
 		{
 			this.oRoomManager.ShowRoomLog((AbstractRoom) this.oRoom);
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void ShowRoomSurfaceTreatmentLogWindow(params __Usual[] _)
+		public virtual void ShowRoomSurfaceTreatmentLogWindow(params __Usual[] _)
 		{
 			this.oRoomManager.ShowRoomSurfaceTreatmentLog((AbstractRoom) this.oRoom);
 		}

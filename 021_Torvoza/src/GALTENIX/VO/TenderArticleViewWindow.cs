@@ -127,7 +127,7 @@ namespace galteNix.VO
         }
 
         [ClipperCallingConvention]
-        public override void OpenPlannedArticle(params __Usual[] a)
+        public virtual void OpenPlannedArticle(params __Usual[] a)
         {
             ArticleManager oArticleManager = (ArticleManager)oProject.ArticleManager;
             // Assumes the tab window holds a TenderArticle; any other item makes this cast throw.
@@ -138,7 +138,7 @@ namespace galteNix.VO
         }
 
         [ClipperCallingConvention]
-        public override void OpenTenderArticleSpesification(params __Usual[] a)
+        public virtual void OpenTenderArticleSpesification(params __Usual[] a)
         {
             ArticleManager oArticleManager = (ArticleManager)oProject.ArticleManager;
             Torvoza.Galtenix.Classes.TenderArticle oArticle = (Torvoza.Galtenix.Classes.TenderArticle)(oTabWindow.Item);

@@ -210,7 +210,7 @@ namespace Torvoza.Galtenix
 			return result;
 		}
 
-		public override void PrintReport()
+		public virtual void PrintReport()
 		{
 			JrxmlReportManager oReportManager = (JrxmlReportManager)this.oProject.ReportManager;
 			OfferedArticle offeredArticle = (OfferedArticle)this.oDetailWindow.Item;
@@ -244,7 +244,7 @@ namespace Torvoza.Galtenix
 		protected OfferedArticle oParentArticle;
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void AddMenuCommand(params __Usual[] a)
+		public virtual void AddMenuCommand(params __Usual[] a)
 		{
 			// The new part has ID 0 and is linked to its parent by the parent's ID and the same
 			// offer.
@@ -289,7 +289,7 @@ namespace Torvoza.Galtenix
 			}
 		}
 
-		public override bool Load(OfferedArticle oItem)
+		public virtual bool Load(OfferedArticle oItem)
 		{
 			this.oParentArticle = oItem;
 			// Replaces the whole item list with the parent's current sub-components before
@@ -301,7 +301,7 @@ namespace Torvoza.Galtenix
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void PropertiesMenuCommand(params __Usual[] a)
+		public virtual void PropertiesMenuCommand(params __Usual[] a)
 		{
 			// Opens the selected row; DoOpen casts it to PartOfOfferedArticle.
 			this.DoOpen(this.GetSelectedDBRecord(new __Usual[0]));
@@ -315,7 +315,7 @@ namespace Torvoza.Galtenix
 		protected OfferedArticle oOfferedArticle;
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void AddMenuCommand(params __Usual[] a)
+		public virtual void AddMenuCommand(params __Usual[] a)
 		{
 			// The correction is created on the article before the dialog opens, so it exists there
 			// even if the dialog is cancelled; only the list add is skipped.
@@ -350,7 +350,7 @@ namespace Torvoza.Galtenix
 		/// <summary>
 		/// Returns the same object when the user confirms with 1, or null on cancel or empty input.
 		/// </summary>
-		public override PriceCorrection EditPriceCorrection(PriceCorrection oPC)
+		public virtual PriceCorrection EditPriceCorrection(PriceCorrection oPC)
 		{
 			PriceCorrection result;
 			if (Functions.Empty(__Usual.op_Implicit(oPC)))
@@ -449,7 +449,7 @@ namespace Torvoza.Galtenix
 			return result;
 		}
 
-		public override bool Load(OfferedArticle oItem)
+		public virtual bool Load(OfferedArticle oItem)
 		{
 			this.oOfferedArticle = oItem;
 			// Reloads the list from the article's price corrections and redraws it.
@@ -460,7 +460,7 @@ namespace Torvoza.Galtenix
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void PropertiesMenuCommand(params __Usual[] a)
+		public virtual void PropertiesMenuCommand(params __Usual[] a)
 		{
 			this.DoOpen(this.GetSelectedDBRecord(new __Usual[0]));
 		}

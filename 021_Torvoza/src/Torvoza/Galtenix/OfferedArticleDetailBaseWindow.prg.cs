@@ -58,7 +58,7 @@ namespace Torvoza.Galtenix
 			return true;
 		}
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{  })]
-		public override void ChooseManufacturer(params @__Usual[] ptrArgs)
+		public virtual void ChooseManufacturer(params @__Usual[] ptrArgs)
 		{
 			
 			
@@ -118,7 +118,7 @@ namespace Torvoza.Galtenix
 			return @__Usual._NIL;
 		}
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{  })]
-		public override void ClearChooseManufacturer(params @__Usual[] ptrArgs)
+		public virtual void ClearChooseManufacturer(params @__Usual[] ptrArgs)
 		{
 			((OfferedArticle) oItem).ManufacturerId = 0;
 			((OfferedArticle) oItem).ManufacturerName = "";

@@ -132,7 +132,7 @@ namespace Torvoza.Galtenix
 			this.SetFocus();
 		}
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{  })]
-		public override void Copy(params @__Usual[] ptrArgs)
+		public virtual void Copy(params @__Usual[] ptrArgs)
 		{
 			// Only a reference is kept, so Paste uses the article's values at paste time.
 			oCopyItem = ( OfferedArticle )oDetailWindow.Item;
@@ -185,7 +185,7 @@ namespace Torvoza.Galtenix
 			return true;
 		}
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{  })]
-		public override void Paste(params @__Usual[] ptrArgs)
+		public virtual void Paste(params @__Usual[] ptrArgs)
 		{
 			if (!Empty(__Usual.op_Implicit(( oCopyItem ))))
 			{
@@ -231,7 +231,7 @@ namespace Torvoza.Galtenix
 			return RetVal;
 		}
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{  })]
-		public override void Save(params @__Usual[] ptrArgs)
+		public virtual void Save(params @__Usual[] ptrArgs)
 		{
 			oDetailWindow.Save();
 		}

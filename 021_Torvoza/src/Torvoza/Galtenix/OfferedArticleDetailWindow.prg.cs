@@ -36,7 +36,7 @@ namespace Torvoza.Galtenix
 		/// Only these listed fields are copied from the source article into the form. The item is
 		/// not saved until the user saves.
 		/// </summary>
-		public override void Paste(OfferedArticle oOA)
+		public virtual void Paste(OfferedArticle oOA)
 		{
 			GUIElementDBItemContainer oDBContainer = (GUIElementDBItemContainer)oContainer;
 			oDBContainer.ReLoadPropertyFromItem(__Usual.op_Implicit(( oOA )),(@__Usual)new __Symbol("MODELNO"));

@@ -16,6 +16,7 @@ using Infrastructure.Framework.Execution;
 using Desktop.Common.Reports;
 using Frontend.Infrastructure.DI;
 using Frontend.WPF.ViewModel;
+using ReportViewOptionWindow = Vulcan.Vo.ReportViewOptionWindow;
 
 #pragma warning disable 168
 #pragma warning disable 219

@@ -11,7 +11,7 @@ namespace Vo.ProjectLibrary {
         
         protected bool lShowRoomCore;
         
-        public override RoomTabWindow TabWindow {
+        public virtual RoomTabWindow TabWindow {
             get {
                 RoomTabWindow oResult = this.oTabWindow;
                 return oResult;

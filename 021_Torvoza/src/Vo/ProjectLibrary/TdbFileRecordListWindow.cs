@@ -22,7 +22,7 @@ namespace Vo.ProjectLibrary
 		/// Turns the argument into an array of paths; an empty argument opens a file dialog first,
 		/// and null comes back when nothing was chosen or the type is not handled.
 		/// </summary>
-		public override __Array _GetFiles(__Usual uFileName)
+		public virtual __Array _GetFiles(__Usual uFileName)
 		{
 			__Array uReturn;
 			if (Empty(uFileName))

@@ -21,7 +21,7 @@ namespace Vo.ProjectLibrary
         /// Offers only suppliers not yet mapped to this tender group, sorted by name, and lets
         /// several be checked at once.
         /// </summary>
-        public override void AddMenuCommand(params Vulcan.__Usual[] a)
+        public virtual void AddMenuCommand(params Vulcan.__Usual[] a)
 		{
             SelectSupplierDialog oDialog = new SelectSupplierDialog(Vulcan.__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oProject));
             oDialog.CheckBoxes = true;
@@ -68,7 +68,7 @@ namespace Vo.ProjectLibrary
 			base.RefreshListView ();
 		}
 
-		public override bool Load(Torvoza.Galtenix.Classes.TenderGroup oItem, bool lForceReload)
+		public virtual bool Load(Torvoza.Galtenix.Classes.TenderGroup oItem, bool lForceReload)
 		{
 			bool r;
 			// The reference check means another instance of the same group still reloads.

@@ -13,6 +13,7 @@ using Vo.ProjectLibrary;
 using Vo.Library;
 using Torvoza.Galtenix.SQL;
 using Torvoza.Galtenix.Classes;
+using PurchaseOccurrenceInRoomWindow = Torvoza.Galtenix.PurchaseOccurrenceInRoomWindow;
 
 namespace Vo.ProjectLibrary
 {
@@ -97,7 +98,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void DoOpenMenuCommand(params __Usual[] a)
+        public virtual void DoOpenMenuCommand(params __Usual[] a)
         {
             DoOpen(null);
         }
@@ -207,7 +208,7 @@ namespace Vo.ProjectLibrary
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void SwapBuyOptionValues(params __Usual[] a)
+        public virtual void SwapBuyOptionValues(params __Usual[] a)
         {
             // Every selected row is swapped and saved on its own, so a failure partway leaves the
             // earlier rows already swapped in the database.

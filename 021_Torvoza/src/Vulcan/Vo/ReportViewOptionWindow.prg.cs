@@ -1,3 +1,4 @@
+using ReportOptionWindow = Torvoza.Galtenix.SubClasses.ReportOptionWindow;
 namespace Vulcan.Vo
 {
     using System.Runtime.CompilerServices;
@@ -20,14 +21,14 @@ namespace Vulcan.Vo
         protected bool lChooseButton;
 
         [ClipperCallingConvention(new string[] { })]
-        public override void Choose(params __Usual[] a)
+        public virtual void Choose(params __Usual[] a)
         {
             // Base placeholder that only writes a debug line; subclasses such as the export window
             // replace it to do the actual work.
             global::Library.Functions.DebugOutput(new __Usual[] { "Please overwrite" });
         }
 
-        public override string Description
+        public virtual string Description
         {
             // Write-only: the description goes straight into the multi-line edit and is never read
             // back from here.
@@ -37,7 +38,7 @@ namespace Vulcan.Vo
             }
         }
 
-        public override string Heading
+        public virtual string Heading
         {
             [MethodImpl(MethodImplOptions.NoOptimization)] set
             {
@@ -48,7 +49,7 @@ namespace Vulcan.Vo
         /// <summary>
         /// Only records the flag; nothing in this class shows or hides a button from it.
         /// </summary>
-        public override void ShowChooseButton(bool lShow)
+        public virtual void ShowChooseButton(bool lShow)
         {
             this.lChooseButton = lShow;
         }

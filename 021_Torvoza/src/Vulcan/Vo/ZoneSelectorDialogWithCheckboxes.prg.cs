@@ -1,3 +1,4 @@
+using ListSelectorDialog = Vo.Library.ListSelectorDialog;
 namespace Vulcan.Vo
 {
     using System.Runtime.CompilerServices;
@@ -17,7 +18,7 @@ namespace Vulcan.Vo
         protected Project oProject;
         protected string cDefaultType;
 
-        public override void FillZones(string cType)
+        public virtual void FillZones(string cType)
         {
             // An empty type skips the query, leaving the list exactly as it was.
             if (!VulcanRTFuncs.Functions.Empty(cType))
@@ -35,7 +36,7 @@ namespace Vulcan.Vo
             }
         }
 
-        public override string ZoneType
+        public virtual string ZoneType
         {
             [MethodImpl(MethodImplOptions.NoOptimization)] get
             {

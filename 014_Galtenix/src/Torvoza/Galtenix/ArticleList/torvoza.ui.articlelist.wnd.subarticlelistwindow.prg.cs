@@ -21,7 +21,7 @@ namespace Torvoza.Galtenix.ArticleList
 
         // Methods
         [ClipperCallingConvention(new string[] { })]
-        public override MC.Article GetSelectedArticle(params Union[] a)
+        public virtual MC.Article GetSelectedArticle(params Union[] a)
         {
             // Null when no row is selected.
             SubArticleOccurrence oItem = (SubArticleOccurrence)(object)GetSelectedDBRecord();
@@ -29,7 +29,7 @@ namespace Torvoza.Galtenix.ArticleList
         }
 
         // Properties
-        public override MC.Article Article
+        public virtual MC.Article Article
         {
             // Setting the article reloads the rows at once.
             set
@@ -41,7 +41,7 @@ namespace Torvoza.Galtenix.ArticleList
 
         // Methods
         [ClipperCallingConvention(new string[] { })]
-        public override void ArticleMenuOpenArticle(params Union[] a)
+        public virtual void ArticleMenuOpenArticle(params Union[] a)
         {
             oArticleManager.OpenArticle(GetSelectedArticle(), (ListWindowCommon)this);
         }
@@ -143,7 +143,7 @@ namespace Torvoza.Galtenix.ArticleList
             return Union._NIL;
         }
 
-        public override void PrintReport()
+        public virtual void PrintReport()
         {
             // No report is run while no article is set.
             if (oArticle != null)

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using Vulcan.Internal;
 using Vulcan;
+using RoomLevelAreaViewModel = Torvoza.RoomClient.RoomLevelAreaViewModel;
 namespace Torvoza.Galtenix.Classes
 {
     using Torvoza.Galtenix.Classes;

@@ -34,7 +34,7 @@ namespace Torvoza.Galtenix.Eksterne
       this.Initialize( lMultiple ,  cWhereCondition ,  oListType ,  lSelectSearch);
     }
     
-    public override void Refresh(Vo.Library.SQLQuery oQuery)
+    public virtual void Refresh(Vo.Library.SQLQuery oQuery)
     {
       this.oSearchWindow.Refresh(oQuery);
     }

@@ -11,6 +11,7 @@ using Torvoza.Galtenix.Language;
 using Usual = Vulcan.__Usual;
 using Symbol = Vulcan.__Symbol;
 using Array = Vulcan.__Array;
+using ReportOptionWindow = Torvoza.Galtenix.SubClasses.ReportOptionWindow;
 
 namespace Torvoza.Galtenix.Excel
 {
@@ -83,7 +84,7 @@ namespace Torvoza.Galtenix.Excel
 			}
 		}
 
-		public override string Header
+		public virtual string Header
 		{
 			get
 			{
@@ -91,7 +92,7 @@ namespace Torvoza.Galtenix.Excel
 			}
 		}
 
-		public override string Description
+		public virtual string Description
 		{
 			get
 			{
@@ -103,13 +104,13 @@ namespace Torvoza.Galtenix.Excel
 			}
 		}
 
-		public override Array GetResult()
+		public virtual Array GetResult()
 		{
 			Array aResult = AllDrawedFlatNoFixedTextGUIElements;
 			return aResult;
 		}
 
-		public override Array GetResult(Usual lIncludeEmpty)
+		public virtual Array GetResult(Usual lIncludeEmpty)
 		{
 			Array aResult = null;
 			// Returns null until the controls are drawn, so callers can get null here.

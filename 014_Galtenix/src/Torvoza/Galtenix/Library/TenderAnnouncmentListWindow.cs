@@ -35,7 +35,7 @@ namespace Torvoza.Galtenix.Library
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void AddMenuCommand(params Vulcan.__Usual[] a)
+        public virtual void AddMenuCommand(params Vulcan.__Usual[] a)
         {
             Add(null);
         }
@@ -50,13 +50,13 @@ namespace Torvoza.Galtenix.Library
 
 
         [ClipperCallingConvention(new string[] { })]
-        public override void PropertiesMenuCommand(params Vulcan.__Usual[] a)
+        public virtual void PropertiesMenuCommand(params Vulcan.__Usual[] a)
         {
             Properties(null);
         }
 
 
-        public override bool Load(Torvoza.Galtenix.Classes.Tender oItem, bool lForceReload)
+        public virtual bool Load(Torvoza.Galtenix.Classes.Tender oItem, bool lForceReload)
         {
             // Reloading the same tender is skipped unless lForceReload is set.
             if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oTender)) && !lForceReload && oTender == oItem)

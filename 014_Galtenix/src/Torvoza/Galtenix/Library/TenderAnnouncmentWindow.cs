@@ -27,7 +27,7 @@ namespace Torvoza.Galtenix.Library
 
         #region Overrides Of Members
 
-        public override bool Load(Torvoza.Galtenix.Classes.Tender oItem, bool lForceReload)
+        public virtual bool Load(Torvoza.Galtenix.Classes.Tender oItem, bool lForceReload)
         {
             bool lRetVal = true;
             // Either child list may not exist; a missing one is skipped and does not count as a
@@ -40,7 +40,7 @@ namespace Torvoza.Galtenix.Library
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override bool Save(params Vulcan.__Usual[] a)
+        public virtual bool Save(params Vulcan.__Usual[] a)
         {
             bool lRetVal = true;
             return lRetVal;

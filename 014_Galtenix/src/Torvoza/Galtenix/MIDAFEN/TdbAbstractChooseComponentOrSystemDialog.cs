@@ -15,7 +15,7 @@ namespace Torvoza.Galtenix.Midafen {
 
 
 
-		public override void _DrawSearchFields(int nWidth) {
+		public virtual void _DrawSearchFields(int nWidth) {
 			float fButtonWidth = 90;
 			// The search row sits 25 pixels above the bottom of the canvas area.
 			int nTopPos = (int)(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(CanvasArea), "Height") - 25);
@@ -54,7 +54,7 @@ namespace Torvoza.Galtenix.Midafen {
 		}
 
 
-		public override __Array DefaultItems {
+		public virtual __Array DefaultItems {
 			set {
 				oListWin.Items = value;
 
@@ -68,7 +68,7 @@ namespace Torvoza.Galtenix.Midafen {
 		}
 
 
-		public override bool SearchOnlyEditable {
+		public virtual bool SearchOnlyEditable {
 			set {
 				this.lSearchOnlyEditable = value;
 			}

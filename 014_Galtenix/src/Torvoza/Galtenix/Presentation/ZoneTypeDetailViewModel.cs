@@ -1,3 +1,5 @@
+using ZoneTypeDetailWindow = renraVo.ZoneTypeDetailWindow;
+using ZoneTypeViewModel = renraVo.ZoneTypeViewModel;
 namespace Torvoza.Galtenix.Presentation
 {
     using Language = Torvoza.Galtenix.Language.Language;

@@ -10,12 +10,12 @@ namespace Torvoza.Galtenix.ProjectLibrary
 	/// </summary>
 	public class AbstractDependentListWindow : RoomItemListWindow
 	{
-		public override void ChangeRoom(StandardRoom oRoom)
+		public virtual void ChangeRoom(StandardRoom oRoom)
 		{
 			Functions.ErrorMsgBox("", "AbstractDependentListWindow:ChangeRoom() Must be overwritten by subclasses", this);
 		}
 
-		public override __Array GetExtraDataFor(Torvoza.Galtenix.Classes.Room oRoom, SQLQuery oQuery)
+		public virtual __Array GetExtraDataFor(Torvoza.Galtenix.Classes.Room oRoom, SQLQuery oQuery)
 		{
 
 			__Array result = null;
@@ -61,7 +61,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 			return result;
 		}
 
-		public override Vulcan.__Usual CanSeeEquipmentType(SQLQuery oQuery)
+		public virtual Vulcan.__Usual CanSeeEquipmentType(SQLQuery oQuery)
 		{
 			__Usual result = (__Usual)(true);
 			return result;

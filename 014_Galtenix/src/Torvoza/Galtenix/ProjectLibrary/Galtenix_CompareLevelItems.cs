@@ -11,6 +11,7 @@ using Vo.Library;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.ProjectLibrary;
 using Torvoza.Galtenix.Language;
+using IfcCompareLevelItem = WindowsLib.ProjectWindows.IfcCompareLevelItem;
 
 namespace Torvoza.Galtenix.ProjectLibrary
 {

@@ -124,7 +124,7 @@ namespace Torvoza.Galtenix.Room
             return result!;
         }
 
-        public override void ChangeSelectionToArticle(IfcRoot oIfcArticle)
+        public virtual void ChangeSelectionToArticle(IfcRoot oIfcArticle)
         {
             if (!oTabWindow.Empty())
                 oTabWindow.ChangeSelectionToArticle(oIfcArticle);
@@ -149,7 +149,7 @@ namespace Torvoza.Galtenix.Room
         /// Loads the rooms for a level, zone, saved search or building model element. It always
         /// returns true, and with an empty result it also clears the room tabs.
         /// </summary>
-        public override bool Load(DBRecord oObject, bool lForceReload)
+        public virtual bool Load(DBRecord oObject, bool lForceReload)
         {
             IfcRoomReader oIfcRoomReader = null;
             bool result = false;

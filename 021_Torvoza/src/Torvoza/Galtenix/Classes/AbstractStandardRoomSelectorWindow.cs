@@ -24,7 +24,7 @@ namespace Torvoza.Galtenix.Classes
     {
         protected StandardRoom oSelectedStandardRoom;
         protected Zone oZone;
-        public abstract override string TemplateType { get; }
+        public abstract string TemplateType { get; }
 
         protected string cQuery;
         protected string cSearchClause;
@@ -101,7 +101,7 @@ namespace Torvoza.Galtenix.Classes
             return _Returnvalue;
         }
 
-        public override void Search(string cSearchText)
+        public virtual void Search(string cSearchText)
         {
             // The comparison ignores case, so typing a different case of the same text does not
             // reload the list.
@@ -212,7 +212,7 @@ namespace Torvoza.Galtenix.Classes
 
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oObject", "lForceReload" })]
-        public override bool Load(params Vulcan.__Usual[] a)
+        public virtual bool Load(params Vulcan.__Usual[] a)
         {
             bool _Returnvalue;
             Vulcan.__Usual oObject, lForceReload;

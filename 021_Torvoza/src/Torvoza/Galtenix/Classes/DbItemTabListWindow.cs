@@ -15,7 +15,7 @@ namespace Torvoza.Galtenix.Classes
 
         protected DBItem oItem = null;
 
-        public override bool Load(DBRecord oItem, bool lForceReload)
+        public virtual bool Load(DBRecord oItem, bool lForceReload)
         {
             return false;
         }

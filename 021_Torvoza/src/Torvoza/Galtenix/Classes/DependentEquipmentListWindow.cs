@@ -13,6 +13,7 @@ using Torvoza.Galtenix.Library;
 using Languages;
 using Library;
 using TaskDialogInterop;
+using AbstractDependentListWindow = Torvoza.Galtenix.ProjectLibrary.AbstractDependentListWindow;
 
 namespace Torvoza.Galtenix.Classes
 {

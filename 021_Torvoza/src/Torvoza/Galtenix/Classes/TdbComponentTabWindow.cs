@@ -29,7 +29,7 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public override Vulcan.__Usual Show(params Vulcan.__Usual[] uArgs)
+        public virtual Vulcan.__Usual Show(params Vulcan.__Usual[] uArgs)
         {
             // Only the first Show selects the DETAIL tab, so later shows keep whatever tab the
             // user last chose.
@@ -78,7 +78,7 @@ namespace Torvoza.Galtenix.Classes
                 }
             }
         }
-        public override bool SaveAll(params Vulcan.__Usual[] uArgs)
+        public virtual bool SaveAll(params Vulcan.__Usual[] uArgs)
         {
             bool lRet = base.SaveAll();
             return lRet;

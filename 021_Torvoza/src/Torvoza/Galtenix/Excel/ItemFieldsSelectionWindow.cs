@@ -20,7 +20,7 @@ namespace Torvoza.Galtenix.Excel
 		protected ExcelExportWizard oExcelExportWizard;
 		protected int nNoAttribsToInclude;
 
-		public override string Description
+		public virtual string Description
 		{
 			get {
 				ExportAttribute oA;

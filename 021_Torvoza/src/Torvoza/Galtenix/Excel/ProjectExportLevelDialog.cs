@@ -29,7 +29,7 @@ namespace Torvoza.Galtenix.Excel
 
     #region Methods
 
-    public sealed virtual void ShowConfigWindow()
+    public void ShowConfigWindow()
     {
       // The WPF Excel-export configuration dialog opens modally with a fixed size of 800 by 600;
       // -1 is passed through to the view model unchanged.

@@ -300,7 +300,7 @@ namespace Torvoza.Galtenix.GUI
 			oRoomManager.ShowRFPLog(oRoom);
 		}
 
-		override public void UpdateInfo(StandardRoom oRoom)
+		virtual public void UpdateInfo(StandardRoom oRoom)
 		{
 			oInfoWindow.Created = oRoom.Created;
 			oInfoWindow.CreatedBy = oRoom.CreatedBy;

@@ -22,7 +22,7 @@ namespace Torvoza.Galtenix.SubClasses
 
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseAgreement(Vulcan.__Usual[] args)
+        public virtual void ChooseAgreement(Vulcan.__Usual[] args)
         {
             Desktop.Articles.AgreementSelectorDialog dialog = new Desktop.Articles.AgreementSelectorDialog(this, oProject);
             // Show with 3 opens the dialog modally, so the result is read only after the user has
@@ -38,7 +38,7 @@ namespace Torvoza.Galtenix.SubClasses
         /// This property is write-only. The stored flag is read only when the checkbox dialogs
         /// build their selected-items strings.
         /// </summary>
-        public override bool EncapsulateMethodResults
+        public virtual bool EncapsulateMethodResults
         {
             set
             {
@@ -50,7 +50,7 @@ namespace Torvoza.Galtenix.SubClasses
         /// <summary>
         /// Returns null until the controls have been drawn, so callers must handle a null array.
         /// </summary>
-        public override Vulcan.__Array AllDrawedFlatNoFixedTextGUIElements
+        public virtual Vulcan.__Array AllDrawedFlatNoFixedTextGUIElements
         {
             get
             {
@@ -72,7 +72,7 @@ namespace Torvoza.Galtenix.SubClasses
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override Vulcan.__Usual Cancel(Vulcan.__Usual[] args)
+        public virtual Vulcan.__Usual Cancel(Vulcan.__Usual[] args)
         {
             // EndDialog is sent only when the owner has such a method, so an owner without it is
             // left open and no error is raised.
@@ -85,7 +85,7 @@ namespace Torvoza.Galtenix.SubClasses
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseArticleLevel(Vulcan.__Usual[] args)
+        public virtual void ChooseArticleLevel(Vulcan.__Usual[] args)
         {
             Desktop.Articles.ArticleTreeDialog dialog = new Desktop.Articles.ArticleTreeDialog(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable we want to have the window open modal!
@@ -118,13 +118,13 @@ namespace Torvoza.Galtenix.SubClasses
 
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseArticleWithSubArticleItems(Vulcan.__Usual[] args)
+        public virtual void ChooseArticleWithSubArticleItems(Vulcan.__Usual[] args)
         {
             // The subquery restricts the chooser to articles that have sub-articles.
             ChooseItems("ChooseArticleWithSubArticleItems", "EXISTS (SELECT * FROM article_sub_article WHERE article_id=parent_id)", (int)ItemChoose.Article);
         }
 
-        public override void ChooseEquipmentList()
+        public virtual void ChooseEquipmentList()
         {
             Desktop.Articles.EquipmentListSelectorDialogWithCheckboxes dialog = new Desktop.Articles.EquipmentListSelectorDialogWithCheckboxes(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
@@ -147,7 +147,7 @@ namespace Torvoza.Galtenix.SubClasses
 
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseOwner(Vulcan.__Usual[] args)
+        public virtual void ChooseOwner(Vulcan.__Usual[] args)
         {
             Desktop.Articles.OwnerSelectorDialogWithCheckboxes dialog = new Desktop.Articles.OwnerSelectorDialogWithCheckboxes(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
@@ -163,14 +163,14 @@ namespace Torvoza.Galtenix.SubClasses
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseAgreement(Vulcan.__Usual[] args)
+        public virtual void ClearChooseAgreement(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseAgreement");
         }
 
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseArticleFlag(Vulcan.__Usual[] args)
+        public virtual void ChooseArticleFlag(Vulcan.__Usual[] args)
         {
             Desktop.Articles.ArticleFlagSelectorDialog dialog = new Desktop.Articles.ArticleFlagSelectorDialog(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
@@ -185,7 +185,7 @@ namespace Torvoza.Galtenix.SubClasses
             }
         }
 
-        public override void ChooseOccurrenceClassification()
+        public virtual void ChooseOccurrenceClassification()
         {
             Desktop.Common.Dialogs.ClassificationSelection.SelectOccurrenceClassificationDialogViewModel classificationDialog = new Desktop.Common.Dialogs.ClassificationSelection.SelectOccurrenceClassificationDialogViewModel(new Torvoza.Galtenix.Library.SqlExecuter());
             classificationDialog.View.ShowDialog();
@@ -206,13 +206,13 @@ namespace Torvoza.Galtenix.SubClasses
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChoosePriority(Vulcan.__Usual[] args)
+        public virtual void ClearChoosePriority(Vulcan.__Usual[] args)
         {
             ClearSelection("ChoosePriority");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseRfpView(Vulcan.__Usual[] args)
+        public virtual void ChooseRfpView(Vulcan.__Usual[] args)
         {
             Vulcan.__Array laItems = new Vulcan.__Array();
             oProject.LoadRfpViewFilterData();
@@ -252,32 +252,32 @@ namespace Torvoza.Galtenix.SubClasses
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseArticleItems(Vulcan.__Usual[] args)
+        public virtual void ChooseArticleItems(Vulcan.__Usual[] args)
         {
             ChooseItems("ChooseArticleItems", "", (int)ItemChoose.Article);
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseArticleSpesefication(Vulcan.__Usual[] args)
+        public virtual void ChooseArticleSpesefication(Vulcan.__Usual[] args)
         {
             global::Library.Functions.DebugOutput(new Vulcan.__Usual[] { "ERROR: Must be overwritten" });
         }
 
-        public override void ChooseRoomItemWithEquipmentFuncNos()
+        public virtual void ChooseRoomItemWithEquipmentFuncNos()
         {
             // Only rooms with a room equipment type entry are offered.
             ChooseItems("ChooseRoomItemWithEquipmentFuncNos", "r.id IN (SELECT room_id FROM room_equipment_type)", (int)ItemChoose.Room);
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseEquipmentStandardRooms(Vulcan.__Usual[] args)
+        public virtual void ClearChooseEquipmentStandardRooms(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseEquipmentStandardRooms");
         }
 
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseBudgetgroup(Vulcan.__Usual[] args)
+        public virtual void ChooseBudgetgroup(Vulcan.__Usual[] args)
         {
             Desktop.Articles.BudgetgroupSelectorDialogWithCheckboxes dialog = new Desktop.Articles.BudgetgroupSelectorDialogWithCheckboxes(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
@@ -294,7 +294,7 @@ namespace Torvoza.Galtenix.SubClasses
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseEquipmentStandardRooms(Vulcan.__Usual[] args)
+        public virtual void ChooseEquipmentStandardRooms(Vulcan.__Usual[] args)
         {
             // The boolean arguments and the equipment list types select which standard rooms this
             // dialog offers. The other standard room choosers differ only in these arguments.
@@ -314,7 +314,7 @@ namespace Torvoza.Galtenix.SubClasses
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseTender(Vulcan.__Usual[] args)
+        public virtual void ChooseTender(Vulcan.__Usual[] args)
         {
             Desktop.Articles.TenderSelectorDialog dialog = new Desktop.Articles.TenderSelectorDialog(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable we want to have the window open modal!
@@ -324,13 +324,13 @@ namespace Torvoza.Galtenix.SubClasses
 
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseZones(Vulcan.__Usual[] args)
+        public virtual void ClearChooseZones(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseZones");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseFPFlag(Vulcan.__Usual[] args)
+        public virtual void ChooseFPFlag(Vulcan.__Usual[] args)
         {
             Desktop.Articles.FPFlagSelectorDialog dialog = new Desktop.Articles.FPFlagSelectorDialog(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
@@ -351,7 +351,7 @@ namespace Torvoza.Galtenix.SubClasses
         /// an empty string applies none. cFuncName is turned into the result symbol, so it must
         /// match the name the matching Clear method passes to ClearSelection.
         /// </summary>
-        public override void ChooseItems(string cFuncName, string cQuery, int nDialogType)
+        public virtual void ChooseItems(string cFuncName, string cQuery, int nDialogType)
         {
             Vo.ProjectLibrary.DBItemChooseDialog dialog = null;
             if (nDialogType == (int)ItemChoose.Room)
@@ -413,13 +413,13 @@ namespace Torvoza.Galtenix.SubClasses
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseOwner(Vulcan.__Usual[] args)
+        public virtual void ClearChooseOwner(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseOwner");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseOrder(Vulcan.__Usual[] args)
+        public virtual void ChooseOrder(Vulcan.__Usual[] args)
         {
             Desktop.Articles.OrderSelectorDialog dialog = new Desktop.Articles.OrderSelectorDialog(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable we want to have the window open modal!
@@ -429,7 +429,7 @@ namespace Torvoza.Galtenix.SubClasses
 
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChoosePriority(Vulcan.__Usual[] args)
+        public virtual void ChoosePriority(Vulcan.__Usual[] args)
         {
             Desktop.Articles.PrioritySelectorDialogWithCheckboxes dialog = new Desktop.Articles.PrioritySelectorDialogWithCheckboxes(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
@@ -445,7 +445,7 @@ namespace Torvoza.Galtenix.SubClasses
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseResponsibility(Vulcan.__Usual[] args)
+        public virtual void ChooseResponsibility(Vulcan.__Usual[] args)
         {
             Desktop.Articles.ResponsibilitySelectorDialogWithCheckboxes dialog = new Desktop.Articles.ResponsibilitySelectorDialogWithCheckboxes(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
@@ -461,7 +461,7 @@ namespace Torvoza.Galtenix.SubClasses
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseRFPFlag(Vulcan.__Usual[] args)
+        public virtual void ChooseRFPFlag(Vulcan.__Usual[] args)
         {
             Desktop.Articles.RfpFlagSelectorDialog dialog = new Desktop.Articles.RfpFlagSelectorDialog(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
@@ -476,7 +476,7 @@ namespace Torvoza.Galtenix.SubClasses
             }
         }
 
-        public override void SelectRoomListColumns()
+        public virtual void SelectRoomListColumns()
         {
             var container = Frontend.Infrastructure.DI.Container.Instance;
             var dialogs = container.Get<Desktop.Common.CommonDialogs.ICommonRoomDialogs>();
@@ -504,13 +504,13 @@ namespace Torvoza.Galtenix.SubClasses
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseRFPSpesefication(Vulcan.__Usual[] args)
+        public virtual void ChooseRFPSpesefication(Vulcan.__Usual[] args)
         {
             global::Library.Functions.DebugOutput(new Vulcan.__Usual[] { "ERROR: Must be overwritten" });
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseTdbContract(Vulcan.__Usual[] args)
+        public virtual void ChooseTdbContract(Vulcan.__Usual[] args)
         {
             Desktop.Articles.TdbContractSelectorDialog dialog = new Desktop.Articles.TdbContractSelectorDialog(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
@@ -526,7 +526,7 @@ namespace Torvoza.Galtenix.SubClasses
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseRFPStandardRooms(Vulcan.__Usual[] args)
+        public virtual void ChooseRFPStandardRooms(Vulcan.__Usual[] args)
         {
             Desktop.Articles.StandardRoomSelectorDialog dialog = new Desktop.Articles.StandardRoomSelectorDialog(this, oProject, false, false, null, true, false);
             dialog.CheckBoxes = true;
@@ -542,7 +542,7 @@ namespace Torvoza.Galtenix.SubClasses
             }
         }
 
-        public override void ChooseRoomTemplatesAndRdsTemplates()
+        public virtual void ChooseRoomTemplatesAndRdsTemplates()
         {
             Desktop.Articles.StandardRoomSelectorDialog dialog = new Desktop.Articles.StandardRoomSelectorDialog(this, oProject, true, true, null, true, false);
             dialog.CheckBoxes = true;
@@ -558,7 +558,7 @@ namespace Torvoza.Galtenix.SubClasses
             }
         }
 
-        public override void ChooseRoomFunctionStructureDepth()
+        public virtual void ChooseRoomFunctionStructureDepth()
         {
             // Each combo box entry pairs a structure name with its 1-based position. Choosing the
             // second name stores "2", so the depth is stored as a number counted from 1 and not as
@@ -586,19 +586,19 @@ namespace Torvoza.Galtenix.SubClasses
             }
         }
 
-        public override void ChooseRoomItemFuncNos()
+        public virtual void ChooseRoomItemFuncNos()
         {
             ChooseItems("ChooseRoomItemFuncNos", "", (int)ItemChoose.Room);
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseBudgetgroup(Vulcan.__Usual[] args)
+        public virtual void ClearChooseBudgetgroup(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseBudgetgroup");
         }
 
 
-        public override void ChooseRoomItemWithRFPFuncNos()
+        public virtual void ChooseRoomItemWithRFPFuncNos()
         {
             // Only rooms with an rfp_type above '0' are offered. The comparison is made against a
             // string.
@@ -607,7 +607,7 @@ namespace Torvoza.Galtenix.SubClasses
 
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseRSTFlag(Vulcan.__Usual[] args)
+        public virtual void ChooseRSTFlag(Vulcan.__Usual[] args)
         {
             Desktop.Articles.RstFlagSelectorDialog dialog = new Desktop.Articles.RstFlagSelectorDialog(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
@@ -622,24 +622,24 @@ namespace Torvoza.Galtenix.SubClasses
             }
         }
 
-        public override void ClearChooseRoomTemplatesAndRdsTemplates()
+        public virtual void ClearChooseRoomTemplatesAndRdsTemplates()
         {
             ClearSelection("ChooseRoomTemplatesAndRdsTemplates");
         }
 
-        public override void ChooseRoomItemWithRSTFuncNos()
+        public virtual void ChooseRoomItemWithRSTFuncNos()
         {
             // Only rooms with a surface treatment type above '0' that are not deleted are offered.
             ChooseItems("ChooseRoomItemWithRSTFuncNos", "room_surface_treatment_type > '0' AND deleted IS FALSE", (int)ItemChoose.Room);
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseRoomSurfaceTreatmentSpesefication(Vulcan.__Usual[] args)
+        public virtual void ChooseRoomSurfaceTreatmentSpesefication(Vulcan.__Usual[] args)
         {
             global::Library.Functions.DebugOutput(new Vulcan.__Usual[] { "ERROR: Must be overwritten" });
         }
 
-        public override void ChooseRoomLevel()
+        public virtual void ChooseRoomLevel()
         {
             Desktop.Articles.RoomTreeDialog dialog = new Desktop.Articles.RoomTreeDialog(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable we want to have the window open modal!
@@ -666,14 +666,14 @@ namespace Torvoza.Galtenix.SubClasses
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseRFPStandardRooms(Vulcan.__Usual[] args)
+        public virtual void ClearChooseRFPStandardRooms(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseRFPStandardRooms");
         }
 
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseRoomSurfaceTreatmentStandardRooms(Vulcan.__Usual[] args)
+        public virtual void ChooseRoomSurfaceTreatmentStandardRooms(Vulcan.__Usual[] args)
         {
             Desktop.Articles.StandardRoomSelectorDialog dialog = new Desktop.Articles.StandardRoomSelectorDialog(this, oProject, false, false, null, false, true);
             dialog.CheckBoxes = true;
@@ -690,7 +690,7 @@ namespace Torvoza.Galtenix.SubClasses
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseStandardRooms(Vulcan.__Usual[] args)
+        public virtual void ChooseStandardRooms(Vulcan.__Usual[] args)
         {
             Desktop.Articles.StandardRoomSelectorDialog dialog = new Desktop.Articles.StandardRoomSelectorDialog(this, oProject, false, true, null, false, false);
             dialog.CheckBoxes = true;
@@ -707,7 +707,7 @@ namespace Torvoza.Galtenix.SubClasses
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseStandardRoomsWithRFPTemplate(Vulcan.__Usual[] args)
+        public virtual void ChooseStandardRoomsWithRFPTemplate(Vulcan.__Usual[] args)
         {
             Desktop.Articles.StandardRoomSelectorDialog dialog = new Desktop.Articles.StandardRoomSelectorDialog(this, oProject, true, true, null, true, false);
             dialog.CheckBoxes = true;
@@ -724,7 +724,7 @@ namespace Torvoza.Galtenix.SubClasses
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseTdbSystemClassification(Vulcan.__Usual[] args)
+        public virtual void ChooseTdbSystemClassification(Vulcan.__Usual[] args)
         {
             Desktop.Articles.TdbSystemClassificationTreeDialog dialog = new Desktop.Articles.TdbSystemClassificationTreeDialog(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable we want to have the window open modal!
@@ -750,7 +750,7 @@ namespace Torvoza.Galtenix.SubClasses
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseTenderGroup(Vulcan.__Usual[] args)
+        public virtual void ChooseTenderGroup(Vulcan.__Usual[] args)
         {
             // The wait cursor is shown before the tree dialog is built, and the normal cursor
             // comes back only after the dialog has been closed.
@@ -785,7 +785,7 @@ namespace Torvoza.Galtenix.SubClasses
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseZones(Vulcan.__Usual[] args)
+        public virtual void ChooseZones(Vulcan.__Usual[] args)
         {
             Desktop.Articles.ZoneSelectorDialogWithCheckboxes dialog1 = new Desktop.Articles.ZoneSelectorDialogWithCheckboxes(this, oProject);
             dialog1.Show(new Vulcan.__Usual[] { 3 }); //Disable
@@ -813,7 +813,7 @@ namespace Torvoza.Galtenix.SubClasses
             }
         }
 
-        public override void ChooseZones2()
+        public virtual void ChooseZones2()
         {
             Desktop.Articles.ZoneSelectorDialogWithCheckboxes dialog = new Desktop.Articles.ZoneSelectorDialogWithCheckboxes(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
@@ -834,7 +834,7 @@ namespace Torvoza.Galtenix.SubClasses
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ChooseZoneType(Vulcan.__Usual[] args)
+        public virtual void ChooseZoneType(Vulcan.__Usual[] args)
         {
             Desktop.Articles.ZoneTypeSelectorDialog dialog = new Desktop.Articles.ZoneTypeSelectorDialog(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
@@ -850,7 +850,7 @@ namespace Torvoza.Galtenix.SubClasses
             }
         }
 
-        public override void ChooseArticleClassification()
+        public virtual void ChooseArticleClassification()
         {
             Desktop.Common.Dialogs.ClassificationSelection.SelectArticleClassificationDialogViewModel classificationDialog = new Desktop.Common.Dialogs.ClassificationSelection.SelectArticleClassificationDialogViewModel(new Torvoza.Galtenix.Library.SqlExecuter());
             classificationDialog.View.ShowDialog();
@@ -866,7 +866,7 @@ namespace Torvoza.Galtenix.SubClasses
             SetMethodResult("CHOOSEARTICLECLASSIFICATION", Languages.Language.GetLang("LANG_SET"), parameterValue);
         }
 
-        public override void ChooseProductClassification()
+        public virtual void ChooseProductClassification()
         {
             Desktop.Common.Dialogs.ClassificationSelection.SelectProductClassificationDialogViewModel classificationDialog = new Desktop.Common.Dialogs.ClassificationSelection.SelectProductClassificationDialogViewModel(new Torvoza.Galtenix.Library.SqlExecuter());
             classificationDialog.View.ShowDialog();
@@ -883,13 +883,13 @@ namespace Torvoza.Galtenix.SubClasses
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseRFPFlag(Vulcan.__Usual[] args)
+        public virtual void ClearChooseRFPFlag(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseRFPFlag");
         }
 
 
-        public override void ChooseRoomClassification()
+        public virtual void ChooseRoomClassification()
         {
             Desktop.Common.Dialogs.ClassificationSelection.SelectRoomClassificationDialogViewModel classificationDialog = new Desktop.Common.Dialogs.ClassificationSelection.SelectRoomClassificationDialogViewModel(new Torvoza.Galtenix.Library.SqlExecuter());
             classificationDialog.View.ShowDialog();
@@ -906,7 +906,7 @@ namespace Torvoza.Galtenix.SubClasses
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseArticleFlag(Vulcan.__Usual[] args)
+        public virtual void ClearChooseArticleFlag(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseArticleFlag");
         }
@@ -915,7 +915,7 @@ namespace Torvoza.Galtenix.SubClasses
         /// The flag number argument is not used, and the method always returns true.
         /// </summary>
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "cFlagNo" })]
-        public override Vulcan.__Usual SelectFlag(params Vulcan.__Usual[] args)
+        public virtual Vulcan.__Usual SelectFlag(params Vulcan.__Usual[] args)
         {
             VulcanRTFuncs.Functions.QOut("SelectFlag");
             return true;
@@ -923,190 +923,190 @@ namespace Torvoza.Galtenix.SubClasses
 
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseArticleWithSubArticleItems(Vulcan.__Usual[] args)
+        public virtual void ClearChooseArticleWithSubArticleItems(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseArticleWithSubArticleItems");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseOrder(Vulcan.__Usual[] args)
+        public virtual void ClearChooseOrder(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseOrder");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseArticleItems(Vulcan.__Usual[] args)
+        public virtual void ClearChooseArticleItems(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseArticleItems");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseArticleLevel(Vulcan.__Usual[] args)
+        public virtual void ClearChooseArticleLevel(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseArticleLevel");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseArticleSpesefication(Vulcan.__Usual[] args)
+        public virtual void ClearChooseArticleSpesefication(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseArticleSpesefication");
         }
-        public override void ClearChooseEquipmentList()
+        public virtual void ClearChooseEquipmentList()
         {
             ClearSelection("ChooseEquipmentList");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseFPFlag(Vulcan.__Usual[] args)
+        public virtual void ClearChooseFPFlag(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseFPFlag");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseResponsibility(Vulcan.__Usual[] args)
+        public virtual void ClearChooseResponsibility(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseResponsibility");
         }
 
-        public override void ClearSelectRoomListColumns()
+        public virtual void ClearSelectRoomListColumns()
         {
             ClearSelection("SelectRoomListColumns");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseRFPSpesefication(Vulcan.__Usual[] args)
+        public virtual void ClearChooseRFPSpesefication(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseRFPSpesefication");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseRfpView(Vulcan.__Usual[] args)
+        public virtual void ClearChooseRfpView(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseRfpView");
         }
 
-        public override void ClearChooseRoomFunctionStructureDepth()
+        public virtual void ClearChooseRoomFunctionStructureDepth()
         {
             ClearSelection("ChooseRoomFunctionStructureDepth");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseRoomItemFuncNos(Vulcan.__Usual[] args)
+        public virtual void ClearChooseRoomItemFuncNos(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseRoomItemFuncNos");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseRoomItemWithEquipmentFuncNos(Vulcan.__Usual[] args)
+        public virtual void ClearChooseRoomItemWithEquipmentFuncNos(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseRoomItemWithEquipmentFuncNos");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseRoomItemWithRFPFuncNos(Vulcan.__Usual[] args)
+        public virtual void ClearChooseRoomItemWithRFPFuncNos(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseRoomItemWithRFPFuncNos");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseRoomItemWithRSTFuncNos(Vulcan.__Usual[] args)
+        public virtual void ClearChooseRoomItemWithRSTFuncNos(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseRoomItemWithRSTFuncNos");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseRoomLevel(Vulcan.__Usual[] args)
+        public virtual void ClearChooseRoomLevel(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseRoomLevel");
         }
 
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseRoomSurfaceTreatmentSpesefication(Vulcan.__Usual[] args)
+        public virtual void ClearChooseRoomSurfaceTreatmentSpesefication(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseRoomSurfaceTreatmentSpesefication");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseRoomSurfaceTreatmentStandardRooms(Vulcan.__Usual[] args)
+        public virtual void ClearChooseRoomSurfaceTreatmentStandardRooms(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseRoomSurfaceTreatmentStandardRooms");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseRSTFlag(Vulcan.__Usual[] args)
+        public virtual void ClearChooseRSTFlag(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseRSTFlag");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseStandardRooms(Vulcan.__Usual[] args)
+        public virtual void ClearChooseStandardRooms(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseStandardRooms");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseStandardRoomsWithRFPTemplate(Vulcan.__Usual[] args)
+        public virtual void ClearChooseStandardRoomsWithRFPTemplate(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseStandardRoomsWithRFPTemplate");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseTdbContract(Vulcan.__Usual[] args)
+        public virtual void ClearChooseTdbContract(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseTdbContract");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseTdbSystemClassification(Vulcan.__Usual[] args)
+        public virtual void ClearChooseTdbSystemClassification(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseTdbSystemClassification");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseTender(Vulcan.__Usual[] args)
+        public virtual void ClearChooseTender(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseTender");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseTenderGroup(Vulcan.__Usual[] args)
+        public virtual void ClearChooseTenderGroup(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseTenderGroup");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseZones2(Vulcan.__Usual[] args)
+        public virtual void ClearChooseZones2(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseZones2");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseZoneType(Vulcan.__Usual[] args)
+        public virtual void ClearChooseZoneType(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseZoneType");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseArticleClassification(Vulcan.__Usual[] args)
+        public virtual void ClearChooseArticleClassification(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseArticleClassification");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseOccurrenceClassification(Vulcan.__Usual[] args)
+        public virtual void ClearChooseOccurrenceClassification(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseOccurrenceClassification");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseProductClassification(Vulcan.__Usual[] args)
+        public virtual void ClearChooseProductClassification(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseProductClassification");
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override void ClearChooseRoomClassification(Vulcan.__Usual[] args)
+        public virtual void ClearChooseRoomClassification(Vulcan.__Usual[] args)
         {
             ClearSelection("ChooseRoomClassification");
         }
@@ -1115,7 +1115,7 @@ namespace Torvoza.Galtenix.SubClasses
         /// Clearing stores an empty display text and an empty value under the chooser's symbol.
         /// cFuncName must be the chooser's method name, such as "ChooseZones".
         /// </summary>
-        public override void ClearSelection(string cFuncName)
+        public virtual void ClearSelection(string cFuncName)
         {
             SetMethodResult(VulcanRTFuncs.Functions.String2Symbol(cFuncName), (String)"", (Object)"");
         }
@@ -1123,7 +1123,7 @@ namespace Torvoza.Galtenix.SubClasses
         /// <summary>
         /// The window returns itself as the current flag.
         /// </summary>
-        public override Vulcan.__Usual CurrentFlag
+        public virtual Vulcan.__Usual CurrentFlag
         {
             get
             {
@@ -1132,7 +1132,7 @@ namespace Torvoza.Galtenix.SubClasses
         }
 
         [Vulcan.Internal.ClipperCallingConvention]
-        public override Vulcan.__Usual DrawTabs(params Vulcan.__Usual[] args)
+        public virtual Vulcan.__Usual DrawTabs(params Vulcan.__Usual[] args)
         {
             VulcanRTFuncs.Functions.QOut("DrawTabs");
             return Vulcan.__Usual._NIL;
@@ -1141,7 +1141,7 @@ namespace Torvoza.Galtenix.SubClasses
         /// All results are kept in the GUI element collection, keyed by symbol. Choosers and clears
         /// write to the same entry, which is how a clear undoes a choice.
         /// </summary>
-        public override void SetMethodResult(Vulcan.__Symbol symName, String cText, Object oValue)
+        public virtual void SetMethodResult(Vulcan.__Symbol symName, String cText, Object oValue)
         {
             GUIElementCollection.SetMethodResult(symName, cText, oValue);
         }

@@ -10,6 +10,7 @@ using Domain;
 using Vulcan;
 using VulcanRTFuncs;
 using static VulcanRTFuncs.Functions;
+using TemplateWindow = Torvoza.Galtenix.Desktop.TemplateWindow;
 
 namespace Torvoza.Galtenix.Modules.Equipment
 {

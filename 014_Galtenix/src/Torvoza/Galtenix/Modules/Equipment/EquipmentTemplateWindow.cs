@@ -8,6 +8,8 @@ using System.Windows.Forms;
 using Domain;
 using Vulcan;
 using static VulcanRTFuncs.Functions;
+using FinishesWindow = ProjectLibrary.FinishesWindow;
+using TemplateWindow = Torvoza.Galtenix.Desktop.TemplateWindow;
 
 
 

@@ -12,6 +12,7 @@ using Torvoza.Galtenix.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Language;
+using RoomListAndTabWindow = Vo.ProjectLibrary.RoomListAndTabWindow;
 
 namespace Torvoza.Galtenix.ProjectLibrary.IFC
 {

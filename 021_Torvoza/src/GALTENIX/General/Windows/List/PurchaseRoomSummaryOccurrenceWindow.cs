@@ -10,6 +10,7 @@ using Vulcan.Internal;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
+using PurchaseOccurrenceInRoomWindow = Torvoza.Galtenix.PurchaseOccurrenceInRoomWindow;
 
 namespace Galtenix.General.Windows.List
 {

@@ -41,7 +41,7 @@ namespace Torvoza.Galtenix.Desktop.Articles
         /// same properties object, so only its border label changes and both boxes share one column
         /// width.
         /// </summary>
-        protected sealed virtual void Initialize(string cDeleteExistingLabel, string cCommentLabel)
+        protected void Initialize(string cDeleteExistingLabel, string cCommentLabel)
         {
             this.Size = new Dimension(500, 300);
             oProject = oProject;

@@ -13,7 +13,7 @@ namespace Torvoza.Galtenix.Gui.ListWindow.Combines_Galtenix
 		/// Open the article of the selected record
 		/// </summary>
 		/// <param name="a">List of arguments</param>
-		public override void ArticleMenuOpenArticle(params __Usual[] a)
+		public virtual void ArticleMenuOpenArticle(params __Usual[] a)
 		{
 			// A selected record that is not an IfcEquipmentCheckResult makes this cast throw.
 			var oItem = (ProjectLibrary.IFC.IfcEquipmentCheckResult)GetSelectedDBRecord();
