@@ -9,6 +9,8 @@ using Languages;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class ExistingEquipmentSelectDialog : Vo.Library.ResizableDialog
 {
+    public ExistingEquipmentSelectDialog(params Vulcan.__Usual[] args) : base(args) { }
+
     protected Torvoza.Galtenix.Classes.ExistingArticle oExistingArticle;
     protected ExistingEquipmentSelectDialogListWin oListWin;
     protected Vo.Library.SearchSLE oSearchSLE;

@@ -9,10 +9,10 @@ using Domain;
 namespace Vo
 {
     [global::System.Runtime.InteropServices.StructLayoutAttribute(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
-    public class TenderOfferedArticleListWindow : Vo.Library.PurchaseArticleOccurrenceWindow
+    public class TenderOfferedArticleListWindow : Torvoza.Galtenix.PurchaseArticleOccurrenceWindow
     {
         protected global::Vulcan.VO.CheckBox oShowEvaluationMatrixDetailsCB;
-        public override void _AddColumn(__Usual uField, string cName, int nWidth, string cType)
+        public virtual void _AddColumn(__Usual uField, string cName, int nWidth, string cType)
         {
             VulcanRTFuncs.Functions.AAdd(aListViewColumFields, uField);
             VulcanRTFuncs.Functions.AAdd(aListViewColumNames, cName);

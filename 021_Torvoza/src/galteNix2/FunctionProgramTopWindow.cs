@@ -15,7 +15,7 @@ using GroupElementCacheContainerLevel = renraVo.GroupElementCacheContainerLevel;
 namespace galteNix2
 {
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
-	public class FunctionProgramTopWindow : galteNix2.DynFlatTabPageWrapper
+	public class FunctionProgramTopWindow : global::DynFlatTabPageWrapper
 	{
 		public FunctionProgramTopWindow(params Vulcan.__Usual[] args) : base(args) { }
 
@@ -27,7 +27,7 @@ namespace galteNix2
 	
 		protected FunctionProgramInfoWindow oInfoWin;
 	
-		protected galteNix2.FPAddItemDynMenu oAddFieldDropDownMenu;
+		protected global::FPAddItemDynMenu oAddFieldDropDownMenu;
 	
 		protected int nRemoveFieldMenuId;
 	
@@ -88,7 +88,7 @@ namespace galteNix2
 			}
 			this.ToolBar = (__Usual)oTB;
 			Vo.ProjectLibrary._Menu oAddMenu = new Vo.ProjectLibrary._Menu(new __Usual[]{(__Usual)this.oProject, (__Usual)2});
-			this.oAddFieldDropDownMenu = new galteNix2.FPAddItemDynMenu(new __Usual[]{(__Usual)this.oProject, (__Usual)2, (__Usual)oItemMenu});
+			this.oAddFieldDropDownMenu = new global::FPAddItemDynMenu(new __Usual[]{(__Usual)this.oProject, (__Usual)2, (__Usual)oItemMenu});
 			oAddMenu.AppendItem(new __Usual[]{(__Usual)this.oAddFieldDropDownMenu, (__Usual)3, (__Usual)"AddMenu"});
 			// The add button gets a dropdown whose entries FPAddItemDynMenu fills in. MenuInit
 			// rebuilds them every time the menu opens.
@@ -101,7 +101,7 @@ namespace galteNix2
 			oTB.EnablePrintDropDown(1226, oItemMenu, oReports, Torvoza.Galtenix.Classes.JrxmlReportInfo.GetCustomFunctionProgramReports(this.oProject), false);
 		}
 		
-		public override GUICacheContainerLevel _BuildLevelItemTreeFromCache(Domain.DynGui.WindowCache oCache, Vo.ProjectLibrary.DynamicCacheFilter oDynamicCacheFilter, Torvoza.Galtenix.Classes.AbstractRoomLevel oRoomLevelItem)
+		public virtual GUICacheContainerLevel _BuildLevelItemTreeFromCache(Domain.DynGui.WindowCache oCache, Vo.ProjectLibrary.DynamicCacheFilter oDynamicCacheFilter, Torvoza.Galtenix.Classes.AbstractRoomLevel oRoomLevelItem)
 		{
 			GUICacheContainerLevel result;
 			if (Functions.Empty(__Usual.op_Implicit(oCache)))
@@ -228,7 +228,7 @@ namespace galteNix2
 		/// Switches the right-hand pane between the single-element editor, the multi-element window
 		/// and the info text. Each window is created on first use and then reused.
 		/// </summary>
-		public override bool _SetEditLayout(__Symbol symType)
+		public virtual bool _SetEditLayout(__Symbol symType)
 		{
 			// Pending edits in the current flat window are offered for saving before any switch.
 			// This also happens when the layout stays the same.
@@ -286,7 +286,7 @@ namespace galteNix2
 		/// Places the tree pane left or above, and stores the choice per window class in the
 		/// current user's registry hive so it survives restarts.
 		/// </summary>
-		public override unsafe void DoShowLeft(bool lLeft, bool lReadFromRegistry)
+		public virtual unsafe void DoShowLeft(bool lLeft, bool lReadFromRegistry)
 		{
 			Vo.Library.FabRegistry oReg = new Vo.Library.FabRegistry("Software\\\\galteNix\\\\", (void*)2147483649u);
 			string cRegSection = string.Concat("Windows\\", Functions.Symbol2String((__Symbol)Functions.ClassName(this)));
@@ -379,7 +379,7 @@ namespace galteNix2
 			}
 			if (Functions.IsInstanceOfUsual(Functions.IVarGet(__Usual.ToObject(aParam), "Menu"), "FPADDITEMDYNMENU"))
 			{
-				galteNix2.FPAddItemDynMenu oM = (galteNix2.FPAddItemDynMenu)__Usual.ToObject(Functions.IVarGet(__Usual.ToObject(aParam), "Menu"));
+				global::FPAddItemDynMenu oM = (global::FPAddItemDynMenu)__Usual.ToObject(Functions.IVarGet(__Usual.ToObject(aParam), "Menu"));
 				((Vo.ProjectLibrary._Menu)oM).ClearMenu(new __Usual[0]);
 				oM.BuildMenu(null);
 			}
@@ -389,7 +389,7 @@ namespace galteNix2
 			});
 		}
 		
-		public override void _ClickToolbarItem(int nMenuItemId, bool lClick)
+		public virtual void _ClickToolbarItem(int nMenuItemId, bool lClick)
 		{
 			if (lClick)
 			{
@@ -402,7 +402,7 @@ namespace galteNix2
 		/// <summary>
 		/// Only group element level items can be added. Anything else is logged and ignored.
 		/// </summary>
-		public override void AddGroupElementsFromLevelItem(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
+		public virtual void AddGroupElementsFromLevelItem(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
 		{
 			if (!Functions.IsInstanceOfUsual(__Usual.op_Implicit(oLevelItem), "GROUPELEMENTCACHECONTAINERLEVEL"))
 			{
@@ -428,7 +428,7 @@ namespace galteNix2
 		/// tree, enables the element buttons and syncs the note and picture toggles with the
 		/// editor's state.
 		/// </summary>
-		public override void EditGroupElementCacheLevel(GroupElementCacheContainerLevel oCL)
+		public virtual void EditGroupElementCacheLevel(GroupElementCacheContainerLevel oCL)
 		{
 			this.oFieldTreeWin.ClearAllBold(new __Usual[0]);
 			this.oFieldTreeWin.SetStrIdBold(oCL.StrId, true, false);
@@ -457,7 +457,7 @@ namespace galteNix2
 		/// The remembered item is cleared first, so a failed or non-element selection is not
 		/// restored on the next load.
 		/// </summary>
-		public override void LevelItemChanged(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
+		public virtual void LevelItemChanged(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
 		{
 			this.oPreviosLoadedLI = null;
 			this.oSelectedLI = (GUICacheContainerLevel)oLevelItem;
@@ -487,7 +487,7 @@ namespace galteNix2
 		/// Loads the function program for a room, or for the whole project, into the tree. Other
 		/// item types return false.
 		/// </summary>
-		public override unsafe bool Load(Torvoza.Galtenix.Classes.DBItem oItem, bool lForceReload)
+		public virtual unsafe bool Load(Torvoza.Galtenix.Classes.DBItem oItem, bool lForceReload)
 		{
 			bool result;
 			if (!Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "ABSTRACTROOMLEVEL"))
@@ -610,7 +610,7 @@ namespace galteNix2
 		}
 		
 		[ClipperCallingConvention(new string[] { })]
-		public override void RemoveSelectedElement(params __Usual[] a)
+		public virtual void RemoveSelectedElement(params __Usual[] a)
 		{
 			// Users with room rights above 2 cannot remove anything. The call simply returns.
 			if ((int)this.oProject.User.RoomRights > 2)
@@ -700,7 +700,7 @@ namespace galteNix2
 		/// Returns NIL, so the tab key is not handled by this window.
 		/// </summary>
 		[ClipperCallingConvention(new string[] { "oControl", "lNext" })]
-		public override __Usual OnTabKey(params __Usual[] a)
+		public virtual __Usual OnTabKey(params __Usual[] a)
 		{
 			return __Usual._NIL;
 		}
@@ -709,7 +709,7 @@ namespace galteNix2
 		/// The toggle button is synced only when the editor reports that it switched.
 		/// </summary>
 		[ClipperCallingConvention(new string[] { })]
-		public override void SwitchShowPicture(params __Usual[] a)
+		public virtual void SwitchShowPicture(params __Usual[] a)
 		{
 			bool lSwitched;
 			if (!Functions.Empty(this.oEditWin))
@@ -730,7 +730,7 @@ namespace galteNix2
 		/// Deletes the stored field data of a whole flag or of one group within it. Other cache
 		/// types are ignored.
 		/// </summary>
-		public override void Remove(Domain.DynGui.DynDataCache oWC)
+		public virtual void Remove(Domain.DynGui.DynDataCache oWC)
 		{
 			Domain.DynGui.FlagCache oFC;
 			if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "GROUPCACHE"))
@@ -792,7 +792,7 @@ namespace galteNix2
 		/// This only acts in the multi-element layout. When lRemoveFromFlatWindow is set, the tree
 		/// node is removed only if that window removed the element too.
 		/// </summary>
-		public override void RemoveGroupElement(Domain.DynGui.GroupElementCache oGEC, bool lRemoveFromFlatWindow)
+		public virtual void RemoveGroupElement(Domain.DynGui.GroupElementCache oGEC, bool lRemoveFromFlatWindow)
 		{
 			if (Functions.Empty(__Usual.op_Implicit(oGEC)))
 			{
@@ -821,7 +821,7 @@ namespace galteNix2
 		/// Shows every element under a flag or group node in the multi-element window, filtered by
 		/// that node's cache filter.
 		/// </summary>
-		public override void SetFilterFromLevelItem(GUICacheContainerLevel oCLI)
+		public virtual void SetFilterFromLevelItem(GUICacheContainerLevel oCLI)
 		{
 			Library.Functions.ShowWaitCursor();
 			// Remembered so that Load can reapply this filter after a reload.
@@ -839,13 +839,13 @@ namespace galteNix2
 		}
 		
 		[ClipperCallingConvention(new string[] { })]
-		public override void ShowAbove(params __Usual[] a)
+		public virtual void ShowAbove(params __Usual[] a)
 		{
 			this.DoShowLeft(false, false);
 		}
 		
 		[ClipperCallingConvention(new string[] { })]
-		public override void ShowFunctionProgramLogWindow(params __Usual[] a)
+		public virtual void ShowFunctionProgramLogWindow(params __Usual[] a)
 		{
 			if (Functions.Empty(this.oCurrentItem))
 			{
@@ -855,7 +855,7 @@ namespace galteNix2
 		}
 		
 		[ClipperCallingConvention(new string[] { })]
-		public override void ShowLeft(params __Usual[] a)
+		public virtual void ShowLeft(params __Usual[] a)
 		{
 			this.DoShowLeft(true, false);
 		}
@@ -864,7 +864,7 @@ namespace galteNix2
 		/// The button is synced only when the tree reports that its expansion changed.
 		/// </summary>
 		[ClipperCallingConvention(new string[] { })]
-		public override void SwitchExpandTree(params __Usual[] a)
+		public virtual void SwitchExpandTree(params __Usual[] a)
 		{
 			if (this.oFieldTreeWin.SwhichExpandTree(new __Usual[0]))
 			{
@@ -873,7 +873,7 @@ namespace galteNix2
 		}
 		
 		[ClipperCallingConvention(new string[] { })]
-		public override void SwitchShowNote(params __Usual[] a)
+		public virtual void SwitchShowNote(params __Usual[] a)
 		{
 			bool lSwitched;
 			if (!Functions.Empty(this.oEditWin))

@@ -2,8 +2,6 @@ using Vulcan;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
-using static Vo.GALTENIX_VO_extInLib2;
-using static Vo.GALTENIX_VO_extInLib1;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Language;
 using Vo.Library;
@@ -151,7 +149,7 @@ public class ExistingEquipmentSelectDialogListWin : DBRecordListWindow2
 	// METHOD OK
 	////////////////////////////////////////////////////////////////////
 
-	public override __Usual OK(params __Usual[] args){
+	public virtual __Usual OK(params __Usual[] args){
 
 		// Double-click or Enter in the list is forwarded to the dialog's Ok so both paths share
 		// one selection rule.

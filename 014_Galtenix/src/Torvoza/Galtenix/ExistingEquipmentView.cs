@@ -7,8 +7,6 @@ using Torvoza.Galtenix.Language;
 using VulcanRTFuncs;
 using static VulcanRTFuncs.Functions;
 using static VulcanVOGUIClasses.Functions;
-using static Vo.GALTENIX_VO_extInLib2;
-using static Vo.GALTENIX_VO_extInLib1;
 using static VulcanVOWin32APILibrary.Functions;
 using static Library.Functions;
 using Pointer = Vulcan.VO.Pointer;

@@ -26,7 +26,7 @@ namespace Torvoza.Galtenix
     /// <summary>
     /// A Dialog window with the options for generating a report.
     /// </summary>
-    public class PDFOptionWindow : global::Torvoza.Galtenix.ReportViewOptionWindow
+    public class PDFOptionWindow : global::Vulcan.Vo.ReportViewOptionWindow
     {
     	public PDFOptionWindow(params Vulcan.__Usual[] args) : base(args) { }
         private const int PointerArrow = 5;
@@ -72,7 +72,7 @@ namespace Torvoza.Galtenix
         /// FUNCTION GetDefaultPaperSize( ) AS STRING<br/>
         /// </summary>
         [global::Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override   string GetDefaultPaperSize(params __Usual[] a) 
+        public virtual   string GetDefaultPaperSize(params __Usual[] a) 
         {
             string hPapersize;
             PrintDocument Printdoc1;
@@ -100,7 +100,7 @@ namespace Torvoza.Galtenix
         /// <summary>
         /// ASSIGN DialogToCloseAfterGenerate<br/>
         /// </summary>
-        public override   DialogWindow DialogToCloseAfterGenerate
+        public virtual   DialogWindow DialogToCloseAfterGenerate
         {
             set
             {
@@ -112,7 +112,7 @@ namespace Torvoza.Galtenix
         /// <summary>
         /// FUNCTION AddOptions( oProject AS Project , lShowOption AS LOGIC ) AS VOID<br/>
         /// </summary>
-        public override   void AddOptions(Project oProject, bool lShowOption) 
+        public virtual   void AddOptions(Project oProject, bool lShowOption) 
         {
             DrawerProperties sDrawerProperties;
             GUIElementMultiLine oGUIElementMultiLine;
@@ -277,7 +277,7 @@ namespace Torvoza.Galtenix
         /// <summary>
         /// FUNCTION Edit( )<br/>
         /// </summary>
-        public override   void Edit() 
+        public virtual   void Edit() 
         {
             this.oReportViewWindow.EditReport(this.oCurrentReport);
             return;
@@ -385,7 +385,7 @@ namespace Torvoza.Galtenix
         /// FUNCTION ShowDropDownButtonMenu( ) AS VOID PASCAL<br/>
         /// </summary>
         [global::Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override   void ShowDropDownButtonMenu(params __Usual[] a) 
+        public virtual   void ShowDropDownButtonMenu(params __Usual[] a) 
         {
             this.oSB.ShowDropDownButtonMenu();
             return;
@@ -460,7 +460,7 @@ namespace Torvoza.Galtenix
         /// <summary>
         /// FUNCTION SaveDesignFile( )<br/>
         /// </summary>
-        public override   void SaveDesignFile() 
+        public virtual   void SaveDesignFile() 
         {
             SaveAsDialog oDialog1;
             // The arrow pointer is shown while the save dialog is open. Afterwards the hourglass
@@ -483,7 +483,7 @@ namespace Torvoza.Galtenix
         /// <summary>
         /// FUNCTION SaveXslFile( )<br/>
         /// </summary>
-        public override   void SaveXslFile() 
+        public virtual   void SaveXslFile() 
         {
             SaveAsDialog oDialog1;
             // Same pointer handling as SaveDesignFile: arrow during the dialog, hourglass
@@ -505,7 +505,7 @@ namespace Torvoza.Galtenix
         /// <summary>
         /// FUNCTION New( )<br/>
         /// </summary>
-        public override   void New() 
+        public virtual   void New() 
         {
             // The new report starts as a copy based on the current one and is opened in the
             // editor.
@@ -516,7 +516,7 @@ namespace Torvoza.Galtenix
         /// <summary>
         /// FUNCTION Delete( )<br/>
         /// </summary>
-        public override   void Delete() 
+        public virtual   void Delete() 
         {
             this.oReportViewWindow.DeleteReport(this.oCurrentReport);
             return;
@@ -525,7 +525,7 @@ namespace Torvoza.Galtenix
         /// <summary>
         /// FUNCTION ShowOptions( lShow AS LOGIC ) AS VOID
         /// </summary>
-        public override   void ShowOptions(bool lShow) 
+        public virtual   void ShowOptions(bool lShow) 
         {
             // Before AddOptions has run there are no option controls, and the call does nothing.
             if (this.aMoreOptionsControls != null)

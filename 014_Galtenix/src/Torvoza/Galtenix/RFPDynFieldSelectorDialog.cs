@@ -5,7 +5,7 @@ using Vo.ProjectLibrary;
 
 namespace Torvoza.Galtenix {
     public class RFPDynFieldSelectorDialog : Vo.ProjectLibrary.DynFieldSelectorDialog {
-        public RFPDynFieldSelectorDialog(VO.Window oOwner, Torvoza.Galtenix.Classes.Project oProject)
+        public RFPDynFieldSelectorDialog(Vulcan.VO.Window oOwner, Torvoza.Galtenix.Classes.Project oProject)
             : base(oOwner, oProject) {
         }
         /// <summary>

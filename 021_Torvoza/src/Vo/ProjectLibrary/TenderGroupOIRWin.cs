@@ -13,7 +13,7 @@ namespace Vo.ProjectLibrary
     /// <summary>
     ///    The TenderGroupOIRWin class.
     /// </summary>
-    public class TenderGroupOIRWin : global::Vo.ProjectLibrary.PurchaseOccurrenceInRoomWindow
+    public class TenderGroupOIRWin : global::Torvoza.Galtenix.PurchaseOccurrenceInRoomWindow
     {
         protected RoomManager oManager = null;
         /// <summary>

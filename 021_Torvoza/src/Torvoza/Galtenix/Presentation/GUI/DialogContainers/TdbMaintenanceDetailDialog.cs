@@ -9,7 +9,7 @@ using Microsoft.Win32;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
 using Vo.Library;
-using static Torvoza.Galtenix.Classes.TdbMaintenance;
+using static global::TdbMaintenance;
 
 namespace Torvoza.Galtenix.Presentation.GUI.DialogContainers
 {
@@ -246,7 +246,7 @@ namespace Torvoza.Galtenix.Presentation.GUI.DialogContainers
         /// calendar. The previous editor is hidden and cleared first, so a value from the old type
         /// never stays in a hidden control.
         /// </summary>
-        public override void _SetIntervalType(string cType) {
+        public virtual void _SetIntervalType(string cType) {
 
             // Before _DrawControls has created the controls there is nothing to hide or show, so
             // the call stops here with a debug message.
