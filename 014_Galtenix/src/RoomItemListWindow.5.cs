@@ -1,5 +1,6 @@
-// The members of RoomItemListWindow that stand only in 014's pieces (RoomItemListWindow.2/.3/.4/.prg.cs):
-// the IFC space links, the room surface treatment commands and the menu ids. The rest of the class is
+// The members of RoomItemListWindow that stand only in 014's pieces (RoomItemListWindow.2/.3/.4/.prg.cs and
+// Torvoza/Galtenix/Room/RoomItemListWindow.cs): the IFC space links, the model selection handed on, the room
+// surface treatment commands and the menu ids. The rest of the class is
 // 021's RoomItemListWindow.cs; 014's pieces, which repeat its other members, stay out (other copies).
 using System;
 using System.Windows;
@@ -502,4 +503,15 @@ public partial class RoomItemListWindow
         }
     }
 
+    public virtual void ChangeSelectionToArticle(IfcRoot oIfcArticle)
+    {
+        if (!oTabWindow.Empty())
+            oTabWindow.ChangeSelectionToArticle(oIfcArticle);
+    }
+
+    public virtual void SelectIfcArticles(Vulcan.__Array oIfcArticles)
+    {
+        // The owner window handles article selection in the model view.
+        this.Owner.Send("SelectIfcArticles", (__Usual)oIfcArticles);
+    }
 }

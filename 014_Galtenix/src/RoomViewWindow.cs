@@ -12,6 +12,7 @@ using Usual = Vulcan.__Usual;
 using Functions = VulcanRTFuncs.Functions;
 using Color = System.Drawing.Color;
 using RoomTreeTab = Pri.GalteNix.RoomTreeTab;
+using IfcObject = Torvoza.Galtenix.Classes.v;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto,CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 public class RoomViewWindow : SplitWindowWithIfcPane
@@ -35,7 +36,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
         }
     }
 
-	public override void ChildGotFocus(__Symbol symType, object oSelectedObject)
+	public virtual void ChildGotFocus(__Symbol symType, object oSelectedObject)
 	{
 		symChildInFocus=symType;
 
@@ -144,12 +145,12 @@ public class RoomViewWindow : SplitWindowWithIfcPane
         }
     }
 
-    public override void IFCDetails()
+    public virtual void IFCDetails()
     {
         IFCHighliteDetail();
     }
 
-	public override void ShowFunctionProgram()
+	public virtual void ShowFunctionProgram()
 	{
 		oRoomViewTabWindow._SetRoomLevelLayout() ;
 
@@ -162,7 +163,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 		}
 	}
 
-	public override void ShowFunctionProgram(AbstractRoomLevel oRoomLevel)
+	public virtual void ShowFunctionProgram(AbstractRoomLevel oRoomLevel)
 	{
 		oRoomViewTabWindow._SetRoomLevelLayout() ;
 
@@ -172,14 +173,14 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 		oRoomViewTabWindow.SelectTabPage("FUNCTIONPROGRAM") ;
 	}
 
-    public override void IFCHighlite()
+    public virtual void IFCHighlite()
     {
         // Only switches the viewer on when it is off. Nothing else is done afterwards.
         if ((!lShowIFcViewer) && (!SwitchIfcViewer()))
             return;
     }
 
-    public override void IFCCheckEquipment(params Usual[] a)
+    public virtual void IFCCheckEquipment(params Usual[] a)
     {
         Array aObjects=new Array(new Usual[] { });
         Array aIfcObjects=new Array(new Usual[] { });
@@ -254,7 +255,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
         this.Pointer=new Pointer(new Usual[]{(6)});
     }
 
-	public override void IFCHighliteDetail(params Usual[] a)
+	public virtual void IFCHighliteDetail(params Usual[] a)
 	{
 		// Runs only when the project's EDM has a query. If the viewer cannot be switched on,
 		// nothing happens. Only the first selected IFC object is zoomed to.
@@ -271,7 +272,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 		}
 	}
 
-	public override void LevelItemChanged(LevelItem oLI)
+	public virtual void LevelItemChanged(LevelItem oLI)
 	{
 		// The search level is cleared and the current tab content is queried for close before Load
 		// replaces it.
@@ -355,7 +356,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
         }
     }
 
-	public override void LoadSearch(SearchViewWindowResult oRes)
+	public virtual void LoadSearch(SearchViewWindowResult oRes)
 	{
 		this.oRoomViewTabWindow.QueryClose() ;
 		this.oRoomTreeTab.AddSearchLevel(oRes) ;
@@ -389,7 +390,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
         return Usual._NIL;
 	}
 
-	public override void SelectIfcArticles(Array aIfcArticles)
+	public virtual void SelectIfcArticles(Array aIfcArticles)
 	{
 		Array aElements=new Array(new Usual[] { });
 
@@ -411,7 +412,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 		}
 	}
 
-	public override void RemoveStandardRoomFromGroup(StandardRoom oStdRoom)
+	public virtual void RemoveStandardRoomFromGroup(StandardRoom oStdRoom)
 	{
 		if(Library.Functions.YesNoWarningBox(Language.GetLang("LANG_REMOVE_ROOM_FROM_ZONE"),Language.GetLang("LANG_REMOVE_ROOM_FROM_ZONE")+"?",this))
         {
@@ -540,7 +541,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
         }
     }
 
-    override public Usual OnKey(params Usual[] a)
+    virtual public Usual OnKey(params Usual[] a)
     {
         Usual oControl = (a != null && a.Length > 0) ? a[0] : Usual._NIL;
         Usual wKeyCode = (a != null && a.Length > 1) ? a[1] : Usual._NIL;
@@ -552,7 +553,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 		return Usual._NIL;
 	}
 
-	override public Usual OnTabKey(params Usual[] a)
+	virtual public Usual OnTabKey(params Usual[] a)
 	{
 		Usual oControl = (a != null && a.Length > 0) ? a[0] : Usual._NIL;
 		Usual lNext = (a != null && a.Length > 1) ? a[1] : Usual._NIL;
@@ -583,7 +584,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 		return (Usual)(lClose);
 	}
 
-	public override void UpdateRoomStatusBarInfo(Array aRoomsOrSpaces, bool showSelectedLabel)
+	public virtual void UpdateRoomStatusBarInfo(Array aRoomsOrSpaces, bool showSelectedLabel)
 	{
 		if(Functions.Empty((this.StatusBar)))
 			return ;
@@ -646,12 +647,12 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 		}
 	}
 
-	override public void CurrentRoomCoreChanged(params Usual[] a)
+	virtual public void CurrentRoomCoreChanged(params Usual[] a)
 	{
 		oListWindow.CurrentRoomCoreChanged() ;
 	}
 
-	override public void RoomCoreChanged(params Usual[] a)
+	virtual public void RoomCoreChanged(params Usual[] a)
 	{
 		oListWindow.RefreshListView() ;
 	}
@@ -685,12 +686,12 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 		return false;
 	}
 
-	public override void RoomTabChanged(LevelItemTreeWindow oSelectedTreeWindow)
+	public virtual void RoomTabChanged(LevelItemTreeWindow oSelectedTreeWindow)
 	{
 		LevelItemChanged(oSelectedTreeWindow.GetSelectedLevelItem()) ;
 	}
 
-	override public RoomViewTabWindow RoomViewTabWindow
+	virtual public RoomViewTabWindow RoomViewTabWindow
 	{
         get
         {
@@ -747,7 +748,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 		}
 	}
 
-	public override void UpdateIfcStatusForSelectedAndParentLevels(params Usual[] a)
+	public virtual void UpdateIfcStatusForSelectedAndParentLevels(params Usual[] a)
 	{
 		if(lShowIfcDataView)
         {
@@ -758,7 +759,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
     /// <summary>
     /// With no viewer, or any other selection, this returns without a message.
     /// </summary>
-    public override void UploadImageFromIfcViewer()
+    public virtual void UploadImageFromIfcViewer()
     {
         if (!this.lShowIFcViewer)
         {

@@ -7,15 +7,14 @@ using Infrastructure.Data;
 using VulcanRTFuncs;
 using VulcanVOGUIClasses;
 using Torvoza.Galtenix;
-using Vo = Torvoza.Galtenix;
 using Torvoza.Galtenix.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Language;
 using RoomListAndTabWindow = Vo.ProjectLibrary.RoomListAndTabWindow;
 
-namespace Torvoza.Galtenix.ProjectLibrary.IFC
-{
+// A piece of the global RoomItemListWindow (021 RoomItemListWindow.cs, 014 RoomItemListWindow.5.cs): the
+// automatic assignment of model spaces to rooms.
 	public partial class RoomItemListWindow : RoomListAndTabWindow
 	{
 		[ClipperCallingConvention]
@@ -288,4 +287,3 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 			}
 		}
 	}
-}
