@@ -8,8 +8,11 @@ using Library = Torvoza.Galtenix.Library;
 using System.Runtime.CompilerServices;
 using Array = Vulcan.__Array;
 using usual = Vulcan.__Usual;
+using TopPurchaseCostListWindow = Torvoza.Galtenix.Gui.ListWindow.PurchaseCost.TopPurchaseCostListWindow;
 
 public class AgreementPurchaseCostListWindow : TopPurchaseCostListWindow {
+    public AgreementPurchaseCostListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
     public override void BuildListView(params usual[] a) {
         var archAndTech = $" ({Language.GetLang("LANG_BUY")})";

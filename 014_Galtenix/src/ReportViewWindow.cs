@@ -19,6 +19,7 @@ using Usual = Vulcan.__Usual;
 using Array = Vulcan.__Array;
 using DialogWindow = Vulcan.VO.DialogWindow;
 using ReportViewOptionWindow = Vulcan.Vo.ReportViewOptionWindow;
+using ReportLevelWindow = JrxmlUI.ReportLevelWindow;
 
 public class ReportViewWindow : FixedSplitWindow
 {

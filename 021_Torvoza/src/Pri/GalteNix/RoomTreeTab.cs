@@ -1,3 +1,4 @@
+using ZoneTreeView = renraVo.ZoneTreeView;
 namespace Pri.GalteNix
 {
     using System.Runtime.InteropServices;

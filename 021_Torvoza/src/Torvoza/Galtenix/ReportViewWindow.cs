@@ -17,6 +17,7 @@ using Desktop.Common.Reports;
 using Frontend.Infrastructure.DI;
 using Frontend.WPF.ViewModel;
 using ReportViewOptionWindow = Vulcan.Vo.ReportViewOptionWindow;
+using ReportLevelWindow = JrxmlUI.ReportLevelWindow;
 
 #pragma warning disable 168
 #pragma warning disable 219
