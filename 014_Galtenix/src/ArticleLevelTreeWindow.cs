@@ -233,9 +233,9 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 			oGUICont = new GUIElementDBItemContainer();
 			oGUIelCmbBx = new GUIElementComboBox(new __Usual[]{sArr});
 			oDrawer.Add(new __Usual[]{Language.GetLang("LANG_VIEW_FILTER"), 
-								oGUICont.bind(new __Usual[]{oGUIelCmbBx, new __Symbol("TEXTVALUE"), new __Symbol("VIEWTYPE")})
+								oGUICont.bind(new __Usual[]{Vulcan.__Usual.op_Implicit(oGUIelCmbBx), new __Symbol("TEXTVALUE"), new __Symbol("VIEWTYPE")})
 							});
-			oDDR = new DynamicDrawerDBRecordDialog(new __Usual[]{__Usual.op_Implicit(this), oDrawer, __Usual.op_Implicit(oGUICont), GetSelectedLevelItem(), Language.GetLang("LANG_VIEW_FILTER")});
+			oDDR = new DynamicDrawerDBRecordDialog(new __Usual[]{__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oDrawer), __Usual.op_Implicit(oGUICont), Vulcan.__Usual.op_Implicit(GetSelectedLevelItem()), Language.GetLang("LANG_VIEW_FILTER")});
 			// A result of 1 means the dialog was confirmed; only then are listeners told the
 			// filter changed.
 			if (oDDR.Show(3) == 1)
@@ -257,7 +257,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 		IfcConfigurationAttribute oIfcA;
 		// Returns when there is no EDM connection or when IFC levels are already shown, so the
 		// root item is never added twice.
-		if ((!(VulcanRTFuncs.Functions.Empty(oProject.EDM)) ? lShowIfcLevels : true))
+		if ((!(VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oProject.EDM))) ? lShowIfcLevels : true))
 		{
 			return;
 		}

@@ -18,7 +18,7 @@ public class ChangeEvaluationMatrixDialog : TableEditorDialog
         DynamicGUIDialog oDialog;
         string cValuesFields = "";
         SQLQuery cResult;
-        oDialog = new DynamicGUIDialog((object)this, 1, Language.GetLang("LANG_ADD"), aListViewColumNames, aColumnTypes, (Vulcan.__Array)null, true, aColumnWidth);
+        oDialog = new DynamicGUIDialog(Vulcan.__Usual.op_Implicit((object)this), 1, Language.GetLang("LANG_ADD"), aListViewColumNames, aColumnTypes, (Vulcan.__Array)null, true, aColumnWidth);
         oDialog.Show();
         if (oDialog.Result == 1)
         {
@@ -76,7 +76,7 @@ public class ChangeEvaluationMatrixDialog : TableEditorDialog
 
         if (cSQLQuery.Success)
         {
-            oDialog = new ListSelectorDialog(Vulcan.__Usual.op_Implicit(this), oProject);
+            oDialog = new ListSelectorDialog(Vulcan.__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oProject));
 #pragma warning restore 219
             // The two ID columns have zero width so they stay hidden but can still be read back
             // from the selected item.
@@ -134,7 +134,7 @@ public class ChangeEvaluationMatrixDialog : TableEditorDialog
             cSQLQuery.Close();
             return;
         }
-        oDialog = new ListSelectorDialog(Vulcan.__Usual.op_Implicit(this), oProject, 300, 400);
+        oDialog = new ListSelectorDialog(Vulcan.__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oProject), 300, 400);
 #pragma warning restore 219
         oDialog.Caption = Language.GetLang("LANG_REPORT_TENDER_ARTICLES");
         oDialog.CheckBoxes = true;

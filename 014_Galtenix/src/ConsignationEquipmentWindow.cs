@@ -296,7 +296,7 @@ public class ConsignationEquipmentWindow : PurchaseOccurrenceInRoomWindow
         {
             return;
         }
-        oCM = (Vulcan.__Usual)oProject.ConsignationManager;
+        oCM = Vulcan.__Usual.op_Implicit(oProject.ConsignationManager);
         VulcanRTFuncs.Functions.__InternalSend(oCM, "printLabels", new Vulcan.__Usual[] { (Vulcan.__Usual)aSelectedOccurrences, __Usual.op_Implicit(this) });
     }
     [Vulcan.Internal.ClipperCallingConvention(new string[] {})]

@@ -31,7 +31,7 @@ public class LifeTimeCostListWindow : DBRecordListWindow
         } else {
         
             aItems = oOfferedArticle.GetLifetimeCosts();
-            ContextMenu myContextMenu = new ContextMenu( new __Array(), oProject, 4, 1 );
+            ContextMenu myContextMenu = new ContextMenu( new __Array(), Vulcan.__Usual.op_Implicit(oProject), 4, 1 );
             __Array aCostTypes;
             // With no rows yet the menu only offers generation; edit and delete are offered only
             // once rows exist.
@@ -50,7 +50,7 @@ public class LifeTimeCostListWindow : DBRecordListWindow
             oListView.ContextMenu = myContextMenu;
             aListViewColumFields = new __Array(new __Usual[] {"Year"} );
             aListViewColumNames = new __Array(new __Usual[] { Torvoza.Galtenix.Language.Language.GetLang("LANG_YEAR") });
-            oDialogDrawer.Add( new __Usual[] { Torvoza.Galtenix.Language.Language.GetLang("LANG_YEAR"), oContainer.bindOnlyRead( new __Usual[] { new GUIElementNumeric( new __Usual[] { 3, 0, __Usual._NIL, new Dimension( 90, 20 ) } ), new __Symbol("VALUE"), new __Symbol("YEAR") }) } );
+            oDialogDrawer.Add( new __Usual[] { Torvoza.Galtenix.Language.Language.GetLang("LANG_YEAR"), oContainer.bindOnlyRead( new __Usual[] { Vulcan.__Usual.op_Implicit(new GUIElementNumeric( new __Usual[] { 3, 0, __Usual._NIL, new Dimension( 90, 20 ) } )), new __Symbol("VALUE"), new __Symbol("YEAR") }) } );
             for( uint i=1; i <= Functions.ALen( aCostTypes ); i++ ) {
                 // Each cost-type column reads its value through GETCOSTFORTYPE with the type as
                 // argument, so the column order follows aCostTypes.
@@ -114,7 +114,7 @@ public class LifeTimeCostListWindow : DBRecordListWindow
             GUIElement control = new GUIElementNumeric( new __Usual[] { 3, 0, __Usual._NIL, new Dimension( 90, 20 ) } );
             // The year field defaults to the tender article's lifetime.
             control.DefaultVal = oOfferedArticle.TenderArticle.Lifetime;
-            Drawer.Add( new __Usual[] { Torvoza.Galtenix.Language.Language.GetLang("LANG_YEAR"), control } );
+            Drawer.Add( new __Usual[] { Torvoza.Galtenix.Language.Language.GetLang("LANG_YEAR"), Vulcan.__Usual.op_Implicit(control) } );
             __Array aCostTypes = oProject.VOAppData.LifetimeCostTypes;
             for( uint i = 1; i <= Functions.ALen( aCostTypes ); i++ ) {
                 Drawer.Add( new __Usual[] { Torvoza.Galtenix.Language.Language.GetLang("LANG_DEFAULT_VALUE") + " - " + aCostTypes.__GetElement( (int)i - 1 ), 
@@ -124,7 +124,7 @@ public class LifeTimeCostListWindow : DBRecordListWindow
                             new priceFieldSpec(), 
                             new Dimension (90, 20) } )});
             }
-            DynamicGUIDialog ThisDialog = new DynamicGUIDialog( this, 1, Torvoza.Galtenix.Language.Language.GetLang("LANG_GENERATE_LIFETIME_COSTS"), Drawer);
+            DynamicGUIDialog ThisDialog = new DynamicGUIDialog( this, 1, Torvoza.Galtenix.Language.Language.GetLang("LANG_GENERATE_LIFETIME_COSTS"), Vulcan.__Usual.op_Implicit(Drawer));
             ThisDialog.Show();
             if( ThisDialog.Result == 1 ) {
                 __Array aResult;
@@ -211,7 +211,7 @@ public class LifeTimeCostListWindow : DBRecordListWindow
             oItem = this.GetSelectedDBRecord();
         DBRecord result;
         if( !Functions.Empty( __Usual.op_Implicit(oItem) ) ) {
-            DynamicDrawerDBRecordDialog myDialog = new DynamicDrawerDBRecordDialog( this, oDialogDrawer, oContainer, oItem, Torvoza.Galtenix.Language.Language.GetLang( "LANG_LIFETIME_COST" ) );
+            DynamicDrawerDBRecordDialog myDialog = new DynamicDrawerDBRecordDialog( this, Vulcan.__Usual.op_Implicit(oDialogDrawer), Vulcan.__Usual.op_Implicit(oContainer), Vulcan.__Usual.op_Implicit(oItem), Torvoza.Galtenix.Language.Language.GetLang( "LANG_LIFETIME_COST" ) );
             myDialog.Show();
             if( myDialog.Result == 1 ) {
                 // The owner is notified before the base list row is updated, so the article prices
@@ -229,7 +229,7 @@ public class LifeTimeCostListWindow : DBRecordListWindow
 public class OfferChooseAOWin : PurchaseArticleOccurrenceWindow
 {
 
-    public OfferChooseAOWin(__Usual oOwner, __Usual oProject, EquipmentListType oListType) : base(oOwner,oProject,"", false,oListType)
+    public OfferChooseAOWin(__Usual oOwner, __Usual oProject, EquipmentListType oListType) : base(oOwner,oProject,"", false,Vulcan.__Usual.op_Implicit(oListType))
     {
         this.aListViewColumFields = new __Array( new __Usual[] { "ArticleNumber", "_BimID", "Name", "Price" } );
         this.aListViewColumNames = new __Array( new __Usual[] { ( Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLE_NO") + ":" ), ( Torvoza.Galtenix.Language.Language.GetLang("LANG_BIM_ID") + ":" ), ( Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME") + ":" ), ( Torvoza.Galtenix.Language.Language.GetLang("LANG_BUDGET_PRICE") + ":" ) } );

@@ -34,7 +34,7 @@ public class NewStandardRoomArticleQuantityDialog : NewArticleQuantityDialog
 
         // Drawing starts 10 units below the top of the canvas area; the returned box then places
         // the header just above the drawn controls.
-        BoundingBox oDrawingBox = (BoundingBox)Usual.ToObject(Draw(oDrawer, new Point(10, IVarGet(Usual.ToObject(this.CanvasArea), "Height") - 10)));
+        BoundingBox oDrawingBox = (BoundingBox)Usual.ToObject(Draw(Vulcan.__Usual.op_Implicit(oDrawer), new Point(10, IVarGet(Usual.ToObject(this.CanvasArea), "Height") - 10)));
         // The header starts empty and is only filled by Load when the occurrence goes to tender.
         oHeader = new FixedText(__Usual.op_Implicit(this), -1, new Point(10, oDrawingBox.Bottom - 45), new Dimension(oDrawingBox.Width, 40));
         oHeader.TextColor = new Color(4);

@@ -31,7 +31,7 @@ public class RelationRequirementsInRFPListWindow : TabDialogPage
         if (this.lControlsDrawn)
             return;
         base.DrawControls();
-        this.oListWindow = new DBRecordListWindow2(this, this.oProject);
+        this.oListWindow = new DBRecordListWindow2(this, Vulcan.__Usual.op_Implicit(this.oProject));
         DBRecordListWindowProperties oProperties = new DBRecordListWindowProperties();
         oProperties.cUniqueSavedListColumnsKey = (string)VulcanRTFuncs.Functions.Symbol2String(VulcanRTFuncs.Functions.ClassName((object)this));
         this.oListWindow.SetProperties(oProperties);

@@ -98,7 +98,7 @@ public class ReportViewWindow : FixedSplitWindow
         EditExcelExport((ExcelExport)Usual.ToObject(oTreeWindow.GetSelectedItem().Value));
     }
 
-    public override void EditExcelExport(ExcelExport oExport)
+    public virtual void EditExcelExport(ExcelExport oExport)
     {
         var oParent = this;
 

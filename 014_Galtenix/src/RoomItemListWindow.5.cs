@@ -395,7 +395,7 @@ public partial class RoomItemListWindow
 		
 	}
 
-	public override void IfcSync(params Vulcan.__Usual[] args)
+	public virtual void IfcSync(params Vulcan.__Usual[] args)
 	{
 		IFCRoomWriter oWriter = new IFCRoomWriter(oProject);
 		if ((bool)oWriter.IfcSyncRooms(GetSelectedRooms()))

@@ -13,7 +13,7 @@ public partial class RoomSurfaceFlatWindow
     /// <summary>
     /// The n argument is ignored; the base always gets nLabelWidth.
     /// </summary>
-    public override void DrawControls(int n)
+    public virtual void DrawControls(int n)
     {
         base.DrawControls(nLabelWidth);
         FlatPictureWindow oPictWin = new FlatPictureWindow(this, oProject);
@@ -213,7 +213,7 @@ public partial class RoomSurfaceFlatWindow
         return base.MenuInit(oME);
     }
 
-    public override void UpdateInfo(AbstractRoom oRoom)
+    public virtual void UpdateInfo(AbstractRoom oRoom)
     {
         var oRoom2 = (Room)oRoom;
 

@@ -6,7 +6,7 @@ using Torvoza.Galtenix.Classes;
 
 public partial class SurfaceTreatmentFlatWindow
 {
-    public override void DrawControls(int n)
+    public virtual void DrawControls(int n)
     {
         // An 80-pixel status strip across the bottom of the canvas, drawn before the base
         // controls.
@@ -21,7 +21,7 @@ public partial class SurfaceTreatmentFlatWindow
         base.DrawControls(n);
     }
 
-    public override void UpdateInfo(AbstractRoom oRoom)
+    public virtual void UpdateInfo(AbstractRoom oRoom)
     {
         // Creation info comes from the room itself, while change info comes from the
         // surface-treatment fields.

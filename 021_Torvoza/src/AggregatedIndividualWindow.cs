@@ -50,7 +50,7 @@ return RetVal;
 }
 }
 
-public AggregatedIndividualWindow(Vulcan.__Usual oOwner, Vulcan.__Usual oProject, Domain.EquipmentListType oListType) : base(oOwner, oProject, Vulcan.__Usual._NIL, Vulcan.__Usual._NIL, oListType) {
+public AggregatedIndividualWindow(Vulcan.__Usual oOwner, Vulcan.__Usual oProject, Domain.EquipmentListType oListType) : base(oOwner, oProject, Vulcan.__Usual._NIL, Vulcan.__Usual._NIL, Vulcan.__Usual.op_Implicit(oListType)) {
 unchecked {
 Vo.ProjectLibrary.ContextMenu cm;
 // The menu is built before the list view gets it, and the two returned ids are kept so MenuInit

@@ -145,7 +145,7 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
         if (!Empty(__Usual.op_Implicit(oOccurrence))){                
             offeredArticle = oOccurrence.OfferedArticle;
         }
-        NewAgreementOccurrenceDialog loDialog = new NewAgreementOccurrenceDialog(__Usual.op_Implicit(this), oProject, __Usual.op_Implicit(oAgreement), __Usual.op_Implicit(offeredArticle));
+        NewAgreementOccurrenceDialog loDialog = new NewAgreementOccurrenceDialog(__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oProject), __Usual.op_Implicit(oAgreement), __Usual.op_Implicit(offeredArticle));
         loDialog.Show(3);
         // The list is refreshed only when the dialog reports Result 1.
         if (IsTrue(loDialog.Result == 1)) {
@@ -176,7 +176,7 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
     }
 
     public AgreementArticleAggregatedOccurrenceWindow(__Usual oOwner, __Usual oProject, EquipmentListType oListType)
-        : base(oOwner, oProject, __Usual._NIL, __Usual._NIL, oListType)
+        : base(oOwner, oProject, __Usual._NIL, __Usual._NIL, Vulcan.__Usual.op_Implicit(oListType))
 
     {
         // These four column arrays are parallel, with one entry per column and 15 entries each.
@@ -196,7 +196,7 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
         // display columns in list view 
         BuildListView();
 
-        Vo.ProjectLibrary.ContextMenu oContextMenu = new Vo.ProjectLibrary.ContextMenu(__Usual._NIL, this.oProject, 4, 3);
+        Vo.ProjectLibrary.ContextMenu oContextMenu = new Vo.ProjectLibrary.ContextMenu(__Usual._NIL, Vulcan.__Usual.op_Implicit(this.oProject), 4, 3);
 
         // The open command is the default item, so it is triggered the same way as
         // DoOpenMenuCommand.
@@ -223,7 +223,7 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
         // from the occurrence.
         AgreementOccurrenceAccumulated oOccurrence = (AgreementOccurrenceAccumulated)__Usual.ToObject(oItem);
         OfferedArticle oArticle = (OfferedArticle)(object)oOccurrence.OfferedArticle;
-        return __Usual.op_Implicit(new DBRecordListItemDesc(oArticle.TenderArticleNumber, oArticle));
+        return __Usual.op_Implicit(new DBRecordListItemDesc(oArticle.TenderArticleNumber, Vulcan.__Usual.op_Implicit(oArticle)));
     }
 
     [ClipperCallingConvention(new string[]{"oMenuInitEvent"})]

@@ -41,7 +41,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
         var item = (galtenix.OfferedArticle) oItem;
         
         var dlg = new NewAgreementOccurrenceDialog(
-            __Usual.op_Implicit(this), oProject, __Usual.op_Implicit(oAgreement), __Usual.op_Implicit(item));
+            __Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oProject), __Usual.op_Implicit(oAgreement), __Usual.op_Implicit(item));
             
         dlg.Show(3);
         if(dlg.Result == DX.IDOK)
@@ -219,7 +219,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
         {
             var oMenu = (Vo.ProjectLibrary._Menu)__Usual.ToObject(Functions.IVarGet(__Usual.ToObject(oMenuInitEvent), "Menu"));            
 
-            if (Functions.IsInstanceOfUsual(this.GetSelectedDBRecord(), "PURCHASEOCCURRENCE"))
+            if (Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(this.GetSelectedDBRecord()), "PURCHASEOCCURRENCE"))
             {
                 var oTmp = (galtenix.PurchaseOccurrence)this.GetSelectedDBRecord();
                 // Renaming an alternative is offered only for placements that have a list type.
@@ -309,21 +309,21 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
 
             Vo.ProjectLibrary.GUIElement oGe = new Vo.ProjectLibrary.GUIElementNumeric(9, 0);
             oGe.DefaultVal = oOccurrence.Quantity;
-            oGUIDrawer.Add(Languages.Language.GetLang("LANG_QUANTITY"), oGe);
+            oGUIDrawer.Add(Languages.Language.GetLang("LANG_QUANTITY"), Vulcan.__Usual.op_Implicit(oGe));
             
             oGe = new Vo.ProjectLibrary.GUIElementNumeric(9, 0);
             oGe.DefaultVal = oOccurrence.QuantityOption;
-            oGUIDrawer.Add(Languages.Language.GetLang("LANG_QUANTITY_OPTION"), oGe);
+            oGUIDrawer.Add(Languages.Language.GetLang("LANG_QUANTITY_OPTION"), Vulcan.__Usual.op_Implicit(oGe));
                             
             oGe = new Vo.ProjectLibrary.GUIElementComboBox(oProject.ArticleOwner, 5);
             oGe.DefaultVal = oOccurrence.Owner;
-            oGUIDrawer.Add(Languages.Language.GetLang("LANG_OWNER"), oGe);
+            oGUIDrawer.Add(Languages.Language.GetLang("LANG_OWNER"), Vulcan.__Usual.op_Implicit(oGe));
 
             oODITW = new Vo.ProjectLibrary.DynamicGUIDialog(
                     this,
                     1,
                     Languages.Language.GetLang("LANG_EDIT"),
-                    oGUIDrawer);
+                    Vulcan.__Usual.op_Implicit(oGUIDrawer));
             
                         
 

@@ -9,7 +9,7 @@ using Vulcan.Internal;
 /// </summary>
 public class ArticleChooseDialog : Vo.ProjectLibrary.DBItemChooseDialog
 {
-	public ArticleChooseDialog(Vulcan.VO.Window oOwner, Torvoza.Galtenix.Classes.Project oProject, bool lMultiple, string cWhereCondition) : base(oOwner, oProject, lMultiple) 
+	public ArticleChooseDialog(Vulcan.VO.Window oOwner, Torvoza.Galtenix.Classes.Project oProject, bool lMultiple, string cWhereCondition) : base(oOwner, Vulcan.__Usual.op_Implicit(oProject), lMultiple) 
 	{
 		// The two shorter constructors read the stored preference. The third lets the caller set
 		// the starting tab directly.
@@ -19,7 +19,7 @@ public class ArticleChooseDialog : Vo.ProjectLibrary.DBItemChooseDialog
 		return ;
 	}
 
-	public ArticleChooseDialog(Vulcan.VO.Window oOwner, Torvoza.Galtenix.Classes.Project oProject, bool lMultiple, string cWhereCondition, Domain.EquipmentListType oListType) : base(oOwner, oProject, lMultiple) 
+	public ArticleChooseDialog(Vulcan.VO.Window oOwner, Torvoza.Galtenix.Classes.Project oProject, bool lMultiple, string cWhereCondition, Domain.EquipmentListType oListType) : base(oOwner, Vulcan.__Usual.op_Implicit(oProject), lMultiple) 
 	{
 		bool lSelectSearch = oProject.AppData.GetPreferenceValueAsLogic("SearchAndNavigateViewSelectSearchFirst");
 		this.Initialize( lMultiple, cWhereCondition, oListType, lSelectSearch);
@@ -27,7 +27,7 @@ public class ArticleChooseDialog : Vo.ProjectLibrary.DBItemChooseDialog
 		return ;
 	}
 
-	public ArticleChooseDialog(Vulcan.VO.Window oOwner, Torvoza.Galtenix.Classes.Project oProject, bool lMultiple, string cWhereCondition, Domain.EquipmentListType oListType, bool lSelectSearch) : base(oOwner, oProject, lMultiple) 
+	public ArticleChooseDialog(Vulcan.VO.Window oOwner, Torvoza.Galtenix.Classes.Project oProject, bool lMultiple, string cWhereCondition, Domain.EquipmentListType oListType, bool lSelectSearch) : base(oOwner, Vulcan.__Usual.op_Implicit(oProject), lMultiple) 
 	{
 		this.Initialize( lMultiple, cWhereCondition, oListType, lSelectSearch);
 

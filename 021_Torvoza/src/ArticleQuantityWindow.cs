@@ -101,7 +101,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 			{
 				if (! Empty(__Usual.op_Implicit(oOccOfItem.Article)))
 				{
-					oNew = new SubArticleQuantityWindow(this.Owner, oProject, __Usual.op_Implicit(oListType));
+					oNew = new SubArticleQuantityWindow(this.Owner, Vulcan.__Usual.op_Implicit(oProject), __Usual.op_Implicit(oListType));
 					oNew.ListWindow = oItemsListWindow;
 					oNew.FillData(oOccOfItem.Article);
 					oNew.Show();
@@ -307,7 +307,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 		else if (wKeyCode == VK_F5)
 		{
 			// Neu Laden
-			FillDataSavingFirst(oItem);
+			FillDataSavingFirst(Vulcan.__Usual.op_Implicit(oItem));
 		}
 		else if (wKeyCode == K_A)
 		{

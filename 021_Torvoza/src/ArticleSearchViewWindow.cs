@@ -18,14 +18,14 @@ public class ArticleSearchViewWindow : Vo.ProjectLibrary.AbstractSearchViewWindo
 		ArticleManager oMgr = (ArticleManager)oProject.ArticleManager;
 
 		aSearchFields = new Vulcan.__Array();
-		VulcanRTFuncs.Functions.AAdd(aSearchFields, new Torvoza.Galtenix.Classes.SearchSeparatorAttribute());
+		VulcanRTFuncs.Functions.AAdd(aSearchFields, Vulcan.__Usual.op_Implicit(new Torvoza.Galtenix.Classes.SearchSeparatorAttribute()));
 		// The purchase-data flag is set only while the attributes are built, then reset to false
 		// so other users of the shared manager are not affected.
 		oMgr.FilterPurchaseData = lShowPurchaseData;
 		Vulcan.__Array attribs = oMgr.SearchAttribs();
 		oMgr.FilterPurchaseData = false;
 		Library.Functions.AAppend(aSearchFields, attribs);
-		VulcanRTFuncs.Functions.AAdd(aSearchFields, new Torvoza.Galtenix.Classes.SearchSeparatorAttribute());
+		VulcanRTFuncs.Functions.AAdd(aSearchFields, Vulcan.__Usual.op_Implicit(new Torvoza.Galtenix.Classes.SearchSeparatorAttribute()));
 		VulcanRTFuncs.Functions.AAdd(aSearchFields, new ArticleSpecSearchAttribute(oProject, Language.GetLang("LANG_CHOOSE_ARTICLE_SPESIFICATION")));
 		// Occurrence specifications are joined to articles through a.article_id.
 		VulcanRTFuncs.Functions.AAdd(aSearchFields, new OccurrenceSpecSearchAttribute(oProject, Language.GetLang("LANG_CHOOSE_OCCURRENCE_SPECIFICATION"), "a.article_id", "article_id"));

@@ -39,16 +39,16 @@ public class ConsignationEquipmentDetailDialog : MultipleDBItemDetailDialog
             // For editing
             oContainer = new GUIElementDBItemContainer();
             cCustomAltIdName = oProject.AppData.GetPreferenceValue("alt-id-custom");
-            oPanel.Add(new __Usual[]{Languages.Language.GetLang("LANG_ROOM"), oContainer.bindOnlyRead(new GUIElementText(oIndentHeader), new __Symbol("TEXTVALUE"), new __Symbol("ROOMTEXT"))});
-            oPanel.Add(new __Usual[]{Languages.Language.GetLang("LANG_ARTICLE"), oContainer.bindOnlyRead(new GUIElementText(oIndentHeader), new __Symbol("TEXTVALUE"), new __Symbol("ARTICLETEXT"))});
+            oPanel.Add(new __Usual[]{Languages.Language.GetLang("LANG_ROOM"), oContainer.bindOnlyRead(Vulcan.__Usual.op_Implicit(new GUIElementText(oIndentHeader)), new __Symbol("TEXTVALUE"), new __Symbol("ROOMTEXT"))});
+            oPanel.Add(new __Usual[]{Languages.Language.GetLang("LANG_ARTICLE"), oContainer.bindOnlyRead(Vulcan.__Usual.op_Implicit(new GUIElementText(oIndentHeader)), new __Symbol("TEXTVALUE"), new __Symbol("ARTICLETEXT"))});
             // The alternative id and serial number elements are kept in fields because Load
             // enables, disables or overwrites them for each item.
-            oGE1 = (GUIElement) __Usual.ToObject(oContainer.bind(new GUIElementText(oIndentHeader), new __Symbol("TEXTVALUE"), new __Symbol("ALTERNATIVID")));
-            oGE2 = (GUIElement) __Usual.ToObject(oContainer.bind(new GUIElementText(oIndentHeader), new __Symbol("TEXTVALUE"), new __Symbol("SERIALNO")));
+            oGE1 = (GUIElement) __Usual.ToObject(oContainer.bind(Vulcan.__Usual.op_Implicit(new GUIElementText(oIndentHeader)), new __Symbol("TEXTVALUE"), new __Symbol("ALTERNATIVID")));
+            oGE2 = (GUIElement) __Usual.ToObject(oContainer.bind(Vulcan.__Usual.op_Implicit(new GUIElementText(oIndentHeader)), new __Symbol("TEXTVALUE"), new __Symbol("SERIALNO")));
             // A non-empty "alt-id-custom" preference overrides the standard label for the
             // alternative id.
-            oPanel.Add(new __Usual[]{(!VulcanRTFuncs.Functions.Empty(cCustomAltIdName)) ? cCustomAltIdName : Languages.Language.GetLang("LANG_ALT_ID"), oGE1});
-            oPanel.Add(new __Usual[]{Languages.Language.GetLang("LANG_SERIAL_NO"), oGE2});
+            oPanel.Add(new __Usual[]{(!VulcanRTFuncs.Functions.Empty(cCustomAltIdName)) ? cCustomAltIdName : Languages.Language.GetLang("LANG_ALT_ID"), Vulcan.__Usual.op_Implicit(oGE1)});
+            oPanel.Add(new __Usual[]{Languages.Language.GetLang("LANG_SERIAL_NO"), Vulcan.__Usual.op_Implicit(oGE2)});
             this.Size = new Dimension(new __Usual[]{340, 400});
         }
         else
@@ -60,7 +60,7 @@ public class ConsignationEquipmentDetailDialog : MultipleDBItemDetailDialog
                 });
             // The description is drawn on its own and oPanel is then replaced, so the shared
             // fields below are laid out as a separate block.
-            oNotes = (BoundingBox) __Usual.ToObject(this.Draw(oPanel, new Point(new __Usual[]{10, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height") - 10})));
+            oNotes = (BoundingBox) __Usual.ToObject(this.Draw(Vulcan.__Usual.op_Implicit(oPanel), new Point(new __Usual[]{10, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height") - 10})));
             oPanel = new DynamicGUIDrawer();
             this.Size = new Dimension(new __Usual[]{350, 310});
         }
@@ -83,7 +83,7 @@ public class ConsignationEquipmentDetailDialog : MultipleDBItemDetailDialog
         }
         // checked makes the subtraction throw instead of wrapping if the canvas is under 10 units
         // high.
-        oNotes = (BoundingBox) __Usual.ToObject(this.Draw(oPanel, new Point(new __Usual[]{10, checked(iHeight - 10u)})));
+        oNotes = (BoundingBox) __Usual.ToObject(this.Draw(Vulcan.__Usual.op_Implicit(oPanel), new Point(new __Usual[]{10, checked(iHeight - 10u)})));
         _PostDrawControls(oPanel.GUIElements);
     }
     public override bool Load(DBRecord oItem, bool lForceReload)

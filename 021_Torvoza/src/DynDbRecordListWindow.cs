@@ -91,9 +91,9 @@ public class DynDbRecordListWindow : DBRecordListWindow2
 		// The columns are cleared first. With no cache or filter, the window is left with no
 		// dynamic columns and is not rebuilt.
 		aDynFieldColums = new __Array();
-		if ((Empty(__Usual.op_Implicit(oWindowCache)) || Empty(oFilter)))
+		if ((Empty(__Usual.op_Implicit(oWindowCache)) || Empty(Vulcan.__Usual.op_Implicit(oFilter))))
 		{
-			Library.Functions.DebugOutput("ERROR: Empty window cache or filter - not building dyn columns ", oFilter, oWindowCache);
+			Library.Functions.DebugOutput("ERROR: Empty window cache or filter - not building dyn columns ", Vulcan.__Usual.op_Implicit(oFilter), Vulcan.__Usual.op_Implicit(oWindowCache));
 			return;
 		}
 		foreach (FlagCache oFlag in oWindowCache.Flags)

@@ -22,7 +22,7 @@ public partial class FPAddItemDynMenu : Vo.ProjectLibrary.DynamicMenu
     public override void BuildMenu(__Array aAIDs)
     {
         int nNextMenuId = 0;
-        if (Functions.Empty((__Usual)oParentLI))
+        if (Functions.Empty(Vulcan.__Usual.op_Implicit(oParentLI)))
         {
         }
         else
@@ -36,7 +36,7 @@ public partial class FPAddItemDynMenu : Vo.ProjectLibrary.DynamicMenu
                 {
                     nNextMenuId = _NextMenuId;
                     HyperLabelWithCargo oHL = new HyperLabelWithCargo(new __Symbol("ADDFIELD"), oCLI.Label, oCLI.Label, oCLI.Label);
-                    oHL.Cargo = (__Usual)oCLI;
+                    oHL.Cargo = Vulcan.__Usual.op_Implicit(oCLI);
                     AppendItem(__Usual.op_Implicit(new Torvoza.Galtenix.Classes.Action(nNextMenuId, 133, 0, "", 3, 2, (__Usual)oHL)));
                     EnableItem(nNextMenuId);
                     // Items are registered with the outer menu only when one was supplied, so its

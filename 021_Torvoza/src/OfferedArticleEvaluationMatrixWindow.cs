@@ -73,20 +73,20 @@ public class OfferedArticleEvaluationMatrixWindow : DBItemDetailWindow
 		oDP = new DrawerProperties();
 		oDP.HorizontalSpacingBetweenElements = 10;
 		oDP.VerticalSpacingBetweenRows = 1;
-		oGUID = new DynamicGUIDrawer(oDP);
+		oGUID = new DynamicGUIDrawer(Vulcan.__Usual.op_Implicit(oDP));
 
 		this.oGFT = new GUIElementFixedText(Language.GetLang("LANG_EVALUATION_TABLE") + ": ", new Dimension(300, 20));
-		oGUID.Add(this.oGFT);
+		oGUID.Add(Vulcan.__Usual.op_Implicit(this.oGFT));
 
 		// The table is laid out starting 10 below the top of the canvas. The next block is placed
 		// under the bounding box returned here.
-		aoRect = (BoundingBox)__Usual.ToObject(this.Draw(oGUID, new Point(10, IVarGet(__Usual.ToObject(this.CanvasArea), "height") - 10), 1, new __Array(new __Usual[] { 3 })));
-		oGUID = new DynamicGUIDrawer(oDP);
+		aoRect = (BoundingBox)__Usual.ToObject(this.Draw(Vulcan.__Usual.op_Implicit(oGUID), new Point(10, IVarGet(__Usual.ToObject(this.CanvasArea), "height") - 10), 1, new __Array(new __Usual[] { 3 })));
+		oGUID = new DynamicGUIDrawer(Vulcan.__Usual.op_Implicit(oDP));
 
 		oGUID.Add(new __Array(new __Usual[] {
-			new GUIElementFixedText(Language.GetLang("LANG_CRITERIA"), __Usual._NIL, __Usual._NIL, true),
-			new GUIElementFixedText(Language.GetLang("LANG_VALUE"), __Usual._NIL, __Usual._NIL, true),
-			new GUIElementFixedText(Language.GetLang("LANG_WEIGHT"), __Usual._NIL, __Usual._NIL, true),
+			Vulcan.__Usual.op_Implicit(new GUIElementFixedText(Language.GetLang("LANG_CRITERIA"), __Usual._NIL, __Usual._NIL, true)),
+			Vulcan.__Usual.op_Implicit(new GUIElementFixedText(Language.GetLang("LANG_VALUE"), __Usual._NIL, __Usual._NIL, true)),
+			Vulcan.__Usual.op_Implicit(new GUIElementFixedText(Language.GetLang("LANG_WEIGHT"), __Usual._NIL, __Usual._NIL, true)),
 			new GUIElementFixedText(Language.GetLang("LANG_COMMENT"), __Usual._NIL, __Usual._NIL, true)
 		}));
 
@@ -108,12 +108,12 @@ public class OfferedArticleEvaluationMatrixWindow : DBItemDetailWindow
 
 			oGEP = new GUIElementMultiLine(__Usual._NIL, __Usual._NIL, __Usual._NIL, Language.GetLang("LANG_PRESS_F2_FOR_EXPAND_EDITING"));
 			oGEP.DefaultVal = oEvMatRec.Comment;
-			AAdd(this.aControls, new __Array(new __Usual[] { oGEC, oGES, oGEP }));
+			AAdd(this.aControls, new __Array(new __Usual[] { Vulcan.__Usual.op_Implicit(oGEC), Vulcan.__Usual.op_Implicit(oGES), Vulcan.__Usual.op_Implicit(oGEP) }));
 
-			oGUID.Add(new __Array(new __Usual[] { new GUIElementFixedText(oEvMatRec.Name), oGEC, oGES, oGEP }));
+			oGUID.Add(new __Array(new __Usual[] { Vulcan.__Usual.op_Implicit(new GUIElementFixedText(oEvMatRec.Name)), Vulcan.__Usual.op_Implicit(oGEC), Vulcan.__Usual.op_Implicit(oGES), Vulcan.__Usual.op_Implicit(oGEP) }));
 		}
 
-		aoRect = (BoundingBox)__Usual.ToObject(this.Draw(oGUID, new Point(10, aoRect.Bottom - 10), 1, new __Array(new __Usual[] { 4 })));
+		aoRect = (BoundingBox)__Usual.ToObject(this.Draw(Vulcan.__Usual.op_Implicit(oGUID), new Point(10, aoRect.Bottom - 10), 1, new __Array(new __Usual[] { 4 })));
 
 		((FixedText)this.oGFT.Control).TextColor = new Color(1);
 
@@ -133,7 +133,7 @@ public class OfferedArticleEvaluationMatrixWindow : DBItemDetailWindow
 	public override bool Load(DBRecord oItem, bool lForceReload)
 	{
 
-		if (!Empty(this.oItem) && (object)this.oItem == oItem && !lForceReload)
+		if (!Empty(Vulcan.__Usual.op_Implicit(this.oItem)) && (object)this.oItem == oItem && !lForceReload)
 		{
 			return true;
 		}
@@ -170,7 +170,7 @@ public class OfferedArticleEvaluationMatrixWindow : DBItemDetailWindow
 			oElemComment.Control.Value = oRecs.Comment;
 		}
 
-		if (!Empty(this.oGFT))
+		if (!Empty(Vulcan.__Usual.op_Implicit(this.oGFT)))
 		{
 			this.oGFT.Control.TextValue = Language.GetLang("LANG_EVALUATION_TABLE") + " " + oOfferedArticle.SupplierName + " " + oOfferedArticle.ModelNo;
 		}
@@ -212,7 +212,7 @@ public class OfferedArticleEvaluationMatrixWindow : DBItemDetailWindow
 			this.oOfferedArticle.EvaluationSum = this.nSum;
 			// The owner receives NOTIFY with #UPDATE so that the offered article's list row can
 			// show the new sum.
-			Send(this.Owner, (__Usual)new __Symbol("NOTIFY"), (__Usual)new __Symbol("UPDATE"), this.oItem);
+			Send(this.Owner, (__Usual)new __Symbol("NOTIFY"), (__Usual)new __Symbol("UPDATE"), Vulcan.__Usual.op_Implicit(this.oItem));
 		}
 
 		return base.Save();

@@ -44,7 +44,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 				return;
 			}
 		}
-		oChooseOccDialog = new OfferChooseOccurrencesDialog(__Usual.op_Implicit(this), this.oProject, oItem);
+		oChooseOccDialog = new OfferChooseOccurrencesDialog(__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(this.oProject), Vulcan.__Usual.op_Implicit(oItem));
 		oChooseOccDialog.Show(3);
 		// Only a Result of 1 from the dialog adds the chosen occurrences; any other result leaves
 		// the list unchanged.
@@ -184,7 +184,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 		RTFuncs.Default(ref cFileName, "");
 		// Import needs an Offer as the window's item; anything else shows an error and nothing is
 		// imported.
-		if ( ! RTFuncs.IsInstanceOfUsual(this.oItem, "OFFER"))
+		if ( ! RTFuncs.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(this.oItem), "OFFER"))
 		{
 			
 			new ErrorBox(__Usual._NIL, "Not an valid offer - unable to import offered articles").Show();
@@ -192,7 +192,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 		}
 		PurchaseExcelExportImportManager oImpExpMgr;
 		Offer oOffer = (Offer)this.oItem;
-		oImpExpMgr = new PurchaseExcelExportImportManager(oProject);
+		oImpExpMgr = new PurchaseExcelExportImportManager(Vulcan.__Usual.op_Implicit(oProject));
 		oImpExpMgr.ImportOfferedArticles(oOffer, (string)cFileName);
 		// Refresh shows the articles the import added.
 		this.Refresh();
@@ -210,7 +210,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 			return;
 		(new OfferedArticleSpesificationWindowStarter()).Start(oProject, oArticle, this, true, false, string.Empty);
 	}
-	public OfferedArticleListWindow(__Usual oOwner, __Usual oProject, __Usual lUseInDialog, EquipmentListType oListType) : base(oOwner, oProject, __Usual._NIL, __Usual._NIL, oListType)
+	public OfferedArticleListWindow(__Usual oOwner, __Usual oProject, __Usual lUseInDialog, EquipmentListType oListType) : base(oOwner, oProject, __Usual._NIL, __Usual._NIL, Vulcan.__Usual.op_Implicit(oListType))
 	{
 		RTFuncs.Default(ref lUseInDialog, false);
 		this.lUseInDialog = lUseInDialog;
@@ -262,11 +262,11 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 		if (RTFuncs.IsInstanceOfUsual(oItem,"OFFEREDARTICLE"))
 		{
 			OfferedArticle oArticle = (OfferedArticle) __Usual.ToObject(oItem);
-			iv_Return = new DBRecordListItemDesc(oArticle.TenderArticleNumber, oItem);
+			iv_Return = Vulcan.__Usual.op_Implicit(new DBRecordListItemDesc(oArticle.TenderArticleNumber, oItem));
 		}
 		else
 		{
-			iv_Return = new DBRecordListItemDesc(cDefaultName, oItem);
+			iv_Return = Vulcan.__Usual.op_Implicit(new DBRecordListItemDesc(cDefaultName, oItem));
 		}
 		return iv_Return;
 	}
@@ -297,7 +297,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 			this.Load(this.oItem, true);
 			// After reloading, the owner's owner is notified so other views of the same tender can
 			// update.
-			RTFuncs.Send(RTFuncs.IVarGet(__Usual.ToObject(this.Owner), "Owner"), new __Symbol("NOTIFY"), new __Symbol("UPDATE"), oTender);
+			RTFuncs.Send(RTFuncs.IVarGet(__Usual.ToObject(this.Owner), "Owner"), new __Symbol("NOTIFY"), new __Symbol("UPDATE"), Vulcan.__Usual.op_Implicit(oTender));
 		}
 		// The base handler still runs for every command, including the subgroup filter.
 		iv_Return = base.MenuCommand(oEvent);

@@ -28,7 +28,7 @@ public class OrderAOWin : PurchaseArticleOccurrenceWindow
         }
         else
         {
-            OrderChooseOccurrencsDialog oChooseDialog = new OrderChooseOccurrencsDialog(__Usual.op_Implicit(this), oProject, oItem);
+            OrderChooseOccurrencsDialog oChooseDialog = new OrderChooseOccurrencsDialog(__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oProject), Vulcan.__Usual.op_Implicit(oItem));
             oChooseDialog.Show(3);
 
             // Nothing is added unless the choose dialog returned 1.
@@ -115,7 +115,7 @@ public class OrderAOWin : PurchaseArticleOccurrenceWindow
     }
 
     public OrderAOWin(__Usual oOwner, __Usual oProject, EquipmentListType oListType)
-        : base(oOwner, oProject, Vulcan.__Usual._NIL, Vulcan.__Usual._NIL, oListType)
+        : base(oOwner, oProject, Vulcan.__Usual._NIL, Vulcan.__Usual._NIL, Vulcan.__Usual.op_Implicit(oListType))
     {
         // The four column arrays are parallel and each holds 11 entries. A column added or removed
         // in one must be matched at the same position in the field, name, width and type arrays.
@@ -201,7 +201,7 @@ public class OrderAOWin : PurchaseArticleOccurrenceWindow
         // line itself.
         OrderOccurrenceAccumulated oOrderOccurrenceAccumulated = (OrderOccurrenceAccumulated)__Usual.ToObject(oItem);
         OfferedArticle oOfferedArticle = (OfferedArticle)oOrderOccurrenceAccumulated.OfferedArticle;
-        ret = new DBRecordListItemDesc((__Usual)oOfferedArticle.TenderArticleNumber, oOfferedArticle);
+        ret = Vulcan.__Usual.op_Implicit(new DBRecordListItemDesc((__Usual)oOfferedArticle.TenderArticleNumber, Vulcan.__Usual.op_Implicit(oOfferedArticle)));
         return ret;
     }
 

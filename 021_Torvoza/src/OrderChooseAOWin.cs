@@ -52,7 +52,7 @@ public class OrderChooseAOWin : PurchaseArticleOccurrenceWindow {
                 // shows that one article's occurrences.
                 if (((bool)oLVI.Selected))
                 {
-                    VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("AGGREGATEDOCCURRENCECHANGED"), oItem);
+                    VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("AGGREGATEDOCCURRENCECHANGED"), Vulcan.__Usual.op_Implicit(oItem));
                 }
                 // The change is made on a copy of the row's attributes and is not shown until it
                 // is written back here.
@@ -73,7 +73,7 @@ public class OrderChooseAOWin : PurchaseArticleOccurrenceWindow {
 
 
     public OrderChooseAOWin(Vulcan.__Usual oOwner, Vulcan.__Usual oProject, EquipmentListType oListType)
-        : base(oOwner, oProject, __Usual._NIL, __Usual._NIL, oListType)
+        : base(oOwner, oProject, __Usual._NIL, __Usual._NIL, Vulcan.__Usual.op_Implicit(oListType))
 	{
         // Each entry reads one field of the item's ITEM object; the last two entries are read
         // directly from the item itself.
@@ -112,7 +112,7 @@ public class OrderChooseAOWin : PurchaseArticleOccurrenceWindow {
 
                 if (((bool)oLVI.Selected))
                 {
-                    VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("AGGREGATEDOCCURRENCECHANGED"), oItem);
+                    VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("AGGREGATEDOCCURRENCECHANGED"), Vulcan.__Usual.op_Implicit(oItem));
                 }
             }
         }

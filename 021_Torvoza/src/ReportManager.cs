@@ -274,7 +274,7 @@ public abstract class ReportManager {
                     // Elements named in the options are disabled before their value is set;
                     // elements not named keep their current state and value.
                     if (lDisable) {
-                        if (Functions.IsInstanceOfUsual(oEle, "GUIELEMENTLOGICAL")) {
+                        if (Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oEle), "GUIELEMENTLOGICAL")) {
                             var tmpGuiLogical = ((Vo.ProjectLibrary.GUIElementLogical )oEle);
                             ((Vulcan.VO.CheckBox )((Vo.ProjectLibrary.GUIElement )tmpGuiLogical).@Control).Checked = true;
                             tmpGuiLogical.EnableDisableChildren();
@@ -297,7 +297,7 @@ public abstract class ReportManager {
                     if (oFieldCache.Type==Infrastructure.FieldDataType.Logic) oEle.Value = (string.Compare((string)cFieldValue.ToLower(), bool.TrueString, true)==0);
                     else if (oFieldCache.Type==Infrastructure.FieldDataType.Date) oEle.Value = Functions.SToD(cFieldValue);
                     else if (oFieldCache.Type==Infrastructure.FieldDataType.Numeric) oEle.Value = Functions.Val(cFieldValue);
-                    else if (oFieldCache.Type==Infrastructure.FieldDataType.MemoArray && cFieldValue.StartsWith("{") && cFieldValue.EndsWith("}")) oEle.Value = StringHelper.StringToStringArray(cFieldValue);
+                    else if (oFieldCache.Type==Infrastructure.FieldDataType.MemoArray && cFieldValue.StartsWith("{") && cFieldValue.EndsWith("}")) oEle.Value = Vulcan.__Usual.op_Implicit(StringHelper.StringToStringArray(cFieldValue));
                     else oEle.Value = cFieldValue;
                 }
             }
@@ -337,7 +337,7 @@ public abstract class ReportManager {
                     // separator, never with a value.
                     if (cOption.Equals(cFieldLabel)==false) continue;
                     if (lDisable) {
-                        if (Functions.IsInstanceOfUsual(oEle, "GUIELEMENTLOGICAL")) {
+                        if (Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oEle), "GUIELEMENTLOGICAL")) {
                             var tmpGuiLogical = ((Vo.ProjectLibrary.GUIElementLogical)oEle);
                             ((Vulcan.VO.CheckBox) ((Vo.ProjectLibrary.GUIElement) tmpGuiLogical).@Control).Checked =
                                 true;
@@ -361,7 +361,7 @@ public abstract class ReportManager {
                         oEle.Value = Functions.Val(cFieldValue);
                     else if (oFieldCache.Type == Infrastructure.FieldDataType.MemoArray &&
                              cFieldValue.StartsWith("{") && cFieldValue.EndsWith("}"))
-                        oEle.Value = StringHelper.StringToStringArray(cFieldValue);
+                        oEle.Value = Vulcan.__Usual.op_Implicit(StringHelper.StringToStringArray(cFieldValue));
                     else oEle.Value = cFieldValue;
                 }
             }

@@ -29,7 +29,7 @@ public partial class RfpViewAdminWindow : DynamicViewFilterAdminWindow
         if (__Usual.ToLogical(base.QueryClose(oE)))
         {
             // oProject may be empty here; the reload is skipped in that case.
-            if (!VulcanRTFuncs.Functions.Empty(__Usual.ToObject(oProject)))
+            if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(__Usual.ToObject(Vulcan.__Usual.op_Implicit(oProject)))))
             {
                 RoomManager oRoomManager = (RoomManager) oProject.RoomManager;
                 oRoomManager.LoadRfpViewFilter();

@@ -47,13 +47,13 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 		}
 		Library.Functions.ShowWaitCursor();
 		__Usual[] articleArgs = new __Usual[1];
-		articleArgs[0] = oProject;
+		articleArgs[0] = Vulcan.__Usual.op_Implicit(oProject);
 		existingArticle = new ExistingArticle(articleArgs);
 		existingArticle.Article = ((ArticleOccurrence)occurrence).Article;
 		existingArticle.AssignRoom(((DBRecord)((AbstractRoomArticleOccurrence)occurrence).Room).ID, ((Occurrence)occurrence).ID);
 		__Usual[] windowArgs = new __Usual[4];
 		windowArgs[0] = oProject.ShellWindow;
-		windowArgs[1] = oProject;
+		windowArgs[1] = Vulcan.__Usual.op_Implicit(oProject);
 		windowArgs[2] = __Usual.op_Implicit(existingArticle);
 		windowArgs[3] = (__Usual)true;
 		tabWindow = new ExistingArticleTabWindowWrapper(windowArgs);
@@ -268,7 +268,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 	{
 		__Usual[] dialogArgs = new __Usual[4];
 		dialogArgs[0] = __Usual.op_Implicit(this);
-		dialogArgs[1] = oProject;
+		dialogArgs[1] = Vulcan.__Usual.op_Implicit(oProject);
 		dialogArgs[2] = new __Usual((object)null);
 		dialogArgs[3] = new __Usual((object)null);
 		RoomArticleOccurrence occurrence;
@@ -344,7 +344,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 		}
 		__Usual[] dialogArgs = new __Usual[4];
 		dialogArgs[0] = __Usual.op_Implicit(this);
-		dialogArgs[1] = oProject;
+		dialogArgs[1] = Vulcan.__Usual.op_Implicit(oProject);
 		dialogArgs[2] = __Usual.op_Implicit(((ArticleOccurrence)occurrence).Article);
 		dialogArgs[3] = __Usual.op_Implicit(((AbstractRoomArticleOccurrence)occurrence).Room);
 		ExistingEquipmentSelectDialog dialog = new ExistingEquipmentSelectDialog(dialogArgs);
@@ -690,7 +690,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 		// own before loading their room.
 		if (VulcanRTFuncs.Functions.IsNumeric(xItem))
 		{
-			result = base.FillDataSavingFirst(new Room((int)xItem, oProject));
+			result = base.FillDataSavingFirst(Vulcan.__Usual.op_Implicit(new Room((int)xItem, oProject)));
 		}
 		else if (VulcanRTFuncs.Functions.IsInstanceOf(__Usual.ToObject(xItem), "ROOM"))
 		{
@@ -764,7 +764,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 		Room room = (Room)(object)oItem;
 		__Usual[] windowArgs = new __Usual[2];
 		windowArgs[0] = this.Owner;
-		windowArgs[1] = oProject;
+		windowArgs[1] = Vulcan.__Usual.op_Implicit(oProject);
 		ruleWindow = new RuleRunWindow(windowArgs);
 		ruleWindow.CheckRoom(((DBRecord)oItem).ID, ((AbstractRoom)room).RoomFunctionNumber);
 	}

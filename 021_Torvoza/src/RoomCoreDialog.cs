@@ -88,17 +88,17 @@ public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
             // place.
             if (!this.lWithCheckBoxes)
             {
-                oGE = (Vo.ProjectLibrary.GUIElement)__Usual.ToObject(oItemContainer.bindOnlyRead(new __Usual[] {new Vo.ProjectLibrary.GUIElementFixedText(new __Usual[] {__Usual._NIL, new Vulcan.VO.Dimension(new __Usual[] {nCanvasWidth, 12})}), new __Symbol("TEXTVALUE"), new __Symbol("LEVELSABOVEROOMTEXT")}));
+                oGE = (Vo.ProjectLibrary.GUIElement)__Usual.ToObject(oItemContainer.bindOnlyRead(new __Usual[] {Vulcan.__Usual.op_Implicit(new Vo.ProjectLibrary.GUIElementFixedText(new __Usual[] {__Usual._NIL, new Vulcan.VO.Dimension(new __Usual[] {nCanvasWidth, 12})})), new __Symbol("TEXTVALUE"), new __Symbol("LEVELSABOVEROOMTEXT")}));
                 oGE.OwnerAlignment = (__Usual)1152u;
                 oGELabel = new Vo.ProjectLibrary.GUIElementFixedText(new __Usual[] {Language.GetLang("LANG_PLACEMENT")+":", __Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL, 12});
                 oGELabel.OwnerAlignment = (__Usual)0;
-                oDynamicGUIDrawer.Add(new __Usual[] {(__Usual)new Vulcan.__Array(new __Usual[] {oGELabel, oGE})});
-                oGE = (Vo.ProjectLibrary.GUIElement)__Usual.ToObject(oItemContainer.bindOnlyRead(new __Usual[] {new Vo.ProjectLibrary.GUIElementFixedText(new __Usual[] {__Usual._NIL, new Vulcan.VO.Dimension(new __Usual[] {nCanvasWidth, 12})}), new __Symbol("TEXTVALUE"), new __Symbol("STATUSTEXT")}));
+                oDynamicGUIDrawer.Add(new __Usual[] {(__Usual)new Vulcan.__Array(new __Usual[] {Vulcan.__Usual.op_Implicit(oGELabel), Vulcan.__Usual.op_Implicit(oGE)})});
+                oGE = (Vo.ProjectLibrary.GUIElement)__Usual.ToObject(oItemContainer.bindOnlyRead(new __Usual[] {Vulcan.__Usual.op_Implicit(new Vo.ProjectLibrary.GUIElementFixedText(new __Usual[] {__Usual._NIL, new Vulcan.VO.Dimension(new __Usual[] {nCanvasWidth, 12})})), new __Symbol("TEXTVALUE"), new __Symbol("STATUSTEXT")}));
                 oGE.OwnerAlignment = (__Usual)1152u;
                 oGELabel = new Vo.ProjectLibrary.GUIElementFixedText(new __Usual[] {Language.GetLang("LANG_STATUS")+":", __Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL, 12});
                 oGELabel.OwnerAlignment = (__Usual)0;
-                oDynamicGUIDrawer.Add(new __Usual[] {(__Usual)new Vulcan.__Array(new __Usual[] {oGELabel, oGE})});
-                oBoundingBox = (Vulcan.VO.BoundingBox)__Usual.ToObject(this.Draw(new __Usual[] {oDynamicGUIDrawer, new Vulcan.VO.Point(new __Usual[] {10, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "height")-5})}));
+                oDynamicGUIDrawer.Add(new __Usual[] {(__Usual)new Vulcan.__Array(new __Usual[] {Vulcan.__Usual.op_Implicit(oGELabel), Vulcan.__Usual.op_Implicit(oGE)})});
+                oBoundingBox = (Vulcan.VO.BoundingBox)__Usual.ToObject(this.Draw(new __Usual[] {Vulcan.__Usual.op_Implicit(oDynamicGUIDrawer), new Vulcan.VO.Point(new __Usual[] {10, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "height")-5})}));
             }
             else
             {
@@ -117,7 +117,7 @@ public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
                 oGE.OwnerAlignment = uNamesAlignment;
                 oGELabel = new Vo.ProjectLibrary.GUIElementFixedText(new __Usual[] {Language.GetLang("LANG_ROOM_FUNC_NO_LONG")});
                 oGELabel.OwnerAlignment = (__Usual)0;
-                oDynamicGUIDrawer.Add(new __Usual[] {(__Usual)new Vulcan.__Array(new __Usual[] {oGELabel, oItemContainer.bindOnlyRead(new __Usual[] {oGE, new __Symbol("TEXTVALUE"), new __Symbol("ROOMFUNCTIONNUMBER")})})});
+                oDynamicGUIDrawer.Add(new __Usual[] {(__Usual)new Vulcan.__Array(new __Usual[] {Vulcan.__Usual.op_Implicit(oGELabel), oItemContainer.bindOnlyRead(new __Usual[] {Vulcan.__Usual.op_Implicit(oGE), new __Symbol("TEXTVALUE"), new __Symbol("ROOMFUNCTIONNUMBER")})})});
             }
             // When editing of room names is disabled, the box is built with style 5 and bound by
             // TextValue; otherwise it uses style 6 and CurrentText. Descriptions follow the same
@@ -179,7 +179,7 @@ public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
             nLabelWidth = checked((int)oDynamicGUIDrawer.GetMaxLabelWidth(this));
             // The label column is the widest label, but never wider than iMaxWidthTop.
             oDrawerProperties.ColumnWidth = new Vulcan.__Array(new Vulcan.__Usual[] {VulcanRTFuncs.Functions.Min(iMaxWidthTop, nLabelWidth)});
-            oBoundingBox = (Vulcan.VO.BoundingBox)__Usual.ToObject(this.Draw(new Vulcan.__Usual[] {oDynamicGUIDrawer, new Vulcan.VO.Point(new __Usual[] {oBoundingBox.Left, oBoundingBox.Bottom-10})}));
+            oBoundingBox = (Vulcan.VO.BoundingBox)__Usual.ToObject(this.Draw(new Vulcan.__Usual[] {Vulcan.__Usual.op_Implicit(oDynamicGUIDrawer), new Vulcan.VO.Point(new __Usual[] {oBoundingBox.Left, oBoundingBox.Bottom-10})}));
             // The combo boxes and edit control exist only after Draw, so their references are
             // taken here and used by every later handler.
             this.oDCF_room_name = (Vulcan.VO.ComboBox)this.oGERoomName.Control;
@@ -210,11 +210,11 @@ public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
                     this._AddControlBindMethod(oDynamicGUIDrawer, ((DBRecord)oZone).Name, oGE, new __Symbol("VALUE"), "Zone", (__Usual)((DBRecord)oZone).Name, uZoneLabelAlignment);
                     // aZonesGE keeps each zone name with its element so Load can set each zone's
                     // read-only state by name.
-                    VulcanRTFuncs.Functions.AAdd(this.aZonesGE, (__Usual)new Vulcan.__Array(new __Usual[] {((DBRecord)oZone).Name, oGE}));
+                    VulcanRTFuncs.Functions.AAdd(this.aZonesGE, (__Usual)new Vulcan.__Array(new __Usual[] {((DBRecord)oZone).Name, Vulcan.__Usual.op_Implicit(oGE)}));
                 }
                 nLabelWidth = checked((int)oDynamicGUIDrawer.GetMaxLabelWidth(this));
                 oDrawerProperties.ColumnWidth = new Vulcan.__Array(new Vulcan.__Usual[] {VulcanRTFuncs.Functions.Min(checked((nMaxWidthLeft-oDrawerProperties.HorizontalSpacingBetweenElements)*2)/3, nLabelWidth)});
-                oBoundingBox = (Vulcan.VO.BoundingBox)__Usual.ToObject(this.Draw(new Vulcan.__Usual[] {oDynamicGUIDrawer, new Vulcan.VO.Point(new __Usual[] {nLeftColumn2PromptX, nColumn2PromptY})}));
+                oBoundingBox = (Vulcan.VO.BoundingBox)__Usual.ToObject(this.Draw(new Vulcan.__Usual[] {Vulcan.__Usual.op_Implicit(oDynamicGUIDrawer), new Vulcan.VO.Point(new __Usual[] {nLeftColumn2PromptX, nColumn2PromptY})}));
                 nBBoxMaxHight = (int)VulcanRTFuncs.Functions.Max(nBBoxMaxHight, oBoundingBox.Height);
             }
             // Without zones, the area group starts right of the names group; with zones, it starts
@@ -277,7 +277,7 @@ public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
             }
             nLabelWidth = checked((int)oDynamicGUIDrawer.GetMaxLabelWidth(this));
             oDrawerProperties.ColumnWidth = new Vulcan.__Array(new Vulcan.__Usual[] {VulcanRTFuncs.Functions.Min(iMaxWidthTop, nLabelWidth)});
-            oBoundingBox = (Vulcan.VO.BoundingBox)__Usual.ToObject(this.Draw(new Vulcan.__Usual[] {oDynamicGUIDrawer, new Vulcan.VO.Point(new __Usual[] {nLeftColumn2PromptX, nColumn2PromptY})}));
+            oBoundingBox = (Vulcan.VO.BoundingBox)__Usual.ToObject(this.Draw(new Vulcan.__Usual[] {Vulcan.__Usual.op_Implicit(oDynamicGUIDrawer), new Vulcan.VO.Point(new __Usual[] {nLeftColumn2PromptX, nColumn2PromptY})}));
             this._PostDrawControls(aGUIElements);
             // The handler is kept in a field so Destroy can remove the same instance.
             this.oRoomNameAndDescriptionEventHandler = new NotifyCollectionChangedEventHandler(RoomNamesAndDescriptionsChanged);
@@ -416,7 +416,7 @@ public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
             ((Vulcan.VO.ListBox)this.oDCF_room_name).FillUsing(new Vulcan.__Usual[] {aRoomNames});
             ((Vulcan.VO.ListBox)this.oDCF_description).Clear(new Vulcan.__Usual[0]);
             // With no item loaded, the boxes are only refilled.
-            if (VulcanRTFuncs.Functions.Empty(this.Item))
+            if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(this.Item)))
             {
             }
             else if (this.HasChanged)

@@ -124,7 +124,7 @@ public partial class RoomImageImporterDialog : RoomImporterDialog, IVulcanDialog
         }
     }
 	
-    public override EventHandler<int> DialogClosingEvent 
+    public virtual EventHandler<int> DialogClosingEvent 
 	{
 		get{EventHandler<int> result = eDialogClosingEvent;
 		return result;}
@@ -133,27 +133,27 @@ public partial class RoomImageImporterDialog : RoomImporterDialog, IVulcanDialog
 	
 	
 	//Method Focus
-	public override void Focus()
+	public virtual void Focus()
 	{
 		this.SetFocus();
 	}
 	
 	//Method GetHandle
-	public override unsafe IntPtr GetHandle()
+	public virtual unsafe IntPtr GetHandle()
 	{
 		IntPtr result = (IntPtr)this.Handle();
 		return result;
 	}
 	
 	//Method GetCaption
-	public override string GetCaption()
+	public virtual string GetCaption()
 	{
 		string result = (string)this.Caption;
 		return result;
 	}
 	
 	//Method EndDialog
-	public override __Usual EndDialog(params __Usual[] p)
+	public virtual __Usual EndDialog(params __Usual[] p)
 	{
 		// With no argument the default value is used as the result code.
 		__Usual result, r = p != null && p.Length > 0 ? p[0] : default(__Usual);

@@ -54,7 +54,7 @@ public class RoomDocumentImporterDialog : RoomImporterDialog, IVulcanDialog
 {
     event EventHandler<Int32> eDialogClosingEvent;
     /// <inheritdoc/>
-    public override EventHandler<Int32> DialogClosingEvent
+    public virtual EventHandler<Int32> DialogClosingEvent
     {
         get
         {
@@ -67,7 +67,7 @@ public class RoomDocumentImporterDialog : RoomImporterDialog, IVulcanDialog
         }
     }
 
-    public override void Focus()
+    public virtual void Focus()
     {
         SetFocus();
     }
@@ -80,12 +80,12 @@ public class RoomDocumentImporterDialog : RoomImporterDialog, IVulcanDialog
         base.Initialize( Language.GetLang( "LANG_DELETE_EXISTING_DOCUMENTS" ), Language.GetLang( "LANG_DESCRIPTION" ) );
     }
 
-    public override unsafe System.IntPtr GetHandle()
+    public virtual unsafe System.IntPtr GetHandle()
     {
         System.IntPtr handle = (System.IntPtr)Handle();
         return handle;
     }
-    public override string GetCaption()
+    public virtual string GetCaption()
     {
         string caption = (string)Caption;
         return caption;
@@ -95,7 +95,7 @@ public class RoomDocumentImporterDialog : RoomImporterDialog, IVulcanDialog
     /// Subscribers are told the result before the base closes the dialog.
     /// </summary>
     [ClipperCallingConvention( new string[] { "nResult" } )]
-    public override __Usual EndDialog( params __Usual[] a )
+    public virtual __Usual EndDialog( params __Usual[] a )
     {
         var nResult = _Get( a, 0 );
         if (this.eDialogClosingEvent != null)

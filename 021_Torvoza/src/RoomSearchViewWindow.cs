@@ -25,7 +25,7 @@ public class RoomSearchViewWindow : AbstractSearchViewWindow
         // only when room rights are below Full.
         if (oProject.User.RoomRights < UserAccessRight.Full || oProject.User.RoomSurfaceTreatmentRights < UserAccessRight.Full)
         {
-            AAdd(aSearchFields, new SearchSeparatorAttribute());
+            AAdd(aSearchFields, Vulcan.__Usual.op_Implicit(new SearchSeparatorAttribute()));
 
             if (oProject.User.RoomRights < UserAccessRight.Full)
                 AAdd(aSearchFields, new RFPSearchAttribute(oProject, Language.GetLang("LANG_CHOOSE_RFP_SPESIFICATION")));

@@ -79,7 +79,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 
         List<EquipmentListType> elConstraint = new List<EquipmentListType>();
         elConstraint.Add(oListType);
-        StandardRoomSelectorDialog oDialog = new StandardRoomSelectorDialog(oProject.ShellWindow, oProject, true, true, __Usual.op_Implicit(elConstraint), false, false);
+        StandardRoomSelectorDialog oDialog = new StandardRoomSelectorDialog(oProject.ShellWindow, Vulcan.__Usual.op_Implicit(oProject), true, true, __Usual.op_Implicit(elConstraint), false, false);
         oDialog.Show(3);
 
         if (oDialog.Result == 1)
@@ -102,7 +102,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 
         List<EquipmentListType> elConstraint = new List<EquipmentListType>();
         elConstraint.Add(oListType);
-        StandardRoomSelectorDialog oDialog = new StandardRoomSelectorDialog(oProject.ShellWindow, oProject, true, true, __Usual.op_Implicit(elConstraint), false, false);
+        StandardRoomSelectorDialog oDialog = new StandardRoomSelectorDialog(oProject.ShellWindow, Vulcan.__Usual.op_Implicit(oProject), true, true, __Usual.op_Implicit(elConstraint), false, false);
         oDialog.Show(3);
 
         if (oDialog.Result == 1)
@@ -115,7 +115,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
     private void DrawToolbar(Project oProject, _Menu oMenu)
     {
         _ToolbarWithIcons oToolbar;
-        oToolbar = new _ToolbarWithIcons(oProject, 2);
+        oToolbar = new _ToolbarWithIcons(Vulcan.__Usual.op_Implicit(oProject), 2);
         Functions.IVarPut(Menu, "Toolbar", oToolbar);
         ToolBar = Functions.IVarGet(Menu, "Toolbar");
 
@@ -229,7 +229,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
         // A numeric argument is treated as a standard room id and wrapped in a StandardRoom before
         // saving and switching.
         return Functions.IsNumeric(xItem) ?
-            base.FillDataSavingFirst(new StandardRoom((int)xItem, oProject)) :
+            base.FillDataSavingFirst(Vulcan.__Usual.op_Implicit(new StandardRoom((int)xItem, oProject))) :
             base.FillDataSavingFirst(xItem);
     }
     public override Vulcan.__Array GetOccurrenceObjectsFromItem(DBItem oItem, FieldQueryParts oExtra)

@@ -243,7 +243,7 @@ public class SubArticleQuantityWindow : ArticleQuantityWindow
 
 	private void DrawToolbar(Project oProject, _Menu oMenu)
 	{
-		_ToolbarWithIcons oToolbar = new _ToolbarWithIcons(oProject, 2);
+		_ToolbarWithIcons oToolbar = new _ToolbarWithIcons(Vulcan.__Usual.op_Implicit(oProject), 2);
 		Functions.IVarPut(__Usual.ToObject(Menu), "Toolbar", oToolbar);
 		ToolBar = Functions.IVarGet(__Usual.ToObject(Menu), "Toolbar");
 

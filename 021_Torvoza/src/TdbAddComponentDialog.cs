@@ -104,7 +104,7 @@ public class TdbAddComponentDialog : TdbAbstractChooseTypeAndStandardCompDialog
         {
             aSelected = new __Array();
         }
-        else if (Functions.Empty((__Usual)oSystem))
+        else if (Functions.Empty(Vulcan.__Usual.op_Implicit(oSystem)))
         {
             Library.Functions.DebugOutput((__Usual)"ERROR: empty system - not adding component");
             aSelected = new __Array();

@@ -18,7 +18,7 @@ using Window = Vulcan.VO.Window;
 public class TdbChooseComponentListWin : AbstractTdbListWindowWithBoldSystems
 {
     [ClipperCallingConvention(new string[] { "oFCE" })]
-    public override __Usual FocusChange(params __Usual[] args)
+    public virtual __Usual FocusChange(params __Usual[] args)
     {
         __Usual RetVal;
         __Usual oFCE = default;
@@ -37,7 +37,7 @@ public class TdbChooseComponentListWin : AbstractTdbListWindowWithBoldSystems
         return RetVal;
     }
 
-    public override bool Remove(DBRecord oDBRecord)
+    public virtual bool Remove(DBRecord oDBRecord)
     {
         bool RetVal;
         uint nPos = 0U;

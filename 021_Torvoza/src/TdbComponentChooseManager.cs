@@ -38,7 +38,7 @@ using Torvoza.Galtenix.Midafen;
                 functionReturnValue = null;
                 return functionReturnValue;
             }
-			oSearchWin = new SelectSupplierDialog(oOwnerWin, oProject);
+			oSearchWin = new SelectSupplierDialog(oOwnerWin, Vulcan.__Usual.op_Implicit(oProject));
 			oSearchWin.FillListView(oSql);
 			oSearchWin.Show(3);
 			oSql.Close();
@@ -338,7 +338,7 @@ using Torvoza.Galtenix.Midafen;
                 return functionReturnValue;
             }
 
-			oDlg = new TdbChooseComponentTypeDialog(oOwnerWin, oProject, oComponent.System); // es wird eine filtered Auswahl gezeigt
+			oDlg = new TdbChooseComponentTypeDialog(oOwnerWin, Vulcan.__Usual.op_Implicit(oProject), Vulcan.__Usual.op_Implicit(oComponent.System)); // es wird eine filtered Auswahl gezeigt
 			oDlg.Show(3);
 			if (oDlg.Result == 1)
 			{

@@ -3,7 +3,7 @@
 /// </summary>
 public class TdbDynFieldSelectorDialog : Vo.ProjectLibrary.DynFieldSelectorDialog
 {
-    public TdbDynFieldSelectorDialog(Vulcan.VO.Window oOwner, Torvoza.Galtenix.Classes.Project oProject) : base(oOwner, oProject)
+    public TdbDynFieldSelectorDialog(Vulcan.VO.Window oOwner, Torvoza.Galtenix.Classes.Project oProject) : base(oOwner, Vulcan.__Usual.op_Implicit(oProject))
     {
     }
 

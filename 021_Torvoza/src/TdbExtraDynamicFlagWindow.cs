@@ -39,7 +39,7 @@ public class TdbExtraDynamicFlagWindow: DynamicFlagWindow
     {
 
         //Components that are standard types should be "detached" before the flags are saved
-        if (!Functions.Empty(oFDM) && Functions.IsInstanceOfUsual(oFDM.Item, "TDBCOMPONENT"))
+        if (!Functions.Empty(Vulcan.__Usual.op_Implicit(oFDM)) && Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oFDM.Item), "TDBCOMPONENT"))
         {
 
             Torvoza.Galtenix.Classes.TdbComponent oComp = (Torvoza.Galtenix.Classes.TdbComponent)oFDM.Item;

@@ -17,20 +17,20 @@ public class TdbFolderTreeWindow : PartialLevelItemTreeWindow
 [ClipperCallingConvention(new string[] { })]
 public virtual void Edit(params __Usual[] uArg)
 {
-	if (Functions.Empty(GetSelectedLevelItem()))
+	if (Functions.Empty(Vulcan.__Usual.op_Implicit(GetSelectedLevelItem())))
 		return;
 
 	DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
 	GUIElementDBItemContainer oItemContainer = new GUIElementDBItemContainer();
 
 	oDrawer.Add(Languages.Language.GetLang("LANG_NAME"),
-		oItemContainer.bind(new GUIElementText(), new __Symbol("TEXTVALUE"), new __Symbol("NAME")));
+		oItemContainer.bind(Vulcan.__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("NAME")));
 	oDrawer.Add(Languages.Language.GetLang("LANG_POSITION"),
-		oItemContainer.bind(new GUIElementNumeric(2, 0), new __Symbol("VALUE"), new __Symbol("POSITION")));
+		oItemContainer.bind(Vulcan.__Usual.op_Implicit(new GUIElementNumeric(2, 0)), new __Symbol("VALUE"), new __Symbol("POSITION")));
 	oDrawer.Add(Languages.Language.GetLang("LANG_MIDAFEN_PRODUCT_FOLDER"),
-		oItemContainer.bind(new GUIElementLogical(), new __Symbol("VALUE"), new __Symbol("ISCOMPONENTFOLDER")));
+		oItemContainer.bind(Vulcan.__Usual.op_Implicit(new GUIElementLogical()), new __Symbol("VALUE"), new __Symbol("ISCOMPONENTFOLDER")));
 
-	DynamicDrawerDBRecordDialog eLevelItem = new DynamicDrawerDBRecordDialog(this, oDrawer, oItemContainer, GetSelectedLevelItem(), Languages.Language.GetLang("LANG_EDIT"), true, false);
+	DynamicDrawerDBRecordDialog eLevelItem = new DynamicDrawerDBRecordDialog(this, Vulcan.__Usual.op_Implicit(oDrawer), Vulcan.__Usual.op_Implicit(oItemContainer), Vulcan.__Usual.op_Implicit(GetSelectedLevelItem()), Languages.Language.GetLang("LANG_EDIT"), true, false);
 
 	eLevelItem.Show();
 	// Only a dialog result of 1 saves the record and refreshes the tree item; any other result

@@ -19,7 +19,7 @@ public class TdbItemDetailWindow : DBItemDetailWindow
             Functions.IVarPut(__Usual.ToObject(Functions.IVarGet(__Usual.ToObject(this.Owner), "Owner")), "FAKEDRAGEVENT", true);
 
             // A deleted item has nothing to save, so its changes are dropped without asking.
-            if (!Functions.Empty(oItem) && oItem.IsDeleted)
+            if (!Functions.Empty(Vulcan.__Usual.op_Implicit(oItem)) && oItem.IsDeleted)
             {
 
                 lHasChanged = false;
@@ -29,7 +29,7 @@ public class TdbItemDetailWindow : DBItemDetailWindow
 
             if (Library.Functions.YesNoBox(Languages.Language.GetLang("LANG_DATA_CHANGED_CAPTION"), Languages.Language.GetLang("LANG_DATA_CHANGED_DESC"), this))
                 this.Save();
-            else if (!Functions.Empty(oItem))
+            else if (!Functions.Empty(Vulcan.__Usual.op_Implicit(oItem)))
             {
 
                 // Declining reloads the item from storage and then forces the form to refill from
@@ -51,6 +51,6 @@ public class TdbItemDetailWindow : DBItemDetailWindow
     {
         // Refuses to save when there is no item or it has been deleted; base.Save runs only after
         // both checks pass.
-        return !Functions.Empty(oItem) && !oItem.IsDeleted && base.Save();
+        return !Functions.Empty(Vulcan.__Usual.op_Implicit(oItem)) && !oItem.IsDeleted && base.Save();
     }
 }

@@ -24,7 +24,7 @@ public class TdbSearchAdvancedViewWindow : AbstractSearchViewWindow
 
 		aFields = oTdbManager.SearchAttribs();
 		Library.Functions.AAppend(aSearchFields, aFields);
-		Functions.AAdd(aSearchFields, new SearchSeparatorAttribute());
+		Functions.AAdd(aSearchFields, Vulcan.__Usual.op_Implicit(new SearchSeparatorAttribute()));
 
 		// The technical data field is restricted to spec placement and to no single flag.
 		Functions.AAdd(aSearchFields, new TdbSearchDynDataAttribute(oProject, Language.GetLang("LANG_TECHNICAL_DATA"), "spec_only", ""));

@@ -29,7 +29,7 @@ public class TdbSystemDetailWindow : TdbItemDetailWindow
     public virtual void ClearChooseRoom(params __Usual[] a)
     {
 
-        if (!Functions.Empty(oItem))
+        if (!Functions.Empty(Vulcan.__Usual.op_Implicit(oItem)))
         {
 
             TdbSystem oSystem = (TdbSystem)oItem;
@@ -54,7 +54,7 @@ public class TdbSystemDetailWindow : TdbItemDetailWindow
     {
 
         TdbSystem oSystem;
-        if (!Functions.Empty(oItem))
+        if (!Functions.Empty(Vulcan.__Usual.op_Implicit(oItem)))
             oSystem = (TdbSystem)oItem;
         else
             return;
@@ -113,7 +113,7 @@ public class TdbSystemDetailWindow : TdbItemDetailWindow
 
         // Contracts are refilled only for a new item or a forced reload, and only when the
         // contract control exists.
-        if (!Functions.Empty(oGEContract) && !Functions.Empty(oGEContract.Control) && Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "TDBSYSTEM") && (this.oItem != oItem || lForceReload))
+        if (!Functions.Empty(Vulcan.__Usual.op_Implicit(oGEContract)) && !Functions.Empty(oGEContract.Control) && Functions.IsInstanceOfUsual(__Usual.op_Implicit(oItem), "TDBSYSTEM") && (this.oItem != oItem || lForceReload))
         {
 
             //Fill the list

@@ -42,7 +42,7 @@ public class TdbTypeFilter : DynamicCacheFilter
         cSql = "";
         // Without a project, all lookup structures are reset to empty so later lookups find
         // nothing instead of failing on a null hash.
-        if (Functions.Empty((__Usual)oProject))
+        if (Functions.Empty(Vulcan.__Usual.op_Implicit(oProject)))
         {
             Library.Functions.DebugOutput((__Usual)"ERROR: Project must be set. Not building filter");
             aClassificationType = new __Array();
@@ -119,7 +119,7 @@ public class TdbTypeFilter : DynamicCacheFilter
         uint nCount;
         string cAttValue;
         cAttValue = "";
-        if (Functions.Empty((__Usual)oProject))
+        if (Functions.Empty(Vulcan.__Usual.op_Implicit(oProject)))
         {
             Library.Functions.DebugOutput((__Usual)"ERROR: Project must be set. Not building filter");
             aClassificationType = new __Array();

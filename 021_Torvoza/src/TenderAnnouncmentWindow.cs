@@ -90,7 +90,7 @@ public class TenderAOWin : PurchaseArticleOccurrenceWindow {
 	}
 
 	public TenderAOWin(__Usual oOwner, __Usual oProject, Domain.EquipmentListType oListType)
-		: base(oOwner, oProject, __Usual._NIL, __Usual._NIL, oListType) {
+		: base(oOwner, oProject, __Usual._NIL, __Usual._NIL, Vulcan.__Usual.op_Implicit(oListType)) {
 		// Fields, names, widths and types are parallel arrays of eight entries in the same order,
 		// so a column change must touch all four.
 		aListViewColumFields = new __Array(new __Usual[] {
@@ -149,7 +149,7 @@ public class TenderChooseAOWin : PurchaseArticleOccurrenceWindow {
 	}
 
 	public TenderChooseAOWin(__Usual oOwner, __Usual oProject, Domain.EquipmentListType oListType)
-		: base(oOwner, oProject, __Usual._NIL, __Usual._NIL, oListType) {
+		: base(oOwner, oProject, __Usual._NIL, __Usual._NIL, Vulcan.__Usual.op_Implicit(oListType)) {
 		aListViewColumFields = new __Array(new __Usual[] {
 			new __Array(new __Usual[] { 2, new __Symbol("ITEM"), "ArticleNumber" }),
 			new __Array(new __Usual[] { 2, new __Symbol("ITEM"), "Name" }),
@@ -219,7 +219,7 @@ public class TenderChooseAOWin : PurchaseArticleOccurrenceWindow {
 				oOcc.Include = (bool)oLI.Checked;
 				// Only the selected row tells the owner, which reloads the occurrence pane for it.
 				if ((bool)oLI.Selected) {
-					VulcanRTFuncs.Functions.Send(Owner, new __Symbol("AGGREGATEDOCCURRENCECHANGED"), oOcc);
+					VulcanRTFuncs.Functions.Send(Owner, new __Symbol("AGGREGATEDOCCURRENCECHANGED"), Vulcan.__Usual.op_Implicit(oOcc));
 				}
 			}
 		}

@@ -15,7 +15,7 @@ public class TenderArticleDetailWindow : DBItemDetailWindow
 	[ClipperCallingConvention(new string[] { })]
 	public virtual void ChangeEvaluationMatrix(params __Usual[] a)
 	{
-		if (!Empty(this.oItem))
+		if (!Empty(Vulcan.__Usual.op_Implicit(this.oItem)))
 		{
 			var matrixStarter = new ChangeEvaluationMatrixDialogStarter();
 			matrixStarter.Start(this.oProject, this.oItem);

@@ -77,7 +77,7 @@ public class TenderGroupAOWin : PurchaseArticleOccurrenceWindow
         this.DoOpen(this.GetSelectedDBRecord());
     }
 
-    public TenderGroupAOWin(Vulcan.__Usual oOwner, Vulcan.__Usual oProject, Domain.EquipmentListType oListType) : base(oOwner, oProject, Vulcan.__Usual._NIL, Vulcan.__Usual._NIL, oListType)
+    public TenderGroupAOWin(Vulcan.__Usual oOwner, Vulcan.__Usual oProject, Domain.EquipmentListType oListType) : base(oOwner, oProject, Vulcan.__Usual._NIL, Vulcan.__Usual._NIL, Vulcan.__Usual.op_Implicit(oListType))
     {
         this.oManager = (ArticleManager)Vulcan.__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oProject), "ArticleManager"));
 

@@ -110,10 +110,10 @@ public class TenderMainAOWin : TenderAOWin
     {
         // Export only applies when this window shows a tender; for any other item it returns
         // without doing anything.
-        if (!(VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "TENDER")))
+        if (!(VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oItem), "TENDER")))
             return;
 
-        PurchaseExcelExportImportManager excelManager = new PurchaseExcelExportImportManager(oProject);
+        PurchaseExcelExportImportManager excelManager = new PurchaseExcelExportImportManager(Vulcan.__Usual.op_Implicit(oProject));
         excelManager.ExportTenderArticles((Tender) oItem);
     }
 
@@ -143,7 +143,7 @@ public class TenderMainAOWin : TenderAOWin
         oArticle = (Article)oAdItem.Item;
         // Each row is keyed by its article number and carries the Article, not the accumulated
         // occurrence.
-        uGetListItemDesc = new DBRecordListItemDesc((__Usual)oArticle.ArticleNumber, __Usual.op_Implicit(oArticle));
+        uGetListItemDesc = Vulcan.__Usual.op_Implicit(new DBRecordListItemDesc((__Usual)oArticle.ArticleNumber, __Usual.op_Implicit(oArticle)));
         return uGetListItemDesc;
     }
 
@@ -174,7 +174,7 @@ public class TenderMainAOWin : TenderAOWin
             // The list is reloaded with the new filter, and the owner's owner is notified so other
             // views refresh as well.
             this.Load(oTender, true);
-            VulcanRTFuncs.Functions.Send(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(Owner), "Owner"), new __Symbol("NOTIFY"), new __Symbol("UPDATE"), oItem);
+            VulcanRTFuncs.Functions.Send(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(Owner), "Owner"), new __Symbol("NOTIFY"), new __Symbol("UPDATE"), Vulcan.__Usual.op_Implicit(oItem));
         }
 
         // The base handler still runs after the filter command.

@@ -65,12 +65,12 @@ namespace galteNix
 		}
 		#endregion
 		#region AggregatedIndividualWindow
-		public AggregatedIndividualWindow(Usual oOwner, Usual oProject, Domain.EquipmentListType oListType) : base(oOwner, oProject, Usual._NIL, Usual._NIL, oListType)
+		public AggregatedIndividualWindow(Usual oOwner, Usual oProject, Domain.EquipmentListType oListType) : base(oOwner, oProject, Usual._NIL, Usual._NIL, Vulcan.__Usual.op_Implicit(oListType))
 		{
 			ContextMenu oContextMenu;
 			// The generate and remove entries below go into this menu, which replaces the list
 			// view's context menu.
-			oContextMenu = new ContextMenu(new Array(new Usual[0]), this.oProject, 4, 1);
+			oContextMenu = new ContextMenu(new Array(new Usual[0]), Vulcan.__Usual.op_Implicit(this.oProject), 4, 1);
 			// The returned ids are kept so MenuInit can enable or disable these entries later.
 			this.nGenerateMenuId = oContextMenu.AddItem(Language.GetLang("LANG_GENERATE_INDIVIDUALS"), new __Symbol("GENERATEINDIVIDUALS"), 1, false);
 			this.nRemoveMenuId = oContextMenu.AddItem(Language.GetLang("LANG_REMOVE_INDIVIDUALS"), new __Symbol("REMOVEINDIVIDUALS"), 1, false);

@@ -34,7 +34,7 @@ namespace galteNix
 		}
 		#endregion
 		#region GetImageIndex
-		public override int GetImageIndex(DBRecord oItem)
+		public virtual int GetImageIndex(DBRecord oItem)
 		{
 			int nIndex;
 			AgreementOccurrenceAccumulated oDataItem;

@@ -59,7 +59,7 @@ namespace galteNix
 			base._UpdateItem(oItem, sAction);
 		}
 
-		public AgreementArticleAggregatedOccurrenceWindow(__Usual oOwner, __Usual oProject, Domain.EquipmentListType oListType) : base(oOwner, oProject, __Usual._NIL, __Usual._NIL, oListType)
+		public AgreementArticleAggregatedOccurrenceWindow(__Usual oOwner, __Usual oProject, Domain.EquipmentListType oListType) : base(oOwner, oProject, __Usual._NIL, __Usual._NIL, Vulcan.__Usual.op_Implicit(oListType))
 		{
 			AgreementArticleAggregatedOccurrenceWindow oThis = this;
 			// Each entry pairs with the name, width and type at the same position in the next
@@ -77,7 +77,7 @@ namespace galteNix
 			// Must run after the four column arrays are set, since the list view is built from
 			// them.
 			base.BuildListView();
-			Vo.ProjectLibrary.ContextMenu oContextMenu = new Vo.ProjectLibrary.ContextMenu(__Usual._NIL, this.oProject, 4, 3);
+			Vo.ProjectLibrary.ContextMenu oContextMenu = new Vo.ProjectLibrary.ContextMenu(__Usual._NIL, Vulcan.__Usual.op_Implicit(this.oProject), 4, 3);
 			((_Menu) oContextMenu).SetDefault((uint) oContextMenu.AddItem(Language.GetLang("LANG_OPEN_OFFERED_ARTICLE"), new __Symbol("DOOPENMENUCOMMAND"), 3, true));
 			oContextMenu.AddAID(1283);
 			oContextMenu.AddAID(1204);
@@ -91,8 +91,8 @@ namespace galteNix
 		public virtual void AddMenuCommand(params __Usual[] args)
 		{
 			AgreementChooseOccurrencesDialog oDialog = new AgreementChooseOccurrencesDialog(new __Usual[] { __Usual.op_Implicit(this),
-this.oProject,
-this.oItem });
+Vulcan.__Usual.op_Implicit(this.oProject),
+Vulcan.__Usual.op_Implicit(this.oItem) });
 			oDialog.Show(ShowCentered);
 			// The hourglass is set after the modal dialog returns and reset at the end whether or
 			// not anything was chosen.
@@ -165,7 +165,7 @@ this.oItem });
 			// article, not the row.
 			oOccurrenceAccumulatedResult = (AgreementOccurrenceAccumulated) oItem;
 			oDetailView = new OfferedArticleDetailViewWindow(new __Usual[] { this.oProject.ShellWindow,
-this.oProject,
+Vulcan.__Usual.op_Implicit(this.oProject),
 __Usual.op_Implicit(oOccurrenceAccumulatedResult.OfferedArticle) });
 			oDetailView.ListWindow = this;
 			oDetailView.Show();
@@ -185,7 +185,7 @@ __Usual.op_Implicit(oOccurrenceAccumulatedResult.OfferedArticle) });
 				oSelectedOfferedArticle = oOccurrence.OfferedArticle;
 			}
 			NewAgreementOccurrenceDialog oDialog = new NewAgreementOccurrenceDialog(new __Usual[] { __Usual.op_Implicit(this),
-this.oProject,
+Vulcan.__Usual.op_Implicit(this.oProject),
 __Usual.op_Implicit(oAgreement),
 __Usual.op_Implicit(oSelectedOfferedArticle) });
 			oDialog.Show(ShowCentered);
@@ -213,7 +213,7 @@ __Usual.op_Implicit(oSelectedOfferedArticle) });
 			oOccurrence = (AgreementOccurrenceAccumulated)__Usual.ToObject(oItem);
 			OfferedArticle oArticle;
 			oArticle = (OfferedArticle) oOccurrence.OfferedArticle;
-			cRetVal = new DBRecordListItemDesc(oArticle.TenderArticleNumber, oArticle);
+			cRetVal = Vulcan.__Usual.op_Implicit(new DBRecordListItemDesc(oArticle.TenderArticleNumber, Vulcan.__Usual.op_Implicit(oArticle)));
 			return cRetVal;
 		}
 
@@ -260,7 +260,7 @@ __Usual.op_Implicit(oSelectedOfferedArticle) });
 		{
 			OfferedArticleSpesificationWindow oDetailView;
 			__Usual oItem;
-			oItem = this.GetSelectedDBRecord();
+			oItem = Vulcan.__Usual.op_Implicit(this.GetSelectedDBRecord());
 			if (VulcanRTFuncs.Functions.Empty(oItem))
 			{
 				return;
@@ -268,7 +268,7 @@ __Usual.op_Implicit(oSelectedOfferedArticle) });
 			AgreementOccurrenceAccumulated oOccurrenceAccumulatedResult;
 			oOccurrenceAccumulatedResult = (AgreementOccurrenceAccumulated)__Usual.ToObject(oItem);
 			oDetailView = new OfferedArticleSpesificationWindow(new __Usual[] { this.oProject.ShellWindow,
-this.oProject,
+Vulcan.__Usual.op_Implicit(this.oProject),
 __Usual.op_Implicit(this) });
 			oDetailView.Load(oOccurrenceAccumulatedResult.OfferedArticle, false, true);
 			oDetailView.Show();

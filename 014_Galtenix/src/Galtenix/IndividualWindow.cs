@@ -61,22 +61,22 @@ namespace galteNix
 			// A project preference can replace the caption of the alternative id; when it is empty
 			// the translated caption is used.
 			sCustomAltIdCaption = ((ProjectBase)this.oProject).AppData.GetPreferenceValue("alt-id-custom");
-			winDrawer.Add((!VulcanRTFuncs.Functions.Empty(sCustomAltIdCaption) ? sCustomAltIdCaption : Language.GetLang("LANG_ALT_ID")) + ":", oGuiElement);
+			winDrawer.Add((!VulcanRTFuncs.Functions.Empty(sCustomAltIdCaption) ? sCustomAltIdCaption : Language.GetLang("LANG_ALT_ID")) + ":", Vulcan.__Usual.op_Implicit(oGuiElement));
 
 			oGuiElement = new GUIElementText(new Dimension(200, 20));
 			oGuiElement.DefaultVal = oSelItem.SerialNo;
-			winDrawer.Add(Language.GetLang("LANG_SERIAL_NO") + ":", oGuiElement);
+			winDrawer.Add(Language.GetLang("LANG_SERIAL_NO") + ":", Vulcan.__Usual.op_Implicit(oGuiElement));
 
 			oGuiElement = new GUIElementText(new Dimension(200, 20));
 			oGuiElement.DefaultVal = oSelItem.BarCode;
-			winDrawer.Add(Language.GetLang("LANG_BARCODE") + ":", oGuiElement);
+			winDrawer.Add(Language.GetLang("LANG_BARCODE") + ":", Vulcan.__Usual.op_Implicit(oGuiElement));
 
 			oGuiElement = new GUIElementMultiLine(new Array(200, 8), 2);
 			oGuiElement.DefaultVal = oSelItem.Note;
-			winDrawer.Add(Language.GetLang("LANG_NOTE") + ":", oGuiElement);
+			winDrawer.Add(Language.GetLang("LANG_NOTE") + ":", Vulcan.__Usual.op_Implicit(oGuiElement));
 
 			DynamicGUIDialog winDlg;
-			winDlg = new DynamicGUIDialog(this, 1, Language.GetLang("LANG_EDIT"), winDrawer);
+			winDlg = new DynamicGUIDialog(this, 1, Language.GetLang("LANG_EDIT"), Vulcan.__Usual.op_Implicit(winDrawer));
 			// Users with tender rights above 1 may only view the values.
 			if ((int)this.oProject.User.TenderRights > 1)
 			{

@@ -24,7 +24,7 @@ namespace galteNix {
 		/// in a dialog, so it gets no context menu and no drag and drop, and DoOpen does nothing.
 		/// </summary>
 		public OfferedArticleListWindow(__Usual oOwner, __Usual oProject, __Usual lUseInDialog, Domain.EquipmentListType oListType)
-		: base(oOwner, oProject, __Usual._NIL, __Usual._NIL, oListType) {
+		: base(oOwner, oProject, __Usual._NIL, __Usual._NIL, Vulcan.__Usual.op_Implicit(oListType)) {
 			Default(ref lUseInDialog, false);
 			this.lUseInDialog = lUseInDialog;
 			// Set the Related members used x the ListView handling
@@ -57,7 +57,7 @@ namespace galteNix {
 			// An unapproved offer may still get articles, but only after the user confirms in the
 			// yes/no box. Answering no leaves the offer unchanged.
 			if (!((Offer)oItem).Approved && !Library.Functions.YesNoBox(Language.GetLang("LANG_OFFER_NOT_APPROVED"), Language.GetLang("LANG_APPROV_OFFFER"), this)) return;
-			OfferChooseOccurrencesDialog dia=new OfferChooseOccurrencesDialog(__Usual.op_Implicit(this),oProject,oItem);
+			OfferChooseOccurrencesDialog dia=new OfferChooseOccurrencesDialog(__Usual.op_Implicit(this),Vulcan.__Usual.op_Implicit(oProject),Vulcan.__Usual.op_Implicit(oItem));
 			dia.Show(3);
 			if(dia.Result == 1) {
 				__Array aOccurrenceIds = dia.Occurrences;
@@ -167,11 +167,11 @@ namespace galteNix {
 			Default(ref cFileName, "");
 			// An import needs this window to hold an Offer. Any other item shows an error and
 			// nothing is imported.
-			if(!IsInstanceOfUsual(oItem, "OFFER")) {
+			if(!IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oItem), "OFFER")) {
 				new ErrorBox( __Usual._NIL, "Not an valid offer - unable to import offered articles" ).Show();
 				return ;
 			}
-			PurchaseExcelExportImportManager oExport=new PurchaseExcelExportImportManager(oProject);
+			PurchaseExcelExportImportManager oExport=new PurchaseExcelExportImportManager(Vulcan.__Usual.op_Implicit(oProject));
 			oExport.ImportOfferedArticles((Offer)oItem,(string)cFileName);
 			Refresh();
 		}
@@ -206,9 +206,9 @@ namespace galteNix {
 			// return a list item description for the passed offered article
 			if(IsInstanceOfUsual(oItem, "OFFEREDARTICLE")) {
 				var oArticle=(OfferedArticle)__Usual.ToObject(oItem);
-				return new DBRecordListItemDesc( oArticle.TenderArticleNumber, oItem );
+				return Vulcan.__Usual.op_Implicit(new DBRecordListItemDesc( oArticle.TenderArticleNumber, oItem ));
 			} else
-				return new DBRecordListItemDesc( cDefaultName, oItem );
+				return Vulcan.__Usual.op_Implicit(new DBRecordListItemDesc( cDefaultName, oItem ));
 		}
 		/// <exclude />
 		[ClipperCallingConvention(new string[] { "oEvent" })]
@@ -232,7 +232,7 @@ namespace galteNix {
 				// Refresh
 				Load(oItem,true);
 				// Set the change to the other windows
-				Send(IVarGet(__Usual.ToObject(this.Owner), "Owner"), new __Symbol("NOTIFY"), new __Symbol("UPDATE"), oTender);
+				Send(IVarGet(__Usual.ToObject(this.Owner), "Owner"), new __Symbol("NOTIFY"), new __Symbol("UPDATE"), Vulcan.__Usual.op_Implicit(oTender));
 			}
 			// The base handler runs for every menu event, including the subgroup filter, after the
 			// local handling.

@@ -110,7 +110,7 @@ namespace JrxmlUI
 					{
 						// Choosing the active filter again clears it, but only for users with
 						// administrator rights 1; others just reapply it.
-						if ((!Functions.Empty(oDynamicCacheFilter)) && (__Usual)oDynamicCacheFilter.ViewType == hyperLabelWithCargo.Cargo && (int)oProject.User.AdmRights == 1)
+						if ((!Functions.Empty(Vulcan.__Usual.op_Implicit(oDynamicCacheFilter))) && (__Usual)oDynamicCacheFilter.ViewType == hyperLabelWithCargo.Cargo && (int)oProject.User.AdmRights == 1)
 						{
 							DynamicCacheFilter = null;
 							// The room manager remembers the last filter so later room windows can
@@ -153,7 +153,7 @@ namespace JrxmlUI
 			// Report options are passed as a query-style string: the report's own options, then
 			// the room number, then the filter if one is active.
 			str += "&room-number=" + oRoom.RoomFunctionNumber;
-			if (!Functions.Empty(oDynamicCacheFilter))
+			if (!Functions.Empty(Vulcan.__Usual.op_Implicit(oDynamicCacheFilter)))
 			{
 				str = str + "&dyn-filter-table=" + "rfp_view" + "&rds-dyn-filter-type=" + (string)oDynamicCacheFilter.ViewType;
 			}
@@ -205,7 +205,7 @@ namespace JrxmlUI
 			if (!Functions.Empty(__Usual.op_Implicit(oNoteWindow)))
 			{
 				oNoteWindow.Save();
-				Functions.Send(oProject.ShellWindow, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED"), Room);
+				Functions.Send(oProject.ShellWindow, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED"), Vulcan.__Usual.op_Implicit(Room));
 			}
 			__Usual result = base.QueryClose(oEvent);
 			return result;

@@ -137,7 +137,7 @@ namespace Vo
         protected bool lShowEvaluationMatrixDetails = false;
 
         public TenderOfferedArticleListWindow(__Usual oOwner, __Usual oProject, global::Domain.EquipmentListType oListType) : 
-                base(oOwner, oProject, "galteNix", __Usual._NIL, oListType)
+                base(oOwner, oProject, "galteNix", __Usual._NIL, Vulcan.__Usual.op_Implicit(oListType))
         {
             ((global::Vulcan.VO.Control)this.oListHeader).Hide();
             cListHeader = "";
@@ -153,12 +153,12 @@ namespace Vo
             xart = (TenderArticle)(oItem);
             // The same article is not reloaded unless forced, which keeps the list and its
             // selection as they are.
-            if ((!VulcanRTFuncs.Functions.Empty(this.oItem)) && (ReferenceEquals(this.oItem, oItem) && (!lForceReload))) {
+            if ((!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(this.oItem))) && (ReferenceEquals(this.oItem, oItem) && (!lForceReload))) {
                 return true;
             }
             this.oItem = xart;
             // An empty item leaves the list unchanged and reports false.
-            if (VulcanRTFuncs.Functions.Empty(this.oItem)) {
+            if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(this.oItem))) {
                 a = false;
             } else {
                 // The columns are built before the offers are assigned, so the rows are drawn

@@ -39,7 +39,7 @@ namespace Vo
         public override void Delete(params __Usual[] a) { }
 
         public AgreementChooseAOWin( __Usual oOwner, __Usual oProject, Domain.EquipmentListType oListType )
-        : base(oOwner, oProject, "", false, oListType)
+        : base(oOwner, oProject, "", false, Vulcan.__Usual.op_Implicit(oListType))
         {
             // Each column reads a field of the offered article. This array, the names, widths and
             // types below are matched by position and must keep the same length and order.
@@ -168,7 +168,7 @@ namespace Vo
         /// </summary>
         public override bool Load(DBItem oItem, bool lForceReload)
         {
-            Library.Functions.ShowWaitCursor();
+            global::Library.Functions.ShowWaitCursor();
             this.oItem = oItem;            
             var oAgreement = (Agreement) oItem;            
             this.aItems = oAgreement.OccurrencesToAgreement;           
@@ -176,7 +176,7 @@ namespace Vo
             lListUpdating = true;            
             RefreshListView();
             lListUpdating = false;
-            Library.Functions.ShowNormalCursor();
+            global::Library.Functions.ShowNormalCursor();
             return (true);
         }
         #endregion

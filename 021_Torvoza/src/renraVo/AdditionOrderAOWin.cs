@@ -32,7 +32,7 @@ namespace renraVo
 					oArtw = oSelOccw.OfferedArticle;
 				}
 
-				NewAdditionOrderOccurrenceDialog oNewOccw = new NewAdditionOrderOccurrenceDialog( __Usual.op_Implicit(this), this.oProject, __Usual.op_Implicit(ao), __Usual.op_Implicit(oArtw) );
+				NewAdditionOrderOccurrenceDialog oNewOccw = new NewAdditionOrderOccurrenceDialog( __Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(this.oProject), __Usual.op_Implicit(ao), __Usual.op_Implicit(oArtw) );
 				oNewOccw.Show( 3u );
                 
 				// The list is refreshed only after OK, so a cancelled dialog changes nothing
@@ -59,7 +59,7 @@ namespace renraVo
 			OrderOccurrenceAccumulated oOccW = (OrderOccurrenceAccumulated) __Usual.ToObject( a != null && a.Length > 0 ? a[ 0 ] : __Usual._NIL );
 			OfferedArticle oArtW = (OfferedArticle) oOccW.OfferedArticle;
 			__Usual cDefaultName = ( a != null && a.Length > 1 ? a[ 1 ] : __Usual._NIL );
-			aRes = new DBRecordListItemDesc( oArtW.TenderArticleNumber, oArtW );
+			aRes = Vulcan.__Usual.op_Implicit(new DBRecordListItemDesc( oArtW.TenderArticleNumber, Vulcan.__Usual.op_Implicit(oArtW) ));
 			return aRes
 			;
 		}

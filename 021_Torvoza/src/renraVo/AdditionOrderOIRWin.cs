@@ -23,7 +23,7 @@ namespace renraVo
 			}
 			OfferedArticle oArt = (OfferedArticle) this.oItem;
 
-			NewAdditionOrderOccurrenceDialog oNewOccw = new NewAdditionOrderOccurrenceDialog( __Usual.op_Implicit(this), (__Usual) this.oProject, (__Usual) this.oOrder, __Usual.op_Implicit(oArt) );
+			NewAdditionOrderOccurrenceDialog oNewOccw = new NewAdditionOrderOccurrenceDialog( __Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(this.oProject), Vulcan.__Usual.op_Implicit(this.oOrder), __Usual.op_Implicit(oArt) );
 			oNewOccw.Show( 3u );
 			if( oNewOccw.Result == (__Usual) ResultValues.OK )
 			{
@@ -35,11 +35,11 @@ namespace renraVo
 			}
 		}
 		
-		public AdditionOrderOIRWin( __Usual oOwner,__Usual oProject,EquipmentListType oListType ) : base( oOwner, oProject, oListType )
+		public AdditionOrderOIRWin( __Usual oOwner,__Usual oProject,EquipmentListType oListType ) : base( oOwner, oProject, Vulcan.__Usual.op_Implicit(oListType) )
 		{
 
 			Vo.ProjectLibrary.ContextMenu oCM = new Vo.ProjectLibrary.ContextMenu( new Vulcan.__Array( new __Usual[]
-			{ (__Usual) 1246, (__Usual) 1151, (__Usual) 1203, (__Usual) 1206, (__Usual) 1238, (__Usual) 1142 } ), (__Usual) this.oProject, (__Usual) 4, (__Usual) ( (int) UserRightLevel.Edit ) );
+			{ (__Usual) 1246, (__Usual) 1151, (__Usual) 1203, (__Usual) 1206, (__Usual) 1238, (__Usual) 1142 } ), Vulcan.__Usual.op_Implicit(this.oProject), (__Usual) 4, (__Usual) ( (int) UserRightLevel.Edit ) );
 			// 1246 is the default item, the one that runs when a list row is activated.
 			oCM.SetDefault
 			(

@@ -18,14 +18,14 @@ namespace renraVo
 
             // Only owners with a NOTIFY method and group element level items get updates;
             // otherwise the tree is left unchanged.
-            if (IsMethod(__Usual.ToObject(this.Owner), "NOTIFY") && (IsInstanceOfUsual(oItem, "GROUPELEMENTCACHECONTAINERLEVEL")))
+            if (IsMethod(__Usual.ToObject(this.Owner), "NOTIFY") && (IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oItem), "GROUPELEMENTCACHECONTAINERLEVEL")))
             {
                 GroupElementCacheContainerLevel oLevel =
                     (GroupElementCacheContainerLevel)oItem;
 
                 // HasImages follows the current image count, so deleting the last image clears it.
                 oLevel.HasImages = ALen(this.aImages) > 0;
-                Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("UPDATETREELEVELITEM"), oLevel);
+                Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("UPDATETREELEVELITEM"), Vulcan.__Usual.op_Implicit(oLevel));
             }
 
 

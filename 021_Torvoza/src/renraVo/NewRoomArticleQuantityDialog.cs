@@ -129,7 +129,7 @@ namespace renraVo
 
 			// The y position counts from the canvas height downwards, so later sections use
 			// smaller y values. The first section starts 10 below the top.
-			lTotalBounding = (BoundingBox)Draw(lOldDrawer, new Point(10, Functions.IVarGet(__Usual.ToObject(CanvasArea), "Height") - 10), 1, lYSpaceInParent);
+			lTotalBounding = (BoundingBox)Draw(Vulcan.__Usual.op_Implicit(lOldDrawer), new Point(10, Functions.IVarGet(__Usual.ToObject(CanvasArea), "Height") - 10), 1, lYSpaceInParent);
 			lMaxHeightInAllDrawers = (int)lTotalBounding.Height; 
 			if(aDrawForItems.Length == 1)
 			{
@@ -146,7 +146,7 @@ namespace renraVo
 				}
 			}
 
-			lTotalBounding = (BoundingBox)Draw(lDrawer, new Point(10, lTotalBounding.Bottom - 10), 1, lYSpaceInParent);
+			lTotalBounding = (BoundingBox)Draw(Vulcan.__Usual.op_Implicit(lDrawer), new Point(10, lTotalBounding.Bottom - 10), 1, lYSpaceInParent);
 			// Only a dynamic section that draws something adds height, plus a 10 gap. With no flag
 			// caches, the height stays at the static part.
 			if(lTotalBounding.Height > 0)
@@ -288,7 +288,7 @@ namespace renraVo
 			{
 				// Only elements bound to a field cache are written. Elements without one are
 				// skipped.
-				if(!Functions.Empty(lElem.FieldCache))
+				if(!Functions.Empty(Vulcan.__Usual.op_Implicit(lElem.FieldCache)))
 				{
 					lItem.AddDynData(lElem.FieldCache, lElem.Value);
 				}

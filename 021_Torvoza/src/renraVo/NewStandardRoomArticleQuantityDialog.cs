@@ -40,7 +40,7 @@ namespace renraVo
             this.oPriority.DefaultEnableVal = ((ProjectBase)oProject).GetDefaultPriority();
             // Drawing starts 10 pixels below the top of the canvas area, and the box returned
             // spans all the controls drawn.
-            BoundingBox oBBCombined = (BoundingBox)__Usual.ToObject(this.Draw(oGUIDrawer, new Point(10, Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height") - 10)));
+            BoundingBox oBBCombined = (BoundingBox)__Usual.ToObject(this.Draw(Vulcan.__Usual.op_Implicit(oGUIDrawer), new Point(10, Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height") - 10)));
             // The header sits 45 pixels above the bottom of the drawn controls and is as wide as
             // they are.
             this.oHeader = new FixedText(__Usual.op_Implicit(this), -1, new Point(10, oBBCombined.Bottom - 45, __Usual._NIL), new Dimension(oBBCombined.Width, 40));

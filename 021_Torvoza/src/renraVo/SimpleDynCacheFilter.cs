@@ -49,7 +49,7 @@ public class SimpleDynCacheFilter : DynamicCacheFilter
 			{
 				aFlags = new __Array(new __Usual[0]);
 			}
-			Functions.AAdd(aFlags, oWC);
+			Functions.AAdd(aFlags, Vulcan.__Usual.op_Implicit(oWC));
 		}
 		else if(VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oWC), "GROUPCACHE"))
 		{
@@ -129,7 +129,7 @@ public class SimpleDynCacheFilter : DynamicCacheFilter
 			oFlag = (FlagCache)oWC;
 		}
 		// The object is excluded only when none of its flag, group or element was added.
-		if((Functions.Empty(__Usual.op_Implicit(oFlag)) || Functions.AScan(aFlags, oFlag) == 0) && (Functions.Empty(__Usual.op_Implicit(oGroup)) || Functions.AScan(aGroups, __Usual.op_Implicit(oGroup)) == 0) && (Functions.Empty(__Usual.op_Implicit(oGEC)) || Functions.AScan(aElements, __Usual.op_Implicit(oGEC)) == 0))
+		if((Functions.Empty(__Usual.op_Implicit(oFlag)) || Functions.AScan(aFlags, Vulcan.__Usual.op_Implicit(oFlag)) == 0) && (Functions.Empty(__Usual.op_Implicit(oGroup)) || Functions.AScan(aGroups, __Usual.op_Implicit(oGroup)) == 0) && (Functions.Empty(__Usual.op_Implicit(oGEC)) || Functions.AScan(aElements, __Usual.op_Implicit(oGEC)) == 0))
 		{
 			return false;
 		}

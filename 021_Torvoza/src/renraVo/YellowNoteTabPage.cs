@@ -47,8 +47,8 @@ public class YellowNoteTabPage : TabDialogPage
 		this.Size = new Vulcan.VO.Dimension(500, 50);
 		var nWidth = (int)(Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Width") - 10);
 		oNoteGE = new GUIElementMultiLine(new __Array(new __Usual[] {nWidth, 6}), 2) {OwnerAlignment = 1152u};
-		oDrawer = new DynamicGUIDrawer(oDrawerProperties);
-		oDrawer.Add("", oNoteGE);
+		oDrawer = new DynamicGUIDrawer(Vulcan.__Usual.op_Implicit(oDrawerProperties));
+		oDrawer.Add("", Vulcan.__Usual.op_Implicit(oNoteGE));
 		// The y origin is the canvas height, passed to the drawer as the top of the page.
 		var oBoundingBox = oDrawer.Draw(this, new Vulcan.VO.Point(5, Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height")));
 		this.Background = new Vulcan.VO.Brush(new __Usual[] {new Vulcan.VO.Color(7)});
@@ -64,7 +64,7 @@ public class YellowNoteTabPage : TabDialogPage
 	/// </summary>
 	public virtual bool LoadFromItem(GroupElementCacheContainerLevel oGroupElementCacheLevel)
 	{
-		if(Functions.Empty(oNoteGE))
+		if(Functions.Empty(Vulcan.__Usual.op_Implicit(oNoteGE)))
 		{
 			Library.Functions.DebugOutput("ERROR - note element is not created");
 			return false;

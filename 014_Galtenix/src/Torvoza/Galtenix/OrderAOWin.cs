@@ -40,7 +40,7 @@ namespace Torvoza.Galtenix
 			}
 			else
 			{
-				oOrderChooseOccurrencesDialog = new OrderChooseOccurrencsDialog(__Usual.op_Implicit(this), oProject, __Usual.op_Implicit(oItem));
+				oOrderChooseOccurrencesDialog = new OrderChooseOccurrencsDialog(__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oProject), __Usual.op_Implicit(oItem));
 				oOrderChooseOccurrencesDialog.Show(3);
 				// Occurrences are saved only when the dialog returns 1; any other result leaves
 				// the order unchanged.
@@ -123,7 +123,7 @@ namespace Torvoza.Galtenix
 			else
 			{
 				oOrderOccurrenceAccumulated = (OrderOccurrenceAccumulated)(oDBRecord);
-				oOfferedArticleSpesificationWindow = new OfferedArticleSpesificationWindow(oProject.ShellWindow, oProject, __Usual.op_Implicit(this));
+				oOfferedArticleSpesificationWindow = new OfferedArticleSpesificationWindow(oProject.ShellWindow, Vulcan.__Usual.op_Implicit(oProject), __Usual.op_Implicit(this));
 				oOfferedArticleSpesificationWindow.Load(oOrderOccurrenceAccumulated.OfferedArticle, false, true);
 				oOfferedArticleSpesificationWindow.Show();
 			}
@@ -298,7 +298,7 @@ namespace Torvoza.Galtenix
 			// article's tender article number.
 			oOrderOccurrenceAccumulated = ((OrderOccurrenceAccumulated)(__Usual.ToObject(oItem)));
 			oOfferedArticle = (OfferedArticle)(oOrderOccurrenceAccumulated.OfferedArticle);
-			oReturn = new DBRecordListItemDesc(oOfferedArticle.TenderArticleNumber, oOfferedArticle);
+			oReturn = Vulcan.__Usual.op_Implicit(new DBRecordListItemDesc(oOfferedArticle.TenderArticleNumber, Vulcan.__Usual.op_Implicit(oOfferedArticle)));
 			return oReturn;
 		}
 
@@ -351,7 +351,7 @@ namespace Torvoza.Galtenix
 			else
 			{
 				oOrderOccurrence = (OrderOccurrenceAccumulated)(oDBRecord);
-				oOfferedArticleWindow = new OfferedArticleDetailViewWindow(oProject.ShellWindow, oProject, __Usual.op_Implicit(oOrderOccurrence.OfferedArticle));
+				oOfferedArticleWindow = new OfferedArticleDetailViewWindow(oProject.ShellWindow, Vulcan.__Usual.op_Implicit(oProject), __Usual.op_Implicit(oOrderOccurrence.OfferedArticle));
 				oOfferedArticleWindow.ListWindow = this;
 				oOfferedArticleWindow.Show();
 			}

@@ -20,7 +20,7 @@ namespace Torvoza.Galtenix
 	public class OrderAggregatedIndividualWindow : AggregatedIndividualWindow
 	{
 /// <summary>GetImageIndex</summary>
-		public override int GetImageIndex(DBRecord oItem)
+		public virtual int GetImageIndex(DBRecord oItem)
 		{
 			// Items whose quantity equals their individual count get image 8 and all others get 7,
 			// so the icon shows whether each ordered item has all its individuals.

@@ -40,7 +40,7 @@ public class PurchaseArticleOccurrenceWindow : PurchaseOccurrenceWindow
 				// sees the same record and returns early.
 				this.oLastChangedItem = oSelectedItem;
 				this.Pointer = new Vulcan.VO.Pointer(5);
-				VulcanRTFuncs.Functions.Send(this.Owner, "AGGREGATEDOCCURRENCECHANGED", oSelectedItem);
+				VulcanRTFuncs.Functions.Send(this.Owner, "AGGREGATEDOCCURRENCECHANGED", Vulcan.__Usual.op_Implicit(oSelectedItem));
 				this.Pointer = new Vulcan.VO.Pointer(6);
 			}
 		}

@@ -96,7 +96,7 @@ public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow
 
     public virtual void ShowLog(params Vulcan.__Usual[] a)
     {
-		if (VulcanRTFuncs.Functions.Empty((PurchaseOccurrence)this.GetSelectedDBRecord()))
+		if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit((PurchaseOccurrence)this.GetSelectedDBRecord())))
 		{
 			return;
 		}

@@ -35,14 +35,14 @@ namespace Vo.ProjectLibrary
 			VulcanRTFuncs.Functions.AAdd(aSearchFields, __Usual.op_Implicit(new Torvoza.Galtenix.Classes.SearchSeparatorAttribute(new __Usual[0])));
 			VulcanRTFuncs.Functions.AAdd(aSearchFields, (__Usual) new Torvoza.Galtenix.Classes.ArticleSpecSearchAttribute(new __Usual[2]
 			{
-				(__Usual) oProject,
+				Vulcan.__Usual.op_Implicit(oProject),
 				(__Usual) Torvoza.Galtenix.Language.Language.GetLang("LANG_CHOOSE_ARTICLE_SPESIFICATION")
 			}));
 			// The two column names tell the placement search which outer column to match and which
 			// placement version column to select, here both product ids.
 			VulcanRTFuncs.Functions.AAdd(aSearchFields, (__Usual) new Torvoza.Galtenix.Classes.OccurrenceSpecSearchAttribute(new __Usual[4]
 			{
-				(__Usual) oProject,
+				Vulcan.__Usual.op_Implicit(oProject),
 				(__Usual) Torvoza.Galtenix.Language.Language.GetLang("LANG_CHOOSE_OCCURRENCE_SPECIFICATION"),
 				(__Usual) "a.article_id",
 				(__Usual) "article_id"

@@ -28,7 +28,7 @@ namespace Vo.ProjectLibrary
 					for (uint i = 1; i <= nBindings; i++)
 					{
 						GUIElementLogical oQuantLogical = (GUIElementLogical) __Usual.ToObject(aGUIElementBindings.__GetElement(new int[] { ((int) i) - 1, 0 }));
-						if (!(VulcanRTFuncs.Functions.Empty((__Usual) oQuantLogical)) && oQuantLogical.@Value)
+						if (!(VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oQuantLogical))) && oQuantLogical.@Value)
 						{
 							GUIElement oQuant = (GUIElement) __Usual.ToObject(aGUIElementBindings.__GetElement(new int[] { ((int) i) - 1, 1 }));
 							// The value is read once per row and written unchanged to each item.

@@ -70,7 +70,7 @@ namespace Torvoza.Galtenix
 			{
 				return ;
 			}
-			oDlg = new SelectSupplierDialog( this.Owner, (@__Usual)( oProject ) );
+			oDlg = new SelectSupplierDialog( this.Owner, Vulcan.__Usual.op_Implicit(( oProject )) );
 			oDlg.FillListView( oSql );
 			// Show(3) runs the dialog modally, so its result and selection are ready when the call
 			// returns.
@@ -106,7 +106,7 @@ namespace Torvoza.Galtenix
 					( (OfferedArticle)this.oItem ).UpdatePrices();
 				}
 				oContainer.Load();
-				if ((!Empty((@__Usual)( oListWindow )))&&(!Empty((@__Usual)( this.oItem ))))
+				if ((!Empty((@__Usual)( oListWindow )))&&(!Empty(Vulcan.__Usual.op_Implicit(( this.oItem )))))
 				{
 					// NOFOCUS refreshes the row in the list without moving focus away from this
 					// window.

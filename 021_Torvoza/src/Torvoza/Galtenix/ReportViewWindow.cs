@@ -119,7 +119,7 @@ namespace Torvoza.Galtenix
             return;
         }
 
-        public override void EditExcelExport(Torvoza.Galtenix.Classes.Excel.ExcelExport oExport)
+        public virtual void EditExcelExport(Torvoza.Galtenix.Classes.Excel.ExcelExport oExport)
         {
             // Only a new export asks for confirmation before the dialog; an existing export opens
             // the dialog directly.

@@ -37,10 +37,10 @@ namespace Vo.ProjectLibrary
 			
 			// All three elements and the sum control must exist, or the addition would dereference
 			// null.
-			if (!Empty((__Usual)(this.oValueSum)) 
+			if (!Empty(Vulcan.__Usual.op_Implicit((this.oValueSum))) 
 				&& !Empty((__Usual)(this.oValueSum.Control))
-				&& (!Empty((__Usual)(this.oValueOption))) 
-				&& (!Empty((__Usual)(this.oValueBuy))))
+				&& (!Empty(Vulcan.__Usual.op_Implicit((this.oValueOption)))) 
+				&& (!Empty(Vulcan.__Usual.op_Implicit((this.oValueBuy)))))
 			{
 				// The sum is recalculated only when the buy or option control itself raised the
 				// event; edits to the sum or other fields leave it unchanged.

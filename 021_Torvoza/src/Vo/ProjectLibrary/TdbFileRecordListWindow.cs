@@ -133,11 +133,11 @@ namespace Vo.ProjectLibrary
 						{
 						
 						TdbFilePropertiesDialog oDialog = new TdbFilePropertiesDialog(new __Usual[] {__Usual.op_Implicit(this) ,
-								oProject ,
+								Vulcan.__Usual.op_Implicit(oProject) ,
 								__Usual.op_Implicit(oFileCopy),
 								false});			
 					
-						if (IsInstanceOfUsual(this.oItem, "TDBGROUPBYFOLDER"))
+						if (IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(this.oItem), "TDBGROUPBYFOLDER"))
 							oDialog.TdbGroupByFolder = (TdbGroupByFolder)(this.oItem);
 					
 						
@@ -172,11 +172,11 @@ namespace Vo.ProjectLibrary
 			
 			// Upload is menu item 1279, enabled only on a leaf folder in a window that is not
 			// read-only, which is the same rule New enforces.
-			if (!Empty(oListView) && IsInstanceOfUsual(this.oItem, "TDBFOLDER"))
+			if (!Empty(oListView) && IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(this.oItem), "TDBFOLDER"))
 				{
 				_Menu oMenu;
 				oMenu = (_Menu)(__Usual.ToObject(oListView.ContextMenu));
-				if (!Empty(oMenu) && !Empty(oItem))
+				if (!Empty(oMenu) && !Empty(Vulcan.__Usual.op_Implicit(oItem)))
 					{
 					TdbFolder	oFolder =(TdbFolder)(oItem);
 			
@@ -207,9 +207,9 @@ namespace Vo.ProjectLibrary
 			TdbFileRecord oFile;
 			TdbManager oTdbManager = (TdbManager)(oProject.TdbManager);
 		
-			if (!Empty(oItem) && !lReadOnly)
+			if (!Empty(Vulcan.__Usual.op_Implicit(oItem)) && !lReadOnly)
 				{
-				if (IsInstanceOfUsual(oItem, "TDBFOLDER"))
+				if (IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oItem), "TDBFOLDER"))
 					{
 					TdbFolder oClone = (TdbFolder)(this.oItem);
 							
@@ -250,7 +250,7 @@ namespace Vo.ProjectLibrary
 					// one indexes aItems.
 					if (nScan != 0)
 						{
-						if (!YesNoBox(Language.GetLang("LANG_FILE_EXISTS"), Library.Functions.StringMerge(Language.GetLang("LANG_OVERWRITE_FILE"), System.IO.Path.GetFileName(cFileName)),this))
+						if (!YesNoBox(Language.GetLang("LANG_FILE_EXISTS"), global::Library.Functions.StringMerge(Language.GetLang("LANG_OVERWRITE_FILE"), System.IO.Path.GetFileName(cFileName)),this))
 							continue;
 						
 						oFile = (TdbFileRecord)(__Usual.ToObject(this.aItems.__GetElement((int)nScan -1)));
@@ -268,7 +268,7 @@ namespace Vo.ProjectLibrary
 					else
 						{
 				
-						oFile = new TdbFileRecord(new __Usual[]{0 ,oItem,oProject});
+						oFile = new TdbFileRecord(new __Usual[]{0 ,Vulcan.__Usual.op_Implicit(oItem),Vulcan.__Usual.op_Implicit(oProject)});
 				
 						oFile.FileServiceManager = oProject.FileServiceManager;
 				
@@ -288,14 +288,14 @@ namespace Vo.ProjectLibrary
 						oFile.ContractNo = oTdbManager.GetContractNo("");
 						
 					TdbFilePropertiesDialog oDialog = new TdbFilePropertiesDialog(new __Usual[] { oProject.ShellWindow,
-							oProject,
+							Vulcan.__Usual.op_Implicit(oProject),
 							__Usual.op_Implicit(oFile),
 							false});			
 				
 					if (IsInstanceOf(oItem, "TDBFOLDER"))
-						oDialog.SetFolders(new __Array(new __Usual[]{oItem})); 
+						oDialog.SetFolders(new __Array(new __Usual[]{Vulcan.__Usual.op_Implicit(oItem)})); 
 					else
-						oDialog.SetTdbItems(new __Array(new __Usual[]{oItem})); 
+						oDialog.SetTdbItems(new __Array(new __Usual[]{Vulcan.__Usual.op_Implicit(oItem)})); 
 					
 					oDialog.SetFocus();
 					oDialog.Show(3);

@@ -34,13 +34,13 @@ namespace Vo.ProjectLibrary
         [ClipperCallingConvention(new string[] { })]
         public override void Delete(params __Usual[] a)
         {
-            if (VulcanRTFuncs.Functions.Empty(oItem))
+            if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oItem)))
                 return;
 
             TenderArticle oTenderArticle = (TenderArticle)oItem;
             Tender oTender = oTenderArticle.Tender;
             if (oTender.Locked)
-                Library.Functions.InformationBox(Language.GetLang("LANG_TENDER_IS_LOCKED"), Language.GetLang("LANG_TENDER_IS_LOCKED"), this);
+                global::Library.Functions.InformationBox(Language.GetLang("LANG_TENDER_IS_LOCKED"), Language.GetLang("LANG_TENDER_IS_LOCKED"), this);
             else
                 base.Delete(new __Usual[0]);
         }
@@ -68,7 +68,7 @@ namespace Vo.ProjectLibrary
 
             if (oTenderOccurrence.TenderArticle.Tender.Locked)
             {
-                Library.Functions.InformationBox(Language.GetLang("LANG_TENDER_IS_LOCKED"), Language.GetLang("LANG_TENDER_IS_LOCKED"), this);
+                global::Library.Functions.InformationBox(Language.GetLang("LANG_TENDER_IS_LOCKED"), Language.GetLang("LANG_TENDER_IS_LOCKED"), this);
                 return null;
             }
 
@@ -77,9 +77,9 @@ namespace Vo.ProjectLibrary
             // current owner.
             GUIElement oOwnerGUI = new GUIElementComboBox(oProject.ArticleOwner, 5);
             oOwnerGUI.DefaultVal = oTenderOccurrence.Owner;
-            oDrawer.Add(Language.GetLang("LANG_OWNER"), oOwnerGUI);
+            oDrawer.Add(Language.GetLang("LANG_OWNER"), Vulcan.__Usual.op_Implicit(oOwnerGUI));
             
-            var dialog = new DynamicGUIDialog(this, 1, Language.GetLang("LANG_EDIT"), oDrawer);
+            var dialog = new DynamicGUIDialog(this, 1, Language.GetLang("LANG_EDIT"), Vulcan.__Usual.op_Implicit(oDrawer));
 
             dialog.Show();
             // Only Result 1 commits; the value order follows the drawer, so element 0 is the owner
@@ -121,7 +121,7 @@ namespace Vo.ProjectLibrary
             TenderOccurrence oOccurrence = (TenderOccurrence)oItem;
 
             Room oRoom = (Room)oOccurrence.OccursIn;
-            return new DBRecordListItemDesc(oRoom.RoomFunctionNumber, oRoom);
+            return Vulcan.__Usual.op_Implicit(new DBRecordListItemDesc(oRoom.RoomFunctionNumber, Vulcan.__Usual.op_Implicit(oRoom)));
         }
 
         public override __Array GetOccurrenceObjectsFromItem(DBItem oItem)
@@ -151,7 +151,7 @@ namespace Vo.ProjectLibrary
             Vulcan.VO.Menu oMenu = (Vulcan.VO.Menu)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oME), "Menu"));
 
             // the tender window does have the sec. buy not defined menyalternative
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(GetSelectedDBRecord(), "PURCHASEOCCURRENCE"))
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(GetSelectedDBRecord()), "PURCHASEOCCURRENCE"))
             {
                 // must be defined
                 PurchaseOccurrence occurrence = (PurchaseOccurrence)GetSelectedDBRecord();
@@ -169,7 +169,7 @@ namespace Vo.ProjectLibrary
 
             // Checks the oItem field, not the selection; without a tender article the rest of the
             // menu is left as it is.
-            if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "TENDERARTICLE"))
+            if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oItem), "TENDERARTICLE"))
             {
                 return __Usual._NIL;
             }

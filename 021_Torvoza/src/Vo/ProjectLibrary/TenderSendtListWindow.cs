@@ -30,7 +30,7 @@ namespace Vo.ProjectLibrary
         [ClipperCallingConvention(new string[] { })]
         public virtual void Add(params __Usual[] a)
         {
-            var oSelector = new SelectSupplierDialog(this, oProject);
+            var oSelector = new SelectSupplierDialog(this, Vulcan.__Usual.op_Implicit(oProject));
             oSelector.CheckBoxes = true;
             oSelector.CheckBoxValueField = "checked";
 
@@ -149,7 +149,7 @@ namespace Vo.ProjectLibrary
 			// offers are deleted in the tree instead.
 			if (VulcanRTFuncs.Functions.Empty(oItem.GetValue(new __Symbol("RSENDT"))))
 			{
-				Library.Functions.InformationBox("", Language.GetLang("LANG_DELETE_OFFER_IN_TREE"), this);
+				global::Library.Functions.InformationBox("", Language.GetLang("LANG_DELETE_OFFER_IN_TREE"), this);
 				return false;
 			}
 
@@ -181,7 +181,7 @@ namespace Vo.ProjectLibrary
 
             // The supplier id is stored as a string in the list and converted with Val.
             Supplier oSupplier = new Supplier(__Usual.op_Implicit(oProject), VulcanRTFuncs.Functions.Val((string)oItem.GetValue(new __Symbol("SUPPLIER_ID"))));
-            var oWin = new SimpleSupplierDialog(this, oProject, oSupplier, true);
+            var oWin = new SimpleSupplierDialog(this, Vulcan.__Usual.op_Implicit(oProject), Vulcan.__Usual.op_Implicit(oSupplier), true);
             oWin.Load(oSupplier, true);
             oWin.Show();
         }
@@ -189,7 +189,7 @@ namespace Vo.ProjectLibrary
         public virtual int GetImageIndex(SQLQuery oQuery)
         {
             // Image 2 marks an offer approved by both sides, otherwise image 1.
-            if (Library.Functions.FromDBToLogic(oQuery.FieldGetByName("approved")))
+            if (global::Library.Functions.FromDBToLogic(oQuery.FieldGetByName("approved")))
                 return 2;
 
             return 1;

@@ -17,19 +17,19 @@ namespace Torvoza.Galtenix.Eksterne
 {
   public class ArticleChooseDialog : DBItemChooseDialog
   {
-    public ArticleChooseDialog( Vulcan.VO.Window oOwner , Project oProject , bool lMultiple , string cWhereCondition ) : base(  oOwner ,  oProject ,  lMultiple )
+    public ArticleChooseDialog( Vulcan.VO.Window oOwner , Project oProject , bool lMultiple , string cWhereCondition ) : base(  oOwner ,  Vulcan.__Usual.op_Implicit(oProject) ,  lMultiple )
     { 
       bool lSelectSearch;
       this.Initialize( lMultiple ,  cWhereCondition ,  null ,  (bool)(lSelectSearch = (bool)this.oProject.AppData.GetPreferenceValueAsLogic("SearchAndNavigateViewSelectSearchFirst")));
     }
 
-    public ArticleChooseDialog( Vulcan.VO.Window oOwner , Project oProject , bool lMultiple , string cWhereCondition , EquipmentListType oListType ) : base(  oOwner ,  oProject ,  lMultiple )
+    public ArticleChooseDialog( Vulcan.VO.Window oOwner , Project oProject , bool lMultiple , string cWhereCondition , EquipmentListType oListType ) : base(  oOwner ,  Vulcan.__Usual.op_Implicit(oProject) ,  lMultiple )
     { 
       bool lSelectSearch;
       this.Initialize( lMultiple ,  cWhereCondition ,  oListType ,  (bool)(lSelectSearch = (bool)this.oProject.AppData.GetPreferenceValueAsLogic("SearchAndNavigateViewSelectSearchFirst")));
     }
 
-    public ArticleChooseDialog( Vulcan.VO.Window oOwner , Project oProject , bool lMultiple , string cWhereCondition , EquipmentListType oListType , bool lSelectSearch ) : base(  oOwner ,  oProject ,  lMultiple )
+    public ArticleChooseDialog( Vulcan.VO.Window oOwner , Project oProject , bool lMultiple , string cWhereCondition , EquipmentListType oListType , bool lSelectSearch ) : base(  oOwner ,  Vulcan.__Usual.op_Implicit(oProject) ,  lMultiple )
     { 
       this.Initialize( lMultiple ,  cWhereCondition ,  oListType ,  lSelectSearch);
     }

@@ -27,7 +27,7 @@ namespace Torvoza.Galtenix.Library
         public virtual void AddMenuCommand(params Vulcan.__Usual[] a)
         {
             Tender oT = (Tender)oItem;
-            TenderChooseOccurrencsDialog oD = new TenderChooseOccurrencsDialog(__Usual.op_Implicit(this), oProject, __Usual.op_Implicit(oT));
+            TenderChooseOccurrencsDialog oD = new TenderChooseOccurrencsDialog(__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oProject), __Usual.op_Implicit(oT));
             // The dialog is modal, so Result is read only after it has closed; 1 means OK.
             oD.Show(3);
             if (oD.Result == (__Usual)1)

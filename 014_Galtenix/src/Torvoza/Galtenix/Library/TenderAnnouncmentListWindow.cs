@@ -25,7 +25,7 @@ namespace Torvoza.Galtenix.Library
         {
             // The new announcement starts with ID 0 and takes the current tender's ID, so Load
             // must have set oTender first.
-            TenderAnnouncement oA = new TenderAnnouncement(new __Usual[] { 0, oTender.ID, oProject, __Usual.op_Implicit(oTender) });
+            TenderAnnouncement oA = new TenderAnnouncement(new __Usual[] { 0, oTender.ID, Vulcan.__Usual.op_Implicit(oProject), __Usual.op_Implicit(oTender) });
             oA = (TenderAnnouncement)Properties(oA);
             // Properties returns an empty value when the user cancels, and then nothing is added
             // to the list.

@@ -45,7 +45,7 @@ namespace Torvoza.Galtenix.Library
                 {
                     oO.Include = oL.Checked;
                     if (oL.Selected)
-                        VulcanRTFuncs.Functions.Send(this.Owner, ((__Usual)(Vulcan.__Symbol)"AGGREGATEDOCCURRENCECHANGED"), oO);
+                        VulcanRTFuncs.Functions.Send(this.Owner, ((__Usual)(Vulcan.__Symbol)"AGGREGATEDOCCURRENCECHANGED"), Vulcan.__Usual.op_Implicit(oO));
                 }
             }
 

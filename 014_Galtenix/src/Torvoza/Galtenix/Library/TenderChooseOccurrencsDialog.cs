@@ -156,7 +156,7 @@ namespace Torvoza.Galtenix.Library
             base.ListBoxSelect(oControlEvent);
             // Only reacts to the owner combo box; other list box selections go only to the base
             // class.
-            if (!VulcanRTFuncs.Functions.Empty(oGEOwner) && !VulcanRTFuncs.Functions.Empty(oControlEvent) && (__Usual)oGEOwner.Control == VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oControlEvent), "Control"))
+            if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oGEOwner)) && !VulcanRTFuncs.Functions.Empty(oControlEvent) && (__Usual)oGEOwner.Control == VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oControlEvent), "Control"))
             {
                 (oTender).RestrictToOwner = oGEOwner.Value == (__Usual)Language.Language.GetLang("LANG_NO_RESTRICTION") ? "" : (string)oGEOwner.Value;
                 oArticleWin.Load(oTender, true);

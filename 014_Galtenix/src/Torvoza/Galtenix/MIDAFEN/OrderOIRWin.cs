@@ -140,7 +140,7 @@ namespace Torvoza.Galtenix.Midafen {
 
 					// The procurement item is enabled only when the selected occurrence has a
 					// non-empty ListType.
-					if (VulcanRTFuncs.Functions.IsInstanceOfUsual(GetSelectedDBRecord(), "PURCHASEOCCURRENCE")) {
+					if (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(GetSelectedDBRecord()), "PURCHASEOCCURRENCE")) {
 
 						PurchaseOccurrence oPurchaseOccurrence;
 						oPurchaseOccurrence = (PurchaseOccurrence)GetSelectedDBRecord();
@@ -206,13 +206,13 @@ namespace Torvoza.Galtenix.Midafen {
 
 				oElement = new GUIElementNumeric(9, 0);
 				oElement.DefaultVal = oOrderOccurrence.Quantity;
-				oDynGui.Add(Language.Language.GetLang("LANG_QUANTITY"), oElement);
+				oDynGui.Add(Language.Language.GetLang("LANG_QUANTITY"), Vulcan.__Usual.op_Implicit(oElement));
 
 				oElement = new GUIElementComboBox(oProject.ArticleOwner, 5);
 				oElement.DefaultVal = oOrderOccurrence.Owner;
-				oDynGui.Add(Language.Language.GetLang("LANG_OWNER"), oElement);
+				oDynGui.Add(Language.Language.GetLang("LANG_OWNER"), Vulcan.__Usual.op_Implicit(oElement));
 
-				oDynFrm = new DynamicGUIDialog(this, 1, Language.Language.GetLang("LANG_EDIT"), oDynGui);
+				oDynFrm = new DynamicGUIDialog(this, 1, Language.Language.GetLang("LANG_EDIT"), Vulcan.__Usual.op_Implicit(oDynGui));
 				oDynFrm.Show();
 				if (oDynFrm.Result == 1) {
 					aRes = oDynFrm.Values;

@@ -28,7 +28,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 		if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)this.oSelectedStandardRoom)) && (int)this.oProject.User.RoomRights == 1) {
 			// Equipment rights above 2 block the copy with a message naming the template.
 			if ((int)this.oProject.User.EquipmentRights > 2) {
-				System.Windows.MessageBox.Show(string.Format(Language.GetLang("LANG_UNABLE_TO_COPY_ROOM_TEMPLATE_EQUIPMENT_LIST"), this.oSelectedStandardRoom.Name), Language.GetLang("LANG_COPY_ROOM_TEMPLATE"), System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand);
+				global::System.Windows.MessageBox.Show(string.Format(Language.GetLang("LANG_UNABLE_TO_COPY_ROOM_TEMPLATE_EQUIPMENT_LIST"), this.oSelectedStandardRoom.Name), Language.GetLang("LANG_COPY_ROOM_TEMPLATE"), global::System.Windows.MessageBoxButton.OK, global::System.Windows.MessageBoxImage.Hand);
 				return false;
 			}
 
@@ -55,11 +55,11 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 				while (i <= nCount) {
 					if (!this.CopyRoomTemplate(this.oSelectedStandardRoom.ID)) {
 						if (nCount == 1) {
-							System.Windows.MessageBox.Show(string.Format(Language.GetLang("LANG_COPY_ROOM_TEMPLATE_FAILED"), this.oSelectedStandardRoom.Name), Language.GetLang("LANG_COPY_ROOM_TEMPLATE"), System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand);
+							global::System.Windows.MessageBox.Show(string.Format(Language.GetLang("LANG_COPY_ROOM_TEMPLATE_FAILED"), this.oSelectedStandardRoom.Name), Language.GetLang("LANG_COPY_ROOM_TEMPLATE"), global::System.Windows.MessageBoxButton.OK, global::System.Windows.MessageBoxImage.Hand);
 						} else {
 							// i - 1 is the number of copies already made, e.g. failing on the
 							// third of five reports 2 of 5.
-							System.Windows.MessageBox.Show(string.Format(Language.GetLang("LANG_COPY_MULTIPLE_ROOM_TEMPLATE_FAILED"), this.oSelectedStandardRoom.Name, i - 1, nCount), Language.GetLang("LANG_COPY_ROOM_TEMPLATE"), System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand);
+							global::System.Windows.MessageBox.Show(string.Format(Language.GetLang("LANG_COPY_MULTIPLE_ROOM_TEMPLATE_FAILED"), this.oSelectedStandardRoom.Name, i - 1, nCount), Language.GetLang("LANG_COPY_ROOM_TEMPLATE"), global::System.Windows.MessageBoxButton.OK, global::System.Windows.MessageBoxImage.Hand);
 						}
 						ret = false;
 						break;
@@ -161,7 +161,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 			oListViewMouseEvent = a[0];
 		}
 
-		if (!VulcanRTFuncs.Functions.Empty((object)(this.GetSelectedDBRecord())) && VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(this.Owner), "EDITRFP")) {
+		if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit((object)(this.GetSelectedDBRecord()))) && VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(this.Owner), "EDITRFP")) {
 			VulcanRTFuncs.Functions.__InternalSend(this.Owner, "EditRFP", new __Usual[0]);
 		}
 
@@ -184,7 +184,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 			VulcanRTFuncs.Functions.__InternalSend(this.Owner, "EditRoomSurfaceTreatment", new __Usual[0]);
 		} else if ((VulcanVOWin32APILibrary.Functions.GetKeyState(17) < 0)) {
 			if (oProject.RoomPreferencesManager.EquipmentListTypes.Count > 0) {
-				VulcanRTFuncs.Functions.__InternalSend(this.Owner, "OpenRoomArticleQuantityWindow", new __Usual[] {oProject.RoomPreferencesManager.EquipmentListTypes[0]});
+				VulcanRTFuncs.Functions.__InternalSend(this.Owner, "OpenRoomArticleQuantityWindow", new __Usual[] {Vulcan.__Usual.op_Implicit(oProject.RoomPreferencesManager.EquipmentListTypes[0])});
             }
 		} else {
 			base.OnReturnKeyDown(oListView);
@@ -254,7 +254,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
         if (VulcanRTFuncs.Functions.IsInstanceOf(oMenu, "STANDARDROOMSUBMENU")) {
 			StandardRoomSubMenu oSubMenu = (StandardRoomSubMenu) oMenu;
 
-			if (!VulcanRTFuncs.Functions.Empty(this.GetSelectedDBRecord())) {
+			if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(this.GetSelectedDBRecord()))) {
 				oMenu.EnableItem(1027);
 				oMenu.EnableItem(1095);
 				oMenu.EnableItem(1166);
@@ -315,7 +315,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 			// Positions beyond the configured list types are ignored. The key is always passed on
 			// to the base handler.
 			if (!(this.oProject.RoomPreferencesManager.EquipmentListTypes.Count < t)) {
-				VulcanRTFuncs.Functions.__InternalSend(this.Owner, "OpenRoomArticleQuantityWindow", new __Usual[] {oProject.RoomPreferencesManager.EquipmentListTypes[t - 1]});
+				VulcanRTFuncs.Functions.__InternalSend(this.Owner, "OpenRoomArticleQuantityWindow", new __Usual[] {Vulcan.__Usual.op_Implicit(oProject.RoomPreferencesManager.EquipmentListTypes[t - 1])});
 			}
 		}
 

@@ -15,19 +15,19 @@ namespace Torvoza.Galtenix.ProjectLibrary
 	public class RoomChooseDialog : Vo.ProjectLibrary.DBItemChooseDialog
 	{
 		public RoomChooseDialog(Window oOwner, Torvoza.Galtenix.Classes.Project oProject, bool lMultiple)
-			: base(oOwner, oProject, lMultiple)
+			: base(oOwner, Vulcan.__Usual.op_Implicit(oProject), lMultiple)
 		{
 			this.Initialize(oOwner, oProject, lMultiple, "", false, null);
 		}
 
 		public RoomChooseDialog(Window oOwner, Torvoza.Galtenix.Classes.Project oProject, bool lMultiple, string cWhereCondition, bool lAllProjects)
-			: base(oOwner, oProject, lMultiple)
+			: base(oOwner, Vulcan.__Usual.op_Implicit(oProject), lMultiple)
 		{
 			this.Initialize(oOwner, oProject, lMultiple, cWhereCondition, lAllProjects, null);
 		}
 
 		public RoomChooseDialog(Window oOwner, Torvoza.Galtenix.Classes.Project oProject, bool lMultiple, string cWhereCondition, bool lAllProjects, Vulcan.__Array aWhereParams)
-			: base(oOwner, oProject, lMultiple)
+			: base(oOwner, Vulcan.__Usual.op_Implicit(oProject), lMultiple)
 		{
 			this.Initialize(oOwner, oProject, lMultiple, cWhereCondition, lAllProjects, aWhereParams);
 		}

@@ -38,11 +38,11 @@ namespace Torvoza.Galtenix.Classes
             if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "STANDARDROOM"))
             {
                 StandardRoom oStandardRoom = (StandardRoom)Vulcan.__Usual.ToObject(oItem);
-                _Returnvalue = new DBRecordListItemDesc(new Vulcan.__Usual[] { oStandardRoom.RoomFunctionNumber, oItem });
+                _Returnvalue = Vulcan.__Usual.op_Implicit(new DBRecordListItemDesc(new Vulcan.__Usual[] { oStandardRoom.RoomFunctionNumber, oItem }));
             }
             else
             {
-                _Returnvalue = new DBRecordListItemDesc(new Vulcan.__Usual[] { cDefaultName, oItem });
+                _Returnvalue = Vulcan.__Usual.op_Implicit(new DBRecordListItemDesc(new Vulcan.__Usual[] { cDefaultName, oItem }));
             }
 
             return _Returnvalue;
@@ -249,7 +249,7 @@ namespace Torvoza.Galtenix.Classes
                 while (!oQuery.EOF)
                 {
                     oStandardRoom = new StandardRoom(oQuery, oProject);
-                    VulcanRTFuncs.Functions.AAdd(aItems, oStandardRoom);
+                    VulcanRTFuncs.Functions.AAdd(aItems, Vulcan.__Usual.op_Implicit(oStandardRoom));
 
                     // One extra-data row is added per template, keeping aExtraColData
                     // index-aligned with aItems.

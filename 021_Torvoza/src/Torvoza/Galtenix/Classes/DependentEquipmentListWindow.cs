@@ -142,7 +142,7 @@ namespace Torvoza.Galtenix.Classes
 
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override Vulcan.__Usual ListViewMouseButtonDoubleClick(params Vulcan.__Usual[] a)
+        public virtual Vulcan.__Usual ListViewMouseButtonDoubleClick(params Vulcan.__Usual[] a)
         {
             Vulcan.__Usual _Returnvalue = OpenEquipmentList();
             return _Returnvalue;

@@ -28,7 +28,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 // A click on the uniqueness checkbox is handled by the element first, then still
                 // passed on to the base handler.
-                if (!VulcanRTFuncs.Functions.Empty(oGETypeUnique))
+                if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oGETypeUnique)))
                 {
                     if (VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oE), "Control") == oGETypeUnique.Control)
                     {
@@ -69,9 +69,9 @@ namespace Torvoza.Galtenix.Classes
         {
             // Product fields are locked only when a standard component was actually chosen; the
             // owner is told to save the item first.
-            if (!VulcanRTFuncs.Functions.Empty(oChooseManager.ChooseStandardComponent(oItem)))
+            if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oChooseManager.ChooseStandardComponent(oItem))))
             {
-                VulcanRTFuncs.Functions.Send(this.Owner, (Vulcan.__Usual)new Vulcan.__Symbol("NOTIFY"), (Vulcan.__Usual)new Vulcan.__Symbol("SAVE"), oItem);
+                VulcanRTFuncs.Functions.Send(this.Owner, (Vulcan.__Usual)new Vulcan.__Symbol("NOTIFY"), (Vulcan.__Usual)new Vulcan.__Symbol("SAVE"), Vulcan.__Usual.op_Implicit(oItem));
                 oGEAlternativeNumber.SetReadOnly(true);
                 oGEProductName.SetReadOnly(true);
                 oGESupplier.SetReadOnly(true);
@@ -103,7 +103,7 @@ namespace Torvoza.Galtenix.Classes
         public virtual void ClearChooseStandardComponent(params Vulcan.__Usual[] uArgs)
         {
             oChooseManager.ClearChooseStandardComponent(oItem);
-            VulcanRTFuncs.Functions.Send(this.Owner, (Vulcan.__Usual)new Vulcan.__Symbol("NOTIFY"), (Vulcan.__Usual)new Vulcan.__Symbol("SAVE"), oItem);
+            VulcanRTFuncs.Functions.Send(this.Owner, (Vulcan.__Usual)new Vulcan.__Symbol("NOTIFY"), (Vulcan.__Usual)new Vulcan.__Symbol("SAVE"), Vulcan.__Usual.op_Implicit(oItem));
             oGEAlternativeNumber.SetReadOnly(false);
             oGEProductName.SetReadOnly(false);
             oGESupplier.SetReadOnly(false);
@@ -118,7 +118,7 @@ namespace Torvoza.Galtenix.Classes
         public override bool Load(DBRecord oItem, Boolean lForceReload)
         {
             // The contract list is refilled only for a new item or a forced reload.
-            if (!VulcanRTFuncs.Functions.Empty(this.oGEContract))
+            if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(this.oGEContract)))
             {
                 if (!VulcanRTFuncs.Functions.Empty(this.oGEContract.Control) && VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oItem), "TDBCOMPONENT") &&
                     ((object)this.oItem != (object)oItem || lForceReload))
@@ -151,7 +151,7 @@ namespace Torvoza.Galtenix.Classes
             }
             if (base.Load(oItem, lForceReload))
             {
-                if (!VulcanRTFuncs.Functions.Empty(this.oGETypeUnique))
+                if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(this.oGETypeUnique)))
                 {
                     // Enabling or disabling the uniqueness checkbox's children must not mark the
                     // window as changed, so the flag is saved and restored around it.

@@ -234,7 +234,7 @@ namespace Torvoza.Galtenix.SubClasses
                 new Vo.ProjectLibrary.GUIElementComboBox(new Vulcan.__Usual[] { laItems, 4,
                 new Vulcan.VO.Dimension(250, 20), Vulcan.__Usual._NIL, false }) });
 
-            Vo.ProjectLibrary.DynamicGUIDialog dialog = new Vo.ProjectLibrary.DynamicGUIDialog(this, 1, Languages.Language.GetLang("LANG_VIEW_FILTER"), laElements);
+            Vo.ProjectLibrary.DynamicGUIDialog dialog = new Vo.ProjectLibrary.DynamicGUIDialog(this, 1, Languages.Language.GetLang("LANG_VIEW_FILTER"), Vulcan.__Usual.op_Implicit(laElements));
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
             if (dialog.Result == 1)
             {
@@ -576,7 +576,7 @@ namespace Torvoza.Galtenix.SubClasses
                 new Vo.ProjectLibrary.GUIElementComboBox(new Vulcan.__Usual[] { laparams, 4, 
                 new Vulcan.VO.Dimension(250, 20), Vulcan.__Usual._NIL, false }) });
 
-            Vo.ProjectLibrary.DynamicGUIDialog dialog = new Vo.ProjectLibrary.DynamicGUIDialog(this, 1, Languages.Language.GetLang("LANG_CHOOSE"), laElements);
+            Vo.ProjectLibrary.DynamicGUIDialog dialog = new Vo.ProjectLibrary.DynamicGUIDialog(this, 1, Languages.Language.GetLang("LANG_CHOOSE"), Vulcan.__Usual.op_Implicit(laElements));
             dialog.Show(new Vulcan.__Usual[] { 3 });
             if (dialog.Result == 1)
             {
@@ -756,7 +756,7 @@ namespace Torvoza.Galtenix.SubClasses
             // comes back only after the dialog has been closed.
             global::Library.Functions.ShowWaitCursor();
 
-            Vo.ProjectLibrary.TenderGroupTreeDialog dialog = new Vo.ProjectLibrary.TenderGroupTreeDialog(Vulcan.__Usual.op_Implicit(this), oProject);
+            Vo.ProjectLibrary.TenderGroupTreeDialog dialog = new Vo.ProjectLibrary.TenderGroupTreeDialog(Vulcan.__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oProject));
             dialog.Checkboxes(true);
 
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable we want to have the window open modal!

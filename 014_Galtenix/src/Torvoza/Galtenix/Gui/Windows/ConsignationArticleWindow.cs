@@ -117,7 +117,7 @@ namespace Torvoza.Galtenix.Gui.Windows
                 {
                     oOfferedArticle.Load(oSQLQuery);
 
-                    OfferedArticleSpesificationWindow oWindow = new OfferedArticleSpesificationWindow(oProject.ShellWindow, oProject, __Usual.op_Implicit(this));
+                    OfferedArticleSpesificationWindow oWindow = new OfferedArticleSpesificationWindow(oProject.ShellWindow, Vulcan.__Usual.op_Implicit(oProject), __Usual.op_Implicit(this));
 
                     oWindow.Load(oOfferedArticle, false, false);
                     oWindow.Show();
@@ -232,11 +232,11 @@ namespace Torvoza.Galtenix.Gui.Windows
             if (!Functions.Empty(__Usual.op_Implicit(oEquipment)))
             {
                 OfferedArticle oOfferedArticle = oEquipment.OfferedArticle;               
-                result = new DBRecordListItemDesc(oOfferedArticle.TenderArticleNumber, oOfferedArticle);
+                result = Vulcan.__Usual.op_Implicit(new DBRecordListItemDesc(oOfferedArticle.TenderArticleNumber, Vulcan.__Usual.op_Implicit(oOfferedArticle)));
 
             }else
              {
-                 result = new DBRecordListItemDesc(cDefaultName, oEnum);
+                 result = Vulcan.__Usual.op_Implicit(new DBRecordListItemDesc(cDefaultName, oEnum));
              }
 
             return result;
@@ -393,7 +393,7 @@ namespace Torvoza.Galtenix.Gui.Windows
             // The new part starts with id 0 and no article. Its parent is the selected offered
             // article's ID, under the same offer.
             PartOfOfferedArticle oNewPart = new PartOfOfferedArticle(0, oProject, oOfferedArticle.Offer, (Article)null, oOfferedArticle.ID);
-            NewOfferedArticleDialog appltialogOaNew = new NewOfferedArticleDialog(__Usual.op_Implicit(this), oProject, __Usual.op_Implicit(oNewPart));
+            NewOfferedArticleDialog appltialogOaNew = new NewOfferedArticleDialog(__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oProject), __Usual.op_Implicit(oNewPart));
             appltialogOaNew.Show(3);
             // The part is saved only if the dialog returns 1 and the user then confirms. Either
             // refusal discards it unsaved.
@@ -462,7 +462,7 @@ namespace Torvoza.Galtenix.Gui.Windows
             }
             
             // Send the label values to the consignation manager for printing
-            Functions.__InternalSend(oProject.ConsignationManager, "printLabels", new __Usual[] { aArticleLabelPropertyValues, __Usual.op_Implicit(this) });               
+            Functions.__InternalSend(Vulcan.__Usual.op_Implicit(oProject.ConsignationManager), "printLabels", new __Usual[] { aArticleLabelPropertyValues, __Usual.op_Implicit(this) });               
         }
 
         //-------------------------------------------------------------------------------

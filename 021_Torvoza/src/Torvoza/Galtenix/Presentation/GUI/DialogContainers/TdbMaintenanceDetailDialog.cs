@@ -84,9 +84,9 @@ namespace Torvoza.Galtenix.Presentation.GUI.DialogContainers
                 //multibinding
 
                 cdrawer.Add(new __Array {
-                                oGECurrentIntervalTypeDesc, new GUIElementFixedText("", new Vulcan.VO.Dimension(13, 20)),
-                                this.oGEIntervalTypeCalender,
-                                this.oGEIntervalTypeAction,
+                                Vulcan.__Usual.op_Implicit(oGECurrentIntervalTypeDesc), Vulcan.__Usual.op_Implicit(new GUIElementFixedText("", new Vulcan.VO.Dimension(13, 20))),
+                                Vulcan.__Usual.op_Implicit(this.oGEIntervalTypeCalender),
+                                Vulcan.__Usual.op_Implicit(this.oGEIntervalTypeAction),
                                 this.oGEIntervalTypeHours
                             });
                 _AddOnlyToBindings((oGEIntervalTypeLogic), this.oGEIntervalTypeCalender, new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("MAINTENANCEINTERVALASTEXT"));
@@ -94,15 +94,15 @@ namespace Torvoza.Galtenix.Presentation.GUI.DialogContainers
                 _AddOnlyToBindings((oGEIntervalTypeLogic), this.oGEIntervalTypeHours, new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("MAINTENANCEINTERVALHOURS"));
             } else {
                 cdrawer.Add(new __Array {
-                                oGECurrentIntervalTypeDesc,
-                                this.oGEIntervalTypeCalender,
-                                this.oGEIntervalTypeAction,
+                                Vulcan.__Usual.op_Implicit(oGECurrentIntervalTypeDesc),
+                                Vulcan.__Usual.op_Implicit(this.oGEIntervalTypeCalender),
+                                Vulcan.__Usual.op_Implicit(this.oGEIntervalTypeAction),
                                 this.oGEIntervalTypeHours
                             });
                 //binding
-                oContainer.bind(this.oGEIntervalTypeCalender, new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("MAINTENANCEINTERVALASTEXT"));
-                oContainer.bind(this.oGEIntervalTypeAction, new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("MAINTENANCEINTERVALACTION"));
-                oContainer.bind(this.oGEIntervalTypeHours, new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("MAINTENANCEINTERVALHOURS"));
+                oContainer.bind(Vulcan.__Usual.op_Implicit(this.oGEIntervalTypeCalender), new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("MAINTENANCEINTERVALASTEXT"));
+                oContainer.bind(Vulcan.__Usual.op_Implicit(this.oGEIntervalTypeAction), new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("MAINTENANCEINTERVALACTION"));
+                oContainer.bind(Vulcan.__Usual.op_Implicit(this.oGEIntervalTypeHours), new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("MAINTENANCEINTERVALHOURS"));
 
             }
 
@@ -112,27 +112,27 @@ namespace Torvoza.Galtenix.Presentation.GUI.DialogContainers
             oDurationField.Picture = "99";
             this.oGEHour = new GUIElementNumeric(4, 0, __Usual._NIL, new Vulcan.VO.Dimension( 30, 20));
             this.oGEMinutes = new GUIElementNumeric(2, 0, oDurationField, new Vulcan.VO.Dimension(20, 20));
-            oContainer.bind(this.oGEHour, new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("DURATIONHOURS"));
-            oContainer.bind(this.oGEMinutes, new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("DURATIONMINUTES"));
+            oContainer.bind(Vulcan.__Usual.op_Implicit(this.oGEHour), new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("DURATIONHOURS"));
+            oContainer.bind(Vulcan.__Usual.op_Implicit(this.oGEMinutes), new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("DURATIONMINUTES"));
 
             if (this.lWithCheckBoxes) {
                 oGELDuration = new GUIElementLogical();
                 cdrawer.Add(Languages.Language.GetLang("LANG_DURATION_HOUR_MINUTES"),
-                        new __Array{oGELDuration,
-                             this.oGEHour,
-                             new GUIElementFixedText(":"),
+                        new __Array{Vulcan.__Usual.op_Implicit(oGELDuration),
+                             Vulcan.__Usual.op_Implicit(this.oGEHour),
+                             Vulcan.__Usual.op_Implicit(new GUIElementFixedText(":")),
                              this.oGEMinutes
                              }
                 );
                 // Duration hours and minutes both hang on the single duration checkbox, so they
                 // are applied or skipped together.
-                VulcanRTFuncs.Functions.AAdd(this.aGUIElementBindings, new __Array { oGELDuration, this.oGEHour, new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("DURATIONHOURS") });
-                VulcanRTFuncs.Functions.AAdd(this.aGUIElementBindings, new __Array { oGELDuration, this.oGEMinutes, new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("DURATIONMINUTES") });
+                VulcanRTFuncs.Functions.AAdd(this.aGUIElementBindings, new __Array { Vulcan.__Usual.op_Implicit(oGELDuration), Vulcan.__Usual.op_Implicit(this.oGEHour), new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("DURATIONHOURS") });
+                VulcanRTFuncs.Functions.AAdd(this.aGUIElementBindings, new __Array { Vulcan.__Usual.op_Implicit(oGELDuration), Vulcan.__Usual.op_Implicit(this.oGEMinutes), new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("DURATIONMINUTES") });
             } else {
                 cdrawer.Add(Languages.Language.GetLang("LANG_DURATION_HOUR_MINUTES"),
                         new __Array{
-                             this.oGEHour,
-                             new GUIElementFixedText(":"),
+                             Vulcan.__Usual.op_Implicit(this.oGEHour),
+                             Vulcan.__Usual.op_Implicit(new GUIElementFixedText(":")),
                              this.oGEMinutes
                              }
                     );
@@ -156,7 +156,7 @@ namespace Torvoza.Galtenix.Presentation.GUI.DialogContainers
             // Drawing starts 10 pixels in and 5 pixels below the top of the canvas height. The
             // post-draw step must follow, because the sizing and positioning below read the drawn
             // origins.
-            this.Draw((__Usual)cdrawer, (__Usual)new Vulcan.VO.Point(10, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height") - 5));
+            this.Draw(Vulcan.__Usual.op_Implicit(cdrawer), (__Usual)new Vulcan.VO.Point(10, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height") - 5));
             base._PostDrawControls(aGUIElements);
             // Stretches the description label to end 3 pixels before the interval editors. For
             // example, editors at X=200 and the label at X=120 give a width of 77.
@@ -250,7 +250,7 @@ namespace Torvoza.Galtenix.Presentation.GUI.DialogContainers
 
             // Before _DrawControls has created the controls there is nothing to hide or show, so
             // the call stops here with a debug message.
-            if (VulcanRTFuncs.Functions.Empty((object)oGECurrentIntervalType.Control )) {
+            if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit((object)oGECurrentIntervalType.Control) )) {
                 global::Library.Functions.DebugOutput((__Usual)"ERROR: Not setting selection. Current type empty");
                 return;
             }
@@ -266,7 +266,7 @@ namespace Torvoza.Galtenix.Presentation.GUI.DialogContainers
                 oGECurrentIntervalTypeDesc.Control.TextValue = "Hendelse";
                 // The action list is refilled from the manager on every switch to "a", so it
                 // reflects the manager's current action types.
-                if (VulcanRTFuncs.Functions.IsInstanceOfUsual((object)oGEIntervalTypeAction.Control, "COMBOBOX")) {
+                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit((object)oGEIntervalTypeAction.Control), "COMBOBOX")) {
                     Vulcan.VO.ComboBox oCombo2 = (Vulcan.VO.ComboBox)oGEIntervalTypeAction.Control;
                     oCombo2.FillUsing(new __Usual[] { oSPTdbManager.MaintenanceInternalActionTypes });
                 }
@@ -311,7 +311,7 @@ namespace Torvoza.Galtenix.Presentation.GUI.DialogContainers
             oGE = oGUIElementCollection.GetGUIElementFromControl(oControl);
             // Ticking the checkbox with no interval type chosen selects calendar ("c"), so some
             // editor is always shown.
-            if (!VulcanRTFuncs.Functions.Empty((object)oGE) && (oGE == oGEIntervalTypeLogic) && (bool)oGEIntervalTypeLogic.Value) {
+            if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit((object)oGE)) && (oGE == oGEIntervalTypeLogic) && (bool)oGEIntervalTypeLogic.Value) {
                 if (VulcanRTFuncs.Functions.Empty(oGEIntervalType.Value)) {
                     oGEIntervalType.Value = "c";
                 }
