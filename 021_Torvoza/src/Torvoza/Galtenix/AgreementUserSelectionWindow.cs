@@ -58,7 +58,7 @@ namespace Torvoza.Galtenix
 			this.cType = cType;
 			// Fields are set before showing because the dialog service calls BuildWindow back,
 			// which reads them.
-			Desktop.Common.Dialogs.Legacy.VulcanDialogService.ShowDialog(BuildWindow);
+			global::Desktop.Common.Dialogs.Legacy.VulcanDialogService.ShowDialog(BuildWindow);
 		}
 	}
 

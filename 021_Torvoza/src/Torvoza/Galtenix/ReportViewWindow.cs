@@ -223,7 +223,7 @@ namespace Torvoza.Galtenix
             {
                 JrxmlReportManager oReportManager = ((JrxmlReportManager)(object)this.oProject.ReportManager);
                 IContainer oContainer = Container.Instance;
-                IReportGenerator oReportGenerator = oContainer.Get<Desktop.Common.Reports.IReportGenerator>();
+                IReportGenerator oReportGenerator = oContainer.Get<global::Desktop.Common.Reports.IReportGenerator>();
                 if (lIsNew)
                 {
                     // For a new report, the options currently set in the option window are

@@ -33,7 +33,7 @@ namespace Torvoza.Galtenix.Classes {
             this.oProject = oProject;
             // BuildWindow is passed as a factory, and the service creates the window itself,
             // giving it the parent pointer.
-            Desktop.Common.Dialogs.Legacy.VulcanDialogService.ShowDialog ( BuildWindow );
+            global::Desktop.Common.Dialogs.Legacy.VulcanDialogService.ShowDialog ( BuildWindow );
         }
     }
 }

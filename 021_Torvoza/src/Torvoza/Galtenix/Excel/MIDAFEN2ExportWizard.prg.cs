@@ -31,7 +31,7 @@ namespace Torvoza.Galtenix.Excel
 		public virtual void Generate()
 		{
 			// handle export from dialog!
-			Desktop.Common.ExcelExport.ExcelExportForVulcan.ExportToExcel(oExport.ExportId);	
+			global::Desktop.Common.ExcelExport.ExcelExportForVulcan.ExportToExcel(oExport.ExportId);	
 		}
 		/// <summary>
 		/// Opens the WPF edit dialog for this export; closing it calls ExcelExportDialogClosed,
@@ -39,8 +39,8 @@ namespace Torvoza.Galtenix.Excel
 		/// </summary>
 		public virtual void Edit()
 		{
-			Desktop.Common.ExcelExport.Views.ExcelExportDialogView view = new Desktop.Common.ExcelExport.Views.ExcelExportDialogView();
-			Desktop.Common.ExcelExport.ViewModels.ExcelExportDialogViewModel viewModel = new Desktop.Common.ExcelExport.ViewModels.ExcelExportDialogViewModel(view, oProject.User, this.oExport.ExportId);
+			global::Desktop.Common.ExcelExport.Views.ExcelExportDialogView view = new global::Desktop.Common.ExcelExport.Views.ExcelExportDialogView();
+			global::Desktop.Common.ExcelExport.ViewModels.ExcelExportDialogViewModel viewModel = new global::Desktop.Common.ExcelExport.ViewModels.ExcelExportDialogViewModel(view, oProject.User, this.oExport.ExportId);
 			view.Title = Languages.Language.GetLang("LANG_EXCEL_REPORTS");
 			view.Height = 600;
 			view.Width = 800;

@@ -24,7 +24,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseAgreement(Vulcan.__Usual[] args)
         {
-            Desktop.Articles.AgreementSelectorDialog dialog = new Desktop.Articles.AgreementSelectorDialog(this, oProject);
+            global::Desktop.Articles.AgreementSelectorDialog dialog = new global::Desktop.Articles.AgreementSelectorDialog(this, oProject);
             // Show with 3 opens the dialog modally, so the result is read only after the user has
             // closed it.
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable we want to have the window open modal!
@@ -87,7 +87,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseArticleLevel(Vulcan.__Usual[] args)
         {
-            Desktop.Articles.ArticleTreeDialog dialog = new Desktop.Articles.ArticleTreeDialog(this, oProject);
+            global::Desktop.Articles.ArticleTreeDialog dialog = new global::Desktop.Articles.ArticleTreeDialog(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable we want to have the window open modal!
 
             Vulcan.__Array liArticleLevels = dialog.SelectedLevels;
@@ -126,13 +126,13 @@ namespace Torvoza.Galtenix.SubClasses
 
         public virtual void ChooseEquipmentList()
         {
-            Desktop.Articles.EquipmentListSelectorDialogWithCheckboxes dialog = new Desktop.Articles.EquipmentListSelectorDialogWithCheckboxes(this, oProject);
+            global::Desktop.Articles.EquipmentListSelectorDialogWithCheckboxes dialog = new global::Desktop.Articles.EquipmentListSelectorDialogWithCheckboxes(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
             // lEncapsulateMethodResults is passed straight through, so the format of the
             // selected-items string follows the last value given to EncapsulateMethodResults.
-            lcStringArray = ((Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
+            lcStringArray = ((global::Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
 
             // An empty selection stores nothing, so cancelling the dialog keeps the earlier
             // choice.
@@ -149,11 +149,11 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseOwner(Vulcan.__Usual[] args)
         {
-            Desktop.Articles.OwnerSelectorDialogWithCheckboxes dialog = new Desktop.Articles.OwnerSelectorDialogWithCheckboxes(this, oProject);
+            global::Desktop.Articles.OwnerSelectorDialogWithCheckboxes dialog = new global::Desktop.Articles.OwnerSelectorDialogWithCheckboxes(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
-            lcStringArray = ((Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
+            lcStringArray = ((global::Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
 
             if (!String.IsNullOrEmpty(lcStringArray))
             {
@@ -172,11 +172,11 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseArticleFlag(Vulcan.__Usual[] args)
         {
-            Desktop.Articles.ArticleFlagSelectorDialog dialog = new Desktop.Articles.ArticleFlagSelectorDialog(this, oProject);
+            global::Desktop.Articles.ArticleFlagSelectorDialog dialog = new global::Desktop.Articles.ArticleFlagSelectorDialog(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
-            lcStringArray = ((Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
+            lcStringArray = ((global::Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
 
             if (!String.IsNullOrEmpty(lcStringArray))
             {
@@ -187,7 +187,7 @@ namespace Torvoza.Galtenix.SubClasses
 
         public virtual void ChooseOccurrenceClassification()
         {
-            Desktop.Common.Dialogs.ClassificationSelection.SelectOccurrenceClassificationDialogViewModel classificationDialog = new Desktop.Common.Dialogs.ClassificationSelection.SelectOccurrenceClassificationDialogViewModel(new Torvoza.Galtenix.Library.SqlExecuter());
+            global::Desktop.Common.Dialogs.ClassificationSelection.SelectOccurrenceClassificationDialogViewModel classificationDialog = new global::Desktop.Common.Dialogs.ClassificationSelection.SelectOccurrenceClassificationDialogViewModel(new Torvoza.Galtenix.Library.SqlExecuter());
             classificationDialog.View.ShowDialog();
 
             // Only an explicit false cancels. The comparison is written against false so that any
@@ -279,11 +279,11 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseBudgetgroup(Vulcan.__Usual[] args)
         {
-            Desktop.Articles.BudgetgroupSelectorDialogWithCheckboxes dialog = new Desktop.Articles.BudgetgroupSelectorDialogWithCheckboxes(this, oProject);
+            global::Desktop.Articles.BudgetgroupSelectorDialogWithCheckboxes dialog = new global::Desktop.Articles.BudgetgroupSelectorDialogWithCheckboxes(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
-            lcStringArray = ((Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
+            lcStringArray = ((global::Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
 
             if (!String.IsNullOrEmpty(lcStringArray))
             {
@@ -298,13 +298,13 @@ namespace Torvoza.Galtenix.SubClasses
         {
             // The boolean arguments and the equipment list types select which standard rooms this
             // dialog offers. The other standard room choosers differ only in these arguments.
-            Desktop.Articles.StandardRoomSelectorDialog dialog = new Desktop.Articles.StandardRoomSelectorDialog(this, oProject, false, false, oProject.RoomPreferencesManager.EquipmentListTypes, false, false);
+            global::Desktop.Articles.StandardRoomSelectorDialog dialog = new global::Desktop.Articles.StandardRoomSelectorDialog(this, oProject, false, false, oProject.RoomPreferencesManager.EquipmentListTypes, false, false);
             // Checkboxes are switched on before Show, so that more than one room can be chosen.
             dialog.CheckBoxes = true;
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
-            lcStringArray = ((Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
+            lcStringArray = ((global::Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
 
             if (!String.IsNullOrEmpty(lcStringArray))
             {
@@ -316,7 +316,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseTender(Vulcan.__Usual[] args)
         {
-            Desktop.Articles.TenderSelectorDialog dialog = new Desktop.Articles.TenderSelectorDialog(this, oProject);
+            global::Desktop.Articles.TenderSelectorDialog dialog = new global::Desktop.Articles.TenderSelectorDialog(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable we want to have the window open modal!
             // The display text comes from TENDER_NO and the value from TENDER_ID.
             SetMethodResult("CHOOSETENDER", (String)(dialog.GetSelectedValuesString((Vulcan.__Symbol)"TENDER_NO")), (Object)((String)(dialog.GetSelectedValuesString((Vulcan.__Symbol)"TENDER_ID"))));
@@ -332,11 +332,11 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseFPFlag(Vulcan.__Usual[] args)
         {
-            Desktop.Articles.FPFlagSelectorDialog dialog = new Desktop.Articles.FPFlagSelectorDialog(this, oProject);
+            global::Desktop.Articles.FPFlagSelectorDialog dialog = new global::Desktop.Articles.FPFlagSelectorDialog(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
-            lcStringArray = ((Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
+            lcStringArray = ((global::Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
 
             if (!String.IsNullOrEmpty(lcStringArray))
             {
@@ -421,7 +421,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseOrder(Vulcan.__Usual[] args)
         {
-            Desktop.Articles.OrderSelectorDialog dialog = new Desktop.Articles.OrderSelectorDialog(this, oProject);
+            global::Desktop.Articles.OrderSelectorDialog dialog = new global::Desktop.Articles.OrderSelectorDialog(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable we want to have the window open modal!
             // The display text comes from NO and the value from ORDER_ID.
             SetMethodResult("CHOOSEORDER", (String)(dialog.GetSelectedValuesString((Vulcan.__Symbol)"NO")), (Object)((String)(dialog.GetSelectedValuesString((Vulcan.__Symbol)"ORDER_ID"))));
@@ -431,11 +431,11 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChoosePriority(Vulcan.__Usual[] args)
         {
-            Desktop.Articles.PrioritySelectorDialogWithCheckboxes dialog = new Desktop.Articles.PrioritySelectorDialogWithCheckboxes(this, oProject);
+            global::Desktop.Articles.PrioritySelectorDialogWithCheckboxes dialog = new global::Desktop.Articles.PrioritySelectorDialogWithCheckboxes(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
-            lcStringArray = ((Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
+            lcStringArray = ((global::Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
 
             if (!String.IsNullOrEmpty(lcStringArray))
             {
@@ -447,11 +447,11 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseResponsibility(Vulcan.__Usual[] args)
         {
-            Desktop.Articles.ResponsibilitySelectorDialogWithCheckboxes dialog = new Desktop.Articles.ResponsibilitySelectorDialogWithCheckboxes(this, oProject);
+            global::Desktop.Articles.ResponsibilitySelectorDialogWithCheckboxes dialog = new global::Desktop.Articles.ResponsibilitySelectorDialogWithCheckboxes(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
-            lcStringArray = ((Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
+            lcStringArray = ((global::Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
 
             if (!String.IsNullOrEmpty(lcStringArray))
             {
@@ -463,11 +463,11 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseRFPFlag(Vulcan.__Usual[] args)
         {
-            Desktop.Articles.RfpFlagSelectorDialog dialog = new Desktop.Articles.RfpFlagSelectorDialog(this, oProject);
+            global::Desktop.Articles.RfpFlagSelectorDialog dialog = new global::Desktop.Articles.RfpFlagSelectorDialog(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
-            lcStringArray = ((Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
+            lcStringArray = ((global::Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
 
             if (!String.IsNullOrEmpty(lcStringArray))
             {
@@ -479,7 +479,7 @@ namespace Torvoza.Galtenix.SubClasses
         public virtual void SelectRoomListColumns()
         {
             var container = Frontend.Infrastructure.DI.Container.Instance;
-            var dialogs = container.Get<Desktop.Common.CommonDialogs.ICommonRoomDialogs>();
+            var dialogs = container.Get<global::Desktop.Common.CommonDialogs.ICommonRoomDialogs>();
             // An empty column choice returns early and keeps any earlier column selection.
             var fields = dialogs.SelectRoomListColumns().ToList();
             if (fields.Count() == 0)
@@ -512,11 +512,11 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseTdbContract(Vulcan.__Usual[] args)
         {
-            Desktop.Articles.TdbContractSelectorDialog dialog = new Desktop.Articles.TdbContractSelectorDialog(this, oProject);
+            global::Desktop.Articles.TdbContractSelectorDialog dialog = new global::Desktop.Articles.TdbContractSelectorDialog(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
-            lcStringArray = ((Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
+            lcStringArray = ((global::Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
 
             if (!String.IsNullOrEmpty(lcStringArray))
             {
@@ -528,12 +528,12 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseRFPStandardRooms(Vulcan.__Usual[] args)
         {
-            Desktop.Articles.StandardRoomSelectorDialog dialog = new Desktop.Articles.StandardRoomSelectorDialog(this, oProject, false, false, null, true, false);
+            global::Desktop.Articles.StandardRoomSelectorDialog dialog = new global::Desktop.Articles.StandardRoomSelectorDialog(this, oProject, false, false, null, true, false);
             dialog.CheckBoxes = true;
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
-            lcStringArray = ((Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
+            lcStringArray = ((global::Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
 
             if (!String.IsNullOrEmpty(lcStringArray))
             {
@@ -544,12 +544,12 @@ namespace Torvoza.Galtenix.SubClasses
 
         public virtual void ChooseRoomTemplatesAndRdsTemplates()
         {
-            Desktop.Articles.StandardRoomSelectorDialog dialog = new Desktop.Articles.StandardRoomSelectorDialog(this, oProject, true, true, null, true, false);
+            global::Desktop.Articles.StandardRoomSelectorDialog dialog = new global::Desktop.Articles.StandardRoomSelectorDialog(this, oProject, true, true, null, true, false);
             dialog.CheckBoxes = true;
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
-            lcStringArray = ((Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
+            lcStringArray = ((global::Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
 
             if (!String.IsNullOrEmpty(lcStringArray))
             {
@@ -609,11 +609,11 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseRSTFlag(Vulcan.__Usual[] args)
         {
-            Desktop.Articles.RstFlagSelectorDialog dialog = new Desktop.Articles.RstFlagSelectorDialog(this, oProject);
+            global::Desktop.Articles.RstFlagSelectorDialog dialog = new global::Desktop.Articles.RstFlagSelectorDialog(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
-            lcStringArray = ((Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
+            lcStringArray = ((global::Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
 
             if (!String.IsNullOrEmpty(lcStringArray))
             {
@@ -641,7 +641,7 @@ namespace Torvoza.Galtenix.SubClasses
 
         public virtual void ChooseRoomLevel()
         {
-            Desktop.Articles.RoomTreeDialog dialog = new Desktop.Articles.RoomTreeDialog(this, oProject);
+            global::Desktop.Articles.RoomTreeDialog dialog = new global::Desktop.Articles.RoomTreeDialog(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable we want to have the window open modal!
 
             Vulcan.__Array liRoomLevels = dialog.SelectedLevels;
@@ -675,12 +675,12 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseRoomSurfaceTreatmentStandardRooms(Vulcan.__Usual[] args)
         {
-            Desktop.Articles.StandardRoomSelectorDialog dialog = new Desktop.Articles.StandardRoomSelectorDialog(this, oProject, false, false, null, false, true);
+            global::Desktop.Articles.StandardRoomSelectorDialog dialog = new global::Desktop.Articles.StandardRoomSelectorDialog(this, oProject, false, false, null, false, true);
             dialog.CheckBoxes = true;
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
-            lcStringArray = ((Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
+            lcStringArray = ((global::Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
 
             if (!String.IsNullOrEmpty(lcStringArray))
             {
@@ -692,12 +692,12 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseStandardRooms(Vulcan.__Usual[] args)
         {
-            Desktop.Articles.StandardRoomSelectorDialog dialog = new Desktop.Articles.StandardRoomSelectorDialog(this, oProject, false, true, null, false, false);
+            global::Desktop.Articles.StandardRoomSelectorDialog dialog = new global::Desktop.Articles.StandardRoomSelectorDialog(this, oProject, false, true, null, false, false);
             dialog.CheckBoxes = true;
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
-            lcStringArray = ((Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
+            lcStringArray = ((global::Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
 
             if (!String.IsNullOrEmpty(lcStringArray))
             {
@@ -709,12 +709,12 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseStandardRoomsWithRFPTemplate(Vulcan.__Usual[] args)
         {
-            Desktop.Articles.StandardRoomSelectorDialog dialog = new Desktop.Articles.StandardRoomSelectorDialog(this, oProject, true, true, null, true, false);
+            global::Desktop.Articles.StandardRoomSelectorDialog dialog = new global::Desktop.Articles.StandardRoomSelectorDialog(this, oProject, true, true, null, true, false);
             dialog.CheckBoxes = true;
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
-            lcStringArray = ((Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
+            lcStringArray = ((global::Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
 
             if (!String.IsNullOrEmpty(lcStringArray))
             {
@@ -726,7 +726,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseTdbSystemClassification(Vulcan.__Usual[] args)
         {
-            Desktop.Articles.TdbSystemClassificationTreeDialog dialog = new Desktop.Articles.TdbSystemClassificationTreeDialog(this, oProject);
+            global::Desktop.Articles.TdbSystemClassificationTreeDialog dialog = new global::Desktop.Articles.TdbSystemClassificationTreeDialog(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable we want to have the window open modal!
 
             Vulcan.__Array TdbsysClassLevels = dialog.SelectedLevels;
@@ -787,7 +787,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseZones(Vulcan.__Usual[] args)
         {
-            Desktop.Articles.ZoneSelectorDialogWithCheckboxes dialog1 = new Desktop.Articles.ZoneSelectorDialogWithCheckboxes(this, oProject);
+            global::Desktop.Articles.ZoneSelectorDialogWithCheckboxes dialog1 = new global::Desktop.Articles.ZoneSelectorDialogWithCheckboxes(this, oProject);
             dialog1.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
 
@@ -815,7 +815,7 @@ namespace Torvoza.Galtenix.SubClasses
 
         public virtual void ChooseZones2()
         {
-            Desktop.Articles.ZoneSelectorDialogWithCheckboxes dialog = new Desktop.Articles.ZoneSelectorDialogWithCheckboxes(this, oProject);
+            global::Desktop.Articles.ZoneSelectorDialogWithCheckboxes dialog = new global::Desktop.Articles.ZoneSelectorDialogWithCheckboxes(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             if (dialog.Result == 1)
@@ -836,7 +836,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseZoneType(Vulcan.__Usual[] args)
         {
-            Desktop.Articles.ZoneTypeSelectorDialog dialog = new Desktop.Articles.ZoneTypeSelectorDialog(this, oProject);
+            global::Desktop.Articles.ZoneTypeSelectorDialog dialog = new global::Desktop.Articles.ZoneTypeSelectorDialog(this, oProject);
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
@@ -852,7 +852,7 @@ namespace Torvoza.Galtenix.SubClasses
 
         public virtual void ChooseArticleClassification()
         {
-            Desktop.Common.Dialogs.ClassificationSelection.SelectArticleClassificationDialogViewModel classificationDialog = new Desktop.Common.Dialogs.ClassificationSelection.SelectArticleClassificationDialogViewModel(new Torvoza.Galtenix.Library.SqlExecuter());
+            global::Desktop.Common.Dialogs.ClassificationSelection.SelectArticleClassificationDialogViewModel classificationDialog = new global::Desktop.Common.Dialogs.ClassificationSelection.SelectArticleClassificationDialogViewModel(new Torvoza.Galtenix.Library.SqlExecuter());
             classificationDialog.View.ShowDialog();
 
             if (classificationDialog.DialogResult == false)
@@ -868,7 +868,7 @@ namespace Torvoza.Galtenix.SubClasses
 
         public virtual void ChooseProductClassification()
         {
-            Desktop.Common.Dialogs.ClassificationSelection.SelectProductClassificationDialogViewModel classificationDialog = new Desktop.Common.Dialogs.ClassificationSelection.SelectProductClassificationDialogViewModel(new Torvoza.Galtenix.Library.SqlExecuter());
+            global::Desktop.Common.Dialogs.ClassificationSelection.SelectProductClassificationDialogViewModel classificationDialog = new global::Desktop.Common.Dialogs.ClassificationSelection.SelectProductClassificationDialogViewModel(new Torvoza.Galtenix.Library.SqlExecuter());
             classificationDialog.View.ShowDialog();
 
             if (classificationDialog.DialogResult == false)
@@ -891,7 +891,7 @@ namespace Torvoza.Galtenix.SubClasses
 
         public virtual void ChooseRoomClassification()
         {
-            Desktop.Common.Dialogs.ClassificationSelection.SelectRoomClassificationDialogViewModel classificationDialog = new Desktop.Common.Dialogs.ClassificationSelection.SelectRoomClassificationDialogViewModel(new Torvoza.Galtenix.Library.SqlExecuter());
+            global::Desktop.Common.Dialogs.ClassificationSelection.SelectRoomClassificationDialogViewModel classificationDialog = new global::Desktop.Common.Dialogs.ClassificationSelection.SelectRoomClassificationDialogViewModel(new Torvoza.Galtenix.Library.SqlExecuter());
             classificationDialog.View.ShowDialog();
 
             if (classificationDialog.DialogResult == false)
