@@ -1,5 +1,6 @@
 using Vulcan;
 using Usual = Vulcan.__Usual;
+using Symbol = Vulcan.__Symbol;
 using Vulcan.Internal;
 using System.Runtime.InteropServices;
 using System.Diagnostics.CodeAnalysis;

@@ -2,6 +2,7 @@ using System;
 using Vulcan;
 using Vulcan.Internal;
 using Usual = Vulcan.__Usual;
+using Symbol = Vulcan.__Symbol;
 using Vulcan.VO;
 using Project = Torvoza.Galtenix.Classes.Project;
 using Vo.Library;
