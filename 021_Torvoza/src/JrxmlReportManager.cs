@@ -17,6 +17,7 @@ using Desktop.Common.Reports;
 using Vo.ProjectLibrary;
 using Frontend.Infrastructure.DI;
 using Infrastructure.Framework.Execution;
+using ReportOptionDialogStarter = Torvoza.Galtenix.Reports.ReportOptionDialogStarter;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class JrxmlReportManager : ReportManager
@@ -48,7 +49,7 @@ public class JrxmlReportManager : ReportManager
         }
         else
         {
-            IContainer cont = Container.Instance;
+            IContainerGet cont = Container.Instance;
             var generator = cont.Get<IReportGenerator>();
 
             if(reportOptions.ContainsKey("xsl-template"))

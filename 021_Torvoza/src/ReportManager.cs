@@ -45,7 +45,7 @@ public abstract class ReportManager {
                     // case-insensitively against the boolean true string, so the round trip holds.
                     if (oFieldCache.Type==Infrastructure.FieldDataType.Logic && Functions.IsLogic(oGuiEle.Value) && (bool)oGuiEle.Value == lChecked) ContentToDraw = "TRUE";
                     else if (oFieldCache.Type==Infrastructure.FieldDataType.Date) ContentToDraw = Functions.AllTrim(Functions.DToS((__VODate)oGuiEle.Value));
-                    else if (oFieldCache.Type==Infrastructure.FieldDataType.MemoArray && Functions.Empty(oGuiEle.Value)==false && ((__Usual)Functions.__InternalSend(oGuiEle.Value, "GetType")) == (__Usual.op_Implicit(typeof(string[])))) ContentToDraw = StringHelper.StringArrayToString((string[])__Usual.ToObject(oGuiEle.Value));
+                    else if (oFieldCache.Type==Infrastructure.FieldDataType.ButtonSelect && Functions.Empty(oGuiEle.Value)==false && ((__Usual)Functions.__InternalSend(oGuiEle.Value, "GetType")) == (__Usual.op_Implicit(typeof(string[])))) ContentToDraw = StringHelper.StringArrayToString((string[])__Usual.ToObject(oGuiEle.Value));
                         else ContentToDraw = Functions.AsString(oGuiEle.Value);
                     // Each pair is prefixed with "&", so the result starts with "&" and an empty
                     // form gives "". Example: labels A=1 and B=x give "&A=1&B=x". Labels and
@@ -82,7 +82,7 @@ public abstract class ReportManager {
                     ContentToDraw = "";
                     if (oFieldCache.Type==Infrastructure.FieldDataType.Logic && Functions.IsLogic(oGuiEle.Value) && (bool)oGuiEle.Value == lChecked) ContentToDraw = "TRUE";
                     else if (oFieldCache.Type==Infrastructure.FieldDataType.Date) ContentToDraw = Functions.AllTrim(Functions.DToS((__VODate)oGuiEle.Value));
-                    else if (oFieldCache.Type==Infrastructure.FieldDataType.MemoArray && Functions.Empty(oGuiEle.Value)==false && ((__Usual)Functions.__InternalSend(oGuiEle.Value, "GetType")) == (__Usual.op_Implicit(typeof(string[])))) ContentToDraw = StringHelper.StringArrayToString((string[])__Usual.ToObject(oGuiEle.Value));
+                    else if (oFieldCache.Type==Infrastructure.FieldDataType.ButtonSelect && Functions.Empty(oGuiEle.Value)==false && ((__Usual)Functions.__InternalSend(oGuiEle.Value, "GetType")) == (__Usual.op_Implicit(typeof(string[])))) ContentToDraw = StringHelper.StringArrayToString((string[])__Usual.ToObject(oGuiEle.Value));
                         else ContentToDraw = Functions.AsString(oGuiEle.Value);
                     // Add throws if two enabled, non-empty elements share the same label, whereas
                     // the string variant simply repeats the pair.
@@ -297,7 +297,7 @@ public abstract class ReportManager {
                     if (oFieldCache.Type==Infrastructure.FieldDataType.Logic) oEle.Value = (string.Compare((string)cFieldValue.ToLower(), bool.TrueString, true)==0);
                     else if (oFieldCache.Type==Infrastructure.FieldDataType.Date) oEle.Value = Functions.SToD(cFieldValue);
                     else if (oFieldCache.Type==Infrastructure.FieldDataType.Numeric) oEle.Value = Functions.Val(cFieldValue);
-                    else if (oFieldCache.Type==Infrastructure.FieldDataType.MemoArray && cFieldValue.StartsWith("{") && cFieldValue.EndsWith("}")) oEle.Value = Vulcan.__Usual.op_Implicit(StringHelper.StringToStringArray(cFieldValue));
+                    else if (oFieldCache.Type==Infrastructure.FieldDataType.ButtonSelect && cFieldValue.StartsWith("{") && cFieldValue.EndsWith("}")) oEle.Value = Vulcan.__Usual.op_Implicit(StringHelper.StringToStringArray(cFieldValue));
                     else oEle.Value = cFieldValue;
                 }
             }
@@ -359,7 +359,7 @@ public abstract class ReportManager {
                         oEle.Value = Functions.SToD(cFieldValue);
                     else if (oFieldCache.Type == Infrastructure.FieldDataType.Numeric)
                         oEle.Value = Functions.Val(cFieldValue);
-                    else if (oFieldCache.Type == Infrastructure.FieldDataType.MemoArray &&
+                    else if (oFieldCache.Type == Infrastructure.FieldDataType.ButtonSelect &&
                              cFieldValue.StartsWith("{") && cFieldValue.EndsWith("}"))
                         oEle.Value = Vulcan.__Usual.op_Implicit(StringHelper.StringToStringArray(cFieldValue));
                     else oEle.Value = cFieldValue;
