@@ -16,6 +16,7 @@ using Vulcan.Internal;
 using Vulcan.VO;
 using Array = Vulcan.__Array;
 using Usual = Vulcan.__Usual;
+using ZoneTreeView = renraVo.ZoneTreeView;
 
 
 /// <summary>
@@ -56,7 +57,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     /// <param name="aObjects">Selected library objects</param>
     /// <returns>Array of room objects</returns>
 #line 45 "IFC\\RoomLevelTreeWindow.prg"
-    public override Array _GetRoomsFromArray(Array aObjects, bool lOnlyWithoutSpace)
+    public virtual Array _GetRoomsFromArray(Array aObjects, bool lOnlyWithoutSpace)
     {
         uint i;
         Array aRooms;
@@ -145,13 +146,13 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     /// </summary>
     /// <returns>True or False</returns>
 #line 110 "IFC\\RoomLevelTreeWindow.prg"
-    public override bool CopyLevel()
+    public virtual bool CopyLevel()
     {
         return this.CopyOrMoveLevel(true);
     }//eof: CopyLevel
 
 #line 182 "IFC\\RoomLevelTreeWindow.prg"
-    public override Array IfcProjects
+    public virtual Array IfcProjects
     {
         get
         {
@@ -166,7 +167,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     /// <param name="oFocusChangeEvent">Focus change event</param>
 #line 222 "IFC\\RoomLevelTreeWindow.prg"
     [ClipperCallingConvention(new string[] { "oTreeView", "oFocusChangeEvent" })]
-    public override Usual TreeViewFocusChanged(params Usual[] a)
+    public virtual Usual TreeViewFocusChanged(params Usual[] a)
     {
         Usual oTreeView = a != null && a.Length > 0 ? a[0] : default(Usual);
         Usual oFocusChangeEvent = a != null && a.Length > 1 ? a[1] : default(Usual);
@@ -191,7 +192,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     /// <param name="aObjects">The objects to be copied</param>
     /// <param name="nLevelID">The id of the level to copy the rooms to</param>
 #line 253 "IFC\\RoomLevelTreeWindow.prg"
-    public override void _CopyMoveRoom(Array aObjects, int nLevelID)
+    public virtual void _CopyMoveRoom(Array aObjects, int nLevelID)
     {
         Room oRoom;
         RoomManager oRoomManager;
@@ -277,7 +278,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     /// </summary>
     /// <returns>True or False</returns>
 #line 366 "IFC\\RoomLevelTreeWindow.prg"
-    public override bool _CreateRoomsFromSelectedSpaces(Array aObjects, RoomLevel oLevel)
+    public virtual bool _CreateRoomsFromSelectedSpaces(Array aObjects, RoomLevel oLevel)
     {
         Array aSpaces;
         IfcSpace oSpace;
@@ -341,7 +342,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     /// <para>Area: RoomLevelTreeWindow</para>
     /// </summary>
 #line 437 "IFC\\RoomLevelTreeWindow.prg"
-    public override bool CopyOrMoveLevel(bool lCopy)
+    public virtual bool CopyOrMoveLevel(bool lCopy)
     {
         RoomLevel oLevel;
 
@@ -554,7 +555,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     /// <param name="aObjects">Variable list of library objects</param>
     /// <returns>Array of library objects</returns>
 #line 586 "IFC\\RoomLevelTreeWindow.prg"
-    public override Array _GetIfcSpacesFromArray(Array aObjects, bool lOnlyModelObjects)
+    public virtual Array _GetIfcSpacesFromArray(Array aObjects, bool lOnlyModelObjects)
     {
         uint i;
         Array aSpaces;
@@ -597,7 +598,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     /// </summary>
 #line 632 "IFC\\RoomLevelTreeWindow.prg"
     [ClipperCallingConvention(new string[] { })]
-    public override void IfcOpenRuleWindow(params Usual[] a)
+    public virtual void IfcOpenRuleWindow(params Usual[] a)
     {
         IfcRuleCheckerWindow oRuleWindow = new IfcRuleCheckerWindow(this.oProject.ShellWindow, this.oProject);
         // Owned by the shell window and centred before it is shown.
@@ -613,7 +614,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     /// <param name="aObjects">The objects to be moved</param>
     /// <param name="oLevel">The ifc level to move them to</param>
 #line 650 "IFC\\RoomLevelTreeWindow.prg"
-    public override bool _MoveSelectedItemsToSpatialStructure(Array aObjects, IfcSpatialStructureElement oLevel)
+    public virtual bool _MoveSelectedItemsToSpatialStructure(Array aObjects, IfcSpatialStructureElement oLevel)
     {
         Array aSpaces;
 
@@ -715,7 +716,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     /// </summary>
     /// <param name="aObjects">The rooms to be moved or copied</param>
     /// <param name="oLevel">The room level to move or copy them to</param>
-    public override bool _MoveSelectedRoomsToFunctionStructure(Array aObjects, RoomLevel oLevel)
+    public virtual bool _MoveSelectedRoomsToFunctionStructure(Array aObjects, RoomLevel oLevel)
     {
         Array aRooms;
         Room oRoom;
@@ -783,7 +784,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
 
 
 #line 796 "IFC\\RoomLevelTreeWindow.prg"
-    public override void _UpdateIfcStatusForLevels(Array aRoomLevels, Array aZones)
+    public virtual void _UpdateIfcStatusForLevels(Array aRoomLevels, Array aZones)
     {
         RoomLevel oLevel;
         IfcZone oZone;
@@ -852,7 +853,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
 
 
 #line 921 "IFC\\RoomLevelTreeWindow.prg"
-    public override bool MoveLevel()
+    public virtual bool MoveLevel()
     {
         return this.CopyOrMoveLevel(false);
     }//eof: MoveLevel
@@ -862,7 +863,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     /// </summary>
 #line 934 "IFC\\RoomLevelTreeWindow.prg"
     [ClipperCallingConvention(new string[] { })]
-    public override void AddLevel2(params Usual[] a)
+    public virtual void AddLevel2(params Usual[] a)
     {
         LevelItem oItem;
         IfcSpatialStructureElementContainer oContainer = null;
@@ -886,7 +887,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     /// </summary>
 #line 968 "IFC\\RoomLevelTreeWindow.prg"
     [ClipperCallingConvention(new string[] { })]
-    public override void DeleteAllLevels(params Usual[] a)
+    public virtual void DeleteAllLevels(params Usual[] a)
     {
         // Requires AdmRights of 1, and the tree is rebuilt only when Remove succeeds.
         if ((int)this.oProject.User.AdmRights == 1)
@@ -983,7 +984,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     /// <para>Description: Method for Fixing equipment member containment.</para>
     /// </summary>
 #line 1079 "IFC\\RoomLevelTreeWindow.prg"
-    public override void FixEquipment()
+    public virtual void FixEquipment()
     {
         LevelItem oItem = this.GetSelectedLevelItem();
         if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem)))
@@ -1031,7 +1032,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     /// <para>Description: IFCRoomLibrary Specific IFCAddLevel Method</para>
     /// </summary>
 #line 1143 "IFC\\RoomLevelTreeWindow.prg"
-    public override void IfcAddLevel(IfcSpatialStructureElementContainer oContainer, IfcSpatialStructureElement oParent, string cType)
+    public virtual void IfcAddLevel(IfcSpatialStructureElementContainer oContainer, IfcSpatialStructureElement oParent, string cType)
     {
         IfcSpatialStructureElement oNew;
 
@@ -1090,7 +1091,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     /// </summary>
 #line 1202 "IFC\\RoomLevelTreeWindow.prg"
     [ClipperCallingConvention(new string[] { })]
-    public override void IFCCheckEquipment(params Usual[] a)
+    public virtual void IFCCheckEquipment(params Usual[] a)
     {
         VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("IFCCHECKEQUIPMENT"));
     }//eof: IFCCheckEquipment
@@ -1100,7 +1101,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     /// </summary>
 #line 1217 "IFC\\RoomLevelTreeWindow.prg"
     [ClipperCallingConvention(new string[] { })]
-    public override void IfcDeleteObject(params Usual[] a)
+    public virtual void IfcDeleteObject(params Usual[] a)
     {
         IfcSpatialStructureElementContainer oContainer = this.GetSelectedElementContainer();
 
@@ -1163,7 +1164,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     /// <para>Description: IFCRoomLibrary specific method IFCEditObject</para>
     /// </summary>
 #line 1310 "IFC\\RoomLevelTreeWindow.prg"
-    public override void IfcEditObject()
+    public virtual void IfcEditObject()
     {
         LevelItem oItem;
         IFCWriter oIfcW;
@@ -1430,7 +1431,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     /// <para>Description:  Method for printing the report from the toplevel</para>
     /// </summary>
 #line 1666 "IFC\\RoomLevelTreeWindow.prg"
-    public override void PrintReport()
+    public virtual void PrintReport()
     {
         JrxmlReportManager oReportManager = (JrxmlReportManager)this.oProject.ReportManager;
         oReportManager.RunReportShowDialog(3);
@@ -1442,7 +1443,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     /// </summary>
 #line 1679 "IFC\\RoomLevelTreeWindow.prg"
     [ClipperCallingConvention(new string[] { })]
-    public override void SaveIfcModel(params Usual[] a)
+    public virtual void SaveIfcModel(params Usual[] a)
     {
         VulcanRTFuncs.Functions.Send(this.oProject.ShellWindow, new __Symbol("SAVEIFCMODEL"));
     }//eof:SaveIfcModel
@@ -1485,7 +1486,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     /// </summary>
 #line 1723 "IFC\\RoomLevelTreeWindow.prg"
     [ClipperCallingConvention(new string[] { })]
-    public override void UpdateIfcStatusForSelectedAndParentLevels(params Usual[] a)
+    public virtual void UpdateIfcStatusForSelectedAndParentLevels(params Usual[] a)
     {
         LevelItem oSelectedItem = this.GetSelectedLevelItem();
 
@@ -1535,7 +1536,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
 
 
 #line 1822 "IFC\\RoomLevelTreeWindow.prg"
-    public override ZoneTreeView ZoneTreeView
+    public virtual ZoneTreeView ZoneTreeView
     {
         set
         {
