@@ -98,22 +98,22 @@ public class StandardRoomSelectorDialog : ListSelectorDialog {
         // Buttons are placed from the bottom up: each takes the current offset, then the offset
         // drops by 20, so the first added sits lowest.
         if (lShowAll) {
-            aButtonRow.Add(new Array(new VO.RadioButton(__Usual.op_Implicit(this), 234, new VO.Point(15, nListViewHeight + iRowCount + 10), new VO.Dimension(200, 20), Language.Language.GetLang("LANG_ALL"), WS.WS_CLIPSIBLINGS), 1));
+            aButtonRow.Add(new Array(new VO.RadioButton(__Usual.op_Implicit(this), 234, new VO.Point(15, nListViewHeight + iRowCount + 10), new VO.Dimension(200, 20), Language.Language.GetLang("LANG_ALL"), VulcanVOWin32APILibrary.Constants.WS_CLIPSIBLINGS), 1));
             iRowCount -= 20;
         }
 
         if (lShowStandardRooms) {
-            aButtonRow.Add(new Array(new VO.RadioButton(__Usual.op_Implicit(this), 345, new VO.Point(15, nListViewHeight + iRowCount + 10), new VO.Dimension(200, 20), Language.Language.GetLang("LANG_STANDARD_ROOM"), WS.WS_CLIPSIBLINGS), 2));
+            aButtonRow.Add(new Array(new VO.RadioButton(__Usual.op_Implicit(this), 345, new VO.Point(15, nListViewHeight + iRowCount + 10), new VO.Dimension(200, 20), Language.Language.GetLang("LANG_STANDARD_ROOM"), VulcanVOWin32APILibrary.Constants.WS_CLIPSIBLINGS), 2));
             iRowCount -= 20;
         }
 
         if (lShowRFPTemplates) {
-            aButtonRow.Add(new Array(new VO.RadioButton(__Usual.op_Implicit(this), 567, new VO.Point(15, nListViewHeight + iRowCount + 10), new VO.Dimension(200, 20), Language.Language.GetLang("LANG_RFP_TEMPLATES"), WS.WS_CLIPSIBLINGS), 3));
+            aButtonRow.Add(new Array(new VO.RadioButton(__Usual.op_Implicit(this), 567, new VO.Point(15, nListViewHeight + iRowCount + 10), new VO.Dimension(200, 20), Language.Language.GetLang("LANG_RFP_TEMPLATES"), VulcanVOWin32APILibrary.Constants.WS_CLIPSIBLINGS), 3));
             iRowCount -= 20;
         }
 
         if (lShowRoomSurfaceTreatmentTemplates) {
-            aButtonRow.Add(new Array(new VO.RadioButton(__Usual.op_Implicit(this), 568, new VO.Point(15, nListViewHeight + iRowCount + 10), new VO.Dimension(200, 20), Language.Language.GetLang("LANG_ROOM_SURFACE_TREATMENT_TEMPLATES"), WS.WS_CLIPSIBLINGS), 4));
+            aButtonRow.Add(new Array(new VO.RadioButton(__Usual.op_Implicit(this), 568, new VO.Point(15, nListViewHeight + iRowCount + 10), new VO.Dimension(200, 20), Language.Language.GetLang("LANG_ROOM_SURFACE_TREATMENT_TEMPLATES"), VulcanVOWin32APILibrary.Constants.WS_CLIPSIBLINGS), 4));
             iRowCount -= 20;
         }
 
@@ -121,7 +121,7 @@ public class StandardRoomSelectorDialog : ListSelectorDialog {
             // Every equipment button shares control id 456; they are told apart only by their
             // values, EQUIPMENT_TEMPLATE_BASE plus the list index.
             for (int iEquipmentListTypeIndex = 0; iEquipmentListTypeIndex <= oEquipmentListTypes.Count - 1; iEquipmentListTypeIndex++) {
-                aButtonRow.Add(new Array(new VO.RadioButton(__Usual.op_Implicit(this), 456, new VO.Point(15, nListViewHeight + iRowCount + 10), new VO.Dimension(200, 20), global::Library.Functions.EscapeAmpersand(oEquipmentListTypes[iEquipmentListTypeIndex].Name) + " " + Language.Language.GetLang("LANG_TEMPLATES").ToLower(), WS.WS_CLIPSIBLINGS),
+                aButtonRow.Add(new Array(new VO.RadioButton(__Usual.op_Implicit(this), 456, new VO.Point(15, nListViewHeight + iRowCount + 10), new VO.Dimension(200, 20), global::Library.Functions.EscapeAmpersand(oEquipmentListTypes[iEquipmentListTypeIndex].Name) + " " + Language.Language.GetLang("LANG_TEMPLATES").ToLower(), VulcanVOWin32APILibrary.Constants.WS_CLIPSIBLINGS),
                                          EQUIPMENT_TEMPLATE_BASE + iEquipmentListTypeIndex));
                 iRowCount -= 20;
             }
@@ -130,7 +130,7 @@ public class StandardRoomSelectorDialog : ListSelectorDialog {
         this.oRB = new VO.RadioButtonGroup(__Usual.op_Implicit(this), 123, new VO.Point(10, nListViewHeight + 45), new VO.Dimension(270, ii), Language.Language.GetLang("LANG_SHOW"));
 
         this.oRB.SetExStyle(32, true);
-        this.oRB.SetStyle(WS.WS_CLIPSIBLINGS, true);
+        this.oRB.SetStyle(VulcanVOWin32APILibrary.Constants.WS_CLIPSIBLINGS, true);
         this.oRB.FillUsing(aButtonRow);
 
         // The starting selection must be a value that was added to aButtonRow; the order here
