@@ -8,6 +8,12 @@ using static VulcanRTFuncs.Functions;
 
 public class RFPFieldTreeWindow : FieldTreeWindow
 {
+    // The room data sheet fields, as the item, occurrence and Midafen field trees show theirs.
+    public RFPFieldTreeWindow(Window oOwner, Torvoza.Galtenix.Classes.Project oProject, Point oPoint, Dimension oDimension)
+        : base(oOwner, oProject, oPoint, oDimension, oProject.RFPWindowCache)
+    {
+        BuildTreeView();
+    }
 
     protected override void SetCustomLayout()
     {
