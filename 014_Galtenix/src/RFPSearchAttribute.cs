@@ -9,6 +9,8 @@ using Array = Vulcan.__Array;
 
 public partial class RFPSearchAttribute : DynamicFieldSearchAttribute
 {
+    public RFPSearchAttribute(Project oProject, string cName) : base(oProject, cName) { }
+
     /// <summary>
     /// Adds five values to aParams, which must match the five placeholders in the generated
     /// function call in that order: flag, group, group element, field, then project number.
@@ -41,7 +43,7 @@ public partial class RFPSearchAttribute : DynamicFieldSearchAttribute
         RFPFieldTreeSelectorDialog oFieldTreeDialog = new RFPFieldTreeSelectorDialog(oOwnerWin, oProject);
         oFieldTreeDialog.Show(3);
 
-        if ((oFieldTreeDialog.Result == 1) && !(Functions.Empty(oFieldTreeDialog.SelectedFieldCache)))
+        if ((oFieldTreeDialog.Result == 1) && !(Functions.Empty(Vulcan.__Usual.op_Implicit(oFieldTreeDialog.SelectedFieldCache))))
         {
             oAttribute = new RFPSearchAttribute(oProject, "");
             oAttribute.FieldCache = oFieldTreeDialog.SelectedFieldCache;

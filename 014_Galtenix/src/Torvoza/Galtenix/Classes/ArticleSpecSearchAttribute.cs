@@ -9,6 +9,8 @@ namespace Torvoza.Galtenix.Classes
 {
 	public partial class ArticleSpecSearchAttribute : DynamicFieldSearchAttribute
 	{
+		public ArticleSpecSearchAttribute(Project oProject, string cName) : base(oProject, cName) { }
+
 		// Methods
 		public override string GetFromJoinClause(__Array aParams)
 		{
@@ -39,13 +41,9 @@ namespace Torvoza.Galtenix.Classes
 			});
 			oDialog.Show(new __Usual[] { (__Usual) 3 });
 			// Returns null when the dialog is cancelled or no field is picked.
-			if (oDialog.@Result == 1 && !(VulcanRTFuncs.Functions.Empty((__Usual) oDialog.SelectedFieldCache)))
+			if (oDialog.@Result == 1 && !(VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oDialog.SelectedFieldCache))))
 			{
-				oRetAttrib = new ArticleSpecSearchAttribute(new __Usual[2]
-				{
-					__Usual.op_Implicit(oProject),
-					(__Usual) ""
-				})
+				oRetAttrib = new ArticleSpecSearchAttribute(oProject, "")
 				{
 					@FieldCache = oDialog.@SelectedFieldCache
 				};

@@ -9,6 +9,12 @@ namespace Torvoza.Galtenix.Classes
 {
 	public partial class OccurrenceSpecSearchAttribute : DynamicFieldSearchAttribute
 	{
+		public OccurrenceSpecSearchAttribute(Project oProject, string cName, string cTargetColumn, string cVersionColumn) : base(oProject, cName)
+		{
+			this.cTargetColumn = cTargetColumn;
+			this.cVersionColumn = cVersionColumn;
+		}
+
 		// Fields
 		
 		protected string cTargetColumn;
@@ -52,17 +58,11 @@ namespace Torvoza.Galtenix.Classes
 				__Usual.op_Implicit(oProject)
 			});
 			oDialog.Show(new __Usual[] { (__Usual) 3 });
-			if (oDialog.@Result == 1 && !(VulcanRTFuncs.Functions.Empty((__Usual) oDialog.SelectedFieldCache)))
+			if (oDialog.@Result == 1 && !(VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oDialog.SelectedFieldCache))))
 			{
 				// The new attribute keeps this one's target and version columns, so a picked field
 				// searches the same relation.
-				oRetAttrib = new OccurrenceSpecSearchAttribute(new __Usual[4]
-				{
-					__Usual.op_Implicit(oProject),
-					(__Usual) "",
-					(__Usual) cTargetColumn,
-					(__Usual) cVersionColumn
-				})
+				oRetAttrib = new OccurrenceSpecSearchAttribute(oProject, "", cTargetColumn, cVersionColumn)
 				{
 					@FieldCache = oDialog.@SelectedFieldCache
 				};

@@ -9,6 +9,8 @@ namespace Torvoza.Galtenix.Classes
 {
 	public partial class RoomArticleSpecSearchAttribute : DynamicFieldSearchAttribute
 	{
+		public RoomArticleSpecSearchAttribute(Project oProject, string cName) : base(oProject, cName) { }
+
 		// Methods
 		public override string GetWhereCondition(__Array aParams, string cOperator, __Usual uValue)
 		{
@@ -44,13 +46,9 @@ namespace Torvoza.Galtenix.Classes
 				__Usual.op_Implicit(oProject)
 			});
 			oDialog.Show(new __Usual[] { (__Usual) 3 });
-			if (oDialog.@Result == 1 && !(VulcanRTFuncs.Functions.Empty((__Usual) oDialog.SelectedFieldCache)))
+			if (oDialog.@Result == 1 && !(VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oDialog.SelectedFieldCache))))
 			{
-				oRetAttrib = new RoomArticleSpecSearchAttribute(new __Usual[2]
-				{
-					__Usual.op_Implicit(oProject),
-					(__Usual) ""
-				})
+				oRetAttrib = new RoomArticleSpecSearchAttribute(oProject, "")
 				{
 					@FieldCache = oDialog.@SelectedFieldCache
 				};
