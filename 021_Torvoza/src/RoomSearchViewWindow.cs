@@ -7,6 +7,7 @@ using Torvoza.Galtenix.Classes;
 using Vulcan;
 using static VulcanRTFuncs.Functions;
 using static Library.Functions;
+using UserAccessRight = Domain.PermissionLevel;
 
 public class RoomSearchViewWindow : AbstractSearchViewWindow
 {

@@ -33,20 +33,10 @@ namespace Vo.ProjectLibrary
 			oManager.@FilterPurchaseData = false;
 			global::Library.Functions.AAppend(aSearchFields, aArticleAttribs);
 			VulcanRTFuncs.Functions.AAdd(aSearchFields, __Usual.op_Implicit(new Torvoza.Galtenix.Classes.SearchSeparatorAttribute(new __Usual[0])));
-			VulcanRTFuncs.Functions.AAdd(aSearchFields, (__Usual) new Torvoza.Galtenix.Classes.ArticleSpecSearchAttribute(new __Usual[2]
-			{
-				Vulcan.__Usual.op_Implicit(oProject),
-				(__Usual) Torvoza.Galtenix.Language.Language.GetLang("LANG_CHOOSE_ARTICLE_SPESIFICATION")
-			}));
+			VulcanRTFuncs.Functions.AAdd(aSearchFields, Vulcan.__Usual.op_Implicit(new Torvoza.Galtenix.Classes.ArticleSpecSearchAttribute(oProject, Torvoza.Galtenix.Language.Language.GetLang("LANG_CHOOSE_ARTICLE_SPESIFICATION"))));
 			// The two column names tell the placement search which outer column to match and which
 			// placement version column to select, here both product ids.
-			VulcanRTFuncs.Functions.AAdd(aSearchFields, (__Usual) new Torvoza.Galtenix.Classes.OccurrenceSpecSearchAttribute(new __Usual[4]
-			{
-				Vulcan.__Usual.op_Implicit(oProject),
-				(__Usual) Torvoza.Galtenix.Language.Language.GetLang("LANG_CHOOSE_OCCURRENCE_SPECIFICATION"),
-				(__Usual) "a.article_id",
-				(__Usual) "article_id"
-			}));
+			VulcanRTFuncs.Functions.AAdd(aSearchFields, Vulcan.__Usual.op_Implicit(new Torvoza.Galtenix.Classes.OccurrenceSpecSearchAttribute(oProject, Torvoza.Galtenix.Language.Language.GetLang("LANG_CHOOSE_OCCURRENCE_SPECIFICATION"), "a.article_id", "article_id")));
 		}
 	}
 }
