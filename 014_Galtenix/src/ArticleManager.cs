@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
+using OfferedArticleSpesificationWindow = Torvoza.Galtenix.OfferedArticleSpesificationWindow;
 #pragma warning disable 219
 
 public class ArticleManager : NewManager {

@@ -8,6 +8,10 @@ using Vo.ProjectLibrary;
 using Vulcan;
 using Vulcan.Internal;
 using Lang = Torvoza.Galtenix.Language.Language;
+using FinishesWindow = ProjectLibrary.FinishesWindow;
+using ProjectWindow = Torvoza.Galtenix.ProjectWindow;
+using RFPDynFieldSelectorDialog = Torvoza.Galtenix.RFPDynFieldSelectorDialog;
+using SurfaceTreatmentWindow = WindowsLib.ProjectWindows.SurfaceTreatmentWindow;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class RoomManager : Torvoza.Galtenix.Classes.NewManager
