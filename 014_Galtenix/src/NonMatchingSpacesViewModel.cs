@@ -2,6 +2,7 @@ using System.Windows;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.RoomClient;
+using RoomLevelAreaViewModel = Torvoza.RoomClient.RoomLevelAreaViewModel;
 
 /// <summary>
 /// Area view entry for spaces whose function matches nothing; it has a fixed red label and no

@@ -20,6 +20,7 @@ using Array = Vulcan.__Array;
 using DialogWindow = Vulcan.VO.DialogWindow;
 using ReportViewOptionWindow = Vulcan.Vo.ReportViewOptionWindow;
 using ReportLevelWindow = JrxmlUI.ReportLevelWindow;
+using ReportViewExportOptionWindow = Vulcan.Vo.ReportViewExportOptionWindow;
 
 public class ReportViewWindow : FixedSplitWindow
 {

@@ -16,7 +16,7 @@ public partial class RoomSurfaceFlatWindow
     public virtual void DrawControls(int n)
     {
         base.DrawControls(nLabelWidth);
-        FlatPictureWindow oPictWin = new FlatPictureWindow(this, oProject);
+        FlatPictureWindow oPictWin = new FlatPictureWindow(Vulcan.__Usual.op_Implicit(this), oProject);
         _AddPictureWindow(oPictWin);
     }
 
@@ -99,13 +99,13 @@ public partial class RoomSurfaceFlatWindow
                         // Cast of each element's data; an element without data gives an empty
                         // value and is skipped by the check below.
                         var oDFD = (RoomSurfaceTreatmentFieldData)oGUIElement.DynamicFieldData;
-                        if (!Functions.Empty(oDFD) && !oDFD.DataIsFromStandard &&
+                        if (!Functions.Empty(Vulcan.__Usual.op_Implicit(oDFD)) && !oDFD.DataIsFromStandard &&
                             !oGUIElement.IsReadOnly && !oDFD.DataFromStandardExists)
                         {
                             lAddToRemove = false;
                         };
 
-                        if (Functions.IsInstanceOfUsual(oGUIElement, "GUIELEMENTREMOVEBUTTON") && lAddToRemove)
+                        if (Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oGUIElement), "GUIELEMENTREMOVEBUTTON") && lAddToRemove)
                         {
                             oGUIElement.Hide();
                         };

@@ -3,6 +3,7 @@ using Vulcan;
 using Vulcan.VO;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
+using SurfaceTreatmentStatusWindow = WindowsLib.ProjectWindows.SurfaceTreatmentStatusWindow;
 
 public partial class SurfaceTreatmentFlatWindow
 {

@@ -18,6 +18,9 @@ using Domain;
 using Agreement = Torvoza.Galtenix.Classes.Agreement;
 using Library;
 using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
+using AgreementChooseOccurrencesDialog = Vo.AgreementChooseOccurrencesDialog;
+using OfferedArticleDetailViewWindowStarter = Torvoza.Galtenix.OfferedArticleDetailViewWindowStarter;
+using OfferedArticleSpesificationWindowStarter = Torvoza.Galtenix.OfferedArticleSpesificationWindowStarter;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurrenceWindow

@@ -8,6 +8,7 @@ using Desktop.Common.Dialogs.Legacy;
 using Library;
 using Torvoza.Galtenix.Classes;
 using Language = Languages.Language;
+using FabPaintLib = EvmeTro.FabPaintLib;
 
 	public class ArticleImageExporter {
 		/// <summary>

@@ -28,6 +28,6 @@ public class ArticleSearchViewWindow : Vo.ProjectLibrary.AbstractSearchViewWindo
 		VulcanRTFuncs.Functions.AAdd(aSearchFields, Vulcan.__Usual.op_Implicit(new Torvoza.Galtenix.Classes.SearchSeparatorAttribute()));
 		VulcanRTFuncs.Functions.AAdd(aSearchFields, new ArticleSpecSearchAttribute(oProject, Language.GetLang("LANG_CHOOSE_ARTICLE_SPESIFICATION")));
 		// Occurrence specifications are joined to articles through a.article_id.
-		VulcanRTFuncs.Functions.AAdd(aSearchFields, new OccurrenceSpecSearchAttribute(oProject, Language.GetLang("LANG_CHOOSE_OCCURRENCE_SPECIFICATION"), "a.article_id", "article_id"));
+		VulcanRTFuncs.Functions.AAdd(aSearchFields, Vulcan.__Usual.op_Implicit(new OccurrenceSpecSearchAttribute(oProject, Language.GetLang("LANG_CHOOSE_OCCURRENCE_SPECIFICATION"), "a.article_id", "article_id")));
 	}
 }

@@ -31,11 +31,11 @@ using Language = Languages.Language;
 
 		public override DynamicFieldSearchAttribute GetSearchAttribute(Vulcan.VO.Window oOwnerWin) { 
 			DynamicFieldSearchAttribute oReturn; 
-			ArticleSpecFieldTreeSelectorDialog selDialog = new ArticleSpecFieldTreeSelectorDialog(oOwnerWin, oProject); 
+			ArticleSpecFieldTreeSelectorDialog selDialog = new ArticleSpecFieldTreeSelectorDialog(oOwnerWin, Vulcan.__Usual.op_Implicit(oProject)); 
 			selDialog.Show(3); 
 			// Only a confirmed dialog (Result 1) with a chosen field produces an attribute; a
 			// cancel returns null.
-			if (selDialog.Result == 1 && VulcanRTFuncs.Functions.Empty(selDialog.SelectedFieldCache) == false) 
+			if (selDialog.Result == 1 && VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(selDialog.SelectedFieldCache)) == false) 
 			{
 				var attribute = new ArticleSpecSearchAttribute(oProject, ""); 
 				attribute.FieldCache = selDialog.SelectedFieldCache; 

@@ -7,6 +7,7 @@ using Vo.ProjectLibrary;
 using Vulcan;
 using Vulcan.VO;
 using System;
+using IntegrityRuleListWindow = Torvoza.Galtenix.Classes.IntegrityRuleListWindow;
 
 public class IntegrityRuleListWindowStarter {
 	protected Project oProject;

@@ -5,6 +5,7 @@ using Library;
 using Languages;
 using Vo.Library;
 using Vo.ProjectLibrary;
+using OfferedArticleChooseDialog = Torvoza.Galtenix.OfferedArticleChooseDialog;
 
 using VO = global::Vulcan.VO;
 

@@ -15,6 +15,8 @@ using Tender = Torvoza.Galtenix.Classes.Tender;
 using Vo.Library;
 using RTFuncs = VulcanRTFuncs.Functions;
 using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
+using OfferedArticleDetailViewWindowStarter = Torvoza.Galtenix.OfferedArticleDetailViewWindowStarter;
+using OfferedArticleSpesificationWindowStarter = Torvoza.Galtenix.OfferedArticleSpesificationWindowStarter;
 
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow

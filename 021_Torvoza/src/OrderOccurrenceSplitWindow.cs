@@ -6,6 +6,7 @@ using VulcanRTFuncs;
 using Vo.Library;
 using Library;
 using Languages;
+using OrderOIRWin = Torvoza.Galtenix.Midafen.OrderOIRWin;
 
 public class OrderOccurrenceSplitWindow : PurchaseOccurrenceSplitWindow {
 	public OrderOccurrenceSplitWindow(params Vulcan.__Usual[] args) : base(args) { }

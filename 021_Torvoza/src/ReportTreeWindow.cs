@@ -10,6 +10,8 @@ using Vo.Library;
 using Vo.ProjectLibrary;
 using Vulcan;
 using ProjectExcelExportLevel = Torvoza.Galtenix.Excel.ProjectExcelExportLevel;
+using PdfStaticReportLevel = JrxmlUI.PdfStaticReportLevel;
+using StaticReportLevel = JrxmlUI.StaticReportLevel;
 
 #pragma warning disable 169
 public class ReportTreeWindow : LevelItemTreeWindow

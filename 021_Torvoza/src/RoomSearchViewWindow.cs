@@ -29,15 +29,15 @@ public class RoomSearchViewWindow : AbstractSearchViewWindow
             AAdd(aSearchFields, Vulcan.__Usual.op_Implicit(new SearchSeparatorAttribute()));
 
             if (oProject.User.RoomRights < UserAccessRight.Full)
-                AAdd(aSearchFields, new RFPSearchAttribute(oProject, Language.GetLang("LANG_CHOOSE_RFP_SPESIFICATION")));
+                AAdd(aSearchFields, Vulcan.__Usual.op_Implicit(new RFPSearchAttribute(oProject, Language.GetLang("LANG_CHOOSE_RFP_SPESIFICATION"))));
         }
 
         // Article and occurrence criteria are offered only when the project has equipment list
         // types; occurrences join on r.id to room_id.
         if (oProject.RoomPreferencesManager.EquipmentListTypes.Count > 0)
         {
-            AAdd(aSearchFields, new RoomArticleSpecSearchAttribute(oProject, Language.GetLang("LANG_CHOOSE_ARTICLE_SPESIFICATION")));
-            AAdd(aSearchFields, new OccurrenceSpecSearchAttribute(oProject, Language.GetLang("LANG_CHOOSE_OCCURRENCE_SPECIFICATION"),"r.id", "room_id"));
+            AAdd(aSearchFields, Vulcan.__Usual.op_Implicit(new RoomArticleSpecSearchAttribute(oProject, Language.GetLang("LANG_CHOOSE_ARTICLE_SPESIFICATION"))));
+            AAdd(aSearchFields, Vulcan.__Usual.op_Implicit(new OccurrenceSpecSearchAttribute(oProject, Language.GetLang("LANG_CHOOSE_OCCURRENCE_SPECIFICATION"),"r.id", "room_id")));
         }
     }
 }

@@ -2,6 +2,7 @@ using Languages;
 using Torvoza.Galtenix.Classes;
 using Vo.ProjectLibrary;
 using Vulcan;
+using TdbMaintenanceDetailDialog = Torvoza.Galtenix.Presentation.GUI.DialogContainers.TdbMaintenanceDetailDialog;
 
 public class SelectMaintenanceDialog : SearchableListSelectorDialog
 {

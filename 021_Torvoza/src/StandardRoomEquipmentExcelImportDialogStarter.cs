@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Torvoza.Galtenix.Classes;
 using Desktop.Common.Dialogs.Legacy;
 using Torvoza.Galtenix.Library;
+using StandardRoomEquipmentExcelImportDialog = Torvoza.Galtenix.Classes.StandardRoomEquipmentExcelImportDialog;
 
 /// <summary>
 /// Launcher for the standard room equipment Excel import; same level check as the image launcher.

@@ -3,6 +3,7 @@ using Vulcan;
 using Vulcan.Internal;
 using Domain;
 using static VulcanRTFuncs.Functions;
+using ChangeEvaluationMatrixDialogStarter = renraVo.ChangeEvaluationMatrixDialogStarter;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class TenderArticleDetailWindow : DBItemDetailWindow

@@ -1,5 +1,6 @@
 using Vulcan;
 using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
+using OfferedArticleSpesificationWindowStarter = Torvoza.Galtenix.OfferedArticleSpesificationWindowStarter;
 
 /// <summary>
 /// Article list for a tender group; rows are accumulated occurrences holding either an article or

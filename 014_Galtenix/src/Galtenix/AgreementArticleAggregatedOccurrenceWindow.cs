@@ -14,6 +14,9 @@ using Domain;
 
 using Agreement = Torvoza.Galtenix.Classes.Agreement;
 using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
+using AgreementChooseOccurrencesDialog = Vo.AgreementChooseOccurrencesDialog;
+using OfferedArticleDetailViewWindow = Torvoza.Galtenix.OfferedArticleDetailViewWindow;
+using OfferedArticleSpesificationWindow = Torvoza.Galtenix.OfferedArticleSpesificationWindow;
 namespace galteNix
 {
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]

@@ -14,6 +14,7 @@ using Library;
 using System.Linq;
 using TaskDialogInterop;
 using static VulcanRTFuncs.Functions;
+using ProjectWindow = Torvoza.Galtenix.ProjectWindow;
 
 namespace galteNix
 {

@@ -16,6 +16,8 @@ using Offer = Torvoza.Galtenix.Classes.Offer;
 using Tender = Torvoza.Galtenix.Classes.Tender;
 using TenderGroup = Torvoza.Galtenix.Classes.TenderGroup;
 using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
+using OfferedArticleDetailViewWindow = Torvoza.Galtenix.OfferedArticleDetailViewWindow;
+using OfferedArticleSpesificationWindow = Torvoza.Galtenix.OfferedArticleSpesificationWindow;
 namespace galteNix {
 	/// <summary>This window provides the browse utility for the offered articles</summary>
 	public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow {

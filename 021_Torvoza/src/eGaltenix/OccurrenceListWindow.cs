@@ -8,6 +8,7 @@ using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
 using Vo.Library;
 using Vo.ProjectLibrary;
+using ExistingArticleTabWindowWrapper = Vo.ExistingArticleTabWindowWrapper;
 
 namespace eGaltenix
 {

@@ -1,3 +1,4 @@
+using OrderOIRWin = Torvoza.Galtenix.Midafen.OrderOIRWin;
 namespace renraVo
 {
 	using Vulcan;

@@ -69,6 +69,8 @@ using EnableThemingInScope = Vulcan.EnableThemingInScope;
 using Desktop.Common.GaltenixLog;
 using IProject = Domain.IProject;
 using Mediator = Frontend.Infrastructure.Notification.Mediator;
+using DialogEventListener = Galtenix.Client.GlobalEvents.DialogEventListener;
+using GlobalEventListener = Galtenix.Client.GlobalEvents.GlobalEventListener;
 
 namespace Galtenix.Client
 {

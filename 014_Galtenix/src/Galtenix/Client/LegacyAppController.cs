@@ -2,6 +2,7 @@ using GALTENIX;
 using Frontend.Infrastructure.Notification;
 using Torvoza.Galtenix.Services;
 using Desktop.Common.Events;
+using WpfAppController = GALTENIX.WpfAppController;
 
 namespace Galtenix.Client
 {

@@ -147,7 +147,7 @@ namespace Torvoza.Galtenix
             oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Character, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", "", "", 0, 2, 0, "", 0);
             oDCField.Label = "report-title";
             oGUIElementMultiLine.FieldCache = oDCField;
-            oDrawer.Add(new __Array(new __Usual[] { oGUIElementFixedText, oGUIElementMultiLine }));
+            oDrawer.Add(new __Array(new __Usual[] { Vulcan.__Usual.op_Implicit(oGUIElementFixedText), Vulcan.__Usual.op_Implicit(oGUIElementMultiLine) }));
             
             oGUIElementFixedText = new GUIElementFixedText(Language.Language.GetLang("LANG_USERDEFINED_SUBTITLE"));
             
@@ -159,7 +159,7 @@ namespace Torvoza.Galtenix
             oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Character, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", "", "", 0, 2, 0, "", 0);
             oDCField.Label = "report-subtitle";
             oGUIElementMultiLine.FieldCache = oDCField;
-            oDrawer.Add(new __Array(new __Usual[] { oGUIElementFixedText, oGUIElementMultiLine }));
+            oDrawer.Add(new __Array(new __Usual[] { Vulcan.__Usual.op_Implicit(oGUIElementFixedText), Vulcan.__Usual.op_Implicit(oGUIElementMultiLine) }));
             
             oGUIElementFixedText = new GUIElementFixedText(Language.Language.GetLang("LANG_PAPER_SIZE"));
             
@@ -171,7 +171,7 @@ namespace Torvoza.Galtenix
             oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Integer, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", "", "", 0, 0, 0, "", 0);
             oDCField.Label = "paper-size";
             oGUIElementPaperSize.FieldCache = oDCField;
-            oDrawer.Add(new __Array(new __Usual[] { oGUIElementFixedText, oGUIElementPaperSize }));
+            oDrawer.Add(new __Array(new __Usual[] { Vulcan.__Usual.op_Implicit(oGUIElementFixedText), Vulcan.__Usual.op_Implicit(oGUIElementPaperSize) }));
             
             // Each format entry is a pair of display text and value. The value, such as a MIME
             // type or "PDF-batch", is what the output-format field holds.
@@ -202,7 +202,7 @@ namespace Torvoza.Galtenix
             oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Integer, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", "", "", 0, 0, 0, "", 0);
             oDCField.Label = "output-format";
             oGUIElementFormat.FieldCache = oDCField;
-            oDrawer.Add(new __Array(new __Usual[] { oGUIElementFixedText, oGUIElementFormat }));
+            oDrawer.Add(new __Array(new __Usual[] { Vulcan.__Usual.op_Implicit(oGUIElementFixedText), Vulcan.__Usual.op_Implicit(oGUIElementFormat) }));
             
             // Keeps the format combo so it can be reached after this method returns.
             oFormatGUIElement = oGUIElementFormat;
@@ -228,7 +228,7 @@ namespace Torvoza.Galtenix
             oGUIElementFrontpage.FieldCache = oDCField;
             // Landscape and front page share one drawer row. The row holds two label and control
             // pairs.
-            oDrawer.Add(new __Array(new __Usual[] { oGUIElementFixedText, oGUIElementLandscape, oGUIElementFixedTextFrontpage, oGUIElementFrontpage }));
+            oDrawer.Add(new __Array(new __Usual[] { Vulcan.__Usual.op_Implicit(oGUIElementFixedText), Vulcan.__Usual.op_Implicit(oGUIElementLandscape), Vulcan.__Usual.op_Implicit(oGUIElementFixedTextFrontpage), Vulcan.__Usual.op_Implicit(oGUIElementFrontpage) }));
             
             oGUIElementFixedText = new GUIElementFixedText(Language.Language.GetLang("LANG_HIDE_SELECTION"));
             
@@ -240,7 +240,7 @@ namespace Torvoza.Galtenix
             oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Logic, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", "", "", 0, 0, 0, "", 0);
             oDCField.Label = "no-selection";
             oGUIElementFrontpage.FieldCache = oDCField;
-            oDrawer.Add(new __Array(new __Usual[] { oGUIElementFixedText, oGUIElementFrontpage }));
+            oDrawer.Add(new __Array(new __Usual[] { Vulcan.__Usual.op_Implicit(oGUIElementFixedText), Vulcan.__Usual.op_Implicit(oGUIElementFrontpage) }));
             
             // Starts the option block below the canvas. The gap is 10 plus the 146 held in
             // iButtonWidth, so a canvas bottom of 200 places the first row at y = 356.

@@ -18,6 +18,7 @@ using Frontend.Infrastructure.DI;
 using Frontend.WPF.ViewModel;
 using ReportViewOptionWindow = Vulcan.Vo.ReportViewOptionWindow;
 using ReportLevelWindow = JrxmlUI.ReportLevelWindow;
+using ReportViewExportOptionWindow = Vulcan.Vo.ReportViewExportOptionWindow;
 
 #pragma warning disable 168
 #pragma warning disable 219

@@ -18,7 +18,7 @@ namespace Vulcan.Vo
         {
             // Builds a fresh export manager on every choice, bound to the window's project, then
             // runs the current report's static choices with this window as the owner.
-            XmlExportManager manager = new XmlExportManager(new __Usual[] { this.oProject });
+            XmlExportManager manager = new XmlExportManager(new __Usual[] { Vulcan.__Usual.op_Implicit(this.oProject) });
             manager.RunReport(this, this.oCurrentReport.StaticChoices);
         }
     }

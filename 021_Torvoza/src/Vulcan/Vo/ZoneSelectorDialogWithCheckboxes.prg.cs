@@ -1,4 +1,5 @@
 using ListSelectorDialog = Vo.Library.ListSelectorDialog;
+using SQLQuery = Vo.Library.SQLQuery;
 namespace Vulcan.Vo
 {
     using System.Runtime.CompilerServices;

@@ -24,6 +24,7 @@ using Languages;
 using Torvoza.Galtenix.Classes;
 using Domain.Services;
 using IProject = Domain.IProject;
+using MainWindow = Galtenix.Client.Configuration.MainWindow;
 
 namespace Galtenix.Client.Bim
 {

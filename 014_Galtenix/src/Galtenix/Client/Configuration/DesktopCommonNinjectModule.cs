@@ -29,6 +29,7 @@ using System;
 using System.Diagnostics;
 using Desktop.Common.Classification;
 using Desktop.Common.Systems;
+using GlobalEventListener = Galtenix.Client.GlobalEvents.GlobalEventListener;
 
 namespace Galtenix.Client.Configuration
 {

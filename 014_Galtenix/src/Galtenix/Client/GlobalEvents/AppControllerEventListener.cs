@@ -9,6 +9,11 @@ using Frontend.WPF.Dialogs;
 using Frontend.WPF.ViewModel;
 using Torvoza.Galtenix.Settings.View;
 using Vo.ProjectLibrary;
+using ArticleViewFilterDialogStarter = Torvoza.Galtenix.Classes.ArticleViewFilterDialogStarter;
+using LogViewWindowItemStarter = Torvoza.Galtenix.Actipro.LogViewWindowItemStarter;
+using RoomExcelImporterDialogStarter = Vulcan.Vo.RoomExcelImporterDialogStarter;
+using RoomExcelUpdaterDialogStarter = renraVo.RoomExcelUpdaterDialogStarter;
+using RoomTemplateExcelImporterDialogStarter = Torvoza.Galtenix.Classes.RoomTemplateExcelImporterDialogStarter;
 
 namespace Galtenix.Client.GlobalEvents
 {

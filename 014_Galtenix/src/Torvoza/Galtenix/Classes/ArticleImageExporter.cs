@@ -8,6 +8,7 @@ using Torvoza.Galtenix.Language;
 using Infrastructure;
 using Library;
 using Vo.Library;
+using FabPaintLib = EvmeTro.FabPaintLib;
 
 namespace Torvoza.Galtenix.Classes
 {

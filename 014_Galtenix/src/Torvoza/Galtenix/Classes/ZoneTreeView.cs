@@ -8,6 +8,7 @@ using static VulcanRTFuncs.Functions;
 using Array = Vulcan.__Array;
 using Usual = Vulcan.__Usual;
 using Symbol = Vulcan.__Symbol;
+using IfcInfoLevelItem = WindowsLib.ProjectWindows.IfcInfoLevelItem;
 
 namespace Torvoza.Galtenix.Classes;
 

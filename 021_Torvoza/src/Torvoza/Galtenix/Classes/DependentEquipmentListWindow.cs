@@ -63,7 +63,7 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public override int GetImageIndex(DBRecord oItem)
+        public virtual int GetImageIndex(DBRecord oItem)
         {
             Room oRoom = (Room)oItem;
             return oRoom.EquipmentTypeFor(oListType);
@@ -149,7 +149,7 @@ namespace Torvoza.Galtenix.Classes
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oME" })]
-        public override Vulcan.__Usual MenuInit(params Vulcan.__Usual[] a)
+        public virtual Vulcan.__Usual MenuInit(params Vulcan.__Usual[] a)
         {
             Vulcan.__Usual _Returnvalue, oME;
             oME = a.Length > 0 ? a[0] : Vulcan.__Usual._UNDEF;

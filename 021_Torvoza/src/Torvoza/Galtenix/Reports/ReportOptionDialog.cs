@@ -6,6 +6,7 @@ using Vulcan.VO;
 using static VulcanRTFuncs.Functions;
 using static VulcanVOGUIClasses.GUIClasses;
 using Desktop.Common.Dialogs.Legacy;
+using ReportOptionWindow = Torvoza.Galtenix.SubClasses.ReportOptionWindow;
 
 namespace Torvoza.Galtenix.Reports
 {

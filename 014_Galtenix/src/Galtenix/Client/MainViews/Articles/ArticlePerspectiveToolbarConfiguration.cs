@@ -5,6 +5,8 @@ using Desktop.Common.Toolbar;
 using Desktop.Common.Toolbar.Controls;
 
 using Galtenix.Client.MainViews.Common.Tabs;
+using DocumentsTab = Galtenix.Client.MainViews.Common.Tabs.DocumentsTab;
+using LogTab = Galtenix.Client.MainViews.Common.Tabs.LogTab;
 
 namespace Galtenix.Client.MainViews.Articles
 {

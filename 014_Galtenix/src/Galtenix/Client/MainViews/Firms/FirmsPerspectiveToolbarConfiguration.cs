@@ -2,6 +2,8 @@ using Desktop.Common.Toolbar;
 using System.Collections.Generic;
 using Desktop.Common.Toolbar.Controls;
 using Galtenix.Client.MainViews.Firms.Tabs;
+using CompanyImportExportTab = Galtenix.Client.MainViews.Firms.Tabs.CompanyImportExportTab;
+using FirmsTab = Galtenix.Client.MainViews.Firms.Tabs.FirmsTab;
 
 namespace Galtenix.Client.MainViews.Firms
 {

@@ -6,6 +6,9 @@ using Desktop.Common.Toolbar.Controls;
 using Galtenix.Client.MainViews.Articles;
 using Galtenix.Client.MainViews.Common.Tabs;
 using System.Collections.ObjectModel;
+using DocumentsTab = Galtenix.Client.MainViews.Common.Tabs.DocumentsTab;
+using LogTab = Galtenix.Client.MainViews.Common.Tabs.LogTab;
+using SystemsTab = Galtenix.Client.MainViews.Common.Tabs.SystemsTab;
 
 namespace Galtenix.Client.MainViews.Systems
 {

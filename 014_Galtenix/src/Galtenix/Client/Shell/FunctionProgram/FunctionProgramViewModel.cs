@@ -8,6 +8,7 @@ using Torvoza.Galtenix.Classes;
 using RoomLevel = Domain.RoomLevel;
 using IProject = Domain.IProject;
 using renraVo;
+using StartFunctionProgramTopWindow = renraVo.StartFunctionProgramTopWindow;
 
 namespace Galtenix.Client.Shell.FunctionProgram
 {

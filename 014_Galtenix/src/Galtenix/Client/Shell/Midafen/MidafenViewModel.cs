@@ -1,3 +1,4 @@
+using StartMidafenTopWindow = CsProjectLibrary.StartMidafenTopWindow;
 namespace Galtenix.Client.Shell.Midafen
 {
     using Frontend.WPF.Utils;

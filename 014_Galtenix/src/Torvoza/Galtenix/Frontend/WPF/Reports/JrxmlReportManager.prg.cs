@@ -14,6 +14,7 @@ using Vo.ProjectLibrary;
 using Domain.DynGui;
 using Integration.Excel;
 using Infrastructure;
+using ReportOptionDialog = Torvoza.Galtenix.Reports.ReportOptionDialog;
 namespace Torvoza.Galtenix.Frontend.WPF.Reports {
 	[Vulcan.Design.PRGAttribute ("")]
 	[System.Runtime.InteropServices.StructLayout (System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]

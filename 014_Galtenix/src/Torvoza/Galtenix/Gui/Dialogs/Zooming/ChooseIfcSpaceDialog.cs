@@ -4,6 +4,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Gui.ListWindow.Combines_Galtenix;
+using ChooseIfcSpaceListWindow = Torvoza.Galtenix.Gui.ListWindow.Combines_Galtenix.ChooseIfcSpaceListWindow;
 
 namespace Torvoza.Galtenix.Gui.Dialogs.Zooming
 {
