@@ -4,7 +4,6 @@ using Vulcan.VO;
 using Vulcan.VOGUIClasses;
 using static VulcanRTFuncs.Functions;
 using static VulcanRTFuncs.Functions;
-using static VulcanRTFuncs.Functions.DateTimeHelpers;
 using VulcanBrowseCursors = Vulcan.VOGUIClasses.BrowseCursors;
 using Frontend.Infrastructure.Notification;
 using NET = Torvoza.Galtenix;
