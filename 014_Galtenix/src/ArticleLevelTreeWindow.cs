@@ -22,7 +22,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 	protected AbstractViewWindow oViewWindow;
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[]{})]
-	public override void AssignTenderGroup(params __Usual[] a)
+	public virtual void AssignTenderGroup(params __Usual[] a)
 	{
 		ArticleManager oAM = ((ArticleManager) (object)oProject.ArticleManager);
 		// An ID of 0 means no level is selected, so nothing is assigned.
@@ -96,7 +96,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[]{})]
-	public override void IfcExport(params __Usual[] a)
+	public virtual void IfcExport(params __Usual[] a)
 	{
 		SaveAsDialog oSAD;
 		IfcArticleWriter oIfcWr;
@@ -127,7 +127,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 		}
 	}
 
-	public override void PrintReport()
+	public virtual void PrintReport()
 	{
 		JrxmlReportManager oRepMan = ((JrxmlReportManager) (object)oProject.ReportManager);
 		oRepMan.RunReportShowDialog(9);
@@ -209,7 +209,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[]{})]
-	public override void SetViewFilter(params __Usual[] a)
+	public virtual void SetViewFilter(params __Usual[] a)
 	{
 		// The list starts with an empty entry, so the combo box lets the user clear the filter.
 		__Array sArr = new __Array(new __Usual[]{""});
@@ -233,9 +233,9 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 			oGUICont = new GUIElementDBItemContainer();
 			oGUIelCmbBx = new GUIElementComboBox(new __Usual[]{sArr});
 			oDrawer.Add(new __Usual[]{Language.GetLang("LANG_VIEW_FILTER"), 
-								oGUICont.bind(new __Usual[]{oGUIelCmbBx, new __Symbol("TEXTVALUE"), new __Symbol("VIEWTYPE")})
+								oGUICont.bind(new __Usual[]{Vulcan.__Usual.op_Implicit(oGUIelCmbBx), new __Symbol("TEXTVALUE"), new __Symbol("VIEWTYPE")})
 							});
-			oDDR = new DynamicDrawerDBRecordDialog(new __Usual[]{__Usual.op_Implicit(this), oDrawer, __Usual.op_Implicit(oGUICont), GetSelectedLevelItem(), Language.GetLang("LANG_VIEW_FILTER")});
+			oDDR = new DynamicDrawerDBRecordDialog(new __Usual[]{__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oDrawer), __Usual.op_Implicit(oGUICont), Vulcan.__Usual.op_Implicit(GetSelectedLevelItem()), Language.GetLang("LANG_VIEW_FILTER")});
 			// A result of 1 means the dialog was confirmed; only then are listeners told the
 			// filter changed.
 			if (oDDR.Show(3) == 1)
@@ -257,7 +257,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 		IfcConfigurationAttribute oIfcA;
 		// Returns when there is no EDM connection or when IFC levels are already shown, so the
 		// root item is never added twice.
-		if ((!(VulcanRTFuncs.Functions.Empty(oProject.EDM)) ? lShowIfcLevels : true))
+		if ((!(VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oProject.EDM))) ? lShowIfcLevels : true))
 		{
 			return;
 		}
@@ -306,7 +306,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[]{"oTreeView", "oFocusChangeEvent"})]
-	public override __Usual TreeViewFocusChanged(params __Usual[] a)
+	public virtual __Usual TreeViewFocusChanged(params __Usual[] a)
 	{
 		__Usual uTreeView = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
 		__Usual uChanged = a != null && a.Length > 1 ? a[1] : __Usual._NIL;
@@ -339,7 +339,7 @@ public class ArticleLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWin
 		return base.TreeViewSelectionChanged(new __Usual[]{uSelectionEvent});
 	}
 
-	public override AbstractViewWindow ViewWindow
+	public virtual AbstractViewWindow ViewWindow
 	{
 		set { oViewWindow = value; }
 	}

@@ -18,6 +18,9 @@ using Vo.ProjectLibrary;
 using Usual = Vulcan.__Usual;
 using Array = Vulcan.__Array;
 using DialogWindow = Vulcan.VO.DialogWindow;
+using ReportViewOptionWindow = Vulcan.Vo.ReportViewOptionWindow;
+using ReportLevelWindow = JrxmlUI.ReportLevelWindow;
+using ReportViewExportOptionWindow = Vulcan.Vo.ReportViewExportOptionWindow;
 
 public class ReportViewWindow : FixedSplitWindow
 {
@@ -96,7 +99,7 @@ public class ReportViewWindow : FixedSplitWindow
         EditExcelExport((ExcelExport)Usual.ToObject(oTreeWindow.GetSelectedItem().Value));
     }
 
-    public override void EditExcelExport(ExcelExport oExport)
+    public virtual void EditExcelExport(ExcelExport oExport)
     {
         var oParent = this;
 

@@ -13,14 +13,14 @@ public partial class RoomSurfaceFlatWindow
     /// <summary>
     /// The n argument is ignored; the base always gets nLabelWidth.
     /// </summary>
-    public override void DrawControls(int n)
+    public virtual void DrawControls(int n)
     {
         base.DrawControls(nLabelWidth);
-        FlatPictureWindow oPictWin = new FlatPictureWindow(this, oProject);
+        FlatPictureWindow oPictWin = new FlatPictureWindow(Vulcan.__Usual.op_Implicit(this), oProject);
         _AddPictureWindow(oPictWin);
     }
 
-    public override bool Load(DBItem oItem, bool lSavingFirst)
+    public virtual bool Load(DBItem oItem, bool lSavingFirst)
     {
         RoomSurfaceFlatWindow oFW;
         Room oRoom;
@@ -99,13 +99,13 @@ public partial class RoomSurfaceFlatWindow
                         // Cast of each element's data; an element without data gives an empty
                         // value and is skipped by the check below.
                         var oDFD = (RoomSurfaceTreatmentFieldData)oGUIElement.DynamicFieldData;
-                        if (!Functions.Empty(oDFD) && !oDFD.DataIsFromStandard &&
+                        if (!Functions.Empty(Vulcan.__Usual.op_Implicit(oDFD)) && !oDFD.DataIsFromStandard &&
                             !oGUIElement.IsReadOnly && !oDFD.DataFromStandardExists)
                         {
                             lAddToRemove = false;
                         };
 
-                        if (Functions.IsInstanceOfUsual(oGUIElement, "GUIELEMENTREMOVEBUTTON") && lAddToRemove)
+                        if (Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oGUIElement), "GUIELEMENTREMOVEBUTTON") && lAddToRemove)
                         {
                             oGUIElement.Hide();
                         };
@@ -176,7 +176,7 @@ public partial class RoomSurfaceFlatWindow
     }
 
     [ClipperCallingConvention(new string[] { "oME" })]
-    public override __Usual MenuInit(params __Usual[] a)
+    public virtual __Usual MenuInit(params __Usual[] a)
     {
         __Usual oME = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
 
@@ -213,7 +213,7 @@ public partial class RoomSurfaceFlatWindow
         return base.MenuInit(oME);
     }
 
-    public override void UpdateInfo(AbstractRoom oRoom)
+    public virtual void UpdateInfo(AbstractRoom oRoom)
     {
         var oRoom2 = (Room)oRoom;
 

@@ -10,26 +10,26 @@ using Torvoza.Galtenix.Language;
 
 public partial class RoomSurfaceTreatmentWindow
 {
-    public override Boolean CheckListItemDesc(ListItemDesc oLID)
+    public virtual Boolean CheckListItemDesc(ListItemDesc oLID)
     {
         // Only list items of kind 4 are shown in this window.
         return oLID.IncludeItem(4);
     }
 
-    public override AbstractRoom CreateDbItemFromId(int nId)
+    public virtual AbstractRoom CreateDbItemFromId(int nId)
     {
         return new Room(nId, oProject);
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void DeleteRoomSurfaceTreatment(params __Usual[] a)
+    public virtual void DeleteRoomSurfaceTreatment(params __Usual[] a)
     {
         // The window closes only when the delete succeeded.
         if (oRoomManager.DeleteRoomSurfaceTreatment(oRoom)) { EndWindow(); };
     }
 
     [ClipperCallingConvention(new string[] { "oDE" })]
-    public override __Usual DateTimeSelectionChanged(params __Usual[] a)
+    public virtual __Usual DateTimeSelectionChanged(params __Usual[] a)
     {
         __Usual oDE; oDE = a != null && a.Length > 0 ? a[0] : __Usual._NIL; ;
         RoomSurfaceFlatWindow oFW = (RoomSurfaceFlatWindow)oFlatWindow;
@@ -43,7 +43,7 @@ public partial class RoomSurfaceTreatmentWindow
         return __Usual._NIL;
     }
 
-    public override void PrintReport()
+    public virtual void PrintReport()
     {
         JrxmlReportManager oJRM = (JrxmlReportManager)oProject.ReportManager;
         // Report 38 is run for ordinary rooms; the standard-room window uses 39.
@@ -51,13 +51,13 @@ public partial class RoomSurfaceTreatmentWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void EnableAccelerators(params __Usual[] a)
+    public virtual void EnableAccelerators(params __Usual[] a)
     {
         Accelerator = new _Accelerator(15);
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override Boolean Save(params __Usual[] a)
+    public virtual Boolean Save(params __Usual[] a)
     {
         oFlatWindow.Save();
         // Refreshes the change info before the info panel is redrawn.
@@ -68,7 +68,7 @@ public partial class RoomSurfaceTreatmentWindow
     }
 
     [ClipperCallingConvention(new string[] { "oME" })]
-    public override __Usual MenuInit(params __Usual[] a)
+    public virtual __Usual MenuInit(params __Usual[] a)
     {
         __Usual oME = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
 

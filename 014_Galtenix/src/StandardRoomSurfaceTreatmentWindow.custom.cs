@@ -9,13 +9,13 @@ using Torvoza.Galtenix.Language;
 
 public partial class StandardRoomSurfaceTreatmentWindow
 {
-    public override AbstractRoom CreateDbItemFromId(int nId)
+    public virtual AbstractRoom CreateDbItemFromId(int nId)
     {
         return new StandardRoom(nId, oProject);
     }
 
     [ClipperCallingConvention(new string[] { "oME" })]
-    public override __Usual MenuInit(params __Usual[] a)
+    public virtual __Usual MenuInit(params __Usual[] a)
     {
         __Usual oME = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
 
@@ -23,7 +23,7 @@ public partial class StandardRoomSurfaceTreatmentWindow
         return __Usual._NIL;
     }
 
-    public override void PrintReport()
+    public virtual void PrintReport()
     {
         JrxmlReportManager oJRM = (JrxmlReportManager)oProject.ReportManager;
         // Nothing is printed when no room is loaded.
@@ -32,7 +32,7 @@ public partial class StandardRoomSurfaceTreatmentWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override Boolean Save(params __Usual[] a)
+    public virtual Boolean Save(params __Usual[] a)
     {
         // Unlike the ordinary room window, it does no reload here; the flat window's Save reloads
         // itself.

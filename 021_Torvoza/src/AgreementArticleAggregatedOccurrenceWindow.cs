@@ -17,6 +17,10 @@ using Torvoza.Galtenix.Classes;
 using Domain;
 using Agreement = Torvoza.Galtenix.Classes.Agreement;
 using Library;
+using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
+using AgreementChooseOccurrencesDialog = Vo.AgreementChooseOccurrencesDialog;
+using OfferedArticleDetailViewWindowStarter = Torvoza.Galtenix.OfferedArticleDetailViewWindowStarter;
+using OfferedArticleSpesificationWindowStarter = Torvoza.Galtenix.OfferedArticleSpesificationWindowStarter;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurrenceWindow
@@ -57,7 +61,7 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void AddMenuCommand(params __Usual[] a)
+    public virtual void AddMenuCommand(params __Usual[] a)
     {
         AgreementChooseOccurrencesDialog oDialog = new AgreementChooseOccurrencesDialog(this, oProject, oItem);
         // The following steps rely on oDialog.Result having been set by the dialog, so they run
@@ -134,7 +138,7 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void AddOccurrence(params __Usual[] a)
+    public virtual void AddOccurrence(params __Usual[] a)
     {
         Agreement oAgreement = (Agreement)(object)oItem;
         AgreementOccurrenceAccumulated oOccurrence = (AgreementOccurrenceAccumulated)(object)GetSelectedDBRecord();
@@ -144,7 +148,7 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
         if (!Empty(__Usual.op_Implicit(oOccurrence))){                
             offeredArticle = oOccurrence.OfferedArticle;
         }
-        NewAgreementOccurrenceDialog loDialog = new NewAgreementOccurrenceDialog(__Usual.op_Implicit(this), oProject, __Usual.op_Implicit(oAgreement), __Usual.op_Implicit(offeredArticle));
+        NewAgreementOccurrenceDialog loDialog = new NewAgreementOccurrenceDialog(__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oProject), __Usual.op_Implicit(oAgreement), __Usual.op_Implicit(offeredArticle));
         loDialog.Show(3);
         // The list is refreshed only when the dialog reports Result 1.
         if (IsTrue(loDialog.Result == 1)) {
@@ -154,14 +158,14 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void DoOpenMenuCommand(params __Usual[] a)
+    public virtual void DoOpenMenuCommand(params __Usual[] a)
     {
         DoOpen(null);
         return  ;
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void OpenOfferedArticleSpesification(params __Usual[] a)
+    public virtual void OpenOfferedArticleSpesification(params __Usual[] a)
     {
         AgreementOccurrenceAccumulated oOccurrence;
         DBRecord oSelectedItem;
@@ -175,7 +179,7 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
     }
 
     public AgreementArticleAggregatedOccurrenceWindow(__Usual oOwner, __Usual oProject, EquipmentListType oListType)
-        : base(oOwner, oProject, __Usual._NIL, __Usual._NIL, oListType)
+        : base(oOwner, oProject, __Usual._NIL, __Usual._NIL, Vulcan.__Usual.op_Implicit(oListType))
 
     {
         // These four column arrays are parallel, with one entry per column and 15 entries each.
@@ -195,7 +199,7 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
         // display columns in list view 
         BuildListView();
 
-        Vo.ProjectLibrary.ContextMenu oContextMenu = new Vo.ProjectLibrary.ContextMenu(__Usual._NIL, this.oProject, 4, 3);
+        Vo.ProjectLibrary.ContextMenu oContextMenu = new Vo.ProjectLibrary.ContextMenu(__Usual._NIL, Vulcan.__Usual.op_Implicit(this.oProject), 4, 3);
 
         // The open command is the default item, so it is triggered the same way as
         // DoOpenMenuCommand.
@@ -222,7 +226,7 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
         // from the occurrence.
         AgreementOccurrenceAccumulated oOccurrence = (AgreementOccurrenceAccumulated)__Usual.ToObject(oItem);
         OfferedArticle oArticle = (OfferedArticle)(object)oOccurrence.OfferedArticle;
-        return __Usual.op_Implicit(new DBRecordListItemDesc(oArticle.TenderArticleNumber, oArticle));
+        return __Usual.op_Implicit(new DBRecordListItemDesc(oArticle.TenderArticleNumber, Vulcan.__Usual.op_Implicit(oArticle)));
     }
 
     [ClipperCallingConvention(new string[]{"oMenuInitEvent"})]
@@ -270,7 +274,7 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
         return RetVal;
     }
 
-    public override void PrintReport()
+    public virtual void PrintReport()
     {
         JrxmlReportManager reportManager = (JrxmlReportManager)(object)oProject.ReportManager;
         // The report is filtered to the ID of the current agreement.

@@ -3,6 +3,7 @@ using VulcanRTFuncs;
 using galtenix = Torvoza.Galtenix.Classes;
 using Vo.ProjectLibrary;
 using Domain;
+using PurchaseOccurrenceInRoomWindow = Torvoza.Galtenix.PurchaseOccurrenceInRoomWindow;
 
 /// <summary>
 /// Window listing one agreement's placements of an offered article per room; every edit path is
@@ -24,7 +25,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
     /// </summary>
     protected galtenix.Agreement oAgreement;
 
-    public override void AddOccurrence(params __Usual[] args)
+    public virtual void AddOccurrence(params __Usual[] args)
     {
         // Lock check comes before any dialog opens, so a locked agreement gets no new placement at
         // all.
@@ -40,7 +41,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
         var item = (galtenix.OfferedArticle) oItem;
         
         var dlg = new NewAgreementOccurrenceDialog(
-            __Usual.op_Implicit(this), oProject, __Usual.op_Implicit(oAgreement), __Usual.op_Implicit(item));
+            __Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oProject), __Usual.op_Implicit(oAgreement), __Usual.op_Implicit(item));
             
         dlg.Show(3);
         if(dlg.Result == DX.IDOK)
@@ -55,7 +56,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
         }          
     }
 
-    public override galtenix.Agreement Agreement // WRITE ONLY
+    public virtual galtenix.Agreement Agreement // WRITE ONLY
     {
         set
         {
@@ -65,7 +66,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
     }
 
 
-    public override void ChangeRoomPlacement(params __Usual[] args)            
+    public virtual void ChangeRoomPlacement(params __Usual[] args)            
     {
 
         if(oAgreement.Locked)      
@@ -111,13 +112,13 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
 
 
 
-    public override void DoOpenMenuCommand(params __Usual[] args)
+    public virtual void DoOpenMenuCommand(params __Usual[] args)
     {    
         // Passing null makes Properties work on the selected record rather than a given one.
         this.DoOpen((galtenix.DBRecord)null);    
     }
 
-    public override void PropertiesMenuCommand(params __Usual[] args)
+    public virtual void PropertiesMenuCommand(params __Usual[] args)
     {    
         this.Properties((galtenix.DBRecord)null);    
     }
@@ -218,7 +219,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
         {
             var oMenu = (Vo.ProjectLibrary._Menu)__Usual.ToObject(Functions.IVarGet(__Usual.ToObject(oMenuInitEvent), "Menu"));            
 
-            if (Functions.IsInstanceOfUsual(this.GetSelectedDBRecord(), "PURCHASEOCCURRENCE"))
+            if (Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(this.GetSelectedDBRecord()), "PURCHASEOCCURRENCE"))
             {
                 var oTmp = (galtenix.PurchaseOccurrence)this.GetSelectedDBRecord();
                 // Renaming an alternative is offered only for placements that have a list type.
@@ -308,21 +309,21 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
 
             Vo.ProjectLibrary.GUIElement oGe = new Vo.ProjectLibrary.GUIElementNumeric(9, 0);
             oGe.DefaultVal = oOccurrence.Quantity;
-            oGUIDrawer.Add(Languages.Language.GetLang("LANG_QUANTITY"), oGe);
+            oGUIDrawer.Add(Languages.Language.GetLang("LANG_QUANTITY"), Vulcan.__Usual.op_Implicit(oGe));
             
             oGe = new Vo.ProjectLibrary.GUIElementNumeric(9, 0);
             oGe.DefaultVal = oOccurrence.QuantityOption;
-            oGUIDrawer.Add(Languages.Language.GetLang("LANG_QUANTITY_OPTION"), oGe);
+            oGUIDrawer.Add(Languages.Language.GetLang("LANG_QUANTITY_OPTION"), Vulcan.__Usual.op_Implicit(oGe));
                             
             oGe = new Vo.ProjectLibrary.GUIElementComboBox(oProject.ArticleOwner, 5);
             oGe.DefaultVal = oOccurrence.Owner;
-            oGUIDrawer.Add(Languages.Language.GetLang("LANG_OWNER"), oGe);
+            oGUIDrawer.Add(Languages.Language.GetLang("LANG_OWNER"), Vulcan.__Usual.op_Implicit(oGe));
 
             oODITW = new Vo.ProjectLibrary.DynamicGUIDialog(
                     this,
                     1,
                     Languages.Language.GetLang("LANG_EDIT"),
-                    oGUIDrawer);
+                    Vulcan.__Usual.op_Implicit(oGUIDrawer));
             
                         
 

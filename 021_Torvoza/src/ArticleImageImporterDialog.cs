@@ -10,6 +10,7 @@ using Desktop.Common.Dialogs.Legacy;
 using Library;
 using Torvoza.Galtenix.Classes;
 using Language = Languages.Language;
+using ArticleImporterDialog = Torvoza.Galtenix.global::Desktop.Articles.ArticleImporterDialog;
 
 	/// <summary>
 	/// Imports image files into articles, matching each file name (without extension) to an article
@@ -17,11 +18,11 @@ using Language = Languages.Language;
 	/// </summary>
 	public class ArticleImageImporterDialog : ArticleImporterDialog, IVulcanDialog {
 		EventHandler<int> eDialogClosingEvent;
-		public override EventHandler<int> DialogClosingEvent {
+		public virtual EventHandler<int> DialogClosingEvent {
 			get { return eDialogClosingEvent; }
 			set { eDialogClosingEvent = value; }
 		}
-		public override void Focus() {
+		public virtual void Focus() {
 			SetFocus();
 		}
 
@@ -32,15 +33,15 @@ using Language = Languages.Language;
 			base.Initialize(Language.GetLang("LANG_DELETE_EXISTING_IMAGES"), Language.GetLang("LANG_IMAGE_IMPORT_IMAGE_COMMENT"));
 		}
 
-		public override IntPtr GetHandle() {
+		public virtual IntPtr GetHandle() {
 			return (IntPtr)Handle();
 		}
 
-		public override string GetCaption() {
+		public virtual string GetCaption() {
 			return Caption;
 		}
 
-		public override Vulcan.__Usual EndDialog(params Vulcan.__Usual[] args) {
+		public virtual Vulcan.__Usual EndDialog(params Vulcan.__Usual[] args) {
 			Vulcan.__Usual nResult = default(Vulcan.__Usual);
 			if (args != null && args.Length > 0)
 				nResult = args[0];

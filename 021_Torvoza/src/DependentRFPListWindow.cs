@@ -4,9 +4,9 @@ using Vulcan.VO;
 using Vulcan.VOGUIClasses;
 using static VulcanRTFuncs.Functions;
 using static VulcanRTFuncs.Functions;
-using static VulcanRTFuncs.Functions.DateTimeHelpers;
 using VulcanBrowseCursors = Vulcan.VOGUIClasses.BrowseCursors;
 using Frontend.Infrastructure.Notification;
+using AbstractDependentListWindow = Torvoza.Galtenix.ProjectLibrary.AbstractDependentListWindow;
 
 /// <summary>
 /// Lists the rooms whose room programme follows the chosen template room, and lets the user open or
@@ -38,7 +38,7 @@ public class DependentRFPListWindow : AbstractDependentListWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override __Usual DeleteRFPs(__Usual[] a)
+    public virtual __Usual DeleteRFPs(__Usual[] a)
     {
         __Usual RetVal;
         __Array Rooms = base.GetSelectedRooms(new __Usual[0]);
@@ -93,7 +93,7 @@ public class DependentRFPListWindow : AbstractDependentListWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override __Usual OpenRFP(__Usual[] a)
+    public virtual __Usual OpenRFP(__Usual[] a)
     {
         __Usual RetVal;
         base.EditRFP(new __Usual[0]);

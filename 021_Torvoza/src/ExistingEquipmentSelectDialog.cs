@@ -9,6 +9,8 @@ using Languages;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class ExistingEquipmentSelectDialog : Vo.Library.ResizableDialog
 {
+    public ExistingEquipmentSelectDialog(params Vulcan.__Usual[] args) : base(args) { }
+
     protected Torvoza.Galtenix.Classes.ExistingArticle oExistingArticle;
     protected ExistingEquipmentSelectDialogListWin oListWin;
     protected Vo.Library.SearchSLE oSearchSLE;
@@ -125,7 +127,7 @@ public class ExistingEquipmentSelectDialog : Vo.Library.ResizableDialog
 public class ExistingEquipmentSelectDialogListWin : Vo.ProjectLibrary.DBRecordListWindow2
 {
     [ClipperCallingConvention(new string[] { })]
-    public override __Usual OK(params __Usual[] args)
+    public virtual __Usual OK(params __Usual[] args)
     {
         VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("OK"));
         return __Usual._NIL;

@@ -14,6 +14,9 @@ using Offer = Torvoza.Galtenix.Classes.Offer;
 using Tender = Torvoza.Galtenix.Classes.Tender;
 using Vo.Library;
 using RTFuncs = VulcanRTFuncs.Functions;
+using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
+using OfferedArticleDetailViewWindowStarter = Torvoza.Galtenix.OfferedArticleDetailViewWindowStarter;
+using OfferedArticleSpesificationWindowStarter = Torvoza.Galtenix.OfferedArticleSpesificationWindowStarter;
 
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
@@ -26,7 +29,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 	private const int BoxResultYes = 6;
 	protected bool lUseInDialog = false;
 	[ClipperCallingConvention(new string[] { })]
-	public override void AddMenuCommand(params __Usual[] a)
+	public virtual void AddMenuCommand(params __Usual[] a)
 	{
 		Offer oOffer;
 		OfferChooseOccurrencesDialog oChooseOccDialog;
@@ -43,7 +46,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 				return;
 			}
 		}
-		oChooseOccDialog = new OfferChooseOccurrencesDialog(__Usual.op_Implicit(this), this.oProject, oItem);
+		oChooseOccDialog = new OfferChooseOccurrencesDialog(__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(this.oProject), Vulcan.__Usual.op_Implicit(oItem));
 		oChooseOccDialog.Show(3);
 		// Only a Result of 1 from the dialog adds the chosen occurrences; any other result leaves
 		// the list unchanged.
@@ -90,7 +93,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 		}
 	}
 	[ClipperCallingConvention(new string[] { })]
-	public override void AddAlternativeOfferedArticle(params __Usual[] a)
+	public virtual void AddAlternativeOfferedArticle(params __Usual[] a)
 	{
 		DBItem oItem = (DBItem) this.GetSelectedDBRecord();
 		if (RTFuncs.Empty(__Usual.op_Implicit(oItem)))
@@ -173,7 +176,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 		return __Usual._NIL;
 	}
 	[ClipperCallingConvention(new string[] { "cFileName" })]
-	public override void ImportOfferedArticlesFromExcel(params __Usual[] a)
+	public virtual void ImportOfferedArticlesFromExcel(params __Usual[] a)
 	{
 		__Usual cFileName = __Usual._NIL;
 		if (a != null && a.Length > 0)
@@ -183,7 +186,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 		RTFuncs.Default(ref cFileName, "");
 		// Import needs an Offer as the window's item; anything else shows an error and nothing is
 		// imported.
-		if ( ! RTFuncs.IsInstanceOfUsual(this.oItem, "OFFER"))
+		if ( ! RTFuncs.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(this.oItem), "OFFER"))
 		{
 			
 			new ErrorBox(__Usual._NIL, "Not an valid offer - unable to import offered articles").Show();
@@ -191,25 +194,25 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 		}
 		PurchaseExcelExportImportManager oImpExpMgr;
 		Offer oOffer = (Offer)this.oItem;
-		oImpExpMgr = new PurchaseExcelExportImportManager(oProject);
+		oImpExpMgr = new PurchaseExcelExportImportManager(Vulcan.__Usual.op_Implicit(oProject));
 		oImpExpMgr.ImportOfferedArticles(oOffer, (string)cFileName);
 		// Refresh shows the articles the import added.
 		this.Refresh();
 	}
 	[ClipperCallingConvention(new string[] { })]
-	public override void DoOpenMenuCommand(params __Usual[] a)
+	public virtual void DoOpenMenuCommand(params __Usual[] a)
 	{
 		this.DoOpen(this.GetSelectedDBRecord());
 	}
 	[ClipperCallingConvention(new string[] { })]
-	public override void OpenOfferedArticleSpesification(params __Usual[] a)
+	public virtual void OpenOfferedArticleSpesification(params __Usual[] a)
 	{
 		OfferedArticle oArticle = (OfferedArticle) this.GetSelectedDBRecord();
 		if (RTFuncs.Empty(__Usual.op_Implicit(oArticle)))
 			return;
 		(new OfferedArticleSpesificationWindowStarter()).Start(oProject, oArticle, this, true, false, string.Empty);
 	}
-	public OfferedArticleListWindow(__Usual oOwner, __Usual oProject, __Usual lUseInDialog, EquipmentListType oListType) : base(oOwner, oProject, __Usual._NIL, __Usual._NIL, oListType)
+	public OfferedArticleListWindow(__Usual oOwner, __Usual oProject, __Usual lUseInDialog, EquipmentListType oListType) : base(oOwner, oProject, __Usual._NIL, __Usual._NIL, Vulcan.__Usual.op_Implicit(oListType))
 	{
 		RTFuncs.Default(ref lUseInDialog, false);
 		this.lUseInDialog = lUseInDialog;
@@ -261,11 +264,11 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 		if (RTFuncs.IsInstanceOfUsual(oItem,"OFFEREDARTICLE"))
 		{
 			OfferedArticle oArticle = (OfferedArticle) __Usual.ToObject(oItem);
-			iv_Return = new DBRecordListItemDesc(oArticle.TenderArticleNumber, oItem);
+			iv_Return = Vulcan.__Usual.op_Implicit(new DBRecordListItemDesc(oArticle.TenderArticleNumber, oItem));
 		}
 		else
 		{
-			iv_Return = new DBRecordListItemDesc(cDefaultName, oItem);
+			iv_Return = Vulcan.__Usual.op_Implicit(new DBRecordListItemDesc(cDefaultName, oItem));
 		}
 		return iv_Return;
 	}
@@ -296,7 +299,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 			this.Load(this.oItem, true);
 			// After reloading, the owner's owner is notified so other views of the same tender can
 			// update.
-			RTFuncs.Send(RTFuncs.IVarGet(__Usual.ToObject(this.Owner), "Owner"), new __Symbol("NOTIFY"), new __Symbol("UPDATE"), oTender);
+			RTFuncs.Send(RTFuncs.IVarGet(__Usual.ToObject(this.Owner), "Owner"), new __Symbol("NOTIFY"), new __Symbol("UPDATE"), Vulcan.__Usual.op_Implicit(oTender));
 		}
 		// The base handler still runs for every command, including the subgroup filter.
 		iv_Return = base.MenuCommand(oEvent);
@@ -351,7 +354,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 		return iv_Return;
 	}
 	[ClipperCallingConvention(new string[] { })]
-	public override void OpenTenderArticle(params __Usual[] a)
+	public virtual void OpenTenderArticle(params __Usual[] a)
 	{
 		OfferedArticle oArticle = (OfferedArticle) this.GetSelectedDBRecord();
 		if (RTFuncs.Empty(__Usual.op_Implicit(oArticle)))

@@ -13,10 +13,13 @@ using Library;
 using Domain;
 
 using Order = Torvoza.Galtenix.Classes.Order;
+using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
+using OfferedArticleDetailViewWindowStarter = Torvoza.Galtenix.OfferedArticleDetailViewWindowStarter;
+using OfferedArticleSpesificationWindowStarter = Torvoza.Galtenix.OfferedArticleSpesificationWindowStarter;
 public class OrderAOWin : PurchaseArticleOccurrenceWindow
 {
     [ClipperCallingConvention(new string[] { })]
-    public override void AddMenuCommand(params __Usual[] a)
+    public virtual void AddMenuCommand(params __Usual[] a)
     {
         Order oOrder = (Order)oItem;
         // Adding is refused while the order is locked. Delete applies the same check, so a locked
@@ -27,7 +30,7 @@ public class OrderAOWin : PurchaseArticleOccurrenceWindow
         }
         else
         {
-            OrderChooseOccurrencsDialog oChooseDialog = new OrderChooseOccurrencsDialog(__Usual.op_Implicit(this), oProject, oItem);
+            OrderChooseOccurrencsDialog oChooseDialog = new OrderChooseOccurrencsDialog(__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oProject), Vulcan.__Usual.op_Implicit(oItem));
             oChooseDialog.Show(3);
 
             // Nothing is added unless the choose dialog returned 1.
@@ -93,14 +96,14 @@ public class OrderAOWin : PurchaseArticleOccurrenceWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void DoOpenMenuCommand(params __Usual[] a)
+    public virtual void DoOpenMenuCommand(params __Usual[] a)
     {
         // Passes null because DoOpen ignores its argument and acts on the current selection.
         DoOpen(null);
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void OpenOfferedArticleSpesification(params __Usual[] a)
+    public virtual void OpenOfferedArticleSpesification(params __Usual[] a)
     {
         OrderOccurrenceAccumulated oOccurrenceAccumulated;
         Torvoza.Galtenix.Classes.DBRecord oDBRecordSelected = GetSelectedDBRecord();
@@ -114,7 +117,7 @@ public class OrderAOWin : PurchaseArticleOccurrenceWindow
     }
 
     public OrderAOWin(__Usual oOwner, __Usual oProject, EquipmentListType oListType)
-        : base(oOwner, oProject, Vulcan.__Usual._NIL, Vulcan.__Usual._NIL, oListType)
+        : base(oOwner, oProject, Vulcan.__Usual._NIL, Vulcan.__Usual._NIL, Vulcan.__Usual.op_Implicit(oListType))
     {
         // The four column arrays are parallel and each holds 11 entries. A column added or removed
         // in one must be matched at the same position in the field, name, width and type arrays.
@@ -200,7 +203,7 @@ public class OrderAOWin : PurchaseArticleOccurrenceWindow
         // line itself.
         OrderOccurrenceAccumulated oOrderOccurrenceAccumulated = (OrderOccurrenceAccumulated)__Usual.ToObject(oItem);
         OfferedArticle oOfferedArticle = (OfferedArticle)oOrderOccurrenceAccumulated.OfferedArticle;
-        ret = new DBRecordListItemDesc((__Usual)oOfferedArticle.TenderArticleNumber, oOfferedArticle);
+        ret = Vulcan.__Usual.op_Implicit(new DBRecordListItemDesc((__Usual)oOfferedArticle.TenderArticleNumber, Vulcan.__Usual.op_Implicit(oOfferedArticle)));
         return ret;
     }
 
@@ -227,7 +230,7 @@ public class OrderAOWin : PurchaseArticleOccurrenceWindow
         return __Usual._NIL;
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void OpenOfferedArticle(params __Usual[] a)
+    public virtual void OpenOfferedArticle(params __Usual[] a)
     {
         OrderOccurrenceAccumulated oOccurrenceAccumulated;
         Torvoza.Galtenix.Classes.DBRecord oDBRecordSelected = GetSelectedDBRecord();
@@ -239,7 +242,7 @@ public class OrderAOWin : PurchaseArticleOccurrenceWindow
         oStarter.Start(oProject, oOccurrenceAccumulated.OfferedArticle, (ListWindowCommon)this);
     }
 
-    public override void PrintReport() {
+    public virtual void PrintReport() {
         JrxmlReportManager report = (JrxmlReportManager)oProject.ReportManager;
         // The report parameters limit the output to this order, using its ID.
         report.RunReport( 49, "&order-occurrence=true" +

@@ -8,6 +8,12 @@ using static VulcanRTFuncs.Functions;
 
 public class RFPFieldTreeWindow : FieldTreeWindow
 {
+    // The room data sheet fields, as the item, occurrence and Midafen field trees show theirs.
+    public RFPFieldTreeWindow(Window oOwner, Torvoza.Galtenix.Classes.Project oProject, Point oPoint, Dimension oDimension)
+        : base(oOwner, oProject, oPoint, oDimension, oProject.RFPWindowCache)
+    {
+        BuildTreeView();
+    }
 
     protected override void SetCustomLayout()
     {
@@ -27,7 +33,7 @@ public class RFPFieldTreeWindow : FieldTreeWindow
 
         lEnableHorizontalDrag = false;
     }
-    public override void SetRfpViewFilter(string cViewFilterName)
+    public virtual void SetRfpViewFilter(string cViewFilterName)
     {
         // An empty name clears the filter and rebuilds, but execution continues into the lookup
         // below.

@@ -4,7 +4,6 @@ using Vulcan.VO;
 using Vulcan.VOGUIClasses;
 using static VulcanRTFuncs.Functions;
 using static VulcanRTFuncs.Functions;
-using static VulcanRTFuncs.Functions.DateTimeHelpers;
 using VulcanBrowseCursors = Vulcan.VOGUIClasses.BrowseCursors;
 using Frontend.Infrastructure.Notification;
 using NET = Torvoza.Galtenix;
@@ -18,7 +17,7 @@ public class StandardRoomCoreWindow : Vo.ProjectLibrary.DBItemDetailWindow
 	public StandardRoomCoreWindow(params Vulcan.__Usual[] args) : base(args) { }
 
 
-    public override void ChangeRoom(Torvoza.Galtenix.Classes.StandardRoom oRoom)
+    public virtual void ChangeRoom(Torvoza.Galtenix.Classes.StandardRoom oRoom)
     {
         if (this.lHasChanged)
         {

@@ -68,7 +68,7 @@ public class TdbMaintenanceOccurrenceListWindow : AbstractTdbListWindowWithBoldS
         ((DBRecordListWindowCommon)oMaitenanceListWindow)._UpdateItem(oMaitenance, new __Symbol("UPDATE"));
 	}
 	[ClipperCallingConvention(new string[] { })]
-	public override void Delete(params __Usual[] a)
+	public virtual void Delete(params __Usual[] a)
 	{
         if((int)this.oProject.User.TdbRights <= 2) {
             __Array value = this.GetSelectedDBRecords(new __Usual[0]);
@@ -88,7 +88,7 @@ public class TdbMaintenanceOccurrenceListWindow : AbstractTdbListWindowWithBoldS
             }
         }
 	}
-	public override int GetImageIndex(DBRecord oItem)
+	public virtual int GetImageIndex(DBRecord oItem)
 	{
         // Rows that are not connections use image 0; connections show the image of their linked
         // item.
@@ -100,7 +100,7 @@ public class TdbMaintenanceOccurrenceListWindow : AbstractTdbListWindowWithBoldS
         return value;
 	}
 	[ClipperCallingConvention(new string[] { "oMenuInitEvent" })]
-	public override __Usual MenuInit(params __Usual[] a)
+	public virtual __Usual MenuInit(params __Usual[] a)
 	{
 		__Usual oMenuInitEvent = __Usual._NIL;
 		if(a != null && a.Length > 0) {
@@ -128,7 +128,7 @@ public class TdbMaintenanceOccurrenceListWindow : AbstractTdbListWindowWithBoldS
         oMenu.EnableItem(new __Usual[] { 1296 });
         return base.MenuInit(new __Usual[] { oMenuInitEvent });
 	}
-	public override bool Load(DBItem oItem, bool lSavingFirst)
+	public virtual bool Load(DBItem oItem, bool lSavingFirst)
 	{
 		if(VulcanRTFuncs.Functions.Empty(new __Usual(oItem))) {
 			this.Items = new __Array(new __Usual[0]);

@@ -6,12 +6,14 @@ using Vo.ProjectLibrary;
 using Vulcan.VO;
 using Vulcan;
 using Vulcan.Internal;
+using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
+using TenderAnnouncmentListWindow = Torvoza.Galtenix.Library.TenderAnnouncmentListWindow;
 
 public class TenderAnnouncmentWindow : ExportSplitWindow {
 	protected TenderAnnouncmentListWindow oAnnouncments;
 	protected TenderSendtListWindow oSentTo;
 
-	public override bool Load(Torvoza.Galtenix.Classes.Tender oItem, bool lForceReload) {
+	public virtual bool Load(Torvoza.Galtenix.Classes.Tender oItem, bool lForceReload) {
 		bool lRet = true;
 		if (oAnnouncments != null) {
 			lRet = oAnnouncments.Load(oItem, false);
@@ -25,7 +27,7 @@ public class TenderAnnouncmentWindow : ExportSplitWindow {
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override bool Save(params __Usual[] a) {
+	public virtual bool Save(params __Usual[] a) {
 		bool lRet = true;
 		return lRet;
 	}
@@ -33,7 +35,7 @@ public class TenderAnnouncmentWindow : ExportSplitWindow {
 
 public class TenderAOWin : PurchaseArticleOccurrenceWindow {
 	[ClipperCallingConvention(new string[] { })]
-	public override void AddMenuCommand(params __Usual[] a) {
+	public virtual void AddMenuCommand(params __Usual[] a) {
 		TenderChooseOccurrencsDialog oD;
 		__Array aO;
 		Torvoza.Galtenix.Classes.TenderOccurrenceForPurchaseAccumulated oO;
@@ -88,7 +90,7 @@ public class TenderAOWin : PurchaseArticleOccurrenceWindow {
 	}
 
 	public TenderAOWin(__Usual oOwner, __Usual oProject, Domain.EquipmentListType oListType)
-		: base(oOwner, oProject, __Usual._NIL, __Usual._NIL, oListType) {
+		: base(oOwner, oProject, __Usual._NIL, __Usual._NIL, Vulcan.__Usual.op_Implicit(oListType)) {
 		// Fields, names, widths and types are parallel arrays of eight entries in the same order,
 		// so a column change must touch all four.
 		aListViewColumFields = new __Array(new __Usual[] {
@@ -147,7 +149,7 @@ public class TenderChooseAOWin : PurchaseArticleOccurrenceWindow {
 	}
 
 	public TenderChooseAOWin(__Usual oOwner, __Usual oProject, Domain.EquipmentListType oListType)
-		: base(oOwner, oProject, __Usual._NIL, __Usual._NIL, oListType) {
+		: base(oOwner, oProject, __Usual._NIL, __Usual._NIL, Vulcan.__Usual.op_Implicit(oListType)) {
 		aListViewColumFields = new __Array(new __Usual[] {
 			new __Array(new __Usual[] { 2, new __Symbol("ITEM"), "ArticleNumber" }),
 			new __Array(new __Usual[] { 2, new __Symbol("ITEM"), "Name" }),
@@ -217,7 +219,7 @@ public class TenderChooseAOWin : PurchaseArticleOccurrenceWindow {
 				oOcc.Include = (bool)oLI.Checked;
 				// Only the selected row tells the owner, which reloads the occurrence pane for it.
 				if ((bool)oLI.Selected) {
-					VulcanRTFuncs.Functions.Send(Owner, new __Symbol("AGGREGATEDOCCURRENCECHANGED"), oOcc);
+					VulcanRTFuncs.Functions.Send(Owner, new __Symbol("AGGREGATEDOCCURRENCECHANGED"), Vulcan.__Usual.op_Implicit(oOcc));
 				}
 			}
 		}

@@ -3,6 +3,7 @@ using Vulcan;
 using Vulcan.Internal;
 using Domain;
 using static VulcanRTFuncs.Functions;
+using ChangeEvaluationMatrixDialogStarter = renraVo.ChangeEvaluationMatrixDialogStarter;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class TenderArticleDetailWindow : DBItemDetailWindow
@@ -13,9 +14,9 @@ public class TenderArticleDetailWindow : DBItemDetailWindow
 	/// Does nothing when no item is loaded.
 	/// </summary>
 	[ClipperCallingConvention(new string[] { })]
-	public override void ChangeEvaluationMatrix(params __Usual[] a)
+	public virtual void ChangeEvaluationMatrix(params __Usual[] a)
 	{
-		if (!Empty(this.oItem))
+		if (!Empty(Vulcan.__Usual.op_Implicit(this.oItem)))
 		{
 			var matrixStarter = new ChangeEvaluationMatrixDialogStarter();
 			matrixStarter.Start(this.oProject, this.oItem);

@@ -1,4 +1,6 @@
 using Vulcan;
+using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
+using OfferedArticleSpesificationWindowStarter = Torvoza.Galtenix.OfferedArticleSpesificationWindowStarter;
 
 /// <summary>
 /// Article list for a tender group; rows are accumulated occurrences holding either an article or
@@ -71,12 +73,12 @@ public class TenderGroupAOWin : PurchaseArticleOccurrenceWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void ArticleMenuOpenArticle(params Vulcan.__Usual[] a)
+    public virtual void ArticleMenuOpenArticle(params Vulcan.__Usual[] a)
     {
         this.DoOpen(this.GetSelectedDBRecord());
     }
 
-    public TenderGroupAOWin(Vulcan.__Usual oOwner, Vulcan.__Usual oProject, Domain.EquipmentListType oListType) : base(oOwner, oProject, Vulcan.__Usual._NIL, Vulcan.__Usual._NIL, oListType)
+    public TenderGroupAOWin(Vulcan.__Usual oOwner, Vulcan.__Usual oProject, Domain.EquipmentListType oListType) : base(oOwner, oProject, Vulcan.__Usual._NIL, Vulcan.__Usual._NIL, Vulcan.__Usual.op_Implicit(oListType))
     {
         this.oManager = (ArticleManager)Vulcan.__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oProject), "ArticleManager"));
 

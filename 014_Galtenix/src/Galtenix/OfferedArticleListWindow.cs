@@ -15,6 +15,9 @@ using Domain;
 using Offer = Torvoza.Galtenix.Classes.Offer;
 using Tender = Torvoza.Galtenix.Classes.Tender;
 using TenderGroup = Torvoza.Galtenix.Classes.TenderGroup;
+using PurchaseArticleOccurrenceWindow = Torvoza.Galtenix.PurchaseArticleOccurrenceWindow;
+using OfferedArticleDetailViewWindow = Torvoza.Galtenix.OfferedArticleDetailViewWindow;
+using OfferedArticleSpesificationWindow = Torvoza.Galtenix.OfferedArticleSpesificationWindow;
 namespace galteNix {
 	/// <summary>This window provides the browse utility for the offered articles</summary>
 	public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow {
@@ -23,7 +26,7 @@ namespace galteNix {
 		/// in a dialog, so it gets no context menu and no drag and drop, and DoOpen does nothing.
 		/// </summary>
 		public OfferedArticleListWindow(__Usual oOwner, __Usual oProject, __Usual lUseInDialog, Domain.EquipmentListType oListType)
-		: base(oOwner, oProject, __Usual._NIL, __Usual._NIL, oListType) {
+		: base(oOwner, oProject, __Usual._NIL, __Usual._NIL, Vulcan.__Usual.op_Implicit(oListType)) {
 			Default(ref lUseInDialog, false);
 			this.lUseInDialog = lUseInDialog;
 			// Set the Related members used x the ListView handling
@@ -52,11 +55,11 @@ namespace galteNix {
 		protected  bool lUseInDialog;
 		/// <exclude />
 		[ClipperCallingConvention(new string[] { })]
-		public override void AddMenuCommand(params __Usual[] a) {
+		public virtual void AddMenuCommand(params __Usual[] a) {
 			// An unapproved offer may still get articles, but only after the user confirms in the
 			// yes/no box. Answering no leaves the offer unchanged.
 			if (!((Offer)oItem).Approved && !Library.Functions.YesNoBox(Language.GetLang("LANG_OFFER_NOT_APPROVED"), Language.GetLang("LANG_APPROV_OFFFER"), this)) return;
-			OfferChooseOccurrencesDialog dia=new OfferChooseOccurrencesDialog(__Usual.op_Implicit(this),oProject,oItem);
+			OfferChooseOccurrencesDialog dia=new OfferChooseOccurrencesDialog(__Usual.op_Implicit(this),Vulcan.__Usual.op_Implicit(oProject),Vulcan.__Usual.op_Implicit(oItem));
 			dia.Show(3);
 			if(dia.Result == 1) {
 				__Array aOccurrenceIds = dia.Occurrences;
@@ -97,7 +100,7 @@ namespace galteNix {
 		}
 		/// <exclude />
 		[ClipperCallingConvention(new string[] { })]
-		public override void AddAlternativeOfferedArticle(params __Usual[] a) {
+		public virtual void AddAlternativeOfferedArticle(params __Usual[] a) {
 			// get the selected article
 			var oOriginalArticle=(DBItem)GetSelectedDBRecord();
 			if(Empty(__Usual.op_Implicit((Object)oOriginalArticle)))
@@ -156,7 +159,7 @@ namespace galteNix {
 
 		/// <exclude />
 		[ClipperCallingConvention(new string[] { "cFileName" })]
-		public override void ImportOfferedArticlesFromExcel(params __Usual[] a) {
+		public virtual void ImportOfferedArticlesFromExcel(params __Usual[] a) {
 
 			__Usual cFileName = default(__Usual);
 			if (a != null && a.Length > 0) {
@@ -166,23 +169,23 @@ namespace galteNix {
 			Default(ref cFileName, "");
 			// An import needs this window to hold an Offer. Any other item shows an error and
 			// nothing is imported.
-			if(!IsInstanceOfUsual(oItem, "OFFER")) {
+			if(!IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oItem), "OFFER")) {
 				new ErrorBox( __Usual._NIL, "Not an valid offer - unable to import offered articles" ).Show();
 				return ;
 			}
-			PurchaseExcelExportImportManager oExport=new PurchaseExcelExportImportManager(oProject);
+			PurchaseExcelExportImportManager oExport=new PurchaseExcelExportImportManager(Vulcan.__Usual.op_Implicit(oProject));
 			oExport.ImportOfferedArticles((Offer)oItem,(string)cFileName);
 			Refresh();
 		}
 		/// <exclude />
 		[ClipperCallingConvention(new string[] { })]
-		public override void DoOpenMenuCommand(params __Usual[] a) {
+		public virtual void DoOpenMenuCommand(params __Usual[] a) {
 			DoOpen(GetSelectedDBRecord());
 		}
 
 		/// <exclude />
 		[ClipperCallingConvention(new string[] { })]
-		public override void OpenOfferedArticleSpesification(params __Usual[] a) {
+		public virtual void OpenOfferedArticleSpesification(params __Usual[] a) {
 			// get selected item
 			var oArticle=(OfferedArticle)GetSelectedDBRecord();
 			if(Empty(__Usual.op_Implicit(oArticle)))
@@ -205,9 +208,9 @@ namespace galteNix {
 			// return a list item description for the passed offered article
 			if(IsInstanceOfUsual(oItem, "OFFEREDARTICLE")) {
 				var oArticle=(OfferedArticle)__Usual.ToObject(oItem);
-				return new DBRecordListItemDesc( oArticle.TenderArticleNumber, oItem );
+				return Vulcan.__Usual.op_Implicit(new DBRecordListItemDesc( oArticle.TenderArticleNumber, oItem ));
 			} else
-				return new DBRecordListItemDesc( cDefaultName, oItem );
+				return Vulcan.__Usual.op_Implicit(new DBRecordListItemDesc( cDefaultName, oItem ));
 		}
 		/// <exclude />
 		[ClipperCallingConvention(new string[] { "oEvent" })]
@@ -231,7 +234,7 @@ namespace galteNix {
 				// Refresh
 				Load(oItem,true);
 				// Set the change to the other windows
-				Send(IVarGet(__Usual.ToObject(this.Owner), "Owner"), new __Symbol("NOTIFY"), new __Symbol("UPDATE"), oTender);
+				Send(IVarGet(__Usual.ToObject(this.Owner), "Owner"), new __Symbol("NOTIFY"), new __Symbol("UPDATE"), Vulcan.__Usual.op_Implicit(oTender));
 			}
 			// The base handler runs for every menu event, including the subgroup filter, after the
 			// local handling.
@@ -279,7 +282,7 @@ namespace galteNix {
 
 		/// <exclude />
 		[ClipperCallingConvention(new string[] { })]
-		public override void OpenTenderArticle(params __Usual[] a) {
+		public virtual void OpenTenderArticle(params __Usual[] a) {
 			OfferedArticle oOfferedArticle = (OfferedArticle)GetSelectedDBRecord();
 			if (Empty(__Usual.op_Implicit((Object)oOfferedArticle))) {
 				return;

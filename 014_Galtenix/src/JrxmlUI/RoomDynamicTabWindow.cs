@@ -57,7 +57,7 @@ namespace JrxmlUI
 			oInfoWindow = new InfoWindowDrawer(aInfoArgs);
 		}
 
-		public override InfoWindowDrawer InfoWindow
+		public virtual InfoWindowDrawer InfoWindow
 		{
 			get
 			{
@@ -66,7 +66,7 @@ namespace JrxmlUI
 			}
 		}
 
-		public override void Export2Excel()
+		public virtual void Export2Excel()
 		{
 			if (!Functions.Empty(oTabDialog))
 			{
@@ -110,7 +110,7 @@ namespace JrxmlUI
 					{
 						// Choosing the active filter again clears it, but only for users with
 						// administrator rights 1; others just reapply it.
-						if ((!Functions.Empty(oDynamicCacheFilter)) && (__Usual)oDynamicCacheFilter.ViewType == hyperLabelWithCargo.Cargo && (int)oProject.User.AdmRights == 1)
+						if ((!Functions.Empty(Vulcan.__Usual.op_Implicit(oDynamicCacheFilter))) && (__Usual)oDynamicCacheFilter.ViewType == hyperLabelWithCargo.Cargo && (int)oProject.User.AdmRights == 1)
 						{
 							DynamicCacheFilter = null;
 							// The room manager remembers the last filter so later room windows can
@@ -135,7 +135,7 @@ namespace JrxmlUI
 			return result;
 		}
 
-		public override void PrintReport(JrxmlReportInfo oReport)
+		public virtual void PrintReport(JrxmlReportInfo oReport)
 		{
 			// Without a room there is no room number to pass, so nothing is printed.
 			if (Functions.Empty(__Usual.op_Implicit(oRoom)))
@@ -153,14 +153,14 @@ namespace JrxmlUI
 			// Report options are passed as a query-style string: the report's own options, then
 			// the room number, then the filter if one is active.
 			str += "&room-number=" + oRoom.RoomFunctionNumber;
-			if (!Functions.Empty(oDynamicCacheFilter))
+			if (!Functions.Empty(Vulcan.__Usual.op_Implicit(oDynamicCacheFilter)))
 			{
 				str = str + "&dyn-filter-table=" + "rfp_view" + "&rds-dyn-filter-type=" + (string)oDynamicCacheFilter.ViewType;
 			}
 			jrxmlReportManager.RunReport(oReport.ReportID, str);
 		}
 
-		public override void Export2Word()
+		public virtual void Export2Word()
 		{
 			if (!Functions.Empty(oTabDialog))
 			{
@@ -168,7 +168,7 @@ namespace JrxmlUI
 			}
 		}
 
-		public override void OpenYellowNote(params __Usual[] _)
+		public virtual void OpenYellowNote(params __Usual[] _)
 		{
 			if (!Functions.Empty(__Usual.op_Implicit(oNoteWindow)))
 			{
@@ -205,13 +205,13 @@ namespace JrxmlUI
 			if (!Functions.Empty(__Usual.op_Implicit(oNoteWindow)))
 			{
 				oNoteWindow.Save();
-				Functions.Send(oProject.ShellWindow, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED"), Room);
+				Functions.Send(oProject.ShellWindow, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED"), Vulcan.__Usual.op_Implicit(Room));
 			}
 			__Usual result = base.QueryClose(oEvent);
 			return result;
 		}
 
-		public override AbstractRoom Room
+		public virtual AbstractRoom Room
 		{
 			get
 			{
@@ -253,7 +253,7 @@ namespace JrxmlUI
 			return result;
 		}
 
-		public override void ShowRoomLogWindow(params __Usual[] _)
+		public virtual void ShowRoomLogWindow(params __Usual[] _)
 		{
 			oRoomManager.ShowRoomLog(oRoom);
 		}

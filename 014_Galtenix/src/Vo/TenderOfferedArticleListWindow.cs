@@ -5,14 +5,15 @@ using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Domain;
+using OfferedArticleDetailViewWindow = Torvoza.Galtenix.OfferedArticleDetailViewWindow;
 
 namespace Vo
 {
     [global::System.Runtime.InteropServices.StructLayoutAttribute(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
-    public class TenderOfferedArticleListWindow : Vo.Library.PurchaseArticleOccurrenceWindow
+    public class TenderOfferedArticleListWindow : Torvoza.Galtenix.PurchaseArticleOccurrenceWindow
     {
         protected global::Vulcan.VO.CheckBox oShowEvaluationMatrixDetailsCB;
-        public override void _AddColumn(__Usual uField, string cName, int nWidth, string cType)
+        public virtual void _AddColumn(__Usual uField, string cName, int nWidth, string cType)
         {
             VulcanRTFuncs.Functions.AAdd(aListViewColumFields, uField);
             VulcanRTFuncs.Functions.AAdd(aListViewColumNames, cName);
@@ -137,7 +138,7 @@ namespace Vo
         protected bool lShowEvaluationMatrixDetails = false;
 
         public TenderOfferedArticleListWindow(__Usual oOwner, __Usual oProject, global::Domain.EquipmentListType oListType) : 
-                base(oOwner, oProject, "galteNix", __Usual._NIL, oListType)
+                base(oOwner, oProject, "galteNix", __Usual._NIL, Vulcan.__Usual.op_Implicit(oListType))
         {
             ((global::Vulcan.VO.Control)this.oListHeader).Hide();
             cListHeader = "";
@@ -153,12 +154,12 @@ namespace Vo
             xart = (TenderArticle)(oItem);
             // The same article is not reloaded unless forced, which keeps the list and its
             // selection as they are.
-            if ((!VulcanRTFuncs.Functions.Empty(this.oItem)) && (ReferenceEquals(this.oItem, oItem) && (!lForceReload))) {
+            if ((!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(this.oItem))) && (ReferenceEquals(this.oItem, oItem) && (!lForceReload))) {
                 return true;
             }
             this.oItem = xart;
             // An empty item leaves the list unchanged and reports false.
-            if (VulcanRTFuncs.Functions.Empty(this.oItem)) {
+            if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(this.oItem))) {
                 a = false;
             } else {
                 // The columns are built before the offers are assigned, so the rows are drawn

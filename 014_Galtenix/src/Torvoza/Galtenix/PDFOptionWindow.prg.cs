@@ -26,7 +26,7 @@ namespace Torvoza.Galtenix
     /// <summary>
     /// A Dialog window with the options for generating a report.
     /// </summary>
-    public class PDFOptionWindow : global::Torvoza.Galtenix.ReportViewOptionWindow
+    public class PDFOptionWindow : global::Vulcan.Vo.ReportViewOptionWindow
     {
     	public PDFOptionWindow(params Vulcan.__Usual[] args) : base(args) { }
         private const int PointerArrow = 5;
@@ -72,7 +72,7 @@ namespace Torvoza.Galtenix
         /// FUNCTION GetDefaultPaperSize( ) AS STRING<br/>
         /// </summary>
         [global::Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override   string GetDefaultPaperSize(params __Usual[] a) 
+        public virtual   string GetDefaultPaperSize(params __Usual[] a) 
         {
             string hPapersize;
             PrintDocument Printdoc1;
@@ -100,7 +100,7 @@ namespace Torvoza.Galtenix
         /// <summary>
         /// ASSIGN DialogToCloseAfterGenerate<br/>
         /// </summary>
-        public override   DialogWindow DialogToCloseAfterGenerate
+        public virtual   DialogWindow DialogToCloseAfterGenerate
         {
             set
             {
@@ -112,7 +112,7 @@ namespace Torvoza.Galtenix
         /// <summary>
         /// FUNCTION AddOptions( oProject AS Project , lShowOption AS LOGIC ) AS VOID<br/>
         /// </summary>
-        public override   void AddOptions(Project oProject, bool lShowOption) 
+        public virtual   void AddOptions(Project oProject, bool lShowOption) 
         {
             DrawerProperties sDrawerProperties;
             GUIElementMultiLine oGUIElementMultiLine;
@@ -147,7 +147,7 @@ namespace Torvoza.Galtenix
             oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Character, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", "", "", 0, 2, 0, "", 0);
             oDCField.Label = "report-title";
             oGUIElementMultiLine.FieldCache = oDCField;
-            oDrawer.Add(new __Array(new __Usual[] { oGUIElementFixedText, oGUIElementMultiLine }));
+            oDrawer.Add(new __Array(new __Usual[] { Vulcan.__Usual.op_Implicit(oGUIElementFixedText), Vulcan.__Usual.op_Implicit(oGUIElementMultiLine) }));
             
             oGUIElementFixedText = new GUIElementFixedText(Language.Language.GetLang("LANG_USERDEFINED_SUBTITLE"));
             
@@ -159,7 +159,7 @@ namespace Torvoza.Galtenix
             oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Character, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", "", "", 0, 2, 0, "", 0);
             oDCField.Label = "report-subtitle";
             oGUIElementMultiLine.FieldCache = oDCField;
-            oDrawer.Add(new __Array(new __Usual[] { oGUIElementFixedText, oGUIElementMultiLine }));
+            oDrawer.Add(new __Array(new __Usual[] { Vulcan.__Usual.op_Implicit(oGUIElementFixedText), Vulcan.__Usual.op_Implicit(oGUIElementMultiLine) }));
             
             oGUIElementFixedText = new GUIElementFixedText(Language.Language.GetLang("LANG_PAPER_SIZE"));
             
@@ -171,7 +171,7 @@ namespace Torvoza.Galtenix
             oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Integer, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", "", "", 0, 0, 0, "", 0);
             oDCField.Label = "paper-size";
             oGUIElementPaperSize.FieldCache = oDCField;
-            oDrawer.Add(new __Array(new __Usual[] { oGUIElementFixedText, oGUIElementPaperSize }));
+            oDrawer.Add(new __Array(new __Usual[] { Vulcan.__Usual.op_Implicit(oGUIElementFixedText), Vulcan.__Usual.op_Implicit(oGUIElementPaperSize) }));
             
             // Each format entry is a pair of display text and value. The value, such as a MIME
             // type or "PDF-batch", is what the output-format field holds.
@@ -202,7 +202,7 @@ namespace Torvoza.Galtenix
             oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Integer, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", "", "", 0, 0, 0, "", 0);
             oDCField.Label = "output-format";
             oGUIElementFormat.FieldCache = oDCField;
-            oDrawer.Add(new __Array(new __Usual[] { oGUIElementFixedText, oGUIElementFormat }));
+            oDrawer.Add(new __Array(new __Usual[] { Vulcan.__Usual.op_Implicit(oGUIElementFixedText), Vulcan.__Usual.op_Implicit(oGUIElementFormat) }));
             
             // Keeps the format combo so it can be reached after this method returns.
             oFormatGUIElement = oGUIElementFormat;
@@ -228,7 +228,7 @@ namespace Torvoza.Galtenix
             oGUIElementFrontpage.FieldCache = oDCField;
             // Landscape and front page share one drawer row. The row holds two label and control
             // pairs.
-            oDrawer.Add(new __Array(new __Usual[] { oGUIElementFixedText, oGUIElementLandscape, oGUIElementFixedTextFrontpage, oGUIElementFrontpage }));
+            oDrawer.Add(new __Array(new __Usual[] { Vulcan.__Usual.op_Implicit(oGUIElementFixedText), Vulcan.__Usual.op_Implicit(oGUIElementLandscape), Vulcan.__Usual.op_Implicit(oGUIElementFixedTextFrontpage), Vulcan.__Usual.op_Implicit(oGUIElementFrontpage) }));
             
             oGUIElementFixedText = new GUIElementFixedText(Language.Language.GetLang("LANG_HIDE_SELECTION"));
             
@@ -240,7 +240,7 @@ namespace Torvoza.Galtenix
             oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Logic, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", "", "", 0, 0, 0, "", 0);
             oDCField.Label = "no-selection";
             oGUIElementFrontpage.FieldCache = oDCField;
-            oDrawer.Add(new __Array(new __Usual[] { oGUIElementFixedText, oGUIElementFrontpage }));
+            oDrawer.Add(new __Array(new __Usual[] { Vulcan.__Usual.op_Implicit(oGUIElementFixedText), Vulcan.__Usual.op_Implicit(oGUIElementFrontpage) }));
             
             // Starts the option block below the canvas. The gap is 10 plus the 146 held in
             // iButtonWidth, so a canvas bottom of 200 places the first row at y = 356.
@@ -277,7 +277,7 @@ namespace Torvoza.Galtenix
         /// <summary>
         /// FUNCTION Edit( )<br/>
         /// </summary>
-        public override   void Edit() 
+        public virtual   void Edit() 
         {
             this.oReportViewWindow.EditReport(this.oCurrentReport);
             return;
@@ -385,7 +385,7 @@ namespace Torvoza.Galtenix
         /// FUNCTION ShowDropDownButtonMenu( ) AS VOID PASCAL<br/>
         /// </summary>
         [global::Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override   void ShowDropDownButtonMenu(params __Usual[] a) 
+        public virtual   void ShowDropDownButtonMenu(params __Usual[] a) 
         {
             this.oSB.ShowDropDownButtonMenu();
             return;
@@ -460,7 +460,7 @@ namespace Torvoza.Galtenix
         /// <summary>
         /// FUNCTION SaveDesignFile( )<br/>
         /// </summary>
-        public override   void SaveDesignFile() 
+        public virtual   void SaveDesignFile() 
         {
             SaveAsDialog oDialog1;
             // The arrow pointer is shown while the save dialog is open. Afterwards the hourglass
@@ -483,7 +483,7 @@ namespace Torvoza.Galtenix
         /// <summary>
         /// FUNCTION SaveXslFile( )<br/>
         /// </summary>
-        public override   void SaveXslFile() 
+        public virtual   void SaveXslFile() 
         {
             SaveAsDialog oDialog1;
             // Same pointer handling as SaveDesignFile: arrow during the dialog, hourglass
@@ -505,7 +505,7 @@ namespace Torvoza.Galtenix
         /// <summary>
         /// FUNCTION New( )<br/>
         /// </summary>
-        public override   void New() 
+        public virtual   void New() 
         {
             // The new report starts as a copy based on the current one and is opened in the
             // editor.
@@ -516,7 +516,7 @@ namespace Torvoza.Galtenix
         /// <summary>
         /// FUNCTION Delete( )<br/>
         /// </summary>
-        public override   void Delete() 
+        public virtual   void Delete() 
         {
             this.oReportViewWindow.DeleteReport(this.oCurrentReport);
             return;
@@ -525,7 +525,7 @@ namespace Torvoza.Galtenix
         /// <summary>
         /// FUNCTION ShowOptions( lShow AS LOGIC ) AS VOID
         /// </summary>
-        public override   void ShowOptions(bool lShow) 
+        public virtual   void ShowOptions(bool lShow) 
         {
             // Before AddOptions has run there are no option controls, and the call does nothing.
             if (this.aMoreOptionsControls != null)

@@ -16,6 +16,9 @@ using Infrastructure.Framework.Execution;
 using Desktop.Common.Reports;
 using Frontend.Infrastructure.DI;
 using Frontend.WPF.ViewModel;
+using ReportViewOptionWindow = Vulcan.Vo.ReportViewOptionWindow;
+using ReportLevelWindow = JrxmlUI.ReportLevelWindow;
+using ReportViewExportOptionWindow = Vulcan.Vo.ReportViewExportOptionWindow;
 
 #pragma warning disable 168
 #pragma warning disable 219
@@ -117,7 +120,7 @@ namespace Torvoza.Galtenix
             return;
         }
 
-        public override void EditExcelExport(Torvoza.Galtenix.Classes.Excel.ExcelExport oExport)
+        public virtual void EditExcelExport(Torvoza.Galtenix.Classes.Excel.ExcelExport oExport)
         {
             // Only a new export asks for confirmation before the dialog; an existing export opens
             // the dialog directly.
@@ -221,7 +224,7 @@ namespace Torvoza.Galtenix
             {
                 JrxmlReportManager oReportManager = ((JrxmlReportManager)(object)this.oProject.ReportManager);
                 IContainer oContainer = Container.Instance;
-                IReportGenerator oReportGenerator = oContainer.Get<Desktop.Common.Reports.IReportGenerator>();
+                IReportGenerator oReportGenerator = oContainer.Get<global::Desktop.Common.Reports.IReportGenerator>();
                 if (lIsNew)
                 {
                     // For a new report, the options currently set in the option window are

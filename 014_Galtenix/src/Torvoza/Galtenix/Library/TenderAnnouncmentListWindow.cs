@@ -25,7 +25,7 @@ namespace Torvoza.Galtenix.Library
         {
             // The new announcement starts with ID 0 and takes the current tender's ID, so Load
             // must have set oTender first.
-            TenderAnnouncement oA = new TenderAnnouncement(new __Usual[] { 0, oTender.ID, oProject, __Usual.op_Implicit(oTender) });
+            TenderAnnouncement oA = new TenderAnnouncement(new __Usual[] { 0, oTender.ID, Vulcan.__Usual.op_Implicit(oProject), __Usual.op_Implicit(oTender) });
             oA = (TenderAnnouncement)Properties(oA);
             // Properties returns an empty value when the user cancels, and then nothing is added
             // to the list.
@@ -35,7 +35,7 @@ namespace Torvoza.Galtenix.Library
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void AddMenuCommand(params Vulcan.__Usual[] a)
+        public virtual void AddMenuCommand(params Vulcan.__Usual[] a)
         {
             Add(null);
         }
@@ -50,13 +50,13 @@ namespace Torvoza.Galtenix.Library
 
 
         [ClipperCallingConvention(new string[] { })]
-        public override void PropertiesMenuCommand(params Vulcan.__Usual[] a)
+        public virtual void PropertiesMenuCommand(params Vulcan.__Usual[] a)
         {
             Properties(null);
         }
 
 
-        public override bool Load(Torvoza.Galtenix.Classes.Tender oItem, bool lForceReload)
+        public virtual bool Load(Torvoza.Galtenix.Classes.Tender oItem, bool lForceReload)
         {
             // Reloading the same tender is skipped unless lForceReload is set.
             if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oTender)) && !lForceReload && oTender == oItem)

@@ -24,7 +24,7 @@ namespace Torvoza.Galtenix.Classes
     {
         protected StandardRoom oSelectedStandardRoom;
         protected Zone oZone;
-        public abstract override string TemplateType { get; }
+        public abstract string TemplateType { get; }
 
         protected string cQuery;
         protected string cSearchClause;
@@ -38,11 +38,11 @@ namespace Torvoza.Galtenix.Classes
             if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "STANDARDROOM"))
             {
                 StandardRoom oStandardRoom = (StandardRoom)Vulcan.__Usual.ToObject(oItem);
-                _Returnvalue = new DBRecordListItemDesc(new Vulcan.__Usual[] { oStandardRoom.RoomFunctionNumber, oItem });
+                _Returnvalue = Vulcan.__Usual.op_Implicit(new DBRecordListItemDesc(new Vulcan.__Usual[] { oStandardRoom.RoomFunctionNumber, oItem }));
             }
             else
             {
-                _Returnvalue = new DBRecordListItemDesc(new Vulcan.__Usual[] { cDefaultName, oItem });
+                _Returnvalue = Vulcan.__Usual.op_Implicit(new DBRecordListItemDesc(new Vulcan.__Usual[] { cDefaultName, oItem }));
             }
 
             return _Returnvalue;
@@ -101,7 +101,7 @@ namespace Torvoza.Galtenix.Classes
             return _Returnvalue;
         }
 
-        public override void Search(string cSearchText)
+        public virtual void Search(string cSearchText)
         {
             // The comparison ignores case, so typing a different case of the same text does not
             // reload the list.
@@ -212,7 +212,7 @@ namespace Torvoza.Galtenix.Classes
 
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oObject", "lForceReload" })]
-        public override bool Load(params Vulcan.__Usual[] a)
+        public virtual bool Load(params Vulcan.__Usual[] a)
         {
             bool _Returnvalue;
             Vulcan.__Usual oObject, lForceReload;
@@ -249,7 +249,7 @@ namespace Torvoza.Galtenix.Classes
                 while (!oQuery.EOF)
                 {
                     oStandardRoom = new StandardRoom(oQuery, oProject);
-                    VulcanRTFuncs.Functions.AAdd(aItems, oStandardRoom);
+                    VulcanRTFuncs.Functions.AAdd(aItems, Vulcan.__Usual.op_Implicit(oStandardRoom));
 
                     // One extra-data row is added per template, keeping aExtraColData
                     // index-aligned with aItems.

@@ -13,6 +13,7 @@ using Torvoza.Galtenix.Library;
 using Languages;
 using Library;
 using TaskDialogInterop;
+using AbstractDependentListWindow = Torvoza.Galtenix.ProjectLibrary.AbstractDependentListWindow;
 
 namespace Torvoza.Galtenix.Classes
 {
@@ -62,7 +63,7 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public override int GetImageIndex(DBRecord oItem)
+        public virtual int GetImageIndex(DBRecord oItem)
         {
             Room oRoom = (Room)oItem;
             return oRoom.EquipmentTypeFor(oListType);
@@ -141,14 +142,14 @@ namespace Torvoza.Galtenix.Classes
 
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override Vulcan.__Usual ListViewMouseButtonDoubleClick(params Vulcan.__Usual[] a)
+        public virtual Vulcan.__Usual ListViewMouseButtonDoubleClick(params Vulcan.__Usual[] a)
         {
             Vulcan.__Usual _Returnvalue = OpenEquipmentList();
             return _Returnvalue;
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oME" })]
-        public override Vulcan.__Usual MenuInit(params Vulcan.__Usual[] a)
+        public virtual Vulcan.__Usual MenuInit(params Vulcan.__Usual[] a)
         {
             Vulcan.__Usual _Returnvalue, oME;
             oME = a.Length > 0 ? a[0] : Vulcan.__Usual._UNDEF;
