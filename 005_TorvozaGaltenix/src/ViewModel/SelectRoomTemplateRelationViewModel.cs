@@ -155,7 +155,7 @@ namespace Torvoza.Galtenix.ViewModel
             LoadRoomTemplates();
 
             // Rights above 2 lock the core values; otherwise both copy options start unchecked.
-            if (project.User.RoomRights > 2)
+            if ((int)project.User.RoomRights > 2)
             {
                 CoreValuesAreEnabled = false;
             }
@@ -168,41 +168,41 @@ namespace Torvoza.Galtenix.ViewModel
 
             int count = rooms.Count;
 
-            if (project.User.RoomRights > 2)
+            if ((int)project.User.RoomRights > 2)
             {
-                RDS = new RoomTemplateRelationViewModel(new RoomTemplateRelationControl(), Language.Language.GetLang("LANG_RFP"), false, false, 0, count);
+                RDS = new RoomTemplateRelationViewModel(new RoomTemplateRelationControl(), Language.GetLang("LANG_RFP"), false, false, 0, count);
             }
             else
             {
                 int rdsToCreateCount = CountRdsToCreate();
                 if (rdsToCreateCount == 0)
                 {
-                    RDS = new RoomTemplateRelationViewModel(new RoomTemplateRelationControl(), Language.Language.GetLang("LANG_RFP"), false, false, 0, count);
+                    RDS = new RoomTemplateRelationViewModel(new RoomTemplateRelationControl(), Language.GetLang("LANG_RFP"), false, false, 0, count);
                 }
                 else
                 {
-                    RDS = new RoomTemplateRelationViewModel(new RoomTemplateRelationControl(), Language.Language.GetLang("LANG_RFP"), true, true, rdsToCreateCount, count);
+                    RDS = new RoomTemplateRelationViewModel(new RoomTemplateRelationControl(), Language.GetLang("LANG_RFP"), true, true, rdsToCreateCount, count);
                 }
             }
 
             // With surface treatment rights of 4, Finishes stays null, which is why
             // CreateStandardAll checks it for null and RDS is not checked.
-            if (project.User.RoomSurfaceTreatmentRights != 4)
+            if ((int)project.User.RoomSurfaceTreatmentRights != 4)
             {
-                if (project.User.RoomSurfaceTreatmentRights > 2)
+                if ((int)project.User.RoomSurfaceTreatmentRights > 2)
                 {
-                    Finishes = new RoomTemplateRelationViewModel(new RoomTemplateRelationControl(), Language.Language.GetLang("LANG_RST"), false, false, 0, count);
+                    Finishes = new RoomTemplateRelationViewModel(new RoomTemplateRelationControl(), Language.GetLang("LANG_RST"), false, false, 0, count);
                 }
                 else
                 {
                     int finishesToCreate = CountFinishesToCreate();
                     if (finishesToCreate == 0)
                     {
-                        Finishes = new RoomTemplateRelationViewModel(new RoomTemplateRelationControl(), Language.Language.GetLang("LANG_RST"), false, false, 0, count);
+                        Finishes = new RoomTemplateRelationViewModel(new RoomTemplateRelationControl(), Language.GetLang("LANG_RST"), false, false, 0, count);
                     }
                     else
                     {
-                        Finishes = new RoomTemplateRelationViewModel(new RoomTemplateRelationControl(), Language.Language.GetLang("LANG_RST"), true, true, finishesToCreate, count);
+                        Finishes = new RoomTemplateRelationViewModel(new RoomTemplateRelationControl(), Language.GetLang("LANG_RST"), true, true, finishesToCreate, count);
                     }
                 }
             }
@@ -211,7 +211,7 @@ namespace Torvoza.Galtenix.ViewModel
             foreach (Domain.EquipmentListType equipmentListType in equipmentListTypes)
             {
                 RoomTemplateRelationViewModel equipmentListToLoad;
-                if (project.User.EquipmentRights > 2)
+                if ((int)project.User.EquipmentRights > 2)
                 {
                     equipmentListToLoad = new RoomTemplateRelationViewModel(new RoomTemplateRelationControl(), equipmentListType.Name, false, false, 0, count);
                 }
@@ -318,7 +318,7 @@ namespace Torvoza.Galtenix.ViewModel
             // Only rows with a NULL template_type are offered as templates, in room function
             // number order.
             string query = "SELECT * FROM standard_room WHERE template_type IS NULL ORDER BY room_func_no";
-            var instance = new SQLQuery(project.Connection, query);
+            var instance = new SQLQuery(project.Connection, query, new Vulcan.__Array());
             if (instance.Success)
             {
                 while (!instance.EOF)

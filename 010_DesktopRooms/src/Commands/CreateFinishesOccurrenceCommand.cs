@@ -78,9 +78,9 @@ namespace Desktop.Rooms.Commands
 			if (roomEquipmentType == null)
 				return false;
 
-			// Only rooms whose status is Empty or Excluded may take new entries; a room with no
+			// Only rooms whose own list is Unique or Derived may take new entries; a room with no
 			// cached type for this list is refused.
-			return roomEquipmentType.EquipmentStatus == EquipmentStatus.Empty || roomEquipmentType.EquipmentStatus == EquipmentStatus.Excluded;
+			return roomEquipmentType.EquipmentStatus == EquipmentStatus.Unique || roomEquipmentType.EquipmentStatus == EquipmentStatus.Derived;
 		}
 
 		private void OnArticlesSelected(IList<Article> articles)

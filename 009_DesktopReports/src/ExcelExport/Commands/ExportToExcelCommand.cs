@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Desktop.Common.Commands;
+using Desktop.Common.ExcelExport;
 using Desktop.Reports.ExcelExport;
 using Domain;
 using Frontend.Infrastructure.Notification;

@@ -1,3 +1,4 @@
+using Desktop.Common.ExcelExport.Commands;
 using Domain;
 using Frontend.Infrastructure.Notification;
 using Languages;
@@ -23,7 +24,7 @@ namespace Desktop.Reports.ExcelExport.Commands
         /// </summary>
         protected override int CanMove(Domain.ExcelExport export)
         {
-            return pageOrderingHelper.FirstPageFor(export);
+            return pageOrderingHelper.FirstPageFor(export.Id);
         }
 
         /// <summary>
