@@ -78,10 +78,10 @@ namespace Desktop.Rooms.RDS
         public DateTime RdsDisplayDateEnd { get; set; }
 
         /// <summary>
-        /// Any selected room whose data-sheet type is Editable makes the whole view read-only, as
-        /// does an empty selection or read-only room rights.
+        /// Any selected room whose data sheet comes from a template (it is edited on the template)
+        /// makes the whole view read-only, as does an empty selection or read-only room rights.
         /// </summary>
-        public override bool IsReadOnly => rooms.Empty() || user.RoomRights.IsReadOnly() || rooms.Any(room => room.RdsType == RDSStatus.Editable);
+        public override bool IsReadOnly => rooms.Empty() || user.RoomRights.IsReadOnly() || rooms.Any(room => room.RdsType == RDSStatus.FromTemplate);
 
         /// <summary>
         /// Up to two rooms show function number and name; three or more show only function numbers

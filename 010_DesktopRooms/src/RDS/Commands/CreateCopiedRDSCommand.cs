@@ -84,7 +84,7 @@ namespace Desktop.Rooms.RDS.Commands
                 .And(r => r.Id)
                 .NotIn(this.Scope.For<Room>().Selection.Get().Select(i => i.Id)));
 
-            var sourceRoom = this.roomDialog.Value.SelectSingle(this.getMainWindow(), filter: filter);
+            var sourceRoom = this.roomDialog.Value.SelectSingle(this.getMainWindow(), optionalRoomFilter: filter);
 
             if (sourceRoom == null)
             {

@@ -96,7 +96,7 @@ namespace Desktop.Rooms.RDS.Commands
                 return;
             }
 
-            var sourceRoom = this.roomDialog.Value.SelectSingle(this.getMainWindow(), filter: filter);
+            var sourceRoom = this.roomDialog.Value.SelectSingle(this.getMainWindow(), optionalRoomFilter: filter);
 
             if (sourceRoom == null)
             {

@@ -54,10 +54,10 @@ namespace Desktop.Rooms.RoomDialog.RDS
 
 
         /// <summary>
-        /// Read-only means rights above CreateNewRDS, so the comparison relies on the order of the
-        /// permission levels.
+        /// Read-only means rights above Limited (the last level that may create a sheet), so the
+        /// comparison relies on the order of the permission levels.
         /// </summary>
-        public bool IsReadOnly => this.userPermission.RoomRights > PermissionLevel.CreateNewRDS;
+        public bool IsReadOnly => this.userPermission.RoomRights > PermissionLevel.Limited;
 
         public DelegateCommand CreateUniqueCommand { get; }
 
