@@ -28,7 +28,7 @@ namespace Desktop.Rooms.RoomDialog.RDS
 
         public void Load(Room roomToLoad)
         {
-            this.ShowRDS = roomToLoad.RdsType != RdsType.None;
+            this.ShowRDS = roomToLoad.RdsType != RDSStatus.None;
             this.Notify(() => this.ShowRDS);
 
             this.CreateRoomRdsViewModel.Load(roomToLoad);

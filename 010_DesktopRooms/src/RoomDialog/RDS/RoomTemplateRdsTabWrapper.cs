@@ -14,7 +14,7 @@ namespace Desktop.Rooms.RoomDialog.RDS
 
         public RoomTemplateRdsTabWrapper(ShowRoomTemplateRdsTabViewModel vm, IUserPermission currentUserPermission) : base(
             Language.GetLang("LANG_RFP"),
-            RoomDialogTabType.RoomTemplate,
+            RoomDialogTabType.RDS,
             vm)
         {
             this.currentUserPermission = currentUserPermission;
@@ -27,9 +27,9 @@ namespace Desktop.Rooms.RoomDialog.RDS
 
         public override bool HasChanges()
         {
-            // Without CreateNewRDS rights, edits never count as changes, so no save or prompt is
-            // triggered.
-            if (!currentUserPermission.RoomRights.HasAtLeast(PermissionLevel.CreateNewRDS))
+            // Without rights to create a sheet (Limited or better), edits never count as changes,
+            // so no save or prompt is triggered.
+            if (!currentUserPermission.RoomRights.HasAtLeast(PermissionLevel.Limited))
             {
                 return false;
             }
