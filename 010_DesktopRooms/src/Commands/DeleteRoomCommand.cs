@@ -114,7 +114,7 @@ namespace Desktop.Rooms.Commands
 
 			// Only non-standard RDS rooms pass through DeleteRDS. A refusal or failure there stops
 			// everything before any list is deleted.
-			if (rooms.Any(room => room.RdsType != RoomRdsType.Standard) && !this.roomRdsService.DeleteRDS(rooms.Where(room => room.RdsType != RoomRdsType.Standard)))
+			if (rooms.Any(room => room.RdsType != RDSStatus.Standard) && !this.roomRdsService.DeleteRDS(rooms.Where(room => room.RdsType != RDSStatus.Standard)))
 			{
 				return;
 			}

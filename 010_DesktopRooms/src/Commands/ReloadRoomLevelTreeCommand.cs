@@ -30,7 +30,7 @@ namespace Desktop.Rooms.Commands
 
         protected override void ExecuteCore(object parameter)
         {
-            Messenger.GlobalMessenger.Publish(new ReloadRoomLevelTreeEvent());
+            Messenger.GlobalMessenger.Publish(new ReloadRoomLevelsEvent());
         }
 
     }

@@ -68,7 +68,7 @@ namespace Desktop.Rooms.Commands
 
         private void FireRefreshRoomLevelsEvent()
         {
-            GlobalMessenger.Publish(new ReloadRoomLevelTreeEvent());
+            GlobalMessenger.Publish(new ReloadRoomLevelsEvent());
         }
     }
 }

@@ -26,7 +26,7 @@ namespace Desktop.Rooms.Dialogs
     /// The tree starts empty; ReloadItems must run before anything is shown.
     /// </summary>
     public RoomLevelTreeWidgetViewModel(ISqlExecuter executer, IProjectService projectService, IItemPropertyMapper<RoomLevel> roomLevelPropertyMapper, bool includeOtherProjects) : 
-      base(new TreeViewWidgetView(), new List<ITreeItemViewModel>(), UseVirtualization.No, true)
+      base(new TreeViewWidgetView(), new List<ITreeItemViewModel>(), Frontend.Controls.WPF.TreeView.UseVirtualization.No, true)
     {
       this.executer = executer;
       this.projectService = projectService;
@@ -61,7 +61,7 @@ namespace Desktop.Rooms.Dialogs
         var roomLevelsInProject = list.Where(l => l.ProjectId == currentProject.Id).AsList();
 
         var treeItems = Frontend.Controls.WPF.TreeView.RootTreeItemViewModel.Create(
-          currentProject.Name, getChildren: () =>
+          currentProject.Name, childrenFunc: () =>
           {
             // Top-level levels have no ParentId. Children are found by ParentId and sorted by
             // Number; root levels keep database order.

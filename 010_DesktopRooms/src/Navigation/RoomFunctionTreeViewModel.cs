@@ -105,7 +105,7 @@ namespace Desktop.Rooms.Navigation
     {
       base.OnSubscribeToGlobalEvents();
       Messenger.GlobalMessenger.SubscribeTo<RefreshRoomsEvent>((_) => ReloadData());
-      Messenger.GlobalMessenger.SubscribeTo<ReloadRoomLevelTreeEvent>((_) => ReloadData());
+      Messenger.GlobalMessenger.SubscribeTo<ReloadRoomLevelsEvent>((_) => ReloadData());
 
       // Any add, delete or edit of a room level reloads the whole tree.
       Scope.For<RoomLevel>().Add.After += (al) => ReloadData();

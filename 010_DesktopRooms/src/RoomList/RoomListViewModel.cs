@@ -477,10 +477,10 @@ namespace Desktop.Rooms.RoomList
         {
             foreach (var template in roomTemplates)
             {
-                // Only rooms that depend on the template through a hidden or user-hidden status
-                // are affected: their RDS type, or one of their equipment entries. Rooms with a
-                // visible status keep their own values and are not reloaded.
-                var rooms = this.Items.Where(r => r.Item != null && ((r.Item.RdsTemplateId == template.Id && (r.Item.RdsType == RDSStatus.UserHidden || r.Item.RdsType == RDSStatus.Hidden)) || r.Item.RoomEquipmentTypes.Any(ret => ret.RoomTemplateId == template.Id && (ret.EquipmentStatus == EquipmentStatus.Hidden || ret.EquipmentStatus == EquipmentStatus.UserHidden)))).Select(r => r.Item).ToList();
+                // Only rooms whose sheet or one of whose equipment lists comes from the template or
+                // is derived from it are affected. Rooms with their own (unique) values are not
+                // reloaded.
+                var rooms = this.Items.Where(r => r.Item != null && ((r.Item.RdsTemplateId == template.Id && (r.Item.RdsType == RDSStatus.Derived || r.Item.RdsType == RDSStatus.Template)) || r.Item.RoomEquipmentTypes.Any(ret => ret.RoomTemplateId == template.Id && (ret.EquipmentStatus == EquipmentStatus.FromTemplate || ret.EquipmentStatus == EquipmentStatus.Derived)))).Select(r => r.Item).ToList();
 
                 this.GetBuilder().Reload(rooms);
                 // Firing the room edit event routes these rooms through AfterRoomsEdited, so level
