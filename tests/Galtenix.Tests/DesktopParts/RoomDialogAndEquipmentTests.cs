@@ -95,5 +95,45 @@ namespace Galtenix.Tests.DesktopParts
                 Assert.Equal(new[] { 10 }, withoutStore.LeavesFilterFunc(ground).Select(r => r.Id));
             }
         }
+        // D8 adding items to rooms: the add command is offered only while every selected live room
+        // keeps its own list of that type or one derived from its template; a list the room takes
+        // unchanged from its template, or no list at all, refuses it. Deleted rooms do not count.
+        [Fact]
+        public void Items_are_added_only_to_rooms_whose_list_is_their_own_or_derived()
+        {
+            using (var kernel = new DomainServiceKernel())
+            {
+                kernel.Run("CREATE TABLE IF NOT EXISTS equipment_list_type_responsibility_map (equipment_list_type_id integer, responsibility text);");
+                var level = new RoomLevel { ProjectId = "1", Number = "1", Name = "Floor" };
+                Assert.True(kernel.Get<global::Infrastructure.ORM.Persistence.IDbItemPersister<RoomLevel>>().Save(level));
+                kernel.Run($"INSERT INTO room (id, name, level, deleted) VALUES (10, 'Office', {level.Id}, false), (20, 'Lab', {level.Id}, false), " +
+                           $"(30, 'Store', {level.Id}, false), (40, 'Hall', {level.Id}, false), (50, 'Old store', {level.Id}, true);" +
+                           "INSERT INTO room_equipment_type (type, room_id, equipment_list_type_id) VALUES (1, 10, 1), (3, 20, 1), (2, 30, 1), (2, 50, 1);");
+                var user = new User("postgres", 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, true, false, new System.Security.SecureString(),
+                    new UserDataReader(kernel.Get<ISqlExecuter>()), null);
+                var scope = new global::Frontend.Infrastructure.Notification.Mediator("rooms");
+                var command = new CreateRoomOccurrenceCommand(scope, user, new EquipmentListType { Id = 1, Name = "FF&E" }, null, null, null,
+                    new RoomEquipmentTypeCache(kernel.Get<IDbItemBuilder<RoomEquipmentType>>()));
+                // Read as the room list reads them while deleted rooms are shown.
+                var rooms = kernel.Get<IDbItemBuilder<Room>>();
+                rooms.UseMapperDefaultFilter = false;
+                Room Room(int id) => rooms.GetItem(id);
+
+                scope.For<Room>().Selection.Set(new[] { Room(10), Room(20) });
+                Assert.True(command.CanExecute(null));
+
+                scope.For<Room>().Selection.Set(new[] { Room(10), Room(30) });
+                Assert.False(command.CanExecute(null));
+
+                scope.For<Room>().Selection.Set(new[] { Room(10), Room(40) });
+                Assert.False(command.CanExecute(null));
+
+                scope.For<Room>().Selection.Set(new[] { Room(10), Room(50) });
+                Assert.True(command.CanExecute(null));
+
+                scope.For<Room>().Selection.Set(new[] { Room(50) });
+                Assert.False(command.CanExecute(null));
+            }
+        }
     }
 }
