@@ -80,5 +80,13 @@ namespace Torvoza.Galtenix.Settings.Model
             // Throws if no decorator of type T is in the stack.
             return (T)this.Decorations.First(x => x.IsOfType<T>());
         }
+
+        /// <summary>
+        /// Whether this decorator itself (not the column it wraps) is exactly a T.
+        /// </summary>
+        private bool IsOfType<T>()
+        {
+            return typeof(T) == this.GetType();
+        }
     }
 }

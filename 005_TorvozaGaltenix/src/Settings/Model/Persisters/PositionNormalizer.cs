@@ -55,7 +55,7 @@ namespace Torvoza.Galtenix.Settings.Model.Persisters
         private bool IsNonNormalized()
         {
             string keyColumns = HasKeyColumns() ? this.GetKeyColumns() + ", " : string.Empty;
-            CSQLQuery query = CSQLQuery.ExecuteQuery("SELECT " + keyColumns + positionColumn.ColumnName + ", row_number() OVER(" + this.GetPartition() + ") as number FROM " + this.mapping.TableName + " " + this.WhereConditions + " ORDER BY " + positionColumn.ColumnName, null, ExecuteMethod.ExecuteAction, ErrorHandling.DisplayError);
+            CSQLQuery query = CSQLQuery.ExecuteQuery("SELECT " + keyColumns + positionColumn.ColumnName + ", row_number() OVER(" + this.GetPartition() + ") as number FROM " + this.mapping.TableName + " " + this.WhereConditions + " ORDER BY " + positionColumn.ColumnName, null, ExecuteMethod.ToTable, ErrorHandling.DisplayError);
 
             int counter = 1;
             string keyColumnValue = string.Empty;
