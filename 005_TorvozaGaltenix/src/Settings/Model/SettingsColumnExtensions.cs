@@ -31,7 +31,7 @@ namespace Torvoza.Galtenix.Settings.Model
             return new ComboSettingsColumn(column, valuesFunc);
         }
 
-        public static ConnectionTable FromTable(ISqlExecuter executer, string table, string whereClause = null)
+        public static ConnectionTable FromTable(this ISqlExecuter executer, string table, string whereClause = null)
         {
             return new ConnectionTable(executer, table, whereClause);
         }
@@ -75,6 +75,14 @@ namespace Torvoza.Galtenix.Settings.Model
         public static ISettingsColumn AsPosition(this ISettingsColumn column, IEnumerable<string> keyColumns = null)
         {
             return new PositionSettingsColumn(column, keyColumns);
+        }
+
+        /// <summary>
+        /// Positions counted within the groups of one key column.
+        /// </summary>
+        public static ISettingsColumn AsPosition(this ISettingsColumn column, string keyColumn)
+        {
+            return column.AsPosition(new[] { keyColumn });
         }
 
         public static ISettingsColumn Default(this ISettingsColumn column, Func<string> defaultValueFunc)

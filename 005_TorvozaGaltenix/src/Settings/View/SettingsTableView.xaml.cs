@@ -51,14 +51,14 @@ namespace Torvoza.Galtenix.Settings.View
             viewColumn.Width = double.NaN;
 
             var tile = new TextBlock();
-            tile.Text = space + Language.GetLang(column.ColumnLabel) + space;
+            tile.Text = space + Languages.Language.GetLang(column.ColumnLabel) + space;
 
             // A translated help text is used when one exists; otherwise the raw help text is shown
             // as the tooltip.
             if (!string.IsNullOrWhiteSpace(column.HelpText))
             {
                 string help;
-                if (Language.TryGetLang(column.HelpText, out help))
+                if (Languages.Language.TryGetLang(column.HelpText, out help))
                     tile.ToolTip = help;
                 else
                     tile.ToolTip = column.HelpText;

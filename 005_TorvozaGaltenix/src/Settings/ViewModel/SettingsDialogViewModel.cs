@@ -16,12 +16,16 @@ using Torvoza.Galtenix.Settings.Model;
 using Torvoza.Galtenix.Settings.Model.Persisters;
 using Torvoza.Galtenix.Settings.View;
 using PGK.Extensions;
+using Infrastructure.Extensions;
 using IProject = Domain.IProject;
 
 namespace Torvoza.Galtenix.Settings.ViewModel
 {
     using Language = Languages.Language;
     using IItemCache = Domain.Services.IItemCache;
+    using Article = Domain.Article;
+    using Occurrence = Domain.Occurrence;
+    using Room = Domain.Room;
     public class SettingsDialogViewModel : ViewModelBase
     {
         readonly string projectId;
@@ -221,7 +225,7 @@ namespace Torvoza.Galtenix.Settings.ViewModel
             // among the room preferences. A blank value is allowed; more than 5 characters is
             // rejected.
             return CreateSubMenu(Language.GetLang("LANG_PREFERENCES"), () => new SettingsGeneralViewModel(new SettingsGeneralView(), executer, "rooms")
-                .WithExtraColumn(new ExtraColumn("project", "room_prefix", $"id = '{projectId}'", "LANG_ROOM_PREFIX",
+                .WithExtraColumn((ExtraColumn)new ExtraColumn("project", "room_prefix", $"id = '{projectId}'", "LANG_ROOM_PREFIX",
                         "LANG_ROOM_PREFIX_HELP_TEXT", DbType.String).ValidateFor(x => (!string.IsNullOrWhiteSpace(x) && x.Length > 5) ? Language.GetLang("LANG_VALUE_TO_LONG_ERROR") : string.Empty)));
         }
 
@@ -1027,7 +1031,7 @@ namespace Torvoza.Galtenix.Settings.ViewModel
                         whereCondition
                     ).HelpText("LANG_EQUIPMENT_LISTS_TABLE_HELP_TEXT").OnDelete(CheckForExistingEquipment);
 
-                    return settingsPage.CanDeleteIf(() => ProjectBase.CurrentInstance.CurrentUser.EquipmentRights <= UserRight.ReadWrite);
+                    return settingsPage.CanDeleteIf(() => ProjectBase.CurrentInstance.CurrentUser.EquipmentRights <= PermissionLevel.ReadWrite);
                 }
             );
         }

@@ -3,6 +3,7 @@ using Torvoza.Galtenix.Settings.View;
 using Torvoza.Galtenix.Settings.View.EditWidgets;
 using Torvoza.Galtenix.Settings.ViewModel.EditWidgets;
 using PGK.Extensions;
+using Infrastructure.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -202,7 +202,7 @@ namespace Torvoza.Galtenix.Settings.ViewModel
                 {
                     Selection.Edit(x.ToList());
                 };
-            DialogHelper.ShowDialog(dialog.View, dialog, true);
+            DialogHelper.ShowDialog((Window)dialog.View, dialog, true);
             Table.View.ResetFocus();
             Notify(() => IsDirty);
 

@@ -188,7 +188,7 @@ namespace Torvoza.Galtenix.Settings.ViewModel
         public void Remove(SettingsRow row)
         {
             // Nothing is notified here, so callers refresh the table afterwards.
-            Rows.RemoveAll(x => x.Row == row);
+            foreach (var rowViewModel in Rows.Where(x => x.Row == row).ToList()) Rows.Remove(rowViewModel);
         }
 
         private void View_DoubleClick()

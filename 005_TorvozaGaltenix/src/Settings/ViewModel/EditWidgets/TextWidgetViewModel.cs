@@ -66,7 +66,7 @@ namespace Torvoza.Galtenix.Settings.ViewModel.EditWidgets
 				typeof(int?),
 				new InputTypeInfo()
 				{
-					Converter = x => Convert.ToInt32(string.IsNullOrWhiteSpace(x) ? "0" : x).ToNullable(),
+					Converter = x => (int?)Convert.ToInt32(string.IsNullOrWhiteSpace(x) ? "0" : x),
 					Mask = "0:#,0.",
 					ValueType = ValueTypes.INTEGER
 				}
