@@ -65,7 +65,7 @@ namespace Desktop.Rooms.Commands
             var dialogRequest = new RequestRoomDialog<RoomTemplate>(
                 bodyTemplate,
                 null,
-                RoomDialogTabType.EquipmentListTemplate,
+                RoomDialogTabType.EquipmentList,
                 this.equipmentListType.Id);
 
             Messenger.GlobalMessenger.Publish(dialogRequest);

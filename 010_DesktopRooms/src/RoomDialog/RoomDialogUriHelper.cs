@@ -33,7 +33,7 @@ namespace Desktop.Rooms.RoomDialog
 
             // Equipment tabs also need the list id to identify which equipment list is shown, for
             // example "/Equipment/id/42".
-            if (roomDialogVm.SelectedTab.TabType == RoomDialogTabType.Equipment)
+            if (roomDialogVm.SelectedTab.TabType == RoomDialogTabType.EquipmentList)
             {
                 // Assumes that an Equipment tab is always a RoomEquipmentListWrapper. The cast
                 // throws otherwise.

@@ -95,7 +95,7 @@ namespace Desktop.Rooms.EquipmentList.Rooms
                 currentRoomEquipmentType.RoomTemplate = roomTemplate;
             }
 
-            Messenger.GlobalMessenger.Publish(new RequestRoomDialog<RoomTemplate>(currentRoomEquipmentType.RoomTemplate, null, RoomDialogTabType.EquipmentOverview, currentRoomEquipmentType.EquipmentListType.Id, null));
+            Messenger.GlobalMessenger.Publish(new RequestRoomDialog<RoomTemplate>(currentRoomEquipmentType.RoomTemplate, null, RoomDialogTabType.EquipmentList, currentRoomEquipmentType.EquipmentListType.Id, null));
             // After the template dialog request, the list is reloaded from the database so it
             // picks up what the template dialog changed.
             this.Refresh(RefreshOptions.LoadFromDatabase);
@@ -120,7 +120,7 @@ namespace Desktop.Rooms.EquipmentList.Rooms
             // The dialog can page through every visible occurrence that has a positive product id,
             // in the order of the current view. The selected occurrence is shown first.
             var occurrenceList = CollectionViewSource.GetDefaultView(Occurrences).Cast<IOccurrenceViewModel<Occurrence>>().ToList().Where(o => o.Item.ProductId.HasValue && o.Item.ProductId.Value > 0).Select(o => o.Item).ToList();
-            this.productDialogStarter.OpenProductForOccurrenceDialog(selectedOccurrence.Item, occurrenceList, DialogSelectionBehavior.BeginWithCurrent);
+            this.productDialogStarter.OpenProductForOccurrenceDialog(selectedOccurrence.Item, occurrenceList, DialogSelectionBehavior.SetGlobalSelection);
         }
 
         private bool CanOpenProductDialog(object args)

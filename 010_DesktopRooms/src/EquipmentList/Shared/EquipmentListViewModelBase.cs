@@ -496,6 +496,20 @@ namespace Desktop.Rooms.EquipmentList.Shared
 			DeleteOccurrences(Occurrences.Where(o => o.CanDelete).Select(ovm => ovm.Item));
 		}
 
+		/// <summary>
+		/// The rows of the given items are marked deleted and kept for the next save, which deletes
+		/// them (undo takes them back until then).
+		/// </summary>
+		private void DeleteOccurrences(IEnumerable<TOccurrenceType> occurrences)
+		{
+			var items = occurrences.ToList();
+			var rows = Occurrences.Where(o => items.Contains(o.Item)).ToList();
+			rows.ForEach(o => o.IsDeleted = true);
+			deletedOccurrences.AddRangeUnique(rows);
+
+			UpdateToolbarAndContextMenu();
+		}
+
 		private bool CanDeleteAll(object args)
 		{
 			if (!hasAtLeastLimitedEquipmentPermissionCheck.HasPermission || isOccurrenceListPopulating)
@@ -536,7 +550,7 @@ namespace Desktop.Rooms.EquipmentList.Shared
 		private void OpenArticleDialog(object args)
 		{
 			var selectedOccurrences = GetSelectedOccurrences().Select(occurrenceViewModel => occurrenceViewModel.Item.Article).ToList();
-			Messenger.GlobalMessenger.Publish(new RequestArticleDialog(selectedOccurrences.First(), selectedOccurrences, DialogSelectionBehavior.ChangeApply));
+			Messenger.GlobalMessenger.Publish(new RequestArticleDialog(selectedOccurrences.First(), selectedOccurrences, DialogSelectionBehavior.None));
 		}
 
 		private bool CanOpenArticleDialog(object args)
