@@ -34,7 +34,7 @@ namespace Desktop.Rooms.RoomDialog
         protected override void OnLoad(AbstractRoom room)
         {
             // Cast requires a Room; templates use RoomTemplateEquipmentListWrapper instead.
-            InternalViewModel.Load((Room) room, updateEquipments: false);
+            InternalViewModel.Load((Room) room, reload: false);
         }
 
         protected override void OnUnload()

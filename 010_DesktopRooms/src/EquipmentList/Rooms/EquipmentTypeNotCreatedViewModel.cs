@@ -62,10 +62,10 @@ namespace Desktop.Rooms.EquipmentList.Rooms
         }
 
         /// <summary>
-        /// Read-only unless the user has no responsibility permissions stricter than Research for
-        /// this list type.
+        /// Read-only unless the user has no responsibility permissions stricter than Limited (the
+        /// last level that may create a list, as for the data sheet) for this list type.
         /// </summary>
-        public bool IsReadOnly { get { return !this.user.HasNoResponsibilityPermissionsStricterThan(this.type, PermissionLevel.Research); } }
+        public bool IsReadOnly { get { return !this.user.HasNoResponsibilityPermissionsStricterThan(this.type, PermissionLevel.Limited); } }
 
         public DelegateCommand CreateUniqueCommand { get; }
         public string CreateUniqueText => Language.GetLang("LANG_CREATE_UNIQUE_EQUIPMENT");
