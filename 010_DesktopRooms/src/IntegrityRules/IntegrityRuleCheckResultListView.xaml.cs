@@ -13,6 +13,7 @@ namespace Desktop.Rooms.IntegrityRules
         public IntegrityRuleCheckResultListView()
         {
             InitializeComponent();
+            closeButton.Content = Languages.Language.GetLang("LANG_CLOSE");
         }
     }
 }
