@@ -121,7 +121,7 @@ namespace Desktop.Articles.Uri
                     GlobalMessenger.Publish(new RequestArticleDialog(
                                                 selectedArticles.FirstOrDefault(),
                                                 selectedArticles,
-                                                DialogSelectionBehavior.LastValue));
+                                                DialogSelectionBehavior.SetGlobalSelection));
                 });
         }
     }

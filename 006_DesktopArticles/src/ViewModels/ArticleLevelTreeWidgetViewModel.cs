@@ -21,7 +21,7 @@ namespace Desktop.Articles.ViewModels
             : base(
                 new TreeViewWidgetView(),
                 new List<ITreeItemViewModel>(),
-                UseVirtualization.No,
+                Frontend.Controls.WPF.TreeView.UseVirtualization.No,
                 hasSearch,
                 null)
         {

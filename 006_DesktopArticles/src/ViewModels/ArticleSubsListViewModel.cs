@@ -166,7 +166,7 @@ namespace Desktop.Articles.ViewModels
             // them.
             var sortedSubsForArticleDialog = SortSubsForArticleDialogNavigator();
 
-            Frontend.Infrastructure.Notification.Messenger.GlobalMessenger.Publish(new RequestArticleDialog(subsToPass.First().Sub, sortedSubsForArticleDialog, DialogSelectionBehavior.FirstScreen));
+            Frontend.Infrastructure.Notification.Messenger.GlobalMessenger.Publish(new RequestArticleDialog(subsToPass.First().Sub, sortedSubsForArticleDialog, DialogSelectionBehavior.None));
         }
 
         protected override void SetInitialDefaultColumns(IColumnBuilder<SubArticle> columnBuilder)
