@@ -352,7 +352,7 @@ namespace Desktop.Articles.PropertyPane
         private void OnUpdateResponsibility(Article article, AttributeDefinition def, object value)
         {
             article.SetValue(def, value);
-            (def as IRefreshValueOptions)?.RefreshValueOptions(article);
+            (def as IRefreshValueOptions)?.RefreshValueOptions(new[] { article });
         }
 
         private void SetClassification(ClassificationType classificationType, object guiElement)
@@ -375,7 +375,7 @@ namespace Desktop.Articles.PropertyPane
                 }
             }
             article.SetValue(def, value);
-            (def as IRefreshValueOptions)?.RefreshValueOptions(article);
+            (def as IRefreshValueOptions)?.RefreshValueOptions(new[] { article });
         }
 
         /// <summary>

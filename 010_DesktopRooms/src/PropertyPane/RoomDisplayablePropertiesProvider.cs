@@ -81,8 +81,8 @@ namespace Desktop.Rooms.PropertyPane
             this.itemCache = itemCache;
             this.drawingNameService = drawingNameService;
 
-            disableEditRoomNames = userPreferenceService.GetPreferenceBool("disable-edit-roomnames");
-            disableEditRoomNameDescriptions = userPreferenceService.GetPreferenceBool("disable-edit-roomname-description");
+            disableEditRoomNames = userPreferenceService.GetPreferenceBool("disable-edit-roomnames", false);
+            disableEditRoomNameDescriptions = userPreferenceService.GetPreferenceBool("disable-edit-roomname-description", false);
         }
 
         public override object Icon => iconHelper.GetIcon("RoomIcon");
@@ -165,12 +165,12 @@ namespace Desktop.Rooms.PropertyPane
             var roomName = mapper.GetProperty<string>(x => x.Name);
             // With the preference set the name becomes a combo box limited to known room names;
             // otherwise free text is allowed with the names as suggestions.
-            roomName.OverrideControlType(disableEditRoomNames ? ControlType.ComboBox : ControlType.TextBox);
+            roomName.OverrideControlType(disableEditRoomNames ? ControlType.ComboBox : ControlType.Text);
             roomName.OverrideValueChoices(displaySettings.RoomNames.Select(i => i.Name).Cast<object>().ToList());
             generalPart.AddRow(roomName);
 
             var roomDesc = mapper.GetProperty<string>(x => x.Description);
-            roomDesc.OverrideControlType(disableEditRoomNameDescriptions ? ControlType.ComboBox : ControlType.TextBox);
+            roomDesc.OverrideControlType(disableEditRoomNameDescriptions ? ControlType.ComboBox : ControlType.Text);
             // Description choices start empty; they are expected to be filled by the name-change
             // action registered below.
             roomDesc.OverrideValueChoices(new List<object>());
@@ -201,7 +201,7 @@ namespace Desktop.Rooms.PropertyPane
             this.noteAttribute = new DisplayableAttributeDefinitionProxy(note)
                                      {
                                          Label = string.Empty,
-                                         ControlType = ControlType.RichTextBox
+                                         ControlType = ControlType.RichText
                                      };
             notePart.AddRow(this.noteAttribute);
             group.AddGroup(notePart);
@@ -574,7 +574,7 @@ namespace Desktop.Rooms.PropertyPane
             // Sequential statuses may change which options are allowed after a value is set, so
             // options are refreshed from the updated room.
             var refresher = def as IRefreshValueOptions;
-            refresher?.RefreshValueOptions(room);
+            refresher?.RefreshValueOptions(new[] { room });
         }
 
         /// <summary>

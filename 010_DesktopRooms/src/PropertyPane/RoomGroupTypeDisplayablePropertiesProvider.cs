@@ -111,7 +111,7 @@ namespace Desktop.Rooms.PropertyPane
                 desingedAreasGroup.AddRow(new DisplayablePropertiesRow(new DisplayableAttributeDefinitionProxy(propertyMapper.GetPropertyRecursiveById(RoomGroupTypePropertyMapper.SumDesignedGrossAreaPropertyId))
                 {  
                     Label = Language.GetLang("LANG_SUM") + " " + Item.Name + " " + Language.GetLang("LANG_DESIGNED_GROSS_AREA"),
-                    ValueUpdateBehavior = ValueUpdateBehavior.DropdownLostFocus
+                    ValueUpdateBehavior = ValueUpdateBehavior.LostFocus
                 }));
                 desingedAreasGroup.AddRow(propertyMapper.GetPropertyRecursiveById(RoomGroupTypePropertyMapper.TotalComputedDesignedNetAreaPropertyId));
                 propertyGroups.AddGroup(desingedAreasGroup);

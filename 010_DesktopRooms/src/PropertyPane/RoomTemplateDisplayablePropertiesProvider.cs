@@ -142,10 +142,10 @@ namespace Desktop.Rooms.PropertyPane
             var roomTemplateDescription = mapper.GetProperty(x => x.Description);
             // Description is shown as a memo box and Note as a rich text editor instead of the
             // mapper's default controls.
-            roomTemplateDescription.OverrideControlType(ControlType.Memo);
+            roomTemplateDescription.OverrideControlType(ControlType.MultiLineText);
             roomTemplateGroup.AddRow(roomTemplateDescription);
             var roomTemplateNote = mapper.GetProperty(x => x.Note);
-            roomTemplateNote.OverrideControlType(ControlType.RichTextEditor);
+            roomTemplateNote.OverrideControlType(ControlType.RichText);
             roomTemplateGroup.AddRow(roomTemplateNote);
             roomTemplateGroup.AddRow(mapper.GetProperty(x => x.ProgramArea));
 
@@ -235,7 +235,7 @@ namespace Desktop.Rooms.PropertyPane
             var refreshableDef = def as IRefreshValueOptions;
             if (def is IRefreshValueOptions)
             {
-                refreshableDef.RefreshValueOptions(roomTemplate);
+                refreshableDef.RefreshValueOptions(new[] { roomTemplate });
             }
         }
 

@@ -121,7 +121,7 @@ namespace Desktop.Rooms.PropertyPane
 			var commentDefinition = mapper.GetProperty(x => x.Comment);
 			// The comment is forced to a text box regardless of the control type its mapping
 			// gives.
-			commentDefinition.OverrideControlType(ControlType.TextBox);
+			commentDefinition.OverrideControlType(ControlType.Text);
 			generalGroup.AddRow(commentDefinition);
 
 			allGroups.AddGroup(generalGroup);
