@@ -73,7 +73,7 @@ namespace Desktop.Rooms.Commands
             Messenger.GlobalMessenger.Publish(new RequestRoomDialog<TRoom>(
                     room,
                     rooms,
-                    RoomDialogTabType.Information,
+                    RoomDialogTabType.Core,
                     0,
                     null));
         }

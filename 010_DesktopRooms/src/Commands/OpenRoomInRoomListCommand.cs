@@ -57,7 +57,7 @@ namespace Desktop.Rooms.Commands
             var dialogRequest = new RequestRoomDialog<Room>(
                 room,
                 allOpenRoom,
-                RoomDialogTabType.Basic);
+                RoomDialogTabType.Core);
             Messenger.GlobalMessenger.Publish(dialogRequest);
         }
 

@@ -214,7 +214,7 @@ namespace Desktop.Rooms.RoomList
             // Shift+Delete, with either Shift key, deletes the room outright, while plain Delete
             // only marks it deleted. Every other key command is left to the base handling, which
             // always runs first.
-            IDesktopCommand desktopCommand = command == KeyCommand.Delete ?
+            IDesktopCommand desktopCommand = command == Frontend.Controls.WPF.Lists.KeyCommand.DELETE ?
                 (Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift) ?
                     this.cmdFactory.Create<DeleteRoomCommand>()
                     : this.cmdFactory.Create<MarkRoomAsDeletedCommand>())
@@ -321,9 +321,9 @@ namespace Desktop.Rooms.RoomList
 
             // Icon columns show an icon only when the flag is true; a false flag leaves the cell
             // empty.
-            columnBuilder.AddIconFor<bool>("has_docs", b => b ? "DocumentIcon" : string.Empty, loadIsolated: false);
-            columnBuilder.AddIconFor<bool>("has_images", b => b ? "ImageIcon" : string.Empty, loadIsolated: false);
-            columnBuilder.AddIconFor<bool>("has_note", hasNote => hasNote ? "NoteIcon" : string.Empty, loadIsolated: false);
+            columnBuilder.AddIconFor<bool>("has_docs", b => b ? "DocumentIcon" : string.Empty, false);
+            columnBuilder.AddIconFor<bool>("has_images", b => b ? "ImageIcon" : string.Empty, false);
+            columnBuilder.AddIconFor<bool>("has_note", hasNote => hasNote ? "NoteIcon" : string.Empty, false);
         }
 
         private void OnShowDeletedRoomsChanged()
@@ -439,7 +439,7 @@ namespace Desktop.Rooms.RoomList
                 return;
             }
 
-            GlobalMessenger.Publish(new RequestRoomDialog<Room>(rooms.First(), this.Items.Select(i => i.Item).IgnoreNulls(), RoomDialogTabType.General));
+            GlobalMessenger.Publish(new RequestRoomDialog<Room>(rooms.First(), this.Items.Select(i => i.Item).IgnoreNulls(), RoomDialogTabType.Core));
         }
 
         private void AfterRoomsEdited(IEnumerable<Room> rooms)

@@ -177,20 +177,20 @@ namespace Desktop.Rooms.RoomTemplateList
             DesktopCommand cmd = null;
             switch (command)
             {
-                case KeyCommand.Delete:
+                case Frontend.Controls.WPF.Lists.KeyCommand.DELETE:
                     // The command is built directly from Scope instead of through the command
                     // factory. It acts on the current scope selection and runs only if CanExecute
                     // allows.
                     cmd = new DeleteRoomTemplateCommand(Scope, userPermission, roomTemplateService);
                     break;
-                case KeyCommand.Copy:
+                case Frontend.Controls.WPF.Lists.KeyCommand.COPY:
                     cmd = new CopyRoomTemplateCommand(Scope, userPermission, roomTemplateService);
                     break;
             }
 
-            if (cmd != null && cmd.CanExecute())
+            if (cmd != null && cmd.CanExecute(null))
             {
-                cmd.Execute();
+                cmd.Execute(null);
             }
         }
 
@@ -199,7 +199,7 @@ namespace Desktop.Rooms.RoomTemplateList
             // An empty highlight opens nothing. Otherwise the first template opens on the Template
             // tab, with the current list items passed along for navigation.
             if (roomTemplates.Empty()) return;
-            GlobalMessenger.Publish(new RequestRoomDialog<RoomTemplate>(roomTemplates.First(), Items.Select(i => i.Item), RoomDialogTabType.Template, 0));
+            GlobalMessenger.Publish(new RequestRoomDialog<RoomTemplate>(roomTemplates.First(), Items.Select(i => i.Item), RoomDialogTabType.Core, 0));
         }
 
         /// <summary>

@@ -98,10 +98,10 @@ namespace Desktop.Rooms.Uri
             switch (action)
             {
                 case "details" :
-                    AddRoomDialogRequestAction(uriScope, RoomDialogTabType.RoomOverview);
+                    AddRoomDialogRequestAction(uriScope, RoomDialogTabType.Core);
                     break;
                 case "rds" :
-                    AddRoomDialogRequestAction(uriScope, RoomDialogTabType.RdsDefinition);
+                    AddRoomDialogRequestAction(uriScope, RoomDialogTabType.RDS);
                     break;
                 case "equipmentlist" :
                     // Fails the whole action when the equipment-list parts are missing or no
@@ -223,7 +223,7 @@ namespace Desktop.Rooms.Uri
                 }
             }
 
-            AddRoomDialogRequestAction(uriScope, RoomDialogTabType.RdsSpecialEquipment, id, occurrences);
+            AddRoomDialogRequestAction(uriScope, RoomDialogTabType.EquipmentList, id, occurrences);
             return true;
         }
 

@@ -5,6 +5,7 @@ using System.Linq;
 using Desktop.Common.Events;
 using Desktop.Rooms.RoomList;
 
+using Desktop.Common.Perspective;
 using Desktop.Common.Uri;
 using Domain;
 using Domain.Services;
@@ -90,10 +91,10 @@ namespace Desktop.Rooms.Uri
             switch (action)
             {
                 case "details":
-                    AddRoomDialogRequestAction(uriScope, RoomDialogTabType.RoomOverview);
+                    AddRoomDialogRequestAction(uriScope, RoomDialogTabType.Core);
                     break;
                 case "rds":
-                    AddRoomDialogRequestAction(uriScope, RoomDialogTabType.RdsDefinition);
+                    AddRoomDialogRequestAction(uriScope, RoomDialogTabType.RDS);
                     break;
                 case "equipmentlist":
                     if (!AddRoomDialogEquipmentListRequestAction(uriScope))
@@ -176,7 +177,7 @@ namespace Desktop.Rooms.Uri
                 }
             }
 
-            AddRoomDialogRequestAction(uriScope, RoomDialogTabType.RdsSpecialEquipment, id, occurrences);
+            AddRoomDialogRequestAction(uriScope, RoomDialogTabType.EquipmentList, id, occurrences);
             return true;
         }
 
