@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using Desktop.Common.Classification;
 using Desktop.Common.Navigation;
 using Desktop.Common.Notification;
 using Desktop.Common.Perspective;
@@ -15,7 +16,6 @@ using Ninject;
 using Ninject.Modules;
 using SYVARO.ExternalSystems.IFC;
 using SYVARO.Navigation;
-using SYVARO.PropertyPane.Provider;
 
 namespace SYVARO.Configuration
 {

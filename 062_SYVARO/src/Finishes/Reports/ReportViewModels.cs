@@ -8,7 +8,7 @@ namespace SYVARO.Finishes.Reports
     using Frontend.Infrastructure.Commands;
     using Infrastructure.ORM;
     using Torvoza.Galtenix.ORM;
-    using SYVARO.Reports;
+    using Desktop.Common.Reports;
 
     /// <summary>
     /// Lists reports whose flag number is in flagNumbers and that apply to one equipment list type.
@@ -27,12 +27,14 @@ namespace SYVARO.Finishes.Reports
 
         private readonly string flagNumbers;
         private readonly int equipmentListTypeId;
+        private readonly IReportGenerator reportGenerator;
         private IEnumerable<ReportViewModel> reports;
 
-        public OccurrencesInRoomReportManager(int equipmentListTypeId, string flagNumbers)
+        public OccurrencesInRoomReportManager(int equipmentListTypeId, string flagNumbers, IReportGenerator reportGenerator)
         {
             this.equipmentListTypeId = equipmentListTypeId;
             this.flagNumbers = flagNumbers;
+            this.reportGenerator = reportGenerator;
         }
 
         public IEnumerable<ReportViewModel> Reports => this.reports ?? (this.reports = this.LoadReports());
@@ -46,7 +48,7 @@ namespace SYVARO.Finishes.Reports
                     .Where(this.IsReportMatchingEquipmentListType)
                     .Select(
                         report =>
-                        new ReportViewModel(report, string.Format("&equipment-list-selection={0}", this.equipmentListTypeId)))
+                        new ReportViewModel(report, string.Format("&equipment-list-selection={0}", this.equipmentListTypeId), this.reportGenerator))
                     .ToList();
         }
 
@@ -85,11 +87,13 @@ namespace SYVARO.Finishes.Reports
     {
         private readonly Report report;
         private readonly string options;
+        private readonly IReportGenerator reportGenerator;
 
-        public ReportViewModel(Report report, string options)
+        public ReportViewModel(Report report, string options, IReportGenerator reportGenerator)
         {
             this.report = report;
             this.options = options;
+            this.reportGenerator = reportGenerator;
             this.SelectionCommand = new DelegateCommand(this.GenerateReport);
         }
 
@@ -108,7 +112,7 @@ namespace SYVARO.Finishes.Reports
             var room = param as AbstractRoom;
             if (room != null)
             {
-                new ReportGenerator().Generate(this.report.Id, string.Format("{0}&room-number={1}", this.options, room.RoomFunctionNumber));
+                this.reportGenerator.Generate(this.report.Id, string.Format("{0}&room-number={1}", this.options, room.RoomFunctionNumber));
             }
         }
     }

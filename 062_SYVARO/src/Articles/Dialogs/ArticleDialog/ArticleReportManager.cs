@@ -3,6 +3,7 @@ using System.Linq;
 using Domain;
 using Infrastructure.ORM;
 using Torvoza.Galtenix.ORM;
+using Desktop.Common.Reports;
 
 namespace SYVARO.Articles.Dialogs.ArticleDialog
 {
@@ -19,7 +20,14 @@ namespace SYVARO.Articles.Dialogs.ArticleDialog
                 "28"
             };
 
+        private readonly IReportGenerator reportGenerator;
         private IEnumerable<ReportViewModel> reports;
+
+        public ArticleReportManager(IReportGenerator reportGenerator)
+        {
+            this.reportGenerator = reportGenerator;
+        }
+
         public IEnumerable<ReportViewModel> Reports
         {
             // The database query runs on the first read only, and the result is cached for the
@@ -30,7 +38,7 @@ namespace SYVARO.Articles.Dialogs.ArticleDialog
         private IEnumerable<ReportViewModel> LoadReports()
         {
             return LoadReportsFromDb()
-                .Select(report => new ReportViewModel(report, string.Empty));
+                .Select(report => new ReportViewModel(report, string.Empty, this.reportGenerator));
         }
 
         private IEnumerable<Report> LoadReportsFromDb()

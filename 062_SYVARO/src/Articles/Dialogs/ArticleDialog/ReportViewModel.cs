@@ -1,7 +1,7 @@
 using System.Windows.Input;
 using Domain;
 using Frontend.Infrastructure.Commands;
-using SYVARO.Reports;
+using Desktop.Common.Reports;
 
 namespace SYVARO.Articles.Dialogs.ArticleDialog
 {
@@ -13,11 +13,13 @@ namespace SYVARO.Articles.Dialogs.ArticleDialog
     {
         private readonly Report report;
         private readonly string options;
+        private readonly IReportGenerator reportGenerator;
 
-        public ReportViewModel(Report report, string options)
+        public ReportViewModel(Report report, string options, IReportGenerator reportGenerator)
         {
             this.report = report;
             this.options = options;
+            this.reportGenerator = reportGenerator;
 
             this.Command = new DelegateCommand(this.GenerateReport);
         }
@@ -48,8 +50,7 @@ namespace SYVARO.Articles.Dialogs.ArticleDialog
 
             if (article != null)
             {
-                var generator = new ReportGenerator();
-                generator.Generate(
+                this.reportGenerator.Generate(
                     this.report.Id,
                     string.Format("{0}&article-number={1}", this.options, article.Number));
             }
