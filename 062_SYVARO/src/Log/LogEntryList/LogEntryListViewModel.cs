@@ -16,9 +16,9 @@ namespace SYVARO.Log.LogEntryList
     using Domain;
     using Domain.DynGui;
     using Domain.Services.Log;
-    using Domain.Services.Log.Articles;
-    using Domain.Services.Log.Occurrences;
-    using Domain.Services.Log.Systems;
+    using Domain.Services.Logs.Articles;
+    using Domain.Services.Logs.Occurrences;
+    using Domain.Services.Logs.Systems;
 
     using Frontend.Controls.WPF.GridListView;
     using Frontend.WPF.Multithreading;

@@ -5,6 +5,7 @@ using System.Linq.Expressions;
 using System.Windows;
 using Desktop.Common;
 using Desktop.Common.Docking;
+using Desktop.Common.Panes;
 using Desktop.Common.Notification;
 using Desktop.Common.Perspective;
 using Desktop.Common.Toolbar;
@@ -34,7 +35,7 @@ namespace SYVARO.MainWindow.ViewModels {
 	public class MidafenViewModel : ViewModelBase<MidafenView> {
 		private readonly IPerspectiveManager perspectiveManager;
 		private readonly ISqlExecuter sqlExecuter;
-		private GenericDialogViewModel genericDialogViewModel;
+		private GenericMessageDialog genericDialog;
 		private readonly IList<PaneContainerViewModel> viewModels =
 			new List<PaneContainerViewModel>();
 
@@ -247,17 +248,14 @@ namespace SYVARO.MainWindow.ViewModels {
 				global::System.Windows.Application.Current.Dispatcher.Invoke(() => {
 						var title = Language.GetLang("LANG_RECONNECT");
 						var message = Language.GetLang("LANG_RESTART_GALTENIX_IF_REPEATED");
-						// The dialog action exits the whole process.
-						this.genericDialogViewModel = new GenericDialogViewModel(
-							title, message, () => { Environment.Exit(0); }
-						);
-
 						// The main window can own the dialog only while it is loaded; otherwise
-						// the common dialog service shows it without that owner.
-						if (this.Scope.Views.DialogOwner != null && this.Scope.Views.DialogOwner.IsLoaded) {
-							new WpfUtilWrapper(this.Scope.Views.DialogOwner).ShowDialog(this.genericDialogViewModel.View, this.genericDialogViewModel);
+						// the common dialog service shows it without that owner. Closing it exits the whole process.
+						var owner = this.Scope.Views.DialogOwner != null && this.Scope.Views.DialogOwner.IsLoaded ? this.Scope.Views.DialogOwner : null;
+						this.genericDialog = new GenericMessageDialog(owner, title, message, () => { Environment.Exit(0); });
+						if (owner != null) {
+							new WpfUtilWrapper(owner).ShowDialog(this.genericDialog);
 						} else {
-							DialogServiceBase.CommonDialogService.ShowDialog(this.genericDialogViewModel.View);
+							DialogServiceBase.CommonDialogService.ShowDialog(this.genericDialog);
 						}
 				}
 			);

@@ -21,8 +21,6 @@ using Desktop.Common.Notification;
 using System.Collections.Generic;
 using System.Linq;
 using Frontend.Controls.WPF.Lists;
-using CaxModelBuilder = Infrastructure.CAx.Common.CaxModelBuilder;
-using CaxModelBuilderFactory = Infrastructure.CAx.Common.CaxModelBuilderFactory;
 using Infrastructure.ORM.Attribute;
 using SYVARO.Systems.SystemBrowser;
 using SYVARO.Navigation;

@@ -1,6 +1,7 @@
 using Domain;
 using Frontend.WPF.Dialogs;
 using Desktop.Common.Commands;
+using Desktop.Common.Notification;
 using Torvoza.Galtenix.Language;
 using Infrastructure.ORM;
 using TaskDialogInterop;

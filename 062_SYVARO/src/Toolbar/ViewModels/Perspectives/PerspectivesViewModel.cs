@@ -26,7 +26,6 @@ using Torvoza.Galtenix.SYVARO.Reports;
 using Torvoza.Galtenix.ORM;
 using Telerik.Windows.Controls.Docking;
 using SYVARO.MainWindow.Layout;
-using SYVARO.Reports;
 using SYVARO.Toolbar.ViewModels.Configuration;
 using SYVARO.Toolbar.ViewModels.Configuration.FocusRules;
 using SYVARO.Toolbar.Views;
@@ -93,7 +92,7 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
                 ArticleReportMenuItemProvider reportMenuItemProvider = new ArticleReportMenuItemProvider(
                         Scope,
                         executer,
-                        new ReportGenerator(),
+                        Configure.Instance.Container.Get<IReportGenerator>(),
                         new ShowReportOptionWindow());
 
                 // Each workspace's default layout is looked up here with First, so construction
