@@ -39,6 +39,13 @@ namespace Autodesk.Revit.ApplicationServices {
             throw new Autodesk.Revit.Exceptions.InvalidOperationException("The file " + path + " can't be opened.");
         }
 
+        /// <summary>A new, empty project document in the given units (not saved yet).</summary>
+        public Document NewProjectDocument(UnitSystem unitSystem) {
+            var document = new Document(this, "Project");
+            document.SetUnits(new Units(unitSystem));
+            return document;
+        }
+
         public Autodesk.Revit.Creation.Application Create { get; } = new Autodesk.Revit.Creation.Application();
     }
 

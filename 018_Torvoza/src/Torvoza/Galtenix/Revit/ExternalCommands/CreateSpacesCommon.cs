@@ -12,6 +12,7 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 
 using Integration.Concepts;
+using Integration.Concepts.Configurations;
 using Integration.Concepts.Syncing;
 
 using Torvoza.Galtenix.Language;

@@ -15,7 +15,6 @@ using Torvoza.Galtenix.Revit.ExternalCommands;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
-using Toolbar = Desktop.Common.Toolbar.Toolbar;
 
 namespace Torvoza.Galtenix.Revit.PropertyPanel
 {
