@@ -8,6 +8,7 @@ using System.ServiceModel;
 using System.Windows.Input;
 using AddIns.Frontend.WPF;
 using AddIns.Frontend.WPF.Panel;
+using AddIns.Frontend.WPF.PropertyPanel;
 using Desktop.Articles;
 using Desktop.Common;
 using Desktop.Common.AttributeConfiguration;
@@ -263,8 +264,7 @@ namespace Torvoza.Galtenix.ArchiCAD
 														null,
 														matcher.ExternalLinkedApplicationName,
 														matcher,
-														externalAttributeManager,
-														isImportSuccessful: false);
+														externalAttributeManager);
 
 				DialogHelper.StaticShowModalDialog(new SyncFilterResultWindow(OwnerType.MainWindow), syncViewModel);
 			}, out errMsg);

@@ -15,6 +15,7 @@ using Desktop.Common.MainViews;
 using Desktop.Common.Notification;
 using Desktop.Common.Perspective;
 using Desktop.Common.Perspective.Infrastructure;
+using Desktop.Common.Property;
 using Domain;
 using Domain.DynGui;
 using Frontend.Infrastructure;

@@ -14,7 +14,15 @@ namespace Frontend.WPF.Dialogs
         /// <summary>No owner.</summary>
         None,
         MainWindow = CurrentApplication,
-        MainApplication = CurrentApplication
+        MainApplication = CurrentApplication,
+        // The parameterless dialog's default (007 ChangeListView()), as DialogWindow() takes Auto.
+        Standard = Auto,
+        // A dialog the plug-ins open inside the host program (Revit): owned by the host's window
+        // (020/026 ArticleSyncWindow, StartStopLogginToChangeList's change-list dialog).
+        Revit = Interop,
+        FromApplication = Interop,
+        FromGeneric = Interop,
+        ApplicationItem = Interop
     }
 
     internal enum UseOkCancelDialog

@@ -21,6 +21,8 @@ using Integration.Concepts.Model;
 
 namespace Torvoza.Galtenix.ArchiCAD.PropertyPanel.DisplayablePropertiesProviders;
 
+using Language = Languages.Language;
+
 /// <summary>
 /// Property panel for a project item linked to a model object, with an Open dropdown added after
 /// the base toolbar buttons.

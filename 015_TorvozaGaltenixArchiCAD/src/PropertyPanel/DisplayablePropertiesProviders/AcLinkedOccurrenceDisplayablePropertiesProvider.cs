@@ -21,6 +21,8 @@ using Torvoza.Galtenix.ArchiCAD.Resources;
 
 namespace Torvoza.Galtenix.ArchiCAD.PropertyPanel.DisplayablePropertiesProviders;
 
+using Language = Languages.Language;
+
 /// <summary>
 /// Property panel for an occurrence linked to a model object; it adds an Open dropdown and a create
 /// favorite button.

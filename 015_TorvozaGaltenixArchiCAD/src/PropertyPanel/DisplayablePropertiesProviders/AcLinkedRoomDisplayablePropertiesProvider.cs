@@ -20,6 +20,8 @@ using Torvoza.Galtenix.ArchiCAD.Classes;
 
 namespace Torvoza.Galtenix.ArchiCAD.PropertyPanel.DisplayablePropertiesProviders;
 
+using Language = Languages.Language;
+
 /// <summary>
 /// Property panel for a room linked to a model zone, with sync, link, unlink, open, equipment and
 /// room data sheet buttons.

@@ -9,11 +9,12 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Property.Model;
 using Integration.Concepts;
-using Language = Languages.Language;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using Torvoza.Galtenix.ArchiCAD.Resources;
 
 namespace Torvoza.Galtenix.ArchiCAD.PropertyPanel.DisplayablePropertiesProviders;
+
+using Language = Languages.Language;
 
 /// <summary>
 /// Panel for an item occurrence whose room link is missing; its toolbar offers link, show model

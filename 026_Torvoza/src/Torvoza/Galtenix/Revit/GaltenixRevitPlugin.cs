@@ -23,6 +23,7 @@ using Languages;
 using Torvoza.Galtenix.Classes;
 using ElementType = Autodesk.Revit.DB.ElementType;
 using Torvoza.Galtenix.Revit.Classes;
+using Torvoza.Galtenix.Revit.Commands;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.ProjectInformation;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room;

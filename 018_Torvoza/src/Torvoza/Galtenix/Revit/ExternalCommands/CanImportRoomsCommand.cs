@@ -30,9 +30,9 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 					return false;
 				}
 
-				User user = ProjectBase.CurrentInstance.CurrentUser;
+				var user = ProjectBase.CurrentInstance.CurrentUser;
 
-				if (user != null && user.RoomRights == 1)
+				if (user != null && user.RoomRights == Domain.PermissionLevel.Write)
 				{
 					return true;
 				}

@@ -4,6 +4,7 @@ using System.ServiceModel;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using Torvoza.Galtenix.Revit.RevitServices;
 using Torvoza.Galtenix.WCF;
 using Torvoza.Wpf;
 using Torvoza.Galtenix.Classes.Item;
