@@ -137,7 +137,7 @@ namespace Torvoza.Galtenix.ArchiCAD.Dialogs
             var persisterOccurrence = new DbItemPersister<Occurrence>(null);
             // This one executor is shared by the equipment list services and every
             // StorageOccurrence, so they all record work under the same error handling mode.
-            var sqlExecutor = new SqlExecuter(ErrorHandling.RecordTransaction);
+            var sqlExecutor = new SqlExecuter(ErrorHandling.Handle);
 
             var serviceCreateOccurrence = Container.Instance.Get<CreateOccurrenceService>();
             var serviceEquipmentList = new EquipmentListTypeService(sqlExecutor, LegacyItemPropertyMapperFactory.Instance, itemCache.Value);

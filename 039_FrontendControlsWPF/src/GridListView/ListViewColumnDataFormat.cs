@@ -8,6 +8,8 @@ namespace Frontend.Controls.WPF.GridListView
         // The plain text format under the name the grid's templates read.
         Normal = Text,
         String = Text,
+        // The format a column takes when none is asked for (026 ArticleSyncViewModel's family name columns).
+        Default = Text,
         // A point in time that the Excel export writes as a date (the log's time column).
         ExcelDate = DateTime,
         // Counts (rooms, spaces, occurrences in the database and the model, status codes) and

@@ -46,6 +46,8 @@ namespace Frontend.Controls.WPF.GridListView
         ExplicitExclude = OPTIONAL_DEFAULT_ON,
         AlwaysExclude = MANDATORY_INTERNAL,
         // The inclusion new columns get (ColumnDefaultValues.IncludeOption; 010's rule result list).
-        Default = OPTIONAL_DEFAULT_ON
+        Default = OPTIONAL_DEFAULT_ON,
+        // 026 ArticleSyncViewModel's default family columns: shown until the user's saved layout leaves them out.
+        PreviouslySelected = OPTIONAL_DEFAULT_ON
     }
 }

@@ -74,8 +74,8 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             ICategoryConfigurationGroupFactory factory = Container.Instance.Get<ICategoryConfigurationGroupFactory>();
             var itemTypeAttributeConfigProvider = new MultiConfigStateProvider(repository, itemConfigProvider, factory);
 
-            var classificationEntryColumnBuilderFactory = Container.Instance.Get<IInjectionFactory<IColumnBuilder<ClassificationEntry>>>();
-            var categoryAttributeColumnBuilderFactory = Container.Instance.Get<IInjectionFactory<IColumnBuilder<Article>>>();
+            var classificationEntryColumnBuilderFactory = Container.Instance.Get<Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<ClassificationEntry>>>();
+            var categoryAttributeColumnBuilderFactory = Container.Instance.Get<Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<Article>>>();
 
             // scope and selectionFactory are stored in fields because the selection helpers run
             // after the dialog closes.
@@ -83,7 +83,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             selectionFactory = Container.Instance.Get<IExternalSelectionFactory>();
 
             var documentCategoryCache = Container.Instance.Get<IDocumentCategoryCache>();
-            var updateColumnBuilderFactory = Container.Instance.Get<IInjectionFactory<IColumnBuilder>>();
+            var updateColumnBuilderFactory = Container.Instance.Get<Frontend.Infrastructure.IInjectionFactory<IColumnBuilder>>();
             var attributeConfigurationEditViewModelFactory =
                 Container.Instance.Get<System.Lazy<IAttributeConfigurationEditViewModelFactory>>();
             try
@@ -95,7 +95,12 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                     categoryAttributeColumnBuilderFactory,
                     updateColumnBuilderFactory,
                     attributeConfigurationEditViewModelFactory,
-                    itemTypeAttributeConfigProvider))
+                    Container.Instance.Get<Infrastructure.Preferences.IUserPreferenceService>(),
+                    Container.Instance.Get<Infrastructure.ORM.IDbItemBuilderFactory>(),
+                    itemTypeAttributeConfigProvider,
+                    Container.Instance.Get<Infrastructure.ORM.Property.Mapper.IItemPropertyMapperFactory>(),
+                    Container.Instance.Get<Frontend.WPF.Services.IMessageBoxService>(),
+                    Container.Instance.Get<Frontend.Controls.WPF.Lists.IListExporter>()))
                 {
                     // If the user had an element selected, its type is preselected in the window.
                     var familyInstance = RevitUtils.GetSelectedObjects(commandData.Application.ActiveUIDocument).FirstOrDefault();
@@ -154,7 +159,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             }
             else if (selection.Item.ExternalElement is RevitInstance instance)
             {
-                selectedElementTypes.Add(instance.ElementType);
+                selectedElementTypes.Add((RevitElementType)instance.ElementType);
             }
 
             // Find the matching linked items

@@ -1,9 +1,12 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.UI;
-using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.ImportRooms.View;
-using Torvoza.Galtenix.Revit.ImportRooms.ViewModel;
+using Desktop.Rooms.ImportRooms.View;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.ORM;
+using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room;
+using Torvoza.Galtenix.Revit.ImportRooms;
+using Torvoza.Galtenix.Revit.RevitServices;
 using Frontend.WPF.Dialogs;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
@@ -14,8 +17,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 		protected override Result Execute(IRevitCommandData data, ExternalCommandData commandData)
 		{
 			// A null configuration fails the command before any window is created.
-			IAttributeConfigurationPersisted attributeConfiguration =
-				GaltenixRevitPlugin.Plugin.GetCurrentRoomAttributeConfiguration(data);
+			var attributeConfiguration = GaltenixRevitPlugin.Plugin.GetCurrentRoomAttributeConfiguration(data);
 
 			if (attributeConfiguration == null)
 			{
@@ -24,9 +26,12 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 
 			var window = new ImportRoomsWindow();
 
-			var vm = new ImportRoomsViewModel(data, attributeConfiguration);
+			var vm = new RevitImportRoomsViewModel(data, () => attributeConfiguration, ProjectBase.CurrentInstance,
+				RevitExternalRoomAttributeManager.Create(data),
+				d => RevitUtils.GetRevitElements<Autodesk.Revit.DB.Architecture.Room>(RevitObjectFilter.RevitObjectFilterType.AllInSchedule, d, null),
+				TargetSpatialElement.Room, new DbItemMapperBuilder<Domain.RoomLevel>(), new DbItemMapperBuilder<Domain.RoomFunctionStructureName>(),
+				ProjectBase.CurrentInstance.CurrentUser);
 
-			// Modal, so the import finishes before the command returns.
 			DialogHelper.ShowModalDialog(window, vm);
 
 			return Result.Succeeded;

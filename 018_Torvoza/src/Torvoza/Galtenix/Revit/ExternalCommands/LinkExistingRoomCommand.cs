@@ -1,5 +1,8 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.UI;
+using Frontend.Controls.WPF.GridListView.Builders;
+using Frontend.Infrastructure;
+using Torvoza.Galtenix.Revit.RevitServices;
 using Frontend.WPF.Dialogs;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.ViewModel;
@@ -19,11 +22,13 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 			var selectedRoom =
 				RevitUtils.GetSelectedObjects(commandData.Application.ActiveUIDocument).OfType<Autodesk.Revit.DB.SpatialElement>().FirstOrDefault();
 
-			LinkRoomViewModel linkRoomVm;
+			RevitLinkRoomViewModelBase linkRoomVm;
 
 			try
 			{
-				linkRoomVm = new LinkExistingRoomViewModel(data, selectedRoom);
+				var container = Frontend.Infrastructure.DI.Container.Instance;
+				linkRoomVm = new LinkExistingRoomViewModel(Scope, data, container.Get<IInjectionFactory<IColumnBuilder<Domain.Room>>>(),
+					container.Get<IInjectionFactory<IColumnBuilder<Domain.RoomTemplate>>>(), selectedRoom);
 			}
 			catch (ModelNameNotSetException)
 			{

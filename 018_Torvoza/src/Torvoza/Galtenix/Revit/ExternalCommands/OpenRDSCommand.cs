@@ -42,7 +42,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 
 			// Only links to a Room or StandardRoom have a data sheet to open; other linked items
 			// get the same message as no link.
-			if (linkedRoom == null || !(linkedRoom is Room || linkedRoom is StandardRoom))
+			if (linkedRoom == null || !(linkedRoom is Domain.Room || linkedRoom is Domain.RoomTemplate))
 			{
                 TaskDialog.Show("galteNix Revit Plugin", Language.Language.GetLang("LANG_SELECT_ROOM_SPACE_IS_NOT_LINKED_TO_ROOM_TEMPLATE_IN_GALTENIX"));
 
@@ -60,13 +60,13 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 				bool success;
 
 				// Standard rooms and ordinary rooms are opened by separate service calls.
-				if (linkedRoom is StandardRoom)
+				if (linkedRoom is Domain.RoomTemplate)
 				{
-					success = openRdsProxy.TryOpenRDSByStandardRoomId(linkedRoom.Id, out processId, out message);
+					success = openRdsProxy.TryOpenRDSByStandardRoomId(((Domain.AbstractRoom)linkedRoom).Id, out processId, out message);
 				}
 				else
 				{
-					success = openRdsProxy.TryOpenRDSByRoomId(linkedRoom.Id, out processId, out message);
+					success = openRdsProxy.TryOpenRDSByRoomId(((Domain.AbstractRoom)linkedRoom).Id, out processId, out message);
 				}
 
 				if (success == false)

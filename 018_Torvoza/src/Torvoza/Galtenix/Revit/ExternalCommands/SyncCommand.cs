@@ -39,10 +39,13 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 
 
 			SyncViewModel syncVm;
-			var changeListUtil = Configure.Instance.Container.Get<ChangeListUtil>(new ConstructorArgument("dialogService", DialogServiceBase.CommonDialogService));
+			var container = Frontend.Infrastructure.DI.Container.Instance;
+			var changeListUtil = new ChangeListUtil(container.Get<Domain.Services.ChangeLists.IChangeListService>(), DialogServiceBase.CommonDialogService, () => container.Get<ChangeListViewModel>());
 			try
 			{
-				syncVm = new SyncViewModel(data, commandData.Application.ActiveUIDocument.Selection, changeListUtil);
+				syncVm = new SyncViewModel(data, commandData.Application.ActiveUIDocument.Selection, changeListUtil,
+					container.Get<Infrastructure.ORM.IDbItemBuilderFactory>(), container.Get<Desktop.Common.Images.Services.IImageUploadServiceResolver>(),
+					container.Get<Infrastructure.Data.ISqlExecuter>(), container.Get<Infrastructure.ORM.Property.Mapper.IItemPropertyMapperFactory>());
 
 				// No sync type selected means the user backed out; the paused state is restored
 				// before cancelling.

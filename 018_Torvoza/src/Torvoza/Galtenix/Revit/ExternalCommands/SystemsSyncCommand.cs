@@ -26,7 +26,9 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 				return Result.Succeeded;
 			}
 
-			var vm = new SystemSyncViewModel(data, commandData, new SystemSyncWindow());
+			var container = Frontend.Infrastructure.DI.Container.Instance;
+			var vm = new SystemSyncViewModel(data, commandData, new SystemSyncWindow(),
+				container.Get<Frontend.Controls.WPF.GridListView.Builders.IColumnBuilder<Domain.System>>(), container.Get<Infrastructure.Data.ISqlExecuter>());
 
             // The current selection decides which systems start preselected and which category is
             // chosen.
@@ -48,7 +50,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 			    }
 			    else if (systems.All(s => s is PipingSystem))
 			    {
-			        discipline = Discipline.Plumbing;
+			        discipline = Discipline.Piping;
 			    }
 			    else if (systems.All(s => s is ElectricalSystem))
 			    {

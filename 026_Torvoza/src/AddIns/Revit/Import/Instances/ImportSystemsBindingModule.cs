@@ -86,7 +86,7 @@ namespace AddIns.Revit.Import.Instances
           occurrenceLoader = new PlannedOccurrencesLoader(
             SystemComponentsScenario.OccurrenceConfig, 
             context.Kernel.Get<IModelNameFilter>(context.Parameters.ToArray()), 
-            new SqlExecuter(ErrorHandling.HandleWithShowingDialog), 
+            new SqlExecuter(ErrorHandling.UI), 
             Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Instance.Get<Occurrence>(), 
             currtProjExplicitly)
           {
@@ -101,7 +101,7 @@ namespace AddIns.Revit.Import.Instances
         new PlannedOccurrencesLoader(
           SystemComponentsScenario.OccurrenceConfig,
           context.Kernel.Get<IModelNameFilter>(context.Parameters.ToArray()),
-          new SqlExecuter(ErrorHandling.HandleWithShowingDialog),
+          new SqlExecuter(ErrorHandling.UI),
           Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Instance.Get<Occurrence>(),
           currtProjExplicitly));
     }

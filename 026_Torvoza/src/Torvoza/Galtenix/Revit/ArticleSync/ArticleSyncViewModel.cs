@@ -71,6 +71,8 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
     using ElementType = Autodesk.Revit.DB.ElementType;
     using IExternalAttributeDefinition = Integration.Concepts.IExternalAttributeDefinition;
     using Language = Languages.Language;
+    using ArticleLevel = Domain.ArticleLevel;
+    using Container = Frontend.Infrastructure.DI.Container;
   public sealed partial class ArticleSyncViewModel : ViewModelBase, IDisposable
   {
     private readonly IRevitCommandData data;
@@ -520,7 +522,7 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
             elementType.SetElementValue(new ElementValue(true), isToBeModeledElement.ExternalAttributeDefinition, setTypeOnly: true, ignoreReadOnly: true);
           }
 
-          manager.SyncItemData(articleToCreate, elementType, !articleToCreate.IsReadOnly(ProjectBase.CurrentInstance.CurrentUser), true);
+          manager.SyncItemData(articleToCreate, elementType, !articleToCreate.IsReadOnly(ProjectBase.CurrentInstance.CurrentUser), true, false);
 
           itemsToUpload.Add(Tuple.Create(articleToCreate, elementType));
         }
@@ -722,7 +724,7 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
       IAttributeConfigurationExtended attributeConfigurationExtended = multiConfigState.GetMergedConfig(item.ExternalElement);
       RevitElementTypeSyncManager manager = new RevitElementTypeSyncManager(attributeConfigurationExtended);
       var itemWithDependentAttributes = ReloadDependentAttributes(item.GaltenixItem);
-      manager.SyncItemData(itemWithDependentAttributes, revitElementType, !item.GaltenixItem.IsReadOnly(ProjectBase.CurrentInstance.CurrentUser));
+      manager.SyncItemData(itemWithDependentAttributes, revitElementType, !item.GaltenixItem.IsReadOnly(ProjectBase.CurrentInstance.CurrentUser), false, false);
     }
 
     private void ShowConfiguration(Action okAction, IEnumerable<LinkedItemBase<RevitElementType, Domain.Article>> items, bool shouldImportOccurrences, bool showUploadFamilySymbolChkBox)
@@ -1277,7 +1279,7 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
       {
         IAttributeConfigurationExtended attributeConfigurationExtended = multiConfigState.GetMergedConfig(type);
         RevitElementTypeSyncManager manager = new RevitElementTypeSyncManager(attributeConfigurationExtended);
-        manager.SyncItemData(article, type, !article.IsReadOnly(ProjectBase.CurrentInstance.CurrentUser));
+        manager.SyncItemData(article, type, !article.IsReadOnly(ProjectBase.CurrentInstance.CurrentUser), false, false);
         return true;
       }
       return false;
@@ -1531,7 +1533,7 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
 
     private FamilyLibraryService FamilyLibraryService()
     {
-      var sqlExecuter = new SqlExecuter(ErrorHandling.ReturnFalse);
+      var sqlExecuter = new SqlExecuter(ErrorHandling.Handle);
       IAttributeConfigurationExtended configForUniqueID = AttributeConfigurationForMatching;
       return new FamilyLibraryService(data, configForUniqueID, sqlExecuter, messageBoxService, Progress);
     }

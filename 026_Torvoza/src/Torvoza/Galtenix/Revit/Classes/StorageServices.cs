@@ -22,9 +22,9 @@ namespace Torvoza.Galtenix.Revit.Classes
 
         public bool Link(AddIns.IAmPlannedOccurrence occurrence, Integration.Concepts.Model.IExternalItem instance)
         {
-            if (occurrence.Host == AddIns.OccurrenceHost.ProjectArticle)
+            if (occurrence.Host == AddIns.OccurrenceHost.Room)
                 return this.storageOccurrence.Link(occurrence, instance);
-            else if (occurrence.Host == AddIns.OccurrenceHost.TemplateArticle)
+            else if (occurrence.Host == AddIns.OccurrenceHost.RoomTemplate)
                 return this.storageTemplateOccurrence.Link(occurrence, instance);
             else
                 throw new System.ArgumentException(nameof(occurrence));
@@ -32,9 +32,9 @@ namespace Torvoza.Galtenix.Revit.Classes
 
         public void Unlink(AddIns.IAmPlannedOccurrence occurrence, Integration.Concepts.Model.IExternalItem instance)
         {
-            if (occurrence.Host == AddIns.OccurrenceHost.ProjectArticle)
+            if (occurrence.Host == AddIns.OccurrenceHost.Room)
                 this.storageOccurrence.Unlink(occurrence, instance);
-            else if (occurrence.Host == AddIns.OccurrenceHost.TemplateArticle)
+            else if (occurrence.Host == AddIns.OccurrenceHost.RoomTemplate)
                 this.storageTemplateOccurrence.Unlink(occurrence, instance);
             else
                 throw new System.ArgumentException(nameof(occurrence));

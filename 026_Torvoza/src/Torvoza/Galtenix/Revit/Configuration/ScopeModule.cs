@@ -59,7 +59,7 @@ namespace Torvoza.Galtenix.Revit.Configuration
 			// below that uses it, so all of them share one instance for the application's
 			// lifetime. The Lazy wrapper is only for ImportItemOccurrencesFactory, and its value
 			// is that same executer, not a new one.
-			var executer = new SqlExecuter(Library.ErrorHandling.DisplayMessage);
+			var executer = new SqlExecuter(Library.ErrorHandling.UI);
 			this.Bind<Lazy<ISqlExecuter>>()
 			.ToMethod(context => new Lazy<ISqlExecuter>(() => executer))
 			.WhenInjectedExactlyInto<ImportItemOccurrencesFactory>();

@@ -188,7 +188,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 				{
 					// Equipment-hosted items are OccurrenceSyncItem; every other host is treated
 					// as a template container.
-					if (x.Host != OccurrenceHost.Equipment)
+					if (x.Host != OccurrenceHost.Room)
 						return ((TemplateOccurrenceContainer)x).Source;
 					return ((OccurrenceSyncItem)x).Source;
 				}

@@ -79,7 +79,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 
             // This executer uses ErrorHandling.Exception, so database errors in the persisters and
             // services below throw instead of being handled quietly.
-            var dbAccess = new SqlExecuter(ErrorHandling.Exception);
+            var dbAccess = new SqlExecuter(ErrorHandling.Throw);
 
             var db = new DbItemBuilderFactory(dbAccess, ProjectBase.CurrentInstance, DbItemMapperFactory.Instance);
             var storageProxy = new Torvoza.Galtenix.Classes.PlannedArticleStorageProxyFactory();
@@ -118,7 +118,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             // failures follow a different error path from the rest of the sync.
             Func<IAttributeConfiguration, IPlannedOccurrenceStorageInModel> getStorageInModelFunction = config =>
             {
-                return new StorageOccurrenceInRevit(resolver, new SyncManagerOccurrence(persisterOccurrence, user, Frontend.Infrastructure.DI.Container.Instance.Get<IMessageBoxService>(), config), new OccurrenceIfcGuidPersister(new SqlExecuter(ErrorHandling.Normal)));
+                return new StorageOccurrenceInRevit(resolver, new SyncManagerOccurrence(persisterOccurrence, user, Frontend.Infrastructure.DI.Container.Instance.Get<IMessageBoxService>(), config), new OccurrenceIfcGuidPersister(new SqlExecuter(ErrorHandling.UI)));
             };
 
             // Builds the matcher that pairs model instances with planned occurrences under the

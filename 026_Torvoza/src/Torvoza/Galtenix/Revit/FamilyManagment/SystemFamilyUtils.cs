@@ -81,14 +81,14 @@ namespace Torvoza.Galtenix.Revit.FamilyManagment {
         /// <summary>
         /// Not all RevitElementSyncObjects can be used for Synching System families - there is no serialization of these items
         /// </summary>
-        public static bool IsInvalidForSystemFamilyTypeSync(Integration.Concepts.IExternalAttributeDefinition ead) {
+        public static bool IsInvalidForSystemFamilyTypeSync(this Integration.Concepts.IExternalAttributeDefinition ead) {
             // These attributes are only unique within one document, so they cannot identify a
             // system family type carried between files.
             return (ead is Classes.AttributeDefinitionSyncing.Room.ElementIfcGuidAttribute) ||
                 (ead is Classes.AttributeDefinitionSyncing.Room.ElementGlobalIdAttribute);
         }
 
-        public static void ThrowIfInvalidSystemFamilySyncType(Integration.Concepts.IExternalAttributeDefinition ead) {
+        public static void ThrowIfInvalidSystemFamilySyncType(this Integration.Concepts.IExternalAttributeDefinition ead) {
             if (IsInvalidForSystemFamilyTypeSync(ead)) {
                 throw new Frontend.Infrastructure.GaltenixException("Cannot link system families based on '" + ead.Label +
                     "' since it is only unique within a document.");

@@ -94,7 +94,7 @@ namespace Torvoza.Galtenix.Revit.Linking
         {
             // Spaces are stored as Room items, so the same Room sync manager as for rooms is used.
             var unlinkedSpace = new RevitSpatialElementSyncManager<Room>(configuration);
-            unlinkedSpace.Unlink((Room)linkedSpace.GaltenixItem, linkedSpace.ExternalElement);
+            unlinkedSpace.Unlink((Room)linkedSpace.GaltenixItem, linkedSpace.ExternalElement, false);
             
             SetSelectionToUnlinkedSpatialElement(linkedSpace.ExternalElement);
         }
@@ -103,7 +103,7 @@ namespace Torvoza.Galtenix.Revit.Linking
         {
             // Areas map to RoomLevel items rather than Room.
             var unlinkedSpace = new RevitSpatialElementSyncManager<RoomLevel>(configuration);
-            unlinkedSpace.Unlink((RoomLevel)linkedArea.GaltenixItem, linkedArea.ExternalElement);
+            unlinkedSpace.Unlink((RoomLevel)linkedArea.GaltenixItem, linkedArea.ExternalElement, false);
             
             SetSelectionToUnlinkedSpatialElement(linkedArea.ExternalElement);
         }
@@ -111,7 +111,7 @@ namespace Torvoza.Galtenix.Revit.Linking
         private void UnlinkRoom(ILinkedItem<IExternalItem, IParametricItem> linkedRoom, IAttributeConfiguration configuration)
         {   
             var unlinkedSpace = new RevitSpatialElementSyncManager<Room>(configuration);
-            unlinkedSpace.Unlink((Room)linkedRoom.GaltenixItem, linkedRoom.ExternalElement);
+            unlinkedSpace.Unlink((Room)linkedRoom.GaltenixItem, linkedRoom.ExternalElement, false);
             
             SetSelectionToUnlinkedSpatialElement(linkedRoom.ExternalElement);
         }

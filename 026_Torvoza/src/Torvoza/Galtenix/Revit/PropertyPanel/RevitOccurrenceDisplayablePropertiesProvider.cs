@@ -203,12 +203,12 @@ namespace Torvoza.Galtenix.Revit.PropertyPanel
             var syncManager = new SyncManagerOccurrence(this.persister, this.userPermission, this.messageBoxService, this.Config);
             // With limited permission the sync is run in the mode selected by that flag; the same
             // flag also decides the extra save below.
-            var result = syncManager.SyncItemData(this.Item, this.ExternalItem, this.Item.UserPermission.HasLimitedPermission());
+            var result = syncManager.SyncItemData(this.Item, this.ExternalItem, this.Item.UserPermission.HasLimitedPermission(), false, false);
             if (this.Item.UserPermission.HasLimitedPermission())
             {
                 // With limited permission and no element that updates the external item, the sync
                 // may not have stored the item, so it is saved here; both results must succeed.
-                if (!this.Config.Elements.Any(x => x.Direction == AttributeConfigurationElementDirection.UpdateExternal))
+                if (!this.Config.Elements.Any(x => x.Direction == AttributeConfigurationElementDirection.ToExternalApplication))
                 {
                     result = result && this.persister.Save(this.Item);
                 }

@@ -1055,7 +1055,7 @@ namespace Torvoza.Galtenix.Revit.RevitServices
         /// <summary>
         /// Initialize an Auto Revit transaction.
         /// </summary>
-        internal static RevitTransaction InitializeAutoTransaction(Document doc, string transactionName = null)
+        internal static RevitTransaction InitializeAutoTransaction(this Document doc, string transactionName = null)
         {
             return new RevitTransaction(doc, InitializeTransaction(doc, transactionName));
         }
@@ -1063,7 +1063,7 @@ namespace Torvoza.Galtenix.Revit.RevitServices
         /// <summary>
         /// Initialize a Revit transaction.
         /// </summary>
-        public static Transaction InitializeTransaction(Document doc, string transactionName = null)
+        public static Transaction InitializeTransaction(this Document doc, string transactionName = null)
         {
             var isReadOnly = false;
             var isFamilyOrLinked = false;

@@ -1,6 +1,5 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Language = Languages.Language;
 using Torvoza.Galtenix.Classes;
 using Action = System.Action;
 using Torvoza.Galtenix.Revit.Classes;
@@ -9,6 +8,7 @@ using System;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
+    using Language = Languages.Language;
     /// <summary>
     /// Handles the initialisation, execution and commit of task programs in Revit.
     /// </summary>

@@ -951,10 +951,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             Desktop.Common.Uri.GaltenixWcfApplication.Call(
                 RevitWcfError.Action,
                 ProjectBase.CurrentInstance,
-                this.GaltenixRoom is Room
+                this.Room is Domain.Room
                     ? "rooms/room/id/{0}/equipmentlist/{1}/occurrence/quantity_id/{2}"
                     : "roomtemplates/roomtemplate/id/{0}/equipmentlist/{1}/occurrence/quantity_id/{2}",
-                this.GaltenixRoom.Id,
+                this.Room.Id,
                 listTypeId,
                 quantityId);
         }

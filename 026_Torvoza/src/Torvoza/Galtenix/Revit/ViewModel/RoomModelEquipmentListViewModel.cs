@@ -51,7 +51,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         {
             // The filter and selection decide the scope, for example the whole model or just the
             // elements the user has picked.
-            return RevitUtils.GetRevitElements<Room>(roomFilter, data, selection);
+            return RevitUtils.GetRevitElements<Autodesk.Revit.DB.Architecture.Room>(roomFilter, data, selection);
         }
     }
 

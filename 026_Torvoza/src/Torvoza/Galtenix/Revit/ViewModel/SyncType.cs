@@ -149,7 +149,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 config.ViewModel.ReportProgress((count * 100) / total);
                 // Any item that fails to sync rolls back the whole transaction, so a partial sync
                 // is never committed.
-                if (!syncManager.SyncItemData(r.GaltenixItem, r.ExternalElement, r.ExternalElements, config.UpdateRoom))
+                if (!syncManager.SyncItemData(r.GaltenixItem, r.ExternalElement, r.ExternalElements, config.UpdateRoom, false, false))
                 {
                     trans.RollBack();
                     return false;

@@ -101,7 +101,7 @@ namespace AddIns.Revit.Import.Instances.ContextSystem
                 {Discipline.Piping, IAttributeConfigurationGetter(Discipline.Piping) ?? Plugin.GetCurrentPipingSystemConfiguration(data)},
                 {Discipline.Electrical, IAttributeConfigurationGetter(Discipline.Electrical) ?? Plugin.GetCurrentElectricalSystemConfiguration(data)}
             });
-            var sqlExecuter = new SqlExecuter(ErrorHandling.Show);
+            var sqlExecuter = new SqlExecuter(ErrorHandling.UI);
             var plannedOccurrencesPersister = new DbItemPersister<Occurrence>(sqlExecuter);
             var createOccurrenceService = new CreateOccurrenceService(ProjectBase.CurrentInstance, Container.Instance.Get<IOccurrenceSettingsProvider>(), plannedOccurrencesPersister, ResolveItemIdToObject);
             var equipmentListTypeService = new EquipmentListTypeService(sqlExecuter, LegacyItemPropertyMapperFactory.Instance, ProjectBase.CurrentInstance.Cache);

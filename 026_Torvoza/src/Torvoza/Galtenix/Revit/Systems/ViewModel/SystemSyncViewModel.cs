@@ -531,7 +531,7 @@ namespace Torvoza.Galtenix.Revit.Systems.ViewModel
             var syncItem = new SystemSyncItem(systemInGaltenix, new SqlExecuter(), ProjectBase.CurrentInstance);
             if (!syncManager.WriteKeyData(syncItem, systemRevit))
                 return false;
-            syncManager.SyncItemData(syncItem, systemRevit, syncItem.IsEditable, newIndPrisatra);
+            syncManager.SyncItemData(syncItem, systemRevit, syncItem.IsEditable, newIndPrisatra, false);
             return true;
         }
 
@@ -561,7 +561,7 @@ namespace Torvoza.Galtenix.Revit.Systems.ViewModel
                     var systemRevit = new RevitSystem(linkedItem.System);
                     var systemInGaltenix = linkedItem.GaltenixItem;
                     var syncItem = new SystemSyncItem(systemInGaltenix, sqlExecuter, ProjectBase.CurrentInstance);
-                    syncManager.SyncItemData(syncItem, systemRevit, syncItem.IsEditable);
+                    syncManager.SyncItemData(syncItem, systemRevit, syncItem.IsEditable, false, false);
                     linkedItem.Refresh();
                 }
             }, data);

@@ -44,7 +44,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
             }
 
             // Direction In makes data flow into the model.
-            configurationElement.Direction = AttributeConfigurationElementDirection.In;
+            configurationElement.Direction = AttributeConfigurationElementDirection.ToExternalApplication;
             // The label also serves as the external id, so two attributes with the same group and
             // label produce the same parameter id.
             configurationElement.ExternalAttributeId = label;

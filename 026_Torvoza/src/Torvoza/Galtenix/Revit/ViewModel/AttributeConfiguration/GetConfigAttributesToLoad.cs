@@ -3,6 +3,7 @@ using Integration.Concepts.Configurations;
 using Torvoza.Galtenix.Addins.Syncing;
 using System.Collections.Generic;
 using System.Linq;
+using Infrastructure.Syntax;
 using Attribute = Infrastructure.ORM.Attribute.DbAttributeDefinition;
 
 namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration

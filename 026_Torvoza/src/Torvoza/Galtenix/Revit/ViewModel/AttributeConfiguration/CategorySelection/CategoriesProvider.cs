@@ -7,6 +7,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration.CategorySelect
 
     using Infrastructure.Helpers;
     using Infrastructure.Syntax;
+    using Infrastructure.Extensions;
 
     using ICategoryConfigurationGroup = Torvoza.Galtenix.Addins.Syncing.ICategoryConfigurationGroup;
 
