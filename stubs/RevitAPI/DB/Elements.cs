@@ -172,7 +172,7 @@ namespace Autodesk.Revit.DB {
     public partial class MEPSystem : Element {
         public MEPSystem(Document document) : base(document) { }
         public ElementSet Elements { get; } = new ElementSet();
-        public Element BaseEquipment { get; set; }
+        public FamilyInstance BaseEquipment { get; set; }
     }
 
     public class MEPSystemType : ElementType {

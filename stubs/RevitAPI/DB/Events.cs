@@ -48,6 +48,10 @@ namespace Autodesk.Revit.DB {
             public static FailureDefinitionId SpaceUnplaceWarning { get; } = new FailureDefinitionId(Guid.NewGuid());
             public static FailureDefinitionId AreaUnplaceWarning { get; } = new FailureDefinitionId(Guid.NewGuid());
         }
+
+        public static class GeneralFailures {
+            public static FailureDefinitionId DuplicateValue { get; } = new FailureDefinitionId(Guid.NewGuid());
+        }
     }
 
     public class FailureMessageAccessor {
@@ -62,6 +66,7 @@ namespace Autodesk.Revit.DB {
         private readonly List<FailureMessageAccessor> messages;
         public FailuresAccessor(IEnumerable<FailureMessageAccessor> messages) { this.messages = messages.ToList(); }
         public IList<FailureMessageAccessor> GetFailureMessages(FailureSeverity severity) { return messages.Where(m => m.Severity == severity).ToList(); }
+        public IList<FailureMessageAccessor> GetFailureMessages() { return messages.ToList(); }
         public void DeleteWarning(FailureMessageAccessor message) { messages.Remove(message); }
     }
 }

@@ -111,6 +111,17 @@ namespace Autodesk.Revit.Creation {
             Check();
             return new Autodesk.Revit.DB.Mechanical.Space(document) { LevelId = level.Id, Location = new LocationPoint(new XYZ(point.U, point.V, level.Elevation)) };
         }
+
+        /// <summary>An unplaced room or space in the phase (no level, no location), to be placed later.</summary>
+        public Autodesk.Revit.DB.Architecture.Room NewRoom(Phase phase) {
+            Check();
+            return new Autodesk.Revit.DB.Architecture.Room(document);
+        }
+
+        public Autodesk.Revit.DB.Mechanical.Space NewSpace(Phase phase) {
+            Check();
+            return new Autodesk.Revit.DB.Mechanical.Space(document);
+        }
     }
 }
 

@@ -30,6 +30,12 @@ namespace Torvoza.Galtenix.Revit.Systems.Domain
         private readonly IRevitCommandData data;
         private IList<Category> categories;
 
+        /// <summary>The document's categories for <see cref="BuiltInCategories"/>, read once.</summary>
+        private IList<Category> Categories
+        {
+            get { return categories ?? (categories = BuiltInCategories.Select(c => data.Document.Settings.Categories.get_Item(c)).Where(c => c != null).ToList()); }
+        }
+
         /// <summary>
         /// Specify a list of BuildInCategories Revit API enums 
         /// </summary>

@@ -56,7 +56,7 @@ namespace Torvoza.Galtenix.Revit
         /// Configurations are captured before the scopes are renewed, so consumers of the new scope
         /// see the new configurations.
         /// </summary>
-        public static void StartNewSystemComponentsScenario(IRevitCommandData data, IAttributeConfigurationExtended articleAttributeConfiguration)
+        public static void StartNewSystemComponentsScenario(IRevitCommandData data, IAttributeConfigurationExtended articleAttributeConfiguration = null)
         {
             SetupSystemComponentsScenario(data, articleAttributeConfiguration);
             ResetSystemComponentsScope();

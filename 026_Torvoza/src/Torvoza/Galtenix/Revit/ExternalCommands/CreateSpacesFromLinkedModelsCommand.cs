@@ -19,8 +19,8 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
         {
             var roomKeys = new RoomKeys();
             var spaceSourcesProvider = new SpaceSourcesProvider<Autodesk.Revit.DB.Architecture.Room>(
-                areaElementsAccessor: roomKeys.GetUniqueDictionary,
-                spaceSourceFactory: (x) => new RoomProxy(x));
+                roomKeys.GetUniqueDictionary,
+                (x) => new RoomProxy(x));
             var dialogProvider = new RoomsToSpacesLinkedModelsDialogProvider();
 
             // The localized "room" word is passed so shared messages name the source element kind.

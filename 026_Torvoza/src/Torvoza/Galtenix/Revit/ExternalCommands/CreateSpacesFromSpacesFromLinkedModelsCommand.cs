@@ -20,8 +20,8 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             var roomKeys = new RoomKeys();
             var dialogProvider = new SpacesToSpacesLinkedModelsDialogProvider();
             var spaceSourcesProvider = new SpaceSourcesProvider<Autodesk.Revit.DB.Mechanical.Space>(
-                areaElementsAccessor: roomKeys.GetUniqueDictionary,
-                spaceSourceFactory: (x) => new SpaceProxy(x));
+                roomKeys.GetUniqueDictionary,
+                (x) => new SpaceProxy(x));
 
             // The localized "space" word lets the shared command word its messages for spaces.
             var createRoomsCommand = new CreateSpacesCommon(spaceSourcesProvider, roomKeys, dialogProvider, Language.GetLang("LANG_SPACE_LOW_CASE"));

@@ -114,7 +114,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 					}
 
 					var valNoUnitConvert = RevitUtils.GetElementValue(data.Document, instance, def);
-					var requestNonUndef = new TestGetValueRequest { RequestDataType = AttributeDataType.Undef };
+					var requestNonUndef = new TestGetValueRequest { RequestDataType = AttributeDataType.Text };
 					var noUnitConvertText = "text/undef";
 					// Only parameters stored as doubles are asked for in millimetres; all others
 					// keep the undefined request, so both reads can match.
@@ -123,7 +123,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 						requestNonUndef = new TestGetValueRequest { RequestDataType = AttributeDataType.Decimal, RequestUnitType = UnitTypes.Millimeter };
 						noUnitConvertText = "numeric/mm";
 					}
-					var valWithUnitConvert = RevitUtils.GetElementValue(data.Document, instance, def, requestNonUndef);
+					var valWithUnitConvert = RevitUtils.GetElementValue(data.Document, instance, def, (Integration.Concepts.Model.IGetElementValueRequestType)requestNonUndef);
 
 					var outputValue = true;
 					if (onlyOutputWhenData)
@@ -158,7 +158,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 				{
 					var internalDef = parameter.Definition as InternalDefinition;
 
-					var requestNonUndef = new TestGetValueRequest { RequestDataType = AttributeDataType.Undef };
+					var requestNonUndef = new TestGetValueRequest { RequestDataType = AttributeDataType.Text };
 					if (parameter.StorageType == StorageType.Double)
 					{
 						requestNonUndef = new TestGetValueRequest { RequestDataType = AttributeDataType.Decimal, RequestUnitType = UnitTypes.Millimeter };

@@ -25,7 +25,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 			var currentProject = ProjectBase.CurrentInstance;
 			// Access levels above Basic are refused here, so a higher value stands for less
 			// access. With no current project the check is skipped.
-			if (currentProject != null && currentProject.CurrentUser.EquipmentRights > Desktop.Common.Auth2.UserAccessLevel.Basic)
+			if (currentProject != null && currentProject.CurrentUser.EquipmentRights > Domain.PermissionLevel.Read)
 			{
 				TaskDialog.Show(Language.GetLang("LANG_INSUFICIENT_PERMISSION"), Language.GetLang("LANG_YOU_DO_NOT_HAVE_PERMISSION_TO_ACCESS_THIS_FUNCTION"));
 				return Result.Failed;

@@ -33,7 +33,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             // Rights compare as ordered enum values; a value above the minimum needed for either
             // systems or equipment blocks the import. Returning Succeeded still tells Revit the
             // command ended normally.
-            if (ProjectBase.CurrentInstance.CurrentUser.SystemRights > UserSystemRight.showOwners || ProjectBase.CurrentInstance.CurrentUser.EquipmentRights > UserEquipmentRight.showInstances)
+            if (ProjectBase.CurrentInstance.CurrentUser.SystemRights > Domain.PermissionLevel.Write || ProjectBase.CurrentInstance.CurrentUser.EquipmentRights > Domain.PermissionLevel.Limited)
             {
                 TaskDialog.Show(Language.GetLang("LANG_INSUFICIENT_PERMISSION"), Language.GetLang("LANG_YOU_DO_NOT_HAVE_PERMISSION_TO_ACCESS_THIS_FUNCTION"));
                 return Result.Succeeded;
@@ -64,7 +64,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 			var importSystems = new ImportSystemsAndComponents();
 			// The result has no value when the import produced nothing to report, so no summary is
 			// shown.
-			var result = importSystems.ImportChosenSystems(chosenSystemsWithEquipment, data, null, Discipline.Notset);
+			var result = importSystems.ImportChosenSystems(chosenSystemsWithEquipment, data, null, Discipline.Unknown);
 
 	        if (result.HasValue)
 	        {

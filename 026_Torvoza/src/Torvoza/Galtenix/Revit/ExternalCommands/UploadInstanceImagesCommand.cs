@@ -80,7 +80,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                 // selected, matched by UniqueId.
                 IEnumerable<Tuple<Domain.Occurrence, IRevitInstance>> suitableLinksForCurrentSymbol = 
                     importItemOccurrences.GetCurrentState(symbolGroup.Key.UniqueId, article.Id)
-                    .Where(link => symbolGroup.Contains(((RevitInstance)link.Item2).RevitElement, GenericEqualityComparer.Create<FamilyInstance>(x => x.UniqueId)));
+                    .Where(link => symbolGroup.Contains((FamilyInstance)((RevitInstance)link.Item2).RevitElement, GenericEqualityComparer.Create<FamilyInstance>(x => x.UniqueId)));
 
                 linksSuitableForView.AddRange(suitableLinksForCurrentSymbol);
             }

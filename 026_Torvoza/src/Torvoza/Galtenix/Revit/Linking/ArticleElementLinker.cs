@@ -107,7 +107,7 @@ namespace Torvoza.Galtenix.Revit.Linking
                 RevitIdlingCommandData commandData = new RevitIdlingCommandData(ui.ActiveUIDocument.Document);
                 // Any equipment right ranked above ReadOnly in the Permission ordering is refused
                 // here with a Revit dialog, before any configuration is loaded.
-                if (_userPermissions.Value.EquipmentRights > Permission.ReadOnly)
+                if (_userPermissions.Value.EquipmentRights > Domain.PermissionLevel.ReadOnly)
                 {
                     TaskDialog.Show(Language.GetLang("LANG_INSUFICIENT_PERMISSION"), Language.GetLang("LANG_YOU_DO_NOT_HAVE_PERMISSION_TO_ACCESS_THIS_FUNCTION"));
                     return;

@@ -51,7 +51,7 @@ namespace Torvoza.Galtenix.Revit.PropertyPanel
             // dialog is not reused.
             var vm = this.vm();
             // preventClosing keeps the dialog from being dismissed by the normal close action.
-            DialogHelper.Show(new LinkOccurrenceView(), vm, preventClosing: true);
+            DialogHelper.Show(new LinkOccurrenceView(), vm);
         }
 
         /// <summary>
@@ -64,7 +64,7 @@ namespace Torvoza.Galtenix.Revit.PropertyPanel
             // logged in at that moment.
             return new List<IStaticPermissionCheck>
                 {
-                    new StaticRules.HasAtLeastLimitedDefaultEquipmentPermission(this.getUser())
+                    new Desktop.Common.Commands.StaticRules.HasAtLeastLimitedDefaultEquipmentPermission(this.getUser())
                 };
         }
     }

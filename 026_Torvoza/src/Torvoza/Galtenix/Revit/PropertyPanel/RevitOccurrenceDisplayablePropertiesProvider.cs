@@ -124,7 +124,7 @@ namespace Torvoza.Galtenix.Revit.PropertyPanel
             // Image upload needs at least limited equipment permission; the command is built
             // inline because it calls a private method.
             this.Buttons.Add(
-                new ToolbarButtonViewModel(scope, new DelegateDesktopCommand(scope, Languages.Language.GetLang("LANG_UPLOAD_IMAGE"), this.UploadImage, new StaticRules.HasAtLeastLimitedEquipmentPermission(this.userPermission)), "ImageIcon", "ImportIcon"));
+                new ToolbarButtonViewModel(scope, new DelegateDesktopCommand(scope, Languages.Language.GetLang("LANG_UPLOAD_IMAGE"), this.UploadImage, new Desktop.Common.Commands.StaticRules.HasAtLeastLimitedEquipmentPermission(this.userPermission)), "ImageIcon", "ImportIcon"));
             this.Buttons.Add(openEquipment.GetToolbarButton());
         }
 

@@ -1184,7 +1184,7 @@ namespace Torvoza.Galtenix.Revit.RevitServices
         /// empty sequence. The Current Level mode gives an empty result when the active view has no
         /// associated level.
         /// </summary>
-        internal static IEnumerable<T> GetRevitElements<T>(RevitObjectFilter.RevitObjectFilterType selectionType,
+        internal static IEnumerable<T> GetRevitElements<T>(this RevitObjectFilter.RevitObjectFilterType selectionType,
             IRevitCommandData data,
             Selection selection = null) where T : SpatialElement
         {

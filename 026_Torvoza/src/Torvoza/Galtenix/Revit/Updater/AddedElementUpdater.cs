@@ -45,7 +45,7 @@ namespace Torvoza.Galtenix.Revit.Updater
         {
             KeyClearer keyClearer = new KeyClearer(ProjectBase.CurrentInstance.CurrentUser, this.messageBoxService);
             // Keys are cleared for all added elements before any link dialog is shown.
-            keyClearer.ClearKeys(elementIds, commandData, silent:false);
+            keyClearer.ClearKeys(elementIds, commandData, false);
 
             foreach (ElementId elementId in elementIds)
             {

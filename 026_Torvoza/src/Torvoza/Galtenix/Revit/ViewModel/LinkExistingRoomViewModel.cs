@@ -70,7 +70,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 var failureOptions = t.GetFailureHandlingOptions();
                 // The preprocessor is attached before LinkRoom runs so failures raised by this
                 // transaction go through it at commit.
-                failureOptions.SetFailuresPreprocessor(new DuplicateNumberWarningSwallower());
+                failureOptions.SetFailuresPreprocessor(new DuplicateNumerWarningSwallower());
                 t.SetFailureHandlingOptions(failureOptions);
 
                 LinkRoom(false, newGaltenixItem, data);

@@ -25,6 +25,22 @@ namespace Torvoza.Galtenix.Revit.ViewModel
     {
         public event Action ParentDialogCloseRequested;
 
+        /// <summary>
+        /// The sync result list of the Revit plug-in's room, space, area and template syncs: the
+        /// base list with Revit as the external application, and "show in model" for unlinked
+        /// model items.
+        /// </summary>
+        public RevitSyncFilterResultViewModel(Integration.Concepts.IAttributeConfiguration configuration, Integration.Concepts.IMatcher<TRevitExternalItem, TItem> syncManager,
+            IEnumerable<TRevitExternalItem> externalElements, IDbItemBuilder<TItem> dbItemBuilder, IList<string> defaultDbItemAttributesIds,
+            IList<string> defaultExternalItemAttributesIds, Integration.Concepts.IExternalAttributeManager manager, string saveLayoutKey, DbFilter dbItemFilter,
+            Frontend.Infrastructure.IInjectionFactory<Frontend.Controls.WPF.GridListView.Builders.IColumnBuilder<TItem>> galtenixItemsColumnBuilderFactory,
+            Frontend.Infrastructure.IInjectionFactory<Frontend.Controls.WPF.GridListView.Builders.IColumnBuilder> externalOnlyColumnBuilderFactory, bool isOneToManyAllowed)
+            : base(configuration, syncManager, externalElements, dbItemBuilder, defaultDbItemAttributesIds, defaultExternalItemAttributesIds, manager, saveLayoutKey,
+                dbItemFilter, "Revit", galtenixItemsColumnBuilderFactory, externalOnlyColumnBuilderFactory, isOneToManyAllowed)
+        {
+            ShowInRevitDelegateCommand = new RevitDelegateCommand(ShowInRevit);
+        }
+
         public RevitDelegateCommand ShowInRevitDelegateCommand { get; }
 
         public override IEnumerable<ContextMenuItemViewModel> UnlinkedExternalItemMenuItems

@@ -8,6 +8,7 @@ using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.DI;
 using Infrastructure.ORM;
+using Infrastructure.Extensions;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property;
 using Infrastructure.ORM.Property.Mapper;

@@ -326,7 +326,7 @@ namespace Torvoza.Galtenix.Revit.WCF
                 var comparer = new ElementParameterComparer(configuration.ExternalAttributeKeyDefinition);
 
                 // Group the element insances into equal types and find the specific type to work with
-                IEnumerable<IGrouping<ElementType, Autodesk.Revit.DB.Element>> elementTypeGroups = instances.GroupBy(element => element.GetElementType(), comparer);
+                IEnumerable<IGrouping<ElementType, Autodesk.Revit.DB.Element>> elementTypeGroups = instances.GroupBy<Autodesk.Revit.DB.Element, ElementType>(element => element.GetElementType(), comparer);
 
                 var articleSyncManager = new RevitArticleSyncManager(configuration);
                 // GetElementType can return null for an instance, and such groups are skipped.

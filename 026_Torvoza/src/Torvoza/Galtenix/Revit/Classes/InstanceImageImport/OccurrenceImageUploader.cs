@@ -31,7 +31,7 @@ namespace Torvoza.Galtenix.Revit.Classes.InstanceImageImport
         public void Upload(IExternalItem externalItem, Occurrence occurrence)
         {
             // Views that cannot be printed are dropped before export and so get no image.
-            var viewsToTakePicturefrom = serviceCreateViews.GetOrCreateViews(((RevitInstance)externalItem).RevitElement, occurrence.Id.ToString())
+            var viewsToTakePicturefrom = serviceCreateViews.GetOrCreateViews((FamilyInstance)((RevitInstance)externalItem).RevitElement, occurrence.Id.ToString())
                 .Where(x => x.View.CanBePrinted).ToList();
 
             var imageFiles = serviceExportImage.ExportImages(viewsToTakePicturefrom.Select(x => new ExportImageService.Input()

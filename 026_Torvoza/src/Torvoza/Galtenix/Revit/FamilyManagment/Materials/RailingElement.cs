@@ -45,7 +45,7 @@ namespace Torvoza.Galtenix.Revit.FamilyManagment.Materials
 
             if (parameter == null)
             {
-                parameter = RevitCompatUtils.CompatLookupParameter(railing, BuiltInParameter.RAILING_SYSTEM_RAIL_STRUCTURE);  
+                parameter = RevitCompatUtils.CompatLookupParameter(railing, LabelUtils.GetLabelFor(BuiltInParameter.RAILING_SYSTEM_RAIL_STRUCTURE));  
             }
             
             if (parameter == null)

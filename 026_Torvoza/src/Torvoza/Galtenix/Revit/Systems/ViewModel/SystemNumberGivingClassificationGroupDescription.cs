@@ -10,6 +10,8 @@ using Infrastructure.ORM.Property.Mapper;
 using Languages;
 using Torvoza.Galtenix.Classes;
 
+using DomainSystem = Domain.System;
+
 namespace Torvoza.Galtenix.Revit.Systems.ViewModel
 {
 	using Language = Languages.Language;
@@ -38,7 +40,7 @@ namespace Torvoza.Galtenix.Revit.Systems.ViewModel
 
 			if (systemClassification != null)
 			{
-				var systemItemPropertyMapper = LegacyItemPropertyMapperFactory.Create<Domain.System>();
+				var systemItemPropertyMapper = LegacyItemPropertyMapperFactory.Create<DomainSystem>();
 				var extraMapper = systemItemPropertyMapper.GetExtraRelatedMapper<ClassificationEntry>(systemClassification.Id);
 
 				codeDefinition = extraMapper.GetProperty(x => x.Code);
@@ -50,7 +52,7 @@ namespace Torvoza.Galtenix.Revit.Systems.ViewModel
 
 		public override object GroupNameFromItem(object item, int level, CultureInfo culture)
 		{
-			var systemItem = item as Domain.System;
+			var systemItem = item as DomainSystem;
 
 			// Anything that is not a Domain.System, or any item when no classification was found,
 			// goes to the not-classified group.

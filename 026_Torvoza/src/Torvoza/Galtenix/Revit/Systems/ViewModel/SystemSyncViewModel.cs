@@ -52,6 +52,8 @@ using Torvoza.Galtenix.View;
 using Systems = Torvoza.Galtenix.Revit.Systems;
 using Languages;
 using DI = Frontend.Infrastructure.DI;
+using Desktop.Common.Classification.Views;
+using static Torvoza.Galtenix.Revit.GaltenixRevitPlugin;
 using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
 
 
@@ -265,11 +267,11 @@ namespace Torvoza.Galtenix.Revit.Systems.ViewModel
             // Only the given systems are loaded, never loose family instances.
             var service = new ModelledScopeLoader(() => Enumerable.Empty<FamilyInstance>(), () => localSelectedSystems);
             var initialSelection = service.GetCurrentSelection().Select(c => Tuple.Create(c.BaseEquipment.Take(x => x.Occurrence), Maybe<ClassificationEntry>.Nothing, c.Systems.Select(s => s.System).ToList())).ToList();
-            var settings = Discipline.Composition;
+            var settings = Discipline.Unknown;
             IAttributeConfigurationExtended selectedConfig = null;
             // The selected configuration is passed on only for a concrete discipline; in every
             // other case the import runs with Composition settings and no configuration.
-            if (SelectedSystemCategory != null && SelectedSystemCategory.Discipline != Discipline.Composition)
+            if (SelectedSystemCategory != null && SelectedSystemCategory.Discipline != Discipline.Unknown)
             {
                 settings = SelectedSystemCategory.Discipline;
                 selectedConfig = SelectedAttributeConfiguration;
@@ -574,7 +576,7 @@ namespace Torvoza.Galtenix.Revit.Systems.ViewModel
         {
             var mapperBuilder = new SystemMapperBuilder(DbItemMapperManager.GetInstance<Domain.System>(), new SqlExecuter(), ProjectBase.CurrentInstance);
             // The filter "true" loads every system of the project.
-            return mapperBuilder.GetItems(SystemAttributesToLoad(), new DbFilter("true"));
+            return mapperBuilder.GetItems(SystemAttributesToLoad(), new Infrastructure.ORM.DbFilter("true"));
         }
 
         /// <summary>
@@ -584,7 +586,7 @@ namespace Torvoza.Galtenix.Revit.Systems.ViewModel
         /// </summary>
         private List<AttributeDefinition> SystemAttributesToLoad()
         {
-            var attributesToSync = SelectedAttributeConfiguration.AllGaltenixDbAttributes.ToList();
+            var attributesToSync = SelectedAttributeConfiguration.AllGaltenixDbAttributes.Cast<AttributeDefinition>().ToList();
             attributesToSync.AddRangeUnique(GaltenixItemsList.ExposedAttributes);
             var classification = ProjectBase.CurrentInstance.Cache.Items<ClassificationType>().FirstOrDefault(t => t.IsSystemClassification && t.IsNumberGiving && t.IsItemClassification);
             if (classification != null)
@@ -770,7 +772,7 @@ namespace Torvoza.Galtenix.Revit.Systems.ViewModel
             public override Discipline Discipline
             {
                 // The piping category saves and matches the Plumbing discipline.
-                get { return Discipline.Plumbing; }
+                get { return Discipline.Piping; }
             }
 
             public override IAttributeConfigurationExtended GetCurrentConfiguration(IRevitCommandData data)

@@ -52,7 +52,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Instance
                                       Phase phase = currentPhaseId != null ? fi.Document.Phases.Cast<Phase>().FirstOrDefault(p => p.Id == currentPhaseId) : null;
                                       
                                       // fallback if not specified, use FromRoom of last phase
-                                      Room room = phase != null ? fi.get_FromRoom(phase) : fi.FromRoom;
+                                      Autodesk.Revit.DB.Architecture.Room room = phase != null ? fi.get_FromRoom(phase) : fi.FromRoom;
                                       // The document is carried along with the room because the
                                       // next step needs both and the instance itself is no longer
                                       // in scope there.

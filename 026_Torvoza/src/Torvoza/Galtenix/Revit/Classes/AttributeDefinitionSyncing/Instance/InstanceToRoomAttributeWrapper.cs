@@ -44,7 +44,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Instance
                                       Phase phase = currentPhaseId != null ? fi.Document.Phases.Cast<Phase>().FirstOrDefault(p => p.Id == currentPhaseId) : null;
 
                                       // fallback if not specified, use ToRoom of last phase
-                                      Room room = phase != null ? fi.get_ToRoom(phase) : fi.ToRoom;
+                                      Autodesk.Revit.DB.Architecture.Room room = phase != null ? fi.get_ToRoom(phase) : fi.ToRoom;
                                       return new { ToRoom = room, fi.Document };
                                   }))
                              .Take(fi =>

@@ -23,6 +23,7 @@ using Occurrence = Domain.Occurrence;
 using System.ComponentModel;
 using Desktop.Common;
 using Desktop.Common.Classification;
+using Desktop.Common.Classification.Views;
 using Desktop.Common.Dialogs.EntitySelection.Single;
 using Domain.Services;
 using Torvoza.Galtenix.Library;
