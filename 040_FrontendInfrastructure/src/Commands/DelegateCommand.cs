@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace Frontend.Infrastructure.Commands
 {
@@ -9,6 +11,7 @@ namespace Frontend.Infrastructure.Commands
     {
         private readonly Action<object> execute;
         private readonly Predicate<object> canExecute;
+        private readonly List<Predicate<object>> conditions = new List<Predicate<object>>();
 
         public DelegateCommand(Action<object> execute)
             : this(execute, (Predicate<object>)null)
@@ -36,7 +39,13 @@ namespace Frontend.Infrastructure.Commands
         /// </summary>
         public static DelegateCommand Create(Action execute) => new DelegateCommand(execute);
 
-        public override bool CanExecute(object parameter) => canExecute == null || canExecute(parameter);
+        public override bool CanExecute(object parameter) => (canExecute == null || canExecute(parameter)) && conditions.All(c => c(parameter));
+
+        /// <summary>
+        /// A further condition the command runs under, besides the one it was made with (026's
+        /// equipment list keeps its bulk commands off while linking); all must hold.
+        /// </summary>
+        public void AddCondition(Predicate<object> condition) => conditions.Add(condition);
 
         public override void Execute(object parameter) => execute(parameter);
 

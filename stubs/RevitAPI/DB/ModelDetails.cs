@@ -393,3 +393,39 @@ namespace Autodesk.Revit.DB.Mechanical {
     public class MechanicalEquipment : MEPModel { }
     public class MechanicalFitting : MEPModel { }
 }
+
+namespace Autodesk.Revit.DB {
+    public enum CheckoutStatus {
+        OwnedByCurrentUser,
+        OwnedByOtherUser,
+        NotOwned,
+    }
+
+    /// <summary>Worksharing: no other user works on these in-memory documents, so nothing is owned by another user.</summary>
+    public static class WorksharingUtils {
+        public static CheckoutStatus GetCheckoutStatus(Document document, ElementId elementId) {
+            return document.IsWorkshared ? CheckoutStatus.OwnedByCurrentUser : CheckoutStatus.NotOwned;
+        }
+    }
+
+    public enum ViewPlanType {
+        FloorPlan,
+        CeilingPlan,
+    }
+
+    /// <summary>A view's crop region: a closed loop of at least three curves is a valid shape; setting it keeps it.</summary>
+    public class ViewCropRegionShapeManager {
+        public CurveLoop Shape { get; private set; }
+        public bool IsCropRegionShapeValid(CurveLoop loop) { return loop != null && loop.Count() >= 3; }
+        public void SetCropRegionShape(CurveLoop loop) {
+            if (!IsCropRegionShapeValid(loop))
+                throw new Autodesk.Revit.Exceptions.ArgumentException("The crop shape is not valid.");
+            Shape = loop;
+        }
+    }
+
+    public partial class View {
+        private ViewCropRegionShapeManager cropRegionShapeManager;
+        public ViewCropRegionShapeManager GetCropRegionShapeManager() { return cropRegionShapeManager ?? (cropRegionShapeManager = new ViewCropRegionShapeManager()); }
+    }
+}

@@ -192,6 +192,9 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
         public DelegateCommand OpenCategoryDialogCommand { get; set; }
 
+        /// <summary>Run when the list window closes (the room and model lists stop their idle tasks).</summary>
+        public DelegateCommand WindowCloseCommand { get; set; }
+
         public IEnumerable<ShowModelGroupOption> ShowModelGroupOptions
         {
             get

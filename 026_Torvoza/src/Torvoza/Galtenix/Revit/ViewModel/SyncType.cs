@@ -651,8 +651,8 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             // In a floor plan, when filtering by the current level or by selection, the active
             // view is duplicated, which keeps the user's visibility settings; otherwise a new plan
             // is created on the room's level and set up from the template.
-            if (activeView.ViewType == ViewType.FloorPlan && viewType == ViewFamily.FloorPlan && (options.ViewModel.SelectedRevitObjectFilter.Index == RevitObjectFilterType.AllInCurrentLevel ||
-                                                                                              options.ViewModel.SelectedRevitObjectFilter.Index == RevitObjectFilterType.AllSelected))
+            if (activeView.ViewType == ViewType.FloorPlan && viewType == ViewFamily.FloorPlan && (Equals(options.ViewModel.SelectedRevitObjectFilter.Index, RevitObjectFilterType.AllInCurrentLevel) ||
+                                                                                              Equals(options.ViewModel.SelectedRevitObjectFilter.Index, RevitObjectFilterType.AllSelected)))
             {
                 var duplicateElementId = activeView.Duplicate(ViewDuplicateOption.Duplicate);
                 viewPlan = data.Document.GetElement(duplicateElementId) as ViewPlan;

@@ -195,11 +195,11 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                         this.TriggerFiltersChanged();
                     });
             this.SynchronizeCommand = new DelegateCommand(
-                this.ExecuteSynchronize,
+                o => this.ExecuteSynchronize(o),
                 this.CanExecuteSynchronize);
             this.SelectAttributeConfigurationCommand = new DelegateCommand(o => this.SelectAttributeConfiguration());
 
-            this.RevitFilters = new System.Collections.ObjectModel.ObservableCollection<RevitObjectFilter>();
+            this.RevitFilters = new global::System.Collections.ObjectModel.ObservableCollection<RevitObjectFilter>();
             var schedule = new RevitObjectFilter(RevitObjectFilter.RevitObjectFilterType.AllInSchedule);
             this.RevitFilters.Add(schedule);
             this.RevitFilters.Add(
@@ -1046,7 +1046,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 // serves as a filter.
                 foreach (var element in
                     this.SelectedAttributeConfiguration.Elements.Where(
-                        e => e.Direction == AttributeConfigurationElementDirection.Both
+                        e => e.Direction == AttributeConfigurationElementDirection.Key
                              && !(e.ExternalAttributeDefinition is ModelNameAttribute)))
                 {
                     linkedAttributes.AppendLine(element.GaltenixAttributeLabel);

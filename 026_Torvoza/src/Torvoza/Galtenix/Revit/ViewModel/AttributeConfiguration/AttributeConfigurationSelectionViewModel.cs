@@ -461,7 +461,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
             }
 
             if (options.HasFlag(ShowConfigOptions.ShowArticleAttributeConfigs) &&
-                ProjectBase.CurrentInstance.CurrentUser.EquipmentRights <= UserRights.User)
+                ProjectBase.CurrentInstance.CurrentUser.EquipmentRights <= Domain.PermissionLevel.Read)
             {
                 var defaultCategories = RevitExternalArticleAttributeManager.GetDefaultCategories(data);
                 var externalArticleAttributeManager =
@@ -476,7 +476,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
             }
 
             if (options.HasFlag(ShowConfigOptions.ShowOccurrenceAttributeConfigs) &&
-                ProjectBase.CurrentInstance.CurrentUser.EquipmentRights <= UserRights.User)
+                ProjectBase.CurrentInstance.CurrentUser.EquipmentRights <= Domain.PermissionLevel.Read)
             {
                 var defaultCategories = RevitExternalArticleAttributeManager.GetDefaultCategories(data);
                 var externalInstanceAttributeManager =
@@ -493,7 +493,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
             {
                 // the option to show Systems is activated for MEP or Structure
 
-                if (ProjectBase.CurrentInstance.CurrentUser.SystemRights <= UserRights.User &&
+                if (ProjectBase.CurrentInstance.CurrentUser.SystemRights <= Domain.PermissionLevel.Read &&
                     ((int)options & (int)ShowConfigOptions.ShowSystemsConfigs) > 0)
                 {
                     var systemConfigurationAttributeDefinitionManager =
@@ -886,7 +886,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
             // Passing the group lets the categories provider take its current categories into
             // account; the overload for new groups below passes Nothing.
             var categoriesProvider = CategoriesProviderFactory.Create(data, configurationsData.ConfigurationBuilder, configurationsData.ExternalAttributeManager, Maybe.AThing(group.CategoryConfigurationGroup));
-            var viewModel = new AddAttributeConfigurationForCategoryViewModel(categoriesProvider: categoriesProvider, pickingFinished: setResult);
+            var viewModel = new AddAttributeConfigurationForCategoryViewModel(setResult, categoriesProvider);
 
             DialogServiceBase.CommonDialogService.ShowDialog<MultipleSelectorWindow>(this, viewModel);
 
@@ -904,7 +904,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
                     selectionResult = result;
                 });
 
-            var viewModel = new AddAttributeConfigurationForCategoryViewModel(categoriesProvider: CategoriesProviderFactory.Create(data, configurationsData.ConfigurationBuilder, configurationsData.ExternalAttributeManager, Maybe<ICategoryConfigurationGroup>.Nothing), pickingFinished: setResult);
+            var viewModel = new AddAttributeConfigurationForCategoryViewModel(setResult, CategoriesProviderFactory.Create(data, configurationsData.ConfigurationBuilder, configurationsData.ExternalAttributeManager, Maybe<ICategoryConfigurationGroup>.Nothing));
 
             DialogServiceBase.CommonDialogService.ShowDialog<MultipleSelectorWindow>(this, viewModel);
 
