@@ -513,13 +513,13 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
 
           if (responsibilityValue != null)
           {
-            elementType.SetElementValue(new ElementValue(articleToCreate.Responsibility?.Code), responsibilityValue.ExternalAttributeDefinition, setTypeOnly: true, ignoreReadOnly: true);
+            elementType.SetElementValue(new ElementValue(articleToCreate.Responsibility?.Code), responsibilityValue.ExternalAttributeDefinition);
           }
           var isToBeModeledElement = configs.Where(x => x.ExternalAttributeDefinition != null).FirstOrDefault(a => Equals(a.GaltenixAttributeDefinition, articleMapper.GetProperty<bool>(x => x.ToBeModeled)));
 
           if (isToBeModeledElement != null)
           {
-            elementType.SetElementValue(new ElementValue(true), isToBeModeledElement.ExternalAttributeDefinition, setTypeOnly: true, ignoreReadOnly: true);
+            elementType.SetElementValue(new ElementValue(true), isToBeModeledElement.ExternalAttributeDefinition);
           }
 
           manager.SyncItemData(articleToCreate, elementType, !articleToCreate.IsReadOnly(ProjectBase.CurrentInstance.CurrentUser), true, false);
@@ -779,6 +779,27 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
     private bool CanImportOccurrences(IEnumerable<LinkedItemBase<RevitElementType, Domain.Article>> itemsToLink)
     {
       return itemsToLink.All(x => CanModifyOccurrencesOfItem(x.GaltenixItem));
+    }
+
+    /// <summary>
+    /// Lets the user pick the item configuration that matches model types with items (as 017's
+    /// item sync and 026's room sync do); whatever the dialog returns is taken.
+    /// </summary>
+    private void SelectAttributeConfiguration(object param)
+    {
+      var viewModel = new AttributeConfigurationSelectionViewModel(
+          data,
+          ShowConfigOptions.ShowArticleAttributeConfigs,
+          Container.Instance.Get<IAttributeConfigurationGrouper>(),
+          Container.Instance.Get<ICategorySelectionRegistryPersister>(),
+          Container.Instance.Get<IAttributeConfigurationFactory>(),
+          ProjectBase.CurrentInstance.CurrentUser,
+          configEditorViewModelFactory,
+          ProjectBase.CurrentInstance.Cache);
+
+      DialogServiceBase.CommonDialogService.ShowDialog<Torvoza.Galtenix.Revit.Views.AttributeConfigurationSelectionWindow>(this, viewModel);
+
+      AttributeConfigurationForMatching = viewModel.GetOneSelectedConfig();
     }
 
     private void OpenCategoryDialog(object param)
