@@ -79,7 +79,7 @@ namespace Integration.Import.Executors
             var item = new SystemSyncItem(system, sqlExecuter, project);
             // Key data is written first. The item data sync that follows is always a full sync.
             syncManager.WriteKeyData(item, systemInModel);
-            syncManager.SyncItemData(item, systemInModel, syncFully: true, isNewForUser: cmd.IsNew);
+            syncManager.SyncItemData(item, systemInModel, true, cmd.IsNew, false);
 
             return new CommandExecutorResult {
                 IsSuccessful = true,

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Infrastructure.Integration.Commands;
+using Infrastructure.Syntax;
 using Languages;
 
 namespace Integration.Import.Validators

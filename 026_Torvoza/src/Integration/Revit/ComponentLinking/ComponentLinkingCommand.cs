@@ -22,7 +22,7 @@ namespace Integration.Revit.ComponentLinking
         /// </summary>
         protected override Result Execute(IRevitCommandData data, ExternalCommandData commandData)
         {
-            if (Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.CurrentUser.EquipmentRights > Torvoza.Galtenix.Domain.ArticlePermissionLevel.Read1)
+            if (Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.CurrentUser.EquipmentRights > Domain.PermissionLevel.Read)
             {
                 TaskDialog.Show(Language.GetLang("LANG_INSUFICIENT_PERMISSION"), Language.GetLang("LANG_YOU_DO_NOT_HAVE_PERMISSION_TO_ACCESS_THIS_FUNCTION"));
                 return Result.Succeeded;

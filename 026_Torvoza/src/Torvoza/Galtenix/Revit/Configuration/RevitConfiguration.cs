@@ -8,6 +8,7 @@ using AddIns;
 using Infrastructure.Extensions;
 using Infrastructure.Framework.Configuration;
 using Infrastructure.Framework.Execution;
+using Infrastructure.Framework.Events;
 using Infrastructure.Framework.Ninject;
 using Infrastructure.Modules;
 using Infrastructure.ORM.Property.Mapper;

@@ -42,6 +42,7 @@ using Torvoza.Galtenix.SYVARO;
 using Ninject;
 using Ninject.Activation;
 using Ninject.Modules;
+using IAppSettings = Frontend.WPF.ClientConfiguration.IAppSettings;
 
 namespace Torvoza.Galtenix.Revit.Configuration
 {

@@ -19,7 +19,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
         {
             var roomKeys = new RoomKeys();
             var spaceSourcesProvider = new SpaceSourcesProvider<Autodesk.Revit.DB.Architecture.Room>(
-                roomKeys.GetUniqueDictionary,
+                roomKeys.GetUniqueDictionary<Autodesk.Revit.DB.Architecture.Room>,
                 (x) => new RoomProxy(x));
             var dialogProvider = new RoomsToSpacesLinkedModelsDialogProvider();
 

@@ -20,7 +20,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             var roomKeys = new RoomKeys();
             var dialogProvider = new SpacesToSpacesLinkedModelsDialogProvider();
             var spaceSourcesProvider = new SpaceSourcesProvider<Autodesk.Revit.DB.Mechanical.Space>(
-                roomKeys.GetUniqueDictionary,
+                roomKeys.GetUniqueDictionary<Autodesk.Revit.DB.Mechanical.Space>,
                 (x) => new SpaceProxy(x));
 
             // The localized "space" word lets the shared command word its messages for spaces.
