@@ -24,6 +24,8 @@ using Torvoza.Galtenix.Classes;
 using Occurrence = Domain.Occurrence;
 using ILinkedSystemsProvider = AddIns.Revit.Import.Instances.ContextSystem.ILinkedSystemsProvider;
 
+using LegacyItemPropertyMapperFactory = Frontend.Infrastructure.LegacyItemPropertyMapperFactory;
+
 namespace AddIns.Revit.Import.Instances
 {
   /// <summary>
@@ -87,7 +89,7 @@ namespace AddIns.Revit.Import.Instances
             SystemComponentsScenario.OccurrenceConfig, 
             context.Kernel.Get<IModelNameFilter>(context.Parameters.ToArray()), 
             new SqlExecuter(ErrorHandling.UI), 
-            Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Instance.Get<Occurrence>(), 
+            LegacyItemPropertyMapperFactory.Instance.Get<Occurrence>(), 
             currtProjExplicitly)
           {
             // The parameter value must be an IEnumerable of AttributeDefinition; any other type
@@ -102,7 +104,7 @@ namespace AddIns.Revit.Import.Instances
           SystemComponentsScenario.OccurrenceConfig,
           context.Kernel.Get<IModelNameFilter>(context.Parameters.ToArray()),
           new SqlExecuter(ErrorHandling.UI),
-          Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Instance.Get<Occurrence>(),
+          LegacyItemPropertyMapperFactory.Instance.Get<Occurrence>(),
           currtProjExplicitly));
     }
   }

@@ -37,8 +37,7 @@ namespace AddIns.Revit.Import.Instances.ContextSystem
       Description = new RevitSystem(system).Label;
       // A system with no base equipment gets an empty Maybe instead of a null component.
       BaseComponent = Maybe.AThingOrNull(system.BaseEquipment)
-        .Take(x => new BaseComponentInModel(x))
-        .MaybeWith<IAmInModelComponent>(x => x);
+        .Take(x => (IAmInModelComponent)new BaseComponentInModel(x));
       // Unknown is mapped to an empty Maybe, so callers only ever see a concrete discipline.
       Discipline = Maybe.AThing(system.GetSystemType())
         .If(x => x != Integration.Components.Concepts.Discipline.Unknown);

@@ -7,6 +7,7 @@ using Frontend.Controls.WPF.Lists;
 using Frontend.Infrastructure;
 using Frontend.WPF.Dialogs;
 using Infrastructure.ORM.Property.Mapper;
+using Infrastructure.Syntax;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ExternalCommands;
 using DI = Frontend.Infrastructure.DI;

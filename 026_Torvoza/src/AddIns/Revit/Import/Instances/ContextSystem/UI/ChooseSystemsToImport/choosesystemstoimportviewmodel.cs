@@ -52,7 +52,7 @@ namespace AddIns.Revit.Import.Instances.ContextSystem.UI.ChooseSystemsToImport
                 this.dataModel.RootNodes.ForEach(component =>
                 {
                     var componentVM = component.BaseCmpMaybe
-                        .Take(x => new InModelComponentVM(x))
+                        .Take(x => (SystemAggregateVM)new InModelComponentVM(x))
                         .Else(() =>
                         {
                             // Nodes without a base component let the user pick a classification or

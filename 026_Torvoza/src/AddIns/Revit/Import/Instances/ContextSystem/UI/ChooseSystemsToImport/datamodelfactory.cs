@@ -21,6 +21,8 @@ using System.Linq;
 using Infrastructure.Syntax;
 using Occurrence = Domain.Occurrence;
 
+using DI = Frontend.Infrastructure.DI;
+
 namespace AddIns.Revit.Import.Instances.ContextSystem.UI.ChooseSystemsToImport
 {
     /// <summary>
@@ -41,8 +43,8 @@ namespace AddIns.Revit.Import.Instances.ContextSystem.UI.ChooseSystemsToImport
         /// </summary>
         public DataModelFactory()
         {
-            var plannedSystemsRepository = Frontend.Infrastructure.DI.Container.Instance.Get<IPlannedSystemsRepository<PlannedSystemContainer>>();
-            var modelledSystemsRepository = Frontend.Infrastructure.DI.Container.Instance.Get<IModelledSystemsRepository<IModelledSystemContainer>>();
+            var plannedSystemsRepository = DI.Container.Instance.Get<IPlannedSystemsRepository<PlannedSystemContainer>>();
+            var modelledSystemsRepository = DI.Container.Instance.Get<IModelledSystemsRepository<IModelledSystemContainer>>();
 
             this.plannedSystemManager = new PlannedSystemsManager(plannedSystemsRepository);
             this.modelledSystemManager = new ModelledSystemsManager(modelledSystemsRepository);
