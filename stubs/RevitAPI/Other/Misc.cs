@@ -39,6 +39,13 @@ namespace Autodesk.Revit.ApplicationServices {
             throw new Autodesk.Revit.Exceptions.InvalidOperationException("The file " + path + " can't be opened.");
         }
 
+        /// <summary>A new, empty project document in the given units (not saved yet).</summary>
+        public Document NewProjectDocument(UnitSystem unitSystem) {
+            var document = new Document(this, "Project");
+            document.SetUnits(new Units(unitSystem));
+            return document;
+        }
+
         public Autodesk.Revit.Creation.Application Create { get; } = new Autodesk.Revit.Creation.Application();
     }
 
@@ -103,6 +110,17 @@ namespace Autodesk.Revit.Creation {
         public Autodesk.Revit.DB.Mechanical.Space NewSpace(Level level, UV point) {
             Check();
             return new Autodesk.Revit.DB.Mechanical.Space(document) { LevelId = level.Id, Location = new LocationPoint(new XYZ(point.U, point.V, level.Elevation)) };
+        }
+
+        /// <summary>An unplaced room or space in the phase (no level, no location), to be placed later.</summary>
+        public Autodesk.Revit.DB.Architecture.Room NewRoom(Phase phase) {
+            Check();
+            return new Autodesk.Revit.DB.Architecture.Room(document);
+        }
+
+        public Autodesk.Revit.DB.Mechanical.Space NewSpace(Phase phase) {
+            Check();
+            return new Autodesk.Revit.DB.Mechanical.Space(document);
         }
     }
 }

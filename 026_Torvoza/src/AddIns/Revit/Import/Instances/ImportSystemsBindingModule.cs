@@ -24,6 +24,8 @@ using Torvoza.Galtenix.Classes;
 using Occurrence = Domain.Occurrence;
 using ILinkedSystemsProvider = AddIns.Revit.Import.Instances.ContextSystem.ILinkedSystemsProvider;
 
+using LegacyItemPropertyMapperFactory = Frontend.Infrastructure.LegacyItemPropertyMapperFactory;
+
 namespace AddIns.Revit.Import.Instances
 {
   /// <summary>
@@ -86,8 +88,8 @@ namespace AddIns.Revit.Import.Instances
           occurrenceLoader = new PlannedOccurrencesLoader(
             SystemComponentsScenario.OccurrenceConfig, 
             context.Kernel.Get<IModelNameFilter>(context.Parameters.ToArray()), 
-            new SqlExecuter(ErrorHandling.HandleWithShowingDialog), 
-            Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Instance.Get<Occurrence>(), 
+            new SqlExecuter(ErrorHandling.UI), 
+            LegacyItemPropertyMapperFactory.Instance.Get<Occurrence>(), 
             currtProjExplicitly)
           {
             // The parameter value must be an IEnumerable of AttributeDefinition; any other type
@@ -101,8 +103,8 @@ namespace AddIns.Revit.Import.Instances
         new PlannedOccurrencesLoader(
           SystemComponentsScenario.OccurrenceConfig,
           context.Kernel.Get<IModelNameFilter>(context.Parameters.ToArray()),
-          new SqlExecuter(ErrorHandling.HandleWithShowingDialog),
-          Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Instance.Get<Occurrence>(),
+          new SqlExecuter(ErrorHandling.UI),
+          LegacyItemPropertyMapperFactory.Instance.Get<Occurrence>(),
           currtProjExplicitly));
     }
   }

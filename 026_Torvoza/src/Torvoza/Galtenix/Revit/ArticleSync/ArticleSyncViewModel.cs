@@ -71,6 +71,8 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
     using ElementType = Autodesk.Revit.DB.ElementType;
     using IExternalAttributeDefinition = Integration.Concepts.IExternalAttributeDefinition;
     using Language = Languages.Language;
+    using ArticleLevel = Domain.ArticleLevel;
+    using Container = Frontend.Infrastructure.DI.Container;
   public sealed partial class ArticleSyncViewModel : ViewModelBase, IDisposable
   {
     private readonly IRevitCommandData data;
@@ -511,16 +513,16 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
 
           if (responsibilityValue != null)
           {
-            elementType.SetElementValue(new ElementValue(articleToCreate.Responsibility?.Code), responsibilityValue.ExternalAttributeDefinition, setTypeOnly: true, ignoreReadOnly: true);
+            elementType.SetElementValue(new ElementValue(articleToCreate.Responsibility?.Code), responsibilityValue.ExternalAttributeDefinition);
           }
           var isToBeModeledElement = configs.Where(x => x.ExternalAttributeDefinition != null).FirstOrDefault(a => Equals(a.GaltenixAttributeDefinition, articleMapper.GetProperty<bool>(x => x.ToBeModeled)));
 
           if (isToBeModeledElement != null)
           {
-            elementType.SetElementValue(new ElementValue(true), isToBeModeledElement.ExternalAttributeDefinition, setTypeOnly: true, ignoreReadOnly: true);
+            elementType.SetElementValue(new ElementValue(true), isToBeModeledElement.ExternalAttributeDefinition);
           }
 
-          manager.SyncItemData(articleToCreate, elementType, !articleToCreate.IsReadOnly(ProjectBase.CurrentInstance.CurrentUser), true);
+          manager.SyncItemData(articleToCreate, elementType, !articleToCreate.IsReadOnly(ProjectBase.CurrentInstance.CurrentUser), true, false);
 
           itemsToUpload.Add(Tuple.Create(articleToCreate, elementType));
         }
@@ -722,7 +724,7 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
       IAttributeConfigurationExtended attributeConfigurationExtended = multiConfigState.GetMergedConfig(item.ExternalElement);
       RevitElementTypeSyncManager manager = new RevitElementTypeSyncManager(attributeConfigurationExtended);
       var itemWithDependentAttributes = ReloadDependentAttributes(item.GaltenixItem);
-      manager.SyncItemData(itemWithDependentAttributes, revitElementType, !item.GaltenixItem.IsReadOnly(ProjectBase.CurrentInstance.CurrentUser));
+      manager.SyncItemData(itemWithDependentAttributes, revitElementType, !item.GaltenixItem.IsReadOnly(ProjectBase.CurrentInstance.CurrentUser), false, false);
     }
 
     private void ShowConfiguration(Action okAction, IEnumerable<LinkedItemBase<RevitElementType, Domain.Article>> items, bool shouldImportOccurrences, bool showUploadFamilySymbolChkBox)
@@ -777,6 +779,27 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
     private bool CanImportOccurrences(IEnumerable<LinkedItemBase<RevitElementType, Domain.Article>> itemsToLink)
     {
       return itemsToLink.All(x => CanModifyOccurrencesOfItem(x.GaltenixItem));
+    }
+
+    /// <summary>
+    /// Lets the user pick the item configuration that matches model types with items (as 017's
+    /// item sync and 026's room sync do); whatever the dialog returns is taken.
+    /// </summary>
+    private void SelectAttributeConfiguration(object param)
+    {
+      var viewModel = new AttributeConfigurationSelectionViewModel(
+          data,
+          ShowConfigOptions.ShowArticleAttributeConfigs,
+          Container.Instance.Get<IAttributeConfigurationGrouper>(),
+          Container.Instance.Get<ICategorySelectionRegistryPersister>(),
+          Container.Instance.Get<IAttributeConfigurationFactory>(),
+          ProjectBase.CurrentInstance.CurrentUser,
+          configEditorViewModelFactory,
+          ProjectBase.CurrentInstance.Cache);
+
+      DialogServiceBase.CommonDialogService.ShowDialog<Torvoza.Galtenix.Revit.Views.AttributeConfigurationSelectionWindow>(this, viewModel);
+
+      AttributeConfigurationForMatching = viewModel.GetOneSelectedConfig();
     }
 
     private void OpenCategoryDialog(object param)
@@ -1277,7 +1300,7 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
       {
         IAttributeConfigurationExtended attributeConfigurationExtended = multiConfigState.GetMergedConfig(type);
         RevitElementTypeSyncManager manager = new RevitElementTypeSyncManager(attributeConfigurationExtended);
-        manager.SyncItemData(article, type, !article.IsReadOnly(ProjectBase.CurrentInstance.CurrentUser));
+        manager.SyncItemData(article, type, !article.IsReadOnly(ProjectBase.CurrentInstance.CurrentUser), false, false);
         return true;
       }
       return false;
@@ -1531,7 +1554,7 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
 
     private FamilyLibraryService FamilyLibraryService()
     {
-      var sqlExecuter = new SqlExecuter(ErrorHandling.ReturnFalse);
+      var sqlExecuter = new SqlExecuter(ErrorHandling.Handle);
       IAttributeConfigurationExtended configForUniqueID = AttributeConfigurationForMatching;
       return new FamilyLibraryService(data, configForUniqueID, sqlExecuter, messageBoxService, Progress);
     }

@@ -124,7 +124,7 @@ namespace Torvoza.Galtenix.Revit.PropertyPanel
             // Image upload needs at least limited equipment permission; the command is built
             // inline because it calls a private method.
             this.Buttons.Add(
-                new ToolbarButtonViewModel(scope, new DelegateDesktopCommand(scope, Languages.Language.GetLang("LANG_UPLOAD_IMAGE"), this.UploadImage, new StaticRules.HasAtLeastLimitedEquipmentPermission(this.userPermission)), "ImageIcon", "ImportIcon"));
+                new ToolbarButtonViewModel(scope, new DelegateDesktopCommand(scope, Languages.Language.GetLang("LANG_UPLOAD_IMAGE"), this.UploadImage, new Desktop.Common.Commands.StaticRules.HasAtLeastLimitedEquipmentPermission(this.userPermission)), "ImageIcon", "ImportIcon"));
             this.Buttons.Add(openEquipment.GetToolbarButton());
         }
 
@@ -203,12 +203,12 @@ namespace Torvoza.Galtenix.Revit.PropertyPanel
             var syncManager = new SyncManagerOccurrence(this.persister, this.userPermission, this.messageBoxService, this.Config);
             // With limited permission the sync is run in the mode selected by that flag; the same
             // flag also decides the extra save below.
-            var result = syncManager.SyncItemData(this.Item, this.ExternalItem, this.Item.UserPermission.HasLimitedPermission());
+            var result = syncManager.SyncItemData(this.Item, this.ExternalItem, this.Item.UserPermission.HasLimitedPermission(), false, false);
             if (this.Item.UserPermission.HasLimitedPermission())
             {
                 // With limited permission and no element that updates the external item, the sync
                 // may not have stored the item, so it is saved here; both results must succeed.
-                if (!this.Config.Elements.Any(x => x.Direction == AttributeConfigurationElementDirection.UpdateExternal))
+                if (!this.Config.Elements.Any(x => x.Direction == AttributeConfigurationElementDirection.ToExternalApplication))
                 {
                     result = result && this.persister.Save(this.Item);
                 }
