@@ -13,6 +13,11 @@ namespace Torvoza.Galtenix.Classes
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class LogRecordManagerSimpleTdbComponent : LogRecordManagerSimpleLogs
 	{
+        public LogRecordManagerSimpleTdbComponent(Project oProject) : base(oProject)
+        {
+        }
+
+
 
 		/// <summary>
 		/// Adds one editable record per row, but only for rows from the two component log tables.

@@ -10,6 +10,11 @@ namespace Torvoza.Galtenix.Classes
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class LogRecordManagerSimpleTdbMaintenance : LogRecordManagerSimpleLogs
 	{
+        public LogRecordManagerSimpleTdbMaintenance(Project oProject) : base(oProject)
+        {
+        }
+
+
 
 		/// <summary>
 		/// The condition filters on alias "m", so the query it joins must expose that alias.

@@ -12,6 +12,11 @@ namespace Torvoza.Galtenix.Classes
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class LogRecordManagerSimpleTdbStandardComponent : LogRecordManagerSimpleLogs
 	{
+        public LogRecordManagerSimpleTdbStandardComponent(Project oProject) : base(oProject)
+        {
+        }
+
+
 
 		/// <summary>
 		/// Uses the same flag placements and order as the component log: "spec", "component" and

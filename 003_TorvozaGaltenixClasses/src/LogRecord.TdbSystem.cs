@@ -13,6 +13,11 @@ namespace Torvoza.Galtenix.Classes
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class LogRecordManagerSimpleTdbSystem : LogRecordManagerSimpleLogs
 	{
+        public LogRecordManagerSimpleTdbSystem(Project oProject) : base(oProject)
+        {
+        }
+
+
 
 		/// <summary>
 		/// Systems take the "system" placement in place of "component", still between "spec" and

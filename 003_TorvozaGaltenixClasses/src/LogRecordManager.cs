@@ -29,6 +29,11 @@ namespace Torvoza.Galtenix.Classes
         /// Constructor
         /// </summary>
         /// <param name="oProject">Project</param>
+        /// <summary>The project as VO's Init(oProject) takes it (the log managers' callers pass it typed).</summary>
+        public LogRecordManager(Project oProject) : this(new Vulcan.__Usual((object)oProject))
+        {
+        }
+
         public LogRecordManager(params Vulcan.__Usual[] a)
         {
             // The project is the optional first argument. Without it oProject stays empty.

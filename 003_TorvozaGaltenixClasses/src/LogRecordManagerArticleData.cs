@@ -15,6 +15,10 @@ namespace Torvoza.Galtenix.Classes
 	[System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class LogRecordManagerArticleData : LogRecordManager
 	{
+        public LogRecordManagerArticleData(Project oProject) : base(oProject)
+        {
+        }
+
 		#region Properties
         public override WindowCache WindowCache
         {

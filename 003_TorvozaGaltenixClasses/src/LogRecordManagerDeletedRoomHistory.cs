@@ -15,6 +15,10 @@ namespace Torvoza.Galtenix.Classes
 	[System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class LogRecordManagerDeletedRoomHistory : LogRecordManagerRoomLogs
 	{
+        public LogRecordManagerDeletedRoomHistory(Project oProject) : base(oProject)
+        {
+        }
+
 		#region Properties
 
         public override string LogTableToGetActionsFrom

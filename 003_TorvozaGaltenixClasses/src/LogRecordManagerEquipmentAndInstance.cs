@@ -37,7 +37,11 @@ namespace Torvoza.Galtenix.Classes {
 			=cLogViewSubType;
 			return result;
 		}
-		public LogRecordManagerEquipmentAndInstance() {
-		}
+		        /// <summary>The item list's equipment and instance logs of the project, narrowed to the list.</summary>
+        public LogRecordManagerEquipmentAndInstance(Project oProject, Domain.EquipmentListType oListType) : base(oProject)
+        {
+            Logs = new LogRecordManager[] { new LogRecordManagerEquipmentInRoom(oProject, oListType), new LogRecordManagerRoomInstanceData(oProject, oListType) };
+        }
+
 	}
 }

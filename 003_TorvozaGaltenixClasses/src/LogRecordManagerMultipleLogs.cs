@@ -11,6 +11,10 @@ namespace Torvoza.Galtenix.Classes
 	[System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class LogRecordManagerMultipleLogs : LogRecordManager
 	{
+        public LogRecordManagerMultipleLogs(Project oProject) : base(oProject)
+        {
+        }
+
 		#region Properties
 
         private LogRecordManager[] aLogs;

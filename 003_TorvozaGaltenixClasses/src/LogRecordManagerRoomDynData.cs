@@ -12,6 +12,10 @@ namespace Torvoza.Galtenix.Classes
 	[System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class LogRecordManagerRoomDynData : LogRecordManagerRoomLogs
 	{
+        public LogRecordManagerRoomDynData(Project oProject) : base(oProject)
+        {
+        }
+
 		#region Properties
 
 		protected string cDynTablePrefix;

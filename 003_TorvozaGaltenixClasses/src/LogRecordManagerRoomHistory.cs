@@ -14,6 +14,10 @@ namespace Torvoza.Galtenix.Classes
 	[System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class LogRecordManagerRoomHistory : LogRecordManagerRoomLogs
 	{
+        public LogRecordManagerRoomHistory(Project oProject) : base(oProject)
+        {
+        }
+
 		#region Properties
 
         public override string LogTableToGetActionsFrom

@@ -14,6 +14,12 @@ namespace Torvoza.Galtenix.Classes
 	[System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class LogRecordManagerRoomHistoryAndDeletedRoomHistory : LogRecordManagerMultipleLogs
 	{
+        /// <summary>The project's RoomHistory and DeletedRoomHistory logs together.</summary>
+        public LogRecordManagerRoomHistoryAndDeletedRoomHistory(Project oProject) : base(oProject)
+        {
+            Logs = new LogRecordManager[] { new LogRecordManagerRoomHistory(oProject), new LogRecordManagerDeletedRoomHistory(oProject) };
+        }
+
 		#region Properties
 
         public override string LogTableToGetActionsFrom

@@ -11,6 +11,12 @@ namespace Torvoza.Galtenix.Classes
 	[System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class LogRecordManagerRoomInstanceData : LogRecordManagerRoomDynData
 	{
+        /// <summary>The project and the item list the log is narrowed to (LogViewWindowItem).</summary>
+        public LogRecordManagerRoomInstanceData(Project oProject, Domain.EquipmentListType oListType) : base(oProject)
+        {
+            this.oListType = oListType;
+        }
+
 		#region Properties
 
 		protected Domain.EquipmentListType oListType;

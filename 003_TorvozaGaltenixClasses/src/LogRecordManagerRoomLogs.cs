@@ -9,6 +9,10 @@ namespace Torvoza.Galtenix.Classes
 	[System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public abstract class LogRecordManagerRoomLogs : LogRecordManager
 	{
+        public LogRecordManagerRoomLogs(Project oProject) : base(oProject)
+        {
+        }
+
 		#region Methods
 
 		/// <summary>

@@ -13,6 +13,10 @@ namespace Torvoza.Galtenix.Classes
 	[System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class LogRecordManagerRoomRFP : LogRecordManagerRoomDynData
 	{
+        public LogRecordManagerRoomRFP(Project oProject) : base(oProject)
+        {
+        }
+
 		#region Properties
 
         public override WindowCache WindowCache

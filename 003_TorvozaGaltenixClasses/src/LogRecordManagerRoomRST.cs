@@ -10,6 +10,10 @@ namespace Torvoza.Galtenix.Classes
 	/// </summary>
 	public class LogRecordManagerRoomRST : LogRecordManagerRoomDynData
 	{
+        public LogRecordManagerRoomRST(Project oProject) : base(oProject)
+        {
+        }
+
 		public override WindowCache WindowCache
 		{
 			get

@@ -33,7 +33,9 @@ namespace Torvoza.Galtenix.Classes {
 			}
 			return result;
 		}
-		public LogRecordManagerSimpleAgreement() {
-		}
+        public LogRecordManagerSimpleAgreement(Project oProject) : base(oProject)
+        {
+        }
+
 	}
 }

@@ -38,7 +38,9 @@ namespace Torvoza.Galtenix.Classes {
 			}
 			return result;
 		}
-		public LogRecordManagerSimpleExistingEquipment() {
-		}
+        public LogRecordManagerSimpleExistingEquipment(Project oProject) : base(oProject)
+        {
+        }
+
 	}
 }

@@ -39,7 +39,9 @@ namespace Torvoza.Galtenix.Classes {
 			}
 			return result;
 		}
-		public LogRecordManagerSimpleFunctionProgramLogProject() {
-		}
+        public LogRecordManagerSimpleFunctionProgramLogProject(Project oProject) : base(oProject)
+        {
+        }
+
 	}
 }

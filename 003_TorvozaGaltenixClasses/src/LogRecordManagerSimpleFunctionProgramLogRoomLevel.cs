@@ -41,7 +41,9 @@ namespace Torvoza.Galtenix.Classes {
 			}
 			return result;
 		}
-		public LogRecordManagerSimpleFunctionProgramLogRoomLevel() {
-		}
+        public LogRecordManagerSimpleFunctionProgramLogRoomLevel(Project oProject) : base(oProject)
+        {
+        }
+
 	}
 }

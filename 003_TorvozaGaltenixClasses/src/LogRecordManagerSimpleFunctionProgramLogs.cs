@@ -18,7 +18,9 @@ namespace Torvoza.Galtenix.Classes {
 				return result;
 			}
 		}
-		public LogRecordManagerSimpleFunctionProgramLogs() {
-		}
+        public LogRecordManagerSimpleFunctionProgramLogs(Project oProject) : base(oProject)
+        {
+        }
+
 	}
 }

@@ -13,6 +13,10 @@ namespace Torvoza.Galtenix.Classes {
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class LogRecordManagerSimpleLogs	: LogRecordManager {
+        public LogRecordManagerSimpleLogs(Project oProject) : base(oProject)
+        {
+        }
+
 		protected string cFields;
 		protected string cFromClause;
 		protected string cItemNoAttr;

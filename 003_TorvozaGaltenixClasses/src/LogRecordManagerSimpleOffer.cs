@@ -32,7 +32,9 @@ namespace Torvoza.Galtenix.Classes {
 			}
 			return result;
 		}
-		public LogRecordManagerSimpleOffer() {
-		}
+        public LogRecordManagerSimpleOffer(Project oProject) : base(oProject)
+        {
+        }
+
 	}
 }

@@ -31,7 +31,9 @@ namespace Torvoza.Galtenix.Classes {
 			}
 			return result;
 		}
-		public LogRecordManagerSimpleOrder() {
-		}
+        public LogRecordManagerSimpleOrder(Project oProject) : base(oProject)
+        {
+        }
+
 	}
 }

@@ -13,6 +13,10 @@ namespace Torvoza.Galtenix.Classes {
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class LogRecordManagerSimplePurchase	: LogRecordManagerSimpleLogs {
+        public LogRecordManagerSimplePurchase(Project oProject) : base(oProject)
+        {
+        }
+
 		protected string cFlagPlacement;
 		/// <summary>
 		/// Returns null when no flag placement is set. Otherwise it returns the tender flags for

@@ -42,7 +42,9 @@ namespace Torvoza.Galtenix.Classes {
 			}
 			return result;
 		}
-		public LogRecordManagerSimplePurchaseOccurrence() {
-		}
+        public LogRecordManagerSimplePurchaseOccurrence(Project oProject) : base(oProject)
+        {
+        }
+
 	}
 }

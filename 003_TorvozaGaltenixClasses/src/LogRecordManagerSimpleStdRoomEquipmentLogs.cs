@@ -27,7 +27,11 @@ namespace Torvoza.Galtenix.Classes {
 			var result	=cLogViewSubType;
 			return result;
 		}
-		public LogRecordManagerSimpleStdRoomEquipmentLogs() {
-		}
+		        /// <summary>The project and the item list the log is narrowed to (LogViewWindowItem).</summary>
+        public LogRecordManagerSimpleStdRoomEquipmentLogs(Project oProject, Domain.EquipmentListType oListType) : base(oProject)
+        {
+            this.oListType = oListType;
+        }
+
 	}
 }

@@ -33,7 +33,9 @@ namespace Torvoza.Galtenix.Classes {
 			}
 			return result;
 		}
-		public LogRecordManagerSimpleStdRoomLogs() {
-		}
+        public LogRecordManagerSimpleStdRoomLogs(Project oProject) : base(oProject)
+        {
+        }
+
 	}
 }

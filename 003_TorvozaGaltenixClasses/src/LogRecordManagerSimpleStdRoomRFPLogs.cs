@@ -17,7 +17,9 @@ namespace Torvoza.Galtenix.Classes {
 				return result;
 			}
 		}
-		public LogRecordManagerSimpleStdRoomRFPLogs() {
-		}
+        public LogRecordManagerSimpleStdRoomRFPLogs(Project oProject) : base(oProject)
+        {
+        }
+
 	}
 }

@@ -10,6 +10,10 @@ namespace Torvoza.Galtenix.Classes
 	/// </summary>
 	public class LogRecordManagerSimpleStdRoomRSTLogs : LogRecordManagerSimpleStdRoomLogs
 	{
+        public LogRecordManagerSimpleStdRoomRSTLogs(Project oProject) : base(oProject)
+        {
+        }
+
 		public override WindowCache WindowCache
 		{
 			get

@@ -28,7 +28,9 @@ namespace Torvoza.Galtenix.Classes {
 			}
 			return result;
 		}
-		public LogRecordManagerSimpleTender() {
-		}
+        public LogRecordManagerSimpleTender(Project oProject) : base(oProject)
+        {
+        }
+
 	}
 }

@@ -28,7 +28,9 @@ namespace Torvoza.Galtenix.Classes {
 			}
 			return result;
 		}
-		public LogRecordManagerSimpleTenderGroup() {
-		}
+        public LogRecordManagerSimpleTenderGroup(Project oProject) : base(oProject)
+        {
+        }
+
 	}
 }

@@ -41,7 +41,7 @@ namespace Torvoza.Galtenix.Classes {
 			}
 			return result;
 		}
-		public ZoneLog() {
+		public ZoneLog(Project oProject) : base(oProject) {
 		}
 	}
 }
