@@ -39,6 +39,9 @@ namespace Domain
         ReadUpdateDelete = Write,
         CanWrite = Write,
         ReadAndWriteButNotModifying = Write,
+        // 010 ProjectEntity pane: the project's designed gross area is editable from this level, as 021's/042's
+        // room level area views let RoomRights <= 1 edit the levels' designed gross areas.
+        Update = Write,
         Limited = 2,
         LimitedWrite = Limited,
         // 014's RoomManager/RoomItemListWindow compare the same rights with 2; 021's excel updater
@@ -48,6 +51,9 @@ namespace Domain
         RestrictedWrite = Limited,
         // 004's occurrence sync refuses to create occurrences above it, as Occurrence.IsReadOnly is above LimitedWrite.
         LimitedWriting = Limited,
+        // 007 OccurrenceViewModelFactory greys the occurrences a user who may change content can't edit:
+        // Occurrence.IsReadOnly's own bound is LimitedWrite.
+        ChangeContent = Limited,
         Read = 3,
         // The dialogs' default level (the classification pick: ILegacyDialog's default, the twin providers pass Read).
         Standard = Read,
