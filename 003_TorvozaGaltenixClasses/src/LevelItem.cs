@@ -159,6 +159,12 @@ namespace Torvoza.Galtenix.Classes {
 			}
 		}
 		
+		/// <summary>
+		/// The model object the item is linked to: set when the model's zones are matched to the levels (014
+		/// ZoneTreeView), read to show the level's spaces (RoomViewWindow); a model object is its own (v).
+		/// </summary>
+		public virtual v IfcObject { get; set; }
+
 		public virtual int NoMembers {
 			set {
 				this.nNoMembers = value;

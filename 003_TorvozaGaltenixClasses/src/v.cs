@@ -92,7 +92,7 @@ namespace Torvoza.Galtenix.Classes
             this.cDescription = cDescription;
         }
 
-        public virtual v IfcObject
+        public override v IfcObject
         {
             get
             {
