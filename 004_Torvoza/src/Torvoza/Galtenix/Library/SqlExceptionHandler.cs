@@ -11,7 +11,7 @@ namespace Torvoza.Galtenix.Library
 		/// <summary>
 		/// Connection object.
 		/// </summary>
-		private readonly cSQLConnection connection;
+		private readonly SQL.cSQLConnection connection;
 
 		private readonly ISqlExecuter executer;
 
@@ -21,12 +21,12 @@ namespace Torvoza.Galtenix.Library
 		/// <param name="connection">
 		/// Database connection.
 		/// </param>
-		public SqlExceptionHandler(cSQLConnection connection)
+		public SqlExceptionHandler(SQL.cSQLConnection connection)
 				: this(connection, new SqlExecuter(ErrorHandling.UI))
 		{
 		}
 
-		public SqlExceptionHandler(cSQLConnection connection, ISqlExecuter executer)
+		public SqlExceptionHandler(SQL.cSQLConnection connection, ISqlExecuter executer)
 		{
 			this.connection = connection;
 			this.executer = executer;

@@ -63,12 +63,9 @@ namespace Torvoza.Galtenix.Services.Domain
                     item.SetValue(attribute, Convert.ToString(data.Value));
                     break;
 
-                // These types are stored as text, and an empty or null cell becomes null instead
-                // of "".
-                case FieldDataType.HTML: // fall down through
-                case FieldDataType.Decimal:
-                case FieldDataType.AutoCalculated:
-                case FieldDataType.Id:
+                // HTML text is stored as text, and an empty or null cell becomes null instead of
+                // "".
+                case FieldDataType.HTML:
                     string newStringValue = null;
 
                     var newValueString = Convert.ToString(data.Value);
@@ -82,7 +79,7 @@ namespace Torvoza.Galtenix.Services.Domain
 
                     break;
 
-                // Double fields take a decimal value. Convert throws on text it cannot parse, and
+                // Number fields (Double) take a decimal value. Convert throws on text it cannot parse, and
                 // that exception is not turned into a result.
                 case FieldDataType.Double:
                     item.SetValue(attribute, Convert.ToDecimal(data.Value));

@@ -399,12 +399,10 @@ namespace Torvoza.Galtenix.Services.Domain {
 
 			IDynGuiAttributeDefinition dynGuiAttributeDefinition = (IDynGuiAttributeDefinition)((RelatedDbAttributeDefinitionProxy) property).RelatedObjectDefinition;
 
-			// Label, group and separator fields are layout only and never take a value.
+			// Label and group fields (one stored type) are layout only and never take a value.
 			switch (dynGuiAttributeDefinition.Field.Type)
 			{
 				case FieldDataType.CdLabel:
-				case FieldDataType.CdGroup:
-				case FieldDataType.CdItemSeparator:
 					return new OccurrenceServiceResult(data.CellId, "'" + property.Label + "' " + Language.Language.GetLang("LANG_CAN_NOT_UPDATE_PROPERTY"));
 				case FieldDataType.CdDropDown:
 					// For this GUI number the text is stored as is, with no check against the enum
@@ -431,11 +429,8 @@ namespace Torvoza.Galtenix.Services.Domain {
 				case FieldDataType.CdNVarchar:
 				case FieldDataType.CdLongText:
 				case FieldDataType.CdHtmlText:
-				case FieldDataType.CdCodeText:
 					occurrence.SetValue(property, Convert.ToString(data.Value));
 					return new OccurrenceServiceResult(true);
-				case FieldDataType.CdFormattedText:
-					return new OccurrenceServiceResult(data.CellId, "'" + property.Label + "' " + Language.Language.GetLang("LANG_CAN_NOT_UPDATE_FORMATTED_TEXT_FIELD"));
 				// Convert.ToDecimal parses strings with the current culture, so "1,5" and "1.5"
 				// read differently per locale. Only FormatException becomes a cell error; any
 				// other conversion exception propagates.

@@ -64,9 +64,7 @@ namespace Torvoza.Galtenix.Services.Domain.Validators
             switch (dynGuiProperty.Field.Type)
             {
                 case FieldDataType.BUTTON:
-                // MAP and ORCON fields share the button rule and are always rejected as read only.
-                case FieldDataType.MAP:
-                case FieldDataType.ORCON:
+                // Button fields hold no value and are always rejected as read only.
                     return buttonValidator.Validate(attribute, data.Value);
 
                 case FieldDataType.COMBO_BOX:
