@@ -9,7 +9,7 @@ using Frontend.WPF.View;
 
 namespace Desktop.Common.Docking
 {
-    public partial class PaneContainerView : RadPane, IView, IUnloadableView
+    public partial class PaneContainerView : RadPane, IView, Frontend.Controls.WPF.GridListView.IUnloadableView
     {
         public event Action<StateChangeEventArgs> OnPreviewClose;
         public event Action OnFocusRequested;

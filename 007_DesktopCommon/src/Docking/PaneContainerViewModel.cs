@@ -34,6 +34,15 @@ namespace Desktop.Common.Docking
             get { return this.ViewModel.CanClosePane; }
         }
 
+        /// <summary>
+        /// Detaches the close and focus handlers (the visibility handler stays, as in the client's copy).
+        /// </summary>
+        public void Unload()
+        {
+            this.View.OnPreviewClose -= OnPreviewClose;
+            this.View.OnFocusRequested -= OnFocusRequested;
+        }
+
         private void OnFocusRequested()
         {
             if (this.ViewModel.CanFocus())
