@@ -113,6 +113,13 @@ namespace Infrastructure
         Comment = Text,
         DropdownRadio = ComboBox,
         Attachement = Button,
-        Calender = DateTime
+        Calender = DateTime,
+        // 014/021's rule field pickers take the three kinds their names say (bool, number and
+        // radio: the "R" choice field); 014's report options read the VO codes of a yes/no and a
+        // date field.
+        Radio = ComboBox,
+        RadioButton = ComboBox,
+        _ftLogical = Logic,
+        _ftDate = DateTime
     }
 }
