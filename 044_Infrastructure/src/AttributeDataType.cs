@@ -42,6 +42,9 @@ namespace Infrastructure
         FixedPointNumber = Numeric,
         DbNumeric = Numeric,
         Percent = Numeric,
+        // 007's filter value selector: the two-decimal box for decimal and money numbers.
+        DECIMAL = Numeric,
+        MONEY = Currency,
         Duration = Numeric,
         WholeNumber = Integer,
         IntNumber = Integer,

@@ -67,8 +67,8 @@ namespace Desktop.Common.Filter.ViewModels
         }
 
         /// <summary>
-        /// Number fields split on the filter data type: integers get the whole-number box, decimal,
-        /// money and percentage the two-decimal box, anything else text.
+        /// Number fields split on the filter data type: integers get the whole-number box, decimal
+        /// (percentages are decimal numbers) and money the two-decimal box, anything else text.
         /// </summary>
         private IValueSelector GetViewForNumberAttribute(AttributeDefinition definition)
         {
@@ -79,7 +79,6 @@ namespace Desktop.Common.Filter.ViewModels
                     return new IntegerValueSelectorView();
                 case AttributeDataType.DECIMAL:
                 case AttributeDataType.MONEY:
-                case AttributeDataType.PERCENTAGE:
                     return new NumericValueSelectorView();
                 default:
                     return new TextValueSelectorView();

@@ -53,6 +53,8 @@ namespace Infrastructure.Property.Model
     public enum ControlType
     {
         Undefined,
+        // No control given (007's filter value selector enters it as text).
+        None = Undefined,
         Text,
         MultiLineText,
         RichText,
