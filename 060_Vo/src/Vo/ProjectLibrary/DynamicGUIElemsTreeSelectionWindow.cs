@@ -10,7 +10,32 @@ namespace Vo.ProjectLibrary
 {
 	public class DynamicGUIElemsTreeSelectionWindow : DialogWindow
 	{
-		public DynamicGUIElemsTreeSelectionWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject), as the Excel field pickers and the view filter windows create
+		/// it: the chosen-fields tree on the right half (what GetSelectedFields reads) with the
+		/// add/remove buttons (AddSelected, AddAll, RemoveSelected, RemoveAll) left of it; the subclass
+		/// puts its field tree (oFieldTree) on the left half.
+		/// </summary>
+		public DynamicGUIElemsTreeSelectionWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			this.oProject = args != null && args.Length > 1 ? __Usual.ToObject(args[1]) as Project : null;
+			this.Size = new Dimension(700, 400);
+			this.oSelectedTree = new SelectedAttributeTreeWindow(this, new Point(370, 0), new Dimension(330, 400));
+			this.oSelectedTree.BuildTreeView(Language.GetLang("LANG_CHOOSE_FIELDS_TO_INCLUDE"));
+			this.oSelectedTree.Show();
+			this.oPB1 = _AddButton("ADDSELECTED", ">", 240);
+			this.oPB2 = _AddButton("ADDALL", ">>", 210);
+			this.oPB3 = _AddButton("REMOVESELECTED", "<", 170);
+			this.oPB4 = _AddButton("REMOVEALL", "<<", 140);
+		}
+
+		private PushButton _AddButton(string cMethod, string cCaption, int nY)
+		{
+			PushButton oButton = new PushButton(this, -1, new Point(335, nY), new Dimension(30, 20), cCaption);
+			oButton.HyperLabel = new HyperLabel(new __Symbol(cMethod), cCaption);
+			oButton.Show();
+			return oButton;
+		}
 
 		protected FieldTreeWindow oFieldTree;
 		protected SelectedAttributeTreeWindow oSelectedTree;
