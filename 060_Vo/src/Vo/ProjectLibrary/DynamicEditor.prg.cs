@@ -1033,7 +1033,6 @@ namespace Vo.ProjectLibrary {
 				case Infrastructure.FieldDataType.Dropdown: this.oCurrentWindow = this.olFieldWindow; break;
 				case Infrastructure.FieldDataType.Description: this.oCurrentWindow = this.osdFieldWindow; break;
 				case Infrastructure.FieldDataType.Numeric: this.oCurrentWindow = this.oNFieldWindow; break;
-				case Infrastructure.FieldDataType.Text:
 				case Infrastructure.FieldDataType.HeavyText: this.oCurrentWindow = this.oDFieldWindow; break;
 				case Infrastructure.FieldDataType.Comment: this.oCurrentWindow = this.oCFieldWindow; break;
 				case Infrastructure.FieldDataType.DropdownRadio: this.oCurrentWindow = this.oRFieldWindow; break;
