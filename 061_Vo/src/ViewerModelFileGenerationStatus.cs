@@ -10,5 +10,9 @@ public enum ViewerModelFileGenerationStatus : int {
     // The names the IFC viewer window reads for the same two states.
     FormatInvalid = Invalid,
     Success = Valid,
+    // The names 005's EDM connection manager reports the same steps under for a model on the server.
+    CheckModelOnServer = Checking,
+    Generating3DRemoteModel = Generating,
+    Downloading3DRemoteModel = Downloading,
 }
 public delegate void ViewerModelFileGenerationCallback(ViewerModelFileGenerationStatus nType);
