@@ -69,8 +69,8 @@ namespace Desktop.Rooms.RoomList
             
             var archiCadViewer = cmdFactory.Create<ShowRoomInArchiCADCommand>();
             var revitViewer = cmdFactory.Create<ShowRoomInRevitCommand>();
-            var webViewer = cmdFactory.Create<OpenInGaltenixWebViewerCommand<Room>>().OfType(OpenWebViewerType.OpenBimProperties);
-            var webViewer2 = cmdFactory.Create<OpenInGaltenixWebViewerCommand<Room>>().OfType(OpenWebViewerType.OpenRdsProperties);
+            var webViewer = cmdFactory.Create<OpenInGaltenixWebViewerCommand<Room>>().OfType(OpenWebViewerType.Viewer3D);
+            var webViewer2 = cmdFactory.Create<OpenInGaltenixWebViewerCommand<Room>>().OfType(OpenWebViewerType.Viewer2D);
 
             // The separator is added only when at least one viewer entry may follow. This keeps a
             // trailing separator from appearing when nothing comes after it.
