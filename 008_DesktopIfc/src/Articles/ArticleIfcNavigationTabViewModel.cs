@@ -3,10 +3,14 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 
+using Desktop.Common;
+using Desktop.Common.Classification.Views;
+using Desktop.Common.MainViews;
 using Desktop.Common.Navigation;
 using Desktop.Common.Panes;
 
 using Frontend.Controls.WPF.TreeView;
+using Frontend.Infrastructure.Notification;
 using Integration.Concepts.ConnectionStatus;
 using Integration.Concepts.ExternalDataSources.Articles;
 using Integration.Concepts.Model;
@@ -16,6 +20,18 @@ namespace Desktop.Ifc.Articles
 	public class ArticleIfcNavigationTabViewModel : HideableNavigationTabViewModelBase<IfcItemTypeGroupRootNode, IExternalArticleLevel, ClassificationTabView>
 	{
 		private readonly IExternalDataSourceRegistry externalDataSourceRegistry;
+
+		/// <summary>
+		/// The tab shows the model's item groups under one root named like the tab, and only while a model is
+		/// connected. A selection that cannot be restored falls back to the root.
+		/// </summary>
+		public ArticleIfcNavigationTabViewModel(Mediator scope, IExternalDataSourceRegistry externalDataSourceRegistry, IPerspectiveModule currentPerspective)
+			: base(new ClassificationTabView(), scope, new IfcItemTypeGroupRootNode(Languages.Language.GetLang("LANG_IFC")), currentPerspective,
+				new Desktop.Common.VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfNotConnectedToIFCRule(externalDataSourceRegistry) }))
+		{
+			this.externalDataSourceRegistry = externalDataSourceRegistry;
+			this.SelectionPreserver = new SelectionPreserver<IfcItemTypeGroupRootNode, IExternalArticleLevel>(scope, this.SelectRootNode, this.SelectModelElements);
+		}
 
 		public override Type EntityType => typeof(IExternalItem);
 
