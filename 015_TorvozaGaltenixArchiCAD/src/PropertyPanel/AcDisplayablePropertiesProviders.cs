@@ -1,5 +1,6 @@
 using AddIns.Frontend.WPF.DisplayablePropertyProviders;
 using Frontend.Infrastructure;
+using Domain;
 using Integration.Concepts;
 using Integration.Concepts.Model;
 using Torvoza.Galtenix.ArchiCAD.Classes;
