@@ -8,6 +8,11 @@ using Language = Torvoza.Galtenix.Language;
 
 public class ArticleImportAttribute : Torvoza.Galtenix.Classes.SimpleImportAttribute
 {
+ // VO's Init(name, symbol, project): the item number column, text like the other number columns.
+ public ArticleImportAttribute(string cName, Symbol symAssign, Project oProject) : base(cName, symAssign, "C", oProject)
+ {
+ }
+
  protected override bool DoImportData(Torvoza.Galtenix.Classes.DBItem oItem, Usual uValue, [Vulcan.Internal.DefaultParameterValue(null, 0)] string cUType, [Vulcan.Internal.DefaultParameterValue(null, 0)] string cUName, [Vulcan.Internal.DefaultParameterValue(null, 0)] string cUPrefix)
  {
 	Torvoza.Galtenix.Classes.Article oArticle;
@@ -30,7 +35,7 @@ public class ArticleImportAttribute : Torvoza.Galtenix.Classes.SimpleImportAttri
 		return true;
 	}
 
-	VulcanRTFuncs.Functions.IVarPut(oItem, (string) symAssign, oArticle);
+	VulcanRTFuncs.Functions.IVarPut(oItem, (string) symAssign, Vulcan.__Usual.op_Implicit(oArticle));
     return true;
  }
 

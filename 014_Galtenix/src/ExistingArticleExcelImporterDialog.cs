@@ -7,6 +7,7 @@ using Array = Vulcan.__Array;
 using Usual = Vulcan.__Usual;
 using Symbol = Vulcan.__Symbol;
 using Language = Torvoza.Galtenix.Language;
+using ExistingEquipmentView = Torvoza.Galtenix.ExistingEquipmentView;
 
 public class ExistingArticleExcelImporterDialog : ExcelUpdaterDialog
 {
@@ -143,7 +144,7 @@ public class ExistingArticleExcelImporterDialog : ExcelUpdaterDialog
     public override bool ImportRow(Array aRowData, Array aAttribs)
     {
         bool retval;
-        ExistingArticle oEA = new ExistingArticle(oProject);
+        ExistingArticle oEA = new ExistingArticle(Vulcan.__Usual.op_Implicit(oProject));
         bool lEmptyRow;
         uint i;
         ImportAttribute oAttrib;

@@ -12,6 +12,13 @@ public class RoomImportAttribute : Torvoza.Galtenix.Classes.SimpleImportAttribut
 {
 	protected ArticleImportAttribute oArticleAttrib;
 
+	// VO's Init(name, project, item attribute): the room function number column (text), checked together
+	// with the item number column it belongs to.
+	public RoomImportAttribute(string cName, Project oProject, ArticleImportAttribute oArticleAttrib) : base(cName, new Symbol("ROOM"), "C", oProject)
+	{
+		this.oArticleAttrib = oArticleAttrib;
+	}
+
  public sealed override bool CheckIfDataColumnIsValid()
  {
 	bool retval = false;
@@ -36,9 +43,9 @@ public class RoomImportAttribute : Torvoza.Galtenix.Classes.SimpleImportAttribut
 
 	if (!VulcanRTFuncs.Functions.Empty(cFuncNo))
 	{
-		if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "EXISTINGARTICLE"))
+		if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(oItem), "EXISTINGARTICLE"))
 		{
-			Library.Functions.DebugOutput("ERROR - item is not existing article", oItem);
+			Library.Functions.DebugOutput("ERROR - item is not existing article", Vulcan.__Usual.op_Implicit(oItem));
 			return false;
 		}
 

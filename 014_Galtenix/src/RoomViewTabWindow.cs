@@ -19,21 +19,21 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
   private StandardRoomSelectorWindow oStdRoomListWindow;
   
   [ClipperCallingConvention(new string[] {})]
-  public override void _SetRoomListOnlyLayout(params Vulcan.__Usual[] a) {
+  public virtual void _SetRoomListOnlyLayout(params Vulcan.__Usual[] a) {
     this._NeedToChangeLayout("RoomListOnly");
   }
   
-  public override void ChildGotFocus(Vulcan.__Symbol symChildInFocus, object oSelectedObject) {
+  public virtual void ChildGotFocus(Vulcan.__Symbol symChildInFocus, object oSelectedObject) {
     this.oViewWindow.ChildGotFocus(symChildInFocus, oSelectedObject);
   }
   
   [ClipperCallingConvention(new string[] {})]
-  public override void EditRFPNewWindow(params Vulcan.__Usual[] a) {
+  public virtual void EditRFPNewWindow(params Vulcan.__Usual[] a) {
     RoomManager roomManager = ((RoomManager) this.oProject.RoomManager);
     roomManager.EditRFP((AbstractRoom) ((DBRecordListWindowCommon) this.oStdRoomListWindow).GetSelectedDBRecord(new Vulcan.__Usual[0]), (ListWindowCommon) this.oStdRoomListWindow, true);
   }
   
-  public override void OpenRoomArticleQuantityWindow(Domain.EquipmentListType oListType) {
+  public virtual void OpenRoomArticleQuantityWindow(Domain.EquipmentListType oListType) {
     StandardRoom standardRoom;
     RoomManager roomManager = ((RoomManager) this.oProject.RoomManager);
     standardRoom = (StandardRoom) ((DBRecordListWindowCommon) this.oStdRoomListWindow).GetSelectedDBRecord(new Vulcan.__Usual[0]);
@@ -44,11 +44,11 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
     }
   }
   
-  public override void SelectIfcArticles(Vulcan.__Array oIfcArticles) {
+  public virtual void SelectIfcArticles(Vulcan.__Array oIfcArticles) {
     this.oViewWindow.SelectIfcArticles(oIfcArticles);
   }
   
-  public override bool _NeedToChangeLayout(string cLayout) {
+  public virtual bool _NeedToChangeLayout(string cLayout) {
     bool flag;
     // Returns false when the layout is already active, so callers skip rebuilding and the existing
     // tab pages and their state are left as they are.
@@ -76,7 +76,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
   }
   
   [ClipperCallingConvention(new string[] {})]
-  public override void _SetRoomLevelLayout(params Vulcan.__Usual[] a) {
+  public virtual void _SetRoomLevelLayout(params Vulcan.__Usual[] a) {
     if (!this._NeedToChangeLayout("RoomLevel")) {
       return;
     }
@@ -102,7 +102,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
   }
   
   [ClipperCallingConvention(new string[] {})]
-  public override void _SetZoneLayout(params Vulcan.__Usual[] a) {
+  public virtual void _SetZoneLayout(params Vulcan.__Usual[] a) {
     if (!this._NeedToChangeLayout("zone")) {
       return;
     }
@@ -120,24 +120,24 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
   }
   
   [ClipperCallingConvention(new string[] {})]
-  public override void RemoveStandardRoomFromGroup(params Vulcan.__Usual[] a) {
+  public virtual void RemoveStandardRoomFromGroup(params Vulcan.__Usual[] a) {
     this.oViewWindow.RemoveStandardRoomFromGroup((StandardRoom) ((DBRecordListWindowCommon) this.oStdRoomListWindow).GetSelectedDBRecord(new Vulcan.__Usual[0]));
   }
   
   [ClipperCallingConvention(new string[] {})]
-  public override void EditRFP(params Vulcan.__Usual[] a) {
+  public virtual void EditRFP(params Vulcan.__Usual[] a) {
     RoomManager roomManager = ((RoomManager) this.oProject.RoomManager);
     roomManager.EditRFP((AbstractRoom) ((DBRecordListWindowCommon) this.oStdRoomListWindow).GetSelectedDBRecord(new Vulcan.__Usual[0]), (ListWindowCommon) this.oStdRoomListWindow, false);
   }
   
   [ClipperCallingConvention(new string[] {})]
-  public override void EditRoomSurfaceTreatment(params Vulcan.__Usual[] a) {
+  public virtual void EditRoomSurfaceTreatment(params Vulcan.__Usual[] a) {
     RoomManager roomManager = ((RoomManager) this.oProject.RoomManager);
     roomManager.EditRoomSurfaceTreatment((AbstractRoom) ((DBRecordListWindowCommon) this.oStdRoomListWindow).GetSelectedDBRecord(new Vulcan.__Usual[0]), (ListWindowCommon) this.oStdRoomListWindow, true);
   }
   
   [ClipperCallingConvention(new string[] {})]
-  public override void _SetZoneTypeLayout(params Vulcan.__Usual[] a) {
+  public virtual void _SetZoneTypeLayout(params Vulcan.__Usual[] a) {
     if (!this._NeedToChangeLayout("zonetype")) {
       return;
     }
@@ -149,7 +149,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
     zoneTypeDetailWindow.RePaint();
   }
   
-  public override RoomItemListWindow RoomListWindow
+  public virtual RoomItemListWindow RoomListWindow
   {
     get
     {
@@ -158,7 +158,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
     }
   }
   
-  public override string CurrentLayout
+  public virtual string CurrentLayout
   {
     get
     {
@@ -265,7 +265,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
     return flag;
   }
   
-  public override Vulcan.__Symbol CurrentTab
+  public virtual Vulcan.__Symbol CurrentTab
   {
     get
     {
@@ -286,7 +286,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
   }
   
   [ClipperCallingConvention(new string[] {"oControl", "lNext"})]
-  public override Vulcan.__Usual OnTabKey(params Vulcan.__Usual[] a) {
+  public virtual Vulcan.__Usual OnTabKey(params Vulcan.__Usual[] a) {
     Vulcan.__Usual _oControl = Vulcan.__Usual._NIL;
     Vulcan.__Usual _lNext = Vulcan.__Usual._NIL;
     if ((a != null) && (a.Length > 0)) {
@@ -301,11 +301,11 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
     return result;
   }
   
-  public override void SelectTabPage(string cTabName) {
+  public virtual void SelectTabPage(string cTabName) {
     this.oTabControl.SelectTab((Vulcan.__Usual) cTabName);
   }
   
-  public override void SetIfcViewer(Vo.ProjectLibrary.IfcViewerWindow oViewer) {
+  public virtual void SetIfcViewer(Vo.ProjectLibrary.IfcViewerWindow oViewer) {
     uint nI;
     uint tabCount = (uint) this.oTabControl.TabCount;
     // Tab pages are numbered from 1. Any page that exposes an IFCVIEWER assign receives the
@@ -318,7 +318,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
     }
   }
   
-  public override void ShowIfcData(bool lShow) {
+  public virtual void ShowIfcData(bool lShow) {
     uint nI;
     uint tabCount = (uint) this.oTabControl.TabCount;
     // Pushes the flag to every tab page that has a SHOWIFCDATA assign. Pages without it are left
@@ -349,7 +349,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
     }
   }
   
-  public override void NotifyShowIfcPropertiesChanged() {
+  public virtual void NotifyShowIfcPropertiesChanged() {
     if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oRoomLevelArea))) {
       this.oRoomLevelArea.NotifyShowIfcPropertiesChanged();
     }

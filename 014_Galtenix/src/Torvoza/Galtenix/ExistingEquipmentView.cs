@@ -27,13 +27,13 @@ namespace Torvoza.Galtenix
 		////////////////////////////////////////////////////////////////////
 		// METHOD AddMenuCommand
 		////////////////////////////////////////////////////////////////////
-		public override void AddMenuCommand(params __Usual[] args)
+		public virtual void AddMenuCommand(params __Usual[] args)
 		{
 			AddEA();
 		}
-		public override void AddEA()
+		public virtual void AddEA()
 		{
-			var oItem = new Torvoza.Galtenix.Classes.ExistingArticle(oProject);
+			var oItem = new Torvoza.Galtenix.Classes.ExistingArticle(Vulcan.__Usual.op_Implicit(oProject));
 			base.Add(oItem);
 		}
 		////////////////////////////////////////////////////////////////////
@@ -51,7 +51,7 @@ namespace Torvoza.Galtenix
 			return 99;
 		}
 
-		public override ExistingArticleExcelImporterDialog OpenExistingArticleImportFromExcel(params __Usual[] args)
+		public virtual ExistingArticleExcelImporterDialog OpenExistingArticleImportFromExcel(params __Usual[] args)
 		{
 			var dialog = new ExistingArticleExcelImporterDialog(this, oProject, this);
 			dialog.Show(3);
@@ -147,7 +147,7 @@ namespace Torvoza.Galtenix
 			// Dropping opens the same importer as the menu command, with the dropped file
 			// preselected.
 			var dialog = new ExistingArticleExcelImporterDialog(this, oProject, this);
-			dialog.SetFile(cFilename);
+			dialog.OpenFile(cFilename);
 			dialog.Show(3);
 			return __Usual._NIL;
 		}
@@ -158,7 +158,7 @@ namespace Torvoza.Galtenix
 		{
 			__Usual oItem = args.Length>0?args[0]:__Usual._NIL;
 			__Usual cDefaultName = args.Length>1?args[1]:__Usual._NIL;
-			return new ExistingArticleListItemDesc(cDefaultName, oItem);
+			return Vulcan.__Usual.op_Implicit(new ExistingArticleListItemDesc(cDefaultName, oItem));
 		}
 		////////////////////////////////////////////////////////////////////
 		// METHOD QueryClose
@@ -228,7 +228,7 @@ namespace Torvoza.Galtenix
 
 			while (!(oQY.EOF))
 			{
-				oDBU = new Classes.ExistingArticle(oProject, __Usual._NIL, __Usual.op_Implicit(oQY));
+				oDBU = new Classes.ExistingArticle(Vulcan.__Usual.op_Implicit(oProject), __Usual._NIL, __Usual.op_Implicit(oQY));
 				VulcanRTFuncs.Functions.AAdd(aItems, __Usual.op_Implicit(oDBU));
 				oQY.Skip(1);
 			}
@@ -245,7 +245,7 @@ namespace Torvoza.Galtenix
 
 		}
 
-		public override void ShowLog(params __Usual[] args)
+		public virtual void ShowLog(params __Usual[] args)
 		{
 			var selectedExistingArticle = (ExistingArticle)GetSelectedDBRecord();
 			

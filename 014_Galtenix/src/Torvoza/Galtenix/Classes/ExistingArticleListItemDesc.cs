@@ -9,6 +9,8 @@ namespace Torvoza.Galtenix.Classes
     /// </summary>
     public class ExistingArticleListItemDesc : DBRecordListItemDesc
     {
+        public ExistingArticleListItemDesc(params Vulcan.__Usual[] a) : base(a) { }
+
         public override bool IncludeItem(int nType)
         {
             bool result;
