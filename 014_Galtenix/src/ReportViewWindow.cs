@@ -295,7 +295,7 @@ public class ReportViewWindow : FixedSplitWindow
                 oOptionWindow = null;
             }
             if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(oReport), "_EXPORT"))
-                oOptionWindow = new ReportViewExportOptionWindow(this, oProject, oReport, this);
+                oOptionWindow = new ReportViewExportOptionWindow(this, Vulcan.__Usual.op_Implicit(oProject), Vulcan.__Usual.op_Implicit(oReport), this);
             else
                 oOptionWindow = new PDFOptionWindow(__Usual.op_Implicit(this), __Usual.op_Implicit(oProject), __Usual.op_Implicit(oReport), __Usual.op_Implicit(this), lShowOption);
 

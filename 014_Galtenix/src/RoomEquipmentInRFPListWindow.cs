@@ -12,6 +12,7 @@ using Vulcan.VO;
 
 
 using Vulcan.Internal;
+using OccurrenceListWindow = eGaltenix.OccurrenceListWindow;
 
 /// <summary>
 /// Room equipment list that shows either the room's own equipment or occurrences read from an

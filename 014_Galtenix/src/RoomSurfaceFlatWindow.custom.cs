@@ -16,7 +16,7 @@ public partial class RoomSurfaceFlatWindow
     public virtual void DrawControls(int n)
     {
         base.DrawControls(nLabelWidth);
-        FlatPictureWindow oPictWin = new FlatPictureWindow(Vulcan.__Usual.op_Implicit(this), oProject);
+        FlatPictureWindow oPictWin = new FlatPictureWindow(Vulcan.__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oProject));
         _AddPictureWindow(oPictWin);
     }
 

@@ -7,6 +7,7 @@ using Vo.ProjectLibrary;
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
+using RoomLevelAreaWindow = Torvoza.Galtenix.Classes.RoomLevelAreaWindow;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {

@@ -8,6 +8,7 @@ using Vo.ProjectLibrary;
 using Domain;
 using AbstractRoom = Torvoza.Galtenix.Classes.AbstractRoom;
 using Languages;
+using OccurrenceListWindow = eGaltenix.OccurrenceListWindow;
 
 	public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
 	{

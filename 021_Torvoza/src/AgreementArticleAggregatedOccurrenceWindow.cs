@@ -63,7 +63,7 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
     [ClipperCallingConvention(new string[] { })]
     public virtual void AddMenuCommand(params __Usual[] a)
     {
-        AgreementChooseOccurrencesDialog oDialog = new AgreementChooseOccurrencesDialog(this, oProject, oItem);
+        AgreementChooseOccurrencesDialog oDialog = new AgreementChooseOccurrencesDialog(this, Vulcan.__Usual.op_Implicit(oProject), Vulcan.__Usual.op_Implicit(oItem));
         // The following steps rely on oDialog.Result having been set by the dialog, so they run
         // only after Show returns.
         oDialog.Show(3);

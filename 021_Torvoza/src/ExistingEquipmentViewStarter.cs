@@ -45,12 +45,12 @@ public class ExistingEquipmentView : Vo.ProjectLibrary.ListAndTabWindow, IVulcan
     private EventHandler<int> eDialogClosingEvent;
 
     [ClipperCallingConvention(new string[] { })]
-    public override void AddMenuCommand(params __Usual[] args)
+    public virtual void AddMenuCommand(params __Usual[] args)
     {
         AddEA();
     }
 
-    public override void AddEA()
+    public virtual void AddEA()
     {
         Torvoza.Galtenix.Classes.ExistingArticle oEA = new Torvoza.Galtenix.Classes.ExistingArticle(oProject);
         base.Add(oEA);
@@ -75,7 +75,7 @@ public class ExistingEquipmentView : Vo.ProjectLibrary.ListAndTabWindow, IVulcan
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override ExistingArticleExcelImporterDialog OpenExistingArticleImportFromExcel(params __Usual[] args)
+    public virtual ExistingArticleExcelImporterDialog OpenExistingArticleImportFromExcel(params __Usual[] args)
     {
         ExistingArticleExcelImporterDialog result = null;
 
@@ -323,7 +323,7 @@ public class ExistingEquipmentView : Vo.ProjectLibrary.ListAndTabWindow, IVulcan
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void ShowLog(params __Usual[] args)
+    public virtual void ShowLog(params __Usual[] args)
     {
         Torvoza.Galtenix.Classes.ExistingArticle oEx;
 

@@ -98,7 +98,7 @@ public class NewPurchaseOccurrenceDialog : VO.DialogWindow
     {
         // Reads the Offer property, so a subclass that does not override it shows an error box and
         // passes null here.
-        OfferedArticleChooseDialog win = new OfferedArticleChooseDialog(this, oProject, Offer);
+        OfferedArticleChooseDialog win = new OfferedArticleChooseDialog(this, Vulcan.__Usual.op_Implicit(oProject), Vulcan.__Usual.op_Implicit(Offer));
         win.Show(3);
 
         if (win.Result == 1)

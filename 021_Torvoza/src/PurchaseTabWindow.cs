@@ -25,7 +25,7 @@ public class PurchaseTabWindow : DbItemTabWindow
                     /// <param name="cPlacement">The placement string of the wanted tabs</param>
                     /// <param name="nPermissionGroup">The permission group to check with, constants.Perm...</param>
                     /// <param name="nPermission">The actual permission group</param>
-                    public override void AppendDynamicTabs(String cPlacement, Int32 nPermissionGroup, Int32 nPermission)
+                    public virtual void AppendDynamicTabs(String cPlacement, Int32 nPermissionGroup, Int32 nPermission)
                     {
                         Boolean lReadOnly = false;
                         // Group 4 checks tender rights and group 7 checks consignation rights. A

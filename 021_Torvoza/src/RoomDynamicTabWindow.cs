@@ -34,12 +34,12 @@ public partial class RoomDynamicTabWindow : DynamicTabWindow
         oInfoWindow = new InfoWindowDrawer(new __Usual[] { oTabDialog, new Vulcan.VO.Point(new __Usual[] { 0, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height") - 80 - 30 }) });
     }
 
-    public override InfoWindowDrawer InfoWindow
+    public virtual InfoWindowDrawer InfoWindow
     {
         get { return oInfoWindow; }
     }
 
-    public override void Export2Excel()
+    public virtual void Export2Excel()
     {
         if (!VulcanRTFuncs.Functions.Empty(this.oTabDialog))
         {
@@ -102,7 +102,7 @@ public partial class RoomDynamicTabWindow : DynamicTabWindow
         return base.MenuCommand(oEvent);
     }
 
-    public override void PrintReport(JrxmlReportInfo oReport)
+    public virtual void PrintReport(JrxmlReportInfo oReport)
     {
         // Reports need a room; without one nothing is printed.
         if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oRoom)))
@@ -129,7 +129,7 @@ public partial class RoomDynamicTabWindow : DynamicTabWindow
         }
     }
 
-    public override void Export2Word()
+    public virtual void Export2Word()
     {
         if (!VulcanRTFuncs.Functions.Empty(this.oTabDialog))
         {
@@ -138,7 +138,7 @@ public partial class RoomDynamicTabWindow : DynamicTabWindow
     }
 
     [ClipperCallingConvention()]
-    public override void OpenYellowNote(params __Usual[] args)
+    public virtual void OpenYellowNote(params __Usual[] args)
     {
         if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oNoteWindow)))
         {
@@ -178,7 +178,7 @@ public partial class RoomDynamicTabWindow : DynamicTabWindow
         return base.QueryClose(oEvent);
     }
 
-    public override AbstractRoom Room
+    public virtual AbstractRoom Room
     {
         get { return (AbstractRoom)oRoom; }
     }
@@ -214,7 +214,7 @@ public partial class RoomDynamicTabWindow : DynamicTabWindow
     }
 
     [ClipperCallingConvention()]
-    public override void ShowRoomLogWindow(params __Usual[] args)
+    public virtual void ShowRoomLogWindow(params __Usual[] args)
     {
         this.oRoomManager.ShowRoomLog(oRoom);
     }

@@ -35,7 +35,7 @@ public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 	/// Loads the multi-room editor with the unmarked rooms from aItems; it returns false both when
 	/// nothing is left to show and after a load.
 	/// </summary>
-	public override unsafe bool LoadMultiple(__Array aItems)
+	public virtual unsafe bool LoadMultiple(__Array aItems)
 	{
 		bool RETVAL = default(bool);
 		{
@@ -90,7 +90,7 @@ public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 		return (bool) (RETVAL);
 	}
 
-	public override void NewItemAdded(DBItem oItem)
+	public virtual void NewItemAdded(DBItem oItem)
 	{
 		if (this.oTabControl.SelectedTab != unchecked((__Symbol) "DETAIL"))
 		{
@@ -184,7 +184,7 @@ public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 
 	
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void ButtonSave(params __Usual[] Args)
+	public virtual void ButtonSave(params __Usual[] Args)
 	{
 		this.oSaveButtonController.SaveMethodCalled(unchecked((__Symbol) "BUTTONSAVE"));
 		this.Save();
@@ -192,7 +192,7 @@ public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 
 	
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void ButtonSaveChangeList(params __Usual[] Args)
+	public virtual void ButtonSaveChangeList(params __Usual[] Args)
 	{
 		this.oSaveButtonController.SaveMethodCalled(unchecked((__Symbol) "BUTTONSAVECHANGELIST"));
 		this.Save();
@@ -200,13 +200,13 @@ public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 
 	
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void ButtonSaveNote(params __Usual[] Args)
+	public virtual void ButtonSaveNote(params __Usual[] Args)
 	{
 		this.oSaveButtonController.SaveMethodCalled(unchecked((__Symbol) "BUTTONSAVENOTE"));
 		this.Save();
 	}
 
-	public override bool IsSingleView => this.lSingleView;
+	public virtual bool IsSingleView => this.lSingleView;
 
 	
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
@@ -412,16 +412,16 @@ public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 		return (bool)RETVAL;
 	}
 
-	public override __Symbol SelectedTab => unchecked((__Symbol)(this.oTabControl.SelectedTab));
+	public virtual __Symbol SelectedTab => unchecked((__Symbol)(this.oTabControl.SelectedTab));
 
-	public override void SelectTab(__Symbol symName)
+	public virtual void SelectTab(__Symbol symName)
 	{
 		this.oTabControl.SelectTab(symName);
 	}
 
 	
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void ShowDropDownButtonMenu(params __Usual[] Args)
+	public virtual void ShowDropDownButtonMenu(params __Usual[] Args)
 	{
 		this.oSaveButtonController.ShowDropDownButtonMenu();
 	}
@@ -430,7 +430,7 @@ public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 	/// The argument is "multiple", but it is compared with lSingleView: when they differ, the
 	/// wanted view is already showing and nothing changes.
 	/// </summary>
-	public override bool SetView(bool lMultiple)
+	public virtual bool SetView(bool lMultiple)
 	{
 		bool RETVAL = default(bool);
 		if (this.lSingleView != lMultiple)

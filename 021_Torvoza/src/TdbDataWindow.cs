@@ -3,7 +3,7 @@ using Torvoza.Galtenix.Classes;
 public class TdbDataWindow : Vo.ProjectLibrary.FlatFlagWindow {
 	public TdbDataWindow(params Vulcan.__Usual[] args) : base(args) { }
 
-    public override Vo.ProjectLibrary.DynamicCacheFilter DynamicCacheFilter {
+    public virtual Vo.ProjectLibrary.DynamicCacheFilter DynamicCacheFilter {
         get { return oDynamicCacheFilter; }
     }
 
@@ -56,7 +56,7 @@ public class TdbDataWindow : Vo.ProjectLibrary.FlatFlagWindow {
         return true;
     }
 
-    public override void UserViewTypeChanged(string cToType) {
+    public virtual void UserViewTypeChanged(string cToType) {
         TdbTypeFilter oFilter = (TdbTypeFilter)oDynamicCacheFilter;
         // The flag records whether the type actually changed, so the reload below re-lays out the
         // fields.

@@ -16,7 +16,7 @@ public class TdbMaintenanceView : ListAndTabWindow, IVulcanDialog
 	public TdbMaintenanceView(params Vulcan.__Usual[] args) : base(args) { }
 
     private EventHandler<int> eDialogClosingEvent;
-    public override void _FillListView(string cSearchQuery, bool lLimitToProject)
+    public virtual void _FillListView(string cSearchQuery, bool lLimitToProject)
     {
         Library.Functions.ShowWaitCursor();
         string cSql = "SELECT m.*, tdb_get_maintenance_used(m.id) AS used_for FROM tdb_maintenance m ";
@@ -98,20 +98,20 @@ public class TdbMaintenanceView : ListAndTabWindow, IVulcanDialog
     /// <summary>
     /// Shows only the given routine, as when it is opened from a system or component list.
     /// </summary>
-    public override void LoadMaintenance(TdbMaintenance oM)
+    public virtual void LoadMaintenance(TdbMaintenance oM)
     {
         this.aItems = new __Array(new __Usual[] { new __Usual(oM) });
         this.RefreshListView(new __Usual[0]);
         this.oListView.SetFocus(new __Usual[0]);
     }
-    public override void AddMenuCommand()
+    public virtual void AddMenuCommand()
     {
         // ID 0 creates a new, unsaved routine.
         TdbMaintenance oM = new TdbMaintenance(0, oProject);
         this.Add(oM);
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void OpenLog(params __Usual[] a)
+    public virtual void OpenLog(params __Usual[] a)
     {
         DBRecord oM = this.GetSelectedDBRecord(new __Usual[0]);
         if(!VulcanRTFuncs.Functions.Empty(new __Usual(oM))) {
@@ -127,12 +127,12 @@ public class TdbMaintenanceView : ListAndTabWindow, IVulcanDialog
         this._FillListView(cSearch, false);
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void ShowAll(params __Usual[] a)
+    public virtual void ShowAll(params __Usual[] a)
     {
         this._FillListView("", false);
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void ShowAllInProject(params __Usual[] a)
+    public virtual void ShowAllInProject(params __Usual[] a)
     {
         this._FillListView("", true);
     }

@@ -16,7 +16,7 @@ using Functions = VulcanRTFuncs.Functions;
         protected PushButton oSaveButton;
         protected PushButton oLogButton;
         protected bool lIsReadOnly = false;
-        public override void AppendDynamicTabs(string cPlacement, int nPermission)
+        public virtual void AppendDynamicTabs(string cPlacement, int nPermission)
         {
             DynamicFlagWindow oDynTabWin;
             Domain.DynGui.FlagCache oFlag;
@@ -120,7 +120,7 @@ using Functions = VulcanRTFuncs.Functions;
                 return false;
             }
         }
-        public override void LoadHeading(Torvoza.Galtenix.Classes.DBItem oItem)
+        public virtual void LoadHeading(Torvoza.Galtenix.Classes.DBItem oItem)
         {
             Library.Functions.DebugOutput("WARNING: should be implemented");
         }
@@ -206,12 +206,12 @@ using Functions = VulcanRTFuncs.Functions;
 			return Usual._NIL;
 		}
         [ClipperCallingConvention(new string[] { })]
-        public override void ReloadSpesification(params Usual[] a)
+        public virtual void ReloadSpesification(params Usual[] a)
         {
 
         }
         [ClipperCallingConvention(new string[] { })]
-        public override void ReloadStandardComponentData(params Usual[] a)
+        public virtual void ReloadStandardComponentData(params Usual[] a)
         {
 
         }
@@ -242,7 +242,7 @@ using Functions = VulcanRTFuncs.Functions;
 			}
 		}
         [ClipperCallingConvention(new string[] { })]
-        public override void ShowFullLog(params Usual[] a)
+        public virtual void ShowFullLog(params Usual[] a)
         {
             Torvoza.Galtenix.Classes.DBItem oItem = this.oItem;
 

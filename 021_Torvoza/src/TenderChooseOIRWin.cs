@@ -11,6 +11,7 @@ using Torvoza.Galtenix.Library;
 using Vo.ProjectLibrary;
 using Languages;
 using System.Windows.Forms.Integration;
+using TenderOIRWin = Vo.ProjectLibrary.TenderOIRWin;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class TenderChooseOIRWin : TenderOIRWin

@@ -94,7 +94,7 @@ namespace galteNix {
 		public override void DoOpen(DBRecord oItem) {
 			if (Empty(__Usual.op_Implicit(oItem)) || lUseInDialog)
 				return ;
-			var oViewWindow = new OfferedArticleDetailViewWindow(oProject.ShellWindow, oProject, oItem);
+			var oViewWindow = new OfferedArticleDetailViewWindow(oProject.ShellWindow, Vulcan.__Usual.op_Implicit(oProject), Vulcan.__Usual.op_Implicit(oItem));
 			oViewWindow.ListWindow = this ;
 			oViewWindow.Show();
 		}
@@ -190,7 +190,7 @@ namespace galteNix {
 			var oArticle=(OfferedArticle)GetSelectedDBRecord();
 			if(Empty(__Usual.op_Implicit(oArticle)))
 				return ;
-			var oWin=new OfferedArticleSpesificationWindow(oProject.ShellWindow, oProject, this);
+			var oWin=new OfferedArticleSpesificationWindow(oProject.ShellWindow, Vulcan.__Usual.op_Implicit(oProject), this);
 			oWin.Load(oArticle, false, true);
 			oWin.Show();
 		}

@@ -41,7 +41,7 @@ namespace Vo
         public override void DoOpen(DBRecord oItem)
         {
             OfferedArticleDetailViewWindow oWin;
-            oWin = new OfferedArticleDetailViewWindow(oProject.ShellWindow, oProject, oItem);
+            oWin = new OfferedArticleDetailViewWindow(oProject.ShellWindow, Vulcan.__Usual.op_Implicit(oProject), Vulcan.__Usual.op_Implicit(oItem));
             oWin.ListWindow = this;
             oWin.Show();
             return;

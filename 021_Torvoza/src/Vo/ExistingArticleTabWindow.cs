@@ -19,7 +19,7 @@ namespace Vo
 		protected ExistingEquipmentDetailDialog oDetailWin;
 		protected PictureAndDocumentsTabPage oPicWin;
 
-		public override bool ForceChanged
+		public virtual bool ForceChanged
 		{
 			// Write-only; the flag goes straight to the detail dialog.
 			set { oDetailWin.HasChanged = value; }

@@ -24,7 +24,7 @@ namespace renraVo
         protected bool lPictureWindowIsShown;
         protected bool lNoteWindowIsShown;
 
-        public override void _HideSubWin(Vulcan.VO.Window oWin)
+        public virtual void _HideSubWin(Vulcan.VO.Window oWin)
         {
 
             if (Empty(this.nElementSubWindowIndex))
@@ -73,7 +73,7 @@ namespace renraVo
         }
 
 
-        public override void _ShowSubWin(TabDialogPage oWin, uint nIndexToShow)
+        public virtual void _ShowSubWin(TabDialogPage oWin, uint nIndexToShow)
         {
 
             //method will add the subwindow to a show-position and update the
@@ -147,17 +147,17 @@ namespace renraVo
 
 
 
-        public override bool NoteWindowIsShown
+        public virtual bool NoteWindowIsShown
         {
             get { return this.lNoteWindowIsShown; }
         }
 
-        public override GroupElementCacheContainerLevel CurrentGroupElementCacheLevel
+        public virtual GroupElementCacheContainerLevel CurrentGroupElementCacheLevel
         {
             get { return this.oGELItem; }
         }
 
-        public override void DrawControls()
+        public virtual void DrawControls()
         {
             base.DrawControls(nLabelWidth);
 
@@ -169,7 +169,7 @@ namespace renraVo
         /// Only entry point for loading; Load is overridden to refuse. Returns false for item types
         /// other than ROOMLEVEL and ROOMLEVELTOPITEM.
         /// </summary>
-        public override bool EditGroupElementCacheLevel(GroupElementCacheContainerLevel oCL, DBItem oItem)
+        public virtual bool EditGroupElementCacheLevel(GroupElementCacheContainerLevel oCL, DBItem oItem)
         {
 
             FieldDataManagerWithGroupElementLimit oData;
@@ -292,12 +292,12 @@ namespace renraVo
             DebugOutput("ERROR - cannot load element window. Use EditGroupElementCacheLevel instead");
             return false;
         }
-        public override bool PictureWindowIsShown
+        public virtual bool PictureWindowIsShown
         {
             get { return this.lPictureWindowIsShown; }
         }
 
-        public override bool RemoveCurrentGroupElement(params __Usual[] a)
+        public virtual bool RemoveCurrentGroupElement(params __Usual[] a)
         {
             // Returns false when no element is loaded; otherwise the removal is saved immediately.
             if ((this.oGELItem == null) || (Empty(this.nElementSubWindowIndex)
@@ -374,7 +374,7 @@ namespace renraVo
         }
 
 
-        public override bool ShowNoteWindow(bool lShow)
+        public virtual bool ShowNoteWindow(bool lShow)
         {
             if (lShow)
             {
@@ -406,7 +406,7 @@ namespace renraVo
             return true;
         }
 
-        public override bool ShowPictureWindow(bool lShow)
+        public virtual bool ShowPictureWindow(bool lShow)
         {
             if (lShow)
             {
@@ -442,13 +442,13 @@ namespace renraVo
 
         }
 
-        public override bool SwitchShowNote(params __Usual[] a)
+        public virtual bool SwitchShowNote(params __Usual[] a)
         {
             return ShowNoteWindow(!this.lNoteWindowIsShown);
         }
 
 
-        public override bool SwitchShowPicture(params __Usual[] a)
+        public virtual bool SwitchShowPicture(params __Usual[] a)
         {
             return ShowPictureWindow(!this.lPictureWindowIsShown);
         }

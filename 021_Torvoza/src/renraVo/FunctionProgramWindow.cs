@@ -38,7 +38,7 @@ public class FunctionProgramWindow : FlatFlagWindow
 	/// Returns the sub window at the same 1-based position as the flag's cache in aFlagCaches, so
 	/// both arrays must stay in the same order.
 	/// </summary>
-	public override FlatFlagSubWindow _GetSubWinForFlag(string cFlagNo)
+	public virtual FlatFlagSubWindow _GetSubWinForFlag(string cFlagNo)
 	{
 		// Zero means no match; Vulcan arrays are 1-based, so no real position is ever 0.
 		uint i = 0;
@@ -68,14 +68,14 @@ public class FunctionProgramWindow : FlatFlagWindow
 	/// <summary>
 	/// The filter is stored before Load runs, so the load can use it.
 	/// </summary>
-	public override void LoadWithFilter(DBItem oItem, bool lSavingFirst, SimpleDynCacheFilter oFilter)
+	public virtual void LoadWithFilter(DBItem oItem, bool lSavingFirst, SimpleDynCacheFilter oFilter)
 	{
 		oDynamicCacheFilter = oFilter;
 
 		Load(oItem, lSavingFirst);
 	}
 
-	public override void DrawControls()
+	public virtual void DrawControls()
 	{
 		base.DrawControls(nLabelWidth);
 	}
@@ -136,7 +136,7 @@ public class FunctionProgramWindow : FlatFlagWindow
 	/// Returns false when there is no element, no sub window for its flag, or the sub window cannot
 	/// remove it. Only a removal that succeeds causes a resize.
 	/// </summary>
-	public override bool RemoveGroupElement(GroupElementCache oGEC)
+	public virtual bool RemoveGroupElement(GroupElementCache oGEC)
 	{
 		if(Functions.Empty(__Usual.op_Implicit(oGEC)))
 		{

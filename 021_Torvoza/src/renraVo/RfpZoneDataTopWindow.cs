@@ -27,7 +27,7 @@ namespace renraVo
             Menu = oMenu;
             // Lower rights values mean more rights, so EDIT and anything below it counts as admin.
             bool lAdmin = (int)oProject.User.RoomRights <= (int)UserRoomRights.EDIT;
-            Vo.ProjectLibrary._DropDownToolBar oToolBar = new Vo.ProjectLibrary._DropDownToolBar(oProject, 2);
+            Vo.ProjectLibrary._DropDownToolBar oToolBar = new Vo.ProjectLibrary._DropDownToolBar(Vulcan.__Usual.op_Implicit(oProject), 2);
             int btn = 0;
             if (lAdmin)
             {

@@ -873,7 +873,7 @@ namespace Torvoza.Galtenix
         private SupplierInfo CreateNewSupplier(string cName)
         {
             SupplierInfo result;
-            Classes.Supplier oSupplier = new Classes.Supplier(oProject);
+            Classes.Supplier oSupplier = new Classes.Supplier(Vulcan.__Usual.op_Implicit(oProject));
             oSupplier.Name = cName;
             oSupplier.Save();
             SupplierInfo rSupplierInfo = new SupplierInfo(oSupplier.ID, oSupplier.Name);

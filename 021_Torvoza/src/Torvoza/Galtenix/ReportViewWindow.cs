@@ -165,7 +165,7 @@ namespace Torvoza.Galtenix
                         // With an empty filter, no restriction options are filled into the wizard.
                         if (!String.IsNullOrEmpty(oConfiguration.Filter))
                         {
-                            VulcanRTFuncs.Functions.__InternalSend(this.oProject.ReportManager, "FillOptionToFlagWindow", new __Usual[] {
+                            VulcanRTFuncs.Functions.__InternalSend(Vulcan.__Usual.op_Implicit(this.oProject.ReportManager), "FillOptionToFlagWindow", new __Usual[] {
                                 __Usual.op_Implicit(oExportWizard.RestrictionWin),
                                 oConfiguration.Filter,
                                 false
@@ -365,8 +365,8 @@ namespace Torvoza.Galtenix
                         // get the PDF option window, which honours ShowOption.
                         if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oReport), "_EXPORT"))
                         {
-                            this.oOptionWindow = new ReportViewExportOptionWindow(this, this.oProject,
-                            oReport, this);
+                            this.oOptionWindow = new ReportViewExportOptionWindow(this, Vulcan.__Usual.op_Implicit(this.oProject),
+                            Vulcan.__Usual.op_Implicit(oReport), this);
                         }
                         else
                         {

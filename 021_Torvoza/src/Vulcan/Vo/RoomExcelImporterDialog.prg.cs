@@ -1,3 +1,4 @@
+using ExcelImporterWithLevelsDialog = Vo.ProjectLibrary.ExcelImporterWithLevelsDialog;
 namespace Vulcan.Vo
 {
     using System;

@@ -16,6 +16,8 @@ using Desktop.Rooms.Area.RoomLevels;
 using Desktop.Rooms.Occurrences;
 using Desktop.Common.Images.ViewModels;
 using Desktop.Common.Files;
+using DocumentsTab = Galtenix.Client.MainViews.Common.Tabs.DocumentsTab;
+using LogTab = Galtenix.Client.MainViews.Common.Tabs.LogTab;
 
 namespace Galtenix.Client.MainViews.Rooms
 {
