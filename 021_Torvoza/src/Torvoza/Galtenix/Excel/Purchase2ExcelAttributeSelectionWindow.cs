@@ -9,9 +9,9 @@ using Vo.Library;
 
 namespace Torvoza.Galtenix.Excel
 {
-	public class Purchase2ExcelAttributeSelectionWindow : ExportDynamicGUIElemsTreeSelectionWindow
+	public class Purchase2ExcelAttributeSelectionWindow : Vo.ProjectLibrary.DynamicGUIElemsTreeSelectionWindow
 	{
-		public Purchase2ExcelAttributeSelectionWindow( Window oOwner, Torvoza.Galtenix.Classes.Project oProject, string cType ) : base( oOwner, oProject )
+		public Purchase2ExcelAttributeSelectionWindow( Window oOwner, Torvoza.Galtenix.Classes.Project oProject, string cType ) : base( oOwner, Vulcan.__Usual.op_Implicit(oProject) )
 		{
 			cDescription = Languages.Language.GetLang( "LANG_EXPORT_OF_TENDER_DATA_TO_EXCEL_DESC_FIELDS" );
 			cHeader = Languages.Language.GetLang( "LANG_CHOOSE_FIELDS_TO_INCLUDE" );

@@ -9,9 +9,9 @@ using Vo.Library;
 
 namespace Torvoza.Galtenix.Excel
 {
-	public class RFP2ExcelAttributeSelectionWindow : ExportDynamicGUIElemsTreeSelectionWindow
+	public class RFP2ExcelAttributeSelectionWindow : Vo.ProjectLibrary.DynamicGUIElemsTreeSelectionWindow
 	{
-		public RFP2ExcelAttributeSelectionWindow( Window oOwner, Torvoza.Galtenix.Classes.Project oProject ) : base( oOwner, oProject )
+		public RFP2ExcelAttributeSelectionWindow( Window oOwner, Torvoza.Galtenix.Classes.Project oProject ) : base( oOwner, Vulcan.__Usual.op_Implicit(oProject) )
 		{
 			cDescription = Languages.Language.GetLang( "LANG_EXPORT_OF_RFP_DATA_TO_EXCEL_DESC_FIELDS" );
 			cHeader = Languages.Language.GetLang( "LANG_CHOOSE_FIELDS_TO_INCLUDE" );
