@@ -53,7 +53,7 @@ namespace Vo.ProjectLibrary
 			AddSimpleColumnCON(Language.GetLang("LANG_ACTION"), new __Symbol("ACTION"), 15);
 			_AddLogColumns(false);
 			Caption = Language.GetLang("LANG_LOG") + " - " + Language.GetLang("LANG_PURCHASE");
-			_BuildLogFilterDialog(new __Array(new __Usual[] { new LogRecordManagerSimplePurchaseOccurrence(oProject) }), oLimitToObject, "", false, false, null, "", true, true);
+			_BuildLogFilterDialog(new __Array(new __Usual[] { __Usual.op_Implicit(new LogRecordManagerSimplePurchaseOccurrence(oProject)) }), oLimitToObject, "", false, false, null, "", true, true);
 			oListView.ContextMenu = new ContextMenu(new __Array(new __Usual[0]), __Usual.op_Implicit(oProject), 888, 888);
 		}
 

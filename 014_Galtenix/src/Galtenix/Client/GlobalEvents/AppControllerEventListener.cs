@@ -10,7 +10,7 @@ using Frontend.WPF.ViewModel;
 using Torvoza.Galtenix.Settings.View;
 using Vo.ProjectLibrary;
 using ArticleViewFilterDialogStarter = Torvoza.Galtenix.Classes.ArticleViewFilterDialogStarter;
-using LogViewWindowItemStarter = Torvoza.Galtenix.Actipro.LogViewWindowItemStarter;
+using LogViewWindowItemStarter = Vo.ProjectLibrary.LogViewWindowItemStarter;
 using RoomExcelImporterDialogStarter = Vulcan.Vo.RoomExcelImporterDialogStarter;
 using RoomExcelUpdaterDialogStarter = renraVo.RoomExcelUpdaterDialogStarter;
 using RoomTemplateExcelImporterDialogStarter = Torvoza.Galtenix.Classes.RoomTemplateExcelImporterDialogStarter;
