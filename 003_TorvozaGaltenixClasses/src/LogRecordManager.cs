@@ -25,15 +25,15 @@ namespace Torvoza.Galtenix.Classes
         protected string cLogViewSubType;
 
 
-        /// <summary>
-        /// Constructor
-        /// </summary>
-        /// <param name="oProject">Project</param>
         /// <summary>The project as VO's Init(oProject) takes it (the log managers' callers pass it typed).</summary>
         public LogRecordManager(Project oProject) : this(new Vulcan.__Usual((object)oProject))
         {
         }
 
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        /// <param name="oProject">Project</param>
         public LogRecordManager(params Vulcan.__Usual[] a)
         {
             // The project is the optional first argument. Without it oProject stays empty.

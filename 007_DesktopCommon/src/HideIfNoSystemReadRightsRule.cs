@@ -6,7 +6,7 @@ using Infrastructure.Notification;
 namespace Desktop.Common
 {
     /// <summary>
-    /// Visible while the user's system rights rank below DenyAccess; evaluated once and never
+    /// Visible while the user's system rights rank below NoAccess; evaluated once and never
     /// updated.
     /// </summary>
     public class HideIfNoSystemReadRightsRule : IVisibilityRule
@@ -14,7 +14,7 @@ namespace Desktop.Common
         public HideIfNoSystemReadRightsRule(IUserPermission user)
         {
             VisibilityRuleChanged = new WeakEvent<ObjectVisibility>();
-            // Relies on the SystemRights enum ordering, where values below DenyAccess grant some
+            // Relies on the PermissionLevel ordering, where values below NoAccess grant some
             // access.
             IsVisible = user.SystemRights < PermissionLevel.NoAccess;
         }

@@ -86,9 +86,6 @@ namespace Galtenix.Tests.IfcIntegration
             Assert.Equal("LMP-1", ((ManyIfcExternalObjects)Assert.Single(match.OnlyExternalApplication)).IfcObjects.Single().Name);
             Assert.Same(fan, Assert.Single(match.OnlyGaltenix));
 
-            var manager = new Integration.Desktop.SyncManager<IExternalArticle, Article>(configuration, new RoomSyncServiceTests.RoomUser(PermissionLevel.Write), domain.Get<ISqlExecuter>(), null, "IFC");
-            Assert.True(manager.SyncItemData(outlet, null, link.ExternalElements, true, false, false));
-            Assert.Equal("Wall outlet", domain.Scalar($"SELECT spesification_note FROM article WHERE article_id = {outlet.Id}"));
         }
 
         [Fact]

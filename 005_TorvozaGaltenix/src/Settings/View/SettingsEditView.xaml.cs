@@ -38,7 +38,8 @@ namespace Torvoza.Galtenix.Settings.View
             if (!closing)
             {
                 e.Cancel = true;
-                Cancel?.Invoke();
+                // Raised after this close ends: the view model may close the window itself.
+                Dispatcher.BeginInvoke(new Action(() => Cancel?.Invoke()));
             }
 
             base.OnClosing(e);

@@ -55,6 +55,7 @@ namespace Desktop.Common.Occurrences.ExternalComparison
         {
             base.OnUnsubscribeFromEvents();
 
+            Scope.For<ILinkedItem<IExternalArticle, Article>>().Selection.Changed.After -= OnLinkedItemSelectionChanged;
             SelectionEventHandler.RemoveAllHandlersFor<IExternalArticle>();
             SelectionEventHandler.RemoveAllHandlersFor<ArticleLevel>();
         }

@@ -58,6 +58,7 @@ namespace Desktop.Common.Occurrences.ExternalComparison {
 		protected sealed override void OnUnsubscribeFromEvents() {
 			base.OnUnsubscribeFromEvents();
 
+			Scope.For<ILinkedItem<IExternalRoom, Room>>().Selection.Changed.After -= OnLinkedItemSelectionChanged;
 			SelectionEventHandler.RemoveAllHandlersFor<IExternalRoom>();
 			SelectionEventHandler.RemoveAllHandlersFor<RoomLevel>();
 		}

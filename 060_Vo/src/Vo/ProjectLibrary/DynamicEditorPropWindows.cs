@@ -9,7 +9,7 @@ namespace Vo.ProjectLibrary
 	// GroupEditorPropWindow), each is the shared property pane of its base drawn for the selected
 	// cache object. No rule of their own is told by the editor for these kinds.
 
-	/// <summary>The flag's properties; with lUsePlacement (the cache manager's UsePlacement) the flag's placement too.</summary>
+	/// <summary>The flag's properties; lUsePlacement is the cache manager's UsePlacement, as the editor passes it.</summary>
 	public class FlagEditorPropWindow : TabEditorWindowNew
 	{
 		protected bool lUsePlacement;

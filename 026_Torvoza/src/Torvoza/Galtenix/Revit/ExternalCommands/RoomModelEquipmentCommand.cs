@@ -76,7 +76,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             var plannedArticleProxyFactory = new Model.PlannedArticleStorageProxyFactory();
 
             // Every reader, persister and service built below shares this one executor, which is
-            // created with ErrorHandling.Ignore, so SQL errors during this command follow that
+            // created with ErrorHandling.Handle, so SQL errors during this command follow that
             // setting rather than aborting it.
             var sqlExecutor = new Torvoza.Galtenix.Library.SqlExecuter(Torvoza.Galtenix.Library.ErrorHandling.Handle);
             var dbItemBuilderFactory = new DbItemBuilderFactory(sqlExecutor, Model.ProjectBase.CurrentInstance, dbItemMapperFactory);

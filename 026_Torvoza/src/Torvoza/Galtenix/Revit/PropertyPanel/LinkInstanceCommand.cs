@@ -50,7 +50,6 @@ namespace Torvoza.Galtenix.Revit.PropertyPanel
             // A fresh view model is taken from the factory on each run, so state from a previous
             // dialog is not reused.
             var vm = this.vm();
-            // preventClosing keeps the dialog from being dismissed by the normal close action.
             DialogHelper.Show(new LinkOccurrenceView(), vm);
         }
 

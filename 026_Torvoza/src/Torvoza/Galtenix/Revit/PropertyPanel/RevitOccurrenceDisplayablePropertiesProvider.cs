@@ -206,9 +206,9 @@ namespace Torvoza.Galtenix.Revit.PropertyPanel
             var result = syncManager.SyncItemData(this.Item, this.ExternalItem, this.Item.UserPermission.HasLimitedPermission(), false, false);
             if (this.Item.UserPermission.HasLimitedPermission())
             {
-                // With limited permission and no element that updates the external item, the sync
+                // With limited permission and no element that updates galteNix from the model, the sync
                 // may not have stored the item, so it is saved here; both results must succeed.
-                if (!this.Config.Elements.Any(x => x.Direction == AttributeConfigurationElementDirection.ToExternalApplication))
+                if (!this.Config.Elements.Any(x => x.Direction == AttributeConfigurationElementDirection.ToGaltenix))
                 {
                     result = result && this.persister.Save(this.Item);
                 }

@@ -72,7 +72,7 @@ namespace Torvoza.Galtenix.Revit.PropertyPanel
             if (this.userPermission.RoomRights.HasWritePermission())
             {
                 // Is there a configuration elements to sync back?
-                if (!this.Config.Elements.Any(x => x.Direction == AttributeConfigurationElementDirection.ToExternalApplication))
+                if (!this.Config.Elements.Any(x => x.Direction == AttributeConfigurationElementDirection.ToGaltenix))
                 {
                     // If not apply the negative changes
                     ok = ok && this.persister.Save(Item);

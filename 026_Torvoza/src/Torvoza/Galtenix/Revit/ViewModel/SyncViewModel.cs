@@ -1042,11 +1042,11 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                     linkedAttributes.AppendLine(key.GaltenixAttributeLabel);
                 }
 
-                // Attributes synced in both directions are listed, except the model name, which
+                // Attributes synced from the model into galteNix are listed, except the model name, which
                 // serves as a filter.
                 foreach (var element in
                     this.SelectedAttributeConfiguration.Elements.Where(
-                        e => e.Direction == AttributeConfigurationElementDirection.Key
+                        e => e.Direction == AttributeConfigurationElementDirection.ToGaltenix
                              && !(e.ExternalAttributeDefinition is ModelNameAttribute)))
                 {
                     linkedAttributes.AppendLine(element.GaltenixAttributeLabel);
