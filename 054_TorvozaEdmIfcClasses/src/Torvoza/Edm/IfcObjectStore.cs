@@ -55,6 +55,12 @@ namespace Torvoza.Edm
             EdmCommand command = EdmCommand.CreateCommand(Query);
             // The CLR class name is used as the model class name, without subtypes.
             DataTable table = command.SelectInstances(typeof(TInstanceType).Name, string.Empty, false);
+            return GetAll<TInstanceType>(table);
+        }
+
+        private IList<TInstanceType> GetAll<TInstanceType>(DataTable table)
+            where TInstanceType : IEdmInstance, new()
+        {
             var result = new List<TInstanceType>();
             foreach (DataRow row in table.Rows)
             {
@@ -89,28 +95,14 @@ namespace Torvoza.Edm
         {
             // As GetAll<TInstanceType>(): the CLR class name is the model class, each row fills that class.
             DataTable table = EdmCommand.CreateCommand(Query).SelectInstances(typeof(TInstanceType).Name, attributes ?? string.Empty, condition, false);
-            var result = new List<TInstanceType>();
-            foreach (DataRow row in table.Rows)
-            {
-                var instance = Get<TInstanceType>(row.Field<Int32>("InstanceId"), false);
-                instance.Load(row);
-                result.Add(instance);
-            }
-            return result;
+            return GetAll<TInstanceType>(table);
         }
 
         /// <summary>The contract's form, with an attribute list; without a type the CLR class name is used.</summary>
         IList<TInstanceType> IIfcObjectStore.GetAllWithSubtypes<TInstanceType>(string type, string attributes, string condition)
         {
             DataTable table = EdmCommand.CreateCommand(Query).SelectInstances(type ?? typeof(TInstanceType).Name, attributes ?? string.Empty, condition, true);
-            var result = new List<TInstanceType>();
-            foreach (DataRow row in table.Rows)
-            {
-                var instance = (TInstanceType)Get(row.Field<Int32>("InstanceId"), row.Field<string>("Type"), false);
-                instance.Load(row);
-                result.Add(instance);
-            }
-            return result;
+            return GetAllOfRowTypes<TInstanceType>(table);
         }
 
         public IList<TInstanceType> GetAllWithSubtypes<TInstanceType>(string type = null, string condition = null)
@@ -122,6 +114,12 @@ namespace Torvoza.Edm
                 type = typeof(TInstanceType).Name;
             }
             DataTable table = command.SelectInstances(type, condition, true);
+            return GetAllOfRowTypes<TInstanceType>(table);
+        }
+
+        private IList<TInstanceType> GetAllOfRowTypes<TInstanceType>(DataTable table)
+            where TInstanceType : IEdmInstance
+        {
             var result = new List<TInstanceType>();
             foreach (DataRow row in table.Rows)
             {
