@@ -22,13 +22,6 @@ public abstract class FieldTreeSelectorDialogBase : DynamicFieldTreeSelectorDial
         this.oButtonDrawer = new OKCancelButtonDrawer(this);
         this.oButtonDrawer.DisableOKButton();
     }
-
-    protected Dimension TreeSize()
-    {
-        int nWidth = (int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Width");
-        int nHeight = (int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height");
-        return new Dimension(nWidth, nHeight - 40);
-    }
 }
 
 public class ArticleSpecFieldTreeSelectorDialog : FieldTreeSelectorDialogBase

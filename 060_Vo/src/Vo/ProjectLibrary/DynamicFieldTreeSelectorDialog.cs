@@ -21,6 +21,14 @@ namespace Vo.ProjectLibrary
 		protected FieldCache oSelectedFieldCache;
 		protected OKCancelButtonDrawer oButtonDrawer;
 
+		/// <summary>The field tree's size: the canvas above the 40-pixel OK/Cancel row (the tree stands at (0, 40)).</summary>
+		protected Dimension TreeSize()
+		{
+			int nWidth = (int)RT.IVarGet(__Usual.ToObject(this.CanvasArea), "Width");
+			int nHeight = (int)RT.IVarGet(__Usual.ToObject(this.CanvasArea), "Height");
+			return new Dimension(nWidth, nHeight - 40);
+		}
+
 		public virtual void Cancel(params __Usual[] a)
 		{
 			// Cleared so a caller reading SelectedFieldCache after Cancel gets null.

@@ -2,7 +2,6 @@ using Domain.DynGui;
 using Vulcan;
 using Vulcan.VO;
 using Languages;
-using RT = VulcanRTFuncs.Functions;
 
 namespace Vo.ProjectLibrary
 {
@@ -19,10 +18,8 @@ namespace Vo.ProjectLibrary
 		{
 			this.Caption = Language.GetLang("LANG_SELECT_FIELD");
 			this.Size = new Dimension(400, 500);
-			int nWidth = (int)RT.IVarGet(__Usual.ToObject(this.CanvasArea), "Width");
-			int nHeight = (int)RT.IVarGet(__Usual.ToObject(this.CanvasArea), "Height");
 			this.oButtonDrawer = new OKCancelButtonDrawer(this);
-			this.oFieldTreeWindow = new MidafenFieldTreeWindow(this, oProject, new Point(0, 40), new Dimension(nWidth, nHeight - 40), cPlacementType, cOnlyFlagNo);
+			this.oFieldTreeWindow = new MidafenFieldTreeWindow(this, oProject, new Point(0, 40), this.TreeSize(), cPlacementType, cOnlyFlagNo);
 			this.oFieldTreeWindow.NotifySelectionChanged = true;
 			this.oFieldTreeWindow.Show();
 			this.oSelectedFieldCache = oSelected as FieldCache;
