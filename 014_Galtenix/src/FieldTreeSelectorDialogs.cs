@@ -8,23 +8,7 @@ using Project = Torvoza.Galtenix.Classes.Project;
 // the owner window and the project, shows it modally and reads SelectedFieldCache when it closed with OK.
 // Each is 060's DynamicFieldTreeSelectorDialog over the field tree of its kind; the base enables OK while a
 // field (not a group) is selected.
-public abstract class FieldTreeSelectorDialogBase : DynamicFieldTreeSelectorDialog
-{
-    protected FieldTreeSelectorDialogBase(__Usual oOwner) : base(oOwner)
-    {
-    }
-
-    // The tree fills the dialog above the OK/Cancel row.
-    protected void InitTree(FieldTreeWindow oTree)
-    {
-        this.oFieldTreeWindow = oTree;
-        this.oFieldTreeWindow.Show();
-        this.oButtonDrawer = new OKCancelButtonDrawer(this);
-        this.oButtonDrawer.DisableOKButton();
-    }
-}
-
-public class ArticleSpecFieldTreeSelectorDialog : FieldTreeSelectorDialogBase
+public class ArticleSpecFieldTreeSelectorDialog : DynamicFieldTreeSelectorDialog
 {
     public ArticleSpecFieldTreeSelectorDialog(params __Usual[] args) : base(args[0])
     {
@@ -32,7 +16,7 @@ public class ArticleSpecFieldTreeSelectorDialog : FieldTreeSelectorDialogBase
     }
 }
 
-public class OccurenceSpecFieldTreeSelectorDialog : FieldTreeSelectorDialogBase
+public class OccurenceSpecFieldTreeSelectorDialog : DynamicFieldTreeSelectorDialog
 {
     public OccurenceSpecFieldTreeSelectorDialog(params __Usual[] args) : base(args[0])
     {
@@ -40,7 +24,7 @@ public class OccurenceSpecFieldTreeSelectorDialog : FieldTreeSelectorDialogBase
     }
 }
 
-public class RFPFieldTreeSelectorDialog : FieldTreeSelectorDialogBase
+public class RFPFieldTreeSelectorDialog : DynamicFieldTreeSelectorDialog
 {
     public RFPFieldTreeSelectorDialog(Window oOwner, Project oProject) : base(__Usual.op_Implicit(oOwner))
     {

@@ -21,6 +21,15 @@ namespace Vo.ProjectLibrary
 		protected FieldCache oSelectedFieldCache;
 		protected OKCancelButtonDrawer oButtonDrawer;
 
+		/// <summary>Shows the tree above the OK/Cancel row, OK disabled until a field is selected.</summary>
+		protected void InitTree(FieldTreeWindow oTree)
+		{
+			this.oFieldTreeWindow = oTree;
+			this.oFieldTreeWindow.Show();
+			this.oButtonDrawer = new OKCancelButtonDrawer(this);
+			this.oButtonDrawer.DisableOKButton();
+		}
+
 		/// <summary>The field tree's size: the canvas above the 40-pixel OK/Cancel row (the tree stands at (0, 40)).</summary>
 		protected Dimension TreeSize()
 		{
