@@ -15,16 +15,14 @@ namespace Torvoza.Galtenix.Classes {
     public class ExportAttribute : DBRecord, Frontend.Controls.WPF.GridListView.IGridAttributeDefinition {
         
         /// <summary>
-        /// The include option and column type codes under the names the agreement exporter gives them; its twin,
-        /// the order exporter, passes the same columns as numbers: the exporter's own number 1 (mandatory, one of
-        /// its DEFAULT_INCLUDED_COLUMNS), the hidden level id 2, the other columns 4 (optional, hidden); the
-        /// tender group columns type 1, the others type 3 (selected under their alias).
+        /// The include option and column type codes (Excel.DataGenerator, Excel.FieldVisibility) under the names
+        /// the agreement exporter gives them; its twin, the order exporter, passes the same columns as numbers.
         /// </summary>
-        public const int eat_text = 1;
-        public const int eat_int = 2;
-        public const int eat_chars = 4;
-        public const int EAF_EXACT = 1;
-        public const int EAF_PREFIX = 3;
+        public const int eat_text = (int)Excel.DataGenerator.Custom;
+        public const int eat_int = (int)Excel.DataGenerator.Calc;
+        public const int eat_chars = (int)Excel.DataGenerator.Field;
+        public const int EAF_EXACT = (int)Excel.FieldVisibility.AlwaysVisible;
+        public const int EAF_PREFIX = (int)Excel.FieldVisibility.NeverVisible;
 
         protected int nType;
         
