@@ -145,10 +145,6 @@ namespace Desktop.Systems.Lists
         }
 
         /// <summary>
-        /// Skips the reload when the focused type equals the last loaded type. Types that have no
-        /// case leave the list unchanged.
-        /// </summary>
-        /// <summary>
         /// After each match, the connected model's systems that match no stored system are shown
         /// as unmatched rows (the model object only), once each.
         /// </summary>
@@ -161,6 +157,10 @@ namespace Desktop.Systems.Lists
             }
         }
 
+        /// <summary>
+        /// Skips the reload when the focused type equals the last loaded type. Types that have no
+        /// case leave the list unchanged.
+        /// </summary>
         private void PopulateListByType(Type type)
         {
             if (currentlyDisplayedType == type)
