@@ -24,20 +24,15 @@ namespace Galtenix.Tests.DesktopParts
             using (var services = new DomainServiceKernel())
             {
                 services.Kernel.Bind<IItemCache>().ToMethod(c => new ItemsCache(DbItemMapperFactory.Instance, c.Kernel.Get<IDbItemBuilderFactory>())).InSingletonScope();
-                T Save<T>(T item) where T : DbParametricItem
-                {
-                    Assert.True(services.Get<IDbItemPersister<T>>().Save(item));
-                    return item;
-                }
 
-                var pumps = Save(new ArticleLevel { Number = "1", Name = "Pumps" });
-                var pipes = Save(new ArticleLevel { Number = "2", Name = "Pipes" });
-                var pump = Save(new Article { Name = "Pump", ArticleLevelId = pumps.Id });
-                var pipe = Save(new Article { Name = "Pipe", ArticleLevelId = pipes.Id });
-                var component = Save(new Occurrence { ProjectId = "1", ArticleId = pump.Id, Quantity = 1 });
-                Save(new Occurrence { ProjectId = "1", ArticleId = pump.Id, Quantity = 2 });
-                var member = Save(new Occurrence { ProjectId = "1", ArticleId = pipe.Id, Quantity = 4 });
-                var otherMember = Save(new Occurrence { ProjectId = "1", ArticleId = pipe.Id, Quantity = 5 });
+                var pumps = services.Save(new ArticleLevel { Number = "1", Name = "Pumps" });
+                var pipes = services.Save(new ArticleLevel { Number = "2", Name = "Pipes" });
+                var pump = services.Save(new Article { Name = "Pump", ArticleLevelId = pumps.Id });
+                var pipe = services.Save(new Article { Name = "Pipe", ArticleLevelId = pipes.Id });
+                var component = services.Save(new Occurrence { ProjectId = "1", ArticleId = pump.Id, Quantity = 1 });
+                services.Save(new Occurrence { ProjectId = "1", ArticleId = pump.Id, Quantity = 2 });
+                var member = services.Save(new Occurrence { ProjectId = "1", ArticleId = pipe.Id, Quantity = 4 });
+                var otherMember = services.Save(new Occurrence { ProjectId = "1", ArticleId = pipe.Id, Quantity = 5 });
                 services.Run($"INSERT INTO system (name, project_id, base_occurrence_id) VALUES ('Heating', '1', {component.Id});" +
                              $"INSERT INTO system_occurrence_map (system_id, occurrence_id) SELECT id, {member.Id} FROM system;" +
                              $"INSERT INTO system_occurrence_map (system_id, occurrence_id) SELECT id, {otherMember.Id} FROM system;");

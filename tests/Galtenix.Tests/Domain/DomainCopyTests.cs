@@ -32,11 +32,6 @@ namespace Galtenix.Tests.Domain
 
         public void Dispose() => services.Dispose();
 
-        private T Save<T>(T item) where T : DbParametricItem
-        {
-            Assert.True(services.Get<IDbItemPersister<T>>().Save(item));
-            return item;
-        }
 
         private long Count(string sql) => (long)services.Scalar("SELECT count(*) FROM " + sql);
 
@@ -51,9 +46,9 @@ namespace Galtenix.Tests.Domain
         [Fact]
         public void Item_lists_are_created_once_copied_with_their_occurrences_and_deleted_with_them()
         {
-            var floor = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Floor" });
-            var office = Save(new Room { RoomLevelId = floor.Id, Number = "101", Name = "Office" });
-            var meeting = Save(new Room { RoomLevelId = floor.Id, Number = "102", Name = "Meeting" });
+            var floor = services.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Floor" });
+            var office = services.Save(new Room { RoomLevelId = floor.Id, Number = "101", Name = "Office" });
+            var meeting = services.Save(new Room { RoomLevelId = floor.Id, Number = "102", Name = "Meeting" });
             var type = NewListType();
             var lists = services.Get<IEquipmentListService>();
 
@@ -78,10 +73,10 @@ namespace Galtenix.Tests.Domain
         [Fact]
         public void Room_and_level_copies_take_their_contents_and_a_marked_copy_retires_the_original()
         {
-            var building = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
-            var floor = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Floor", ParentId = building.Id });
-            var annex = Save(new RoomLevel { ProjectId = "1", Number = "2", Name = "Annex" });
-            var office = Save(new Room { RoomLevelId = floor.Id, Number = "101", RoomFunctionNumber = "F.101", Name = "Office" });
+            var building = services.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var floor = services.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Floor", ParentId = building.Id });
+            var annex = services.Save(new RoomLevel { ProjectId = "1", Number = "2", Name = "Annex" });
+            var office = services.Save(new Room { RoomLevelId = floor.Id, Number = "101", RoomFunctionNumber = "F.101", Name = "Office" });
             var type = NewListType();
             Assert.True(services.Get<IEquipmentListService>().CreateUnique(new[] { office }, type));
             services.Run($"INSERT INTO occurrence (room_id, equipment_list_type_id, article_id, quantity) VALUES ({office.Id}, {type.Id}, 7, 2)");
@@ -114,8 +109,8 @@ namespace Galtenix.Tests.Domain
         [Fact]
         public void A_system_copy_gets_its_own_component_as_primary_member()
         {
-            var pump = Save(new global::Domain.System { ProjectId = "1", Name = "Pump loop" });
-            var component = Save(new Occurrence { ProjectId = "1", Quantity = 1 });
+            var pump = services.Save(new global::Domain.System { ProjectId = "1", Name = "Pump loop" });
+            var component = services.Save(new Occurrence { ProjectId = "1", Quantity = 1 });
             Assert.True(services.Get<IAddOccurrencesToSystemService>().AddOccurrencesToSystem(pump, new[] { component }));
             services.Run($"UPDATE system SET base_occurrence_id = {component.Id} WHERE id = {pump.Id}");
             var copier = new CopySystemService(services.Get<global::Infrastructure.Data.ISqlExecuter>(), services.Get<IProject>());
@@ -136,9 +131,9 @@ namespace Galtenix.Tests.Domain
         [Fact]
         public void Data_sheets_from_templates_and_copies_take_the_template_or_room_values()
         {
-            var level = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
-            var office = Save(new Room { RoomLevelId = level.Id, Number = "101", Name = "Office" });
-            var meeting = Save(new Room { RoomLevelId = level.Id, Number = "102", Name = "Meeting" });
+            var level = services.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var office = services.Save(new Room { RoomLevelId = level.Id, Number = "101", Name = "Office" });
+            var meeting = services.Save(new Room { RoomLevelId = level.Id, Number = "102", Name = "Meeting" });
             services.Run("INSERT INTO rfp_std_values (room, flag_no, field_no, text_data) VALUES (9, '10', '1', 'oak'), (9, '10', '2', 'white')");
             var sheets = services.Get<IRoomRDSService>();
 
@@ -163,12 +158,12 @@ namespace Galtenix.Tests.Domain
         [Fact]
         public void Item_structure_copies_skip_what_the_target_has_and_combining_moves_occurrences()
         {
-            var desk = Save(new Article { Name = "Desk" });
-            var table = Save(new Article { Name = "Table" });
-            var leg = Save(new Article { Name = "Leg" });
+            var desk = services.Save(new Article { Name = "Desk" });
+            var table = services.Save(new Article { Name = "Table" });
+            var leg = services.Save(new Article { Name = "Leg" });
             services.Run($"INSERT INTO article_sub_article (parent_id, sub_id, quantity, quantity_calculate) VALUES " +
                          $"({desk.Id}, {leg.Id}, 4, true), ({desk.Id}, {table.Id}, 1, true), ({table.Id}, {leg.Id}, 3, true)");
-            var product = Save(new Product { ArticleId = desk.Id, Name = "Desk 2000" });
+            var product = services.Save(new Product { ArticleId = desk.Id, Name = "Desk 2000" });
             services.Run($"INSERT INTO occurrence (room_id, article_id, quantity) VALUES (1, {desk.Id}, 2), (2, {desk.Id}, 1)");
 
             services.Get<ICopySubsService>().CopySubs(desk, table);
@@ -189,12 +184,12 @@ namespace Galtenix.Tests.Domain
         [Fact]
         public void Item_documents_carry_the_users_permission_and_the_items_hidden_from_the_user()
         {
-            var desk = Save(new Article { Name = "Desk" });
-            var lamp = Save(new Article { Name = "Lamp" });
+            var desk = services.Save(new Article { Name = "Desk" });
+            var lamp = services.Save(new Article { Name = "Lamp" });
             services.Run($"UPDATE article SET article_permission = 2 WHERE article_id = {desk.Id}; UPDATE article SET article_permission = 4 WHERE article_id = {lamp.Id}");
             var files = services.Get<global::Domain.Services.Files.IArticleFileService>();
-            Save(files.Create("plan.pdf", "/docs/plan.pdf", new[] { desk, lamp }));
-            Save(files.Create("desk.pdf", "/docs/desk.pdf", new[] { desk }));
+            services.Save(files.Create("plan.pdf", "/docs/plan.pdf", new[] { desk, lamp }));
+            services.Save(files.Create("desk.pdf", "/docs/desk.pdf", new[] { desk }));
             var mapper = services.Get<IItemPropertyMapperFactory>().Get<ArticleFile>();
             var load = new[] { mapper.GetProperty(f => f.UserPermission), mapper.GetProperty(f => f.HiddenArticleCount) };
 
@@ -219,8 +214,8 @@ namespace Galtenix.Tests.Domain
             services.Run("INSERT INTO article_responsibility (responsibility, name) VALUES ('EL', 'Electrical'), ('HV', 'Heating')");
             var responsibilities = services.Get<IDbItemBuilder<Responsibility>>().Get().OrderBy(r => r.Code).ToList();
             var files = services.Get<global::Domain.Services.Files.IResponsibilityFileService>();
-            Save(files.Create("wiring.pdf", "/docs/wiring.pdf", new[] { responsibilities[0] }));
-            Save(files.Create("boiler.pdf", "/docs/boiler.pdf", new[] { responsibilities[1] }));
+            services.Save(files.Create("wiring.pdf", "/docs/wiring.pdf", new[] { responsibilities[0] }));
+            services.Save(files.Create("boiler.pdf", "/docs/boiler.pdf", new[] { responsibilities[1] }));
             var mapper = services.Get<IItemPropertyMapperFactory>().Get<ResponsibilityFile>();
 
             var electrical = files.GetFilesFor(responsibilities[0], new[] { mapper.GetProperty(f => f.Name) }).ToList();
@@ -264,10 +259,10 @@ namespace Galtenix.Tests.Domain
         [Fact]
         public void Sub_item_categories_come_from_the_nearest_level_naming_them_and_are_shared_by_all_items()
         {
-            var furniture = Save(new ArticleLevel { Number = "1", Name = "Furniture" });
-            var chairs = Save(new ArticleLevel { Number = "1", Name = "Chairs", ParentId = furniture.Id });
-            var lamps = Save(new ArticleLevel { Number = "2", Name = "Lamps" });
-            var stools = Save(new ArticleLevel { Number = "2", Name = "Stools", ParentId = furniture.Id });
+            var furniture = services.Save(new ArticleLevel { Number = "1", Name = "Furniture" });
+            var chairs = services.Save(new ArticleLevel { Number = "1", Name = "Chairs", ParentId = furniture.Id });
+            var lamps = services.Save(new ArticleLevel { Number = "2", Name = "Lamps" });
+            var stools = services.Save(new ArticleLevel { Number = "2", Name = "Stools", ParentId = furniture.Id });
             services.Run("INSERT INTO article_sub_category (id, name) VALUES (1, 'Legs'), (2, 'Cushions'), (3, 'Bulbs');" +
                          $"INSERT INTO article_func_structure_article_sub_category_map VALUES ({furniture.Id}, 1), ({furniture.Id}, 2), ({lamps.Id}, 2), ({lamps.Id}, 3), ({stools.Id}, 1)");
             var chair = new Article { ArticleLevelId = chairs.Id };

@@ -49,6 +49,13 @@ namespace Galtenix.Tests.Domain
 
         public T Get<T>() => Kernel.Get<T>();
 
+        /// <summary>Stores the item through its persister, as the program saves it, and hands it back.</summary>
+        public T Save<T>(T item) where T : DbParametricItem
+        {
+            Xunit.Assert.True(Get<IDbItemPersister<T>>().Save(item));
+            return item;
+        }
+
         public void Run(string sql) => db.Run(sql);
 
         public object Scalar(string sql) => db.Scalar(sql);

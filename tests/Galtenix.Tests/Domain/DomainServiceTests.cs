@@ -21,11 +21,6 @@ namespace Galtenix.Tests.Domain
 
         public void Dispose() => services.Dispose();
 
-        private T Save<T>(T item) where T : DbParametricItem
-        {
-            Assert.True(services.Get<IDbItemPersister<T>>().Save(item));
-            return item;
-        }
 
         // D5's rules: a level number may appear once under one parent; rooms go only on levels
         // without child levels; new rooms cannot be deleted or marked deleted, and deleting stored
@@ -33,11 +28,11 @@ namespace Galtenix.Tests.Domain
         [Fact]
         public void Level_numbers_and_room_placement_and_deletion_follow_the_rules()
         {
-            var building = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
-            var floor = Save(new RoomLevel { ProjectId = "1", Number = "2", Name = "Floor", ParentId = building.Id });
+            var building = services.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var floor = services.Save(new RoomLevel { ProjectId = "1", Number = "2", Name = "Floor", ParentId = building.Id });
             var otherFloor = new RoomLevel { ProjectId = "1", Number = "2", Name = "Copy" };
-            var kept = Save(new Room { RoomLevelId = floor.Id, Number = "101", Name = "Office" });
-            var removed = Save(new Room { RoomLevelId = floor.Id, Number = "102", Name = "Store" });
+            var kept = services.Save(new Room { RoomLevelId = floor.Id, Number = "101", Name = "Office" });
+            var removed = services.Save(new Room { RoomLevelId = floor.Id, Number = "102", Name = "Store" });
             var levels = services.Get<IRoomLevelService>();
             var deletion = services.Get<IRoomDeletionService>();
 
@@ -59,8 +54,8 @@ namespace Galtenix.Tests.Domain
         [Fact]
         public void Copying_a_firm_numbers_the_copy_and_copies_its_contacts()
         {
-            var firm = Save(new Firm { Name = "Acme", OrganizationNumber = "991" });
-            Save(new FirmContact { Firm = firm, FirstName = "Ann", LastName = "Lee" });
+            var firm = services.Save(new Firm { Name = "Acme", OrganizationNumber = "991" });
+            services.Save(new FirmContact { Firm = firm, FirstName = "Ann", LastName = "Lee" });
             var copier = services.Get<ICopyFirmService>();
 
             Assert.True(copier.CopyFirm(firm, out var copy));
@@ -79,8 +74,8 @@ namespace Galtenix.Tests.Domain
         [Fact]
         public void Room_levels_and_rooms_are_stored_and_the_level_service_sees_the_tree()
         {
-            var building = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
-            var floor = Save(new RoomLevel { ProjectId = "1", Number = "2", Name = "Floor", ParentId = building.Id });
+            var building = services.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var floor = services.Save(new RoomLevel { ProjectId = "1", Number = "2", Name = "Floor", ParentId = building.Id });
             var levels = services.Get<IRoomLevelService>();
 
             Assert.Equal("Floor", levels.Get(floor.Id).Name);
@@ -89,7 +84,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(1, levels.CountDescendants(building.Id).AllDescendantsCount);
 
             floor.Name = "Ground floor";
-            Save(floor);
+            services.Save(floor);
             Assert.Equal("Ground floor", services.Scalar($"SELECT name FROM room_function_structure WHERE id = {floor.Id}"));
         }
     
@@ -100,8 +95,8 @@ namespace Galtenix.Tests.Domain
         [Fact]
         public void Occurrences_added_to_a_system_become_primary_members_and_go_with_it()
         {
-            var pump = Save(new global::Domain.System { ProjectId = "1", Name = "Pump loop" });
-            var other = Save(new global::Domain.System { ProjectId = "1", Name = "Other loop" });
+            var pump = services.Save(new global::Domain.System { ProjectId = "1", Name = "Pump loop" });
+            var other = services.Save(new global::Domain.System { ProjectId = "1", Name = "Other loop" });
             var first = new Occurrence { ProjectId = "1", Quantity = 1 };
             var second = new Occurrence { ProjectId = "1", Quantity = 2 };
             var adder = services.Get<IAddOccurrencesToSystemService>();
@@ -124,10 +119,10 @@ namespace Galtenix.Tests.Domain
         [Fact]
         public void Deleting_items_removes_their_occurrences_and_them_only()
         {
-            var chair = Save(new Article { Name = "Chair" });
-            var desk = Save(new Article { Name = "Desk" });
-            Save(new Occurrence { ProjectId = "1", ArticleId = chair.Id, Quantity = 4 });
-            Save(new Occurrence { ProjectId = "1", ArticleId = desk.Id, Quantity = 1 });
+            var chair = services.Save(new Article { Name = "Chair" });
+            var desk = services.Save(new Article { Name = "Desk" });
+            services.Save(new Occurrence { ProjectId = "1", ArticleId = chair.Id, Quantity = 4 });
+            services.Save(new Occurrence { ProjectId = "1", ArticleId = desk.Id, Quantity = 1 });
             var items = services.Get<IArticleServices>();
 
             Assert.True(items.DeleteRoomOccurrencesForArticles(new[] { chair.Id }));
@@ -144,9 +139,9 @@ namespace Galtenix.Tests.Domain
         [Fact]
         public void Copied_items_keep_their_specification_and_levels_renumber_their_items()
         {
-            var level = Save(new ArticleLevel { Number = "1", Name = "Furniture" });
-            var chair = Save(new Article { Name = "Chair", ArticleLevelId = level.Id });
-            var desk = Save(new Article { Name = "Desk", ArticleLevelId = level.Id });
+            var level = services.Save(new ArticleLevel { Number = "1", Name = "Furniture" });
+            var chair = services.Save(new Article { Name = "Chair", ArticleLevelId = level.Id });
+            var desk = services.Save(new Article { Name = "Desk", ArticleLevelId = level.Id });
             services.Run($"INSERT INTO article_data (article_id, flag_no, field_no, text_data) VALUES ({chair.Id}, '1', '1', 'Oak')");
             var items = services.Get<IArticleServices>();
 
@@ -167,7 +162,7 @@ namespace Galtenix.Tests.Domain
         [Fact]
         public void A_session_logs_to_one_change_list_between_start_and_stop()
         {
-            var changeList = Save(new ChangeList { Name = "Tender revision" });
+            var changeList = services.Save(new ChangeList { Name = "Tender revision" });
             var state = new SessionState();
             var changeLists = services.Get<IChangeListService>();
 
@@ -187,8 +182,8 @@ namespace Galtenix.Tests.Domain
         [Fact]
         public void A_room_gets_its_own_data_sheet_and_loses_it_with_its_values()
         {
-            var level = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
-            var room = Save(new Room { RoomLevelId = level.Id, Number = "101", Name = "Office" });
+            var level = services.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var room = services.Save(new Room { RoomLevelId = level.Id, Number = "101", Name = "Office" });
             services.Run($"UPDATE room SET rfp_type = 2, rfp_standard_room = 9 WHERE id = {room.Id}; INSERT INTO rfp_values (id, flag_no, text_data) VALUES ({room.Id}, '10', 'oak');");
             var sheets = services.Get<IRoomRDSService>();
 
@@ -209,9 +204,9 @@ namespace Galtenix.Tests.Domain
         [Fact]
         public void Chosen_data_sheet_fields_are_copied_onto_other_rooms()
         {
-            var level = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
-            var office = Save(new Room { RoomLevelId = level.Id, Number = "101", Name = "Office" });
-            var meeting = Save(new Room { RoomLevelId = level.Id, Number = "102", Name = "Meeting" });
+            var level = services.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var office = services.Save(new Room { RoomLevelId = level.Id, Number = "101", Name = "Office" });
+            var meeting = services.Save(new Room { RoomLevelId = level.Id, Number = "102", Name = "Meeting" });
             services.Run("INSERT INTO rfp_field (flag_no, group_no, group_element_no, field_no, type, disabled_by) VALUES ('1', '1', '1', '9', 'l', NULL), ('1', '1', '2', '1', 'c', ARRAY['9', '1', '1']), ('1', '1', '2', '2', 'c', NULL);" +
                          $"UPDATE room SET rfp_type = 1 WHERE id IN ({office.Id}, {meeting.Id});" +
                          $"INSERT INTO rfp_values (id, flag_no, group_no, group_element_no, field_no, text_data) VALUES ({office.Id}, '1', '1', '2', '1', 'oak'), ({office.Id}, '1', '1', '2', '2', 'red'), ({meeting.Id}, '1', '1', '2', '1', 'pine'), ({meeting.Id}, '1', '1', '2', '2', 'blue')");
@@ -230,13 +225,13 @@ namespace Galtenix.Tests.Domain
         [Fact]
         public void Existing_equipment_is_found_for_the_item_room_and_quantity_of_an_occurrence()
         {
-            var level = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
-            var room = Save(new Room { RoomLevelId = level.Id, Number = "101", Name = "Office" });
-            var chair = Save(new Article { Name = "Chair" });
-            var saved = Save(new Occurrence { ProjectId = "1", ArticleId = chair.Id, Quantity = 2 });
+            var level = services.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var room = services.Save(new Room { RoomLevelId = level.Id, Number = "101", Name = "Office" });
+            var chair = services.Save(new Article { Name = "Chair" });
+            var saved = services.Save(new Occurrence { ProjectId = "1", ArticleId = chair.Id, Quantity = 2 });
             services.Run($"UPDATE occurrence SET room_id = {room.Id}, quantity_id = 5 WHERE occurrence_id = {saved.Id}");
-            Save(new ExistingEquipment { ProjectId = "1", Article = chair, Room = room, QuantityId = 5, Name = "Old chair" });
-            Save(new ExistingEquipment { ProjectId = "1", Article = chair, Room = room, QuantityId = 6, Name = "Other chair" });
+            services.Save(new ExistingEquipment { ProjectId = "1", Article = chair, Room = room, QuantityId = 5, Name = "Old chair" });
+            services.Save(new ExistingEquipment { ProjectId = "1", Article = chair, Room = room, QuantityId = 6, Name = "Other chair" });
             var occurrence = services.Get<IDbItemBuilder<Occurrence>>().GetItem(saved.Id);
             var reuse = services.Get<IExistingEquipmentService>();
 
@@ -252,8 +247,8 @@ namespace Galtenix.Tests.Domain
         [Fact]
         public void Room_images_are_stored_in_order_and_a_templated_room_shows_its_templates_images()
         {
-            var level = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
-            var room = Save(new Room { RoomLevelId = level.Id, Number = "101", Name = "Office" });
+            var level = services.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var room = services.Save(new Room { RoomLevelId = level.Id, Number = "101", Name = "Office" });
             var images = ImageServiceResolver.Instance.GetServiceFor(typeof(Room), services.Get<IDbItemBuilderFactory>());
             var executer = services.Get<global::Infrastructure.Data.ISqlExecuter>();
 
@@ -275,12 +270,12 @@ namespace Galtenix.Tests.Domain
         [Fact]
         public void A_group_types_rooms_are_grouped_themselves_or_through_their_data_sheets_template()
         {
-            var level = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
-            var office = Save(new Room { RoomLevelId = level.Id, Number = "101", Name = "Office" });
-            var store = Save(new Room { RoomLevelId = level.Id, Number = "102", Name = "Store" });
-            var hall = Save(new Room { RoomLevelId = level.Id, Number = "103", Name = "Hall" });
-            var fire = Save(new RoomGroupType { Name = "Fire zones" });
-            var zone = Save(new RoomGroup { Name = "A", GroupType = fire });
+            var level = services.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var office = services.Save(new Room { RoomLevelId = level.Id, Number = "101", Name = "Office" });
+            var store = services.Save(new Room { RoomLevelId = level.Id, Number = "102", Name = "Store" });
+            var hall = services.Save(new Room { RoomLevelId = level.Id, Number = "103", Name = "Hall" });
+            var fire = services.Save(new RoomGroupType { Name = "Fire zones" });
+            var zone = services.Save(new RoomGroup { Name = "A", GroupType = fire });
             services.Run($"INSERT INTO zone_room_map (room, zone_type_id, zone_id, source) VALUES ({office.Id}, {fire.Id}, {zone.Id}, 'u');" +
                 "INSERT INTO zone_std_room_map (room, zone_type, zone) VALUES (7, 'Fire zones', 'A');" +
                 $"UPDATE room SET rfp_type = 2, rfp_standard_room = 7 WHERE id = {store.Id}; UPDATE room SET rfp_type = 1, rfp_standard_room = 7 WHERE id = {hall.Id};");
@@ -296,18 +291,18 @@ namespace Galtenix.Tests.Domain
         [Fact]
         public void The_home_views_area_tree_sums_the_rooms_of_each_level_and_the_levels_below()
         {
-            var building = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
-            var floor = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Floor", ParentId = building.Id });
-            Save(new RoomLevel { ProjectId = "2", Number = "1", Name = "Elsewhere" });
-            var hall = Save(new Room { RoomLevelId = building.Id, Number = "001", Name = "Hall" });
-            var office = Save(new Room { RoomLevelId = floor.Id, Number = "101", Name = "Office" });
-            var store = Save(new Room { RoomLevelId = floor.Id, Number = "102", Name = "Store" });
+            var building = services.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var floor = services.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Floor", ParentId = building.Id });
+            services.Save(new RoomLevel { ProjectId = "2", Number = "1", Name = "Elsewhere" });
+            var hall = services.Save(new Room { RoomLevelId = building.Id, Number = "001", Name = "Hall" });
+            var office = services.Save(new Room { RoomLevelId = floor.Id, Number = "101", Name = "Office" });
+            var store = services.Save(new Room { RoomLevelId = floor.Id, Number = "102", Name = "Store" });
             services.Run($"UPDATE room SET programmed_sqm = 5, actual_sqm = 6 WHERE id = {hall.Id}; UPDATE room SET programmed_sqm = 20, actual_sqm = 18 WHERE id = {office.Id};" +
                 $"UPDATE room SET programmed_sqm = 100, deleted = true WHERE id = {store.Id};");
             services.Kernel.Bind<IUserPermission>().ToConstant(new User("postgres", 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, true, false, new System.Security.SecureString(),
                 new UserDataReader(services.Get<global::Infrastructure.Data.ISqlExecuter>()), null));
 
-            Save(new Article { Name = "Chair" });
+            services.Save(new Article { Name = "Chair" });
             var reports = services.Get<global::Domain.Services.Reports.ISummaryReports>();
 
             var root = reports.AreaByFunction().Single();
@@ -341,14 +336,14 @@ namespace Galtenix.Tests.Domain
         [Fact]
         public void The_system_components_of_an_item_level_include_its_sublevels_and_only_components()
         {
-            var furniture = Save(new ArticleLevel { Number = "1", Name = "Furniture" });
-            var chairs = Save(new ArticleLevel { Number = "1", Name = "Chairs", ParentId = furniture.Id });
-            var lamps = Save(new ArticleLevel { Number = "2", Name = "Lamps" });
-            var chair = Save(new Article { Name = "Chair", ArticleLevelId = chairs.Id });
-            var lamp = Save(new Article { Name = "Lamp", ArticleLevelId = lamps.Id });
-            var component = Save(new Occurrence { ProjectId = "1", ArticleId = chair.Id, Quantity = 1 });
-            Save(new Occurrence { ProjectId = "1", ArticleId = chair.Id, Quantity = 3 });
-            var lampComponent = Save(new Occurrence { ProjectId = "1", ArticleId = lamp.Id, Quantity = 1 });
+            var furniture = services.Save(new ArticleLevel { Number = "1", Name = "Furniture" });
+            var chairs = services.Save(new ArticleLevel { Number = "1", Name = "Chairs", ParentId = furniture.Id });
+            var lamps = services.Save(new ArticleLevel { Number = "2", Name = "Lamps" });
+            var chair = services.Save(new Article { Name = "Chair", ArticleLevelId = chairs.Id });
+            var lamp = services.Save(new Article { Name = "Lamp", ArticleLevelId = lamps.Id });
+            var component = services.Save(new Occurrence { ProjectId = "1", ArticleId = chair.Id, Quantity = 1 });
+            services.Save(new Occurrence { ProjectId = "1", ArticleId = chair.Id, Quantity = 3 });
+            var lampComponent = services.Save(new Occurrence { ProjectId = "1", ArticleId = lamp.Id, Quantity = 1 });
             services.Run($"INSERT INTO system (name, project_id, base_occurrence_id) VALUES ('Seating', '1', {component.Id}), ('Light', '1', {lampComponent.Id})");
             var occurrences = services.Get<IDbItemBuilder<Occurrence>>();
 

@@ -37,26 +37,21 @@ namespace Galtenix.Tests.Domain
 
         public void Dispose() => services.Dispose();
 
-        private T Save<T>(T item) where T : DbParametricItem
-        {
-            Assert.True(services.Get<global::Infrastructure.ORM.Persistence.IDbItemPersister<T>>().Save(item));
-            return item;
-        }
 
         // Occurrences move into another room's list only where that room keeps its own list or one
         // derived from its template; a list the room takes unchanged from its template refuses them.
         [Fact]
         public void Occurrences_move_only_into_a_rooms_own_or_derived_list()
         {
-            var floor = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Floor" });
-            var from = Save(new Room { RoomLevelId = floor.Id, Number = "101", Name = "Office" });
-            var derived = Save(new Room { RoomLevelId = floor.Id, Number = "102", Name = "Meeting" });
-            var templated = Save(new Room { RoomLevelId = floor.Id, Number = "103", Name = "Store" });
+            var floor = services.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Floor" });
+            var from = services.Save(new Room { RoomLevelId = floor.Id, Number = "101", Name = "Office" });
+            var derived = services.Save(new Room { RoomLevelId = floor.Id, Number = "102", Name = "Meeting" });
+            var templated = services.Save(new Room { RoomLevelId = floor.Id, Number = "103", Name = "Store" });
             services.Run("INSERT INTO equipment_list_type (name, position) VALUES ('FF&E', 1)");
             services.Run($"INSERT INTO room_equipment_type (type, room_id, equipment_list_type_id) SELECT s.type, s.room, l.id FROM equipment_list_type l, " +
                 $"(VALUES (1, {from.Id}), (3, {derived.Id}), (2, {templated.Id})) AS s(type, room)");
-            var chair = Save(new Article { Name = "Chair" });
-            var saved = Save(new Occurrence { ProjectId = "1", ArticleId = chair.Id, Quantity = 2 });
+            var chair = services.Save(new Article { Name = "Chair" });
+            var saved = services.Save(new Occurrence { ProjectId = "1", ArticleId = chair.Id, Quantity = 2 });
             services.Run($"UPDATE occurrence SET room_id = {from.Id}, quantity_id = 1, equipment_list_type_id = (SELECT id FROM equipment_list_type) WHERE occurrence_id = {saved.Id}");
             var occurrence = services.Get<IDbItemBuilder<Occurrence>>().GetItem(saved.Id);
             var list = services.Get<IDbItemBuilder<EquipmentListType>>().GetItems(DbFilter.Empty).Single();

@@ -34,7 +34,7 @@ namespace Galtenix.Tests.IfcIntegration
 
         public IfcRoomHandlerTests()
         {
-            floor = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Floor" });
+            floor = domain.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Floor" });
             configuration = new RuntimeAttributeConfiguration("Rooms", new[]
             {
                 Element(AttributeConfigurationElementDirection.Key, IfcConfigKey.ToKey("Name"), x => x.Number),
@@ -45,11 +45,6 @@ namespace Galtenix.Tests.IfcIntegration
 
         public void Dispose() => domain.Dispose();
 
-        private T Save<T>(T item) where T : DbParametricItem
-        {
-            Assert.True(domain.Get<IDbItemPersister<T>>().Save(item));
-            return item;
-        }
 
         private AttributeConfigurationElement Element(AttributeConfigurationElementDirection direction, string key, System.Linq.Expressions.Expression<Func<Room, object>> property)
         {
@@ -76,8 +71,8 @@ namespace Galtenix.Tests.IfcIntegration
         [Fact]
         public void Model_spaces_are_matched_to_rooms_and_synced_both_ways()
         {
-            var office = Save(new Room { RoomLevelId = floor.Id, Number = "1.01", Name = "Office", Description = "South wing", DesignedArea = 12.5m });
-            var planned = Save(new Room { RoomLevelId = floor.Id, Number = "1.03", Name = "Lab", DesignedArea = 20m });
+            var office = domain.Save(new Room { RoomLevelId = floor.Id, Number = "1.01", Name = "Office", Description = "South wing", DesignedArea = 12.5m });
+            var planned = domain.Save(new Room { RoomLevelId = floor.Id, Number = "1.03", Name = "Lab", DesignedArea = 20m });
             Space(1, "1.01", "Open office");
             Space(2, "1.02", "Store room");
             var failures = new Failures();
@@ -101,7 +96,7 @@ namespace Galtenix.Tests.IfcIntegration
         [Fact]
         public void A_model_that_cannot_be_read_goes_to_the_exception_handler_and_matches_nothing()
         {
-            var office = Save(new Room { RoomLevelId = floor.Id, Number = "1.01", Name = "Office" });
+            var office = domain.Save(new Room { RoomLevelId = floor.Id, Number = "1.01", Name = "Office" });
             var failures = new Failures();
             var handler = Handler(() => throw new InvalidOperationException("Unable to load model"), failures);
 

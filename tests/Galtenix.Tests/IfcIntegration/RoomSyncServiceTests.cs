@@ -26,19 +26,14 @@ namespace Galtenix.Tests.IfcIntegration
 
         public RoomSyncServiceTests()
         {
-            floor = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Floor" });
+            floor = domain.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Floor" });
         }
 
         public void Dispose() => domain.Dispose();
 
-        private T Save<T>(T item) where T : DbParametricItem
-        {
-            Assert.True(domain.Get<IDbItemPersister<T>>().Save(item));
-            return item;
-        }
 
         private Room Stored(string number, string name, decimal area) =>
-            Save(new Room { RoomLevelId = floor.Id, Number = number, Name = name, DesignedArea = area });
+            domain.Save(new Room { RoomLevelId = floor.Id, Number = number, Name = name, DesignedArea = area });
 
         private AttributeConfigurationElement Element(AttributeConfigurationElementDirection direction, string parameter, System.Linq.Expressions.Expression<Func<Room, object>> property)
         {
