@@ -1168,6 +1168,20 @@ CREATE TABLE room_function_structure (
     designed_gross_area numeric
 );
 
+-- The function planner's diagrams (042 Diagram: a level's or, with an empty level, the project's; the drawing as XML
+-- and its picture, which 003's FunctionProgramDiagramPicture shows among a level's images); the room level queries
+-- count a level's diagrams (003 RoomLevelItemFactory, 042 RemoveRoomLevel).
+CREATE TABLE diagram (
+    id serial PRIMARY KEY,
+    project_id text,
+    level_id integer,
+    name text,
+    description text,
+    scale integer,
+    data text,
+    image bytea
+);
+
 CREATE TABLE log_room_view (
     room_id integer,
     id integer PRIMARY KEY,
@@ -2083,7 +2097,10 @@ CREATE VIEW article_responsibility_file_map AS SELECT fileid, responsibility FRO
 -- Per room level, its own areas and the sums over the rooms (not deleted) on it and on the levels
 -- below it: count, programmed and designed net area, programmed gross area (each room's net times
 -- its level's gross/net factor), and the designed gross area of the levels below (SummaryReports'
--- home view figures, RoomLevelPropertyMapper's area sum columns).
+-- home view figures, RoomLevelPropertyMapper's area sum columns). A factor of 0 is "no factor" (RoomLevelService
+-- counts 0 and 1 as none): gross = net. The VO room levels (003 RoomLevel.Load) read the planned areas as
+-- programmed_gross_area/programmed_net_area (the gross_area/net_area RoomLevel.Save writes) and the rooms' sums
+-- as sum_net_area/sum_gross_area; 060's RoomFunctionExcelExporter reads net_area.
 -- A room level's designed gross area as the level lists sum it (012 RoomLevelPropertyMapper, "sum gross area"): a
 -- level with sublevels takes the sum of theirs (its own value is editable only on a leaf: 021 RoomLevelAreaViewModel
 -- .IsDesignedGrossAreaEnabled), a leaf its own.
@@ -2096,14 +2113,16 @@ BEGIN
 END $$;
 
 CREATE VIEW level_sqm_sum AS
-SELECT l.id, l.project_id, l.no, l.name, l.parent, l.gross_area, l.designed_gross_area,
+SELECT s.*, s.sum_programmed AS sum_net_area, s.sum_room_programmed_gross_area AS sum_gross_area FROM (
+SELECT l.id, l.project_id, l.no, l.name, l.parent, l.gross_area, l.designed_gross_area, l.net_area, l.gross_net_factor,
+       l.gross_area AS programmed_gross_area, l.net_area AS programmed_net_area,
        (SELECT count(*)::integer FROM room r WHERE NOT r.deleted AND r.level IN (SELECT l.id UNION SELECT child_id FROM room_function_structure_tree_helper WHERE parent_id = l.id)) AS no_rooms,
        (SELECT COALESCE(sum(r.programmed_sqm), 0) FROM room r WHERE NOT r.deleted AND r.level IN (SELECT l.id UNION SELECT child_id FROM room_function_structure_tree_helper WHERE parent_id = l.id)) AS sum_programmed,
        (SELECT COALESCE(sum(r.actual_sqm), 0) FROM room r WHERE NOT r.deleted AND r.level IN (SELECT l.id UNION SELECT child_id FROM room_function_structure_tree_helper WHERE parent_id = l.id)) AS sum_aqtual,
-       (SELECT COALESCE(sum(r.programmed_sqm * COALESCE(rl.gross_net_factor, 1)), 0) FROM room r JOIN room_function_structure rl ON rl.id = r.level
+       (SELECT COALESCE(sum(r.programmed_sqm * COALESCE(NULLIF(rl.gross_net_factor, 0), 1)), 0) FROM room r JOIN room_function_structure rl ON rl.id = r.level
         WHERE NOT r.deleted AND r.level IN (SELECT l.id UNION SELECT child_id FROM room_function_structure_tree_helper WHERE parent_id = l.id)) AS sum_room_programmed_gross_area,
        (SELECT COALESCE(sum(d.designed_gross_area), 0) FROM room_function_structure d JOIN room_function_structure_tree_helper t ON t.child_id = d.id WHERE t.parent_id = l.id) AS sum_designed_gross_area
-FROM room_function_structure l;
+FROM room_function_structure l) s;
 
 -- The names the counting queries give the item table (SummaryReports' item count, ClassificationEntryMapper's
 -- system count) and the sub-item rows (ArticlePropertyMapper's sub-item columns, the sub-item tree builders).

@@ -54,6 +54,10 @@ namespace Domain
         // 007 OccurrenceViewModelFactory greys the occurrences a user who may change content can't edit:
         // Occurrence.IsReadOnly's own bound is LimitedWrite.
         ChangeContent = Limited,
+        // 010 SwitchTemplateCommand shows the template's equipment lists (switching copies them into the rooms) to users
+        // who may create and delete occurrences: 007's CreateRoomOccurrenceOfItemCommand/DeleteOccurrenceCommand need
+        // HasAtLeastLimitedEquipmentPermission.
+        CreateDelete = Limited,
         Read = 3,
         // The dialogs' default level (the classification pick: ILegacyDialog's default, the twin providers pass Read).
         Standard = Read,
