@@ -1182,6 +1182,37 @@ CREATE TABLE diagram (
     image bytea
 );
 
+-- The function planner's requirements (042 RequirementDefinition/Requirement): kinds of link between levels or rooms,
+-- drawn with their strokes (built-in rows hold language keys, user_defined rows plain text; the planner inserts
+-- user-defined ones), and the links themselves, each end a level or a room.
+CREATE TABLE requirement_definition (
+    id serial PRIMARY KEY,
+    type text NOT NULL,
+    name text NOT NULL,
+    user_defined boolean NOT NULL DEFAULT true,
+    weight integer,
+    stroke_color text,
+    stroke_thickness numeric,
+    stroke_dash_style text,
+    can_invert boolean NOT NULL DEFAULT false,
+    inverse_stroke_color text,
+    inverse_stroke_thickness numeric,
+    inverse_stroke_dash_style text
+);
+
+CREATE TABLE requirement_relation (
+    id serial PRIMARY KEY,
+    from_level integer,
+    to_level integer,
+    from_room integer,
+    to_room integer,
+    definition_id integer NOT NULL,
+    description text,
+    inverse boolean NOT NULL DEFAULT false,
+    unit text,
+    value integer
+);
+
 CREATE TABLE log_room_view (
     room_id integer,
     id integer PRIMARY KEY,
