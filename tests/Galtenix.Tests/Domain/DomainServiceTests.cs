@@ -24,7 +24,7 @@ namespace Galtenix.Tests.Domain
 
         // D5's rules: a level number may appear once under one parent; rooms go only on levels
         // without child levels; new rooms cannot be deleted or marked deleted, and deleting stored
-        // rooms removes only those.
+        // rooms removes only those; a room marked deleted can be reactivated.
         [Fact]
         public void Level_numbers_and_room_placement_and_deletion_follow_the_rules()
         {
@@ -47,6 +47,15 @@ namespace Galtenix.Tests.Domain
             Assert.True(deletion.MarkRoomAsDeleted(new Room[0], "nothing"));
             Assert.True(deletion.DeleteRooms(new[] { removed }));
             Assert.Equal("Office", services.Scalar("SELECT string_agg(name, ',') FROM room"));
+
+            // A room marked deleted comes back when reactivated; a live room is left as it is.
+            var reactivation = services.Get<IRoomReactivationService>();
+            Assert.False(reactivation.ReactivateRoom(kept));
+            Assert.True(deletion.MarkRoomAsDeleted(new[] { kept }, "moved out"));
+            Assert.True(kept.Deleted);
+            Assert.True(reactivation.ReactivateRoom(kept));
+            Assert.False(kept.Deleted);
+            Assert.Equal(false, services.Scalar($"SELECT deleted FROM room WHERE id = {kept.Id}"));
         }
 
         // D12: copy a firm; the copy gets the next free " (n)" name, no organisation number, and

@@ -79,5 +79,53 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(2, services.Scalar($"SELECT quantity FROM article_std_room_quantity WHERE room_id = {copy.Id} AND article_id = 7"));
             Assert.Equal("oak", services.Scalar($"SELECT text_data FROM rfp_std_values WHERE room = {copy.Id}"));
         }
+
+        // D7: switching rooms to a template: a room without a name or area takes the template's, every room takes
+        // the template's data sheet and, in place of its own, the template's item lists.
+        [Fact]
+        public void Switching_rooms_to_a_template_gives_them_its_data_sheet_and_item_lists()
+        {
+            var (office, unnamed, lab) = SwitchSetUp(roomRights: 1, equipmentRights: 1);
+
+            Assert.True(services.Get<ISwitchTemplateService>().SwitchTemplate(new[] { unnamed, lab }, office, new SwitchTemplateOptions { CopyRDS = true }));
+
+            Assert.Equal("Office", services.Scalar($"SELECT name FROM room WHERE id = {unnamed.Id}"));
+            Assert.Equal(12M, services.Scalar($"SELECT programmed_sqm FROM room WHERE id = {unnamed.Id}"));
+            Assert.Equal("Lab", services.Scalar($"SELECT name FROM room WHERE id = {lab.Id}"));
+            Assert.Equal(20M, services.Scalar($"SELECT programmed_sqm FROM room WHERE id = {lab.Id}"));
+            Assert.Equal(2L, services.Scalar($"SELECT count(*) FROM room WHERE rfp_type = 2 AND rfp_standard_room = {office.Id}"));
+            Assert.Equal(2L, services.Scalar($"SELECT count(*) FROM room_equipment_type WHERE type = 2 AND standard_room_id = {office.Id}"));
+            Assert.Equal(0L, services.Scalar("SELECT count(*) FROM occurrence"));
+        }
+
+        // D7 rules: each step is gated by the user's rights - limited room rights take the data sheet but leave name
+        // and area; without limited item rights the rooms keep their own lists and items.
+        [Fact]
+        public void Switching_a_template_changes_only_what_the_users_rights_allow()
+        {
+            var (office, unnamed, lab) = SwitchSetUp(roomRights: 2, equipmentRights: 3);
+
+            Assert.True(services.Get<ISwitchTemplateService>().SwitchTemplate(new[] { unnamed }, office, new SwitchTemplateOptions { CopyRDS = true }));
+
+            Assert.Equal(string.Empty, services.Scalar($"SELECT coalesce(name, '') FROM room WHERE id = {unnamed.Id}"));
+            Assert.Equal(office.Id, services.Scalar($"SELECT rfp_standard_room FROM room WHERE id = {unnamed.Id}"));
+            Assert.Equal(1, services.Scalar($"SELECT type FROM room_equipment_type WHERE room_id = {unnamed.Id}"));
+            Assert.Equal(1L, services.Scalar("SELECT count(*) FROM occurrence"));
+        }
+
+        private (RoomTemplate, Room, Room) SwitchSetUp(int roomRights, int equipmentRights)
+        {
+            services.Kernel.Bind<IUserPermission>().ToConstant(new User("postgres", 1, roomRights, equipmentRights, 1, 1, 1, 1, 1, 1, 1, 1, true, false,
+                new System.Security.SecureString(), new UserDataReader(services.Get<global::Infrastructure.Data.ISqlExecuter>()), null));
+            services.Run("INSERT INTO equipment_list_type (name, position) VALUES ('FF&E', 1)");
+            var office = new RoomTemplate { RoomFunctionNumber = "S1", Name = "Office", ProgramArea = 12 };
+            Assert.True(services.Get<IRoomTemplateService>().Save(new[] { office }));
+            var floor = services.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Floor" });
+            var unnamed = services.Save(new Room { RoomLevelId = floor.Id, Number = "101" });
+            var lab = services.Save(new Room { RoomLevelId = floor.Id, Number = "102", Name = "Lab", ProgramArea = 20 });
+            services.Run($"INSERT INTO room_equipment_type (type, room_id, equipment_list_type_id) SELECT 1, {unnamed.Id}, id FROM equipment_list_type; " +
+                         $"INSERT INTO occurrence (room_id, equipment_list_type_id, article_id, quantity) SELECT {unnamed.Id}, id, 7, 1 FROM equipment_list_type");
+            return (office, unnamed, lab);
+        }
     }
 }
