@@ -251,6 +251,47 @@ namespace Galtenix.Tests.Domain
             Assert.Empty(reuse.GetExistingEquipmentForOccurrence(new Occurrence { ArticleId = chair.Id }));
         }
 
+        // D8 rules (OccurrencePermissionService, the occurrence panes' read-only check): a counted existing quantity
+        // is fixed; a tender lock fixes the quantities but leaves the name; an occurrence in a room without its
+        // quantity row, or one the user may only read, is fixed altogether; no definition is never editable.
+        [Fact]
+        public void An_occurrences_values_are_editable_only_as_its_state_allows()
+        {
+            var user = new User("postgres", 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, true, false, new System.Security.SecureString(),
+                new UserDataReader(services.Get<global::Infrastructure.Data.ISqlExecuter>()), null);
+            var level = services.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var room = services.Save(new Room { RoomLevelId = level.Id, Number = "101", Name = "Office" });
+            var chair = services.Save(new Article { Name = "Chair" });
+            Occurrence Stored(string state)
+            {
+                var saved = services.Save(new Occurrence { ProjectId = "1", ArticleId = chair.Id, Quantity = 2 });
+                services.Run($"UPDATE occurrence SET room_id = {room.Id}, quantity_id = 1, occurrence_permission = 1 WHERE occurrence_id = {saved.Id}; " +
+                             $"UPDATE occurrence SET {state} WHERE occurrence_id = {saved.Id}");
+                return services.Get<IDbItemBuilder<Occurrence>>().GetItem(saved.Id);
+            }
+            var free = Stored("tender_locked = false");
+            var counted = Stored("real_existing_quantity = 2");
+            var tendered = Stored("tender_locked = true");
+            var unquantified = Stored("quantity_id = NULL");
+            var readOnly = Stored("occurrence_permission = 3");
+            var rules = services.Get<IOccurrencePermissionService>();
+            var mapper = services.Get<IDbItemMapper<Occurrence>>();
+            var quantity = mapper.GetProperty(o => o.Quantity);
+            var existing = mapper.GetProperty(o => o.ExistingQuantity);
+            var name = mapper.GetProperty(o => o.Name);
+
+            Assert.True(rules.IsPropertyReadOnly(free, null, user));
+            Assert.False(rules.IsPropertyReadOnly(free, quantity, user));
+            Assert.False(rules.IsPropertyReadOnly(free, existing, user));
+            Assert.True(rules.IsPropertyReadOnly(counted, existing, user));
+            Assert.False(rules.IsPropertyReadOnly(counted, quantity, user));
+            Assert.True(rules.IsPropertyReadOnly(tendered, quantity, user));
+            Assert.False(rules.IsPropertyReadOnly(tendered, name, user));
+            Assert.True(rules.IsPropertyReadOnly(unquantified, name, user));
+            Assert.True(rules.IsPropertyReadOnly(readOnly, quantity, user));
+            Assert.True(rules.IsPropertyReadOnly(readOnly, name, user));
+        }
+
         // D14: images uploaded for a room keep their data and come back in upload order; a room
         // whose data sheet comes from a template also shows the template's images, read-only.
         [Fact]
