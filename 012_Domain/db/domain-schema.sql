@@ -940,6 +940,15 @@ CREATE TABLE article_responsibility (
     name text
 );
 
+-- The status classification entries of a responsibility group (005 SettingsDialogViewModel's responsibility groups
+-- page: one multi-select column per status classification type, stored as responsibility/entry rows; 012
+-- ArticleResponsibilityClassificationMapMapper also reads the entry's type).
+CREATE TABLE article_responsibility_classification_map (
+    responsibility text,
+    classification_entry_id integer,
+    classification_type_id integer
+);
+
 CREATE TABLE article_responsibility_file (
     responsibility text,
     fileid serial PRIMARY KEY,
