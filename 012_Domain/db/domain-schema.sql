@@ -490,6 +490,41 @@ CREATE TABLE user_log (
     logged_in timestamp NOT NULL DEFAULT now()
 );
 
+-- The add-ins' attribute configurations (R14/A2; 046 AttributeConfigurationMapper and the element mappers): a named
+-- configuration of a type, optionally limited to the identifiers it applies to, and its elements, each pairing a
+-- product attribute with a model attribute in a direction (046 AttributeConfigurationElementDirection as its number);
+-- item elements and data-sheet elements also name a form field.
+CREATE TABLE external_app_configuration (
+    id serial PRIMARY KEY,
+    name text NOT NULL,
+    config_type text NOT NULL,
+    applicable_to text[],
+    available_to_users boolean NOT NULL DEFAULT false,
+    is_default boolean NOT NULL DEFAULT false
+);
+
+CREATE TABLE external_app_configuration_element (
+    id serial PRIMARY KEY,
+    configuration integer NOT NULL,
+    galtenix_attribute_id text NOT NULL,
+    galtenix_attribute_label text,
+    direction integer NOT NULL,
+    external_attribute_id text NOT NULL,
+    external_attribute_label text
+);
+
+CREATE TABLE external_app_configuration_article_element (
+    LIKE external_app_configuration_element INCLUDING DEFAULTS INCLUDING CONSTRAINTS INCLUDING INDEXES,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text
+);
+
+CREATE TABLE external_app_configuration_rfp_element (
+    LIKE external_app_configuration_article_element INCLUDING DEFAULTS INCLUDING CONSTRAINTS INCLUDING INDEXES
+);
+
 CREATE TABLE tdb_ifc_import_component_attribute_configuration (
     id serial PRIMARY KEY,
     ifc_attribute text,

@@ -292,6 +292,29 @@ namespace Galtenix.Tests.Domain
             Assert.True(rules.IsPropertyReadOnly(readOnly, name, user));
         }
 
+        // R14/A2 (the add-ins' attribute configurations): a configuration limited to some identifiers and its data-sheet
+        // element are stored and read back through 046's mappers.
+        [Fact]
+        public void An_attribute_configuration_and_its_elements_are_stored_and_read_back()
+        {
+            var configuration = services.Save(new global::Integration.Concepts.Configurations.AttributeConfiguration
+            {
+                Name = "Rooms", Type = "room", DbApplicableTo = new[] { "Revit", "Rooms" }, AvailableToUsers = true
+            });
+            services.Save(new global::Integration.Concepts.Configurations.AttributeConfigurationRdsElement
+            {
+                Configuration = configuration.Id, GaltenixAttributeId = "rfp_10_1", DbDirection = 2, ExternalAttributeId = "Finish"
+            });
+
+            var read = services.Get<IDbItemBuilder<global::Integration.Concepts.Configurations.AttributeConfiguration>>().GetItem(configuration.Id);
+            var element = services.Get<IDbItemBuilder<global::Integration.Concepts.Configurations.AttributeConfigurationRdsElement>>().GetItems(DbFilter.Empty).Single();
+
+            Assert.Equal(new[] { "Revit", "Rooms" }, read.DbApplicableTo);
+            Assert.True(read.HasApplicableToLimitation);
+            Assert.Equal((configuration.Id, "rfp_10_1", "Finish"), (element.Configuration, element.GaltenixAttributeId, element.ExternalAttributeId));
+            Assert.Equal(global::Integration.Concepts.AttributeConfigurationElementDirection.ToGaltenix, element.Direction);
+        }
+
         // D14: images uploaded for a room keep their data and come back in upload order; a room
         // whose data sheet comes from a template also shows the template's images, read-only.
         [Fact]

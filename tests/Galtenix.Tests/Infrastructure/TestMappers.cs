@@ -5,7 +5,7 @@ using Infrastructure.ORM;
 namespace Galtenix.Tests.Infrastructure
 {
     /// <summary>
-    /// The ORM finds its mappers once per process: the test mapper and the domain's mappers.
+    /// The ORM finds its mappers once per process: the test mapper, the domain's and the add-ins' configuration mappers (046).
     /// </summary>
     internal static class TestMappers
     {
@@ -13,6 +13,7 @@ namespace Galtenix.Tests.Infrastructure
         {
             DbItemMapperManager.GetTypes = () => new[] { typeof(DataTypeRowMapper) }
                 .Concat(typeof(global::Domain.Room).Assembly.GetTypes().Where(IsMapper))
+                .Concat(typeof(global::Integration.Concepts.Configurations.AttributeConfigurationMapper).Assembly.GetTypes().Where(IsMapper))
                 .ToArray();
         }
 
