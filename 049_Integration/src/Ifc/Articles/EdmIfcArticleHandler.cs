@@ -9,7 +9,7 @@ using Integration.IFC.Articles.Configuration;
 using Integration.IFC.EDM;
 using Integration.IFC.Model;
 using Torvoza.Edm;
-using IHaveArticleConfiguration = Integration.IFC.Articles.Configuration.IHaveArticleConfiguration;
+using IHaveArticleConfiguration = Integration.Concepts.ExternalDataSources.Articles.IHaveArticleConfiguration;
 
 namespace Integration.IFC.Articles
 {

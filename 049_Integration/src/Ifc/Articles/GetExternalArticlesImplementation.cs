@@ -7,6 +7,7 @@ using Integration.IFC.EDM;
 using Integration.IFC.Model;
 using Torvoza.Edm;
 using Torvoza.Edm.IfcClasses;
+using IHaveArticleConfiguration = Integration.Concepts.ExternalDataSources.Articles.IHaveArticleConfiguration;
 
 namespace Integration.IFC.Articles
 {

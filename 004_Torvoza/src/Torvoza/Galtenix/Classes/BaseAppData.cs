@@ -373,6 +373,12 @@ namespace Torvoza.Galtenix.Classes
             Microsoft.Win32.Registry.SetValue(Path.Combine(@"HKEY_CURRENT_USER\Software\galtenix", subRegFolder), key, value);
         }
 
+        /// <summary>A preference kept for this user over all projects (the global registry folder).</summary>
+        public virtual void SetGlobalRegistryPreferenceValue(string key, object value)
+        {
+            SetUserPreferenceValue(key, value);
+        }
+
         public void SetUserProjectPreferenceValue(string key, object value)
         {
             Microsoft.Win32.Registry.SetValue(GetContextKey(), key, value);

@@ -5,6 +5,6 @@ namespace Integration.IFC.Articles.Configuration
     /// </summary>
     public interface IIfcArticleConfigurationProvider
     {
-        IHaveArticleConfiguration GetArticleConfiguration();
+        Integration.Concepts.ExternalDataSources.Articles.IHaveArticleConfiguration GetArticleConfiguration();
     }
 }

@@ -9,7 +9,7 @@ namespace Integration.IFC.Articles.Configuration
     /// <summary>
     /// Configuration for articles built from element instances grouped by key.
     /// </summary>
-    public class IfcArticleConfigurationContainerForInstances : IfcArticleConfigurationContainer, IHaveArticleConfiguration
+    public class IfcArticleConfigurationContainerForInstances : IfcArticleConfigurationContainer, IHaveArticleConfiguration, Integration.Concepts.ExternalDataSources.Articles.IHaveArticleConfiguration
     {
         public IfcArticleConfigurationContainerForInstances(IfcSourceConfiguration configuration, IDbAttributeManager dbAttributeManager, ItemPropertyMapper<Article> mapper) : base(configuration, dbAttributeManager, mapper)
         {
@@ -22,6 +22,8 @@ namespace Integration.IFC.Articles.Configuration
         {
             get { return Configuration; }
         }
+
+        IAttributeConfiguration Integration.Concepts.ExternalDataSources.Articles.IHaveArticleConfiguration.Configuration => Configuration;
 
         public bool IsTypeBased
         {

@@ -9,7 +9,7 @@ namespace Integration.IFC.Articles.Configuration
     /// <summary>
     /// Configuration for articles built directly from element types.
     /// </summary>
-    public class IfcArticleConfigurationContainerForTypes : IfcArticleConfigurationContainer, IHaveArticleConfiguration
+    public class IfcArticleConfigurationContainerForTypes : IfcArticleConfigurationContainer, IHaveArticleConfiguration, Integration.Concepts.ExternalDataSources.Articles.IHaveArticleConfiguration
     {
         public IfcArticleConfigurationContainerForTypes(IfcSourceConfiguration configuration, IDbAttributeManager dbAttributeManager, ItemPropertyMapper<Article> mapper) : base(configuration, dbAttributeManager, mapper)
         {
@@ -22,6 +22,8 @@ namespace Integration.IFC.Articles.Configuration
         {
             get { return Configuration; }
         }
+
+        IAttributeConfiguration Integration.Concepts.ExternalDataSources.Articles.IHaveArticleConfiguration.Configuration => Configuration;
 
         public bool IsTypeBased
         {
