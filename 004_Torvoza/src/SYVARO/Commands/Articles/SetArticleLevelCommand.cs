@@ -6,7 +6,9 @@ namespace SYVARO.Commands.Articles
     using Domain;
     using Torvoza.Galtenix.Language;
     using System.Collections.Generic;
-    using SYVARO.ViewModels.ArticleLevel;
+    using Desktop.Common.Dialogs.Articles;
+    using Infrastructure.ORM.Property.Mapper;
+    using Torvoza.Galtenix.ORM;
 
     public class SetArticleLevelCommand
         : MidafenCommand
@@ -27,7 +29,8 @@ namespace SYVARO.Commands.Articles
         {
             // The dialog is shown modelessly, so Execute returns before a level is chosen; the
             // result only arrives through the callback.
-            var articleLevelEntryDialog = new ArticleLevelEntryDialog(new SelectArticleLevelEntryView(), (articleLevel => { AssignArticleLevel(parameter, articleLevel); }));
+            var articleLevelEntryDialog = new ArticleLevelEntryDialog(articleLevel => { AssignArticleLevel(parameter, articleLevel); },
+                DbItemMapperBuilder.Create<Domain.ArticleLevel>(), ItemPropertyMapperFactory.Instance);
             articleLevelEntryDialog.View.Show();
         }
 
