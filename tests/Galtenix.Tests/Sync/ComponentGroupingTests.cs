@@ -4,6 +4,7 @@ using Integration.Components;
 using Integration.Components.Concepts;
 using Integration.Components.Grouping;
 using Integration.Components.Updating.Occurrences;
+using Ninject;
 using Xunit;
 
 namespace Galtenix.Tests.Sync
@@ -14,12 +15,16 @@ namespace Galtenix.Tests.Sync
     // together.
     public class ComponentGroupingTests
     {
-        private static IGrouper ProgramChain() =>
-            new SystemGrouper(
-                new ArticleGrouper(
-                    new RoomGrouper(new OccurrenceGrouper(new OccurrenceGroupFactory()), new RoomGroupFactory()),
-                    new ArticleGroupFactory()),
-                new SystemGroupFactory());
+        /// <summary>The chain as the plug-in's ScopeModule binds it; the group factories come from 045's ImplementationsModule.</summary>
+        private static IGrouper ProgramChain()
+        {
+            var kernel = new StandardKernel(new ImplementationsModule());
+            kernel.Bind<IGrouper>().To<OccurrenceGrouper>().WhenInjectedInto<RoomGrouper>().InSingletonScope();
+            kernel.Bind<IGrouper>().To<RoomGrouper>().WhenInjectedInto<ArticleGrouper>().InSingletonScope();
+            kernel.Bind<IGrouper>().To<ArticleGrouper>().WhenInjectedInto<SystemGrouper>();
+            kernel.Bind<IGrouper>().To<SystemGrouper>().InSingletonScope();
+            return kernel.Get<IGrouper>();
+        }
 
         private static LinkedArticle Article(string modelled, string planned) => new LinkedArticle
         {
