@@ -9,6 +9,8 @@ namespace Integration.Components.Concepts
         Missing = 1,
         Existing = 2,
         /// <summary>Present in the model (the name the system import reads for a linked system found there).</summary>
-        Imported = Existing
+        Imported = Existing,
+        /// <summary>Present on its side (the name the item import reads for the linked instances and occurrences it then loads by id).</summary>
+        Created = Existing
     }
 }
