@@ -26,7 +26,58 @@ namespace Desktop.Common.Files
 		private readonly Lazy<IGenericFileService> genericFileService;
 	    private Type lastSupportFileType;
 
+		public AddGenericFileCommand(Mediator scope, IUserPermission userPermission, IGenericFileTypeService genericFileTypeService,
+			Lazy<IGenericFileService> genericFileService, Lazy<IFileService> fileService)
+			: base(scope, genericFileService, fileService, FileSelectionMode.Multi)
+		{
+			this.userPermission = userPermission;
+			this.genericFileTypeService = genericFileTypeService;
+			this.genericFileService = genericFileService;
+		}
+
 		public override string Title => Language.GetLang("LANG_ADD");
+
+		/// <summary>
+		/// The resolved type is kept as lastSupportFileType, so the command stays usable after
+		/// focus moves away; every selected entity of it must accept files from this user.
+		/// </summary>
+		protected override bool CanExecuteCore(object parameter)
+		{
+			var entityType = ResolveRelatedFileType();
+			if (entityType == null)
+				return false;
+
+			lastSupportFileType = entityType;
+			var selection = Scope.For(entityType).Selection.Get().OfType<ISupportFile>().AsList();
+			if (!selection.Any())
+				return false;
+
+			var accessCheckFunc = genericFileService.Value.CanEditFileFunc(entityType, userPermission);
+			return selection.All(entity => accessCheckFunc(entity));
+		}
+
+		/// <summary>
+		/// One file per picked path for the whole selection of the resolved type, added through an
+		/// edit of those entities.
+		/// </summary>
+		protected override void ExecuteCore(object parameter)
+		{
+			var entityType = ResolveRelatedFileType();
+			if (entityType == null)
+				return;
+
+			var selection = Scope.For(entityType).Selection.Get().OfType<ISupportFile>().AsList();
+			if (!selection.Any())
+				return;
+
+			var files = OpenDialog(GetOpenFileTitle(entityType)).Files
+				.Select(fileOnDisk => CreateFor(entityType, fileOnDisk.Name, fileOnDisk.PathAndFileName, selection))
+				.Where(file => file != null).AsList();
+			if (!files.Any())
+				return;
+
+			MethodCalls.CallGeneric(this, entityType, x => x.NotifyEdit<ISupportFile>(selection, files));
+		}
 
 	    /// <summary>
 	    /// Any one of write system, limited room or limited equipment rights is enough to show the
@@ -53,7 +104,7 @@ namespace Desktop.Common.Files
 
 		private File CreateFor(Type entityType, string fileName, string pathAndFile, IEnumerable<ISupportFile> entities)
 		{
-			return this.CallGeneric(entityType, x => x.CreateFor<ISupportFile>(fileName, pathAndFile, entities));
+			return MethodCalls.CallGeneric(this, entityType, x => x.CreateFor<ISupportFile>(fileName, pathAndFile, entities));
 		}
 
 	    private File CreateFor<TEntity>(string fileName, string pathAndFile, IEnumerable<ISupportFile> entities)

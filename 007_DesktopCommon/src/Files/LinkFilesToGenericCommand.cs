@@ -9,7 +9,10 @@ using Frontend.Infrastructure;
 using Frontend.Infrastructure.DI;
 using Frontend.Infrastructure.FileServices;
 using Frontend.Infrastructure.Notification;
+using MethodCalls = Infrastructure.MethodCalls;
 using Infrastructure.Extensions;
+using Infrastructure.ORM;
+using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.ORM.Attribute;
 using Languages;
 
@@ -24,7 +27,33 @@ namespace Desktop.Common.Files
 		private readonly Lazy<ILegacyDialog> legacyDialog;
 		private Type lastSupportFileType;
 
+		public LinkFilesToGenericCommand(Mediator scope, IUserPermission userPermission, IGenericFileTypeService genericFileTypeService,
+			Lazy<IGenericFileService> genericFileService, IItemPropertyMapperFactory itemPropertyMapperFactory,
+			IDbItemBuilderFactory itemMapperBuilderFactory, Lazy<IFileClassificationService> classificationService,
+			IFilePersisterServiceFactory filePersisterFactory, Lazy<ILegacyDialog> legacyDialog)
+			: base(scope, genericFileService, itemPropertyMapperFactory, itemMapperBuilderFactory, classificationService)
+		{
+			this.userPermission = userPermission;
+			this.genericFileTypeService = genericFileTypeService;
+			this.genericFileService = genericFileService;
+			this.filePersisterFactory = filePersisterFactory;
+			this.legacyDialog = legacyDialog;
+		}
+
 		public override string Title => Language.GetLang("LANG_LINK_TO_TYPE");
+
+		/// <summary>
+		/// Opens the file picker for the document type of the resolved entity type; the files
+		/// picked are linked to every selected entity of it.
+		/// </summary>
+		protected override void ExecuteCore(object parameter)
+		{
+			var entityType = ResolveRelatedFileType();
+			if (entityType == null || genericFileTypeService.GetFileTypeFor(entityType) == null)
+				return;
+
+			MethodCalls.CallGeneric(this, entityType, x => x.LinkSelectionToFiles<ISupportFile>());
+		}
 
 	    /// <summary>
 	    /// The resolved type is stored as lastSupportFileType so later checks can fall back to it
@@ -91,6 +120,15 @@ namespace Desktop.Common.Files
                 ReloadFiles,
                 columnBuilder,
 				true);
+		}
+
+		private void LinkSelectionToFiles<TEntity>() where TEntity : class, ISupportFile
+		{
+			var entities = Scope.For<TEntity>().Selection.Get().AsList();
+			var fileType = genericFileTypeService.GetFileTypeFor(typeof(TEntity));
+			Action<IEnumerable<File>> callback = files => OnLinkFilesToEntities(entities, files);
+			Func<FileClassification, IList<File>> leavesFunc = GetFilesForClassification<TEntity>;
+			MethodCalls.CallGeneric(this, fileType, x => x.LinkEntitiesToFile<File>(GetLinkFileTitle(typeof(TEntity)), callback, leavesFunc));
 		}
 
 		private void OnLinkFilesToEntities<TEntity>(IEnumerable<TEntity> entities, IEnumerable<File> selectedFiles) where TEntity : class
