@@ -1,13 +1,15 @@
 using System.Collections.Generic;
 using System.Linq;
 using Desktop.Common.FilterConditions;
+using Domain.Services.FilterConditions;
 using Domain.Services.FilterConditions.Providers;
 
 namespace Desktop.Common.Navigation.FilterConditionViewModels
 {
     /// <summary>
-    /// One multi-select entry per condition the perspective's filter group provider offers, each
-    /// filtering through the perspective's filter condition manager.
+    /// One entry per multi-select condition the perspective's filter group provider offers (the
+    /// kind the filter group shows), each filtering through the perspective's filter condition
+    /// manager.
     /// </summary>
     public class FilterConditionViewModelFactory : IFilterConditionViewModelFactory
     {
@@ -22,7 +24,7 @@ namespace Desktop.Common.Navigation.FilterConditionViewModels
 
         public IEnumerable<IFilterConditionViewModel> CreateFilterGroupViewModels()
         {
-            return filterGroupProvider.GetFilterConditions()
+            return filterGroupProvider.GetFilterConditions().OfType<IMultiSelectFilterCondition>()
                 .Select(condition => new RelationMultiSelectFilterConditionViewModel(condition, filterConditionManager))
                 .ToList();
         }

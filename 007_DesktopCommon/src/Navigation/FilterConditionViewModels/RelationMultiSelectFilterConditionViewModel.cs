@@ -10,7 +10,7 @@ using Infrastructure.Notification;
 namespace Desktop.Common.Navigation.FilterConditionViewModels
 {
     /// <summary>
-    /// A filter condition shown as a multi-select dropdown of its possible values: a changed
+    /// A multi-select filter condition shown as a dropdown of its possible values: a changed
     /// selection sets the condition's values and hands it to the perspective's filter condition
     /// manager (which refilters the perspective's list); an empty selection, Reset or Remove takes
     /// the condition off the filter.
@@ -25,7 +25,8 @@ namespace Desktop.Common.Navigation.FilterConditionViewModels
         {
             FilterCondition = filterCondition;
             this.filterConditionManager = filterConditionManager;
-            Values = filterCondition.PossibleValues.Select(value => new FilterValueViewModel(value.Value, value.Label)).ToList();
+            // Each entry keeps the condition's own value, which is what the condition takes back.
+            Values = filterCondition.PossibleValues.OfType<IMultiSelectFilterValue>().Select(value => new FilterValueViewModel(value, value.Label)).ToList();
             Values.ForEach(value => value.SelectionChanged += OnValueSelectionChanged);
             Removed = new WeakEvent<IFilterConditionViewModel>();
             RemoveCommand = new DelegateCommand(parameter => Removed.Fire(this));
@@ -73,7 +74,7 @@ namespace Desktop.Common.Navigation.FilterConditionViewModels
                 return;
             }
 
-            var selected = Values.Where(value => value.IsSelected).Select(value => value.Value).ToList();
+            var selected = Values.Where(value => value.IsSelected).Select(value => (IMultiSelectFilterValue)value.Value).ToList();
             if (selected.Any())
             {
                 FilterCondition.SetValues(selected);
