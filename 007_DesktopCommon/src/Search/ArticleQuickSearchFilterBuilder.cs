@@ -45,18 +45,17 @@ namespace Desktop.Common.Search
         /// </summary>
         public IFilterFactory BuildSearchFilter(string searchText)
         {
-            var type = typeof(Article);
             var propertyMapper = ItemPropertyMapperFactory.Create<Article>();
 
             var filterFactoryBuilder = new FilterFactoryBuilder();
 
             var compositeFilter = new List<IFilterFactory>
                                   {
-                                      filterFactoryBuilder.CreateDbFilterFactory(type, propertyMapper.GetProperty(a => a.Number), searchText),
-                                      filterFactoryBuilder.CreateDbFilterFactory(type, propertyMapper.GetProperty(a => a.Name), searchText),
-                                      filterFactoryBuilder.CreateDbFilterFactory(type, propertyMapper.GetProperty(a => a.BimId), searchText),
-                                      filterFactoryBuilder.CreateDbFilterFactory(type, propertyMapper.GetProperty(a => a.ClassificationNumber), searchText),
-                                      filterFactoryBuilder.CreateDbFilterFactory(type, propertyMapper.GetProperty(a => a.PriceReference), searchText)
+                                      filterFactoryBuilder.CreateDbFilterFactory<Article>(propertyMapper.GetProperty(a => a.Number), searchText),
+                                      filterFactoryBuilder.CreateDbFilterFactory<Article>(propertyMapper.GetProperty(a => a.Name), searchText),
+                                      filterFactoryBuilder.CreateDbFilterFactory<Article>(propertyMapper.GetProperty(a => a.BimId), searchText),
+                                      filterFactoryBuilder.CreateDbFilterFactory<Article>(propertyMapper.GetProperty(a => a.ClassificationNumber), searchText),
+                                      filterFactoryBuilder.CreateDbFilterFactory<Article>(propertyMapper.GetProperty(a => a.PriceReference), searchText)
                                   };
             // All five field filters are combined into one composite filter.
             var filterFactory = new CompositeDbFilterFactory(compositeFilter, false);

@@ -29,7 +29,7 @@ namespace Desktop.Common.Search
                 // builder.
                 if (this.tooltipText == null)
                 {
-                    DbItemMapper<Occurrence> itemMapper = DbItemMapperManager.GetInstance<Occurrence>();
+                    var itemMapper = DbItemMapperManager.GetInstance<Occurrence>();
                     this.tooltipText = string.Format("{0}\n{1}", itemMapper.GetProperty(x => x.ClassificationNumber).Label, itemMapper.GetProperty(x => x.RunNo).Label);
                 }
                 return this.tooltipText;
@@ -46,15 +46,14 @@ namespace Desktop.Common.Search
         /// </summary>
         public IFilterFactory BuildSearchFilter(string searchText)
         {
-            Type itemType = typeof(Occurrence);
-            ItemPropertyMapper<Occurrence> propertyMapper = ItemPropertyMapperFactory.Create<Occurrence>();
+            var propertyMapper = ItemPropertyMapperFactory.Create<Occurrence>();
             FilterFactoryBuilder builder = new FilterFactoryBuilder();
 
             var filterFactories = new List<IFilterFactory>();
-            filterFactories.Add(builder.CreateDbFilterFactory(itemType, propertyMapper.GetProperty(a => a.ClassificationNumber), searchText));
-            filterFactories.Add(builder.CreateDbFilterFactory(itemType, propertyMapper.GetProperty(a => a.RunNo), searchText));
+            filterFactories.Add(builder.CreateDbFilterFactory<Occurrence>(propertyMapper.GetProperty(a => a.ClassificationNumber), searchText));
+            filterFactories.Add(builder.CreateDbFilterFactory<Occurrence>(propertyMapper.GetProperty(a => a.RunNo), searchText));
 
-            return new CompositeDbFilterFactory(filterFactories);
+            return new CompositeDbFilterFactory(filterFactories, false);
         }
         #endregion Public Methods
     }

@@ -27,7 +27,7 @@ namespace Desktop.Common.Search
                 // The labels are built once, on first access, and then reused.
                 if (this.tooltipText == null)
                 {
-                    DbItemMapper<Domain.System> itemMapper = DbItemMapperManager.GetInstance<Domain.System>();
+                    var itemMapper = DbItemMapperManager.GetInstance<Domain.System>();
                     this.tooltipText = string.Format("{0}\n{1}\n{2}", itemMapper.GetProperty(x => x.Number).Label, itemMapper.GetProperty(x => x.Name).Label, itemMapper.GetProperty(x => x.RunNo).Label);
                 }
                 return this.tooltipText;
@@ -44,16 +44,15 @@ namespace Desktop.Common.Search
         /// </summary>
         public IFilterFactory BuildSearchFilter(string searchText)
         {
-            Type itemType = typeof(Domain.System);
-            ItemPropertyMapper<Domain.System> propertyMapper = ItemPropertyMapperFactory.Create<Domain.System>();
+            var propertyMapper = ItemPropertyMapperFactory.Create<Domain.System>();
             FilterFactoryBuilder builder = new FilterFactoryBuilder();
 
             var filterFactories = new List<IFilterFactory>();
-            filterFactories.Add(builder.CreateDbFilterFactory(itemType, propertyMapper.GetProperty(a => a.Number), searchText));
-            filterFactories.Add(builder.CreateDbFilterFactory(itemType, propertyMapper.GetProperty(a => a.Name), searchText));
-            filterFactories.Add(builder.CreateDbFilterFactory(itemType, propertyMapper.GetProperty(a => a.RunNo), searchText));
+            filterFactories.Add(builder.CreateDbFilterFactory<Domain.System>(propertyMapper.GetProperty(a => a.Number), searchText));
+            filterFactories.Add(builder.CreateDbFilterFactory<Domain.System>(propertyMapper.GetProperty(a => a.Name), searchText));
+            filterFactories.Add(builder.CreateDbFilterFactory<Domain.System>(propertyMapper.GetProperty(a => a.RunNo), searchText));
 
-            return new CompositeDbFilterFactory(filterFactories);
+            return new CompositeDbFilterFactory(filterFactories, false);
         }
         #endregion Public Methods
     }

@@ -8,6 +8,7 @@ namespace Desktop.Common.Filter.ViewModels
 	using Domain;
 	using Domain.Services.Filter;
 
+	using Infrastructure.Extensions;
 	using Infrastructure.ORM;
 	using Infrastructure.ORM.Attribute;
 	using Infrastructure.ORM.Property;
@@ -63,9 +64,8 @@ namespace Desktop.Common.Filter.ViewModels
 			this.CreateArticleFilter(searchText, builder, factories, buildToolTip);
 			this.CreateOccurrenceFilter(searchText, builder, factories, buildToolTip);
 			this.CreateProductFilter(searchText, builder, factories, buildToolTip);
-			// Lower SystemRights values stand for more rights here, so system properties are
-			// searched only when rights are below ViewOnly.
-			if (this.userPermission.SystemRights < SystemRights.ViewOnly)
+			// System properties are searched only for a user with read rights on systems.
+			if (this.userPermission.SystemRights.HasReadPermission())
 			{
 				this.CreateSystemFilter(searchText, builder, factories, buildToolTip);
 			}
@@ -87,7 +87,7 @@ namespace Desktop.Common.Filter.ViewModels
 									};
 
 			// One filter factory per property, all on the same search text.
-			attributes.Select(prop => builder.CreateDbFilterFactory(typeof(Domain.Article), prop, searchText)).ForEach(f => factories.Add(f));
+			attributes.Select(prop => builder.CreateDbFilterFactory<Domain.Article>(prop, searchText)).ForEach(f => factories.Add(f));
 
 			if (buildToolTip)
 			{
@@ -107,7 +107,7 @@ namespace Desktop.Common.Filter.ViewModels
 							mapper.GetProperty(o => o.ClassificationNumber)
 						};
 
-			attributes.Select(prop => builder.CreateDbFilterFactory(typeof(Domain.Occurrence), prop, searchText)).ForEach(f => factories.Add(f));
+			attributes.Select(prop => builder.CreateDbFilterFactory<Domain.Occurrence>(prop, searchText)).ForEach(f => factories.Add(f));
 
 			if (buildToolTip)
 			{
@@ -131,7 +131,7 @@ namespace Desktop.Common.Filter.ViewModels
 								mapper.GetProperty(p => p.Supplier.Name),
 							};
 
-			attributes.Select(prop => builder.CreateDbFilterFactory(typeof(Domain.Product), prop, searchText)).ForEach(f => factories.Add(f));
+			attributes.Select(prop => builder.CreateDbFilterFactory<Domain.Product>(prop, searchText)).ForEach(f => factories.Add(f));
 
 			if (buildToolTip)
 			{
@@ -153,7 +153,7 @@ namespace Desktop.Common.Filter.ViewModels
 								mapper.GetProperty(s => s.SystemComponent.ClassificationNumber)
 							};
 
-			attributes.Select(prop => builder.CreateDbFilterFactory(typeof(Domain.System), prop, searchText)).ForEach(f => factories.Add(f));
+			attributes.Select(prop => builder.CreateDbFilterFactory<Domain.System>(prop, searchText)).ForEach(f => factories.Add(f));
 
 			if (buildToolTip)
 			{
