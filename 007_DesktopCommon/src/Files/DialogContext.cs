@@ -6,6 +6,8 @@ namespace Desktop.Common.Files
 		/// Whether the file dialog runs modally or inside a pane.
 		/// </summary>
 		Modal, 
-		Pane
+		Pane,
+		// FileViewModel's name of the modal context (it opens the modal dialog state for it).
+		Dialog = Modal
 	}
 }

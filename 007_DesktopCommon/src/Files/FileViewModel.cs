@@ -26,6 +26,7 @@ using Frontend.Controls.WPF;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.Lists;
 using Frontend.Controls.WPF.Misc;
+using Frontend.Controls.WPF.ParametricItemList;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Commands;
 using Frontend.Infrastructure.DI;
