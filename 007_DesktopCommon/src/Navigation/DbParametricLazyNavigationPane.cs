@@ -26,7 +26,7 @@ namespace Desktop.Common.Navigation
             return new DbParametricItemTreeViewConfig()
             {
                 Mediator = scope,
-                SearchBehavior = TreeViewSearchBehavior.Complete
+                SearchBehavior = TreeViewSearchBehavior.ShowOnDemand
             };
         }
 
