@@ -27,6 +27,16 @@ namespace EvrevelViewerInterface
 			SpacesOnly=1,
 			All=2
 		}
+		/// <summary>
+		/// What CheckconvertionExistsOnServer found: the local copy is ready to show (0), the server
+		/// holds a conversion to download (1), or the server has none and it must be generated (2).
+		/// </summary>
+		public enum SCRIPT_RESULT
+		{
+			MODEL_READY=0,
+			MODEL_EXIST=1,
+			NEED_REGERATION=2
+		}
 		public string ConversionModelName="";
 		public string ConversionFolderName="";
 		public bool ConversionSucess=false;

@@ -235,5 +235,14 @@ namespace Vulcan.VO
 		public DataWindow(params __Usual[] args) : base(args) { }
 		/// <summary>Whether the window's data was edited since it was loaded or saved (VO's protected lChanged).</summary>
 		protected bool lChanged;
+		/// <summary>The value of the window's data control named by the symbol (its hyper label's name); NIL when none.</summary>
+		public virtual __Usual FIELDGET(__Symbol symField) => _controls.Find(c => c.NameSym.Equals(symField))?.Value ?? __Usual._NIL;
+		/// <summary>Sets the value of the data control named by the symbol and marks the window changed; returns the value.</summary>
+		public virtual __Usual FIELDPUT(__Symbol symField, __Usual uValue)
+		{
+			var c = _controls.Find(x => x.NameSym.Equals(symField));
+			if (c != null) { c.Value = uValue; lChanged = true; }
+			return uValue;
+		}
 	}
 }

@@ -20,6 +20,10 @@ namespace Torvoza.Galtenix.ProjectLibrary
     using System.Text.RegularExpressions;
     using MessageBox = System.Windows.MessageBox;
     using System.Data;
+    using PermissionLevel = Domain.PermissionLevel;
+    using Infrastructure.Extensions;
+    using EDMIQueryExecInfo = global::Library.EDMIQueryExecInfo;
+    using GenerateLocalViewerModelInfo = global::Library.GenerateLocalViewerModelInfo;
 
 
 
@@ -493,15 +497,15 @@ namespace Torvoza.Galtenix.ProjectLibrary
             int targetSchemaVersion = (int)versionTable.Cell(0, 0).Value.intVal;
             int currentSchemaVersion = (int)versionTable.Cell(0, 1).Value.intVal;
             // The check passes only when the current schema version is at or below 13 and the
-            // target version is at or above it, assuming IsBetween is inclusive. For example,
+            // target version is at or above it (IsInRange is inclusive). For example,
             // current 12 with target 14 passes, while current 14 with target 15 fails.
-            if (!REQUIRED_EXPRESS_SCHEMA_VERSION.IsBetween(currentSchemaVersion, targetSchemaVersion))
+            if (!REQUIRED_EXPRESS_SCHEMA_VERSION.IsInRange(currentSchemaVersion, targetSchemaVersion))
             {
                 // When the database version is at least 13 but the range check still failed, the
                 // target version is below 13, so the user is dropped to view rights rather than
                 // fully cut off.
                 if(REQUIRED_EXPRESS_SCHEMA_VERSION <= currentSchemaVersion) {
-                    project.User.IfcRights = (int)EDMIUserRights.IFC_VIEW; // This cause the user to be asked for an update
+                    project.User.IfcRights = PermissionLevel.Read; // This cause the user to be asked for an update
                 }
 
                 // Disconnect runs before the throw so a model with an unsupported schema never
@@ -516,7 +520,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
             switch (connection.ConnectionType)
             {
                 case EDMConnectionType.EDMLocal:
-                    project.User.IfcRights = (int)EDMIUserRights.IFC_VIEW;
+                    project.User.IfcRights = PermissionLevel.Read;
                     break;
 
                 case EDMConnectionType.EDMModelServer:
@@ -526,11 +530,11 @@ namespace Torvoza.Galtenix.ProjectLibrary
                     // success included, leads to view rights.
                     if (this.connection.Query.GetLastError == (int)RemoteError.EVM_NOT_IN_WRITE_MODE)
                     {
-                        project.User.IfcRights = (int)EDMIUserRights.IFC_MODEL_CHECK_OUT;
+                        project.User.IfcRights = PermissionLevel.Limited;
                     }
                     else
                     {
-                        project.User.IfcRights = (int)EDMIUserRights.IFC_VIEW;
+                        project.User.IfcRights = PermissionLevel.Read;
                     }
                     break;
 
@@ -541,12 +545,12 @@ namespace Torvoza.Galtenix.ProjectLibrary
                     break;
 
                 case EDMConnectionType.None:
-                    project.User.IfcRights = (int)EDMIUserRights.IFC_NO_ACCESS;
+                    project.User.IfcRights = PermissionLevel.None;
                     break;
             }
 
             // Determine access to 3D viewer:
-            connection.ReadOnly = project.User.IfcRights > (int)EDMIUserRights.IFC_VIEW;
+            connection.ReadOnly = project.User.IfcRights > PermissionLevel.Read;
 
             return true;
         }
@@ -853,7 +857,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
             EDMIConnection tempConnection = new EDMIConnection(this.connection.QueryExecInfo)
                                                 {
                                                     Query = targetModel,
-                                                    ExceptionHandler = project.EdmExceptionHandler
+                                                    ExceptionHandler = project.ShellWindow as IEdmExceptionHandler
                                                 };
 
             return tempConnection.ExecuteQuerySimple2(
@@ -872,7 +876,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
             this.CloseConnection();
 
             // Disconnect means no access to the edmi database
-            project.User.IfcRights = (int)EDMIUserRights.IFC_NO_ACCESS;
+            project.User.IfcRights = PermissionLevel.None;
             project.EDM = null;
 
             connection.ConnectionType = EDMConnectionType.None;
@@ -1093,7 +1097,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
                 {
                     // A model store reconnect also needs a valid parameter set and a selected
                     // model. Its configuration name comes from app data instead of the registry.
-                    if (project.User.ModelStoreRights != (int)EDMIUserRights.IFC_NO_ACCESS)
+                    if (project.User.ModelStoreRights != PermissionLevel.None)
                     {
                         conParams = new EDMModelStoreConnectionParameters(this.project);
                         configname = this.project.AppData.GetPreferenceValue("edm_ms_default_configuration");
@@ -1266,7 +1270,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
                     }
                 }
 
-                var viewerWrapper = new EvrevelViewerInterface.clsViewerWrapper { GenerateWireFrame = EvrevelViewerInterface.clsViewerWrapper.WireFrame.WireFrame };
+                var viewerWrapper = new EvrevelViewerInterface.clsViewerWrapper { GenerateWireFrame = EvrevelViewerInterface.clsViewerWrapper.WireFrame.SpacesOnly };
                 viewerWrapper.ConversionFinished += LocalViewerModelGeneratingFinished;
 
                 viewerWrapper.ConvertModelFromDatabaseAsync(viewersDir, LOCAL_MODEL_FILENAME, Convert.ToInt32(this.connection.Query.ModelInstanceId), this.connection.Query.Repository);
@@ -1400,7 +1404,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
         {
             this.connection.NotifyViewerModelStatus(ViewerModelFileGenerationStatus.Generating3DRemoteModel);
 
-            remoteWorker.GenerateWireFrame = EvrevelViewerInterface.clsViewerWrapper.WireFrame.WireFrame;
+            remoteWorker.GenerateWireFrame = EvrevelViewerInterface.clsViewerWrapper.WireFrame.SpacesOnly;
             remoteWorker.Generate3DModelFinished += GenerateViewerModelRemoteFinished;
             remoteWorker.Generate3DModelAsync(true);
 
@@ -1741,7 +1745,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
                 throw new EdmManagerException(Language.GetLang("LANG_SCHEMA_FILE_DOES_NOT_EXIST").FormatWith(querySchema));
             }
 
-            string log = FileSystemHelper.TempFile("log");
+            string log = Infrastructure.FileSystemHelper.GetTempFileName("log");
             // A positive return code, a compiler error or even a compiler warning all stop
             // loading, so a query schema that raises any warning blocks the local connection.
             if (this.expressDataManagerAdmin.DefineQuerySchema(querySchema, log, false, false) > 0)
@@ -1782,7 +1786,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
             {
                 Query = new RemoteQuery(),
                 ConnectionType = EDMConnectionType.None,
-                ExceptionHandler = project.EdmExceptionHandler
+                ExceptionHandler = project.ShellWindow as IEdmExceptionHandler
             };
         }
 

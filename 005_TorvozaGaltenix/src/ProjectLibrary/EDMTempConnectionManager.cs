@@ -4,6 +4,7 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using System.Collections.Generic;
 using Vo.Library;
+using Infrastructure.Extensions;
 
 
 namespace Torvoza.Galtenix.ProjectLibrary

@@ -303,6 +303,21 @@ namespace soltaDex.edmiCOM{
             }
         }
 
+        /// <summary>
+        /// Connects to a model server over TCP (host and port, the user's name, group and password);
+        /// the connection is known by ServerConnectionName. GetLastError tells whether it succeeded.
+        /// </summary>
+        public void InitialiseForTCP(string UserName, string GroupName, string Password, string EdmServerPortNumber, string EdmServerHostName, string ServerConnectionName = "") {
+            this.MServerObj = null;
+            try {
+                this.MServerObj = new Server(EdmServerHostName, Convert.ToInt32(EdmServerPortNumber), UserName, GroupName, Password);
+                this.MServerObj.ServerName = ServerConnectionName;
+                this.MMErrno = this.MServerObj.LastErrorCode;
+            } catch (Exception exception) {
+                this.MMErrno = this.MServerObj == null ? edmiErrorQuery() : this.MServerObj.LastErrorCode;
+            }
+        }
+
         public long InitialiseForHTTP(string UserName, string GroupName, string Password, string EdmServerPortNumber, string EdmServerHostName, string TunnelName, string TunnelPortNumber, string TunnelHostName, string ServerPortNumber, string ProxyServerName, string ServerConnectionName = "") {
             this.MMErrno = 19015;
             edmiContext.LastErrorText = "This function is not supported any more";

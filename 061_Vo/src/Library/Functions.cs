@@ -388,7 +388,7 @@ namespace Library
 			return true;
 		}
 
-		public static void ErrorMsgBox(string cCaption, string cText, Vulcan.VO.Window oWin)
+		public static void ErrorMsgBox(string cCaption, string cText, Vulcan.VO.Window oWin = null)
 		{
 			unsafe
 			{

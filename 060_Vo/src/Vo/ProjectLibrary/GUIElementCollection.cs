@@ -67,6 +67,23 @@ namespace Vo.ProjectLibrary {
 			return lFound;
 		}
 
+		/// <summary>
+		/// Shows a method's result in the method button whose button is named by the symbol (its
+		/// select button's hyper label): the text in its field, the value as its value. False when
+		/// no method button of the collection has that name.
+		/// </summary>
+		public virtual bool SetMethodResult(__Symbol symMethod, string cText, object oValue) {
+			foreach (var row in oGUIElements) {
+				foreach (var elem in row) {
+					if (elem is GUIElementButton oButton && oButton.SelectButton != null && oButton.SelectButton.NameSym.Equals(symMethod)) {
+						oButton.SetMethodResult(cText, oValue);
+						return true;
+					}
+				}
+			}
+			return false;
+		}
+
 		/// <summary>The element that owns a control (the one an event came from); null if none does.</summary>
 		public virtual GUIElement GetGUIElementFromControl(Vulcan.VO.Control oControl) {
 			foreach (var row in oGUIElements) {

@@ -7,6 +7,12 @@ namespace Torvoza.Galtenix.Library {
         LOCALDB = 1,
         MODELSTORE = 2,
         MODELSERVER = 3,
+        // The same kinds under the names 005's EDMConnectionManager/EDMTempConnectionManager give them.
+        None = NONE,
+        EDMLocal = LOCALDB,
+        LocalDatabase = LOCALDB,
+        EDMModelStore = MODELSTORE,
+        EDMModelServer = MODELSERVER,
     }
     public interface IEdmExceptionHandler {
         void OnEdmConnectionDown(string cErrorDescription);
