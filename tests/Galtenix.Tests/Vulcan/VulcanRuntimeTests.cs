@@ -167,6 +167,21 @@ namespace Galtenix.Tests.Vulcan
 			Assert.Equal("abc", RT.StrTran("a b c", " "));
 		}
 
+		[Fact]
+		public void Transform_lays_numbers_into_the_picture()
+		{
+			// The forms the program shows amounts and weights in (003 AbstractRoom's equipment
+			// costs, 061 ListWindow's number columns, 021's evaluation weights).
+			Assert.Equal("  1,234,567", RT.Transform((__Usual)1234567, "999,999,999"));
+			Assert.Equal("        950", RT.Transform((__Usual)950, "999,999,999"));
+			Assert.Equal("50", RT.Transform((__Usual)(0.5 * 100), "99"));
+			Assert.Equal("**", RT.Transform((__Usual)1234, "99"));
+			Assert.Equal(" 12.35", RT.Transform((__Usual)12.345, "999.99"));
+			Assert.Equal(" -12", RT.Transform((__Usual)(-12), "9999"));
+			Assert.Equal("YES", RT.Transform("yes", "@!"));
+			Assert.Equal("", RT.Transform(default(__Usual), "999"));
+		}
+
 		private static string Join(__Array a)
 		{
 			var parts = new System.Collections.Generic.List<string>();
