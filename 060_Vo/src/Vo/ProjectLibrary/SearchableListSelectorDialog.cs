@@ -16,7 +16,20 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class SearchableListSelectorDialog : Vo.Library.ListSelectorDialog
 	{
-		public SearchableListSelectorDialog(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init (owner, project [, width, height]): the list selector with, left of OK/Cancel, a search
+		/// box (Enter seeks the typed text in the list) and a New button (New: the subclass creates an item).
+		/// </summary>
+		public SearchableListSelectorDialog(params Vulcan.__Usual[] args) : base(args)
+		{
+			oProject = (Torvoza.Galtenix.Classes.Project)__Usual.ToObject(args != null && args.Length > 1 ? args[1] : __Usual._NIL);
+			int nWidth = (int)IVarGet(__Usual.ToObject(this.CanvasArea), "Width");
+			PushButton oNewButton = new PushButton(this, 3, new Point(10, 9), new Dimension(80, 20));
+			oNewButton.HyperLabel = new HyperLabel(new __Symbol("NEW"), Languages.Language.GetLang("LANG_NEW"));
+			oNewButton.Show();
+			oSearchSLE = new Vo.Library.SearchSLE(this, 4, new Point(100, 9), new Dimension(Max(nWidth - 300, 80), 20));
+			oSearchSLE.Show();
+		}
 
 
 		protected Vo.Library.SearchSLE oSearchSLE;

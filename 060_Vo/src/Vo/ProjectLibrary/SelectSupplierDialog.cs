@@ -16,7 +16,19 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class SelectSupplierDialog : SearchableListSelectorDialog
 	{
-		public SelectSupplierDialog(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init (owner, project): the suppliers' name column and their id (hidden, width 0), which
+		/// GetSelectedId and the callers' GetSelectedValues(#SUPPLIER_ID) read; the callers fill it from
+		/// their supplier query.
+		/// </summary>
+		public SelectSupplierDialog(params Vulcan.__Usual[] args) : base(args)
+		{
+			Caption = Languages.Language.GetLang("LANG_SUPPLIER");
+			symIdCol = new __Symbol("SUPPLIER_ID");
+			ListViewColumFields = new __Array(new __Usual[] { "name", "supplier_id" });
+			ListViewColumNames = new __Array(new __Usual[] { Languages.Language.GetLang("LANG_NAME"), "" });
+			ListViewColumWidth = new __Array(new __Usual[] { 30, 0 });
+		}
 
         [ClipperCallingConvention()]
         public override void New(params __Usual[] args)

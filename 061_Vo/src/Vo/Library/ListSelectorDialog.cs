@@ -12,7 +12,30 @@ namespace Vo.Library
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class ListSelectorDialog : ResizableDialog
 	{
-		public ListSelectorDialog(params __Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init (owner, project [, width, height]; 400 x 500 when not given): the list view above the
+		/// OK/Cancel row (OKButton, CancelButton). The columns are the caller's (ListViewColumFields/Names/Width,
+		/// then BuildListView); nothing is selected yet.
+		/// </summary>
+		public ListSelectorDialog(params __Usual[] args) : base(args)
+		{
+			int nWidth = args != null && args.Length > 2 && !args[2].IsNil ? (int)args[2] : 400;
+			int nHeight = args != null && args.Length > 3 && !args[3].IsNil ? (int)args[3] : 500;
+			this.Size = new Dimension(nWidth, nHeight);
+			aListViewColumFields = new __Array();
+			aListViewColumNames = new __Array();
+			aListViewColumWidth = new __Array();
+			aSelectedValues = new __Array();
+			aSelectedItems = new __Array();
+			oListView = new FastSortListView(this, 100, new Point(0, 40), new Dimension(nWidth, nHeight - 40));
+			oListView.Show();
+			oOkButton = new PushButton(this, 1, new Point(nWidth - 190, 9), new Dimension(80, 20));
+			oOkButton.HyperLabel = new HyperLabel(new __Symbol("OKBUTTON"), Languages.Language.GetLang("LANG_OK"));
+			oOkButton.Show();
+			oCancelButton = new PushButton(this, 2, new Point(nWidth - 100, 9), new Dimension(80, 20));
+			oCancelButton.HyperLabel = new HyperLabel(new __Symbol("CANCELBUTTON"), Languages.Language.GetLang("LANG_CANCEL"));
+			oCancelButton.Show();
+		}
 
 		protected FastSortListView oListView;
 		protected ListViewItem oListViewItem;
