@@ -22,7 +22,7 @@ namespace Vo.ProjectLibrary
 		/// </summary>
 		public SearchableListSelectorDialog(params Vulcan.__Usual[] args) : base(args)
 		{
-			oProject = (Torvoza.Galtenix.Classes.Project)__Usual.ToObject(args != null && args.Length > 1 ? args[1] : __Usual._NIL);
+			oProject = __Usual.ToObject(args != null && args.Length > 1 ? args[1] : __Usual._NIL) as Torvoza.Galtenix.Classes.Project;
 			int nWidth = (int)IVarGet(__Usual.ToObject(this.CanvasArea), "Width");
 			PushButton oNewButton = new PushButton(this, 3, new Point(10, 9), new Dimension(80, 20));
 			oNewButton.HyperLabel = new HyperLabel(new __Symbol("NEW"), Languages.Language.GetLang("LANG_NEW"));

@@ -19,8 +19,10 @@ namespace Vo.Library
 		/// </summary>
 		public ListSelectorDialog(params __Usual[] args) : base(args)
 		{
-			int nWidth = args != null && args.Length > 2 && !args[2].IsNil ? (int)args[2] : 400;
-			int nHeight = args != null && args.Length > 3 && !args[3].IsNil ? (int)args[3] : 500;
+			// Subclasses pass their own arguments after the project (014's StandardRoomSelectorDialog: flags):
+			// only numbers there are a size.
+			int nWidth = args != null && args.Length > 2 && args[2].IsNumeric ? (int)args[2] : 400;
+			int nHeight = args != null && args.Length > 3 && args[3].IsNumeric ? (int)args[3] : 500;
 			this.Size = new Dimension(nWidth, nHeight);
 			aListViewColumFields = new __Array();
 			aListViewColumNames = new __Array();
