@@ -20,12 +20,14 @@ namespace Vulcan
 
 		public __Usual(object o) { _value = Normalize(o); }
 
-		/// <summary>Holds .NET numbers as VO's LONG (int, or long when larger) or FLOAT, DateTime as DATE.</summary>
+		/// <summary>Holds .NET numbers as VO's LONG (int, or long when larger) or FLOAT, DateTime as DATE, and a
+		/// database NULL (DBNull) as NIL, as the program's code reads the fields of its queries.</summary>
 		private static object Normalize(object o)
 		{
 			switch (o)
 			{
 				case __Usual u: return u._value;
+				case DBNull _: return null;
 				case double d: return new __VOFloat(d);
 				case float f: return new __VOFloat(f);
 				case decimal m: return new __VOFloat((double)m);

@@ -12,7 +12,20 @@ namespace Vo.Library
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public abstract class ListWindowCommon : FixedSplitWindow, IExport2Excel, IExport2Word
 	{
-		public ListWindowCommon(params __Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init: one column of two panes, as Resize lays them out - the list's header (a fixed text 20 pixels
+		/// high, pane 1, which subclasses may hide or replace) and the list view in report view (pane 2), which the
+		/// subclass gives its columns (BuildListView) and rows.
+		/// </summary>
+		public ListWindowCommon(params __Usual[] args) : base(args)
+		{
+			Layout = new Dimension(1, 2);
+			oListHeader = new FixedText(this, 101, new Point(0, 0), new Dimension(0, 20), cListHeader ?? "");
+			SetPaneClient(oListHeader, 1);
+			oListView = new FastSortListView(this, 100, new Point(0, 0), new Dimension(0, 0));
+			oListView.ViewAs(new __Symbol("REPORTVIEW"));
+			SetPaneClient(oListView, 2);
+		}
 
 		protected FastSortListView oListView;
 		protected string cListHeader;

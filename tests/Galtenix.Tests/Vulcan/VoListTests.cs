@@ -4,10 +4,10 @@ using Xunit;
 
 namespace Galtenix.Tests.Vulcan
 {
-	// Job D19 (procurement): the VO list selectors (061's ListSelectorDialog under 060's supplier picker and the
-	// evaluation-matrix copy dialog) list a query's rows and hand back what the user ticked or selected, on the
-	// program's SQLQuery over the server of GALTENIX_TEST_PG.
-	public class ListSelectorDialogTests
+	// The VO client's lists (D10, D18-D20: 061's ListWindow under the procurement, consignation and TDB list windows;
+	// its ListSelectorDialog under 060's supplier picker and the evaluation-matrix copy dialog) on the program's
+	// SQLQuery over the server of GALTENIX_TEST_PG.
+	public class VoListTests
 	{
 		private const string Suppliers =
 			"SELECT * FROM (VALUES (1, 'Acme', true), (2, 'Bolt', false), (3, 'Core', true)) s(supplier_id, name, checked) ORDER BY supplier_id";
@@ -29,6 +29,41 @@ namespace Galtenix.Tests.Vulcan
 			dialog.FillListView(query);
 			query.Close();
 			return dialog;
+		}
+
+		[Fact]
+		public void A_list_window_shows_prices_yes_no_and_one_line_text_and_sorts_numbers_as_numbers()
+		{
+			var connection = Galtenix.Tests.Core.SqlQueryTests.Connect();
+			try
+			{
+				var window = new ListWindow(__Usual._NIL);
+				window.ListViewColumFields = new __Array(new __Usual[] { "name", "price", "active", "note" });
+				window.ListViewColumNames = new __Array(new __Usual[] { "Name", "Price", "Active", "Note" });
+				window.ListViewColumWidth = new __Array(new __Usual[] { 10, 10, 5, 20 });
+				window.ListViewColumType = new __Array(new __Usual[] { "C", "Price", "L", "C" });
+				window.BuildListView();
+				var query = new SQLQuery(connection, "SELECT * FROM (VALUES ('Bed', 1234567.8, true, 'a' || chr(13) || chr(10) || 'b'), " +
+					"('Lamp', NULL, false, 'x')) t(name, price, active, note)", new __Array(), false);
+				window.FillListView(__Usual.op_Implicit(query));
+				query.Close();
+
+				Assert.Equal(4, window.ListView.ColumnCount);
+				Assert.Equal(2, window.ListView.ItemCount);
+				var bed = (global::Vulcan.VO.ListViewItem)window.ListView.GetItemAttributes(1).ToObject();
+				var lamp = (global::Vulcan.VO.ListViewItem)window.ListView.GetItemAttributes(2).ToObject();
+				Assert.True(bed.Selected);
+				Assert.Equal("  1,234,568", (string)bed.GetText(new __Symbol("PRICE")));
+				Assert.Equal(1234567.8, (double)bed.GetValue(new __Symbol("PRICE")), 6);
+				Assert.Equal(" ", (string)lamp.GetText(new __Symbol("PRICE")));
+				Assert.Equal(global::Languages.Language.GetLang("LANG_YES"), (string)bed.GetText(new __Symbol("ACTIVE")));
+				Assert.Equal(global::Languages.Language.GetLang("LANG_ANSWER_NO"), (string)lamp.GetText(new __Symbol("ACTIVE")));
+				Assert.Equal("a;b", (string)bed.GetText(new __Symbol("NOTE")));
+			}
+			finally
+			{
+				connection.Close();
+			}
 		}
 
 		[Fact]
