@@ -6,7 +6,19 @@ namespace Vo.Library
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto,CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 	public partial class TreeWindow : FixedSplitWindow
 	{
-		public TreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init (owner [, point, dimension]), lost: the tree view, in the window's one pane. (SetCustomLayout, the
+		/// subclasses' other pane layouts, reads fields their own constructors set only after this one has run: not
+		/// called here.)
+		/// </summary>
+		public TreeWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			this.oCustomLayout = new global::Vulcan.VO.Dimension(1, 1);
+			this.nTreeWiewPaneIndex = 1;
+			this.Layout = this.oCustomLayout;
+			this.oTreeView = new global::Vulcan.VO.TreeView(this, 100, new global::Vulcan.VO.Point(0, 0), new global::Vulcan.VO.Dimension(0, 0));
+			this.SetPaneClient(this.oTreeView, this.nTreeWiewPaneIndex);
+		}
 		
 		protected global::Vulcan.VO.TreeView oTreeView ;
 
