@@ -5,7 +5,22 @@ namespace Vo.Library
     /// </summary>
     public class MLBoxOK : ResizableDialog
     {
-        public MLBoxOK(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init (owner, caption, text), lost: the text, read-only, in a multi-line edit above the OK button
+        /// (#OK: OK).
+        /// </summary>
+        public MLBoxOK(params Vulcan.__Usual[] args) : base(args)
+        {
+            Caption = args != null && args.Length > 1 ? VulcanRTFuncs.Functions.AsString(args[1]) : "";
+            Size = new Vulcan.VO.Dimension(500, 400);
+            oML = new Vulcan.VO.MultiLineEdit(this, 100, new Vulcan.VO.Point(0, 40), new Vulcan.VO.Dimension(500, 360));
+            oML.TextValue = args != null && args.Length > 2 ? (Vulcan.__Usual)VulcanRTFuncs.Functions.AsString(args[2]) : (Vulcan.__Usual)"";
+            oML.ReadOnly = true;
+            oML.Show();
+            oOK = new Vulcan.VO.PushButton(this, 1, new Vulcan.VO.Point(400, 9), new Vulcan.VO.Dimension(80, 20));
+            oOK.HyperLabel = new Vulcan.VO.HyperLabel(new Vulcan.__Symbol("OK"), Languages.Language.GetLang("LANG_OK"));
+            oOK.Show();
+        }
 
         protected Vulcan.VO.PushButton oOK;
 

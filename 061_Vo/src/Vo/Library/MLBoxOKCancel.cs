@@ -5,7 +5,14 @@ namespace Vo.Library
     /// </summary>
     public class MLBoxOKCancel : MLBoxOK
     {
-        public MLBoxOKCancel(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>VO's Init (owner, caption, text), lost: the text box with a Cancel button (#CANCEL, the dialog's cancel: result 0) beside OK.</summary>
+        public MLBoxOKCancel(params Vulcan.__Usual[] args) : base(args)
+        {
+            oOK.Origin = new Vulcan.VO.Point(310, 9);
+            oCancel = new Vulcan.VO.PushButton(this, 2, new Vulcan.VO.Point(400, 9), new Vulcan.VO.Dimension(80, 20));
+            oCancel.HyperLabel = new Vulcan.VO.HyperLabel(new Vulcan.__Symbol("CANCEL"), Languages.Language.GetLang("LANG_CANCEL"));
+            oCancel.Show();
+        }
 
         protected Vulcan.VO.PushButton oCancel;
 

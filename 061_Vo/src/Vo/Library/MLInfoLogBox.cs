@@ -5,7 +5,13 @@ namespace Vo.Library
     /// </summary>
     public class MLInfoLogBox : MLBoxOK
     {
-        public MLInfoLogBox(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>VO's Init (owner, caption, text), lost: the text box with a Save button (#SAVE: Save) left of OK.</summary>
+        public MLInfoLogBox(params Vulcan.__Usual[] args) : base(args)
+        {
+            oSavePB = new Vulcan.VO.PushButton(this, 2, new Vulcan.VO.Point(310, 9), new Vulcan.VO.Dimension(80, 20));
+            oSavePB.HyperLabel = new Vulcan.VO.HyperLabel(new Vulcan.__Symbol("SAVE"), Languages.Language.GetLang("LANG_SAVE"));
+            oSavePB.Show();
+        }
 
         protected Vulcan.VO.PushButton oSavePB;
 

@@ -7,7 +7,18 @@ namespace Vo.Library
     /// </summary>
     public class ModalProgressDialog : Vulcan.VO.DialogWindow
     {
-        public ModalProgressDialog(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init (owner, caption), lost: the step's description above a progress bar (0 to 100 until Range is set).
+        /// </summary>
+        public ModalProgressDialog(params Vulcan.__Usual[] args) : base(args)
+        {
+            Caption = args != null && args.Length > 1 ? VulcanRTFuncs.Functions.AsString(args[1]) : "";
+            Size = new Vulcan.VO.Dimension(400, 110);
+            oDescFT = new Vulcan.VO.FixedText(this, 100, new Vulcan.VO.Point(10, 60), new Vulcan.VO.Dimension(380, 20), "");
+            oDescFT.Show();
+            oProgressBar = new Vulcan.VO.ProgressBar(this, 101, new Vulcan.VO.Point(10, 30), new Vulcan.VO.Dimension(380, 20));
+            oProgressBar.Show();
+        }
 
         protected Vulcan.VO.FixedText oDescFT;
 
