@@ -123,7 +123,19 @@ namespace Vo.Library
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class YellowLabelWindow : DialogWindow
     {
-        public YellowLabelWindow(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init (owner, point, dimension), lost: the note's multi-line edit filling the window at that place
+        /// (021/014 RoomYellowNoteWindow under the data sheet windows' tabs, 014 ArticleNoteWindow).
+        /// </summary>
+        public YellowLabelWindow(params Vulcan.__Usual[] args) : base(args)
+        {
+            if (args != null && args.Length > 1 && __Usual.ToObject(args[1]) is Point oPoint)
+                this.Origin = oPoint;
+            if (args != null && args.Length > 2 && __Usual.ToObject(args[2]) is Dimension oDimension)
+                this.Size = oDimension;
+            this.oMLE = new MultiLineEdit(this, 100, new Point(0, 0), this.Size);
+            this.oMLE.Show();
+        }
 
         // Fields
         protected MultiLineEdit oMLE;
