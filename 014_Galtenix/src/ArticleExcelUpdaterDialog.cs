@@ -11,7 +11,7 @@ using Vo.ProjectLibrary;
 using static VulcanRTFuncs.Functions;
 using Usual = Vulcan.__Usual;
 
-public partial class ArticleExcelUpdaterDialog : ExcelUpdaterDialog
+public partial class ArticleExcelUpdaterDialog : ExcelUpdaterDialog, Desktop.Common.Dialogs.Legacy.IVulcanDialog
 {
     /// <summary>
     /// The option labels come from language strings, so matching compares translated text, and the
@@ -40,7 +40,8 @@ public partial class ArticleExcelUpdaterDialog : ExcelUpdaterDialog
     private Dictionary<int, ClassificationTypeInfo> oClassificationTypeInfoMap;
     private Dictionary<int, Dictionary<int, ItemClassificationEntryData>> oClassificationEntryDataMap;
 
-    public ArticleExcelUpdaterDialog(Window oOwner, Project oProject)
+    // The owner is a VO window (ProjectWindow) or a window handle (ArticleExcelUpdaterDialogStarter).
+    public ArticleExcelUpdaterDialog(object oOwner, Project oProject)
         : base(oOwner, oProject, true)
     {
         this.Caption = Language.GetLang("LANG_UPDATE_ARTICLES_FROM_EXCEL");
@@ -50,6 +51,16 @@ public partial class ArticleExcelUpdaterDialog : ExcelUpdaterDialog
         // Runs before AddExtraSettings sets the default option, so with an empty selection only
         // article number is marked mandatory.
         this.SelectedArticleOptionChanged(this.cSelectedArticleIDOption);
+    }
+
+    /// <summary>The closing listener (the dialog host) is told the result before the dialog closes.</summary>
+    [ClipperCallingConvention(new string[] { "nResult" })]
+    public override Usual EndDialog(params Usual[] a)
+    {
+        Usual nResult = a != null && a.Length > 0 ? a[0] : default(Usual);
+        if (this.DialogClosingEvent != null)
+            this.DialogClosingEvent(this, (int)nResult);
+        return base.EndDialog(nResult);
     }
 
     public override void AddExtraSettings(DynamicGUIDrawer oDrawer)
@@ -265,6 +276,111 @@ public partial class ArticleExcelUpdaterDialog : ExcelUpdaterDialog
         oQuery.Close();
     }
 
+    /// <summary>
+    /// The row's item is found by the chosen identifier column (a row without one is skipped, an
+    /// unknown or ambiguous one is logged); its columns and specification fields are written, the
+    /// item saved if it changed, and its classification codes set: a new type gets an entry, a
+    /// changed code replaces the entry, an empty cell removes it.
+    /// </summary>
+    public override bool ImportRow(__Array aRowData, __Array aAttributes)
+    {
+        this.oLogger.CurrentRowAffected = false;
+        ImportAttribute oKeyAttribute = this.GetExcelImportAttribute(this.cSelectedArticleIDOption).Attribute;
+        string cKey = oKeyAttribute.DataColInRow > 0 ? Library.Functions.FromExcelToString(aRowData.__GetElement(oKeyAttribute.DataColInRow - 1)) : "";
+        if (Empty(cKey))
+            return true;
+        if (this.oDuplicateArticles.ContainsKey(cKey))
+        {
+            this.oLogger.LogErr(string.Format(Language.GetLang("LANG_MORE_THAN_ONE_ARTICLE_HAS"), this.cSelectedArticleIDOption, cKey));
+            return true;
+        }
+        if (!this.oAllArticles.ContainsKey(cKey))
+        {
+            this.oLogger.LogErr(string.Format(Language.GetLang("LANG_COULD_NOT_FIND_AN_ARTICLE_WITH"), this.cSelectedArticleIDOption, cKey));
+            return true;
+        }
+        Article oArticle = this.oAllArticles[cKey];
+        bool lDynamic = this.IncludeDynamicAttributeInImport();
+        if (lDynamic)
+            this.oFieldDataManager.Item = oArticle;
+        for (int i = 1; i <= (int)ALen(aAttributes); i++)
+        {
+            ImportAttribute oAttribute = (ImportAttribute)Usual.ToObject(aAttributes[i - 1]);
+            if (this.SkipAttribute(oAttribute))
+                continue;
+            if (!oAttribute.ImportData(oArticle, aRowData))
+            {
+                this.oLogger.LogErrCol(oAttribute, Language.GetLang("LANG_ERROR_WHEN_IMPORTING_ATTRIBUTE"));
+                return false;
+            }
+        }
+        if (lDynamic)
+        {
+            SaveResult eResult = this.oFieldDataManager.SaveOptimized();
+            if (eResult == SaveResult.SAVE_FAILURE)
+            {
+                this.oLogger.LogErr(Language.GetLang("LANG_ERROR_SAVING_FIELD"));
+                return false;
+            }
+            if (eResult == SaveResult.SAVE_SUCCESS)
+                this.oLogger.CurrentRowAffected = true;
+        }
+        if (oArticle.HasChanged)
+        {
+            if (!oArticle.Save())
+            {
+                this.oLogger.LogErr(Language.GetLang("LANG_ERROR_SAVING_ARTICLE"));
+                return false;
+            }
+            this.oLogger.CurrentRowAffected = true;
+        }
+        ItemClassificationEntryDataImporter oEntryImporter = new ItemClassificationEntryDataImporter();
+        Dictionary<int, ItemClassificationEntryData> oItemEntries;
+        if (!this.oClassificationEntryDataMap.TryGetValue(oArticle.ID, out oItemEntries))
+            oItemEntries = new Dictionary<int, ItemClassificationEntryData>();
+        foreach (KeyValuePair<int, SimpleImportAttribute> oCodeAttribute in this.oClassificationEntryCodeAttributeMap)
+        {
+            if (!oCodeAttribute.Value.IncludeInImport)
+                continue;
+            string cCode = Library.Functions.FromExcelToString(aRowData.__GetElement(oCodeAttribute.Value.DataColInRow - 1)).Trim();
+            ItemClassificationEntryData oEntryData;
+            bool lHasEntry = oItemEntries.TryGetValue(oCodeAttribute.Key, out oEntryData);
+            if (Empty(cCode))
+            {
+                if (lHasEntry)
+                {
+                    oEntryData.Deleted = true;
+                    oEntryImporter.AddEntryData(oEntryData);
+                }
+                continue;
+            }
+            ClassificationTypeInfo oTypeInfo;
+            int nEntryId;
+            if (!this.oClassificationTypeInfoMap.TryGetValue(oCodeAttribute.Key, out oTypeInfo) || !oTypeInfo.Entries.TryGetValue(cCode, out nEntryId))
+            {
+                this.oLogger.LogErrCol(oCodeAttribute.Value, string.Format(Language.GetLang("LANG_UNABLE_TO_GET_CLASSIFICATION_FROM_CODE"), cCode));
+                continue;
+            }
+            if (!lHasEntry)
+            {
+                oEntryData = new ItemClassificationEntryData(oArticle.ID, oCodeAttribute.Key, oArticle.ArticleNumber) { NewEntry = true };
+                oItemEntries.Add(oCodeAttribute.Key, oEntryData);
+            }
+            oEntryData.ClassificationEntryId = nEntryId;
+            if (oEntryData.NewEntry || oEntryData.HasChanged)
+                oEntryImporter.AddEntryData(oEntryData);
+        }
+        oEntryImporter.Save(this.oProject, this.oLogger);
+        if (this.oLogger.CurrentRowAffected)
+            this.oLogger.IncreaseAffectedRows(1);
+        return true;
+    }
+
+    private void LoadClassificationTypeInfoMap()
+    {
+        this.oClassificationTypeInfoMap = ClassificationTypeInfo.LoadArticleTypes(this.oProject);
+    }
+
     private void LoadClassificationEntryDataMap()
     {
         this.oClassificationEntryDataMap = new Dictionary<int, Dictionary<int, ItemClassificationEntryData>>();
@@ -400,7 +516,7 @@ public partial class ArticleExcelUpdaterDialog : ExcelUpdaterDialog
     [ClipperCallingConvention(new string[] { })]
     protected override void InitializeAttributes(params Usual[] a)
     {
-        this.aCustomAttributes = new __Array(new CustomImportAttribute(Language.GetLang("LANG_ARTICLE_NO"), this.oProject));
+        this.aCustomAttributes = new __Array(__Usual.op_Implicit(new CustomImportAttribute(Language.GetLang("LANG_ARTICLE_NO"), this.oProject)));
     }
 
     private bool SkipAttribute(ImportAttribute oAttribute)

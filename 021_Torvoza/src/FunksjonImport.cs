@@ -136,9 +136,9 @@ public partial class ArticleExcelImporterDialog : ExcelImporterWithLevelsDialog,
 		return lRetVal;
 	}
 
-	public override IntPtr GetHandle()
+	public unsafe override IntPtr GetHandle()
 	{
-		return this.Handle();
+		return (IntPtr)this.Handle();
 	}
 
 	public override string GetCaption()
@@ -197,7 +197,7 @@ public partial class ArticleExcelImporterDialog : ExcelImporterWithLevelsDialog,
 		this.oTopLevel = oArticleManager.BuildLevelTree();
 		if(Empty(this.oTopLevel))
 			return false;
-		this.oLevelFactory = new ArticleLevelItemFactory(this.oProject, null);
+		this.oLevelFactory = new ArticleLevelItemFactory(__Usual.op_Implicit(this.oProject), null);
 		// Reads the current sequence value so AfterImport can set it again once rows with explicit
 		// ids are inserted.
 		return this._ReadCurrentId("article_article_id_seq");
@@ -263,6 +263,108 @@ public partial class ArticleExcelImporterDialog : ExcelImporterWithLevelsDialog,
 		return result;
 	}
 
+	/// <summary>
+	/// One row makes one new item on the row's level, as the room importer makes rooms: the levels
+	/// are read (and made) first, a row with an empty name is skipped, and an item goes only on a
+	/// level without sub-levels. The item takes the next id of the sequence BeforeImport read; it is
+	/// saved before its first specification field, then its fields, its parent (the parent number
+	/// column) and its classification codes are saved.
+	/// </summary>
+	public override bool ImportRow(__Array aRowData, __Array aAttribs)
+	{
+		this.oLogger.CurrentRowAffected = false;
+		if(!this._ReadLevels(aRowData))
+		{
+			this.oLogger.LogErr("Error reading levels - aborting");
+			return false;
+		}
+		LevelItem oLevel = this.oCurrentLevel;
+		// A row whose level is missing is logged and the import goes on with the next row.
+		if(Empty(__Usual.op_Implicit(oLevel)) || Empty(oLevel.ID))
+		{
+			this.oLogger.LogErr(Languages.Language.GetLang("LANG_LEVEL_NOT_FOUND"));
+			return true;
+		}
+		if(Empty(Library.Functions.FromExcelToString(aRowData.__GetElement(this.oNameAttribute.DataColInRow - 1))))
+			return true;
+		if(oLevel.HasChildren)
+		{
+			this.oLogger.LogErr(Languages.Language.GetLang("LANG_UNABLE_TO_ADD_ITEM_LEVEL_HAS_SUB_LEVELS"));
+			return true;
+		}
+		var oArticle = new ImportArticle(this.nCurrentId, this.oProject, oLevel.ID);
+		bool lDynamic = AScan(aAttribs, new IsDynamicImportAttributeBlock()) != 0;
+		bool lSaveBeforeField = lDynamic;
+		if(lDynamic)
+			this.oFieldDataManager.Item = oArticle;
+		uint nLen = ALen(aAttribs);
+		for(uint i = 1; i <= nLen; i++)
+		{
+			var oAttrib = (ImportAttribute) __Usual.ToObject(aAttribs.__GetElement((int) i - 1));
+			if(this.SkipAttribute(oAttrib))
+				continue;
+			// The specification fields are stored against the saved item, so it is inserted before
+			// the first of them (the simple columns come first).
+			if(lSaveBeforeField && IsInstanceOfUsual(__Usual.op_Implicit(oAttrib), "DYNAMICIMPORTATTRIBUTE"))
+			{
+				lSaveBeforeField = false;
+				if(!oArticle.Save())
+				{
+					this.oLogger.LogErr(Languages.Language.GetLang("LANG_ERROR_SAVING_ARTICLE"));
+					return false;
+				}
+			}
+			if(!oAttrib.ImportData(oArticle, aRowData))
+			{
+				this.oLogger.LogErrCol(oAttrib, Languages.Language.GetLang("LANG_ERROR_WHEN_IMPORTING_ATTRIBUTE"));
+				return false;
+			}
+		}
+		if(!oArticle.Save())
+		{
+			this.oLogger.LogErr(Languages.Language.GetLang("LANG_ERROR_SAVING_ARTICLE"));
+			return false;
+		}
+		this.nCurrentId++;
+		if(lDynamic && this.oFieldDataManager.SaveOptimized() == SaveResult.SAVE_FAILURE)
+		{
+			this.oLogger.LogErr(Languages.Language.GetLang("LANG_ERROR_SAVING_FIELD"));
+			return false;
+		}
+		// A parent number that names no item is logged on its column; the item stays without parent.
+		if(this.oParentArticleNumberAttribute.IncludeInImport)
+		{
+			string cParentNumber = Library.Functions.FromExcelToString(aRowData.__GetElement(this.oParentArticleNumberAttribute.DataColInRow - 1));
+			if(!this.UpdateParentArticle(cParentNumber, this.oAllArticles, oArticle))
+				this.oLogger.LogErrCol(this.oParentArticleNumberAttribute, Languages.Language.GetLang("LANG_ARTICLE_NOT_FOUND") + ": " + cParentNumber);
+		}
+		var oEntryImporter = new ItemClassificationEntryDataImporter();
+		foreach(var oCodeAttribute in this.oClassificationEntryCodeAttributeMap)
+		{
+			if(!oCodeAttribute.Value.IncludeInImport)
+				continue;
+			string cCode = Library.Functions.FromExcelToString(aRowData.__GetElement(oCodeAttribute.Value.DataColInRow - 1)).Trim();
+			if(Empty(cCode))
+				continue;
+			ClassificationTypeInfo oTypeInfo;
+			int nEntryId;
+			if(!this.oClassificationTypeInfoMap.TryGetValue(oCodeAttribute.Key, out oTypeInfo) || !oTypeInfo.Entries.TryGetValue(cCode, out nEntryId))
+			{
+				this.oLogger.LogErrCol(oCodeAttribute.Value, string.Format(Languages.Language.GetLang("LANG_UNABLE_TO_GET_CLASSIFICATION_FROM_CODE"), cCode));
+				continue;
+			}
+			oEntryImporter.AddEntryData(new ItemClassificationEntryData(oArticle.ID, nEntryId, oCodeAttribute.Key, oArticle.ArticleNumber) { NewEntry = true });
+		}
+		oEntryImporter.Save(this.oProject, this.oLogger);
+		this.oLogger.IncreaseAffectedRows(1);
+		return true;
+	}
+
+	void LoadClassificationTypeInfoMap()
+	{
+		this.oClassificationTypeInfoMap = ClassificationTypeInfo.LoadArticleTypes(this.oProject);
+	}
+
 	bool SetParentArticleId(int nParentArticleID, int nArticleID)
 	{
 		bool lRetVal;
@@ -272,6 +374,13 @@ public partial class ArticleExcelImporterDialog : ExcelImporterWithLevelsDialog,
 		oSQL.Close();
 		lRetVal = tmp;
 		return lRetVal;
+	}
+
+	public ArticleExcelImporterDialog(IntPtr oOwner, Project oProject) : base(oOwner, oProject)
+	{
+		this.Caption = Languages.Language.GetLang("LANG_IMPORT_ARTICLES_FROM_EXCEL");
+		this.cNumberOfRowsAffected = Languages.Language.GetLang("LANG_ARTICLES_WERE_IMPORTED");
+		this.lEnableMatchedFields = true;
 	}
 
 	static ArticleExcelImporterDialog()
@@ -341,34 +450,19 @@ public partial class ArticleExcelImporterDialog : ExcelImporterWithLevelsDialog,
 	}
 }
 
-[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class ArticleImportAttribute : SimpleImportAttribute
+/// <summary>Opens the item Excel importer (D25: RequestImportItemsDialog), as its siblings' starters do.</summary>
+public class ArticleExcelImporterDialogStarter
 {
-	protected override bool DoImportData(DBItem oItem, __Usual uValue, string cUType = null, string cUName = null, string cUPrefix = null)
+	protected Project oProject;
+	public virtual IVulcanDialog BuildWindow(IntPtr oParentPointer, IEnumerable<object> oDialogParams)
 	{
-		bool lRetVal;
-		string cFuncNo = "";
-		cFuncNo = Library.Functions.FromExcelToString(uValue);
-		// An empty cell is no error; the item simply gets no article.
-		if(Empty(cFuncNo))
-		{
-			return true;
-		}
-		var oArticle = new Article(0, this.oProject, null, false);
-		if(!oArticle.LoadFromFuncNo(cFuncNo))
-		{
-			// A number that cannot be found is logged on the column and the row still goes on, so
-			// the item is saved without an article.
-			this.oLogger.LogErrCol(this, Languages.Language.GetLang("LANG_ARTICLE_NOT_FOUND") + ": " + cFuncNo);
-			return true;
-		}
+		return new ArticleExcelImporterDialog(oParentPointer, this.oProject);
+	}
 
-		// Stores the loaded article object, not the number, in the field named by the assign
-		// symbol.
-		IVarPut(oItem, (string) symAssign, __Usual.op_Implicit(oArticle));
-
-		lRetVal = true;
-		return lRetVal;
+	public virtual void Start(Project oProject)
+	{
+		this.oProject = oProject;
+		VulcanDialogService.ShowDialog(this.BuildWindow);
 	}
 }
 

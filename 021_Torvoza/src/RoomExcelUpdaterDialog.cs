@@ -352,7 +352,7 @@ public class RoomExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
     /// <returns>
     /// IntPtr Dialog box handle
     /// </returns>
-    public override IntPtr GetHandle( )
+    public unsafe override IntPtr GetHandle( )
     {
         return (IntPtr)Handle();
     } 
@@ -579,6 +579,15 @@ public class RoomExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
         checkTemplateItemListAttributeRetVal=true; 
         return checkTemplateItemListAttributeRetVal;
 } 
+    /// <summary>
+    /// The function number column is the row's key, and the template columns are applied after the
+    /// attribute loop by CheckTemplateRdsAttribute/CheckTemplateItemListAttributes.
+    /// </summary>
+    private bool SkipImportAttribute(ImportAttribute oAttribute)
+    {
+        return oAttribute == oFuncNoAttribute || oAttribute == oTemplateRdsAttribute ||
+            (oTemplateItemListAttributes != null && oTemplateItemListAttributes.Contains(oAttribute as TemplateItemListImportAttribute));
+    }
     private bool CheckTemplateItemListAttributes(Room oRoom,__Array aRowData,MsgLoggerShowsMessagesBase oLogger) 
     { 
         RoomExcelUpdaterDialog SELF=this;

@@ -67,7 +67,7 @@ namespace ProjectLibrary
                 // Room templates carry no equipment types, so a null implementation stands in
                 // rather than leaving the binding unset.
                 roomEquipmentTypes = new NullRoomEquipmentTypes();
-                reportManager = mode == FinishesWindowMode.StandardRoom ? new OccurrencesInRoomReportManager(this.oListType.Id, "'31'") : new OccurrencesInRoomReportManager(oListType.Id, "'46'");
+                reportManager = mode == FinishesWindowMode.StandardRoom ? new OccurrencesInRoomReportManager(this.oListType.Id, "'31'", k.Get<Desktop.Common.Reports.IReportGenerator>()) : new OccurrencesInRoomReportManager(oListType.Id, "'46'", k.Get<Desktop.Common.Reports.IReportGenerator>());
                 
                 // Rebound here before the template copy services are resolved, which may depend on
                 // it.
@@ -80,7 +80,7 @@ namespace ProjectLibrary
                 rooms = k.Get<Rooms>();
                 roomOccurrences = k.Get<RoomOccurrences>();
                 roomEquipmentTypes = k.Get<RoomEquipmentTypes>();
-                reportManager = new OccurrencesInRoomReportManager(this.oListType.Id, "'25'");
+                reportManager = new OccurrencesInRoomReportManager(this.oListType.Id, "'25'", k.Get<Desktop.Common.Reports.IReportGenerator>());
                 copyItemsFrom = k.Get<CopyItemsFromRoom>();
                 copyItemsTo = k.Get<CopyItemsToRooms>();
             }
