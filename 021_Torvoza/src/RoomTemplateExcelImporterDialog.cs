@@ -324,7 +324,7 @@ public class RoomTemplateExcelImporterDialog : ExcelUpdaterDialog, Desktop.Commo
         cDynDataName = Language.GetLang("LANG_RFP");
 
         //add general attribs to specific ones
-        return ArrayMerge(aCustomAttributes, aSpecialAttribs);
+        return Library.Functions.ArrayMerge(aCustomAttributes, aSpecialAttribs);
     }
 
     public override void NotifyImportDone(bool lCommitted)

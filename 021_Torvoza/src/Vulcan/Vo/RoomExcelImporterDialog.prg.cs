@@ -1,4 +1,5 @@
 using ExcelImporterWithLevelsDialog = Vo.ProjectLibrary.ExcelImporterWithLevelsDialog;
+using SQLQuery = Vo.Library.SQLQuery;
 namespace Vulcan.Vo
 {
     using System;
@@ -265,7 +266,7 @@ namespace Vulcan.Vo
             __Array aAttribs = oRoomManager.ImportAttribs();
             // A lower enum value means more rights, so Limited and anything below it allow
             // equipment templates.
-            this.lHasAtLeastLimitedEquipmentRights = this.oProject.User.EquipmentRights <= EquipmentRights.Limited;
+            this.lHasAtLeastLimitedEquipmentRights = this.oProject.User.EquipmentRights <= global::Domain.PermissionLevel.Limited;
 
             uint nAttribs = VulcanRTFuncs.Functions.ALen(aAttribs);
             for (uint nAttrib = 1; nAttrib <= nAttribs; nAttrib++)
@@ -406,6 +407,16 @@ namespace Vulcan.Vo
         public override void NotifyImportDone(bool lCommitted)
         {
             global::Frontend.Infrastructure.Notification.Messenger.GlobalMessenger.Publish<RoomCoreChanged>(new RoomCoreChanged());
+        }
+
+        /// <summary>
+        /// The template columns are applied after the attribute loop by CheckTemplateRdsAttribute/
+        /// CheckTemplateItemListAttributes, not written onto the room.
+        /// </summary>
+        private bool SkipImportAttribute(ImportAttribute oAttribute)
+        {
+            return oAttribute == this.oTemplateRdsAttribute ||
+                (this.oTemplateItemListAttributes != null && this.oTemplateItemListAttributes.Contains(oAttribute as TemplateItemListImportAttribute));
         }
 
         private void LoadRoomTemplates()

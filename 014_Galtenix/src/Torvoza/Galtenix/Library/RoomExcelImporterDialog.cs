@@ -60,7 +60,7 @@ namespace Torvoza.Galtenix.Library
 		public override bool BeforeImport(params __Usual[] a)
 		{
 			bool result;
-			oTopLevel = oProject.RoomManager.BuildLevelTreeSimple();
+			oTopLevel = ((global::RoomManager)oProject.RoomManager).BuildLevelTreeSimple();
 			if (VulcanRTFuncs.Functions.Empty(oTopLevel))
 			{
 				result = false;
@@ -114,11 +114,11 @@ namespace Torvoza.Galtenix.Library
 			VulcanRTFuncs.Functions.AAdd(aImportAttribs, __Usual.op_Implicit(attributeRdsTemplate));
 			oTemplateRdsAttribute = attributeRdsTemplate;
 
-			IList<EquipmentListType> equipmentListTypes = oProject.RoomPreferencesManager.EquipmentListTypes;
+			IList<Domain.EquipmentListType> equipmentListTypes = oProject.RoomPreferencesManager.EquipmentListTypes;
 			// Each equipment list type gets its own template column, so one row can link a
 			// different template per list.
 			this.oTemplateItemListAttributes = new List<TemplateItemListImportAttribute>(equipmentListTypes.Count);
-			foreach (EquipmentListType equipmentListType in equipmentListTypes)
+			foreach (Domain.EquipmentListType equipmentListType in equipmentListTypes)
 			{
 				TemplateItemListImportAttribute attributeItemList = new TemplateItemListImportAttribute(Torvoza.Galtenix.Language.Language.GetLang("LANG_EQUIPMENT_STATUS") + " - " + equipmentListType.Name, new __Symbol("FOO"), "C", oProject, equipmentListType);
 				attributeItemList.IsMandatory = false;
@@ -389,7 +389,7 @@ namespace Torvoza.Galtenix.Library
 		protected override void InitializeAttributes(params __Usual[] a)
 		{
 			this.aCustomAttributes = new __Array();
-			_AddLevelAttribs(oProject.RoomManager.LevelNames);
+			_AddLevelAttribs(((global::RoomManager)oProject.RoomManager).LevelNames);
 			this.oRoomQuantityAttrib = new CustomImportAttribute(Language.Language.GetLang("LANG_COUNT_ROOM"), oProject);
 			VulcanRTFuncs.Functions.AAdd(this.aCustomAttributes, this.oRoomQuantityAttrib);
 		}
@@ -399,6 +399,16 @@ namespace Torvoza.Galtenix.Library
 			// The shell window is notified of room changes whether or not the import was
 			// committed.
 			VulcanRTFuncs.Functions.Send(oProject.ShellWindow, new __Symbol("NOTIFY"), new __Symbol("ROOMCORECHANGED"));
+		}
+
+		/// <summary>
+		/// The template columns are applied after the attribute loop by CheckTemplateRdsAttribute/
+		/// CheckTemplateItemListAttributes, not written onto the room.
+		/// </summary>
+		private bool SkipImportAttribute(ImportAttribute oAttribute)
+		{
+			return oAttribute == this.oTemplateRdsAttribute ||
+				(this.oTemplateItemListAttributes != null && this.oTemplateItemListAttributes.Contains(oAttribute as TemplateItemListImportAttribute));
 		}
 
 		private void LoadRoomTemplates()

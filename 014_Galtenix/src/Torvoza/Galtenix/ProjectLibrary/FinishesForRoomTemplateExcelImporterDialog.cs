@@ -81,11 +81,11 @@ namespace Torvoza.Galtenix.ProjectLibrary
 			{
 				// DataColInRow is one-based while the row array is indexed from zero, hence the
 				// minus one.
-				lCurrentCode = Vo.Library.Functions.FromExcelToString(aRowData[oRoomCodeAttribute.DataColInRow - 1]);
+				lCurrentCode = global::Library.Functions.FromExcelToString(aRowData[oRoomCodeAttribute.DataColInRow - 1]);
 			}
 			else if (cSelectedRoomIDOption == OPTION_ROOM_NAME)
 			{
-				lCurrentCode = Vo.Library.Functions.FromExcelToString(aRowData[oRoomNameAttribute.DataColInRow - 1]);
+				lCurrentCode = global::Library.Functions.FromExcelToString(aRowData[oRoomNameAttribute.DataColInRow - 1]);
 			}
 			else
 			{
@@ -407,7 +407,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 				while (!oQuery.EOF)
 				{
 					oRoom = new Torvoza.Galtenix.Classes.StandardRoom(
-						Functions.FromDBToInt(oQuery.FieldGetByName("id")), oProject);
+						global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("id")), oProject);
 
 					lValue = oRoom.RoomFunctionNumber;
 
