@@ -46,7 +46,7 @@ public abstract class ArticleOccurrenceListWindow : Vo.ProjectLibrary.AbstractDB
         return ret;
     }   // MenuInit
 
-    public override Torvoza.Galtenix.Classes.DBRecord Article
+    public virtual Torvoza.Galtenix.Classes.DBRecord Article
     {
         set
         {
@@ -98,7 +98,7 @@ public abstract class ArticleOccurrenceListWindow : Vo.ProjectLibrary.AbstractDB
         return ret;
     }   // GetListItemDesc   
 
-    public override Torvoza.Galtenix.Classes.IfcElementType IfcElementType
+    public virtual Torvoza.Galtenix.Classes.IfcElementType IfcElementType
     {
         set
         {
@@ -111,7 +111,7 @@ public abstract class ArticleOccurrenceListWindow : Vo.ProjectLibrary.AbstractDB
 
 
     [Vulcan.Internal.ClipperCallingConvention()]
-    public override bool EditOccurrence(params __Usual[] oParams)
+    public virtual bool EditOccurrence(params __Usual[] oParams)
     {
         return false;
     }
@@ -120,7 +120,7 @@ public abstract class ArticleOccurrenceListWindow : Vo.ProjectLibrary.AbstractDB
     /// Raum abfragen und zurückgeben
     /// </summary>
     [Vulcan.Internal.ClipperCallingConvention()]
-    public override Torvoza.Galtenix.Classes.AbstractRoom GetSelectedRoom(params __Usual[] oParams)
+    public virtual Torvoza.Galtenix.Classes.AbstractRoom GetSelectedRoom(params __Usual[] oParams)
     {
         Torvoza.Galtenix.Classes.AbstractRoom ret = null;
 
@@ -209,7 +209,7 @@ public abstract class ArticleOccurrenceListWindow : Vo.ProjectLibrary.AbstractDB
         return __Usual._NIL;
     }   // OnReturnKeyDown	
 
-    public override void PrintReport()
+    public virtual void PrintReport()
     {
     }
 

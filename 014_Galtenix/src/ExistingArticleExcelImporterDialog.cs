@@ -7,14 +7,19 @@ using Array = Vulcan.__Array;
 using Usual = Vulcan.__Usual;
 using Symbol = Vulcan.__Symbol;
 using Language = Torvoza.Galtenix.Language;
-using ExistingEquipmentView = Torvoza.Galtenix.ExistingEquipmentView;
 
-public class ExistingArticleExcelImporterDialog : ExcelUpdaterDialog
+public class ExistingArticleExcelImporterDialog : ExcelUpdaterDialog, Desktop.Common.Dialogs.Legacy.IVulcanDialog
 {
-    protected ExistingEquipmentView oViewWindow;
+    protected Torvoza.Galtenix.ExistingEquipmentView oViewWindow;
     protected Array aEAImported;
 
-    public ExistingArticleExcelImporterDialog(Vulcan.VO.Window oOwner, Project oProject, ExistingEquipmentView oExistingArticleViewWindow)
+    // The WPF start's form (ExistingArticleExcelImporterDialogStarter): a window handle as owner and no
+    // list window to tell of the imported items.
+    public ExistingArticleExcelImporterDialog(System.IntPtr oOwner, Project oProject) : this(oOwner, oProject, null)
+    {
+    }
+
+    public ExistingArticleExcelImporterDialog(object oOwner, Project oProject, Torvoza.Galtenix.ExistingEquipmentView oExistingArticleViewWindow)
         : base(oOwner, oProject, true)
     {
         oViewWindow = oExistingArticleViewWindow;
@@ -22,6 +27,16 @@ public class ExistingArticleExcelImporterDialog : ExcelUpdaterDialog
         this.cNumberOfRowsAffected = Language.Language.GetLang("LANG_ARTICLES_WERE_IMPORTED");
         lEnableMatchedFields = true;
         this.lAllowStopDuringActions = true;
+    }
+
+    /// <summary>The closing listener (the dialog host) is told the result before the dialog closes.</summary>
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { "nResult" })]
+    public override Usual EndDialog(params Usual[] a)
+    {
+        Usual nResult = a != null && a.Length > 0 ? a[0] : default(Usual);
+        if (this.DialogClosingEvent != null)
+            this.DialogClosingEvent(this, (int)nResult);
+        return base.EndDialog(nResult);
     }
 
     public override bool BeforeImport(params Usual[] a)

@@ -6,7 +6,7 @@ public class ArticleFlagRightsWindow : ListWindow {
     protected global::Domain.User oUser;
     protected Torvoza.Galtenix.Classes.Project oProject;
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public override void Save(params Vulcan.__Usual[] a) {
+    public virtual void Save(params Vulcan.__Usual[] a) {
         SQLQuery query;
         Vulcan.VO.ListViewItem item;
         Vulcan.__Array checkedItems = oListView.GetCheckedArray(true);
@@ -72,7 +72,7 @@ public class ProjectRightsWindow : ListWindow {
     protected global::Domain.User oUser;
     protected Torvoza.Galtenix.Classes.Project oProject;
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public override void Save(params Vulcan.__Usual[] a) {
+    public virtual void Save(params Vulcan.__Usual[] a) {
         SQLQuery query;
         Vulcan.VO.ListViewItem item;
         Vulcan.__Array checkedItems = oListView.GetCheckedArray(true);
@@ -196,7 +196,7 @@ public class TdbContractRights : ListWindow {
     protected global::Domain.User oUser;
     protected Torvoza.Galtenix.Classes.Project oProject;
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public override void Save(params Vulcan.__Usual[] a) {
+    public virtual void Save(params Vulcan.__Usual[] a) {
         SQLQuery query;
         Vulcan.VO.ListViewItem item;
         Vulcan.__Array checkedItems = oListView.GetCheckedArray(true);
@@ -259,7 +259,7 @@ public class UserAdminWindow : ListWindow {
 
     public Vulcan.__Usual oProject;
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public override void Add(params Vulcan.__Usual[] a) {
+    public virtual void Add(params Vulcan.__Usual[] a) {
         Vulcan.__Usual[] dialogArgs = new Vulcan.__Usual[9];
         dialogArgs[0] = Vulcan.__Usual.op_Implicit(this);
         dialogArgs[1] = (Vulcan.__Usual)1;
@@ -363,7 +363,7 @@ public class UserAdminWindow : ListWindow {
         return Vulcan.__Usual._NIL;
     }
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public override void Properties(params Vulcan.__Usual[] a) {
+    public virtual void Properties(params Vulcan.__Usual[] a) {
         SQLQuery query;
         Vulcan.VO.ListViewItem item = this.GetSelectedItem(new Vulcan.__Usual[0]);
         // With no row selected, the method returns without querying anything.
@@ -403,7 +403,7 @@ public class UserAdminWindow : ListWindow {
         new UserPropWindow(windowArgs).Show(new Vulcan.__Usual[0]);
     }
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public override void FillData(params Vulcan.__Usual[] a) {
+    public virtual void FillData(params Vulcan.__Usual[] a) {
         // The pointer is changed before the query runs and set again only after the list has been
         // filled.
         this.Pointer = (Vulcan.__Usual)new Vulcan.VO.Pointer(5);
@@ -426,7 +426,7 @@ public class UserAdminWindow : ListWindow {
         this.Pointer = (Vulcan.__Usual)new Vulcan.VO.Pointer(6);
     }
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public override int GetImageIndex(params Vulcan.__Usual[] a) {
+    public virtual int GetImageIndex(params Vulcan.__Usual[] a) {
         // Every row uses the same image.
         return 1;
     }
@@ -437,7 +437,7 @@ public class UserAdminWindow : ListWindow {
         return Vulcan.__Usual._NIL;
     }
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public override void Remove(params Vulcan.__Usual[] a) {
+    public virtual void Remove(params Vulcan.__Usual[] a) {
         Vulcan.VO.ListViewItem item = this.GetSelectedItem(new Vulcan.__Usual[0]);
         // With no row selected, nothing is deleted.
         if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)item)) {

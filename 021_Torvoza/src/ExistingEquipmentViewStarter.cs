@@ -18,7 +18,7 @@ public class ExistingEquipmentViewStarter
     /// </summary>
     public virtual IVulcanDialog BuildWindow(IntPtr oParentPointer, System.Collections.Generic.IEnumerable<object> oDialogParams)
     {
-        IVulcanDialog result = new ExistingEquipmentView(oParentPointer, this.oProject);
+        IVulcanDialog result = new ExistingEquipmentView(oParentPointer, __Usual.op_Implicit(this.oProject));
         return result;
     }
 
@@ -44,6 +44,9 @@ public class ExistingEquipmentView : Vo.ProjectLibrary.ListAndTabWindow, IVulcan
     protected __Usual lAllowClose;
     private EventHandler<int> eDialogClosingEvent;
 
+    // VO's Init (owner, project), as the starter and 014's copy call it.
+    public ExistingEquipmentView(params __Usual[] args) : base(args) { }
+
     [ClipperCallingConvention(new string[] { })]
     public virtual void AddMenuCommand(params __Usual[] args)
     {
@@ -52,7 +55,7 @@ public class ExistingEquipmentView : Vo.ProjectLibrary.ListAndTabWindow, IVulcan
 
     public virtual void AddEA()
     {
-        Torvoza.Galtenix.Classes.ExistingArticle oEA = new Torvoza.Galtenix.Classes.ExistingArticle(oProject);
+        Torvoza.Galtenix.Classes.ExistingArticle oEA = new Torvoza.Galtenix.Classes.ExistingArticle(__Usual.op_Implicit(oProject));
         base.Add(oEA);
     }
 
@@ -172,7 +175,7 @@ public class ExistingEquipmentView : Vo.ProjectLibrary.ListAndTabWindow, IVulcan
 
         __Usual result = new __Usual();
 
-        result = new ExistingArticleListItemDesc(cDefaultName, oItem);
+        result = __Usual.op_Implicit(new Torvoza.Galtenix.Classes.ExistingArticleListItemDesc(cDefaultName, oItem));
         return result;
     }
 
@@ -307,7 +310,7 @@ public class ExistingEquipmentView : Vo.ProjectLibrary.ListAndTabWindow, IVulcan
         }
         while (!oQuery.EOF)
         {
-            oMyArt = new Torvoza.Galtenix.Classes.ExistingArticle(this.oProject, __Usual._NIL, __Usual.op_Implicit(oQuery));
+            oMyArt = new Torvoza.Galtenix.Classes.ExistingArticle(__Usual.op_Implicit(this.oProject), __Usual._NIL, __Usual.op_Implicit(oQuery));
             VulcanRTFuncs.Functions.AAdd(oItems, __Usual.op_Implicit(oMyArt));
             oQuery.Skip(1);
         }

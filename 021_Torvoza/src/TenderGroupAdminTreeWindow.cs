@@ -25,7 +25,7 @@ public class TenderGroupAdminTreeWindow : Vo.ProjectLibrary.PurchaseTreeWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override bool Save(params Vulcan.__Usual[] a)
+    public virtual bool Save(params Vulcan.__Usual[] a)
     {
         bool result;
         Vulcan.__Array aChecked;

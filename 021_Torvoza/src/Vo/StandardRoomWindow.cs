@@ -202,7 +202,7 @@ namespace Vo
 			return retVal;
 		}
 
-		public override void Notify(params __Usual[] args)
+		public override __Usual Notify(params __Usual[] args)
 		{
 			__Usual sMethod = __Usual._NIL;
 			__Usual oRoom;
@@ -221,6 +221,7 @@ namespace Vo
 			{
 				oStandardRoomSelector.UpdateSelectedItems();
 			}
+			return __Usual._NIL;
 		}
 
 		public virtual void CurrentRoomCoreChanged2(CurrentRoomCoreChanged o)

@@ -17,7 +17,7 @@ namespace Torvoza.Galtenix
 
         protected Vulcan.VO.SingleLineEdit oDCF_articlename;
 
-        protected rightSLE oDCF_price;
+        protected Vulcan.VO.rightSLE oDCF_price;
 
         protected Vulcan.VO.SingleLineEdit oDCF_PriceDate;
 
@@ -89,7 +89,7 @@ namespace Torvoza.Galtenix
 
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {
             })]
-        public override void CloseNKKNGroups(params Vulcan.__Usual[] a)
+        public virtual void CloseNKKNGroups(params Vulcan.__Usual[] a)
         {
             // Clearing the id and the shown text together keeps Save from writing an id whose name
             // is no longer displayed.
@@ -112,7 +112,7 @@ namespace Torvoza.Galtenix
 
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {
             })]
-        public override void CloseTenderGroups(params Vulcan.__Usual[] a)
+        public virtual void CloseTenderGroups(params Vulcan.__Usual[] a)
         {
             // Zero stands for no tender group. Save writes it together with the emptied text.
             this.nTenderGroupID = 0;
@@ -154,7 +154,7 @@ namespace Torvoza.Galtenix
             this.lChanged = false;
         }
 
-        public override void SetReadOnly(bool lReadOnly)
+        public virtual void SetReadOnly(bool lReadOnly)
         {
             if (lReadOnly)
             {
@@ -220,7 +220,7 @@ namespace Torvoza.Galtenix
 
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {
             })]
-        public override void FillPlacment(params Vulcan.__Usual[] a)
+        public virtual void FillPlacment(params Vulcan.__Usual[] a)
         {
             Vulcan.__Array aArray;
             Vulcan.__Array aNames;
@@ -276,7 +276,7 @@ namespace Torvoza.Galtenix
 
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {
             })]
-        public override Vulcan.__Usual HideInfo(params Vulcan.__Usual[] a)
+        public virtual Vulcan.__Usual HideInfo(params Vulcan.__Usual[] a)
         {
             Vulcan.__Usual R__u3003;
             ((Vulcan.VO.Control)this.oDCF_changed_by).Hide();
@@ -321,7 +321,7 @@ namespace Torvoza.Galtenix
 
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {
             })]
-        public override void FillResponsibility(params Vulcan.__Usual[] a)
+        public virtual void FillResponsibility(params Vulcan.__Usual[] a)
         {
             Vulcan.__Array aResponsibilities;
             int nPos = 0;
@@ -417,7 +417,7 @@ namespace Torvoza.Galtenix
 
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {
             })]
-        public override string GetArticleName(params Vulcan.__Usual[] a)
+        public virtual string GetArticleName(params Vulcan.__Usual[] a)
         {
             string cResult;
             cResult = ((string)this.oDCF_articlename.TextValue);
@@ -426,7 +426,7 @@ namespace Torvoza.Galtenix
 
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {
             })]
-        public override void OpenNKKNGroups(params Vulcan.__Usual[] a)
+        public virtual void OpenNKKNGroups(params Vulcan.__Usual[] a)
         {
             NKKNListWindow oNKKNListWindow;
             Vulcan.__Array aNKKN;
@@ -451,7 +451,7 @@ namespace Torvoza.Galtenix
 
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {
             })]
-        public override void OpenTenderGroups(params Vulcan.__Usual[] a)
+        public virtual void OpenTenderGroups(params Vulcan.__Usual[] a)
         {
             this.Pointer = new Vulcan.VO.Pointer(5);
             {
@@ -589,7 +589,7 @@ namespace Torvoza.Galtenix
             return R__u3003;
         }
 
-        public override void SetArticleName(string cName)
+        public virtual void SetArticleName(string cName)
         {
             ((Vulcan.VO.TextControl)this.oDCF_articlename).TextValue = cName;
             // Setting the name from outside marks the form as changed so that Save reports it.
@@ -598,7 +598,7 @@ namespace Torvoza.Galtenix
 
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {
             })]
-        public override Vulcan.__Usual ShowInfo(params Vulcan.__Usual[] a)
+        public virtual Vulcan.__Usual ShowInfo(params Vulcan.__Usual[] a)
         {
             Vulcan.__Usual R__u3003;
             ((Vulcan.VO.Control)this.oDCF_changed_by).Show();

@@ -30,7 +30,7 @@ namespace Torvoza.Galtenix.Desktop
         }
 
 
-        public override void Notify(params __Usual[] args)
+        public override __Usual Notify(params __Usual[] args)
         {
             __Usual sEvent = args.Length > 0 ? args[0] : __Usual._NIL;
             
@@ -39,6 +39,7 @@ namespace Torvoza.Galtenix.Desktop
             {
                 this.NoteChanged();
             }
+            return __Usual._NIL;
         }
 
         public virtual void OpenDependentRooms(params __Usual[] args)
