@@ -9,7 +9,7 @@ using Desktop.Common.Dialogs.Legacy;
 using Library;
 using Torvoza.Galtenix.Classes;
 using Language = Languages.Language;
-using ArticleImporterDialog = Torvoza.Galtenix.global::Desktop.Articles.ArticleImporterDialog;
+using ArticleImporterDialog = Torvoza.Galtenix.Desktop.Articles.ArticleImporterDialog;
 
 /// <summary>
 /// Imports any file type as article documents, matched to articles by file name the same way as the

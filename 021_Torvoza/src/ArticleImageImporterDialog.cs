@@ -10,7 +10,7 @@ using Desktop.Common.Dialogs.Legacy;
 using Library;
 using Torvoza.Galtenix.Classes;
 using Language = Languages.Language;
-using ArticleImporterDialog = Torvoza.Galtenix.global::Desktop.Articles.ArticleImporterDialog;
+using ArticleImporterDialog = Torvoza.Galtenix.Desktop.Articles.ArticleImporterDialog;
 
 	/// <summary>
 	/// Imports image files into articles, matching each file name (without extension) to an article

@@ -1,4 +1,5 @@
 using Torvoza.Galtenix.Classes;
+using Vulcan;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using static VulcanRTFuncs.Functions;

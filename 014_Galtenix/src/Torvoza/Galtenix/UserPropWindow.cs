@@ -15,7 +15,7 @@ public class UserPropWindow : ResizableDialog
 {
 	public UserPropWindow(params Vulcan.__Usual[] args) : base(args) { }
 
-public User oUser;
+public Domain.User oUser;
 public Project oProject;
 protected __Array aWin;
 protected UserAdminWindow oNotifyWindow;

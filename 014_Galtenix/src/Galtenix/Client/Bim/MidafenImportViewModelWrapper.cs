@@ -24,7 +24,8 @@ using Languages;
 using Torvoza.Galtenix.Classes;
 using Domain.Services;
 using IProject = Domain.IProject;
-using MainWindow = Galtenix.Client.Configuration.MainWindow;
+using MainWindow = Integration.IFCImport.Systems.View.MainWindow;
+using MidafenImportView = Integration.IFCImport.Systems.View.MidafenImportView;
 
 namespace Galtenix.Client.Bim
 {
