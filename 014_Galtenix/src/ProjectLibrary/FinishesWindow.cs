@@ -100,6 +100,22 @@ namespace ProjectLibrary
         }
 
         /// <summary>
+        /// VO's Init(owner, mode, list type): binds this window's services (Init), then hosts 062's
+        /// finishes view with its view model, whose next/previous commands move through the list
+        /// window's container, as the item dialog's opener (ArticleManagerOpenArticle) does.
+        /// </summary>
+        public FinishesWindow(Window oOwner, FinishesWindowMode mode, Domain.EquipmentListType oListType)
+            : base(oOwner, __Usual.op_Implicit(new SYVARO.Finishes.View.View()))
+        {
+            this.oListType = oListType;
+            this.Init(mode);
+            this.oViewModel = ContainerCreator.Kernel.Get<ViewModel>();
+            this.oViewModel.GoNextCommand = new Frontend.Infrastructure.Commands.DelegateCommand(this.GoNext, this.CanGoNext);
+            this.oViewModel.GoPrevCommand = new Frontend.Infrastructure.Commands.DelegateCommand(this.GoPrev, this.CanGoPrev);
+            this.WpfUserControl.DataContext = this.oViewModel;
+        }
+
+        /// <summary>
         /// Loads the room before attaching the list window; the navigation commands are refreshed
         /// last because CanGoNext and CanGoPrev return false until a container exists.
         /// </summary>
