@@ -49,7 +49,7 @@ public class RoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
         // The list window is created on first use, so this method can run before anything else has
         // set it up.
         if (VulcanRTFuncs.Functions.Empty(this.oListWindow))
-            this.oListWindow = new OccurrenceListWindow(this, this.oProject);
+            this.oListWindow = new OccurrenceListWindow(__Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject));
         // Existing columns are removed first, so calling this again rebuilds the IFC column set
         // instead of adding to it.
         this.oListWindow.ClearColumns();

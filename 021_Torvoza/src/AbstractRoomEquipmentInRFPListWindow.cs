@@ -72,7 +72,7 @@ using OccurrenceListWindow = eGaltenix.OccurrenceListWindow;
 			base.DrawControls();
 			if (Functions.Empty((object)oListWindow))
 			{
-				oListWindow = new OccurrenceListWindow(this, oProject);
+				oListWindow = new OccurrenceListWindow(__Usual.op_Implicit(this), __Usual.op_Implicit(oProject));
 			}
 			// Columns are cleared and deleted before they are added again, because DrawControls
 			// may run on a list window created earlier and would otherwise repeat every column.

@@ -15,6 +15,8 @@ namespace eGaltenix
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class OccurrenceListWindow : DBRecordListWindow2
 	{
+		// VO's Init(owner, project), as the room equipment windows create it.
+		public OccurrenceListWindow(params Vulcan.__Usual[] args) : base(args) { }
 
 
 protected Vulcan.VO.Font ptrFont;
