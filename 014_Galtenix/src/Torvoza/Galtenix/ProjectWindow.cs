@@ -303,15 +303,9 @@ namespace Torvoza.Galtenix
             }
             else if (!Empty(__Usual.op_Implicit(oProject.EDM)))
             {
-                MidafenImportViewModel aVM = new MidafenImportViewModel(oProject, oProject.EDM.Query);
-                Midafen.IfcImport.View.MidafenImportView aView = new Midafen.IfcImport.View.MidafenImportView() {DataContext = aVM};
-                WpfChildWindow oChild = new WpfChildWindow(this, aView);
-                oChild.Caption = Language.Language.GetLang("LANG_OPEN_MIDAFEN_IFC_IMPORT");
-                oChild.Size = new Dimension(1000, 600);
-                oChild.CloseCommand = aVM.WindowCloseCommand;
-                aVM.RequestCloseEventHandler += oChild.WindowCloseEventHandler;
-                Functions.CenterWin(oChild);
-                oChild.Show();
+                // The systems and components import is 050's (034's copy, which this window named,
+                // stands in OtherCopies): shown as the client's module binds it (D32).
+                Frontend.Infrastructure.DI.Container.Instance.Get<Integration.Ifc.IMidafenImportViewModelWrapper>().ShowAsDialog();
 
                 Pointer = new Pointer(6);
             }
