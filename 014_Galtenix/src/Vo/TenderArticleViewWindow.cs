@@ -32,7 +32,7 @@ public class TenderArticleViewWindow : Vo.ProjectLibrary.NextPrevSplitWindow
         bool xoselected;
         // Unsaved edits in the tabs are offered for saving before another article replaces them;
         // the result of that prompt is ignored, so loading goes ahead even if the user declines.
-        oTabWindow.QueryClose((object)null);
+        oTabWindow.QueryClose(__Usual._NIL);
         if (VulcanRTFuncs.Functions.IsInstanceOfUsual(xin, "TENDERARTICLE")) {
             xoselected = oTabWindow.Load(xin, false);
         } else {

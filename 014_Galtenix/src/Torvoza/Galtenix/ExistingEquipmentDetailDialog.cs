@@ -25,10 +25,10 @@ namespace Torvoza.Galtenix
 		{
 			this.oContainer = new Vo.ProjectLibrary.GUIElementDBItemContainer();
 			Vo.ProjectLibrary.DynamicGUIDrawer DynamicGUIDrawer;
-			Torvoza.Galtenix.ExistingArticleManager ExistingArticleManager;
+			Torvoza.Galtenix.Classes.ExistingArticleManager ExistingArticleManager;
 			Vulcan.VO.BoundingBox BoundingBox;
 			Vo.ProjectLibrary.DrawerProperties DrawerProperties;
-			ExistingArticleManager=((Torvoza.Galtenix.ExistingArticleManager)(this.oProject.ExistingArticleManager));
+			ExistingArticleManager=((Torvoza.Galtenix.Classes.ExistingArticleManager)(this.oProject.ExistingArticleManager));
 			DynamicGUIDrawer=new Vo.ProjectLibrary.DynamicGUIDrawer();
 			this.oGEName=new Vo.ProjectLibrary.GUIElementText();
 			this._AddControl(DynamicGUIDrawer,Torvoza.Galtenix.Language.Language.GetLang("LANG_EQUIPMENT_NAME"),this.oGEName,new Vulcan.__Symbol("TEXTVALUE"),new Vulcan.__Symbol("NAME"));
@@ -258,13 +258,13 @@ namespace Torvoza.Galtenix
 		[ Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {}) ]
 		public virtual void ChooseRoom(params Vulcan.__Usual[] a)
 		{
-			Torvoza.Galtenix.OccurrenceSelectorDialog OccurrenceSelectorDialog;
+			global::OccurrenceSelectorDialog OccurrenceSelectorDialog;
 			Torvoza.Galtenix.Classes.ExistingArticle ExistingArticle;
 			ExistingArticle=((Torvoza.Galtenix.Classes.ExistingArticle)(this.oItem));
 			// The occurrence list is filtered by the ID of the item's article, so this needs an
 			// article to be set. ToggelButtons disables the room select button when no article is
 			// chosen.
-			OccurrenceSelectorDialog=new Torvoza.Galtenix.OccurrenceSelectorDialog(new Vulcan.__Usual(this),new Vulcan.__Usual(this.oProject),((Torvoza.Galtenix.Classes.DBRecord)ExistingArticle.Article).ID);
+			OccurrenceSelectorDialog=new global::OccurrenceSelectorDialog(new Vulcan.__Usual(this),new Vulcan.__Usual(this.oProject),((Torvoza.Galtenix.Classes.DBRecord)ExistingArticle.Article).ID);
 			OccurrenceSelectorDialog.Show((int)3);
 			// A busy pointer is shown while the room is assigned and the buttons are refreshed,
 			// then reset below. The early return on an empty selection leaves it unchanged.
@@ -403,7 +403,7 @@ namespace Torvoza.Galtenix
 		[ Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {}) ]
 		public virtual void EditExistingArticleSpec(params Vulcan.__Usual[] a)
 		{
-			Torvoza.Galtenix.ExistingArticleSpesificationWindowWrapper SpesificationDialog;
+			global::Vo.ExistingArticleSpesificationWindowWrapper SpesificationDialog;
 			Torvoza.Galtenix.Classes.ExistingArticle oExistingArticle;
 			if (VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual(this.oItem)))
 			{
@@ -435,7 +435,7 @@ namespace Torvoza.Galtenix
 
 				}
 
-				SpesificationDialog=new Torvoza.Galtenix.ExistingArticleSpesificationWindowWrapper(new Vulcan.__Usual(this),new Vulcan.__Usual(this.oProject),new Vulcan.__Usual(this.oListWindow),new Vulcan.__Usual(this));
+				SpesificationDialog=new global::Vo.ExistingArticleSpesificationWindowWrapper(new Vulcan.__Usual(this),new Vulcan.__Usual(this.oProject),new Vulcan.__Usual(this.oListWindow),new Vulcan.__Usual(this));
 				SpesificationDialog.Load((Torvoza.Galtenix.Classes.DBItem)(oExistingArticle),false,true);
 				SpesificationDialog.Show();
 			}

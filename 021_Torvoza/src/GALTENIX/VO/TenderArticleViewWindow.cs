@@ -47,7 +47,7 @@ namespace galteNix.VO
             this.SetFocus();
         }
 
-        public override IntPtr GetHandle()
+        public unsafe override IntPtr GetHandle()
         {
 
             IntPtr RetVal = (IntPtr)this.Handle();

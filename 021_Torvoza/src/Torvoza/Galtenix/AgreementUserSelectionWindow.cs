@@ -107,7 +107,7 @@ namespace Torvoza.Galtenix
 			return result;
 		}
 
-		public override IntPtr GetHandle()
+		public unsafe override IntPtr GetHandle()
 		{
 			IntPtr result = (IntPtr)this.Handle(new __Usual[0]);
 			return result;
