@@ -67,7 +67,7 @@ namespace ProjectLibrary
                 // Room templates carry no equipment types, so a null implementation stands in
                 // rather than leaving the binding unset.
                 roomEquipmentTypes = new NullRoomEquipmentTypes();
-                reportManager = mode == FinishesWindowMode.StandardRoom ? new OccurrencesInRoomReportManager(this.oListType.Id, "'31'") : new OccurrencesInRoomReportManager(oListType.Id, "'46'");
+                reportManager = mode == FinishesWindowMode.StandardRoom ? new OccurrencesInRoomReportManager(this.oListType.Id, "'31'", k.Get<Desktop.Common.Reports.IReportGenerator>()) : new OccurrencesInRoomReportManager(oListType.Id, "'46'", k.Get<Desktop.Common.Reports.IReportGenerator>());
                 
                 // Rebound here before the template copy services are resolved, which may depend on
                 // it.
@@ -80,7 +80,7 @@ namespace ProjectLibrary
                 rooms = k.Get<Rooms>();
                 roomOccurrences = k.Get<RoomOccurrences>();
                 roomEquipmentTypes = k.Get<RoomEquipmentTypes>();
-                reportManager = new OccurrencesInRoomReportManager(this.oListType.Id, "'25'");
+                reportManager = new OccurrencesInRoomReportManager(this.oListType.Id, "'25'", k.Get<Desktop.Common.Reports.IReportGenerator>());
                 copyItemsFrom = k.Get<CopyItemsFromRoom>();
                 copyItemsTo = k.Get<CopyItemsToRooms>();
             }
@@ -97,6 +97,22 @@ namespace ProjectLibrary
             k.Rebind<IReportManager>().ToConstant(reportManager);
             k.Rebind<ICopyItemsTo>().ToConstant(copyItemsTo);
             k.Rebind<ICopyItemsFrom>().ToConstant(copyItemsFrom);
+        }
+
+        /// <summary>
+        /// VO's Init(owner, mode, list type): binds this window's services (Init), then hosts 062's
+        /// finishes view with its view model, whose next/previous commands move through the list
+        /// window's container, as the item dialog's opener (ArticleManagerOpenArticle) does.
+        /// </summary>
+        public FinishesWindow(Window oOwner, FinishesWindowMode mode, Domain.EquipmentListType oListType)
+            : base(oOwner, __Usual.op_Implicit(new SYVARO.Finishes.View.View()))
+        {
+            this.oListType = oListType;
+            this.Init(mode);
+            this.oViewModel = ContainerCreator.Kernel.Get<ViewModel>();
+            this.oViewModel.GoNextCommand = new Frontend.Infrastructure.Commands.DelegateCommand(this.GoNext, this.CanGoNext);
+            this.oViewModel.GoPrevCommand = new Frontend.Infrastructure.Commands.DelegateCommand(this.GoPrev, this.CanGoPrev);
+            this.WpfUserControl.DataContext = this.oViewModel;
         }
 
         /// <summary>
