@@ -57,7 +57,7 @@ namespace Desktop.Rooms.Area
             }
         }
 
-        public override PaneDockPosition DefaultPaneDockPosition => PaneDockPosition.Top;
+        public override PaneDockPosition DefaultPaneDockPosition => PaneDockPosition.BottomOfMainList;
         protected override string PaneName => Language.GetLang("LANG_AREA");
 	    #region Private methods
 

@@ -223,7 +223,7 @@ namespace Desktop.Rooms.Commands
                 DisplayablePropertiesGroupCollection.CreateFromDefinitions(
                     new IDisplayableAttributeDefinition[]
                     {
-                        mapper.GetProperty(x => x.Name).AsControlType(ControlType.TramlineView),
+                        mapper.GetProperty(x => x.Name).AsControlType(ControlType.Text),
                         mapper.GetProperty(x => x.Description),
                     });
         }

@@ -137,10 +137,10 @@ namespace Desktop.Rooms.Commands
 
         private IDisplayablePropertiesGroupCollection DialogProperties(IItemPropertyMapper<RoomLevel> mapper)
         {
-            return DisplayablePropertiesGroupCollection.CreateFromDefinitions(
+            return DisplayablePropertiesGroupCollection.CreateFromDefinitions(new[] {
                 mapper.GetProperty(x => x.Number),
                 mapper.GetProperty(x => x.Name)
-                );
+                });
         }
     }
 }

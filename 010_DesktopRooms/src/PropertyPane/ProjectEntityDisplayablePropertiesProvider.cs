@@ -48,7 +48,7 @@ namespace Desktop.Rooms.PropertyPane
 
         public override IList<AttributeDefinition> GetAttributesForPropertyPane(IItemPropertyMapper<ProjectEntity> propertyMapper)
         {
-            if(perspectiveModule.ModuleType != ModuleType.Statistics)
+            if(perspectiveModule.ModuleType != ModuleType.Rooms)
             {
                 var attributeDefinitions = new List<AttributeDefinition>();
                 attributeDefinitions.Add(propertyMapper.GetPropertyRecursiveById(ProjectEntityMapper.NamePropertyId));
@@ -98,7 +98,7 @@ namespace Desktop.Rooms.PropertyPane
             }
 
             var res = new DisplayablePropertiesGroupCollection();
-            if (perspectiveModule.ModuleType != ModuleType.Statistics)
+            if (perspectiveModule.ModuleType != ModuleType.Rooms)
             {
                 res.AddGroup(CreateSimplePropertiesGroup(projectPropertyMapper));
                 return res;
@@ -122,7 +122,7 @@ namespace Desktop.Rooms.PropertyPane
 
             // The two actions keep the factor and its percent form in step in both directions.
             // Each holds both definitions, so both must come from the same mapper. The actions are
-            // set only in statistics mode; outside it, PropertyActions keeps whatever value it had
+            // set only in the room perspective (the area figures); outside it, PropertyActions keeps whatever value it had
             // before.
             PropertyActions = new List<IPropertyAction>
             {

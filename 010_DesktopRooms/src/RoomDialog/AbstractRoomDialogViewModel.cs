@@ -278,9 +278,9 @@ namespace Desktop.Rooms.RoomDialog
 
         private bool CheckAndPromptForChanges(System.Windows.MessageBoxButton boxType)
         {
-            // Users below CreateNewRDS rights are never prompted and their changes are dropped
+            // Users below Limited rights (those who may create sheets) are never prompted and their changes are dropped
             // silently; this method always returns true for them.
-            if (!userPermission.RoomRights.HasAtLeast(PermissionLevel.CreateNewRDS) || !IsModifed()) return true;
+            if (!userPermission.RoomRights.HasAtLeast(PermissionLevel.Limited) || !IsModifed()) return true;
 
             var promptResult = PromptForSaveOrDiscardChanges(boxType);
 
