@@ -225,13 +225,13 @@ namespace Desktop.Articles.ViewModels
 
             switch (perspectiveType)
             {
-                case ModuleType.A:
-                    // ModuleType.A starts with the whole project, using a project entity built
+                case ModuleType.Articles:
+                    // The item perspective starts with the whole project, using a project entity built
                     // from the current project.
                     OnArticleTopLevelSelected(new[] { new ProjectEntity { Id = Project.Id, Name = Project.Name } });
                     break;
-                case ModuleType.B:
-                    // ModuleType.B starts filtered by the first classification type that gives
+                case ModuleType.Systems:
+                    // The system perspective starts filtered by the first classification type that gives
                     // item system numbers; if none exists, the array holds null and the list is
                     // cleared.
                     OnClassificationTypeSelected(new[] { itemCache.Items<ClassificationType>().FirstOrDefault(i => i.IsItemSystemNumberGivingClassification) });

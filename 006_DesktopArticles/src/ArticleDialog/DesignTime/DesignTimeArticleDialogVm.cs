@@ -40,8 +40,8 @@ namespace Desktop.Articles.ArticleDialog.DesignTime
             get
             {
                 var buttons = new ObservableCollection<IToolbarButtonViewModel>();
-                buttons.Add(new ToolbarButtonViewModel(new Mediator("designtime"), new DummyCommand("Up")) { Image = @"arrow-33.png", UseLargeIcon = false, ToolTipConstant = "LANG_TOOLTIP_IMAGE_UP" });
-                buttons.Add(new ToolbarButtonViewModel(new Mediator("designtime"), new DummyCommand("Down")) { Image = @"arrow-34.png", UseLargeIcon = false, ToolTipConstant = "LANG_TOOLTIP_IMAGE_UP" });
+                buttons.Add(new ToolbarButtonViewModel(new Mediator("designtime"), new DummyCommand("Up")) { Icon = @"arrow-33.png", UseLargeIcon = false, ToolTipConstant = "LANG_TOOLTIP_IMAGE_UP" });
+                buttons.Add(new ToolbarButtonViewModel(new Mediator("designtime"), new DummyCommand("Down")) { Icon = @"arrow-34.png", UseLargeIcon = false, ToolTipConstant = "LANG_TOOLTIP_IMAGE_UP" });
                 return buttons;
             }
         }
@@ -53,7 +53,7 @@ namespace Desktop.Articles.ArticleDialog.DesignTime
     /// </summary>
     internal class DummyCommand : DesktopCommand
     {
-        public DummyCommand([Language.Lookup] string title)
+        public DummyCommand(string title)
             : base(null)
         {
             // The title is set once here. The get-only property cannot change after construction.

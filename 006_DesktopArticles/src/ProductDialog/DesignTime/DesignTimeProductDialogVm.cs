@@ -39,8 +39,8 @@ namespace Desktop.Articles.ProductDialog.DesignTime
 				// Each read builds a new collection with new button view models, so the designer
 				// never shares instances between reads.
 				ObservableCollection<IToolbarButtonViewModel> commands = new ObservableCollection<IToolbarButtonViewModel>();
-				commands.Add(new ToolbarButtonViewModel(new Mediator("designtime"), new DummyCommand("Up")) { Image = "arrow-33.png", UseLargeIcon = false, ToolTipConstant = "LANG_TOOLTIP_IMAGE_UP" });
-				commands.Add(new ToolbarButtonViewModel(new Mediator("designtime"), new DummyCommand("Down")) { Image = "arrow-34.png", UseLargeIcon = false, ToolTipConstant = "LANG_TOOLTIP_IMAGE_UP" });
+				commands.Add(new ToolbarButtonViewModel(new Mediator("designtime"), new DummyCommand("Up")) { Icon = "arrow-33.png", UseLargeIcon = false, ToolTipConstant = "LANG_TOOLTIP_IMAGE_UP" });
+				commands.Add(new ToolbarButtonViewModel(new Mediator("designtime"), new DummyCommand("Down")) { Icon = "arrow-34.png", UseLargeIcon = false, ToolTipConstant = "LANG_TOOLTIP_IMAGE_UP" });
 				return commands;
 			}
 		}
