@@ -1,6 +1,8 @@
 namespace Torvoza.Galtenix.ViewModel {
     using Language = Languages.Language;
 	using Classes.Excel;
+	using ExcelExport = Torvoza.Galtenix.Classes.Excel.ExcelExport;
+	using File = System.IO.File;
 	using System.Windows;
 	using Microsoft.Win32;
 	using Languages;
