@@ -118,7 +118,7 @@ namespace Desktop.Systems.Commands
 
         private void ChooseSystem(IList<Domain.System> systems, Action<Domain.System> systemSelectedCallback)
         {
-            var showMdsSystemParameters = new ItemListParameters<Domain.System>().SortBy(ItemPropertyMapperFactory.Create<Domain.System>().GetProperty(x => x.Number)).DefaultColumns(cb =>
+            var showMdsSystemParameters = new ItemListParameters<Domain.System>(ItemPropertyMapperFactory.Create<Domain.System>()).SortBy(ItemPropertyMapperFactory.Create<Domain.System>().GetProperty(x => x.Number)).DefaultColumns(cb =>
             {
                 cb.SetDefaultColumn(s => s.Number);
                 cb.SetDefaultColumn(s => s.Name);
@@ -142,7 +142,7 @@ namespace Desktop.Systems.Commands
                 return filterItem.And(searchFilter);
             });
 
-            var mapperBuilderFactory = new DbItemMapperBuilderFactory(sqlExecuter, project);
+            var mapperBuilderFactory = new DbItemBuilderFactory(sqlExecuter, project, DbItemMapperFactory.Instance);
 
             var systemSelectionDialog =
                 new Desktop.Common.Dialogs.EntitySelection.Single.SingleSuggestionDialogViewModel<Domain.System>(getMainWindow(),

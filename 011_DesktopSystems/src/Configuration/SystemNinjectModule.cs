@@ -2,6 +2,7 @@ using Desktop.Common.Uri;
 using Ninject.Modules;
 using Desktop.Systems.Uri;
 using Desktop.Systems.Lists;
+using Desktop.Systems.DialogServices;
 
 namespace Desktop.Systems.Configuration
 {
@@ -16,6 +17,12 @@ namespace Desktop.Systems.Configuration
             Bind<ISystemUriHandler>().To<SystemUriHandler>();
             Bind<IComponentUriHandler>().To<ComponentUriHandler>();
             Bind<IComponentListFilterConditionManager>().To<ComponentListFilterConditionManager>();
+            // The component dialog's services (CreateSystemComponentCommand, CreateComponentCommand and
+            // the dialog's view model ask for them; nothing bound them).
+            Bind<ISystemComponentDialogService>().To<SystemComponentDialogService>();
+            Bind<ISystemComponentDialogDataProvider>().To<SystemComponentDialogDataProvider>();
+            Bind<IArticleLevelSelectionDialogService>().To<ArticleLevelSelectionDialogService>();
+            Bind<IArticlePersister>().To<ArticlePersister>();
         }
     }
 }

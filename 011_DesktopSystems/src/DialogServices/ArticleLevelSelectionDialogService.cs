@@ -4,6 +4,7 @@ using Desktop.Common.Dialogs.Articles;
 using Domain;
 using Frontend.WPF.ViewModel;
 using Infrastructure.ORM;
+using Infrastructure.ORM.Property.Mapper;
 using Language = Languages.Language;
 
 namespace Desktop.Systems.DialogServices
@@ -14,10 +15,12 @@ namespace Desktop.Systems.DialogServices
         /// Passed to the dialog as the source of the selectable levels.
         /// </summary>
         private readonly DbItemMapperBuilderBase<ArticleLevel> levelBuilder;
+        private readonly IItemPropertyMapperFactory propertyMapperFactory;
 
-        public ArticleLevelSelectionDialogService(DbItemMapperBuilderBase<ArticleLevel> levelBuilder)
+        public ArticleLevelSelectionDialogService(DbItemMapperBuilderBase<ArticleLevel> levelBuilder, IItemPropertyMapperFactory propertyMapperFactory)
         {
             this.levelBuilder = levelBuilder;
+            this.propertyMapperFactory = propertyMapperFactory;
         }
         /// <summary>
         /// Blocks until the modal dialog closes; the callback is handed to the dialog, which
@@ -26,7 +29,7 @@ namespace Desktop.Systems.DialogServices
         /// </summary>
         public void SelectArticleLevel(Action<ArticleLevel> onSelectedCallback)
         {
-            ((Window)((ViewModelBase<SelectArticleLevelEntryView>)new ArticleLevelEntryDialog(onSelectedCallback, levelBuilder, Language.GetLang("LANG_YOU_MUST_SELECT_AN_ARTICLE_LEVEL"))).View).ShowDialog();
+            ((Window)((ViewModelBase<SelectArticleLevelEntryView>)new ArticleLevelEntryDialog(onSelectedCallback, levelBuilder, propertyMapperFactory, Language.GetLang("LANG_YOU_MUST_SELECT_AN_ARTICLE_LEVEL"))).View).ShowDialog();
         }
     }
 }
