@@ -85,6 +85,8 @@ namespace Desktop.Articles.Configuration
             Bind<IArticleUriHandler>().To<ArticleUriHandler>();
             Bind<IArticleLevelDragAndDropManager>().To<ArticleLevelDragAndDropManager>();
             Bind<IArticleLevelTreeViewModelContextMenuItemsProvider>().To<ArticleLevelTreeViewModelContextMenuItemsProvider>();
+            // The delete commands ask for it; nothing bound it.
+            Bind<Commands.IResolveChildrenStatusTaskDialogService>().To<Commands.ResolveChildrenStatusTaskDialogService>();
         }
     }
 }

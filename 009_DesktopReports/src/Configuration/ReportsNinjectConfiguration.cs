@@ -5,6 +5,8 @@ using Desktop.Reports.Commands.ContextMenuItemsCommands;
 using Desktop.Reports.ExcelExport;
 using Desktop.Reports.ReportViewModels;
 using Desktop.Reports.Services;
+using Desktop.Reports.Toolbar;
+using Desktop.Reports.ExcelExport.Commands;
 using Domain.Services.ExcelExports;
 using Domain.Services.Reports;
 using Ninject;
@@ -42,6 +44,13 @@ namespace Desktop.Reports.Configuration
             Bind<IFavoriteReportTreeItemService>().To<FavoriteReportTreeItemService>();
             Bind<IRenamePdfLevelHandler>().To<RenamePdfLevelHandler>();
             Bind<IRenameExcelExportLevelHandler>().To<RenameExcelExportLevelHandler>();
+
+            // Asked for by the report pages, the advanced editor command and the page copy/paste
+            // commands; nothing bound them. The page clipboard is one for all, so a copied page
+            // can be pasted by another command instance.
+            Bind<IReportToolbarButtonsFactory>().To<ReportToolbarButtonsFactory>();
+            Bind<IExcelExportDialogViewFactory>().To<ExcelExportDialogViewFactory>();
+            Bind<IExcelPageClipboard>().To<ExcelPageClipboard>().InSingletonScope();
         }        
     }
 }

@@ -33,6 +33,9 @@ using Desktop.Rooms.EquipmentList.Rooms;
 using Desktop.Rooms.EquipmentList.RoomTemplates;
 using Desktop.Rooms.EquipmentList.Finishes;
 using Desktop.Rooms.Reports;
+using Desktop.Rooms.Services;
+using Desktop.Rooms.Dialogs.MergeRooms;
+using Desktop.Rooms.TemplateUsageList;
 using IRoomRdsViewFilterManager = Domain.IRoomRdsViewFilterManager;
 
 namespace Desktop.Rooms.Configuration
@@ -101,6 +104,18 @@ namespace Desktop.Rooms.Configuration
             Bind<IRoomTemplateReportMenuItemProvider>().To<RoomTemplateReportMenuItemProvider>();
             Bind<IRdsViewFilterMenuItemProvider>().To<RdsViewFilterMenuItemProvider>();
             Bind<IRoomLevelDragAndDropManager>().To<RoomLevelDragAndDropManager>();
+
+            // Services the room views, dialogs and commands ask for that nothing bound. The
+            // equipment list cache is one for all: a template switch clears it for every list.
+            Bind<IRoomEquipmentTypeCache>().To<RoomEquipmentTypeCache>().InSingletonScope();
+            Bind<IAddOccurrenceDialogService>().To<AddOccurrenceDialogService>();
+            Bind<IAddOccurrenceDialogParameterFactory>().To<AddOccurrenceDialogParameterFactory>();
+            Bind<IEquipmentListCategoryGroupProvider>().To<EquipmentListCategoryGroupProvider>();
+            Bind<IMergeRoomsDialog>().To<MergeRoomsDialog>();
+            Bind<IMoveOrCopyRoomsToRoomLevel>().To<MoveOrCopyRoomsToRoomLevel>();
+            Bind<ICopyOrMoveRoomLevelDialogService>().To<CopyOrMoveRoomLevelDialogService>();
+            Bind<IOccurrencesInRoomListFilterCondtionManager>().To<OccurrencesInRoomListFilterCondtionManager>();
+            Bind<ITemplateUsageFilterBuilder>().To<TemplateUsageFilterBuilder>();
         }
 
         /// <summary>
