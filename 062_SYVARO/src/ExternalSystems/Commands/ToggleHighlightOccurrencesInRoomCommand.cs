@@ -69,8 +69,8 @@ namespace SYVARO.ExternalSystems.Commands
             // value.
             IsPressed = !IsPressed;
             ifcViewer.EventHandler.HighlightArticleOption = IsPressed
-                ? IfcViewerEventHandler.HighlightOccurrenceOption.HighlightOccurrencesInSelectedRoom
-                : IfcViewerEventHandler.HighlightOccurrenceOption.HighlightRoomWithThisArticle;
+                ? Desktop.Ifc.BaseIfcViewerEventHandler.HighlightOccurrenceOption.Item
+                : Desktop.Ifc.BaseIfcViewerEventHandler.HighlightOccurrenceOption.RoomOccursIn;
         }
 
         protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions()

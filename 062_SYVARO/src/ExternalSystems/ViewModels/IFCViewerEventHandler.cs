@@ -87,7 +87,7 @@ namespace SYVARO.ExternalSystems.ViewModels
                     var ifcObject =
                         getObjectStore.Invoke()
                             .GetAllWithSubtypes<IfcObjectDefinition>(type,
-                                filter: "GlobalId='{0}'".FormatWith(guid))
+                                condition: "GlobalId='{0}'".FormatWith(guid))
                             .FirstOrDefault();
                     if(ifcObject != null)
                     {

@@ -7,8 +7,9 @@ using Ninject;
 using Torvoza.Galtenix.Language;
 using SYVARO.Firms.Commands;
 using SYVARO.Firms.Services;
-using SYVARO.Firms.ViewModels;
-using SYVARO.Products.ViewModels;
+using Desktop.Common.Firms;
+using Desktop.Common.Firms.ViewModels;
+using Desktop.Common.Products;
 
 namespace SYVARO.Toolbar.ViewModels.Configuration
 {

@@ -10,10 +10,10 @@ using SYVARO.Navigation;
 using SYVARO.Occurrences.ViewModels;
 using SYVARO.Pictures.Models;
 using SYVARO.Pictures.ViewModels;
-using SYVARO.Products.ViewModels;
-using SYVARO.Specification.ViewModels;
+using Desktop.Common.Products;
+using Desktop.Common.Specification.ViewModels;
 using SYVARO.Systems.SystemBrowser;
-using SYVARO.Systems.ViewModels;
+using Desktop.Systems.Lists;
 using SubArticle = Domain.SubArticle;
 
 namespace SYVARO.Toolbar.ViewModels.Configuration.FocusRules

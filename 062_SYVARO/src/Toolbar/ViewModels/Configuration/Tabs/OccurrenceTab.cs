@@ -30,7 +30,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 
     using Files.Commands;
     using Occurrences.Commands;
-    using Products.Commands;
+    using Desktop.Common.Products.Commands;
     using VisibilityRules;
     using IUser = Domain.IUser;
     using IProject = Domain.IProject;

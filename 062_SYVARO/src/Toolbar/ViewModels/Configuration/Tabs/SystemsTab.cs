@@ -24,11 +24,11 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 
     using Torvoza.Galtenix.Language;
 
-    using SYVARO.Components.Commands;
+    using Desktop.Systems.Commands;
     using SYVARO.Components.Dialogs.SelectArticleAndSystem.Articles.SuggestionList;
     using SYVARO.Files.Commands;
     using SYVARO.Occurrences.Commands;
-    using SYVARO.Systems.Commands;
+    using Desktop.Common.Systems.Commands;
     using SYVARO.VisibilityRules;
     using IComponentFactory = Domain.Services.Components.IComponentFactory;
 

@@ -10,11 +10,11 @@ using SYVARO.Articles.ViewModels;
 using SYVARO.Files.ViewModels;
 using SYVARO.MainWindow.Layout;
 using SYVARO.Occurrences.ViewModels;
-using SYVARO.Products.ViewModels;
-using SYVARO.Specification.ViewModels;
+using Desktop.Common.Products;
+using Desktop.Common.Specification.ViewModels;
 using SYVARO.Systems.SystemBrowser;
 using SYVARO.Systems.SystemGraph;
-using SYVARO.Systems.ViewModels;
+using Desktop.Systems.Lists;
 using SYVARO.VisibilityRules;
 
 namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
