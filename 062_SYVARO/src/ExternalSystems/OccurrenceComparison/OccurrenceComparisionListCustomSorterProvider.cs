@@ -1,6 +1,7 @@
 using System.Collections;
 using System.ComponentModel;
 using Frontend.Controls.WPF.GridListView;
+using Desktop.Common.Occurrences.ExternalComparison;
 
 namespace SYVARO.ExternalSystems.OccurrenceComparison
 {
