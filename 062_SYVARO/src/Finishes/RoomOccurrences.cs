@@ -10,7 +10,6 @@ using Infrastructure.ORM.Persistence;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Property.Model;
 using Torvoza.Galtenix.ORM;
-using SYVARO.PropertyPane.Provider.DbParametricItem;
 
 namespace SYVARO.Finishes
 {
@@ -70,7 +69,7 @@ namespace SYVARO.Finishes
         {
             // Only concrete Occurrence items are kept; other AbstractOccurrence kinds are left out
             // of the panel and the map.
-            var nonTemplateOccurrences = occurrences.OfType<Occurrence>().Select(x => new OccurrenceDisplayablePropertiesProvider(x)).ToList();
+            var nonTemplateOccurrences = occurrences.OfType<Occurrence>().Select(x => (DbParametricItemDisplayablePropertiesProvider<Occurrence>) DbParametricItemDisplayablePropertiesProviderManager.Instance.GetFor(x)).ToList();
             var propertyMapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>();
             var map = nonTemplateOccurrences.Select(x => new KeyValuePair<IDisplayablePropertiesProvider, IList<AttributeDefinition>>(x, x.GetAttributesForPropertyPane(propertyMapper))).ToDictionary(x => x.Key, x => x.Value);
 
@@ -151,7 +150,7 @@ namespace SYVARO.Finishes
         {
             // The new flag is cleared before the save result is known.
             occurrence.IsNew = false;
-            return new OccurrenceDisplayablePropertiesProvider((Occurrence) occurrence.Item).Save();
+            return DbParametricItemDisplayablePropertiesProviderManager.Instance.GetFor(occurrence.Item).Save();
         }
 
         public bool Delete(IOccurrenceViewModel occurrence)

@@ -9,7 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SYVARO.Mappers;
-using SYVARO.PropertyPane.Provider.DbParametricItem;
+using Frontend.Controls.WPF.Property;
 
 namespace SYVARO.Finishes
 {
@@ -32,7 +32,7 @@ namespace SYVARO.Finishes
         {
             // The flag is cleared before persisting, so it is false even when Save returns false.
             occurrence.IsNew = false;
-            return new TemplateOccurrenceDisplayablePropertiesProvider((TemplateOccurrence)occurrence.Item).Save();
+            return DbParametricItemDisplayablePropertiesProviderManager.Instance.GetFor(occurrence.Item).Save();
         }
 
         public bool Delete(IOccurrenceViewModel occurrence)

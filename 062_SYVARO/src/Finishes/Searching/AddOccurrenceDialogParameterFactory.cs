@@ -61,7 +61,7 @@ namespace SYVARO.Finishes.Searching
 		/// <summary>
 		/// Returns null when the category has no article level or that level cannot be loaded.
 		/// </summary>
-		public Articles.Dialogs.NamedEntityParameters<Article> BuildPrepopulatedListParameters( EquipmentListCategory category )
+		public Desktop.Common.Lists.NamedEntityParameters<Article> BuildPrepopulatedListParameters( EquipmentListCategory category )
 		{
 			if ( !category.ArticleLevelId.HasValue )
 			{
@@ -85,7 +85,7 @@ namespace SYVARO.Finishes.Searching
 
 			var articleParams = GetArticleParams( mapper.GetArticleCountByResponsibilitiesAttributeDefinition( category.EquipmentListType.Responsibilities ), finalFilter );
 			// Only the Children settings are passed on, labelled with the level's number and name.
-			return new Articles.Dialogs.NamedEntityParameters<Article>( articleParams.Children, articleLevelNumberAndName );
+			return new Desktop.Common.Lists.NamedEntityParameters<Article>( articleParams.Children, articleLevelNumberAndName );
 		}
 
 		/// <summary>

@@ -26,7 +26,7 @@ namespace SYVARO.Finishes.Searching
         public void ShowAddOccurrenceDialog(EquipmentListCategory category, Action<IList<Article>> onOkAction)
         {
             var parameters = this.parameterFactory.BuildSearchAndTreeViewParameters(category);
-            NamedEntityParameters<Article> prepopulatedListParameters = null;
+            Desktop.Common.Lists.NamedEntityParameters<Article> prepopulatedListParameters = null;
             // The prepopulated list is built only when the category has an article level;
             // otherwise null is passed and the dialog gets no prepopulated list.
             if (category.ArticleLevelId.HasValue)

@@ -30,7 +30,7 @@ namespace SYVARO.Finishes.Searching
         /// The tree and search setup depends on the list category.
         /// </summary>
         TreeListSelectionDialogParameters<ArticleLevel, Article> BuildSearchAndTreeViewParameters(EquipmentListCategory category);
-        NamedEntityParameters<Article> BuildPrepopulatedListParameters(EquipmentListCategory category);
+        Desktop.Common.Lists.NamedEntityParameters<Article> BuildPrepopulatedListParameters(EquipmentListCategory category);
     }
 
     public interface IFinishesDialogsService
