@@ -6,6 +6,7 @@ using Infrastructure.Framework.Configuration;
 using System.Linq;
 using System.Windows.Controls;
 using Frontend.Infrastructure.Commands;
+using Infrastructure.Extensions;
 
 namespace SYVARO.Finishes
 {
