@@ -4,6 +4,7 @@ using Domain.Services;
 using Domain.Services.Systems;
 using Galtenix.Tests.Domain;
 using Galtenix.Tests.Ifc;
+using Galtenix.Tests.Infrastructure;
 using Ifc.Base.IfcClasses;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;
@@ -14,8 +15,9 @@ using Xunit;
 namespace Galtenix.Tests.IfcDesktop
 {
     // D32: importing a component of a model system stores it as one occurrence of the chosen item that
-    // counts all its model instances, and links the instances' GUIDs to it - through the component
-    // persister as the import dialog builds it, the project in PostgreSQL.
+    // counts all its model instances, and links the instances' GUIDs to it; a component joins its system
+    // once - through the component persister as the import dialog builds it, the project in PostgreSQL.
+    [Collection(ConfigureCollection.Name)]
     public class SystemsImportTests : System.IDisposable
     {
         private readonly DomainServiceKernel domain = new DomainServiceKernel();
@@ -30,10 +32,7 @@ namespace Galtenix.Tests.IfcDesktop
             var article = new Article { Name = "Outlet" };
             Assert.True(domain.Get<IDbItemPersister<Article>>().Save(article));
 
-            var occurrences = new CreateOccurrenceService(domain.Get<IProject>(), new NoDefaults(), domain.Get<IDbItemPersister<Occurrence>>(), key => null);
-            var persister = new ImportComponentPersister(occurrences, domain.Get<IOccurrenceIfcGuidPersister>(), null,
-                domain.Get<IPrimarySystemService>(), null, domain.Get<IItemPropertyMapperFactory>(), domain.Get<IDbItemBuilderFactory>());
-            var component = persister.ImportComponent(new ImportArticle(article), null, model.GetAllWithSubtypes<IfcObject>().ToList(), null, null, new MidafenImportLogger());
+            var component = Persister().ImportComponent(new ImportArticle(article), null, model.GetAllWithSubtypes<IfcObject>().ToList(), null, null, new MidafenImportLogger());
 
             Assert.NotNull(component);
             var id = component.Occurrence.Id;
@@ -42,6 +41,42 @@ namespace Galtenix.Tests.IfcDesktop
             Assert.Equal("1hKqBf2Nz0Yv9xQw3FLOIa,2O2Fr$t4X7Zf8NOew3FLOH",
                 domain.Scalar($"SELECT string_agg(ifc_guid, ',' ORDER BY ifc_guid) FROM occurrence_guid WHERE occurrence_id = {id}"));
         }
+
+        [Fact]
+        public void Imported_components_join_their_model_system_once_each()
+        {
+            var model = new TableStore();
+            Terminal(model, 1, "2O2Fr$t4X7Zf8NOew3FLOH"); Terminal(model, 2, "1hKqBf2Nz0Yv9xQw3FLOIa");
+            var article = domain.Save(new Article { Name = "Outlet" });
+            var loop = new ImportSystem(domain.Save(new global::Domain.System { ProjectId = "1", Name = "Supply air" }), (ClassificationEntry)null);
+            var persister = Persister();
+            var instances = model.GetAllWithSubtypes<IfcObject>().ToList();
+            var first = persister.ImportComponent(new ImportArticle(article), null, instances.Take(1), null, null, new MidafenImportLogger());
+            var second = persister.ImportComponent(new ImportArticle(article), null, instances.Skip(1), null, null, new MidafenImportLogger());
+
+            // Linked as the import's component rows link copies (member, not primary); the first one twice, as a
+            // repeated import does. The persister saves through the application's container, as in the client.
+            var previous = global::Infrastructure.DI.Container.Instance;
+            try
+            {
+                global::Infrastructure.DI.Container.InitContainer(global::Infrastructure.Framework.Ninject.ContainerFactory.Create(domain.Kernel));
+                persister.SetSystemMembership(first, loop, false);
+                persister.SetSystemMembership(first, loop, false);
+                persister.SetSystemMembership(second, loop, false);
+            }
+            finally
+            {
+                global::Infrastructure.DI.Container.InitContainer(previous);
+            }
+
+            Assert.Equal(1L, domain.Scalar($"SELECT count(*) FROM system_occurrence_map WHERE system_id = {loop.Id} AND occurrence_id = {first.Occurrence.Id}"));
+            Assert.Equal(1L, domain.Scalar($"SELECT count(*) FROM system_occurrence_map WHERE system_id = {loop.Id} AND occurrence_id = {second.Occurrence.Id}"));
+            Assert.Equal(0L, domain.Scalar($"SELECT count(*) FROM primary_system WHERE system_id = {loop.Id}"));
+        }
+
+        private ImportComponentPersister Persister() =>
+            new ImportComponentPersister(new CreateOccurrenceService(domain.Get<IProject>(), new NoDefaults(), domain.Get<IDbItemPersister<Occurrence>>(), key => null),
+                domain.Get<IOccurrenceIfcGuidPersister>(), null, domain.Get<IPrimarySystemService>(), null, domain.Get<IItemPropertyMapperFactory>(), domain.Get<IDbItemBuilderFactory>());
 
         private static void Terminal(TableStore model, long id, string guid)
         {
