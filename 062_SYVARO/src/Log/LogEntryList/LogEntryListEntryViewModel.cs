@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Domain.Services.Log;
+using Domain.Services.Logs;
 
 namespace SYVARO.Log.LogEntryList {
 	public class LogEntryListEntryViewModel {

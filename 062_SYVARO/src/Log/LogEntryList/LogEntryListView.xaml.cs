@@ -2,6 +2,7 @@ using System.Collections;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using Frontend.WPF.View;
+using Infrastructure.Extensions;
 using Infrastructure.Notification;
 using IView = Frontend.WPF.View.IView;
 
@@ -33,7 +34,7 @@ namespace SYVARO.Log.LogEntryList {
 		}
 
 		public void ExportToExcel(string title) {
-			this.ListView.Export2ExcelCommand.Execute(title);
+			this.ListView.ExportToExcelCommand.Execute(title);
 		}
 
 		object IView.DataContext {

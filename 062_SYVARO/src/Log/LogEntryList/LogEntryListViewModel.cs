@@ -15,7 +15,7 @@ namespace SYVARO.Log.LogEntryList
 
     using Domain;
     using Domain.DynGui;
-    using Domain.Services.Log;
+    using Domain.Services.Logs;
     using Domain.Services.Logs.Articles;
     using Domain.Services.Logs.Occurrences;
     using Domain.Services.Logs.Systems;
@@ -24,6 +24,7 @@ namespace SYVARO.Log.LogEntryList
     using Frontend.WPF.Multithreading;
 
     using Infrastructure.Data;
+    using Infrastructure.Extensions;
     using Infrastructure.ORM.Property.Mapper;
 
     using Torvoza.Galtenix.Classes;
@@ -52,6 +53,8 @@ namespace SYVARO.Log.LogEntryList
 
         private readonly IAsyncHelper loader;
 
+        private readonly ITitleGenerationRules titleGenerationRules;
+
         /// <summary>
         /// Initializes a new instance of the <see cref="LogEntryListViewModel"/> class.
         /// </summary>
@@ -67,16 +70,21 @@ namespace SYVARO.Log.LogEntryList
         /// <param name="asyncHelper">
         /// The async helper.
         /// </param>
+        /// <param name="titleGenerationRules">
+        /// The rules the pane title is built by.
+        /// </param>
         public LogEntryListViewModel(
             Mediator scope, 
             ISqlExecuter executer,
             IProject project,
-            IAsyncHelper asyncHelper)
+            IAsyncHelper asyncHelper,
+            ITitleGenerationRules titleGenerationRules)
             : base(new LogEntryListView(), scope)
         {
             this.executer = executer;
             this.project = project;
             this.loader = asyncHelper;
+            this.titleGenerationRules = titleGenerationRules;
 
             this.LogEntries = new ObservableCollection<LogEntryListEntryViewModel>();
             // The loader is passed as the lock object, so the background fill started by
@@ -134,7 +142,8 @@ namespace SYVARO.Log.LogEntryList
         {
             return new PaneNameSelectionAndSearchTitleBuilder(
                 this.PaneName,
-                SupportsMultiSelection.AsStatic);
+                SupportsMultiSelection.No,
+                this.titleGenerationRules);
         }
 
         /// <summary>
@@ -210,10 +219,9 @@ namespace SYVARO.Log.LogEntryList
                 () => sysLogManager.GetLogsForSystemId(
                     systemId,
                     this.executer,
-                    this.project,
                     new SystemLogManagerGetLogOptions() { GetAll = true }));
 
-            this.TitleController.UpdateTitleBasedOn(systems);
+            this.TitleController.UpdateSelectionTitleBasedOn(systems);
         }
 
         /// <summary>
@@ -257,10 +265,9 @@ namespace SYVARO.Log.LogEntryList
                 () => logManager.GetLogsForOccurrenceId(
                     occurrenceId,
                     this.executer,
-                    this.project,
                     new OccurrenceLogManagerGetLogOptions() { GetAll = true }));
 
-            this.TitleController.UpdateTitleBasedOn(occurrences);
+            this.TitleController.UpdateSelectionTitleBasedOn(occurrences);
         }
 
         /// <summary>
@@ -302,10 +309,9 @@ namespace SYVARO.Log.LogEntryList
                 () => logManager.GetLogsForArticleId(
                     articleId,
                     this.executer,
-                    this.project,
                     new ArticleLogManagerGetLogOptions() { GetAll = true }));
 
-            this.TitleController.UpdateTitleBasedOn(articles);
+            this.TitleController.UpdateSelectionTitleBasedOn(articles);
         }
 
         /// <summary>
@@ -327,7 +333,7 @@ namespace SYVARO.Log.LogEntryList
 
             // Focus on an occurrence, article or system reloads that type's current selection. Any
             // other focused type clears the list.
-            var entityActions = new Dictionary<Type, Action>
+            var entityActions = new Dictionary<Type, global::System.Action>
             {
                 { 
                     typeof(Occurrence), 
@@ -368,7 +374,7 @@ namespace SYVARO.Log.LogEntryList
         {
             // The title is reset with an empty list. The Article type argument only satisfies the
             // generic call.
-            this.TitleController.UpdateTitleBasedOn<Article>(new List<Article>());
+            this.TitleController.UpdateSelectionTitleBasedOn<Article>(new List<Article>());
             this.LogEntries.Clear();
         }
 
@@ -421,7 +427,7 @@ namespace SYVARO.Log.LogEntryList
                         "Time",
                         Language.GetLang("LANG_TIME"))
                     {
-                        DefaultPosition = ++counter, DataFormat = ListViewColumnDataFormat.TimeFormatted,
+                        DefaultPosition = ++counter, DataFormat = ListViewColumnDataFormat.ExcelDate,
                         GroupName = groupName
                     });
             columnDefinitions
@@ -440,7 +446,7 @@ namespace SYVARO.Log.LogEntryList
                         "Action",
                         Language.GetLang("LANG_ACTION"))
                     {
-                        DefaultPosition = ++counter, IncludeOption = ListViewColumnIncludeOption.Hidden, 
+                        DefaultPosition = ++counter, IncludeOption = ListViewColumnIncludeOption.OPTIONAL_DEFAULT_OFF, 
                         GroupName = groupName
                     });
             columnDefinitions
@@ -449,7 +455,7 @@ namespace SYVARO.Log.LogEntryList
                         "Field",
                         Language.GetLang("LANG_FIELD"))
                     {
-                        DefaultPosition = ++counter, IncludeOption = ListViewColumnIncludeOption.Hidden, 
+                        DefaultPosition = ++counter, IncludeOption = ListViewColumnIncludeOption.OPTIONAL_DEFAULT_OFF, 
                         GroupName = groupName
                     });
             columnDefinitions
