@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 using Frontend.WPF.View;
-using Torvoza.Galtenix;
+using Desktop.Common.DynGui;
 
 namespace SYVARO.Articles.Views
 {
