@@ -1,3 +1,5 @@
+using Infrastructure.Extensions;
+
 namespace SYVARO.Toolbar.ViewModels.Perspectives
 {
     /// <summary>
