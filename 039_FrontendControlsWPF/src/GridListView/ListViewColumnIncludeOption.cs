@@ -48,6 +48,11 @@ namespace Frontend.Controls.WPF.GridListView
         // The inclusion new columns get (ColumnDefaultValues.IncludeOption; 010's rule result list).
         Default = OPTIONAL_DEFAULT_ON,
         // 026 ArticleSyncViewModel's default family columns: shown until the user's saved layout leaves them out.
-        PreviouslySelected = OPTIONAL_DEFAULT_ON
+        PreviouslySelected = OPTIONAL_DEFAULT_ON,
+        // 010's room level and room group lists give the space count column, included from the start,
+        // no option (None) or "in the list" (InList), where the other model columns are optional:
+        // the inclusion a column has when none is asked for (ColumnDefaultValues.IncludeOption).
+        None = OPTIONAL_DEFAULT_ON,
+        InList = OPTIONAL_DEFAULT_ON
     }
 }

@@ -21,6 +21,13 @@ namespace Frontend.Controls.WPF.Lists
     public IEnumerable<DbAttributeDefinition> DbAttributeDefinitions { get; set; } = Enumerable.Empty<DbAttributeDefinition>();
 
 
+    /// <summary>
+    /// With the item type's own mapper (ItemPropertyMapperFactory.Create), for 011's lists that sort by an attribute.
+    /// </summary>
+    public ItemListParameters() : this(ItemPropertyMapperFactory.Create<TItem>())
+    {
+    }
+
     public ItemListParameters(IItemPropertyMapper<TItem> itemPropertyMapper)
     {
       this.itemPropertyMapper = itemPropertyMapper;
