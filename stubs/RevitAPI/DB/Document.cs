@@ -111,6 +111,19 @@ namespace Autodesk.Revit.DB {
         public Phase(Document document) : base(document) { }
     }
 
+    public enum ElementOnPhaseStatus {
+        None,
+        Existing,
+        Invalid,
+    }
+
+    public partial class Element {
+        /// <summary>Existing in every phase of its document; Invalid for an id that is no phase there.</summary>
+        public ElementOnPhaseStatus GetPhaseStatus(ElementId phaseId) {
+            return Document.GetElement(phaseId) is Phase ? ElementOnPhaseStatus.Existing : ElementOnPhaseStatus.Invalid;
+        }
+    }
+
     public class PhaseArray : System.Collections.IEnumerable {
         private readonly List<Phase> items = new List<Phase>();
         public int Size { get { return items.Count; } }

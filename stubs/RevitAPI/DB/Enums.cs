@@ -184,6 +184,7 @@ namespace Autodesk.Revit.DB {
         VIEW_UNDERLAY_BOTTOM_ID = -179,
         VIEW_UNDERLAY_ID = -180,
         WALL_ATTR_ROOM_BOUNDING = -181,
+        MATERIAL_ID_PARAM = -182,
     }
 
     public enum BuiltInCategory {

@@ -42,6 +42,14 @@ namespace Infrastructure.Integration.Commands
             return this;
         }
 
+        /// <summary>
+        /// The providers listed one by one (the system import's chains).
+        /// </summary>
+        public RequestsProvider<TDomainObject> ConsistsOf(params IRequestProviderSingle<TDomainObject>[] singleRequestProviders)
+        {
+            return ConsistsOf((IEnumerable<IRequestProviderSingle<TDomainObject>>)singleRequestProviders);
+        }
+
         public void RegisterRequests(IDomainObject importedItem, ICommandGenerationContext inContext)
         {
             if (importedItem == null)

@@ -6,6 +6,9 @@ using Torvoza.Galtenix.Services.Domain;
 
 namespace Integration.Import.Executors
 {
+    // The enclosing Integration.Import holds an older IOccurrenceRoomService without the result.
+    using IOccurrenceRoomService = Torvoza.Galtenix.Services.Domain.IOccurrenceRoomService;
+
     /// <summary>
     /// Assigns an occurrence to a planned room for the equipment list type given in the command.
     /// </summary>

@@ -131,17 +131,17 @@ namespace Torvoza.Galtenix.Revit.Configuration
 			// one repository per selection. A separate To<> binding here would create a second
 			// repository with its own state.
 			this.Bind<IPlannedOccurrencesRepository<PlannedOccurrenceContainer>>()
-				.ToMethod(c => c.Kernel.Get<IPlannedOccurrencesRepository>(c.Parameters.ToArray()));
+				.ToMethod(c => (IPlannedOccurrencesRepository<PlannedOccurrenceContainer>)c.Kernel.Get<IPlannedOccurrencesRepository>(c.Parameters.ToArray()));
 
 			this.Bind<IPlannedArticlesRepository>()
 				.To<PlannedArticlesRepository<PlannedArticleContainer>>().InScope(SystemComponentsScope);
 			this.Bind<IPlannedArticlesRepository<PlannedArticleContainer>>()
-				.ToMethod(c => c.Kernel.Get<IPlannedArticlesRepository>(c.Parameters.ToArray()));
+				.ToMethod(c => (IPlannedArticlesRepository<PlannedArticleContainer>)c.Kernel.Get<IPlannedArticlesRepository>(c.Parameters.ToArray()));
 
 			this.Bind<IModelledInstancesRepository>()
 				.To<ModelledInstancesRepository<IModelledInstanceContainer>>().InScope(SystemComponentsScope);
 			this.Bind<IModelledInstancesRepository<IModelledInstanceContainer>>()
-				.ToMethod(c => c.Kernel.Get<IModelledInstancesRepository>(c.Parameters.ToArray()));
+				.ToMethod(c => (IModelledInstancesRepository<IModelledInstanceContainer>)c.Kernel.Get<IModelledInstancesRepository>(c.Parameters.ToArray()));
 
 			this.Bind<IModelledArticlesRepository>()
 				.To<ModelledArticlesRepository<IModelledArticleContainer>>().InScope(SystemComponentsScope);
@@ -149,7 +149,7 @@ namespace Torvoza.Galtenix.Revit.Configuration
 			this.Bind<IModelledSystemsRepository>()
 				.To<ModelledSystemsRepository<IModelledSystemContainer>>().InScope(x => Scenarios.SelectionChangeScope);
 			this.Bind<IModelledSystemsRepository<IModelledSystemContainer>>()
-				.ToMethod(c => c.Kernel.Get<IModelledSystemsRepository>(c.Parameters.ToArray()));
+				.ToMethod(c => (IModelledSystemsRepository<IModelledSystemContainer>)c.Kernel.Get<IModelledSystemsRepository>(c.Parameters.ToArray()));
 
 			this.Bind<IModelledSystemsCache<IModelledSystemContainer>>()
 				.To<ModelledSystemsCache<IModelledSystemContainer>>().InScope(x => Scenarios.SelectionChangeScope);
@@ -157,7 +157,7 @@ namespace Torvoza.Galtenix.Revit.Configuration
 			this.Bind<IPlannedSystemsRepository>()
 				.To<PlannedSystemsRepository<PlannedSystemContainer>>().InScope(x => Scenarios.SelectionChangeScope);
 			this.Bind<IPlannedSystemsRepository<PlannedSystemContainer>>()
-				.ToMethod(c => c.Kernel.Get<IPlannedSystemsRepository>(c.Parameters.ToArray()));
+				.ToMethod(c => (IPlannedSystemsRepository<PlannedSystemContainer>)c.Kernel.Get<IPlannedSystemsRepository>(c.Parameters.ToArray()));
 
 
 			this.Bind<IPlannedSystemsLoader<PlannedSystemContainer>>()
@@ -173,7 +173,7 @@ namespace Torvoza.Galtenix.Revit.Configuration
 
 			// One provider instance serves both ISpacesProvider and IRoomsProvider within a
 			// selection. Both the rooms and spaces loaders therefore share it.
-			this.Bind<ISpacesProvider, IRoomsProvider>()
+			this.Bind(typeof(ISpacesProvider), typeof(IRoomsProvider))
 				.ToMethod(c => new RevitElementContainmentProvider(CurrentUidoc))
 				.InScope(SystemComponentsScope);
 
@@ -189,7 +189,7 @@ namespace Torvoza.Galtenix.Revit.Configuration
 
 			this.Bind<IPlannedRoomsRepository>().To<PlannedRoomsRepository<PlannedRoomContainer>>().InScope(x => Scenarios.SelectionChangeScope);
 			this.Bind<IPlannedRoomsRepository<PlannedRoomContainer>>()
-				.ToMethod(c => c.Kernel.Get<IPlannedRoomsRepository>(c.Parameters.ToArray()));
+				.ToMethod(c => (IPlannedRoomsRepository<PlannedRoomContainer>)c.Kernel.Get<IPlannedRoomsRepository>(c.Parameters.ToArray()));
 			this.Bind<IPlannedRoomsCache<PlannedRoomContainer>>().To<PlannedRoomsCache<PlannedRoomContainer>>().InScope(x => Scenarios.SelectionChangeScope);
 			// The room and space configs are read when the loader is activated, once per
 			// selection.
@@ -204,7 +204,7 @@ namespace Torvoza.Galtenix.Revit.Configuration
 				.ToMethod(ResolveModelledExternalSystemIdFunc).InScope(x => Scenarios.SelectionChangeScope);
 
 			// The cache is looked up on every call, not when the delegate is created.
-			this.Bind<ResolveToModelledItemExtId>().ToMethod((c) => (id) => c.Kernel.Get<IModelledInstancesCache<IModelledInstanceContainer>>(c.Parameters.ToArray()).ResolveToExtID(id)).InScope(x => Scenarios.SelectionChangeScope);
+			this.Bind<ResolveToModelledItemExtId>().ToMethod((c) => (id) => c.Kernel.Get<IModelledArticlesCache<IModelledArticleContainer>>(c.Parameters.ToArray()).ResolveToExtId(id)).InScope(x => Scenarios.SelectionChangeScope);
 
 			// Mappers have no scope, so a new delegate is made for each request. They keep no
 			// state.
@@ -234,10 +234,10 @@ namespace Torvoza.Galtenix.Revit.Configuration
 			this.Bind<Func<PlannedArticleId, PlannedArticleKey>>()
 				.ToMethod(ResolvePlannedArticleIdToKeyFunc).InScope(x => Scenarios.SelectionChangeScope);
 
-			// The repository is looked up on each call with the parameters of the context that
+			// The planned item cache is looked up on each call with the parameters of the context that
 			// created the delegate.
 			this.Bind<ResolveToPlannedItemExtId>().ToMethod((context) =>
-				(id) => context.Kernel.Get<IPlannedOccurrencesRepository<PlannedOccurrenceContainer>>(context.Parameters.ToArray()).ResolveToExtID(id)).InScope(context => Scenarios.SelectionChangeScope);
+				(id) => context.Kernel.Get<IPlannedArticleCache<PlannedArticleContainer>>(context.Parameters.ToArray()).ResolveToExtID(id)).InScope(context => Scenarios.SelectionChangeScope);
 
 
 			// resolve container keys
@@ -270,16 +270,16 @@ namespace Torvoza.Galtenix.Revit.Configuration
 					.ResolveToKey(id)).InScope(x => Scenarios.SelectionChangeScope);
 			this.Bind<Func<ModelledSpaceId, ModelledRoomKey>>()
 				.ToMethod(ctx => (id) => ctx.Kernel.Get<IModelledSpacesCache<IModelledSpaceContainer>>(ctx.Parameters.ToArray())
-					.ResolveToRoomExtId(id)).InScope(x => Scenarios.SelectionChangeScope);
+					.ResolveToKey(id)).InScope(x => Scenarios.SelectionChangeScope);
 
 			this.Bind<Func<ModelledInstanceId, ModelledSystemExtId>>()
 				.ToMethod(ctx => (id) =>
-				ctx.Kernel.Get<IModelledInstancesCache<IModelledInstanceContainer>>(ctx.Parameters.ToArray()).ResolveToSystemId(id)).InScope(x => Scenarios.SelectionChangeScope);
+				ctx.Kernel.Get<IModelledInstancesCache<IModelledInstanceContainer>>(ctx.Parameters.ToArray()).ResolveToSystemExtId(id)).InScope(x => Scenarios.SelectionChangeScope);
 			this.Bind<Func<PlannedOccurrenceId, PlannedSystemExtId>>()
 				.ToMethod(ctx => (id) => ctx.Kernel.Get<IPlannedOccurrencesCache<PlannedOccurrenceContainer>>(ctx.Parameters.ToArray()).ResolveToSystemExtId(id)).InScope(x => Scenarios.SelectionChangeScope);
 
-			this.Bind<ResolveToPlannedSystemKey>().ToMethod(ctx => id => ctx.Kernel.Get<IPlannedSystemsCache<PlannedSystemContainer>>(ctx.Parameters.ToArray())
-				.ResolveToKey(id)).InScope(x => Scenarios.SelectionChangeScope);
+			this.Bind<ResolveToPlannedSystemKey>().ToMethod(ctx => (id, discipline) => ctx.Kernel.Get<IPlannedSystemsCache<PlannedSystemContainer>>(ctx.Parameters.ToArray())
+				.ResolveToKey(id, discipline)).InScope(x => Scenarios.SelectionChangeScope);
 
 			// The projection casts to ModelledInstanceContainer. Repository items of any other
 			// IModelledInstanceContainer type throw InvalidCastException.
@@ -429,13 +429,13 @@ namespace Torvoza.Galtenix.Revit.Configuration
 		private Func<PlannedSystemId, PlannedSystemExtId> ResolvePlannedExternalSystemIdFunc(IContext context)
 		{
 			var cache = context.Kernel.Get<IPlannedSystemsCache<PlannedSystemContainer>>(context.Parameters.ToArray());
-			return cache.ResolveToExternalId;
+			return cache.ResolveToExtID;
 		}
 
 		private Func<ModelledSystemId, ModelledSystemExtId> ResolveModelledExternalSystemIdFunc(IContext context)
 		{
 			var cache = context.Kernel.Get<IModelledSystemsCache<IModelledSystemContainer>>(context.Parameters.ToArray());
-			return cache.ResolveToExternalId;
+			return cache.ResolveToExtID;
 		}
 
 		/// <summary>

@@ -1,27 +1,3 @@
-namespace Torvoza.Galtenix.Revit.FamilyManagment
-{
-    using System;
-    using Autodesk.Revit.DB;
-    using Domain;
-    using System.Collections.Generic;
-
-    internal interface IModelProvider
-    {
-        /// <summary>
-        /// Resolves the model element linked to an article from an already collected set, which
-        /// avoids scanning the document again for each article.
-        /// </summary>
-        Element GetLinked(Article article, IEnumerable<Element> allModelArticles);
-        /// <summary>
-        /// Same lookup but searches the whole document; costlier when called per article.
-        /// </summary>
-        Element GetLinked(Article article, Document doc);
-        /// <summary>
-        /// Returns the element the matcher accepts within the document.
-        /// </summary>
-        Element Find(Document doc, Predicate<Element> matcher);
-    }
-}
 namespace Torvoza.Galtenix.Revit.ImportRooms
 {
 	/// <summary>
@@ -42,50 +18,6 @@ namespace Torvoza.Galtenix.Revit.Linking
     public interface IUnlinkingService
     {
         void Unlink(ILinkedItem<IExternalItem, IParametricItem> linkedItem);
-    }
-}
-namespace Torvoza.Galtenix.Revit.RevitServices
-{
-    using Autodesk.Revit.DB;
-    using Classes;
-    using Infrastructure.Syntax;
-    using ArchitectureElement = Autodesk.Revit.DB.Architecture.Room;
-    using MechanicalElement = Autodesk.Revit.DB.Mechanical.Space;
-
-    public interface IDocumentCategoryCache
-    {
-        /// <summary>
-        /// False until Refresh has run; the lookups below are only meaningful after that.
-        /// </summary>
-        bool Ready
-        {
-            get;
-        }
-
-        bool HasCategoryWithName(string name);
-        bool HasCategoryWithId(int id);
-        /// <summary>
-        /// Rebuilds the cached category names and ids from the current command data; call again
-        /// after categories change in the document.
-        /// </summary>
-        void Refresh(IRevitCommandData data);
-    }
-
-    public interface IRoomsProvider
-    {
-        /// <summary>
-        /// Maybe carries the case where the element lies in no room, so callers must handle the
-        /// empty result rather than expect null.
-        /// </summary>
-        Maybe<ArchitectureElement> DetermineRoomContaining(Element instance);
-    }
-
-    public interface ISpacesProvider
-    {
-        /// <summary>
-        /// As with rooms, an element outside every space yields an empty Maybe.
-        /// </summary>
-        Maybe<MechanicalElement> DetermineSpaceContaining(Element instance);
     }
 }
 namespace Torvoza.Galtenix.Revit.Systems.View

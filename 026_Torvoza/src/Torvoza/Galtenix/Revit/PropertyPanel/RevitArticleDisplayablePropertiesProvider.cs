@@ -149,12 +149,12 @@ namespace Torvoza.Galtenix.Revit.PropertyPanel
             // after base.Save() the item is synchronized with the external Revit element type
             var syncManager = new RevitElementTypeSyncManager(this.configProvider.GetAttributeConfigurationForItem(this.LinkedItem));
             // Here the flag is write permission, whereas occurrences use limited permission.
-            var result = syncManager.SyncItemData(this.Item, ExternalItem, this.Item.UserPermission.HasWritePermission());
+            var result = syncManager.SyncItemData(this.Item, ExternalItem, this.Item.UserPermission.HasWritePermission(), false, false);
             if (this.Item.UserPermission.HasWritePermission())
             {
                 // With write permission and no element that updates the external item, the item is
                 // saved explicitly; a failed sync skips that save.
-                if (!this.Config.Elements.Any(x => x.Direction == AttributeConfigurationElementDirection.UpdateExternal))
+                if (!this.Config.Elements.Any(x => x.Direction == AttributeConfigurationElementDirection.ToExternalApplication))
                 {
                     result = result && this.persister.Save(this.Item);
                 }

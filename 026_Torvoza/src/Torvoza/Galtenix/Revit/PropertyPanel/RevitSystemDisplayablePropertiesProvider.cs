@@ -96,7 +96,7 @@ namespace Torvoza.Galtenix.Revit.PropertyPanel
             var syncItem = new SystemSyncItem(Item, this.userPermission, this.persister, this.ItemBuilder);
             // The final true argument is passed unconditionally here, unlike the occurrence and
             // article providers, which pass a permission check.
-            return syncManager.SyncItemData(syncItem, ExternalItem, true);
+            return syncManager.SyncItemData(syncItem, ExternalItem, true, false, false);
         }
     }
 }

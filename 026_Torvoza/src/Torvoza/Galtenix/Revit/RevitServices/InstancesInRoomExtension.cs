@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB.Electrical;
@@ -36,6 +37,84 @@ namespace Torvoza.Galtenix.Revit.RevitServices
         instancesDocument,
         instancesDocumentTransform,
         rvtRoomIdDef) ?? Enumerable.Empty<Element>();
+    }
+
+    /// <summary>
+    /// The instances of the categories that lie in the room or space: those whose box touches the
+    /// room's box (carried into the instances document), present in the room's phase (matched by
+    /// name in a linked document), in the main model or a primary design option, and placed in the
+    /// element by BelongsToSpatialElement with the ceiling, floor and boundary tolerances of the
+    /// plug-in's options (revit-*-tolerance, en-US numbers; 0 when unset). Null when the element has
+    /// no box or the linked document has no phase of that name.
+    /// </summary>
+    private static IEnumerable<Element> FamilyInstancesInRoomGeometry(SpatialElement element,
+      IEnumerable<Category> categories,
+      Document instancesDocument,
+      Transform instancesDocumentTransform,
+      IExternalAttributeDefinition roomKeyAttributeDefinition)
+    {
+      var roomBox = element.get_BoundingBox(null);
+      if (roomBox == null)
+        return null;
+
+      var epsilonCeiling = ReadTolerance("revit-ceiling-tolerance");
+      var epsilonFloor = ReadTolerance("revit-floor-tolerance");
+      var epsilonPerimeter = ReadTolerance("revit-boundary-tolerance");
+
+      var toInstancesDoc = instancesDocumentTransform.Inverse;
+      var min = toInstancesDoc.OfPoint(roomBox.Min);
+      var max = toInstancesDoc.OfPoint(roomBox.Max);
+      var outline = new Outline(min, max);
+      if (outline.IsEmpty)
+      {
+        outline = new Outline(
+          new XYZ(Math.Min(min.X, max.X), Math.Min(min.Y, max.Y), Math.Min(min.Z, max.Z)),
+          new XYZ(Math.Max(min.X, max.X), Math.Max(min.Y, max.Y), Math.Max(min.Z, max.Z)));
+        if (outline.IsEmpty)
+          return null;
+      }
+
+      var categoryFilter = new LogicalOrFilter(categories.Select(category => (ElementFilter) new ElementCategoryFilter(category.Id)).ToList());
+      var instances = new FilteredElementCollector(instancesDocument)
+        .WherePasses(new LogicalAndFilter(categoryFilter, new BoundingBoxIntersectsFilter(outline)))
+        .ToElements();
+
+      var phase = element.Document.GetElement(element.get_Parameter(BuiltInParameter.ROOM_PHASE).AsElementId()) as Phase;
+      if (phase != null && !Equals(instancesDocument, element.Document))
+      {
+        phase = instancesDocument.Phases.Cast<Phase>().FirstOrDefault(p => p.Name == phase.Name);
+        if (phase == null)
+          return null;
+      }
+
+      var result = new List<Element>();
+      foreach (var instance in instances)
+      {
+        if (phase != null)
+        {
+          var status = instance.GetPhaseStatus(phase.Id);
+          if (!(status > ElementOnPhaseStatus.None && status < ElementOnPhaseStatus.Invalid))
+            continue;
+        }
+
+        if (instance.DesignOption != null && !instance.DesignOption.IsPrimary)
+          continue;
+
+        if (BelongsToSpatialElement(element, instancesDocumentTransform, epsilonCeiling, epsilonFloor, epsilonPerimeter,
+              instance, phase, roomKeyAttributeDefinition))
+        {
+          result.Add(instance);
+        }
+      }
+
+      return result;
+    }
+
+    private static double ReadTolerance(string preference)
+    {
+      double tolerance;
+      return double.TryParse(Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.GetPreferenceValue(preference), NumberStyles.Float,
+        CultureInfo.CreateSpecificCulture("en-us"), out tolerance) ? tolerance : 0.0;
     }
 
     private static bool BelongsToSpatialElement(SpatialElement element,

@@ -54,6 +54,9 @@ using Parameter = Ninject.Parameters.Parameter;
 
 namespace AddIns.Revit.Import.Instances.ContextSystem
 {
+    // 061's global VO ProgressDialog would hide the plug-in's window from the usings above.
+    using ProgressDialog = Torvoza.Galtenix.Revit.Views.ProgressDialog;
+
     public class ImportSystemsAndComponents
     {
         /// <summary>
