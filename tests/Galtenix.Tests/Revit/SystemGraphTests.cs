@@ -1,6 +1,7 @@
 using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;
+using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Components.SystemGraph;
 using Xunit;
 
@@ -17,9 +18,9 @@ namespace Galtenix.Tests.Revit
             return c;
         }
 
-        private static FamilyInstance Instance(Document doc)
+        private static FamilyInstance Instance(Document doc, FamilySymbol type = null)
         {
-            return new FamilyInstance(doc, null) { MEPModel = new MEPModel { ConnectorManager = new ConnectorManager() } };
+            return new FamilyInstance(doc, type) { MEPModel = new MEPModel { ConnectorManager = new ConnectorManager() } };
         }
 
         [Fact]
@@ -43,6 +44,31 @@ namespace Galtenix.Tests.Revit
 
             Assert.Equal(new[] { terminal.Id, pump.Id, pipe.Id }, graph.GetComponentsSorted().Select(e => e.Id).ToArray());
             Assert.False(graph.ContainsElement(other.Id));
+        }
+
+        // The import's view of a system (RevitSystem.GetInstances): the components placed from family types,
+        // type by type in the walk's order; a pipe (no family type) is no component.
+        [Fact]
+        public void A_systems_components_are_its_family_instances_grouped_by_type()
+        {
+            var doc = new Document(null, "model");
+            var system = new PipingSystem(doc);
+            var pumpType = new FamilySymbol(doc, new Family(doc));
+            var terminalType = new FamilySymbol(doc, new Family(doc));
+            var pump = Instance(doc, pumpType);
+            var pipe = new MEPCurve(doc);
+            var first = Instance(doc, terminalType);
+            var second = Instance(doc, terminalType);
+            system.BaseEquipment = pump;
+            system.Elements.Insert(first);
+            system.Elements.Insert(second);
+            Connector(pump, system, pump.MEPModel.ConnectorManager).ConnectTo(Connector(pipe, system, pipe.ConnectorManager));
+            Connector(pipe, system, pipe.ConnectorManager).ConnectTo(Connector(first, system, first.MEPModel.ConnectorManager));
+            Connector(pipe, system, pipe.ConnectorManager).ConnectTo(Connector(second, system, second.MEPModel.ConnectorManager));
+
+            var components = new RevitSystem(system).GetInstances().Cast<RevitInstance>().Select(i => i.RevitElement.Id).ToArray();
+
+            Assert.Equal(new[] { first.Id, second.Id, pump.Id }, components);
         }
     }
 }
