@@ -29,6 +29,8 @@ using System.Linq;
 namespace Integration.Revit.ComponentLinking.Services
 {
     using IProject = Domain.IProject;
+    // The enclosing Integration.Revit holds 018's identical older interface; the parameter service made here is 026's.
+    using ICanCreateMissingSharedParameters = Torvoza.Galtenix.Revit.ComponentLinking.ICanCreateMissingSharedParameters;
     /// <summary>
     /// Entry point for the linking dialog: builds loaders and services per call from the current
     /// document's attribute configuration, so each call sees the configuration as it is now.
