@@ -133,11 +133,11 @@ namespace Galtenix.Components
         {
             var systemGraph = SystemGraph.Create(system, doc);
             var traverseSystemFlags = TraverseSystemFlags.OneLevelOnly;
-            // The registry flag defaults to true; only an explicit false stops the traversal from
-            // passing through multiport components.
+            // The registry flag (the import dialog's "traverse physical connections") defaults to
+            // true; only an explicit false stops the traversal along physical connections.
             if (!Desktop.Common.Registry.Registry.ReadBooleanDefaultTrue(Desktop.Common.Registry.Registry.Key.ImportSystemTraverseConnectors))
             {
-                traverseSystemFlags &= ~TraverseSystemFlags.ThroughMultiports;
+                traverseSystemFlags &= ~TraverseSystemFlags.Physical;
             }
             systemGraph.Inspect(new TraverseSystemSetting(traverseSystemFlags));
             var systemComponents = systemGraph.GetComponentsSorted();

@@ -132,7 +132,7 @@ namespace AddIns.Revit.Import.Instances.ContextItem
         {
             // Selection-change scope is reset before anything else so state from a previous run
             // does not leak into this import.
-            ScenariosBase.ResetSelectionChangeScope();
+            Torvoza.Galtenix.Revit.Scenarios.ResetSelectionChangeScope();
             var mergedConfigSelectorFactory = this.mergedOccurrenceConfigurationSelectorFactoryFactory.Create();
             // To link or unlink Instances, we require the configurations of the Instances:
             var occurrenceConfiguration = SystemComponentsScenario.OccurrenceConfig;
@@ -189,7 +189,7 @@ namespace AddIns.Revit.Import.Instances.ContextItem
                 new CreateOccurrenceCommandProvider(),
                 new LinkOccurrenceCommandProvider(this.modelledInstancesRepository),
                 new ImportOccurrenceGuidsCommandProvider(),
-                new SetOccurrenceRoomMembershipAsInModelCommandProvider(createMissing: true)
+                new SetOccurrenceRoomMembershipAsInModelCommandProvider(isMovingToAnotherRoomEnabled: true)
             };
 
             // Deletion of unlinked occurrences is only added when requested; otherwise the
@@ -215,12 +215,12 @@ namespace AddIns.Revit.Import.Instances.ContextItem
                 // Instances sharing both planned occurrence data and planned article data are
                 // grouped into one component and share one set of requests.
                 var instanceGroups = grouper
-                    .Group(rest, GroupBy.PlannedOccurrenceData | GroupBy.PlannedArticleData)
-                    .Select(x => new ComponentToImport(x.Instances, occurrenceManager, initialState: null))
+                    .Group(rest, GroupBy.Occurrence | GroupBy.Article)
+                    .Select(x => new ComponentToImport(x.Instances, occurrenceManager, null))
                     .ToList();
 
                 var componentToLinkAndSyncIndividually = instancesWithoutOccurrence.Select(
-                    x => new ComponentToImport(new[] { x }, occurrenceManager, initialState: null));
+                    x => new ComponentToImport(new[] { x }, occurrenceManager, null));
                 // Union also drops duplicate components, by whatever equality ComponentToImport
                 // defines.
                 var componentsToImport = instanceGroups.Union(componentToLinkAndSyncIndividually);
@@ -250,7 +250,7 @@ namespace AddIns.Revit.Import.Instances.ContextItem
             var executer = this.executer.Value;
             // This persister is built on the shared executer, while CreateOccurrenceService uses
             // the injected occurrencePersister instead.
-            IDbItemPersister<Occurrence> occurrencePersister = new DbItemPersister<Occurrence>(executer);
+            var occurrencePersister = new DbItemPersister<Occurrence>(executer);
             var occurrenceSyncManager = new SyncManagerOccurrence(occurrencePersister, this.user.Value,
                 messageBoxService, occurrenceConfiguration);
             ICanGetMergedCondigurationForCategory mergedOccurrenceConfigurationSelector =

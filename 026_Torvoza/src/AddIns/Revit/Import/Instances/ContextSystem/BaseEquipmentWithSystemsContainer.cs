@@ -42,6 +42,15 @@ namespace AddIns.Revit.Import.Instances.ContextSystem {
                 Others = l.Where(x => !x.IsPicked).Select(x => x.Item).ToList()
             };
         }
+        /// <summary>An item with the condition's answer for it (held nowhere; Divide pairs them).</summary>
+        class PickCandidate<TItem, TPicked> {
+            public PickCandidate(TItem item, TPicked isPicked) {
+                Item = item;
+                IsPicked = isPicked;
+            }
+            public TItem Item { get; }
+            public TPicked IsPicked { get; }
+        }
         class Container<TPicked, T> : IEnumerableDivided<TPicked, T> {
             public IEnumerable<TPicked> Picked { get; set; }
             public IEnumerable<T> Others { get; set; }

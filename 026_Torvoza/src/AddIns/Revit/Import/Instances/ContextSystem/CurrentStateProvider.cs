@@ -15,6 +15,9 @@ using Infrastructure.Extensions;
 
 namespace AddIns.Revit.Import.Instances.ContextSystem
 {
+  // The enclosing AddIns holds 027's planned occurrence type of the same name.
+  using IAmPlannedOccurrence = Integration.Import.IAmPlannedOccurrence;
+
   public class ModelledSystemGroupWithBaseComponentWithClassification
   {
     public Maybe<IAmPlannedOccurrence> PlannedBaseComponent { get; set; }

@@ -14,6 +14,9 @@ using Integration.Import;
 
 namespace AddIns.Revit.Import.Instances.ContextSystem
 {
+    // The enclosing AddIns holds 027's planned occurrence types of the same names.
+    using IAmPlannedOccurrence = Integration.Import.IAmPlannedOccurrence;
+
     /// <summary>
     /// Builds a scope for the chosen modelled systems. Lookups are deferred until the scope is
     /// asked for its instances or occurrences.

@@ -12,6 +12,9 @@ using Integration.Import.InitialState;
 using Desktop.Common.Registry;
 
 namespace AddIns.Revit.Import.Instances.ContextSystem {
+    // The enclosing AddIns holds 027's planned occurrence types of the same names.
+    using IAmPlannedOccurrence = Integration.Import.IAmPlannedOccurrence;
+
 
     /// <summary>
     /// Builds, per chosen base equipment, the matched base component plus each matched system and

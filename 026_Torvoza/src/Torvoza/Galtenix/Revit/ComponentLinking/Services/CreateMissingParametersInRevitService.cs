@@ -63,11 +63,12 @@ namespace Torvoza.Galtenix.Revit.ComponentLinking.Services
 		}
 
 		/// <summary>
-		/// Only a category-level match counts; any other match result leaves the configuration out.
+		/// Only a configuration for the instance's own category counts (018's twin: MatchesCategoryToItemCategory);
+		/// a parent-category match leaves it out.
 		/// </summary>
 		private static bool IsApplicable(IAttributeConfigurationPersisted configuration, IHaveCategory toInstance)
 		{
-			return configuration.IsMatch(toInstance) == ConfigMatchType.Category;
+			return configuration.IsMatch(toInstance) == ConfigMatchType.Exact;
 		}
 
 		private void CreateParametersPerConfiguration(IAttributeConfiguration configuration, IEnumerable<Category> categories)

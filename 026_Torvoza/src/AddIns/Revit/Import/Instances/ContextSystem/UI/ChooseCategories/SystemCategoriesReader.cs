@@ -27,6 +27,12 @@ namespace AddIns.Revit.Import.Instances.ContextSystem.UI.ChooseCategories
 
         private readonly PreferenceProvider preferenceProvider;
 
+        public SystemCategoriesReader(Document doc, PreferenceProvider preferenceProvider)
+        {
+            this.doc = doc;
+            this.preferenceProvider = preferenceProvider;
+        }
+
         public IEnumerable<Category> AllCategories
         {
             get

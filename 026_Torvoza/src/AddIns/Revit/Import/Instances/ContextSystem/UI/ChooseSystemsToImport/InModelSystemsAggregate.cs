@@ -4,6 +4,10 @@ using Infrastructure.Syntax;
 using Integration.Import;
 
 namespace AddIns.Revit.Import.Instances.ContextSystem.UI.ChooseSystemsToImport {
+    // The enclosing AddIns holds 027's planned occurrence types of the same names.
+    using IAmPlannedOccurrence = Integration.Import.IAmPlannedOccurrence;
+    using PlannedOccurrence = Integration.Import.PlannedOccurrence;
+
   /// <summary>
   /// Groups the systems that share one base component, or share none. With no base component, a
   /// classification or planned component can stand in for it.
@@ -64,13 +68,13 @@ namespace AddIns.Revit.Import.Instances.ContextSystem.UI.ChooseSystemsToImport {
       // A component outside any room is recorded with the NotInPlannedRoom marker instead of null.
       BaseCmpPlannedMaybe = new PlannedOccurrence {
         Id = System.Convert.ToString(occurrence.Id),
-        Description = ((IPropObservable)occurrence).GetProperty(x => x.ClassificationNumber).Get(),
+        Description = occurrence.ClassificationNumber,
         Quantity = occurrence.Quantity,
         InRoom = occurrence.Room == null ? new Either<IAmPlannedRoom, NotInPlannedRoom>(NotInPlannedRoom.Statement) : new PlannedRoom {
           Id = System.Convert.ToString(occurrence.Room.Id),
-          Description = ((IPropObservable)occurrence.Room).GetProperty(x => x.Description).Get()
+          Description = occurrence.Room.Description
         }
-      }.Maybe<IAmPlannedOccurrence>();
+      }.AThingOrNothing<IAmPlannedOccurrence>();
       ClassificationMaybe = Maybe<ClassificationEntry>.Nothing;
       return this;
     }

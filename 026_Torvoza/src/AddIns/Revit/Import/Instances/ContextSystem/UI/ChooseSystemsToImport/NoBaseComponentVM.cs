@@ -29,6 +29,9 @@ using Domain.Services;
 using Torvoza.Galtenix.Library;
 
 namespace AddIns.Revit.Import.Instances.ContextSystem.UI.ChooseSystemsToImport {
+    // The enclosing AddIns holds 027's planned occurrence types of the same names.
+    using IAmPlannedOccurrence = Integration.Import.IAmPlannedOccurrence;
+
   /// <summary>
   /// Row for systems with no base component in the model. The user can pick a classification or a
   /// planned component, and either one makes the child systems importable.

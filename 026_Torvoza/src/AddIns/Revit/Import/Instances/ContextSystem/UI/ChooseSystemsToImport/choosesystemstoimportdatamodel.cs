@@ -33,7 +33,7 @@ namespace AddIns.Revit.Import.Instances.ContextSystem.UI.ChooseSystemsToImport
             if (component == null)
             {
                 component = new InModelSystemsAggregate(new InModelComponentDM(
-                    baseComponent.Item1, isSelectedInModel: false, isImportedByDefault: false));
+                    baseComponent.Item1, canBeImported: false, toBeImportedByDefault: false));
                 this.rootNodes.Add(component);
             }
 
@@ -43,7 +43,7 @@ namespace AddIns.Revit.Import.Instances.ContextSystem.UI.ChooseSystemsToImport
 
                 if (system == null)
                 {
-                    system = new InModelSystemDM(cmp, isSelectedInModel: false, isImportedByDefault: false);
+                    system = new InModelSystemDM(cmp, canBeImported: false, toBeImportedByDefault: false);
 
                     // A system bound to a different base component cannot be imported from this
                     // node; systems without a base component, or nodes without one, stay
