@@ -19,6 +19,11 @@ namespace Domain
         public int EquipmentListTypeId { get; set; }
 
         /// <summary>
+        /// The list type the category belongs to (062's finishes pick the items a category offers by its responsibilities).
+        /// </summary>
+        public EquipmentListType EquipmentListType { get; set; }
+
+        /// <summary>
         /// Nullable, so a category does not need an article level.
         /// </summary>
         public int? ArticleLevelId { get; set; }

@@ -26,6 +26,9 @@ namespace Domain
             Value("equipment_list_type_id")
                 .BindTo(x => x.EquipmentListTypeId);
 
+            BelongsTo<EquipmentListType>("equipment_list_type_id")
+                .BindAlwaysTo(x => x.EquipmentListType);
+
             Value("article_level_id")
                 .BindTo(x => x.ArticleLevelId);
         }
