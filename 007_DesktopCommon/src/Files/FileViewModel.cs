@@ -575,11 +575,13 @@ namespace Desktop.Common.Files
         private void ViewAddOccurrences()
         {
             var occurrences = Occurrences.Values.ToList();
-            // Already linked occurrences are excluded, as are those whose permission is NoReadLink
-            // or NoAccess and those with user permission at or above WriteAccess.
+            // Already linked occurrences are excluded, as are those without access and those with
+            // user permission at or above WriteAccess (read only). The stored occurrence_permission
+            // is UserPermission (older code named it Permission, its no-access values
+            // SystemPermission.NoReadLink/NoAccess; PermissionLevel has NoAccess).
             var occurrencesFilter = DbFilter.For<Occurrence>(w => w
                 .Where(o => o.Id).NotIn(occurrences.Select(s => s.Id))
-                .And(o => o.Permission).NotIn(SystemPermission.NoReadLink, SystemPermission.NoAccess)
+                .And(o => o.UserPermission).NotIn(new Enum[] { PermissionLevel.NoAccess })
                 .And(o => o.UserPermission).IsLessThan(PermissionLevel.WriteAccess));
 
             // A search term narrows the results by classification or article fields. It is always
