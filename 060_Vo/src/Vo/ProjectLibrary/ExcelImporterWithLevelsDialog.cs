@@ -34,6 +34,11 @@ namespace Vo.ProjectLibrary
         {     
         }
 
+        /// <summary>The same dialog owned by a VO window (014's room importer, which ProjectWindow opens), modal as above.</summary>
+        public ExcelImporterWithLevelsDialog(Vulcan.VO.Window oOwner, Project oProject) : base(oOwner, oProject, true)
+        {
+        }
+
         /// <summary>
         /// Add level atributes. If there are x many levels, the new atributes are tied to the i'th levels. 
         /// For instance, if there are 4 levels, the new atributes are tied to the NO and NAME properties of level 1, 
