@@ -28,7 +28,6 @@ using static VulcanVOGUIClasses.Functions;
 using Usual = Vulcan.__Usual;
 using Array = Vulcan.__Array;
 using Functions = global::Library.Functions;
-using MidafenViewModel = SYVARO.MainWindow.ViewModels.MidafenViewModel;
 using Pointer = Vulcan.VO.Pointer;
 
 
@@ -305,7 +304,7 @@ namespace Torvoza.Galtenix
             {
                 // The systems and components import is 050's (034's copy, which this window named,
                 // stands in OtherCopies): shown as the client's module binds it (D32).
-                Frontend.Infrastructure.DI.Container.Instance.Get<Integration.Ifc.IMidafenImportViewModelWrapper>().ShowAsDialog();
+                global::Frontend.Infrastructure.DI.Container.Instance.Get<Integration.Ifc.IMidafenImportViewModelWrapper>().ShowAsDialog();
 
                 Pointer = new Pointer(6);
             }
@@ -1432,30 +1431,31 @@ namespace Torvoza.Galtenix
             new TdbViewWindow(this, __Usual.op_Implicit(oProject)).Show();
         }
 
+        /// <summary>
+        /// Shows the perspective in the client's shell: the Midafen menu entries opened 062's stand-alone
+        /// window on it (SYVARO MidafenViewModel, the older form of the shell's perspective modules).
+        /// </summary>
+        private void ShowShellPerspective(global::Desktop.Common.Perspective.ModuleType eModule)
+        {
+            var oModules = global::Frontend.Infrastructure.DI.Container.Instance.Get<global::Desktop.Common.MainViews.IModuleManager>();
+            oModules.SetCurrentModule(oModules.GetPerspectiveModule(eModule));
+        }
+
         public virtual void OpenNewMidafenFFE(params Usual[] aArgs)
         {
             SetPointerHourGlass();
-            var viewModel = MidafenViewModel.GetInstance(oProject);
-            viewModel.Perspectives.ShowPerspective(Desktop.Common.Perspective.PerspectiveTypes.Details);
-            viewModel.View.Show();
-            viewModel.View.BringToFront();
+            ShowShellPerspective(global::Desktop.Common.Perspective.ModuleType.Ffe);
             SetPointerArrow();
         }
 
         public virtual void OpenNewMidafenDocuments(params Usual[] aArgs)
         {
-            var viewModel = MidafenViewModel.GetInstance(oProject);
-            viewModel.Perspectives.ShowPerspective(Desktop.Common.Perspective.PerspectiveTypes.Documents);
-            viewModel.View.Show();
-            viewModel.View.BringToFront();
+            ShowShellPerspective(global::Desktop.Common.Perspective.ModuleType.Docs);
         }
 
         public virtual void OpenNewMidafenCompanies(params Usual[] aArgs)
         {
-            var viewModel = MidafenViewModel.GetInstance(oProject);
-            viewModel.Perspectives.ShowPerspective(Desktop.Common.Perspective.PerspectiveTypes.Companies);
-            viewModel.View.Show();
-            viewModel.View.BringToFront();
+            ShowShellPerspective(global::Desktop.Common.Perspective.ModuleType.Company);
         }
 
         public virtual void OpenNewMidafenDataSource(params Usual[] aArgs)
@@ -1478,10 +1478,7 @@ namespace Torvoza.Galtenix
 
         public virtual void OpenNewMidafenSystems(params Usual[] aArgs)
         {
-            var viewModel = MidafenViewModel.GetInstance(oProject);
-            viewModel.Perspectives.ShowPerspective(Desktop.Common.Perspective.PerspectiveTypes.Systems);
-            viewModel.View.Show();
-            viewModel.View.BringToFront();
+            ShowShellPerspective(global::Desktop.Common.Perspective.ModuleType.Systems);
         }
 
         public virtual void OpenMidafenDynamicWindowEditor(params Usual[] aArgs)
