@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using Languages;
 using Desktop.Common;
+using Desktop.Common.Classification.Views;
 using Desktop.Common.MainViews;
 using Desktop.Common.Navigation;
 using Desktop.Common.Panes;
