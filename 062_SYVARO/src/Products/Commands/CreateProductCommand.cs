@@ -14,6 +14,7 @@ using Desktop.Common.Property;
 using SYVARO.Firms.Commands;
 using SYVARO.Occurrences.ViewModels;
 using SYVARO.Products.Services;
+using Desktop.Common.Dialogs.Product;
 using Frontend.WPF.Dialogs;
 using Frontend.WPF;
 using Infrastructure.Property.Model;
