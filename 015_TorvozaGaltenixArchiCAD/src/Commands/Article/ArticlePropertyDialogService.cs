@@ -76,7 +76,7 @@ namespace Torvoza.Galtenix.ArchiCAD.Commands.Article
             SimplePropertyDialogViewModel dialogViewModel = new SimplePropertyDialogViewModel(propertyDialog, viewModel);
 
             // This call is modal, so the edit event below fires only after the dialog closes.
-            DialogHelper.ShowDialog(propertyDialog, dialogViewModel, useMainWindowAsOwner: true);
+            DialogHelper.ShowDialog(propertyDialog, dialogViewModel, setOwner: true);
 
             // The edit event fires for the article whether the user saved or cancelled.
             scope.For<Infrastructure.ORM.IParametricItem>().Edit.FireAfter(article);
