@@ -113,11 +113,6 @@ namespace Torvoza.Galtenix.Classes
 			SetUserPreferenceValue(cKey, cValue);
 		}
 
-		public virtual void SetGlobalRegistryPreferenceValue(string cKey, object oValue)
-		{
-			SetUserPreferenceValue(cKey, oValue);
-		}
-
 		/// <summary>The RFP (room function programme) windows are the room data sheet windows.</summary>
 		public virtual Domain.DynGui.WindowCache RFPWindowCache => RdsWindowCache;
 

@@ -60,11 +60,11 @@ namespace Torvoza.Galtenix.Classes
             this.TakeValuesFromLevel();
         }
 
-        public virtual AbstractRoomLevel Level => this.oLevel;
+        internal AbstractRoomLevel Level => this.oLevel;
 
-        public virtual GrossNetAreaData Parent => this.oParent;
+        internal GrossNetAreaData Parent => this.oParent;
 
-        public virtual List<GrossNetAreaData> Children => this.aChildren;
+        internal List<GrossNetAreaData> Children => this.aChildren;
 
         /// <summary>
         /// Sublevels or rooms of its own.

@@ -337,7 +337,10 @@ public partial class ArticleExcelUpdaterDialog : ExcelUpdaterDialog, Desktop.Com
         ItemClassificationEntryDataImporter oEntryImporter = new ItemClassificationEntryDataImporter();
         Dictionary<int, ItemClassificationEntryData> oItemEntries;
         if (!this.oClassificationEntryDataMap.TryGetValue(oArticle.ID, out oItemEntries))
+        {
             oItemEntries = new Dictionary<int, ItemClassificationEntryData>();
+            this.oClassificationEntryDataMap[oArticle.ID] = oItemEntries;
+        }
         foreach (KeyValuePair<int, SimpleImportAttribute> oCodeAttribute in this.oClassificationEntryCodeAttributeMap)
         {
             if (!oCodeAttribute.Value.IncludeInImport)
@@ -371,6 +374,14 @@ public partial class ArticleExcelUpdaterDialog : ExcelUpdaterDialog, Desktop.Com
                 oEntryImporter.AddEntryData(oEntryData);
         }
         oEntryImporter.Save(this.oProject, this.oLogger);
+        // What is saved is stored now: a later row for the same item updates it.
+        foreach (int nKey in new List<int>(oItemEntries.Keys))
+        {
+            if (oItemEntries[nKey].Deleted)
+                oItemEntries.Remove(nKey);
+            else
+                oItemEntries[nKey].NewEntry = false;
+        }
         if (this.oLogger.CurrentRowAffected)
             this.oLogger.IncreaseAffectedRows(1);
         return true;

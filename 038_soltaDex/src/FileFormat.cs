@@ -9,9 +9,6 @@ namespace soltaDex
         FormatAsXMLFile = 2,
         FormatAsHTMLFile = 4,
         FormatAsTextFile = 6,
-        FormatAsSTEPFile = 7,
-        // The express file formats under the names 005's EDMConnectionManager saves a model with (2 and 7).
-        EX2XML = FormatAsXMLFile,
-        EX7IFC = FormatAsSTEPFile
+        FormatAsSTEPFile = 7
     }
 }

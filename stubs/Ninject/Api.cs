@@ -87,6 +87,7 @@ namespace Ninject.Modules
 
         protected IBindingToSyntax<T> Bind<T>() => Kernel.Bind<T>();
         protected IBindingToSyntax<object> Bind(params Type[] services) => Kernel.Bind(services);
+        protected IBindingToSyntax<object> Bind<T1, T2>() => Kernel.Bind(typeof(T1), typeof(T2));
         protected IBindingToSyntax<T> Rebind<T>() => Kernel.Rebind<T>();
         protected IBindingToSyntax<object> Rebind(params Type[] services) => Kernel.Rebind(services);
         protected void Unbind<T>() => Kernel.Unbind<T>();

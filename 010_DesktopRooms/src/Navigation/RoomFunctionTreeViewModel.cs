@@ -126,7 +126,7 @@ namespace Desktop.Rooms.Navigation
     {
         // The tree starts with an empty item list that OnUpdateTreeViewSource fills in later.
         // Virtualization is turned on.
-        return new TreeViewWidgetViewModel(new TreeViewWidgetView(), new List<ITreeItemViewModel>(), UseVirtualization.Yes, true, contextMenu);
+        return new TreeViewWidgetViewModel(new TreeViewWidgetView(), new List<ITreeItemViewModel>(), UseVirtualization.True, true, contextMenu);
     }
   }
 }

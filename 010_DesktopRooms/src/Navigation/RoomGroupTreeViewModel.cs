@@ -187,7 +187,7 @@ namespace Desktop.Rooms.Navigation
 
         protected override TreeViewWidgetViewModel OnCreateTreeWidgetViewModel()
         {
-            return new TreeViewWidgetViewModel(new TreeViewWidgetView(), new List<ITreeItemViewModel>(), UseVirtualization.Yes, true, contextMenu);
+            return new TreeViewWidgetViewModel(new TreeViewWidgetView(), new List<ITreeItemViewModel>(), UseVirtualization.IfPossible, true, contextMenu);
         }
 
         private string GetRoomGroupTypeDescription(RoomGroupType roomGroupType)

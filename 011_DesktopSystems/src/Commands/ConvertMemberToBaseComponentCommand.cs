@@ -118,7 +118,7 @@ namespace Desktop.Systems.Commands
 
         private void ChooseSystem(IList<Domain.System> systems, Action<Domain.System> systemSelectedCallback)
         {
-            var showMdsSystemParameters = new ItemListParameters<Domain.System>(ItemPropertyMapperFactory.Create<Domain.System>()).SortBy(ItemPropertyMapperFactory.Create<Domain.System>().GetProperty(x => x.Number)).DefaultColumns(cb =>
+            var showMdsSystemParameters = new ItemListParameters<Domain.System>().SortBy(ItemPropertyMapperFactory.Create<Domain.System>().GetProperty(x => x.Number)).DefaultColumns(cb =>
             {
                 cb.SetDefaultColumn(s => s.Number);
                 cb.SetDefaultColumn(s => s.Name);

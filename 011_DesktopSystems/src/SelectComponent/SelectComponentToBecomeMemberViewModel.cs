@@ -159,7 +159,7 @@ namespace Desktop.Systems.SelectComponent
         /// </summary>
         private void SelectComponent(object param)
         {
-            var parameters = new ItemListParameters<Occurrence>(itemPropertyMapperFactory.Get<Occurrence>())
+            var parameters = new ItemListParameters<Occurrence>()
                     .SortBy(itemPropertyMapperFactory.Get<Occurrence>().GetRelatedMapper((Occurrence x) => x.Article).GetProperty((Article x) => x.Number))
                     .DefaultColumns(cb =>
                     {

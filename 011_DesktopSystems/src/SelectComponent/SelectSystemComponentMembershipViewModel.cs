@@ -211,7 +211,7 @@ namespace Desktop.Systems.SelectComponent
             // The suggestion list is sorted by the related Article's number and shows the Article
             // number, BimId and name plus the occurrence classification number.
             var filter =
-                new ItemListParameters<Occurrence>(this.itemPropertyMapperFactory.Get<Occurrence>())
+                new ItemListParameters<Occurrence>()
                     .SortBy(this.itemPropertyMapperFactory.Get<Occurrence>().GetRelatedMapper(x => x.Article).GetProperty(x => x.Number))
                     .DefaultColumns(cb =>
                     {

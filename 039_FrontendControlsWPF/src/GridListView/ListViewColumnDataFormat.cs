@@ -10,8 +10,8 @@ namespace Frontend.Controls.WPF.GridListView
         String = Text,
         // The format a column takes when none is asked for (026 ArticleSyncViewModel's family name columns).
         Default = Text,
-        // No format asked for (010's room level list's model columns): the plain one, as ColumnDefaultValues.DataFormat.
-        None = Text,
+        // 010's room level list's space count columns: counts, as the room group list's twin columns (Int).
+        None = Integer,
         // A point in time that the Excel export writes as a date (the log's time column).
         ExcelDate = DateTime,
         // Counts (rooms, spaces, occurrences in the database and the model, status codes) and

@@ -49,10 +49,9 @@ namespace Frontend.Controls.WPF.GridListView
         Default = OPTIONAL_DEFAULT_ON,
         // 026 ArticleSyncViewModel's default family columns: shown until the user's saved layout leaves them out.
         PreviouslySelected = OPTIONAL_DEFAULT_ON,
-        // 010's room level and room group lists give the space count column, included from the start,
-        // no option (None) or "in the list" (InList), where the other model columns are optional:
-        // the inclusion a column has when none is asked for (ColumnDefaultValues.IncludeOption).
-        None = OPTIONAL_DEFAULT_ON,
-        InList = OPTIONAL_DEFAULT_ON
+        // 010's room level and room group lists give the space count column no option (None) or "in the
+        // list" (InList), where the other model columns are Optional: an option left unset, MANDATORY.
+        None = MANDATORY,
+        InList = MANDATORY
     }
 }

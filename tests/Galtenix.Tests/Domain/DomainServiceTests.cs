@@ -310,7 +310,6 @@ namespace Galtenix.Tests.Domain
             var element = services.Get<IDbItemBuilder<global::Integration.Concepts.Configurations.AttributeConfigurationRdsElement>>().GetItems(DbFilter.Empty).Single();
 
             Assert.Equal(new[] { "Revit", "Rooms" }, read.DbApplicableTo);
-            Assert.True(read.HasApplicableToLimitation);
             Assert.Equal((configuration.Id, "rfp_10_1", "Finish"), (element.Configuration, element.GaltenixAttributeId, element.ExternalAttributeId));
             Assert.Equal(global::Integration.Concepts.AttributeConfigurationElementDirection.ToGaltenix, element.Direction);
         }

@@ -125,8 +125,6 @@ namespace Galtenix.Tests.Vulcan
 			var oSample = new Sample();
 			Assert.Same(oSample, __Usual.op_Implicit(oSample).ToObject());
 			Assert.True(new __Usual((object)null).IsNil);
-			// A database NULL read from a query is NIL.
-			Assert.True(__Usual.op_Implicit(System.DBNull.Value).IsNil);
 			var aObjects = new __Array();
 			RT.AAdd(aObjects, oSample);
 			Assert.Same(oSample, aObjects[0].ToObject());

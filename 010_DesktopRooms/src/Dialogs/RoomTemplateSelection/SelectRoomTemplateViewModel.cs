@@ -53,6 +53,7 @@ namespace Desktop.Rooms.Dialogs
             set
             {
                 dialogOptions = value ?? new Options();
+                dialogOptions.Changed = () => RoomTemplateList?.UpdateFromSource();
                 BuildList();
             }
         }
@@ -124,7 +125,7 @@ namespace Desktop.Rooms.Dialogs
 
         private IList<RoomTemplate> SearchFunction(SortDescriptionCollection sortDescription, DbFilter filter)
         {
-            var typeFilter = TemplateFilter;
+            var typeFilter = filter == null ? TemplateFilter : filter.And(TemplateFilter);
             if (!SearchQuery.IsNullOrEmpty())
             {
                 typeFilter = typeFilter.And(DbFilter.For<RoomTemplate>(f => f.Where(t => t.Name).Contains(SearchQuery)
@@ -175,7 +176,23 @@ namespace Desktop.Rooms.Dialogs
 
             public bool Multiselect { get; set; }
 
-            public EquipmentListType EquipmentListType { get; set; }
+            private EquipmentListType equipmentListType;
+
+            internal Action Changed;
+
+            /// <summary>
+            /// The list type of equipment list templates; set after the options (CommonRoomTemplateDialogs),
+            /// so the list is read again.
+            /// </summary>
+            public EquipmentListType EquipmentListType
+            {
+                get => equipmentListType;
+                set
+                {
+                    equipmentListType = value;
+                    Changed?.Invoke();
+                }
+            }
         }
     }
 }

@@ -28,6 +28,7 @@ using static VulcanVOGUIClasses.Functions;
 using Usual = Vulcan.__Usual;
 using Array = Vulcan.__Array;
 using Functions = global::Library.Functions;
+using MidafenViewModel = SYVARO.MainWindow.ViewModels.MidafenViewModel;
 using Pointer = Vulcan.VO.Pointer;
 
 
@@ -302,9 +303,15 @@ namespace Torvoza.Galtenix
             }
             else if (!Empty(__Usual.op_Implicit(oProject.EDM)))
             {
-                // The systems and components import is 050's (034's copy, which this window named,
-                // stands in OtherCopies): shown as the client's module binds it (D32).
-                global::Frontend.Infrastructure.DI.Container.Instance.Get<Integration.Ifc.IMidafenImportViewModelWrapper>().ShowAsDialog();
+                MidafenImportViewModel aVM = new MidafenImportViewModel(oProject, oProject.EDM.Query);
+                Midafen.IfcImport.View.MidafenImportView aView = new Midafen.IfcImport.View.MidafenImportView() {DataContext = aVM};
+                WpfChildWindow oChild = new WpfChildWindow(this, aView);
+                oChild.Caption = Language.Language.GetLang("LANG_OPEN_MIDAFEN_IFC_IMPORT");
+                oChild.Size = new Dimension(1000, 600);
+                oChild.CloseCommand = aVM.WindowCloseCommand;
+                aVM.RequestCloseEventHandler += oChild.WindowCloseEventHandler;
+                Functions.CenterWin(oChild);
+                oChild.Show();
 
                 Pointer = new Pointer(6);
             }
@@ -1431,31 +1438,30 @@ namespace Torvoza.Galtenix
             new TdbViewWindow(this, __Usual.op_Implicit(oProject)).Show();
         }
 
-        /// <summary>
-        /// Shows the perspective in the client's shell: the Midafen menu entries opened 062's stand-alone
-        /// window on it (SYVARO MidafenViewModel, the older form of the shell's perspective modules).
-        /// </summary>
-        private void ShowShellPerspective(global::Desktop.Common.Perspective.ModuleType eModule)
-        {
-            var oModules = global::Frontend.Infrastructure.DI.Container.Instance.Get<global::Desktop.Common.MainViews.IModuleManager>();
-            oModules.SetCurrentModule(oModules.GetPerspectiveModule(eModule));
-        }
-
         public virtual void OpenNewMidafenFFE(params Usual[] aArgs)
         {
             SetPointerHourGlass();
-            ShowShellPerspective(global::Desktop.Common.Perspective.ModuleType.Ffe);
+            var viewModel = MidafenViewModel.GetInstance(oProject);
+            viewModel.Perspectives.ShowPerspective(Desktop.Common.Perspective.PerspectiveTypes.Details);
+            viewModel.View.Show();
+            viewModel.View.BringToFront();
             SetPointerArrow();
         }
 
         public virtual void OpenNewMidafenDocuments(params Usual[] aArgs)
         {
-            ShowShellPerspective(global::Desktop.Common.Perspective.ModuleType.Docs);
+            var viewModel = MidafenViewModel.GetInstance(oProject);
+            viewModel.Perspectives.ShowPerspective(Desktop.Common.Perspective.PerspectiveTypes.Documents);
+            viewModel.View.Show();
+            viewModel.View.BringToFront();
         }
 
         public virtual void OpenNewMidafenCompanies(params Usual[] aArgs)
         {
-            ShowShellPerspective(global::Desktop.Common.Perspective.ModuleType.Company);
+            var viewModel = MidafenViewModel.GetInstance(oProject);
+            viewModel.Perspectives.ShowPerspective(Desktop.Common.Perspective.PerspectiveTypes.Companies);
+            viewModel.View.Show();
+            viewModel.View.BringToFront();
         }
 
         public virtual void OpenNewMidafenDataSource(params Usual[] aArgs)
@@ -1478,7 +1484,10 @@ namespace Torvoza.Galtenix
 
         public virtual void OpenNewMidafenSystems(params Usual[] aArgs)
         {
-            ShowShellPerspective(global::Desktop.Common.Perspective.ModuleType.Systems);
+            var viewModel = MidafenViewModel.GetInstance(oProject);
+            viewModel.Perspectives.ShowPerspective(Desktop.Common.Perspective.PerspectiveTypes.Systems);
+            viewModel.View.Show();
+            viewModel.View.BringToFront();
         }
 
         public virtual void OpenMidafenDynamicWindowEditor(params Usual[] aArgs)

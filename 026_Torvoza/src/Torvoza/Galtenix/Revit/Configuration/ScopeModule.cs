@@ -173,7 +173,7 @@ namespace Torvoza.Galtenix.Revit.Configuration
 
 			// One provider instance serves both ISpacesProvider and IRoomsProvider within a
 			// selection. Both the rooms and spaces loaders therefore share it.
-			this.Bind(typeof(ISpacesProvider), typeof(IRoomsProvider))
+			this.Bind<ISpacesProvider, IRoomsProvider>()
 				.ToMethod(c => new RevitElementContainmentProvider(CurrentUidoc))
 				.InScope(SystemComponentsScope);
 

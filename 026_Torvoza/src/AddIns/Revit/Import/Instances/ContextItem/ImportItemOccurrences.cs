@@ -55,8 +55,8 @@ namespace AddIns.Revit.Import.Instances.ContextItem
         {
             var linked = currentStateProvider
                 .GetCurrentState((ModelledArticleExtId)mItemId, (PlannedArticleExtId)pItemId)
-                .Where(x => x.Modelled.Instance.Status == RequestStatus.Existing 
-                && x.Planned.Occurrence.Status == RequestStatus.Existing);
+                .Where(x => x.Modelled.Instance.Status == RequestStatus.Created 
+                && x.Planned.Occurrence.Status == RequestStatus.Created);
            foreach (var instance in linked)
            {
                yield return Tuple.Create(occurrencesManager.GetByID(instance.Planned.Occurrence.Id),instanceManager.GetById(instance.Modelled.Instance.Id));

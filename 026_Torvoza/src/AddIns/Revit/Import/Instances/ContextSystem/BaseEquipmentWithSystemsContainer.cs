@@ -42,7 +42,7 @@ namespace AddIns.Revit.Import.Instances.ContextSystem {
                 Others = l.Where(x => !x.IsPicked).Select(x => x.Item).ToList()
             };
         }
-        /// <summary>An item with the condition's answer for it (held nowhere; Divide pairs them).</summary>
+        /// <summary>An item with the condition's answer for it (Divide pairs them).</summary>
         class PickCandidate<TItem, TPicked> {
             public PickCandidate(TItem item, TPicked isPicked) {
                 Item = item;
