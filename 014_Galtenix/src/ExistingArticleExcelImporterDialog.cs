@@ -10,7 +10,7 @@ using Language = Torvoza.Galtenix.Language;
 
 public class ExistingArticleExcelImporterDialog : ExcelUpdaterDialog, Desktop.Common.Dialogs.Legacy.IVulcanDialog
 {
-    protected Torvoza.Galtenix.ExistingEquipmentView oViewWindow;
+    protected global::ExistingEquipmentView oViewWindow;
     protected Array aEAImported;
 
     // The WPF start's form (ExistingArticleExcelImporterDialogStarter): a window handle as owner and no
@@ -19,7 +19,7 @@ public class ExistingArticleExcelImporterDialog : ExcelUpdaterDialog, Desktop.Co
     {
     }
 
-    public ExistingArticleExcelImporterDialog(object oOwner, Project oProject, Torvoza.Galtenix.ExistingEquipmentView oExistingArticleViewWindow)
+    public ExistingArticleExcelImporterDialog(object oOwner, Project oProject, global::ExistingEquipmentView oExistingArticleViewWindow)
         : base(oOwner, oProject, true)
     {
         oViewWindow = oExistingArticleViewWindow;
