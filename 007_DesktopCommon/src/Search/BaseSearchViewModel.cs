@@ -271,9 +271,10 @@ namespace Desktop.Common.Search
             }
         }
 
+        /// <summary>As the older search pane: the list is read again with the deleted searches as the current ones, so the selection is cleared.</summary>
         private void OnSearchDeleted(IList<ISearch> searches)
         {
-            LoadSavedSearches(new List<ISearch> { selectedSavedSearch });
+            LoadSavedSearches(searches);
         }
 
         private void AdvancedSearch(object parameter)
