@@ -9,13 +9,6 @@ namespace System.Linq
     public static class DistinctExtensions
     {
         public static IEnumerable<TSource> Distinct<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector)
-        {
-            var seen = new HashSet<TKey>();
-            foreach (var item in source)
-            {
-                if (seen.Add(keySelector(item)))
-                    yield return item;
-            }
-        }
+            => global::Infrastructure.Extensions.EnumerableExtensions.DistinctBy(source, keySelector);
     }
 }

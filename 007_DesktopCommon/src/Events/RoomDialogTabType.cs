@@ -18,24 +18,11 @@ namespace Desktop.Common.Events
 		Core = RoomCore,
 		EquipmentLists = EquipmentList,
 		Equipmentlist = EquipmentList,
-		// Opening a room or template on its own data (list double-click, open command, the
-		// "details" link) is the core tab.
-		General = RoomCore,
-		Basic = RoomCore,
-		Information = RoomCore,
-		RoomOverview = RoomCore,
-		Template = RoomCore,
-		// The data sheet: the "rds" link, the template's RDS tab wrapper (headed LANG_RFP), the
-		// planner's room requirements.
-		RdsDefinition = RDS,
-		RoomTemplate = RDS,
+		// The planner's room requirements are the data sheet.
 		DynamicRequirements = RDS,
 		// An equipment list tab, picked by the request's list type id (the room dialog's URI
 		// helper reads an Equipment tab as a RoomEquipmentListWrapper).
 		Equipment = EquipmentList,
-		EquipmentListTemplate = EquipmentList,
-		EquipmentOverview = EquipmentList,
-		RdsSpecialEquipment = EquipmentList,
 		Article = EquipmentList
 	}
 }

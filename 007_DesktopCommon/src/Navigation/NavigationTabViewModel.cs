@@ -41,7 +41,7 @@ namespace Desktop.Common.Navigation
                 {
                     oldTab.Unload();
                     oldTab.IsSelected = false;
-                    // Kept before it is cleared, so coming back restores what was selected.
+                    // Kept before it is cleared: a lazy tree tab restores it when shown again.
                     oldTab.PreserveSelection();
                     oldTab.ClearSelection();
                 }

@@ -213,13 +213,19 @@ namespace Vo.ProjectLibrary
         /// whose name a header cell holds gets that cell's column, and with lEnableMatchedFields its
         /// tick too.
         /// </summary>
-        protected virtual void _ReadSheet(ExcelReader oReader)
+        /// <summary>The reader reads the sheet picked in the sheet box, if one is picked.</summary>
+        private void _SelectSheet(ExcelReader oReader)
         {
             string cSheet = (string)((ComboBox)oGESheet.Control).CurrentItem;
             if (!Empty(cSheet))
             {
                 oReader.SetActiveSheet(cSheet);
             }
+        }
+
+        protected virtual void _ReadSheet(ExcelReader oReader)
+        {
+            _SelectSheet(oReader);
             int nHeaderRow = _FirstDataRow() - 1;
             if (nHeaderRow >= 1)
             {
@@ -272,11 +278,7 @@ namespace Vo.ProjectLibrary
             {
                 return;
             }
-            string cSheet = (string)((ComboBox)oGESheet.Control).CurrentItem;
-            if (!Empty(cSheet))
-            {
-                oReader.SetActiveSheet(cSheet);
-            }
+            _SelectSheet(oReader);
             int nLastCol = 1;
             for (int i = 1; i <= (int)ALen(aImportAttribs); i++)
             {

@@ -57,9 +57,9 @@ namespace Torvoza.Galtenix.Revit.RevitServices
       if (roomBox == null)
         return null;
 
-      var epsilonCeiling = ReadTolerance("revit-ceiling-tolerance");
-      var epsilonFloor = ReadTolerance("revit-floor-tolerance");
-      var epsilonPerimeter = ReadTolerance("revit-boundary-tolerance");
+      var epsilonCeiling = ReadTolerance(Torvoza.Galtenix.Classes.PluginConstants.RevitRoomCeilingTolerance);
+      var epsilonFloor = ReadTolerance(Torvoza.Galtenix.Classes.PluginConstants.RevitRoomFloorTolerance);
+      var epsilonPerimeter = ReadTolerance(Torvoza.Galtenix.Classes.PluginConstants.RevitRoomBoundryTolerance);
 
       var toInstancesDoc = instancesDocumentTransform.Inverse;
       var min = toInstancesDoc.OfPoint(roomBox.Min);
