@@ -4,6 +4,20 @@ namespace Torvoza.Galtenix.Classes
 public class RoomArticleOccurrenceListItemDesc : DBRecordListItemDesc
 {
 /// <summary>
+/// VO's Init(oAO): the record it stands for is the occurrence's article, or for a room occurrence without one
+/// its offered article (what IncludeItem sorts by type), named by that record's article number.
+/// </summary>
+public RoomArticleOccurrenceListItemDesc(ArticleOccurrence oAO)
+	: this((DBItem?)oAO.Article ?? (oAO as RoomArticleOccurrence)?.OfferedArticle)
+{
+}
+
+private RoomArticleOccurrenceListItemDesc(DBItem? oRecord)
+	: base((Vulcan.__Usual)((oRecord as Article)?.ArticleNumber ?? (oRecord as OfferedArticle)?.ArticleNumber ?? ""), Vulcan.__Usual.op_Implicit((object?)oRecord))
+{
+}
+
+/// <summary>
 /// Type 1 keeps only articles and type 2 only offered articles. Every other type keeps everything,
 /// empty items included.
 /// </summary>
