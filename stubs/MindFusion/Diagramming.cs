@@ -41,6 +41,16 @@ namespace MindFusion.Diagramming.Wpf
 
     }
 
+    public class DiagramNodeCollection : DiagramItemCollection<DiagramNode>
+    {
+        public DiagramNodeCollection(Diagram owner) : base(owner) { }
+    }
+
+    public class DiagramLinkCollection : DiagramItemCollection<DiagramLink>
+    {
+        public DiagramLinkCollection(Diagram owner) : base(owner) { }
+    }
+
     public class Selection
     {
         public DiagramItemCollection<DiagramItem> Items { get; } = new DiagramItemCollection<DiagramItem>();
@@ -58,13 +68,13 @@ namespace MindFusion.Diagramming.Wpf
 
         public Diagram()
         {
-            Nodes = new DiagramItemCollection<DiagramNode>(this);
-            Links = new DiagramItemCollection<DiagramLink>(this);
+            Nodes = new DiagramNodeCollection(this);
+            Links = new DiagramLinkCollection(this);
         }
 
-        public DiagramItemCollection<DiagramNode> Nodes { get; }
-        public DiagramItemCollection<DiagramLink> Links { get; }
-        public IEnumerable<DiagramItem> Items => Nodes.Cast<DiagramItem>().Concat(Links);
+        public DiagramNodeCollection Nodes { get; }
+        public DiagramLinkCollection Links { get; }
+        public IList<DiagramItem> Items => Nodes.Cast<DiagramItem>().Concat(Links).ToList();
         public Selection Selection { get; } = new Selection();
         public DiagramItem ActiveItem { get; set; }
         public bool Dirty { get; set; }
@@ -242,6 +252,7 @@ namespace MindFusion.Diagramming.Wpf
         public Size Size => Bounds.Size;
 
         public void Resize(double width, double height) => Bounds = new Rect(Bounds.X, Bounds.Y, width, height);
+        public void Move(double x, double y) => Bounds = new Rect(x, y, Bounds.Width, Bounds.Height);
         public AnchorPattern AnchorPattern { get; set; }
         protected virtual void OnAdd() { }
         protected virtual void OnSizeChanged() { }

@@ -904,12 +904,12 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
             string sqlQuery = "SELECT id, name, description, level_id, scale, project_id FROM diagram";
             // Only the RoomLevel and Project context types get a query; any other type leaves
             // query null, and query.Success then throws.
-            if (_editorContext.ContextType == EditorContext.ContextTypes.RoomLevel) {
+            if (_editorContext.ContextType == EditorContext.ContextTypes.Function) {
                 RoomLevel level = (RoomLevel)_editorContext.CurrentObject;
-                query = SQLQuery.ExecuteQuery(_project.Connection, sqlQuery + " WHERE level_id=? ORDER BY name", new Object[] { level.ID });
+                query = SQLQuery.ExecuteQuery(_project.Connection, sqlQuery + " WHERE level_id=? ORDER BY name", new Object[] { level.ID }, false);
             } else if (_editorContext.ContextType == EditorContext.ContextTypes.Project) {
                 Project project = (Project)_editorContext.CurrentObject;
-                query = SQLQuery.ExecuteQuery(_project.Connection, sqlQuery + " WHERE project_id=? ORDER BY name", new Object[] { project.Number });
+                query = SQLQuery.ExecuteQuery(_project.Connection, sqlQuery + " WHERE project_id=? ORDER BY name", new Object[] { project.Number }, false);
             }
             // The list is cleared before the success check, so a failed query leaves it empty and
             // no diagram selected.
@@ -1234,7 +1234,7 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
         /// Is the provided <see cref="RequirementDefinition"/> using the INVERSE option?
         /// </summary>
         public Boolean IsInverseRequirementDefinitionInUse(RequirementDefinition definition) {
-            SQLQuery query = SQLQuery.ExecuteQuery(_project.Connection, "SELECT count(id) AS count FROM requirement_relation Where definition_id=? AND inverse is true", new Object[] { definition.ID });
+            SQLQuery query = SQLQuery.ExecuteQuery(_project.Connection, "SELECT count(id) AS count FROM requirement_relation Where definition_id=? AND inverse is true", new Object[] { definition.ID }, false);
             // A failed or empty query is treated as not in use; the query is not closed on this
             // path.
             if (!query.Success || query.EOF) {
@@ -1266,7 +1266,7 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
         /// </summary>
         /// <param name="level"></param>
         public void RemoveRoomLevel(RoomLevel level) {
-            SQLQuery query = SQLQuery.ExecuteQuery(_project.Connection, "SELECT count(id) as diagram_count FROM diagram WHERE level_id=?", new Object[] { level.ID });
+            SQLQuery query = SQLQuery.ExecuteQuery(_project.Connection, "SELECT count(id) as diagram_count FROM diagram WHERE level_id=?", new Object[] { level.ID }, false);
             if (!query.Success || query.EOF) {
                 MessageBox.Show(string.Format(Language.GetLang("LANG_DELETE_ROOM_LEVEL_FAILED"), level.Label), Language.GetLang("LANG_DELETE_ROOM_LEVEL"), MessageBoxButton.OK, MessageBoxImage.Error);
                 query.Close();
@@ -1670,7 +1670,7 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
         /// Load the diagram count on the <see cref="CurrentInstance"/> of the project.
         /// </summary>
         private void LoadProjectDiagramCount() {
-            SQLQuery query = SQLQuery.ExecuteQuery(_project.Connection, "SELECT count(id) as diagram_count FROM diagram WHERE project_id=?", new object[] { _project.Number });
+            SQLQuery query = SQLQuery.ExecuteQuery(_project.Connection, "SELECT count(id) as diagram_count FROM diagram WHERE project_id=?", new object[] { _project.Number }, false);
             if (query.Success && !query.EOF) {
                 _project.DiagramCount = query.FieldGetIntByName("diagram_count");
             }
@@ -1682,7 +1682,7 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
         /// </summary>
         private void LoadRequirementDefinitions() {
             _definitions = new ObservableCollection<RequirementDefinition>();
-            SQLQuery query = SQLQuery.ExecuteQuery(_project.Connection, "SELECT * FROM requirement_definition");
+            SQLQuery query = SQLQuery.ExecuteQuery(_project.Connection, "SELECT * FROM requirement_definition", new object[0], false);
             if (query.Success) {
                 while (!query.EOF) {
                     RequirementDefinition definition = new RequirementDefinition(query.FieldGetIntByName("id"), _project);
@@ -1704,7 +1704,7 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
             // room's level, since rows may link levels, rooms or both.
             string query = "SELECT r.* FROM requirement_relation r LEFT JOIN room_function_structure f_from ON(r.from_level=f_from.id) LEFT JOIN room_function_structure f_to ON(r.to_level=f_to.id) LEFT JOIN room r_from ON(r.from_room = r_from.id) LEFT JOIN room r_to oN(r.to_room=r_to.id) LEFT JOIN room_function_structure rf_from ON(r_from.level=rf_from.id) LEFT JOIN room_function_structure rf_to ON(r_to.level=rf_to.id) WHERE f_from.project_id=? OR f_to.project_id=? OR rf_from.project_id=? OR rf_to.project_id=?";
             Object[] paramaters = { _project.Number, _project.Number, _project.Number, _project.Number };
-            SQLQuery requirementQuery = SQLQuery.ExecuteQuery(_project.Connection, query, paramaters);
+            SQLQuery requirementQuery = SQLQuery.ExecuteQuery(_project.Connection, query, paramaters, false);
 
             if (requirementQuery.Success) {
                 while (!requirementQuery.EOF) {
@@ -1787,7 +1787,7 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
             RoomLevelItemFactory roomLevelFactory = new RoomLevelItemFactory(_project);
             _topItem = new RoomLevelTopItem(0, _project.Name, _project);
 
-            SQLQuery query = SQLQuery.ExecuteQuery(_project.Connection, roomLevelFactory.Query, new object[] { _project.Number });
+            SQLQuery query = SQLQuery.ExecuteQuery(_project.Connection, roomLevelFactory.Query, new object[] { _project.Number }, false);
 
             if (query.Success) {
                 while (!query.EOF) {
@@ -1822,7 +1822,7 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
         /// </summary>
         private void LoadRoomLevelStructureNames() {
             _roomLevelStructureNames = new List<String>();
-            SQLQuery query = SQLQuery.ExecuteQuery(_project.Connection, "SELECT name FROM room_function_structure_name WHERE project_id=? ORDER BY no", new object[] { _project.Number });
+            SQLQuery query = SQLQuery.ExecuteQuery(_project.Connection, "SELECT name FROM room_function_structure_name WHERE project_id=? ORDER BY no", new object[] { _project.Number }, false);
             if (query.Success) {
                 while (!query.EOF) {
                     _roomLevelStructureNames.Add(query.FieldGetStringByName("name"));
@@ -1841,7 +1841,7 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
 
             // Rooms marked deleted are not loaded.
             string sqlRoomQuery = Room.Query + " JOIN room_function_structure f ON (r.level=f.id) WHERE project_id=? AND r.deleted=false";
-            SQLQuery query = SQLQuery.ExecuteQuery(_project.Connection, sqlRoomQuery, new object[] { _project.Number });
+            SQLQuery query = SQLQuery.ExecuteQuery(_project.Connection, sqlRoomQuery, new object[] { _project.Number }, false);
             if (query.Success) {
                 while (!query.EOF) {
                     Room room = new Room(query.FieldGetIntByName("id"), _project, query, true);
@@ -2208,7 +2208,7 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
 
             // Requirements of the same type are treated as undirected; a match in either direction
             // rejects the new link.
-            if (FindMatchingRequirement(definition, r.Origin, r.Destination)) {
+            if (FindMatchingRequirement(definition, (NodeBase)r.Origin, (NodeBase)r.Destination)) {
                 // Clearing _documentIsValid around the removal keeps LinkDeleted from offering to
                 // delete a requirement for a link that was never saved.
                 _documentIsValid = false;
@@ -2218,7 +2218,7 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
                 return;
             }
 
-            if (FindMatchingRequirement(definition, r.Destination, r.Origin)) {
+            if (FindMatchingRequirement(definition, (NodeBase)r.Destination, (NodeBase)r.Origin)) {
                 _documentIsValid = false;
                 _diagram.Links.Remove(r); // remove link from diagram because it already exists.
                 _documentIsValid = true;
@@ -2314,16 +2314,16 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
             var definition = requirement.Definition;
 
             // Dragging an end back to the same nodes is always allowed.
-            if (HasRequirementNoChanges(requirement, arg.Origin, arg.Destination)) {
+            if (HasRequirementNoChanges(requirement, (NodeBase)arg.Origin, (NodeBase)arg.Destination)) {
                 return;
             }
 
-            if (FindMatchingRequirement(definition, arg.Origin, arg.Destination)) {
+            if (FindMatchingRequirement(definition, (NodeBase)arg.Origin, (NodeBase)arg.Destination)) {
                 arg.CancelDrag(); // cancel because the requirement already exists.
                 return;
             }
 
-            if (FindMatchingRequirement(definition, arg.Destination, arg.Origin)) {
+            if (FindMatchingRequirement(definition, (NodeBase)arg.Destination, (NodeBase)arg.Origin)) {
                 arg.CancelDrag(); // cancel because the requirement already exists.
                 return;
             }
@@ -2602,7 +2602,7 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
                         // outside a room level.
                         room = this.CreateRoom((RoomLevel)_editorContext.CurrentObject, roomNode);
                         // The new room's programmed area is taken from the drawn node's area.
-                        room.ProgrammedSqmAsDouble = roomNode.Area;
+                        room.ProgrammedSqmAsDouble = (double)roomNode.Area;
                     }
                     if (room != null) {
                         roomNode.Room = room;

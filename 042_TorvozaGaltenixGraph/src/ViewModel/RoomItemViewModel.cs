@@ -4,6 +4,7 @@ using System.ComponentModel;
 using Frontend.Controls.WPF.ContextMenu;
 using Frontend.Infrastructure.Commands;
 using Frontend.Infrastructure.DI;
+using Container = Frontend.Infrastructure.DI.Container;
 using static Frontend.Infrastructure.Notification.Messenger;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
@@ -86,7 +87,7 @@ namespace Torvoza.Galtenix.Graph.ViewModel
 				roomToOpen.ThrowIfNull("room");
 
 				GlobalMessenger.Publish(new RequestRoomDialog<Domain.Room>(roomToOpen, new List<Domain.Room>()
-					, editorTab: RoomDialogTabType.RDS
+					, defaultTab: RoomDialogTabType.RDS
 					, occurrences: null));
 			}
 		}

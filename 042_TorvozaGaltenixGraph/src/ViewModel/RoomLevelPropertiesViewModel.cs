@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Data;
 using Torvoza.Galtenix.Classes;
+using MindFusion.Diagramming.Wpf;
 using Frontend.WPF.ViewModel;
 using Frontend.Infrastructure.Commands;
 using Frontend.Controls.WPF.ContextMenu;
@@ -297,34 +298,35 @@ namespace Torvoza.Galtenix.Graph.ViewModel
         #region Private Methods
 
         /// <summary>
-        /// Forwards the area data's property names to this view model; a change to either lock also
-        /// re-evaluates both enabled flags.
+        /// Forwards the area data's changes under this view model's names (its GrossArea/NetArea/GrossNetFactor
+        /// are the data's Programmed* values, its Programmed* ones the data's FunctionPlanner* values); a change
+        /// to either lock also re-evaluates both enabled flags.
         /// </summary>
         private void HandleAreaDataChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == "GrossArea")
+            if (e.PropertyName == "ProgrammedGrossArea")
                 OnPropertyChanged("GrossArea");
-            else if (e.PropertyName == "GrossNetFactor")
+            else if (e.PropertyName == "ProgrammedGrossNetFactor")
                 OnPropertyChanged("GrossNetFactor");
-            else if (e.PropertyName == "LockProgrammedGrossArea")
+            else if (e.PropertyName == "LockFunctionPlannerGrossArea")
             {
                 OnPropertyChanged("LockProgrammedGrossArea");
                 OnPropertyChanged("IsProgrammedGrossAreaEnabled");
                 OnPropertyChanged("IsProgrammedGrossNetFactorEnabled");
             }
-            else if (e.PropertyName == "LockProgrammedGrossNetFactor")
+            else if (e.PropertyName == "LockFunctionPlannerGrossNetFactor")
             {
                 OnPropertyChanged("LockProgrammedGrossNetFactor");
                 OnPropertyChanged("IsProgrammedGrossAreaEnabled");
                 OnPropertyChanged("IsProgrammedGrossNetFactorEnabled");
             }
-            else if (e.PropertyName == "NetArea")
-                OnPropertyChanged("NetArea");
-            else if (e.PropertyName == "ProgrammedGrossArea")
-                OnPropertyChanged("ProgrammedGrossArea");
-            else if (e.PropertyName == "ProgrammedGrossNetFactor")
-                OnPropertyChanged("ProgrammedGrossNetFactor");
             else if (e.PropertyName == "ProgrammedNetArea")
+                OnPropertyChanged("NetArea");
+            else if (e.PropertyName == "FunctionPlannerGrossArea")
+                OnPropertyChanged("ProgrammedGrossArea");
+            else if (e.PropertyName == "FunctionPlannerGrossNetFactor")
+                OnPropertyChanged("ProgrammedGrossNetFactor");
+            else if (e.PropertyName == "FunctionPlannerNetArea")
                 OnPropertyChanged("ProgrammedNetArea");
         }
 

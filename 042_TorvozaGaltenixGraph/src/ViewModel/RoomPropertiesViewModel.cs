@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Data;
 
 using Torvoza.Galtenix.Classes;
+using MindFusion.Diagramming.Wpf;
 using Torvoza.Galtenix.Graph.Model;
 
 using Frontend.Controls.WPF.ContextMenu;

@@ -1,4 +1,5 @@
 using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Graph.Model;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -27,21 +28,21 @@ namespace MindFusion.Diagramming.Wpf
         }
 
         public RoomLevelNode()
-            : this(null)
+            : this((Torvoza.Galtenix.Graph.Model.Diagram)null)
         {
         }
 
         /// <summary>
         /// The true flag tells the base that this node represents a group; RoomNode passes false.
         /// </summary>
-        public RoomLevelNode(Diagram diagram)
+        public RoomLevelNode(Torvoza.Galtenix.Graph.Model.Diagram diagram)
             : base(diagram, true)
         {
             areaDataChangedEventHandler = new PropertyChangedEventHandler(HandleAreaDataChanged);
             roomLevelChangedEventHandler = new PropertyChangedEventHandler(HandleRoomLevelChanged);
         }
 
-        public RoomLevelNode(Diagram diagram, RoomLevel level)
+        public RoomLevelNode(Torvoza.Galtenix.Graph.Model.Diagram diagram, RoomLevel level)
             : this(diagram)
         {
             RoomLevel = level;
@@ -51,7 +52,7 @@ namespace MindFusion.Diagramming.Wpf
         /// The level and room collections are static, so every construction replaces the lists that
         /// all level nodes read, and handlers attached by earlier nodes stay attached.
         /// </summary>
-        public RoomLevelNode(Diagram diagram, RoomLevel level, GrossNetAreaData areaData,
+        public RoomLevelNode(Torvoza.Galtenix.Graph.Model.Diagram diagram, RoomLevel level, GrossNetAreaData areaData,
                              ObservableCollection<RoomLevel> allLevels,
                              ObservableCollection<Room> allRooms)
             : this(diagram)
@@ -304,7 +305,7 @@ namespace MindFusion.Diagramming.Wpf
         {
             // The _inResize check keeps a resize that writes area back from starting another
             // resize.
-            if (e.PropertyName == "NetArea" && !_inResize)
+            if (e.PropertyName == "ProgrammedNetArea" && !_inResize)
             {
                 var size = this.SizeArea;
                 Resize(size.Width, size.Height);

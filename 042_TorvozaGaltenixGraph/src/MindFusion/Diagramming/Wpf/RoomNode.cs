@@ -3,11 +3,13 @@ using Desktop.Common.MainViews;
 using Frontend.Controls.WPF.ContextMenu;
 using Frontend.Infrastructure.Commands;
 using Frontend.Infrastructure.DI;
+using Container = Frontend.Infrastructure.DI.Container;
 using static Frontend.Infrastructure.Notification.Messenger;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Languages;
 using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Graph.Model;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -33,7 +35,7 @@ namespace MindFusion.Diagramming.Wpf
         /// Initializes the RoomNode.
         /// </summary>
         public RoomNode()
-            : this(null)
+            : this((Torvoza.Galtenix.Graph.Model.Diagram)null)
         {
         }
 
@@ -41,7 +43,7 @@ namespace MindFusion.Diagramming.Wpf
         /// Initializes the RoomNode and places it in the specified Diagram. 
         /// </summary>
         /// <param name="diagram">Diagram the node is placed in</param>
-        public RoomNode(Diagram diagram)
+        public RoomNode(Torvoza.Galtenix.Graph.Model.Diagram diagram)
             : base(diagram, false)
         {
             // The handlers are created once per node, so the same instances can be detached later.
@@ -49,7 +51,7 @@ namespace MindFusion.Diagramming.Wpf
             RoomLevelChangedEventHandler = new PropertyChangedEventHandler(this.RoomLevelPropertyChanged);
         }
 
-        public RoomNode(Diagram diagram, Room room)
+        public RoomNode(Torvoza.Galtenix.Graph.Model.Diagram diagram, Room room)
             : this(diagram)
         {
             Room = room;
@@ -130,7 +132,7 @@ namespace MindFusion.Diagramming.Wpf
             base.CreateContextMenuItems(menuItems);
 
             DelegateCommand menuCommand = new DelegateCommand(OpenRFPWindow);
-            var menuItem = new ContextMenuItemViewModel(Language.GetLang("LANG_OPEN_RDS_WINDOW"), menuCommand);
+            var menuItem = new ContextMenuItemViewModel(Languages.Language.GetLang("LANG_OPEN_RDS_WINDOW"), menuCommand);
 
             menuItems.Add(menuItem);
         }
