@@ -94,6 +94,16 @@ namespace MindFusion.Diagramming.Wpf
 
         public static void RegisterItemClass(Type itemClass, string classId, int classVersion) => itemClasses[classId] = itemClass;
 
+        // The user's edits that the diagram reports (042's FunctionPlannerControl hands them to its view model); nobody
+        // draws or edits here, so nothing raises them.
+        public event EventHandler<NodeEventArgs> NodeCreated, NodeDeleted, NodeDoubleClicked, NodePasted;
+        public event EventHandler<NodeValidationEventArgs> NodeCreating, NodeModifying;
+        public event EventHandler<LinkEventArgs> LinkCreated, LinkDeleted, LinkDoubleClicked, LinkPasted;
+        public event EventHandler<LinkValidationEventArgs> LinkCreating, LinkModifying;
+        public event EventHandler<ValidationEventArgs> SelectionMoving;
+        public event EventHandler<ItemEventArgs> ItemAdded;
+        public event EventHandler SelectionChanged, DirtyChanged, ActionUndone, ActionRedone;
+
         public Factory Factory => new Factory(this);
 
         // Nothing is drawn, so there is no view to fit, print or preview.
