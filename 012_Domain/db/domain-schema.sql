@@ -1852,6 +1852,15 @@ CREATE FUNCTION get_room_below_level(level_id integer) RETURNS SETOF record LANG
     SELECT id FROM room WHERE NOT deleted AND (level = level_id
         OR level IN (SELECT child_id FROM room_function_structure_tree_helper WHERE parent_id = level_id)) $$;
 
+-- An administrator's delete of a room level with rooms or sublevels (010 DeleteRoomLevelCommand and 003 RoomLevel
+-- after the second confirmation, 003 RoomLevelTopItem for a project's levels): the level, its sublevels and the
+-- rooms on them, as RoomDeletionService deletes rooms.
+CREATE FUNCTION delete_room_level(level_id integer) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM room WHERE level = level_id
+        OR level IN (SELECT child_id FROM room_function_structure_tree_helper WHERE parent_id = level_id);
+    DELETE FROM room_function_structure WHERE id = level_id
+        OR id IN (SELECT child_id FROM room_function_structure_tree_helper WHERE parent_id = level_id) $$;
+
 -- A copy of a room level with its rooms and sublevels under another level, or at the root of a
 -- project when the target level is null (RoomLevelService.CopyRoomLevelInto*). Returns the new id.
 CREATE FUNCTION copy_room_level(source_level integer, target_level integer, target_project text, source_no text) RETURNS integer AS $$

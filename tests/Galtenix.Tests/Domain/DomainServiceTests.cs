@@ -7,6 +7,7 @@ using Domain.Services.ExistingEquipments;
 using Domain.Services.Images;
 using Domain.Services.Rooms;
 using Domain.Services.Systems;
+using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;
 using Xunit;
@@ -56,6 +57,25 @@ namespace Galtenix.Tests.Domain
             Assert.True(reactivation.ReactivateRoom(kept));
             Assert.False(kept.Deleted);
             Assert.Equal(false, services.Scalar($"SELECT deleted FROM room WHERE id = {kept.Id}"));
+        }
+
+        // D5: an administrator deletes a level with rooms or sublevels (DeleteRoomLevelCommand's cascade through the
+        // program's ISqlExecuter): the level, its sublevels and their rooms go; its parent and the parent's rooms stay.
+        [Fact]
+        public void A_cascaded_level_delete_takes_its_sublevels_and_their_rooms()
+        {
+            var building = services.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var floor = services.Save(new RoomLevel { ProjectId = "1", Number = "2", Name = "Floor", ParentId = building.Id });
+            var wing = services.Save(new RoomLevel { ProjectId = "1", Number = "3", Name = "Wing", ParentId = floor.Id });
+            services.Save(new Room { RoomLevelId = building.Id, Number = "001", Name = "Lobby" });
+            services.Save(new Room { RoomLevelId = floor.Id, Number = "101", Name = "Office" });
+            services.Save(new Room { RoomLevelId = wing.Id, Number = "201", Name = "Store" });
+            Assert.True(services.Get<IRoomLevelService>().HasRoomsOrChildrenLevels(floor));
+
+            Assert.True(services.Get<ISqlExecuter>().ExecuteNonQuery("SELECT delete_room_level(:id)", new ParamDictionary { { "id", floor.Id } }));
+
+            Assert.Equal("Building", services.Scalar("SELECT string_agg(name, ',') FROM room_function_structure"));
+            Assert.Equal("Lobby", services.Scalar("SELECT string_agg(name, ',') FROM room"));
         }
 
         // D12: copy a firm; the copy gets the next free " (n)" name, no organisation number, and
