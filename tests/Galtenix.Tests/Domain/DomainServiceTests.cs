@@ -10,6 +10,7 @@ using Domain.Services.Systems;
 using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;
+using Ninject;
 using Xunit;
 
 namespace Galtenix.Tests.Domain
@@ -76,6 +77,33 @@ namespace Galtenix.Tests.Domain
 
             Assert.Equal("Building", services.Scalar("SELECT string_agg(name, ',') FROM room_function_structure"));
             Assert.Equal("Lobby", services.Scalar("SELECT string_agg(name, ',') FROM room"));
+        }
+
+        // D26/D11 (occurrences imported by classification number: 007 ImportOccurrenceFromExcelByClassificationNumberViewModel
+        // asks 013 for the items of a component's code): the candidates are the items filed under that entry of the
+        // number-giving item classification that the user may use, narrowed to a name whatever its case; an entry of
+        // another classification gives none.
+        [Fact]
+        public void The_items_for_a_classification_code_are_the_usable_ones_filed_under_it_in_the_numbering_classification()
+        {
+            var numbering = services.Save(new ClassificationType { Name = "Codes", IsNumberGiving = true, IsItemClassification = true });
+            var groups = services.Save(new ClassificationType { Name = "Groups", IsItemClassification = true });
+            var chair = services.Save(new Article { Name = "Chair" });
+            var stool = services.Save(new Article { Name = "Stool" });
+            var hidden = services.Save(new Article { Name = "Bench" });
+            var lamp = services.Save(new Article { Name = "Lamp" });
+            services.Run($"UPDATE article SET article_permission = CASE article_id WHEN {hidden.Id} THEN {(int)PermissionLevel.NoAccess} ELSE {(int)PermissionLevel.Write} END;" +
+                $"INSERT INTO article_classification (classification_type_id, classification_entry_id, article_id) VALUES " +
+                $"({numbering.Id}, 10, {chair.Id}), ({numbering.Id}, 10, {stool.Id}), ({numbering.Id}, 10, {hidden.Id}), ({numbering.Id}, 11, {lamp.Id}), ({groups.Id}, 10, {lamp.Id})");
+            // The program's item cache; the article property mapper and level service the other suggestions use are not
+            // on this path (the client registers the mapper only with a logged-in project).
+            var builders = services.Get<IDbItemBuilderFactory>();
+            var suggestions = new ArticleSuggestionsServiceForCreateComponent(new global::Desktop.Common.ItemsCache(DbItemMapperFactory.Instance, builders), builders, null, null);
+            ClassificationEntry Entry(int id, ClassificationType type) => new ClassificationEntry { Id = id, ClassificationType = new ClassificationType { Id = type.Id }, Code = "433" };
+
+            Assert.Equal(new[] { "Chair", "Stool" }, suggestions.GetSuggestionForClassification(Entry(10, numbering)).Select(a => a.Name).OrderBy(n => n));
+            Assert.Equal(new[] { "Stool" }, suggestions.GetSuggestionForClassification(Entry(10, numbering), "STOOL").Select(a => a.Name));
+            Assert.Empty(suggestions.GetSuggestionForClassification(Entry(10, groups)));
         }
 
         // D12: copy a firm; the copy gets the next free " (n)" name, no organisation number, and
