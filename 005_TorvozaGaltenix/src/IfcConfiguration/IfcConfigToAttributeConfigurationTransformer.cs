@@ -25,9 +25,9 @@ namespace Torvoza.Galtenix.IfcConfiguration
             // The same rights checks guard the use of these managers in
             // TryBuildAttributeConfigurations, so a manager stays null only where it is never
             // read.
-            if (userPermission.EquipmentRights <= (int)UserPermissions.Read)
+            if (userPermission.EquipmentRights <= Domain.PermissionLevel.Read)
                 this.articleItemPropertyMapperAttributeManager = new Torvoza.Galtenix.ORM.ArticleConfigurationAttributeDefinitionManager();
-            if (userPermission.RoomRights <= (int)UserPermissions.Read)
+            if (userPermission.RoomRights <= Domain.PermissionLevel.Read)
                 this.roomItemPropertyMapperAttributeManager = new Torvoza.Galtenix.ORM.RoomConfigurationAttributeDefinitionManager();
         }
 
@@ -45,7 +45,7 @@ namespace Torvoza.Galtenix.IfcConfiguration
             // The source configuration is built before any rights check, so a null configuration
             // or attribute list throws even when no area is permitted.
             var sourceConfiguration = new IfcSourceConfigurationFactory().MapFrom(configuration);
-            if (userPermission.EquipmentRights <= (int)UserPermissions.Read)
+            if (userPermission.EquipmentRights <= Domain.PermissionLevel.Read)
             {
                 // The cast needs the factory to return an ItemPropertyMapper<Domain.Article> for
                 // this type; any other mapper throws InvalidCastException.
@@ -53,12 +53,12 @@ namespace Torvoza.Galtenix.IfcConfiguration
                 var articleConfiguration = articleConfigurationFactory.GetFrom(configuration);
                 ArticleConfiguration = articleConfiguration;
             }
-            if (userPermission.RoomRights <= (int)UserPermissions.Read)
+            if (userPermission.RoomRights <= Domain.PermissionLevel.Read)
             {
                 var roomConfigurationFactory = new Integration.IFC.Room.Configuration.IfcRoomConfigurationContainer(sourceConfiguration, roomItemPropertyMapperAttributeManager, (ItemPropertyMapper<Domain.Room>)itemPropertyMapperFactory.Get(typeof(Domain.Room)));
                 RoomConfiguration = roomConfigurationFactory.Configuration;
             }
-            if ((int)userPermission.SystemRights <= (int)UserPermissions.Read)
+            if (userPermission.SystemRights <= Domain.PermissionLevel.Read)
             {
                 // System mappings ignore the stored configuration and always use the fixed default
                 // set.

@@ -14,7 +14,7 @@ namespace Torvoza.Galtenix.IfcConfiguration
     {
         public Integration.IFC.Configuration.IfcConfiguration Create()
         {
-            ItemPropertyMapper<Domain.System> systemMapper = Infrastructure.ORM.Property.Mapper.ItemPropertyMapperFactory.Create<Domain.System>();
+            IItemPropertyMapper<Domain.System> systemMapper = Infrastructure.ORM.Property.Mapper.ItemPropertyMapperFactory.Create<Domain.System>();
             // Both the mapper and the attribute definition manager are created fresh on each call,
             // so the returned configuration shares no state with earlier ones.
             var systemConfiguration = new Integration.IFC.Configuration.IfcConfiguration(systemMapper, new SystemConfigurationAttributeDefinitionManager())
@@ -28,7 +28,7 @@ namespace Torvoza.Galtenix.IfcConfiguration
             {
                 new ConfigurationElement
                 {
-                    Direction = AttributeConfigurationElementDirection.Export,
+                    Direction = AttributeConfigurationElementDirection.ToExternalApplication,
                     ExternalAttributeDefinition = new Integration.IFC.EDM.EdmExternalAttributeDefinition("GlobalId")
                     {
                         Label = "GlobalId",

@@ -14,9 +14,10 @@ namespace Integration.Concepts.Syncing
 
     /// <summary>
     /// Gives the database attributes that can be mapped, plus two built-in attributes computed when
-    /// the sync runs.
+    /// the sync runs. It is also the item type's attribute manager that the IFC configuration
+    /// containers take (IItemPropertyMapperAttributeManager).
     /// </summary>
-    public abstract class ConfigurationAttributeDefinitionManager<TItem> : IConfigurationAttributeDefinitionManager<TItem> where TItem : DbParametricItem, new()
+    public abstract class ConfigurationAttributeDefinitionManager<TItem> : IConfigurationAttributeDefinitionManager<TItem>, IItemPropertyMapperAttributeManager<TItem> where TItem : DbParametricItem, new()
     {
         private readonly IItemPropertyMapper<TItem> propertyMapper;
 
@@ -67,7 +68,43 @@ namespace Integration.Concepts.Syncing
         /// </summary>
         public IEnumerable<IAttributeDescriptor> GetRuntimeAttributes()
         {
-            return new List<IAttributeDescriptor>
+            return GetRuntimeAttributeDefinitions().Select(definition => new DbItemAttributeDescriptorProxy(definition)).ToList<IAttributeDescriptor>();
+        }
+
+        /// <summary>
+        /// The labelled attributes of the item and of its related items (each related mapper gives
+        /// its attributes in its relation's group), then the two values the sync reads from the
+        /// database.
+        /// </summary>
+        public List<AttributeDefinition> GetAllAvilableAttributeDefinitions()
+        {
+            return new IItemPropertyMapper[] { propertyMapper }
+                .Concat(propertyMapper.RelatedPropertiesMappers.Select(related => related.Mapper))
+                .SelectMany(mapper => mapper.PropertyGroups.SelectMany(group => group.Attributes))
+                .Where(attribute => !string.IsNullOrEmpty(attribute.Label))
+                .Concat(GetRuntimeAttributeDefinitions())
+                .ToList();
+        }
+
+        public List<DbAttributeDefinition> GetAllAttributeDefinitions()
+        {
+            return GetAllAvilableAttributeDefinitions().OfType<DbAttributeDefinition>().ToList();
+        }
+
+        /// <summary>
+        /// Null for an id the item's mapper (with its related mappers) does not know, or for one
+        /// that is no database attribute.
+        /// </summary>
+        public DbAttributeDefinition GetAttributeDefinition(string nameId)
+        {
+            return propertyMapper.TryGetPropertyRecursiveById(nameId, out var attributeDefinition)
+                ? attributeDefinition as DbAttributeDefinition
+                : null;
+        }
+
+        private static IEnumerable<DbSelectAttributeDefinition> GetRuntimeAttributeDefinitions()
+        {
+            return new[]
             {
                 CreateLastSynchronizedAttribute(),
                 CreateCurrentDateTimeFromDbAttribute()
@@ -78,29 +115,27 @@ namespace Integration.Concepts.Syncing
         /// The value is computed by the database with now() at the moment of the query, so the
         /// stored date and time is that of the sync.
         /// </summary>
-        private static DbItemAttributeDescriptorProxy CreateCurrentDateTimeFromDbAttribute()
+        private static DbSelectAttributeDefinition CreateCurrentDateTimeFromDbAttribute()
         {
-            return new DbItemAttributeDescriptorProxy(
-                new DbSelectAttributeDefinitionBuilder<TItem>("current_datetime", "now()")
+            return new DbSelectAttributeDefinitionBuilder<TItem>("current_datetime", "now()")
                     .WithAttributeType(new AttributeType(AttributeDataType.DateTime))
                     .WithLabelConstant(Languages.Language.GetLang("LANG_LAST_SYNCRONIZED_DATE_AND_TIME"))
                     .WithDescriptionConstant(Languages.Language.GetLang("LANG_GETS_CURRENT_DATE_AND_TIME_WHEN_THE_SYNCRONIZATION_IS_PERFORMED"))
                     .WithGroupLabelConstant(Languages.Language.GetLang("LANG_STATIC_VALUES"))
-                    .Build());
+                    .Build();
         }
 
         /// <summary>
         /// Same as the date-time attribute, but cast to a date so the time of day is dropped.
         /// </summary>
-        private static DbItemAttributeDescriptorProxy CreateLastSynchronizedAttribute()
+        private static DbSelectAttributeDefinition CreateLastSynchronizedAttribute()
         {
-            return new DbItemAttributeDescriptorProxy(
-                new DbSelectAttributeDefinitionBuilder<TItem>("current_date", "now()::date")
+            return new DbSelectAttributeDefinitionBuilder<TItem>("current_date", "now()::date")
                     .WithAttributeType(new AttributeType(AttributeDataType.Date))
                     .WithLabelConstant(Languages.Language.GetLang("LANG_LAST_SYNCRONIZED_DATE"))
                     .WithDescriptionConstant(Languages.Language.GetLang("LANG_GETS_CURRENT_DATE_WHEN_THE_SYNCRONIZATION_IS_PERFORMED"))
                     .WithGroupLabelConstant(Languages.Language.GetLang("LANG_STATIC_VALUES"))
-                    .Build());
+                    .Build();
         }
     }
 }
