@@ -55,7 +55,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
             IList<IAmPlannedOccurrence> sourceDbItemsList = dbItems as IList<IAmPlannedOccurrence> ?? dbItems.ToList();
 
             //Perform generic matching for the ungrouped doors
-            Dictionary<TModeledInstance, IAmPlannedOccurrence> matchedUngroupedDoors = genericMatcher.Match(sourceDbItemsList, unmodeledInstanceList, considerHistory: true).Linked
+            Dictionary<TModeledInstance, IAmPlannedOccurrence> matchedUngroupedDoors = genericMatcher.Match(sourceDbItemsList, unmodeledInstanceList, oneToMany: true).Linked
                .SelectMany(linkedItem => (linkedItem.ExternalElement.Yield().Concat(linkedItem.ExternalElements)).IgnoreNulls().Select(instance => new
                {
                    Key = instance,
@@ -66,8 +66,9 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
             // func to filter for the key attributes
             Func<IAttributeConfigurationElement, bool> isKeyToGaltenix = e => e.Direction == AttributeConfigurationElementDirection.ToGaltenix && (e.ExternalAttributeDefinition == null || !e.ExternalAttributeDefinition.IsDefined || e.ExternalAttributeDefinition.IsReadOnly);
             // Key attributes are the ToGaltenix ones whose external definition is null, undefined or
-            // read-only, plus every bidirectional one. These become the grouping attributes.
-            Func<IAttributeConfigurationElement, bool> isKeyToGaltenixBase = e => isKeyToGaltenix(e) || (e.Direction == AttributeConfigurationElementDirection.Bidirectional);
+            // read-only (the configurations hold no element of both directions). These become the
+            // grouping attributes.
+            Func<IAttributeConfigurationElement, bool> isKeyToGaltenixBase = isKeyToGaltenix;
 
             //get merged attribute configuration to find key attribute
             //there is only one display/export table -> all columns are the same for all categories of revit and galtenix items
@@ -76,10 +77,9 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 
             //Use the grouper and pass all keys as group attributes 
             List<GroupOfInstancesContainer<TModeledInstance, IAmPlannedOccurrence>> unmatchedGroups = instanceGrouper.ExtractGroups(
-                instances: unmodeledInstanceList,
-                groupAttributeDefinition: allKeys,
-                matchedUngroupedDoors,
-                keepMatchingUngrouped: false).ToList();
+                unmodeledInstanceList,
+                allKeys,
+                matchedUngroupedDoors).ToList();
 
             // The matching map is built and searched only when the grouper returned at least one
             // group.

@@ -43,7 +43,32 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
         /// <summary>
         /// Updates the model side, including quantities, without splitting.
         /// </summary>
-        DefaultUpdateModel = UpdateModel | UpdateQuantityModel | LinkMatchedInstances | SynchronizeNotLinked
+        DefaultUpdateModel = UpdateModel | UpdateQuantityModel | LinkMatchedInstances | SynchronizeNotLinked,
+
+        // The names the Revit plug-in's FF&E lists set for the same steps.
+        ChangeModel = UpdateModel,
+        Split = SplitOccurrences,
+        /// <summary>
+        /// Matching the not yet linked items of both sides and linking the matches.
+        /// </summary>
+        MatchInModelAndGaltenix = SynchronizeNotLinked | LinkMatchedInstances,
+        /// <summary>
+        /// The lists' "solve ambiguities" setting: ambiguous matches are synced too.
+        /// </summary>
+        SolvingAmbiguities = SynchronizeAmbiguous,
+        CreateMissingLinksOnAmbiguity = SynchronizeAmbiguous,
+
+        // Further requests the FF&E lists set; the lists read PlanInGaltenix and
+        // CreateNewArticleWithProperties themselves, SyncOptions reads none of them.
+        SyncData = 1 << 10,
+        MatchByUniqueIdAndDisciplienCodeOnlyIfInModelOrNew = 1 << 11,
+        CreateNewOccurrencesEvenIfRoomIsNotModeled = 1 << 12,
+        PlanInGaltenix = 1 << 13,
+        IgnoreOccurrenceRestrictionsSetForModelledInstances = 1 << 14,
+        CreateNewArticleWithProperties = 1 << 15,
+        PreventPrimaryInModel = 1 << 16,
+        PreventSecondaryInModel = 1 << 17,
+        PreventSecondaryOrphaning = 1 << 18
     }
 
     public enum ResultCategory

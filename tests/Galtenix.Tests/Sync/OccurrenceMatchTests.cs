@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using AddIns;
+using Infrastructure.ORM;
+using Integration.Components.Concepts;
+using Integration.Concepts;
+using Integration.Concepts.Configurations;
+using Integration.Concepts.Model;
+using Integration.Concepts.Syncing;
+using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
+using Xunit;
+
+namespace Galtenix.Tests.Sync
+{
+    // Jobs R8/R9 (FF&E lists of a room or level: planned occurrences against the model's
+    // instances): OccurrenceMatcher as the plug-in's OpenEquipment builds it - the key matcher's
+    // links first, then the instances grouped on the values they hand to galteNix and the groups
+    // searched against the occurrences (MatchingMap).
+    public class OccurrenceMatchTests
+    {
+        private sealed class Occurrence : IAmPlannedOccurrence
+        {
+            private readonly string key;
+
+            public Occurrence(string key, int quantity)
+            {
+                this.key = key;
+                GrossQuantity = quantity;
+            }
+
+            public int? QuantityId => null;
+            public int GrossQuantity { get; }
+            public int? ArticleId => 1;
+            public int? ListType => null;
+            public string Comment => null;
+            public string Priority => null;
+            public bool IsEditable => true;
+            public IEnumerable<Tuple<string, string>> InstanceAttributeValues => Enumerable.Empty<Tuple<string, string>>();
+            public OccurrenceHost Host => OccurrenceHost.NONE;
+            public int PlannedExistingQuantity => 0;
+            public int RealExistingQuantity => 0;
+            public bool HasSubArticles => false;
+            public object GetValue(IAttributeDefinition attributeDefinition) => key;
+            public override string ToString() => key;
+        }
+
+        private sealed class Instance : ModelElement, IHaveCategory
+        {
+            public Instance(string id, string key, string colour)
+                : base(id, new Dictionary<string, object> { ["Number"] = key, ["Colour"] = colour }) { }
+            public string Type => "Chair";
+            public bool IsCategorySubCategory => false;
+            public string CategoryName => "Furniture";
+            public string ParentCategoryName => null;
+            public int CategoryId => 1;
+        }
+
+        private static ICanMatchOccurrences<Instance> Matcher()
+        {
+            var key = new AttributeConfigurationElement
+            {
+                Direction = AttributeConfigurationElementDirection.Key,
+                ExternalAttributeDefinition = new ExternalAttributeDefinitionCommon("Number", "Number", "Identity"),
+            };
+            key.SetGaltenixAttributeDefinition(new PlannedRowMapper().GetProperty(x => x.Number), "Number", null, "number");
+            // The colour is read from the model only: instances of one colour are one group.
+            var colour = new AttributeConfigurationElement
+            {
+                Direction = AttributeConfigurationElementDirection.ToGaltenix,
+                ExternalAttributeDefinition = new ExternalAttributeDefinitionCommon("Colour", "Colour", "Data") { IsReadOnly = true },
+            };
+            var configuration = new RuntimeAttributeConfiguration("Occurrences", new[] { key, colour });
+            return new OccurrenceMatcher<Instance>(new Matcher<Instance, IAmPlannedOccurrence>(configuration), instance => configuration,
+                new InstancesGrouperByParams<Instance, IAmPlannedOccurrence>());
+        }
+
+        [Fact]
+        public void Linked_groups_keep_their_occurrence_and_new_groups_find_the_one_of_their_quantity()
+        {
+            var linked = new Occurrence("A", 2);
+            var threeBlue = new Occurrence("B", 3);
+            var single = new Occurrence("C", 1);
+            var instances = new[]
+            {
+                new Instance("a1", "A", "red"), new Instance("a2", "A", "red"), new Instance("r3", "", "red"),
+                new Instance("b1", "", "blue"), new Instance("b2", "", "blue"), new Instance("b3", "", "blue"),
+            };
+
+            var matches = Matcher().MatchGroupOfOccurrences(instances, new[] { linked, threeBlue, single },
+                out var unmatchedInstances, out var unmatchedOccurrences).ToList();
+
+            // The red group holds the two instances linked to A and a new red one: it goes to A whole,
+            // one more than planned; the three blue ones are the only group of three, as B is the
+            // only occurrence of three. C gets nothing.
+            Assert.Equal(new IAmPlannedOccurrence[] { linked, threeBlue }, matches.Select(m => m.GaltenixItem));
+            Assert.Equal(new[] { "a1", "a2", "r3" }, matches[0].GroupsOfExternalItems.Single().Select(i => i.Id));
+            Assert.Equal(1, matches[0].InstancesSurplus);
+            Assert.Equal(new[] { "a1", "a2" }, matches[0].LinkedInstances.Select(i => i.Id));
+            Assert.Equal(new[] { "b1", "b2", "b3" }, matches[1].GroupsOfExternalItems.Single().Select(i => i.Id));
+            Assert.All(matches, m => Assert.False(m.IsAmbiguous));
+            Assert.Empty(unmatchedInstances);
+            Assert.Equal(new[] { single }, unmatchedOccurrences);
+        }
+
+        [Fact]
+        public void Groups_left_over_are_split_over_one_occurrence_shared_ambiguously_or_only_modelled()
+        {
+            var red = new[] { new Instance("r1", "", "red"), new Instance("r2", "", "red") };
+            var blue = new[] { new Instance("b1", "", "blue") };
+
+            // One occurrence left takes every group (to be split by the sync).
+            var one = new Occurrence("X", 4);
+            var match = Matcher().MatchGroupOfOccurrences(red.Concat(blue), new[] { one }, out _, out var none).Single();
+            Assert.Same(one, match.GaltenixItem);
+            Assert.Equal(2, match.GroupsOfExternalItems.Count);
+            Assert.Equal(1, match.InstancesShortage);
+            Assert.Empty(none);
+
+            // Two occurrences and no group of their quantity: the groups go to them in turn, flagged.
+            var first = new Occurrence("X", 5);
+            var second = new Occurrence("Y", 5);
+            var ambiguous = Matcher().MatchGroupOfOccurrences(red.Concat(blue), new[] { first, second }, out _, out _).ToList();
+            Assert.Equal(new IAmPlannedOccurrence[] { first, second }, ambiguous.Select(m => m.GaltenixItem));
+            Assert.All(ambiguous, m => Assert.True(m.IsAmbiguous));
+
+            // Without occurrences the instances are only modelled: one match without an occurrence.
+            var modelled = Matcher().MatchGroupOfOccurrences(red.Concat(blue), Enumerable.Empty<IAmPlannedOccurrence>(), out var unmatched, out _).Single();
+            Assert.Null(modelled.GaltenixItem);
+            Assert.Equal(3, modelled.GroupsOfExternalItems.Sum(g => g.Quantity));
+            Assert.Empty(unmatched);
+        }
+    }
+}
