@@ -27,6 +27,11 @@ namespace Torvoza.Galtenix.Configuration
             this.Bind<IConfigurationAttributeDefinitionManager<Room>>()
                 .To<RoomConfigurationAttributeDefinitionManager>()
                 .InTransientScope();
+            // The IFC room configuration provider (049's IfcModule binds it) takes the same manager as
+            // its room attribute manager.
+            this.Bind<IItemPropertyMapperAttributeManager<Room>>()
+                .To<RoomConfigurationAttributeDefinitionManager>()
+                .InTransientScope();
 		    Bind<IOccurrencePropertyMapperSettings>().To<OccurrencePropertyMapperSettings>();
 		    Bind<IArticlePropertyMapperSettings>().To<ArticlePropertyMapperSettings>();
 		    // Each resolve builds a new executer that uses the UI error handling mode.
