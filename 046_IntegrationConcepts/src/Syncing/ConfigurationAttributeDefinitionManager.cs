@@ -118,11 +118,11 @@ namespace Integration.Concepts.Syncing
         private static DbSelectAttributeDefinition CreateCurrentDateTimeFromDbAttribute()
         {
             return new DbSelectAttributeDefinitionBuilder<TItem>("current_datetime", "now()")
-                    .WithAttributeType(new AttributeType(AttributeDataType.DateTime))
-                    .WithLabelConstant(Languages.Language.GetLang("LANG_LAST_SYNCRONIZED_DATE_AND_TIME"))
-                    .WithDescriptionConstant(Languages.Language.GetLang("LANG_GETS_CURRENT_DATE_AND_TIME_WHEN_THE_SYNCRONIZATION_IS_PERFORMED"))
-                    .WithGroupLabelConstant(Languages.Language.GetLang("LANG_STATIC_VALUES"))
-                    .Build();
+                .WithAttributeType(new AttributeType(AttributeDataType.DateTime))
+                .WithLabelConstant(Languages.Language.GetLang("LANG_LAST_SYNCRONIZED_DATE_AND_TIME"))
+                .WithDescriptionConstant(Languages.Language.GetLang("LANG_GETS_CURRENT_DATE_AND_TIME_WHEN_THE_SYNCRONIZATION_IS_PERFORMED"))
+                .WithGroupLabelConstant(Languages.Language.GetLang("LANG_STATIC_VALUES"))
+                .Build();
         }
 
         /// <summary>
@@ -131,11 +131,11 @@ namespace Integration.Concepts.Syncing
         private static DbSelectAttributeDefinition CreateLastSynchronizedAttribute()
         {
             return new DbSelectAttributeDefinitionBuilder<TItem>("current_date", "now()::date")
-                    .WithAttributeType(new AttributeType(AttributeDataType.Date))
-                    .WithLabelConstant(Languages.Language.GetLang("LANG_LAST_SYNCRONIZED_DATE"))
-                    .WithDescriptionConstant(Languages.Language.GetLang("LANG_GETS_CURRENT_DATE_WHEN_THE_SYNCRONIZATION_IS_PERFORMED"))
-                    .WithGroupLabelConstant(Languages.Language.GetLang("LANG_STATIC_VALUES"))
-                    .Build();
+                .WithAttributeType(new AttributeType(AttributeDataType.Date))
+                .WithLabelConstant(Languages.Language.GetLang("LANG_LAST_SYNCRONIZED_DATE"))
+                .WithDescriptionConstant(Languages.Language.GetLang("LANG_GETS_CURRENT_DATE_WHEN_THE_SYNCRONIZATION_IS_PERFORMED"))
+                .WithGroupLabelConstant(Languages.Language.GetLang("LANG_STATIC_VALUES"))
+                .Build();
         }
     }
 }
