@@ -1,5 +1,6 @@
 using System.Linq;
 using Integration.IFC.Articles.Configuration;
+using IHaveArticleConfiguration = Integration.Concepts.ExternalDataSources.Articles.IHaveArticleConfiguration;
 using Integration.IFC.Configuration;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;

@@ -2,7 +2,7 @@ using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
 using Integration.Concepts;
-using Integration.IFC.Articles.Configuration;
+using IHaveArticleConfiguration = Integration.Concepts.ExternalDataSources.Articles.IHaveArticleConfiguration;
 using Integration.IFC.Configuration;
 
 namespace Torvoza.Galtenix.IfcConfiguration
