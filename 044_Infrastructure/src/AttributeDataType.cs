@@ -116,6 +116,8 @@ namespace Infrastructure
         BlobOrPicture = Binary,
         SingleFile = File,
         // 004's attribute validator: real and decimal numbers.
-        REAL_NUMBER = Numeric
+        REAL_NUMBER = Numeric,
+        // 010's room group rows: a colour kept as an ARGB hex string ("#ffffffff").
+        Argb = Color
     }
 }

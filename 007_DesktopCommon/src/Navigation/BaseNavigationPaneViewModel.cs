@@ -227,6 +227,18 @@ namespace Desktop.Common.Navigation
             SubscribeToTreeSelectionChanged();
         }
 
+        /// <summary>
+        /// Redraws the tree entries of the given items (an edit changes their labels, not the
+        /// tree's shape); items the tree doesn't show are skipped.
+        /// </summary>
+        protected void Refresh(IList<TItem> items)
+        {
+            foreach (var item in items)
+            {
+                TreeView.RefreshItem(item);
+            }
+        }
+
         protected bool IsRootGloballySelected()
         {
             return Scope.For<TRootNode>().Selection.Get().Any();

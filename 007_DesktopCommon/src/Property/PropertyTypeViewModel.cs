@@ -31,6 +31,22 @@ namespace Desktop.Common.Property
             this.selectionChangedNotifier.AfterSelectionChanged += AfterSelectionChanged;
         }
 
+        /// <summary>
+        /// For a view model made with the scope alone (by reflection, without a module): the scope's
+        /// own selection of T is followed.
+        /// </summary>
+        protected PropertyTypeViewModel(Mediator scope)
+            : this(scope, null, FollowScope(scope))
+        {
+        }
+
+        static IPropertyPaneSelectionProvider<T> FollowScope(Mediator scope)
+        {
+            var provider = new MediatorSelectionProvider<T>(scope);
+            provider.Initialize();
+            return provider;
+        }
+
         public bool IsClosing()
         {
             PropertyVM?.AskToSave();
@@ -55,7 +71,7 @@ namespace Desktop.Common.Property
             // Unsubscribes from the selection notifier so a closed view model no longer prompts or
             // updates.
             selectionChangedNotifier.Teardown();
-            CurrentModule.Views.RemoveHandlersFor(this);
+            CurrentModule?.Views.RemoveHandlersFor(this);
         }
 
         void AfterSelectionChanged(IList<T> originalSelection)

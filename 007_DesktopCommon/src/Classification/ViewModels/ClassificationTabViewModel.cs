@@ -59,7 +59,7 @@ namespace Desktop.Common.Classification.ViewModels
             base.OnSubscribeToGlobalEvents();
             Scope.For<ClassificationEntry>().Add.After += AfterEntriesAddedOrDeleted;
             Scope.For<ClassificationEntry>().Delete.After += AfterEntriesAddedOrDeleted;
-            Scope.For<ClassificationEntry>().Edit.After += AfterEntriesEdited;
+            Scope.For<ClassificationEntry>().Edit.After += Refresh;
         }
 
         protected override void OnUnsubscribeToGlobalEvents()
@@ -67,7 +67,7 @@ namespace Desktop.Common.Classification.ViewModels
             base.OnUnsubscribeToGlobalEvents();
             Scope.For<ClassificationEntry>().Add.After -= AfterEntriesAddedOrDeleted;
             Scope.For<ClassificationEntry>().Delete.After -= AfterEntriesAddedOrDeleted;
-            Scope.For<ClassificationEntry>().Edit.After -= AfterEntriesEdited;
+            Scope.For<ClassificationEntry>().Edit.After -= Refresh;
         }
 
         /// <summary>
@@ -89,14 +89,6 @@ namespace Desktop.Common.Classification.ViewModels
         private void AfterEntriesAddedOrDeleted(IList<ClassificationEntry> entries)
         {
             OnUpdateTreeViewSource();
-        }
-
-        /// <summary>
-        /// An edit leaves the tree's structure as it is: only the edited entries are redrawn.
-        /// </summary>
-        private void AfterEntriesEdited(IList<ClassificationEntry> entries)
-        {
-            TreeView.RefreshItem(entries);
         }
     }
 }

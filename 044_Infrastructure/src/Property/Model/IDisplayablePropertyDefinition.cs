@@ -102,7 +102,9 @@ namespace Infrastructure.Property.Model
         TextBox = Text,
         Memo = MultiLineText,
         RichTextBox = RichText,
-        RichTextEditor = RichText
+        RichTextEditor = RichText,
+        // A value the program works out itself (015's panel hides such attributes).
+        Calculated = PropertyLink + 1
     }
 
     /// <summary>When an edited value is written back.</summary>
