@@ -9,9 +9,8 @@ using Desktop.Common.Managers;
 using Desktop.Common.MainViews;
 using Desktop.Common.Property;
 using Desktop.Common.Property.Model;
-using Desktop.Common.Specification.Properties.Interfaces;
+using Desktop.Common.Queries;
 using Desktop.Common.Specification.ViewModels;
-using Desktop.Common.SpecificationData;
 using Domain;
 using Domain.DynGui;
 using Domain.Services.DynGUI;
@@ -22,9 +21,7 @@ using Frontend.WPF.ViewModel;
 using Infrastructure;
 using Infrastructure.Data;
 using Infrastructure.ORM.Persistence;
-using Infrastructure.ORM.Queries;
 using Languages;
-using SearchManager.Model;
 using ExistingEquipmentSpecificationViewModel = Desktop.Common.Specification.ViewModels.ExistingEquipmentSpecificationViewModel;
 
 namespace Desktop.Common.ExistingEquipments
@@ -147,7 +144,7 @@ namespace Desktop.Common.ExistingEquipments
             // properties must be saved first since the specification depends on properties for updating
             if (Properties.CanSave())
             {
-                Properties.Save();
+                Properties.Save(null);
                 // The persister runs only when the property save actually changed the item, so an
                 // untouched item causes no write.
                 if (item.IsModified)

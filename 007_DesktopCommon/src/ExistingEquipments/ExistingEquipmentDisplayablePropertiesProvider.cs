@@ -3,12 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Desktop.Common.Commands;
-using Desktop.Common.Specification.Properties.Properties;
 using Domain;
-using Domain.Articles.Search.Commands;
-using Domain.Articles.Search.Helpers;
-using Domain.IO.Import;
-using Domain.Rooms;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.Lists;
 using Frontend.Controls.WPF.Property;
@@ -23,7 +18,6 @@ using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Property.Model;
 using Languages;
-using SearchManager.Model;
 using StringExtensions = Infrastructure.Extensions.StringExtensions;
 
 namespace Desktop.Common.ExistingEquipments
@@ -173,7 +167,7 @@ namespace Desktop.Common.ExistingEquipments
                 }
             };
             customRoomDef.OverrideCommand(selectSingleRoomCommand);
-            customRoomDef.OverrideControlType(ControlType.ButtonTextBox);
+            customRoomDef.OverrideControlType(ControlType.Button);
             // The room can only be edited when an article is set, the user's default equipment
             // rights are at least ReadUpdateDelete, and the dialog is not in multi-select mode.
             customRoomDef.OverrideIsReadOnly(Item.Article == null || !userPermission.DefaultEquipmentRights.HasAtLeast(PermissionLevel.ReadUpdateDelete) || isInMultiSelectMode);
@@ -225,7 +219,7 @@ namespace Desktop.Common.ExistingEquipments
                 ee => ee.Article == null || ee.IsNew
                     ? string.Empty
                     : (bool)ee.GetValue(specificationChangedDef) ? Language.GetLang("LANG_EXISTING_ARTICLE_SPEC_STATUS_CHANGED") : Language.GetLang("LANG_EXISTING_ARTICLE_SPEC_STATUS_NOT_CHANGED"),
-                specificationChangedDef);
+                new[] { specificationChangedDef });
             return attribute;
         }
 

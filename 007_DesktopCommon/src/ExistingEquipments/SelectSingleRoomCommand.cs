@@ -1,11 +1,9 @@
 using Desktop.Common.Commands;
 using Desktop.Common.DynGui.GuiElements;
 using Desktop.Common.Dialogs.EntitySelection.Single;
-using Desktop.Common.Filters;
 using Domain;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.Lists;
-using Frontend.Controls.WPF.ViewModel;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.Notification;
 using Frontend.WPF.ViewModel;
@@ -93,10 +91,10 @@ namespace Desktop.Common.ExistingEquipments
                         var mapper = this.propertyMapperFactory.Get<Occurrence>();
                         // The base filters restrict the list to occurrences of this article that
                         // have a quantity, a net quantity above zero, and a permission level below
-                        // Control.
+                        // NoAccess (occurrences the user may see).
                         DbFilter byArticle = DbFilter.For<Occurrence>(w => w.Where(i => i.ArticleId).IsEqualTo(article.Id));
                         DbFilter quantityCheck = DbFilter.For<Occurrence>(w => w.Where(i => i.QuantityId).IsNotNull());
-                        DbFilter hasValidPermission = DbFilter.For<Occurrence>(w => w.Where(x => x.UserPermission).IsLessThan(PermissionLevel.Control));
+                        DbFilter hasValidPermission = DbFilter.For<Occurrence>(w => w.Where(x => x.UserPermission).IsLessThan(PermissionLevel.NoAccess));
                         DbFilter quantity = new DbFilter("net_quantity > 0");
 
                         // An empty search returns only the base filter and applies no text match.

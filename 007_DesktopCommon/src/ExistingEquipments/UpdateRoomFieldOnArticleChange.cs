@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using Domain;
+using Frontend.Controls.WPF.Property;
+using Frontend.WPF.Property;
+using Infrastructure.ORM.Attribute;
+
+namespace Desktop.Common.ExistingEquipments
+{
+    /// <summary>
+    /// Ties the existing equipment's room field to its article field: the room is picked among the
+    /// occurrences of the article now chosen (SourceArticle), so another article clears a room
+    /// chosen for the old one, and without an article the room field is read-only.
+    /// </summary>
+    public class UpdateRoomFieldOnArticleChange : IPropertyChangedAction
+    {
+        private bool readOnly;
+        private bool lockedWithArticle;
+
+        public UpdateRoomFieldOnArticleChange(IDisplayableAttributeDefinition articleDefinition, IDisplayableAttributeDefinition roomDefinition, ExistingEquipment item)
+        {
+            SourceDefinitions = new List<IDisplayableAttributeDefinition> { articleDefinition };
+            TargetDefinition = roomDefinition;
+            SourceArticle = item?.Article;
+        }
+
+        public IEnumerable<IDisplayableAttributeDefinition> SourceDefinitions { get; }
+
+        public IDisplayableAttributeDefinition TargetDefinition { get; }
+
+        public Article SourceArticle { get; private set; }
+
+        /// <summary>
+        /// Set by the provider when it builds the field; what it sets while an article is chosen also
+        /// holds the other reasons (rights, multi-edit), which stay after another article is picked.
+        /// </summary>
+        public bool PropertyShouldNowBeReadOnly
+        {
+            get => readOnly;
+            set
+            {
+                readOnly = value;
+                lockedWithArticle = value && SourceArticle != null;
+            }
+        }
+
+        public void SourceChanged(IProperty source, IProperty target, IEnumerable<IProperty> relatedProperties, bool isSaving, bool hasChanged)
+        {
+            if (isSaving || !hasChanged)
+                return;
+
+            SourceArticle = source.Value as Article;
+            if (target != null)
+            {
+                // Cleared while still writable: the room's quantity belonged to the old article.
+                target.Value = null;
+            }
+            readOnly = SourceArticle == null || lockedWithArticle;
+            target?.RefreshReadOnly();
+        }
+
+        public void PropertyHasBeenLoaded(IProperty target, IEnumerable<IProperty> relatedProperties)
+        {
+            target?.RefreshReadOnly();
+        }
+    }
+}
