@@ -4,6 +4,7 @@ using Desktop.Common.Lists;
 using Desktop.Common.MainViews;
 using Desktop.Common.PaneTitles;
 using Domain;
+using Frontend.Controls.WPF.ContextMenu;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.Lists;
 using Frontend.Controls.WPF.ParametricItemList;
@@ -17,16 +18,23 @@ namespace Desktop.Common.ExistingEquipments
     /// <summary>
     /// The existing equipment pane (shown by CreateExistingEquipmentCommand in the articles
     /// perspective): the project's existing equipment of the selected article, or all of it when no
-    /// article is selected; equipment added, edited or deleted elsewhere is shown at once.
+    /// article is selected; equipment added, edited or deleted elsewhere is shown at once. Its
+    /// context menu opens or deletes the selected equipment.
     /// </summary>
     public class ExistingEquipmentListViewModel : ListViewModel<ExistingEquipment>
     {
+        private readonly ExistingEquipmentListViewModelContextMenuItemsProvider contextMenuItemsProvider;
+
         public ExistingEquipmentListViewModel(Mediator scope, ParametricItemListConfiguration configuration, IPerspectiveModule module, IProject project,
-            IColumnBuilder<ExistingEquipment> columnBuilder, ITitleGenerationRules titleGenerationRules, IDbItemBuilderFactory itemMapperBuilderFactory, IListExporter listExporter)
+            IColumnBuilder<ExistingEquipment> columnBuilder, ITitleGenerationRules titleGenerationRules, IDbItemBuilderFactory itemMapperBuilderFactory, IListExporter listExporter,
+            ExistingEquipmentListViewModelContextMenuItemsProvider contextMenuItemsProvider)
             : base(scope, configuration, project, module, itemMapperBuilderFactory, columnBuilder, titleGenerationRules,
                 new ParametricItemViewModelFactory<ExistingEquipment, ParametricItemListItemViewModel<ExistingEquipment>>(), listExporter)
         {
+            this.contextMenuItemsProvider = contextMenuItemsProvider;
         }
+
+        public override IList<ContextMenuItemViewModel> ContextMenuItems => contextMenuItemsProvider.GetMenuItems(Selection.SelectedItems).ToList();
 
         public override string PaneName => Language.GetLang("LANG_EXISTING_EQUIPMENT");
 
