@@ -1,5 +1,4 @@
 using System.Windows.Input;
-using Desktop.Common.Properties;
 using Frontend.Infrastructure.Commands;
 using Frontend.WPF.ViewModel;
 

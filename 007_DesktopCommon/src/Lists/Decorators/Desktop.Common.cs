@@ -498,6 +498,7 @@ namespace Desktop.Common.Reports
     public interface IShowReportOptionWindow
     {
         void Show(int reportId, string options);
+        void Show(int reportId, string optionMethodName, string optionMethodValue);
 
     }
 
