@@ -6,8 +6,6 @@ namespace Desktop.Common.Files
 		/// Values are explicit, and UndoSave = 0 is the default.
 		/// </summary>
 		UndoSave = 0,
-		OkCancel = 1,
-		// FileViewModel's name of the undo/save buttons.
-		SaveUndo = UndoSave
+		OkCancel = 1
 	}
 }

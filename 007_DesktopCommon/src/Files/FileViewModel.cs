@@ -765,7 +765,7 @@ namespace Desktop.Common.Files
             this.dialogContext = dialogContext;
             // A modal dialog and a docked pane use different state objects. These decide which
             // buttons show and how Save and Undo behave.
-            this.state = this.dialogContext == DialogContext.Dialog ? (IDialogState)new ModalDialogState(this) : new PaneDialogState(this);
+            this.state = this.dialogContext == DialogContext.Modal ? (IDialogState)new ModalDialogState(this) : new PaneDialogState(this);
             this.FileData = new FileData(file);
             this.scope = scope;
             this.threadMarshaller = threadMarshaller;
@@ -950,7 +950,7 @@ namespace Desktop.Common.Files
         /// </summary>
         public bool IsEnabled => CommitTask != null && CommitTask.Ready;
 
-        public Visibility ValidationVisibility => dialogContext == DialogContext.Dialog ? Visibility.Visible : Visibility.Collapsed;
+        public Visibility ValidationVisibility => dialogContext == DialogContext.Modal ? Visibility.Visible : Visibility.Collapsed;
 
         /// <summary>
         /// Open and download are shown only for a file that has already been saved.
@@ -961,7 +961,7 @@ namespace Desktop.Common.Files
 
         public Visibility OkCancelVisibility => state.ButtonsToShow == ButtonStates.OkCancel ? Visibility.Visible : Visibility.Collapsed;
 
-        public Visibility UndoSaveVisibility => state.ButtonsToShow == ButtonStates.SaveUndo ? Visibility.Visible : Visibility.Collapsed;
+        public Visibility UndoSaveVisibility => state.ButtonsToShow == ButtonStates.UndoSave ? Visibility.Visible : Visibility.Collapsed;
 
         /// <summary>
         /// CanSave delegates here, so the Save button needs both a change and a valid state.
@@ -1596,7 +1596,7 @@ namespace Desktop.Common.Files
 
             // Only the modal dialog closes itself after saving. In the pane the panel stays open
             // on the saved file.
-            if (this.dialogContext == DialogContext.Dialog)
+            if (this.dialogContext == DialogContext.Modal)
             {
                 this.CloseDialog.Fire();
             }
