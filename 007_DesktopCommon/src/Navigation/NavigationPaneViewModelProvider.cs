@@ -13,7 +13,7 @@ namespace Desktop.Common.Navigation
 {
     /// <summary>
     /// Keeps a perspective's ordered list of visible navigation tabs: the subclass creates them
-    /// (its own trees, classification tabs, then the hideable tabs now visible), and hideable tabs
+    /// (its own trees, classification tabs, then CreateHideableTabs), and hideable tabs
     /// come and go as their visibility changes.
     /// </summary>
     public abstract class NavigationPaneViewModelProvider : INavigationPaneViewModelProvider
@@ -68,6 +68,25 @@ namespace Desktop.Common.Navigation
             return itemResolver.Get(type => filter(type) && (!type.IsSystemClassification || type.IsItemClassification
                                                             || userPermission.SystemRights <= PermissionLevel.Edit))
                 .Cast<INavigationTab>().ToList();
+        }
+
+        /// <summary>
+        /// The hideable tabs visible now, for the subclass's CreatePanes; every hideable tab (hidden
+        /// ones too) reports to TabVisibilityChanged when it is shown or hidden later.
+        /// </summary>
+        protected IEnumerable<INavigationTab> CreateHideableTabs()
+        {
+            var visibleTabs = new List<INavigationTab>();
+            foreach (var tab in HideableNavigationTabProvider.HideableNavigationTabs)
+            {
+                tab.TabVisibilityChanged += TabVisibilityChanged;
+                if (tab.IsVisible)
+                {
+                    visibleTabs.Add(tab);
+                }
+            }
+
+            return visibleTabs;
         }
 
         /// <summary>
