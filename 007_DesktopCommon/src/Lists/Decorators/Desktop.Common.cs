@@ -498,7 +498,6 @@ namespace Desktop.Common.Reports
     public interface IShowReportOptionWindow
     {
         void Show(int reportId, string options);
-        void Show(int reportId, string optionMethodName, string optionMethodValue);
 
     }
 
