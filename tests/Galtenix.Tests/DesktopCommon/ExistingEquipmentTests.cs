@@ -65,7 +65,7 @@ namespace Galtenix.Tests.DesktopCommon
 
         private static DbValueAttributeDefinition Attribute(string column)
         {
-            return new DbValueAttributeDefinition(column, column, false, false, new AttributeType(AttributeDataType.Text));
+            return new DbValueAttributeDefinition($"{column}", column, false, false, new AttributeType(AttributeDataType.Text));
         }
 
         /// <summary>A panel field: its value and how often it was told to re-read its read-only state.</summary>
