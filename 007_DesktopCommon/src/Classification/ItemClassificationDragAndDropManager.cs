@@ -16,7 +16,7 @@ namespace Desktop.Common.Classification
     /// <summary>
     /// Accepts articles dropped onto a classification entry; it never acts as a drag source.
     /// </summary>
-    public class ItemClassificationDragAndDropManager : IItemClassificationDragAndDropManager, IDragAndDropManager
+    public class ItemClassificationDragAndDropManager : IItemClassificationDragAndDropManager
     {
 
         private readonly Mediator scope;

@@ -44,8 +44,10 @@ namespace Desktop.Common.Classification.ViewModels
 
         protected override TreeViewWidgetViewModel OnCreateTreeWidgetViewModel()
         {
+            // Articles dropped on an entry of an item classification are classified under it.
             return new ClassificationTreeWidgetViewModel(sqlExecuter, itemCache, boldManager,
-                new List<ClassificationType> { RootNode }, false, contextMenuItemsProvider);
+                new List<ClassificationType> { RootNode }, false, contextMenuItemsProvider, null,
+                RootNode.IsItemClassification ? new ItemClassificationDragAndDropManager(Scope, sqlExecuter) : null);
         }
 
         protected override void OnUpdateTreeViewSource()

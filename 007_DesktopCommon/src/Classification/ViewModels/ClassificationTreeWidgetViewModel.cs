@@ -3,6 +3,7 @@ using Desktop.Common.MainViews;
 using Domain;
 using Domain.Services;
 using Frontend.Controls.WPF.TreeView;
+using Frontend.WPF.DragAndDrop;
 using Frontend.WPF.View;
 using Infrastructure.Data;
 using Infrastructure.Extensions;
@@ -24,13 +25,16 @@ namespace Desktop.Common.Classification.ViewModels
 		private readonly DbItemBuilder<ClassificationEntry> builder;
 		private readonly IList<ClassificationType> classificationTypes;
 		private readonly IClassificationTreeWidgetBoldManager boldManager;
+		private readonly IDragAndDropManager entryDragAndDropManager;
 
 		public ClassificationTreeWidgetViewModel(ISqlExecuter sqlExecuter, IItemCache itemCache,
             IClassificationTreeWidgetBoldManager boldManager, IEnumerable<ClassificationType> classificationTypes = null, 
-			bool hasSearch = true, IClassificationTreeContextMenuItemsProvider contextMenuItemsProvider = null, DbFilter entryRestrictionFilter = null) 
+			bool hasSearch = true, IClassificationTreeContextMenuItemsProvider contextMenuItemsProvider = null, DbFilter entryRestrictionFilter = null,
+			IDragAndDropManager entryDragAndDropManager = null) 
 			: base(new TreeViewWidgetView(), new List<ITreeItemViewModel>(), Frontend.Controls.WPF.TreeView.UseVirtualization.Yes, hasSearch, contextMenuItemsProvider)
 		{
 			this.entryRestrictionFilter = entryRestrictionFilter;
+			this.entryDragAndDropManager = entryDragAndDropManager;
 
 			ItemCache = itemCache;
 			// With no explicit types, every cached classification type is shown.
@@ -59,8 +63,8 @@ namespace Desktop.Common.Classification.ViewModels
 				// node is expanded, and each level is sorted by code and name.
 				var treeItemViewModel =
 					new[] { new BaseTreeItemViewModel<ClassificationType>(ct, new BaseTreeViewItemView()) }.WithLabel(classification => classification.Name).Children(classification =>
-						GetLevels(ct, null).OrderBy(GetClassificationSortField).ToTreeView(childrenFactory)
-							.WithLabel(GetClassificationDisplayName).SearchBy(searchFunc).LazyRecursiveChildren(level => GetLevels(ct, level).OrderBy(GetClassificationSortField).ToTreeView(childrenFactory).WithLabel(GetClassificationDisplayName).WithCount(x => x.SubclassificationCount).SearchBy(searchFunc).Lazy()).WithCount(x => x.SubclassificationCount).Lazy()).Lazy();
+						WithDragAndDrop(GetLevels(ct, null).OrderBy(GetClassificationSortField).ToTreeView(childrenFactory))
+							.WithLabel(GetClassificationDisplayName).SearchBy(searchFunc).LazyRecursiveChildren(level => WithDragAndDrop(GetLevels(ct, level).OrderBy(GetClassificationSortField).ToTreeView(childrenFactory)).WithLabel(GetClassificationDisplayName).WithCount(x => x.SubclassificationCount).SearchBy(searchFunc).Lazy()).WithCount(x => x.SubclassificationCount).Lazy()).Lazy();
 				
 				treeItemViewModels.AddRange(treeItemViewModel);
 			}
@@ -69,6 +73,14 @@ namespace Desktop.Common.Classification.ViewModels
 			treeItemViewModels.ForEach(c => c.IsExpanded = true);
 
 			Source = treeItemViewModels;
+		}
+
+		/// <summary>
+		/// Entries accept drops through the given manager (none: no drag and drop).
+		/// </summary>
+		private IEnumerable<ITreeItemViewModel<ClassificationEntry>> WithDragAndDrop(IEnumerable<ITreeItemViewModel<ClassificationEntry>> entries)
+		{
+			return entryDragAndDropManager == null ? entries : entries.DragAndDrop(entryDragAndDropManager);
 		}
 
 		private string GetClassificationDisplayName(ClassificationEntry entry)
