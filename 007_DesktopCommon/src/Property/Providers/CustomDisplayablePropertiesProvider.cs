@@ -2,6 +2,7 @@ using Desktop.Common.MainViews;
 using Frontend.Infrastructure;
 using Frontend.Infrastructure.DI;
 using Frontend.Infrastructure.Notification;
+using Frontend.WPF.Multithreading;
 using Frontend.WPF.View;
 using Infrastructure.Extensions;
 using Infrastructure.TypeDiscovery;
@@ -19,12 +20,14 @@ namespace Desktop.Common.Property.Providers
     public class CustomDisplayablePropertiesProvider : PropertyPanelTypeViewModelProviderBase
     {
         private readonly IPerspectiveModule currentPerspectiveModule;
+        private readonly IAsyncHelper asyncHelper;
         private readonly IList<IIfcExternalObjectDisplayablePropertiesProvider> customDisplayablePropertyProviders;
 
-        public CustomDisplayablePropertiesProvider(Mediator scope, ITypeDiscoverer typeDiscoverer, IPerspectiveModule currentPerspectiveModule)
+        public CustomDisplayablePropertiesProvider(Mediator scope, ITypeDiscoverer typeDiscoverer, IPerspectiveModule currentPerspectiveModule, IAsyncHelper asyncHelper)
             : base(scope)
         {
             this.currentPerspectiveModule = currentPerspectiveModule;
+            this.asyncHelper = asyncHelper;
             customDisplayablePropertyProviders = new List<IIfcExternalObjectDisplayablePropertiesProvider>();
             // Each discovered provider type is resolved from the container once, here, so all
             // panels created by this instance share those provider instances.
@@ -45,7 +48,8 @@ namespace Desktop.Common.Property.Providers
             var propertyProvider = customDisplayablePropertyProviders.First(provider => SupportsType(provider.SupportedTypes, type));
             // The constructor arguments passed here must match the generic view model's
             // constructor in order and type, since Activator only finds the match at run time.
-            return (IDynamicPropertiesViewModel)Activator.CreateInstance(typeof(IfcExternalObjectDisplayablePropertyTypeViewModel<>).MakeGenericType(new[] { type }), Scope, propertyProvider, currentPerspectiveModule);
+            return (IDynamicPropertiesViewModel)Activator.CreateInstance(typeof(IfcExternalObjectDisplayablePropertyTypeViewModel<>).MakeGenericType(new[] { type }), Scope, asyncHelper, propertyProvider,
+                Container.Instance.Get(typeof(IPropertyPaneSelectionProvider<>).MakeGenericType(type)), currentPerspectiveModule);
         }
 
         /// <summary>
