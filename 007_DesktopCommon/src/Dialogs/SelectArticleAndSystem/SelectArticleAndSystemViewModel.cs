@@ -23,11 +23,11 @@ namespace Desktop.Common.Dialogs.SelectArticleAndSystem
     {
         private readonly SystemPickerRules rule;
 
-        public SelectArticleAndSystemViewModel(Window owner, SystemPickerRules rule, IList<Domain.System> existingSystems, string title, ItemListParameters<Article> suggestionListConfiguration, IInjectionFactory<IColumnBuilder<Article>> columnBuilderFactory, IDbItemMapperBuilderFactory dbItemMapperBuilderFactory)
+        public SelectArticleAndSystemViewModel(Window owner, SystemPickerRules rule, IList<Domain.System> existingSystems, string title, ItemListParameters<Article> suggestionListConfiguration, IInjectionFactory<IColumnBuilder<Article>> columnBuilderFactory, IDbItemBuilderFactory builderFactory)
             : base(new SelectArticleAndSystemView(owner))
         {
             this.rule = rule;
-            ArticleSelector = new ArticleSelectorViewModel(owner, suggestionListConfiguration, columnBuilderFactory, dbItemMapperBuilderFactory);
+            ArticleSelector = new ArticleSelectorViewModel(owner, suggestionListConfiguration, columnBuilderFactory, builderFactory);
             ((INotifyCollectionChanged)ArticleSelector.SelectedArticles).CollectionChanged += (sender, args) => OkCommand.RaiseCanExecuteChanged();
             SystemSelector = new SystemSelectorViewModel(rule, existingSystems);
             // The system selector fires this when the new-system flag or name changes. OK is then

@@ -9,6 +9,7 @@ using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.Lists;
 using Frontend.Controls.WPF.ParametricItemList;
 using Frontend.Infrastructure.Commands;
+using Frontend.Infrastructure.DI;
 using Frontend.Infrastructure.Notification;
 using Frontend.WPF.ViewModel;
 using Infrastructure;
@@ -28,7 +29,7 @@ namespace Desktop.Common.Dialogs.SelectArticleAndSystem.Articles
         private readonly Window owner;
         private bool showSuggestionList;
 
-        public ArticleSelectorViewModel(Window owner, ItemListParameters<Article> suggestionListConfiguration, IInjectionFactory<IColumnBuilder<Article>> columnBuilderFactory, IDbItemMapperBuilderFactory dbItemMapperBuilderFactory)
+        public ArticleSelectorViewModel(Window owner, ItemListParameters<Article> suggestionListConfiguration, IInjectionFactory<IColumnBuilder<Article>> columnBuilderFactory, IDbItemBuilderFactory builderFactory)
             : base(new ArticleSelectorView())
         {
             this.owner = owner;
@@ -41,7 +42,8 @@ namespace Desktop.Common.Dialogs.SelectArticleAndSystem.Articles
             {
                 // Column layout for this list is stored under its own saver key.
                 suggestionListConfiguration.DefineColumnSaverKey("articleSelectionListKey");
-                SuggestedArticlesList = new ItemListViewModel<Article>(suggestionListConfiguration, true, new ParametricItemListConfiguration { DefaultPageSize = 100 }, columnBuilderFactory.Create(), dbItemMapperBuilderFactory);
+                SuggestedArticlesList = new ItemListViewModel<Article>(suggestionListConfiguration, true, new ParametricItemListConfiguration { DefaultPageSize = 100 }, columnBuilderFactory.Create(),
+                    Container.Instance.Get<IListExporter>(), builderFactory);
                 // The suggestion list cannot take keyboard focus.
                 SuggestedArticlesList.View.Focusable = false;
                 SuggestedArticlesList.SelectionChanged += OnSuggestionListSelectionChanged;

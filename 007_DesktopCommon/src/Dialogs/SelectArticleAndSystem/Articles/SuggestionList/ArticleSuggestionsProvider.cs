@@ -4,10 +4,6 @@ namespace Desktop.Common.Dialogs.SelectArticleAndSystem.Articles.SuggestionList
     using System.Collections.Generic;
     using System.Linq;
     using Domain;
-    using Domain.Paging;
-    using Frontend.Controls.WPF.DataSources.Build;
-    using Frontend.Controls.WPF.DataSources.Build.Configuration.Types;
-    using Frontend.Controls.WPF.DataSources.Build.Interfaces;
     using Frontend.Controls.WPF.Lists;
 
     using Infrastructure.Data;
@@ -15,7 +11,6 @@ namespace Desktop.Common.Dialogs.SelectArticleAndSystem.Articles.SuggestionList
     using Infrastructure.ORM;
     using Infrastructure.ORM.Attribute;
     using Infrastructure.ORM.Filter;
-    using Infrastructure.ORM.Paging;
     using Infrastructure.ORM.Property.Mapper;
 
     /// <summary>
