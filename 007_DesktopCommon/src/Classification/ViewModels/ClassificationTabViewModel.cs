@@ -44,8 +44,10 @@ namespace Desktop.Common.Classification.ViewModels
 
         protected override TreeViewWidgetViewModel OnCreateTreeWidgetViewModel()
         {
+            // Articles dropped on an entry of an item classification are classified under it.
             return new ClassificationTreeWidgetViewModel(sqlExecuter, itemCache, boldManager,
-                new List<ClassificationType> { RootNode }, false, contextMenuItemsProvider);
+                new List<ClassificationType> { RootNode }, false, contextMenuItemsProvider, null,
+                RootNode.IsItemClassification ? new ItemClassificationDragAndDropManager(Scope, sqlExecuter) : null);
         }
 
         protected override void OnUpdateTreeViewSource()
@@ -59,7 +61,7 @@ namespace Desktop.Common.Classification.ViewModels
             base.OnSubscribeToGlobalEvents();
             Scope.For<ClassificationEntry>().Add.After += AfterEntriesAddedOrDeleted;
             Scope.For<ClassificationEntry>().Delete.After += AfterEntriesAddedOrDeleted;
-            Scope.For<ClassificationEntry>().Edit.After += AfterEntriesEdited;
+            Scope.For<ClassificationEntry>().Edit.After += Refresh;
         }
 
         protected override void OnUnsubscribeToGlobalEvents()
@@ -67,7 +69,7 @@ namespace Desktop.Common.Classification.ViewModels
             base.OnUnsubscribeToGlobalEvents();
             Scope.For<ClassificationEntry>().Add.After -= AfterEntriesAddedOrDeleted;
             Scope.For<ClassificationEntry>().Delete.After -= AfterEntriesAddedOrDeleted;
-            Scope.For<ClassificationEntry>().Edit.After -= AfterEntriesEdited;
+            Scope.For<ClassificationEntry>().Edit.After -= Refresh;
         }
 
         /// <summary>
@@ -89,14 +91,6 @@ namespace Desktop.Common.Classification.ViewModels
         private void AfterEntriesAddedOrDeleted(IList<ClassificationEntry> entries)
         {
             OnUpdateTreeViewSource();
-        }
-
-        /// <summary>
-        /// An edit leaves the tree's structure as it is: only the edited entries are redrawn.
-        /// </summary>
-        private void AfterEntriesEdited(IList<ClassificationEntry> entries)
-        {
-            TreeView.RefreshItem(entries);
         }
     }
 }
