@@ -11,7 +11,37 @@ namespace Vo.ProjectLibrary
     /// </summary>
     public class ContextMenu : _Menu
     {
-    	public ContextMenu(params Vulcan.__Usual[] args) : base(args) { }
+    	/// <summary>
+    	/// VO's Init(aAIDs, oProject, nPermissionGroup [, nGroupPermission]) as the program creates its
+    	/// context and drop-down menus: the items go to one inner menu (oMenu), the popup that the
+    	/// control shows (the Menu property). aAIDs is either the action ids to list (each appended and enabled) or a
+    	/// ready menu that becomes the inner menu (_DropDownToolBar's print menu). Items added later
+    	/// (AddItem...) carry nGroupPermission, 888 when not given. Without arguments (a subclass
+    	/// that sets itself up) nothing is made.
+    	/// </summary>
+    	public ContextMenu(params Vulcan.__Usual[] args) : base(args)
+    	{
+    	    if (args == null || args.Length < 2)
+    	    {
+    	        return;
+    	    }
+    	    oProject = (Torvoza.Galtenix.Classes.Project)__Usual.ToObject(args[1]);
+    	    nPermissionGroup = args.Length > 2 && !Empty(args[2]) ? (int)args[2] : 888;
+    	    nGroupPermission = args.Length > 3 && !Empty(args[3]) ? (int)args[3] : 888;
+    	    if (IsInstanceOfUsual(args[0], "_MENU"))
+    	    {
+    	        oMenu = (_Menu)__Usual.ToObject(args[0]);
+    	    }
+    	    else
+    	    {
+    	        oMenu = new _Menu(oProject, nPermissionGroup);
+    	        __Array aAIDs = IsArray(args[0]) ? (__Array)args[0] : new __Array(new __Usual[0]);
+    	        for (int i = 0; i < (int)ALen(aAIDs); i++)
+    	        {
+    	            AddAID((int)aAIDs.__GetElement(i));
+    	        }
+    	    }
+    	}
         /// <summary>
         /// The items are added to this inner menu; Destroy releases it before the base menu.
         /// </summary>

@@ -15,7 +15,39 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class SaveChangeListSplitButtonController : SplitButtonController
     {
-    	public SaveChangeListSplitButtonController(params Vulcan.__Usual[] args) : base(args) { }
+    	/// <summary>
+    	/// VO's Init(oProject, cPreferenceKey, lForceSaveUsingChangeList, lAllowSaveUsingChangeList,
+    	/// lAllowSaveUsingLogNote) as the tab dialogs and the equipment windows create it: the save
+    	/// options handed to the split button, the last one used remembered under the preference key.
+    	/// </summary>
+    	public SaveChangeListSplitButtonController(params Vulcan.__Usual[] args)
+    	    : base(args.Length > 0 ? args[0] : __Usual._NIL, (__Usual)_SaveOptions(args), args.Length > 1 ? args[1] : (__Usual)"") { }
+
+    	/// <summary>
+    	/// Plain save (not when saving to a change list is forced), save to the change list (when
+    	/// allowed or forced; the button then reads "Save (*)") and save with a log note (when allowed).
+    	/// </summary>
+    	private static __Array _SaveOptions(__Usual[] args)
+    	{
+    	    bool lForce = args.Length > 2 && VulcanRTFuncs.Functions.IsLogic(args[2]) && (bool)args[2];
+    	    bool lChangeList = args.Length > 3 && VulcanRTFuncs.Functions.IsLogic(args[3]) && (bool)args[3];
+    	    bool lLogNote = args.Length > 4 && VulcanRTFuncs.Functions.IsLogic(args[4]) && (bool)args[4];
+    	    string cSave = Languages.Language.GetLang("LANG_SAVE");
+    	    __Array aOptions = new __Array(new __Usual[0]);
+    	    if (!lForce)
+    	    {
+    	        VulcanRTFuncs.Functions.AAdd(aOptions, new __Array(new __Symbol("BUTTONSAVE"), cSave, __Usual._NIL));
+    	    }
+    	    if (lForce || lChangeList)
+    	    {
+    	        VulcanRTFuncs.Functions.AAdd(aOptions, new __Array(new __Symbol("BUTTONSAVECHANGELIST"), cSave + " - " + Languages.Language.GetLang("LANG_CHANGE_LIST"), cSave + " (*)"));
+    	    }
+    	    if (lLogNote)
+    	    {
+    	        VulcanRTFuncs.Functions.AAdd(aOptions, new __Array(new __Symbol("BUTTONSAVENOTE"), cSave + " - " + Languages.Language.GetLang("LANG_LOG_NOTE"), cSave));
+    	    }
+    	    return aOptions;
+    	}
         /// <summary>
         /// Starts as the main button's symbol after Draw and then holds the last symbol passed to
         /// SaveMethodCalled.

@@ -25,6 +25,44 @@ namespace Vo.ProjectLibrary
         protected global::Vo.ProjectLibrary._DropDownToolBar oToolbarItsOn;
         
         protected bool lEnableOnlyDefaultDropDown;
+
+        /// <summary>
+        /// VO's Init(oProject, nPermissionGroup, oRegMenu, oToolbar, nToolbarButtonId,
+        /// cForceLogPreference) as the data sheet windows create their save button's drop-down: plain
+        /// save (not when the preference forces saving to a change list), save to the change list and
+        /// save with a log note, each registered with the window's menu; the default is the change
+        /// list save when forced, else the plain save. The menu follows the session change list
+        /// (ChangeListManager) until it is destroyed.
+        /// </summary>
+        public SaveDropDownMenu(params __Usual[] args)
+            : base(args.Length < 2 ? args : new __Usual[] { new global::Vulcan.__Array(new __Usual[0]), args[0], args[1] })
+        {
+            if (args.Length < 5)
+            {
+                return;
+            }
+            this.oRegMenu = (global::Vo.ProjectLibrary._Menu)__Usual.ToObject(args[2]);
+            this.oToolbarItsOn = (global::Vo.ProjectLibrary._DropDownToolBar)__Usual.ToObject(args[3]);
+            this.nToolbarButtonId = (int)args[4];
+            bool lForce = args.Length > 5 && global::VulcanRTFuncs.Functions.IsString(args[5])
+                && this.oProject.AppData.GetPreferenceValueAsLogic((string)args[5]);
+            string cSave = global::Languages.Language.GetLang("LANG_SAVE");
+            if (!lForce)
+            {
+                this.oSaveNormalAction = this._AddSaveAction(cSave, "BUTTONSAVE");
+            }
+            this.oSaveChangeListAction = this._AddSaveAction(cSave + " - " + global::Languages.Language.GetLang("LANG_CHANGE_LIST"), "BUTTONSAVECHANGELIST");
+            this.oSaveNoteAction = this._AddSaveAction(cSave + " - " + global::Languages.Language.GetLang("LANG_LOG_NOTE"), "BUTTONSAVENOTE");
+            this.oDefaultAction = lForce ? this.oSaveChangeListAction : this.oSaveNormalAction;
+            ((ChangeListManager)(object)this.oProject.ChangeListManager).SubscribeToSessionChangelistUpdates((object)this);
+        }
+
+        private global::Torvoza.Galtenix.Classes.Action _AddSaveAction(string cText, string cMethod)
+        {
+            global::Torvoza.Galtenix.Classes.Action oAction = this.AddItemWithCargo(cText, new __Symbol(cMethod), 3, true, __Usual._NIL);
+            this.oRegMenu.RegisterItem(oAction.AID, oAction.HyperLabel);
+            return oAction;
+        }
         
         /// <summary>
         /// With lEnableOnlyDefaultDropDown set, only the current default action stays clickable;

@@ -15,6 +15,24 @@ namespace Vo.ProjectLibrary
         protected global::Vulcan.__Array aAddedAIDS;
         
         protected global::Vo.ProjectLibrary._Menu oMenuToRegisterWith;
+
+        /// <summary>
+        /// VO's Init(oProject, nPermissionGroup, oManager, oMenuToRegisterWith) as the list windows'
+        /// search button creates it: an empty drop-down menu filled at once with the manager's saved
+        /// searches (Build), each registered with the window's menu.
+        /// </summary>
+        public SearchDropDownMenu(params __Usual[] args)
+            : base(args.Length < 2 ? args : new __Usual[] { new global::Vulcan.__Array(new __Usual[0]), args[0], args[1] })
+        {
+            if (args.Length < 4)
+            {
+                return;
+            }
+            this.oManager = (global::Torvoza.Galtenix.Classes.Manager)__Usual.ToObject(args[2]);
+            this.oMenuToRegisterWith = (global::Vo.ProjectLibrary._Menu)__Usual.ToObject(args[3]);
+            this.aAddedAIDS = new global::Vulcan.__Array(new __Usual[0]);
+            this.Build();
+        }
         
         [ClipperCallingConvention(new string[] { })]
         public virtual void Build(params __Usual[] args)

@@ -42,10 +42,12 @@ namespace Vo.ProjectLibrary
 		}
 
 		/// <summary>
-		/// Gives toolbar item nItemId the drop-down menu oMenu (lEnable) or takes its menu away: the
-		/// rows {item id, menu} that __GetButtonDropDownMenu looks the menu up in.
+		/// Gives toolbar item nItemId the drop-down menu oMenu, replacing one it had: the rows {item id,
+		/// menu} that __GetButtonDropDownMenu looks the menu up in. lWholeDropDown: the whole button
+		/// opens the menu (the print and list buttons); otherwise the button keeps its own action and
+		/// only its arrow drops the menu down (the search button's saved searches).
 		/// </summary>
-		public virtual void EnableButtonDropDown(int nItemId, Vulcan.VO.Menu oMenu, bool lEnable)
+		public virtual void EnableButtonDropDown(int nItemId, Vulcan.VO.Menu oMenu, bool lWholeDropDown)
 		{
 			if (this._aDropDownMenus == null)
 			{
@@ -59,10 +61,7 @@ namespace Vo.ProjectLibrary
 					RT.ASize(this._aDropDownMenus, RT.ALen(this._aDropDownMenus) - 1);
 				}
 			}
-			if (lEnable)
-			{
-				RT.AAdd(this._aDropDownMenus, new __Usual(new __Array((__Usual)nItemId, new __Usual((object)oMenu))));
-			}
+			RT.AAdd(this._aDropDownMenus, new __Usual(new __Array((__Usual)nItemId, new __Usual((object)oMenu))));
 		}
 
 		public override __Usual Destroy(params __Usual[] a)
