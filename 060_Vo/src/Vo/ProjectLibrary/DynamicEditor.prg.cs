@@ -221,7 +221,7 @@ namespace Vo.ProjectLibrary {
 			oFieldCache = oGroupEl.CreateField();
 			this.ConfigureNewChild(oFieldCache);
 			oFieldCache.Position = 1;
-			oFieldCache.Type = Infrastructure.FieldDataType.Dropdown;
+			oFieldCache.Type = Infrastructure.FieldDataType.Logic;
 			oFieldArea = oGroupEl.CreateField();
 			this.ConfigureNewChild(oFieldArea);
 			oFieldArea.Position = 2;
@@ -279,11 +279,11 @@ namespace Vo.ProjectLibrary {
 			oFieldCache = oGroupEl.CreateField();
 			this.ConfigureNewChild(oFieldCache);
 			oFieldCache.Position = 1;
-			oFieldCache.Type = Infrastructure.FieldDataType.Dropdown;
+			oFieldCache.Type = Infrastructure.FieldDataType.Logic;
 			oFieldComment = oGroupEl.CreateField();
 			this.ConfigureNewChild(oFieldComment);
 			oFieldComment.Position = 2;
-			oFieldComment.Type = Infrastructure.FieldDataType.Comment;
+			oFieldComment.Type = Infrastructure.FieldDataType.Text;
 			this.TabEditorSaveCache();
 			oFieldComment.EnabledDisabledBy = new string[] { oFieldCache.FieldNo, oFieldCache.GroupElement.GroupElementNo, oFieldCache.GroupElement.Group.GroupNo };
 			this.TabEditorSaveCache();
@@ -320,7 +320,7 @@ namespace Vo.ProjectLibrary {
 			oFieldCache = oGroupEl.CreateField();
 			this.ConfigureNewChild(oFieldCache);
 			oFieldCache.Position = 1;
-			oFieldCache.Type = Infrastructure.FieldDataType.Dropdown;
+			oFieldCache.Type = Infrastructure.FieldDataType.Logic;
 			oFieldArea = oGroupEl.CreateField();
 			this.ConfigureNewChild(oFieldArea);
 			oFieldArea.Position = 2;
@@ -329,7 +329,7 @@ namespace Vo.ProjectLibrary {
 			oFieldComment = oGroupEl.CreateField();
 			this.ConfigureNewChild(oFieldComment);
 			oFieldComment.Position = 3;
-			oFieldComment.Type = Infrastructure.FieldDataType.Comment;
+			oFieldComment.Type = Infrastructure.FieldDataType.Text;
 			this.TabEditorSaveCache();
 			oFieldArea.EnabledDisabledBy = new string[] { oFieldCache.FieldNo, oFieldCache.GroupElement.GroupElementNo, oFieldCache.GroupElement.Group.GroupNo };
 			oFieldComment.EnabledDisabledBy = new string[] { oFieldCache.FieldNo, oFieldCache.GroupElement.GroupElementNo, oFieldCache.GroupElement.Group.GroupNo };
@@ -1029,15 +1029,17 @@ namespace Vo.ProjectLibrary {
 			}
 			else if(Functions.IsInstanceOf(oObj, "FIELDCACHE")) {
 				FieldCache oField = (FieldCache)oObj;
+				// Each kind's property window by its stored code: yes/no "l", description "d",
+				// number "N", multi-line "D", text "C", radio "R", button "B", date "P".
 				switch(oField.Type) {
-				case Infrastructure.FieldDataType.Dropdown: this.oCurrentWindow = this.olFieldWindow; break;
-				case Infrastructure.FieldDataType.Description: this.oCurrentWindow = this.osdFieldWindow; break;
+				case Infrastructure.FieldDataType.Logic: this.oCurrentWindow = this.olFieldWindow; break;
+				case Infrastructure.FieldDataType.Gui: this.oCurrentWindow = this.osdFieldWindow; break;
 				case Infrastructure.FieldDataType.Numeric: this.oCurrentWindow = this.oNFieldWindow; break;
-				case Infrastructure.FieldDataType.HeavyText: this.oCurrentWindow = this.oDFieldWindow; break;
-				case Infrastructure.FieldDataType.Comment: this.oCurrentWindow = this.oCFieldWindow; break;
-				case Infrastructure.FieldDataType.DropdownRadio: this.oCurrentWindow = this.oRFieldWindow; break;
-				case Infrastructure.FieldDataType.Attachement: this.oCurrentWindow = this.oBFieldWindow; break;
-				case Infrastructure.FieldDataType.Calender: this.oCurrentWindow = this.oPFieldWindow; break;
+				case Infrastructure.FieldDataType.MultiLineText: this.oCurrentWindow = this.oDFieldWindow; break;
+				case Infrastructure.FieldDataType.Text: this.oCurrentWindow = this.oCFieldWindow; break;
+				case Infrastructure.FieldDataType.ComboBox: this.oCurrentWindow = this.oRFieldWindow; break;
+				case Infrastructure.FieldDataType.Button: this.oCurrentWindow = this.oBFieldWindow; break;
+				case Infrastructure.FieldDataType.DateTime: this.oCurrentWindow = this.oPFieldWindow; break;
 				default: this.oCurrentWindow = this.olFieldWindow; break;
 				}
 			}
