@@ -120,6 +120,10 @@ namespace VulcanVOWin32APILibrary
 		public const uint WS_CLIPSIBLINGS = 0x04000000, WS_EX_TRANSPARENT = 0x20;
 		public const uint WM_VSCROLL = 0x115, WM_MOUSEWHEEL = 0x20A, MK_SHIFT = 0x4;
 		public const uint SB_LINEUP = 0, SB_LINEDOWN = 1, SB_PAGEUP = 2, SB_PAGEDOWN = 3;
+		// The project window's: the app's activation and its maximize/restore, the centred
+		// caption, the multi-select open dialog.
+		public const uint WM_ACTIVATEAPP = 0x1C, WM_SYSCOMMAND = 0x112, SC_MAXIMIZE = 0xF030, SC_RESTORE = 0xF120;
+		public const uint SS_CENTER = 0x1, OFN_ALLOWMULTISELECT = 0x200, OFN_HIDEREADONLY = 0x4;
 	}
 }
 

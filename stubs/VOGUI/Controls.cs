@@ -298,6 +298,18 @@ namespace Vulcan.VO
 			if (SelectedTabPage.ToObject() == null) SelectedTabPage = Arg(args, 2);
 			return true;
 		}
+		/// <summary>
+		/// InsertTab(nPosition, symbol, caption, page, image): the page at the 1-based position (1 is
+		/// the first tab; past the end it is appended).
+		/// </summary>
+		public virtual __Usual InsertTab(params __Usual[] args)
+		{
+			int nIndex = System.Math.Max(0, System.Math.Min(_pages.Count, Int(args, 0) - 1));
+			_pages.Insert(nIndex, new[] { Obj(args, 1), Obj(args, 2), Obj(args, 3) });
+			aPages.Insert(nIndex, new __Array(Arg(args, 1), Arg(args, 3)));
+			if (SelectedTabPage.ToObject() == null) SelectedTabPage = Arg(args, 3);
+			return true;
+		}
 		__Usual _selectedTab;
 		/// <summary>Makes the page of the given symbol the selected one (SelectedTab, CurrentPage).</summary>
 		public virtual __Usual SelectTab(params __Usual[] args)
@@ -344,6 +356,9 @@ namespace Vulcan.VO
 		readonly Dictionary<uint, string> _buttonTexts = new Dictionary<uint, string>();
 		/// <summary>Keeps the caption given to a button (by its id).</summary>
 		public virtual void SetButtonText(uint nButtonID, string cText) { _buttonTexts[nButtonID] = cText; }
+		readonly Dictionary<object, object> _bands = new Dictionary<object, object>();
+		/// <summary>AddBand(symbol, control, position, minimum width, minimum height, text): keeps the band's control by its symbol.</summary>
+		public virtual __Usual AddBand(params __Usual[] args) { _bands[Obj(args, 0) ?? ""] = Obj(args, 1); return true; }
 	}
 
 	public class StatusBar : Control

@@ -35,7 +35,9 @@ namespace Vulcan.VO
 		public virtual Icon IconSm { get; set; }
 		public virtual Brush Background { get; set; }
 		public virtual ToolBar ToolBar { get; set; }
-		public virtual StatusBar StatusBar { get; set; }
+		/// <summary>The window's status bar (VO's protected oStatusBar), made by EnableStatusBar.</summary>
+		protected StatusBar oStatusBar;
+		public virtual StatusBar StatusBar { get => oStatusBar; set => oStatusBar = value; }
 		public virtual Accelerator Accelerator { get; set; }
 		public virtual __Usual Status { get; set; }
 		public virtual __Usual OwnerAlignment { get; set; }
@@ -150,7 +152,13 @@ namespace Vulcan.VO
 	public class AppWindow : Window
 	{
 		public AppWindow(params __Usual[] args) : base(args) { }
-		public virtual __Usual EnableStatusBar(params __Usual[] args) => __Usual._NIL;
+		/// <summary>EnableStatusBar(true or nothing) gives the window its status bar, (false) takes it away.</summary>
+		public virtual __Usual EnableStatusBar(params __Usual[] args)
+		{
+			bool lEnable = args == null || args.Length == 0 || !(Obj(args, 0) is bool b) || b;
+			StatusBar = lEnable ? (StatusBar ?? new StatusBar(this)) : null;
+			return __Usual._NIL;
+		}
 		public virtual __Usual EnableBorder(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual EnableVerticalScroll(params __Usual[] args) => __Usual._NIL;
 		public virtual __Usual EnableHorizontalScroll(params __Usual[] args) => __Usual._NIL;
