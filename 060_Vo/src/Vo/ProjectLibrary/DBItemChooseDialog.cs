@@ -14,7 +14,57 @@ namespace Vo.ProjectLibrary
     /// </summary>
     public abstract class DBItemChooseDialog : ResizableDialog
     {
-        public DBItemChooseDialog(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oOwner, oProject, lMultiple) as the room, item and IFD choosers create it: a
+        /// modal dialog whose tab control the subclass fills with its "CHOOSE" tree and "SEARCH"
+        /// list tabs. Picking several (lMultiple) adds the chosen list beside the tabs with its add
+        /// (">", ">>") and remove ("<", "<<") buttons, and OK waits for a chosen item; picking one
+        /// takes the selection of the active tab on OK (or the item opened there).
+        /// </summary>
+        public DBItemChooseDialog(params Vulcan.__Usual[] args)
+            : base(args.Length < 2 ? args : new __Usual[] { args[0], __Usual._NIL, true })
+        {
+            if (args.Length < 2)
+            {
+                return;
+            }
+            this.oProject = (Project) __Usual.ToObject(args[1]);
+            bool lMultiple = args.Length > 2 && Functions.IsLogic(args[2]) && (bool) args[2];
+            this.aItems = new __Array(new __Usual[0]);
+            int nTabWidth = lMultiple ? 400 : 650;
+            this.Size = new Dimension(650 + (lMultiple ? 310 : 0), 500);
+            this.oTabControl = new MyTabControl(this, 100, new Point(0, 40), new Dimension(nTabWidth, 460));
+            this.oTabControl.Show();
+            if (lMultiple)
+            {
+                this.oAddButton = this._ChooseButton(101, 410, 140, ">", "ADDSELECTEDITEMS");
+                this.oAddAllButton = this._ChooseButton(102, 410, 170, ">>", "ADDALLITEMS");
+                this.oRemoveButton = this._ChooseButton(103, 410, 230, "<", "REMOVESELECTEDITEMS");
+                this.oRemoveAllButton = this._ChooseButton(104, 410, 260, "<<", "REMOVEALLITEMS");
+                this.oChosenList = new FastSortListView(this, 105, new Point(460, 40), new Dimension(500, 460));
+                ListViewColumn oColumn = new ListViewColumn();
+                oColumn.NameSym = new __Symbol("VALUE");
+                oColumn.Caption = Languages.Language.GetLang("LANG_SELECTED");
+                oColumn.Width = 60;
+                this.oChosenList.AddColumn(oColumn);
+                this.oChosenList.Show();
+            }
+            int nRight = (int) this.Size.Width;
+            this.oOKButton = this._ChooseButton(1, nRight - 190, 9, Languages.Language.GetLang("LANG_OK"), "OK");
+            this.oCancelButton = this._ChooseButton(2, nRight - 100, 9, Languages.Language.GetLang("LANG_CANCEL"), "CANCEL");
+            if (lMultiple)
+            {
+                this.oOKButton.Disable();
+            }
+        }
+
+        private PushButton _ChooseButton(int nId, int nX, int nY, string cCaption, string cMethod)
+        {
+            PushButton oButton = new PushButton(this, nId, new Point(nX, nY), new Dimension(nId > 2 ? 40 : 80, 20));
+            oButton.HyperLabel = new HyperLabel(new __Symbol(cMethod), cCaption);
+            oButton.Show();
+            return oButton;
+        }
 
         protected Project oProject;
         protected FastSortListView oChosenList;
