@@ -232,6 +232,21 @@ namespace Vo.ProjectLibrary
             }
         }
         
+        /// <summary>
+        /// The project window's password change (the older AppControl's ChangePassword on this
+        /// generation's dialog): the logged-in user's regular change, old password asked, as the
+        /// shell's settings menu shows it. 1 when the password was changed, 0 when cancelled.
+        /// </summary>
+        [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
+        public virtual int ChangePassword(params __Usual[] a)
+        {
+            ChangePasswordDialog oDialog = new ChangePasswordDialog();
+            ChangeRegularPasswordDialogViewModel oViewModel = new ChangeRegularPasswordDialogViewModel(oDialog, this.oLoggedInUser, new MessageBoxService());
+            oDialog.DataContext = oViewModel;
+            oDialog.ShowDialog();
+            return oViewModel.DialogResult == true ? 1 : 0;
+        }
+
         public virtual bool CheckPassword(System.Security.SecureString oPass)
         {
             bool lStrongPassword;
