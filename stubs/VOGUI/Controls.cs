@@ -85,6 +85,12 @@ namespace Vulcan.VO
 	public class Edit : TextControl
 	{
 		public Edit(params __Usual[] args) : base(args) { }
+		/// <summary>An edit shows the value given to it: assigning Value writes its text as well.</summary>
+		public override __Usual Value
+		{
+			get => base.Value;
+			set { base.Value = value; TextValue = value.ToObject() == null ? "" : value.ToObject() as string ?? value.ToString(); }
+		}
 		public virtual Selection Selection { get; set; } = new Selection(0, 0);
 		public virtual __Usual Picture { get; set; }
 		public virtual __Usual SelectAll(params __Usual[] args) => __Usual._NIL;
