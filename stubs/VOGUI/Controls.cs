@@ -406,7 +406,8 @@ namespace Vulcan.VO
 		public virtual Range Range { get; set; } = new Range(0, 100);
 		public virtual int Position { get; set; }
 		public virtual __Usual UnitSize { get; set; } = 1;
-		public virtual __Usual Advance(params __Usual[] args) { Position += args.Length > 0 ? Int(args, 0) : 1; return Position; }
+		/// <summary>Advance(n) moves the bar n on, Advance() one unit (UnitSize).</summary>
+		public virtual __Usual Advance(params __Usual[] args) { Position += args.Length > 0 ? Int(args, 0) : (int)UnitSize; return Position; }
 	}
 
 	public class VerticalSpinner : Control

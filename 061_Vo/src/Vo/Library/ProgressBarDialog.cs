@@ -8,7 +8,16 @@ namespace Vo.Library
 {
 	public partial class ProgressBarDialog: ProgressDialog, IProgress
 	{
-		public ProgressBarDialog(params __Usual[] args) : base(args) { }
+		/// <summary>VO's Init(oOwner): the progress dialog with its bar under the status text.</summary>
+		public ProgressBarDialog(params __Usual[] args) : base(args)
+		{
+			if (args.Length == 0)
+			{
+				return;
+			}
+			oProgressBar = new ProgressBar(this, -1, new Point(10, 40), new Dimension((int)this.Size.Width - 20, 20));
+			oProgressBar.Show();
+		}
 
 		protected ProgressBar oProgressBar;
 

@@ -8,7 +8,33 @@ namespace Vo.Library
 {
 	public partial class ProgressBarMLDialog: DialogWindow
 	{
-		public ProgressBarMLDialog(params __Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, nWidth, nHeight, lCancel, lApplyLineFeedInAppendProgress) as the
+		/// exporters and the rule run create it: a modeless dialog with the text log under the bar
+		/// (shown once a range is set) and a Cancel button, enabled when lCancel.
+		/// </summary>
+		public ProgressBarMLDialog(params __Usual[] args) : base(args.Length == 0 ? args : new __Usual[] { args[0], __Usual._NIL, false })
+		{
+			if (args.Length == 0)
+			{
+				return;
+			}
+			int nWidth = args.Length > 1 && args[1].IsNumeric ? (int)args[1] : 600;
+			int nHeight = args.Length > 2 && args[2].IsNumeric ? (int)args[2] : 300;
+			this.Size = new Dimension(nWidth, nHeight);
+			lApplyLineFeedInAppendProgress = args.Length > 4 && RT.IsLogic(args[4]) && (bool)args[4];
+			oProgressBar = new ProgressBar(this, -1, new Point(10, 40), new Dimension(nWidth - 20, 20));
+			oMLE = new MultiLineEdit(this, -1, new Point(10, 70), new Dimension(nWidth - 20, nHeight - 110));
+			oMLE.ReadOnly = true;
+			oMLE.Show();
+			oCancelButton = new PushButton(this, 2, new Point(nWidth - 100, 10), new Dimension(80, 20));
+			oCancelButton.HyperLabel = new HyperLabel(new __Symbol("CANCEL"), Languages.Language.GetLang("LANG_CANCEL"));
+			oCancelButton.Show();
+			if (!(args.Length > 3 && RT.IsLogic(args[3]) && (bool)args[3]))
+			{
+				oCancelButton.Disable();
+			}
+		}
 
 		/// <summary>
 		/// Progress dialog with a bar, a growing text log and a Cancel button; the caller polls
