@@ -16,7 +16,42 @@ namespace Vo.ProjectLibrary
 {
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public partial class ChooseChangeListDialog : DialogWindow {
-    	public ChooseChangeListDialog(params Vulcan.__Usual[] args) : base(args) { }
+    	/// <summary>
+    	/// VO's Init(oOwner, oProject) as ChangeListManager.GetChangeListToUse opens it: a modal
+    	/// dialog with the project's change lists to choose from and the log note to save with, New
+    	/// and Delete beside the list, OK (enabled once a list is chosen) and Cancel; the first list
+    	/// starts chosen.
+    	/// </summary>
+    	public ChooseChangeListDialog(params Vulcan.__Usual[] args)
+    	    : base(args.Length < 2 ? args : new __Usual[] { args[0], __Usual._NIL, true })
+    	{
+    	    if (args.Length < 2)
+    	    {
+    	        return;
+    	    }
+    	    oProject = (Project) __Usual.ToObject(args[1]);
+    	    this.Caption = Language.GetLang("LANG_CHANGE_LIST");
+    	    this.Size = new Dimension(460, 260);
+    	    oChangeListGE = new GUIElementComboBox(new __Array(new __Usual[0]), 4, __Usual.op_Implicit(new Dimension(300, 20)), "", false);
+    	    oLogNoteGE = new GUIElementMultiLine(new __Array(300, 4), 2);
+    	    DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+    	    oDrawer.Add(Language.GetLang("LANG_CHANGE_LIST"), oChangeListGE);
+    	    oDrawer.Add(Language.GetLang("LANG_LOG_NOTE"), oLogNoteGE);
+    	    oDrawer.Draw(__Usual.op_Implicit(this), __Usual.op_Implicit(new Point(15, 45)));
+    	    this._Button(3, 15, Language.GetLang("LANG_NEW"), "NEW");
+    	    oDelPB = this._Button(4, 105, Language.GetLang("LANG_DELETE"), "DELETE");
+    	    oOKPB = this._Button(1, 270, Language.GetLang("LANG_OK"), "OK");
+    	    this._Button(2, 360, Language.GetLang("LANG_CANCEL"), "CANCEL");
+    	    this._LoadChangeLists(null);
+    	}
+
+    	private PushButton _Button(int nId, int nX, string cCaption, string cMethod)
+    	{
+    	    PushButton oButton = new PushButton(this, nId, new Point(nX, 10), new Dimension(80, 20));
+    	    oButton.HyperLabel = new HyperLabel(new __Symbol(cMethod), cCaption);
+    	    oButton.Show();
+    	    return oButton;
+    	}
         /// <summary>
         /// Set only when the combo box holds a Changelist; it controls whether OK and Delete are
         /// enabled.
