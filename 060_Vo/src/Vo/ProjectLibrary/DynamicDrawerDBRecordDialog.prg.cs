@@ -14,7 +14,53 @@ namespace Vo.ProjectLibrary
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class DynamicDrawerDBRecordDialog : DialogWindow
 {
-	public DynamicDrawerDBRecordDialog(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oDrawer, oContainer, oItem, cCaption [, lModal, lOnlyRead]) as the list
+	/// and tree windows open a record: the drawer's fields drawn and filled from the record
+	/// through the container's bindings; OK saves them, Cancel leaves; read-only, the fields are
+	/// locked and only Close is offered. A subclass that sets itself up passes other arguments.
+	/// </summary>
+	public DynamicDrawerDBRecordDialog(params Vulcan.__Usual[] args)
+		: base(args.Length < 4 ? args : new __Usual[] { args[0], __Usual._NIL, !(args.Length > 5 && VulcanRTFuncs.Functions.IsLogic(args[5])) || (bool)args[5] })
+	{
+		if (args.Length < 4 || !VulcanRTFuncs.Functions.IsInstanceOfUsual(args[1], "DYNAMICGUIDRAWER"))
+		{
+			return;
+		}
+		this.oDrawer = (DynamicGUIDrawer)__Usual.ToObject(args[1]);
+		this.oContainer = (GUIElementDBItemContainer)__Usual.ToObject(args[2]);
+		this.oItem = (Torvoza.Galtenix.Classes.DBRecord)__Usual.ToObject(args[3]);
+		this.Caption = args.Length > 4 && VulcanRTFuncs.Functions.IsString(args[4]) ? (string)args[4] : "";
+		this.lOnlyRead = args.Length > 6 && VulcanRTFuncs.Functions.IsLogic(args[6]) && (bool)args[6];
+		BoundingBox oBox = this.oDrawer.Draw(__Usual.op_Implicit(this), __Usual.op_Implicit(new Vulcan.VO.Point(15, 45)));
+		if (this.lOnlyRead)
+		{
+			for (int i = 0; i < (int)VulcanRTFuncs.Functions.ALen(this.oDrawer.DataGUIElements); i++)
+			{
+				((GUIElement)__Usual.ToObject(this.oDrawer.DataGUIElements.__GetElement(i))).SetReadOnly(true);
+			}
+		}
+		this.oContainer.Item = this.oItem;
+		int nWidth = System.Math.Max(oBox == null ? 0 : oBox.Width + 30, 200);
+		this.Size = new Dimension(nWidth, (oBox == null ? 0 : oBox.Height) + 90);
+		if (this.lOnlyRead)
+		{
+			this.oCloseButton = this._Button(2, nWidth - 100, Languages.Language.GetLang("LANG_CLOSE"), "CLOSEBUTTON");
+		}
+		else
+		{
+			this.oOKButton = this._Button(1, nWidth - 190, Languages.Language.GetLang("LANG_OK"), "OKBUTTON");
+			this._Button(2, nWidth - 100, Languages.Language.GetLang("LANG_CANCEL"), "CANCELBUTTON");
+		}
+	}
+
+	private PushButton _Button(int nId, int nX, string cCaption, string cMethod)
+	{
+		PushButton oButton = new PushButton(this, nId, new Vulcan.VO.Point(nX, 10), new Dimension(80, 20));
+		oButton.HyperLabel = new HyperLabel(new __Symbol(cMethod), cCaption);
+		oButton.Show();
+		return oButton;
+	}
     protected DynamicGUIDrawer oDrawer;
     protected GUIElementDBItemContainer oContainer;
     protected Torvoza.Galtenix.Classes.DBRecord oItem;
