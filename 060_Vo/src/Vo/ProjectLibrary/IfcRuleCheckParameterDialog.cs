@@ -15,7 +15,21 @@ namespace Vo.ProjectLibrary
 {
     public class IfcRuleCheckParameterDialog : Vulcan.VO.DialogWindow
     {
-    	public IfcRuleCheckParameterDialog(params Vulcan.__Usual[] args) : base(args) { }
+    	/// <summary>
+    	/// VO's Init(oOwner, oProject, oModule, oResultWin) as the rule checker opens a selected
+    	/// rule's pane: the module's options and parameters (Build), run into the result window.
+    	/// </summary>
+    	public IfcRuleCheckParameterDialog(params Vulcan.__Usual[] args) : base(args.Length < 3 ? args : new Usual[] { args[0] })
+    	{
+    	    if (args.Length < 3)
+    	    {
+    	        return;
+    	    }
+    	    oProject = (global::Torvoza.Galtenix.Classes.Project)Usual.ToObject(args[1]);
+    	    oModule = (RuleModule)Usual.ToObject(args[2]);
+    	    oResultWin = args.Length > 3 ? (IfcRuleResultWindow)Usual.ToObject(args[3]) : null;
+    	    Build(oModule);
+    	}
         protected global::Torvoza.Galtenix.Classes.Project oProject;
         protected RuleModule oModule;
         protected IfcRuleResultWindow oResultWin;
