@@ -371,6 +371,8 @@ namespace Vulcan.VO
 	{
 		public StatusBar(params __Usual[] args) : base(args) { }
 		public virtual __Usual SetText(params __Usual[] args) { TextValue = Str(args, 0); return __Usual._NIL; }
+		/// <summary>The text that stays in the bar while passing messages come and go.</summary>
+		public virtual __Usual PermanentText { get; set; } = "";
 	}
 
 	public class ScrollBar : Control
