@@ -15,7 +15,21 @@ namespace Vo.ProjectLibrary
 {
     public class IfcRuleCheckParameterDialog : Vulcan.VO.DialogWindow
     {
-    	public IfcRuleCheckParameterDialog(params Vulcan.__Usual[] args) : base(args) { }
+    	/// <summary>
+    	/// VO's Init(oOwner, oProject, oModule, oResultWin) as the rule checker opens a selected
+    	/// rule's pane: the module's options and parameters (Build), run into the result window.
+    	/// </summary>
+    	public IfcRuleCheckParameterDialog(params Vulcan.__Usual[] args) : base(args.Length < 3 ? args : new Usual[] { args[0] })
+    	{
+    	    if (args.Length < 3)
+    	    {
+    	        return;
+    	    }
+    	    oProject = (global::Torvoza.Galtenix.Classes.Project)Usual.ToObject(args[1]);
+    	    oModule = (RuleModule)Usual.ToObject(args[2]);
+    	    oResultWin = args.Length > 3 ? (IfcRuleResultWindow)Usual.ToObject(args[3]) : null;
+    	    Build(oModule);
+    	}
         protected global::Torvoza.Galtenix.Classes.Project oProject;
         protected RuleModule oModule;
         protected IfcRuleResultWindow oResultWin;
@@ -379,54 +393,6 @@ namespace Vo.ProjectLibrary
         public string name = "";
         public global::Vulcan.__Array modules = new __Array();
        
-    }
-
-    public class IFDChooseClassificationRootWindow : DialogWindow
-    {
-        public IFDChooseClassificationRootWindow(params Vulcan.__Usual[] args) : base(args) { }
-
-        protected ComboBox oRootsCB;
-        protected IFDChooseTreeWindow oOwnerTreeWindow;
-        public virtual Torvoza.Galtenix.Ifd.IfdConcept CurrentRootConcept => Empty(oRootsCB) || Empty(oRootsCB.Value) ? null : (Torvoza.Galtenix.Ifd.IfdConcept)Usual.ToObject(oRootsCB.Value);
-
-        #region Methods and Functions
-        public override Usual ListBoxSelect(params Usual[] a)
-        {
-            Usual RetVal = Usual._NIL;
-            Usual oControlEvent = Usual._NIL;
-            if (a != null && a.Length > 0)
-            {
-                oControlEvent = a[0];
-            }
-            Control oControl = (Control)((Usual.ToObject(oControlEvent) == null) ? null : Usual.ToObject(IVarGet(Usual.ToObject(oControlEvent), "Control")));
-            base.ListBoxSelect(oControlEvent);
-            // The tree is rebuilt only when the selection came from the roots combo box and it
-            // holds a value, so events from other list controls are passed on without a rebuild.
-            if ((oControl == oRootsCB) && !Empty(oRootsCB.Value))
-            {
-                Torvoza.Galtenix.Ifd.IfdConcept curRootConcept = (Torvoza.Galtenix.Ifd.IfdConcept)Usual.ToObject(oRootsCB.Value);
-
-                oOwnerTreeWindow.RebuildTree(curRootConcept.guid);
-            }
-            return RetVal;
-        }
-        public override Usual Resize(params Usual[] a)
-        {
-            Usual RetVal = Usual._NIL;
-            Usual oRE = Usual._NIL;
-            if (a != null && a.Length > 0)
-            {
-                oRE = a[0];
-            }
-            base.Resize(oRE);
-            // The owner's pane keeps a height of 24 and follows the owner's canvas width each time
-            // this window is resized.
-            Send(Owner, "SetPaneSize", new Dimension(IVarGet(Usual.ToObject(IVarGet(Usual.ToObject(Owner), "CanvasArea")), "Width"), 24), 1);
-
-            return RetVal;
-        }
-
-        #endregion
     }
 
 }
