@@ -137,10 +137,10 @@ namespace Desktop.Articles.Commands
         /// </summary>
         private IDisplayablePropertiesGroupCollection DialogProperties(IItemPropertyMapper<ArticleLevel> mapper)
         {
-            return DisplayablePropertiesGroupCollection.CreateFromDefinitions(
+            return DisplayablePropertiesGroupCollection.CreateFromDefinitions(new[] {
                     mapper.GetProperty(x => x.Number),
                     mapper.GetProperty(x => x.Name)
-                );
+                });
         }
     }
 }

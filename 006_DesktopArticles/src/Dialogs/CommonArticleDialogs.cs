@@ -76,7 +76,7 @@ namespace Desktop.Articles.Dialogs
 
             // Keeps articles whose permission is at most ReadOnly. When an additional filter is
             // given, it is ANDed on top and narrows the result further.
-            var filter = DbFilter.For<Article>(f => f.Where(article => article.UserPermission <= PermissionLevel.ReadOnly));
+            var filter = DbFilter.For<Article>(f => f.Where(article => (Enum)article.UserPermission).IsEqualOrLessThan(PermissionLevel.ReadOnly));
 
             if (additionalFilter.HasValue)
             {
@@ -87,8 +87,8 @@ namespace Desktop.Articles.Dialogs
             var countDef = ((ArticleLevelMapper) DbItemMapperManager.GetInstance<ArticleLevel>()).GetArticleCountAttributeDefinitionForFilter("article_count", filter);
             var options = GetArticleParams(sqlExecuter, project, mapperBuilderFactory, propertyMapperFactory, countDef, filter);
             var dialogVM = new SearchSingleDialogViewModel<ArticleLevel, Article>(new SearchSingleDialogView(getMainWindow()), callback, options,  columnBuilderFactory, propertyMapperFactory, preferenceService, listExporter);
-            // The dialog is modal, and closing it with unsaved changes asks for confirmation.
-            DialogHelper.ShowModal(dialogVM.View, getMainWindow(), askForChangeConfirmation: true);
+            // The dialog is modal (041's ShowModal holds no change confirmation; a pick has nothing to confirm).
+            DialogHelper.ShowModal(dialogVM.View, getMainWindow());
         }
 
         private static TreeListSelectionDialogParameters<ArticleLevel, Article> GetArticleParams(
@@ -140,7 +140,7 @@ namespace Desktop.Articles.Dialogs
                 })
                 .FilterBy((searchTerm, sortDescription, attributesToLoad) =>
                     mapperBuilderFactory.Get<Article>()
-                    .GetItems(attributesToLoad, searchItemsDbFilterFunc(searchTerm), orderBy: sortDescription.ToOrderByCollection()));
+                    .GetItems(attributesToLoad, searchItemsDbFilterFunc(searchTerm), sortDescriptions: sortDescription.ToOrderByCollection()));
 
             // The level id is formatted into the filter text, and the caller's filter is ANDed so
             // the leaves stay within the permission limit.

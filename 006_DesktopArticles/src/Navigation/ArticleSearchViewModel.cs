@@ -10,11 +10,12 @@ using Frontend.Infrastructure.Notification;
 using Frontend.WPF.Multithreading;
 using Infrastructure.ORM.Property.Mapper;
 using ValueSelectorFactory = Desktop.Common.Filter.ViewModels.ValueSelectorFactory;
+using CompositeQuickSearchFilterBuilder = Desktop.Common.Filter.ViewModels.CompositeQuickSearchFilterBuilder;
 
 namespace Desktop.Articles.Navigation
 {
     /// <summary>
-    /// Article-specific search view model: quick searches use ArticleQuickSearchFilterBuilder, and
+    /// Article-specific search view model: quick searches use the user's CompositeQuickSearchFilterBuilder, and
     /// converted searches are published to the open article list.
     /// </summary>
     public class ArticleSearchViewModel : BaseSearchViewModel<Article>
@@ -43,7 +44,7 @@ namespace Desktop.Articles.Navigation
                 , perspectiveMessenger
                 , asyncHelper
                 , searchFactory
-                , new ArticleQuickSearchFilterBuilder(user)
+                , new CompositeQuickSearchFilterBuilder(user)
                 , valueSelectorFactory
             )
         {

@@ -173,7 +173,7 @@ namespace Desktop.Articles.ViewModels
         {
             var subNumberTemplate = Frontend.Infrastructure.GaltenixClient.Current.TryFindResource("SubArticleHierarchicalSubNumberTemplate") as DataTemplate;
             columnBuilder.SetDefaultColumn<SubArticleCategory, string>(x => x.Category, x => x.Name);
-            columnBuilder.SetDefaultColumn<Article, string>(x => x.Sub, x => x.Number, content: subNumberTemplate);
+            columnBuilder.SetDefaultColumn<Article, string>(x => x.Sub, x => x.Number, customTemplate: subNumberTemplate);
             columnBuilder.SetDefaultColumn<Article, string>(x => x.Sub, x => x.BimId);
             columnBuilder.SetDefaultColumn<Article, string>(x => x.Sub, x => x.Name);
             columnBuilder.SetDefaultColumn<int>(x => x.Quantity);

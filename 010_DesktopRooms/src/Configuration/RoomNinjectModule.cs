@@ -116,6 +116,9 @@ namespace Desktop.Rooms.Configuration
             Bind<ICopyOrMoveRoomLevelDialogService>().To<CopyOrMoveRoomLevelDialogService>();
             Bind<IOccurrencesInRoomListFilterCondtionManager>().To<OccurrencesInRoomListFilterCondtionManager>();
             Bind<ITemplateUsageFilterBuilder>().To<TemplateUsageFilterBuilder>();
+            // The template pane sets the kind its selected list shows, the create command reads it:
+            // one per perspective.
+            Bind<IRoomTemplateTypeSelector>().To<RoomTemplateTypeSelector>().InSingletonPerPerspectiveScope();
         }
 
         /// <summary>
