@@ -249,12 +249,12 @@ namespace Desktop.Articles.ViewModels
             // handling.
             DesktopCommand desktopCommand  = null;
 
-            if (command == KeyCommand.Delete)
+            if (command == Frontend.Controls.WPF.Lists.KeyCommand.DELETE)
             {
                 desktopCommand = commandFactory.Create<DeleteArticleCommand>();
             }
 
-            if (command == KeyCommand.Copy)
+            if (command == Frontend.Controls.WPF.Lists.KeyCommand.COPY)
             {
                 desktopCommand = commandFactory.Create<CopyArticleCommand>();
             }
@@ -656,7 +656,7 @@ namespace Desktop.Articles.ViewModels
                     SetClientSideSortingTo(false);
                     // Only articles placed directly on the selected entry are loaded, not articles
                     // found through child entries.
-                    Load(ClassificationEntryFilters.GetArticlesFilter(selectedEntry, ClassificationEntryFilters.IncludeIndirectMatches.OnlyArticlesOnSelectedClassificationEntryNode));
+                    Load(ClassificationEntryFilters.GetArticlesFilter(selectedEntry, ClassificationEntryFilters.IncludeIndirectMatches.None));
                     return;
                 }
             }
