@@ -293,7 +293,7 @@ namespace Desktop.Articles.ProductDialog
         private bool CanSave()
         {
             // Relies on the permission enum order: every value at or below CanWrite allows saving.
-            return this.product.ProductUserPermission <= ProductPermission.CanWrite;
+            return this.product.ProductUserPermission <= PermissionLevel.CanWrite;
         }
         private bool HasUnsavedChanges()
         {
