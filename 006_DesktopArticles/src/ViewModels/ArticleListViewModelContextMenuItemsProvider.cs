@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Desktop.Articles.Commands;
 using Desktop.Common.Commands;
 using Desktop.Common.ContextMenus;
+using Desktop.Common.Occurrences.Commands;
 using Domain;
 using Frontend.Controls.WPF.ContextMenu;
 using Frontend.Infrastructure.Notification;
