@@ -184,7 +184,7 @@ namespace Desktop.Articles.PropertyPane
             if (userPermission.CanSeePrice) 
             {
                 var latestPriceUpdateProperty = propertyMapper.GetProperty(x => x.PriceDate).AsProxy();
-                latestPriceUpdateProperty.ControlType = ControlType.ShortDate;
+                latestPriceUpdateProperty.ControlType = ControlType.Date;
                 // The date is shown in the current culture's short pattern. If no culture info is
                 // available, the format is null.
                 latestPriceUpdateProperty.StringFormat = DateTimeFormatInfo.CurrentInfo?.ShortDatePattern;
