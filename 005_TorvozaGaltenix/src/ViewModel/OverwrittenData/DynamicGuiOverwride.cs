@@ -107,7 +107,7 @@ namespace Torvoza.Galtenix.ViewModel.OverwrittenData
             get
             {
                 // Numeric fields are right-aligned so their digits line up in the column.
-                if (Model._FieldType == "numeric_data")
+                if (Model.FieldType == "numeric_data")
                 {
                     return "Right";
                 }
