@@ -66,7 +66,8 @@ namespace Torvoza.Galtenix.Settings.ViewModel
 
         private void ViewDisplayFullPicture()
         {
-            DialogHelper.ShowDialog(new PicturePreview(Image), this, true);
+            // 007's full-size image viewer (PicturePreview, held nowhere, is the same window).
+            new Desktop.Common.Images.ViewModels.FullSizeImageViewerViewModel(Image).View.ShowDialog();
         }
 
         private void ViewDelete()
