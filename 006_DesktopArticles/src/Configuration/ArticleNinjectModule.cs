@@ -81,6 +81,8 @@ namespace Desktop.Articles.Configuration
             Bind<ICommonArticleDialogs>().To<CommonArticleDialogs>();
                 
             Bind<IProductDialogStarter>().To<ProductDialogStarter>();
+            // The product dialog's tabs; nothing bound it.
+            Bind<IProductDialogTabFactory>().To<ProductDialogTabFactory>();
 
             Bind<IArticleUriHandler>().To<ArticleUriHandler>();
             Bind<IArticleLevelDragAndDropManager>().To<ArticleLevelDragAndDropManager>();
