@@ -82,7 +82,7 @@ namespace Desktop.Rooms.RoomDialog
         public DialogFilePanelViewModel FilePanel
         {
             get => filePanel;
-            private set => SetField(ref filePanel, value, () => FilePanel);
+            private set => SetProperty(ref filePanel, value);
         }
         public IEnumerable<IToolbarButtonViewModel> Buttons { get; }
 
