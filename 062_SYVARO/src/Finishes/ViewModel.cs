@@ -333,8 +333,9 @@ namespace SYVARO.Finishes
         {
             get
             {
+                // As the VO equipment window's copy drop-down: the user reads every responsibility of the list.
                 return equipmentListType != null
-                       && user.HasResponsibilityForList(equipmentListType, ListResponsibility.CopyListOperation);
+                       && user.HasNoResponsibilityPermissionsStricterThan(equipmentListType, PermissionLevel.Read);
             }
         }
 
@@ -344,8 +345,9 @@ namespace SYVARO.Finishes
             {
                 // Item details need exactly one selected row. With two or more selected rows they
                 // are not offered.
+                // The details dialog only shows the item: reading the list's responsibilities is enough.
                 return equipmentListType != null && SelectedOccurrences.Count == 1
-                       && user.HasResponsibilityForList(equipmentListType, ListResponsibility.ShowItemDetailsOperation);
+                       && user.HasNoResponsibilityPermissionsStricterThan(equipmentListType, PermissionLevel.Read);
             }
         }
 
@@ -675,7 +677,7 @@ namespace SYVARO.Finishes
         {
             // Fjerner valgte forekomster som ikke er lagret allerede.
             List<IOccurrenceViewModel> addedToDelete = occurrencesToDelete.Where(o => o.IsNew).ToList();
-            Occurrences.RemoveAll(addedToDelete.Contains);
+            addedToDelete.ForEach(o => Occurrences.Remove(o));
             addedOccurrences.RemoveAll(addedToDelete.Contains);
 
             // Markerer valgte rader for sletting.
