@@ -15,6 +15,7 @@ using Torvoza.Edm;
 using Ninject;
 using Ninject.Modules;
 using SYVARO.ExternalSystems.IFC;
+using SYVARO.Finishes;
 using SYVARO.Navigation;
 
 namespace SYVARO.Configuration
@@ -49,6 +50,10 @@ namespace SYVARO.Configuration
 
             Bind<IPropertyPanelProviderRepository>().To<PropertyPanelProviderRepository>();
             Bind<INavigationPaneViewModelProvider>().To<NavigationPaneViewModelProvider>();
+            // The finishes window's view model takes these; one CategoryGroups ([Singleton]) so the
+            // view model and the occurrence services group rows under the same group objects.
+            Bind<IEquipmentListTypes>().To<EquipmentListTypes>();
+            Bind<ICategoryGroups>().To<CategoryGroups>().InSingletonScope();
         }
 
         private static Func<PerspectiveTypes> GetCurrentPerspective(Ninject.Activation.IContext ct)
