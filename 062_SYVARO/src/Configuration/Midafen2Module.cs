@@ -15,7 +15,6 @@ using Torvoza.Edm;
 using Ninject;
 using Ninject.Modules;
 using SYVARO.ExternalSystems.IFC;
-using SYVARO.Finishes;
 using SYVARO.Navigation;
 
 namespace SYVARO.Configuration
@@ -52,8 +51,8 @@ namespace SYVARO.Configuration
             Bind<INavigationPaneViewModelProvider>().To<NavigationPaneViewModelProvider>();
             // The finishes window's view model takes these; one CategoryGroups ([Singleton]) so the
             // view model and the occurrence services group rows under the same group objects.
-            Bind<IEquipmentListTypes>().To<EquipmentListTypes>();
-            Bind<ICategoryGroups>().To<CategoryGroups>().InSingletonScope();
+            Bind<Finishes.IEquipmentListTypes>().To<Finishes.EquipmentListTypes>();
+            Bind<Finishes.ICategoryGroups>().To<Finishes.CategoryGroups>().InSingletonScope();
         }
 
         private static Func<PerspectiveTypes> GetCurrentPerspective(Ninject.Activation.IContext ct)
