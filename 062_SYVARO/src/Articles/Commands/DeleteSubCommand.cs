@@ -63,7 +63,7 @@ namespace SYVARO.Articles.Commands
             var article = Scope.For<Article>().Selection.Get().FirstOrDefault();
             // The owning article must also be saved, writable and within the Read permission
             // threshold.
-            if (article == null || article.IsNew || article.IsReadOnly)
+            if (article == null || article.IsNew || article.IsReadOnly(ProjectBase.CurrentInstance.CurrentUser))
             {
                 return false;
             }

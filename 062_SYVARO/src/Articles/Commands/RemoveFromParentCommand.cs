@@ -57,7 +57,7 @@ namespace SYVARO.Articles.Commands
             // Clears parent_id for all selected articles in a single SQL update built from their
             // ids, bypassing the persister, so the in-memory objects still hold the old parent
             // until reloaded.
-            executer.ExecuteNoneQuery($"UPDATE article SET parent_id = NULL where article_id IN ({string.Join(",", articles.Select(a => a.Id))})");
+            executer.ExecuteNoneQueryParams($"UPDATE article SET parent_id = NULL where article_id IN ({string.Join(",", articles.Select(a => a.Id))})");
 
             // anschliessend bestehende parent artikel aktualisieren
             article.Reload(
