@@ -11,6 +11,12 @@ public partial class TdbSearchDynDataAttribute : DynamicFieldSearchAttribute
 	protected string cPlacementType;
 	protected string cOnlyFlagNo;
 
+	public TdbSearchDynDataAttribute(Project oProject, string cName, string cPlacementType, string cOnlyFlagNo) : base(oProject, cName)
+	{
+		this.cPlacementType = cPlacementType;
+		this.cOnlyFlagNo = cOnlyFlagNo;
+	}
+
 	public override string GetFromJoinClause(__Array aParams)
 	{
 		string cFromClause;
