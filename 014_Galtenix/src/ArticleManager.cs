@@ -359,7 +359,7 @@ public class ArticleManager : NewManager {
 			return false;
 		}
 		this.oProject.ShellWindow.Pointer = ((Vulcan.__Usual)(new Vulcan.VO.Pointer(5)));
-		ArticleManagerOpenArticle openArticle = new ArticleManagerOpenArticle(oArticle, oListWindow);
+		ArticleManagerOpenArticle openArticle = new ArticleManagerOpenArticle(oArticle, oListWindow, this.oProject);
 		this.oProject.ShellWindow.Pointer = ((Vulcan.__Usual)(new Vulcan.VO.Pointer(6)));
 		return Vulcan.__Usual._NIL;
 	}

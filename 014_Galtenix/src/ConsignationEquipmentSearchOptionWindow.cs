@@ -54,7 +54,7 @@ public class ConsignationEquipmentSearchOptionWindow : DialogWindow
 
     public virtual void ImportFromExcel()
     {
-        var dialog = new ConsignationExcelUpdaterDialog(this, oProject);
+        var dialog = new ConsignationExcelUpdaterDialog(GetHandle(), oProject);
         dialog.Show(3);
         // Runs the search again so the import's updates show in the results.
         Search();

@@ -206,7 +206,7 @@ public class ConsignationEquipmentWindow : PurchaseOccurrenceInRoomWindow
                 }
             }
             Library.Functions.DebugOutput();
-            oRCD = new RoomChooseDialog((Vulcan.VO.Window)(object)oParent,oProject,false);
+            oRCD = new RoomChooseDialog((Vulcan.VO.Window)__Usual.ToObject(Owner),oProject,false);
             oRCD.Caption = (Vulcan.__Usual)Language.GetLang("LANG_CHOOSE_ROOM_FOR_NEW_PLACEMENT");
             // The pointer is switched around the modal room dialog and restored to the same value
             // afterwards.

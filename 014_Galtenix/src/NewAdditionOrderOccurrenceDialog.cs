@@ -49,7 +49,7 @@ public class NewAdditionOrderOccurrenceDialog : NewPurchaseOccurrenceDialog
 		oDrawer.Add(new __Usual[]
 		{
 			Language.GetLang("LANG_QUANTITY") + ":",
-			this.oGEQuantity
+			__Usual.op_Implicit(this.oGEQuantity)
 		});
 	}
 

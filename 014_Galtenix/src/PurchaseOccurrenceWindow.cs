@@ -120,7 +120,7 @@ public class PurchaseOccurrenceWindow : DBRecordListWindow
 					// progress position.
 					oRecord = (DBRecord) __Usual.ToObject(aRecords.__GetElement((int) nCounter - 1));
 					oProgress.AppendProgress(oRecord.Name);
-					oProgress.Position = nCounter;
+					oProgress.Position = (int)nCounter;
 
 					Remove(oRecord);
 				}

@@ -555,7 +555,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         else
         {
             // Pending edits in the reused window are saved before it switches to the new room.
-            window.FillDataSavingFirst(oRoom);
+            window.FillDataSavingFirst(__Usual.op_Implicit(oRoom));
             window.SetListWindow(oListWindow);
         }
         window.Show(new __Usual[0]);
@@ -1640,7 +1640,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
 
     public virtual int SelectStandardRoom()
     {
-        StandardRoomSelectorDialog dialog = new StandardRoomSelectorDialog(oProject.ShellWindow, __Usual.op_Implicit(oProject), false, true, null, false, false);
+        StandardRoomSelectorDialog dialog = new StandardRoomSelectorDialog(oProject.ShellWindow, __Usual.op_Implicit(oProject), false, true, __Usual._NIL, false, false);
         dialog.ListView.Show(new __Usual[0]);
         dialog.Show(3);
         // The selected row's ID column is converted with Val. A Result of 0 yields 0, and callers
@@ -1672,7 +1672,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
     [ClipperCallingConvention(new string[] { })]
     public virtual int SelectStandardRoomRFPTemplate(params __Usual[] aArgs)
     {
-        StandardRoomSelectorDialog dialog = new StandardRoomSelectorDialog(oProject.ShellWindow, __Usual.op_Implicit(oProject), true, true, null, true, false);
+        StandardRoomSelectorDialog dialog = new StandardRoomSelectorDialog(oProject.ShellWindow, __Usual.op_Implicit(oProject), true, true, __Usual._NIL, true, false);
         dialog.ListView.Show(new __Usual[0]);
         dialog.Show(3);
         return ((dialog.Result == 0) ? 0 : ((int)VulcanRTFuncs.Functions.Val((string)dialog.GetSelectedItem.GetText(new __Usual[] { new __Symbol("ID") }))));
@@ -1681,7 +1681,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
     [ClipperCallingConvention(new string[] { })]
     public virtual int SelectStandardRoomSurfaceTreatmentTemplate(params __Usual[] aArgs)
     {
-        StandardRoomSelectorDialog dialog = new StandardRoomSelectorDialog(oProject.ShellWindow, __Usual.op_Implicit(oProject), true, true, null, false, true);
+        StandardRoomSelectorDialog dialog = new StandardRoomSelectorDialog(oProject.ShellWindow, __Usual.op_Implicit(oProject), true, true, __Usual._NIL, false, true);
         dialog.ListView.Show(new __Usual[0]);
         dialog.Show(3);
         return ((dialog.Result == 0) ? 0 : ((int)VulcanRTFuncs.Functions.Val((string)dialog.GetSelectedItem.GetText(new __Usual[] { new __Symbol("ID") }))));

@@ -11,7 +11,7 @@ public partial class SurfaceTreatmentFlatWindow
     {
         // An 80-pixel status strip across the bottom of the canvas, drawn before the base
         // controls.
-        SurfaceTreatmentStatusWindow oIW = new SurfaceTreatmentStatusWindow(this, oProject);
+        SurfaceTreatmentStatusWindow oIW = new SurfaceTreatmentStatusWindow(this, __Usual.op_Implicit(oProject));
         oIW.Size = new Dimension(Functions.IVarGet(__Usual.ToObject(CanvasArea), "Width"), 80);
         oIW.DrawControls();
         oIW.Origin = new Point(5, Functions.IVarGet(__Usual.ToObject(CanvasArea), "Height") - 80);

@@ -34,7 +34,7 @@ using ArticleImporterDialog = Torvoza.Galtenix.Desktop.Articles.ArticleImporterD
 		}
 
 		public virtual IntPtr GetHandle() {
-			return (IntPtr)Handle();
+			return GetHandle();
 		}
 
 		public virtual string GetCaption() {

@@ -99,7 +99,7 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
         oDrawer.Add(new __Usual[]
         {
             Languages.Language.GetLang("LANG_IDENTIFICATION_OPTION_FOR_INDIVIDUAL"),
-            oIndividualIdOptions
+            __Usual.op_Implicit(oIndividualIdOptions)
         });
     }
 

@@ -13,6 +13,7 @@ using Vo.Library;
 using Desktop.Common.Dialogs.Legacy;
 using Languages;
 using Infrastructure;
+using static VulcanRTFuncs.Functions;
 
 [StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class IntegretyRuleEditWindow : DataWindow {

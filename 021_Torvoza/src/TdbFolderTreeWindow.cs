@@ -48,7 +48,7 @@ public virtual void Edit(params __Usual[] uArg)
 /// </summary>
 public override void PostAdd(TreeViewItem oTVI)
 {
-	TdbManager oTdbManager = oProject.TdbManager;
+	TdbManager oTdbManager = (TdbManager)oProject.TdbManager;
 	if (Functions.IsInstanceOfUsual(oTVI.Value, "TDBFILEFOLDER"))
 		oTdbManager.AddFolder((TdbFileFolder)__Usual.ToObject(oTVI.Value));
 }

@@ -38,7 +38,7 @@ public override bool FillDataSavingFirst(__Usual xIN)
 public virtual void Load(Room oRoom)
 {
 	// The list holds exactly the systems and components the manager returns for this room.
-	TdbManager oTdbManager = oProject.TdbManager;
+	TdbManager oTdbManager = (TdbManager)oProject.TdbManager;
 	this.Items = oTdbManager.GetSystemAndComponentsForRoom(oRoom);
 }
 

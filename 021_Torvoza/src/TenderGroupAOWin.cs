@@ -196,10 +196,10 @@ public class TenderGroupAOWin : PurchaseArticleOccurrenceWindow
         {
             Torvoza.Galtenix.Classes.Article oArticle = (Torvoza.Galtenix.Classes.Article)oTGOA.Item;
 
-            result = new Torvoza.Galtenix.Classes.DBRecordListItemDesc(new __Usual[] {
+            result = __Usual.op_Implicit(new Torvoza.Galtenix.Classes.DBRecordListItemDesc(new __Usual[] {
     				   oArticle.ArticleNumber,
     				   __Usual.op_Implicit(oArticle)
-    			   });
+    			   }));
         }
         else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit(oTGOA.OfferedArticle), "OFFEREDARTICLE"))
         {

@@ -37,7 +37,7 @@ namespace JrxmlUI
 				TabDialogPage oPicturePage = new RoomPictureAndDocumentsTabPage(new __Usual[2]
 				{
 					oTabDialog,
-					oProject
+					__Usual.op_Implicit(oProject)
 				});
 				dynamicTabDialog.AppendTab(oPicturePage, Language.GetLang("LANG_PICTURES_AND_DOCUMENTS"));
 			}

@@ -67,7 +67,7 @@ namespace Torvoza.Galtenix
 						// earlier ones stored.
 						oOrderOccurrenceAccumulated.Save();
 						oProgress.AppendProgress((String)(VulcanRTFuncs.Functions.IVarGet(oOrderOccurrenceAccumulated.Item, "TENDERARTICLENAME")));
-						oProgress.Position = nCounter;
+						oProgress.Position = (int)nCounter;
 						// Runs pending events after each save so the bar and the appended name
 						// update during a long loop.
 						VulcanVOGUIClasses.Functions.ApplicationExec(1);

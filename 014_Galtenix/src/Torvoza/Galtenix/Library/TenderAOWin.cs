@@ -50,7 +50,7 @@ namespace Torvoza.Galtenix.Library
                     TenderOccurrenceForPurchaseAccumulated oAO = (TenderOccurrenceForPurchaseAccumulated)__Usual.ToObject(aA.__GetElement((int)index - 1));
                     oPBD.AppendProgress(oAO.Item.Name);
                     oAO.SaveForPurchase();
-                    oPBD.Position = index;
+                    oPBD.Position = (int)index;
                 }
                 Refresh();
                 oPBD.EndDialog(1);

@@ -31,7 +31,7 @@ namespace Torvoza.Galtenix.Midafen {
 			} else {
 				oOccurrence = (OrderOccurrence)GetSelectedDBRecord();
 				if (oOccurrence != null) {
-					oRoomChooseDialog = new RoomChooseDialog((Vulcan.VO.Window)oParent, oProject, false);
+					oRoomChooseDialog = new RoomChooseDialog((Vulcan.VO.Window)__Usual.ToObject(Owner), oProject, false);
 					oRoomChooseDialog.Caption = Language.Language.GetLang("LANG_CHOOSE_ROOM_FOR_NEW_PLACEMENT");
 					// Pointer 6 is set before the modal room dialog and pointer 5 after it
 					// returns, so the window shows one pointer while the dialog is open and

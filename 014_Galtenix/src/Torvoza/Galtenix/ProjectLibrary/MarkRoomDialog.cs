@@ -27,7 +27,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 		[ClipperCallingConvention("oBE")]
 		public override Usual ButtonClick(params Usual[] args)
 		{
-			Usual uReturn = Usual.Nil;
+			Usual uReturn = Usual._NIL;
 
 			Usual oPar = default(Usual);
 			if (args != null && args.Length > 0)

@@ -66,7 +66,7 @@ namespace Galtenix.General.Windows.List
 
         unsafe public override IntPtr GetHandle()
         {
-            IntPtr res = Handle();
+            IntPtr res = (IntPtr)Handle();
             return (res);
         }
 

@@ -239,7 +239,7 @@ namespace Torvoza.Galtenix.Frontend.WPF.Reports {
 			                   oRegionInfo.TwoLetterISORegionName,
 			                   cOutput);
 			oUrl.Append (Torvoza.Galtenix.Frontend.WPF.Reports.JrxmlReportManager.UrlEncode (cExtraOptions));
-			oUrl.Append ("&" + ((Vulcan.__Usual)VulcanRTFuncs.Functions.Time ()));
+			oUrl.Append ("&" + VulcanRTFuncs.Functions.Time ());
 			var cCompleteUrl = oProject.AppData.ReportServerName + "/" + oUrl.ToString ();
 			if (VulcanRTFuncs.Functions.Len (cCompleteUrl) > 2080)
 			{
