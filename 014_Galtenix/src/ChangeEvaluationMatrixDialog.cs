@@ -72,7 +72,7 @@ public class ChangeEvaluationMatrixDialog : TableEditorDialog
         SQLQuery cSQLQuery;
         // Only articles that already have at least one criterion are offered as a source, so an
         // empty matrix can never be picked.
-        cSQLQuery = new SQLQuery(oProject.Connection, "SELECT t.name as tender_name, ta.name, a.article_func_no, ta.tender_id, ta.article_id FROM tender_article ta, tender t, article a WHERE ta.tender_id=t.tender_id AND ta.article_id=a.article_id AND EXISTS (SELECT * FROM tender_article_evaluation_matrix_criteria e WHERE ta.tender_id=e.tender_id AND ta.article_id=e.article_id) ORDER BY t.name, a.article_func_no;");
+        cSQLQuery = new SQLQuery(oProject.Connection, "SELECT t.name as tender_name, ta.name, a.article_func_no, ta.tender_id, ta.article_id FROM tender_article ta, tender t, article a WHERE ta.tender_id=t.tender_id AND ta.article_id=a.article_id AND EXISTS (SELECT * FROM tender_article_evaluation_matrix_criteria e WHERE ta.tender_id=e.tender_id AND ta.article_id=e.article_id) ORDER BY t.name, a.article_func_no;", null);
 
         if (cSQLQuery.Success)
         {

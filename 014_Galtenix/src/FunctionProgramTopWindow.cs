@@ -122,7 +122,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 				while ( enumerator.MoveNext() )
 				{
 					FlagCache oFC = enumerator.Current;
-					GUICacheContainerLevel oFunctionProgramItem = new GUICacheContainerLevel(__Usual.op_Implicit((object)oFC), oProject);
+					GUICacheContainerLevel oFunctionProgramItem = new GUICacheContainerLevel(oFC, oProject);
 					System.Collections.Generic.IEnumerator<GroupCache> enumerator2 = oFC.Groups.GetEnumerator();
 					try
 					{
@@ -130,7 +130,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 						{
 							GroupCache oGC = enumerator2.Current;
 							bool lNeedGroup = false;
-							GUICacheContainerLevel oGroupItem = new GUICacheContainerLevel(__Usual.op_Implicit((object)oGC), oProject);
+							GUICacheContainerLevel oGroupItem = new GUICacheContainerLevel(oGC, oProject);
 							System.Collections.IEnumerator enumerator3 = ((IEnumerable)oGC.GroupElements).GetEnumerator();
 							try
 							{

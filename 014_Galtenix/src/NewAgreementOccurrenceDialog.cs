@@ -61,12 +61,12 @@ public class NewAgreementOccurrenceDialog : NewPurchaseOccurrenceDialog
 		oDrawer.Add(new __Usual[]
 		{
 			Language.GetLang("LANG_QUANTITY") + ":",
-			this.oGEQuantity
+			__Usual.op_Implicit(this.oGEQuantity)
 		});
 		oDrawer.Add(new __Usual[]
 		{
 			Language.GetLang("LANG_QUANTITY_OPTION") + ":",
-			this.oGEQuantityOption
+			__Usual.op_Implicit(this.oGEQuantityOption)
 		});
 	}
 

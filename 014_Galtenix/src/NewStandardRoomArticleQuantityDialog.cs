@@ -22,7 +22,7 @@ public class NewStandardRoomArticleQuantityDialog : NewArticleQuantityDialog
     public override void _DrawControls(params Usual[] a)
     {
         DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
-        oContainer = new GUIElementDBItemContainer();
+        oContainer = new Vo.ProjectLibrary.GUIElementDBItemContainer();
         this._AddControl(oDrawer, Language.GetLang("LANG_QUANTITY"), new GUIElementNumeric(6, 0), new __Symbol("VALUE"), new __Symbol("QUANTITY"));
         this._AddControl(oDrawer, Language.GetLang("LANG_PRIORITY"), oPriority = new GUIElementComboBox(this.oProject.ArticlePriorities, Usual._NIL, new Dimension(170, 20), Usual._NIL, false), new __Symbol("VALUE"), new __Symbol("PRIORITY"));
         this._AddControl(oDrawer, Language.GetLang("LANG_OWNER"), oOwner = new GUIElementComboBox(this.oProject.ArticleOwner, 5, new Dimension(170, 20)), new __Symbol("VALUE"), new __Symbol("OWNER"));

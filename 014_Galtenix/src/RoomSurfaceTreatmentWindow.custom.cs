@@ -25,7 +25,7 @@ public partial class RoomSurfaceTreatmentWindow
     public virtual void DeleteRoomSurfaceTreatment(params __Usual[] a)
     {
         // The window closes only when the delete succeeded.
-        if (oRoomManager.DeleteRoomSurfaceTreatment(oRoom)) { EndWindow(); };
+        if (oRoomManager.DeleteRoomSurfaceTreatment(__Usual.op_Implicit(oRoom))) { EndWindow(); };
     }
 
     [ClipperCallingConvention(new string[] { "oDE" })]

@@ -130,7 +130,7 @@ public class AbstractTdbListWindow : DynDbRecordListWindow
 			if (IsMethod(__Usual.ToObject(Owner), "LISTSELECTIONCHANGED"))
 			{
 				Library.Functions.ShowWaitCursor();
-				Send(Owner, new __Symbol("LISTSELECTIONCHANGED"), oItem);
+				Send(Owner, new __Symbol("LISTSELECTIONCHANGED"), __Usual.op_Implicit(oItem));
 				Library.Functions.ShowNormalCursor();
 			}
 		}

@@ -34,7 +34,7 @@ public class ArticleDocumentImporterDialog : ArticleImporterDialog, IVulcanDialo
 	}
 
 	public virtual IntPtr GetHandle() {
-		return (IntPtr)Handle();
+		return base.GetHandle();
 	}
 
 	public virtual string GetCaption() {

@@ -31,7 +31,7 @@ using FabPaintLib = EvmeTro.FabPaintLib;
 			oPrg.Show(3);
 
 			// Only articles that have a row in article_image are returned.
-			Vo.Library.SQLQuery query = new Vo.Library.SQLQuery(oProject.Connection, @"SELECT a.*, n.name as nkkn_name, n.description as nkkn_description, tendergroup_name(a.tender_id) as tender_level_name, (select count(*) > 0 from article_file_map file where file.article_id = a.article_id) as has_docs, (SELECT count(*) FROM article_image img WHERE img.article_id=a.article_id) as image_count  FROM article a LEFT JOIN nkkn_group n ON a.nkkn_group=n.code  WHERE article_id IN (SELECT article_id FROM article_image) ORDER BY article_func_no");
+			Vo.Library.SQLQuery query = new Vo.Library.SQLQuery(oProject.Connection, @"SELECT a.*, n.name as nkkn_name, n.description as nkkn_description, tendergroup_name(a.tender_id) as tender_level_name, (select count(*) > 0 from article_file_map file where file.article_id = a.article_id) as has_docs, (SELECT count(*) FROM article_image img WHERE img.article_id=a.article_id) as image_count  FROM article a LEFT JOIN nkkn_group n ON a.nkkn_group=n.code  WHERE article_id IN (SELECT article_id FROM article_image) ORDER BY article_func_no", null);
 			if (query.Success == false) {
 				query.Close();
 				return;

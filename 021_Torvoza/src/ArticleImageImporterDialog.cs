@@ -34,7 +34,7 @@ using ArticleImporterDialog = Torvoza.Galtenix.Desktop.Articles.ArticleImporterD
 		}
 
 		public virtual IntPtr GetHandle() {
-			return GetHandle();
+			return base.GetHandle();
 		}
 
 		public virtual string GetCaption() {

@@ -37,7 +37,7 @@ public class ConsignationEquipmentDetailDialog : MultipleDBItemDetailDialog
         if (!lWithCheckBoxes)
         {
             // For editing
-            oContainer = new GUIElementDBItemContainer();
+            oContainer = new Vo.ProjectLibrary.GUIElementDBItemContainer();
             cCustomAltIdName = oProject.AppData.GetPreferenceValue("alt-id-custom");
             oPanel.Add(new __Usual[]{Languages.Language.GetLang("LANG_ROOM"), oContainer.bindOnlyRead(Vulcan.__Usual.op_Implicit(new GUIElementText(oIndentHeader)), new __Symbol("TEXTVALUE"), new __Symbol("ROOMTEXT"))});
             oPanel.Add(new __Usual[]{Languages.Language.GetLang("LANG_ARTICLE"), oContainer.bindOnlyRead(Vulcan.__Usual.op_Implicit(new GUIElementText(oIndentHeader)), new __Symbol("TEXTVALUE"), new __Symbol("ARTICLETEXT"))});
@@ -55,8 +55,8 @@ public class ConsignationEquipmentDetailDialog : MultipleDBItemDetailDialog
         {
             // For Multiple edit
             oPanel.Add(new __Usual[]{
-                    new GUIElementFixedText(new __Usual[]{
-                        Languages.Language.GetLang("LANG_EDIT_MULTIPLE_DESC"), new Dimension(new __Usual[]{280, 40})})
+                    __Usual.op_Implicit(new GUIElementFixedText(new __Usual[]{
+                        Languages.Language.GetLang("LANG_EDIT_MULTIPLE_DESC"), new Dimension(new __Usual[]{280, 40})}))
                 });
             // The description is drawn on its own and oPanel is then replaced, so the shared
             // fields below are laid out as a separate block.

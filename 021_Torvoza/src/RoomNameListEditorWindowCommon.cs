@@ -233,7 +233,7 @@ new __Array(250,250));
 		base.PostInit();
 		Vo.ProjectLibrary.ContextMenu oMenu;
 		__Usual oRes;
-		oMenu =new Vo.ProjectLibrary.ContextMenu(new __Array(),oProject
+		oMenu =new Vo.ProjectLibrary.ContextMenu(new __Array(),__Usual.op_Implicit(oProject)
 ,2,3);
 		nEditMenuId=oMenu.AddItem(Language.GetLang("LANG_EDIT"),new __Symbol("EDIT"),1,true);
 		nAddMenuId=oMenu.AddItem(Language.GetLang("LANG_ADD"),new __Symbol("ADDMENUCOMMAND"),1,true);
@@ -259,7 +259,7 @@ new __Array(250,250));
 		for (i = 1u; i<=l; i++)
 		{
 			RoomNameRecordCommon oName;
-			oName = (RoomNameRecordCommon) aItems[i - 1];
+			oName = (RoomNameRecordCommon) __Usual.ToObject(aItems[i - 1]);
 			if (oName.Val == cName)
 			{
 				result = oName;

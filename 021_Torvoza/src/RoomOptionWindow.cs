@@ -97,7 +97,7 @@ public class RoomDocumentImporterDialog : RoomImporterDialog, IVulcanDialog
     [ClipperCallingConvention( new string[] { "nResult" } )]
     public virtual __Usual EndDialog( params __Usual[] a )
     {
-        var nResult = _Get( a, 0 );
+        var nResult = (a != null && a.Length > 0 ? a[0] : __Usual._NIL);
         if (this.eDialogClosingEvent != null)
         {
             this.eDialogClosingEvent(this, (int)nResult);

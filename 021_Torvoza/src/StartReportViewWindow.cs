@@ -15,7 +15,7 @@ public class StartReportViewWindow
 
     public static void Start()
     {
-        new ReportViewWindow(null, Vulcan.__Usual.op_Implicit(ProjectBase.CurrentInstance)).Show();
+        new ReportViewWindow(Vulcan.__Usual._NIL, Vulcan.__Usual.op_Implicit(ProjectBase.CurrentInstance)).Show();
     }
 
     /// <summary>
@@ -23,7 +23,7 @@ public class StartReportViewWindow
     /// </summary>
     public unsafe static nint Start(IntPtr ptrOwner)
     {
-        oWin = new ReportViewWindow((nint)ptrOwner.ToPointer(), Vulcan.__Usual.op_Implicit(ProjectBase.CurrentInstance));
+        oWin = new ReportViewWindow((Vulcan.__Usual)(System.IntPtr)ptrOwner.ToPointer(), Vulcan.__Usual.op_Implicit(ProjectBase.CurrentInstance));
         oWin.Show();
         return new IntPtr((nint)oWin.Handle());
     }

@@ -59,7 +59,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 				oTVI = new TreeViewItem();
 				oTVI.Bold = true;
 				oTVI.NameSym = new __Symbol("SEARCH");
-				oTVI.Value = new SearchLevelItem(0, "Search", oProject);
+				oTVI.Value = __Usual.op_Implicit(new SearchLevelItem(0, "Search", oProject));
 				oTVI.TextValue = Languages.Language.GetLang("LANG_SEARCH") + (!RT.Empty(cSearch) ? " - '" + cSearch + "'" : "");
 				oTVI.StateImageIndex = 3;
 				// Any old SEARCH node is deleted before the new one is added under ROOT, so at

@@ -41,7 +41,7 @@ public class TdbSystemRelationListWindow : TdbRelationListWindow
 			// and adds nothing while no system is loaded.
 			if (((IsInstanceOfUsual(aItems[(int) nI - 1], "TDBSYSTEM") ? aItems[(int) nI - 1] != oItem : false) ? !Empty(__Usual.op_Implicit(oItem)) : false))
 			{
-				oConn = new TdbSystemConnection(aItems[(int) nI - 1], oItem, cRole, oProject);
+				oConn = new TdbSystemConnection((DBItem)__Usual.ToObject(aItems[(int) nI - 1]), oItem, cRole, oProject);
 				if (oConn.Save())
 				{
 					Add(oConn);

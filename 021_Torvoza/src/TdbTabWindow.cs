@@ -41,7 +41,7 @@ using Functions = VulcanRTFuncs.Functions;
                     // A rights value greater than the required permission means less access, so
                     // the tab opens read-only.
                     bool readOnly = ((int)oProject.User.TdbRights > nPermission);
-                    oDynTabWin = new TdbExtraDynamicFlagWindow(__Usual.op_Implicit(this), this.oProject, __Usual.op_Implicit(oFlag));
+                    oDynTabWin = new TdbExtraDynamicFlagWindow(__Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject), __Usual.op_Implicit(oFlag));
                     oDynTabWin.Size = new Dimension(600, 600 - 30);
                     oDynTabWin.SetReadOnly(readOnly);
                     // The tab id is built from the flag number, so two flags with the same number

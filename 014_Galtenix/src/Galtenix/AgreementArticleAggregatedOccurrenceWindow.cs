@@ -41,7 +41,7 @@ namespace galteNix
 				uint nCount = VulcanRTFuncs.Functions.ALen(aItems);
 				for (uint nIndex = 1; nIndex <= nCount; nIndex++)
 				{
-					oOccurrence = (AgreementOccurrenceAccumulated) aItems.__GetElement((int) nIndex - 1);
+					oOccurrence = (AgreementOccurrenceAccumulated) Vulcan.__Usual.ToObject(aItems.__GetElement((int) nIndex - 1));
 					// Compared by reference, so only the very same offered article instance
 					// matches; an equal copy loaded separately will not be found.
 					if ((object) oOccurrence.OfferedArticle == (object) oItem)
@@ -124,7 +124,7 @@ Vulcan.__Usual.op_Implicit(this.oItem) });
 					// Each occurrence is saved on its own; nothing here rolls back earlier saves
 					// if a later one fails.
 					oOccurrence.Save();
-					oBar.Position = nIndex;
+					oBar.Position = (int)nIndex;
 				}
 				// Reloads once after all saves with forced reload, rather than after each one, and
 				// only then closes the progress dialog.

@@ -30,7 +30,7 @@ namespace CsProjectLibrary
 			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oLevelItem)))
 			{
 				Torvoza.Galtenix.Classes.LevelItemFactory oFac = oLevelItem.Factory;
-				Torvoza.Galtenix.Classes.TdbLevelItem oNewChild = (Torvoza.Galtenix.Classes.TdbLevelItem)oFac.CreateChild(oLevelItem, this.oProject, nType);
+				Torvoza.Galtenix.Classes.TdbLevelItem oNewChild = (Torvoza.Galtenix.Classes.TdbLevelItem)oFac.CreateChild(Vulcan.__Usual.op_Implicit(oLevelItem), Vulcan.__Usual.op_Implicit(this.oProject), nType);
 				if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oNewChild)))
 				{
 					oLevelItem.AppendChild(oNewChild);

@@ -139,10 +139,10 @@ namespace galteNix2
 				GUICacheContainerTopLevel oTopLI = new GUICacheContainerTopLevel(new __Usual[]{(__Usual)this.oProject});
 				foreach (Domain.DynGui.FlagCache oFlagCache in oCache.Flags)
 				{
-					GUICacheContainerLevel oFlagLI = new GUICacheContainerLevel(new __Usual[]{__Usual.op_Implicit(oFlagCache), (__Usual)this.oProject});
+					GUICacheContainerLevel oFlagLI = new GUICacheContainerLevel(oFlagCache, this.oProject);
 					foreach (Domain.DynGui.GroupCache oGroupCache in oFlagCache.Groups)
 					{
-						GUICacheContainerLevel oGroupLI = new GUICacheContainerLevel(new __Usual[]{__Usual.op_Implicit(oGroupCache), (__Usual)this.oProject});
+						GUICacheContainerLevel oGroupLI = new GUICacheContainerLevel(oGroupCache, this.oProject);
 						foreach (Domain.DynGui.GroupElementCache oGroupElementCache in oGroupCache.GroupElements)
 						{
 							bool lHasNonGuiFields = false;
@@ -543,11 +543,7 @@ namespace galteNix2
 				oFM.Item = oItem;
 				// The filter marks elements without data as not added, so they go to
 				// ChildrenNotAdded and are not shown as normal entries.
-				OnlyWithDataFilter oFilter = new OnlyWithDataFilter(new __Usual[]
-				{
-					(__Usual)this.oProject,
-					__Usual.op_Implicit(oFM)
-				});
+				OnlyWithDataFilter oFilter = new OnlyWithDataFilter(this.oProject, oFM);
 				GUICacheContainerLevel oLI = this._BuildLevelItemTreeFromCache(this.oProject.FunctionProgramWindowCache, oFilter, (Torvoza.Galtenix.Classes.AbstractRoomLevel)oItem);
 				this.oFieldTreeWin.ReBuildTree(oLI);
 				// The tree is empty only when both lists are empty.

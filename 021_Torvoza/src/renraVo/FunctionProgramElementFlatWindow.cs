@@ -380,7 +380,7 @@ namespace renraVo
             {
                 if (Empty(__Usual.op_Implicit(this.oNoteWin)))
                 {
-                    this.oNoteWin = new YellowNoteTabPage(__Usual.op_Implicit(this), this.oProject);
+                    this.oNoteWin = new YellowNoteTabPage(__Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject));
                     this.oNoteWin.DrawControls();
                 }
                 //note window = index 2
@@ -412,7 +412,7 @@ namespace renraVo
             {
                 if (Empty(__Usual.op_Implicit(this.oPictureWin)))
                 {
-                    this.oPictureWin = new FunctionProgramPictureWindow(__Usual.op_Implicit(this), this.oProject);
+                    this.oPictureWin = new FunctionProgramPictureWindow(__Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject));
                     this.oPictureWin.Size = new Vulcan.VO.Dimension(500, 200);
                     this.oPictureWin.DrawButtonsVertically = false;
                     this.oPictureWin.HeadingText = Language.GetLang("LANG_PICTURES");

@@ -34,6 +34,15 @@ public class GUICacheContainerLevel : LevelItem
 	protected __Array aNotAddedChildren;
 
 	/// <summary>
+	/// A tree level for one flag or group cache: no record of its own, its text is the cache's label.
+	/// </summary>
+	public GUICacheContainerLevel(DynDataCache oGUICache, Project oProject) : base(0, oGUICache.Label, oProject)
+	{
+		this.oGUICache = oGUICache;
+		aNotAddedChildren = new __Array(new __Usual[0]);
+	}
+
+	/// <summary>
 	/// The parent is set here, even though the child is not added to the tree.
 	/// </summary>
 	public virtual LevelItem AppendChildNotAdded(LevelItem oItem)
@@ -69,7 +78,7 @@ public class GUICacheContainerLevel : LevelItem
 			{
 				return null;
 			}
-			var cs = new SimpleDynCacheFilter(__Usual.op_Implicit(oProject), "");
+			var cs = new SimpleDynCacheFilter(oProject, "");
 			cs.Add(oGUICache);
 			return cs;
 		}

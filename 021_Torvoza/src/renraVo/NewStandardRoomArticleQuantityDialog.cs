@@ -27,7 +27,7 @@ namespace renraVo
         public override void _DrawControls(params __Usual[] a)
         {
             DynamicGUIDrawer oGUIDrawer = new DynamicGUIDrawer();
-            this.oContainer = new GUIElementDBItemContainer();
+            this.oContainer = new Vo.ProjectLibrary.GUIElementDBItemContainer();
             this._AddControl(oGUIDrawer, Language.GetLang("LANG_QUANTITY"), new GUIElementNumeric(6, 0), new __Symbol("VALUE"), new __Symbol("QUANTITY"));
             this._AddControl(oGUIDrawer, Language.GetLang("LANG_PRIORITY"), this.oPriority = new GUIElementComboBox(oProject.ArticlePriorities, __Usual._NIL, false, new Dimension(170, 20), __Usual._NIL, false), new __Symbol("VALUE"), new __Symbol("PRIORITY"));
             this._AddControl(oGUIDrawer, Language.GetLang("LANG_OWNER"), this.oOwner = new GUIElementComboBox(oProject.ArticleOwner, 5, false, new Dimension(170, 20), __Usual._NIL, false), new __Symbol("VALUE"), new __Symbol("OWNER"));

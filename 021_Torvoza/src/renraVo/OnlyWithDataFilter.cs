@@ -31,6 +31,14 @@ public class OnlyWithDataFilter : DynamicCacheFilter
 	protected FieldDataManager oFieldDataManager;
 
 	/// <summary>
+	/// No view type is set, so the filter reads no view table; it keeps only what holds data.
+	/// </summary>
+	public OnlyWithDataFilter(Project oProject, FieldDataManager oFieldDataManager) : base(oProject, "")
+	{
+		this.oFieldDataManager = oFieldDataManager;
+	}
+
+	/// <summary>
 	/// Objects other than group elements always pass, so flags and groups stay visible even when
 	/// they are empty.
 	/// </summary>

@@ -33,8 +33,7 @@ public class SimpleDynCacheFilter : DynamicCacheFilter
 
 	protected __Array aElements;
 
-	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-	public SimpleDynCacheFilter(params __Usual[] a) : base(a)
+	public SimpleDynCacheFilter(Project oProject, string cTable) : base(oProject, cTable)
 	{
 	}
 

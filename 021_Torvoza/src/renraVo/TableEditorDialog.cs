@@ -56,7 +56,7 @@ namespace renraVo{
 			
 			// The add form uses the same column names, types and widths as the list, so its Values
 			// come back in aListViewColumFields order.
-			oDialog = new Vo.ProjectLibrary.DynamicGUIDialog(this, 1, Languages.Language.GetLang("LANG_ADD"), aListViewColumNames, aColumnTypes, null, true,aColumnWidth, aListViewColumWidth);
+			oDialog = new Vo.ProjectLibrary.DynamicGUIDialog(this, 1, Languages.Language.GetLang("LANG_ADD"), aListViewColumNames, aColumnTypes, Vulcan.__Usual._NIL, true,aColumnWidth, aListViewColumWidth);
 			
 			// Show dialog modal
 			oDialog.Show();
@@ -175,7 +175,7 @@ namespace renraVo{
 						
 						
 					}
-					oItem.ItemIndex = i;
+					oItem.ItemIndex = (int)i;
 					this.oListView.AddItem(oItem);
 					oQry.Skip(1);
 				}

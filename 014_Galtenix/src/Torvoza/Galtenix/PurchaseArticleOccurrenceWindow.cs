@@ -23,7 +23,7 @@ public class PurchaseArticleOccurrenceWindow : PurchaseOccurrenceWindow
 
 		// Skips work while several rows are selected or while the same record is still selected,
 		// so the owner is not notified twice.
-		if (this.oListView.SelectedCount > 1 || (object)this.oLastChangedItem == __Usual.ToObject(this.oListView.GetSelectedItem()))
+		if (this.oListView.SelectedCount > 1 || (object)this.oLastChangedItem == Vulcan.__Usual.ToObject(this.oListView.GetSelectedItem()))
 		{
 			return Vulcan.__Usual._NIL;
 		}

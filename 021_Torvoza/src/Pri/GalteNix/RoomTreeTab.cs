@@ -46,7 +46,7 @@ namespace Pri.GalteNix
                 searchItem = new TreeViewItem();
                 searchItem.Bold = true;
                 searchItem.NameSym = new __Symbol("SEARCH");
-                searchItem.Value = new SearchLevelItem(0, "Search", (object)null);
+                searchItem.Value = new SearchLevelItem(0, "Search", (Torvoza.Galtenix.Classes.Project)null);
                 // With an empty description the caption is just the localized word; otherwise the
                 // description follows in quotes.
                 searchItem.TextValue = Language.GetLang("LANG_SEARCH") + (Functions.Empty(name) ? "" : (" - '" + name + "'"));
@@ -186,7 +186,7 @@ namespace Pri.GalteNix
             __Usual oLevelItem = (args != null && args.Length>0?args[0]:__Usual._NIL);
             // Only an update of the currently selected item is forwarded; other items change
             // nothing in the view.
-            if (this.GetSelectedLevelItem() == oLevelItem)
+            if ((object)this.GetSelectedLevelItem() == Vulcan.__Usual.ToObject(oLevelItem))
             {
                 oViewWindow.LevelItemChanged((Class)__Usual.ToObject(oLevelItem));
             }

@@ -144,7 +144,7 @@ namespace Torvoza.Galtenix
 		
 		public override IntPtr GetHandle()
 		{
-			return this.Handle();
+			return base.GetHandle();
 		}
 
 		public override string GetCaption()

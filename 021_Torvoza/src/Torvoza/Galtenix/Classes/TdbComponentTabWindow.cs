@@ -50,7 +50,7 @@ namespace Torvoza.Galtenix.Classes
             // (case-insensitive) is selected; other tabs are left alone.
             if (oTabControl.SelectedTab == (Vulcan.__Usual)new Vulcan.__Symbol("SPEC") || VulcanRTFuncs.Functions.Upper(VulcanRTFuncs.Functions.Left(VulcanRTFuncs.Functions.Symbol2String((Vulcan.__Symbol)oTabControl.SelectedTab), 7)) == VulcanRTFuncs.Functions.Upper("DynTab_"))
             {
-                Load(__Usual.op_Implicit(oItem), true);
+                Load(Vulcan.__Usual.op_Implicit(oItem), true);
             }
         }
 

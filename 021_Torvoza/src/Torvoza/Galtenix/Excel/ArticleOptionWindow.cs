@@ -16,7 +16,7 @@ namespace Torvoza.Galtenix.Excel
 		[ClipperCallingConvention( new string[] { "oControlEvent" } )]
 		public override __Usual ListBoxSelect( params __Usual[] a )
 		{
-			var c = _Get( a, 0 );
+			var c = (a != null && a.Length > 0 ? a[0] : __Usual._NIL);
 			ControlEvent oControlEvent;
 			string sEvent = "";
 			base.ListBoxSelect( c );

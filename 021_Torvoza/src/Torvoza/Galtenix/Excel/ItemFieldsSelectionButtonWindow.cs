@@ -28,7 +28,7 @@ namespace Torvoza.Galtenix.Excel
 		[ClipperCallingConvention( new string[] { "oRE" } )]
 		public override __Usual Resize( params __Usual[] a )
 		{
-			var oRE = _Get( a, 0 );
+			var oRE = (a != null && a.Length > 0 ? a[0] : __Usual._NIL);
 			base.Resize( oRE );
 			// When no resize event is given, the owner's pane size is left unchanged.
 			if (Empty( oRE )) return __Usual._NIL;

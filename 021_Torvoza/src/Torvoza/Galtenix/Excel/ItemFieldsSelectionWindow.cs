@@ -56,8 +56,8 @@ namespace Torvoza.Galtenix.Excel
 		[ClipperCallingConvention( new string[] { "n", "p" } )]
 		public override __Usual Show( params __Usual[] a )
 		{
-			var n = _Get( a, 0 );
-			var p = _Get( a, 1 );
+			var n = (a != null && a.Length > 0 ? a[0] : __Usual._NIL);
+			var p = (a != null && a.Length > 1 ? a[1] : __Usual._NIL);
 			base.Show( n, p );
 			// The item list starts out empty every time the window is shown.
 			this.Items = new __Array();

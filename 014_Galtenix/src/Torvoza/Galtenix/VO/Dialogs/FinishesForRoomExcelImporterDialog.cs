@@ -57,9 +57,9 @@ namespace Torvoza.Galtenix.VO.Dialogs
 
             // Each entry holds the same text as label and value, so the selected item can be
             // compared directly with the OPTION_ constants.
-            __Array aRoomLabelsValues = new __Array().AAdd(new __Array(OPTION_ROOM_FUNCTION_NUMBER, OPTION_ROOM_FUNCTION_NUMBER))
-                                                     .AAdd(new Vulcan.__Array(OPTION_ROOM_ACTUAL_NUMBER, OPTION_ROOM_ACTUAL_NUMBER))
-                                                     .AAdd(new Vulcan.__Array(OPTION_ROOM_USER_NUMBER, OPTION_ROOM_USER_NUMBER));
+            __Array aRoomLabelsValues = new __Array(new __Usual[] { new __Array(OPTION_ROOM_FUNCTION_NUMBER, OPTION_ROOM_FUNCTION_NUMBER),
+                                                     new Vulcan.__Array(OPTION_ROOM_ACTUAL_NUMBER, OPTION_ROOM_ACTUAL_NUMBER),
+                                                     new Vulcan.__Array(OPTION_ROOM_USER_NUMBER, OPTION_ROOM_USER_NUMBER) });
 
             oRoomOptions = new GUIElementComboBox(aRoomLabelsValues,
                                             4,
@@ -68,7 +68,7 @@ namespace Torvoza.Galtenix.VO.Dialogs
                                             false);
             oRoomOptions.DefaultVal = cSelectedRoomIDOption;
 
-            oDrawer.Add(Torvoza.Galtenix.Language.Language.GetLang("LANG_IDENTIFICATION_OPTION_FOR_ROOM"), (Vulcan.__Usual)oRoomOptions);
+            oDrawer.Add(Torvoza.Galtenix.Language.Language.GetLang("LANG_IDENTIFICATION_OPTION_FOR_ROOM"), Vulcan.__Usual.op_Implicit(oRoomOptions));
         }
 
         // aRowData contains text to import to Galtenix

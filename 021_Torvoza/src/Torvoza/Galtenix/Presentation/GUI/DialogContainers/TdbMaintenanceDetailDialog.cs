@@ -35,7 +35,7 @@ namespace Torvoza.Galtenix.Presentation.GUI.DialogContainers
         #endregion
         [Vulcan.Internal.ClipperCallingConventionAttribute(new System.String[] { })]
         public override void _DrawControls(params __Usual[] a) {
-            oContainer = new GUIElementDBItemContainer();
+            oContainer = new Vo.ProjectLibrary.GUIElementDBItemContainer();
             DynamicGUIDrawer cdrawer;
             TdbManager oSPTdbManager = ((TdbManager)(this.oProject.TdbManager));
             __Array aMaintenanceIntervalOptions = oSPTdbManager.MaintenanceIntervalOptions;
