@@ -14,6 +14,22 @@ using Vo.Library;
 public partial class TdbMaintenanceConnection : DBRecord
 {
     /// <summary>
+    /// A link between a system or component and a maintenance routine; it has no id of its own
+    /// (Save writes the item's and the routine's ids), so it starts as new.
+    /// </summary>
+    public TdbMaintenanceConnection(DBItem oItem, TdbMaintenance oMaintenance, Project oProject) : base(0, oProject)
+    {
+        this.oItem = oItem;
+        this.oMaintenance = oMaintenance;
+    }
+
+    [ClipperCallingConvention(new string[] { "oItem", "oMaintenance", "oProject" })]
+    public TdbMaintenanceConnection(params __Usual[] args)
+        : this((DBItem)__Usual.ToObject(args[0]), (TdbMaintenance)__Usual.ToObject(args[1]), (Project)__Usual.ToObject(args[2]))
+    {
+    }
+
+    /// <summary>
     /// Connections are never loaded on their own; Occurrences builds them in memory, so this always
     /// reports false.
     /// </summary>
