@@ -632,11 +632,11 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
                 oProject.ShellWindow.Pointer = new Vulcan.VO.Pointer(nPointerWait);
                 if (VulcanRTFuncs.Functions.IsInstanceOf(oRoom, "ROOM"))
                 {
-                    window = new RoomArticleQuantityWindow(oProject.ShellWindow, oProject, oListType);
+                    window = new RoomArticleQuantityWindow(oProject.ShellWindow.GetHandle(), oProject, oListType);
                 }
                 else if (VulcanRTFuncs.Functions.IsInstanceOf(oRoom, "STANDARDROOM"))
                 {
-                    window = new StdRoomArticleQuantityWindow(oProject.ShellWindow, oProject, true, oListType, false);
+                    window = new StdRoomArticleQuantityWindow(oProject.ShellWindow.GetHandle(), oProject, true, oListType, false);
                 }
                 window.ListWindow = oListWindow;
                 window.FillData(oRoom);

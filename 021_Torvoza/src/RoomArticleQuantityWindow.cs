@@ -17,6 +17,11 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 	protected Desktop.Common.Wcf.IDbToModelWcfClient oRevitLink;
 	public static RoomArticleQuantityWindow CurrentWindow;
 
+	public RoomArticleQuantityWindow(IntPtr oOwner, Project oProject, Domain.EquipmentListType oListType)
+		: base(oOwner, oProject, false, null, oListType)
+	{
+	}
+
 	[ClipperCallingConvention(new string[] { })]
 	public virtual void AssignNewExistingEquipementToOccurrence(params __Usual[] args)
 	{

@@ -11,6 +11,13 @@ using Vo.Library;
 
 public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 {
+    // lEquipmentTemplate: the callers tell a template's equipment (true) from a standard room's;
+    // nothing in this window reads it.
+    public StdRoomArticleQuantityWindow(System.IntPtr oOwner, Project oProject, bool lUseButtonWindow, EquipmentListType oListType, bool lEquipmentTemplate)
+        : base(oOwner, oProject, lUseButtonWindow, null, oListType)
+    {
+    }
+
     public static StdRoomArticleQuantityWindow CurrentWindow = null;
     /// <summary>
     /// Clears the static CurrentWindow reference so that a closed window is no longer reachable

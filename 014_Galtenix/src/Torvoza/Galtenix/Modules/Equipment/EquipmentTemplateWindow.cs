@@ -78,7 +78,7 @@ namespace Torvoza.Galtenix.Modules.Equipment
 			}
 			else
 			{
-				this.oQuantityWin = new StdRoomArticleQuantityWindow(this, oProject, true, oEquipmentListType, true);
+				this.oQuantityWin = new StdRoomArticleQuantityWindow(this.GetHandle(), oProject, true, oEquipmentListType, true);
 				this.oQuantityWin.ListWindow = (ListWindowCommon)this.oListWindow;
 				this.oQuantityWin.Background = global::Library.Functions.GetSysBrush(15u);
 				this.SetPaneClient(__Usual.op_Implicit(this.oQuantityWin), 2);
