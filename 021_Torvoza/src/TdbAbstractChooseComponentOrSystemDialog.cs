@@ -16,6 +16,8 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbAbstractChooseComponentOrSystemDialog : TdbAbstractChooseItemsDialog
 {
+    public TdbAbstractChooseComponentOrSystemDialog(params Vulcan.__Usual[] args) : base(args) { }
+
     protected SingleLineEdit oSearchNameSLE;
     protected SingleLineEdit oSearchNumberSLE;
     protected bool lSearchOnlyEditable;

@@ -14,6 +14,8 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbChooseComponentTypeForStdComponentDialog : TdbAbstractChooseTypeAndStandardCompDialog
 {
+    public TdbChooseComponentTypeForStdComponentDialog(params Vulcan.__Usual[] args) : base(args) { }
+
     /// <summary>
     /// This dialog only looks up component types; it never searches standard components.
     /// </summary>

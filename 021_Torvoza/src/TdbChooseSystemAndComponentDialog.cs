@@ -3,6 +3,8 @@
 /// </summary>
 public class TdbChooseSystemAndComponentDialog : TdbAbstractChooseComponentOrSystemDialog
 {
+    public TdbChooseSystemAndComponentDialog(params Vulcan.__Usual[] args) : base(args) { }
+
     protected TdbScopeSearchCB oSearchScopeCB;
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]

@@ -3,6 +3,8 @@
 /// </summary>
 public class TdbChooseSystemDialog : TdbAbstractChooseComponentOrSystemDialog
 {
+    public TdbChooseSystemDialog(params Vulcan.__Usual[] args) : base(args) { }
+
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
     public override Vulcan.__Array DoSearch(params Vulcan.__Usual[] a)
     {

@@ -189,7 +189,7 @@ public class TdbFilePropertiesDialog : Vo.Library.ResizableDialog
 	{
 		TdbChooseSystemAndComponentDialog oChooseDialog;
 
-		oChooseDialog = new TdbChooseSystemAndComponentDialog(this, oProject);
+		oChooseDialog = new TdbChooseSystemAndComponentDialog(Vulcan.__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oProject));
 
 		oChooseDialog.SearchOnlyEditable = true;
 

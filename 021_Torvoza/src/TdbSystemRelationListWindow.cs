@@ -94,7 +94,7 @@ public class TdbSystemRelationListWindow : TdbRelationListWindow
 	{
 		TdbChooseSystemDialog oDlg;
 		__Array aSel;
-		oDlg = new TdbChooseSystemDialog(this, oProject);
+		oDlg = new TdbChooseSystemDialog(Vulcan.__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oProject));
 		oDlg.Show(3);
 		if (oDlg.Result == 1)
 		{
