@@ -71,7 +71,7 @@ namespace Torvoza.Galtenix
 
         public virtual void AddProgLine(string c)
         {
-            oStatusBar.TextValue = c;
+            StatusBar.TextValue = c;
         }
 
         public virtual void OpenEquipmentTemplateWindow()
@@ -121,7 +121,7 @@ namespace Torvoza.Galtenix
                 // AScan returns a 1-based position, so one is subtracted before indexing the
                 // 0-based Projects list. When no project with this number is found, AScan returns
                 // zero and the index becomes -1.
-                oProject = (Project)oOwner.Appdata.Projects[(int)AScan(oOwner.Appdata.Projects, new ProjectNumberBlock(cNo)) - 1];
+                oProject = (Project)Usual.ToObject(oOwner.Appdata.Projects[(int)AScan(oOwner.Appdata.Projects, new ProjectNumberBlock(cNo)) - 1]);
                 // Managers are initialised for the reloaded project before ShellWindow is set and
                 // the change list is rebuilt on top of them.
                 oOwner.InitManagers(oProject);
@@ -168,7 +168,7 @@ namespace Torvoza.Galtenix
         {
             // This fixed text sits in the status bar at x 150 with a size of 100 by 15, and is
             // created before the update check starts.
-            oFT = new FixedText(oStatusBar, -1, new Vulcan.VO.Point(150, 0), new Dimension(100, 15));
+            oFT = new FixedText(StatusBar, -1, new Vulcan.VO.Point(150, 0), new Dimension(100, 15));
             oFT.SetStyle((int)SS_CENTER);
 
             new UpdateChecker().UpdateApplication(this);
@@ -181,7 +181,7 @@ namespace Torvoza.Galtenix
             cMessage += "\r\n\r\n" +
                 "Copyright © 1998-2015 galteNix AS\r\n" +
                 Language.Language.GetLang("LANG_VERSION") + ": " +
-                    GaltenixInfo.GetInformationalVersion() + " " +
+                    Infrastructure.GaltenixInfo.GetInformationalVersion() + " " +
                     (ApplicationDeployment.IsNetworkDeployed ? " Network version" : " No network deployment") +
                 "\r\n" +
                 Language.Language.GetLang("LANG_SERVER") + ": " + oProject.Connection.Version +"\r\n" +
@@ -209,7 +209,7 @@ namespace Torvoza.Galtenix
 
         public virtual void AddProgMsg(string c)
         {
-            oStatusBar.TextValue = oStatusBar.TextValue + c;
+            StatusBar.TextValue = StatusBar.TextValue + c;
         }
 
         public virtual void OpenFinishesImportForRoomTemplateFromExcel()
@@ -279,7 +279,7 @@ namespace Torvoza.Galtenix
 
         public virtual void OpenArticleImportDocuments()
         {
-            new ArticleDocumentImporterDialog(this, oProject).Show(3);
+            new ArticleDocumentImporterDialog(this.GetHandle(), oProject).Show(3);
         }
 
         public virtual void OpenRoomImportImages(params Usual[] aArgs)
@@ -554,7 +554,9 @@ namespace Torvoza.Galtenix
 
         public virtual void OnOpen(params Usual[] aArgs)
         {
-            ClientWarmUp.Start();
+            // The VO shell opens after the log-in: both warm-up steps run here.
+            global::Galtenix.Client.Warmup.ClientWarmUp.PreLogin();
+            global::Galtenix.Client.Warmup.ClientWarmUp.PostLogin();
         }
 
         public virtual void IfcOpenRuleWindow(params Usual[] aArgs)
@@ -578,6 +580,19 @@ namespace Torvoza.Galtenix
             // already show it as disconnected.
             IfcDisconnect();
             System.Windows.MessageBox.Show(Language.Language.GetLang("LANG_EDM_CONNECTION_ERROR_REPORT"), Language.Language.GetLang("LANG_ERROR"), MessageBoxButton.OK, MessageBoxImage.Asterisk);
+        }
+
+        /// <summary>
+        /// Opens the address the named preference holds (support videos, release notes, user guide,
+        /// contact page); nothing happens when the preference is empty.
+        /// </summary>
+        public virtual void OpenURLFromPreference(string cPreference)
+        {
+            string cUrl = Infrastructure.Preferences.UserPreferenceServiceExtensions.GetPreferenceValue((Infrastructure.Preferences.IUserPreferenceService)oProject.AppData, cPreference, "");
+            if (!string.IsNullOrEmpty(cUrl))
+            {
+                Process.Start(cUrl);
+            }
         }
 
         public virtual void OpenSupportVideos(params Usual[] aArgs)
@@ -622,7 +637,7 @@ namespace Torvoza.Galtenix
 
         public virtual void OpenArticleImportFromExcel(params Usual[] aArgs)
         {
-            new ArticleExcelImporterDialog(this, oProject).Show(3);
+            new ArticleExcelImporterDialog(this.GetHandle(), oProject).Show(3);
         }
 
         public virtual void OpenArticleViewWindow(params Usual[] aArgs)
@@ -633,7 +648,7 @@ namespace Torvoza.Galtenix
         public virtual void OpenSystemDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
-            ChildAppWindow aWindow = new FlatDynamicTabWindowEditor(this, oProject, new Desktop.Common.DynGui.Manager.SystemCacheManager(new Frontend.WPF.Services.MessageBoxService()));
+            ChildAppWindow aWindow = new FlatDynamicTabWindowEditor(this.GetHandle(), oProject, new global::Desktop.Common.DynGui.Manager.SystemCacheManager(new global::Frontend.WPF.Services.MessageBoxService()));
             aWindow.Show();
 
             SetPointerArrow();
@@ -656,7 +671,7 @@ namespace Torvoza.Galtenix
             // An open log window is ended first, so only one article log exists at a time.
             if (!Empty(__Usual.op_Implicit(oLogWindow)) && !IVarGet(oLogWindow, "WindowClosed"))
                 Send(__Usual.op_Implicit(oLogWindow), "EndWindow");
-            LogViewWindowItem aLog = new LogViewWindowItem((object)null, oProject, "ENUM_LOG_VIEW_TYPE_ARTICLE", oArticle);
+            LogViewWindowItem aLog = new LogViewWindowItem(Usual._NIL, Usual.op_Implicit(oProject), "ENUM_LOG_VIEW_TYPE_ARTICLE", Usual.op_Implicit(oArticle));
             aLog.Show();
             oResult = aLog;
 
@@ -739,7 +754,7 @@ namespace Torvoza.Galtenix
         {
             SetPointerHourGlass();
 
-            DynamicTabWindowEditor aWindow = new ArticleDynamicTabWindowEditor(this, oProject, new Desktop.Common.DynGui.Manager.ArticleInstanceCacheManager(new Frontend.WPF.Services.MessageBoxService()), oProject.VOAppData.ArticleInstanceWindowCache, ElementType.Instance);
+            DynamicTabWindowEditor aWindow = new ArticleDynamicTabWindowEditor(this.GetHandle(), oProject, new global::Desktop.Common.DynGui.Manager.ArticleInstanceCacheManager(new global::Frontend.WPF.Services.MessageBoxService()), oProject.VOAppData.ArticleInstanceWindowCache, Domain.DynGui.ElementType.Instance);
             Functions.CenterWin(aWindow);
             aWindow.Show();
 
@@ -853,7 +868,7 @@ namespace Torvoza.Galtenix
         {
             SetPointerHourGlass();
 
-            DynamicTabWindowEditor aWindow = new ArticleDynamicTabWindowEditor(this, oProject, new Desktop.Common.DynGui.Manager.ArticleTypeCacheManager(oProject.User, new Frontend.WPF.Services.MessageBoxService()),oProject.VOAppData.ArticleTypeWindowCache, ElementType.Type);
+            DynamicTabWindowEditor aWindow = new ArticleDynamicTabWindowEditor(this.GetHandle(), oProject, new global::Desktop.Common.DynGui.Manager.ArticleTypeCacheManager(oProject.User, new global::Frontend.WPF.Services.MessageBoxService()),oProject.VOAppData.ArticleTypeWindowCache, Domain.DynGui.ElementType.Type);
             Functions.CenterWin(aWindow);
             aWindow.Show();
 
@@ -867,7 +882,7 @@ namespace Torvoza.Galtenix
 
         public virtual void OpenLogWindow(params Usual[] aArgs)
         {
-            LogViewWindow aLog = new LogViewWindowItem(this, Project);
+            LogViewWindow aLog = new LogViewWindowItem(this, Usual.op_Implicit(Project));
             aLog.Show();
         }
 
@@ -897,7 +912,7 @@ namespace Torvoza.Galtenix
             else
             {
                 SetPointerHourGlass();
-                oWindow = new ArticleViewWindow(this, Project);
+                oWindow = new ArticleViewWindow(this, Usual.op_Implicit(Project));
                 Functions.CenterWin(oWindow);
                 oWindow.Show();
                 // The flag stays set until the window clears it through ArticleViewIsActive.
@@ -910,7 +925,7 @@ namespace Torvoza.Galtenix
         public virtual void OpenRFPTemplateWindow(params Usual[] aArgs)
         {
             SetPointerHourGlass();
-            ChildAppWindow aWindow = new RFPTemplateWindow(this, oProject);
+            ChildAppWindow aWindow = new RFPTemplateWindow(this, Usual.op_Implicit(oProject));
             aWindow.Show();
 
             SetPointerArrow();
@@ -924,7 +939,7 @@ namespace Torvoza.Galtenix
         public virtual void OpenReportDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
-            DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new Desktop.Common.DynGui.Manager.ReportCacheManager(new Frontend.WPF.Services.MessageBoxService()));
+            DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this.GetHandle(), oProject, new global::Desktop.Common.DynGui.Manager.ReportCacheManager(new global::Frontend.WPF.Services.MessageBoxService()));
             aWindow.Show();
 
             SetPointerArrow();
@@ -960,7 +975,7 @@ namespace Torvoza.Galtenix
 
         public virtual void OpenRFPViewFilterWindow(params Usual[] aArgs)
         {
-            var cacheManager = new Desktop.Common.DynGui.Manager.RdsCacheManager(new Frontend.WPF.Services.MessageBoxService());
+            var cacheManager = new global::Desktop.Common.DynGui.Manager.RdsCacheManager(new global::Frontend.WPF.Services.MessageBoxService());
             var windowCache = oProject.RFPWindowCache;
             // Unsaved dynamic-GUI changes are offered for saving. The cache is then invalidated
             // whichever answer the user gives, so the admin window reads fresh data.
@@ -986,7 +1001,7 @@ namespace Torvoza.Galtenix
         public virtual void OpenFPDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
-            ChildAppWindow aWindow = new FlatDynamicTabWindowEditor(this, oProject, new Desktop.Common.DynGui.Manager.FunctionProgramCacheManager(new Frontend.WPF.Services.MessageBoxService()));
+            ChildAppWindow aWindow = new FlatDynamicTabWindowEditor(this.GetHandle(), oProject, new global::Desktop.Common.DynGui.Manager.FunctionProgramCacheManager(new global::Frontend.WPF.Services.MessageBoxService()));
             aWindow.Show();
 
             SetPointerArrow();
@@ -1004,7 +1019,7 @@ namespace Torvoza.Galtenix
 
         public virtual void OpenProductExcelUpdaterDialog()
         {
-            new ProductExcelUpdaterDialog(this, oProject).Show(3);
+            new ProductExcelUpdaterDialog(this.GetHandle(), oProject).Show(3);
         }
 
         public virtual void ReportBug(params Usual[] aArgs)
@@ -1180,7 +1195,7 @@ namespace Torvoza.Galtenix
         public virtual void OpenRFPDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
-            DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new Desktop.Common.DynGui.Manager.RdsCacheManager(new Frontend.WPF.Services.MessageBoxService()));
+            DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this.GetHandle(), oProject, new global::Desktop.Common.DynGui.Manager.RdsCacheManager(new global::Frontend.WPF.Services.MessageBoxService()));
             aWindow.Show();
 
             SetPointerArrow();
@@ -1207,7 +1222,7 @@ namespace Torvoza.Galtenix
 
         public virtual void OpenRoomEquipmentFromExcel(params Usual[] aArgs)
         {
-            new RoomEquipmentExcelImportDialog(this, oProject).Show(3);
+            new RoomEquipmentExcelImportDialog(this.GetHandle(), oProject).Show(3);
         }
 
         public virtual void OpenStandardRoomImportFromExcel(params Usual[] aArgs)
@@ -1217,17 +1232,17 @@ namespace Torvoza.Galtenix
 
         public virtual void OpenStandardRoomEquipmentFromExcel(params Usual[] aArgs)
         {
-            new StandardRoomEquipmentExcelImportDialog(this, oProject).Show(3);
+            new StandardRoomEquipmentExcelImportDialog(this.GetHandle(), oProject).Show(3);
         }
 
         public virtual void OpenRoomImportDocuments()
         {
-            new RoomDocumentImporterDialog(this, oProject).Show(3);
+            new RoomDocumentImporterDialog(this.GetHandle(), oProject).Show(3);
         }
 
         public virtual void OpenArticleImportImages()
         {
-            new ArticleImageImporterDialog(this, oProject).Show(3);
+            new ArticleImageImporterDialog(this.GetHandle(), oProject).Show(3);
         }
 
         public virtual void OpenSystemAndComponentImportFromExcel()
@@ -1252,7 +1267,7 @@ namespace Torvoza.Galtenix
 
         public virtual void OpenRoomUpdateFromExcel(params Usual[] aArgs)
         {
-            new RoomExcelUpdaterDialog(this, oProject).Show(3);
+            new RoomExcelUpdaterDialog(this.GetHandle(), oProject).Show(3);
         }
 
         public virtual RoomViewWindow OpenRoomViewWindow()
@@ -1294,7 +1309,7 @@ namespace Torvoza.Galtenix
         public virtual void OpenRSTDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
-            DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new Desktop.Common.DynGui.Manager.RoomSurfaceTreatmentCacheManager(new Frontend.WPF.Services.MessageBoxService()));
+            DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this.GetHandle(), oProject, new global::Desktop.Common.DynGui.Manager.RoomSurfaceTreatmentCacheManager(new global::Frontend.WPF.Services.MessageBoxService()));
             aWindow.Show();
 
             SetPointerArrow();
@@ -1405,7 +1420,7 @@ namespace Torvoza.Galtenix
             else
             {
                 SetPointerHourGlass();
-                oWindow = new SupplierViewWindow(this, Project);
+                oWindow = new SupplierViewWindow(this, Usual.op_Implicit(Project));
                 oWindow.Show();
 
                 lSupplierViewIsActive = true;
@@ -1427,7 +1442,7 @@ namespace Torvoza.Galtenix
         public virtual void OpenTenderDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
-            DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this, oProject, new Desktop.Common.DynGui.Manager.PurchaseAndConsignationCacheManager(new Frontend.WPF.Services.MessageBoxService()));
+            DynamicTabWindowEditor aWindow = new DynamicTabWindowEditor(this.GetHandle(), oProject, new global::Desktop.Common.DynGui.Manager.PurchaseAndConsignationCacheManager(new global::Frontend.WPF.Services.MessageBoxService()));
             aWindow.Show();
 
             SetPointerArrow();
@@ -1442,7 +1457,7 @@ namespace Torvoza.Galtenix
         {
             SetPointerHourGlass();
             var viewModel = MidafenViewModel.GetInstance(oProject);
-            viewModel.Perspectives.ShowPerspective(Desktop.Common.Perspective.PerspectiveTypes.Details);
+            viewModel.Perspectives.ShowPerspective(global::Desktop.Common.Perspective.PerspectiveTypes.Details);
             viewModel.View.Show();
             viewModel.View.BringToFront();
             SetPointerArrow();
@@ -1451,7 +1466,7 @@ namespace Torvoza.Galtenix
         public virtual void OpenNewMidafenDocuments(params Usual[] aArgs)
         {
             var viewModel = MidafenViewModel.GetInstance(oProject);
-            viewModel.Perspectives.ShowPerspective(Desktop.Common.Perspective.PerspectiveTypes.Documents);
+            viewModel.Perspectives.ShowPerspective(global::Desktop.Common.Perspective.PerspectiveTypes.Documents);
             viewModel.View.Show();
             viewModel.View.BringToFront();
         }
@@ -1459,7 +1474,7 @@ namespace Torvoza.Galtenix
         public virtual void OpenNewMidafenCompanies(params Usual[] aArgs)
         {
             var viewModel = MidafenViewModel.GetInstance(oProject);
-            viewModel.Perspectives.ShowPerspective(Desktop.Common.Perspective.PerspectiveTypes.Companies);
+            viewModel.Perspectives.ShowPerspective(global::Desktop.Common.Perspective.PerspectiveTypes.Companies);
             viewModel.View.Show();
             viewModel.View.BringToFront();
         }
@@ -1485,7 +1500,7 @@ namespace Torvoza.Galtenix
         public virtual void OpenNewMidafenSystems(params Usual[] aArgs)
         {
             var viewModel = MidafenViewModel.GetInstance(oProject);
-            viewModel.Perspectives.ShowPerspective(Desktop.Common.Perspective.PerspectiveTypes.Systems);
+            viewModel.Perspectives.ShowPerspective(global::Desktop.Common.Perspective.PerspectiveTypes.Systems);
             viewModel.View.Show();
             viewModel.View.BringToFront();
         }
@@ -1493,7 +1508,7 @@ namespace Torvoza.Galtenix
         public virtual void OpenMidafenDynamicWindowEditor(params Usual[] aArgs)
         {
             SetPointerHourGlass();
-            ChildAppWindow oWindow = new FlatDynamicTabWindowEditor(this, oProject, new Desktop.Common.DynGui.Manager.MidafenCacheManager(new Frontend.WPF.Services.MessageBoxService()));
+            ChildAppWindow oWindow = new FlatDynamicTabWindowEditor(this.GetHandle(), oProject, new global::Desktop.Common.DynGui.Manager.MidafenCacheManager(new global::Frontend.WPF.Services.MessageBoxService()));
             oWindow.Show();
 
             SetPointerArrow();
