@@ -1367,23 +1367,23 @@ namespace Torvoza.Galtenix
                 // PermanentText is cleared for final states (ready or error), so the transient
                 // TextValue can show. It is set for ongoing states so the progress message stays
                 // visible.
-                if (aStatus == ViewerModelFileGenerationStatus.Ready)
+                if (aStatus == ViewerModelFileGenerationStatus.Valid)
                 {
                     IVarPut(StatusBar, "PermanentText", "");
                     IVarPut(StatusBar, "TextValue", Language.Language.GetLang("3D Viewer model ready"));
                     ShowNotification(Language.Language.GetLang("3D Viewer model ready"));
                 }
-                else if (aStatus == ViewerModelFileGenerationStatus.Error)
+                else if (aStatus == ViewerModelFileGenerationStatus.Invalid)
                 {
                     IVarPut(StatusBar, "PermanentText", "");
                     IVarPut(StatusBar, "TextValue", Language.Language.GetLang("Invalid 3D Viewer model"));
                 }
-                else if (aStatus == ViewerModelFileGenerationStatus.ConversionStarted)
+                else if (aStatus == ViewerModelFileGenerationStatus.Generating)
                 {
                     IVarPut(StatusBar, "PermanentText", Language.Language.GetLang("Generating 3D Viewer model..."));
                     ShowNotification(Language.Language.GetLang("Generating 3D Viewer model..."));
                 }
-                else if (aStatus == ViewerModelFileGenerationStatus.Busy)
+                else if (aStatus == ViewerModelFileGenerationStatus.Downloading)
                 {
                     IVarPut(StatusBar, "PermanentText", Language.Language.GetLang("LANG_DOWNLOADING_3D_DATA"));
                     ShowNotification(Language.Language.GetLang("LANG_DOWNLOADING_3D_DATA"));
