@@ -184,7 +184,7 @@ namespace Torvoza.Galtenix
                     Infrastructure.GaltenixInfo.GetInformationalVersion() + " " +
                     (ApplicationDeployment.IsNetworkDeployed ? " Network version" : " No network deployment") +
                 "\r\n" +
-                Language.Language.GetLang("LANG_SERVER") + ": " + oProject.Connection.Version +"\r\n" +
+                Language.Language.GetLang("LANG_SERVER") + ": " + ((Infrastructure.Data.ISqlServerInfo)oProject.Connection).ServerVersion +"\r\n" +
                 "http://www.vendor.example" + "\r\n" +
             (Language.Language.GetLang("LANG_EMAIL")) + ": support@vendor.example" + "\r\n";
 
@@ -608,7 +608,7 @@ namespace Torvoza.Galtenix
             Array gChild;
 
             // A missing or NIL object is defaulted to null before it is sent to the children.
-            Default(ref oObject, __Usual.op_Implicit((object)null));
+            VulcanRTFuncs.Functions.Default(ref oObject, __Usual.op_Implicit((object)null));
 
             // This returns early during Close, so no child window is called while the shell is
             // closing.
@@ -656,7 +656,7 @@ namespace Torvoza.Galtenix
 
         public virtual int GetRoomsViewModel(params Usual[] aArgs)
         {
-            int hViewModel = (int) new RoomViewWindow(this, __Usual.op_Implicit(oProject)).Handle();
+            int hViewModel = (int) new RoomViewWindow(this, __Usual.op_Implicit(oProject)).GetHandle();
 
             return hViewModel;
         }
@@ -989,7 +989,7 @@ namespace Torvoza.Galtenix
 
                 if (result == MessageBoxResult.Yes)
                 {
-                    cacheManager.Save(windowCache, oProject.Connection);
+                    cacheManager.Save(windowCache, new Torvoza.Galtenix.Library.SqlExecuter());
                 }
 
                 cacheManager.InvalidateCache(oProject.VOAppData);
@@ -1010,7 +1010,7 @@ namespace Torvoza.Galtenix
         public virtual void OpenReportViewWindow()
         {
             SetPointerHourGlass();
-            ReportViewWindow oWindow = new ReportViewWindow(this, Project);
+            ReportViewWindow oWindow = new ReportViewWindow(this, Usual.op_Implicit(Project));
             Functions.CenterWin(oWindow);
             oWindow.Show();
 
