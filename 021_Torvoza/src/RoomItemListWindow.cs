@@ -1524,12 +1524,12 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
     public virtual void OpenPurchaseSummaryOccurrenceWindow(params __Usual[] a)
     {
-        PurchaseRoomSummaryOccurrenceWindow oWindow;
+        global::Galtenix.General.Windows.List.PurchaseRoomSummaryOccurrenceWindow oWindow;
         Torvoza.Galtenix.Classes.Room oRoom = GetSelectedRoom();
         if (!RT.Empty(ToUsual(oRoom)))
         {
             Library.Functions.ShowWaitCursor();
-            oWindow = new PurchaseRoomSummaryOccurrenceWindow(ToUsual(oProject.ShellWindow), ToUsual(oProject));
+            oWindow = new global::Galtenix.General.Windows.List.PurchaseRoomSummaryOccurrenceWindow(ToUsual(oProject.ShellWindow), ToUsual(oProject));
             oWindow.Size = ToUsual(new Vulcan.VO.Dimension(920, 400));
             oWindow.Load(oRoom, false);
             oWindow.Show();

@@ -101,18 +101,18 @@ public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow
 			return;
 		}
 		Vo.ProjectLibrary.LogViewWindowItem oWin = 
-			new Vo.ProjectLibrary.LogViewWindowItem(this.oProject.ShellWindow, this.oProject, "ENUM_LOG_VIEW_TYPE_PURCHASE_OCCURRENCE", this.GetSelectedDBRecord());
+			new Vo.ProjectLibrary.LogViewWindowItem(this.oProject.ShellWindow, __Usual.op_Implicit(this.oProject), "ENUM_LOG_VIEW_TYPE_PURCHASE_OCCURRENCE", __Usual.op_Implicit(this.GetSelectedDBRecord()));
 		oWin.Show();
     }
 
     public virtual void OpenPurchaseSummaryOccurrenceWindow(params Vulcan.__Usual[] a)
     {
-		PurchaseRoomSummaryOccurrenceWindow oWin;
+		global::Galtenix.General.Windows.List.PurchaseRoomSummaryOccurrenceWindow oWin;
 		Occurrence oOccurrence = (Occurrence)this.GetSelectedDBRecord();
 		if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oOccurrence)))
 		{
 			this.Pointer = new Vulcan.VO.Pointer(5);
-			oWin = new PurchaseRoomSummaryOccurrenceWindow(this.oProject.ShellWindow, this.oProject);
+			oWin = new global::Galtenix.General.Windows.List.PurchaseRoomSummaryOccurrenceWindow(this.oProject.ShellWindow, __Usual.op_Implicit(this.oProject));
 			oWin.Size = new Vulcan.VO.Dimension(920, 400);
 
 			// The summary shows the item the selected occurrence occurs in, not just that
