@@ -16,6 +16,14 @@ public partial class RoomImageImporterDialog : RoomImporterDialog, IVulcanDialog
     /// </summary>
     private EventHandler<int> eDialogClosingEvent;
 
+    // As its siblings (ArticleImageImporterDialog, RoomDocumentImporterDialog): caption (010
+    // RoomImportImagesCommand's title) and the two options of the image import.
+    public RoomImageImporterDialog(IntPtr oOwner, Project oProject) : base(oOwner, oProject)
+    {
+        Caption = Languages.Language.GetLang("LANG_IMPORT_ROOM_IMAGES");
+        base.Initialize(Languages.Language.GetLang("LANG_DELETE_EXISTING_IMAGES"), Languages.Language.GetLang("LANG_IMAGE_IMPORT_IMAGE_COMMENT"));
+    }
+
     public override void DoActions()
     {
         MsgLogger oMsgLogger = new MsgLogger();

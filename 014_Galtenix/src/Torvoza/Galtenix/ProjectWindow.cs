@@ -284,7 +284,7 @@ namespace Torvoza.Galtenix
 
         public virtual void OpenRoomImportImages(params Usual[] aArgs)
         {
-            new RoomImageImporterDialog(this, oProject).Show(3);
+            new RoomImageImporterDialog(this.GetHandle(), oProject).Show(3);
         }
 
         public virtual void OpenMidafenImportWindow()
