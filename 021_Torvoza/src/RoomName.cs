@@ -132,6 +132,18 @@ public class RoomNameRecordCommon : DBRecord
     protected int nNoOccurrences;
 
     protected string cDrawingName;
+
+    /// <summary>
+    /// A name or description as listed (value, drawing name, room count); the value as loaded is
+    /// kept apart, since a rename's UPDATE matches on it.
+    /// </summary>
+    public RoomNameRecordCommon(Project oProject, string cVal, string cDrawingName, int nNoOccurrences) : base(0, oProject)
+    {
+        this.cVal = cVal;
+        this.cOrgVal = cVal;
+        this.cDrawingName = cDrawingName;
+        this.nNoOccurrences = nNoOccurrences;
+    }
     
     public virtual int NoOccurrences
     {
@@ -272,6 +284,8 @@ public class RoomNameRecordCommon : DBRecord
 
 public class RoomNameRecordDesc : RoomNameRecordCommon
 {
+    public RoomNameRecordDesc(Project oProject, string cVal, string cDrawingName, int nNoOccurrences) : base(oProject, cVal, cDrawingName, nNoOccurrences) { }
+
     public override Array Occurrences
     {
         get
@@ -383,6 +397,8 @@ public class RoomNameRecordDesc : RoomNameRecordCommon
 
 public class RoomNameRecordName : RoomNameRecordCommon
 {
+    public RoomNameRecordName(Project oProject, string cVal, string cDrawingName, int nNoOccurrences) : base(oProject, cVal, cDrawingName, nNoOccurrences) { }
+
     protected int nNoDescs;
 
     protected int nNoSimular;
