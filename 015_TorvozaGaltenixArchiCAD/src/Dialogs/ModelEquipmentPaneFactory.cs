@@ -38,9 +38,9 @@ namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 
             var userRight = this.currentUser.Value.EquipmentRights;
 
-            // Larger EquipmentRights values mean fewer rights: Manage or anything below it passes,
-            // and any weaker right is refused.
-            if (userRight > EquipmentRights.Manage)
+            // Larger EquipmentRights values mean fewer rights: Read or anything below it passes,
+            // and any weaker right is refused (as the Revit plug-in's model equipment commands).
+            if (userRight > Domain.PermissionLevel.Read)
             {
                 throw new GaltenixException($"You don't have a necessary permission to use this feature.");
             }

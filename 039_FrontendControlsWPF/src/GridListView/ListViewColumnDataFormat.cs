@@ -20,5 +20,7 @@ namespace Frontend.Controls.WPF.GridListView
         Number = Integer,
         AbsoluteNumber = Integer,
         Decimal = Numeric,
-        Area = Numeric }
+        Area = Numeric,
+        // 021's room level area list: areas and factors (the unit the project's areas are kept in).
+        UnitI = Numeric }
 }

@@ -52,6 +52,10 @@ namespace Frontend.Controls.WPF.GridListView
         // 010's room level and room group lists give the space count column no option (None) or "in the
         // list" (InList), where the other model columns are Optional: an option left unset, MANDATORY.
         None = MANDATORY,
-        InList = MANDATORY
+        InList = MANDATORY,
+        // 021's room level area list: the columns always in its Excel export stay visible (only
+        // MANDATORY does), those exported only if shown are the ones a user may hide.
+        AlwaysIncludeInExport = MANDATORY,
+        OnlyIncludeInExportIfShown = OPTIONAL_DEFAULT_ON
     }
 }

@@ -25,6 +25,8 @@ namespace Autodesk.Revit.DB {
         public Location Location { get; set; }
         public ElementId CreatedPhaseId { get; set; } = ElementId.InvalidElementId;
         public ElementId TypeId { get; set; } = ElementId.InvalidElementId;
+        // The model group the element belongs to (InvalidElementId when in none).
+        public ElementId GroupId { get; set; } = ElementId.InvalidElementId;
         public bool IsValidObject { get { return Document != null && Document.Contains(this); } }
         public BoundingBoxXYZ BoundingBox { get; set; }
 

@@ -26,5 +26,9 @@ namespace Torvoza.Galtenix.Revit.Classes
         /// </summary>
         bool IsCategorySubCategory { get; }
         int CategoryId { get; }
+        /// <summary>
+        /// The type element itself (its category, its document).
+        /// </summary>
+        Element RevitElement { get; }
     }
 }

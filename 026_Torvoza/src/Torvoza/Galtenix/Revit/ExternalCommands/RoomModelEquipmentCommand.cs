@@ -48,9 +48,9 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
     {
         protected override Result Execute(Classes.IRevitCommandData data, ExternalCommandData commandData)
         {
-            // Any rights level ordered above EquipmentRights.Edit is refused; only Edit and the
-            // levels below it in the enum reach the dialog.
-            if (Model.ProjectBase.CurrentInstance.CurrentUser.EquipmentRights > EquipmentRights.Edit)
+            // Any rights level ordered above Read is refused (lower values grant more access), as
+            // the plug-in's other equipment commands check.
+            if (Model.ProjectBase.CurrentInstance.CurrentUser.EquipmentRights > PermissionLevel.Read)
             {
                 TaskDialog.Show(Language.GetLang("LANG_INSUFICIENT_PERMISSION"), Language.GetLang("LANG_YOU_DO_NOT_HAVE_PERMISSION_TO_ACCESS_THIS_FUNCTION"));
                 // A refused user still gets Result.Succeeded, so Revit shows no failure of its own

@@ -53,10 +53,10 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
     {
         protected override Result Execute(IRevitCommandData data, ExternalCommandData commandData)
         {
-            // AccessRight values rank upward from the most permissive, so any right past
-            // ReadOnlyMine is refused. Refusal still returns Succeeded, so Revit reports no error
+            // Rights rank upward from the most permissive, so any right past Read is refused, as
+            // the room twin checks. Refusal still returns Succeeded, so Revit reports no error
             // after the permission dialog.
-            if (ProjectBase.CurrentInstance.CurrentUser.EquipmentRights > AccessRight.ReadOnlyMine)
+            if (ProjectBase.CurrentInstance.CurrentUser.EquipmentRights > Domain.PermissionLevel.Read)
             {
                 TaskDialog.Show(Language.GetLang("LANG_INSUFICIENT_PERMISSION"),Language.GetLang("LANG_YOU_DO_NOT_HAVE_PERMISSION_TO_ACCESS_THIS_FUNCTION"));
                 return Result.Succeeded;
@@ -170,7 +170,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             Frontend.Infrastructure.DI.Container.Instance.Get<IInjectionFactory<IItemCategoryAttributeConfigurationProvider>>(),
             Frontend.Infrastructure.DI.Container.Instance.Get<IInjectionFactory<ICategoryConfigurationGroupFactory>>(),
             Frontend.Infrastructure.DI.Container.Instance.Get<IInjectionFactory<Torvoza.Galtenix.Revit.RevitServices.IDocumentCategoryCache>>(), new MessageBoxService(),
-            Frontend.Infrastructure.DI.Container.Instance.Get<Frontend.Infrastructure.Preferences.IUserPreferenceService>(),
+            Frontend.Infrastructure.DI.Container.Instance.Get<Infrastructure.Preferences.IUserPreferenceService>(),
             Frontend.Infrastructure.DI.Container.Instance.Get<IDbItemBuilderFactory>(),
             (configuration, generalConfig, updateUniqueIdSelected) => BuildOccurrenceMatcher(configuration, generalConfig, updateUniqueIdSelected), Frontend.Infrastructure.DI.Container.Instance.Get<IItemPropertyMapperFactory>(),
                 Frontend.Infrastructure.DI.Container.Instance.Get<Frontend.Controls.WPF.Lists.IListExporter>());

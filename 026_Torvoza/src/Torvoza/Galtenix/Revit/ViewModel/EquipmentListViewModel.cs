@@ -47,6 +47,12 @@ using Torvoza.Galtenix.View;
 using Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration;
 using Torvoza.Galtenix.ViewModel;
 using Torvoza.Galtenix.Revit.Views;
+using AbstractRoom = Domain.AbstractRoom;
+using ArticleFile = Domain.ArticleFile;
+using ArticleLevel = Domain.ArticleLevel;
+using Document = Autodesk.Revit.DB.Document;
+using ElementType = Autodesk.Revit.DB.ElementType;
+using SyncOptions = Torvoza.Galtenix.Addins.OccurrenceSync.Model.SyncOptions;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
@@ -84,6 +90,11 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         private DelegateCommand updateGaltenixCommand;
         private DelegateCommand updateAllModelCommand;
         private SingleSyncAttributeConfigurationSelection singleSyncSyncAttributeConfigurationSelection;
+
+        /// <summary>
+        /// Stops the list's running and queued one-time tasks (disabled while it clears).
+        /// </summary>
+        public DelegateCommand CancelCommand { get; private set; }
 
         /// <summary>
         /// Instances of this class must decide which configuration will be used for the sync. Hint: We recommend an inheritance from "AttributeConfigurationCategoryGrouper".
@@ -238,7 +249,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                                     SyncOccurrencesModes.MatchInModelAndGaltenix |
                                     (this.SplitOnDataSync ? SyncOccurrencesModes.Split : SyncOccurrencesModes.None) |
                                     (this.SolveAmbiguityOnDataSync ? SyncOccurrencesModes.SolvingAmbiguities : SyncOccurrencesModes.None) |
-                                    (Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.CurrentUser.EquipmentRights <= EquipmentModelRights.WriteOnlyExternal ?
+                                    (Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.CurrentUser.EquipmentRights <= PermissionLevel.Limited ?
                                     SyncOccurrencesModes.IgnoreOccurrenceRestrictionsSetForModelledInstances : SyncOccurrencesModes.None);
 
                             // Only rows that pass the current filter are synced.
@@ -587,7 +598,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             // Rows without a galteNix room or a Revit room cannot be placed in a room container
             // and are skipped; rows are grouped by galteNix room id, and the Revit room of the
             // first row stands for the whole group.
-            foreach (var rowsInSameRoomVm in equipment.Where(row => null != row.GaltenixRoom && null != row.RevitRoomId).GroupBy(row => row.GaltenixRoom.Id))
+            foreach (var rowsInSameRoomVm in equipment.Where(row => null != row.Room && null != row.RevitRoomId).GroupBy(row => row.Room.Id))
             {
                 var room = data.Document.GetElement(rowsInSameRoomVm.First().RevitRoomId) as SpatialElement;
 
@@ -600,8 +611,8 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
                 var spaceToSync = new LinkedItemBase<RevitSpatialElement, AbstractRoom>
                 {
-                    GaltenixItem = rowsInSameRoomVm.First().GaltenixRoom,
-                    State = LinkedItemStates.NotExisting,
+                    GaltenixItem = rowsInSameRoomVm.First().Room,
+                    State = LinkedItemStates.Matched,
                     ExternalElement = new RevitSpatialElement(room)
                 };
 
@@ -624,7 +635,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                         var articleToSync = new LinkedItemBase<RevitArticle, Article>
                         {
                             GaltenixItem = rowGroup.First().Article,
-                            State = LinkedItemStates.NotExisting,
+                            State = LinkedItemStates.Matched,
                             ExternalElement = revitArticle.Value
                         };
 
@@ -718,7 +729,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
             var syncOccurrencesHelper =
                 new SyncOccurrencesHelper<RevitInstance>(findOccurrences, saveOccurrences);
-            SyncInstancesMethod.SyncResultContainer syncInstancesMethodResult = syncInstancesMethod.Synchronize(syncOptions, structure, syncOccurrencesHelper);
+            var syncInstancesMethodResult = syncInstancesMethod.Synchronize(syncOptions, structure, syncOccurrencesHelper);
             // The list is refreshed after every sync, including partly failed ones, before any
             // result notes are shown.
             RefreshCommand.Execute(null);
@@ -753,7 +764,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
             return rowVM.Instances.Select(instanceRead => modelProxy.Retrieve(instanceRead))
                 .Where(x => x.HasValue).Select(x => x.Value)
-                .GroupBy(instance => instance.ElementType.RevitElement, new ElementTypeByUniqueIdComparer())
+                .GroupBy(instance => (ElementType)instance.ElementType.RevitElement, new ElementTypeByUniqueIdComparer())
                 .Select(groupOfInstances => new InstancesGroupedByArticle<RevitInstance, RevitArticle>(new[] { new RevitArticle(groupOfInstances.Key) }, groupOfInstances));         
         }
 
@@ -971,7 +982,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
         private FamilyLibraryService GetFamilyLibraryEntry(IRevitCommandData data)
         {
-            var connection = new SqlExecuter(ErrorHandling.HandleOnRootLevel);
+            var connection = new SqlExecuter(ErrorHandling.Handle);
             var familyLibrary = new FamilyLibraryService(data, this.ArticleAttributeConfiguration, connection, this.messageBoxService, this);
             return familyLibrary;
         }
@@ -1035,7 +1046,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                     // The room configuration is taken from the host document's data for every
                     // linked document.
                     IAttributeConfigurationExtended selectedRoomConfig = GaltenixRevitPlugin.Plugin.GetCurrentRoomAttributeConfiguration(data);
-                    IExternalAttributeDefinition attributeDefinition =
+                    var attributeDefinition =
                         selectedRoomConfig.ExternalAttributeKeyDefinition;
                     foreach (LinkedModelInstanceData linkedInstance in item.Instances)
                         instances = instances.Concat(room.FamilyInstances(linkCategories,
@@ -1190,7 +1201,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                             {
                                 var attributeManager = new RevitArticleSyncManager(this.ArticleAttributeConfiguration);
                                 var externalArticle = new RevitArticle(symbol);
-                                symbol.Category.CreateTypeSharedParameters(this.ArticleAttributeConfiguration, doc);
+                                this.ArticleAttributeConfiguration.CreateTypeSharedParameters(symbol.Category, doc);
                                 // If the key data cannot be written, the transaction is rolled
                                 // back and an error result goes back to the article storage.
                                 if (!attributeManager.WriteKeyData(article, externalArticle))
@@ -1198,7 +1209,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                                     transaction.RollBack();
                                     return Result<Article>.Error(global::Languages.Language.GetLang("LANG_FAILED_TO_SYNC_ITEM"));
                                 }
-                                attributeManager.SyncItemData(article, externalArticle);
+                                attributeManager.SyncItemData(article, externalArticle, true, true, false);
                                 return Result<Article>.OK(article);
                             };
 

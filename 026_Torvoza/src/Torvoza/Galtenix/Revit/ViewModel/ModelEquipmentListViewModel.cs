@@ -31,6 +31,8 @@ using Torvoza.Galtenix.Addins;
 using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.Classes;
 using AbstractRoom = Domain.AbstractRoom;
+using DbFilter = Infrastructure.ORM.DbFilter;
+using Room = Domain.Room;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.RevitServices;
