@@ -65,7 +65,7 @@ namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 				throw new Torvoza.Galtenix.ArchiCAD.AddOnException("Please login to galteNix in order to be able to link selected object(s).");
 			}
 
-			if (ProjectBase.CurrentInstance.CurrentUser.EquipmentRights > EquipmentRights.empty)
+			if (ProjectBase.CurrentInstance.CurrentUser.EquipmentRights > Domain.PermissionLevel.Read)
 			{
 				throw new GaltenixException("You don't have a necessary permission to use this feature.");
 			}

@@ -185,7 +185,7 @@ namespace Torvoza.Galtenix.ArchiCAD.Dialogs
             // The sync manager holds only this single rule, so articles and favorites are matched
             // through the article number alone.
             var syncManager = new ACSyncManager<ACFavoriteItem, Article>(new RuntimeAttributeConfiguration("Default Items <-> Favorites",
-                defaultItemFavoriteConfig));
+                new[] { defaultItemFavoriteConfig }));
 
             // The attribute managers are cast to their concrete ArchiCAD types, so a provider
             // backed by any other manager throws InvalidCastException here. The occurrence

@@ -59,7 +59,7 @@ namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 				throw new Torvoza.Galtenix.ArchiCAD.AddOnException("Please, login to galteNix if you want to perform synchronization.");
 			}
 
-			if (ProjectBase.CurrentInstance.CurrentUser.EquipmentRights > EquipmentRights.empty)
+			if (ProjectBase.CurrentInstance.CurrentUser.EquipmentRights > Domain.PermissionLevel.Read)
 			{
 				throw new GaltenixException("You don't have a necessary permission to use this feature.");
 			}

@@ -75,9 +75,9 @@ namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 			// Login has to be checked first, because the user, item cache and database-backed
 			// services below depend on an active session.
 			if (!loginProvider.Value.EnsureLoggedIn()) throw new AddOnException("Please, login to galteNix if you want to perform synchronization.");
-			// Any rights level above AccessDenied throws, so only levels that compare at or below
-			// AccessDenied get through this check.
-			if (currentUser.Value.EquipmentRights > OpenClosedRightsLevels.AccessDenied) throw new GaltenixException("You don't have enough permissions to use this feature.");
+			// Any rights level above Read throws (lower values grant more access), as the Revit
+			// plug-in's occurrence commands check.
+			if (currentUser.Value.EquipmentRights > Domain.PermissionLevel.Read) throw new GaltenixException("You don't have enough permissions to use this feature.");
 
 			var externalArticleAttributeManager = new AcExternalArticleAttributeManager(iCanGetCoreObjectParameters.Value);
 			var externalInstanceAttributeManager = new AcExternalInstanceAttributeManager(iCanGetCoreObjectParameters.Value);
@@ -101,8 +101,8 @@ namespace Torvoza.Galtenix.ArchiCAD.Dialogs
 			var serviceEquipmentListGet = new EquipmentListTypeService(sqlExecutor, LegacyItemPropertyMapperFactory.Instance, itemCache.Value);
 			var serviceRoomList = new EquipmentListService(ProjectBase.CurrentInstance.Cache, sqlExecutor);
 			// The same EquipmentListService instance serves both as the room list service and as
-			// the ICanGetEquipmentList used by the room service.
-			ICanGetEquipmentList serviceEquipmentList = serviceRoomList;
+			// the list lookup the room service uses.
+			var serviceEquipmentList = serviceRoomList;
 
 			// One persister is shared by the room service, every model store and every occurrence
 			// storage that the view model creates.

@@ -162,9 +162,8 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
             // per parameter are not supported, the distinct values of all objects
             // inside the room are combined into one.
             return Instances
-                .Select(i => i.GetParameterValues(new[] { attbStringId }).First())
+                .Select(i => Convert.ToString(i.GetElementValue(attbStringId).Value))
                 .Distinct()
-                .Select(kvp => Convert.ToString(kvp.Value))
                 .DefaultIfEmpty(string.Empty)
                 .Aggregate((sum, next) => sum + ", " + next);
         }
