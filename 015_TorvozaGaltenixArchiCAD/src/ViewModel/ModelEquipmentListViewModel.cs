@@ -514,7 +514,7 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
                     // so it propagates out of the command.
                     if(!newArticleResult.HasValue)
                     {
-                        throw new GaltenixException("{0}. {1}\n", Language.GetLang("LANG_FAILED_TO_CREATE_NEW_ITEM"), newArticleResult.Exception);
+                        throw new Frontend.Infrastructure.GaltenixException("{0}. {1}\n", Language.GetLang("LANG_FAILED_TO_CREATE_NEW_ITEM"), newArticleResult.Exception);
                     }
                     vm.SetGaltenixInfo(newArticleResult.Value);
 

@@ -8,6 +8,8 @@ using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Torvoza.Galtenix.Addins.OccurrenceSync.ViewModel;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using Torvoza.Galtenix.Classes;
+using Article = Domain.Article;
+using ModelItemFilter = Torvoza.Galtenix.ArchiCAD.Classes.ModelItemFilter;
 using Action = System.Action;
 using Occurrence = Domain.Occurrence;
 using Domain;

@@ -56,6 +56,9 @@ namespace Frontend.Controls.WPF.GridListView
         // 021's room level area list: the columns always in its Excel export stay visible (only
         // MANDATORY does), those exported only if shown are the ones a user may hide.
         AlwaysIncludeInExport = MANDATORY,
-        OnlyIncludeInExportIfShown = OPTIONAL_DEFAULT_ON
+        OnlyIncludeInExportIfShown = OPTIONAL_DEFAULT_ON,
+        // 015's model equipment list: the ArchiCAD object attribute columns (named by the attribute's
+        // technical id) are extras offered in the picker, which only OPTIONAL_DEFAULT_OFF columns are.
+        TechnicalPropertyName = OPTIONAL_DEFAULT_OFF
     }
 }
