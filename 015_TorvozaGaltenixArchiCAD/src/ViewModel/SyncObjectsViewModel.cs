@@ -148,16 +148,12 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 	    private IItemPropertyMapper<Article> DbItemMapper => this.dbItemMapper ?? (this.dbItemMapper = LegacyItemPropertyMapperFactory.Create<Article>());
 
 	    /// <summary>
-	    /// Only local, plain attributes can be searched. Value and select definitions and
-	    /// attributes not stored locally are left out.
+	    /// The item's basic search attributes, as the zone sync offers the room's.
 	    /// </summary>
 	    protected override IEnumerable<DbAttributeDefinition> GetSearchableAttributes()
 		{
-			return this.DbItemMapper.GetAllDbProperties()
-				.Where(
-					x => !(x is DbValueAttributeDefinition)
-						&& !(x is DbSelectAttributeDefinition)
-						&& x.AttributeType.StorageType == AttributeStorageType.Local);
+			return new Infrastructure.ORM.Property.ItemPropertyMapperSearchColumnBuilder(LegacyItemPropertyMapperFactory.Instance.Get<Article>())
+				.GetBasicSearchAttributeDefinition().ToList();
 		}
 
 		/// <summary>

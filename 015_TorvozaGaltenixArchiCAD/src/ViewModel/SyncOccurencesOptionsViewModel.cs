@@ -16,6 +16,7 @@ using Torvoza.Galtenix.Addins.Syncing;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.ORM;
+using Torvoza.Galtenix.View;
 using IAttributeConfigurationEditViewModelFactory = Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory;
 
 namespace Torvoza.Galtenix.ArchiCAD.ViewModel
@@ -52,10 +53,10 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 		}
 
 		/// <summary>
-		/// The category dialog and "only not linked" options are masked out.
+		/// The category dialog and the "not linked" option are masked out.
 		/// OpenCategoryDialogCommand below does nothing to match this.
 		/// </summary>
-		public override OptionMask AvailableOptions => OptionMask.All & ~OptionMask.CategoryDialogButton & ~OptionMask.OnlyNotLinked;
+		public override OptionMask AvailableOptions => OptionMask.All & ~OptionMask.Categories & ~OptionMask.SyncNotLinked;
 
 		public override DelegateCommand SelectUniqueRoomAttributeConfigurationCommand => this.selectUniqueRoomAttributeConfigurationCommand ?? (this.selectUniqueRoomAttributeConfigurationCommand =
 			new DelegateCommand(
@@ -74,12 +75,12 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 						this.roomAttributeManager,
 						galtenixConfigManager,
 						"Room <-> Zone configuration",
-						isOnlyExportable: false,
-						historyCaption: Language.GetLang("LANG_ARCHICAD_PARAMETER"),
-						creatorViewModel: null,
-						exportableGaltenixAttributes: null,
-						exportableExternalAttributes: null,
-						additionalMessages: !zones ? Language.GetLang("LANG_WARNING_ZONE_PROPERTIES_NOT_SHOWN") : null);
+						newButtonVisible: false,
+						externalSystemName: Language.GetLang("LANG_ARCHICAD_PARAMETER"),
+						externalAttributeCreator: null,
+						invalidSyncAttributeDefinitions: null,
+						invalidExternalAttributeDefinitions: null,
+						warningMessage: !zones ? Language.GetLang("LANG_WARNING_ZONE_PROPERTIES_NOT_SHOWN") : null);
 
 					DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationEditWindow>(this.OwnerViewModel, configEditorViewModel);
 
@@ -110,12 +111,12 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 						this.articleAttributeManager,
 						configurationAttributeManager,
 						"Item <-> Object configuration",
-						isOnlyExportable: false,
-						historyCaption: Language.GetLang("LANG_ARCHICAD_PARAMETER"),
-						creatorViewModel: null,
-						exportableGaltenixAttributes: null,
-						exportableExternalAttributes: null,
-						additionalMessages: !accObject ? Language.GetLang("LANG_WARNING_OBJECT_PROPERTIES_NOT_SHOWN") : null);
+						newButtonVisible: false,
+						externalSystemName: Language.GetLang("LANG_ARCHICAD_PARAMETER"),
+						externalAttributeCreator: null,
+						invalidSyncAttributeDefinitions: null,
+						invalidExternalAttributeDefinitions: null,
+						warningMessage: !accObject ? Language.GetLang("LANG_WARNING_OBJECT_PROPERTIES_NOT_SHOWN") : null);
 
 					DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationEditWindow>(this.OwnerViewModel, configEditorViewModel);
 
@@ -145,12 +146,12 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 						this.instanceAttributeManager,
 						galtenixConfigurationAttributeManager,
 						"Item Occurrence <-> Object configuration",
-						isOnlyExportable: false,
-						historyCaption: Language.GetLang("LANG_ARCHICAD_PARAMETER"),
-						creatorViewModel: null,
-						exportableGaltenixAttributes: null,
-						exportableExternalAttributes: null,
-						additionalMessages: !accObject ? Language.GetLang("LANG_WARNING_OBJECT_PROPERTIES_NOT_SHOWN") : null);
+						newButtonVisible: false,
+						externalSystemName: Language.GetLang("LANG_ARCHICAD_PARAMETER"),
+						externalAttributeCreator: null,
+						invalidSyncAttributeDefinitions: null,
+						invalidExternalAttributeDefinitions: null,
+						warningMessage: !accObject ? Language.GetLang("LANG_WARNING_OBJECT_PROPERTIES_NOT_SHOWN") : null);
 					
 					DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationEditWindow>(OwnerViewModel, configEditorViewModel);
 					this.SelectedInstanceConfig = (IAttributeConfigurationExtended)configEditorViewModel.SelectedAttributeConfiguration.Configuration;

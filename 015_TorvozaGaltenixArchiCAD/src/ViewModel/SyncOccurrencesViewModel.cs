@@ -150,28 +150,26 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
                                                         // Any of these changes alters what is matched
                                                         // against what, so the whole match has to be
                                                         // recomputed.
+                                                        // (The options record their changes as OptionMask
+                                                        // flags: the configurations and the occurrence
+                                                        // filters, as the Revit twin refreshes on.)
                                                         if ((Options.ChangedOptions &
-                                                                (ChangedConfiguration.Instances |
-                                                                ChangedConfiguration.Articles |
-                                                                ChangedConfiguration.AttributeKeyRoom |
-                                                                ChangedConfiguration.AttributeKeyArticle |
-                                                                ChangedConfiguration.AttributeKeyInstance |
-                                                                ChangedConfiguration.StyleAttributeKey |
-                                                                ChangedConfiguration.RoomExternalFilter |
-                                                                ChangedConfiguration.RoomFilterAttributeKeys |
-                                                                ChangedConfiguration.ArticleFilterAttributeKeys |
-                                                                ChangedConfiguration.ComponentPartNoAttributeKey)) != 0)
+                                                                (OptionMask.InstanceConfig |
+                                                                OptionMask.ArticleConfig |
+                                                                OptionMask.RoomConfig |
+                                                                OptionMask.HideSubFFE |
+                                                                OptionMask.HideNotToBeModeled)) != 0)
                                                         {
                                                             RefreshMatch();
                                                         }
                                                         else
                                                         {
-                                                            // These two flags are checked only when none of the
+                                                            // The general settings are checked only when none of the
                                                             // flags above is set, because a full refresh already
                                                             // redraws the dialog.
-                                                            if ((Options.ChangedOptions & (ChangedConfiguration.InstanceAdditionalFilters | ChangedConfiguration.ArticleExternalFilter)) != 0)
+                                                            if ((Options.ChangedOptions & (OptionMask.SyncNotLinked | OptionMask.SyncRandomly)) != 0)
                                                             {
-                                                                RefreshDialogOnly(); //Instances additional filters and article external filters do not affect the Match.
+                                                                RefreshDialogOnly(); //The sync settings do not affect the Match.
                                                             }
                                                         }
                                                     },
@@ -356,16 +354,12 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
         }
 
         /// <summary>
-        /// Limits searchable article attributes to directly stored database properties, leaving out
-        /// value and select attributes.
+        /// The article's basic search attributes, as the zone sync offers the room's.
         /// </summary>
         protected override IEnumerable<DbAttributeDefinition> GetSearcheableAttributes()
         {
-            return LegacyItemPropertyMapperFactory.Create<Article>()
-                                                  .GetAllDbProperties()
-                                                  .Where(x => !(x is DbValueAttributeDefinition)
-                                                              && !(x is DbSelectAttributeDefinition)
-                                                              && ((AttributeDefinition)x).AttributeType.StorageType == AttributeStorageType.Direct);
+            return new Infrastructure.ORM.Property.ItemPropertyMapperSearchColumnBuilder(LegacyItemPropertyMapperFactory.Create<Article>())
+                .GetBasicSearchAttributeDefinition().ToList();
         }
 
         protected override MatchedArticlesCache<ACObjectItem, ACObjectItem> GetArticlesCache()
