@@ -8,6 +8,7 @@ using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
 
 using Infrastructure;
+using Infrastructure.Extensions;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 
@@ -24,11 +25,13 @@ using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Space;
+using Torvoza.Galtenix.Revit.RevitServices;
 using Torvoza.Galtenix.Revit.Updater;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {
     using IExternalAttributeDefinition = Integration.Concepts.IExternalAttributeDefinition;
+    using DbFilter = Infrastructure.ORM.DbFilter;
     using Language = Torvoza.Galtenix.Language.Language;
 
     public class CreateSpacesCommon
@@ -66,8 +69,8 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
         /// </summary>
         public Result CreateSpaces(IRevitCommandData data)
         {
-            IAttributeConfigurationPersisted roomAttributeConfiguration;
-            IAttributeConfigurationPersisted spaceAttributeConfiguration;
+            IAttributeConfigurationExtended roomAttributeConfiguration;
+            IAttributeConfigurationExtended spaceAttributeConfiguration;
             bool matchValueForPresentation;
 
             IEnumerable<LinkedModelData> linkedDocuments = this.settingsDialog.SelectLinkedDocuments(data, out roomAttributeConfiguration, out spaceAttributeConfiguration, out matchValueForPresentation);
@@ -104,10 +107,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                 var matchingKeyDefinition = spaceAttributeConfiguration.KeyAttributeDefinition;
 
                 // For every new configuration - check if all regular parameters are added.
-                IEnumerable<IAttributeConfigurationElementPersisted> attributeDefinitions = new List<IAttributeConfigurationElementPersisted>
-                {
-                    matchingKeyDefinition
-                };
+                var attributeDefinitions = new[] { matchingKeyDefinition };
                 // The shared parameter for the space key must exist before its definition is read
                 // and the existing spaces are indexed by it.
                 RevitUtilsExtensions.CreateInstanceSharedParameters(attributeDefinitions, RevitExternalSpaceAttributeManager.Create(data).Category, data.Document);
@@ -125,7 +125,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 
                 var temporarilyKeyDefinition = roomAttributeConfiguration.KeyAttributeDefinition;
 
-                RevitUtilsExtensions.CreateInstanceSharedParameters(new List<IAttributeConfigurationElementPersisted> { temporarilyKeyDefinition }, RevitExternalRoomAttributeManager.Create(data).Category, data.Document);
+                RevitUtilsExtensions.CreateInstanceSharedParameters(new[] { temporarilyKeyDefinition }, RevitExternalRoomAttributeManager.Create(data).Category, data.Document);
 
                 var roomKeyDefinition = temporarilyKeyDefinition.ExternalAttributeDefinition;
                 if (roomKeyDefinition.IsReadOnly)
@@ -485,7 +485,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             return td.Show() == TaskDialogResult.Yes;
         }
 
-        private void WarnUserAboutIgnoredDuplicatesFromDifferentLinks(string roomInLinkedModelId, IExternalAttributeDefinition keyAttrib, IAttributeConfigurationPersisted roomAttributeConfiguration, ISpaceSource roomInLinkedModel)
+        private void WarnUserAboutIgnoredDuplicatesFromDifferentLinks(string roomInLinkedModelId, IExternalAttributeDefinition keyAttrib, IAttributeConfigurationExtended roomAttributeConfiguration, ISpaceSource roomInLinkedModel)
         {
             TaskDialog warnDuplicateProcessed = new TaskDialog(string.Format(Language.GetLang("LANG_SKIPPING_DUPLICATE"), this.sourceName));
             warnDuplicateProcessed.MainInstruction = Language.GetLang("LANG_A_WITH_ID_EXISTS_IN_MORE_THAN_ONE_OF_THE_LINKED_MODELS_TITLE")
@@ -504,13 +504,11 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
         /// the space, in that order. The key is copied directly only when both configurations use
         /// the same external and Galtenix key definitions.
         /// </summary>
-        private void UpdateSpaceParams(Space spaceToUpdate, ISpaceSource roomInLinkedModel, Level upperLimitLevel, IAttributeConfigurationPersisted toConfig, IAttributeConfigurationPersisted fromConfig)
+        private void UpdateSpaceParams(Space spaceToUpdate, ISpaceSource roomInLinkedModel, Level upperLimitLevel, IAttributeConfigurationExtended toConfig, IAttributeConfigurationExtended fromConfig)
         {
             spaceToUpdate.Number = roomInLinkedModel.Number;
 
             RevitExternalAttributeDefinition nameAttributeDefinition = new RevitExternalAttributeDefinition(
-                RevitRoomDefinitions.LinkedModelRoomDefinitionNames.ResourceKey,
-                RevitRoomDefinitions.LinkedModelRoomDefinitionNames.Label,
                 BuiltInParameter.ROOM_NAME,
                 BuiltInParameterGroup.PG_TEXT,
                 false);
@@ -530,12 +528,12 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                 // Read the value from galtenix, and store in in space
                 var keyRequestFilter = new DbFilter(new DbFilterAttribute(fromConfig.GaltenixAttributeKeyDefinition, roomInLinkedModel.GetElementKeyValue(roomInLinkedModel.Document, fromConfig.ExternalAttributeKeyDefinition)));
 
-                IList<Room> attributesToBeSaved = ProjectBase.CurrentInstance.RoomBuilder.GetItemsDefaultAttributes(keyRequestFilter);
+                var attributesToBeSaved = ProjectBase.CurrentInstance.RoomBuilder.GetItemsDefaultAttributes(keyRequestFilter);
                 // The key is written only when the lookup returns exactly one item. Zero or
                 // several matches leave the space key unset.
                 if (attributesToBeSaved != null && attributesToBeSaved.Count == 1)
                 {
-                    var roomUpdater = new RevitSpatialElementSyncManager<SpatialDbItem>(toConfig, false);
+                    var roomUpdater = new RevitSpatialElementSyncManager<Domain.Room>(toConfig);
                     var revitSpace = new RevitSpatialElement(spaceToUpdate);
 
                     // Write attribute from the room configuration to the spaces parameters.
@@ -566,7 +564,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             }
         }
 
-        private void SyncAttributesFromRoomToSpace(ISpaceSource roomInLinkedModel, Space spaceToUpdate, IAttributeConfigurationPersisted roomConfig, IAttributeConfigurationPersisted spaceConfig)
+        private void SyncAttributesFromRoomToSpace(ISpaceSource roomInLinkedModel, Space spaceToUpdate, IAttributeConfigurationExtended roomConfig, IAttributeConfigurationExtended spaceConfig)
         {
             var matcher = new RoomAndSpaceAttributeConfigurationMatcher();
             var matches = matcher.FindConfigurationMatches(roomConfig, spaceConfig);
