@@ -525,6 +525,25 @@ CREATE TABLE external_app_configuration_rfp_element (
     LIKE external_app_configuration_article_element INCLUDING DEFAULTS INCLUDING CONSTRAINTS INCLUDING INDEXES
 );
 
+-- The VO client's IFC attribute configurations (D33/D35; 061 Vo.Library.IfcConfiguration/IfcConfigurationAttribute): a
+-- named configuration and, per IFC object type, its attributes with the EDM select that reads each. The attribute rows
+-- follow their configuration: IfcConfiguration.Rename and DeleteConfiguration change only the configuration's row.
+CREATE TABLE ifc_configuration_type (
+    name text PRIMARY KEY,
+    built_in boolean NOT NULL DEFAULT false
+);
+
+CREATE TABLE ifc_configuration (
+    type text NOT NULL REFERENCES ifc_configuration_type (name) ON UPDATE CASCADE ON DELETE CASCADE,
+    object_name text NOT NULL,
+    attribute text NOT NULL,
+    attribute_type text,
+    edm_select text,
+    update_db boolean,
+    data_type text,
+    PRIMARY KEY (type, object_name, attribute)
+);
+
 CREATE TABLE tdb_ifc_import_component_attribute_configuration (
     id serial PRIMARY KEY,
     ifc_attribute text,

@@ -62,7 +62,7 @@ namespace Galtenix.Tests.Domain
 
         public void Dispose() => db.Dispose();
 
-        private static string SchemaFile()
+        internal static string SchemaFile()
         {
             for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
             {
