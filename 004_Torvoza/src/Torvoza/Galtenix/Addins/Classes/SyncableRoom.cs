@@ -10,11 +10,11 @@ namespace Torvoza.Galtenix.Addins.Classes
         public SyncableRoom(Room item) : base(item) { }
 
         /// <summary>
-        /// Editing needs room rights above 1.
+        /// Editing needs room rights above Write (1).
         /// </summary>
         public override bool IsEditable
         {
-            get { return Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.CurrentUser.RoomRights > 1; }
+            get { return Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.CurrentUser.RoomRights > PermissionLevel.Write; }
         }
     }
 }
