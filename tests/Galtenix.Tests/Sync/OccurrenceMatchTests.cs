@@ -76,31 +76,30 @@ namespace Galtenix.Tests.Sync
         }
 
         [Fact]
-        public void Linked_groups_keep_their_occurrence_and_new_groups_find_the_one_of_their_quantity()
+        public void Linked_instances_keep_their_occurrence_and_new_groups_find_the_one_of_their_quantity()
         {
             var linked = new Occurrence("A", 2);
-            var threeBlue = new Occurrence("B", 3);
-            var single = new Occurrence("C", 1);
+            var threePlanned = new Occurrence("B", 3);
+            var onePlanned = new Occurrence("C", 1);
+            var notModelled = new Occurrence("D", 2);
             var instances = new[]
             {
                 new Instance("a1", "A", "red"), new Instance("a2", "A", "red"), new Instance("r3", "", "red"),
                 new Instance("b1", "", "blue"), new Instance("b2", "", "blue"), new Instance("b3", "", "blue"),
             };
 
-            var matches = Matcher().MatchGroupOfOccurrences(instances, new[] { linked, threeBlue, single },
+            var matches = Matcher().MatchGroupOfOccurrences(instances, new[] { linked, threePlanned, onePlanned, notModelled },
                 out var unmatchedInstances, out var unmatchedOccurrences).ToList();
 
-            // The red group holds the two instances linked to A and a new red one: it goes to A whole,
-            // one more than planned; the three blue ones are the only group of three, as B is the
-            // only occurrence of three. C gets nothing.
-            Assert.Equal(new IAmPlannedOccurrence[] { linked, threeBlue }, matches.Select(m => m.GaltenixItem));
-            Assert.Equal(new[] { "a1", "a2", "r3" }, matches[0].GroupsOfExternalItems.Single().Select(i => i.Id));
-            Assert.Equal(1, matches[0].InstancesSurplus);
+            // The two red instances the key links to A stay with it; the new red one and the three
+            // blue ones (groups of key and colour) go to the only occurrences of their quantity.
+            Assert.Equal(new IAmPlannedOccurrence[] { linked, threePlanned, onePlanned }, matches.Select(m => m.GaltenixItem));
             Assert.Equal(new[] { "a1", "a2" }, matches[0].LinkedInstances.Select(i => i.Id));
             Assert.Equal(new[] { "b1", "b2", "b3" }, matches[1].GroupsOfExternalItems.Single().Select(i => i.Id));
+            Assert.Equal(new[] { "r3" }, matches[2].GroupsOfExternalItems.Single().Select(i => i.Id));
             Assert.All(matches, m => Assert.False(m.IsAmbiguous));
             Assert.Empty(unmatchedInstances);
-            Assert.Equal(new[] { single }, unmatchedOccurrences);
+            Assert.Equal(new[] { notModelled }, unmatchedOccurrences);
         }
 
         [Fact]

@@ -66,9 +66,9 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
             // func to filter for the key attributes
             Func<IAttributeConfigurationElement, bool> isKeyToGaltenix = e => e.Direction == AttributeConfigurationElementDirection.ToGaltenix && (e.ExternalAttributeDefinition == null || !e.ExternalAttributeDefinition.IsDefined || e.ExternalAttributeDefinition.IsReadOnly);
             // Key attributes are the ToGaltenix ones whose external definition is null, undefined or
-            // read-only (the configurations hold no element of both directions). These become the
+            // read-only, plus every key one (the configurations' both-ways elements). These become the
             // grouping attributes.
-            Func<IAttributeConfigurationElement, bool> isKeyToGaltenixBase = isKeyToGaltenix;
+            Func<IAttributeConfigurationElement, bool> isKeyToGaltenixBase = e => isKeyToGaltenix(e) || (e.Direction == AttributeConfigurationElementDirection.Key);
 
             //get merged attribute configuration to find key attribute
             //there is only one display/export table -> all columns are the same for all categories of revit and galtenix items
