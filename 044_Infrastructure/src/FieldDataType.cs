@@ -104,16 +104,6 @@ namespace Infrastructure
         CdHtmlText = RichText,
         CdFloat = Number,
         CdBool = Logic,
-        // 060's VO DynGui editor opens each field kind's property window by the stored code:
-        // yes/no dropdown "l" (LogicalFieldPropertyWindow), description "d", multi-line "D", text
-        // "C" (TextFieldPropertyWindow), radio buttons "R", button "B", date "P".
-        Dropdown = Logic,
-        Description = Gui,
-        HeavyText = MultiLineText,
-        Comment = Text,
-        DropdownRadio = ComboBox,
-        Attachement = Button,
-        Calender = DateTime,
         // 014/021's rule field pickers take the three kinds their names say (bool, number and
         // radio: the "R" choice field); 014's report options read the VO codes of a yes/no and a
         // date field.
