@@ -1,5 +1,6 @@
 using Desktop.Common.PaneTitles;
 using Domain;
+using Domain.Services.Filter;
 using Frontend.Controls.WPF.GridListView.Builders;
 using Frontend.Controls.WPF.ParametricItemList;
 using Frontend.Infrastructure.Notification;
@@ -282,6 +283,7 @@ namespace Desktop.Common.Lists
         {
             base.OnSubscribeToEvents();
             OnSubscribeToGenericItemEvents();
+            Scope.For<ISearch>().Selection.Changed.After += SearchesChanged;
         }
 
         protected override void OnUnsubscribeFromEvents()
@@ -290,6 +292,16 @@ namespace Desktop.Common.Lists
             OnUnsubscribeFromGenericItemEvents();
             Scope.RemoveAllHandlersFor(this);
         }
+
+        /// <summary>
+        /// The scope's search selection changed (a saved, quick or advanced search picked or
+        /// cleared in the perspective's search pane); a list that can be searched applies it.
+        /// </summary>
+        protected virtual void OnSearchChanged(IEnumerable<ISearch> searches)
+        {
+        }
+
+        private void SearchesChanged(IList<ISearch> searches) => OnSearchChanged(searches);
 
         /// <summary>Listens to the scope's add, edit and delete of TItem.</summary>
         protected virtual void OnSubscribeToGenericItemEvents()
