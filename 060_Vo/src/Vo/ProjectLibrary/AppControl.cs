@@ -247,6 +247,74 @@ namespace Vo.ProjectLibrary
             return oViewModel.DialogResult == true ? 1 : 0;
         }
 
+        /// <summary>
+        /// The project window's preferences (the older AppControl's EditAppPrefs): exit confirmation,
+        /// language, the registry and local model file resets (AppPrefsDialog's buttons), skipping the
+        /// add-room check and, where the project shows NS3420, its path. OK stores them; a new
+        /// language is applied at once.
+        /// </summary>
+        public virtual unsafe void EditAppPrefs(Torvoza.Galtenix.Classes.Project oProject)
+        {
+            DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+            GUIElement oGUI;
+            Vo.Library.FabRegistry oReg = new Vo.Library.FabRegistry("Software\\galteNix\\", (void*)unchecked((nint)2147483649L));
+
+            oGUI = new GUIElementLogical();
+            // Exit confirmation is on unless NoConfirmOnExit is stored as anything but "0".
+            string cNoConfirmOnExit = oProject.GetPreferenceValue("NoConfirmOnExit");
+            oGUI.DefaultVal = cNoConfirmOnExit == "0" || VulcanRTFuncs.Functions.Empty(cNoConfirmOnExit);
+            oDrawer.Add(Languages.Language.GetLang("LANG_CONFIRM_ON_EXIT"), oGUI);
+
+            __Array aLangNames = new __Array(new __Usual[0]);
+            for (int i = 0; i < (int)VulcanRTFuncs.Functions.ALen(this.aLangs); i++)
+            {
+                CultureInfo oLang = (CultureInfo)__Usual.ToObject(this.aLangs.__GetElement(new int[] { i, 0 }));
+                VulcanRTFuncs.Functions.AAdd(aLangNames, new __Array(new __Usual[] { oLang.TextInfo.ToTitleCase(oLang.NativeName), this.aLangs.__GetElement(new int[] { i, 1 }) }));
+            }
+            oGUI = new GUIElementComboBox(aLangNames);
+            oGUI.DefaultVal = oProject.GetPreferenceValue("Language");
+            oDrawer.Add(Languages.Language.GetLang("LANG_LANGUAGE"), oGUI);
+
+            oDrawer.Add(Languages.Language.GetLang("LANG_DELETE_USER_SETTINGS_FROM_REGISTRY"), new GUIElementButton("MarkDeleteUserSettingsFromRegistry", 3, Languages.Language.GetLang("LANG_DELETE")));
+            oDrawer.Add(Languages.Language.GetLang("LANG_DELETE_USER_WINDOW_PLACEMENT_FROM_REGISTRY"), new GUIElementButton("MarkDeleteUserWindowPlacementFromRegistry", 3, Languages.Language.GetLang("LANG_DELETE")));
+            oDrawer.Add(Languages.Language.GetLang("LANG_DELETE_PROJECT_LOCAL_IFC_FILES"), new GUIElementButton("DeleteProjectLocalIfcFiles", 3, Languages.Language.GetLang("LANG_DELETE")));
+            oDrawer.Add(Languages.Language.GetLang("LANG_DELETE_ALL_LOCAL_IFC_FILES"), new GUIElementButton("DeleteAllLocalIfcFiles", 3, Languages.Language.GetLang("LANG_DELETE")));
+
+            oGUI = new GUIElementLogical();
+            oGUI.DefaultVal = oReg.GetInt("", "SkipAddRoomVerification", 0) > 0;
+            oDrawer.Add(Languages.Language.GetLang("LANG_SKIP_ROOM_ADD_VERIFICATION"), oGUI);
+            if (oProject.IsAllowSettingNS3420Path)
+            {
+                oGUI = new GUIElementText();
+                oGUI.DefaultVal = oProject.GetPreferenceValue("NS3420Path");
+                oDrawer.Add("NS3420", oGUI);
+            }
+
+            AppPrefsDialog oApp = new AppPrefsDialog(__Usual._NIL, 1, Languages.Language.GetLang("LANG_PREFERENCES"), __Usual.op_Implicit(oDrawer), __Usual.op_Implicit(oProject));
+            oApp.Show(3);
+            if (oApp.Result == (__Usual)0)
+            {
+                return;
+            }
+            __Array aResult = oApp.Values;
+            if (VulcanRTFuncs.Functions.ALen(aResult) > 1)
+            {
+                this.oAppData.SetPreferenceValue("NoConfirmOnExit", (bool)aResult.__GetElement(0) ? "0" : "1");
+                if (!VulcanRTFuncs.Functions.Empty(aResult.__GetElement(1)))
+                {
+                    this.oAppData.SetPreferenceValue("Language", (string)aResult.__GetElement(1));
+                    this.SetLanguage((string)aResult.__GetElement(1), false);
+                }
+                // The values follow the drawer's data elements: the two registry buttons take
+                // places 2 and 3, so the add-room check is the fifth and the NS3420 path the sixth.
+                oReg.WriteInt("", "SkipAddRoomVerification", (bool)aResult.__GetElement(4) ? 1 : 0);
+                if (oProject.IsAllowSettingNS3420Path)
+                {
+                    this.oAppData.SetPreferenceValue("NS3420Path", (string)aResult.__GetElement(5));
+                }
+            }
+        }
+
         public virtual bool CheckPassword(System.Security.SecureString oPass)
         {
             bool lStrongPassword;

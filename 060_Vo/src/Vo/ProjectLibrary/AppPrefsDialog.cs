@@ -12,7 +12,18 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class AppPrefsDialog : DynamicGUIDialog
 	{
-		public AppPrefsDialog(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, nDialogType, cCaption, oDrawer, oProject) as AppControl.EditAppPrefs
+		/// makes it: the input dialog of the drawer, for the project whose local files and window
+		/// placements its buttons reset.
+		/// </summary>
+		public AppPrefsDialog(params Vulcan.__Usual[] args) : base(args)
+		{
+			if (args.Length > 4)
+			{
+				this.oProject = (Project)__Usual.ToObject(args[4]);
+			}
+		}
 
 		private const long HKEY_CURRENT_USER = 0x80000001L;
 
