@@ -70,14 +70,7 @@ namespace Desktop.Articles.Navigation
             tabs.AddRange(CreateClassificationPanes(type => type.IsItemClassification
                 || (type.IsSystemClassification && userPermission.SystemRights.HasAtLeast(PermissionLevel.Edit))));
 
-            foreach (var tab in HideableNavigationTabProvider.HideableNavigationTabs)
-            {
-                tab.TabVisibilityChanged += TabVisibilityChanged;
-                if (tab.IsVisible)
-                {
-                    tabs.Add(tab);
-                }
-            }
+            tabs.AddRange(CreateHideableTabs());
 
             return tabs;
         }

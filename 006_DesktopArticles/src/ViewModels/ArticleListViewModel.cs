@@ -304,8 +304,6 @@ namespace Desktop.Articles.ViewModels
             Messenger.GlobalMessenger.SubscribeTo<RefreshArticlesEvent>(RefreshArticles);
 
             Scope.For<Article>().Selection.Highlight.After += OpenArticle;
-            // The item search pane hands its (converted) searches on as the scope's ISearch selection.
-            Scope.For<ISearch>().Selection.Changed.After += OnSearchChanged;
             Scope.For<Occurrence>().Edit.After += AfterOccurrencesChange;
             Scope.For<Occurrence>().Add.After += AfterOccurrencesChange;
             Scope.For<Occurrence>().Delete.After += AfterOccurrencesChange;
@@ -353,7 +351,6 @@ namespace Desktop.Articles.ViewModels
             // The Product and Occurrence selection handlers, the focus, filter, highlight and
             // occurrence events stay subscribed after this method.
             Messenger.GlobalMessenger.UnsubscribeFrom<RefreshArticlesEvent>(this);
-            Scope.For<ISearch>().Selection.Changed.After.RemoveHandler(OnSearchChanged);
         }
 
         protected override void SetInitialDefaultColumns(IColumnBuilder<Article> columnBuilder)
@@ -378,7 +375,7 @@ namespace Desktop.Articles.ViewModels
             columnBuilder.AddIconFor("has_note", note => note ? "NoteIcon" : string.Empty);
         }
 
-        private void OnSearchChanged(IList<ISearch> searches)
+        protected override void OnSearchChanged(IEnumerable<ISearch> searches)
         {
             var searchList = searches.ToList();
 

@@ -118,19 +118,8 @@ namespace Desktop.Rooms.Navigation
             // others are left to other providers.
             tabs.AddRange(CreateClassificationPanes(type => type.IsRoomClassification));
 
-            // Every hideable tab gets the visibility handler, even hidden ones, so a tab that
-            // later becomes visible can still be noticed; only tabs visible right now go into the
-            // returned list.
-            foreach (var tab in HideableNavigationTabProvider.HideableNavigationTabs)
-            {
-                // Subscribing on each call to this method adds the handler again to the same tab
-                // instances.
-                tab.TabVisibilityChanged += TabVisibilityChanged;
-                if (tab.IsVisible)
-                {
-                    tabs.Add(tab);
-                }
-            }
+            // The hideable tabs visible now (every one reports when it is shown or hidden later).
+            tabs.AddRange(CreateHideableTabs());
 
             return tabs;
         }
