@@ -17,6 +17,9 @@ using FunctionProgramInfoWindow = renraVo.FunctionProgramInfoWindow;
 using FunctionProgramWindow = renraVo.FunctionProgramWindow;
 using GUICacheContainerLevel = renraVo.GUICacheContainerLevel;
 using GroupElementCacheContainerLevel = renraVo.GroupElementCacheContainerLevel;
+using GUICacheContainerTopLevel = renraVo.GUICacheContainerTopLevel;
+using OnlyWithDataFilter = renraVo.OnlyWithDataFilter;
+using SimpleDynCacheFilter = renraVo.SimpleDynCacheFilter;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class FunctionProgramTopWindow : DynFlatTabPageWrapper
@@ -164,7 +167,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 									}
 									if ( lNeedGroup )
 									{
-										GroupElementCacheContainerLevel oGroupElementItem = new GroupElementCacheContainerLevel(__Usual.op_Implicit((object)oGEC), oProject);
+										GroupElementCacheContainerLevel oGroupElementItem = new GroupElementCacheContainerLevel(oGEC, oProject);
 										((DBRecord)oGroupElementItem).Name = (VulcanRTFuncs.Functions.Empty((__Usual)oGEC.Label) ? oGC.Label : oGEC.Label);
 										oGroupElementItem.RoomLevelItem = oRoomLevelItem;
 										cGEFullNo = oGEC.No;

@@ -12,6 +12,9 @@ using FunctionProgramInfoWindow = renraVo.FunctionProgramInfoWindow;
 using FunctionProgramWindow = renraVo.FunctionProgramWindow;
 using GUICacheContainerLevel = renraVo.GUICacheContainerLevel;
 using GroupElementCacheContainerLevel = renraVo.GroupElementCacheContainerLevel;
+using GUICacheContainerTopLevel = renraVo.GUICacheContainerTopLevel;
+using OnlyWithDataFilter = renraVo.OnlyWithDataFilter;
+using SimpleDynCacheFilter = renraVo.SimpleDynCacheFilter;
 namespace galteNix2
 {
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
@@ -136,7 +139,7 @@ namespace galteNix2
 				// before any lookup, or elements with pictures can be missed.
 				Functions.ASort(new __Usual[]{(__Usual)aOnlyIncludeGroupElementNos});
 				__Array aGroupElementNotes = oRoomLevelItem.GetAllFunctionProgramElementNotes();
-				GUICacheContainerTopLevel oTopLI = new GUICacheContainerTopLevel(new __Usual[]{(__Usual)this.oProject});
+				GUICacheContainerTopLevel oTopLI = new GUICacheContainerTopLevel(this.oProject);
 				foreach (Domain.DynGui.FlagCache oFlagCache in oCache.Flags)
 				{
 					GUICacheContainerLevel oFlagLI = new GUICacheContainerLevel(oFlagCache, this.oProject);
@@ -156,7 +159,7 @@ namespace galteNix2
 							}
 							if (lHasNonGuiFields)
 							{
-								GroupElementCacheContainerLevel oGroupElementLevelItem = new GroupElementCacheContainerLevel(new __Usual[]{__Usual.op_Implicit(oGroupElementCache), (__Usual)this.oProject});
+								GroupElementCacheContainerLevel oGroupElementLevelItem = new GroupElementCacheContainerLevel(oGroupElementCache, this.oProject);
 								oGroupElementLevelItem.Name = (Functions.Empty(oGroupElementCache.Label) ? oGroupCache.Label : oGroupElementCache.Label);
 								oGroupElementLevelItem.RoomLevelItem = oRoomLevelItem;
 								cCurrentGroupElementNo = oGroupElementCache.No;

@@ -34,9 +34,10 @@ public class GUICacheContainerLevel : LevelItem
 	protected __Array aNotAddedChildren;
 
 	/// <summary>
-	/// A tree level for one flag or group cache: no record of its own, its text is the cache's label.
+	/// A tree level for one cache (flag, group or element): no record of its own, its text is the
+	/// cache's label (the top level has no cache).
 	/// </summary>
-	public GUICacheContainerLevel(DynDataCache oGUICache, Project oProject) : base(0, oGUICache.Label, oProject)
+	public GUICacheContainerLevel(DynDataCache oGUICache, Project oProject) : base(0, oGUICache?.Label ?? "", oProject)
 	{
 		this.oGUICache = oGUICache;
 		aNotAddedChildren = new __Array(new __Usual[0]);

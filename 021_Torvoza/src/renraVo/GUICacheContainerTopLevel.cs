@@ -29,6 +29,10 @@ namespace renraVo
 public class GUICacheContainerTopLevel : GUICacheContainerLevel
 
 {
+	public GUICacheContainerTopLevel(Project oProject) : base(null, oProject)
+	{
+	}
+
 	public override string Label
 	{
 		get

@@ -29,6 +29,10 @@ namespace renraVo
 public class GroupElementCacheContainerLevel : GUICacheContainerLevel
 
 {
+	public GroupElementCacheContainerLevel(DynDataCache oGUICache, Project oProject) : base(oGUICache, oProject)
+	{
+	}
+
 	protected FunctionProgramElementNote oNote;
 
 	protected AbstractRoomLevel oRoomLevelItem;
