@@ -85,6 +85,12 @@ namespace Vulcan.VO
 	public class Edit : TextControl
 	{
 		public Edit(params __Usual[] args) : base(args) { }
+		/// <summary>An edit shows the value given to it: assigning Value writes its text as well.</summary>
+		public override __Usual Value
+		{
+			get => base.Value;
+			set { base.Value = value; TextValue = value.ToObject() == null ? "" : value.ToObject() as string ?? value.ToString(); }
+		}
 		public virtual Selection Selection { get; set; } = new Selection(0, 0);
 		public virtual __Usual Picture { get; set; }
 		public virtual __Usual SelectAll(params __Usual[] args) => __Usual._NIL;
@@ -298,6 +304,18 @@ namespace Vulcan.VO
 			if (SelectedTabPage.ToObject() == null) SelectedTabPage = Arg(args, 2);
 			return true;
 		}
+		/// <summary>
+		/// InsertTab(nPosition, symbol, caption, page, image): the page at the 1-based position (1 is
+		/// the first tab; past the end it is appended).
+		/// </summary>
+		public virtual __Usual InsertTab(params __Usual[] args)
+		{
+			int nIndex = System.Math.Max(0, System.Math.Min(_pages.Count, Int(args, 0) - 1));
+			_pages.Insert(nIndex, new[] { Obj(args, 1), Obj(args, 2), Obj(args, 3) });
+			aPages.Insert(nIndex, new __Array(Arg(args, 1), Arg(args, 3)));
+			if (SelectedTabPage.ToObject() == null) SelectedTabPage = Arg(args, 3);
+			return true;
+		}
 		__Usual _selectedTab;
 		/// <summary>Makes the page of the given symbol the selected one (SelectedTab, CurrentPage).</summary>
 		public virtual __Usual SelectTab(params __Usual[] args)
@@ -344,12 +362,17 @@ namespace Vulcan.VO
 		readonly Dictionary<uint, string> _buttonTexts = new Dictionary<uint, string>();
 		/// <summary>Keeps the caption given to a button (by its id).</summary>
 		public virtual void SetButtonText(uint nButtonID, string cText) { _buttonTexts[nButtonID] = cText; }
+		readonly Dictionary<object, object> _bands = new Dictionary<object, object>();
+		/// <summary>AddBand(symbol, control, position, minimum width, minimum height, text): keeps the band's control by its symbol.</summary>
+		public virtual __Usual AddBand(params __Usual[] args) { _bands[Obj(args, 0) ?? ""] = Obj(args, 1); return true; }
 	}
 
 	public class StatusBar : Control
 	{
 		public StatusBar(params __Usual[] args) : base(args) { }
 		public virtual __Usual SetText(params __Usual[] args) { TextValue = Str(args, 0); return __Usual._NIL; }
+		/// <summary>The text that stays in the bar while passing messages come and go.</summary>
+		public virtual __Usual PermanentText { get; set; } = "";
 	}
 
 	public class ScrollBar : Control
@@ -385,7 +408,8 @@ namespace Vulcan.VO
 		public virtual Range Range { get; set; } = new Range(0, 100);
 		public virtual int Position { get; set; }
 		public virtual __Usual UnitSize { get; set; } = 1;
-		public virtual __Usual Advance(params __Usual[] args) { Position += args.Length > 0 ? Int(args, 0) : 1; return Position; }
+		/// <summary>Advance(n) moves the bar n on, Advance() one unit (UnitSize).</summary>
+		public virtual __Usual Advance(params __Usual[] args) { Position += args.Length > 0 ? Int(args, 0) : (int)UnitSize; return Position; }
 	}
 
 	public class VerticalSpinner : Control

@@ -49,6 +49,10 @@ namespace SYVARO.Configuration
 
             Bind<IPropertyPanelProviderRepository>().To<PropertyPanelProviderRepository>();
             Bind<INavigationPaneViewModelProvider>().To<NavigationPaneViewModelProvider>();
+            // The finishes window's view model takes these; one CategoryGroups ([Singleton]) so the
+            // view model and the occurrence services group rows under the same group objects.
+            Bind<Finishes.IEquipmentListTypes>().To<Finishes.EquipmentListTypes>();
+            Bind<Finishes.ICategoryGroups>().To<Finishes.CategoryGroups>().InSingletonScope();
         }
 
         private static Func<PerspectiveTypes> GetCurrentPerspective(Ninject.Activation.IContext ct)
