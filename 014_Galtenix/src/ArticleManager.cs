@@ -370,7 +370,7 @@ public class ArticleManager : NewManager {
 			return;
 		}
 		this.oProject.ShellWindow.Pointer = ((Vulcan.__Usual)(new Vulcan.VO.Pointer(5)));
-		TenderArticleViewWindow oTenderArticleWindow = (TenderArticleViewWindow)(new TenderArticleViewWindow(((Vulcan.__Usual)(this.oProject.ShellWindow)), (Vulcan.__Usual.op_Implicit((this.oProject))), (Vulcan.__Usual.op_Implicit((oTenderArticle)))));
+		galteNix.VO.TenderArticleViewWindow oTenderArticleWindow = (galteNix.VO.TenderArticleViewWindow)(new galteNix.VO.TenderArticleViewWindow(((Vulcan.__Usual)(this.oProject.ShellWindow)), (Vulcan.__Usual.op_Implicit((this.oProject))), (Vulcan.__Usual.op_Implicit((oTenderArticle)))));
 		oTenderArticleWindow.ListWindow = oListWindow;
 		((Vo.Library.FixedSplitWindow)(oTenderArticleWindow)).Show(new Vulcan.__Usual[0]);
 		this.oProject.ShellWindow.Pointer = ((Vulcan.__Usual)(new Vulcan.VO.Pointer(6)));

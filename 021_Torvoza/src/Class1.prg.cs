@@ -8,6 +8,7 @@ using Vulcan;
 using Vulcan.VO;
 using Desktop.Articles;
 using Desktop.Articles.ArticleDialog;
+using OpenDialog = Desktop.Articles.ArticleDialog.OpenDialog;
 using Domain;
 using Article = Torvoza.Galtenix.Classes.Article;
 using Domain.DynGui;
@@ -45,9 +46,8 @@ public class ArticleManagerOpenArticle
 		this.GoPrevCommand = new DelegateCommand(new System.Action<object>(this.GoPrev), new System.Predicate<object>(this.CanGoPrev));
 		this.SetListWindow(oListWindow);
 		this.oArticle = oArticle;
-		SqlExecuter sqlExecuter = new SqlExecuter(ErrorHandling.Default);
-		DefaultClassificationTreeWidgetBoldManager oClassificationTreeWidgetBoldManager = new DefaultClassificationTreeWidgetBoldManager();
-		this.oDialog = new OpenDialog(__Usual.op_Implicit(new GetMainWindow(this.GetMainWindow)), __Usual.op_Implicit(sqlExecuter), __Usual.op_Implicit(Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.CurrentUser), __Usual.op_Implicit(Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.Cache), null, new ArticleLevelInheritedPropertiesManager(new Mediator("Test"), new ArticleViewFilterService(Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.Cache, sqlExecuter), new SubArticleCategoryService(Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.Cache)), new LegacyDialog(new GetMainWindow(this.GetMainWindow), sqlExecuter, Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance, Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.AppData, Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.Cache, oClassificationTreeWidgetBoldManager, Frontend.Infrastructure.DI.Container.Instance.Get<Infrastructure.IInjectionFactory<Frontend.Controls.WPF.Lists.IListExporter>>()), __Usual.op_Implicit(new ChooseAnOptionFromDialog()), __Usual.op_Implicit(Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance.AppData), __Usual.op_Implicit(Frontend.Infrastructure.DI.Container.Instance.Get<ICommandFactory>()), __Usual.op_Implicit(Frontend.Infrastructure.DI.Container.Instance.Get<Lazy<ICommonArticleDialogs>>()), __Usual.op_Implicit(Frontend.Infrastructure.DI.Container.Instance.Get<IVisualTreeService>()), __Usual.op_Implicit(new Func<IArticleFieldDataManager>(this.GetArticleFieldDataManager)));
+		// The newer article dialog is bound in 006's ArticleNinjectModule (IOpenArticleDialog -> OpenDialog).
+		this.oDialog = (OpenDialog)Frontend.Infrastructure.DI.Container.Instance.Get<IOpenArticleDialog>();
 		this.oDialog.Open(oArticle.ID, this.GoNextCommand, this.GoPrevCommand);
 		// Pushes the opened article back into the list window so its row shows current data.
 		this.UpdateList(oArticle);

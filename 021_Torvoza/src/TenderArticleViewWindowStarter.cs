@@ -19,7 +19,7 @@ using Vo.Library;
 		{
 			IVulcanDialog oDialog;
 
-			var oWin = new TenderArticleViewWindow(oParentPointer, this.oProject, this.oItem);
+			var oWin = new galteNix.VO.TenderArticleViewWindow((Vulcan.__Usual)oParentPointer, Vulcan.__Usual.op_Implicit(this.oProject), Vulcan.__Usual.op_Implicit(this.oItem));
 			oWin.ListWindow = this.oListWindow;
 
 			oDialog = oWin;

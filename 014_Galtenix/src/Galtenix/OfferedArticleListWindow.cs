@@ -287,7 +287,7 @@ namespace galteNix {
 			if (Empty(__Usual.op_Implicit((Object)oOfferedArticle))) {
 				return;
 			} else {
-				var oDialog = new TenderArticleViewWindow(oProject.ShellWindow, oProject, oOfferedArticle.TenderArticle);
+				var oDialog = new VO.TenderArticleViewWindow(oProject.ShellWindow, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oOfferedArticle.TenderArticle));
 				oDialog.ListWindow = this;
 				oDialog.Show();
 			}

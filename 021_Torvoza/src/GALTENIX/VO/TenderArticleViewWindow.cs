@@ -21,6 +21,8 @@ namespace galteNix.VO
     /// </summary>
     public class TenderArticleViewWindow : NextPrevSplitWindow, IVulcanDialog
     {
+        public TenderArticleViewWindow(params Vulcan.__Usual[] args) : base(args) { }
+
         protected PurchaseTabWindow oTabWindow;
 
         EventHandler<int> eDialogClosingEvent;
