@@ -7,7 +7,7 @@ using Vo.Library;
 using Vo.ProjectLibrary;
 using TableEditorDialog = renraVo.TableEditorDialog;
 
-public class ChangeEvaluationMatrixDialog : TableEditorDialog
+public class ChangeEvaluationMatrixDialog : TableEditorDialog, Desktop.Common.Dialogs.Legacy.IVulcanDialog
 {
 	public ChangeEvaluationMatrixDialog(params Vulcan.__Usual[] args) : base(args) { }
     protected TenderArticle oTA;
@@ -185,7 +185,9 @@ public class ChangeEvaluationMatrixDialog : TableEditorDialog
                     return Vulcan.__Usual._NIL;
             }
         }
-        // If the sum query fails, no warning is shown and the dialog closes as normal.
+        // If the sum query fails, no warning is shown and the dialog closes as normal. The WPF
+        // start's host (IVulcanDialog) is told the result first, as the other hosted dialogs do.
+        DialogClosingEvent?.Invoke(this, (int)n);
         base.EndDialog(n);
         return Vulcan.__Usual._NIL;
     }
