@@ -53,7 +53,7 @@ namespace Torvoza.Galtenix.ArchiCAD.Configuration
 			);
 
 			IContainerBinding containerRoot = ContainerFactory.Create(Kernel);
-			return containerRoot;
+			return (IContainer)containerRoot;
 		}
 	}
 }
