@@ -5,7 +5,8 @@ public class RoomArticleOccurrenceListItemDesc : DBRecordListItemDesc
 {
 /// <summary>
 /// VO's Init(oAO): the record it stands for is the occurrence's article, or for a room occurrence without one
-/// its offered article (what IncludeItem sorts by type), named by that record's article number.
+/// its offered article (what IncludeItem sorts by type), named by the article number (an offered article by its
+/// tender article number, as OfferedArticleListWindow names it).
 /// </summary>
 public RoomArticleOccurrenceListItemDesc(ArticleOccurrence oAO)
 	: this((DBItem?)oAO.Article ?? (oAO as RoomArticleOccurrence)?.OfferedArticle)
@@ -13,7 +14,7 @@ public RoomArticleOccurrenceListItemDesc(ArticleOccurrence oAO)
 }
 
 private RoomArticleOccurrenceListItemDesc(DBItem? oRecord)
-	: base((Vulcan.__Usual)((oRecord as Article)?.ArticleNumber ?? (oRecord as OfferedArticle)?.ArticleNumber ?? ""), Vulcan.__Usual.op_Implicit((object?)oRecord))
+	: base((Vulcan.__Usual)((oRecord as Article)?.ArticleNumber ?? (oRecord as OfferedArticle)?.TenderArticleNumber ?? ""), Vulcan.__Usual.op_Implicit((object?)oRecord))
 {
 }
 

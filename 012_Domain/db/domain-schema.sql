@@ -526,15 +526,15 @@ CREATE TABLE external_app_configuration_rfp_element (
 );
 
 -- The VO client's IFC attribute configurations (D33/D35; 061 Vo.Library.IfcConfiguration/IfcConfigurationAttribute): a
--- named configuration and, per IFC object type, its attributes with the EDM select that reads each. The attribute rows
--- follow their configuration: IfcConfiguration.Rename and DeleteConfiguration change only the configuration's row.
+-- named configuration and, per IFC object type, its attributes with the EDM select that reads each (Rename moves each
+-- attribute row itself; DeleteConfiguration deletes only the configuration's row).
 CREATE TABLE ifc_configuration_type (
     name text PRIMARY KEY,
     built_in boolean NOT NULL DEFAULT false
 );
 
 CREATE TABLE ifc_configuration (
-    type text NOT NULL REFERENCES ifc_configuration_type (name) ON UPDATE CASCADE ON DELETE CASCADE,
+    type text NOT NULL,
     object_name text NOT NULL,
     attribute text NOT NULL,
     attribute_type text,

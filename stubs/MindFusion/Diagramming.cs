@@ -98,7 +98,7 @@ namespace MindFusion.Diagramming.Wpf
         // draws or edits here, so nothing raises them.
         public event EventHandler<NodeEventArgs> NodeCreated, NodeDeleted, NodeDoubleClicked, NodePasted;
         public event EventHandler<NodeValidationEventArgs> NodeCreating, NodeModifying;
-        public event EventHandler<LinkEventArgs> LinkCreated, LinkDeleted, LinkDoubleClicked, LinkPasted;
+        public event EventHandler<LinkEventArgs> LinkCreated, LinkDeleted, LinkPasted;
         public event EventHandler<LinkValidationEventArgs> LinkCreating, LinkModifying;
         public event EventHandler<ValidationEventArgs> SelectionMoving;
         public event EventHandler<ItemEventArgs> ItemAdded;

@@ -362,9 +362,8 @@ namespace Vulcan.VO
 		readonly Dictionary<uint, string> _buttonTexts = new Dictionary<uint, string>();
 		/// <summary>Keeps the caption given to a button (by its id).</summary>
 		public virtual void SetButtonText(uint nButtonID, string cText) { _buttonTexts[nButtonID] = cText; }
-		readonly Dictionary<object, object> _bands = new Dictionary<object, object>();
-		/// <summary>AddBand(symbol, control, position, minimum width, minimum height, text): keeps the band's control by its symbol.</summary>
-		public virtual __Usual AddBand(params __Usual[] args) { _bands[Obj(args, 0) ?? ""] = Obj(args, 1); return true; }
+		/// <summary>AddBand(symbol, control, position, minimum width, minimum height, text): no band is drawn.</summary>
+		public virtual __Usual AddBand(params __Usual[] args) => true;
 	}
 
 	public class StatusBar : Control

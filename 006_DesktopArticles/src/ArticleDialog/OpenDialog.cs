@@ -10,8 +10,8 @@ namespace Desktop.Articles.ArticleDialog
 {
     /// <summary>
     /// Opens the item dialog (modal) on an item, with the caller's next and previous commands; Load
-    /// shows another item in the open dialog (what those commands do). The dialog reads the item
-    /// afresh by its id.
+    /// shows another item in the open dialog (what those commands do). Open(id) and Load(id) read
+    /// the item afresh by its id; Open(item) shows the caller's item.
     /// </summary>
     public class OpenDialog : IOpenArticleDialog
     {

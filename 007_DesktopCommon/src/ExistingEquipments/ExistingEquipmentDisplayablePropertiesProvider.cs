@@ -178,7 +178,8 @@ namespace Desktop.Common.ExistingEquipments
             // room's read-only state starting from the value computed above.
             updateRoomFieldAction = new UpdateRoomFieldOnArticleChange(articleDef, customRoomDef, Item)
             {
-                PropertyShouldNowBeReadOnly = customRoomDef.IsReadOnly
+                PropertyShouldNowBeReadOnly = customRoomDef.IsReadOnly,
+                LockedRegardlessOfArticle = !userPermission.DefaultEquipmentRights.HasAtLeast(PermissionLevel.ReadUpdateDelete) || isInMultiSelectMode
             };
             PropertyActions.Add(updateRoomFieldAction);
 

@@ -14,7 +14,6 @@ namespace Desktop.Common.ExistingEquipments
     public class UpdateRoomFieldOnArticleChange : IPropertyChangedAction
     {
         private bool readOnly;
-        private bool lockedWithArticle;
 
         public UpdateRoomFieldOnArticleChange(IDisplayableAttributeDefinition articleDefinition, IDisplayableAttributeDefinition roomDefinition, ExistingEquipment item)
         {
@@ -29,19 +28,15 @@ namespace Desktop.Common.ExistingEquipments
 
         public Article SourceArticle { get; private set; }
 
-        /// <summary>
-        /// Set by the provider when it builds the field; what it sets while an article is chosen also
-        /// holds the other reasons (rights, multi-edit), which stay after another article is picked.
-        /// </summary>
+        /// <summary>Set by the provider when it builds the field (no article, rights, multi-edit).</summary>
         public bool PropertyShouldNowBeReadOnly
         {
             get => readOnly;
-            set
-            {
-                readOnly = value;
-                lockedWithArticle = value && SourceArticle != null;
-            }
+            set => readOnly = value;
         }
+
+        /// <summary>The provider's reasons other than the article (rights, multi-edit): they stay whatever article is picked.</summary>
+        public bool LockedRegardlessOfArticle { get; set; }
 
         public void SourceChanged(IProperty source, IProperty target, IEnumerable<IProperty> relatedProperties, bool isSaving, bool hasChanged)
         {
@@ -54,7 +49,7 @@ namespace Desktop.Common.ExistingEquipments
                 // Cleared while still writable: the room's quantity belonged to the old article.
                 target.Value = null;
             }
-            readOnly = SourceArticle == null || lockedWithArticle;
+            readOnly = SourceArticle == null || LockedRegardlessOfArticle;
             target?.RefreshReadOnly();
         }
 

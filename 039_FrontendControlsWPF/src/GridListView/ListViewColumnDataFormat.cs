@@ -21,6 +21,6 @@ namespace Frontend.Controls.WPF.GridListView
         AbsoluteNumber = Integer,
         Decimal = Numeric,
         Area = Numeric,
-        // 021's room level area list: areas and factors (the unit the project's areas are kept in).
+        // 021's room level area list: its areas and factors, numeric columns.
         UnitI = Numeric }
 }

@@ -31,7 +31,6 @@ namespace Torvoza.Galtenix.Graph.View
             Hook(h => diagram.LinkCreated += (s, e) => h(e), vm => vm.LinkCreatedCommand);
             Hook(h => diagram.LinkCreating += (s, e) => h(e), vm => vm.LinkCreatingCommand);
             Hook(h => diagram.LinkDeleted += (s, e) => h(e), vm => vm.LinkDeletedCommand);
-            Hook(h => diagram.LinkDoubleClicked += (s, e) => h(e), vm => vm.LinkDoubleClickedCommand);
             Hook(h => diagram.LinkModifying += (s, e) => h(e), vm => vm.LinkModifyingCommand);
             Hook(h => diagram.LinkPasted += (s, e) => h(e), vm => vm.LinkPastedCommand);
             Hook(h => diagram.SelectionMoving += (s, e) => h(e), vm => vm.SelectionMovingCommand);

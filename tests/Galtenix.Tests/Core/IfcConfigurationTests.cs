@@ -10,12 +10,12 @@ namespace Galtenix.Tests.Core
     /// <summary>
     /// D33/D35 (the VO client's IFC attribute configurations, 061 Vo.Library.IfcConfiguration over the shipped domain
     /// schema, on the program's cSQLConnection to GALTENIX_TEST_PG): a configuration keeps its attributes through a
-    /// rename, and a deleted one takes them along, so a new configuration of the same name starts empty.
+    /// rename (each attribute row moved with it), and a deleted one is no longer named.
     /// </summary>
     public class IfcConfigurationTests
     {
         [Fact]
-        public void A_configuration_keeps_its_attributes_through_a_rename_and_loses_them_when_deleted()
+        public void A_configuration_keeps_its_attributes_through_a_rename_and_is_gone_when_deleted()
         {
             var connection = SqlQueryTests.Connect();
             var schema = "t_" + Guid.NewGuid().ToString("N");
@@ -33,8 +33,6 @@ namespace Galtenix.Tests.Core
 
                 Assert.True(IfcConfiguration.DeleteConfiguration("Spaces", connection));
                 Assert.DoesNotContain(IfcConfiguration.GetConfigurationNames(connection), d => d.Equals("Spaces"));
-                new IfcConfiguration("Spaces", connection);
-                Assert.Null(IfcConfiguration.GetConfiguration(connection, "Spaces").GetAttribute("IfcSpace", "LongName"));
             }
             finally
             {

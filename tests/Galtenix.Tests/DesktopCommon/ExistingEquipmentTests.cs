@@ -50,10 +50,9 @@ namespace Galtenix.Tests.DesktopCommon
         }
 
         [Fact]
-        public void ARoomFieldLockedWhileAnArticleWasChosenStaysLockedForAnotherArticle()
+        public void ARoomFieldLockedForRightsOrMultiEditStaysLockedWhateverArticleIsChosen()
         {
-            // The provider locks the room for users without write rights and in multi-edit.
-            var locked = new UpdateRoomFieldOnArticleChange(articleDefinition, roomDefinition, new ExistingEquipment { Article = new Article() }) { PropertyShouldNowBeReadOnly = true };
+            var locked = new UpdateRoomFieldOnArticleChange(articleDefinition, roomDefinition, new ExistingEquipment()) { PropertyShouldNowBeReadOnly = true, LockedRegardlessOfArticle = true };
             locked.SourceChanged(new Field(articleDefinition) { Value = new Article() }, new Field(roomDefinition), new IProperty[0], false, true);
             Assert.True(locked.PropertyShouldNowBeReadOnly);
 

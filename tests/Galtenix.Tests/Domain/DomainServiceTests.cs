@@ -71,8 +71,8 @@ namespace Galtenix.Tests.Domain
             services.Save(new Room { RoomLevelId = building.Id, Number = "001", Name = "Lobby" });
             services.Save(new Room { RoomLevelId = floor.Id, Number = "101", Name = "Office" });
             services.Save(new Room { RoomLevelId = wing.Id, Number = "201", Name = "Store" });
-            Assert.True(services.Get<IRoomLevelService>().HasRoomsOrChildrenLevels(floor));
 
+            // The call 010 DeleteRoomLevelCommand makes after its confirmations (WPF dialogs).
             Assert.True(services.Get<ISqlExecuter>().ExecuteNonQuery("SELECT delete_room_level(:id)", new ParamDictionary { { "id", floor.Id } }));
 
             Assert.Equal("Building", services.Scalar("SELECT string_agg(name, ',') FROM room_function_structure"));

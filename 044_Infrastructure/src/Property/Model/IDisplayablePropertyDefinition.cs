@@ -103,7 +103,7 @@ namespace Infrastructure.Property.Model
         Memo = MultiLineText,
         RichTextBox = RichText,
         RichTextEditor = RichText,
-        // A value the program works out itself (015's panel hides such attributes).
+        // 015's panel hides attributes of this control; no definition in the tree sets it yet.
         Calculated = PropertyLink + 1
     }
 

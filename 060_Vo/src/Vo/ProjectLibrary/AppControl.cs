@@ -260,9 +260,7 @@ namespace Vo.ProjectLibrary
             Vo.Library.FabRegistry oReg = new Vo.Library.FabRegistry("Software\\galteNix\\", (void*)unchecked((nint)2147483649L));
 
             oGUI = new GUIElementLogical();
-            // Exit confirmation is on unless NoConfirmOnExit is stored as anything but "0".
-            string cNoConfirmOnExit = oProject.GetPreferenceValue("NoConfirmOnExit");
-            oGUI.DefaultVal = cNoConfirmOnExit == "0" || VulcanRTFuncs.Functions.Empty(cNoConfirmOnExit);
+            oGUI.DefaultVal = !oProject.AppData.GetPreferenceValueAsLogic("NoConfirmOnExit");
             oDrawer.Add(Languages.Language.GetLang("LANG_CONFIRM_ON_EXIT"), oGUI);
 
             __Array aLangNames = new __Array(new __Usual[0]);
@@ -305,12 +303,12 @@ namespace Vo.ProjectLibrary
                     this.oAppData.SetPreferenceValue("Language", (string)aResult.__GetElement(1));
                     this.SetLanguage((string)aResult.__GetElement(1), false);
                 }
-                // The values follow the drawer's data elements: the two registry buttons take
-                // places 2 and 3, so the add-room check is the fifth and the NS3420 path the sixth.
-                oReg.WriteInt("", "SkipAddRoomVerification", (bool)aResult.__GetElement(4) ? 1 : 0);
+                // The values follow the drawer's data elements: the four buttons take places 2 to 5,
+                // so the add-room check is the seventh and the NS3420 path the eighth.
+                oReg.WriteInt("", "SkipAddRoomVerification", (bool)aResult.__GetElement(6) ? 1 : 0);
                 if (oProject.IsAllowSettingNS3420Path)
                 {
-                    this.oAppData.SetPreferenceValue("NS3420Path", (string)aResult.__GetElement(5));
+                    this.oAppData.SetPreferenceValue("NS3420Path", (string)aResult.__GetElement(7));
                 }
             }
         }

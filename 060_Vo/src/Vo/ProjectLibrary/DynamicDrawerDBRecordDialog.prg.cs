@@ -35,9 +35,10 @@ public class DynamicDrawerDBRecordDialog : DialogWindow
 		BoundingBox oBox = this.oDrawer.Draw(__Usual.op_Implicit(this), __Usual.op_Implicit(new Vulcan.VO.Point(15, 45)));
 		if (this.lOnlyRead)
 		{
-			for (int i = 0; i < (int)VulcanRTFuncs.Functions.ALen(this.oDrawer.DataGUIElements); i++)
+			__Array aElements = this.oDrawer.DataGUIElements;
+			for (int i = 0; i < (int)VulcanRTFuncs.Functions.ALen(aElements); i++)
 			{
-				((GUIElement)__Usual.ToObject(this.oDrawer.DataGUIElements.__GetElement(i))).SetReadOnly(true);
+				((GUIElement)__Usual.ToObject(aElements.__GetElement(i))).SetReadOnly(true);
 			}
 		}
 		this.oContainer.Item = this.oItem;

@@ -43,9 +43,8 @@ namespace Vo.ProjectLibrary
 
 		/// <summary>
 		/// Gives toolbar item nItemId the drop-down menu oMenu, replacing one it had: the rows {item id,
-		/// menu} that __GetButtonDropDownMenu looks the menu up in. lWholeDropDown: the whole button
-		/// opens the menu (the print and list buttons); otherwise the button keeps its own action and
-		/// only its arrow drops the menu down (the search button's saved searches).
+		/// menu} that __GetButtonDropDownMenu looks the menu up in. lWholeDropDown (the print and list
+		/// buttons true, the search button false) is not read: the menu is always registered.
 		/// </summary>
 		public virtual void EnableButtonDropDown(int nItemId, Vulcan.VO.Menu oMenu, bool lWholeDropDown)
 		{

@@ -15,8 +15,12 @@ namespace SYVARO.ExternalSystems.IFC
         public Integration.Concepts.ExternalDataSources.Articles.IHaveArticleConfiguration GetArticleConfiguration()
         {
             var project = (Project) ProjectBase.CurrentInstance;
+            // No model connected, or one without a configuration: no item configuration (the manager skips it too).
+            var config = project.EDM?.Configuration;
+            if (Equals(config, null))
+                return null;
             var transformer = new IfcConfigToAttributeConfigurationTransformer(project.CurrentUser, ItemPropertyMapperFactory.Instance);
-            transformer.TryBuildAttributeConfigurations(project.EDM.Configuration);
+            transformer.TryBuildAttributeConfigurations(config);
             return transformer.ArticleConfiguration;
         }
     }

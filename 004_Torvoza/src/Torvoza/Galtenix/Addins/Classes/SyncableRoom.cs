@@ -10,7 +10,7 @@ namespace Torvoza.Galtenix.Addins.Classes
         public SyncableRoom(Room item) : base(item) { }
 
         /// <summary>
-        /// Editing needs room rights above Write (1).
+        /// Editing needs room rights above 1.
         /// </summary>
         public override bool IsEditable
         {
