@@ -192,6 +192,33 @@ namespace Torvoza.Galtenix.ViewModel
         public abstract void RemoveItemFromEquipmentList(ViewModelBase item);
 
         /// <summary>
+        /// The galteNix articles a list merges with the model: those of the planned occurrences and
+        /// those whose key attribute holds one of the model's key values, read through
+        /// <see cref="PlannedArticleStorage"/> (so with the list's responsibilities and attributes).
+        /// </summary>
+        protected IEnumerable<global::Domain.Article> GetGaltenixArticles(IEnumerable<object> keyValues, IEnumerable<IAmPlannedOccurrence> occurrences)
+        {
+            var keys = keyValues.Where(value => value != null).Distinct().ToList();
+            var articleIds = occurrences.Where(o => o.ArticleId.HasValue).Select(o => o.ArticleId.Value).Distinct().ToList();
+            var keyDefinition = this.ArticleAttributeConfiguration?.GaltenixAttributeKeyDefinition as Infrastructure.ORM.Attribute.DbAttributeDefinition;
+            var filters = new List<Infrastructure.ORM.DbFilter>();
+            if (keys.Any() && keyDefinition != null)
+            {
+                filters.Add(Infrastructure.ORM.DbFilter.In(keyDefinition, keys));
+            }
+
+            if (articleIds.Any())
+            {
+                filters.Add(Infrastructure.ORM.DbFilter.For<global::Domain.Article>(w => w.Where(a => a.Id).In(articleIds)));
+            }
+
+            // An empty filter would read every article: with nothing to look for there is nothing to read.
+            return filters.Any()
+                ? this.PlannedArticleStorage.LoadBy(Infrastructure.ORM.DbFilter.Or(filters.ToArray())).ToList()
+                : new List<global::Domain.Article>();
+        }
+
+        /// <summary>
         /// Called when a row changed, for lists whose menu depends on the rows.
         /// </summary>
         public virtual void RefreshContextMenu()
