@@ -3,6 +3,7 @@ using System.Windows.Input;
 using Domain;
 using Infrastructure.Preferences;
 using Desktop.Common.Perspective;
+using Torvoza.Galtenix.Graph.View;
 
 namespace Galtenix.Client.MainViews.Configuration
 {
