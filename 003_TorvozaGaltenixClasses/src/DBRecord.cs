@@ -56,6 +56,9 @@ namespace Torvoza.Galtenix.Classes {
 
 		public abstract bool Load(SQLQuery oQuery);
 
+		// VO's Load() with the query left out (NIL): the record reloads itself by its id (021 TdbItemDetailWindow, RoomManager).
+		public bool Load() => Load(null);
+
 		public abstract bool Save();
 
 		[ClipperCallingConvention(new string[] { })]

@@ -42,6 +42,8 @@ namespace Domain
         // 010 ProjectEntity pane: the project's designed gross area is editable from this level, as 021's/042's
         // room level area views let RoomRights <= 1 edit the levels' designed gross areas.
         Update = Write,
+        // 021 TdbRelationListWindow: the widest TDB rights (the VO user's top level, 1) may type a new connection role.
+        Admin = Write,
         Limited = 2,
         LimitedWrite = Limited,
         // 014's RoomManager/RoomItemListWindow compare the same rights with 2; 021's excel updater

@@ -5,7 +5,7 @@ namespace Infrastructure.ORM.Persistence
     /// <summary>
     /// Creates persisters that share one executer; the mapper is looked up for each item type.
     /// </summary>
-    internal class MultiDbItemPersisterFactory : IMultiDbItemPersisterFactory
+    public class MultiDbItemPersisterFactory : IMultiDbItemPersisterFactory
     {
         private readonly ISqlExecuter sqlExecuter;
         private readonly IDbItemMapperFactory mapperBuilder;

@@ -60,6 +60,14 @@ namespace Torvoza.Galtenix.Configuration
             // item persister
             Bind(typeof(IDbItemPersister<>)).To(typeof(DbItemPersisterBase<>));
 
+            // The persister factories the desktop commands and domain services take (011 CreateComponentInSystemCommand,
+            // 009's exports, 013 Systems.DeleteComponentService behind 007 DeleteOccurrenceCommand); nothing bound them.
+            Bind<IDbItemPersisterFactory>().To<DbItemPersisterFactory>();
+            Bind<IMultiDbItemPersisterFactory>().To<MultiDbItemPersisterFactory>();
+
+            // 013 CreateOccurrenceService's lookup of the item an occurrence is made for by id (010's create-occurrence commands).
+            Bind<ResolveItemIdToObject>().ToMethod(c => new ResolveItemIdToObject(id => c.Kernel.Get<IDbItemBuilder<Domain.Article>>().GetItem(id)));
+
             // Conditional binding: it wins over the general persister binding only when the target
             // is exactly an IImporterService<>.
             Bind(typeof(IDbItemPersister<>)).To(typeof(IImportPersister<>)).WhenInjectedExactlyInto(typeof(IImporterService<>));
