@@ -10,6 +10,9 @@ using Domain.Validations;
 using Frontend.Infrastructure.Notification;
 using Galtenix.Tests.Infrastructure;
 using Infrastructure.Data;
+using Infrastructure.Framework.Configuration.Assemblies;
+using Infrastructure.Framework.Execution;
+using Infrastructure.TypeDiscovery;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Persistence;
 using Infrastructure.Preferences;
@@ -21,7 +24,9 @@ using Xunit;
 namespace Galtenix.Tests.Domain
 {
     // D8, D11, D12 through the client's own modules (014 ContainerCreator's list, as far as it loads without a
-    // project: the item cache, executer, project and preferences the open project gives are bound here).
+    // project: the item cache, executer, project and preferences the open project gives are bound here). The program's
+    // shared property mapper factory and type discovery are process-wide: these run apart from the other tests.
+    [Collection(ConfigureCollection.Name)]
     public sealed class DomainModuleJobTests : IDisposable
     {
         private readonly TestDatabase db = new TestDatabase();
@@ -37,6 +42,8 @@ namespace Galtenix.Tests.Domain
             db.Run(System.IO.File.ReadAllText(DomainServiceKernel.SchemaFile()));
             kernel = new StandardKernel(new LegacyInfrastructureNinjectModule(), new DomainNinjectModule(), new DomainServicesNinjectModule(),
                 new DatabaseNinjectModule(), new SecurityNinjectModule(), new OrmNinjectModule());
+            // Ninject loads its factory extension (Lazy<T>, Func<T>) by itself.
+            kernel.Load(new Ninject.Extensions.Factory.FuncModule());
             kernel.Bind<ISqlExecuter>().ToConstant(db.Executer);
             kernel.Bind<IProject>().ToConstant(new Project());
             kernel.Bind<IDbPreferenceService>().ToConstant(new Preferences());
@@ -131,6 +138,34 @@ namespace Galtenix.Tests.Domain
             Assert.True(delete.ErrorHandledDelete<Firm>(db.Executer));
 
             Assert.Equal("Acme Group", db.Scalar("SELECT string_agg(name, ',') FROM supplier"));
+        }
+
+        // D13 (007's document commands on a room): a document made for a room through the generic file service is
+        // stored and listed for the room to a user who may read rooms, to none without room access; a path that names
+        // no file is refused. (The property mappers are the ones the program registers at start.)
+        [Fact]
+        public void A_rooms_document_is_listed_only_to_users_who_may_read_rooms()
+        {
+            new DomainPropertyMapperRegistration().RegisterWithItemPropertyMapperFactory(global::Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Instance);
+            var level = Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            var office = Save(new Room { RoomLevelId = level.Id, Number = "101", Name = "Office" });
+            User NewUser(int roomRights) => new User("postgres", 1, roomRights, 1, 1, 1, 1, 1, 1, 1, 1, 1, true, false, new System.Security.SecureString(), new UserDataReader(db.Executer), null);
+            // The logged-in user, which SecurityNinjectModule takes from the open project.
+            var reader = NewUser((int)PermissionLevel.Read);
+            kernel.Rebind<IUserPermission>().ToConstant(reader);
+            kernel.Rebind<IUserResponsibilities>().ToConstant(reader);
+            // The type discoverer over the domain's assemblies, as Configure binds it at start.
+            var rule = new AssembliesConfigurationBuilder();
+            rule.Include("Domain.dll", "Domain.Services.dll");
+            var provider = new AssemblyProvider(new[] { new AppDomainAssemblyProvider() }, rule);
+            kernel.Bind<ITypeDiscoverer>().ToConstant(new TypeDiscoverer(new Assemblies(provider), new TypeFinder(), provider.ContractToImplementorsMap));
+            var files = kernel.Get<global::Domain.Services.Files.IGenericFileService>();
+
+            Save((RoomFile)files.CreateFor("plan.pdf", "/docs/plan.pdf", new[] { office }));
+
+            Assert.Equal(new[] { "plan.pdf" }, files.GetFilesFor(office, null, reader).Select(f => f.Name));
+            Assert.Empty(files.GetFilesFor(office, null, NewUser((int)PermissionLevel.NoAccess)));
+            Assert.Throws<InvalidOperationException>(() => files.CreateFor("plan.pdf", "/docs/", new[] { office }));
         }
 
         private T Save<T>(T item) where T : DbParametricItem
