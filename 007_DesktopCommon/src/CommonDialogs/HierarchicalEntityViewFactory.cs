@@ -33,7 +33,9 @@ namespace Desktop.Common.CommonDialogs
         {
             var entities = itemBuilderFactory.Get<T>().Get().ToList();
             var roots = entities.Where(isRoot).Select(root => Build(root, entities));
-            var tree = new TreeViewWidgetViewModel(new TreeViewWidgetView(), ToTreeItems(roots), UseVirtualization.Yes);
+            // The recursive decorator gives each child's children the same labels and search.
+            var items = ToTreeItems(roots).RecursiveChildren(entityVm => ToTreeItems(entityVm.Children));
+            var tree = new TreeViewWidgetViewModel(new TreeViewWidgetView(), items, UseVirtualization.Yes);
             return new SelectSingleEntityInHierarchyView { DataContext = new SelectSingleEntityInHierarchyViewModel<T>(tree, isSelectable) };
         }
 
@@ -46,8 +48,7 @@ namespace Desktop.Common.CommonDialogs
         {
             return entityVms.ToTreeView()
                 .WithLabel(entityVm => label(entityVm.Item))
-                .SearchBy((entityVm, text) => (label(entityVm.Item) ?? string.Empty).IndexOf(text, StringComparison.CurrentCultureIgnoreCase) >= 0)
-                .RecursiveChildren(entityVm => ToTreeItems(entityVm.Children));
+                .SearchBy((entityVm, text) => (label(entityVm.Item) ?? string.Empty).IndexOf(text, StringComparison.CurrentCultureIgnoreCase) >= 0);
         }
     }
 }
