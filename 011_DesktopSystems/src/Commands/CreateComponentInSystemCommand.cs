@@ -7,6 +7,7 @@ using Desktop.Common.Dialogs.SelectArticleAndSystem.Articles.SuggestionList;
 using Desktop.Common.Dialogs.SelectArticleAndSystem.Systems;
 using Desktop.Common.MainViews;
 using Desktop.Common.Systems.SystemBrowser;
+using Desktop.Systems.Lists;
 using Domain;
 using Domain.Services.Components;
 using Domain.Services.Systems;
@@ -38,7 +39,7 @@ namespace Desktop.Systems.Commands
         private readonly IPerspectiveModule module;
         private readonly IDbItemPersisterFactory itemPersisterFactory;
         private readonly Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<Article>> columnBuilderFactory;
-        private readonly IDbItemMapperBuilderFactory dbItemMapperBuilderFactory;
+        private readonly IDbItemBuilderFactory dbItemMapperBuilderFactory;
 
         public CreateComponentInSystemCommand(Mediator scope,
                                               GetMainWindow getMainWindow,
@@ -51,7 +52,7 @@ namespace Desktop.Systems.Commands
                                               IPerspectiveModule module,
                                               IDbItemPersisterFactory itemPersisterFactory,
                                               Frontend.Infrastructure.IInjectionFactory<IColumnBuilder<Article>> columnBuilderFactory,
-                                              IDbItemMapperBuilderFactory dbItemMapperBuilderFactory)
+                                              IDbItemBuilderFactory dbItemMapperBuilderFactory)
             : base(scope)
         {
             this.getMainWindow = getMainWindow;
@@ -269,13 +270,13 @@ namespace Desktop.Systems.Commands
         private void Refresh<TItem>(IEnumerable<TItem> dbItem)
             where TItem : DbParametricItem, new()
         {
-            if (!this.module.Views.IsVisible<SystemBrowserViewModel>())
+            if (!this.module.Views.IsVisible<SystemListViewModel>())
             {
-                module.Views.Show(typeof(SystemBrowserViewModel));
+                module.Views.Show(typeof(SystemListViewModel));
             }
 
             this.Scope.For<TItem>().Selection.Set(dbItem);
-            this.Scope.Focus.Set<SystemBrowserViewModel, Occurrence>();
+            this.Scope.Focus.Set<SystemListViewModel, Occurrence>();
         }
 
         /// <summary>
