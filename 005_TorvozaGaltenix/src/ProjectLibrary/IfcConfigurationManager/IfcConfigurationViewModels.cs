@@ -15,7 +15,6 @@ using System.Text.RegularExpressions;
 
 namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
 {
-    using Language = Torvoza.Galtenix.Language.Language;
   /// <summary>
   /// Contains the Galtenix and corresponding ifc object for not directly mapped objects (workflow objects)
   /// </summary>
