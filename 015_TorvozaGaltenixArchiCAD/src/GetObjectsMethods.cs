@@ -11,7 +11,9 @@ namespace Torvoza.Galtenix.ArchiCAD
         AllInProject = 1,
         CurrentFloor = 2,
         Selected = 3,
-        SameLibraryPart = 4
+        SameLibraryPart = 4,
+        LinkableItems = 5,
+        All = 6
     }
 
     public interface ICanGetObjects

@@ -10,7 +10,9 @@ namespace Torvoza.Galtenix.ArchiCAD
     {
         AllInProject = 1,
         CurrentFloor = 2,
-        Selected = 3
+        Selected = 3,
+        OnlyWithNoLinkedItems = 4,
+        AllInView = 5
     }
 
     public interface ICanOpenModelEquipment
