@@ -80,10 +80,11 @@ namespace Galtenix.Tests.Sync
             public void ReportElementaryResult(DiscrepantValuesResult contextInfo) => Reported.Add(contextInfo);
         }
 
-        private AttributeConfigurationElement Element(AttributeConfigurationElementDirection direction, string parameter, System.Linq.Expressions.Expression<Func<SyncRoom, object>> property, string id)
+        private AttributeConfigurationElement Element(AttributeConfigurationElementDirection direction, string parameter, System.Linq.Expressions.Expression<Func<SyncRoom, object>> property, string id,
+            Func<IAttributeDefinition, global::Infrastructure.Syntax.Maybe<Integration.Concepts.Import.IImportAttribute>> importAttribute = null)
         {
             var element = new AttributeConfigurationElement { Direction = direction, ExternalAttributeDefinition = new ExternalAttributeDefinitionCommon(parameter, parameter, "Data") };
-            element.SetGaltenixAttributeDefinition(mapper.GetProperty(property), parameter, null, id);
+            element.SetGaltenixAttributeDefinition(mapper.GetProperty(property), parameter, importAttribute, id);
             return element;
         }
 
@@ -216,6 +217,29 @@ namespace Galtenix.Tests.Sync
             space = new ModelElement("h1", new Dictionary<string, object> { ["Number"] = "H1", ["Name"] = "Hall", ["Area"] = 9999999999m });
             Assert.True(Manager().SyncItemData(hall, space, null, true, false, false, null, new[] { area }));
             Assert.Equal(9999999999m, Column("area", hall.Id));
+        }
+
+        [Fact]
+        public void A_room_made_for_a_space_keeps_the_spaces_values_and_a_value_the_plans_rule_refuses_stops_the_sync()
+        {
+            // Linked as a new planned room: the space's area wins over the plan's; the plan's goes only to a space without one.
+            var made = Stored("C1", "Copy room", 5m);
+            var space = new ModelElement("s3", new Dictionary<string, object> { ["Number"] = null, ["Name"] = "Copy room", ["Area"] = 14m });
+            Assert.True(Manager().Link(made, space, true, false, true));
+            Assert.Equal("C1", space.Value("Number"));
+            Assert.Equal(14m, Column("area", made.Id));
+            var other = Stored("C2", "Store", 6m);
+            var bare = new ModelElement("s4", new Dictionary<string, object> { ["Number"] = null, ["Name"] = "Store", ["Area"] = null });
+            Assert.True(Manager().Link(other, bare, true, false, true));
+            Assert.Equal(6m, bare.Value("Area"));
+
+            // With the plan's import rule for the attribute, a model value it can't take stops the sync unsaved.
+            var area = Element(AttributeConfigurationElementDirection.ToGaltenix, "Area", x => x.Area, "area",
+                d => new Integration.Concepts.Import.SimpleImportAttributeProvider().GetBasicImportAttributeFor(d));
+            space = new ModelElement("s3", new Dictionary<string, object> { ["Number"] = "C1", ["Name"] = "Copy room", ["Area"] = "n/a" });
+            var error = Assert.Throws<global::Frontend.Infrastructure.GaltenixException>(() => Manager().SyncItemData(made, space, null, true, false, false, null, new[] { area }));
+            Assert.Contains("s3", error.Message);
+            Assert.Equal(14m, Column("area", made.Id));
         }
     }
 }
