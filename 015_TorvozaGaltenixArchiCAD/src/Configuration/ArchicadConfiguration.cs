@@ -100,6 +100,9 @@ namespace Torvoza.Galtenix.ArchiCAD.Configuration
 			Kernel.Bind(c => c.FromThisAssembly().SelectAllClasses().InheritedFromAny(typeof(IRoomConfigProvider)).BindAllInterfaces());
 			Kernel.Bind(c => c.FromThisAssembly().SelectAllClasses().InheritedFromAny(typeof(IAmZoneSelectionState)).BindAllInterfaces());
 			Kernel.Bind(c => c.FromThisAssembly().SelectAllClasses().InheritedFromAny(typeof(IAmObjectSelectionState)).BindAllInterfaces());
+			// The handler's configuration provider and dialog services (GaltenixHandler resolves them by interface).
+			Kernel.Bind(c => c.FromThisAssembly().SelectAllClasses().InheritedFromAny(typeof(IArticleConfigProvider), typeof(ISyncRoomDialogService), typeof(ISyncArticleDialogService),
+																					  typeof(ILinkRoomDialogService), typeof(ILinkArticleDialogService), typeof(IItemToFavoriteDialogService)).BindAllInterfaces());
 			Kernel.Bind(c => c.FromThisAssembly().SelectAllClasses().InheritedFromAny(typeof(ICanGetCoreObjectParameters),
 																					  typeof(ICanSerializeACProperties),
 																					  typeof(Native.IDiscoverableNativeMethod),
