@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Security.Permissions;
 using Desktop.Common;
@@ -100,9 +101,6 @@ namespace Torvoza.Galtenix.ArchiCAD.Configuration
 			Kernel.Bind(c => c.FromThisAssembly().SelectAllClasses().InheritedFromAny(typeof(IRoomConfigProvider)).BindAllInterfaces());
 			Kernel.Bind(c => c.FromThisAssembly().SelectAllClasses().InheritedFromAny(typeof(IAmZoneSelectionState)).BindAllInterfaces());
 			Kernel.Bind(c => c.FromThisAssembly().SelectAllClasses().InheritedFromAny(typeof(IAmObjectSelectionState)).BindAllInterfaces());
-			// The handler's configuration provider and dialog services (GaltenixHandler resolves them by interface).
-			Kernel.Bind(c => c.FromThisAssembly().SelectAllClasses().InheritedFromAny(typeof(IArticleConfigProvider), typeof(ISyncRoomDialogService), typeof(ISyncArticleDialogService),
-																					  typeof(ILinkRoomDialogService), typeof(ILinkArticleDialogService), typeof(IItemToFavoriteDialogService)).BindAllInterfaces());
 			Kernel.Bind(c => c.FromThisAssembly().SelectAllClasses().InheritedFromAny(typeof(ICanGetCoreObjectParameters),
 																					  typeof(ICanSerializeACProperties),
 																					  typeof(Native.IDiscoverableNativeMethod),
@@ -122,6 +120,11 @@ namespace Torvoza.Galtenix.ArchiCAD.Configuration
 																					  typeof(ICanParseIFCAttributeDefinition),
 																					  typeof(ICanUpdateMenuAfterLogin)
 																					  ).BindAllInterfaces());
+			// Each of the add-in's own service interfaces IX that nothing above binds goes to its class X
+			// (GaltenixHandler, the dialog services and the view models take them by interface).
+			foreach (var type in typeof(ArchicadNinjectModule).Assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters))
+				foreach (var service in type.GetInterfaces().Where(i => i.Name == "I" + type.Name && i.Assembly == type.Assembly && !Kernel.GetBindings(i).Any()))
+					Bind(service).To(type);
 		}
 	}
 }
