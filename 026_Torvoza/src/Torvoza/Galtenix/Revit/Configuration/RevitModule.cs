@@ -100,6 +100,7 @@ namespace Torvoza.Galtenix.Revit.Configuration
 			Bind<IDynElementGroupBuilder>().To<ElementGroupBuilder>();
 			Bind<ILegacyDialog>().To<LegacyDialog>();
 			Bind<IAttributeConfigurationDialogService>().To<AttributeConfigurationDialogService>();
+			Bind<Integration.Concepts.Configurations.IAttributeConfigurationFactory>().To<Integration.Concepts.Configurations.AttributeConfigurationFactory>().InSingletonScope();
 			// The cast throws unless the bound IItemCache is an ItemsCache.
 			Bind<INotThreadSafeItemCache>().ToMethod(
 					context => (ItemsCache) context.Kernel.Get<IItemCache>());
