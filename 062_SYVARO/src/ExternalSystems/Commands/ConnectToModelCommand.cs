@@ -50,7 +50,7 @@ namespace SYVARO.ExternalSystems.Commands
             // RequestCloseAction.
             AddEscToCloseCommand(connectToModelWindowHolderView);
             connectToModelViewModel.RequestCloseAction += connectToModelWindowHolderView.Close;
-            connectToModelWindowHolderView.ShowModal(Scope.Views.DialogOwner, true);
+            DialogHelper.ShowModal(connectToModelWindowHolderView, Scope.Views.DialogOwner, true);
         }
 
         protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions()
