@@ -48,7 +48,7 @@ namespace SYVARO.Configuration
             Bind<IIfcArticleConfigurationProvider>().To<IfcArticleConfigurationProvider>();
 
             Bind<IPropertyPanelProviderRepository>().To<PropertyPanelProviderRepository>();
-            Bind<INavigationPaneViewModelProvider>().To<NavigationPaneViewModelProvider>();
+            Bind<INavigationPaneViewModelProvider>().To<Desktop.Articles.Navigation.ArticleNavigationPaneViewModelProvider>();
             // The finishes window's view model takes these; one CategoryGroups ([Singleton]) so the
             // view model and the occurrence services group rows under the same group objects.
             Bind<Finishes.IEquipmentListTypes>().To<Finishes.EquipmentListTypes>();
