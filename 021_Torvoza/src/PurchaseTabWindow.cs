@@ -33,7 +33,7 @@ public class PurchaseTabWindow : DbItemTabWindow
                         // nPermission; for any other group it stays editable.
                         if (nPermissionGroup == 4)
                         {
-                            if (oProject.User.TenderRights <= nPermission)
+                            if ((int)oProject.User.TenderRights <= nPermission)
                             {
                                 lReadOnly = false;
                             }
@@ -44,7 +44,7 @@ public class PurchaseTabWindow : DbItemTabWindow
                         }
                         else if (nPermissionGroup == 7)
                         {
-                            if (oProject.User.ConsignationRights <= nPermission)
+                            if ((int)oProject.User.ConsignationRights <= nPermission)
                             {
                                 lReadOnly = false;
                             }
@@ -67,7 +67,7 @@ public class PurchaseTabWindow : DbItemTabWindow
                             FlagCache oFlag = dicFlags[i];
                             if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oFlag)))
                             {
-                                DynamicFlagWindow oWin = new DynamicFlagWindow(this, oProject, oFlag);
+                                DynamicFlagWindow oWin = new DynamicFlagWindow(this, Vulcan.__Usual.op_Implicit(oProject), Vulcan.__Usual.op_Implicit(oFlag));
                                 oWin.Size = new VO.Dimension(600, 570);
 
                                 oWin.SetReadOnly(lReadOnly);

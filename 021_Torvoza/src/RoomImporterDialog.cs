@@ -117,7 +117,7 @@ public abstract class RoomImporterDialog : FileImportDialog
         oDP.ColumnWidth = new __Array(new __Usual[1] { nWidth1 });
         oDP.DrawBorder = true;
         oDP.BorderLabel = Languages.Language.GetLang("LANG_FOLDER");
-        oDrawer = new DynamicGUIDrawer(oDP);
+        oDrawer = new DynamicGUIDrawer(__Usual.op_Implicit(oDP));
 
         oDrawer.Add(
             Languages.Language.GetLang("LANG_SELECT_FOLDER") + ":",
@@ -130,7 +130,7 @@ public abstract class RoomImporterDialog : FileImportDialog
         oBox = oDrawer.Draw(this, new Point(5, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Top") - 10));
 
         oDP.BorderLabel = Languages.Language.GetLang("LANG_SELECT_OPTIONS");
-        oDrawer = new DynamicGUIDrawer(oDP);
+        oDrawer = new DynamicGUIDrawer(__Usual.op_Implicit(oDP));
         __Array OptionsArray = new __Array(new __Usual[0]);
         // Entries are added in display order; RoomFunctionNumber also becomes the default below.
         VulcanRTFuncs.Functions.AAdd(OptionsArray, new __Array(new __Usual[] { Languages.Language.GetLang("LANG_ROOM_FUNC_NO_LONG"), (int)IdOption.RoomFunctionNumber }));
@@ -139,7 +139,7 @@ public abstract class RoomImporterDialog : FileImportDialog
         VulcanRTFuncs.Functions.AAdd(OptionsArray, new __Array(new __Usual[] { Languages.Language.GetLang("LANG_ROOM_ID"), (int)IdOption.RoomId }));
 
         oOptions = new GUIElementComboBox(OptionsArray, 4, new Dimension(210, 20), "", false);
-        oOptions.DefaultVal = IdOption.RoomFunctionNumber;
+        oOptions.DefaultVal = (int)IdOption.RoomFunctionNumber;
         oDrawer.Add(Languages.Language.GetLang("LANG_IDENTIFICATION_OPTION_FOR_ROOM"), oOptions);
         oDrawer.Add(Languages.Language.GetLang("LANG_SPLIT_CHAR"), oGESplitChar 
             = new GUIElementText(new Dimension(20, 20)));

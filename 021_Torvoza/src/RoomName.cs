@@ -611,6 +611,13 @@ public abstract class FileImportDialog : DialogWithProgressWindow
 
     protected GUIElementLogical oGEIncludeSubDirs;
 
+    // The form its subclasses (the room and article importer dialogs) create it in: the owner's handle
+    // and the project the import reads and writes.
+    public FileImportDialog(IntPtr oOwner, Project oProject) : base(oOwner)
+    {
+        this.oProject = oProject;
+    }
+
     /// <summary>
     /// Recursively appends matching file paths to aFilesRes. cFileExtentions is matched as a
     /// substring with InStr against the upper-cased extension including the dot, such as ".PDF". An

@@ -19,7 +19,7 @@ namespace Torvoza.Galtenix.Classes {
         /// the constructor parameters. Please use <paramref name="oParentPointer"/> to initialize the new Windows parent window. You can use the <paramref name="oDialogParams" />
         /// to pass additional Parameters to the dialog that was not passed to the Contructor. <see cref="WinFormsDialogWindow"/>
         /// </remarks>
-        public virtual global::Desktop.Common.Dialogs.Legacy.IVulcanDialog BuildWindow ( nint oParentPointer , System.Collections.Generic.IEnumerable<object> oDialogParams ) {
+        public virtual global::Desktop.Common.Dialogs.Legacy.IVulcanDialog BuildWindow ( System.IntPtr oParentPointer , System.Collections.Generic.IEnumerable<object> oDialogParams ) {
             // The project is read from the field when the window is built, so Start must set it
             // before showing the dialog.
             return new ArticleViewAdminWindow( oParentPointer, oProject );
