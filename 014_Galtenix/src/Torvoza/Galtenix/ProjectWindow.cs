@@ -30,6 +30,14 @@ using Array = Vulcan.__Array;
 using Functions = global::Library.Functions;
 using MidafenViewModel = SYVARO.MainWindow.ViewModels.MidafenViewModel;
 using Pointer = Vulcan.VO.Pointer;
+using static VulcanVOWin32APILibrary.Constants;
+using EquipmentTemplateWindow = Torvoza.Galtenix.Modules.Equipment.EquipmentTemplateWindow;
+using FinishesForRoomExcelImporterDialog = Torvoza.Galtenix.VO.Dialogs.FinishesForRoomExcelImporterDialog;
+using FinishesForRoomTemplateExcelImporterDialog = Torvoza.Galtenix.ProjectLibrary.FinishesForRoomTemplateExcelImporterDialog;
+using RoomExcelImporterDialog = Torvoza.Galtenix.Library.RoomExcelImporterDialog;
+using SettingsWindow = Torvoza.Galtenix.Desktop.SettingsWindow;
+using StandardRoomWindow = Vo.StandardRoomWindow;
+using WelcomeWindowViewModel = ProjectLibrary.WelcomeWindowViewModel;
 
 
 namespace Torvoza.Galtenix
@@ -104,7 +112,7 @@ namespace Torvoza.Galtenix
 
         public virtual int GetRoomTemplatesViewModel(params Usual[] aArgs)
         {
-            int hViewModel = (int)new StandardRoomWindow(this, oProject).Handle();
+            int hViewModel = (int)new StandardRoomWindow(this, Usual.op_Implicit(oProject)).Handle();
 
             return hViewModel;
         }
@@ -568,7 +576,7 @@ namespace Torvoza.Galtenix
 
             if (!Empty(__Usual.op_Implicit(oProject.EDM)))
             {
-                IfcRuleCheckerWindow aChecker = new IfcRuleCheckerWindow(this, oProject);
+                IfcRuleCheckerWindow aChecker = new IfcRuleCheckerWindow(this, Usual.op_Implicit(oProject));
                 Functions.CenterWin(aChecker);
                 aChecker.Show();
             }
@@ -882,7 +890,7 @@ namespace Torvoza.Galtenix
 
         public virtual void OpenLogWindow(params Usual[] aArgs)
         {
-            LogViewWindow aLog = new LogViewWindowItem(this, Usual.op_Implicit(Project));
+            LogViewWindowItem aLog = new LogViewWindowItem(this, Usual.op_Implicit(Project));
             aLog.Show();
         }
 
@@ -1029,7 +1037,7 @@ namespace Torvoza.Galtenix
 
         public virtual bool OpenIfcFile()
         {
-            IfcConfiguration oConfiguration = null;
+            Vo.Library.IfcConfiguration oConfiguration = null;
             string cFileName = "";
 
 
@@ -1120,14 +1128,14 @@ namespace Torvoza.Galtenix
                     string cConfigurationName = oProject.ReadRegistryProjectPreference("IfcLastUsedConfiguration");
                     if (!Empty(cConfigurationName))
                     {
-                        oConfiguration = IfcConfiguration.GetConfiguration(oProject.Connection, cConfigurationName);
+                        oConfiguration = Vo.Library.IfcConfiguration.GetConfiguration(oProject.Connection, cConfigurationName);
                     }
                     // If there is no last-used configuration, or it cannot be found, "BASIC" is
                     // used.
                     if (Empty(__Usual.op_Implicit(oConfiguration)))
                     {
                         //When we don't have a configuration use the default
-                        oConfiguration = IfcConfiguration.GetConfiguration(oProject.Connection, "BASIC");
+                        oConfiguration = Vo.Library.IfcConfiguration.GetConfiguration(oProject.Connection, "BASIC");
                     }
 
                     aEDMConnectionManager.SetProjectConnection(oConfiguration);
@@ -1336,7 +1344,7 @@ namespace Torvoza.Galtenix
             else
             {
                 SetPointerHourGlass();
-                oWindow = new StandardRoomWindow(this, oProject);
+                oWindow = new StandardRoomWindow(this, Usual.op_Implicit(oProject));
                 Functions.CenterWin(oWindow);
                 oWindow.Show();
 
@@ -1486,8 +1494,8 @@ namespace Torvoza.Galtenix
 
         public virtual void OpenExcelConfigWindow(int nExportId, System.Action oCloseAction)
         {
-            var view = new SYVARO.ExcelExport.Views.ExcelExportDialogView();
-            var viewModel = new SYVARO.ExcelExport.ViewModels.ExcelExportDialogViewModel(view, nExportId);
+            var view = new global::SYVARO.ExcelExport.Views.ExcelExportDialogView();
+            var viewModel = new global::SYVARO.ExcelExport.ViewModels.ExcelExportDialogViewModel(view, nExportId);
             WpfChildWindow oChild = new WpfChildWindow(this, view);
             oChild.Caption = Language.Language.GetLang("LANG_EXCEL_REPORTS");
             oChild.Size = new Dimension(800, 600);
