@@ -1383,6 +1383,42 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         return result;
     }
 
+    /// <summary>
+    /// Marks the rooms as deleted (Room.Mark: they can be reactivated), as the room list's and the
+    /// room programme window's mark commands ask it, with the steps of the WPF client's
+    /// MarkRoomAsDeletedCommand: a confirmation, no marking while a room has an equipment list (for a
+    /// user who sees equipment without limits), and the reason the user enters. True when marked.
+    /// </summary>
+    public virtual bool MarkRooms(__Array aRooms)
+    {
+        uint nLen = VulcanRTFuncs.Functions.ALen(aRooms);
+        if (nLen == 0 || !Library.Functions.YesNoWarningBox(Lang.GetLang("LANG_MARK_ROOM"), Lang.GetLang("LANG_CONFIRM_MARK"), oProject.ShellWindow))
+        {
+            return false;
+        }
+        for (uint i = 1; i <= nLen; i++)
+        {
+            Torvoza.Galtenix.Classes.Room oRoom = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(aRooms.__GetElement((int)i - 1));
+            if (oProject.User.EquipmentRights.HasReadPermission() && !oProject.User.EquipmentRights.HasLimitedPermission() && oRoom.HasAnyEquipmentLists)
+            {
+                Library.Functions.ErrorMsgBox(Lang.GetLang("LANG_MARK_ROOM"), Lang.GetLang("LANG_CANT_MARK_ROOM_EQUIPMENT_LIST"), oProject.ShellWindow);
+                return false;
+            }
+        }
+        DynamicGUIDialog oDialog = new DynamicGUIDialog(oProject.ShellWindow, 1, Lang.GetLang("LANG_MARK_ROOM"), new __Array(Lang.GetLang("LANG_ENTER_MARK_REASON")), new __Array("C"), new __Array(""), __Usual._NIL, new __Array(250));
+        oDialog.Show();
+        if (oDialog.Result != 1)
+        {
+            return false;
+        }
+        string cReason = VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(oDialog.Values[0]));
+        for (uint i = 1; i <= nLen; i++)
+        {
+            ((Torvoza.Galtenix.Classes.Room)__Usual.ToObject(aRooms.__GetElement((int)i - 1))).Mark(cReason);
+        }
+        return true;
+    }
+
     public virtual bool DeleteRoomSurfaceTreatment(__Usual uRoom)
     {
         bool result;

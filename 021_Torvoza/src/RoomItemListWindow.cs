@@ -5,6 +5,8 @@ using RT = VulcanRTFuncs.Functions;
 using Win32 = VulcanVOWin32APILibrary.Functions;
 using CurrentRoomCoreChanged = Vo.ProjectLibrary.CurrentRoomCoreChanged;
 using RoomListAndTabWindow = Vo.ProjectLibrary.RoomListAndTabWindow;
+using RoomChooseDialog = Vo.ProjectLibrary.RoomChooseDialog;
+using ZoneTypeSelectMenu = renraVo.ZoneTypeSelectMenu;
 
 public partial class RoomItemListWindow : RoomListAndTabWindow
 {
@@ -57,7 +59,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         oToolBar.DisableItem(1059);
         nSubMenuIndex = oToolBar.AppendItemParams(new __Symbol("OPEN"), Languages.Language.GetLang("LANG_OPEN") + "...", "", new Resource_IDT_FOLDER_OPEN(), 3, 2, 0, oMenu);
         oToolBar.AppendItemAID(1090, new Resource_IDT_PRINTER(), (Vo.ProjectLibrary._Menu)null);
-        ToolBar = ToUsual(oToolBar);
+        ToolBar = oToolBar;
         oShowDeletedRoomsCB = new Vulcan.VO.CheckBox(ToUsual(this), 988, ToUsual(new Vulcan.VO.Point(0, 0)), ToUsual(new Vulcan.VO.Dimension(20, 10)));
         oToolBar.AddBand((__Usual)new __Symbol("DELETEDROOMBAND"), ToUsual(oShowDeletedRoomsCB), -1, 20, 20, Languages.Language.GetLang("LANG_SHOW_MARKED_ROOMS"));
         oQuickSearchSLE = new Vo.ProjectLibrary.SearchSingleLineEdit(ToUsual(this), 777, ToUsual(new Vulcan.VO.Point(0, 0)), ToUsual(new Vulcan.VO.Dimension(20, 150)));

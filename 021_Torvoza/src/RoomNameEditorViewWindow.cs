@@ -11,6 +11,8 @@ using Vulcan;
 
 public class RoomNameEditorViewWindow : FixedSplitWindow, IVulcanDialog
 {
+	public RoomNameEditorViewWindow(params __Usual[] args) : base(args) { }
+
 	protected Project oProject;
 	protected RoomNameListEditorWindowName oNameList;
 	protected RoomNameListEditorWindowDesc oDescList;

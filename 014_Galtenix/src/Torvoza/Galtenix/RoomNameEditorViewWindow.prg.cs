@@ -75,7 +75,7 @@ namespace Torvoza.Galtenix
 					if (global::VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oName)) || global::VulcanRTFuncs.Functions.AScanExact((__Usual)aRoomDescs, (__Usual)cDescription)==0) {
 						// nCount, the number of selected rooms, is passed to the new record, even
 						// if the save loop broke early.
-						oNew = new RoomNameRecordDesc(__Usual.op_Implicit((object)this.oProject), (__Usual)cDescription, (__Usual)"", (__Usual)nCount);
+						oNew = new RoomNameRecordDesc(this.oProject, (__Usual)cDescription, (__Usual)"", (__Usual)nCount);
 						oNew.Name = cName;
 						oNew.Save();
 					}

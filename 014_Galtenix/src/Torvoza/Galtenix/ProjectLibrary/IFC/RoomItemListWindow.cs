@@ -12,6 +12,10 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Language;
 using RoomListAndTabWindow = Vo.ProjectLibrary.RoomListAndTabWindow;
+using Vo.Library;
+using Vo.ProjectLibrary;
+using Torvoza.Galtenix.ProjectLibrary.IFC;
+using Language = Torvoza.Galtenix.Language;
 
 // A piece of the global RoomItemListWindow (021 RoomItemListWindow.cs, 014 RoomItemListWindow.5.cs): the
 // automatic assignment of model spaces to rooms.
@@ -74,7 +78,7 @@ using RoomListAndTabWindow = Vo.ProjectLibrary.RoomListAndTabWindow;
 					(func) =>
 					{
 						// Each attribute is shown as "type.name" in the dropdown.
-						attr = (IfcConfigurationAttribute)func;
+						attr = (IfcConfigurationAttribute)__Usual.ToObject(func);
 						return attr.AttributeType + "." + attr.AttributeName;
 					}));
 
@@ -105,7 +109,7 @@ using RoomListAndTabWindow = Vo.ProjectLibrary.RoomListAndTabWindow;
 					this,
 					1,
 					Language.Language.GetLang("LANG_IFC_PAIR_ROOM_AUTO"),
-					oDrawer
+					__Usual.op_Implicit(oDrawer)
 				);
 				dlg.Show(3);
 
