@@ -97,7 +97,7 @@ namespace Torvoza.Galtenix
             Pointer = new Pointer(5);
             IfcConfigurationViewModel aModel = new IfcConfigurationViewModel(oProject);
             IfcConfigurationView view = new IfcConfigurationView {DataContext = aModel};
-            WpfChildWindow oChild = new WpfChildWindow(this, view);
+            WpfChildWindow oChild = new WpfChildWindow(this, Usual.op_Implicit(view));
             oChild.Caption = Language.Language.GetLang("LANG_IFC_CONFIGURATION");
             oChild.CloseCommand = aModel.CloseEditorCommand;
             aModel.RequestCloseEventHandler += oChild.WindowCloseEventHandler;
@@ -112,7 +112,7 @@ namespace Torvoza.Galtenix
 
         public virtual int GetRoomTemplatesViewModel(params Usual[] aArgs)
         {
-            int hViewModel = (int)new StandardRoomWindow(this, Usual.op_Implicit(oProject)).Handle();
+            int hViewModel = (int)new StandardRoomWindow(this, Usual.op_Implicit(oProject)).GetHandle();
 
             return hViewModel;
         }
@@ -313,7 +313,7 @@ namespace Torvoza.Galtenix
             {
                 MidafenImportViewModel aVM = new MidafenImportViewModel(oProject, oProject.EDM.Query);
                 Midafen.IfcImport.View.MidafenImportView aView = new Midafen.IfcImport.View.MidafenImportView() {DataContext = aVM};
-                WpfChildWindow oChild = new WpfChildWindow(this, aView);
+                WpfChildWindow oChild = new WpfChildWindow(this, Usual.op_Implicit(aView));
                 oChild.Caption = Language.Language.GetLang("LANG_OPEN_MIDAFEN_IFC_IMPORT");
                 oChild.Size = new Dimension(1000, 600);
                 oChild.CloseCommand = aVM.WindowCloseCommand;
@@ -457,7 +457,7 @@ namespace Torvoza.Galtenix
             Midafen.IfcImport.View.MidafenEditConfigurationView aView = new Midafen.IfcImport.View.MidafenEditConfigurationView() {
                 DataContext = aVM
                             };
-            WpfChildWindow oChild = new WpfChildWindow(this, aView);
+            WpfChildWindow oChild = new WpfChildWindow(this, Usual.op_Implicit(aView));
             oChild.Caption = Language.Language.GetLang("LANG_OPEN_EDIT_MIDAFEN_IFC_IMPORT_CONFIGURATIONS");
             oChild.Size = new Dimension(800, 600);
             oChild.CloseCommand = aVM.WindowCloseCommand;
@@ -550,7 +550,7 @@ namespace Torvoza.Galtenix
         {
             Pointer = new Pointer(5);
             var aModel = new EDMConnectionViewModel(new View.EDMConnectionView(), oProject);
-            WpfChildWindow aChild = new WpfChildWindow(this, aModel.View) { Caption = Language.Language.GetLang("LANG_CONNECT_IFC") };
+            WpfChildWindow aChild = new WpfChildWindow(this, Usual.op_Implicit(aModel.View)) { Caption = Language.Language.GetLang("LANG_CONNECT_IFC") };
             aModel.RequestCloseEventHandler += aChild.WindowCloseEventHandler;
             aChild.Size = new Dimension(650, 485);
             aChild.Show();
@@ -963,7 +963,7 @@ namespace Torvoza.Galtenix
             Pointer = new Pointer(5);
             var aModel = new Graph.ViewModel.MainViewModel(oProject);
             Graph.View.FunctionPlannerControl view = new Graph.View.FunctionPlannerControl();
-            WpfChildWindow oChild = new WpfChildWindow(this, view);
+            WpfChildWindow oChild = new WpfChildWindow(this, Usual.op_Implicit(view));
             oChild.Caption = Language.Language.GetLang("LANG_DRAWING_MODULE");
             oChild.Size = new Dimension(1000, 600);
             oChild.CloseCommand = aModel.WindowCloseCommand;
@@ -1496,7 +1496,7 @@ namespace Torvoza.Galtenix
         {
             var view = new global::SYVARO.ExcelExport.Views.ExcelExportDialogView();
             var viewModel = new global::SYVARO.ExcelExport.ViewModels.ExcelExportDialogViewModel(view, nExportId);
-            WpfChildWindow oChild = new WpfChildWindow(this, view);
+            WpfChildWindow oChild = new WpfChildWindow(this, Usual.op_Implicit(view));
             oChild.Caption = Language.Language.GetLang("LANG_EXCEL_REPORTS");
             oChild.Size = new Dimension(800, 600);
             oChild.CloseAction = oCloseAction;
@@ -1527,7 +1527,7 @@ namespace Torvoza.Galtenix
             var model = new WelcomeWindowViewModel(oProject, this);
             var view = new View.WelcomeWindow { DataContext = model };
 
-            WpfChildWindow oChild = new WpfChildWindow(this, view);
+            WpfChildWindow oChild = new WpfChildWindow(this, Usual.op_Implicit(view));
             oChild.Caption = Language.Language.GetLang("LANG_WELCOME") + " " + oProject.Constructor + " - " + oProject.Name;
             oChild.Size = new Dimension(650, 485);
             oChild.Show();
