@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace Torvoza.Galtenix.View
+{
+    public partial class WelcomeWindow : UserControl
+    {
+        public WelcomeWindow()
+        {
+            InitializeComponent();
+        }
+    }
+}
