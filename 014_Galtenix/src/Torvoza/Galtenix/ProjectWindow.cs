@@ -961,7 +961,7 @@ namespace Torvoza.Galtenix
         public virtual void OpenDrawingModule()
         {
             Pointer = new Pointer(5);
-            var aModel = new Graph.ViewModel.MainViewModel(oProject);
+            var aModel = new Graph.ViewModel.MainViewModel();
             Graph.View.FunctionPlannerControl view = new Graph.View.FunctionPlannerControl();
             WpfChildWindow oChild = new WpfChildWindow(this, Usual.op_Implicit(view));
             oChild.Caption = Language.Language.GetLang("LANG_DRAWING_MODULE");
