@@ -86,13 +86,13 @@ public abstract class ArticleOccurrenceListWindow : Vo.ProjectLibrary.AbstractDB
             // Index 0 is passed when the occurrence has no ListType.
             if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oOccurrence.ListType)))
                 nIndex = oRoom.EquipmentTypeFor(oOccurrence.ListType);
-            ret = new Torvoza.Galtenix.Classes.RoomlistItemDesc(oRoom, oRoom.RoomFunctionNumber, oRoom.RFPType, nIndex, oRoom.RoomSurfaceTreatmentType, nOriginStyle, true);
+            ret = __Usual.op_Implicit(new Torvoza.Galtenix.Classes.RoomlistItemDesc(__Usual.op_Implicit(oRoom), oRoom.RoomFunctionNumber, oRoom.RFPType, nIndex, oRoom.RoomSurfaceTreatmentType, nOriginStyle, true));
         }   // If IsInstanceOfUsual( oOccurrence:oOccursIn, #ABSTRACTROOM )
         else
         {
             // Records that are not rooms fall back to the generic description using the caller's
             // default name.
-            ret = new Torvoza.Galtenix.Classes.DBRecordListItemDesc(cDefaultName, oOccurrence.OccursIn);
+            ret = __Usual.op_Implicit(new Torvoza.Galtenix.Classes.DBRecordListItemDesc(cDefaultName, __Usual.op_Implicit(oOccurrence.OccursIn)));
         }   // If IsInstanceOfUsual( oOccurrence:oOccursIn, #ABSTRACTROOM )
 
         return ret;
