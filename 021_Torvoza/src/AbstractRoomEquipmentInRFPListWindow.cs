@@ -39,7 +39,7 @@ using OccurrenceListWindow = eGaltenix.OccurrenceListWindow;
         public virtual __Usual DoGetListItemDesc(ArticleOccurrence oAO,string cDefaultName)
             
         {
-            return new RoomArticleOccurrenceListItemDesc(oAO);
+            return __Usual.op_Implicit(new RoomArticleOccurrenceListItemDesc(oAO));
         }
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]

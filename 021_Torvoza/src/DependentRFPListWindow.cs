@@ -14,6 +14,12 @@ using AbstractDependentListWindow = Torvoza.Galtenix.ProjectLibrary.AbstractDepe
 /// </summary>
 public class DependentRFPListWindow : AbstractDependentListWindow
 {
+    // The form the room programme template window creates it in (owner, project).
+    public DependentRFPListWindow(__Usual oOwner, Torvoza.Galtenix.Classes.Project oProject)
+    {
+        this.Owner = oOwner;
+        this.oProject = oProject;
+    }
 
     /// <summary>
     /// An empty room leaves the list untouched. The query runs only for a non-empty room.
@@ -79,13 +85,11 @@ public class DependentRFPListWindow : AbstractDependentListWindow
             // non-zero selection.
             if (this.oListView.SelectedCount == (__Usual)1)
             {
-                __Usual[] array = new __Usual[]{Languages.Language.GetLang("LANG_RFP"), new __Symbol("OPENRFP"), 1, true, 2};
-                ownMenu.Add(array);
+                ownMenu.Add(Languages.Language.GetLang("LANG_RFP"), new __Symbol("OPENRFP"), 1, true, 2);
             }
             if (this.oListView.SelectedCount > (__Usual)0)
             {
-                __Usual[] array2 = new __Usual[]{Languages.Language.GetLang("LANG_DELETE_RFP"), new __Symbol("DELETERFPS"), 1, true, 2};
-                ownMenu.Add(array2);
+                ownMenu.Add(Languages.Language.GetLang("LANG_DELETE_RFP"), new __Symbol("DELETERFPS"), 1, true, 2);
             }
         }
         RetVal = __Usual._NIL;

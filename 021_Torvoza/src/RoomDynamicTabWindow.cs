@@ -8,6 +8,8 @@ using Torvoza.Galtenix.ProjectLibrary;
 [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public partial class RoomDynamicTabWindow : DynamicTabWindow
 {
+    public RoomDynamicTabWindow(params __Usual[] args) : base(args) { }
+
     private const int ShowNoteWindowItemId = 1125;
 
     protected AbstractRoom oRoom;
@@ -24,7 +26,7 @@ public partial class RoomDynamicTabWindow : DynamicTabWindow
         // set the base lays out.
         if (lAddPictures)
         {
-            oTabDialog.AppendTab(new RoomPictureAndDocumentsTabPage(new __Usual[] { oTabDialog, oProject }), Languages.Language.GetLang("LANG_PICTURES_AND_DOCUMENTS"));
+            oTabDialog.AppendTab(new RoomPictureAndDocumentsTabPage(new __Usual[] { oTabDialog, __Usual.op_Implicit(oProject) }), Languages.Language.GetLang("LANG_PICTURES_AND_DOCUMENTS"));
         }
         // The tab control height leaves 90, 40 and 30 pixels below it; the info window placed at
         // Height - 80 - 30 lies inside that space.
@@ -86,7 +88,7 @@ public partial class RoomDynamicTabWindow : DynamicTabWindow
                     }
                     else
                     {
-                        RfpViewFilter oRfpViewFilter = new RfpViewFilter(new __Usual[] { this.oProject });
+                        RfpViewFilter oRfpViewFilter = new RfpViewFilter(this.oProject);
                         oRfpViewFilter.SetViewType((string)oHL.Cargo);
                         this.DynamicCacheFilter = oRfpViewFilter;
                         this.oRoomManager.LastUsedRfpViewFilter = oRfpViewFilter;

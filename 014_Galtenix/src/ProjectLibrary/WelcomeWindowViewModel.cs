@@ -97,7 +97,7 @@ namespace ProjectLibrary
                 Bitmap bmp = oProject.LogoBig.Bitmap;
                 // Returns null when the project has no big logo bitmap, so the view shows no
                 // image.
-                return bmp == null ? null : bmp.BitmapToImageSource();
+                return bmp == null ? null : bmp.ToImageSource();
             }
         }
 

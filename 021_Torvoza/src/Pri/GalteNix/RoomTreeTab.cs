@@ -46,7 +46,7 @@ namespace Pri.GalteNix
                 searchItem = new TreeViewItem();
                 searchItem.Bold = true;
                 searchItem.NameSym = new __Symbol("SEARCH");
-                searchItem.Value = new SearchLevelItem(0, "Search", (Torvoza.Galtenix.Classes.Project)null);
+                searchItem.Value = __Usual.op_Implicit(new SearchLevelItem(0, "Search", (Torvoza.Galtenix.Classes.Project)null));
                 // With an empty description the caption is just the localized word; otherwise the
                 // description follows in quotes.
                 searchItem.TextValue = Language.GetLang("LANG_SEARCH") + (Functions.Empty(name) ? "" : (" - '" + name + "'"));

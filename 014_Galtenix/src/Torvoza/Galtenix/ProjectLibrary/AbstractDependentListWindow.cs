@@ -1,6 +1,7 @@
 using Torvoza.Galtenix.Classes;
 using Vo.Library;
 using Vulcan;
+using Functions = Library.Functions;
 
 namespace Torvoza.Galtenix.ProjectLibrary
 {

@@ -28,7 +28,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 			// rather than returning a cached array.
 			get
 			{
-				var oReader = new IfcRoomReader(this.oProject);
+				var oReader = new IfcRoomReader(__Usual.op_Implicit(this.oProject));
 				var aIfcSpaces = oReader.GetRoomsWithNoSpaces();
 				return aIfcSpaces;
 			}
@@ -44,7 +44,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 		{
 			get
 			{
-				var oReader = new IfcRoomReader(this.oProject);
+				var oReader = new IfcRoomReader(__Usual.op_Implicit(this.oProject));
 				var aIfcSpaces = oReader.GetSpacesWithNoRooms();
 				return aIfcSpaces;
 			}
@@ -61,7 +61,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 		{
 			get
 			{
-				var oReader = new IfcRoomReader(this.oProject);
+				var oReader = new IfcRoomReader(__Usual.op_Implicit(this.oProject));
 				var aIfcSpaces = oReader.GetSpacesWithDuplicateNames();
 				return aIfcSpaces;
 			}
