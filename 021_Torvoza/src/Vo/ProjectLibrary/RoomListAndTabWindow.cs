@@ -148,19 +148,19 @@ namespace Vo.ProjectLibrary {
     public class RoomChooseDialog : Vo.ProjectLibrary.DBItemChooseDialog {
         
         public RoomChooseDialog(Vulcan.VO.Window oOwner, Torvoza.Galtenix.Classes.Project oProject, bool lMultiple) : 
-                base(oOwner, oProject, lMultiple) {
+                base(oOwner, __Usual.op_Implicit(oProject), lMultiple) {
             // All constructors funnel into Initialize; an empty condition and no parameters mean
             // only the deleted filter applies.
             this.Initialize(oOwner, oProject, lMultiple, "", false, null);
         }
         
         public RoomChooseDialog(Vulcan.VO.Window oOwner, Torvoza.Galtenix.Classes.Project oProject, bool lMultiple, string cWhereCondition, bool lAllProjects) : 
-                base(oOwner, oProject, lMultiple) {
+                base(oOwner, __Usual.op_Implicit(oProject), lMultiple) {
             this.Initialize(oOwner, oProject, lMultiple, cWhereCondition, lAllProjects, null);
         }
         
         public RoomChooseDialog(Vulcan.VO.Window oOwner, Torvoza.Galtenix.Classes.Project oProject, bool lMultiple, string cWhereCondition, bool lAllProjects, Vulcan.__Array aWhereParams) : 
-                base(oOwner, oProject, lMultiple) {
+                base(oOwner, __Usual.op_Implicit(oProject), lMultiple) {
             this.Initialize(oOwner, oProject, lMultiple, cWhereCondition, lAllProjects, aWhereParams);
         }
         
@@ -176,7 +176,7 @@ namespace Vo.ProjectLibrary {
             }
             // The wait cursor is reset only at the end; an exception while building the tabs
             // leaves it showing.
-            Library.Functions.ShowWaitCursor();
+            global::Library.Functions.ShowWaitCursor();
             // The tree window must exist before AppendTab, since the tab array carries the window
             // object itself as its third element.
             base.oTreeWindow = new RoomLevelChooseTreeWindow(this, base.oProject, cWhereCondition, lAllProjects, aWhereParams);
@@ -214,7 +214,7 @@ namespace Vo.ProjectLibrary {
                 aSelectArgs[0] = ((Vulcan.__Usual)(new Vulcan.__Symbol("CHOOSE")));
                 ((Vulcan.VO.TabControl)(oSelectTabs)).SelectTab(aSelectArgs);
             }
-            Library.Functions.ShowNormalCursor();
+            global::Library.Functions.ShowNormalCursor();
         }
         
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {
