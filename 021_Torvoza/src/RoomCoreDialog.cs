@@ -12,6 +12,8 @@ using VulcanRTFuncs;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
 {
+	public RoomCoreDialog(params __Usual[] args) : base(args) { }
+
     protected Vo.ProjectLibrary.GUIElement oGERoomName;
     protected Vo.ProjectLibrary.GUIElement oGEDescription;
     protected Vo.ProjectLibrary.GUIElement oGEDrawingName;

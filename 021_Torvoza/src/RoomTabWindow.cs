@@ -132,7 +132,7 @@ public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 		if (this.lSingleView)
 		{
 			selectedTab = (__Symbol)this.oSingleTab.SelectedTab;
-			oSelection = singleDetail.Item;
+			oSelection = __Usual.op_Implicit(singleDetail.Item);
 		}
 		else
 		{
@@ -146,7 +146,7 @@ public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 		this.oSingleTab.InsertTab(1,
 								unchecked((__Symbol) "DETAIL"),
 								Languages.Language.GetLang("LANG_ROOMCORE"),
-								new RoomCoreDialog(this, this.oProject, false, false),
+								new RoomCoreDialog(this, __Usual.op_Implicit(this.oProject), false, false),
 								0);
 		// The tab that was selected in the active view is selected again in both rebuilt controls.
 		this.oSingleTab.SelectTab(selectedTab);
@@ -155,7 +155,7 @@ public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 		this.oMultipleTab.InsertTab(1,
 									unchecked((__Symbol) "DETAIL"),
 									Languages.Language.GetLang("LANG_ROOMCORE"),
-									new RoomCoreDialog(this, this.oProject, true, false),
+									new RoomCoreDialog(this, __Usual.op_Implicit(this.oProject), true, false),
 									0);
 		this.oMultipleTab.SelectTab(selectedTab);
 
@@ -355,7 +355,7 @@ public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 		// the current item is still in that list.
 		if (lDoNotClose)
 		{
-			if ((Functions.Empty(this.oItem) == false && Functions.Empty(__Usual.op_Implicit(this.oListWindow)) == false) && Functions.AScanExact(this.oListWindow.Items, (__Usual)(this.oItem)) != 0U)
+			if ((Functions.Empty(this.oItem) == false && Functions.Empty(__Usual.op_Implicit(this.oListWindow)) == false) && Functions.AScanExact(this.oListWindow.Items, __Usual.op_Implicit(this.oItem)) != 0U)
 			{
 				this.oListWindow._UpdateItem((DBRecord) this.oItem, unchecked((__Symbol) "UPDATE"));
 			}
