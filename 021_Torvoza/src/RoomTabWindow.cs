@@ -15,7 +15,7 @@ using Torvoza.Galtenix.Classes;
 public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 {
 	public RoomTabWindow(params Vulcan.__Usual[] args) : base(args) { }
-	protected MyTabControl oSingleTab,
+	protected Vo.Library.MyTabControl oSingleTab,
 						oMultipleTab;
 
 	protected RoomItemListWindow oListWindow;
