@@ -13,6 +13,7 @@ using Functions = VulcanRTFuncs.Functions;
 using Color = System.Drawing.Color;
 using RoomTreeTab = Pri.GalteNix.RoomTreeTab;
 using IfcObject = Torvoza.Galtenix.Classes.v;
+using IfcEquipmentCheckResultWindow = Torvoza.Galtenix.Gui.ListWindow.Combines_Galtenix.IfcEquipmentCheckResultWindow;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto,CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 public class RoomViewWindow : SplitWindowWithIfcPane
@@ -85,7 +86,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
             }
             else
             {
-                SelectedObjectsChanged((Functions.Empty((__Usual.op_Implicit(o)))?null:new Array(new Usual[] {(__Usual.op_Implicit(o))})), (Functions.Empty((oIfcObject))?null:new Array(new Usual[] {(oIfcObject)})), this, Color.Empty);
+                SelectedObjectsChanged((Functions.Empty((__Usual.op_Implicit(o)))?null:new Array(new Usual[] {(__Usual.op_Implicit(o))})), (Functions.Empty(__Usual.op_Implicit(oIfcObject))?null:new Array(new Usual[] {__Usual.op_Implicit(oIfcObject)})), this, Color.Empty);
             }
         }
 	}
@@ -125,7 +126,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
             {
                 if(Functions.IsInstanceOfUsual(aChildren[checked((int)(unchecked((nI)-(1))))],"IFCOBJECT"))
                 {
-                    this.GetSpacesForIfcObject((IfcObject)(aChildren[checked((int)(unchecked((nI)-(1))))]),aSpaces);
+                    this.GetSpacesForIfcObject((IfcObject)__Usual.ToObject(aChildren[checked((int)(unchecked((nI)-(1))))]),aSpaces);
                 }
             }
         }
@@ -195,8 +196,8 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 
         aObjects=oListWindow.Items;
                 
-        IfcRoomReader oIfcRoomReader=new IfcRoomReader(new Usual[]{(oProject)});
-        oWindow=new IfcEquipmentCheckResultWindow(new Usual[]{(oProject.ShellWindow),(oProject)});
+        IfcRoomReader oIfcRoomReader=new IfcRoomReader(new Usual[]{__Usual.op_Implicit(oProject)});
+        oWindow=new IfcEquipmentCheckResultWindow(new Usual[]{(oProject.ShellWindow),__Usual.op_Implicit(oProject)});
 
         LevelItem oLevelItem=oRoomTreeTab.GetSelectedLevelItem();
         
@@ -218,7 +219,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 
                 for(uint nS=1 ;nS <= aIfcSites.Length;nS++)
                 {                    
-                    this.GetSpacesForIfcObject((IfcObject)(aIfcSites[checked((int)(unchecked((nS)-(1))))]),aObjects);
+                    this.GetSpacesForIfcObject((IfcObject)__Usual.ToObject(aIfcSites[checked((int)(unchecked((nS)-(1))))]),aObjects);
                 }
             }            
         }
@@ -266,7 +267,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 
 			if (Functions.ALen((this.aIfcSelectedObjects))!=0u)
 			{
-				IfcRoot oRoot=(IfcRoot)this.aIfcSelectedObjects[0];
+				IfcRoot oRoot=(IfcRoot)__Usual.ToObject(this.aIfcSelectedObjects[0]);
 				this.oIfcViewer.ZoomDetailsAndClip(oRoot.GUID,true);
 			}
 		}
@@ -317,7 +318,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 						oCol=((RoomLevel)(oLI)).GetSystemDrawingColor();
 					}
 
-					this.SelectedObjectsChanged(new Array(new Usual[]{(__Usual.op_Implicit(oLI))}),(Functions.Empty((oLI.IfcObject))?(null):(new Array(new Usual[]{(oLI.IfcObject)}) )),this,oCol);
+					this.SelectedObjectsChanged(new Array(new Usual[]{(__Usual.op_Implicit(oLI))}),(Functions.Empty(__Usual.op_Implicit(oLI.IfcObject))?(null):(new Array(new Usual[]{__Usual.op_Implicit(oLI.IfcObject)}) )),this,oCol);
 				}
 
 				if (!Functions.Empty(this.StatusBar))
@@ -343,7 +344,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
         {
             if (this.aObjectsSelected.Length == 1)
             {
-                DBItem oSelectedItem = ((DBItem)(aObjectsSelected[0]));
+                DBItem oSelectedItem = (DBItem)__Usual.ToObject(aObjectsSelected[0]);
                 if (Functions.IsInstanceOfUsual((__Usual.op_Implicit(oSelectedItem)),"ROOM")
                     || Functions.IsInstanceOfUsual((__Usual.op_Implicit(oSelectedItem)),"ROOMLEVEL")
                     || Functions.IsInstanceOfUsual((__Usual.op_Implicit(oSelectedItem)),"ROOMLEVELTOPITEM")
@@ -769,7 +770,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
         {
             if (this.aObjectsSelected.Length == 1)
             {
-                DBItem oSelectedItem = ((DBItem)(aObjectsSelected[0]));
+                DBItem oSelectedItem = (DBItem)__Usual.ToObject(aObjectsSelected[0]);
                 if (Functions.IsInstanceOfUsual((__Usual.op_Implicit(oSelectedItem)), "ROOM")
                     || Functions.IsInstanceOfUsual((__Usual.op_Implicit(oSelectedItem)), "ROOMLEVEL")
                     || Functions.IsInstanceOfUsual((__Usual.op_Implicit(oSelectedItem)), "ROOMLEVELTOPITEM")

@@ -9,6 +9,8 @@ namespace Torvoza.Galtenix.Gui.ListWindow.Combines_Galtenix
 	/// </summary>
 	public class IfcEquipmentCheckResultWindow : DBRecordListWindow2
 	{
+		public IfcEquipmentCheckResultWindow(params __Usual[] args) : base(args) { }
+
 		/// <summary>
 		/// Open the article of the selected record
 		/// </summary>
@@ -23,7 +25,7 @@ namespace Torvoza.Galtenix.Gui.ListWindow.Combines_Galtenix
 			// Check results without an article open nothing.
 			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oItem.oArticle)))
 			{
-				oProject.ArticleManager.OpenArticle(oItem.oArticle, null);
+				((global::ArticleManager)(object)oProject.ArticleManager).OpenArticle(oItem.oArticle, null);
 			}
 		}
 	}
