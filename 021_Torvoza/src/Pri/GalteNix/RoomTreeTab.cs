@@ -253,5 +253,32 @@ namespace Pri.GalteNix
             VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
             return __Usual._NIL;
         }
+
+        // RoomViewWindow's model viewer switches: the viewer and the model data flag go to every
+        // tree page that takes them, as RoomViewTabWindow hands them to its pages.
+        public virtual void SetIfcViewer(IfcViewerWindow oViewer)
+        {
+            for (int nI = 1; nI <= (int)this.oTabControl.TabCount; nI++)
+            {
+                object oPage = __Usual.ToObject(this.oTabControl.GetTabPage((__Usual)nI));
+                if (Functions.IsAssign(oPage, "IFCVIEWER"))
+                    Functions.IVarPut(oPage, "IFCVIEWER", __Usual.op_Implicit(oViewer));
+            }
+        }
+
+        public virtual void ShowIfcData(bool lShow)
+        {
+            for (int nI = 1; nI <= (int)this.oTabControl.TabCount; nI++)
+            {
+                object oPage = __Usual.ToObject(this.oTabControl.GetTabPage((__Usual)nI));
+                if (Functions.IsAssign(oPage, "SHOWIFCDATA"))
+                    Functions.IVarPut(oPage, "SHOWIFCDATA", (__Usual)lShow);
+            }
+        }
+
+        public virtual void UpdateIfcStatusForSelectedAndParentLevels()
+        {
+            this.oRoomLevelTreeWindow.UpdateIfcStatusForSelectedAndParentLevels();
+        }
     }
 }
