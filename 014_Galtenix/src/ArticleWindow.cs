@@ -559,7 +559,7 @@ public class ArticleWindow : DynamicTabWindow
         this.oTabDialog = new DynamicTabDialog(new __Usual[]
         {
             __Usual.op_Implicit(this),
-            this.oProject
+            __Usual.op_Implicit(this.oProject)
         });
         DrawDynamicTabDialog();
         if (!Empty((__Usual)text))

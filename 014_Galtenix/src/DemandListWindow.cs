@@ -56,7 +56,7 @@ public class LifeTimeCostListWindow : DBRecordListWindow
                 // argument, so the column order follows aCostTypes.
                 Functions.AAdd( aListViewColumFields, new __Array( new __Usual[] { 1, new __Symbol("GETCOSTFORTYPE"), aCostTypes.__GetElement( (int)i - 1 ) } ) );
                 Functions.AAdd( aListViewColumNames, aCostTypes.__GetElement( (int)i - 1 ) );
-                oDialogDrawer.Add( new __Usual[] { aCostTypes.__GetElement( (int)i - 1 ), oContainer.bindMethod( new __Usual[]{ new GUIElementNumeric( new __Usual[] { __Usual._NIL, __Usual._NIL, new priceFieldSpec(), new Dimension( 90, 20 ) } ), new __Symbol("VALUE"), "CostForType", aCostTypes.__GetElement( (int)i - 1 ) } ) } );
+                oDialogDrawer.Add( new __Usual[] { aCostTypes.__GetElement( (int)i - 1 ), oContainer.bindMethod( new __Usual[]{ __Usual.op_Implicit(new GUIElementNumeric( new __Usual[] { __Usual._NIL, __Usual._NIL, new priceFieldSpec(), new Dimension( 90, 20 ) } )), new __Symbol("VALUE"), "CostForType", aCostTypes.__GetElement( (int)i - 1 ) } ) } );
             }
             Functions.AAdd( aListViewColumFields, "SumCost" );
             Functions.AAdd( aListViewColumNames, Torvoza.Galtenix.Language.Language.GetLang("LANG_SUM") );
@@ -118,11 +118,11 @@ public class LifeTimeCostListWindow : DBRecordListWindow
             __Array aCostTypes = oProject.VOAppData.LifetimeCostTypes;
             for( uint i = 1; i <= Functions.ALen( aCostTypes ); i++ ) {
                 Drawer.Add( new __Usual[] { Torvoza.Galtenix.Language.Language.GetLang("LANG_DEFAULT_VALUE") + " - " + aCostTypes.__GetElement( (int)i - 1 ), 
-                        new GUIElementNumeric( new __Usual[] { 
+                        __Usual.op_Implicit(new GUIElementNumeric( new __Usual[] { 
                             __Usual._NIL, 
                             __Usual._NIL, 
                             new priceFieldSpec(), 
-                            new Dimension (90, 20) } )});
+                            new Dimension (90, 20) } ))});
             }
             DynamicGUIDialog ThisDialog = new DynamicGUIDialog( this, 1, Torvoza.Galtenix.Language.Language.GetLang("LANG_GENERATE_LIFETIME_COSTS"), Vulcan.__Usual.op_Implicit(Drawer));
             ThisDialog.Show();

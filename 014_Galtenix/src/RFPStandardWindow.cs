@@ -82,7 +82,7 @@ public class RFPStandardWindow : RoomDynamicTabWindow
 		}
 	}
 
-	public RFPStandardWindow(Window oOwner, Project oProject, int nReportType, bool lShowEquipmentButton) : base(oOwner, oProject, true, true)
+	public RFPStandardWindow(Window oOwner, Project oProject, int nReportType, bool lShowEquipmentButton) : base(oOwner, __Usual.op_Implicit(oProject), true, true)
 	{
 		((ChildAppWindow)this).Menu = new ProgramMenu(oProject, 2);
 		// The menu is created first because DrawToolbar attaches the toolbar to it and reads it
@@ -101,7 +101,7 @@ public class RFPStandardWindow : RoomDynamicTabWindow
 		// show-equipment-in-rfp preference set, and before the base draws its tabs.
 		if ((int)oProject.User.EquipmentRights < 4 && ((ProjectBase)oProject).AppData.GetPreferenceValueAsLogic("show-equipment-in-rfp"))
 		{
-			oTabDialog.AppendTab(new StandardRoomEquipmentInRFPListWindow(oTabDialog, oProject, false), Language.GetLang("LANG_EQUIPMENT"));
+			oTabDialog.AppendTab(new StandardRoomEquipmentInRFPListWindow(oTabDialog, __Usual.op_Implicit(oProject), false), Language.GetLang("LANG_EQUIPMENT"));
 		}
 		base.DrawDynamicTabDialog();
 		// The note sits 5 px in, 70 px above the canvas bottom, 10 px narrower and 60 px high; on
@@ -147,7 +147,7 @@ public class RFPStandardWindow : RoomDynamicTabWindow
 
 	private void DrawToolbar(Project oProject, _Menu oMenu, int nReportType, bool lShowEquipmentButton)
 	{
-		_ToolbarWithIcons lToolbar = new _ToolbarWithIcons(oProject, 2);
+		_ToolbarWithIcons lToolbar = new _ToolbarWithIcons(__Usual.op_Implicit(oProject), 2);
 		Functions.IVarPut(Usual.ToObject(((Window)this).Menu), "Toolbar", lToolbar);
 		((SplitWindow)this).ToolBar = Functions.IVarGet(Usual.ToObject(((Window)this).Menu), "Toolbar");
 		lToolbar.AppendItemAID(1092, "", new Resource_IDT_NAV_LEFT_GREEN(), oMenu);

@@ -142,11 +142,11 @@ public partial class RoomItemListWindow
     {
         // The type test runs before the cast on line 407, so only IFC spaces can be linked to a
         // room.
-        if (!IsInstanceOfUsual(this.GetSelectedDBRecord(), 
+        if (!IsInstanceOfUsual(__Usual.op_Implicit(this.GetSelectedDBRecord()), 
             "IFCSPACE")) return;
         if (Empty(this.GetSelectedDBRecord())) return;
         IfcSpace oIfcSpace = (IfcSpace)this.GetSelectedDBRecord();
-        IfcRoomReader oIfcRoomReader = new IfcRoomReader(oProject);
+        IfcRoomReader oIfcRoomReader = new IfcRoomReader(__Usual.op_Implicit(oProject));
         __Array reslut = oIfcRoomReader.GetRoomWhereClauseData();
         string cWhere = "";
         // When the reader returns values, rooms whose function numbers are already in that list
@@ -317,7 +317,7 @@ public partial class RoomItemListWindow
 		// Activate hourglass
 		this.Pointer = new Vulcan.VO.Pointer((int)5);
 		
-		IfcRoomReader oRoomReader = new IfcRoomReader(oProject);
+		IfcRoomReader oRoomReader = new IfcRoomReader(__Usual.op_Implicit(oProject));
 		Vulcan.__Array aRooms = oRoomReader.GetSpacesWithNoRooms();
 		
 		IfcSpace oChosenIfcSpace;
@@ -347,7 +347,7 @@ public partial class RoomItemListWindow
 		
 		this.Pointer = new Vulcan.VO.Pointer((int)5);
 		aSelectedRooms = GetSelectedRooms();
-		IfcRoomReader oReader = new IfcRoomReader(oProject);
+		IfcRoomReader oReader = new IfcRoomReader(__Usual.op_Implicit(oProject));
 		IfcEquipmentCheckResultWindow oEquipmentResultWindow = new IfcEquipmentCheckResultWindow(oProject.ShellWindow, oProject);
 		nStart = 1u;
 		while (nStart <= VulcanRTFuncs.Functions.ALen(aSelectedRooms))

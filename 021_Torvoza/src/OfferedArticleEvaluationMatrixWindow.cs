@@ -87,7 +87,7 @@ public class OfferedArticleEvaluationMatrixWindow : DBItemDetailWindow
 			Vulcan.__Usual.op_Implicit(new GUIElementFixedText(Language.GetLang("LANG_CRITERIA"), __Usual._NIL, __Usual._NIL, true)),
 			Vulcan.__Usual.op_Implicit(new GUIElementFixedText(Language.GetLang("LANG_VALUE"), __Usual._NIL, __Usual._NIL, true)),
 			Vulcan.__Usual.op_Implicit(new GUIElementFixedText(Language.GetLang("LANG_WEIGHT"), __Usual._NIL, __Usual._NIL, true)),
-			new GUIElementFixedText(Language.GetLang("LANG_COMMENT"), __Usual._NIL, __Usual._NIL, true)
+			__Usual.op_Implicit(new GUIElementFixedText(Language.GetLang("LANG_COMMENT"), __Usual._NIL, __Usual._NIL, true))
 		}));
 
 

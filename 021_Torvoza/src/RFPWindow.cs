@@ -288,9 +288,9 @@ public class RFPWindow : RoomDynamicTabWindow
     {
         if (oProject.User.EquipmentRights < UserRights.None && oProject.AppData.GetPreferenceValueAsLogic("show-equipment-in-rfp"))
         {
-            oTabDialog.AppendTab(new RoomEquipmentInRFPListWindow(oTabDialog, oProject, (__Usual)false), Languages.Language.GetLang("LANG_EQUIPMENT"));
+            oTabDialog.AppendTab(new RoomEquipmentInRFPListWindow(oTabDialog, __Usual.op_Implicit(oProject), (__Usual)false), Languages.Language.GetLang("LANG_EQUIPMENT"));
         }
-        oTabDialog.AppendTab(new RelationRequirementsInRFPListWindow(oTabDialog, oProject), Languages.Language.GetLang("LANG_RELATION_REQUIREMENTS"));
+        oTabDialog.AppendTab(new RelationRequirementsInRFPListWindow(oTabDialog, __Usual.op_Implicit(oProject)), Languages.Language.GetLang("LANG_RELATION_REQUIREMENTS"));
 
         base.DrawDynamicTabDialog();
 
@@ -303,7 +303,7 @@ public class RFPWindow : RoomDynamicTabWindow
         lEdited = false;
     }
 
-    public RFPWindow(__Usual oOwner, Torvoza.Galtenix.Classes.Project oProject) : base(oOwner, oProject, true, true)
+    public RFPWindow(__Usual oOwner, Torvoza.Galtenix.Classes.Project oProject) : base(oOwner, __Usual.op_Implicit(oProject), true, true)
     {
         Menu = new _Menu(__Usual.op_Implicit(oProject), (__Usual)TYPE_TABLE);
         DrawToolbar(oProject, (_Menu)__Usual.ToObject(Menu));
@@ -319,7 +319,7 @@ public class RFPWindow : RoomDynamicTabWindow
     private void DrawToolbar(Torvoza.Galtenix.Classes.Project oProject, _Menu oMenu)
     {
         _ToolbarWithIcons oTB;
-        oTB = new _ToolbarWithIcons(oProject, (__Usual)TYPE_TABLE);
+        oTB = new _ToolbarWithIcons(__Usual.op_Implicit(oProject), (__Usual)TYPE_TABLE);
         IVarPut(__Usual.ToObject(Menu), "Toolbar", oTB);
         ToolBar = IVarGet(__Usual.ToObject(Menu), "Toolbar");
 

@@ -504,7 +504,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 
 	public virtual __Usual DoGetListItemDesc(ArticleOccurrence oAO, string cDefaultName)
 	{
-		__Usual listItemDesc = new RoomArticleOccurrenceListItemDesc(oAO);
+		__Usual listItemDesc = __Usual.op_Implicit(new RoomArticleOccurrenceListItemDesc(oAO));
 		return listItemDesc;
 	}
 

@@ -213,7 +213,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow
             // group through the owner and does not call the base delete.
             if (VulcanRTFuncs.Functions.IsMethod(Vulcan.__Usual.ToObject(Owner), "REMOVESTANDARDROOMFROMGROUP"))
             {
-                VulcanRTFuncs.Functions.Send(Owner, "RemoveStandardRoomFromGroup", (StandardRoom)GetSelectedDBRecord());
+                VulcanRTFuncs.Functions.Send(Owner, "RemoveStandardRoomFromGroup", __Usual.op_Implicit((StandardRoom)GetSelectedDBRecord()));
             }
             else
             {
@@ -264,7 +264,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow
         else if (lControl)
         {
             if (oProject.RoomPreferencesManager.EquipmentListTypes.Count > 0)
-                VulcanRTFuncs.Functions.Send(Owner, "OpenRoomArticleQuantityWindow", (Domain.EquipmentListType)oProject.RoomPreferencesManager.EquipmentListTypes[0]);
+                VulcanRTFuncs.Functions.Send(Owner, "OpenRoomArticleQuantityWindow", __Usual.op_Implicit((Domain.EquipmentListType)oProject.RoomPreferencesManager.EquipmentListTypes[0]));
         }
         else
             base.OnReturnKeyDown(oListView);
@@ -310,7 +310,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow
             // Only opens a list when that many types exist, so a digit beyond the configured count
             // does nothing; the key is passed to the base handler either way.
             if (oProject.RoomPreferencesManager.EquipmentListTypes.Count >= eq)
-                VulcanRTFuncs.Functions.Send(Owner, "OpenRoomArticleQuantityWindow", (Domain.EquipmentListType)oProject.RoomPreferencesManager.EquipmentListTypes[eq - 1]);
+                VulcanRTFuncs.Functions.Send(Owner, "OpenRoomArticleQuantityWindow", __Usual.op_Implicit((Domain.EquipmentListType)oProject.RoomPreferencesManager.EquipmentListTypes[eq - 1]));
         }
 
         base.OnKeyDown(oCon, keyCodeCharAsInt);
@@ -474,7 +474,7 @@ public class StandardRoomToolBar : Vo.ProjectLibrary._ToolbarWithIcons
                 var nCounter = 1;
 
                 //Drop-down menu with an item for each type
-                var menu = new Vo.ProjectLibrary.ContextMenu(new Vulcan.__Array(new Vulcan.__Usual[0]), oProject, 2, 3);
+                var menu = new Vo.ProjectLibrary.ContextMenu(new Vulcan.__Array(new Vulcan.__Usual[0]), __Usual.op_Implicit(oProject), 2, 3);
 
                 var iEquipmentID = AppendItemParams(new Vulcan.__Symbol("OPEN"), Language.GetLang("LANG_EQUIPMENT") + "...", "", new Resource_IDT_FOLDER_OPEN(), 3, 2, 0, oMenu);
 

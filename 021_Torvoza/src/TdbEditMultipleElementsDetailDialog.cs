@@ -67,7 +67,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 		oDrawerProp.DefaultOwnerAlignment = 0;
 		oDrawerProp.GroupWidthLastControlOwnerAlignment = 1179648;
 
-		var oDrawer = new DynamicGUIDrawer(oDrawerProp);
+		var oDrawer = new DynamicGUIDrawer(__Usual.op_Implicit(oDrawerProp));
 
 		// Location code
 		_AddControl(oDrawer, Language.GetLang("LANG_LOCATION_CODE"),
@@ -87,7 +87,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 		oDrawer.Add(new __Usual[] { Language.GetLang("LANG_TFM_TYPE"),
 			new __Array( (__Usual) oGETypeLogic, (__Usual) oGEType ) } );
 
-		oContainer.bind(oGEType, new __Symbol("TEXTVALUE"), new __Symbol("CLASSIFICATIONID"));
+		oContainer.bind(__Usual.op_Implicit(oGEType), new __Symbol("TEXTVALUE"), new __Symbol("CLASSIFICATIONID"));
 
 		// Room
 		oGERoom = new GUIElementButton("ChooseRoom",1);
@@ -95,7 +95,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 		oDrawer.Add(new __Usual[] { Language.GetLang("LANG_ROOM"),
 			new __Array( (__Usual) oGERoomLogic, (__Usual) oGERoom ) } );
 
-		oContainer.bind(oGERoom, new __Symbol("TEXTVALUE"), new __Symbol("ROOMFUNCNOANDARCHITECTNO"));
+		oContainer.bind(__Usual.op_Implicit(oGERoom), new __Symbol("TEXTVALUE"), new __Symbol("ROOMFUNCNOANDARCHITECTNO"));
 
 		_AddReadOnlyControl(oDrawer, Language.GetLang("LANG_ROOMNAME"),
 			new GUIElementText(),
@@ -124,14 +124,14 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 
 		// The first column is drawn at the left edge. Its bounding box places the second column 10
 		// pixels to its right.
-		oBoundRef = (BoundingBox)Draw(new __Usual[] { oDrawer, new Point(10, CanvasArea.IVarGet("Height") - 10)});
+		oBoundRef = (BoundingBox)Draw(new __Usual[] { __Usual.op_Implicit(oDrawer), new Point(10, CanvasArea.IVarGet("Height") - 10)});
 
 		__Array aControlDrawers = oDrawer.GUIElements;
 
 		oDrawerProp.DefaultOwnerAlignment = 18;
 		oDrawerProp.GroupWidthLastControlOwnerAlignment = 1179666;
 		
-		oDrawer = new DynamicGUIDrawer(oDrawerProp);
+		oDrawer = new DynamicGUIDrawer(__Usual.op_Implicit(oDrawerProp));
 
 		GUIElementLogical oTypeUnique = null;
 		if ( bDisableTypeUnique)
@@ -151,11 +151,11 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 		GUIElement oGEQuantity = new GUIElementNumeric(6, 0);
 		GUIElement oGEQuantityUnit = new GUIElementText();
 
-		oDrawer.Add(new __Usual[] { "   " + Language.GetLang("LANG_COUNT") , new __Array( oGEQuantityLogic,
-			oGEQuantity,
-			oGEQuantityUnitLogic,
-			new GUIElementFixedText(Language.GetLang("LANG_UNIT")),
-			oGEQuantityUnit ) });
+		oDrawer.Add(new __Usual[] { "   " + Language.GetLang("LANG_COUNT") , new __Array( __Usual.op_Implicit(oGEQuantityLogic),
+			__Usual.op_Implicit(oGEQuantity),
+			__Usual.op_Implicit(oGEQuantityUnitLogic),
+			__Usual.op_Implicit(new GUIElementFixedText(Language.GetLang("LANG_UNIT"))),
+			__Usual.op_Implicit(oGEQuantityUnit) ) });
 
 		_AddOnlyToBindings (oGEQuantityLogic,
 			oGEQuantity,
@@ -191,12 +191,12 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 		// Manufacturer
 		oGEManufacturerLogic = new GUIElementLogical();
 		oDrawer.Add( new __Usual[] { Language.GetLang("LANG_MANUFACTURER") , new __Array(
-			oGEManufacturerLogic, oContainer.bind( new GUIElementButton("ChooseManufacturer", 1), new __Symbol("TEXTVALUE"), new __Symbol("MANUFACTURERNAME") ) )  } );
+			__Usual.op_Implicit(oGEManufacturerLogic), oContainer.bind( __Usual.op_Implicit(new GUIElementButton("ChooseManufacturer", 1)), new __Symbol("TEXTVALUE"), new __Symbol("MANUFACTURERNAME") ) )  } );
 
 		// Supplier
 		oGESupplierLogic = new GUIElementLogical();
 		oDrawer.Add( new __Usual[] { Language.GetLang("LANG_SUPPLIER") , new __Array(
-			oGESupplierLogic, oContainer.bind( new GUIElementButton("ChooseSupplier", 1), new __Symbol("TEXTVALUE"), new __Symbol("SUPPLIERNAME") ) )  } );
+			__Usual.op_Implicit(oGESupplierLogic), oContainer.bind( __Usual.op_Implicit(new GUIElementButton("ChooseSupplier", 1)), new __Symbol("TEXTVALUE"), new __Symbol("SUPPLIERNAME") ) )  } );
 
 		// Without DV these four tick boxes stay read only, so product name, alternative number,
 		// manufacturer and supplier cannot be applied.
@@ -205,7 +205,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 		oGEManufacturerLogic.SetAlwaysReadOnly(!bEnableDV);
 		oGESupplierLogic.SetAlwaysReadOnly(!bEnableDV);
 
-		Draw(new __Usual[] { oDrawer, new Point(oBoundRef.Right + 10, CanvasArea.IVarGet("Height") - 10 )});
+		Draw(new __Usual[] { __Usual.op_Implicit(oDrawer), new Point(oBoundRef.Right + 10, CanvasArea.IVarGet("Height") - 10 )});
 
 		// The control lists of both columns are joined so that post-drawing and the element
 		// collection cover every field.

@@ -40,7 +40,7 @@ namespace renraVo
             ToolBar = oToolBar;
             if (lAdmin)
             {
-              oSaveDDMenu = new SaveDropDownMenu(oProject, 2, oMenu, oToolBar, btn,"force-log-to-change-list-rfp");
+              oSaveDDMenu = new SaveDropDownMenu(__Usual.op_Implicit(oProject), 2, oMenu, oToolBar, btn,"force-log-to-change-list-rfp");
               oToolBar.EnableButtonDropDown(btn, oSaveDDMenu, false);
               oSaveDDMenu.SetDefaultAction(oSaveDDMenu.GetDefaultActionSym());
             }
@@ -137,7 +137,7 @@ namespace renraVo
           {
             // With no current item there is nothing to show a log for.
             if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oCurrentItem))) return;
-            LogViewWindowItem oLogView = new LogViewWindowItem(Library.Functions.GetWpfMainWindowHandler(), oProject, "ENUM_LOG_VIEW_TYPE_ZONE", oCurrentItem);
+            LogViewWindowItem oLogView = new LogViewWindowItem(Library.Functions.GetWpfMainWindowHandler(), __Usual.op_Implicit(oProject), "ENUM_LOG_VIEW_TYPE_ZONE", __Usual.op_Implicit(oCurrentItem));
             oLogView.Show();
           }
 

@@ -432,7 +432,7 @@ namespace Torvoza.Galtenix
             Vulcan.__Array aNKKN;
             // Busy pointer while the modal dialog is open; it is restored after the dialog closes.
             this.Pointer = new Vulcan.VO.Pointer(5);
-            oNKKNListWindow = new NKKNListWindow(Vulcan.__Usual.op_Implicit(this), this.oProject);
+            oNKKNListWindow = new NKKNListWindow(Vulcan.__Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject));
             ((ResizableDialog)oNKKNListWindow).Show();
             if (((Vulcan.VO.DialogWindow)oNKKNListWindow).Result == ((Vulcan.__Usual)1))
             {

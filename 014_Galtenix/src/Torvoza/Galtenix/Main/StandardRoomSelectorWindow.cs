@@ -146,7 +146,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 		// group, that replaces the base delete.
 		if ((int)this.oProject.User.RoomRights == 1) {
 			if (VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(this.Owner), "REMOVESTANDARDROOMFROMGROUP")) {
-				VulcanRTFuncs.Functions.__InternalSend(this.Owner, "RemoveStandardRoomFromGroup", new __Usual[] {(StandardRoom) this.GetSelectedDBRecord()});
+				VulcanRTFuncs.Functions.__InternalSend(this.Owner, "RemoveStandardRoomFromGroup", new __Usual[] {__Usual.op_Implicit((StandardRoom) this.GetSelectedDBRecord())});
 			} else {
 				base.Delete();
 			}
@@ -196,7 +196,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
 	}
 
 	private void IfcImport(__Array aFilePaths) {
-		Torvoza.Galtenix.ProjectLibrary.IFC.IfcRoomReader oRoomReader = new Torvoza.Galtenix.ProjectLibrary.IFC.IfcRoomReader(this.oProject);
+		Torvoza.Galtenix.ProjectLibrary.IFC.IfcRoomReader oRoomReader = new Torvoza.Galtenix.ProjectLibrary.IFC.IfcRoomReader(__Usual.op_Implicit(this.oProject));
 		oRoomReader.ImportSpaceTypes(aFilePaths, this);
 		RefreshListView();
 	}

@@ -96,7 +96,7 @@ namespace Torvoza.Galtenix.GUI
 			return oReturn;
 		}
 
-		public RFPStandardWindow(Vulcan.VO.Window oOwner, Project oProject, int nReportType, bool lShowEquipmentButton) : base(oOwner, oProject, true, true)
+		public RFPStandardWindow(Vulcan.VO.Window oOwner, Project oProject, int nReportType, bool lShowEquipmentButton) : base(oOwner, __Usual.op_Implicit(oProject), true, true)
 		{
 			// The menu must exist before DrawToolbar, which attaches the toolbar to it and
 			// registers its buttons against it.
@@ -124,7 +124,7 @@ namespace Torvoza.Galtenix.GUI
 			// preference is on and the user's equipment rights rank below No_rights.
 			if (((ProjectBase)(oProject)).AppData.GetPreferenceValueAsLogic("show-equipment-in-rfp") && oProject.User.EquipmentRights < UserRightType.No_rights)
 			{
-				oTabDialog.AppendTab(new StandardRoomEquipmentInRFPListWindow(oTabDialog, oProject, false), Languages.Language.GetLang("LANG_EQUIPMENT"));
+				oTabDialog.AppendTab(new StandardRoomEquipmentInRFPListWindow(oTabDialog, __Usual.op_Implicit(oProject), false), Languages.Language.GetLang("LANG_EQUIPMENT"));
 			}
 			base.DrawDynamicTabDialog();
 			// The note sits 5 pixels in and 70 above the canvas bottom, 10 narrower and 60 high; a
@@ -145,7 +145,7 @@ namespace Torvoza.Galtenix.GUI
 
 		private void DrawToolbar(Project oProject, _Menu oMenu, int nReportType, bool lShowEquipmentButton)
 		{
-			_ToolbarWithIcons oToolbar = new _ToolbarWithIcons(oProject, 2);
+			_ToolbarWithIcons oToolbar = new _ToolbarWithIcons(__Usual.op_Implicit(oProject), 2);
 			VulcanRTFuncs.Functions.IVarPut(__Usual.ToObject(Menu), "Toolbar", oToolbar);
 			ToolBar = VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(Menu), "Toolbar");
 			oToolbar.AppendItemAID(1092, "", new Resource_IDT_NAV_LEFT_GREEN(), oMenu);

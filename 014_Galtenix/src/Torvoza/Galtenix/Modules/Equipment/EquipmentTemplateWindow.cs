@@ -58,7 +58,7 @@ namespace Torvoza.Galtenix.Modules.Equipment
 			return __Usual._NIL;
 		}
 
-		public EquipmentTemplateWindow(Vulcan.VO.Window oOwner,Project oProject,EquipmentListType oEquipmentListType):base(oOwner,oProject)
+		public EquipmentTemplateWindow(Vulcan.VO.Window oOwner,Project oProject,EquipmentListType oEquipmentListType):base(oOwner,__Usual.op_Implicit(oProject))
 		{
 			this.oEquipmentListType = oEquipmentListType;
 			this.oListWindow = new EquipmentTemplateSelectorWindow(this, oProject, oEquipmentListType);
@@ -90,7 +90,7 @@ namespace Torvoza.Galtenix.Modules.Equipment
 
 			// The right pane is filled at once for whatever record is selected when the window
 			// opens.
-			this.ChangeRoom(((DBRecordListWindowCommon)this.oListWindow).GetSelectedDBRecord());
+			this.ChangeRoom(__Usual.op_Implicit(((DBRecordListWindowCommon)this.oListWindow).GetSelectedDBRecord()));
 		}
 
 		public override void OpenDependentRooms(params __Usual[] a)

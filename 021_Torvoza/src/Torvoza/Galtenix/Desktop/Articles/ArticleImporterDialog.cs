@@ -56,14 +56,14 @@ namespace Torvoza.Galtenix.Desktop.Articles
             oProperties.ColumnWidth = new __Array(new __Usual[] { nEditWidth });
             oProperties.DrawBorder = true;
             oProperties.BorderLabel = Language.GetLang("LANG_FOLDER");
-            DynamicGUIDrawer oDynGUIDrawer = new DynamicGUIDrawer(oProperties);
+            DynamicGUIDrawer oDynGUIDrawer = new DynamicGUIDrawer(__Usual.op_Implicit(oProperties));
             oDynGUIDrawer.Add(Language.GetLang("LANG_SELECT_FOLDER"), oGEFolderButton = new GUIElementButton(
                 "ChooseFolder", 2, "", "", new Dimension(nLeft, 20)));
             oDynGUIDrawer.Add(Language.GetLang("LANG_INCLUDE_SUB_DIRECTORIES"), oGEIncludeSubDirs = new GUIElementLogical());
             BoundingBox oReturn = oDynGUIDrawer.Draw(this, new Point(5, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Top") - 10));
 
             oProperties.BorderLabel = Language.GetLang("LANG_SELECT_OPTIONS");
-            oDynGUIDrawer = new DynamicGUIDrawer(oProperties);
+            oDynGUIDrawer = new DynamicGUIDrawer(__Usual.op_Implicit(oProperties));
 
             // Each entry holds the same translated text as both its value and its label.
             // LoadArticleMaps compares the selected item against these strings, so they must stay
