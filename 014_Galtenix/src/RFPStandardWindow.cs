@@ -149,7 +149,7 @@ public class RFPStandardWindow : RoomDynamicTabWindow
 	{
 		_ToolbarWithIcons lToolbar = new _ToolbarWithIcons(__Usual.op_Implicit(oProject), 2);
 		Functions.IVarPut(Usual.ToObject(((Window)this).Menu), "Toolbar", lToolbar);
-		((SplitWindow)this).ToolBar = Functions.IVarGet(Usual.ToObject(((Window)this).Menu), "Toolbar");
+		((SplitWindow)this).ToolBar = (Vulcan.VO.ToolBar)Functions.IVarGet(Usual.ToObject(((Window)this).Menu), "Toolbar");
 		lToolbar.AppendItemAID(1092, "", new Resource_IDT_NAV_LEFT_GREEN(), oMenu);
 		lToolbar.AppendItemAID(1091, "", new Resource_IDT_NAV_RIGHT_GREEN(), oMenu);
 		lToolbar.AppendSeperator();

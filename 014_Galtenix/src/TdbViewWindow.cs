@@ -178,7 +178,7 @@ public virtual void _AddTdbCompSysToolbar ( Vo.ProjectLibrary._Menu oMenu, Syste
 		((Vulcan.VO.ToolBar)oToolbar).DisableItem((Vulcan.__Usual)this.nZoomOutMenuId) ;
 		((Vulcan.VO.ToolBar)oToolbar).DisableItem((Vulcan.__Usual)this.nZoomInMenuId) ;
 	}
-	((Vulcan.VO.SplitWindow)this).ToolBar = VulcanRTFuncs.Functions.IVarPut(Vulcan.__Usual.ToObject(this.Menu), "Toolbar", Vulcan.__Usual.op_Implicit((System.Object)oToolbar));
+	((Vulcan.VO.SplitWindow)this).ToolBar = (Vulcan.VO.ToolBar)VulcanRTFuncs.Functions.IVarPut(Vulcan.__Usual.ToObject(this.Menu), "Toolbar", Vulcan.__Usual.op_Implicit((System.Object)oToolbar));
 	((Vo.ProjectLibrary._DropDownToolBar)oToolbar).EnableButtonDropDown(1292, (Vo.ProjectLibrary._Menu)new Vo.ProjectLibrary.SearchDropDownMenu(Vulcan.__Usual.op_Implicit((System.Object)this.oProject), (Vulcan.__Usual)3, Vulcan.__Usual.op_Implicit((System.Object)oTdbMan), Vulcan.__Usual.op_Implicit((System.Object)oMenu)), false) ;
 	
 	this.oQuickSearchSLE = new Vo.ProjectLibrary.SearchSingleLineEdit(Vulcan.__Usual.op_Implicit((System.Object)this), (Vulcan.__Usual)(-1), Vulcan.__Usual.op_Implicit((System.Object)new Vulcan.VO.Point((Vulcan.__Usual)0, (Vulcan.__Usual)0)), Vulcan.__Usual.op_Implicit((System.Object)new Vulcan.VO.Dimension((Vulcan.__Usual)20, (Vulcan.__Usual)150)));

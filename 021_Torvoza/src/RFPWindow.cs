@@ -321,7 +321,7 @@ public class RFPWindow : RoomDynamicTabWindow
         _ToolbarWithIcons oTB;
         oTB = new _ToolbarWithIcons(__Usual.op_Implicit(oProject), (__Usual)TYPE_TABLE);
         IVarPut(__Usual.ToObject(Menu), "Toolbar", oTB);
-        ToolBar = IVarGet(__Usual.ToObject(Menu), "Toolbar");
+        ToolBar = (Vulcan.VO.ToolBar)IVarGet(__Usual.ToObject(Menu), "Toolbar");
 
         oTB.AppendItemAID(MENU_GOTO_PREVIOUS_ROOM, "", new Resource_IDT_NAV_LEFT_GREEN(), oMenu);
         oTB.AppendItemAID(MENU_GOTO_NEXT_ROOM, "", new Resource_IDT_NAV_RIGHT_GREEN(), oMenu);

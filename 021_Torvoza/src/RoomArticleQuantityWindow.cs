@@ -80,7 +80,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 		toolbarArgs[1] = (__Usual)2;
 		_ToolbarWithIcons toolbar = new _ToolbarWithIcons(toolbarArgs);
 		VulcanRTFuncs.Functions.IVarPut(__Usual.ToObject(((Window)this).Menu), "Toolbar", toolbar);
-		((SplitWindow)this).ToolBar = VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(((Window)this).Menu), "Toolbar");
+		((SplitWindow)this).ToolBar = (Vulcan.VO.ToolBar)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(((Window)this).Menu), "Toolbar");
 		toolbar.AppendItemAID(1092, "", (ResourceID)new Resource_IDT_NAV_LEFT_GREEN(new __Usual[0]), oMenu);
 		toolbar.AppendItemAID(1091, "", (ResourceID)new Resource_IDT_NAV_RIGHT_GREEN(new __Usual[0]), oMenu);
 		toolbar.AppendSeperator(new __Usual[0]);

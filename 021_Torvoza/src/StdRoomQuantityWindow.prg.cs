@@ -124,7 +124,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
         _ToolbarWithIcons oToolbar;
         oToolbar = new _ToolbarWithIcons(Vulcan.__Usual.op_Implicit(oProject), 2);
         Functions.IVarPut(Menu, "Toolbar", oToolbar);
-        ToolBar = Functions.IVarGet(Menu, "Toolbar");
+        ToolBar = (Vulcan.VO.ToolBar)Functions.IVarGet(Menu, "Toolbar");
 
         oToolbar.AppendItemAID(1092 /*ID_PREV*/, "", new Resource_IDT_NAV_LEFT_GREEN(), oMenu);
         oToolbar.AppendItemAID(1091 /*ID_NEXT*/, "", new Resource_IDT_NAV_RIGHT_GREEN(), oMenu);

@@ -245,7 +245,7 @@ public class SubArticleQuantityWindow : ArticleQuantityWindow
 	{
 		_ToolbarWithIcons oToolbar = new _ToolbarWithIcons(Vulcan.__Usual.op_Implicit(oProject), 2);
 		Functions.IVarPut(__Usual.ToObject(Menu), "Toolbar", oToolbar);
-		ToolBar = Functions.IVarGet(__Usual.ToObject(Menu), "Toolbar");
+		ToolBar = (Vulcan.VO.ToolBar)Functions.IVarGet(__Usual.ToObject(Menu), "Toolbar");
 
 		oToolbar.AppendItemAID(ARTICLEQUANTITYMENU_SWITCHARTICLE, new Resource_IDT_DISC_BLUE(), oMenu);
 		// A returned ID of 0 means the copy button has no drop-down. In that case copy-to and

@@ -59,7 +59,7 @@ namespace renraVo
             this.Menu = new EquipmentTemplateContextMenu(this.oProject, 2, lHasLimitedPermission);
             this.ListView.ContextMenu = this.Menu;
             // The toolbar is taken from the menu, so the menu must be assigned first.
-            this.ToolBar = IVarGet(Usual.ToObject(this.Menu), "Toolbar");
+            this.ToolBar = (Vulcan.VO.ToolBar)IVarGet(Usual.ToObject(this.Menu), "Toolbar");
             // The single placeholder takes the equipment list type id; the template type is fixed
             // to 'E' in the text.
             cQuery = "SELECT * FROM standard_room WHERE template_type='E' AND equipment_list_type_id = ? ORDER BY room_func_no";

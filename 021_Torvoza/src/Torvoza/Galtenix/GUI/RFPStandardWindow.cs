@@ -147,7 +147,7 @@ namespace Torvoza.Galtenix.GUI
 		{
 			_ToolbarWithIcons oToolbar = new _ToolbarWithIcons(__Usual.op_Implicit(oProject), 2);
 			VulcanRTFuncs.Functions.IVarPut(__Usual.ToObject(Menu), "Toolbar", oToolbar);
-			ToolBar = VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(Menu), "Toolbar");
+			ToolBar = (Vulcan.VO.ToolBar)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(Menu), "Toolbar");
 			oToolbar.AppendItemAID(1092, "", new Resource_IDT_NAV_LEFT_GREEN(), oMenu);
 			oToolbar.AppendItemAID(1091, "", new Resource_IDT_NAV_RIGHT_GREEN(), oMenu);
 			oToolbar.AppendSeperator();

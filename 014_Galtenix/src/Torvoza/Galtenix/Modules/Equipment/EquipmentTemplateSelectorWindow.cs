@@ -71,7 +71,7 @@ namespace Torvoza.Galtenix.Modules.Equipment
             this.ListView.ContextMenu = this.Menu;
             // The toolbar is read from the context menu's "Toolbar" instance variable, so the menu
             // must be assigned first.
-            this.ToolBar = IVarGet(__Usual.ToObject(this.Menu), "Toolbar");
+            this.ToolBar = (Vulcan.VO.ToolBar)IVarGet(__Usual.ToObject(this.Menu), "Toolbar");
 
 
 			this.cQuery = 
