@@ -1,5 +1,6 @@
 using System;
 using Vulcan;
+using Functions = VulcanRTFuncs.Functions;
 using Vulcan.VO;
 using Vulcan.Internal;
 using Vo.ProjectLibrary;

@@ -1,4 +1,5 @@
 using Vulcan;
+using Functions = VulcanRTFuncs.Functions;
 using Vulcan.VO;
 using Vo.Library;
 using Vo.ProjectLibrary;

@@ -1,4 +1,5 @@
 using Vulcan;
+using Functions = VulcanRTFuncs.Functions;
 using Usual = Vulcan.__Usual;
 using Symbol = Vulcan.__Symbol;
 using Vulcan.Internal;
