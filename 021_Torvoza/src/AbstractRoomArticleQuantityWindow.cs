@@ -8,6 +8,8 @@ using Languages;
 using Torvoza.Galtenix.Classes;
 using Vo.Library;
 using Vo.ProjectLibrary;
+using NewRoomArticleQuantityDialog = renraVo.NewRoomArticleQuantityDialog;
+using NewStandardRoomArticleQuantityDialog = renraVo.NewStandardRoomArticleQuantityDialog;
 using Vulcan;
 using Vulcan.VO;
 
@@ -421,11 +423,11 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
         // dialog that fits the last row.
         if (oQuantity is StandardRoomArticleOccurrence)
         {
-            dialog = new NewStandardRoomArticleQuantityDialog(this, oProject);
+            dialog = new NewStandardRoomArticleQuantityDialog(this, __Usual.op_Implicit(oProject));
         }
         else
         {
-            dialog = new NewRoomArticleQuantityDialog(this, oProject);
+            dialog = new NewRoomArticleQuantityDialog(this, __Usual.op_Implicit(oProject));
         }
 
         // Two or more selected rows open the multi-edit load. Otherwise the single selected row is

@@ -25,6 +25,9 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 {
 	public ArticleQuantityWindow(params Vulcan.__Usual[] args) : base(args) { }
 
+	// The window's menu, as the quantity windows read it (VO's oMenu ivar, the menu the window shows).
+	protected _Menu oMenu => (_Menu)this.Menu;
+
 	private const int VK_CONTROL = 17;
 	private const uint VK_F5 = 116;
 	private const uint VK_DELETE = 46;

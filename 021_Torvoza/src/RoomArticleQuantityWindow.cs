@@ -10,6 +10,8 @@ using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Classes;
 using Languages;
 using Frontend.Infrastructure.Notification;
+using ExistingArticleTabWindowWrapper = Vo.ExistingArticleTabWindowWrapper;
+using RuleRunWindow = Torvoza.Galtenix.RuleRunWindow;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
