@@ -344,9 +344,9 @@ namespace Torvoza.Galtenix
 		[ Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {}) ]
 		public virtual void ChooseArticle(params Vulcan.__Usual[] a)
 		{
-			Torvoza.Galtenix.ArticleChooseDialog ChooseArticleDialog;
+			ArticleChooseDialog ChooseArticleDialog;
 			// Only articles matching the filter "article_permission <= 2" are offered.
-			ChooseArticleDialog=new Torvoza.Galtenix.ArticleChooseDialog(this,this.oProject,false,"article_permission <= 2");
+			ChooseArticleDialog=new ArticleChooseDialog(this,this.oProject,false,"article_permission <= 2");
 			ChooseArticleDialog.Show((int)3);
 			if (ChooseArticleDialog.Result == (int)1)
 			{

@@ -25,12 +25,20 @@ namespace Torvoza.Galtenix.Classes
     {
         private EquipmentListType oListType;
 
+        // The form the equipment template window creates it in (owner, project, list type).
+        public DependentEquipmentListWindow(Vulcan.__Usual oOwner, Project oProject, EquipmentListType oListType)
+        {
+            this.Owner = oOwner;
+            this.oProject = oProject;
+            this.oListType = oListType;
+        }
+
         public override void ChangeRoom(StandardRoom oRoom)
         {
             // An empty room leaves the current list untouched rather than clearing it.
             if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom)))
             {
-                cSQLConnection oConnection = oProject.Connection;
+                Torvoza.Galtenix.SQL.cSQLConnection oConnection = oProject.Connection;
                 string cQuery =
             "SELECT r.id, r.name, r.created, r.created_by, r.rfp_created, r.rfp_created_by, r.equipment_created, r.equipment_created_by," +
             " r.room_func_no, r.level, r.no, r.rfp_type, r.rfp_standard_room, r.drawing_no, r.drawing_name, r.arcitect_no, r.user_room_no," +
