@@ -6,6 +6,7 @@ using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Classes;
 using TemplateWindow = Torvoza.Galtenix.Desktop.TemplateWindow;
+using SurfaceTreatmentWindow = WindowsLib.ProjectWindows.SurfaceTreatmentWindow;
 
 namespace Torvoza.Galtenix
 {
