@@ -22,6 +22,7 @@ using Domain;
 using AbstractRoom = Torvoza.Galtenix.Classes.AbstractRoom;
 using Room = Torvoza.Galtenix.Classes.Room;
 using RoomLevel = Torvoza.Galtenix.Classes.RoomLevel;
+using ProjectWindow = Torvoza.Galtenix.ProjectWindow;
 using Ninject;
 using Torvoza.Galtenix.MIDAFEN;
 using System.IO;

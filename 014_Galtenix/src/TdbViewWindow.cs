@@ -2,6 +2,7 @@
 
 using System;
 using TdbComponentTabWindow = Torvoza.Galtenix.Classes.TdbComponentTabWindow;
+using ProjectWindow = Torvoza.Galtenix.ProjectWindow;
 
 public class TdbViewWindow : Vo.ProjectLibrary.SplitWindowWithIfcPane
 	{
@@ -455,7 +456,7 @@ private void DoMoveSystemToAnotherProject ( System.Boolean lFromCurrent ) {
 		}
 		// When moving out, the contracts offered are the target project's, so a new manager is
 		// built for it. When pulling in, this project's manager already applies.
-		oTdbMan = new Torvoza.Galtenix.Classes.TdbManager(Vulcan.__Usual.op_Implicit((System.Object)oToProject));
+		oTdbMan = new Torvoza.Galtenix.Classes.TdbManager(oToProject);
 	}
 	else {
 		oFromProject = this.GetProjectToMoveToOrFrom();

@@ -20,6 +20,8 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbAddComponentDialog : TdbAbstractChooseTypeAndStandardCompDialog
 {
+    public TdbAddComponentDialog(params __Usual[] args) : base(args) { }
+
     protected bool lChooseTypeView;
     protected PushButton oNextPrevPB;
     protected PushButton oOkButton;
