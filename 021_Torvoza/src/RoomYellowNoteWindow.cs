@@ -11,6 +11,8 @@ using Vo.Library;
 [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=CharSet.Auto)]
 public partial class RoomYellowNoteWindow : YellowLabelWindow
 {
+    public RoomYellowNoteWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     
     public virtual   bool  HasChanged
     {

@@ -15,6 +15,8 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbChooseComponentDialog : TdbAbstractChooseComponentOrSystemDialog
 {
+    public TdbChooseComponentDialog(params Vulcan.__Usual[] args) : base(args) { }
+
     [ClipperCallingConvention(new string[] { })]
     public override __Array DoSearch(params __Usual[] args)
     {

@@ -14,6 +14,8 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbChooseStandardComponentDialog : TdbAbstractChooseTypeAndStandardCompDialog
 {
+    public TdbChooseStandardComponentDialog(params Vulcan.__Usual[] args) : base(args) { }
+
     /// <summary>
     /// Both search and suggestions list standard components, the latter limited to the current
     /// component type.

@@ -218,7 +218,7 @@ using Torvoza.Galtenix.Midafen;
 			}
 			//
 
-            oDlg = new TdbChooseStandardComponentDialog(oOwnerWin, oProject, cClassificationId); // es wird ggf eine Auswahl gezeigt
+            oDlg = new TdbChooseStandardComponentDialog(oOwnerWin, __Usual.op_Implicit(oProject), cClassificationId); // es wird ggf eine Auswahl gezeigt
 
             oDlg.Show(3);
             if (oDlg.Result == 1)
