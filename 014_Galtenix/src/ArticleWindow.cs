@@ -93,7 +93,7 @@ public class ArticleWindow : DynamicTabWindow
             return;
         }
         Pointer = new Pointer((__Usual)5);
-        ArticleChooseDialog articleChooseDialog = new ArticleChooseDialog(__Usual.op_Implicit(this), (__Usual)oProject, (__Usual)false, (__Usual)"article_permission <= 1", (global::System.Windows.Window)null);
+        ArticleChooseDialog articleChooseDialog = new ArticleChooseDialog(this, oProject, false, "article_permission <= 1", (Domain.EquipmentListType)null);
         articleChooseDialog.Show((__Usual)3);
         if (articleChooseDialog.Result == (__Usual)1)
         {
@@ -121,7 +121,7 @@ public class ArticleWindow : DynamicTabWindow
             return;
         }
 
-        ArticleChooseDialog articleChooseDialog = new ArticleChooseDialog(__Usual.op_Implicit(this), (__Usual)oProject, (__Usual)true, (__Usual)"article_permission <= 1", (global::System.Windows.Window)null);
+        ArticleChooseDialog articleChooseDialog = new ArticleChooseDialog(this, oProject, true, "article_permission <= 1", (Domain.EquipmentListType)null);
         articleChooseDialog.Show((__Usual)3);
 
 
@@ -152,7 +152,7 @@ public class ArticleWindow : DynamicTabWindow
     public override void DrawDynamicTabDialog(params __Usual[] uParams)
     {
         DynamicTabDialog dynamicTabDialog = oTabDialog;
-        dynamicTabDialog.AppendTab((TabDialogPage)new PictureAndDocumentsTabPage((__Usual)oTabDialog, (__Usual)oProject), Language.GetLang("LANG_PICTURES_AND_DOCUMENTS"));
+        dynamicTabDialog.AppendTab((TabDialogPage)new PictureAndDocumentsTabPage((__Usual)oTabDialog, __Usual.op_Implicit(oProject)), Language.GetLang("LANG_PICTURES_AND_DOCUMENTS"));
         base.DrawDynamicTabDialog();
     }
 
@@ -276,7 +276,7 @@ public class ArticleWindow : DynamicTabWindow
         // The tab layout is only reconsidered when the article's ArticleFuncLevel differs from the
         // item already shown; with the same level the existing tabs and view filter are kept.
         bool flag = false;
-        if (!Empty((__Usual)this.oFieldDataManager) && !Empty((__Usual)this.oFieldDataManager.Item))
+        if (!Empty((__Usual)this.oFieldDataManager) && !Empty(__Usual.op_Implicit(this.oFieldDataManager.Item)))
         {
 
             Article article = (Article)(object)this.oFieldDataManager.Item;

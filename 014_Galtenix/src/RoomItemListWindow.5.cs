@@ -85,7 +85,7 @@ public partial class RoomItemListWindow
                     }
                     oRW.LinkSpaceAndRoom(oItem, oRoom, true, true, true);
                     myDialog.AppendProgress(oRoom.RoomFunctionNumber + " - " + oRoom.Name);
-                    myDialog.Position = (n + 1U);
+                    myDialog.Position = (int)(n + 1U);
                 }
                 this.CurrentRoomCoreChanged();
                 myDialog.EndDialog(new __Usual[] {

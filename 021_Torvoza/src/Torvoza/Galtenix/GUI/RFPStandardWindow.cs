@@ -88,7 +88,7 @@ namespace Torvoza.Galtenix.GUI
 				if (!VulcanRTFuncs.Functions.Empty(oHyper) && VulcanRTFuncs.Functions.IsInstanceOfUsual(oHyper.Cargo, "EQUIPMENTLISTTYPE"))
 				{
 					EquipmentListType oListType = (EquipmentListType)__Usual.ToObject(oHyper.Cargo);
-					RoomManager oRoomManager = oProject.RoomManager;
+					RoomManager oRoomManager = (RoomManager)oProject.RoomManager;
 					oRoomManager.OpenRoomArticleQuantityWindow(oRoom, null, oListType, false);
 				}
 			}
