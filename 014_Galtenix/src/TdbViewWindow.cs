@@ -2,6 +2,7 @@
 
 using System;
 using TdbComponentTabWindow = Torvoza.Galtenix.Classes.TdbComponentTabWindow;
+using ProjectWindow = Torvoza.Galtenix.ProjectWindow;
 
 public class TdbViewWindow : Vo.ProjectLibrary.SplitWindowWithIfcPane
 	{
@@ -178,7 +179,7 @@ public virtual void _AddTdbCompSysToolbar ( Vo.ProjectLibrary._Menu oMenu, Syste
 		((Vulcan.VO.ToolBar)oToolbar).DisableItem((Vulcan.__Usual)this.nZoomOutMenuId) ;
 		((Vulcan.VO.ToolBar)oToolbar).DisableItem((Vulcan.__Usual)this.nZoomInMenuId) ;
 	}
-	((Vulcan.VO.SplitWindow)this).ToolBar = VulcanRTFuncs.Functions.IVarPut(Vulcan.__Usual.ToObject(this.Menu), "Toolbar", Vulcan.__Usual.op_Implicit((System.Object)oToolbar));
+	((Vulcan.VO.SplitWindow)this).ToolBar = (Vulcan.VO.ToolBar)VulcanRTFuncs.Functions.IVarPut(Vulcan.__Usual.ToObject(this.Menu), "Toolbar", Vulcan.__Usual.op_Implicit((System.Object)oToolbar));
 	((Vo.ProjectLibrary._DropDownToolBar)oToolbar).EnableButtonDropDown(1292, (Vo.ProjectLibrary._Menu)new Vo.ProjectLibrary.SearchDropDownMenu(Vulcan.__Usual.op_Implicit((System.Object)this.oProject), (Vulcan.__Usual)3, Vulcan.__Usual.op_Implicit((System.Object)oTdbMan), Vulcan.__Usual.op_Implicit((System.Object)oMenu)), false) ;
 	
 	this.oQuickSearchSLE = new Vo.ProjectLibrary.SearchSingleLineEdit(Vulcan.__Usual.op_Implicit((System.Object)this), (Vulcan.__Usual)(-1), Vulcan.__Usual.op_Implicit((System.Object)new Vulcan.VO.Point((Vulcan.__Usual)0, (Vulcan.__Usual)0)), Vulcan.__Usual.op_Implicit((System.Object)new Vulcan.VO.Dimension((Vulcan.__Usual)20, (Vulcan.__Usual)150)));
@@ -455,7 +456,7 @@ private void DoMoveSystemToAnotherProject ( System.Boolean lFromCurrent ) {
 		}
 		// When moving out, the contracts offered are the target project's, so a new manager is
 		// built for it. When pulling in, this project's manager already applies.
-		oTdbMan = new Torvoza.Galtenix.Classes.TdbManager(Vulcan.__Usual.op_Implicit((System.Object)oToProject));
+		oTdbMan = new Torvoza.Galtenix.Classes.TdbManager(oToProject);
 	}
 	else {
 		oFromProject = this.GetProjectToMoveToOrFrom();

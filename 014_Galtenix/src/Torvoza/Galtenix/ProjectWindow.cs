@@ -30,6 +30,14 @@ using Array = Vulcan.__Array;
 using Functions = global::Library.Functions;
 using MidafenViewModel = SYVARO.MainWindow.ViewModels.MidafenViewModel;
 using Pointer = Vulcan.VO.Pointer;
+using static VulcanVOWin32APILibrary.Constants;
+using EquipmentTemplateWindow = Torvoza.Galtenix.Modules.Equipment.EquipmentTemplateWindow;
+using FinishesForRoomExcelImporterDialog = Torvoza.Galtenix.VO.Dialogs.FinishesForRoomExcelImporterDialog;
+using FinishesForRoomTemplateExcelImporterDialog = Torvoza.Galtenix.ProjectLibrary.FinishesForRoomTemplateExcelImporterDialog;
+using RoomExcelImporterDialog = Torvoza.Galtenix.Library.RoomExcelImporterDialog;
+using SettingsWindow = Torvoza.Galtenix.Desktop.SettingsWindow;
+using StandardRoomWindow = Vo.StandardRoomWindow;
+using WelcomeWindowViewModel = ProjectLibrary.WelcomeWindowViewModel;
 
 
 namespace Torvoza.Galtenix
@@ -89,7 +97,7 @@ namespace Torvoza.Galtenix
             Pointer = new Pointer(5);
             IfcConfigurationViewModel aModel = new IfcConfigurationViewModel(oProject);
             IfcConfigurationView view = new IfcConfigurationView {DataContext = aModel};
-            WpfChildWindow oChild = new WpfChildWindow(this, view);
+            WpfChildWindow oChild = new WpfChildWindow(this, Usual.op_Implicit(view));
             oChild.Caption = Language.Language.GetLang("LANG_IFC_CONFIGURATION");
             oChild.CloseCommand = aModel.CloseEditorCommand;
             aModel.RequestCloseEventHandler += oChild.WindowCloseEventHandler;
@@ -104,7 +112,7 @@ namespace Torvoza.Galtenix
 
         public virtual int GetRoomTemplatesViewModel(params Usual[] aArgs)
         {
-            int hViewModel = (int)new StandardRoomWindow(this, oProject).Handle();
+            int hViewModel = (int)new StandardRoomWindow(this, Usual.op_Implicit(oProject)).GetHandle();
 
             return hViewModel;
         }
@@ -305,7 +313,7 @@ namespace Torvoza.Galtenix
             {
                 MidafenImportViewModel aVM = new MidafenImportViewModel(oProject, oProject.EDM.Query);
                 Midafen.IfcImport.View.MidafenImportView aView = new Midafen.IfcImport.View.MidafenImportView() {DataContext = aVM};
-                WpfChildWindow oChild = new WpfChildWindow(this, aView);
+                WpfChildWindow oChild = new WpfChildWindow(this, Usual.op_Implicit(aView));
                 oChild.Caption = Language.Language.GetLang("LANG_OPEN_MIDAFEN_IFC_IMPORT");
                 oChild.Size = new Dimension(1000, 600);
                 oChild.CloseCommand = aVM.WindowCloseCommand;
@@ -449,7 +457,7 @@ namespace Torvoza.Galtenix
             Midafen.IfcImport.View.MidafenEditConfigurationView aView = new Midafen.IfcImport.View.MidafenEditConfigurationView() {
                 DataContext = aVM
                             };
-            WpfChildWindow oChild = new WpfChildWindow(this, aView);
+            WpfChildWindow oChild = new WpfChildWindow(this, Usual.op_Implicit(aView));
             oChild.Caption = Language.Language.GetLang("LANG_OPEN_EDIT_MIDAFEN_IFC_IMPORT_CONFIGURATIONS");
             oChild.Size = new Dimension(800, 600);
             oChild.CloseCommand = aVM.WindowCloseCommand;
@@ -542,7 +550,7 @@ namespace Torvoza.Galtenix
         {
             Pointer = new Pointer(5);
             var aModel = new EDMConnectionViewModel(new View.EDMConnectionView(), oProject);
-            WpfChildWindow aChild = new WpfChildWindow(this, aModel.View) { Caption = Language.Language.GetLang("LANG_CONNECT_IFC") };
+            WpfChildWindow aChild = new WpfChildWindow(this, Usual.op_Implicit(aModel.View)) { Caption = Language.Language.GetLang("LANG_CONNECT_IFC") };
             aModel.RequestCloseEventHandler += aChild.WindowCloseEventHandler;
             aChild.Size = new Dimension(650, 485);
             aChild.Show();
@@ -568,7 +576,7 @@ namespace Torvoza.Galtenix
 
             if (!Empty(__Usual.op_Implicit(oProject.EDM)))
             {
-                IfcRuleCheckerWindow aChecker = new IfcRuleCheckerWindow(this, oProject);
+                IfcRuleCheckerWindow aChecker = new IfcRuleCheckerWindow(this, Usual.op_Implicit(oProject));
                 Functions.CenterWin(aChecker);
                 aChecker.Show();
             }
@@ -882,7 +890,7 @@ namespace Torvoza.Galtenix
 
         public virtual void OpenLogWindow(params Usual[] aArgs)
         {
-            LogViewWindow aLog = new LogViewWindowItem(this, Usual.op_Implicit(Project));
+            LogViewWindowItem aLog = new LogViewWindowItem(this, Usual.op_Implicit(Project));
             aLog.Show();
         }
 
@@ -953,9 +961,9 @@ namespace Torvoza.Galtenix
         public virtual void OpenDrawingModule()
         {
             Pointer = new Pointer(5);
-            var aModel = new Graph.ViewModel.MainViewModel(oProject);
+            var aModel = new Graph.ViewModel.MainViewModel();
             Graph.View.FunctionPlannerControl view = new Graph.View.FunctionPlannerControl();
-            WpfChildWindow oChild = new WpfChildWindow(this, view);
+            WpfChildWindow oChild = new WpfChildWindow(this, Usual.op_Implicit(view));
             oChild.Caption = Language.Language.GetLang("LANG_DRAWING_MODULE");
             oChild.Size = new Dimension(1000, 600);
             oChild.CloseCommand = aModel.WindowCloseCommand;
@@ -1029,7 +1037,7 @@ namespace Torvoza.Galtenix
 
         public virtual bool OpenIfcFile()
         {
-            IfcConfiguration oConfiguration = null;
+            Vo.Library.IfcConfiguration oConfiguration = null;
             string cFileName = "";
 
 
@@ -1120,14 +1128,14 @@ namespace Torvoza.Galtenix
                     string cConfigurationName = oProject.ReadRegistryProjectPreference("IfcLastUsedConfiguration");
                     if (!Empty(cConfigurationName))
                     {
-                        oConfiguration = IfcConfiguration.GetConfiguration(oProject.Connection, cConfigurationName);
+                        oConfiguration = Vo.Library.IfcConfiguration.GetConfiguration(oProject.Connection, cConfigurationName);
                     }
                     // If there is no last-used configuration, or it cannot be found, "BASIC" is
                     // used.
                     if (Empty(__Usual.op_Implicit(oConfiguration)))
                     {
                         //When we don't have a configuration use the default
-                        oConfiguration = IfcConfiguration.GetConfiguration(oProject.Connection, "BASIC");
+                        oConfiguration = Vo.Library.IfcConfiguration.GetConfiguration(oProject.Connection, "BASIC");
                     }
 
                     aEDMConnectionManager.SetProjectConnection(oConfiguration);
@@ -1336,7 +1344,7 @@ namespace Torvoza.Galtenix
             else
             {
                 SetPointerHourGlass();
-                oWindow = new StandardRoomWindow(this, oProject);
+                oWindow = new StandardRoomWindow(this, Usual.op_Implicit(oProject));
                 Functions.CenterWin(oWindow);
                 oWindow.Show();
 
@@ -1486,9 +1494,9 @@ namespace Torvoza.Galtenix
 
         public virtual void OpenExcelConfigWindow(int nExportId, System.Action oCloseAction)
         {
-            var view = new SYVARO.ExcelExport.Views.ExcelExportDialogView();
-            var viewModel = new SYVARO.ExcelExport.ViewModels.ExcelExportDialogViewModel(view, nExportId);
-            WpfChildWindow oChild = new WpfChildWindow(this, view);
+            var view = new global::SYVARO.ExcelExport.Views.ExcelExportDialogView();
+            var viewModel = new global::SYVARO.ExcelExport.ViewModels.ExcelExportDialogViewModel(view, nExportId);
+            WpfChildWindow oChild = new WpfChildWindow(this, Usual.op_Implicit(view));
             oChild.Caption = Language.Language.GetLang("LANG_EXCEL_REPORTS");
             oChild.Size = new Dimension(800, 600);
             oChild.CloseAction = oCloseAction;
@@ -1519,7 +1527,7 @@ namespace Torvoza.Galtenix
             var model = new WelcomeWindowViewModel(oProject, this);
             var view = new View.WelcomeWindow { DataContext = model };
 
-            WpfChildWindow oChild = new WpfChildWindow(this, view);
+            WpfChildWindow oChild = new WpfChildWindow(this, Usual.op_Implicit(view));
             oChild.Caption = Language.Language.GetLang("LANG_WELCOME") + " " + oProject.Constructor + " - " + oProject.Name;
             oChild.Size = new Dimension(650, 485);
             oChild.Show();

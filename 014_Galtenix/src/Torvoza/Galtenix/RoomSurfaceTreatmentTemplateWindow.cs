@@ -1,10 +1,12 @@
 using Vulcan;
+using Functions = VulcanRTFuncs.Functions;
 using Vulcan.VO;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Classes;
 using TemplateWindow = Torvoza.Galtenix.Desktop.TemplateWindow;
+using SurfaceTreatmentWindow = WindowsLib.ProjectWindows.SurfaceTreatmentWindow;
 
 namespace Torvoza.Galtenix
 {

@@ -46,7 +46,7 @@ namespace Pri.GalteNix
                 searchItem = new TreeViewItem();
                 searchItem.Bold = true;
                 searchItem.NameSym = new __Symbol("SEARCH");
-                searchItem.Value = new SearchLevelItem(0, "Search", (Torvoza.Galtenix.Classes.Project)null);
+                searchItem.Value = __Usual.op_Implicit(new SearchLevelItem(0, "Search", (Torvoza.Galtenix.Classes.Project)null));
                 // With an empty description the caption is just the localized word; otherwise the
                 // description follows in quotes.
                 searchItem.TextValue = Language.GetLang("LANG_SEARCH") + (Functions.Empty(name) ? "" : (" - '" + name + "'"));
@@ -252,6 +252,33 @@ namespace Pri.GalteNix
             oViewWindow.RoomTabChanged((Vo.ProjectLibrary.LevelItemTreeWindow)__Usual.ToObject(((Vulcan.VO.TabControl)this.oTabControl).SelectedTabPage));
             VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
             return __Usual._NIL;
+        }
+
+        // RoomViewWindow's model viewer switches: the viewer and the model data flag go to every
+        // tree page that takes them, as RoomViewTabWindow hands them to its pages.
+        public virtual void SetIfcViewer(IfcViewerWindow oViewer)
+        {
+            for (int nI = 1; nI <= (int)this.oTabControl.TabCount; nI++)
+            {
+                object oPage = __Usual.ToObject(this.oTabControl.GetTabPage((__Usual)nI));
+                if (Functions.IsAssign(oPage, "IFCVIEWER"))
+                    Functions.IVarPut(oPage, "IFCVIEWER", __Usual.op_Implicit(oViewer));
+            }
+        }
+
+        public virtual void ShowIfcData(bool lShow)
+        {
+            for (int nI = 1; nI <= (int)this.oTabControl.TabCount; nI++)
+            {
+                object oPage = __Usual.ToObject(this.oTabControl.GetTabPage((__Usual)nI));
+                if (Functions.IsAssign(oPage, "SHOWIFCDATA"))
+                    Functions.IVarPut(oPage, "SHOWIFCDATA", (__Usual)lShow);
+            }
+        }
+
+        public virtual void UpdateIfcStatusForSelectedAndParentLevels()
+        {
+            this.oRoomLevelTreeWindow.UpdateIfcStatusForSelectedAndParentLevels();
         }
     }
 }
