@@ -2,14 +2,14 @@ using System.Linq;
 
 using Desktop.Articles.ArticleDialog;
 using Desktop.Common.Events;
+using Desktop.Common.Perspective;
+using Desktop.Reports;
 using Desktop.Rooms.RoomDialog;
 
 using Domain;
 
 using Frontend.Infrastructure.DI;
-
-using Project = Torvoza.Galtenix.Classes.Project;
-using ProjectBase = Torvoza.Galtenix.Classes.ProjectBase;
+using Frontend.WPF.Dialogs;
 
 namespace Galtenix.Client.GlobalEvents
 {
@@ -38,14 +38,22 @@ namespace Galtenix.Client.GlobalEvents
         }
 
         /// <summary>
-        /// The report's option dialog of the project's report manager, with the preset method
-        /// result and the extra options the request carries.
+        /// The report's option dialog (009's PDF report dialog) in its own mediator scope: the
+        /// report is selected, which loads its fields and print options, then the options the
+        /// request carries are set over them.
         /// </summary>
         private void ShowReportDialog(RequestReportDialog request)
         {
-            var reportManager = (JrxmlReportManager)((Project)ProjectBase.CurrentInstance).ReportManager;
-            reportManager.RunReportShowDialog(request.ReportId, request.OptionMethodName ?? "", request.OptionMethodText ?? "",
-                request.OptionMethodValue ?? "", request.Options ?? "");
+            using (var scope = new NewMediatorScope("ReportDialog"))
+            {
+                var report = itemMapperBuilderFactory.Get<Report>().GetItem(request.ReportId);
+                var contentViewModel = Container.Instance.Get<PdfReportContentViewModel>();
+                scope.Scope.For<Report>().Selection.Set(report);
+                contentViewModel.SetExtraFieldValues(request.Options ?? "");
+                var dialogViewModel = new PdfReportDetailsDialogViewModel(contentViewModel) { Report = report };
+                DialogHelper.ShowModalStatic(new PdfReportDetailsDialogView { DataContext = dialogViewModel });
+                contentViewModel.OnClose();
+            }
         }
     }
 }
