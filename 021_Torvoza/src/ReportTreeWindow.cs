@@ -10,6 +10,8 @@ using Vo.Library;
 using Vo.ProjectLibrary;
 using Vulcan;
 using ProjectExcelExportLevel = Torvoza.Galtenix.Excel.ProjectExcelExportLevel;
+using StaticExcelExportLevel = Torvoza.Galtenix.Excel.StaticExcelExportLevel;
+using ExcelExport = Torvoza.Galtenix.Classes.Excel.ExcelExport;
 using PdfStaticReportLevel = JrxmlUI.PdfStaticReportLevel;
 using StaticReportLevel = JrxmlUI.StaticReportLevel;
 

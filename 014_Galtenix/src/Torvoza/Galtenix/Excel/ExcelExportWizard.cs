@@ -207,7 +207,7 @@ namespace Torvoza.Galtenix.Excel {
         /// or editable configurations.
         /// </summary>
         public virtual void ShowDropDownButtonMenu() {
-            oCurrentController.ShowDropDownButtonMenu(new Vulcan.__Usual[0]);
+            oCurrentController.ShowDropDownButtonMenu();
         }
         
         public void DeleteExport() {
@@ -480,9 +480,9 @@ namespace Torvoza.Galtenix.Excel {
                 if (!String.IsNullOrEmpty(oConfig.PathToSavedTemplateFile))
                 {
                     // file has alread been opened once, so we just need to set the excel wrapper to it.                                        
-                    oExcel.SheetNumber = oConfig.SheetNumber;
+                    oExcel.SetSheetNumber(oConfig.SheetNumber);
                     // Sheet number and start cell are set before the path, in both branches alike.
-                    oExcel.DataStartCell = oConfig.DataStartCell;
+                    oExcel.SetDataStartCell(oConfig.DataStartCell);
                     // The same setup as in the else branch, minus writing the file.
                     oExcel.SetFilePathToOpen(oConfig.PathToSavedTemplateFile, false);                                        
 
@@ -505,8 +505,8 @@ namespace Torvoza.Galtenix.Excel {
                     oFS.Close();
 
 
-                    oExcel.SheetNumber = oConfig.SheetNumber;
-                    oExcel.DataStartCell = oConfig.DataStartCell;
+                    oExcel.SetSheetNumber(oConfig.SheetNumber);
+                    oExcel.SetDataStartCell(oConfig.DataStartCell);
                     oExcel.SetFilePathToOpen(oConfig.PathToSavedTemplateFile, false);                                        
                 }
             }
