@@ -144,7 +144,7 @@ namespace Torvoza.Galtenix
             oGUIElementMultiLine.OwnerAlignment = 4224U;
             // Each field cache exists only to carry the Label. The label is the key under which
             // the entered value is read back, so it must stay unique among the option fields.
-            oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Character, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", "", "", 0, 2, 0, "", 0);
+            oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Char, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", 0, 2, 0, "", 0);
             oDCField.Label = "report-title";
             oGUIElementMultiLine.FieldCache = oDCField;
             oDrawer.Add(new __Array(new __Usual[] { Vulcan.__Usual.op_Implicit(oGUIElementFixedText), Vulcan.__Usual.op_Implicit(oGUIElementMultiLine) }));
@@ -156,7 +156,7 @@ namespace Torvoza.Galtenix
             oGUIElementMultiLine = new GUIElementMultiLine(new __Array(new __Usual[] { 180, 2 }), 2);
             
             oGUIElementMultiLine.OwnerAlignment = 4224U;
-            oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Character, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", "", "", 0, 2, 0, "", 0);
+            oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Char, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", 0, 2, 0, "", 0);
             oDCField.Label = "report-subtitle";
             oGUIElementMultiLine.FieldCache = oDCField;
             oDrawer.Add(new __Array(new __Usual[] { Vulcan.__Usual.op_Implicit(oGUIElementFixedText), Vulcan.__Usual.op_Implicit(oGUIElementMultiLine) }));
@@ -168,7 +168,7 @@ namespace Torvoza.Galtenix
             oGUIElementPaperSize = new GUIElementComboBox(new __Array(new __Usual[] { "A3", "A4", "Ledger", "Letter", "Tabloid" }), 4);
             oGUIElementPaperSize.DefaultVal = this.GetDefaultPaperSize();
             oGUIElementPaperSize.OwnerAlignment = 4224U;
-            oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Integer, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", "", "", 0, 0, 0, "", 0);
+            oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Integer, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", 0, 0, 0, "", 0);
             oDCField.Label = "paper-size";
             oGUIElementPaperSize.FieldCache = oDCField;
             oDrawer.Add(new __Array(new __Usual[] { Vulcan.__Usual.op_Implicit(oGUIElementFixedText), Vulcan.__Usual.op_Implicit(oGUIElementPaperSize) }));
@@ -199,7 +199,7 @@ namespace Torvoza.Galtenix
             // PDF is preselected by its value, not by its display text.
             oGUIElementFormat.DefaultVal = "application/pdf";
             oGUIElementFormat.OwnerAlignment = 4224U;
-            oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Integer, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", "", "", 0, 0, 0, "", 0);
+            oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Integer, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", 0, 0, 0, "", 0);
             oDCField.Label = "output-format";
             oGUIElementFormat.FieldCache = oDCField;
             oDrawer.Add(new __Array(new __Usual[] { Vulcan.__Usual.op_Implicit(oGUIElementFixedText), Vulcan.__Usual.op_Implicit(oGUIElementFormat) }));
@@ -214,7 +214,7 @@ namespace Torvoza.Galtenix
             oGUIElementLandscape = new GUIElementLogical();
             
             oGUIElementLandscape.OwnerAlignment = 4224U;
-            oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Logic, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", "", "", 0, 0, 0, "", 0);
+            oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Logic, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", 0, 0, 0, "", 0);
             oDCField.Label = "landscape";
             oGUIElementLandscape.FieldCache = oDCField;
             
@@ -223,7 +223,7 @@ namespace Torvoza.Galtenix
             oGUIElementFixedTextFrontpage.OwnerAlignment = 4224U;
             oGUIElementFrontpage = new GUIElementLogical();
             oGUIElementFrontpage.OwnerAlignment = 4224U;
-            oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Logic, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", "", "", 0, 0, 0, "", 0);
+            oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Logic, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", 0, 0, 0, "", 0);
             oDCField.Label = "frontpage";
             oGUIElementFrontpage.FieldCache = oDCField;
             // Landscape and front page share one drawer row. The row holds two label and control
@@ -237,7 +237,7 @@ namespace Torvoza.Galtenix
             // control has already been added to its row, so the reuse does not replace it.
             oGUIElementFrontpage = new GUIElementLogical();
             oGUIElementFrontpage.OwnerAlignment = 4224U;
-            oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Logic, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", "", "", 0, 0, 0, "", 0);
+            oDCField = new FieldCache(null, "", "", Infrastructure.FieldDataType.Logic, 0, false, "", null, new string[0] , 0, false, "", false, false, "", 0, 0, "field", "", "", 0, 0, 0, "", 0);
             oDCField.Label = "no-selection";
             oGUIElementFrontpage.FieldCache = oDCField;
             oDrawer.Add(new __Array(new __Usual[] { Vulcan.__Usual.op_Implicit(oGUIElementFixedText), Vulcan.__Usual.op_Implicit(oGUIElementFrontpage) }));

@@ -230,7 +230,7 @@ namespace Torvoza.Galtenix.Excel
 		public override sealed void SetExportConfiguration(ExportConfiguration oConfig)
 		{
 			base.SetExportConfiguration(oConfig);
-			oProject.ReportManager.ResetOptionWindowControls(oRestrictionWin);
+			((global::ReportManager)oProject.ReportManager).ResetOptionWindowControls(oRestrictionWin);
 
 			if (this.oConfig.BuiltIn)
 			{
@@ -242,7 +242,7 @@ namespace Torvoza.Galtenix.Excel
 			else
 			{
 				if (!String.IsNullOrEmpty(this.oConfig.Filter))
-					oProject.ReportManager.FillExcelOptionsInFlagWindow(oRestrictionWin, this.oConfig.Filter, false);
+					((global::ReportManager)oProject.ReportManager).FillExcelOptionsInFlagWindow(oRestrictionWin, this.oConfig.Filter, false);
 
 				oListView.RestoreIncludedColumns(this.oConfig.IncludedColumns);
 			}
@@ -269,7 +269,7 @@ namespace Torvoza.Galtenix.Excel
 
     protected sealed override string GetFilter()
     {
-      string filter = oProject.ReportManager.ExtractOptionsFromFlagWindow(oRestrictionWin);
+      string filter = ((global::ReportManager)oProject.ReportManager).ExtractOptionsFromFlagWindow(oRestrictionWin);
 
       return filter;
     }

@@ -39,7 +39,7 @@ namespace Torvoza.Galtenix.Excel
 		/// </summary>
 		public virtual void Edit()
 		{
-			global::Desktop.Common.ExcelExport.Views.ExcelExportDialogView view = new global::Desktop.Common.ExcelExport.Views.ExcelExportDialogView();
+			global::Desktop.Reports.ExcelExport.Views.ExcelExportDialogView view = new global::Desktop.Reports.ExcelExport.Views.ExcelExportDialogView();
 			global::Desktop.Common.ExcelExport.ViewModels.ExcelExportDialogViewModel viewModel = new global::Desktop.Common.ExcelExport.ViewModels.ExcelExportDialogViewModel(view, oProject.User, this.oExport.ExportId);
 			view.Title = Languages.Language.GetLang("LANG_EXCEL_REPORTS");
 			view.Height = 600;
