@@ -6,6 +6,7 @@ using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using GUICacheContainerLevel = renraVo.GUICacheContainerLevel;
+using FunctionProgramTopWindow = galteNix2.FunctionProgramTopWindow;
 
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class FPFieldTreeSelectorWin : Vo.ProjectLibrary.LevelItemTreeWindow 
@@ -50,7 +51,7 @@ public class FPFieldTreeSelectorWin : Vo.ProjectLibrary.LevelItemTreeWindow
             // among its children, oPCL and its own ancestors are added first, so the tree node for
             // oCLI always has a parent node to hang under.
             GUICacheContainerLevel oPCL = (GUICacheContainerLevel)(object)oCLI.Parent;
-            if (!Functions.Empty(oPCL.Parent) && Functions.AScan(new __Usual[]{(__Usual)oPCL.Parent.Children, oPCL}) == 0)
+            if (!Functions.Empty(oPCL.Parent) && Functions.AScan(new __Usual[]{(__Usual)oPCL.Parent.Children, __Usual.op_Implicit(oPCL)}) == 0)
             {
                 AddLevelItemAndParents(oPCL);
             }

@@ -9,6 +9,9 @@ using GUICacheContainerLevel = renraVo.GUICacheContainerLevel;
 
 public partial class FPAddItemDynMenu : Vo.ProjectLibrary.DynamicMenu
 {
+    public FPAddItemDynMenu(Project oProject, int nPermissionGroup) : base(oProject, nPermissionGroup) { }
+    /// <summary>VO's Init(oProject, nPermissionGroup, oMenuToRegisterWith): the menu the ADDFIELD items are registered with.</summary>
+    public FPAddItemDynMenu(Project oProject, int nPermissionGroup, _Menu oMenuToRegisterWith) : base(oProject, nPermissionGroup) { this.oMenuToRegisterWith = oMenuToRegisterWith; }
     /// <summary>
     /// Level whose not-yet-added children this menu lists; nothing is built while it is empty.
     /// </summary>
@@ -50,7 +53,7 @@ public partial class FPAddItemDynMenu : Vo.ProjectLibrary.DynamicMenu
                 {
                     // The submenu shares this menu's registration target, so items at any depth
                     // route back to the same owner.
-                    FPAddItemDynMenu cli = new FPAddItemDynMenu(__Usual.op_Implicit(oProject),2,(__Usual)oMenuToRegisterWith);
+                    FPAddItemDynMenu cli = new FPAddItemDynMenu(oProject, 2, oMenuToRegisterWith);
                     cli.BuildAddMenuForItem = oCLI;
                     AppendItem(__Usual.op_Implicit(cli), 3, oCLI.Label);
                     EnableSubMenu(oCLI.Label,true);

@@ -65,9 +65,9 @@ namespace galteNix2
 				return;
 			}
 			this.lToolbarAdded = true;
-			Vo.ProjectLibrary._Menu oItemMenu = new Vo.ProjectLibrary._Menu(new __Usual[]{(__Usual)this.oProject, (__Usual)888});
+			Vo.ProjectLibrary._Menu oItemMenu = new Vo.ProjectLibrary._Menu(this.oProject, 888);
 			this.Menu = (__Usual)oItemMenu;
-			Vo.ProjectLibrary._ToolbarWithIcons oTB = new Vo.ProjectLibrary._ToolbarWithIcons(new __Usual[]{(__Usual)this.oProject, (__Usual)2});
+			Vo.ProjectLibrary._ToolbarWithIcons oTB = new Vo.ProjectLibrary._ToolbarWithIcons(__Usual.op_Implicit(this.oProject), 2);
 			oTB.AppendItemAID(1223, (ResourceID)new Resource_IDT_DOCUMENT_ADD(new __Usual[0]), null);
 			oTB.AppendItemAID(1225, (ResourceID)new Resource_IDT_DISC_BLUE(new __Usual[0]), oItemMenu);
 			this.nRemoveFieldMenuId = oTB.AppendItemParams(new __Symbol("REMOVESELECTEDELEMENT"), Languages.Language.GetLang("LANG_DELETE"), "", (ResourceID)new Resource_IDT_X(new __Usual[0]), 2, 2, 0, oItemMenu);
@@ -87,11 +87,11 @@ namespace galteNix2
 			// already exists.
 			if (this.oFieldTreeWin.TreeIsExpanded)
 			{
-				oTB.ClickItem(new __Usual[]{(__Usual)this.nShowTreeExpandedMenuId});
+				Functions.__InternalSend(oTB, "ClickItem", new __Usual[]{(__Usual)this.nShowTreeExpandedMenuId});
 			}
-			this.ToolBar = (__Usual)oTB;
-			Vo.ProjectLibrary._Menu oAddMenu = new Vo.ProjectLibrary._Menu(new __Usual[]{(__Usual)this.oProject, (__Usual)2});
-			this.oAddFieldDropDownMenu = new global::FPAddItemDynMenu(new __Usual[]{(__Usual)this.oProject, (__Usual)2, (__Usual)oItemMenu});
+			this.ToolBar = oTB;
+			Vo.ProjectLibrary._Menu oAddMenu = new Vo.ProjectLibrary._Menu(this.oProject, 2);
+			this.oAddFieldDropDownMenu = new global::FPAddItemDynMenu(this.oProject, 2, oItemMenu);
 			oAddMenu.AppendItem(new __Usual[]{(__Usual)this.oAddFieldDropDownMenu, (__Usual)3, (__Usual)"AddMenu"});
 			// The add button gets a dropdown whose entries FPAddItemDynMenu fills in. MenuInit
 			// rebuilds them every time the menu opens.
@@ -251,7 +251,7 @@ namespace galteNix2
 				{
 					if (Functions.Empty(this.oEditWin))
 					{
-						this.oEditWin = new FunctionProgramElementFlatWindow(new __Usual[]{__Usual.op_Implicit(this), (__Usual)this.oProject});
+						this.oEditWin = new FunctionProgramElementFlatWindow(new __Usual[]{__Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject)});
 					}
 					this.oFlatWindow = this.oEditWin;
 					this.SetPaneClient(new __Usual[]{(__Usual)this.oEditWin, (__Usual)2});
@@ -260,7 +260,7 @@ namespace galteNix2
 				{
 					if (Functions.Empty(this.oFunctionProgramWin))
 					{
-						this.oFunctionProgramWin = new FunctionProgramWindow(new __Usual[]{__Usual.op_Implicit(this), (__Usual)this.oProject});
+						this.oFunctionProgramWin = new FunctionProgramWindow(new __Usual[]{__Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject)});
 					}
 					this.oFlatWindow = this.oFunctionProgramWin;
 					this.SetPaneClient(new __Usual[]{(__Usual)this.oFunctionProgramWin, (__Usual)2});
@@ -271,7 +271,7 @@ namespace galteNix2
 					{
 						if (Functions.Empty(this.oInfoWin))
 						{
-							this.oInfoWin = new FunctionProgramInfoWindow(new __Usual[]{__Usual.op_Implicit(this), (__Usual)this.oProject});
+							this.oInfoWin = new FunctionProgramInfoWindow(new __Usual[]{__Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject)});
 						}
 						// The info window is not a flat window. Clearing oFlatWindow keeps later
 						// _QuerySave calls off it.
@@ -558,7 +558,7 @@ namespace galteNix2
 				{
 					// The tree was rebuilt with new level item objects. The previous selection is
 					// therefore looked up again through its cache entry.
-					if (Functions.IsInstanceOfUsual((__Usual)this.oPreviosLoadedLI, "GROUPELEMENTCACHECONTAINERLEVEL"))
+					if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(this.oPreviosLoadedLI), "GROUPELEMENTCACHECONTAINERLEVEL"))
 					{
 						GUICacheContainerLevel oLevelItem = this.oFieldTreeWin.GetLevelItemFromWindowCache(this.oPreviosLoadedLI.GUICache);
 						if (!Functions.Empty(oLevelItem))
@@ -745,13 +745,13 @@ namespace galteNix2
 				oFC = (Domain.DynGui.FlagCache)oWC;
 			}
 			Torvoza.Galtenix.Classes.FieldDataManagerWithGroupElementLimit oFM;
-			if (Functions.IsInstanceOfUsual((__Usual)this.oCurrentItem, "ROOMLEVEL"))
+			if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(this.oCurrentItem), "ROOMLEVEL"))
 			{
 				oFM = new Torvoza.Galtenix.Classes.RoomLevelFieldDataManager(this.oProject);
 			}
 			else
 			{
-				if (Functions.IsInstanceOfUsual((__Usual)this.oCurrentItem, "ROOMLEVELTOPITEM"))
+				if (Functions.IsInstanceOfUsual(__Usual.op_Implicit(this.oCurrentItem), "ROOMLEVELTOPITEM"))
 				{
 					oFM = new Torvoza.Galtenix.Classes.ProjectFieldDataManager(this.oProject);
 				}
@@ -760,7 +760,7 @@ namespace galteNix2
 					Library.Functions.DebugOutput(new __Usual[]
 					{
 						(__Usual)"ERROR: Unknown item in load - aborting load",
-						(__Usual)this.oCurrentItem
+						__Usual.op_Implicit(this.oCurrentItem)
 					});
 					return;
 				}
@@ -850,7 +850,7 @@ namespace galteNix2
 			{
 				return;
 			}
-			new LogViewWindowItemStarter().Start(this.oProject, "ENUM_LOG_VIEW_TYPE_FUNCTION_PROGRAM", this.oCurrentItem);
+			new Vo.ProjectLibrary.LogViewWindowItemStarter().Start(this.oProject, "ENUM_LOG_VIEW_TYPE_FUNCTION_PROGRAM", this.oCurrentItem);
 		}
 		
 		[ClipperCallingConvention(new string[] { })]

@@ -19,6 +19,8 @@ using Infrastructure;
 using System.Windows;
 using Microsoft.Office.Interop.Excel;
 using Application = Microsoft.Office.Interop.Excel.Application;
+using FunctionProgramTopWindow = galteNix2.FunctionProgramTopWindow;
+using galteNixRightsEnum = Domain.PermissionLevel;
 
 
 namespace renraVo
@@ -147,7 +149,7 @@ public class FunctionProgramWindow : FlatFlagWindow
 		{
 			if(((FlatFlagSubWindow)oSubWin).__RemoveGroupElementCache(oGEC))
 			{
-				ResizeAndMove(oSubWin.Position);
+				ResizeAndMove((uint)oSubWin.Position);
 				return true;
 			}
 		}

@@ -4,6 +4,7 @@ using Vulcan.VO;
 using Vulcan.Internal;
 
 using Torvoza.Galtenix.Classes;
+using FunctionProgramTopWindow = galteNix2.FunctionProgramTopWindow;
 
 namespace renraVo
 {
@@ -36,7 +37,7 @@ namespace renraVo
       {
          // The owner handle is passed through as given, and the window binds to the current
          // project instance.
-         oWindow = new FunctionProgramTopWindow((IntPtr)ptrOwner.ToPointer(), (Project)ProjectBase.CurrentInstance);
+         oWindow = new FunctionProgramTopWindow((IntPtr)ptrOwner.ToPointer(), __Usual.op_Implicit((Project)ProjectBase.CurrentInstance));
          oWindow.Show();
          // The handle is cast through int, so it is cut to 32 bits in a 64-bit process.
          IntPtr ptrHandle = new IntPtr((int)oWindow.Handle());

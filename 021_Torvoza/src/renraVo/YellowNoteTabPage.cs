@@ -38,8 +38,8 @@ public class YellowNoteTabPage : TabDialogPage
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
 	public override void DrawControls(params __Usual[] a)
 	{
-		DynamicGUIDrawer oDrawer;
-		var oDrawerProperties = new DrawerProperties {
+		Vo.ProjectLibrary.DynamicGUIDrawer oDrawer;
+		var oDrawerProperties = new Vo.ProjectLibrary.DrawerProperties {
 			BorderLabel = string.Format("{0}  ({1})", Language.GetLang("LANG_NOTE"), Language.GetLang("LANG_PRESS_F2_FOR_EXPAND_EDITING")),
 			DrawGroupLabelAsHeading = true,
 			BorderLabelBackground = new Vulcan.VO.Brush(new __Usual[] {new Vulcan.VO.Color(7)})
@@ -47,7 +47,7 @@ public class YellowNoteTabPage : TabDialogPage
 		this.Size = new Vulcan.VO.Dimension(500, 50);
 		var nWidth = (int)(Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Width") - 10);
 		oNoteGE = new GUIElementMultiLine(new __Array(new __Usual[] {nWidth, 6}), 2) {OwnerAlignment = 1152u};
-		oDrawer = new DynamicGUIDrawer(Vulcan.__Usual.op_Implicit(oDrawerProperties));
+		oDrawer = new Vo.ProjectLibrary.DynamicGUIDrawer(Vulcan.__Usual.op_Implicit(oDrawerProperties));
 		oDrawer.Add("", Vulcan.__Usual.op_Implicit(oNoteGE));
 		// The y origin is the canvas height, passed to the drawer as the top of the page.
 		var oBoundingBox = oDrawer.Draw(this, new Vulcan.VO.Point(5, Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height")));

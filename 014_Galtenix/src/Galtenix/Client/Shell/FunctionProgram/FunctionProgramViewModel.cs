@@ -42,7 +42,7 @@ namespace Galtenix.Client.Shell.FunctionProgram
             // Top-level levels have no ParentId and are passed with parent 0. The level is loaded
             // before the window receives it.
             Torvoza.Galtenix.Classes.RoomLevel roomLevelDb = new Torvoza.Galtenix.Classes.RoomLevel(roomLevel.Id, roomLevel.Name, (Torvoza.Galtenix.Classes.Project)project, roomLevel.Number, roomLevel.ParentId ?? 0);
-            roomLevelDb.Load();
+            roomLevelDb.Load(null);
             startWindow.FunctionProgramTopWindow?.Load(roomLevelDb, false);
         }
 
