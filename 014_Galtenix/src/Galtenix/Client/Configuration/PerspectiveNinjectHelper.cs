@@ -4,6 +4,7 @@ using Desktop.Common.Articles;
 using Desktop.Common.Firms.ViewModels;
 using Desktop.Common.MainViews;
 using Desktop.Common.Perspective;
+using Desktop.Systems.Navigation;
 using Galtenix.Client.MainViews.Articles;
 using Galtenix.Client.MainViews.Documents;
 using Galtenix.Client.MainViews.Firms;

@@ -1,0 +1,57 @@
+using Desktop.Common;
+using Desktop.Common.Filter.Commands;
+using Desktop.Common.Occurrences.Commands;
+using Desktop.Common.Toolbar.Controls;
+using Desktop.Rooms.Commands;
+using Desktop.Systems.Commands;
+using Languages;
+
+namespace Galtenix.Client.MainViews.Common.Tabs
+{
+    /// <summary>
+    /// The other part of SystemsTab (held nowhere; written from OnBuildGroups, its sibling groups and
+    /// the component and search groups of SYVARO's older SystemsTab).
+    /// </summary>
+    internal partial class SystemsTab
+    {
+        private ToolbarGroupViewModel CreateGeneralGroup()
+        {
+            return new ToolbarGroupViewModel(new[]
+            {
+                new ToolbarButtonViewModel(scope, cmdFactory.Create<CreateComponentCommand>(), "ComponentIcon", "AddIcon")
+                {
+                    UseLargeIcon = true,
+                    ToolTipConstant = "LANG_TOOLTIP_NEW_COMPONENT"
+                },
+                new ToolbarButtonViewModel(scope, cmdFactory.Create<DeleteOccurrenceCommand>(), "ComponentIcon", "RemovePermanentlyIcon")
+                {
+                    ToolTipConstant = "LANG_TOOLTIP_LANG_DELETE_COMPONENT"
+                },
+                new ToolbarButtonViewModel(scope, cmdFactory.Create<OpenArticleForOccurrenceCommand>(), "ArticleIcon")
+                {
+                    ToolTipConstant = "LANG_TOOLTIP_OPEN_OCCURRENCE_ITEM"
+                }
+            }, 2)
+            {
+                Header = Language.GetLang("LANG_COMPONENT"),
+                IconName = "ComponentIconBw"
+            };
+        }
+
+        private ToolbarGroupViewModel CreateSearchGroup()
+        {
+            return new ToolbarGroupViewModel(new[]
+            {
+                new ToolbarButtonViewModel(scope, cmdFactory.Create<ClearSearchCommand>(), "SearchIcon", "RemoveIcon")
+                {
+                    UseLargeIcon = true,
+                    ToolTipConstant = "LANG_TOOLTIP_CLEAR_SEARCH"
+                }
+            }, 0, new Desktop.Common.VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfNoSearchSelectionRule(scope) }))
+            {
+                Header = Language.GetLang("LANG_SEARCH"),
+                IconName = "SearchIconBw"
+            };
+        }
+    }
+}
