@@ -26,6 +26,23 @@ namespace Galtenix.Client.Shell.FunctionProgram
         public IView TreeView => treeView.View;
 
         /// <summary>
+        /// Written from its fields and callers (the constructor is held nowhere): the tree reports its
+        /// selection here, the legacy host shows the VO top window the starter builds and disposes.
+        /// </summary>
+        public FunctionProgramViewModel(Mediator scope, IProject project, UiThreadMarshaller threadMarshaller, FunctionProgramTreeViewModel treeView)
+        {
+            this.scope = scope;
+            this.project = project;
+            this.threadMarshaller = threadMarshaller;
+            this.treeView = treeView;
+            treeView.Owner = this;
+            treeView.Setup();
+            treeView.ReloadData();
+            startWindow = new StartFunctionProgramTopWindow();
+            LegacyContentHost = new Desktop.Common.Dialogs.Legacy.LegacyContentHostView(new Desktop.Common.Dialogs.Legacy.ControlHost(startWindow.Start, DisposeStartWindow));
+        }
+
+        /// <summary>
         /// Does nothing while no top window is open. The project is loaded as a top item with id 0.
         /// </summary>
         public void OnProjectSelectionChanged(ProjectEntity projectEntity)
