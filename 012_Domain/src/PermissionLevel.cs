@@ -49,6 +49,8 @@ namespace Domain
         // 014's RoomManager/RoomItemListWindow compare the same rights with 2; 021's excel updater
         // keeps it as "has limited room rights".
         ReadWriteUpdate = Limited,
+        // 021 RoomPictureAndDocumentsTabPage turns read-only only above it; 014's twin compares the room rights with 2.
+        UserWrite = Limited,
         SecretaryPermission = Limited,
         RestrictedWrite = Limited,
         // 004's occurrence sync refuses to create occurrences above it, as Occurrence.IsReadOnly is above LimitedWrite.

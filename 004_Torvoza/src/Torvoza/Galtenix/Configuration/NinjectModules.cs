@@ -121,6 +121,16 @@ namespace Torvoza.Galtenix.Configuration
         public override void Load()
         {
             Bind<IUserClassificationEntriesCache>().ToMethod(GetClassificationEntriesCache);
+
+            // Bound by no module, one class each; the plug-ins (and the client) load this module: 015/026 attribute
+            // configuration dialogs and sync view models, 026 ArticleSync/SystemSync/OpenEquipment, OpenOccurrenceCommand,
+            // RevitExternalRoomAttributeManager.Create (R3's room values).
+            Bind<ViewModel.IAttributeConfigurationEditViewModelFactory>().To<ViewModel.AttributeConfigurationEditViewModelFactory>();
+            Bind<Addins.Syncing.ICategoryConfigurationGroupFactory>().To<Addins.Syncing.CategoryConfigurationGroupFactory>();
+            Bind<Addins.Syncing.ICategorySelectionRegistryPersister>().To<Addins.Syncing.CategorySelectionRegistryPersister>();
+            Bind<Addins.Syncing.ICategoryRegistryKeyGenerator>().To<Addins.Syncing.CategoryRegistryKeyGenerator>();
+            Bind<Services.Domain.IOccurrenceRoomService>().To<Services.Domain.OccurrenceRoomService>();
+            Bind<IUnitPreferences>().To<UnitPreferences>();
         }
 
         private static IUserClassificationEntriesCache GetClassificationEntriesCache(IContext ct)
