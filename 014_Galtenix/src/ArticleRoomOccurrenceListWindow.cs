@@ -4,6 +4,9 @@ using Torvoza.Galtenix.Classes;
 using VO = Vulcan.VO;
 using RT = VulcanRTFuncs.Functions;
 using Lang = Torvoza.Galtenix.Language.Language;
+using RoomChooseDialog = Vo.ProjectLibrary.RoomChooseDialog;
+using NewRoomArticleQuantityDialog = renraVo.NewRoomArticleQuantityDialog;
+using NewStandardRoomArticleQuantityDialog = renraVo.NewStandardRoomArticleQuantityDialog;
 
 public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 {
@@ -303,7 +306,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 		// article leaves aItems as it was.
 		if (lShowIfc)
 		{
-			Torvoza.Galtenix.ProjectLibrary.IFC.IfcArticleReader oReader = new Torvoza.Galtenix.ProjectLibrary.IFC.IfcArticleReader((__Usual)oProject);
+			Torvoza.Galtenix.ProjectLibrary.IFC.IfcArticleReader oReader = new Torvoza.Galtenix.ProjectLibrary.IFC.IfcArticleReader(__Usual.op_Implicit(oProject));
 			if (oArticle == null)
 			{
 				aItems = oReader.GetArticleOccurrencePlanned(oIfcElementType);
@@ -525,11 +528,11 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 		// whole selection.
 		if (RT.IsInstanceOf(oAO, "STANDARDROOMARTICLEOCCURRENCE"))
 		{
-			oDlgNewA = new NewStandardRoomArticleQuantityDialog(__Usual.op_Implicit(this), (__Usual)oProject);
+			oDlgNewA = new NewStandardRoomArticleQuantityDialog(__Usual.op_Implicit(this), __Usual.op_Implicit(oProject));
 		}
 		else
 		{
-			oDlgNewA = new NewRoomArticleQuantityDialog(__Usual.op_Implicit(this), (__Usual)oProject);
+			oDlgNewA = new NewRoomArticleQuantityDialog(__Usual.op_Implicit(this), __Usual.op_Implicit(oProject));
 		}
 		// Er aSR en array med et valgt element eller aSR en array med flere elementer.
 		if (((VO.ListView)ListView).SelectedCount > (__Usual)1)
@@ -608,7 +611,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 	{
 		if (!RT.Empty(Owner) && RT.IsMethod(__Usual.ToObject(Owner), "OCCURRENCECHANGED"))
 		{
-			RT.Send(Owner, (__Usual)new __Symbol("OCCURRENCECHANGED"), (__Usual)GetSelectedDBRecord());
+			RT.Send(Owner, (__Usual)new __Symbol("OCCURRENCECHANGED"), __Usual.op_Implicit(GetSelectedDBRecord()));
 		}
 
 		return __Usual._NIL;
