@@ -23,6 +23,8 @@ using AbstractRoom = Torvoza.Galtenix.Classes.AbstractRoom;
 using Room = Torvoza.Galtenix.Classes.Room;
 using RoomLevel = Torvoza.Galtenix.Classes.RoomLevel;
 using ProjectWindow = Torvoza.Galtenix.ProjectWindow;
+using ChooseIfcSpaceDialog = Torvoza.Galtenix.Gui.Dialogs.Zooming.ChooseIfcSpaceDialog;
+using IfcEquipmentCheckResultWindow = Torvoza.Galtenix.Gui.ListWindow.Combines_Galtenix.IfcEquipmentCheckResultWindow;
 using Ninject;
 using Torvoza.Galtenix.MIDAFEN;
 using System.IO;
@@ -322,7 +324,7 @@ public partial class RoomItemListWindow
 		Vulcan.__Array aRooms = oRoomReader.GetSpacesWithNoRooms();
 		
 		IfcSpace oChosenIfcSpace;
-		ChooseIfcSpaceDialog oDialog = new ChooseIfcSpaceDialog(this, oProject);
+		ChooseIfcSpaceDialog oDialog = new ChooseIfcSpaceDialog(this, __Usual.op_Implicit(oProject));
 		oDialog.Items = aRooms;
 		// Deactivate hourglass
 		this.Pointer = new Vulcan.VO.Pointer((int)6);
