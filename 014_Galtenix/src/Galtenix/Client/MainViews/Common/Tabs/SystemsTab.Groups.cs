@@ -23,6 +23,11 @@ namespace Galtenix.Client.MainViews.Common.Tabs
                     UseLargeIcon = true,
                     ToolTipConstant = "LANG_TOOLTIP_NEW_COMPONENT"
                 },
+                new ToolbarButtonViewModel(scope, cmdFactory.Create<CreateComponentInSystemCommand>(), "SystemComponentIcon", "AddIcon")
+                {
+                    UseLargeIcon = true,
+                    ToolTipConstant = "LANG_TOOLTIP_NEW_COMPONENT_IN_SYSTEM"
+                },
                 new ToolbarButtonViewModel(scope, cmdFactory.Create<DeleteOccurrenceCommand>(), "ComponentIcon", "RemovePermanentlyIcon")
                 {
                     ToolTipConstant = "LANG_TOOLTIP_LANG_DELETE_COMPONENT"
