@@ -107,8 +107,8 @@ namespace Ninject
         internal object Resolve(Request request, bool throwIfMissing, out bool found)
         {
             found = true;
-            // A conditional binding that matches wins over the unconditional ones.
-            var group = Satisfied(request).GroupBy(b => b.Condition != null).OrderByDescending(g => g.Key).FirstOrDefault()?.ToList();
+            // A conditional binding that matches wins over the unconditional ones, a closed generic one over an open one.
+            var group = Satisfied(request).GroupBy(b => (b.Condition != null, !b.Service.IsGenericTypeDefinition)).OrderByDescending(g => g.Key.Item1).ThenByDescending(g => g.Key.Item2).FirstOrDefault()?.ToList();
             if (group != null && group.Count > 1)
                 throw new ActivationException("More than one matching bindings are available for " + request.Service + ".");
             if (group != null)

@@ -357,6 +357,8 @@ namespace Vulcan.VO
 		public virtual __Usual DeleteItem(params __Usual[] args) => true;
 		public virtual __Usual PressItem(params __Usual[] args) => true;
 		public virtual __Usual UnPressItem(params __Usual[] args) => true;
+		public virtual __Usual ClickItem(params __Usual[] args) => true;
+		public virtual __Usual UnClickItem(params __Usual[] args) => true;
 		public virtual __Usual AddTipText(params __Usual[] args) => true;
 		public virtual __Usual ChangeTipText(params __Usual[] args) => true;
 		readonly Dictionary<uint, string> _buttonTexts = new Dictionary<uint, string>();

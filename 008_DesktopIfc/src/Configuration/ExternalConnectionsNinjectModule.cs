@@ -30,10 +30,10 @@ namespace Desktop.Ifc.Configuration
             Bind<BaseIfcViewerEventHandler>().To<ArticleIfcViewerEventHandler>().WhenInPerspective(ModuleType.Articles);
             Bind<BaseIfcViewerEventHandler>().To<RoomIfcViewerEventHandler>().WhenInPerspective(ModuleType.Rooms);
 
-            // Only Occurrence and Articles get a hideable tab provider, and each gets a different
-            // one.
+            // Occurrence gets the article provider; Articles and Systems get the (empty) system one.
             Bind<IHideableNavigationTabProvider>().To<ArticleHideableNavigationTabProvider>().WhenInPerspective(ModuleType.Ffe);
             Bind<IHideableNavigationTabProvider>().To<SystemHideableNavigationTabProvider>().WhenInPerspective(ModuleType.Articles);
+            Bind<IHideableNavigationTabProvider>().To<SystemHideableNavigationTabProvider>().WhenInPerspective(ModuleType.Systems);
 
             Bind<IShowRoomInIfcViewerCommand>().To<ShowRoomInIfcViewerCommand>();
             Bind<IIfcExternalObjectDisplayablePropertiesProvider>().To<IfcExternalObjectDisplayablePropertiesProvider>();

@@ -47,9 +47,6 @@ namespace Galtenix.Tests.Domain
             kernel.Bind<ISqlExecuter>().ToConstant(db.Executer);
             kernel.Bind<IProject>().ToConstant(new Project());
             kernel.Bind<IDbPreferenceService>().ToConstant(new Preferences());
-            // 007's DomainNinjectModule binds the occurrence mapper closed and open; Ninject takes the closed binding,
-            // the stand-in can't yet tell them apart: the open one gives the same mapper.
-            kernel.Unbind<global::Infrastructure.ORM.Property.Mapper.IItemPropertyMapper<Occurrence>>();
             kernel.Bind<IItemCache>().ToMethod(c => new global::Desktop.Common.ItemsCache(DbItemMapperFactory.Instance, c.Kernel.Get<IDbItemBuilderFactory>())).InSingletonScope();
         }
 
