@@ -56,7 +56,8 @@ namespace Torvoza.Galtenix.Classes {
 
 		public abstract bool Load(SQLQuery oQuery);
 
-		// VO's Load() with the query left out (NIL): the record reloads itself by its id (021 TdbItemDetailWindow, RoomManager).
+		// VO's Load() with the query left out (NIL), as 021 TdbItemDetailWindow and RoomManager call it: what a record does
+		// without a query is its own Load(SQLQuery)'s (RoomLevel and Order reload by their id).
 		public bool Load() => Load(null);
 
 		public abstract bool Save();

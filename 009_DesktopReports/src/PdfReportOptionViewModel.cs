@@ -85,7 +85,7 @@ namespace Desktop.Reports
         /// The print options as "key=value" pairs; empty texts and switches that are off give no
         /// pair (as the VO window). To save, the report's other options without a field are kept
         /// too; to generate, only the print options that differ from the saved ones are sent, as
-        /// the report server reads the saved ones itself.
+        /// the report server reads the saved ones itself (one that was saved and is now unset as ReportUtils.NullParameter).
         /// </summary>
         public Dictionary<string, string> GetPdfPrintOptions(Dictionary<string, string> staticFieldsWithoutGui, bool optionsToBeSaved)
         {
@@ -101,8 +101,15 @@ namespace Desktop.Reports
             var saved = staticFieldsWithoutGui ?? new Dictionary<string, string>();
             if (!optionsToBeSaved)
             {
-                return current.Where(option => !saved.TryGetValue(option.Key, out var value) || value != option.Value)
+                var changed = current.Where(option => !saved.TryGetValue(option.Key, out var value) || value != option.Value)
                     .ToDictionary(option => option.Key, option => option.Value);
+                // A saved print option that is now off or empty is sent as the null sentinel, so the saved value
+                // is cleared rather than reused (as ReportUtils.DetermineFilterOptionsForReportGeneration does).
+                foreach (var key in PrintOptionKeys.Where(key => saved.ContainsKey(key) && !current.ContainsKey(key)))
+                {
+                    changed.Add(key, ReportUtils.NullParameter);
+                }
+                return changed;
             }
             foreach (var option in saved.Where(option => !PrintOptionKeys.Contains(option.Key)))
             {

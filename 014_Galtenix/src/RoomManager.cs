@@ -1385,9 +1385,10 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
 
     /// <summary>
     /// Marks the rooms as deleted (Room.Mark: they can be reactivated), as the room list's and the
-    /// room programme window's mark commands ask it, with the steps of the WPF client's
+    /// room programme window's mark commands ask it, with these steps of the WPF client's
     /// MarkRoomAsDeletedCommand: a confirmation, no marking while a room has an equipment list (for a
-    /// user who sees equipment without limits), and the reason the user enters. True when marked.
+    /// user who sees equipment without limits), and the reason the user enters (its system-permission
+    /// check, which runs on the domain occurrence services, is not made here). True when marked.
     /// </summary>
     public virtual bool MarkRooms(__Array aRooms)
     {

@@ -4,7 +4,7 @@ using System.Windows;
 namespace Torvoza.Galtenix.ArchiCAD
 {
     /// <summary>
-    /// Same numbering as GetZoneOption for the first three values, plus a filter by library part.
+    /// Same numbering as GetZoneOption for the first three values, plus a filter by library part and the link dialogs' options.
     /// </summary>
     public enum GetObjectsOption
     {
@@ -12,8 +12,10 @@ namespace Torvoza.Galtenix.ArchiCAD
         CurrentFloor = 2,
         Selected = 3,
         SameLibraryPart = 4,
+        // The link dialogs' options: LinkableItems's number is assumed (next free; the native side is not in the tree),
+        // All is every object of the project.
         LinkableItems = 5,
-        All = 6
+        All = AllInProject
     }
 
     public interface ICanGetObjects

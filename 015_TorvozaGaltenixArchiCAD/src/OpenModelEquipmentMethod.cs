@@ -11,6 +11,7 @@ namespace Torvoza.Galtenix.ArchiCAD
         AllInProject = 1,
         CurrentFloor = 2,
         Selected = 3,
+        // The link dialogs' two options: their numbers are assumed (next free), the native side is not in the tree.
         OnlyWithNoLinkedItems = 4,
         AllInView = 5
     }

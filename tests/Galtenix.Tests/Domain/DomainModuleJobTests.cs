@@ -65,7 +65,7 @@ namespace Galtenix.Tests.Domain
             var chair = Save(new Article { Name = "Chair" });
             var desk = Save(new Article { Name = "Desk" });
             db.Run("INSERT INTO equipment_list_type (name, position) VALUES ('FF&E', 1); INSERT INTO article_room_priority (priority) VALUES ('A');" +
-                $"INSERT INTO room_equipment_type (type, room_id, equipment_list_type_id) SELECT 1, r, id FROM equipment_list_type, unnest(ARRAY[{office.Id}, {meeting.Id}]) r");
+                "INSERT INTO room_equipment_type (type, room_id, equipment_list_type_id) SELECT 1, r.id, t.id FROM equipment_list_type t, room r");
             var rooms = kernel.Get<IDbItemBuilder<Room>>();
             var list = kernel.Get<IDbItemBuilder<EquipmentListType>>().GetItems(DbFilter.Empty).Single();
             var creation = kernel.Get<ICreateOccurrenceService>();

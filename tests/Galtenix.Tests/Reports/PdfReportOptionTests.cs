@@ -9,7 +9,7 @@ namespace Galtenix.Tests.Reports
     {
         // D21: a PDF report's print options live in its static choices beside options no field shows.
         // They come back on the options page; generating sends only what was changed (the report
-        // server reads the saved ones), saving writes them all and keeps the other options.
+        // server reads the saved ones; a saved one turned off is cleared), saving writes them all and keeps the other options.
         [Fact]
         public void Print_options_come_back_from_the_report_and_only_changes_are_sent()
         {
@@ -25,7 +25,7 @@ namespace Galtenix.Tests.Reports
             options.Landscape = false;
             options.OutputFormat = "text/xml";
             var toGenerate = options.GetPdfPrintOptions(choices.StaticFieldsWithoutGui, false);
-            Assert.Equal(new[] { "output-format=text/xml" }, toGenerate.Select(o => o.Key + "=" + o.Value));
+            Assert.Equal(new[] { "landscape=" + ReportUtils.NullParameter, "output-format=text/xml" }, toGenerate.Select(o => o.Key + "=" + o.Value).OrderBy(o => o));
 
             var toSave = options.GetPdfPrintOptions(choices.StaticFieldsWithoutGui, true);
             Assert.Equal("Rooms", toSave["report-title"]);
