@@ -33,6 +33,11 @@ namespace Torvoza.Galtenix.Classes
 			this.aJoinParams = aJoinParams;
 		}
 
+		/// <summary>VO's form without the join (cTableAndJoin, lLeftJoin, aJoinParams left out): 021 DependentEquipmentListWindow's subselect columns.</summary>
+		public DBRecordListColumnExtra(string cName, __Symbol sUniqueNameSym, int nWidth, string cType, int nIncludeOption, int nPermissionGroup, string cSelectDataAttribute, string cGetDataAttribute) : this(cName, sUniqueNameSym, nWidth, cType, nIncludeOption, nPermissionGroup, cSelectDataAttribute, cGetDataAttribute, "", false, new __Array())
+		{
+		}
+
 		public virtual uint DataColIndex
 		{
 			get

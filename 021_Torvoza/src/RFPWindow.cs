@@ -195,7 +195,7 @@ public class RFPWindow : RoomDynamicTabWindow
             // The window is read-only for RFP type 2, for users whose room rights are above
             // ReadOnly, for marked rooms and for any historical date; the save button, the form
             // and the Save menu item are switched together so they cannot disagree.
-            if (Room.RFPType == 2 || Project.User.RoomRights > UserRights.ReadOnly || oRoom.IsMarked || lIsOld)
+            if (Room.RFPType == 2 || Project.User.RoomRights > Domain.PermissionLevel.ReadOnly || oRoom.IsMarked || lIsOld)
             {
                 oTabDialog.HideSaveButton();
                 SetReadOnly(true);
@@ -286,7 +286,7 @@ public class RFPWindow : RoomDynamicTabWindow
 
     public override void DrawDynamicTabDialog(params __Usual[] args)
     {
-        if (oProject.User.EquipmentRights < UserRights.None && oProject.AppData.GetPreferenceValueAsLogic("show-equipment-in-rfp"))
+        if (oProject.User.EquipmentRights < Domain.PermissionLevel.None && oProject.AppData.GetPreferenceValueAsLogic("show-equipment-in-rfp"))
         {
             oTabDialog.AppendTab(new RoomEquipmentInRFPListWindow(oTabDialog, __Usual.op_Implicit(oProject), (__Usual)false), Languages.Language.GetLang("LANG_EQUIPMENT"));
         }
@@ -420,7 +420,7 @@ public class RFPWindow : RoomDynamicTabWindow
             OverwrittenDataView oOD = new OverwrittenDataView();
             oOD.Title = Languages.Language.GetLang("LANG_DERIVED_VALUES");
             // The last argument passes whether the user's room rights are at most ReadOnly.
-            OverwrittenDataViewModel oODvModel = new OverwrittenDataViewModel(Infrastructure.Utils.ObjectArrayToList<IDerivedFieldData>((object[])Library.Functions.ToDotNetArray(aDerivedData)), oProject.RFPWindowCache, false, oProject.User.RoomRights <= UserRights.ReadOnly);
+            OverwrittenDataViewModel oODvModel = new OverwrittenDataViewModel(Infrastructure.Utils.ObjectArrayToList<IDerivedFieldData>((object[])Library.Functions.ToDotNetArray(aDerivedData)), oProject.RFPWindowCache, false, oProject.User.RoomRights <= Domain.PermissionLevel.ReadOnly);
 
             DialogHelper.StaticShowModalDialog(oOD, oODvModel);
 
@@ -435,7 +435,7 @@ public class RFPWindow : RoomDynamicTabWindow
         // A list type is enabled when the room has no equipment of that type, or when the user may
         // edit every responsibility of the list type; a list type with no responsibilities
         // therefore is always enabled.
-        return (__Usual)((oAbstractRoom.EquipmentTypeFor(oListType) == EQUIPMENT_IN_ROOM_NO_EQUIPMENT) || oListType.Responsibilities.All(r => oProject.User.HasResponsibilityPermission(r, UserRights.Edit)));
+        return (__Usual)((oAbstractRoom.EquipmentTypeFor(oListType) == EQUIPMENT_IN_ROOM_NO_EQUIPMENT) || oListType.Responsibilities.All(r => oProject.User.HasResponsibilityPermission(r, Domain.PermissionLevel.Edit)));
     }
 
     public virtual void SetToolbarEquipmentRights(params __Usual[] args)

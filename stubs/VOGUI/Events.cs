@@ -106,4 +106,24 @@ namespace Vulcan.VO
 		public virtual bool EditBeginning { get; set; }
 		public virtual string EditText { get; set; } = "";
 	}
+	/// <summary>MenuInit's event: the menu about to open (021/014 RoomSurfaceFlatWindow enable/disable its items).</summary>
+	public class MenuEvent : Event
+	{
+		public MenuEvent(params __Usual[] args) : base(args) { }
+		public virtual Menu Menu { get; set; }
+	}
+	/// <summary>DateTimeSelectionChanged's event: the date picked (014 RoomSurfaceTreatmentWindow reloads at it).</summary>
+	public class DateTimeSelectedEvent : ControlEvent
+	{
+		public DateTimeSelectedEvent(params __Usual[] args) : base(args) { }
+		public virtual __Usual SelectedDate { get; set; }
+	}
+	/// <summary>ListViewItemEdit's event: the item, whether the edit begins, and the text typed (021 RoomMeasurementList).</summary>
+	public class ListViewEditEvent : ControlEvent
+	{
+		public ListViewEditEvent(params __Usual[] args) : base(args) { }
+		public virtual ListViewItem ListViewItem { get; set; }
+		public virtual bool EditBeginning { get; set; }
+		public virtual string EditText { get; set; } = "";
+	}
 }

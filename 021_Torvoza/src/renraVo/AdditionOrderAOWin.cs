@@ -37,7 +37,7 @@ namespace renraVo
                 
 				// The list is refreshed only after OK, so a cancelled dialog changes nothing
 				// shown.
-				if( oNewOccw.Result == (__Usual) ResultValues.OK ) 
+				if( oNewOccw.Result == (__Usual) VulcanVOGUIClasses.Globals.IDOK ) 
                 {
                     this.Refresh();
 				}
@@ -47,7 +47,7 @@ namespace renraVo
 		public AdditionOrderAOWin( __Usual oOwner,__Usual oProject,EquipmentListType oListType ) : base( oOwner, oProject, oListType )
 		{
             //Lägger till context meny
-            this.oListView.ContextMenu = new Vo.ProjectLibrary.ContextMenu( new Vulcan.__Array( new __Usual[] { (__Usual) 1206, (__Usual) 1151 } ), oProject, (__Usual) 4, (__Usual) ( (int) UserRightLevel.Edit ) );
+            this.oListView.ContextMenu = new Vo.ProjectLibrary.ContextMenu( new Vulcan.__Array( new __Usual[] { (__Usual) 1206, (__Usual) 1151 } ), oProject, (__Usual) 4, (__Usual) ( (int) Domain.PermissionLevel.Edit ) );
 		}
 		
 		/// <summary>

@@ -25,7 +25,7 @@ namespace renraVo
 
 			NewAdditionOrderOccurrenceDialog oNewOccw = new NewAdditionOrderOccurrenceDialog( __Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(this.oProject), Vulcan.__Usual.op_Implicit(this.oOrder), __Usual.op_Implicit(oArt) );
 			oNewOccw.Show( 3u );
-			if( oNewOccw.Result == (__Usual) ResultValues.OK )
+			if( oNewOccw.Result == (__Usual) VulcanVOGUIClasses.Globals.IDOK )
 			{
 				this.Refresh(  );
 				// After OK the owner is reloaded as well, but only if it has a RELOAD method,
@@ -39,7 +39,7 @@ namespace renraVo
 		{
 
 			Vo.ProjectLibrary.ContextMenu oCM = new Vo.ProjectLibrary.ContextMenu( new Vulcan.__Array( new __Usual[]
-			{ (__Usual) 1246, (__Usual) 1151, (__Usual) 1203, (__Usual) 1206, (__Usual) 1238, (__Usual) 1142 } ), Vulcan.__Usual.op_Implicit(this.oProject), (__Usual) 4, (__Usual) ( (int) UserRightLevel.Edit ) );
+			{ (__Usual) 1246, (__Usual) 1151, (__Usual) 1203, (__Usual) 1206, (__Usual) 1238, (__Usual) 1142 } ), Vulcan.__Usual.op_Implicit(this.oProject), (__Usual) 4, (__Usual) ( (int) Domain.PermissionLevel.Edit ) );
 			// 1246 is the default item, the one that runs when a list row is activated.
 			oCM.SetDefault
 			(

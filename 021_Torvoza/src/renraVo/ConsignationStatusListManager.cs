@@ -80,7 +80,7 @@ namespace renraVo
 
 			oWin.Show((uint) WndShowFlags.OkCancel);
 			
-			if( oWin.Result == (__Usual)ResultValues.OK ) 
+			if( oWin.Result == (__Usual)VulcanVOGUIClasses.Globals.IDOK ) 
             {
 				// Vulcan arrays are 1-based; the loop runs 1..nLen and subtracts one for the
 				// 0-based __GetElement.

@@ -26,7 +26,7 @@ namespace renraVo
             Vo.ProjectLibrary._Menu oMenu = new Vo.ProjectLibrary._Menu(__Usual.op_Implicit(oProject),888);
             Menu = oMenu;
             // Lower rights values mean more rights, so EDIT and anything below it counts as admin.
-            bool lAdmin = (int)oProject.User.RoomRights <= (int)UserRoomRights.EDIT;
+            bool lAdmin = (int)oProject.User.RoomRights <= (int)Domain.PermissionLevel.Edit;
             Vo.ProjectLibrary._DropDownToolBar oToolBar = new Vo.ProjectLibrary._DropDownToolBar(Vulcan.__Usual.op_Implicit(oProject), 2);
             int btn = 0;
             if (lAdmin)

@@ -15,7 +15,7 @@ namespace renraVo
           if (!base.Load(oItem, lSavingFirst))
             return false;
           // Users with rights above EDIT get the loaded data as read-only.
-          if ((int)oProject.User.RoomRights>(int)UserRoomRights.EDIT)
+          if ((int)oProject.User.RoomRights>(int)Domain.PermissionLevel.Edit)
             SetReadOnly(true);
           return true;
        

@@ -41,9 +41,9 @@ public class NewOfferedArticleDialog : Vulcan.VO.DialogWindow
 			if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oArticle)))
 			{
 				oOfferedArticle=(Classes.OfferedArticle)this.oContainer.Item;
-				oOfferedArticle.ArticleID = oArticle.ID;
-				// The tender article is rebuilt from the chosen ID so it always matches ArticleID.
-				oOfferedArticle.TenderArticel = new Classes.TenderArticle(this.oProject, oArticle.ID, Vulcan.__Usual._NIL, true);
+				oOfferedArticle.ArticleId = oArticle.ID;
+				// The tender article is rebuilt from the chosen ID so it always matches ArticleId.
+				oOfferedArticle.TenderArticel = new Classes.TenderArticle(this.oProject, oArticle.ID, (Classes.Tender)null, true);
 				this.oArticleButton.Control.TextValue = oArticle.ArticleNumber;
 			}
 		}

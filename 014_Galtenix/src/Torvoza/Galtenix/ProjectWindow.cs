@@ -72,7 +72,7 @@ namespace Torvoza.Galtenix
         protected System.ServiceModel.ServiceHost oWcfServiceHost;
 
         
-        private EquipmentListType oSelectedListType = EquipmentListType.Standard;
+        private EquipmentListType oSelectedListType;
         private WpfChildWindow oWelcomeWindow;
 
 // METHOD

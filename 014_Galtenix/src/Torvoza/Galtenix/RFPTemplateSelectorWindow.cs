@@ -19,7 +19,7 @@ namespace Torvoza.Galtenix
         {
             // Needs both a selected standard room and ReadWrite room rights; otherwise the call
             // does nothing.
-            if (!Functions.Empty(oSelectedStandardRoom) && this.oProject.User.RoomRights == Classes.Project.eUserRights.ReadWrite)
+            if (!Functions.Empty(oSelectedStandardRoom) && this.oProject.User.RoomRights == Domain.PermissionLevel.ReadWrite)
             {
                 this.CopyTemplate(oSelectedStandardRoom.ID, oSelectedStandardRoom.Name);
             }
@@ -31,7 +31,7 @@ namespace Torvoza.Galtenix
         /// </summary>
         public override void Delete(params __Usual[] _args)
         {
-            if (this.oProject.User.RoomRights == Classes.Project.eUserRights.ReadWrite)
+            if (this.oProject.User.RoomRights == Domain.PermissionLevel.ReadWrite)
             {
                 base.Delete();
             }

@@ -19,7 +19,7 @@ namespace Torvoza.Galtenix
         {
             // Needs both a selected standard room and ReadWrite surface treatment rights;
             // otherwise nothing is copied.
-            if (!Functions.Empty(this.oSelectedStandardRoom) && this.oProject.User.RoomSurfaceTreatmentRights == Classes.Project.eUserRights.ReadWrite)
+            if (!Functions.Empty(this.oSelectedStandardRoom) && this.oProject.User.RoomSurfaceTreatmentRights == Domain.PermissionLevel.ReadWrite)
             {
                 this.CopyTemplate(oSelectedStandardRoom.ID, oSelectedStandardRoom.Name);
             }
@@ -30,7 +30,7 @@ namespace Torvoza.Galtenix
         /// </summary>
         public override void Delete(params __Usual[] _args)
         {
-            if (this.oProject.User.RoomSurfaceTreatmentRights == Classes.Project.eUserRights.ReadWrite)
+            if (this.oProject.User.RoomSurfaceTreatmentRights == Domain.PermissionLevel.ReadWrite)
             {
                 base.Delete();
             }

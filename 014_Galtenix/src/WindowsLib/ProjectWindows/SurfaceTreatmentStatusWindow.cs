@@ -161,6 +161,8 @@ namespace WindowsLib.ProjectWindows
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class IfcCompareLevelItem : IfcInfoLevelItem
 	{
+		public IfcCompareLevelItem(__Usual cName, __Usual oProject, __Usual cStrId) : base(cName, oProject, cStrId) { }
+
 		public virtual __Array Items
 		{
 			get
@@ -184,6 +186,12 @@ namespace WindowsLib.ProjectWindows
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class IfcInfoLevelItem : LevelItem
 	{
+		/// <summary>VO's form (name, project, string id), as RoomLevelTreeWindow and ZoneTreeView create the IFC levels; no database id.</summary>
+		public IfcInfoLevelItem(__Usual cName, __Usual oProject, __Usual cStrId) : base(0, (string)cName, (Project)__Usual.ToObject(oProject))
+		{
+			this.cStrId = (string)cStrId;
+		}
+
 		public override string Label
 		{
 			get

@@ -77,7 +77,7 @@ namespace Torvoza.Galtenix.Classes
 								// a dash and cleaned as a whole. Two images with the same position
 								// on one product give the same name, and the later one overwrites
 								// the earlier one.
-								img.SaveAsJPEG(VulcanRTFuncs.Functions.AsString(oFolderDiag.@FolderName) + "\\" + Infrastructure.Utils.GetValidFileName(oArticle.@ArticleNumber + "-" + VulcanRTFuncs.Functions.AsString(oImage.@Position)) + ".jpg");
+								img.SaveAsJPEG(VulcanRTFuncs.Functions.AsString(oFolderDiag.@FolderName) + "\\" + Infrastructure.FileSystemHelper.GetValidFileName(oArticle.@ArticleNumber + "-" + VulcanRTFuncs.Functions.AsString(oImage.@Position)) + ".jpg");
 								oDiag.AdvanceProgressSteps(1);
 							}
 						}

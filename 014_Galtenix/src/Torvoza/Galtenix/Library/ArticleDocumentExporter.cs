@@ -77,14 +77,14 @@ namespace Torvoza.Galtenix.Library
                     // The article number is added in front of each file name, so files from
                     // different articles do not collide. "A100" and "plan.pdf" give
                     // "A100-plan.pdf".
-                    if (oStdFile.SaveAS(cExportFolder + @"\" + Utils.GetValidFileName(oArticle1.ArticleNumber + @"-" + oStdFile.Name)) == false)
+                    if (oStdFile.SaveAS(cExportFolder + @"\" + FileSystemHelper.GetValidFileName(oArticle1.ArticleNumber + @"-" + oStdFile.Name)) == false)
                     {
                         lDownloadFiles = true;
 
                         break;
                     }
 
-                    oProgressBar.AdvanceProgressSteps();
+                    oProgressBar.AdvanceProgressSteps(1);
                 }
 
                 // Moves on to the next article row.

@@ -122,7 +122,7 @@ namespace Torvoza.Galtenix.GUI
 		{
 			// The equipment tab is appended before the base builds its tabs, and only when the
 			// preference is on and the user's equipment rights rank below No_rights.
-			if (((ProjectBase)(oProject)).AppData.GetPreferenceValueAsLogic("show-equipment-in-rfp") && oProject.User.EquipmentRights < UserRightType.No_rights)
+			if (((ProjectBase)(oProject)).AppData.GetPreferenceValueAsLogic("show-equipment-in-rfp") && oProject.User.EquipmentRights < Domain.PermissionLevel.None)
 			{
 				oTabDialog.AppendTab(new StandardRoomEquipmentInRFPListWindow(oTabDialog, __Usual.op_Implicit(oProject), false), Languages.Language.GetLang("LANG_EQUIPMENT"));
 			}
@@ -217,7 +217,7 @@ namespace Torvoza.Galtenix.GUI
 			oNoteWindow.Load(oRoom, false);
 			// Rights above Update_rights mean the user may not update, so the window turns
 			// read-only and the save button is hidden.
-			if (oProject.User.RoomRights > UserRightType.Update_rights)
+			if (oProject.User.RoomRights > Domain.PermissionLevel.Update)
 			{
 				SetReadOnly(true);
 				oTabDialog.HideSaveButton();
