@@ -195,7 +195,7 @@ public class RFPWindow : RoomDynamicTabWindow
             // The window is read-only for RFP type 2, for users whose room rights are above
             // ReadOnly, for marked rooms and for any historical date; the save button, the form
             // and the Save menu item are switched together so they cannot disagree.
-            if (Room.RFPType == 2 || Project.User.RoomRights > Domain.PermissionLevel.ReadOnly || oRoom.IsMarked || lIsOld)
+            if (Room.RFPType == 2 || Project.User.RoomRights > Domain.PermissionLevel.Limited || oRoom.IsMarked || lIsOld)
             {
                 oTabDialog.HideSaveButton();
                 SetReadOnly(true);
@@ -420,7 +420,7 @@ public class RFPWindow : RoomDynamicTabWindow
             OverwrittenDataView oOD = new OverwrittenDataView();
             oOD.Title = Languages.Language.GetLang("LANG_DERIVED_VALUES");
             // The last argument passes whether the user's room rights are at most ReadOnly.
-            OverwrittenDataViewModel oODvModel = new OverwrittenDataViewModel(Infrastructure.Utils.ObjectArrayToList<IDerivedFieldData>((object[])Library.Functions.ToDotNetArray(aDerivedData)), oProject.RFPWindowCache, false, oProject.User.RoomRights <= Domain.PermissionLevel.ReadOnly);
+            OverwrittenDataViewModel oODvModel = new OverwrittenDataViewModel(Infrastructure.Utils.ObjectArrayToList<IDerivedFieldData>((object[])Library.Functions.ToDotNetArray(aDerivedData)), oProject.RFPWindowCache, false, oProject.User.RoomRights <= Domain.PermissionLevel.Limited);
 
             DialogHelper.StaticShowModalDialog(oOD, oODvModel);
 

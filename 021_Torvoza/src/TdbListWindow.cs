@@ -730,7 +730,7 @@ public class TdbListWindow : AbstractTdbListWindow
         }
 
         // The check is <= Edit. This means the rights enum orders stronger rights at lower values.
-        if (oProject.User.TdbRights <= Domain.PermissionLevel.Edit) // Only show if user has edit rights
+        if (oProject.User.TdbRights <= TdbRights.Edit) // Only show if user has edit rights
         {
             Vulcan.__Array aLocations = ((TdbManager)oProject.TdbManager).Locations;
             if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)aLocations))

@@ -217,7 +217,7 @@ namespace Torvoza.Galtenix.GUI
 			oNoteWindow.Load(oRoom, false);
 			// Rights above Update_rights mean the user may not update, so the window turns
 			// read-only and the save button is hidden.
-			if (oProject.User.RoomRights > Domain.PermissionLevel.Update)
+			if (oProject.User.RoomRights > Domain.PermissionLevel.Limited)
 			{
 				SetReadOnly(true);
 				oTabDialog.HideSaveButton();
