@@ -37,21 +37,7 @@ namespace Galtenix.Client.MainViews.RoomTemplates
             };
         }
 
-        private ToolbarGroupViewModel BuildSearchGroup()
-        {
-            return new ToolbarGroupViewModel(new[]
-            {
-                new ToolbarButtonViewModel(scope, cmdFactory.Create<ClearSearchCommand>(), "SearchIcon", "RemoveIcon")
-                {
-                    UseLargeIcon = true,
-                    ToolTipConstant = "LANG_TOOLTIP_CLEAR_SEARCH"
-                }
-            }, 0, new Desktop.Common.VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfNoSearchSelectionRule(scope) }))
-            {
-                Header = Language.GetLang("LANG_SEARCH"),
-                IconName = "SearchIconBw"
-            };
-        }
+        private ToolbarGroupViewModel BuildSearchGroup() => Common.Tabs.SystemsTab.CreateClearSearchGroup(scope, cmdFactory);
 
         private ToolbarGroupViewModel BuildCopyRoomDataFromTemplate()
         {

@@ -1,4 +1,5 @@
 using Desktop.Common;
+using Desktop.Common.Commands;
 using Desktop.Common.Filter.Commands;
 using Desktop.Common.Occurrences.Commands;
 using Desktop.Common.Toolbar.Controls;
@@ -43,7 +44,10 @@ namespace Galtenix.Client.MainViews.Common.Tabs
             };
         }
 
-        private ToolbarGroupViewModel CreateSearchGroup()
+        private ToolbarGroupViewModel CreateSearchGroup() => CreateClearSearchGroup(scope, cmdFactory);
+
+        /// <summary>The search group (clear search, shown while a search is selected); RoomTemplatesTab's too.</summary>
+        internal static ToolbarGroupViewModel CreateClearSearchGroup(Frontend.Infrastructure.Notification.Mediator scope, ICommandFactory cmdFactory)
         {
             return new ToolbarGroupViewModel(new[]
             {
