@@ -24,7 +24,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseAgreement(Vulcan.__Usual[] args)
         {
-            global::Desktop.Articles.AgreementSelectorDialog dialog = new global::Desktop.Articles.AgreementSelectorDialog(this, oProject);
+            global::Desktop.Articles.AgreementSelectorDialog dialog = new global::Desktop.Articles.AgreementSelectorDialog(this, Vulcan.__Usual.op_Implicit(oProject));
             // Show with 3 opens the dialog modally, so the result is read only after the user has
             // closed it.
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable we want to have the window open modal!
@@ -87,7 +87,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseArticleLevel(Vulcan.__Usual[] args)
         {
-            global::Desktop.Articles.ArticleTreeDialog dialog = new global::Desktop.Articles.ArticleTreeDialog(this, oProject);
+            global::Desktop.Articles.ArticleTreeDialog dialog = new global::Desktop.Articles.ArticleTreeDialog(this, Vulcan.__Usual.op_Implicit(oProject));
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable we want to have the window open modal!
 
             Vulcan.__Array liArticleLevels = dialog.SelectedLevels;
@@ -126,7 +126,7 @@ namespace Torvoza.Galtenix.SubClasses
 
         public virtual void ChooseEquipmentList()
         {
-            global::Desktop.Articles.EquipmentListSelectorDialogWithCheckboxes dialog = new global::Desktop.Articles.EquipmentListSelectorDialogWithCheckboxes(this, oProject);
+            global::Desktop.Articles.EquipmentListSelectorDialogWithCheckboxes dialog = new global::Desktop.Articles.EquipmentListSelectorDialogWithCheckboxes(this, Vulcan.__Usual.op_Implicit(oProject));
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
@@ -149,7 +149,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseOwner(Vulcan.__Usual[] args)
         {
-            global::Desktop.Articles.OwnerSelectorDialogWithCheckboxes dialog = new global::Desktop.Articles.OwnerSelectorDialogWithCheckboxes(this, oProject);
+            global::Desktop.Articles.OwnerSelectorDialogWithCheckboxes dialog = new global::Desktop.Articles.OwnerSelectorDialogWithCheckboxes(this, Vulcan.__Usual.op_Implicit(oProject));
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
@@ -172,7 +172,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseArticleFlag(Vulcan.__Usual[] args)
         {
-            global::Desktop.Articles.ArticleFlagSelectorDialog dialog = new global::Desktop.Articles.ArticleFlagSelectorDialog(this, oProject);
+            global::Desktop.Articles.ArticleFlagSelectorDialog dialog = new global::Desktop.Articles.ArticleFlagSelectorDialog(this, Vulcan.__Usual.op_Implicit(oProject));
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
@@ -231,8 +231,8 @@ namespace Torvoza.Galtenix.SubClasses
 
             Vo.ProjectLibrary.DynamicGUIDrawer laElements = new Vo.ProjectLibrary.DynamicGUIDrawer();
             laElements.Add(new Vulcan.__Usual[] { Languages.Language.GetLang("LANG_VIEW_FILTER"),
-                new Vo.ProjectLibrary.GUIElementComboBox(new Vulcan.__Usual[] { laItems, 4,
-                new Vulcan.VO.Dimension(250, 20), Vulcan.__Usual._NIL, false }) });
+                Vulcan.__Usual.op_Implicit(new Vo.ProjectLibrary.GUIElementComboBox(new Vulcan.__Usual[] { laItems, 4,
+                new Vulcan.VO.Dimension(250, 20), Vulcan.__Usual._NIL, false })) });
 
             Vo.ProjectLibrary.DynamicGUIDialog dialog = new Vo.ProjectLibrary.DynamicGUIDialog(this, 1, Languages.Language.GetLang("LANG_VIEW_FILTER"), Vulcan.__Usual.op_Implicit(laElements));
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
@@ -279,7 +279,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseBudgetgroup(Vulcan.__Usual[] args)
         {
-            global::Desktop.Articles.BudgetgroupSelectorDialogWithCheckboxes dialog = new global::Desktop.Articles.BudgetgroupSelectorDialogWithCheckboxes(this, oProject);
+            global::Desktop.Articles.BudgetgroupSelectorDialogWithCheckboxes dialog = new global::Desktop.Articles.BudgetgroupSelectorDialogWithCheckboxes(this, Vulcan.__Usual.op_Implicit(oProject));
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
@@ -298,13 +298,13 @@ namespace Torvoza.Galtenix.SubClasses
         {
             // The boolean arguments and the equipment list types select which standard rooms this
             // dialog offers. The other standard room choosers differ only in these arguments.
-            global::Desktop.Articles.StandardRoomSelectorDialog dialog = new global::Desktop.Articles.StandardRoomSelectorDialog(this, oProject, false, false, oProject.RoomPreferencesManager.EquipmentListTypes, false, false);
+            global::StandardRoomSelectorDialog dialog = new global::StandardRoomSelectorDialog(this, Vulcan.__Usual.op_Implicit(oProject), false, false, Vulcan.__Usual.op_Implicit(oProject.RoomPreferencesManager.EquipmentListTypes), false, false);
             // Checkboxes are switched on before Show, so that more than one room can be chosen.
             dialog.CheckBoxes = true;
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
-            lcStringArray = ((global::Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
+            lcStringArray = dialog.GetSelectedItemsString(lEncapsulateMethodResults);
 
             if (!String.IsNullOrEmpty(lcStringArray))
             {
@@ -316,7 +316,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseTender(Vulcan.__Usual[] args)
         {
-            global::Desktop.Articles.TenderSelectorDialog dialog = new global::Desktop.Articles.TenderSelectorDialog(this, oProject);
+            global::Desktop.Articles.TenderSelectorDialog dialog = new global::Desktop.Articles.TenderSelectorDialog(this, Vulcan.__Usual.op_Implicit(oProject));
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable we want to have the window open modal!
             // The display text comes from TENDER_NO and the value from TENDER_ID.
             SetMethodResult("CHOOSETENDER", (String)(dialog.GetSelectedValuesString((Vulcan.__Symbol)"TENDER_NO")), (Object)((String)(dialog.GetSelectedValuesString((Vulcan.__Symbol)"TENDER_ID"))));
@@ -332,7 +332,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseFPFlag(Vulcan.__Usual[] args)
         {
-            global::Desktop.Articles.FPFlagSelectorDialog dialog = new global::Desktop.Articles.FPFlagSelectorDialog(this, oProject);
+            global::Desktop.Articles.FPFlagSelectorDialog dialog = new global::Desktop.Articles.FPFlagSelectorDialog(this, Vulcan.__Usual.op_Implicit(oProject));
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
@@ -421,7 +421,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseOrder(Vulcan.__Usual[] args)
         {
-            global::Desktop.Articles.OrderSelectorDialog dialog = new global::Desktop.Articles.OrderSelectorDialog(this, oProject);
+            global::Desktop.Articles.OrderSelectorDialog dialog = new global::Desktop.Articles.OrderSelectorDialog(this, Vulcan.__Usual.op_Implicit(oProject));
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable we want to have the window open modal!
             // The display text comes from NO and the value from ORDER_ID.
             SetMethodResult("CHOOSEORDER", (String)(dialog.GetSelectedValuesString((Vulcan.__Symbol)"NO")), (Object)((String)(dialog.GetSelectedValuesString((Vulcan.__Symbol)"ORDER_ID"))));
@@ -431,7 +431,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChoosePriority(Vulcan.__Usual[] args)
         {
-            global::Desktop.Articles.PrioritySelectorDialogWithCheckboxes dialog = new global::Desktop.Articles.PrioritySelectorDialogWithCheckboxes(this, oProject);
+            global::Desktop.Articles.PrioritySelectorDialogWithCheckboxes dialog = new global::Desktop.Articles.PrioritySelectorDialogWithCheckboxes(this, Vulcan.__Usual.op_Implicit(oProject));
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
@@ -447,7 +447,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseResponsibility(Vulcan.__Usual[] args)
         {
-            global::Desktop.Articles.ResponsibilitySelectorDialogWithCheckboxes dialog = new global::Desktop.Articles.ResponsibilitySelectorDialogWithCheckboxes(this, oProject);
+            global::Desktop.Articles.ResponsibilitySelectorDialogWithCheckboxes dialog = new global::Desktop.Articles.ResponsibilitySelectorDialogWithCheckboxes(this, Vulcan.__Usual.op_Implicit(oProject));
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
@@ -463,7 +463,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseRFPFlag(Vulcan.__Usual[] args)
         {
-            global::Desktop.Articles.RfpFlagSelectorDialog dialog = new global::Desktop.Articles.RfpFlagSelectorDialog(this, oProject);
+            global::Desktop.Articles.RfpFlagSelectorDialog dialog = new global::Desktop.Articles.RfpFlagSelectorDialog(this, Vulcan.__Usual.op_Implicit(oProject));
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
@@ -481,7 +481,7 @@ namespace Torvoza.Galtenix.SubClasses
             var container = Frontend.Infrastructure.DI.Container.Instance;
             var dialogs = container.Get<global::Desktop.Common.CommonDialogs.ICommonRoomDialogs>();
             // An empty column choice returns early and keeps any earlier column selection.
-            var fields = dialogs.SelectRoomListColumns().ToList();
+            var fields = dialogs.SelectRoomListColumns(null).ToList();
             if (fields.Count() == 0)
             {
                 return;
@@ -512,7 +512,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseTdbContract(Vulcan.__Usual[] args)
         {
-            global::Desktop.Articles.TdbContractSelectorDialog dialog = new global::Desktop.Articles.TdbContractSelectorDialog(this, oProject);
+            global::Desktop.Articles.TdbContractSelectorDialog dialog = new global::Desktop.Articles.TdbContractSelectorDialog(this, Vulcan.__Usual.op_Implicit(oProject));
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
@@ -528,12 +528,12 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseRFPStandardRooms(Vulcan.__Usual[] args)
         {
-            global::Desktop.Articles.StandardRoomSelectorDialog dialog = new global::Desktop.Articles.StandardRoomSelectorDialog(this, oProject, false, false, null, true, false);
+            global::StandardRoomSelectorDialog dialog = new global::StandardRoomSelectorDialog(this, Vulcan.__Usual.op_Implicit(oProject), false, false, Vulcan.__Usual._NIL, true, false);
             dialog.CheckBoxes = true;
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
-            lcStringArray = ((global::Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
+            lcStringArray = dialog.GetSelectedItemsString(lEncapsulateMethodResults);
 
             if (!String.IsNullOrEmpty(lcStringArray))
             {
@@ -544,12 +544,12 @@ namespace Torvoza.Galtenix.SubClasses
 
         public virtual void ChooseRoomTemplatesAndRdsTemplates()
         {
-            global::Desktop.Articles.StandardRoomSelectorDialog dialog = new global::Desktop.Articles.StandardRoomSelectorDialog(this, oProject, true, true, null, true, false);
+            global::StandardRoomSelectorDialog dialog = new global::StandardRoomSelectorDialog(this, Vulcan.__Usual.op_Implicit(oProject), true, true, Vulcan.__Usual._NIL, true, false);
             dialog.CheckBoxes = true;
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
-            lcStringArray = ((global::Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
+            lcStringArray = dialog.GetSelectedItemsString(lEncapsulateMethodResults);
 
             if (!String.IsNullOrEmpty(lcStringArray))
             {
@@ -573,8 +573,8 @@ namespace Torvoza.Galtenix.SubClasses
 
             Vo.ProjectLibrary.DynamicGUIDrawer laElements = new Vo.ProjectLibrary.DynamicGUIDrawer();
             laElements.Add(new Vulcan.__Usual[] { Languages.Language.GetLang("LANG_FUNCTION_LEVEL"), 
-                new Vo.ProjectLibrary.GUIElementComboBox(new Vulcan.__Usual[] { laparams, 4, 
-                new Vulcan.VO.Dimension(250, 20), Vulcan.__Usual._NIL, false }) });
+                Vulcan.__Usual.op_Implicit(new Vo.ProjectLibrary.GUIElementComboBox(new Vulcan.__Usual[] { laparams, 4, 
+                new Vulcan.VO.Dimension(250, 20), Vulcan.__Usual._NIL, false })) });
 
             Vo.ProjectLibrary.DynamicGUIDialog dialog = new Vo.ProjectLibrary.DynamicGUIDialog(this, 1, Languages.Language.GetLang("LANG_CHOOSE"), Vulcan.__Usual.op_Implicit(laElements));
             dialog.Show(new Vulcan.__Usual[] { 3 });
@@ -609,7 +609,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseRSTFlag(Vulcan.__Usual[] args)
         {
-            global::Desktop.Articles.RstFlagSelectorDialog dialog = new global::Desktop.Articles.RstFlagSelectorDialog(this, oProject);
+            global::Desktop.Articles.RstFlagSelectorDialog dialog = new global::Desktop.Articles.RstFlagSelectorDialog(this, Vulcan.__Usual.op_Implicit(oProject));
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
@@ -641,7 +641,7 @@ namespace Torvoza.Galtenix.SubClasses
 
         public virtual void ChooseRoomLevel()
         {
-            global::Desktop.Articles.RoomTreeDialog dialog = new global::Desktop.Articles.RoomTreeDialog(this, oProject);
+            global::Desktop.Articles.RoomTreeDialog dialog = new global::Desktop.Articles.RoomTreeDialog(this, Vulcan.__Usual.op_Implicit(oProject));
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable we want to have the window open modal!
 
             Vulcan.__Array liRoomLevels = dialog.SelectedLevels;
@@ -675,12 +675,12 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseRoomSurfaceTreatmentStandardRooms(Vulcan.__Usual[] args)
         {
-            global::Desktop.Articles.StandardRoomSelectorDialog dialog = new global::Desktop.Articles.StandardRoomSelectorDialog(this, oProject, false, false, null, false, true);
+            global::StandardRoomSelectorDialog dialog = new global::StandardRoomSelectorDialog(this, Vulcan.__Usual.op_Implicit(oProject), false, false, Vulcan.__Usual._NIL, false, true);
             dialog.CheckBoxes = true;
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
-            lcStringArray = ((global::Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
+            lcStringArray = dialog.GetSelectedItemsString(lEncapsulateMethodResults);
 
             if (!String.IsNullOrEmpty(lcStringArray))
             {
@@ -692,12 +692,12 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseStandardRooms(Vulcan.__Usual[] args)
         {
-            global::Desktop.Articles.StandardRoomSelectorDialog dialog = new global::Desktop.Articles.StandardRoomSelectorDialog(this, oProject, false, true, null, false, false);
+            global::StandardRoomSelectorDialog dialog = new global::StandardRoomSelectorDialog(this, Vulcan.__Usual.op_Implicit(oProject), false, true, Vulcan.__Usual._NIL, false, false);
             dialog.CheckBoxes = true;
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
-            lcStringArray = ((global::Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
+            lcStringArray = dialog.GetSelectedItemsString(lEncapsulateMethodResults);
 
             if (!String.IsNullOrEmpty(lcStringArray))
             {
@@ -709,12 +709,12 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseStandardRoomsWithRFPTemplate(Vulcan.__Usual[] args)
         {
-            global::Desktop.Articles.StandardRoomSelectorDialog dialog = new global::Desktop.Articles.StandardRoomSelectorDialog(this, oProject, true, true, null, true, false);
+            global::StandardRoomSelectorDialog dialog = new global::StandardRoomSelectorDialog(this, Vulcan.__Usual.op_Implicit(oProject), true, true, Vulcan.__Usual._NIL, true, false);
             dialog.CheckBoxes = true;
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
-            lcStringArray = ((global::Desktop.Dialogs.DynamicSelectorDialogWithCheckboxes)dialog).GetSelectedItemsString(lEncapsulateMethodResults);
+            lcStringArray = dialog.GetSelectedItemsString(lEncapsulateMethodResults);
 
             if (!String.IsNullOrEmpty(lcStringArray))
             {
@@ -726,7 +726,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseTdbSystemClassification(Vulcan.__Usual[] args)
         {
-            global::Desktop.Articles.TdbSystemClassificationTreeDialog dialog = new global::Desktop.Articles.TdbSystemClassificationTreeDialog(this, oProject);
+            global::Desktop.Articles.TdbSystemClassificationTreeDialog dialog = new global::Desktop.Articles.TdbSystemClassificationTreeDialog(this, Vulcan.__Usual.op_Implicit(oProject));
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable we want to have the window open modal!
 
             Vulcan.__Array TdbsysClassLevels = dialog.SelectedLevels;
@@ -787,7 +787,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseZones(Vulcan.__Usual[] args)
         {
-            global::Desktop.Articles.ZoneSelectorDialogWithCheckboxes dialog1 = new global::Desktop.Articles.ZoneSelectorDialogWithCheckboxes(this, oProject);
+            global::Vulcan.Vo.ZoneSelectorDialogWithCheckboxes dialog1 = new global::Vulcan.Vo.ZoneSelectorDialogWithCheckboxes(this, Vulcan.__Usual.op_Implicit(oProject));
             dialog1.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
 
@@ -815,7 +815,7 @@ namespace Torvoza.Galtenix.SubClasses
 
         public virtual void ChooseZones2()
         {
-            global::Desktop.Articles.ZoneSelectorDialogWithCheckboxes dialog = new global::Desktop.Articles.ZoneSelectorDialogWithCheckboxes(this, oProject);
+            global::Vulcan.Vo.ZoneSelectorDialogWithCheckboxes dialog = new global::Vulcan.Vo.ZoneSelectorDialogWithCheckboxes(this, Vulcan.__Usual.op_Implicit(oProject));
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             if (dialog.Result == 1)
@@ -836,7 +836,7 @@ namespace Torvoza.Galtenix.SubClasses
         [Vulcan.Internal.ClipperCallingConvention]
         public virtual void ChooseZoneType(Vulcan.__Usual[] args)
         {
-            global::Desktop.Articles.ZoneTypeSelectorDialog dialog = new global::Desktop.Articles.ZoneTypeSelectorDialog(this, oProject);
+            global::Desktop.Articles.ZoneTypeSelectorDialog dialog = new global::Desktop.Articles.ZoneTypeSelectorDialog(this, Vulcan.__Usual.op_Implicit(oProject));
             dialog.Show(new Vulcan.__Usual[] { 3 }); //Disable
 
             string lcStringArray;
