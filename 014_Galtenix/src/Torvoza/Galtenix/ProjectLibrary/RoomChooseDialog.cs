@@ -68,7 +68,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 		[ClipperCallingConvention("oEvent")]
 		public override Usual Close(params Usual[] args)
 		{
-			Usual uReturn = Usual.Nil;
+			Usual uReturn = Usual._NIL;
 			Usual oEvent = default(Usual);
 
 			if (args != null && args.Length > 0)
