@@ -1,0 +1,43 @@
+using Vulcan;
+using Vulcan.VO;
+using Project = Torvoza.Galtenix.Classes.Project;
+
+// The report and Excel option windows' search dialogs (014/021 PDFOptionWindow, ExportOptionWindow: new X(this, oProject),
+// Show(3), Result, SearchBuilderResult; the starters: new X(new __Usual[] { parent, project })). Their search fields were
+// set in the lost VO Init (BuildSearchFields) and nothing in the tree names them: the rows are AbstractSearchViewWindow's.
+
+public class ArticleReportSearchViewWindow : Vo.ProjectLibrary.AbstractSearchViewWindow
+{
+    public ArticleReportSearchViewWindow(params __Usual[] args) : base(args) { }
+    public ArticleReportSearchViewWindow(Window oOwner, Project oProject) : base(oOwner, __Usual.op_Implicit(oProject)) { this.oProject = oProject; }
+}
+
+public class RfpReportSearchViewWindow : Vo.ProjectLibrary.AbstractSearchViewWindow
+{
+    public RfpReportSearchViewWindow(params __Usual[] args) : base(args) { }
+    public RfpReportSearchViewWindow(Window oOwner, Project oProject) : base(oOwner, __Usual.op_Implicit(oProject)) { this.oProject = oProject; }
+}
+
+public class RoomSurfaceTreatmentReportSearchViewWindow : Vo.ProjectLibrary.AbstractSearchViewWindow
+{
+    public RoomSurfaceTreatmentReportSearchViewWindow(params __Usual[] args) : base(args) { }
+    public RoomSurfaceTreatmentReportSearchViewWindow(Window oOwner, Project oProject) : base(oOwner, __Usual.op_Implicit(oProject)) { this.oProject = oProject; }
+}
+
+public class ArticleExcelSearchViewWindow : Vo.ProjectLibrary.AbstractSearchViewWindow
+{
+    public ArticleExcelSearchViewWindow(params __Usual[] args) : base(args) { }
+    public ArticleExcelSearchViewWindow(Window oOwner, Project oProject) : base(oOwner, __Usual.op_Implicit(oProject)) { this.oProject = oProject; }
+}
+
+public class RfpExcelSearchViewWindow : Vo.ProjectLibrary.AbstractSearchViewWindow
+{
+    public RfpExcelSearchViewWindow(params __Usual[] args) : base(args) { }
+    public RfpExcelSearchViewWindow(Window oOwner, Project oProject) : base(oOwner, __Usual.op_Implicit(oProject)) { this.oProject = oProject; }
+}
+
+public class RoomSurfaceTreatmentExcelSearchViewWindow : Vo.ProjectLibrary.AbstractSearchViewWindow
+{
+    public RoomSurfaceTreatmentExcelSearchViewWindow(params __Usual[] args) : base(args) { }
+    public RoomSurfaceTreatmentExcelSearchViewWindow(Window oOwner, Project oProject) : base(oOwner, __Usual.op_Implicit(oProject)) { this.oProject = oProject; }
+}
