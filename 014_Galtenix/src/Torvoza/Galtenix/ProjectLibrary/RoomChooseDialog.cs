@@ -68,7 +68,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 		[ClipperCallingConvention("oEvent")]
 		public override Usual Close(params Usual[] args)
 		{
-			Usual uReturn = Usual._NIL;
+			Usual uReturn = Usual.Nil;
 			Usual oEvent = default(Usual);
 
 			if (args != null && args.Length > 0)

@@ -356,7 +356,7 @@ namespace Torvoza.Galtenix.SubClasses
             Vo.ProjectLibrary.DBItemChooseDialog dialog = null;
             if (nDialogType == (int)ItemChoose.Room)
             {
-                dialog = new Torvoza.Galtenix.ProjectLibrary.RoomChooseDialog(this, oProject, true, cQuery, false);
+                dialog = new Vo.ProjectLibrary.RoomChooseDialog(this, oProject, true, cQuery, false);
             }
             else if (nDialogType == (int)ItemChoose.Article)
             {
