@@ -1,3 +1,4 @@
+using Torvoza.Galtenix.Presentation;
 public class ZoneViewModel : Torvoza.RoomClient.LevelItemAreaViewModel
 {
     private Torvoza.Galtenix.Classes.Zone oZone;

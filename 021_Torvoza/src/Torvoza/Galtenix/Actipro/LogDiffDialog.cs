@@ -6,6 +6,7 @@ using Vo.ProjectLibrary;
 
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.ViewModel.LogDialog;
+using Torvoza.Galtenix.View.LogDialog;
 
 namespace Torvoza.Galtenix.Actipro
 {
