@@ -16,6 +16,7 @@ namespace Torvoza.Galtenix.Classes
 		protected __Array aProjects = new __Array(new __Usual[0]);
 		protected __Array aActions = new __Array(new __Usual[0]);
 		protected __Array aCurrencies;
+		protected __Array aLifetimeCostTypes;
 
 		public AppData(cSQLConnection oConnection, string cServerName, string cDatabaseName, User oUser)
 			: base(oConnection, cServerName, cDatabaseName, oUser)
@@ -65,6 +66,27 @@ namespace Torvoza.Galtenix.Classes
 					oQuery.Close();
 				}
 				return aCurrencies;
+			}
+		}
+
+		/// <summary>The lifetime cost types (lifetimecost_category names in their order), read once; the
+		/// demand and lifetime cost lists make one column per type.</summary>
+		public virtual __Array LifetimeCostTypes
+		{
+			get
+			{
+				if (aLifetimeCostTypes == null)
+				{
+					aLifetimeCostTypes = new __Array(new __Usual[0]);
+					Vo.Library.SQLQuery oQuery = new Vo.Library.SQLQuery(Connection, "SELECT name FROM lifetimecost_category ORDER BY no", null);
+					while (oQuery.Success && !oQuery.EOF)
+					{
+						VulcanRTFuncs.Functions.AAdd(aLifetimeCostTypes, oQuery.FieldGetStringByName("name"));
+						oQuery.Skip(1);
+					}
+					oQuery.Close();
+				}
+				return aLifetimeCostTypes;
 			}
 		}
 

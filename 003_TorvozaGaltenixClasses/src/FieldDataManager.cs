@@ -329,6 +329,9 @@ namespace Torvoza.Galtenix.Classes
             return aChanged;
         }
 
+        /// <summary>GetAllDerivedDataImpl under the name the article and data sheet windows call.</summary>
+        public virtual __Array GetAllDerivedData() => GetAllDerivedDataImpl(new __Usual[0]);
+
         public virtual object[] GetAllDerivedDataVulcan()
         {
             return Lib.ToDotNetArray(GetAllDerivedDataImpl(new __Usual[0]));

@@ -40,7 +40,7 @@ namespace Torvoza.Galtenix.Classes
         /// <summary>
         /// The derived values of the room (GetAllDerivedDataImpl) as the data sheet reads them.
         /// </summary>
-        public virtual IDerivedFieldData[] GetAllDerivedData()
+        public new virtual IDerivedFieldData[] GetAllDerivedData()
         {
             return GetAllDerivedDataVulcan().OfType<IDerivedFieldData>().ToArray();
         }

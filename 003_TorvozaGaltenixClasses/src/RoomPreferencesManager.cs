@@ -107,6 +107,13 @@ namespace Torvoza.Galtenix.Classes
 			return EquipmentListTypes.FirstOrDefault(t => t.Id == nId);
 		}
 
+		/// <summary>The project's equipment list type of this name (the importers read it from a column or a
+		/// choice); null when there is none.</summary>
+		public virtual Domain.EquipmentListType EquipmentListTypeByName(string cName)
+		{
+			return EquipmentListTypes.FirstOrDefault(t => t.Name == cName);
+		}
+
 		public virtual __Array RoomDescriptionAttributeNames
 		{
 			get
@@ -254,9 +261,10 @@ namespace Torvoza.Galtenix.Classes
 			}
 		}
 
-		public virtual void add_CollectionChanged(NotifyCollectionChangedEventHandler o)
+		public virtual event NotifyCollectionChangedEventHandler CollectionChanged
 		{
-			oRoomNamesChangedEventHandler += o;
+			add { oRoomNamesChangedEventHandler += value; }
+			remove { oRoomNamesChangedEventHandler -= value; }
 		}
 
 		//Adds a room description combination
@@ -384,11 +392,6 @@ namespace Torvoza.Galtenix.Classes
 			{
 				oRoomNamesChangedEventHandler(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
 			}
-		}
-
-		public virtual void remove_CollectionChanged(NotifyCollectionChangedEventHandler o)
-		{
-			oRoomNamesChangedEventHandler -= o;
 		}
 
 		//Renames the current Room Description

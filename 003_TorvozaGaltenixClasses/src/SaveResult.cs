@@ -19,6 +19,7 @@ namespace Torvoza.Galtenix.Classes
 		Ok = NO_CHANGES,
 		SAVE_OK = NO_CHANGES,
 		InserOperationExecutedButNoChnagesWereApplied = NO_CHANGES,
+		DidNotHaveData = NO_CHANGES,
 
 		Error = SAVE_FAILURE,
 		Problem = SAVE_FAILURE,
@@ -31,6 +32,7 @@ namespace Torvoza.Galtenix.Classes
 		SAVE_ROWS_AFFECTED = SAVE_SUCCESS,
 		ValuesAdded = SAVE_SUCCESS,
 		SuccessOptional = SAVE_SUCCESS,
-		InserOperationExecutedAndChnagesWereApplied = SAVE_SUCCESS
+		InserOperationExecutedAndChnagesWereApplied = SAVE_SUCCESS,
+		HadData = SAVE_SUCCESS
 	}
 }

@@ -17,6 +17,13 @@ namespace Torvoza.Galtenix.Classes
 		protected bool lLimitToOnlyDocumentedFolders = false;
 		#endregion
 
+		/// <summary>A level of the project's TDB folder tree; the serial numbers the items it makes.</summary>
+		public TdbGroupByFolderFactory(Project oProject, Serial oSerial)
+		{
+			this.oProject = oProject;
+			this.oSerial = oSerial;
+		}
+
 		#region Overridden methods
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
 		public virtual void BuildQueryAndParams(params Vulcan.__Usual[] a)

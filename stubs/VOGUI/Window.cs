@@ -10,7 +10,9 @@ namespace Vulcan.VO
 	public class Window : VObject
 	{
 		internal readonly List<Control> _controls = new List<Control>();
-		public virtual __Usual Owner { get; set; }
+		/// <summary>The owner window (VO's protected oParent), read and set through Owner.</summary>
+		protected __Usual oParent;
+		public virtual __Usual Owner { get => oParent; set => oParent = value; }
 		public Window(params __Usual[] args) { Owner = Arg(args, 0); }
 		/// <summary>Set while the window is being destroyed (VO's protected lInDestroy).</summary>
 		protected bool lInDestroy;

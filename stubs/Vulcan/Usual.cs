@@ -296,6 +296,8 @@ namespace Vulcan
 		/// <summary>Compares with any object (null is NIL), e.g. u == typeof(X).</summary>
 		public static bool operator ==(__Usual a, object b) => a.Equals(b);
 		public static bool operator !=(__Usual a, object b) => !a.Equals(b);
+		public static bool operator ==(object a, __Usual b) => b.Equals(a);
+		public static bool operator !=(object a, __Usual b) => !b.Equals(a);
 
 		internal static bool IsNumber(object o) => o is int || o is long || o is __VOFloat;
 		internal static double ToDouble(object o) => o is int i ? i : o is long l ? l : ((__VOFloat)o).Value;

@@ -123,6 +123,10 @@ namespace VulcanRTFuncs
 			return a;
 		}
 		public static __Array AFill(__Array a, __Usual u) => AFill(a, u, 1u, a.Length);
+		/// <summary>Transform() of a .NET double (a FLOAT): without it the call is ambiguous between the FLOAT and USUAL forms.</summary>
+		public static string Transform(double nValue, string cPicture) => Transform((__VOFloat)nValue, cPicture);
+		/// <summary>The CLIPPER form: (array, value[, start[, count]]).</summary>
+		public static __Array AFill(params __Usual[] a) => AFill((__Array)Arg(a, 0), Arg(a, 1), Arg(a, 2).IsNil ? 1u : (uint)Arg(a, 2), Arg(a, 3).IsNil ? ((__Array)Arg(a, 0)).Length : (uint)Arg(a, 3));
 		public static __Array AFill(__Array a, __Usual u, uint start) => AFill(a, u, start, a.Length);
 		public static __Array AFill(__Array a, __Usual u, uint start, uint count)
 		{

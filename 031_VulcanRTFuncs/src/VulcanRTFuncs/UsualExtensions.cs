@@ -10,6 +10,14 @@ namespace Vulcan
 		public static string AsString(this __Usual u) => Functions.AsString(u);
 		public static string AsString(this object o) => Functions.AsString(new __Usual(o));
 		public static bool IsInstanceOf(this __Usual u, string className) => Functions.IsInstanceOfUsual(u, className);
+		public static bool IsInstanceOf(this object o, string className) => Functions.IsInstanceOf(o, className);
+		public static bool IsInstanceOfUsual(this __Usual u, string className) => Functions.IsInstanceOfUsual(u, className);
+		public static __Usual IVarGet(this object o, string name) => Functions.IVarGet(o, name);
+		public static __Usual Send(this __Usual o, string method, params __Usual[] args) => Functions.Send(o, method, args);
+		/// <summary>The n-th (1-based) argument of a CLIPPER call, NIL when it was not passed.</summary>
+		public static __Usual _Param(this __Usual[] args, int n) => args != null && n >= 1 && n <= args.Length ? args[n - 1] : __Usual._NIL;
+		public static __Array AClone(this __Array a) => Functions.AClone(a);
+		public static __Array AEvalA(this __Array a, System.Func<__Usual, __Usual> f) => Functions.AEvalA(a, new Codeblock(f));
 		public static uint Len(this string s) => Functions.Len(s);
 
 		// String functions with the string as receiver: s.At(x) is At(x, s), s.InStr(x) is InStr(x, s).

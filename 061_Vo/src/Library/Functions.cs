@@ -1629,4 +1629,11 @@ namespace Library
 		}
 	}
 
+	/// <summary>The Excel cell conversions with the cell as receiver (aRowData.__ArrayElement(n).FromExcelToString()),
+	/// as the importers call them; Functions' own are also called by simple name (using static), so they stay plain.</summary>
+	public static class ExcelValueExtensions
+	{
+		public static string FromExcelToString(this __Usual uVal) => Functions.FromExcelToString(uVal);
+		public static int FromExcelToInt(this __Usual uVal) => Functions.FromExcelToInt(uVal);
+	}
 }

@@ -6,6 +6,8 @@ namespace Vo.ProjectLibrary
 	public enum ScrollBarHelperStyle
 	{
 		AutoHideScrollBars,
-		AlwaysShowVerticalScrollBar
+		AlwaysShowVerticalScrollBar,
+		// The room dialogs ask for the vertical scroll bar under this name.
+		Vertical = AlwaysShowVerticalScrollBar
 	}
 }

@@ -57,6 +57,9 @@ namespace Vo.Library
 			}
 		}
 
+		/// <summary>A query without parameters (the parameters left out are NIL).</summary>
+		public SQLQuery(cSQLConnection _oConnection, string _cQuery) : this(_oConnection, _cQuery, (__Array)null) { }
+
 		public SQLQuery(string _cQuery, __Array _aParams)
 			: base(ErrorHandling.LetItRun)
 		{

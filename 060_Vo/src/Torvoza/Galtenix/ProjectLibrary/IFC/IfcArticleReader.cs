@@ -26,6 +26,9 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 		protected Vulcan.__Array _aParams;
 		protected Vulcan.__Array aElements;
 
+		/// <summary>The reader of the project (its model server), as IfcRoomReader is made.</summary>
+		public IfcArticleReader(params Vulcan.__Usual[] args) : base(args) { }
+
 		/// <summary>
 		/// When having a multi select for articles, found in an IFC, we need
 		/// to have them also selected in the type selector.
