@@ -58,7 +58,7 @@ namespace Vulcan
 			for (int i = 0; i < indices.Length - 1; i++) a = (__Array)a._items[indices[i]];
 			return a._items[indices[indices.Length - 1]] = value;
 		}
-		public __Usual __ArrayElement(int index) => _items[index];
+		public object __ArrayElement(int index) => _items[index]._value;
 
 		public void Add(__Usual u) => _items.Add(u);
 		/// <summary>Any object is a usual in the language (a usual argument keeps the usual form).</summary>

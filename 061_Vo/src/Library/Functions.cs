@@ -1633,7 +1633,7 @@ namespace Library
 	/// as the importers call them; Functions' own are also called by simple name (using static), so they stay plain.</summary>
 	public static class ExcelValueExtensions
 	{
-		public static string FromExcelToString(this __Usual uVal) => Functions.FromExcelToString(uVal);
-		public static int FromExcelToInt(this __Usual uVal) => Functions.FromExcelToInt(uVal);
+		public static string FromExcelToString(this object oVal) => Functions.FromExcelToString(new __Usual(oVal));
+		public static int FromExcelToInt(this object oVal) => Functions.FromExcelToInt(new __Usual(oVal));
 	}
 }
