@@ -63,6 +63,13 @@ namespace Galtenix.Tests.Vulcan
 			__Array copy = RT.AClone(nested);
 			((__Array)copy.__GetElement(0)).__SetElement(9, 0);
 			Assert.Equal(1, (int)nested.__GetElement(0, 0));
+
+			// The CLIPPER form the lists' column setup calls (014 DemandListWindow: AFill({aTypes, "Price"})).
+			var types = RT.ArrayCreate(3);
+			RT.AFill(new __Usual[] { types, "Price" });
+			Assert.Equal("Price,Price,Price", Join(types));
+			RT.AFill(new __Usual[] { types, 8, 2, 1 });
+			Assert.Equal("Price,8,Price", Join(types));
 		}
 
 		[Fact]
@@ -175,6 +182,7 @@ namespace Galtenix.Tests.Vulcan
 			Assert.Equal("  1,234,567", RT.Transform((__Usual)1234567, "999,999,999"));
 			Assert.Equal("        950", RT.Transform((__Usual)950, "999,999,999"));
 			Assert.Equal("50", RT.Transform((__Usual)(0.5 * 100), "99"));
+			Assert.Equal("50", RT.Transform(0.5 * 100, "99"));
 			Assert.Equal("**", RT.Transform((__Usual)1234, "99"));
 			Assert.Equal(" 12.35", RT.Transform((__Usual)12.345, "999.99"));
 			Assert.Equal(" -12", RT.Transform((__Usual)(-12), "9999"));
