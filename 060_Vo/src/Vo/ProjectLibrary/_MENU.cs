@@ -14,7 +14,13 @@ namespace Vo.ProjectLibrary
     /// </summary>
     public class _Menu : Vulcan.VO.Menu
     {
-    	public _Menu(params Vulcan.__Usual[] args) : base(args) { }
+    	/// <summary>VO's Init(oProject, nPermissionGroup) in the CLIPPER form (new _Menu(oProject, 2) from VO code);
+    	/// other arguments (ContextMenu's action ids first) keep no project here.</summary>
+    	public _Menu(params Vulcan.__Usual[] args) : base(args)
+    	{
+    	    oProject = args != null && args.Length > 0 ? Vulcan.__Usual.ToObject(args[0]) as Project : null;
+    	    if (oProject != null && args.Length > 1 && args[1].IsNumeric) nPermissionGroup = (int)args[1];
+    	}
         /// <summary>VO's Init(oProject, nPermissionGroup), as the program's menus are created.</summary>
         public _Menu(Project oProject, int nPermissionGroup) : base()
         {

@@ -8,7 +8,13 @@ namespace Vo.ProjectLibrary
 {
 	public class _ToolBar : ToolBar
 	{
-		public _ToolBar(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>VO's Init(oProject, nPermissionGroup), the form every tool bar of the program is made in:
+		/// the project's user rights decide which items are added.</summary>
+		public _ToolBar(params Vulcan.__Usual[] args) : base(args)
+		{
+			oProject = args != null && args.Length > 0 ? __Usual.ToObject(args[0]) as galtenix.Project : null;
+			if (oProject != null && args.Length > 1 && args[1].IsNumeric) nPermissionGroup = (int)args[1];
+		}
 		protected galtenix.Project oProject;
 		protected int nPermissionGroup;
 
