@@ -789,6 +789,23 @@ namespace VulcanRTFuncs
 			if (System.IO.File.Exists(cFile)) { State.FPathName = Path.GetFullPath(cFile); return true; }
 			return false;
 		}
+		/// <summary>VO's DirMake: makes the one directory (its parent must exist); 0 when made, else the DOS error,
+		/// which FError() gives too (183 when it exists already).</summary>
+		public static int DirMake(string cPath)
+		{
+			uint n = 0;
+			if (string.IsNullOrEmpty(cPath)) n = 3;
+			else if (System.IO.Directory.Exists(cPath) || System.IO.File.Exists(cPath)) n = 183;
+			else if (!System.IO.Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(cPath)))) n = 3;
+			else
+			{
+				try { System.IO.Directory.CreateDirectory(cPath); }
+				catch (UnauthorizedAccessException) { n = 5; }
+				catch (IOException) { n = 82; }
+			}
+			FError(n);
+			return (int)n;
+		}
 		public static bool FErase(string cFile)
 		{
 			try { System.IO.File.Delete(cFile); FError(0); return true; }

@@ -190,6 +190,25 @@ namespace Galtenix.Tests.Vulcan
 			Assert.Equal("", RT.Transform(default(__Usual), "999"));
 		}
 
+		[Fact]
+		public void DirMake_makes_one_directory_and_reports_the_dos_error()
+		{
+			// 021 TdbFolderAndMetaFolderTreeWindow's document download makes each folder in turn and stops at
+			// the first that DirMake refuses, showing DosErrString(FError()).
+			string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "dirmake-" + System.Guid.NewGuid().ToString("N"));
+			try
+			{
+				Assert.Equal(0, RT.DirMake(root));
+				Assert.True(System.IO.Directory.Exists(root));
+				Assert.Equal(183, RT.DirMake(root));
+				Assert.Equal(183u, RT.FError());
+				Assert.Equal(3, RT.DirMake(System.IO.Path.Combine(root, "a", "b")));
+				Assert.Equal(0, RT.DirMake(System.IO.Path.Combine(root, "a")));
+				Assert.Equal(0u, RT.FError());
+			}
+			finally { System.IO.Directory.Delete(root, true); }
+		}
+
 		private static string Join(__Array a)
 		{
 			var parts = new System.Collections.Generic.List<string>();
