@@ -19,7 +19,7 @@ namespace Desktop.Articles.Navigation
     /// classification type (system classifications too for users with system rights of Edit or
     /// more), then the hideable tabs that are visible.
     /// </summary>
-    public sealed class ArticleNavigationPaneViewModelProvider : NavigationPaneViewModelProvider
+    public class ArticleNavigationPaneViewModelProvider : NavigationPaneViewModelProvider
     {
         private readonly IUserPermission userPermission;
         private readonly IPerspectiveModule perspectiveModule;
@@ -67,12 +67,18 @@ namespace Desktop.Articles.Navigation
             }) { IsDefault = true };
             tabs.Add(articleLevelTab);
 
-            tabs.AddRange(CreateClassificationPanes(type => type.IsItemClassification
-                || (type.IsSystemClassification && userPermission.SystemRights.HasAtLeast(PermissionLevel.Edit))));
+            tabs.AddRange(CreateClassificationPanes(ShowsClassification));
 
             tabs.AddRange(CreateHideableTabs());
 
             return tabs;
+        }
+
+        /// <summary>Whether a classification type gets a tab of its own.</summary>
+        protected virtual bool ShowsClassification(ClassificationType type)
+        {
+            return type.IsItemClassification
+                || (type.IsSystemClassification && userPermission.SystemRights.HasAtLeast(PermissionLevel.Edit));
         }
     }
 }

@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using Desktop.Articles.Navigation;
 using Desktop.Articles.ViewModels;
 using Desktop.Common.Classification.ViewModels;
 using Desktop.Common.Configuration;
@@ -14,21 +14,13 @@ using Infrastructure.ORM;
 namespace Desktop.Systems.Navigation
 {
     /// <summary>
-    /// The navigation tabs of the system perspective (the twin of the item perspective's provider):
-    /// the item level tree first (the default tab; the system list follows its project, level and
-    /// item selections), then one classification tab per system classification type (the system
-    /// list follows their types and entries), then the hideable tabs that are visible.
+    /// The navigation tabs of the system perspective: the item perspective's tabs (the item level
+    /// tree first, the default tab; the system list follows its project, level and item
+    /// selections, then the hideable tabs that are visible), with one classification tab per
+    /// system classification type (the system list follows their types and entries).
     /// </summary>
-    public sealed class SystemNavigationPaneViewModelProvider : NavigationPaneViewModelProvider
+    public sealed class SystemNavigationPaneViewModelProvider : ArticleNavigationPaneViewModelProvider
     {
-        private readonly IPerspectiveModule perspectiveModule;
-        private readonly IArticleLevelDragAndDropManager dragAndDropManager;
-        private readonly ArticleLevelTreeViewModelContextMenuItemsProvider contextMenuItemsProvider;
-        private readonly IAsyncHelper asyncHelper;
-        private readonly IProjectService projectService;
-        private readonly IDbItemMapper<ArticleLevel> articleLevelMapper;
-        private readonly ISqlExecuter sqlExecuter;
-
         public SystemNavigationPaneViewModelProvider(
             Mediator scope,
             IHideableNavigationTabProvider hideableNavigationTabProvider,
@@ -42,33 +34,14 @@ namespace Desktop.Systems.Navigation
             IProjectService projectService,
             IDbItemMapper<ArticleLevel> articleLevelMapper,
             ISqlExecuter sqlExecuter)
-            : base(scope, hideableNavigationTabProvider, userPermission, itemResolver, itemCache)
+            : base(scope, hideableNavigationTabProvider, userPermission, itemResolver, itemCache, perspectiveModule,
+                dragAndDropManager, contextMenuItemsProvider, asyncHelper, projectService, articleLevelMapper, sqlExecuter)
         {
-            this.perspectiveModule = perspectiveModule;
-            this.dragAndDropManager = dragAndDropManager;
-            this.contextMenuItemsProvider = contextMenuItemsProvider;
-            this.asyncHelper = asyncHelper;
-            this.projectService = projectService;
-            this.articleLevelMapper = articleLevelMapper;
-            this.sqlExecuter = sqlExecuter;
         }
 
-        protected override IEnumerable<INavigationTab> CreatePanes()
+        protected override bool ShowsClassification(ClassificationType type)
         {
-            var tabs = new List<INavigationTab>
-            {
-                new NavigationTabShell(ArticleLevelTreeViewModel.PaneTitle, () =>
-                {
-                    var vm = new ArticleLevelTreeViewModel(Scope, dragAndDropManager, contextMenuItemsProvider, asyncHelper, projectService, perspectiveModule, articleLevelMapper, sqlExecuter);
-                    perspectiveModule.Views.Add(vm);
-                    return vm;
-                }) { IsDefault = true }
-            };
-
-            tabs.AddRange(CreateClassificationPanes(type => type.IsSystemClassification));
-            tabs.AddRange(CreateHideableTabs());
-
-            return tabs;
+            return type.IsSystemClassification;
         }
     }
 }
