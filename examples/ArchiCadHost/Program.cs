@@ -11,6 +11,7 @@ namespace ArchiCadHost
 {
 	public static class Program
 	{
+		[STAThread]
 		public static int Main(string[] args)
 		{
 			ArchicadConfiguration.CurrentAcVersion = "23.0";

@@ -16,13 +16,14 @@ namespace RevitHost
 {
 	public static class Program
 	{
+		[STAThread]
 		public static int Main(string[] args)
 		{
 			var buttonName = args.Length > 0 ? args[0] : "Log out";
 			var application = new Application();
 			var host = new UIControlledApplication(new ControlledApplication(application));
 
-			var pluginAssembly = Assembly.LoadFrom("Torvoza.Galtenix.Revit.dll");
+			var pluginAssembly = Assembly.LoadFrom(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Torvoza.Galtenix.Revit.dll"));
 			var plugin = (IExternalApplication)pluginAssembly.CreateInstance("Torvoza.Galtenix.Revit.GaltenixRevitPlugin");
 			Console.WriteLine("OnStartup: " + plugin.OnStartup(host));
 
