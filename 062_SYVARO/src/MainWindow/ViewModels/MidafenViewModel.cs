@@ -14,6 +14,7 @@ using Frontend.WPF.Dialogs;
 using Frontend.WPF.View;
 using Frontend.WPF.ViewModel;
 using Infrastructure.Data;
+using Infrastructure.Extensions;
 using Infrastructure.Framework.Configuration;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
@@ -60,7 +61,7 @@ namespace SYVARO.MainWindow.ViewModels {
 			Scope = scope;
 			Scope.Views.DialogOwner = View;
 			View.PaneRemoved += this.ViewPaneRemoved;
-			this.sqlExecuter.Connection.ConnectionChanged += this.ConnectionChangedHandler;
+			ProjectBase.CurrentInstance.Connection.ConnectionChanged += this.ConnectionChangedHandler;
 			Scope.Views.Shown += obj => {
 				if (this.handlePanes) {
 				View.AddPane(((PaneContainerViewModel) obj).View);
@@ -72,7 +73,7 @@ namespace SYVARO.MainWindow.ViewModels {
 			Scope.Views.Hidden += obj => {
 				View.RemovePane(((PaneContainerViewModel) obj).View);
 				this.viewModels.Remove((PaneContainerViewModel) obj);
-				obj.ViewModel.TryClose(CanAbort.CloseViewmodel);
+				obj.ViewModel.TryClose(CanAbort.No);
 			};
 
 			Perspectives = new PerspectivesViewModel(
@@ -139,12 +140,12 @@ namespace SYVARO.MainWindow.ViewModels {
 		public static MidafenViewModel GetInstance(Project project) {
 			if (Instance == null) {
 				if (Mediator.ViewModelMappings == null) {
-				Mediator.ViewModelMappings = ViewModelMapper.ViewModelMappings;
+				Mediator.ViewModelMappings = ViewModelMapper.ViewModelMappings.ToDictionary(kvp => kvp.Key, kvp => kvp.Value);
 				}
 				Instance = new MidafenViewModel(
 					new MidafenView(), Mediator.Instance, project, Configure.Instance.Container.Get<IPerspectiveManager>(),
 					Configure.Instance.Container.Get<LayoutManager>(), Configure.Instance.Container.Get<LayoutMenuProvider>(),
-					new SqlExecuter(ErrorHandling.UseSpecifiedErroHandler)
+					new SqlExecuter(ErrorHandling.Handle)
 				);
 			}
 			return Instance;
@@ -179,7 +180,7 @@ namespace SYVARO.MainWindow.ViewModels {
 				var vm = ShowViewFor(tag);
 
 				if (vm != null)
-					return vm.View;
+					return (PaneContainerView) vm.View;
 
 				return null;
 			});
@@ -204,7 +205,7 @@ namespace SYVARO.MainWindow.ViewModels {
 			// empty.
 			Perspectives.UpdateLayout(View.SaveLayout());
 
-			viewModels.ForEach(x => x.ViewModel.TryClose(CanAbort.CloseViewmodel));
+			viewModels.ForEach(x => x.ViewModel.TryClose(CanAbort.No));
 			// ToList copies the list because hiding a pane removes it from viewModels through the
 			// Hidden handler.
 			viewModels.ToList().ForEach(x => Scope.Views.Hide(x));
@@ -231,7 +232,7 @@ namespace SYVARO.MainWindow.ViewModels {
 			// Iterates a copy because each Hide removes the item from viewModels.
 			foreach (var vm in viewModels.ToList()) {
 				Scope.Views.Hide(vm);
-				vm.ViewModel.TryClose(CanAbort.CloseViewmodel);
+				vm.ViewModel.TryClose(CanAbort.No);
 			}
 
 			LoadLayout(layout);
@@ -242,7 +243,7 @@ namespace SYVARO.MainWindow.ViewModels {
 
 		private void ConnectionChangedHandler() {
 			// Only a lost connection is reported; reconnects are ignored.
-			if (!this.sqlExecuter.Connection.Connected) {
+			if (!ProjectBase.CurrentInstance.Connection.Connected) {
 				// The event may arrive off the UI thread, so the dialog is created and shown on
 				// the dispatcher.
 				global::System.Windows.Application.Current.Dispatcher.Invoke(() => {

@@ -14,12 +14,12 @@ using Frontend.Infrastructure;
 using Frontend.WPF.View;
 using Infrastructure.Extensions;
 using Integration.Concepts;
-using SYVARO.Articles.ViewModels;
-using SYVARO.Files.Model;
-using SYVARO.Files.ViewModels;
-using SYVARO.Pictures.Models;
-using SYVARO.Pictures.ViewModels;
-using SYVARO.Products.ViewModels;
+using Desktop.Articles.ViewModels;
+using Desktop.Common.FileClassifications;
+using Desktop.Common.Files;
+using Desktop.Common.Images.ViewModels;
+using Desktop.Common.Products;
+using SYVARO.Toolbar.Views;
 
 namespace SYVARO.Toolbar.ViewModels
 {
@@ -54,25 +54,25 @@ namespace SYVARO.Toolbar.ViewModels
             // A search selection only refreshes buttons and never switches tabs.
             Scope.For<Domain.Services.Filter.ISearch>().Selection.Changed.After += s => RefreshButtonStates();
             Scope.For<FileClassification>().Selection.Changed.After += selection => Update(selection);
-            Scope.For<PictureInfo>().Selection.Changed.After += pictureInfo => Update(pictureInfo);
+            Scope.For<Image>().Selection.Changed.After += pictureInfo => Update(pictureInfo);
             // Shows the pictures view before refreshing, so buttons that depend on shown views see
             // it as open.
-            Scope.For<PictureInfo>().Add.After += pictureInfo =>
+            Scope.For<Image>().Add.After += pictureInfo =>
                                                   {
-                                                      ShowViewFor(typeof(PicturesViewModel));
+                                                      ShowViewFor(typeof(ImagePaneViewModel));
                                                       RefreshButtonStates();
                                                   };
-            Scope.For<PictureInfo>().Delete.After += pictureInfo => RefreshButtonStates();
-            Scope.For<PictureInfo>().Edit.After += pictureInfo => RefreshButtonStates();
+            Scope.For<Image>().Delete.After += pictureInfo => RefreshButtonStates();
+            Scope.For<Image>().Edit.After += pictureInfo => RefreshButtonStates();
 
             // Adding an entity brings up the view that lists it; levels and classifications all go
             // to the navigation pane.
-            Scope.For<ArticleLevel>().Add.After += a => ShowViewFor(typeof(ItemsNavigationPaneViewModel));
+            Scope.For<ArticleLevel>().Add.After += a => ShowViewFor(typeof(NavigationFiltersViewModel));
             Scope.For<Article>().Add.After += a => ShowViewFor(typeof(ArticleListViewModel));
             Scope.For<SubArticle>().Add.After += a => ShowViewFor(typeof(ArticleSubsListViewModel));
             Scope.For<Product>().Add.After += p => ShowViewFor(typeof(ProductListViewModel));
-            Scope.For<ClassificationType>().Add.After += ct => ShowViewFor(typeof(ItemsNavigationPaneViewModel));
-            Scope.For<ClassificationEntry>().Add.After += ce => ShowViewFor(typeof(ItemsNavigationPaneViewModel));
+            Scope.For<ClassificationType>().Add.After += ct => ShowViewFor(typeof(NavigationFiltersViewModel));
+            Scope.For<ClassificationEntry>().Add.After += ce => ShowViewFor(typeof(NavigationFiltersViewModel));
             Scope.For<FileClassification>().Add.After += fc => ShowViewFor(typeof(FileClassificationsViewModel));
 
             Scope.Focus.Changed += OnFocusChanged;
@@ -108,7 +108,7 @@ namespace SYVARO.Toolbar.ViewModels
         /// </summary>
         private static bool ShouldSwitchTabOnFocusChange(ToolbarTabViewModel tabViewModel)
         {
-            return tabViewModel != null && tabViewModel.FocusBehavior == TabFocusBehavior.SwitchAutomatically;
+            return tabViewModel != null && tabViewModel.FocusBehavior == TabFocusBehavior.SwitchTabOnFocusChange;
         }
 
         /// <summary>
@@ -116,7 +116,7 @@ namespace SYVARO.Toolbar.ViewModels
         /// </summary>
         private void Update<T>(System.Collections.Generic.IEnumerable<T> selection)
         {
-            if (selection.IsNullOrEmpty())
+            if (selection == null || !selection.Any())
                 RefreshButtonStates();
             else
                 OnFocusChanged(typeof(T), Scope.Focus.GetFocusedPaneViewModelType());

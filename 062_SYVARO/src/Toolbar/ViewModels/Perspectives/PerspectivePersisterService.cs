@@ -18,9 +18,9 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
 
         public void Save(Key key, string newLayout)
         {
-            // Writes through the registry setter while Load uses the generic getter, so both must
-            // refer to the same store for a saved layout to load again.
-            userPreferenceService.SetRegistryPreferenceValue(key.Value, newLayout);
+            // Stored as the user's preference (all projects); Load's getter reads the user's
+            // preferences too, so a saved layout loads again.
+            userPreferenceService.SetUserPreferenceValue(key.Value, newLayout);
         }
 
         public Layout Load(Key key, PerspectiveTypes perspectiveType, Layout defaultLayout)

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 using Desktop.Articles.Reports;
+using Desktop.Common.MainViews;
 using Desktop.Common.Perspective;
 using Desktop.Common.Reports;
 using Desktop.Common.Toolbar;
@@ -13,6 +14,7 @@ using Domain.Services.Component;
 using Domain.Services.Files;
 using Frontend.WPF.ViewModel;
 using Infrastructure.Data;
+using Infrastructure.Extensions;
 using Infrastructure.Framework.Commands;
 using Infrastructure.Framework.Configuration;
 using Infrastructure.Notification;
@@ -45,6 +47,7 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
         private readonly LayoutMenuProvider layoutMenuProvider;
         private readonly LayoutManager layoutManager;
         private readonly ISqlExecuter sqlExecuter;
+        private readonly IModuleManager moduleManager;
 
         /// <summary>
         /// Buttons are added in a fixed order (articles, systems, documents, companies), and that
@@ -60,41 +63,12 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
             this.layoutManager = layoutManager;
             this.Perspectives = new List<PerspectiveButtonViewModel>();
 
-            FileServicePreferences fileServicePreferences = new FileServicePreferences();
-            IArticleSwapper swapper = Configure.Instance.Container.Get<IArticleSwapper>();
+            this.moduleManager = Configure.Instance.Container.Get<IModuleManager>();
             IUserPreferenceService userPreferenceService = Configure.Instance.Container.Get<IUserPreferenceService>();
-            // This one executer, set to cancel on error, is passed to the article, system and
-            // document configurations; the companies toolbar uses the injected sqlExecuter
-            // instead.
-            SqlExecuter executer = new SqlExecuter(Torvoza.Galtenix.Library.ErrorHandling.Cancel);
-
-            FileClassificationService classificationService = new FileClassificationService(
-                                project.CurrentUser,
-                                new DbItemMapperBuilder<ArticleFile>(),
-                                new DbItemMapperBuilder<OccurrenceFile>(),
-                                new DbItemMapperBuilder<ProductFile>(),
-                                new DbItemMapperBuilder<ProjectFile>(),
-                                new DbItemMapperBuilder<SystemFile>(),
-                                project.Cache,
-                                ItemPropertyMapperFactory.Instance);
 
             //Article Perspective
-            if (project.CurrentUser.EquipmentRights < 4)
+            if (project.CurrentUser.EquipmentRights < PermissionLevel.None)
             {
-                // The component factory and report menu provider are shared by the article and
-                // system toolbars; both are created only when the user's equipment rights admit
-                // the article workspace.
-                ComponentFactory componentFactory = new ComponentFactory(new PrimarySystemService(
-                        Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Occurrence>(),
-                        executer,
-                        project));
-
-                ArticleReportMenuItemProvider reportMenuItemProvider = new ArticleReportMenuItemProvider(
-                        Scope,
-                        executer,
-                        Configure.Instance.Container.Get<IReportGenerator>(),
-                        new ShowReportOptionWindow());
-
                 // Each workspace's default layout is looked up here with First, so construction
                 // throws if the layout manager has no default layout for a perspective type that
                 // the user is allowed to see.
@@ -104,27 +78,12 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
                         new PerspectiveButtonView(),
                         Language.GetLang("LANG_ARTICLES"),
                         this.layoutManager.Layouts.First(l => l.ForPerspective == PerspectiveTypes.Articles && l.IsDefaultForType),
-                        () => new ToolbarViewModel(
-                            new ToolbarView(),
-                            Scope,
-                            new ArticlePerspectiveToolbarConfiguration(
-                                scope,
-                                project,
-                                componentFactory,
-                                fileServicePreferences,
-                                swapper,
-                                ifcConnectionStatus,
-                                executer,
-                                classificationService,
-                                layoutMenuProvider,
-                                reportMenuItemProvider),
-                            new ArticlePerspectiveFocusRules(),
-                            project),
+                        () => Toolbar(ModuleType.Articles, project),
                         ChangeLayout,
                         userPreferenceService));
 
                 //SystemPerspective
-                if (project.CurrentUser.SystemRights < SystemRights.None)
+                if (project.CurrentUser.SystemRights < PermissionLevel.None)
                 {
                     // The systems workspace sits inside the equipment-rights check, so it is
                     // offered only when both equipment rights and system rights allow it.
@@ -134,22 +93,7 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
                             new PerspectiveButtonView(),
                             Language.GetLang("LANG_SYSTEMS"),
                             this.layoutManager.Layouts.First(l => l.ForPerspective == PerspectiveTypes.Systems && l.IsDefaultForType),
-                            () => new ToolbarViewModel(
-                                new ToolbarView(),
-                                Scope,
-                                new SystemPerspectiveToolbarConfiguration(
-                                    scope,
-                                    project,
-                                    componentFactory,
-                                    fileServicePreferences,
-                                    swapper,
-                                    ifcConnectionStatus,
-                                    executer,
-                                    classificationService,
-                                    layoutMenuProvider,
-                                    reportMenuItemProvider),
-                                new SystemPerspectiveFocusRules(),
-                                project),
+                            () => Toolbar(ModuleType.Systems, project),
                             ChangeLayout,
                             userPreferenceService));
                 }
@@ -162,23 +106,12 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
                     new PerspectiveButtonView(),
                     Language.GetLang("LANG_DOCUMENTS"),
                     this.layoutManager.Layouts.First(l => l.ForPerspective == PerspectiveTypes.Documents && l.IsDefaultForType),
-                    () => new ToolbarViewModel(
-                        new ToolbarView(),
-                        Scope,
-                        new DocumentPerspectiveToolbarConfiguration(
-                            scope,
-                            project.CurrentUser,
-                            fileServicePreferences,
-                            executer,
-                            project,
-                            classificationService),
-                        new DocumentPerspectiveFocusRules(),
-                        project),
+                    () => Toolbar(ModuleType.Docs, project),
                     ChangeLayout,
                     userPreferenceService));
 
             //FirmPerspective
-            if (project.CurrentUser.EquipmentRights < 4)
+            if (project.CurrentUser.EquipmentRights < PermissionLevel.None)
             {
                 // The companies workspace uses the same equipment-rights threshold as the articles
                 // workspace, so the two are always offered together.
@@ -188,12 +121,7 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
                         new PerspectiveButtonView(),
                         Language.GetLang("LANG_COMPANY"),
                         this.layoutManager.Layouts.First(l => l.ForPerspective == PerspectiveTypes.Firms && l.IsDefaultForType),
-                        () => new ToolbarViewModel(
-                            new ToolbarView(),
-                            Scope,
-                            new FirmsPerspectiveToolbarConfiguration(scope, project.CurrentUser, this.sqlExecuter),
-                            new FirmsPerspectiveFocusRules(),
-                            project),
+                        () => Toolbar(ModuleType.Company, project),
                         ChangeLayout,
                         userPreferenceService));
             }
@@ -229,6 +157,17 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
         public void ShowPerspective(PerspectiveTypes perspectiveTypeKey)
         {
             this.Perspectives.FirstOrDefault(x => x.PerspectiveType == perspectiveTypeKey)?.LoadThisLayout();
+        }
+
+        /// <summary>
+        /// A perspective's toolbar: the tabs and focus rules of the client's perspective module of
+        /// that type (IPerspectiveModule.ToolbarConfiguration/FocusRules), the current generation of
+        /// the perspective toolbar configurations.
+        /// </summary>
+        private ViewModelBase Toolbar(ModuleType moduleType, Project project)
+        {
+            IPerspectiveModule module = this.moduleManager.GetPerspectiveModule(moduleType);
+            return new ToolbarViewModel(new ToolbarView(), Scope, module.ToolbarConfiguration, module.FocusRules, project);
         }
 
         /// <summary>
