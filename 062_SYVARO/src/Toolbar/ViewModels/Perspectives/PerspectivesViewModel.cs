@@ -29,7 +29,6 @@ using Torvoza.Galtenix.ORM;
 using Telerik.Windows.Controls.Docking;
 using SYVARO.MainWindow.Layout;
 using SYVARO.Toolbar.ViewModels.Configuration;
-using SYVARO.Toolbar.ViewModels.Configuration.FocusRules;
 using SYVARO.Toolbar.Views;
 using Torvoza.Galtenix.Library;
 
