@@ -3,12 +3,12 @@ using Desktop.Common.VisibilityRules;
 using IVisibilityRule = Desktop.Common.IVisibilityRule;
 using Frontend.WPF.Visibility;
 using Infrastructure.Notification;
-using SYVARO.Pictures.ViewModels;
+using Desktop.Common.Images.ViewModels;
 
 namespace SYVARO.VisibilityRules
 {
     /// <summary>
-    /// Shows its command while the pictures pane is visible.
+    /// Shows its command while the images pane is visible.
     /// </summary>
     public class HideIfImagesNotVisibleRule : IVisibilityRule
     {
@@ -22,7 +22,7 @@ namespace SYVARO.VisibilityRules
             this.scope.Views.Shown += OnPaneShown;
             this.scope.Views.Hidden += OnPaneHidden;
 
-            IsVisible = this.scope.Views.IsVisible<PicturesViewModel>();
+            IsVisible = this.scope.Views.IsVisible<ImagePaneViewModel>();
         }
 
         public bool IsVisible { get; private set; }
@@ -32,14 +32,14 @@ namespace SYVARO.VisibilityRules
         private void OnPaneShown(Desktop.Common.Panes.IPaneContainerViewModel<Frontend.WPF.View.IView> pane)
         {
             // Re-queries rather than using the argument, as the shown pane may be any pane.
-            IsVisible = scope.Views.IsVisible<PicturesViewModel>();
+            IsVisible = scope.Views.IsVisible<ImagePaneViewModel>();
             // No null guard on the event property here.
             VisibilityRuleChanged.Fire(IsVisible ? ObjectVisibility.Visible : ObjectVisibility.Collapsed);
         }
 
         private void OnPaneHidden(Desktop.Common.Panes.IPaneContainerViewModel<Frontend.WPF.View.IView> pane)
         {
-            IsVisible = scope.Views.IsVisible<PicturesViewModel>();
+            IsVisible = scope.Views.IsVisible<ImagePaneViewModel>();
             VisibilityRuleChanged.Fire(IsVisible ? ObjectVisibility.Visible : ObjectVisibility.Collapsed);
         }
     }

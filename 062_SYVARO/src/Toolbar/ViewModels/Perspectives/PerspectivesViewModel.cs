@@ -66,7 +66,7 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
             IUserPreferenceService userPreferenceService = Configure.Instance.Container.Get<IUserPreferenceService>();
 
             //Article Perspective
-            if (project.CurrentUser.EquipmentRights < PermissionLevel.None)
+            if ((int)project.CurrentUser.EquipmentRights < 4)
             {
                 // Each workspace's default layout is looked up here with First, so construction
                 // throws if the layout manager has no default layout for a perspective type that
@@ -110,7 +110,7 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
                     userPreferenceService));
 
             //FirmPerspective
-            if (project.CurrentUser.EquipmentRights < PermissionLevel.None)
+            if ((int)project.CurrentUser.EquipmentRights < 4)
             {
                 // The companies workspace uses the same equipment-rights threshold as the articles
                 // workspace, so the two are always offered together.
