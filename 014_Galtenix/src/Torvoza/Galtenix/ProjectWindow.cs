@@ -29,6 +29,9 @@ using Usual = Vulcan.__Usual;
 using Array = Vulcan.__Array;
 using Functions = global::Library.Functions;
 using MidafenViewModel = SYVARO.MainWindow.ViewModels.MidafenViewModel;
+using ArticleDocumentExporter = Torvoza.Galtenix.Library.ArticleDocumentExporter;
+using MidafenEditConfigurationViewModel = Integration.IFCImport.Systems.ViewModel.MidafenEditConfigurationViewModel;
+using MidafenEditConfigurationView = Integration.IFCImport.Systems.View.MidafenEditConfigurationView;
 using Pointer = Vulcan.VO.Pointer;
 using static VulcanVOWin32APILibrary.Constants;
 using EquipmentTemplateWindow = Torvoza.Galtenix.Modules.Equipment.EquipmentTemplateWindow;
@@ -311,15 +314,8 @@ namespace Torvoza.Galtenix
             }
             else if (!Empty(__Usual.op_Implicit(oProject.EDM)))
             {
-                MidafenImportViewModel aVM = new MidafenImportViewModel(oProject, oProject.EDM.Query);
-                Midafen.IfcImport.View.MidafenImportView aView = new Midafen.IfcImport.View.MidafenImportView() {DataContext = aVM};
-                WpfChildWindow oChild = new WpfChildWindow(this, Usual.op_Implicit(aView));
-                oChild.Caption = Language.Language.GetLang("LANG_OPEN_MIDAFEN_IFC_IMPORT");
-                oChild.Size = new Dimension(1000, 600);
-                oChild.CloseCommand = aVM.WindowCloseCommand;
-                aVM.RequestCloseEventHandler += oChild.WindowCloseEventHandler;
-                Functions.CenterWin(oChild);
-                oChild.Show();
+                // The systems import the client builds (050's, 034's EDM copy is OtherCopies): its dialog wrapper.
+                global::Frontend.Infrastructure.DI.Container.Instance.Get<global::Integration.Ifc.IMidafenImportViewModelWrapper>().ShowAsDialog();
 
                 Pointer = new Pointer(6);
             }
@@ -454,7 +450,7 @@ namespace Torvoza.Galtenix
             oProject.GetMidafenWindowCache();
 
             MidafenEditConfigurationViewModel aVM = new MidafenEditConfigurationViewModel(oProject);
-            Midafen.IfcImport.View.MidafenEditConfigurationView aView = new Midafen.IfcImport.View.MidafenEditConfigurationView() {
+            MidafenEditConfigurationView aView = new MidafenEditConfigurationView() {
                 DataContext = aVM
                             };
             WpfChildWindow oChild = new WpfChildWindow(this, Usual.op_Implicit(aView));
@@ -1494,8 +1490,8 @@ namespace Torvoza.Galtenix
 
         public virtual void OpenExcelConfigWindow(int nExportId, System.Action oCloseAction)
         {
-            var view = new global::SYVARO.ExcelExport.Views.ExcelExportDialogView();
-            var viewModel = new global::SYVARO.ExcelExport.ViewModels.ExcelExportDialogViewModel(view, nExportId);
+            // 009's Excel export editor (062's SYVARO.ExcelExport is its older copy): the factory gives the view its view model.
+            var view = global::Frontend.Infrastructure.DI.Container.Instance.Get<global::Desktop.Reports.ExcelExport.IExcelExportDialogViewFactory>().Create();
             WpfChildWindow oChild = new WpfChildWindow(this, Usual.op_Implicit(view));
             oChild.Caption = Language.Language.GetLang("LANG_EXCEL_REPORTS");
             oChild.Size = new Dimension(800, 600);

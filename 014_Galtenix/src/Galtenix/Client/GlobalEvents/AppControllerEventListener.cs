@@ -9,6 +9,8 @@ using Frontend.WPF.Dialogs;
 using Frontend.WPF.ViewModel;
 using Torvoza.Galtenix.Settings.View;
 using Vo.ProjectLibrary;
+using ArticleDocumentExporter = Torvoza.Galtenix.Library.ArticleDocumentExporter;
+using ArticleImageExporter = Torvoza.Galtenix.Classes.ArticleImageExporter;
 using ArticleViewFilterDialogStarter = Torvoza.Galtenix.Classes.ArticleViewFilterDialogStarter;
 using LogViewWindowItemStarter = Vo.ProjectLibrary.LogViewWindowItemStarter;
 using RoomExcelImporterDialogStarter = Vulcan.Vo.RoomExcelImporterDialogStarter;
