@@ -98,17 +98,14 @@ namespace Torvoza.Galtenix
         public virtual void OpenIfcConfigurationWindow(params Usual[] aArgs)
         {
             Pointer = new Pointer(5);
-            IfcConfigurationViewModel aModel = new IfcConfigurationViewModel(oProject);
-            IfcConfigurationView view = new IfcConfigurationView {DataContext = aModel};
-            WpfChildWindow oChild = new WpfChildWindow(this, Usual.op_Implicit(view));
-            oChild.Caption = Language.Language.GetLang("LANG_IFC_CONFIGURATION");
-            oChild.CloseCommand = aModel.CloseEditorCommand;
-            aModel.RequestCloseEventHandler += oChild.WindowCloseEventHandler;
-            int lMargin = 30;
-            oChild.Size = new Dimension(view.ActualWidth, view.ActualHeight + lMargin);
-            oChild.Show();
-            
-            Functions.CenterWin(oChild);
+            // The one-editor IFC configuration (Vo.Library.IfcConfiguration) is split into the room, article and system
+            // attribute configurations (005 IfcConfigToAttributeConfigurationTransformer); their editors are 008's dialog,
+            // the built generation (its IfcConfigurationViewModel/View are held nowhere), opened for each kind in turn.
+            var oDialog = global::Frontend.Infrastructure.DI.Container.Instance.Get<global::Desktop.Ifc.AttributeConfigurations.IOpenIfcConfigurationDialog>();
+            foreach (var eType in new[] { global::Integration.Ifc.Configuration.IfcConfigurationType.Room, global::Integration.Ifc.Configuration.IfcConfigurationType.Article, global::Integration.Ifc.Configuration.IfcConfigurationType.System })
+            {
+                oDialog.OpenIfcConfiguration(eType);
+            }
 
             Pointer = new Pointer(6);
         }

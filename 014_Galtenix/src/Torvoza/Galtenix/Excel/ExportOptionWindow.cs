@@ -132,6 +132,9 @@ namespace Torvoza.Galtenix.Excel
 
 	public class ArticleOptionWindow : DynamicGuiData2ExcelOptionWindow
 	{
+		// The wizard's form (Article2ExcelWizard: new ArticleOptionWindow(this, oProject)), as the other option windows.
+		public ArticleOptionWindow(Window oOwner, Project oProject) : base(oOwner, oProject, null, null) { }
+
 		[ClipperCallingConvention(new string[]
 		{
 			"oControlEvent"

@@ -21,6 +21,17 @@ namespace Torvoza.Galtenix.Excel
 		private FixedText oDescriptionFT;
 		private FixedText oSharedFT;
 		private FixedText oCreatedByFT;
+
+		/// <summary>
+		/// The form ReportViewWindow.SelectReport creates it in (owner, export, user, project, report window); the user is
+		/// the project's, which Edit reads.
+		/// </summary>
+		public MIDAFEN2ExportWizard(Window oOwner, MIDAFEN2ExcelExport oExport, Domain.User oUser, Project oProject, ReportViewWindow oReportWindow) : base(Vulcan.__Usual.op_Implicit(oOwner))
+		{
+			this.oExport = oExport;
+			this.oProject = oProject;
+			this.oReportWindow = oReportWindow;
+		}
 		/// <inheritdoc />
 		public virtual void ExcelExportDialogClosed(object oParam)
 		{
@@ -39,8 +50,9 @@ namespace Torvoza.Galtenix.Excel
 		/// </summary>
 		public virtual void Edit()
 		{
-			global::Desktop.Reports.ExcelExport.Views.ExcelExportDialogView view = new global::Desktop.Reports.ExcelExport.Views.ExcelExportDialogView();
-			global::Desktop.Common.ExcelExport.ViewModels.ExcelExportDialogViewModel viewModel = new global::Desktop.Common.ExcelExport.ViewModels.ExcelExportDialogViewModel(view, oProject.User, this.oExport.ExportId);
+			// 009's Excel export editor (the built generation): its factory gives the view its view model.
+			global::Desktop.Reports.ExcelExport.Views.ExcelExportDialogView view = global::Frontend.Infrastructure.DI.Container.Instance.Get<global::Desktop.Reports.ExcelExport.IExcelExportDialogViewFactory>().Create();
+			var viewModel = (global::Desktop.Reports.ExcelExport.ViewModels.ExcelExportDialogViewModel)view.DataContext;
 			view.Title = Languages.Language.GetLang("LANG_EXCEL_REPORTS");
 			view.Height = 600;
 			view.Width = 800;

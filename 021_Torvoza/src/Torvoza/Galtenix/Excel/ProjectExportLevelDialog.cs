@@ -1,7 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
-using Desktop.Common.ExcelExport.ViewModels;
-using Desktop.Common.ExcelExport.Views;
+using Desktop.Reports.ExcelExport;
+using Desktop.Reports.ExcelExport.ViewModels;
+using Frontend.Infrastructure.DI;
 using Frontend.WPF.Dialogs;
 using Languages;
 using Torvoza.Galtenix.Classes;
@@ -31,10 +32,10 @@ namespace Torvoza.Galtenix.Excel
 
     public void ShowConfigWindow()
     {
-      // The WPF Excel-export configuration dialog opens modally with a fixed size of 800 by 600;
-      // -1 is passed through to the view model unchanged.
-      var excelExportDialogView = new ExcelExportDialogView();
-      var viewModel = new ExcelExportDialogViewModel(excelExportDialogView, oProject.User, -1);
+      // The WPF Excel-export configuration dialog opens modally with a fixed size of 800 by 600.
+      // 009's Excel export editor (the built generation): its factory gives the view its view model.
+      var excelExportDialogView = Container.Instance.Get<IExcelExportDialogViewFactory>().Create();
+      var viewModel = (ExcelExportDialogViewModel)excelExportDialogView.DataContext;
       excelExportDialogView.Title = Language.GetLang("LANG_EXCEL_REPORTS");
       excelExportDialogView.Height = 600;
       excelExportDialogView.Width = 800;
