@@ -15,6 +15,25 @@ using Torvoza.Galtenix.SQL;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class XmlExportManager : ReportManager
 {
+    public XmlExportManager(params __Usual[] args) : base(args) { }
+
+    /// <summary>
+    /// Runs an export report (ReportViewExportOptionWindow.Choose: the report's static choices, the option window as
+    /// owner): the report server's XML output for the choices, opened as JrxmlReportManager opens its reports; the
+    /// URL as GetURL builds it ("xml" is the server's path for text/xml output, downloaded as galtenix.xml).
+    /// </summary>
+    public virtual void RunReport(Window oOwner, string cStaticChoices)
+    {
+        string cUrl = GetURL("xml?download-as-file=galtenix.xml" + ReportManager.UrlEncode(cStaticChoices));
+        try
+        {
+            System.Diagnostics.Process.Start(cUrl);
+        }
+        catch (System.ComponentModel.Win32Exception)
+        {
+        }
+    }
+
     private string GetURL(string cUrl)
     {
         string _result = "";
