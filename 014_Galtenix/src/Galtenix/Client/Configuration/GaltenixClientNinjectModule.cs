@@ -81,6 +81,8 @@ namespace Galtenix.Client.Configuration
             Bind<ILayoutMenuProvider>().To<LayoutMenuProvider>();
 
             Bind<IPaneFactory>().To<PaneFactory>();
+            // PanesViewModel (ContentFactory's perspective content) takes the view of its panes and views menu.
+            Bind<IPaneAndToolbarView>().To<PaneAndToolbarView>();
             // These managers are built against whichever project is current at resolution time, so
             // an instance obtained earlier keeps the previous project after a switch.
             Bind<IRoomTemplateRdsFieldDataManager>().ToConstructor(context => new StdRFPFieldDataManager((Project)ProjectBase.CurrentInstance));
