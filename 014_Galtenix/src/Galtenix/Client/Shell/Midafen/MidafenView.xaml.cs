@@ -9,11 +9,14 @@ namespace Galtenix.Client.Shell.Midafen
     /// <summary>
     /// Interaction logic for MidafenView.xaml
     /// </summary>
-    public partial class MidafenView : UserControl, IClosableView
+    internal partial class MidafenView : UserControl, IClosableView
     {
-        public MidafenView()
+        // The view model is handed in by the container (MidafenConfiguration.ViewType; nothing else sets the
+        // DataContext that LegacyContentHost binds), as SettingsMenuView takes its own.
+        public MidafenView(MidafenViewModel viewModel)
         {
             this.InitializeComponent();
+            this.DataContext = viewModel;
         }
 
         /// <summary>
