@@ -13,6 +13,8 @@ using PurchaseOccurrenceInRoomWindow = Torvoza.Galtenix.PurchaseOccurrenceInRoom
 [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 public class ConsignationEquipmentWindow : PurchaseOccurrenceInRoomWindow
 {
+    public ConsignationEquipmentWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     /// <summary>
     /// Each status handler below calls UpdateAggregated only when this manager reports a change, so
     /// unchanged rows do not reload the article window.

@@ -146,7 +146,7 @@ public class PurchaseExcelExportImportManager
 			// import reads.
 			oListWin.FillGeneratedInfo(oProject);
 		}
-		catch (ExcelWrapperException oErr)
+		catch (Integration.Office.ExcelWrapperException oErr)
 		{
 			((VO.TextBox)new VO.ErrorBox(__Usual._NIL, oErr.Message)).Show();
 			((CSQLQuery)myQuery).Close();

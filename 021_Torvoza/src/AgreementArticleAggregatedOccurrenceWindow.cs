@@ -47,7 +47,7 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
             }
             // If no row wraps the article, the update is dropped rather than passed to the base,
             // so the list stays as it was.
-            if (IsFalse(lFound) ){
+            if (!lFound ){
                 Library.Functions.DebugOutput("Offered article not found");
                 return;
             }
@@ -68,7 +68,7 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
         // only after Show returns.
         oDialog.Show(3);
         Library.Functions.ShowWaitCursor();
-        if (IsTrue(oDialog.Result == 1) ){
+        if (oDialog.Result == 1 ){
             __Array aOccurrences = oDialog.Occurrences;
             uint dwLen = ALen(aOccurrences);
             Vo.Library.ProgressBarDialog oProgress = new Vo.Library.ProgressBarDialog(__Usual.op_Implicit(this));
@@ -110,7 +110,7 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
         oAgreement = (Agreement)(object)oItem;
         // Deleting is refused while the agreement is locked. MenuInit also disables the matching
         // commands for the same state.
-        if (IsTrue(oAgreement.Locked) ){            
+        if (oAgreement.Locked ){            
             Library.Functions.InformationBox(Languages.Language.GetLang("LANG_AGREEMENT_IS_LOCKED"),Languages.Language.GetLang("LANG_AGREEMENT_IS_LOCKED_DESC"),this);
         }
         else {
@@ -151,7 +151,7 @@ public class AgreementArticleAggregatedOccurrenceWindow : PurchaseArticleOccurre
         NewAgreementOccurrenceDialog loDialog = new NewAgreementOccurrenceDialog(__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oProject), __Usual.op_Implicit(oAgreement), __Usual.op_Implicit(offeredArticle));
         loDialog.Show(3);
         // The list is refreshed only when the dialog reports Result 1.
-        if (IsTrue(loDialog.Result == 1)) {
+        if (loDialog.Result == 1) {
             Refresh();
         }
         return  ;

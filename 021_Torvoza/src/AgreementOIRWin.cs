@@ -44,7 +44,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
             __Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oProject), __Usual.op_Implicit(oAgreement), __Usual.op_Implicit(item));
             
         dlg.Show(3);
-        if(dlg.Result == DX.IDOK)
+        if(dlg.Result == VulcanVOGUIClasses.Globals.IDOK)
         {
             this.Refresh();
             // The owner is asked to reload only when it has a RELOAD method, so owners without one
@@ -81,14 +81,14 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
         var oRecord = (galtenix.AgreementOccurrence)this.GetSelectedDBRecord();
         if(Functions.Empty(__Usual.op_Implicit(oRecord))) return;
         // Only rooms with at least one room_equipment_type row can be chosen as the new room.
-        var oDialog = new RoomChooseDialog(this.oParent, this.oProject, false, "r.id IN (SELECT room_id FROM room_equipment_type)", false);
+        var oDialog = new RoomChooseDialog((Vulcan.VO.Window)__Usual.ToObject(this.Owner), this.oProject, false, "r.id IN (SELECT room_id FROM room_equipment_type)", false);
         oDialog.Caption = Languages.Language.GetLang("LANG_CHOOSE_ROOM_FOR_NEW_PLACEMENT");
         // The normal cursor is shown while the dialog is up and the wait cursor while saving; the
         // last line restores the normal cursor on every path.
         Library.Functions.ShowNormalCursor();
         oDialog.Show(3);
         Library.Functions.ShowWaitCursor();
-        if(oDialog.Result == DX.IDOK)
+        if(oDialog.Result == VulcanVOGUIClasses.Globals.IDOK)
         {
            var oRoom = (galtenix.Room)oDialog.ChoosenItem;
            if(!Functions.Empty(__Usual.op_Implicit(oRoom)))
@@ -329,7 +329,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
 
             oODITW.Show();
             
-            if (oODITW.Result == DX.IDOK)
+            if (oODITW.Result == VulcanVOGUIClasses.Globals.IDOK)
             {
                 var aValues = oODITW.Values;
                 // A placement holds either an ordered quantity or an optional one, never both; for

@@ -108,7 +108,8 @@ public class ArticleDocumentImporterDialog : ArticleImporterDialog, IVulcanDialo
 				// Unlike the image importer, no per-run set is kept here. A second file matching
 				// the same article deletes the file uploaded for the first one.
 				if (deleteExisting) {
-					foreach (FileRecord f in aOldFiles) {
+					foreach (__Usual u in aOldFiles) {
+						var f = (FileRecord)__Usual.ToObject(u);
 						f.Delete();
 						oMsg.LogInfo(oArticle.ArticleNumber + ": " + Language.GetLang("LANG_DELETEDFILE") + " " + f.Name);
 					}

@@ -29,7 +29,7 @@ public class ConsignationEquipmentSearchWindow : ConsignationEquipmentWindow, IV
 	/// <summary>
 	/// Builds a two-pane search window: the filter options on top and the result list below.
 	/// </summary>
-	public ConsignationEquipmentSearchWindow(IntPtr oOwner, Project oProject, Order oOrder) : base((__Usual)oOwner, __Usual.op_Implicit((object)oProject), null)
+	public ConsignationEquipmentSearchWindow(IntPtr oOwner, Project oProject, Order oOrder) : base((__Usual)oOwner, __Usual.op_Implicit((object)oProject), __Usual._NIL)
     {
 		// Pane 1 holds the option window and pane 2 holds the list view. SetPaneClient and
 		// SetPaneSize below refer to panes by these numbers.

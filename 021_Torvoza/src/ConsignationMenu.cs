@@ -10,6 +10,8 @@ using Vulcan.Internal;
 /// </summary>
 public class ConsignationMenu : Vo.ProjectLibrary.ContextMenu
 {
+    public ConsignationMenu(params __Usual[] args) : base(args) { }
+
     protected HashMap oHM = null;
 
     [ClipperCallingConvention(new string[] { })]

@@ -6,6 +6,7 @@ using Languages;
 using Vo.Library;
 using Vo.ProjectLibrary;
 using OfferedArticleChooseDialog = Torvoza.Galtenix.OfferedArticleChooseDialog;
+using NewOfferedArticleDialog = Torvoza.Galtenix.NewOfferedArticleDialog;
 
 using VO = global::Vulcan.VO;
 

@@ -91,7 +91,7 @@ public class ProductExcelUpdaterDialog : Vo.ProjectLibrary.ExcelUpdaterDialog, D
         this.SelectedArticleOptionChanged(this.cSelectedArticleIDOption);
     }
 
-    public override IntPtr GetHandle()
+    public unsafe override IntPtr GetHandle()
     {
         IntPtr functionReturnValue = ((IntPtr)(this.Handle()));
         return functionReturnValue;
@@ -429,9 +429,9 @@ public class ProductExcelUpdaterDialog : Vo.ProjectLibrary.ExcelUpdaterDialog, D
 
         try
         {
-            var productImporter = new Integration.Concepts.Import.ImporterService<Domain.Product>(new Integration.Concepts.Import.ProductImporter.ProductPermissionRightsValidator(oProject.CurrentUser),
-                new Torvoza.Galtenix.ORM.Persistence.DbItemPersister<Domain.Product>(new Torvoza.Galtenix.Library.SqlExecuter()));
-            var result = productImporter.ImportUsingDefaultNewItemFunc(this.oDataToImport, this.oImportConfiguration, new Integration.Concepts.Import.ImportLogger());
+            var productImporter = new Integration.Concepts.Import.ImporterService<Domain.Product>(new Integration.Concepts.Import.ProductImporter.ProductPermissionRightsValidator(),
+                new Integration.Concepts.Import.ImportPersister<Domain.Product>(Infrastructure.ORM.DbItemMapperManager.GetInstance<Domain.Product>(), new Torvoza.Galtenix.Library.SqlExecuter()), oProject.CurrentUser);
+            var result = productImporter.Import(this.oDataToImport, this.oImportConfiguration, new Integration.Concepts.Import.EmptyImportSession<Domain.Product>(), new Integration.Concepts.Import.ImportLogger(), () => new Domain.Product());
             // If any error comes back, every error is logged, the method returns false, and no
             // affected-row count is added.
             if (result.Errors.Count() > 0)
@@ -475,10 +475,10 @@ public class ProductExcelUpdaterDialog : Vo.ProjectLibrary.ExcelUpdaterDialog, D
 
         try
         {
-            var productImporter = new Integration.Concepts.Import.ImporterService<Domain.Product>(new Integration.Concepts.Import.ProductImporter.ProductPermissionRightsValidator(oProject.CurrentUser),
-            new Torvoza.Galtenix.ORM.Persistence.DbItemPersister<Domain.Product>(new Torvoza.Galtenix.Library.SqlExecuter()));
+            var productImporter = new Integration.Concepts.Import.ImporterService<Domain.Product>(new Integration.Concepts.Import.ProductImporter.ProductPermissionRightsValidator(),
+            new Integration.Concepts.Import.ImportPersister<Domain.Product>(Infrastructure.ORM.DbItemMapperManager.GetInstance<Domain.Product>(), new Torvoza.Galtenix.Library.SqlExecuter()), oProject.CurrentUser);
 
-            var result = productImporter.Update(this.oDataToImport, this.oUpdateConfiguration, new Integration.Concepts.Import.ImportLogger());
+            var result = productImporter.Update(this.oDataToImport, this.oUpdateConfiguration, new Integration.Concepts.Import.EmptyImportSession<Domain.Product>(), new Integration.Concepts.Import.ImportLogger());
             
             if (result.Errors.Count() > 0)
             {

@@ -1,6 +1,7 @@
 using Languages;
 using System.Collections.Generic;
 using static Frontend.Infrastructure.Notification.Messenger;
+using Frontend.Infrastructure.Notification;
 using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
@@ -74,7 +75,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 
     public override bool CheckListItemDesc(Vo.Library.ListItemDesc oLID)
     {
-        return oLID.IncludeItem(ListItemDesc.ListItemTypeEnum.ARTICLE);
+        return oLID.IncludeItem(1); // 1: the article rows (RoomArticleOccurrenceListItemDesc)
     }
     /// <summary>
     /// Copies equipment of this list type from a chosen standard room into the current one. The
@@ -136,7 +137,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
         // responsibility. A single missing one hides it, and an empty list allows it.
         foreach (string sResponsibilityId in oListType.Responsibilities)
         {
-            if (!this.oProject.User.HasResponsibilityPermission(sResponsibilityId, Rights.WRITEMYRESPONSIBILITY))
+            if (!this.oProject.User.HasResponsibilityPermission(sResponsibilityId, 2))
                 allowCopyArticles = false;
         }
         if (allowCopyArticles)
@@ -185,7 +186,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
         // Saves the note of the previous room before loading this one, so that an edit is not lost
         // when paging to another room.
         oNoteWindow.Save();
-        oNoteWindow.Load(oRoom);
+        oNoteWindow.Load(oRoom, false);
 
         // Opens or toggles the yellow note when its visibility does not match the room: hidden
         // while the room has a note, or shown while the room has none.
@@ -206,7 +207,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
             // access.
             foreach (string sResponsibilityId in oListType.Responsibilities)
             {
-                if (oProject.User.HasResponsibilityPermission(sResponsibilityId, Rights.DOWNLOADOWNRESPONSIBILITIES))
+                if (oProject.User.HasResponsibilityPermission(sResponsibilityId, 2))
                     write = true;
             }
         }

@@ -195,7 +195,7 @@ public class SubArticleQuantityWindow : ArticleQuantityWindow
 
 			// The labels, the type codes "I"/"L" and the defaults "0"/"TRUE" line up by position,
 			// one entry for each field.
-			SubArticleQuantityDialog oQuantityDlg = new SubArticleQuantityDialog(this, 1, cArticleDescription,
+			renraVo.SubArticleQuantityDialog oQuantityDlg = new renraVo.SubArticleQuantityDialog(this, 1, cArticleDescription,
 				new __Array(new __Usual[] { Language.GetLang("LANG_QUANTITY"), Language.GetLang("LANG_QUANTITY_CALCULATE") }),
 				new __Array(new __Usual[] { "I", "L" }),
 				new __Array(new __Usual[] { "0", "TRUE" }));

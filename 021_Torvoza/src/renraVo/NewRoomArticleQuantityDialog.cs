@@ -38,8 +38,9 @@ namespace renraVo
             IDynamicCacheFilter filter;
 
             List<Article> lIncludedArticle = new List<Article>();
-            foreach(RoomArticleOccurrence lItem in aItems)
+            foreach(__Usual ulItem in aItems)
             {
+                RoomArticleOccurrence lItem = (RoomArticleOccurrence)__Usual.ToObject(ulItem);
                 lIncludedArticle.Add(lItem.Article);
             }
             // The filter is built from the articles of all selected items, so only extra fields
@@ -55,7 +56,7 @@ namespace renraVo
 			int lMaxHeight = 600; 
 			//Articles 
 			DynamicGUIDrawer lOldDrawer = new DynamicGUIDrawer();
-			oContainer = new GUIElementDBItemContainer(); 
+			oContainer = new Vo.ProjectLibrary.GUIElementDBItemContainer(); 
 
 			// If any selected item is locked, every core field is drawn read-only, even for items
 			// that are still editable.
@@ -64,7 +65,7 @@ namespace renraVo
 			{
 				_AddReadOnlyControl(lOldDrawer, Language.GetLang("LANG_QUANTITY"), oQuantity = new GUIElementNumeric(6, 0), new __Symbol("VALUE"), new __Symbol("QUANTITY")); 
 				_AddReadOnlyControl(lOldDrawer, Language.GetLang("LANG_EXSITING_QUANTITY"), (GUIElement)(oEQ = new GUIElementNumeric(6, 0)), new __Symbol("VALUE"), new __Symbol("EXISTINGQUANTITY")); 
-				_AddReadOnlyControl(lOldDrawer, Language.GetLang("LANG_PRIORITY"), oPriority = new GUIElementComboBox(oProject.ArticlePriorities, null, new Dimension(170, 20), null, false), new __Symbol("VALUE"), new __Symbol("PRIORITY")); 
+				_AddReadOnlyControl(lOldDrawer, Language.GetLang("LANG_PRIORITY"), oPriority = new GUIElementComboBox(oProject.ArticlePriorities, __Usual._NIL, new Dimension(170, 20), __Usual._NIL, false), new __Symbol("VALUE"), new __Symbol("PRIORITY")); 
 				_AddReadOnlyControl(lOldDrawer, Language.GetLang("LANG_OWNER"), oOwner = new GUIElementComboBox(oProject.ArticleOwner, 5, new Dimension(170, 20)), new __Symbol("VALUE"), new __Symbol("OWNER")); 
 				_AddReadOnlyControl(lOldDrawer, Language.GetLang("LANG_COMMENT"), oComment = new GUIElementMultiLine(new __Array(170, 2), 2), new __Symbol("VALUE"), new __Symbol("COMMENT"));
 
@@ -76,7 +77,7 @@ namespace renraVo
 			{
 				_AddControl(lOldDrawer, Language.GetLang("LANG_QUANTITY"), oQuantity = new GUIElementNumeric(6, 0), new __Symbol("VALUE"), new __Symbol("QUANTITY")); 
 				_AddControl(lOldDrawer, Language.GetLang("LANG_EXSITING_QUANTITY"), (GUIElement)(oEQ = new GUIElementNumeric(6, 0)), new __Symbol("VALUE"), new __Symbol("EXISTINGQUANTITY")); 
-				_AddControl(lOldDrawer, Language.GetLang("LANG_PRIORITY"), oPriority = new GUIElementComboBox(oProject.ArticlePriorities, null, new Dimension(170, 20), null, false), new __Symbol("VALUE"), new __Symbol("PRIORITY")); 
+				_AddControl(lOldDrawer, Language.GetLang("LANG_PRIORITY"), oPriority = new GUIElementComboBox(oProject.ArticlePriorities, __Usual._NIL, new Dimension(170, 20), __Usual._NIL, false), new __Symbol("VALUE"), new __Symbol("PRIORITY")); 
 				_AddControl(lOldDrawer, Language.GetLang("LANG_OWNER"), oOwner = new GUIElementComboBox(oProject.ArticleOwner, 5, new Dimension(170, 20)), new __Symbol("VALUE"), new __Symbol("OWNER")); 
 				_AddControl(lOldDrawer, Language.GetLang("LANG_COMMENT"), oComment = new GUIElementMultiLine(new __Array(170, 2), 2), new __Symbol("VALUE"), new __Symbol("COMMENT"));
 				oPriority.DefaultEnableVal = oProject.GetDefaultPriority();
@@ -103,7 +104,7 @@ namespace renraVo
 			__Usual lMaxLabelWidth = VulcanRTFuncs.Functions.Max(lOldDrawer.GetMaxLabelWidth(this, (uint)lWidthFromCheckBox), lDrawer.GetMaxLabelWidth(this, (uint)lWidthFromCheckBox)); 
 			__Usual lCalculatedWidth = VulcanRTFuncs.Functions.Max(lOldDrawer.GetCalculatedWidth(this, (uint)lWidthFromCheckBox), lDrawer.GetCalculatedWidth(this, (uint)lWidthFromCheckBox)); 
 
-			DrawerProperties lTextBoxProperties = new DrawerProperties(); 
+			Vo.ProjectLibrary.DrawerProperties lTextBoxProperties = new Vo.ProjectLibrary.DrawerProperties(); 
 			lTextBoxProperties.ColumnWidth = new __Array((__Usual)lMaxLabelWidth); 
 			lTextBoxProperties.GroupWidth = (int)lCalculatedWidth;
 			lTextBoxProperties.GroupWidthLastControlOwnerAlignment = 1152u;
@@ -180,8 +181,9 @@ namespace renraVo
         private bool CheckIfDisableCoreGui(__Array aItems)
         {
             bool lHasDisabledCoreFields = false; 
-            foreach(RoomArticleOccurrence lItem in aItems)
+            foreach(__Usual ulItem in aItems)
             {
+                RoomArticleOccurrence lItem = (RoomArticleOccurrence)__Usual.ToObject(ulItem);
                 // A core field is locked when the item is not editable, is past Tender, or is at
                 // Tender with the tender lock set. An empty array returns false.
                 if(!lItem.Editable
@@ -267,8 +269,9 @@ namespace renraVo
 		public override void LoadMultiple(__Array aItems)
 		{
 			base.LoadMultiple(aItems);
-			foreach(RoomArticleOccurrence lItem in aItems)
+			foreach(__Usual ulItem in aItems)
 			{
+				RoomArticleOccurrence lItem = (RoomArticleOccurrence)__Usual.ToObject(ulItem);
 				// If any item's occurrence data is not editable, the extra fields become read-only
 				// for the whole selection.
 				if (!lItem.IsOccurrenceDataEditable)
@@ -284,8 +287,9 @@ namespace renraVo
 			RoomArticleOccurrence lItem = (RoomArticleOccurrence)oItem;
 			oDynGUIElementCollection.SaveToManager((FieldDataManager) lItem.OccurrenceFieldDataManager);
 			__Array lElements = oDynGUIElementCollection.GetGUIElementsFlatNoFixedText(true);
-			foreach(GUIElement lElem in lElements)
+			foreach(__Usual ulElem in lElements)
 			{
+				GUIElement lElem = (GUIElement)__Usual.ToObject(ulElem);
 				// Only elements bound to a field cache are written. Elements without one are
 				// skipped.
 				if(!Functions.Empty(Vulcan.__Usual.op_Implicit(lElem.FieldCache)))

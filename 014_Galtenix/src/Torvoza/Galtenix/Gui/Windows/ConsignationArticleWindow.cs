@@ -207,7 +207,7 @@ namespace Torvoza.Galtenix.Gui.Windows
             ConsignationArticleMenu oMenu = new ConsignationArticleMenu(oProject);
             // The status manager shares the menu's command-id map, so menu commands and status
             // changes resolve to the same ids.
-            oStatusManager = new ConsignationStatusListManager(oProject, __Usual.op_Implicit(this), oMenu.StatusMenuIdMap);
+            oStatusManager = new ConsignationStatusListManager(oProject, __Usual.op_Implicit(this), __Usual.op_Implicit(oMenu.StatusMenuIdMap));
             oListView.ContextMenu = oMenu;
             // Consignation rights above 1 make the window read-only. Only rights equal to 1 enable
             // the editing commands in MenuInit.

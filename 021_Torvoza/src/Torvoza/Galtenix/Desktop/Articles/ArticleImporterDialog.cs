@@ -116,7 +116,7 @@ namespace Torvoza.Galtenix.Desktop.Articles
             }
             while (!oQuery.EOF)
             {
-                Article oArticle = new Article(Functions.FromDBToInt(oQuery.FieldGetByName("article_id")), oProject, oQuery, true);
+                Article oArticle = new Article(global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("article_id")), oProject, oQuery, true);
 
                 if (cSelectedOption == OPTION_ARTICLE_NUMBER)
                 {
@@ -144,7 +144,7 @@ namespace Torvoza.Galtenix.Desktop.Articles
                 }
                 else
                 {
-                    this.oAllArticles.Add(cValue, new __Array(oArticle));
+                    this.oAllArticles.Add(cValue, new __Array(new __Usual[] { __Usual.op_Implicit(oArticle) }));
                 }
 
                 oQuery.Skip(1);
