@@ -64,8 +64,8 @@ public class LifeTimeCostListWindow : DBRecordListWindow
             // types that gives 5 entries, matching the fields and names built above.
             aListViewColumType = Functions.ArrayCreate( Functions.ALen(aCostTypes) + 2);
             aListViewColumWidth = Functions.ArrayCreate( Functions.ALen(aCostTypes) + 2);
-            Functions.AFill( aListViewColumType, "Price" );
-            Functions.AFill( aListViewColumWidth, 8 );
+            Functions.AFill( new __Usual[] { aListViewColumType, "Price" } );
+            Functions.AFill( new __Usual[] { aListViewColumWidth, 8 } );
             // Every column is filled as a price first, then only the first column (Year) is
             // switched to numeric so it does not show as a price.
             aListViewColumType.__SetElement( "N", 0 );
