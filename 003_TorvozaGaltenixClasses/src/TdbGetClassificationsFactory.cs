@@ -10,6 +10,8 @@ namespace Torvoza.Galtenix.Classes
 	/// </summary>
 	public class TdbGetClassificationsFactory : TdbGroupByFolderFactory
 	{
+		public TdbGetClassificationsFactory(Project oProject, Serial oSerial) : base(oProject, oSerial) { }
+
 		#region Overridden methods
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
 		public override void BuildQueryAndParams(params Vulcan.__Usual[] a)

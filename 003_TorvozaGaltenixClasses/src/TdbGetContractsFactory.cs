@@ -9,6 +9,8 @@ namespace Torvoza.Galtenix.Classes
 	/// </summary>
 	public class TdbGetContractsFactory : TdbGroupByFolderFactory
 	{
+		public TdbGetContractsFactory(Project oProject, Serial oSerial) : base(oProject, oSerial) { }
+
 		#region Overridden methods
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
 		public override void BuildQueryAndParams(params Vulcan.__Usual[] a)

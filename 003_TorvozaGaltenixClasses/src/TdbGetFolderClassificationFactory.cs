@@ -6,6 +6,8 @@ namespace Torvoza.Galtenix.Classes
 {
 	public class TdbGetFolderClassificationFactory : TdbGroupByFolderFactory
 	{
+		public TdbGetFolderClassificationFactory(Project oProject, Serial oSerial) : base(oProject, oSerial) { }
+
 		#region Overridden methods
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
 		public override void BuildQueryAndParams(params Vulcan.__Usual[] a)

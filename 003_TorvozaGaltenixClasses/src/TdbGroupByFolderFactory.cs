@@ -17,6 +17,12 @@ namespace Torvoza.Galtenix.Classes
 		protected bool lLimitToOnlyDocumentedFolders = false;
 		#endregion
 
+		/// <summary>The project and the serial that numbers the created folders (TdbFolderAndMetaFolderTreeWindow._AddViews).</summary>
+		public TdbGroupByFolderFactory(Project oProject, Serial oSerial) : base(oProject)
+		{
+			this.oSerial = oSerial;
+		}
+
 		#region Overridden methods
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
 		public virtual void BuildQueryAndParams(params Vulcan.__Usual[] a)

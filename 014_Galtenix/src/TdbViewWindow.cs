@@ -1276,7 +1276,7 @@ public override unsafe Vulcan.__Usual Notify(params Vulcan.__Usual[] args )
 			// The toolbar is swapped while window drawing is locked to avoid flicker. Leaving the
 			// standard-component tab rebuilds the normal toolbar with the current IFC state.
 			VulcanVOWin32APILibrary.Functions.LockWindowUpdate(this.Handle()) ;
-			((Vulcan.VO.SplitWindow)this).ToolBar = VulcanRTFuncs.Functions.IVarPut(Vulcan.__Usual.ToObject(this.Menu), "Toolbar", Vulcan.__Usual.op_Implicit((System.Object)new TdbViewWindowStdComponentToolbar(Vulcan.__Usual.op_Implicit((System.Object)this.oProject), (Vulcan.__Usual)6))) ;
+			((Vulcan.VO.SplitWindow)this).ToolBar = (Vulcan.VO.ToolBar)VulcanRTFuncs.Functions.IVarPut(Vulcan.__Usual.ToObject(this.Menu), "Toolbar", Vulcan.__Usual.op_Implicit((System.Object)new TdbViewWindowStdComponentToolbar(Vulcan.__Usual.op_Implicit((System.Object)this.oProject), (Vulcan.__Usual)6))) ;
 			VulcanVOWin32APILibrary.Functions.LockWindowUpdate((void*)0) ;
 		}
 		else if (lStdCompLstSelWas)

@@ -7,7 +7,7 @@ public class ArticleFlagRightsWindow : ListWindow {
     protected Torvoza.Galtenix.Classes.Project oProject;
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
     public virtual void Save(params Vulcan.__Usual[] a) {
-        SQLQuery query;
+        Vo.Library.SQLQuery query;
         Vulcan.VO.ListViewItem item;
         Vulcan.__Array checkedItems = oListView.GetCheckedArray(true);
         uint checkedCount = VulcanRTFuncs.Functions.ALen(checkedItems);
@@ -22,9 +22,9 @@ public class ArticleFlagRightsWindow : ListWindow {
             countArgs[2] = (Vulcan.__Usual)new Vulcan.__Array(countParams);
             countArgs[3] = oProject.Debug;
             countArgs[4] = (Vulcan.__Usual)false;
-            query = new SQLQuery(countArgs);
-            uint existingCount = (uint)((cSQLSelect)query).FieldGet(1);
-            ((cSQLSelect)query).Close();
+            query = new Vo.Library.SQLQuery((Torvoza.Galtenix.SQL.cSQLConnection)Vulcan.__Usual.ToObject(countArgs[0]), countArgs[1], countArgs[2], countArgs[3], countArgs[4]);
+            uint existingCount = (uint)query.FieldGet(1);
+            query.Close();
             // The old rows must be deleted before the inserts, because the map is rewritten from
             // the check list rather than merged with it. The delete is skipped when the count
             // shows there is nothing to remove.
@@ -37,8 +37,8 @@ public class ArticleFlagRightsWindow : ListWindow {
                 deleteArgs[2] = (Vulcan.__Usual)new Vulcan.__Array(deleteParams);
                 deleteArgs[3] = oProject.Debug;
                 deleteArgs[4] = (Vulcan.__Usual)false;
-                query = new SQLQuery(deleteArgs);
-                ((cSQLSelect)query).Close();
+                query = new Vo.Library.SQLQuery((Torvoza.Galtenix.SQL.cSQLConnection)Vulcan.__Usual.ToObject(deleteArgs[0]), deleteArgs[1], deleteArgs[2], deleteArgs[3], deleteArgs[4]);
+                query.Close();
             }
         }
         // When every item is checked, nothing is inserted after the delete, so the map holds no
@@ -59,8 +59,8 @@ public class ArticleFlagRightsWindow : ListWindow {
                 insertArgs[2] = (Vulcan.__Usual)new Vulcan.__Array(insertParams);
                 insertArgs[3] = oProject.Debug;
                 insertArgs[4] = (Vulcan.__Usual)false;
-                query = new SQLQuery(insertArgs);
-                ((cSQLSelect)query).Close();
+                query = new Vo.Library.SQLQuery((Torvoza.Galtenix.SQL.cSQLConnection)Vulcan.__Usual.ToObject(insertArgs[0]), insertArgs[1], insertArgs[2], insertArgs[3], insertArgs[4]);
+                query.Close();
             }
         }
     }
@@ -73,7 +73,7 @@ public class ProjectRightsWindow : ListWindow {
     protected Torvoza.Galtenix.Classes.Project oProject;
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
     public virtual void Save(params Vulcan.__Usual[] a) {
-        SQLQuery query;
+        Vo.Library.SQLQuery query;
         Vulcan.VO.ListViewItem item;
         Vulcan.__Array checkedItems = oListView.GetCheckedArray(true);
         uint checkedCount = VulcanRTFuncs.Functions.ALen(checkedItems);
@@ -88,9 +88,9 @@ public class ProjectRightsWindow : ListWindow {
             countArgs[2] = (Vulcan.__Usual)new Vulcan.__Array(countParams);
             countArgs[3] = oProject.Debug;
             countArgs[4] = (Vulcan.__Usual)false;
-            query = new SQLQuery(countArgs);
-            uint existingCount = (uint)((cSQLSelect)query).FieldGet(1);
-            ((cSQLSelect)query).Close();
+            query = new Vo.Library.SQLQuery((Torvoza.Galtenix.SQL.cSQLConnection)Vulcan.__Usual.ToObject(countArgs[0]), countArgs[1], countArgs[2], countArgs[3], countArgs[4]);
+            uint existingCount = (uint)query.FieldGet(1);
+            query.Close();
             // The old rows must be deleted before the inserts, because the map is rewritten from
             // the check list rather than merged with it. The delete is skipped when the count
             // shows there is nothing to remove.
@@ -103,8 +103,8 @@ public class ProjectRightsWindow : ListWindow {
                 deleteArgs[2] = (Vulcan.__Usual)new Vulcan.__Array(deleteParams);
                 deleteArgs[3] = oProject.Debug;
                 deleteArgs[4] = (Vulcan.__Usual)false;
-                query = new SQLQuery(deleteArgs);
-                ((cSQLSelect)query).Close();
+                query = new Vo.Library.SQLQuery((Torvoza.Galtenix.SQL.cSQLConnection)Vulcan.__Usual.ToObject(deleteArgs[0]), deleteArgs[1], deleteArgs[2], deleteArgs[3], deleteArgs[4]);
+                query.Close();
             }
         }
         // When every item is checked, nothing is inserted after the delete, so the map holds no
@@ -123,8 +123,8 @@ public class ProjectRightsWindow : ListWindow {
                 insertArgs[2] = (Vulcan.__Usual)new Vulcan.__Array(insertParams);
                 insertArgs[3] = oProject.Debug;
                 insertArgs[4] = (Vulcan.__Usual)false;
-                query = new SQLQuery(insertArgs);
-                ((cSQLSelect)query).Close();
+                query = new Vo.Library.SQLQuery((Torvoza.Galtenix.SQL.cSQLConnection)Vulcan.__Usual.ToObject(insertArgs[0]), insertArgs[1], insertArgs[2], insertArgs[3], insertArgs[4]);
+                query.Close();
             }
         }
     }
@@ -133,7 +133,7 @@ public class ProjectRightsWindow : ListWindow {
 public class RFPFlagRightsWindow : RfpFlagSelectorWindow {
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
     public override void Save(params Vulcan.__Usual[] a) {
-        SQLQuery query;
+        Vo.Library.SQLQuery query;
         Vulcan.VO.ListViewItem item;
         Vulcan.__Array checkedItems = oListView.GetCheckedArray(true);
         uint checkedCount = VulcanRTFuncs.Functions.ALen(checkedItems);
@@ -141,30 +141,30 @@ public class RFPFlagRightsWindow : RfpFlagSelectorWindow {
         // checked, the user's existing rows in the map are left as they are.
         if (checkedCount != 0u) {
             Vulcan.__Usual[] countArgs = new Vulcan.__Usual[5];
-            countArgs[0] = (Vulcan.__Usual)oProject.Connection;
+            countArgs[0] = Vulcan.__Usual.op_Implicit(oProject.Connection);
             countArgs[1] = (Vulcan.__Usual)"SELECT count(*) FROM user_rfp_flag_map WHERE username = ?";
             Vulcan.__Usual[] countParams = new Vulcan.__Usual[1];
             countParams[0] = (Vulcan.__Usual)oUser.UserName;
             countArgs[2] = (Vulcan.__Usual)new Vulcan.__Array(countParams);
             countArgs[3] = oProject.Debug;
             countArgs[4] = (Vulcan.__Usual)false;
-            query = new SQLQuery(countArgs);
-            uint existingCount = (uint)((cSQLSelect)query).FieldGet(1);
-            ((cSQLSelect)query).Close();
+            query = new Vo.Library.SQLQuery((Torvoza.Galtenix.SQL.cSQLConnection)Vulcan.__Usual.ToObject(countArgs[0]), countArgs[1], countArgs[2], countArgs[3], countArgs[4]);
+            uint existingCount = (uint)query.FieldGet(1);
+            query.Close();
             // The old rows must be deleted before the inserts, because the map is rewritten from
             // the check list rather than merged with it. The delete is skipped when the count
             // shows there is nothing to remove.
             if (existingCount != 0u) {
                 Vulcan.__Usual[] deleteArgs = new Vulcan.__Usual[5];
-                deleteArgs[0] = (Vulcan.__Usual)oProject.Connection;
+                deleteArgs[0] = Vulcan.__Usual.op_Implicit(oProject.Connection);
                 deleteArgs[1] = (Vulcan.__Usual)"DELETE FROM user_rfp_flag_map WHERE username = ?";
                 Vulcan.__Usual[] deleteParams = new Vulcan.__Usual[1];
                 deleteParams[0] = (Vulcan.__Usual)oUser.UserName;
                 deleteArgs[2] = (Vulcan.__Usual)new Vulcan.__Array(deleteParams);
                 deleteArgs[3] = oProject.Debug;
                 deleteArgs[4] = (Vulcan.__Usual)false;
-                query = new SQLQuery(deleteArgs);
-                ((cSQLSelect)query).Close();
+                query = new Vo.Library.SQLQuery((Torvoza.Galtenix.SQL.cSQLConnection)Vulcan.__Usual.ToObject(deleteArgs[0]), deleteArgs[1], deleteArgs[2], deleteArgs[3], deleteArgs[4]);
+                query.Close();
             }
         }
         // When every item is checked, nothing is inserted after the delete, so the map holds no
@@ -173,7 +173,7 @@ public class RFPFlagRightsWindow : RfpFlagSelectorWindow {
             for (uint index = 1u; index <= checkedCount; index++) {
                 item = (Vulcan.VO.ListViewItem)Vulcan.__Usual.ToObject(checkedItems.__GetElement((int)index - 1));
                 Vulcan.__Usual[] insertArgs = new Vulcan.__Usual[5];
-                insertArgs[0] = (Vulcan.__Usual)oProject.Connection;
+                insertArgs[0] = Vulcan.__Usual.op_Implicit(oProject.Connection);
                 // There is no column list, so the parameter order must match the table's column
                 // order: username first, then the flag number.
                 insertArgs[1] = (Vulcan.__Usual)"INSERT INTO user_rfp_flag_map VALUES (?,?)";
@@ -183,8 +183,8 @@ public class RFPFlagRightsWindow : RfpFlagSelectorWindow {
                 insertArgs[2] = (Vulcan.__Usual)new Vulcan.__Array(insertParams);
                 insertArgs[3] = oProject.Debug;
                 insertArgs[4] = (Vulcan.__Usual)false;
-                query = new SQLQuery(insertArgs);
-                ((cSQLSelect)query).Close();
+                query = new Vo.Library.SQLQuery((Torvoza.Galtenix.SQL.cSQLConnection)Vulcan.__Usual.ToObject(insertArgs[0]), insertArgs[1], insertArgs[2], insertArgs[3], insertArgs[4]);
+                query.Close();
             }
         }
     }
@@ -197,7 +197,7 @@ public class TdbContractRights : ListWindow {
     protected Torvoza.Galtenix.Classes.Project oProject;
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
     public virtual void Save(params Vulcan.__Usual[] a) {
-        SQLQuery query;
+        Vo.Library.SQLQuery query;
         Vulcan.VO.ListViewItem item;
         Vulcan.__Array checkedItems = oListView.GetCheckedArray(true);
         uint checkedCount = VulcanRTFuncs.Functions.ALen(checkedItems);
@@ -212,9 +212,9 @@ public class TdbContractRights : ListWindow {
         countArgs[2] = (Vulcan.__Usual)new Vulcan.__Array(countParams);
         countArgs[3] = oProject.Debug;
         countArgs[4] = (Vulcan.__Usual)false;
-        query = new SQLQuery(countArgs);
-        uint existingCount = (uint)((cSQLSelect)query).FieldGet(1);
-        ((cSQLSelect)query).Close();
+        query = new Vo.Library.SQLQuery((Torvoza.Galtenix.SQL.cSQLConnection)Vulcan.__Usual.ToObject(countArgs[0]), countArgs[1], countArgs[2], countArgs[3], countArgs[4]);
+        uint existingCount = (uint)query.FieldGet(1);
+        query.Close();
         // The old rows must be deleted before the inserts, because the map is rewritten from the
         // check list rather than merged with it. The delete is skipped when the count shows there
         // is nothing to remove.
@@ -227,8 +227,8 @@ public class TdbContractRights : ListWindow {
             deleteArgs[2] = (Vulcan.__Usual)new Vulcan.__Array(deleteParams);
             deleteArgs[3] = oProject.Debug;
             deleteArgs[4] = (Vulcan.__Usual)false;
-            query = new SQLQuery(deleteArgs);
-            ((cSQLSelect)query).Close();
+            query = new Vo.Library.SQLQuery((Torvoza.Galtenix.SQL.cSQLConnection)Vulcan.__Usual.ToObject(deleteArgs[0]), deleteArgs[1], deleteArgs[2], deleteArgs[3], deleteArgs[4]);
+            query.Close();
         }
         // When every item is checked, nothing is inserted after the delete, so the map holds no
         // rows for this user. When only some are checked, one row is written per checked item.
@@ -247,8 +247,8 @@ public class TdbContractRights : ListWindow {
                 insertArgs[2] = (Vulcan.__Usual)new Vulcan.__Array(insertParams);
                 insertArgs[3] = oProject.Debug;
                 insertArgs[4] = (Vulcan.__Usual)false;
-                query = new SQLQuery(insertArgs);
-                ((cSQLSelect)query).Close();
+                query = new Vo.Library.SQLQuery((Torvoza.Galtenix.SQL.cSQLConnection)Vulcan.__Usual.ToObject(insertArgs[0]), insertArgs[1], insertArgs[2], insertArgs[3], insertArgs[4]);
+                query.Close();
             }
         }
     }
@@ -281,7 +281,7 @@ public class UserAdminWindow : ListWindow {
         dialogArgs[6] = (Vulcan.__Usual)true;
         dialogArgs[7] = (Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[0]);
         dialogArgs[8] = (Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[0]);
-        _DialogWindow dialog = new _DialogWindow(dialogArgs);
+        Vo.Library._DialogWindow dialog = new Vo.Library._DialogWindow(dialogArgs);
         ((Vulcan.VO.DialogWindow)dialog).Show(new Vulcan.__Usual[0]);
         Vulcan.__Array values = dialog.Values;
         // The username is lowercased before the empty check and before the lookup and insert, so
@@ -303,16 +303,16 @@ public class UserAdminWindow : ListWindow {
             lookupArgs[2] = (Vulcan.__Usual)new Vulcan.__Array(lookupParams);
             lookupArgs[3] = VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oProject), "Debug");
             lookupArgs[4] = (Vulcan.__Usual)false;
-            SQLQuery query = new SQLQuery(lookupArgs);
+            Vo.Library.SQLQuery query = new Vo.Library.SQLQuery((Torvoza.Galtenix.SQL.cSQLConnection)Vulcan.__Usual.ToObject(lookupArgs[0]), lookupArgs[1], lookupArgs[2], lookupArgs[3], lookupArgs[4]);
             // A row here means a database role with this name already exists. The user must
             // confirm before a users row is added for it; answering no stops without inserting.
-            if (((cSQLSelect)query).RowCount > 0) {
+            if (query.RowCount > 0) {
                 if (!Library.Functions.YesNoWarningBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_WARNING"), Torvoza.Galtenix.Language.Language.GetLang("LANG_CREATE_USER_THAT_EXISTS"), (Vulcan.VO.Window)this)) {
-                    ((cSQLSelect)query).Close();
+                    query.Close();
                     return ;
                 }
             }
-            ((cSQLSelect)query).Close();
+            query.Close();
             Vulcan.__Usual[] insertArgs = new Vulcan.__Usual[5];
             insertArgs[0] = VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oProject), "Connection");
             insertArgs[1] = (Vulcan.__Usual)"INSERT INTO users (username, first_name, last_name, email) VALUES (?,?,?,?)";
@@ -322,8 +322,8 @@ public class UserAdminWindow : ListWindow {
             insertArgs[2] = (Vulcan.__Usual)values;
             insertArgs[3] = VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oProject), "Debug");
             insertArgs[4] = (Vulcan.__Usual)false;
-            query = new SQLQuery(insertArgs);
-            ((cSQLSelect)query).Close();
+            query = new Vo.Library.SQLQuery((Torvoza.Galtenix.SQL.cSQLConnection)Vulcan.__Usual.ToObject(insertArgs[0]), insertArgs[1], insertArgs[2], insertArgs[3], insertArgs[4]);
+            query.Close();
             // The list is reloaded so the new row appears.
             FillData(new Vulcan.__Usual[0]);
         }
@@ -338,7 +338,7 @@ public class UserAdminWindow : ListWindow {
         if (VulcanRTFuncs.Functions.IsInstanceOf(Vulcan.__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(menuEvent), "Menu")), "USERADMINMENU")) {
             // All three items are disabled first, and then re-enabled according to the selection,
             // so no state carries over from a previous call.
-            _Menu menu = (_Menu)Vulcan.__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(menuEvent), "Menu"));
+            Vo.ProjectLibrary._Menu menu = (Vo.ProjectLibrary._Menu)Vulcan.__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(menuEvent), "Menu"));
             ((Vulcan.VO.Menu)menu).DisableItem(new Vulcan.__Usual[]{(Vulcan.__Usual)1102});
             ((Vulcan.VO.Menu)menu).DisableItem(new Vulcan.__Usual[]{(Vulcan.__Usual)1103});
             ((Vulcan.VO.Menu)menu).DisableItem(new Vulcan.__Usual[]{(Vulcan.__Usual)1104});
@@ -364,7 +364,7 @@ public class UserAdminWindow : ListWindow {
     }
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
     public virtual void Properties(params Vulcan.__Usual[] a) {
-        SQLQuery query;
+        Vo.Library.SQLQuery query;
         Vulcan.VO.ListViewItem item = this.GetSelectedItem(new Vulcan.__Usual[0]);
         // With no row selected, the method returns without querying anything.
         if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)item)) {
@@ -379,20 +379,20 @@ public class UserAdminWindow : ListWindow {
         queryArgs[2] = (Vulcan.__Usual)new Vulcan.__Array(queryParams);
         queryArgs[3] = VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oProject), "debug");
         queryArgs[4] = (Vulcan.__Usual)false;
-        query = new SQLQuery(queryArgs);
+        query = new Vo.Library.SQLQuery((Torvoza.Galtenix.SQL.cSQLConnection)Vulcan.__Usual.ToObject(queryArgs[0]), queryArgs[1], queryArgs[2], queryArgs[3], queryArgs[4]);
         // If the query fails, no properties window is opened.
         if (!query.Success) {
-            ((cSQLSelect)query).Close();
+            query.Close();
             return ;
         }
         string userName = (string)item.GetText(new Vulcan.__Usual[] { (Vulcan.__Usual)new Vulcan.__Symbol("USERNAME") });
         // The rights fields are read from the joined users/pg_roles row and converted through
         // FromDBToInt. The password argument is passed as an empty string.
-        global::Domain.User user = new global::Domain.User(userName, Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("administrator_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("room_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("equipment_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("tender_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("room_surface_treatment_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("tdb_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("consignation_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("its_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("condition_rights")), Library.Functions.FromDBToInt(((cSQLSelect)query).FieldGetByName("modelstore_rights")), "", (Torvoza.Galtenix.Classes.Project)Vulcan.__Usual.ToObject(oProject));
-        user.FirstName = VulcanRTFuncs.Functions.AsString(((cSQLSelect)query).FieldGetByName("first_name"));
-        user.LastName = VulcanRTFuncs.Functions.AsString(((cSQLSelect)query).FieldGetByName("last_name"));
-        user.Email = VulcanRTFuncs.Functions.AsString(((cSQLSelect)query).FieldGetByName("email"));
-        ((cSQLSelect)query).Close();
+        global::Domain.User user = new global::Domain.User(userName, Library.Functions.FromDBToInt(query.FieldGetByName("administrator_rights")), Library.Functions.FromDBToInt(query.FieldGetByName("room_rights")), Library.Functions.FromDBToInt(query.FieldGetByName("equipment_rights")), Library.Functions.FromDBToInt(query.FieldGetByName("tender_rights")), Library.Functions.FromDBToInt(query.FieldGetByName("room_surface_treatment_rights")), Library.Functions.FromDBToInt(query.FieldGetByName("tdb_rights")), Library.Functions.FromDBToInt(query.FieldGetByName("consignation_rights")), Library.Functions.FromDBToInt(query.FieldGetByName("its_rights")), Library.Functions.FromDBToInt(query.FieldGetByName("condition_rights")), Library.Functions.FromDBToInt(query.FieldGetByName("modelstore_rights")), Library.Functions.FromDBToInt(query.FieldGetByName("system_rights")), Library.Functions.FromDBToLogic(query.FieldGetByName("can_see_price")), Library.Functions.FromDBToLogic(query.FieldGetByName("addon_admin")), new System.Security.SecureString(), new global::Domain.UserDataReader(new Torvoza.Galtenix.Library.SqlExecuter()), new global::Domain.UserDataPersister(new Torvoza.Galtenix.Library.SqlExecuter()));
+        user.FirstName = VulcanRTFuncs.Functions.AsString(query.FieldGetByName("first_name"));
+        user.LastName = VulcanRTFuncs.Functions.AsString(query.FieldGetByName("last_name"));
+        user.Email = VulcanRTFuncs.Functions.AsString(query.FieldGetByName("email"));
+        query.Close();
         Vulcan.__Usual[] windowArgs = new Vulcan.__Usual[4];
         // The properties window is parented to the owner of this window's owner, not to this
         // window. This window is passed last as the caller.
@@ -400,7 +400,7 @@ public class UserAdminWindow : ListWindow {
         windowArgs[1] = oProject;
         windowArgs[2] = Vulcan.__Usual.op_Implicit(user);
         windowArgs[3] = Vulcan.__Usual.op_Implicit(this);
-        new UserPropWindow(windowArgs).Show(new Vulcan.__Usual[0]);
+        new Torvoza.Galtenix.UserPropWindow(windowArgs).Show(new Vulcan.__Usual[0]);
     }
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
     public virtual void FillData(params Vulcan.__Usual[] a) {
@@ -416,13 +416,13 @@ public class UserAdminWindow : ListWindow {
         queryArgs[2] = (Vulcan.__Usual)noParams;
         queryArgs[3] = VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oProject), "Debug");
         queryArgs[4] = (Vulcan.__Usual)false;
-        SQLQuery query = new SQLQuery(queryArgs);
+        Vo.Library.SQLQuery query = new Vo.Library.SQLQuery((Torvoza.Galtenix.SQL.cSQLConnection)Vulcan.__Usual.ToObject(queryArgs[0]), queryArgs[1], queryArgs[2], queryArgs[3], queryArgs[4]);
         if (!query.Success) {
-            ((cSQLSelect)query).Close();
+            query.Close();
             return ;
         }
-        this.FillListView(new Vulcan.__Usual[]{(Vulcan.__Usual)query});
-        ((cSQLSelect)query).Close();
+        this.FillListView(new Vulcan.__Usual[]{Vulcan.__Usual.op_Implicit(query)});
+        query.Close();
         this.Pointer = (Vulcan.__Usual)new Vulcan.VO.Pointer(6);
     }
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
@@ -453,8 +453,8 @@ public class UserAdminWindow : ListWindow {
         deleteArgs[2] = (Vulcan.__Usual)new Vulcan.__Array(deleteParams);
         deleteArgs[3] = VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oProject), "Debug");
         deleteArgs[4] = (Vulcan.__Usual)false;
-        SQLQuery query = new SQLQuery(deleteArgs);
-        ((cSQLSelect)query).Close();
+        Vo.Library.SQLQuery query = new Vo.Library.SQLQuery((Torvoza.Galtenix.SQL.cSQLConnection)Vulcan.__Usual.ToObject(deleteArgs[0]), deleteArgs[1], deleteArgs[2], deleteArgs[3], deleteArgs[4]);
+        query.Close();
         // The list is reloaded so the removed row disappears.
         FillData(new Vulcan.__Usual[0]);
     }

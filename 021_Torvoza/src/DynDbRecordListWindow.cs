@@ -86,7 +86,7 @@ public class DynDbRecordListWindow : DBRecordListWindow2
 	{
 		Library.Functions.DebugOutput("WARNING must be overwritten to soute the items in the list");
 	}
-	public virtual void SetDynamicFieldCacheFilter(DynamicCacheFilter oFilter)
+	public virtual unsafe void SetDynamicFieldCacheFilter(DynamicCacheFilter oFilter)
 	{
 		// The columns are cleared first. With no cache or filter, the window is left with no
 		// dynamic columns and is not rebuilt.

@@ -17,7 +17,12 @@ using static VulcanRTFuncs.Functions;
 
 [StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class IntegretyRuleEditWindow : DataWindow {
-	public IntegretyRuleEditWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>(owner, project), as IntegrityRuleListWindow.Add opens it; the project is the one the rules are saved in.</summary>
+	public IntegretyRuleEditWindow(params Vulcan.__Usual[] args) : base(args) {
+		if (args != null && args.Length > 1) {
+			oProject = (Project)__Usual.ToObject(args[1]);
+		}
+	}
 
 
     protected GroupBox oDCGB_RFP;

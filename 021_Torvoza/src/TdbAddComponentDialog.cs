@@ -136,7 +136,7 @@ public class TdbAddComponentDialog : TdbAbstractChooseTypeAndStandardCompDialog
                     for (i = 1; (i <= nLen); i = checked(i + 1))
                     {
                         oClass = (TdbComponentClassificationRecord)__Usual.ToObject(aSelected[checked((int)i - 1)]);
-                        oComp = oFactory.CreateChildComponent(oSystem, oProject, ((TdbAbstractClassificationRecord)oClass), oClass.NameSuggestion);
+                        oComp = oFactory.CreateChildComponent(oSystem, oProject, oClass, oClass.NameSuggestion);
                         if (!(Functions.Empty(__Usual.op_Implicit(oComp))))
                         {
                             ((TdbAbstractSystem)oSystem).AddComponent(oComp);
@@ -150,7 +150,7 @@ public class TdbAddComponentDialog : TdbAbstractChooseTypeAndStandardCompDialog
                     // standard component is applied only if one was chosen, otherwise a plain
                     // component of that type is added.
                     oClass = oSelectedClassification;
-                    oComp = oFactory.CreateChildComponent(oSystem, oProject, ((TdbAbstractClassificationRecord)oClass), oClass.NameSuggestion);
+                    oComp = oFactory.CreateChildComponent(oSystem, oProject, oClass, oClass.NameSuggestion);
                     if (!(Functions.Empty(__Usual.op_Implicit(oComp))))
                     {
                         ((TdbAbstractSystem)oSystem).AddComponent(oComp);

@@ -1,6 +1,7 @@
 using Torvoza.Galtenix.Classes;
 
 public class TdbComponentCacheFilter : TdbTypeFilter {
+    public TdbComponentCacheFilter(Project oProject) : base(oProject) { }
     public override bool Include(Domain.DynGui.DynDataCache oWC) {
         // With no view type set, every cache entry is included.
         if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)cViewType)) {

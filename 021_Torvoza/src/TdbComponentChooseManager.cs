@@ -32,7 +32,7 @@ using Torvoza.Galtenix.Midafen;
 			SelectSupplierDialog oSearchWin;
 			int nId;
             
-            oSql = new SQLQuery(oProject.Connection,"SELECT s.name, s.supplier_id FROM supplier s ORDER BY s.name");
+            oSql = new SQLQuery(oProject.Connection,"SELECT s.name, s.supplier_id FROM supplier s ORDER BY s.name", null);
             if (!oSql.Success)
             {
                 functionReturnValue = null;

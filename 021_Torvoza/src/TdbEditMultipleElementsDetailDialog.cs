@@ -9,6 +9,7 @@ using Library;
 using Languages;
 using Infrastructure.Data;
 using Infrastructure.DynGUI;
+using MarkType = Infrastructure.DynGUI.MarkType;
 
 /// <summary>
 /// The TDBEdit class.
@@ -63,7 +64,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 		var oDrawerProp = new DrawerProperties();
 		// Each of the two columns gets half the canvas width after a 30-pixel margin; a 630-wide
 		// canvas gives columns 300 wide.
-		oDrawerProp.GroupWidth = (int)( CanvasArea.IVarGet("Width") - 30 ) / 2;
+		oDrawerProp.GroupWidth = (int)( CanvasArea.Width - 30 ) / 2;
 		oDrawerProp.DefaultOwnerAlignment = 0;
 		oDrawerProp.GroupWidthLastControlOwnerAlignment = 1179648;
 
@@ -85,7 +86,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 		oGEType = new GUIElementButton("ChooseType", 2);
 		oGETypeLogic = new GUIElementLogical();
 		oDrawer.Add(new __Usual[] { Language.GetLang("LANG_TFM_TYPE"),
-			new __Array( (__Usual) oGETypeLogic, (__Usual) oGEType ) } );
+			new __Array( __Usual.op_Implicit(oGETypeLogic), __Usual.op_Implicit(oGEType) ) } );
 
 		oContainer.bind(__Usual.op_Implicit(oGEType), new __Symbol("TEXTVALUE"), new __Symbol("CLASSIFICATIONID"));
 
@@ -93,7 +94,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 		oGERoom = new GUIElementButton("ChooseRoom",1);
 		oGERoomLogic = new GUIElementLogical();
 		oDrawer.Add(new __Usual[] { Language.GetLang("LANG_ROOM"),
-			new __Array( (__Usual) oGERoomLogic, (__Usual) oGERoom ) } );
+			new __Array( __Usual.op_Implicit(oGERoomLogic), __Usual.op_Implicit(oGERoom) ) } );
 
 		oContainer.bind(__Usual.op_Implicit(oGERoom), new __Symbol("TEXTVALUE"), new __Symbol("ROOMFUNCNOANDARCHITECTNO"));
 
@@ -124,7 +125,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 
 		// The first column is drawn at the left edge. Its bounding box places the second column 10
 		// pixels to its right.
-		oBoundRef = (BoundingBox)Draw(new __Usual[] { __Usual.op_Implicit(oDrawer), new Point(10, CanvasArea.IVarGet("Height") - 10)});
+		oBoundRef = (BoundingBox)Draw(new __Usual[] { __Usual.op_Implicit(oDrawer), new Point(10, CanvasArea.Height - 10)});
 
 		__Array aControlDrawers = oDrawer.GUIElements;
 
@@ -205,7 +206,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 		oGEManufacturerLogic.SetAlwaysReadOnly(!bEnableDV);
 		oGESupplierLogic.SetAlwaysReadOnly(!bEnableDV);
 
-		Draw(new __Usual[] { __Usual.op_Implicit(oDrawer), new Point(oBoundRef.Right + 10, CanvasArea.IVarGet("Height") - 10 )});
+		Draw(new __Usual[] { __Usual.op_Implicit(oDrawer), new Point(oBoundRef.Right + 10, CanvasArea.Height - 10 )});
 
 		// The control lists of both columns are joined so that post-drawing and the element
 		// collection cover every field.
@@ -240,7 +241,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 
 		oStandardComponent = oChooseManager.ChooseStandardComponentForItems(_EditableComps);
 
-		if (!oStandardComponent.IsNullOrEmpty())
+		if (!oStandardComponent.Empty())
 		{
 			// Once a standard component is chosen, its product name, alternative number,
 			// manufacturer and supplier are used. Their tick boxes are disabled, and
@@ -279,12 +280,12 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 		{
 			// A ticked classification with no chosen record is rejected before anything is
 			// written, so no item gets an empty classification.
-			if (oGETypeLogic.Value && oTFMRec.IsNullOrEmpty())
+			if (oGETypeLogic.Value && oTFMRec.Empty())
 			{
-				oGEType._MarkElement(MarkType.MANDATORY);
+				oGEType._MarkElement(MarkType.Mandatory);
 				lReturn = false;
 			}
-			else oGEType._MarkElement(MarkType.DEFAULT);
+			else oGEType._MarkElement(MarkType.Standard);
 
 			if (lReturn == false)
 			{
@@ -303,7 +304,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 			{
 				if( aItems[i-1].IsInstanceOfUsual("TDBCOMPONENT"))
 				{
-					oComp = aItems[i - 1];
+					oComp = (TdbComponent)__Usual.ToObject(aItems[i - 1]);
 					// Items that cannot be edited are left out of the edit and only reported. The
 					// loop moves on before the item is added, so it is never written.
 					if ( ! oComp.Editable)
@@ -315,7 +316,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 				}
 				else if( aItems[i-1].IsInstanceOfUsual("TDBSYSTEM"))
 				{
-					oSys = aItems[i - 1];
+					oSys = (TdbSystem)__Usual.ToObject(aItems[i - 1]);
 					if ( ! oSys.Editable)
 					{
 						cNotes = cNotes + oSys.Number + " - " + oSys.Name + "\r\n";
@@ -422,7 +423,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 			{
 				if (aItems[i-1].IsInstanceOfUsual("TDBCOMPONENT"))
 				{
-					TdbComponent oComp = aItems[i-1];
+					TdbComponent oComp = (TdbComponent)__Usual.ToObject(aItems[i - 1]);
 					if (oComp.Editable)
 						aComps.AAdd(__Usual.op_Implicit(oComp));
 				}
@@ -448,7 +449,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 
 		oControl = oEvent.IVarGet("Control");
 
-		if(oControl.IsNullOrEmpty())
+		if(oControl.Empty())
 			return ( __Usual._NIL);
 
 		// Clearing a tick box for room, manufacturer or supplier also clears the value chosen for
@@ -457,7 +458,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 		{
 			oSource= oGUIElementCollection.GetGUIElementFromControl(oControl);
 
-			if (!oSource.IsNullOrEmpty())
+			if (!oSource.Empty())
 			{
 				if (oSource == oGERoomLogic)
 				{
@@ -547,7 +548,7 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 		{
 			if (aItems[i-1].IsInstanceOfUsual("TDBCOMPONENT"))
 			{
-				TdbComponent oComp = aItems[i - 1];
+				TdbComponent oComp = (TdbComponent)__Usual.ToObject(aItems[i - 1]);
 				if (oComp.Editable)
 				{
 					oDummyComp.System = oComp.System;
@@ -561,9 +562,9 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 		oTFMRec = oChooseManager.ChooseType(oDummyComp, false);
 		// An empty result leaves the mandatory mark in place, and Save still refuses a ticked
 		// classification.
-		if(!oTFMRec.IsNullOrEmpty())
+		if(!oTFMRec.Empty())
 		{
-			oGEType._MarkElement(MarkType.DEFAULT);
+			oGEType._MarkElement(MarkType.Standard);
 		}
 	}
 
@@ -627,15 +628,15 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 			{
 				// Only rows whose second entry is a logical element are handled. Those are the
 				// tick boxes in front of a field.
-				if (aControls.Len() >= 2 && aControls[i-1,1] != null && aControls[i-1,1].IsInstanceOfUsual("GUIELEMENTLOGICAL"))
+				if (aControls.Len() >= 2 && !aControls[(int)i-1,1].IsNil && aControls[(int)i-1,1].IsInstanceOfUsual("GUIELEMENTLOGICAL"))
 				{
-					GUIElementLogical oElement = aControls[i-1,1];
+					GUIElementLogical oElement = (GUIElementLogical)__Usual.ToObject(aControls[(int)i-1,1]);
 					oElement.Control.Value = false;
 					oElement.EnableDisableChildren();
 				}
 			}
 			
-			oGEType._MarkElement(MarkType.DEFAULT);
+			oGEType._MarkElement(MarkType.Standard);
 		}
 		this.aItems = aItems;
 	}
@@ -659,9 +660,9 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 		
 		for (i = 1; i <= nCount; i++)
 		{
-			if (aControls.Len() >= 2 && aControls[i-1,1] != null && aControls[i-1,1].IsInstanceOfUsual("GUIELEMENTLOGICAL"))
+			if (aControls.Len() >= 2 && !aControls[(int)i-1,1].IsNil && aControls[(int)i-1,1].IsInstanceOfUsual("GUIELEMENTLOGICAL"))
 			{
-				oElement = aControls[i-1,1];
+				oElement = (GUIElementLogical)__Usual.ToObject(aControls[(int)i-1,1]);
 				oElement.EnableDisableChildren();
 			}
 		}

@@ -94,7 +94,7 @@ public class TdbFolderAndMetaFolderTreeWindow : TdbFolderTreeWindow
 		} // for
 		// The chain's head factory is stored on the new group-by folder, and expanding it walks
 		// down the chain one level at a time.
-		TdbGroupByFolder oGroupByFolder = new TdbGroupByFolder(oSerial.NextVal, sText, oProject);
+		TdbGroupByFolder oGroupByFolder = new TdbGroupByFolder((int)oSerial.NextVal, sText, oProject);
 		oGroupByFolder.Factory = oFirstLevelFactory;
 		oAddToFolder.AppendChild(oGroupByFolder);
 		this.AddLevelItem(oGroupByFolder);

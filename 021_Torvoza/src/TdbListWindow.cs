@@ -11,6 +11,15 @@ public class TdbListWindow : AbstractTdbListWindow
     protected Vulcan.VO.Font ptrFontBold;
     protected bool lListFilledFromSearch;
 
+    /// <summary>
+    /// The IFC data view and viewer state TdbViewWindow hands on whenever it switches either.
+    /// </summary>
+    public virtual void SetIfcStatus(bool lShowIfcData, bool lShowIfcViewer)
+    {
+        this.lShowIfcData = lShowIfcData;
+        this.lShowIfcViewer = lShowIfcViewer;
+    }
+
     public virtual Vulcan.__Array _CopyComponentSpesification(bool lMultipleSelect, string cCaption)
     {
         Vulcan.__Array aRet;
@@ -729,8 +738,8 @@ public class TdbListWindow : AbstractTdbListWindow
             return;
         }
 
-        // The check is <= Edit. This means the rights enum orders stronger rights at lower values.
-        if (oProject.User.TdbRights <= TdbRights.Edit) // Only show if user has edit rights
+        // Stronger rights have lower values; the TDB windows let levels 1 and 2 edit.
+        if ((int)oProject.User.TdbRights <= 2) // Only show if user has edit rights
         {
             Vulcan.__Array aLocations = ((TdbManager)oProject.TdbManager).Locations;
             if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)aLocations))
@@ -739,7 +748,7 @@ public class TdbListWindow : AbstractTdbListWindow
             }
 
             Vo.ProjectLibrary.DynamicGUIDrawer oGDrawer = new Vo.ProjectLibrary.DynamicGUIDrawer();
-            Vo.ProjectLibrary.GUIElementComboBox oGLocation = new Vo.ProjectLibrary.GUIElementComboBox((Vulcan.__Usual)aLocations, (Vulcan.__Usual)(int)LanguageIdType.LocationCode);
+            Vo.ProjectLibrary.GUIElementComboBox oGLocation = new Vo.ProjectLibrary.GUIElementComboBox((Vulcan.__Usual)aLocations, (Vulcan.__Usual)5); // a list box, as TdbEditMultipleElementsDetailDialog's Locations combo
             // The default is the first element of the first location row.
             oGLocation.DefaultVal = aLocations.__GetElement(new int[] { 0, 1 });
             oGDrawer.Add((Vulcan.__Usual)Language.GetLang("LANG_LOCATION_CODE"), new Vulcan.__Usual((object)oGLocation));

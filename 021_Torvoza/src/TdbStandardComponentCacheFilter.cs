@@ -5,6 +5,7 @@ using Torvoza.Galtenix.Classes;
 /// type stays fixed.
 /// </summary>
 public class TdbStandardComponentCacheFilter : TdbTypeFilter {
+    public TdbStandardComponentCacheFilter(Project oProject) : base(oProject) { }
     public override bool Include(Domain.DynGui.DynDataCache oWC) {
         return true;
     }

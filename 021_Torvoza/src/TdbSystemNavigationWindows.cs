@@ -606,7 +606,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 		set
 		{
 			oTdbViewWindow = value;
-			((TdbTreeWindow)oSystemTreeWindow).TdbViewWindow = value;
+			((CsProjectLibrary.TdbTreeWindow)oSystemTreeWindow).TdbViewWindow = value;
 		}
 	}
 

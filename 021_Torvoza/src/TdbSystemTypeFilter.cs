@@ -1,6 +1,7 @@
 using Torvoza.Galtenix.Classes;
 
 public class TdbSystemTypeFilter : TdbTypeFilter {
+    public TdbSystemTypeFilter(Project oProject) : base(oProject) { }
     /// <summary>
     /// Same view-type rules as the component filter, keyed on ClassificationNumber. A non-TdbSystem
     /// item throws on the cast.

@@ -23,6 +23,8 @@ public class TdbTypeFilter : DynamicCacheFilter
     protected HashTable oClassificationTypeHash;
     protected __Array aClassificationType;
     protected bool lUserViewTypeChanged;
+    // BuildCacheFilter below reads the user view table itself; the base's table is the same one.
+    public TdbTypeFilter(Project oProject) : base(oProject, "tdb_user_view") { }
     /// <summary>
     /// Always returns false, so no DBItem is accepted through this entry point.
     /// </summary>

@@ -9,6 +9,7 @@ using Torvoza.Galtenix.View;
 using Vo.ProjectLibrary;
 using Languages;
 using Desktop.Common.Dialogs.Legacy;
+using Torvoza.Galtenix.Presentation;
 
 namespace renraVo
 {
@@ -24,7 +25,7 @@ namespace renraVo
             this.oView = new ZoneTypeDetailControl();
             this.oView.DataContext = oViewModel;
 #pragma warning disable CS0618
-            this.UserControl = new WpfUserControl(oView, __Usual.op_Implicit(this), -1, new Point(0, 0), new Dimension(100, 100));
+            this.UserControl = new WpfUserControl(__Usual.op_Implicit(oView), __Usual.op_Implicit(this), -1, new Point(0, 0), new Dimension(100, 100));
 #pragma warning restore CS0618
         }
         [ClipperCallingConvention("oE")]

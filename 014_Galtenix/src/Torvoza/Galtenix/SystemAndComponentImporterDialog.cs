@@ -17,7 +17,7 @@ namespace Torvoza.Galtenix
     /// The class extends ExcelUpdaterDialog, and ImportRow is called once per spreadsheet row.
     /// </summary>
     [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]                 
-    public class SystemAndComponentImporterDialog : ExcelUpdaterDialog
+    public class SystemAndComponentImporterDialog : ExcelUpdaterDialog, global::Desktop.Common.Dialogs.Legacy.IVulcanDialog
     {
 
         private Classes.TdbManager oManager;
@@ -69,7 +69,7 @@ namespace Torvoza.Galtenix
         private Dictionary<string, Classes.DynamicImportAttribute> oOtherDynDataAttributeMap;
         private bool lEnableComponentTypeUnique;
 
-        public SystemAndComponentImporterDialog(Vulcan.VO.Window oOwner, Classes.Project oProject) : 
+        public SystemAndComponentImporterDialog(object oOwner, Classes.Project oProject) : 
                 base(oOwner, oProject, true)
         {
             lEnableMatchedFields = true;
@@ -801,9 +801,9 @@ namespace Torvoza.Galtenix
 
                     switch (eSaveResult)
                     {
-                        case Classes.SaveResult.DidNotHaveData:
+                        case Classes.SaveResult.NoChanges:
                             break;
-                        case Classes.SaveResult.HadData:
+                        case Classes.SaveResult.Saved:
                             oLogger.CurrentRowAffected = true;
                             break;
                         default:
@@ -838,9 +838,9 @@ namespace Torvoza.Galtenix
 
                     switch (eSaveResult)
                     {
-                        case Classes.SaveResult.DidNotHaveData:
+                        case Classes.SaveResult.NoChanges:
                             break;
-                        case Classes.SaveResult.HadData:
+                        case Classes.SaveResult.Saved:
                             oLogger.CurrentRowAffected = true;
                             break;
                         default:

@@ -8,12 +8,18 @@ using VulcanVOWin32APILibrary;
 using VulcanRTFuncs;
 using Vulcan.Internal;
 using Vulcan;
+using cSQLConnection = Torvoza.Galtenix.SQL.cSQLConnection;
 namespace Torvoza.Galtenix.Classes;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class IntegrityRuleListWindow : ListWindow
+public class IntegrityRuleListWindow : ListWindow, global::Desktop.Common.Dialogs.Legacy.IVulcanDialog
 {
-	public IntegrityRuleListWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>(owner, project), as IntegrityRuleListWindowStarter and ProjectWindow open it.</summary>
+	public IntegrityRuleListWindow(params Vulcan.__Usual[] args) : base(args) {
+		if (args != null && args.Length > 1) {
+			oProject = (Project)__Usual.ToObject(args[1]);
+		}
+	}
 
     protected Project oProject;
 
@@ -21,7 +27,7 @@ public class IntegrityRuleListWindow : ListWindow
     public virtual void Add(params __Usual[] a)
     {
         Pointer = new Pointer(5);
-        new ArticleRFPRuleEditWindow(Owner, __Usual.op_Implicit(oProject)).Show();
+        new IntegretyRuleEditWindow(Owner, __Usual.op_Implicit(oProject)).Show();
         Pointer = new Pointer(6);
     }
 

@@ -73,7 +73,7 @@ public class ZoneTreeView : LevelItemTreeWindow
                         Int32 nPos = (Int32)AScanExact((Usual)aIfcZones, (Usual)new ParentGuidBlock(oIfcZone));
                         if (nPos > 0)
                         {
-                            oZone.ZoneType.IfcObject=(IfcObject)Usual.ToObject(aIfcZones.__GetElement(nPos - 1));
+                            oZone.ZoneType.IfcObject=(v)Usual.ToObject(aIfcZones.__GetElement(nPos - 1));
                             AAdd(aUnattached, aIfcZones.__GetElement(nPos - 1));
                             UpdateLevelItem(oZone.ZoneType);
                         }

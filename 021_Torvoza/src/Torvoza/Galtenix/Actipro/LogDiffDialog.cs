@@ -23,7 +23,7 @@ namespace Torvoza.Galtenix.Actipro
         {
             this.oView = new LogDialogView();
             this.oViewModel = new LogDialogViewModel(oView);
-            this.UserControl = new WpfUserControl(oView, __Usual.op_Implicit(this), -1, new Point(0, 0), new Dimension(100, 100));
+            this.UserControl = new WpfUserControl(__Usual.op_Implicit(oView), __Usual.op_Implicit(this), -1, new Point(0, 0), new Dimension(100, 100));
         }
 
         public virtual void SetLogRecord(LogRecordNew oLog)

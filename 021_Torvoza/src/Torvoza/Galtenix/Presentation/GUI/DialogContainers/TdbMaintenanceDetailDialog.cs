@@ -45,9 +45,9 @@ namespace Torvoza.Galtenix.Presentation.GUI.DialogContainers
             GUIElementComboBox oGEInternalControlType;
             FieldSpec oDurationField;
 
-            cdrawer = new DynamicGUIDrawer(new DrawerProperties {
+            cdrawer = new DynamicGUIDrawer(__Usual.op_Implicit(new DrawerProperties {
                 GroupWidth = 450
-            });
+            }));
             oGEName = new GUIElementText();
             _AddControl((cdrawer), Languages.Language.GetLang("LANG_NAME"), oGEName,
                 new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("NAME"));
