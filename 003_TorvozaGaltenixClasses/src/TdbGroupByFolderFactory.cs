@@ -17,10 +17,9 @@ namespace Torvoza.Galtenix.Classes
 		protected bool lLimitToOnlyDocumentedFolders = false;
 		#endregion
 
-		/// <summary>A level of the project's TDB folder tree; the serial numbers the items it makes.</summary>
-		public TdbGroupByFolderFactory(Project oProject, Serial oSerial)
+		/// <summary>The project and the serial that numbers the created folders (TdbFolderAndMetaFolderTreeWindow._AddViews).</summary>
+		public TdbGroupByFolderFactory(Project oProject, Serial oSerial) : base(oProject)
 		{
-			this.oProject = oProject;
 			this.oSerial = oSerial;
 		}
 
