@@ -237,7 +237,7 @@ public class RoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
     {
         bool result;
         // The reader's result replaces the list items as a whole, and true is always returned.
-        IfcArticleReader oArticleReader = new IfcArticleReader(this.oProject);
+        IfcArticleReader oArticleReader = new IfcArticleReader(__Usual.op_Implicit(this.oProject));
         {
             this.oListWindow.Items = oArticleReader.GetRoomArticleOccurrence(oRoom);
             result = true;

@@ -33,6 +33,7 @@ using static VulcanRTFuncs.Functions;
 using static VulcanVOWin32APILibrary.Functions;
 using Rt = VulcanRTFuncs.Functions;
 using LibFunctions = Library.Functions;
+using RoomTreeDialog = Desktop.Articles.RoomTreeDialog;
 
 public partial class RoomItemListWindow
 {
@@ -45,7 +46,7 @@ public partial class RoomItemListWindow
     [ClipperCallingConvention(new string[] { })]
     public virtual void IfcCreateRoomFromSpace(params __Usual[] aParameters)
     {
-        RoomTreeDialog o = new RoomTreeDialog(this, oProject, false);
+        RoomTreeDialog o = new RoomTreeDialog(this, __Usual.op_Implicit(oProject), false);
         o.Show(new __Usual[] {
             3
         });
@@ -331,7 +332,7 @@ public partial class RoomItemListWindow
 		
 		oDialog.Show(3);
 		
-		if (oDialog.Result == (int)RETURN.OK) {
+		if (oDialog.Result == VulcanVOGUIClasses.Globals.IDOK) {
 			oChosenIfcSpace = (IfcSpace)oDialog.SelectedItem;
 			IFCRoomWriter oRoomWriter = new IFCRoomWriter(oProject);
 			oRoomWriter.LinkSpaceAndRoom(oChosenIfcSpace, oRoom, false, true, true);
@@ -351,7 +352,7 @@ public partial class RoomItemListWindow
 		this.Pointer = new Vulcan.VO.Pointer((int)5);
 		aSelectedRooms = GetSelectedRooms();
 		IfcRoomReader oReader = new IfcRoomReader(__Usual.op_Implicit(oProject));
-		IfcEquipmentCheckResultWindow oEquipmentResultWindow = new IfcEquipmentCheckResultWindow(oProject.ShellWindow, oProject);
+		IfcEquipmentCheckResultWindow oEquipmentResultWindow = new IfcEquipmentCheckResultWindow(oProject.ShellWindow, __Usual.op_Implicit(oProject));
 		nStart = 1u;
 		while (nStart <= VulcanRTFuncs.Functions.ALen(aSelectedRooms))
 		{
@@ -484,13 +485,17 @@ public partial class RoomItemListWindow
         return aResult;
     }
 
+    // The model data switch (VO's ShowIfcData assign and ShowIfcDataView access, which the built
+    // AbstractDBRecordListWindow lacks): the view is on only while the project has a model connection.
+    public virtual bool ShowIfcDataView => this.lShowIfcDataView && !Rt.Empty(__Usual.op_Implicit(this.oProject.EDM));
+
     public virtual bool ShowIfcData
     {
         set
         {
             // The base state is set first. The tab window, when it exists, and toolbar item 1370
             // are then kept in step with it.
-            base.ShowIfcData = value;
+            this.lShowIfcDataView = value;
             if (oTabWindow != null)
             {
                 oTabWindow.ShowIfcData(value);

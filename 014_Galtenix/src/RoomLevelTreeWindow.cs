@@ -16,7 +16,9 @@ using Vulcan.Internal;
 using Vulcan.VO;
 using Array = Vulcan.__Array;
 using Usual = Vulcan.__Usual;
-using ZoneTreeView = renraVo.ZoneTreeView;
+using IfcInfoLevelItem = WindowsLib.ProjectWindows.IfcInfoLevelItem;
+using MarkRoomDialog = Torvoza.Galtenix.ProjectLibrary.MarkRoomDialog;
+using RoomLevelChooseDialog = Desktop.Articles.RoomTreeDialog;
 
 
 /// <summary>
@@ -48,6 +50,19 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     /// ID for the next IfcSpatialStructureElementContainer created in this window.
     /// </summary>
     private int nContainerCounter;
+
+    // The model viewer RoomTreeTab.SetIfcViewer hands to the page (IFCVIEWER), and the window's menu the toolbar
+    // items are registered with (VO's oIfcViewer and oMenu ivars, which the built AbstractLevelItemTreeWindow lacks).
+    protected IfcViewerWindow oIfcViewer;
+    protected _Menu oMenu => this.Menu as _Menu;
+    public virtual IfcViewerWindow IfcViewer { set { this.oIfcViewer = value; } }
+
+    /// <summary>The selected tree item when it is a model container, else null.</summary>
+    public virtual IfcSpatialStructureElementContainer GetSelectedElementContainer()
+    {
+        LevelItem oLevelItem = this.GetSelectedLevelItem();
+        return oLevelItem as IfcSpatialStructureElementContainer;
+    }
 
     /// <summary>
     /// <para>Description: ROOMLIBRARY Specific _GetRoomsFromArray function that returns rooms if selection contains valid rooms.</para>
@@ -178,7 +193,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
 
             if (!VulcanRTFuncs.Functions.Empty(this.Owner) && VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(this.Owner), "CHILDGOTFOCUS"))
             {
-                VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("CHILDGOTFOCUS"), new __Symbol("TREE"), this.GetSelectedLevelItem());
+                VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("CHILDGOTFOCUS"), new __Symbol("TREE"), __Usual.op_Implicit(this.GetSelectedLevelItem()));
             }
         }
 
@@ -203,7 +218,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
 
         oRoomManager = (RoomManager)this.oProject.RoomManager;
 
-        oDlg = new MarkRoomDialog(this, this.oProject);
+        oDlg = new MarkRoomDialog(this, __Usual.op_Implicit(this.oProject));
         oDlg.Show(3);
         // Cancelling the dialog copies nothing.
         if (oDlg.Result == (Usual)IDOK)
@@ -318,7 +333,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
             oSpace = (IfcSpace)__Usual.ToObject(aSpaces[i - 1]);
 
             oProgressBarDialog.AppendProgress(oSpace.Name);
-            oProgressBarDialog.Position = i;
+            oProgressBarDialog.Position = (int)i;
 
             // Create room
             oRoom = Room.Create(oLevel);
@@ -360,7 +375,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
 
         //make a dialog for chosing a new location for this level
 
-        oDlg = new RoomLevelChooseDialog(this, this.oProject, true, Language.GetLang("LANG_CHOOSE_LEVEL_TO_MOVE_TO"));
+        oDlg = new RoomLevelChooseDialog(this, __Usual.op_Implicit(this.oProject), true, Language.GetLang("LANG_CHOOSE_LEVEL_TO_MOVE_TO"));
 
 
         oDlg.Show(3);
@@ -600,7 +615,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
     [ClipperCallingConvention(new string[] { })]
     public virtual void IfcOpenRuleWindow(params Usual[] a)
     {
-        IfcRuleCheckerWindow oRuleWindow = new IfcRuleCheckerWindow(this.oProject.ShellWindow, this.oProject);
+        IfcRuleCheckerWindow oRuleWindow = new IfcRuleCheckerWindow(this.oProject.ShellWindow, __Usual.op_Implicit(this.oProject));
         // Owned by the shell window and centred before it is shown.
         Library.Functions.CenterWin(oRuleWindow);
         oRuleWindow.Show();
@@ -802,7 +817,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
         // tree items again.
         if (VulcanRTFuncs.Functions.Empty(aIfcProjects) && !VulcanRTFuncs.Functions.Empty(this.oProject.EDM))
         {
-            oReader = new IfcRoomReader(this.oProject);
+            oReader = new IfcRoomReader(__Usual.op_Implicit(this.oProject));
             aIfcProjects = oReader.GetSpatialStructure();
 
             if (!VulcanRTFuncs.Functions.Empty(aIfcProjects))
@@ -971,7 +986,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
             // Both references are cleared. Code that checks ToolBar for empty then leaves the
             // toolbar alone while IFC levels are hidden, and the split view is resized to take
             // back the toolbar's space.
-            this.oToolBar = null;
+            this.ToolBar = null;
             this.oImp.ToolBar = null;
 
             this.__ResizeSplitView();
@@ -1221,7 +1236,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
             IfcRoomReader oIfcRoomReader;
 
             oIfcRoomWriter = new IFCRoomWriter(this.oProject);
-            oIfcRoomReader = new IfcRoomReader(this.oProject);
+            oIfcRoomReader = new IfcRoomReader(__Usual.op_Implicit(this.oProject));
 
             oRLevel = (AbstractRoomLevel)oItem;
 
@@ -1274,7 +1289,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
             // Update project window's status bar
             if (VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(this.Owner), "LEVELITEMCHANGED"))
             {
-                VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("LEVELITEMCHANGED"), oRLevel);
+                VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("LEVELITEMCHANGED"), __Usual.op_Implicit(oRLevel));
             }
 
         }
@@ -1462,18 +1477,18 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
         // adds no second toolbar or compare node.
         if (!VulcanRTFuncs.Functions.Empty(this.oProject.EDM) && this.lShowIfcLevels == false)
         {
-            this.ToolBar = new RoomLevelTreeWindowIfcToolbar(this, this.oProject, this.oProject.ShellWindow.Menu);
-            aZones = ((IfcRoomReader)new IfcRoomReader(this.oProject)).GetFunctionalZones();
+            this.ToolBar = new RoomLevelTreeWindowIfcToolbar(this, __Usual.op_Implicit(this.oProject), this.oProject.ShellWindow.Menu);
+            aZones = ((IfcRoomReader)new IfcRoomReader(__Usual.op_Implicit(this.oProject))).GetFunctionalZones();
             aRoomLevels = this.GetLevelItems();
             // This call also loads the spatial structure, since aIfcProjects is empty at this
             // point.
             _UpdateIfcStatusForLevels(aRoomLevels, aZones);
 
-            oIfcLevel = new IfcInfoLevelItem(Language.GetLang("LANG_IFC_COMPARE_DB_AND_MODEL"), this.oProject, "IfcCompareLevelItem");
+            oIfcLevel = new IfcInfoLevelItem(Language.GetLang("LANG_IFC_COMPARE_DB_AND_MODEL"), __Usual.op_Implicit(this.oProject), "IfcCompareLevelItem");
 
-            oIfcLevel.AppendChild(new RoomsInDbNotInModel(Language.GetLang("LANG_ROOMS_ONLY_IN_DB"), this.oProject, "RoomsInDbNotInModel"));
-            oIfcLevel.AppendChild(new SpacesInModelNotInDb(Language.GetLang("LANG_ROOMS_ONLY_IN_MODEL"), this.oProject, "SpacesInModelNotInDb"));
-            oIfcLevel.AppendChild(new SpacesInModelWithDupicateNames(Language.GetLang("LANG_DUPLICATE_SPACE_NUMBERS"), this.oProject, "SpacesInModelWithDupicateNames"));
+            oIfcLevel.AppendChild(new RoomsInDbNotInModel(Language.GetLang("LANG_ROOMS_ONLY_IN_DB"), __Usual.op_Implicit(this.oProject), "RoomsInDbNotInModel"));
+            oIfcLevel.AppendChild(new SpacesInModelNotInDb(Language.GetLang("LANG_ROOMS_ONLY_IN_MODEL"), __Usual.op_Implicit(this.oProject), "SpacesInModelNotInDb"));
+            oIfcLevel.AppendChild(new SpacesInModelWithDupicateNames(Language.GetLang("LANG_DUPLICATE_SPACE_NUMBERS"), __Usual.op_Implicit(this.oProject), "SpacesInModelWithDupicateNames"));
 
             this.AddTopItemWithChilds(oIfcLevel);
 
@@ -1525,7 +1540,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
 
             Array aZones;
 
-            oIfcRoomReader = new IfcRoomReader(this.oProject);
+            oIfcRoomReader = new IfcRoomReader(__Usual.op_Implicit(this.oProject));
 
             // Get current status on all zones and update ifc icons
             aZones = oIfcRoomReader.GetFunctionalZones();

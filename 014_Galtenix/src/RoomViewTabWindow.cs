@@ -8,6 +8,9 @@ using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
 using RoomLevelAreaWindow = Torvoza.Galtenix.Classes.RoomLevelAreaWindow;
+using FunctionProgramTopWindow = galteNix2.FunctionProgramTopWindow;
+using RfpZoneDataTopWindow = renraVo.RfpZoneDataTopWindow;
+using ZoneTypeDetailWindow = renraVo.ZoneTypeDetailWindow;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
@@ -84,9 +87,9 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
     // Extra tabs are only built when RoomRights is below 4. With a higher value only the room list
     // remains and it is selected.
     if ((int)this.oProject.User.RoomRights < 4) {
-      FunctionProgramTopWindow functionProgramTopWindow = new FunctionProgramTopWindow(__Usual.op_Implicit(this), (Vulcan.__Usual) this.oProject);
+      FunctionProgramTopWindow functionProgramTopWindow = new FunctionProgramTopWindow(__Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject));
       this.oTabControl.AppendTab((Vulcan.__Usual) new Vulcan.__Symbol("FUNCTIONPROGRAM"), (Vulcan.__Usual) Language.GetLang("LANG_FUNCTION_PROGRAM"), __Usual.op_Implicit(functionProgramTopWindow), (Vulcan.__Usual) 0);
-      PictureAndDocumentsTabPage pictureAndDocumentsTabPage = new PictureAndDocumentsTabPage(__Usual.op_Implicit(this), (Vulcan.__Usual) this.oProject);
+      PictureAndDocumentsTabPage pictureAndDocumentsTabPage = new PictureAndDocumentsTabPage(__Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject));
       // A RoomRights value of exactly 3 gets the pictures and documents page in read-only mode,
       // while values 0 to 2 can edit it.
       if ((int)this.oProject.User.RoomRights > 2) {
@@ -108,12 +111,12 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
       return;
     }
     if ((int)this.oProject.User.RoomRights < 4) {
-      RfpZoneDataTopWindow rfpZoneDataTopWindow = new RfpZoneDataTopWindow(__Usual.op_Implicit(this), (Vulcan.__Usual) this.oProject);
+      RfpZoneDataTopWindow rfpZoneDataTopWindow = new RfpZoneDataTopWindow(__Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject));
       // The standard room selector is stored because EditRFP, EditRFPNewWindow,
       // EditRoomSurfaceTreatment, RemoveStandardRoomFromGroup and OpenRoomArticleQuantityWindow
       // all read its selected record. Those commands rely on the zone layout having been built at
       // least once.
-      this.oStdRoomListWindow = new StandardRoomSelectorWindow(__Usual.op_Implicit(this), (Vulcan.__Usual) this.oProject, (Vulcan.__Usual) true);
+      this.oStdRoomListWindow = new StandardRoomSelectorWindow(__Usual.op_Implicit(this), this.oProject, (Vulcan.__Usual) true);
       this.oTabControl.AppendTab((Vulcan.__Usual) new Vulcan.__Symbol("STANDARDROOMLIST"), (Vulcan.__Usual) Language.GetLang("LANG_STANDARD_ROOMS"), __Usual.op_Implicit(this.oStdRoomListWindow), (Vulcan.__Usual) 0);
       this.oTabControl.AppendTab((Vulcan.__Usual) new Vulcan.__Symbol("RFPZONEDATA"), (Vulcan.__Usual) Language.GetLang("LANG_RFP"), (Vulcan.__Usual) rfpZoneDataTopWindow, (Vulcan.__Usual) 0);
       this.oTabControl.SelectTab((Vulcan.__Usual) new Vulcan.__Symbol("ROOMLIST"));

@@ -66,7 +66,7 @@ public class StandardRoomExcelImporterDialog : ExcelUpdaterDialog
 		oDrawer.Add(new __Usual[2]
 		{
 			Language.GetLang("LANG_IMPORT_OPTIONS"),
-			oImportOptions
+			__Usual.op_Implicit(oImportOptions)
 		});
 		__Array aRoomItems = new __Array(new __Usual[0]);
 		VulcanRTFuncs.Functions.AAdd(aRoomItems, new __Array(new __Usual[2] { OPTION_ROOM_CODE, OPTION_ROOM_CODE }));
@@ -75,7 +75,7 @@ public class StandardRoomExcelImporterDialog : ExcelUpdaterDialog
 		oDrawer.Add(new __Usual[2]
 		{
 			Language.GetLang("LANG_IDENTIFICATION_OPTION_FOR_ROOM"),
-			oRoomOptions
+			__Usual.op_Implicit(oRoomOptions)
 		});
 	}
 

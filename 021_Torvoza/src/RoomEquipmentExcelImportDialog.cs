@@ -51,7 +51,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog, Deskto
             new Vulcan.VO.Dimension(new Vulcan.__Usual[] { 210, 20 }), "", false
         });
         oImportOptions.DefaultVal = this.cSelectedImportOption;
-        oDrawer.Add(new Vulcan.__Usual[] { Language.GetLang("LANG_IMPORT_OPTIONS"), oImportOptions });
+        oDrawer.Add(new Vulcan.__Usual[] { Language.GetLang("LANG_IMPORT_OPTIONS"), Vulcan.__Usual.op_Implicit(oImportOptions) });
         Vulcan.__Array roomOptions = new Vulcan.__Array(new Vulcan.__Usual[0]);
         RuntimeFunctions.AAdd(roomOptions, new Vulcan.__Array(new Vulcan.__Usual[] { OPTION_ROOM_FUNCTION_NUMBER, OPTION_ROOM_FUNCTION_NUMBER }));
         RuntimeFunctions.AAdd(roomOptions, new Vulcan.__Array(new Vulcan.__Usual[] { OPTION_ROOM_ACTUAL_NUMBER, OPTION_ROOM_ACTUAL_NUMBER }));
@@ -61,7 +61,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog, Deskto
             roomOptions, 4, new Vulcan.VO.Dimension(new Vulcan.__Usual[] { 210, 20 }), "", false
         });
         oRoomOptions.DefaultVal = this.cSelectedRoomIDOption;
-        oDrawer.Add(new Vulcan.__Usual[] { Language.GetLang("LANG_IDENTIFICATION_OPTION_FOR_ROOM"), oRoomOptions });
+        oDrawer.Add(new Vulcan.__Usual[] { Language.GetLang("LANG_IDENTIFICATION_OPTION_FOR_ROOM"), Vulcan.__Usual.op_Implicit(oRoomOptions) });
         Vulcan.__Array articleOptions = new Vulcan.__Array(new Vulcan.__Usual[0]);
         RuntimeFunctions.AAdd(articleOptions, new Vulcan.__Array(new Vulcan.__Usual[] { OPTION_ARTICLE_NUMBER, OPTION_ARTICLE_NUMBER }));
         RuntimeFunctions.AAdd(articleOptions, new Vulcan.__Array(new Vulcan.__Usual[] { OPTION_ARTICLE_NAME, OPTION_ARTICLE_NAME }));
@@ -71,7 +71,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog, Deskto
             articleOptions, 4, new Vulcan.VO.Dimension(new Vulcan.__Usual[] { 210, 20 }), "", false
         });
         oArticleOptions.DefaultVal = this.cSelectedArticleIDOption;
-        oDrawer.Add(new Vulcan.__Usual[] { Language.GetLang("LANG_IDENTIFICATION_OPTION_FOR_ARTICLE"), oArticleOptions });
+        oDrawer.Add(new Vulcan.__Usual[] { Language.GetLang("LANG_IDENTIFICATION_OPTION_FOR_ARTICLE"), Vulcan.__Usual.op_Implicit(oArticleOptions) });
 
         // The leading empty entry is the default and means the equipment list is read from the
         // sheet.
@@ -85,7 +85,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog, Deskto
             equipmentNames, 4, new Vulcan.VO.Dimension(new Vulcan.__Usual[] { 210, 20 }), "", false
         });
         oEquipmentListOptions.DefaultVal = string.Empty;
-        oDrawer.Add(new Vulcan.__Usual[] { Language.GetLang("LANG_EQUIPMENT_LIST"), oEquipmentListOptions });
+        oDrawer.Add(new Vulcan.__Usual[] { Language.GetLang("LANG_EQUIPMENT_LIST"), Vulcan.__Usual.op_Implicit(oEquipmentListOptions) });
     }
 
     public override System.EventHandler<int> DialogClosingEvent
@@ -622,7 +622,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog, Deskto
         SelectedImportOptionChanged(cSelectedImportOption);
         SelectedRoomOptionChanged(cSelectedRoomIDOption);
         SelectedArticleOptionChanged(cSelectedArticleIDOption);
-        oOccurrenceService = new UpdateOccurrenceFromExcelService(new Domain.Services.OccurrencePermissionService((Domain.IUserPermission)oProject.User));
+        oOccurrenceService = new UpdateOccurrenceFromExcelService(new Domain.Services.OccurrencePermissionService(Infrastructure.ORM.DbItemMapperManager.GetInstance<Domain.Occurrence>()));
     }
 
     public override unsafe System.IntPtr GetHandle()
@@ -977,6 +977,30 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog, Deskto
             }
         }
         return false;
+    }
+
+    // The room's occurrence with the given quantity id, null when the room holds none; the room's occurrences (sub
+    // articles included) are read once per run into oAllRoomOccurrences, as the standard room importer caches a template's.
+    private RoomArticleOccurrence FindRoomOccurrence(Room oRoom, int nOccurrenceId)
+    {
+        System.Collections.Generic.List<RoomArticleOccurrence> oRoomOccurrences;
+        if (!this.oAllRoomOccurrences.TryGetValue(oRoom.ID, out oRoomOccurrences))
+        {
+            oRoomOccurrences = new System.Collections.Generic.List<RoomArticleOccurrence>();
+            Vulcan.__Array aOccurrences = oRoom.Occurrences;
+            for (int i = 1; i <= (int)RuntimeFunctions.ALen(aOccurrences); i++)
+            {
+                if (Vulcan.__Usual.ToObject(aOccurrences.__GetElement(i - 1)) is RoomArticleOccurrence oOccurrence)
+                    oRoomOccurrences.Add(oOccurrence);
+            }
+            this.oAllRoomOccurrences.Add(oRoom.ID, oRoomOccurrences);
+        }
+        foreach (RoomArticleOccurrence oOccurrence in oRoomOccurrences)
+        {
+            if (oOccurrence.ID == nOccurrenceId)
+                return oOccurrence;
+        }
+        return null;
     }
 
     /// <summary>

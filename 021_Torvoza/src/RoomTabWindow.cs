@@ -412,6 +412,25 @@ public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 		return (bool)RETVAL;
 	}
 
+	// The model data flag handed to every page that takes it (RoomItemListWindow.ShowIfcData), as RoomViewTabWindow
+	// hands it to its pages.
+	public virtual void ShowIfcData(bool lShow)
+	{
+		for (int i = 1; i <= (int)this.oTabControl.TabCount; i++)
+		{
+			object oPage = __Usual.ToObject(this.oTabControl.GetTabPage(i));
+			if (Functions.IsAssign(oPage, "SHOWIFCDATA"))
+				Functions.IVarPut(oPage, "SHOWIFCDATA", (__Usual)lShow);
+		}
+	}
+
+	// The article picked in the model, selected in the room's equipment page (RoomItemListWindow.ChangeSelectionToArticle).
+	public virtual void ChangeSelectionToArticle(IfcRoot oIfcArticle)
+	{
+		if (this.oRoomEquipmentInRFPListWindow != null)
+			this.oRoomEquipmentInRFPListWindow.ChangeSelectionToArticle(oIfcArticle);
+	}
+
 	public virtual __Symbol SelectedTab => unchecked((__Symbol)(this.oTabControl.SelectedTab));
 
 	public virtual void SelectTab(__Symbol symName)

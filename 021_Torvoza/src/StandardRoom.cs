@@ -15,6 +15,9 @@ using Vo.ProjectLibrary;
     CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow
 {
+    public StandardRoomSelectorWindow() { }
+    public StandardRoomSelectorWindow(Vulcan.__Usual oOwner, Project oProject, Vulcan.__Usual uArg) : base(oOwner, oProject, uArg) { }
+
     public virtual bool CopyRoomTemplate()
     {
         var lSuccess = false;
@@ -118,7 +121,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow
         //Detect equipment list type command
         if ((int)VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oEvent), "ItemId") > 2048 && !VulcanRTFuncs.Functions.Empty(VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oEvent), "HyperLabel")))
         {
-            VulcanRTFuncs.Functions.Send(oParent, "OpenRoomArticleQuantityWindow", (Domain.EquipmentListType)Vulcan.__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oEvent), "HyperLabel")), "Cargo")));
+            VulcanRTFuncs.Functions.Send(oParent, "OpenRoomArticleQuantityWindow", Vulcan.__Usual.op_Implicit((Domain.EquipmentListType)Vulcan.__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oEvent), "HyperLabel")), "Cargo"))));
         }
 
         var l = base.MenuCommand(oEvent);

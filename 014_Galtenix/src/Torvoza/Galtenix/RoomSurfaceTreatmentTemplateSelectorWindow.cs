@@ -6,6 +6,8 @@ using Vulcan.Internal;
 using Vo.ProjectLibrary;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Classes;
+using TemplateSelectorWindow = Torvoza.Galtenix.Desktop.TemplateSelectorWindow;
+using TemplateWindow = Torvoza.Galtenix.Desktop.TemplateWindow;
 
 namespace Torvoza.Galtenix
 {
@@ -15,6 +17,8 @@ namespace Torvoza.Galtenix
     /// </summary>
     public class RoomSurfaceTreatmentTemplateSelectorWindow : TemplateSelectorWindow
     {
+        public RoomSurfaceTreatmentTemplateSelectorWindow(TemplateWindow oOwner, Project oProject) : base(oOwner, oProject) { }
+
         public virtual void CopyCoveringTemplate()
         {
             // Needs both a selected standard room and ReadWrite surface treatment rights;

@@ -482,7 +482,7 @@ namespace Torvoza.RoomClient
     /// <summary>
     /// Rights values 0 and 1 allow editing; any higher value makes the panel read-only.
     /// </summary>
-    public virtual bool IsNotReadOnly => this.oProject.User.RoomRights <= (short) 1;
+    public virtual bool IsNotReadOnly => (int) this.oProject.User.RoomRights <= 1;
 
     public virtual bool LockFunctionPlannerGrossArea
     {
@@ -672,6 +672,36 @@ namespace Torvoza.RoomClient
         this.oColumnDefinitions.Load();
         this.OnPropertyChanged("ColumnDefinitions");
       }
+    }
+
+    // RoomLevelAreaWindow's model data switch, as ZoneTypeDetailViewModel.ShowIfcData: turning it off also switches
+    // off the viewer and the property window.
+    public virtual void ShowIfcData(bool lShow)
+    {
+      this.ShowIfcColumns = lShow;
+      if (!lShow)
+      {
+        this.lShowIfcPropertyWindow = false;
+        this.lShowIfcViewer = false;
+      }
+    }
+
+    // RoomLevelAreaWindow.NotifyShowIfcPropertiesChanged: the room view window's model pane switches read again.
+    public virtual void NotifyShowIfcPropertiesChanged()
+    {
+      this.lShowIfcPropertyWindow = this.oRoomViewWindow.ShowIfcPropertyWindow;
+      this.lShowIfcViewer = this.oRoomViewWindow.ShowIfcViewer;
+    }
+
+    // The loaded view model of a room level (GetColorToUse), null when the level is not among them.
+    private RoomLevelViewModel GetRoomLevelViewModel(int nRoomLevelId)
+    {
+      foreach (LevelItemAreaViewModel oLevelItemVM in this.oAllLevelItemVMs)
+      {
+        if (oLevelItemVM is RoomLevelViewModel oRoomLevelVM && oRoomLevelVM.RoomLevel.ID == nRoomLevelId)
+          return oRoomLevelVM;
+      }
+      return null;
     }
 
     public virtual void HandleRoomLevelChanged(RoomLevelViewModel oRoomLevelVM)

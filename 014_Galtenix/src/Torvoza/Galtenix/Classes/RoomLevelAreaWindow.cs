@@ -62,13 +62,13 @@ namespace Torvoza.Galtenix.Classes
 
             __Usual result;
             __Usual copy = default(__Usual);
-            // Forwards only the first argument to the base close handler, or a default value when
-            // none or a null array is given; any further arguments are dropped.
             if ((( a != null ) && ( Math.Max( a.Length - 1, -1 ) >= 0 )))
             {
                 copy = a[ 0 ];
             }
-            result = base.QueryClose(copy);
+            // WpfContainerDialog declares QueryClose abstract: the window closes, as VO's window does
+            // (nothing here is ever changed, see HasChanged).
+            result = true;
             return result;
         }
 

@@ -22,6 +22,8 @@ namespace Torvoza.Galtenix.ProjectLibrary
 	/// </summary>
 	public class RoomsInDbNotInModel : IfcCompareLevelItem
 	{
+		public RoomsInDbNotInModel(__Usual cName, __Usual oProject, __Usual cStrId) : base(cName, oProject, cStrId) { }
+
 		public override Vulcan.__Array Items
 		{
 			// A new reader is built on every get, so each read of Items queries the project again
@@ -40,6 +42,8 @@ namespace Torvoza.Galtenix.ProjectLibrary
 	/// </summary>
 	public class SpacesInModelNotInDb : IfcCompareLevelItem
 	{
+		public SpacesInModelNotInDb(__Usual cName, __Usual oProject, __Usual cStrId) : base(cName, oProject, cStrId) { }
+
 		public override Vulcan.__Array Items
 		{
 			get
@@ -57,6 +61,8 @@ namespace Torvoza.Galtenix.ProjectLibrary
 	/// </summary>
 	public class SpacesInModelWithDupicateNames : IfcCompareLevelItem
 	{
+		public SpacesInModelWithDupicateNames(__Usual cName, __Usual oProject, __Usual cStrId) : base(cName, oProject, cStrId) { }
+
 		public override Vulcan.__Array Items
 		{
 			get

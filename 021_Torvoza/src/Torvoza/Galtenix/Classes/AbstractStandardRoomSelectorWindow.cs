@@ -29,6 +29,17 @@ namespace Torvoza.Galtenix.Classes
         protected string cQuery;
         protected string cSearchClause;
 
+        public AbstractStandardRoomSelectorWindow() { }
+
+        // The form the selectors are created in (owner, project, and "" from TemplateSelectorWindow or true from
+        // RoomViewTabWindow's standard room list): owner and project set, as the lost VO Init did; the third
+        // argument is not read.
+        public AbstractStandardRoomSelectorWindow(__Usual oOwner, Project oProject, __Usual uArg)
+        {
+            this.Owner = oOwner;
+            this.oProject = oProject;
+        }
+
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oItem", "cDefaultName" })]
         public override Vulcan.__Usual GetListItemDesc(params Vulcan.__Usual[] a)
         {

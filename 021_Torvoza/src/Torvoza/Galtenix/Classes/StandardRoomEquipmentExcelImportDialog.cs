@@ -1008,6 +1008,20 @@ namespace Torvoza.Galtenix.Classes
             return lParentResult;
         }
 
+        // The template's occurrence on the list with the given quantity id whatever its article, null when there is none
+        // (tells a row that moves an occurrence to another article from an id the template does not hold).
+        StandardRoomArticleOccurrence FindOccurrence(EquipmentListType oEquipmentListType, StandardRoom oRoomTemplate, int nQuantityId)
+        {
+            var aOccurrences = oRoomTemplate.Occurrences;
+            for (var i = 1; i <= (int)aOccurrences.ALen(); i++)
+            {
+                var oOccurrence = (StandardRoomArticleOccurrence)aOccurrences.__ArrayElement(i - 1);
+                if ((object)oOccurrence.ListType == (object)oEquipmentListType && oOccurrence.ID == nQuantityId)
+                    return oOccurrence;
+            }
+            return null;
+        }
+
         /// <summary>
         /// Occurrences are cached per room template id for the whole run, so each room's
         /// occurrences are read only once. Occurrences created during the run are therefore not in

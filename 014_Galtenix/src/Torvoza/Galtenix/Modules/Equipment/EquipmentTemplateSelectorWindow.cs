@@ -11,6 +11,7 @@ using Vulcan;
 using VulcanRTFuncs;
 using static VulcanRTFuncs.Functions;
 using TemplateWindow = Torvoza.Galtenix.Desktop.TemplateWindow;
+using TemplateSelectorWindow = Torvoza.Galtenix.Desktop.TemplateSelectorWindow;
 
 namespace Torvoza.Galtenix.Modules.Equipment
 {
