@@ -357,7 +357,7 @@ public class StandardRoomExcelImporterDialog : ExcelUpdaterDialog
 			else
 			{
 				((GUIElement)oRoomOptions).Enable();
-				((ComboBox)oRoomOptions.Control).CurrentItem = OPTION_ROOM_CODE;
+				((ComboBox)oRoomOptions.Control).CurrentItemNo = (int)((ComboBox)oRoomOptions.Control).FindItem(OPTION_ROOM_CODE);
 				SelectedRoomOptionChanged(OPTION_ROOM_CODE);
 			}
 		}

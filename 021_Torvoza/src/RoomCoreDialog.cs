@@ -354,7 +354,7 @@ public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
                         {
                             ((Vulcan.VO.ListBox)this.oDCF_description).DeleteItem(new Vulcan.__Usual[] {iIndex});
                             ((Vulcan.VO.ListBox)this.oDCF_description).AddItem(new Vulcan.__Usual[] {sOldDescription});
-                            ((Vulcan.VO.ListBox)this.oDCF_description).CurrentItem = (__Usual)sOldDescription;
+                            ((Vulcan.VO.ListBox)this.oDCF_description).CurrentItemNo = (int)((Vulcan.VO.BaseListBox)this.oDCF_description).FindItem(new Vulcan.__Usual[] {sOldDescription});
                             this.oDCF_description.CurrentText = (__Usual)sOldDescription;
                         }
                     }
@@ -427,7 +427,7 @@ public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
                 {
                     if (VulcanRTFuncs.Functions.AScanExact(new Vulcan.__Usual[] {aRoomNames, sRoomName})!=0u)
                     {
-                        ((Vulcan.VO.ListBox)this.oDCF_room_name).CurrentItem = (__Usual)sRoomName;
+                        ((Vulcan.VO.ListBox)this.oDCF_room_name).CurrentItemNo = (int)((Vulcan.VO.BaseListBox)this.oDCF_room_name).FindItem(new Vulcan.__Usual[] {sRoomName});
                     }
                 }
                 if (!(VulcanRTFuncs.Functions.Empty(sDescription)))
@@ -601,7 +601,7 @@ public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
                 {
                     // In multi-room mode an editable drawing name only brings up a notice and
                     // marks the selection for a full reload after the save.
-                    if (this.lWithCheckBoxes&&((Vulcan.VO.Control)this.oDCF_drawing_name).IsEditable==(__Usual)true)
+                    if (this.lWithCheckBoxes&&((Vulcan.VO.Edit)this.oDCF_drawing_name).ReadOnly==(__Usual)false)
                     {
                         Library.Functions.InformationBox(Language.GetLang("LANG_WARNING"), Language.GetLang("LANG_WARNING_UPDATED_DRAWING_NAME_MULTIPLE"), this);
                         mRefresh = (__Usual)true;

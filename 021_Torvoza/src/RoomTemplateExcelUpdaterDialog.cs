@@ -13,6 +13,7 @@ using Vo.ProjectLibrary;
 using VulcanRTFuncs;
 using VulcanVOGUIClasses;
 using Desktop.Common.Dialogs.Legacy;
+using Infrastructure.Preferences;
 using Array = Vulcan.__Array;
 using Usual = Vulcan.__Usual;
 using Symbol = Vulcan.__Symbol;
@@ -54,7 +55,7 @@ public class RoomTemplateExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
         SelectedRoomOptionChanged(OPTION_ROOM_CODE);
     }
 
-    public override IntPtr GetHandle()
+    public override unsafe IntPtr GetHandle()
     {
         IntPtr result = (IntPtr)this.Handle();
 

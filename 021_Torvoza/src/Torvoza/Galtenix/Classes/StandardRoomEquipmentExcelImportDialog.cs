@@ -8,6 +8,7 @@ using Torvoza.Galtenix.Library;
 using Vo.Library;
 using Languages;
 using static VulcanRTFuncs.Functions;
+using static Library.ExcelValueExtensions;
 using Desktop.Common.Dialogs.Legacy;
 using Domain;
 
@@ -257,7 +258,7 @@ namespace Torvoza.Galtenix.Classes
 
             while (!(oQuery.EOF))
             {
-                var oArticle = new Article(oQuery.FieldGetByName("article_id").FromDBToInt(), oProject, oQuery, true);
+                var oArticle = new Article(global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("article_id")), oProject, oQuery, true);
 
                 if (lIdIsNumberCode)
                 {
@@ -702,7 +703,7 @@ namespace Torvoza.Galtenix.Classes
             this.SetFocus();
         }
 
-        public override IntPtr GetHandle()
+        public override unsafe IntPtr GetHandle()
         {
             return (IntPtr)this.Handle();
         }
@@ -879,7 +880,7 @@ namespace Torvoza.Galtenix.Classes
                 SelectedRoomOptionChanged(this.cSelectedRoomIDOption);
             }
 
-            return NIL;
+            return __Usual._NIL;
         }
 
         protected override MsgLoggerShowsMessagesBase CreateMsgLogger()
