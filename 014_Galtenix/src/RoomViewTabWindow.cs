@@ -20,7 +20,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
   protected string cCurrentLayout;
   protected RoomItemListWindow oRoomListWindow;
   private RoomLevelAreaWindow oRoomLevelArea;
-  private StandardRoomSelectorWindow oStdRoomListWindow;
+  private Torvoza.Galtenix.Main.StandardRoomSelectorWindow oStdRoomListWindow;
   
   [ClipperCallingConvention(new string[] {})]
   public virtual void _SetRoomListOnlyLayout(params Vulcan.__Usual[] a) {
@@ -116,7 +116,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
       // EditRoomSurfaceTreatment, RemoveStandardRoomFromGroup and OpenRoomArticleQuantityWindow
       // all read its selected record. Those commands rely on the zone layout having been built at
       // least once.
-      this.oStdRoomListWindow = new StandardRoomSelectorWindow(__Usual.op_Implicit(this), this.oProject, (Vulcan.__Usual) true);
+      this.oStdRoomListWindow = new Torvoza.Galtenix.Main.StandardRoomSelectorWindow(__Usual.op_Implicit(this), this.oProject, (Vulcan.__Usual) true);
       this.oTabControl.AppendTab((Vulcan.__Usual) new Vulcan.__Symbol("STANDARDROOMLIST"), (Vulcan.__Usual) Language.GetLang("LANG_STANDARD_ROOMS"), __Usual.op_Implicit(this.oStdRoomListWindow), (Vulcan.__Usual) 0);
       this.oTabControl.AppendTab((Vulcan.__Usual) new Vulcan.__Symbol("RFPZONEDATA"), (Vulcan.__Usual) Language.GetLang("LANG_RFP"), (Vulcan.__Usual) rfpZoneDataTopWindow, (Vulcan.__Usual) 0);
       this.oTabControl.SelectTab((Vulcan.__Usual) new Vulcan.__Symbol("ROOMLIST"));

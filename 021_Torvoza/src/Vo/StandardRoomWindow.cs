@@ -22,7 +22,7 @@ namespace Vo
 
 		protected Project oProject;
         protected RoomManager oRoomManager;
-		protected StandardRoomSelectorWindow oStandardRoomSelector;
+		protected Torvoza.Galtenix.Main.StandardRoomSelectorWindow oStandardRoomSelector;
 		protected StandardRoomTabWindow oStandardRoomTabWindow;
 		private QuickSearchWindow oQuickSearchWindow;
 

@@ -15,6 +15,8 @@ using Domain;
 
 [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet=global::System.Runtime.InteropServices.CharSet.Auto)]
 public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow {
+	public StandardRoomSelectorWindow() { }
+	public StandardRoomSelectorWindow(__Usual oOwner, Project oProject, __Usual uArg) : base(oOwner, oProject, uArg) { }
 
 	/// <summary>
 	/// Shows a count dialog and makes that many copies of the selected template, then reloads the
