@@ -8,6 +8,7 @@ using Torvoza.Galtenix.Library;
 using Vo.Library;
 using Languages;
 using static VulcanRTFuncs.Functions;
+using static Library.ExcelValueExtensions;
 using Desktop.Common.Dialogs.Legacy;
 using Domain;
 
@@ -257,7 +258,7 @@ namespace Torvoza.Galtenix.Classes
 
             while (!(oQuery.EOF))
             {
-                var oArticle = new Article(oQuery.FieldGetByName("article_id").FromDBToInt(), oProject, oQuery, true);
+                var oArticle = new Article(global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("article_id")), oProject, oQuery, true);
 
                 if (lIdIsNumberCode)
                 {
@@ -702,7 +703,7 @@ namespace Torvoza.Galtenix.Classes
             this.SetFocus();
         }
 
-        public override IntPtr GetHandle()
+        public override unsafe IntPtr GetHandle()
         {
             return (IntPtr)this.Handle();
         }
@@ -879,7 +880,7 @@ namespace Torvoza.Galtenix.Classes
                 SelectedRoomOptionChanged(this.cSelectedRoomIDOption);
             }
 
-            return NIL;
+            return __Usual._NIL;
         }
 
         protected override MsgLoggerShowsMessagesBase CreateMsgLogger()
@@ -1006,6 +1007,20 @@ namespace Torvoza.Galtenix.Classes
                 lQuantityIdIncluded = oQuantityIdImportCheckBox.Value;
             }
             return lParentResult;
+        }
+
+        // The template's occurrence on the list with the given quantity id whatever its article, null when there is none
+        // (tells a row that moves an occurrence to another article from an id the template does not hold).
+        StandardRoomArticleOccurrence FindOccurrence(EquipmentListType oEquipmentListType, StandardRoom oRoomTemplate, int nQuantityId)
+        {
+            var aOccurrences = oRoomTemplate.Occurrences;
+            for (var i = 1; i <= (int)aOccurrences.ALen(); i++)
+            {
+                var oOccurrence = (StandardRoomArticleOccurrence)aOccurrences.__ArrayElement(i - 1);
+                if ((object)oOccurrence.ListType == (object)oEquipmentListType && oOccurrence.ID == nQuantityId)
+                    return oOccurrence;
+            }
+            return null;
         }
 
         /// <summary>
