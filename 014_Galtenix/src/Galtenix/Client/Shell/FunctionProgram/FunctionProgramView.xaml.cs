@@ -10,9 +10,13 @@ namespace Galtenix.Client.Shell.FunctionProgram
     /// </summary>
     internal partial class FunctionProgramView : IClosableView
     {
-        public FunctionProgramView()
+        // The view model is handed in by the container (FunctionProgramConfiguration.ViewType; nothing else created it),
+        // as SettingsMenuView and MidafenView take theirs; its host holds the VO function program window.
+        public FunctionProgramView(FunctionProgramViewModel viewModel)
         {
             this.InitializeComponent();
+            DataContext = viewModel;
+            LegacyContentHost.Content = viewModel.LegacyContentHost;
         }
 
         public WeakEvent Closing { get; set; }
