@@ -596,6 +596,15 @@ namespace Torvoza.Galtenix.Classes
 			cDefaultContractNo = "";
 			lValid = false;
 		}
+
+		/// <summary>Empties the system cache only (TdbViewWindow.ImportSystemsAndComponentsFromExcel, before the tree is rebuilt).</summary>
+		public virtual void ClearSystemCache()
+		{
+			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oSystemsHashMap)))
+			{
+				oSystemsHashMap.Clear(new Vulcan.__Usual[0]);
+			}
+		}
 		
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{})]
 		public virtual void MakeValid(params Vulcan.__Usual[] args)

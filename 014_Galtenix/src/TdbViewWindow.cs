@@ -524,6 +524,124 @@ private void DoMoveSystemToAnotherProject ( System.Boolean lFromCurrent ) {
 	return ;
 }
 
+/// <summary>
+/// Whether the Midafen module may open (MidafenConfiguration asks before the window exists): a user
+/// limited to certain contracts must have a default contract, and is asked once to choose one.
+/// </summary>
+public static bool CanShowMidafenWindow(Torvoza.Galtenix.Classes.Project oCurrentProject, object oCurrentOwner)
+{
+    bool result;
+    var oManager = (Torvoza.Galtenix.Classes.TdbManager) oCurrentProject.TdbManager;
+    // The window may open when the user is not limited to certain contracts, or when a
+    // contract number is already resolved. Otherwise the user is asked once to choose a
+    // default, and the window is refused if none results.
+    if ((!oManager.UserHasLimitedContracts))
+        result = true;
+    else if ((!VulcanRTFuncs.Functions.Empty(oManager.GetContractNo(""))))
+        result = true;
+    else
+    {
+        // The result of the dialog is not used; GetContractNo is asked again afterwards, so
+        // both cancelling and a failed save end in the refusal message.
+        ChooseDefaultContractNo(oCurrentProject, oCurrentOwner);
+        if ((VulcanRTFuncs.Functions.Empty(oManager.GetContractNo(""))))
+        {
+            System.Windows.MessageBox.Show(
+                Torvoza.Galtenix.Language.Language.GetLang(
+                    "LANG_MUST_CHOOSE_DEFAULT_CONTRACT_WHEN_LIMITED_USER_WORKING_IN_MIDAFEN"),
+                Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
+            result = false;
+        }
+        else
+        {
+            result = true;
+        }
+    }
+
+    return result;
+}
+
+private static bool ChooseDefaultContractNo(Torvoza.Galtenix.Classes.Project oCurrentProject, object oCurrentOwner)
+{
+    var oManager = (Torvoza.Galtenix.Classes.TdbManager) oCurrentProject.TdbManager;
+    Vo.ProjectLibrary.DynamicGUIDialog oDialog;
+    var cNewContractNo = "";
+    var cOldContractNo = "";
+    var aContracts = oManager.Contracts;
+    cOldContractNo = oManager.DefaultContractNo;
+    var oDrawer = new Vo.ProjectLibrary.DrawerProperties();
+    oDrawer.ColumnWidth = new Vulcan.__Array(new Vulcan.__Usual[] { 400 });
+    var oDynamicDrawer = new Vo.ProjectLibrary.DynamicGUIDrawer(Vulcan.__Usual.op_Implicit((object)oDrawer));
+    oDynamicDrawer.Add(Torvoza.Galtenix.Language.Language.GetLang("LANG_CHOOSE_CONTRACT_DESC"));
+    var oContractCB = new Vo.ProjectLibrary.GUIElementComboBox(aContracts, 4);
+    oContractCB.DefaultVal = cOldContractNo;
+    oDynamicDrawer.Add(Torvoza.Galtenix.Language.Language.GetLang("LANG_CONTRACT"), Vulcan.__Usual.op_Implicit((object)oContractCB));
+    oDialog = new Vo.ProjectLibrary.DynamicGUIDialog(Vulcan.__Usual.op_Implicit(oCurrentOwner), 1, Torvoza.Galtenix.Language.Language.GetLang("LANG_CHOOSE_CONTRACT"),
+        Vulcan.__Usual.op_Implicit((object)oDynamicDrawer));
+    oDialog.Size = Vulcan.__Usual.op_Implicit((object)new Vulcan.VO.Dimension(450, 300));
+    oDialog.ElementAlignment = new Vulcan.__Array(new Vulcan.__Usual[] { 1 });
+    oDialog.Show(3);
+    if (oDialog.Result == 1)
+    {
+        cNewContractNo = (string) oDialog.Values.__GetElement(0);
+        if (cNewContractNo != cOldContractNo)
+        {
+            //store it as a user preference for the project
+            Vo.Library.SQLQuery oQuery;
+            // Preferences are stored per project and user: clearing a set contract deletes the
+            // row, changing it updates the row, and setting one where none existed inserts a
+            // row. Both values empty cannot get here, because they would be equal.
+            if (VulcanRTFuncs.Functions.Empty(cNewContractNo) && !VulcanRTFuncs.Functions.Empty(cOldContractNo))
+            {
+                //delete the old one
+                oQuery = new Vo.Library.SQLQuery(oCurrentProject.Connection,
+                    "DELETE FROM user_preference WHERE project_id=? and key=? and username=CURRENT_USER",
+                    new Vulcan.__Array(new Vulcan.__Usual[] { oCurrentProject.Number, "midafen-default-contract-no" }), false);
+            }
+            else if (!VulcanRTFuncs.Functions.Empty(cNewContractNo) && !VulcanRTFuncs.Functions.Empty(cOldContractNo))
+            {
+                oQuery = new Vo.Library.SQLQuery(oCurrentProject.Connection,
+                    "UPDATE user_preference SET value = ? WHERE project_id=? and key =? and username=CURRENT_USER",
+                    new Vulcan.__Array(new Vulcan.__Usual[] { cNewContractNo, oCurrentProject.Number, "midafen-default-contract-no" }), false);
+            }
+            else
+            {
+                oQuery = new Vo.Library.SQLQuery(oCurrentProject.Connection,
+                    "INSERT INTO user_preference(project_id, key, value, username) VALUES (?,?,?, CURRENT_USER)",
+                    new Vulcan.__Array(new Vulcan.__Usual[] { oCurrentProject.Number, "midafen-default-contract-no", cNewContractNo }), false);
+            }
+
+            // On failure the manager keeps the old default and false is returned; on success
+            // the manager's DefaultContractNo is updated to match the stored preference.
+            if (!oQuery.Success)
+            {
+                oQuery.Close();
+                return false;
+            }
+
+            oManager.DefaultContractNo = cNewContractNo;
+        }
+    }
+
+    return true;
+}
+
+public virtual void ImportSystemsAndComponentsFromExcel()
+{
+    new Torvoza.Galtenix.DropComponents.StartSystemAndComponentImporterDialog().Start(oProject);
+    var oManager = (Torvoza.Galtenix.Classes.TdbManager) oProject.TdbManager;
+    // The system cache is cleared after the import, so that the rebuilt tree reads the
+    // imported systems.
+    oManager.ClearSystemCache();
+    oNavWindow.RebuildSystemTree();
+}
+
+[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
+public virtual void OpenSupplierWindow(params Vulcan.__Usual[] args)
+{
+    new Vo.ProjectLibrary.SupplierViewWindowStarter().Start(oProject);
+}
+
 [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
 public virtual void ChooseDefaultContractNo ( params Vulcan.__Usual[] args ) {
 	Torvoza.Galtenix.Classes.TdbManager oTdbMan = (Torvoza.Galtenix.Classes.TdbManager)(System.Object)this.oProject.TdbManager;
