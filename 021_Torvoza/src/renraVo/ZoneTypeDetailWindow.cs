@@ -9,6 +9,7 @@ using Torvoza.Galtenix.View;
 using Vo.ProjectLibrary;
 using Languages;
 using Desktop.Common.Dialogs.Legacy;
+using ZoneTypeDetailControl = Torvoza.Galtenix.View.RoomLevelAreaControl;
 using Torvoza.Galtenix.Presentation;
 
 namespace renraVo

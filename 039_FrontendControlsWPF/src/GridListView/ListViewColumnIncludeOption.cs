@@ -61,8 +61,7 @@ namespace Frontend.Controls.WPF.GridListView
         // technical id) are extras offered in the picker, which only OPTIONAL_DEFAULT_OFF columns are.
         TechnicalPropertyName = OPTIONAL_DEFAULT_OFF,
         // The zone type lists' count and area columns: shown when the page loads (014
-        // ZoneTypeDetailViewModel), the same columns 021's copy leaves to the user's choice.
-        OnPageLoad = OPTIONAL_DEFAULT_ON,
-        UserChoice = OPTIONAL_DEFAULT_ON
+        // ZoneTypeDetailViewModel).
+        OnPageLoad = OPTIONAL_DEFAULT_ON
     }
 }

@@ -801,9 +801,9 @@ namespace Torvoza.Galtenix
 
                     switch (eSaveResult)
                     {
-                        case Classes.SaveResult.NoChanges:
+                        case Classes.SaveResult.DidNotHaveData:
                             break;
-                        case Classes.SaveResult.Saved:
+                        case Classes.SaveResult.HadData:
                             oLogger.CurrentRowAffected = true;
                             break;
                         default:
@@ -838,9 +838,9 @@ namespace Torvoza.Galtenix
 
                     switch (eSaveResult)
                     {
-                        case Classes.SaveResult.NoChanges:
+                        case Classes.SaveResult.DidNotHaveData:
                             break;
-                        case Classes.SaveResult.Saved:
+                        case Classes.SaveResult.HadData:
                             oLogger.CurrentRowAffected = true;
                             break;
                         default:

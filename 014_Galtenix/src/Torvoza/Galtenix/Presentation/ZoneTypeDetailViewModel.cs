@@ -192,11 +192,11 @@ namespace Torvoza.Galtenix.Presentation
             // A read-only user gets the plain text column instead of a combo box.
             if (this.IsNotReadOnly)
             {
-                item.DataFormat = ListViewColumnDataFormat.EditableText;
+                item.DataFormat = ListViewColumnDataFormat.ComboBox;
             }
             manager.Add(item);
 
-            item = new GridListColumnDefinition("RoomCount", Language.GetLang("LANG_NO_ROOMS"), ListViewColumnDataFormat.Integer, 70, ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON)
+            item = new GridListColumnDefinition("RoomCount", Language.GetLang("LANG_NO_ROOMS"), ListViewColumnDataFormat.Integer, 70, ListViewColumnIncludeOption.OnPageLoad)
             {
                 DefaultPosition = 3,
                 CurrentPosition = 3,
@@ -204,7 +204,7 @@ namespace Torvoza.Galtenix.Presentation
             };
             manager.Add(item);
 
-            item = new GridListColumnDefinition("StandardRoomCount", Language.GetLang("LANG_NO_STD_ROOMS"), ListViewColumnDataFormat.Integer, 70, ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON)
+            item = new GridListColumnDefinition("StandardRoomCount", Language.GetLang("LANG_NO_STD_ROOMS"), ListViewColumnDataFormat.Integer, 70, ListViewColumnIncludeOption.OnPageLoad)
             {
                 DefaultPosition = 4,
                 CurrentPosition = 4,
@@ -212,7 +212,7 @@ namespace Torvoza.Galtenix.Presentation
             };
             manager.Add(item);
 
-            item = new GridListColumnDefinition("ProgrammedNetArea", Language.GetLang("LANG_SUM_PROGRAMMED"), ListViewColumnDataFormat.Decimal, 80, ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON)
+            item = new GridListColumnDefinition("ProgrammedNetArea", Language.GetLang("LANG_SUM_PROGRAMMED"), ListViewColumnDataFormat.Decimal, 80, ListViewColumnIncludeOption.OnPageLoad)
             {
                 DefaultPosition = 5,
                 CurrentPosition = 5,
@@ -220,7 +220,7 @@ namespace Torvoza.Galtenix.Presentation
             };
             manager.Add(item);
 
-            item = new GridListColumnDefinition("ProgrammedGrossArea", Language.GetLang("LANG_PROGRAMMED_GROSS"), ListViewColumnDataFormat.Decimal, 80, ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON)
+            item = new GridListColumnDefinition("ProgrammedGrossArea", Language.GetLang("LANG_PROGRAMMED_GROSS"), ListViewColumnDataFormat.Decimal, 80, ListViewColumnIncludeOption.OnPageLoad)
             {
                 DefaultPosition = 6,
                 CurrentPosition = 6,
@@ -228,7 +228,7 @@ namespace Torvoza.Galtenix.Presentation
             };
             manager.Add(item);
 
-            item = new GridListColumnDefinition("DesignedNetArea", Language.GetLang("LANG_SUM_AREA"), ListViewColumnDataFormat.Decimal, 80, ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON)
+            item = new GridListColumnDefinition("DesignedNetArea", Language.GetLang("LANG_SUM_AREA"), ListViewColumnDataFormat.Decimal, 80, ListViewColumnIncludeOption.OnPageLoad)
             {
                 DefaultPosition = 7,
                 CurrentPosition = 7,
@@ -236,7 +236,7 @@ namespace Torvoza.Galtenix.Presentation
             };
             manager.Add(item);
 
-            item = new GridListColumnDefinition("DiffDesignedNetProgrammedNetArea", Language.GetLang("LANG_DIFF_DESIGNED_PROGRAMMED"), ListViewColumnDataFormat.Decimal, 120, ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON)
+            item = new GridListColumnDefinition("DiffDesignedNetProgrammedNetArea", Language.GetLang("LANG_DIFF_DESIGNED_PROGRAMMED"), ListViewColumnDataFormat.Decimal, 120, ListViewColumnIncludeOption.OnPageLoad)
             {
                 DefaultPosition = 8,
                 CurrentPosition = 8,
@@ -244,7 +244,7 @@ namespace Torvoza.Galtenix.Presentation
             };
             manager.Add(item);
 
-            item = new GridListColumnDefinition("Color", Language.GetLang("LANG_COLOR"), ListViewColumnDataFormat.Color, 60, ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON)
+            item = new GridListColumnDefinition("Color", Language.GetLang("LANG_COLOR"), ListViewColumnDataFormat.Color, 60, ListViewColumnIncludeOption.OnPageLoad)
             {
                 DefaultPosition = 9,
                 CurrentPosition = 9,
@@ -253,7 +253,7 @@ namespace Torvoza.Galtenix.Presentation
             // A read-only user sees the colour swatch without a picker.
             if (this.IsNotReadOnly)
             {
-                item.DataFormat = ListViewColumnDataFormat.EditableColor;
+                item.DataFormat = ListViewColumnDataFormat.ColorPicker;
             }
             manager.Add(item);
 
@@ -262,7 +262,7 @@ namespace Torvoza.Galtenix.Presentation
                 return manager;
             }
 
-            item = new GridListColumnDefinition("IfcSpaceCount", Language.GetLang("LANG_NO_IFCSPACE"), ListViewColumnDataFormat.Integer, 80, ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON)
+            item = new GridListColumnDefinition("IfcSpaceCount", Language.GetLang("LANG_NO_IFCSPACE"), ListViewColumnDataFormat.Integer, 80, ListViewColumnIncludeOption.OnPageLoad)
             {
                 DefaultPosition = 10,
                 CurrentPosition = 10,
@@ -270,7 +270,7 @@ namespace Torvoza.Galtenix.Presentation
             };
             manager.Add(item);
 
-            item = new GridListColumnDefinition("BimArea", Language.GetLang("LANG_BIM_AREA"), ListViewColumnDataFormat.Decimal, 80, ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON)
+            item = new GridListColumnDefinition("BimArea", Language.GetLang("LANG_BIM_AREA"), ListViewColumnDataFormat.Decimal, 80, ListViewColumnIncludeOption.OnPageLoad)
             {
                 DefaultPosition = 11,
                 CurrentPosition = 11,
@@ -278,7 +278,7 @@ namespace Torvoza.Galtenix.Presentation
             };
             manager.Add(item);
 
-            item = new GridListColumnDefinition("DiffBimProgrammedNetArea", Language.GetLang("LANG_DIFF_BIM_PROGRAMMED"), ListViewColumnDataFormat.Decimal, 120, ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON)
+            item = new GridListColumnDefinition("DiffBimProgrammedNetArea", Language.GetLang("LANG_DIFF_BIM_PROGRAMMED"), ListViewColumnDataFormat.Decimal, 120, ListViewColumnIncludeOption.OnPageLoad)
             {
                 DefaultPosition = 12,
                 CurrentPosition = 12,
