@@ -72,6 +72,7 @@ namespace galteNix
 			oProject.ExistingArticleManager = new ExistingArticleManager(oProject);
 			oProject.TdbManager = new TdbManager(oProject);
 			oProject.FileServiceManager = new FileServiceManager(oProject);
+			oProject.ConsignationManager = new ConsignationManager(oProject);
 			oProject.ChangeListManager = new ChangeListManager(oProject);
 		}
 

@@ -64,7 +64,7 @@ namespace GALTENIX
             oProject.ExistingArticleManager = new ExistingArticleManager(oProject);
             oProject.TdbManager = new Torvoza.Galtenix.Classes.TdbManager(oProject);
             oProject.FileServiceManager = new Torvoza.Galtenix.Classes.FileServiceManager(oProject);
-
+            oProject.ConsignationManager = new Torvoza.Galtenix.Classes.ConsignationManager(oProject);
             oProject.ChangeListManager = new ChangeListManager(oProject);
         }
 
