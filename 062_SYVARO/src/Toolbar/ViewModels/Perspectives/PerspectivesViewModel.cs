@@ -162,10 +162,13 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
         /// A perspective's toolbar: the tabs and focus rules of the client's perspective module of
         /// that type (IPerspectiveModule.ToolbarConfiguration/FocusRules), the current generation of
         /// the perspective toolbar configurations.
+        /// The window uses the client's perspective configurations until 062's fuller ones (Configuration/*, NotYetCompiling) are ported; no module of the type, no toolbar (null).
         /// </summary>
         private ViewModelBase Toolbar(ModuleType moduleType, Project project)
         {
             IPerspectiveModule module = this.moduleManager.GetPerspectiveModule(moduleType);
+            if (module == null)
+                return null;
             return new ToolbarViewModel(new ToolbarView(), Scope, module.ToolbarConfiguration, module.FocusRules, project);
         }
 
