@@ -6,5 +6,5 @@
 public static class RoomSurfaceTreatmentType
 {
 	public const int STANDARD = 2;
-	public const int APPROVED = 3;
+	public const int APPROVED = 3; // assumed (no name for the codes stands in the tree): the flat window treats APPROVED rows as inherited, as type 3 is
 }

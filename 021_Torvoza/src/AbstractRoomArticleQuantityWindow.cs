@@ -224,7 +224,7 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
 
                 // Log, recover and RFP editing only make sense when this room's list type is not a
                 // plain equipment list.
-                if (oRoom.EquipmentTypeFor(this.oListType) != 2) // 2: the standard room's list (RoomArticleQuantityWindow turns such a room read-only)
+                if (oRoom.EquipmentTypeFor(this.oListType) != 2) // 2 assumed for EquipmentListType.EquipmentList (held nowhere): RoomArticleQuantityWindow turns a room of type 2 read-only
                 {
                     oMenu.EnableItem(IDM_ROOM_LOG);
                     oMenu.EnableItem(IDM_PROJECT_QUANTITY_RECOVER);
@@ -278,7 +278,7 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
                         oMenu.EnableItem(1213);
                         oMenu.EnableItem(1212);
                     }
-                    else if (oRoom.EquipmentTypeFor(this.oListType) != 2) // 2: the standard room's list (RoomArticleQuantityWindow turns such a room read-only)
+                    else if (oRoom.EquipmentTypeFor(this.oListType) != 2) // 2 assumed for EquipmentListType.EquipmentList (held nowhere): RoomArticleQuantityWindow turns a room of type 2 read-only
                     {
                         oMenu.EnableItem(IDM_PROJECT_QUANTITY_ADD_FROM_ARTICLE);
                         oMenu.EnableItem(1213);

@@ -137,7 +137,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
         // responsibility. A single missing one hides it, and an empty list allows it.
         foreach (string sResponsibilityId in oListType.Responsibilities)
         {
-            if (!this.oProject.User.HasResponsibilityPermission(sResponsibilityId, 2))
+            if (!this.oProject.User.HasResponsibilityPermission(sResponsibilityId, 2)) // 2 assumed for Rights.WRITEMYRESPONSIBILITY (held nowhere)
                 allowCopyArticles = false;
         }
         if (allowCopyArticles)
@@ -207,7 +207,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
             // access.
             foreach (string sResponsibilityId in oListType.Responsibilities)
             {
-                if (oProject.User.HasResponsibilityPermission(sResponsibilityId, 2))
+                if (oProject.User.HasResponsibilityPermission(sResponsibilityId, 2)) // 2 assumed for Rights.DOWNLOADOWNRESPONSIBILITIES (held nowhere)
                     write = true;
             }
         }

@@ -738,7 +738,7 @@ public class TdbListWindow : AbstractTdbListWindow
             return;
         }
 
-        // Stronger rights have lower values; the TDB windows let levels 1 and 2 edit.
+        // Stronger rights have lower values; the TDB windows let levels 1 and 2 edit (2 assumed for TdbRights.Edit, held nowhere).
         if ((int)oProject.User.TdbRights <= 2) // Only show if user has edit rights
         {
             Vulcan.__Array aLocations = ((TdbManager)oProject.TdbManager).Locations;
