@@ -644,64 +644,12 @@ public virtual void OpenSupplierWindow(params Vulcan.__Usual[] args)
 
 [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
 public virtual void ChooseDefaultContractNo ( params Vulcan.__Usual[] args ) {
-	Torvoza.Galtenix.Classes.TdbManager oTdbMan = (Torvoza.Galtenix.Classes.TdbManager)(System.Object)this.oProject.TdbManager;
-	Vo.ProjectLibrary.DynamicGUIDialog oDialog=default;
-	System.String cContractNo = "";
-	Vo.Library.SQLQuery oQuery=default;
-	Vo.ProjectLibrary.DynamicGUIDrawer oDrawer=default;
-	Vo.ProjectLibrary.DrawerProperties oProps=default;
-	Vo.ProjectLibrary.GUIElementComboBox oContractCB=default;
-	Vulcan.__Array aContracts=default;
-	System.String cDefaultContractNo = "";
-	aContracts = oTdbMan.Contracts;
-	cDefaultContractNo = oTdbMan.DefaultContractNo;
-	oProps = new Vo.ProjectLibrary.DrawerProperties();
-	oProps.ColumnWidth = new Vulcan.__Array(new Vulcan.__Usual[] { (Vulcan.__Usual)300 });
-	oDrawer = new Vo.ProjectLibrary.DynamicGUIDrawer(Vulcan.__Usual.op_Implicit((System.Object)oProps));
-	oDrawer.Add((Vulcan.__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_CHOOSE_CONTRACT_DESC")) ;
-	oContractCB = new Vo.ProjectLibrary.GUIElementComboBox((Vulcan.__Usual)aContracts, (Vulcan.__Usual)4);
-	((Vo.ProjectLibrary.GUIElement)oContractCB).DefaultVal = (Vulcan.__Usual)cDefaultContractNo;
-	oDrawer.Add((Vulcan.__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_CONTRACT"), Vulcan.__Usual.op_Implicit((System.Object)oContractCB)) ;
-	// Without a shell window the dialog is owned by the application object.
+	// The same dialog and stored preference as the static form CanShowMidafenWindow uses; without a shell window the
+	// dialog is owned by the application object.
 	if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit((System.Object)this.oProject.ShellWindow)))
-	{
-		oDialog = new Vo.ProjectLibrary.DynamicGUIDialog(Vulcan.__Usual.op_Implicit((System.Object)VulcanVOGUIClasses.Functions.GetAppObject()), (Vulcan.__Usual)1, (Vulcan.__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_CHOOSE_CONTRACT"), Vulcan.__Usual.op_Implicit((System.Object)oDrawer));
-	}
-	else {
-		oDialog = new Vo.ProjectLibrary.DynamicGUIDialog(Vulcan.__Usual.op_Implicit((System.Object)this.oProject.ShellWindow), (Vulcan.__Usual)1, (Vulcan.__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_CHOOSE_CONTRACT"), Vulcan.__Usual.op_Implicit((System.Object)oDrawer));
-	}
-	oDialog.ElementAlignment = new Vulcan.__Array(new Vulcan.__Usual[] { (Vulcan.__Usual)1 });
-	oDialog.Show((Vulcan.__Usual)3) ;
-	if (((Vulcan.VO.DialogWindow)oDialog).Result == (Vulcan.__Usual)1)
-	{
-		cContractNo = (System.String)oDialog.Values.__GetElement(0);
-		if (cContractNo != cDefaultContractNo)
-		{
-			// Clearing a stored default deletes the row. Changing one updates it. Setting one
-			// where none was stored inserts a row. An empty-to-empty change never gets here
-			// because the values are equal.
-			if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)cContractNo) && !VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)cDefaultContractNo))
-			{
-				oQuery = new Vo.Library.SQLQuery(((Torvoza.Galtenix.Classes.ProjectBase)this.oProject).Connection, "DELETE FROM user_preference WHERE project_id=? and key=? and username=CURRENT_USER", new Vulcan.__Array(new Vulcan.__Usual[] { (Vulcan.__Usual)((Torvoza.Galtenix.Classes.ProjectBase)this.oProject).Number, (Vulcan.__Usual)"midafen-default-contract-no" }), (Vulcan.__Usual)false);
-			}
-			else if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)cContractNo) && !VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)cDefaultContractNo))
-			{
-				oQuery = new Vo.Library.SQLQuery(((Torvoza.Galtenix.Classes.ProjectBase)this.oProject).Connection, "UPDATE user_preference SET value = ? WHERE project_id=? and key =? and username=CURRENT_USER", new Vulcan.__Array(new Vulcan.__Usual[] { (Vulcan.__Usual)cContractNo, (Vulcan.__Usual)((Torvoza.Galtenix.Classes.ProjectBase)this.oProject).Number, (Vulcan.__Usual)"midafen-default-contract-no" }), (Vulcan.__Usual)false);
-			}
-			else {
-				oQuery = new Vo.Library.SQLQuery(((Torvoza.Galtenix.Classes.ProjectBase)this.oProject).Connection, "INSERT INTO user_preference(project_id, key, value, username) VALUES (?,?,?, CURRENT_USER)", new Vulcan.__Array(new Vulcan.__Usual[] { (Vulcan.__Usual)((Torvoza.Galtenix.Classes.ProjectBase)this.oProject).Number, (Vulcan.__Usual)"midafen-default-contract-no", (Vulcan.__Usual)cContractNo }), (Vulcan.__Usual)false);
-			}
-			// The in-memory default is only changed after the database write succeeds, so the two
-			// stay in step.
-			if (!((Torvoza.Galtenix.Library.CSQLQuery)oQuery).Success)
-			{
-				((Torvoza.Galtenix.Library.CSQLQuery)oQuery).Close() ;
-				return ;
-			}
-			oTdbMan.DefaultContractNo = cContractNo;
-		}
-	}
-	return ;
+		ChooseDefaultContractNo(this.oProject, VulcanVOGUIClasses.Functions.GetAppObject());
+	else
+		ChooseDefaultContractNo(this.oProject, this.oProject.ShellWindow);
 }
 
 /// <summary>

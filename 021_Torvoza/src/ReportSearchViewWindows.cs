@@ -6,12 +6,12 @@ using Project = Torvoza.Galtenix.Classes.Project;
 // Show(3), Result, SearchBuilderResult; the starters: new X(new __Usual[] { parent, project })). Their search fields were
 // set in the lost VO Init (BuildSearchFields) and nothing in the tree names them: the rows are AbstractSearchViewWindow's.
 
-public class ArticleReportSearchViewWindow : Vo.ProjectLibrary.AbstractSearchViewWindow, Desktop.Common.Dialogs.Legacy.IVulcanDialog
+// The two search windows the report starters hand to VulcanDialogService as IVulcanDialog (as 021
+// RoomDocumentImporterDialog does): closing raises the window's DialogClosingEvent with the result.
+public abstract class ReportSearchViewWindowBase : Vo.ProjectLibrary.AbstractSearchViewWindow, Desktop.Common.Dialogs.Legacy.IVulcanDialog
 {
-    public ArticleReportSearchViewWindow(params __Usual[] args) : base(args) { }
-    public ArticleReportSearchViewWindow(Window oOwner, Project oProject) : base(oOwner, __Usual.op_Implicit(oProject)) { this.oProject = oProject; }
-    // IVulcanDialog, as 021 RoomDocumentImporterDialog holds it (the starter hands the dialog to VulcanDialogService).
-    public virtual System.EventHandler<int> DialogClosingEvent { get; set; }
+    protected ReportSearchViewWindowBase(params __Usual[] args) : base(args) { }
+    protected ReportSearchViewWindowBase(Window oOwner, __Usual oProject) : base(oOwner, oProject) { }
     public override __Usual EndDialog(params __Usual[] a)
     {
         var nResult = (a != null && a.Length > 0 ? a[0] : __Usual._NIL);
@@ -20,18 +20,16 @@ public class ArticleReportSearchViewWindow : Vo.ProjectLibrary.AbstractSearchVie
     }
 }
 
-public class RfpReportSearchViewWindow : Vo.ProjectLibrary.AbstractSearchViewWindow, Desktop.Common.Dialogs.Legacy.IVulcanDialog
+public class ArticleReportSearchViewWindow : ReportSearchViewWindowBase
+{
+    public ArticleReportSearchViewWindow(params __Usual[] args) : base(args) { }
+    public ArticleReportSearchViewWindow(Window oOwner, Project oProject) : base(oOwner, __Usual.op_Implicit(oProject)) { this.oProject = oProject; }
+}
+
+public class RfpReportSearchViewWindow : ReportSearchViewWindowBase
 {
     public RfpReportSearchViewWindow(params __Usual[] args) : base(args) { }
     public RfpReportSearchViewWindow(Window oOwner, Project oProject) : base(oOwner, __Usual.op_Implicit(oProject)) { this.oProject = oProject; }
-    // IVulcanDialog, as 021 RoomDocumentImporterDialog holds it (the starter hands the dialog to VulcanDialogService).
-    public virtual System.EventHandler<int> DialogClosingEvent { get; set; }
-    public override __Usual EndDialog(params __Usual[] a)
-    {
-        var nResult = (a != null && a.Length > 0 ? a[0] : __Usual._NIL);
-        DialogClosingEvent?.Invoke(this, (int)nResult);
-        return base.EndDialog(nResult);
-    }
 }
 
 public class RoomSurfaceTreatmentReportSearchViewWindow : Vo.ProjectLibrary.AbstractSearchViewWindow
