@@ -23,11 +23,9 @@ namespace Frontend.Controls.WPF.GridListView
         Area = Numeric,
         // 021's room level area list: its areas and factors, numeric columns.
         UnitI = Numeric,
-        // The zone type lists' editable cells for users who may edit (014/021 ZoneTypeDetailViewModel):
+        // The zone type list's editable cells for users who may edit (014 ZoneTypeDetailViewModel):
         // the classification reference (a combo box there; the grid's editable cell is the text box)
         // and the colour (the grid's editable colour is the picker).
         ComboBox = EditableText,
-        StringComboBox = EditableText,
-        ColorPicker = EditableColor,
-        ColorComboBox = EditableColor }
+        ColorPicker = EditableColor }
 }
