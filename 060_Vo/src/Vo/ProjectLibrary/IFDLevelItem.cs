@@ -12,6 +12,11 @@ namespace Vo.ProjectLibrary
         /// </summary>
         protected object oCon;
 
+        public IFDLevelItem(object oCon, Project oProject) : base(0, "", oProject, 0)
+        {
+            this.oCon = oCon;
+        }
+
         /// <summary>
         /// Joins all full names of the concept with ", ", e.g. two names "Wall" and "Mur" give
         /// "Wall, Mur"; with no concept or no names it is empty.

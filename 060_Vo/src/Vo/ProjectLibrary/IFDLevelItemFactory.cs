@@ -8,6 +8,11 @@ namespace Vo.ProjectLibrary
         protected IFDLevelItem oParentLevelItem;
         protected Vo.Library.IFDWebServiceWrapper oIFDWrapper;
 
+        public IFDLevelItemFactory(Torvoza.Galtenix.Classes.Project oProject, Vo.Library.IFDWebServiceWrapper oIFDWrapper) : base(oProject)
+        {
+            this.oIFDWrapper = oIFDWrapper;
+        }
+
         /// <summary>
         /// Items are built from web service concepts, so the query based creation paths only log
         /// and return null.

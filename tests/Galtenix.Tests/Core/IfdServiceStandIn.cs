@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Xml.Linq;
+
+namespace Galtenix.Tests.Core
+{
+    // Stand-in for the IFD web service (on the internet, not called): answers the IFD client's SOAP 1.1
+    // calls on 127.0.0.1 from a few concepts it keeps in memory. Mono's WCF client writes the message parts and the
+    // data types' members in the wrapper's namespace (not unqualified as the message contracts say) and reads
+    // them so, so the answers are written that way.
+    internal sealed class IfdServiceStandIn : IDisposable
+    {
+        private static readonly XNamespace Soap = "http://schemas.xmlsoap.org/soap/envelope/";
+        private static readonly XNamespace Ns = "http://services.ifd-library.org/ifdws56/services/ifdRPC-2.0";
+
+        private readonly HttpListener listener = new HttpListener();
+
+        public readonly List<XElement> Calls = new List<XElement>();
+        public string Url { get; }
+
+        public IfdServiceStandIn()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Url = "http://127.0.0.1:" + port + "/ifd";
+            listener.Prefixes.Add(Url + "/");
+            listener.Start();
+            new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        private void Serve()
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = listener.GetContext(); }
+                catch (Exception) { return; }
+                string request;
+                using (var reader = new System.IO.StreamReader(context.Request.InputStream, Encoding.UTF8)) request = reader.ReadToEnd();
+                var call = XDocument.Parse(request).Root.Element(Soap + "Body").Elements().First();
+                lock (Calls) Calls.Add(call);
+                var bytes = Encoding.UTF8.GetBytes(new XDocument(new XElement(Soap + "Envelope",
+                    new XElement(Soap + "Body", new XElement(Ns + (call.Name.LocalName + "Response"),
+                        new XElement(Ns + (call.Name.LocalName + "Return"), Answer(call)))))).ToString(SaveOptions.DisableFormatting));
+                context.Response.ContentType = "text/xml; charset=utf-8";
+                context.Response.ContentLength64 = bytes.Length;
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
+            }
+        }
+
+        private static string Arg(XElement call, string name) => (string)call.Elements().FirstOrDefault(e => e.Name.LocalName == name);
+
+        private static object Answer(XElement call)
+        {
+            switch (call.Name.LocalName)
+            {
+                case "login":
+                    return Arg(call, "email") == "kari@example.org" && Arg(call, "password") == "secret" ? "session-1" : "";
+                case "getLanguages":
+                    return new[] { Language("en", "English"), Language("nb-NO", "Norsk bokmål") };
+                case "searchForConcepts":
+                    return Arg(call, "search_criteria") == "wall" ? new object[] { Concept("IfdConcept", "g-wall", "Wall", "Vegg") } : null;
+                case "getConcept":
+                    return Concept(null, Arg(call, "guid"), "Building element").Elements();
+                case "getChildrenConcepts":
+                    return Arg(call, "concept_guid") == "g-root"
+                        ? new object[] { Concept("IfdConceptInRelationship", "g-wall", "Wall"), Concept("IfdConceptInRelationship", "g-door", "Door") }
+                        : null;
+                default:
+                    throw new InvalidOperationException("not served: " + call.Name);
+            }
+        }
+
+        private static XElement Language(string code, string name) =>
+            new XElement(Ns + "IfdLanguage", new XElement(Ns + "languageCode", code), new XElement(Ns + "nameInSelf", name));
+
+        private static XElement Concept(string element, string guid, params string[] names) =>
+            new XElement(Ns + (element ?? "concept"), new XElement(Ns + "guid", guid),
+                new XElement(Ns + "fullNames", names.Select(n => new XElement(Ns + "IfdName", new XElement(Ns + "name", n)))),
+                new XElement(Ns + "definitions", new XElement(Ns + "IfdDescription", new XElement(Ns + "description", "about " + names[0]))));
+
+        public void Dispose()
+        {
+            listener.Stop();
+            listener.Close();
+        }
+    }
+}
