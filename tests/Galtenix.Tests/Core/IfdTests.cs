@@ -36,6 +36,9 @@ namespace Galtenix.Tests.Core
                 Assert.Equal("en", wrapper.GetDefaultLanguage("de"));
                 wrapper.SetLanguage("nb-NO");
 
+                // No hits is an empty list (IFDSearchWindow then puts the focus back on the search text).
+                var none = wrapper.SearchSubjects("nothing");
+                Assert.Equal(0, (int)VulcanRTFuncs.Functions.ALen(none));
                 var found = wrapper.SearchSubjects("wall");
                 Assert.Equal(1, (int)VulcanRTFuncs.Functions.ALen(found));
                 var search = service.Calls.Last();
