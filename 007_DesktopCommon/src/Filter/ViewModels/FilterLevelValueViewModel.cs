@@ -19,7 +19,7 @@ namespace Desktop.Common.Filter.ViewModels
 		public FilterLevelValueViewModel (IValueSelector view)
 			: base(view)
 		{
-			View.ValueChanged += OnValueChanged;
+			View.ValueChanged += () => OnValueChanged(View.Value);
 			// Reading the selector's start value also writes it back to the selector through the
 			// setter.
 			Value = View.Value;

@@ -144,7 +144,7 @@ namespace Desktop.Common.Filter.ViewModels.Definitions
 
             // Matches on the CLR type's short name, so it must equal the EntityTypeName stored
             // with each definition.
-            List<FilterDefinition> searches = search.Filter(f => f.Where(x => x.EntityTypeName).IsEqualTo(typeof(TItem).Name)).Get();
+            List<FilterDefinition> searches = search.Filter(f => f.Where(x => x.EntityTypeName).IsEqualTo(typeof(TItem).Name)).Get().ToList();
 
             return new List<FilterDefinition> { (FilterDefinition)null }.Concat(searches).ToList(); // add 'none' to list
         }
