@@ -130,7 +130,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             string login = string.Format(
                 "--username=\"{0}\" --password=\"{1}\" --server=\"{2}\" --database=\"{3}\" --files=\"{4}\"",
                 QuoteArgumentValue(ProjectBase.CurrentInstance.CurrentUser.UserName),
-                QuoteArgumentValue(ProjectBase.CurrentInstance.CurrentUser.Password),
+                QuoteArgumentValue(Infrastructure.Helpers.PasswordHelper.ConvertToUnsecureString(ProjectBase.CurrentInstance.CurrentUser.Password)),
                 QuoteArgumentValue(ProjectBase.CurrentInstance.ServerName),
                 QuoteArgumentValue(ProjectBase.CurrentInstance.DatabaseName),
                 QuoteArgumentValue(ifcFilePath));
@@ -239,12 +239,12 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                 message += Language.Language.GetLang("LANG_CURRENT_ROOM_CONFIGURATIONB_DOES_NOT_CONTAIN_ROOM_FUNCTION_NUMBER") + Environment.NewLine;
             }
 
-            // Item configuration is checked only for users holding at least the CanGrantPrivileges
-            // equipment level.
-            if (ProjectBase.CurrentInstance.CurrentUser.EquipmentRights.HasAtleast(Domain.PermissionLevel.CanGrantPrivileges))
+            // Item configuration is checked only for users holding the full (Write) equipment
+            // level, the one that can grant privileges.
+            if (ProjectBase.CurrentInstance.CurrentUser.EquipmentRights.HasAtLeast(Domain.PermissionLevel.Write))
             {
                 IDefaultAttributeConfigurationProvider provider =
-                    Infrastructure.DI.Container.Instance.Get<IDefaultAttributeConfigurationProvider>();
+                    Frontend.Infrastructure.DI.Container.Instance.Get<IDefaultAttributeConfigurationProvider>();
                 var atae = provider.GetCurrentArticleAttributeConfiguration(new RevitCommandDataWrapper(data));
                 
                 if (atae == null)

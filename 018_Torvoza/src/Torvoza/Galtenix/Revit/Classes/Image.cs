@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Torvoza.Galtenix.Library;
 using System.IO;
+using Infrastructure.Extensions;
 
 
 namespace Torvoza.Galtenix.Revit.Classes
