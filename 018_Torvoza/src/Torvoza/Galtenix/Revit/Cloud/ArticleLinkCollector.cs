@@ -8,6 +8,9 @@ using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article;
 using Torvoza.Galtenix.Revit.Wrappers;
+using Torvoza.Galtenix.Revit.RevitServices;
+using Torvoza.Galtenix.ORM;
+using Article = Domain.Article;
 
 namespace Torvoza.Galtenix.Revit.Cloud
 {
@@ -31,15 +34,15 @@ namespace Torvoza.Galtenix.Revit.Cloud
 
             var manager = new RevitExternalArticleAttributeManager(commandData);
 
-            var items = ProjectBase.CurrentInstance.ArticleBuilder.GetItems(config.AllGaltenixDbAttributes);
+            var items = new DbItemMapperBuilder<Article>().GetItems(config.AllGaltenixDbAttributes);
 
             // Only FamilySymbol types are kept, since the exporter looks links up through
             // FamilyInstance.Symbol.
             var elementTypes = RevitUtils.GetElementTypes(commandData.Document, manager.Categories)
-                .OfType<FamilySymbol>().Select(element => new RevitElementType(element));
+                .OfType<FamilySymbol>();
 
             var syncManager = new RevitElementTypeSyncManager(config);
-            var result = syncManager.SyncMatch(items, elementTypes);
+            var result = syncManager.SyncMatch(items, elementTypes, commandData);
 
             // ToDictionary throws if two links share one element type.
             return result.Linked.ToDictionary(e => e.ExternalElement.RevitElement.UniqueId);

@@ -41,7 +41,7 @@ namespace Torvoza.Galtenix.Revit.Cloud
                 Method = Method.POST,
                 Parameters =
                 {
-                    new Parameter{ Name = "Content-Type", Value = "application/x-www-form-urlencoded" }
+                    new Parameter("Content-Type", "application/x-www-form-urlencoded", ParameterType.Cookie)
                 }
             };
 
@@ -118,12 +118,7 @@ namespace Torvoza.Galtenix.Revit.Cloud
                 Parameters =
                 {
                     this.CreateAuthorizationHeader(),
-                    new Parameter
-                    {
-                        Name = "application/json",
-                        Value = bodyContent,
-                        Type = ParameterType.RequestBody
-                    }
+                    new Parameter("application/json", bodyContent, ParameterType.RequestBody)
                 }
             };
 
@@ -167,17 +162,8 @@ namespace Torvoza.Galtenix.Revit.Cloud
                 Parameters =
                 {
                     this.CreateAuthorizationHeader(),
-                    new Parameter
-                    {
-                        Name = "Content-Length",
-                        Value = length
-                    },
-                    new Parameter
-                    {
-                        Name = "application/stream",
-                        Value = bytes,
-                        Type = ParameterType.RequestBody
-                    }
+                    new Parameter("Content-Length", length, ParameterType.Cookie),
+                    new Parameter("application/stream", bytes, ParameterType.RequestBody)
                 }
             };
 
@@ -234,12 +220,7 @@ namespace Torvoza.Galtenix.Revit.Cloud
                 Parameters =
                 {
                     this.CreateAuthorizationHeader(),
-                    new Parameter
-                    {
-                        Name = "application/json",
-                        Value = bodyContent.ToString(),
-                        Type = ParameterType.RequestBody
-                    }
+                    new Parameter("application/json", bodyContent.ToString(), ParameterType.RequestBody)
                 }
             };
 
@@ -271,12 +252,7 @@ namespace Torvoza.Galtenix.Revit.Cloud
                 Parameters =
                 {
                     this.CreateAuthorizationHeader(),
-                    new Parameter()
-                    {
-                        Name = "application/json",
-                        Value = bodyContent.ToString(),
-                        Type = ParameterType.RequestBody
-                    }
+                    new Parameter("application/json", bodyContent.ToString(), ParameterType.RequestBody)
                 }
             };
 
@@ -292,12 +268,7 @@ namespace Torvoza.Galtenix.Revit.Cloud
         #endregion
 
         #region Private methods
-        private Parameter CreateAuthorizationHeader() => new Parameter
-        {
-            Name = "Authorization",
-            Value = string.Format("Bearer {0}", this.AuthToken),
-            Type = ParameterType.HttpHeader
-        };
+        private Parameter CreateAuthorizationHeader() => new Parameter("Authorization", string.Format("Bearer {0}", this.AuthToken), ParameterType.HttpHeader);
         #endregion
     }
 

@@ -1,6 +1,7 @@
 using System;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
+using Infrastructure.Extensions;
 
 namespace Torvoza.Galtenix.Revit.Cloud
 {

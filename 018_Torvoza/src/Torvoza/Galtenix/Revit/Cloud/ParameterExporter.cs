@@ -9,6 +9,8 @@ using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Article;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.ProjectInformation;
 using Torvoza.Galtenix.Revit.RevitServices;
 using Torvoza.Galtenix.Revit.Wrappers;
+using Article = Domain.Article;
+using Room = Domain.Room;
 
 namespace Torvoza.Galtenix.Revit.Cloud
 {

@@ -7,6 +7,7 @@ using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.Wrappers;
+using Room = Domain.Room;
 
 namespace Torvoza.Galtenix.Revit.Cloud
 {
@@ -24,8 +25,9 @@ namespace Torvoza.Galtenix.Revit.Cloud
 
         public IList<LinkedItemBase<RevitSpatialElement, Room>> Collect()
         {
-            var roomConfig = Plugin.GetCurrentRoomAttributeConfiguration(commandData);
-            var roomDbAttributes = roomConfig.GetDbAttributesWithKey("id");
+            var roomConfig = GaltenixRevitPlugin.Plugin.GetCurrentRoomAttributeConfiguration(commandData);
+            // The builder adds the key (the room id) to the attributes it loads.
+            var roomDbAttributes = roomConfig.AllGaltenixDbAttributes;
 
             var rooms = ProjectBase.CurrentInstance.RoomBuilder.GetItems(roomDbAttributes);
 

@@ -10,6 +10,7 @@ using Autodesk.Revit.UI.Selection;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Revit.Classes;
+using Torvoza.Galtenix.Revit.RevitServices;
 
 namespace Torvoza.Galtenix.Revit.Cloud
 {
@@ -118,7 +119,7 @@ namespace Torvoza.Galtenix.Revit.Cloud
             }
 
             // The first symbol of the family is used; First throws if the family has none.
-            var symbol = family.Symbols.Cast<FamilySymbol>().First();
+            var symbol = RevitCompatUtils.GetFamilySymbols(family, document).First();
 
             // An inactive symbol must be activated before instances can be placed with it.
             if (!symbol.IsActive)

@@ -24,7 +24,7 @@ namespace Torvoza.Galtenix.Revit.Cloud
             // do not allow viewer
             var user = ProjectBase.CurrentInstance.CurrentUser;
             // Blocks users whose equipment and room rights are both above 3.
-            if ( user.EquipmentRights>3 && user.RoomRights>3)  // 4 equals to Viewer
+            if ( user.EquipmentRights>Domain.PermissionLevel.Read && user.RoomRights>Domain.PermissionLevel.Read)  // 4 equals to Viewer
             {
                 TaskDialog.Show("Insufficient permissions",
                     "You do not have permission to access this function");
