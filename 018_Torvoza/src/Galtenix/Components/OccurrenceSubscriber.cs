@@ -1,4 +1,5 @@
 using Integration.Components.Events.Occurrences;
+using Infrastructure.Framework.Events;
 
 namespace Galtenix.Components
 {
