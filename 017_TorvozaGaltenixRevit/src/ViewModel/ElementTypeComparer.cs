@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
-using Torvoza.Galtenix.Addins.Classes;
+using Integration.Concepts;
+using Torvoza.Galtenix.Revit.RevitServices;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
