@@ -42,7 +42,7 @@ namespace Frontend.Controls.WPF.Lists
       }
       public AttributeDefinition SortProperty { get; private set; }
       public Expression<Func<TEntity, object>> SortExpression { get; private set; }
-      public Action<ItemPropertyMapperGridListColumnBuilder<TEntity>> ColumnBuilderAction { get; private set; }
+      public Action<ColumnBuilder<TEntity>> ColumnBuilderAction { get; private set; }
       public Func<string, SortDescriptionCollection, ICollection<AttributeDefinition>, IList<TEntity>> FilterFactory { get; private set; }
       public Action<IList<TEntity>, ICollection<AttributeDefinition>> ReloadFactory { get; private set; }
       public Func<TEntity, bool> ItalicPredicate { get; private set; }
@@ -64,7 +64,7 @@ namespace Frontend.Controls.WPF.Lists
          return this;
       }
 
-      public EntityParameters<TEntity> DefaultColumns(Action<ItemPropertyMapperGridListColumnBuilder<TEntity>> columnBuilderAction)
+      public EntityParameters<TEntity> DefaultColumns(Action<ColumnBuilder<TEntity>> columnBuilderAction)
       {
          ColumnBuilderAction = columnBuilderAction;
          return this;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Desktop.Common.Commands;
+using Desktop.Common.CommonDialogs;
 using Desktop.Common.Commands.StaticRules;
 using Desktop.Common.Notification;
 using Domain;
@@ -64,7 +65,7 @@ namespace SYVARO.Articles.Commands
         public override void Execute(object parameter)
         {
             // The dialog passes the chosen article on, or null when the user cancels.
-            Dialogs.ArticleSingle(Scope.Views.DialogOwner, CopyArticleSpecification, true);
+            Frontend.Infrastructure.DI.Container.Instance.Get<ICommonArticleDialogs>().SelectSingleArticleWithLimitedPermission(CopyArticleSpecification);
         }
 
         #endregion

@@ -64,9 +64,10 @@ namespace SYVARO.Articles.Commands
         public override void Execute(object parameter)
         {
             // Only articles the user holds at Limited permission are offered as targets.
-            Dialogs.ArticleMultipleWithPermission(
+            Frontend.Infrastructure.DI.Container.Instance.Get<Desktop.Common.ILegacyDialog>().ArticleMultipleWithPermission(
                 Scope.Views.DialogOwner,
                 CopyArticleSpecification,
+                null,
                 PermissionLevel.Limited);
         }
 

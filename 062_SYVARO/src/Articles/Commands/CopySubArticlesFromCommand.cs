@@ -41,7 +41,7 @@ namespace SYVARO.Articles.Commands
         {
             // The dialog calls CopySubItems with the chosen source article; nothing is copied if
             // the dialog is cancelled.
-            SYVARO.Dialogs.ArticleWithSubArticlesSingle(this.Scope.Views.DialogOwner, this.CopySubItems);
+            Frontend.Infrastructure.DI.Container.Instance.Get<Desktop.Common.ILegacyDialog>().SelectSingleArticleWithSubArticles(this.CopySubItems);
         }
 
         protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions()

@@ -5,6 +5,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Frontend.WPF.Dialogs;
 using Torvoza.Galtenix.ViewModel.OverwrittenData;
+using Desktop.Common.OverwrittenData.Views;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -106,7 +107,7 @@ namespace SYVARO.Articles.Commands
             manager.Item = new Torvoza.Galtenix.Classes.Article(article.Id, project);
 
             // Only the DynamicDerivedFieldData entries are kept.
-            return manager.GetAllDerivedDataDotNet().OfType<DynamicDerivedFieldData>();
+            return manager.GetAllDerivedDataVulcan().OfType<DynamicDerivedFieldData>();
         }
         #endregion
     }

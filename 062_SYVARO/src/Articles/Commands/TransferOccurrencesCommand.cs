@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Desktop.Common.Commands;
+using Desktop.Common.CommonDialogs;
 using Desktop.Common.Commands.StaticRules;
 using Desktop.Common.Events;
 using Desktop.Common.Notification;
@@ -39,8 +40,8 @@ namespace SYVARO.Articles.Commands
             if (articles.Any())
             {
                 // Every selected article must already be saved, and must have a permission value
-                // no higher than ReadLimited.
-                return articles.All(x => x != null && x.IsNew == false && x.UserPermission <= UserPermission.ReadLimited);
+                // no higher than Limited.
+                return articles.All(x => x != null && x.IsNew == false && x.UserPermission <= PermissionLevel.Limited);
             }
             return false;
         }
@@ -48,7 +49,7 @@ namespace SYVARO.Articles.Commands
         public override void Execute(object parameter)
         {
             // The picker calls DoTransferOccurrences only with the chosen article.
-            SYVARO.Dialogs.ArticleSingle(this.Scope.Views.DialogOwner, DoTransferOccurrences, true);
+            Frontend.Infrastructure.DI.Container.Instance.Get<ICommonArticleDialogs>().SelectSingleArticleWithLimitedPermission(DoTransferOccurrences);
         }
 
         protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions()
