@@ -52,6 +52,21 @@ namespace Frontend.WPF.Icons
 			return GetImage("article_sub", imageKey, overlay);
 		}
 
+		public static ImageSource GetArticleChildImage(string imageKey, string overlay = "")
+		{
+			return GetImage("article_child", imageKey, overlay);
+		}
+
+		public static ImageSource GetExportAndReportImage(string imageKey, string overlay = "")
+		{
+			return GetImage("export_and_report", imageKey, overlay);
+		}
+
+		public static ImageSource GetFileImage(string imageKey, string overlay = "")
+		{
+			return GetImage("file", imageKey, overlay);
+		}
+
 		public static ImageSource GetClassificationImage(string imageKey, string overlay = "")
 		{
 			return GetImage("classification", imageKey, overlay);

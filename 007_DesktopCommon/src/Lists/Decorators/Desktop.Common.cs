@@ -590,7 +590,14 @@ namespace Desktop.Common.Toolbar.Controls
         None = SwitchTabOnFocusChange,
         OwnTab = SkipSwitchTabOnFocusChange,
         MatchModuleAndSet = SkipSwitchTabOnFocusChange,
-        FocusIfMenuIsEmpty = SkipSwitchTabOnFocusChange
+        FocusIfMenuIsEmpty = SkipSwitchTabOnFocusChange,
+        // The Midafen window's tabs (062): the entity tabs give DoNotFocus (left when the focus
+        // moves, as None); the BIM, documents, export and firm edit tabs keep the current tab.
+        DoNotFocus = SwitchTabOnFocusChange,
+        FocusIfHasContent = SkipSwitchTabOnFocusChange,
+        IsAlwaysVisible = SkipSwitchTabOnFocusChange,
+        Activate = SkipSwitchTabOnFocusChange,
+        KeepStartingTabFocus = SkipSwitchTabOnFocusChange
     }
 
     /// <summary>
@@ -633,7 +640,12 @@ namespace Desktop.Common.Toolbar.Controls
         // The occurrences in rooms and in room templates; the tab of the log and the change list.
         Equipment = Occurrence,
         RoomTemplateOccurrences = Occurrence,
-        Log = ChangeList
+        Log = ChangeList,
+        // The Midafen window's names (062): its documents and pictures tabs, the firm edit tab.
+        Files = Documents,
+        Permanent = Documents,
+        Pictures = Images,
+        Edit = Firm
     }
 }
 

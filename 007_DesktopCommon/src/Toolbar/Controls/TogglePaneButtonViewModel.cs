@@ -11,19 +11,33 @@ namespace Desktop.Common.Toolbar.Controls
     /// </summary>
     public class TogglePaneButtonViewModel<TPane> : ToolbarToggleButtonViewModel where TPane : IPaneViewModel
     {
-        private readonly IPerspectiveModule module;
+        private readonly Desktop.Common.Notification.IViewsHandler views;
         private readonly string title;
         private readonly string shownTitle;
 
         /// <param name="shownTitle">The caption while the pane is shown; the title when null.</param>
         public TogglePaneButtonViewModel(Mediator scope, IPerspectiveModule module, string title, string shownTitle = null)
-            : base(scope)
+            : this(scope, module.Views, title, shownTitle, null)
         {
-            this.module = module;
+        }
+
+        /// <summary>
+        /// A toggle button of the Midafen window: the pane is shown among the window's own panes
+        /// (its scope's views), and the button is hidden by the given rules.
+        /// </summary>
+        public TogglePaneButtonViewModel(Desktop.Common.Notification.Mediator scope, string title, string shownTitle = null, IVisibilityRules visibilityRules = null)
+            : this(null, scope.Views, title, shownTitle, visibilityRules)
+        {
+        }
+
+        private TogglePaneButtonViewModel(Mediator scope, Desktop.Common.Notification.IViewsHandler views, string title, string shownTitle, IVisibilityRules visibilityRules)
+            : base(scope, visibilityRules)
+        {
+            this.views = views;
             this.title = title;
             this.shownTitle = shownTitle ?? title;
-            module.Views.Shown += OnPaneShownOrHidden;
-            module.Views.Hidden += OnPaneShownOrHidden;
+            views.Shown += OnPaneShownOrHidden;
+            views.Hidden += OnPaneShownOrHidden;
             Update();
         }
 
@@ -34,14 +48,14 @@ namespace Desktop.Common.Toolbar.Controls
 
         public override void Execute(object parameter)
         {
-            var shownPane = module.Views.GetIfShown(typeof(TPane));
+            var shownPane = views.GetIfShown(typeof(TPane));
             if (shownPane != null)
             {
-                module.Views.Hide(shownPane);
+                views.Hide(shownPane);
             }
             else
             {
-                module.Views.Show(typeof(TPane));
+                views.Show(typeof(TPane));
             }
 
             Update();
@@ -49,8 +63,8 @@ namespace Desktop.Common.Toolbar.Controls
 
         public override void Unload()
         {
-            module.Views.Shown -= OnPaneShownOrHidden;
-            module.Views.Hidden -= OnPaneShownOrHidden;
+            views.Shown -= OnPaneShownOrHidden;
+            views.Hidden -= OnPaneShownOrHidden;
             base.Unload();
         }
 
@@ -61,7 +75,7 @@ namespace Desktop.Common.Toolbar.Controls
 
         private void Update()
         {
-            IsShown = module.Views.IsVisible(typeof(TPane));
+            IsShown = views.IsVisible(typeof(TPane));
             Title = IsShown ? shownTitle : title;
             OnPropertyChanged(nameof(IsShown));
             OnPropertyChanged(nameof(IsChecked));

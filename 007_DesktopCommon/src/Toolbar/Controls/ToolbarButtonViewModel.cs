@@ -27,6 +27,8 @@ namespace Desktop.Common.Toolbar.Controls
         private string overlay;
         private bool lastCanExecute;
         private string icon;
+        private string iconGroup;
+        private string image;
 
         public ToolbarButtonViewModel(Mediator scope, IDesktopCommand command, string icon = "", string overlay = "", CanExecuteThread canExecuteThread = CanExecuteThread.UI)
             : this(scope, new VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfStaticPermissionCheckFailsRule(command) }), canExecuteThread)
@@ -51,12 +53,14 @@ namespace Desktop.Common.Toolbar.Controls
         }
 
         /// <summary>
-        /// A button of the Midafen module: its command is raised in the module's own scope, and the
-        /// icon is named by its group and key (the key picks the image).
+        /// A button of the Midafen window: its command is raised in the window's own scope (a
+        /// Midafen command) or in the perspective's (a desktop command), and the icon is named by
+        /// its group and key.
         /// </summary>
-        public ToolbarButtonViewModel(Desktop.Common.Notification.Mediator scope, MidafenCommand command, string iconGroup = "", string icon = "")
-            : this((Mediator)null, command, icon)
+        public ToolbarButtonViewModel(Desktop.Common.Notification.Mediator scope, IDesktopCommand command, string iconGroup = "", string icon = "")
+            : this(command?.Scope, command, icon)
         {
+            this.iconGroup = iconGroup;
         }
 
         /// <summary>
@@ -108,6 +112,25 @@ namespace Desktop.Common.Toolbar.Controls
         {
             get { return icon; }
             set { icon = value; RefreshImages(); }
+        }
+
+        /// <summary>
+        /// The icon group (IconManager's resource dictionary) the icon key is looked up in; the
+        /// common group when empty.
+        /// </summary>
+        public string IconGroup
+        {
+            get { return iconGroup; }
+            set { iconGroup = value; RefreshImages(); }
+        }
+
+        /// <summary>
+        /// An image file of the resources shown instead of an icon.
+        /// </summary>
+        public string Image
+        {
+            get { return image; }
+            set { image = value; RefreshImages(); }
         }
 
         public string Overlay
@@ -185,7 +208,17 @@ namespace Desktop.Common.Toolbar.Controls
 
         private ImageSource GetImage()
         {
-            return string.IsNullOrEmpty(Icon) ? null : IconManager.GetCommonImage(Icon, Overlay ?? string.Empty);
+            if (!string.IsNullOrEmpty(Image))
+            {
+                return IconManager.GetImage(Image);
+            }
+
+            if (string.IsNullOrEmpty(Icon))
+            {
+                return null;
+            }
+
+            return string.IsNullOrEmpty(IconGroup) ? IconManager.GetCommonImage(Icon, Overlay ?? string.Empty) : IconManager.GetImage(IconGroup, Icon, Overlay ?? string.Empty);
         }
 
         private void OnCommandCanExecuteChanged(object sender, EventArgs e)

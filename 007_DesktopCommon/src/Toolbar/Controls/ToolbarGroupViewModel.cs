@@ -24,6 +24,11 @@ namespace Desktop.Common.Toolbar.Controls
         public string Header { get; set; }
         public int ButtonScaleLimit { get; }
         public Brush Background { get; set; }
+
+        /// <summary>
+        /// The group's image, shown when the ribbon collapses the group.
+        /// </summary>
+        public ImageSource LargeImageSource { get; set; }
         public IVisibilityRules VisibilityRules { get; }
         public ObservableCollection<ToolbarButtonViewModel> Buttons { get; }
 

@@ -15,7 +15,8 @@ namespace Desktop.Common.Toolbar.Controls
         private readonly IEnumerable<IToolbarGroupViewModel> givenGroups;
         private bool built;
 
-        public ToolbarTabViewModel(TabType tabType, TabFocusBehavior focusBehavior, IEnumerable<IToolbarGroupViewModel> groups = null)
+        /// <param name="visibilityRules">Rules of the tab itself besides its groups' (the Midafen window's tabs give them here).</param>
+        public ToolbarTabViewModel(TabType tabType, TabFocusBehavior focusBehavior = TabFocusBehavior.SwitchTabOnFocusChange, IEnumerable<IToolbarGroupViewModel> groups = null, IEnumerable<IVisibilityRule> visibilityRules = null)
         {
             TabType = tabType;
             FocusBehavior = focusBehavior;
@@ -23,6 +24,10 @@ namespace Desktop.Common.Toolbar.Controls
             Groups = new ObservableCollection<IToolbarGroupViewModel>();
             VisibilityRules = new VisibilityRules.VisibilityRules();
             VisibilityRules.Add(new Desktop.Common.HideIfAllGroupStaticPermissionCheckFails(this));
+            foreach (var rule in visibilityRules ?? Enumerable.Empty<IVisibilityRule>())
+            {
+                VisibilityRules.Add(rule);
+            }
         }
 
         public TabType TabType { get; }
