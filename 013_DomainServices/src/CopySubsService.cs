@@ -4,7 +4,7 @@ using Infrastructure.Data;
 
 namespace Domain.Services
 {
-    public class CopySubsService : ICopySubsService
+    public class CopySubsService : ICopySubsService, ICopySubs
     {
         private readonly ISqlExecuter executer;
 

@@ -2,10 +2,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 using Desktop.Articles.Reports;
+using Desktop.Common.Commands;
 using Desktop.Common.MainViews;
 using Desktop.Common.Perspective;
 using Desktop.Common.Reports;
 using Desktop.Common.Toolbar;
+using Desktop.Common.Toolbar.Controls;
 using Desktop.Common.ViewModels;
 using Desktop.Common.Notification;
 using Domain;
@@ -19,6 +21,8 @@ using Infrastructure.Framework.Commands;
 using Infrastructure.Framework.Configuration;
 using Infrastructure.Notification;
 using Infrastructure.Preferences;
+using Ninject;
+using Ninject.Parameters;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Property.Mapper;
 using Integration.Concepts;
@@ -29,6 +33,7 @@ using Torvoza.Galtenix.ORM;
 using Telerik.Windows.Controls.Docking;
 using SYVARO.MainWindow.Layout;
 using SYVARO.Toolbar.ViewModels.Configuration;
+using SYVARO.Toolbar.ViewModels.Configuration.FocusRules;
 using SYVARO.Toolbar.Views;
 using Torvoza.Galtenix.Library;
 
@@ -63,11 +68,35 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
             this.Perspectives = new List<PerspectiveButtonViewModel>();
 
             this.moduleManager = Configure.Instance.Container.Get<IModuleManager>();
+            Torvoza.Galtenix.Classes.FileServicePreferences fileServicePreferences = new Torvoza.Galtenix.Classes.FileServicePreferences();
+            IArticleSwapper swapper = Configure.Instance.Container.Get<IArticleSwapper>();
             IUserPreferenceService userPreferenceService = Configure.Instance.Container.Get<IUserPreferenceService>();
+            // This one executer, showing an error and cancelling the statement (the first
+            // commit's ErrorHandling.Cancel, held nowhere: UI), is passed to the article, system and
+            // document configurations; the companies toolbar uses the injected sqlExecuter
+            // instead.
+            SqlExecuter executer = new SqlExecuter(Torvoza.Galtenix.Library.ErrorHandling.UI);
+
+            // The file classification service the program binds (its class is internal to
+            // Domain.Services); none when nothing binds it.
+            IFileClassificationService classificationService = Configure.Instance.Container.Get<IFileClassificationService>(true);
 
             //Article Perspective
             if ((int)project.CurrentUser.EquipmentRights < 4)
             {
+                // The component factory and report menu provider are shared by the article and
+                // system toolbars; both are created only when the user's equipment rights admit
+                // the article workspace.
+                Domain.Services.Components.ComponentFactory componentFactory = new Domain.Services.Components.ComponentFactory(new Domain.Services.Components.PrimarySystemService(
+                        ItemPropertyMapperFactory.Create<Domain.Occurrence>(),
+                        executer,
+                        project));
+
+                // The article perspective's report menu (the current generation's provider, made in
+                // that perspective).
+                IMenuItemProvider reportMenuItemProvider = Frontend.Infrastructure.DI.Container.NinjectInstance.Kernel.Get<IArticleReportMenuItemProvider>(
+                        new Parameter("module", ModuleType.Articles, true));
+
                 // Each workspace's default layout is looked up here with First, so construction
                 // throws if the layout manager has no default layout for a perspective type that
                 // the user is allowed to see.
@@ -77,7 +106,25 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
                         new PerspectiveButtonView(),
                         Language.GetLang("LANG_ARTICLES"),
                         this.layoutManager.Layouts.First(l => l.ForPerspective == PerspectiveTypes.Articles && l.IsDefaultForType),
-                        () => Toolbar(ModuleType.Articles, project),
+                        () => new ToolbarViewModel(
+                            new ToolbarView(),
+                            Scope,
+                            new ArticlePerspectiveToolbarConfiguration(
+                                scope,
+                                project,
+                                componentFactory,
+                                fileServicePreferences,
+                                swapper,
+                                ifcConnectionStatus,
+                                executer,
+                                classificationService,
+                                layoutMenuProvider,
+                                reportMenuItemProvider,
+                                new PerspectiveCommandFactory(Frontend.Infrastructure.DI.Container.NinjectInstance, ModuleType.Articles),
+                                MediatorList.Instance.GetOrAdd(ModuleType.Articles),
+                                this.moduleManager.GetPerspectiveModule(ModuleType.Articles)),
+                            new ArticlePerspectiveFocusRules(),
+                            project),
                         ChangeLayout,
                         userPreferenceService));
 
@@ -162,7 +209,7 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
         /// A perspective's toolbar: the tabs and focus rules of the client's perspective module of
         /// that type (IPerspectiveModule.ToolbarConfiguration/FocusRules), the current generation of
         /// the perspective toolbar configurations.
-        /// The window uses the client's perspective configurations until 062's fuller ones (Configuration/*, NotYetCompiling) are ported; no module of the type, no toolbar (null).
+        /// The window uses the client's configurations for the perspectives whose 062 configurations (Configuration/*, NotYetCompiling) are not ported yet; no module of the type, no toolbar (null).
         /// </summary>
         private ViewModelBase Toolbar(ModuleType moduleType, Project project)
         {

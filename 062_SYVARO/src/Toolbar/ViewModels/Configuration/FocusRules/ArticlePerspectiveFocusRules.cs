@@ -2,17 +2,20 @@ using System;
 using System.Collections.Generic;
 using Domain;
 using Torvoza.Galtenix.Classes;
-using SYVARO.Articles.ViewModels;
-using SYVARO.Files.ViewModels;
-using SYVARO.Navigation;
-using SYVARO.Occurrences.ViewModels;
-using SYVARO.Pictures.Models;
-using SYVARO.Pictures.ViewModels;
+using Desktop.Articles.ViewModels;
+using Desktop.Common.Classification.ViewModels;
+using Desktop.Common.Files;
+using Desktop.Common.Images.ViewModels;
+using Desktop.Common.Occurrences;
 using Desktop.Common.Products;
 using Desktop.Common.Specification.ViewModels;
-using SYVARO.Systems.SystemBrowser;
+using SystemBrowserViewModel = Desktop.Systems.Lists.ComponentsViewModel;
 using Desktop.Systems.Lists;
 using SubArticle = Domain.SubArticle;
+using Article = Domain.Article;
+using ArticleLevel = Domain.ArticleLevel;
+using IProject = Domain.IProject;
+using Occurrence = Domain.Occurrence;
 
 namespace SYVARO.Toolbar.ViewModels.Configuration.FocusRules
 {
@@ -38,12 +41,12 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.FocusRules
             this.Add(new Tuple<Type, Type>(typeof(Product), typeof(ProductListViewModel)), TabType.Articles);
             this.Add(new Tuple<Type, Type>(typeof(Article), typeof(SpecificationPaneViewModel)), TabType.Articles);
             this.Add(new Tuple<Type, Type>(typeof(Product), typeof(SpecificationPaneViewModel)), TabType.Articles);
-            this.Add(new Tuple<Type, Type>(typeof(ArticleLevel), typeof(ArticleLevelTreeViewModel)), TabType.Articles);
+            this.Add(new Tuple<Type, Type>(typeof(ArticleLevel), typeof(ArticleLevelLazyNavigationPaneViewModel)), TabType.Articles);
             // These keys are absent from SystemPerspectiveFocusRules, which otherwise repeats this
             // table.
-            this.Add(new Tuple<Type, Type>(typeof(ProjectBase), typeof(ArticleLevelTreeViewModel)), TabType.Articles);
-            this.Add(new Tuple<Type, Type>(typeof(ClassificationEntry), typeof(ClassificationPaneViewModel)), TabType.Articles);
-            this.Add(new Tuple<Type, Type>(typeof(ClassificationType), typeof(ClassificationPaneViewModel)), TabType.Articles);
+            this.Add(new Tuple<Type, Type>(typeof(IProject), typeof(ArticleLevelLazyNavigationPaneViewModel)), TabType.Articles);
+            this.Add(new Tuple<Type, Type>(typeof(ClassificationEntry), typeof(ClassificationTabViewModel)), TabType.Articles);
+            this.Add(new Tuple<Type, Type>(typeof(ClassificationType), typeof(ClassificationTabViewModel)), TabType.Articles);
 
             this.Add(new Tuple<Type, Type>(typeof(Occurrence), typeof(OccurrenceListViewModel)), TabType.Occurrences);
             this.Add(new Tuple<Type, Type>(typeof(TemplateOccurrence), typeof(TemplateOccurrenceListViewModel)), TabType.Occurrences);
@@ -54,7 +57,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.FocusRules
 
             this.Add(new Tuple<Type, Type>(typeof(File), typeof(FilePanelViewModel)), TabType.Files);
 
-            this.Add(new Tuple<Type, Type>(typeof(PictureInfo), typeof(PicturesViewModel)), TabType.Pictures);
+            this.Add(new Tuple<Type, Type>(typeof(Image), typeof(ImagePaneViewModel)), TabType.Pictures);
         }
     }
 }

@@ -34,6 +34,8 @@ using Language = Torvoza.Galtenix.Language.Language;
 
 namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 {
+    using VisibilityRules = global::Desktop.Common.VisibilityRules.VisibilityRules;
+
     public class ArticleTab : ToolbarTabViewModel
     {
         #region misc
@@ -52,6 +54,12 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         private readonly IResolveChildrenStatusTaskDialogService resolveChildrenStatusService;
         private readonly IArticleOccurrenceProvider articleOccurrenceProvider;
         private readonly IArticleTemplateOccurrenceProvider articleTemplateOccurrenceProvider;
+        /// <summary>
+        /// Builds the current generation's commands in the perspective of this tab; perspectiveScope
+        /// is that perspective's mediator, for its rules and groups.
+        /// </summary>
+        private readonly ICommandFactory commandFactory;
+        private readonly Frontend.Infrastructure.Notification.Mediator perspectiveScope;
 
         #endregion
 
@@ -62,7 +70,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         /// KeepStartingTabFocus is passed so that showing this tab does not take focus from the tab
         /// that was active at start.
         /// </summary>
-        public ArticleTab(Mediator scope, IUser currentUser, ISqlExecuter executer, IProject projectBase, IFileServicePreferences preferences, IFileClassificationService classificationService, IComponentFactory componentFactory, IMessageBoxService messageBoxService, IArticleServices articleServices, IProductService productService, IRemoveChildrenFromParentService removeFromParentService, IResolveChildrenStatusTaskDialogService resolveChildrenStatusService, IArticleOccurrenceProvider articleOccurrenceProvider, IArticleTemplateOccurrenceProvider articleTemplateOccurrenceProvider)
+        public ArticleTab(Mediator scope, IUser currentUser, ISqlExecuter executer, IProject projectBase, IFileServicePreferences preferences, IFileClassificationService classificationService, IComponentFactory componentFactory, IMessageBoxService messageBoxService, IArticleServices articleServices, IProductService productService, IRemoveChildrenFromParentService removeFromParentService, IResolveChildrenStatusTaskDialogService resolveChildrenStatusService, IArticleOccurrenceProvider articleOccurrenceProvider, IArticleTemplateOccurrenceProvider articleTemplateOccurrenceProvider, ICommandFactory commandFactory, Frontend.Infrastructure.Notification.Mediator perspectiveScope)
             : base(TabType.Document, TabFocusBehavior.KeepStartingTabFocus)
         {
             this.scope = scope;
@@ -79,6 +87,8 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
             this.resolveChildrenStatusService = resolveChildrenStatusService;
             this.articleOccurrenceProvider = articleOccurrenceProvider;
             this.articleTemplateOccurrenceProvider = articleTemplateOccurrenceProvider;
+            this.commandFactory = commandFactory;
+            this.perspectiveScope = perspectiveScope;
             // The tab header and the first group header share the LANG_ARTICLE key, so both change
             // together when that text changes.
             Header = Language.GetLang("LANG_ARTICLE");
@@ -104,14 +114,14 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
             groups.Add(new ToolbarGroupViewModel(
                 new[]
                 {
-                    new ToolbarButtonViewModel(scope, new CreateArticleCommand(scope, currentUser, executer, projectBase), "article", "ArticleAdd32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_NEW_ITEM" },
-                    new ToolbarButtonViewModel(scope, new OpenArticleCommand(scope, currentUser, messageBoxService), "article", "Article32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_OPEN_ITEM" },
-                    new ToolbarButtonViewModel(scope, new DeleteArticleCommand(scope, currentUser, articleServices, messageBoxService, resolveChildrenStatusService, articleOccurrenceProvider, articleTemplateOccurrenceProvider), "article", "ArticleDelete32") { ToolTipConstant = "LANG_TOOLTIP_DELETE_ITEM" },
-                    new ToolbarButtonViewModel(scope, new CopyArticleCommand(scope), "common", "Copy32") { ToolTipConstant = "LANG_TOOLTIP_COPY_ITEM" },
-                    new ToolbarButtonViewModel(scope, new AddArticleImageCommand(scope, currentUser, executer, messageBoxService, ImageServiceResolver.Instance), "file", "FileImage60") { ToolTipConstant = "LANG_TOOLTIP_IMAGE_ADD_IMAGE_TO_ITEM" },
-                    new ToolbarButtonViewModel(scope, new AddArticleFileCommand(scope, preferences, executer, projectBase) { Multiselect = true }, "file", "FileAdd32") { ToolTipConstant = "LANG_TOOLTIP_ITEM_ADD_DOCUMENT" },
-                    new ToolbarButtonViewModel(scope, new LinkFilesToArticlesCommand(scope, preferences, classificationService, "LANG_LINK_TO_FILES"), "file", "FileLink60") { ToolTipConstant = "LANG_TOOLTIP_ITEM_LINK_TO_DOCUMENT" },
-                    new ToolbarButtonViewModel(scope, new TransferOccurrencesCommand(scope, new TransferOccurrenceService(executer)), "occurrence", "OccurrenceSwap32") { ToolTipConstant = "LANG_TOOLTIP_TRANSFER_OCCURRENCES" },
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Articles.Commands.CreateArticleCommand>(), "article", "ArticleAdd32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_NEW_ITEM" },
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Articles.Commands.OpenArticleCommand>(), "article", "Article32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_OPEN_ITEM" },
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Articles.Commands.DeleteArticleCommand>(), "article", "ArticleDelete32") { ToolTipConstant = "LANG_TOOLTIP_DELETE_ITEM" },
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Articles.Commands.CopyArticleCommand>(), "common", "Copy32") { ToolTipConstant = "LANG_TOOLTIP_COPY_ITEM" },
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Images.Commands.AddImageForEntityCommand<Domain.Article>>(), "file", "FileImage60") { ToolTipConstant = "LANG_TOOLTIP_IMAGE_ADD_IMAGE_TO_ITEM" },
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Files.AddArticleFileCommand>(), "file", "FileAdd32") { ToolTipConstant = "LANG_TOOLTIP_ITEM_ADD_DOCUMENT" },
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Files.LinkFilesToArticlesCommand>(c => c.TitleConstant = "LANG_LINK_TO_FILES"), "file", "FileLink60") { ToolTipConstant = "LANG_TOOLTIP_ITEM_LINK_TO_DOCUMENT" },
+                    new ToolbarButtonViewModel(scope, new TransferOccurrencesCommand(scope, Frontend.Infrastructure.DI.Container.Instance.Get<ITransferOccurrenceService>()), "occurrence", "OccurrenceSwap32") { ToolTipConstant = "LANG_TOOLTIP_TRANSFER_OCCURRENCES" },
                     new ToolbarButtonViewModel(scope, new CopyArticleSpecificationFromCommand(scope, currentUser, messageBoxService, executer), "common", "Copy32") { ToolTipConstant = "LANG_TOOLTIP_COPY_ARTICLE_SPECIFICATION_FROM" },
                     new ToolbarButtonViewModel(scope, new CopyArticleSpecificationToCommand(scope, currentUser, messageBoxService, executer), "common", "Copy32") { ToolTipConstant = "LANG_TOOLTIP_COPY_ARTICLE_SPECIFICATION_TO" },
                 },
@@ -127,10 +137,10 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
             groups.Add(new ToolbarGroupViewModel(
                 new[]
                 {
-                    new ToolbarButtonViewModel(scope, new CreateChildArticleCommand(scope), "article_child", "ArticleChildAdd32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_NEW_CHILD_ITEM" },
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Articles.Commands.CreateChildArticleCommand>(), "article_child", "ArticleChildAdd32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_NEW_CHILD_ITEM" },
                     new ToolbarButtonViewModel(scope, new ShowChildValuesCommand(scope), "article_child", "ArticleChildValues32") { ToolTipConstant = "LANG_TOOLTIP_OVERWRITTEN_VALUES" },
-                    new ToolbarButtonViewModel(scope, new MakeChildCommand(scope), "article_child", "ArticleChildMakeChild32") { ToolTipConstant = "LANG_TOOLTIP_BECOME_CHILD_OF" },
-                    new ToolbarButtonViewModel(scope, new RemoveFromParentCommand(scope, currentUser, removeFromParentService), "article_child", "ArticleChildRemoveFromParent32") { ToolTipConstant = "LANG_TOOLTIP_BECOME_PARENT" },
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Articles.Commands.MakeChildCommand>(), "article_child", "ArticleChildMakeChild32") { ToolTipConstant = "LANG_TOOLTIP_BECOME_CHILD_OF" },
+                    new ToolbarButtonViewModel(scope, new RemoveFromParentCommand(scope), "article_child", "ArticleChildRemoveFromParent32") { ToolTipConstant = "LANG_TOOLTIP_BECOME_PARENT" },
                 },
                 2)
             {
@@ -143,10 +153,10 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
             groups.Add(new ToolbarGroupViewModel(
                 new[]
                 {
-                    new ToolbarButtonViewModel(scope, new CreateSubCommand(scope), "article_sub", "ArticleSubAdd32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_NEW_SUB_ITEM" },
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Articles.Commands.CreateSubCommand>(), "article_sub", "ArticleSubAdd32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_NEW_SUB_ITEM" },
                     new ToolbarButtonViewModel(scope, new DeleteSubCommand(scope, executer), "article_sub", "ArticleSubDelete32") { ToolTipConstant = "LANG_TOOLTIP_DELETE_SUB_ITEM" },
                     new ToolbarButtonViewModel(scope, new CopySubArticlesFromCommand(scope, new CopySubsService(executer)), "common", "CopyFrom32") { ToolTipConstant = "LANG_TOOLTIP_COPY_FROM" },
-                    new ToolbarButtonViewModel(scope, new ShowSubArticlePropertiesCommand(scope, executer), "article_sub", "ArticleSub32") { ToolTipConstant = "LANG_OPEN_SUB_ARTICLE" }
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Articles.Commands.ShowSubArticlePropertiesCommand>(), "article_sub", "ArticleSub32") { ToolTipConstant = "LANG_OPEN_SUB_ARTICLE" }
                 },
                 2)
             {
@@ -154,15 +164,15 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
                 LargeImageSource = IconManager.GetArticleSubImage("ArticleSub32"),
             });
 
-            // Passes columns: 0 as a named argument, as the later groups do, in place of the fixed
+            // Passes buttonScaleLimit: 0 as a named argument, as the later groups do, in place of the fixed
             // column counts used by the first two groups.
             groups.Add(new ToolbarGroupViewModel(
                 new[]
                 {
-                    new ToolbarButtonViewModel(scope, new CreateRoomOccurrenceCommand(scope, projectBase, executer), "occurrence", "OccurrenceInRoomAdd32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_ADD_TO_ROOM" },
-                    new ToolbarButtonViewModel(scope, new CreateComponentCommand(scope, componentFactory, projectBase), "occurrence", "OccurrenceInSystemAdd32") { ToolTipConstant = "LANG_TOOLTIP_NEW_COMPONENT", UseLargeIcon = true }
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Rooms.Commands.CreateRoomOccurrenceCommand>(), "occurrence", "OccurrenceInRoomAdd32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_ADD_TO_ROOM" },
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Systems.Commands.CreateComponentCommand>(), "occurrence", "OccurrenceInSystemAdd32") { ToolTipConstant = "LANG_TOOLTIP_NEW_COMPONENT", UseLargeIcon = true }
                 },
-                columns: 0)
+                buttonScaleLimit: 0)
             {
                 Header = Language.GetLang("LANG_OCCURRENCE"),
                 LargeImageSource = IconManager.GetOccurrenceImage("Occurrence32"),
@@ -173,14 +183,14 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
             groups.Add(new ToolbarGroupViewModel(
                 new[]
                 {
-                    new ToolbarButtonViewModel(scope, new CreateProductForArticleCommand(scope, currentUser), "product", "ProductAdd32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_NEW_ARTICLE_PRODUCT" },
-                    new ToolbarButtonViewModel(scope, new CopyProductCommand(scope, currentUser, productService), "common", "Copy32") { ToolTipConstant = "LANG_TOOLTIP_COPY_PRODUCT" },
-                    new ToolbarButtonViewModel(scope, new DeleteProductCommand(scope, currentUser, executer), "product", "ProductDelete32") { ToolTipConstant = "LANG_TOOLTIP_DELETE_PRODUCT" },
-                    new ToolbarButtonViewModel(scope, new AddProductImageCommand(scope, currentUser, executer, messageBoxService, ImageServiceResolver.Instance), "file", "FileImage60"){ToolTipConstant = "LANG_TOOLTIP_IMAGE_ADD_IMAGE_TO_PRODUCT"},
-                    new ToolbarButtonViewModel(scope, new AddProductFileCommand(scope, preferences, executer, projectBase){Multiselect = true}, "file", "FileAdd32"){ToolTipConstant = "LANG_TOOLTIP_PRODUCT_ADD_DOCUMENT"},
-                    new ToolbarButtonViewModel(scope, new LinkFilesToProductsCommand(scope, preferences, classificationService), "file", "FileLink60") { ToolTipConstant = "LANG_TOOLTIP_PRODUCT_LINK_TO_DOCUMENT" },
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Dialogs.Product.CreateProductForArticleCommand>(), "product", "ProductAdd32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_NEW_ARTICLE_PRODUCT" },
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Products.Commands.CopyProductCommand>(), "common", "Copy32") { ToolTipConstant = "LANG_TOOLTIP_COPY_PRODUCT" },
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<DeleteProductCommand>(), "product", "ProductDelete32") { ToolTipConstant = "LANG_TOOLTIP_DELETE_PRODUCT" },
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Images.Commands.AddImageForEntityCommand<Domain.Product>>(), "file", "FileImage60"){ToolTipConstant = "LANG_TOOLTIP_IMAGE_ADD_IMAGE_TO_PRODUCT"},
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Files.AddProductFileCommand>(), "file", "FileAdd32"){ToolTipConstant = "LANG_TOOLTIP_PRODUCT_ADD_DOCUMENT"},
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Files.LinkFilesToProductsCommand>(), "file", "FileLink60") { ToolTipConstant = "LANG_TOOLTIP_PRODUCT_LINK_TO_DOCUMENT" },
                 },
-                columns: 0)
+                buttonScaleLimit: 0)
             {
                 Header = Language.GetLang("LANG_PRODUCT"),
                 LargeImageSource = IconManager.GetProductImage("Product32"),
@@ -190,14 +200,14 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
             // classification group below shows only while the classification pane has focus. Their
             // yellow background marks them as context groups, the same as the search group, so a
             // new focus-dependent group should get both the rule and the background.
-            groups.Add(new ArticleLevelToolbarGroupViewModel(scope,
+            groups.Add(new ArticleLevelToolbarGroupViewModel(perspectiveScope,
                 new[]
                 {
-                    new ToolbarButtonViewModel(scope, new CreateArticleLevelCommand(scope), "article_group", "ArticleGroupAdd32"){UseLargeIcon = true},
-                    new ToolbarButtonViewModel(scope, new DeleteArticleLevelCommand(scope, currentUser), "article_group", "ArticleGroupDelete32") { UseLargeIcon = true },
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Articles.Commands.CreateArticleLevelCommand>(), "article_group", "ArticleGroupAdd32"){UseLargeIcon = true},
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Articles.Commands.DeleteArticleLevelCommand>(), "article_group", "ArticleGroupDelete32") { UseLargeIcon = true },
                 },
-                columns: 0,
-                visibilityRules: new VisibilityRules { new HideIfArticleLevelTreeNotInFocusRule(scope) })
+                buttonScaleLimit: 0,
+                visibilityRules: new VisibilityRules { new Desktop.Articles.VisibilityRules.HideIfArticleLevelTreeNotInFocusRule(perspectiveScope) })
             {
                 Header = Language.GetLang("LANG_ARTICLE_LEVEL"),
                 LargeImageSource = IconManager.GetArticleGroupImage("ArticleGroup32"),
@@ -206,14 +216,14 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 
             // Uses its own group view model type, as the article level group does, instead of the
             // plain ToolbarGroupViewModel used by the always-visible groups.
-            groups.Add(new ClassificationToolbarGroupViewModel(scope,
+            groups.Add(new ClassificationToolbarGroupViewModel(perspectiveScope,
                 new[]
                 {
-                    new ToolbarButtonViewModel(scope, new CreateClassificationEntryCommand(scope), "classification", "ClassificationAdd32") { UseLargeIcon = true },
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Classification.Commands.CreateClassificationEntryCommand>(), "classification", "ClassificationAdd32") { UseLargeIcon = true },
                     new ToolbarButtonViewModel(scope, new DeleteClassificationEntryCommand(scope, currentUser), "classification", "ClassificationDelete32") { UseLargeIcon = true }
                 },
-                columns: 0,
-                visibilityRules: new VisibilityRules { new HideIfClassificationPaneNotInFocusRule(scope) })
+                buttonScaleLimit: 0,
+                visibilityRules: new VisibilityRules { new Desktop.Common.HideIfClassificationPaneNotInFocusRule(perspectiveScope) })
             {
                 Header = Language.GetLang("LANG_CLASSIFICATION"),
                 LargeImageSource = IconManager.GetClassificationImage("Classification32"),
@@ -227,7 +237,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
             groups.Add(new ToolbarGroupViewModel(
                 new[]
                 {
-                    new ToolbarButtonViewModel(scope, new EditSearchCommand(scope, currentUser, executer, new SearchColumnDefinitionBuilder()), "common", "Magnifier48"){ToolTipConstant = "LANG_TOOLTIP_EDIT_SEARCH", UseLargeIcon = true,
+                    new ToolbarButtonViewModel(scope, new EditSearchCommand(scope, currentUser, executer, Frontend.Infrastructure.DI.Container.Instance.Get<Desktop.Common.Filter.SearchColumnDefinitionBuilder>()), "common", "Magnifier48"){ToolTipConstant = "LANG_TOOLTIP_EDIT_SEARCH", UseLargeIcon = true,
                         VisibilityRules = new VisibilityRules
                         {
                             new HideIfNoSearchSelectionRule(scope),
@@ -239,14 +249,14 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
                         {
                             new HideIfNoSavedSearchSelectionRule(scope), 
                             new HideIfNoViewableSearchSelectionRule(scope),
-                            new HideIfNoEditableSearchSelectionRule(scope, currentUser)
+                            new Desktop.Common.HideIfNoEditableSearchSelectionRule(perspectiveScope, currentUser)
                         }
                     },
-                    new ToolbarButtonViewModel(scope, new ClearSearchCommand(scope), "common", "Remove"){ToolTipConstant = "LANG_TOOLTIP_CLEAR_SEARCH", UseLargeIcon = true,
+                    new ToolbarButtonViewModel(scope, commandFactory.Create<ClearSearchCommand>(), "common", "Remove"){ToolTipConstant = "LANG_TOOLTIP_CLEAR_SEARCH", UseLargeIcon = true,
                         VisibilityRules = new VisibilityRules { new HideIfNoSearchSelectionRule(scope) },
                     }
                 },
-                columns: 0,
+                buttonScaleLimit: 0,
                 visibilityRules: new VisibilityRules { new HideIfNoSearchSelectionRule(scope) })
             {
                 Header = Language.GetLang("LANG_SEARCH"),
