@@ -3,16 +3,14 @@ using System.Collections.Generic;
 using Desktop.Common.Focus;
 using Desktop.Common.Toolbar.Controls;
 using Domain;
-using Torvoza.Galtenix.Classes;
-using SYVARO.Articles.ViewModels;
-using SYVARO.Files.ViewModels;
-using SYVARO.Navigation;
-using SYVARO.Occurrences.ViewModels;
-using SYVARO.Pictures.Models;
-using SYVARO.Pictures.ViewModels;
+using Desktop.Articles.ViewModels;
+using Desktop.Common.Classification.ViewModels;
+using Desktop.Common.Files;
+using Desktop.Common.Images.ViewModels;
+using Desktop.Common.Occurrences;
 using Desktop.Common.Products;
 using Desktop.Common.Specification.ViewModels;
-using SYVARO.Systems.SystemBrowser;
+using SystemBrowserViewModel = Desktop.Systems.Lists.ComponentsViewModel;
 using Desktop.Systems.Lists;
 using SubArticle = Domain.SubArticle;
 
@@ -35,8 +33,8 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.FocusRules
             this.Add(new Tuple<Type, Type>(typeof(Product), typeof(ProductListViewModel)), TabType.Articles);
             this.Add(new Tuple<Type, Type>(typeof(Article), typeof(SpecificationPaneViewModel)), TabType.Articles);
             this.Add(new Tuple<Type, Type>(typeof(Product), typeof(SpecificationPaneViewModel)), TabType.Articles);
-            this.Add(new Tuple<Type, Type>(typeof(ArticleLevel), typeof(ArticleLevelTreeViewModel)), TabType.Articles);
-            this.Add(new Tuple<Type, Type>(typeof(ClassificationEntry), typeof(ClassificationPaneViewModel)), TabType.Articles);
+            this.Add(new Tuple<Type, Type>(typeof(ArticleLevel), typeof(ArticleLevelLazyNavigationPaneViewModel)), TabType.Articles);
+            this.Add(new Tuple<Type, Type>(typeof(ClassificationEntry), typeof(ClassificationTabViewModel)), TabType.Articles);
 
             this.Add(new Tuple<Type, Type>(typeof(Occurrence), typeof(OccurrenceListViewModel)), TabType.Occurrences);
             this.Add(new Tuple<Type, Type>(typeof(TemplateOccurrence), typeof(TemplateOccurrenceListViewModel)), TabType.Occurrences);
@@ -47,7 +45,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.FocusRules
 
             this.Add(new Tuple<Type, Type>(typeof(File), typeof(FilePanelViewModel)), TabType.Files);
 
-            this.Add(new Tuple<Type, Type>(typeof(PictureInfo), typeof(PicturesViewModel)), TabType.Pictures);
+            this.Add(new Tuple<Type, Type>(typeof(Image), typeof(ImagePaneViewModel)), TabType.Pictures);
         }
     }
 }

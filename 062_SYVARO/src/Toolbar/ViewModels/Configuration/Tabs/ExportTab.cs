@@ -1,9 +1,12 @@
 using System.Collections.Generic;
+using Desktop.Common.Commands;
 using Desktop.Common.Lists.Commands;
 using Desktop.Common.Toolbar.Controls;
 using Desktop.Common.VisibilityRules;
 using IVisibilityRule = Desktop.Common.IVisibilityRule;
 using Frontend.WPF.Icons;
+using Infrastructure.Framework.Configuration;
+using Ninject;
 using Torvoza.Galtenix.Language;
 using SYVARO.VisibilityRules;
 
@@ -54,7 +57,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
             // whereas the PDF group stays visible.
             result.Add(new ToolbarGroupViewModel(new[]
                                                  {
-                                                     new ToolbarButtonViewModel(scope, new ExportListToExcelCommand(scope), "export_and_report", "ExportExcel32")
+                                                     new ToolbarButtonViewModel(scope, Configure.Instance.Container.Get<ICommandFactory>().Create<ExportListToExcelCommand>(), "export_and_report", "ExportExcel32")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_EXPORT_LIST_TO_EXCEL"

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Desktop.Common.Commands;
 using Desktop.Common.Images.Commands;
 using Desktop.Common.Toolbar.Controls;
 using Desktop.Common.VisibilityRules;
@@ -7,6 +8,8 @@ using Domain;
 using Domain.Services.Images;
 using Frontend.WPF.Icons;
 using Frontend.WPF.Services;
+using Infrastructure.Framework.Configuration;
+using Ninject;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using SYVARO.VisibilityRules;
@@ -49,37 +52,40 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
         {
             var result = new List<ToolbarGroupViewModel>();
+            // The image commands are the desktop's (raised in their own perspective scope), built as
+            // the desktop builds them.
+            var commands = Configure.Instance.Container.Get<ICommandFactory>();
 
             // There is one unnamed group with no header or large image, unlike the groups in the
             // other tabs.
             result.Add(new ToolbarGroupViewModel(new[]
                                                  {
-                                                     new ToolbarButtonViewModel(scope, new AddImageCommandBase(scope, currentUser, new SqlExecuter(), messageBoxService, ImageServiceResolver.Instance), "file", "FileImage60")
+                                                     new ToolbarButtonViewModel(scope, commands.Create<AddImageCommandBase>(), "file", "FileImage60")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_ADD_IMAGE_TO_ITEM"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, new DeleteCommand(scope, currentUser, new SqlExecuter(), ImageServiceResolver.Instance), "common", "RemoveCircle")
+                                                     new ToolbarButtonViewModel(scope, commands.Create<DeleteImageCommand>(), "common", "RemoveCircle")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_DELETE_IMAGE"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, new DownloadCommand(scope), "common", "CloudDownload")
+                                                     new ToolbarButtonViewModel(scope, commands.Create<DownloadImageCommand>(), "common", "CloudDownload")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_DOWNLOAD"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, new UpCommand(scope, currentUser, new SqlExecuter(), ImageServiceResolver.Instance), "common", "ArrowUp")
+                                                     new ToolbarButtonViewModel(scope, commands.Create<MoveUpImageCommand>(), "common", "ArrowUp")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_UP"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, new DownCommand(scope, currentUser, new SqlExecuter(), ImageServiceResolver.Instance), "common", "ArrowDown")
+                                                     new ToolbarButtonViewModel(scope, commands.Create<MoveDownImageCommand>(), "common", "ArrowDown")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_DOWN"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, new RotateCommand(scope, currentUser, new SqlExecuter(), ImageServiceResolver.Instance), "common", "Redo")
+                                                     new ToolbarButtonViewModel(scope, commands.Create<RotateImageCommand>(), "common", "Redo")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_ROTATE"
@@ -89,7 +95,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_COPY"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, new ViewCommand(scope), "common", "Expand")
+                                                     new ToolbarButtonViewModel(scope, commands.Create<ShowFullSizeImageCommand>(), "common", "Expand")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_VIEW_IMAGE_FULLSCREEN"

@@ -1,11 +1,14 @@
 using System.Collections.Generic;
 using Desktop.Common.ChangeList;
+using Desktop.Common.Commands;
 using Desktop.Common.Notification;
 using Desktop.Common.Toolbar.Controls;
 using Domain.Services.ChangeLists;
 using Torvoza.Galtenix.Language;
 using SYVARO.Articles.Commands;
 using SYVARO.Log.LogEntryList;
+using Infrastructure.Framework.Configuration;
+using Ninject;
 
 namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 {
@@ -32,6 +35,8 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 		protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
 		{
 			List<ToolbarGroupViewModel> groups = new List<ToolbarGroupViewModel>();
+			// The change list command is the desktop's (raised in its own perspective scope).
+			ChangeListCommand changeListCommand = Configure.Instance.Container.Get<ICommandFactory>().Create<ChangeListCommand>();
 
 			// This group passes 2 where the other groups pass 0, and null instead of a rule set,
 			// so it has no visibility rules.
@@ -50,7 +55,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 						UseLargeIcon = true,
 						ToolTipConstant = "LANG_HISTORY",
 					},
-					new ToggleRefreshableIconToolbarButtonViewModel(scope, new ChangeListCommand(scope, changeListService), "common", "ChangeList", "ChangeList")
+					new ToggleRefreshableIconToolbarButtonViewModel(changeListCommand.Scope, changeListCommand, "ChangeList", "ChangeList")
 					{
 						UseLargeIcon = true,
 						ToolTipConstant = "LANG_START_SESSION_LOG_CHANGE_LIST",

@@ -1,19 +1,22 @@
 using System.Collections.Generic;
+using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
 using Desktop.Common.Lists.Commands;
 using Desktop.Common.Notification;
 using Desktop.Common.Toolbar.Controls;
 using Domain;
 using Frontend.WPF.Icons;
+using Infrastructure.Framework.Configuration;
+using Ninject;
 using Torvoza.Galtenix.Language;
-using SYVARO.Articles.ViewModels;
-using SYVARO.Files.ViewModels;
+using Desktop.Articles.ViewModels;
+using Desktop.Common.Files;
 using SYVARO.MainWindow.Layout;
-using SYVARO.Occurrences.ViewModels;
+using Desktop.Common.Occurrences;
 using Desktop.Common.Products;
 using Desktop.Common.Specification.ViewModels;
-using SYVARO.Systems.SystemBrowser;
-using SYVARO.Systems.SystemGraph;
+using SystemBrowserViewModel = Desktop.Systems.Lists.ComponentsViewModel;
+using Desktop.Systems.SystemGraph;
 using Desktop.Systems.Lists;
 using SYVARO.VisibilityRules;
 
@@ -53,6 +56,8 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
         {
             var result = new List<ToolbarGroupViewModel>();
+            // The list commands are the desktop's (raised in their own perspective scope).
+            var commands = Configure.Instance.Container.Get<ICommandFactory>();
 
             // The order of this list is the order the toggle buttons appear in the show/hide
             // group.
@@ -104,7 +109,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
                                                         ToolTipConstant = "LANG_TOOLTIP_DOCUMENTS"
                                 },
 
-                new TogglePaneButtonViewModel<Desktop.Common.Images.ViewModels.ImagesViewModel>(scope, Language.GetLang("LANG_PICTURES"))
+                new TogglePaneButtonViewModel<Desktop.Common.Images.ViewModels.ImagePaneViewModel>(scope, Language.GetLang("LANG_PICTURES"))
                 {
                     IconGroup = "article_group",
                     Icon = "ArticleGroup32",
@@ -164,7 +169,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
             {
                 new ToolbarButtonViewModel(
                     scope,
-                    new AddRemoveColumnsCommand(scope),
+                    commands.Create<AddRemoveColumnsCommand>(),
                     "common",
                     "AddRemoveColumns32")
                 {
@@ -173,7 +178,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
                 },
                 new ToolbarButtonViewModel(
                     scope,
-                    new ExportListToExcelCommand(scope), 
+                    commands.Create<ExportListToExcelCommand>(), 
                     "export_and_report",
                     "ExportExcel32")
                 {
