@@ -1,5 +1,6 @@
 using System.Collections.Generic;
-using SYVARO.Files.Commands;
+using Desktop.Common.FileClassifications.Commands;
+using Desktop.Common.Files;
 
 namespace SYVARO.Toolbar.ViewModels.Configuration
 {
@@ -32,11 +33,15 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
 
         private readonly IProject project;
 
+        /// <summary>
+        /// Builds the current generation's commands in the perspective of this toolbar.
+        /// </summary>
+        private readonly ICommandFactory commandFactory;
         private readonly Mediator scope;
 
         /// <summary>
         /// All dependencies are stored as given and used only when BuildMenu runs. Each call to
-        /// BuildMenu builds new command instances from them.
+        /// BuildMenu builds new command instances (the desktop's, from its command factory).
         /// </summary>
         public DocumentPerspectiveToolbarConfiguration(
             Mediator scope,
@@ -44,9 +49,11 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
             IFileServicePreferences preferences,
             ISqlExecuter executer,
             IProject project,
-            IFileClassificationService classificationService)
+            IFileClassificationService classificationService,
+            ICommandFactory commandFactory)
         {
             this.scope = scope;
+            this.commandFactory = commandFactory;
             this.currentUser = currentUser;
             this.preferences = preferences;
             this.executer = executer;
@@ -70,21 +77,17 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
                                    {
                                        new ToolbarButtonViewModel(
                                            scope,
-                                           new CreateFileClassificationCommand(scope, this.currentUser),
+                                           commandFactory.Create<CreateFileClassificationCommand>(),
                                            "classification",
                                            "ClassificationAdd32")
                                            {
-                                               // The move up and down commands also take the
-                                               // classification service. Create and delete do not,
-                                               // so only reordering reaches it through this
-                                               // configuration.
                                                UseLargeIcon = true,
                                                ToolTipConstant =
                                                    "LANG_TOOLTIP_NEW_DOCUMENT_CLASSIFICATION"
                                            },
                                        new ToolbarButtonViewModel(
                                            scope,
-                                           new DeleteFileClassificationCommand(scope, this.currentUser),
+                                           commandFactory.Create<DeleteFileClassificationCommand>(),
                                            "classification",
                                            "ClassificationDelete32")
                                            {
@@ -94,10 +97,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
                                            },
                                        new ToolbarButtonViewModel(
                                            scope,
-                                           new MoveFileClassificationPositionUpCommand(
-                                               scope,
-                                               this.classificationService,
-                                               this.currentUser),
+                                           commandFactory.Create<MoveFileClassificationPositionUpCommand>(),
                                            "classification",
                                            "ClassificationMoveUp32")
                                            {
@@ -107,10 +107,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
                                            },
                                        new ToolbarButtonViewModel(
                                            scope,
-                                           new MoveFileClassificationPositionDownCommand(
-                                               scope,
-                                               this.classificationService,
-                                               this.currentUser),
+                                           commandFactory.Create<MoveFileClassificationPositionDownCommand>(),
                                            "classification",
                                            "ClassificationMoveDown32")
                                            {
@@ -140,28 +137,16 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
                                    {
                                        new ToolbarButtonViewModel(
                                            scope,
-                                           new AddProjectFileCommand(
-                                               scope,
-                                               this.currentUser,
-                                               this.preferences,
-                                               this.executer,
-                                               this.project),
+                                           commandFactory.Create<AddFileAndLinkToCommand>(),
                                            "file",
                                            "FileAdd32")
                                            {
-                                               // Add and delete take the SQL executer, while open
-                                               // and download take only the user and preferences.
-                                               // Of these, only add receives the project.
                                                UseLargeIcon = true,
                                                ToolTipConstant = "LANG_TOOLTIP_ADD_PROJECT_DOCUMENT"
                                            },
                                        new ToolbarButtonViewModel(
                                            scope,
-                                           new DeleteFileCommand(
-                                               scope,
-                                               this.currentUser,
-                                               this.preferences,
-                                               this.executer),
+                                           commandFactory.Create<DeleteFileCommand>(),
                                            "file",
                                            "FileDelete32")
                                            {
@@ -170,10 +155,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
                                            },
                                        new ToolbarButtonViewModel(
                                            scope,
-                                           new OpenFileCommand(
-                                               scope,
-                                               this.currentUser,
-                                               this.preferences),
+                                           commandFactory.Create<OpenFileCommand>(),
                                            "file",
                                            "FileOpen32")
                                            {
@@ -182,10 +164,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
                                            },
                                        new ToolbarButtonViewModel(
                                            scope,
-                                           new DownloadFileCommand(
-                                               scope,
-                                               this.currentUser,
-                                               this.preferences),
+                                           commandFactory.Create<DownloadFileCommand>(),
                                            "file",
                                            "FileDownload32")
                                            {
@@ -205,7 +184,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
                                    {
                                        new ToolbarButtonViewModel(
                                            scope,
-                                           new SwitchIconsListCommand(scope),
+                                           commandFactory.Create<SwitchIconsListCommand>(),
                                            "common",
                                            "WindowList260")
                                            {

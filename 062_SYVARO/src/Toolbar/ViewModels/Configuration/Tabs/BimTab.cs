@@ -9,8 +9,12 @@ using Integration.Concepts;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using SYVARO.ExternalSystems.Commands;
-using SYVARO.ExternalSystems.OccurrenceComparison;
-using SYVARO.ExternalSystems.ViewModels;
+using ArticleMatchResultCommand = Desktop.Ifc.Commands.ArticleMatchResultCommand;
+using OpenImportSystemsCommand = Desktop.Ifc.Commands.OpenImportSystemsCommand;
+using RoomMatchResultCommand = Desktop.Ifc.Commands.RoomMatchResultCommand;
+using SynchronizeArticleWithIfcCommand = Desktop.Ifc.Commands.SynchronizeArticleWithIfcCommand;
+using SystemMatchResultCommand = Desktop.Ifc.Commands.SystemMatchResultCommand;
+using OccurrenceComparisonListViewModel = Desktop.Common.Occurrences.ExternalComparison.OccurrenceMatchListInArticlePerspectivePaneViewModel;
 using SYVARO.VisibilityRules;
 using IfcViewerViewModel = Desktop.Ifc.IfcViewerViewModel;
 
@@ -27,6 +31,10 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 		private readonly ISqlExecuter executer;
 		private readonly IIfcConnectionStatus ifcConnectionStatus;
 		private readonly ProjectBase projectBase;
+		/// <summary>
+		/// Builds the current generation's commands in the perspective of this toolbar.
+		/// </summary>
+		private readonly ICommandFactory commandFactory;
 		private readonly Mediator scope;
 
 		/// <summary>
@@ -37,10 +45,12 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 					  ProjectBase projectBase,
 					  IIfcConnectionStatus ifcConnectionStatus,
 					  ISqlExecuter executer,
-					  IUserPermission currentUser)
+					  IUserPermission currentUser,
+					  ICommandFactory commandFactory)
 			: base(TabType.Bim, TabFocusBehavior.IsAlwaysVisible)
 		{
 			this.scope = scope;
+			this.commandFactory = commandFactory;
 			this.projectBase = projectBase;
 			this.ifcConnectionStatus = ifcConnectionStatus;
 			this.executer = executer;
@@ -141,7 +151,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 			groups.Add(new ToolbarGroupViewModel(
 				new ToolbarButtonViewModel[]
 				{
-					new ToolbarButtonViewModel(scope, new SynchronizeArticleWithIfcCommand(scope), "common", "Synchronize60")
+					new ToolbarButtonViewModel(scope, commandFactory.Create<SynchronizeArticleWithIfcCommand>(), "common", "Synchronize60")
 					{
 						UseLargeIcon = true,
 						ToolTipConstant = "LANG_TOOLTIP_SYNCHRONIZE_WITH_MODEL"
@@ -158,13 +168,13 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 			groups.Add(new ToolbarGroupViewModel(
 				new ToolbarButtonViewModel[]
 				{
-					new ToolbarButtonViewModel(scope, new ArticleMatchResultCommand(scope))
+					new ToolbarButtonViewModel(scope, commandFactory.Create<ArticleMatchResultCommand>())
 					{
 						Image = "Link_30.png",
 						UseLargeIcon = true,
 						ToolTipConstant = "LANG_TOOLTIP_ITEM_MATCH"
 					},
-					new ToolbarButtonViewModel(scope, new RoomMatchResultCommand(scope))
+					new ToolbarButtonViewModel(scope, commandFactory.Create<RoomMatchResultCommand>())
 					{
 						Image = "Link_30.png",
 						UseLargeIcon = true,
@@ -191,19 +201,17 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 			Desktop.Common.VisibilityRules.VisibilityRules systemRules = new Desktop.Common.VisibilityRules.VisibilityRules(null);
 			systemRules.Add(new HideIfNotConnectedToIFCRule(projectBase));
 
-			// The import and system-match commands take executer and projectBase; import also
-			// takes currentUser.
 			groups.Add(new ToolbarGroupViewModel(
 				new ToolbarButtonViewModel[]
 				{
-					new ToolbarButtonViewModel(scope, new OpenImportSystemsCommand(scope, executer, projectBase, currentUser))
+					new ToolbarButtonViewModel(scope, commandFactory.Create<OpenImportSystemsCommand>())
 					{
 						Image = "Arrow_Left_30.png",
 						UseLargeIcon = true,
 						ToolTipConstant = "LANG_TOOLTIP_IMPORT_IFC",
 						VisibilityRules = importRules
 					},
-					new ToolbarButtonViewModel(scope, new SystemMatchResultCommand(scope, executer, projectBase))
+					new ToolbarButtonViewModel(scope, commandFactory.Create<SystemMatchResultCommand>())
 					{
 						Image = "Link_30.png",
 						UseLargeIcon = true,

@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using Desktop.Common.Commands;
+using Desktop.Common.FileClassifications.Commands;
+using Desktop.Common.Files;
 using Desktop.Common.Notification;
 using Desktop.Common.Toolbar.Controls;
 using Domain;
@@ -7,7 +10,6 @@ using Frontend.Infrastructure;
 using Infrastructure.Data;
 using Infrastructure.FileService;
 using Torvoza.Galtenix.Language;
-using SYVARO.Files.Commands;
 using SYVARO.VisibilityRules;
 
 namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
@@ -23,6 +25,10 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 		private readonly ISqlExecuter executer;
 		private readonly IFileServicePreferences preferences;
 		private readonly IProject project;
+		/// <summary>
+		/// Builds the current generation's commands in the perspective of this toolbar.
+		/// </summary>
+		private readonly ICommandFactory commandFactory;
 		private readonly Mediator scope;
 
 		public DocumentPerspectiveDocumentsTab(Mediator scope,
@@ -30,10 +36,12 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 											   IFileServicePreferences preferences,
 											   ISqlExecuter executer,
 											   IProject project,
-											   IFileClassificationService classificationService)
+											   IFileClassificationService classificationService,
+											   ICommandFactory commandFactory)
 			: base(TabType.Documents, TabFocusBehavior.IsAlwaysVisible)
 		{
 			this.scope = scope;
+			this.commandFactory = commandFactory;
 			this.currentUser = currentUser;
 			this.preferences = preferences;
 			this.executer = executer;
@@ -54,22 +62,22 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 			groups.Add(new ToolbarGroupViewModel(
 				new ToolbarButtonViewModel[]
 				{
-					new ToolbarButtonViewModel(scope, new CreateFileClassificationCommand(scope, currentUser), "classification", "ClassificationAdd32")
+					new ToolbarButtonViewModel(scope, commandFactory.Create<CreateFileClassificationCommand>(), "classification", "ClassificationAdd32")
 					{
 						UseLargeIcon = true,
 						ToolTipConstant = "LANG_TOOLTIP_NEW_DOCUMENT_CLASSIFICATION"
 					},
-					new ToolbarButtonViewModel(scope, new DeleteFileClassificationCommand(scope, currentUser), "classification", "ClassificationDelete32")
+					new ToolbarButtonViewModel(scope, commandFactory.Create<DeleteFileClassificationCommand>(), "classification", "ClassificationDelete32")
 					{
 						UseLargeIcon = true,
 						ToolTipConstant = "LANG_TOOLTIP_DELETE_DOCUMENT_CLASSIFICATION"
 					},
-					new ToolbarButtonViewModel(scope, new MoveFileClassificationPositionUpCommand(scope, classificationService, currentUser), "classification", "ClassificationMoveUp32")
+					new ToolbarButtonViewModel(scope, commandFactory.Create<MoveFileClassificationPositionUpCommand>(), "classification", "ClassificationMoveUp32")
 					{
 						UseLargeIcon = true,
 						ToolTipConstant = "LANG_TOOLTIP_MOVE_DOCUMENT_CLASSIFICATION_UP"
 					},
-					new ToolbarButtonViewModel(scope, new MoveFileClassificationPositionDownCommand(scope, classificationService, currentUser), "classification", "ClassificationMoveDown32")
+					new ToolbarButtonViewModel(scope, commandFactory.Create<MoveFileClassificationPositionDownCommand>(), "classification", "ClassificationMoveDown32")
 					{
 						UseLargeIcon = true,
 						ToolTipConstant = "LANG_TOOLTIP_MOVE_DOCUMENT_CLASSIFICATION_DOWN"
@@ -84,22 +92,22 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 			groups.Add(new ToolbarGroupViewModel(
 				new ToolbarButtonViewModel[]
 				{
-					new ToolbarButtonViewModel(scope, new AddProjectFileCommand(scope, currentUser, preferences, executer, project), "file", "FileAdd32")
+					new ToolbarButtonViewModel(scope, commandFactory.Create<AddFileAndLinkToCommand>(), "file", "FileAdd32")
 					{
 						UseLargeIcon = true,
 						ToolTipConstant = "LANG_TOOLTIP_ADD_PROJECT_DOCUMENT"
 					},
-					new ToolbarButtonViewModel(scope, new DeleteFileCommand(scope, currentUser, preferences, executer), "file", "FileDelete32")
+					new ToolbarButtonViewModel(scope, commandFactory.Create<DeleteFileCommand>(), "file", "FileDelete32")
 					{
 						UseLargeIcon = true,
 						ToolTipConstant = "LANG_TOOLTIP_DELETE_DOCUMENT"
 					},
-					new ToolbarButtonViewModel(scope, new OpenFileCommand(scope, currentUser, preferences), "file", "FileOpen32")
+					new ToolbarButtonViewModel(scope, commandFactory.Create<OpenFileCommand>(), "file", "FileOpen32")
 					{
 						UseLargeIcon = true,
 						ToolTipConstant = "LANG_TOOLTIP_OPEN_DOCUMENT"
 					},
-					new ToolbarButtonViewModel(scope, new DownloadFileCommand(scope, currentUser, preferences), "file", "FileDownload32")
+					new ToolbarButtonViewModel(scope, commandFactory.Create<DownloadFileCommand>(), "file", "FileDownload32")
 					{
 						UseLargeIcon = true,
 						ToolTipConstant = "LANG_TOOLTIP_DOWNLOAD_DOCUMENTS"
@@ -113,7 +121,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 			groups.Add(new ToolbarGroupViewModel(
 				new ToolbarButtonViewModel[]
 				{
-					new ToolbarButtonViewModel(scope, new SwitchIconsListCommand(scope), "common", "WindowList260")
+					new ToolbarButtonViewModel(scope, commandFactory.Create<SwitchIconsListCommand>(), "common", "WindowList260")
 					{
 						UseLargeIcon = true,
 						ToolTipConstant = "LANG_TOOLTIP_DOCUMENT_SWITCH_VIEW"

@@ -8,8 +8,11 @@ using Frontend.WPF.Icons;
 using Infrastructure.Data;
 using Infrastructure.FileService;
 using Torvoza.Galtenix.Language;
-using SYVARO.Files.Commands;
+using Desktop.Common.Commands;
+using Desktop.Common.Files;
 using SYVARO.VisibilityRules;
+using Desktop.Common.MainViews;
+using HideIfFilePanelNotVisibleRule = Desktop.Common.HideIfFilePanelNotVisibleRule;
 
 namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 {
@@ -24,6 +27,14 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         private readonly ISqlExecuter executer;
         private readonly IFileServicePreferences preferences;
         private readonly IProject projectBase;
+        /// <summary>
+        /// Builds the current generation's commands in the perspective of this toolbar.
+        /// </summary>
+        private readonly ICommandFactory commandFactory;
+        /// <summary>
+        /// The perspective module whose views the file panel rule watches.
+        /// </summary>
+        private readonly IPerspectiveModule module;
         private readonly Desktop.Common.Notification.Mediator scope;
 
         public DocumentsTab(Desktop.Common.Notification.Mediator scope,
@@ -31,12 +42,13 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
                             IUser currentUser,
                             IFileServicePreferences preferences,
                             ISqlExecuter executer,
-                            IFileClassificationService classificationService)
+                            IFileClassificationService classificationService,
+                            ICommandFactory commandFactory, IPerspectiveModule module)
             : base(TabType.Permanent)
         {
-            // Every command built in OnBuildGroups receives these fields, so they must all be
-            // assigned before the base class calls that method.
             this.scope = scope;
+            this.commandFactory = commandFactory;
+            this.module = module;
             this.projectBase = projectBase;
             this.currentUser = currentUser;
             this.preferences = preferences;
@@ -56,7 +68,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         {
             return new List<IVisibilityRule>
                     {
-                        new HideIfFilePanelNotVisibleRule(scope)
+                        new HideIfFilePanelNotVisibleRule(module)
                     };
         }
 
@@ -72,37 +84,37 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
             // details button use the "FileOpen32" icon, so only their tooltips tell them apart.
             result.Add(new ToolbarGroupViewModel(new[]
                                                  {
-                                                     new ToolbarButtonViewModel(scope, new AddArticleFileCommand(scope, preferences, executer, projectBase) {Multiselect = true}, "file", "FileAdd32")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<AddArticleFileCommand>(), "file", "FileAdd32")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_ITEM_ADD_DOCUMENT"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, new DeleteFileCommand(scope, currentUser, preferences, executer), "file", "FileDelete32")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<DeleteFileCommand>(), "file", "FileDelete32")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_DELETE_DOCUMENT"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, new LinkFilesToArticlesCommand(scope, preferences, classificationService, "LANG_LINK_TO_TYPE"), "file", "FileLink60")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<LinkFilesToArticlesCommand>(link => link.TitleConstant = "LANG_LINK_TO_TYPE"), "file", "FileLink60")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_ITEM_LINK_TO_DOCUMENT"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, new OpenFileCommand(scope, currentUser, preferences), "file", "FileOpen32")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<OpenFileCommand>(), "file", "FileOpen32")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_OPEN_DOCUMENT"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, new DownloadFileCommand(scope, currentUser, preferences), "file", "FileDownload32")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<DownloadFileCommand>(), "file", "FileDownload32")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_DOWNLOAD_DOCUMENTS"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, new UnlinkFilesCommand(scope, currentUser, preferences), "file", "FileUnlink")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<UnlinkFilesCommand>(), "file", "FileUnlink")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_UNLINK_FROM_FILE"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, new OpenFileDialogCommand(scope, currentUser, preferences, executer, projectBase), "file", "FileOpen32")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<OpenFileDialogCommand>(), "file", "FileOpen32")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_SHOW_DETAILS"
@@ -119,7 +131,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
             // icons and list.
             result.Add(new ToolbarGroupViewModel(new[]
                                                  {
-                                                     new ToolbarButtonViewModel(scope, new SwitchIconsListCommand(scope), "common", "WindowList260")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<SwitchIconsListCommand>(), "common", "WindowList260")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_DOCUMENT_SWITCH_VIEW"

@@ -5,8 +5,6 @@ using Desktop.Common.Toolbar.Controls;
 using Desktop.Common.VisibilityRules;
 using IVisibilityRule = Desktop.Common.IVisibilityRule;
 using Frontend.WPF.Icons;
-using Infrastructure.Framework.Configuration;
-using Ninject;
 using Torvoza.Galtenix.Language;
 using SYVARO.VisibilityRules;
 
@@ -19,16 +17,26 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
     public class ExportTab : ToolbarTabViewModel
     {
         private readonly IMenuItemProvider reportMenuItemProvider;
+        /// <summary>
+        /// Builds the current generation's commands in the perspective of this toolbar.
+        /// </summary>
+        private readonly ICommandFactory commandFactory;
+        /// <summary>
+        /// The perspective's mediator, for the current generation's dropdowns.
+        /// </summary>
+        private readonly Frontend.Infrastructure.Notification.Mediator perspectiveScope;
         private readonly Desktop.Common.Notification.Mediator scope;
 
         /// <summary>
         /// TabFocusBehavior.Activate is passed to the base class, while DocumentsTab and ImagesTab
         /// use the single-argument base constructor.
         /// </summary>
-        public ExportTab(Desktop.Common.Notification.Mediator scope, IMenuItemProvider reportMenuItemProvider)
+        public ExportTab(Desktop.Common.Notification.Mediator scope, IMenuItemProvider reportMenuItemProvider, ICommandFactory commandFactory, Frontend.Infrastructure.Notification.Mediator perspectiveScope)
             : base(TabType.Export, TabFocusBehavior.Activate)
         {
             this.scope = scope;
+            this.commandFactory = commandFactory;
+            this.perspectiveScope = perspectiveScope;
             this.reportMenuItemProvider = reportMenuItemProvider;
 
             Header = Language.GetLang("LANG_EXPORT");
@@ -42,7 +50,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
             // list of reports is decided outside this tab.
             result.Add(new ToolbarGroupViewModel(new[]
                                                  {
-                                                     new ToolbarDropdownButtonViewModel(Language.GetLang("LANG_PDF_REPORTS"), "export_and_report", "ExportPdfColor32", scope, reportMenuItemProvider)
+                                                     new ToolbarDropdownButtonViewModel(Language.GetLang("LANG_PDF_REPORTS"), "export_and_report", "ExportPdfColor32", perspectiveScope, reportMenuItemProvider)
                                                      {
                                                          ToolTipConstant = "LANG_TOOLTIP_PDF_REPORTS",
                                                          UseLargeIcon = true
@@ -57,7 +65,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
             // whereas the PDF group stays visible.
             result.Add(new ToolbarGroupViewModel(new[]
                                                  {
-                                                     new ToolbarButtonViewModel(scope, Configure.Instance.Container.Get<ICommandFactory>().Create<ExportListToExcelCommand>(), "export_and_report", "ExportExcel32")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<ExportListToExcelCommand>(), "export_and_report", "ExportExcel32")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_EXPORT_LIST_TO_EXCEL"

@@ -8,8 +8,6 @@ using Domain;
 using Domain.Services.Images;
 using Frontend.WPF.Icons;
 using Frontend.WPF.Services;
-using Infrastructure.Framework.Configuration;
-using Ninject;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using SYVARO.VisibilityRules;
@@ -22,17 +20,22 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
     public class ImagesTab : ToolbarTabViewModel
     {
         private readonly IUserPermission currentUser;
+        /// <summary>
+        /// Builds the current generation's commands in the perspective of this toolbar.
+        /// </summary>
+        private readonly ICommandFactory commandFactory;
         private readonly Desktop.Common.Notification.Mediator scope;
         private readonly IMessageBoxService messageBoxService;
 
         /// <summary>
-        /// The constructor takes no ISqlExecuter. Each command that needs one creates its own new
-        /// SqlExecuter while the groups are built.
+        /// The constructor takes no ISqlExecuter; the image commands come from the desktop's command
+        /// factory while the groups are built.
         /// </summary>
-        public ImagesTab(Desktop.Common.Notification.Mediator scope,  IMessageBoxService messageBoxService, IUserPermission currentUser)
+        public ImagesTab(Desktop.Common.Notification.Mediator scope,  IMessageBoxService messageBoxService, IUserPermission currentUser, ICommandFactory commandFactory)
             : base(TabType.Image)
         {
             this.scope = scope;
+            this.commandFactory = commandFactory;
             this.messageBoxService = messageBoxService;
             this.currentUser = currentUser;
             Header = Language.GetLang("LANG_PICTURES");
@@ -52,40 +55,37 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
         {
             var result = new List<ToolbarGroupViewModel>();
-            // The image commands are the desktop's (raised in their own perspective scope), built as
-            // the desktop builds them.
-            var commands = Configure.Instance.Container.Get<ICommandFactory>();
 
             // There is one unnamed group with no header or large image, unlike the groups in the
             // other tabs.
             result.Add(new ToolbarGroupViewModel(new[]
                                                  {
-                                                     new ToolbarButtonViewModel(scope, commands.Create<AddImageCommandBase>(), "file", "FileImage60")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<AddImageCommandBase>(), "file", "FileImage60")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_ADD_IMAGE_TO_ITEM"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, commands.Create<DeleteImageCommand>(), "common", "RemoveCircle")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<DeleteImageCommand>(), "common", "RemoveCircle")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_DELETE_IMAGE"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, commands.Create<DownloadImageCommand>(), "common", "CloudDownload")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<DownloadImageCommand>(), "common", "CloudDownload")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_DOWNLOAD"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, commands.Create<MoveUpImageCommand>(), "common", "ArrowUp")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<MoveUpImageCommand>(), "common", "ArrowUp")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_UP"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, commands.Create<MoveDownImageCommand>(), "common", "ArrowDown")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<MoveDownImageCommand>(), "common", "ArrowDown")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_DOWN"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, commands.Create<RotateImageCommand>(), "common", "Redo")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<RotateImageCommand>(), "common", "Redo")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_ROTATE"
@@ -95,7 +95,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_COPY"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, commands.Create<ShowFullSizeImageCommand>(), "common", "Expand")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<ShowFullSizeImageCommand>(), "common", "Expand")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_VIEW_IMAGE_FULLSCREEN"

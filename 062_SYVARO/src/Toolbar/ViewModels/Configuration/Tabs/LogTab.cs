@@ -7,8 +7,6 @@ using Domain.Services.ChangeLists;
 using Torvoza.Galtenix.Language;
 using SYVARO.Articles.Commands;
 using SYVARO.Log.LogEntryList;
-using Infrastructure.Framework.Configuration;
-using Ninject;
 
 namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 {
@@ -18,6 +16,10 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 	/// </summary>
 	public class LogTab : ToolbarTabViewModel
 	{
+		/// <summary>
+		/// Builds the current generation's commands in the perspective of this toolbar.
+		/// </summary>
+		private readonly ICommandFactory commandFactory;
 		private readonly Mediator scope;
 		private readonly IChangeListService changeListService;
 
@@ -25,9 +27,10 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 		/// default(TabFocusBehavior) is the enum's zero value, unlike the explicit IsAlwaysVisible
 		/// used by the other tabs.
 		/// </summary>
-		public LogTab(Mediator scope, IChangeListService changeListService) : base(TabType.Log, default(TabFocusBehavior))
+		public LogTab(Mediator scope, IChangeListService changeListService, ICommandFactory commandFactory) : base(TabType.Log, default(TabFocusBehavior))
 		{
 			this.scope = scope;
+			this.commandFactory = commandFactory;
 			this.changeListService = changeListService;
 			Header = Language.GetLang("LANG_LOG");
 		}
@@ -35,8 +38,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 		protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
 		{
 			List<ToolbarGroupViewModel> groups = new List<ToolbarGroupViewModel>();
-			// The change list command is the desktop's (raised in its own perspective scope).
-			ChangeListCommand changeListCommand = Configure.Instance.Container.Get<ICommandFactory>().Create<ChangeListCommand>();
+			ChangeListCommand changeListCommand = commandFactory.Create<ChangeListCommand>();
 
 			// This group passes 2 where the other groups pass 0, and null instead of a rule set,
 			// so it has no visibility rules.

@@ -1,9 +1,12 @@
+using LazyArticleDialogs = System.Lazy<Desktop.Common.CommonDialogs.ICommonArticleDialogs>;
+
 namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 {
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Windows.Media;
 
+    using Desktop.Common.Commands;
     using Desktop.Common.Filter.Commands;
     using Desktop.Common.Filter.ViewModels;
     using Desktop.Common.Images.Commands;
@@ -35,6 +38,8 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
     using IUser = Domain.IUser;
     using IProject = Domain.IProject;
     using Occurrence = Domain.Occurrence;
+    using DeleteComponentService = Domain.Services.Systems.DeleteComponentService;
+    using HideIfNoEditableSearchSelectionRule = Desktop.Common.HideIfNoEditableSearchSelectionRule;
 
     /// <summary>
     /// Ribbon tab for placed equipment items. Buttons are built fresh on each OnBuildGroups call,
@@ -56,6 +61,14 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 
         private readonly Mediator scope;
 
+        /// <summary>
+        /// Builds the current generation's commands in the perspective of this toolbar;
+        /// perspectiveScope is that perspective's mediator, for its rules and dropdowns.
+        /// </summary>
+        private readonly ICommandFactory commandFactory;
+
+        private readonly Frontend.Infrastructure.Notification.Mediator perspectiveScope;
+
         private readonly IArticleSwapper swapper;
 
         private readonly IMessageBoxService messageBoxService;
@@ -66,11 +79,13 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         /// while the add, room and file commands use projectBase. Swapping them changes which
         /// project those commands act on.
         /// </summary>
-        public OccurrenceTab(Mediator scope, IProject projectBase, ISqlExecuter executer, IUser currentUser, IArticleSwapper swapper, IFileServicePreferences preferences, IFileClassificationService classificationService, Manager roomMananger, IMessageBoxService messageBoxService, IProject project)
+        public OccurrenceTab(Mediator scope, IProject projectBase, ISqlExecuter executer, IUser currentUser, IArticleSwapper swapper, IFileServicePreferences preferences, IFileClassificationService classificationService, Manager roomMananger, IMessageBoxService messageBoxService, IProject project, ICommandFactory commandFactory, Frontend.Infrastructure.Notification.Mediator perspectiveScope)
             : base(TabType.Occurrences)
         {
           this.project = project;
           this.scope = scope;
+            this.commandFactory = commandFactory;
+            this.perspectiveScope = perspectiveScope;
             this.projectBase = projectBase;
             this.executer = executer;
             this.currentUser = currentUser;
@@ -106,30 +121,30 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
             ObservableCollection<ToolbarButtonViewModel> occurrenceButtons = new ObservableCollection<ToolbarButtonViewModel>();
             // The first five buttons set UseLargeIcon. The image, document, link and open-item
             // buttons leave it unset and take the default size.
-            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, new CreateRoomOccurrenceCommand(this.scope, this.projectBase, this.executer), "occurrence", "OccurrenceInRoomAdd32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_ADD_TO_ROOM" });
+            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Rooms.Commands.CreateRoomOccurrenceCommand>(), "occurrence", "OccurrenceInRoomAdd32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_ADD_TO_ROOM" });
             // The occurrence delete command is given both a component delete service and a system
             // delete service. SystemsTab builds the same command with only a different caption.
-            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, new DeleteOccurrenceCommand(this.scope, Language.GetLang("LANG_DELETE_OCCURRENCE"),this.currentUser, new DeleteComponentService(executer, DbItemMapperManager.GetInstance<Occurrence>()), new DeleteSystemService(executer), executer), "occurrence", "OccurrenceDelete32") { UseLargeIcon = true,ToolTipConstant = "LANG_TOOLTIP_DELETE_OCCURRENCE" });
-            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, new SplitOccurrenceCommand(this.scope, Language.GetLang("LANG_SPLIT_OCCURRENCE"), this.currentUser, this.executer, this.project), "occurrence", "SplitOccurrence") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_SPLIT_OCCURRENCE" });
-            occurrenceButtons.Add(new ToolbarDropdownButtonViewModel(Language.GetLang("LANG_SWITCH_ARTICLE"), "occurrence", "OccurrenceSwap32", this.scope, new SwapArticleMenuItemProvider(this.scope, this.currentUser, this.swapper)) { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_SWAP_ITEM" });
-            // The room manager is called by method name through InvokeMethod, so renaming that
+            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, new DeleteOccurrenceCommand(this.scope, Language.GetLang("LANG_DELETE_OCCURRENCE"),this.currentUser, Frontend.Infrastructure.DI.Container.Instance.Get<DeleteComponentService>(), new DeleteSystemService(executer), executer), "occurrence", "OccurrenceDelete32") { UseLargeIcon = true,ToolTipConstant = "LANG_TOOLTIP_DELETE_OCCURRENCE" });
+            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Occurrences.Commands.SplitOccurrenceCommand>(), "occurrence", "SplitOccurrence") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_SPLIT_OCCURRENCE" });
+            occurrenceButtons.Add(new ToolbarDropdownButtonViewModel(Language.GetLang("LANG_SWITCH_ARTICLE"), "occurrence", "OccurrenceSwap32", this.perspectiveScope, new Desktop.Common.Occurrences.Providers.SwapArticleMenuItemProvider(this.perspectiveScope, this.swapper, new Desktop.Common.Commands.StaticRules.HasAtLeastLimitedEquipmentPermission(this.currentUser), new LazyArticleDialogs(() => Frontend.Infrastructure.DI.Container.Instance.Get<Desktop.Common.CommonDialogs.ICommonArticleDialogs>()), this.executer)) { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_SWAP_ITEM" });
+            // The room manager is called by method name through Send, so renaming that
             // method on the manager side breaks this button. The failure would show only when the
             // button runs, not at build time.
-            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, new OpenRoomEquipmentListCommand(scope, (roomId, eqListTypeId) => roomManager.InvokeMethod("OpenRoomArticleQuantityWindowFromSYVARO", roomId, eqListTypeId)), "occurrence", "OccurrenceInRoom32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_OPEN_ITEM_LIST" });
-            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, new AddOccurrenceImageCommand(this.scope, this.currentUser, this.executer, this.messageBoxService, ImageServiceResolver.Instance), "file", "FileImage60")
+            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, new OpenRoomEquipmentListCommand(scope, (roomId, eqListTypeId) => VulcanRTFuncs.Functions.Send(Vulcan.__Usual.op_Implicit(roomManager), "OpenRoomArticleQuantityWindowFromSYVARO", Vulcan.__Usual.op_Implicit(roomId), Vulcan.__Usual.op_Implicit(eqListTypeId))), "occurrence", "OccurrenceInRoom32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_OPEN_ITEM_LIST" });
+            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, commandFactory.Create<AddImageForEntityCommand<Occurrence>>(), "file", "FileImage60")
             {
                 ToolTipConstant = "LANG_TOOLTIP_IMAGE_ADD_IMAGE_TO_OCCURRENCE"
             });
-            // Multiselect is set on the command, so more than one document can be added in one
+            // The command picks several files, so more than one document can be added in one
             // action.
-            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, new AddOccurrenceFileCommand(scope, preferences, executer, projectBase) { Multiselect = true }, "file", "FileAdd32")
+            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Files.AddOccurrenceFileCommand>(), "file", "FileAdd32")
             {
                 ToolTipConstant = "LANG_TOOLTIP_OCCURRENCE_ADD_DOCUMENT"
             });
 
-            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, new LinkFilesToOccurrencesCommand(scope, preferences, classificationService), "file", "FileLink60") { ToolTipConstant = "LANG_TOOLTIP_OCCURRENCE_LINK_TO_DOCUMENT" });
+            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Files.LinkFilesToOccurrencesCommand>(), "file", "FileLink60") { ToolTipConstant = "LANG_TOOLTIP_OCCURRENCE_LINK_TO_DOCUMENT" });
 
-            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, new OpenArticleForOccurrenceCommand(scope, currentUser, messageBoxService), "article", "Article32") { ToolTipConstant = "LANG_TOOLTIP_OPEN_OCCURRENCE_ITEM" });
+            occurrenceButtons.Add(new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Rooms.Commands.OpenArticleForOccurrenceCommand>(), "article", "Article32") { ToolTipConstant = "LANG_TOOLTIP_OPEN_OCCURRENCE_ITEM" });
 
             // The number after the button list is passed to the group; here it is 3. The product
             // group passes 1 and the search group passes 0.
@@ -140,17 +155,17 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
             });
 
             // A single-button group, with the array built inline.
-            groups.Add(new ToolbarGroupViewModel(new[] { new ToolbarButtonViewModel(scope, new CreateProductForOccurrenceCommand(scope, currentUser), "product", "ProductAdd32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_NEW_OCCURRENCE_PRODUCT" } }, 1) { Header = Language.GetLang("LANG_PRODUCT"), LargeImageSource = IconManager.GetProductImage("Product32") });
+            groups.Add(new ToolbarGroupViewModel(new[] { new ToolbarButtonViewModel(scope, commandFactory.Create<CreateProductForOccurrenceCommand>(), "product", "ProductAdd32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_NEW_OCCURRENCE_PRODUCT" } }, 1) { Header = Language.GetLang("LANG_PRODUCT"), LargeImageSource = IconManager.GetProductImage("Product32") });
 
             ObservableCollection<ToolbarButtonViewModel> searchButtons = new ObservableCollection<ToolbarButtonViewModel>();
             // Edit is shown only when a search is selected and that selection is viewable.
-            searchButtons.Add(new ToolbarButtonViewModel(scope, new EditSearchCommand(scope, currentUser, executer, new SearchColumnDefinitionBuilder()), "common", "Magnifier48") { ToolTipConstant = "LANG_TOOLTIP_EDIT_SEARCH", UseLargeIcon = true, VisibilityRules = new VisibilityRules { new HideIfNoSearchSelectionRule(scope), new HideIfNoViewableSearchSelectionRule(scope) } });
+            searchButtons.Add(new ToolbarButtonViewModel(scope, new EditSearchCommand(scope, currentUser, executer, Frontend.Infrastructure.DI.Container.Instance.Get<Desktop.Common.Filter.SearchColumnDefinitionBuilder>()), "common", "Magnifier48") { ToolTipConstant = "LANG_TOOLTIP_EDIT_SEARCH", UseLargeIcon = true, VisibilityRules = new VisibilityRules { new HideIfNoSearchSelectionRule(scope), new HideIfNoViewableSearchSelectionRule(scope) } });
             // Delete adds two more conditions: the selection must be a saved search, and the
             // current user must be allowed to edit it.
-            searchButtons.Add(new ToolbarButtonViewModel(scope, new DeleteSearchCommand(scope, currentUser, executer), "common", "MagnifierDelete48") { ToolTipConstant = "LANG_TOOLTIP_DELETE_SEARCH", UseLargeIcon = true, VisibilityRules = new VisibilityRules { new HideIfNoSavedSearchSelectionRule(scope), new HideIfNoViewableSearchSelectionRule(scope), new HideIfNoEditableSearchSelectionRule(scope, currentUser) } });
+            searchButtons.Add(new ToolbarButtonViewModel(scope, new DeleteSearchCommand(scope, currentUser, executer), "common", "MagnifierDelete48") { ToolTipConstant = "LANG_TOOLTIP_DELETE_SEARCH", UseLargeIcon = true, VisibilityRules = new VisibilityRules { new HideIfNoSavedSearchSelectionRule(scope), new HideIfNoViewableSearchSelectionRule(scope), new HideIfNoEditableSearchSelectionRule(perspectiveScope, currentUser) } });
             // Clear needs only a search selection, so it also appears for searches the user cannot
             // view.
-            searchButtons.Add(new ToolbarButtonViewModel(scope, new ClearSearchCommand(scope), "common", "Remove") { ToolTipConstant = "LANG_TOOLTIP_CLEAR_SEARCH", UseLargeIcon = true, VisibilityRules = new VisibilityRules { new HideIfNoSearchSelectionRule(scope) } });
+            searchButtons.Add(new ToolbarButtonViewModel(scope, commandFactory.Create<ClearSearchCommand>(), "common", "Remove") { ToolTipConstant = "LANG_TOOLTIP_CLEAR_SEARCH", UseLargeIcon = true, VisibilityRules = new VisibilityRules { new HideIfNoSearchSelectionRule(scope) } });
 
 
             // The group repeats the edit button's two rules. When no viewable search is selected

@@ -6,8 +6,6 @@ using Desktop.Common.Notification;
 using Desktop.Common.Toolbar.Controls;
 using Domain;
 using Frontend.WPF.Icons;
-using Infrastructure.Framework.Configuration;
-using Ninject;
 using Torvoza.Galtenix.Language;
 using Desktop.Articles.ViewModels;
 using Desktop.Common.Files;
@@ -30,10 +28,12 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
     {
         #region constructors
 
-        public ViewsTab(Mediator scope, IUser currentUser, LayoutMenuProvider layoutMenuProvider)
+        public ViewsTab(Mediator scope, IUser currentUser, LayoutMenuProvider layoutMenuProvider, ICommandFactory commandFactory, Frontend.Infrastructure.Notification.Mediator perspectiveScope)
             : base(TabType.View)
         {
             this.scope = scope;
+            this.commandFactory = commandFactory;
+            this.perspectiveScope = perspectiveScope;
             this.currentUser = currentUser;
             this.layoutMenuProvider = layoutMenuProvider;
             Header = Language.GetLang("LANG_VIEWS");
@@ -56,8 +56,6 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
         {
             var result = new List<ToolbarGroupViewModel>();
-            // The list commands are the desktop's (raised in their own perspective scope).
-            var commands = Configure.Instance.Container.Get<ICommandFactory>();
 
             // The order of this list is the order the toggle buttons appear in the show/hide
             // group.
@@ -153,7 +151,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
                         Language.GetLang("LANG_LAYOUT_CHANGE"),
                         "common",
                         "Layout32",
-                        scope,
+                        perspectiveScope,
                         layoutMenuProvider)
                     {
                         UseLargeIcon = true,
@@ -169,7 +167,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
             {
                 new ToolbarButtonViewModel(
                     scope,
-                    commands.Create<AddRemoveColumnsCommand>(),
+                    commandFactory.Create<AddRemoveColumnsCommand>(),
                     "common",
                     "AddRemoveColumns32")
                 {
@@ -178,7 +176,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
                 },
                 new ToolbarButtonViewModel(
                     scope,
-                    commands.Create<ExportListToExcelCommand>(), 
+                    commandFactory.Create<ExportListToExcelCommand>(), 
                     "export_and_report",
                     "ExportExcel32")
                 {
@@ -204,6 +202,14 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         #region private fields
 
         private readonly LayoutMenuProvider layoutMenuProvider;
+        /// <summary>
+        /// Builds the current generation's commands in the perspective of this toolbar.
+        /// </summary>
+        private readonly ICommandFactory commandFactory;
+        /// <summary>
+        /// The perspective's mediator, for the current generation's dropdowns.
+        /// </summary>
+        private readonly Frontend.Infrastructure.Notification.Mediator perspectiveScope;
         private readonly Mediator scope;
         private readonly IUser currentUser;
 
