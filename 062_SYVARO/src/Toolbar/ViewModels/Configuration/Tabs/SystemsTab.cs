@@ -4,6 +4,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
     using System.Collections.ObjectModel;
     using System.Windows.Media;
 
+    using Desktop.Common.Commands;
     using Desktop.Common.Filter.Commands;
     using Desktop.Common.Filter.ViewModels;
     using Desktop.Common.Notification;
@@ -31,6 +32,8 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
     using Desktop.Common.Systems.Commands;
     using SYVARO.VisibilityRules;
     using IComponentFactory = Domain.Services.Components.IComponentFactory;
+    using DeleteComponentService = Domain.Services.Systems.DeleteComponentService;
+    using HideIfNoEditableSearchSelectionRule = Desktop.Common.HideIfNoEditableSearchSelectionRule;
 
     /// <summary>
     /// Ribbon tab for component systems and their members.
@@ -51,6 +54,14 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 
         private readonly Mediator scope;
 
+        /// <summary>
+        /// Builds the current generation's commands in the perspective of this toolbar;
+        /// perspectiveScope is that perspective's mediator, for its rules.
+        /// </summary>
+        private readonly ICommandFactory commandFactory;
+
+        private readonly Frontend.Infrastructure.Notification.Mediator perspectiveScope;
+
         private readonly IMessageBoxService messageBoxService;
 
         private readonly IAddOccurrencesToSystemService addOccurrencesToSystemService;
@@ -58,12 +69,14 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         private readonly IDbItemMapperBuilderFactory dbItemMapperBuilderFactory;
 
         /// <summary>
-        /// The dependencies are kept unchanged and passed to the commands built in OnBuildGroups.
+        /// The dependencies are kept unchanged; the current commands come from the command factory.
         /// </summary>
-        public SystemsTab(Mediator scope, IUser currentUser, IProject projectBase, IComponentFactory componentFactory, IFileServicePreferences preferences, ISqlExecuter executer, IFileClassificationService classificationService, IMessageBoxService messageBoxService, IAddOccurrencesToSystemService addOccurrencesToSystemService, IDbItemMapperBuilderFactory dbItemMapperBuilderFactory)
+        public SystemsTab(Mediator scope, IUser currentUser, IProject projectBase, IComponentFactory componentFactory, IFileServicePreferences preferences, ISqlExecuter executer, IFileClassificationService classificationService, IMessageBoxService messageBoxService, IAddOccurrencesToSystemService addOccurrencesToSystemService, IDbItemMapperBuilderFactory dbItemMapperBuilderFactory, ICommandFactory commandFactory, Frontend.Infrastructure.Notification.Mediator perspectiveScope)
             : base(TabType.Systems)
         {
             this.scope = scope;
+            this.commandFactory = commandFactory;
+            this.perspectiveScope = perspectiveScope;
             this.currentUser = currentUser;
             this.projectBase = projectBase;
             this.componentFactory = componentFactory;
@@ -97,13 +110,13 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
                 new ToolbarGroupViewModel(
                     new[]
                         {
-                            new ToolbarButtonViewModel(this.scope, new CreateComponentCommand(this.scope, this.componentFactory, this.projectBase), "occurrence", "OccurrenceInSystemAdd32") { ToolTipConstant = "LANG_TOOLTIP_NEW_COMPONENT", UseLargeIcon = true },
-                            new ToolbarButtonViewModel(this.scope, new CreateComponentInSystemCommand(this.scope, new SystemFactory(), this.componentFactory, this.projectBase, this.currentUser, new ArticleSuggestionsProvider(this.executer, this.projectBase), this.executer), "occurrence", "OccurrenceInSystemAdd32") { ToolTipConstant = "LANG_TOOLTIP_NEW_COMPONENT_IN_SYSTEM", UseLargeIcon = true },
-                            new ToolbarButtonViewModel(this.scope, new DeleteOccurrenceCommand(this.scope, Language.GetLang("LANG_DELETE_COMPONENT"),this.currentUser, new DeleteComponentService(executer, DbItemMapperManager.GetInstance<Occurrence>()), new DeleteSystemService(executer), executer), "occurrence", "OccurrenceDelete32") { ToolTipConstant = "LANG_TOOLTIP_LANG_DELETE_COMPONENT"},
-                            new ToolbarButtonViewModel(this.scope, new AddMemberCommand(this.scope, this.currentUser, this.projectBase, this.executer, this.addOccurrencesToSystemService), "occurrence", "SystemComponent") { ToolTipConstant = "LANG_TOOLTIP_MAKE_COMPONENT_BECOME_MEMBER" },
-                            new ToolbarButtonViewModel(this.scope, new ConnectToSystemCommand(this.scope, this.currentUser, this.projectBase, this.executer), "occurrence", "SystemComponent") { ToolTipConstant = "LANG_TOOLTIP_CONNECT_TO_SYSTEM" },
-                            new ToolbarButtonViewModel(this.scope, new SelectSystemsConnectedToOccurrenceCommand(this.scope, this.currentUser, this.executer, this.dbItemMapperBuilderFactory), "occurrence", "SystemComponent") { ToolTipConstant = "LANG_TOOLTIP_SYSTEM_MEMBERSHIPS" },
-                            new ToolbarButtonViewModel(scope, new OpenArticleForOccurrenceCommand(scope, currentUser, messageBoxService), "article", "Article32") { ToolTipConstant = "LANG_TOOLTIP_OPEN_OCCURRENCE_ITEM" }
+                            new ToolbarButtonViewModel(this.scope, commandFactory.Create<CreateComponentCommand>(), "occurrence", "OccurrenceInSystemAdd32") { ToolTipConstant = "LANG_TOOLTIP_NEW_COMPONENT", UseLargeIcon = true },
+                            new ToolbarButtonViewModel(this.scope, commandFactory.Create<CreateComponentInSystemCommand>(), "occurrence", "OccurrenceInSystemAdd32") { ToolTipConstant = "LANG_TOOLTIP_NEW_COMPONENT_IN_SYSTEM", UseLargeIcon = true },
+                            new ToolbarButtonViewModel(this.scope, new DeleteOccurrenceCommand(this.scope, Language.GetLang("LANG_DELETE_COMPONENT"),this.currentUser, Frontend.Infrastructure.DI.Container.Instance.Get<DeleteComponentService>(), new DeleteSystemService(executer), executer), "occurrence", "OccurrenceDelete32") { ToolTipConstant = "LANG_TOOLTIP_LANG_DELETE_COMPONENT"},
+                            new ToolbarButtonViewModel(this.scope, commandFactory.Create<AddMemberCommand>(), "occurrence", "SystemComponent") { ToolTipConstant = "LANG_TOOLTIP_MAKE_COMPONENT_BECOME_MEMBER" },
+                            new ToolbarButtonViewModel(this.scope, commandFactory.Create<ConnectToSystemCommand>(), "occurrence", "SystemComponent") { ToolTipConstant = "LANG_TOOLTIP_CONNECT_TO_SYSTEM" },
+                            new ToolbarButtonViewModel(this.scope, commandFactory.Create<SelectSystemsConnectedToOccurrenceCommand>(), "occurrence", "SystemComponent") { ToolTipConstant = "LANG_TOOLTIP_SYSTEM_MEMBERSHIPS" },
+                            new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Rooms.Commands.OpenArticleForOccurrenceCommand>(), "article", "Article32") { ToolTipConstant = "LANG_TOOLTIP_OPEN_OCCURRENCE_ITEM" }
                         },
                     2)
                 {
@@ -120,21 +133,21 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
                                               {
                                                   new ToolbarButtonViewModel(
                                                       this.scope,
-                                                      new CreateSystemCommand(this.scope, this.currentUser, this.projectBase, this.executer),
+                                                      commandFactory.Create<CreateSystemCommand>(),
                                                       "system",
                                                       "SystemAdd32") { ToolTipConstant = "LANG_TOOLTIP_ADD_SYSTEM", UseLargeIcon = true },
                                                   new ToolbarButtonViewModel(
                                                       this.scope,
-                                                      new DeleteSystemCommand(this.scope, this.currentUser, this.executer),
+                                                      commandFactory.Create<DeleteSystemCommand>(),
                                                       "system",
                                                       "SystemDelete32") { ToolTipConstant = "LANG_TOOLTIP_DELETE_SYSTEM" },
                                                   new ToolbarButtonViewModel(
                                                       this.scope,
-                                                      new CopySystemCommand(this.scope, this.currentUser, this.executer, this.projectBase),
+                                                      commandFactory.Create<CopySystemCommand>(),
                                                       "common",
                                                       "Copy32") { ToolTipConstant = "LANG_TOOLTIP_COPY_SYSTEM"},
-                                                  new ToolbarButtonViewModel(this.scope, new AddSystemFileCommand(this.scope, this.currentUser, this.preferences, this.executer, this.projectBase), "file", "FileAdd32") { ToolTipConstant = "LANG_TOOLTIP_SYSTEM_ADD_DOCUMENT" },
-                                                  new ToolbarButtonViewModel(this.scope, new LinkFilesToSystemsCommand(this.scope, this.preferences, this.classificationService, this.currentUser), "file", "FileLink60") { ToolTipConstant = "LANG_TOOLTIP_SYSTEM_LINK_TO_DOCUMENT" }
+                                                  new ToolbarButtonViewModel(this.scope, commandFactory.Create<Desktop.Common.Files.AddSystemFileCommand>(), "file", "FileAdd32") { ToolTipConstant = "LANG_TOOLTIP_SYSTEM_ADD_DOCUMENT" },
+                                                  new ToolbarButtonViewModel(this.scope, commandFactory.Create<Desktop.Common.Files.LinkFilesToSystemsCommand>(), "file", "FileLink60") { ToolTipConstant = "LANG_TOOLTIP_SYSTEM_LINK_TO_DOCUMENT" }
                                               },
                          0)
                 {
@@ -145,9 +158,9 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
             // This search group repeats the one in OccurrenceTab: the same buttons, rules, icon
             // and yellow background. A change to one should also be made in the other.
             ObservableCollection<ToolbarButtonViewModel> searchButtons = new ObservableCollection<ToolbarButtonViewModel>();
-            searchButtons.Add(new ToolbarButtonViewModel(scope, new EditSearchCommand(scope, currentUser, executer, new SearchColumnDefinitionBuilder()), "common", "Magnifier48") { ToolTipConstant = "LANG_TOOLTIP_EDIT_SEARCH", UseLargeIcon = true, VisibilityRules = new VisibilityRules { new HideIfNoSearchSelectionRule(scope), new HideIfNoViewableSearchSelectionRule(scope) } });
-            searchButtons.Add(new ToolbarButtonViewModel(scope, new DeleteSearchCommand(scope, currentUser, executer), "common", "MagnifierDelete48") { ToolTipConstant = "LANG_TOOLTIP_DELETE_SEARCH", UseLargeIcon = true, VisibilityRules = new VisibilityRules { new HideIfNoSavedSearchSelectionRule(scope), new HideIfNoViewableSearchSelectionRule(scope), new HideIfNoEditableSearchSelectionRule(scope, currentUser) } });
-            searchButtons.Add(new ToolbarButtonViewModel(scope, new ClearSearchCommand(scope), "common", "Remove") { ToolTipConstant = "LANG_TOOLTIP_CLEAR_SEARCH", UseLargeIcon = true, VisibilityRules = new VisibilityRules { new HideIfNoSearchSelectionRule(scope) } });
+            searchButtons.Add(new ToolbarButtonViewModel(scope, new EditSearchCommand(scope, currentUser, executer, Frontend.Infrastructure.DI.Container.Instance.Get<Desktop.Common.Filter.SearchColumnDefinitionBuilder>()), "common", "Magnifier48") { ToolTipConstant = "LANG_TOOLTIP_EDIT_SEARCH", UseLargeIcon = true, VisibilityRules = new VisibilityRules { new HideIfNoSearchSelectionRule(scope), new HideIfNoViewableSearchSelectionRule(scope) } });
+            searchButtons.Add(new ToolbarButtonViewModel(scope, new DeleteSearchCommand(scope, currentUser, executer), "common", "MagnifierDelete48") { ToolTipConstant = "LANG_TOOLTIP_DELETE_SEARCH", UseLargeIcon = true, VisibilityRules = new VisibilityRules { new HideIfNoSavedSearchSelectionRule(scope), new HideIfNoViewableSearchSelectionRule(scope), new HideIfNoEditableSearchSelectionRule(perspectiveScope, currentUser) } });
+            searchButtons.Add(new ToolbarButtonViewModel(scope, commandFactory.Create<ClearSearchCommand>(), "common", "Remove") { ToolTipConstant = "LANG_TOOLTIP_CLEAR_SEARCH", UseLargeIcon = true, VisibilityRules = new VisibilityRules { new HideIfNoSearchSelectionRule(scope) } });
 
             // Hidden unless a viewable search is selected. When it is hidden, the clear button
             // inside it cannot be reached either.
