@@ -6,11 +6,13 @@ using SYVARO.MainWindow.Layout;
 
 namespace SYVARO.Toolbar.ViewModels.Configuration
 {
+    using Desktop.Common.Commands;
+    using Desktop.Common.MainViews;
     using Desktop.Common.Notification;
     using Desktop.Common.Toolbar;
     using Desktop.Common.Toolbar.Controls;
     using Domain.Services;
-    using Domain.Services.Component;
+    using IComponentFactory = Domain.Services.Components.IComponentFactory;
     using Domain.Services.Files;
     using Infrastructure.Data;
     using Project = Torvoza.Galtenix.Classes.Project;
@@ -30,6 +32,9 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
         private readonly IFileClassificationService classificationService;
         private readonly LayoutMenuProvider layoutMenuProvider;
         private readonly IMenuItemProvider reportMenuItemProvider;
+        private readonly ICommandFactory commandFactory;
+        private readonly Frontend.Infrastructure.Notification.Mediator perspectiveScope;
+        private readonly IPerspectiveModule module;
 
         public SystemPerspectiveToolbarConfiguration(Mediator scope,
                                                      ProjectBase project,
@@ -40,7 +45,10 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
                                                      ISqlExecuter executer,
                                                      IFileClassificationService classificationService,
                                                      LayoutMenuProvider layoutMenuProvider,
-                                                     Desktop.Common.Toolbar.Controls.IMenuItemProvider reportMenuItemProvider)
+                                                     Desktop.Common.Toolbar.Controls.IMenuItemProvider reportMenuItemProvider,
+                                                     ICommandFactory commandFactory,
+                                                     Frontend.Infrastructure.Notification.Mediator perspectiveScope,
+                                                     IPerspectiveModule module)
         {
             this.scope = scope;
             this.projectBase = project;
@@ -52,6 +60,9 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
             this.classificationService = classificationService;
             this.layoutMenuProvider = layoutMenuProvider;
             this.reportMenuItemProvider = reportMenuItemProvider;
+            this.commandFactory = commandFactory;
+            this.perspectiveScope = perspectiveScope;
+            this.module = module;
         }
 
         public IEnumerable<ToolbarTabViewModel> BuildMenu()
@@ -67,7 +78,10 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
                                                               executer,
                                                               classificationService,
                                                               layoutMenuProvider,
-                                                              reportMenuItemProvider).BuildMenu();
+                                                              reportMenuItemProvider,
+                                                              commandFactory,
+                                                              perspectiveScope,
+                                                              module).BuildMenu();
         }
     }
 }
