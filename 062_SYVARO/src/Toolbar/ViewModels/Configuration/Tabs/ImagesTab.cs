@@ -28,8 +28,8 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         private readonly IMessageBoxService messageBoxService;
 
         /// <summary>
-        /// The constructor takes no ISqlExecuter; the image commands come from the desktop's command
-        /// factory while the groups are built.
+        /// The constructor takes no ISqlExecuter; the image commands come from the command factory
+        /// while the groups are built.
         /// </summary>
         public ImagesTab(Desktop.Common.Notification.Mediator scope,  IMessageBoxService messageBoxService, IUserPermission currentUser, ICommandFactory commandFactory)
             : base(TabType.Image)
