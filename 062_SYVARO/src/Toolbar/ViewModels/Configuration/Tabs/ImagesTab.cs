@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Desktop.Common.Commands;
 using Desktop.Common.Images.Commands;
 using Desktop.Common.Toolbar.Controls;
 using Desktop.Common.VisibilityRules;
@@ -19,17 +20,22 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
     public class ImagesTab : ToolbarTabViewModel
     {
         private readonly IUserPermission currentUser;
+        /// <summary>
+        /// Builds the current generation's commands in the perspective of this toolbar.
+        /// </summary>
+        private readonly ICommandFactory commandFactory;
         private readonly Desktop.Common.Notification.Mediator scope;
         private readonly IMessageBoxService messageBoxService;
 
         /// <summary>
-        /// The constructor takes no ISqlExecuter. Each command that needs one creates its own new
-        /// SqlExecuter while the groups are built.
+        /// The constructor takes no ISqlExecuter; the image commands come from the command factory
+        /// while the groups are built.
         /// </summary>
-        public ImagesTab(Desktop.Common.Notification.Mediator scope,  IMessageBoxService messageBoxService, IUserPermission currentUser)
+        public ImagesTab(Desktop.Common.Notification.Mediator scope,  IMessageBoxService messageBoxService, IUserPermission currentUser, ICommandFactory commandFactory)
             : base(TabType.Image)
         {
             this.scope = scope;
+            this.commandFactory = commandFactory;
             this.messageBoxService = messageBoxService;
             this.currentUser = currentUser;
             Header = Language.GetLang("LANG_PICTURES");
@@ -54,32 +60,32 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
             // other tabs.
             result.Add(new ToolbarGroupViewModel(new[]
                                                  {
-                                                     new ToolbarButtonViewModel(scope, new AddImageCommandBase(scope, currentUser, new SqlExecuter(), messageBoxService, ImageServiceResolver.Instance), "file", "FileImage60")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<AddImageCommandBase>(), "file", "FileImage60")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_ADD_IMAGE_TO_ITEM"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, new DeleteCommand(scope, currentUser, new SqlExecuter(), ImageServiceResolver.Instance), "common", "RemoveCircle")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<DeleteImageCommand>(), "common", "RemoveCircle")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_DELETE_IMAGE"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, new DownloadCommand(scope), "common", "CloudDownload")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<DownloadImageCommand>(), "common", "CloudDownload")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_DOWNLOAD"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, new UpCommand(scope, currentUser, new SqlExecuter(), ImageServiceResolver.Instance), "common", "ArrowUp")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<MoveUpImageCommand>(), "common", "ArrowUp")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_UP"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, new DownCommand(scope, currentUser, new SqlExecuter(), ImageServiceResolver.Instance), "common", "ArrowDown")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<MoveDownImageCommand>(), "common", "ArrowDown")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_DOWN"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, new RotateCommand(scope, currentUser, new SqlExecuter(), ImageServiceResolver.Instance), "common", "Redo")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<RotateImageCommand>(), "common", "Redo")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_ROTATE"
@@ -89,7 +95,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_COPY"
                                                      },
-                                                     new ToolbarButtonViewModel(scope, new ViewCommand(scope), "common", "Expand")
+                                                     new ToolbarButtonViewModel(scope, commandFactory.Create<ShowFullSizeImageCommand>(), "common", "Expand")
                                                      {
                                                          UseLargeIcon = true,
                                                          ToolTipConstant = "LANG_TOOLTIP_IMAGE_VIEW_IMAGE_FULLSCREEN"

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Desktop.Common.ChangeList;
+using Desktop.Common.Commands;
 using Desktop.Common.Notification;
 using Desktop.Common.Toolbar.Controls;
 using Domain.Services.ChangeLists;
@@ -15,6 +16,10 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 	/// </summary>
 	public class LogTab : ToolbarTabViewModel
 	{
+		/// <summary>
+		/// Builds the current generation's commands in the perspective of this toolbar.
+		/// </summary>
+		private readonly ICommandFactory commandFactory;
 		private readonly Mediator scope;
 		private readonly IChangeListService changeListService;
 
@@ -22,9 +27,10 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 		/// default(TabFocusBehavior) is the enum's zero value, unlike the explicit IsAlwaysVisible
 		/// used by the other tabs.
 		/// </summary>
-		public LogTab(Mediator scope, IChangeListService changeListService) : base(TabType.Log, default(TabFocusBehavior))
+		public LogTab(Mediator scope, IChangeListService changeListService, ICommandFactory commandFactory) : base(TabType.Log, default(TabFocusBehavior))
 		{
 			this.scope = scope;
+			this.commandFactory = commandFactory;
 			this.changeListService = changeListService;
 			Header = Language.GetLang("LANG_LOG");
 		}
@@ -32,6 +38,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 		protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
 		{
 			List<ToolbarGroupViewModel> groups = new List<ToolbarGroupViewModel>();
+			ChangeListCommand changeListCommand = commandFactory.Create<ChangeListCommand>();
 
 			// This group passes 2 where the other groups pass 0, and null instead of a rule set,
 			// so it has no visibility rules.
@@ -50,7 +57,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 						UseLargeIcon = true,
 						ToolTipConstant = "LANG_HISTORY",
 					},
-					new ToggleRefreshableIconToolbarButtonViewModel(scope, new ChangeListCommand(scope, changeListService), "common", "ChangeList", "ChangeList")
+					new ToggleRefreshableIconToolbarButtonViewModel(changeListCommand.Scope, changeListCommand, "ChangeList", "ChangeList")
 					{
 						UseLargeIcon = true,
 						ToolTipConstant = "LANG_START_SESSION_LOG_CHANGE_LIST",

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Desktop.Common.Commands;
 using Desktop.Common.Commands.StaticRules;
 using Desktop.Common.Lists.Commands;
 using Desktop.Common.Notification;
@@ -6,14 +7,14 @@ using Desktop.Common.Toolbar.Controls;
 using Domain;
 using Frontend.WPF.Icons;
 using Torvoza.Galtenix.Language;
-using SYVARO.Articles.ViewModels;
-using SYVARO.Files.ViewModels;
+using Desktop.Articles.ViewModels;
+using Desktop.Common.Files;
 using SYVARO.MainWindow.Layout;
-using SYVARO.Occurrences.ViewModels;
+using Desktop.Common.Occurrences;
 using Desktop.Common.Products;
 using Desktop.Common.Specification.ViewModels;
-using SYVARO.Systems.SystemBrowser;
-using SYVARO.Systems.SystemGraph;
+using SystemBrowserViewModel = Desktop.Systems.Lists.ComponentsViewModel;
+using Desktop.Systems.SystemGraph;
 using Desktop.Systems.Lists;
 using SYVARO.VisibilityRules;
 
@@ -27,10 +28,12 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
     {
         #region constructors
 
-        public ViewsTab(Mediator scope, IUser currentUser, LayoutMenuProvider layoutMenuProvider)
+        public ViewsTab(Mediator scope, IUser currentUser, LayoutMenuProvider layoutMenuProvider, ICommandFactory commandFactory, Frontend.Infrastructure.Notification.Mediator perspectiveScope)
             : base(TabType.View)
         {
             this.scope = scope;
+            this.commandFactory = commandFactory;
+            this.perspectiveScope = perspectiveScope;
             this.currentUser = currentUser;
             this.layoutMenuProvider = layoutMenuProvider;
             Header = Language.GetLang("LANG_VIEWS");
@@ -104,7 +107,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
                                                         ToolTipConstant = "LANG_TOOLTIP_DOCUMENTS"
                                 },
 
-                new TogglePaneButtonViewModel<Desktop.Common.Images.ViewModels.ImagesViewModel>(scope, Language.GetLang("LANG_PICTURES"))
+                new TogglePaneButtonViewModel<Desktop.Common.Images.ViewModels.ImagePaneViewModel>(scope, Language.GetLang("LANG_PICTURES"))
                 {
                     IconGroup = "article_group",
                     Icon = "ArticleGroup32",
@@ -148,7 +151,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
                         Language.GetLang("LANG_LAYOUT_CHANGE"),
                         "common",
                         "Layout32",
-                        scope,
+                        perspectiveScope,
                         layoutMenuProvider)
                     {
                         UseLargeIcon = true,
@@ -164,7 +167,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
             {
                 new ToolbarButtonViewModel(
                     scope,
-                    new AddRemoveColumnsCommand(scope),
+                    commandFactory.Create<AddRemoveColumnsCommand>(),
                     "common",
                     "AddRemoveColumns32")
                 {
@@ -173,7 +176,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
                 },
                 new ToolbarButtonViewModel(
                     scope,
-                    new ExportListToExcelCommand(scope), 
+                    commandFactory.Create<ExportListToExcelCommand>(), 
                     "export_and_report",
                     "ExportExcel32")
                 {
@@ -199,6 +202,14 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         #region private fields
 
         private readonly LayoutMenuProvider layoutMenuProvider;
+        /// <summary>
+        /// Builds the current generation's commands in the perspective of this toolbar.
+        /// </summary>
+        private readonly ICommandFactory commandFactory;
+        /// <summary>
+        /// The perspective's mediator, for the current generation's dropdowns.
+        /// </summary>
+        private readonly Frontend.Infrastructure.Notification.Mediator perspectiveScope;
         private readonly Mediator scope;
         private readonly IUser currentUser;
 
