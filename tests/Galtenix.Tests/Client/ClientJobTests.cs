@@ -1,0 +1,109 @@
+extern alias client;
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using Desktop.Common.Uri;
+using Desktop.Common.Wcf;
+using Desktop.Rooms.Commands;
+using Domain;
+using Frontend.Infrastructure.Events;
+using Frontend.Infrastructure.Notification;
+using Xunit;
+
+namespace Galtenix.Tests.Client
+{
+    /// <summary>
+    /// The client's jobs whose logic runs without a window (the client's App, GaltenixAppControl and
+    /// GlobalEventListener hold WPF types Mono can't load; they are joined here as they join the parts).
+    /// </summary>
+    public class ClientJobTests
+    {
+        private static readonly Assembly ClientAssembly = typeof(client::Galtenix.Client.WCF.WcfServiceProvider).Assembly;
+
+        // D2: the start's updater (App.InitializeUpdateManager) is on when asked for, and its background update
+        // run reports its outcome to the status query; the Squirrel stand-in offers no release, so the client
+        // reports that it has the latest version. (BeginCheckForUpdates, which starts that run, first reads the
+        // install folder's access rules: Mono has none, PlatformNotSupportedException; the run is started here.)
+        [Fact]
+        public void The_update_run_reports_the_latest_version_when_no_release_is_offered()
+        {
+            var updaterType = ClientAssembly.GetType("Galtenix.Client.AppUpdater", true);
+            var queryType = ClientAssembly.GetType("Galtenix.Client.AppUpdateQueryUpdateStatusEvent", true);
+            var updater = (IDisposable)Activator.CreateInstance(updaterType, new object[] { new[] { "galteNix.exe", "-autoupdate" } });
+            try
+            {
+                Assert.True((bool)updaterType.GetProperty("Enabled").GetValue(updater));
+                updaterType.GetMethod("HandleSquirrelEventsAndExit").Invoke(updater, null);
+                var run = (Task<Squirrel.ReleaseEntry>)updaterType.GetMethod("DoUpdateAppAsync", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(updater, new object[] { new Squirrel.UpdateManager(updaterType.GetProperty("DefaultUpdateServer").GetValue(updater) as string) });
+                Assert.Null(run.Result);
+
+                var query = Activator.CreateInstance(queryType);
+                typeof(IMessenger).GetMethod("Publish").MakeGenericMethod(queryType).Invoke(Messenger.GlobalMessenger, new[] { query });
+                Assert.False((bool)queryType.GetProperty("UpdateInProgress").GetValue(query));
+                Assert.Equal("LatestVersion", queryType.GetProperty("Status").GetValue(query).ToString());
+                Assert.Equal("LANG_NO_NEW_VERSION_AVAILABLE", queryType.GetProperty("StatusName").GetValue(query));
+            }
+            finally
+            {
+                updater.Dispose();
+            }
+        }
+
+        // D41: a CAD program's request reaches the client's service (WcfServiceProvider.LaunchUri), goes as a
+        // link to the link handler the client subscribes, and the answer tells whether the link was read,
+        // why not, and which client process answered.
+        [Fact]
+        public void A_CAD_request_with_a_link_the_client_cannot_read_is_refused_with_the_reason()
+        {
+            var handler = new UriActivationHandler(null, null);
+            Action<UriActivationEvent> subscription = handler.HandleUriActivation;
+            Messenger.GlobalMessenger.SubscribeTo(subscription);
+            try
+            {
+                var result = client::Galtenix.Client.WCF.WcfServiceProvider.GetInstance().LaunchUri("nosuchperspective/room/id/5");
+
+                Assert.False(result.IsSuccessful);
+                Assert.Equal(global::Languages.Language.GetLang("LANG_URI_NOT_VALID"), result.ErrMsg);
+                Assert.Equal(Process.GetCurrentProcess().Id, result.ProcessId);
+            }
+            finally
+            {
+                Messenger.GlobalMessenger.UnsubscribeFrom<UriActivationEvent>(handler);
+            }
+        }
+
+        // D36: "show in Revit" is offered for saved rooms while a Revit instance runs in this session
+        // (the named-pipe client's process lookup); a process named Revit stands in for it. (Running it
+        // calls Revit over a named pipe and tells the outcome in a WPF message box, which Mono can't show.)
+        [Fact]
+        public void Show_in_Revit_is_offered_for_saved_rooms_while_Revit_runs()
+        {
+            var scope = new Mediator("rooms");
+            var command = new ShowRoomInRevitCommand(scope, new DbToRevitWcfClient());
+            scope.For<Room>().Selection.Set(new[] { new Room { Id = 10, IsNew = false } });
+            Assert.False(command.CanExecute(null));
+
+            var revit = Path.Combine(Path.GetTempPath(), "w13client-cad", "Revit");
+            Directory.CreateDirectory(Path.GetDirectoryName(revit));
+            System.IO.File.Copy("/bin/sleep", revit, true);
+            using (var process = Process.Start(new ProcessStartInfo(revit, "60") { UseShellExecute = false }))
+            {
+                try
+                {
+                    Thread.Sleep(500);
+                    Assert.True(command.CanExecute(null));
+                    scope.For<Room>().Selection.Set(new[] { new Room { Id = 10, IsNew = false }, new Room() });
+                    Assert.False(command.CanExecute(null));
+                }
+                finally
+                {
+                    process.Kill();
+                }
+            }
+        }
+    }
+}
