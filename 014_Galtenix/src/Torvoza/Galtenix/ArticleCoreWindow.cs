@@ -6,6 +6,9 @@ namespace Torvoza.Galtenix
     using Library;
     using Torvoza.Galtenix.Classes;
     using Language;
+    using Vulcan;
+    using Vo.Library;
+    using Vo.ProjectLibrary;
     /// <summary>
     /// Edit form for one Article. FillData loads the controls from the article, Save writes them
     /// back, and cNKKNId and nTenderGroupID carry the chosen ids between dialogs and Save.
@@ -338,9 +341,9 @@ namespace Torvoza.Galtenix
                 while (true)
                 {
                     step2 = ((int)(step2 + 1));
-                    if (!(step2 < this.oProject.User.WritableResponsibilities.Length))
+                    if (!(step2 < this.oProject.User.WritableResponsibilitiesWithNamesForArticles.Length))
                         break;
-                    Responsibility = this.oProject.User.WritableResponsibilities[step2];
+                    Responsibility = this.oProject.User.WritableResponsibilitiesWithNamesForArticles[step2];
                     VulcanRTFuncs.Functions.AAdd(aResponsibilities, (new Vulcan.__Array(Responsibility.Item2, Responsibility.Item1)));
                 }
             }
@@ -372,9 +375,9 @@ namespace Torvoza.Galtenix
                     while (true)
                     {
                         step2 = ((int)(step2 + 1));
-                        if (!(step2 < this.oProject.User.ReadableResponsibilities.Length))
+                        if (!(step2 < this.oProject.User.ReadableResponsibilitiesWithNames.Length))
                             break;
-                        Resp = this.oProject.User.ReadableResponsibilities[step2];
+                        Resp = this.oProject.User.ReadableResponsibilitiesWithNames[step2];
                         if (global::Library.Functions.StrEquals(VulcanRTFuncs.Functions.AllTrim(Resp.Item1), VulcanRTFuncs.Functions.AllTrim(cResp)))
                             cReadName = Resp.Item2;
                     }
@@ -456,7 +459,7 @@ namespace Torvoza.Galtenix
             this.Pointer = new Vulcan.VO.Pointer(5);
             {
                 SQLQuery tendergroupsql;
-                TenderGroupTreeDialog oTenderGroupTreeDialog = new TenderGroupTreeDialog(this, this.oProject);
+                TenderGroupTreeDialog oTenderGroupTreeDialog = new TenderGroupTreeDialog(this, Vulcan.__Usual.op_Implicit(this.oProject));
                 ((Vulcan.VO.DialogWindow)oTenderGroupTreeDialog).Show(((Vulcan.__Usual)3));
                 if (((Vulcan.VO.DialogWindow)oTenderGroupTreeDialog).Result == ((Vulcan.__Usual)1))
                 {
@@ -469,13 +472,13 @@ namespace Torvoza.Galtenix
                         tendergroupsql = new SQLQuery(this.oProject.Connection, "SELECT tendergroup_name(?)", new Vulcan.__Array(TenderGroup.ID), this.oProject.Debug, false);
                         if (!tendergroupsql.Success)
                         {
-                            ((cSQLSelect)tendergroupsql).Close();
+                            tendergroupsql.Close();
                             // Returning here leaves the dialog open and the busy pointer set, and
                             // nTenderGroupID has already been changed.
                             return;
                         }
-                        ((Vulcan.VO.TextControl)this.oDCF_tender).TextValue = VulcanRTFuncs.Functions.AsString(((cSQLSelect)tendergroupsql).FieldGet(1));
-                        ((cSQLSelect)tendergroupsql).Close();
+                        ((Vulcan.VO.TextControl)this.oDCF_tender).TextValue = VulcanRTFuncs.Functions.AsString(tendergroupsql.FieldGet(1));
+                        tendergroupsql.Close();
                     }
                 }
                 ((Vulcan.VO.Window)oTenderGroupTreeDialog).Close();
@@ -552,7 +555,7 @@ namespace Torvoza.Galtenix
             // Index assumes the combo box still lines up with WritableResponsibilities. If
             // FillResponsibility inserted an unwritable entry at position 1, the positions are
             // shifted by one.
-            this.oArticle.Responsibility = this.oProject.User.WritableResponsibilities[((int)(this.oDCF_responsibility.CurrentItemNo - 1))].Item1;
+            this.oArticle.Responsibility = this.oProject.User.WritableResponsibilitiesWithNamesForArticles[((int)(this.oDCF_responsibility.CurrentItemNo - 1))].Item1;
             {
                 Vulcan.__Array BudgetGroups = this.oArticleManager.BudgetGroups;
                 // Position 1 is the "not chosen" entry added in FillResponsibility.
