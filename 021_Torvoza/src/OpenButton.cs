@@ -8,8 +8,13 @@ using Vulcan.VO;
 public class OpenButton : PushButton
 {
 	public OpenButton(Window oOwner, __Usual nId, Point oPoint, __Symbol symMethod)
-		: base(oOwner, nId, oPoint, new Dimension(20, 20), "...")
+		: this(oOwner, nId, oPoint, symMethod, "...")
 	{
-		this.HyperLabel = new HyperLabel(symMethod, "...");
+	}
+
+	protected OpenButton(Window oOwner, __Usual nId, Point oPoint, __Symbol symMethod, string cCaption)
+		: base(oOwner, nId, oPoint, new Dimension(20, 20), cCaption)
+	{
+		this.HyperLabel = new HyperLabel(symMethod, cCaption);
 	}
 }
