@@ -105,5 +105,30 @@ namespace Galtenix.Tests.Client
                 }
             }
         }
+
+        // D27: the rooms perspective's bulk import of room documents asks the client for its import dialog (the
+        // client's AppControllerEventListener starts RoomDocumentImporterDialogStarter on this request; its VO
+        // dialog and the project can't run here), then has the room lists refreshed; only users who may write
+        // rooms get the command.
+        [Fact]
+        public void Room_document_import_asks_for_the_import_dialog_then_refreshes_the_rooms()
+        {
+            var events = new System.Collections.Generic.List<string>();
+            Action<global::Desktop.Common.Events.RequestImportRoomDocumentDialog> onImport = e => events.Add("import dialog");
+            Action<global::Desktop.Common.Events.RefreshRoomsEvent> onRefresh = e => events.Add("refresh rooms");
+            Messenger.GlobalMessenger.SubscribeTo(onImport);
+            Messenger.GlobalMessenger.SubscribeTo(onRefresh);
+            User UserWithRoomRights(int roomRights) => new User("planner", 1, roomRights, 1, 1, 1, 1, 1, 1, 1, 1, 1, true, false, new System.Security.SecureString(), null, null);
+            var scope = new Mediator("rooms");
+
+            Assert.False(new RoomImportDocumentsCommand(scope, UserWithRoomRights(2)).CanExecute(null));
+            var command = new RoomImportDocumentsCommand(scope, UserWithRoomRights(1));
+            Assert.True(command.CanExecute(null));
+            command.Execute(null);
+
+            Assert.Equal(new[] { "import dialog", "refresh rooms" }, events);
+            GC.KeepAlive(onImport);
+            GC.KeepAlive(onRefresh);
+        }
     }
 }
