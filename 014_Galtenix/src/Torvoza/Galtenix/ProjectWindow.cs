@@ -1485,9 +1485,23 @@ namespace Torvoza.Galtenix
             OpenExcelConfigWindow(-1, null);
         }
 
+        /// <summary>
+        /// 009's Excel export editor opens on its scope's selected export: the export with this id, if one is
+        /// chosen, is selected there before the editor is made.
+        /// </summary>
+        public static void SelectExcelExportForEditor(int nExportId)
+        {
+            var oExport = nExportId > 0 ? global::Frontend.Infrastructure.DI.Container.Instance.Get<global::Infrastructure.ORM.IDbItemBuilderFactory>().Get<global::Domain.ExcelExport>().GetItem(nExportId) : null;
+            if (oExport != null)
+            {
+                global::Frontend.Infrastructure.DI.Container.Instance.Get<global::Frontend.Infrastructure.Notification.Mediator>().For<global::Domain.ExcelExport>().Selection.Set(new[] { oExport });
+            }
+        }
+
         public virtual void OpenExcelConfigWindow(int nExportId, System.Action oCloseAction)
         {
             // 009's Excel export editor (062's SYVARO.ExcelExport is its older copy): the factory gives the view its view model.
+            SelectExcelExportForEditor(nExportId);
             var view = global::Frontend.Infrastructure.DI.Container.Instance.Get<global::Desktop.Reports.ExcelExport.IExcelExportDialogViewFactory>().Create();
             WpfChildWindow oChild = new WpfChildWindow(this, Usual.op_Implicit(view));
             oChild.Caption = Language.Language.GetLang("LANG_EXCEL_REPORTS");

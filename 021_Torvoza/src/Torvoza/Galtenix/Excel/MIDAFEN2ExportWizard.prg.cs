@@ -50,7 +50,9 @@ namespace Torvoza.Galtenix.Excel
 		/// </summary>
 		public virtual void Edit()
 		{
-			// 009's Excel export editor (the built generation): its factory gives the view its view model.
+			// 009's Excel export editor (the built generation): its factory gives the view its view model; it opens on
+			// the export selected in its scope.
+			global::Torvoza.Galtenix.ProjectWindow.SelectExcelExportForEditor(this.oExport.ExportId);
 			global::Desktop.Reports.ExcelExport.Views.ExcelExportDialogView view = global::Frontend.Infrastructure.DI.Container.Instance.Get<global::Desktop.Reports.ExcelExport.IExcelExportDialogViewFactory>().Create();
 			var viewModel = (global::Desktop.Reports.ExcelExport.ViewModels.ExcelExportDialogViewModel)view.DataContext;
 			view.Title = Languages.Language.GetLang("LANG_EXCEL_REPORTS");
