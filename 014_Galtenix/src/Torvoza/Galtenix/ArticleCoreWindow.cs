@@ -6,9 +6,10 @@ namespace Torvoza.Galtenix
     using Library;
     using Torvoza.Galtenix.Classes;
     using Language;
-    using Vulcan;
-    using Vo.Library;
-    using Vo.ProjectLibrary;
+    using __Usual = Vulcan.__Usual;
+    using ResizableDialog = Vo.Library.ResizableDialog;
+    using SQLQuery = Vo.Library.SQLQuery;
+    using TenderGroupTreeDialog = Vo.ProjectLibrary.TenderGroupTreeDialog;
     /// <summary>
     /// Edit form for one Article. FillData loads the controls from the article, Save writes them
     /// back, and cNKKNId and nTenderGroupID carry the chosen ids between dialogs and Save.
