@@ -139,7 +139,25 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
                             new PerspectiveButtonView(),
                             Language.GetLang("LANG_SYSTEMS"),
                             this.layoutManager.Layouts.First(l => l.ForPerspective == PerspectiveTypes.Systems && l.IsDefaultForType),
-                            () => Toolbar(ModuleType.Systems, project),
+                            () => new ToolbarViewModel(
+                                new ToolbarView(),
+                                Scope,
+                                new SystemPerspectiveToolbarConfiguration(
+                                    scope,
+                                    project,
+                                    componentFactory,
+                                    fileServicePreferences,
+                                    swapper,
+                                    ifcConnectionStatus,
+                                    executer,
+                                    classificationService,
+                                    layoutMenuProvider,
+                                    reportMenuItemProvider,
+                                    new PerspectiveCommandFactory(Frontend.Infrastructure.DI.Container.NinjectInstance, ModuleType.Systems),
+                                    MediatorList.Instance.GetOrAdd(ModuleType.Systems),
+                                    this.moduleManager.GetPerspectiveModule(ModuleType.Systems)),
+                                new SystemPerspectiveFocusRules(),
+                                project),
                             ChangeLayout,
                             userPreferenceService));
                 }
@@ -152,7 +170,19 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
                     new PerspectiveButtonView(),
                     Language.GetLang("LANG_DOCUMENTS"),
                     this.layoutManager.Layouts.First(l => l.ForPerspective == PerspectiveTypes.Documents && l.IsDefaultForType),
-                    () => Toolbar(ModuleType.Docs, project),
+                    () => new ToolbarViewModel(
+                        new ToolbarView(),
+                        Scope,
+                        new DocumentPerspectiveToolbarConfiguration(
+                            scope,
+                            project.CurrentUser,
+                            fileServicePreferences,
+                            executer,
+                            project,
+                            classificationService,
+                            new PerspectiveCommandFactory(Frontend.Infrastructure.DI.Container.NinjectInstance, ModuleType.Docs)),
+                        new DocumentPerspectiveFocusRules(),
+                        project),
                     ChangeLayout,
                     userPreferenceService));
 
@@ -167,7 +197,12 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
                         new PerspectiveButtonView(),
                         Language.GetLang("LANG_COMPANY"),
                         this.layoutManager.Layouts.First(l => l.ForPerspective == PerspectiveTypes.Firms && l.IsDefaultForType),
-                        () => Toolbar(ModuleType.Company, project),
+                        () => new ToolbarViewModel(
+                            new ToolbarView(),
+                            Scope,
+                            new FirmsPerspectiveToolbarConfiguration(scope, project.CurrentUser, this.sqlExecuter),
+                            new FirmsPerspectiveFocusRules(),
+                            project),
                         ChangeLayout,
                         userPreferenceService));
             }
@@ -203,20 +238,6 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
         public void ShowPerspective(PerspectiveTypes perspectiveTypeKey)
         {
             this.Perspectives.FirstOrDefault(x => x.PerspectiveType == perspectiveTypeKey)?.LoadThisLayout();
-        }
-
-        /// <summary>
-        /// A perspective's toolbar: the tabs and focus rules of the client's perspective module of
-        /// that type (IPerspectiveModule.ToolbarConfiguration/FocusRules), the current generation of
-        /// the perspective toolbar configurations.
-        /// The window uses the client's configurations for the perspectives whose 062 configurations (Configuration/*, NotYetCompiling) are not ported yet; no module of the type, no toolbar (null).
-        /// </summary>
-        private ViewModelBase Toolbar(ModuleType moduleType, Project project)
-        {
-            IPerspectiveModule module = this.moduleManager.GetPerspectiveModule(moduleType);
-            if (module == null)
-                return null;
-            return new ToolbarViewModel(new ToolbarView(), Scope, module.ToolbarConfiguration, module.FocusRules, project);
         }
 
         /// <summary>
