@@ -115,7 +115,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
         /// </summary>
         private readonly IMenuItemProvider reportMenuItemProvider;
         /// <summary>
-        /// Only reached through InvokeMethod with a method name as a string.
+        /// Only reached through the runtime's Send with a method name as a string.
         /// </summary>
         private readonly Manager roomManager;
         /// <summary>
