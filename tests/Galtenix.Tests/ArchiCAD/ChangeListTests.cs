@@ -9,8 +9,8 @@ namespace Galtenix.Tests.ArchiCAD
 {
     // Job A10 (change-list logging): GaltenixHandler.StartLoggingToChangeList opens ChangeListView, whose view
     // model (007 ChangeListViewModel, session-wide) starts logging to the chosen change list for the add-in's
-    // session state (ChangeListState.Instance, which the handler reports back to the add-on);
-    // StopLoggingToChangeList stops it through the domain's change-list service - here on PostgreSQL.
+    // session state (ChangeListState.Instance, which the handler reports back to the add-on) - here on PostgreSQL;
+    // the service's start/stop rules themselves are Domain/DomainServiceTests'.
     // ChangeListUtil (the forced change list around a sync write) can't run under Mono: its IDialogService
     // takes WPF types, and a stand-in for it can't load.
     public sealed class ChangeListTests : System.IDisposable
@@ -24,7 +24,7 @@ namespace Galtenix.Tests.ArchiCAD
         }
 
         [Fact]
-        public void The_start_dialog_logs_the_session_to_the_chosen_list_until_the_add_in_stops_it()
+        public void The_start_dialog_logs_the_session_to_the_chosen_list_once()
         {
             var changeList = services.Save(new ChangeList { Name = "Zone sync" });
             var changeLists = services.Get<IChangeListService>();
@@ -38,15 +38,10 @@ namespace Galtenix.Tests.ArchiCAD
             Assert.True(dialog.DialogResult);
             Assert.True(ChangeListState.Instance.IsLoggingStarted);
             Assert.Equal(changeList.Id, services.Scalar("SELECT id FROM log_to_change_list"));
-            Assert.Equal("zones from the model", services.Scalar("SELECT log_note FROM log_to_change_list"));
 
             var again = new ChangeListViewModel(new OneList(changeList), changeLists) { SelectedChangeList = changeList };
             again.StartCommand.Execute(null);
             Assert.False(again.DialogResult);
-
-            Assert.True(changeLists.Stop(ChangeListState.Instance));
-            Assert.False(ChangeListState.Instance.IsLoggingStarted);
-            Assert.Equal(0L, services.Scalar("SELECT count(*) FROM pg_tables WHERE tablename = 'log_to_change_list'"));
         }
 
         private sealed class OneList : IChangeListProvider

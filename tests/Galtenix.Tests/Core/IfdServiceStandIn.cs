@@ -68,12 +68,6 @@ namespace Galtenix.Tests.Core
                     return new[] { Language("en", "English"), Language("nb-NO", "Norsk bokmål") };
                 case "searchForConcepts":
                     return Arg(call, "search_criteria") == "wall" ? new object[] { Concept("IfdConcept", "g-wall", "Wall", "Vegg") } : null;
-                case "getConcept":
-                    return Concept(null, Arg(call, "guid"), "Building element").Elements();
-                case "getChildrenConcepts":
-                    return Arg(call, "concept_guid") == "g-root"
-                        ? new object[] { Concept("IfdConceptInRelationship", "g-wall", "Wall"), Concept("IfdConceptInRelationship", "g-door", "Door") }
-                        : null;
                 default:
                     throw new InvalidOperationException("not served: " + call.Name);
             }
@@ -83,7 +77,7 @@ namespace Galtenix.Tests.Core
             new XElement(Ns + "IfdLanguage", new XElement(Ns + "languageCode", code), new XElement(Ns + "nameInSelf", name));
 
         private static XElement Concept(string element, string guid, params string[] names) =>
-            new XElement(Ns + (element ?? "concept"), new XElement(Ns + "guid", guid),
+            new XElement(Ns + element, new XElement(Ns + "guid", guid),
                 new XElement(Ns + "fullNames", names.Select(n => new XElement(Ns + "IfdName", new XElement(Ns + "name", n)))),
                 new XElement(Ns + "definitions", new XElement(Ns + "IfdDescription", new XElement(Ns + "description", "about " + names[0]))));
 

@@ -9,9 +9,8 @@ namespace Desktop.Common.Toolbar.Controls
     public class RefreshableIconToolbarButtonViewModel : ToggleRefreshableIconToolbarButtonViewModel
     {
         public RefreshableIconToolbarButtonViewModel(Desktop.Common.Notification.Mediator scope, ITwoStateCommand command, string iconGroup, string pressedIcon, string unpressedIcon)
-            : base(command?.Scope, command, pressedIcon, unpressedIcon)
+            : base(scope, command, iconGroup, pressedIcon, unpressedIcon)
         {
-            IconGroup = iconGroup;
         }
     }
 }

@@ -22,6 +22,16 @@ namespace Desktop.Common.Toolbar.Controls
             this.unpressedIcon = unpressedIcon;
         }
 
+        /// <summary>
+        /// The Midafen window's form: the window's scope, then the icon group and the two icons of
+        /// that group; the button follows the command's own scope.
+        /// </summary>
+        public ToggleRefreshableIconToolbarButtonViewModel(Desktop.Common.Notification.Mediator scope, ITwoStateCommand command, string iconGroup, string pressedIcon, string unpressedIcon)
+            : this(command?.Scope, command, pressedIcon, unpressedIcon)
+        {
+            IconGroup = iconGroup;
+        }
+
         public override string Icon => command != null && command.IsPressed ? pressedIcon : unpressedIcon;
 
         public bool IsPressed => command != null && command.IsPressed;

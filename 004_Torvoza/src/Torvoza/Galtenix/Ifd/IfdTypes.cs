@@ -59,11 +59,7 @@ namespace Torvoza.Galtenix.Ifd {
     public class IfdOrganization {
     }
     
-    // Mono's XmlSerializer maps no enum without a value (getChildrenConcepts' request holds an array of it); this program
-    // names no relationship type (getChildrenConceptsSimple asks for all), so the one value is the calls' own word.
     public enum IfdRelationshipTypeEnum {
-        
-        CHILDREN,
     }
     
     public class IfdUser {

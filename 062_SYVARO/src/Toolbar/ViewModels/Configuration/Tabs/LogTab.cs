@@ -57,7 +57,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 						UseLargeIcon = true,
 						ToolTipConstant = "LANG_HISTORY",
 					},
-					new ToggleRefreshableIconToolbarButtonViewModel(changeListCommand.Scope, changeListCommand, "ChangeList", "ChangeList")
+					new ToggleRefreshableIconToolbarButtonViewModel(scope, changeListCommand, "common", "ChangeList", "ChangeList")
 					{
 						UseLargeIcon = true,
 						ToolTipConstant = "LANG_START_SESSION_LOG_CHANGE_LIST",
