@@ -8,7 +8,7 @@ using Vulcan.VO;
 public class ClearButton : OpenButton
 {
 	public ClearButton(Window oOwner, __Usual nId, Point oPoint, __Symbol symMethod)
-		: base(oOwner, nId, oPoint, symMethod, "X")
+		: base(oOwner, nId, oPoint, symMethod, string.Empty)
 	{
 	}
 }

@@ -8,7 +8,7 @@ using Vulcan.VO;
 public class OpenButton : PushButton
 {
 	public OpenButton(Window oOwner, __Usual nId, Point oPoint, __Symbol symMethod)
-		: this(oOwner, nId, oPoint, symMethod, "...")
+		: this(oOwner, nId, oPoint, symMethod, string.Empty)
 	{
 	}
 

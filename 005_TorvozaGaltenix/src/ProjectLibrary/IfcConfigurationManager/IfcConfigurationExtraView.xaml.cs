@@ -13,7 +13,6 @@ namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
         {
             InitializeComponent();
             Title = Languages.Language.GetLang("LANG_IFC_ATTRIBUTE");
-            propertySetLabel.Text = Languages.Language.GetLang("LANG_PROPERTY_SET");
             propertyNameLabel.Text = Languages.Language.GetLang("LANG_IFC_PROPERTY");
             pathLabel.Text = Languages.Language.GetLang("LANG_CUSTOM_QUERY");
             saveButton.Content = Languages.Language.GetLang("LANG_SAVE");
