@@ -189,6 +189,14 @@ namespace Torvoza.Galtenix.Classes {
 			VulcanRTFuncs.Functions.Send((__Usual)(oProject.ShellWindow), (__Usual)new __Symbol("NOTIFY"), (__Usual)sNotification);
 		}
 
+		/// <summary>
+		/// Calls this manager's method cMethod by name (late bound, as NotifyChange sends to the
+		/// shell window) and returns its result: for callers that can't name the subclass holding it.
+		/// </summary>
+		public virtual object InvokeMethod(string cMethod, params object[] aArgs) {
+			return __Usual.ToObject(VulcanRTFuncs.Functions.Send(__Usual.op_Implicit(this), cMethod, (aArgs ?? new object[0]).Select(o => new __Usual(o)).ToArray()));
+		}
+
 		public virtual Project Project {
 			get {
 				Project RETURN;

@@ -22,5 +22,16 @@ namespace Desktop.Reports
       // RequestReportDialog.
       GlobalMessenger.Publish(new RequestReportDialog(reportId, options));
     }
+
+    /// <summary>
+    /// Show report options window for an option that a method fills.
+    /// </summary>
+    /// <param name="reportId">The report id.</param>
+    /// <param name="optionMethodName">The option method's name.</param>
+    /// <param name="optionMethodValue">The option method's value.</param>
+    public void Show(int reportId, string optionMethodName, string optionMethodValue)
+    {
+      GlobalMessenger.Publish(new RequestReportDialog(reportId, null) { OptionMethodName = optionMethodName, OptionMethodValue = optionMethodValue });
+    }
   }
 }

@@ -2,6 +2,7 @@ using Desktop.Common.Notification;
 using Desktop.Common.VisibilityRules;
 using IVisibilityRule = Desktop.Common.IVisibilityRule;
 using SYVARO.Files.ViewModels;
+using FilePanelViewModel = Desktop.Common.Files.FilePanelViewModel;
 using Frontend.WPF.Visibility;
 using Infrastructure.Notification;
 

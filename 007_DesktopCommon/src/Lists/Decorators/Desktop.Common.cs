@@ -499,6 +499,7 @@ namespace Desktop.Common.Reports
     {
         void Show(int reportId, string options);
 
+        void Show(int reportId, string optionMethodName, string optionMethodValue);
     }
 
 

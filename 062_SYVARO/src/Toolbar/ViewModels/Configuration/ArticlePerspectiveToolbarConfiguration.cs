@@ -55,7 +55,6 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
     using VisibilityRules = global::Desktop.Common.VisibilityRules.VisibilityRules;
     using IComponentFactory = Domain.Services.Components.IComponentFactory;
     using IUser = Domain.IUser;
-    using Desktop.Common.MainViews;
     using Desktop.Common.Commands;
     using ArticleSubsListViewModel = global::Desktop.Articles.ViewModels.ArticleSubsListViewModel;
     using FilePanelViewModel = global::Desktop.Common.Files.FilePanelViewModel;
@@ -72,6 +71,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
     using HideIfNoSystemReadRightsRule = global::SYVARO.VisibilityRules.HideIfNoSystemReadRightsRule;
     using HideIfNotConnectedToIFCRule = global::SYVARO.VisibilityRules.HideIfNotConnectedToIFCRule;
     using HideIfNoViewableSearchSelectionRule = global::SYVARO.VisibilityRules.HideIfNoViewableSearchSelectionRule;
+    using HideIfFilePanelNotVisibleRule = global::SYVARO.VisibilityRules.HideIfFilePanelNotVisibleRule;
 
     /// <summary>
     /// Supplies the ribbon tabs for the article view through IToolbarConfiguration.BuildMenu.
@@ -89,11 +89,10 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
         /// </summary>
         private readonly ICommandFactory commandFactory;
         /// <summary>
-        /// The perspective's mediator and module, for the current generation's rules, groups and
+        /// The perspective's mediator, for the current generation's rules, groups and
         /// dropdowns; scope is the window's own (its Midafen commands and rules).
         /// </summary>
         private readonly Frontend.Infrastructure.Notification.Mediator perspectiveScope;
-        private readonly IPerspectiveModule module;
         /// <summary>
         /// Shared by all commands and services that need it. The services built from it in
         /// BuildMenu are created anew on each call.
@@ -115,7 +114,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
         /// </summary>
         private readonly IMenuItemProvider reportMenuItemProvider;
         /// <summary>
-        /// Only reached through the runtime's Send with a method name as a string.
+        /// Only reached through InvokeMethod with a method name as a string.
         /// </summary>
         private readonly Manager roomManager;
         /// <summary>
@@ -144,8 +143,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
             LayoutMenuProvider layoutMenuProvider,
             IMenuItemProvider reportMenuItemProvider,
             ICommandFactory commandFactory,
-            Frontend.Infrastructure.Notification.Mediator perspectiveScope,
-            IPerspectiveModule module)
+            Frontend.Infrastructure.Notification.Mediator perspectiveScope)
         {
             this.scope = scope;
             // Stored once. If the project's CurrentUser is replaced later, rights rules and
@@ -166,7 +164,6 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
             this.reportMenuItemProvider = reportMenuItemProvider;
             this.commandFactory = commandFactory;
             this.perspectiveScope = perspectiveScope;
-            this.module = module;
         }
 
         /// <summary>
@@ -185,7 +182,7 @@ result.Add(new ToolbarTabViewModel(TabType.Articles, TabFocusBehavior.DoNotFocus
 // passed in changes ("LANG_DELETE_OCCURRENCE" here). The room equipment list button reaches the
 // room manager through a method name given as a string. Renaming that method will not show up as a
 // compile error.
-result.Add(new ToolbarTabViewModel(TabType.Occurrences, TabFocusBehavior.DoNotFocus, new[] { new ToolbarGroupViewModel(new ToolbarButtonViewModel[] { new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Rooms.Commands.CreateRoomOccurrenceCommand>(), "occurrence", "OccurrenceInRoomAdd32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_ADD_TO_ROOM" }, new ToolbarButtonViewModel(scope, new DeleteOccurrenceCommand(scope, Language.GetLang("LANG_DELETE_OCCURRENCE"), currentUser, Frontend.Infrastructure.DI.Container.Instance.Get<Domain.Services.Systems.DeleteComponentService>(), new DeleteSystemService(executer), executer), "occurrence", "OccurrenceDelete32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_DELETE_OCCURRENCE" }, new ToolbarDropdownButtonViewModel(Language.GetLang("LANG_SWITCH_ARTICLE"), "occurrence", "OccurrenceSwap32", perspectiveScope, new Desktop.Common.Occurrences.Providers.SwapArticleMenuItemProvider(perspectiveScope, swapper, new Desktop.Common.Commands.StaticRules.HasAtLeastLimitedEquipmentPermission(currentUser), new System.Lazy<Desktop.Common.CommonDialogs.ICommonArticleDialogs>(() => Frontend.Infrastructure.DI.Container.Instance.Get<Desktop.Common.CommonDialogs.ICommonArticleDialogs>()), executer)) { ToolTipConstant = "LANG_TOOLTIP_SWAP_ITEM", UseLargeIcon = true}, new ToolbarButtonViewModel(scope, new OpenRoomEquipmentListCommand(scope, (int roomId, int eqListTypeId) => VulcanRTFuncs.Functions.Send(Vulcan.__Usual.op_Implicit(roomManager), "OpenRoomArticleQuantityWindowFromSYVARO", Vulcan.__Usual.op_Implicit(roomId), Vulcan.__Usual.op_Implicit(eqListTypeId))), "occurrence", "OccurrenceInRoom32") { ToolTipConstant = "LANG_TOOLTIP_OPEN_ITEM_LIST", UseLargeIcon = true }, new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Files.AddOccurrenceFileCommand>(), "file", "FileAdd32") { ToolTipConstant = "LANG_TOOLTIP_OCCURRENCE_ADD_DOCUMENT" }, new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Files.LinkFilesToOccurrencesCommand>(), "file", "FileLink60") { ToolTipConstant = "LANG_TOOLTIP_OCCURRENCE_LINK_TO_DOCUMENT" }, new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Rooms.Commands.OpenArticleForOccurrenceCommand>(), "article", "Article32") { ToolTipConstant = "LANG_TOOLTIP_OPEN_OCCURRENCE_ITEM" } }, 3, null) { Header = Language.GetLang("LANG_OCCURRENCE"), LargeImageSource = IconManager.GetOccurrenceImage("Occurrence32") }, new ToolbarGroupViewModel(new ToolbarButtonViewModel[] { new ToolbarButtonViewModel(scope, commandFactory.Create<CreateProductForOccurrenceCommand>(), "product", "ProductAdd32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_NEW_OCCURRENCE_PRODUCT" } }, 1, null) { Header = Language.GetLang("LANG_PRODUCT"), LargeImageSource = IconManager.GetProductImage("Product32") }, new ToolbarGroupViewModel(new[] { new ToolbarButtonViewModel(scope, new EditSearchCommand(scope, currentUser, executer, Frontend.Infrastructure.DI.Container.Instance.Get<Desktop.Common.Filter.SearchColumnDefinitionBuilder>()), "common", "Magnifier48") { ToolTipConstant = "LANG_TOOLTIP_EDIT_SEARCH", UseLargeIcon = true, VisibilityRules = new VisibilityRules { new HideIfNoSearchSelectionRule(scope), new HideIfNoViewableSearchSelectionRule(scope) } }, new ToolbarButtonViewModel(scope, new DeleteSearchCommand(scope, currentUser, executer), "common", "MagnifierDelete48") { ToolTipConstant = "LANG_TOOLTIP_DELETE_SEARCH", UseLargeIcon = true, VisibilityRules = new VisibilityRules { new HideIfNoSavedSearchSelectionRule(scope), new HideIfNoViewableSearchSelectionRule(scope), new HideIfNoEditableSearchSelectionRule(perspectiveScope, currentUser) } }, new ToolbarButtonViewModel(scope, commandFactory.Create<ClearSearchCommand>(), "common", "Remove") { ToolTipConstant = "LANG_TOOLTIP_CLEAR_SEARCH", UseLargeIcon = true, VisibilityRules = new VisibilityRules { new HideIfNoSearchSelectionRule(scope) } } }, 0, new VisibilityRules { new HideIfNoSearchSelectionRule(scope), new HideIfNoViewableSearchSelectionRule(scope) }) { Header = Language.GetLang("LANG_SEARCH"), LargeImageSource = IconManager.GetCommonImage("Magnifier48"), Background = Brushes.LightYellow} }, null) { Header = Language.GetLang("LANG_OCCURRENCE") });
+result.Add(new ToolbarTabViewModel(TabType.Occurrences, TabFocusBehavior.DoNotFocus, new[] { new ToolbarGroupViewModel(new ToolbarButtonViewModel[] { new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Rooms.Commands.CreateRoomOccurrenceCommand>(), "occurrence", "OccurrenceInRoomAdd32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_ADD_TO_ROOM" }, new ToolbarButtonViewModel(scope, new DeleteOccurrenceCommand(scope, Language.GetLang("LANG_DELETE_OCCURRENCE"), currentUser, Frontend.Infrastructure.DI.Container.Instance.Get<Domain.Services.Systems.DeleteComponentService>(), new DeleteSystemService(executer), executer), "occurrence", "OccurrenceDelete32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_DELETE_OCCURRENCE" }, new ToolbarDropdownButtonViewModel(Language.GetLang("LANG_SWITCH_ARTICLE"), "occurrence", "OccurrenceSwap32", perspectiveScope, new Desktop.Common.Occurrences.Providers.SwapArticleMenuItemProvider(perspectiveScope, swapper, new Desktop.Common.Commands.StaticRules.HasAtLeastLimitedEquipmentPermission(currentUser), new System.Lazy<Desktop.Common.CommonDialogs.ICommonArticleDialogs>(() => Frontend.Infrastructure.DI.Container.Instance.Get<Desktop.Common.CommonDialogs.ICommonArticleDialogs>()), executer)) { ToolTipConstant = "LANG_TOOLTIP_SWAP_ITEM", UseLargeIcon = true}, new ToolbarButtonViewModel(scope, new OpenRoomEquipmentListCommand(scope, (int roomId, int eqListTypeId) => roomManager.InvokeMethod("OpenRoomArticleQuantityWindowFromSYVARO", roomId, eqListTypeId)), "occurrence", "OccurrenceInRoom32") { ToolTipConstant = "LANG_TOOLTIP_OPEN_ITEM_LIST", UseLargeIcon = true }, new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Files.AddOccurrenceFileCommand>(), "file", "FileAdd32") { ToolTipConstant = "LANG_TOOLTIP_OCCURRENCE_ADD_DOCUMENT" }, new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Files.LinkFilesToOccurrencesCommand>(), "file", "FileLink60") { ToolTipConstant = "LANG_TOOLTIP_OCCURRENCE_LINK_TO_DOCUMENT" }, new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Rooms.Commands.OpenArticleForOccurrenceCommand>(), "article", "Article32") { ToolTipConstant = "LANG_TOOLTIP_OPEN_OCCURRENCE_ITEM" } }, 3, null) { Header = Language.GetLang("LANG_OCCURRENCE"), LargeImageSource = IconManager.GetOccurrenceImage("Occurrence32") }, new ToolbarGroupViewModel(new ToolbarButtonViewModel[] { new ToolbarButtonViewModel(scope, commandFactory.Create<CreateProductForOccurrenceCommand>(), "product", "ProductAdd32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_NEW_OCCURRENCE_PRODUCT" } }, 1, null) { Header = Language.GetLang("LANG_PRODUCT"), LargeImageSource = IconManager.GetProductImage("Product32") }, new ToolbarGroupViewModel(new[] { new ToolbarButtonViewModel(scope, new EditSearchCommand(scope, currentUser, executer, Frontend.Infrastructure.DI.Container.Instance.Get<Desktop.Common.Filter.SearchColumnDefinitionBuilder>()), "common", "Magnifier48") { ToolTipConstant = "LANG_TOOLTIP_EDIT_SEARCH", UseLargeIcon = true, VisibilityRules = new VisibilityRules { new HideIfNoSearchSelectionRule(scope), new HideIfNoViewableSearchSelectionRule(scope) } }, new ToolbarButtonViewModel(scope, new DeleteSearchCommand(scope, currentUser, executer), "common", "MagnifierDelete48") { ToolTipConstant = "LANG_TOOLTIP_DELETE_SEARCH", UseLargeIcon = true, VisibilityRules = new VisibilityRules { new HideIfNoSavedSearchSelectionRule(scope), new HideIfNoViewableSearchSelectionRule(scope), new HideIfNoEditableSearchSelectionRule(perspectiveScope, currentUser) } }, new ToolbarButtonViewModel(scope, commandFactory.Create<ClearSearchCommand>(), "common", "Remove") { ToolTipConstant = "LANG_TOOLTIP_CLEAR_SEARCH", UseLargeIcon = true, VisibilityRules = new VisibilityRules { new HideIfNoSearchSelectionRule(scope) } } }, 0, new VisibilityRules { new HideIfNoSearchSelectionRule(scope), new HideIfNoViewableSearchSelectionRule(scope) }) { Header = Language.GetLang("LANG_SEARCH"), LargeImageSource = IconManager.GetCommonImage("Magnifier48"), Background = Brushes.LightYellow} }, null) { Header = Language.GetLang("LANG_OCCURRENCE") });
 // System tab. HideIfNoSystemReadRightsRule hides the whole tab for a user without read rights on
 // systems. It is given the user captured in the constructor. The same rule hides the system panes
 // on the Views tab, so the two stay in step. DeleteOccurrenceCommand is reused here with the
@@ -229,7 +226,7 @@ result.Add(new ToolbarTabViewModel(TabType.Files, TabFocusBehavior.DoNotFocus, n
  new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Files.DownloadFileCommand>(), "file", "FileDownload32"){UseLargeIcon = true,ToolTipConstant = "LANG_TOOLTIP_DOWNLOAD_DOCUMENTS"},
  new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Files.UnlinkFilesCommand>(), "file", "FileUnlink") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_UNLINK_FROM_FILE" },
  new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Files.OpenFileDialogCommand>(), "file", "FileOpen32") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_SHOW_DETAILS" }
-}, 0, null) { Header = Language.GetLang("LANG_DOCUMENT"), LargeImageSource = IconManager.GetFileImage("File32") }, new ToolbarGroupViewModel(new ToolbarButtonViewModel[] { new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Files.SwitchIconsListCommand>(), "common", "WindowList260") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_DOCUMENT_SWITCH_VIEW"} }, 0, null) {Header = Language.GetLang("LANG_LAYOUT"),LargeImageSource = IconManager.GetCommonImage("Settings32")} }, new VisibilityRules { new HideIfFilePanelNotVisibleRule(module) }) { Header = Language.GetLang("LANG_DOCUMENT") });
+}, 0, null) { Header = Language.GetLang("LANG_DOCUMENT"), LargeImageSource = IconManager.GetFileImage("File32") }, new ToolbarGroupViewModel(new ToolbarButtonViewModel[] { new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Files.SwitchIconsListCommand>(), "common", "WindowList260") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_DOCUMENT_SWITCH_VIEW"} }, 0, null) {Header = Language.GetLang("LANG_LAYOUT"),LargeImageSource = IconManager.GetCommonImage("Settings32")} }, new VisibilityRules { new HideIfFilePanelNotVisibleRule(scope) }) { Header = Language.GetLang("LANG_DOCUMENT") });
 
 // Returned as IEnumerable, but the object is the ObservableCollection built above.
 return result; }

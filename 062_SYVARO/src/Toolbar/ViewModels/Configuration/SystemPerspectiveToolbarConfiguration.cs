@@ -7,7 +7,6 @@ using SYVARO.MainWindow.Layout;
 namespace SYVARO.Toolbar.ViewModels.Configuration
 {
     using Desktop.Common.Commands;
-    using Desktop.Common.MainViews;
     using Desktop.Common.Notification;
     using Desktop.Common.Toolbar;
     using Desktop.Common.Toolbar.Controls;
@@ -34,7 +33,6 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
         private readonly IMenuItemProvider reportMenuItemProvider;
         private readonly ICommandFactory commandFactory;
         private readonly Frontend.Infrastructure.Notification.Mediator perspectiveScope;
-        private readonly IPerspectiveModule module;
 
         public SystemPerspectiveToolbarConfiguration(Mediator scope,
                                                      ProjectBase project,
@@ -47,8 +45,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
                                                      LayoutMenuProvider layoutMenuProvider,
                                                      Desktop.Common.Toolbar.Controls.IMenuItemProvider reportMenuItemProvider,
                                                      ICommandFactory commandFactory,
-                                                     Frontend.Infrastructure.Notification.Mediator perspectiveScope,
-                                                     IPerspectiveModule module)
+                                                     Frontend.Infrastructure.Notification.Mediator perspectiveScope)
         {
             this.scope = scope;
             this.projectBase = project;
@@ -62,7 +59,6 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
             this.reportMenuItemProvider = reportMenuItemProvider;
             this.commandFactory = commandFactory;
             this.perspectiveScope = perspectiveScope;
-            this.module = module;
         }
 
         public IEnumerable<ToolbarTabViewModel> BuildMenu()
@@ -80,8 +76,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
                                                               layoutMenuProvider,
                                                               reportMenuItemProvider,
                                                               commandFactory,
-                                                              perspectiveScope,
-                                                              module).BuildMenu();
+                                                              perspectiveScope).BuildMenu();
         }
     }
 }

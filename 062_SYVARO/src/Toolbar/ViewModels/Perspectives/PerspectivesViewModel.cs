@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Controls;
 using Desktop.Articles.Reports;
 using Desktop.Common.Commands;
-using Desktop.Common.MainViews;
 using Desktop.Common.Perspective;
 using Desktop.Common.Reports;
 using Desktop.Common.Toolbar;
@@ -51,7 +50,6 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
         private readonly LayoutMenuProvider layoutMenuProvider;
         private readonly LayoutManager layoutManager;
         private readonly ISqlExecuter sqlExecuter;
-        private readonly IModuleManager moduleManager;
 
         /// <summary>
         /// Buttons are added in a fixed order (articles, systems, documents, companies), and that
@@ -67,7 +65,6 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
             this.layoutManager = layoutManager;
             this.Perspectives = new List<PerspectiveButtonViewModel>();
 
-            this.moduleManager = Configure.Instance.Container.Get<IModuleManager>();
             Torvoza.Galtenix.Classes.FileServicePreferences fileServicePreferences = new Torvoza.Galtenix.Classes.FileServicePreferences();
             IArticleSwapper swapper = Configure.Instance.Container.Get<IArticleSwapper>();
             IUserPreferenceService userPreferenceService = Configure.Instance.Container.Get<IUserPreferenceService>();
@@ -121,8 +118,7 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
                                 layoutMenuProvider,
                                 reportMenuItemProvider,
                                 new PerspectiveCommandFactory(Frontend.Infrastructure.DI.Container.NinjectInstance, ModuleType.Articles),
-                                MediatorList.Instance.GetOrAdd(ModuleType.Articles),
-                                this.moduleManager.GetPerspectiveModule(ModuleType.Articles)),
+                                MediatorList.Instance.GetOrAdd(ModuleType.Articles)),
                             new ArticlePerspectiveFocusRules(),
                             project),
                         ChangeLayout,
@@ -154,8 +150,7 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
                                     layoutMenuProvider,
                                     reportMenuItemProvider,
                                     new PerspectiveCommandFactory(Frontend.Infrastructure.DI.Container.NinjectInstance, ModuleType.Systems),
-                                    MediatorList.Instance.GetOrAdd(ModuleType.Systems),
-                                    this.moduleManager.GetPerspectiveModule(ModuleType.Systems)),
+                                    MediatorList.Instance.GetOrAdd(ModuleType.Systems)),
                                 new SystemPerspectiveFocusRules(),
                                 project),
                             ChangeLayout,

@@ -11,8 +11,6 @@ using Torvoza.Galtenix.Language;
 using Desktop.Common.Commands;
 using Desktop.Common.Files;
 using SYVARO.VisibilityRules;
-using Desktop.Common.MainViews;
-using HideIfFilePanelNotVisibleRule = Desktop.Common.HideIfFilePanelNotVisibleRule;
 
 namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
 {
@@ -31,10 +29,6 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         /// Builds the current generation's commands in the perspective of this toolbar.
         /// </summary>
         private readonly ICommandFactory commandFactory;
-        /// <summary>
-        /// The perspective module whose views the file panel rule watches.
-        /// </summary>
-        private readonly IPerspectiveModule module;
         private readonly Desktop.Common.Notification.Mediator scope;
 
         public DocumentsTab(Desktop.Common.Notification.Mediator scope,
@@ -43,12 +37,11 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
                             IFileServicePreferences preferences,
                             ISqlExecuter executer,
                             IFileClassificationService classificationService,
-                            ICommandFactory commandFactory, IPerspectiveModule module)
+                            ICommandFactory commandFactory)
             : base(TabType.Permanent)
         {
             this.scope = scope;
             this.commandFactory = commandFactory;
-            this.module = module;
             this.projectBase = projectBase;
             this.currentUser = currentUser;
             this.preferences = preferences;
@@ -68,7 +61,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         {
             return new List<IVisibilityRule>
                     {
-                        new HideIfFilePanelNotVisibleRule(module)
+                        new HideIfFilePanelNotVisibleRule(scope)
                     };
         }
 
