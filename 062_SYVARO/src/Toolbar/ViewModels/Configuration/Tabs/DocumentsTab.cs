@@ -40,6 +40,8 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
                             ICommandFactory commandFactory)
             : base(TabType.Permanent)
         {
+            // Every command built in OnBuildGroups receives these fields, so they must all be
+            // assigned before the base class calls that method.
             this.scope = scope;
             this.commandFactory = commandFactory;
             this.projectBase = projectBase;
