@@ -1,6 +1,7 @@
 #pragma warning disable
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
@@ -66,6 +67,14 @@ namespace Infrastructure.Helpers
             // Null and empty items are dropped, so separators never double. Example: ("-", "a",
             // "", "b") gives "a-b".
             return string.Join(separator, items.Where(c => !string.IsNullOrEmpty(c)));
+        }
+
+        /// <summary>
+        /// One line per string, for a message box.
+        /// </summary>
+        public static string BuildMultilineString(this IEnumerable<string> lines)
+        {
+            return string.Join(Environment.NewLine, lines);
         }
 
 

@@ -34,6 +34,9 @@ namespace Infrastructure.Framework.Commands
     /// </summary>
     public class CanExecuteStatus
     {
+        /// <summary>No errors: the command may run.</summary>
+        public CanExecuteStatus() : this(null) { }
+
         public CanExecuteStatus(IEnumerable<string> errors)
         {
             AllErrors = (errors ?? Enumerable.Empty<string>()).ToList();

@@ -95,7 +95,7 @@ namespace Galtenix.Components.UI
 
         public CanExecuteStatus CanExecuteStatus { get; private set; }
         
-        public void SetTastExecuting(string message)
+        public void SetTaskExecuting(string message)
         {
             IsExecuting = true;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Galtenix.Components.UI.Views;
+using Infrastructure.Extensions;
 using Infrastructure.Framework.Commands;
 using Torvoza.Galtenix.Revit;
 
@@ -69,7 +70,7 @@ namespace Galtenix.Components.UI
             foreach (var cmd in commands)
             {
                 // Each task is queued into the host separately with this batch as owner, so the
-                // host reports start and finish through SetTastExecuting and SetTaskFinished.
+                // host reports start and finish through SetTaskExecuting and SetTaskFinished.
                 GaltenixRevitPlugin.EnqueueOneTimeTask(
                     ui =>
                     {
@@ -165,7 +166,7 @@ namespace Galtenix.Components.UI
             }
         }
 
-        public void SetTastExecuting(string message)
+        public void SetTaskExecuting(string message)
         {
             OnIsExecutingChanged(this, EventArgs.Empty);
         }

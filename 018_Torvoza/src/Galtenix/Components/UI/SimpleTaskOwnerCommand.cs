@@ -18,7 +18,7 @@ namespace Galtenix.Components.UI
         public abstract bool CanExecute(object parameter);
         public abstract void Execute(object parameter);
 
-        public abstract void SetTastExecuting(string message);
+        public abstract void SetTaskExecuting(string message);
         public abstract void SetTaskFinished();
 
         protected System.Predicate<object> canExecute;
@@ -181,7 +181,7 @@ namespace Galtenix.Components.UI
 
         }
 
-        public override void SetTastExecuting(string message)
+        public override void SetTaskExecuting(string message)
         {
             IsExecuting = true;
             RaiseCanExecuteChanged();

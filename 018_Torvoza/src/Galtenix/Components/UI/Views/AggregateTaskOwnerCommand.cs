@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Frontend.Infrastructure.Notification;
 using System.Linq;
 using Integration.Components;
 using Infrastructure.Framework.Commands;
@@ -94,7 +95,7 @@ namespace Galtenix.Components.UI.Views
             RaiseCanExecuteChanged();
         }
 
-        public override void SetTastExecuting(string message)
+        public override void SetTaskExecuting(string message)
         {
             OnIsExecutingChanged();
         }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Frontend.Infrastructure.Notification;
 using Integration.Components;
 using Infrastructure.Framework.Commands;
 using Torvoza.Galtenix.Revit;

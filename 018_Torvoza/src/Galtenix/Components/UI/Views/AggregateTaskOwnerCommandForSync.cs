@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Frontend.Infrastructure.Notification;
 using Infrastructure.Framework.Commands;
 using Integration.Components;
 

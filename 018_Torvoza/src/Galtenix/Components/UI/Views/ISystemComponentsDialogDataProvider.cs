@@ -12,4 +12,12 @@ namespace Galtenix.Components.UI.Views
         /// </summary>
         IEnumerable<TOut> GetGroupedInstanceLinks();
     }
+
+    /// <summary>
+    /// The same provider with its item type fixed to the dialog's UI groups.
+    /// </summary>
+    public interface ISystemComponentsDialogDataProvider
+    {
+        IEnumerable<Mapping.Group> GetGroupedInstanceLinks();
+    }
 }

@@ -21,14 +21,14 @@ namespace Galtenix.Components.UI.Views
         {
             // Users with rights at or above Nothing are refused. The command still returns
             // Succeeded so the host shows no failure of its own.
-            if (ProjectBase.CurrentInstance.CurrentUser.SystemRights >= eAccessRights.Nothing)
+            if (ProjectBase.CurrentInstance.CurrentUser.SystemRights >= Domain.PermissionLevel.None)
            {
                var errorMessage = Language.GetLang("LANG_YOU_DO_NOT_HAVE_PERMISSION_TO_ACCESS_THIS_FUNCTION");
                TaskDialog.Show(Language.GetLang("LANG_INSUFICIENT_PERMISSION"), errorMessage);
                return Result.Succeeded;
            }
            // The scenario is started before the dialog is built.
-           Scenarios.StartNewSystemComponentsScenario(data, commandData.Application.ActiveUIDocument);
+           Scenarios.StartNewSystemComponentsScenario(data);
            InitializeAndShowDialog();
 
             return Result.Succeeded;
@@ -48,7 +48,7 @@ namespace Galtenix.Components.UI.Views
             var systemInformationProvider = Configure.Instance.Container.
                 Get<ISystemInformationProvider<SystemInformation>>();
 
-			var messenger = Configure.Instance.Container.Get<Desktop.Common.Messenger.IMessenger>();
+			var messenger = Configure.Instance.Container.Get<Frontend.Infrastructure.Notification.IMessenger>();
 
             var watcher = new SelectedSystemWatcher();
 

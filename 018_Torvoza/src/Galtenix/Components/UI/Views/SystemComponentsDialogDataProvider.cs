@@ -25,14 +25,14 @@ namespace Galtenix.Components.UI.Views
         }
 
         /// <summary>
-        /// Components in scope are grouped by reference code, name, type and family together, then
-        /// mapped to UI groups.
+        /// Components in scope are grouped at every level of the grouper chain (system, article,
+        /// room, occurrence), then mapped to UI groups.
         /// </summary>
         public IEnumerable<Group> GetGroupedInstanceLinks()
         {
             var componentOccurrences = componentsProvider.GetWithinScope();
 
-            var groupings = grouper.Group(componentOccurrences, GroupBy.ByReferenceCode | GroupBy.ByName | GroupBy.ByType | GroupBy.ByFamily);
+            var groupings = grouper.Group(componentOccurrences, GroupBy.System | GroupBy.Article | GroupBy.Room | GroupBy.Occurrence);
 
             var groups = groupings
                 .Select(toUIGroupMapper.MapFrom)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Frontend.Infrastructure.Notification;
 using System.Linq;
 using System.Windows.Input;
 using Galtenix.Components.UI.Views.Mapping;
@@ -53,13 +54,13 @@ namespace Galtenix.Components.UI.Views
 				row.Load (
 					data: p,
 					parent: parent,
-					aggregateCommands: BuildSimpleCommands(data),
-					icon: imageLoader.GetImageForModelId (planItem: ((ArticleGroup)data).Modelled.Id, height: defaultIconHeight, width: defaultIconWidth)
+					commands: BuildSimpleCommands(data),
+					icon: imageLoader.GetImageForModelId (modelId: ((ArticleGroup)data).Modelled.Id, height: defaultIconHeight, width: defaultIconWidth)
 				);
 			}
 			else
 			{
-				row.Load (data: p, parent: parent, aggregateCommands: BuildSimpleCommands (data), icon: null);
+				row.Load (data: p, parent: parent, commands: BuildSimpleCommands (data), icon: null);
 			}
 
 			// Show in model is offered only when the group has modelled instances, so groups that
@@ -84,7 +85,7 @@ namespace Galtenix.Components.UI.Views
             SingleItem p = data;
             ListViewRow result = new ListViewRow();
 
-            result.Load(data: p, parent: parent, aggregateCommands: null, icon: null);
+            result.Load(data: p, parent: parent, commands: null, icon: null);
 
             return result;
         }

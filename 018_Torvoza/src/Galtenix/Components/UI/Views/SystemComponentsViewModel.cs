@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Frontend.Infrastructure.Notification;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
@@ -9,6 +10,7 @@ using Frontend.Infrastructure.Commands;
 using Frontend.WPF.Services;
 using Frontend.WPF.ViewModel;
 using Infrastructure.Framework.Configuration;
+using Infrastructure.Extensions;
 using Infrastructure.Helpers;
 using Integration.Components;
 using Torvoza.Galtenix.Language;
@@ -325,7 +327,7 @@ namespace Galtenix.Components.UI.Views
             {
                 messenger.Publish (new FetchingGroups());
                 // A new scope object is set on every refresh.
-                Scenarios.SelectionChangeScope = new object();
+                Scenarios.ResetSelectionChangeScope();
                 // Providers are resolved from the container again each time instead of reusing the
                 // injected ones.
                 groupedItems = Configure.Instance.Container.Get<ISystemComponentsDialogDataProvider<Group>>();

@@ -11,6 +11,14 @@ namespace Galtenix.Components.UI.Views
         SystemInformation GetSelectedSystemLinkInfo();
     }
 
+    /// <summary>
+    /// The same provider without the unused type parameter.
+    /// </summary>
+    public interface ISystemInformationProvider
+    {
+        SystemInformation GetSelectedSystemLinkInfo();
+    }
+
     public class SystemInformation
     {
         /// <summary>

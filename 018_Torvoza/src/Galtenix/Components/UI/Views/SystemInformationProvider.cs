@@ -41,8 +41,8 @@ namespace Galtenix.Components.UI.Views
             var result = new SystemInformation
             {
                 ModelledSystemUniqueId = systemScope.Modelled.Id,
-                IsSelected = systemScope.Modelled.Status == RequestStatus.OK,
-                IsLinked = systemScope.Planned.Status == RequestStatus.OK,
+                IsSelected = systemScope.Modelled.Status == RequestStatus.Existing,
+                IsLinked = systemScope.Planned.Status == RequestStatus.Existing,
                 ModelledSystemName = systemScope.Modelled.Description,
                 PlannedSystemName = systemScope.Planned.Description
             };

@@ -56,7 +56,7 @@ namespace Galtenix.Components.UI.Views.Mapping
             // This is true when every string is null or whitespace, or when there are none. In
             // that case the label is empty. The sequence is enumerated twice.
             var validStrings = strings.All(string.IsNullOrWhiteSpace);
-            return validStrings ? string.Empty : strings.Combine();
+            return validStrings ? string.Empty : strings.ToCommaSpaceSeparatedString();
         }
     }
 }

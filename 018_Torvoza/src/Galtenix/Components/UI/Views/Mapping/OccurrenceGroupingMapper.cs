@@ -7,7 +7,7 @@ namespace Galtenix.Components.UI.Views.Mapping
     public class OccurrenceGroupingMapper : GroupingMapper<OccurrenceGroup>
     {
         public OccurrenceGroupingMapper()
-            : base(GroupBy.OccurrenceType)
+            : base(GroupBy.Occurrence)
         { }
 
         /// <summary>

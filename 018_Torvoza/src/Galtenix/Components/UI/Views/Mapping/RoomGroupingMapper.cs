@@ -12,7 +12,7 @@ namespace Galtenix.Components.UI.Views.Mapping
     /// </summary>
     public class RoomGroupingMapper : GroupingMapper<RoomGroup>
     {
-        public RoomGroupingMapper() : base(GroupBy.RoomAndDepartment){ }
+        public RoomGroupingMapper() : base(GroupBy.Room){ }
 
         protected override RoomGroup MapSpecific(LinkedInstancesGroup group)
         {

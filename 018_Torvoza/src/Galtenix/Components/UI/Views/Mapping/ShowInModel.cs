@@ -68,7 +68,7 @@ namespace Galtenix.Components.UI.Views.Mapping
             Show(instancesToShow.Select(i => i.Value));
         }
 
-        public override void SetTastExecuting(string message)
+        public override void SetTaskExecuting(string message)
         {
             IsExecuting = true;
             RaiseCanExecuteChanged();

@@ -26,7 +26,7 @@ namespace Galtenix.Components.UI.Views.Mapping
             return
                  new SystemGroup(
                      modelledSystem.Id,
-                     modelledSystem.Status == RequestStatus.Resolved ? modelledSystem.Description : Torvoza.Galtenix.Language.Language.GetLang("LANG_NO_SYSTEMS_IN_MODEL_LINK_IS_MISSING"),
+                     modelledSystem.Status == RequestStatus.Existing ? modelledSystem.Description : Torvoza.Galtenix.Language.Language.GetLang("LANG_NO_SYSTEMS_IN_MODEL_LINK_IS_MISSING"),
                      systemGroup.NumberOfModelledInstances,
                      plannedSystems
                      .Select(x => x.Id)
@@ -35,7 +35,7 @@ namespace Galtenix.Components.UI.Views.Mapping
                      .DefaultIfEmpty(string.Empty)
                      .Aggregate((res,next)=>res+", "+next),
                      plannedSystems
-                     .Where(x => x.Status == RequestStatus.Resolved)
+                     .Where(x => x.Status == RequestStatus.Existing)
                      .Select(x => x.Description)
                      .FirstOrDefault() ?? Torvoza.Galtenix.Language.Language.GetLang("LANG_NO_SYSTEMS_PLANNED_LINK_IS_MISSING"),
                      systemGroup.QuantityFromPlannedOccurrences);
