@@ -309,6 +309,15 @@ namespace Torvoza.Galtenix.Revit.Configuration
 
 			this.Bind<ILinkedInstanceOccurrenceProvider<LinkedInstanceOccurrence>>().To<LinkedInstanceOccurrenceProvider>().InScope(x => Scenarios.SelectionChangeScope);
 
+			// The system components dialog (OpenSystemComponentsDialogCommand) resolves these, as
+			// 018's RevitLinkModule bound them.
+			this.Bind<global::Galtenix.Components.UI.Views.Mapping.GroupToUIMapper>().ToSelf().InSingletonScope();
+			this.Bind<global::Galtenix.Components.UI.Views.ISystemComponentsDialogDataProvider<global::Galtenix.Components.UI.Views.Mapping.Group>>().To<global::Galtenix.Components.UI.Views.SystemComponentsDialogDataProvider>().InScope(x => Scenarios.SelectionChangeScope);
+			this.Bind<global::Galtenix.Components.UI.Views.ISystemInformationProvider<global::Galtenix.Components.UI.Views.SystemInformation>>().To<global::Galtenix.Components.UI.Views.SystemInformationProvider>().InScope(x => Scenarios.SelectionChangeScope);
+			this.Bind<Frontend.Controls.WPF.HierarchicalListView.IListViewRowProvider>().To<Frontend.Controls.WPF.HierarchicalListView.ListViewRowProvider>().InScope(x => Scenarios.SelectionChangeScope);
+			this.Bind<Frontend.Controls.WPF.HierarchicalListView.IListViewRowFactory>().ToMethod(c => new global::Galtenix.Components.UI.Views.SystemComponentsRowFactory(
+				new RevitImageLoader(CurrentUidoc.Document), c.Kernel.Get<Frontend.Infrastructure.Notification.IMessenger>(c.Parameters.ToArray()))).InScope(x => Scenarios.SelectionChangeScope);
+
 			// Rebind replaces any ICommandContextFactory binding loaded earlier by another module,
 			// so this module must load after that one.
 			this.Rebind<ICommandContextFactory>().To<CommandContextFactory>().InSingletonScope();
