@@ -2,10 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Desktop.Common.Panes;
+using Desktop.Common.Perspective;
 using Frontend.Infrastructure.Notification;
 using Frontend.WPF.View;
 using Frontend.WPF.ViewModel;
 using Infrastructure.Notification;
+using Ninject;
+using Ninject.Parameters;
 
 namespace Desktop.Common.Notification
 {
@@ -13,6 +16,9 @@ namespace Desktop.Common.Notification
     /// The panes shown in one main view (perspective): Show creates a pane view model of the asked
     /// type through the container and wraps it with the pane factory; Shown, Hidden and
     /// ChangeFocus tell the docking view. A handler made without a pane factory shows no panes.
+    /// With a Module given (the Midafen window: the perspective of its toolbar) the panes are made
+    /// in that perspective, as PerspectiveCommandFactory makes its commands; without one, in the
+    /// perspective the container reads from the context (the client's current module).
     /// </summary>
     public class ViewsHandler : IViewsHandler, IHandlerHolder
     {
@@ -38,6 +44,8 @@ namespace Desktop.Common.Notification
         /// </summary>
         public System.Windows.Window DialogOwner { get; set; }
 
+        public ModuleType Module { get; set; }
+
         public void Show<T>()
             where T : IPaneViewModel
         {
@@ -57,7 +65,9 @@ namespace Desktop.Common.Notification
                 return;
             }
 
-            Add((IPaneViewModel)Frontend.Infrastructure.DI.Container.Instance.Get(viewModelType));
+            Add((IPaneViewModel)(Module == ModuleType.Undefined
+                ? Frontend.Infrastructure.DI.Container.Instance.Get(viewModelType)
+                : Frontend.Infrastructure.DI.Container.NinjectInstance.Kernel.Get(viewModelType, new Parameter("module", Module, true))));
         }
 
         public void Add(IPaneViewModel viewModel)

@@ -260,6 +260,10 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
         private void ChangeLayout(PerspectiveButtonViewModel button, Layout layout, ViewModelBase toolbar)
         {
             this.perspectiveManager.CurrentPerspective = button.PerspectiveType;
+            // The window's panes are made in the perspective its toolbar's commands act in (the
+            // module each PerspectiveCommandFactory above is given; ModuleType names the
+            // perspectives in PerspectiveTypes' order), so both share that perspective's mediator.
+            this.Scope.Views.Module = (ModuleType)button.PerspectiveType;
 
             // Focus is cleared before the new layout loads so that focus held by the outgoing
             // workspace's panes does not carry over into the incoming one.
