@@ -29,6 +29,7 @@ namespace Desktop.Common.Toolbar.Controls
         private string icon;
         private string iconGroup;
         private string image;
+        private IVisibilityRules visibilityRules;
 
         public ToolbarButtonViewModel(Mediator scope, IDesktopCommand command, string icon = "", string overlay = "", CanExecuteThread canExecuteThread = CanExecuteThread.UI)
             : this(scope, new VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfStaticPermissionCheckFailsRule(command) }), canExecuteThread)
@@ -72,7 +73,6 @@ namespace Desktop.Common.Toolbar.Controls
             this.canExecuteThread = canExecuteThread;
             uiContext = SynchronizationContext.Current;
             VisibilityRules = rules ?? new VisibilityRules.VisibilityRules();
-            VisibilityRules.VisibilityChanged += visibility => OnPropertyChanged(nameof(IsVisible));
         }
 
         public event EventHandler CanExecuteChanged;
@@ -80,7 +80,20 @@ namespace Desktop.Common.Toolbar.Controls
 
         public Mediator Scope { get; }
         public IDesktopCommand Command { get; }
-        public IVisibilityRules VisibilityRules { get; set; }
+        /// <summary>
+        /// The rules that show the button; rules given later (an object initializer's) are followed as the
+        /// constructor's are: a change of their visibility refreshes IsVisible.
+        /// </summary>
+        public IVisibilityRules VisibilityRules
+        {
+            get { return visibilityRules; }
+            set
+            {
+                visibilityRules = value;
+                visibilityRules.VisibilityChanged += visibility => OnPropertyChanged(nameof(IsVisible));
+                OnPropertyChanged(nameof(IsVisible));
+            }
+        }
 
         public string Title
         {
