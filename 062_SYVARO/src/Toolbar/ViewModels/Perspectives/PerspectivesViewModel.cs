@@ -50,6 +50,7 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
         private readonly LayoutMenuProvider layoutMenuProvider;
         private readonly LayoutManager layoutManager;
         private readonly ISqlExecuter sqlExecuter;
+        private readonly PerspectiveScopeBridge scopeBridge;
 
         /// <summary>
         /// Buttons are added in a fixed order (articles, systems, documents, companies), and that
@@ -64,6 +65,7 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
             this.layoutMenuProvider = layoutMenuProvider;
             this.layoutManager = layoutManager;
             this.Perspectives = new List<PerspectiveButtonViewModel>();
+            this.scopeBridge = new PerspectiveScopeBridge(scope);
 
             Torvoza.Galtenix.Classes.FileServicePreferences fileServicePreferences = new Torvoza.Galtenix.Classes.FileServicePreferences();
             IArticleSwapper swapper = Configure.Instance.Container.Get<IArticleSwapper>();
@@ -259,6 +261,9 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
             // module each PerspectiveCommandFactory above is given; ModuleType names the
             // perspectives in PerspectiveTypes' order), so both share that perspective's mediator.
             this.Scope.Views.Module = (ModuleType)button.PerspectiveType;
+            // 062's own commands and rules read the window's scope: the selection and focus the
+            // panes set on that perspective's mediator are handed on to it.
+            this.scopeBridge.Connect(MediatorList.Instance.GetOrAdd(this.Scope.Views.Module));
 
             // Focus is cleared before the new layout loads so that focus held by the outgoing
             // workspace's panes does not carry over into the incoming one.

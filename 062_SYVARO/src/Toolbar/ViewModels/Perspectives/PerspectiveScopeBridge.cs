@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using Desktop.Common.Files;
+using Desktop.Common.Notification;
+using Domain;
+using Domain.Services.Filter;
+using PerspectiveMediator = Frontend.Infrastructure.Notification.Mediator;
+using FocusChangedEventArgs = Frontend.Infrastructure.Notification.FocusChangedEventArgs;
+
+namespace SYVARO.Toolbar.ViewModels.Perspectives
+{
+    /// <summary>
+    /// The window's panes set their selection and focus on the mediator of the toolbar's
+    /// perspective; 062's own commands, rules and the toolbar read the window's scope. This hands
+    /// the perspective mediator's selection (of the entity types those read) and focus on to the
+    /// scope, from the perspective last connected only. The handlers are held weakly, so the
+    /// owner keeps this object.
+    /// </summary>
+    public class PerspectiveScopeBridge
+    {
+        private readonly Mediator scope;
+        private PerspectiveMediator source;
+
+        public PerspectiveScopeBridge(Mediator scope)
+        {
+            this.scope = scope;
+        }
+
+        public void Connect(PerspectiveMediator perspectiveMediator)
+        {
+            if (perspectiveMediator == this.source)
+            {
+                return;
+            }
+
+            this.source?.RemoveAllHandlersFor(this);
+            this.source = perspectiveMediator;
+
+            Forward<Article>(); Forward<SubArticle>(); Forward<ArticleLevel>(); Forward<Occurrence>(); Forward<TemplateOccurrence>();
+            Forward<Domain.System>(); Forward<Product>(); Forward<ClassificationType>(); Forward<ClassificationEntry>();
+            Forward<FileWithContext>(); Forward<FileClassification>(); Forward<Image>(); Forward<ISearch>(); Forward<Firm>(); Forward<FirmContact>();
+            this.source.Focus.Changed += OnFocusChanged;
+        }
+
+        private void Forward<T>() where T : class
+        {
+            this.source.For<T>().Selection.Changed.After += OnSelectionChanged<T>;
+            OnSelectionChanged<T>(null);
+        }
+
+        private void OnSelectionChanged<T>(IList<T> items) where T : class
+        {
+            this.scope.For<T>().Selection.Set(this.source.For<T>().Selection.Get());
+        }
+
+        private void OnFocusChanged(FocusChangedEventArgs e)
+        {
+            if (e.ViewModelType == null && e.EntityType == null)
+            {
+                this.scope.Focus.Clear();
+            }
+            else
+            {
+                this.scope.Focus.Set(e.ViewModelType, e.EntityType);
+            }
+        }
+    }
+}
