@@ -11,7 +11,8 @@ namespace Galtenix.Tests.MidafenBridge
         // D9 in the Midafen window: the window's panes select on the mediator of the toolbar's
         // perspective, 062's own "become parent" button reads the window's scope. What the panes of
         // the perspective the window shows select and focus reaches the button; after a switch of
-        // perspective, what the panes of the previous one do no longer does.
+        // perspective, what the panes of the previous one do no longer does, and coming back
+        // brings that perspective's selection and focus back.
         [Fact]
         public void Window_scope_follows_the_selection_of_the_shown_perspective_only()
         {
@@ -39,6 +40,11 @@ namespace Galtenix.Tests.MidafenBridge
 
                 systems.For<Article>().Selection.Set(desk);
                 Assert.True(command.CanExecute(null));
+
+                systems.For<Article>().Selection.Clear();
+                bridge.Connect(articles);
+                Assert.True(command.CanExecute(null));
+                Assert.Equal(typeof(Article), scope.Focus.GetFocusedEntityType());
             }
         }
     }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Desktop.Common.Files;
 using Desktop.Common.Notification;
@@ -12,8 +13,8 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
     /// The window's panes set their selection and focus on the mediator of the toolbar's
     /// perspective; 062's own commands, rules and the toolbar read the window's scope. This hands
     /// the perspective mediator's selection (of the entity types those read) and focus on to the
-    /// scope, from the perspective last connected only. The handlers are held weakly, so the
-    /// owner keeps this object.
+    /// scope, from the perspective last connected only (what that perspective holds at the
+    /// connection first). The handlers are held weakly, so the owner keeps this object.
     /// </summary>
     public class PerspectiveScopeBridge
     {
@@ -27,11 +28,6 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
 
         public void Connect(PerspectiveMediator perspectiveMediator)
         {
-            if (perspectiveMediator == this.source)
-            {
-                return;
-            }
-
             this.source?.RemoveAllHandlersFor(this);
             this.source = perspectiveMediator;
 
@@ -39,6 +35,7 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
             Forward<Domain.System>(); Forward<Product>(); Forward<ClassificationType>(); Forward<ClassificationEntry>();
             Forward<FileWithContext>(); Forward<FileClassification>(); Forward<Image>(); Forward<ISearch>(); Forward<Firm>(); Forward<FirmContact>();
             this.source.Focus.Changed += OnFocusChanged;
+            SetFocus(this.source.Focus.GetFocusedPaneViewModelType(), this.source.Focus.GetFocusedEntityType());
         }
 
         private void Forward<T>() where T : class
@@ -54,13 +51,18 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
 
         private void OnFocusChanged(FocusChangedEventArgs e)
         {
-            if (e.ViewModelType == null && e.EntityType == null)
+            SetFocus(e.ViewModelType, e.EntityType);
+        }
+
+        private void SetFocus(Type paneViewModelType, Type entityType)
+        {
+            if (paneViewModelType == null && entityType == null)
             {
                 this.scope.Focus.Clear();
             }
             else
             {
-                this.scope.Focus.Set(e.ViewModelType, e.EntityType);
+                this.scope.Focus.Set(paneViewModelType, entityType);
             }
         }
     }

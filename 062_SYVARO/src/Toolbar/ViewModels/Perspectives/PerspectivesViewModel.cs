@@ -261,13 +261,13 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
             // module each PerspectiveCommandFactory above is given; ModuleType names the
             // perspectives in PerspectiveTypes' order), so both share that perspective's mediator.
             this.Scope.Views.Module = (ModuleType)button.PerspectiveType;
-            // 062's own commands and rules read the window's scope: the selection and focus the
-            // panes set on that perspective's mediator are handed on to it.
-            this.scopeBridge.Connect(MediatorList.Instance.GetOrAdd(this.Scope.Views.Module));
 
             // Focus is cleared before the new layout loads so that focus held by the outgoing
             // workspace's panes does not carry over into the incoming one.
             this.Scope.Focus.Clear();
+            // 062's own commands and rules read the window's scope: the selection and focus the
+            // panes set on that perspective's mediator are handed on to it.
+            this.scopeBridge.Connect(MediatorList.Instance.GetOrAdd(this.Scope.Views.Module));
             this.LoadingLayout.Fire(layout, toolbar);
             this.Perspectives.ForEach(x => x.IsSelected = button.PerspectiveType == x.PerspectiveType);
             // FirstOrDefault yields the button whose type matches, since the line above selects
