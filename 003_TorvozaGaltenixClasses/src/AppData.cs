@@ -50,44 +50,24 @@ namespace Torvoza.Galtenix.Classes
 		public virtual string cDBLang => Language;
 
 		/// <summary>The names of the currency table, read once.</summary>
-		public virtual __Array Currencies
-		{
-			get
-			{
-				if (aCurrencies == null)
-				{
-					aCurrencies = new __Array(new __Usual[0]);
-					Vo.Library.SQLQuery oQuery = new Vo.Library.SQLQuery(Connection, "SELECT name FROM currency ORDER BY name", null);
-					while (oQuery.Success && !oQuery.EOF)
-					{
-						VulcanRTFuncs.Functions.AAdd(aCurrencies, oQuery.FieldGetStringByName("name"));
-						oQuery.Skip(1);
-					}
-					oQuery.Close();
-				}
-				return aCurrencies;
-			}
-		}
+		public virtual __Array Currencies => aCurrencies ?? (aCurrencies = ReadNames("SELECT name FROM currency ORDER BY name"));
 
 		/// <summary>The lifetime cost types (lifetimecost_category names in their order), read once; the
 		/// demand and lifetime cost lists make one column per type.</summary>
-		public virtual __Array LifetimeCostTypes
+		public virtual __Array LifetimeCostTypes => aLifetimeCostTypes ?? (aLifetimeCostTypes = ReadNames("SELECT name FROM lifetimecost_category ORDER BY no"));
+
+		/// <summary>The "name" column of the statement's rows, in their order.</summary>
+		private __Array ReadNames(string cStatement)
 		{
-			get
+			__Array aNames = new __Array(new __Usual[0]);
+			Vo.Library.SQLQuery oQuery = new Vo.Library.SQLQuery(Connection, cStatement, null);
+			while (oQuery.Success && !oQuery.EOF)
 			{
-				if (aLifetimeCostTypes == null)
-				{
-					aLifetimeCostTypes = new __Array(new __Usual[0]);
-					Vo.Library.SQLQuery oQuery = new Vo.Library.SQLQuery(Connection, "SELECT name FROM lifetimecost_category ORDER BY no", null);
-					while (oQuery.Success && !oQuery.EOF)
-					{
-						VulcanRTFuncs.Functions.AAdd(aLifetimeCostTypes, oQuery.FieldGetStringByName("name"));
-						oQuery.Skip(1);
-					}
-					oQuery.Close();
-				}
-				return aLifetimeCostTypes;
+				VulcanRTFuncs.Functions.AAdd(aNames, oQuery.FieldGetStringByName("name"));
+				oQuery.Skip(1);
 			}
+			oQuery.Close();
+			return aNames;
 		}
 
 		/// <summary>
