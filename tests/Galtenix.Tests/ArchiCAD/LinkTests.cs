@@ -42,9 +42,8 @@ namespace Galtenix.Tests.ArchiCAD
             kernel.Bind(typeof(IExternalSelectionProvider)).To(AddIn.GetType("Torvoza.Galtenix.ArchiCAD.Linking.ExternalSelectionProvider"));
             kernel.Bind<ILinkerProvider>().To<LinkerProvider>();
             var container = new global::Infrastructure.Framework.Ninject.Container(kernel);
-            var provider = new AddInAssembly();
             container.Bind<IContainerGet>(container);
-            container.Bind<ITypeDiscoverer>(new TypeDiscoverer(new global::Infrastructure.Framework.Execution.Assemblies(provider), new TypeFinder(), provider.ContractToImplementorsMap));
+            container.Bind<ITypeDiscoverer>(Infrastructure.OneAssemblyTypeDiscovery.Over(AddIn));
             container.Bind(typeof(IInstancesOf<>), typeof(InstancesOf<>));
             kernel.Bind<ILinkRoomDialogService>().ToConstant(dialogs);
             kernel.Bind<ILinkArticleDialogService>().ToConstant(dialogs);
@@ -105,13 +104,6 @@ namespace Galtenix.Tests.ArchiCAD
             public object DataContext { set { } }
 
             public System.Windows.Threading.Dispatcher Dispatcher => null;
-        }
-
-        private sealed class AddInAssembly : IAssemblyProvider
-        {
-            public IEnumerable<Assembly> GetAll() => new[] { AddIn };
-
-            public ContractToImplementorsMap ContractToImplementorsMap { get; } = new ContractToImplementorsMap();
         }
     }
 }

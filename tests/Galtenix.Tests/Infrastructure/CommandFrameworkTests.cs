@@ -98,17 +98,10 @@ namespace Galtenix.Tests.Infrastructure
             public ICommandContext Build(ISaga saga, ICommand command) => throw new NotSupportedException();
         }
 
-        private class ThisAssembly : IAssemblyProvider
-        {
-            public IEnumerable<Assembly> GetAll() => new[] { typeof(CommandFrameworkTests).Assembly };
-            public ContractToImplementorsMap ContractToImplementorsMap { get; } = new ContractToImplementorsMap();
-        }
-
         private static (IKernel, Log) Kernel()
         {
             var kernel = new StandardKernel();
-            var provider = new ThisAssembly();
-            kernel.Bind<ITypeDiscoverer>().ToConstant(new TypeDiscoverer(new Assemblies(provider), new TypeFinder(), provider.ContractToImplementorsMap));
+            kernel.Bind<ITypeDiscoverer>().ToConstant(OneAssemblyTypeDiscovery.Over(typeof(CommandFrameworkTests).Assembly));
             kernel.Bind<Log>().ToSelf().InSingletonScope();
             kernel.Bind<ICommandContextFactory>().To<RecordingContextFactory>();
             kernel.Bind<ICommandContextManager>().To<CommandContextManager>().InSingletonScope();

@@ -29,12 +29,6 @@ namespace Galtenix.Tests.Revit
             public IEnumerable<LinkedInstanceOccurrence> GetWithinScope() => Items;
         }
 
-        private sealed class PluginAssembly : IAssemblyProvider
-        {
-            public IEnumerable<Assembly> GetAll() => new[] { Plugin };
-            public ContractToImplementorsMap ContractToImplementorsMap { get; } = new ContractToImplementorsMap();
-        }
-
         /// <summary>A modelled instance of system "sys-1" in model room r1, linked to planned occurrence 7 in planned room 5.</summary>
         private static LinkedInstanceOccurrence Component(string id)
         {
@@ -65,9 +59,8 @@ namespace Galtenix.Tests.Revit
             var kernel = new StandardKernel(new Integration.Components.ImplementationsModule(), new ScopeModule());
             kernel.Rebind<ILinkedInstanceOccurrenceProvider<LinkedInstanceOccurrence>>().ToConstant(links);
             var container = new global::Infrastructure.Framework.Ninject.Container(kernel);
-            var assemblies = new PluginAssembly();
             container.Bind<IContainerGet>(container);
-            container.Bind<ITypeDiscoverer>(new TypeDiscoverer(new global::Infrastructure.Framework.Execution.Assemblies(assemblies), new TypeFinder(), assemblies.ContractToImplementorsMap));
+            container.Bind<ITypeDiscoverer>(Infrastructure.OneAssemblyTypeDiscovery.Over(Plugin));
             container.Bind(typeof(IInstancesOf<>), typeof(InstancesOf<>));
 
             var rows = kernel.Get<ISystemComponentsDialogDataProvider<Group>>().GetGroupedInstanceLinks().ToList();

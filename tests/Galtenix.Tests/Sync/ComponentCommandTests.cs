@@ -43,20 +43,13 @@ namespace Galtenix.Tests.Sync
             public void Commit(UncommittedEventStream eventStream) => Events.AddRange(eventStream);
         }
 
-        private sealed class Integration045 : IAssemblyProvider
-        {
-            public IEnumerable<System.Reflection.Assembly> GetAll() => new[] { typeof(AddOccurrence).Assembly };
-            public ContractToImplementorsMap ContractToImplementorsMap { get; } = new ContractToImplementorsMap();
-        }
-
         private readonly Calls calls = new Calls();
         private readonly Committed committed = new Committed();
 
         private ICommandFor<T> For<T>(T command, bool articleEditable = true) where T : ICommand
         {
             var kernel = new StandardKernel();
-            var provider = new Integration045();
-            kernel.Bind<ITypeDiscoverer>().ToConstant(new TypeDiscoverer(new Assemblies(provider), new TypeFinder(), provider.ContractToImplementorsMap));
+            kernel.Bind<ITypeDiscoverer>().ToConstant(Infrastructure.OneAssemblyTypeDiscovery.Over(typeof(AddOccurrence).Assembly));
             kernel.Bind<IExecutionContextManager>().To<ExecutionContextManager>();
             kernel.Bind<ICommandContextFactory>().To<CommandContextFactory>();
             kernel.Bind<ICommandContextManager>().To<CommandContextManager>().InSingletonScope();
