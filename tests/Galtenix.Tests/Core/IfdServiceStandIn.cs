@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using System.Xml.Linq;
 
 namespace Galtenix.Tests.Core
@@ -13,47 +9,24 @@ namespace Galtenix.Tests.Core
     // calls on 127.0.0.1 from a few concepts it keeps in memory. Mono's WCF client writes the message parts and the
     // data types' members in the wrapper's namespace (not unqualified as the message contracts say) and reads
     // them so, so the answers are written that way.
-    internal sealed class IfdServiceStandIn : IDisposable
+    internal sealed class IfdServiceStandIn : Infrastructure.LocalSoapServer
     {
         private static readonly XNamespace Soap = "http://schemas.xmlsoap.org/soap/envelope/";
         private static readonly XNamespace Ns = "http://services.ifd-library.org/ifdws56/services/ifdRPC-2.0";
 
-        private readonly HttpListener listener = new HttpListener();
-
         public readonly List<XElement> Calls = new List<XElement>();
-        public string Url { get; }
 
-        public IfdServiceStandIn()
+        public IfdServiceStandIn() : base("/ifd", "text/xml; charset=utf-8")
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Url = "http://127.0.0.1:" + port + "/ifd";
-            listener.Prefixes.Add(Url + "/");
-            listener.Start();
-            new Thread(Serve) { IsBackground = true }.Start();
         }
 
-        private void Serve()
+        protected override XDocument Reply(XDocument request)
         {
-            while (listener.IsListening)
-            {
-                HttpListenerContext context;
-                try { context = listener.GetContext(); }
-                catch (Exception) { return; }
-                string request;
-                using (var reader = new System.IO.StreamReader(context.Request.InputStream, Encoding.UTF8)) request = reader.ReadToEnd();
-                var call = XDocument.Parse(request).Root.Element(Soap + "Body").Elements().First();
-                lock (Calls) Calls.Add(call);
-                var bytes = Encoding.UTF8.GetBytes(new XDocument(new XElement(Soap + "Envelope",
-                    new XElement(Soap + "Body", new XElement(Ns + (call.Name.LocalName + "Response"),
-                        new XElement(Ns + (call.Name.LocalName + "Return"), Answer(call)))))).ToString(SaveOptions.DisableFormatting));
-                context.Response.ContentType = "text/xml; charset=utf-8";
-                context.Response.ContentLength64 = bytes.Length;
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
-            }
+            var call = request.Root.Element(Soap + "Body").Elements().First();
+            lock (Calls) Calls.Add(call);
+            return new XDocument(new XElement(Soap + "Envelope",
+                new XElement(Soap + "Body", new XElement(Ns + (call.Name.LocalName + "Response"),
+                    new XElement(Ns + (call.Name.LocalName + "Return"), Answer(call))))));
         }
 
         private static string Arg(XElement call, string name) => (string)call.Elements().FirstOrDefault(e => e.Name.LocalName == name);
@@ -80,11 +53,5 @@ namespace Galtenix.Tests.Core
             new XElement(Ns + element, new XElement(Ns + "guid", guid),
                 new XElement(Ns + "fullNames", names.Select(n => new XElement(Ns + "IfdName", new XElement(Ns + "name", n)))),
                 new XElement(Ns + "definitions", new XElement(Ns + "IfdDescription", new XElement(Ns + "description", "about " + names[0]))));
-
-        public void Dispose()
-        {
-            listener.Stop();
-            listener.Close();
-        }
     }
 }

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using System.Xml.Linq;
 
 namespace Galtenix.Tests.Frontend
@@ -14,48 +10,20 @@ namespace Galtenix.Tests.Frontend
     // Upload and download can't be served to the client under Mono: its WCF client neither fills
     // OperationContext.IncomingMessageHeaders with a reply's headers nor reads wsa:ReferenceParameters,
     // where FileServiceBase.SetContext takes the transfer's session id from.
-    internal sealed class FileServerStandIn : IDisposable
+    internal sealed class FileServerStandIn : Infrastructure.LocalSoapServer
     {
         private static readonly XNamespace Soap = "http://www.w3.org/2003/05/soap-envelope";
         private static readonly XNamespace Wsa = "http://www.w3.org/2005/08/addressing";
         private static readonly XNamespace Ns = "http://wsFile.wsServer.galtenix.torvoza.no";
 
-        private readonly HttpListener listener = new HttpListener();
-
         public readonly Dictionary<int, byte[]> Files = new Dictionary<int, byte[]>();
         public readonly List<string> Calls = new List<string>();
-        public string Url { get; }
 
-        public FileServerStandIn()
+        public FileServerStandIn() : base("/services", "application/soap+xml; charset=utf-8")
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Url = "http://127.0.0.1:" + port + "/services";
-            listener.Prefixes.Add(Url + "/");
-            listener.Start();
-            new Thread(Serve) { IsBackground = true }.Start();
         }
 
-        private void Serve()
-        {
-            while (listener.IsListening)
-            {
-                HttpListenerContext context;
-                try { context = listener.GetContext(); }
-                catch (Exception) { return; }
-                string request;
-                using (var reader = new System.IO.StreamReader(context.Request.InputStream, Encoding.UTF8)) request = reader.ReadToEnd();
-                var bytes = Encoding.UTF8.GetBytes(Answer(XDocument.Parse(request)).ToString(SaveOptions.DisableFormatting));
-                context.Response.ContentType = "application/soap+xml; charset=utf-8";
-                context.Response.ContentLength64 = bytes.Length;
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
-            }
-        }
-
-        private XDocument Answer(XDocument request)
+        protected override XDocument Reply(XDocument request)
         {
             var call = request.Root.Element(Soap + "Body").Elements().First();
             var messageId = (string)request.Root.Element(Soap + "Header")?.Element(Wsa + "MessageID");
@@ -68,12 +36,6 @@ namespace Galtenix.Tests.Frontend
                     new XElement(Wsa + "Action", new XAttribute(Soap + "mustUnderstand", "1"), "urn:deleteResponse"),
                     messageId == null ? null : new XElement(Wsa + "RelatesTo", messageId)),
                 new XElement(Soap + "Body", new XElement(Ns + "deleteResponse", new XElement(Ns + "return", deleted ? "true" : "false")))));
-        }
-
-        public void Dispose()
-        {
-            listener.Stop();
-            listener.Close();
         }
     }
 }
