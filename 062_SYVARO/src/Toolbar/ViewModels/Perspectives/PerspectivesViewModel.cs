@@ -266,7 +266,8 @@ namespace SYVARO.Toolbar.ViewModels.Perspectives
             // workspace's panes does not carry over into the incoming one.
             this.Scope.Focus.Clear();
             // 062's own commands and rules read the window's scope: the selection and focus the
-            // panes set on that perspective's mediator are handed on to it.
+            // panes set on that perspective's mediator are handed on to it, and what the commands
+            // put on the scope goes back to the panes.
             this.scopeBridge.Connect(MediatorList.Instance.GetOrAdd(this.Scope.Views.Module));
             this.LoadingLayout.Fire(layout, toolbar);
             this.Perspectives.ForEach(x => x.IsSelected = button.PerspectiveType == x.PerspectiveType);
