@@ -7,6 +7,7 @@ using Lang = Torvoza.Galtenix.Language.Language;
 using RoomChooseDialog = Vo.ProjectLibrary.RoomChooseDialog;
 using NewRoomArticleQuantityDialog = renraVo.NewRoomArticleQuantityDialog;
 using NewStandardRoomArticleQuantityDialog = renraVo.NewStandardRoomArticleQuantityDialog;
+using NewArticleQuantityDialog = Vo.ProjectLibrary.NewArticleQuantityDialog;
 
 public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 {
