@@ -6,9 +6,9 @@ using Torvoza.Galtenix.Classes;
 /// <summary>
 /// The older article view window ProjectWindow.OpenOldArticleViewWindow opens (held nowhere; its VO Init,
 /// which placed the panes, is lost): a split window that, like PurchaseViewWindow, tells its owner on
-/// closing that the view is no longer open, so the next open creates it again. It is the view window its
-/// article tree (ArticleLevelTreeWindow.ViewWindow) tells of: the tree and the article list are
-/// AbstractViewWindow's panes; the room occurrence list and the IFC viewer are its own.
+/// closing that the view is no longer open, so the next open creates it again. It is the AbstractViewWindow
+/// its article tree names (ArticleLevelTreeWindow.ViewWindow). Its pane fields (AbstractViewWindow's tree and
+/// article list, the room occurrence list, the IFC viewer) were set by the lost Init: nothing sets them now.
 /// </summary>
 public class ArticleViewWindow : Vo.ProjectLibrary.AbstractViewWindow
 {
@@ -41,8 +41,8 @@ public class ArticleViewWindow : Vo.ProjectLibrary.AbstractViewWindow
 	{
 		AbstractRoomArticleOccurrence oOccurrence = (AbstractRoomArticleOccurrence)oOccurrenceListWindow.GetSelectedDBRecord();
 		AbstractRoom oRoom = oOccurrenceListWindow.GetSelectedRoom();
-		// GetSelectedRoom gives no room while an unsaved room is still being loaded: nothing opens then.
-		if (oOccurrence != null && oRoom != null)
+		// No room comes back without a selection or for a room with ID 0 (GetSelectedRoom starts its load): nothing opens.
+		if (oRoom != null)
 		{
 			((RoomManager)oProject.RoomManager).OpenRoomArticleQuantityWindow(oRoom, oOccurrenceListWindow, oOccurrence.ListType, false);
 		}
