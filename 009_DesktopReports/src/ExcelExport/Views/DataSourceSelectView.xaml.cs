@@ -1,11 +1,14 @@
+using System.Collections.ObjectModel;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using Frontend.WPF.View;
+using Integration.Office.ExcelExport.ExcelColumns;
 
 namespace Desktop.Reports.ExcelExport.Views
 {
     /// <summary>
-    /// The column page of an export's data source: the columns it writes.
+    /// The column page of an export's data source (DataSourceSelectViewModel's List): the attributes
+    /// on offer, the columns it writes and the buttons that add, edit, remove and order them.
     /// </summary>
     public partial class DataSourceSelectView : UserControl, IView
     {
@@ -22,6 +25,17 @@ namespace Desktop.Reports.ExcelExport.Views
         Dispatcher IView.Dispatcher
         {
             get { return Dispatcher; }
+        }
+
+        // A list's selected items can't be bound: the column list's SelectedColumns follows the box
+        // (the list is generic over the data source's record type).
+        private void OnColumnsSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            dynamic list = ColumnsList.DataContext;
+            ObservableCollection<IExcelColumn> selected = list?.SelectedColumns;
+            if (selected == null) return;
+            foreach (IExcelColumn column in e.RemovedItems) selected.Remove(column);
+            foreach (IExcelColumn column in e.AddedItems) selected.Add(column);
         }
     }
 }
