@@ -4,6 +4,7 @@ using Torvoza.MVVM;
 using Torvoza.Wpf;
 using Library;
 using Torvoza.Galtenix.ViewModel.OverwrittenData;
+using Desktop.Common.OverwrittenData.Views;
 using Torvoza.Galtenix.Language;
 using Vulcan.VO;
 using Torvoza.Galtenix.ProjectLibrary;
@@ -17,6 +18,11 @@ using static VulcanRTFuncs.Functions;
 using ArticleCoreWindow = Torvoza.Galtenix.ArticleCoreWindow;
 using DynamicTabWindow = Vo.ProjectLibrary.DynamicTabWindow;
 using ListItemDesc = Vo.Library.ListItemDesc;
+using DynamicTabDialog = Vo.ProjectLibrary.DynamicTabDialog;
+using TabDialogPage = Vo.ProjectLibrary.TabDialogPage;
+using PictureAndDocumentsTabPage = Vo.ProjectLibrary.PictureAndDocumentsTabPage;
+using DynamicFlagWindow = Vo.ProjectLibrary.DynamicFlagWindow;
+using _Menu = Vo.ProjectLibrary._Menu;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class ArticleWindow : DynamicTabWindow
@@ -28,6 +34,7 @@ public class ArticleWindow : DynamicTabWindow
     protected ArticleNoteWindow oNoteWindow;
     protected ArticleManager oArticleManager;
     protected bool lDrawn = false;
+    protected ArticleToolBar oToolBar;
 
     [ClipperCallingConventionAttribute(new string[] { })]
     public virtual void ArticleMenuShowArticleLogWindow(params __Usual[] uArgs)
@@ -65,8 +72,8 @@ public class ArticleWindow : DynamicTabWindow
 
         OverwrittenDataView overwrittenDataView = new OverwrittenDataView();
         overwrittenDataView.Title = Language.GetLang("LANG_OVERWRITTEN_VALUES");
-        OverwrittenDataViewModel overwrittenDataViewModel = new OverwrittenDataViewModel((global::System.Collections.Generic.IEnumerable<Torvoza.Galtenix.Classes.DynamicDerivedFieldData>)Torvoza.Galtenix.Utils.ObjectArrayToList <DynamicDerivedFieldData>((object[])Functions.ToDotNetArray(array)), oProject.ArticleWindowCache, true);
-        WpfUtil.ShowModalDialog((global::System.Windows.Window)overwrittenDataView, (ViewModelBase)(object)overwrittenDataViewModel);
+        OverwrittenDataViewModel overwrittenDataViewModel = new OverwrittenDataViewModel((global::System.Collections.Generic.IEnumerable<Torvoza.Galtenix.Classes.DynamicDerivedFieldData>)Infrastructure.Utils.ObjectArrayToList <DynamicDerivedFieldData>((object[])Functions.ToDotNetArray(array)), oProject.ArticleWindowCache, true, oArticle.Editable);
+        Frontend.WPF.Dialogs.DialogHelper.ShowModalDialog((global::System.Windows.Window)overwrittenDataView, overwrittenDataViewModel);
 
         // The dialog may have changed stored values, so the change stamp is refreshed and the
         // window reloaded afterwards.
@@ -276,7 +283,7 @@ public class ArticleWindow : DynamicTabWindow
         // The tab layout is only reconsidered when the article's ArticleFuncLevel differs from the
         // item already shown; with the same level the existing tabs and view filter are kept.
         bool flag = false;
-        if (!Empty((__Usual)this.oFieldDataManager) && !Empty(__Usual.op_Implicit(this.oFieldDataManager.Item)))
+        if (!Empty(__Usual.op_Implicit(this.oFieldDataManager)) && !Empty(__Usual.op_Implicit(this.oFieldDataManager.Item)))
         {
 
             Article article = (Article)(object)this.oFieldDataManager.Item;

@@ -36,6 +36,16 @@ namespace Vo.Library
         protected int nIndex;
         protected uint nOccurrenceIndex;
 
+        /// <summary>
+        /// Item type numbers a window hands to IncludeItem (014 ArticleWindow.CheckListItemDesc). AUDGMethod is 0, the number
+        /// NextPrevSplitWindow passes: it narrows nothing (003 ArticleListItemDesc narrows only for 1 and 2), as the newer
+        /// ArticleManagerOpenArticle accepts every item.
+        /// </summary>
+        public static class IDType
+        {
+            public const int AUDGMethod = 0;
+        }
+
         // Methods
         [ClipperCallingConvention(new string[] { "cName" })]
         public ListItemDesc(params __Usual[] uArgs)
