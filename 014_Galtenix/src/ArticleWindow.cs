@@ -23,6 +23,8 @@ using TabDialogPage = Vo.ProjectLibrary.TabDialogPage;
 using PictureAndDocumentsTabPage = Vo.ProjectLibrary.PictureAndDocumentsTabPage;
 using DynamicFlagWindow = Vo.ProjectLibrary.DynamicFlagWindow;
 using _Menu = Vo.ProjectLibrary._Menu;
+using ArticleToolBar = Vo.ProjectLibrary._ToolbarWithIcons;
+using ArticleListWindow = Vo.ProjectLibrary.DBRecordListWindow;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class ArticleWindow : DynamicTabWindow
