@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
+using System.Reflection.PortableExecutable;
+using System.Resources;
+using Xunit;
+
+namespace Galtenix.Tests.DataTemplates
+{
+    /// <summary>
+    /// At start the client's BootStrapper merges the dictionaries of every IHaveResourceDictionariesToRegister
+    /// into the application's resources (D1); a pack URI that names no compiled page throws there. WPF can't
+    /// load under Mono (nor a type whose methods name its types), so the test reads the URI each registrator's
+    /// GetDictionaries hands on from its IL and looks for that page in the named assembly's compiled resources.
+    /// </summary>
+    public class StartDictionariesTests
+    {
+        private const string PackPrefix = "pack://application:,,,/";
+
+        [Theory]
+        [InlineData("Desktop.Common", "Desktop.Common.Resources.ResourceDictionaryRegistration")]
+        [InlineData("Desktop.Rooms", "Desktop.Rooms.Resources.RoomResourceDictionaries")]
+        [InlineData("Desktop.Systems", "Desktop.Systems.Lists.ComponentListResourceDictionaryRegistrator")]
+        public void EachRegisteredDictionaryIsACompiledPage(string assemblyName, string registratorName)
+        {
+            var uris = LoadedStrings(assemblyName, registratorName, "GetDictionaries")
+                .Where(s => s.StartsWith(PackPrefix, StringComparison.Ordinal)).ToList();
+
+            Assert.NotEmpty(uris);
+            foreach (var uri in uris)
+            {
+                // "/Desktop.Rooms;component/Resources/RDRoomDataTemplates.xaml" -> assembly and page path.
+                var rest = uri.Substring(PackPrefix.Length);
+                var target = rest.Substring(0, rest.IndexOf(";component/", StringComparison.Ordinal));
+                var page = rest.Substring(rest.IndexOf(";component/", StringComparison.Ordinal) + ";component/".Length);
+                var baml = page.Substring(0, page.Length - ".xaml".Length).ToLowerInvariant() + ".baml";
+
+                Assert.Contains(baml, CompiledPages(target));
+            }
+        }
+
+        private static List<string> LoadedStrings(string assemblyName, string typeName, string methodName)
+        {
+            var strings = new List<string>();
+            using (var pe = new PEReader(File.OpenRead(Assembly.Load(assemblyName).Location)))
+            {
+                var metadata = pe.GetMetadataReader();
+                var type = metadata.TypeDefinitions.Select(metadata.GetTypeDefinition)
+                    .Single(t => metadata.GetString(t.Namespace) + "." + metadata.GetString(t.Name) == typeName);
+                var method = type.GetMethods().Select(metadata.GetMethodDefinition)
+                    .Single(m => metadata.GetString(m.Name) == methodName);
+                var il = pe.GetMethodBody(method.RelativeVirtualAddress).GetILBytes();
+                for (var i = 0; i + 4 < il.Length; i++)
+                {
+                    // ldstr (0x72) takes a user-string token (table 0x70).
+                    if (il[i] == 0x72 && il[i + 4] == 0x70)
+                    {
+                        strings.Add(metadata.GetUserString(MetadataTokens.UserStringHandle(BitConverter.ToInt32(il, i + 1) & 0xFFFFFF)));
+                    }
+                }
+            }
+
+            return strings;
+        }
+
+        private static List<string> CompiledPages(string assemblyName)
+        {
+            var pages = new List<string>();
+            using (var stream = Assembly.Load(assemblyName).GetManifestResourceStream(assemblyName + ".g.resources"))
+            using (var reader = new ResourceReader(stream))
+            {
+                var entries = reader.GetEnumerator();
+                while (entries.MoveNext())
+                {
+                    pages.Add((string)entries.Key);
+                }
+            }
+
+            return pages;
+        }
+    }
+}
