@@ -34,8 +34,10 @@ namespace Desktop.Reports.ExcelExport.Views
             dynamic list = ColumnsList.DataContext;
             ObservableCollection<IExcelColumn> selected = list?.SelectedColumns;
             if (selected == null) return;
-            foreach (IExcelColumn column in e.RemovedItems) selected.Remove(column);
-            foreach (IExcelColumn column in e.AddedItems) selected.Add(column);
+            // The view model also sets SelectedColumns itself (a new fixed or composite column, a move):
+            // the box's whole selection replaces it.
+            selected.Clear();
+            foreach (IExcelColumn column in ColumnsList.SelectedItems) selected.Add(column);
         }
     }
 }
