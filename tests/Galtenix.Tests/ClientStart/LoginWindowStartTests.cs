@@ -1,6 +1,5 @@
 extern alias client;
 using System.Linq;
-using System.Security;
 using Frontend.Infrastructure.Credentials;
 using Xunit;
 using LoginViewModel = Torvoza.Galtenix.ViewModel.LoginViewModel;
@@ -14,7 +13,7 @@ namespace Galtenix.Tests.ClientStart
     /// language metadata) and Login's LoginWindow, so the log-in view model is made here as Login makes it. What it does
     /// on its own - the remembered log-in and the saved password that decide whether Login shows the window - runs.
     /// </summary>
-    [Collection(ClientStartRegistryCollection.Name)]
+    [Collection(Infrastructure.ConfigureCollection.Name)]
     public class LoginWindowStartTests
     {
         // AppControl.Login skips the window when the view model finds a saved password for the remembered user on the
@@ -35,7 +34,7 @@ namespace Galtenix.Tests.ClientStart
                 Registry.WriteString(Registry.Key.Database, "galtenix_prod");
                 Registry.WriteStringArray(Registry.Key.ServerList, new[] { "zeta.example.org", "db.example.org" });
                 Registry.WriteStringArray(Registry.Key.DatabaseList, new[] { "galtenix_prod" });
-                credentials.SaveCredentials("kari", Secure("s3cret"), "db.example.org");
+                credentials.SaveCredentials("kari", Frontend.CredentialsTests.Secure("s3cret"), "db.example.org");
 
                 var login = new LoginViewModel("", new client::Galtenix.Client.Warmup.ClientProjectBuilder(), null);
 
@@ -63,20 +62,5 @@ namespace Galtenix.Tests.ClientStart
                 }
             }
         }
-
-        private static SecureString Secure(string text)
-        {
-            var secure = new SecureString();
-            foreach (var c in text)
-                secure.AppendChar(c);
-            return secure;
-        }
-    }
-
-    /// <summary>The log-in's registry values are the user's own (HKEY_CURRENT_USER): no other test runs beside these.</summary>
-    [CollectionDefinition(Name, DisableParallelization = true)]
-    public class ClientStartRegistryCollection
-    {
-        public const string Name = "ClientStart registry";
     }
 }

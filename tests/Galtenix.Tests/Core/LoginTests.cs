@@ -12,7 +12,7 @@ namespace Galtenix.Tests.Core
     /// <summary>
     /// Jobs D1/R2/A1 (log in, pick a project): what LoginViewModel.Connect runs, through the plug-ins'
     /// PluginProjectBuilder, on a fresh database with the domain schema (server from GALTENIX_TEST_PG).
-    /// LoginViewModel, BaseAppData and ProjectBase can't be loaded under Mono (they use WPF types).
+    /// Connect itself can't run under Mono: BaseAppData and ProjectBase use WPF types.
     /// </summary>
     public class LoginTests
     {

@@ -7,7 +7,7 @@ namespace Galtenix.Tests.Frontend
     // Remembered sign-in details per server and user (CredentialsHelper).
     public class CredentialsTests
     {
-        private static SecureString Secure(string text)
+        internal static SecureString Secure(string text)
         {
             var s = new SecureString();
             foreach (var c in text) s.AppendChar(c);
