@@ -60,6 +60,9 @@ namespace SYVARO.Toolbar.ViewModels.Configuration
     using FilePanelViewModel = global::Desktop.Common.Files.FilePanelViewModel;
     using GraphViewModel = global::Desktop.Systems.SystemGraph.GraphViewModel;
     using ImagePaneViewModel = global::Desktop.Common.Images.ViewModels.ImagePaneViewModel;
+    // The Pictures tab's copy acts on the image the window's pictures pane (ImagePaneViewModel) selects, as Tabs/ImagesTab's
+    // does (062's Pictures commands read PictureInfo, which no pane sets).
+    using CopyCommand = global::Desktop.Common.Images.Commands.CopyCommand;
     using OccurrenceComparisonListViewModel = global::Desktop.Common.Occurrences.ExternalComparison.OccurrenceMatchListInArticlePerspectivePaneViewModel;
     using OccurrenceListViewModel = global::Desktop.Common.Occurrences.OccurrenceListViewModel;
     using SystemBrowserViewModel = global::Desktop.Systems.Lists.ComponentsViewModel;
@@ -208,12 +211,12 @@ result.Add(new ToolbarTabViewModel(TabType.Pictures, TabFocusBehavior.DoNotFocus
             {
                 new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Images.Commands.AddImageForEntityCommand<Domain.Article>>(), "file", "FileImage60") {UseLargeIcon = true,ToolTipConstant = "LANG_TOOLTIP_IMAGE_ADD_IMAGE_TO_ARTICLE" },
                 new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Images.Commands.DeleteImageCommand>(), "common", "RemoveCircle") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_IMAGE_DELETE_IMAGE" },
-                new ToolbarButtonViewModel(scope, new DownloadCommand(scope), "common", "CloudDownload") {UseLargeIcon = true,ToolTipConstant = "LANG_TOOLTIP_IMAGE_DOWNLOAD"},
+                new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Images.Commands.DownloadImageCommand>(), "common", "CloudDownload") {UseLargeIcon = true,ToolTipConstant = "LANG_TOOLTIP_IMAGE_DOWNLOAD"},
                 new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Images.Commands.MoveUpImageCommand>(), "common", "ArrowUp") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_IMAGE_UP" },
                 new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Images.Commands.MoveDownImageCommand>(), "common", "ArrowDown") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_IMAGE_DOWN" },
                 new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Images.Commands.RotateImageCommand>(), "common", "Redo") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_IMAGE_ROTATE" },
                 new ToolbarButtonViewModel(scope, new CopyCommand(scope), "common", "Copy32"){UseLargeIcon = true,ToolTipConstant = "LANG_TOOLTIP_IMAGE_COPY"},
-                new ToolbarButtonViewModel(scope, new ViewCommand(scope), "common", "Expand") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_IMAGE_VIEW_IMAGE_FULLSCREEN" }
+                new ToolbarButtonViewModel(scope, commandFactory.Create<Desktop.Common.Images.Commands.ShowFullSizeImageCommand>(), "common", "Expand") { UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_IMAGE_VIEW_IMAGE_FULLSCREEN" }
             }, 0, null) {Header = Language.GetLang("LANG_PICTURES")}}, new VisibilityRules { new HideIfImagesNotVisibleRule(scope) }) {Header = Language.GetLang("LANG_PICTURES")});
 // Documents tab. It is hidden by HideIfFilePanelNotVisibleRule, so its buttons only appear while
 // the file panel is shown. Open document and show details both use the "FileOpen32" icon and
