@@ -21,8 +21,17 @@ namespace galteNix
 	public class GaltenixAppControl : AppControl
 	{
 		protected Vulcan.VO.ShellWindow oShellWindow;
-		protected Frontend.Resources.WPF.GaltenixApp oWpfApp;
+		// The WPF application of the client's WPF windows (its resources are the shared theme): made before the log-in,
+		// which the base runs on creation (the VO Init that made it is lost).
+		protected Frontend.Resources.WPF.GaltenixApp oWpfApp = new Frontend.Resources.WPF.GaltenixApp();
 		protected Vulcan.__Usual oOwner;
+
+		// As Galtenix.Client.App's static constructor: the client libraries' adapter to the WPF application, before
+		// this start's log-in (App is not made in this start).
+		static GaltenixAppControl()
+		{
+			Frontend.Infrastructure.GaltenixClient.InitializeGaltenixClient(new Galtenix.Client.GaltenixWpfApplication());
+		}
 
 		// VO's Init(oApp): the application object owns the shell window; the login, which the base
 		// runs on creation, builds its projects with the client's project builder.
