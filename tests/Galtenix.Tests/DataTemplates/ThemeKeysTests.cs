@@ -14,8 +14,8 @@ namespace Galtenix.Tests.DataTemplates
     /// <summary>
     /// Every list (D5-D12, and the plug-ins' lists) builds its columns with 039 GridListView, which looks up a
     /// sort glyph and a header style by key in the resources around it; a missing glyph makes the column
-    /// throw and a missing style leaves the header blank. Those keys must be in the theme the client's
-    /// GaltenixApp merges (the plug-in hosts load the same page). WPF can't load under Mono, so the test reads
+    /// throw and a missing style leaves the header blank. Those keys must be in the theme page that 041's
+    /// GaltenixApp merges and the plug-in hosts load. WPF can't load under Mono, so the test reads
     /// the keys GridListView passes to (Try)FindResource from its IL, the theme's pack URI from GaltenixApp's
     /// IL, and that page's x:Keys from its XAML.
     /// </summary>
