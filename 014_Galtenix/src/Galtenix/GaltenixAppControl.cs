@@ -87,6 +87,15 @@ namespace galteNix
 
 		public override void InitProjectWindow(Torvoza.Galtenix.Classes.Project oProject)
 		{
+			// The client's bootstrapper (type discovery, the container, the registered dictionaries) and its after-log-in
+			// registrations, which Galtenix.Client.App.Start runs around its log-in: in this start the log-in is the
+			// base's, and the shell and its panes read the container. Once per process (a later log-in finds it made).
+			if (global::Infrastructure.Framework.Configuration.Configure.Instance == null)
+			{
+				new Galtenix.Client.Warmup.BootStrapper().Run();
+				Galtenix.Client.Warmup.BootStrapper.AfterLogin(Frontend.Infrastructure.DI.Container.Instance);
+			}
+
 			RevitRegistration();
 			ArhciCADRegistration();
 
