@@ -22,8 +22,9 @@ namespace galteNix
 	{
 		protected Vulcan.VO.ShellWindow oShellWindow;
 		// The WPF application of the client's WPF windows (its resources are the shared theme): made before the log-in,
-		// which the base runs on creation (the VO Init that made it is lost).
-		protected Frontend.Resources.WPF.GaltenixApp oWpfApp = new Frontend.Resources.WPF.GaltenixApp();
+		// which the base runs on creation (the VO Init that made it is lost). Closing the log-in window, its first
+		// window, must not end it (App.Start sets the same before its log-in); the VO application ends the program.
+		protected Frontend.Resources.WPF.GaltenixApp oWpfApp = new Frontend.Resources.WPF.GaltenixApp { ShutdownMode = System.Windows.ShutdownMode.OnExplicitShutdown };
 		protected Vulcan.__Usual oOwner;
 
 		// As Galtenix.Client.App's static constructor: the client libraries' adapter to the WPF application, before
@@ -94,6 +95,8 @@ namespace galteNix
 			{
 				new Galtenix.Client.Warmup.BootStrapper().Run();
 				Galtenix.Client.Warmup.BootStrapper.AfterLogin(Frontend.Infrastructure.DI.Container.Instance);
+				// As App.SetupMediator: the panes' focus reads the view-model mappings AfterLogin registered.
+				Frontend.Infrastructure.Notification.Mediator.ViewModelMappings = Desktop.Common.ViewModels.ViewModelMapper.ViewModelMappings.ToDictionary(kvp => kvp.Key, kvp => kvp.Value);
 			}
 
 			RevitRegistration();
