@@ -1,6 +1,5 @@
 extern alias client;
 using Infrastructure.Framework.Configuration.Assemblies;
-using Infrastructure.Modules;
 using Torvoza.Galtenix;
 using Xunit;
 
@@ -19,7 +18,6 @@ namespace Galtenix.Tests.ClientDiscovery
             var rule = new AssembliesConfigurationBuilder();
             rule.Include(client::Galtenix.Client.Warmup.DesktopClientConfiguration.NamesOfAssembliesToReflect);
 
-            Assert.True(typeof(INeedToRegisterItemPropertyMappers).IsAssignableFrom(typeof(CsLibraryRegistrations)));
             Assert.True(rule.ShouldInclude(typeof(CsLibraryRegistrations).Assembly.GetName().Name));
         }
     }

@@ -15,7 +15,9 @@ namespace Galtenix.Tests.DataTemplates
     /// At start the client's BootStrapper merges the dictionaries of every IHaveResourceDictionariesToRegister
     /// into the application's resources (D1); a pack URI that names no compiled page throws there. WPF can't
     /// load under Mono (nor a type whose methods name its types), so the test reads the URI each registrator's
-    /// GetDictionaries hands on from its IL and looks for that page in the named assembly's compiled resources.
+    /// GetDictionaries hands on from its IL and looks for that page in the named assembly's compiled resources. The
+    /// ArchiCAD start (A1) likewise: GaltenixHandler creates GaltenixArchiCadApplication, whose constructor merges the
+    /// add-in's own icon dictionary from the assembly its URI names (015 builds as dalveTro.dll).
     /// </summary>
     public class StartDictionariesTests
     {
@@ -25,9 +27,10 @@ namespace Galtenix.Tests.DataTemplates
         [InlineData("Desktop.Common", "Desktop.Common.Resources.ResourceDictionaryRegistration")]
         [InlineData("Desktop.Rooms", "Desktop.Rooms.Resources.RoomResourceDictionaries")]
         [InlineData("Desktop.Systems", "Desktop.Systems.Lists.ComponentListResourceDictionaryRegistrator")]
-        public void EachRegisteredDictionaryIsACompiledPage(string assemblyName, string registratorName)
+        [InlineData("dalveTro", "Torvoza.Galtenix.ArchiCAD.GaltenixArchiCadApplication", ".ctor")]
+        public void EachRegisteredDictionaryIsACompiledPage(string assemblyName, string registratorName, string methodName = "GetDictionaries")
         {
-            var uris = LoadedStrings(assemblyName, registratorName, "GetDictionaries")
+            var uris = LoadedStrings(assemblyName, registratorName, methodName)
                 .Where(s => s.StartsWith(PackPrefix, StringComparison.Ordinal)).ToList();
 
             Assert.NotEmpty(uris);
@@ -51,15 +54,16 @@ namespace Galtenix.Tests.DataTemplates
                 var metadata = pe.GetMetadataReader();
                 var type = metadata.TypeDefinitions.Select(metadata.GetTypeDefinition)
                     .Single(t => metadata.GetString(t.Namespace) + "." + metadata.GetString(t.Name) == typeName);
-                var method = type.GetMethods().Select(metadata.GetMethodDefinition)
-                    .Single(m => metadata.GetString(m.Name) == methodName);
-                var il = pe.GetMethodBody(method.RelativeVirtualAddress).GetILBytes();
-                for (var i = 0; i + 4 < il.Length; i++)
+                foreach (var method in type.GetMethods().Select(metadata.GetMethodDefinition).Where(m => metadata.GetString(m.Name) == methodName))
                 {
-                    // ldstr (0x72) takes a user-string token (table 0x70).
-                    if (il[i] == 0x72 && il[i + 4] == 0x70)
+                    var il = pe.GetMethodBody(method.RelativeVirtualAddress).GetILBytes();
+                    for (var i = 0; i + 4 < il.Length; i++)
                     {
-                        strings.Add(metadata.GetUserString(MetadataTokens.UserStringHandle(BitConverter.ToInt32(il, i + 1) & 0xFFFFFF)));
+                        // ldstr (0x72) takes a user-string token (table 0x70).
+                        if (il[i] == 0x72 && il[i + 4] == 0x70)
+                        {
+                            strings.Add(metadata.GetUserString(MetadataTokens.UserStringHandle(BitConverter.ToInt32(il, i + 1) & 0xFFFFFF)));
+                        }
                     }
                 }
             }
