@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Reflection.Metadata;
-using System.Reflection.Metadata.Ecma335;
-using System.Reflection.PortableExecutable;
 using System.Xml.Linq;
 using Xunit;
 
@@ -32,7 +28,7 @@ namespace Galtenix.Tests.DataTemplates
             var pages = StringsBeforeCall("Torvoza.Galtenix.Revit.GaltenixRevitApplication", ".ctor", called => true)
                 .Where(s => s.EndsWith(".xaml", StringComparison.Ordinal));
             var entries = pages
-                .SelectMany(page => XDocument.Load(Path.Combine(RepositoryRoot(), "041_FrontendWPF", "Frontend.Resources.WPF", page)).Root.Elements())
+                .SelectMany(page => XDocument.Load(Path.Combine(CompiledCode.RepositoryRoot(), "041_FrontendWPF", "Frontend.Resources.WPF", page)).Root.Elements())
                 .Where(e => e.Attribute(XName.Get("Key", XamlNamespace)) != null)
                 .ToDictionary(e => (string)e.Attribute(XName.Get("Key", XamlNamespace)));
 
@@ -51,61 +47,17 @@ namespace Galtenix.Tests.DataTemplates
         // Each string loaded in the method by ldstr whose next call (a string argument or two in between) the filter takes.
         private static List<string> StringsBeforeCall(string typeName, string methodName, Func<string, bool> takeCall)
         {
-            var strings = new List<string>();
-            using (var pe = new PEReader(File.OpenRead(Assembly.Load("Torvoza.Galtenix.Revit").Location)))
+            return CompiledCode.Strings("Torvoza.Galtenix.Revit", typeName, methodName, (metadata, il, i) =>
             {
-                var metadata = pe.GetMetadataReader();
-                var type = metadata.TypeDefinitions.Select(metadata.GetTypeDefinition)
-                    .Single(t => metadata.GetString(t.Namespace) + "." + metadata.GetString(t.Name) == typeName);
-                var method = type.GetMethods().Select(metadata.GetMethodDefinition).Single(m => metadata.GetString(m.Name) == methodName);
-                var il = pe.GetMethodBody(method.RelativeVirtualAddress).GetILBytes();
-                for (var i = 0; i + 4 < il.Length; i++)
+                var next = i + 5;
+                while (next + 4 < il.Length && il[next] == 0x72 && il[next + 4] == 0x70)
                 {
-                    // ldstr (0x72) takes a user-string token (table 0x70); call is 0x28, callvirt 0x6F.
-                    if (il[i] != 0x72 || il[i + 4] != 0x70)
-                    {
-                        continue;
-                    }
-
-                    var next = i + 5;
-                    while (next + 4 < il.Length && il[next] == 0x72 && il[next + 4] == 0x70)
-                    {
-                        next += 5;
-                    }
-
-                    if (next + 4 < il.Length && (il[next] == 0x28 || il[next] == 0x6F) && takeCall(CalledName(metadata, BitConverter.ToInt32(il, next + 1))))
-                    {
-                        strings.Add(metadata.GetUserString(MetadataTokens.UserStringHandle(BitConverter.ToInt32(il, i + 1) & 0xFFFFFF)));
-                    }
+                    next += 5;
                 }
-            }
 
-            return strings;
-        }
-
-        private static string CalledName(MetadataReader metadata, int token)
-        {
-            var handle = MetadataTokens.EntityHandle(token);
-            if (handle.Kind != HandleKind.MethodDefinition)
-            {
-                return string.Empty;
-            }
-
-            var method = metadata.GetMethodDefinition((MethodDefinitionHandle)handle);
-            return metadata.GetString(metadata.GetTypeDefinition(method.GetDeclaringType()).Name) + "." + metadata.GetString(method.Name);
-        }
-
-        private static string RepositoryRoot()
-        {
-            for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
-            {
-                if (Directory.Exists(Path.Combine(dir.FullName, "041_FrontendWPF")))
-                {
-                    return dir.FullName;
-                }
-            }
-
-            throw new DirectoryNotFoundException("041_FrontendWPF not found above " + AppDomain.CurrentDomain.BaseDirectory);
+                var called = CompiledCode.CalledName(metadata, il, next);
+                return called != null && takeCall(called);
+            });
         }
     }
 }

@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Reflection.Metadata;
-using System.Reflection.Metadata.Ecma335;
-using System.Reflection.PortableExecutable;
 using System.Resources;
 using Xunit;
 
@@ -30,7 +26,7 @@ namespace Galtenix.Tests.DataTemplates
         [InlineData("dalveTro", "Torvoza.Galtenix.ArchiCAD.GaltenixArchiCadApplication", ".ctor")]
         public void EachRegisteredDictionaryIsACompiledPage(string assemblyName, string registratorName, string methodName = "GetDictionaries")
         {
-            var uris = LoadedStrings(assemblyName, registratorName, methodName)
+            var uris = CompiledCode.Strings(assemblyName, registratorName, methodName, (metadata, il, i) => true)
                 .Where(s => s.StartsWith(PackPrefix, StringComparison.Ordinal)).ToList();
 
             Assert.NotEmpty(uris);
@@ -44,31 +40,6 @@ namespace Galtenix.Tests.DataTemplates
 
                 Assert.Contains(baml, CompiledPages(target));
             }
-        }
-
-        private static List<string> LoadedStrings(string assemblyName, string typeName, string methodName)
-        {
-            var strings = new List<string>();
-            using (var pe = new PEReader(File.OpenRead(Assembly.Load(assemblyName).Location)))
-            {
-                var metadata = pe.GetMetadataReader();
-                var type = metadata.TypeDefinitions.Select(metadata.GetTypeDefinition)
-                    .Single(t => metadata.GetString(t.Namespace) + "." + metadata.GetString(t.Name) == typeName);
-                foreach (var method in type.GetMethods().Select(metadata.GetMethodDefinition).Where(m => metadata.GetString(m.Name) == methodName))
-                {
-                    var il = pe.GetMethodBody(method.RelativeVirtualAddress).GetILBytes();
-                    for (var i = 0; i + 4 < il.Length; i++)
-                    {
-                        // ldstr (0x72) takes a user-string token (table 0x70).
-                        if (il[i] == 0x72 && il[i + 4] == 0x70)
-                        {
-                            strings.Add(metadata.GetUserString(MetadataTokens.UserStringHandle(BitConverter.ToInt32(il, i + 1) & 0xFFFFFF)));
-                        }
-                    }
-                }
-            }
-
-            return strings;
         }
 
         private static List<string> CompiledPages(string assemblyName)

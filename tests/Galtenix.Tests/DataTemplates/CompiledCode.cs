@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
+using System.Reflection.PortableExecutable;
+
+namespace Galtenix.Tests.DataTemplates
+{
+    /// <summary>
+    /// What WPF-bound code hands on, read from its IL (Mono can't load those types), and the tree's XAML beside it.
+    /// </summary>
+    internal static class CompiledCode
+    {
+        /// <summary>
+        /// The strings the type's methods (all of them when methodName is null) load by ldstr, where take accepts the
+        /// ldstr's offset in the method's IL.
+        /// </summary>
+        public static List<string> Strings(string assemblyName, string typeName, string methodName, Func<MetadataReader, byte[], int, bool> take)
+        {
+            var strings = new List<string>();
+            using (var pe = new PEReader(File.OpenRead(Assembly.Load(assemblyName).Location)))
+            {
+                var metadata = pe.GetMetadataReader();
+                var type = metadata.TypeDefinitions.Select(metadata.GetTypeDefinition)
+                    .Single(t => metadata.GetString(t.Namespace) + "." + metadata.GetString(t.Name) == typeName);
+                foreach (var method in type.GetMethods().Select(metadata.GetMethodDefinition)
+                    .Where(m => m.RelativeVirtualAddress != 0 && (methodName == null || metadata.GetString(m.Name) == methodName)))
+                {
+                    var il = pe.GetMethodBody(method.RelativeVirtualAddress).GetILBytes();
+                    for (var i = 0; i + 4 < il.Length; i++)
+                    {
+                        // ldstr (0x72) takes a user-string token (table 0x70).
+                        if (il[i] == 0x72 && il[i + 4] == 0x70 && take(metadata, il, i))
+                        {
+                            strings.Add(metadata.GetUserString(MetadataTokens.UserStringHandle(BitConverter.ToInt32(il, i + 1) & 0xFFFFFF)));
+                        }
+                    }
+                }
+            }
+
+            return strings;
+        }
+
+        /// <summary>
+        /// "Type.Method" of the call (0x28) or callvirt (0x6F) at the offset; null where there is none.
+        /// </summary>
+        public static string CalledName(MetadataReader metadata, byte[] il, int offset)
+        {
+            if (offset + 4 >= il.Length || (il[offset] != 0x28 && il[offset] != 0x6F))
+            {
+                return null;
+            }
+
+            var handle = MetadataTokens.EntityHandle(BitConverter.ToInt32(il, offset + 1));
+            switch (handle.Kind)
+            {
+                case HandleKind.MethodDefinition:
+                    var method = metadata.GetMethodDefinition((MethodDefinitionHandle)handle);
+                    return metadata.GetString(metadata.GetTypeDefinition(method.GetDeclaringType()).Name) + "." + metadata.GetString(method.Name);
+                case HandleKind.MemberReference:
+                    return "." + metadata.GetString(metadata.GetMemberReference((MemberReferenceHandle)handle).Name);
+                default:
+                    return string.Empty;
+            }
+        }
+
+        public static string RepositoryRoot()
+        {
+            for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
+            {
+                if (Directory.Exists(Path.Combine(dir.FullName, "041_FrontendWPF")))
+                {
+                    return dir.FullName;
+                }
+            }
+
+            throw new DirectoryNotFoundException("041_FrontendWPF not found above " + AppDomain.CurrentDomain.BaseDirectory);
+        }
+    }
+}
