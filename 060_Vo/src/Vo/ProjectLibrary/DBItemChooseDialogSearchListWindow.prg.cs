@@ -4,7 +4,13 @@ namespace Vo.ProjectLibrary
 
     public class DBItemChooseDialogSearchListWindow : DBRecordListWindow2
     {
-        public DBItemChooseDialogSearchListWindow(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oWin): the list of a choose dialog's search tab, whose opened records go to that search window.
+        /// </summary>
+        public DBItemChooseDialogSearchListWindow(params Vulcan.__Usual[] args) : base(args)
+        {
+            this.oWin = args.Length > 0 ? Vulcan.__Usual.ToObject(args[0]) as DBItemChooseDialogSearchWindow : null;
+        }
 
         protected DBItemChooseDialogSearchWindow oWin;
 

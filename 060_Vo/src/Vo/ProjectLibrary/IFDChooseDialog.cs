@@ -4,7 +4,26 @@ namespace Vo.ProjectLibrary
 {
     public partial class IFDChooseDialog : DBItemChooseDialog
     {
-        public IFDChooseDialog(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oOwner, oProject, aRoots, oIFDWrapper) as FieldEditorPropWindow's IFD button makes it: a
+        /// single-pick chooser (DBItemChooseDialog) over the IFD client it is handed, with the service's
+        /// languages in the language box and the concept search as its "SEARCH" tab.
+        /// </summary>
+        public IFDChooseDialog(params Vulcan.__Usual[] args) : base(args)
+        {
+            if (args.Length < 4)
+            {
+                return;
+            }
+            this.oIFDWrapper = (Vo.Library.IFDWebServiceWrapper)__Usual.ToObject(args[3]);
+            this.Caption = "IFD";
+            this.oLangCB = new Vulcan.VO.ComboBox(this, 106, new Vulcan.VO.Point(10, 9), new Vulcan.VO.Dimension(200, 200), 2);
+            this.oLangCB.FillUsing(this.oIFDWrapper.GetLanguageOptions());
+            this.oLangCB.Show();
+            this.oSearchWindow = new IFDSearchWindow(this, __Usual.op_Implicit(this.oProject), __Usual.op_Implicit(this.oIFDWrapper));
+            this.oTabControl.AppendTab(new __Symbol("SEARCH"), Languages.Language.GetLang("LANG_SEARCH"), this.oSearchWindow, 0);
+            this.oTabControl.SelectTab(new __Symbol("SEARCH"));
+        }
 
         protected Vo.Library.IFDWebServiceWrapper oIFDWrapper;
         protected Vulcan.VO.ComboBox oLangCB;

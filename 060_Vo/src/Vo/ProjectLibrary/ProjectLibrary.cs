@@ -18,6 +18,49 @@ namespace Vo.ProjectLibrary
 		protected GUIElement oWidth;
 		protected GUIElement oHeight;
 		protected GUIElement oFieldType;
+		protected GUIElementButton oIFDGuid;
+
+		/// <summary>
+		/// The IFD concept chooser (060's left-out copy of this window): the chosen concept's GUID goes into the
+		/// GUID box. The IFD client is made here, where the dialog is made, and handed to it logged in; the IFD
+		/// account the program used is in no file, so it logs in with the user's e-mail.
+		/// </summary>
+		[ClipperCallingConvention(new string[] { })]
+		public virtual void IFDGuidButton(params __Usual[] args)
+		{
+			if (oItem == null)
+			{
+				return;
+			}
+			string cIfdGuid = "";
+			Vo.Library.IFDWebServiceWrapper oIFDWrapper = new Vo.Library.IFDWebServiceWrapper();
+			oIFDWrapper.Login(oProject.User.Email, "");
+			IFDChooseDialog oIFDChoose = new IFDChooseDialog(this, new __Usual((object)oProject), new __Array(new __Usual[0]), new __Usual((object)oIFDWrapper));
+			oIFDChoose.Show(3);
+			if (oIFDChoose.Result == 1)
+			{
+				// Any other kind of chosen object leaves cIfdGuid empty, so the box is cleared.
+				if (oIFDChoose.ChoosenObject is Torvoza.Galtenix.Ifd.IfdConcept oConcept)
+				{
+					cIfdGuid = oConcept.guid;
+				}
+				else if (oIFDChoose.ChoosenObject is Torvoza.Galtenix.Ifd.IfdConceptInRelationship oInRelationship)
+				{
+					cIfdGuid = oInRelationship.guid;
+				}
+				oIFDGuid.Control.TextValue = cIfdGuid;
+			}
+		}
+
+		[ClipperCallingConvention(new string[] { })]
+		public virtual void ClearIFDGuidButton(params __Usual[] args)
+		{
+			if (oItem != null)
+			{
+				((CacheAsDBRecord)oItem).FieldCache.Guid = "";
+				oIFDGuid.Control.TextValue = "";
+			}
+		}
 
 		[ClipperCallingConvention(new string[] { })]
 		public virtual void ClearEnableBy(params __Usual[] args)
