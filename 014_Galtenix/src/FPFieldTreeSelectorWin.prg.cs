@@ -11,7 +11,15 @@ using FunctionProgramTopWindow = galteNix2.FunctionProgramTopWindow;
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class FPFieldTreeSelectorWin : Vo.ProjectLibrary.LevelItemTreeWindow 
 {
-	public FPFieldTreeSelectorWin(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oTopWindow, oProject) as FunctionProgramTopWindow makes its tree pane: the top window it hands
+	/// filters, adds, removals and prints on to.
+	/// </summary>
+	public FPFieldTreeSelectorWin(params Vulcan.__Usual[] args) : base(args)
+	{
+		oTopWindow = args.Length > 0 ? __Usual.ToObject(args[0]) as FunctionProgramTopWindow : null;
+		oProject = args.Length > 1 ? (Project)__Usual.ToObject(args[1]) : null;
+	}
 
     private const uint HKEY_CURRENT_USER = 0x80000001;
 

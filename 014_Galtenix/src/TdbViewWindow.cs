@@ -39,7 +39,48 @@ public class TdbViewWindow : Vo.ProjectLibrary.SplitWindowWithIfcPane
 		#pragma warning restore 169, 1591
 
 #region Constructors & Destructors
-public TdbViewWindow(params Vulcan.__Usual[] args) : base(args) {}
+/// <summary>
+/// VO's Init(oOwner, oProject) as StartMidafenTopWindow makes it: the navigation tabs (system tree, standard
+/// components, folders) in pane 1; the list of the chosen tab in pane 2 (components and systems first); the detail
+/// tab of the chosen record in pane 3 (nDetailTabPane); the IFC viewer (pane 4) and, under the navigation, the IFC
+/// property pane (pane 5), which SplitWindowWithIfcPane shows on demand. The panes the tabs and records switch
+/// between are made here once; the system tree is the tab shown first.
+/// </summary>
+public TdbViewWindow(params Vulcan.__Usual[] args) : base(args)
+{
+	if (args.Length < 2)
+	{
+		return;
+	}
+	this.oProject = (Torvoza.Galtenix.Classes.Project)Vulcan.__Usual.ToObject(args[1]);
+	this.Layout = new Vulcan.VO.Dimension(4, 2);
+	this.nDetailTabPane = 3;
+	this.nViewerPane = 4;
+	this.nPropertyPane = 5;
+	this.Menu = new Vo.ProjectLibrary._Menu(this.oProject, 6);
+	this._AddTdbCompSysToolbar((Vo.ProjectLibrary._Menu)this.Menu, false);
+
+	this.oNavWindow = new TdbSystemNavigationWindows(this, Vulcan.__Usual.op_Implicit((System.Object)this.oProject));
+	this.oNavWindow.TdbViewWindow = this;
+	this.SetPaneClient(Vulcan.__Usual.op_Implicit((System.Object)this.oNavWindow), 1);
+
+	this.oCompSysListWindow = new TdbListWindow(this, Vulcan.__Usual.op_Implicit((System.Object)this.oProject));
+	this.oStandardComponentList = new TdbStandardComponentListWindow(this, Vulcan.__Usual.op_Implicit((System.Object)this.oProject));
+	this.oFileList = new Vo.ProjectLibrary.FileRecordListWindow(this, Vulcan.__Usual.op_Implicit((System.Object)this.oProject));
+	this.oFolderList = new TdbFolderRecordListWindow(this, Vulcan.__Usual.op_Implicit((System.Object)this.oProject));
+	this.oCurrentFileFolderList = this.oFileList;
+	this.oListWindow = this.oCompSysListWindow;
+	this.SetPaneClient(Vulcan.__Usual.op_Implicit((System.Object)this.oListWindow), 2);
+
+	this.oSystemTabWindow = new TdbSystemTabWindow(this, Vulcan.__Usual.op_Implicit((System.Object)this.oProject));
+	this.oComponentTabWindow = new TdbComponentTabWindow(this, Vulcan.__Usual.op_Implicit((System.Object)this.oProject));
+	this.oMultipleComponentTabWindow = new TdbMultipleElementsTabWindow(this, Vulcan.__Usual.op_Implicit((System.Object)this.oProject));
+	this.oStandardComponentTabWindow = new TdbStandardComponentTabWindow(this, Vulcan.__Usual.op_Implicit((System.Object)this.oProject));
+	this.oTabWindow = this.oSystemTabWindow;
+	this.SetPaneClient(Vulcan.__Usual.op_Implicit((System.Object)this.oTabWindow), this.nDetailTabPane);
+
+	this.lSystemTreeSelected = true;
+}
 #endregion
 
 #region Properties

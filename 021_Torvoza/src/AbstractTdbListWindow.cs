@@ -14,6 +14,15 @@ using Vo;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class AbstractTdbListWindow : DynDbRecordListWindow
 {
+	/// <summary>
+	/// VO's Init(oTdbViewWindow, oProject) as TdbViewWindow makes its list panes: the view window they report to.
+	/// </summary>
+	public AbstractTdbListWindow(params __Usual[] args) : base(args)
+	{
+		oTdbViewWindow = args.Length > 0 ? __Usual.ToObject(args[0]) as TdbViewWindow : null;
+		oProject = args.Length > 1 ? (Project)__Usual.ToObject(args[1]) : null;
+	}
+
 	protected TdbViewWindow oTdbViewWindow;
 	protected bool lUserViewFilterOn;
 	protected DBRecord oLastChangedItem;

@@ -18,6 +18,8 @@ using Vo;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class DynDbRecordListWindow : DBRecordListWindow2
 {
+	public DynDbRecordListWindow(params __Usual[] args) : base(args) { }
+
 	protected __Array aDynFieldColums;
 	protected __Array aOrgColumns;
 	protected WindowCache oWindowCache;

@@ -5,6 +5,8 @@ using Languages;
 
 public class TdbListWindow : AbstractTdbListWindow
 {
+    public TdbListWindow(params Vulcan.__Usual[] args) : base(args) { }
+
     protected TdbComponentChooseManager oChooseManager;
     private bool lShowIfcViewer, lShowIfcData;
     private TdbSystemClassification oClassification;

@@ -13,7 +13,28 @@ using TdbSystemTreeWindow = CsProjectLibrary.TdbSystemTreeWindow;
 [StructLayout (LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class TdbSystemNavigationWindows : DialogWindow
 {
-	public TdbSystemNavigationWindows(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oTdbViewWindow, oProject) as TdbViewWindow makes its navigation pane: a tab control with the
+	/// system tree (shown first), the standard components and the folders; TdbViewWindow hands itself on through
+	/// the TdbViewWindow assign.
+	/// </summary>
+	public TdbSystemNavigationWindows(params Vulcan.__Usual[] args) : base(args)
+	{
+		if (args.Length < 2)
+		{
+			return;
+		}
+		oProject = (Torvoza.Galtenix.Classes.Project)__Usual.ToObject(args[1]);
+		oTC = new MyTabControl(this, 100, new Point(0, 0), new Dimension(250, 500));
+		oSystemTreeWindow = new TdbSystemTreeWindow(oTC, __Usual.op_Implicit(oProject));
+		oTC.AppendTab(new __Symbol("SYSTEMTREE"), Languages.Language.GetLang("LANG_SYSTEMS"), oSystemTreeWindow, 0);
+		oStandardComponentWindow = new TdbNavigateStandardComponentWindow(oTC, __Usual.op_Implicit(oProject));
+		oTC.AppendTab(new __Symbol("STANDARDCOMPONENTS"), Languages.Language.GetLang("LANG_STANDARD_COMPONENT"), oStandardComponentWindow, 0);
+		oFolderTreeWindow = new TdbFolderTreeWindow(oTC, __Usual.op_Implicit(oProject));
+		oTC.AppendTab(new __Symbol("FOLDERTREE"), Languages.Language.GetLang("LANG_DOCUMENTS"), oFolderTreeWindow, 0);
+		oTC.SelectTab(new __Symbol("SYSTEMTREE"));
+		oTC.Show();
+	}
 
 	private const int IDC_ARROW = 32512;
 	private const int IDC_NO = 32648;

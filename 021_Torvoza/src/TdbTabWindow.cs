@@ -10,7 +10,14 @@ using Functions = VulcanRTFuncs.Functions;
 	public class TdbTabWindow
 	:DbItemTabWindow
 	{
-		public TdbTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oTdbViewWindow, oProject) as TdbViewWindow makes its detail panes: the view window they report to.
+		/// </summary>
+		public TdbTabWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			oTdbViewWindow = args.Length > 0 ? Usual.ToObject(args[0]) as TdbViewWindow : null;
+			oProject = args.Length > 1 ? (Torvoza.Galtenix.Classes.Project)Usual.ToObject(args[1]) : null;
+		}
 
         protected TdbViewWindow oTdbViewWindow;
         protected PushButton oSaveButton;

@@ -10,6 +10,8 @@ using LibraryFunctions = Library.Functions;
 /// </summary>
 public class TdbStandardComponentListWindow : AbstractTdbListWindow
 {
+    public TdbStandardComponentListWindow(params __Usual[] args) : base(args) { }
+
     private const int MenuEditAdd = 1230;
     private const int MenuEditDelete = 1229;
 

@@ -20,7 +20,23 @@ namespace galteNix2
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class FunctionProgramTopWindow : global::DynFlatTabPageWrapper
 	{
-		public FunctionProgramTopWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject) as StartFunctionProgramTopWindow makes it: the field tree in pane 1; pane 2
+		/// takes the info, element or function-program pane _SetEditLayout makes when a room or the project is
+		/// loaded, and the first Load puts the tree left or above as last stored.
+		/// </summary>
+		public FunctionProgramTopWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			if (args.Length < 2)
+			{
+				return;
+			}
+			this.oProject = (Torvoza.Galtenix.Classes.Project)__Usual.ToObject(args[1]);
+			this.Layout = (__Usual)new Dimension(new __Usual[]{(__Usual)1, (__Usual)2});
+			this.oFieldTreeWin = new FPFieldTreeSelectorWin(this, __Usual.op_Implicit(this.oProject));
+			this.SetPaneClient(new __Usual[]{__Usual.op_Implicit(this.oFieldTreeWin), (__Usual)1});
+			this.lFirstLoad = true;
+		}
 
 		protected FPFieldTreeSelectorWin oFieldTreeWin;
 	

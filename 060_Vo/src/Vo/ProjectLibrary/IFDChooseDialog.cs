@@ -16,7 +16,6 @@ namespace Vo.ProjectLibrary
                 return;
             }
             this.oIFDWrapper = (Vo.Library.IFDWebServiceWrapper)__Usual.ToObject(args[3]);
-            this.Caption = "IFD";
             this.oLangCB = new Vulcan.VO.ComboBox(this, 106, new Vulcan.VO.Point(10, 9), new Vulcan.VO.Dimension(200, 200), 2);
             this.oLangCB.FillUsing(this.oIFDWrapper.GetLanguageOptions());
             this.oLangCB.Show();
