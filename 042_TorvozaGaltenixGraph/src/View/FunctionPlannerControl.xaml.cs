@@ -41,6 +41,13 @@ namespace Torvoza.Galtenix.Graph.View
             Hook(h => diagram.ActionRedone += (s, e) => h(e), vm => vm.ActionRedoneCommand);
         }
 
+        // The client's planner module resolves the control from the container (GraphicalPlannerViewConfiguration.ViewType)
+        // and hands it its view model here, as MidafenView takes its own; ProjectWindow sets DataContext itself.
+        public FunctionPlannerControl(MainViewModel viewModel) : this()
+        {
+            DataContext = viewModel;
+        }
+
         private MainViewModel Model => DataContext as MainViewModel;
 
         private void Hook(Action<Action<object>> subscribe, Func<MainViewModel, DelegateCommand> command)
