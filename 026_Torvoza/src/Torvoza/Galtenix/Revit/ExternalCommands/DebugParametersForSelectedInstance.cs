@@ -231,14 +231,17 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 
 		private void Output(string msg)
 		{
+			System.Diagnostics.Debug.WriteLine(msg);
 		}
 
 		private void OutputHeader1(string msg)
 		{
+			System.Diagnostics.Debug.WriteLine(msg);
 		}
 
 		private void OutputHeader2(string msg)
 		{
+			System.Diagnostics.Debug.WriteLine(msg);
 		}
 
 		private class TestGetValueRequest : IGetElementValueRequestType
