@@ -1,15 +1,16 @@
 using System;
 using System.Text;
+using AnotherJiraRestClient;
+using AnotherJiraRestClient.JiraModel;
 using Infrastructure.Integration;
 
 namespace Desktop.Common.Dialogs
 {
     /// <summary>
     /// Bug reports of unhandled errors (ReportException): the report text is made from the
-    /// exception chain, the user's comment and who reported it. Reports are filed in the maker's
-    /// Jira, which can't be reached from here (AnotherJiraRestClient is a stand-in that carries only
-    /// the issue model), so no issue key comes back and the callers take their "unable to report"
-    /// path, which offers the report text for copying.
+    /// exception chain, the user's comment and who reported it. Reports are filed in the Jira the
+    /// settings name; with none named no issue key comes back and the callers take their "unable to
+    /// report" path, which offers the report text for copying.
     /// </summary>
     public static class Bugreporter
     {
@@ -19,7 +20,8 @@ namespace Desktop.Common.Dialogs
         public static string ReportException(ExceptionReportInformation reportInfo, ExceptionReporterInformation reporterInfo = null)
         {
             var report = GetReport(reportInfo, reporterInfo);
-            return string.IsNullOrEmpty(report) ? null : File(report);
+            var exception = reportInfo.InnerException ?? reportInfo.OriginalException;
+            return string.IsNullOrEmpty(report) ? null : File(exception != null ? exception.GetType().Name + ": " + exception.Message : reportInfo.ExceptionMessage, report);
         }
 
         /// <summary>
@@ -56,11 +58,18 @@ namespace Desktop.Common.Dialogs
         }
 
         /// <summary>
-        /// The Jira service is not reachable from here: nothing is sent and no key comes back.
+        /// Files the issue (summary: its first line) with the Jira the settings name (values BugTracker, the
+        /// server's address, and BugTrackerProject, its project key, under HKEY_CURRENT_USER\Software\galtenix)
+        /// and answers its key; null when no tracker is named.
         /// </summary>
-        private static string File(string report)
+        public static string File(string summary, string description)
         {
-            return null;
+            var server = Microsoft.Win32.Registry.GetValue(@"HKEY_CURRENT_USER\Software\galtenix", "BugTracker", null) as string;
+            if (string.IsNullOrEmpty(server))
+                return null;
+            var project = Microsoft.Win32.Registry.GetValue(@"HKEY_CURRENT_USER\Software\galtenix", "BugTrackerProject", null) as string;
+            var issue = new CreateIssue(project, summary.Split('\r', '\n')[0], description, "Bug");
+            return new JiraClient(new JiraAccount { ServerUrl = server }).CreateIssue(issue).key;
         }
 
         private static void Append(StringBuilder text, Exception exception, int depth)

@@ -7,8 +7,8 @@ namespace Torvoza.Galtenix.Bugreporter
 	/// <summary>
 	/// The product's bug-report client: turns an error into an issue (summary from the error the user
 	/// met, description from the user's text, who and where, and the whole exception chain) and files it
-	/// with the bug tracker. The tracker is a Jira server, an outside service; the tree names none, so no
-	/// issue is filed: ReportException answers null and the callers take their "unable to report" path.
+	/// with the bug tracker, the Jira server the settings name (Desktop.Common.Dialogs.Bugreporter.File);
+	/// with none named ReportException answers null and the callers take their "unable to report" path.
 	/// </summary>
 	public class Bugreporter
 	{
@@ -62,11 +62,11 @@ namespace Torvoza.Galtenix.Bugreporter
 
 		/// <summary>
 		/// Files the issue with the tracker and answers it with its key, or null when it was not filed.
-		/// No tracker is named in the program's settings, so nothing is sent from here.
 		/// </summary>
 		private Jira.RemoteIssue FileIssue(string summary, string description)
 		{
-			return null;
+			var key = Desktop.Common.Dialogs.Bugreporter.File(summary, description);
+			return key == null ? null : new Jira.RemoteIssue { key = key };
 		}
 	}
 }
