@@ -1,10 +1,15 @@
-// Stand-in for Squirrel.Windows (the app's self-updater), which NuGet does not serve here: a plain
-// stand-in. It reaches no update server and installs nothing: a check finds no release to apply,
-// and the install/uninstall hooks and shortcuts do nothing. Its logging is Splat's (served).
+// Stand-in for Squirrel.Windows (the app's self-updater), which NuGet does not serve here: a small
+// working replacement for its update check. A check reads the RELEASES list of the update location (a
+// folder or an http address) and offers the releases newer than the installed one (the highest in the
+// install folder's packages\RELEASES; none there: every release is newer). It downloads and installs
+// nothing, and the install/uninstall hooks and shortcuts do nothing. Its logging is Splat's (served).
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Net;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Microsoft.Win32;
 using Splat;
@@ -22,6 +27,17 @@ namespace Squirrel
 	public class ReleaseEntry
 	{
 		public Version Version { get; set; }
+
+		/// <summary>
+		/// The releases of a RELEASES list, one "SHA1 file size" line each, the version taken from the
+		/// package's name (e.g. galteNix-1.2.3-full.nupkg; a pre-release tag is dropped).
+		/// </summary>
+		public static IEnumerable<ReleaseEntry> ParseReleaseFile(string fileContents, bool withDeltas)
+		{
+			return Regex.Matches(fileContents, @"^\s*[0-9A-Fa-f]+\s+\S*?(\d+(?:\.\d+){1,3})(?:-[\w.]+)?-(full|delta)\.nupkg\s+\d+\s*$", RegexOptions.Multiline)
+				.Cast<Match>().Where(m => withDeltas || m.Groups[2].Value == "full")
+				.Select(m => new ReleaseEntry { Version = new Version(m.Groups[1].Value) });
+		}
 	}
 
 	public class UpdateInfo
@@ -31,8 +47,11 @@ namespace Squirrel
 
 	public class UpdateManager : IUpdateManager
 	{
+		private readonly string updateUrlOrPath;
+
 		public UpdateManager(string urlOrPath, string applicationName = null, string rootDirectory = null)
 		{
+			updateUrlOrPath = urlOrPath;
 			string app = applicationName ?? Path.GetFileNameWithoutExtension((Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).Location);
 			RootAppDirectory = Path.Combine(rootDirectory ?? Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), app);
 		}
@@ -42,8 +61,18 @@ namespace Squirrel
 
 		public Task<UpdateInfo> CheckForUpdate(bool ignoreDeltaUpdates = false, Action<int> progress = null)
 		{
-			progress?.Invoke(100);
-			return Task.FromResult(new UpdateInfo());
+			return Task.Run(() =>
+			{
+				var localReleases = Path.Combine(RootAppDirectory, "packages", "RELEASES");
+				var installed = File.Exists(localReleases) ? ReleaseEntry.ParseReleaseFile(File.ReadAllText(localReleases), false).Max(r => r.Version) : null;
+				var remoteReleases = Regex.IsMatch(updateUrlOrPath, "^https?://", RegexOptions.IgnoreCase)
+					? new WebClient().DownloadString(updateUrlOrPath.TrimEnd('/') + "/RELEASES")
+					: File.ReadAllText(Path.Combine(updateUrlOrPath, "RELEASES"));
+				var info = new UpdateInfo();
+				info.ReleasesToApply.AddRange(ReleaseEntry.ParseReleaseFile(remoteReleases, !ignoreDeltaUpdates).Where(r => installed == null || r.Version > installed));
+				progress?.Invoke(100);
+				return info;
+			});
 		}
 
 		public Task DownloadReleases(IEnumerable<ReleaseEntry> releasesToDownload, Action<int> progress = null)

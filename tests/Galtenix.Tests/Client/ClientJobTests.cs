@@ -24,12 +24,17 @@ namespace Galtenix.Tests.Client
         private static readonly Assembly ClientAssembly = typeof(client::Galtenix.Client.WCF.WcfServiceProvider).Assembly;
 
         // D2: the start's updater (App.InitializeUpdateManager) is on when asked for, and its background update
-        // run reports its outcome to the status query; the Squirrel stand-in offers no release, so the client
-        // reports that it has the latest version. (BeginCheckForUpdates, which starts that run, first reads the
-        // install folder's access rules: Mono has none, PlatformNotSupportedException; the run is started here.)
+        // run reads the update location's RELEASES list and reports the newest release above the installed one
+        // (the install folder's packages\RELEASES) to the status query. (BeginCheckForUpdates, which starts that
+        // run, first reads the install folder's access rules: Mono has none, PlatformNotSupportedException; the
+        // run is started here.)
         [Fact]
-        public void The_update_run_reports_the_latest_version_when_no_release_is_offered()
+        public void The_update_run_reports_the_newer_release_the_update_location_lists()
         {
+            var location = Path.Combine(Path.GetTempPath(), "galtenix-updates-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(location, "galteNix", "packages"));
+            System.IO.File.WriteAllText(Path.Combine(location, "RELEASES"), "0A1B galteNix-1.4.0-full.nupkg 100\n0A1C galteNix-1.5.2-full.nupkg 100\n");
+            System.IO.File.WriteAllText(Path.Combine(location, "galteNix", "packages", "RELEASES"), "0A1B galteNix-1.4.0-full.nupkg 100\n");
             var updaterType = ClientAssembly.GetType("Galtenix.Client.AppUpdater", true);
             var queryType = ClientAssembly.GetType("Galtenix.Client.AppUpdateQueryUpdateStatusEvent", true);
             var updater = (IDisposable)Activator.CreateInstance(updaterType, new object[] { new[] { "galteNix.exe", "-autoupdate" } });
@@ -38,18 +43,19 @@ namespace Galtenix.Tests.Client
                 Assert.True((bool)updaterType.GetProperty("Enabled").GetValue(updater));
                 updaterType.GetMethod("HandleSquirrelEventsAndExit").Invoke(updater, null);
                 var run = (Task<Squirrel.ReleaseEntry>)updaterType.GetMethod("DoUpdateAppAsync", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(updater, new object[] { new Squirrel.UpdateManager(updaterType.GetProperty("DefaultUpdateServer").GetValue(updater) as string) });
-                Assert.Null(run.Result);
+                    .Invoke(updater, new object[] { new Squirrel.UpdateManager(location, "galteNix", location) });
+                Assert.Equal(new Version(1, 5, 2), run.Result.Version);
 
                 var query = Activator.CreateInstance(queryType);
                 typeof(IMessenger).GetMethod("Publish").MakeGenericMethod(queryType).Invoke(Messenger.GlobalMessenger, new[] { query });
                 Assert.False((bool)queryType.GetProperty("UpdateInProgress").GetValue(query));
-                Assert.Equal("LatestVersion", queryType.GetProperty("Status").GetValue(query).ToString());
-                Assert.Equal("LANG_NO_NEW_VERSION_AVAILABLE", queryType.GetProperty("StatusName").GetValue(query));
+                Assert.Equal("NewVersionAvailable", queryType.GetProperty("Status").GetValue(query).ToString());
+                Assert.Equal("1.5.2", queryType.GetProperty("UpdateResult").GetValue(query));
             }
             finally
             {
                 updater.Dispose();
+                Directory.Delete(location, true);
             }
         }
 
