@@ -54,5 +54,27 @@ namespace Galtenix.Tests.Office
                 Assert.Empty(doc.MainDocumentPart.FooterParts);
             }
         }
+
+        // D24: a list's Word export (ListWindowCommon.Export2Word's WordListWriter) puts the list's name in the
+        // header and in the footer who generated it and when.
+        [Fact]
+        public void List_export_footer_names_who_generated_it_and_when()
+        {
+            var writer = new Vo.Library.WordListWriter();
+            Assert.True(writer.Start());
+            writer.FillGeneratedInfo("Ann Smith", "Room list");
+            var word = typeof(Vo.Library.WordListWriter).GetField("oWW", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(writer);
+            dynamic document = typeof(WordWrapper).GetField("oDocument", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(word);
+            document.SaveAs2(path);
+
+            using (var doc = WordprocessingDocument.Open(path, false))
+            {
+                Assert.Equal("Room list", doc.MainDocumentPart.HeaderParts.Single().Header.InnerText);
+                var footer = doc.MainDocumentPart.FooterParts.Single().Footer.InnerText;
+                var generatedBy = global::Languages.Language.GetLang("LANG_GENERATED_BY_GALTENIX") + "." + global::Languages.Language.GetLang("LANG_BY") + "Ann Smith ";
+                Assert.StartsWith(generatedBy, footer);
+                Assert.Contains(DateTime.Now.Year.ToString(), footer.Substring(generatedBy.Length));
+            }
+        }
     }
 }

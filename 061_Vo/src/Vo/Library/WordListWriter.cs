@@ -134,7 +134,7 @@ namespace Vo.Library
 			{
 				cDate=cDate+"."+global::Languages.Language.GetLang("LANG_BY")+cName+" ";
 			}
-			cDate = DateTime.Now.ToString("f", System.Threading.Thread.CurrentThread.CurrentCulture);
+			cDate += DateTime.Now.ToString("f", System.Threading.Thread.CurrentThread.CurrentCulture);
 			this.oWW.FillHeaderFooter(cName_, cDate);
 			this.lGeneratedInfoFilled = true;
 		}
