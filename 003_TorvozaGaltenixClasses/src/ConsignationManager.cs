@@ -14,8 +14,64 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class ConsignationManager : OldManager
 	{
+		/// <summary>
+		/// VO's Init: empty caches of the tenders, agreements, orders and suppliers the order list builds
+		/// (ConsignationOrderLevelItemFactory), and the query texts. Every equipment query runs over the occurrences
+		/// of an order, "oo" (an order's occurrences with their agreement occurrence's article, room and owner, or an
+		/// addition order's own), one row a received unit: an individual, or the occurrence when it has none.
+		/// </summary>
 		public ConsignationManager(Project oProject) : base(oProject)
 		{
+			const string cSelect = "SELECT oo.occurrence_id, 0 AS quantity_id, oo.order_id, oo.agreement_id, oo.tender_id, oo.offered_article_id, r.id AS room_id, r.name, r.room_func_no, r.arcitect_no, r.user_room_no, r.description, art.article_func_no, art.bim_id, " +
+				"CASE WHEN ai.individual_id IS NULL THEN oo.quantity ELSE 1 END AS ordered_quantity, COALESCE(ai.owner, oo.owner) AS owner, ce.id, ce.received, ce.received_by, ce.quantity, ce.followup, ce.followup_by, ce.followup_deadline, ce.status, ce.comment, " +
+				"ai.individual_id, ai.no AS ai_no, ai.barcode, ai.note, ai.alt_id, ai.serial_no, art.article_func_no||'.'||ai.no AS article_individual_no";
+			const string cOrderFrom = " FROM (SELECT ooc.occurrence_id, ooc.order_id, ooc.agreement_id, ooc.tender_id, ooc.quantity, aoc.offered_article_id, aoc.room_id, aoc.owner FROM order_occurrence ooc";
+			const string cOrderJoin = " JOIN agreement_occurrence aoc USING (occurrence_id, agreement_id, tender_id)) oo";
+			const string cAdditionOrderFrom = " FROM (SELECT occurrence_id, order_id, agreement_id, tender_id, quantity, offered_article_id, room_id, owner FROM addition_order_occurrence";
+			const string cAdditionOrderJoin = ") oo";
+			const string cFrom = " JOIN room r ON (r.id=oo.room_id) JOIN offered_article oa USING (offered_article_id, tender_id) LEFT JOIN article art ON (art.article_id=oa.article_id) " +
+				"LEFT JOIN article_individual ai ON (ai.occurrence_id=oo.occurrence_id) LEFT JOIN consignation_equipment ce ON (ce.occurrence_id=oo.occurrence_id AND (ce.individual_id=ai.individual_id OR ce.individual_id IS NULL AND ai.individual_id IS NULL)) ";
+			const string cSearchSelect = ", art.name AS planned_article_name, oa.supplier_id, oa.manufacturer_id, oa.price AS oa_price, oa.currency, oa.article_no, oa.article_name, oa.article_model, oa.fabricate, oa.comment AS offered_comment, oa.evaluation, " +
+				"oa.alternative_to, oa.alternative_no, oa.oa_status, oa.part_of, a_part_of.article_func_no||COALESCE('.'||oa_part_of.alternative_no,'') AS part_of_func_no, m.name AS manufacturer_name, " +
+				"evaluation_sum(oa.offered_article_id) AS evaluation_sum, offered_article_price_correction(oa.offered_article_id) AS sum_price_corrections, value_to_base_currency(oa.price, oa.currency) AS currency_calculated_price, " +
+				"present_value(oa.offered_article_id) AS present_value, art.level_id, art.created_by, art.parent_id, art.nkkn_group, art.price, art.price_date, art.price_comment, art.price_reference, art.responsibility, " +
+				"art.bip, art.budget_group, art.spesification_note, art.to_be_drawn";
+			const string cSearchFrom1 = "JOIN tender_order o ON (o.order_id=oo.order_id) JOIN agreement a ON (a.agreement_id=oo.agreement_id) ";
+			const string cPartFrom = "LEFT JOIN supplier m ON (m.supplier_id=oa.manufacturer_id) LEFT JOIN offered_article oa_part_of ON (oa.part_of=oa_part_of.offered_article_id) " +
+				"LEFT JOIN article a_part_of ON (oa_part_of.article_id=a_part_of.article_id) ";
+			const string cSearchFrom2 = "JOIN supplier s ON (s.supplier_id=oa.supplier_id) " + cPartFrom;
+			const string cAccumulatedSelect1 = "SELECT art.*, ta.name AS ta_name, ta.price AS ta_price, ta.lifetime, ta.lifetime_comment, ta.note, ta.progress_comment, ta.conclusion, oa.offered_article_id, oa.article_no, oa.article_name, oa.article_model, oa.fabricate, m.name AS manufacturer_name";
+			const string cAccumulatedSelect2 = ", a_part_of.article_func_no||COALESCE('.'||oa_part_of.alternative_no,'') AS part_of_func_no, sum(CASE WHEN ai.individual_id IS NULL THEN oo.quantity ELSE 1 END) AS quantity_ordered, sum(ce.quantity) AS quantity_received";
+			const string cAccumulatedSelect3 = ", count(*) AS order_count, count(ce.id) AS received_count, bool_or(ce.followup) AS any_followup, CASE WHEN count(DISTINCT ce.status)=1 THEN min(ce.status) END AS common_status";
+			const string cAccumulatedFrom = "LEFT JOIN tender_article ta ON (ta.article_id=oa.article_id AND ta.tender_id=oo.tender_id) " + cPartFrom + "WHERE oo.order_id=?";
+
+			oTenders = new Vo.Library.HashMap();
+			oAgreements = new Vo.Library.HashMap();
+			oOrders = new Vo.Library.HashMap();
+			oSuppliers = new Vo.Library.HashMap();
+			_cEquipmentSelectPart = cSelect;
+			_cEquipmentFromPart = cFrom;
+			_cEquipmentOrderFromPart = cOrderFrom;
+			_cEquipmentOrderJoinPart = cOrderJoin;
+			_cEquipmentAdditionOrderFromPart = cAdditionOrderFrom;
+			_cEquipmentAdditionOrderJoinPart = cAdditionOrderJoin;
+			_cEquipmentSearchSelectPart = cSearchSelect;
+			_cEquipmentSearchFromPart1 = cSearchFrom1;
+			_cEquipmentSearchFromPart2 = cSearchFrom2;
+			_cEquipmentAccumulatedSelectPart1 = cAccumulatedSelect1;
+			_cEquipmentAccumulatedSelectPart2 = cAccumulatedSelect2;
+			_cEquipmentAccumulatedSelectPart3 = cAccumulatedSelect3;
+			_cEquipmentAccumulatedFromPart = cAccumulatedFrom;
+			_cEquipmentAccumulatedGroupOrderPart = " GROUP BY art.article_id, ta.article_id, ta.tender_id, oa.offered_article_id, m.supplier_id, a_part_of.article_id, oa_part_of.offered_article_id ORDER BY art.article_func_no, oa.article_no";
+			// Callers add their conditions: the order list's GetConsignationOrderEquipment "WHERE order_id=? ...", the
+			// search " WHERE o.locked IS TRUE ..."; the accumulated queries have the order's id and take
+			// " AND oa.offered_article_id=?" before the group part.
+			cEquipmentOrderQuery = cSelect + cOrderFrom + cOrderJoin + cFrom;
+			cEquipmentAdditionOrderQuery = cSelect + cAdditionOrderFrom + cAdditionOrderJoin + cFrom;
+			cEquipmentOrderSearchQuery = cSelect + cSearchSelect + cOrderFrom + cOrderJoin + cFrom + cSearchFrom1 + cSearchFrom2;
+			cEquipmentAdditionOrderSearchQuery = cSelect + cSearchSelect + cAdditionOrderFrom + cAdditionOrderJoin + cFrom + cSearchFrom1 + cSearchFrom2;
+			cOrderEquipmentAccumulatedQuery = cAccumulatedSelect1 + cAccumulatedSelect2 + cAccumulatedSelect3 + cOrderFrom + cOrderJoin + cFrom + cAccumulatedFrom;
+			cAdditionOrderEquipmentAccumulatedQuery = cAccumulatedSelect1 + cAccumulatedSelect2 + cAccumulatedSelect3 + cAdditionOrderFrom + cAdditionOrderJoin + cFrom + cAccumulatedFrom;
 		}
 
 

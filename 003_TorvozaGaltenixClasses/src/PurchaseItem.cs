@@ -19,7 +19,7 @@ namespace Torvoza.Galtenix.Classes
     [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
     public class PurchaseItem : LevelItem
     {
-        protected PurchaseItem(int nId, string cName, Project oProject) : base(nId, cName, oProject)
+        public PurchaseItem(int nId, string cName, Project oProject) : base(nId, cName, oProject)
         {
         }
 

@@ -12,7 +12,9 @@ CREATE TABLE agreement (
     agreement_date date,
     comment text,
     sum_purchase numeric,
-    sum_option numeric
+    sum_option numeric,
+    tender_id integer,
+    supplier_id integer
 );
 
 CREATE TABLE agreement_data (
@@ -243,8 +245,51 @@ CREATE TABLE consignation_view (
 );
 
 CREATE TABLE consignation_equipment_status_option (
-    status text
+    status text,
+    position integer
 );
+
+-- The procurement and consignation windows' (D19, D20: 003 ConsignationManager, the purchase tree's factories)
+-- occurrences of an order, of an agreement and of an addition order, the units received of them, and the
+-- order statuses by type.
+CREATE TABLE tender_addition_order (order_id integer, tender_id integer, agreement_id integer);
+CREATE TABLE order_occurrence (occurrence_id integer, order_id integer, agreement_id integer, tender_id integer, quantity integer);
+CREATE TABLE agreement_occurrence (
+    occurrence_id integer,
+    agreement_id integer,
+    tender_id integer,
+    offered_article_id integer,
+    room_id integer,
+    quantity integer,
+    quantity_option integer,
+    owner text
+);
+CREATE TABLE addition_order_occurrence (
+    occurrence_id integer,
+    order_id integer,
+    agreement_id integer,
+    tender_id integer,
+    offered_article_id integer,
+    room_id integer,
+    quantity integer,
+    owner text
+);
+CREATE TABLE consignation_equipment (
+    id serial PRIMARY KEY,
+    occurrence_id integer,
+    individual_id integer,
+    comment text,
+    quantity integer,
+    followup boolean,
+    followup_by text,
+    followup_deadline date,
+    status text,
+    received timestamp DEFAULT now(),
+    received_by text DEFAULT current_user
+);
+CREATE TABLE consignation_order_status_type (type text PRIMARY KEY, position integer);
+CREATE TABLE consignation_order_status_option (type text, status text, position integer);
+CREATE TABLE consignation_order_status_value (tender_id integer, agreement_id integer, order_id integer, type text, status text);
 
 CREATE TABLE equipment_list_category (
     id serial PRIMARY KEY,
@@ -571,7 +616,8 @@ CREATE TABLE article_individual (
     no text,
     owner text,
     alt_id text,
-    serial_no text
+    serial_no text,
+    occurrence_id integer
 );
 
 CREATE TABLE nkkn_group (
@@ -758,7 +804,8 @@ CREATE TABLE tender_order (
     delivery_date text,
     confirmed_delivery_date text,
     received_date text,
-    agreement_id integer
+    agreement_id integer,
+    tender_id integer
 );
 
 CREATE TABLE system (
@@ -1553,7 +1600,41 @@ CREATE TABLE tender (
     last_changed timestamp,
     created_by text,
     last_changed_by text,
-    tender_structure_id integer
+    tender_structure_id integer,
+    project_id text
+);
+
+CREATE TABLE tender_article (
+    article_id integer,
+    tender_id integer,
+    name text,
+    price numeric,
+    lifetime integer,
+    lifetime_comment text,
+    note text,
+    progress_comment text,
+    conclusion text,
+    PRIMARY KEY (article_id, tender_id)
+);
+
+CREATE TABLE offered_article (
+    offered_article_id serial PRIMARY KEY,
+    tender_id integer,
+    supplier_id integer,
+    manufacturer_id integer,
+    article_id integer,
+    price numeric,
+    currency text,
+    article_no text,
+    article_name text,
+    article_model text,
+    fabricate text,
+    comment text,
+    evaluation text,
+    alternative_to integer,
+    alternative_no text,
+    oa_status text,
+    part_of integer
 );
 
 CREATE TABLE offered_article_data (
@@ -2116,6 +2197,13 @@ CREATE FUNCTION tendergroup_no(group_id integer) RETURNS text LANGUAGE sql STABL
         SELECT g.level_id, g.parent, g.no, 0 FROM article_tender_structure g WHERE g.level_id = group_id
         UNION ALL SELECT g.level_id, g.parent, g.no, up.depth + 1 FROM up JOIN article_tender_structure g ON g.level_id = up.parent)
     SELECT string_agg(no, '.' ORDER BY depth DESC) FROM up $$;
+
+-- A tender group's depth in the purchase tree, 1 for a root (TenderGroupLevelItemFactory orders by it).
+CREATE FUNCTION tender_structure_level_depth(group_id integer) RETURNS integer LANGUAGE sql STABLE AS $$
+    WITH RECURSIVE up(id, parent) AS (
+        SELECT g.level_id, g.parent FROM article_tender_structure g WHERE g.level_id = group_id
+        UNION ALL SELECT g.level_id, g.parent FROM up JOIN article_tender_structure g ON g.level_id = up.parent)
+    SELECT count(*)::integer FROM up $$;
 
 CREATE FUNCTION tendergroup_name(group_id integer) RETURNS text LANGUAGE sql STABLE AS $$
     SELECT tendergroup_no(group_id) || ' ' || COALESCE(name, '') FROM article_tender_structure WHERE level_id = group_id $$;

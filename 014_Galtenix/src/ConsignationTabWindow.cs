@@ -8,7 +8,10 @@ using Torvoza.Galtenix.Language;
 
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class ConsignationTabWindow : PurchaseTabWindow
-{    // Methods
+{
+	public ConsignationTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+
+    // Methods
     [ClipperCallingConvention(new string[] { "oItem", "lForceReload" })]
     public override bool Load(params __Usual[] a)
     {

@@ -24,7 +24,42 @@ using SendKeys = System.Windows.Forms.SendKeys;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class ConsignationViewWindow : ConsignationOrderListWindow
 {
-	public ConsignationViewWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init (owner, project): the project's locked orders in the list (number, name, agreement, delivery
+	/// date and one column a consignation status type) and the selected order's tabs, one above the other or side
+	/// by side as the window was last closed (Close); the search box and its exact-match check box.
+	/// </summary>
+	public unsafe ConsignationViewWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		oProject = (Project)__Usual.ToObject(args[1]);
+		oFactory = new ConsignationOrderLevelItemFactory();
+		oFactory.Project = oProject;
+		aListViewColumFields = new __Array(new __Usual[] { "No", "Name", new __Array(new __Usual[] { 2, "Agreement", "Label" }), "DeliveryDate" });
+		aListViewColumNames = new __Array(new __Usual[] { Languages.Language.GetLang("LANG_NUMBER"), Languages.Language.GetLang("LANG_NAME"), Languages.Language.GetLang("LANG_AGREEMENT"), Languages.Language.GetLang("LANG_DELIVERYDATE") });
+		aListViewColumWidth = new __Array(new __Usual[] { 10, 30, 30, 12 });
+		__Array aStatusTypes = ((ConsignationManager)oProject.ConsignationManager).ConsignationOrderStatusTypes;
+		for (int i = 1; i <= (int)VulcanRTFuncs.Functions.ALen(aStatusTypes); i++)
+		{
+			__Usual cType = aStatusTypes.__GetElement(new int[] { i - 1, 0 });
+			VulcanRTFuncs.Functions.AAdd(aListViewColumFields, new __Array(new __Usual[] { 1, new __Symbol("GETSTATUS"), cType }));
+			VulcanRTFuncs.Functions.AAdd(aListViewColumNames, cType);
+			VulcanRTFuncs.Functions.AAdd(aListViewColumWidth, 15);
+		}
+		BuildListView();
+		oTabWindow = new ConsignationTabWindow(__Usual.op_Implicit(this), __Usual.op_Implicit(oProject));
+		oSearchSLE = new SearchSingleLineEdit(__Usual.op_Implicit(this), -1, new Point(0, 0), new Dimension(150, 20));
+		oCB = new Vulcan.VO.CheckBox(__Usual.op_Implicit(this), -1, new Point(160, 0), new Dimension(100, 20), Languages.Language.GetLang("LANG_SEARCH_EQUALS"));
+		FabRegistry oFabReg = new FabRegistry("Software\\\\galteNix\\\\", (void*)HKEY_CURRENT_USER);
+		if (oFabReg.GetInt("Windows\\" + VulcanRTFuncs.Functions.Symbol2String((__Symbol)VulcanRTFuncs.Functions.ClassName(this)), "ShowLeft", 0) == 1)
+		{
+			ShowLeft();
+		}
+		else
+		{
+			ShowAbove();
+		}
+		RefreshListView();
+	}
 
     /// <summary>
     /// Predefined registry root handle for HKEY_CURRENT_USER, passed to FabRegistry as a raw

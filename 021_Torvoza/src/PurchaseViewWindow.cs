@@ -7,7 +7,17 @@ using Vo.ProjectLibrary;
 
 public class PurchaseViewWindow : FixedSplitWindow
 {
-	public PurchaseViewWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init (owner, project): the purchase tree in the left pane; the right pane takes the tab window of the
+	/// item selected in the tree (LevelItemChanged).
+	/// </summary>
+	public PurchaseViewWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		oProject = (Torvoza.Galtenix.Classes.Project)__Usual.ToObject(args[1]);
+		Layout = new Dimension(2, 1);
+		oPurchaseTreeWindow = new Vo.ProjectLibrary.PurchaseTreeWindow(new __Usual(this), new __Usual(oProject));
+		SetPaneClient(new __Usual(oPurchaseTreeWindow), (__Usual)1);
+	}
 
 	protected Torvoza.Galtenix.Classes.Project oProject;
 	protected Vo.ProjectLibrary.PurchaseTreeWindow oPurchaseTreeWindow;

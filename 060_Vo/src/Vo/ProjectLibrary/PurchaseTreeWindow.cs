@@ -14,7 +14,20 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class PurchaseTreeWindow : LevelItemTreeWindow
 	{
-		public PurchaseTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init (owner, project): the project's purchase tree under its PurchaseItem node - tender groups,
+		/// tenders, offers, agreements, orders and addition orders, each factory's rows hung under the ones before.
+		/// </summary>
+		public PurchaseTreeWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			oProject = (Project)__Usual.ToObject(args[1]);
+			ClearTreeView();
+			aBuildFactories = new __Array(new __Usual[] { __Usual.op_Implicit(new TenderGroupLevelItemFactory()), __Usual.op_Implicit(new TenderLevelItemFactory()),
+				__Usual.op_Implicit(new OfferLevelItemFactory()), __Usual.op_Implicit(new AgreementLevelItemFactory()), __Usual.op_Implicit(new OrderLevelItemFactory()),
+				__Usual.op_Implicit(new AdditionOrderLevelItemFactory()) });
+			oTopLevelItem = new PurchaseItem(0, oProject.Name, oProject);
+			BuildTreeView();
+		}
 
 		// Fields
 		protected __Usual lDragFirst;
