@@ -15,7 +15,17 @@ using VO = global::Vulcan.VO;
 /// </summary>
 public class PurchaseTabWindow : DbItemTabWindow
 {
-	public PurchaseTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init (owner, project), the part every purchase and consignation tab window shares: the item's icon
+	/// and heading (Load, Notify) over the tab control its pages go in (AppendDynamicTabs).
+	/// </summary>
+	public PurchaseTabWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		oProject = (Project)Vulcan.__Usual.ToObject(args[1]);
+		oFixedIcon = new VO.FixedIcon(this, -1, new VO.Point(4, 4), new VO.Dimension(32, 32));
+		oHeading = new VO.FixedText(this, -1, new VO.Point(44, 10), new VO.Dimension(556, 24), "");
+		oTabControl = new Vo.Library.MyTabControl(this, -1, new VO.Point(0, 40), new VO.Dimension(600, 600));
+	}
 
     #region Window handling
 
