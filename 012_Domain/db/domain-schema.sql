@@ -665,9 +665,12 @@ CREATE TABLE log_occurrence_view (
     username text
 );
 
+-- A new occurrence gets a quantity row id (a room occurrence without one loads locked, see
+-- Occurrence.IsLockedInProcurement) and the user's permission on it (write, in this plain form).
+CREATE SEQUENCE occurrence_quantity_id_seq;
 CREATE TABLE occurrence (
     occurrence_id serial PRIMARY KEY,
-    quantity_id integer,
+    quantity_id integer DEFAULT nextval('occurrence_quantity_id_seq'),
     quantity integer,
     existing_quantity integer,
     net_quantity integer,
@@ -696,7 +699,7 @@ CREATE TABLE occurrence (
     room_id integer,
     article_id integer,
     product_id integer,
-    occurrence_permission integer,
+    occurrence_permission integer DEFAULT 1,
     owner text,
     priority text,
     article_sub_category_id integer,
@@ -1408,8 +1411,10 @@ CREATE TABLE standard_room_image (
     image bytea
 );
 
+-- Room templates are numbered from the rooms' sequence (room_id_seq, as 021's template importers
+-- number them), so an id names either a room or a template (copy_equipment, copy_rfp).
 CREATE TABLE standard_room (
-    id serial PRIMARY KEY,
+    id integer PRIMARY KEY DEFAULT nextval('room_id_seq'),
     room_func_no text,
     name text,
     description text,
@@ -1762,10 +1767,23 @@ BEGIN
     RETURN EXISTS (SELECT 1 FROM room WHERE id = deleted_room);
 END $$ LANGUAGE plpgsql;
 
--- The item lists of one room (room_equipment_type row and occurrences) copied onto another room
--- (EquipmentListService.Copy and the copy services); a list the target has is replaced.
+-- The item list of one room or room template copied onto another (EquipmentListService.Copy and the
+-- copy services); a list the target has is replaced. A room's list is its room_equipment_type row and
+-- occurrences, a template's its article_std_room_quantity rows; room and template ids come from one
+-- sequence, so the target's id tells which it is and only one of the sources below has rows.
 CREATE FUNCTION copy_equipment(from_room integer, to_room integer, list integer) RETURNS boolean AS $$
 BEGIN
+    IF EXISTS (SELECT 1 FROM standard_room WHERE id = to_room) THEN
+        DELETE FROM article_std_room_quantity WHERE room_id = to_room AND equipment_list_type_id = list;
+        INSERT INTO article_std_room_quantity (room_id, article_id, category_id, quantity, comment, occurrence_permission,
+                                               equipment_list_type_id, owner, priority)
+        SELECT to_room, article_id, category_id, quantity, comment, occurrence_permission, list, owner, priority
+        FROM occurrence WHERE room_id = from_room AND equipment_list_type_id = list AND parent_occurrence_id IS NULL
+        UNION ALL
+        SELECT to_room, article_id, category_id, quantity, comment, occurrence_permission, list, owner, priority
+        FROM article_std_room_quantity WHERE room_id = from_room AND equipment_list_type_id = list;
+        RETURN true;
+    END IF;
     PERFORM delete_equipment(to_room, list);
     INSERT INTO room_equipment_type (type, standard_room_id, room_id, equipment_list_type_id, created_by)
     SELECT type, standard_room_id, to_room, list, current_user FROM room_equipment_type
@@ -1777,6 +1795,40 @@ BEGIN
            source, category_id, equipment_list_type_id, project_id, to_room, article_id, product_id,
            occurrence_permission, owner, priority, article_sub_category_id, responsibility
     FROM occurrence WHERE room_id = from_room AND equipment_list_type_id = list AND parent_occurrence_id IS NULL;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- Merging a room's items into another (013 CompareOccurrencesService, MergeOccurrencesService): the
+-- two rooms' occurrences are paired by item and list (first with first, and so on), one result per pair
+-- or lone occurrence, read back as one text of tuples such as (12,7,SourceEqualsTarget)(9,,OnlyExistsForSource).
+CREATE TYPE occurrence_comparison_result AS (source_occurrence_id integer, target_occurrence_id integer, status text);
+
+CREATE FUNCTION compare_occurrences_in_rooms(source_room integer, target_room integer) RETURNS text LANGUAGE sql STABLE AS $$
+    WITH s AS (SELECT occurrence_id, article_id, equipment_list_type_id,
+                      row_number() OVER (PARTITION BY article_id, equipment_list_type_id ORDER BY occurrence_id) AS n
+               FROM occurrence WHERE room_id = source_room AND parent_occurrence_id IS NULL),
+         t AS (SELECT occurrence_id, article_id, equipment_list_type_id,
+                      row_number() OVER (PARTITION BY article_id, equipment_list_type_id ORDER BY occurrence_id) AS n
+               FROM occurrence WHERE room_id = target_room AND parent_occurrence_id IS NULL)
+    SELECT COALESCE(string_agg(ROW(s.occurrence_id, t.occurrence_id,
+                                   CASE WHEN t.occurrence_id IS NULL THEN 'OnlyExistsForSource'
+                                        WHEN s.occurrence_id IS NULL THEN 'OnlyExistsForTarget'
+                                        ELSE 'SourceEqualsTarget' END)::occurrence_comparison_result::text, ''), '')
+    FROM s FULL JOIN t ON s.article_id = t.article_id AND s.equipment_list_type_id = t.equipment_list_type_id AND s.n = t.n $$;
+
+-- The chosen results merged into the room kept: a pair's source quantities are added to its target's
+-- and the source occurrence goes; a lone source occurrence moves into the room with its sub-occurrences.
+CREATE FUNCTION merge_equipment(target_room integer, results occurrence_comparison_result[]) RETURNS boolean AS $$
+BEGIN
+    UPDATE occurrence o SET quantity = COALESCE(o.quantity, 0) + COALESCE(s.quantity, 0),
+                            existing_quantity = COALESCE(o.existing_quantity, 0) + COALESCE(s.existing_quantity, 0)
+    FROM unnest(results) r JOIN occurrence s ON s.occurrence_id = r.source_occurrence_id
+    WHERE o.occurrence_id = r.target_occurrence_id;
+    DELETE FROM occurrence WHERE occurrence_id IN (SELECT source_occurrence_id FROM unnest(results) WHERE target_occurrence_id IS NOT NULL)
+        OR parent_occurrence_id IN (SELECT source_occurrence_id FROM unnest(results) WHERE target_occurrence_id IS NOT NULL);
+    UPDATE occurrence SET room_id = target_room
+    WHERE occurrence_id IN (SELECT source_occurrence_id FROM unnest(results) WHERE target_occurrence_id IS NULL)
+       OR parent_occurrence_id IN (SELECT source_occurrence_id FROM unnest(results) WHERE target_occurrence_id IS NULL);
     RETURN true;
 END $$ LANGUAGE plpgsql;
 
@@ -2011,6 +2063,33 @@ BEGIN
         INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
         SELECT to_id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
         FROM rfp_data_room WHERE room = from_id AND (flag_no, group_no, group_element_no, field_no) = (flag, grp, element, field);
+    END IF;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- A data sheet's values copied from a room or room template onto another (013 RoomTemplateService's
+-- room data copies, 003 AbstractRoom.CopyRFP/CopyRFPFrom); the target's values are replaced and a room
+-- target's sheet becomes its own. A room taking its sheet from a template (type 2) gives the template's
+-- values. Room and template ids come from one sequence, so the target's id tells which it is.
+CREATE FUNCTION copy_rfp(from_room integer, to_room integer) RETURNS boolean AS $$
+BEGIN
+    IF EXISTS (SELECT 1 FROM standard_room WHERE id = to_room) THEN
+        DELETE FROM rfp_std_values WHERE room = to_room;
+        INSERT INTO rfp_std_values (room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
+        SELECT to_room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+        FROM rfp_data_room WHERE room = from_room
+        UNION ALL
+        SELECT to_room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+        FROM rfp_std_values WHERE room = from_room OR room = (SELECT rfp_standard_room FROM room WHERE id = from_room AND rfp_type = 2);
+    ELSE
+        DELETE FROM rfp_data_room WHERE room = to_room;
+        INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
+        SELECT to_room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+        FROM rfp_data_room WHERE room = from_room
+        UNION ALL
+        SELECT to_room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+        FROM rfp_std_values WHERE room = from_room OR room = (SELECT rfp_standard_room FROM room WHERE id = from_room AND rfp_type = 2);
+        UPDATE room SET rfp_type = 1 WHERE id = to_room;
     END IF;
     RETURN true;
 END $$ LANGUAGE plpgsql;

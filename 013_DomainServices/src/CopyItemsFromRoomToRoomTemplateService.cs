@@ -24,11 +24,11 @@ namespace Domain.Services
             List<AbstractRoom> roomTemplates = toRooms.ToList();
 
             // The self-copy check only applies when exactly one target is given; with two or more
-            // targets the source may be among them and still pass.
+            // targets the source may be among them and still pass. A room and a template are never
+            // the same, whatever their ids (Equals compares the kind and the id).
             if (roomTemplates.Count == 1)
             {
-                var equalId = roomTemplates.FirstOrDefault()?.Id;
-                if (equalId == fromRoom.Id)
+                if (fromRoom.Equals(roomTemplates.First()))
                 {
                     reason = Languages.Language.GetLang("LANG_CANT_COPY_TO_ITSELF");
                     return false;

@@ -104,6 +104,27 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(0L, Count($"room r JOIN room_function_structure l ON l.id = r.level WHERE l.parent = {buildingCopy}"));
         }
 
+        // D5: merging a room into another pairs their occurrences by item; a pair's quantities add up in the
+        // room kept, a lone occurrence moves there, and the merged room is left empty.
+        [Fact]
+        public void Merging_rooms_adds_paired_quantities_and_moves_the_rest_into_the_room_kept()
+        {
+            var floor = services.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Floor" });
+            var office = services.Save(new Room { RoomLevelId = floor.Id, Number = "101", Name = "Office" });
+            var meeting = services.Save(new Room { RoomLevelId = floor.Id, Number = "102", Name = "Meeting" });
+            services.Run($"INSERT INTO occurrence (room_id, equipment_list_type_id, article_id, quantity) VALUES " +
+                         $"({office.Id}, 1, 7, 2), ({office.Id}, 1, 8, 1), ({meeting.Id}, 1, 7, 3), ({meeting.Id}, 1, 9, 1)");
+
+            var results = services.Get<ICompareOccurrencesService>().CompareRoomOccurrences(office, meeting).ToList();
+            Assert.Equal(new[] { "OnlyExistsForSource", "OnlyExistsForTarget", "SourceEqualsTarget" }, results.Select(r => r.Status.ToString()).OrderBy(s => s));
+
+            Assert.True(services.Get<IMergeOccurrencesService>().MergeOccurrences(office, meeting));
+
+            Assert.Equal(0L, Count($"occurrence WHERE room_id = {office.Id}"));
+            Assert.Equal(5, services.Scalar($"SELECT quantity FROM occurrence WHERE room_id = {meeting.Id} AND article_id = 7"));
+            Assert.Equal(3L, Count($"occurrence WHERE room_id = {meeting.Id}"));
+        }
+
         // D11: a system copy gets a copy of its component, which leads it as its primary member;
         // the original keeps its own. A system that does not exist gives no copy.
         [Fact]

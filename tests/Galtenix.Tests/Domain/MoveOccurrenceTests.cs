@@ -38,8 +38,8 @@ namespace Galtenix.Tests.Domain
         public void Dispose() => services.Dispose();
 
 
-        // Occurrences move into another room's list only where that room keeps its own list or one
-        // derived from its template; a list the room takes unchanged from its template refuses them.
+        // D8: a new occurrence moves into another room's list only where that room keeps its own list or
+        // one derived from its template; a list the room takes unchanged from its template refuses it.
         [Fact]
         public void Occurrences_move_only_into_a_rooms_own_or_derived_list()
         {
@@ -52,10 +52,12 @@ namespace Galtenix.Tests.Domain
                 $"(VALUES (1, {from.Id}), (3, {derived.Id}), (2, {templated.Id})) AS s(type, room)");
             var chair = services.Save(new Article { Name = "Chair" });
             var saved = services.Save(new Occurrence { ProjectId = "1", ArticleId = chair.Id, Quantity = 2 });
-            services.Run($"UPDATE occurrence SET room_id = {from.Id}, quantity_id = 1, equipment_list_type_id = (SELECT id FROM equipment_list_type) WHERE occurrence_id = {saved.Id}");
+            services.Run($"UPDATE occurrence SET room_id = {from.Id}, equipment_list_type_id = (SELECT id FROM equipment_list_type) WHERE occurrence_id = {saved.Id}");
             var occurrence = services.Get<IDbItemBuilder<Occurrence>>().GetItem(saved.Id);
             var list = services.Get<IDbItemBuilder<EquipmentListType>>().GetItems(DbFilter.Empty).Single();
             var mover = services.Get<IMoveOccurrenceService>();
+            // A new occurrence loads writable: the schema gives it a quantity row and the user's permission.
+            Assert.True(mover.CanOccurrencesBeMoved(new[] { occurrence }));
 
             Assert.False(mover.MoveOccurrenceToRoom(new[] { occurrence }, templated, list));
             Assert.Equal((long)from.Id, System.Convert.ToInt64(services.Scalar($"SELECT room_id FROM occurrence WHERE occurrence_id = {saved.Id}")));

@@ -80,6 +80,30 @@ namespace Galtenix.Tests.Domain
             Assert.Equal("oak", services.Scalar($"SELECT text_data FROM rfp_std_values WHERE room = {copy.Id}"));
         }
 
+        // D7: a room's items and data sheet copy onto a template (its items kept as the template's, the room
+        // keeping its own); a room and a template are never the same room, whatever their ids.
+        [Fact]
+        public void A_rooms_items_and_data_sheet_copy_onto_a_template_and_the_room_keeps_its_own()
+        {
+            services.Run("INSERT INTO equipment_list_type (name, position) VALUES ('FF&E', 1)");
+            var list = (int)services.Scalar("SELECT id FROM equipment_list_type");
+            var template = new RoomTemplate { RoomFunctionNumber = "S1", Name = "Office" };
+            Assert.True(services.Get<IRoomTemplateService>().Save(new[] { template }));
+            var floor = services.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Floor" });
+            var room = services.Save(new Room { RoomLevelId = floor.Id, Number = "101", Name = "Office", RdsType = RDSStatus.Unique });
+            services.Run($"INSERT INTO occurrence (room_id, equipment_list_type_id, article_id, quantity) VALUES ({room.Id}, {list}, 7, 2); " +
+                         $"INSERT INTO rfp_values (id, flag_no, field_no, text_data) VALUES ({room.Id}, '10', '1', 'oak')");
+            var copier = services.Get<ICopyItemsFromRoomToRoomTemplateService>();
+
+            Assert.True(copier.CanCopyItems(new Room { Id = 4 }, new[] { new RoomTemplate { Id = 4 } }, list, out _));
+            Assert.True(copier.CopyItems(room, new[] { template }, list));
+            Assert.True(services.Get<IRoomTemplateService>().CopyRoomDataFromRoomToTemplate(room, template));
+
+            Assert.Equal(2, services.Scalar($"SELECT quantity FROM article_std_room_quantity WHERE room_id = {template.Id} AND article_id = 7 AND equipment_list_type_id = {list}"));
+            Assert.Equal(1L, services.Scalar($"SELECT count(*) FROM occurrence WHERE room_id = {room.Id} AND article_id = 7"));
+            Assert.Equal("oak", services.Scalar($"SELECT text_data FROM rfp_std_values WHERE room = {template.Id}"));
+        }
+
         // D7: switching rooms to a template: a room without a name or area takes the template's, every room takes
         // the template's data sheet and, in place of its own, the template's item lists.
         [Fact]

@@ -147,7 +147,7 @@ namespace Infrastructure.ORM.Persistence
 				// With no columns to set, the row is created entirely from database defaults.
 				cmd = string.Format("INSERT INTO {0} DEFAULT VALUES", Mapper.RelationName);
 			}
-			var success = DoPersistAndLoadReturning(item, cmd, nonEmptyDefinitions, ParameterUtils.ParamsToDictionary(item, nonEmptyDefinitions, 0), "INSERT");
+			var success = DoPersistAndLoadReturning(item, cmd, nonEmptyDefinitions, ParameterUtils.ParamsToDictionary(item, nonEmptyDefinitions, 0, Mapper), "INSERT");
 			// The item stays new after a failed insert, so a later Save tries the insert again.
 			item.IsNew = !success;
 			return success;
@@ -166,7 +166,7 @@ namespace Infrastructure.ORM.Persistence
 			var sb = new System.Text.StringBuilder();
 			sb.AppendFormat("UPDATE {0} SET ", Mapper.RelationName);
 			int paramIndex = 0;
-			parameters.AddRangeUnique(ParameterUtils.ParamsToDictionary(item, definitions, paramIndex));
+			parameters.AddRangeUnique(ParameterUtils.ParamsToDictionary(item, definitions, paramIndex, Mapper));
 			foreach (var attrib in definitions)
 			{
 				// paramIndex is still 0 only before the first column, so it doubles as the "first"
@@ -204,7 +204,7 @@ namespace Infrastructure.ORM.Persistence
 			bool first = true;
 			foreach (var def in whereDefinitions)
 			{
-				var keyValuePair = ParameterUtils.GetLastPersistedSqlParameter(item, def, paramIndex++);
+				var keyValuePair = ParameterUtils.GetLastPersistedSqlParameter(item, def, paramIndex++, Mapper);
 				sb.Append(first ? string.Empty : " AND ");
 				first = false;
 				if (keyValuePair.Value == null)

@@ -46,31 +46,36 @@ namespace Infrastructure.ORM.Persistence
             return GetSqlParameter(item, definition, index, false);
         }
 
-        public static KeyValuePair<string, object> GetLastPersistedSqlParameter(DbParametricItem item, IPersistenceAttribute definition, int? index)
+        public static KeyValuePair<string, object> GetLastPersistedSqlParameter(DbParametricItem item, IPersistenceAttribute definition, int? index, IDbItemMapper mapper = null)
         {
-            return GetSqlParameter(item, definition, index, true);
+            return GetSqlParameter(item, definition, index, true, mapper);
         }
 
         public static Dictionary<string, object> ParamsToDictionary(
             this DbParametricItem item,
             IEnumerable<IPersistenceAttribute> attributes,
-            int? startIndex = null)
+            int? startIndex = null,
+            IDbItemMapper mapper = null)
         {
             // startIndex++ numbers the parameters in enumeration order, for example 3 gives p3,
             // p4, ...; a null start leaves every index null, so the column names are used instead.
             return attributes
-                .Select(a => GetSqlParameter(item, a, startIndex++)).ToDictionary(a => a.Key, a => a.Value, StringComparer.Ordinal);
+                .Select(a => GetSqlParameter(item, a, startIndex++, false, mapper)).ToDictionary(a => a.Key, a => a.Value, StringComparer.Ordinal);
         }
 
         private static KeyValuePair<string, object> GetSqlParameter(
             DbParametricItem item,
             IPersistenceAttribute definition,
             int? index,
-            bool useLoadedValue)
+            bool useLoadedValue,
+            IDbItemMapper mapper = null)
         {
             object value = useLoadedValue ? definition.GetLastPersistedValue(item) : definition.GetPersistValue(item);
-            // A number kept in a text property (a project id) is sent as the number its column holds.
-            if (value is string text && definition.AttributeStorageType == AttributeStorageType.Int && int.TryParse(text, out var number))
+            // A number kept in a text property (a project id), or in a foreign key of the mapper's
+            // that is typed as text while the key it refers to is a number (SubArticleMapper's
+            // article ids), is sent as the number its column holds.
+            if (value is string text && (definition.AttributeStorageType == AttributeStorageType.Int || RefersToIntKey(mapper, definition))
+                && int.TryParse(text, out var number))
                 value = number;
             // Null values for columns that don't replace empty with null are sent as the storage
             // type's empty value, as set in GetEmptyValue.
@@ -84,6 +89,10 @@ namespace Infrastructure.ORM.Persistence
             string paramName = index.HasValue ? $"p{index}" : definition.DbAttribName;
             return GetSqlParameter(value, paramName, definition.ReplaceEmptyWithNull);
         }
+
+        private static bool RefersToIntKey(IDbItemMapper mapper, IPersistenceAttribute definition) =>
+            mapper != null && mapper.RelatedItemDefinitions.Any(r => r.ForeignKeyDefinitions.Any(f => ReferenceEquals(f, definition))
+                && r.RelatedKeyDefinitions.All(k => k.AttributeStorageType == AttributeStorageType.Int));
 
         private static object GetEmptyValue(IPersistenceAttribute att)
         {

@@ -38,6 +38,9 @@ namespace Infrastructure.ORM.Relations
     {
         DbAttributeDefinition ForeignKeyDefinition { get; }
 
+        /// <summary>The related item's keys the foreign keys refer to, in the same order.</summary>
+        IList<DbValueAttributeDefinition> RelatedKeyDefinitions { get; }
+
         PropertyInfo PropertyInfo { get; }
 
         bool AlwaysInclude { get; }

@@ -64,6 +64,8 @@ namespace Infrastructure.ORM.Relations
             }
         }
 
+        public IList<DbValueAttributeDefinition> RelatedKeyDefinitions => relatedKeyDefinitions;
+
         public IList<DbAttributeDefinition> ForeignKeyDefinitions
         {
             get
