@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Security.Permissions;
 using Desktop.Common;
@@ -120,11 +119,6 @@ namespace Torvoza.Galtenix.ArchiCAD.Configuration
 																					  typeof(ICanParseIFCAttributeDefinition),
 																					  typeof(ICanUpdateMenuAfterLogin)
 																					  ).BindAllInterfaces());
-			// Each of the add-in's own service interfaces IX that nothing above binds goes to its class X
-			// (GaltenixHandler, the dialog services and the view models take them by interface).
-			foreach (var type in typeof(ArchicadNinjectModule).Assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters))
-				foreach (var service in type.GetInterfaces().Where(i => i.Name == "I" + type.Name && i.Assembly == type.Assembly && !Kernel.GetBindings(i).Any()))
-					Bind(service).To(type);
 		}
 	}
 }

@@ -48,7 +48,7 @@ namespace Infrastructure.TypeDiscovery
             }
         }
 
-        private static IEnumerable<Type> TypesOf(Assembly assembly)
+        internal static IEnumerable<Type> TypesOf(Assembly assembly)
         {
             try
             {

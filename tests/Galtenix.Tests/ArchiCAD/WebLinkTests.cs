@@ -19,7 +19,7 @@ namespace Galtenix.Tests.ArchiCAD
 {
     // Job A8 (open the selected zone's room in the web client): 015's OpenRoomInWebCommand over the scope's external
     // selection as ZoneSelectionState publishes it, with the link built by the domain services' web URI composer as
-    // the add-in's container binds it (007 DomainServicesNinjectModule) from the database's web address preference.
+    // the add-in's container binds it (044's default convention) from the database's web address preference.
     public class WebLinkTests
     {
         private readonly WebAddress preferences = new WebAddress();
@@ -31,6 +31,7 @@ namespace Galtenix.Tests.ArchiCAD
             var kernel = new StandardKernel();
             kernel.Bind<IDbPreferenceService>().ToConstant(preferences);
             kernel.Load(new DomainServicesNinjectModule());
+            Infrastructure.OneAssemblyTypeDiscovery.BindByConvention(kernel, typeof(IWebUriComposer).Assembly);
             composer = kernel.Get<IWebUriComposer>();
         }
 

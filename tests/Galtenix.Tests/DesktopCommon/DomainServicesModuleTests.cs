@@ -54,6 +54,7 @@ namespace Galtenix.Tests.DesktopCommon
             kernel.Bind<ISqlExecuter>().ToConstant(db.Executer);
             kernel.Bind<IProject>().ToConstant(new Project());
             kernel.Bind<IDbPreferenceService>().ToConstant(new Preferences());
+            OneAssemblyTypeDiscovery.BindByConvention(kernel, typeof(IRoomService).Assembly);
         }
 
         public void Dispose() => db.Dispose();

@@ -48,6 +48,7 @@ namespace Galtenix.Tests.Domain
             kernel.Bind<IProject>().ToConstant(new Project());
             kernel.Bind<IDbPreferenceService>().ToConstant(new Preferences());
             kernel.Bind<IItemCache>().ToMethod(c => new global::Desktop.Common.ItemsCache(DbItemMapperFactory.Instance, c.Kernel.Get<IDbItemBuilderFactory>())).InSingletonScope();
+            OneAssemblyTypeDiscovery.BindByConvention(kernel, typeof(global::Domain.Services.IClassificationService).Assembly);
         }
 
         public void Dispose() => db.Dispose();

@@ -18,7 +18,7 @@ namespace Galtenix.Tests.Domain
     /// A PostgreSQL schema holding 044's and 012's schema files, and a kernel that joins the domain
     /// services as the program does: the ORM bindings of 004's OrmNinjectModule (builders through
     /// Domain.Services.DbItemBuilderFactory, mappers through DbItemMapperFactory, DbItemPersisterBase)
-    /// and the domain services through 007's DomainServicesNinjectModule.
+    /// and the domain services by the container's default convention (044 DefaultConventions).
     /// </summary>
     public sealed class DomainServiceKernel : IDisposable
     {
@@ -43,6 +43,7 @@ namespace Galtenix.Tests.Domain
             Kernel.Bind(typeof(IDbItemPersister<>)).To(typeof(DbItemPersisterBase<>));
             // The domain services as the client and the plug-ins load them.
             Kernel.Load(new DomainServicesNinjectModule());
+            OneAssemblyTypeDiscovery.BindByConvention(Kernel, typeof(IClassificationService).Assembly);
         }
 
         public StandardKernel Kernel { get; }

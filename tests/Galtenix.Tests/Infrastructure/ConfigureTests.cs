@@ -11,7 +11,7 @@ namespace Galtenix.Tests.Infrastructure
 {
     // The program starts (D1 client, R1 plug-in) with Configure.DiscoverAndConfigure over the
     // assemblies it names: the one ICanCreateContainer makes the container, the configurators set
-    // the frontend target, then the "configuration done" listeners run.
+    // the frontend target, the default convention binds what is left, then the "configuration done" listeners run.
     [Collection(ConfigureCollection.Name)]
     public class ConfigureTests
     {
@@ -24,6 +24,15 @@ namespace Galtenix.Tests.Infrastructure
         }
 
         public class SecondPart : IPlugInPart
+        {
+        }
+
+        public interface IPartRegistry
+        {
+        }
+
+        [Singleton]
+        public class PartRegistry : IPartRegistry
         {
         }
 
@@ -72,6 +81,8 @@ namespace Galtenix.Tests.Infrastructure
                 Assert.Same(configure.Frontend.Target, configure.Container.Get<TestTarget>());
                 var parts = configure.Container.Get<IInstancesOf<IPlugInPart>>().Select(p => p.GetType()).ToList();
                 Assert.Equal(new[] { typeof(FirstPart), typeof(SecondPart) }, parts.OrderBy(t => t.Name));
+                // An interface IX that nothing binds goes to its class X by the default convention; a [Singleton] class stays one.
+                Assert.Same(configure.Container.Get<IPartRegistry>(), configure.Container.Get<IPartRegistry>());
 
                 // A plug-in started again keeps the configuration it has.
                 Assert.Same(configure, Configure.DiscoverAndConfigureSafely(new[] { "Galtenix.Tests.dll" }, new[] { new AppDomainAssemblyProvider() }));

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Reflection;
+using Infrastructure.Framework.Defaults;
 using Infrastructure.Framework.Execution;
 using Infrastructure.TypeDiscovery;
+using Ninject;
 
 namespace Galtenix.Tests.Infrastructure
 {
@@ -16,6 +18,10 @@ namespace Galtenix.Tests.Infrastructure
             var provider = new OneAssembly(assembly);
             return new TypeDiscoverer(new Assemblies(provider), new TypeFinder(), provider.ContractToImplementorsMap);
         }
+
+        /// <summary>The container's default convention over one assembly, on a test's kernel, as Configure runs it.</summary>
+        public static void BindByConvention(IKernel kernel, Assembly assembly) =>
+            new DefaultConventions(global::Infrastructure.Framework.Ninject.ContainerFactory.Create(kernel), new OneAssembly(assembly)).Initialize();
 
         private sealed class OneAssembly : IAssemblyProvider
         {

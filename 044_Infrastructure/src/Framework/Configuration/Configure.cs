@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using Infrastructure.Framework.Configuration.Assemblies;
+using Infrastructure.Framework.Defaults;
 using Infrastructure.Framework.Events;
 using Infrastructure.Framework.Execution;
 using Infrastructure.TypeDiscovery;
@@ -68,9 +69,7 @@ namespace Infrastructure.Framework.Configuration
                 container.Bind<IContainer>(container);
                 container.Bind<IContainerGet>(container);
                 container.Bind<IContainerBinding>(container);
-                container.Bind<IAssemblyProvider>(provider);
-                container.Bind<ITypeDiscoverer>(discoverer);
-                container.Bind(typeof(IInstancesOf<>), typeof(InstancesOf<>));
+                new DefaultBindings(provider, discoverer).Initialize(container);
                 Infrastructure.DI.Container.InitContainer(container);
 
                 var configure = new Configure(container);
@@ -79,6 +78,8 @@ namespace Infrastructure.Framework.Configuration
                 {
                     ((ICanConfigure)container.Get(type)).Configure(configure);
                 }
+
+                new DefaultConventions(container, provider).Initialize();
 
                 configure.Frontend.Initialize(container);
                 configure.Events.Initialize(container);

@@ -112,11 +112,6 @@ namespace Torvoza.Galtenix.Revit.Configuration
 			configure.Events.UncommittedEventStreamCoordinatorType = typeof(UncommittedEventStreamCoordinator);
 
             ContainerCreator.Kernel.Load(new INinjectModule[] { new ImplementationsModule() });
-            // Each of the plug-in's own service interfaces IX that no module binds goes to its class X
-            // (IRevitUnitConverter, IAttributeConfigurationGrouper, ISelectionBuilder, ... are taken by interface).
-            foreach (var type in typeof(RevitConfiguration).Assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters))
-                foreach (var service in type.GetInterfaces().Where(i => i.Name == "I" + type.Name && i.Assembly == type.Assembly && !ContainerCreator.Kernel.GetBindings(i).Any()))
-                    ContainerCreator.Kernel.Bind(service).To(type);
 
 			// Runs after the modules are loaded so that every mapper-registering module can be
 			// resolved from the container.
