@@ -21,18 +21,8 @@ namespace galteNix
 	public class GaltenixAppControl : AppControl
 	{
 		protected Vulcan.VO.ShellWindow oShellWindow;
-		// The WPF application of the client's WPF windows (its resources are the shared theme): made before the log-in,
-		// which the base runs on creation (the VO Init that made it is lost). Closing the log-in window, its first
-		// window, must not end it (App.Start sets the same before its log-in); the VO application ends the program.
-		protected Frontend.Resources.WPF.GaltenixApp oWpfApp = new Frontend.Resources.WPF.GaltenixApp { ShutdownMode = System.Windows.ShutdownMode.OnExplicitShutdown };
+		protected Frontend.Resources.WPF.GaltenixApp oWpfApp;
 		protected Vulcan.__Usual oOwner;
-
-		// As Galtenix.Client.App's static constructor: the client libraries' adapter to the WPF application, before
-		// this start's log-in (App is not made in this start).
-		static GaltenixAppControl()
-		{
-			Frontend.Infrastructure.GaltenixClient.InitializeGaltenixClient(new Galtenix.Client.GaltenixWpfApplication());
-		}
 
 		// VO's Init(oApp): the application object owns the shell window; the login, which the base
 		// runs on creation, builds its projects with the client's project builder.
@@ -88,17 +78,6 @@ namespace galteNix
 
 		public override void InitProjectWindow(Torvoza.Galtenix.Classes.Project oProject)
 		{
-			// The client's bootstrapper (type discovery, the container, the registered dictionaries) and its after-log-in
-			// registrations, which Galtenix.Client.App.Start runs around its log-in: in this start the log-in is the
-			// base's, and the shell and its panes read the container. Once per process (a later log-in finds it made).
-			if (global::Infrastructure.Framework.Configuration.Configure.Instance == null)
-			{
-				new Galtenix.Client.Warmup.BootStrapper().Run();
-				Galtenix.Client.Warmup.BootStrapper.AfterLogin(Frontend.Infrastructure.DI.Container.Instance);
-				// As App.SetupMediator: the panes' focus reads the view-model mappings AfterLogin registered.
-				Frontend.Infrastructure.Notification.Mediator.ViewModelMappings = Desktop.Common.ViewModels.ViewModelMapper.ViewModelMappings.ToDictionary(kvp => kvp.Key, kvp => kvp.Value);
-			}
-
 			RevitRegistration();
 			ArhciCADRegistration();
 

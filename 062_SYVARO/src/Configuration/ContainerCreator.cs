@@ -11,8 +11,10 @@ namespace SYVARO.Configuration
 {
     /// <summary>
     /// Holds the single application kernel, which the static constructor builds once per AppDomain.
+    /// The client's VO windows (FinishesWindow) read it; it is no ICanCreateContainer, as the client
+    /// reflects SYVARO.dll beside its own creator and a start configures with one.
     /// </summary>
-    public class ContainerCreator : ICanCreateContainer
+    public class ContainerCreator
     {
         public static IKernel Kernel;
 

@@ -4,9 +4,10 @@ namespace galteNix.Exe
     using System.Reflection;
 
     /// <summary>
-    /// The program's entry point, as the Vulcan compiler generates it for an application whose start
-    /// function is Start(): each Vulcan library the program uses runs its init procedures first
-    /// (the runtime's first), then Start() runs, and its ErrorLevel is the exit code.
+    /// The program's entry point: each Vulcan library the program uses runs its init procedures first
+    /// (the runtime's first), as the Vulcan compiler generates it, then the client's WPF application
+    /// (Galtenix.Client.App, its markup App.xaml) runs: its OnStartup runs App.Start (bootstrapper,
+    /// log-in, main window). Functions.Start is the older start. The ErrorLevel is the exit code.
     /// </summary>
     internal static class Program
     {
@@ -20,7 +21,9 @@ namespace galteNix.Exe
                     module?.GetMethod("RunInitProcs", BindingFlags.Public | BindingFlags.Static)?.Invoke(null, null);
                 }
             }
-            Functions.Start();
+            var app = new Galtenix.Client.App();
+            app.InitializeComponent();
+            app.Run();
             return VulcanRTFuncs.Functions.ErrorLevel();
         }
     }
