@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using Desktop.Articles.Commands;
 using Desktop.Articles.Reports;
+using Desktop.Common.Occurrences.Commands;
+using Desktop.Common.Products.Commands;
 using Desktop.Common;
 using Desktop.Common.Commands;
 using Desktop.Common.MainViews;
@@ -39,6 +42,45 @@ namespace Galtenix.Client.MainViews.Articles
         #endregion
 
         #region Functions
+        /// <summary>
+        /// The Excel imports of items, products and occurrences, then the PDF reports.
+        /// </summary>
+        protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
+        {
+            return new List<ToolbarGroupViewModel>
+            {
+                new ToolbarGroupViewModel(new[]
+                {
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<ArticleImportCommand>(), "ArticleIcon", "ImportIcon")
+                    {
+                        UseLargeIcon = true
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<ArticleUpdateCommand>(), "ArticleIcon", "ImportIcon"),
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<ArticleImportProductsCommand>(), "ProductIcon", "ImportIcon"),
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<ImportProductCommand>(), "ProductIcon", "ImportIcon"),
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<ImportOccurrenceCommand>(), "OccurrenceIcon", "ImportIcon"),
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<ImportOccurrenceByClassificationCommand>(), "ClassificationIcon", "ImportIcon")
+                }, 2)
+                {
+                    Header = Language.GetLang("LANG_IMPORT"),
+                    IconName = "ReportsAndExportsIconBw"
+                },
+                new ToolbarGroupViewModel(new[]
+                {
+                    new ToolbarDropdownButtonViewModel(Language.GetLang("LANG_PDF_REPORTS"), "ReportsAndExportsIcon", "", scope, reportMenuItemProvider)
+                    {
+                        UseLargeIcon = true,
+                        IsForReports = true,
+                        ToolTipConstant = "LANG_TOOLTIP_PDF_REPORTS"
+                    }
+                })
+                {
+                    Header = Language.GetLang("LANG_PDF_REPORTS"),
+                    IconName = "ReportsAndExportsIconBw"
+                }
+            };
+        }
+
         /// <summary>
         /// No visibility rules, so nothing here hides the tab.
         /// </summary>

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
+using System.Linq;
 using Desktop.Articles;
 using Desktop.Common;
 using Desktop.Common.Commands;
+using Desktop.Common.Occurrences.Commands;
 using Desktop.Common.Occurrences.Providers;
 using Desktop.Common.Toolbar.Controls;
 using Desktop.Common.Wcf;
@@ -47,6 +49,33 @@ namespace Galtenix.Client.MainViews.Articles
         #endregion
 
         #region Functions
+        /// <summary>
+        /// One occurrence group: open the item, delete, split, move, swap and show in a CAD program.
+        /// </summary>
+        protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
+        {
+            return new List<ToolbarGroupViewModel>
+            {
+                new ToolbarGroupViewModel(new[]
+                {
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<Desktop.Rooms.Commands.OpenArticleForOccurrenceCommand>(), "ArticleIcon")
+                    {
+                        UseLargeIcon = true,
+                        ToolTipConstant = "LANG_TOOLTIP_OPEN_OCCURRENCE_ITEM"
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<DeleteOccurrenceCommand>(), "OccurrenceIcon", "RemovePermanentlyIcon")
+                    {
+                        ToolTipConstant = "LANG_TOOLTIP_DELETE_OCCURRENCE"
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<SplitOccurrenceCommand>(), "OccurrenceIcon", "SplitIcon")
+                }.Concat(Rooms.RoomsOccurrenceTab.CreateMoveAndCadButtons(scope, cmdFactory, moveOccurrencesMenuItemProvider, swapArticleMenuItemProvider, wcfClientRevit, wcfClientAc)), 2)
+                {
+                    Header = Language.GetLang("LANG_OCCURRENCE"),
+                    IconName = "OccurrenceIconBw"
+                }
+            };
+        }
+
         /// <summary>
         /// Returns an empty list, so no rule restricts when this tab is visible.
         /// </summary>

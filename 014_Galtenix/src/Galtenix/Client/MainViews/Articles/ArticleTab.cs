@@ -3,6 +3,7 @@ using Desktop.Articles.Commands;
 using Desktop.Common;
 using Desktop.Common.Commands;
 using Desktop.Common.Files;
+using Desktop.Common.Images.Commands;
 using Desktop.Common.Toolbar;
 using Desktop.Common.Toolbar.Controls;
 using Domain;
@@ -41,6 +42,85 @@ namespace Galtenix.Client.MainViews.Articles
         #endregion
 
         #region Functions
+        /// <summary>
+        /// The article group, then the child and sub-article groups.
+        /// </summary>
+        protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
+        {
+            return new List<ToolbarGroupViewModel>
+            {
+                new ToolbarGroupViewModel(new[]
+                {
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<CreateArticleCommand>(), "ArticleIcon", "AddIcon")
+                    {
+                        UseLargeIcon = true,
+                        ToolTipConstant = "LANG_TOOLTIP_NEW_ITEM"
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<OpenArticleCommand>(), "ArticleIcon")
+                    {
+                        UseLargeIcon = true,
+                        ToolTipConstant = "LANG_TOOLTIP_OPEN_ITEM"
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<DeleteArticleCommand>(), "ArticleIcon", "RemovePermanentlyIcon")
+                    {
+                        ToolTipConstant = "LANG_TOOLTIP_DELETE_ITEM"
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<CopyArticleCommand>(), "ArticleIcon", "CopyIcon")
+                    {
+                        ToolTipConstant = "LANG_TOOLTIP_COPY_ITEM"
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<AddImageForEntityCommand<Article>>(), "ImageIcon", "AddIcon")
+                    {
+                        ToolTipConstant = "LANG_TOOLTIP_IMAGE_ADD_IMAGE_TO_ITEM"
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<AddArticleFileCommand>(), "DocumentIcon", "AddIcon")
+                    {
+                        ToolTipConstant = "LANG_TOOLTIP_ITEM_ADD_DOCUMENT"
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<LinkFilesToArticlesCommand>(), "DocumentIcon", "LinkIcon")
+                    {
+                        ToolTipConstant = "LANG_TOOLTIP_ITEM_LINK_TO_DOCUMENT"
+                    }
+                }, 4)
+                {
+                    Header = Language.GetLang("LANG_ARTICLE"),
+                    IconName = "ArticleIconBw"
+                },
+                new ToolbarGroupViewModel(new[]
+                {
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<CreateChildArticleCommand>(), "ArticleIcon", "AddIcon")
+                    {
+                        UseLargeIcon = true,
+                        ToolTipConstant = "LANG_TOOLTIP_NEW_CHILD_ITEM"
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<MakeChildCommand>(), "ArticleIcon", "LinkIcon")
+                    {
+                        ToolTipConstant = "LANG_TOOLTIP_BECOME_CHILD_OF"
+                    }
+                }, 2)
+                {
+                    Header = Language.GetLang("LANG_ARTICLE_CHILD"),
+                    IconName = "ArticleIconBw"
+                },
+                new ToolbarGroupViewModel(new[]
+                {
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<CreateSubCommand>(), "SubItemIcon", "AddIcon")
+                    {
+                        UseLargeIcon = true,
+                        ToolTipConstant = "LANG_TOOLTIP_NEW_SUB_ITEM"
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<ShowSubArticlePropertiesCommand>(), "SubItemIcon")
+                    {
+                        ToolTipConstant = "LANG_OPEN_SUB_ARTICLE"
+                    }
+                }, 2)
+                {
+                    Header = Language.GetLang("LANG_SUB_ARTICLE"),
+                    IconName = "SubItemIconBw"
+                }
+            };
+        }
+
         /// <summary>
         /// An empty rule list leaves the tab always visible.
         /// </summary>

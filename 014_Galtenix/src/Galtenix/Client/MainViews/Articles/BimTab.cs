@@ -57,6 +57,40 @@ namespace Galtenix.Client.MainViews.Articles
 
         #region Functions
         /// <summary>
+        /// The file and viewer groups every BIM tab has, then the items' and occurrences'
+        /// synchronize group, shown while a model is connected.
+        /// </summary>
+        protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
+        {
+            var viewer = Rooms.BimTab.CreateViewerGroup(scope, cmdFactory, externalDataSourceRegistry);
+            viewer.Buttons.Add(new ToggleRefreshableIconToolbarButtonViewModel(scope, cmdFactory.Create<HighlightOccurrencesCommand>(), "OccurrenceIcon", "OccurrenceIcon"));
+            return new List<ToolbarGroupViewModel>
+            {
+                Rooms.BimTab.CreateFileGroup(scope, cmdFactory, lastOpenedIfcFiles),
+                viewer,
+                new ToolbarGroupViewModel(new ToolbarButtonViewModel[]
+                {
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<SynchronizeArticleWithIfcCommand>(), "SynchronizeIcon")
+                    {
+                        UseLargeIcon = true,
+                        ToolTipConstant = "LANG_TOOLTIP_SYNCHRONIZE_WITH_MODEL"
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<SynchronizeOccurrencesWithIfcCommand>(), "OccurrenceIcon", "SwapIcon"),
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<ArticleMatchResultCommand>(), "ArticleIcon", "LinkIcon")
+                    {
+                        ToolTipConstant = "LANG_TOOLTIP_ITEM_MATCH"
+                    },
+                    new ToolbarDropdownButtonViewModel(Language.GetLang("LANG_ATTRIBUTE_CONFIGURATIONS"), "AttributeConfigurationIcon", "ArticleIcon", scope, articleConfigurationsMenuItemProvider, true),
+                    new ToolbarDropdownButtonViewModel(Language.GetLang("LANG_ATTRIBUTE_CONFIGURATIONS"), "AttributeConfigurationIcon", "OccurrenceIcon", scope, occurrenceConfigurationsMenuItemProvider, true)
+                }, 0, new Desktop.Common.VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfNotConnectedToIFCRule(externalDataSourceRegistry) }))
+                {
+                    Header = Language.GetLang("LANG_ARTICLES"),
+                    IconName = "ArticleIconBw"
+                }
+            };
+        }
+
+        /// <summary>
         /// No visibility rules are added for this tab.
         /// </summary>
         protected override IEnumerable<IVisibilityRule> OnBuildRules()

@@ -7,6 +7,8 @@ using Frontend.Controls.WPF;
 using Desktop.Common.Commands;
 using System.Windows.Controls;
 using Desktop.Common.MainViews;
+using Desktop.Common.FileClassifications.Commands;
+using Languages;
 
 namespace Galtenix.Client.MainViews.Documents
 {
@@ -24,6 +26,29 @@ namespace Galtenix.Client.MainViews.Documents
             this.scope = scope;
             this.cmdFactory = cmdFactory;
             this.module = module;
+            Header = Language.GetLang("LANG_IMPORT_OR_EXPORT");
+        }
+
+        /// <summary>
+        /// The export of the selected classification's documents (all of them when only the project
+        /// is selected).
+        /// </summary>
+        protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
+        {
+            return new List<ToolbarGroupViewModel>
+            {
+                new ToolbarGroupViewModel(new[]
+                {
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<DownloadFileClassificationDocumentsCommand>(), "DocumentIcon", "DownIcon")
+                    {
+                        UseLargeIcon = true
+                    }
+                })
+                {
+                    Header = Language.GetLang("LANG_EXPORT"),
+                    IconName = "ReportsAndExportsIconBw"
+                }
+            };
         }
 
         /// <summary>

@@ -1,4 +1,7 @@
+using Desktop.Common;
 using Desktop.Common.Commands;
+using Desktop.Common.FileClassifications.Commands;
+using Desktop.Common.Files;
 using Desktop.Common.Toolbar.Controls;
 using Domain;
 using Frontend.Infrastructure.Notification;
@@ -23,6 +26,79 @@ namespace Galtenix.Client.MainViews.Documents
             this.currentUser = currentUser;
             this.cmdFactory = cmdFactory;
             Header = Language.GetLang("LANG_DOCUMENTS");
+        }
+
+        /// <summary>
+        /// The file classifications (for administrators), the project's documents and the layout.
+        /// </summary>
+        protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
+        {
+            return new List<ToolbarGroupViewModel>
+            {
+                new ToolbarGroupViewModel(new[]
+                {
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<CreateFileClassificationCommand>(), "ClassificationIcon", "AddIcon")
+                    {
+                        UseLargeIcon = true,
+                        ToolTipConstant = "LANG_TOOLTIP_NEW_DOCUMENT_CLASSIFICATION"
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<DeleteFileClassificationCommand>(), "ClassificationIcon", "RemovePermanentlyIcon")
+                    {
+                        ToolTipConstant = "LANG_TOOLTIP_DELETE_DOCUMENT_CLASSIFICATION"
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<MoveFileClassificationPositionUpCommand>(), "ClassificationIcon", "UpIcon")
+                    {
+                        ToolTipConstant = "LANG_TOOLTIP_MOVE_DOCUMENT_CLASSIFICATION_UP"
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<MoveFileClassificationPositionDownCommand>(), "ClassificationIcon", "DownIcon")
+                    {
+                        ToolTipConstant = "LANG_TOOLTIP_MOVE_DOCUMENT_CLASSIFICATION_DOWN"
+                    }
+                }, 2, new Desktop.Common.VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfNotAdminUserRule(currentUser) }))
+                {
+                    Header = Language.GetLang("LANG_FILE_CLASSIFICATIONS"),
+                    IconName = "ClassificationIconBw"
+                },
+                new ToolbarGroupViewModel(new[]
+                {
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<AddFileAndLinkToCommand>(), "DocumentIcon", "AddIcon")
+                    {
+                        UseLargeIcon = true,
+                        ToolTipConstant = "LANG_TOOLTIP_ADD_PROJECT_DOCUMENT"
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<DeleteFileCommand>(), "DocumentIcon", "RemovePermanentlyIcon")
+                    {
+                        UseLargeIcon = true,
+                        ToolTipConstant = "LANG_TOOLTIP_DELETE_DOCUMENT"
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<OpenFileCommand>(), "DocumentIcon")
+                    {
+                        UseLargeIcon = true,
+                        ToolTipConstant = "LANG_TOOLTIP_OPEN_DOCUMENT"
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<DownloadFileCommand>(), "DocumentIcon", "DownIcon")
+                    {
+                        UseLargeIcon = true,
+                        ToolTipConstant = "LANG_TOOLTIP_DOWNLOAD_DOCUMENTS"
+                    }
+                })
+                {
+                    Header = Language.GetLang("LANG_DOCUMENTS"),
+                    IconName = "DocumentIconBw"
+                },
+                new ToolbarGroupViewModel(new[]
+                {
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<SwitchIconsListCommand>(), "ShowIconsIcon")
+                    {
+                        UseLargeIcon = true,
+                        ToolTipConstant = "LANG_TOOLTIP_DOCUMENT_SWITCH_VIEW"
+                    }
+                })
+                {
+                    Header = Language.GetLang("LANG_LAYOUT"),
+                    IconName = "LayoutIconBw"
+                }
+            };
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using Desktop.Common.Commands;
 using Desktop.Common.MainViews;
 using Desktop.Common.Toolbar.Controls;
 using Desktop.Rooms.Reports;
+using Desktop.Rooms.RoomTemplates.Commands;
 using Galtenix.Client.MainViews.Configuration;
 using Frontend.Infrastructure.Notification;
 using Languages;
@@ -37,6 +38,41 @@ namespace Galtenix.Client.MainViews.RoomTemplates
             Header = Language.GetLang("LANG_IMPORT_OR_EXPORT");
         }
 
+        /// <summary>
+        /// The Excel imports of room templates and their equipment, then the PDF reports.
+        /// </summary>
+        protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
+        {
+            return new List<ToolbarGroupViewModel>
+            {
+                new ToolbarGroupViewModel(new[]
+                {
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<RoomTemplateImportCommand>(), "RoomTemplateIcon", "ImportIcon")
+                    {
+                        UseLargeIcon = true
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<RoomTemplateUpdateCommand>(), "RoomTemplateIcon", "ImportIcon"),
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<RoomTemplateImportEquipmentCommand>(), "EquipmentListIcon", "ImportIcon")
+                }, 2)
+                {
+                    Header = Language.GetLang("LANG_IMPORT"),
+                    IconName = "ReportsAndExportsIconBw"
+                },
+                new ToolbarGroupViewModel(new[]
+                {
+                    new ToolbarDropdownButtonViewModel(Language.GetLang("LANG_PDF_REPORTS"), "ReportsAndExportsIcon", "", scope, reportMenuItemProvider)
+                    {
+                        UseLargeIcon = true,
+                        IsForReports = true,
+                        ToolTipConstant = "LANG_TOOLTIP_PDF_REPORTS"
+                    }
+                })
+                {
+                    Header = Language.GetLang("LANG_PDF_REPORTS"),
+                    IconName = "ReportsAndExportsIconBw"
+                }
+            };
+        }
 
         /// <summary>
         /// Returns no visibility rules, so the tab is always visible.

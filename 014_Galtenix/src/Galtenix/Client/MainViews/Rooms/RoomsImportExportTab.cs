@@ -7,6 +7,7 @@ using Languages;
 using Desktop.Common.MainViews;
 using Desktop.Common.Focus;
 using Desktop.Rooms.Reports;
+using Desktop.Rooms.Commands;
 
 namespace Galtenix.Client.MainViews.Rooms
 {
@@ -34,6 +35,45 @@ namespace Galtenix.Client.MainViews.Rooms
             Header = Language.GetLang("LANG_IMPORT_OR_EXPORT");
         }
         
+        /// <summary>
+        /// The Excel imports of rooms, room levels and what rooms hold, then the PDF reports.
+        /// </summary>
+        protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
+        {
+            return new List<ToolbarGroupViewModel>
+            {
+                new ToolbarGroupViewModel(new[]
+                {
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<RoomImportCommand>(), "RoomIcon", "ImportIcon")
+                    {
+                        UseLargeIcon = true
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<RoomUpdateCommand>(), "RoomIcon", "ImportIcon"),
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<RoomLevelImportCommand>(), "RoomIcon", "ImportIcon"),
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<RoomImportEquipmentCommand>(), "EquipmentListIcon", "ImportIcon"),
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<RoomImportDocumentsCommand>(), "DocumentIcon", "ImportIcon"),
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<RoomImportImagesCommand>(), "ImageIcon", "ImportIcon")
+                }, 2)
+                {
+                    Header = Language.GetLang("LANG_IMPORT"),
+                    IconName = "ReportsAndExportsIconBw"
+                },
+                new ToolbarGroupViewModel(new[]
+                {
+                    new ToolbarDropdownButtonViewModel(Language.GetLang("LANG_PDF_REPORTS"), "ReportsAndExportsIcon", "", scope, reportMenuItemProvider)
+                    {
+                        UseLargeIcon = true,
+                        IsForReports = true,
+                        ToolTipConstant = "LANG_TOOLTIP_PDF_REPORTS"
+                    }
+                })
+                {
+                    Header = Language.GetLang("LANG_PDF_REPORTS"),
+                    IconName = "ReportsAndExportsIconBw"
+                }
+            };
+        }
+
         /// <summary>
         /// Returns an empty rule list, so this tab adds no visibility rules of its own.
         /// </summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Desktop.Common;
 using Desktop.Common.Commands;
 using Desktop.Common.Configuration;
@@ -12,6 +13,7 @@ using Languages;
 using Desktop.Rooms.Occurrences;
 using Desktop.Common.Occurrences.Providers;
 using Desktop.Common.Wcf;
+using Desktop.Rooms.Commands;
 
 namespace Galtenix.Client.MainViews.Rooms
 {
@@ -55,12 +57,70 @@ namespace Galtenix.Client.MainViews.Rooms
         }
 
         /// <summary>
+        /// The occurrence group first, then one group per equipment list type the user may edit.
+        /// </summary>
+        protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
+        {
+            var groups = new List<IToolbarGroupViewModel>
+            {
+                new ToolbarGroupViewModel(new[]
+                {
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<OpenArticleForOccurrenceCommand>(), "ArticleIcon")
+                    {
+                        UseLargeIcon = true,
+                        ToolTipConstant = "LANG_TOOLTIP_OPEN_OCCURRENCE_ITEM"
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<GotoItemFromOccurrenceCommand>(), "ArticleIcon", "GotoIcon")
+                    {
+                        ToolTipConstant = "LANG_TOOLTIP_GOTO_ITEM"
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<SplitOccurrenceCommand>(), "OccurrenceInRoomIcon", "SplitIcon"),
+                    new ToggleRefreshableIconToolbarButtonViewModel(scope, cmdFactory.Create<ToggleShowHideSubArticlesCommand>(), "SubItemIcon", "SubItemIcon")
+                    {
+                        ToolTipConstant = "LANG_TOOLTIP_SHOW_HIDE_SUB_ARTICLES"
+                    }
+                }.Concat(CreateMoveAndCadButtons(scope, cmdFactory, moveOccurrencesMenuItemProvider, swapArticleMenuItemProvider, wcfClientRevit, wcfClientAc)), 2)
+                {
+                    Header = Language.GetLang("LANG_OCCURRENCE"),
+                    IconName = "OccurrenceInRoomIconBw"
+                }
+            };
+            groups.AddRange(types.Get(CanEditList));
+            return groups;
+        }
+
+        /// <summary>
         /// Returns an empty rule list, so this tab adds no visibility rules of its own.
         /// </summary>
         protected override IEnumerable<IVisibilityRule> OnBuildRules()
         {
             IList<IVisibilityRule> rules = new List<IVisibilityRule>();
             return rules;
+        }
+
+        /// <summary>
+        /// Move to another room or list, swap the item, and show in Revit or ArchiCAD while one runs;
+        /// the article perspective's occurrence tab has them too.
+        /// </summary>
+        internal static IEnumerable<ToolbarButtonViewModel> CreateMoveAndCadButtons(Mediator scope, ICommandFactory cmdFactory, MoveOccurrencesMenuItemProvider moveOccurrencesMenuItemProvider,
+            SwapArticleMenuItemProvider swapArticleMenuItemProvider, IDbToRevitWcfClient wcfClientRevit, IDbToArchiCadWcfClient wcfClientAc)
+        {
+            return new[]
+            {
+                new ToolbarDropdownButtonViewModel(Language.GetLang("LANG_MOVE"), "OccurrenceIcon", "MoveIcon", scope, moveOccurrencesMenuItemProvider, true),
+                new ToolbarDropdownButtonViewModel(Language.GetLang("LANG_CHOOSE_ARTICLE"), "ArticleIcon", "SwapIcon", scope, swapArticleMenuItemProvider, true)
+                {
+                    ToolTipConstant = "LANG_TOOLTIP_SWAP_ITEM"
+                },
+                new ToolbarButtonViewModel(scope, cmdFactory.Create<ShowOccurrenceInRevitCommand>(), "RevitIcon")
+                {
+                    VisibilityRules = new Desktop.Common.VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfRevitNotOpenRule(wcfClientRevit) })
+                },
+                new ToolbarButtonViewModel(scope, cmdFactory.Create<ShowOccurrenceInArchiCADCommand>(), "ArchicadIcon")
+                {
+                    VisibilityRules = new Desktop.Common.VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfArchiCADNotOpenRule(wcfClientAc) })
+                }
+            };
         }
 
         /// <summary>

@@ -10,6 +10,9 @@ using Desktop.Rooms.Area.RoomLevels;
 using Languages;
 using Desktop.Common.Focus;
 using Desktop.Common.Wcf;
+using Desktop.Common.Rds;
+using Desktop.Rooms.Commands;
+using Desktop.Rooms.RDS.Commands;
 
 namespace Galtenix.Client.MainViews.Rooms
 {
@@ -46,6 +49,77 @@ namespace Galtenix.Client.MainViews.Rooms
             this.rdsViewFilterMenuItemProvider = rdsViewFilterMenuItemProvider;
 			this.depthFilterMenuItemProvider = depthFilterMenuItemProvider;
             Header = Language.GetLang("LANG_ROOMS");
+        }
+
+        /// <summary>
+        /// The room, room level, RDS and CAD groups, left to right.
+        /// </summary>
+        protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
+        {
+            return new List<ToolbarGroupViewModel>
+            {
+                new ToolbarGroupViewModel(new ToolbarButtonViewModel[]
+                {
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<CreateRoomSimpleCommand>(), "RoomIcon", "AddIcon")
+                    {
+                        UseLargeIcon = true
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<CreateRoomFromTemplateCommand>(), "RoomIcon", "FromTemplateIcon")
+                    {
+                        UseLargeIcon = true
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<MergeRoomCommand>(), "RoomIcon", "MoveIcon"),
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<OpenRoomNameEditorDialogCommand>(), "RoomIcon", "EditOverlayIcon"),
+                    new ToggleRefreshableIconToolbarButtonViewModel(scope, cmdFactory.Create<ToggleShowHideDeletedRoomsCommand>(), "UndeleteIcon", "UndeleteIcon")
+                }, 2)
+                {
+                    Header = Language.GetLang("LANG_ROOM"),
+                    IconName = "RoomIconBw"
+                },
+                new ToolbarGroupViewModel(new ToolbarButtonViewModel[]
+                {
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<AddRoomLevelFileCommand>(), "DocumentIcon", "AddIcon"),
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<LinkFilesToRoomLevelsCommand>(), "DocumentIcon", "LinkIcon"),
+                    new ToolbarDropdownButtonViewModel(Language.GetLang("LANG_ROOM_LEVEL"), "RoomIcon", "FilterIcon", scope, depthFilterMenuItemProvider, true)
+                })
+                {
+                    Header = Language.GetLang("LANG_ROOM_LEVEL"),
+                    IconName = "RoomIconBw"
+                },
+                new ToolbarGroupViewModel(new ToolbarButtonViewModel[]
+                {
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<OpenRdsForRoomInRoomListCommand>(), "RdsIcon")
+                    {
+                        UseLargeIcon = true,
+                        ToolTipConstant = "LANG_TOOLTIP_RDS"
+                    },
+                    new ToolbarDropdownButtonViewModel(Language.GetLang("LANG_VIEW_FILTER"), "RdsIcon", "FilterIcon", scope, rdsViewFilterMenuItemProvider, true),
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<EditRoomGroupTypeRdsViewFilterCommand>(), "RdsIcon", "EditOverlayIcon"),
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<ShowRdsDerivedValuesCommand>(), "RdsIcon", "DerivedIcon"),
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<CheckForOverSpecifiedIntegrityRulesCommand>(), "RdsIcon", "UpIcon"),
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<CheckForUnderSpecifiedIntegrityRulesCommand>(), "RdsIcon", "DownIcon"),
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<OpenRdsIntegrityRuleDialogCommand>(), "RdsIcon", "SettingsIcon")
+                }, 2)
+                {
+                    Header = Language.GetLang("LANG_RFP"),
+                    IconName = "RdsIconBw"
+                },
+                new ToolbarGroupViewModel(new[]
+                {
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<ShowRoomInRevitCommand>(), "RevitIcon")
+                    {
+                        VisibilityRules = new Desktop.Common.VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfRevitNotOpenRule(wcfClient) })
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<ShowRoomInArchiCADCommand>(), "ArchicadIcon")
+                    {
+                        VisibilityRules = new Desktop.Common.VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfArchiCADNotOpenRule(wcfClientAc) })
+                    }
+                })
+                {
+                    Header = Language.GetLang("LANG_MODEL"),
+                    IconName = "RoomIconBw"
+                }
+            };
         }
 
         /// <summary>

@@ -9,6 +9,7 @@ using Desktop.Common.Toolbar;
 using Desktop.Common.Toolbar.Controls;
 using Desktop.Common.VisibilityRules;
 using Desktop.Ifc.AttributeConfigurations;
+using Desktop.Ifc.Commands;
 
 using Galtenix.Client.MainViews.Articles;
 
@@ -42,6 +43,29 @@ namespace Galtenix.Client.MainViews.Systems
             this.cmdFactory = cmdFactory;
             this.module = module;
             Header = GetLang("LANG_IMPORT_OR_EXPORT");
+        }
+
+        /// <summary>
+        /// The systems perspective's PDF reports.
+        /// </summary>
+        protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
+        {
+            return new List<ToolbarGroupViewModel>
+            {
+                new ToolbarGroupViewModel(new[]
+                {
+                    new ToolbarDropdownButtonViewModel(GetLang("LANG_PDF_REPORTS"), "ReportsAndExportsIcon", "", scope, reportMenuItemProvider)
+                    {
+                        UseLargeIcon = true,
+                        IsForReports = true,
+                        ToolTipConstant = "LANG_TOOLTIP_PDF_REPORTS"
+                    }
+                })
+                {
+                    Header = GetLang("LANG_PDF_REPORTS"),
+                    IconName = "ReportsAndExportsIconBw"
+                }
+            };
         }
 
         /// <summary>
@@ -81,6 +105,39 @@ namespace Galtenix.Client.MainViews.Systems
             this.lastOpenedIfcFiles = lastOpenedIfcFiles;
             this.systemConfigurationsMenuItemProvider = systemConfigurationsMenuItemProvider;
             Header = GetLang("LANG_BIM");
+        }
+
+        /// <summary>
+        /// The file and viewer groups every BIM tab has, then the systems' import and match group,
+        /// shown while a model is connected.
+        /// </summary>
+        protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
+        {
+            var viewer = Rooms.BimTab.CreateViewerGroup(scope, cmdFactory, externalDataSourceRegistry);
+            viewer.Buttons.Add(new ToggleRefreshableIconToolbarButtonViewModel(scope, cmdFactory.Create<HighlightOccurrencesCommand>(), "ComponentIcon", "ComponentIcon"));
+            return new List<ToolbarGroupViewModel>
+            {
+                Rooms.BimTab.CreateFileGroup(scope, cmdFactory, lastOpenedIfcFiles),
+                viewer,
+                new ToolbarGroupViewModel(new ToolbarButtonViewModel[]
+                {
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<OpenImportSystemsCommand>(), "SystemIcon", "ImportIcon")
+                    {
+                        UseLargeIcon = true,
+                        ToolTipConstant = "LANG_TOOLTIP_IMPORT_IFC",
+                        VisibilityRules = new Desktop.Common.VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfCantImportSystemsFromIFCRule(externalDataSourceRegistry) })
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<SystemMatchResultCommand>(), "SystemIcon", "LinkIcon")
+                    {
+                        ToolTipConstant = "LANG_TOOLTIP_SYSTEM_MATCH"
+                    },
+                    new ToolbarDropdownButtonViewModel(GetLang("LANG_ATTRIBUTE_CONFIGURATIONS"), "AttributeConfigurationIcon", "", scope, systemConfigurationsMenuItemProvider, true)
+                }, 0, new Desktop.Common.VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfNotConnectedToIFCRule(externalDataSourceRegistry) }))
+                {
+                    Header = GetLang("LANG_SYSTEMS"),
+                    IconName = "SystemIconBw"
+                }
+            };
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using Desktop.Common.Occurrences.Providers;
 using Desktop.Common.Toolbar.Controls;
 using Desktop.Common.Wcf;
 using Desktop.Common.Images.Commands;
+using Desktop.Common.Firms.Commands;
 using Desktop.Systems.Commands;
 using Domain;
 using Frontend.Infrastructure.Notification;
@@ -110,6 +111,7 @@ namespace Galtenix.Client.MainViews.Common.Tabs
                 {
                     ToolTipConstant = "LANG_TOOLTIP_CONVERT_TO_SYSTEM_COMPONENT",
                 },
+                new ToolbarButtonViewModel(scope, cmdFactory.Create<ConvertMemberToBaseComponentCommand>(), "SystemComponentIcon", "SwapIcon"),
             }, 2)
             {
                 Header = Language.GetLang("LANG_SYSTEM_MEMBERSHIP"),
@@ -132,7 +134,8 @@ namespace Galtenix.Client.MainViews.Common.Tabs
                     new ToolbarButtonViewModel(scope, cmdFactory.Create<CopySystemCommand>(), "SystemIcon", "CopyIcon")
                     {
                         ToolTipConstant = "LANG_TOOLTIP_COPY_SYSTEM"
-                    }
+                    },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<SetSystemSupplierCommand>(), "SystemIcon", "CompanyIcon")
                 }, 0)
             {
                 Header = Language.GetLang("LANG_SYSTEM"),
