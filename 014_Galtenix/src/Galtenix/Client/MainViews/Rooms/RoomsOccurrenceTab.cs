@@ -114,11 +114,11 @@ namespace Galtenix.Client.MainViews.Rooms
                 },
                 new ToolbarButtonViewModel(scope, cmdFactory.Create<ShowOccurrenceInRevitCommand>(), "RevitIcon")
                 {
-                    VisibilityRules = new Desktop.Common.VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfRevitNotOpenRule(wcfClientRevit) })
+                    VisibilityRules = new Desktop.Common.VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfRevitNotOpenRule(wcfClientRevit).SubscribeTo(scope.For<Occurrence>().Selection.Changed.After) })
                 },
                 new ToolbarButtonViewModel(scope, cmdFactory.Create<ShowOccurrenceInArchiCADCommand>(), "ArchicadIcon")
                 {
-                    VisibilityRules = new Desktop.Common.VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfArchiCADNotOpenRule(wcfClientAc) })
+                    VisibilityRules = new Desktop.Common.VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfArchiCADNotOpenRule(wcfClientAc).SubscribeTo(scope.For<Occurrence>().Selection.Changed.After) })
                 }
             };
         }

@@ -108,11 +108,11 @@ namespace Galtenix.Client.MainViews.Rooms
                 {
                     new ToolbarButtonViewModel(scope, cmdFactory.Create<ShowRoomInRevitCommand>(), "RevitIcon")
                     {
-                        VisibilityRules = new Desktop.Common.VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfRevitNotOpenRule(wcfClient) })
+                        VisibilityRules = new Desktop.Common.VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfRevitNotOpenRule(wcfClient).SubscribeTo(scope.For<Room>().Selection.Changed.After) })
                     },
                     new ToolbarButtonViewModel(scope, cmdFactory.Create<ShowRoomInArchiCADCommand>(), "ArchicadIcon")
                     {
-                        VisibilityRules = new Desktop.Common.VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfArchiCADNotOpenRule(wcfClientAc) })
+                        VisibilityRules = new Desktop.Common.VisibilityRules.VisibilityRules(new IVisibilityRule[] { new HideIfArchiCADNotOpenRule(wcfClientAc).SubscribeTo(scope.For<Room>().Selection.Changed.After) })
                     }
                 })
                 {

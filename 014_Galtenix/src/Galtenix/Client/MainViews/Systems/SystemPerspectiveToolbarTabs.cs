@@ -113,12 +113,10 @@ namespace Galtenix.Client.MainViews.Systems
         /// </summary>
         protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
         {
-            var viewer = Rooms.BimTab.CreateViewerGroup(scope, cmdFactory, externalDataSourceRegistry);
-            viewer.Buttons.Add(new ToggleRefreshableIconToolbarButtonViewModel(scope, cmdFactory.Create<HighlightOccurrencesCommand>(), "ComponentIcon", "ComponentIcon"));
             return new List<ToolbarGroupViewModel>
             {
                 Rooms.BimTab.CreateFileGroup(scope, cmdFactory, lastOpenedIfcFiles),
-                viewer,
+                Rooms.BimTab.CreateViewerGroup(scope, cmdFactory, externalDataSourceRegistry),
                 new ToolbarGroupViewModel(new ToolbarButtonViewModel[]
                 {
                     new ToolbarButtonViewModel(scope, cmdFactory.Create<OpenImportSystemsCommand>(), "SystemIcon", "ImportIcon")
