@@ -58,19 +58,7 @@ namespace Galtenix.Client.MainViews.RoomTemplates
                     Header = Language.GetLang("LANG_IMPORT"),
                     IconName = "ReportsAndExportsIconBw"
                 },
-                new ToolbarGroupViewModel(new[]
-                {
-                    new ToolbarDropdownButtonViewModel(Language.GetLang("LANG_PDF_REPORTS"), "ReportsAndExportsIcon", "", scope, reportMenuItemProvider)
-                    {
-                        UseLargeIcon = true,
-                        IsForReports = true,
-                        ToolTipConstant = "LANG_TOOLTIP_PDF_REPORTS"
-                    }
-                })
-                {
-                    Header = Language.GetLang("LANG_PDF_REPORTS"),
-                    IconName = "ReportsAndExportsIconBw"
-                }
+                Rooms.RoomsImportExportTab.CreateReportsGroup(scope, reportMenuItemProvider)
             };
         }
 

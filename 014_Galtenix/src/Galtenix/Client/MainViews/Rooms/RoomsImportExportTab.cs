@@ -58,19 +58,27 @@ namespace Galtenix.Client.MainViews.Rooms
                     Header = Language.GetLang("LANG_IMPORT"),
                     IconName = "ReportsAndExportsIconBw"
                 },
-                new ToolbarGroupViewModel(new[]
+                CreateReportsGroup(scope, reportMenuItemProvider)
+            };
+        }
+
+        /// <summary>
+        /// The perspective's PDF reports, the group each import/export tab ends with.
+        /// </summary>
+        internal static ToolbarGroupViewModel CreateReportsGroup(Mediator scope, IMenuItemProvider reportMenuItemProvider)
+        {
+            return new ToolbarGroupViewModel(new[]
+            {
+                new ToolbarDropdownButtonViewModel(Language.GetLang("LANG_PDF_REPORTS"), "ReportsAndExportsIcon", "", scope, reportMenuItemProvider)
                 {
-                    new ToolbarDropdownButtonViewModel(Language.GetLang("LANG_PDF_REPORTS"), "ReportsAndExportsIcon", "", scope, reportMenuItemProvider)
-                    {
-                        UseLargeIcon = true,
-                        IsForReports = true,
-                        ToolTipConstant = "LANG_TOOLTIP_PDF_REPORTS"
-                    }
-                })
-                {
-                    Header = Language.GetLang("LANG_PDF_REPORTS"),
-                    IconName = "ReportsAndExportsIconBw"
+                    UseLargeIcon = true,
+                    IsForReports = true,
+                    ToolTipConstant = "LANG_TOOLTIP_PDF_REPORTS"
                 }
+            })
+            {
+                Header = Language.GetLang("LANG_PDF_REPORTS"),
+                IconName = "ReportsAndExportsIconBw"
             };
         }
 

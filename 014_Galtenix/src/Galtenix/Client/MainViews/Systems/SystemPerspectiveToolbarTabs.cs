@@ -52,19 +52,7 @@ namespace Galtenix.Client.MainViews.Systems
         {
             return new List<ToolbarGroupViewModel>
             {
-                new ToolbarGroupViewModel(new[]
-                {
-                    new ToolbarDropdownButtonViewModel(GetLang("LANG_PDF_REPORTS"), "ReportsAndExportsIcon", "", scope, reportMenuItemProvider)
-                    {
-                        UseLargeIcon = true,
-                        IsForReports = true,
-                        ToolTipConstant = "LANG_TOOLTIP_PDF_REPORTS"
-                    }
-                })
-                {
-                    Header = GetLang("LANG_PDF_REPORTS"),
-                    IconName = "ReportsAndExportsIconBw"
-                }
+                Rooms.RoomsImportExportTab.CreateReportsGroup(scope, reportMenuItemProvider)
             };
         }
 
