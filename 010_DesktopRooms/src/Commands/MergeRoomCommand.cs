@@ -63,7 +63,7 @@ namespace Desktop.Rooms.Commands
             var target = roomDialogService.SelectSingleRoom(new SelectRoomDialogOptions(Maybe<EquipmentListType>.Nothing,
                                                                                         Maybe.AThing(source),
                                                                                         Language.GetLang("LANG_MERGE_ROOM")));
-            if (target != null) MergeRoom(target, source);
+            if (target != null) MergeRoom(source, target);
         }
 
         /// <summary>
