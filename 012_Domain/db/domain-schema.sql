@@ -249,7 +249,7 @@ CREATE TABLE consignation_equipment_status_option (
     position integer
 );
 
--- The procurement and consignation windows' (D19, D20: 003 ConsignationManager, the purchase tree's factories)
+-- What the procurement and consignation windows read (003 ConsignationManager, the purchase tree's factories): the
 -- occurrences of an order, of an agreement and of an addition order, the units received of them, and the
 -- order statuses by type.
 CREATE TABLE tender_addition_order (order_id integer, tender_id integer, agreement_id integer);
@@ -1856,12 +1856,12 @@ CREATE FUNCTION copy_equipment(from_room integer, to_room integer, list integer)
 BEGIN
     IF EXISTS (SELECT 1 FROM standard_room WHERE id = to_room) THEN
         DELETE FROM article_std_room_quantity WHERE room_id = to_room AND equipment_list_type_id = list;
-        INSERT INTO article_std_room_quantity (room_id, article_id, category_id, quantity, comment, occurrence_permission,
+        INSERT INTO article_std_room_quantity (room_id, article_id, quantity_id, category_id, quantity, comment, occurrence_permission,
                                                equipment_list_type_id, owner, priority)
-        SELECT to_room, article_id, category_id, quantity, comment, occurrence_permission, list, owner, priority
+        SELECT to_room, article_id, quantity_id, category_id, quantity, comment, occurrence_permission, list, owner, priority
         FROM occurrence WHERE room_id = from_room AND equipment_list_type_id = list AND parent_occurrence_id IS NULL
         UNION ALL
-        SELECT to_room, article_id, category_id, quantity, comment, occurrence_permission, list, owner, priority
+        SELECT to_room, article_id, quantity_id, category_id, quantity, comment, occurrence_permission, list, owner, priority
         FROM article_std_room_quantity WHERE room_id = from_room AND equipment_list_type_id = list;
         RETURN true;
     END IF;

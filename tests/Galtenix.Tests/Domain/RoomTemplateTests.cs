@@ -99,7 +99,7 @@ namespace Galtenix.Tests.Domain
             Assert.True(copier.CopyItems(room, new[] { template }, list));
             Assert.True(services.Get<IRoomTemplateService>().CopyRoomDataFromRoomToTemplate(room, template));
 
-            Assert.Equal(2, services.Scalar($"SELECT quantity FROM article_std_room_quantity WHERE room_id = {template.Id} AND article_id = 7 AND equipment_list_type_id = {list}"));
+            Assert.Equal(2, services.Scalar($"SELECT quantity FROM article_std_room_quantity WHERE room_id = {template.Id} AND article_id = 7 AND equipment_list_type_id = {list} AND quantity_id IS NOT NULL"));
             Assert.Equal(1L, services.Scalar($"SELECT count(*) FROM occurrence WHERE room_id = {room.Id} AND article_id = 7"));
             Assert.Equal("oak", services.Scalar($"SELECT text_data FROM rfp_std_values WHERE room = {template.Id}"));
         }
