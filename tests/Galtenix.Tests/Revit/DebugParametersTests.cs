@@ -19,8 +19,25 @@ namespace Galtenix.Tests.Revit
             public Document Document { get; set; }
         }
 
+        // In a domain of its own: once another test has met a WPF-bound type, Mono can't load the command's base
+        // (its plug-in field) in this domain any more.
         [Fact]
         public void Without_a_selection_the_command_writes_why_it_stops()
+        {
+            var domain = System.AppDomain.CreateDomain("debug parameters", null, new System.AppDomainSetup { ApplicationBase = System.AppDomain.CurrentDomain.BaseDirectory });
+            try
+            {
+                domain.DoCallBack(RunWithoutSelection);
+                Assert.Equal(Result.Failed, (Result)domain.GetData("result"));
+                Assert.Equal("No Selection! Aborting", ((string)domain.GetData("output")).Trim());
+            }
+            finally
+            {
+                System.AppDomain.Unload(domain);
+            }
+        }
+
+        private static void RunWithoutSelection()
         {
             var application = new Application();
             var document = new Document(application, "model");
@@ -29,19 +46,10 @@ namespace Galtenix.Tests.Revit
             var command = typeof(GaltenixCommand).Assembly.GetType("Torvoza.Galtenix.Revit.ExternalCommands.DebugParametersForSelectedInstance", true);
             var execute = command.GetMethod("Execute", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(IRevitCommandData), typeof(ExternalCommandData) }, null);
             var output = new StringWriter();
-            var listener = new TextWriterTraceListener(output);
-            Trace.Listeners.Add(listener);
-            try
-            {
-                var result = execute.Invoke(System.Activator.CreateInstance(command, true), new object[] { new CommandData { Document = document }, new ExternalCommandData(uiApplication) });
-                Assert.Equal(Result.Failed, result);
-            }
-            finally
-            {
-                Trace.Listeners.Remove(listener);
-            }
-
-            Assert.Equal("No Selection! Aborting", output.ToString().Trim());
+            Trace.Listeners.Add(new TextWriterTraceListener(output));
+            var result = execute.Invoke(System.Activator.CreateInstance(command, true), new object[] { new CommandData { Document = document }, new ExternalCommandData(uiApplication) });
+            System.AppDomain.CurrentDomain.SetData("result", result);
+            System.AppDomain.CurrentDomain.SetData("output", output.ToString());
         }
     }
 }
