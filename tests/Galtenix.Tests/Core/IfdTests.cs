@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Sockets;
 using System.ServiceModel;
 using IfdService;
 using Torvoza.Galtenix.Ifd;
@@ -31,15 +29,6 @@ namespace Galtenix.Tests.Core
             }
         }
 
-        private static string FreeUrl()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return "http://127.0.0.1:" + port + "/ifdws56/services/ifdRPC-2.0";
-        }
-
         [Fact]
         public void Concepts_are_searched_in_the_chosen_language_and_the_hit_is_the_chosen_concept()
         {
@@ -48,7 +37,7 @@ namespace Galtenix.Tests.Core
                 new IfdConceptEntry("g-wall", new[] { new KeyValuePair<string, string>("en", "Wall"), new KeyValuePair<string, string>("nb-NO", "Vegg") }, new[] { "A vertical construction" }),
                 new IfdConceptEntry("g-door", new[] { new KeyValuePair<string, string>("en", "Door"), new KeyValuePair<string, string>("nb-NO", "Dør") }, new string[0]),
             };
-            using (var service = new IfdServiceStandIn(FreeUrl(), concepts))
+            using (var service = new IfdServiceStandIn(global::Galtenix.Tests.Infrastructure.LocalSoapServer.FreeUrl("/ifdws56/services/ifdRPC-2.0"), concepts))
             {
                 var wrapper = new LocalIfdWrapper();
                 Assert.False(string.IsNullOrEmpty(wrapper.LoginAt(service.Url, "kari@example.org", "secret")));

@@ -19,17 +19,23 @@ namespace Galtenix.Tests.Infrastructure
         protected LocalSoapServer(string path, string contentType)
         {
             this.contentType = contentType;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Url = "http://127.0.0.1:" + port + path;
+            Url = FreeUrl(path);
             listener.Prefixes.Add(Url + "/");
             listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();
         }
 
         public string Url { get; }
+
+        /// <summary>An http address with the path on a port of 127.0.0.1 that nothing listens on.</summary>
+        public static string FreeUrl(string path)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return "http://127.0.0.1:" + port + path;
+        }
 
         protected abstract XDocument Reply(XDocument request);
 
