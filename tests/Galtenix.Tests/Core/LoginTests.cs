@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Security;
 using Domain;
+using Galtenix.Tests.Infrastructure;
 using Npgsql;
 using Torvoza.Galtenix.Services;
 using Xunit;
@@ -49,7 +50,7 @@ namespace Galtenix.Tests.Core
         {
             WithLoginDatabase((server, password) =>
             {
-                Execute(server.ConnectionString, "DELETE FROM users");
+                TestDatabase.Execute(server.ConnectionString, "DELETE FROM users");
                 var connection = new Torvoza.Galtenix.SQL.cSQLConnection();
                 Assert.True(connection.ConnectAllParams("prisatra", server.Username, password, server.Host, server.Port, server.Database));
 
@@ -60,52 +61,9 @@ namespace Galtenix.Tests.Core
 
         private static void WithLoginDatabase(Action<NpgsqlConnectionStringBuilder, SecureString> test)
         {
-            var connectionString = Environment.GetEnvironmentVariable("GALTENIX_TEST_PG");
-            if (string.IsNullOrEmpty(connectionString))
-                throw new InvalidOperationException("GALTENIX_TEST_PG is not set (see .ci/run).");
-            // Own unpooled, unenlisted connections: a pooled one another test left inside a transaction would refuse CREATE DATABASE.
-            var admin = new NpgsqlConnectionStringBuilder(connectionString) { Pooling = false, Enlist = false };
-            var database = "core_login_" + Guid.NewGuid().ToString("N");
-            var server = new NpgsqlConnectionStringBuilder(connectionString) { Database = database, Pooling = false, Enlist = false };
-            Execute(admin.ConnectionString, $"CREATE DATABASE {database}");
-            try
-            {
-                Execute(server.ConnectionString, System.IO.File.ReadAllText(FindSchemaFile()));
-                Execute(server.ConnectionString,
-                    $"INSERT INTO users (username, first_name, last_name, email, room_rights, equipment_rights) VALUES ('{server.Username}', 'Kari', 'Nordmann', 'kari@example.org', 1, 3);" +
-                    "INSERT INTO project (id, name, constructor) VALUES ('P2', 'Beta', 'B'), ('P1', 'Alpha', 'A');");
-                var password = new SecureString();
-                foreach (var c in server.Password ?? string.Empty)
-                    password.AppendChar(c);
-                test(server, password);
-            }
-            finally
-            {
-                NpgsqlConnection.ClearAllPools();
-                Execute(admin.ConnectionString, $"SELECT pg_terminate_backend(pid) FROM pg_stat_activity WHERE datname = '{database}' AND pid <> pg_backend_pid()");
-                Execute(admin.ConnectionString, $"DROP DATABASE IF EXISTS {database}");
-            }
-        }
-
-        private static void Execute(string connectionString, string sql)
-        {
-            using (var connection = new NpgsqlConnection(connectionString))
-            {
-                connection.Open();
-                using (var command = new NpgsqlCommand(sql, connection))
-                    command.ExecuteNonQuery();
-            }
-        }
-
-        private static string FindSchemaFile()
-        {
-            for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
-            {
-                var path = Path.Combine(dir.FullName, "012_Domain", "db", "domain-schema.sql");
-                if (System.IO.File.Exists(path))
-                    return path;
-            }
-            throw new FileNotFoundException("012_Domain/db/domain-schema.sql");
+            TestDatabase.WithOwnDatabase("core_login_", server =>
+                $"INSERT INTO users (username, first_name, last_name, email, room_rights, equipment_rights) VALUES ('{server.Username}', 'Kari', 'Nordmann', 'kari@example.org', 1, 3);" +
+                "INSERT INTO project (id, name, constructor) VALUES ('P2', 'Beta', 'B'), ('P1', 'Alpha', 'A');", test);
         }
     }
 }

@@ -21,6 +21,23 @@ namespace Galtenix.Tests.DataTemplates
         public static List<string> Strings(string assemblyName, string typeName, string methodName, Func<MetadataReader, byte[], int, bool> take)
         {
             var strings = new List<string>();
+            Scan(assemblyName, typeName, methodName, (metadata, il, i) =>
+            {
+                // ldstr (0x72) takes a user-string token (table 0x70).
+                if (il[i] == 0x72 && il[i + 4] == 0x70 && take(metadata, il, i))
+                {
+                    strings.Add(metadata.GetUserString(MetadataTokens.UserStringHandle(BitConverter.ToInt32(il, i + 1) & 0xFFFFFF)));
+                }
+            });
+            return strings;
+        }
+
+        /// <summary>
+        /// Hands each offset of the IL of the type's methods (all of them when methodName is null) to visit, with the
+        /// assembly's metadata and the method's IL; offsets run up to the last that leaves room for a 4-byte token.
+        /// </summary>
+        public static void Scan(string assemblyName, string typeName, string methodName, Action<MetadataReader, byte[], int> visit)
+        {
             using (var pe = new PEReader(File.OpenRead(Assembly.Load(assemblyName).Location)))
             {
                 var metadata = pe.GetMetadataReader();
@@ -32,16 +49,10 @@ namespace Galtenix.Tests.DataTemplates
                     var il = pe.GetMethodBody(method.RelativeVirtualAddress).GetILBytes();
                     for (var i = 0; i + 4 < il.Length; i++)
                     {
-                        // ldstr (0x72) takes a user-string token (table 0x70).
-                        if (il[i] == 0x72 && il[i + 4] == 0x70 && take(metadata, il, i))
-                        {
-                            strings.Add(metadata.GetUserString(MetadataTokens.UserStringHandle(BitConverter.ToInt32(il, i + 1) & 0xFFFFFF)));
-                        }
+                        visit(metadata, il, i);
                     }
                 }
             }
-
-            return strings;
         }
 
         /// <summary>

@@ -52,6 +52,48 @@ namespace Galtenix.Tests.Infrastructure
             Connection.Dispose();
         }
 
+        /// <summary>
+        /// A database of its own (name prefix plus a guid) on the server named by GALTENIX_TEST_PG, holding 012's domain
+        /// schema and the seed's rows; the test gets its connection string and password, and the database is dropped after.
+        /// </summary>
+        public static void WithOwnDatabase(string prefix, Func<NpgsqlConnectionStringBuilder, string> seed, Action<NpgsqlConnectionStringBuilder, System.Security.SecureString> test)
+        {
+            var connectionString = Environment.GetEnvironmentVariable("GALTENIX_TEST_PG");
+            if (string.IsNullOrEmpty(connectionString))
+                throw new InvalidOperationException("GALTENIX_TEST_PG is not set (see .ci/run).");
+            // Own unpooled, unenlisted connections: a pooled one another test left inside a transaction would refuse CREATE DATABASE.
+            var admin = new NpgsqlConnectionStringBuilder(connectionString) { Pooling = false, Enlist = false };
+            var database = prefix + Guid.NewGuid().ToString("N");
+            var server = new NpgsqlConnectionStringBuilder(connectionString) { Database = database, Pooling = false, Enlist = false };
+            Execute(admin.ConnectionString, $"CREATE DATABASE {database}");
+            try
+            {
+                Execute(server.ConnectionString, File.ReadAllText(global::Galtenix.Tests.Domain.DomainServiceKernel.SchemaFile()));
+                Execute(server.ConnectionString, seed(server));
+                var password = new System.Security.SecureString();
+                foreach (var c in server.Password ?? string.Empty)
+                    password.AppendChar(c);
+                test(server, password);
+            }
+            finally
+            {
+                NpgsqlConnection.ClearAllPools();
+                Execute(admin.ConnectionString, $"SELECT pg_terminate_backend(pid) FROM pg_stat_activity WHERE datname = '{database}' AND pid <> pg_backend_pid()");
+                Execute(admin.ConnectionString, $"DROP DATABASE IF EXISTS {database}");
+            }
+        }
+
+        /// <summary>Runs the SQL on a connection of its own to the database the connection string names.</summary>
+        public static void Execute(string connectionString, string sql)
+        {
+            using (var connection = new NpgsqlConnection(connectionString))
+            {
+                connection.Open();
+                using (var command = new NpgsqlCommand(sql, connection))
+                    command.ExecuteNonQuery();
+            }
+        }
+
         private static string SchemaFile()
         {
             for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)

@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Reflection.Metadata;
 using System.Reflection.Metadata.Ecma335;
-using System.Reflection.PortableExecutable;
 using Galtenix.Tests.DataTemplates;
-using Npgsql;
+using Galtenix.Tests.Infrastructure;
 using Torvoza.Galtenix.Library;
 using Xunit;
 
@@ -106,40 +103,23 @@ namespace Galtenix.Tests.Vulcan
         private static List<string> CreatedTypes(string assemblyName, string typeName, string methodName)
         {
             var names = new List<string>();
-            using (var pe = new PEReader(File.OpenRead(Assembly.Load(assemblyName).Location)))
+            CompiledCode.Scan(assemblyName, typeName, methodName, (metadata, il, i) =>
             {
-                var metadata = pe.GetMetadataReader();
-                var type = metadata.TypeDefinitions.Select(metadata.GetTypeDefinition).Single(t => metadata.GetString(t.Namespace) + "." + metadata.GetString(t.Name) == typeName);
-                foreach (var method in type.GetMethods().Select(metadata.GetMethodDefinition).Where(m => metadata.GetString(m.Name) == methodName))
+                // newobj (0x73) of a constructor another assembly holds (a member reference, table 0x0A).
+                if (il[i] == 0x73 && il[i + 4] == 0x0A)
                 {
-                    var il = pe.GetMethodBody(method.RelativeVirtualAddress).GetILBytes();
-                    for (var i = 0; i + 4 < il.Length; i++)
-                    {
-                        // newobj (0x73) of a constructor another assembly holds (a member reference, table 0x0A).
-                        if (il[i] == 0x73 && il[i + 4] == 0x0A)
-                        {
-                            var parent = metadata.GetMemberReference(MetadataTokens.MemberReferenceHandle(BitConverter.ToInt32(il, i + 1) & 0xFFFFFF)).Parent;
-                            if (parent.Kind == HandleKind.TypeReference)
-                                names.Add(metadata.GetString(metadata.GetTypeReference((TypeReferenceHandle)parent).Name));
-                        }
-                    }
+                    var parent = metadata.GetMemberReference(MetadataTokens.MemberReferenceHandle(BitConverter.ToInt32(il, i + 1) & 0xFFFFFF)).Parent;
+                    if (parent.Kind == HandleKind.TypeReference)
+                        names.Add(metadata.GetString(metadata.GetTypeReference((TypeReferenceHandle)parent).Name));
                 }
-            }
-
+            });
             return names;
         }
 
         private static void WithDatabase(Action<Torvoza.Galtenix.SQL.cSQLConnection> test)
         {
-            var admin = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable("GALTENIX_TEST_PG") ?? throw new InvalidOperationException("GALTENIX_TEST_PG is not set (see .ci/run).")) { Pooling = false, Enlist = false };
-            var server = new NpgsqlConnectionStringBuilder(admin.ConnectionString) { Database = "vo_purchase_" + Guid.NewGuid().ToString("N") };
-            Execute(admin.ConnectionString, $"CREATE DATABASE {server.Database}");
-            try
+            TestDatabase.WithOwnDatabase("vo_purchase_", _ => Seed, (server, password) =>
             {
-                Execute(server.ConnectionString, File.ReadAllText(Path.Combine(CompiledCode.RepositoryRoot(), "012_Domain", "db", "domain-schema.sql")) + Seed);
-                var password = new System.Security.SecureString();
-                foreach (var c in server.Password ?? string.Empty)
-                    password.AppendChar(c);
                 var connection = new Torvoza.Galtenix.SQL.cSQLConnection();
                 Assert.True(connection.ConnectAllParams(string.Empty, server.Username, password, server.Host, server.Port, server.Database));
                 try
@@ -150,23 +130,7 @@ namespace Galtenix.Tests.Vulcan
                 {
                     connection.Close();
                 }
-            }
-            finally
-            {
-                NpgsqlConnection.ClearAllPools();
-                Execute(admin.ConnectionString, $"SELECT pg_terminate_backend(pid) FROM pg_stat_activity WHERE datname = '{server.Database}' AND pid <> pg_backend_pid()");
-                Execute(admin.ConnectionString, $"DROP DATABASE IF EXISTS {server.Database}");
-            }
-        }
-
-        private static void Execute(string connectionString, string sql)
-        {
-            using (var connection = new NpgsqlConnection(connectionString))
-            {
-                connection.Open();
-                using (var command = new NpgsqlCommand(sql, connection))
-                    command.ExecuteNonQuery();
-            }
+            });
         }
     }
 }
