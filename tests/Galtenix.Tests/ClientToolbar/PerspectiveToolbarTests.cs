@@ -11,7 +11,7 @@ using Xunit;
 namespace Galtenix.Tests.ClientToolbar
 {
     /// <summary>
-    /// D5-D12, D25, D28: the ribbon of a perspective. The client's container builds a perspective's
+    /// D5-D12, D25, D28, D29: the ribbon of a perspective. The client's container builds a perspective's
     /// configuration with a Func of its toolbar configuration, whose constructor takes the tabs, and each tab
     /// makes its buttons' commands with the command factory (cmdFactory.Create&lt;T&gt;()) when its groups
     /// are built. The tabs' buttons are WPF-bound (Mono can't load ToolbarButtonViewModel), so that path is
@@ -27,11 +27,12 @@ namespace Galtenix.Tests.ClientToolbar
             "OpenRoomNameEditorDialogCommand EditRoomGroupTypeRdsViewFilterCommand RoomImportCommand RoomUpdateCommand RoomLevelImportCommand RoomImportEquipmentCommand " +
             "RoomImportDocumentsCommand AddRoomLevelFileCommand LinkFilesToRoomLevelsCommand CheckForOverSpecifiedIntegrityRulesCommand CheckForUnderSpecifiedIntegrityRulesCommand " +
             "ShowRdsDerivedValuesCommand OpenRdsIntegrityRuleDialogCommand ExportIfcCommand SaveBimCommand CloseIfcFileCommand SynchronizeRoomWithIfcCommand HighlightRoomsCommand " +
-            "ToggleIfcSpaceWireFrameCommand")]
+            "ToggleIfcSpaceWireFrameCommand SwitchTemplateCommand ImportRoomsFromIfcCommand")]
         [InlineData("RoomTemplates.RoomTemplatePerspectiveConfiguration", "RoomTemplateImportCommand RoomTemplateUpdateCommand RoomTemplateImportEquipmentCommand")]
         [InlineData("Articles.ArticlePerspectiveConfiguration", "ArticleImportCommand ArticleUpdateCommand ArticleImportProductsCommand ImportOccurrenceCommand " +
             "ImportOccurrenceByClassificationCommand ImportProductCommand SynchronizeOccurrencesWithIfcCommand HighlightOccurrencesCommand ExportIfcCommand SaveBimCommand CloseIfcFileCommand")]
-        [InlineData("Systems.SystemPerspectiveConfiguration", "SetSystemSupplierCommand ConvertMemberToBaseComponentCommand CreateArticleCommand ExportIfcCommand SaveBimCommand CloseIfcFileCommand")]
+        [InlineData("Systems.SystemPerspectiveConfiguration", "SetSystemSupplierCommand ConvertMemberToBaseComponentCommand CreateArticleCommand ExportIfcCommand SaveBimCommand CloseIfcFileCommand " +
+            "CreateSystemComponentCommand")]
         [InlineData("Documents.DocumentPerspectiveConfiguration", "DownloadFileClassificationDocumentsCommand CreateFileClassificationCommand")]
         public void Every_tab_of_the_perspective_builds_groups_and_the_perspectives_commands_are_on_them(string perspective, string commands)
         {
@@ -49,6 +50,38 @@ namespace Galtenix.Tests.ClientToolbar
                 var all = created.Values.SelectMany(c => c).ToList();
                 Assert.All(commands.Split(' '), command => Assert.Contains(command, all));
             }
+        }
+
+        // The views menu of a perspective's panes offers its layouts; restoring the default layout (the event
+        // PanesViewModel listens for) is made there too.
+        [Fact]
+        public void The_views_menu_the_panes_load_restores_the_default_layout()
+        {
+            Assert.Contains("ViewsMenuViewModel", Constructed("Galtenix.Client.Shell.Perspectives.PanesViewModel", "Load"));
+            Assert.Contains("RestoreDefaultLayoutCommand", Constructed("Galtenix.Client.Shell.ViewsMenuViewModel", ".ctor"));
+        }
+
+        // The types (short names) whose constructors the client's method calls by newobj (0x73).
+        private static List<string> Constructed(string typeName, string methodName)
+        {
+            var found = new List<string>();
+            DataTemplates.CompiledCode.Scan("Galtenix", typeName, methodName, (md, il, i) =>
+            {
+                var row = System.BitConverter.ToInt32(il, i + 1) & 0xFFFFFF;
+                if (il[i] == 0x73 && il[i + 4] == 0x06 && row > 0 && row <= md.GetTableRowCount(TableIndex.MethodDef))
+                {
+                    found.Add(md.GetString(md.GetTypeDefinition(md.GetMethodDefinition(MetadataTokens.MethodDefinitionHandle(row)).GetDeclaringType()).Name));
+                }
+                else if (il[i] == 0x73 && il[i + 4] == 0x0A && row > 0 && row <= md.GetTableRowCount(TableIndex.MemberRef))
+                {
+                    var parent = md.GetMemberReference(MetadataTokens.MemberReferenceHandle(row)).Parent;
+                    if (parent.Kind == HandleKind.TypeReference)
+                    {
+                        found.Add(md.GetString(md.GetTypeReference((TypeReferenceHandle)parent).Name));
+                    }
+                }
+            });
+            return found;
         }
 
         // The commands (short names) made by ICommandFactory.Create<T> in the tab's methods and in the methods of

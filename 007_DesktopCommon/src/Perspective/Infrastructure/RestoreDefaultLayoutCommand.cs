@@ -11,7 +11,7 @@ namespace Desktop.Common.Perspective.Infrastructure
     /// Publishes a restore request for whichever perspective it was built for; handling is left to
     /// subscribers of the event.
     /// </summary>
-    class RestoreDefaultLayoutCommand : DesktopCommand
+    public class RestoreDefaultLayoutCommand : DesktopCommand
     {
         private readonly IPerspectiveModule currentPerspective;
         /// <summary>

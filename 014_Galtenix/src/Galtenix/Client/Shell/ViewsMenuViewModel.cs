@@ -32,7 +32,7 @@ namespace Galtenix.Client.Shell
             CustomButtonGroups = new ObservableCollection<ICustomButtonGroup>(viewsMenuProvider.CustomButtonGroups);
             ChangeLayoutButton = new ToolbarDropdownButtonViewModel(Language.GetLang("LANG_LAYOUT_CHANGE"), "LayoutIconBw", string.Empty, scope, new LayoutChoicesMenuProvider(perspectiveModule)) {UseLargeIcon = true, ToolTipConstant = "LANG_TOOLTIP_CHANGE_LAYOUT"};
 
-            // The messenger is resolved once here for the current perspective, so both layout
+            // The messenger is resolved once here for the current perspective, so the layout
             // commands publish to the perspective that was active at construction.
             IMessenger messenger = MessengerList.Instance.GetOrAddForCurrentPerspective();
             ShowCurrentLayout = new DelegateCommand(args =>
@@ -48,11 +48,14 @@ namespace Galtenix.Client.Shell
                 // A parameter that is not a Layout becomes null in the event.
                 messenger.Publish(new SetLayoutEvent(args as Layout, perspectiveModule.ModuleType));
             });
+            RestoreDefaultLayout = new RestoreDefaultLayoutCommand(scope, perspectiveModule, () => messenger);
         }
 
         public DelegateCommand ShowCurrentLayout { get; set; }
 
         public DelegateCommand ChangeLayoutCommand { get; }
+
+        public RestoreDefaultLayoutCommand RestoreDefaultLayout { get; }
 
         public ToolbarDropdownButtonViewModel ChangeLayoutButton { get; }
 

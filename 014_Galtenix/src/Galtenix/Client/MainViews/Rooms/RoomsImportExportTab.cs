@@ -8,6 +8,7 @@ using Desktop.Common.MainViews;
 using Desktop.Common.Focus;
 using Desktop.Rooms.Reports;
 using Desktop.Rooms.Commands;
+using Desktop.Ifc.Commands;
 
 namespace Galtenix.Client.MainViews.Rooms
 {
@@ -36,7 +37,8 @@ namespace Galtenix.Client.MainViews.Rooms
         }
         
         /// <summary>
-        /// The Excel imports of rooms, room levels and what rooms hold, then the PDF reports.
+        /// The Excel imports of rooms, room levels and what rooms hold, the rooms' import from the connected model
+        /// file, then the PDF reports.
         /// </summary>
         protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
         {
@@ -52,7 +54,8 @@ namespace Galtenix.Client.MainViews.Rooms
                     new ToolbarButtonViewModel(scope, cmdFactory.Create<RoomLevelImportCommand>(), "RoomIcon", "ImportIcon"),
                     new ToolbarButtonViewModel(scope, cmdFactory.Create<RoomImportEquipmentCommand>(), "EquipmentListIcon", "ImportIcon"),
                     new ToolbarButtonViewModel(scope, cmdFactory.Create<RoomImportDocumentsCommand>(), "DocumentIcon", "ImportIcon"),
-                    new ToolbarButtonViewModel(scope, cmdFactory.Create<RoomImportImagesCommand>(), "ImageIcon", "ImportIcon")
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<RoomImportImagesCommand>(), "ImageIcon", "ImportIcon"),
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<ImportRoomsFromIfcCommand>(), "BimIcon", "ImportIcon")
                 }, 2)
                 {
                     Header = Language.GetLang("LANG_IMPORT"),

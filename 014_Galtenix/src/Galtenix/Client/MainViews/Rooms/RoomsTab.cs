@@ -68,6 +68,7 @@ namespace Galtenix.Client.MainViews.Rooms
                     {
                         UseLargeIcon = true
                     },
+                    new ToolbarButtonViewModel(scope, cmdFactory.Create<SwitchTemplateCommand>(), "RoomIcon", "SwapIcon"),
                     new ToolbarButtonViewModel(scope, cmdFactory.Create<MergeRoomCommand>(), "RoomIcon", "MoveIcon"),
                     new ToolbarButtonViewModel(scope, cmdFactory.Create<OpenRoomNameEditorDialogCommand>(), "RoomIcon", "EditOverlayIcon"),
                     new ToggleRefreshableIconToolbarButtonViewModel(scope, cmdFactory.Create<ToggleShowHideDeletedRoomsCommand>(), "UndeleteIcon", "UndeleteIcon")

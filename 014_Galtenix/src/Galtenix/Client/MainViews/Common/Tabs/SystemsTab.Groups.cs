@@ -29,6 +29,7 @@ namespace Galtenix.Client.MainViews.Common.Tabs
                     UseLargeIcon = true,
                     ToolTipConstant = "LANG_TOOLTIP_NEW_COMPONENT_IN_SYSTEM"
                 },
+                new ToolbarButtonViewModel(scope, cmdFactory.Create<CreateSystemComponentCommand>(), "SystemComponentIcon", "AddIcon"),
                 new ToolbarButtonViewModel(scope, cmdFactory.Create<DeleteOccurrenceCommand>(), "ComponentIcon", "RemovePermanentlyIcon")
                 {
                     ToolTipConstant = "LANG_TOOLTIP_LANG_DELETE_COMPONENT"
