@@ -1,15 +1,27 @@
 // Stand-in for the installed-products part of Autodesk's RevitAddInUtility (Revit is a host
-// program that can't be had here). Only the members the installer (035) calls. No Revit is
-// installed on this machine, so the list of installed products is always empty.
+// program that can't be had here). Only the members the installer (035) calls. The Revit products
+// set up on this machine are read from the registry: one subkey per product (any name) under
+// HKEY_CURRENT_USER\Software\galtenix\RevitProducts, with the values Name (the product's name),
+// Version (e.g. 2019), AddInFolder (the product's per-user add-in folder) and, optionally,
+// Product (a ProductType name, e.g. Viewer; Revit when missing). No key: no product.
+using System;
 using System.Collections.Generic;
+using Microsoft.Win32;
 
 namespace Autodesk.RevitAddIns {
     public enum RevitVersion {
         Unknown,
         Rv2015,
+        Rv2016,
+        Rv2017,
+        Rv2018,
+        Rv2019,
+        Rv2020,
+        Rv2021,
     }
 
     public enum ProductType {
+        Revit,
         Viewer,
     }
 
@@ -19,15 +31,40 @@ namespace Autodesk.RevitAddIns {
         public RevitVersion Version { get; private set; }
         public ProductType Product { get; private set; }
         public string CurrentUserAddInFolder { get; private set; }
+
+        internal static RevitProduct Read(RegistryKey key) {
+            RevitVersion version;
+            ProductType product;
+            if (!Enum.TryParse("Rv" + key.GetValue("Version"), out version))
+                version = RevitVersion.Unknown;
+            Enum.TryParse(key.GetValue("Product", "Revit") as string, out product);
+            return new RevitProduct {
+                Name = key.GetValue("Name") as string,
+                Version = version,
+                Product = product,
+                CurrentUserAddInFolder = key.GetValue("AddInFolder") as string,
+            };
+        }
     }
 
     public class RevitProductCollection : List<RevitProduct> {
     }
 
     public static class RevitProductUtility {
-        /// <summary>The Revit products installed on this machine: none here.</summary>
+        private const string ProductsKey = @"Software\galtenix\RevitProducts";
+
+        /// <summary>The Revit products listed under ProductsKey.</summary>
         public static RevitProductCollection GetAllInstalledRevitProducts() {
-            return new RevitProductCollection();
+            var products = new RevitProductCollection();
+            using (RegistryKey root = Registry.CurrentUser.OpenSubKey(ProductsKey)) {
+                if (root == null)
+                    return products;
+                foreach (string name in root.GetSubKeyNames()) {
+                    using (RegistryKey key = root.OpenSubKey(name))
+                        products.Add(RevitProduct.Read(key));
+                }
+            }
+            return products;
         }
     }
 }

@@ -34,6 +34,7 @@ namespace Galtenix.Tests.Client
             var location = Path.Combine(Path.GetTempPath(), "galtenix-updates-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(location, "galteNix", "packages"));
             System.IO.File.WriteAllText(Path.Combine(location, "RELEASES"), "0A1B galteNix-1.4.0-full.nupkg 100\n0A1C galteNix-1.5.2-full.nupkg 100\n");
+            using (var package = new Ionic.Zip.ZipFile()) package.Save(Path.Combine(location, "galteNix-1.5.2-full.nupkg"));
             System.IO.File.WriteAllText(Path.Combine(location, "galteNix", "packages", "RELEASES"), "0A1B galteNix-1.4.0-full.nupkg 100\n");
             var updaterType = ClientAssembly.GetType("Galtenix.Client.AppUpdater", true);
             var queryType = ClientAssembly.GetType("Galtenix.Client.AppUpdateQueryUpdateStatusEvent", true);
