@@ -66,7 +66,7 @@ public TdbViewWindow(params Vulcan.__Usual[] args) : base(args)
 
 	this.oCompSysListWindow = new TdbListWindow(this, Vulcan.__Usual.op_Implicit((System.Object)this.oProject));
 	this.oStandardComponentList = new TdbStandardComponentListWindow(this, Vulcan.__Usual.op_Implicit((System.Object)this.oProject));
-	this.oFileList = new Vo.ProjectLibrary.FileRecordListWindow(this, Vulcan.__Usual.op_Implicit((System.Object)this.oProject));
+	this.oFileList = new Vo.ProjectLibrary.TdbFileRecordListWindow(this, Vulcan.__Usual.op_Implicit((System.Object)this.oProject));
 	this.oFolderList = new TdbFolderRecordListWindow(this, Vulcan.__Usual.op_Implicit((System.Object)this.oProject));
 	this.oCurrentFileFolderList = this.oFileList;
 	this.oListWindow = this.oCompSysListWindow;

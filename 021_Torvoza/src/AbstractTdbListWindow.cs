@@ -15,12 +15,17 @@ using Vo;
 public class AbstractTdbListWindow : DynDbRecordListWindow
 {
 	/// <summary>
-	/// VO's Init(oTdbViewWindow, oProject) as TdbViewWindow makes its list panes: the view window they report to.
+	/// VO's Init(oTdbViewWindow, oProject) as TdbViewWindow makes its list panes: the view window they report to;
+	/// the Midafen window cache whose fields a user view adds as columns (UserViewTypeChanged).
 	/// </summary>
 	public AbstractTdbListWindow(params __Usual[] args) : base(args)
 	{
 		oTdbViewWindow = args.Length > 0 ? __Usual.ToObject(args[0]) as TdbViewWindow : null;
 		oProject = args.Length > 1 ? (Project)__Usual.ToObject(args[1]) : null;
+		if (oProject != null)
+		{
+			oWindowCache = oProject.MidafenWindowCache;
+		}
 	}
 
 	protected TdbViewWindow oTdbViewWindow;

@@ -1,7 +1,11 @@
 using Torvoza.Galtenix.Classes;
 
 public class TdbComponentDataWindow : TdbDataWindow {
-	public TdbComponentDataWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>VO's Init(oOwner, oProject): the technical data of the item through its field data manager and type filter.</summary>
+	public TdbComponentDataWindow(params Vulcan.__Usual[] args) : base(args) {
+		oFieldDataManager = new TdbComponentFieldDataManager(oProject);
+		oDynamicCacheFilter = new TdbComponentCacheFilter(oProject);
+	}
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
     public virtual bool _QuerySave(params Vulcan.__Usual[] aArgs) {

@@ -1,7 +1,21 @@
 using Torvoza.Galtenix.Classes;
 
 public class TdbDataWindow : Vo.ProjectLibrary.FlatFlagWindow {
-	public TdbDataWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject) as the TDB tab windows make their SPEC pages: the Midafen flags placed as
+	/// technical data ("spec"), drawn one under the other; the kinds set their field data manager and type filter.
+	/// </summary>
+	public TdbDataWindow(params Vulcan.__Usual[] args) : base(args) {
+		oProject = (Project)Vulcan.__Usual.ToObject(args[1]);
+		oProperties = new Vo.ProjectLibrary.FlatFlagWindowProperties();
+		aFlagCaches = new Vulcan.__Array(new Vulcan.__Usual[0]);
+		Domain.DynGui.WindowCache oWindowCache = oProject.MidafenWindowCache;
+		if (oWindowCache != null) {
+			foreach (Domain.DynGui.FlagCache oFlag in oWindowCache.GetFlagsWithPlacement("spec")) {
+				VulcanRTFuncs.Functions.AAdd(aFlagCaches, Vulcan.__Usual.op_Implicit(oFlag));
+			}
+		}
+	}
 
     public virtual Vo.ProjectLibrary.DynamicCacheFilter DynamicCacheFilter {
         get { return oDynamicCacheFilter; }

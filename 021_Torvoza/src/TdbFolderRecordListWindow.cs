@@ -11,7 +11,19 @@ using static Languages.Language;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbFolderRecordListWindow : DBRecordListWindow
 {
-	public TdbFolderRecordListWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oViewWindow, oProject) as TdbViewWindow makes it: the sub folders of the chosen folder by name;
+	/// opening one selects it in the view window (DoOpen).
+	/// </summary>
+	public TdbFolderRecordListWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		oViewWindow = (TdbViewWindow)__Usual.ToObject(args[0]);
+		oProject = (Project)__Usual.ToObject(args[1]);
+		aListViewColumFields = new __Array(new __Usual[] { "Name" });
+		aListViewColumNames = new __Array(new __Usual[] { GetLang("LANG_NAME") });
+		aListViewColumWidth = new __Array(new __Usual[] { 40 });
+		BuildListView();
+	}
 
 	protected TdbViewWindow oViewWindow;
 	protected TdbFolder oItem;

@@ -11,7 +11,17 @@ using Torvoza.Galtenix.Classes;
 /// </summary>
 public class TdbFolderTreeWindow : PartialLevelItemTreeWindow
 {
-	public TdbFolderTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject) as the navigation tabs make it: the project's document folders under their top
+	/// item, each under its parent folder.
+	/// </summary>
+	public TdbFolderTreeWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		oProject = (Project)__Usual.ToObject(args[1]);
+		aBuildFactories = new __Array(new __Usual[] { __Usual.op_Implicit(new TdbFileFolderFactory(oProject)) });
+		oTopLevelItem = new TdbFolderTopItem(0, Languages.Language.GetLang("LANG_DOCUMENTS"), oProject);
+		BuildTreeView();
+	}
 
 
 [ClipperCallingConvention(new string[] { })]

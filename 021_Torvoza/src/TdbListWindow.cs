@@ -5,7 +5,21 @@ using Languages;
 
 public class TdbListWindow : AbstractTdbListWindow
 {
-    public TdbListWindow(params Vulcan.__Usual[] args) : base(args) { }
+    /// <summary>
+    /// VO's Init(oTdbViewWindow, oProject): the TDB manager's list columns for systems and components (several
+    /// can be selected, ListSelectionChangedMultiple), the choose manager for the standard-component commands.
+    /// </summary>
+    public TdbListWindow(params Vulcan.__Usual[] args) : base(args)
+    {
+        oChooseManager = new TdbComponentChooseManager(this, Vulcan.__Usual.op_Implicit(oProject));
+        Vo.ProjectLibrary.DBRecordListWindowProperties oProperties = new Vo.ProjectLibrary.DBRecordListWindowProperties();
+        oProperties.cUniqueSavedListColumnsKey = VulcanRTFuncs.Functions.AsString(VulcanRTFuncs.Functions.ClassName(this));
+        oProperties.lMultipleSelect = true;
+        SetProperties(oProperties);
+        ClearColumns();
+        AddColumns(((TdbManager)oProject.TdbManager).DbRecordColumns(new Vulcan.__Array(new Vulcan.__Usual[0])));
+        BuildListView();
+    }
 
     protected TdbComponentChooseManager oChooseManager;
     private bool lShowIfcViewer, lShowIfcData;

@@ -6,7 +6,15 @@ using Torvoza.Galtenix.Classes;
 
 public class TdbMultipleElementsTabWindow : TdbTabWindow
 {
-	public TdbMultipleElementsTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oTdbViewWindow, oProject): one page, the dialog that edits the selected components and systems
+	/// together (LoadMultiple).
+	/// </summary>
+	public TdbMultipleElementsTabWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		oDetailWin = new TdbEditMultipleElementsDetailDialog(this, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oTdbViewWindow));
+		oTabControl.AppendTab(new __Symbol("DETAIL"), Languages.Language.GetLang("LANG_DETAILS"), oDetailWin, 0);
+	}
 
     protected bool lFirstShow;
     protected TdbEditMultipleElementsDetailDialog oDetailWin;

@@ -12,7 +12,21 @@ using VulcanRTFuncs;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbNavigateStandardComponentWindow : DBRecordListWindow
 {
-	public TdbNavigateStandardComponentWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject) as the navigation tabs make it (owner: their tab control, in the navigation pane
+	/// of the view window): the component types that have standard components, by type and name
+	/// (LoadClassificationsInUse, when the tab is chosen); choosing one lists its standard components in the view
+	/// window.
+	/// </summary>
+	public TdbNavigateStandardComponentWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		oProject = (Project)__Usual.ToObject(args[1]);
+		oViewWindow = (TdbViewWindow)__Usual.ToObject(Functions.IVarGet(__Usual.ToObject(Functions.IVarGet(__Usual.ToObject(args[0]), "Owner")), "Owner"));
+		aListViewColumFields = new __Array(new __Usual[] { "ClassificationId", "Name" });
+		aListViewColumNames = new __Array(new __Usual[] { Languages.Language.GetLang("LANG_TFM_TYPE"), Languages.Language.GetLang("LANG_NAME") });
+		aListViewColumWidth = new __Array(new __Usual[] { 10, 30 });
+		BuildListView();
+	}
 
 	protected TdbSearchStandardComponentWindow oSearchWin;
 	protected TdbViewWindow oViewWindow;

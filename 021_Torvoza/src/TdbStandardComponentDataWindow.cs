@@ -1,7 +1,11 @@
 using Torvoza.Galtenix.Classes;
 
 public class TdbStandardComponentDataWindow : TdbDataWindow {
-	public TdbStandardComponentDataWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>VO's Init(oOwner, oProject): the technical data of the item through its field data manager and type filter.</summary>
+	public TdbStandardComponentDataWindow(params Vulcan.__Usual[] args) : base(args) {
+		oFieldDataManager = new TdbStandardComponentFieldDataManager(oProject);
+		oDynamicCacheFilter = new TdbStandardComponentCacheFilter(oProject);
+	}
 
     public override bool Load(DBItem oItem, bool lSavingFirst) {
         if (!(oItem is TdbStandardComponent)) {

@@ -4,7 +4,29 @@ using Vulcan;
 
 public class TdbStandardComponentDetailWindow : TdbItemDetailWindow
 {
-	public TdbStandardComponentDetailWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject) as TdbStandardComponentTabWindow makes its DETAIL page: the name (which
+	/// SetNameControlFocus focuses), product name, alternative number, description, manufacturer and supplier
+	/// (chosen and cleared through the choose manager), bound to the standard component's properties.
+	/// </summary>
+	public TdbStandardComponentDetailWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		oProject = (Project)__Usual.ToObject(args[1]);
+		oContainer = new Vo.ProjectLibrary.GUIElementDBItemContainer();
+		aGUIElements = new __Array(new __Usual[0]);
+		oChooseManager = new TdbComponentChooseManager(this, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oContainer));
+		DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+		oGEName = new GUIElementText();
+		oDrawer.Add(Languages.Language.GetLang("LANG_NAME"), oContainer.bind(__Usual.op_Implicit(oGEName), new __Symbol("TEXTVALUE"), new __Symbol("NAME")));
+		oDrawer.Add(Languages.Language.GetLang("LANG_PRODUCT_NAME"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("PRODUCTNAME")));
+		oDrawer.Add(Languages.Language.GetLang("LANG_ALTERNATIVE_TRADE_NO"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("ALTERNATIVENO")));
+		oDrawer.Add(Languages.Language.GetLang("LANG_DESCRIPTION"), oContainer.bind(__Usual.op_Implicit(new GUIElementMultiLine(new __Array(150, 2), 2)), new __Symbol("TEXTVALUE"), new __Symbol("DESCRIPTION")));
+		oGEManufacturer = new GUIElementButton("ChooseManufacturer", 1);
+		oDrawer.Add(Languages.Language.GetLang("LANG_MANUFACTURER"), oContainer.bind(__Usual.op_Implicit(oGEManufacturer), new __Symbol("TEXTVALUE"), new __Symbol("MANUFACTURERNAME")));
+		oGESupplier = new GUIElementButton("ChooseSupplier", 1);
+		oDrawer.Add(Languages.Language.GetLang("LANG_SUPPLIER"), oContainer.bind(__Usual.op_Implicit(oGESupplier), new __Symbol("TEXTVALUE"), new __Symbol("SUPPLIERNAME")));
+		Draw(__Usual.op_Implicit(oDrawer), new Vulcan.VO.Point(10, CanvasArea.Height - 10));
+	}
 
     protected GUIElementButton oGESupplier;
     protected GUIElementButton oGEManufacturer;

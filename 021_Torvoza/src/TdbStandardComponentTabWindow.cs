@@ -5,7 +5,17 @@ using Torvoza.Galtenix.Classes;
 
 public class TdbStandardComponentTabWindow : TdbTabWindow
 {
-	public TdbStandardComponentTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oTdbViewWindow, oProject): the standard component's detail page (DETAIL, which
+	/// NewStandardComponentAdded loads) and its technical data (SPEC).
+	/// </summary>
+	public TdbStandardComponentTabWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		oFieldDataManager = new TdbStandardComponentFieldDataManager(oProject);
+		oTabControl.AppendTab(new __Symbol("DETAIL"), Languages.Language.GetLang("LANG_DETAILS"), new TdbStandardComponentDetailWindow(this, __Usual.op_Implicit(oProject)), 0);
+		oTabControl.AppendTab(new __Symbol("SPEC"), Languages.Language.GetLang("LANG_TECHNICAL_DATA"), new TdbStandardComponentDataWindow(this, __Usual.op_Implicit(oProject)), 0);
+		oTabControl.SelectTab(new __Symbol("DETAIL"));
+	}
 
     public override void LoadHeading(DBItem oItem)
     {

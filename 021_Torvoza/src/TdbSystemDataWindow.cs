@@ -1,7 +1,11 @@
 using Torvoza.Galtenix.Classes;
 
 public class TdbSystemDataWindow : TdbDataWindow {
-	public TdbSystemDataWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>VO's Init(oOwner, oProject): the technical data of the item through its field data manager and type filter.</summary>
+	public TdbSystemDataWindow(params Vulcan.__Usual[] args) : base(args) {
+		oFieldDataManager = new TdbSystemFieldDataManager(oProject);
+		oDynamicCacheFilter = new TdbSystemTypeFilter(oProject);
+	}
 
     public override bool Load(DBItem oItem, bool lSavingFirst) {
         // Items that are not systems are refused; null is refused without logging.

@@ -7,7 +7,33 @@ using System.Runtime.CompilerServices;
 
 public class TdbSystemDetailWindow : TdbItemDetailWindow
 {
-	public TdbSystemDetailWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject) as TdbSystemTabWindow makes its DETAIL page: the system's number (shown only),
+	/// name, room (chosen and cleared through ChooseRoom/ClearChooseRoom) and room name, contract (Load fills its
+	/// list), manufacturer and supplier (through the choose manager), bound to the system's properties.
+	/// </summary>
+	public TdbSystemDetailWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		oProject = (Project)__Usual.ToObject(args[1]);
+		oContainer = new Vo.ProjectLibrary.GUIElementDBItemContainer();
+		aGUIElements = new __Array(new __Usual[0]);
+		oChooseManager = new TdbComponentChooseManager(this, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oContainer));
+		DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+		oGeSystemNumber = new GUIElementText();
+		oDrawer.Add(Languages.Language.GetLang("LANG_NUMBER"), oContainer.bind(__Usual.op_Implicit(oGeSystemNumber), new __Symbol("TEXTVALUE"), new __Symbol("NUMBER")));
+		oDrawer.Add(Languages.Language.GetLang("LANG_NAME"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("NAME")));
+		oGERoom = new GUIElementButton("ChooseRoom", 1);
+		oDrawer.Add(Languages.Language.GetLang("LANG_ROOM"), oContainer.bindOnlyRead(__Usual.op_Implicit(oGERoom), new __Symbol("TEXTVALUE"), new __Symbol("ROOMFUNCNOANDARCHITECTNO")));
+		oGERoomName = new GUIElementText();
+		oDrawer.Add(Languages.Language.GetLang("LANG_ROOMNAME"), oContainer.bindOnlyRead(__Usual.op_Implicit(oGERoomName), new __Symbol("TEXTVALUE"), new __Symbol("ROOMNAME")));
+		oGEContract = new GUIElementComboBox(((TdbManager)oProject.TdbManager).Contracts, 4);
+		oDrawer.Add(Languages.Language.GetLang("LANG_CONTRACT"), oContainer.bind(__Usual.op_Implicit(oGEContract), new __Symbol("VALUE"), new __Symbol("CONTRACTNO")));
+		oGEManufacturer = new GUIElementButton("ChooseManufacturer", 1);
+		oDrawer.Add(Languages.Language.GetLang("LANG_MANUFACTURER"), oContainer.bind(__Usual.op_Implicit(oGEManufacturer), new __Symbol("TEXTVALUE"), new __Symbol("MANUFACTURERNAME")));
+		oGESupplier = new GUIElementButton("ChooseSupplier", 1);
+		oDrawer.Add(Languages.Language.GetLang("LANG_SUPPLIER"), oContainer.bind(__Usual.op_Implicit(oGESupplier), new __Symbol("TEXTVALUE"), new __Symbol("SUPPLIERNAME")));
+		Draw(__Usual.op_Implicit(oDrawer), new Vulcan.VO.Point(10, CanvasArea.Height - 10));
+	}
 
     protected GUIElementText oGeSystemNumber;
     protected GUIElementText oGERoomName;

@@ -5,7 +5,20 @@ using VulcanRTFuncs;
 
 public class TdbSystemTabWindow : TdbTabWindow
 {
-	public TdbSystemTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oTdbViewWindow, oProject): the system's detail page (DETAIL) and technical data (SPEC), then the
+	/// dynamic tabs placed on systems and on both systems and components, editable with TDB edit rights (2).
+	/// </summary>
+	public TdbSystemTabWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		oFieldDataManager = new TdbSystemFieldDataManager(oProject);
+		oDetailWin = new TdbSystemDetailWindow(this, __Usual.op_Implicit(oProject));
+		oTabControl.AppendTab(new __Symbol("DETAIL"), Languages.Language.GetLang("LANG_DETAILS"), oDetailWin, 0);
+		oTabControl.AppendTab(new __Symbol("SPEC"), Languages.Language.GetLang("LANG_TECHNICAL_DATA"), new TdbSystemDataWindow(this, __Usual.op_Implicit(oProject)), 0);
+		AppendDynamicTabs("system", 2);
+		AppendDynamicTabs("comp_and_sys", 2);
+		oTabControl.SelectTab(new __Symbol("DETAIL"));
+	}
 
     protected TdbSystemDetailWindow oDetailWin;
 

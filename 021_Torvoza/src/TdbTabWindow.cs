@@ -11,12 +11,23 @@ using Functions = VulcanRTFuncs.Functions;
 	:DbItemTabWindow
 	{
 		/// <summary>
-		/// VO's Init(oTdbViewWindow, oProject) as TdbViewWindow makes its detail panes: the view window they report to.
+		/// VO's Init(oTdbViewWindow, oProject) as TdbViewWindow makes its detail panes: the view window they report to;
+		/// the item's heading, the lock icon shown while it can't be edited (Load), the Save and log buttons
+		/// (SetReadOnly, Load, ShowFullLog) over the tab control the kinds' pages go in (AppendDynamicTabs).
 		/// </summary>
 		public TdbTabWindow(params Vulcan.__Usual[] args) : base(args)
 		{
 			oTdbViewWindow = args.Length > 0 ? Usual.ToObject(args[0]) as TdbViewWindow : null;
 			oProject = args.Length > 1 ? (Torvoza.Galtenix.Classes.Project)Usual.ToObject(args[1]) : null;
+			oFixedIcon = new FixedIcon(this, -1, new Point(4, 4), new Dimension(32, 32));
+			oFixedIcon.SetIcon(new Icon(new Resource_IDT_LOCKED(), Usual._NIL, 32, 32));
+			oFixedIcon.Hide();
+			oHeading = new FixedText(this, -1, new Point(44, 10), new Dimension(356, 24), "");
+			oSaveButton = new PushButton(this, -1, new Point(410, 10), new Dimension(90, 20));
+			oSaveButton.HyperLabel = new HyperLabel(new Symbol("SAVE"), Languages.Language.GetLang("LANG_SAVE"));
+			oLogButton = new PushButton(this, -1, new Point(505, 10), new Dimension(90, 20));
+			oLogButton.HyperLabel = new HyperLabel(new Symbol("SHOWFULLLOG"), Languages.Language.GetLang("LANG_LOG"));
+			oTabControl = new Vo.Library.MyTabControl(this, -1, new Point(0, 40), new Dimension(600, 600));
 		}
 
         protected TdbViewWindow oTdbViewWindow;

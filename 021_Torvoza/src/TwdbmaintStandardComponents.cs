@@ -10,7 +10,24 @@ using LibraryFunctions = Library.Functions;
 /// </summary>
 public class TdbStandardComponentListWindow : AbstractTdbListWindow
 {
-    public TdbStandardComponentListWindow(params __Usual[] args) : base(args) { }
+    /// <summary>
+    /// VO's Init(oTdbViewWindow, oProject): the standard components' columns, as the type and product chooser
+    /// lists them.
+    /// </summary>
+    public TdbStandardComponentListWindow(params __Usual[] args) : base(args)
+    {
+        DBRecordListWindowProperties oProperties = new DBRecordListWindowProperties();
+        oProperties.cUniqueSavedListColumnsKey = RuntimeFunctions.AsString(RuntimeFunctions.ClassName(this));
+        SetProperties(oProperties);
+        ClearColumns();
+        AddSimpleColumnCON(Language.GetLang("LANG_PRODUCT_NAME"), new __Symbol("PRODUCTNAME"), 13);
+        AddSimpleColumnCON(Language.GetLang("LANG_NAME"), new __Symbol("NAME"), 15);
+        AddSimpleColumnCON(Language.GetLang("LANG_DESCRIPTION"), new __Symbol("DESCRIPTION"), 15);
+        AddSimpleColumnCON(Language.GetLang("LANG_ALTERNATIVE_TRADE_NO"), new __Symbol("ALTERNATIVENO"), 13);
+        AddSimpleColumnCON(Language.GetLang("LANG_MANUFACTURER"), new __Symbol("MANUFACTURERNAME"), 15);
+        AddSimpleColumnCON(Language.GetLang("LANG_SUPPLIER"), new __Symbol("SUPPLIERNAME"), 15);
+        BuildListView();
+    }
 
     private const int MenuEditAdd = 1230;
     private const int MenuEditDelete = 1229;

@@ -19,7 +19,17 @@ namespace CsProjectLibrary
 	/// </summary>
 	public class TdbSystemTreeWindow : TdbTreeWindow
 	{
-		public TdbSystemTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject) as the navigation tabs make it: the project's system classifications under
+		/// its top item, unfiltered; the systems of a classification load when it opens (GetFactoryForExpandingItem).
+		/// </summary>
+		public TdbSystemTreeWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			oProject = (Project)Usual.ToObject(args[1]);
+			this.aBuildFactories = new Array(new Usual[] { __Usual.op_Implicit(new TdbSystemClassificationLevelItemFactory()) });
+			this.oTopLevelItem = new TdbSystemTopItem(0, oProject.Name, oProject);
+			this.BuildTreeView();
+		}
 
 		protected string cFilter;
 

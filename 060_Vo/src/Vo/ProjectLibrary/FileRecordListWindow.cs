@@ -10,7 +10,31 @@ namespace Vo.ProjectLibrary
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class FileRecordListWindow : DBRecordListWindow
     {
-        public FileRecordListWindow(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oOwner, oProject): the files' name, description, type, size and last change, opened on a
+        /// double click (DoOpen); each new document type's icons go into the image lists after the folder, document
+        /// and lock images (GetImageIndex).
+        /// </summary>
+        public FileRecordListWindow(params Vulcan.__Usual[] args) : base(args)
+        {
+            oProject = (Project)__Usual.ToObject(args[1]);
+            aFileExtMap = new __Array(new __Usual[0]);
+            sDefaultAction = new __Symbol("DOOPEN");
+            Vulcan.VO.ImageList oSmall = new Vulcan.VO.ImageList((__Usual)3, (__Usual)new Vulcan.VO.Dimension((__Usual)16, (__Usual)16), __Usual._NIL, (__Usual)33);
+            Vulcan.VO.ImageList oLarge = new Vulcan.VO.ImageList((__Usual)3, (__Usual)new Vulcan.VO.Dimension((__Usual)32, (__Usual)32), __Usual._NIL, (__Usual)33);
+            foreach (Vulcan.VO.ResourceID oRes in new Vulcan.VO.ResourceID[] { new Resource_IDT_FOLDER(), new Resource_IDT_DOCUMENT(), new Resource_IDT_LOCK_OVERLAY() })
+            {
+                oSmall.Add((__Usual)new Vulcan.VO.Icon((__Usual)oRes, __Usual._NIL, (__Usual)16, (__Usual)16));
+                oLarge.Add((__Usual)new Vulcan.VO.Icon((__Usual)oRes, __Usual._NIL, (__Usual)32, (__Usual)32));
+            }
+            ((Vulcan.VO.ListView)oListView).SmallImageList = (__Usual)oSmall;
+            ((Vulcan.VO.ListView)oListView).LargeImageList = (__Usual)oLarge;
+            aListViewColumFields = new __Array(new __Usual[] { "Name", "Description", "TypeName", "SizeAsText", "Updated", "UpdatedBy" });
+            aListViewColumNames = new __Array(new __Usual[] { Languages.Language.GetLang("LANG_NAME"), Languages.Language.GetLang("LANG_DESCRIPTION"), Languages.Language.GetLang("LANG_TYPE"),
+                Languages.Language.GetLang("LANG_SIZE"), Languages.Language.GetLang("LANG_UPDATED"), Languages.Language.GetLang("LANG_UPDATED_BY") });
+            aListViewColumWidth = new __Array(new __Usual[] { 30, 30, 15, 10, 15, 15 });
+            BuildListView();
+        }
 
         private const uint OFN_SHOWHELP = 0x10u;
         private const uint OFN_ALLOWMULTISELECT = 0x200u;

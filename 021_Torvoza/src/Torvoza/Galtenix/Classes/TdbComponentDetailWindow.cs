@@ -7,7 +7,64 @@ namespace Torvoza.Galtenix.Classes
 {
     public class TdbComponentDetailWindow : TdbItemDetailWindow
     {
-        public TdbComponentDetailWindow(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oOwner, oProject) as TdbComponentTabWindow makes its DETAIL page, the fields the multiple
+        /// edit dialog sets for a component, one by one: location code, name, type (ChooseType), room
+        /// (ChooseRoom/ClearChooseRoom) and room name, responsibility and type unique where the TDB settings show
+        /// them, contract (Load fills its list), status, count and unit (enabled by type unique), location,
+        /// description, standard component (ChooseStandardComponent/ClearChooseStandardComponent), product name,
+        /// alternative number, manufacturer and supplier (which Load locks for non-unique components).
+        /// </summary>
+        public TdbComponentDetailWindow(params Vulcan.__Usual[] args) : base(args)
+        {
+            oProject = (Project)Vulcan.__Usual.ToObject(args[1]);
+            TdbManager oManager = (TdbManager)oProject.TdbManager;
+            oContainer = new Vo.ProjectLibrary.GUIElementDBItemContainer();
+            aGUIElements = new Vulcan.__Array(new Vulcan.__Usual[0]);
+            oChooseManager = new TdbComponentChooseManager(this, Vulcan.__Usual.op_Implicit(oProject), Vulcan.__Usual.op_Implicit(oContainer));
+            DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+            oDrawer.Add(Languages.Language.GetLang("LANG_LOCATION_CODE"), oContainer.bind(Vulcan.__Usual.op_Implicit(new GUIElementComboBox(oManager.Locations, 5)), new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("LOCATION")));
+            oDrawer.Add(Languages.Language.GetLang("LANG_NAME"), oContainer.bind(Vulcan.__Usual.op_Implicit(new GUIElementText()), new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("NAME")));
+            oDrawer.Add(Languages.Language.GetLang("LANG_TFM_TYPE"), oContainer.bind(Vulcan.__Usual.op_Implicit(new GUIElementButton("ChooseType", 2)), new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("CLASSIFICATIONID")));
+            oGERoom = new GUIElementButton("ChooseRoom", 1);
+            oDrawer.Add(Languages.Language.GetLang("LANG_ROOM"), oContainer.bindOnlyRead(Vulcan.__Usual.op_Implicit(oGERoom), new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("ROOMFUNCNOANDARCHITECTNO")));
+            oDrawer.Add(Languages.Language.GetLang("LANG_ROOMNAME"), oContainer.bindOnlyRead(Vulcan.__Usual.op_Implicit(new GUIElementText()), new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("ROOMNAME")));
+            if (!oManager.DisableResponsibility)
+            {
+                oDrawer.Add(Languages.Language.GetLang("LANG_RESPONSIBILITY"), oContainer.bind(Vulcan.__Usual.op_Implicit(new GUIElementComboBox(oProject.ArticleResponsibility, 5)), new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("RESPONSIBILITY")));
+            }
+            oGEContract = new GUIElementComboBox(oManager.Contracts, 4);
+            oDrawer.Add(Languages.Language.GetLang("LANG_CONTRACT"), oContainer.bind(Vulcan.__Usual.op_Implicit(oGEContract), new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("CONTRACTNO")));
+            oDrawer.Add(Languages.Language.GetLang("LANG_STATUS"), oContainer.bind(Vulcan.__Usual.op_Implicit(new GUIElementComboBox(oManager.ElementStatusOptions, 5)), new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("STATUS")));
+            if (!oManager.DisableTypeUnique)
+            {
+                oGETypeUnique = new GUIElementLogical();
+                oDrawer.Add(Languages.Language.GetLang("LANG_TYPE_UNIQUE"), oContainer.bind(Vulcan.__Usual.op_Implicit(oGETypeUnique), new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("ISTYPEUNIQUE")));
+            }
+            GUIElement oGEQuantity = new GUIElementNumeric(6, 0);
+            GUIElement oGEQuantityUnit = new GUIElementText();
+            oDrawer.Add(Languages.Language.GetLang("LANG_COUNT"), new Vulcan.__Array(oContainer.bind(Vulcan.__Usual.op_Implicit(oGEQuantity), new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("QUANTITY")),
+                Vulcan.__Usual.op_Implicit(new GUIElementFixedText(Languages.Language.GetLang("LANG_UNIT"))),
+                oContainer.bind(Vulcan.__Usual.op_Implicit(oGEQuantityUnit), new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("QUANTITYUNIT"))));
+            oDrawer.Add(Languages.Language.GetLang("LANG_LOCATION"), oContainer.bind(Vulcan.__Usual.op_Implicit(new GUIElementMultiLine(new Vulcan.__Array(150, 1), 2)), new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("LOCATIONDESCRIPTION")));
+            oDrawer.Add(Languages.Language.GetLang("LANG_DESCRIPTION"), oContainer.bind(Vulcan.__Usual.op_Implicit(new GUIElementMultiLine(new Vulcan.__Array(150, 2), 2)), new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("DESCRIPTION")));
+            oDrawer.Add(Languages.Language.GetLang("LANG_STANDARD_COMPONENT"), oContainer.bindOnlyRead(Vulcan.__Usual.op_Implicit(new GUIElementButton("ChooseStandardComponent", 1)), new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("STANDARDCOMPONENTNAME")));
+            oGEProductName = new GUIElementText();
+            oDrawer.Add(Languages.Language.GetLang("LANG_PRODUCT_NAME"), oContainer.bind(Vulcan.__Usual.op_Implicit(oGEProductName), new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("PRODUCTNAME")));
+            oGEAlternativeNumber = new GUIElementText();
+            oDrawer.Add(Languages.Language.GetLang("LANG_ALTERNATIVE_TRADE_NO"), oContainer.bind(Vulcan.__Usual.op_Implicit(oGEAlternativeNumber), new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("ALTERNATIVENO")));
+            oGEManufacturer = new GUIElementButton("ChooseManufacturer", 1);
+            oDrawer.Add(Languages.Language.GetLang("LANG_MANUFACTURER"), oContainer.bind(Vulcan.__Usual.op_Implicit(oGEManufacturer), new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("MANUFACTURERNAME")));
+            oGESupplier = new GUIElementButton("ChooseSupplier", 1);
+            oDrawer.Add(Languages.Language.GetLang("LANG_SUPPLIER"), oContainer.bind(Vulcan.__Usual.op_Implicit(oGESupplier), new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("SUPPLIERNAME")));
+            Draw(Vulcan.__Usual.op_Implicit(oDrawer), new Point(10, CanvasArea.Height - 10));
+            if (oGETypeUnique != null)
+            {
+                oGETypeUnique.AddChild(oGEQuantity);
+                oGETypeUnique.AddChild(oGEQuantityUnit);
+            }
+            oElemCollection = new GUIElementCollection(oDrawer.GUIElements);
+        }
 
         protected GUIElementLogical oGETypeUnique = null;
         protected GUIElementText oGEProductName = null;

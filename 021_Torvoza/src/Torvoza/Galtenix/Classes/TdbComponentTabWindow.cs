@@ -8,7 +8,19 @@ namespace Torvoza.Galtenix.Classes
     using Language = Languages.Language;
     public class TdbComponentTabWindow : TdbTabWindow
     {
-        public TdbComponentTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oTdbViewWindow, oProject): the component's detail page (DETAIL, which Show selects first and
+        /// ReloadStandardComponentData reaches) and technical data (SPEC, which ReloadSpesification and
+        /// UserViewTypeChanged reach), then the dynamic tabs placed on components and on both systems and components.
+        /// </summary>
+        public TdbComponentTabWindow(params Vulcan.__Usual[] args) : base(args)
+        {
+            oFieldDataManager = new TdbComponentFieldDataManager(oProject);
+            oTabControl.AppendTab(new Vulcan.__Symbol("DETAIL"), Language.GetLang("LANG_DETAILS"), new TdbComponentDetailWindow(this, Vulcan.__Usual.op_Implicit(oProject)), 0);
+            oTabControl.AppendTab(new Vulcan.__Symbol("SPEC"), Language.GetLang("LANG_TECHNICAL_DATA"), new TdbComponentDataWindow(this, Vulcan.__Usual.op_Implicit(oProject)), 0);
+            AppendDynamicTabs("component", 2);
+            AppendDynamicTabs("comp_and_sys", 2);
+        }
 
         protected bool lFirstShow = true;
 
