@@ -12,7 +12,14 @@ namespace renraVo
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class FunctionProgramElementFlatWindow : FlatFlagWindow
     {
-        public FunctionProgramElementFlatWindow(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oOwner, oProject) as FunctionProgramTopWindow._SetEditLayout makes it: every field of the edited
+        /// element is drawn, with or without data (a new element's fields are saved as soon as it is drawn).
+        /// </summary>
+        public FunctionProgramElementFlatWindow(params Vulcan.__Usual[] args) : base(args)
+        {
+            this.oProperties.lDrawOnlyData = false;
+        }
 
 
         protected int nPrevHeight;

@@ -13,7 +13,14 @@ namespace renraVo
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class FunctionProgramInfoWindow : Vulcan.VO.DialogWindow
     {
-        public FunctionProgramInfoWindow(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oOwner, oProject) as FunctionProgramTopWindow._SetEditLayout makes it: the info text its Load
+        /// writes (what to choose in the tree, or that the function program has no settings).
+        /// </summary>
+        public FunctionProgramInfoWindow(params Vulcan.__Usual[] args) : base(args)
+        {
+            this.oInfoText = new Vulcan.VO.FixedText(this, -1, new Vulcan.VO.Point(10, 10), new Vulcan.VO.Dimension(400, 40), "");
+        }
 
         protected Vulcan.VO.FixedText oInfoText;
 

@@ -32,7 +32,16 @@ namespace renraVo
 public class FunctionProgramWindow : FlatFlagWindow
 
 {
-	public FunctionProgramWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject) as FunctionProgramTopWindow._SetEditLayout makes it: the top window the removals
+	/// are reported to, and one sub window per flag of the project's function program (_GetSubWinForFlag finds them
+	/// in this order).
+	/// </summary>
+	public FunctionProgramWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		oTopWindow = (FunctionProgramTopWindow)__Usual.ToObject(args[0]);
+		aFlagCaches = Library.Functions.ToVoArray(oProject.FunctionProgramWindowCache.Flags);
+	}
 
 	protected FunctionProgramTopWindow oTopWindow;
 

@@ -10,7 +10,17 @@ namespace Vo.ProjectLibrary
 	/// <exclude/>
 	public class FlatFlagWindow : ChildAppWindow
 	{
-		public FlatFlagWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject), the part every flat flag window shares: the project, the default drawing
+		/// properties (the subclasses change what differs) and the vertical scroll bar DrawControls and
+		/// __UpdateScrollbar move. The flag caches are set by the subclass or through FlagCaches.
+		/// </summary>
+		public FlatFlagWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			oProject = args.Length > 1 ? __Usual.ToObject(args[1]) as Torvoza.Galtenix.Classes.Project : null;
+			oProperties = new FlatFlagWindowProperties();
+			oSB = new WindowVerticalScrollBar(this);
+		}
 		
 		// Info: To ease navigation, user defined methods can be searched
 		// via the keyword "region" or "endregion".
