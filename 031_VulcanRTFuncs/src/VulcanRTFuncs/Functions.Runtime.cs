@@ -299,7 +299,7 @@ namespace VulcanRTFuncs
 				case FieldInfo f: return new __Usual(f.GetValue(o));
 			}
 			MethodInfo no = t.GetMethod("NoIVarGet", Members);
-			if (no != null) return new __Usual(no.Invoke(o, new object[] { new __Usual(new __Symbol(name)) }));
+			if (no != null) return new __Usual(no.Invoke(o, new object[] { ToType(new __Usual(new __Symbol(name)), no.GetParameters()[0].ParameterType) }));
 			throw new Error("No exported variable " + name.ToUpperInvariant() + " in " + t.Name) { GenCode = 16u, MethodSelf = o };
 		}
 		public static __Usual IVarGet(object o, __Symbol name) => IVarGet(o, name.ToString());
@@ -316,7 +316,7 @@ namespace VulcanRTFuncs
 				case FieldInfo f: f.SetValue(o, ToType(value, f.FieldType)); return value;
 			}
 			MethodInfo no = t.GetMethod("NoIVarPut", Members);
-			if (no != null) { no.Invoke(o, new object[] { new __Usual(new __Symbol(name)), value }); return value; }
+			if (no != null) { no.Invoke(o, new object[] { ToType(new __Usual(new __Symbol(name)), no.GetParameters()[0].ParameterType), ToType(value, no.GetParameters()[1].ParameterType) }); return value; }
 			throw new Error("No exported variable " + name.ToUpperInvariant() + " in " + t.Name) { GenCode = 16u, MethodSelf = o };
 		}
 		public static __Usual IVarPut(object o, __Symbol name, __Usual value) => IVarPut(o, name.ToString(), value);

@@ -12,7 +12,26 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class FieldEditorPropWindow : TabEditorWindowNew
 	{
-		public FieldEditorPropWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject, oDrawer) as DynamicTabWindowEditor makes each field property pane: the
+		/// drawer's rows drawn from the top, its container loading and saving the edited field cache (Load, Save),
+		/// and its elements kept for the methods below. oPropBB is where they end; a kind's own rows go below it.
+		/// </summary>
+		public FieldEditorPropWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			FieldPropDrawer oDrawer = (FieldPropDrawer)__Usual.ToObject(args[2]);
+			oProject = (Torvoza.Galtenix.Classes.Project)__Usual.ToObject(args[1]);
+			oContainer = oDrawer.oContainer;
+			oEnableBy = oDrawer.oEnableBy;
+			oWidth = oDrawer.oWidth;
+			oHeight = oDrawer.oHeight;
+			oFieldType = oDrawer.oFieldType;
+			oIFDGuid = oDrawer.oIFDGuid;
+			aGUIElements = new __Array();
+			oPropBB = (BoundingBox)__Usual.ToObject(Draw(__Usual.op_Implicit(oDrawer), new Point(10, RT.IVarGet(__Usual.ToObject(CanvasArea), "Top") - 10)));
+		}
+
+		protected BoundingBox oPropBB;
 
 		protected GUIElement oEnableBy;
 		protected GUIElement oWidth;
@@ -190,7 +209,21 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class GroupEditorPropWindow : TabEditorWindowNew
 	{
-		public GroupEditorPropWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject) as DynamicTabWindowEditor makes it: the group's column position, bound
+		/// through the container to the edited group cache.
+		/// </summary>
+		public GroupEditorPropWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+			oProject = (Torvoza.Galtenix.Classes.Project)__Usual.ToObject(args[1]);
+			oContainer = new GUIElementDBItemContainer();
+			aGUIElements = new __Array();
+			oColumnPositionElem = new GUIElementNumeric(2, 0);
+			oDrawer.Add(Languages.Language.GetLang("LANG_COLUMN"), oColumnPositionElem);
+			oContainer.bind(__Usual.op_Implicit(oColumnPositionElem), new __Symbol("VALUE"), new __Symbol("COLUMNPOSITION"));
+			Draw(__Usual.op_Implicit(oDrawer), new Point(10, RT.IVarGet(__Usual.ToObject(CanvasArea), "Top") - 10));
+		}
 
 		private GUIElementNumeric oColumnPositionElem;
 
@@ -232,7 +265,21 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class NumericFieldPropertyWindow : FieldEditorPropWindow
 	{
-		public NumericFieldPropertyWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject, oDrawer, aDataTypes): below the shared rows, the number's picture (the field's
+		/// GuiText, checked by Save) and its data type (unit) from those the editor read ({label, id}).
+		/// </summary>
+		public NumericFieldPropertyWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+			GUIElementComboBox oDataType = new GUIElementComboBox(args[3], __Usual._NIL, __Usual._NIL, __Usual._NIL, false);
+			oElem = new GUIElementText();
+			oDrawer.Add(Languages.Language.GetLang("LANG_FORMAT"), oElem);
+			oContainer.bind(__Usual.op_Implicit(oElem), new __Symbol("TEXTVALUE"), new __Symbol("GUITEXT"));
+			oDrawer.Add(Languages.Language.GetLang("LANG_DATA_TYPE"), oDataType);
+			oContainer.bind(__Usual.op_Implicit(oDataType), new __Symbol("VALUE"), new __Symbol("DATAUNITTYPE"));
+			Draw(__Usual.op_Implicit(oDrawer), new Point(oPropBB.Left, oPropBB.Bottom));
+		}
 
 		protected GUIElementText oElem;
 
@@ -257,7 +304,17 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class RadioFieldPropertyWindow : FieldEditorPropWindow
 	{
-		public RadioFieldPropertyWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject, oDrawer): below the shared rows, the choices one a line, which Load and Save
+		/// write and read themselves.
+		/// </summary>
+		public RadioFieldPropertyWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+			oDCElems = new GUIElementMultiLine(new __Array(new __Usual[] { 300, 8 }), 2);
+			oDrawer.Add(Languages.Language.GetLang("LANG_VALUES"), oDCElems);
+			Draw(__Usual.op_Implicit(oDrawer), new Point(oPropBB.Left, oPropBB.Bottom));
+		}
 
 		protected GUIElementMultiLine oDCElems;
 

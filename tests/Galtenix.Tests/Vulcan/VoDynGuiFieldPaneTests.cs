@@ -1,0 +1,46 @@
+using Domain.DynGui;
+using Infrastructure;
+using Vo.ProjectLibrary;
+using Xunit;
+using RT = VulcanRTFuncs.Functions;
+
+namespace Galtenix.Tests.Vulcan
+{
+	// Job D38 (the DynGui editor) and the IFD lookup (D40): selecting a field or group in DynamicTabWindowEditor fills
+	// its property pane with the cache as a CacheAsDBRecord; the pane's container (FieldPropDrawer's, and the group
+	// and number panes' rows) reads each bound property by name on Load and writes it on Save. The panes hold a
+	// Project (a WPF-bound type Mono can't load) and their number rows can't be drawn here (GUIElementNumeric asks
+	// Win32's GetSystemMetrics), so this reads and writes the record by the names the panes bind, as the container does.
+	public class VoDynGuiFieldPaneTests
+	{
+		[Fact]
+		public void The_panes_read_and_write_the_cache_through_the_record_by_the_names_they_bind()
+		{
+			var group = new GroupCache(null, "01", false, "", "Group", 1, 1, "");
+			var element = new GroupElementCache(group, "01", "Element", "", 1, "", 0);
+			var field = new FieldCache(element) { Type = FieldDataType.Number, Width = 12, Guid = "old-guid" };
+			var record = new CacheAsDBRecord(field);
+
+			// The type row shows and takes the type's stored code (the editor's panes switch on the type).
+			Assert.Equal("N", (string)RT.IVarGet(record, "TYPE"));
+			Assert.Equal(12, (int)RT.IVarGet(record, "WIDTH"));
+			Assert.Equal("old-guid", (string)RT.IVarGet(record, "GUID"));
+			RT.IVarPut(record, "TYPE", "D");
+			RT.IVarPut(record, "WIDTH", 40);
+			RT.IVarPut(record, "HEIGHT", 5);
+			RT.IVarPut(record, "GUID", "chosen-guid");
+			RT.IVarPut(record, "GUITEXT", "{6,2}");
+			RT.IVarPut(record, "DATAUNITTYPE", 3);
+			Assert.Equal(FieldDataType.MultiLineText, field.Type);
+			Assert.Equal(40, field.Width);
+			Assert.Equal(5, field.Height);
+			Assert.Equal("chosen-guid", field.Guid);
+			Assert.Equal("{6,2}", field.GuiText);
+			Assert.Equal(3, field.DataUnitType);
+
+			var groupRecord = new CacheAsDBRecord(group);
+			RT.IVarPut(groupRecord, "COLUMNPOSITION", 2);
+			Assert.Equal(2, group.ColumnPosition);
+		}
+	}
+}
