@@ -1558,7 +1558,7 @@ CREATE TABLE system_occurrence_map (
 CREATE TABLE article_std_room_quantity (
     room_id integer,
     article_id integer,
-    quantity_id integer,
+    quantity_id integer DEFAULT nextval('occurrence_quantity_id_seq'),
     category_id integer,
     quantity integer,
     comment text,

@@ -77,9 +77,9 @@ namespace Domain
         public SubArticleMapper() : base("article_sub_article")
         {
             // Both article references point at the same Article table through parent_id and
-            // sub_id, with Char foreign keys.
-            BelongsTo<Article>("parent_id").BindAlwaysTo(x => x.Parent).ForeignKeyType(new AttributeType(AttributeDataType.Char));
-            BelongsTo<Article>("sub_id").BindAlwaysTo(x => x.Sub).ForeignKeyType(new AttributeType(AttributeDataType.Char));
+            // sub_id; together they are the row's key.
+            BelongsTo<Article>("parent_id").BindAlwaysTo(x => x.Parent).ForeignKeyType(new AttributeType(AttributeDataType.Id));
+            BelongsTo<Article>("sub_id").BindAlwaysTo(x => x.Sub).ForeignKeyType(new AttributeType(AttributeDataType.Id));
             BelongsTo<SubArticleCategory>("category_id").BindAlwaysTo(x => x.Category).ForeignKeyType(new AttributeType(AttributeDataType.Language));
             // Quantity and the calculate flag are required, so every link row must carry both.
             Value("quantity").WithLabelConstant("LANG_QUANTITY").BindTo(x => x.Quantity).NotNullable();

@@ -17,13 +17,13 @@ namespace Domain
             // The three ids together identify the row.
             Value("room_id")
                 .BindTo(to => to.RoomTemplateId)
-                .WithAttributeType(AttributeDataType.INT);
+                .WithAttributeType(AttributeDataType.Id);
             Value("article_id")
                 .BindTo(to => to.ArticleId)
-                .WithAttributeType(AttributeDataType.INT);
+                .WithAttributeType(AttributeDataType.Id);
             Value("quantity_id")
                 .BindTo(to => to.QuantityId)
-                .WithAttributeType(AttributeDataType.INT)
+                .WithAttributeType(AttributeDataType.Id)
                 .AsReturning()
                 .AsReadOnly();
             Value("category_id")
@@ -46,7 +46,8 @@ namespace Domain
                 .BindTo(o => o.SubOrderId)
                 .AsReadOnly();
             BelongsTo<Article>("article_id")
-                .BindTo(to => to.Article);
+                .BindTo(to => to.Article)
+                .ForeignKeyType(AttributeDataType.Id);
             BelongsTo<EquipmentListType>("equipment_list_type_id")
                 .BindTo(to => to.EquipmentListType);
             BelongsTo<EquipmentListCategory>("category_id")
@@ -58,7 +59,8 @@ namespace Domain
                 .BindTo(to => to.Priority)
                 .ForeignKeyType(AttributeStorageType.Text);
             BelongsTo<RoomTemplate>("room_id")
-                .BindTo(to => to.RoomTemplate);
+                .BindTo(to => to.RoomTemplate)
+                .ForeignKeyType(AttributeDataType.Id);
         }
 
         public override IEnumerable<DbAttributeDefinition> GetKeyAttributesForReload()

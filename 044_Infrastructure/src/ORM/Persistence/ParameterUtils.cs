@@ -72,8 +72,8 @@ namespace Infrastructure.ORM.Persistence
         {
             object value = useLoadedValue ? definition.GetLastPersistedValue(item) : definition.GetPersistValue(item);
             // A number kept in a text property (a project id), or in a foreign key of the mapper's
-            // that is typed as text while the key it refers to is a number (SubArticleMapper's
-            // article ids), is sent as the number its column holds.
+            // that is typed as text while the key it refers to is a number, is sent as the number
+            // its column holds.
             if (value is string text && (definition.AttributeStorageType == AttributeStorageType.Int || RefersToIntKey(mapper, definition))
                 && int.TryParse(text, out var number))
                 value = number;
