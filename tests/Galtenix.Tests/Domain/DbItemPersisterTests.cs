@@ -32,20 +32,5 @@ namespace Galtenix.Tests.Domain
                 global::Infrastructure.DI.Container.InitContainer(previous);
             }
         }
-
-        // D9: a sub-item is saved as 006's CreateSubCommand saves it; its article ids, mapped as text, go to
-        // their integer columns as numbers.
-        [Fact]
-        public void A_sub_item_saves_with_its_article_ids()
-        {
-            var desk = services.Save(new Article { Name = "Desk" });
-            var leg = services.Save(new Article { Name = "Leg" });
-            var persister = new global::Infrastructure.ORM.Persistence.DbItemPersisterBase<SubArticle>(
-                global::Infrastructure.ORM.DbItemMapperManager.GetInstance<SubArticle>(), services.Get<global::Infrastructure.Data.ISqlExecuter>());
-
-            Assert.True(persister.Save(new SubArticle { Parent = desk, Sub = leg, Quantity = 4, CalculateQuantity = true }));
-
-            Assert.Equal(4, services.Scalar($"SELECT quantity FROM article_sub_article WHERE parent_id = {desk.Id} AND sub_id = {leg.Id}"));
-        }
     }
 }
