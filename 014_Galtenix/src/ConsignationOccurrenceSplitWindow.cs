@@ -8,6 +8,16 @@ using Vulcan.VO;
 [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 public class ConsignationOccurrenceSplitWindow : PurchaseOccurrenceSplitWindow
 {
+    /// <summary>
+    /// VO's Init (owner, project, equipment list type): the order's consignation articles of that list over their
+    /// equipment.
+    /// </summary>
+    public ConsignationOccurrenceSplitWindow(params Vulcan.__Usual[] args) : base(args)
+    {
+        _SetPanes(new Torvoza.Galtenix.Gui.Windows.ConsignationArticleWindow(__Usual.op_Implicit(this), args[1], (Domain.EquipmentListType)__Usual.ToObject(args[2])),
+            new ConsignationEquipmentWindow(__Usual.op_Implicit(this), args[1]));
+    }
+
     [Vulcan.Internal.ClipperCallingConvention(new string[] {"oFocusChangeEvent"})]
     public override Vulcan.__Usual FocusChange(params Vulcan.__Usual[] a)
     {

@@ -9,7 +9,22 @@ using Torvoza.Galtenix.Language;
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class ConsignationTabWindow : PurchaseTabWindow
 {
-	public ConsignationTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init (owner, project) as ConsignationViewWindow makes it: the order's consignation details, its
+	/// supplier and its articles once per equipment list of the project, then the user-defined tabs of the
+	/// consignation placement (consignation rights, group 7).
+	/// </summary>
+	public ConsignationTabWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		oFieldDataManager = new ConsignationFieldDataManager(oProject);
+		oTabControl.AppendTab(new __Symbol("DETAILS"), Torvoza.Galtenix.Language.Language.GetLang("LANG_DETAILS"), new ConsignationDetailWindow(this, __Usual.op_Implicit(oProject)), 0);
+		oTabControl.AppendTab(new __Symbol("SUPPLIER"), Torvoza.Galtenix.Language.Language.GetLang("LANG_SUPPLIER"), new ConsignationSupplierWindow(this, __Usual.op_Implicit(oProject)), 0);
+		foreach (Domain.EquipmentListType oListType in oProject.RoomPreferencesManager.EquipmentListTypes)
+		{
+			oTabControl.AppendTab(Functions.String2Symbol("ARTICLES_" + oListType.Id), oListType.Name, new ConsignationOccurrenceSplitWindow(this, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oListType)), 0);
+		}
+		AppendDynamicTabs("consignation_order", 7, (int)Domain.PermissionLevel.Edit);
+	}
 
     // Methods
     [ClipperCallingConvention(new string[] { "oItem", "lForceReload" })]

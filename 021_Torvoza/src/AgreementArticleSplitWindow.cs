@@ -19,7 +19,14 @@ using Agreement = Torvoza.Galtenix.Classes.Agreement;
 public class AgreementArticleSplitWindow : PurchaseOccurrenceSplitWindow
 
 {
-	public AgreementArticleSplitWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init (owner, project, equipment list type): the agreement's articles of that list over their occurrences.
+	/// </summary>
+	public AgreementArticleSplitWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		_SetPanes(new AgreementArticleAggregatedOccurrenceWindow(__Usual.op_Implicit(this), args[1], (EquipmentListType)__Usual.ToObject(args[2])),
+			new AgreementOIRWin(__Usual.op_Implicit(this), args[1]));
+	}
 
     override public bool Load(LevelItem oLI,bool lForceReload)
     {

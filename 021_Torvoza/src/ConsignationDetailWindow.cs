@@ -11,6 +11,8 @@ using System.Runtime.InteropServices;
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class ConsignationDetailWindow : DBItemDetailWindow
 	{
+		public ConsignationDetailWindow(params Vulcan.__Usual[] args) : base(args) { }
+
 		protected GUIElementDBItemContainer oEquipmentStatusContainer;
 
 		/// <summary>

@@ -9,7 +9,18 @@ using Languages;
 using OrderOIRWin = Torvoza.Galtenix.Midafen.OrderOIRWin;
 
 public class OrderOccurrenceSplitWindow : PurchaseOccurrenceSplitWindow {
-	public OrderOccurrenceSplitWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init (owner, project, equipment list type): the order's articles of that list over their occurrences
+	/// (the addition order's split makes its own).
+	/// </summary>
+	public OrderOccurrenceSplitWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		if (!(this is renraVo.AdditionOrderArticleSplitWindow))
+		{
+			_SetPanes(new OrderAOWin(__Usual.op_Implicit(this), args[1], (Domain.EquipmentListType)__Usual.ToObject(args[2])),
+				new OrderOIRWin(__Usual.op_Implicit(this), args[1]));
+		}
+	}
 
 
     /// <summary>

@@ -11,7 +11,28 @@ using VO = global::Vulcan.VO;
 
 public class PurchaseOccurrenceSplitWindow : PurchaseExportSplitWindow
 {
-	public PurchaseOccurrenceSplitWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init (owner, project, equipment list type) as the purchase tab windows make their article pages: the
+	/// item's accumulated articles of that list (pane 1) over the occurrences of the one selected (pane 2), both
+	/// windows made by the kind's subclass; the owner is kept for what its panes pass on (StartDrag).
+	/// </summary>
+	public PurchaseOccurrenceSplitWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		oRealOwner = (VO.Window)Vulcan.__Usual.ToObject(args[0]);
+		oProject = (Project)Vulcan.__Usual.ToObject(args[1]);
+		Layout = new VO.Dimension(1, 2);
+	}
+
+	/// <summary>
+	/// Puts the kind's article window in pane 1 and its occurrence window in pane 2.
+	/// </summary>
+	protected void _SetPanes(PurchaseArticleOccurrenceWindow oArticles, PurchaseOccurrenceInRoomWindow oOccurrences)
+	{
+		oArticleWin = oArticles;
+		oOccurrenceWin = oOccurrences;
+		SetPaneClient(Vulcan.__Usual.op_Implicit(oArticleWin), (Vulcan.__Usual)1);
+		SetPaneClient(Vulcan.__Usual.op_Implicit(oOccurrenceWin), (Vulcan.__Usual)2);
+	}
 
     #region Public - functional methods
 

@@ -4,7 +4,14 @@
 /// </summary>
 public class TenderGroupOccurrenceSplitWindow : PurchaseOccurrenceSplitWindow
 {
-	public TenderGroupOccurrenceSplitWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init (owner, project, equipment list type): the tender group's articles of that list over their occurrences.
+	/// </summary>
+	public TenderGroupOccurrenceSplitWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		_SetPanes(new TenderGroupAOWin(Vulcan.__Usual.op_Implicit(this), args[1], (Domain.EquipmentListType)Vulcan.__Usual.ToObject(args[2])),
+			new Vo.ProjectLibrary.TenderGroupOIRWin(Vulcan.__Usual.op_Implicit(this), args[1]));
+	}
 
     public override void AggregatedOccurrenceChanged(Torvoza.Galtenix.Classes.Occurrence oO)
     {

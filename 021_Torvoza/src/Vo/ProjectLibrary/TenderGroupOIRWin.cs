@@ -15,6 +15,8 @@ namespace Vo.ProjectLibrary
     /// </summary>
     public class TenderGroupOIRWin : global::Torvoza.Galtenix.PurchaseOccurrenceInRoomWindow
     {
+        public TenderGroupOIRWin(params Vulcan.__Usual[] args) : base(args) { }
+
         protected RoomManager oManager = null;
         /// <summary>
         /// The body is empty, so the delete command never removes anything from this list.

@@ -12,6 +12,14 @@ namespace Vo.ProjectLibrary
         protected Torvoza.Galtenix.Classes.Project oProject;
 
         /// <summary>
+        /// VO's Init (owner, project) as the tender group tab windows make it.
+        /// </summary>
+        public TenderGroupStatisticsWindow(params Vulcan.__Usual[] args) : base(args)
+        {
+            oProject = (Torvoza.Galtenix.Classes.Project)Vulcan.__Usual.ToObject(args[1]);
+        }
+
+        /// <summary>
         /// Fills one row per planned priority and owner, and queries again on every call.
         /// </summary>
         public virtual bool Load(Torvoza.Galtenix.Classes.TenderGroup oItem, bool lForce)
@@ -61,6 +69,14 @@ namespace Vo.ProjectLibrary
     public class TenderMainGroupStatisticsWindow : global::Vo.Library.ListWindow
     {
         protected Torvoza.Galtenix.Classes.Project oProject;
+
+        /// <summary>
+        /// VO's Init (owner, project) as the tender group tab windows make it.
+        /// </summary>
+        public TenderMainGroupStatisticsWindow(params Vulcan.__Usual[] args) : base(args)
+        {
+            oProject = (Torvoza.Galtenix.Classes.Project)Vulcan.__Usual.ToObject(args[1]);
+        }
 
         public virtual bool Load(Torvoza.Galtenix.Classes.TenderGroup oItem, bool lForce)
         {

@@ -23,7 +23,22 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class DynamicFlagWindow : TabDialogPage
     {
-    	public DynamicFlagWindow(params Vulcan.__Usual[] args) : base(args) { }
+    	/// <summary>
+    	/// VO's Init (owner, project, flag cache[, drawer properties]) as its creators make it: the page of one
+    	/// user-defined flag, drawn (DrawControls) with the given drawer properties or the default ones, its
+    	/// field data got and saved under the flag's number, buttons appended to an empty list.
+    	/// </summary>
+    	public DynamicFlagWindow(params Vulcan.__Usual[] args) : base(args)
+    	{
+    		this.oProject = (Project)__Usual.ToObject(args[1]);
+    		this.oFlagCache = (FlagCache)__Usual.ToObject(args[2]);
+    		// The Excel option windows pass neither a flag cache nor drawer properties.
+    		this.oDrawerProperties = (args.Length > 3 ? (TabWindowDrawerProperties)__Usual.ToObject(args[3]) : null) ?? new TabWindowDrawerProperties();
+    		this.lNotifySelectedCon = this.oDrawerProperties.NotifySelectedControl;
+    		this.cFlagNo = this.oFlagCache?.FlagNo;
+    		this.aButtons = new __Array(new __Usual[0]);
+    		this.aNotAddedGroupElementCaches = new __Array(new __Usual[0]);
+    	}
         // Methods
         public virtual void AppendButton(HyperLabel oHyperLabel, bool lShow)
         {

@@ -19,7 +19,17 @@ namespace Torvoza.Galtenix.Library
     /// </summary>
     public class TenderAnnouncmentWindow : Vo.ProjectLibrary.ExportSplitWindow
     {
-        public TenderAnnouncmentWindow(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init (owner, project): the tender's announcements (pane 1) over the suppliers it was sent to (pane 2).
+        /// </summary>
+        public TenderAnnouncmentWindow(params Vulcan.__Usual[] args) : base(args)
+        {
+            Layout = new Dimension(1, 2);
+            oAnnouncments = new TenderAnnouncmentListWindow(__Usual.op_Implicit(this), args[1]);
+            SetPaneClient(__Usual.op_Implicit(oAnnouncments), (__Usual)1);
+            oSentTo = new TenderSendtListWindow(__Usual.op_Implicit(this), args[1]);
+            SetPaneClient(__Usual.op_Implicit(oSentTo), (__Usual)2);
+        }
 
 
         protected TenderAnnouncmentListWindow oAnnouncments;
