@@ -80,6 +80,7 @@ public class AgreementTabWindow : PurchaseTabWindow
 		foreach (Domain.EquipmentListType oListType in oProject.RoomPreferencesManager.EquipmentListTypes)
 		{
 			oTabControl.AppendTab(VulcanRTFuncs.Functions.String2Symbol("ARTICLES_" + oListType.Id), oListType.Name, new AgreementArticleSplitWindow(this, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oListType)), 0);
+			oTabControl.AppendTab(VulcanRTFuncs.Functions.String2Symbol("INDIVIDUALS_" + oListType.Id), oListType.Name + " - " + Language.GetLang("LANG_INDIVIDUALS"), new galteNix.IndividualSplitWindow(this, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oListType)), 0);
 		}
 		oTabControl.AppendTab(new __Symbol("VALUE"), Language.GetLang("LANG_AGREEMENT_VALUE"), new Vo.ProjectLibrary.AgreementCostSumWindow(this, __Usual.op_Implicit(oProject)), 0);
 		AppendDynamicTabs("agreement", 4, (int)Domain.PermissionLevel.Edit);
@@ -95,6 +96,7 @@ public class OrderTabWindow : PurchaseTabWindow
 		foreach (Domain.EquipmentListType oListType in oProject.RoomPreferencesManager.EquipmentListTypes)
 		{
 			oTabControl.AppendTab(VulcanRTFuncs.Functions.String2Symbol("ARTICLES_" + oListType.Id), oListType.Name, new OrderOccurrenceSplitWindow(this, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oListType)), 0);
+			oTabControl.AppendTab(VulcanRTFuncs.Functions.String2Symbol("INDIVIDUALS_" + oListType.Id), oListType.Name + " - " + Language.GetLang("LANG_INDIVIDUALS"), new galteNix.IndividualSplitWindow(this, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oListType)), 0);
 		}
 		AppendDynamicTabs("order", 4, (int)Domain.PermissionLevel.Edit);
 	}

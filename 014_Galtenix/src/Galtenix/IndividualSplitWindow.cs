@@ -10,7 +10,22 @@ namespace galteNix
 	/// </summary>
 	public class IndividualSplitWindow : PurchaseOccurrenceSplitWindow
 	{
-		public IndividualSplitWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init (owner, project, equipment list type): the aggregated units of that list over the single units of
+		/// the one selected, an agreement's under the agreement tab window, an order's otherwise.
+		/// </summary>
+		public IndividualSplitWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			Domain.EquipmentListType oListType = (Domain.EquipmentListType)__Usual.ToObject(args[2]);
+			if (oRealOwner is global::AgreementTabWindow)
+			{
+				_SetPanes(new global::AgreementAggregatedIndividualWindow(__Usual.op_Implicit(this), args[1], oListType), new AgreementIndividualWindow(__Usual.op_Implicit(this), args[1]));
+			}
+			else
+			{
+				_SetPanes(new global::OrderAggregatedIndividualWindow(__Usual.op_Implicit(this), args[1], oListType), new IndividualWindow(__Usual.op_Implicit(this), args[1]));
+			}
+		}
 
 		#region Load
 		public override bool Load(LevelItem oLI, bool lForceReload)
