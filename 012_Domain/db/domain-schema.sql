@@ -2398,3 +2398,599 @@ FROM room_function_structure l) s;
 -- system count) and the sub-item rows (ArticlePropertyMapper's sub-item columns, the sub-item tree builders).
 CREATE VIEW article_table AS SELECT * FROM article;
 CREATE VIEW article_subs AS SELECT * FROM article_sub_article;
+
+-- Midafen/TDB (D18: 003 TdbManager and the Tdb* classes, 021/014 TdbViewWindow and the Tdb list, maintenance and
+-- relation windows, 005's Midafen settings pages, 060's Midafen dialogs, Excel and IFC writers, 034/050's IFC import
+-- through TdbManager): technical systems under system classifications, their components (typed by a component
+-- classification, optionally taking their data and documents from a standard component), contracts, relations,
+-- maintenance routines, documents and document folders, and the data-sheet values of each kind (the tdb_flag/group/
+-- group_element/field layouts and the tdb_ifc_import_* tables are above). Ids come from serial sequences (the code takes
+-- nextval of tdb_system_id_seq, tdb_component_id_seq, tdb_standard_component_id_seq, tdb_system_classification_id_seq,
+-- tdb_maintenance_id_seq and tdb_file_folder_folder_id_seq); the unique keys' names hold the names 044's
+-- SqlErrorTypes look for.
+CREATE TABLE tdb_contract (
+    project_id text,
+    no text,
+    name text NOT NULL,
+    PRIMARY KEY (project_id, no)
+);
+
+-- A user with rows here for a project may edit only those contracts' items (can_user_edit_in_tdb_contract).
+CREATE TABLE tdb_contract_user_map (
+    project_id text,
+    contract_no text,
+    username text
+);
+
+CREATE TABLE tdb_location (
+    no text PRIMARY KEY,
+    name text NOT NULL,
+    description text
+);
+
+CREATE TABLE tdb_element_status (status text PRIMARY KEY);
+
+CREATE TABLE tdb_relation_role (role text PRIMARY KEY);
+
+-- View types name which group elements of the component data sheet a kind of component shows
+-- (TdbTypeFilter): tdb_component_classification_view holds them per view type.
+CREATE TABLE tdb_component_classification_view_type (type text PRIMARY KEY);
+
+CREATE TABLE tdb_component_classification_view (
+    type text,
+    flag_no text,
+    group_no text,
+    group_element_no text
+);
+
+CREATE TABLE tdb_component_classification (
+    classification text PRIMARY KEY,
+    name text,
+    examples text,
+    synonyms text,
+    view_type text
+);
+
+-- The user views a list can be limited to (TdbViewWindow's view combo, TdbUserViewCacheFilter).
+CREATE TABLE tdb_user_view_type (type text PRIMARY KEY);
+
+CREATE TABLE tdb_user_view (
+    type text,
+    flag_no text,
+    group_no text,
+    group_element_no text
+);
+
+CREATE TABLE tdb_system_classification (
+    id serial PRIMARY KEY,
+    parent integer,
+    name text,
+    description text,
+    guid text,
+    system_number text NOT NULL,
+    view_type text
+);
+
+CREATE TABLE tdb_system_component_classification_suggestion (
+    system_classification integer,
+    component_classification text,
+    component_name text NOT NULL,
+    PRIMARY KEY (system_classification, component_classification)
+);
+
+CREATE TABLE tdb_system (
+    id serial PRIMARY KEY,
+    classification_id integer NOT NULL,
+    project_id text NOT NULL,
+    name text,
+    description text,
+    no text,
+    system_number text,
+    location text,
+    location_description text,
+    responsibility text,
+    status text,
+    contract_no text,
+    room_id integer,
+    ns3420_code text,
+    ns3420_text text,
+    ns3420_revision text,
+    ns3420_sub_text text,
+    ns3420_runno integer,
+    supplier integer,
+    manufacturer integer,
+    guid text,
+    CONSTRAINT tdb_system_system_number UNIQUE (project_id, system_number)
+);
+
+CREATE TABLE tdb_standard_component (
+    id serial PRIMARY KEY,
+    name text,
+    description text,
+    manufacturer integer,
+    supplier integer,
+    product_name text,
+    alternative_no text,
+    guid text
+);
+
+CREATE TABLE tdb_component (
+    id serial PRIMARY KEY,
+    no text,
+    classification text,
+    system integer NOT NULL,
+    name text,
+    description text,
+    location_description text,
+    quantity integer,
+    quantity_unit text,
+    is_unique boolean NOT NULL DEFAULT true,
+    room_id integer,
+    responsibility text,
+    status text,
+    contract_no text,
+    manufacturer integer,
+    supplier integer,
+    product_name text,
+    alternative_no text,
+    project_id text NOT NULL,
+    ns3420_code text,
+    ns3420_text text,
+    ns3420_revision text,
+    ns3420_sub_text text,
+    ns3420_runno integer,
+    standard_component_id integer,
+    component_number text,
+    CONSTRAINT tdb_component_no UNIQUE (project_id, component_number)
+);
+
+-- The component classifications a standard component may be used for.
+CREATE TABLE tdb_standard_component_classification (
+    standard_component integer,
+    classification text,
+    PRIMARY KEY (standard_component, classification)
+);
+
+-- Relations (TdbConnection: related_<type>, relating_<type>, role).
+CREATE TABLE tdb_component_relation (
+    related_component integer,
+    relating_component integer,
+    role text,
+    UNIQUE (related_component, relating_component, role)
+);
+
+CREATE TABLE tdb_system_relation (
+    related_system integer,
+    relating_system integer,
+    role text,
+    UNIQUE (related_system, relating_system, role)
+);
+
+CREATE TABLE tdb_component_system_relation (
+    related_system integer,
+    relating_component integer,
+    role text
+);
+
+-- Data-sheet values, one row per field (DynamicFieldData writes them by flag/group/element/field and the item's id).
+CREATE TABLE tdb_data_system (
+    system_id integer,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text
+);
+
+CREATE TABLE tdb_data_component (
+    component_id integer,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text
+);
+
+CREATE TABLE tdb_data_standard_component (
+    standard_component_id integer,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text
+);
+
+-- Change logs of components' and standard components' values (LogRecordManagerSimpleTdbComponent).
+CREATE TABLE tdb_component_log (
+    id serial PRIMARY KEY,
+    component_id integer,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    source text,
+    field text,
+    action text,
+    time timestamp DEFAULT now(),
+    old_value text,
+    new_value text,
+    note text,
+    change_list integer,
+    username text DEFAULT current_user
+);
+
+CREATE TABLE tdb_standard_component_log (
+    id serial PRIMARY KEY,
+    standard_component_id integer,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    source text,
+    field text,
+    action text,
+    time timestamp DEFAULT now(),
+    old_value text,
+    new_value text,
+    note text,
+    change_list integer,
+    username text DEFAULT current_user
+);
+
+-- Documents (TdbFileRecord over 003 FileRecord), their links to items and the project's document folders.
+CREATE TABLE tdb_file (
+    fileid serial PRIMARY KEY,
+    document_name text,
+    document_type text,
+    description text,
+    size bigint,
+    compressed_size bigint,
+    revision bigint,
+    uploaded timestamp DEFAULT now(),
+    uploaded_by text DEFAULT current_user,
+    updated timestamp,
+    updated_by text,
+    project_id text,
+    contract_no text
+);
+
+CREATE TABLE tdb_system_file_map (
+    fileid integer,
+    system_id integer,
+    PRIMARY KEY (fileid, system_id)
+);
+
+CREATE TABLE tdb_component_file_map (
+    fileid integer,
+    component_id integer,
+    PRIMARY KEY (fileid, component_id)
+);
+
+CREATE TABLE tdb_standard_component_file_map (
+    fileid integer,
+    component_id integer,
+    PRIMARY KEY (fileid, component_id)
+);
+
+CREATE TABLE tdb_file_folder (
+    folder_id serial PRIMARY KEY,
+    name text,
+    parent_folder integer,
+    project_id text,
+    position integer,
+    component_folder boolean
+);
+
+-- A folder holds one document of a name.
+CREATE TABLE tdb_folder_file_map (
+    fileid integer,
+    document_name text,
+    folder_id integer,
+    CONSTRAINT tdb_folder_file_map_folder_id UNIQUE (folder_id, document_name)
+);
+
+-- Maintenance routines (021 TdbMaintenance; interval_type 'c' calendar, 'h' hours, 'a' action) and the systems and
+-- components they are used for; the choices the maintenance window offers.
+CREATE TABLE tdb_maintenance (
+    id serial PRIMARY KEY,
+    maintenance_routine text,
+    maintenance_description text,
+    cost integer,
+    interval_type text,
+    maintenance_interval integer,
+    maintenance_interval_action text,
+    maintenance_interval_hours integer,
+    duration integer,
+    responsible_staff text,
+    internal_control_type text
+);
+
+CREATE TABLE tdb_maintenance_system (system_id integer, maintenance_id integer);
+CREATE TABLE tdb_maintenance_component (component_id integer, maintenance_id integer);
+CREATE TABLE tdb_maintenance_interval_option (value text PRIMARY KEY, label text);
+CREATE TABLE tdb_maintenance_staff (value text PRIMARY KEY);
+CREATE TABLE tdb_maintenance_control_option (value text PRIMARY KEY, is_default boolean);
+
+-- The IFC instances a component was imported from or written to (034/050 import, TdbComponent, IfcTdbComponentWriter).
+CREATE TABLE tdb_component_import_instances (component integer, instance_guid text);
+
+-- A user's preferences per project (TdbManager's default contract, "midafen-default-contract-no").
+CREATE TABLE user_preference (
+    key text,
+    project_id text,
+    username text DEFAULT current_user,
+    value text
+);
+
+-- Numbers: a system's number is its classification's number and its run number joined by "."; a component's number is
+-- its system's number, "-", its classification and its run number (the reading of TFM numbering, whose exact format
+-- the code does not show). A row saved without a run number gets the next free one (1, 2, ...) among the systems of
+-- the classification in the project, or the components of the classification in the system. A changed system number
+-- renumbers the system's components.
+CREATE FUNCTION tdb_system_number() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    IF COALESCE(NEW.no, '') = '' THEN
+        SELECT (COALESCE(max(no::integer), 0) + 1)::text INTO NEW.no FROM tdb_system
+        WHERE classification_id = NEW.classification_id AND project_id = NEW.project_id AND no ~ '^[0-9]+$';
+    END IF;
+    NEW.system_number := (SELECT system_number FROM tdb_system_classification WHERE id = NEW.classification_id) || '.' || NEW.no;
+    RETURN NEW;
+END $$;
+CREATE TRIGGER tdb_system_number BEFORE INSERT OR UPDATE ON tdb_system FOR EACH ROW EXECUTE PROCEDURE tdb_system_number();
+
+CREATE FUNCTION tdb_component_number() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    IF COALESCE(NEW.no, '') = '' THEN
+        SELECT (COALESCE(max(no::integer), 0) + 1)::text INTO NEW.no FROM tdb_component
+        WHERE system = NEW.system AND classification IS NOT DISTINCT FROM NEW.classification AND no ~ '^[0-9]+$';
+    END IF;
+    NEW.component_number := (SELECT system_number FROM tdb_system WHERE id = NEW.system) || '-' || COALESCE(NEW.classification, '') || NEW.no;
+    RETURN NEW;
+END $$;
+CREATE TRIGGER tdb_component_number BEFORE INSERT OR UPDATE ON tdb_component FOR EACH ROW EXECUTE PROCEDURE tdb_component_number();
+
+CREATE FUNCTION tdb_system_renumber_components() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    IF NEW.system_number IS DISTINCT FROM OLD.system_number THEN
+        UPDATE tdb_component SET no = no WHERE system = NEW.id;
+    END IF;
+    RETURN NULL;
+END $$;
+CREATE TRIGGER tdb_system_renumber_components AFTER UPDATE ON tdb_system FOR EACH ROW EXECUTE PROCEDURE tdb_system_renumber_components();
+
+-- Whether the user may edit an item of a contract: a user limited to some contracts of the project (rows in
+-- tdb_contract_user_map) only those, any other user every item.
+CREATE FUNCTION can_user_edit_in_tdb_contract(contract text, project text) RETURNS boolean LANGUAGE sql STABLE AS $$
+    SELECT NOT EXISTS (SELECT 1 FROM tdb_contract_user_map WHERE username = current_user AND project_id = project)
+        OR EXISTS (SELECT 1 FROM tdb_contract_user_map WHERE username = current_user AND project_id = project AND contract_no = contract) $$;
+
+-- The contracts a user is limited to, as the user list shows them ("project: no" joined by ", "; null when none).
+CREATE FUNCTION get_tdb_contract_user_rights(user_name text) RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT string_agg(project_id || ': ' || contract_no, ', ' ORDER BY project_id, contract_no)
+    FROM tdb_contract_user_map WHERE username = user_name $$;
+
+-- The rows the system and component lists load (TdbSystem.Load, TdbComponent.Load; the columns of TdbManager's list
+-- queries), which tdb_systems and tdb_components return.
+CREATE VIEW tdb_system_list AS
+SELECT t.*, cl.system_number AS classification_number, r.room_func_no, r.name AS room_name, r.description AS room_description,
+       r.arcitect_no, r.user_room_no, can_user_edit_in_tdb_contract(t.contract_no, t.project_id) AS editable,
+       contr.no || ' - ' || contr.name AS contract_text, m.name AS manufacturer_name, m.organization_no AS manufacturer_org_no,
+       sup.name AS supplier_name, sup.organization_no AS supplier_org_no,
+       (SELECT count(*)::integer FROM tdb_system_file_map f WHERE f.system_id = t.id) AS document_count
+FROM tdb_system t JOIN tdb_system_classification cl ON cl.id = t.classification_id
+LEFT JOIN room r ON r.id = t.room_id
+LEFT JOIN tdb_contract contr ON contr.no = t.contract_no AND contr.project_id = t.project_id
+LEFT JOIN supplier sup ON sup.supplier_id = t.supplier
+LEFT JOIN supplier m ON m.supplier_id = t.manufacturer;
+
+CREATE VIEW tdb_component_list AS
+SELECT c.*, cl.name AS classification_name, sys.location, sup.name AS supplier_name, sup.organization_no AS supplier_org_no,
+       m.name AS manufacturer_name, m.organization_no AS manufacturer_org_no, r.room_func_no, r.arcitect_no, r.user_room_no,
+       r.name AS room_name, r.description AS room_description, can_user_edit_in_tdb_contract(c.contract_no, c.project_id) AS editable,
+       contr.no || ' - ' || contr.name AS contract_text, std.name AS std_name, std_man.name AS std_manufacturer_name,
+       std_man.organization_no AS std_manufacturer_org_no, std_sup.name AS std_supplier_name, std_sup.organization_no AS std_supplier_org_no,
+       std.product_name AS std_product_name, std.alternative_no AS std_alternative_no,
+       (SELECT count(*)::integer FROM tdb_component_file_map f WHERE f.component_id = c.id)
+       + (SELECT count(*)::integer FROM tdb_standard_component_file_map f WHERE f.component_id = c.standard_component_id) AS document_count
+FROM tdb_component c JOIN tdb_system sys ON sys.id = c.system
+LEFT JOIN tdb_component_classification cl ON cl.classification = c.classification
+LEFT JOIN room r ON r.id = c.room_id
+LEFT JOIN supplier sup ON sup.supplier_id = c.supplier
+LEFT JOIN supplier m ON m.supplier_id = c.manufacturer
+LEFT JOIN tdb_contract contr ON contr.no = c.contract_no AND contr.project_id = c.project_id
+LEFT JOIN tdb_standard_component std ON std.id = c.standard_component_id
+LEFT JOIN supplier std_sup ON std_sup.supplier_id = std.supplier
+LEFT JOIN supplier std_man ON std_man.supplier_id = std.manufacturer;
+
+-- The systems (and the components of the systems) of a system classification in a project (TdbViewWindow
+-- .FillListFromClassification): recursive takes the classifications below it too; a filter (an ILIKE pattern, as the
+-- system tree's filter) limits the systems by number, empty or null means all.
+CREATE FUNCTION tdb_system_classification_ids(classification integer, recursive boolean) RETURNS SETOF integer LANGUAGE sql STABLE AS $$
+    WITH RECURSIVE t(id) AS (
+        SELECT classification
+        UNION SELECT c.id FROM t JOIN tdb_system_classification c ON c.parent = t.id WHERE recursive)
+    SELECT id FROM t $$;
+
+CREATE FUNCTION tdb_systems(classification integer, project text, filter text, recursive boolean) RETURNS SETOF tdb_system_list LANGUAGE sql STABLE AS $$
+    SELECT * FROM tdb_system_list
+    WHERE project_id = project AND classification_id IN (SELECT tdb_system_classification_ids(classification, recursive))
+      AND (COALESCE(filter, '') = '' OR system_number ILIKE filter) $$;
+
+CREATE FUNCTION tdb_components(system_classification integer, project text, filter text, recursive boolean) RETURNS SETOF tdb_component_list LANGUAGE sql STABLE AS $$
+    SELECT * FROM tdb_component_list WHERE system IN (SELECT s.id FROM tdb_systems(system_classification, project, filter, recursive) s) $$;
+
+-- A component's data sheet (TdbComponentFieldDataManager, the IFC writer, TdbStandardComponent's copy from a component):
+-- its own values, and for a component of a standard component the standard's values of the fields it has none of
+-- (tablename tells where a row is kept; has_std_data and std_* give the standard's value of a field).
+CREATE FUNCTION tdb_component_data(component integer)
+RETURNS TABLE (component_id integer, flag_no text, group_no text, group_element_no text, field_no text, text_data text, numeric_data numeric,
+               logical_data boolean, html_data text, type text, tablename text, has_std_data boolean, std_text_data text,
+               std_numeric_data numeric, std_logical_data boolean)
+LANGUAGE sql STABLE AS $$
+    SELECT d.component_id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.text_data, d.numeric_data, d.logical_data, d.html_data,
+           f.type, 'tdb_data_component'::text, s.standard_component_id IS NOT NULL, s.text_data, s.numeric_data, s.logical_data
+    FROM tdb_data_component d
+    JOIN tdb_component c ON c.id = d.component_id
+    LEFT JOIN tdb_field f ON (f.flag_no, f.group_no, f.group_element_no, f.field_no) = (d.flag_no, d.group_no, d.group_element_no, d.field_no)
+    LEFT JOIN tdb_data_standard_component s ON s.standard_component_id = c.standard_component_id
+        AND (s.flag_no, s.group_no, s.group_element_no, s.field_no) = (d.flag_no, d.group_no, d.group_element_no, d.field_no)
+    WHERE d.component_id = component
+    UNION ALL
+    SELECT c.id, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.text_data, s.numeric_data, s.logical_data, s.html_data,
+           f.type, 'tdb_data_standard_component'::text, true, s.text_data, s.numeric_data, s.logical_data
+    FROM tdb_component c
+    JOIN tdb_data_standard_component s ON s.standard_component_id = c.standard_component_id
+    LEFT JOIN tdb_field f ON (f.flag_no, f.group_no, f.group_element_no, f.field_no) = (s.flag_no, s.group_no, s.group_element_no, s.field_no)
+    WHERE c.id = component AND NOT EXISTS (SELECT 1 FROM tdb_data_component d WHERE d.component_id = c.id
+        AND (d.flag_no, d.group_no, d.group_element_no, d.field_no) = (s.flag_no, s.group_no, s.group_element_no, s.field_no)) $$;
+
+-- Data-sheet copies: the whole sheet of one component, standard component or system replaces another's
+-- (TdbComponent.Copy and CopySpesificationFrom, TdbStandardComponent/TdbSystem.CopySpesificationFrom); one field of a
+-- component onto another (TdbListWindow's field copy), a field the source lacks removed from the target.
+CREATE FUNCTION tdb_copy_component_spesification(from_component integer, to_component integer) RETURNS boolean AS $$
+BEGIN
+    DELETE FROM tdb_data_component WHERE component_id = to_component;
+    INSERT INTO tdb_data_component (component_id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
+    SELECT to_component, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+    FROM tdb_data_component WHERE component_id = from_component;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+CREATE FUNCTION tdb_copy_component(from_component integer, to_component integer) RETURNS boolean AS $$
+    SELECT tdb_copy_component_spesification(from_component, to_component) $$ LANGUAGE sql;
+
+CREATE FUNCTION tdb_copy_standard_component_spesification(from_standard integer, to_standard integer) RETURNS boolean AS $$
+BEGIN
+    DELETE FROM tdb_data_standard_component WHERE standard_component_id = to_standard;
+    INSERT INTO tdb_data_standard_component (standard_component_id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
+    SELECT to_standard, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+    FROM tdb_data_standard_component WHERE standard_component_id = from_standard;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+CREATE FUNCTION tdb_copy_system_spesification(from_system integer, to_system integer) RETURNS boolean AS $$
+BEGIN
+    DELETE FROM tdb_data_system WHERE system_id = to_system;
+    INSERT INTO tdb_data_system (system_id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
+    SELECT to_system, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+    FROM tdb_data_system WHERE system_id = from_system;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+CREATE FUNCTION tdb_copy_component_spesification_field(from_component integer, to_component integer, flag text, grp text, element text, field text)
+RETURNS boolean AS $$
+BEGIN
+    DELETE FROM tdb_data_component
+    WHERE component_id = to_component AND flag_no = flag AND group_no = grp AND group_element_no = element AND field_no = field;
+    INSERT INTO tdb_data_component (component_id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
+    SELECT to_component, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+    FROM tdb_data_component
+    WHERE component_id = from_component AND flag_no = flag AND group_no = grp AND group_element_no = element AND field_no = field;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- A component takes a standard component (its data and documents then come from the standard where it has none of
+-- its own), or leaves it; keep_data keeps the standard's values the component had none of as its own.
+CREATE FUNCTION tdb_make_standard(component integer, standard integer) RETURNS boolean AS $$
+    UPDATE tdb_component SET standard_component_id = standard WHERE id = component;
+    SELECT true $$ LANGUAGE sql;
+
+CREATE FUNCTION tdb_make_unique(component integer, keep_data boolean) RETURNS boolean AS $$
+BEGIN
+    IF keep_data THEN
+        INSERT INTO tdb_data_component (component_id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
+        SELECT component_id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+        FROM tdb_component_data(component) WHERE tablename = 'tdb_data_standard_component';
+    END IF;
+    UPDATE tdb_component SET standard_component_id = NULL WHERE id = component;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- What a maintenance routine is used for: the numbers of its systems and components, joined by ", ".
+CREATE FUNCTION tdb_get_maintenance_used(maintenance integer) RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT string_agg(n, ', ' ORDER BY n) FROM (
+        SELECT s.system_number AS n FROM tdb_maintenance_system m JOIN tdb_system s ON s.id = m.system_id WHERE m.maintenance_id = maintenance
+        UNION ALL
+        SELECT c.component_number FROM tdb_maintenance_component m JOIN tdb_component c ON c.id = m.component_id WHERE m.maintenance_id = maintenance) u $$;
+
+-- The documents of each item, with the map they are linked by (a component's own and its standard component's), for
+-- the file functions below.
+CREATE VIEW tdb_item_file AS
+    SELECT 'system'::text AS item_type, m.system_id AS item_id, s.project_id, m.fileid, 'tdb_system_file_map'::text AS table_name
+    FROM tdb_system_file_map m JOIN tdb_system s ON s.id = m.system_id
+    UNION ALL
+    SELECT 'component', m.component_id, c.project_id, m.fileid, 'tdb_component_file_map'
+    FROM tdb_component_file_map m JOIN tdb_component c ON c.id = m.component_id
+    UNION ALL
+    SELECT 'component', c.id, c.project_id, m.fileid, 'tdb_standard_component_file_map'
+    FROM tdb_standard_component_file_map m JOIN tdb_component c ON c.standard_component_id = m.component_id
+    UNION ALL
+    SELECT 'standard_component', m.component_id, NULL, m.fileid, 'tdb_standard_component_file_map'
+    FROM tdb_standard_component_file_map m;
+
+-- Per component (system) of a project that has documents, how many (TdbGetContractsFactory, the classification
+-- factories, MidafenExcelExporter); a folder (not null or 0) counts only the documents in it.
+CREATE FUNCTION tdb_component_file_count(project text, folder integer) RETURNS TABLE (item_id integer, file_count integer) LANGUAGE sql STABLE AS $$
+    SELECT i.item_id, count(*)::integer FROM tdb_item_file i
+    WHERE i.item_type = 'component' AND i.project_id = project
+      AND (COALESCE(folder, 0) = 0 OR EXISTS (SELECT 1 FROM tdb_folder_file_map f WHERE f.fileid = i.fileid AND f.folder_id = folder))
+    GROUP BY i.item_id $$;
+
+CREATE FUNCTION tdb_system_file_count(project text, folder integer) RETURNS TABLE (item_id integer, file_count integer) LANGUAGE sql STABLE AS $$
+    SELECT i.item_id, count(*)::integer FROM tdb_item_file i
+    WHERE i.item_type = 'system' AND i.project_id = project
+      AND (COALESCE(folder, 0) = 0 OR EXISTS (SELECT 1 FROM tdb_folder_file_map f WHERE f.fileid = i.fileid AND f.folder_id = folder))
+    GROUP BY i.item_id $$;
+
+-- The document rows the file lists load (003 FileRecord.Load's columns, with the uploader's names, and the map a row
+-- comes by): an item's documents (item type 'system', 'component' or 'standard_component'; the callers pass none, so a
+-- null type takes the item's documents of every kind), and a project's documents picked by kind ('systemFiles',
+-- 'componentFiles', 'allFiles'), component classification, folder, contract of the item ('ISNULL' for none) and system
+-- classification (the item's system's classification or its parent); empty, null or 0 limits nothing.
+CREATE FUNCTION tdb_get_file_records_for_id(project text, item integer, kind text)
+RETURNS TABLE (fileid integer, document_name text, document_type text, description text, size bigint, compressed_size bigint, revision bigint,
+               uploaded timestamp, uploaded_by text, updated timestamp, updated_by text, first_name text, last_name text, table_name text)
+LANGUAGE sql STABLE AS $$
+    SELECT DISTINCT ON (f.fileid) f.fileid, f.document_name, f.document_type, f.description, f.size, f.compressed_size, f.revision,
+           f.uploaded, f.uploaded_by, f.updated, f.updated_by, u.first_name, u.last_name, i.table_name
+    FROM tdb_item_file i JOIN tdb_file f ON f.fileid = i.fileid LEFT JOIN users u ON u.username = f.uploaded_by
+    WHERE i.item_id = item AND (COALESCE(kind, '') = '' OR i.item_type = kind)
+      AND (i.project_id IS NULL OR i.project_id = project)
+    ORDER BY f.fileid, i.table_name $$;
+
+CREATE FUNCTION tdb_get_file_records_from_meta(project text, file_types text, component_classification text, folder integer,
+                                               contract text, system_classification integer)
+RETURNS TABLE (fileid integer, document_name text, document_type text, description text, size bigint, compressed_size bigint, revision bigint,
+               uploaded timestamp, uploaded_by text, updated timestamp, updated_by text, first_name text, last_name text, table_name text)
+LANGUAGE sql STABLE AS $$
+    SELECT DISTINCT ON (f.fileid) f.fileid, f.document_name, f.document_type, f.description, f.size, f.compressed_size, f.revision,
+           f.uploaded, f.uploaded_by, f.updated, f.updated_by, u.first_name, u.last_name, i.table_name
+    FROM tdb_item_file i JOIN tdb_file f ON f.fileid = i.fileid LEFT JOIN users u ON u.username = f.uploaded_by
+    LEFT JOIN tdb_component c ON i.item_type = 'component' AND c.id = i.item_id
+    JOIN tdb_system s ON s.id = CASE WHEN i.item_type = 'system' THEN i.item_id ELSE c.system END
+    JOIN tdb_system_classification sc ON sc.id = s.classification_id
+    WHERE i.project_id = project
+      AND (file_types = 'allFiles' OR (file_types = 'systemFiles' AND i.item_type = 'system') OR (file_types = 'componentFiles' AND i.item_type = 'component'))
+      AND (COALESCE(component_classification, '') = '' OR c.classification = component_classification)
+      AND (COALESCE(folder, 0) = 0 OR EXISTS (SELECT 1 FROM tdb_folder_file_map m WHERE m.fileid = f.fileid AND m.folder_id = folder))
+      AND (COALESCE(contract, '') = ''
+           OR (contract = 'ISNULL' AND COALESCE(CASE WHEN i.item_type = 'system' THEN s.contract_no ELSE c.contract_no END, '') = '')
+           OR CASE WHEN i.item_type = 'system' THEN s.contract_no ELSE c.contract_no END = contract)
+      AND (COALESCE(system_classification, 0) = 0 OR system_classification IN (sc.id, sc.parent))
+    ORDER BY f.fileid, i.table_name $$;
+
+-- The depth of the system classification tree, 1 for top-level classifications only (MidafenExcelExporter).
+CREATE FUNCTION tdb_get_max_system_classification_depth() RETURNS integer LANGUAGE sql STABLE AS $$
+    WITH RECURSIVE t(id, depth) AS (
+        SELECT id, 1 FROM tdb_system_classification WHERE parent IS NULL
+        UNION ALL SELECT c.id, t.depth + 1 FROM t JOIN tdb_system_classification c ON c.parent = t.id)
+    SELECT COALESCE(max(depth), 1) FROM t $$;
