@@ -16,6 +16,7 @@ namespace Torvoza.Galtenix.Classes
     {
         public GetTdbFilesForComponentManager(DBItem oContainingItem, Project oProject) : base(__Usual.op_Implicit(oContainingItem), __Usual.op_Implicit(oProject))
         {
+            cTdbItemType = "component";
         }
 
 

@@ -14,6 +14,7 @@ namespace Torvoza.Galtenix.Classes
     {
         public GetTdbFilesForFolderManager(DBItem oContainingItem, Project oProject) : base(__Usual.op_Implicit(oContainingItem), __Usual.op_Implicit(oProject))
         {
+            cTdbItemType = "folder";
         }
 
 

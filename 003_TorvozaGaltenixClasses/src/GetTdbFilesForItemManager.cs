@@ -52,8 +52,8 @@ namespace Torvoza.Galtenix.Classes
             }
 
             // The parameter order must match the placeholders: project number twice (the edit
-            // check and the first function argument), then item ID and item type. cTdbItemType
-            // starts empty and nothing here sets it.
+            // check and the first function argument), then item ID and item type (each subclass
+            // sets cTdbItemType).
             oSQL = new SQLQuery(oProject.Connection,
                 @"SELECT f.*, can_user_edit_in_tdb_contract(t.contract_no, ?) AS editable, contr.no as contract_no, contr.no || ' - ' || contr.name as contract_text " +
                 @"FROM tdb_get_file_records_for_id(?,?,?) f " +

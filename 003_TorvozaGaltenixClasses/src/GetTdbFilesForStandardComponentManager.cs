@@ -14,6 +14,7 @@ namespace Torvoza.Galtenix.Classes
     {
         public GetTdbFilesForStandardComponentManager(DBItem oContainingItem, Project oProject) : base(__Usual.op_Implicit(oContainingItem), __Usual.op_Implicit(oProject))
         {
+            cTdbItemType = "standard_component";
         }
 
 

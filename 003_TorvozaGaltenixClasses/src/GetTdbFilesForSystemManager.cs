@@ -15,6 +15,7 @@ namespace Torvoza.Galtenix.Classes
     {
         public GetTdbFilesForSystemManager(DBItem oContainingItem, Project oProject) : base(__Usual.op_Implicit(oContainingItem), __Usual.op_Implicit(oProject))
         {
+            cTdbItemType = "system";
         }
 
 

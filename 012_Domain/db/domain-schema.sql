@@ -2734,8 +2734,8 @@ CREATE TABLE user_preference (
 -- Numbers: a system's number is its classification's number and its run number joined by "."; a component's number is
 -- its system's number, "-", its classification and its run number (the reading of TFM numbering, whose exact format
 -- the code does not show). A row saved without a run number gets the next free one (1, 2, ...) among the systems of
--- the classification in the project, or the components of the classification in the system. A changed system number
--- renumbers the system's components.
+-- the classification in the project, or the components of the classification in the system. A changed classification
+-- number renumbers its systems, a changed system number the system's components.
 CREATE FUNCTION tdb_system_number() RETURNS trigger LANGUAGE plpgsql AS $$
 BEGIN
     IF COALESCE(NEW.no, '') = '' THEN
@@ -2767,6 +2767,15 @@ BEGIN
 END $$;
 CREATE TRIGGER tdb_system_renumber_components AFTER UPDATE ON tdb_system FOR EACH ROW EXECUTE PROCEDURE tdb_system_renumber_components();
 
+CREATE FUNCTION tdb_system_classification_renumber_systems() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    IF NEW.system_number IS DISTINCT FROM OLD.system_number THEN
+        UPDATE tdb_system SET no = no WHERE classification_id = NEW.id;
+    END IF;
+    RETURN NULL;
+END $$;
+CREATE TRIGGER tdb_system_classification_renumber_systems AFTER UPDATE ON tdb_system_classification FOR EACH ROW EXECUTE PROCEDURE tdb_system_classification_renumber_systems();
+
 -- Whether the user may edit an item of a contract: a user limited to some contracts of the project (rows in
 -- tdb_contract_user_map) only those, any other user every item.
 CREATE FUNCTION can_user_edit_in_tdb_contract(contract text, project text) RETURNS boolean LANGUAGE sql STABLE AS $$
@@ -2777,6 +2786,12 @@ CREATE FUNCTION can_user_edit_in_tdb_contract(contract text, project text) RETUR
 CREATE FUNCTION get_tdb_contract_user_rights(user_name text) RETURNS text LANGUAGE sql STABLE AS $$
     SELECT string_agg(project_id || ': ' || contract_no, ', ' ORDER BY project_id, contract_no)
     FROM tdb_contract_user_map WHERE username = user_name $$;
+
+-- The user list's query (014 galteNix's users window) reads the tender groups a user is limited to beside the
+-- contracts, in the same form (tendergroup_user_map; tender group numbers and names as tendergroup_name gives them).
+CREATE OR REPLACE FUNCTION get_tendergroup_user_rights(user_name text) RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT string_agg(tendergroup_name(tendergroup_id), ', ' ORDER BY tendergroup_id)
+    FROM tendergroup_user_map WHERE username = user_name $$;
 
 -- The rows the system and component lists load (TdbSystem.Load, TdbComponent.Load; the columns of TdbManager's list
 -- queries), which tdb_systems and tdb_components return.
@@ -2922,8 +2937,8 @@ CREATE FUNCTION tdb_get_maintenance_used(maintenance integer) RETURNS text LANGU
         UNION ALL
         SELECT c.component_number FROM tdb_maintenance_component m JOIN tdb_component c ON c.id = m.component_id WHERE m.maintenance_id = maintenance) u $$;
 
--- The documents of each item, with the map they are linked by (a component's own and its standard component's), for
--- the file functions below.
+-- The documents of each item (and folder), with the map they are linked by (a component's own and its standard
+-- component's), for the file functions below.
 CREATE VIEW tdb_item_file AS
     SELECT 'system'::text AS item_type, m.system_id AS item_id, s.project_id, m.fileid, 'tdb_system_file_map'::text AS table_name
     FROM tdb_system_file_map m JOIN tdb_system s ON s.id = m.system_id
@@ -2935,7 +2950,10 @@ CREATE VIEW tdb_item_file AS
     FROM tdb_standard_component_file_map m JOIN tdb_component c ON c.standard_component_id = m.component_id
     UNION ALL
     SELECT 'standard_component', m.component_id, NULL, m.fileid, 'tdb_standard_component_file_map'
-    FROM tdb_standard_component_file_map m;
+    FROM tdb_standard_component_file_map m
+    UNION ALL
+    SELECT 'folder', m.folder_id, f.project_id, m.fileid, 'tdb_folder_file_map'
+    FROM tdb_folder_file_map m JOIN tdb_file_folder f ON f.folder_id = m.folder_id;
 
 -- Per component (system) of a project that has documents, how many (TdbGetContractsFactory, the classification
 -- factories, MidafenExcelExporter); a folder (not null or 0) counts only the documents in it.
@@ -2952,8 +2970,8 @@ CREATE FUNCTION tdb_system_file_count(project text, folder integer) RETURNS TABL
     GROUP BY i.item_id $$;
 
 -- The document rows the file lists load (003 FileRecord.Load's columns, with the uploader's names, and the map a row
--- comes by): an item's documents (item type 'system', 'component' or 'standard_component'; the callers pass none, so a
--- null type takes the item's documents of every kind), and a project's documents picked by kind ('systemFiles',
+-- comes by): an item's documents (item type 'system', 'component', 'standard_component' or 'folder', as the
+-- GetTdbFilesFor*Manager classes name their item; no type takes every kind), and a project's documents picked by kind ('systemFiles',
 -- 'componentFiles', 'allFiles'), component classification, folder, contract of the item ('ISNULL' for none) and system
 -- classification (the item's system's classification or its parent); empty, null or 0 limits nothing.
 CREATE FUNCTION tdb_get_file_records_for_id(project text, item integer, kind text)
