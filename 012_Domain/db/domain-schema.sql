@@ -3012,3 +3012,79 @@ CREATE FUNCTION tdb_get_max_system_classification_depth() RETURNS integer LANGUA
         SELECT id, 1 FROM tdb_system_classification WHERE parent IS NULL
         UNION ALL SELECT c.id, t.depth + 1 FROM t JOIN tdb_system_classification c ON c.parent = t.id)
     SELECT COALESCE(max(depth), 1) FROM t $$;
+
+-- What the Midafen reports read (009 MidafenSystemOrComponentMapper, its data mapper and MidafenDocumentInfoMapper):
+-- one row per system classification used in a project, system and component, keyed by unique_id
+-- ('classification_<id>_<project>', 'system_<id>', 'component_<id>'); their data-sheet values under the same key (a
+-- component's as tdb_component_data gives them); and one row per document of a system or component with the item's
+-- fields, the document's, and its folders' paths (names from the top folder joined by '/'; several folders by ', ').
+CREATE VIEW tdb_export_view AS
+SELECT 'classification_' || sc.id || '_' || p.project_id AS unique_id, NULL::text AS location, sc.system_number AS sys_class,
+       NULL::text AS sys_number, NULL::text AS comp_class, NULL::text AS comp_number, NULL::text AS typeunique, sc.system_number AS number,
+       sc.name AS item_name, sc.description, NULL::text AS location_description, NULL::integer AS quantity, NULL::text AS quantity_unit,
+       NULL::integer AS room_id, NULL::text AS responsibility, NULL::text AS contract_no, NULL::text AS contract_name, NULL::text AS ns3420_code,
+       NULL::text AS ns3420_text, NULL::text AS status, NULL::text AS standard_comp_name, p.project_id, NULL::text AS product_name,
+       NULL::text AS alternative_no, NULL::text AS manufacturer_name, NULL::text AS supplier_name, NULL::text AS manufacturer_org_no,
+       NULL::text AS supplier_org_no, NULL::integer AS system_id, sc.id AS classification_id, NULL::integer AS component_id,
+       NULL::integer AS standard_component_id
+FROM tdb_system_classification sc JOIN (SELECT DISTINCT classification_id, project_id FROM tdb_system) p ON p.classification_id = sc.id
+UNION ALL
+SELECT 'system_' || s.id, s.location, sc.system_number, s.no, NULL, NULL, NULL, s.system_number, s.name, s.description, s.location_description,
+       NULL, NULL, s.room_id, s.responsibility, s.contract_no, contr.name, s.ns3420_code, s.ns3420_text, s.status, NULL, s.project_id, NULL, NULL,
+       m.name, sup.name, m.organization_no, sup.organization_no, s.id, NULL, NULL, NULL
+FROM tdb_system s JOIN tdb_system_classification sc ON sc.id = s.classification_id
+LEFT JOIN tdb_contract contr ON contr.no = s.contract_no AND contr.project_id = s.project_id
+LEFT JOIN supplier m ON m.supplier_id = s.manufacturer LEFT JOIN supplier sup ON sup.supplier_id = s.supplier
+UNION ALL
+SELECT 'component_' || c.id, s.location, sc.system_number, s.no, c.classification, c.no, CASE WHEN NOT c.is_unique THEN 'T' ELSE '' END,
+       c.component_number, c.name, c.description, c.location_description, c.quantity, c.quantity_unit, c.room_id, c.responsibility, c.contract_no,
+       contr.name, c.ns3420_code, c.ns3420_text, c.status, std.name, c.project_id, COALESCE(c.product_name, std.product_name),
+       COALESCE(c.alternative_no, std.alternative_no), COALESCE(m.name, std_m.name), COALESCE(sup.name, std_sup.name),
+       COALESCE(m.organization_no, std_m.organization_no), COALESCE(sup.organization_no, std_sup.organization_no), NULL, NULL, c.id, c.standard_component_id
+FROM tdb_component c JOIN tdb_system s ON s.id = c.system JOIN tdb_system_classification sc ON sc.id = s.classification_id
+LEFT JOIN tdb_contract contr ON contr.no = c.contract_no AND contr.project_id = c.project_id
+LEFT JOIN tdb_standard_component std ON std.id = c.standard_component_id
+LEFT JOIN supplier m ON m.supplier_id = c.manufacturer LEFT JOIN supplier sup ON sup.supplier_id = c.supplier
+LEFT JOIN supplier std_m ON std_m.supplier_id = std.manufacturer LEFT JOIN supplier std_sup ON std_sup.supplier_id = std.supplier;
+
+CREATE VIEW tdb_export_dyn_gui_view AS
+SELECT 'system_' || system_id AS id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data FROM tdb_data_system
+UNION ALL
+SELECT 'component_' || c.id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.text_data, d.numeric_data, d.logical_data, d.html_data
+FROM tdb_component c, tdb_component_data(c.id) d;
+
+CREATE VIEW tdb_file_folder_path AS
+WITH RECURSIVE p(folder_id, path) AS (
+    SELECT folder_id, name FROM tdb_file_folder WHERE parent_folder IS NULL OR parent_folder = 0
+    UNION ALL SELECT f.folder_id, p.path || '/' || f.name FROM p JOIN tdb_file_folder f ON f.parent_folder = p.folder_id)
+SELECT folder_id, path FROM p;
+
+CREATE VIEW tdb_document_export_view AS
+SELECT i.fileid, COALESCE(s.system_number, c.component_number) AS number, COALESCE(s.name, c.name) AS name,
+       COALESCE(s.description, c.description) AS description, COALESCE(s.contract_no, c.contract_no) AS contract_no,
+       COALESCE(s.responsibility, c.responsibility) AS responsibility, COALESCE(s.status, c.status) AS status, f.document_name, f.size,
+       f.updated_by, f.updated, f.contract_no AS document_contract_no,
+       (SELECT string_agg(fp.path, ', ' ORDER BY fp.path) FROM tdb_folder_file_map m JOIN tdb_file_folder_path fp ON fp.folder_id = m.folder_id
+        WHERE m.fileid = f.fileid) AS tdb_file_folder_path,
+       (SELECT string_agg(fp.path || '/' || f.document_name, ', ' ORDER BY fp.path) FROM tdb_folder_file_map m
+        JOIN tdb_file_folder_path fp ON fp.folder_id = m.folder_id WHERE m.fileid = f.fileid) AS file_path,
+       i.project_id
+FROM tdb_item_file i JOIN tdb_file f ON f.fileid = i.fileid
+LEFT JOIN tdb_system s ON i.item_type = 'system' AND s.id = i.item_id
+LEFT JOIN tdb_component c ON i.item_type = 'component' AND c.id = i.item_id
+WHERE i.item_type IN ('system', 'component');
+
+-- The advanced search's data-sheet fields (021 TdbSearchDynDataAttribute, swapped in by TdbManager's searches): each
+-- component's (system's) value of one field in a project, a component's own or else its standard component's; both
+-- give the item's id as component_id, the column the search joins on.
+CREATE FUNCTION get_all_tdb_comp_data_in_project(flag text, grp text, element text, field text, project text)
+RETURNS TABLE (component_id integer, text_data text, numeric_data numeric, logical_data boolean, html_data text) LANGUAGE sql STABLE AS $$
+    SELECT c.id, d.text_data, d.numeric_data, d.logical_data, d.html_data
+    FROM tdb_component c, tdb_component_data(c.id) d
+    WHERE c.project_id = project AND d.flag_no = flag AND d.group_no = grp AND d.group_element_no = element AND d.field_no = field $$;
+
+CREATE FUNCTION get_all_tdb_sys_data_in_project(flag text, grp text, element text, field text, project text)
+RETURNS TABLE (component_id integer, text_data text, numeric_data numeric, logical_data boolean, html_data text) LANGUAGE sql STABLE AS $$
+    SELECT s.id, d.text_data, d.numeric_data, d.logical_data, d.html_data
+    FROM tdb_system s JOIN tdb_data_system d ON d.system_id = s.id
+    WHERE s.project_id = project AND d.flag_no = flag AND d.group_no = grp AND d.group_element_no = element AND d.field_no = field $$;
