@@ -3017,7 +3017,8 @@ CREATE FUNCTION tdb_get_max_system_classification_depth() RETURNS integer LANGUA
 -- one row per system classification used in a project, system and component, keyed by unique_id
 -- ('classification_<id>_<project>', 'system_<id>', 'component_<id>'); their data-sheet values under the same key (a
 -- component's as tdb_component_data gives them); and one row per document of a system or component with the item's
--- fields, the document's, and its folders' paths (names from the top folder joined by '/'; several folders by ', ').
+-- fields, the document's, and its folders' paths (tdb_file_folder_path: names from the top folder joined by '/', as
+-- the IFC document writer reads them too; several folders joined by ', ').
 CREATE VIEW tdb_export_view AS
 SELECT 'classification_' || sc.id || '_' || p.project_id AS unique_id, NULL::text AS location, sc.system_number AS sys_class,
        NULL::text AS sys_number, NULL::text AS comp_class, NULL::text AS comp_number, NULL::text AS typeunique, sc.system_number AS number,
@@ -3053,21 +3054,21 @@ UNION ALL
 SELECT 'component_' || c.id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.text_data, d.numeric_data, d.logical_data, d.html_data
 FROM tdb_component c, tdb_component_data(c.id) d;
 
-CREATE VIEW tdb_file_folder_path AS
-WITH RECURSIVE p(folder_id, path) AS (
-    SELECT folder_id, name FROM tdb_file_folder WHERE parent_folder IS NULL OR parent_folder = 0
-    UNION ALL SELECT f.folder_id, p.path || '/' || f.name FROM p JOIN tdb_file_folder f ON f.parent_folder = p.folder_id)
-SELECT folder_id, path FROM p;
+CREATE FUNCTION tdb_file_folder_path(folder integer) RETURNS text LANGUAGE sql STABLE AS $$
+    WITH RECURSIVE up(folder_id, parent_folder, name, depth) AS (
+        SELECT folder_id, parent_folder, name, 0 FROM tdb_file_folder WHERE folder_id = folder
+        UNION ALL SELECT f.folder_id, f.parent_folder, f.name, up.depth + 1 FROM up JOIN tdb_file_folder f ON f.folder_id = up.parent_folder)
+    SELECT string_agg(name, '/' ORDER BY depth DESC) FROM up $$;
 
 CREATE VIEW tdb_document_export_view AS
 SELECT i.fileid, COALESCE(s.system_number, c.component_number) AS number, COALESCE(s.name, c.name) AS name,
        COALESCE(s.description, c.description) AS description, COALESCE(s.contract_no, c.contract_no) AS contract_no,
        COALESCE(s.responsibility, c.responsibility) AS responsibility, COALESCE(s.status, c.status) AS status, f.document_name, f.size,
        f.updated_by, f.updated, f.contract_no AS document_contract_no,
-       (SELECT string_agg(fp.path, ', ' ORDER BY fp.path) FROM tdb_folder_file_map m JOIN tdb_file_folder_path fp ON fp.folder_id = m.folder_id
+       (SELECT string_agg(tdb_file_folder_path(m.folder_id), ', ' ORDER BY m.folder_id) FROM tdb_folder_file_map m
         WHERE m.fileid = f.fileid) AS tdb_file_folder_path,
-       (SELECT string_agg(fp.path || '/' || f.document_name, ', ' ORDER BY fp.path) FROM tdb_folder_file_map m
-        JOIN tdb_file_folder_path fp ON fp.folder_id = m.folder_id WHERE m.fileid = f.fileid) AS file_path,
+       (SELECT string_agg(tdb_file_folder_path(m.folder_id) || '/' || f.document_name, ', ' ORDER BY m.folder_id) FROM tdb_folder_file_map m
+        WHERE m.fileid = f.fileid) AS file_path,
        i.project_id
 FROM tdb_item_file i JOIN tdb_file f ON f.fileid = i.fileid
 LEFT JOIN tdb_system s ON i.item_type = 'system' AND s.id = i.item_id

@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Metadata;
+using System.Reflection.PortableExecutable;
+using System.Text.RegularExpressions;
+using Galtenix.Tests.DataTemplates;
+using Galtenix.Tests.Infrastructure;
+using Npgsql;
+using Torvoza.Galtenix.Library;
+using Xunit;
+
+namespace Galtenix.Tests.Vulcan
+{
+    // D18: the Midafen/TDB windows (TdbViewWindow over 003 TdbManager, the Tdb* classes, 021's lists and maintenance
+    // windows, 060's Midafen dialogs and writers, 062/050's import) read and write the tdb_* tables and functions of the
+    // domain schema. Under Mono the path stops at those classes (they hold a Project, whose ProjectBase has a WPF field),
+    // so their SQL texts are read from the compiled code and run against the domain schema (server of GALTENIX_TEST_PG).
+    public class VoTdbSqlTests
+    {
+        private static readonly string[] Assemblies = { "CsLibrary", "Galtenix", "Vo.ProjectLibrary", "Torvoza.Galtenix", "Desktop.Reports", "SYVARO", "Integration.IFCImport.Systems", "Domain" };
+
+        [Fact]
+        public void The_compiled_TDB_statements_find_their_tables_columns_and_functions()
+        {
+            // Every statement text naming a tdb_ table or function, parameters as NULL, explained (nothing runs). Texts
+            // that are pieces of a statement the code puts together fail to parse and are left out; a name the schema
+            // lacks fails as an undefined table, column or function.
+            var statements = TdbTexts().Where(t => Regex.IsMatch(t, @"^\s*(SELECT|INSERT|UPDATE|DELETE)\b", RegexOptions.IgnoreCase)).ToList();
+            var failures = new List<string>();
+            var explained = 0;
+            WithDatabase((vo, connection) =>
+            {
+                foreach (var text in statements)
+                {
+                    // A text that ends in an open condition or list is closed.
+                    var sql = "EXPLAIN " + Regex.Replace(Regex.Replace(text.Replace("?", "NULL").Replace("{0}", "TRUE").TrimEnd(' ', ';', '\n', '\r'),
+                        @"(WHERE|AND)\s*\($", "$1 (TRUE)"), @"\bIN\s*\($", "IN (NULL)");
+                    try
+                    {
+                        using (var command = new NpgsqlCommand(sql, connection))
+                            command.ExecuteNonQuery();
+                        explained++;
+                    }
+                    catch (PostgresException e) when (e.SqlState == "42P01" || e.SqlState == "42703" || e.SqlState == "42883")
+                    {
+                        if (!e.MessageText.StartsWith("missing FROM-clause entry"))
+                            failures.Add(e.MessageText + ": " + text);
+                    }
+                    catch (PostgresException)
+                    {
+                    }
+                }
+            });
+
+            Assert.Empty(failures);
+            Assert.True(explained > 90, explained + " of " + statements.Count + " statements explained");
+        }
+
+        [Fact]
+        public void A_saved_system_and_component_are_numbered_and_listed_under_their_classification()
+        {
+            WithDatabase((vo, connection) =>
+            {
+                // TdbSystem.Save / TdbComponent.Save: ids from the sequences, inserted without run numbers.
+                Run(connection, "INSERT INTO tdb_system_classification (id, parent, name, system_number) VALUES (1, NULL, 'Ventilation', '360'), (2, 1, 'Supply air', '361');" +
+                    "INSERT INTO tdb_component_classification (classification, name) VALUES ('JV', 'Fan');" +
+                    "INSERT INTO tdb_contract (project_id, no, name) VALUES ('P1', 'K1', 'HVAC');");
+                var system = Insert(vo, connection, "TdbSystem", "tdb_system_id_seq", 2, "P1", "Unit 1", null, null, null, null, null, null, "K1", null, null, null, null, null, null, null, null, null);
+                var component = Insert(vo, connection, "TdbComponent", "tdb_component_id_seq", null, "JV", system, "Fan 1", null, null, 1, null, true, null, null, null, "K1", null, null, null, null, "P1", null, null, null, null, null);
+                Run(connection, "INSERT INTO tdb_file (fileid, document_name, project_id) VALUES (7, 'fan.pdf', 'P1'); INSERT INTO tdb_component_file_map VALUES (7, " + component + ");");
+
+                // The system tree's systems of a classification (TdbSystemLevelItemFactory.Query, unfiltered).
+                var tree = string.Concat(CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.TdbSystemLevelItemFactory", "get_Query", (m, il, i) => true)
+                    .Where(t => t.Length > 1 && !t.Contains("ILIKE")));
+                var systems = Rows(vo, tree, "P1", 2);
+                Assert.Equal(("361.1", "361", "K1 - HVAC", true), ((string)systems.Single()["system_number"], (string)systems.Single()["classification_number"], (string)systems.Single()["contract_text"], (bool)systems.Single()["editable"]));
+
+                // The list of the top classification with the ones below it (TdbManager.GetComponentsByClassification).
+                var components = Rows(vo, Sql("TdbManager", "GetComponentsByClassification", "SELECT"), 1, "P1", "", true);
+                Assert.Equal(("361.1-JV1", "Fan", 1), ((string)components.Single()["component_number"], (string)components.Single()["classification_name"], (int)components.Single()["document_count"]));
+                Assert.Empty(Rows(vo, Sql("TdbManager", "GetComponentsByClassification", "SELECT"), 1, "P1", "", false));
+
+                // A user limited to another contract may no longer edit them.
+                Run(connection, "INSERT INTO tdb_contract_user_map VALUES ('P1', 'K2', current_user)");
+                Assert.False((bool)Rows(vo, tree, "P1", 2).Single()["editable"]);
+            });
+        }
+
+        // Runs the insert of a Tdb class's Save with the id it takes from the sequence first; returns the id.
+        private static int Insert(Torvoza.Galtenix.SQL.cSQLConnection vo, NpgsqlConnection connection, string className, string sequence, params object[] values)
+        {
+            int id;
+            using (var command = new NpgsqlCommand("SELECT nextval('" + sequence + "')", connection))
+                id = Convert.ToInt32(command.ExecuteScalar());
+            var insert = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes." + className, "Save", (m, il, i) => true).Single(t => t.StartsWith("INSERT"));
+            Assert.True(CSQLQuery.ExecuteNoneQuery(vo, insert, new object[] { id }.Concat(values).ToArray()), insert);
+            return id;
+        }
+
+        private static string Sql(string className, string methodName, string start) =>
+            CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes." + className, methodName, (m, il, i) => true).Single(t => t.StartsWith(start));
+
+        private static List<Dictionary<string, object>> Rows(Torvoza.Galtenix.SQL.cSQLConnection vo, string sql, params object[] values)
+        {
+            var query = CSQLQuery.ExecuteQuery(vo, sql, values);
+            Assert.True(query.Success, sql);
+            var rows = new List<Dictionary<string, object>>();
+            for (; !query.EOF; query.Skip(1))
+            {
+                rows.Add(Enumerable.Range(1, query.FCount).ToDictionary(n => query.FieldName(n), n => query.FieldGetObject(n)));
+            }
+
+            return rows;
+        }
+
+        private static void Run(NpgsqlConnection connection, string sql)
+        {
+            using (var command = new NpgsqlCommand(sql, connection))
+                command.ExecuteNonQuery();
+        }
+
+        // The strings of the TDB code's assemblies that name a tdb_ table or function.
+        private static List<string> TdbTexts()
+        {
+            var texts = new List<string>();
+            foreach (var assembly in Assemblies)
+            {
+                foreach (var type in TypeNames(assembly))
+                {
+                    texts.AddRange(CompiledCode.Strings(assembly, type, null, (m, il, i) => true).Where(t => Regex.IsMatch(t, @"\btdb_[a-z_]+|_tdb_")));
+                }
+            }
+
+            return texts.Distinct().ToList();
+        }
+
+        // The namespace-qualified names of an assembly's types that stand once under their name.
+        private static IEnumerable<string> TypeNames(string assembly)
+        {
+            using (var pe = new PEReader(File.OpenRead(Assembly.Load(assembly).Location)))
+            {
+                var metadata = pe.GetMetadataReader();
+                return metadata.TypeDefinitions.Select(metadata.GetTypeDefinition).Where(t => !t.Namespace.IsNil)
+                    .Select(t => metadata.GetString(t.Namespace) + "." + metadata.GetString(t.Name))
+                    .GroupBy(n => n).Where(g => g.Count() == 1).Select(g => g.Key).ToList();
+            }
+        }
+
+        private static void WithDatabase(Action<Torvoza.Galtenix.SQL.cSQLConnection, NpgsqlConnection> test)
+        {
+            // The domain schema (WithOwnDatabase) and the ORM's own tables (data_type, which the IFC writers join).
+            TestDatabase.WithOwnDatabase("vo_tdb_", _ => File.ReadAllText(Path.Combine(CompiledCode.RepositoryRoot(), "044_Infrastructure", "db", "schema.sql")), (server, password) =>
+            {
+                var vo = new Torvoza.Galtenix.SQL.cSQLConnection();
+                Assert.True(vo.ConnectAllParams(string.Empty, server.Username, password, server.Host, server.Port, server.Database));
+                try
+                {
+                    using (var connection = new NpgsqlConnection(server.ConnectionString))
+                    {
+                        connection.Open();
+                        test(vo, connection);
+                    }
+                }
+                finally
+                {
+                    vo.Close();
+                }
+            });
+        }
+    }
+}
