@@ -6,8 +6,6 @@ public class TdbDataWindow : Vo.ProjectLibrary.FlatFlagWindow {
 	/// technical data ("spec"), drawn one under the other; the kinds set their field data manager and type filter.
 	/// </summary>
 	public TdbDataWindow(params Vulcan.__Usual[] args) : base(args) {
-		oProject = (Project)Vulcan.__Usual.ToObject(args[1]);
-		oProperties = new Vo.ProjectLibrary.FlatFlagWindowProperties();
 		aFlagCaches = new Vulcan.__Array(new Vulcan.__Usual[0]);
 		Domain.DynGui.WindowCache oWindowCache = oProject.MidafenWindowCache;
 		if (oWindowCache != null) {

@@ -102,7 +102,7 @@ namespace Squirrel
 				{
 					var target = Path.Combine(PackagesDirectory, Path.GetFileName(releases[i].Filename));
 					if (IsHttp)
-						new WebClient().DownloadFile(updateUrlOrPath.TrimEnd('/') + "/" + releases[i].Filename, target);
+						using (var client = new WebClient()) client.DownloadFile(updateUrlOrPath.TrimEnd('/') + "/" + releases[i].Filename, target);
 					else
 						File.Copy(Path.Combine(updateUrlOrPath, releases[i].Filename), target, true);
 					progress?.Invoke((i + 1) * 100 / releases.Count);

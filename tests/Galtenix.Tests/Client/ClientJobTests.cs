@@ -25,7 +25,9 @@ namespace Galtenix.Tests.Client
 
         // D2: the start's updater (App.InitializeUpdateManager) is on when asked for, and its background update
         // run reads the update location's RELEASES list and reports the newest release above the installed one
-        // (the install folder's packages\RELEASES) to the status query. (BeginCheckForUpdates, which starts that
+        // (the install folder's packages\RELEASES) to the status query; the run fetches that release's package into
+        // the install folder's packages, unpacks it as the version's app folder and records it, so the next check
+        // finds nothing newer. (BeginCheckForUpdates, which starts that
         // run, first reads the install folder's access rules: Mono has none, PlatformNotSupportedException; the
         // run is started here.)
         [Fact]
@@ -34,7 +36,11 @@ namespace Galtenix.Tests.Client
             var location = Path.Combine(Path.GetTempPath(), "galtenix-updates-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(location, "galteNix", "packages"));
             System.IO.File.WriteAllText(Path.Combine(location, "RELEASES"), "0A1B galteNix-1.4.0-full.nupkg 100\n0A1C galteNix-1.5.2-full.nupkg 100\n");
-            using (var package = new Ionic.Zip.ZipFile()) package.Save(Path.Combine(location, "galteNix-1.5.2-full.nupkg"));
+            using (var package = new Ionic.Zip.ZipFile())
+            {
+                package.AddEntry("lib/net45/galteNix.exe", "version 1.5.2");
+                package.Save(Path.Combine(location, "galteNix-1.5.2-full.nupkg"));
+            }
             System.IO.File.WriteAllText(Path.Combine(location, "galteNix", "packages", "RELEASES"), "0A1B galteNix-1.4.0-full.nupkg 100\n");
             var updaterType = ClientAssembly.GetType("Galtenix.Client.AppUpdater", true);
             var queryType = ClientAssembly.GetType("Galtenix.Client.AppUpdateQueryUpdateStatusEvent", true);
@@ -52,6 +58,9 @@ namespace Galtenix.Tests.Client
                 Assert.False((bool)queryType.GetProperty("UpdateInProgress").GetValue(query));
                 Assert.Equal("NewVersionAvailable", queryType.GetProperty("Status").GetValue(query).ToString());
                 Assert.Equal("1.5.2", queryType.GetProperty("UpdateResult").GetValue(query));
+                Assert.True(System.IO.File.Exists(Path.Combine(location, "galteNix", "packages", "galteNix-1.5.2-full.nupkg")));
+                Assert.Equal("version 1.5.2", System.IO.File.ReadAllText(Path.Combine(location, "galteNix", "app-1.5.2", "galteNix.exe")));
+                Assert.Empty(new Squirrel.UpdateManager(location, "galteNix", location).CheckForUpdate().Result.ReleasesToApply);
             }
             finally
             {

@@ -25,7 +25,7 @@ namespace Galtenix.Tests.Revit
                 foreach (var version in new[] { "2019", "2021" })
                 {
                     Directory.CreateDirectory(Path.Combine(root, version));
-                    using (var key = products.CreateSubKey(version))
+                    using (var key = products.CreateSubKey(Path.GetFileName(root) + version))
                     {
                         key.SetValue("Name", "Autodesk Revit " + version);
                         key.SetValue("Version", version);
@@ -48,7 +48,11 @@ namespace Galtenix.Tests.Revit
             {
                 AppDomain.Unload(domain);
                 products.Dispose();
-                Registry.CurrentUser.DeleteSubKeyTree(@"Software\galtenix\RevitProducts");
+                using (var list = Registry.CurrentUser.OpenSubKey(@"Software\galtenix\RevitProducts", true))
+                {
+                    foreach (var version in new[] { "2019", "2021" })
+                        list.DeleteSubKeyTree(Path.GetFileName(root) + version, false);
+                }
                 Directory.Delete(root, true);
             }
         }

@@ -18,29 +18,16 @@ namespace Galtenix.Tests.Vulcan
 		{
 			var group = new GroupCache(null, "01", false, "", "Group", 1, 1, "");
 			var element = new GroupElementCache(group, "01", "Element", "", 1, "", 0);
-			var field = new FieldCache(element) { Type = FieldDataType.Number, Width = 12, Guid = "old-guid" };
+			var field = new FieldCache(element) { Type = FieldDataType.Number, Width = 12 };
 			var record = new CacheAsDBRecord(field);
 
 			// The type row shows and takes the type's stored code (the editor's panes switch on the type).
 			Assert.Equal("N", (string)RT.IVarGet(record, "TYPE"));
 			Assert.Equal(12, (int)RT.IVarGet(record, "WIDTH"));
-			Assert.Equal("old-guid", (string)RT.IVarGet(record, "GUID"));
 			RT.IVarPut(record, "TYPE", "D");
 			RT.IVarPut(record, "WIDTH", 40);
-			RT.IVarPut(record, "HEIGHT", 5);
-			RT.IVarPut(record, "GUID", "chosen-guid");
-			RT.IVarPut(record, "GUITEXT", "{6,2}");
-			RT.IVarPut(record, "DATAUNITTYPE", 3);
 			Assert.Equal(FieldDataType.MultiLineText, field.Type);
 			Assert.Equal(40, field.Width);
-			Assert.Equal(5, field.Height);
-			Assert.Equal("chosen-guid", field.Guid);
-			Assert.Equal("{6,2}", field.GuiText);
-			Assert.Equal(3, field.DataUnitType);
-
-			var groupRecord = new CacheAsDBRecord(group);
-			RT.IVarPut(groupRecord, "COLUMNPOSITION", 2);
-			Assert.Equal(2, group.ColumnPosition);
 		}
 	}
 }

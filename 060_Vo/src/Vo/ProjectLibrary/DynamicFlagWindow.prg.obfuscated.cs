@@ -31,9 +31,10 @@ namespace Vo.ProjectLibrary
     	public DynamicFlagWindow(params Vulcan.__Usual[] args) : base(args)
     	{
     		this.oProject = (Project)__Usual.ToObject(args[1]);
-    		this.oFlagCache = (FlagCache)__Usual.ToObject(args[2]);
-    		// The Excel option windows pass neither a flag cache nor drawer properties.
-    		this.oDrawerProperties = (args.Length > 3 ? (TabWindowDrawerProperties)__Usual.ToObject(args[3]) : null) ?? new TabWindowDrawerProperties();
+    		// The Excel option windows pass neither a flag cache nor drawer properties; the report option windows
+    		// (ReportViewWindow) pass their report and owner in those places.
+    		this.oFlagCache = __Usual.ToObject(args[2]) as FlagCache;
+    		this.oDrawerProperties = (args.Length > 3 ? __Usual.ToObject(args[3]) as TabWindowDrawerProperties : null) ?? new TabWindowDrawerProperties();
     		this.lNotifySelectedCon = this.oDrawerProperties.NotifySelectedControl;
     		this.cFlagNo = this.oFlagCache?.FlagNo;
     		this.aButtons = new __Array(new __Usual[0]);

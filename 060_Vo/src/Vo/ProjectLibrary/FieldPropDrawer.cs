@@ -21,10 +21,7 @@ namespace Vo.ProjectLibrary
 		{
 			__Array aTypes = new __Array();
 			foreach (string cCode in new[] { "l", "d", "N", "D", "C", "R", "B", "P" })
-			{
-				string cKey = cCode == "d" ? "D_SMALL" : cCode.ToUpperInvariant();
-				aTypes.Add(new __Array(new __Usual[] { Language.GetLang("LANG_FIELDTYPES_" + cKey), cCode }));
-			}
+				aTypes.Add(new __Array(new __Usual[] { Infrastructure.FieldDataTypeHelper.GetFieldDataTypeLabel(Infrastructure.FieldDataTypeHelper.GetFieldDataType(cCode)), cCode }));
 			oContainer = new GUIElementDBItemContainer();
 			oFieldType = new GUIElementComboBox(aTypes, __Usual._NIL, __Usual._NIL, __Usual._NIL, false);
 			Add(Language.GetLang("LANG_TYPE"), oFieldType);
