@@ -17,7 +17,13 @@ using System.Windows.Forms.Integration;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class TenderOfferedArticlesOverviewWindow : Vo.Library.ListWindow
 {
-	public TenderOfferedArticlesOverviewWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject): the project its queries run on.
+	/// </summary>
+	public TenderOfferedArticlesOverviewWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		oProject = args.Length > 1 ? Vulcan.__Usual.ToObject(args[1]) as Project : null;
+	}
 
 
     #region Protected Instance variables

@@ -15,7 +15,13 @@ namespace Torvoza.Galtenix
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class RuleRunWindow : Vo.Library.ListWindow
     {
-        public RuleRunWindow(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oOwner, oProject): the project its queries run on.
+        /// </summary>
+        public RuleRunWindow(params Vulcan.__Usual[] args) : base(args)
+        {
+            oProject = args.Length > 1 ? Vulcan.__Usual.ToObject(args[1]) as Torvoza.Galtenix.Classes.Project : null;
+        }
 
         protected Torvoza.Galtenix.Classes.Project oProject;
         protected int nEditEquipmentAID;

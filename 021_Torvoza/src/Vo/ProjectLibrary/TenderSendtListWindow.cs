@@ -22,7 +22,13 @@ namespace Vo.ProjectLibrary
     /// </summary>
     public class TenderSendtListWindow : ListWindow
     {
-        public TenderSendtListWindow(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oOwner, oProject): the project its queries run on.
+        /// </summary>
+        public TenderSendtListWindow(params Vulcan.__Usual[] args) : base(args)
+        {
+            oProject = args.Length > 1 ? Vulcan.__Usual.ToObject(args[1]) as Project : null;
+        }
 
         protected Project oProject;
         protected Tender oTender;

@@ -9,7 +9,17 @@ namespace Vo.ProjectLibrary
     /// </summary>
     public class DBItemDetailWindow : Vo.Library.ResizableDialog, Vo.Library.IExport2Excel, Vo.Library.IExport2Word
     {
-        public DBItemDetailWindow(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oOwner, oProject), the part every detail window shares: the project, the container that
+        /// binds the drawn GUI elements to the loaded item (Load, Save) and the list Draw appends those elements
+        /// to (export, SetReadOnly). The subclass draws its fields.
+        /// </summary>
+        public DBItemDetailWindow(params Vulcan.__Usual[] args) : base(args)
+        {
+            oProject = args.Length > 1 ? __Usual.ToObject(args[1]) as Torvoza.Galtenix.Classes.Project : null;
+            oContainer = new GUIElementDBItemContainer();
+            aGUIElements = new __Array();
+        }
 
         protected Torvoza.Galtenix.Classes.Project oProject;
         protected Torvoza.Galtenix.Classes.DBRecord oItem;

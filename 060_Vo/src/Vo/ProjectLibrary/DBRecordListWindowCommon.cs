@@ -21,7 +21,14 @@ namespace Vo.ProjectLibrary
     
     public abstract class DBRecordListWindowCommon : ListWindowCommon
     {
-        public DBRecordListWindowCommon(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oOwner, oProject): the project every record list reads; ListWindowCommon makes the list view,
+        /// the subclass its columns.
+        /// </summary>
+        public DBRecordListWindowCommon(params Vulcan.__Usual[] args) : base(args)
+        {
+            oProject = args.Length > 1 ? Vulcan.__Usual.ToObject(args[1]) as Torvoza.Galtenix.Classes.Project : null;
+        }
 
         
         protected Torvoza.Galtenix.Classes.Project oProject;

@@ -12,7 +12,15 @@ namespace Torvoza.Galtenix.Gui.ListWindow.PurchaseCost
 	/// </summary>
 	public abstract class TopPurchaseCostListWindow : Vo.Library.ListWindow
 	{
-		public TopPurchaseCostListWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject): the project Load queries and the subclass's columns and cost query,
+		/// built once with every cost flag off (the Show... toggles rebuild them).
+		/// </summary>
+		public TopPurchaseCostListWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			oProject = args.Length > 1 ? __Usual.ToObject(args[1]) as Project : null;
+			BuildListView();
+		}
 
 		/// <summary>
 		/// The project
