@@ -3089,3 +3089,140 @@ RETURNS TABLE (component_id integer, text_data text, numeric_data numeric, logic
     SELECT s.id, d.text_data, d.numeric_data, d.logical_data, d.html_data
     FROM tdb_system s JOIN tdb_data_system d ON d.system_id = s.id
     WHERE s.project_id = project AND d.flag_no = flag AND d.group_no = grp AND d.group_element_no = element AND d.field_no = field $$;
+
+-- The legacy Excel exports' flat data-sheet tables (D23: 060 DynamicDataExcelExporter.CreateDynDataTable and its
+-- exporters, EquipmentExcelExporter, RoomEquipmentExcelExporter.CreateOccurrenceDynDataTable). create_flat_temp_table
+-- makes the temp table the exporter names (in lower case, as its later statements name it unquoted) with the item's id,
+-- id2 when ids is 2 (an offered article's id beside its item's, an offer's tender beside its supplier; ids is read as
+-- the number of key columns, 1 when left out), from_table_name (the data table a row was filled from, which the Midafen
+-- export joins on) and one column per non-GUI field of the layout table, named prefix || flag_no || group_no ||
+-- group_element_no || field_no in lower case (the exporters select d.<prefix><FieldCache.No> unquoted) and typed by the
+-- field's type: numeric for 'N', boolean for 'l', text for the others. The exporters' join clause (on the alias field)
+-- narrows the fields and goes in as the SQL text it is; the prefix is kept as the table's comment for the fills.
+CREATE FUNCTION create_flat_temp_table(table_name text, field_table text, prefix text, ids integer DEFAULT 1, join_clause text DEFAULT '')
+RETURNS boolean LANGUAGE plpgsql AS $$
+DECLARE field_columns text;
+BEGIN
+    EXECUTE format('SELECT string_agg(format(''%%I %%s'', name, CASE type WHEN ''N'' THEN ''numeric'' WHEN ''l'' THEN ''boolean'' ELSE ''text'' END), '', '' ORDER BY name) '
+        'FROM (SELECT DISTINCT ON (1) lower(concat(%L, field.flag_no, field.group_no, field.group_element_no, field.field_no)) AS name, field.type '
+        'FROM %I field %s WHERE field.is_gui IS NOT TRUE) f', prefix, field_table, join_clause) INTO field_columns;
+    EXECUTE format('CREATE TEMP TABLE %I (id integer, %sfrom_table_name text%s)', lower(table_name), CASE WHEN ids = 2 THEN 'id2 integer, ' END, ', ' || field_columns);
+    EXECUTE format('COMMENT ON TABLE %I IS %L', lower(table_name), prefix);
+    RETURN true;
+END $$;
+
+-- One row of a flat table: the item's id (and id2), the data table's name, and its value of each field the table has a
+-- column for, from the rows data_query gives (a number's numeric_data, a yes/no's logical_data, any other type's
+-- text_data: a rich text field's plain text, the text a cell holds).
+CREATE FUNCTION fill_flat_temp_table_row(table_name text, item integer, item2 integer, from_table text, data_query text)
+RETURNS boolean LANGUAGE plpgsql AS $$
+DECLARE
+    flat regclass := lower(table_name)::regclass;
+    names text;
+    vals text;
+BEGIN
+    EXECUTE format('SELECT string_agg(quote_ident(attname), '', ''), string_agg(quote_nullable(value), '', '') FROM ('
+        'SELECT DISTINCT ON (a.attname) a.attname, CASE a.atttypid WHEN ''numeric''::regtype THEN d.numeric_data::text '
+        'WHEN ''boolean''::regtype THEN d.logical_data::text ELSE d.text_data END AS value FROM (%s) d '
+        'JOIN pg_attribute a ON a.attrelid = %L::regclass AND a.attnum > 0 AND NOT a.attisdropped '
+        'AND a.attname = lower(concat(%L, d.flag_no, d.group_no, d.group_element_no, d.field_no))) v',
+        data_query, flat, obj_description(flat, 'pg_class')) INTO names, vals;
+    EXECUTE format('INSERT INTO %s (id, from_table_name%s%s) VALUES (%L, %L%s%s)', flat, CASE WHEN item2 IS NOT NULL THEN ', id2' END,
+        ', ' || names, item, from_table, ', ' || quote_literal(item2), ', ' || vals);
+    RETURN true;
+END $$;
+
+-- The fills, one row per item from its own data rows, as the exporters call them (item, [kind,] table, flag). The flag
+-- is false in every call but EquipmentExcelExporter's last one on offered articles (NULL, table, true); read plainly
+-- as "all items", it is read there only: that call adds every offered article the table lacks.
+CREATE FUNCTION fill_flat_article_temp_table(item integer, table_name text, all_items boolean) RETURNS boolean LANGUAGE sql AS $$
+    SELECT fill_flat_temp_table_row(table_name, item, NULL, 'article_data', format('SELECT * FROM article_data WHERE article_id = %L', item)) $$;
+
+CREATE FUNCTION fill_flat_existing_article_temp_table(item integer, table_name text, all_items boolean) RETURNS boolean LANGUAGE sql AS $$
+    SELECT fill_flat_temp_table_row(table_name, item, NULL, 'existing_article_data',
+                                    format('SELECT * FROM existing_article_data WHERE existing_article_id = %L', item)) $$;
+
+CREATE FUNCTION fill_flat_occurrence_temp_table(item integer, table_name text, all_items boolean) RETURNS boolean LANGUAGE sql AS $$
+    SELECT fill_flat_temp_table_row(table_name, item, NULL, 'occurrence_data', format('SELECT * FROM occurrence_data WHERE occurrence_id = %L', item)) $$;
+
+-- An item's own row (id2 empty, its article_data) and one row per offered article of it (id2 its id, its
+-- offered_article_data), which RoomEquipmentExcelExporter tells apart by id2.
+CREATE FUNCTION fill_flat_offered_article_temp_table(item integer, table_name text, all_items boolean) RETURNS boolean LANGUAGE plpgsql AS $$
+DECLARE oa record;
+BEGIN
+    IF NOT all_items THEN
+        PERFORM fill_flat_article_temp_table(item, table_name, false);
+    END IF;
+    FOR oa IN EXECUTE format('SELECT offered_article_id, article_id FROM offered_article WHERE (%L OR article_id = %L) '
+                             'AND offered_article_id NOT IN (SELECT id2 FROM %s WHERE id2 IS NOT NULL) ORDER BY offered_article_id',
+                             all_items, item, lower(table_name)::regclass) LOOP
+        PERFORM fill_flat_temp_table_row(table_name, oa.article_id, oa.offered_article_id, 'offered_article_data',
+                                         format('SELECT * FROM offered_article_data WHERE offered_article_id = %L', oa.offered_article_id));
+    END LOOP;
+    RETURN true;
+END $$;
+
+-- Rooms and room templates share one numbering, so the id tells which values a data sheet holds.
+CREATE FUNCTION fill_flat_rfp_temp_table(item integer, table_name text, all_items boolean) RETURNS boolean LANGUAGE sql AS $$
+    SELECT CASE WHEN EXISTS (SELECT 1 FROM standard_room WHERE id = item)
+        THEN fill_flat_temp_table_row(table_name, item, NULL, 'rfp_data_std_room', format('SELECT * FROM rfp_std_values WHERE room = %L', item))
+        ELSE fill_flat_temp_table_row(table_name, item, NULL, 'rfp_data_room', format('SELECT * FROM rfp_values WHERE id = %L', item)) END $$;
+
+CREATE FUNCTION fill_flat_room_surface_treatment_temp_table(item integer, table_name text, all_items boolean) RETURNS boolean LANGUAGE sql AS $$
+    SELECT fill_flat_temp_table_row(table_name, item, NULL, 'room_surface_treatment_data_room',
+                                    format('SELECT * FROM room_surface_treatment_data_room WHERE room = %L', item)) $$;
+
+CREATE FUNCTION fill_flat_function_program_function_structure_temp_table(item integer, table_name text, all_items boolean) RETURNS boolean LANGUAGE sql AS $$
+    SELECT fill_flat_temp_table_row(table_name, item, NULL, 'function_program_data_function_structure',
+                                    format('SELECT * FROM function_program_data_function_structure WHERE level_id = %L', item)) $$;
+
+-- A tender's, agreement's or order's values by the kind the exporter names (an order's and a consignation order's
+-- fields are both kept in order_data).
+CREATE FUNCTION fill_flat_purchase_temp_table(item integer, kind text, table_name text, all_items boolean) RETURNS boolean LANGUAGE sql AS $$
+    SELECT fill_flat_temp_table_row(table_name, item, NULL, d.data_table, format('SELECT * FROM %I WHERE %I = %L', d.data_table, d.key, item))
+    FROM (VALUES ('tender', 'tender_data', 'tender_id'), ('agreement', 'agreement_data', 'agreement_id'),
+                 ('order_and_consignation', 'order_data', 'order_id')) d (kind, data_table, key)
+    WHERE d.kind = fill_flat_purchase_temp_table.kind $$;
+
+-- An offer is keyed by its supplier (id) and tender (id2), as OfferExcelExporter's item table names them.
+CREATE FUNCTION fill_flat_offer_temp_table(supplier integer, tender integer, table_name text, all_items boolean) RETURNS boolean LANGUAGE sql AS $$
+    SELECT fill_flat_temp_table_row(table_name, supplier, tender, 'offer_data',
+                                    format('SELECT * FROM offer_data WHERE supplier_id = %L AND tender_id = %L', supplier, tender)) $$;
+
+-- A system's or component's values (a component's as tdb_component_data gives them), under the data table the item
+-- table's relation_data names; a classification row (no item) has none.
+CREATE FUNCTION fill_flat_midafen_temp_table(item integer, relation_data text, table_name text, all_items boolean) RETURNS boolean LANGUAGE sql AS $$
+    SELECT CASE relation_data
+        WHEN 'tdb_data_system' THEN fill_flat_temp_table_row(table_name, item, NULL, relation_data, format('SELECT * FROM tdb_data_system WHERE system_id = %L', item))
+        WHEN 'tdb_data_component' THEN fill_flat_temp_table_row(table_name, item, NULL, relation_data, format('SELECT * FROM tdb_component_data(%L)', item))
+        ELSE true END $$;
+
+-- What these fills and the exporters' restrictions read that no table above holds: an existing item's own values keyed
+-- by its id (as ExistingArticle copies them), an offer's values (OfferFieldData: by tender and supplier), a room's
+-- surface treatment values (003 Room: by room) and the surface treatment type the export is limited by (beside
+-- rfp_type); IF NOT EXISTS, so a fuller definition above is kept.
+ALTER TABLE existing_article_data ADD COLUMN IF NOT EXISTS existing_article_id integer;
+ALTER TABLE room ADD COLUMN IF NOT EXISTS room_surface_treatment_type integer DEFAULT 0;
+CREATE TABLE IF NOT EXISTS offer_data (
+    tender_id integer,
+    supplier_id integer,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text
+);
+CREATE TABLE IF NOT EXISTS room_surface_treatment_data_room (
+    room integer,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text
+);
