@@ -14,11 +14,13 @@ namespace Torvoza.Galtenix.Classes
   public partial class AdditionOrder: Order {
       public AdditionOrder(int nId, string cNo, string cName, int nAgreementId, int nTenderId, Project oProject) : base(nId, cNo, cName, nAgreementId, nTenderId, oProject)
       {
+          cOccurrenceRelation = "addition_order_occurrence";
       }
 
       [Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cNo", "cName", "nAgreementId", "nTenderId", "oProject" })]
       public AdditionOrder(params __Usual[] a) : base(a)
       {
+          cOccurrenceRelation = "addition_order_occurrence";
       }
 
 

@@ -1203,7 +1203,7 @@ public virtual int ManufacturerId
 
 			cQuery = "SELECT r.id as room_id, r.name, r.room_func_no, r.arcitect_no, ps.gross_quantity, ps.net_quantity, ps.existing_quantity, ps.planned_priority, ps.owner, ps.equipment_list_type_id, oa.article_id AS oa_id, ps.id as ps_id, ps.*, a.responsibility, tender.locked as tender_lock, ret.type AS equipment_type_code, occ.category_id AS equipment_list_category_id, occ.article_sub_category_id as article_sub_category_id, occ.classification_number as occ_classification_number FROM purchase_occurrence('tender-group',?,?) ps JOIN room r ON (r.id=ps.room_id) LEFT JOIN article a USING (article_id) LEFT JOIN room_equipment_type ret ON (r.id=ret.room_id AND ps.equipment_list_type_id=ret.equipment_list_type_id) LEFT JOIN occurrence occ ON (occ.occurrence_id = ps.id) LEFT JOIN tender ON ps.tender_id=tender.tender_id LEFT JOIN (SELECT DISTINCT article_id, tender_id FROM offered_article) as oa ON (ps.article_id=oa.article_id AND oa.tender_id=ps.tender_id)  WHERE ps.offered_article_id = ?" +
 
-				"ORDER BY r.room_func_no ";
+				" ORDER BY r.room_func_no ";
 
 			// Parameter order follows the placeholders: the two arguments of purchase_occurrence,
 			// then the offered article ID.

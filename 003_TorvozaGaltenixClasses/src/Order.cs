@@ -16,6 +16,7 @@ namespace Torvoza.Galtenix.Classes
             this.cNo = cNo;
             this.nParentID = nAgreementId;
             this.nTenderID = nTenderId;
+            this.cOccurrenceRelation = "order_occurrence";
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cNo", "cName", "nAgreementId", "nTenderId", "oProject" })]

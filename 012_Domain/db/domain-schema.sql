@@ -14,7 +14,10 @@ CREATE TABLE agreement (
     sum_purchase numeric,
     sum_option numeric,
     tender_id integer,
-    supplier_id integer
+    supplier_id integer,
+    direct_purchase boolean,
+    last_changed timestamp,
+    last_changed_by text
 );
 
 CREATE TABLE agreement_data (
@@ -253,7 +256,7 @@ CREATE TABLE consignation_equipment_status_option (
 -- occurrences of an order, of an agreement and of an addition order, the units received of them, and the
 -- order statuses by type.
 CREATE TABLE tender_addition_order (order_id integer, tender_id integer, agreement_id integer);
-CREATE TABLE order_occurrence (occurrence_id integer, order_id integer, agreement_id integer, tender_id integer, quantity integer);
+CREATE TABLE order_occurrence (occurrence_id integer, order_id integer, agreement_id integer, tender_id integer, quantity integer, owner text, room_id integer);
 CREATE TABLE agreement_occurrence (
     occurrence_id integer,
     agreement_id integer,
@@ -517,7 +520,7 @@ CREATE TABLE users (
 -- Per-responsibility equipment rights (a user without a row has users.equipment_rights) and
 -- tender group membership (a user in a group sees only its tenders).
 CREATE TABLE user_article_responsibility_map (username text, responsibility text, permission integer);
-CREATE TABLE tendergroup_user_map (username text, tendergroup_id integer);
+CREATE TABLE tendergroup_user_map (username text, tendergroup_id integer, level_id integer);
 
 -- Settings of the database (BaseAppData reads value, or default_value when value is null).
 CREATE TABLE preferences (
@@ -617,7 +620,8 @@ CREATE TABLE article_individual (
     owner text,
     alt_id text,
     serial_no text,
-    occurrence_id integer
+    occurrence_id integer,
+    tender_id integer
 );
 
 CREATE TABLE nkkn_group (
@@ -808,7 +812,9 @@ CREATE TABLE tender_order (
     confirmed_delivery_date text,
     received_date text,
     agreement_id integer,
-    tender_id integer
+    tender_id integer,
+    last_changed timestamp,
+    last_changed_by text
 );
 
 CREATE TABLE system (
@@ -2398,3 +2404,217 @@ FROM room_function_structure l) s;
 -- system count) and the sub-item rows (ArticlePropertyMapper's sub-item columns, the sub-item tree builders).
 CREATE VIEW article_table AS SELECT * FROM article;
 CREATE VIEW article_subs AS SELECT * FROM article_sub_article;
+
+-- Procurement and consignation (003 Order, OfferedArticle, Tender, TenderArticle, Agreement, Offer, ConsignationManager,
+-- the client's purchase windows): what their SQL reads besides the tables above.
+-- An occurrence is what the purchase texts call a purchase occurrence (its tender, agreement and order quantities are
+-- occurrence columns), a tender occurrence (its tender quantities) and an article_room_quantity row (the VO name of a
+-- room's item row); occurrences made in an agreement or addition order take their ids from the same sequence.
+ALTER SEQUENCE occurrence_occurrence_id_seq RENAME TO purchase_occurrence_occurrence_id_seq;
+CREATE VIEW purchase_occurrence AS SELECT o.*, o.tender_id AS article_tender_id FROM occurrence o;
+CREATE VIEW tender_occurrence AS
+SELECT occurrence_id, tender_id, owner, tender_quantity AS quantity, tender_quantity_option AS quantity_option FROM occurrence WHERE tender_id IS NOT NULL;
+CREATE VIEW article_room_quantity AS SELECT * FROM occurrence;
+
+-- An offered article's price corrections, each in its own currency; its evaluation per criterion of the tender
+-- article (weights between 0 and 1, the standard criteria in evaluation_matrix_criteria); its lifetime costs per
+-- cost type and year.
+CREATE TABLE price_correction (id serial PRIMARY KEY, offered_article_id integer, comment text, value numeric, currency text);
+CREATE TABLE evaluation_matrix (offered_article integer, tender_id integer, article_id integer, criteria text, value numeric, comment text);
+CREATE TABLE tender_article_evaluation_matrix_criteria (id serial PRIMARY KEY, tender_id integer, article_id integer, criteria text, weight numeric);
+CREATE TABLE evaluation_matrix_criteria (id serial PRIMARY KEY, criteria text, weight numeric);
+CREATE TABLE lifetimecost_category (name text PRIMARY KEY, no integer);
+CREATE TABLE article_lifetime_cost (offered_article_id integer, type text, year integer, price numeric);
+
+-- A tender's announcements, and the type it gives each priority.
+CREATE TABLE tender_announcement (announcement_id serial PRIMARY KEY, tender_id integer, announcer text, reference text, announcement_date date);
+CREATE TABLE tender_priority (tender_id integer, priority text, type text);
+
+-- Who changed an order last, the suppliers a tender was sent to (and when), the suppliers of a tender group.
+CREATE TABLE tender_order_log (tender_id integer, agreement_id integer, order_id integer, username text DEFAULT current_user, time timestamp DEFAULT now());
+CREATE TABLE tender_sendt_to (tender_id integer, supplier_id integer, sendt date);
+CREATE TABLE supplier_tendergroup_map (supplier_id integer, tender_group_id integer);
+
+-- Documents of agreements, offers and orders, as the other documents are kept.
+DO $$
+DECLARE p text;
+BEGIN
+    FOREACH p IN ARRAY ARRAY['agreement', 'offer', 'order', 'tender'] LOOP
+        EXECUTE format('CREATE TABLE %I (fileid serial PRIMARY KEY, document_name text, document_type text, description text, size bigint, compressed_size bigint, revision bigint, uploaded timestamp, uploaded_by text, updated timestamp, updated_by text)', p || '_file');
+    END LOOP;
+END $$;
+CREATE TABLE agreement_file_map (fileid integer, agreement_id integer);
+CREATE TABLE offer_file_map (fileid integer, tender_id integer, supplier_id integer);
+CREATE TABLE order_file_map (fileid integer, order_id integer);
+CREATE TABLE tender_file_map (fileid integer, tender_id integer);
+
+-- The tender group admin writes a user's group as level_id, the readers read tendergroup_id: each fills the other.
+CREATE FUNCTION tendergroup_user_map_fill() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    NEW.tendergroup_id := COALESCE(NEW.tendergroup_id, NEW.level_id);
+    NEW.level_id := COALESCE(NEW.level_id, NEW.tendergroup_id);
+    RETURN NEW;
+END $$;
+CREATE TRIGGER tendergroup_user_map_fill BEFORE INSERT OR UPDATE ON tendergroup_user_map FOR EACH ROW EXECUTE PROCEDURE tendergroup_user_map_fill();
+
+-- The logged-in user, as the "last changed by" columns record it.
+CREATE FUNCTION _current_user() RETURNS text LANGUAGE sql STABLE AS $$ SELECT current_user::text $$;
+
+-- The sum of an offered article's price corrections in the base currency (CorrectedPrice = the price in the base
+-- currency plus this: 1000 with a correction of -50 gives 950).
+CREATE FUNCTION offered_article_price_correction(offered_article integer) RETURNS numeric LANGUAGE sql STABLE AS $$
+    SELECT COALESCE(sum(value_to_base_currency(value, currency)), 0) FROM price_correction WHERE offered_article_id = offered_article $$;
+
+-- An offered article's evaluation: value times weight added over its tender article's criteria (value 4 at weight
+-- 0.25 gives 1).
+CREATE FUNCTION evaluation_sum(offered_article integer) RETURNS numeric LANGUAGE sql STABLE AS $$
+    SELECT COALESCE(sum(em.value * c.weight), 0) FROM offered_article oa
+    JOIN tender_article_evaluation_matrix_criteria c ON c.tender_id = oa.tender_id AND c.article_id = oa.article_id
+    JOIN evaluation_matrix em ON em.offered_article = oa.offered_article_id AND em.criteria = c.criteria
+    WHERE oa.offered_article_id = offered_article $$;
+
+-- An offered article's lifetime cost, which LifetimeCostPrice adds to the corrected price: its costs over all years
+-- and types. The tree holds no discount or interest rate, so none is applied: each year's costs count as they stand.
+CREATE FUNCTION present_value(offered_article integer) RETURNS numeric LANGUAGE sql STABLE AS $$
+    SELECT COALESCE(sum(price), 0) FROM article_lifetime_cost WHERE offered_article_id = offered_article $$;
+
+-- Empty lifetime cost rows for an offered article, one per cost type and year from 1 to years (the tender article's
+-- lifetime when none is given, at least 1); rows it has already stay.
+CREATE FUNCTION generate_lifetimecost(offered_article integer, years integer) RETURNS boolean AS $$
+    INSERT INTO article_lifetime_cost (offered_article_id, type, year, price)
+    SELECT offered_article, c.name, y, 0 FROM lifetimecost_category c,
+        generate_series(1, GREATEST(COALESCE(years, (SELECT ta.lifetime FROM offered_article oa JOIN tender_article ta USING (article_id, tender_id)
+                                                     WHERE oa.offered_article_id = offered_article), 1), 1)) y
+    WHERE NOT EXISTS (SELECT 1 FROM article_lifetime_cost l WHERE l.offered_article_id = offered_article AND l.type = c.name AND l.year = y);
+    SELECT true $$ LANGUAGE sql;
+
+-- The occurrences a tender, a tender group (its items' groups and those below it), an agreement or an order (or
+-- addition order) covers in a project, with their planned, tendered, agreed, ordered and received quantities: the
+-- order quantities are those of the order asked for, or of all orders. The planned price is the tender article's.
+CREATE FUNCTION purchase_occurrence(kind text, item integer, project text)
+RETURNS TABLE (id integer, occurrence_id integer, room_id integer, article_id integer, quantity_id integer, equipment_list_type_id integer,
+               owner text, tender_id integer, agreement_id integer, offered_article_id integer, gross_quantity integer, existing_quantity integer,
+               net_quantity integer, tender_quantity integer, tender_quantity_option integer, agreement_quantity integer,
+               agreement_quantity_option integer, ordered_quantity integer, addition_order_quantity integer, received_quantity integer,
+               order_count integer, consignation_count integer, individual_count integer, planned_gross_price numeric,
+               planned_net_price numeric, planned_priority text) LANGUAGE sql STABLE AS $$
+    SELECT o.occurrence_id, o.occurrence_id, o.room_id, o.article_id, o.quantity_id, o.equipment_list_type_id, COALESCE(ao.owner, o.owner),
+           o.tender_id, ao.agreement_id, COALESCE(ao.offered_article_id, ad.offered_article_id), o.quantity, o.existing_quantity,
+           COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0), o.tender_quantity, o.tender_quantity_option, ao.quantity, ao.quantity_option,
+           (SELECT sum(oo.quantity)::integer FROM order_occurrence oo WHERE oo.occurrence_id = o.occurrence_id AND (kind <> 'order' OR oo.order_id = item)),
+           (SELECT sum(ad2.quantity)::integer FROM addition_order_occurrence ad2 WHERE ad2.occurrence_id = o.occurrence_id AND (kind <> 'order' OR ad2.order_id = item)),
+           (SELECT sum(ce.quantity)::integer FROM consignation_equipment ce WHERE ce.occurrence_id = o.occurrence_id),
+           (SELECT count(*)::integer FROM order_occurrence oo WHERE oo.occurrence_id = o.occurrence_id),
+           (SELECT count(*)::integer FROM consignation_equipment ce WHERE ce.occurrence_id = o.occurrence_id),
+           (SELECT count(*)::integer FROM article_individual ai WHERE ai.occurrence_id = o.occurrence_id),
+           o.quantity * ta.price, (COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0)) * ta.price, o.priority
+    FROM occurrence o
+    LEFT JOIN agreement_occurrence ao ON ao.occurrence_id = o.occurrence_id
+    LEFT JOIN addition_order_occurrence ad ON ad.occurrence_id = o.occurrence_id
+    LEFT JOIN tender_article ta ON ta.article_id = o.article_id AND ta.tender_id = o.tender_id
+    WHERE o.project_id = project AND CASE kind
+        WHEN 'tender' THEN o.tender_id = item
+        WHEN 'tender-group' THEN (SELECT a.tender_id FROM article a WHERE a.article_id = o.article_id)
+                                 IN (SELECT item UNION SELECT child_id FROM article_tender_structure_tree_helper WHERE parent_id = item)
+        WHEN 'agreement' THEN ao.agreement_id = item
+        WHEN 'order' THEN EXISTS (SELECT 1 FROM order_occurrence oo WHERE oo.occurrence_id = o.occurrence_id AND oo.order_id = item) OR ad.order_id = item
+        ELSE false END $$;
+
+-- The next number of an agreement in a tender, and of an order of an agreement: one more than the highest number
+-- there (numbers that are not whole numbers are passed over), 1 for the first; and of an offer to a tender.
+CREATE FUNCTION create_agreement_no(tender integer) RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT (COALESCE(max(no::integer), 0) + 1)::text FROM agreement WHERE tender_id = tender AND no ~ '^[0-9]+$' $$;
+CREATE FUNCTION create_order_no(agreement integer) RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT (COALESCE(max(no::integer), 0) + 1)::text FROM tender_order WHERE agreement_id = agreement AND no ~ '^[0-9]+$' $$;
+CREATE FUNCTION next_offer_no(tender integer) RETURNS integer LANGUAGE sql STABLE AS $$
+    SELECT COALESCE(max(no), 0) + 1 FROM offer WHERE tender_id = tender $$;
+
+-- The units (individuals) of an offered article's occurrences in an agreement, an order or an addition order: each
+-- occurrence gets one per unit it lacks (numbered on from the highest number of the item's units); removing an
+-- occurrence's individuals deletes those not yet received.
+CREATE FUNCTION create_individuals(occurrences integer[], quantities integer[], tender integer) RETURNS boolean AS $$
+    INSERT INTO article_individual (no, occurrence_id, tender_id)
+    SELECT (COALESCE((SELECT max(ai.no::integer) FROM article_individual ai JOIN occurrence x ON x.occurrence_id = ai.occurrence_id
+                      WHERE x.article_id = o.article_id AND ai.no ~ '^[0-9]+$'), 0)
+            + row_number() OVER (PARTITION BY o.article_id ORDER BY w.occurrence_id, n))::text, w.occurrence_id, tender
+    FROM unnest(occurrences, quantities) AS w(occurrence_id, quantity)
+    LEFT JOIN occurrence o ON o.occurrence_id = w.occurrence_id,
+    generate_series(1, w.quantity - (SELECT count(*) FROM article_individual ai WHERE ai.occurrence_id = w.occurrence_id)::integer) n;
+    SELECT true $$ LANGUAGE sql;
+CREATE FUNCTION create_agreement_individuals(offered_article integer, agreement integer, tender integer) RETURNS boolean LANGUAGE sql AS $$
+    SELECT create_individuals(array_agg(occurrence_id), array_agg(COALESCE(quantity, 0) + COALESCE(quantity_option, 0)), tender) FROM agreement_occurrence
+    WHERE offered_article_id = offered_article AND agreement_id = agreement AND tender_id = tender $$;
+CREATE FUNCTION create_order_individuals(offered_article integer, ordr integer, agreement integer, tender integer) RETURNS boolean LANGUAGE sql AS $$
+    SELECT create_individuals(array_agg(oo.occurrence_id), array_agg(COALESCE(oo.quantity, 0)), tender) FROM order_occurrence oo
+    JOIN agreement_occurrence ao USING (occurrence_id)
+    WHERE ao.offered_article_id = offered_article AND oo.order_id = ordr AND oo.agreement_id = agreement AND oo.tender_id = tender $$;
+CREATE FUNCTION create_addition_order_individuals(offered_article integer, ordr integer, agreement integer, tender integer) RETURNS boolean LANGUAGE sql AS $$
+    SELECT create_individuals(array_agg(occurrence_id), array_agg(COALESCE(quantity, 0)), tender) FROM addition_order_occurrence
+    WHERE offered_article_id = offered_article AND order_id = ordr AND agreement_id = agreement AND tender_id = tender $$;
+CREATE FUNCTION remove_individuals_for_occurrence(occurrence integer) RETURNS boolean AS $$
+    DELETE FROM article_individual ai WHERE ai.occurrence_id = occurrence
+        AND NOT EXISTS (SELECT 1 FROM consignation_equipment ce WHERE ce.individual_id = ai.individual_id);
+    SELECT true $$ LANGUAGE sql;
+
+-- An order's status of a type (Order.Save, one call per type): the order's value of that type is replaced.
+CREATE FUNCTION update_order_status(status_type text, new_status text, tender integer, agreement integer, ordr integer) RETURNS boolean AS $$
+    DELETE FROM consignation_order_status_value WHERE tender_id = tender AND agreement_id = agreement AND order_id = ordr AND type = status_type;
+    INSERT INTO consignation_order_status_value (tender_id, agreement_id, order_id, type, status) VALUES (tender, agreement, ordr, status_type, new_status);
+    SELECT true $$ LANGUAGE sql;
+
+-- The form values of an offered article (its own; the product form passes its item and tender as well, and the
+-- full form reads them as the limited one does) and the read-only form of a tender article (its item's values).
+CREATE FUNCTION get_offered_article_data(offered_article integer) RETURNS SETOF offered_article_data LANGUAGE sql STABLE AS $$
+    SELECT * FROM offered_article_data WHERE offered_article_id = offered_article $$;
+CREATE FUNCTION get_offered_article_data2(offered_article integer) RETURNS SETOF offered_article_data LANGUAGE sql STABLE AS $$
+    SELECT * FROM get_offered_article_data(offered_article) $$;
+CREATE FUNCTION get_offered_article_data(offered_article integer, article integer, tender integer) RETURNS SETOF offered_article_data LANGUAGE sql STABLE AS $$
+    SELECT d.* FROM offered_article_data d JOIN offered_article oa USING (offered_article_id)
+    WHERE d.offered_article_id = offered_article AND oa.article_id = article AND oa.tender_id = tender $$;
+CREATE FUNCTION get_tender_article_data(article integer, tender integer) RETURNS SETOF article_data LANGUAGE sql STABLE AS $$
+    SELECT d.* FROM article_data d JOIN tender_article ta USING (article_id) WHERE d.article_id = article AND ta.tender_id = tender $$;
+
+-- The evaluation criteria of one tender article copied onto another (their criteria replaced), and the standard
+-- criteria copied onto a tender article (ChangeEvaluationMatrixDialog: copy from item, copy to, copy from standard).
+CREATE FUNCTION copy_evaluation_matrix(from_article integer, from_tender integer, to_article integer, to_tender integer) RETURNS boolean AS $$
+    DELETE FROM tender_article_evaluation_matrix_criteria WHERE article_id = to_article AND tender_id = to_tender;
+    INSERT INTO tender_article_evaluation_matrix_criteria (tender_id, article_id, criteria, weight)
+    SELECT to_tender, to_article, criteria, weight FROM tender_article_evaluation_matrix_criteria WHERE article_id = from_article AND tender_id = from_tender;
+    SELECT true $$ LANGUAGE sql;
+CREATE FUNCTION copy_standard_evaluation_matrix(to_article integer, to_tender integer) RETURNS boolean AS $$
+    DELETE FROM tender_article_evaluation_matrix_criteria WHERE article_id = to_article AND tender_id = to_tender;
+    INSERT INTO tender_article_evaluation_matrix_criteria (tender_id, article_id, criteria, weight)
+    SELECT to_tender, to_article, criteria, weight FROM evaluation_matrix_criteria;
+    SELECT true $$ LANGUAGE sql;
+
+-- The main group (the root of its branch) a tender group lies in (TenderMainGroupStatisticsWindow groups by it).
+CREATE FUNCTION tendergroup_id(group_id integer, group_type text, parent_id integer) RETURNS integer LANGUAGE sql STABLE AS $$
+    SELECT COALESCE((SELECT t.parent_id FROM article_tender_structure_tree_helper t JOIN article_tender_structure g ON g.level_id = t.parent_id
+                     WHERE t.child_id = group_id AND g.parent IS NULL), group_id) $$;
+
+-- The next number of a tender in a tender group (as the agreement numbers above).
+CREATE FUNCTION create_tender_no(tender_group integer) RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT (COALESCE(max(tender_no::integer), 0) + 1)::text FROM tender WHERE tender_structure_id = tender_group AND tender_no ~ '^[0-9]+$' $$;
+
+-- What a tender may take in (Tender.OccurrencesToPurchase): the occurrences of its tender articles, in its project, that
+-- no tender holds yet, each with its net quantity and no option.
+CREATE FUNCTION get_occurrences_to_purchase(tender_id integer)
+RETURNS TABLE (occurrence_id integer, quantity_id integer, article_id integer, room_id integer, owner text, quantity integer, quantity_option integer) LANGUAGE sql STABLE AS $$
+    SELECT o.occurrence_id, o.quantity_id, o.article_id, o.room_id, o.owner, COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0), 0
+    FROM occurrence o JOIN tender_article ta ON ta.article_id = o.article_id JOIN tender t ON t.tender_id = ta.tender_id
+    WHERE ta.tender_id = get_occurrences_to_purchase.tender_id AND o.project_id = t.project_id AND o.tender_id IS NULL $$;
+
+-- The tender's offered articles as one flat list (TenderOfferedArticlesOverviewWindow): the columns (name in the
+-- database, heading, width, type C text / N whole number / other numeric), then one row per offered article; with
+-- the option 'sum' the price is the price in the base currency times the tendered quantity.
+CREATE FUNCTION get_flat_offered_articles_for_tender_columns(tender integer, options text)
+RETURNS TABLE (db_name text, name text, col_width integer, data_type text) LANGUAGE sql STABLE AS $$
+    VALUES ('article_id', 'LANG_ARTICLE_ID', 0, 'N'), ('article_func_no', 'LANG_ARTICLE_NO', 10, 'C'), ('supplier_name', 'LANG_SUPPLIER', 20, 'C'),
+           ('article_no', 'LANG_SUPPLIER_ARTICLE_NO', 10, 'C'), ('article_name', 'LANG_NAME', 20, 'C'), ('price', 'LANG_PRICE', 10, 'P') $$;
+CREATE FUNCTION get_flat_offered_articles_for_tender(tender integer, options text) RETURNS SETOF record LANGUAGE sql STABLE AS $$
+    SELECT oa.article_id, a.article_func_no, s.name, oa.article_no, oa.article_name,
+           value_to_base_currency(oa.price, oa.currency) * CASE WHEN options = 'sum' THEN
+               (SELECT COALESCE(sum(toc.quantity), 0) FROM tender_occurrence toc JOIN occurrence o USING (occurrence_id)
+                WHERE toc.tender_id = oa.tender_id AND o.article_id = oa.article_id) ELSE 1 END
+    FROM offered_article oa JOIN article a USING (article_id) LEFT JOIN supplier s USING (supplier_id)
+    WHERE oa.tender_id = tender ORDER BY a.article_func_no, s.name $$;

@@ -195,6 +195,7 @@ public class ChangeEvaluationMatrixDialog : TableEditorDialog, Desktop.Common.Di
     {
         this.oTA = (TenderArticle)(object) oItem;
         cTableName = "tender_article_evaluation_matrix_criteria";
+        cIdAttr = "id";
         aListViewColumFields = new Vulcan.__Array(new Vulcan.__Usual[] { "criteria", "weight"});
         aListViewColumNames = new Vulcan.__Array(new Vulcan.__Usual[] {Language.GetLang("LANG_CRITERIA"), Language.GetLang("LANG_WEIGHT")});
         aListViewColumWidth = new Vulcan.__Array(new Vulcan.__Usual[] {15, 10});
