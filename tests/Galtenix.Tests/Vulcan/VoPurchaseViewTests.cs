@@ -82,6 +82,134 @@ namespace Galtenix.Tests.Vulcan
             });
         }
 
+        // The procurement and consignation classes of Core (CsLibrary) and of the client (Galtenix), by full name.
+        private static readonly string[] CoreClasses = { "Order", "AdditionOrder", "OfferedArticle", "Tender", "TenderArticle", "Agreement", "AgreementFieldDataManager", "AdditionOrderOccurrenceAccumulated", "OrderOccurrenceAccumulated", "Offer", "ConsignationManager", "OfferedArticleFieldData", "EvaluationMatrixRecord", "LifetimeCost", "LifetimeCostYear" };
+        private static readonly string[] ClientClasses = { ".PurchaseExcelExportImportManager", ".ChangeEvaluationMatrixDialog", ".AgreementPurchaseCostListWindow", ".ConsignationEquipmentWindow", ".LifeTimeCostListWindow", ".OfferChooseAOWin", ".TenderGroupAdminTreeWindow", ".TenderOfferedArticlesOverviewWindow", ".ConsignationExcelUpdaterDialog", "Vo.AgreementChooseAOWin", "Vo.ProjectLibrary.TenderGroupStatisticsWindow", "Vo.ProjectLibrary.TenderSendtListWindow", "Vo.ProjectLibrary.TenderGroupSupplierListWindowNew", "Torvoza.Galtenix.Gui.Windows.ConsignationArticleWindow", "Torvoza.Galtenix.Gui.ListWindow.PurchaseCost.OrderPurchaseCostListWindow", "Torvoza.Galtenix.Gui.ListWindow.PurchaseCost.TenderPurchaseCostListWindow" };
+
+        // Texts kept to be finished elsewhere: ConsignationManager's accumulated queries (their GROUP BY is another text, see
+        // above) and its order equipment query (its WHERE is OfferedArticle's), Order's and Tender's article lists, TenderArticle's
+        // room list (their filters and GROUP BY follow per branch), TableEditorDialog's insert (the table comes after).
+        private static readonly string[] Unfinished = { "SELECT art.*", "SELECT oo.occurrence_id, 0 AS quantity_id", "SELECT a.article_func_no, a.article_id, a.name", "SELECT a.article_id, a.article_func_no, a.name, a.bim_id, a.budget_group, a.responsibility, a.price, sum(toc", "SELECT r.id, r.name, r.room_func_no, r.arcitect_no, r.description,  p.occurrence_id", "INSERT INTO " };
+
+        private const string Occurrences =
+            "INSERT INTO tender_article (article_id, tender_id, name, price, lifetime) VALUES (60, 10, 'Bed', 500, 2);" +
+            "INSERT INTO occurrence (occurrence_id, project_id, room_id, article_id, tender_id, quantity, existing_quantity, tender_quantity, tender_quantity_option) VALUES (80, 'P1', 50, 60, 10, 3, 1, 2, 0), (81, 'P1', 51, 60, 10, 1, 0, 1, 1);" +
+            "UPDATE offered_article SET price = 1000;";
+
+        [Fact]
+        public void An_offered_articles_price_is_corrected_in_the_base_currency_and_its_lifetime_costs_added()
+        {
+            WithDatabase(connection =>
+            {
+                // Its tender article's lifetime (2 years) gives the cost rows (DemandListWindow), LifetimeCost writes their prices.
+                Rows(connection, "SELECT generate_lifetimecost(?, NULL)", 70);
+                Rows(connection, CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.LifetimeCost", null, (m, il, i) => true).Single(t => t.StartsWith("UPDATE")), 120, 70, "Service", 1);
+                Rows(connection, CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.LifetimeCost", null, (m, il, i) => true).Single(t => t.StartsWith("UPDATE")), 80, 70, "Service", 2);
+                var prices = Rows(connection, Sql("OfferedArticle", "UpdatePrices", "SELECT"), 70).Single();
+
+                // CorrectedPrice = 1000 - 10 EUR at 5 = 950; LifetimeCostPrice = 950 + 120 + 80 (no discount rate).
+                Assert.Equal((1000m, -50m, 200m), ((decimal)prices["currency_calculated_price"], (decimal)prices["sum_price_corrections"], (decimal)prices["present_value"]));
+            }, Occurrences + "INSERT INTO currency VALUES ('EUR', '', 5); INSERT INTO price_correction (offered_article_id, comment, value, currency) VALUES (70, 'Freight', -10, 'EUR');" +
+               "INSERT INTO lifetimecost_category VALUES ('Service', 1);");
+        }
+
+        [Fact]
+        public void An_offered_articles_evaluation_adds_value_times_weight_over_the_criteria()
+        {
+            WithDatabase(connection =>
+            {
+                var insert = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.EvaluationMatrixRecord", null, (m, il, i) => true).Single(t => t.StartsWith("INSERT"));
+                Rows(connection, insert, 70, 60, 10, "Quality", 4, "");
+                Rows(connection, insert, 70, 60, 10, "Price", 2, "");
+                Assert.Equal(2.5m, (decimal)Rows(connection, "SELECT evaluation_sum(?) AS s", 70).Single()["s"]);
+            }, "INSERT INTO tender_article_evaluation_matrix_criteria (tender_id, article_id, criteria, weight) VALUES (10, 60, 'Quality', 0.25), (10, 60, 'Price', 0.75);");
+        }
+
+        [Fact]
+        public void A_tenders_occurrences_carry_what_was_tendered_agreed_ordered_and_received()
+        {
+            WithDatabase(connection =>
+            {
+                var rows = Rows(connection, "SELECT * FROM purchase_occurrence('tender', ?, ?) ORDER BY occurrence_id", 10, "P1");
+                Assert.Equal(new[] { (80, 2, 2, 2, 2, 1, 2), (81, 1, 1, 1, 1, 0, 0) }, rows.Select(r => ((int)r["occurrence_id"], (int)r["net_quantity"], (int)r["tender_quantity"], (int)r["agreement_quantity"], (int)r["ordered_quantity"], (int)(r["received_quantity"] as int? ?? 0), (int)r["individual_count"])));
+
+                // Order's sum of the ordered quantities at the offered price.
+                Assert.Equal(3000m, (decimal)Rows(connection, Sql("Order", null, "select sum(value_to_base_currency(oa.price, oa.currency)*po.ordered_quantity)"), 40, "P1").Single().Values.Single());
+            }, Occurrences);
+        }
+
+        [Fact]
+        public void New_agreements_and_orders_are_numbered_on_and_units_are_made_and_removed()
+        {
+            WithDatabase(connection =>
+            {
+                Assert.Equal("5", (string)Rows(connection, Sql("Agreement", "Save", "SELECT nextval"), "agreement_agreement_id_seq", 10).Single()["create_agreement_no"]);
+                Assert.Equal("1", (string)Rows(connection, Sql("Order", "Save", "SELECT nextval"), "tender_order_order_id_seq", 30).Single()["create_order_no"]);
+
+                // Order 40 holds 2 units of occurrence 80 (both made) and 1 of 81: one more, numbered on.
+                Rows(connection, Sql("OfferedArticle", "CreateIndividuals", "SELECT create_order_individuals"), 70, 40, 30, 10);
+                Assert.Equal(new[] { "1", "2", "3" }, Rows(connection, "SELECT no FROM article_individual ORDER BY no").Select(r => (string)r["no"]));
+
+                // Removing an agreement's units keeps the one received (90).
+                var texts = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.OfferedArticle", "RemoveIndividuals", (m, il, i) => true);
+                Rows(connection, texts[0] + " agreement_occurrence " + texts[1], 70, 30, 10);
+                Assert.Equal(new[] { 90 }, Rows(connection, "SELECT individual_id FROM article_individual").Select(r => (int)r["individual_id"]));
+            }, Occurrences + "INSERT INTO agreement (agreement_id, no, tender_id) VALUES (31, '4', 10);");
+        }
+
+        [Fact]
+        public void Every_procurement_and_consignation_text_runs_on_the_schema()
+        {
+            WithDatabase(connection =>
+            {
+                // Texts the code completes per branch ("{}") are run as their rules' tests build them; Order's hole is its
+                // occurrence table.
+                var texts = CoreClasses.SelectMany(c => Texts("CsLibrary", "Torvoza.Galtenix.Classes." + c)).Concat(ClientClasses.SelectMany(c => Texts("Galtenix", c)))
+                    .Select(t => t.StartsWith("SELECT status, sum(") || t.StartsWith("SELECT (SELECT sum(quantity) FROM {}") ? t.Replace("{}", "order_occurrence") : t)
+                    .Where(t => !t.Contains("{}") && !Unfinished.Any(t.StartsWith)).Distinct().ToList();
+                var failed = new List<string>();
+                foreach (var text in texts)
+                {
+                    // Each "?" gets a NULL (the server takes its type from the text); errors come back, not to a message box.
+                    var n = 0;
+                    var sql = System.Text.RegularExpressions.Regex.Replace(text, @"\?", m => "@p" + ++n);
+                    var query = CSQLQuery.ExecuteQueryWithConnection(connection, sql, Enumerable.Range(1, n).ToDictionary(i => "p" + i, i => (object)null), ExecuteMethod.ToTable, ErrorHandling.Handle);
+                    // A NULL given for a key column is no fault of the text.
+                    if (!query.Success && (query.Error as Npgsql.PostgresException)?.SqlState != "23502")
+                        failed.Add(query.Error?.Message + " <- " + text);
+                }
+
+                Assert.True(failed.Count == 0, texts.Count + " texts, failed:\n" + string.Join("\n", failed));
+            });
+        }
+
+        // The SQL texts a type's methods hold: each literal that begins a statement, joined with the literals after it in
+        // its method that carry it on (those beginning with a blank, a bracket, a comma or a clause word). Where the code
+        // puts a computed piece or a branch between two of them (an ldstr not right after the last, nor after a call that
+        // joins them), the text holds "{}".
+        private static List<string> Texts(string assemblyName, string typeName)
+        {
+            var statement = new System.Text.RegularExpressions.Regex(@"^\s*\(*\s*(SELECT|INSERT|UPDATE|DELETE)\s", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            var part = new System.Text.RegularExpressions.Regex(@"^(\s|[,()]|(FROM|WHERE|AND|OR|ORDER BY|GROUP BY|JOIN|LEFT JOIN|UNION|LIMIT|VALUES|SET)\s)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            var texts = new List<string>();
+            var open = false;
+            var last = 0;
+            CompiledCode.Scan(assemblyName, typeName, null, (metadata, il, i) =>
+            {
+                open &= i > 0;
+                if (il[i] != 0x72 || il[i + 4] != 0x70)
+                    return;
+                var text = metadata.GetUserString(MetadataTokens.UserStringHandle(BitConverter.ToInt32(il, i + 1) & 0xFFFFFF));
+                if (statement.IsMatch(text))
+                    texts.Add(text);
+                else if (open && part.IsMatch(text))
+                    texts[texts.Count - 1] += (i - last == 5 || (i - last == 10 && il[last + 5] == 0x28) ? "" : "{}") + text;
+                open |= statement.IsMatch(text);
+                last = i;
+            });
+            return texts;
+        }
+
         // The SQL text (the string beginning with start) a method of a Core class holds.
         private static string Sql(string className, string methodName, string start) =>
             CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes." + className, methodName, (m, il, i) => true).Single(t => t.StartsWith(start));
@@ -116,9 +244,9 @@ namespace Galtenix.Tests.Vulcan
             return names;
         }
 
-        private static void WithDatabase(Action<Torvoza.Galtenix.SQL.cSQLConnection> test)
+        private static void WithDatabase(Action<Torvoza.Galtenix.SQL.cSQLConnection> test, string rows = "")
         {
-            TestDatabase.WithOwnDatabase("vo_purchase_", _ => Seed, (server, password) =>
+            TestDatabase.WithOwnDatabase("vo_purchase_", _ => Seed + rows, (server, password) =>
             {
                 var connection = new Torvoza.Galtenix.SQL.cSQLConnection();
                 Assert.True(connection.ConnectAllParams(string.Empty, server.Username, password, server.Host, server.Port, server.Database));
