@@ -86,7 +86,7 @@ namespace Galtenix.Tests.Vulcan
         private static readonly string[] CoreClasses = { "Order", "AdditionOrder", "OfferedArticle", "Tender", "TenderArticle", "Agreement", "AgreementFieldDataManager", "AdditionOrderOccurrenceAccumulated", "OrderOccurrenceAccumulated", "Offer", "ConsignationManager", "OfferedArticleFieldData", "EvaluationMatrixRecord", "LifetimeCost", "LifetimeCostYear" };
         private static readonly string[] ClientClasses = { ".PurchaseExcelExportImportManager", ".ChangeEvaluationMatrixDialog", ".AgreementPurchaseCostListWindow", ".ConsignationEquipmentWindow", ".LifeTimeCostListWindow", ".OfferChooseAOWin", ".TenderGroupAdminTreeWindow", ".TenderOfferedArticlesOverviewWindow", ".ConsignationExcelUpdaterDialog", "Vo.AgreementChooseAOWin", "Vo.ProjectLibrary.TenderGroupStatisticsWindow", "Vo.ProjectLibrary.TenderSendtListWindow", "Vo.ProjectLibrary.TenderGroupSupplierListWindowNew", "Torvoza.Galtenix.Gui.Windows.ConsignationArticleWindow", "Torvoza.Galtenix.Gui.ListWindow.PurchaseCost.OrderPurchaseCostListWindow", "Torvoza.Galtenix.Gui.ListWindow.PurchaseCost.TenderPurchaseCostListWindow" };
 
-        // Texts kept to be finished elsewhere: ConsignationManager's accumulated queries (their GROUP BY is another text, see
+        // Texts finished elsewhere: ConsignationManager's accumulated queries (their GROUP BY is another text, see
         // above) and its order equipment query (its WHERE is OfferedArticle's), Order's and Tender's article lists, TenderArticle's
         // room list (their filters and GROUP BY follow per branch), TableEditorDialog's insert (the table comes after).
         private static readonly string[] Unfinished = { "SELECT art.*", "SELECT oo.occurrence_id, 0 AS quantity_id", "SELECT a.article_func_no, a.article_id, a.name", "SELECT a.article_id, a.article_func_no, a.name, a.bim_id, a.budget_group, a.responsibility, a.price, sum(toc", "SELECT r.id, r.name, r.room_func_no, r.arcitect_no, r.description,  p.occurrence_id", "INSERT INTO " };
@@ -162,20 +162,22 @@ namespace Galtenix.Tests.Vulcan
         {
             WithDatabase(connection =>
             {
-                // Texts the code completes per branch ("{}") are run as their rules' tests build them; Order's hole is its
-                // occurrence table.
+                // Order's hole is its occurrence table. A text the code finishes per branch ("{}") or elsewhere runs with its
+                // pieces as they stand: where it parses, it must name nothing the schema lacks (relation, column, function).
                 var texts = CoreClasses.SelectMany(c => Texts("CsLibrary", "Torvoza.Galtenix.Classes." + c)).Concat(ClientClasses.SelectMany(c => Texts("Galtenix", c)))
-                    .Select(t => t.StartsWith("SELECT status, sum(") || t.StartsWith("SELECT (SELECT sum(quantity) FROM {}") ? t.Replace("{}", "order_occurrence") : t)
-                    .Where(t => !t.Contains("{}") && !Unfinished.Any(t.StartsWith)).Distinct().ToList();
+                    .Select(t => t.StartsWith("SELECT status, sum(") || t.StartsWith("SELECT (SELECT sum(quantity) FROM {}") ? t.Replace("{}", "order_occurrence") : t).Distinct().ToList();
                 var failed = new List<string>();
-                foreach (var text in texts)
+                foreach (var piece in texts)
                 {
+                    var whole = !piece.Contains("{}") && !Unfinished.Any(piece.StartsWith);
+                    var text = piece.Replace("{}", string.Empty);
                     // Each "?" gets a NULL (the server takes its type from the text); errors come back, not to a message box.
                     var n = 0;
                     var sql = System.Text.RegularExpressions.Regex.Replace(text, @"\?", m => "@p" + ++n);
                     var query = CSQLQuery.ExecuteQueryWithConnection(connection, sql, Enumerable.Range(1, n).ToDictionary(i => "p" + i, i => (object)null), ExecuteMethod.ToTable, ErrorHandling.Handle);
                     // A NULL given for a key column is no fault of the text.
-                    if (!query.Success && (query.Error as Npgsql.PostgresException)?.SqlState != "23502")
+                    var state = (query.Error as Npgsql.PostgresException)?.SqlState;
+                    if (!query.Success && state != "23502" && (whole || state == "42P01" || state == "42703" || state == "42883"))
                         failed.Add(query.Error?.Message + " <- " + text);
                 }
 
