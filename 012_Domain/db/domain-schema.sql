@@ -2422,7 +2422,7 @@ CREATE VIEW article_room_quantity AS SELECT * FROM occurrence;
 CREATE TABLE price_correction (id serial PRIMARY KEY, offered_article_id integer, comment text, value numeric, currency text);
 CREATE TABLE evaluation_matrix (offered_article integer, tender_id integer, article_id integer, criteria text, value numeric, comment text);
 CREATE TABLE tender_article_evaluation_matrix_criteria (id serial PRIMARY KEY, tender_id integer, article_id integer, criteria text, weight numeric);
-CREATE TABLE evaluation_matrix_criteria (id serial PRIMARY KEY, criteria text, weight numeric);
+CREATE TABLE evaluation_matrix_criteria (criteria text PRIMARY KEY, weight numeric);
 CREATE TABLE lifetimecost_category (name text PRIMARY KEY, no integer);
 CREATE TABLE article_lifetime_cost (offered_article_id integer, type text, year integer, price numeric);
 
@@ -2489,7 +2489,7 @@ CREATE FUNCTION generate_lifetimecost(offered_article integer, years integer) RE
     SELECT true $$ LANGUAGE sql;
 
 -- The occurrences a tender, a tender group (its items' groups and those below it), an agreement or an order (or
--- addition order) covers in a project, with their planned, tendered, agreed, ordered and received quantities: the
+-- addition order) covers in a project (or those of an item in rooms, 'article-only-room', or all in rooms, 'all-only-room'), with their planned, tendered, agreed, ordered and received quantities: the
 -- order quantities are those of the order asked for, or of all orders. The planned price is the tender article's.
 CREATE FUNCTION purchase_occurrence(kind text, item integer, project text)
 RETURNS TABLE (id integer, occurrence_id integer, room_id integer, article_id integer, quantity_id integer, equipment_list_type_id integer,
@@ -2518,6 +2518,8 @@ RETURNS TABLE (id integer, occurrence_id integer, room_id integer, article_id in
                                  IN (SELECT item UNION SELECT child_id FROM article_tender_structure_tree_helper WHERE parent_id = item)
         WHEN 'agreement' THEN ao.agreement_id = item
         WHEN 'order' THEN EXISTS (SELECT 1 FROM order_occurrence oo WHERE oo.occurrence_id = o.occurrence_id AND oo.order_id = item) OR ad.order_id = item
+        WHEN 'article-only-room' THEN o.article_id = item AND o.room_id IS NOT NULL
+        WHEN 'all-only-room' THEN o.room_id IS NOT NULL
         ELSE false END $$;
 
 -- The next number of an agreement in a tender, and of an order of an agreement: one more than the highest number

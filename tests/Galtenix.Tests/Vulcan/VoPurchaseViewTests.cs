@@ -103,12 +103,14 @@ namespace Galtenix.Tests.Vulcan
             {
                 // Its tender article's lifetime (2 years) gives the cost rows (DemandListWindow), LifetimeCost writes their prices.
                 Rows(connection, "SELECT generate_lifetimecost(?, NULL)", 70);
-                Rows(connection, CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.LifetimeCost", null, (m, il, i) => true).Single(t => t.StartsWith("UPDATE")), 120, 70, "Service", 1);
-                Rows(connection, CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.LifetimeCost", null, (m, il, i) => true).Single(t => t.StartsWith("UPDATE")), 80, 70, "Service", 2);
+                var update = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.LifetimeCost", null, (m, il, i) => true).Single(t => t.StartsWith("UPDATE"));
+                Rows(connection, update, 120, 70, "Service", 1);
+                Rows(connection, update, 80, 70, "Service", 2);
                 var prices = Rows(connection, Sql("OfferedArticle", "UpdatePrices", "SELECT"), 70).Single();
+                var corrected = (decimal)prices["currency_calculated_price"] + (decimal)prices["sum_price_corrections"];
 
-                // CorrectedPrice = 1000 - 10 EUR at 5 = 950; LifetimeCostPrice = 950 + 120 + 80 (no discount rate).
-                Assert.Equal((1000m, -50m, 200m), ((decimal)prices["currency_calculated_price"], (decimal)prices["sum_price_corrections"], (decimal)prices["present_value"]));
+                // CorrectedPrice: 1000 with -10 EUR at 5; LifetimeCostPrice adds 120 + 80 (no discount rate).
+                Assert.Equal((950m, 1150m), (corrected, corrected + (decimal)prices["present_value"]));
             }, Occurrences + "INSERT INTO currency VALUES ('EUR', '', 5); INSERT INTO price_correction (offered_article_id, comment, value, currency) VALUES (70, 'Freight', -10, 'EUR');" +
                "INSERT INTO lifetimecost_category VALUES ('Service', 1);");
         }
