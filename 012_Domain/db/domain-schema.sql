@@ -16,6 +16,8 @@ CREATE TABLE agreement (
     tender_id integer,
     supplier_id integer,
     direct_purchase boolean,
+    created timestamp DEFAULT now(),
+    created_by text DEFAULT current_user,
     last_changed timestamp,
     last_changed_by text
 );
@@ -813,6 +815,8 @@ CREATE TABLE tender_order (
     received_date text,
     agreement_id integer,
     tender_id integer,
+    created timestamp DEFAULT now(),
+    created_by text DEFAULT current_user,
     last_changed timestamp,
     last_changed_by text
 );
@@ -2430,8 +2434,15 @@ CREATE TABLE article_lifetime_cost (offered_article_id integer, type text, year 
 CREATE TABLE tender_announcement (announcement_id serial PRIMARY KEY, tender_id integer, announcer text, reference text, announcement_date date);
 CREATE TABLE tender_priority (tender_id integer, priority text, type text);
 
--- Who changed an order last, the suppliers a tender was sent to (and when), the suppliers of a tender group.
+-- Who changed an order last (a row per write of the order; Order.Load reads the latest), the suppliers a tender was
+-- sent to (and when), the suppliers of a tender group.
 CREATE TABLE tender_order_log (tender_id integer, agreement_id integer, order_id integer, username text DEFAULT current_user, time timestamp DEFAULT now());
+CREATE FUNCTION tender_order_log_write() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    INSERT INTO tender_order_log (tender_id, agreement_id, order_id) VALUES (NEW.tender_id, NEW.agreement_id, NEW.order_id);
+    RETURN NEW;
+END $$;
+CREATE TRIGGER tender_order_log_write AFTER INSERT OR UPDATE ON tender_order FOR EACH ROW EXECUTE PROCEDURE tender_order_log_write();
 CREATE TABLE tender_sendt_to (tender_id integer, supplier_id integer, sendt date);
 CREATE TABLE supplier_tendergroup_map (supplier_id integer, tender_group_id integer);
 
