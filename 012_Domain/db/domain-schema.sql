@@ -2500,15 +2500,17 @@ CREATE FUNCTION generate_lifetimecost(offered_article integer, years integer) RE
     SELECT true $$ LANGUAGE sql;
 
 -- The occurrences a tender, a tender group (its items' groups and those below it), an agreement or an order (or
--- addition order) covers in a project (or those of an item in rooms, 'article-only-room', or all in rooms, 'all-only-room'), with their planned, tendered, agreed, ordered and received quantities: the
--- order quantities are those of the order asked for, or of all orders. The planned price is the tender article's.
-CREATE FUNCTION purchase_occurrence(kind text, item integer, project text)
-RETURNS TABLE (id integer, occurrence_id integer, room_id integer, article_id integer, quantity_id integer, equipment_list_type_id integer,
+-- addition order) covers in a project, or those of a room ('room'), of an item in rooms ('article-only-room') or of all
+-- rooms ('all-only-room'), with their planned, tendered, agreed, ordered and received quantities: the order
+-- quantities are those of the order asked for, or of all orders. The planned price is the tender article's. The form
+-- with an item list (Room, AbstractRoom) keeps the occurrences of that list.
+CREATE TYPE purchase_occurrence_row AS (id integer, occurrence_id integer, room_id integer, article_id integer, quantity_id integer, equipment_list_type_id integer,
                owner text, tender_id integer, agreement_id integer, offered_article_id integer, gross_quantity integer, existing_quantity integer,
                net_quantity integer, tender_quantity integer, tender_quantity_option integer, agreement_quantity integer,
                agreement_quantity_option integer, ordered_quantity integer, addition_order_quantity integer, received_quantity integer,
                order_count integer, consignation_count integer, individual_count integer, planned_gross_price numeric,
-               planned_net_price numeric, planned_priority text) LANGUAGE sql STABLE AS $$
+               planned_net_price numeric, planned_priority text);
+CREATE FUNCTION purchase_occurrence(kind text, item integer, project text) RETURNS SETOF purchase_occurrence_row LANGUAGE sql STABLE AS $$
     SELECT o.occurrence_id, o.occurrence_id, o.room_id, o.article_id, o.quantity_id, o.equipment_list_type_id, COALESCE(ao.owner, o.owner),
            o.tender_id, ao.agreement_id, COALESCE(ao.offered_article_id, ad.offered_article_id), o.quantity, o.existing_quantity,
            COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0), o.tender_quantity, o.tender_quantity_option, ao.quantity, ao.quantity_option,
@@ -2529,9 +2531,12 @@ RETURNS TABLE (id integer, occurrence_id integer, room_id integer, article_id in
                                  IN (SELECT item UNION SELECT child_id FROM article_tender_structure_tree_helper WHERE parent_id = item)
         WHEN 'agreement' THEN ao.agreement_id = item
         WHEN 'order' THEN EXISTS (SELECT 1 FROM order_occurrence oo WHERE oo.occurrence_id = o.occurrence_id AND oo.order_id = item) OR ad.order_id = item
+        WHEN 'room' THEN o.room_id = item
         WHEN 'article-only-room' THEN o.article_id = item AND o.room_id IS NOT NULL
         WHEN 'all-only-room' THEN o.room_id IS NOT NULL
         ELSE false END $$;
+CREATE FUNCTION purchase_occurrence(kind text, item integer, list integer, project text) RETURNS SETOF purchase_occurrence_row LANGUAGE sql STABLE AS $$
+    SELECT * FROM purchase_occurrence(kind, item, project) WHERE equipment_list_type_id = list $$;
 
 -- The next number of an agreement in a tender, and of an order of an agreement: one more than the highest number
 -- there (numbers that are not whole numbers are passed over), 1 for the first; and of an offer to a tender.
