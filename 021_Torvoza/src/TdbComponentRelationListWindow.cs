@@ -7,7 +7,18 @@ using Torvoza.Galtenix.Library;
 
 	public class TdbComponentRelationListWindow : TdbRelationListWindow
 	{
-		public TdbComponentRelationListWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject) as TdbComponentTabWindow makes its RELATION page: the relations of the
+		/// component's system (Status: from the system) and the component's own (Load), each by its relating side,
+		/// role and related side.
+		/// </summary>
+		public TdbComponentRelationListWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			aListViewColumFields = new __Array(new __Usual[] { new __Array(new __Usual[] { 2, "Relating", "Name" }), "Role", new __Array(new __Usual[] { 2, "Related", "Name" }), "Status" });
+			aListViewColumNames = new __Array(new __Usual[] { Languages.Language.GetLang("LANG_FROM"), Languages.Language.GetLang("LANG_ROLE"), Languages.Language.GetLang("LANG_TO"), Languages.Language.GetLang("LANG_STATUS") });
+			aListViewColumWidth = new __Array(new __Usual[] { 30, 15, 30, 15 });
+			BuildListView();
+		}
 
 	public virtual void _AddRelations(Vulcan.__Array aItems)
 	{

@@ -18,20 +18,14 @@ public class TdbEditMultipleElementsDetailDialog : MultipleDBItemDetailDialog
 {
 	/// <summary>
 	/// VO's Init(oOwner, oProject, oTdbViewWindow) as TdbMultipleElementsTabWindow makes its page: the fields with a
-	/// tick box each (_DrawControls), their values held by a blank component (LoadMultiple) and written to the
-	/// ticked fields of every editable item on Save, which tells the view window of each.
+	/// tick box each, drawn by the base (_DrawControls, with tick boxes and without OK and Cancel), their values held
+	/// by a blank component (LoadMultiple) and written to the ticked fields of every editable item on Save, which
+	/// tells the view window of each.
 	/// </summary>
-	public TdbEditMultipleElementsDetailDialog(params Vulcan.__Usual[] args) : base(args)
+	public TdbEditMultipleElementsDetailDialog(params Vulcan.__Usual[] args) : base(args[0], args[1], true, false)
 	{
-		oProject = (Project)__Usual.ToObject(args[1]);
 		oTdbViewWindow = (TdbViewWindow)__Usual.ToObject(args[2]);
-		oContainer = new Vo.ProjectLibrary.GUIElementDBItemContainer();
-		aGUIElements = new __Array(new __Usual[0]);
-		aGUIElementBindings = new __Array(new __Usual[0]);
-		aItems = new __Array(new __Usual[0]);
-		lWithCheckBoxes = true;
 		oChooseManager = new TdbComponentChooseManager(this, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oContainer));
-		_DrawControls();
 	}
 
 	protected TdbComponentChooseManager oChooseManager;

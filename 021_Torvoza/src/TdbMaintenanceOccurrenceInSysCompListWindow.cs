@@ -11,7 +11,21 @@ using Torvoza.Galtenix.Classes;
 /// </summary>
 public class TdbMaintenanceOccurrenceInSysCompListWindow : Vo.ProjectLibrary.DBRecordListWindow
 {
-	public TdbMaintenanceOccurrenceInSysCompListWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject) as the system and component tab windows make their MAINTENANCE page: the
+	/// routines linked to the item (Load), each by its name, interval type, duration, staff, control type and cost.
+	/// </summary>
+	public TdbMaintenanceOccurrenceInSysCompListWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		aListViewColumFields = new __Array(new __Usual[] { new __Array(new __Usual[] { 2, "Maintenance", "Name" }), new __Array(new __Usual[] { 2, "Maintenance", "IntervalTypeText" }),
+			new __Array(new __Usual[] { 2, "Maintenance", "DurationText" }), new __Array(new __Usual[] { 2, "Maintenance", "ResponsibleStaff" }),
+			new __Array(new __Usual[] { 2, "Maintenance", "InternalControlType" }), new __Array(new __Usual[] { 2, "Maintenance", "Cost" }) });
+		aListViewColumNames = new __Array(new __Usual[] { Languages.Language.GetLang("LANG_NAME"), Languages.Language.GetLang("LANG_TDB_MAINTENANCE_INTERVAL_TYPE"),
+			Languages.Language.GetLang("LANG_DURATION_HOUR_MINUTES"), Languages.Language.GetLang("LANG_TDB_MAINTENANCE_PERSONELL"),
+			Languages.Language.GetLang("LANG_TDB_MAINTENANCE_TYPE"), Languages.Language.GetLang("LANG_TDB_MAINTENANCE_COST") });
+		aListViewColumWidth = new __Array(new __Usual[] { 30, 15, 10, 15, 15, 10 });
+		BuildListView();
+	}
 
     protected DBItem oItem;
 	public virtual void AddMenuCommand()

@@ -16,7 +16,7 @@ public class TdbNavigateStandardComponentWindow : DBRecordListWindow
 	/// VO's Init(oOwner, oProject) as the navigation tabs make it (owner: their tab control, in the navigation pane
 	/// of the view window): the component types that have standard components, by type and name
 	/// (LoadClassificationsInUse, when the tab is chosen); choosing one lists its standard components in the view
-	/// window.
+	/// window. Over the list, in place of its header, the standard-component search pane (Search reads it).
 	/// </summary>
 	public TdbNavigateStandardComponentWindow(params Vulcan.__Usual[] args) : base(args)
 	{
@@ -26,6 +26,9 @@ public class TdbNavigateStandardComponentWindow : DBRecordListWindow
 		aListViewColumNames = new __Array(new __Usual[] { Languages.Language.GetLang("LANG_TFM_TYPE"), Languages.Language.GetLang("LANG_NAME") });
 		aListViewColumWidth = new __Array(new __Usual[] { 10, 30 });
 		BuildListView();
+		oListHeader.Hide();
+		oSearchWin = new TdbSearchStandardComponentWindow(this, __Usual.op_Implicit(oProject));
+		SetPaneClient(oSearchWin, 1);
 	}
 
 	protected TdbSearchStandardComponentWindow oSearchWin;

@@ -8,7 +8,19 @@ using Torvoza.Galtenix.Library;
 
 	public class TdbRelationListWindow : DbItemTabListWindow
 	{
-		public TdbRelationListWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject) as the system and component tab windows make their relation pages: the view
+		/// window GoTo selects in (the tab window's owner) and the images GetImageIndex picks, 1 where the loaded
+		/// item is the relating side, 2 where it is the related side; the kinds make their columns.
+		/// </summary>
+		public TdbRelationListWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			oTdbViewWindow = __Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(args[0]), "Owner")) as TdbViewWindow;
+			ImageList oImages = new ImageList((__Usual)2, (__Usual)new Dimension((__Usual)16, (__Usual)16), __Usual._NIL, (__Usual)33);
+			oImages.Add((__Usual)new Icon((__Usual)new Resource_IDT_BLUE_ARROW_RIGHT(), __Usual._NIL, (__Usual)16, (__Usual)16));
+			oImages.Add((__Usual)new Icon((__Usual)new Resource_IDT_BLUE_ARROW_LEFT(), __Usual._NIL, (__Usual)16, (__Usual)16));
+			((Vulcan.VO.ListView)oListView).SmallImageList = (__Usual)oImages;
+		}
 
 		protected TdbViewWindow oTdbViewWindow;
 		protected bool lIsReadOnly;

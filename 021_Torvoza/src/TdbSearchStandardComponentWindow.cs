@@ -10,7 +10,22 @@ using VulcanRTFuncs;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbSearchStandardComponentWindow : DialogWindow
 {
-	public TdbSearchStandardComponentWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject) as TdbNavigateStandardComponentWindow makes its search pane (pane 1, which
+	/// Resize keeps 85 high): the search text (SearchQuery) and the row limit (MaxRows; 0 or empty: no limit) from
+	/// the top, and the Search button beside them, which reaches the owner's Search.
+	/// </summary>
+	public TdbSearchStandardComponentWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		Vo.ProjectLibrary.DynamicGUIDrawer oDrawer = new Vo.ProjectLibrary.DynamicGUIDrawer();
+		oSearchQueryGE = new Vo.ProjectLibrary.GUIElementText();
+		oDrawer.Add(Languages.Language.GetLang("LANG_SEARCH"), oSearchQueryGE);
+		oMaxRowsGE = new Vo.ProjectLibrary.GUIElementNumeric(5, 0);
+		oDrawer.Add(Languages.Language.GetLang("LANG_COUNT"), oMaxRowsGE);
+		BoundingBox oBB = oDrawer.Draw(this, new Point(5, Functions.IVarGet(__Usual.ToObject(CanvasArea), "Top") - 5));
+		PushButton oSearchButton = new PushButton(this, -1, new Point(oBB.Right + 10, oBB.Bottom), new Dimension(80, 20), "", 65537);
+		oSearchButton.HyperLabel = new HyperLabel(new __Symbol("SEARCH"), Languages.Language.GetLang("LANG_SEARCH"));
+	}
 
 	protected Vo.ProjectLibrary.GUIElementText oSearchQueryGE;
 	protected Vo.ProjectLibrary.GUIElementNumeric oMaxRowsGE;

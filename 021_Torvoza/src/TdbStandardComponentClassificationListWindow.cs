@@ -10,7 +10,18 @@ using LibraryFunctions = Library.Functions;
 /// </summary>
 public class TdbStandardComponentClassificationListWindow : DBRecordListWindow
 {
-	public TdbStandardComponentClassificationListWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject) as TdbStandardComponentTabWindow makes its CLASSIFICATION page: the standard
+	/// component's types (Load), by type, function, application and examples as the type chooser lists them.
+	/// </summary>
+	public TdbStandardComponentClassificationListWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		aListViewColumFields = new __Array(new __Usual[] { "Classification", "ClassificationName", "Example", "Synonyms" });
+		aListViewColumNames = new __Array(new __Usual[] { Languages.Language.GetLang("LANG_TYPE"), Languages.Language.GetLang("LANG_TFM_FUNCTION"),
+			Languages.Language.GetLang("LANG_PROFESSION_APPLICATION"), Languages.Language.GetLang("LANG_EXAMPLES") });
+		aListViewColumWidth = new __Array(new __Usual[] { 5, 15, 35, 30 });
+		BuildListView();
+	}
 
     private const int OkButton = 1;
     private const int ShowCentered = 3;

@@ -7,13 +7,14 @@ public class TdbStandardComponentTabWindow : TdbTabWindow
 {
 	/// <summary>
 	/// VO's Init(oTdbViewWindow, oProject): the standard component's detail page (DETAIL, which
-	/// NewStandardComponentAdded loads) and its technical data (SPEC).
+	/// NewStandardComponentAdded loads), its technical data (SPEC) and its component types (CLASSIFICATION).
 	/// </summary>
 	public TdbStandardComponentTabWindow(params Vulcan.__Usual[] args) : base(args)
 	{
 		oFieldDataManager = new TdbStandardComponentFieldDataManager(oProject);
 		oTabControl.AppendTab(new __Symbol("DETAIL"), Languages.Language.GetLang("LANG_DETAILS"), new TdbStandardComponentDetailWindow(this, __Usual.op_Implicit(oProject)), 0);
 		oTabControl.AppendTab(new __Symbol("SPEC"), Languages.Language.GetLang("LANG_TECHNICAL_DATA"), new TdbStandardComponentDataWindow(this, __Usual.op_Implicit(oProject)), 0);
+		oTabControl.AppendTab(new __Symbol("CLASSIFICATION"), Languages.Language.GetLang("LANG_CLASSIFICATIONS"), new TdbStandardComponentClassificationListWindow(this, __Usual.op_Implicit(oProject)), 0);
 		oTabControl.SelectTab(new __Symbol("DETAIL"));
 	}
 

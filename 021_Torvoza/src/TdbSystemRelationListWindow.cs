@@ -13,7 +13,17 @@ using static VulcanVOSystemClasses.Functions;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbSystemRelationListWindow : TdbRelationListWindow
 {
-	public TdbSystemRelationListWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject) as TdbSystemTabWindow makes its RELATION page: the system's relations (Load), each
+	/// by its relating system, role and related system.
+	/// </summary>
+	public TdbSystemRelationListWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		aListViewColumFields = new __Array(new __Usual[] { new __Array(new __Usual[] { 2, "Relating", "Name" }), "Role", new __Array(new __Usual[] { 2, "Related", "Name" }) });
+		aListViewColumNames = new __Array(new __Usual[] { Language.GetLang("LANG_FROM"), Language.GetLang("LANG_ROLE"), Language.GetLang("LANG_TO") });
+		aListViewColumWidth = new __Array(new __Usual[] { 30, 15, 30 });
+		BuildListView();
+	}
 
 	/// <summary>
 	/// Does nothing when the window is read-only, no items are given or no connection role is

@@ -11,13 +11,20 @@ namespace Torvoza.Galtenix.Classes
         /// <summary>
         /// VO's Init(oTdbViewWindow, oProject): the component's detail page (DETAIL, which Show selects first and
         /// ReloadStandardComponentData reaches) and technical data (SPEC, which ReloadSpesification and
-        /// UserViewTypeChanged reach), then the dynamic tabs placed on components and on both systems and components.
+        /// UserViewTypeChanged reach), its relations (RELATION, which MouseDrag and DropObjects reach) and, where the
+        /// project shows maintenance routines, its routines (MAINTENANCE), then the dynamic tabs placed on components
+        /// and on both systems and components.
         /// </summary>
         public TdbComponentTabWindow(params Vulcan.__Usual[] args) : base(args)
         {
             oFieldDataManager = new TdbComponentFieldDataManager(oProject);
             oTabControl.AppendTab(new Vulcan.__Symbol("DETAIL"), Language.GetLang("LANG_DETAILS"), new TdbComponentDetailWindow(this, Vulcan.__Usual.op_Implicit(oProject)), 0);
             oTabControl.AppendTab(new Vulcan.__Symbol("SPEC"), Language.GetLang("LANG_TECHNICAL_DATA"), new TdbComponentDataWindow(this, Vulcan.__Usual.op_Implicit(oProject)), 0);
+            oTabControl.AppendTab(new Vulcan.__Symbol("RELATION"), Language.GetLang("LANG_CONNECTIONS"), new TdbComponentRelationListWindow(this, Vulcan.__Usual.op_Implicit(oProject)), 0);
+            if (oProject.IsShowMaintenanceRoutinesForMidafen)
+            {
+                oTabControl.AppendTab(new Vulcan.__Symbol("MAINTENANCE"), Language.GetLang("LANG_MIDAFEN_MAINTENANCE"), new TdbMaintenanceOccurrenceInSysCompListWindow(this, Vulcan.__Usual.op_Implicit(oProject)), 0);
+            }
             AppendDynamicTabs("component", 2);
             AppendDynamicTabs("comp_and_sys", 2);
         }

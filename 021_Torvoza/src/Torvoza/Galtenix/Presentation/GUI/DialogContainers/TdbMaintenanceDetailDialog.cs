@@ -19,7 +19,15 @@ namespace Torvoza.Galtenix.Presentation.GUI.DialogContainers
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class TdbMaintenanceDetailDialog : MultipleDBItemDetailDialog
     {
-        public TdbMaintenanceDetailDialog(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oOwner, oProject, oItem, lWithCheckBoxes, lAddOkCancelButtons) as SelectMaintenanceDialog makes
+        /// it for a new routine: the base draws the fields (tick boxes and OK/Cancel as given), then the routine is
+        /// loaded, which also shows the editor of its interval type.
+        /// </summary>
+        public TdbMaintenanceDetailDialog(params Vulcan.__Usual[] args) : base(args[0], args[1], args[3], args[4])
+        {
+            Load((Torvoza.Galtenix.Classes.DBRecord)__Usual.ToObject(args[2]), true);
+        }
 
         # region defines
         protected GUIElement oGEName;
