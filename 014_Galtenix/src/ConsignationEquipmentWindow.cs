@@ -302,7 +302,7 @@ public class ConsignationEquipmentWindow : PurchaseOccurrenceInRoomWindow
         VulcanRTFuncs.Functions.__InternalSend(oCM, "printLabels", new Vulcan.__Usual[] { (Vulcan.__Usual)aSelectedOccurrences, __Usual.op_Implicit(this) });
     }
     [Vulcan.Internal.ClipperCallingConvention(new string[] {})]
-    public virtual void SetColumns(params Vulcan.__Usual[] a)
+    public override void SetColumns(params Vulcan.__Usual[] a)
     {
         string cCustomAltIdDoc = "";
 

@@ -12,7 +12,18 @@ using VO = global::Vulcan.VO;
 /// </summary>
 public class PurchaseDetailDynamicWindow : DBItemDetailWindow
 {
-	public PurchaseDetailDynamicWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject) as the purchase tab windows make their DETAILS page: the number and name every
+	/// purchase level item it shows has (tender group, tender, agreement, order), bound to the item's properties;
+	/// the kind's own fields are its tab window's dynamic tabs.
+	/// </summary>
+	public PurchaseDetailDynamicWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+		oDrawer.Add(Language.GetLang("LANG_NUMBER"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("NO")));
+		oDrawer.Add(Language.GetLang("LANG_NAME"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("NAME")));
+		Draw(__Usual.op_Implicit(oDrawer), new VO.Point(10, CanvasArea.Height - 10));
+	}
 
     #region Load
 

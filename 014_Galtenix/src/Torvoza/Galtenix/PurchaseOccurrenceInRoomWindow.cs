@@ -12,7 +12,40 @@ using Vulcan;
 /// </summary>
 public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow  
 {
-	public PurchaseOccurrenceInRoomWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject[, ...]): the columns (SetColumns, which a kind may replace) and the list view built
+	/// from them.
+	/// </summary>
+	public PurchaseOccurrenceInRoomWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		this.SetColumns();
+		this.BuildListView();
+	}
+
+	/// <summary>
+	/// One row per purchase occurrence: its room (as the consignation equipment list shows the room), the quantity
+	/// and the owner.
+	/// </summary>
+	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
+	public virtual void SetColumns(params Vulcan.__Usual[] a)
+	{
+		this.aListViewColumFields = new Vulcan.__Array(new Vulcan.__Usual[] {
+			new Vulcan.__Array(new Vulcan.__Usual[] { 2, new Vulcan.__Symbol("ROOM"), "RoomFunctionNumber" }),
+			new Vulcan.__Array(new Vulcan.__Usual[] { 2, new Vulcan.__Symbol("ROOM"), "ArcitectNumber" }),
+			new Vulcan.__Array(new Vulcan.__Usual[] { 2, new Vulcan.__Symbol("ROOM"), "UserRoomNumber" }),
+			new Vulcan.__Array(new Vulcan.__Usual[] { 2, new Vulcan.__Symbol("ROOM"), "FullName" }),
+			"Quantity",
+			"Owner" });
+		this.aListViewColumNames = new Vulcan.__Array(new Vulcan.__Usual[] {
+			Languages.Language.GetLang("LANG_ROOM_FUNC_NO") + ":",
+			Languages.Language.GetLang("LANG_ACTUAL_ROOMNUMBER") + ":",
+			Languages.Language.GetLang("LANG_USERROOMNO") + ":",
+			Languages.Language.GetLang("LANG_NAME") + ":",
+			Languages.Language.GetLang("LANG_QUANTITY"),
+			Languages.Language.GetLang("LANG_OWNER") });
+		this.aListViewColumWidth = new Vulcan.__Array(new Vulcan.__Usual[] { 10, 8, 8, 15, 7, 10 });
+		this.aListViewColumType = new Vulcan.__Array(new Vulcan.__Usual[] { "", "", "", "", "I", "" });
+	}
 
 
 	#region Fields....

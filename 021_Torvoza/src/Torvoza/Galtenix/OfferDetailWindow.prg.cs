@@ -13,7 +13,27 @@ namespace Torvoza.Galtenix
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class OfferDetailWindow : Vo.ProjectLibrary.DBItemDetailWindow
 	{
-		public OfferDetailWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject) as OfferTabWindow makes its DETAILS page: the offer's fields its Save writes,
+		/// bound to its properties (labels as the offer export names them), and the tender contact list Load fills
+		/// from the supplier's contacts and Save reads back.
+		/// </summary>
+		public OfferDetailWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+			oDrawer.Add(GetLang("LANG_NO"), oContainer.bind(__Usual.op_Implicit(new GUIElementNumeric(9, 0)), new __Symbol("VALUE"), new __Symbol("NO")));
+			oDrawer.Add(GetLang("LANG_RECEIVED"), oContainer.bind(__Usual.op_Implicit(new GUIElementDateTimePicker()), new __Symbol("ISODATETIMETEXT"), new __Symbol("RECEIVEDISODATETIMETEXT")));
+			oContactList = new GUIElementComboBox();
+			oDrawer.Add(GetLang("LANG_CONTACT_PERSON"), oContactList);
+			oDrawer.Add(GetLang("LANG_OPENING_SUM"), oContainer.bind(__Usual.op_Implicit(new GUIElementNumeric(7, 0, new priceFieldSpec(), new Dimension(60, 20))), new __Symbol("VALUE"), new __Symbol("OPENINGSUM")));
+			oDrawer.Add(GetLang("LANG_COMMENT"), oContainer.bind(__Usual.op_Implicit(new GUIElementMultiLine()), new __Symbol("TEXTVALUE"), new __Symbol("OPENINGCOMMENT")));
+			oDrawer.Add(GetLang("LANG_APPROVED_OFFER"), oContainer.bind(__Usual.op_Implicit(new GUIElementLogical()), new __Symbol("CHECKED"), new __Symbol("OFFERAPPROVED")));
+			oDrawer.Add(GetLang("LANG_APPROVED_OFFER") + " " + GetLang("LANG_COMMENT").ToLower(), oContainer.bind(__Usual.op_Implicit(new GUIElementMultiLine()), new __Symbol("TEXTVALUE"), new __Symbol("OFFERAPPROVEDCOMMENT")));
+			oDrawer.Add(GetLang("LANG_APPROVED_SUPPLIER"), oContainer.bind(__Usual.op_Implicit(new GUIElementLogical()), new __Symbol("CHECKED"), new __Symbol("SUPPLIERAPPROVED")));
+			oDrawer.Add(GetLang("LANG_APPROVED_SUPPLIER") + " " + GetLang("LANG_COMMENT").ToLower(), oContainer.bind(__Usual.op_Implicit(new GUIElementMultiLine()), new __Symbol("TEXTVALUE"), new __Symbol("SUPPLIERAPPROVEDCOMMENT")));
+			oDrawer.Add(GetLang("LANG_EVALUATION"), oContainer.bind(__Usual.op_Implicit(new GUIElementMultiLine()), new __Symbol("TEXTVALUE"), new __Symbol("EVALUATION")));
+			Draw(__Usual.op_Implicit(oDrawer), new Point(10, CanvasArea.Height - 10));
+		}
 
 		
 		

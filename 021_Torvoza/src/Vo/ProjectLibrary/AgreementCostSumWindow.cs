@@ -13,7 +13,22 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class AgreementCostSumWindow : DBItemDetailWindow
 	{
-		public AgreementCostSumWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject) as AgreementTabWindow makes its VALUE page: the agreement's purchase and
+		/// option value EditChange adds up, bound to the agreement's sums (labelled as the agreement mapper and cost
+		/// list label them), and the sum it writes, which is shown only and not stored.
+		/// </summary>
+		public AgreementCostSumWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+			oValueBuy = new GUIElementNumeric(7, 0, new priceFieldSpec(), new Dimension(60, 20));
+			oDrawer.Add(Languages.Language.GetLang("LANG_AGREEMENT_VALUE"), oContainer.bind(__Usual.op_Implicit(oValueBuy), new __Symbol("VALUE"), new __Symbol("SUMPURCHASE")));
+			oValueOption = new GUIElementNumeric(7, 0, new priceFieldSpec(), new Dimension(60, 20));
+			oDrawer.Add(Languages.Language.GetLang("LANG_AGREEMENT_VALUE_OPTION"), oContainer.bind(__Usual.op_Implicit(oValueOption), new __Symbol("VALUE"), new __Symbol("SUMOPTION")));
+			oValueSum = new GUIElementNumeric(7, 0, new priceFieldSpec(), new Dimension(60, 20));
+			oDrawer.Add(Languages.Language.GetLang("LANG_AGREEMENT_VALUE") + " (" + Languages.Language.GetLang("LANG_SUM") + ")", oValueSum);
+			Draw(__Usual.op_Implicit(oDrawer), new Point(10, CanvasArea.Height - 10));
+		}
 
 		protected GUIElement oValueBuy;
         protected GUIElement oValueOption;

@@ -13,7 +13,35 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class TenderGroupSupplierListWindowNew : Vo.ProjectLibrary.SupplierTenderGroupRelationListWndow
 	{
-		public TenderGroupSupplierListWindowNew(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject) as TenderGroupTabWindow makes its SUPPLIERS page: one row per supplier
+		/// relation of the tender group (TenderGroup.Suppliers), showing the supplier's name and the contact person's
+		/// fields that query reads, labelled as the firm and firm contact mappers label them.
+		/// </summary>
+		public TenderGroupSupplierListWindowNew(params Vulcan.__Usual[] args) : base(args)
+		{
+			this.aListViewColumFields = new Vulcan.__Array(new Vulcan.__Usual[] {
+				new Vulcan.__Array(new Vulcan.__Usual[] { 2, new Vulcan.__Symbol("SUPPLIER"), "Name" }),
+				new Vulcan.__Array(new Vulcan.__Usual[] { 2, new Vulcan.__Symbol("CONTACT"), "FirstName" }),
+				new Vulcan.__Array(new Vulcan.__Usual[] { 2, new Vulcan.__Symbol("CONTACT"), "LastName" }),
+				new Vulcan.__Array(new Vulcan.__Usual[] { 2, new Vulcan.__Symbol("CONTACT"), "PhoneWork" }),
+				new Vulcan.__Array(new Vulcan.__Usual[] { 2, new Vulcan.__Symbol("CONTACT"), "PhoneCell" }),
+				new Vulcan.__Array(new Vulcan.__Usual[] { 2, new Vulcan.__Symbol("CONTACT"), "Fax" }),
+				new Vulcan.__Array(new Vulcan.__Usual[] { 2, new Vulcan.__Symbol("CONTACT"), "Email" }),
+				new Vulcan.__Array(new Vulcan.__Usual[] { 2, new Vulcan.__Symbol("CONTACT"), "Position" }) });
+			this.aListViewColumNames = new Vulcan.__Array(new Vulcan.__Usual[] {
+				Language.GetLang("LANG_SUPPLIER"),
+				Language.GetLang("LANG_FIRSTNAME"),
+				Language.GetLang("LANG_LASTNAME"),
+				Language.GetLang("LANG_PHONE_WORK"),
+				Language.GetLang("LANG_PHONE_CELL"),
+				Language.GetLang("LANG_FAX"),
+				Language.GetLang("LANG_EMAIL"),
+				Language.GetLang("LANG_POSITION2") });
+			this.aListViewColumWidth = new Vulcan.__Array(new Vulcan.__Usual[] { 20, 10, 10, 10, 10, 10, 15, 10 });
+			this.aListViewColumType = new Vulcan.__Array(new Vulcan.__Usual[] { "", "", "", "", "", "", "", "" });
+			this.BuildListView();
+		}
 
 		protected Torvoza.Galtenix.Classes.TenderGroup oTenderGroup;
 

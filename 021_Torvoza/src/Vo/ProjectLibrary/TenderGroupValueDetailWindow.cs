@@ -14,7 +14,23 @@ namespace Vo.ProjectLibrary
     /// </summary>
     public class TenderGroupValueDetailWindow : Vo.ProjectLibrary.DBItemDetailWindow
     {
-        public TenderGroupValueDetailWindow(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oOwner, oProject) as TenderGroupTabWindow makes its VALUE page: the budget, budget option and
+        /// budget sum EditChange adds up. They are bound to nothing: a tender group has no budget property (nor
+        /// does its table), so the page only adds up what is typed.
+        /// </summary>
+        public TenderGroupValueDetailWindow(params Vulcan.__Usual[] args) : base(args)
+        {
+            string cBudget = Language.GetLang("LANG_TENDER_COST_BUDGET");
+            DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+            oGUIElementBudget = new Vo.ProjectLibrary.GUIElementNumeric(7, 0, new Vo.Library.priceFieldSpec(), new Vulcan.VO.Dimension(60, 20));
+            oDrawer.Add(cBudget + " (" + Language.GetLang("LANG_BUY") + ")", oGUIElementBudget);
+            oGUIElementBudgetOption = new Vo.ProjectLibrary.GUIElementNumeric(7, 0, new Vo.Library.priceFieldSpec(), new Vulcan.VO.Dimension(60, 20));
+            oDrawer.Add(cBudget + " (" + Language.GetLang("LANG_OPTION") + ")", oGUIElementBudgetOption);
+            oGUIElementBudgetSum = new Vo.ProjectLibrary.GUIElementNumeric(7, 0, new Vo.Library.priceFieldSpec(), new Vulcan.VO.Dimension(60, 20));
+            oDrawer.Add(cBudget + " (" + Language.GetLang("LANG_SUM") + ")", oGUIElementBudgetSum);
+            Draw(Vulcan.__Usual.op_Implicit(oDrawer), new Vulcan.VO.Point(10, CanvasArea.Height - 10));
+        }
 
         protected Vo.ProjectLibrary.GUIElementNumeric oGUIElementBudget;
         protected Vo.ProjectLibrary.GUIElementNumeric oGUIElementBudgetOption;

@@ -28,6 +28,14 @@ namespace Vo.ProjectLibrary
         public TenderSendtListWindow(params Vulcan.__Usual[] args) : base(args)
         {
             oProject = args.Length > 1 ? Vulcan.__Usual.ToObject(args[1]) as Project : null;
+            // The columns of Load's query: the supplier's name, e-mail and addresses, when it was sent and when
+            // its offer came; the sent-record and supplier ids stay hidden (Delete, EditSendt and Properties read
+            // them).
+            aListViewColumFields = new __Array(new __Usual[] { "name", "email", "address", "address2", "sendt", "recived", "supplier_id", "rsendt" });
+            aListViewColumNames = new __Array(new __Usual[] { Language.GetLang("LANG_NAME"), Language.GetLang("LANG_EMAIL"), Language.GetLang("LANG_POSTAL_ADDRESS"), Language.GetLang("LANG_DELIVERY_ADDRESS"), Language.GetLang("LANG_SENDT"), Language.GetLang("LANG_RECEIVED"), "", "" });
+            aListViewColumWidth = new __Array(new __Usual[] { 20, 15, 15, 15, 10, 10, 0, 0 });
+            aListViewColumType = new __Array(new __Usual[] { "C", "C", "C", "C", "C", "C", "C", "C" });
+            BuildListView();
         }
 
         protected Project oProject;

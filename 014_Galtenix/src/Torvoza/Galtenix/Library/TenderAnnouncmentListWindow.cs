@@ -15,7 +15,19 @@ namespace Torvoza.Galtenix.Library
     /// </summary>
     public class TenderAnnouncmentListWindow : Vo.ProjectLibrary.DBRecordListWindow
     {
-        public TenderAnnouncmentListWindow(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oOwner, oProject) as TenderAnnouncmentWindow makes its announcement pane: one row per
+        /// announcement of the tender (Tender.Announcements reads date, announcer and reference), the same fields
+        /// the properties dialog edits (Add, DoOpen).
+        /// </summary>
+        public TenderAnnouncmentListWindow(params Vulcan.__Usual[] args) : base(args)
+        {
+            aListViewColumFields = new __Array(new __Usual[] { "AnnouncementDate", "Announcer", "Reference" });
+            aListViewColumNames = new __Array(new __Usual[] { Torvoza.Galtenix.Language.Language.GetLang("LANG_DATE"), Torvoza.Galtenix.Language.Language.GetLang("LANG_ANNOUNCER"), Torvoza.Galtenix.Language.Language.GetLang("LANG_REFERENCE") });
+            aListViewColumWidth = new __Array(new __Usual[] { 10, 20, 20 });
+            aListViewColumType = new __Array(new __Usual[] { "D", "C", "C" });
+            BuildListView();
+        }
 
         #region Protected Members
 
