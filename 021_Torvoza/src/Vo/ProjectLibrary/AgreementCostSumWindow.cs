@@ -16,7 +16,8 @@ namespace Vo.ProjectLibrary
 		/// <summary>
 		/// VO's Init(oOwner, oProject) as AgreementTabWindow makes its VALUE page: the agreement's purchase and
 		/// option value EditChange adds up, bound to the agreement's sums (labelled as the agreement mapper and cost
-		/// list label them), and the sum it writes, which is shown only and not stored.
+		/// list label them), and the sum it writes, which no property stores; under them, shown only, the
+		/// value of the agreement's articles that Load reloads (LoadValues), labelled as the cost lists label it.
 		/// </summary>
 		public AgreementCostSumWindow(params Vulcan.__Usual[] args) : base(args)
 		{
@@ -27,6 +28,9 @@ namespace Vo.ProjectLibrary
 			oDrawer.Add(Languages.Language.GetLang("LANG_AGREEMENT_VALUE_OPTION"), oContainer.bind(__Usual.op_Implicit(oValueOption), new __Symbol("VALUE"), new __Symbol("SUMOPTION")));
 			oValueSum = new GUIElementNumeric(7, 0, new priceFieldSpec(), new Dimension(60, 20));
 			oDrawer.Add(Languages.Language.GetLang("LANG_AGREEMENT_VALUE") + " (" + Languages.Language.GetLang("LANG_SUM") + ")", oValueSum);
+			oDrawer.Add(Languages.Language.GetLang("LANG_VALUE_OF_ARTICLES_IN_AGREEMENTS_BUY"), oContainer.bindOnlyRead(__Usual.op_Implicit(new GUIElementNumeric(7, 0, new priceFieldSpec(), new Dimension(60, 20))), new __Symbol("VALUE"), new __Symbol("VALUE")));
+			oDrawer.Add(Languages.Language.GetLang("LANG_VALUE_OF_ARTICLES_IN_AGREEMENTS_OPTION"), oContainer.bindOnlyRead(__Usual.op_Implicit(new GUIElementNumeric(7, 0, new priceFieldSpec(), new Dimension(60, 20))), new __Symbol("VALUE"), new __Symbol("VALUEOPTION")));
+			oDrawer.Add(Languages.Language.GetLang("LANG_VALUE_OF_ARTICLES_IN_AGREEMENTS_BUY_OPTION"), oContainer.bindOnlyRead(__Usual.op_Implicit(new GUIElementNumeric(7, 0, new priceFieldSpec(), new Dimension(60, 20))), new __Symbol("VALUE"), new __Symbol("SUMVALUE")));
 			Draw(__Usual.op_Implicit(oDrawer), new Point(10, CanvasArea.Height - 10));
 		}
 
