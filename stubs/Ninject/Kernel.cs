@@ -29,6 +29,8 @@ namespace Ninject
         {
             // The kernel resolves itself, for classes that take IKernel.
             Bind<IKernel>().ToConstant(this);
+            // With its default settings the kernel loads its installed extensions: the Factory extension's FuncModule.
+            Load(new Extensions.Factory.FuncModule());
             Load(modules);
         }
 
@@ -38,6 +40,9 @@ namespace Ninject
         {
             foreach (var module in modules)
             {
+                // A FuncModule handed in (the plug-ins' kernels) is the extension already loaded, not a second.
+                if (module is Extensions.Factory.FuncModule && FuncInjection)
+                    continue;
                 if (this.modules.Any(m => m.Name == module.Name))
                     throw new NotSupportedException("A module named " + module.Name + " is already loaded.");
                 this.modules.Add(module);

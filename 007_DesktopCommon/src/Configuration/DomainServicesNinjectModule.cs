@@ -1,6 +1,7 @@
 using Domain.Services;
 using Domain.Services.Products;
 using Domain.Services.Rooms;
+using Infrastructure.ORM;
 using Ninject.Modules;
 
 namespace Desktop.Common.Configuration
@@ -21,6 +22,8 @@ namespace Desktop.Common.Configuration
             Bind<IRoomDisplayablePropertyMapperSettings>().To<RoomPropertyMapperSettings>();
             Bind<IRoomLevelDisplayablePropertyMapperSettings>().To<RoomLevelPropertyMapperSettings>();
             Bind<IRoomTemplateDisplayablePropertyMapperSettings>().To<RoomTemplatePropertyMapperSettings>();
+            // The item builder factory serves the builders under its other name too.
+            Bind<IDbItemMapperBuilderFactory>().To<DbItemBuilderFactory>();
         }
     }
 }

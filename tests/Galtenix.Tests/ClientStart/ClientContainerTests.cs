@@ -44,7 +44,7 @@ namespace Galtenix.Tests.ClientStart
         };
 
         [Fact]
-        public void The_client_container_binds_the_services_its_views_take_by_the_default_convention()
+        public void The_client_container_injects_Func_and_Lazy_and_binds_the_services_its_views_and_jobs_take()
         {
             var domain = AppDomain.CreateDomain("client container", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory });
             try
@@ -52,11 +52,60 @@ namespace Galtenix.Tests.ClientStart
                 domain.DoCallBack(BuildAndResolve);
                 Assert.Equal(Services.Select(s => s + " -> " + s.Substring(0, s.LastIndexOf('.') + 1) + s.Substring(s.LastIndexOf('.') + 2)),
                     (string[])domain.GetData("bound"));
+                Assert.Equal(new[]
+                {
+                    "CustomSourcesPropertyMapperRegistration", "Func: OpenFileDialogService", "Lazy: OpenFileDialogService",
+                    "IContainerNinject -> Container over the kernel", "IItemResolver`2 bound to ItemResolver`2",
+                    "IDbItemMapperBuilderFactory bound to DbItemBuilderFactory", "IMultiDbItemPersister`1 bound to MultiDbItemPersister`1",
+                    "GetCurrentUserName -> GetCurrentUserName", "IOccurrenceSettingsProvider bound to a method",
+                    "ISupportedLanguagesHelper -> SupportedLanguagesHelper",
+                }, (string[])domain.GetData("resolved"));
             }
             finally
             {
                 AppDomain.Unload(domain);
             }
+        }
+
+        /// <summary>
+        /// D1 (issue 41): the kernel, made with no FuncModule, injects Func and Lazy (BootStrapper.Run's mapper registrations
+        /// take three Func) and binds what the jobs take; where the class takes the logged-in project its binding is read.
+        /// Followed in the code, as their binding's module or class does not load here: Domain.IRoomRdsViewFilterManager
+        /// (ClientWarmup) and IRoomOccurrences&lt;T&gt; (GlobalEventListener) are bound by RoomNinjectModule; SYVARO.Finishes'
+        /// ICopyItemsFrom/To and IReportManager by FinishesWindow.Init before it makes the view model; 062's firm toolbars
+        /// take 007's ICreateFirm(Contact)DialogService (Services above).
+        /// </summary>
+        private static void ResolveJobServices(IKernel kernel, Func<string, Type> find)
+        {
+            var ninject = kernel.Get(find("Infrastructure.Framework.Ninject.IContainerNinject"));
+            var func = (Delegate)kernel.Get(typeof(Func<>).MakeGenericType(find("Desktop.Common.Dialogs.IOpenFileDialogService")));
+            var lazy = kernel.Get(typeof(Lazy<>).MakeGenericType(find("Desktop.Common.Dialogs.IOpenFileDialogService")));
+            AppDomain.CurrentDomain.SetData("resolved", new[]
+            {
+                kernel.Get(find("Desktop.Reports.CustomSources.CustomSourcesPropertyMapperRegistration")).GetType().Name,
+                "Func: " + func.DynamicInvoke().GetType().Name,
+                "Lazy: " + lazy.GetType().GetProperty("Value").GetValue(lazy).GetType().Name,
+                "IContainerNinject -> " + ninject.GetType().Name + (ninject.GetType().GetProperty("Kernel").GetValue(ninject) == kernel ? " over the kernel" : ""),
+                Describe(kernel, find, "Desktop.Common.Configuration.IItemResolver`2", "Desktop.Rooms.RoomList.RoomContextMenu+EquipmentListSubMenu", "Domain.EquipmentListType"),
+                Describe(kernel, find, "Infrastructure.ORM.IDbItemMapperBuilderFactory"),
+                Describe(kernel, find, "Infrastructure.ORM.Persistence.IMultiDbItemPersister`1", "Domain.RoomTemplate"),
+                Describe(kernel, find, "Domain.Services.GetCurrentUserName"), Describe(kernel, find, "Domain.Services.IOccurrenceSettingsProvider"),
+                Describe(kernel, find, "Infrastructure.Helpers.ISupportedLanguagesHelper"),
+            });
+        }
+
+        private static string Describe(IKernel kernel, Func<string, Type> find, string name, params string[] arguments)
+        {
+            var service = arguments.Length == 0 ? find(name) : find(name).MakeGenericType(arguments.Select(find).ToArray());
+            try
+            {
+                return service.Name + " -> " + kernel.Get(service).GetType().Name;
+            }
+            catch (Exception)
+            {
+            }
+            var binding = kernel.GetBindings(service.IsGenericType ? service.GetGenericTypeDefinition() : service).Single();
+            return service.Name + " bound to " + (((Type)binding.GetType().GetField("Implementation").GetValue(binding))?.Name ?? "a method");
         }
 
         private static void BuildAndResolve()
@@ -68,14 +117,26 @@ namespace Galtenix.Tests.ClientStart
                 .Select(f => System.Reflection.Assembly.LoadFrom(f)).ToList();
             Type Find(string name) => assemblies.Select(a => a.GetType(name, false)).First(t => t != null);
 
+            // As ContainerCreator (no FuncModule) and Configure.DiscoverAndConfigure make and bind it.
             var kernel = new StandardKernel(Modules.Select(m => (INinjectModule)Activator.CreateInstance(Find(m), true)).ToArray());
             var container = global::Infrastructure.Framework.Ninject.ContainerFactory.Create(kernel);
+            new DefaultBindings(provider, new global::Infrastructure.TypeDiscovery.TypeDiscoverer(new Assemblies(provider),
+                new global::Infrastructure.TypeDiscovery.TypeFinder(), provider.ContractToImplementorsMap)).Initialize(container);
             new DefaultConventions(container, provider).Initialize();
 
             // Resolved where this kernel can build the class (IOpenFileDialogService, ISwapArticleMenuItemProvider); the
             // others' constructors take the logged-in project, a WPF-bound type or a binding of the three modules left
             // out, so their binding's class is read.
             AppDomain.CurrentDomain.SetData("bound", Services.Select(Find).Select(s => s.FullName + " -> " + Target(kernel, s)).ToArray());
+            try
+            {
+                ResolveJobServices(kernel, Find);
+            }
+            catch (Exception e)
+            {
+                // Mono can't carry this exception out of the domain: its message comes out instead.
+                AppDomain.CurrentDomain.SetData("resolved", new[] { e.GetBaseException().Message });
+            }
         }
 
         private static string Target(IKernel kernel, Type service)

@@ -6,7 +6,7 @@ using Galtenix.Tests.Domain;
 using Galtenix.Tests.Infrastructure;
 using SYVARO.Articles.Commands;
 using SYVARO.Firms.Commands;
-using SYVARO.Firms.Services;
+using Desktop.Common.Firms.Services;
 using SYVARO.Toolbar.ViewModels.Perspectives;
 using Xunit;
 

@@ -5,7 +5,7 @@ namespace Infrastructure.Framework.Defaults
 {
     /// <summary>
     /// The bindings every program's container has: the assembly provider, the type discoverer
-    /// and IInstancesOf&lt;&gt; over them.
+    /// and IInstancesOf&lt;&gt; over them; a container over a Ninject kernel as IContainerNinject.
     /// </summary>
     public class DefaultBindings : IDefaultBindings
     {
@@ -23,6 +23,8 @@ namespace Infrastructure.Framework.Defaults
             container.Bind<IAssemblyProvider>(assemblyProvider);
             container.Bind<ITypeDiscoverer>(typeDiscoverer);
             container.Bind(typeof(IInstancesOf<>), typeof(InstancesOf<>));
+            if (container is Ninject.IContainerNinject ninject)
+                container.Bind(ninject);
         }
     }
 }

@@ -6,8 +6,9 @@ namespace Infrastructure.Framework.Defaults
 {
     /// <summary>
     /// The container's default convention over the provided assemblies: an interface IX that
-    /// nothing binds goes to the class X that implements it (the first one found); the container
-    /// keeps one instance of a class marked [Singleton].
+    /// nothing binds goes to the class X that implements it (the first one found), an open generic
+    /// IX&lt;..&gt; to the generic class X&lt;..&gt; that implements it over its own type parameters;
+    /// the container keeps one instance of a class marked [Singleton].
     /// </summary>
     public class DefaultConventions : IDefaultConventions
     {
@@ -23,10 +24,13 @@ namespace Infrastructure.Framework.Defaults
         public void Initialize()
         {
             var classes = assemblyProvider.GetAll().SelectMany(TypeDiscoverer.TypesOf)
-                .Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters);
+                .Where(t => t.IsClass && !t.IsAbstract);
             foreach (var type in classes)
             {
-                foreach (var service in type.GetInterfaces().Where(i => i.Name == "I" + type.Name && !container.HasBindingFor(i)))
+                var services = type.GetInterfaces().Where(i => i.Name == "I" + type.Name)
+                    .Select(i => !type.ContainsGenericParameters ? i
+                        : type.IsGenericTypeDefinition && i.GetGenericArguments().SequenceEqual(type.GetGenericArguments()) ? i.GetGenericTypeDefinition() : null);
+                foreach (var service in services.Where(i => i != null && !container.HasBindingFor(i)))
                 {
                     container.Bind(service, type);
                 }

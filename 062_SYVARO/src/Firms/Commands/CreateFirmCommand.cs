@@ -8,7 +8,7 @@ using Frontend.WPF.Dialogs;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
-using SYVARO.Firms.Services;
+using Desktop.Common.Firms.Services;
 
 namespace SYVARO.Firms.Commands
 {

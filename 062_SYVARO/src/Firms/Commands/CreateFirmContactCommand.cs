@@ -7,7 +7,7 @@ using Domain;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ORM;
-using SYVARO.Firms.Services;
+using Desktop.Common.Firms.Services;
 
 namespace SYVARO.Firms.Commands
 {

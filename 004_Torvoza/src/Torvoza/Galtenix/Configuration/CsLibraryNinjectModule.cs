@@ -8,6 +8,7 @@ using Torvoza.Galtenix.MVVM.Multithreading;
 using Domain.Services;
 using Frontend.WPF.ClientConfiguration;
 using IProject = Domain.IProject;
+using Infrastructure.Data;
 
 namespace Torvoza.Galtenix.Configuration
 {
@@ -24,6 +25,8 @@ namespace Torvoza.Galtenix.Configuration
             Bind<IAppSettings>().To<AppSettings>();
             Bind<IItemCache>().ToMethod(GetItemCache);
             Bind<IReportSettings>().ToMethod(c => ProjectBase.CurrentInstance.AppData);
+            // The current project's default priority and owner (the create-occurrence commands); the class is made by Create.
+            Bind<IOccurrenceSettingsProvider>().ToMethod(c => Classes.OccurrenceSettingsProvider.Create(ProjectBase.CurrentInstance, c.Kernel.Get<ISqlExecuter>()));
         }
 
         private static IItemCache GetItemCache(Ninject.Activation.IContext ct)

@@ -107,6 +107,8 @@ namespace Torvoza.Galtenix.Configuration
             Bind<IUserResponsibilities>().ToMethod(c => ProjectBase.CurrentInstance.CurrentUser);
             Bind<IUserInfo>().ToMethod(c => ProjectBase.CurrentInstance.CurrentUser);
             Bind<IUserIdentity>().ToMethod(c => ProjectBase.CurrentInstance.CurrentUser);
+            // The logged-in user's name, read at each call (FilterDefinitionService, UserLogin).
+            Bind<GetCurrentUserName>().ToMethod(c => () => ProjectBase.CurrentInstance.CurrentUser.UserName);
         }
     }
     public class SharedAddinsNinjectModule : NinjectModule

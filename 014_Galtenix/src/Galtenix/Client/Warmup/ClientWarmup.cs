@@ -93,7 +93,7 @@ namespace Galtenix.Client.Warmup
             // is discarded; the call only loads it early.
             if (user.RoomRights.HasReadPermission() || user.IsAdmin)
             {
-                Container.Instance.Get<Desktop.Common.Filter.IRoomRdsViewFilterManager>().GetCurrentViewFilter();
+                Container.Instance.Get<Domain.IRoomRdsViewFilterManager>().GetCurrentViewFilter();
             }
         }
     }

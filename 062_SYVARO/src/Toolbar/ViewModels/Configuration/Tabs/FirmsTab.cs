@@ -10,7 +10,7 @@ using Infrastructure.Framework.Configuration;
 using Ninject;
 using Torvoza.Galtenix.Language;
 using SYVARO.Firms.Commands;
-using SYVARO.Firms.Services;
+using Desktop.Common.Firms.Services;
 using Desktop.Common.Firms;
 using Desktop.Common.Firms.ViewModels;
 using Desktop.Common.Products;
