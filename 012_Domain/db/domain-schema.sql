@@ -3226,3 +3226,216 @@ CREATE TABLE IF NOT EXISTS room_surface_treatment_data_room (
     logical_data boolean,
     html_data text
 );
+
+-- Room surface treatment (finishes; D6/D8: 003 Room and StandardRoom, the RoomSurfaceTreatment*FieldData(Manager)
+-- classes, 021/014 RoomManager, DependentRoomSurfaceTreatmentListWindow, RoomSurfaceFlatWindow, the finishes Excel
+-- importers, 060 RoomSurfaceTreatmentExcelExporter and DynamicTabWindowEditor) and the existing equipment data sheet
+-- (D10: ExistingArticleFieldDataManager). A room's finishes have a status in room.room_surface_treatment_type as
+-- rfp_type has for the data sheet: 0 none, 1 its own, 2 taken from a room template (the template's values count, the
+-- room keeps none), 3 derived from a template (the room's own values override the template's, which stand for the
+-- rest), 4 copied from a template (the values became the room's own); room_surface_treatment_standard_room names the
+-- template. The room columns below are those the VO room lists select beside them (r.* and the column lists of
+-- Room.Load's callers); IF NOT EXISTS, so a definition above is kept.
+ALTER TABLE room ADD COLUMN IF NOT EXISTS room_surface_treatment_created timestamp;
+ALTER TABLE room ADD COLUMN IF NOT EXISTS room_surface_treatment_created_by text;
+ALTER TABLE room ADD COLUMN IF NOT EXISTS room_surface_treatment_standard_room integer;
+ALTER TABLE room ADD COLUMN IF NOT EXISTS rfp_created timestamp;
+ALTER TABLE room ADD COLUMN IF NOT EXISTS rfp_created_by text;
+ALTER TABLE room ADD COLUMN IF NOT EXISTS equipment_created timestamp;
+ALTER TABLE room ADD COLUMN IF NOT EXISTS equipment_created_by text;
+ALTER TABLE room ADD COLUMN IF NOT EXISTS no text;
+ALTER TABLE room ADD COLUMN IF NOT EXISTS wall_area_deduction numeric;
+
+-- A room template's finishes values (StdRoomSurfaceTreatmentFieldData: keyed by room, the template's id). A room's
+-- or template's values go only with a row of it (SQLQuery's error texts: "room has finishes", "template deleted").
+CREATE TABLE IF NOT EXISTS room_surface_treatment_data_std_room (
+    room integer,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text
+);
+ALTER TABLE room_surface_treatment_data_room ADD FOREIGN KEY (room) REFERENCES room (id);
+ALTER TABLE room_surface_treatment_data_std_room ADD FOREIGN KEY (room) REFERENCES standard_room (id);
+
+-- The calculation functions the finishes layout editor offers (DynamicTabWindowEditor: name is the function's oid).
+CREATE TABLE room_surface_treatment_calculate_function (name oid, label text);
+
+-- Change logs of the values (last changed of a room and a template, the history window's dates and values): one row
+-- per value written, changed or removed, with the value after the change (none after a removal), filled by triggers.
+CREATE TABLE log_room_surface_treatment_data_room (
+    room integer,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text,
+    action text,
+    time timestamp DEFAULT now(),
+    username text DEFAULT current_user
+);
+CREATE TABLE log_room_surface_treatment_data_std_room (LIKE log_room_surface_treatment_data_room INCLUDING DEFAULTS);
+
+CREATE FUNCTION log_room_surface_treatment_data() RETURNS trigger LANGUAGE plpgsql AS $$
+DECLARE r record;
+BEGIN
+    IF TG_OP = 'DELETE' THEN
+        r := OLD;
+    ELSE
+        r := NEW;
+    END IF;
+    EXECUTE format('INSERT INTO %I (room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data, action)
+                    VALUES ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10)', 'log_' || TG_TABLE_NAME)
+        USING r.room, r.flag_no, r.group_no, r.group_element_no, r.field_no,
+              CASE WHEN TG_OP <> 'DELETE' THEN r.text_data END, CASE WHEN TG_OP <> 'DELETE' THEN r.numeric_data END,
+              CASE WHEN TG_OP <> 'DELETE' THEN r.logical_data END, CASE WHEN TG_OP <> 'DELETE' THEN r.html_data END, TG_OP;
+    RETURN NULL;
+END $$;
+CREATE TRIGGER log_room_surface_treatment_data_room AFTER INSERT OR UPDATE OR DELETE ON room_surface_treatment_data_room
+    FOR EACH ROW EXECUTE PROCEDURE log_room_surface_treatment_data();
+CREATE TRIGGER log_room_surface_treatment_data_std_room AFTER INSERT OR UPDATE OR DELETE ON room_surface_treatment_data_std_room
+    FOR EACH ROW EXECUTE PROCEDURE log_room_surface_treatment_data();
+
+-- A room's log rows (Room.GetLastChangedRoomSurfaceTreatment, RoomBuilder's last-changed columns).
+CREATE FUNCTION get_room_surface_treatment_room_log(room_id integer) RETURNS SETOF log_room_surface_treatment_data_room LANGUAGE sql STABLE AS $$
+    SELECT * FROM log_room_surface_treatment_data_room WHERE room = room_id $$;
+
+-- The finishes status as text (the room lists' room_surface_treatment_type_text, Room.RoomSurfaceTreatmentTypeText):
+-- the short status (RoomBuilder's) followed, for a status tied to a template, by that template's number and name.
+CREATE FUNCTION room_surface_treatment_type(room_id integer) RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT CASE r.room_surface_treatment_type WHEN 1 THEN 'Unique' WHEN 2 THEN 'From template' WHEN 3 THEN 'Derived from template'
+                                              WHEN 4 THEN 'Copied from template' ELSE 'Not created' END
+           || CASE WHEN r.room_surface_treatment_type IN (2, 3, 4) AND s.id IS NOT NULL THEN ' ' || concat_ws(' - ', s.room_func_no, s.name) ELSE '' END
+    FROM room r LEFT JOIN standard_room s ON s.id = r.room_surface_treatment_standard_room
+    WHERE r.id = room_id $$;
+
+-- The values of a room's or template's finishes (RoomSurfaceTreatmentFieldDataManager, StdRoomSurfaceTreatmentField-
+-- DataManager, RoomBuilder's per-tab columns; room and template ids come from one sequence): its own values, and for a
+-- room taking or deriving them from a template (2, 3) the template's values of the fields it has none of. tablename
+-- tells where a row is kept; has_std_data and std_* give the template's value of a field a derived room overrides.
+CREATE FUNCTION get_room_surface_treatment(item integer)
+RETURNS TABLE (room integer, flag_no text, group_no text, group_element_no text, field_no text, text_data text, numeric_data numeric,
+               logical_data boolean, html_data text, tablename text, has_std_data boolean, std_text_data text,
+               std_numeric_data numeric, std_logical_data boolean, std_html_data text)
+LANGUAGE sql STABLE AS $$
+    WITH template AS (SELECT room_surface_treatment_standard_room AS id FROM room WHERE id = item AND room_surface_treatment_type IN (2, 3))
+    SELECT d.room, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.text_data, d.numeric_data, d.logical_data, d.html_data,
+           'room_surface_treatment_data_room'::text, s.room IS NOT NULL, s.text_data, s.numeric_data, s.logical_data, s.html_data
+    FROM room_surface_treatment_data_room d
+    LEFT JOIN room_surface_treatment_data_std_room s ON s.room = (SELECT id FROM template)
+        AND (s.flag_no, s.group_no, s.group_element_no, s.field_no) = (d.flag_no, d.group_no, d.group_element_no, d.field_no)
+    WHERE d.room = item
+    UNION ALL
+    SELECT item, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.text_data, s.numeric_data, s.logical_data, s.html_data,
+           'room_surface_treatment_data_std_room'::text, s.room <> item, s.text_data, s.numeric_data, s.logical_data, s.html_data
+    FROM room_surface_treatment_data_std_room s
+    WHERE (s.room = item OR s.room = (SELECT id FROM template))
+      AND NOT EXISTS (SELECT 1 FROM room_surface_treatment_data_room d WHERE d.room = item
+                      AND (d.flag_no, d.group_no, d.group_element_no, d.field_no) = (s.flag_no, s.group_no, s.group_element_no, s.field_no)) $$;
+
+-- A room's own values as they stood at the end of a day ('YYYYMMDD', as RoomSurfaceFlatWindow hands the chosen date to
+-- RoomSurfaceTreatmentHistoryFieldDataManager): per field the last log row up to then, unless it was a removal. The
+-- log keeps the room's own values only, so values a room took from a template are not in its history.
+CREATE FUNCTION get_room_surface_treatment(item integer, day text)
+RETURNS TABLE (room integer, flag_no text, group_no text, group_element_no text, field_no text, text_data text, numeric_data numeric,
+               logical_data boolean, html_data text, tablename text, has_std_data boolean)
+LANGUAGE sql STABLE AS $$
+    SELECT l.room, l.flag_no, l.group_no, l.group_element_no, l.field_no, l.text_data, l.numeric_data, l.logical_data, l.html_data,
+           'room_surface_treatment_data_room'::text, false
+    FROM (SELECT DISTINCT ON (flag_no, group_no, group_element_no, field_no) *
+          FROM log_room_surface_treatment_data_room
+          WHERE room = item AND time < to_date(day, 'YYYYMMDD') + 1
+          ORDER BY flag_no, group_no, group_element_no, field_no, time DESC) l
+    WHERE l.action <> 'DELETE' $$;
+
+-- Creating, taking and removing a room's finishes (Room.CreateUnique/Standard/Derived/CopiedRoomSurfaceTreatment,
+-- DeleteRoomSurfaceTreatment), as the data sheet's create_*_rfp do; a create stamps the time and user.
+CREATE FUNCTION create_unique_room_surface_treatment(room_id integer) RETURNS boolean AS $$
+    UPDATE room SET room_surface_treatment_type = 1, room_surface_treatment_standard_room = NULL,
+                    room_surface_treatment_created = now(), room_surface_treatment_created_by = current_user WHERE id = room_id;
+    SELECT true;
+$$ LANGUAGE sql;
+
+CREATE FUNCTION create_inherited_room_surface_treatment(to_room integer, std_room integer) RETURNS boolean AS $$
+    DELETE FROM room_surface_treatment_data_room WHERE room = to_room;
+    UPDATE room SET room_surface_treatment_type = 2, room_surface_treatment_standard_room = std_room,
+                    room_surface_treatment_created = now(), room_surface_treatment_created_by = current_user WHERE id = to_room;
+    SELECT true;
+$$ LANGUAGE sql;
+
+CREATE FUNCTION create_dependent_room_surface_treatment(to_room integer, std_room integer) RETURNS boolean AS $$
+    DELETE FROM room_surface_treatment_data_room WHERE room = to_room;
+    UPDATE room SET room_surface_treatment_type = 3, room_surface_treatment_standard_room = std_room,
+                    room_surface_treatment_created = now(), room_surface_treatment_created_by = current_user WHERE id = to_room;
+    SELECT true;
+$$ LANGUAGE sql;
+
+CREATE FUNCTION create_copied_room_surface_treatment(to_room integer, std_room integer) RETURNS boolean AS $$
+    DELETE FROM room_surface_treatment_data_room WHERE room = to_room;
+    INSERT INTO room_surface_treatment_data_room (room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
+    SELECT to_room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+    FROM room_surface_treatment_data_std_room WHERE room = std_room;
+    UPDATE room SET room_surface_treatment_type = 4, room_surface_treatment_standard_room = std_room,
+                    room_surface_treatment_created = now(), room_surface_treatment_created_by = current_user WHERE id = to_room;
+    SELECT true;
+$$ LANGUAGE sql;
+
+CREATE FUNCTION delete_room_surface_treatment(room_id integer) RETURNS boolean AS $$
+    DELETE FROM room_surface_treatment_data_room WHERE room = room_id;
+    UPDATE room SET room_surface_treatment_type = 0, room_surface_treatment_standard_room = NULL,
+                    room_surface_treatment_created = NULL, room_surface_treatment_created_by = NULL WHERE id = room_id;
+    SELECT true;
+$$ LANGUAGE sql;
+
+-- The finishes of a room or template copied onto another (AbstractRoom.CopyRoomSurfaceTreatmentFrom/To), as copy_rfp
+-- copies the data sheet: the target's values are replaced by the source's as get_room_surface_treatment gives them,
+-- and a room target's finishes become its own.
+CREATE FUNCTION copy_room_surface_treatment(from_room integer, to_room integer) RETURNS boolean AS $$
+BEGIN
+    IF EXISTS (SELECT 1 FROM standard_room WHERE id = to_room) THEN
+        DELETE FROM room_surface_treatment_data_std_room WHERE room = to_room;
+        INSERT INTO room_surface_treatment_data_std_room (room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
+        SELECT to_room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+        FROM get_room_surface_treatment(from_room);
+    ELSE
+        DELETE FROM room_surface_treatment_data_room WHERE room = to_room;
+        INSERT INTO room_surface_treatment_data_room (room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
+        SELECT to_room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
+        FROM get_room_surface_treatment(from_room);
+        UPDATE room SET room_surface_treatment_type = 1, room_surface_treatment_standard_room = NULL,
+                        room_surface_treatment_created = coalesce(room_surface_treatment_created, now()),
+                        room_surface_treatment_created_by = coalesce(room_surface_treatment_created_by, current_user) WHERE id = to_room;
+    END IF;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- An existing item's data sheet (ExistingArticleFieldDataManager, joined to article_field by the field's key): its
+-- own values (existing_article_data, where it differs from the item it is planned as), and the planned item's values
+-- (article_data of article_existing_equipment.article_id) of the fields it has none of; has_std_data and std_* give the
+-- planned item's value of a field, as ExistingArticle's "different specification" text compares them.
+CREATE FUNCTION get_existing_article_data(item integer)
+RETURNS TABLE (existing_article_id integer, flag_no text, group_no text, group_element_no text, field_no text, text_data text,
+               numeric_data numeric, logical_data boolean, html_data text, tablename text, has_std_data boolean, std_text_data text,
+               std_numeric_data numeric, std_logical_data boolean, std_html_data text)
+LANGUAGE sql STABLE AS $$
+    SELECT d.existing_article_id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.text_data, d.numeric_data, d.logical_data,
+           d.html_data, 'existing_article_data'::text, a.article_id IS NOT NULL, a.text_data, a.numeric_data, a.logical_data, a.html_data
+    FROM existing_article_data d
+    JOIN article_existing_equipment e ON e.id = d.existing_article_id
+    LEFT JOIN article_data a ON a.article_id = e.article_id
+        AND (a.flag_no, a.group_no, a.group_element_no, a.field_no) = (d.flag_no, d.group_no, d.group_element_no, d.field_no)
+    WHERE d.existing_article_id = item
+    UNION ALL
+    SELECT e.id, a.flag_no, a.group_no, a.group_element_no, a.field_no, a.text_data, a.numeric_data, a.logical_data, a.html_data,
+           'article_data'::text, true, a.text_data, a.numeric_data, a.logical_data, a.html_data
+    FROM article_existing_equipment e
+    JOIN article_data a ON a.article_id = e.article_id
+    WHERE e.id = item AND NOT EXISTS (SELECT 1 FROM existing_article_data d WHERE d.existing_article_id = e.id
+        AND (d.flag_no, d.group_no, d.group_element_no, d.field_no) = (a.flag_no, a.group_no, a.group_element_no, a.field_no)) $$;

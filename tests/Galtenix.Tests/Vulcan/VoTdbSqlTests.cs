@@ -20,7 +20,7 @@ namespace Galtenix.Tests.Vulcan
     // so their SQL texts are read from the compiled code and run against the domain schema (server of GALTENIX_TEST_PG).
     public class VoTdbSqlTests
     {
-        private static readonly string[] Assemblies = { "CsLibrary", "Galtenix", "Vo.ProjectLibrary", "Torvoza.Galtenix", "Desktop.Reports", "SYVARO", "Integration.IFCImport.Systems", "Domain" };
+        internal static readonly string[] Assemblies = { "CsLibrary", "Galtenix", "Vo.ProjectLibrary", "Torvoza.Galtenix", "Desktop.Reports", "SYVARO", "Integration.IFCImport.Systems", "Domain" };
 
         [Fact]
         public void The_compiled_TDB_statements_find_their_tables_columns_and_functions()
@@ -103,7 +103,7 @@ namespace Galtenix.Tests.Vulcan
         private static string Sql(string className, string methodName, string start) =>
             CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes." + className, methodName, (m, il, i) => true).Single(t => t.StartsWith(start));
 
-        private static List<Dictionary<string, object>> Rows(Torvoza.Galtenix.SQL.cSQLConnection vo, string sql, params object[] values)
+        internal static List<Dictionary<string, object>> Rows(Torvoza.Galtenix.SQL.cSQLConnection vo, string sql, params object[] values)
         {
             var query = CSQLQuery.ExecuteQuery(vo, sql, values);
             Assert.True(query.Success, sql);
@@ -137,19 +137,20 @@ namespace Galtenix.Tests.Vulcan
             return texts.Distinct().ToList();
         }
 
-        // The namespace-qualified names of an assembly's types that stand once under their name.
-        private static IEnumerable<string> TypeNames(string assembly)
+        // The namespace-qualified names of an assembly's types that stand once under their name (global: with those of no
+        // namespace, named ".Name").
+        internal static IEnumerable<string> TypeNames(string assembly, bool global = false)
         {
             using (var pe = new PEReader(File.OpenRead(Assembly.Load(assembly).Location)))
             {
                 var metadata = pe.GetMetadataReader();
-                return metadata.TypeDefinitions.Select(metadata.GetTypeDefinition).Where(t => !t.Namespace.IsNil)
+                return metadata.TypeDefinitions.Select(metadata.GetTypeDefinition).Where(t => global || !t.Namespace.IsNil)
                     .Select(t => metadata.GetString(t.Namespace) + "." + metadata.GetString(t.Name))
                     .GroupBy(n => n).Where(g => g.Count() == 1).Select(g => g.Key).ToList();
             }
         }
 
-        private static void WithDatabase(Action<Torvoza.Galtenix.SQL.cSQLConnection, NpgsqlConnection> test)
+        internal static void WithDatabase(Action<Torvoza.Galtenix.SQL.cSQLConnection, NpgsqlConnection> test)
         {
             // The domain schema (WithOwnDatabase) and the ORM's own tables (data_type, which the IFC writers join).
             TestDatabase.WithOwnDatabase("vo_tdb_", _ => File.ReadAllText(Path.Combine(CompiledCode.RepositoryRoot(), "044_Infrastructure", "db", "schema.sql")), (server, password) =>

@@ -201,6 +201,10 @@ namespace Vo.Library
 					else
 					{
 						oParam.Value = __Usual.ToObject(aParams.__GetElement((int)i - 1));
+						// A text goes as an untyped literal, whose type the server infers (an id handed as text to an
+						// integer column or function, as the VO-era driver put values into the query text); Npgsql 4 types it text.
+						if (oParam.Value is string)
+							oParam.NpgsqlDbType = NpgsqlTypes.NpgsqlDbType.Unknown;
 					}
 				}
 

@@ -1,0 +1,87 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Galtenix.Tests.DataTemplates;
+using Npgsql;
+using Torvoza.Galtenix.Library;
+using Xunit;
+
+namespace Galtenix.Tests.Vulcan
+{
+    // D6/D8: the VO room surface treatment (finishes) windows and classes (003 Room, the RoomSurfaceTreatment field data
+    // managers, 021/014 RoomManager and the dependent list, 060's exporter) and D10's existing equipment data sheet
+    // (ExistingArticleFieldDataManager) read and write the room_surface_treatment_* tables and functions and
+    // get_existing_article_data of the domain schema. Their SQL texts are read from the compiled code, as VoTdbSqlTests
+    // reads the TDB ones (server of GALTENIX_TEST_PG).
+    public class VoSurfaceTreatmentSqlTests
+    {
+        [Fact]
+        public void The_compiled_surface_treatment_statements_find_their_tables_columns_and_functions()
+        {
+            // Parameters as NULL, explained (nothing runs); pieces of statements the code puts together fail to parse
+            // and are left out, a name the schema lacks fails as an undefined table, column or function.
+            var statements = VoTdbSqlTests.Assemblies.SelectMany(a => VoTdbSqlTests.TypeNames(a, true).SelectMany(t => CompiledCode.Strings(a, t, null, (m, il, i) => true)))
+                .Where(t => Regex.IsMatch(t, @"room_surface_treatment|get_existing_article_data") && Regex.IsMatch(t, @"^\s*(SELECT|INSERT|UPDATE|DELETE)\b", RegexOptions.IgnoreCase))
+                .Distinct().ToList();
+            var failures = new List<string>();
+            var explained = 0;
+            VoTdbSqlTests.WithDatabase((vo, connection) =>
+            {
+                foreach (var text in statements)
+                {
+                    try
+                    {
+                        using (var command = new NpgsqlCommand("EXPLAIN " + text.Replace("?", "NULL").TrimEnd(' ', ';'), connection))
+                            command.ExecuteNonQuery();
+                        explained++;
+                    }
+                    catch (PostgresException e) when (e.SqlState == "42P01" || e.SqlState == "42703" || e.SqlState == "42883")
+                    {
+                        // Pieces of a statement aside, only names of other areas' gaps (README) are let pass: the item
+                        // occurrence function and the template's core log that some room texts join in.
+                        if (!e.MessageText.StartsWith("missing FROM-clause entry") && !Regex.IsMatch(e.MessageText, @"\b(article_occurence|log_standard_room)\b"))
+                            failures.Add(e.MessageText + ": " + text);
+                    }
+                    catch (PostgresException)
+                    {
+                    }
+                }
+            });
+
+            Assert.True(failures.Count == 0, string.Join("\n", failures));
+            Assert.True(explained > 20, explained + " of " + statements.Count + " statements explained");
+        }
+
+        [Fact]
+        public void A_room_derived_from_a_template_is_listed_under_it_with_its_values_over_the_templates()
+        {
+            VoTdbSqlTests.WithDatabase((vo, connection) =>
+            {
+                using (var command = new NpgsqlCommand(
+                    "INSERT INTO project (id, name) VALUES ('P1', 'Hospital'); INSERT INTO room_function_structure (id, project_id) VALUES (1, 'P1');" +
+                    "INSERT INTO standard_room (id, room_func_no, name) VALUES (10, 'T1', 'Office'); INSERT INTO room (id, level, room_func_no) VALUES (1, 1, '1.01');" +
+                    "INSERT INTO room_surface_treatment_field (flag_no, group_no, group_element_no, field_no, type) VALUES ('F', '1', '1', '1', 'C'), ('F', '1', '1', '2', 'C');" +
+                    "INSERT INTO room_surface_treatment_data_std_room (room, flag_no, group_no, group_element_no, field_no, text_data) VALUES (10, 'F', '1', '1', '1', 'Paint'), (10, 'F', '1', '1', '2', 'Tiles');", connection))
+                    command.ExecuteNonQuery();
+
+                // Room.CreateDerivedRoomSurfaceTreatment (the room's id as text, as it hands it), then a value of the
+                // room's own as RoomSurfaceTreatmentFieldData saves it.
+                var create = Sql("CsLibrary", "Torvoza.Galtenix.Classes.Room", "CreateDerivedRoomSurfaceTreatment");
+                Assert.True(new Vo.Library.SQLQuery(vo, create, new global::Vulcan.__Array(new global::Vulcan.__Usual[] { "1", 10 })).Success, create);
+                Assert.True(CSQLQuery.ExecuteNoneQuery(vo, "INSERT INTO room_surface_treatment_data_room (room, flag_no, group_no, group_element_no, field_no, text_data) VALUES (?, 'F', '1', '1', '2', 'Wood')", 1));
+
+                // The template's dependent rooms (DependentRoomSurfaceTreatmentListWindow.ChangeRoom) with the status text.
+                var listed = VoTdbSqlTests.Rows(vo, Sql("Galtenix", ".DependentRoomSurfaceTreatmentListWindow", "ChangeRoom"), 10).Single();
+                Assert.Equal(("1.01", "Derived from template T1 - Office"), ((string)listed["room_func_no"], (string)listed["room_surface_treatment_type_text"]));
+
+                // The room's values (RoomSurfaceTreatmentFieldDataManager.Get): its own over the template's, the rest the template's.
+                var values = VoTdbSqlTests.Rows(vo, Sql("CsLibrary", "Torvoza.Galtenix.Classes.RoomSurfaceTreatmentFieldDataManager", "Get"), 1).OrderBy(r => (string)r["field_no"])
+                    .Select(r => ((string)r["text_data"], (string)r["tablename"], r["std_text_data"] as string)).ToList();
+                Assert.Equal(new[] { ("Paint", "room_surface_treatment_data_std_room", "Paint"), ("Wood", "room_surface_treatment_data_room", "Tiles") }, values);
+            });
+        }
+
+        private static string Sql(string assembly, string type, string method) =>
+            CompiledCode.Strings(assembly, type, method, (m, il, i) => true).Single(t => t.Contains("SELECT"));
+    }
+}
