@@ -49,7 +49,7 @@ namespace Galtenix.Tests.Vulcan
             });
 
             Assert.True(failures.Count == 0, string.Join("\n", failures));
-            Assert.True(explained > 20, explained + " of " + statements.Count + " statements explained");
+            Assert.True(explained > 30, explained + " of " + statements.Count + " statements explained");
         }
 
         [Fact]
@@ -78,6 +78,25 @@ namespace Galtenix.Tests.Vulcan
                 var values = VoTdbSqlTests.Rows(vo, Sql("CsLibrary", "Torvoza.Galtenix.Classes.RoomSurfaceTreatmentFieldDataManager", "Get"), 1).OrderBy(r => (string)r["field_no"])
                     .Select(r => ((string)r["text_data"], (string)r["tablename"], r["std_text_data"] as string)).ToList();
                 Assert.Equal(new[] { ("Paint", "room_surface_treatment_data_std_room", "Paint"), ("Wood", "room_surface_treatment_data_room", "Tiles") }, values);
+            });
+        }
+
+        [Fact]
+        public void An_existing_items_data_sheet_gives_its_own_values_over_its_planned_items()
+        {
+            VoTdbSqlTests.WithDatabase((vo, connection) =>
+            {
+                using (var command = new NpgsqlCommand(
+                    "INSERT INTO article_field (flag_no, group_no, group_element_no, field_no, type) VALUES ('F', '1', '1', '1', 'C'), ('F', '1', '1', '2', 'C');" +
+                    "INSERT INTO article_existing_equipment (id, article_id) VALUES (5, 3);" +
+                    "INSERT INTO article_data (article_id, flag_no, group_no, group_element_no, field_no, text_data) VALUES (3, 'F', '1', '1', '1', 'Oak'), (3, 'F', '1', '1', '2', 'Steel');" +
+                    "INSERT INTO existing_article_data (existing_article_id, flag_no, group_no, group_element_no, field_no, text_data) VALUES (5, 'F', '1', '1', '2', 'Plastic');", connection))
+                    command.ExecuteNonQuery();
+
+                // ExistingArticleFieldDataManager.Get: the planned item's value where the existing item has none of its own.
+                var values = VoTdbSqlTests.Rows(vo, Sql("CsLibrary", "Torvoza.Galtenix.Classes.ExistingArticleFieldDataManager", "Get"), 5)
+                    .Select(r => ((string)r["text_data"], (string)r["tablename"], r["std_text_data"] as string)).ToList();
+                Assert.Equal(new[] { ("Oak", "article_data", "Oak"), ("Plastic", "existing_article_data", "Steel") }, values);
             });
         }
 
