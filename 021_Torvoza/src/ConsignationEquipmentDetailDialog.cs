@@ -14,7 +14,8 @@ using Torvoza.Galtenix.Classes;
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class ConsignationEquipmentDetailDialog : MultipleDBItemDetailDialog
 {
-        public ConsignationEquipmentDetailDialog(params Vulcan.__Usual[] args) : base(args) { }
+        // Drawn on Load in the layout its callers load it in; they wait for OK (Result 1).
+        public ConsignationEquipmentDetailDialog(params Vulcan.__Usual[] args) : base(true, args) { lAddOkCancelButtons = true; }
 
     protected GUIElement oGE1;
 

@@ -18,7 +18,6 @@ public class TdbFolderRecordListWindow : DBRecordListWindow
 	public TdbFolderRecordListWindow(params Vulcan.__Usual[] args) : base(args)
 	{
 		oViewWindow = (TdbViewWindow)__Usual.ToObject(args[0]);
-		oProject = (Project)__Usual.ToObject(args[1]);
 		aListViewColumFields = new __Array(new __Usual[] { "Name" });
 		aListViewColumNames = new __Array(new __Usual[] { GetLang("LANG_NAME") });
 		aListViewColumWidth = new __Array(new __Usual[] { 40 });

@@ -20,7 +20,6 @@ public class TdbNavigateStandardComponentWindow : DBRecordListWindow
 	/// </summary>
 	public TdbNavigateStandardComponentWindow(params Vulcan.__Usual[] args) : base(args)
 	{
-		oProject = (Project)__Usual.ToObject(args[1]);
 		oViewWindow = (TdbViewWindow)__Usual.ToObject(Functions.IVarGet(__Usual.ToObject(Functions.IVarGet(__Usual.ToObject(args[0]), "Owner")), "Owner"));
 		aListViewColumFields = new __Array(new __Usual[] { "ClassificationId", "Name" });
 		aListViewColumNames = new __Array(new __Usual[] { Languages.Language.GetLang("LANG_TFM_TYPE"), Languages.Language.GetLang("LANG_NAME") });

@@ -11,9 +11,6 @@ public class TdbStandardComponentDetailWindow : TdbItemDetailWindow
 	/// </summary>
 	public TdbStandardComponentDetailWindow(params Vulcan.__Usual[] args) : base(args)
 	{
-		oProject = (Project)__Usual.ToObject(args[1]);
-		oContainer = new Vo.ProjectLibrary.GUIElementDBItemContainer();
-		aGUIElements = new __Array(new __Usual[0]);
 		oChooseManager = new TdbComponentChooseManager(this, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oContainer));
 		DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
 		oGEName = new GUIElementText();

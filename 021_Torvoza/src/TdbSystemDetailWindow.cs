@@ -14,9 +14,6 @@ public class TdbSystemDetailWindow : TdbItemDetailWindow
 	/// </summary>
 	public TdbSystemDetailWindow(params Vulcan.__Usual[] args) : base(args)
 	{
-		oProject = (Project)__Usual.ToObject(args[1]);
-		oContainer = new Vo.ProjectLibrary.GUIElementDBItemContainer();
-		aGUIElements = new __Array(new __Usual[0]);
 		oChooseManager = new TdbComponentChooseManager(this, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oContainer));
 		DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
 		oGeSystemNumber = new GUIElementText();

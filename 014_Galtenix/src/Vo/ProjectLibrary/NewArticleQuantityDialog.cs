@@ -9,7 +9,7 @@ namespace Vo.ProjectLibrary
 {
 	public abstract class NewArticleQuantityDialog : MultipleDBItemDetailDialog
 	{
-		public NewArticleQuantityDialog(params Vulcan.__Usual[] args) : base(args) { }
+		public NewArticleQuantityDialog(params Vulcan.__Usual[] args) : base(true, args) { }
 
 		// Methods
 

@@ -17,7 +17,6 @@ namespace Vo.ProjectLibrary
         /// </summary>
         public FileRecordListWindow(params Vulcan.__Usual[] args) : base(args)
         {
-            oProject = (Project)__Usual.ToObject(args[1]);
             aFileExtMap = new __Array(new __Usual[0]);
             sDefaultAction = new __Symbol("DOOPEN");
             Vulcan.VO.ImageList oSmall = new Vulcan.VO.ImageList((__Usual)3, (__Usual)new Vulcan.VO.Dimension((__Usual)16, (__Usual)16), __Usual._NIL, (__Usual)33);

@@ -37,16 +37,23 @@ namespace Vo.ProjectLibrary
 		/// VO's Init(oOwner, oProject, lWithCheckBoxes, lAddOkCancelButtons), the part every multiple detail dialog
 		/// shares (RoomTabWindow's single and multiple RoomCoreDialog pages): one item, or several edited together
 		/// with a tick box per field; OK and Cancel buttons where asked (_PostDrawControls); the subclass's fields
-		/// are drawn here (_DrawControls), and LoadMultiple fills in what the items have in common.
+		/// are drawn here (_DrawControls), and LoadMultiple fills in what the items have in common. A dialog that
+		/// draws on Load (lUseLoadForDraw) picks the single or the multiple layout there, by how it is loaded.
 		/// </summary>
-		public MultipleDBItemDetailDialog(params Vulcan.__Usual[] args) : base(args)
+		public MultipleDBItemDetailDialog(params Vulcan.__Usual[] args) : this(false, args)
 		{
+		}
+
+		protected MultipleDBItemDetailDialog(bool lUseLoadForDraw, params Vulcan.__Usual[] args) : base(args)
+		{
+			this.lUseLoadForDraw = lUseLoadForDraw;
 			aItems = new __Array(new __Usual[0]);
 			aGUIElementBindings = new __Array(new __Usual[0]);
 			lWithCheckBoxes = args.Length > 2 && IsLogic(args[2]) && (bool)args[2];
 			lAddOkCancelButtons = args.Length > 3 && IsLogic(args[3]) && (bool)args[3];
 			lFillCommonData = true;
-			this._DrawControls();
+			if (!lUseLoadForDraw)
+				this._DrawControls();
 		}
 
 

@@ -17,10 +17,7 @@ namespace Torvoza.Galtenix.Classes
         /// </summary>
         public TdbComponentDetailWindow(params Vulcan.__Usual[] args) : base(args)
         {
-            oProject = (Project)Vulcan.__Usual.ToObject(args[1]);
             TdbManager oManager = (TdbManager)oProject.TdbManager;
-            oContainer = new Vo.ProjectLibrary.GUIElementDBItemContainer();
-            aGUIElements = new Vulcan.__Array(new Vulcan.__Usual[0]);
             oChooseManager = new TdbComponentChooseManager(this, Vulcan.__Usual.op_Implicit(oProject), Vulcan.__Usual.op_Implicit(oContainer));
             DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
             oDrawer.Add(Languages.Language.GetLang("LANG_LOCATION_CODE"), oContainer.bind(Vulcan.__Usual.op_Implicit(new GUIElementComboBox(oManager.Locations, 5)), new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("LOCATION")));
