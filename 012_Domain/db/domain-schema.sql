@@ -397,6 +397,7 @@ CREATE TABLE article_existing_equipment_status (
 );
 
 CREATE TABLE existing_article_data (
+    existing_article_id integer,
     flag_no text,
     group_no text,
     group_element_no text,
@@ -522,7 +523,7 @@ CREATE TABLE users (
 -- Per-responsibility equipment rights (a user without a row has users.equipment_rights) and
 -- tender group membership (a user in a group sees only its tenders).
 CREATE TABLE user_article_responsibility_map (username text, responsibility text, permission integer);
-CREATE TABLE tendergroup_user_map (username text, tendergroup_id integer, level_id integer);
+CREATE TABLE tendergroup_user_map (username text, level_id integer);
 
 -- Settings of the database (BaseAppData reads value, or default_value when value is null).
 CREATE TABLE preferences (
@@ -1369,7 +1370,17 @@ CREATE TABLE room (
     treatment_height double precision,
     level integer,
     created timestamp,
-    created_by text
+    created_by text,
+    room_surface_treatment_type integer DEFAULT 0,
+    room_surface_treatment_created timestamp,
+    room_surface_treatment_created_by text,
+    room_surface_treatment_standard_room integer,
+    rfp_created timestamp,
+    rfp_created_by text,
+    equipment_created timestamp,
+    equipment_created_by text,
+    no text,
+    wall_area_deduction numeric
 );
 
 CREATE TABLE room_measurement_type (
@@ -2797,12 +2808,6 @@ CREATE FUNCTION get_tdb_contract_user_rights(user_name text) RETURNS text LANGUA
     SELECT string_agg(project_id || ': ' || contract_no, ', ' ORDER BY project_id, contract_no)
     FROM tdb_contract_user_map WHERE username = user_name $$;
 
--- The user list's query (014 galteNix's users window) reads the tender groups a user is limited to beside the
--- contracts, in the same form (tendergroup_user_map; tender group numbers and names as tendergroup_name gives them).
-CREATE OR REPLACE FUNCTION get_tendergroup_user_rights(user_name text) RETURNS text LANGUAGE sql STABLE AS $$
-    SELECT string_agg(tendergroup_name(tendergroup_id), ', ' ORDER BY tendergroup_id)
-    FROM tendergroup_user_map WHERE username = user_name $$;
-
 -- The rows the system and component lists load (TdbSystem.Load, TdbComponent.Load; the columns of TdbManager's list
 -- queries), which tdb_systems and tdb_components return.
 CREATE VIEW tdb_system_list AS
@@ -3207,13 +3212,11 @@ CREATE FUNCTION fill_flat_midafen_temp_table(item integer, relation_data text, t
         WHEN 'tdb_data_component' THEN fill_flat_temp_table_row(table_name, item, NULL, relation_data, format('SELECT * FROM tdb_component_data(%L)', item))
         ELSE true END $$;
 
--- What these fills and the exporters' restrictions read that no table above holds: an existing item's own values keyed
--- by its id (as ExistingArticle copies them), an offer's values (OfferFieldData: by tender and supplier), a room's
--- surface treatment values (003 Room: by room) and the surface treatment type the export is limited by (beside
--- rfp_type); IF NOT EXISTS, so a fuller definition above is kept.
-ALTER TABLE existing_article_data ADD COLUMN IF NOT EXISTS existing_article_id integer;
-ALTER TABLE room ADD COLUMN IF NOT EXISTS room_surface_treatment_type integer DEFAULT 0;
-CREATE TABLE IF NOT EXISTS offer_data (
+-- What these fills read besides the tables above: an offer's values (OfferFieldData: by tender and supplier) and a
+-- room's surface treatment values (003 Room: by room). An existing item's own values are keyed by its id (as
+-- ExistingArticle copies them) and the export is limited by the room's surface treatment type (beside rfp_type), both
+-- columns of the tables above.
+CREATE TABLE offer_data (
     tender_id integer,
     supplier_id integer,
     flag_no text,
@@ -3225,7 +3228,7 @@ CREATE TABLE IF NOT EXISTS offer_data (
     logical_data boolean,
     html_data text
 );
-CREATE TABLE IF NOT EXISTS room_surface_treatment_data_room (
+CREATE TABLE room_surface_treatment_data_room (
     room integer,
     flag_no text,
     group_no text,
@@ -3275,26 +3278,20 @@ CREATE TABLE tender_sendt_to (tender_id integer, supplier_id integer, sendt date
 CREATE TABLE supplier_tendergroup_map (supplier_id integer, tender_group_id integer);
 
 -- Documents of agreements, offers and orders, as the other documents are kept.
-DO $$
-DECLARE p text;
-BEGIN
-    FOREACH p IN ARRAY ARRAY['agreement', 'offer', 'order', 'tender'] LOOP
-        EXECUTE format('CREATE TABLE %I (fileid serial PRIMARY KEY, document_name text, document_type text, description text, size bigint, compressed_size bigint, revision bigint, uploaded timestamp, uploaded_by text, updated timestamp, updated_by text)', p || '_file');
-    END LOOP;
-END $$;
+CREATE TABLE agreement_file (fileid serial PRIMARY KEY, document_name text, document_type text, description text, size bigint, compressed_size bigint, revision bigint, uploaded timestamp, uploaded_by text, updated timestamp, updated_by text);
+CREATE TABLE offer_file (fileid serial PRIMARY KEY, document_name text, document_type text, description text, size bigint, compressed_size bigint, revision bigint, uploaded timestamp, uploaded_by text, updated timestamp, updated_by text);
+CREATE TABLE order_file (fileid serial PRIMARY KEY, document_name text, document_type text, description text, size bigint, compressed_size bigint, revision bigint, uploaded timestamp, uploaded_by text, updated timestamp, updated_by text);
+CREATE TABLE tender_file (fileid serial PRIMARY KEY, document_name text, document_type text, description text, size bigint, compressed_size bigint, revision bigint, uploaded timestamp, uploaded_by text, updated timestamp, updated_by text);
 CREATE TABLE agreement_file_map (fileid integer, agreement_id integer);
 CREATE TABLE offer_file_map (fileid integer, tender_id integer, supplier_id integer);
 CREATE TABLE order_file_map (fileid integer, order_id integer);
 CREATE TABLE tender_file_map (fileid integer, tender_id integer);
 
--- The tender group admin writes a user's group as level_id, the readers read tendergroup_id: each fills the other.
-CREATE FUNCTION tendergroup_user_map_fill() RETURNS trigger LANGUAGE plpgsql AS $$
-BEGIN
-    NEW.tendergroup_id := COALESCE(NEW.tendergroup_id, NEW.level_id);
-    NEW.level_id := COALESCE(NEW.level_id, NEW.tendergroup_id);
-    RETURN NEW;
-END $$;
-CREATE TRIGGER tendergroup_user_map_fill BEFORE INSERT OR UPDATE ON tendergroup_user_map FOR EACH ROW EXECUTE PROCEDURE tendergroup_user_map_fill();
+-- The user list's query (014 galteNix's users window) reads the tender groups a user is limited to beside the
+-- contracts, in the same form (tendergroup_user_map; tender group numbers and names as tendergroup_name gives them).
+CREATE FUNCTION get_tendergroup_user_rights(user_name text) RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT string_agg(tendergroup_name(level_id), ', ' ORDER BY level_id)
+    FROM tendergroup_user_map WHERE username = user_name $$;
 
 -- The logged-in user, as the "last changed by" columns record it.
 CREATE FUNCTION _current_user() RETURNS text LANGUAGE sql STABLE AS $$ SELECT current_user::text $$;
@@ -3472,21 +3469,12 @@ CREATE FUNCTION get_flat_offered_articles_for_tender(tender integer, options tex
 -- rfp_type has for the data sheet: 0 none, 1 its own, 2 taken from a room template (the template's values count, the
 -- room keeps none), 3 derived from a template (the room's own values override the template's, which stand for the
 -- rest), 4 copied from a template (the values became the room's own); room_surface_treatment_standard_room names the
--- template. The room columns below are those the VO room lists select beside them (r.* and the column lists of
--- Room.Load's callers); IF NOT EXISTS, so a definition above is kept.
-ALTER TABLE room ADD COLUMN IF NOT EXISTS room_surface_treatment_created timestamp;
-ALTER TABLE room ADD COLUMN IF NOT EXISTS room_surface_treatment_created_by text;
-ALTER TABLE room ADD COLUMN IF NOT EXISTS room_surface_treatment_standard_room integer;
-ALTER TABLE room ADD COLUMN IF NOT EXISTS rfp_created timestamp;
-ALTER TABLE room ADD COLUMN IF NOT EXISTS rfp_created_by text;
-ALTER TABLE room ADD COLUMN IF NOT EXISTS equipment_created timestamp;
-ALTER TABLE room ADD COLUMN IF NOT EXISTS equipment_created_by text;
-ALTER TABLE room ADD COLUMN IF NOT EXISTS no text;
-ALTER TABLE room ADD COLUMN IF NOT EXISTS wall_area_deduction numeric;
+-- template. The room table above holds these and the columns the VO room lists select beside them (r.* and the
+-- column lists of Room.Load's callers).
 
 -- A room template's finishes values (StdRoomSurfaceTreatmentFieldData: keyed by room, the template's id). A room's
 -- or template's values go only with a row of it (SQLQuery's error texts: "room has finishes", "template deleted").
-CREATE TABLE IF NOT EXISTS room_surface_treatment_data_std_room (
+CREATE TABLE room_surface_treatment_data_std_room (
     room integer,
     flag_no text,
     group_no text,
