@@ -731,6 +731,7 @@ CREATE TABLE occurrence (
     tender_quantity integer,
     tender_locked boolean,
     tender_quantity_option integer,
+    tender_owner text,
     agreement_quantity integer,
     agreement_quantity_option integer,
     ordered_quantity integer,
@@ -3244,12 +3245,25 @@ CREATE TABLE room_surface_treatment_data_room (
 -- the client's purchase windows): what their SQL reads besides the tables above.
 -- An occurrence is what the purchase texts call a purchase occurrence (its tender, agreement and order quantities are
 -- occurrence columns), a tender occurrence (its tender quantities) and an article_room_quantity row (the VO name of a
--- room's item row); occurrences made in an agreement or addition order take their ids from the same sequence.
+-- room's item row); occurrences made in an agreement or addition order take their ids from the same sequence and
+-- have no occurrence row (their item is their offered article's). Taking an occurrence out of a tender (TenderOccurrence
+-- and its accumulated row delete it from purchase_occurrence) clears its tender columns; a tender occurrence's owner
+-- is the tender's (tender_owner), the planned owner until the tender sets one.
 ALTER SEQUENCE occurrence_occurrence_id_seq RENAME TO purchase_occurrence_occurrence_id_seq;
 CREATE VIEW purchase_occurrence AS SELECT o.*, o.tender_id AS article_tender_id FROM occurrence o;
-CREATE VIEW tender_occurrence AS
-SELECT occurrence_id, tender_id, owner, tender_quantity AS quantity, tender_quantity_option AS quantity_option FROM occurrence WHERE tender_id IS NOT NULL;
+CREATE RULE purchase_occurrence_delete AS ON DELETE TO purchase_occurrence DO INSTEAD
+    UPDATE occurrence SET tender_id = NULL, tender_quantity = NULL, tender_quantity_option = NULL, tender_owner = NULL WHERE occurrence_id = OLD.occurrence_id;
+CREATE VIEW tender_occurrence AS SELECT occurrence_id, tender_id, COALESCE(tender_owner, owner) AS owner, tender_quantity AS quantity,
+    tender_quantity_option AS quantity_option FROM occurrence WHERE tender_id IS NOT NULL;
+CREATE RULE tender_occurrence_update AS ON UPDATE TO tender_occurrence DO INSTEAD
+    UPDATE occurrence SET tender_quantity = NEW.quantity, tender_quantity_option = NEW.quantity_option, tender_owner = NEW.owner WHERE occurrence_id = OLD.occurrence_id;
 CREATE VIEW article_room_quantity AS SELECT * FROM occurrence;
+CREATE VIEW purchase_made_occurrence AS
+SELECT DISTINCT ON (x.occurrence_id) x.occurrence_id, t.project_id, x.room_id, oa.article_id, x.owner, x.tender_id
+FROM (SELECT occurrence_id, tender_id, offered_article_id, room_id, owner FROM agreement_occurrence
+      UNION ALL SELECT occurrence_id, tender_id, offered_article_id, room_id, owner FROM addition_order_occurrence) x
+JOIN offered_article oa ON oa.offered_article_id = x.offered_article_id LEFT JOIN tender t ON t.tender_id = x.tender_id
+WHERE NOT EXISTS (SELECT 1 FROM occurrence o WHERE o.occurrence_id = x.occurrence_id);
 
 -- An offered article's price corrections, each in its own currency; its evaluation per criterion of the tender
 -- article (weights between 0 and 1, the standard criteria in evaluation_matrix_criteria); its lifetime costs per
@@ -3327,16 +3341,21 @@ CREATE FUNCTION generate_lifetimecost(offered_article integer, years integer) RE
 -- The occurrences a tender, a tender group (its items' groups and those below it), an agreement or an order (or
 -- addition order) covers in a project, or those of a room ('room'), of an item in rooms ('article-only-room') or of all
 -- rooms ('all-only-room'), with their planned, tendered, agreed, ordered and received quantities: the order
--- quantities are those of the order asked for, or of all orders. The planned price is the tender article's. The form
--- with an item list (Room, AbstractRoom) keeps the occurrences of that list.
+-- quantities are those of the order asked for, or of all orders, the agreement quantities those of the agreement
+-- asked for, or summed over all agreements (an occurrence agreed in several shows the lowest agreement and offered
+-- article). The planned price is the tender article's. occurrence_id is given only for an occurrence in a tender (the
+-- callers' "to tender"); sub_article_parent_id is the item of the occurrence's parent occurrence, and
+-- original_article_id is NULL, as no table records an item swapped for another. 'room-with-moved' (Room's purchase
+-- summary) takes the occurrences of a room as planned, agreed, ordered or addition ordered room. The form with an
+-- item list (Room, AbstractRoom) keeps the occurrences of that list.
 CREATE TYPE purchase_occurrence_row AS (id integer, occurrence_id integer, room_id integer, article_id integer, quantity_id integer, equipment_list_type_id integer,
                owner text, tender_id integer, agreement_id integer, offered_article_id integer, gross_quantity integer, existing_quantity integer,
                net_quantity integer, tender_quantity integer, tender_quantity_option integer, agreement_quantity integer,
                agreement_quantity_option integer, ordered_quantity integer, addition_order_quantity integer, received_quantity integer,
                order_count integer, consignation_count integer, individual_count integer, planned_gross_price numeric,
-               planned_net_price numeric, planned_priority text);
+               planned_net_price numeric, planned_priority text, sub_article_parent_id integer, original_article_id integer);
 CREATE FUNCTION purchase_occurrence(kind text, item integer, project text) RETURNS SETOF purchase_occurrence_row LANGUAGE sql STABLE AS $$
-    SELECT o.occurrence_id, o.occurrence_id, o.room_id, o.article_id, o.quantity_id, o.equipment_list_type_id, COALESCE(ao.owner, o.owner),
+    SELECT o.occurrence_id, CASE WHEN o.tender_id IS NOT NULL THEN o.occurrence_id END, o.room_id, o.article_id, o.quantity_id, o.equipment_list_type_id, COALESCE(ao.owner, o.owner),
            o.tender_id, ao.agreement_id, COALESCE(ao.offered_article_id, ad.offered_article_id), o.quantity, o.existing_quantity,
            COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0), o.tender_quantity, o.tender_quantity_option, ao.quantity, ao.quantity_option,
            (SELECT sum(oo.quantity)::integer FROM order_occurrence oo WHERE oo.occurrence_id = o.occurrence_id AND (kind <> 'order' OR oo.order_id = item)),
@@ -3345,10 +3364,17 @@ CREATE FUNCTION purchase_occurrence(kind text, item integer, project text) RETUR
            (SELECT count(*)::integer FROM order_occurrence oo WHERE oo.occurrence_id = o.occurrence_id),
            (SELECT count(*)::integer FROM consignation_equipment ce WHERE ce.occurrence_id = o.occurrence_id),
            (SELECT count(*)::integer FROM article_individual ai WHERE ai.occurrence_id = o.occurrence_id),
-           o.quantity * ta.price, (COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0)) * ta.price, o.priority
-    FROM occurrence o
-    LEFT JOIN agreement_occurrence ao ON ao.occurrence_id = o.occurrence_id
-    LEFT JOIN addition_order_occurrence ad ON ad.occurrence_id = o.occurrence_id
+           o.quantity * ta.price, (COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0)) * ta.price, o.priority,
+           (SELECT p.article_id FROM occurrence p WHERE p.occurrence_id = o.parent_occurrence_id), NULL::integer
+    FROM (SELECT occurrence_id, project_id, room_id, article_id, quantity_id, equipment_list_type_id, owner, tender_id, quantity,
+                 existing_quantity, tender_quantity, tender_quantity_option, priority, parent_occurrence_id FROM occurrence
+          UNION ALL SELECT occurrence_id, project_id, room_id, article_id, NULL, NULL, owner, tender_id, NULL, NULL, NULL, NULL, NULL, NULL
+          FROM purchase_made_occurrence) o
+    LEFT JOIN LATERAL (SELECT min(a.agreement_id) AS agreement_id, min(a.offered_article_id) AS offered_article_id, min(a.owner) AS owner,
+                              sum(a.quantity)::integer AS quantity, sum(a.quantity_option)::integer AS quantity_option, min(a.room_id) AS room_id
+                       FROM agreement_occurrence a WHERE a.occurrence_id = o.occurrence_id AND (kind <> 'agreement' OR a.agreement_id = item)) ao ON true
+    LEFT JOIN LATERAL (SELECT min(a.order_id) AS order_id, min(a.offered_article_id) AS offered_article_id, min(a.room_id) AS room_id
+                       FROM addition_order_occurrence a WHERE a.occurrence_id = o.occurrence_id AND (kind <> 'order' OR a.order_id = item)) ad ON true
     LEFT JOIN tender_article ta ON ta.article_id = o.article_id AND ta.tender_id = o.tender_id
     WHERE o.project_id = project AND CASE kind
         WHEN 'tender' THEN o.tender_id = item
@@ -3357,6 +3383,7 @@ CREATE FUNCTION purchase_occurrence(kind text, item integer, project text) RETUR
         WHEN 'agreement' THEN ao.agreement_id = item
         WHEN 'order' THEN EXISTS (SELECT 1 FROM order_occurrence oo WHERE oo.occurrence_id = o.occurrence_id AND oo.order_id = item) OR ad.order_id = item
         WHEN 'room' THEN o.room_id = item
+        WHEN 'room-with-moved' THEN item IN (o.room_id, ao.room_id, ad.room_id) OR EXISTS (SELECT 1 FROM order_occurrence oo WHERE oo.occurrence_id = o.occurrence_id AND oo.room_id = item)
         WHEN 'article-only-room' THEN o.article_id = item AND o.room_id IS NOT NULL
         WHEN 'all-only-room' THEN o.room_id IS NOT NULL
         ELSE false END $$;
@@ -3377,11 +3404,12 @@ CREATE FUNCTION next_offer_no(tender integer) RETURNS integer LANGUAGE sql STABL
 -- occurrence's individuals deletes those not yet received.
 CREATE FUNCTION create_individuals(occurrences integer[], quantities integer[], tender integer) RETURNS boolean AS $$
     INSERT INTO article_individual (no, occurrence_id, tender_id)
-    SELECT (COALESCE((SELECT max(ai.no::integer) FROM article_individual ai JOIN occurrence x ON x.occurrence_id = ai.occurrence_id
+    WITH item AS (SELECT occurrence_id, article_id FROM occurrence UNION ALL SELECT occurrence_id, article_id FROM purchase_made_occurrence)
+    SELECT (COALESCE((SELECT max(ai.no::integer) FROM article_individual ai JOIN item x ON x.occurrence_id = ai.occurrence_id
                       WHERE x.article_id = o.article_id AND ai.no ~ '^[0-9]+$'), 0)
             + row_number() OVER (PARTITION BY o.article_id ORDER BY w.occurrence_id, n))::text, w.occurrence_id, tender
     FROM unnest(occurrences, quantities) AS w(occurrence_id, quantity)
-    LEFT JOIN occurrence o ON o.occurrence_id = w.occurrence_id,
+    LEFT JOIN item o ON o.occurrence_id = w.occurrence_id,
     generate_series(1, w.quantity - (SELECT count(*) FROM article_individual ai WHERE ai.occurrence_id = w.occurrence_id)::integer) n;
     SELECT true $$ LANGUAGE sql;
 CREATE FUNCTION create_agreement_individuals(offered_article integer, agreement integer, tender integer) RETURNS boolean LANGUAGE sql AS $$
