@@ -20,31 +20,11 @@ namespace Galtenix.Tests.Vulcan
                                                        "StandardRoom", "RoomSurfaceTreatment", "RoomFunction", "Midafen" };
 
         [Fact]
-        public void An_items_value_lands_in_its_fields_column_of_the_flat_table()
-        {
-            const string Seed =
-                "INSERT INTO article_field (flag_no, group_no, group_element_no, field_no, type) VALUES ('F1', '1', '2', '3', 'N');" +
-                "INSERT INTO article_data (article_id, flag_no, group_no, group_element_no, field_no, numeric_data) VALUES (5, 'F1', '1', '2', '3', 2.5);";
-            WithDatabase(Seed, connection =>
-            {
-                Run(connection, "CREATE TEMP TABLE TmpItemExcelTable1 AS SELECT 5 AS id UNION SELECT 6");
-                CreateDynDataTable(connection, "Article", "TmpItemExcelTable1", "TmpFlatDynTable1");
-
-                // ArticleExcelExporter's index on id (aDynDataIndexColumnNames) and the combined table's join and column
-                // (DynamicExportAttribute: d.<prefix><flag, group, element and field no>).
-                Run(connection, "CREATE UNIQUE INDEX TmpFlatDynTable1Index1 ON TmpFlatDynTable1(id)");
-                var query = new SQLQuery(connection, "SELECT d.aF1123 FROM TmpItemExcelTable1 s LEFT JOIN TmpFlatDynTable1 d ON (d.id=s.id) ORDER BY s.id", new __Array(new __Usual[0]));
-                Assert.True(query.Success);
-                Assert.Equal(2.5, (double)global::Library.Functions.FromDBToFloat(query.FieldGet(1)));
-                query.Close();
-            });
-        }
-
-        [Fact]
         public void Every_exporters_create_and_fill_run()
         {
             // One text field in each layout, on each purchase placement and as an occurrence field; a room with a data
-            // sheet and surface treatment; an item with an offered article, another item's offered article; an occurrence.
+            // sheet and surface treatment; an item with an offered article, another item's offered article; an occurrence;
+            // a number field with the item's value.
             var seed = string.Concat(new[] { "article", "purchase", "rfp", "function_program", "room_surface_treatment", "tdb" }.Select(p =>
                     "INSERT INTO " + p + "_field (flag_no, group_no, group_element_no, field_no, type) VALUES ('F1', '1', '2', '3', 'C');")) +
                 "INSERT INTO purchase_flag (flag_no, placement) VALUES ('F1', 'tender'), ('F1', 'agreement'), ('F1', 'order'), ('F1', 'offer');" +
@@ -52,7 +32,9 @@ namespace Galtenix.Tests.Vulcan
                 "INSERT INTO room (id, rfp_type, room_surface_treatment_type) VALUES (1, 1, 1);" +
                 "INSERT INTO offered_article (offered_article_id, article_id) VALUES (7, 1), (8, 2);" +
                 "INSERT INTO occurrence (occurrence_id, room_id, article_id) VALUES (1, 1, 1);" +
-                "INSERT INTO occurrence_data (occurrence_id, flag_no, group_no, group_element_no, field_no, text_data) VALUES (1, 'F1', '1', '2', '3', 'x');";
+                "INSERT INTO occurrence_data (occurrence_id, flag_no, group_no, group_element_no, field_no, text_data) VALUES (1, 'F1', '1', '2', '3', 'x');" +
+                "INSERT INTO article_field (flag_no, group_no, group_element_no, field_no, type) VALUES ('F1', '1', '2', '4', 'N');" +
+                "INSERT INTO article_data (article_id, flag_no, group_no, group_element_no, field_no, numeric_data) VALUES (1, 'F1', '1', '2', '4', 2.5);";
             WithDatabase(seed, connection =>
             {
                 // The item table with the columns the fills name (Midafen's item_id and relation_data, Offer's ids).
@@ -74,6 +56,11 @@ namespace Galtenix.Tests.Vulcan
                 Execute(connection, string.Format(occurrence.Single(t => t.StartsWith("SELECT fill_flat_")), "TmpItemExcelTable1", "TmpItemExcelTable1"), "TmpFlatOccurrenceDynTable1");
                 var query = new SQLQuery(connection, "SELECT od.aodF1123 FROM TmpFlatOccurrenceDynTable1 od WHERE od.id = 1", new __Array(new __Usual[0]));
                 Assert.Equal("x", global::Library.Functions.FromDBToString(query.FieldGet(1)));
+                query.Close();
+
+                // A number field's column is numeric and holds the item's value (DynamicExportAttribute: d.<prefix><field no>).
+                query = new SQLQuery(connection, "SELECT d.aF1124 FROM TmpItemExcelTable1 s LEFT JOIN TmpFlatDynTableArticle d ON (d.id=s.id)", new __Array(new __Usual[0]));
+                Assert.Equal(2.5, (double)global::Library.Functions.FromDBToFloat(query.FieldGet(1)));
                 query.Close();
             });
         }
@@ -114,19 +101,7 @@ namespace Galtenix.Tests.Vulcan
         private static void WithDatabase(string seed, Action<Torvoza.Galtenix.SQL.cSQLConnection> test)
         {
             // The domain schema (WithOwnDatabase), the ORM's own tables and the seed's rows.
-            TestDatabase.WithOwnDatabase("vo_flat_", _ => File.ReadAllText(Path.Combine(CompiledCode.RepositoryRoot(), "044_Infrastructure", "db", "schema.sql")) + seed, (server, password) =>
-            {
-                var connection = new Torvoza.Galtenix.SQL.cSQLConnection();
-                Assert.True(connection.ConnectAllParams(string.Empty, server.Username, password, server.Host, server.Port, server.Database));
-                try
-                {
-                    test(connection);
-                }
-                finally
-                {
-                    connection.Close();
-                }
-            });
+            VoDatabase.WithConnection("vo_flat_", VoDatabase.InfrastructureSchema() + seed, (connection, _) => test(connection));
         }
     }
 }

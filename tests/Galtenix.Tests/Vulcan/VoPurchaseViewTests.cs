@@ -7,6 +7,7 @@ using Galtenix.Tests.DataTemplates;
 using Galtenix.Tests.Infrastructure;
 using Torvoza.Galtenix.Library;
 using Xunit;
+using static Galtenix.Tests.Vulcan.VoDatabase;
 
 namespace Galtenix.Tests.Vulcan
 {
@@ -214,23 +215,6 @@ namespace Galtenix.Tests.Vulcan
             return texts;
         }
 
-        // The SQL text (the string beginning with start) a method of a Core class holds.
-        private static string Sql(string className, string methodName, string start) =>
-            CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes." + className, methodName, (m, il, i) => true).Single(t => t.StartsWith(start));
-
-        private static List<Dictionary<string, object>> Rows(Torvoza.Galtenix.SQL.cSQLConnection connection, string sql, params object[] values)
-        {
-            var query = CSQLQuery.ExecuteQuery(connection, sql, values);
-            Assert.True(query.Success, sql);
-            var rows = new List<Dictionary<string, object>>();
-            for (; !query.EOF; query.Skip(1))
-            {
-                rows.Add(Enumerable.Range(1, query.FCount).ToDictionary(n => query.FieldName(n), n => query.FieldGetObject(n)));
-            }
-
-            return rows;
-        }
-
         // The types whose constructors a method calls (newobj), in IL order.
         private static List<string> CreatedTypes(string assemblyName, string typeName, string methodName)
         {
@@ -248,21 +232,7 @@ namespace Galtenix.Tests.Vulcan
             return names;
         }
 
-        private static void WithDatabase(Action<Torvoza.Galtenix.SQL.cSQLConnection> test, string rows = "")
-        {
-            TestDatabase.WithOwnDatabase("vo_purchase_", _ => Seed + rows, (server, password) =>
-            {
-                var connection = new Torvoza.Galtenix.SQL.cSQLConnection();
-                Assert.True(connection.ConnectAllParams(string.Empty, server.Username, password, server.Host, server.Port, server.Database));
-                try
-                {
-                    test(connection);
-                }
-                finally
-                {
-                    connection.Close();
-                }
-            });
-        }
+        private static void WithDatabase(Action<Torvoza.Galtenix.SQL.cSQLConnection> test, string rows = "") =>
+            WithConnection("vo_purchase_", Seed + rows, (connection, _) => test(connection));
     }
 }

@@ -71,11 +71,11 @@ namespace Galtenix.Tests.Vulcan
                 Assert.True(CSQLQuery.ExecuteNoneQuery(vo, "INSERT INTO room_surface_treatment_data_room (room, flag_no, group_no, group_element_no, field_no, text_data) VALUES (?, 'F', '1', '1', '2', 'Wood')", 1));
 
                 // The template's dependent rooms (DependentRoomSurfaceTreatmentListWindow.ChangeRoom) with the status text.
-                var listed = VoTdbSqlTests.Rows(vo, Sql("Galtenix", ".DependentRoomSurfaceTreatmentListWindow", "ChangeRoom"), 10).Single();
+                var listed = VoDatabase.Rows(vo, Sql("Galtenix", ".DependentRoomSurfaceTreatmentListWindow", "ChangeRoom"), 10).Single();
                 Assert.Equal(("1.01", "Derived from template T1 - Office"), ((string)listed["room_func_no"], (string)listed["room_surface_treatment_type_text"]));
 
                 // The room's values (RoomSurfaceTreatmentFieldDataManager.Get): its own over the template's, the rest the template's.
-                var values = VoTdbSqlTests.Rows(vo, Sql("CsLibrary", "Torvoza.Galtenix.Classes.RoomSurfaceTreatmentFieldDataManager", "Get"), 1).OrderBy(r => (string)r["field_no"])
+                var values = VoDatabase.Rows(vo, Sql("CsLibrary", "Torvoza.Galtenix.Classes.RoomSurfaceTreatmentFieldDataManager", "Get"), 1).OrderBy(r => (string)r["field_no"])
                     .Select(r => ((string)r["text_data"], (string)r["tablename"], r["std_text_data"] as string)).ToList();
                 Assert.Equal(new[] { ("Paint", "room_surface_treatment_data_std_room", "Paint"), ("Wood", "room_surface_treatment_data_room", "Tiles") }, values);
             });
@@ -94,7 +94,7 @@ namespace Galtenix.Tests.Vulcan
                     command.ExecuteNonQuery();
 
                 // ExistingArticleFieldDataManager.Get: the planned item's value where the existing item has none of its own.
-                var values = VoTdbSqlTests.Rows(vo, Sql("CsLibrary", "Torvoza.Galtenix.Classes.ExistingArticleFieldDataManager", "Get"), 5)
+                var values = VoDatabase.Rows(vo, Sql("CsLibrary", "Torvoza.Galtenix.Classes.ExistingArticleFieldDataManager", "Get"), 5)
                     .Select(r => ((string)r["text_data"], (string)r["tablename"], r["std_text_data"] as string)).ToList();
                 Assert.Equal(new[] { ("Oak", "article_data", "Oak"), ("Plastic", "existing_article_data", "Steel") }, values);
             });

@@ -11,6 +11,7 @@ using Galtenix.Tests.Infrastructure;
 using Npgsql;
 using Torvoza.Galtenix.Library;
 using Xunit;
+using static Galtenix.Tests.Vulcan.VoDatabase;
 
 namespace Galtenix.Tests.Vulcan
 {
@@ -100,22 +101,6 @@ namespace Galtenix.Tests.Vulcan
             return id;
         }
 
-        private static string Sql(string className, string methodName, string start) =>
-            CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes." + className, methodName, (m, il, i) => true).Single(t => t.StartsWith(start));
-
-        internal static List<Dictionary<string, object>> Rows(Torvoza.Galtenix.SQL.cSQLConnection vo, string sql, params object[] values)
-        {
-            var query = CSQLQuery.ExecuteQuery(vo, sql, values);
-            Assert.True(query.Success, sql);
-            var rows = new List<Dictionary<string, object>>();
-            for (; !query.EOF; query.Skip(1))
-            {
-                rows.Add(Enumerable.Range(1, query.FCount).ToDictionary(n => query.FieldName(n), n => query.FieldGetObject(n)));
-            }
-
-            return rows;
-        }
-
         private static void Run(NpgsqlConnection connection, string sql)
         {
             using (var command = new NpgsqlCommand(sql, connection))
@@ -153,21 +138,12 @@ namespace Galtenix.Tests.Vulcan
         internal static void WithDatabase(Action<Torvoza.Galtenix.SQL.cSQLConnection, NpgsqlConnection> test)
         {
             // The domain schema (WithOwnDatabase) and the ORM's own tables (data_type, which the IFC writers join).
-            TestDatabase.WithOwnDatabase("vo_tdb_", _ => File.ReadAllText(Path.Combine(CompiledCode.RepositoryRoot(), "044_Infrastructure", "db", "schema.sql")), (server, password) =>
+            WithConnection("vo_tdb_", InfrastructureSchema(), (vo, server) =>
             {
-                var vo = new Torvoza.Galtenix.SQL.cSQLConnection();
-                Assert.True(vo.ConnectAllParams(string.Empty, server.Username, password, server.Host, server.Port, server.Database));
-                try
+                using (var connection = new NpgsqlConnection(server.ConnectionString))
                 {
-                    using (var connection = new NpgsqlConnection(server.ConnectionString))
-                    {
-                        connection.Open();
-                        test(vo, connection);
-                    }
-                }
-                finally
-                {
-                    vo.Close();
+                    connection.Open();
+                    test(vo, connection);
                 }
             });
         }
