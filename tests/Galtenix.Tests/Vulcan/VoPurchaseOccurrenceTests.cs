@@ -1,0 +1,37 @@
+using System.Linq;
+using Galtenix.Tests.DataTemplates;
+using Torvoza.Galtenix.Library;
+using Xunit;
+using static Galtenix.Tests.Vulcan.VoDatabase;
+
+namespace Galtenix.Tests.Vulcan
+{
+    // Issue 43: purchase_occurrence's rows for occurrences made in an addition order (no occurrence row), and a
+    // tender occurrence taken out of its tender, through the texts of 003 AdditionOrder and TenderOccurrence.
+    public class VoPurchaseOccurrenceTests
+    {
+        [Fact]
+        public void An_addition_orders_own_occurrences_count_and_an_occurrence_taken_out_of_a_tender_stays_planned()
+        {
+            WithConnection("vo_purchase_occ_",
+                "INSERT INTO project (id, name) VALUES ('P1', 'Alpha');" +
+                "INSERT INTO tender (tender_id, name, project_id) VALUES (10, 'Beds', 'P1');" +
+                "INSERT INTO tender_addition_order VALUES (41, 10, 30);" +
+                "INSERT INTO offered_article (offered_article_id, tender_id, article_id, price) VALUES (70, 10, 60, 50);" +
+                "INSERT INTO occurrence (occurrence_id, project_id, room_id, article_id, tender_id, quantity, tender_quantity) VALUES (80, 'P1', 50, 60, 10, 3, 2);" +
+                "INSERT INTO addition_order_occurrence VALUES (95, 41, 30, 10, 70, 50, 2, NULL);",
+                (vo, _) =>
+                {
+                    // AdditionOrder.Value: 2 units at 50.
+                    var value = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.AdditionOrder", "get_Value", (m, il, i) => true).Single(t => t.StartsWith("select"));
+                    Assert.Equal(100m, (decimal)Rows(vo, value, 41, "P1").Single().Values.Single());
+
+                    // TenderOccurrence.Save of a deleted occurrence: out of the tender, still in its room.
+                    var delete = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.TenderOccurrence", "Save", (m, il, i) => true).Single(t => t.StartsWith("DELETE"));
+                    Assert.True(CSQLQuery.ExecuteNoneQuery(vo, delete, 80));
+                    var occurrence = Rows(vo, "SELECT tender_id, quantity FROM occurrence WHERE occurrence_id = ?", 80).Single();
+                    Assert.Equal((null, 3), (occurrence["tender_id"] as int?, (int)occurrence["quantity"]));
+                });
+        }
+    }
+}
