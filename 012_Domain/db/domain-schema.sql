@@ -397,6 +397,7 @@ CREATE TABLE article_existing_equipment_status (
 );
 
 CREATE TABLE existing_article_data (
+    existing_article_id integer,
     flag_no text,
     group_no text,
     group_element_no text,
@@ -522,7 +523,7 @@ CREATE TABLE users (
 -- Per-responsibility equipment rights (a user without a row has users.equipment_rights) and
 -- tender group membership (a user in a group sees only its tenders).
 CREATE TABLE user_article_responsibility_map (username text, responsibility text, permission integer);
-CREATE TABLE tendergroup_user_map (username text, tendergroup_id integer, level_id integer);
+CREATE TABLE tendergroup_user_map (username text, level_id integer);
 
 -- Settings of the database (BaseAppData reads value, or default_value when value is null).
 CREATE TABLE preferences (
@@ -730,6 +731,7 @@ CREATE TABLE occurrence (
     tender_quantity integer,
     tender_locked boolean,
     tender_quantity_option integer,
+    tender_owner text,
     agreement_quantity integer,
     agreement_quantity_option integer,
     ordered_quantity integer,
@@ -1369,7 +1371,17 @@ CREATE TABLE room (
     treatment_height double precision,
     level integer,
     created timestamp,
-    created_by text
+    created_by text,
+    room_surface_treatment_type integer DEFAULT 0,
+    room_surface_treatment_created timestamp,
+    room_surface_treatment_created_by text,
+    room_surface_treatment_standard_room integer,
+    rfp_created timestamp,
+    rfp_created_by text,
+    equipment_created timestamp,
+    equipment_created_by text,
+    no text,
+    wall_area_deduction numeric
 );
 
 CREATE TABLE room_measurement_type (
@@ -2797,12 +2809,6 @@ CREATE FUNCTION get_tdb_contract_user_rights(user_name text) RETURNS text LANGUA
     SELECT string_agg(project_id || ': ' || contract_no, ', ' ORDER BY project_id, contract_no)
     FROM tdb_contract_user_map WHERE username = user_name $$;
 
--- The user list's query (014 galteNix's users window) reads the tender groups a user is limited to beside the
--- contracts, in the same form (tendergroup_user_map; tender group numbers and names as tendergroup_name gives them).
-CREATE OR REPLACE FUNCTION get_tendergroup_user_rights(user_name text) RETURNS text LANGUAGE sql STABLE AS $$
-    SELECT string_agg(tendergroup_name(tendergroup_id), ', ' ORDER BY tendergroup_id)
-    FROM tendergroup_user_map WHERE username = user_name $$;
-
 -- The rows the system and component lists load (TdbSystem.Load, TdbComponent.Load; the columns of TdbManager's list
 -- queries), which tdb_systems and tdb_components return.
 CREATE VIEW tdb_system_list AS
@@ -3207,13 +3213,11 @@ CREATE FUNCTION fill_flat_midafen_temp_table(item integer, relation_data text, t
         WHEN 'tdb_data_component' THEN fill_flat_temp_table_row(table_name, item, NULL, relation_data, format('SELECT * FROM tdb_component_data(%L)', item))
         ELSE true END $$;
 
--- What these fills and the exporters' restrictions read that no table above holds: an existing item's own values keyed
--- by its id (as ExistingArticle copies them), an offer's values (OfferFieldData: by tender and supplier), a room's
--- surface treatment values (003 Room: by room) and the surface treatment type the export is limited by (beside
--- rfp_type); IF NOT EXISTS, so a fuller definition above is kept.
-ALTER TABLE existing_article_data ADD COLUMN IF NOT EXISTS existing_article_id integer;
-ALTER TABLE room ADD COLUMN IF NOT EXISTS room_surface_treatment_type integer DEFAULT 0;
-CREATE TABLE IF NOT EXISTS offer_data (
+-- What these fills read besides the tables above: an offer's values (OfferFieldData: by tender and supplier) and a
+-- room's surface treatment values (003 Room: by room). An existing item's own values are keyed by its id (as
+-- ExistingArticle copies them) and the export is limited by the room's surface treatment type (beside rfp_type), both
+-- columns of the tables above.
+CREATE TABLE offer_data (
     tender_id integer,
     supplier_id integer,
     flag_no text,
@@ -3225,7 +3229,7 @@ CREATE TABLE IF NOT EXISTS offer_data (
     logical_data boolean,
     html_data text
 );
-CREATE TABLE IF NOT EXISTS room_surface_treatment_data_room (
+CREATE TABLE room_surface_treatment_data_room (
     room integer,
     flag_no text,
     group_no text,
@@ -3241,12 +3245,25 @@ CREATE TABLE IF NOT EXISTS room_surface_treatment_data_room (
 -- the client's purchase windows): what their SQL reads besides the tables above.
 -- An occurrence is what the purchase texts call a purchase occurrence (its tender, agreement and order quantities are
 -- occurrence columns), a tender occurrence (its tender quantities) and an article_room_quantity row (the VO name of a
--- room's item row); occurrences made in an agreement or addition order take their ids from the same sequence.
+-- room's item row); occurrences made in an agreement or addition order take their ids from the same sequence and
+-- have no occurrence row (their item is their offered article's). Taking an occurrence out of a tender (TenderOccurrence
+-- and its accumulated row delete it from purchase_occurrence) clears its tender columns; a tender occurrence's owner
+-- is the tender's (tender_owner), the planned owner until the tender sets one.
 ALTER SEQUENCE occurrence_occurrence_id_seq RENAME TO purchase_occurrence_occurrence_id_seq;
 CREATE VIEW purchase_occurrence AS SELECT o.*, o.tender_id AS article_tender_id FROM occurrence o;
-CREATE VIEW tender_occurrence AS
-SELECT occurrence_id, tender_id, owner, tender_quantity AS quantity, tender_quantity_option AS quantity_option FROM occurrence WHERE tender_id IS NOT NULL;
+CREATE RULE purchase_occurrence_delete AS ON DELETE TO purchase_occurrence DO INSTEAD
+    UPDATE occurrence SET tender_id = NULL, tender_quantity = NULL, tender_quantity_option = NULL, tender_owner = NULL WHERE occurrence_id = OLD.occurrence_id;
+CREATE VIEW tender_occurrence AS SELECT occurrence_id, tender_id, COALESCE(tender_owner, owner) AS owner, tender_quantity AS quantity,
+    tender_quantity_option AS quantity_option FROM occurrence WHERE tender_id IS NOT NULL;
+CREATE RULE tender_occurrence_update AS ON UPDATE TO tender_occurrence DO INSTEAD
+    UPDATE occurrence SET tender_quantity = NEW.quantity, tender_quantity_option = NEW.quantity_option, tender_owner = NEW.owner WHERE occurrence_id = OLD.occurrence_id;
 CREATE VIEW article_room_quantity AS SELECT * FROM occurrence;
+CREATE VIEW purchase_made_occurrence AS
+SELECT DISTINCT ON (x.occurrence_id) x.occurrence_id, t.project_id, x.room_id, oa.article_id, x.owner, x.tender_id
+FROM (SELECT occurrence_id, tender_id, offered_article_id, room_id, owner FROM agreement_occurrence
+      UNION ALL SELECT occurrence_id, tender_id, offered_article_id, room_id, owner FROM addition_order_occurrence) x
+JOIN offered_article oa ON oa.offered_article_id = x.offered_article_id LEFT JOIN tender t ON t.tender_id = x.tender_id
+WHERE NOT EXISTS (SELECT 1 FROM occurrence o WHERE o.occurrence_id = x.occurrence_id);
 
 -- An offered article's price corrections, each in its own currency; its evaluation per criterion of the tender
 -- article (weights between 0 and 1, the standard criteria in evaluation_matrix_criteria); its lifetime costs per
@@ -3275,26 +3292,20 @@ CREATE TABLE tender_sendt_to (tender_id integer, supplier_id integer, sendt date
 CREATE TABLE supplier_tendergroup_map (supplier_id integer, tender_group_id integer);
 
 -- Documents of agreements, offers and orders, as the other documents are kept.
-DO $$
-DECLARE p text;
-BEGIN
-    FOREACH p IN ARRAY ARRAY['agreement', 'offer', 'order', 'tender'] LOOP
-        EXECUTE format('CREATE TABLE %I (fileid serial PRIMARY KEY, document_name text, document_type text, description text, size bigint, compressed_size bigint, revision bigint, uploaded timestamp, uploaded_by text, updated timestamp, updated_by text)', p || '_file');
-    END LOOP;
-END $$;
+CREATE TABLE agreement_file (fileid serial PRIMARY KEY, document_name text, document_type text, description text, size bigint, compressed_size bigint, revision bigint, uploaded timestamp, uploaded_by text, updated timestamp, updated_by text);
+CREATE TABLE offer_file (fileid serial PRIMARY KEY, document_name text, document_type text, description text, size bigint, compressed_size bigint, revision bigint, uploaded timestamp, uploaded_by text, updated timestamp, updated_by text);
+CREATE TABLE order_file (fileid serial PRIMARY KEY, document_name text, document_type text, description text, size bigint, compressed_size bigint, revision bigint, uploaded timestamp, uploaded_by text, updated timestamp, updated_by text);
+CREATE TABLE tender_file (fileid serial PRIMARY KEY, document_name text, document_type text, description text, size bigint, compressed_size bigint, revision bigint, uploaded timestamp, uploaded_by text, updated timestamp, updated_by text);
 CREATE TABLE agreement_file_map (fileid integer, agreement_id integer);
 CREATE TABLE offer_file_map (fileid integer, tender_id integer, supplier_id integer);
 CREATE TABLE order_file_map (fileid integer, order_id integer);
 CREATE TABLE tender_file_map (fileid integer, tender_id integer);
 
--- The tender group admin writes a user's group as level_id, the readers read tendergroup_id: each fills the other.
-CREATE FUNCTION tendergroup_user_map_fill() RETURNS trigger LANGUAGE plpgsql AS $$
-BEGIN
-    NEW.tendergroup_id := COALESCE(NEW.tendergroup_id, NEW.level_id);
-    NEW.level_id := COALESCE(NEW.level_id, NEW.tendergroup_id);
-    RETURN NEW;
-END $$;
-CREATE TRIGGER tendergroup_user_map_fill BEFORE INSERT OR UPDATE ON tendergroup_user_map FOR EACH ROW EXECUTE PROCEDURE tendergroup_user_map_fill();
+-- The user list's query (014 galteNix's users window) reads the tender groups a user is limited to beside the
+-- contracts, in the same form (tendergroup_user_map; tender group numbers and names as tendergroup_name gives them).
+CREATE FUNCTION get_tendergroup_user_rights(user_name text) RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT string_agg(tendergroup_name(level_id), ', ' ORDER BY level_id)
+    FROM tendergroup_user_map WHERE username = user_name $$;
 
 -- The logged-in user, as the "last changed by" columns record it.
 CREATE FUNCTION _current_user() RETURNS text LANGUAGE sql STABLE AS $$ SELECT current_user::text $$;
@@ -3330,16 +3341,21 @@ CREATE FUNCTION generate_lifetimecost(offered_article integer, years integer) RE
 -- The occurrences a tender, a tender group (its items' groups and those below it), an agreement or an order (or
 -- addition order) covers in a project, or those of a room ('room'), of an item in rooms ('article-only-room') or of all
 -- rooms ('all-only-room'), with their planned, tendered, agreed, ordered and received quantities: the order
--- quantities are those of the order asked for, or of all orders. The planned price is the tender article's. The form
--- with an item list (Room, AbstractRoom) keeps the occurrences of that list.
+-- quantities are those of the order asked for, or of all orders, the agreement quantities those of the agreement
+-- asked for, or summed over all agreements (an occurrence agreed in several shows the lowest agreement and offered
+-- article). The planned price is the tender article's. occurrence_id is given only for an occurrence in a tender (the
+-- callers' "to tender"); sub_article_parent_id is the item of the occurrence's parent occurrence, and
+-- original_article_id is NULL, as no table records an item swapped for another. 'room-with-moved' (Room's purchase
+-- summary) takes the occurrences of a room as planned, agreed, ordered or addition ordered room. The form with an
+-- item list (Room, AbstractRoom) keeps the occurrences of that list.
 CREATE TYPE purchase_occurrence_row AS (id integer, occurrence_id integer, room_id integer, article_id integer, quantity_id integer, equipment_list_type_id integer,
                owner text, tender_id integer, agreement_id integer, offered_article_id integer, gross_quantity integer, existing_quantity integer,
                net_quantity integer, tender_quantity integer, tender_quantity_option integer, agreement_quantity integer,
                agreement_quantity_option integer, ordered_quantity integer, addition_order_quantity integer, received_quantity integer,
                order_count integer, consignation_count integer, individual_count integer, planned_gross_price numeric,
-               planned_net_price numeric, planned_priority text);
+               planned_net_price numeric, planned_priority text, sub_article_parent_id integer, original_article_id integer);
 CREATE FUNCTION purchase_occurrence(kind text, item integer, project text) RETURNS SETOF purchase_occurrence_row LANGUAGE sql STABLE AS $$
-    SELECT o.occurrence_id, o.occurrence_id, o.room_id, o.article_id, o.quantity_id, o.equipment_list_type_id, COALESCE(ao.owner, o.owner),
+    SELECT o.occurrence_id, CASE WHEN o.tender_id IS NOT NULL THEN o.occurrence_id END, o.room_id, o.article_id, o.quantity_id, o.equipment_list_type_id, COALESCE(ao.owner, o.owner),
            o.tender_id, ao.agreement_id, COALESCE(ao.offered_article_id, ad.offered_article_id), o.quantity, o.existing_quantity,
            COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0), o.tender_quantity, o.tender_quantity_option, ao.quantity, ao.quantity_option,
            (SELECT sum(oo.quantity)::integer FROM order_occurrence oo WHERE oo.occurrence_id = o.occurrence_id AND (kind <> 'order' OR oo.order_id = item)),
@@ -3348,10 +3364,17 @@ CREATE FUNCTION purchase_occurrence(kind text, item integer, project text) RETUR
            (SELECT count(*)::integer FROM order_occurrence oo WHERE oo.occurrence_id = o.occurrence_id),
            (SELECT count(*)::integer FROM consignation_equipment ce WHERE ce.occurrence_id = o.occurrence_id),
            (SELECT count(*)::integer FROM article_individual ai WHERE ai.occurrence_id = o.occurrence_id),
-           o.quantity * ta.price, (COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0)) * ta.price, o.priority
-    FROM occurrence o
-    LEFT JOIN agreement_occurrence ao ON ao.occurrence_id = o.occurrence_id
-    LEFT JOIN addition_order_occurrence ad ON ad.occurrence_id = o.occurrence_id
+           o.quantity * ta.price, (COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0)) * ta.price, o.priority,
+           (SELECT p.article_id FROM occurrence p WHERE p.occurrence_id = o.parent_occurrence_id), NULL::integer
+    FROM (SELECT occurrence_id, project_id, room_id, article_id, quantity_id, equipment_list_type_id, owner, tender_id, quantity,
+                 existing_quantity, tender_quantity, tender_quantity_option, priority, parent_occurrence_id FROM occurrence
+          UNION ALL SELECT occurrence_id, project_id, room_id, article_id, NULL, NULL, owner, tender_id, NULL, NULL, NULL, NULL, NULL, NULL
+          FROM purchase_made_occurrence) o
+    LEFT JOIN LATERAL (SELECT min(a.agreement_id) AS agreement_id, min(a.offered_article_id) AS offered_article_id, min(a.owner) AS owner,
+                              sum(a.quantity)::integer AS quantity, sum(a.quantity_option)::integer AS quantity_option, min(a.room_id) AS room_id
+                       FROM agreement_occurrence a WHERE a.occurrence_id = o.occurrence_id AND (kind <> 'agreement' OR a.agreement_id = item)) ao ON true
+    LEFT JOIN LATERAL (SELECT min(a.order_id) AS order_id, min(a.offered_article_id) AS offered_article_id, min(a.room_id) AS room_id
+                       FROM addition_order_occurrence a WHERE a.occurrence_id = o.occurrence_id AND (kind <> 'order' OR a.order_id = item)) ad ON true
     LEFT JOIN tender_article ta ON ta.article_id = o.article_id AND ta.tender_id = o.tender_id
     WHERE o.project_id = project AND CASE kind
         WHEN 'tender' THEN o.tender_id = item
@@ -3360,6 +3383,7 @@ CREATE FUNCTION purchase_occurrence(kind text, item integer, project text) RETUR
         WHEN 'agreement' THEN ao.agreement_id = item
         WHEN 'order' THEN EXISTS (SELECT 1 FROM order_occurrence oo WHERE oo.occurrence_id = o.occurrence_id AND oo.order_id = item) OR ad.order_id = item
         WHEN 'room' THEN o.room_id = item
+        WHEN 'room-with-moved' THEN item IN (o.room_id, ao.room_id, ad.room_id) OR EXISTS (SELECT 1 FROM order_occurrence oo WHERE oo.occurrence_id = o.occurrence_id AND oo.room_id = item)
         WHEN 'article-only-room' THEN o.article_id = item AND o.room_id IS NOT NULL
         WHEN 'all-only-room' THEN o.room_id IS NOT NULL
         ELSE false END $$;
@@ -3380,11 +3404,12 @@ CREATE FUNCTION next_offer_no(tender integer) RETURNS integer LANGUAGE sql STABL
 -- occurrence's individuals deletes those not yet received.
 CREATE FUNCTION create_individuals(occurrences integer[], quantities integer[], tender integer) RETURNS boolean AS $$
     INSERT INTO article_individual (no, occurrence_id, tender_id)
-    SELECT (COALESCE((SELECT max(ai.no::integer) FROM article_individual ai JOIN occurrence x ON x.occurrence_id = ai.occurrence_id
+    WITH item AS (SELECT occurrence_id, article_id FROM occurrence UNION ALL SELECT occurrence_id, article_id FROM purchase_made_occurrence)
+    SELECT (COALESCE((SELECT max(ai.no::integer) FROM article_individual ai JOIN item x ON x.occurrence_id = ai.occurrence_id
                       WHERE x.article_id = o.article_id AND ai.no ~ '^[0-9]+$'), 0)
             + row_number() OVER (PARTITION BY o.article_id ORDER BY w.occurrence_id, n))::text, w.occurrence_id, tender
     FROM unnest(occurrences, quantities) AS w(occurrence_id, quantity)
-    LEFT JOIN occurrence o ON o.occurrence_id = w.occurrence_id,
+    LEFT JOIN item o ON o.occurrence_id = w.occurrence_id,
     generate_series(1, w.quantity - (SELECT count(*) FROM article_individual ai WHERE ai.occurrence_id = w.occurrence_id)::integer) n;
     SELECT true $$ LANGUAGE sql;
 CREATE FUNCTION create_agreement_individuals(offered_article integer, agreement integer, tender integer) RETURNS boolean LANGUAGE sql AS $$
@@ -3472,21 +3497,12 @@ CREATE FUNCTION get_flat_offered_articles_for_tender(tender integer, options tex
 -- rfp_type has for the data sheet: 0 none, 1 its own, 2 taken from a room template (the template's values count, the
 -- room keeps none), 3 derived from a template (the room's own values override the template's, which stand for the
 -- rest), 4 copied from a template (the values became the room's own); room_surface_treatment_standard_room names the
--- template. The room columns below are those the VO room lists select beside them (r.* and the column lists of
--- Room.Load's callers); IF NOT EXISTS, so a definition above is kept.
-ALTER TABLE room ADD COLUMN IF NOT EXISTS room_surface_treatment_created timestamp;
-ALTER TABLE room ADD COLUMN IF NOT EXISTS room_surface_treatment_created_by text;
-ALTER TABLE room ADD COLUMN IF NOT EXISTS room_surface_treatment_standard_room integer;
-ALTER TABLE room ADD COLUMN IF NOT EXISTS rfp_created timestamp;
-ALTER TABLE room ADD COLUMN IF NOT EXISTS rfp_created_by text;
-ALTER TABLE room ADD COLUMN IF NOT EXISTS equipment_created timestamp;
-ALTER TABLE room ADD COLUMN IF NOT EXISTS equipment_created_by text;
-ALTER TABLE room ADD COLUMN IF NOT EXISTS no text;
-ALTER TABLE room ADD COLUMN IF NOT EXISTS wall_area_deduction numeric;
+-- template. The room table above holds these and the columns the VO room lists select beside them (r.* and the
+-- column lists of Room.Load's callers).
 
 -- A room template's finishes values (StdRoomSurfaceTreatmentFieldData: keyed by room, the template's id). A room's
 -- or template's values go only with a row of it (SQLQuery's error texts: "room has finishes", "template deleted").
-CREATE TABLE IF NOT EXISTS room_surface_treatment_data_std_room (
+CREATE TABLE room_surface_treatment_data_std_room (
     room integer,
     flag_no text,
     group_no text,
