@@ -3252,7 +3252,7 @@ CREATE TABLE room_surface_treatment_data_room (
 ALTER SEQUENCE occurrence_occurrence_id_seq RENAME TO purchase_occurrence_occurrence_id_seq;
 CREATE VIEW purchase_occurrence AS SELECT o.*, o.tender_id AS article_tender_id FROM occurrence o;
 CREATE RULE purchase_occurrence_delete AS ON DELETE TO purchase_occurrence DO INSTEAD
-    UPDATE occurrence SET tender_id = NULL, tender_quantity = NULL, tender_quantity_option = NULL, tender_owner = NULL WHERE occurrence_id = OLD.occurrence_id;
+    UPDATE occurrence SET tender_id = NULL, tender_quantity = NULL, tender_quantity_option = NULL, tender_owner = NULL, tender_locked = NULL WHERE occurrence_id = OLD.occurrence_id;
 CREATE VIEW tender_occurrence AS SELECT occurrence_id, tender_id, COALESCE(tender_owner, owner) AS owner, tender_quantity AS quantity,
     tender_quantity_option AS quantity_option FROM occurrence WHERE tender_id IS NOT NULL;
 CREATE RULE tender_occurrence_update AS ON UPDATE TO tender_occurrence DO INSTEAD
@@ -3355,7 +3355,7 @@ CREATE TYPE purchase_occurrence_row AS (id integer, occurrence_id integer, room_
                order_count integer, consignation_count integer, individual_count integer, planned_gross_price numeric,
                planned_net_price numeric, planned_priority text, sub_article_parent_id integer, original_article_id integer);
 CREATE FUNCTION purchase_occurrence(kind text, item integer, project text) RETURNS SETOF purchase_occurrence_row LANGUAGE sql STABLE AS $$
-    SELECT o.occurrence_id, CASE WHEN o.tender_id IS NOT NULL THEN o.occurrence_id END, o.room_id, o.article_id, o.quantity_id, o.equipment_list_type_id, COALESCE(ao.owner, o.owner),
+    SELECT o.occurrence_id, CASE WHEN o.tender_id IS NOT NULL THEN o.occurrence_id END, o.room_id, o.article_id, o.quantity_id, o.equipment_list_type_id, COALESCE(ao.owner, o.tender_owner, o.owner),
            o.tender_id, ao.agreement_id, COALESCE(ao.offered_article_id, ad.offered_article_id), o.quantity, o.existing_quantity,
            COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0), o.tender_quantity, o.tender_quantity_option, ao.quantity, ao.quantity_option,
            (SELECT sum(oo.quantity)::integer FROM order_occurrence oo WHERE oo.occurrence_id = o.occurrence_id AND (kind <> 'order' OR oo.order_id = item)),
@@ -3366,9 +3366,9 @@ CREATE FUNCTION purchase_occurrence(kind text, item integer, project text) RETUR
            (SELECT count(*)::integer FROM article_individual ai WHERE ai.occurrence_id = o.occurrence_id),
            o.quantity * ta.price, (COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0)) * ta.price, o.priority,
            (SELECT p.article_id FROM occurrence p WHERE p.occurrence_id = o.parent_occurrence_id), NULL::integer
-    FROM (SELECT occurrence_id, project_id, room_id, article_id, quantity_id, equipment_list_type_id, owner, tender_id, quantity,
+    FROM (SELECT occurrence_id, project_id, room_id, article_id, quantity_id, equipment_list_type_id, owner, tender_owner, tender_id, quantity,
                  existing_quantity, tender_quantity, tender_quantity_option, priority, parent_occurrence_id FROM occurrence
-          UNION ALL SELECT occurrence_id, project_id, room_id, article_id, NULL, NULL, owner, tender_id, NULL, NULL, NULL, NULL, NULL, NULL
+          UNION ALL SELECT occurrence_id, project_id, room_id, article_id, NULL, NULL, owner, NULL, tender_id, NULL, NULL, NULL, NULL, NULL, NULL
           FROM purchase_made_occurrence) o
     LEFT JOIN LATERAL (SELECT min(a.agreement_id) AS agreement_id, min(a.offered_article_id) AS offered_article_id, min(a.owner) AS owner,
                               sum(a.quantity)::integer AS quantity, sum(a.quantity_option)::integer AS quantity_option, min(a.room_id) AS room_id

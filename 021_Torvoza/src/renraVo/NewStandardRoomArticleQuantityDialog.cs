@@ -14,7 +14,8 @@ namespace renraVo
 	/// </summary>
 	public class NewStandardRoomArticleQuantityDialog : NewArticleQuantityDialog
 	{
-		public NewStandardRoomArticleQuantityDialog(params Vulcan.__Usual[] args) : base(args) { }
+		// Its callers wait for OK (Result 1); unlike the room dialog it draws no buttons of its own.
+		public NewStandardRoomArticleQuantityDialog(params Vulcan.__Usual[] args) : base(args) { lAddOkCancelButtons = true; }
 
 		/// <summary>
 		/// These hide the base class fields, so the base class never sees the combo boxes created

@@ -6,8 +6,8 @@ using static Galtenix.Tests.Vulcan.VoDatabase;
 
 namespace Galtenix.Tests.Vulcan
 {
-    // Issue 43: purchase_occurrence's rows for occurrences made in an addition order (no occurrence row), and a
-    // tender occurrence taken out of its tender, through the texts of 003 AdditionOrder and TenderOccurrence.
+    // Issue 43: purchase_occurrence's rows for occurrences made in an addition order (no occurrence row), a tender
+    // occurrence's owner as the tender sets it, and a tender occurrence taken out of its tender, through the texts of 003 AdditionOrder and TenderOccurrence.
     public class VoPurchaseOccurrenceTests
     {
         [Fact]
@@ -25,6 +25,11 @@ namespace Galtenix.Tests.Vulcan
                     // AdditionOrder.Value: 2 units at 50.
                     var value = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.AdditionOrder", "get_Value", (m, il, i) => true).Single(t => t.StartsWith("select"));
                     Assert.Equal(100m, (decimal)Rows(vo, value, 41, "P1").Single().Values.Single());
+
+                    // TenderOccurrence.Save of an edited owner: the tender's list (purchase_occurrence) shows it.
+                    var update = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.TenderOccurrence", "Save", (m, il, i) => true).Single(t => t.StartsWith("UPDATE"));
+                    Assert.True(CSQLQuery.ExecuteNoneQuery(vo, update, 2, 0, "Tender owner", 80));
+                    Assert.Equal("Tender owner", Rows(vo, "SELECT owner FROM purchase_occurrence('tender', ?, ?) WHERE id = ?", 10, "P1", 80).Single()["owner"]);
 
                     // TenderOccurrence.Save of a deleted occurrence: out of the tender, still in its room.
                     var delete = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.TenderOccurrence", "Save", (m, il, i) => true).Single(t => t.StartsWith("DELETE"));
