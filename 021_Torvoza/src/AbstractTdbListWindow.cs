@@ -21,7 +21,6 @@ public class AbstractTdbListWindow : DynDbRecordListWindow
 	public AbstractTdbListWindow(params __Usual[] args) : base(args)
 	{
 		oTdbViewWindow = args.Length > 0 ? __Usual.ToObject(args[0]) as TdbViewWindow : null;
-		oProject = args.Length > 1 ? (Project)__Usual.ToObject(args[1]) : null;
 		if (oProject != null)
 		{
 			oWindowCache = oProject.MidafenWindowCache;

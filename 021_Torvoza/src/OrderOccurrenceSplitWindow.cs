@@ -13,9 +13,13 @@ public class OrderOccurrenceSplitWindow : PurchaseOccurrenceSplitWindow {
 	/// VO's Init (owner, project, equipment list type): the order's articles of that list over their occurrences
 	/// (the addition order's split makes its own).
 	/// </summary>
-	public OrderOccurrenceSplitWindow(params Vulcan.__Usual[] args) : base(args)
+	public OrderOccurrenceSplitWindow(params Vulcan.__Usual[] args) : this(true, args)
 	{
-		if (!(this is renraVo.AdditionOrderArticleSplitWindow))
+	}
+
+	protected OrderOccurrenceSplitWindow(bool lSetPanes, params Vulcan.__Usual[] args) : base(args)
+	{
+		if (lSetPanes)
 		{
 			_SetPanes(new OrderAOWin(__Usual.op_Implicit(this), args[1], (Domain.EquipmentListType)__Usual.ToObject(args[2])),
 				new OrderOIRWin(__Usual.op_Implicit(this), args[1]));

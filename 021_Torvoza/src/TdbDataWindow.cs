@@ -6,13 +6,8 @@ public class TdbDataWindow : Vo.ProjectLibrary.FlatFlagWindow {
 	/// technical data ("spec"), drawn one under the other; the kinds set their field data manager and type filter.
 	/// </summary>
 	public TdbDataWindow(params Vulcan.__Usual[] args) : base(args) {
-		aFlagCaches = new Vulcan.__Array(new Vulcan.__Usual[0]);
 		Domain.DynGui.WindowCache oWindowCache = oProject.MidafenWindowCache;
-		if (oWindowCache != null) {
-			foreach (Domain.DynGui.FlagCache oFlag in oWindowCache.GetFlagsWithPlacement("spec")) {
-				VulcanRTFuncs.Functions.AAdd(aFlagCaches, Vulcan.__Usual.op_Implicit(oFlag));
-			}
-		}
+		aFlagCaches = oWindowCache != null ? global::Library.Functions.ToVoArray(oWindowCache.GetFlagsWithPlacement("spec")) : new Vulcan.__Array(new Vulcan.__Usual[0]);
 	}
 
     public virtual Vo.ProjectLibrary.DynamicCacheFilter DynamicCacheFilter {

@@ -24,10 +24,8 @@ public class TenderOfferedArticlesOverviewWindow : Vo.Library.ListWindow
 	public TenderOfferedArticlesOverviewWindow(params Vulcan.__Usual[] args) : base(args)
 	{
 		oProject = args.Length > 1 ? Vulcan.__Usual.ToObject(args[1]) as Project : null;
-		this.Layout = __Usual.op_Implicit(new Vulcan.VO.Dimension(1, 2));
 		oOption = new TenderOfferedArticlesOptionOverviewWindow(__Usual.op_Implicit(this), __Usual.op_Implicit(oProject));
 		this.SetPaneClient(__Usual.op_Implicit(oOption), 1);
-		this.SetPaneClient(__Usual.op_Implicit(oListView), 2);
 		this.SetPaneSize(__Usual.op_Implicit(new Vulcan.VO.Dimension(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Width"), 50)), 1);
 	}
 

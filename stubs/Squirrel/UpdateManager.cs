@@ -75,7 +75,7 @@ namespace Squirrel
 		{
 			return Task.Run(() =>
 			{
-				var localReleases = Path.Combine(RootAppDirectory, "packages", "RELEASES");
+				var localReleases = Path.Combine(PackagesDirectory, "RELEASES");
 				var installed = File.Exists(localReleases) ? ReleaseEntry.ParseReleaseFile(File.ReadAllText(localReleases), false).Max(r => r.Version) : null;
 				var remoteReleases = IsHttp
 					? new WebClient().DownloadString(updateUrlOrPath.TrimEnd('/') + "/RELEASES")

@@ -11,7 +11,7 @@ namespace renraVo
 		/// VO's Init (owner, project, equipment list type): the addition order's articles of that list over their
 		/// occurrences.
 		/// </summary>
-		public AdditionOrderArticleSplitWindow(params Vulcan.__Usual[] args) : base(args)
+		public AdditionOrderArticleSplitWindow(params Vulcan.__Usual[] args) : base(false, args)
 		{
 			_SetPanes(new AdditionOrderAOWin(__Usual.op_Implicit(this), args[1], (Domain.EquipmentListType)__Usual.ToObject(args[2])),
 				new AdditionOrderOIRWin(__Usual.op_Implicit(this), args[1], (Domain.EquipmentListType)__Usual.ToObject(args[2])));

@@ -20,14 +20,12 @@ namespace Vo.ProjectLibrary
 		public FieldEditorPropWindow(params Vulcan.__Usual[] args) : base(args)
 		{
 			FieldPropDrawer oDrawer = (FieldPropDrawer)__Usual.ToObject(args[2]);
-			oProject = (Torvoza.Galtenix.Classes.Project)__Usual.ToObject(args[1]);
 			oContainer = oDrawer.oContainer;
 			oEnableBy = oDrawer.oEnableBy;
 			oWidth = oDrawer.oWidth;
 			oHeight = oDrawer.oHeight;
 			oFieldType = oDrawer.oFieldType;
 			oIFDGuid = oDrawer.oIFDGuid;
-			aGUIElements = new __Array();
 			oPropBB = (BoundingBox)__Usual.ToObject(Draw(__Usual.op_Implicit(oDrawer), new Point(10, RT.IVarGet(__Usual.ToObject(CanvasArea), "Top") - 10)));
 		}
 
@@ -216,9 +214,6 @@ namespace Vo.ProjectLibrary
 		public GroupEditorPropWindow(params Vulcan.__Usual[] args) : base(args)
 		{
 			DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
-			oProject = (Torvoza.Galtenix.Classes.Project)__Usual.ToObject(args[1]);
-			oContainer = new GUIElementDBItemContainer();
-			aGUIElements = new __Array();
 			oColumnPositionElem = new GUIElementNumeric(2, 0);
 			oDrawer.Add(Languages.Language.GetLang("LANG_COLUMN"), oColumnPositionElem);
 			oContainer.bind(__Usual.op_Implicit(oColumnPositionElem), new __Symbol("VALUE"), new __Symbol("COLUMNPOSITION"));
