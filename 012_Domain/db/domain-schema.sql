@@ -3359,10 +3359,9 @@ CREATE FUNCTION purchase_occurrence(kind text, item integer, project text) RETUR
            o.tender_id, ao.agreement_id, COALESCE(ao.offered_article_id, ad.offered_article_id), o.quantity, o.existing_quantity,
            COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0), o.tender_quantity, o.tender_quantity_option, ao.quantity, ao.quantity_option,
            (SELECT sum(oo.quantity)::integer FROM order_occurrence oo WHERE oo.occurrence_id = o.occurrence_id AND (kind <> 'order' OR oo.order_id = item)),
-           (SELECT sum(ad2.quantity)::integer FROM addition_order_occurrence ad2 WHERE ad2.occurrence_id = o.occurrence_id AND (kind <> 'order' OR ad2.order_id = item)),
-           (SELECT sum(ce.quantity)::integer FROM consignation_equipment ce WHERE ce.occurrence_id = o.occurrence_id),
+           ad.quantity, ce.quantity,
            (SELECT count(*)::integer FROM order_occurrence oo WHERE oo.occurrence_id = o.occurrence_id),
-           (SELECT count(*)::integer FROM consignation_equipment ce WHERE ce.occurrence_id = o.occurrence_id),
+           ce.count,
            (SELECT count(*)::integer FROM article_individual ai WHERE ai.occurrence_id = o.occurrence_id),
            o.quantity * ta.price, (COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0)) * ta.price, o.priority,
            (SELECT p.article_id FROM occurrence p WHERE p.occurrence_id = o.parent_occurrence_id), NULL::integer
@@ -3373,8 +3372,11 @@ CREATE FUNCTION purchase_occurrence(kind text, item integer, project text) RETUR
     LEFT JOIN LATERAL (SELECT min(a.agreement_id) AS agreement_id, min(a.offered_article_id) AS offered_article_id, min(a.owner) AS owner,
                               sum(a.quantity)::integer AS quantity, sum(a.quantity_option)::integer AS quantity_option, min(a.room_id) AS room_id
                        FROM agreement_occurrence a WHERE a.occurrence_id = o.occurrence_id AND (kind <> 'agreement' OR a.agreement_id = item)) ao ON true
-    LEFT JOIN LATERAL (SELECT min(a.order_id) AS order_id, min(a.offered_article_id) AS offered_article_id, min(a.room_id) AS room_id
+    LEFT JOIN LATERAL (SELECT min(a.order_id) AS order_id, min(a.offered_article_id) AS offered_article_id, min(a.room_id) AS room_id,
+                              sum(a.quantity)::integer AS quantity
                        FROM addition_order_occurrence a WHERE a.occurrence_id = o.occurrence_id AND (kind <> 'order' OR a.order_id = item)) ad ON true
+    LEFT JOIN LATERAL (SELECT sum(c.quantity)::integer AS quantity, count(*)::integer AS count
+                       FROM consignation_equipment c WHERE c.occurrence_id = o.occurrence_id) ce ON true
     LEFT JOIN tender_article ta ON ta.article_id = o.article_id AND ta.tender_id = o.tender_id
     WHERE o.project_id = project AND CASE kind
         WHEN 'tender' THEN o.tender_id = item
@@ -3485,8 +3487,8 @@ RETURNS TABLE (db_name text, name text, col_width integer, data_type text) LANGU
 CREATE FUNCTION get_flat_offered_articles_for_tender(tender integer, options text) RETURNS SETOF record LANGUAGE sql STABLE AS $$
     SELECT oa.article_id, a.article_func_no, s.name, oa.article_no, oa.article_name,
            value_to_base_currency(oa.price, oa.currency) * CASE WHEN options = 'sum' THEN
-               (SELECT COALESCE(sum(toc.quantity), 0) FROM tender_occurrence toc JOIN occurrence o USING (occurrence_id)
-                WHERE toc.tender_id = oa.tender_id AND o.article_id = oa.article_id) ELSE 1 END
+               (SELECT COALESCE(sum(o.tender_quantity), 0) FROM occurrence o
+                WHERE o.tender_id = oa.tender_id AND o.article_id = oa.article_id) ELSE 1 END
     FROM offered_article oa JOIN article a USING (article_id) LEFT JOIN supplier s USING (supplier_id)
     WHERE oa.tender_id = tender ORDER BY a.article_func_no, s.name $$;
 
