@@ -57,31 +57,8 @@ namespace Galtenix.Tests.ClientToolbar
         [Fact]
         public void The_views_menu_the_panes_load_restores_the_default_layout()
         {
-            Assert.Contains("ViewsMenuViewModel", Constructed("Galtenix.Client.Shell.Perspectives.PanesViewModel", "Load"));
-            Assert.Contains("RestoreDefaultLayoutCommand", Constructed("Galtenix.Client.Shell.ViewsMenuViewModel", ".ctor"));
-        }
-
-        // The types (short names) whose constructors the client's method calls by newobj (0x73).
-        private static List<string> Constructed(string typeName, string methodName)
-        {
-            var found = new List<string>();
-            DataTemplates.CompiledCode.Scan("Galtenix", typeName, methodName, (md, il, i) =>
-            {
-                var row = System.BitConverter.ToInt32(il, i + 1) & 0xFFFFFF;
-                if (il[i] == 0x73 && il[i + 4] == 0x06 && row > 0 && row <= md.GetTableRowCount(TableIndex.MethodDef))
-                {
-                    found.Add(md.GetString(md.GetTypeDefinition(md.GetMethodDefinition(MetadataTokens.MethodDefinitionHandle(row)).GetDeclaringType()).Name));
-                }
-                else if (il[i] == 0x73 && il[i + 4] == 0x0A && row > 0 && row <= md.GetTableRowCount(TableIndex.MemberRef))
-                {
-                    var parent = md.GetMemberReference(MetadataTokens.MemberReferenceHandle(row)).Parent;
-                    if (parent.Kind == HandleKind.TypeReference)
-                    {
-                        found.Add(md.GetString(md.GetTypeReference((TypeReferenceHandle)parent).Name));
-                    }
-                }
-            });
-            return found;
+            Assert.Contains("ViewsMenuViewModel", DataTemplates.CompiledCode.Constructed("Galtenix", "Galtenix.Client.Shell.Perspectives.PanesViewModel", "Load"));
+            Assert.Contains("RestoreDefaultLayoutCommand", DataTemplates.CompiledCode.Constructed("Galtenix", "Galtenix.Client.Shell.ViewsMenuViewModel", ".ctor"));
         }
 
         // The commands (short names) made by ICommandFactory.Create<T> in the tab's methods and in the methods of

@@ -78,6 +78,29 @@ namespace Galtenix.Tests.DataTemplates
             }
         }
 
+        /// <summary>The types (short names) whose constructors a method calls by newobj (0x73), in IL order.</summary>
+        public static List<string> Constructed(string assemblyName, string typeName, string methodName)
+        {
+            var found = new List<string>();
+            Scan(assemblyName, typeName, methodName, (md, il, i) =>
+            {
+                var row = BitConverter.ToInt32(il, i + 1) & 0xFFFFFF;
+                if (il[i] == 0x73 && il[i + 4] == 0x06 && row > 0 && row <= md.GetTableRowCount(TableIndex.MethodDef))
+                {
+                    found.Add(md.GetString(md.GetTypeDefinition(md.GetMethodDefinition(MetadataTokens.MethodDefinitionHandle(row)).GetDeclaringType()).Name));
+                }
+                else if (il[i] == 0x73 && il[i + 4] == 0x0A && row > 0 && row <= md.GetTableRowCount(TableIndex.MemberRef))
+                {
+                    var parent = md.GetMemberReference(MetadataTokens.MemberReferenceHandle(row)).Parent;
+                    if (parent.Kind == HandleKind.TypeReference)
+                    {
+                        found.Add(md.GetString(md.GetTypeReference((TypeReferenceHandle)parent).Name));
+                    }
+                }
+            });
+            return found;
+        }
+
         public static string RepositoryRoot()
         {
             for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)

@@ -1,8 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
 using Galtenix.Tests.DataTemplates;
-using Galtenix.Tests.Infrastructure;
 using Vo.Library;
 using Vulcan;
 using Xunit;
@@ -38,7 +36,7 @@ namespace Galtenix.Tests.Vulcan
             WithDatabase(seed, connection =>
             {
                 // The item table with the columns the fills name (Midafen's item_id and relation_data, Offer's ids).
-                Run(connection, "CREATE TEMP TABLE TmpItemExcelTable1 AS SELECT 1 AS id, 1 AS item_id, 'tdb_data_component'::text AS relation_data, 1 AS supplier_id, 1 AS tender_id");
+                Execute(connection, "CREATE TEMP TABLE TmpItemExcelTable1 AS SELECT 1 AS id, 1 AS item_id, 'tdb_data_component'::text AS relation_data, 1 AS supplier_id, 1 AS tender_id");
                 foreach (var exporter in Exporters)
                 {
                     CreateDynDataTable(connection, exporter, "TmpItemExcelTable1", "TmpFlatDynTable" + exporter);
@@ -49,7 +47,7 @@ namespace Galtenix.Tests.Vulcan
                 // EquipmentExcelExporter.PerformExport's last fill of the offered articles' table, and
                 // RoomEquipmentExcelExporter.CreateOccurrenceDynDataTable (its room and item tables both the item table here).
                 var equipment = Texts("EquipmentExcelExporter", "PerformExport");
-                Run(connection, equipment.Single(t => t.StartsWith("SELECT fill_flat_offered")) + "TmpFlatDynTableOfferedArticle" + equipment.Single(t => t == "', TRUE)"));
+                Execute(connection, equipment.Single(t => t.StartsWith("SELECT fill_flat_offered")) + "TmpFlatDynTableOfferedArticle" + equipment.Single(t => t == "', TRUE)"));
                 Assert.Equal(3, Count(connection, "TmpFlatDynTableOfferedArticle"));
                 var occurrence = Texts("RoomEquipmentExcelExporter", "CreateOccurrenceDynDataTable");
                 Execute(connection, occurrence.Single(t => t.StartsWith("SELECT create_flat_temp_table")) + "aod" + occurrence.Single(t => t.StartsWith("', 1, ")), "TmpFlatOccurrenceDynTable1");
@@ -87,8 +85,6 @@ namespace Galtenix.Tests.Vulcan
             Assert.True(query.Success, sql);
             query.Close();
         }
-
-        private static void Run(Torvoza.Galtenix.SQL.cSQLConnection connection, string sql) => Execute(connection, sql);
 
         private static int Count(Torvoza.Galtenix.SQL.cSQLConnection connection, string table)
         {

@@ -23,16 +23,17 @@ namespace Galtenix.Tests.Vulcan
                 (vo, _) =>
                 {
                     // AdditionOrder.Value: 2 units at 50.
-                    var value = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.AdditionOrder", "get_Value", (m, il, i) => true).Single(t => t.StartsWith("select"));
+                    var value = Sql("AdditionOrder", "get_Value", "select");
                     Assert.Equal(100m, (decimal)Rows(vo, value, 41, "P1").Single().Values.Single());
 
                     // TenderOccurrence.Save of an edited owner: the tender's list (purchase_occurrence) shows it.
-                    var update = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.TenderOccurrence", "Save", (m, il, i) => true).Single(t => t.StartsWith("UPDATE"));
+                    var save = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.TenderOccurrence", "Save", (m, il, i) => true);
+                    var update = save.Single(t => t.StartsWith("UPDATE"));
                     Assert.True(CSQLQuery.ExecuteNoneQuery(vo, update, 2, 0, "Tender owner", 80));
                     Assert.Equal("Tender owner", Rows(vo, "SELECT owner FROM purchase_occurrence('tender', ?, ?) WHERE id = ?", 10, "P1", 80).Single()["owner"]);
 
                     // TenderOccurrence.Save of a deleted occurrence: out of the tender, still in its room.
-                    var delete = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.TenderOccurrence", "Save", (m, il, i) => true).Single(t => t.StartsWith("DELETE"));
+                    var delete = save.Single(t => t.StartsWith("DELETE"));
                     Assert.True(CSQLQuery.ExecuteNoneQuery(vo, delete, 80));
                     var occurrence = Rows(vo, "SELECT tender_id, quantity FROM occurrence WHERE occurrence_id = ?", 80).Single();
                     Assert.Equal((null, 3), (occurrence["tender_id"] as int?, (int)occurrence["quantity"]));

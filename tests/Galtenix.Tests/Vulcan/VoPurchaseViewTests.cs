@@ -45,7 +45,7 @@ namespace Galtenix.Tests.Vulcan
             {
                 // The factories PurchaseTreeWindow's Init builds the tree from, in its order, each with its query on
                 // the project number (LevelItemTreeWindow._BuildLevelItems).
-                var factories = CreatedTypes("Vo.ProjectLibrary", "Vo.ProjectLibrary.PurchaseTreeWindow", ".ctor").Where(t => t.EndsWith("Factory")).ToList();
+                var factories = CompiledCode.Constructed("Vo.ProjectLibrary", "Vo.ProjectLibrary.PurchaseTreeWindow", ".ctor").Where(t => t.EndsWith("Factory")).ToList();
                 Assert.Equal(new[] { "TenderGroupLevelItemFactory", "TenderLevelItemFactory", "OfferLevelItemFactory", "AgreementLevelItemFactory", "OrderLevelItemFactory", "AdditionOrderLevelItemFactory" }, factories);
                 var rows = factories.Select(f => Rows(connection, Sql(f, "get_Query", "SELECT"), "P1")).ToList();
 
@@ -104,7 +104,7 @@ namespace Galtenix.Tests.Vulcan
             {
                 // Its tender article's lifetime (2 years) gives the cost rows (DemandListWindow), LifetimeCost writes their prices.
                 Rows(connection, "SELECT generate_lifetimecost(?, NULL)", 70);
-                var update = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.LifetimeCost", null, (m, il, i) => true).Single(t => t.StartsWith("UPDATE"));
+                var update = Sql("LifetimeCost", null, "UPDATE");
                 Rows(connection, update, 120, 70, "Service", 1);
                 Rows(connection, update, 80, 70, "Service", 2);
                 var prices = Rows(connection, Sql("OfferedArticle", "UpdatePrices", "SELECT"), 70).Single();
@@ -121,7 +121,7 @@ namespace Galtenix.Tests.Vulcan
         {
             WithDatabase(connection =>
             {
-                var insert = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.EvaluationMatrixRecord", null, (m, il, i) => true).Single(t => t.StartsWith("INSERT"));
+                var insert = Sql("EvaluationMatrixRecord", null, "INSERT");
                 Rows(connection, insert, 70, 60, 10, "Quality", 4, "");
                 Rows(connection, insert, 70, 60, 10, "Price", 2, "");
                 Assert.Equal(2.5m, (decimal)Rows(connection, "SELECT evaluation_sum(?) AS s", 70).Single()["s"]);
@@ -213,23 +213,6 @@ namespace Galtenix.Tests.Vulcan
                 last = i;
             });
             return texts;
-        }
-
-        // The types whose constructors a method calls (newobj), in IL order.
-        private static List<string> CreatedTypes(string assemblyName, string typeName, string methodName)
-        {
-            var names = new List<string>();
-            CompiledCode.Scan(assemblyName, typeName, methodName, (metadata, il, i) =>
-            {
-                // newobj (0x73) of a constructor another assembly holds (a member reference, table 0x0A).
-                if (il[i] == 0x73 && il[i + 4] == 0x0A)
-                {
-                    var parent = metadata.GetMemberReference(MetadataTokens.MemberReferenceHandle(BitConverter.ToInt32(il, i + 1) & 0xFFFFFF)).Parent;
-                    if (parent.Kind == HandleKind.TypeReference)
-                        names.Add(metadata.GetString(metadata.GetTypeReference((TypeReferenceHandle)parent).Name));
-                }
-            });
-            return names;
         }
 
         private static void WithDatabase(Action<Torvoza.Galtenix.SQL.cSQLConnection> test, string rows = "") =>

@@ -80,9 +80,10 @@ namespace Galtenix.Tests.Vulcan
                 Assert.Equal(("361.1", "361", "K1 - HVAC", true), ((string)systems.Single()["system_number"], (string)systems.Single()["classification_number"], (string)systems.Single()["contract_text"], (bool)systems.Single()["editable"]));
 
                 // The list of the top classification with the ones below it (TdbManager.GetComponentsByClassification).
-                var components = Rows(vo, Sql("TdbManager", "GetComponentsByClassification", "SELECT"), 1, "P1", "", true);
+                var byClassification = Sql("TdbManager", "GetComponentsByClassification", "SELECT");
+                var components = Rows(vo, byClassification, 1, "P1", "", true);
                 Assert.Equal(("361.1-JV1", "Fan", 1), ((string)components.Single()["component_number"], (string)components.Single()["classification_name"], (int)components.Single()["document_count"]));
-                Assert.Empty(Rows(vo, Sql("TdbManager", "GetComponentsByClassification", "SELECT"), 1, "P1", "", false));
+                Assert.Empty(Rows(vo, byClassification, 1, "P1", "", false));
 
                 // A user limited to another contract may no longer edit them.
                 Run(connection, "INSERT INTO tdb_contract_user_map VALUES ('P1', 'K2', current_user)");
@@ -96,7 +97,7 @@ namespace Galtenix.Tests.Vulcan
             int id;
             using (var command = new NpgsqlCommand("SELECT nextval('" + sequence + "')", connection))
                 id = Convert.ToInt32(command.ExecuteScalar());
-            var insert = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes." + className, "Save", (m, il, i) => true).Single(t => t.StartsWith("INSERT"));
+            var insert = Sql(className, "Save", "INSERT");
             Assert.True(CSQLQuery.ExecuteNoneQuery(vo, insert, new object[] { id }.Concat(values).ToArray()), insert);
             return id;
         }
