@@ -154,7 +154,11 @@ CREATE TABLE log_article (
     new_value text,
     note text,
     change_list integer,
-    username text
+    username text,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text
 );
 
 CREATE TABLE article (
@@ -176,10 +180,15 @@ CREATE TABLE article (
     responsibility text,
     budget_group text,
     created_by text,
-    nkkn_group integer,
+    nkkn_group text,
     parent_id integer,
     tender_id integer,
-    level_id integer
+    level_id integer,
+    ns3420_code text,
+    ns3420_text text,
+    ns3420_revision text,
+    ns3420_sub_text text,
+    ns3420_runno integer
 );
 
 CREATE TABLE article_view (
@@ -377,6 +386,8 @@ CREATE TABLE article_existing_equipment (
     current_building text,
     current_level_1 text,
     current_level_2 text,
+    current_level_3 text,
+    different_spec boolean,
     barcode text,
     price text,
     transfer_cost text,
@@ -906,7 +917,10 @@ CREATE TABLE project (
     project_gross_net_factor numeric,
     room_level_gross_net_factor numeric,
     project_designed_gross_area numeric,
-    image_large bytea
+    image_large bytea,
+    image_small bytea,
+    image_small2 bytea,
+    image_large_print bytea
 );
 
 CREATE TABLE project_file (
@@ -1048,7 +1062,9 @@ CREATE TABLE report (
     built_in boolean,
     shared boolean,
     xsl_template_filename text,
-    design_template_filename text
+    design_template_filename text,
+    xsl_template bytea,
+    design_template bytea
 );
 
 CREATE TABLE article_responsibility (
@@ -3289,7 +3305,7 @@ BEGIN
 END $$;
 CREATE TRIGGER tender_order_log_write AFTER INSERT OR UPDATE ON tender_order FOR EACH ROW EXECUTE PROCEDURE tender_order_log_write();
 CREATE TABLE tender_sendt_to (tender_id integer, supplier_id integer, sendt date);
-CREATE TABLE supplier_tendergroup_map (supplier_id integer, tender_group_id integer);
+CREATE TABLE supplier_tendergroup_map (supplier_id integer, tender_group_id integer, supplier_contact integer);
 
 -- Documents of agreements, offers and orders, as the other documents are kept.
 CREATE TABLE agreement_file (fileid serial PRIMARY KEY, document_name text, document_type text, description text, size bigint, compressed_size bigint, revision bigint, uploaded timestamp, uploaded_by text, updated timestamp, updated_by text);
@@ -3321,7 +3337,7 @@ CREATE FUNCTION evaluation_sum(offered_article integer) RETURNS numeric LANGUAGE
     SELECT COALESCE(sum(em.value * c.weight), 0) FROM offered_article oa
     JOIN tender_article_evaluation_matrix_criteria c ON c.tender_id = oa.tender_id AND c.article_id = oa.article_id
     JOIN evaluation_matrix em ON em.offered_article = oa.offered_article_id AND em.criteria = c.criteria
-    WHERE oa.offered_article_id = offered_article $$;
+    WHERE oa.offered_article_id = evaluation_sum.offered_article $$;
 
 -- An offered article's lifetime cost, which LifetimeCostPrice adds to the corrected price: its costs over all years
 -- and types. The tree holds no discount or interest rate, so none is applied: each year's costs count as they stand.
@@ -3346,14 +3362,18 @@ CREATE FUNCTION generate_lifetimecost(offered_article integer, years integer) RE
 -- article). The planned price is the tender article's. occurrence_id is given only for an occurrence in a tender (the
 -- callers' "to tender"); sub_article_parent_id is the item of the occurrence's parent occurrence, and
 -- original_article_id is NULL, as no table records an item swapped for another. 'room-with-moved' (Room's purchase
--- summary) takes the occurrences of a room as planned, agreed, ordered or addition ordered room. The form with an
--- item list (Room, AbstractRoom) keeps the occurrences of that list.
+-- summary) takes the occurrences of a room as planned, agreed, ordered or addition ordered room, and gives those
+-- rooms (was_planned_room is NULL, as no table records a former planned room); planned_quantity_net is the planned
+-- net quantity, NULL for an occurrence made in an agreement or addition order. The form with an item list (Room,
+-- AbstractRoom) keeps the occurrences of that list.
 CREATE TYPE purchase_occurrence_row AS (id integer, occurrence_id integer, room_id integer, article_id integer, quantity_id integer, equipment_list_type_id integer,
                owner text, tender_id integer, agreement_id integer, offered_article_id integer, gross_quantity integer, existing_quantity integer,
                net_quantity integer, tender_quantity integer, tender_quantity_option integer, agreement_quantity integer,
                agreement_quantity_option integer, ordered_quantity integer, addition_order_quantity integer, received_quantity integer,
                order_count integer, consignation_count integer, individual_count integer, planned_gross_price numeric,
-               planned_net_price numeric, planned_priority text, sub_article_parent_id integer, original_article_id integer);
+               planned_net_price numeric, planned_priority text, sub_article_parent_id integer, original_article_id integer,
+               planned_room integer, was_planned_room integer, agreement_room integer, ordered_room integer, addition_order_room integer,
+               planned_quantity_net integer);
 CREATE FUNCTION purchase_occurrence(kind text, item integer, project text) RETURNS SETOF purchase_occurrence_row LANGUAGE sql STABLE AS $$
     SELECT o.occurrence_id, CASE WHEN o.tender_id IS NOT NULL THEN o.occurrence_id END, o.room_id, o.article_id, o.quantity_id, o.equipment_list_type_id, COALESCE(ao.owner, o.tender_owner, o.owner),
            o.tender_id, ao.agreement_id, COALESCE(ao.offered_article_id, ad.offered_article_id), o.quantity, o.existing_quantity,
@@ -3364,7 +3384,9 @@ CREATE FUNCTION purchase_occurrence(kind text, item integer, project text) RETUR
            ce.count,
            (SELECT count(*)::integer FROM article_individual ai WHERE ai.occurrence_id = o.occurrence_id),
            o.quantity * ta.price, (COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0)) * ta.price, o.priority,
-           (SELECT p.article_id FROM occurrence p WHERE p.occurrence_id = o.parent_occurrence_id), NULL::integer
+           (SELECT p.article_id FROM occurrence p WHERE p.occurrence_id = o.parent_occurrence_id), NULL::integer,
+           o.room_id, NULL::integer, ao.room_id, (SELECT min(oo.room_id) FROM order_occurrence oo WHERE oo.occurrence_id = o.occurrence_id), ad.room_id,
+           o.quantity - COALESCE(o.existing_quantity, 0)
     FROM (SELECT occurrence_id, project_id, room_id, article_id, quantity_id, equipment_list_type_id, owner, tender_owner, tender_id, quantity,
                  existing_quantity, tender_quantity, tender_quantity_option, priority, parent_occurrence_id FROM occurrence
           UNION ALL SELECT occurrence_id, project_id, room_id, article_id, NULL, NULL, owner, NULL, tender_id, NULL, NULL, NULL, NULL, NULL, NULL
@@ -3695,3 +3717,143 @@ LANGUAGE sql STABLE AS $$
     JOIN article_data a ON a.article_id = e.article_id
     WHERE e.id = item AND NOT EXISTS (SELECT 1 FROM existing_article_data d WHERE d.existing_article_id = e.id
         AND (d.flag_no, d.group_no, d.group_element_no, d.field_no) = (a.flag_no, a.group_no, a.group_element_no, a.field_no)) $$;
+
+-- Items, procurement, existing equipment, reports and IFC columns the VO classes read
+-- Lists the windows pick from: the statuses of an offered article (003 ArticleManager), a tender's announcers
+-- (TenderAnnouncement) and, per project, the names of the existing equipment's location levels in the order of no
+-- (ExistingArticleManager.Levels: the headings of current_level_1, 2, 3).
+CREATE TABLE offered_article_status (number integer, status text PRIMARY KEY);
+CREATE TABLE tender_announcers (name text PRIMARY KEY);
+CREATE TABLE article_existing_equipment_level (project_id text, no integer, name text, PRIMARY KEY (project_id, no));
+
+-- A tender group's form values (TenderGroupFieldDataManager), as a tender's are kept.
+CREATE TABLE tender_group_data (
+    tender_group_id integer,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text
+);
+
+-- Documents and pictures of tender groups and existing items (TenderGroupFile, ExistingArticleFile,
+-- ExistingArticlePicture), as the other documents and pictures are kept.
+CREATE TABLE tendergroup_file (fileid serial PRIMARY KEY, document_name text, document_type text, description text, size bigint, compressed_size bigint, revision bigint, uploaded timestamp, uploaded_by text, updated timestamp, updated_by text);
+CREATE TABLE tendergroup_file_map (fileid integer, tendergroup_id integer);
+CREATE TABLE existing_article_file (fileid serial PRIMARY KEY, document_name text, document_type text, description text, size bigint, compressed_size bigint, revision bigint, uploaded timestamp, uploaded_by text, updated timestamp, updated_by text);
+CREATE TABLE existing_article_file_map (fileid integer, equipment_id integer);
+CREATE TABLE existing_article_image (
+    existing_article_id integer,
+    id serial PRIMARY KEY,
+    time timestamp,
+    username text,
+    note text,
+    position integer,
+    image bytea
+);
+
+-- Who changed an existing item last (ExistingArticle reads the latest row): a row per write of the item.
+CREATE TABLE log_existing_article (existing_article integer, username text DEFAULT current_user, time timestamp DEFAULT now());
+CREATE FUNCTION log_existing_article_write() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    INSERT INTO log_existing_article (existing_article) VALUES (NEW.id);
+    RETURN NEW;
+END $$;
+CREATE TRIGGER log_existing_article_write AFTER INSERT OR UPDATE ON article_existing_equipment FOR EACH ROW EXECUTE PROCEDURE log_existing_article_write();
+
+-- Saved searches and reports (SavedReport, SearchViewWindowResult; listed by type, a user's own and the shared ones
+-- with no user) and the Excel exports' configurations (ExportConfiguration; the database stamps creation).
+CREATE TABLE report_saved (
+    id serial PRIMARY KEY,
+    report_id text,
+    name text,
+    description text,
+    type text,
+    username text,
+    query_text text,
+    query text,
+    left_from_part text,
+    from_part text,
+    where_part text
+);
+
+CREATE TABLE excel_export_configuration (
+    id serial PRIMARY KEY,
+    type text,
+    name text,
+    description text,
+    shared boolean,
+    filter text,
+    columns text[],
+    template_file bytea,
+    template_file_name text,
+    sheet_no integer,
+    data_start_cell text,
+    skip_writing_column_headers boolean,
+    created_at timestamp DEFAULT now(),
+    created_by text DEFAULT current_user
+);
+
+-- An agreement's offered articles (an offered article is in an agreement when occurrences were agreed on it), with
+-- the agreement's number and the supplier's and manufacturer's names (ArticleManager opens it; the Excel export
+-- joins it by offered article and agreement). The offered articles as the room lists show them whatever the user's
+-- tender rights: the callers read only the columns below, so the plainest reading leaves out price and evaluation.
+CREATE VIEW agreement_article AS
+SELECT DISTINCT ao.agreement_id, ag.no AS agreement_no, oa.*, s.name AS supplier_name, m.name AS manufacturer_name
+FROM agreement_occurrence ao JOIN agreement ag ON ag.agreement_id = ao.agreement_id
+JOIN offered_article oa ON oa.offered_article_id = ao.offered_article_id
+LEFT JOIN supplier s ON s.supplier_id = oa.supplier_id LEFT JOIN supplier m ON m.supplier_id = oa.manufacturer_id;
+CREATE VIEW offered_article_limited AS
+SELECT offered_article_id, tender_id, supplier_id, manufacturer_id, article_id, article_no, article_name, article_model, fabricate, comment,
+       alternative_to, alternative_no, oa_status, part_of FROM offered_article;
+
+-- The units IFCWriter hands the model: data_type is the ORM's table (044's schema, made before this one), the IFC
+-- unit of each type beside it (IfcUnitEnum, SI unit name and prefix, or the derived unit).
+ALTER TABLE IF EXISTS data_type ADD COLUMN ifc_unit_enum text, ADD COLUMN ifc_si_unit_name text, ADD COLUMN ifc_si_prefix text, ADD COLUMN derived_unit text;
+
+-- The texts of several items in one (IfcReader's items sharing a BIM id, the consignation statuses of an occurrence
+-- in the room export, the finishes columns): an aggregate that joins them, in the plainest form without separator.
+CREATE AGGREGATE concat(text) (SFUNC = textcat, STYPE = text);
+
+-- A tender takes in the occurrences chosen for it (TenderOccurrenceForPurchaseAccumulated.SaveForPurchase, one call per
+-- room: the occurrence's quantity row, room, item, the quantity and option to tender, the tender and its owner): the
+-- first occurrence of that quantity row, room and item no tender holds gets the tender and its tender columns.
+CREATE FUNCTION move_to_tender(qty_id integer, room integer, article integer, amount integer, amount_option integer, tender integer, new_owner text)
+RETURNS boolean AS $$
+    UPDATE occurrence SET tender_id = tender, tender_quantity = amount, tender_quantity_option = amount_option, tender_owner = new_owner
+    WHERE occurrence_id = (SELECT min(o.occurrence_id) FROM occurrence o
+                           WHERE o.quantity_id = qty_id AND o.room_id = room AND o.article_id = article AND o.tender_id IS NULL);
+    SELECT true $$ LANGUAGE sql;
+
+-- The items of a tender group and of the groups below it (TenderGroup.Occurrences reads them as records of one int4
+-- column).
+CREATE FUNCTION articles_below_tender_group(group_id integer) RETURNS SETOF record LANGUAGE sql STABLE AS $$
+    SELECT article_id FROM article WHERE tender_id = group_id
+        OR tender_id IN (SELECT child_id FROM article_tender_structure_tree_helper WHERE parent_id = group_id) $$;
+
+-- An item's own value of a field removed, so that its parent item's value stands again (ArticleFieldData.Revert).
+CREATE FUNCTION delete_overwritten_article_data(item integer, flag text, grp text, element text, field text) RETURNS boolean AS $$
+    DELETE FROM article_data WHERE article_id = item AND flag_no = flag AND group_no = grp AND group_element_no = element AND field_no = field;
+    SELECT true $$ LANGUAGE sql;
+
+-- Whether a level is an item's level or one above it (Article.Placement), and whether an item level lies below another
+-- (ArticleManager: a tender group set on a level and the levels below it).
+CREATE FUNCTION levels_above_article(item integer, level integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+    SELECT EXISTS (SELECT 1 FROM article a WHERE a.article_id = item
+        AND (a.level_id = level OR level IN (SELECT parent_id FROM article_func_structure_tree_helper WHERE child_id = a.level_id))) $$;
+CREATE FUNCTION article_level_is_child(parent_level integer, child_level integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+    SELECT EXISTS (SELECT 1 FROM article_func_structure_tree_helper WHERE parent_id = parent_level AND child_id = child_level) $$;
+
+-- A system moved to another project with its components and their documents (TdbViewWindow's move of systems), all
+-- under the contract chosen; the room links are cleared, as rooms belong to a project. A number the target project
+-- holds already stops the move (the unique keys; the window stops at the first system that fails).
+CREATE FUNCTION move_system(sys integer, to_project text, contract text) RETURNS boolean AS $$
+    UPDATE tdb_system SET project_id = to_project, contract_no = contract, room_id = NULL WHERE id = sys;
+    UPDATE tdb_component SET project_id = to_project, contract_no = contract, room_id = NULL WHERE system = sys;
+    UPDATE tdb_file SET project_id = to_project, contract_no = contract
+    WHERE fileid IN (SELECT fileid FROM tdb_system_file_map WHERE system_id = sys
+                     UNION SELECT m.fileid FROM tdb_component_file_map m JOIN tdb_component c ON c.id = m.component_id WHERE c.system = sys);
+    SELECT true $$ LANGUAGE sql;

@@ -19,7 +19,7 @@ namespace Galtenix.Tests.Vulcan
     // domain schema (server of GALTENIX_TEST_PG).
     public class VoPurchaseViewTests
     {
-        private const string Seed =
+        internal const string Seed =
             "INSERT INTO project (id, name) VALUES ('P1', 'Alpha');" +
             "INSERT INTO article_tender_structure (level_id, no, name, type) VALUES (1, '1', 'Furniture', '2');" +
             "INSERT INTO tender (tender_id, name, tender_no, tender_structure_id, project_id) VALUES (10, 'Beds', 'T1', 1, 'P1');" +
