@@ -8,19 +8,6 @@ using ConsignationArticleWindow = Torvoza.Galtenix.Gui.Windows.ConsignationArtic
 
 public class ConsignationOccurrenceTopWindow : Vulcan.VO.DialogWindow
 {
-    /// <summary>
-    /// VO's Init(oOwner, oProject, oArticleWin): the Edit-all bar over a consignation article window (pane 1 of its
-    /// owner, which Resize keeps 26 high): the project whose rights EditAll checks, the article window whose order
-    /// it edits and refreshes, and the button that calls EditAll.
-    /// </summary>
-    public ConsignationOccurrenceTopWindow(params __Usual[] args) : base(args)
-    {
-        oProject = (Torvoza.Galtenix.Classes.Project)__Usual.ToObject(args[1]);
-        oArticleWin = (ConsignationArticleWindow)__Usual.ToObject(args[2]);
-        PushButton oEditAllButton = new PushButton(__Usual.op_Implicit(this), -1, new Point(3, 3), new Dimension(120, 20));
-        oEditAllButton.HyperLabel = new HyperLabel(new __Symbol("EDITALL"), Languages.Language.GetLang("LANG_EDIT"));
-    }
-
     protected Torvoza.Galtenix.Classes.Project oProject = null;
     protected ConsignationArticleWindow oArticleWin = null;
 

@@ -25,8 +25,7 @@ namespace Infrastructure.Helpers
                 ["zh-HK"] = new CultureInfo("zh-HK"),
             };
 
-        public bool IsLanguageSupported(string galtenixLanguageCode) =>
-            galtenixLanguageCode != null && GaltenixClientLanguageCodeToCultureInfoMap.ContainsKey(galtenixLanguageCode);
+        public bool IsLanguageSupported(string galtenixLanguageCode) => GaltenixClientLanguageCodeToCultureInfoMap.ContainsKey(galtenixLanguageCode);
 
         /// <summary>
         /// The UI culture's language when the client offers it (by culture name, else by its two-letter name
