@@ -22,9 +22,10 @@ namespace Galtenix.Tests.Revit
             var installer = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RevitPluginInstaller.exe");
             try
             {
+                // 2019's add-in folder is missing: the installer writes nothing for it.
+                Directory.CreateDirectory(Path.Combine(root, "2021"));
                 foreach (var version in new[] { "2019", "2021" })
                 {
-                    Directory.CreateDirectory(Path.Combine(root, version));
                     using (var key = products.CreateSubKey(Path.GetFileName(root) + version))
                     {
                         key.SetValue("Name", "Autodesk Revit " + version);
@@ -34,12 +35,10 @@ namespace Galtenix.Tests.Revit
                 }
 
                 Assert.Equal(0, domain.ExecuteAssembly(installer, new string[0]));
-                foreach (var version in new[] { "2019", "2021" })
-                {
-                    var addIn = AddInManifestUtility.GetRevitAddInManifest(Path.Combine(root, version, "galtenix.addin")).AddInApplications.Single();
-                    Assert.Equal("Torvoza.Galtenix.Revit.GaltenixRevitPlugin", addIn.FullClassName);
-                    Assert.EndsWith("galtenixRevitLink_Rv" + version + ".dll", addIn.Assembly);
-                }
+                var addIn = AddInManifestUtility.GetRevitAddInManifest(Path.Combine(root, "2021", "galtenix.addin")).AddInApplications.Single();
+                Assert.Equal("Torvoza.Galtenix.Revit.GaltenixRevitPlugin", addIn.FullClassName);
+                Assert.EndsWith("galtenixRevitLink_Rv2021.dll", addIn.Assembly);
+                Assert.False(Directory.Exists(Path.Combine(root, "2019")));
 
                 Assert.Equal(0, domain.ExecuteAssembly(installer, new[] { "/u" }));
                 Assert.Empty(Directory.GetFiles(root, "*", SearchOption.AllDirectories));

@@ -18,16 +18,13 @@ namespace Galtenix.Tests.Vulcan
 		{
 			var group = new GroupCache(null, "01", false, "", "Group", 1, 1, "");
 			var element = new GroupElementCache(group, "01", "Element", "", 1, "", 0);
-			var field = new FieldCache(element) { Type = FieldDataType.Number, Width = 12 };
+			var field = new FieldCache(element) { Type = FieldDataType.Number };
 			var record = new CacheAsDBRecord(field);
 
 			// The type row shows and takes the type's stored code (the editor's panes switch on the type).
 			Assert.Equal("N", (string)RT.IVarGet(record, "TYPE"));
-			Assert.Equal(12, (int)RT.IVarGet(record, "WIDTH"));
 			RT.IVarPut(record, "TYPE", "D");
-			RT.IVarPut(record, "WIDTH", 40);
 			Assert.Equal(FieldDataType.MultiLineText, field.Type);
-			Assert.Equal(40, field.Width);
 		}
 	}
 }

@@ -5,7 +5,6 @@ using System.Reflection.Metadata;
 using System.Reflection.Metadata.Ecma335;
 using Galtenix.Tests.DataTemplates;
 using Galtenix.Tests.Infrastructure;
-using Torvoza.Galtenix.Library;
 using Xunit;
 using static Galtenix.Tests.Vulcan.VoDatabase;
 
@@ -169,21 +168,8 @@ namespace Galtenix.Tests.Vulcan
                 // pieces as they stand: where it parses, it must name nothing the schema lacks (relation, column, function).
                 var texts = CoreClasses.SelectMany(c => Texts("CsLibrary", "Torvoza.Galtenix.Classes." + c)).Concat(ClientClasses.SelectMany(c => Texts("Galtenix", c)))
                     .Select(t => t.StartsWith("SELECT status, sum(") || t.StartsWith("SELECT (SELECT sum(quantity) FROM {}") ? t.Replace("{}", "order_occurrence") : t).Distinct().ToList();
-                var failed = new List<string>();
-                foreach (var piece in texts)
-                {
-                    var whole = !piece.Contains("{}") && !Unfinished.Any(piece.StartsWith);
-                    var text = piece.Replace("{}", string.Empty);
-                    // Each "?" gets a NULL (the server takes its type from the text); errors come back, not to a message box.
-                    var n = 0;
-                    var sql = System.Text.RegularExpressions.Regex.Replace(text, @"\?", m => "@p" + ++n);
-                    var query = CSQLQuery.ExecuteQueryWithConnection(connection, sql, Enumerable.Range(1, n).ToDictionary(i => "p" + i, i => (object)null), ExecuteMethod.ToTable, ErrorHandling.Handle);
-                    // A NULL given for a key column is no fault of the text.
-                    var state = (query.Error as Npgsql.PostgresException)?.SqlState;
-                    if (!query.Success && state != "23502" && (whole || state == "42P01" || state == "42703" || state == "42883"))
-                        failed.Add(query.Error?.Message + " <- " + text);
-                }
-
+                var whole = new HashSet<string>(texts.Where(t => !t.Contains("{}") && !Unfinished.Any(t.StartsWith)));
+                var failed = Check(connection, texts.Select(t => t.Replace("{}", string.Empty)), string.Empty, whole.Contains).Failures;
                 Assert.True(failed.Count == 0, texts.Count + " texts, failed:\n" + string.Join("\n", failed));
             });
         }

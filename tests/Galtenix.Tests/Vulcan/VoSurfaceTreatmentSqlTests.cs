@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Galtenix.Tests.DataTemplates;
 using Npgsql;
 using Torvoza.Galtenix.Library;
 using Xunit;
+using static Galtenix.Tests.Vulcan.VoDatabase;
 
 namespace Galtenix.Tests.Vulcan
 {
@@ -18,38 +18,14 @@ namespace Galtenix.Tests.Vulcan
         [Fact]
         public void The_compiled_surface_treatment_statements_find_their_tables_columns_and_functions()
         {
-            // Parameters as NULL, explained (nothing runs); pieces of statements the code puts together fail to parse
-            // and are left out, a name the schema lacks fails as an undefined table, column or function.
-            var statements = VoTdbSqlTests.Assemblies.SelectMany(a => VoTdbSqlTests.TypeNames(a, true).SelectMany(t => CompiledCode.Strings(a, t, null, (m, il, i) => true)))
-                .Where(t => Regex.IsMatch(t, @"room_surface_treatment|get_existing_article_data") && Regex.IsMatch(t, @"^\s*(SELECT|INSERT|UPDATE|DELETE)\b", RegexOptions.IgnoreCase))
-                .Distinct().ToList();
-            var failures = new List<string>();
-            var explained = 0;
-            VoTdbSqlTests.WithDatabase((vo, connection) =>
-            {
-                foreach (var text in statements)
-                {
-                    try
-                    {
-                        using (var command = new NpgsqlCommand("EXPLAIN " + text.Replace("?", "NULL").TrimEnd(' ', ';'), connection))
-                            command.ExecuteNonQuery();
-                        explained++;
-                    }
-                    catch (PostgresException e) when (e.SqlState == "42P01" || e.SqlState == "42703" || e.SqlState == "42883")
-                    {
-                        // Pieces of a statement aside, only names of other areas' gaps (README) are let pass: the item
-                        // occurrence function and the template's core log that some room texts join in.
-                        if (!e.MessageText.StartsWith("missing FROM-clause entry") && !Regex.IsMatch(e.MessageText, @"\b(article_occurence|log_standard_room)\b"))
-                            failures.Add(e.MessageText + ": " + text);
-                    }
-                    catch (PostgresException)
-                    {
-                    }
-                }
-            });
+            // Explained (nothing runs); only names of other areas' gaps (README) are let pass: the item occurrence function
+            // and the template's core log that some room texts join in.
+            var statements = Statements(@"room_surface_treatment|get_existing_article_data");
+            var result = default((List<string> Failures, int Ran));
+            VoTdbSqlTests.WithDatabase((vo, connection) => result = Check(vo, statements, "EXPLAIN ", t => false, @"\b(article_occurence|log_standard_room)\b"));
 
-            Assert.True(failures.Count == 0, string.Join("\n", failures));
-            Assert.True(explained > 30, explained + " of " + statements.Count + " statements explained");
+            Assert.True(result.Failures.Count == 0, string.Join("\n", result.Failures));
+            Assert.True(result.Ran > 30, result.Ran + " of " + statements.Count + " statements explained");
         }
 
         [Fact]
@@ -66,16 +42,16 @@ namespace Galtenix.Tests.Vulcan
 
                 // Room.CreateDerivedRoomSurfaceTreatment (the room's id as text, as it hands it), then a value of the
                 // room's own as RoomSurfaceTreatmentFieldData saves it.
-                var create = Sql("CsLibrary", "Torvoza.Galtenix.Classes.Room", "CreateDerivedRoomSurfaceTreatment");
+                var create = Sql("Room", "CreateDerivedRoomSurfaceTreatment", "SELECT");
                 Assert.True(new Vo.Library.SQLQuery(vo, create, new global::Vulcan.__Array(new global::Vulcan.__Usual[] { "1", 10 })).Success, create);
                 Assert.True(CSQLQuery.ExecuteNoneQuery(vo, "INSERT INTO room_surface_treatment_data_room (room, flag_no, group_no, group_element_no, field_no, text_data) VALUES (?, 'F', '1', '1', '2', 'Wood')", 1));
 
                 // The template's dependent rooms (DependentRoomSurfaceTreatmentListWindow.ChangeRoom) with the status text.
-                var listed = VoDatabase.Rows(vo, Sql("Galtenix", ".DependentRoomSurfaceTreatmentListWindow", "ChangeRoom"), 10).Single();
+                var listed = Rows(vo, CompiledCode.Strings("Galtenix", ".DependentRoomSurfaceTreatmentListWindow", "ChangeRoom", (m, il, i) => true).Single(t => t.Contains("SELECT")), 10).Single();
                 Assert.Equal(("1.01", "Derived from template T1 - Office"), ((string)listed["room_func_no"], (string)listed["room_surface_treatment_type_text"]));
 
                 // The room's values (RoomSurfaceTreatmentFieldDataManager.Get): its own over the template's, the rest the template's.
-                var values = VoDatabase.Rows(vo, Sql("CsLibrary", "Torvoza.Galtenix.Classes.RoomSurfaceTreatmentFieldDataManager", "Get"), 1).OrderBy(r => (string)r["field_no"])
+                var values = Rows(vo, Sql("RoomSurfaceTreatmentFieldDataManager", "Get", "SELECT"), 1).OrderBy(r => (string)r["field_no"])
                     .Select(r => ((string)r["text_data"], (string)r["tablename"], r["std_text_data"] as string)).ToList();
                 Assert.Equal(new[] { ("Paint", "room_surface_treatment_data_std_room", "Paint"), ("Wood", "room_surface_treatment_data_room", "Tiles") }, values);
             });
@@ -94,13 +70,10 @@ namespace Galtenix.Tests.Vulcan
                     command.ExecuteNonQuery();
 
                 // ExistingArticleFieldDataManager.Get: the planned item's value where the existing item has none of its own.
-                var values = VoDatabase.Rows(vo, Sql("CsLibrary", "Torvoza.Galtenix.Classes.ExistingArticleFieldDataManager", "Get"), 5)
+                var values = Rows(vo, Sql("ExistingArticleFieldDataManager", "Get", "SELECT"), 5)
                     .Select(r => ((string)r["text_data"], (string)r["tablename"], r["std_text_data"] as string)).ToList();
                 Assert.Equal(new[] { ("Oak", "article_data", "Oak"), ("Plastic", "existing_article_data", "Steel") }, values);
             });
         }
-
-        private static string Sql(string assembly, string type, string method) =>
-            CompiledCode.Strings(assembly, type, method, (m, il, i) => true).Single(t => t.Contains("SELECT"));
     }
 }

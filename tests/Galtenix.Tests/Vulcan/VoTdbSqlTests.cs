@@ -1,11 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Reflection.Metadata;
-using System.Reflection.PortableExecutable;
-using System.Text.RegularExpressions;
 using Galtenix.Tests.DataTemplates;
 using Galtenix.Tests.Infrastructure;
 using Npgsql;
@@ -21,43 +16,16 @@ namespace Galtenix.Tests.Vulcan
     // so their SQL texts are read from the compiled code and run against the domain schema (server of GALTENIX_TEST_PG).
     public class VoTdbSqlTests
     {
-        internal static readonly string[] Assemblies = { "CsLibrary", "Galtenix", "Vo.ProjectLibrary", "Torvoza.Galtenix", "Desktop.Reports", "SYVARO", "Integration.IFCImport.Systems", "Domain" };
-
         [Fact]
         public void The_compiled_TDB_statements_find_their_tables_columns_and_functions()
         {
-            // Every statement text naming a tdb_ table or function, parameters as NULL, explained (nothing runs). Texts
-            // that are pieces of a statement the code puts together fail to parse and are left out; a name the schema
-            // lacks fails as an undefined table, column or function.
-            var statements = TdbTexts().Where(t => Regex.IsMatch(t, @"^\s*(SELECT|INSERT|UPDATE|DELETE)\b", RegexOptions.IgnoreCase)).ToList();
-            var failures = new List<string>();
-            var explained = 0;
-            WithDatabase((vo, connection) =>
-            {
-                foreach (var text in statements)
-                {
-                    // A text that ends in an open condition or list is closed.
-                    var sql = "EXPLAIN " + Regex.Replace(Regex.Replace(text.Replace("?", "NULL").Replace("{0}", "TRUE").TrimEnd(' ', ';', '\n', '\r'),
-                        @"(WHERE|AND)\s*\($", "$1 (TRUE)"), @"\bIN\s*\($", "IN (NULL)");
-                    try
-                    {
-                        using (var command = new NpgsqlCommand(sql, connection))
-                            command.ExecuteNonQuery();
-                        explained++;
-                    }
-                    catch (PostgresException e) when (e.SqlState == "42P01" || e.SqlState == "42703" || e.SqlState == "42883")
-                    {
-                        if (!e.MessageText.StartsWith("missing FROM-clause entry"))
-                            failures.Add(e.MessageText + ": " + text);
-                    }
-                    catch (PostgresException)
-                    {
-                    }
-                }
-            });
+            // Every statement text naming a tdb_ table or function, explained (nothing runs).
+            var statements = Statements(@"\btdb_[a-z_]+|_tdb_");
+            var result = default((List<string> Failures, int Ran));
+            WithDatabase((vo, connection) => result = Check(vo, statements, "EXPLAIN ", t => false));
 
-            Assert.Empty(failures);
-            Assert.True(explained > 90, explained + " of " + statements.Count + " statements explained");
+            Assert.Empty(result.Failures);
+            Assert.True(result.Ran > 90, result.Ran + " of " + statements.Count + " statements explained");
         }
 
         [Fact]
@@ -106,34 +74,6 @@ namespace Galtenix.Tests.Vulcan
         {
             using (var command = new NpgsqlCommand(sql, connection))
                 command.ExecuteNonQuery();
-        }
-
-        // The strings of the TDB code's assemblies that name a tdb_ table or function.
-        private static List<string> TdbTexts()
-        {
-            var texts = new List<string>();
-            foreach (var assembly in Assemblies)
-            {
-                foreach (var type in TypeNames(assembly))
-                {
-                    texts.AddRange(CompiledCode.Strings(assembly, type, null, (m, il, i) => true).Where(t => Regex.IsMatch(t, @"\btdb_[a-z_]+|_tdb_")));
-                }
-            }
-
-            return texts.Distinct().ToList();
-        }
-
-        // The namespace-qualified names of an assembly's types that stand once under their name (global: with those of no
-        // namespace, named ".Name").
-        internal static IEnumerable<string> TypeNames(string assembly, bool global = false)
-        {
-            using (var pe = new PEReader(File.OpenRead(Assembly.Load(assembly).Location)))
-            {
-                var metadata = pe.GetMetadataReader();
-                return metadata.TypeDefinitions.Select(metadata.GetTypeDefinition).Where(t => global || !t.Namespace.IsNil)
-                    .Select(t => metadata.GetString(t.Namespace) + "." + metadata.GetString(t.Name))
-                    .GroupBy(n => n).Where(g => g.Count() == 1).Select(g => g.Key).ToList();
-            }
         }
 
         internal static void WithDatabase(Action<Torvoza.Galtenix.SQL.cSQLConnection, NpgsqlConnection> test)
