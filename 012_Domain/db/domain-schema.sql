@@ -3567,8 +3567,8 @@ CREATE FUNCTION get_room_surface_treatment_room_log(room_id integer) RETURNS SET
 -- the short status (RoomBuilder's) followed, for a status tied to a template, by that template's number and name.
 CREATE FUNCTION room_surface_treatment_type(room_id integer) RETURNS text LANGUAGE sql STABLE AS $$
     SELECT CASE r.room_surface_treatment_type WHEN 1 THEN 'Unique' WHEN 2 THEN 'From template' WHEN 3 THEN 'Derived from template'
-                                              WHEN 4 THEN 'Copied from template' ELSE 'Not created' END
-           || CASE WHEN r.room_surface_treatment_type IN (2, 3, 4) AND s.id IS NOT NULL THEN ' ' || concat_ws(' - ', s.room_func_no, s.name) ELSE '' END
+                                              WHEN 4 THEN 'Unique' ELSE 'Not created' END
+           || CASE WHEN r.room_surface_treatment_type IN (2, 3) AND s.id IS NOT NULL THEN ' ' || concat_ws(' - ', s.room_func_no, s.name) ELSE '' END
     FROM room r LEFT JOIN standard_room s ON s.id = r.room_surface_treatment_standard_room
     WHERE r.id = room_id $$;
 
