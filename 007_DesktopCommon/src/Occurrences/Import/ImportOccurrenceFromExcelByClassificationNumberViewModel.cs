@@ -225,19 +225,30 @@ namespace Desktop.Common.Occurrences.Import
             return itemGroupId;
         }
 
+        protected override IEnumerable<ImportAttributesRowViewModel> BeforeImportValidateSettingsForConfiguration(IEnumerable<ImportAttributesRowViewModel> rowVmsToImport, out IEnumerable<Integration.Concepts.Import.IImportError> errors)
+        {
+            var rows = base.BeforeImportValidateSettingsForConfiguration(rowVmsToImport, out errors).ToList();
+            RemoveProductRows(rows);
+            return rows;
+        }
+
         /// <summary>
         /// This stores the four product column rows so the validators can read them per data row.
         /// It also removes them from the list passed in, so the base import does not map those
         /// columns onto the occurrence itself. Rows that are not mapped stay null, and removing a
         /// null does nothing.
+        /// The article name row goes the same way: an article name the base import can't find
+        /// would fail the row before the validator could create the article.
         /// </summary>
         private void RemoveProductRows(List<ImportAttributesRowViewModel> rowVmsToImportList)
         {
+            articleNameImportRowAttribute = rowVmsToImportList.FirstOrDefault(x => x.SelectedAttribute.StringId == articleId);
             productNumberImportRowAttribute = rowVmsToImportList.FirstOrDefault(x => x.SelectedAttribute.StringId == "product_id_no");
             productNameImportRowAttribute = rowVmsToImportList.FirstOrDefault(x => x.SelectedAttribute.StringId == "product_id_name");
             productSupplierNameImportRowAttribute = rowVmsToImportList.FirstOrDefault(x => x.SelectedAttribute.StringId == "product_id_supplier_id_name");
             productManufacturerNameImportRowAttribute = rowVmsToImportList.FirstOrDefault(x => x.SelectedAttribute.StringId == "product_id_manufacturer_id_name");
 
+            rowVmsToImportList.Remove(articleNameImportRowAttribute);
             rowVmsToImportList.Remove(productNumberImportRowAttribute);
             rowVmsToImportList.Remove(productNameImportRowAttribute);
             rowVmsToImportList.Remove(productSupplierNameImportRowAttribute);
