@@ -16,7 +16,16 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbAbstractChooseComponentOrSystemDialog : TdbAbstractChooseItemsDialog
 {
-    public TdbAbstractChooseComponentOrSystemDialog(params Vulcan.__Usual[] args) : base(args) { }
+    /// <summary>
+    /// VO's Init(oOwner, oProject) as the system and component choosers make it: the base's list and buttons
+    /// under the number and name search fields (_DrawSearchFields) with the Search button (100) at their right.
+    /// </summary>
+    public TdbAbstractChooseComponentOrSystemDialog(params Vulcan.__Usual[] args) : base(args)
+    {
+        _DrawSearchFields(550);
+        oSearchPB = new PushButton(__Usual.op_Implicit(this), 100, (__Usual)new Vulcan.VO.Point(555, 475), (__Usual)new Vulcan.VO.Dimension(90, 20), "", 65536);
+        oSearchPB.HyperLabel = new HyperLabel(new __Symbol("SEARCH"), Languages.Language.GetLang("LANG_SEARCH"));
+    }
 
     protected SingleLineEdit oSearchNameSLE;
     protected SingleLineEdit oSearchNumberSLE;

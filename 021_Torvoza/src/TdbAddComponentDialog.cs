@@ -20,9 +20,22 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbAddComponentDialog : TdbAbstractChooseTypeAndStandardCompDialog
 {
-    public TdbAddComponentDialog(params __Usual[] args) : base(args) { }
+    /// <summary>
+    /// VO's Init(oOwner, oProject, oSystem) as TdbViewWindow._AddComponent makes it: the base's search and
+    /// list, opening in the type view (several types can be chosen, the system's suggestions listed), the
+    /// Next/Previous button that switches to the chosen type's standard components and back, and the OK
+    /// button Notify enables while something is chosen.
+    /// </summary>
+    public TdbAddComponentDialog(params __Usual[] args) : base(args)
+    {
+        oNextPrevPB = new PushButton(this, 102, new Vulcan.VO.Point(5, 9), new Vulcan.VO.Dimension(200, 20), "", 65536);
+        oNextPrevPB.HyperLabel = new HyperLabel(new __Symbol("NEXTPREV"), Languages.Language.GetLang("LANG_CHOOSE_STANDARD_COMPONENT"));
+        oOkButton = oOKButton;
+        UseMultipleSelect = true;
+        Notify(new __Symbol("NO_ITEMS_SELECTED"), oListWin.SelectedCount);
+    }
 
-    protected bool lChooseTypeView;
+    protected bool lChooseTypeView = true;
     protected PushButton oNextPrevPB;
     protected PushButton oOkButton;
     protected TdbComponentClassificationRecord oSelectedClassification;

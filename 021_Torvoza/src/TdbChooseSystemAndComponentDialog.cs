@@ -3,7 +3,19 @@
 /// </summary>
 public class TdbChooseSystemAndComponentDialog : TdbAbstractChooseComponentOrSystemDialog
 {
-    public TdbChooseSystemAndComponentDialog(params Vulcan.__Usual[] args) : base(args) { }
+    /// <summary>
+    /// VO's Init(oOwner, oProject) as the relation, maintenance and file dialogs make it: the base's search and
+    /// list, and below the list the scope DoSearch reads (both, components "C" or systems "S"), both at first.
+    /// </summary>
+    public TdbChooseSystemAndComponentDialog(params Vulcan.__Usual[] args) : base(args)
+    {
+        oSearchScopeCB = new TdbScopeSearchCB(Vulcan.__Usual.op_Implicit(this), 103, (Vulcan.__Usual)new Vulcan.VO.Point(5, 9), (Vulcan.__Usual)new Vulcan.VO.Dimension(200, 100), 3);
+        oSearchScopeCB.FillUsing(new Vulcan.__Array(new Vulcan.__Usual[] {
+            new Vulcan.__Array(new Vulcan.__Usual[] { Languages.Language.GetLang("LANG_ALL"), "" }),
+            new Vulcan.__Array(new Vulcan.__Usual[] { Languages.Language.GetLang("LANG_COMPONENTS"), "C" }),
+            new Vulcan.__Array(new Vulcan.__Usual[] { Languages.Language.GetLang("LANG_SYSTEMS"), "S" }) }));
+        oSearchScopeCB.SelectItem(1);
+    }
 
     protected TdbScopeSearchCB oSearchScopeCB;
 

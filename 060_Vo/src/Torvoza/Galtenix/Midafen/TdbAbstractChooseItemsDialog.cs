@@ -11,7 +11,43 @@ namespace Torvoza.Galtenix.Midafen
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class TdbAbstractChooseItemsDialog : ResizableDialog
 	{
-		public TdbAbstractChooseItemsDialog(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject) as the TDB choosers make it: a modal dialog, its result list (Search fills
+		/// it through DoSearch, Ok reads its selection or ticks) over the OK (1) and Cancel (2) buttons; the
+		/// subclass draws its search fields and search button (100) above the list.
+		/// </summary>
+		public TdbAbstractChooseItemsDialog(params Vulcan.__Usual[] args) : base(args[0], __Usual._NIL, true)
+		{
+			oProject = (Project)__Usual.ToObject(args[1]);
+			aSelected = new __Array();
+			Size = new Dimension(650, 500);
+			oListWin = _CreateListWindow();
+			oListWin.Origin = new Point(5, 40);
+			oListWin.Size = new Dimension(640, 420);
+			oListWin.OwnerAlignment = 10;
+			oListWin.Show();
+			oOKButton = new PushButton(this, 1, new Point(460, 9), new Dimension(80, 20), "", 65537);
+			oOKButton.HyperLabel = new HyperLabel(new __Symbol("OK"), Languages.Language.GetLang("LANG_OK"));
+			PushButton oCancelButton = new PushButton(this, 2, new Point(550, 9), new Dimension(80, 20), "", 65536);
+			oCancelButton.HyperLabel = new HyperLabel(new __Symbol("CANCEL"), Languages.Language.GetLang("LANG_CANCEL"));
+		}
+
+		/// <summary>
+		/// The result list: the TDB list's columns for systems and components; the type and standard-component
+		/// choosers give their own list.
+		/// </summary>
+		protected virtual DBRecordListWindow2 _CreateListWindow()
+		{
+			DBRecordListWindow2 oList = new DBRecordListWindow2(this, __Usual.op_Implicit(oProject));
+			DBRecordListWindowProperties oProperties = new DBRecordListWindowProperties();
+			oProperties.cUniqueSavedListColumnsKey = AsString(ClassName(this));
+			oList.SetProperties(oProperties);
+			oList.AddColumns(((TdbManager)oProject.TdbManager).DbRecordColumns(new __Array()));
+			oList.BuildListView();
+			return oList;
+		}
+
+	protected PushButton oOKButton;
 
 	protected Project oProject;
 	protected DBRecordListWindow2 oListWin;

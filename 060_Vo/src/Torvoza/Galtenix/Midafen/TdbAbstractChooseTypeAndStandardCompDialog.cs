@@ -12,7 +12,46 @@ namespace Torvoza.Galtenix.Midafen
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class TdbAbstractChooseTypeAndStandardCompDialog : TdbAbstractChooseItemsDialog
 	{
-		public TdbAbstractChooseTypeAndStandardCompDialog(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject, oSystem or cComponentType) as the type and standard-component choosers make
+		/// it: the system whose suggested types ShowSuggestions lists (TdbAddComponentDialog, TdbChooseComponentTypeDialog)
+		/// or the component type whose standard components it lists (TdbChooseStandardComponentDialog); the header
+		/// and its description, the search text with its Search (100) and suggestions buttons, the line telling
+		/// what the list shows, over the list; the dialog opens with the suggestions.
+		/// </summary>
+		public TdbAbstractChooseTypeAndStandardCompDialog(params Vulcan.__Usual[] args) : base(args)
+		{
+			bool lStandardComponents = args.Length > 2 && IsString(args[2]);
+			if (lStandardComponents)
+			{
+				cComponentType = (string)args[2];
+			}
+			else if (args.Length > 2)
+			{
+				oSystem = __Usual.ToObject(args[2]) as TdbSystem;
+			}
+			oTopHeader = new FixedText(this, -1, new Point(5, 470), new Dimension(640, 20), Languages.Language.GetLang(lStandardComponents ? "LANG_CHOOSE_STANDARD_COMPONENT" : "LANG_CHOOSE_COMPONENT_TYPE"));
+			oSubHeader = new FixedText(this, -1, new Point(5, 445), new Dimension(640, 20), Languages.Language.GetLang(lStandardComponents ? "LANG_CHOOSE_STANDARD_COMPONENT_DESC" : "LANG_CHOOSE_TDB_COMPONENT_DESC"));
+			oSearchSLE = new TdbComponentDialogSearch(this, -1, new Point(5, 415), new Dimension(440, 20), 65664);
+			oSearchPB = new PushButton(this, 100, new Point(455, 415), new Dimension(90, 20), "", 65536);
+			oSearchPB.HyperLabel = new HyperLabel(new __Symbol("SEARCH"), Languages.Language.GetLang("LANG_SEARCH"));
+			oSuggestionPB = new PushButton(this, 101, new Point(555, 415), new Dimension(90, 20), "", 65536);
+			oSuggestionPB.HyperLabel = new HyperLabel(new __Symbol("SHOWSUGGESTIONS"), Languages.Language.GetLang("LANG_TDB_COMPONENT_SUGGESTIONS"));
+			oListDesc = new FixedText(this, -1, new Point(5, 390), new Dimension(640, 20), "");
+			oListWin.Size = new Dimension(640, 345);
+			((TdbChooseTypeAndStandardCompListWindow)oListWin).SubscribeToSelectionNotifications(this);
+			ShowSuggestions();
+		}
+
+		/// <summary>
+		/// The list that switches its columns between standard components, searched types and suggested types.
+		/// </summary>
+		protected override DBRecordListWindow2 _CreateListWindow()
+		{
+			TdbChooseTypeAndStandardCompListWindow oList = new TdbChooseTypeAndStandardCompListWindow(this, __Usual.op_Implicit(oProject));
+			oList.SetProperties(new DBRecordListWindowProperties());
+			return oList;
+		}
 
 	protected FixedText oTopHeader;
 	protected FixedText oSubHeader;
