@@ -11,6 +11,8 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class AbstractTdbListWindowWithBoldSystems : AbstractTdbListWindow
 {
+    public AbstractTdbListWindowWithBoldSystems(params __Usual[] args) : base(args) { }
+
     protected Font ptrFontBold;
     /// <summary>
     /// List items map straight to their DB records through GetDBRecord.

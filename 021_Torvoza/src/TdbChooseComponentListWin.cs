@@ -17,6 +17,21 @@ using Window = Vulcan.VO.Window;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbChooseComponentListWin : AbstractTdbListWindowWithBoldSystems
 {
+    /// <summary>
+    /// VO's Init(oOwner, oProject) as TdbFilePropertiesDialog makes its list of the file's systems and components:
+    /// the TDB list's columns, several rows selectable (Remove).
+    /// </summary>
+    public TdbChooseComponentListWin(params __Usual[] args) : base(args)
+    {
+        DBRecordListWindowProperties oProperties = new DBRecordListWindowProperties();
+        oProperties.cUniqueSavedListColumnsKey = Functions.AsString(Functions.ClassName(this));
+        oProperties.lMultipleSelect = true;
+        SetProperties(oProperties);
+        ClearColumns();
+        AddColumns(((TdbManager)oProject.TdbManager).DbRecordColumns(new __Array(new __Usual[0])));
+        BuildListView();
+    }
+
     [ClipperCallingConvention(new string[] { "oFCE" })]
     public virtual __Usual FocusChange(params __Usual[] args)
     {

@@ -4,7 +4,64 @@ using TdbSelectedFolderTreeWindow = Vo.ProjectLibrary.TdbSelectedFolderTreeWindo
 
 public class TdbFilePropertiesDialog : Vo.Library.ResizableDialog
 {
-	public TdbFilePropertiesDialog(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject, oFile, lGetOnlyComponentFolders) as TdbFileRecordListWindow makes it for a new
+	/// file (New; its path when already known) or for a file's properties (Properties): the file's name and
+	/// description (the container OK saves; Choose picks the file to upload), the folders it lies in (Choose; the
+	/// grouping folder's suggestions) and the systems and components it belongs to (Choose, Remove, Remove all),
+	/// each under its heading; a stored file shows its folders and items (LoadMaps), since OK writes both back;
+	/// OK, enabled once a file and a folder are set, and Cancel.
+	/// </summary>
+	public TdbFilePropertiesDialog(params Vulcan.__Usual[] args) : base(args[0], __Usual._NIL, true)
+	{
+		oProject = (Torvoza.Galtenix.Classes.Project)__Usual.ToObject(args[1]);
+		oFile = (Torvoza.Galtenix.Classes.TdbFileRecord)__Usual.ToObject(args[2]);
+		lGetOnlyComponentFolders = args.Length > 3 && VulcanRTFuncs.Functions.IsLogic(args[3]) && (bool)args[3];
+		Size = new Dimension(500, 600);
+		Caption = oFile.Name;
+		int nWidth = (int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Width");
+
+		oChooseFilePB = _AddHeadingAndButton(Languages.Language.GetLang("LANG_FILE"), new __Symbol("CHOOSEFILE"), 570, 110);
+		oContainer = new Vo.ProjectLibrary.GUIElementDBItemContainer();
+		Vo.ProjectLibrary.DynamicGUIDrawer oDrawer = new Vo.ProjectLibrary.DynamicGUIDrawer();
+		oDrawer.Add(Languages.Language.GetLang("LANG_NAME"), oContainer.bindOnlyRead(__Usual.op_Implicit(new Vo.ProjectLibrary.GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("NAME")));
+		oDescGE = new Vo.ProjectLibrary.GUIElementMultiLine(new __Array(new __Usual[] { 250, 3 }), 2);
+		oDrawer.Add(Languages.Language.GetLang("LANG_DESCRIPTION"), oContainer.bind(__Usual.op_Implicit(oDescGE), new __Symbol("TEXTVALUE"), new __Symbol("DESCRIPTION")));
+		oDrawer.Draw(this, new Point(20, 545));
+		oContainer.Item = oFile;
+
+		oChooseFoldersPB = _AddHeadingAndButton(Languages.Language.GetLang("LANG_FOLDERS"), new __Symbol("CHOOSEFOLDERS"), 430, 150);
+		oFolderTree = new TdbSelectedFolderTreeWindow(this, __Usual.op_Implicit(oProject));
+		oFolderTree.Origin = new Point(20, 280);
+		oFolderTree.Size = new Dimension(nWidth - 140, 130);
+		oFolderTree.Show();
+		oPBSuggestions = new PushButton(__Usual.op_Implicit(this), -1, new Point(nWidth - 110, 385), new Dimension(100, 20));
+		oPBSuggestions.HyperLabel = new HyperLabel(new __Symbol("FILLTDBITEMSUGGETSIONS"), Languages.Language.GetLang("LANG_TDB_COMPONENT_SUGGESTIONS"));
+		oPBSuggestions.Disable();
+
+		oChooseTdbItemsPB = _AddHeadingAndButton(Languages.Language.GetLang("LANG_SYSTEMS") + " / " + Languages.Language.GetLang("LANG_COMPONENTS"), new __Symbol("CHOOSETDBITEMS"), 250, 180);
+		oTdbItemsList = new TdbChooseComponentListWin(this, __Usual.op_Implicit(oProject));
+		oTdbItemsList.Origin = new Point(20, 70);
+		oTdbItemsList.Size = new Dimension(nWidth - 140, 160);
+		oTdbItemsList.Show();
+		PushButton oButton = new PushButton(__Usual.op_Implicit(this), -1, new Point(nWidth - 110, 205), new Dimension(100, 20));
+		oButton.HyperLabel = new HyperLabel(new __Symbol("REMOVETDBITEM"), Languages.Language.GetLang("LANG_REMOVE"));
+		oButton = new PushButton(__Usual.op_Implicit(this), -1, new Point(nWidth - 110, 180), new Dimension(100, 20));
+		oButton.HyperLabel = new HyperLabel(new __Symbol("REMOVEALLTDBITEM"), Languages.Language.GetLang("LANG_REMOVE_ALL"));
+
+		oOkButton = new PushButton(__Usual.op_Implicit(this), 1, new Point(nWidth - 190, 9), new Dimension(80, 20), "", 65537);
+		oOkButton.HyperLabel = new HyperLabel(new __Symbol("OK"), Languages.Language.GetLang("LANG_OK"));
+		oButton = new PushButton(__Usual.op_Implicit(this), 2, new Point(nWidth - 100, 9), new Dimension(80, 20), "", 65536);
+		oButton.HyperLabel = new HyperLabel(new __Symbol("CANCEL"), Languages.Language.GetLang("LANG_CANCEL"));
+
+		lFileSet = !oFile.IsNew || !VulcanRTFuncs.Functions.Empty(oFile.UploadFilePath);
+		if (!oFile.IsNew)
+		{
+			oFile.LoadMaps();
+			SetTdbItems(oFile.TdbItems);
+		}
+		SetFolders(oFile.Folders);
+	}
 
 	private const uint OFN_SHOWHELP = 0x00000010;
 	private const uint OFN_ALLOWMULTISELECT = 0x00000200;
