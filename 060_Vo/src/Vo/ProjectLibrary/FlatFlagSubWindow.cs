@@ -15,7 +15,16 @@ namespace Vo.ProjectLibrary
     // a FlatFlagSubWindow which can show itself as header
     public class FlatFlagSubWindow : DynamicFlagWindow
     {
-    	public FlatFlagSubWindow(params Vulcan.__Usual[] args) : base(args) { }
+    	/// <summary>
+    	/// VO's Init(oFlatWin, oProject, oFlagCache, oDrawerProperties) as FlatFlagWindow.DrawControls makes one
+    	/// flag's panel: the flat window it reports moves, removals and row heights to, and no text elements
+    	/// expanded yet (DrawControls adds those it draws expanded).
+    	/// </summary>
+    	public FlatFlagSubWindow(params Vulcan.__Usual[] args) : base(args)
+    	{
+    	    oFlatWin = (FlatFlagWindow)__Usual.ToObject(args[0]);
+    	    aExpandedTextGUIElements = new __Array(new __Usual[0]);
+    	}
         // internal values
         protected uint nPosition;
         protected FlatFlagWindow oFlatWin;
@@ -33,6 +42,14 @@ namespace Vo.ProjectLibrary
         // contains _CacheMoveMessages messages
         private __Array aCachedMoveMessages = null;
         private Dictionary<GUIElement, int> oCacheMoveControlMessages;
+
+        /// <summary>
+        /// The flag's name, as its heading shows it; GroupElementCacheSelectorDialog lists the panels by it.
+        /// </summary>
+        public virtual string FlagName
+        {
+            get { return oFlagCache.Name; }
+        }
 
         // returns a row of the GUI elements (1-based like the VO arrays)
         private static __Array _GetRow(__Array aRows, uint nRow)

@@ -13,13 +13,15 @@ namespace Vo.ProjectLibrary
 		/// <summary>
 		/// VO's Init(oOwner, oProject), the part every flat flag window shares: the project, the default drawing
 		/// properties (the subclasses change what differs) and the vertical scroll bar DrawControls and
-		/// __UpdateScrollbar move. The flag caches are set by the subclass or through FlagCaches.
+		/// __UpdateScrollbar move. The flag caches are set by the subclass or through FlagCaches. The panels'
+		/// context menus hold no actions of their own, only the export items DrawControls adds.
 		/// </summary>
 		public FlatFlagWindow(params Vulcan.__Usual[] args) : base(args)
 		{
 			oProject = args.Length > 1 ? __Usual.ToObject(args[1]) as Torvoza.Galtenix.Classes.Project : null;
 			oProperties = new FlatFlagWindowProperties();
 			oSB = new WindowVerticalScrollBar(this);
+			aSubWinContextMenuAIDS = new __Array(new __Usual[0]);
 		}
 		
 		// Info: To ease navigation, user defined methods can be searched

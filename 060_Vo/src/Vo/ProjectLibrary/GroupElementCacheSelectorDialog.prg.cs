@@ -10,7 +10,44 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class GroupElementCacheSelectorDialog : Vo.Library.ResizableDialog
     {
-        public GroupElementCacheSelectorDialog(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oFlatWin, aSubWindows, nSelectSubWinIndex) as FlatFlagWindow.AddGroupElements makes it: the
+        /// flag panels to add to (the heading panel left out), the one at the given place chosen (the first where
+        /// none is given), and the list of its elements not yet shown (several can be picked; a click takes one),
+        /// with OK and Cancel.
+        /// </summary>
+        public GroupElementCacheSelectorDialog(params Vulcan.__Usual[] args) : base(args[0], __Usual._NIL, true)
+        {
+            __Array aSubWindows = (__Array)args[1];
+            __Array aPanels = new __Array(new __Usual[0]);
+            int nSelected = 0;
+            for (int i = 1; i <= (int)VulcanRTFuncs.Functions.ALen(aSubWindows); i++)
+            {
+                FlatFlagSubWindow oSubWin = __Usual.ToObject(aSubWindows.__GetElement(i - 1)) as FlatFlagSubWindow;
+                if (oSubWin == null)
+                {
+                    continue;
+                }
+                VulcanRTFuncs.Functions.AAdd(aPanels, (__Usual)new __Array(new __Usual[] { oSubWin.FlagName, __Usual.op_Implicit(oSubWin) }));
+                if (nSelected == 0 || (args.Length > 2 && VulcanRTFuncs.Functions.IsNumeric(args[2]) && (int)args[2] == i))
+                {
+                    nSelected = (int)VulcanRTFuncs.Functions.ALen(aPanels);
+                }
+            }
+            Size = new Vulcan.VO.Dimension(400, 400);
+            oCB = new Vulcan.VO.ComboBox(this, 100, new Vulcan.VO.Point(10, 360), new Vulcan.VO.Dimension(380, 200), 3);
+            oCB.FillUsing(aPanels);
+            oListBox = new Vulcan.VO.ListBox(this, 101, new Vulcan.VO.Point(10, 40), new Vulcan.VO.Dimension(380, 310), 2048);
+            if (nSelected > 0)
+            {
+                oCB.SelectItem(nSelected);
+                __FillListBox((FlatFlagSubWindow)__Usual.ToObject(((__Array)aPanels.__GetElement(nSelected - 1)).__GetElement(1)));
+            }
+            Vulcan.VO.PushButton oButton = new Vulcan.VO.PushButton(this, 1, new Vulcan.VO.Point(210, 9), new Vulcan.VO.Dimension(80, 20), "", 65537);
+            oButton.HyperLabel = new Vulcan.VO.HyperLabel(new __Symbol("OKBUTTON"), Languages.Language.GetLang("LANG_OK"));
+            oButton = new Vulcan.VO.PushButton(this, 2, new Vulcan.VO.Point(300, 9), new Vulcan.VO.Dimension(80, 20), "", 65536);
+            oButton.HyperLabel = new Vulcan.VO.HyperLabel(new __Symbol("CANCELBUTTON"), Languages.Language.GetLang("LANG_CANCEL"));
+        }
 
         protected Vulcan.VO.ListBox oListBox;
         protected __Array aSelectedGroupElements;
