@@ -24,7 +24,21 @@ using ReportViewExportOptionWindow = Vulcan.Vo.ReportViewExportOptionWindow;
 
 public class ReportViewWindow : FixedSplitWindow
 {
-	public ReportViewWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject) as StartReportViewWindow (and the project window) opens it: left the tree of the
+	/// report levels, reports and exports the user may run (ReportTreeWindow; choosing one reaches
+	/// LevelItemChanged), right what SelectReport shows for it: a level's name and description (the level pane
+	/// made here), a report's options, or an Excel export's wizard (kept to be destroyed with the window).
+	/// </summary>
+	public ReportViewWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		oProject = (Project)Usual.ToObject(args[1]);
+		oExportWizards = new List<ExcelExportWizard>();
+		Layout = new Dimension(2, 1);
+		oTreeWindow = new ReportTreeWindow(this, Usual.op_Implicit(oProject));
+		SetPaneClient(new Usual(oTreeWindow), (Usual)1);
+		oReportLevelWindow = new ReportLevelWindow(this, Usual.op_Implicit(oProject));
+	}
 
     private Project oProject;
     private ImageList oImages;

@@ -22,6 +22,18 @@ public class ReportTreeWindow : LevelItemTreeWindow
     protected ReportLevel oCustomPDFLevel = null;
     private ProjectExcelExportLevel oProjectExcelExportLevel = null;
 
+    /// <summary>
+    /// VO's Init(oReportViewWindow, oProject) as ReportViewWindow makes its tree pane: the report levels and the
+    /// reports, Excel exports and other exports the user's rights allow (BuildReportTreeView); choosing one
+    /// tells the view window, its owner (LevelItemChanged).
+    /// </summary>
+    public ReportTreeWindow(params __Usual[] args) : base(args)
+    {
+        oReportViewWindow = __Usual.ToObject(args[0]) as ReportViewWindow;
+        oProject = (Project)__Usual.ToObject(args[1]);
+        BuildReportTreeView();
+    }
+
     public virtual void BuildReportTreeView()
     {
         ReportLevel oReportLevel;

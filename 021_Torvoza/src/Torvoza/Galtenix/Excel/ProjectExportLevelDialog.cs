@@ -17,7 +17,21 @@ namespace Torvoza.Galtenix.Excel
   [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
   public class ProjectExportLevelDialog : DialogWindow
   {
-  	public ProjectExportLevelDialog(params Vulcan.__Usual[] args) : base(args) { }
+    /// <summary>
+    /// VO's Init(oOwner, oProject, oReportWindow) as ReportViewWindow.SelectReport makes the pane of the custom
+    /// Excel exports level: its heading and the button that opens the Excel export editor (ShowConfigWindow),
+    /// whose closing has the report window reload its exports.
+    /// </summary>
+  	public ProjectExportLevelDialog(params Vulcan.__Usual[] args) : base(args)
+    {
+      oProject = (Project)__Usual.ToObject(args[1]);
+      oReportWindow = (global::ReportViewWindow)__Usual.ToObject(args[2]);
+      oHeading = new FixedText(this, -1, new Point(20, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(CanvasArea), "Height") - 35), new Dimension(400, 30), Language.GetLang("LANG_CUSTOM_EXCEL_EXPORTS"));
+      oHeading.OwnerAlignment = 1152u;
+      oNewButton = new PushButton(this, -1, new Point(20, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(CanvasArea), "Height") - 70), new Dimension(150, 20), "", 65536);
+      oNewButton.HyperLabel = new HyperLabel(new __Symbol("SHOWCONFIGWINDOW"), Language.GetLang("LANG_EXCEL_REPORTS"));
+      oNewButton.OwnerAlignment = 1152u;
+    }
     #region Attributes
 
     private Project oProject;
