@@ -28,7 +28,27 @@ namespace Torvoza.Galtenix
     /// </summary>
     public class PDFOptionWindow : global::Vulcan.Vo.ReportViewOptionWindow
     {
-    	public PDFOptionWindow(params Vulcan.__Usual[] args) : base(args) { }
+    	/// <summary>
+    	/// VO's Init(oOwner, oProject, oReport, oReportViewWindow, lShowOption) as ReportViewWindow.SelectReport and
+    	/// the report option dialog make a PDF report's pane: the base's heading, options and Generate button;
+    	/// where a report view window holds the pane, the button whose menu edits the report, saves it as a new one
+    	/// or deletes it (oSB, which ShowDropDownButtonMenu opens); then the further options (title, subtitle,
+    	/// paper, format...), shown as lShowOption says (AddOptions).
+    	/// </summary>
+    	public PDFOptionWindow(params Vulcan.__Usual[] args) : base(args)
+    	{
+    	    if (this.oReportViewWindow != null)
+    	    {
+    	        oSB = new SplitButtonController(__Usual.op_Implicit(oProject), new __Array(new __Usual[] {
+    	            new __Array(new __Usual[] { new __Symbol("EDIT"), Language.Language.GetLang("LANG_EDIT_REPORT"), __Usual._NIL }),
+    	            new __Array(new __Usual[] { new __Symbol("NEW"), Language.Language.GetLang("LANG_SAVE_REPORT_AS"), __Usual._NIL }),
+    	            new __Array(new __Usual[] { new __Symbol("DELETE"), Language.Language.GetLang("LANG_DELETE"), __Usual._NIL }) }), "");
+    	        oSB.Draw(this, new global::Vulcan.VO.Point(10, 10), new Dimension(120, 20));
+    	        oSB.OwnerAlignment = 20608;
+    	        oSB.Show();
+    	    }
+    	    this.AddOptions(oProject, args.Length > 4 && global::VulcanRTFuncs.Functions.IsLogic(args[4]) && (bool)args[4]);
+    	}
         private const int PointerArrow = 5;
         private const int PointerHourGlass = 6;
 
