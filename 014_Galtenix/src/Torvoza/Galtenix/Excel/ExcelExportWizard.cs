@@ -17,7 +17,22 @@ namespace Torvoza.Galtenix.Excel {
     /// </summary>
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
     public abstract class ExcelExportWizard : Vulcan.VO.DialogWindow {
-    	public ExcelExportWizard(params Vulcan.__Usual[] args) : base(args) { }
+    	/// <summary>
+    	/// VO's Init(oOwner, oProject, oReportWindow) as ReportViewWindow.CreateExportWizard makes the wizard of
+    	/// an export type: the project, the report view window its New, Edit and Delete go back to, a fresh Excel
+    	/// wrapper (EndGenerate makes the next), the column limits of the Excel versions (256 columns before
+    	/// version 12, 16384 since) and the header, description and buttons around the pages
+    	/// (BuildWizardMainWindow); the subclass adds the pages (InitWizard).
+    	/// </summary>
+    	public ExcelExportWizard(params Vulcan.__Usual[] args) : base(args)
+    	{
+    	    oProject = (Torvoza.Galtenix.Classes.Project)__Usual.ToObject(args[1]);
+    	    oReportWindow = __Usual.ToObject(args[2]) as global::ReportViewWindow;
+    	    oExcel = new Torvoza.Galtenix.Library.ExcelWrapperVO(new Vulcan.__Usual[0]);
+    	    EXCEL_COLUMN_LIMIT_PRE_VERSION_12 = 256;
+    	    EXCEL_COLUMN_LIMIT_VERSION_12 = 16384;
+    	    BuildWizardMainWindow();
+    	}
         protected Torvoza.Galtenix.Classes.Project oProject;
         
         private global::ReportViewWindow oReportWindow;

@@ -22,7 +22,14 @@ namespace Torvoza.Galtenix.Excel
 	/// </summary>
 	public abstract class ExportOptionWindow : ReportOptionWindow
 	{
-		public ExportOptionWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject, oFlagCache, oDrawerProperties) as the Excel wizards make their restriction
+		/// page (BuildWizard shows its Header over the page).
+		/// </summary>
+		public ExportOptionWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			cHeader = Language.Language.GetLang("LANG_RESTRICTION");
+		}
 		protected string cHeader;
 		protected string cDescription;
 		protected string cDynTablePrefix;
