@@ -57,6 +57,10 @@ namespace Galtenix.Tests.Vulcan
                 Assert.Equal(new[] { "Unit 1" }, found[1]);
                 Assert.Equal(new[] { "Fan 2" }, found[2]);
                 Assert.Equal(new[] { "Manuals" }, found[3]);
+
+                // Choose (TdbChooseFolderTreeDialog): the project's folders to pick from (TdbFileFolderFactory.Query).
+                var folders = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.TdbFileFolderFactory", "get_Query", (m, il, i) => true).Single(t => !t.Contains("component_folder"));
+                Assert.Equal(new[] { "Drawings", "Manuals" }, Rows(vo, folders, "P1").Select(r => (string)r["name"]));
             });
         }
 
