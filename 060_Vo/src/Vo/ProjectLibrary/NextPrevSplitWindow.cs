@@ -8,12 +8,18 @@ using RT = VulcanRTFuncs.Functions;
 namespace Vo.ProjectLibrary
 {
 	/// <summary>
-	/// Split-window version of the same navigation. Subclasses supply FillDataSavingFirst and the
-	/// project that owns the toolbar.
+	/// Split-window version of the same navigation. Subclasses supply FillDataSavingFirst.
 	/// </summary>
 	public class NextPrevSplitWindow : FixedSplitWindow
 	{
-		public NextPrevSplitWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject, ...): the project the toolbar, its drop-down menus and the subclasses' loads
+		/// use; what follows is the subclass's own.
+		/// </summary>
+		public NextPrevSplitWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			oProject = args.Length > 1 ? __Usual.ToObject(args[1]) as Project : null;
+		}
 
 		protected NextPrevContainer oContainer;
 		protected Project oProject;
