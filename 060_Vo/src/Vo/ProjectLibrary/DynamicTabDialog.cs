@@ -23,7 +23,16 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class DynamicTabDialog : OfficeExportDynDataDialog
     {
-    	public DynamicTabDialog(params Vulcan.__Usual[] args) : base(args) { }
+    	/// <summary>
+    	/// VO's Init(oOwner, oProject) as the dynamic tab windows make (and Redraw remakes) their dialog: the project
+    	/// its flag pages, save button and exports use, and no custom page yet (AppendTab queues them before
+    	/// DrawTabs).
+    	/// </summary>
+    	public DynamicTabDialog(params Vulcan.__Usual[] args) : base(args)
+    	{
+    	    oProject = args.Length > 1 ? __Usual.ToObject(args[1]) as Project : null;
+    	    aCustomTabs = new __Array(new __Usual[0]);
+    	}
         /// <summary>
         /// Pages in tab order: the filtered configured pages first, then the custom pages from
         /// aCustomTabs.
