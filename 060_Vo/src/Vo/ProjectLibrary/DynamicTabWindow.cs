@@ -9,7 +9,18 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class DynamicTabWindow : NextPrevSplitWindow
 	{
-		public DynamicTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject, ...): the tab dialog (pane 1, as Redraw remakes it) over the whole canvas,
+		/// drawn with the default drawer properties. The window cache its pages are drawn from, the field data
+		/// manager and whether the button pane is drawn are the subclass's.
+		/// </summary>
+		public DynamicTabWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			oTabDialog = new DynamicTabDialog(__Usual.op_Implicit(this), __Usual.op_Implicit(oProject));
+			oTabWindowDrawerProperties = new TabWindowDrawerProperties();
+			nPane = 1;
+			nTabControlHeight = (int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height");
+		}
 
 		protected DynamicTabDialog oTabDialog;
 		protected bool lEdited;
