@@ -8,7 +8,20 @@ using Torvoza.Galtenix.ProjectLibrary;
 [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public partial class RoomDynamicTabWindow : DynamicTabWindow
 {
-    public RoomDynamicTabWindow(params __Usual[] args) : base(args) { }
+    /// <summary>
+    /// VO's Init(oOwner, oProject, lAddPictures, lDrawButtonPane) as the RFP windows make it: the room manager
+    /// their copy, log and view-filter commands use, the RFP window cache the tab pages are drawn from, whether
+    /// the pictures page and the save/close button pane are drawn, and the rooms' current view filter (the last used,
+    /// else the default).
+    /// </summary>
+    public RoomDynamicTabWindow(params __Usual[] args) : base(args)
+    {
+        oRoomManager = (RoomManager)oProject.RoomManager;
+        oWindowCache = oProject.RFPWindowCache;
+        lAddPictures = args.Length > 2 && (bool)args[2];
+        lDrawButtonPane = args.Length > 3 && (bool)args[3];
+        oDynamicCacheFilter = oRoomManager.CurrentRfpViewFilter;
+    }
 
     private const int ShowNoteWindowItemId = 1125;
 
