@@ -12,7 +12,14 @@ using OccurrenceListWindow = eGaltenix.OccurrenceListWindow;
 
 	public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
 	{
-		public AbstractRoomEquipmentInRFPListWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject) as the RFP windows make their EQUIPMENT page: the project its list, columns
+		/// and loads use; the list itself is made when the page is first drawn (DrawControls).
+		/// </summary>
+		public AbstractRoomEquipmentInRFPListWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			oProject = args.Length > 1 ? __Usual.ToObject(args[1]) as Project : null;
+		}
 
 
 
