@@ -18,7 +18,14 @@ using Vulcan.Internal;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class RelationRequirementsInRFPListWindow : TabDialogPage
 {
-	public RelationRequirementsInRFPListWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject) as RFPWindow makes its RELATION REQUIREMENTS page: the project its list and
+	/// Load's query use; the list is made when the page is first drawn (DrawControls).
+	/// </summary>
+	public RelationRequirementsInRFPListWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		oProject = args.Length > 1 ? Vulcan.__Usual.ToObject(args[1]) as Project : null;
+	}
     protected DBRecordListWindow2 oListWindow;
 
     protected Project oProject;
