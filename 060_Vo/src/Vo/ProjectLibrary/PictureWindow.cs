@@ -20,7 +20,15 @@ namespace Vo.ProjectLibrary
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class PictureWindow : TabDialogPage
     {
-    	public PictureWindow(params Vulcan.__Usual[] args) : base(args) { }
+    	/// <summary>
+    	/// VO's Init(oOwner, oProject): the project its pictures are stored and shown through; edits of the comment
+    	/// are reported to the owner. Nothing hands in a custom background: the pictures keep the page's.
+    	/// </summary>
+    	public PictureWindow(params Vulcan.__Usual[] args) : base(args)
+    	{
+    	    oProject = args.Length > 1 ? Vulcan.__Usual.ToObject(args[1]) as Torvoza.Galtenix.Classes.Project : null;
+    	    lNotify = true;
+    	}
         /// <summary>
         /// Win32 open-file dialog flags, passed to SetStyle one at a time.
         /// </summary>
