@@ -7,7 +7,17 @@ namespace Vo.ProjectLibrary {
 	/// Fixed split view with the project's pictures on one side and its documents on the other.
 	/// </summary>
 	public class PictureAndDocumentsSplitWindow : Vo.Library.FixedSplitWindow {
-		public PictureAndDocumentsSplitWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject): the item's pictures in the left pane and its documents in the right.
+		/// </summary>
+		public PictureAndDocumentsSplitWindow(params Vulcan.__Usual[] args) : base(args) {
+			Vulcan.__Usual uProject = args.Length > 1 ? args[1] : Vulcan.__Usual._NIL;
+			this.Layout = Vulcan.__Usual.op_Implicit(new Vulcan.VO.Dimension(2, 1));
+			oPictureWin = new global::Vo.ProjectLibrary.PictureWindow(Vulcan.__Usual.op_Implicit(this), uProject);
+			oDocumentWin = new global::Vo.ProjectLibrary.FileRecordListWindow(Vulcan.__Usual.op_Implicit(this), uProject);
+			this.SetPaneClient(Vulcan.__Usual.op_Implicit(oPictureWin), 1);
+			this.SetPaneClient(Vulcan.__Usual.op_Implicit(oDocumentWin), 2);
+		}
 
 
 		protected global::Vo.ProjectLibrary.PictureWindow oPictureWin;

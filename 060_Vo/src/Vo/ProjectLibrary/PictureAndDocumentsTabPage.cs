@@ -7,7 +7,17 @@ namespace Vo.ProjectLibrary {
 	/// Tab page that loads, saves and locks the picture and document windows together.
 	/// </summary>
 	public class PictureAndDocumentsTabPage : global::Vo.ProjectLibrary.TabDialogPage {
-		public PictureAndDocumentsTabPage(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject) as the article and room tab windows make their PICTURES AND DOCUMENTS page:
+		/// the project, and the picture and document split window over the page, which its loads, saves and
+		/// read-only switch go through.
+		/// </summary>
+		public PictureAndDocumentsTabPage(params Vulcan.__Usual[] args) : base(args) {
+			oProject = args.Length > 1 ? Vulcan.__Usual.ToObject(args[1]) as global::Torvoza.Galtenix.Classes.Project : null;
+			oSplitWin = new global::Vo.ProjectLibrary.PictureAndDocumentsSplitWindow(Vulcan.__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oProject));
+			oSplitWin.Size = this.Size;
+			oSplitWin.OwnerAlignment = 10;
+		}
 
 		protected global::Vo.ProjectLibrary.PictureAndDocumentsSplitWindow oSplitWin;
 		protected global::Torvoza.Galtenix.Classes.Project oProject;
