@@ -23,7 +23,34 @@ using OccurrenceListWindow = eGaltenix.OccurrenceListWindow;
 
 public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 {
-	public ArticleQuantityWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject, lUseButtonWindow, oDim, oListType): the equipment list type and the article
+	/// manager the article menus open through; three panes from the top (pane 1 the kind's header, pane 2 the
+	/// occurrence list, pane 3 the button window _Resize keeps 50 high) at the size handed in; in the button
+	/// window the Save button (its save kinds as the quantity windows remember them) and the Close button, shown
+	/// where lUseButtonWindow is set.
+	/// </summary>
+	public ArticleQuantityWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		oListType = args.Length > 4 ? Usual.ToObject(args[4]) as EquipmentListType : null;
+		oArticleManager = (ArticleManager)oProject.ArticleManager;
+		if (args.Length > 3 && IsInstanceOfUsual(args[3], "DIMENSION"))
+		{
+			this.Size = (Dimension)Usual.ToObject(args[3]);
+		}
+		this.Layout = Usual.op_Implicit(new Dimension(1, 3));
+		oItemsListWindow = new OccurrenceListWindow(Usual.op_Implicit(this), Usual.op_Implicit(oProject));
+		oListView = oItemsListWindow.ListView;
+		this.SetPaneClient(Usual.op_Implicit(oItemsListWindow), 2);
+		DialogWindow oButtonWindow = new DialogWindow(Usual.op_Implicit(this), "IDD_DEFDLG", false);
+		oButtonWindow.Size = new Dimension(600, 50);
+		this.SetPaneClient(Usual.op_Implicit(oButtonWindow), 3);
+		oBD = new SaveChangeListButtonDrawer(oButtonWindow, oProject);
+		if (!(args.Length > 2 && (bool)args[2]))
+		{
+			oBD.HideCloseButton();
+		}
+	}
 
 	// The window's menu, as the quantity windows read it (VO's oMenu ivar, the menu the window shows).
 	protected _Menu oMenu => (_Menu)this.Menu;

@@ -10,7 +10,15 @@ using Functions = VulcanRTFuncs.Functions;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class SubArticleQuantityWindow : ArticleQuantityWindow
 {
-	public SubArticleQuantityWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject, oListType) as OpenSubArticleQuantityWindow makes it: a quantity window with its
+	/// own button window, and its menu and toolbar (DrawToolbar).
+	/// </summary>
+	public SubArticleQuantityWindow(__Usual oOwner, __Usual oProject, __Usual oListType) : base(oOwner, oProject, true, __Usual._NIL, oListType)
+	{
+		Menu = new _Menu(oProject, 2);
+		DrawToolbar(this.oProject, (_Menu)__Usual.ToObject(Menu));
+	}
 
 	private const int ARTICLEQUANTITYMENU_NEWOCCURRENCE = 1056;
 	private const int ARTICLEMENU_SWITCHARTICLE = 1069;
