@@ -648,6 +648,15 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
         this.oSum = new FixedText(oCA, -1, new Point(5, oCanvasArea.Height - 35 - 11), new Dimension(oCanvasArea.Width - 237, 35));
         oSum.OwnerAlignment = 1152u;
         oSum.Show();
+
+        // The room's note sits over the info text in the header, hidden until OpenYellowNote shows it (as the
+        // RFP windows place theirs); the sub-article tick box starts as the user last left it (ButtonClick).
+        BoundingBox oInfoArea = (BoundingBox)__Usual.ToObject(this.oInfoDialog.CanvasArea);
+        this.oNoteWindow = new RoomYellowNoteWindow(this.oInfoDialog, new Point(5, oInfoArea.Height - 70), new Dimension(oInfoArea.Width - 10, 60));
+        this.oNoteWindow.OwnerAlignment = 1152u;
+        this.oNoteWindow.Hide();
+        this.oShowSubArticlesCB = new CheckBox(this.oInfoDialog, -1, new Point(oInfoArea.Width - 210, oInfoArea.Height - 25), new Dimension(200, 20), Language.GetLang("LANG_SHOW_SUB_ARTICLES"));
+        this.oShowSubArticlesCB.Value = oProject.AppData.GetPreferenceValueAsLogic("ShowSubArticlesInQuantityWin");
     }
 
     private void SplitRoomOccurrence(int nOccurrenceId)
