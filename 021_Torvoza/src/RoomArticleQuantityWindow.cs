@@ -22,6 +22,12 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 	public RoomArticleQuantityWindow(IntPtr oOwner, Project oProject, Domain.EquipmentListType oListType)
 		: base(oOwner, oProject, false, null, oListType)
 	{
+		// VO's Init: the window's menu and its toolbar (DrawToolbar), the occurrence columns (BuildListView), and
+		// the link to a running Revit that ShowInRevit and the menu's Show in Revit item use.
+		this.Menu = new _Menu(__Usual.op_Implicit(oProject), 2);
+		DrawToolbar(oProject, (_Menu)__Usual.ToObject(this.Menu));
+		BuildListView();
+		oRevitLink = new Desktop.Common.Wcf.DbToRevitWcfClient();
 	}
 
 	[ClipperCallingConvention(new string[] { })]

@@ -17,6 +17,10 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
     public StdRoomArticleQuantityWindow(System.IntPtr oOwner, Project oProject, bool lUseButtonWindow, EquipmentListType oListType, bool lEquipmentTemplate)
         : base(oOwner, oProject, lUseButtonWindow, null, oListType)
     {
+        // VO's Init: the window's menu and its toolbar (DrawToolbar) and the occurrence columns (BuildListView).
+        Menu = new _Menu(__Usual.op_Implicit(oProject), 2);
+        DrawToolbar(oProject, (_Menu)__Usual.ToObject(Menu));
+        BuildListView();
     }
 
     public static StdRoomArticleQuantityWindow CurrentWindow = null;
