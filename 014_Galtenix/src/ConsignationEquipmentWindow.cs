@@ -13,7 +13,19 @@ using PurchaseOccurrenceInRoomWindow = Torvoza.Galtenix.PurchaseOccurrenceInRoom
 [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 public class ConsignationEquipmentWindow : PurchaseOccurrenceInRoomWindow
 {
-    public ConsignationEquipmentWindow(params Vulcan.__Usual[] args) : base(args) { }
+    /// <summary>
+    /// VO's Init(oOwner, oProject): over the columns its base builds, the list's context menu with the commands
+    /// MenuInit enables and disables (3001-3003, 1203, 1142) and the status items, as the consignation article
+    /// window makes its own, and the status manager its menu commands, keys, opening and removal go through,
+    /// sharing the menu's status map.
+    /// </summary>
+    public ConsignationEquipmentWindow(params Vulcan.__Usual[] args) : base(args)
+    {
+        ConsignationMenu oMenu = new ConsignationMenu(new Vulcan.__Array(new Vulcan.__Usual[] { 3001, 3002, 3003, 1203, 1142 }), __Usual.op_Implicit(oProject), 7, 3);
+        oMenu.AddStatusMenus();
+        oStatusManager = new ConsignationStatusListManager(__Usual.op_Implicit(oProject), __Usual.op_Implicit(this), __Usual.op_Implicit(oMenu.StatusMenuIdMap));
+        oListView.ContextMenu = oMenu;
+    }
 
     /// <summary>
     /// Each status handler below calls UpdateAggregated only when this manager reports a change, so
