@@ -38,7 +38,14 @@ namespace WindowsLib.ProjectWindows
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class SurfaceTreatmentWindow : NextPrevSplitWindow
 	{
-		public SurfaceTreatmentWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject): the room manager its copy, delete and log commands go through. The flat
+		/// window the room's finishes are edited in is the kind's (room or standard room).
+		/// </summary>
+		public SurfaceTreatmentWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			this.oRoomManager = (RoomManager) this.oProject.RoomManager;
+		}
 
 		protected AbstractRoom oRoom;
 		protected RoomManager oRoomManager;
