@@ -3695,3 +3695,468 @@ LANGUAGE sql STABLE AS $$
     JOIN article_data a ON a.article_id = e.article_id
     WHERE e.id = item AND NOT EXISTS (SELECT 1 FROM existing_article_data d WHERE d.existing_article_id = e.id
         AND (d.flag_no, d.group_no, d.group_element_no, d.field_no) = (a.flag_no, a.group_no, a.group_element_no, a.field_no)) $$;
+
+-- Rooms, data sheets, zones, integrity rules and logs the VO classes read (003 Room, StandardRoom, the RFP*FieldData
+-- managers, Zone, RoomLevel; 014/021 RoomManager, the integrity rule and rule run windows, ZoneTypeDetailViewModel;
+-- 060's IFC readers and writers and the equipment exporters).
+
+-- A zone's type by name, as the VO zone code writes and reads it (Zone.Save, the zone lists); the newer code writes
+-- the id, and the trigger fills whichever half a writer left out, as it does for the room maps above.
+ALTER TABLE zone ADD COLUMN zone_type text;
+CREATE FUNCTION zone_fill_type_name_and_id() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    IF NEW.zone_type_id IS NULL OR (TG_OP = 'UPDATE' AND NEW.zone_type IS DISTINCT FROM OLD.zone_type
+                                    AND NEW.zone_type_id IS NOT DISTINCT FROM OLD.zone_type_id) THEN
+        SELECT id INTO NEW.zone_type_id FROM zone_type WHERE name = NEW.zone_type;
+    END IF;
+    SELECT name INTO NEW.zone_type FROM zone_type WHERE id = NEW.zone_type_id;
+    RETURN NEW;
+END $$;
+CREATE TRIGGER zone_type_name_and_id BEFORE INSERT OR UPDATE ON zone FOR EACH ROW EXECUTE PROCEDURE zone_fill_type_name_and_id();
+
+-- A zone's data-sheet values (RfpZoneFieldData: keyed by the zone type's and the zone's names), which the rooms and
+-- room templates in the zone show read-only (get_rfp2).
+CREATE TABLE rfp_data_zone (
+    zone_type text,
+    zone text,
+    flag_no text,
+    group_no text,
+    group_element_no text,
+    field_no text,
+    text_data text,
+    numeric_data numeric,
+    logical_data boolean,
+    html_data text
+);
+
+-- The rooms in a zone, in any project (Zone.Save counts those of other projects before a delete).
+CREATE FUNCTION rooms_in_zone(type_name text, zone_name text) RETURNS SETOF integer LANGUAGE sql STABLE AS $$
+    SELECT m.room FROM zone_room_map m JOIN room r ON r.id = m.room
+    WHERE m.zone_type = type_name AND m.zone = zone_name AND NOT r.deleted $$;
+
+-- The sums of zone_type_sums_by_id for a zone type given by name, keyed by the zone's name (ZoneTypeDetailViewModel).
+CREATE FUNCTION zone_type_sums(type_name text, project text)
+RETURNS TABLE (zone text, no_rooms integer, no_std_rooms integer, sum_programmed numeric, sum_programmed_gross numeric, sum_aqtual numeric)
+LANGUAGE sql STABLE AS $$
+    SELECT z.name, s.no_rooms, s.no_std_rooms, s.sum_programmed, s.sum_programmed_gross, s.sum_aqtual
+    FROM zone_type t, zone_type_sums_by_id(t.id, project) s JOIN zone z ON z.id = s.id
+    WHERE t.name = type_name $$;
+
+-- Change logs of the data sheets' own values (the history window's dates and values, last changed of a room and a
+-- template): one row per value written, changed or removed, with the value after the change (none after a removal),
+-- filled by triggers as the finishes' logs are. A room's log keeps its own values only (rfp_data_room).
+CREATE TABLE log_rfp_data_room (LIKE log_room_surface_treatment_data_room INCLUDING DEFAULTS);
+CREATE TABLE log_rfp_data_std_room (LIKE log_room_surface_treatment_data_room INCLUDING DEFAULTS);
+
+CREATE FUNCTION log_rfp_data() RETURNS trigger LANGUAGE plpgsql AS $$
+DECLARE r record; item integer;
+BEGIN
+    IF TG_OP = 'DELETE' THEN
+        r := OLD;
+    ELSE
+        r := NEW;
+    END IF;
+    IF TG_TABLE_NAME = 'rfp_values' THEN
+        IF r.source IS NOT NULL AND r.source <> 'rfp_data_room' THEN
+            RETURN NULL;
+        END IF;
+        item := r.id;
+    ELSE
+        item := r.room;
+    END IF;
+    EXECUTE format('INSERT INTO %I (room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data, action)
+                    VALUES ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10)', CASE TG_TABLE_NAME WHEN 'rfp_values' THEN 'log_rfp_data_room' ELSE 'log_rfp_data_std_room' END)
+        USING item, r.flag_no, r.group_no, r.group_element_no, r.field_no,
+              CASE WHEN TG_OP <> 'DELETE' THEN r.text_data END, CASE WHEN TG_OP <> 'DELETE' THEN r.numeric_data END,
+              CASE WHEN TG_OP <> 'DELETE' THEN r.logical_data END, CASE WHEN TG_OP <> 'DELETE' THEN r.html_data END, TG_OP;
+    RETURN NULL;
+END $$;
+CREATE TRIGGER log_rfp_data_room AFTER INSERT OR UPDATE OR DELETE ON rfp_values FOR EACH ROW EXECUTE PROCEDURE log_rfp_data();
+CREATE TRIGGER log_rfp_data_std_room AFTER INSERT OR UPDATE OR DELETE ON rfp_std_values FOR EACH ROW EXECUTE PROCEDURE log_rfp_data();
+
+-- A room's data-sheet log rows (Room.GetLastChangedRFP).
+CREATE FUNCTION get_rfp_room_log(room_id integer) RETURNS SETOF log_rfp_data_room LANGUAGE sql STABLE AS $$
+    SELECT * FROM log_rfp_data_room WHERE room = room_id $$;
+
+-- The core logs of rooms and room templates under the names the VO classes read them by (Room.GetLastChanged, the
+-- room history log lists, StandardRoom's last changed): the log tables above, with the item's id as room.
+CREATE VIEW log_room AS
+    SELECT room_id AS room, id, source, field, action, time, old_value, new_value, note, change_list, username FROM log_room_view;
+CREATE VIEW log_standard_room AS
+    SELECT standard_room_id AS room, id, source, field, action, time, old_value, new_value, note, change_list, username FROM log_standard_room_view;
+
+-- The values of a room's or room template's data sheet (RFPFieldDataManager, StdRFPFieldDataManager; room and template
+-- ids come from one sequence): its own values, then for a room taking or deriving its sheet from a template (rfp_type
+-- 2, 3) the template's values of the fields it has none of, then the values of its zones (and of its template's
+-- zones) of the fields neither gives, the first zone by name where two give one. The code does not tell whether a
+-- zone's value overrides the room's; read plainly, it stands where the room has none. table_name tells where a row is
+-- kept; has_std_data and std_* give the template's value a derived room's own row remembers; zone_type and zone
+-- name a zone row's zone (the field's tooltip).
+CREATE FUNCTION get_rfp2(item integer)
+RETURNS TABLE (room integer, flag_no text, group_no text, group_element_no text, field_no text, text_data text, numeric_data numeric,
+               logical_data boolean, html_data text, table_name text, has_std_data boolean, std_text_data text,
+               std_numeric_data numeric, std_logical_data boolean, std_html_data text, zone_type text, zone text)
+LANGUAGE sql STABLE AS $$
+    WITH template AS (SELECT rfp_standard_room AS id FROM room WHERE id = item AND rfp_type IN (2, 3)),
+    own AS (
+        SELECT d.room, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.text_data, d.numeric_data, d.logical_data, d.html_data,
+               'rfp_data_room'::text AS table_name, COALESCE(d.has_std_data, false) AS has_std_data, d.std_text_data, d.std_numeric_data,
+               d.std_logical_data, d.std_html_data
+        FROM rfp_data_room d WHERE d.room = item
+        UNION ALL
+        SELECT item, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.text_data, s.numeric_data, s.logical_data, s.html_data,
+               'rfp_data_std_room'::text, s.room <> item, s.text_data, s.numeric_data, s.logical_data, s.html_data
+        FROM rfp_std_values s
+        WHERE (s.room = item OR s.room = (SELECT id FROM template))
+          AND NOT EXISTS (SELECT 1 FROM rfp_data_room d WHERE d.room = item
+                          AND (d.flag_no, d.group_no, d.group_element_no, d.field_no) = (s.flag_no, s.group_no, s.group_element_no, s.field_no)))
+    SELECT own.*, NULL::text, NULL::text FROM own
+    UNION ALL
+    SELECT * FROM (
+        SELECT DISTINCT ON (z.flag_no, z.group_no, z.group_element_no, z.field_no)
+               item, z.flag_no, z.group_no, z.group_element_no, z.field_no, z.text_data, z.numeric_data, z.logical_data, z.html_data,
+               'rfp_data_zone'::text, false, NULL::text, NULL::numeric, NULL::boolean, NULL::text, z.zone_type, z.zone
+        FROM rfp_data_zone z
+        WHERE (z.zone_type, z.zone) IN (SELECT m.zone_type, m.zone FROM zone_room_map m WHERE m.room = item
+                                        UNION SELECT m.zone_type, m.zone FROM zone_std_room_map m WHERE m.room = item OR m.room = (SELECT id FROM template))
+          AND NOT EXISTS (SELECT 1 FROM own WHERE (own.flag_no, own.group_no, own.group_element_no, own.field_no) = (z.flag_no, z.group_no, z.group_element_no, z.field_no))
+        ORDER BY z.flag_no, z.group_no, z.group_element_no, z.field_no, z.zone_type, z.zone) zones $$;
+
+-- A room's own values as they stood at the end of a day (RFPFieldHistoryDataManager, the date RFPWindow's history
+-- picks): per field the last log row up to then, unless it was a removal; a value changed since then is marked
+-- 'changed' (DynamicDerivedFieldDataCommon's mark).
+CREATE FUNCTION get_rfp2(item integer, day timestamp)
+RETURNS TABLE (room integer, flag_no text, group_no text, group_element_no text, field_no text, text_data text, numeric_data numeric,
+               logical_data boolean, html_data text, table_name text, has_std_data boolean, std_text_data text,
+               std_numeric_data numeric, std_logical_data boolean, std_html_data text, zone_type text, zone text)
+LANGUAGE sql STABLE AS $$
+    SELECT l.room, l.flag_no, l.group_no, l.group_element_no, l.field_no, l.text_data, l.numeric_data, l.logical_data, l.html_data,
+           CASE WHEN EXISTS (SELECT 1 FROM log_rfp_data_room n WHERE n.room = item AND n.time >= day::date + 1
+                             AND (n.flag_no, n.group_no, n.group_element_no, n.field_no) = (l.flag_no, l.group_no, l.group_element_no, l.field_no))
+                THEN 'changed' ELSE 'rfp_data_room' END,
+           false, NULL::text, NULL::numeric, NULL::boolean, NULL::text, NULL::text, NULL::text
+    FROM (SELECT DISTINCT ON (flag_no, group_no, group_element_no, field_no) *
+          FROM log_rfp_data_room
+          WHERE room = item AND time < day::date + 1
+          ORDER BY flag_no, group_no, group_element_no, field_no, time DESC) l
+    WHERE l.action <> 'DELETE' $$;
+
+-- A room's data sheet copied from a room template (type 4, Room.CreateCopiedRFP): the template's values become the
+-- room's own, as create_copied_room_surface_treatment does for the finishes.
+CREATE FUNCTION create_copied_rfp(to_room integer, std_room integer) RETURNS boolean AS $$
+BEGIN
+    DELETE FROM rfp_values WHERE id = to_room;
+    INSERT INTO rfp_values (id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data, source)
+    SELECT to_room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data, 'rfp_data_room'
+    FROM rfp_std_values WHERE room = std_room;
+    UPDATE room SET rfp_type = 4, rfp_standard_room = std_room WHERE id = to_room;
+    RETURN true;
+END $$ LANGUAGE plpgsql;
+
+-- One room copied onto a level (014/021 RoomManager.CopyRoom), as copy_rooms copies it: its data sheet values,
+-- classifications, measurements and item lists, without its number; and its named sub-areas (room_sqm, below).
+-- "mark" marks the original deleted with the reason. Returns the new id.
+CREATE FUNCTION copy_room(from_room integer, new_level integer, mark boolean, reason text) RETURNS integer AS $$
+DECLARE new_id integer;
+BEGIN
+    new_id := (copy_rooms(ARRAY[from_room], new_level, mark, reason, false, 1))[1];
+    UPDATE room_sqm n SET sqm = o.sqm FROM room_sqm o WHERE o.room = from_room AND n.room = new_id AND n.name = o.name;
+    RETURN new_id;
+END $$ LANGUAGE plpgsql;
+
+-- Whether a room level is the room's level or one above it (Room.GetLevelNames).
+CREATE FUNCTION levels_above_room(room_id integer, level_id integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+    SELECT level_id = r.level OR level_id IN (SELECT parent_id FROM room_function_structure_tree_helper WHERE child_id = r.level)
+    FROM room r WHERE r.id = room_id $$;
+
+-- A room's named sub-areas (Room.LoadSqms/SetSqm, the room lists' programmed area columns, the room import): one row
+-- per room and area name of sqm_name (the settings' area names), made when either is added; the code only updates
+-- them. An area can't be negative (SQLQuery's room_sqm_sqm_check message).
+CREATE TABLE sqm_name (
+    id serial PRIMARY KEY,
+    name text
+);
+CREATE TABLE room_sqm (
+    room integer,
+    name text,
+    sqm numeric CHECK (sqm >= 0)
+);
+CREATE FUNCTION room_sqm_rows() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    IF TG_TABLE_NAME = 'room' THEN
+        INSERT INTO room_sqm (room, name) SELECT NEW.id, name FROM sqm_name;
+    ELSE
+        INSERT INTO room_sqm (room, name) SELECT id, NEW.name FROM room;
+    END IF;
+    RETURN NULL;
+END $$;
+CREATE TRIGGER room_sqm_rows AFTER INSERT ON room FOR EACH ROW EXECUTE PROCEDURE room_sqm_rows();
+CREATE TRIGGER room_sqm_rows AFTER INSERT ON sqm_name FOR EACH ROW EXECUTE PROCEDURE room_sqm_rows();
+
+-- When a room's item list was made (Room.GetEquipmentListCreated, the room lists' list columns).
+ALTER TABLE room_equipment_type ADD COLUMN created timestamp DEFAULT now();
+
+-- Versions of the rooms' occurrences and of the room templates' item rows (the item lists' created and last changed,
+-- the exporters' changed dates, the log of a list's occurrences, the occurrence search): each insert or update
+-- closes the row's current version (version_end 'infinity') and opens a new one; a delete closes it. The VO name of
+-- a room's occurrences is article_room_quantity, and of their versions article_room_quantity_version. Changes to the
+-- template rows are also logged one row each (StandardRoom's last changed).
+CREATE TABLE occurrence_version (
+    version serial PRIMARY KEY,
+    prev_version integer,
+    occurrence_id integer,
+    room_id integer,
+    article_id integer,
+    quantity_id integer,
+    equipment_list_type_id integer,
+    classification_number text,
+    quantity integer,
+    existing_quantity integer,
+    version_start timestamp DEFAULT now(),
+    version_end timestamp DEFAULT 'infinity',
+    username text DEFAULT current_user
+);
+CREATE VIEW article_room_quantity_version AS SELECT * FROM occurrence_version;
+CREATE TABLE article_std_room_quantity_version (
+    version serial PRIMARY KEY,
+    prev_version integer,
+    room_id integer,
+    article_id integer,
+    quantity_id integer,
+    equipment_list_type_id integer,
+    quantity integer,
+    version_start timestamp DEFAULT now(),
+    version_end timestamp DEFAULT 'infinity',
+    username text DEFAULT current_user
+);
+CREATE TABLE log_article_std_room_quantity (
+    room_id integer,
+    article_id integer,
+    quantity_id integer,
+    equipment_list_type_id integer,
+    quantity integer,
+    action text,
+    time timestamp DEFAULT now(),
+    username text DEFAULT current_user
+);
+
+CREATE FUNCTION record_quantity_version() RETURNS trigger LANGUAGE plpgsql AS $$
+DECLARE prev integer;
+BEGIN
+    IF TG_TABLE_NAME = 'occurrence' THEN
+        IF TG_OP <> 'INSERT' THEN
+            UPDATE occurrence_version SET version_end = now() WHERE occurrence_id = OLD.occurrence_id AND version_end = 'infinity'
+            RETURNING version INTO prev;
+        END IF;
+        IF TG_OP <> 'DELETE' THEN
+            INSERT INTO occurrence_version (prev_version, occurrence_id, room_id, article_id, quantity_id, equipment_list_type_id,
+                                            classification_number, quantity, existing_quantity)
+            VALUES (prev, NEW.occurrence_id, NEW.room_id, NEW.article_id, NEW.quantity_id, NEW.equipment_list_type_id,
+                    NEW.classification_number, NEW.quantity, NEW.existing_quantity);
+        END IF;
+    ELSE
+        IF TG_OP <> 'INSERT' THEN
+            UPDATE article_std_room_quantity_version SET version_end = now() WHERE quantity_id = OLD.quantity_id AND version_end = 'infinity'
+            RETURNING version INTO prev;
+            INSERT INTO log_article_std_room_quantity (room_id, article_id, quantity_id, equipment_list_type_id, quantity, action)
+            VALUES (OLD.room_id, OLD.article_id, OLD.quantity_id, OLD.equipment_list_type_id, CASE WHEN TG_OP = 'UPDATE' THEN NEW.quantity END, TG_OP);
+        END IF;
+        IF TG_OP <> 'DELETE' THEN
+            INSERT INTO article_std_room_quantity_version (prev_version, room_id, article_id, quantity_id, equipment_list_type_id, quantity)
+            VALUES (prev, NEW.room_id, NEW.article_id, NEW.quantity_id, NEW.equipment_list_type_id, NEW.quantity);
+        END IF;
+        IF TG_OP = 'INSERT' THEN
+            INSERT INTO log_article_std_room_quantity (room_id, article_id, quantity_id, equipment_list_type_id, quantity, action)
+            VALUES (NEW.room_id, NEW.article_id, NEW.quantity_id, NEW.equipment_list_type_id, NEW.quantity, TG_OP);
+        END IF;
+    END IF;
+    RETURN NULL;
+END $$;
+CREATE TRIGGER occurrence_version AFTER INSERT OR UPDATE OR DELETE ON occurrence FOR EACH ROW EXECUTE PROCEDURE record_quantity_version();
+CREATE TRIGGER article_std_room_quantity_version AFTER INSERT OR UPDATE OR DELETE ON article_std_room_quantity
+    FOR EACH ROW EXECUTE PROCEDURE record_quantity_version();
+
+-- The item rows of rooms and room templates as the VO item lists, importers, rule checks and IFC writers read them:
+-- 'room' (and 'room-no-subarticle', without sub-item occurrences) those of a room, with its template's rows for an
+-- item list it takes from the template (type 2), or of a room template; 'article-only-room' an item's occurrences in
+-- rooms, 'article-only-stdroom' its rows in room templates, 'all-only-stdroom' every template row. gross is the
+-- quantity, net the quantity less what exists; the prices are those quantities times the item's price; status is the
+-- room's list status (room_equipment_type); table_name tells where a row is kept. A template row has no project, no
+-- existing quantity and no sub-item parent; no_subarticle is whether the item has no sub-items.
+CREATE TYPE article_occurence_row AS (room_id integer, room_func_no text, name text, article_id integer, article_func_no text,
+               article_name text, quantity_id integer, quantity integer, gross integer, net integer, existing_quantity integer,
+               real_existing_quantity integer, priority text, status text, table_name text, equipment_list_type_id integer,
+               project_id text, owner text, to_tender boolean, comment text, responsibility text, no_subarticle boolean,
+               gross_price numeric, net_price numeric, sub_article_parent_id integer, article_sub_category_id integer,
+               occurrence_id integer);
+CREATE FUNCTION article_occurence(kind text, item integer) RETURNS SETOF article_occurence_row LANGUAGE sql STABLE AS $$
+    SELECT o.room_id, r.room_func_no, r.name, o.article_id, a.article_func_no, a.name, o.quantity_id, o.quantity, o.quantity,
+           COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0), o.existing_quantity, o.real_existing_quantity, o.priority,
+           room_equipment_type(o.room_id, o.equipment_list_type_id), 'article_room_quantity'::text, o.equipment_list_type_id, o.project_id,
+           o.owner, o.to_tender, o.comment, o.responsibility,
+           NOT EXISTS (SELECT 1 FROM article_sub_article s WHERE s.parent_id = o.article_id),
+           (o.quantity * a.price)::numeric, ((COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0)) * a.price)::numeric,
+           (SELECT p.article_id FROM occurrence p WHERE p.occurrence_id = o.parent_occurrence_id), o.article_sub_category_id, o.occurrence_id
+    FROM occurrence o JOIN room r ON r.id = o.room_id LEFT JOIN article a ON a.article_id = o.article_id
+    WHERE NOT r.deleted AND CASE kind
+        WHEN 'room' THEN o.room_id = item
+        WHEN 'room-no-subarticle' THEN o.room_id = item AND o.parent_occurrence_id IS NULL
+        WHEN 'article-only-room' THEN o.article_id = item
+        ELSE false END
+    UNION ALL
+    SELECT COALESCE(r.id, s.room_id), COALESCE(r.room_func_no, t.room_func_no), COALESCE(r.name, t.name), s.article_id, a.article_func_no,
+           a.name, s.quantity_id, s.quantity, s.quantity, s.quantity, 0, 0, s.priority,
+           CASE WHEN r.id IS NOT NULL THEN room_equipment_type(r.id, s.equipment_list_type_id) END, 'article_std_room_quantity'::text,
+           s.equipment_list_type_id, (SELECT l.project_id FROM room_function_structure l WHERE l.id = r.level), s.owner, false, s.comment,
+           NULL::text, NOT EXISTS (SELECT 1 FROM article_sub_article sub WHERE sub.parent_id = s.article_id),
+           (s.quantity * a.price)::numeric, (s.quantity * a.price)::numeric, NULL::integer, NULL::integer, NULL::integer
+    FROM article_std_room_quantity s
+    JOIN standard_room t ON t.id = s.room_id
+    LEFT JOIN room_equipment_type e ON kind IN ('room', 'room-no-subarticle') AND e.room_id = item AND e.type = 2
+        AND e.standard_room_id = s.room_id AND e.equipment_list_type_id = s.equipment_list_type_id
+    LEFT JOIN room r ON r.id = e.room_id
+    LEFT JOIN article a ON a.article_id = s.article_id
+    WHERE CASE kind
+        WHEN 'room' THEN s.room_id = item OR r.id IS NOT NULL
+        WHEN 'room-no-subarticle' THEN s.room_id = item OR r.id IS NOT NULL
+        WHEN 'article-only-stdroom' THEN s.article_id = item
+        WHEN 'all-only-stdroom' THEN true
+        ELSE false END $$;
+CREATE FUNCTION article_occurence(kind text, item integer, list integer) RETURNS SETOF article_occurence_row LANGUAGE sql STABLE AS $$
+    SELECT * FROM article_occurence(kind, item) WHERE equipment_list_type_id = list $$;
+
+-- A room template's item row of quantity n split into n rows of quantity one (the template's item list window; a
+-- room's occurrences split by split_article_occurrences_by_occurrence_id): each new row gets its own quantity id.
+CREATE FUNCTION split_article_occurrences(split_quantity integer) RETURNS boolean LANGUAGE sql AS $$
+    INSERT INTO article_std_room_quantity (room_id, article_id, category_id, quantity, comment, table_name, occurrence_permission, sub_id,
+                                           equipment_list_type_id, owner, priority)
+    SELECT s.room_id, s.article_id, s.category_id, 1, s.comment, s.table_name, s.occurrence_permission, s.sub_id, s.equipment_list_type_id,
+           s.owner, s.priority
+    FROM article_std_room_quantity s, generate_series(2, s.quantity) WHERE s.quantity_id = split_quantity;
+    UPDATE article_std_room_quantity SET quantity = LEAST(quantity, 1) WHERE quantity_id = split_quantity;
+    SELECT true $$;
+
+-- A copy of a room's occurrence given by its quantity id (004 OccurrenceService.SplitOutOccurrence), as copy_occurrence
+-- makes it; the first occurrence of that quantity id where several share it. Returns the new id.
+CREATE FUNCTION copy_article_occurrence(from_quantity integer, new_quantity integer, new_existing_quantity integer) RETURNS integer
+LANGUAGE sql AS $$
+    SELECT copy_occurrence((SELECT min(occurrence_id) FROM occurrence WHERE quantity_id = from_quantity), new_quantity, new_existing_quantity) $$;
+
+-- A data-sheet field's and an item form field's name as the rule lists show it (IntegrityRuleListWindow, RuleObject):
+-- the tab's name and the group's, element's and field's labels joined by " - ", empty ones left out (as FieldCache
+-- .FieldFlagNameWithoutDataTypeInfo joins them).
+CREATE FUNCTION get_rfp_field_name(flag text, grp text, element text, field text) RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT concat_ws(' - ', NULLIF(fl.name, ''), NULLIF(g.group_label, ''), NULLIF(e.group_element_label, ''), NULLIF(f.field_label, ''))
+    FROM rfp_field f
+    LEFT JOIN rfp_group_element e ON (e.flag_no, e.group_no, e.group_element_no) = (f.flag_no, f.group_no, f.group_element_no)
+    LEFT JOIN rfp_group g ON (g.flag_no, g.group_no) = (f.flag_no, f.group_no)
+    LEFT JOIN rfp_flag fl ON fl.flag_no = f.flag_no
+    WHERE (f.flag_no, f.group_no, f.group_element_no, f.field_no) = (flag, grp, element, field) $$;
+CREATE FUNCTION get_article_field_name(flag text, grp text, element text, field text) RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT concat_ws(' - ', NULLIF(fl.name, ''), NULLIF(g.group_label, ''), NULLIF(e.group_element_label, ''), NULLIF(f.field_label, ''))
+    FROM article_field f
+    LEFT JOIN article_group_element e ON (e.flag_no, e.group_no, e.group_element_no) = (f.flag_no, f.group_no, f.group_element_no)
+    LEFT JOIN article_group g ON (g.flag_no, g.group_no) = (f.flag_no, f.group_no)
+    LEFT JOIN article_flag fl ON fl.flag_no = f.flag_no
+    WHERE (f.flag_no, f.group_no, f.group_element_no, f.field_no) = (flag, grp, element, field) $$;
+
+-- Integrity rules (014/021 IntegrityRuleListWindow, RuleObject, IntegretyRuleEditWindow, RuleRunWindow; 013
+-- IntegrityRuleService): each ties a field of the rooms' data sheet to a field of the items' form, by an operator
+-- (=, <>, <, <=, >, >=) or as a countdown, with a severity.
+CREATE TABLE rfp_article_constraint (
+    id serial PRIMARY KEY,
+    rfp_flag_no text,
+    rfp_group_no text,
+    rfp_group_element_no text,
+    rfp_field_no text,
+    article_flag_no text,
+    article_group_no text,
+    article_group_element_no text,
+    article_field_no text,
+    count_down boolean NOT NULL DEFAULT false,
+    operator text,
+    severity integer
+);
+
+-- Where a rule fails in a room. The rules' wording is in language texts the tree does not hold, so the check takes
+-- the plainest reading: a value is "given" when it is yes, a number other than 0 or a text that isn't empty, and yes/no
+-- compares as 1/0. An operator rule fails for an item in the room whose value, set against the room's value by the
+-- operator (item operator room), is false; a countdown rule fails in a room whose field is given when no item in the
+-- room gives the item field (one row without an item). Those are the room's underprogrammed failures; reverse lists
+-- the overprogrammed ones instead: each item in the room that gives the item field where the room does not give its
+-- field. The room's value is its data sheet's as get_rfp2 gives it, the item's its form value; the items are those
+-- article_occurence lists for the room.
+CREATE TYPE rule_failure_row AS (rule_id integer, room_id integer, room_func_no text, room_name text, severity integer, article_id integer,
+               article_func_no text, article_name text, article_field text, article_value text, rfp_field text, rfp_value text);
+CREATE FUNCTION check_rule_in_room(rule integer, room_to_check integer, reverse boolean) RETURNS SETOF rule_failure_row LANGUAGE sql STABLE AS $$
+    WITH c AS (SELECT * FROM rfp_article_constraint WHERE id = rule),
+    rv AS (SELECT COALESCE(bool_or(COALESCE(v.logical_data, v.numeric_data <> 0, v.text_data <> '', false)), false) AS given,
+                  max(COALESCE(v.numeric_data, v.logical_data::integer)) AS number,
+                  max(COALESCE(v.numeric_data::text, v.logical_data::text, v.text_data)) AS value
+           FROM c JOIN get_rfp2(room_to_check) v
+               ON (v.flag_no, v.group_no, v.group_element_no, v.field_no) = (c.rfp_flag_no, c.rfp_group_no, c.rfp_group_element_no, c.rfp_field_no)),
+    av AS (SELECT a.article_id, a.article_func_no, a.name,
+                  COALESCE(d.logical_data, d.numeric_data <> 0, d.text_data <> '', false) AS given,
+                  COALESCE(d.numeric_data, d.logical_data::integer) AS number,
+                  COALESCE(d.numeric_data::text, d.logical_data::text, d.text_data) AS value
+           FROM c CROSS JOIN (SELECT DISTINCT o.article_id FROM article_occurence('room', room_to_check) o) i
+           JOIN article a ON a.article_id = i.article_id
+           LEFT JOIN article_data d ON d.article_id = a.article_id
+               AND (d.flag_no, d.group_no, d.group_element_no, d.field_no) = (c.article_flag_no, c.article_group_no, c.article_group_element_no, c.article_field_no)),
+    failing AS (
+        SELECT NULL::integer AS article_id, NULL::text AS article_func_no, NULL::text AS name, NULL::text AS value
+        FROM c, rv WHERE NOT reverse AND c.count_down AND rv.given AND NOT EXISTS (SELECT 1 FROM av WHERE av.given)
+        UNION ALL
+        SELECT av.article_id, av.article_func_no, av.name, av.value FROM c, rv, av
+        WHERE NOT reverse AND NOT c.count_down AND NOT COALESCE(CASE c.operator
+            WHEN '=' THEN av.number = rv.number WHEN '<>' THEN av.number <> rv.number WHEN '<' THEN av.number < rv.number
+            WHEN '<=' THEN av.number <= rv.number WHEN '>' THEN av.number > rv.number WHEN '>=' THEN av.number >= rv.number END, true)
+        UNION ALL
+        SELECT av.article_id, av.article_func_no, av.name, av.value FROM rv, av WHERE reverse AND av.given AND NOT rv.given)
+    SELECT c.id, r.id, r.room_func_no, r.name, c.severity, f.article_id, f.article_func_no, f.name,
+           get_article_field_name(c.article_flag_no, c.article_group_no, c.article_group_element_no, c.article_field_no), f.value,
+           get_rfp_field_name(c.rfp_flag_no, c.rfp_group_no, c.rfp_group_element_no, c.rfp_field_no), rv.value
+    FROM c, rv, failing f, room r WHERE r.id = room_to_check $$;
+
+-- Every rule's failures in a room, under- and overprogrammed (RuleRunWindow.CheckRoom, IntegrityRuleService).
+CREATE FUNCTION check_rules_in_room2(room_to_check integer) RETURNS SETOF rule_failure_row LANGUAGE sql STABLE AS $$
+    SELECT f.* FROM rfp_article_constraint c, check_rule_in_room(c.id, room_to_check, false) f
+    UNION ALL
+    SELECT f.* FROM rfp_article_constraint c, check_rule_in_room(c.id, room_to_check, true) f $$;
+
+-- One rule's failures (under- or, with reverse, overprogrammed) in the rooms of a level and of the levels below it
+-- (RuleRunWindow.CheckProject, one call per top level of the project).
+CREATE FUNCTION check_rule_in_level(level_id integer, rule integer, reverse boolean) RETURNS SETOF rule_failure_row LANGUAGE sql STABLE AS $$
+    SELECT f.* FROM room r, check_rule_in_room(rule, r.id, reverse) f
+    WHERE NOT r.deleted AND (r.level = level_id OR r.level IN (SELECT child_id FROM room_function_structure_tree_helper WHERE parent_id = level_id)) $$;
+
+-- The projects a user may open (14 galteNix's users window: a user with rows here sees only those projects, a user
+-- without any sees all), which the login's project list reads through can_see_this_project.
+CREATE TABLE user_project_map (username text, project_id text);
+CREATE OR REPLACE FUNCTION can_see_this_project(project_id text) RETURNS boolean LANGUAGE sql STABLE AS $$
+    SELECT NOT EXISTS (SELECT 1 FROM user_project_map WHERE username = current_user)
+        OR EXISTS (SELECT 1 FROM user_project_map m WHERE m.username = current_user AND m.project_id = can_see_this_project.project_id) $$;
+
+-- Notes on the function planner's form elements, of a room level and of a project (FunctionProgramElementNote: ids
+-- from <table>_id_seq).
+CREATE TABLE function_program_function_structure_element_note (
+    id serial PRIMARY KEY,
+    level_id integer,
+    note text,
+    flag_no text,
+    group_no text,
+    group_element_no text
+);
+CREATE TABLE function_program_project_element_note (
+    id serial PRIMARY KEY,
+    project_no text,
+    note text,
+    flag_no text,
+    group_no text,
+    group_element_no text
+);
+
+-- An item's log row of a form value names the field and keeps its value before the change by type
+-- (LogRecordManagerArticleData's list and undo).
+ALTER TABLE log_article ADD COLUMN flag_no text, ADD COLUMN group_no text, ADD COLUMN group_element_no text, ADD COLUMN field_no text,
+    ADD COLUMN old_text_data text, ADD COLUMN old_numeric_data numeric, ADD COLUMN old_logical_data boolean, ADD COLUMN old_html_data text;
