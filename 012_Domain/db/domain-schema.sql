@@ -2055,8 +2055,8 @@ BEGIN
 END $$ LANGUAGE plpgsql;
 
 -- A copy of an occurrence in the same room and list with the quantities given, its data and
--- classifications (CopyOccurrenceService). Returns the new id. (occurrence_copied_from names a
--- version of the source, and this schema keeps no occurrence versions.)
+-- classifications (CopyOccurrenceService). Returns the new id. The copy names the source's current
+-- version (occurrence_version, kept by a trigger below) in occurrence_copied_from.
 CREATE FUNCTION copy_occurrence(from_occurrence integer, new_quantity integer, new_existing_quantity integer) RETURNS integer AS $$
 DECLARE new_id integer;
 BEGIN
@@ -2076,6 +2076,8 @@ BEGIN
     FROM occurrence_data WHERE occurrence_id = from_occurrence;
     INSERT INTO occurrence_classification (classification_type_id, occurrence_id, classification_entry_id)
     SELECT classification_type_id, new_id, classification_entry_id FROM occurrence_classification WHERE occurrence_id = from_occurrence;
+    INSERT INTO occurrence_copied_from (occurrence_id, from_version_id)
+    SELECT new_id, version FROM occurrence_version WHERE occurrence_id = from_occurrence AND version_end = 'infinity';
     RETURN new_id;
 END $$ LANGUAGE plpgsql;
 
@@ -2354,8 +2356,8 @@ BEGIN
 END $$ LANGUAGE plpgsql;
 
 -- Whether an occurrence is its own (1) or a copy (2; 3 when its source is gone) for the status
--- column (OccurrencePropertyMapper): a copy is one with an occurrence_copied_from row; with no
--- occurrence versions kept here a copy's source counts as present.
+-- column (OccurrencePropertyMapper): a copy is one with an occurrence_copied_from row; read plainly,
+-- a copy's source counts as present.
 CREATE FUNCTION get_occurrence_change_status(occurrence integer) RETURNS integer LANGUAGE sql STABLE AS $$
     SELECT CASE WHEN EXISTS (SELECT 1 FROM occurrence_copied_from WHERE occurrence_id = occurrence) THEN 2 ELSE 1 END $$;
 
