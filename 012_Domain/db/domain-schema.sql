@@ -3902,7 +3902,8 @@ ALTER TABLE room_equipment_type ADD COLUMN created timestamp DEFAULT now();
 -- the exporters' changed dates, the log of a list's occurrences, the occurrence search): each insert or update
 -- closes the row's current version (version_end 'infinity') and opens a new one; a delete closes it. The VO name of
 -- a room's occurrences is article_room_quantity, and of their versions article_room_quantity_version. Changes to the
--- template rows are also logged one row each (StandardRoom's last changed).
+-- template rows are also logged one row each (StandardRoom's last changed). A template row is known by its template
+-- and quantity id (a copied template's rows keep the quantity ids of the original's).
 CREATE TABLE occurrence_version (
     version serial PRIMARY KEY,
     prev_version integer,
@@ -3958,7 +3959,8 @@ BEGIN
         END IF;
     ELSE
         IF TG_OP <> 'INSERT' THEN
-            UPDATE article_std_room_quantity_version SET version_end = now() WHERE quantity_id = OLD.quantity_id AND version_end = 'infinity'
+            UPDATE article_std_room_quantity_version SET version_end = now()
+            WHERE room_id = OLD.room_id AND quantity_id = OLD.quantity_id AND version_end = 'infinity'
             RETURNING version INTO prev;
             INSERT INTO log_article_std_room_quantity (room_id, article_id, quantity_id, equipment_list_type_id, quantity, action)
             VALUES (OLD.room_id, OLD.article_id, OLD.quantity_id, OLD.equipment_list_type_id, CASE WHEN TG_OP = 'UPDATE' THEN NEW.quantity END, TG_OP);
