@@ -3703,7 +3703,9 @@ LANGUAGE sql STABLE AS $$
 -- 060's IFC readers and writers and the equipment exporters).
 
 -- A zone's type by name, as the VO zone code writes and reads it (Zone.Save, the zone lists); the newer code writes
--- the id, and the trigger fills whichever half a writer left out, as it does for the room maps above.
+-- the id, and the trigger fills whichever half a writer left out, as it does for the room maps above. A zone type or
+-- zone renamed (ZoneType.Save, Zone.Save by name) takes its new name into the rows that name it (the zones, the room
+-- maps, the zones' data-sheet values below).
 ALTER TABLE zone ADD COLUMN zone_type text;
 CREATE FUNCTION zone_fill_type_name_and_id() RETURNS trigger LANGUAGE plpgsql AS $$
 BEGIN
@@ -3711,10 +3713,27 @@ BEGIN
                                     AND NEW.zone_type_id IS NOT DISTINCT FROM OLD.zone_type_id) THEN
         SELECT id INTO NEW.zone_type_id FROM zone_type WHERE name = NEW.zone_type;
     END IF;
-    SELECT name INTO NEW.zone_type FROM zone_type WHERE id = NEW.zone_type_id;
+    IF NEW.zone_type_id IS NOT NULL THEN
+        SELECT name INTO NEW.zone_type FROM zone_type WHERE id = NEW.zone_type_id;
+    END IF;
     RETURN NEW;
 END $$;
 CREATE TRIGGER zone_type_name_and_id BEFORE INSERT OR UPDATE ON zone FOR EACH ROW EXECUTE PROCEDURE zone_fill_type_name_and_id();
+
+CREATE FUNCTION zone_rename() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    IF TG_TABLE_NAME = 'zone_type' THEN
+        UPDATE zone SET zone_type = NEW.name WHERE zone_type_id = NEW.id;
+        UPDATE zone_room_map SET zone_type = NEW.name WHERE zone_type_id = NEW.id;
+        UPDATE zone_std_room_map SET zone_type = NEW.name WHERE zone_type_id = NEW.id;
+        UPDATE rfp_data_zone SET zone_type = NEW.name WHERE zone_type = OLD.name;
+    ELSE
+        UPDATE zone_room_map SET zone = NEW.name WHERE zone_id = NEW.id;
+        UPDATE zone_std_room_map SET zone = NEW.name WHERE zone_id = NEW.id;
+        UPDATE rfp_data_zone SET zone = NEW.name WHERE zone_type = NEW.zone_type AND zone = OLD.name;
+    END IF;
+    RETURN NULL;
+END $$;
 
 -- A zone's data-sheet values (RfpZoneFieldData: keyed by the zone type's and the zone's names), which the rooms and
 -- room templates in the zone show read-only (get_rfp2).
@@ -3730,6 +3749,10 @@ CREATE TABLE rfp_data_zone (
     logical_data boolean,
     html_data text
 );
+CREATE TRIGGER zone_type_rename AFTER UPDATE OF name ON zone_type FOR EACH ROW WHEN (OLD.name IS DISTINCT FROM NEW.name)
+    EXECUTE PROCEDURE zone_rename();
+CREATE TRIGGER zone_rename AFTER UPDATE OF name ON zone FOR EACH ROW WHEN (OLD.name IS DISTINCT FROM NEW.name)
+    EXECUTE PROCEDURE zone_rename();
 
 -- The rooms in a zone, in any project (Zone.Save counts those of other projects before a delete).
 CREATE FUNCTION rooms_in_zone(type_name text, zone_name text) RETURNS SETOF integer LANGUAGE sql STABLE AS $$
