@@ -1807,7 +1807,7 @@ CREATE FUNCTION delete_rfp(room_id integer) RETURNS boolean AS $$
     SELECT true;
 $$ LANGUAGE sql;
 
--- The projects the login lists: every project, in this plain form.
+-- The projects the login lists: every project (user_project_map, below, limits a user's).
 CREATE FUNCTION can_see_this_project(project_id text) RETURNS boolean LANGUAGE sql STABLE AS $$
     SELECT true $$;
 
@@ -4157,7 +4157,7 @@ CREATE FUNCTION check_rule_in_level(level_id integer, rule integer, reverse bool
     SELECT f.* FROM room r, check_rule_in_room(rule, r.id, reverse) f
     WHERE NOT r.deleted AND (r.level = level_id OR r.level IN (SELECT child_id FROM room_function_structure_tree_helper WHERE parent_id = level_id)) $$;
 
--- The projects a user may open (14 galteNix's users window: a user with rows here sees only those projects, a user
+-- The projects a user may open (014 galteNix's users window: a user with rows here sees only those projects, a user
 -- without any sees all), which the login's project list reads through can_see_this_project.
 CREATE TABLE user_project_map (username text, project_id text);
 CREATE OR REPLACE FUNCTION can_see_this_project(project_id text) RETURNS boolean LANGUAGE sql STABLE AS $$
