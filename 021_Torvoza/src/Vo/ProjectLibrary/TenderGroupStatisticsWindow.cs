@@ -12,11 +12,18 @@ namespace Vo.ProjectLibrary
         protected Torvoza.Galtenix.Classes.Project oProject;
 
         /// <summary>
-        /// VO's Init (owner, project) as the tender group tab windows make it.
+        /// VO's Init (owner, project) as the tender group tab windows make it: the columns of Load's query (per
+        /// planned priority and owner, the articles counted planned, in a tender, offered and agreed, the net
+        /// quantity and the planned net price).
         /// </summary>
         public TenderGroupStatisticsWindow(params Vulcan.__Usual[] args) : base(args)
         {
             oProject = (Torvoza.Galtenix.Classes.Project)Vulcan.__Usual.ToObject(args[1]);
+            aListViewColumFields = new Vulcan.__Array(new Vulcan.__Usual[] { "planned_priority", "owner", "count_article", "count_tender_article", "count_offer_article", "count_agreement_article", "net", "net_price" });
+            aListViewColumNames = new Vulcan.__Array(new Vulcan.__Usual[] { Languages.Language.GetLang("LANG_PRIORITY"), Languages.Language.GetLang("LANG_OWNER"), Languages.Language.GetLang("LANG_ARTICLES"), Languages.Language.GetLang("LANG_TENDER"), Languages.Language.GetLang("LANG_OFFERED_ARTICLES"), Languages.Language.GetLang("LANG_AGREEMENT"), Languages.Language.GetLang("LANG_NET"), Languages.Language.GetLang("LANG_NET_PRICE") });
+            aListViewColumWidth = new Vulcan.__Array(new Vulcan.__Usual[] { 10, 15, 10, 10, 10, 10, 10, 12 });
+            aListViewColumType = new Vulcan.__Array(new Vulcan.__Usual[] { "C", "C", "N", "N", "N", "N", "N", "Price" });
+            BuildListView();
         }
 
         /// <summary>
@@ -71,11 +78,17 @@ namespace Vo.ProjectLibrary
         protected Torvoza.Galtenix.Classes.Project oProject;
 
         /// <summary>
-        /// VO's Init (owner, project) as the tender group tab windows make it.
+        /// VO's Init (owner, project) as the tender group tab windows make it: the columns of Load's query, the
+        /// tender group's name first, then the same figures as TenderGroupStatisticsWindow's.
         /// </summary>
         public TenderMainGroupStatisticsWindow(params Vulcan.__Usual[] args) : base(args)
         {
             oProject = (Torvoza.Galtenix.Classes.Project)Vulcan.__Usual.ToObject(args[1]);
+            aListViewColumFields = new Vulcan.__Array(new Vulcan.__Usual[] { "tendergroup_name", "planned_priority", "owner", "count_article", "count_tender_article", "count_offer_article", "count_agreement_article", "net", "net_price" });
+            aListViewColumNames = new Vulcan.__Array(new Vulcan.__Usual[] { Languages.Language.GetLang("LANG_TENDER_GROUP"), Languages.Language.GetLang("LANG_PRIORITY"), Languages.Language.GetLang("LANG_OWNER"), Languages.Language.GetLang("LANG_ARTICLES"), Languages.Language.GetLang("LANG_TENDER"), Languages.Language.GetLang("LANG_OFFERED_ARTICLES"), Languages.Language.GetLang("LANG_AGREEMENT"), Languages.Language.GetLang("LANG_NET"), Languages.Language.GetLang("LANG_NET_PRICE") });
+            aListViewColumWidth = new Vulcan.__Array(new Vulcan.__Usual[] { 20, 10, 15, 10, 10, 10, 10, 10, 12 });
+            aListViewColumType = new Vulcan.__Array(new Vulcan.__Usual[] { "C", "C", "C", "N", "N", "N", "N", "N", "Price" });
+            BuildListView();
         }
 
         public virtual bool Load(Torvoza.Galtenix.Classes.TenderGroup oItem, bool lForce)
