@@ -8,7 +8,14 @@ using Torvoza.Galtenix.Library;
 
 	public class TenderSubgroupMenu : _Menu
 	{
-		public TenderSubgroupMenu(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oProject, nPermissionGroup) as the tender's article and offered-article lists make it for their
+		/// context menu: the menu starts with no subgroup items (RebuildFromArray adds one per subgroup).
+		/// </summary>
+		public TenderSubgroupMenu(params Vulcan.__Usual[] args) : base(args)
+		{
+			aIds = new Vulcan.__Array(new Vulcan.__Usual[0]);
+		}
 		protected Vulcan.__Array aIds;
 		protected int nMenuIDCount;
 	public virtual void RebuildFromArray(Tender oTender)
