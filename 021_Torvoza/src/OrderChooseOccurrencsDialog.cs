@@ -15,7 +15,39 @@ using Resources;
 /// </summary>
 public class OrderChooseOccurrencsDialog : DialogWindow
 {
-	public OrderChooseOccurrencsDialog(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject, oOrder) as OrderAOWin's Add makes it: the owner filter (no restriction, not set or
+	/// one of the project's owners; ListBoxSelect restricts the order's list to it) over the agreement's articles not
+	/// yet ordered (OrderChooseAOWin, ticked to include), the rooms of the one selected below them
+	/// (OrderChooseOIRWin), and the OK and Cancel buttons; the list opens with its first article selected.
+	/// </summary>
+	public OrderChooseOccurrencsDialog(params Vulcan.__Usual[] args) : base(args)
+	{
+		oProject = (Project)__Usual.ToObject(args[1]);
+		oOrder = (Torvoza.Galtenix.Classes.Order)__Usual.ToObject(args[2]);
+		Caption = Language.GetLang("LANG_OCCURRENCES") + " - " + oOrder.Name;
+		int nWidth = (int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(CanvasArea), "Width");
+		int nHeight = (int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(CanvasArea), "Height");
+		__Array aOwners = global::Library.Functions.ArrayMerge(new __Array(new __Usual[] { new __Array(new __Usual[] { Language.GetLang("LANG_NO_RESTRICTION") }), new __Array(new __Usual[] { Language.GetLang("LANG_NOT_SET") }) }), oProject.ArticleOwner);
+		oGEOwner = new GUIElementComboBox(aOwners, __Usual._NIL, __Usual._NIL, __Usual._NIL, false);
+		DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+		oDrawer.Add(Language.GetLang("LANG_OWNER"), oGEOwner);
+		oDrawer.Draw(this, new Point(10, nHeight - 10));
+		oArticleWin = new OrderChooseAOWin(__Usual.op_Implicit(this), args[1], null);
+		oArticleWin.Origin = new Point(0, nHeight / 2);
+		oArticleWin.Size = new Dimension(nWidth, nHeight / 2 - 40);
+		oArticleWin.Show();
+		oOccurrenceWin = new OrderChooseOIRWin(__Usual.op_Implicit(this), args[1]);
+		oOccurrenceWin.Origin = new Point(0, 40);
+		oOccurrenceWin.Size = new Dimension(nWidth, nHeight / 2 - 40);
+		oOccurrenceWin.Show();
+		oBD = new OKCancelButtonDrawer(this);
+		oArticleWin.Load(oOrder, true);
+		if (oArticleWin.ListView.ItemCount > 0)
+		{
+			oArticleWin.ListView.SelectItem(1);
+		}
+	}
 
     protected Project oProject;
 
