@@ -19,7 +19,34 @@ namespace Vo
 	/// </summary>
 	public class AgreementChooseOccurrencesDialog : DialogWindow 
     {
-		public AgreementChooseOccurrencesDialog(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject, oAgreement) as the agreement's article window's Add makes it: the offer's
+		/// articles not yet agreed (AgreementChooseAOWin, ticked to include; OK hands on those ticked) over the rooms of
+		/// the one selected (AgreementChooseOIRWin), and the OK and Cancel buttons; the list opens with its first article
+		/// selected.
+		/// </summary>
+		public AgreementChooseOccurrencesDialog(params Vulcan.__Usual[] args) : base(args)
+		{
+			oProject = (Project)__Usual.ToObject(args[1]);
+			int nWidth = (int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(CanvasArea), "Width");
+			int nHeight = (int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(CanvasArea), "Height");
+			oArticleWin = new AgreementChooseAOWin(__Usual.op_Implicit(this), args[1], null);
+			oArticleWin.Origin = new Point(0, nHeight / 2);
+			oArticleWin.Size = new Dimension(nWidth, nHeight / 2);
+			oArticleWin.Show();
+			oOccurrenceWin = new AgreementChooseOIRWin(__Usual.op_Implicit(this), args[1], null);
+			oOccurrenceWin.AccumulatedWin = oArticleWin;
+			oOccurrenceWin.Origin = new Point(0, 40);
+			oOccurrenceWin.Size = new Dimension(nWidth, nHeight / 2 - 40);
+			oOccurrenceWin.Show();
+			oBD = new OKCancelButtonDrawer(this);
+			oArticleWin.Load((DBItem)__Usual.ToObject(args[2]), true);
+			Caption = oArticleWin.Caption;
+			if (oArticleWin.ListView.ItemCount > 0)
+			{
+				oArticleWin.ListView.SelectItem(1);
+			}
+		}
 
 		
 
