@@ -265,7 +265,22 @@ public class OfferChooseAOWin : PurchaseArticleOccurrenceWindow
 
 public class OfferChooseOccurrencesDialog: DialogWindow
 {
-	public OfferChooseOccurrencesDialog(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject, oOffer) as the offer's article list's Add makes it: the tender's occurrences not
+	/// yet offered (OfferChooseAOWin, all ticked; OK hands on those ticked) and the OK and Cancel buttons.
+	/// </summary>
+	public OfferChooseOccurrencesDialog(params Vulcan.__Usual[] args) : base(args)
+	{
+		this.oProject = (Project)__Usual.ToObject(args[1]);
+		this.oOffer = (Offer)__Usual.ToObject(args[2]);
+		this.oArticleWin = new OfferChooseAOWin(__Usual.op_Implicit(this), args[1], null);
+		this.oArticleWin.Origin = new Vulcan.VO.Point(0, 40);
+		this.oArticleWin.Size = new Vulcan.VO.Dimension((int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Width"), (int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height") - 40);
+		this.oArticleWin.Show();
+		this.oBD = new OKCancelButtonDrawer(this);
+		this.oArticleWin.Load(this.oOffer, true);
+		this.Caption = this.oArticleWin.Caption;
+	}
 
     protected Project oProject;
     protected OfferChooseAOWin oArticleWin;
