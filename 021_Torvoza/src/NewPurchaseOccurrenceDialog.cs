@@ -16,7 +16,37 @@ using VO = global::Vulcan.VO;
 /// </summary>
 public class NewPurchaseOccurrenceDialog : VO.DialogWindow
 {
-	public NewPurchaseOccurrenceDialog(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject, oItem, oOfferedArticle) as the agreement's and addition order's article windows'
+	/// Add make it: the room (its function number, chosen through ChooseRoom), the offered article (its number and
+	/// name, chosen from the offer through ChooseOfferedArticle or made through NewOfferedArticle; the one the caller
+	/// passes, if any, to begin with), the kind's quantities (AddQuantityElements), the owner, and the Ok and Cancel
+	/// buttons.
+	/// </summary>
+	public NewPurchaseOccurrenceDialog(params Vulcan.__Usual[] args) : base(args)
+	{
+		oProject = (Project)Vulcan.__Usual.ToObject(args[1]);
+		oItem = (LevelItem)Vulcan.__Usual.ToObject(args[2]);
+		Caption = Language.GetLang("LANG_NEW") + " - " + oItem.TypeText + ": " + oItem.Label;
+		DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+		GUIElementButton oGERoom = new GUIElementButton("ChooseRoom", 2);
+		oDrawer.Add(Language.GetLang("LANG_ROOM") + ":", oGERoom);
+		oOAContainer = new GUIElementDBItemContainer();
+		GUIElementButton oGEOfferedArticle = new GUIElementButton("ChooseOfferedArticle", 2);
+		oDrawer.Add(Language.GetLang("LANG_OFFERED_ARTICLE") + ":", oOAContainer.bindOnlyRead(Vulcan.__Usual.op_Implicit(oGEOfferedArticle), new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("TENDERARTICLENUMBER")));
+		oDrawer.Add(Language.GetLang("LANG_NAME") + ":", oOAContainer.bindOnlyRead(Vulcan.__Usual.op_Implicit(new GUIElementText()), new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("NAME")));
+		oDrawer.Add("", new GUIElementButton("NewOfferedArticle", 3, Language.GetLang("LANG_NEW")));
+		AddQuantityElements(oDrawer);
+		oGEOwner = new GUIElementComboBox(oProject.ArticleOwner);
+		oDrawer.Add(Language.GetLang("LANG_OWNER") + ":", oGEOwner);
+		oDrawer.Draw(this, new VO.Point(10, VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(CanvasArea), "Height") - 10));
+		oRoomFuncNoSLE = (VO.SingleLineEdit)oGERoom.Control;
+		if (!VulcanRTFuncs.Functions.Empty(args.Length > 3 ? args[3] : Vulcan.__Usual._NIL))
+		{
+			oOAContainer.Item = (OfferedArticle)Vulcan.__Usual.ToObject(args[3]);
+		}
+		new OKCancelButtonDrawer(this);
+	}
     #region Class variables
 
     protected Project oProject;
