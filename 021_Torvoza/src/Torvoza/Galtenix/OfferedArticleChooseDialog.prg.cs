@@ -15,7 +15,22 @@ namespace Torvoza.Galtenix
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class OfferedArticleChooseDialog : Vulcan.VO.DialogWindow
 	{
-		public OfferedArticleChooseDialog(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject, oOffer) as the new-occurrence dialog's ChooseOfferedArticle makes it: the
+		/// offer's offered articles (OfferedArticleListWindow as a dialog's list: no menu, opening nothing) and the OK
+		/// and Cancel buttons; OK takes the one selected.
+		/// </summary>
+		public OfferedArticleChooseDialog(params Vulcan.__Usual[] args) : base(args)
+		{
+			oProject = (Project)__Usual.ToObject(args[1]);
+			oListWin = new OfferedArticleListWindow(__Usual.op_Implicit(this), args[1], true, null);
+			oListWin.Origin = new Point(0, 40);
+			oListWin.Size = new Dimension(IVarGet(__Usual.ToObject(CanvasArea), "Width"), IVarGet(__Usual.ToObject(CanvasArea), "Height") - 40);
+			oListWin.Show();
+			oBD = new OKCancelButtonDrawer(this);
+			oListWin.Load((DBItem)__Usual.ToObject(args[2]), true);
+			Caption = oListWin.Caption;
+		}
 		
 		
 		protected Project oProject
