@@ -13,7 +13,31 @@ using global::Frontend.Controls.WPF;
 /// </summary>
 public class NewOfferedArticleDialog : Vulcan.VO.DialogWindow
 {
-	public NewOfferedArticleDialog(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject, oOfferedArticle) as the new-occurrence dialog and the part-of list make it: the
+	/// planned article (chosen through ChoosePlannedArticle, cleared through ClearChoosePlannedArticle) and the
+	/// offered article's own fields (those the detail page's Paste copies), bound to the article the caller passes,
+	/// and the OK and Cancel buttons; OK writes them to it.
+	/// </summary>
+	public NewOfferedArticleDialog(params Vulcan.__Usual[] args) : base(args)
+	{
+		this.oProject = (Classes.Project)Vulcan.__Usual.ToObject(args[1]);
+		this.Caption = Languages.Language.GetLang("LANG_OFFERED_ARTICLE");
+		this.oContainer = new GUIElementDBItemContainer();
+		DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+		this.oArticleButton = new GUIElementButton("ChoosePlannedArticle", 1);
+		oDrawer.Add(Languages.Language.GetLang("LANG_ARTICLE_NO") + ":", this.oContainer.bindOnlyRead(Vulcan.__Usual.op_Implicit(this.oArticleButton), new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("TENDERARTICLENUMBER")));
+		oDrawer.Add(Languages.Language.GetLang("LANG_SUPPLIER_ARTICLE_NO") + ":", this.oContainer.bind(Vulcan.__Usual.op_Implicit(new GUIElementText()), new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("MODELNO")));
+		oDrawer.Add(Languages.Language.GetLang("LANG_SUPPLIERS_MODEL_NAME") + ":", this.oContainer.bind(Vulcan.__Usual.op_Implicit(new GUIElementText()), new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("NAME")));
+		oDrawer.Add(Languages.Language.GetLang("LANG_MODEL") + ":", this.oContainer.bind(Vulcan.__Usual.op_Implicit(new GUIElementText()), new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("MODELNAME")));
+		oDrawer.Add(Languages.Language.GetLang("LANG_MANUFACTURE") + ":", this.oContainer.bind(Vulcan.__Usual.op_Implicit(new GUIElementText()), new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("FABRICATE")));
+		oDrawer.Add(Languages.Language.GetLang("LANG_UNIT_PRICE") + ":", this.oContainer.bind(Vulcan.__Usual.op_Implicit(new GUIElementNumeric(Vulcan.__Usual._NIL, Vulcan.__Usual._NIL, new Vo.Library.priceFieldSpec())), new Vulcan.__Symbol("VALUE"), new Vulcan.__Symbol("PRICE")));
+		oDrawer.Add(Languages.Language.GetLang("LANG_CURRENCY") + ":", this.oContainer.bind(Vulcan.__Usual.op_Implicit(new GUIElementComboBox(this.oProject.VOAppData.Currencies, 4)), new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("CURRENCY")));
+		oDrawer.Add(Languages.Language.GetLang("LANG_COMMENT") + ":", this.oContainer.bind(Vulcan.__Usual.op_Implicit(new GUIElementMultiLine(new Vulcan.__Array(new Vulcan.__Usual[] { 140, 4 }), 2)), new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("COMMENT")));
+		oDrawer.Draw(this, new Point(10, VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(this.CanvasArea), "Height") - 10));
+		this.oContainer.Item = (Classes.OfferedArticle)Vulcan.__Usual.ToObject(args[2]);
+		new OKCancelButtonDrawer(this);
+	}
 
 	#region Fields....
 	protected Classes.Project oProject;
