@@ -12,7 +12,38 @@ namespace Vo.ProjectLibrary
 {
 	public partial class SimpleSupplierDialog : DBItemDetailWindow
 	{
-		public SimpleSupplierDialog(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject[, oSupplier, lDialog]) as the sent-to list, the supplier chooser and (as
+		/// SupplierDetailWindow) the supplier register's DETAIL page make it: the supplier's fields (those the supplier
+		/// page of an agreement shows), bound to the supplier its callers Load, the name first (FocusChange gives it the
+		/// focus); as a dialog, with the OK and Cancel buttons.
+		/// </summary>
+		public SimpleSupplierDialog(params Vulcan.__Usual[] args) : base(args)
+		{
+			string cPhone = Languages.Language.GetLang("LANG_PHONE");
+			string cFax = Languages.Language.GetLang("LANG_FAX");
+			GUIElementText oGEName = new GUIElementText();
+			DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+			oDrawer.Add(Languages.Language.GetLang("LANG_NAME"), oContainer.bind(__Usual.op_Implicit(oGEName), new __Symbol("TEXTVALUE"), new __Symbol("NAME")));
+			oDrawer.Add(Languages.Language.GetLang("LANG_POSTAL_ADDRESS"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("ADRESS")));
+			oDrawer.Add(Languages.Language.GetLang("LANG_DELIVERY_ADDRESS"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("ADRESS2")));
+			oDrawer.Add(cPhone + "1", oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("PHONE1")));
+			oDrawer.Add(cPhone + "2", oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("PHONE2")));
+			oDrawer.Add(cFax + "1", oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("FAX1")));
+			oDrawer.Add(cFax + "2", oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("FAX2")));
+			oDrawer.Add(Languages.Language.GetLang("LANG_EMAIL"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("EMAIL")));
+			oDrawer.Add(Languages.Language.GetLang("LANG_HOMEPAGE"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("HOMEPAGE")));
+			oDrawer.Add(Languages.Language.GetLang("LANG_ORGANIZATIONNO"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("ORGNO")));
+			oDrawer.Add(Languages.Language.GetLang("LANG_BUSINESSTYPE"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("BUSINESS")));
+			oDrawer.Add(Languages.Language.GetLang("LANG_COUNTRY"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("COUNTRY")));
+			oDrawer.Add(Languages.Language.GetLang("LANG_NOTE"), oContainer.bind(__Usual.op_Implicit(new GUIElementMultiLine()), new __Symbol("TEXTVALUE"), new __Symbol("NOTE")));
+			Draw(__Usual.op_Implicit(oDrawer), new Point(10, CanvasArea.Height - 10));
+			oFirstControl = oGEName.Control;
+			if (args.Length > 3 && IsLogic(args[3]) && (bool)args[3])
+			{
+				new OKCancelButtonDrawer(this);
+			}
+		}
 
 
 		protected Vulcan.VO.Control oFirstControl;

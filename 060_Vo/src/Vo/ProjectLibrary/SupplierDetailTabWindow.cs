@@ -16,7 +16,19 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class SupplierDetailTabWindow : DbItemTabWindow
 	{
-		public SupplierDetailTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject) as SupplierViewWindow makes its detail pane: the supplier's name as heading
+		/// (Load) over the tab control with its DETAIL page (SupplierDetailWindow), empty and disabled until a supplier
+		/// is loaded.
+		/// </summary>
+		public SupplierDetailTabWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			oProject = (Torvoza.Galtenix.Classes.Project)__Usual.ToObject(args[1]);
+			oHeading = new FixedText(this, -1, new Point(4, 10), new Dimension(556, 24), "");
+			oTabControl = new Vo.Library.MyTabControl(this, -1, new Point(0, 40), new Dimension(600, 600));
+			oDetailWin = new SupplierDetailWindow(__Usual.op_Implicit(this), args[1]);
+			oTabControl.AppendTab(new __Symbol("DETAIL"), Languages.Language.GetLang("LANG_DETAILS"), oDetailWin, 0);
+		}
 
 
 		private const int T_NONE = 1;

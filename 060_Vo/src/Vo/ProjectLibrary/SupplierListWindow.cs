@@ -12,7 +12,18 @@ namespace Vo.ProjectLibrary
 {
 	public class SupplierListWindow : DBRecordListWindow
 	{
-		public SupplierListWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject) as SupplierViewWindow makes its list: the view window (its search text filters
+		/// RefreshListView) and one row per supplier with its name, address, phone and e-mail.
+		/// </summary>
+		public SupplierListWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			oViewWindow = (SupplierViewWindow)__Usual.ToObject(args[0]);
+			aListViewColumFields = new __Array(new __Usual[] { "Name", "Adress", "Phone1", "Email" });
+			aListViewColumNames = new __Array(new __Usual[] { Languages.Language.GetLang("LANG_NAME"), Languages.Language.GetLang("LANG_POSTAL_ADDRESS"), Languages.Language.GetLang("LANG_PHONE"), Languages.Language.GetLang("LANG_EMAIL") });
+			aListViewColumWidth = new __Array(new __Usual[] { 25, 25, 12, 20 });
+			BuildListView();
+		}
 
 
 		/// <summary>

@@ -49,7 +49,27 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class SupplierViewWindow : Vo.Library.FixedSplitWindow, IVulcanDialog
 	{
-		public SupplierViewWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject) as the supplier register's starter makes it: the search box in a band of its
+		/// tool bar (Enter sends Search; the list filters on its text), the project's suppliers on the left
+		/// (SupplierListWindow) and the selected one's tabs on the right (SupplierDetailTabWindow).
+		/// </summary>
+		public SupplierViewWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			oProject = (Project)__Usual.ToObject(args[1]);
+			Caption = Languages.Language.GetLang("LANG_SUPPLIERS");
+			Layout = new Vulcan.VO.Dimension(2, 1);
+			ToolBar = new _ToolBar(args[1], 4);
+			oSLE = new OneBandSearchSLE(__Usual.op_Implicit(this), ToolBar, (__Usual)(-1), new Vulcan.VO.Point(255, 4), new Vulcan.VO.Dimension(60, 40));
+			oSLE.SetCueBanner(Languages.Language.GetLang("LANG_F3_BRINGS_YOU_HERE"));
+			oSLE.Show();
+			VulcanRTFuncs.Functions.__InternalSend(ToolBar, "AddBand", new __Usual[] { new __Symbol("SEARCHBAND"), __Usual.op_Implicit(oSLE), (__Usual)(-1), (__Usual)180, (__Usual)20, Languages.Language.GetLang("LANG_SEARCH") });
+			oListWindow = new SupplierListWindow(__Usual.op_Implicit(this), args[1]);
+			SetPaneClient(__Usual.op_Implicit(oListWindow), (__Usual)1);
+			oDetailWindow = new SupplierDetailTabWindow(__Usual.op_Implicit(this), args[1]);
+			SetPaneClient(__Usual.op_Implicit(oDetailWindow), (__Usual)2);
+			oListWindow.RefreshListView();
+		}
 
 		protected SupplierListWindow oListWindow;
 		protected SupplierDetailTabWindow oDetailWindow;
