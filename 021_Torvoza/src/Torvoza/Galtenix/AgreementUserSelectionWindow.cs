@@ -65,7 +65,30 @@ namespace Torvoza.Galtenix
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public partial class OfferedArticleSpesificationWindow : DynamicTabWindow, IVulcanDialog
 	{
-		public OfferedArticleSpesificationWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject, oListWindow, sType) as its starter makes it: above, the offered article's detail
+		/// pane (its Resize keeps it 170 high; with #NOPRICE the one without prices), below, the data sheet's tabs of
+		/// the article type cache (the offered article's data, only the limited data with #NOPRICE), stepping through
+		/// the list window it came from.
+		/// </summary>
+		public OfferedArticleSpesificationWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			this.oProject = (Project)__Usual.ToObject(args[1]);
+			bool lNoPrice = args.Length > 3 && args[3] == (__Usual)new __Symbol("NOPRICE");
+			this.Layout = new Vulcan.VO.Dimension(1, 2);
+			this.oDetailWindow = lNoPrice ? (OfferedArticleDetailBaseWindow)new OfferedArticleSpesificationDetailNoPriceWindow(__Usual.op_Implicit(this), args[1]) : new OfferedArticleSpesificationDetailWindow(__Usual.op_Implicit(this), args[1]);
+			this.SetPaneClient(__Usual.op_Implicit(this.oDetailWindow), 1);
+			this.oFieldDataManager = lNoPrice ? new OfferedArticleFieldDataLimitedManager(this.oProject) : new OfferedArticleFieldDataManager(this.oProject);
+			this.oWindowCache = this.oProject.ArticleTypeWindowCache;
+			this.oTabWindowDrawerProperties = new TabWindowDrawerProperties();
+			this.nPane = 2;
+			this.oTabDialog = new DynamicTabDialog(__Usual.op_Implicit(this), args[1]);
+			this.DrawDynamicTabDialog();
+			if (args.Length > 2 && !Functions.Empty(args[2]))
+			{
+				this.ListWindow = (ListWindowCommon)__Usual.ToObject(args[2]);
+			}
+		}
 
 		protected OfferedArticleDetailBaseWindow oDetailWindow;
 		private System.EventHandler<int> eDialogClosingEvent;
@@ -239,7 +262,23 @@ namespace Torvoza.Galtenix
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class PartOfOfferedArticleListWindow : DBRecordListWindow
 	{
-		public PartOfOfferedArticleListWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject) as OfferedArticleDetailViewWindow makes its part-of pane: one row per offered
+		/// article that is part of the loaded one (its number, supplier's number, name and price) and the menu that adds
+		/// one (AddMenuCommand) and opens the one selected (PropertiesMenuCommand).
+		/// </summary>
+		public PartOfOfferedArticleListWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			this.aListViewColumFields = new __Array(new __Usual[] { "TenderArticleNumber", "ModelNo", "Name", "Price" });
+			this.aListViewColumNames = new __Array(new __Usual[] { Languages.Language.GetLang("LANG_ARTICLE_NO"), Languages.Language.GetLang("LANG_SUPPLIER_ARTICLE_NO"), Languages.Language.GetLang("LANG_NAME"), Languages.Language.GetLang("LANG_UNIT_PRICE") });
+			this.aListViewColumWidth = new __Array(new __Usual[] { 10, 10, 20, 10 });
+			this.aListViewColumType = new __Array(new __Usual[] { "", "", "", "Price" });
+			this.BuildListView();
+			Vo.ProjectLibrary.ContextMenu oMenu = new Vo.ProjectLibrary.ContextMenu(new __Array(), __Usual.op_Implicit(this.oProject), 4, 1);
+			oMenu.AddItem(Languages.Language.GetLang("LANG_ADD"), new __Symbol("ADDMENUCOMMAND"), 1, true);
+			oMenu.AddItem(Languages.Language.GetLang("LANG_PROPERTIES"), new __Symbol("PROPERTIESMENUCOMMAND"), 1, true);
+			this.oListView.ContextMenu = __Usual.op_Implicit(oMenu);
+		}
 
 		protected OfferedArticle oParentArticle;
 
@@ -310,7 +349,24 @@ namespace Torvoza.Galtenix
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class PriceCorrectionListWindow : DBRecordListWindow
 	{
-		public PriceCorrectionListWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject) as OfferedArticleDetailViewWindow makes its price-correction pane: one row per
+		/// price correction of the loaded offered article (its comment, amount and currency, the fields
+		/// EditPriceCorrection edits) and the menu that adds one (AddMenuCommand) and edits the one selected
+		/// (PropertiesMenuCommand).
+		/// </summary>
+		public PriceCorrectionListWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			this.aListViewColumFields = new __Array(new __Usual[] { "Comment", "Value", "Currency" });
+			this.aListViewColumNames = new __Array(new __Usual[] { Languages.Language.GetLang("LANG_COMMENT"), Languages.Language.GetLang("LANG_AMOUNT"), Languages.Language.GetLang("LANG_CURRENCY") });
+			this.aListViewColumWidth = new __Array(new __Usual[] { 20, 10, 6 });
+			this.aListViewColumType = new __Array(new __Usual[] { "", "Price", "" });
+			this.BuildListView();
+			Vo.ProjectLibrary.ContextMenu oMenu = new Vo.ProjectLibrary.ContextMenu(new __Array(), __Usual.op_Implicit(this.oProject), 4, 1);
+			oMenu.AddItem(Languages.Language.GetLang("LANG_ADD"), new __Symbol("ADDMENUCOMMAND"), 1, true);
+			oMenu.AddItem(Languages.Language.GetLang("LANG_PROPERTIES"), new __Symbol("PROPERTIESMENUCOMMAND"), 1, true);
+			this.oListView.ContextMenu = __Usual.op_Implicit(oMenu);
+		}
 
 		protected OfferedArticle oOfferedArticle;
 

@@ -14,7 +14,36 @@ namespace Torvoza.Galtenix
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class OfferedArticleDetailBaseWindow : Vo.ProjectLibrary.DBItemDetailWindow
 	{
-		public OfferedArticleDetailBaseWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject) as the offered article's view and specification windows make their detail pane:
+		/// the tender article's number and name (shown only), the offered article's own fields (those
+		/// OfferedArticleDetailWindow's Paste copies), its manufacturer (chosen and cleared through ChooseManufacturer)
+		/// and the number of the article it is an alternative to (editable only for an alternative, Load), and, unless
+		/// the pane shows no prices, its price and currency and the corrected price (shown only), bound to the item its
+		/// Load gives.
+		/// </summary>
+		public OfferedArticleDetailBaseWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+			oDrawer.Add(Languages.Language.GetLang("LANG_ARTICLE_NO"), oContainer.bindOnlyRead(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("TENDERARTICLENUMBER")));
+			oDrawer.Add(Languages.Language.GetLang("LANG_NAME"), oContainer.bindOnlyRead(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("TENDERARTICLENAME")));
+			oDrawer.Add(Languages.Language.GetLang("LANG_SUPPLIER_ARTICLE_NO"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("MODELNO")));
+			oDrawer.Add(Languages.Language.GetLang("LANG_SUPPLIERS_MODEL_NAME"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("NAME")));
+			oDrawer.Add(Languages.Language.GetLang("LANG_MODEL"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("MODELNAME")));
+			oDrawer.Add(Languages.Language.GetLang("LANG_MANUFACTURE"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("FABRICATE")));
+			oGEManufacturer = new GUIElementButton("ChooseManufacturer", 1);
+			oDrawer.Add(Languages.Language.GetLang("LANG_MANUFACTURER"), oContainer.bindOnlyRead(__Usual.op_Implicit(oGEManufacturer), new __Symbol("TEXTVALUE"), new __Symbol("MANUFACTURERNAME")));
+			oAlternativeTo = new GUIElementText();
+			oDrawer.Add(Languages.Language.GetLang("LANG_ALTERNATIVE_TO_NO"), oContainer.bind(__Usual.op_Implicit(oAlternativeTo), new __Symbol("TEXTVALUE"), new __Symbol("ALTERNATIVETONO")));
+			if (!IsInstanceOf(this, "OFFEREDARTICLESPESIFICATIONDETAILNOPRICEWINDOW"))
+			{
+				oDrawer.Add(Languages.Language.GetLang("LANG_UNIT_PRICE"), oContainer.bind(__Usual.op_Implicit(new GUIElementNumeric(__Usual._NIL, __Usual._NIL, new Vo.Library.priceFieldSpec())), new __Symbol("VALUE"), new __Symbol("PRICE")));
+				oDrawer.Add(Languages.Language.GetLang("LANG_CURRENCY"), oContainer.bind(__Usual.op_Implicit(new GUIElementComboBox(oProject.VOAppData.Currencies, 4)), new __Symbol("TEXTVALUE"), new __Symbol("CURRENCY")));
+				oDrawer.Add(Languages.Language.GetLang("LANG_CORRECTED_UNIT_PRICE"), oContainer.bindOnlyRead(__Usual.op_Implicit(new GUIElementNumeric(__Usual._NIL, __Usual._NIL, new Vo.Library.priceFieldSpec())), new __Symbol("VALUE"), new __Symbol("CORRECTEDPRICE")));
+			}
+			oDrawer.Add(Languages.Language.GetLang("LANG_COMMENT"), oContainer.bind(__Usual.op_Implicit(new GUIElementMultiLine()), new __Symbol("TEXTVALUE"), new __Symbol("COMMENT")));
+			Draw(__Usual.op_Implicit(oDrawer), new Point(10, CanvasArea.Height - 10));
+		}
 
 		
 		

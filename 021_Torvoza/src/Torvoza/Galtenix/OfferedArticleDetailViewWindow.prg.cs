@@ -19,7 +19,26 @@ namespace Torvoza.Galtenix
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class OfferedArticleDetailViewWindow : NextPrevSplitWindow, IVulcanDialog
 	{
-		public OfferedArticleDetailViewWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject, oOfferedArticle) as the offered-article lists' starter makes it: side by side the
+		/// offered article's detail pane (its Resize keeps it 300 wide), its price corrections, its lifetime costs
+		/// (hidden at Show) and the offered articles that are part of it, each loaded with the offered article the
+		/// caller passes (FillDataSavingFirst).
+		/// </summary>
+		public OfferedArticleDetailViewWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			oProject = (Project)__Usual.ToObject(args[1]);
+			Layout = new Dimension(4, 1);
+			oDetailWindow = new OfferedArticleDetailWindow(__Usual.op_Implicit(this), args[1]);
+			SetPaneClient(__Usual.op_Implicit(oDetailWindow), 1);
+			oPriceCorrectionListWindow = new PriceCorrectionListWindow(__Usual.op_Implicit(this), args[1]);
+			SetPaneClient(__Usual.op_Implicit(oPriceCorrectionListWindow), 2);
+			oLifetimeCostListWindow = new LifeTimeCostListWindow(__Usual.op_Implicit(this), args[1]);
+			SetPaneClient(__Usual.op_Implicit(oLifetimeCostListWindow), 3);
+			oSubComponentsListWindow = new PartOfOfferedArticleListWindow(__Usual.op_Implicit(this), args[1]);
+			SetPaneClient(__Usual.op_Implicit(oSubComponentsListWindow), 4);
+			FillDataSavingFirst(args[2]);
+		}
 
 		
 		
