@@ -15,7 +15,18 @@ using static VulcanRTFuncs.Functions;
 /// </summary>
 public class OfferedArticleEvaluationMatrixWindow : DBItemDetailWindow
 {
-	public OfferedArticleEvaluationMatrixWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject, oTenderArticle) as the tender article's offered-articles page's Load makes it: one
+	/// row per criterion of the tender article's evaluation matrix (DrawEvaluationTable), which Load fills with the
+	/// values of the offered article selected.
+	/// </summary>
+	public OfferedArticleEvaluationMatrixWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		CurrentTenderArticle = args[2];
+		aControls = new __Array(new __Usual[0]);
+		aRecords = ((TenderArticle)__Usual.ToObject(args[2])).EvaluationMatrix;
+		DrawEvaluationTable();
+	}
 
 	protected __Array aControls;
 	protected __Array aRecords;

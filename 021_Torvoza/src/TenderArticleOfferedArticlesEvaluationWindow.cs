@@ -13,7 +13,18 @@ using TenderOfferedArticleListWindow = Vo.TenderOfferedArticleListWindow;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class TenderArticleOfferedArticlesEvaluationWindow : PurchaseExportSplitWindow
 {
-	public TenderArticleOfferedArticlesEvaluationWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject) as the tender article's view window makes its OFFEREDARTICLES page: the tender
+	/// article's offered articles (TenderOfferedArticleListWindow) over the evaluation pane of the one selected, which
+	/// Load makes for the article it loads.
+	/// </summary>
+	public TenderArticleOfferedArticlesEvaluationWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		oProject = (Project)__Usual.ToObject(args[1]);
+		Layout = new Vulcan.VO.Dimension(1, 2);
+		oOfferedArticleWindow = new TenderOfferedArticleListWindow(__Usual.op_Implicit(this), args[1], null);
+		SetPaneClient(__Usual.op_Implicit(oOfferedArticleWindow), 1);
+	}
 
 	protected TenderOfferedArticleListWindow oOfferedArticleWindow;
 	protected DBItemDetailWindow oEvaluationWindow;

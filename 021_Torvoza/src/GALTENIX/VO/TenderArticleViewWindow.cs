@@ -21,7 +21,20 @@ namespace galteNix.VO
     /// </summary>
     public class TenderArticleViewWindow : NextPrevSplitWindow, IVulcanDialog
     {
-        public TenderArticleViewWindow(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oOwner, oProject, oTenderArticle) as ArticleManager, its starter and the offered-article list
+        /// make it: the tender article's tab window (the purchase tab window's heading over its DETAILS page and its
+        /// offered articles with their evaluation), loaded with the article the caller passes (FillDataSavingFirst).
+        /// </summary>
+        public TenderArticleViewWindow(params Vulcan.__Usual[] args) : base(args)
+        {
+            oProject = (Project)Vulcan.__Usual.ToObject(args[1]);
+            oTabWindow = new PurchaseTabWindow(__Usual.op_Implicit(this), args[1]);
+            oTabWindow.TabControl.AppendTab(new __Symbol("DETAILS"), Language.GetLang("LANG_DETAILS"), new TenderArticleDetailWindow(__Usual.op_Implicit(oTabWindow), args[1]), 0);
+            oTabWindow.TabControl.AppendTab(new __Symbol("OFFEREDARTICLES"), Language.GetLang("LANG_OFFERED_ARTICLES"), new TenderArticleOfferedArticlesEvaluationWindow(__Usual.op_Implicit(oTabWindow), args[1]), 0);
+            SetPaneClient(__Usual.op_Implicit(oTabWindow), 1);
+            FillDataSavingFirst(args[2]);
+        }
 
         protected PurchaseTabWindow oTabWindow;
 
