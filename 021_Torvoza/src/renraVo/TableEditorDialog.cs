@@ -15,7 +15,33 @@ namespace renraVo{
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public abstract class TableEditorDialog : Vulcan.VO.ModelessDialog
 	{
-		public TableEditorDialog(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject, oItem) as the evaluation-matrix starter makes its subclass: the table's settings
+		/// for the item (InitializeSettings), the list with one column per field (named by the field FillListView reads),
+		/// one button per entry of aButtons beside it (its symbol the method it calls), and the table's rows.
+		/// </summary>
+		public TableEditorDialog(params Vulcan.__Usual[] args) : base(args)
+		{
+			oProject = (Torvoza.Galtenix.Classes.Project)Vulcan.__Usual.ToObject(args[1]);
+			InitializeSettings((Torvoza.Galtenix.Classes.DBItem)Vulcan.__Usual.ToObject(args[2]));
+			int nWidth = (int)VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(CanvasArea), "Width");
+			int nHeight = (int)VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(CanvasArea), "Height");
+			oListView = new VO.ListView(this, -1, new VO.Point(0, 0), new VO.Dimension(nWidth - 130, nHeight));
+			for (int i = 1; i <= (int)VulcanRTFuncs.Functions.ALen(aListViewColumFields); i++)
+			{
+				VO.ListViewColumn oColumn = new VO.ListViewColumn(aListViewColumWidth[i - 1], aListViewColumNames[i - 1]);
+				oColumn.NameSym = VulcanRTFuncs.Functions.String2Symbol((string)aListViewColumFields[i - 1]);
+				oListView.AddColumn(oColumn);
+			}
+			oListView.Show();
+			for (int i = 1; i <= (int)VulcanRTFuncs.Functions.ALen(aButtons); i++)
+			{
+				VO.PushButton oButton = new VO.PushButton(this, -1, new VO.Point(nWidth - 120, nHeight - 30 * i), new VO.Dimension(110, 24));
+				oButton.HyperLabel = new VO.HyperLabel(aButtons.__GetElement(i - 1, 0), aButtons.__GetElement(i - 1, 1));
+				oButton.Show();
+			}
+			RefreshListView();
+		}
 		protected Torvoza.Galtenix.Classes.Project oProject ;
 		
 		protected Vulcan.VO.ListView oListView;
