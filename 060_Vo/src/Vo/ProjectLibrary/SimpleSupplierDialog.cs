@@ -20,11 +20,26 @@ namespace Vo.ProjectLibrary
 		/// </summary>
 		public SimpleSupplierDialog(params Vulcan.__Usual[] args) : base(args)
 		{
+			DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+			GUIElementText oGEName = AddSupplierFields(oDrawer, oContainer);
+			Draw(__Usual.op_Implicit(oDrawer), new Point(10, CanvasArea.Height - 10));
+			oFirstControl = oGEName.Control;
+			if (args.Length > 3 && IsLogic(args[3]) && (bool)args[3])
+			{
+				new OKCancelButtonDrawer(this);
+			}
+		}
+
+		/// <summary>
+		/// Adds the supplier's fields, bound in oContainer, to oDrawer (as this dialog and the agreement's supplier page
+		/// show them) and returns the name's element, the first.
+		/// </summary>
+		public static GUIElementText AddSupplierFields(DynamicGUIDrawer oDrawer, GUIElementDBItemContainer oContainer)
+		{
+			GUIElementText oGEName;
 			string cPhone = Languages.Language.GetLang("LANG_PHONE");
 			string cFax = Languages.Language.GetLang("LANG_FAX");
-			GUIElementText oGEName = new GUIElementText();
-			DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
-			oDrawer.Add(Languages.Language.GetLang("LANG_NAME"), oContainer.bind(__Usual.op_Implicit(oGEName), new __Symbol("TEXTVALUE"), new __Symbol("NAME")));
+			oDrawer.Add(Languages.Language.GetLang("LANG_NAME"), oContainer.bind(__Usual.op_Implicit(oGEName = new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("NAME")));
 			oDrawer.Add(Languages.Language.GetLang("LANG_POSTAL_ADDRESS"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("ADRESS")));
 			oDrawer.Add(Languages.Language.GetLang("LANG_DELIVERY_ADDRESS"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("ADRESS2")));
 			oDrawer.Add(cPhone + "1", oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("PHONE1")));
@@ -37,14 +52,8 @@ namespace Vo.ProjectLibrary
 			oDrawer.Add(Languages.Language.GetLang("LANG_BUSINESSTYPE"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("BUSINESS")));
 			oDrawer.Add(Languages.Language.GetLang("LANG_COUNTRY"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("COUNTRY")));
 			oDrawer.Add(Languages.Language.GetLang("LANG_NOTE"), oContainer.bind(__Usual.op_Implicit(new GUIElementMultiLine()), new __Symbol("TEXTVALUE"), new __Symbol("NOTE")));
-			Draw(__Usual.op_Implicit(oDrawer), new Point(10, CanvasArea.Height - 10));
-			oFirstControl = oGEName.Control;
-			if (args.Length > 3 && IsLogic(args[3]) && (bool)args[3])
-			{
-				new OKCancelButtonDrawer(this);
-			}
+			return oGEName;
 		}
-
 
 		protected Vulcan.VO.Control oFirstControl;
 		#region METHODS

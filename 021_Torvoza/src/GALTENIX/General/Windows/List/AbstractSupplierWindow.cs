@@ -20,23 +20,10 @@ namespace Galtenix.General.Windows.List
 		/// </summary>
 		public AbstractSupplierWindow(params Vulcan.__Usual[] args) : base(args)
 		{
-			string cPhone = Languages.Language.GetLang("LANG_PHONE");
 			string cFax = Languages.Language.GetLang("LANG_FAX");
 			oContactContainer = new GUIElementDBItemContainer();
 			DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
-			oDrawer.Add(Languages.Language.GetLang("LANG_NAME"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("NAME")));
-			oDrawer.Add(Languages.Language.GetLang("LANG_POSTAL_ADDRESS"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("ADRESS")));
-			oDrawer.Add(Languages.Language.GetLang("LANG_DELIVERY_ADDRESS"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("ADRESS2")));
-			oDrawer.Add(cPhone + "1", oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("PHONE1")));
-			oDrawer.Add(cPhone + "2", oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("PHONE2")));
-			oDrawer.Add(cFax + "1", oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("FAX1")));
-			oDrawer.Add(cFax + "2", oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("FAX2")));
-			oDrawer.Add(Languages.Language.GetLang("LANG_EMAIL"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("EMAIL")));
-			oDrawer.Add(Languages.Language.GetLang("LANG_HOMEPAGE"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("HOMEPAGE")));
-			oDrawer.Add(Languages.Language.GetLang("LANG_ORGANIZATIONNO"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("ORGNO")));
-			oDrawer.Add(Languages.Language.GetLang("LANG_BUSINESSTYPE"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("BUSINESS")));
-			oDrawer.Add(Languages.Language.GetLang("LANG_COUNTRY"), oContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("COUNTRY")));
-			oDrawer.Add(Languages.Language.GetLang("LANG_NOTE"), oContainer.bind(__Usual.op_Implicit(new GUIElementMultiLine()), new __Symbol("TEXTVALUE"), new __Symbol("NOTE")));
+			SimpleSupplierDialog.AddSupplierFields(oDrawer, oContainer);
 			BoundingBox oBB = (BoundingBox)__Usual.ToObject(Draw(__Usual.op_Implicit(oDrawer), new Point(10, CanvasArea.Height - 10)));
 			oDrawer = new DynamicGUIDrawer();
 			oDrawer.Add(Languages.Language.GetLang("LANG_FIRSTNAME"), oContactContainer.bind(__Usual.op_Implicit(new GUIElementText()), new __Symbol("TEXTVALUE"), new __Symbol("FIRSTNAME")));
