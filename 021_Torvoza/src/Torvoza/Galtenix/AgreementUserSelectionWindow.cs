@@ -73,16 +73,13 @@ namespace Torvoza.Galtenix
 		/// </summary>
 		public OfferedArticleSpesificationWindow(params Vulcan.__Usual[] args) : base(args)
 		{
-			this.oProject = (Project)__Usual.ToObject(args[1]);
 			bool lNoPrice = args.Length > 3 && args[3] == (__Usual)new __Symbol("NOPRICE");
 			this.Layout = new Vulcan.VO.Dimension(1, 2);
 			this.oDetailWindow = lNoPrice ? (OfferedArticleDetailBaseWindow)new OfferedArticleSpesificationDetailNoPriceWindow(__Usual.op_Implicit(this), args[1]) : new OfferedArticleSpesificationDetailWindow(__Usual.op_Implicit(this), args[1]);
 			this.SetPaneClient(__Usual.op_Implicit(this.oDetailWindow), 1);
 			this.oFieldDataManager = lNoPrice ? new OfferedArticleFieldDataLimitedManager(this.oProject) : new OfferedArticleFieldDataManager(this.oProject);
 			this.oWindowCache = this.oProject.ArticleTypeWindowCache;
-			this.oTabWindowDrawerProperties = new TabWindowDrawerProperties();
 			this.nPane = 2;
-			this.oTabDialog = new DynamicTabDialog(__Usual.op_Implicit(this), args[1]);
 			this.DrawDynamicTabDialog();
 			if (args.Length > 2 && !Functions.Empty(args[2]))
 			{
