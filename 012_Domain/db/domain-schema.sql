@@ -3363,8 +3363,8 @@ CREATE FUNCTION generate_lifetimecost(offered_article integer, years integer) RE
 -- callers' "to tender"); sub_article_parent_id is the item of the occurrence's parent occurrence, and
 -- original_article_id is NULL, as no table records an item swapped for another. 'room-with-moved' (Room's purchase
 -- summary) takes the occurrences of a room as planned, agreed, ordered or addition ordered room, and gives those
--- rooms (was_planned_room is NULL, as no table records a former planned room); planned_quantity_net is the planned
--- net quantity, NULL for an occurrence made in an agreement or addition order. The form with an item list (Room,
+-- rooms (was_planned_room is NULL, as no table records a former planned room); planned_quantity_net and _gross are the
+-- planned net and gross quantity, NULL for an occurrence made in an agreement or addition order. The form with an item list (Room,
 -- AbstractRoom) keeps the occurrences of that list.
 CREATE TYPE purchase_occurrence_row AS (id integer, occurrence_id integer, room_id integer, article_id integer, quantity_id integer, equipment_list_type_id integer,
                owner text, tender_id integer, agreement_id integer, offered_article_id integer, gross_quantity integer, existing_quantity integer,
@@ -3373,7 +3373,7 @@ CREATE TYPE purchase_occurrence_row AS (id integer, occurrence_id integer, room_
                order_count integer, consignation_count integer, individual_count integer, planned_gross_price numeric,
                planned_net_price numeric, planned_priority text, sub_article_parent_id integer, original_article_id integer,
                planned_room integer, was_planned_room integer, agreement_room integer, ordered_room integer, addition_order_room integer,
-               planned_quantity_net integer);
+               planned_quantity_net integer, planned_quantity_gross integer);
 CREATE FUNCTION purchase_occurrence(kind text, item integer, project text) RETURNS SETOF purchase_occurrence_row LANGUAGE sql STABLE AS $$
     SELECT o.occurrence_id, CASE WHEN o.tender_id IS NOT NULL THEN o.occurrence_id END, o.room_id, o.article_id, o.quantity_id, o.equipment_list_type_id, COALESCE(ao.owner, o.tender_owner, o.owner),
            o.tender_id, ao.agreement_id, COALESCE(ao.offered_article_id, ad.offered_article_id), o.quantity, o.existing_quantity,
@@ -3386,7 +3386,7 @@ CREATE FUNCTION purchase_occurrence(kind text, item integer, project text) RETUR
            o.quantity * ta.price, (COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0)) * ta.price, o.priority,
            (SELECT p.article_id FROM occurrence p WHERE p.occurrence_id = o.parent_occurrence_id), NULL::integer,
            o.room_id, NULL::integer, ao.room_id, (SELECT min(oo.room_id) FROM order_occurrence oo WHERE oo.occurrence_id = o.occurrence_id), ad.room_id,
-           o.quantity - COALESCE(o.existing_quantity, 0)
+           o.quantity - COALESCE(o.existing_quantity, 0), o.quantity
     FROM (SELECT occurrence_id, project_id, room_id, article_id, quantity_id, equipment_list_type_id, owner, tender_owner, tender_id, quantity,
                  existing_quantity, tender_quantity, tender_quantity_option, priority, parent_occurrence_id FROM occurrence
           UNION ALL SELECT occurrence_id, project_id, room_id, article_id, NULL, NULL, owner, NULL, tender_id, NULL, NULL, NULL, NULL, NULL, NULL

@@ -59,6 +59,17 @@ namespace Galtenix.Tests.Vulcan
                "INSERT INTO article_sub_article (parent_id, sub_id, quantity) VALUES (61, 60, 2);");
         }
 
+        [Fact]
+        public void A_rooms_purchase_summary_gives_its_planned_gross_and_net_quantity()
+        {
+            WithDatabase(vo =>
+            {
+                // Room.PurhcaseSummaryOccurrence; PurchaseSummaryOccurrence.Load reads both for an occurrence planned in the room.
+                var planned = Rows(vo, Sql("Room", "PurhcaseSummaryOccurrence", "SELECT occurrence_id"), 50, "P1").Single(r => (int)r["id"] == 82);
+                Assert.Equal((50, 3, 2), ((int)planned["planned_room"], (int)planned["planned_quantity_gross"], (int)planned["planned_quantity_net"]));
+            }, "INSERT INTO occurrence (occurrence_id, quantity_id, project_id, room_id, article_id, quantity, existing_quantity) VALUES (82, 500, 'P1', 50, 60, 3, 1);");
+        }
+
         private static void WithDatabase(System.Action<Torvoza.Galtenix.SQL.cSQLConnection> test, string rows) =>
             WithConnection("vo_item_", VoPurchaseViewTests.Seed + rows, (connection, _) => test(connection));
     }
