@@ -3798,11 +3798,11 @@ CREATE TABLE excel_export_configuration (
 );
 
 -- An agreement's offered articles (an offered article is in an agreement when occurrences were agreed on it), with
--- the agreement's number and the supplier's and manufacturer's names (ArticleManager opens it; the Excel export
+-- the agreement's number and name and the supplier's and manufacturer's names (ArticleManager opens it; the Excel export
 -- joins it by offered article and agreement). The offered articles as the room lists show them whatever the user's
 -- tender rights: the callers read only the columns below, so the plainest reading leaves out price and evaluation.
 CREATE VIEW agreement_article AS
-SELECT DISTINCT ao.agreement_id, ag.no AS agreement_no, oa.*, s.name AS supplier_name, m.name AS manufacturer_name
+SELECT DISTINCT ao.agreement_id, ag.no AS agreement_no, ag.name AS agreement_name, oa.*, s.name AS supplier_name, m.name AS manufacturer_name
 FROM agreement_occurrence ao JOIN agreement ag ON ag.agreement_id = ao.agreement_id
 JOIN offered_article oa ON oa.offered_article_id = ao.offered_article_id
 LEFT JOIN supplier s ON s.supplier_id = oa.supplier_id LEFT JOIN supplier m ON m.supplier_id = oa.manufacturer_id;
