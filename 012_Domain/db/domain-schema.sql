@@ -1849,9 +1849,11 @@ CREATE FUNCTION copy_article(from_article_id integer) RETURNS integer AS $$
 DECLARE new_id integer;
 BEGIN
     INSERT INTO article (article_permission, no, name, bim_id, price, price_date, price_comment, price_reference, bip, to_be_drawn,
-                         spesification_note, run_no, classification_number, responsibility, budget_group, created_by, nkkn_group, parent_id, tender_id, level_id)
+                         spesification_note, run_no, classification_number, responsibility, budget_group, created_by, nkkn_group, parent_id, tender_id, level_id,
+                         ns3420_code, ns3420_text, ns3420_revision, ns3420_sub_text, ns3420_runno)
     SELECT article_permission, no, name, bim_id, price, price_date, price_comment, price_reference, bip, to_be_drawn,
-           spesification_note, run_no, classification_number, responsibility, budget_group, current_user, nkkn_group, parent_id, tender_id, level_id
+           spesification_note, run_no, classification_number, responsibility, budget_group, current_user, nkkn_group, parent_id, tender_id, level_id,
+           ns3420_code, ns3420_text, ns3420_revision, ns3420_sub_text, ns3420_runno
     FROM article WHERE article_id = from_article_id
     RETURNING article_id INTO new_id;
     PERFORM copy_article_spec(from_article_id, new_id);
