@@ -3836,7 +3836,8 @@ CREATE FUNCTION articles_below_tender_group(group_id integer) RETURNS SETOF reco
     SELECT article_id FROM article WHERE tender_id = group_id
         OR tender_id IN (SELECT child_id FROM article_tender_structure_tree_helper WHERE parent_id = group_id) $$;
 
--- An item's own value of a field removed, so that its parent item's value stands again (ArticleFieldData.Revert).
+-- An item's own value of a field removed (ArticleFieldData.Revert). A guess at what the parent's value standing again means:
+-- nothing here copies a parent item's values down to its sub-items (no row sets inherited_from), so the field reads empty.
 CREATE FUNCTION delete_overwritten_article_data(item integer, flag text, grp text, element text, field text) RETURNS boolean AS $$
     DELETE FROM article_data WHERE article_id = item AND flag_no = flag AND group_no = grp AND group_element_no = element AND field_no = field;
     SELECT true $$ LANGUAGE sql;
