@@ -1857,9 +1857,11 @@ CREATE FUNCTION copy_article(from_article_id integer) RETURNS integer AS $$
 DECLARE new_id integer;
 BEGIN
     INSERT INTO article (article_permission, no, name, bim_id, price, price_date, price_comment, price_reference, bip, to_be_drawn,
-                         spesification_note, run_no, classification_number, responsibility, budget_group, created_by, nkkn_group, parent_id, tender_id, level_id)
+                         spesification_note, run_no, classification_number, responsibility, budget_group, created_by, nkkn_group, parent_id, tender_id, level_id,
+                         ns3420_code, ns3420_text, ns3420_revision, ns3420_sub_text, ns3420_runno)
     SELECT article_permission, no, name, bim_id, price, price_date, price_comment, price_reference, bip, to_be_drawn,
-           spesification_note, run_no, classification_number, responsibility, budget_group, current_user, nkkn_group, parent_id, tender_id, level_id
+           spesification_note, run_no, classification_number, responsibility, budget_group, current_user, nkkn_group, parent_id, tender_id, level_id,
+           ns3420_code, ns3420_text, ns3420_revision, ns3420_sub_text, ns3420_runno
     FROM article WHERE article_id = from_article_id
     RETURNING article_id INTO new_id;
     PERFORM copy_article_spec(from_article_id, new_id);
@@ -3373,8 +3375,8 @@ CREATE FUNCTION generate_lifetimecost(offered_article integer, years integer) RE
 -- callers' "to tender"); sub_article_parent_id is the item of the occurrence's parent occurrence, and
 -- original_article_id is NULL, as no table records an item swapped for another. 'room-with-moved' (Room's purchase
 -- summary) takes the occurrences of a room as planned, agreed, ordered or addition ordered room, and gives those
--- rooms (was_planned_room is NULL, as no table records a former planned room); planned_quantity_net is the planned
--- net quantity, NULL for an occurrence made in an agreement or addition order. The form with an item list (Room,
+-- rooms (was_planned_room is NULL, as no table records a former planned room); planned_quantity_net and _gross are the
+-- planned net and gross quantity, NULL for an occurrence made in an agreement or addition order. The form with an item list (Room,
 -- AbstractRoom) keeps the occurrences of that list.
 CREATE TYPE purchase_occurrence_row AS (id integer, occurrence_id integer, room_id integer, article_id integer, quantity_id integer, equipment_list_type_id integer,
                owner text, tender_id integer, agreement_id integer, offered_article_id integer, gross_quantity integer, existing_quantity integer,
@@ -3383,7 +3385,7 @@ CREATE TYPE purchase_occurrence_row AS (id integer, occurrence_id integer, room_
                order_count integer, consignation_count integer, individual_count integer, planned_gross_price numeric,
                planned_net_price numeric, planned_priority text, sub_article_parent_id integer, original_article_id integer,
                planned_room integer, was_planned_room integer, agreement_room integer, ordered_room integer, addition_order_room integer,
-               planned_quantity_net integer);
+               planned_quantity_net integer, planned_quantity_gross integer);
 CREATE FUNCTION purchase_occurrence(kind text, item integer, project text) RETURNS SETOF purchase_occurrence_row LANGUAGE sql STABLE AS $$
     SELECT o.occurrence_id, CASE WHEN o.tender_id IS NOT NULL THEN o.occurrence_id END, o.room_id, o.article_id, o.quantity_id, o.equipment_list_type_id, COALESCE(ao.owner, o.tender_owner, o.owner),
            o.tender_id, ao.agreement_id, COALESCE(ao.offered_article_id, ad.offered_article_id), o.quantity, o.existing_quantity,
@@ -3396,7 +3398,7 @@ CREATE FUNCTION purchase_occurrence(kind text, item integer, project text) RETUR
            o.quantity * ta.price, (COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0)) * ta.price, o.priority,
            (SELECT p.article_id FROM occurrence p WHERE p.occurrence_id = o.parent_occurrence_id), NULL::integer,
            o.room_id, NULL::integer, ao.room_id, (SELECT min(oo.room_id) FROM order_occurrence oo WHERE oo.occurrence_id = o.occurrence_id), ad.room_id,
-           o.quantity - COALESCE(o.existing_quantity, 0)
+           o.quantity - COALESCE(o.existing_quantity, 0), o.quantity
     FROM (SELECT occurrence_id, project_id, room_id, article_id, quantity_id, equipment_list_type_id, owner, tender_owner, tender_id, quantity,
                  existing_quantity, tender_quantity, tender_quantity_option, priority, parent_occurrence_id FROM occurrence
           UNION ALL SELECT occurrence_id, project_id, room_id, article_id, NULL, NULL, owner, NULL, tender_id, NULL, NULL, NULL, NULL, NULL, NULL
@@ -3808,11 +3810,11 @@ CREATE TABLE excel_export_configuration (
 );
 
 -- An agreement's offered articles (an offered article is in an agreement when occurrences were agreed on it), with
--- the agreement's number and the supplier's and manufacturer's names (ArticleManager opens it; the Excel export
+-- the agreement's number and name and the supplier's and manufacturer's names (ArticleManager opens it; the Excel export
 -- joins it by offered article and agreement). The offered articles as the room lists show them whatever the user's
 -- tender rights: the callers read only the columns below, so the plainest reading leaves out price and evaluation.
 CREATE VIEW agreement_article AS
-SELECT DISTINCT ao.agreement_id, ag.no AS agreement_no, oa.*, s.name AS supplier_name, m.name AS manufacturer_name
+SELECT DISTINCT ao.agreement_id, ag.no AS agreement_no, ag.name AS agreement_name, oa.*, s.name AS supplier_name, m.name AS manufacturer_name
 FROM agreement_occurrence ao JOIN agreement ag ON ag.agreement_id = ao.agreement_id
 JOIN offered_article oa ON oa.offered_article_id = ao.offered_article_id
 LEFT JOIN supplier s ON s.supplier_id = oa.supplier_id LEFT JOIN supplier m ON m.supplier_id = oa.manufacturer_id;
@@ -3844,7 +3846,8 @@ CREATE FUNCTION articles_below_tender_group(group_id integer) RETURNS SETOF reco
     SELECT article_id FROM article WHERE tender_id = group_id
         OR tender_id IN (SELECT child_id FROM article_tender_structure_tree_helper WHERE parent_id = group_id) $$;
 
--- An item's own value of a field removed, so that its parent item's value stands again (ArticleFieldData.Revert).
+-- An item's own value of a field removed (ArticleFieldData.Revert). A guess at what the parent's value standing again means:
+-- nothing here copies a parent item's values down to its sub-items (no row sets inherited_from), so the field reads empty.
 CREATE FUNCTION delete_overwritten_article_data(item integer, flag text, grp text, element text, field text) RETURNS boolean AS $$
     DELETE FROM article_data WHERE article_id = item AND flag_no = flag AND group_no = grp AND group_element_no = element AND field_no = field;
     SELECT true $$ LANGUAGE sql;
