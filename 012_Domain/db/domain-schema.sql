@@ -1071,6 +1071,18 @@ CREATE TABLE report (
     design_template bytea
 );
 
+-- The built-in Word and other exports the report tree lists beside the reports (ReportTreeWindow, _Export.Load; type
+-- WORDML goes under Word, the rest under other exports), read only.
+CREATE TABLE export (
+    id serial PRIMARY KEY,
+    name text,
+    type text,
+    module text,
+    flag_no text,
+    uri text,
+    description text
+);
+
 CREATE TABLE article_responsibility (
     responsibility text,
     name text

@@ -71,7 +71,8 @@ namespace Galtenix.Tests.Vulcan
                 "INSERT INTO report_level (level_id, name, parent, built_in) VALUES (1, 'Rooms', NULL, true);" +
                 "INSERT INTO report (report_id, name, module, parent, built_in, shared, created_by) VALUES " +
                 "(1, 'Room list', 'room', 1, true, false, 'admin'), (2, 'My rooms', 'room', NULL, false, false, current_user), " +
-                "(3, 'Their rooms', 'room', NULL, false, false, 'someone'), (4, 'Orders', 'purchase', 1, true, false, 'admin');", (vo, _) =>
+                "(3, 'Their rooms', 'room', NULL, false, false, 'someone'), (4, 'Orders', 'purchase', 1, true, false, 'admin');" +
+                "INSERT INTO export (name, type, module) VALUES ('Room sheet', 'WORDML', 'room'), ('Order list', 'CSV', 'purchase');", (vo, _) =>
             {
                 // ReportTreeWindow.BuildReportTreeView, as the report view window's Init has it build its tree: the levels,
                 // then the reports of the modules the user's rights allow (here only rooms), built in, shared or his own.
@@ -79,6 +80,8 @@ namespace Galtenix.Tests.Vulcan
                 Assert.Equal("Rooms", (string)Rows(vo, texts.Single(t => t.StartsWith("SELECT * FROM report_level")), "P1").Single()["name"]);
                 var sql = texts.Single(t => t.StartsWith("SELECT report_id")) + "WHERE (module = 'room')" + texts.Single(t => t.StartsWith(" AND (built_in")) + " ORDER BY parent, name";
                 Assert.Equal(new[] { "Room list", "My rooms" }, Rows(vo, sql).Select(r => (string)r["name"]));
+                // The built-in Word and other exports of the same modules.
+                Assert.Equal("Room sheet", (string)Rows(vo, texts.Single(t => t == "SELECT * FROM export ") + "WHERE (module = 'room') ORDER BY type, name").Single()["name"]);
             });
         }
     }
