@@ -11,7 +11,24 @@ using Array = Vulcan.__Array;
 using usual = Vulcan.__Usual;
 
 public class StandardRoomSelectorDialog : ListSelectorDialog {
-	public StandardRoomSelectorDialog(params Vulcan.__Usual[] args) : base(args) { }
+    /// <summary>
+    /// VO's Init(oOwner, oProject, lShowAll, lShowStandardRooms, oEquipmentListTypes, lShowRFPTemplates,
+    /// lShowRoomSurfaceTreatmentTemplates), as RoomManager and the report options make it: the kinds of standard
+    /// rooms the radio group offers (NIL for the equipment list types offers no equipment templates), then the
+    /// list's columns, the radio group and the rows of the selected kind (ConfigureDialog).
+    /// </summary>
+	public StandardRoomSelectorDialog(params Vulcan.__Usual[] args) : base(args) {
+        this.oProject = (Project)usual.ToObject(args[1]);
+        this.lShowAll = args[2];
+        this.lShowStandardRooms = args[3];
+        this.oEquipmentListTypes = usual.ToObject(args[4]) as IList<EquipmentListType>;
+        this.lShowRFPTemplates = args[5];
+        this.lShowRoomSurfaceTreatmentTemplates = args[6];
+        // The equipment buttons' values start past the fixed kinds' 1-4 (all, standard rooms, RFP and surface
+        // templates), so that FillListView tells them apart.
+        this.EQUIPMENT_TEMPLATE_BASE = 5;
+        this.ConfigureDialog();
+    }
 
     private int EQUIPMENT_TEMPLATE_BASE;
     protected VO.RadioButtonGroup oRB;
