@@ -21,6 +21,14 @@ namespace Torvoza.Galtenix
         public RuleRunWindow(params Vulcan.__Usual[] args) : base(args)
         {
             oProject = args.Length > 1 ? Vulcan.__Usual.ToObject(args[1]) as Torvoza.Galtenix.Classes.Project : null;
+            // The columns of what check_rules_in_room2 and check_rule_in_level return, as the rule check's WPF list
+            // shows them (room, RFP field and value, article, article field and value); the room and article ids
+            // stay hidden (the context menu's EDITRFP, EDITARTICLE and EDITEQUIPMENTINROOM read them).
+            aListViewColumFields = new __Array(new __Usual[] { "room_func_no", "room_name", "rfp_field", "rfp_value", "article_func_no", "article_name", "article_field", "article_value", "room_id", "article_id" });
+            aListViewColumNames = new __Array(new __Usual[] { Language.Language.GetLang("LANG_ROOM"), Language.Language.GetLang("LANG_NAME"), Language.Language.GetLang("LANG_RFP_FIELD"), Language.Language.GetLang("LANG_VALUE"), Language.Language.GetLang("LANG_ARTICLE"), Language.Language.GetLang("LANG_NAME"), Language.Language.GetLang("LANG_ARTICLE_FIELD"), Language.Language.GetLang("LANG_VALUE"), "", "" });
+            aListViewColumWidth = new __Array(new __Usual[] { 10, 15, 25, 10, 10, 15, 25, 10, 0, 0 });
+            aListViewColumType = new __Array(new __Usual[] { "C", "C", "C", "C", "C", "C", "C", "C", "N", "N" });
+            BuildListView();
         }
 
         protected Torvoza.Galtenix.Classes.Project oProject;
