@@ -14,11 +14,21 @@ namespace Torvoza.Galtenix.Classes;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class IntegrityRuleListWindow : ListWindow, global::Desktop.Common.Dialogs.Legacy.IVulcanDialog
 {
-	/// <summary>(owner, project), as IntegrityRuleListWindowStarter and ProjectWindow open it.</summary>
+	/// <summary>
+	/// (owner, project), as IntegrityRuleListWindowStarter and ProjectWindow open it: one row per rule of
+	/// RefreshListView's query (the RFP field, operator, article field, countdown and severity; the rule id hidden,
+	/// Properties and Remove read it), filled as it opens.
+	/// </summary>
 	public IntegrityRuleListWindow(params Vulcan.__Usual[] args) : base(args) {
 		if (args != null && args.Length > 1) {
 			oProject = (Project)__Usual.ToObject(args[1]);
 		}
+		aListViewColumFields = new __Array(new __Usual[] { "rfp_field", "operator", "article_field", "lang_count_down", "severity", "id" });
+		aListViewColumNames = new __Array(new __Usual[] { Torvoza.Galtenix.Language.Language.GetLang("LANG_RFP_FIELD"), Torvoza.Galtenix.Language.Language.GetLang("LANG_OPERATOR"), Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLE_FIELD"), Torvoza.Galtenix.Language.Language.GetLang("LANG_COUNTDOWN"), Torvoza.Galtenix.Language.Language.GetLang("LANG_SEVERITY"), "" });
+		aListViewColumWidth = new __Array(new __Usual[] { 30, 8, 30, 10, 8, 0 });
+		aListViewColumType = new __Array(new __Usual[] { "C", "C", "C", "C", "N", "N" });
+		BuildListView();
+		RefreshListView();
 	}
 
     protected Project oProject;
