@@ -17,11 +17,56 @@ using static VulcanRTFuncs.Functions;
 
 [StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class IntegretyRuleEditWindow : DataWindow {
-	/// <summary>(owner, project), as IntegrityRuleListWindow.Add opens it; the project is the one the rules are saved in.</summary>
+	/// <summary>
+	/// (owner, project), as IntegrityRuleListWindow.Add opens it; the project is the one the rules are saved in. VO's
+	/// designer Init: the RFP and article field trees in their group boxes (a double click chooses the field:
+	/// RFPFieldChoosen, ArticleFieldChoosen), the chosen fields' names, the operator box, countdown tick box and
+	/// severity box (1 to 3, PB_Ok takes its number), the rule texts both ways, and Clear, Cancel and OK; PostInit
+	/// labels them and disables what the chosen fields don't yet allow. The owner is told RULECHANGED after a save
+	/// where it has that method.
+	/// </summary>
 	public IntegretyRuleEditWindow(params Vulcan.__Usual[] args) : base(args) {
 		if (args != null && args.Length > 1) {
 			oProject = (Project)__Usual.ToObject(args[1]);
 		}
+		oNotifyWin = args[0];
+		Size = new Dimension(620, 520);
+		oDCGB_RFP = new GroupBox(this, 100, new Vulcan.VO.Point(10, 10), new Dimension(290, 260), "");
+		oRFPTreeWindow = new RFPFieldTreeWindowBoolAndNumAndRadio(this, oProject, new Vulcan.VO.Point(20, 30), new Dimension(270, 230));
+		oDCGB_ARTICLE = new GroupBox(this, 101, new Vulcan.VO.Point(310, 10), new Dimension(290, 260), "");
+		oAritcleTreeWindow = new ArticleFieldTreeWindowBoolAndNumAndRadio(this, oProject, new Vulcan.VO.Point(320, 30), new Dimension(270, 230));
+		oDCL_rfp_field = new FixedText(this, 102, new Vulcan.VO.Point(10, 280), new Dimension(100, 20), "");
+		oDCF_rfp_field = new SingleLineEdit(this, 103, new Vulcan.VO.Point(110, 280), new Dimension(190, 20));
+		oDCF_rfp_field.HyperLabel = new HyperLabel(__Symbol.Get("F_RFP_FIELD"), "", "", "");
+		oDCF_rfp_field.ReadOnly = true;
+		oDCL_article_field = new FixedText(this, 104, new Vulcan.VO.Point(310, 280), new Dimension(100, 20), "");
+		oDCF_article_field = new SingleLineEdit(this, 105, new Vulcan.VO.Point(410, 280), new Dimension(190, 20));
+		oDCF_article_field.HyperLabel = new HyperLabel(__Symbol.Get("F_ARTICLE_FIELD"), "", "", "");
+		oDCF_article_field.ReadOnly = true;
+		oDCL_operator = new FixedText(this, 106, new Vulcan.VO.Point(10, 310), new Dimension(100, 20), "");
+		oDCF_operator = new ComboBox(this, 107, new Vulcan.VO.Point(110, 310), new Dimension(80, 120));
+		oDCF_operator.HyperLabel = new HyperLabel(__Symbol.Get("F_OPERATOR"), "", "", "");
+		oDCF_operator.FillUsing(new __Array(new __Usual[] { "=", "<>", "<", ">", "<=", ">=" }));
+		oDCCB_countdown = new CheckBox(this, 108, new Vulcan.VO.Point(200, 310), new Dimension(100, 20), "");
+		oDCL_severity = new FixedText(this, 109, new Vulcan.VO.Point(310, 310), new Dimension(100, 20), "");
+		oDCCB_severity = new ComboBoxEx(this, 110, new Vulcan.VO.Point(410, 310), new Dimension(80, 100));
+		oDCCB_severity.HyperLabel = new HyperLabel(__Symbol.Get("CB_SEVERITY"), "", "", "");
+		oDCCB_severity.FillUsing(new __Array(new __Usual[] { "1", "2", "3" }));
+		oDCL_text = new FixedText(this, 111, new Vulcan.VO.Point(10, 340), new Dimension(290, 20), "");
+		oDCML_text = new MultiLineEdit(this, 112, new Vulcan.VO.Point(10, 360), new Dimension(290, 80));
+		oDCML_text.HyperLabel = new HyperLabel(__Symbol.Get("ML_TEXT"), "", "", "");
+		oDCML_text.ReadOnly = true;
+		oDCL_text_reverse = new FixedText(this, 113, new Vulcan.VO.Point(310, 340), new Dimension(290, 20), "");
+		oDCML_text_revert = new MultiLineEdit(this, 114, new Vulcan.VO.Point(310, 360), new Dimension(290, 80));
+		oDCML_text_revert.HyperLabel = new HyperLabel(__Symbol.Get("ML_TEXT_REVERT"), "", "", "");
+		oDCML_text_revert.ReadOnly = true;
+		oCCPB_CLEAR = new PushButton(this, 115, new Vulcan.VO.Point(10, 455), new Dimension(80, 24));
+		oCCPB_CLEAR.HyperLabel = new HyperLabel(__Symbol.Get("PB_CLEAR"), "", "", "");
+		oCCPB_CANCEL = new PushButton(this, 116, new Vulcan.VO.Point(430, 455), new Dimension(80, 24));
+		oCCPB_CANCEL.HyperLabel = new HyperLabel(__Symbol.Get("PB_CANCEL"), "", "", "");
+		oCCPB_OK = new PushButton(this, 117, new Vulcan.VO.Point(520, 455), new Dimension(80, 24));
+		oCCPB_OK.HyperLabel = new HyperLabel(__Symbol.Get("PB_OK"), "", "", "");
+		PostInit(args);
 	}
 
 
