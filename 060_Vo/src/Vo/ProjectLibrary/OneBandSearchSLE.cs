@@ -18,7 +18,14 @@ namespace Vo.ProjectLibrary
 
 		protected uint dwLastMessage;
 
-		public OneBandSearchSLE(params __Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwnerWindow, oOwner, nId, oPoint, oDimension), as ListAndTabWindow._AddSearchBanner makes it: the
+		/// control sits in the tool bar band (its owner), and Enter searches in the window given first.
+		/// </summary>
+		public OneBandSearchSLE(params __Usual[] args) : base(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Skip(args, 1)))
+		{
+			this.oOwnerWindow = __Usual.ToObject(args[0]);
+		}
 
 		[ClipperCallingConvention(new string[] { })]
 		public override int ProcessEnter(params __Usual[] a)
