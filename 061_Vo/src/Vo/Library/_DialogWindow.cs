@@ -7,7 +7,17 @@ namespace Vo.Library
 {
 	public class _DialogWindow : Vulcan.VO.DialogWindow, IVulcanDialog
 	{
-		public _DialogWindow(params __Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, nDialogType, cCaption, aLabels, aTypes, aDefault [, lModal, aWidths, aElemWidths]), as
+		/// DialogWindowStarter and the copy, user and quantity dialogs make it: the fields, in label order in aElems
+		/// (Values and Fields read them), with OK and Cancel (New).
+		/// </summary>
+		public _DialogWindow(params __Usual[] args) : base(args)
+		{
+			aElems = new __Array();
+			this.New((int)args[1], (string)args[2], (__Array)__Usual.ToObject(args[3]), (__Array)__Usual.ToObject(args[4]), (__Array)__Usual.ToObject(args[5]),
+				args.Length > 7 ? (__Array)__Usual.ToObject(args[7]) : null, args.Length > 8 ? (__Array)__Usual.ToObject(args[8]) : null);
+		}
 
 		private const int ES_AUTOHSCROLL = 0x0080;
 		private const int ES_PASSWORD = 0x0020;
