@@ -526,7 +526,27 @@ public class RoomNameRecordName : RoomNameRecordCommon
 
 public class SelectRoomNameDialog : DynamicGUIDialog
 {
-	public SelectRoomNameDialog(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject, aRooms), as the room name editor's EditRoomNames makes it: the room name and its
+	/// description, each a box taking a typed value or one of the project's (the descriptions the chosen name
+	/// allows: ListBoxSelect refills them), starting at the first selected room's; OKButton keeps both.
+	/// </summary>
+	public SelectRoomNameDialog(params Vulcan.__Usual[] args) : base(args)
+	{
+		oProject = (Project)Usual.ToObject(args[1]);
+		Room oRoom = (Room)Usual.ToObject(((Array)args[2]).__GetElement(0));
+		this.Caption = Languages.Language.GetLang("LANG_EDIT");
+		lShowCancelButton = true;
+		lDefaultEnableOkButton = true;
+		oGERoomName = new GUIElementComboBox(oProject.RoomPreferencesManager.RoomNames, 7, new Dimension(250, 20));
+		oGERoomName.DefaultVal = oRoom.Name;
+		oGEDescription = new GUIElementComboBox(oProject.RoomPreferencesManager.PossibleDescriptions(oRoom.Name), 7, new Dimension(250, 20));
+		oGEDescription.DefaultVal = oRoom.Description;
+		oDrawer = new DynamicGUIDrawer();
+		oDrawer.Add(Languages.Language.GetLang("LANG_NAME"), oGERoomName);
+		oDrawer.Add(Languages.Language.GetLang("LANG_DESCRIPTION"), oGEDescription);
+		aValues = new Array(new Usual[0]);
+	}
 
     protected GUIElementComboBox oGEDescription;
 
