@@ -9,7 +9,35 @@ using Languages;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class ExistingEquipmentSelectDialog : Vo.Library.ResizableDialog
 {
-    public ExistingEquipmentSelectDialog(params Vulcan.__Usual[] args) : base(args) { }
+    /// <summary>
+    /// VO's Init(oOwner, oProject, oArticle, oRoom), as the room's article quantity window makes it (article and room
+    /// NIL when adding, the occurrence's when assigning): the search text (Enter searches), the existing equipment
+    /// found, OK (default) and Cancel. Given an article, its existing equipment not yet in a room is listed at once.
+    /// </summary>
+    public ExistingEquipmentSelectDialog(params Vulcan.__Usual[] args) : base(args)
+    {
+        this.oProject = (Torvoza.Galtenix.Classes.Project)__Usual.ToObject(args[1]);
+        this.oArticle = __Usual.ToObject(args[2]) as Torvoza.Galtenix.Classes.Article;
+        this.oRoom = __Usual.ToObject(args[3]) as Torvoza.Galtenix.Classes.Room;
+        this.Caption = Language.GetLang("LANG_SELECT_EXISTING_EQUIPMENT_ATTACHED_TO_PLANNED_ARTICLE");
+        this.Size = new Dimension(700, 450);
+        this.oSearchSLE = new Vo.Library.SearchSLE(this, 101, new Point(10, 10), new Dimension(400, 20));
+        this.oSearchSLE.Show();
+        this.oListWin = new ExistingEquipmentSelectDialogListWin(this, __Usual.op_Implicit(this.oProject));
+        this.oListWin.Origin = new Point(10, 40);
+        this.oListWin.Size = new Dimension(670, 330);
+        this.oListWin.Show();
+        PushButton oOkButton = new PushButton(this, 1, new Point(510, 385), new Dimension(80, 24));
+        oOkButton.HyperLabel = new HyperLabel(new __Symbol("OK"), Language.GetLang("LANG_OK"));
+        oOkButton.Show();
+        PushButton oCancelButton = new PushButton(this, 2, new Point(600, 385), new Dimension(80, 24));
+        oCancelButton.HyperLabel = new HyperLabel(new __Symbol("CANCEL"), Language.GetLang("LANG_CANCEL"));
+        oCancelButton.Show();
+        if (this.oArticle != null)
+        {
+            this.Search(__Usual._NIL, this.oArticle.ArticleNumber);
+        }
+    }
 
     protected Torvoza.Galtenix.Classes.ExistingArticle oExistingArticle;
     protected ExistingEquipmentSelectDialogListWin oListWin;
@@ -126,6 +154,27 @@ public class ExistingEquipmentSelectDialog : Vo.Library.ResizableDialog
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class ExistingEquipmentSelectDialogListWin : Vo.ProjectLibrary.DBRecordListWindow2
 {
+    /// <summary>
+    /// VO's Init(oOwner, oProject): the existing equipment Search finds, by the fields it searches (name,
+    /// registration number, status, model, manufacturer, supplier) with its room and planned article.
+    /// </summary>
+    public ExistingEquipmentSelectDialogListWin(params __Usual[] args) : base(args)
+    {
+        Vo.ProjectLibrary.DBRecordListWindowProperties oProperties = new Vo.ProjectLibrary.DBRecordListWindowProperties();
+        oProperties.cUniqueSavedListColumnsKey = VulcanRTFuncs.Functions.AsString(VulcanRTFuncs.Functions.ClassName(this));
+        SetProperties(oProperties);
+        ClearColumns();
+        AddSimpleColumnCON(Language.GetLang("LANG_NAME"), new __Symbol("NAME"), 20);
+        AddSimpleColumnCON(Language.GetLang("LANG_REGISTRATION_NO"), new __Symbol("REGISTRATIONNO"), 10);
+        AddSimpleColumnCON(Language.GetLang("LANG_STATUS"), new __Symbol("STATUS"), 8);
+        AddSimpleColumnCON(Language.GetLang("LANG_MODEL"), new __Symbol("MODEL"), 10);
+        AddSimpleColumnCON(Language.GetLang("LANG_MANUFACTURER"), new __Symbol("MANUFACTURE"), 10);
+        AddSimpleColumnCON(Language.GetLang("LANG_SUPPLIER"), new __Symbol("SUPPLIER"), 10);
+        AddAccessColumn(Language.GetLang("LANG_ROOM"), new __Symbol("ROOM"), new __Symbol("ROOMFUNCTIONNUMBER"), 8, "C", 3);
+        AddAccessColumn(Language.GetLang("LANG_ARTICLE"), new __Symbol("ARTICLE"), new __Symbol("ARTICLENUMBER"), 8, "C", 3);
+        BuildListView();
+    }
+
     [ClipperCallingConvention(new string[] { })]
     public virtual __Usual OK(params __Usual[] args)
     {
