@@ -11,7 +11,31 @@ namespace Vo
 {
 	public class ExistingArticleTabWindowWrapper : ResizableDialog
 	{
-		public ExistingArticleTabWindowWrapper(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject, oExistingArticle, lNew), as the room's article quantity window (a new existing
+		/// article for an occurrence) and the occurrence list (an existing one) make it: the article's tab window
+		/// loaded with it, a new one marked changed so that OK saves it, over OK and Cancel.
+		/// </summary>
+		public ExistingArticleTabWindowWrapper(params Vulcan.__Usual[] args) : base(args)
+		{
+			this.Caption = Languages.Language.GetLang("LANG_EXISTING_EQUIPMENT");
+			this.Size = new Dimension(620, 560);
+			oWin = new ExistingArticleTabWindow(this, args[1]);
+			oWin.Origin = new Point(0, 40);
+			oWin.Size = new Dimension(600, 480);
+			oWin.Load(args[2], true);
+			if ((bool)args[3])
+			{
+				oWin.ForceChanged = true;
+			}
+			oWin.Show();
+			PushButton oOkButton = new PushButton(this, 1, new Point(420, 10), new Dimension(80, 24));
+			oOkButton.HyperLabel = new HyperLabel(new __Symbol("OK"), Languages.Language.GetLang("LANG_OK"));
+			oOkButton.Show();
+			PushButton oCancelButton = new PushButton(this, 2, new Point(510, 10), new Dimension(80, 24));
+			oCancelButton.HyperLabel = new HyperLabel(new __Symbol("CANCEL"), Languages.Language.GetLang("LANG_CANCEL"));
+			oCancelButton.Show();
+		}
 
 		protected ExistingArticleTabWindow oWin;
 
