@@ -14,7 +14,14 @@ namespace Vo
 	/// </summary>
 	public class ExistingArticleSpesificationWindow : DynamicTabWindow
 	{
-		public ExistingArticleSpesificationWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// (oOwner, oProject, oListWindow, oDetailDialog), as ExistingArticleSpesificationWindowWrapper makes it: the
+		/// dynamic tab window, and the existing equipment detail page Close reloads the spec status of.
+		/// </summary>
+		public ExistingArticleSpesificationWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			oExistingEquipmentDetailDialog = __Usual.ToObject(args[3]) as ExistingEquipmentDetailDialog;
+		}
 
 		protected ExistingEquipmentDetailDialog oExistingEquipmentDetailDialog;
 

@@ -12,7 +12,25 @@ namespace Vo
 {
 	public class ExistingArticleSpesificationWindowWrapper : ResizableDialog
 	{
-		public ExistingArticleSpesificationWindowWrapper(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject, oListWindow, oDetailDialog), as the existing equipment detail page's
+		/// EditExistingArticleSpec makes it: the existing article's specification window (told of the detail page,
+		/// whose spec status it reloads on closing) over OK and Cancel; Load loads it.
+		/// </summary>
+		public ExistingArticleSpesificationWindowWrapper(params Vulcan.__Usual[] args) : base(args)
+		{
+			this.Size = new Dimension(820, 620);
+			oWin = new ExistingArticleSpesificationWindow(this, args[1], args[2], args[3]);
+			oWin.Origin = new Point(0, 40);
+			oWin.Size = new Dimension(800, 540);
+			oWin.Show();
+			PushButton oOkButton = new PushButton(this, 1, new Point(620, 10), new Dimension(80, 24));
+			oOkButton.HyperLabel = new HyperLabel(new __Symbol("OK"), Language.GetLang("LANG_OK"));
+			oOkButton.Show();
+			PushButton oCancelButton = new PushButton(this, 2, new Point(710, 10), new Dimension(80, 24));
+			oCancelButton.HyperLabel = new HyperLabel(new __Symbol("CANCEL"), Language.GetLang("LANG_CANCEL"));
+			oCancelButton.Show();
+		}
 
 		protected ExistingArticleSpesificationWindow oWin;
 
