@@ -12,7 +12,28 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class LogCommentDialogNew : DialogWindow
 	{
-		public LogCommentDialogNew(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oLogWindow, oProject), as LogViewWindowItem makes its comment pane: the note of the selected log
+		/// records, the change list they belong to (the project's; EnableChangeList shows or hides it) and Save, enabled
+		/// once either is edited; the log window's rows are updated after a save.
+		/// </summary>
+		public LogCommentDialogNew(params Vulcan.__Usual[] args) : base(args)
+		{
+			oLogWindow = (DBRecordListWindowCommon)__Usual.ToObject(args[0]);
+			Torvoza.Galtenix.Classes.Project oProject = (Torvoza.Galtenix.Classes.Project)__Usual.ToObject(args[1]);
+			FixedText oCommentDesc = new FixedText(this, 100, new Point(10, 10), new Dimension(100, 20), Languages.Language.GetLang("LANG_LOG_NOTE"));
+			oCommentDesc.Show();
+			oCommentMLE = new MultiLineEdit(this, 101, new Point(110, 10), new Dimension(300, 60));
+			oCommentMLE.Show();
+			oChangeListDesc = new FixedText(this, 102, new Point(10, 80), new Dimension(100, 20), Languages.Language.GetLang("LANG_CHANGE_LIST"));
+			oChangeListCB = new ComboBox(this, 103, new Point(110, 80), new Dimension(300, 120));
+			oChangeListCB.FillUsing(((ChangeListManager)oProject.ChangeListManager).ChangeLists);
+			oSavePB = new PushButton(this, 104, new Point(420, 10), new Dimension(80, 20));
+			oSavePB.HyperLabel = new HyperLabel(new __Symbol("SAVE"), Languages.Language.GetLang("LANG_SAVE"));
+			oSavePB.Show();
+			oSavePB.Disable();
+			aLogRecords = new __Array(new __Usual[0]);
+		}
 
 		protected MultiLineEdit oCommentMLE;
 		protected ComboBox oChangeListCB;

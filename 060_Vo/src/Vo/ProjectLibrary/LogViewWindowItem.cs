@@ -12,7 +12,30 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class LogViewWindowItem : DBRecordListWindow2, Desktop.Common.Dialogs.Legacy.IVulcanDialog
 	{
-		public LogViewWindowItem(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject, cLogViewType, oLimitToItem [, cLogViewSubType]), as the managers' Show*Log and the
+		/// log starter make it: the filter pane (1, SetLogViewType puts it there), the log rows (2, several can be
+		/// selected), the selected rows' note and change list (3) and the selected row's change (4); then the log type's
+		/// columns, filters and rows (SetLogViewType).
+		/// </summary>
+		public LogViewWindowItem(params Vulcan.__Usual[] args) : base(args)
+		{
+			nFilterWidth = 250;
+			DBRecordListWindowProperties oLogProperties = new DBRecordListWindowProperties();
+			oLogProperties.lMultipleSelect = true;
+			SetProperties(oLogProperties);
+			ClearColumns();
+			Layout = new Vulcan.VO.Dimension(1, 4);
+			oCommentDialog = new LogCommentDialogNew(this, __Usual.op_Implicit(oProject));
+			SetPaneClient(oCommentDialog, 3);
+			oDiffDialog = new LogDiffDialog(this);
+			SetPaneClient(oDiffDialog, 4);
+			// The older VO start's log window (owner, project) chooses its type later.
+			if (args.Length > 3)
+			{
+				SetLogViewType((string)args[2], __Usual.ToObject(args[3]), args.Length > 4 ? (string)args[4] : "");
+			}
+		}
 
 		private const int ShowCentered = 3;
 
