@@ -12,6 +12,21 @@ using Usual = Vulcan.__Usual;
 
 public class RoomNameListEditorWindowName : RoomNameListEditorWindowCommon
 {
+    /// <summary>
+    /// (oViewWin, oProject): the project's room names with their drawing name and the counts RefreshListView reads
+    /// (rooms, descriptions), filled as it opens.
+    /// </summary>
+    public RoomNameListEditorWindowName(params Usual[] args) : base(args)
+    {
+        AddSimpleColumnCON(Languages.Language.GetLang("LANG_NAME"), new __Symbol("VAL"), 20);
+        AddSimpleColumnCON(Languages.Language.GetLang("LANG_DRAWING_NAME"), new __Symbol("DRAWINGNAME"), 15);
+        AddSimpleColumnCON(Languages.Language.GetLang("LANG_ROOMS"), new __Symbol("NOOCCURRENCES"), 6);
+        AddSimpleColumnCON(Languages.Language.GetLang("LANG_DESCRIPTION"), new __Symbol("NODESCS"), 6);
+        BuildListView();
+        PostInit();
+        RefreshListView();
+    }
+
     public virtual void AddMenuCommand()
     {
         this.Add(null);

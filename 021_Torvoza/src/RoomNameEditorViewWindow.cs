@@ -11,7 +11,22 @@ using Vulcan;
 
 public class RoomNameEditorViewWindow : FixedSplitWindow, IVulcanDialog
 {
-	public RoomNameEditorViewWindow(params __Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject), as RoomNameEditorViewWindowStarter makes it: the room names (pane 1), the chosen
+	/// name's descriptions (pane 2) and the rooms of the chosen name or description (pane 3), side by side.
+	/// </summary>
+	public RoomNameEditorViewWindow(params __Usual[] args) : base(args)
+	{
+		oProject = (Project)__Usual.ToObject(args[1]);
+		Caption = Language.GetLang("LANG_ROOM_NAME_EDITOR");
+		Layout = new Dimension(3, 1);
+		oNameList = new RoomNameListEditorWindowName(this, __Usual.op_Implicit(oProject));
+		SetPaneClient(__Usual.op_Implicit(oNameList), 1);
+		oDescList = new RoomNameListEditorWindowDesc(this, __Usual.op_Implicit(oProject));
+		SetPaneClient(__Usual.op_Implicit(oDescList), 2);
+		oRoomList = new RoomNameOccurrenceListWindow(this, __Usual.op_Implicit(oProject));
+		SetPaneClient(__Usual.op_Implicit(oRoomList), 3);
+	}
 
 	protected Project oProject;
 	protected RoomNameListEditorWindowName oNameList;

@@ -10,6 +10,17 @@ using Languages;
 
 public class RoomNameListEditorWindowCommon : DBRecordListWindow2
 {
+	/// <summary>
+	/// (oViewWin, oProject), as RoomNameEditorViewWindow makes its name and description panes: the editor it reports
+	/// selections to; the subclass gives its columns, then its context menu is made (PostInit).
+	/// </summary>
+	public RoomNameListEditorWindowCommon(params __Usual[] args) : base(args)
+	{
+		oViewWin = (RoomNameEditorViewWindow)__Usual.ToObject(args[0]);
+		SetProperties(new DBRecordListWindowProperties());
+		ClearColumns();
+	}
+
 	protected RoomNameEditorViewWindow oViewWin;
 	protected int nAddMenuId;
 	protected int nEditMenuId;

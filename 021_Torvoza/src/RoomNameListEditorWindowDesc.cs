@@ -7,6 +7,19 @@ using Vo.Library;
 
 public class RoomNameListEditorWindowDesc : RoomNameListEditorWindowCommon
 {
+	/// <summary>
+	/// (oViewWin, oProject): the descriptions of the name chosen in the names pane (NameRec), with their drawing name
+	/// and room count.
+	/// </summary>
+	public RoomNameListEditorWindowDesc(params __Usual[] args) : base(args)
+	{
+		AddSimpleColumnCON(Languages.Language.GetLang("LANG_DESCRIPTION"), new __Symbol("VAL"), 20);
+		AddSimpleColumnCON(Languages.Language.GetLang("LANG_DRAWING_NAME"), new __Symbol("DRAWINGNAME"), 15);
+		AddSimpleColumnCON(Languages.Language.GetLang("LANG_ROOMS"), new __Symbol("NOOCCURRENCES"), 6);
+		BuildListView();
+		PostInit();
+	}
+
 	protected RoomNameRecordName oNameRec;
 	public virtual void AddMenuCommand()
 	{
