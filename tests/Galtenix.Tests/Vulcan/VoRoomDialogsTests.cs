@@ -50,6 +50,28 @@ namespace Galtenix.Tests.Vulcan
             });
         }
 
+        [Fact]
+        public void The_room_name_editor_lists_names_their_descriptions_and_their_rooms()
+        {
+            const string rooms = "INSERT INTO project (id, name) VALUES ('P1', 'Alpha');" +
+                "INSERT INTO room_function_structure (id, project_id) VALUES (7, 'P1');" +
+                "INSERT INTO room (id, room_func_no, name, description, level) VALUES (1, '1.01', 'Ward', 'Single', 7), (2, '1.02', 'Ward', 'Double', 7), (3, '1.03', 'Ward', 'Single', 7);" +
+                "INSERT INTO room_drawing_name VALUES ('Ward', NULL, 'WARD');";
+            WithConnection("vo_room_dialogs_", Seed + rooms, (connection, _) =>
+            {
+                // The names pane (RoomNameListEditorWindowName.RefreshListView): rooms and descriptions per name.
+                var names = Rows(connection, CompiledCode.Strings("Galtenix", ".RoomNameListEditorWindowName", "RefreshListView", (m, il, i) => true).Single(t => t.StartsWith("SELECT")));
+                Assert.Equal(new[] { ("Office", 0L, 0L, ""), ("Ward", 3L, 2L, "WARD") }, names.Select(r => ((string)r["name"], (long)r["no_occurrences"], (long)r["no_descs"], r["drawing_name"] as string ?? "")));
+
+                // The chosen name's descriptions pane, and the rooms pane of a description (RoomNameRecordCommon._getOccurrences).
+                var descriptions = Rows(connection, CompiledCode.Strings("Galtenix", ".RoomNameListEditorWindowDesc", "RefreshListView", (m, il, i) => true).Single(t => t.StartsWith("SELECT")), "Ward");
+                Assert.Equal(new[] { ("Double", 1L), ("Single", 2L) }, descriptions.Select(r => ((string)r["description"], (long)r["no_occurrences"])));
+                var texts = CompiledCode.Strings("Galtenix", ".RoomNameRecordCommon", "_getOccurrences", (m, il, i) => true);
+                var occurrences = Rows(connection, texts.Single(t => t.StartsWith("SELECT")) + texts.Single(t => t.StartsWith("r.name")) + texts.Single(t => t.Contains("r.description=?")) + texts.Single(t => t.StartsWith("ORDER BY")), "Ward", "Single");
+                Assert.Equal(new[] { ("1.01", "Alpha"), ("1.03", "Alpha") }, occurrences.Select(r => ((string)r["room_func_no"], (string)r["project_name"])));
+            });
+        }
+
         private static IEnumerable<string> Numbers(List<Dictionary<string, object>> rows) => rows.Select(r => (string)r["room_func_no"]);
     }
 }
