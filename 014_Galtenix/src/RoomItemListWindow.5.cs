@@ -399,7 +399,7 @@ public partial class RoomItemListWindow
 		
 	}
 
-	public virtual void IfcSync(params Vulcan.__Usual[] args)
+	public override void IfcSync(params Vulcan.__Usual[] args)
 	{
 		IFCRoomWriter oWriter = new IFCRoomWriter(oProject);
 		if ((bool)oWriter.IfcSyncRooms(GetSelectedRooms()))

@@ -13,14 +13,14 @@ public partial class RoomSurfaceFlatWindow
     /// <summary>
     /// The n argument is ignored; the base always gets nLabelWidth.
     /// </summary>
-    public virtual void DrawControls(int n)
+    public override void DrawControls(int n)
     {
         base.DrawControls(nLabelWidth);
         FlatPictureWindow oPictWin = new FlatPictureWindow(Vulcan.__Usual.op_Implicit(this), Vulcan.__Usual.op_Implicit(oProject));
         _AddPictureWindow(oPictWin);
     }
 
-    public virtual bool Load(DBItem oItem, bool lSavingFirst)
+    public override bool Load(DBItem oItem, bool lSavingFirst)
     {
         RoomSurfaceFlatWindow oFW;
         Room oRoom;
@@ -176,7 +176,7 @@ public partial class RoomSurfaceFlatWindow
     }
 
     [ClipperCallingConvention(new string[] { "oME" })]
-    public virtual __Usual MenuInit(params __Usual[] a)
+    public override __Usual MenuInit(params __Usual[] a)
     {
         __Usual oME = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
 
@@ -213,7 +213,7 @@ public partial class RoomSurfaceFlatWindow
         return base.MenuInit(oME);
     }
 
-    public virtual void UpdateInfo(AbstractRoom oRoom)
+    public override void UpdateInfo(AbstractRoom oRoom)
     {
         var oRoom2 = (Room)oRoom;
 

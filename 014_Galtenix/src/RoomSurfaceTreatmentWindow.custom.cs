@@ -10,13 +10,13 @@ using Torvoza.Galtenix.Language;
 
 public partial class RoomSurfaceTreatmentWindow
 {
-    public virtual Boolean CheckListItemDesc(ListItemDesc oLID)
+    public override Boolean CheckListItemDesc(ListItemDesc oLID)
     {
         // Only list items of kind 4 are shown in this window.
         return oLID.IncludeItem(4);
     }
 
-    public virtual AbstractRoom CreateDbItemFromId(int nId)
+    public override AbstractRoom CreateDbItemFromId(int nId)
     {
         return new Room(nId, oProject);
     }
@@ -29,7 +29,7 @@ public partial class RoomSurfaceTreatmentWindow
     }
 
     [ClipperCallingConvention(new string[] { "oDE" })]
-    public virtual __Usual DateTimeSelectionChanged(params __Usual[] a)
+    public override __Usual DateTimeSelectionChanged(params __Usual[] a)
     {
         __Usual oDE; oDE = a != null && a.Length > 0 ? a[0] : __Usual._NIL; ;
         RoomSurfaceFlatWindow oFW = (RoomSurfaceFlatWindow)oFlatWindow;
@@ -51,7 +51,7 @@ public partial class RoomSurfaceTreatmentWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public virtual void EnableAccelerators(params __Usual[] a)
+    public override void EnableAccelerators(params __Usual[] a)
     {
         Accelerator = new _Accelerator(15);
     }
@@ -68,7 +68,7 @@ public partial class RoomSurfaceTreatmentWindow
     }
 
     [ClipperCallingConvention(new string[] { "oME" })]
-    public virtual __Usual MenuInit(params __Usual[] a)
+    public override __Usual MenuInit(params __Usual[] a)
     {
         __Usual oME = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
 

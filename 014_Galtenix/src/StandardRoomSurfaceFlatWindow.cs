@@ -16,7 +16,7 @@ public partial class StandardRoomSurfaceFlatWindow : SurfaceTreatmentFlatWindow
 {
 	public StandardRoomSurfaceFlatWindow(params Vulcan.__Usual[] args) : base(args) { }
 
-    public virtual Boolean Load(DBItem oItem, Boolean lSavingFirst)
+    public override Boolean Load(DBItem oItem, Boolean lSavingFirst)
     {
         oRoom = (AbstractRoom)oItem;
 
@@ -59,7 +59,7 @@ public partial class StandardRoomSurfaceFlatWindow : SurfaceTreatmentFlatWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public virtual Boolean Save(params __Usual[] a)
+    public override Boolean Save(params __Usual[] a)
     {
         // The progress dialog stays up during the save, since saving a standard room updates
         // dependent data.

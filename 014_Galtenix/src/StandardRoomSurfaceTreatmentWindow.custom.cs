@@ -9,13 +9,13 @@ using Torvoza.Galtenix.Language;
 
 public partial class StandardRoomSurfaceTreatmentWindow
 {
-    public virtual AbstractRoom CreateDbItemFromId(int nId)
+    public override AbstractRoom CreateDbItemFromId(int nId)
     {
         return new StandardRoom(nId, oProject);
     }
 
     [ClipperCallingConvention(new string[] { "oME" })]
-    public virtual __Usual MenuInit(params __Usual[] a)
+    public override __Usual MenuInit(params __Usual[] a)
     {
         __Usual oME = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
 

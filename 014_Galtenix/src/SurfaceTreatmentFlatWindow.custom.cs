@@ -7,7 +7,7 @@ using SurfaceTreatmentStatusWindow = WindowsLib.ProjectWindows.SurfaceTreatmentS
 
 public partial class SurfaceTreatmentFlatWindow
 {
-    public virtual void DrawControls(int n)
+    public override void DrawControls(int n)
     {
         // An 80-pixel status strip across the bottom of the canvas, drawn before the base
         // controls.

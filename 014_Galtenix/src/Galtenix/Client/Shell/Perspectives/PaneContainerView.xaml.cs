@@ -47,7 +47,7 @@ namespace Galtenix.Client.Shell.Perspectives
             this.PaneUnloaded(this,null);
         }
 
-        protected virtual  void OnIsSelectedChanged(bool oldValue, bool newValue)
+        protected override  void OnIsSelectedChanged(bool oldValue, bool newValue)
         {
             base.OnIsSelectedChanged(oldValue,newValue);
             // OnVisibilityChanged is raised only when the combined visibility really flips, so a

@@ -30,9 +30,9 @@ namespace Torvoza.Galtenix.VO.Classes
             return Vulcan.__Usual._NIL;
         }
         public override void AddProgMsg(string message) { }
-        public virtual void OpenRoomEquipmentWindow(Torvoza.Galtenix.Classes.Room oRoom, Domain.EquipmentListType oEquipmentListType) { }
-        public virtual void OpenRoomEquipmentWindow(Torvoza.Galtenix.Classes.Room oRoom, Domain.EquipmentListType oEquipmentListType, int int1, int int2) { }
-        public virtual void OpenRoomEquipmentWindow(Torvoza.Galtenix.Classes.Room oRoom, Domain.EquipmentListType oEquipmentListType, Torvoza.Galtenix.Classes.Article oArticle)  { }
+        public override void OpenRoomEquipmentWindow(Torvoza.Galtenix.Classes.Room oRoom, Domain.EquipmentListType oEquipmentListType) { }
+        public override void OpenRoomEquipmentWindow(Torvoza.Galtenix.Classes.Room oRoom, Domain.EquipmentListType oEquipmentListType, int int1, int int2) { }
+        public override void OpenRoomEquipmentWindow(Torvoza.Galtenix.Classes.Room oRoom, Domain.EquipmentListType oEquipmentListType, Torvoza.Galtenix.Classes.Article oArticle)  { }
         public override void OpenArticleWindow(Torvoza.Galtenix.Classes.Article oArticle) { }
         /// <summary>
         /// Always reports that no file was opened.

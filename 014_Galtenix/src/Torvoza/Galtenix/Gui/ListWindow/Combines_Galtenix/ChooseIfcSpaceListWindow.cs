@@ -19,7 +19,7 @@ namespace Torvoza.Galtenix.Gui.ListWindow.Combines_Galtenix
 		/// Delete the selected item
 		/// </summary>
 		/// <param name="a">List of arguments</param>
-		public virtual void Delete(params __Usual[] a)
+		public override void Delete(params __Usual[] a)
 		{
 		}
 
@@ -27,7 +27,7 @@ namespace Torvoza.Galtenix.Gui.ListWindow.Combines_Galtenix
 		/// Open the selected item
 		/// </summary>
 		/// <param name="oItem">The item</param>
-		public virtual void DoOpen(DBRecord oItem)
+		public override void DoOpen(DBRecord oItem)
 		{
 		}
 
@@ -35,7 +35,7 @@ namespace Torvoza.Galtenix.Gui.ListWindow.Combines_Galtenix
 		/// Update the room properties window
 		/// </summary>
 		/// <param name="a">List of arguments</param>
-		public virtual __Usual ListViewSelectionChanged(params __Usual[] a)
+		public override __Usual ListViewSelectionChanged(params __Usual[] a)
 		{
 			// Ignores selection changes with no space selected, for example when the selection is
 			// cleared.
