@@ -24,7 +24,7 @@ base.GenerateIndividuals();
 /// quantity 5 plus option 2 with 7 units gives 8, and with 6 units gives 7. A count above the total
 /// also gives 7.
 /// </summary>
-public virtual System.Int32 GetImageIndex(Torvoza.Galtenix.Classes.DBRecord oItem) {
+public override System.Int32 GetImageIndex(Torvoza.Galtenix.Classes.DBRecord oItem) {
 unchecked {
 System.Int32 RetVal;
 Torvoza.Galtenix.Classes.AgreementOccurrenceAccumulated aa;

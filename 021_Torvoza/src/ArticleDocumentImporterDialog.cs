@@ -18,11 +18,11 @@ using ArticleImporterDialog = Torvoza.Galtenix.Desktop.Articles.ArticleImporterD
 public class ArticleDocumentImporterDialog : ArticleImporterDialog, IVulcanDialog {
 
 	EventHandler<int> eDialogClosingEvent;
-	public virtual EventHandler<int> DialogClosingEvent {
+	public override EventHandler<int> DialogClosingEvent {
 		get { return eDialogClosingEvent; }
 		set { eDialogClosingEvent = value; }
 	}
-	public virtual void Focus() {
+	public override void Focus() {
 		SetFocus();
 	}
 
@@ -33,15 +33,15 @@ public class ArticleDocumentImporterDialog : ArticleImporterDialog, IVulcanDialo
 		base.Initialize(Language.GetLang("LANG_DELETE_EXISTING_DOCUMENTS"), Language.GetLang("LANG_DESCRIPTION"));
 	}
 
-	public virtual IntPtr GetHandle() {
+	public override IntPtr GetHandle() {
 		return base.GetHandle();
 	}
 
-	public virtual string GetCaption() {
+	public override string GetCaption() {
 		return Caption;
 	}
 
-	public virtual Vulcan.__Usual EndDialog(params Vulcan.__Usual[] args) {
+	public override Vulcan.__Usual EndDialog(params Vulcan.__Usual[] args) {
 		Vulcan.__Usual nResult = default(Vulcan.__Usual);
 		if (args != null && args.Length > 0)
 			nResult = args[0];

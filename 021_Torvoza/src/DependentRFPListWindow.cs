@@ -105,7 +105,7 @@ public class DependentRFPListWindow : AbstractDependentListWindow
         return RetVal;
     }
     [ClipperCallingConvention(new string[] { })]
-    public virtual __Usual ListViewMouseButtonDoubleClick(__Usual[] a)
+    public override __Usual ListViewMouseButtonDoubleClick(__Usual[] a)
     {
         // A double-click behaves the same as the open menu entry.
         __Usual RetVal = this.OpenRFP(new __Usual[0]);

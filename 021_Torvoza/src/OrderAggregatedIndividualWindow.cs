@@ -6,7 +6,7 @@ using Languages;
 
 public class OrderAggregatedIndividualWindow : AggregatedIndividualWindow
 {
-    public virtual int GetImageIndex(DBRecord oItem)
+    public override int GetImageIndex(DBRecord oItem)
     {
         // The cast assumes every record in this list is an OrderOccurrenceAccumulated; any other
         // record type throws here.

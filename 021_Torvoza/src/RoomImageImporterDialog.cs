@@ -132,7 +132,7 @@ public partial class RoomImageImporterDialog : RoomImporterDialog, IVulcanDialog
         }
     }
 	
-    public virtual EventHandler<int> DialogClosingEvent 
+    public override EventHandler<int> DialogClosingEvent 
 	{
 		get{EventHandler<int> result = eDialogClosingEvent;
 		return result;}
@@ -141,27 +141,27 @@ public partial class RoomImageImporterDialog : RoomImporterDialog, IVulcanDialog
 	
 	
 	//Method Focus
-	public virtual void Focus()
+	public override void Focus()
 	{
 		this.SetFocus();
 	}
 	
 	//Method GetHandle
-	public virtual unsafe IntPtr GetHandle()
+	public override unsafe IntPtr GetHandle()
 	{
 		IntPtr result = (IntPtr)this.Handle();
 		return result;
 	}
 	
 	//Method GetCaption
-	public virtual string GetCaption()
+	public override string GetCaption()
 	{
 		string result = (string)this.Caption;
 		return result;
 	}
 	
 	//Method EndDialog
-	public virtual __Usual EndDialog(params __Usual[] p)
+	public override __Usual EndDialog(params __Usual[] p)
 	{
 		// With no argument the default value is used as the result code.
 		__Usual result, r = p != null && p.Length > 0 ? p[0] : default(__Usual);

@@ -54,7 +54,7 @@ public class RoomDocumentImporterDialog : RoomImporterDialog, IVulcanDialog
 {
     event EventHandler<Int32> eDialogClosingEvent;
     /// <inheritdoc/>
-    public virtual EventHandler<Int32> DialogClosingEvent
+    public override EventHandler<Int32> DialogClosingEvent
     {
         get
         {
@@ -67,7 +67,7 @@ public class RoomDocumentImporterDialog : RoomImporterDialog, IVulcanDialog
         }
     }
 
-    public virtual void Focus()
+    public override void Focus()
     {
         SetFocus();
     }
@@ -80,12 +80,12 @@ public class RoomDocumentImporterDialog : RoomImporterDialog, IVulcanDialog
         base.Initialize( Language.GetLang( "LANG_DELETE_EXISTING_DOCUMENTS" ), Language.GetLang( "LANG_DESCRIPTION" ) );
     }
 
-    public virtual unsafe System.IntPtr GetHandle()
+    public override unsafe System.IntPtr GetHandle()
     {
         System.IntPtr handle = (System.IntPtr)Handle();
         return handle;
     }
-    public virtual string GetCaption()
+    public override string GetCaption()
     {
         string caption = (string)Caption;
         return caption;
@@ -95,7 +95,7 @@ public class RoomDocumentImporterDialog : RoomImporterDialog, IVulcanDialog
     /// Subscribers are told the result before the base closes the dialog.
     /// </summary>
     [ClipperCallingConvention( new string[] { "nResult" } )]
-    public virtual __Usual EndDialog( params __Usual[] a )
+    public override __Usual EndDialog( params __Usual[] a )
     {
         var nResult = (a != null && a.Length > 0 ? a[0] : __Usual._NIL);
         if (this.eDialogClosingEvent != null)

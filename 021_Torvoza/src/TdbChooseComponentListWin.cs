@@ -33,7 +33,7 @@ public class TdbChooseComponentListWin : AbstractTdbListWindowWithBoldSystems
     }
 
     [ClipperCallingConvention(new string[] { "oFCE" })]
-    public virtual __Usual FocusChange(params __Usual[] args)
+    public override __Usual FocusChange(params __Usual[] args)
     {
         __Usual RetVal;
         __Usual oFCE = default;
@@ -52,7 +52,7 @@ public class TdbChooseComponentListWin : AbstractTdbListWindowWithBoldSystems
         return RetVal;
     }
 
-    public virtual bool Remove(DBRecord oDBRecord)
+    public override bool Remove(DBRecord oDBRecord)
     {
         bool RetVal;
         uint nPos = 0U;

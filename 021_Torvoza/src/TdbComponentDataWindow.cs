@@ -8,7 +8,7 @@ public class TdbComponentDataWindow : TdbDataWindow {
 	}
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public virtual bool _QuerySave(params Vulcan.__Usual[] aArgs) {
+    public override bool _QuerySave(params Vulcan.__Usual[] aArgs) {
         if (oFieldDataManager == null || oFieldDataManager.Item == null) {
             return true;
         }

@@ -68,7 +68,7 @@ public class TdbMaintenanceOccurrenceListWindow : AbstractTdbListWindowWithBoldS
         ((DBRecordListWindowCommon)oMaitenanceListWindow)._UpdateItem(oMaitenance, new __Symbol("UPDATE"));
 	}
 	[ClipperCallingConvention(new string[] { })]
-	public virtual void Delete(params __Usual[] a)
+	public override void Delete(params __Usual[] a)
 	{
         if((int)this.oProject.User.TdbRights <= 2) {
             __Array value = this.GetSelectedDBRecords(new __Usual[0]);
@@ -88,7 +88,7 @@ public class TdbMaintenanceOccurrenceListWindow : AbstractTdbListWindowWithBoldS
             }
         }
 	}
-	public virtual int GetImageIndex(DBRecord oItem)
+	public override int GetImageIndex(DBRecord oItem)
 	{
         // Rows that are not connections use image 0; connections show the image of their linked
         // item.
@@ -100,7 +100,7 @@ public class TdbMaintenanceOccurrenceListWindow : AbstractTdbListWindowWithBoldS
         return value;
 	}
 	[ClipperCallingConvention(new string[] { "oMenuInitEvent" })]
-	public virtual __Usual MenuInit(params __Usual[] a)
+	public override __Usual MenuInit(params __Usual[] a)
 	{
 		__Usual oMenuInitEvent = __Usual._NIL;
 		if(a != null && a.Length > 0) {

@@ -96,7 +96,7 @@ public class TenderChooseOIRWin : TenderOIRWin
     }
 
     [ClipperCallingConvention(new string[] { "oEvent" })]    
-    public virtual __Usual ListViewItemChanged(params __Usual[] a)
+    public override __Usual ListViewItemChanged(params __Usual[] a)
     {
         __Usual uListViewItemChanged = default(__Usual);
         __Usual oEvent = a == null || a.Length == 0 ? __Usual._NIL : a[0];

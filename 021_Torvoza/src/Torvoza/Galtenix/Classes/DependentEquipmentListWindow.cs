@@ -71,7 +71,7 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public virtual int GetImageIndex(DBRecord oItem)
+        public override int GetImageIndex(DBRecord oItem)
         {
             Room oRoom = (Room)oItem;
             return oRoom.EquipmentTypeFor(oListType);
@@ -150,14 +150,14 @@ namespace Torvoza.Galtenix.Classes
 
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public virtual Vulcan.__Usual ListViewMouseButtonDoubleClick(params Vulcan.__Usual[] a)
+        public override Vulcan.__Usual ListViewMouseButtonDoubleClick(params Vulcan.__Usual[] a)
         {
             Vulcan.__Usual _Returnvalue = OpenEquipmentList();
             return _Returnvalue;
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oME" })]
-        public virtual Vulcan.__Usual MenuInit(params Vulcan.__Usual[] a)
+        public override Vulcan.__Usual MenuInit(params Vulcan.__Usual[] a)
         {
             Vulcan.__Usual _Returnvalue, oME;
             oME = a.Length > 0 ? a[0] : Vulcan.__Usual._UNDEF;

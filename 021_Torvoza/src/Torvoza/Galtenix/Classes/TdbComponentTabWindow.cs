@@ -48,7 +48,7 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public virtual Vulcan.__Usual Show(params Vulcan.__Usual[] uArgs)
+        public override Vulcan.__Usual Show(params Vulcan.__Usual[] uArgs)
         {
             // Only the first Show selects the DETAIL tab, so later shows keep whatever tab the
             // user last chose.
@@ -97,7 +97,7 @@ namespace Torvoza.Galtenix.Classes
                 }
             }
         }
-        public virtual bool SaveAll(params Vulcan.__Usual[] uArgs)
+        public override bool SaveAll(params Vulcan.__Usual[] uArgs)
         {
             bool lRet = base.SaveAll();
             return lRet;
