@@ -14,7 +14,19 @@ namespace Vo.Library
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class SimpleSearchDialog : Vulcan.VO.DialogWindow, Desktop.Common.Dialogs.Legacy.IVulcanDialog
     {
-        public SimpleSearchDialog(params __Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oOwner, cPreviousSearch) as SimpleSearchDialogStarter opens it for a tree's search: the search
+        /// text Ok reads, holding the last search, with OK and Cancel.
+        /// </summary>
+        public SimpleSearchDialog(params __Usual[] args) : base(args.Length > 0 ? new __Usual[] { args[0], __Usual._NIL, true } : args)
+        {
+            Caption = Languages.Language.GetLang("LANG_SEARCH");
+            Size = new Dimension(400, 110);
+            oSLE = new SearchSLE(this, -1, new Point(10, 40), new Dimension(370, 20));
+            oSLE.TextValue = args.Length > 1 && args[1].IsString ? (string)args[1] : "";
+            oSLE.Show();
+            new OKCancelButtonDrawer(this, 20608, 390, 10);
+        }
 
         private const uint WM_CLOSE = 0x0010;
         private const uint WM_COMMAND = 0x0111;
