@@ -6,7 +6,21 @@ using RT = VulcanRTFuncs.Functions;
 
 public partial class WpfChildWindow : ChildWinForm
 {
-	public WpfChildWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oUserControl): the form hosting the WPF control (WpfUserControl, Show and Resize read it),
+	/// the registry key its placement is saved under (the control's class) and the handler a view model's
+	/// close request calls.
+	/// </summary>
+	public WpfChildWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		System.Windows.Controls.UserControl oUserControl = args.Length > 1 ? __Usual.ToObject(args[1]) as System.Windows.Controls.UserControl : null;
+		if (oUserControl != null)
+		{
+			WinForm = new WpfWindowsForm(oUserControl);
+			cWindowKey = oUserControl.GetType().Name;
+		}
+		oWindowCloseEventHandler = new EventHandler(CloseWindow);
+	}
 	private const uint HKEY_CURRENT_USER = 0x80000001;
 	private const uint WM_MOVE = 0x0003;
 
