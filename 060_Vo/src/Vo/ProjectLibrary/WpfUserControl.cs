@@ -14,7 +14,16 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class WpfUserControl : CustomControl
 	{
-		public WpfUserControl(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oView, oOwner, nId, oPoint, oDimension) as the WPF panes make it: the control itself on its owner,
+		/// and the ElementHost holding the view, placed in the control (Resize sizes it, Dispatch redraws it).
+		/// </summary>
+		public unsafe WpfUserControl(params Vulcan.__Usual[] args) : base(args.Length > 1 ? System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Skip(args, 1)) : args)
+		{
+			this.oHost = new ElementHost();
+			this.oHost.Child = args.Length > 0 ? __Usual.ToObject(args[0]) as System.Windows.UIElement : null;
+			VulcanVOWin32APILibrary.Functions.SetParent((void*)this.oHost.Handle, this.Handle());
+		}
 		private ElementHost oHost;
 
 		[ClipperCallingConvention(new string[] { })]
