@@ -11,7 +11,15 @@ namespace Vo.ProjectLibrary
 	/// </summary>
 	public class _ToolbarWithIcons : _DropDownToolBar
 	{
-		public _ToolbarWithIcons(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oProject, nPermissionGroup) as the windows make their tool bars: the 16x16 image list
+		/// AppendItemParams adds each item's icon to, set as the tool bar's images (TB_SETIMAGELIST).
+		/// </summary>
+		public unsafe _ToolbarWithIcons(params Vulcan.__Usual[] args) : base(args)
+		{
+			this.oImageList = new ImageList(1, new Dimension(16, 16), __Usual._NIL, 33, 1);
+			VulcanVOWin32APILibrary.Functions.SendMessage(this.Handle(), 1072, 0, (int)(nint)this.oImageList.Handle());
+		}
 
 		protected ImageList oImageList;
 
