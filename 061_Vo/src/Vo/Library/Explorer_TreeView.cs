@@ -10,7 +10,14 @@ namespace Vo.Library
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class Explorer_TreeView : TreeView
     {
-        public Explorer_TreeView(params __Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oOwner, nId, oPoint, oDimension): the window its key and drop events (IRQ, IRQ_TVDROP) and its
+        /// drag pointer go to.
+        /// </summary>
+        public Explorer_TreeView(params __Usual[] args) : base(args)
+        {
+            _oOwner = args.Length > 0 ? __Usual.ToObject(args[0]) : null;
+        }
 
         private const uint WM_GETDLGCODE = 0x0087;
         private const uint WM_KEYDOWN = 0x0100;
