@@ -12,7 +12,18 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class EnableByWindow : Vulcan.VO.DialogWindow
     {
-    	public EnableByWindow(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oOwner) as a field's properties open it (EnableBy): the tree FillTreeView fills with the flag's
+        /// yes/no fields and OK reads the choice from, with OK and Cancel.
+        /// </summary>
+        public EnableByWindow(params Vulcan.__Usual[] args) : base(args.Length == 1 ? new __Usual[] { args[0], __Usual._NIL, true } : args)
+        {
+            this.Caption = Languages.Language.GetLang("LANG_ENABLED_BY");
+            this.Size = new Vulcan.VO.Dimension(400, 500);
+            oTreeView = new Vo.Library.Explorer_TreeView(this, -1, new Vulcan.VO.Point(10, 40), new Vulcan.VO.Dimension(370, 410));
+            oTreeView.Show();
+            new Vo.Library.OKCancelButtonDrawer(this, 20608, 390, 10);
+        }
         protected Vo.Library.Explorer_TreeView oTreeView;
         protected FlagCache oFlag;
         protected Vulcan.VO.TreeViewItem oSelectedItem;
