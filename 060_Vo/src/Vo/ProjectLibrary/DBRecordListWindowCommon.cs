@@ -23,11 +23,15 @@ namespace Vo.ProjectLibrary
     {
         /// <summary>
         /// VO's Init(oOwner, oProject): the project every record list reads; ListWindowCommon makes the list view,
-        /// the subclass its columns.
+        /// the subclass its columns. The properties dialog (Properties) starts with no bound GUI elements and no
+        /// element or character widths: it is drawn from the columns' names and types at their default widths.
         /// </summary>
         public DBRecordListWindowCommon(params Vulcan.__Usual[] args) : base(args)
         {
             oProject = args.Length > 1 ? Vulcan.__Usual.ToObject(args[1]) as Torvoza.Galtenix.Classes.Project : null;
+            aDialogGUIElements = new Vulcan.__Array();
+            aDialogElementWidths = new Vulcan.__Array();
+            aDialogCharacterWidths = new Vulcan.__Array();
         }
 
         
