@@ -461,7 +461,16 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class TabEditorWindowNew : DBItemDetailWindow
 	{
-		public TabEditorWindowNew(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject) as DynamicTabWindowEditor makes its start pane (the window cache's page): the
+		/// detail window, and the scroll bars over its canvas that Resize, the scroll events and the mouse wheel move
+		/// (hidden while the content fits).
+		/// </summary>
+		public TabEditorWindowNew(params Vulcan.__Usual[] args) : base(args)
+		{
+			oScrollBarHelper = new ScrollBarHelper(this, new Dimension(RT.IVarGet(__Usual.ToObject(CanvasArea), "Width"), RT.IVarGet(__Usual.ToObject(CanvasArea), "Height")));
+			oScrollBarHelper.EnableScrollBars();
+		}
 
 		private const uint WM_MOUSEWHEEL = 0x020A;
 
