@@ -17,7 +17,30 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class IfcViewerWindow : ChildWinForm
 	{
-		public IfcViewerWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject) as SplitWindowWithIfcPane.SwitchIfcViewer makes its viewer pane: the project,
+		/// the 3D viewer form the window hosts (wired or solid as Close saved it) with its selection and ready events
+		/// passed on (GuidSelected, IfcViewerReady), and the EDM connection's model status, which Close unsubscribes
+		/// from: a model already checked, generated or loaded is shown at once.
+		/// </summary>
+		public unsafe IfcViewerWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			oProject = args.Length > 1 ? __Usual.ToObject(args[1]) as Project : null;
+			nUIThreadID = Thread.CurrentThread.ManagedThreadId;
+			oViewerForm = new Torvoza.Galtenix.EvrevelViewerForm();
+			oViewerForm.Wired = new FabRegistry("Software\\\\galteNix\\\\IFC\\", (void*)2147483649u).GetInt("", "viewer-wired", 0) == 1;
+			oViewerForm.AfterSelectedGuid += GuidSelected;
+			oViewerForm.ViewerReady += IfcViewerReady;
+			WinForm = oViewerForm;
+			if (oProject != null && !Empty(__Usual.op_Implicit(oProject.EDM)))
+			{
+				oProject.EDM.SubscribeViewerModelStatus(new ViewerModelFileGenerationCallback(ViewerModelFileUpdated));
+				if (oProject.EDM.ViewerModelFileGenerationStatus != ViewerModelFileGenerationStatus.Invalid)
+				{
+					ViewerModelFileUpdated(oProject.EDM.ViewerModelFileGenerationStatus);
+				}
+			}
+		}
 		protected Project oProject;
 
 		protected Torvoza.Galtenix.EvrevelViewerForm oViewerForm;
