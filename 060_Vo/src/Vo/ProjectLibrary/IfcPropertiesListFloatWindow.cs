@@ -11,7 +11,36 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class IfcPropertiesListFloatWindow : Vulcan.VO.DialogWindow
 	{
-		public IfcPropertiesListFloatWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject) as SplitWindowWithIfcPane makes its IFC data pane: the project whose EDM
+		/// connection _Fill queries, the tab control whose page picks the query (PROP properties, REP representation,
+		/// REL relations), each page a name/value list from _BuildListView, and over them the buttons ButtonClick
+		/// handles: previous/next through several objects with their counter (shown by _FillMultiple) and zoom.
+		/// </summary>
+		public IfcPropertiesListFloatWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			oProject = args.Length > 1 ? __Usual.ToObject(args[1]) as Project : null;
+			int nWidth = (int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(CanvasArea), "Width");
+			int nHeight = (int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(CanvasArea), "Height");
+			oPBPrev = new Vulcan.VO.PushButton(this, -1, new Vulcan.VO.Point(5, nHeight - 25), new Vulcan.VO.Dimension(25, 20), "<");
+			oPBPrev.ToolTipText = Torvoza.Galtenix.Language.Language.GetLang("LANG_PREVIOUS");
+			oFT = new Vulcan.VO.FixedText(this, -1, new Vulcan.VO.Point(35, nHeight - 22), new Vulcan.VO.Dimension(50, 20), "");
+			oPBNext = new Vulcan.VO.PushButton(this, -1, new Vulcan.VO.Point(90, nHeight - 25), new Vulcan.VO.Dimension(25, 20), ">");
+			oPBNext.ToolTipText = Torvoza.Galtenix.Language.Language.GetLang("LANG_NEXT");
+			oPBZoom = new Vulcan.VO.PushButton(this, -1, new Vulcan.VO.Point(125, nHeight - 25), new Vulcan.VO.Dimension(80, 20), Torvoza.Galtenix.Language.Language.GetLang("LANG_ZOOM_IN"));
+			oPBZoom.Show();
+			oTab = new MyTabControl(this, -1, new Vulcan.VO.Point(0, 0), new Vulcan.VO.Dimension(nWidth, nHeight - 30));
+			oTab.OwnerAlignment = 10;
+			Vulcan.VO.DialogWindow oRel = this._BuildListView();
+			oListViewRel = oListView;
+			Vulcan.VO.DialogWindow oRep = this._BuildListView();
+			oListViewRep = oListView;
+			oTab.AppendTab(new __Symbol("PROP"), Torvoza.Galtenix.Language.Language.GetLang("LANG_PROPERTIES"), this._BuildListView());
+			oTab.AppendTab(new __Symbol("REP"), Torvoza.Galtenix.Language.Language.GetLang("LANG_REPRESENTATION"), oRep);
+			oTab.AppendTab(new __Symbol("REL"), Torvoza.Galtenix.Language.Language.GetLang("LANG_RELATIONS"), oRel);
+			oTab.SelectTab(new __Symbol("PROP"));
+			oTab.Show();
+		}
 		protected Vulcan.VO.ListView oListView, oListViewRep, oListViewRel;
 		protected Project oProject;
 		protected MyTabControl oTab;
