@@ -15,7 +15,14 @@ namespace Vo.ProjectLibrary
     /// </summary>
     public class DBItemChooseTreeWindow : PartialLevelItemTreeWindow
     {
-        public DBItemChooseTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oOwner, oProject, ...) as the choose dialogs make their CHOOSE tab: the choose dialog (its owner)
+        /// that Add, Enter and a double-click hand the selected level item to.
+        /// </summary>
+        public DBItemChooseTreeWindow(params Vulcan.__Usual[] args) : base(args)
+        {
+            oChooseDialog = args.Length > 0 ? __Usual.ToObject(args[0]) as DBItemChooseDialog : null;
+        }
 
         protected DBItemChooseDialog oChooseDialog;
 
