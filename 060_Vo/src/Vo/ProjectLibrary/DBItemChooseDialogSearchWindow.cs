@@ -19,7 +19,25 @@ namespace Vo.ProjectLibrary
     /// </summary>
     public class DBItemChooseDialogSearchWindow : DialogWindow
     {
-        public DBItemChooseDialogSearchWindow(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oChooseDialog, oProject, ...) as the choose dialogs make their "SEARCH" tab: the choose dialog Add
+        /// hands records to, the project, the search text (Enter runs Search), the Search button, the list of what
+        /// was found and the search manager Search builds its query with. The kind (article, room) gives the query
+        /// Search completes, its parameters, the columns searched, the order and the factory Refresh makes items with.
+        /// </summary>
+        public DBItemChooseDialogSearchWindow(params Vulcan.__Usual[] args) : base(args)
+        {
+            this.oChooseDialog = args.Length > 0 ? __Usual.ToObject(args[0]) as DBItemChooseDialog : null;
+            this.oProject = args.Length > 1 ? __Usual.ToObject(args[1]) as Torvoza.Galtenix.Classes.Project : null;
+            this.oSearchSLE = new Vo.Library.SearchSLE(this, 101, new Point(10, 10), new Dimension(400, 20));
+            this.oSearchSLE.Show();
+            PushButton oSearchButton = new PushButton(this, 102, new Point(420, 10), new Dimension(80, 20));
+            oSearchButton.HyperLabel = new HyperLabel(new __Symbol("SEARCH"), Languages.Language.GetLang("LANG_SEARCH"));
+            oSearchButton.Show();
+            this.oListWin = new DBItemChooseDialogSearchListWindow(this);
+            this.oListWin.Show();
+            this.oSearchManager = new SearchManager();
+        }
 
 
         protected Torvoza.Galtenix.Classes.Project oProject;

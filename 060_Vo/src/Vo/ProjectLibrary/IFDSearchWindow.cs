@@ -5,8 +5,8 @@ namespace Vo.ProjectLibrary
     public partial class IFDSearchWindow : DBItemChooseDialogSearchWindow
     {
         /// <summary>
-        /// VO's Init(oChooseDialog, oProject, oIFDWrapper) as IFDChooseDialog makes its "SEARCH" tab: the search
-        /// text (Enter runs Search), the Search button and the list of concepts found.
+        /// VO's Init(oChooseDialog, oProject, oIFDWrapper) as IFDChooseDialog makes its "SEARCH" tab: the base's search
+        /// text, button and list, and the web service Search asks for concepts.
         /// </summary>
         public IFDSearchWindow(params Vulcan.__Usual[] args) : base(args)
         {
@@ -14,16 +14,7 @@ namespace Vo.ProjectLibrary
             {
                 return;
             }
-            this.oChooseDialog = (DBItemChooseDialog)__Usual.ToObject(args[0]);
-            this.oProject = (Torvoza.Galtenix.Classes.Project)__Usual.ToObject(args[1]);
             this.oIFDWrapper = (Vo.Library.IFDWebServiceWrapper)__Usual.ToObject(args[2]);
-            this.oSearchSLE = new Vo.Library.SearchSLE(this, 101, new Vulcan.VO.Point(10, 10), new Vulcan.VO.Dimension(400, 20));
-            this.oSearchSLE.Show();
-            Vulcan.VO.PushButton oSearchButton = new Vulcan.VO.PushButton(this, 102, new Vulcan.VO.Point(420, 10), new Vulcan.VO.Dimension(80, 20));
-            oSearchButton.HyperLabel = new Vulcan.VO.HyperLabel(new __Symbol("SEARCH"), Languages.Language.GetLang("LANG_SEARCH"));
-            oSearchButton.Show();
-            this.oListWin = new DBItemChooseDialogSearchListWindow(this);
-            this.oListWin.Show();
         }
 
         protected Vo.Library.IFDWebServiceWrapper oIFDWrapper;
