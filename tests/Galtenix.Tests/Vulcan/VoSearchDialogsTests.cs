@@ -45,6 +45,17 @@ namespace Galtenix.Tests.Vulcan
                 });
         }
 
+        [Fact]
+        public void The_zone_chooser_offers_the_zone_types_by_name()
+        {
+            // ZoneSelectorDialogWithCheckboxes' Init fills its type box (its zones then come by type name: FillZones).
+            WithConnection("vo_search_", "INSERT INTO zone_type (name) VALUES ('Fire'), ('Department');", (vo, _) =>
+            {
+                var types = CompiledCode.Strings("Galtenix", "Vulcan.Vo.ZoneSelectorDialogWithCheckboxes", ".ctor", (m, il, i) => true).Single(t => t.StartsWith("SELECT"));
+                Assert.Equal(new[] { "Department", "Fire" }, Rows(vo, types).Select(r => (string)r["name"]));
+            });
+        }
+
         // What SearchManager.GetSearchQuery adds for a search on part of a word (Search's criterion 0): the condition over
         // the two columns and the order, with one value per column after the window's parameters. (The manager can't be
         // called here: its signature holds a Project.)

@@ -13,7 +13,37 @@ namespace Vulcan.Vo
     [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
     public class ZoneSelectorDialogWithCheckboxes : ListSelectorDialog
     {
-        public ZoneSelectorDialogWithCheckboxes(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oOwner, oProject) as the report options choose zones: the base's list with tick boxes, one
+        /// row per zone name (OK collects the ticked names), and beside OK the zone type whose zones FillZones
+        /// lists (ListBoxSelect refills on a change; ZoneType reads it), starting at the first type.
+        /// </summary>
+        public ZoneSelectorDialogWithCheckboxes(params Vulcan.__Usual[] args) : base(args)
+        {
+            this.oProject = args.Length > 1 ? __Usual.ToObject(args[1]) as Project : null;
+            this.Caption = Languages.Language.GetLang("LANG_ZONES");
+            this.aListViewColumFields = new __Array("name");
+            this.aListViewColumNames = new __Array(Languages.Language.GetLang("LANG_ZONE"));
+            this.aListViewColumWidth = new __Array(30);
+            this.BuildListView();
+            this.CheckBoxes = true;
+            this.oType = new ComboBox(this, -1, new Point(10, 9), new Dimension(180, 200), 3u);
+            SQLQuery oTypes = new SQLQuery(this.oProject.Connection, "SELECT name FROM zone_type ORDER BY name", new __Array());
+            while (oTypes.Success && !oTypes.EOF)
+            {
+                this.oType.AddItem(global::Library.Functions.FromDBToString(oTypes.FieldGetByName("name")));
+                oTypes.Skip(1);
+            }
+            oTypes.Close();
+            this.oType.Show();
+            if (this.oType.ItemCount > 0)
+            {
+                this.oType.CurrentItemNo = 1;
+                this.cDefaultType = this.oType.CurrentItem;
+                this.oType.CurrentText = this.cDefaultType;
+                this.FillZones(this.cDefaultType);
+            }
+        }
 
         protected ComboBox oType;
         protected Project oProject;
