@@ -10,7 +10,25 @@ namespace Vo.Library
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class TreeDialog : Vulcan.VO.DialogWindow
 	{
-		public TreeDialog(params __Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject[, ...]), the part every tree dialog shares: the empty lists Ok collects the
+		/// chosen levels, items and their numbers into (Id, SelectedLevels, SelectedItems, SelectedItemFuncNos),
+		/// and the OK/Cancel buttons (the tender group dialogs enable OK by selection). The kind gives the tree.
+		/// </summary>
+		public TreeDialog(params __Usual[] args) : base(args)
+		{
+			aID = new __Array();
+			aSelectedLevels = new __Array();
+			aSelectedItems = new __Array();
+			aSelectedItemFuncNos = new __Array();
+			this.Size = new Dimension(400, 500);
+			oOkButton = new PushButton(this, 1, new Point(210, 9), new Dimension(80, 20));
+			oOkButton.HyperLabel = new HyperLabel(new __Symbol("OK"), Languages.Language.GetLang("LANG_OK"));
+			oOkButton.Show();
+			oCancelButton = new PushButton(this, 2, new Point(300, 9), new Dimension(80, 20));
+			oCancelButton.HyperLabel = new HyperLabel(new __Symbol("CANCEL"), Languages.Language.GetLang("LANG_CANCEL"));
+			oCancelButton.Show();
+		}
 
 		private const uint TVS_CHECKBOXES = 0x0100;
 
