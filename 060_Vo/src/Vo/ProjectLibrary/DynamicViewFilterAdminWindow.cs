@@ -19,7 +19,14 @@ namespace Vo.ProjectLibrary
     [global::System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class DynamicViewFilterAdminWindow : FixedSplitWindow, IVulcanDialog
     {
-        public DynamicViewFilterAdminWindow(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oOwner, oProject), the part this holds: the project (the RFP kind reloads its filters through
+        /// it on close). The filter trees and the detail pane are the kind's.
+        /// </summary>
+        public DynamicViewFilterAdminWindow(params Vulcan.__Usual[] args) : base(args)
+        {
+            oProject = args.Length > 1 ? __Usual.ToObject(args[1]) as Project : null;
+        }
 
         #region Protected Properties
         protected DynamicViewFilterSelectionWindow oTrees;
