@@ -14,7 +14,14 @@ using Torvoza.Galtenix.Language;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public partial class StandardRoomSurfaceFlatWindow : SurfaceTreatmentFlatWindow
 {
-	public StandardRoomSurfaceFlatWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject): the standard room's finishes are loaded through their field data manager (Load
+	/// sets only the room).
+	/// </summary>
+	public StandardRoomSurfaceFlatWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		oFieldDataManager = new StdRoomSurfaceTreatmentFieldDataManager(oProject);
+	}
 
     public virtual Boolean Load(DBItem oItem, Boolean lSavingFirst)
     {
