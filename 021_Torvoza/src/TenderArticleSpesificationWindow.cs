@@ -14,7 +14,16 @@ using static VulcanRTFuncs.Functions;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class TenderArticleSpesificationWindow : DynamicTabWindow, IVulcanDialog
 {
-	public TenderArticleSpesificationWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject) as TenderArticleSpecificationWindowStarter makes it: the data sheet's tabs of the
+	/// article type cache over the whole canvas, loaded with the tender article's data (read only, for its tender).
+	/// </summary>
+	public TenderArticleSpesificationWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		oFieldDataManager = new TenderArticleFieldDataManager(oProject);
+		oWindowCache = oProject.ArticleTypeWindowCache;
+		DrawDynamicTabDialog();
+	}
 
 
 	/// <summary>
