@@ -12,7 +12,8 @@ using Language = Languages.Language;
 /// Article search window: the article manager's own fields, then the specification pickers.
 /// </summary>
 public class ArticleSearchViewWindow : Vo.ProjectLibrary.AbstractSearchViewWindow {
-	public ArticleSearchViewWindow(params Vulcan.__Usual[] args) : base(args) { }
+	// VO's Init(oOwner, oProject, lShowPurchaseData): the saved searches and their kind are the article manager's.
+	public ArticleSearchViewWindow(params Vulcan.__Usual[] args) : base(args) { oManager = oProject.ArticleManager; }
 	bool lShowPurchaseData;
 	public override void BuildSearchFields(params Vulcan.__Usual[] args) {
 		ArticleManager oMgr = (ArticleManager)oProject.ArticleManager;

@@ -5,6 +5,8 @@ using Project = Torvoza.Galtenix.Classes.Project;
 // The report and Excel option windows' search dialogs (014/021 PDFOptionWindow, ExportOptionWindow: new X(this, oProject),
 // Show(3), Result, SearchBuilderResult; the starters: new X(new __Usual[] { parent, project })). Their search fields were
 // set in the lost VO Init (BuildSearchFields) and nothing in the tree names them: the rows are AbstractSearchViewWindow's.
+// Their saved searches and kind are the article manager's (article windows) or the room manager's (RFP and surface
+// treatment windows).
 
 // The two search windows the report starters hand to VulcanDialogService as IVulcanDialog (as 021
 // RoomDocumentImporterDialog does): closing raises the window's DialogClosingEvent with the result.
@@ -22,36 +24,36 @@ public abstract class ReportSearchViewWindowBase : Vo.ProjectLibrary.AbstractSea
 
 public class ArticleReportSearchViewWindow : ReportSearchViewWindowBase
 {
-    public ArticleReportSearchViewWindow(params __Usual[] args) : base(args) { }
-    public ArticleReportSearchViewWindow(Window oOwner, Project oProject) : base(oOwner, __Usual.op_Implicit(oProject)) { this.oProject = oProject; }
+    public ArticleReportSearchViewWindow(params __Usual[] args) : base(args) { oManager = this.oProject.ArticleManager; }
+    public ArticleReportSearchViewWindow(Window oOwner, Project oProject) : this(oOwner, __Usual.op_Implicit(oProject)) { }
 }
 
 public class RfpReportSearchViewWindow : ReportSearchViewWindowBase
 {
-    public RfpReportSearchViewWindow(params __Usual[] args) : base(args) { }
-    public RfpReportSearchViewWindow(Window oOwner, Project oProject) : base(oOwner, __Usual.op_Implicit(oProject)) { this.oProject = oProject; }
+    public RfpReportSearchViewWindow(params __Usual[] args) : base(args) { oManager = this.oProject.RoomManager; }
+    public RfpReportSearchViewWindow(Window oOwner, Project oProject) : this(oOwner, __Usual.op_Implicit(oProject)) { }
 }
 
 public class RoomSurfaceTreatmentReportSearchViewWindow : Vo.ProjectLibrary.AbstractSearchViewWindow
 {
-    public RoomSurfaceTreatmentReportSearchViewWindow(params __Usual[] args) : base(args) { }
-    public RoomSurfaceTreatmentReportSearchViewWindow(Window oOwner, Project oProject) : base(oOwner, __Usual.op_Implicit(oProject)) { this.oProject = oProject; }
+    public RoomSurfaceTreatmentReportSearchViewWindow(params __Usual[] args) : base(args) { oManager = this.oProject.RoomManager; }
+    public RoomSurfaceTreatmentReportSearchViewWindow(Window oOwner, Project oProject) : this(oOwner, __Usual.op_Implicit(oProject)) { }
 }
 
 public class ArticleExcelSearchViewWindow : Vo.ProjectLibrary.AbstractSearchViewWindow
 {
-    public ArticleExcelSearchViewWindow(params __Usual[] args) : base(args) { }
-    public ArticleExcelSearchViewWindow(Window oOwner, Project oProject) : base(oOwner, __Usual.op_Implicit(oProject)) { this.oProject = oProject; }
+    public ArticleExcelSearchViewWindow(params __Usual[] args) : base(args) { oManager = this.oProject.ArticleManager; }
+    public ArticleExcelSearchViewWindow(Window oOwner, Project oProject) : this(oOwner, __Usual.op_Implicit(oProject)) { }
 }
 
 public class RfpExcelSearchViewWindow : Vo.ProjectLibrary.AbstractSearchViewWindow
 {
-    public RfpExcelSearchViewWindow(params __Usual[] args) : base(args) { }
-    public RfpExcelSearchViewWindow(Window oOwner, Project oProject) : base(oOwner, __Usual.op_Implicit(oProject)) { this.oProject = oProject; }
+    public RfpExcelSearchViewWindow(params __Usual[] args) : base(args) { oManager = this.oProject.RoomManager; }
+    public RfpExcelSearchViewWindow(Window oOwner, Project oProject) : this(oOwner, __Usual.op_Implicit(oProject)) { }
 }
 
 public class RoomSurfaceTreatmentExcelSearchViewWindow : Vo.ProjectLibrary.AbstractSearchViewWindow
 {
-    public RoomSurfaceTreatmentExcelSearchViewWindow(params __Usual[] args) : base(args) { }
-    public RoomSurfaceTreatmentExcelSearchViewWindow(Window oOwner, Project oProject) : base(oOwner, __Usual.op_Implicit(oProject)) { this.oProject = oProject; }
+    public RoomSurfaceTreatmentExcelSearchViewWindow(params __Usual[] args) : base(args) { oManager = this.oProject.RoomManager; }
+    public RoomSurfaceTreatmentExcelSearchViewWindow(Window oOwner, Project oProject) : this(oOwner, __Usual.op_Implicit(oProject)) { }
 }

@@ -11,7 +11,8 @@ using UserAccessRight = Domain.PermissionLevel;
 
 public class RoomSearchViewWindow : AbstractSearchViewWindow
 {
-	public RoomSearchViewWindow(params Vulcan.__Usual[] args) : base(args) { }
+	// VO's Init(oOwner, oProject): the saved searches and their kind are the room manager's.
+	public RoomSearchViewWindow(params Vulcan.__Usual[] args) : base(args) { oManager = oProject.RoomManager; }
     public override void BuildSearchFields(params __Usual[] _)
     {
         RoomManager oManager;

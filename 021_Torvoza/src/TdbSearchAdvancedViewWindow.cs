@@ -12,7 +12,8 @@ using Language = Languages.Language;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbSearchAdvancedViewWindow : AbstractSearchViewWindow
 {
-	public TdbSearchAdvancedViewWindow(params Vulcan.__Usual[] args) : base(args) { }
+	// VO's Init(oOwner, oProject): the saved searches and their kind are the TDB manager's.
+	public TdbSearchAdvancedViewWindow(params Vulcan.__Usual[] args) : base(args) { oManager = oProject.TdbManager; }
 	[ClipperCallingConvention(new string[] { })]
 	public override void BuildSearchFields(params __Usual[] args)
 	{

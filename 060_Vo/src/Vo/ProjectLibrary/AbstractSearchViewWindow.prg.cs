@@ -14,7 +14,60 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class AbstractSearchViewWindow : DialogWindow
 	{
-		public AbstractSearchViewWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject, ...) as the managers' GetAdvancedSearch and the report and Excel option windows
+		/// make the advanced search: the scope joining the rows (AND, the default, or OR), the first search row over the
+		/// fields BuildSearchFields gives, the saved filters box with its description and its Save and Delete buttons,
+		/// Search and Cancel. Search, Save and Delete stay disabled until a row or a saved filter is chosen. The
+		/// subclasses give the manager whose saved searches the box lists and whose kind a saved filter gets.
+		/// </summary>
+		public AbstractSearchViewWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			oProject = args != null && args.Length > 1 ? __Usual.ToObject(args[1]) as Project : null;
+			// A row holds the attribute chosen, then the five elements AddNewSelectionRow draws, in drawing order.
+			SEARCH_ATTRIB_INDEX = 1;
+			FIELD_INDEX = 2;
+			OPERATOR_INDEX = 3;
+			VALUE_INDEX = 4;
+			REMOVE_INDEX = 5;
+			ADD_INDEX = 6;
+			aSelectionRows = new __Array(new __Usual[0]);
+			Caption = Languages.Language.GetLang("LANG_SEARCH");
+			Size = new Dimension(700, 420);
+			int nHeight = (int)RT.IVarGet(__Usual.ToObject(CanvasArea), "Height");
+
+			// _BuildQueryParts joins each row's condition with the trimmed value: AND or OR.
+			oScopeGE = new GUIElementRadio(new __Array(new __Usual[] {
+				new __Array(new __Usual[] { Languages.Language.GetLang("LANG_AND"), " AND " }),
+				new __Array(new __Usual[] { Languages.Language.GetLang("LANG_OR"), " OR " }) }), "", false, "", 3);
+			oScopeGE.DefaultVal = " AND ";
+			DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+			oDrawer.Add(_AsUsual(oScopeGE));
+			oDrawer.Draw(_AsUsual(this), _AsUsual(new Point(10, nHeight - 10)));
+
+			oSavedFiltersCB = new ComboBox(this, 110, new Point(10, 70), new Dimension(300, 200), 3u);
+			oSavedFiltersCB.Show();
+			oSaveFilterPB = new PushButton(this, 111, new Point(320, 70), new Dimension(120, 24));
+			oSaveFilterPB.HyperLabel = new HyperLabel(new __Symbol("SAVEFILTER"), Languages.Language.GetLang("LANG_SAVE_FILTER"));
+			oSaveFilterPB.Show();
+			oDeleteFilterPB = new PushButton(this, 112, new Point(450, 70), new Dimension(120, 24));
+			oDeleteFilterPB.HyperLabel = new HyperLabel(new __Symbol("DELETEFILTER"), Languages.Language.GetLang("LANG_DELETE_FILTER"));
+			oDeleteFilterPB.Show();
+			oSavedFilterDesc = new FixedText(this, -1, new Point(10, 45), new Dimension(660, 20), "");
+			oSearchPB = new PushButton(this, 1, new Point(500, 10), new Dimension(80, 24));
+			oSearchPB.HyperLabel = new HyperLabel(new __Symbol("SEARCH"), Languages.Language.GetLang("LANG_SEARCH"));
+			oSearchPB.Show();
+			PushButton oCancelPB = new PushButton(this, 2, new Point(590, 10), new Dimension(80, 24));
+			oCancelPB.HyperLabel = new HyperLabel(new __Symbol("CANCEL"), Languages.Language.GetLang("LANG_CANCEL"));
+			oCancelPB.Show();
+			oSearchPB.Disable();
+			oSaveFilterPB.Disable();
+			oDeleteFilterPB.Disable();
+			oSavedFilterDesc.Hide();
+
+			BuildSearchFields();
+			AddNewSelectionRow();
+		}
 		protected GUIElementRadio oScopeGE;
 		protected GUIElementRadio oTopCriteriaSelectionGE;
 		protected PushButton oSearchPB;
