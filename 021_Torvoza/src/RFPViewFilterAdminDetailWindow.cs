@@ -17,6 +17,7 @@ using Torvoza.Galtenix.ProjectLibrary;
 [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=CharSet.Auto)]
 public partial class RFPViewFilterAdminDetailWindow : DynamicViewFilterAdminDetailWindow
 {
+    public RFPViewFilterAdminDetailWindow(params __Usual[] args) : base(args) { }
     
     public override   Desktop.Common.Dialogs.Legacy.IVulcanDialog  BuildNewViewTypeDialog (IntPtr oParentPointer, IEnumerable<object> oDialogParams) 
         

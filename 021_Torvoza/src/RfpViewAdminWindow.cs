@@ -13,7 +13,11 @@ using Torvoza.Galtenix.ProjectLibrary;
 [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=CharSet.Auto)]
 public partial class RfpViewAdminWindow : DynamicViewFilterAdminWindow
 {
-	public RfpViewAdminWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>VO's Init(oOwner, oProject): the room data sheet view types (rfp_view_type) and their group elements (rfp_view).</summary>
+	public RfpViewAdminWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		InitPanes(new RFPViewFilterAdminDetailWindow(this, __Usual.op_Implicit(oProject), "rfp_view", "rfp_view_type", "type"), oProject.RFPWindowCache, "rfp_view", "rfp_view_type");
+	}
 
     
     /// <summary>

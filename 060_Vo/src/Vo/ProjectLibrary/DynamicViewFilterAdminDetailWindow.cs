@@ -28,7 +28,32 @@ namespace Vo.ProjectLibrary
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class DynamicViewFilterAdminDetailWindow : DialogWindow
     {
-        public DynamicViewFilterAdminDetailWindow(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oOwner, oProject, cViewTable, cTypeTable, cPrimaryKey), as the admin window's kind makes it:
+        /// the admin window (oOwner) is told of the chosen view type; one row holds the view type combobox
+        /// (filled by Load from cTypeTable) and the buttons of this class's methods.
+        /// </summary>
+        public DynamicViewFilterAdminDetailWindow(params Vulcan.__Usual[] args) : base(args)
+        {
+            this.oViewWin = __Usual.ToObject(args[0]) as DynamicViewFilterAdminWindow;
+            this.oProject = (Project)__Usual.ToObject(args[1]);
+            this.cViewTable = (string)args[2];
+            this.cTypeTable = (string)args[3];
+            this.cPrimaryKey = (string)args[4];
+            this.oFT = new FixedText(this, -1, new Point(5, 6), new Dimension(90, 20), Language.GetLang("LANG_VIEW_FILTER"));
+            this.oViewsCB = new ComboBox(this, -1, new Point(100, 4), new Dimension(220, 200), 3);
+            this.oPBNew = this._AddButton("NEWVIEWTYPE", "LANG_NEW", 330);
+            this.oPBEdit = this._AddButton("EDIT", "LANG_EDIT", 415);
+            this.oPBCopy = this._AddButton("COPY", "LANG_COPY", 500);
+            this.oPBDelete = this._AddButton("DELETE", "LANG_DELETE", 585);
+            this.oPBSave = this._AddButton("SAVE", "LANG_SAVE", 670);
+        }
+
+        private PushButton _AddButton(string cMethod, string cLang, int nX) {
+            PushButton oButton = new PushButton(this, -1, new Point(nX, 3), new Dimension(80, 22));
+            oButton.HyperLabel = new HyperLabel(new __Symbol(cMethod), Language.GetLang(cLang));
+            return oButton;
+        }
 
         #region Protected Properties
         protected ComboBox oViewsCB;

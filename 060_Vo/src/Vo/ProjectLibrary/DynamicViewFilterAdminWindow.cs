@@ -21,11 +21,28 @@ namespace Vo.ProjectLibrary
     {
         /// <summary>
         /// VO's Init(oOwner, oProject), the part this holds: the project (the RFP kind reloads its filters through
-        /// it on close). The filter trees and the detail pane are the kind's.
+        /// it on close). The kind's Init hands its detail pane and its filter tables to InitPanes.
         /// </summary>
         public DynamicViewFilterAdminWindow(params Vulcan.__Usual[] args) : base(args)
         {
             oProject = args.Length > 1 ? __Usual.ToObject(args[1]) as Project : null;
+        }
+
+        /// <summary>
+        /// The view type row (oDetailWin, pane 1, filled from its type table) over the filter trees of the
+        /// group elements of oCache that cViewTable holds per type (pane 2), disabled until a type is chosen.
+        /// </summary>
+        protected virtual void InitPanes(DynamicViewFilterAdminDetailWindow oDetailWin, Domain.DynGui.WindowCache oCache, string cViewTable, string cTypeTable)
+        {
+            this.Caption = Language.GetLang("LANG_VIEW_FILTER");
+            this.Layout = new Dimension(1, 2);
+            this.oDetail = oDetailWin;
+            this.SetPaneClient(__Usual.op_Implicit(oDetail), 1);
+            this.SetPaneSize(new Dimension(700, 30), 1);
+            this.oTrees = new DynamicViewFilterSelectionWindow(this, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oCache), cViewTable, cTypeTable);
+            this.SetPaneClient(__Usual.op_Implicit(oTrees), 2);
+            this.oDetail.Load();
+            this.oTrees.UserViewTypeChanged("");
         }
 
         #region Protected Properties

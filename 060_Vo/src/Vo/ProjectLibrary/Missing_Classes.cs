@@ -16,7 +16,21 @@ namespace Vo.ProjectLibrary{
 	/// right tree holds those stored for the type in cViewTable.
 	/// </summary>
 	public class DynamicViewFilterSelectionWindow : DynamicGUIElemsTreeSelectionWindow{
-		public DynamicViewFilterSelectionWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject, oCache, cViewTable, cTypeTable), as the view filter admin window makes it:
+		/// the window cache's group elements on the left (oFieldTree), those the filter over cViewTable holds
+		/// for the chosen type on the right; empty and disabled until a type is chosen (UserViewTypeChanged).
+		/// </summary>
+		public DynamicViewFilterSelectionWindow(params Vulcan.__Usual[] args) : base(args) {
+			this.cViewTable = (string)args[3];
+			this.cTypeTable = (string)args[4];
+			this.oFilter = new DynamicCacheFilter(this.oProject, this.cViewTable);
+			int nW = (int)(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.Size), "Width") / (__Usual)2);
+			int nH = (int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.Size), "Height");
+			this.oFieldTree = new GroupElementTreeWindow(this, this.oProject, new Point(0, 0), new Dimension(nW - 20, nH), (WindowCache)__Usual.ToObject(args[2]));
+			this.oFieldTree.BuildTreeView();
+			this.oFieldTree.Show();
+		}
 
 		protected DynamicCacheFilter oFilter;
 		private IViewFilterManager oViewFilterManager;
