@@ -7,7 +7,19 @@ namespace Vo.ProjectLibrary
 {
 	public class DynamicGUIDialogNew : Vo.Library.ResizableDialog, IVulcanDialog, IVulcanDialogThatDrawControls
 	{
-		public DynamicGUIDialogNew(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oParent, nDialogType, cCaption, aLabels, aTypes, aDefault), as the view filter type
+		/// dialogs make it through the dialog service: DynamicGUIDialog's, its elements built from the
+		/// labels and the parallel type/default arrays (_GetDrawerFromArraySpec); Cancel shown, OK enabled.
+		/// </summary>
+		public DynamicGUIDialogNew(params Vulcan.__Usual[] args) : base(args[0], __Usual._NIL, true)
+		{
+			__Array _ArrayArg(int i) => args.Length > i && VulcanRTFuncs.Functions.IsArray(args[i]) ? (__Array)args[i] : new __Array(new __Usual[0]);
+			this.Caption = (string)args[2];
+			this.lShowCancelButton = true;
+			this.lDefaultEnableOkButton = true;
+			this.oDrawer = this._GetDrawerFromArraySpec((int)args[1], _ArrayArg(3), _ArrayArg(4), _ArrayArg(5), _ArrayArg(7), _ArrayArg(8));
+		}
 
 		protected __Array aGUIElements;
 		protected __Array aValues;
