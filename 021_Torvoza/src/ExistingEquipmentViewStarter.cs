@@ -44,8 +44,55 @@ public class ExistingEquipmentView : Vo.ProjectLibrary.ListAndTabWindow, IVulcan
     protected __Usual lAllowClose;
     private EventHandler<int> eDialogClosingEvent;
 
-    // VO's Init (owner, project), as the starter and 014's copy call it.
-    public ExistingEquipmentView(params __Usual[] args) : base(args) { }
+    /// <summary>
+    /// VO's Init(oOwner, oProject), as the starter and the older project window make it: the project's existing
+    /// equipment (its manager's GetAll, by the fields Search searches, with the room and planned article) on the
+    /// left, the selected item's tabs (ExistingArticleTabWindow) or, for several, the joint editor on the right;
+    /// the search band and the show-all box in the tool bar, the shown/total count in the status bar. Users
+    /// with write equipment rights edit, edit several at once and delete.
+    /// </summary>
+    public ExistingEquipmentView(params __Usual[] args) : base(args)
+    {
+        this.oManager = (ExistingArticleManager)this.oProject.ExistingArticleManager;
+        this.Caption = Language.GetLang("LANG_EXISTING_EQUIPMENT");
+        this.lUserCanEdit = this.oProject.User.EquipmentRights == global::Domain.PermissionLevel.Write;
+        this.lUserCanDeleteFromList = this.lUserCanEdit;
+        this.lEnableMultipleEdit = this.lUserCanEdit;
+        this.lAllowClose = true;
+        Vo.ProjectLibrary.DBRecordListWindowProperties oProperties = new Vo.ProjectLibrary.DBRecordListWindowProperties();
+        oProperties.lMultipleSelect = true;
+        oProperties.cUniqueSavedListColumnsKey = VulcanRTFuncs.Functions.AsString(VulcanRTFuncs.Functions.ClassName(this));
+        SetProperties(oProperties);
+        ClearColumns();
+        AddSimpleColumnCON(Language.GetLang("LANG_NAME"), new __Symbol("NAME"), 20);
+        AddSimpleColumnCON(Language.GetLang("LANG_DEPARTMENT_LEVEL1"), new __Symbol("CURRENTLEVEL1"), 10);
+        AddSimpleColumnCON(Language.GetLang("LANG_REG_NO"), new __Symbol("REGISTRATIONNO"), 10);
+        AddSimpleColumnCON(Language.GetLang("LANG_STATUS"), new __Symbol("STATUS"), 8);
+        AddSimpleColumnCON(Language.GetLang("LANG_MODEL"), new __Symbol("MODEL"), 10);
+        AddSimpleColumnCON(Language.GetLang("LANG_MANUFACTURE"), new __Symbol("MANUFACTURE"), 10);
+        AddSimpleColumnCON(Language.GetLang("LANG_SUPPLIER"), new __Symbol("SUPPLIER"), 10);
+        AddAccessColumn(Language.GetLang("LANG_ROOM"), new __Symbol("ROOM"), new __Symbol("ROOMFUNCTIONNUMBER"), 8, "C", 3);
+        AddAccessColumn(Language.GetLang("LANG_ARTICLE"), new __Symbol("ARTICLE"), new __Symbol("ARTICLENUMBER"), 8, "C", 3);
+        BuildListView();
+        // The list takes the first pane; the second is the editor SetEditSingleView shows.
+        this.Layout = new Dimension(2, 1);
+        SetPaneClient(__Usual.op_Implicit(this.oListView), (__Usual)1);
+        this.oTabWindow = new Vo.ExistingArticleTabWindow(__Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject));
+        if (this.lEnableMultipleEdit)
+        {
+            Torvoza.Galtenix.ExistingEquipmentDetailDialog oMultiDialog = new Torvoza.Galtenix.ExistingEquipmentDetailDialog(__Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject), (__Usual)true);
+            oMultiDialog.ListWindow = this;
+            this.oMultiEditDialog = oMultiDialog;
+        }
+        SetEditSingleView(true);
+        this.ToolBar = new _ToolBar(args[1], 3);
+        _AddSearchBanner();
+        this.oCB = new CheckBox(__Usual.op_Implicit(this), -1, new Point(), new Dimension(120, 20), Language.GetLang("LANG_SHOW_ALL_DATA"));
+        this.oCB.Checked = true;
+        VulcanRTFuncs.Functions.__InternalSend(this.ToolBar, "AddBand", new __Usual[] { new __Symbol("SHOWALLBAND"), __Usual.op_Implicit(this.oCB), (__Usual)(-1), (__Usual)130, (__Usual)20, (__Usual)"" });
+        EnableStatusBar(true);
+        RefreshListView();
+    }
 
     [ClipperCallingConvention(new string[] { })]
     public virtual void AddMenuCommand(params __Usual[] args)
