@@ -9,7 +9,20 @@ using TdbMaintenanceDetailDialog = Torvoza.Galtenix.Presentation.GUI.DialogConta
 /// </summary>
 public class TdbMaintenanceTabWindow : DBItemTabInListWindow
 {
-	public TdbMaintenanceTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject), as the maintenance routine view makes its editor pane: the routine's detail page
+	/// (DETAIL) in the tab control Load and Save go through; its owner is the list Notify updates.
+	/// </summary>
+	public TdbMaintenanceTabWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		oProject = (Project)__Usual.ToObject(args[1]);
+		oListWindow = __Usual.ToObject(args[0]) as ListAndTabWindow;
+		lUserCanEdit = (int)oProject.User.TdbRights <= 2;
+		oTabControl = new Vo.Library.MyTabControl(this, -1, new Vulcan.VO.Point(0, 0), new Vulcan.VO.Dimension(600, 600));
+		oDetailWin = new TdbMaintenanceDetailDialog(this, __Usual.op_Implicit(oProject), __Usual._NIL, (__Usual)false, (__Usual)false);
+		oTabControl.AppendTab(new __Symbol("DETAIL"), Languages.Language.GetLang("LANG_DETAILS"), oDetailWin, 0);
+		oTabControl.SelectTab(new __Symbol("DETAIL"));
+	}
 
     protected TdbMaintenanceDetailDialog oDetailWin;
     [ClipperCallingConvention(new string[] { "sEvent", "oItem" })]

@@ -13,7 +13,37 @@ using Desktop.Common.Dialogs.Legacy;
 /// </summary>
 public class TdbMaintenanceView : ListAndTabWindow, IVulcanDialog
 {
-	public TdbMaintenanceView(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject[, lFill]), as the TDB view's starter (the project's routines at once) and the
+	/// maintenance occurrence list (lFill false: it loads one routine after) make it: the routines (name, interval,
+	/// personnel, used for) on the left, the selected one's editor (TdbMaintenanceTabWindow) on the right, the search
+	/// band in the tool bar. Users with TDB rights up to 2 edit and delete.
+	/// </summary>
+	public TdbMaintenanceView(params Vulcan.__Usual[] args) : base(args)
+	{
+		this.lUserCanEdit = (int)oProject.User.TdbRights <= 2;
+		this.lUserCanDeleteFromList = this.lUserCanEdit;
+		DBRecordListWindowProperties oProperties = new DBRecordListWindowProperties();
+		oProperties.cUniqueSavedListColumnsKey = VulcanRTFuncs.Functions.AsString(VulcanRTFuncs.Functions.ClassName(this));
+		SetProperties(oProperties);
+		ClearColumns();
+		AddSimpleColumnCON(Languages.Language.GetLang("LANG_NAME"), new __Symbol("NAME"), 20);
+		AddSimpleColumnCON(Languages.Language.GetLang("LANG_TDB_MAINTENANCE_INTERVAL_TYPE"), new __Symbol("MAINTENANCEINTERVALASTEXT"), 12);
+		AddSimpleColumnCON(Languages.Language.GetLang("LANG_TDB_MAINTENANCE_PERSONELL"), new __Symbol("RESPONSIBLESTAFF"), 12);
+		AddSimpleColumnCON(Languages.Language.GetLang("LANG_USED_FOR"), new __Symbol("USEDFOR"), 12);
+		BuildListView();
+		// The list takes the first pane; the second is the editor SetEditSingleView shows.
+		this.Layout = new Dimension(2, 1);
+		SetPaneClient(new __Usual(this.oListView), (__Usual)1);
+		this.oTabWindow = new TdbMaintenanceTabWindow(new __Usual(this), new __Usual(oProject));
+		SetEditSingleView(true);
+		this.ToolBar = new _ToolBar(args[1], 6);
+		_AddSearchBanner();
+		if (args.Length < 3 || VulcanRTFuncs.Functions.IsNil(args[2]) || (bool)args[2])
+		{
+			ShowAllInProject();
+		}
+	}
 
     private EventHandler<int> eDialogClosingEvent;
     public virtual void _FillListView(string cSearchQuery, bool lLimitToProject)
