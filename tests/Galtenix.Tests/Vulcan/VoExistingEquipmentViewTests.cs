@@ -32,5 +32,27 @@ namespace Galtenix.Tests.Vulcan
                 Assert.Equal(2L, System.Convert.ToInt64(Rows(vo, Text("GetNoItems"), "P1").Single().Values.Single()));
             });
         }
+
+        // D18: the maintenance routine view as its Init fills it (TdbMaintenanceView._FillListView limited to the project: the
+        // routines of the project's systems or components, the project's number put in).
+        [Fact]
+        public void The_maintenance_views_list_holds_the_routines_the_projects_systems_or_components_use()
+        {
+            VoTdbSqlTests.WithDatabase((vo, connection) =>
+            {
+                using (var command = new NpgsqlCommand(
+                    "INSERT INTO tdb_system (id, classification_id, project_id, system_number) VALUES (1, 1, 'P1', '320.01'), (2, 1, 'P2', '320.02');" +
+                    "INSERT INTO tdb_component (id, system, project_id, component_number) VALUES (4, 1, 'P1', 'C-4');" +
+                    "INSERT INTO tdb_maintenance (id, maintenance_routine, maintenance_interval) VALUES (1, 'Clean', 6), (2, 'Oil', 12), (3, 'Paint', 24);" +
+                    "INSERT INTO tdb_maintenance_system VALUES (1, 1), (2, 3); INSERT INTO tdb_maintenance_component VALUES (4, 2);", connection))
+                    command.ExecuteNonQuery();
+
+                var parts = CompiledCode.Strings("Galtenix", ".TdbMaintenanceView", "_FillListView", (m, il, i) => true);
+                int order = parts.FindIndex(p => p.StartsWith("used_for"));
+                string sql = string.Concat(parts.Take(order).Select(p => p.EndsWith("= '") ? p + "P1" : p)) + " ORDER BY " + parts[order];
+                var rows = Rows(vo, sql).Select(r => System.Convert.ToString(r["maintenance_routine"])).ToList();
+                Assert.Equal(new[] { "Clean", "Oil" }, rows);
+            });
+        }
     }
 }
