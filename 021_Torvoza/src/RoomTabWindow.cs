@@ -14,7 +14,35 @@ using Torvoza.Galtenix.Classes;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 {
-	public RoomTabWindow(params Vulcan.__Usual[] args) : base(args) { }
+	/// <summary>
+	/// VO's Init(oOwner, oProject, oListWindow, lShowIfcData), as RoomItemListWindow._SwitchRoomCoreTab makes it: the
+	/// heading and the save button (Load, LoadMultiple, the Button* saves) over two tab controls, one room's (the room
+	/// core detail and its equipment) and several rooms' (the room core detail for many); the list it tells of saves
+	/// (Notify, QueryClose, Save), and the zone handler that rebuilds the detail pages (ZonesChanged, removed in Destroy).
+	/// </summary>
+	public RoomTabWindow(params Vulcan.__Usual[] args) : base(args)
+	{
+		this.oProject = (Project)__Usual.ToObject(args[1]);
+		this.oListWindow = __Usual.ToObject(args[2]) as RoomItemListWindow;
+		this.lUserCanEdit = this.oProject.User.RoomRights <= Domain.PermissionLevel.SecretaryPermission;
+		this.oHeading = new FixedText(this, -1, new Point(10, 10), new Dimension(380, 24), "");
+		this.oSaveButtonController = new SaveChangeListSplitButtonController(__Usual.op_Implicit(this.oProject), "LastSaveUsingChangeListRoomCore",
+			this.oProject.AppData.GetPreferenceValueAsLogic("force-log-to-change-list-room-core"), this.lUserCanEdit, this.lUserCanEdit);
+		this.oSaveButtonController.Draw(this, new Point(490, 10), new Dimension(100, 20));
+		this.oSaveButtonController.OwnerAlignment = 16512;
+		this.oSingleTab = new Vo.Library.MyTabControl(this, -1, new Point(0, 40), new Dimension(600, 600));
+		this.oSingleTab.AppendTab(unchecked((__Symbol) "DETAIL"), Languages.Language.GetLang("LANG_ROOMCORE"), new RoomCoreDialog(this, __Usual.op_Implicit(this.oProject), false, false), 0);
+		this.oRoomEquipmentInRFPListWindow = new RoomEquipmentInRFPListWindow(__Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject), (__Usual)false);
+		this.oSingleTab.AppendTab(unchecked((__Symbol) "EQUIPMENT"), Languages.Language.GetLang("LANG_EQUIPMENT"), this.oRoomEquipmentInRFPListWindow, 0);
+		this.oMultipleTab = new Vo.Library.MyTabControl(this, -1, new Point(0, 40), new Dimension(600, 600));
+		this.oMultipleTab.AppendTab(unchecked((__Symbol) "DETAIL"), Languages.Language.GetLang("LANG_ROOMCORE"), new RoomCoreDialog(this, __Usual.op_Implicit(this.oProject), true, false), 0);
+		this.oMultipleTab.Hide();
+		this.oTabControl = this.oSingleTab;
+		this.lSingleView = true;
+		this.ShowIfcData((bool)args[3]);
+		this.oZoneEventHandler = new PropertyChangedEventHandler(this.ZonesChanged);
+		this.oProject.RoomPreferencesManager.GetZoneTopItem(true).PropertyChanged += this.oZoneEventHandler;
+	}
 	protected Vo.Library.MyTabControl oSingleTab,
 						oMultipleTab;
 
