@@ -14,7 +14,30 @@ namespace Torvoza.Galtenix.Gui.Dialogs.Zooming
 	/// </summary>
 	public class ChooseIfcSpaceDialog : Vo.Library.ResizableDialog
 	{
-		public ChooseIfcSpaceDialog(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject), as RoomItemListWindow.IfcAssignRoomToSpace makes it: the spaces it is given
+		/// (Items, OK), beside the chosen space's model properties, over OK (default) and Cancel.
+		/// </summary>
+		public ChooseIfcSpaceDialog(params Vulcan.__Usual[] args) : base(args)
+		{
+			Project oProject = (Project)__Usual.ToObject(args[1]);
+			Caption = Language.Language.GetLang("LANG_IFC_SPACES");
+			Size = new Vulcan.VO.Dimension(700, 450);
+			oIfcPropertiesWindow = new IfcPropertiesListFloatWindow(this, __Usual.op_Implicit(oProject));
+			oIfcPropertiesWindow.Origin = new Vulcan.VO.Point(440, 10);
+			oIfcPropertiesWindow.Size = new Vulcan.VO.Dimension(240, 360);
+			oIfcPropertiesWindow.Show();
+			oList = new ChooseIfcSpaceListWindow(this, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oIfcPropertiesWindow));
+			oList.Origin = new Vulcan.VO.Point(10, 10);
+			oList.Size = new Vulcan.VO.Dimension(420, 360);
+			oList.Show();
+			Vulcan.VO.PushButton oOkButton = new Vulcan.VO.PushButton(this, 1, new Vulcan.VO.Point(510, 385), new Vulcan.VO.Dimension(80, 24));
+			oOkButton.HyperLabel = new Vulcan.VO.HyperLabel(new __Symbol("OK"), Language.Language.GetLang("LANG_OK"));
+			oOkButton.Show();
+			Vulcan.VO.PushButton oCancelButton = new Vulcan.VO.PushButton(this, 2, new Vulcan.VO.Point(600, 385), new Vulcan.VO.Dimension(80, 24));
+			oCancelButton.HyperLabel = new Vulcan.VO.HyperLabel(new __Symbol("CANCEL"), Language.Language.GetLang("LANG_CANCEL"));
+			oCancelButton.Show();
+		}
 
 		/// <summary>
 		/// The ifc properties list window

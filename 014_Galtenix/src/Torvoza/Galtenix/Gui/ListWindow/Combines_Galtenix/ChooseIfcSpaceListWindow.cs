@@ -11,6 +11,21 @@ namespace Torvoza.Galtenix.Gui.ListWindow.Combines_Galtenix
 	public class ChooseIfcSpaceListWindow : RoomItemListWindow
 	{
 		/// <summary>
+		/// (oOwner, oProject, oPropertiesWin), as ChooseIfcSpaceDialog makes it: the spaces (the number and name a
+		/// space gives as a room), one selectable, whose chosen one fills the dialog's model properties pane.
+		/// </summary>
+		public ChooseIfcSpaceListWindow(params __Usual[] args)
+		{
+			this.Owner = args[0];
+			this.oProject = (Project)__Usual.ToObject(args[1]);
+			this.oPropertiesWin = (IfcPropertiesListFloatWindow)__Usual.ToObject(args[2]);
+			ClearColumns();
+			AddSimpleColumnCON(Languages.Language.GetLang("LANG_ROOM"), new __Symbol("ROOMFUNCTIONNUMBER"), 10);
+			AddSimpleColumnCON(Languages.Language.GetLang("LANG_NAME"), new __Symbol("NAME"), 20);
+			BuildListView();
+		}
+
+		/// <summary>
 		/// The properties list window
 		/// </summary>
 		protected IfcPropertiesListFloatWindow oPropertiesWin;
