@@ -28,6 +28,14 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     protected Desktop.Common.Wcf.IDbToModelWcfClient oArchiCadLink;
     protected Desktop.Common.Wcf.IDbToModelWcfClient oRevitLink;
 
+    // VO's Init part every room list shares (its subclasses set owner and project): the links to a running ArchiCAD and
+    // Revit that the context menu (_DoBuildMenu) offers and ShowRoomInArchiCAD/ShowInRevit use, as RoomArticleQuantityWindow's.
+    public RoomItemListWindow()
+    {
+        oArchiCadLink = new Desktop.Common.Wcf.DbToArchiCadWcfClient();
+        oRevitLink = new Desktop.Common.Wcf.DbToRevitWcfClient();
+    }
+
     private static __Usual ToUsual(object value)
     {
         return __Usual.op_Implicit(value);
