@@ -163,16 +163,27 @@ public class ExistingEquipmentSelectDialogListWin : Vo.ProjectLibrary.DBRecordLi
         Vo.ProjectLibrary.DBRecordListWindowProperties oProperties = new Vo.ProjectLibrary.DBRecordListWindowProperties();
         oProperties.cUniqueSavedListColumnsKey = VulcanRTFuncs.Functions.AsString(VulcanRTFuncs.Functions.ClassName(this));
         SetProperties(oProperties);
-        ClearColumns();
-        AddSimpleColumnCON(Language.GetLang("LANG_NAME"), new __Symbol("NAME"), 20);
-        AddSimpleColumnCON(Language.GetLang("LANG_REGISTRATION_NO"), new __Symbol("REGISTRATIONNO"), 10);
-        AddSimpleColumnCON(Language.GetLang("LANG_STATUS"), new __Symbol("STATUS"), 8);
-        AddSimpleColumnCON(Language.GetLang("LANG_MODEL"), new __Symbol("MODEL"), 10);
-        AddSimpleColumnCON(Language.GetLang("LANG_MANUFACTURER"), new __Symbol("MANUFACTURE"), 10);
-        AddSimpleColumnCON(Language.GetLang("LANG_SUPPLIER"), new __Symbol("SUPPLIER"), 10);
-        AddAccessColumn(Language.GetLang("LANG_ROOM"), new __Symbol("ROOM"), new __Symbol("ROOMFUNCTIONNUMBER"), 8, "C", 3);
-        AddAccessColumn(Language.GetLang("LANG_ARTICLE"), new __Symbol("ARTICLE"), new __Symbol("ARTICLENUMBER"), 8, "C", 3);
-        BuildListView();
+        AddColumns(this, false);
+    }
+
+    /// <summary>
+    /// The existing equipment columns (ExistingArticleManager has no attribute list): name, the first location level
+    /// where asked, registration number, status, model, manufacturer, supplier, room and planned article.
+    /// </summary>
+    public static void AddColumns(Vo.ProjectLibrary.DBRecordListWindow2 oList, bool lWithLevel)
+    {
+        oList.ClearColumns();
+        oList.AddSimpleColumnCON(Language.GetLang("LANG_NAME"), new __Symbol("NAME"), 20);
+        if (lWithLevel)
+            oList.AddSimpleColumnCON(Language.GetLang("LANG_DEPARTMENT_LEVEL1"), new __Symbol("CURRENTLEVEL1"), 10);
+        oList.AddSimpleColumnCON(Language.GetLang("LANG_REG_NO"), new __Symbol("REGISTRATIONNO"), 10);
+        oList.AddSimpleColumnCON(Language.GetLang("LANG_STATUS"), new __Symbol("STATUS"), 8);
+        oList.AddSimpleColumnCON(Language.GetLang("LANG_MODEL"), new __Symbol("MODEL"), 10);
+        oList.AddSimpleColumnCON(Language.GetLang("LANG_MANUFACTURE"), new __Symbol("MANUFACTURE"), 10);
+        oList.AddSimpleColumnCON(Language.GetLang("LANG_SUPPLIER"), new __Symbol("SUPPLIER"), 10);
+        oList.AddAccessColumn(Language.GetLang("LANG_ROOM"), new __Symbol("ROOM"), new __Symbol("ROOMFUNCTIONNUMBER"), 8, "C", 3);
+        oList.AddAccessColumn(Language.GetLang("LANG_ARTICLE"), new __Symbol("ARTICLE"), new __Symbol("ARTICLENUMBER"), 8, "C", 3);
+        oList.BuildListView();
     }
 
     [ClipperCallingConvention(new string[] { })]

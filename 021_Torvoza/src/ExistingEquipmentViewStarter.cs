@@ -63,17 +63,7 @@ public class ExistingEquipmentView : Vo.ProjectLibrary.ListAndTabWindow, IVulcan
         oProperties.lMultipleSelect = true;
         oProperties.cUniqueSavedListColumnsKey = VulcanRTFuncs.Functions.AsString(VulcanRTFuncs.Functions.ClassName(this));
         SetProperties(oProperties);
-        ClearColumns();
-        AddSimpleColumnCON(Language.GetLang("LANG_NAME"), new __Symbol("NAME"), 20);
-        AddSimpleColumnCON(Language.GetLang("LANG_DEPARTMENT_LEVEL1"), new __Symbol("CURRENTLEVEL1"), 10);
-        AddSimpleColumnCON(Language.GetLang("LANG_REG_NO"), new __Symbol("REGISTRATIONNO"), 10);
-        AddSimpleColumnCON(Language.GetLang("LANG_STATUS"), new __Symbol("STATUS"), 8);
-        AddSimpleColumnCON(Language.GetLang("LANG_MODEL"), new __Symbol("MODEL"), 10);
-        AddSimpleColumnCON(Language.GetLang("LANG_MANUFACTURE"), new __Symbol("MANUFACTURE"), 10);
-        AddSimpleColumnCON(Language.GetLang("LANG_SUPPLIER"), new __Symbol("SUPPLIER"), 10);
-        AddAccessColumn(Language.GetLang("LANG_ROOM"), new __Symbol("ROOM"), new __Symbol("ROOMFUNCTIONNUMBER"), 8, "C", 3);
-        AddAccessColumn(Language.GetLang("LANG_ARTICLE"), new __Symbol("ARTICLE"), new __Symbol("ARTICLENUMBER"), 8, "C", 3);
-        BuildListView();
+        ExistingEquipmentSelectDialogListWin.AddColumns(this, true);
         // The list takes the first pane; the second is the editor SetEditSingleView shows.
         this.Layout = new Dimension(2, 1);
         SetPaneClient(__Usual.op_Implicit(this.oListView), (__Usual)1);
