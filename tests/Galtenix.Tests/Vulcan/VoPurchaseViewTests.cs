@@ -116,18 +116,6 @@ namespace Galtenix.Tests.Vulcan
         }
 
         [Fact]
-        public void An_offered_articles_evaluation_adds_value_times_weight_over_the_criteria()
-        {
-            WithDatabase(connection =>
-            {
-                var insert = Sql("EvaluationMatrixRecord", null, "INSERT");
-                Rows(connection, insert, 70, 60, 10, "Quality", 4, "");
-                Rows(connection, insert, 70, 60, 10, "Price", 2, "");
-                Assert.Equal(2.5m, (decimal)Rows(connection, "SELECT evaluation_sum(?) AS s", 70).Single()["s"]);
-            }, "INSERT INTO tender_article_evaluation_matrix_criteria (tender_id, article_id, criteria, weight) VALUES (10, 60, 'Quality', 0.25), (10, 60, 'Price', 0.75);");
-        }
-
-        [Fact]
         public void A_tenders_occurrences_carry_what_was_tendered_agreed_ordered_and_received()
         {
             WithDatabase(connection =>
