@@ -50,8 +50,13 @@ public class TenderTabWindow : PurchaseTabWindow
 	{
 		oFieldDataManager = new TenderFieldDataManager(oProject);
 		oTabControl.AppendTab(new __Symbol("DETAILS"), Language.GetLang("LANG_DETAILS"), new PurchaseDetailDynamicWindow(this, __Usual.op_Implicit(oProject)), 0);
+		foreach (Domain.EquipmentListType oListType in oProject.RoomPreferencesManager.EquipmentListTypes)
+		{
+			oTabControl.AppendTab(VulcanRTFuncs.Functions.String2Symbol("ARTICLES_" + oListType.Id), oListType.Name, new TenderOccurrenceSplitWindow(this, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oListType)), 0);
+		}
 		oTabControl.AppendTab(new __Symbol("ANNOUNCEMENTS"), Language.GetLang("LANG_ANNOUNCEMENTS"), new Torvoza.Galtenix.Library.TenderAnnouncmentWindow(this, __Usual.op_Implicit(oProject)), 0);
 		oTabControl.AppendTab(new __Symbol("OFFEREDARTICLES"), Language.GetLang("LANG_OFFERED_ARTICLES"), new TenderOfferedArticlesOverviewWindow(this, __Usual.op_Implicit(oProject)), 0);
+		oTabControl.AppendTab(new __Symbol("VALUE"), Language.GetLang("LANG_VALUE"), new Vo.ProjectLibrary.CostSumWindow(this, __Usual.op_Implicit(oProject)), 0);
 		AppendDynamicTabs("tender", 4, (int)Domain.PermissionLevel.Edit);
 	}
 }

@@ -60,6 +60,20 @@ namespace Galtenix.Tests.Vulcan
         }
 
         [Fact]
+        public void The_tenders_choose_dialog_shows_each_priority_with_the_tenders_type_and_N_clears_it()
+        {
+            WithDatabase(connection =>
+            {
+                // The dialog's radio groups read Tender.Priorities; choosing "N" sets an empty type, which the setter deletes.
+                var read = Sql("Tender", "get_Priorities", "SELECT");
+                IEnumerable<(string, string)> Types() => Rows(connection, read, 10).Select(r => ((string)r["priority"], r["type"] as string ?? "N"));
+                Assert.Equal(new[] { ("1", "N"), ("2", "X") }, Types());
+                Rows(connection, Sql("Tender", "set_Priorities", "DELETE"), 10, "2");
+                Assert.Equal(new[] { ("1", "N"), ("2", "N") }, Types());
+            }, "INSERT INTO article_room_priority VALUES ('1', 'Must'), ('2', 'Nice'); INSERT INTO tender_priority VALUES (10, '2', 'X');");
+        }
+
+        [Fact]
         public void The_supplier_register_finds_suppliers_by_a_part_of_their_name()
         {
             WithDatabase(connection =>

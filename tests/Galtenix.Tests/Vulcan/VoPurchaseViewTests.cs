@@ -129,6 +129,33 @@ namespace Galtenix.Tests.Vulcan
         }
 
         [Fact]
+        public void A_tenders_items_page_lists_its_articles_over_their_rooms()
+        {
+            WithDatabase(connection =>
+            {
+                // TenderMainAOWin loads Tender.Occurrences (its select and GROUP BY), TenderOIRWin the selected article's rooms.
+                var texts = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.Tender", "get_Occurrences", (m, il, i) => true);
+                var article = Rows(connection, texts.Single(t => t.StartsWith("SELECT")) + texts.Single(t => t.StartsWith(" GROUP BY")), 10, "P1").Single();
+                Assert.Equal((60, 3L, 1L), ((int)article["article_id"], (long)article["quantity"], (long)article["quantity_option"]));
+                var rooms = Rows(connection, Sql("TenderArticle", "get_Occurrences", "SELECT"), 10, "P1", 60);
+                Assert.Equal(new[] { ("1.01", 2, 0), ("1.02", 1, 1) }, rooms.Select(r => ((string)r["room_func_no"], (int)r["quantity"], (int)r["quantity_option"])));
+            }, Occurrences);
+        }
+
+        [Fact]
+        public void A_tenders_value_page_shows_its_budget_and_what_was_tendered_and_agreed()
+        {
+            WithDatabase(connection =>
+            {
+                // CostSumWindow binds the budget Tender.Load reads and the values its Load reloads (Tender.LoadValues).
+                Assert.Equal(2000m, (decimal)Rows(connection, Sql("Tender", "Load", "SELECT"), 10).Single()["budget_price"]);
+                var values = Rows(connection, Sql("Tender", "LoadValues", "SELECT sum(ta.price"), 10).Single();
+                Assert.Equal((1500m, 500m, 3000m), ((decimal)values["cost_tender"], (decimal)values["cost_option"], (decimal)values["sum_quantity_agreement"]));
+                Assert.Equal(900m, (decimal)Rows(connection, Sql("Tender", "LoadValues", "SELECT sum(sum_purchase)"), 10).Single()["sum_purchase"]);
+            }, Occurrences + "UPDATE tender SET budget_price = 2000; UPDATE agreement SET sum_purchase = 900;");
+        }
+
+        [Fact]
         public void New_agreements_and_orders_are_numbered_on_and_units_are_made_and_removed()
         {
             WithDatabase(connection =>

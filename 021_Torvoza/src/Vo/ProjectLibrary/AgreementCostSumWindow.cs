@@ -16,7 +16,7 @@ namespace Vo.ProjectLibrary
 		/// <summary>
 		/// VO's Init(oOwner, oProject) as AgreementTabWindow makes its VALUE page: the agreement's purchase and
 		/// option value EditChange adds up, bound to the agreement's sums (labelled as the agreement mapper and cost
-		/// list label them), and the sum it writes, which no property stores; under them, shown only, the
+		/// list label them), and the sum Load and EditChange write, which no property stores; under them, shown only, the
 		/// value of the agreement's articles that Load reloads (LoadValues), labelled as the cost lists label it.
 		/// </summary>
 		public AgreementCostSumWindow(params Vulcan.__Usual[] args) : base(args)
@@ -68,13 +68,15 @@ namespace Vo.ProjectLibrary
 
         /// <summary>
         /// Values are loaded and the reload forced so the fields show current amounts, not cached
-        /// ones.
+        /// ones; the sum field then shows the purchase and option value loaded.
         /// </summary>
         public override bool Load(DBRecord oItem, bool lForceReload)
         {		
             var oAgreement = (Agreement)oItem;
             oAgreement.LoadValues( true);
-            return base.Load(oItem, true);
+            bool lRet = base.Load(oItem, true);
+            oValueSum.Control.Value = oValueBuy.Control.Value + oValueOption.Control.Value;
+            return lRet;
         }
 
 		#endregion

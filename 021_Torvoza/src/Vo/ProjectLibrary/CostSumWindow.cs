@@ -14,7 +14,26 @@ namespace Vo.ProjectLibrary
 {
 	public class CostSumWindow : DBItemDetailWindow
 	{
-		public CostSumWindow(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject): the tender's budget and budget option EditChange adds up, bound to the
+		/// tender's budget properties (labelled as the tender mapper labels them), and the sum it writes, which no
+		/// property stores; under them, shown only, the value of the tender's articles that Load reloads
+		/// (LoadValues) and Save reloads after a change, labelled as the cost lists label it.
+		/// </summary>
+		public CostSumWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+			DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+			oValueBuy = new GUIElementNumeric(7, 0, new Vo.Library.priceFieldSpec(), new Dimension(60, 20));
+			oDrawer.Add(Language.GetLang("LANG_TENDER_COST_BUDGET"), oContainer.bind(__Usual.op_Implicit(oValueBuy), new __Symbol("VALUE"), new __Symbol("BUDGETPRICE")));
+			oValueOption = new GUIElementNumeric(7, 0, new Vo.Library.priceFieldSpec(), new Dimension(60, 20));
+			oDrawer.Add(Language.GetLang("LANG_TENDER_COST_BUDGET_OPTION"), oContainer.bind(__Usual.op_Implicit(oValueOption), new __Symbol("VALUE"), new __Symbol("BUDGETPRICEOPTION")));
+			oValueSum = new GUIElementNumeric(7, 0, new Vo.Library.priceFieldSpec(), new Dimension(60, 20));
+			oDrawer.Add(Language.GetLang("LANG_TENDER_COST_BUDGET") + " (" + Language.GetLang("LANG_SUM") + ")", oValueSum);
+			oDrawer.Add(Language.GetLang("LANG_VALUE_OF_ARTICLES_IN_TENDER_BUY"), oContainer.bindOnlyRead(__Usual.op_Implicit(new GUIElementNumeric(7, 0, new Vo.Library.priceFieldSpec(), new Dimension(60, 20))), new __Symbol("VALUE"), new __Symbol("VALUE")));
+			oDrawer.Add(Language.GetLang("LANG_VALUE_OF_ARTICLES_IN_TENDER_OPTION"), oContainer.bindOnlyRead(__Usual.op_Implicit(new GUIElementNumeric(7, 0, new Vo.Library.priceFieldSpec(), new Dimension(60, 20))), new __Symbol("VALUE"), new __Symbol("VALUEOPTION")));
+			oDrawer.Add(Language.GetLang("LANG_VALUE_OF_ARTICLES_IN_TENDER_BUY_OPTION"), oContainer.bindOnlyRead(__Usual.op_Implicit(new GUIElementNumeric(7, 0, new Vo.Library.priceFieldSpec(), new Dimension(60, 20))), new __Symbol("VALUE"), new __Symbol("SUMVALUE")));
+			Draw(__Usual.op_Implicit(oDrawer), new Point(10, CanvasArea.Height - 10));
+		}
 
 		protected GUIElement	oValueBuy;
 		protected GUIElement	oValueOption;

@@ -21,7 +21,51 @@ namespace Torvoza.Galtenix.Library
     /// </summary>
     public class TenderChooseOccurrencsDialog : Vo.Library.ResizableDialog
     {
-        public TenderChooseOccurrencsDialog(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>
+        /// VO's Init(oOwner, oProject, oTender) as TenderAOWin's Add makes it, written as OrderChooseOccurrencsDialog's:
+        /// the owner filter, a radio group per article priority (ButtonClick writes the choice to the tender's
+        /// priorities; "N", none, is the one choice the tree names), the advanced room search, the tender's occurrences
+        /// to purchase (TenderChooseAOWin, ticked to include) over the rooms of the one selected (TenderChooseOIRWin,
+        /// whose swap updates the row above), and the OK and Cancel buttons; the list opens with its first article selected.
+        /// </summary>
+        public TenderChooseOccurrencsDialog(params Vulcan.__Usual[] args) : base(args)
+        {
+            oProject = (Project)__Usual.ToObject(args[1]);
+            oTender = (Tender)__Usual.ToObject(args[2]);
+            Caption = Language.Language.GetLang("LANG_OCCURRENCES") + " - " + oTender.Name;
+            int nWidth = (int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(CanvasArea), "Width");
+            int nHeight = (int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(CanvasArea), "Height");
+            __Array aOwners = global::Library.Functions.ArrayMerge(new __Array(new __Usual[] { new __Array(new __Usual[] { Language.Language.GetLang("LANG_NO_RESTRICTION") }), new __Array(new __Usual[] { Language.Language.GetLang("LANG_NOT_SET") }) }), oProject.ArticleOwner);
+            oGEOwner = new GUIElementComboBox(aOwners, __Usual._NIL, __Usual._NIL, __Usual._NIL, false);
+            DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+            oDrawer.Add(Language.Language.GetLang("LANG_OWNER"), oGEOwner);
+            // The tender's priorities line up with the project's (both ordered by priority); an empty type shows as "N".
+            __Array aA = oProject.ArticlePriorities, aP = oTender.Priorities;
+            aGUIElementRadio = new __Array();
+            for (int i = 1; i <= VulcanRTFuncs.Functions.ALen(aA); i++)
+            {
+                GUIElementRadio oRadio = new GUIElementRadio(new __Array(new __Usual[] { new __Array(new __Usual[] { "N", "N" }) }), __Usual._NIL, false, __Usual._NIL, 3);
+                oRadio.DefaultVal = VulcanRTFuncs.Functions.Empty(aP.__GetElement(new int[] { i - 1, 1 })) ? (__Usual)"N" : aP.__GetElement(new int[] { i - 1, 1 });
+                VulcanRTFuncs.Functions.AAdd(aGUIElementRadio, __Usual.op_Implicit(oRadio));
+                oDrawer.Add(aA.__GetElement(new int[] { i - 1, 0 }), oRadio);
+            }
+            oDrawer.Add(Language.Language.GetLang("LANG_SEARCH_ROOMS"), new GUIElementButton("SearchRoomAdvanced", 1));
+            BoundingBox oBB = oDrawer.Draw(this, new Point(10, nHeight - 10));
+            oGEC = new GUIElementCollection(oDrawer.GUIElements);
+            oArticleWin = new TenderChooseAOWin(__Usual.op_Implicit(this), args[1], null);
+            oArticleWin.Origin = new Point(0, nHeight / 2);
+            oArticleWin.Size = new Dimension(nWidth, oBB.Bottom - 10 - nHeight / 2);
+            oArticleWin.Show();
+            oOccurrenceWin = new TenderChooseOIRWin(__Usual.op_Implicit(this), args[1], null);
+            oOccurrenceWin.AccumulatedWin = oArticleWin;
+            oOccurrenceWin.Origin = new Point(0, 40);
+            oOccurrenceWin.Size = new Dimension(nWidth, nHeight / 2 - 40);
+            oOccurrenceWin.Show();
+            oBD = new OKCancelButtonDrawer(this);
+            oArticleWin.Load(oTender, true);
+            if (oArticleWin.ListView.ItemCount > 0)
+                oArticleWin.ListView.SelectItem(1);
+        }
 
         #region Protected Members
 
