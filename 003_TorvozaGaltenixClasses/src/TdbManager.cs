@@ -27,6 +27,7 @@ namespace Torvoza.Galtenix.Classes
 	{
 		public TdbManager(Project oProject) : base(oProject)
 		{
+			cReportSavedType = "Tdb";
 		}
 
 		/// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Galtenix.Tests.DataTemplates;
 using Xunit;
 using static Galtenix.Tests.Vulcan.VoDatabase;
 
@@ -17,8 +18,9 @@ namespace Galtenix.Tests.Vulcan
             {
                 var nextId = Sql("SearchViewWindowResult", "Save", "SELECT nextval");
                 var insert = Sql("SearchViewWindowResult", "Save", "INSERT INTO report_saved");
+                var tdb = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.TdbManager", ".ctor", (m, il, i) => true).Single();
                 // As Save stores them: an administrator's shared filter has no user name, anyone else's their own.
-                foreach (var (name, user, kind) in new[] { ("Beds", (object)DBNull.Value, "Article"), ("Anna's chairs", server.Username, "Article"), ("Other's", "someone_else", "Article"), ("Wards", server.Username, "Room") })
+                foreach (var (name, user, kind) in new[] { ("Beds", (object)DBNull.Value, "Article"), ("Anna's chairs", server.Username, "Article"), ("Other's", "someone_else", "Article"), ("Wards", server.Username, "Room"), ("Pumps", server.Username, tdb) })
                 {
                     var id = Convert.ToInt32(Rows(vo, nextId, "report_saved_id_seq").Single().Values.Single());
                     Rows(vo, insert, id, name, user, kind, "Name = bed", "", "", "(a.name ILIKE 'bed')");
@@ -28,6 +30,7 @@ namespace Galtenix.Tests.Vulcan
 
                 Assert.Equal(new[] { "Anna's chairs", "Beds" }, listed.Select(r => (string)r["name"]));
                 Assert.Equal("(a.name ILIKE 'bed')", listed[1]["where_part"]);
+                Assert.Equal("Pumps", Rows(vo, Sql("Manager", "get_SavedSearches", "SELECT"), tdb).Single()["name"]);
             });
         }
     }

@@ -10,8 +10,8 @@ namespace Galtenix.Tests.Vulcan
     // they put together with those tables is read from the compiled code and run on the domain schema.
     public class VoViewFilterAdminTests
     {
-        private static string Join(string assembly, string type, string method, string start, string table) =>
-            string.Concat(CompiledCode.Strings(assembly, type, method, (m, il, i) => true).SkipWhile(t => t != start).Take(2).Select((t, n) => n == 0 ? t + table : t));
+        private static string Join(string assembly, string type, string method, string start, params string[] names) =>
+            string.Concat(CompiledCode.Strings(assembly, type, method, (m, il, i) => true).SkipWhile(t => t != start).Take(names.Length + 1).Select((t, n) => n < names.Length ? t + names[n] : t));
 
         [Fact]
         public void A_view_type_is_made_listed_filled_copied_and_deleted_on_the_tables_the_rfp_kind_names()
@@ -41,6 +41,24 @@ namespace Galtenix.Tests.Vulcan
                 var delete = CompiledCode.Strings("Vo.ProjectLibrary", Base, "Delete", (m, il, i) => true).SkipWhile(t => t != "DELETE FROM ").Take(3).ToList();
                 Assert.True(CSQLQuery.ExecuteNoneQuery(vo, delete[0] + type + delete[1] + "type" + delete[2], new object[] { "Walls" }));
                 Assert.Equal(new[] { "Basic", "Walls 2" }, VoDatabase.Rows(vo, Join("Galtenix", Detail, "Load", "SELECT * FROM ", type)).Select(r => (string)r["type"]).OrderBy(t => t));
+            });
+        }
+
+        // ArticleViewAdminWindow (the settings menu's item view filter) makes its panes over the item tables with the base
+        // type row, whose New, Edit and Load name only the type; the item manager's filter manager lists the types.
+        [Fact]
+        public void The_item_kind_makes_renames_and_lists_view_types_on_article_view_type()
+        {
+            Assert.Equal(new[] { "article_view", "article_view_type", "type" }, CompiledCode.Strings("Galtenix", ".ArticleViewAdminWindow", ".ctor", (m, il, i) => true).Take(3));
+            const string Base = "Vo.ProjectLibrary.DynamicViewFilterAdminDetailWindow";
+            VoDatabase.WithConnection("vo_article_view_", string.Empty, (vo, _) =>
+            {
+                foreach (var name in new[] { "Kitchen", "Beds" })
+                    Assert.True(CSQLQuery.ExecuteNoneQuery(vo, Join("Vo.ProjectLibrary", Base, "NewViewType", "INSERT INTO ", "article_view_type", "type"), new object[] { name }));
+                Assert.True(CSQLQuery.ExecuteNoneQuery(vo, Join("Vo.ProjectLibrary", Base, "Edit", "UPDATE ", "article_view_type", "type", "type"), new object[] { "Wards", "Beds" }));
+                Assert.Equal(new[] { "Kitchen", "Wards" }, VoDatabase.Rows(vo, CompiledCode.Strings("Vo.ProjectLibrary", Base, "Load", (m, il, i) => true).Single(t => t.StartsWith("SELECT")) + "article_view_type").Select(r => (string)r["type"]).OrderBy(t => t));
+                var listed = CompiledCode.Strings("Galtenix", ".ArticleViewFilterManager", "GetAllViewTypes", (m, il, i) => true).Single(t => t.StartsWith("SELECT"));
+                Assert.Equal(new[] { "Kitchen", "Wards" }, VoDatabase.Rows(vo, listed).Select(r => (string)r["type"]));
             });
         }
     }
