@@ -44,7 +44,7 @@ namespace Galtenix.Tests.Vulcan
             {
                 // The factories PurchaseTreeWindow's Init builds the tree from, in its order, each with its query on
                 // the project number (LevelItemTreeWindow._BuildLevelItems).
-                var factories = CompiledCode.Constructed("Vo.ProjectLibrary", "Vo.ProjectLibrary.PurchaseTreeWindow", ".ctor").Where(t => t.EndsWith("Factory")).ToList();
+                var factories = CompiledCode.Constructed("Vo.ProjectLibrary", "Vo.ProjectLibrary.PurchaseTreeWindow", "get_BuildFactories").Where(t => t.EndsWith("Factory")).ToList();
                 Assert.Equal(new[] { "TenderGroupLevelItemFactory", "TenderLevelItemFactory", "OfferLevelItemFactory", "AgreementLevelItemFactory", "OrderLevelItemFactory", "AdditionOrderLevelItemFactory" }, factories);
                 var rows = factories.Select(f => Rows(connection, Sql(f, "get_Query", "SELECT"), "P1")).ToList();
 

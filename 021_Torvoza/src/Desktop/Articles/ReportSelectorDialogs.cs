@@ -1,5 +1,6 @@
 using Vulcan;
 using Desktop.Dialogs;
+using Torvoza.Galtenix.Classes;
 
 namespace Desktop.Articles
 {
@@ -23,7 +24,55 @@ namespace Desktop.Articles
     public class TdbContractSelectorDialog : DynamicSelectorDialogWithCheckboxes { public TdbContractSelectorDialog(params __Usual[] args) : base(args) { } }
     public class ZoneTypeSelectorDialog : DynamicSelectorDialogWithCheckboxes { public ZoneTypeSelectorDialog(params __Usual[] args) : base(args) { } }
 
-    public class ArticleTreeDialog : Vo.Library.TreeDialog { public ArticleTreeDialog(params __Usual[] args) : base(args) { } }
-    public class RoomTreeDialog : Vo.Library.TreeDialog { public RoomTreeDialog(params __Usual[] args) : base(args) { } }
-    public class TdbSystemClassificationTreeDialog : Vo.Library.TreeDialog { public TdbSystemClassificationTreeDialog(params __Usual[] args) : base(args) { } }
+    public class ArticleTreeDialog : LevelTreeDialog
+    {
+        public ArticleTreeDialog(params __Usual[] args) : base(args) { ShowLevels(new ArticleLevelItemFactory(args[1]), new ArticleLevelTopItem(0, oProject.Name, oProject)); }
+    }
+
+    public class RoomTreeDialog : LevelTreeDialog
+    {
+        public RoomTreeDialog(params __Usual[] args) : base(args) { ShowLevels(new RoomLevelItemFactory(oProject), new RoomLevelTopItem(0, oProject.Name, oProject)); }
+    }
+
+    public class TdbSystemClassificationTreeDialog : LevelTreeDialog
+    {
+        public TdbSystemClassificationTreeDialog(params __Usual[] args) : base(args) { ShowLevels(new TdbSystemClassificationLevelItemFactory(), new TdbSystemTopItem(0, oProject.Name, oProject)); }
+    }
+
+    // The level tree dialogs' VO Init(oOwner, oProject[, ...]): the project's levels under their top item, as the tree's
+    // own windows build them (PurchaseTreeWindow, TdbSystemTreeWindow). OK is on for a level only: the report options
+    // take what OK hands on as levels of the tree's class, and the top item is none.
+    public class LevelTreeDialog : Vo.Library.TreeDialog
+    {
+        public LevelTreeDialog(params __Usual[] args) : base(args) { oProject = (Project)__Usual.ToObject(args[1]); }
+
+        protected Project oProject;
+        protected LevelItem oTopItem;
+
+        protected virtual void ShowLevels(LevelItemFactory oFactory, LevelItem oTop)
+        {
+            oTopItem = oTop;
+            ShowTreeWindow(new LevelTreeDialogWindow(this, __Usual.op_Implicit(oProject), __Usual.op_Implicit(oFactory), __Usual.op_Implicit(oTop)));
+        }
+
+        public virtual void LevelItemChanged(LevelItem oLVI)
+        {
+            if (oLVI == oTopItem)
+                oOkButton.Disable();
+            else
+                oOkButton.Enable();
+        }
+    }
+
+    // The level tree dialogs' tree (owner, project, factory, top item): the factory's levels under the top item.
+    public class LevelTreeDialogWindow : Vo.ProjectLibrary.LevelItemTreeWindow
+    {
+        public LevelTreeDialogWindow(params __Usual[] args) : base(args)
+        {
+            oProject = (Project)__Usual.ToObject(args[1]);
+            aBuildFactories = new __Array(new __Usual[] { args[2] });
+            oTopLevelItem = (LevelItem)__Usual.ToObject(args[3]);
+            BuildTreeView();
+        }
+    }
 }

@@ -22,11 +22,20 @@ namespace Vo.ProjectLibrary
 		{
 			oProject = (Project)__Usual.ToObject(args[1]);
 			ClearTreeView();
-			aBuildFactories = new __Array(new __Usual[] { __Usual.op_Implicit(new TenderGroupLevelItemFactory()), __Usual.op_Implicit(new TenderLevelItemFactory()),
-				__Usual.op_Implicit(new OfferLevelItemFactory()), __Usual.op_Implicit(new AgreementLevelItemFactory()), __Usual.op_Implicit(new OrderLevelItemFactory()),
-				__Usual.op_Implicit(new AdditionOrderLevelItemFactory()) });
+			aBuildFactories = BuildFactories;
 			oTopLevelItem = new PurchaseItem(0, oProject.Name, oProject);
 			BuildTreeView();
+		}
+
+		/// <summary>The factories Init builds the tree from, in order (TenderGroupTreeWindow's are the groups').</summary>
+		protected virtual __Array BuildFactories
+		{
+			get
+			{
+				return new __Array(new __Usual[] { __Usual.op_Implicit(new TenderGroupLevelItemFactory()), __Usual.op_Implicit(new TenderLevelItemFactory()),
+					__Usual.op_Implicit(new OfferLevelItemFactory()), __Usual.op_Implicit(new AgreementLevelItemFactory()), __Usual.op_Implicit(new OrderLevelItemFactory()),
+					__Usual.op_Implicit(new AdditionOrderLevelItemFactory()) });
+			}
 		}
 
 		// Fields

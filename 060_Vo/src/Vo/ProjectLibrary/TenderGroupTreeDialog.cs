@@ -7,7 +7,12 @@ namespace Vo.ProjectLibrary {
 	/// Tree dialog that accepts only a final tender group: a group of type 4 or 2 with no children.
 	/// </summary>
 	public class TenderGroupTreeDialog : Vo.Library.TreeDialog {
-		public TenderGroupTreeDialog(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(oOwner, oProject): the project's tender groups (TenderGroupTreeWindow).
+		/// </summary>
+		public TenderGroupTreeDialog(params Vulcan.__Usual[] args) : base(args) {
+			ShowTreeWindow(new TenderGroupTreeWindow(this, args[1]));
+		}
 
 
 		protected global::Torvoza.Galtenix.Classes.TenderGroup oTGI;

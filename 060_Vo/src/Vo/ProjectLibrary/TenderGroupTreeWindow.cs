@@ -7,6 +7,15 @@ namespace Vo.ProjectLibrary {
 	/// Tree window that reports selection changes to its owner as LEVELITEMCHANGED calls.
 	/// </summary>
 	public class TenderGroupTreeWindow : global::Vo.ProjectLibrary.PurchaseTreeWindow {
+		/// <summary>
+		/// VO's Init(oOwner, oProject) as TenderGroupTreeDialog makes it: the purchase tree's tender groups alone, so a
+		/// group's children are its sub-groups (the dialog's final group has none).
+		/// </summary>
+		public TenderGroupTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+
+		protected override Vulcan.__Array BuildFactories {
+			get { return new Vulcan.__Array(new Vulcan.__Usual[] { Vulcan.__Usual.op_Implicit(new global::Torvoza.Galtenix.Classes.TenderGroupLevelItemFactory()) }); }
+		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { "oTreeViewSelectionEvent" })]
 		public override Vulcan.__Usual TreeViewSelectionChanged(params Vulcan.__Usual[] a) {

@@ -30,6 +30,17 @@ namespace Vo.Library
 			oCancelButton.Show();
 		}
 
+		/// <summary>
+		/// The kind's tree (its Init makes it over the owner and project), above the buttons.
+		/// </summary>
+		protected virtual void ShowTreeWindow(TreeWindow oWindow)
+		{
+			oTreeWindow = oWindow;
+			oTreeWindow.Origin = new Point(5, 40);
+			oTreeWindow.Size = new Dimension(380, 420);
+			oTreeWindow.Show();
+		}
+
 		private const uint TVS_CHECKBOXES = 0x0100;
 
 		protected TreeWindow oTreeWindow;
