@@ -539,7 +539,7 @@ namespace Torvoza.Galtenix.Classes {
 			// open for the caller to advance.
 			if (Empty(__Usual.op_Implicit(oQueryIn)))
 			{
-				oSQL = new SQLQuery(oProject.Connection, "SELECT a.*, n.name as nkkn_name, n.description as nkkn_description, tendergroup_name(a.tender_id) as tender_level_name, (select count(*) > 0 from article_file_map file where file.article_id = a.article_id) as has_docs, (SELECT count(*) FROM article_image img WHERE img.article_id=a.article_id) as image_count  FROM article a LEFT JOIN nkkn_group n ON a.nkkn_group=n.code WHERE article_id=?", new __Array(new __Usual[] { Str(nID) }));
+				oSQL = new SQLQuery(oProject.Connection, "SELECT a.*, n.name as nkkn_name, n.description as nkkn_description, tendergroup_name(a.tender_id) as tender_level_name, (select count(*) > 0 from article_file_map file where file.article_id = a.article_id) as has_docs, (SELECT count(*) FROM article_image img WHERE img.article_id=a.article_id) as image_count  FROM article a LEFT JOIN nkkn_group n ON a.nkkn_group=n.code WHERE article_id=?", new __Array(new __Usual[] { nID }));
 				if (!oSQL.Success || oSQL.EOF)
 				{
 					oSQL.Close();

@@ -15,22 +15,23 @@ namespace Torvoza.Galtenix.Classes
 	public class TenderArticle : Article
 	{
 		/// <summary>
-		/// An item as offered in a tender: read from the given query row (or, without one, from the
-		/// database by its id); lPartly reads only the tender's own values (LoadPartly).
+		/// An item as offered in a tender: with lPartly, the tender's own values are read from the given
+		/// query row (or, without one, from the database by its id, LoadPartly); false loads nothing, as
+		/// Article's lLoad reads it.
 		/// </summary>
 		public TenderArticle(Project oProject, SQLQuery oQuery, Tender oTender, bool lPartly)
 			: base(Functions.FromDBToInt(oQuery.FieldGetByName("article_id")), oProject)
 		{
 			this.Editable = true;
 			this.oTender = oTender;
-			if (lPartly) this.LoadPartly(oQuery); else this.Load(oQuery);
+			if (lPartly) this.LoadPartly(oQuery);
 		}
 
 		public TenderArticle(Project oProject, int nArticleId, Tender oTender, bool lPartly) : base(nArticleId, oProject)
 		{
 			this.Editable = true;
 			this.oTender = oTender;
-			if (lPartly) this.LoadPartly(null); else this.Load(null);
+			if (lPartly) this.LoadPartly(null);
 		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { "oProject", "uArticle", "oTender", "lPartly" })]

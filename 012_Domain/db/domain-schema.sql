@@ -192,7 +192,11 @@ CREATE TABLE article (
     ns3420_text text,
     ns3420_revision text,
     ns3420_sub_text text,
-    ns3420_runno integer
+    ns3420_runno integer,
+    created timestamp DEFAULT now(),
+    -- The item's number under its parent item (parent_id), which Article.Save writes and reads back. A reading: the
+    -- tree numbers it nowhere, so it holds what the item saves (emptied when its parent changes).
+    child_number text
 );
 
 CREATE TABLE article_view (
@@ -3515,14 +3519,6 @@ CREATE FUNCTION tendergroup_id(group_id integer, group_type text, parent_id inte
 CREATE FUNCTION create_tender_no(tender_group integer) RETURNS text LANGUAGE sql STABLE AS $$
     SELECT (COALESCE(max(tender_no::integer), 0) + 1)::text FROM tender WHERE tender_structure_id = tender_group AND tender_no ~ '^[0-9]+$' $$;
 
--- What a tender may take in (Tender.OccurrencesToPurchase): the occurrences of its tender articles, in its project, that
--- no tender holds yet, each with its net quantity and no option.
-CREATE FUNCTION get_occurrences_to_purchase(tender_id integer)
-RETURNS TABLE (occurrence_id integer, quantity_id integer, article_id integer, room_id integer, owner text, quantity integer, quantity_option integer) LANGUAGE sql STABLE AS $$
-    SELECT o.occurrence_id, o.quantity_id, o.article_id, o.room_id, o.owner, COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0), 0
-    FROM occurrence o JOIN tender_article ta ON ta.article_id = o.article_id JOIN tender t ON t.tender_id = ta.tender_id
-    WHERE ta.tender_id = get_occurrences_to_purchase.tender_id AND o.project_id = t.project_id AND o.tender_id IS NULL $$;
-
 -- The tender's offered articles as one flat list (TenderOfferedArticlesOverviewWindow): the columns (name in the
 -- database, heading, width, type C text / N whole number / other numeric), then one row per offered article; with
 -- the option 'sum' the price is the price in the base currency times the tendered quantity.
@@ -3844,12 +3840,15 @@ CREATE AGGREGATE concat(text) (SFUNC = textcat, STYPE = text);
 
 -- A tender takes in the occurrences chosen for it (TenderOccurrenceForPurchaseAccumulated.SaveForPurchase, one call per
 -- room: the occurrence's quantity row, room, item, the quantity and option to tender, the tender and its owner): the
--- first occurrence of that quantity row, room and item no tender holds gets the tender and its tender columns.
+-- first occurrence of that quantity row, room and item no tender holds gets the tender and its tender columns, and the
+-- item becomes one of the tender's items (tender_article, with the item's name and price) if it isn't yet.
 CREATE FUNCTION move_to_tender(qty_id integer, room integer, article integer, amount integer, amount_option integer, tender integer, new_owner text)
 RETURNS boolean AS $$
     UPDATE occurrence SET tender_id = tender, tender_quantity = amount, tender_quantity_option = amount_option, tender_owner = new_owner
     WHERE occurrence_id = (SELECT min(o.occurrence_id) FROM occurrence o
                            WHERE o.quantity_id = qty_id AND o.room_id = room AND o.article_id = article AND o.tender_id IS NULL);
+    INSERT INTO tender_article (article_id, tender_id, name, price) SELECT a.article_id, tender, a.name, a.price FROM article a
+    WHERE a.article_id = article ON CONFLICT DO NOTHING;
     SELECT true $$ LANGUAGE sql;
 
 -- The items of a tender group and of the groups below it (TenderGroup.Occurrences reads them as records of one int4
@@ -3857,6 +3856,14 @@ RETURNS boolean AS $$
 CREATE FUNCTION articles_below_tender_group(group_id integer) RETURNS SETOF record LANGUAGE sql STABLE AS $$
     SELECT article_id FROM article WHERE tender_id = group_id
         OR tender_id IN (SELECT child_id FROM article_tender_structure_tree_helper WHERE parent_id = group_id) $$;
+
+-- What a tender may take in (Tender.OccurrencesToPurchase): the occurrences of the items of its tender group and the
+-- groups below it, in its project, that no tender holds yet, each with its net quantity and no option.
+CREATE FUNCTION get_occurrences_to_purchase(tender_id integer)
+RETURNS TABLE (occurrence_id integer, quantity_id integer, article_id integer, room_id integer, owner text, quantity integer, quantity_option integer) LANGUAGE sql STABLE AS $$
+    SELECT o.occurrence_id, o.quantity_id, o.article_id, o.room_id, o.owner, COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0), 0
+    FROM tender t, articles_below_tender_group(t.tender_structure_id) AS g(article_id integer) JOIN occurrence o ON o.article_id = g.article_id
+    WHERE t.tender_id = get_occurrences_to_purchase.tender_id AND o.project_id = t.project_id AND o.tender_id IS NULL $$;
 
 -- An item's own value of a field removed (ArticleFieldData.Revert). A guess at what the parent's value standing again means:
 -- nothing here copies a parent item's values down to its sub-items (no row sets inherited_from), so the field reads empty.

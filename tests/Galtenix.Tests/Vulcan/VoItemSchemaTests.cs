@@ -6,26 +6,65 @@ using static Galtenix.Tests.Vulcan.VoDatabase;
 
 namespace Galtenix.Tests.Vulcan
 {
-    // Issue 50: what the item and procurement texts of 003 read on the schema: a tender taking in occurrences, an
-    // offered article's own evaluation, and an item list with its NKKN group (on VoPurchaseViewTests' tender).
+    // Issues 50, 54 and 55: what the item and procurement texts of 003 read on the schema: a tender taking in its group's
+    // occurrences, an order's item totals, an item saved and loaded, an offered article's own evaluation, and an item list
+    // with its NKKN group (on VoPurchaseViewTests' tender).
     public class VoItemSchemaTests
     {
         [Fact]
-        public void A_tenders_chosen_occurrences_move_in_and_are_listed_with_what_was_tendered()
+        public void A_new_tender_lists_its_groups_items_takes_two_rooms_in_and_shows_and_values_them()
         {
             WithDatabase(vo =>
             {
-                // SaveForPurchase's batch: one move_to_tender per room row of Tender.OccurrencesToPurchase.
+                // Tender.OccurrencesToPurchase's room rows, then SaveForPurchase's batch: one move_to_tender per room row.
+                var chosen = Rows(vo, Sql("Tender", "get_OccurrencesToPurchase", "SELECT r.id") + " ORDER BY r.room_func_no", 10);
+                Assert.Equal(new[] { (50, 2), (51, 2) }, chosen.Select(r => ((int)r["room_id"], (int)r["quantity"])));
                 var move = Sql("TenderOccurrenceForPurchaseAccumulated", "SaveForPurchase", "SELECT move_to_tender");
-                var chosen = Rows(vo, "SELECT * FROM get_occurrences_to_purchase(?) ORDER BY room_id", 10);
                 var values = chosen.SelectMany(r => new[] { r["quantity_id"], r["room_id"], r["article_id"], r["quantity"], 1, 10, "Buyer" }).ToArray();
                 Assert.True(CSQLQuery.ExecuteNoneQuery(vo, string.Concat(Enumerable.Repeat(move, chosen.Count)), values));
+                Assert.Empty(Rows(vo, Sql("Tender", "get_OccurrencesToPurchase", "SELECT r.id"), 10));
 
                 var listed = Rows(vo, "SELECT * FROM purchase_occurrence('tender', ?, ?) WHERE id > 81 ORDER BY id", 10, "P1");
                 Assert.Equal(new[] { (82, 2, 1, "Buyer"), (83, 2, 1, "Buyer") }, listed.Select(r => ((int)r["id"], (int)r["tender_quantity"], (int)r["tender_quantity_option"], (string)r["owner"])));
-                Assert.Empty(Rows(vo, "SELECT * FROM get_occurrences_to_purchase(?)", 10));
-            }, "INSERT INTO tender_article (article_id, tender_id) VALUES (60, 10);" +
+
+                // The items page (Tender.Occurrences) and the value page (Tender.LoadValues) read the tender's item row.
+                var item = Rows(vo, Sql("Tender", "get_Occurrences", "SELECT a.article_id") + Sql("Tender", "get_Occurrences", " GROUP BY"), 10, "P1").Single();
+                Assert.Equal(("Bed", 500m, 4L, 2L), ((string)item["ta_name"], (decimal)item["ta_price"], (long)item["quantity"], (long)item["quantity_option"]));
+                var value = Rows(vo, Sql("Tender", "LoadValues", "SELECT sum(ta.price*oc.quantity)"), 10).Single();
+                Assert.Equal((2000m, 1000m), ((decimal)value["cost_tender"], (decimal)value["cost_option"]));
+            }, "UPDATE article SET tender_id = 1, price = 500;" +
                "INSERT INTO occurrence (occurrence_id, quantity_id, project_id, room_id, article_id, quantity, existing_quantity) VALUES (82, 500, 'P1', 50, 60, 3, 1), (83, 501, 'P1', 51, 60, 2, 0);");
+        }
+
+        [Fact]
+        public void An_orders_item_totals_load_from_rows_that_hold_only_the_tenders_item_columns()
+        {
+            WithDatabase(vo =>
+            {
+                // Order.Occurrences' rows: the totals per offered article, with the tender item's columns but none of the
+                // item's own (level_id, the first Article.Load reads), so TenderArticle's constructors load nothing.
+                var row = Rows(vo, Sql("Order", "get_Occurrences", "SELECT a.article_func_no"), 40, "P1").Single();
+                Assert.Equal(("100", 3L, 2L), ((string)row["article_func_no"], (long)row["quantity"], (long)row["individual_count"]));
+                Assert.DoesNotContain("level_id", row.Keys);
+                var loads = new System.Collections.Generic.List<string>();
+                CompiledCode.Scan("CsLibrary", "Torvoza.Galtenix.Classes.TenderArticle", ".ctor", (md, il, i) => loads.Add(CompiledCode.CalledName(md, il, i)));
+                Assert.Equal(new[] { "TenderArticle.LoadPartly", "TenderArticle.LoadPartly" }, loads.Where(n => n?.Contains("Load") == true));
+            }, "INSERT INTO occurrence (occurrence_id, project_id, room_id, article_id, tender_id, quantity, tender_quantity) VALUES (80, 'P1', 50, 60, 10, 2, 2), (81, 'P1', 51, 60, 10, 1, 1);");
+        }
+
+        [Fact]
+        public void An_item_is_saved_and_loaded_with_its_child_number_and_created_time()
+        {
+            WithDatabase(vo =>
+            {
+                // Article.Save's insert of a new item (its columns, one "?" each) and Article.Load's row.
+                var columns = Sql("Article", "Save", "(tender_id");
+                var insert = string.Format(Sql("Article", "Save", "INSERT INTO article"), columns, "(" + string.Concat(Enumerable.Repeat("?, ", 19)) + "?)");
+                var saved = Rows(vo, insert, 1, "Bed rail", 20, "", "", "", "", false, "", "", false, "", "", "", "", 0, 0, "", 60, "1").Single();
+                var loaded = Rows(vo, Sql("Article", "Load", "SELECT a.*"), saved["article_id"]).Single();
+                Assert.Equal(("1", "1", 60), ((string)saved["child_number"], (string)loaded["child_number"], (int)loaded["parent_id"]));
+                Assert.IsType<System.DateTime>(loaded["created"]);
+            }, string.Empty);
         }
 
         [Fact]
