@@ -37,6 +37,18 @@ namespace Galtenix.Tests.Vulcan
             Check("Galtenix", ".StdRoomArticleQuantityWindow", 1262, 1098, 1213, 1090, 1077, 1078, 1082, 1125);
             Check("Vo.ProjectLibrary", "Vo.ProjectLibrary.DynamicTabWindowEditor", 1085, 1086, 1087, 1270, 1324, 1325, 1326, 1192, 1191, 1179);
 
+            // A tree window's context menu (LevelItemTreeWindow.MenuInit -> DynamicMenu.BuildMenu) lists the selected
+            // item's ContextMenuAIDs, { id, caption, enabled } each: the purchase tree's items' ids.
+            var purchaseTree = MethodNames("Vo.ProjectLibrary", "Vo.ProjectLibrary.PurchaseTreeWindow");
+            foreach (var item in new[] { typeof(PurchaseItem), typeof(TenderGroup), typeof(Tender), typeof(Offer), typeof(Agreement), typeof(Order) })
+            {
+                var aids = ((LevelItem)FormatterServices.GetUninitializedObject(item)).ContextMenuAIDs;
+                for (int i = 0; i < (int)VulcanRTFuncs.Functions.ALen(aids); i++)
+                {
+                    Assert.Contains(appData.Action((int)aids.__GetElement(new[] { i, 0 }) - 1024).HyperLabel.NameSym.ToString(), purchaseTree);
+                }
+            }
+
             Assert.Null(appData.Action(1026 - 1024));
             Assert.Null(appData.Action(0));
             Assert.Null(appData.Action(5000));
