@@ -14,7 +14,30 @@ namespace Vo.ProjectLibrary
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class GUIElementMultiLine : GUIElementAbstractText
 	{
-		public GUIElementMultiLine(params Vulcan.__Usual[] args) : base(args) { }
+		/// <summary>
+		/// VO's Init(aDim, nDimType, cLabelAbove, cToolTipText, oWin, nLabelOwnerAlignment): the size as {width, height}
+		/// in percent of the owner (1), width and rows (2) or pixels (3), which CalculateSize reads against the window
+		/// the drawer draws in (so oWin is not kept); the label above, the tool tip and the label's owner alignment.
+		/// Without a size it is the one-row 140 by 20 box that CalculateSize falls back to.
+		/// </summary>
+		[ClipperCallingConvention(new string[] { "aDim", "nDimType", "cLabelAbove", "cToolTipText", "oWin", "nLabelOwnerAlignment" })]
+		public GUIElementMultiLine(params Vulcan.__Usual[] args) : base(args)
+		{
+			__Usual aDim = args != null && args.Length > 0 ? args[0] : default;
+			__Usual nDimType = args != null && args.Length > 1 ? args[1] : default;
+			__Usual cLabelAbove = args != null && args.Length > 2 ? args[2] : default;
+			__Usual cToolTipText = args != null && args.Length > 3 ? args[3] : default;
+			__Usual nLabelOwnerAlignment = args != null && args.Length > 5 ? args[5] : default;
+			RT.Default(ref aDim, new __Array(new __Usual[] { 140, 1 }));
+			RT.Default(ref nDimType, 2);
+			this.aDim = (__Array)aDim;
+			this.nDimType = (int)nDimType;
+			this.cLabelAbove = !RT.Empty(cLabelAbove) ? (string)cLabelAbove : "";
+			this.cToolTipText = !RT.Empty(cToolTipText) ? (string)cToolTipText : "";
+			this.nLabelOwnerAlignment = !RT.Empty(nLabelOwnerAlignment) ? (uint)(int)nLabelOwnerAlignment : 0u;
+			// MoveY carries the label along; ControlSizeChanged turns this off only for its own shift.
+			this.lMoveLabel = true;
+		}
 		protected string cLabelAbove;
 		protected __Array aDim;
 		protected int nDimType;

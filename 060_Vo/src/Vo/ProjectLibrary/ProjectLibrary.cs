@@ -332,7 +332,7 @@ namespace Vo.ProjectLibrary
 						// This writes paired entries back as "description, separator, value", the
 						// same layout that Save splits again. Lines are joined with CRLF and there
 						// is no break after the last line.
-						cText = cText + RT.AsString(new __Usual(varray[0])) + " ï¿½ï¿½ï¿½ " + RT.AsString(new __Usual(varray[1]));
+						cText = cText + RT.AsString(new __Usual(varray[0])) + " §§§ " + RT.AsString(new __Usual(varray[1]));
 					}
 					else
 					{
@@ -388,7 +388,7 @@ namespace Vo.ProjectLibrary
 			for (i = 1; i <= iMax; i++)
 			{
 				cLineText = RT.AllTrim((string)oMLE.GetLine(i, 500));
-				int nSeparatorPos = cLineText.IndexOf("ï¿½ï¿½ï¿½");
+				int nSeparatorPos = cLineText.IndexOf("§§§");
 				// A separator at position 0 is not treated as a split, so such a line is stored
 				// whole as a plain string.
 				if (nSeparatorPos > 0)
