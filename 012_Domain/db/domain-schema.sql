@@ -734,11 +734,12 @@ CREATE TABLE log_occurrence_view (
 );
 
 -- A new occurrence gets a quantity row id (a room occurrence without one loads locked, see
--- Occurrence.IsLockedInProcurement) and the user's permission on it (write, in this plain form).
-CREATE SEQUENCE occurrence_quantity_id_seq;
+-- Occurrence.IsLockedInProcurement) and the user's permission on it (write, in this plain form). Rooms' and templates'
+-- quantity rows take their ids from one sequence, the one StandardRoomArticleOccurrence.Save names.
+CREATE SEQUENCE article_room_quantity_seq;
 CREATE TABLE occurrence (
     occurrence_id serial PRIMARY KEY,
-    quantity_id integer DEFAULT nextval('occurrence_quantity_id_seq'),
+    quantity_id integer DEFAULT nextval('article_room_quantity_seq'),
     quantity integer,
     existing_quantity integer,
     net_quantity integer,
@@ -1020,10 +1021,11 @@ CREATE TABLE rfp_view (
     group_element_no text
 );
 
+-- A view type copied in the view filter admin window gets its name only: its flags are false, as New writes them.
 CREATE TABLE rfp_view_type (
     type text,
-    default_type boolean,
-    user_view boolean
+    default_type boolean DEFAULT false,
+    user_view boolean DEFAULT false
 );
 
 CREATE TABLE report_data (
@@ -1612,7 +1614,7 @@ CREATE TABLE system_occurrence_map (
 CREATE TABLE article_std_room_quantity (
     room_id integer,
     article_id integer,
-    quantity_id integer DEFAULT nextval('occurrence_quantity_id_seq'),
+    quantity_id integer DEFAULT nextval('article_room_quantity_seq'),
     category_id integer,
     quantity integer,
     comment text,
@@ -1911,17 +1913,20 @@ END $$ LANGUAGE plpgsql;
 -- The item list of one room or room template copied onto another (EquipmentListService.Copy and the
 -- copy services); a list the target has is replaced. A room's list is its room_equipment_type row and
 -- occurrences, a template's its article_std_room_quantity rows; room and template ids come from one
--- sequence, so the target's id tells which it is and only one of the sources below has rows.
+-- sequence, so the target's id tells which it is and only one of the sources below has rows. Each copied row takes a
+-- new quantity id: read plainly, a quantity id names one room's or template's row, so that the splits, whose callers
+-- give the quantity id alone, stay in the room or template the row is in (so too create_dependent_equipment and
+-- copy_standard_room).
 CREATE FUNCTION copy_equipment(from_room integer, to_room integer, list integer) RETURNS boolean AS $$
 BEGIN
     IF EXISTS (SELECT 1 FROM standard_room WHERE id = to_room) THEN
         DELETE FROM article_std_room_quantity WHERE room_id = to_room AND equipment_list_type_id = list;
-        INSERT INTO article_std_room_quantity (room_id, article_id, quantity_id, category_id, quantity, comment, occurrence_permission,
+        INSERT INTO article_std_room_quantity (room_id, article_id, category_id, quantity, comment, occurrence_permission,
                                                equipment_list_type_id, owner, priority)
-        SELECT to_room, article_id, quantity_id, category_id, quantity, comment, occurrence_permission, list, owner, priority
+        SELECT to_room, article_id, category_id, quantity, comment, occurrence_permission, list, owner, priority
         FROM occurrence WHERE room_id = from_room AND equipment_list_type_id = list AND parent_occurrence_id IS NULL
         UNION ALL
-        SELECT to_room, article_id, quantity_id, category_id, quantity, comment, occurrence_permission, list, owner, priority
+        SELECT to_room, article_id, category_id, quantity, comment, occurrence_permission, list, owner, priority
         FROM article_std_room_quantity WHERE room_id = from_room AND equipment_list_type_id = list;
         RETURN true;
     END IF;
@@ -1929,10 +1934,10 @@ BEGIN
     INSERT INTO room_equipment_type (type, standard_room_id, room_id, equipment_list_type_id, created_by)
     SELECT type, standard_room_id, to_room, list, current_user FROM room_equipment_type
     WHERE room_id = from_room AND equipment_list_type_id = list;
-    INSERT INTO occurrence (quantity_id, quantity, existing_quantity, comment, classification_number, run_no, occurrence_name,
+    INSERT INTO occurrence (quantity, existing_quantity, comment, classification_number, run_no, occurrence_name,
                             source, category_id, equipment_list_type_id, project_id, room_id, article_id, product_id,
                             occurrence_permission, owner, priority, article_sub_category_id, responsibility)
-    SELECT quantity_id, quantity, existing_quantity, comment, classification_number, run_no, occurrence_name,
+    SELECT quantity, existing_quantity, comment, classification_number, run_no, occurrence_name,
            source, category_id, equipment_list_type_id, project_id, to_room, article_id, product_id,
            occurrence_permission, owner, priority, article_sub_category_id, responsibility
     FROM occurrence WHERE room_id = from_room AND equipment_list_type_id = list AND parent_occurrence_id IS NULL;
@@ -2003,15 +2008,15 @@ BEGIN
 END $$ LANGUAGE plpgsql;
 
 -- A room's item list derived from a room template (type 3): the template's items become the
--- room's occurrences (EquipmentListService.CreateDerived).
+-- room's occurrences (EquipmentListService.CreateDerived), each with a new quantity id (as copy_equipment's).
 CREATE FUNCTION create_dependent_equipment(room integer, std_room integer, list integer) RETURNS boolean AS $$
 BEGIN
     PERFORM delete_equipment(room, list);
     INSERT INTO room_equipment_type (type, standard_room_id, room_id, equipment_list_type_id, created_by)
     VALUES (3, std_room, room, list, current_user);
-    INSERT INTO occurrence (quantity_id, quantity, comment, source, category_id, equipment_list_type_id, room_id, article_id,
+    INSERT INTO occurrence (quantity, comment, source, category_id, equipment_list_type_id, room_id, article_id,
                             occurrence_permission, owner, priority)
-    SELECT quantity_id, quantity, comment, 'standard_room', category_id, list, room, article_id, occurrence_permission, owner, priority
+    SELECT quantity, comment, 'standard_room', category_id, list, room, article_id, occurrence_permission, owner, priority
     FROM article_std_room_quantity WHERE room_id = std_room AND equipment_list_type_id = list;
     RETURN true;
 END $$ LANGUAGE plpgsql;
@@ -2237,8 +2242,8 @@ BEGIN
     RETURN true;
 END $$ LANGUAGE plpgsql;
 
--- A copy of a room template (RoomTemplateService.Copy): its data sheet values, items and
--- classifications. Returns the new id.
+-- A copy of a room template (RoomTemplateService.Copy): its data sheet values, items (with new quantity ids, as
+-- copy_equipment's) and classifications. Returns the new id.
 CREATE FUNCTION copy_standard_room(from_template integer) RETURNS integer AS $$
 DECLARE new_id integer;
 BEGIN
@@ -2252,9 +2257,9 @@ BEGIN
     INSERT INTO rfp_std_values (room, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data)
     SELECT new_id, flag_no, group_no, group_element_no, field_no, text_data, numeric_data, logical_data, html_data
     FROM rfp_std_values WHERE room = from_template;
-    INSERT INTO article_std_room_quantity (room_id, article_id, quantity_id, category_id, quantity, comment, table_name, occurrence_permission,
+    INSERT INTO article_std_room_quantity (room_id, article_id, category_id, quantity, comment, table_name, occurrence_permission,
                                            sub_id, equipment_list_type_id, owner, priority)
-    SELECT new_id, article_id, quantity_id, category_id, quantity, comment, table_name, occurrence_permission,
+    SELECT new_id, article_id, category_id, quantity, comment, table_name, occurrence_permission,
            sub_id, equipment_list_type_id, owner, priority
     FROM article_std_room_quantity WHERE room_id = from_template;
     INSERT INTO standard_room_classification (classification_type_id, standard_room_id, classification_entry_id)
@@ -3389,7 +3394,11 @@ CREATE FUNCTION generate_lifetimecost(offered_article integer, years integer) RE
 -- summary) takes the occurrences of a room as planned, agreed, ordered or addition ordered room, and gives those
 -- rooms (was_planned_room is NULL, as no table records a former planned room); planned_quantity_net and _gross are the
 -- planned net and gross quantity, NULL for an occurrence made in an agreement or addition order. The form with an item list (Room,
--- AbstractRoom) keeps the occurrences of that list.
+-- AbstractRoom) keeps the occurrences of that list. What RoomArticleOccurrence.Load reads besides: in_procurement is whether
+-- a tender holds it, planned_comment its comment, planned_no_subarticle the count of its sub-item occurrences, table_name
+-- where the row is kept as the VO names it ('article_sub_article' for a sub-item's occurrence, 'article_room_quantity' for
+-- one with a quantity row), sub_parent_article_func_no its parent's item number; was_planned_quantity is NULL as
+-- was_planned_room is.
 CREATE TYPE purchase_occurrence_row AS (id integer, occurrence_id integer, room_id integer, article_id integer, quantity_id integer, equipment_list_type_id integer,
                owner text, tender_id integer, agreement_id integer, offered_article_id integer, gross_quantity integer, existing_quantity integer,
                net_quantity integer, tender_quantity integer, tender_quantity_option integer, agreement_quantity integer,
@@ -3397,7 +3406,9 @@ CREATE TYPE purchase_occurrence_row AS (id integer, occurrence_id integer, room_
                order_count integer, consignation_count integer, individual_count integer, planned_gross_price numeric,
                planned_net_price numeric, planned_priority text, sub_article_parent_id integer, original_article_id integer,
                planned_room integer, was_planned_room integer, agreement_room integer, ordered_room integer, addition_order_room integer,
-               planned_quantity_net integer, planned_quantity_gross integer);
+               planned_quantity_net integer, planned_quantity_gross integer, in_procurement boolean, planned_comment text,
+               planned_no_subarticle integer, was_planned_quantity integer, table_name text, parent_occurrence_id integer,
+               real_existing_quantity integer, sub_parent_article_func_no text);
 CREATE FUNCTION purchase_occurrence(kind text, item integer, project text) RETURNS SETOF purchase_occurrence_row LANGUAGE sql STABLE AS $$
     SELECT o.occurrence_id, CASE WHEN o.tender_id IS NOT NULL THEN o.occurrence_id END, o.room_id, o.article_id, o.quantity_id, o.equipment_list_type_id, COALESCE(ao.owner, o.tender_owner, o.owner),
            o.tender_id, ao.agreement_id, COALESCE(ao.offered_article_id, ad.offered_article_id), o.quantity, o.existing_quantity,
@@ -3410,10 +3421,14 @@ CREATE FUNCTION purchase_occurrence(kind text, item integer, project text) RETUR
            o.quantity * ta.price, (COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0)) * ta.price, o.priority,
            (SELECT p.article_id FROM occurrence p WHERE p.occurrence_id = o.parent_occurrence_id), NULL::integer,
            o.room_id, NULL::integer, ao.room_id, (SELECT min(oo.room_id) FROM order_occurrence oo WHERE oo.occurrence_id = o.occurrence_id), ad.room_id,
-           o.quantity - COALESCE(o.existing_quantity, 0), o.quantity
+           o.quantity - COALESCE(o.existing_quantity, 0), o.quantity, o.tender_id IS NOT NULL, o.comment,
+           (SELECT count(*)::integer FROM occurrence s WHERE s.parent_occurrence_id = o.occurrence_id), NULL::integer,
+           CASE WHEN o.parent_occurrence_id IS NOT NULL THEN 'article_sub_article' WHEN o.quantity_id IS NOT NULL THEN 'article_room_quantity' END,
+           o.parent_occurrence_id, o.real_existing_quantity,
+           (SELECT a.article_func_no FROM occurrence p JOIN article a ON a.article_id = p.article_id WHERE p.occurrence_id = o.parent_occurrence_id)
     FROM (SELECT occurrence_id, project_id, room_id, article_id, quantity_id, equipment_list_type_id, owner, tender_owner, tender_id, quantity,
-                 existing_quantity, tender_quantity, tender_quantity_option, priority, parent_occurrence_id FROM occurrence
-          UNION ALL SELECT occurrence_id, project_id, room_id, article_id, NULL, NULL, owner, NULL, tender_id, NULL, NULL, NULL, NULL, NULL, NULL
+                 existing_quantity, tender_quantity, tender_quantity_option, priority, parent_occurrence_id, comment, real_existing_quantity FROM occurrence
+          UNION ALL SELECT occurrence_id, project_id, room_id, article_id, NULL, NULL, owner, NULL, tender_id, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL
           FROM purchase_made_occurrence) o
     LEFT JOIN LATERAL (SELECT min(a.agreement_id) AS agreement_id, min(a.offered_article_id) AS offered_article_id, min(a.owner) AS owner,
                               sum(a.quantity)::integer AS quantity, sum(a.quantity_option)::integer AS quantity_option, min(a.room_id) AS room_id
@@ -3835,8 +3850,10 @@ SELECT offered_article_id, tender_id, supplier_id, manufacturer_id, article_id, 
        alternative_to, alternative_no, oa_status, part_of FROM offered_article;
 
 -- The units IFCWriter hands the model: data_type is the ORM's table (044's schema, made before this one), the IFC
--- unit of each type beside it (IfcUnitEnum, SI unit name and prefix, or the derived unit).
-ALTER TABLE IF EXISTS data_type ADD COLUMN ifc_unit_enum text, ADD COLUMN ifc_si_unit_name text, ADD COLUMN ifc_si_prefix text, ADD COLUMN derived_unit text;
+-- unit of each type beside it (IfcUnitEnum, SI unit name and prefix, or the derived unit) and its IFC value type (the
+-- measure's name, which the DynGui editor's data type list shows before the symbol).
+ALTER TABLE IF EXISTS data_type ADD COLUMN ifc_unit_enum text, ADD COLUMN ifc_si_unit_name text, ADD COLUMN ifc_si_prefix text, ADD COLUMN derived_unit text,
+    ADD COLUMN ifc_value_type text;
 
 -- The texts of several items in one (IfcReader's items sharing a BIM id, the consignation statuses of an occurrence
 -- in the room export, the finishes columns): an aggregate that joins them, in the plainest form without separator.
@@ -4249,7 +4266,8 @@ CREATE FUNCTION split_article_occurrences(split_quantity integer) RETURNS boolea
     SELECT true $$;
 
 -- A copy of a room's occurrence given by its quantity id (004 OccurrenceService.SplitOutOccurrence), as copy_occurrence
--- makes it; the first occurrence of that quantity id where several share it. Returns the new id.
+-- makes it; the first occurrence of that quantity id where several share it (the units of one row a split left in its
+-- room). Returns the new id.
 CREATE FUNCTION copy_article_occurrence(from_quantity integer, new_quantity integer, new_existing_quantity integer) RETURNS integer
 LANGUAGE sql AS $$
     SELECT copy_occurrence((SELECT min(occurrence_id) FROM occurrence WHERE quantity_id = from_quantity), new_quantity, new_existing_quantity) $$;

@@ -40,7 +40,7 @@ namespace Galtenix.Tests.Domain
 
         // A template item saved as 013's CreateTemplateOccurrenceService makes it gets its quantity row id; its
         // quantity edited and saved through IDbItemPersister<TemplateOccurrence> changes that row only, not the
-        // copy of it that a copied template (copy_standard_room) holds under the same quantity row id.
+        // copy of it that a copied template (copy_standard_room) holds.
         [Fact]
         public void A_template_items_quantity_is_saved()
         {

@@ -40,7 +40,8 @@ namespace Galtenix.Tests.Vulcan
 
                 var delete = CompiledCode.Strings("Vo.ProjectLibrary", Base, "Delete", (m, il, i) => true).SkipWhile(t => t != "DELETE FROM ").Take(3).ToList();
                 Assert.True(CSQLQuery.ExecuteNoneQuery(vo, delete[0] + type + delete[1] + "type" + delete[2], new object[] { "Walls" }));
-                Assert.Equal(new[] { "Basic", "Walls 2" }, VoDatabase.Rows(vo, Join("Galtenix", Detail, "Load", "SELECT * FROM ", type)).Select(r => (string)r["type"]).OrderBy(t => t));
+                // The copy's flags are false as New's: the default type stays first in Load's order (issue 55).
+                Assert.Equal(new[] { "Basic", "Walls 2" }, VoDatabase.Rows(vo, Join("Galtenix", Detail, "Load", "SELECT * FROM ", type)).Select(r => (string)r["type"]));
             });
         }
     }
