@@ -778,7 +778,7 @@ namespace Torvoza.Galtenix.Classes {
 				// Passing a list type narrows the occurrences to that type, which is why there is
 				// a fourth parameter.
 				cCase = "purchase_occurrence('tender-group',?,?,?)";
-				aParams = new __Array(new __Usual[] { nTenderGroupID, oProject.Number, nID, oListType.Id });
+				aParams = new __Array(new __Usual[] { nTenderGroupID, oListType.Id, oProject.Number, nID });
 			}
 			else
 			{
