@@ -16,7 +16,7 @@ namespace Vo.ProjectLibrary
 	{
 		/// <summary>
 		/// VO's Init(oOwner, oProject): the tender's budget and budget option EditChange adds up, bound to the
-		/// tender's budget properties (labelled as the tender mapper labels them), and the sum it writes, which no
+		/// tender's budget properties (labelled as the tender mapper labels them), and the sum Load and EditChange write, which no
 		/// property stores; under them, shown only, the value of the tender's articles that Load reloads
 		/// (LoadValues) and Save reloads after a change, labelled as the cost lists label it.
 		/// </summary>
@@ -81,6 +81,7 @@ namespace Vo.ProjectLibrary
 			// reflects stored data.
 			tender.LoadValues(true);
 			uReturn = base.Load(oItem, true);
+			this.oValueSum.Control.Value = this.oValueBuy.Control.Value + this.oValueOption.Control.Value;
 			return uReturn;
 		}
 		

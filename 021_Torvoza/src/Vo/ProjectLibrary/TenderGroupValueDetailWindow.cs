@@ -16,7 +16,7 @@ namespace Vo.ProjectLibrary
     {
         /// <summary>
         /// VO's Init(oOwner, oProject) as TenderGroupTabWindow makes its VALUE page: the budget, budget option and
-        /// budget sum EditChange adds up. They are bound to nothing: a tender group has no budget property (nor
+        /// budget sum EditChange and Load add up. They are bound to nothing: a tender group has no budget property (nor
         /// does its table), so the page only adds up what is typed.
         /// </summary>
         public TenderGroupValueDetailWindow(params Vulcan.__Usual[] args) : base(args)
@@ -62,6 +62,13 @@ namespace Vo.ProjectLibrary
             }
             r = Vulcan.__Usual._NIL;
             return r;
+        }
+
+        public override bool Load(DBRecord oItem, bool lForceReload)
+        {
+            bool lRet = base.Load(oItem, lForceReload);
+            oGUIElementBudgetSum.Control.Value = (Vulcan.__Usual)(oGUIElementBudget.Control.Value + oGUIElementBudgetOption.Control.Value);
+            return lRet;
         }
     }
 }
