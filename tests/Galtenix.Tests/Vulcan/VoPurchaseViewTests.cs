@@ -147,9 +147,9 @@ namespace Galtenix.Tests.Vulcan
         {
             WithDatabase(connection =>
             {
-                // CostSumWindow binds the budget and option Tender.Load reads, its Load shows their sum, and the values it reloads (Tender.LoadValues).
+                // CostSumWindow binds the budget and option Tender.Load reads (its Load shows their sum) and the values it reloads (Tender.LoadValues).
                 var tender = Rows(connection, Sql("Tender", "Load", "SELECT"), 10).Single();
-                Assert.Equal((2000m, 2500m), ((decimal)tender["budget_price"], (decimal)tender["budget_price"] + (decimal)tender["budget_price_option"]));
+                Assert.Equal((2000m, 500m), ((decimal)tender["budget_price"], (decimal)tender["budget_price_option"]));
                 var values = Rows(connection, Sql("Tender", "LoadValues", "SELECT sum(ta.price"), 10).Single();
                 Assert.Equal((1500m, 500m, 3000m), ((decimal)values["cost_tender"], (decimal)values["cost_option"], (decimal)values["sum_quantity_agreement"]));
                 Assert.Equal(900m, (decimal)Rows(connection, Sql("Tender", "LoadValues", "SELECT sum(sum_purchase)"), 10).Single()["sum_purchase"]);
